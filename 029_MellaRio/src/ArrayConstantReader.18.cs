@@ -8,12 +8,12 @@ internal partial struct ArrayConstantReader
 	{
 		values.Clear();
 		PagePreview preview = axis.Owner2();
-		int maxWidth = MaxGroupWidth(segments.Items());
+		int maxWidth = MaxGroupWidth(segments.Items);
 
 		if (IsSeparatorKind(kind) && !axis.isSelectable)
 		{
 			double low, high;
-			GetBounds(segments.Items(), out low, out high, axis);
+			GetBounds(segments.Items, out low, out high, axis);
 			if (kind == PatternKind2.Scatter && low == 0d && high == 0d)
 			{
 				axis.Interval(1d);
@@ -25,7 +25,7 @@ internal partial struct ArrayConstantReader
 				double seriesLow, seriesHigh;
 				SegmentCollection single = new SegmentCollection(preview);
 				single.Attach(series);
-				GetBounds(single.Items(), out seriesLow, out seriesHigh, axis);
+				GetBounds(single.Items, out seriesLow, out seriesHigh, axis);
 				if (seriesLow == 0d && seriesHigh == 0d)
 				{
 					SampleCollection2 samples = series.Points();
@@ -38,7 +38,7 @@ internal partial struct ArrayConstantReader
 
 			axis.CenterVertically();
 			axis.PrintComments();
-			bool hasValues = GetBounds(segments.Items(), out low, out high, axis);
+			bool hasValues = GetBounds(segments.Items, out low, out high, axis);
 			LayoutAxis(canvas, axis, high, low, hasValues, values, kind, bounds, true, segments.SegmentAt(0));
 			return;
 		}
@@ -64,7 +64,7 @@ internal partial struct ArrayConstantReader
 			axis.CenterVertically();
 			axis.PrintComments();
 			double bottom;
-			bool hasSecondary = GetBounds(secondary.Items(), out bottom, out top, axis);
+			bool hasSecondary = GetBounds(secondary.Items, out bottom, out top, axis);
 			top = Math.Ceiling(top);
 			if (axis.HeaderText() == "")
 			{
@@ -87,11 +87,11 @@ internal partial struct ArrayConstantReader
 		ArrayList nodes;
 		if (axis.Mode2() != 0)
 		{
-			nodes = preview.PageListHost().SecondaryList();
+			nodes = preview.PageListHost().SecondaryList;
 		}
 		else
 		{
-			nodes = preview.PageListHost().PrimaryList();
+			nodes = preview.PageListHost().PrimaryList;
 		}
 
 		if (nodes.Count > 0)
@@ -192,13 +192,13 @@ internal partial struct ArrayConstantReader
 		ArrayList[] buckets;
 		if (axis.Mode2() != 0)
 		{
-			nodes = preview.PageListHost().SecondaryList();
-			buckets = preview.PageListHost().SecondaryBuckets();
+			nodes = preview.PageListHost().SecondaryList;
+			buckets = preview.PageListHost().SecondaryBuckets;
 		}
 		else
 		{
-			nodes = preview.PageListHost().PrimaryList();
-			buckets = preview.PageListHost().PrimaryBuckets();
+			nodes = preview.PageListHost().PrimaryList;
+			buckets = preview.PageListHost().PrimaryBuckets;
 		}
 
 		if (buckets != null)
@@ -258,13 +258,13 @@ internal partial struct ArrayConstantReader
 		ArrayList[] buckets;
 		if (axis.Mode2() != 0)
 		{
-			nodes = preview.PageListHost().SecondaryList();
-			buckets = preview.PageListHost().SecondaryBuckets();
+			nodes = preview.PageListHost().SecondaryList;
+			buckets = preview.PageListHost().SecondaryBuckets;
 		}
 		else
 		{
-			nodes = preview.PageListHost().PrimaryList();
-			buckets = preview.PageListHost().PrimaryBuckets();
+			nodes = preview.PageListHost().PrimaryList;
+			buckets = preview.PageListHost().PrimaryBuckets;
 		}
 
 		if (buckets != null)

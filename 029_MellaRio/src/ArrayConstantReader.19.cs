@@ -13,13 +13,13 @@ internal partial struct ArrayConstantReader
 		ArrayList arraylist;
 		if ((int)axis.Mode2() != 0)
 		{
-			arraylist = xlctexdat.PageListHost().SecondaryList();
+			arraylist = xlctexdat.PageListHost().SecondaryList;
 		}
 		else
 		{
-			arraylist = xlctexdat.PageListHost().PrimaryList();
+			arraylist = xlctexdat.PageListHost().PrimaryList;
 		}
-		int num = MaxGroupWidth(segments.Items());
+		int num = MaxGroupWidth(segments.Items);
 		bool flag = false;
 		if (arraylist.Count == 0)
 		{

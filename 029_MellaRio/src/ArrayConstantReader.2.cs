@@ -8,7 +8,7 @@ internal partial struct ArrayConstantReader
         Canvas canvas = A_0.Canvas;
         SegmentCollection segments = A_0.PageListHost();
         if (A_0.PageListHost().Count == 0) return;
-        if (MaxGroupWidth(A_0.PageListHost().Items()) == 0) return;
+        if (MaxGroupWidth(A_0.PageListHost().Items) == 0) return;
         string error = SerializeTable(A_0);
         if (error != "") throw new ArgumentException(error);
 
@@ -29,16 +29,16 @@ internal partial struct ArrayConstantReader
         if (A_0.PageListView().GetPrimaryItems().Count > 0) A_0.PageListHost().IsReversed = true;
         if (A_0.PageListView().GetSecondaryItems().Count > 0) A_0.PageListHost().IsFrozen = true;
         A_0.PageListHost().SetPrimaryBuckets(SplitByLevel(A_0.PageListHost().First()));
-        A_0.PageListHost().SetSecondaryBuckets(SplitByLevel(A_0.PageListHost().Last()));
+        A_0.PageListHost().SetSecondaryBuckets(SplitByLevel(A_0.PageListHost().Last));
         A_0.PageListHost().SetPrimaryList(FlattenTree(A_0.PageListHost().First()));
-        A_0.PageListHost().SetSecondaryList(FlattenTree(A_0.PageListHost().Last()));
+        A_0.PageListHost().SetSecondaryList(FlattenTree(A_0.PageListHost().Last));
         if (!A_0.VerticalBarView().ShowGridlines() && IsSimpleReference(A_0))
         {
             CopyFrom(A_0.VerticalBarView(), A_0.HorizontalBarView());
             CloneCells(A_0);
         }
-        RenderHelpers.PruneEmptyItems(A_0.HorizontalBar(), A_0.PageListHost().PrimaryList(), primary);
-        RenderHelpers.PruneEmptyItems(A_0.VerticalBar(), A_0.PageListHost().SecondaryList(), secondary);
+        RenderHelpers.PruneEmptyItems(A_0.HorizontalBar(), A_0.PageListHost().PrimaryList, primary);
+        RenderHelpers.PruneEmptyItems(A_0.VerticalBar(), A_0.PageListHost().SecondaryList, secondary);
         ChartSeries2 primarySeries = primary.SegmentAt(0);
         ChartSeries2 secondarySeries = new ChartSeries2(A_0, null, PatternKind2.Line);
         if (secondary.Count > 0) secondarySeries = secondary.ItemAt(0);
@@ -257,14 +257,14 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        int primaryGroups = MaxGroupWidth(primary.Items());
-        int secondaryGroups = MaxGroupWidth(secondary.Items());
+        int primaryGroups = MaxGroupWidth(primary.Items);
+        int secondaryGroups = MaxGroupWidth(secondary.Items);
         bool extentFound;
         double extentLow, extentHigh;
-        if (CanMatch(A_0, primary.Items(), secondary.Items()))
+        if (CanMatch(A_0, primary.Items, secondary.Items))
         {
             LogarithmicAxis sharedAxis = PickLeading(A_0);
-            extentFound = ComputeRange(primary.Items(), secondary.Items(), out extentLow, out extentHigh, sharedAxis);
+            extentFound = ComputeRange(primary.Items, secondary.Items, out extentLow, out extentHigh, sharedAxis);
             A_0.ScrollX = extentLow;
             A_0.ScrollY = extentHigh;
             A_0.PendingLayout = true;
@@ -272,7 +272,7 @@ internal partial struct ArrayConstantReader
         }
         else
         {
-            extentFound = TryGetExtent(primary.Items(), out extentLow, out extentHigh, A_0.RulerTopHost());
+            extentFound = TryGetExtent(primary.Items, out extentLow, out extentHigh, A_0.RulerTopHost());
         }
         bool topPrintGridlines = A_0.RulerTopHost().PrintGridlines();
         bool topDraftQuality = A_0.RulerTopHost().DraftQuality();
@@ -287,9 +287,9 @@ internal partial struct ArrayConstantReader
             if (primarySeries.IsErrorLiteral() && secondarySeries.IsErrorLiteral())
             {
                 double low, high;
-                bool primaryExtent = TryGetExtent(primary.Items(), out low, out high, A_0.RulerTopHost());
+                bool primaryExtent = TryGetExtent(primary.Items, out low, out high, A_0.RulerTopHost());
                 LayoutAxis(canvas, A_0.RulerTopHost(), high, low, primaryExtent, A_0.RulerTopHost().values, primarySeries.LastToken(), bounds, primaryFramed, primary.SegmentAt(0));
-                extentFound = TryGetExtent(secondary.Items(), out low, out high, A_0.RulerLeftHost());
+                extentFound = TryGetExtent(secondary.Items, out low, out high, A_0.RulerLeftHost());
                 LayoutAxis(canvas, A_0.RulerLeftHost(), high, low, primaryExtent, A_0.RulerLeftHost().values, secondarySeries.LastToken(), bounds, secondaryFramed, secondary.SegmentAt(0));
                 SnapshotState(A_0.RulerTopHost());
                 SnapshotState(A_0.RulerLeftHost());
@@ -325,8 +325,8 @@ internal partial struct ArrayConstantReader
             ApplyDockMode(A_0.HorizontalBar(), A_0.RulerTopHost(), primary, A_0);
             Size primaryFit = LabelRenderer.MeasureAutoFit(canvas, A_0.HorizontalBar(), bounds, fullArea, primaryGroups, primaryFramed, primarySeries);
             int primaryExtent = (int)(A_0.HorizontalBar().Painter().GetExtent() + A_0.HorizontalBar().ColumnCount() + A_0.HorizontalBar().RowCount() + 0.5);
-            if (A_0.PageListHost().PrimaryBuckets() != null)
-                primaryExtent += primaryExtent * A_0.PageListHost().PrimaryBuckets().Length;
+            if (A_0.PageListHost().PrimaryBuckets != null)
+                primaryExtent += primaryExtent * A_0.PageListHost().PrimaryBuckets.Length;
             if (primarySeries.LastToken() == PatternKind2.StackedBar || primarySeries.LastToken() == PatternKind2.Bar)
             {
                 ApplyRotationToggleAlt(A_0.HorizontalBar(), primaryFramed);
@@ -360,7 +360,7 @@ internal partial struct ArrayConstantReader
             if (!A_0.PendingLayout)
             {
                 double low, high;
-                bool found = TryGetExtent(secondary.Items(), out low, out high, A_0.RulerLeftHost());
+                bool found = TryGetExtent(secondary.Items, out low, out high, A_0.RulerLeftHost());
                 LayoutAxis(canvas, A_0.RulerLeftHost(), high, low, found, A_0.RulerLeftHost().values, secondarySeries.LastToken(), bounds, secondaryFramed, secondary.SegmentAt(0));
             }
             ApplyRecordFlags(A_0.RulerLeftHost(), secondary);

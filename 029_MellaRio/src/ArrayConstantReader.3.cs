@@ -17,7 +17,7 @@ internal partial struct ArrayConstantReader
         SegmentCollection allSeries = preview.PageListHost();
         // With no series, or when no group has any width, nothing is drawn and the canvas is not
         // refreshed; the hint saved above needs no restore because it has not been changed yet.
-        if (preview.PageListHost().Count == 0 || MaxGroupWidth(preview.PageListHost().Items()) == 0)
+        if (preview.PageListHost().Count == 0 || MaxGroupWidth(preview.PageListHost().Items) == 0)
         {
             return;
         }
@@ -47,8 +47,8 @@ internal partial struct ArrayConstantReader
 
         bool primaryFramed = IsFrameKind(primaryFirst.LastToken());
         bool secondaryFramed = IsFrameKind(secondaryFirst.LastToken());
-        int primaryWidth = MaxGroupWidth(primary.Items());
-        int secondaryWidth = MaxGroupWidth(secondary.Items());
+        int primaryWidth = MaxGroupWidth(primary.Items);
+        int secondaryWidth = MaxGroupWidth(secondary.Items);
         bool collapsed = preview.OverlayHost().IsBoundsEmpty();
         preview.OverlayHost().UpdateBounds();
         Rectangle plotArea = preview.OverlayHost().Bounds;

@@ -73,7 +73,7 @@ internal partial struct ArrayConstantReader
 
         // Category axis: positions are category indexes running from 1 up to the widest segment's
         // count.
-        int maximum = MaxGroupWidth(segments.Items());
+        int maximum = MaxGroupWidth(segments.Items);
         if (axis.IsBetweenCategories() || owner.IsPrinting())
         {
             // Between-tick placement adds one extra slot so that categories sit between ticks.
@@ -230,7 +230,7 @@ internal partial struct ArrayConstantReader
         {
             // Repeats the category clamp used in InterpolatePosition; a crossing at the first
             // category puts the axis on the edge.
-            int maximum = MaxGroupWidth(segments.Items());
+            int maximum = MaxGroupWidth(segments.Items);
             if (valueAxis.IsBetweenCategories() || preview.IsPrinting())
             {
                 maximum++;

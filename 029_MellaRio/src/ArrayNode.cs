@@ -550,7 +550,7 @@ internal class ArrayNode : ScaledNumberWriter
 			numerator = value * igx;
 			if (numerator >= 32767.5)
 			{
-				output.SetSingleChar(settings.Separator());
+				output.SetSingleChar(settings.Separator);
 				return;
 			}
 			if (igr != null)

@@ -37,7 +37,7 @@ internal class AttributeChunk : BiffRecord
         this.data = new byte[size];
         int kind = image.Owner.IsDefault() ? 0 : 1;
         Array.Copy(BitConverter.GetBytes(kind), 0, this.data, 0, 4);
-        int locked = image.Owner.IsLocked() ? 1 : 0;
+        int locked = image.Owner.IsLocked ? 1 : 0;
         Array.Copy(BitConverter.GetBytes(locked), 0, this.data, 4, 4);
         Array.Copy(BitConverter.GetBytes(EnumTextConverter2.ParseInt(image.ImageName)), 0, this.data, 8, 4);
         byte flags = 0;

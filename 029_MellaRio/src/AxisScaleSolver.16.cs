@@ -42,7 +42,7 @@ internal partial class AxisScaleSolver {
                 continue;
             }
             allLocked = false;
-            object value = range.Value();
+            object value = range.Value;
             bool isEmpty = value == null || value.Equals(String.Empty);
             if (isEmpty)
             {
@@ -121,16 +121,16 @@ internal partial class AxisScaleSolver {
             {
                 continue;
             }
-            if (range.Value() != null && range.Value().ToString().Equals(string.Empty))
+            if (range.Value != null && range.Value.ToString().Equals(string.Empty))
             {
                 continue;
             }
-            if (range.Value() == null || range.Value().Equals(string.Empty))
+            if (range.Value == null || range.Value.Equals(string.Empty))
             {
                 isOnlyNumberArrayList = false;
                 break;
             }
-            TypeCode typeCode = Type.GetTypeCode(range.Value().GetType());
+            TypeCode typeCode = Type.GetTypeCode(range.Value.GetType());
             if (TypeCode.Int32 == typeCode || TypeCode.Double == typeCode
                 || TypeCode.DateTime == typeCode || TypeCode.Boolean == typeCode)
             {
@@ -185,7 +185,7 @@ internal partial class AxisScaleSolver {
             for (int i = 0; i < cellPositions.Count; i++)
             {
                 TreeNode3 range = (TreeNode3)cellPositions[i];
-                int number = AxisScaleSolver.ConvertToInt(range.Value(), layout.Model().IsDirty());
+                int number = AxisScaleSolver.ConvertToInt(range.Value, layout.Model().IsDirty());
                 if (number >= 0)
                 {
                     columnNumbers.Add(number);
@@ -237,7 +237,7 @@ internal partial class AxisScaleSolver {
                     continue;
                 }
                 TreeNode3 range = (TreeNode3)columnRanges[y];
-                int size = AxisScaleSolver.ConvertToInt(range.Value(), layout.Model().IsDirty());
+                int size = AxisScaleSolver.ConvertToInt(range.Value, layout.Model().IsDirty());
                 point.Height(size);
             }
         }

@@ -27,14 +27,14 @@ internal partial struct BarChartLayout
             categoryAxis = preview.HorizontalBar();
             valueAxis = preview.RulerTopHost();
             seriesCount = segments.CountByKeyAndMarker(AxisKind.Primary, pattern);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         }
         else
         {
             categoryAxis = preview.VerticalBar();
             valueAxis = preview.RulerLeftHost();
             seriesCount = segments.CountByKeyAndMarker(AxisKind.Secondary, pattern);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
         }
 
         float baseline;

@@ -23,13 +23,13 @@ internal partial struct BarChartLayout
         {
             categoryAxis = chartGroupChart.HorizontalBar();
             valueAxis = chartGroupChart.RulerTopHost();
-            categories = ArrayConstantReader.FlattenNodes(chartGroupChart.PageListHost().PrimaryList(), chartGroupChart.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(chartGroupChart.PageListHost().PrimaryList, chartGroupChart.IsDirty());
         }
         else
         {
             categoryAxis = chartGroupChart.VerticalBar();
             valueAxis = chartGroupChart.RulerLeftHost();
-            categories = ArrayConstantReader.FlattenNodes(chartGroupChart.PageListHost().SecondaryList(), chartGroupChart.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(chartGroupChart.PageListHost().SecondaryList, chartGroupChart.IsDirty());
         }
 
         // The value axis range; used as the divisor when turning percents into pixel heights.

@@ -112,7 +112,7 @@ internal partial struct BarChartLayout
 		float barWidth = A_1.HeaderBandHost().aehi(false, categoryCount, segmentCount);
 		float depth = A_1.HeaderBandHost().aehn();
 		float gap = barWidth * A_1.GapVertical() / 100f;
-		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList(), A_1.IsDirty());
+		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
 		int count = categories.Count;
 		for (int category = 0; category < count; category++)
 		{
@@ -313,7 +313,7 @@ internal partial struct BarChartLayout
 		float barWidth = A_1.HeaderBandHost().aehi(false, categoryCount, 1);
 		float depth = A_1.HeaderBandHost().aehn();
 		float gap = barWidth * A_1.GapVertical() / 100f;
-		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList(), A_1.IsDirty());
+		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
 		int count = categories.Count;
 		for (int category = 0; category < count; category++)
 		{

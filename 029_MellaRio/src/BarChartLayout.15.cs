@@ -141,7 +141,7 @@ internal partial struct BarChartLayout
     float barWidth = preview.HeaderBandHost().aehi(false, slotCount, 1);
     float top = preview.HeaderBandHost().aehn();
     float gap = barWidth * preview.GapVertical() / 100f;
-    ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+    ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
     int categoryCount = categories.Count;
     for (int category = 0; category < categoryCount; category++)
     {

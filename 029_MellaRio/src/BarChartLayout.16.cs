@@ -31,7 +31,7 @@ internal partial struct BarChartLayout {
         // Bar depth grows with zoomWidth and shrinks with zoomHeight, both given as percentages.
         float barDepth = slotWidth * zoomWidth / (1f + zoomHeight);
         IList sortedSeries = segments.GetSortedCopy();
-        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         int categoryCount = categories.Count;
 
         // The rotation angle picks the nesting. In [0,90) and [180,270) series form the outer

@@ -37,7 +37,7 @@ internal partial struct BarChartLayout
 		float barWidth = stepWidth * num / (1f + num2);
 		ArrayList connectors = new ArrayList();
 		IList series = segments.GetSortedCopy();
-		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList(), A_1.IsDirty());
+		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
 		int categoryCount = categories.Count;
 		int angle = A_1.ShadowSize();
 		// Rotation sets the draw order. The angle is expected in [0,360); any other value makes

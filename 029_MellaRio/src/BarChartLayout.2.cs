@@ -27,13 +27,13 @@ internal partial struct BarChartLayout
         LogarithmicAxis categoryAxis = preview.HorizontalBar();
         LogarithmicAxis valueAxis = preview.RulerTopHost();
         int seriesCount = segments.CountByKey(AxisKind.Primary);
-        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         if (axisKind != AxisKind.Primary)
         {
             categoryAxis = preview.VerticalBar();
             valueAxis = preview.RulerLeftHost();
             seriesCount = segments.CountByKey(AxisKind.Secondary);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
         }
         // Axis limits are passed through ScaleValue when auto-scaled, so the baseline A_4 must be
         // scaled the same way for the heights to match.
@@ -201,10 +201,10 @@ internal partial struct BarChartLayout
     private static void FitCellContent(Canvas A_0, LayoutNode A_1, RectangleF A_2, float A_3, LogarithmicAxis A_4, Rectangle A_5)
     {
         // Bounds are recorded only when there is a fill or a border to draw.
-        if ((int) A_1.GetChildLayoutField().FillType() != 0 || A_1.GetMainController().HasKind())
+        if ((int) A_1.GetChildLayoutField().FillType != 0 || A_1.GetMainController().HasKind())
             A_1.SetBounds(new RectangleF(A_2.X, A_2.Y, A_2.Width, A_2.Height));
         ApplyDefaultStyle(A_1);
-        if ((int) A_1.GetChildLayoutField().FillType() != 0)
+        if ((int) A_1.GetChildLayoutField().FillType != 0)
         {
             // With no visible outline, the fill is trimmed to the plot bottom. With an outline it
             // is left at full height.
@@ -224,7 +224,7 @@ internal partial struct BarChartLayout
         LineFormat line = A_0.GetMainController();
         bool flag = fill.IsAutomatic();
         // Defaults apply only to automatic fills with no explicit colour and a non-zero fill type.
-        if (!flag || fill.IsColorSet() || (int) fill.FillType() == 0)
+        if (!flag || fill.IsColorSet() || (int) fill.FillType == 0)
             return;
         // At colour depths above 16 the automatic palette colour is used. Otherwise the fill falls
         // back to white with a black outline.

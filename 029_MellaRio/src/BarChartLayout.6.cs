@@ -26,13 +26,13 @@ internal partial struct BarChartLayout
         {
             categoryAxis = chart.VerticalBar();
             valueAxis = chart.RulerLeftHost();
-            categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().SecondaryList(), chart.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().SecondaryList, chart.IsDirty());
         }
         else
         {
             categoryAxis = chart.HorizontalBar();
             valueAxis = chart.RulerTopHost();
-            categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().PrimaryList(), chart.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().PrimaryList, chart.IsDirty());
         }
 
         // On an auto-scaled axis the bounds and the origin are converted with ScaleValue, so that

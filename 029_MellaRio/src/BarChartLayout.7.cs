@@ -25,14 +25,14 @@ internal partial struct BarChartLayout
 			categoryAxis = chart.HorizontalBar();
 			valueAxis = chart.RulerTopHost();
 			seriesCount = segments.CountByKeyAndMarker(AxisKind.Primary, pattern);
-			categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().PrimaryList(), chart.IsDirty());
+			categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().PrimaryList, chart.IsDirty());
 		}
 		else
 		{
 			categoryAxis = chart.VerticalBar();
 			valueAxis = chart.RulerLeftHost();
 			seriesCount = segments.CountByKeyAndMarker(AxisKind.Secondary, pattern);
-			categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().SecondaryList(), chart.IsDirty());
+			categories = ArrayConstantReader.FlattenNodes(chart.PageListHost().SecondaryList, chart.IsDirty());
 		}
 		float baseLine;
 		if (valueAxis.FitToPage())

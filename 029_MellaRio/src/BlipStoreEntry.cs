@@ -112,7 +112,7 @@ internal class BlipStoreEntry : EscherRecord
   public byte Reserved2() => this.m_reserved2;
 
   [SpecialName]
-  public MsoBlipType BlipType() => (MsoBlipType) this.Instance();
+  public MsoBlipType BlipType() => (MsoBlipType) this.Instance;
 
   [SpecialName]
   public void BlipType(MsoBlipType value) => this.Instance((int) value);

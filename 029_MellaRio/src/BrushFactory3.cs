@@ -8,7 +8,7 @@ internal struct BrushFactory3
     public static void FillRectangle(Canvas canvas, System.Drawing.RectangleF bounds, TileStyle style)
     {
         System.Drawing.Brush brush = null;
-        if (style.Mode() != 0)
+        if (style.Mode != 0)
         {
             try
             {
@@ -37,7 +37,7 @@ internal struct BrushFactory3
 
         // Styles that show a fill hand the rectangle, as a path, to their renderer; otherwise a
         // plain solid brush is used. The path is not disposed here.
-        if (style.ShowsFill())
+        if (style.ShowsFill)
         {
             path = new GraphicsPath();
             path.AddRectangle(bounds);
@@ -68,7 +68,7 @@ internal struct BrushFactory3
         System.Drawing.Brush brush = null;
         System.Drawing.Drawing2D.GraphicsPath path;
         System.Drawing.Color color = new Color();
-        if (style.ShowsFill())
+        if (style.ShowsFill)
         {
             path = new GraphicsPath();
 

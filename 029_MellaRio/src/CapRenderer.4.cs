@@ -14,7 +14,7 @@ internal partial struct CapRenderer
 		points.Add(new PointF(shape.aosi().Right, shape.aosi().Bottom));
 		// When this check passes, the four box corners alone are returned and no head sizes are
 		// computed.
-		if (style.IsVisible())
+		if (style.IsVisible)
 		{
 			return GetBoundingRectangle(ToPointArray(points));
 		}

@@ -283,7 +283,7 @@ internal partial struct CapRenderer
 	{
 		ShapeStyle2 lineStyle = shapePosition.aosk();
 
-		if (lineStyle.IsVisible())
+		if (lineStyle.IsVisible)
 		{
 			return;
 		}

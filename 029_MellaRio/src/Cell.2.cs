@@ -413,24 +413,24 @@ internal partial class Cell
 			FormulaResultRecord resultRecord = new FormulaResultRecord(entry.Content);
 			resultRecord.WriteCellValue((ushort)rowIndex, (byte)columnIndex, (ushort)index, entry.adnn, IsDirty(), context.Context().rgl().adat().Flags, context.Context().rgl().adat().IsReadOnly());
 			resultRecord.WriteTo(writer);
-			if (entry.Handle() != null)
+			if (entry.Handle != null)
 			{
-				if (entry.Handle().abqx())
+				if (entry.Handle.abqx())
 				{
 					DataRecordWriter2 dataWriter = new DataRecordWriter2();
-					dataWriter.WriteDataRecord(entry.Handle());
+					dataWriter.WriteDataRecord(entry.Handle);
 					dataWriter.WriteTo(writer);
 				}
 				else
 				{
 					RangeRecord rangeRecord = new RangeRecord();
-					rangeRecord.WriteRange(entry.Handle());
+					rangeRecord.WriteRange(entry.Handle);
 					rangeRecord.WriteTo(writer);
 				}
 			}
-			else if (entry.Owner() != null)
+			else if (entry.Owner != null)
 			{
-				RegionHeaderMessage header = new RegionHeaderMessage(entry.Owner());
+				RegionHeaderMessage header = new RegionHeaderMessage(entry.Owner);
 				header.WriteTo(writer);
 			}
 			object result = entry.adnn;

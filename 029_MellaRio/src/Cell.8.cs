@@ -312,7 +312,7 @@ internal partial class Cell {
         if (IsRecord())
         {
             Entry2 entry = (Entry2)Value;
-            return entry.IsReady();
+            return entry.IsReady;
         }
         return false;
     }
@@ -331,9 +331,9 @@ internal partial class Cell {
         }
         entry = (Entry2)Value;
 
-        if (entry.Handle() != null)
+        if (entry.Handle != null)
         {
-            return entry.Handle().Range();
+            return entry.Handle.Range;
         }
 
         content = entry.Content;
@@ -341,21 +341,21 @@ internal partial class Cell {
         context.Context().GetFormulaCodec().ReadDimensions(content, out row, out col);
         cell = context.GetCellFlagged(row, col, false);
         entry = (Entry2)cell.Value;
-        return entry.Handle().Range();
+        return entry.Handle.Range;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsLocked()
     {
         if (IsRecord())
         {
-            return ((Entry2)Value).CanBind();
+            return ((Entry2)Value).CanBind;
         }
         return false;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsArray()
     {
-        return IsRecord() && ((Entry2)Value).IsLoaded();
+        return IsRecord() && ((Entry2)Value).IsLoaded;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsDirty()
@@ -409,7 +409,7 @@ internal partial class Cell {
             return;
         }
         sf = (Entry2)cell.Value;
-        if (sf.Handle() == null || sf.Handle().IsHidden())
+        if (sf.Handle == null || sf.Handle.IsHidden)
         {
             return;
         }

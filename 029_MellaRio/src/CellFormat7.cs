@@ -65,8 +65,8 @@ internal partial class CellFormat7
 
   public void FontColorInfo(WeightedBinding value)
   {
-    this.ForeProps.SetColor(FormulaErrorKind.Theme, CodeConverter.HandleToInt(value.Binding()));
-    this.ForeProps.Tint(value.Weight());
+    this.ForeProps.SetColor(FormulaErrorKind.Theme, CodeConverter.HandleToInt(value.Binding));
+    this.ForeProps.Tint(value.Weight);
     this.MarkChanged(RecordKind4.ForeColor);
   }
 
@@ -93,8 +93,8 @@ internal partial class CellFormat7
 
   public void BackColorInfo(WeightedBinding value)
   {
-    this.FillProps.SetColor(FormulaErrorKind.Theme, CodeConverter.HandleToInt(value.Binding()));
-    this.FillProps.Tint(value.Weight());
+    this.FillProps.SetColor(FormulaErrorKind.Theme, CodeConverter.HandleToInt(value.Binding));
+    this.FillProps.Tint(value.Weight);
     this.MarkChanged(RecordKind4.BackColor);
   }
 

@@ -165,7 +165,7 @@ internal class CellStyle11 : ControlBase
 	internal int GetCellPadding()
 	{
 		SegmentCollection segments = sheet.PageListHost();
-		if (!segments.HasEnabledSegment())
+		if (!segments.HasEnabledSegment)
 		{
 			return sheet.ToolbarHost().qcu();
 		}

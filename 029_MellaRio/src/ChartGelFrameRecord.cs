@@ -205,7 +205,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
     {
         index = 0;
         int count = this.aqak.Count;
-        while (index < count && this.aqak[index].Id() != option)
+        while (index < count && this.aqak[index].Id != option)
             ++index;
         return index < this.aqak.Count;
     }

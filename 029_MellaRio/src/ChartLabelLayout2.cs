@@ -291,7 +291,7 @@ internal struct ChartLabelLayout2
 				continue;
 			}
 			ShapeElement dataPoint = slice.GetDataPoint();
-			ChartSeriesGroup series = dataPoint.Owner().Axis();
+			ChartSeriesGroup series = dataPoint.Owner().Axis;
 			PageOverlay labels = dataPoint.ChildShapes();
 			double ratio;
 			if (total != 0.0)

@@ -19,14 +19,14 @@ internal partial struct ChartLayoutHelper
             categoryAxis = preview.HorizontalBar();
             valueAxis = preview.RulerTopHost();
             seriesCount = segments.CountByKeyAndMarker(AxisKind.Primary, PatternKind2.Bar);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         }
         else
         {
             categoryAxis = preview.VerticalBar();
             valueAxis = preview.RulerLeftHost();
             seriesCount = segments.CountByKeyAndMarker(AxisKind.Secondary, PatternKind2.Bar);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
         }
 
         // For auto-scaled axes the margins and the crossing value are converted into axis units,

@@ -20,14 +20,14 @@ internal partial struct ChartLayoutHelper
             categoryAxis = preview.HorizontalBar();
             valueAxis = preview.RulerTopHost();
             groupCount = segments.CountByKeyAndMarker(AxisKind.Primary, pattern);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         }
         else
         {
             categoryAxis = preview.VerticalBar();
             valueAxis = preview.RulerLeftHost();
             groupCount = segments.CountByKeyAndMarker(AxisKind.Secondary, pattern);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
         }
 
         valueAxis.BottomMargin();

@@ -23,14 +23,14 @@ internal partial struct ChartLayoutHelper
             categoryAxis = preview.HorizontalBar();
             valueAxis = preview.RulerTopHost();
             barCount = segments.CountByKeyAndMarker(AxisKind.Primary, pattern);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         }
         else
         {
             categoryAxis = preview.VerticalBar();
             valueAxis = preview.RulerLeftHost();
             barCount = segments.CountByKeyAndMarker(AxisKind.Secondary, pattern);
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
         }
 
         // Overlap and gap width arrive as percentages; 50 becomes 0.5.

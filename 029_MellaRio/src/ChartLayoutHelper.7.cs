@@ -29,7 +29,7 @@ internal partial struct ChartLayoutHelper
         float barHeight = preview.HeaderBandHost().ComputeOffset(true, groups, segmentCount);
         float depth = preview.HeaderBandHost().ScaledHeight();
         float gap = barHeight * preview.GapVertical() / 100f;
-        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         int categoryCount = categories.Count;
         float top = 0f;
 
@@ -225,7 +225,7 @@ internal partial struct ChartLayoutHelper
         float barHeight = preview.HeaderBandHost().ComputeOffset(true, groups, 1);
         float depth = preview.HeaderBandHost().ScaledHeight();
         float gap = barHeight * preview.GapVertical() / 100f;
-        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+        ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         int categoryCount = categories.Count;
 
         for (int category = 0; category < categoryCount; category++)

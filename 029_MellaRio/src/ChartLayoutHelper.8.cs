@@ -18,7 +18,7 @@ internal partial struct ChartLayoutHelper
         float barSize = preview.HeaderBandHost().GetValueExtent(true, categoryCount, 1);
         float depth = preview.HeaderBandHost().GetDepth();
         float gap = barSize * preview.GapVertical() / 100f;
-        var categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+        var categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         var count = categories.Count;
         for (var categoryIndex = 0; categoryIndex < count; categoryIndex++)
         {
@@ -256,7 +256,7 @@ internal partial struct ChartLayoutHelper
     private static void LayoutSeries(Canvas canvas, LayoutNode node, PagePreview preview, float location, float barSize, float depth, float center, float offset,
         double value)
     {
-        var series = node.GetParentHost().Axis();
+        var series = node.GetParentHost().Axis;
         // Both scales default to 1 (no taper). Cylinder and Box shapes always draw with these
         // defaults.
         double startScale = 1.0;

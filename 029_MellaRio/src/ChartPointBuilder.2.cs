@@ -259,13 +259,13 @@ internal partial struct ChartPointBuilder
             valueAxis = preview.RulerTopHost();
             // Categories are flattened from the list for this axis and must each parse as an int.
             // Anything else makes int.Parse throw.
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         }
         else
         {
             categoryAxis = preview.VerticalBar();
             valueAxis = preview.RulerLeftHost();
-            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+            categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
         }
 
         float zeroLine;

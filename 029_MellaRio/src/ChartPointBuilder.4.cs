@@ -27,13 +27,13 @@ internal partial struct ChartPointBuilder
 		{
 			categoryAxis = preview.HorizontalBar();
 			valueAxis = preview.RulerTopHost();
-			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
 		}
 		else
 		{
 			categoryAxis = preview.VerticalBar();
 			valueAxis = preview.RulerLeftHost();
-			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
 		}
 		float zeroY;
 		if (valueAxis.FitToPage())

@@ -36,7 +36,7 @@ internal partial struct ChartPointBuilder
 		float width = step * gapRatio / (1f + overlapRatio);
 		ArrayList points = new ArrayList();
 		IList series = segments.GetSortedCopy();
-		ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+		ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
 		int pointCount = categories.Count;
 		int angle = preview.ShadowSize();
 		// Picks which corner of each built point array anchors labels: 0 for angles under 90 or

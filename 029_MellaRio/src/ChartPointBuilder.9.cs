@@ -47,7 +47,7 @@ internal partial struct ChartPointBuilder
 		// The depth offset scales the slot width by the horizontal zoom, damped by the vertical
 		// zoom.
 		float depth = slotWidth * zoomWidth / (1f + zoomHeight);
-		ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+		ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
 		int categoryCount = categories.Count;
 		ArrayList rows = new ArrayList();
 		ArrayList baseRow = new ArrayList();

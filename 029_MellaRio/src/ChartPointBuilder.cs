@@ -159,13 +159,13 @@ internal partial struct ChartPointBuilder
 		{
 			categoryAxis = preview.HorizontalBar();
 			valueAxis = preview.RulerTopHost();
-			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList(), preview.IsDirty());
+			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
 		}
 		else
 		{
 			categoryAxis = preview.VerticalBar();
 			valueAxis = preview.RulerLeftHost();
-			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList(), preview.IsDirty());
+			categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().SecondaryList, preview.IsDirty());
 		}
 		double minimum = valueAxis.BottomMargin();
 		double maximum = valueAxis.LeftMargin();

@@ -649,7 +649,7 @@ internal partial class ChartSeries2 : CellItem
 
     internal int SeriesIndex()
     {
-        return this.chart.Items().IndexOf(this);
+        return this.chart.Items.IndexOf(this);
     }
 
     public int PlotOrder() => this.plotOrder;

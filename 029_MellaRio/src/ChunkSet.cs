@@ -109,7 +109,7 @@ class ChunkSet
 
 	internal int TotalLength()
 	{
-		int length = 8 + Resolver().Size();
+		int length = 8 + Resolver().Size;
 
 		if (chunks == null || chunks.Count == 0)
 		{

@@ -446,11 +446,11 @@ internal partial class ColorParser
             string localName = reader.LocalName;
             if (localName == "Repeat")
             {
-                Read(reader, shadow.FontStyle());
+                Read(reader, shadow.FontStyle);
             }
             else if (localName == "outline")
             {
-                Read(reader, shadow.BorderStyle());
+                Read(reader, shadow.BorderStyle);
             }
             else if (localName == "color2")
             {

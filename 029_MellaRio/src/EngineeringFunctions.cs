@@ -45,14 +45,14 @@ internal class EngineeringFunctions
     {
         ComplexNumber c = new ComplexNumber(value);
 
-        return c.Real();
+        return c.Real;
     }
 
     internal static object ComplexArgument(string value)
     {
         ComplexNumber c = new ComplexNumber(value);
 
-        return c.Imaginary();
+        return c.Imaginary;
     }
 
     internal static object ProductComplexNumbers(string[] numbers)

@@ -42,7 +42,7 @@ internal class EntryCollection8 : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			RecordTable serializer = this[i].Serializer;
-			foreach (FormulaCell3 item in serializer.Records())
+			foreach (FormulaCell3 item in serializer.Records)
 			{
 				if (item.RequiresRecalc())
 				{
@@ -62,7 +62,7 @@ internal class EntryCollection8 : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			RecordTable serializer = this[i].Serializer;
-			foreach (FormulaCell3 item in serializer.Records())
+			foreach (FormulaCell3 item in serializer.Records)
 			{
 				if (item.ValueType == RecordKind.Formula)
 				{

@@ -50,7 +50,7 @@ internal class ChartWriter
     internal int Save(DrawingObject objShape, System.IO.Stream objStream)
     {
         FormatInfo().Shift(Writer(), 1);
-        objShape.get_Context().GetSheet().SetLastShapeId(FormatInfo().End());
+        objShape.get_Context().GetSheet().SetLastShapeId(FormatInfo().End);
         if (objStream != null)
         {
             return chunks.LoadFrom(objStream);
@@ -64,7 +64,7 @@ internal class ChartWriter
     internal void Prepare(DrawingObject objShape)
     {
         FormatInfo().Shift(Writer(), 1);
-        objShape.get_Context().GetSheet().SetLastShapeId(FormatInfo().End());
+        objShape.get_Context().GetSheet().SetLastShapeId(FormatInfo().End);
     }
     /// <summary>
     /// Gets the cursor of the container.
@@ -130,7 +130,7 @@ internal class ChartWriter
     /// </summary>
     internal int ComputeLength()
     {
-        int iterator = FormatInfo().Size() + 8 + 8;
+        int iterator = FormatInfo().Size + 8 + 8;
         if (payload != null)
         {
             iterator += payload.DataLength();
@@ -167,7 +167,7 @@ internal class ChartWriter
         {
             IDClusterData = (GridPosition)IDClusters[RequiredClustersNumber];
 
-            if (IDClusterData.Row == FormatInfo().Column())
+            if (IDClusterData.Row == FormatInfo().Column)
             {
                 return (RequiredClustersNumber + 1) * 1024;
             }
@@ -180,7 +180,7 @@ internal class ChartWriter
     /// </summary>
     internal int WriteCount()
     {
-        return chunks.ResolveIndex(FormatInfo().Column());
+        return chunks.ResolveIndex(FormatInfo().Column);
     }
     internal int WriteHeader(byte[] buffer, int offset, int containerLength, int groupLength)
     {
@@ -193,14 +193,14 @@ internal class ChartWriter
         // MsofbtDg
         const ushort TInstance = 0;
         ushort TempInstance = TInstance;
-        TempInstance |= (ushort)(FormatInfo().Column() << 4);
+        TempInstance |= (ushort)(FormatInfo().Column << 4);
         Array.Copy(BitConverter.GetBytes(TempInstance), 0, buffer, offset, 2);
         buffer[offset + 2] = 8;
         buffer[offset + 3] = 0xF0;
         buffer[offset + 4] = 8;
         offset += 8;
-        Array.Copy(BitConverter.GetBytes(FormatInfo().Start()), 0, buffer, offset, 4);
-        Array.Copy(BitConverter.GetBytes(FormatInfo().End()), 0, buffer, offset + 4, 4);
+        Array.Copy(BitConverter.GetBytes(FormatInfo().Start), 0, buffer, offset, 4);
+        Array.Copy(BitConverter.GetBytes(FormatInfo().End), 0, buffer, offset + 4, 4);
         offset += 8;
         // MsofbtSpgrContainer
         buffer[offset] = 0x0F;

@@ -128,7 +128,7 @@ internal partial class FormulaEvaluator3
                     guess = (double)value;
             }
             PolynomialRootFinder rootFinder = new PolynomialRootFinder();
-            return rootFinder.FindRoot(first, series, guess);
+            return rootFinder.FindRate(first, series, guess);
         }
 
         if (value is ErrorValue2)

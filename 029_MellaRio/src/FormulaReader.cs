@@ -90,12 +90,12 @@ internal class FormulaReader
 			}
 			else
 			{
-				font = context.Owner.GetFonts().GetFont(0);
+				font = context.Owner.Sheets().rgc(0);
 			}
 		}
 		else
 		{
-			font = context.Owner.GetFonts().GetFont(0);
+			font = context.Owner.Sheets().rgc(0);
 		}
 
 		ArrayList entries = new ArrayList();
@@ -305,7 +305,7 @@ internal class FormulaReader
 		for (int index = 0; index < entries.Count; index++)
 		{
 			EntryHolder entry = (EntryHolder)entries[index];
-			CellReference reference = new CellReference(text.Length, entry.Label.Length, context.Owner.GetFonts(), true);
+			CellReference reference = new CellReference(text.Length, entry.Label.Length, context.Owner.Sheets(), true);
 			text.Append(entry.Label);
 
 			if (entry.Details != null)

@@ -332,6 +332,7 @@ internal static double ParseInvariantDouble(string A_0)
 return double.Parse(A_0, CultureInfo.InvariantCulture);
 }
 
+#if MELLARIO_HELPER_UNUSED // session 32 MR290: called by no file (the border-style label the built writers use is SpreadsheetHelpers.GetModeLabel(ImageLayer))
 internal static string ErrorValueToText(BitField A_0)
 {
 switch (A_0)
@@ -359,6 +360,7 @@ return "notEqual";
 }
 return "";
 }
+#endif
 
 internal static string BoolToLiteral(bool A_0)
 {
@@ -1146,12 +1148,14 @@ public static string FormatTwoDecimals(double A_0)
 return ((int)((A_0 + 0.005) * 100.0) / 100.0).ToString();
 }
 
+#if MELLARIO_HELPER_UNUSED // session 32 MR290: called only by out WorksheetXmlWriter.2 (its drawing shape, not the built shared-formula record SharedFormulaRecord2; twin SpreadsheetHelpers.FormatVersionNumber(StyledCell))
 public static string FormatVersionString(SharedFormulaRecord2 A_0)
 {
 int major=A_0.GetMetrics().GetMajor();
 int minor=A_0.GetMinor();
 return major.ToString() + "" + minor.ToString();
 }
+#endif
 
 public static string ErrorClassToText(ErrorClass A_0)
 {
@@ -1215,6 +1219,7 @@ return "";
 return "";
 }
 
+#if MELLARIO_HELPER_UNUSED // session 32 MR290: called by no file (twins SpreadsheetHelpers.ParseSectionKind/ParseAlignment)
 public static CellFieldKind ParseOperatorSymbol(string A_0)
 {
 if (A_0 == null)
@@ -1240,6 +1245,7 @@ if (A_0 == "")
 return CompareKind.Kind2;
 return CompareKind.Kind3;
 }
+#endif
 
 public static string NormalizeSheetName(string A_0)
 {

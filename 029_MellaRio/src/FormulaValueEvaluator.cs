@@ -36,7 +36,7 @@ internal class FormulaValueEvaluator
                 value = (double)(ptg as IntegerPtg).Value;
                 break;
             case FormulaToken.tBoolean:
-                value = (ptg as BooleanPtg).Value;
+                value = (ptg as BooleanPtg).GetValue();
                 break;
             case FormulaToken.tStringConstant:
                 value = (ptg as StringPtg).Text;

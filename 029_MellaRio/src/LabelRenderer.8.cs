@@ -26,17 +26,17 @@ internal partial struct LabelRenderer
         System.Collections.ArrayList items;
         if (axis.Mode2() == 0)
         {
-            items = preview.PageListHost().PrimaryList();
+            items = preview.PageListHost().PrimaryList;
             preview.PageListHost().PrimaryBuckets();
         }
         else
         {
-            items = preview.PageListHost().SecondaryList();
+            items = preview.PageListHost().SecondaryList;
             preview.PageListHost().SecondaryBuckets();
         }
 
         float distance = axis.Painter().LabelDistance();
-        Int32 count = ArrayConstantReader.MaxGroupWidth(segments.Items());
+        Int32 count = ArrayConstantReader.MaxGroupWidth(segments.Items);
         // Gives one equal angular step per category. With 6 categories the step is 60 degrees.
         Double step = (System.Math.PI * 2d) / count;
         Double centerX = bounds.X + (bounds.Width / 2d);

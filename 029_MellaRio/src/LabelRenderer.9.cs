@@ -20,7 +20,7 @@ internal partial struct LabelRenderer {
         LayoutNode firstPoint = series.Points().GetSample(0);
         bool useSourceFormat = textFormat.IsAutoText && firstPoint != null;
 
-        int spokeCount = ArrayConstantReader.MaxGroupWidth(segments.Items());
+        int spokeCount = ArrayConstantReader.MaxGroupWidth(segments.Items);
         double step = 2 * Math.PI / spokeCount;
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;

@@ -147,9 +147,9 @@ internal class LzwStringTable : RecordSerializerBase
 
 	private void Remap(ByteTableReader reader)
 	{
-		int[] newIndices = new int[reader.Count()];
+		int[] newIndices = new int[reader.Count];
 		ArrayList newStrings = new ArrayList();
-		for (int i = 0; i < reader.Count(); i++)
+		for (int i = 0; i < reader.Count; i++)
 		{
 			int source = reader.GetSourceIndex(i);
 			int target = (int)reader.GetTargetIndex(i);
@@ -165,7 +165,7 @@ internal class LzwStringTable : RecordSerializerBase
 				newIndices[target] = (ushort)(position + 258);
 			}
 		}
-		IndexCount = (ushort)reader.Count();
+		IndexCount = (ushort)reader.Count;
 		Indices = newIndices;
 		Strings = newStrings;
 	}

@@ -226,12 +226,12 @@ internal struct RenderHelpers
 				{
 					if (preview.HorizontalBar().Orientation() == Orientation2.Value)
 					{
-						AppendBoundaryLabels(preview.HorizontalBar(), preview.PageListHost().PrimaryList(), segments, ref index, samples, position);
+						AppendBoundaryLabels(preview.HorizontalBar(), preview.PageListHost().PrimaryList, segments, ref index, samples, position);
 					}
 				}
 				else if (preview.VerticalBar().Orientation() == Orientation2.Value)
 				{
-					AppendBoundaryLabels(preview.VerticalBar(), preview.PageListHost().SecondaryList(), segments, ref index, samples, position);
+					AppendBoundaryLabels(preview.VerticalBar(), preview.PageListHost().SecondaryList, segments, ref index, samples, position);
 				}
 				position++;
 			}

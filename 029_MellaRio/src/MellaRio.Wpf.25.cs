@@ -86,10 +86,10 @@ internal partial class ShapeLayout : IPropertyHolder
     {
         if (pendingShapes.Count == 0)
         {
-            return Workbook().PageListView().get_Count();
+            return Workbook().PageListView().Count;
         }
 
-        return Workbook().PageListView().get_Count() - pendingShapes.ActiveCount();
+        return Workbook().PageListView().Count - pendingShapes.ActiveCount();
     }
 
     internal int GetVisibleCount(ChartSeriesGroup series)

@@ -482,7 +482,7 @@ internal class ImageRecordFactory
             foreach (ItemHolder2 holder in paragraph.GetEntries())
             {
                 StateHolder state = new StateHolder();
-                state.Style = Map(holder.Owner());
+                state.Style = Map(holder.Owner);
                 state.Items = holder.Items();
                 states.Add(state);
             }

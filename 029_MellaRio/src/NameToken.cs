@@ -70,7 +70,7 @@ internal class NameToken : Ptg, IRangeResolver
         if (util == null)
             return ToString();
         NameRangeCollection2 names = util.ParentWorkbook.Names as NameRangeCollection2;
-        if (names.CountEntries() <= m_nameIndex - 1)
+        if (names.CountEntries <= m_nameIndex - 1)
             throw new FormulaArgumentException();
         if (m_nameIndex < 1)
             throw new FormulaArgumentException();

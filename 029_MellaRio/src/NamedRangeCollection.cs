@@ -839,7 +839,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 
 	private void UpdatePrintArea(Worksheet2 sheet, int sheetIndex)
 	{
-		string text = sheet.Context().Comments().PrintArea();
+		string text = sheet.Context().Comments().PrintArea;
 		if (text != null && text != "")
 		{
 			try

@@ -427,17 +427,17 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 		StringBuilder sourceText = new StringBuilder(end - start);
 		ChunkWriter writer = new ChunkWriter(context, text, sourceText);
 		ParseTokens(format, start, end, writer);
-		chunkGroups = writer.ChunkGroups();
+		chunkGroups = writer.ChunkGroups;
 
 		if (chunkGroups != null)
 		{
-			aNumberDigitsCountForArrayItem = writer.IndexGroups();
-			aItemsLength = writer.ChunkLengths();
-			aFullDigitCountDecimalPart = writer.TotalLength();
-			aDecimalsAvailableFlags = writer.ChunkFlags();
-			aIntegerCount = writer.EntryValues();
-			aDecimalsCount = writer.GroupCounts();
-			aArrayItem = writer.NestedGroupIndexes();
+			aNumberDigitsCountForArrayItem = writer.IndexGroups;
+			aItemsLength = writer.ChunkLengths;
+			aFullDigitCountDecimalPart = writer.TotalLength;
+			aDecimalsAvailableFlags = writer.ChunkFlags;
+			aIntegerCount = writer.EntryValues;
+			aDecimalsCount = writer.GroupCounts;
+			aArrayItem = writer.NestedGroupIndexes;
 
 			for (int i = 0; i < aNumberDigitsCountForArrayItem.Length; i++)
 			{
@@ -490,39 +490,39 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 		{
 			case '#':
 				writer.FlushChunk();
-				writer.SourceText().Append(format[index]);
+				writer.SourceText.Append(format[index]);
 				break;
 
 			case '?':
 				writer.MarkBoundary(false);
 				writer.FlushChunk();
-				writer.SourceText().Append('#');
+				writer.SourceText.Append('#');
 				break;
 
 			case '0':
 				writer.MarkBoundary(true);
 				writer.FlushChunk();
-				writer.SourceText().Append('#');
+				writer.SourceText.Append('#');
 				break;
 
 			case '[':
-				return context.ParseColorTag(format, index, end, writer.CurrentText(), false);
+				return context.ParseColorTag(format, index, end, writer.CurrentText, false);
 
 			case ',':
 				if (state.DecimalPosition() >= 0 || index <= 0)
 				{
-					writer.CurrentText().Append(',');
+					writer.CurrentText.Append(',');
 				}
 				else
 				{
 					char previous = format[index - 1];
 					if (previous == '#' || previous == '0')
 					{
-						writer.SourceText().Append(',');
+						writer.SourceText.Append(',');
 					}
 					else
 					{
-						writer.CurrentText().Append(',');
+						writer.CurrentText.Append(',');
 					}
 				}
 				break;
@@ -530,18 +530,18 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 			case '.':
 				if (state.DecimalPosition() >= 0)
 				{
-					writer.CurrentText().Append(decimalSeparator);
+					writer.CurrentText.Append(decimalSeparator);
 				}
 				else
 				{
-					writer.ResolveRecords(true, writer.SourceText().Length);
-					state.SetDecimalPosition(writer.SourceText().Length);
-					writer.SourceText().Append('.');
+					writer.ResolveRecords(true, writer.SourceText.Length);
+					state.SetDecimalPosition(writer.SourceText.Length);
+					writer.SourceText.Append('.');
 				}
 				break;
 
 			default:
-				return AppendPlainText(format, index, end, writer.CurrentText());
+				return AppendPlainText(format, index, end, writer.CurrentText);
 		}
 
 		return index + 1;

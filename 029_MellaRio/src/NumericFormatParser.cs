@@ -40,6 +40,6 @@ internal class NumericFormatParser : NumberSectionFormatter
             sbResult.ResolveRecords(false, state.DecimalPosition() + 1);
             return;
         }
-        sbResult.ResolveRecords(true, sbResult.SourceText().Length);
+        sbResult.ResolveRecords(true, sbResult.SourceText.Length);
     }
 }

@@ -816,7 +816,7 @@ internal class PackageLoader
 
             stream.Read(data, 0, (int)entry.fjb());
 
-            PictureShape picture = item.Schema.ActiveCell().AddImage(setting.Name(), data);
+            PictureShape picture = item.Schema.ActiveCell().AddImage(setting.Name, data);
             setting.ApplyStyle(picture, _workbook.Sheets().rii());
             _workbook.adae.glt.Add(Path.GetFileName(imagePath));
         }

@@ -36,7 +36,7 @@ internal class PageTableBuilder : PacketBase
 		for (int i = 0; i < values.Count; i++)
 		{
 			DynamicValue value = (DynamicValue)values[i];
-			if (value.Category() != MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String)
+			if (value.Category != MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String)
 			{
 				continue;
 			}
@@ -90,7 +90,7 @@ internal class PageTableBuilder : PacketBase
 			for (int i = 0; i < values.Count; i++)
 			{
 				DynamicValue value = (DynamicValue)values[i];
-				if (value.Category() == MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String)
+				if (value.Category == MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String)
 				{
 					// The 4-byte string header must not straddle two records.
 					if (offset + 4 > buffer.Length)
@@ -171,24 +171,24 @@ internal class PageTableBuilder : PacketBase
 					offset += 9;
 					continue;
 				}
-				switch (value.Category())
+				switch (value.Category)
 				{
 				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Blank:
 					offset += 9;
 					break;
 				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Number:
 					buffer[offset] = 1;
-					Array.Copy(BitConverter.GetBytes(value.AsDouble()), 0, buffer, offset + 1, 8);
+					Array.Copy(BitConverter.GetBytes(value.AsDouble), 0, buffer, offset + 1, 8);
 					offset += 9;
 					break;
 				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error:
 					buffer[offset] = 16;
-					WriteErrorCode(value.Parsed(), buffer, offset);
+					WriteErrorCode(value.Parsed, buffer, offset);
 					offset += 9;
 					break;
 				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Boolean:
 					buffer[offset] = 4;
-					if (value.AsBool())
+					if (value.AsBool)
 					{
 						buffer[offset + 1] = 1;
 					}
@@ -229,24 +229,24 @@ internal class PageTableBuilder : PacketBase
 				cursor += 9;
 				continue;
 			}
-			switch (item.Category())
+			switch (item.Category)
 			{
 			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Blank:
 				cursor += 9;
 				break;
 			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Number:
 				data[cursor] = 1;
-				Array.Copy(BitConverter.GetBytes(item.AsDouble()), 0, data, cursor + 1, 8);
+				Array.Copy(BitConverter.GetBytes(item.AsDouble), 0, data, cursor + 1, 8);
 				cursor += 9;
 				break;
 			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error:
 				data[cursor] = 16;
-				WriteErrorCode(item.Parsed(), data, cursor);
+				WriteErrorCode(item.Parsed, data, cursor);
 				cursor += 9;
 				break;
 			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Boolean:
 				data[cursor] = 4;
-				if (item.AsBool())
+				if (item.AsBool)
 				{
 					data[cursor + 1] = 1;
 				}

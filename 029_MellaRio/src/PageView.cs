@@ -98,7 +98,7 @@ internal class PageView : ItemBase {
         if (!GetIsDirty()) {
             return text;
         }
-        ChartSeriesGroup series = worksheet.Source();
+        ChartSeriesGroup series = worksheet.Source;
         TrendType type = GetAlignment();
         switch (type) {
         case TrendType.Exponential:

@@ -158,18 +158,18 @@ internal class PageWriter2 : PacketBase
 	{
 		buffer[bufferPos + 2] = 6;
 		buffer[bufferPos + 3] = 240;
-		Array.Copy(BitConverter.GetBytes(block.Size()), 0, buffer, bufferPos + 4, 4);
+		Array.Copy(BitConverter.GetBytes(block.Size), 0, buffer, bufferPos + 4, 4);
 		bufferPos += 8;
-		Array.Copy(BitConverter.GetBytes(block.State2().adch), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.State2.adch), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
 		// The stored count is one more than the number of positions written below.
-		Array.Copy(BitConverter.GetBytes(block.Blocks2().Count + 1), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.Blocks2.Count + 1), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
-		Array.Copy(BitConverter.GetBytes(block.State2().adci), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.State2.adci), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
-		Array.Copy(BitConverter.GetBytes(block.State2().adcj), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.State2.adcj), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
-		foreach (GridPosition position in block.Blocks2())
+		foreach (GridPosition position in block.Blocks2)
 		{
 			Array.Copy(BitConverter.GetBytes(position.Row), 0, buffer, bufferPos, 4);
 			Array.Copy(BitConverter.GetBytes(position.Column), 0, buffer, bufferPos + 4, 4);

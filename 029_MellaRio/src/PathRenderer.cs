@@ -36,8 +36,8 @@ internal class PathRenderer : ShapeRenderer7
 		for (int index = 0; index < count; index++)
 		{
 			ItemCollection8 collection = (ItemCollection8)list.GetItems()[index];
-			extentX = (int)collection.EndOffset();
-			extentY = (int)collection.StartOffset();
+			extentX = (int)collection.EndOffset;
+			extentY = (int)collection.StartOffset;
 			if (extentX <= 0)
 			{
 				extentX++;
@@ -46,7 +46,7 @@ internal class PathRenderer : ShapeRenderer7
 			{
 				extentY++;
 			}
-			foreach (StateHolder item in collection.Items())
+			foreach (StateHolder item in collection.Items)
 			{
 				Point[] points = new Point[4];
 				int pointCount = item.Items.Count;

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// Reads the payload of one custom chunk from an image stream; GetPayload is null when the chunk is
 /// too short or the stream ends early.
 /// </summary>
-internal class PayloadReader : ResourceReaderBase
+internal class PayloadReader : PngChunkReader
 {
     private byte[] _Data;
     public byte[] GetPayload()
@@ -15,23 +15,23 @@ internal class PayloadReader : ResourceReaderBase
     }
 
     /// <summary>
-    /// Returns true only when the chunk type does not match, after rnw() handles it; every other
+    /// Returns true only when the chunk type does not match, after SkipChunk() handles it; every other
     /// path returns false, with _Data set or null.
     /// </summary>
-    protected override bool __n5feceb66ffc86f38d952786c()
+    protected override bool chunk_handle_OnChunk()
     {
         int index = 0;
         // Validate chunk type
-        if (rnr[4] != 'm' || rnr[5] != 's' || rnr[6] != 'O' || rnr[7] != 'G')
-            { rnw(); return true; }
+        if (HeaderBuffer[4] != 'm' || HeaderBuffer[5] != 's' || HeaderBuffer[6] != 'O' || HeaderBuffer[7] != 'G')
+            { SkipChunk(); return true; }
 
         // A declared length below 0x0B cannot hold the 0x0B-byte header skipped next, so the chunk
         // is rejected with no payload.
-        int length = rnv();
+        int length = ReadInt32;
         if (length < 0x0B) { _Data = null; return false; }
         // Payload size excludes the header, e.g. a length of 0x4B leaves 0x40 bytes to copy.
         int remaining = length - 0x0B;
-        __n5feceb66ffc86f38d952786c(0x0BL);
+        Seek(0x0BL);
 
         using (MemoryStream buffer = new MemoryStream())
         {
@@ -42,7 +42,7 @@ internal class PayloadReader : ResourceReaderBase
             {
                 // Read may return fewer bytes than asked, so the loop keeps going until the
                 // declared count is reached.
-                int read = rnq.Read(chunk, 0, Math.Min(chunk.Length, remaining - index));
+                int read = Source.Read(chunk, 0, Math.Min(chunk.Length, remaining - index));
                 // A stream that ends before the declared length discards the partial data instead
                 // of returning a truncated payload.
                 if (read <= 0) { _Data = null; return false; }

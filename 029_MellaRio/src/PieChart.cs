@@ -486,7 +486,7 @@ internal class PieChart : IDisposable
     continue;
    }
    LayoutNode node = slice.ascz();
-   ChartSeries2 series = node.GetParentHost().Axis();
+   ChartSeries2 series = node.GetParentHost().Axis;
    DataLabelRenderer label = node.GetFooterElement();
    if (!label.CanRender())
    {
@@ -567,7 +567,7 @@ internal class PieChart : IDisposable
    slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(new Rectangle((int)labelRect.X, (int)labelRect.Y, (int)labelRect.Width, (int)labelRect.Height));
    preview.AdjustRectBorderLimit(ref labelRect);
    PieChartRenderer.DrawCellText(canvas, preview, series.SeriesIndex(), node.IndexInParent(), ratio, labelRect, 0d);
-   if (!node.GetParentHost().Axis().IsEnabled())
+   if (!node.GetParentHost().Axis.IsEnabled())
    {
     continue;
    }
@@ -580,7 +580,7 @@ internal class PieChart : IDisposable
     {
      anchor.Y += slice.ascw();
     }
-    DrawLeaderLine(canvas, slicesBounds, slice, node.GetParentHost().Axis().AreaFormat(), labelRect, anchor);
+    DrawLeaderLine(canvas, slicesBounds, slice, node.GetParentHost().Axis.AreaFormat(), labelRect, anchor);
    }
   }
  }

@@ -17,12 +17,12 @@ internal partial struct PieChartRenderer
     if (axisKind == AxisKind.Horizontal)
     {
       axis = workbook.HorizontalBar();
-      arrayList = workbook.PageListHost().PrimaryList();
+      arrayList = workbook.PageListHost().PrimaryList;
     }
     else
     {
       axis = workbook.VerticalBar();
-      arrayList = workbook.PageListHost().SecondaryList();
+      arrayList = workbook.PageListHost().SecondaryList;
     }
     DataLabelRenderer options = point.GetFooterElement();
     string seriesName = series.Name();

@@ -20,13 +20,13 @@ internal class RecordChunk
     internal RecordChunk(RecordStream source)
     {
         stream = source;
-        count = stream.ReadCount();
+        count = stream.ReadUInt16();
         if (count < 0 || count >= RemainingBytes())
         {
             throw new InvalidDataException();
         }
-        kind = stream.ReadKind();
-        offsets = stream.ReadOffsets(kind, count + 1);
+        kind = stream.ReadInt16Copy();
+        offsets = stream.ReadBitRows(kind, count + 1);
         if (offsets == null || offsets.Length <= count)
         {
             throw new InvalidDataException();

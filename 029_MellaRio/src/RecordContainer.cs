@@ -34,7 +34,7 @@ internal partial class RecordContainer : EscherRecord
 	public string ReadText()
 	{
 		TextObjectRecord head = GetHead();
-		int textLength = head != null ? head.TextLength() : 0;
+		int textLength = head != null ? head.TextLength : 0;
 		int count = records.Count;
 		if (textLength == 0)
 		{
@@ -90,7 +90,7 @@ internal partial class RecordContainer : EscherRecord
 		{
 			return result;
 		}
-		int runsLength = GetHead().FormatRunCount();
+		int runsLength = GetHead().FormatRunCount;
 		int collected = 0;
 		int count = records.Count;
 		int index = count - 1;

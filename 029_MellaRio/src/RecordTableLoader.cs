@@ -6,23 +6,23 @@ internal partial class RecordTableLoader : RecordSerializerBase
 	{
 		recordReader = new RecordStream(reader);
 		SkipHeader();
-		recordReader.ReadNext();
-		recordTable = recordReader.ReadNext();
-		TokenStreamParser extendedStream = new TokenStreamParser(recordTable.GetData());
+		recordReader.CreateCursor();
+		recordTable = recordReader.CreateCursor();
+		TokenStreamParser extendedStream = new TokenStreamParser(recordTable.Payload());
 		cursor = new RecordCodeTable(extendedStream.ReadRecords());
 	}
 
 	internal bool HasCurrent()
 	{
-		return cursor.RecordList() != null;
+		return cursor.RecordList != null;
 	}
 
 	private void SkipHeader()
 	{
-		recordReader.ReadSegment();
-		recordReader.ReadSegment();
-		recordReader.ReadSegment();
-		recordReader.ReadMarker();
+		recordReader.ReadInt16();
+		recordReader.ReadInt16();
+		recordReader.ReadInt16();
+		recordReader.ReadInt16Copy();
 	}
 
 	internal override void Serialize(EndianWriter visitor)

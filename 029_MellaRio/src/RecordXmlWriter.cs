@@ -640,24 +640,24 @@ internal class RecordXmlWriter
     {
         PageLayout3 tile = picture.GetAgileInfo();
         writer.WriteStartElement("", null);
-        if (tile.Width() != 0d)
+        if (tile.Width != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.Width()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.Width));
         }
-        if (tile.Height() != 0d)
+        if (tile.Height != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.Height()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.Height));
         }
-        if (tile.HorizontalGap() != 0d)
+        if (tile.HorizontalGap != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.HorizontalGap() * 1000));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.HorizontalGap * 1000));
         }
-        if (tile.VerticalGap() != 0d)
+        if (tile.VerticalGap != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.VerticalGap() * 1000));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)tile.VerticalGap * 1000));
         }
-        writer.WriteAttributeString("", EnumTextConverter2.ToText(tile.Fill()));
-        writer.WriteAttributeString("", EnumTextConverter2.ToText(tile.Alignment()));
+        writer.WriteAttributeString("", EnumTextConverter2.ToText(tile.Fill));
+        writer.WriteAttributeString("", EnumTextConverter2.ToText(tile.Alignment));
         writer.WriteEndElement();
     }
 

@@ -31,7 +31,7 @@ internal class RelativeAreaPtg : AreaPtg
     [System.Runtime.CompilerServices.SpecialName]
     public short FirstRow2()
     {
-        return (short)(ushort)FirstColumn();
+        return (short)(ushort)FirstColumn;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -43,7 +43,7 @@ internal class RelativeAreaPtg : AreaPtg
     [System.Runtime.CompilerServices.SpecialName]
     public short LastRow3()
     {
-        return (short)(ushort)LastColumn();
+        return (short)(ushort)LastColumn;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -56,10 +56,10 @@ internal class RelativeAreaPtg : AreaPtg
     {
         bool allColumns = this.SpansAllColumns(book);
         bool allRows = SpansAllRows(book);
-        int firstColumn = FirstColumnRelative() && !allColumns ? column + FirstRow2() : FirstRow2();
-        int firstRow = FirstRowRelative() && !allRows ? row + FirstRow() : FirstRow();
-        int lastColumn = LastColumnRelative() && !allColumns ? column + LastRow3() : LastRow3();
-        int lastRow = LastRowRelative() && !allRows ? row + LastRow() : LastRow();
+        int firstColumn = FirstColumnRelative && !allColumns ? column + FirstRow2() : FirstRow2();
+        int firstRow = FirstRowRelative && !allRows ? row + FirstRow() : FirstRow();
+        int lastColumn = LastColumnRelative && !allColumns ? column + LastRow3() : LastRow3();
+        int lastRow = LastRowRelative && !allRows ? row + LastRow() : LastRow();
         if (book.Version == MellaRio.ExcelVersion.Version97to2003)
         {
             firstColumn = (byte)firstColumn;
@@ -67,7 +67,7 @@ internal class RelativeAreaPtg : AreaPtg
             firstRow = (ushort)firstRow;
             lastRow = (ushort)lastRow;
         }
-        MellaRio.Core.Parser.Biff_Records.Formula.Ptg result = new AreaPtg(firstRow, firstColumn, lastRow, lastColumn, FirstFlags(), LastFlags());
+        MellaRio.Core.Parser.Biff_Records.Formula.Ptg result = new AreaPtg(firstRow, firstColumn, lastRow, lastColumn, FirstFlags, LastFlags);
         int areaNumber = GetAreaNumber(TokenCode);
         result.TokenCode = AreaPtg.TokenFromAreaIndex(areaNumber);
         return result;

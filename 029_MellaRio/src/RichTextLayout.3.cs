@@ -57,10 +57,10 @@ internal partial class RichTextLayout
         {
             SplitLabels(labels);
 
-            switch (textFormat.LineAlignment())
+            switch (textFormat.LineAlignment)
             {
                 case StringAlignment.Near:
-                    switch (textFormat.Alignment())
+                    switch (textFormat.Alignment)
                     {
                         case StringAlignment.Near:
                             FlowLabels(labels);
@@ -79,7 +79,7 @@ internal partial class RichTextLayout
                     }
                     break;
                 case StringAlignment.Far:
-                    switch (textFormat.Alignment())
+                    switch (textFormat.Alignment)
                     {
                         case StringAlignment.Near:
                             FlowLabels(labels);
@@ -101,7 +101,7 @@ internal partial class RichTextLayout
                     }
                     break;
                 default:
-                    switch (textFormat.Alignment())
+                    switch (textFormat.Alignment)
                     {
                         case StringAlignment.Near:
                             FlowLabels(labels);

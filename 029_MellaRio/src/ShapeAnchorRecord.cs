@@ -36,8 +36,8 @@ internal class ShapeAnchorRecord : PacketBase {
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes(part.GetLeft()), 0, (System.Array)data, 4, 4);
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes(part.GetTop()), 0, (System.Array)data, 8, 4);
 		if (!part.GetIsFixedCore()) {
-			offsets[0] = (int)(part.GetBottom() / 4000f * part.GetEnvironment().GetPageSetup().GetScaledWidth() - part.StartIndex());
-			offsets[1] = (int)(part.GetRight() / 4000f * part.GetEnvironment().GetPageSetup().GetScaledHeight() - part.EndIndex());
+			offsets[0] = (int)(part.GetBottom() / 4000f * part.GetEnvironment().GetPageSetup().GetScaledWidth() - part.StartIndex);
+			offsets[1] = (int)(part.GetRight() / 4000f * part.GetEnvironment().GetPageSetup().GetScaledHeight() - part.EndIndex);
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(offsets[0]), 0, (System.Array)data, 12, 4);
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(offsets[1]), 0, (System.Array)data, 16, 4);
 			data[2] = 1;

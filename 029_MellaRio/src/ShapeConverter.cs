@@ -502,7 +502,7 @@ internal class ShapeConverter {
             texture.SetShiftY(_slBlipFillImageData.GetAgileInfo().ShiftY());
             texture.SetSoftness(_slBlipFillImageData.GetAgileInfo().Softness());
             texture.SetSharpness(_slBlipFillImageData.GetAgileInfo().Sharpness());
-            texture.SetMode(Map(_slBlipFillImageData.GetAgileInfo().Alignment()));
+            texture.SetMode(Map(_slBlipFillImageData.GetAgileInfo().Alignment));
             texture.SetAlignment(Map(_slBlipFillImageData.GetAgileInfo().Flip()));
         } else {
             texture.SetFit(Map(_slBlipFillImageData.GetStandardInfo().FitKind()));
@@ -1343,7 +1343,7 @@ internal class ShapeConverter {
                 var textRows = textElement.GetEntries();
                 foreach (ItemHolder2 textRow in textRows) {
                     var _sldaRow = new ShapeGroupInfo();
-                    _sldaRow.Assign(Map(textRow.Owner()));
+                    _sldaRow.Assign(Map(textRow.Owner));
                     _sldaRow.Assign(textRow.Items());
                     _sldaRows.Add(_sldaRow);
                 }
@@ -1365,25 +1365,25 @@ internal class ShapeConverter {
     private static void ApplyFormat(DrawingObject shape, Shape target) {
         var _sldaId = shape.Handle2();
         var _sldaIdElement = new ShapeStyle6();
-        _sldaIdElement.Style(Map(_sldaId.get_FillPattern()));
-        _sldaIdElement.BorderColor(_sldaId.get_PatternColor());
-        _sldaIdElement.FillColor(_sldaId.get_BorderColor());
-        _sldaIdElement.IsVisible(_sldaId.get_AutoFit());
-        _sldaIdElement.IsLocked(_sldaId.get_ShowGridlines());
-        _sldaIdElement.Angle(_sldaId.get_MarginLeft());
-        _sldaIdElement.Radius(_sldaId.get_MarginRight());
-        _sldaIdElement.Margin(_sldaId.get_HeightInches());
-        _sldaIdElement.Ratio(_sldaId.get_WidthInches());
-        _sldaIdElement.Opacity(_sldaId.get_ScaleFactor());
-        _sldaIdElement.Rotation(_sldaId.get_Offset());
-        _sldaIdElement.Weight(_sldaId.get_Precision());
-        _sldaIdElement.Tension(_sldaId.get_Zoom());
-        _sldaIdElement.Offset(_sldaId.get_MaxValue());
-        _sldaIdElement.Spacing(_sldaId.get_MinValue());
-        _sldaIdElement.Thickness(_sldaId.get_Step());
-        _sldaIdElement.Scale(_sldaId.get_MarginTop());
-        _sldaIdElement.Threshold(_sldaId.get_MarginBottom());
-        _sldaIdElement.Gap(_sldaId.get_Indent());
+        _sldaIdElement.Style(Map(_sldaId.FillPattern));
+        _sldaIdElement.BorderColor(_sldaId.PatternColor);
+        _sldaIdElement.FillColor(_sldaId.BorderColor);
+        _sldaIdElement.IsVisible(_sldaId.AutoFit);
+        _sldaIdElement.IsLocked(_sldaId.ShowGridlines);
+        _sldaIdElement.Angle(_sldaId.MarginLeft);
+        _sldaIdElement.Radius(_sldaId.MarginRight);
+        _sldaIdElement.Margin(_sldaId.HeightInches);
+        _sldaIdElement.Ratio(_sldaId.WidthInches);
+        _sldaIdElement.Opacity(_sldaId.ScaleFactor);
+        _sldaIdElement.Rotation(_sldaId.Offset);
+        _sldaIdElement.Weight(_sldaId.Precision);
+        _sldaIdElement.Tension(_sldaId.Zoom);
+        _sldaIdElement.Offset(_sldaId.MaxValue);
+        _sldaIdElement.Spacing(_sldaId.MinValue);
+        _sldaIdElement.Thickness(_sldaId.Step);
+        _sldaIdElement.Scale(_sldaId.MarginTop);
+        _sldaIdElement.Threshold(_sldaId.MarginBottom);
+        _sldaIdElement.Gap(_sldaId.Indent);
         target.setOutline(_sldaIdElement);
     }
     private static PathAction Map(CategoryKind kind) {

@@ -100,9 +100,9 @@ internal partial class ShapeElement : IWorkbookObject
     internal void Apply()
     {
         PatternKind2 kind;
-        if (samples != null && samples.Axis() != null)
+        if (samples != null && samples.Axis != null)
         {
-            kind = samples.Axis().GetPatternKind();
+            kind = samples.Axis.GetPatternKind();
             if (kind == PatternKind2.Solid)
             {
                 elementStyle.SetTextAlign(TextAlign.Left);
@@ -323,7 +323,7 @@ internal partial class ShapeElement : IWorkbookObject
     {
         if (useAxisHeight)
         {
-            return samples.Axis().GetDefaultHeight();
+            return samples.Axis.GetDefaultHeight();
         }
         return cachedHeight;
     }
@@ -344,7 +344,7 @@ internal partial class ShapeElement : IWorkbookObject
 
     internal int IndexInParent()
     {
-        return Owner().Samples().IndexOf(this);
+        return Owner().Samples.IndexOf(this);
     }
 
     internal bool HasContent()

@@ -1051,7 +1051,7 @@ internal partial class ShapeXmlWriter2
             {
                 ItemHolder2 segment = (ItemHolder2)path.GetEntries()[segmentIndex];
                 Point point;
-                switch (segment.Owner())
+                switch (segment.Owner)
                 {
                     case CategoryKind.LineTo:
                         writer.WriteStartElement(RecordTableEnumerator.b("", key));

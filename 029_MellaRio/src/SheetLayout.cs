@@ -275,11 +275,11 @@ struct SheetLayout
         System.Collections.ArrayList categories;
         if ((series.Visibility() != AxisKind.Primary))
         {
-            categories = preview.PageListHost().SecondaryList();
+            categories = preview.PageListHost().SecondaryList;
         }
         else
         {
-            categories = preview.PageListHost().PrimaryList();
+            categories = preview.PageListHost().PrimaryList;
         }
         for (int number = 1; number <= samples.Count; number++)
         {
@@ -389,11 +389,11 @@ struct SheetLayout
         System.Collections.ArrayList categories;
         if ((series.Visibility() != AxisKind.Primary))
         {
-            categories = preview.PageListHost().SecondaryList();
+            categories = preview.PageListHost().SecondaryList;
         }
         else
         {
-            categories = preview.PageListHost().PrimaryList();
+            categories = preview.PageListHost().PrimaryList;
         }
         if ((categories.Count <= 0))
         {
@@ -470,11 +470,11 @@ struct SheetLayout
         System.Collections.ArrayList categories;
         if ((series.Visibility() != AxisKind.Primary))
         {
-            categories = preview.PageListHost().SecondaryList();
+            categories = preview.PageListHost().SecondaryList;
         }
         else
         {
-            categories = preview.PageListHost().PrimaryList();
+            categories = preview.PageListHost().PrimaryList;
         }
         if ((categories.Count <= 0))
         {
@@ -730,7 +730,7 @@ struct SheetLayout
         int innerPadding = element.GetInnerPadding();
         int outerPadding = element.GetOuterPadding();
         element.Metrics().Preview().PageListHost();
-        int itemCount = element.SecondSet().VisibleCount();
+        int itemCount = element.SecondSet().VisibleCount;
         int width;
         int height;
         if ((element.Mode() == LayoutMode2.Top) || (element.Mode() == LayoutMode2.Bottom)
@@ -828,7 +828,7 @@ struct SheetLayout
     }
     internal static System.Drawing.SizeF GetPreferredSize(Canvas canvas, LayoutElement element)
     {
-        if (element.SecondSet().HasPendingItems())
+        if (element.SecondSet().HasPendingItems)
         {
             return element.GetPreferredSize();
         }

@@ -184,18 +184,18 @@ internal partial class SheetWriter {
 						FormulaResultRecord resultRecord = new FormulaResultRecord(formula.Content);
 						resultRecord.WriteCellValue((ushort)rowIndex, (byte)column, (ushort)format, result, cell.IsDirty(), _globalSubSheet.Document().Settings().Mode, _globalSubSheet.Document().Settings().IsEnabled());
 						resultRecord.Write(cells);
-						if(formula.Handle() != null) {
-							if(formula.Handle().IsDataRecord()) {
+						if(formula.Handle != null) {
+							if(formula.Handle.IsDataRecord()) {
 								DataRecordWriter2 dataRecord = new DataRecordWriter2();
-								dataRecord.WriteDataRecord(formula.Handle());
+								dataRecord.WriteDataRecord(formula.Handle);
 								dataRecord.Write(cells);
 							} else {
 								RangeRecord rangeRecord = new RangeRecord();
-								rangeRecord.WriteRange(formula.Handle());
+								rangeRecord.WriteRange(formula.Handle);
 								rangeRecord.Write(cells);
 							}
-						} else if(formula.Owner() != null) {
-							RegionHeaderMessage header = new RegionHeaderMessage(formula.Owner());
+						} else if(formula.Owner != null) {
+							RegionHeaderMessage header = new RegionHeaderMessage(formula.Owner);
 							header.Write(cells);
 						}
 						if(result != null) {
@@ -304,7 +304,7 @@ internal partial class SheetWriter {
 			} else {
 				A_0.RemoveRange(2, A_0.Count-2);
 			}
-			Stream P_0 = A_3.BaseStream();
+			Stream P_0 = A_3.BaseStream;
 			A_2.WriteTo(P_0);
 			A_2.SetLength(0);
 			A_1.WriteTo(P_0);

@@ -134,7 +134,7 @@ internal class SheetWriter2
 	private void GetCellTypeAndValue(DynamicValue cell, out string type, out string text)
 	{
 		object rawValue = cell.rawValue;
-		ValueKind8 kind = cell.Kind();
+		ValueKind8 kind = cell.Kind;
 		switch (kind)
 		{
 		case ValueKind8.Boolean:

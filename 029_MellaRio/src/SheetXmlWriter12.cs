@@ -24,9 +24,9 @@ internal class SheetXmlWriter12
             writer.WriteAttributeString(RecordTableEnumerator.b("",key),EnumTextConverter2.ResolvedSuffix);
         }
         EntryTable2 table=workbook.Sheets().rdt;
-        writer.WriteAttributeString(RecordTableEnumerator.b("",key),EnumTextConverter2.ToInvariantString(table.TotalRefCount()));
-        writer.WriteAttributeString(RecordTableEnumerator.b("",key),EnumTextConverter2.ToInvariantString(table.Count()));
-        int count=table.Count();
+        writer.WriteAttributeString(RecordTableEnumerator.b("",key),EnumTextConverter2.ToInvariantString(table.TotalRefCount));
+        writer.WriteAttributeString(RecordTableEnumerator.b("",key),EnumTextConverter2.ToInvariantString(table.Count));
+        int count=table.Count;
         for(int i=0;i <count;i ++)
         {
             RecordKey entry=table.slots[i];

@@ -216,8 +216,8 @@ internal partial class SheetXmlWriter9 {
   {
     int key = 2;
     writer.WriteStartElement(RecordTableEnumerator.b("讎讐讎", key));
-    writer.WriteAttributeString(RecordTableEnumerator.b("讎讐讎", key), EnumTextConverter2.FormatValueKind(slot.Owner()));
-    writer.WriteAttributeString(RecordTableEnumerator.b("讎讐讎", key), EnumTextConverter2.ToInvariantString(slot.Index()));
+    writer.WriteAttributeString(RecordTableEnumerator.b("讎讐讎", key), EnumTextConverter2.FormatValueKind(slot.Owner));
+    writer.WriteAttributeString(RecordTableEnumerator.b("讎讐讎", key), EnumTextConverter2.ToInvariantString(slot.Index));
     writer.WriteEndElement();
   }
 }

@@ -20,7 +20,7 @@ internal struct LayoutPlanner
 		{
 			return;
 		}
-		if (ArrayConstantReader.MaxGroupWidth(preview.PageListHost().Items()) == 0)
+		if (ArrayConstantReader.MaxGroupWidth(preview.PageListHost().Items) == 0)
 		{
 			return;
 		}
@@ -33,9 +33,9 @@ internal struct LayoutPlanner
 			preview.PageListHost().IsFrozen = true;
 		}
 		preview.PageListHost().SetSecondaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().First()));
-		preview.PageListHost().SetPrimaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().Last()));
+		preview.PageListHost().SetPrimaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().Last));
 		preview.PageListHost().SetSecondaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().First()));
-		preview.PageListHost().SetPrimaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().Last()));
+		preview.PageListHost().SetPrimaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().Last));
 		string error = ArrayConstantReader.SerializeTable(preview);
 		if (error != "")
 		{
@@ -149,7 +149,7 @@ internal struct LayoutPlanner
 
 		preview.OverlayHost().Bounds = new Rectangle(area.X, area.Y, area.Width, area.Height);
 		double extentStart, extentEnd;
-		bool hasExtent = ArrayConstantReader.TryGetExtent(segments.Items(), out extentStart, out extentEnd, preview.RulerTopHost());
+		bool hasExtent = ArrayConstantReader.TryGetExtent(segments.Items, out extentStart, out extentEnd, preview.RulerTopHost());
 		bool printGridlines = preview.RulerTopHost().PrintGridlines();
 		bool draftQuality = preview.RulerTopHost().DraftQuality();
 		bool centerVertically = preview.RulerTopHost().CenterVertically();
@@ -482,9 +482,9 @@ internal struct LayoutPlanner
 		// value axis
 		Size valueLabelSize = LabelRenderer.MeasureAutoFit(canvas, preview.HorizontalBar(), area, area, segmentCount, isFrame, segments.SegmentAt(0));
 		int valueExtra = (int)(preview.HorizontalBar().Painter().LineWidth() + preview.HorizontalBar().ColumnCount() + preview.HorizontalBar().RowCount() + 0.5);
-		if (preview.PageListHost().PrimaryBuckets() != null)
+		if (preview.PageListHost().PrimaryBuckets != null)
 		{
-			valueExtra += valueExtra * preview.PageListHost().PrimaryBuckets().Length;
+			valueExtra += valueExtra * preview.PageListHost().PrimaryBuckets.Length;
 		}
 		if (!RenderHelpers.HasPositiveSize(area) && preview.HorizontalBar().Scaling() != Alignment6.Hidden && preview.HorizontalBar().ShowGridlines())
 		{
@@ -773,7 +773,7 @@ internal struct LayoutPlanner
 		{
 			return;
 		}
-		if (ArrayConstantReader.MaxGroupWidth(preview.PageListHost().Items()) == 0)
+		if (ArrayConstantReader.MaxGroupWidth(preview.PageListHost().Items) == 0)
 		{
 			return;
 		}

@@ -978,7 +978,7 @@ internal class SpreadsheetRecordWriter
     StatePacket statePacket = new StatePacket(this.session);
     if (partView != null)
       statePacket.WriteState(this.sheet.PartView());
-    statePacket.SetMode((byte) this.sheet.Part().Mode());
+    statePacket.SetMode((byte) this.sheet.Part().Mode);
     statePacket.WriteTo(this.writer);
     this.writer.Write(4147);
     int[] offsets = null;

@@ -49,13 +49,13 @@ internal partial class TextLayout
         }
         DetectOverflow(_texts);
         RenderTextByTail(this._texts);
-        if (_format.HorizontalAlignment() != StringAlignment.Near)
+        if (_format.HorizontalAlignment != StringAlignment.Near)
         {
-            RenderTextByTail(this._texts, _format.HorizontalAlignment() == StringAlignment.Center);
+            RenderTextByTail(this._texts, _format.HorizontalAlignment == StringAlignment.Center);
         }
-        if (_format.VerticalAlignment() != StringAlignment.Near)
+        if (_format.VerticalAlignment != StringAlignment.Near)
         {
-            RenderTextByDefault(this._texts, _format.VerticalAlignment() != StringAlignment.Far);
+            RenderTextByDefault(this._texts, _format.VerticalAlignment != StringAlignment.Far);
         }
         RenderConformly(this._texts);
         //Judge one by one

@@ -35,7 +35,7 @@ internal class WikiTextParser : DateTimeFormatter
                 {
                     // An unresolved result at the top of the range is shown as a single separator
                     // character.
-                    overflow.SetSingleChar(settings.Separator());
+                    overflow.SetSingleChar(settings.Separator);
                 }
                 return overflow;
             }

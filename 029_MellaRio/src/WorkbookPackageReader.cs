@@ -533,7 +533,7 @@ internal class WorkbookPackageReader
             System.IO.Stream stream = archive.fer(entry);
             byte[] data = new byte[(int)entry.fjb()];
             stream.Read(data, 0, (int)entry.fjb());
-            PictureShape picture = item.Schema.ActiveCell().AddImage(settings.Name(), data);
+            PictureShape picture = item.Schema.ActiveCell().AddImage(settings.Name, data);
             settings.ApplyStyle(picture, Workbook.Sheets().rii());
         }
     }

@@ -274,17 +274,17 @@ internal partial class WorksheetReader6
 
         if (records.RecordCount() > 0)
         {
-            records.aygd(index).set_IsShared(stopIfTrue);
-            records.aygd(index).set_Position((short)priority);
+            records.aygd(index).IsShared = stopIfTrue;
+            records.aygd(index).Position = (short)priority;
             if (styleIndex != -1 && styleIndex < this.Context.Records().rgy().Count)
             {
-                records.aygd(index).set_Revision(styleIndex);
-                records.aygd(index).set_Encoder(new CellFormat7(this.Context.Records()));
-                records.aygd(index).get_Encoder().CopyFrom(this.Context.Records().rgy().adrv(styleIndex));
+                records.aygd(index).Revision = styleIndex;
+                records.aygd(index).Encoder = new CellFormat7(this.Context.Records());
+                records.aygd(index).Encoder.CopyFrom(this.Context.Records().rgy().adrv(styleIndex));
             }
             else if (style != null)
             {
-                records.aygd(index).set_Encoder(style);
+                records.aygd(index).Encoder = style;
             }
         }
 

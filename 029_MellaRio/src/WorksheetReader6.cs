@@ -264,7 +264,7 @@ internal partial class WorksheetReader6
 				continue;
 			}
 			int num = setup.AddItem();
-			RecordList3 item = setup.get_Item(num);
+			RecordList3 item = setup[num];
 			while (A_0.MoveToNextAttribute())
 			{
 				string text = A_0.LocalName;

@@ -222,7 +222,7 @@ internal partial class WorksheetXmlReader2
                 level.SetEnabled(this.ReadFontProperties(reader, level.Appearance()));
                 if (level.Appearance().Kind == FontWeight.Default)
                 {
-                    level.Appearance().Kind = entry.FormatProperties().get_Kind();
+                    level.Appearance().Kind = entry.FormatProperties().Kind;
                 }
             }
             else

@@ -43,7 +43,7 @@ internal partial class WorksheetXmlReader2
 				if (cellRef.Level >= 0 && cellRef.Level < count)
 				{
 					CellEntry entry = (CellEntry)entries[cellRef.Level];
-					cellRef.Level = entry.IndexOfSelf();
+					cellRef.Level = entry.IndexOfSelf;
 				}
 			}
 		}

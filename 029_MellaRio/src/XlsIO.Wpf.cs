@@ -29,10 +29,10 @@ internal partial class SheetStreamWriter
 		RecordKey key;
 		EntryTable2 entries = workbook.Sheets().rdt;
 		PairWriter pairWriter = new PairWriter();
-		pairWriter.WritePair(entries.TotalRefCount(), 0);
+		pairWriter.WritePair(entries.TotalRefCount, 0);
 		pairWriter.WriteTo(stream);
 		StringPacket packet = new StringPacket();
-		int count = entries.Count();
+		int count = entries.Count;
 		int i = 0;
 		while (i < count)
 		{

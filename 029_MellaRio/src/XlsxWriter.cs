@@ -59,7 +59,7 @@ internal class XlsxWriter
         ProcessCachedValues();
         ProcessSheetData();
 
-        if (options.IsLocked())
+        if (options.IsLocked)
             return;
 
         ProcessPages();
@@ -267,7 +267,7 @@ internal class XlsxWriter
     {
         bool enabled = true;
         if (options != null)
-            enabled = options.IsEnabled();
+            enabled = options.IsEnabled;
 
         string path = RecordTableEnumerator.b("", 2) + fileName;
         SheetPartReader sheet = new SheetPartReader(proxy, item, enabled);

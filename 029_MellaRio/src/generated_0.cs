@@ -443,12 +443,14 @@ internal enum RowLayout2
     Inside = 1,
     Outside = 2,
     Cross = 3,
+    // the tick-mark text converters' names (EnumTextConverter2.3, CellTokenMapper.6) in the order of the DrawingML reader's
+    // none, inside, outside, cross (ChartAxisReader); the axis default outside/none (ResolveFormat, CellProperties)
+    Compact = None,
+    Custom = Cross,
+    Outline = Inside,
+    Tabular = Outside,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
-    Compact = 4,
-    Custom = 5,
     Medium = 6,
-    Outline = 7,
-    Tabular = 8,
     Thin = 9
 }
 
@@ -1129,11 +1131,12 @@ internal enum ViewMode4
     Value1 = Mode1,
     Value2 = Mode2,
     Value3 = Mode3,
-    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
-    Custom = 4,
-    Percent = 5,
-    Position = 6,
-    Value = 7
+    // the split types: SpreadsheetRecordReader.5 and VariantPacket read and write the BopPop split code as 0 Position,
+    // 1 Value, 2 Percent, 3 Custom (MS-XLS BopPop split), the codes ParseCategory/DescribeCategory take
+    Custom = Mode3,
+    Percent = Mode2,
+    Position = Mode0,
+    Value = Mode1
 }
 
 /// <summary>

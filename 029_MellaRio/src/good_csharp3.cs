@@ -54,7 +54,7 @@ internal class StatePacket : PacketBase {
                 data[18] |= 8;
             }
         }
-        if (part.IsLocked()) {
+        if (part.IsLocked) {
             data[18] |= 16;
         }
     }

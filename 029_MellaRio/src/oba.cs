@@ -317,14 +317,14 @@ internal class PrintSetupRecord : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int __n9400f1b21cb527d7fa3d3eab
+    public override int MinimumRecordSize
     {
         get
         {
             return 34;
         }
     }
-    public override int ocd
+    public override int MaximumRecordSize
     {
         get
         {
@@ -430,7 +430,7 @@ internal class PrintSetupRecord : BiffRecordRaw, IRecordStorage
         A_0.WriteUInt16(A_1, this.m_copies);
     }
 
-    public override int obs(MellaRio.ExcelVersion A_0)
+    public override int GetStoreSize(MellaRio.ExcelVersion A_0)
     {
         return 34;
     }
@@ -457,14 +457,14 @@ internal class PrintHeadersRecord : BiffRecordRaw
             m_options = value;
         }
     }
-    public override int __nd4735e3a265e16eee03f5971
+    public override int MinimumRecordSize
     {
         get
         {
             return 2;
         }
     }
-    public override int __n6b86b273ff34fce19d6b804e
+    public override int MaximumRecordSize
     {
         get
         {
@@ -528,14 +528,14 @@ internal class PivotBooleanRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
             this.m_value = (ushort)((value) ? 1 : 0);
         }
     }
-    public override int __nd4735e3a265e16eee03f5971
+    public override int MinimumRecordSize
     {
         get
         {
             return 2;
         }
     }
-    public override int oef
+    public override int MaximumRecordSize
     {
         get
         {
@@ -551,7 +551,7 @@ internal class PivotBooleanRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
         A_0.WriteUInt16(A_1, this.m_value);
         m_iLength = 2;
     }
-    public override int oef(MellaRio.ExcelVersion A_0)
+    public override int GetStoreSize(MellaRio.ExcelVersion A_0)
     {
         return 2;
     }

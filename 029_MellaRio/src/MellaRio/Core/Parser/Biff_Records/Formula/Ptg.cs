@@ -45,7 +45,13 @@ namespace MellaRio.Core.Parser.Biff_Records.Formula
 
         public override string ToString() => TokenCode.ToString();
 
-        // The shorter forms of the token's text (the ones some tokens override) go to the full one.
+        // The shorter forms of the token's text (the ones some tokens override) go to the full one; the shortest, the
+        // token's A1 text at row 0, column 0 (an operator's sign, a moved reference's text for its error token).
+        public string ToString(FormulaUtil formulaUtil)
+        {
+            return ToString(formulaUtil, 0, 0, false);
+        }
+
         public virtual string ToString(FormulaUtil formulaUtil, int row, int column, bool bR1C1)
         {
             return ToString(formulaUtil, row, column, bR1C1, null, false);
