@@ -23,6 +23,7 @@ internal abstract class BinaryCodec
 
 	internal static readonly int[] ColorTable;
 
+#if BINARYCODEC_RECORD_UNUSED // the record half (constructors, GetValue/GetSource, Load*/Write*) is reached by nothing built: its one subclass OleLinkHeader is on the built record base BinaryIoHelper (the same statements: ComputeSize/CreateBlock, LoadFromBytesAt, CopyToBuffer, WriteTo), over OleFieldBase and DataProvider, declared nowhere; the static helpers stay (WT329 S32)
 	internal BinaryCodec()
 	{
 	}
@@ -61,6 +62,7 @@ internal abstract class BinaryCodec
 	{
 		throw new Exception(WelriTec.BookmarkStart.b("抛䜭幯栱汳䥵䙦䕤䑡䙭䅯Ⱳ桏湰䥯䕧䭢慀ⱤⵈⱏƠ〱会昱爳𠔔", 9));
 	}
+#endif
 
 	internal static int FindColorIndex(Color color)
 	{
@@ -422,6 +424,7 @@ internal abstract class BinaryCodec
 		return array;
 	}
 
+#if BINARYCODEC_RECORD_UNUSED
 	internal virtual void Load(byte[] data)
 	{
 		this.LoadFrom(data, 0);
@@ -521,6 +524,7 @@ internal abstract class BinaryCodec
 	internal virtual void Reset()
 	{
 	}
+#endif
 
 	static BinaryCodec()
 	{

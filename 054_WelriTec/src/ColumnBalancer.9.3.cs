@@ -16,8 +16,8 @@ internal partial class ColumnBalancer : LayoutBase
         RectangleF frame = PageBounds.Bounds();
         bool fitsContent = false;
         FrameLayoutState state = FrameLayoutState.None;
-        double rightSpacing = IgnoreSpacing ? 0.0 : element.GetRightSpacing();
-        double bottomSpacing = IgnoreSpacing ? 0.0 : element.GetBottomSpacing();
+        double rightSpacing = UseSimpleLayout ? 0.0 : element.ContentWidth();
+        double bottomSpacing = UseSimpleLayout ? 0.0 : element.ContentHeight();
         PrepareFrame();
 
         if (element.GetOwner() is Paragraph)
@@ -223,7 +223,7 @@ internal partial class ColumnBalancer : LayoutBase
                     }
                 }
             }
-            else if ((element.GetOwner() as FrameLayoutItem).GetPositioning().UseAbsolutePosition)
+            else if ((element.GetOwner() as ITableModel).Layout().UseAbsolutePosition)
             {
                 RectangleF tableBounds = GetContentBounds();
                 if (!tableBounds.IsEmpty)

@@ -23,7 +23,7 @@ partial class LayoutBlock : IDisposable
         for (int i = 0; i < spaceCounts.Length; i++)
         {
             LayoutBlock block = list[i];
-            TextElement textElement = block.Owner() as TextElement;
+            ITextWidget textElement = block.Owner() as ITextWidget;
             string text = null;
             if (textElement != null)
             {
@@ -138,7 +138,7 @@ partial class LayoutBlock : IDisposable
         for (int j = breakIndex; j < spaceCounts.Length; j++)
         {
             LayoutBlock block = list[j];
-            TextElement textElement = block.Owner() as TextElement;
+            ITextWidget textElement = block.Owner() as ITextWidget;
             TextSegment shape = null;
             block.Move(offset, 0.0, true);
             if (textElement == null)
@@ -190,7 +190,7 @@ partial class LayoutBlock : IDisposable
             }
             else if (trailing > 0)
             {
-                if (runs[i].Owner() is TextElement)
+                if (runs[i].Owner() is ITextWidget)
                 {
                     TextRange range = runs[i].Owner() as TextRange;
                     runs[i].Label = texts[i].TrimEnd(new char[] { ' ' });

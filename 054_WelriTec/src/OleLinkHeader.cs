@@ -1,13 +1,13 @@
 using WelriTec.Documents;
 
-internal class OleLinkHeader : BinaryCodec
+internal class OleLinkHeader : BinaryIoHelper
 {
 	const int LEN = 6;
 	byte[] m_prgb;
 
-	internal override int ElementSize
+	internal override int ComputeSize()
 	{
-		get { return LEN; }
+		return LEN;
 	}
 
 	internal OleLinkHeader(NamedStream stm)
@@ -15,13 +15,13 @@ internal class OleLinkHeader : BinaryCodec
 		byte[] grpprl = new byte[stm.Length];
 		stm.Read(grpprl, 0, grpprl.Length);
 
-		SetData(grpprl, 0);
+		LoadFromBytesAt(grpprl, 0);
 	}
 	internal OleLinkHeader()
 	{
 	}
 
-	internal override void SetData(byte[] prgb, int elementSize)
+	internal override void LoadFromBytesAt(byte[] prgb, int elementSize)
 	{
 		m_prgb = prgb;
 	}

@@ -1126,9 +1126,9 @@ internal class ShapeAttributes : FormatBase
             case 5520:
                 return false;
             case 5530:
-                return FlipMode.const_0;
+                return WelriTec.Core.DataStreamParser.Escher.FlipOrientation.None;
             case 5531:
-                return AlignmentMode.const_0;
+                return WelriTec.Core.DataStreamParser.Escher.RectAlignment.TopLeft;
             case 5532:
                 return 1000;
             case 5533:

@@ -69,7 +69,7 @@ internal class ShapeLookup
 
         private static IDictionary InitAutoShapesMap()
 		{
-				using (Stream encoded = EnvironmentHelper.GetEmbeddedResource(WelriTec.BookmarkStart.b("", 9)))
+				using (Stream encoded = CultureHelper.OpenEmbeddedResource(WelriTec.BookmarkStart.b("", 9)))
 				{
 					string autoShapeDataEncoded = string.Empty;
 				    using (StreamReader streamReader = new StreamReader(encoded))

@@ -183,7 +183,7 @@ internal class Utilities
     public static Stream OpenResourceStream()
     {
         int key = 0;
-        return EnvironmentHelper.GetEmbeddedResource(BookmarkStart.b("", key));
+        return CultureHelper.OpenEmbeddedResource(BookmarkStart.b("", key));
     }
 
     public static byte[] ReadResourceBytes()

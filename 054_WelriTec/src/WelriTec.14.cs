@@ -49,7 +49,7 @@ internal class FormFieldRecord
 
 	private FieldType fieldType;
 
-	private FieldHeader header;
+	private PictureDescriptor header;
 
 	private ushort flags;
 
@@ -342,7 +342,7 @@ internal class FormFieldRecord
 		default:
 			throw new Exception(WelriTec.Collections.ColumnCollection.b("ࠨࠦ࠭१ࠤࠨ३ॡॴ", 8));
 		}
-		header = new FieldHeader();
+		header = new PictureDescriptor();
 		SubType(DefaultCode);
 	}
 
@@ -350,8 +350,8 @@ internal class FormFieldRecord
 	{
 		fieldType = type;
 		long position = reader.BaseStream.Position;
-		header = new FieldHeader(reader);
-		if (header.epw <= 68)
+		header = new PictureDescriptor(reader);
+		if (header.TotalSize <= 68)
 		{
 			return;
 		}
@@ -410,12 +410,12 @@ internal class FormFieldRecord
 			}
 		}
 		long read = reader.BaseStream.Position - position;
-		if (header.epw > read)
+		if (header.TotalSize > read)
 		{
-			reader.BaseStream.Position = position + header.epw;
+			reader.BaseStream.Position = position + header.TotalSize;
 			return;
 		}
-		if (header.epw != read)
+		if (header.TotalSize != read)
 		{
 			throw new ArgumentException(WelriTec.Collections.ColumnCollection.b("", 4));
 		}
@@ -425,7 +425,7 @@ internal class FormFieldRecord
 	{
 		BinaryWriter binaryWriter = new BinaryWriter(stream);
 		long position = binaryWriter.BaseStream.Position;
-		header.erf(stream);
+		header.Write(stream);
 		binaryWriter.Write(uint.MaxValue);
 		binaryWriter.Write(flags);
 		binaryWriter.Write(index);
@@ -460,9 +460,9 @@ internal class FormFieldRecord
 			}
 		}
 		long position2 = binaryWriter.BaseStream.Position;
-		header.epw = (int)(position2 - position);
+		header.TotalSize = (int)(position2 - position);
 		binaryWriter.BaseStream.Position = position;
-		header.erf(stream);
+		header.Write(stream);
 		binaryWriter.BaseStream.Position = position2;
 	}
 
