@@ -315,7 +315,7 @@ internal sealed partial class DocExporter
 		docPicture.IsHeaderPicture = this.Context() is ChunkWriterBase || this.Context() is PictureAwareWriter;
 		int num = (int)Math.Round((double)(picture.Height * 20f));
 		int num2 = (int)Math.Round((double)(picture.Width * 20f));
-		if (docPicture.TextWrappingStyle == TextWrappingStyle.Inline && (docPicture.ShapeBase == null || docPicture.ShapeBase.lnk().hoj() == TextWrappingStyle.Inline))
+		if (docPicture.TextWrappingStyle == TextWrappingStyle.Inline && (docPicture.ShapeBase == null || docPicture.ShapeBase.lnk().GetWrapStyle() == TextWrappingStyle.Inline))
 		{
 			this.WritePicture(docPicture, num, num2);
 		}
@@ -346,9 +346,9 @@ internal sealed partial class DocExporter
 		{
 			pictureFormat.SetBehindText(picture.IsUnderText);
 		}
-		if (picture.TextWrappingStyle == TextWrappingStyle.Inline && picture.ShapeBase != null && picture.ShapeBase.lnk().hoj() != TextWrappingStyle.Inline)
+		if (picture.TextWrappingStyle == TextWrappingStyle.Inline && picture.ShapeBase != null && picture.ShapeBase.lnk().GetWrapStyle() != TextWrappingStyle.Inline)
 		{
-			pictureFormat.SetWrapStyle(picture.ShapeBase.lnk().hoj());
+			pictureFormat.SetWrapStyle(picture.ShapeBase.lnk().GetWrapStyle());
 		}
 		else
 		{

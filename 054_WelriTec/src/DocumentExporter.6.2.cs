@@ -105,7 +105,7 @@ internal sealed partial class DocExporter
             writer.Holder().SetZoomPercent((ushort)document.ViewSetup.ZoomPercent);
 
         if (document.Variables.Count > 0)
-            writer.SetTrailerBytes(document.Variables.bjv());
+            writer.SetTrailerBytes(document.Variables.ToBytes());
     }
 
     void WriteBackground()

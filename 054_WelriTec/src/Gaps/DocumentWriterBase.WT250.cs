@@ -35,6 +35,7 @@ internal abstract partial class DocumentWriterBase
 		picture.HorizontalAlignment = format.GetHorizontalAlignment();
 		picture.VerticalAlignment = format.GetVerticalAlignment();
 		picture.IsShape = true;
+		picture.ShapeBase = component;
 		if (IsPictureBullet(chunk, format.GetId()))
 		{
 			this.nad().Add(picture);

@@ -6,10 +6,11 @@
 // DocumentConverter.3: WriteRowSprms), whose bodies (055 RowFormatSprmCodec.cs, over its own TableRowSprms/BorderRecords, not built)
 // this follows over the built row descriptor TableLayout (the TAP the writer turns into table sprms, TableLayout.WriteSprms),
 // the table border set StyleSet (sprmTTableBorders80/sprmTTableBorders order: top, left, bottom, right, inside horizontal,
-// inside vertical) and the row end's paragraph properties. The cell records of TableLayout (its TableCell2 cells: borders,
-// merges, vertical alignment, text direction, preferred width; its RowFormat2 cell and default paddings) are types no built
-// file declares yet, so the per-cell borders, merges and paddings are not written here. The out RowFormatApplier.cs is another
-// class of the same name (a docx row reader), named by no built file.
+// inside vertical) and the row end's paragraph properties. The cell records of TableLayout (TableCell2 cells: merges, vertical
+// alignment, text direction, preferred width, borders and border colours; RowFormat2 cell and default paddings) are written as
+// the codec's WriteCellProperties writes them (WT328 S32, Gaps/TableCell2.WT328.cs); a cleared cell border (the codec's nil
+// Brc80) is left without a border, as the nil form's bytes wait on TableLayout.NormalizeCellBorders' accessors. The out
+// RowFormatApplier.cs is another class of the same name (a docx row reader), named by no built file.
 using System;
 using WelriTec;
 using WelriTec.Documents;
@@ -47,6 +48,11 @@ internal static class RowFormatApplier
 				shadings[i].SetBackColor(row.OwnerTable.TableFormat.BackColor);
 				shadings[i].SetTexture(row.OwnerTable.TableFormat.TextureStyle);
 			}
+			WriteCell(layout[i], cell);
+			if (!cellFormat.SamePaddingsAsTable)
+			{
+				WritePaddings(layout.GetRowFormats()[i], cellFormat.Paddings);
+			}
 		}
 		layout.GetTableFormat().SetBackColor(row.RowFormat.BackColor);
 		if (row.Height > 0f)
@@ -80,6 +86,139 @@ internal static class RowFormatApplier
 		}
 		layout.SetLayoutMode(row.RowFormat.LayoutType);
 		layout.SetHeaderRowRepeated(row.RowFormat.Bidi);
+		WritePaddings(layout.GetDefaultRowFormat(), row.RowFormat.Paddings);
+	}
+
+	// 055 RowFormatSprmCodec.WriteCellProperties, per cell: vertical alignment, borders and their colours, vertical and
+	// horizontal merges, text direction, fit text, and the preferred width (twips, or fiftieths of a percent).
+	private static void WriteCell(TableCell2 record, TableCell cell)
+	{
+		CellFormat cellFormat = cell.CellFormat;
+		record.VerticalAlignment = (byte)cellFormat.VerticalAlignment;
+		WriteCellBorders(record, cellFormat.Borders);
+		if (cellFormat.VerticalMerge == CellMerge.Start)
+		{
+			record.VerticalRestart = true;
+			record.VerticallyMerged = true;
+		}
+		else if (cellFormat.VerticalMerge == CellMerge.Continue)
+		{
+			record.VerticallyMerged = true;
+		}
+		if (cellFormat.HorizontalMerge == CellMerge.Start)
+		{
+			record.FirstMerged = true;
+			record.Merged = false;
+		}
+		else if (cellFormat.HorizontalMerge == CellMerge.Continue)
+		{
+			record.Merged = true;
+		}
+		if (cellFormat.TextDirection != TextDirection.TopToBottom)
+		{
+			record.SetTextDirection(cellFormat.TextDirection);
+		}
+		if (cellFormat.FitText)
+		{
+			record.FitText = true;
+		}
+		switch (cell.WidthType)
+		{
+		case FtsWidth.None:
+		case FtsWidth.Auto:
+			if (cell.Width > 0f)
+			{
+				record.WidthUnit = (byte)FtsWidth.Point;
+				record.Width = (short)Math.Round((double)(cell.Width * 20f));
+			}
+			break;
+		case FtsWidth.Percentage:
+			record.WidthUnit = (byte)FtsWidth.Percentage;
+			record.Width = (short)Math.Round((double)(cell.Scaling * 50f));
+			break;
+		case FtsWidth.Point:
+			record.WidthUnit = (byte)FtsWidth.Point;
+			record.Width = (short)Math.Round((double)(cell.Width * 20f));
+			break;
+		}
+	}
+
+	// 055 RowFormatSprmCodec.WriteCellBorders: the borders that have a line, then their colours; a cell without any keeps
+	// white colours for the sides that are set to no border with a colour other than black.
+	private static void WriteCellBorders(TableCell2 record, Borders borders)
+	{
+		if (borders.Left.BorderType != BorderStyle.None || borders.Right.BorderType != BorderStyle.None || borders.Top.BorderType != BorderStyle.None || borders.Bottom.BorderType != BorderStyle.None)
+		{
+			WriteCellBorder(borders.Left, record.LeftBorder);
+			WriteCellBorder(borders.Right, record.RightBorder);
+			WriteCellBorder(borders.Top, record.TopBorder);
+			WriteCellBorder(borders.Bottom, record.BottomBorder);
+			// The colours of sprmTCellBrcTopColor..RightColor (TableCell2: sii top, __n6b86.. left, __n5fec.. bottom, sie right).
+			if (borders.Bottom.HasKey(Border.ColorKey) && borders.Bottom.BorderType != BorderStyle.None)
+			{
+				record.__n5feceb66ffc86f38d952786c(NamedColor.ToPacked(borders.Bottom.Color));
+			}
+			if (borders.Left.HasKey(Border.ColorKey) && borders.Left.BorderType != BorderStyle.None)
+			{
+				record.__n6b86b273ff34fce19d6b804e(NamedColor.ToPacked(borders.Left.Color));
+			}
+			if (borders.Top.HasKey(Border.ColorKey) && borders.Top.BorderType != BorderStyle.None)
+			{
+				record.sii(NamedColor.ToPacked(borders.Top.Color));
+			}
+			if (borders.Right.HasKey(Border.ColorKey) && borders.Right.BorderType != BorderStyle.None)
+			{
+				record.sie(NamedColor.ToPacked(borders.Right.Color));
+			}
+			return;
+		}
+		uint white = NamedColor.ToPacked(System.Drawing.Color.White);
+		if (IsColouredNone(borders.Left))
+		{
+			record.__n6b86b273ff34fce19d6b804e(white);
+		}
+		if (IsColouredNone(borders.Right))
+		{
+			record.sie(white);
+		}
+		if (IsColouredNone(borders.Top))
+		{
+			record.sii(white);
+		}
+		if (IsColouredNone(borders.Bottom))
+		{
+			record.__n5feceb66ffc86f38d952786c(white);
+		}
+	}
+
+	private static bool IsColouredNone(Border border)
+	{
+		return border.HasNoneStyle && !border.Color.IsEmpty && border.Color != System.Drawing.Color.Black;
+	}
+
+	// 055 RowFormatSprmCodec.WriteBorderSprm over the Brc80, for a border with a line: a hairline is written single; a default
+	// border and a cleared one are not written. The model's border is left as it is.
+	private static void WriteCellBorder(Border border, BorderRecord record)
+	{
+		BorderStyle type = border.BorderType == BorderStyle.Hairline ? BorderStyle.Single : border.BorderType;
+		if (border.BorderType == BorderStyle.None || border.IsDefault || type == BorderStyle.Cleared)
+		{
+			return;
+		}
+		record.SetBorderType((byte)type);
+		record.SetLineWidth((byte)(border.LineWidth * 8f));
+		record.SetShadow(border.Shadow);
+		record.SetColorIndex((byte)NamedColor.NearestIndex(border.Color));
+		record.SetColor(border.Color);
+	}
+
+	// 055 RowFormatSprmCodec.WritePaddings: the paddings in twips.
+	private static void WritePaddings(RowFormat2 target, Paddings paddings)
+	{
+		target.SetLeft((short)Math.Round((double)(paddings.Left * 20f)));
+		target.SetRight((short)Math.Round((double)(paddings.Right * 20f)));
+		target.SetTop((short)Math.Round((double)(paddings.Top * 20f)));
+		target.SetBottom((short)Math.Round((double)(paddings.Bottom * 20f)));
 	}
 
 	/// <summary>
