@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential), CLSCompliant(false)]
 internal abstract class BinaryRecord2
 {
+#if BINARYRECORD2_INSTANCE_UNUSED // the record half (constructors, Size over the data source, Write/Read/Flush) is reached by nothing built: nothing derives from BinaryRecord2 (built callers use its static helpers only); its source type BinaryRecord (BinaryRecord.3) goes out with it and BufferHelper is declared nowhere (WT329 S32)
     // 构造函数
     internal BinaryRecord2() { }
     internal BinaryRecord2(byte[] data) { this.Write(data); }
@@ -15,6 +16,7 @@ internal abstract class BinaryRecord2
     // 数据源的大小（没有数据源时为0）
     internal virtual int Size { get { BinaryRecord source = GetSource; return source == null ? 0 : source.Size; } }
     protected virtual BinaryRecord GetSource { get { throw new Exception("MustImplement"); } }
+#endif
 
     // 位宽常量定义
     private const int c_ARGB_Color = 8;
@@ -384,6 +386,7 @@ internal abstract class BinaryRecord2
         return buffer;
     }
 
+#if BINARYRECORD2_INSTANCE_UNUSED
     // 将数组中的数据写进数据源对象中
     internal virtual void Write(byte[] array)
     {
@@ -469,4 +472,5 @@ internal abstract class BinaryRecord2
     internal virtual void Flush()
     {
     }
+#endif
 }

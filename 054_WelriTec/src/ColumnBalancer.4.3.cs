@@ -70,8 +70,8 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
-            XmlParagraphItem2 xmlItem = item as XmlParagraphItem2;
-            if (xmlItem != null && xmlItem.Picture != null && xmlItem.Drawing == null)
+            PictureParagraph xmlItem = item as PictureParagraph;
+            if (xmlItem != null && xmlItem.Picture != null && xmlItem.Shape == null)
             {
                 Paragraph interParagraph = xmlItem.OwnerParagraph;
                 item = xmlItem.Picture;
@@ -173,7 +173,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
-            if (item is ShapeObject2 || item is FieldSeparatorNode || item is GroupedShapeObject || item is XmlParagraphItem2)
+            if (item is ShapeObject2 || item is FieldSeparatorNode || item is GroupedShapeObject || item is PictureParagraph)
             {
                 return LayoutBase.ejl(item, eix, eiw.hvg(), ejk());
             }

@@ -198,7 +198,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             return;
         }
-        if (info.pcx().TabLeader == TabLeader.NoLeader)
+        if (info.pcx().Leader == TabLeader.NoLeader)
         {
             return;
         }

@@ -50,7 +50,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     {
         string ret = string.Empty;
 
-        switch (A_0.pcx().TabLeader)
+        switch (A_0.pcx().Leader)
         {
             case TabLeader.Dotted:
                 ret = WelriTec.BookmarkStart.b("", 12);

@@ -2,18 +2,18 @@ using System.Collections.Generic;
 
 using WelriTec.Documents;
 
-internal class MergeTabs : FrameLayoutContext
+internal class MergeTabs : TabStopLayout
 {
 	internal List<float> DeletedTabPositions = new List<float>();
 
 	public MergeTabs(Paragraph A_0, ListLevel A_1)
-		: base(FormatFlags.None)
+		: base(Spire.Layouting.ChildrenLayoutDirection.Horizontal)
 	{
-		ki = A_0.Document.LastSection.PageSetup.DefaultTabWidth;
+		baseWidth = A_0.Document.LastSection.PageSetup.DefaultTabWidth;
 		// List-level tabs go in first so that the paragraph's own tabs, applied next, add to or
 		// remove from them.
-		AddTabs(A_1.ParagraphFormat.TabsEx);
-		AddTabs(A_0.Format.TabsEx);
+		AddTabs(A_1.ParagraphFormat.Tabs);
+		AddTabs(A_0.Format.Tabs);
 	}
 
 	internal void AddTabs(WelriTec.Collections.TabCollection A_0)
@@ -35,11 +35,11 @@ internal class MergeTabs : FrameLayoutContext
 			// zero value means the entry adds a tab.
 			if (tab.DeletePosition != 0f)
 			{
-				ks(tab.DeletePosition / 20f);
+				RemoveStop(tab.DeletePosition / 20f);
 			}
 			else
 			{
-				kr(tab.Position, (AlignmentMode)tab.Justification, (TabLeader2)tab.TabLeader);
+				AddStop(tab.Position, (TabJustification)tab.Justification, (TabLeader)tab.TabLeader);
 			}
 			num++;
 		}

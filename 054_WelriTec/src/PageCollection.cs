@@ -102,7 +102,7 @@ internal partial class ImageCollection
     {
         HMACSHA1 hmac = new HMACSHA1();
         hmac.Key = ImageData.HashKey;
-        StreamCodec codec = new StreamCodec();
+        CipherUtility codec = new CipherUtility();
         ImageData found = null;
         foreach (ImageData image in images.Values)
         {
@@ -111,7 +111,7 @@ internal partial class ImageCollection
             if (!image.IsStored()
                 && image.imageBytes != null
                 && image.imageBytes.Length == data.Length
-                && codec.ᜀ(image.ComputeHash(), hmac.ComputeHash(data)))
+                && codec.AreEqual(image.ComputeHash(), hmac.ComputeHash(data)))
             {
                 found = image;
                 break;
@@ -144,13 +144,13 @@ internal partial class ImageCollection
 
         HMACSHA1 hmac = new HMACSHA1();
         hmac.Key = ImageData.HashKey;
-        StreamCodec codec = new StreamCodec();
+        CipherUtility codec = new CipherUtility();
         ImageData found = null;
         foreach (ImageData image in images.Values)
         {
             if (image.IsStored()
                 && image.imageBytes.Length == data.Length
-                && codec.ᜀ(image.ComputeHash(), hmac.ComputeHash(data)))
+                && codec.AreEqual(image.ComputeHash(), hmac.ComputeHash(data)))
             {
                 found = image;
                 break;

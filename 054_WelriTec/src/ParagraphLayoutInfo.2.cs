@@ -293,7 +293,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
 
     private void MeasureTabListLabel(ListLevel listLevel)
     {
-        ListTabContext tabContext = new ListTabContext(this.Paragraph, listLevel);
+        MergeTabs tabContext = new MergeTabs(this.Paragraph, listLevel);
         using (FontResolver engine = new FontResolver())
         {
             bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
@@ -324,11 +324,11 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             else
                 ApplyListTabPosition(tabContext, 0f);
 
-            this.ListTabStop = tabContext.TabStop;
+            this.ListTabStop = tabContext.currentStop;
         }
     }
 
-    private void ApplyListTabPosition(ListTabContext tabContext, float offset)
+    private void ApplyListTabPosition(MergeTabs tabContext, float offset)
     {
         bool useHangingIndent = ((Document)this.Document).UseHangingIndentAsListTab;
 
@@ -338,11 +338,11 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
 
         float hanging = Math.Abs(this.FirstLineIndent);
         float start = (float)(offset + this.Margins.Left + this.FirstLineIndent);
-        float tab = (float)tabContext.GetNextTabStop((double)start, null);
+        float tab = (float)tabContext.Align((double)start, null);
 
         if (offset <= hanging && useHangingIndent)
         {
-            if (tabContext.TabStop.Position != 0f)
+            if (tabContext.currentStop.Position != 0f)
             {
                 this.TabPosition = offset + tab;
                 return;
@@ -352,7 +352,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
                 this.TabPosition = tab;
                 return;
             }
-            if (tab > hanging && tab == tabContext.DefaultTabWidth)
+            if (tab > hanging && tab == tabContext.BaseWidth)
             {
                 this.TabPosition = Math.Abs(offset);
                 return;
@@ -364,7 +364,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             return;
         }
 
-        if (tabContext.TabStop.Position != 0f && !useHangingIndent
+        if (tabContext.currentStop.Position != 0f && !useHangingIndent
             && offset + tab > hanging && this.FirstLineIndent != 0f)
         {
             if (offset > hanging)
@@ -374,7 +374,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             return;
         }
 
-        if (tabContext.TabStop.Position == 0f && offset <= hanging)
+        if (tabContext.currentStop.Position == 0f && offset <= hanging)
             this.TabPosition = Math.Min(offset + tab, hanging);
         else
             this.TabPosition = offset + tab;

@@ -1299,9 +1299,9 @@ internal partial class RtfDocumentReader : IDisposable
                         group = currentShape as GroupShape;
                         {
                             MemoryStream groupStream = new MemoryStream();
-                            XmlParagraphItem2 groupItem = new XmlParagraphItem2(groupStream, document);
+                            PictureParagraph groupItem = new PictureParagraph(groupStream, document);
                             ApplyCharacterFormat(groupItem.CharFormat, currentContext);
-                            groupItem.Drawing = (ShapeObject2)group;
+                            groupItem.Shape = group;
                             AddDocumentObject(groupItem);
                         }
                         return;
@@ -1325,9 +1325,9 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         {
                             MemoryStream shapeStream = new MemoryStream();
-                            XmlParagraphItem2 shapeItem = new XmlParagraphItem2(shapeStream, document);
+                            PictureParagraph shapeItem = new PictureParagraph(shapeStream, document);
                             ApplyCharacterFormat(shapeItem.CharFormat, currentContext);
-                            shapeItem.Drawing = (ShapeObject2)currentShape;
+                            shapeItem.Shape = currentShape;
                             AddDocumentObject(shapeItem);
                         }
                         return;

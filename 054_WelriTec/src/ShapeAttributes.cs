@@ -1045,8 +1045,10 @@ internal class ShapeAttributes : FormatBase
                 return 0;
             case 4163:
                 return 0;
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // DrawingML 3-D/text/effect defaults whose value types (sprガ, sprキ, sprギ, sprく, sprグ, sprゲ, sprこ, sprぐ, sprけ, sprげ, sprケ) are declared nowhere; no built file reads these keys, only files out of the build set them (DrawingShapeReader) (WT330 S32)
             case 4164:
                 return sprガ.const_0;
+#endif
             case 4165:
                 return 0;
             case 4166:
@@ -1063,10 +1065,12 @@ internal class ShapeAttributes : FormatBase
                 return new sprぎ(this, 4170);
             case 4171:
                 return 0;
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
             case 4172:
                 return sprキ.const_0;
             case 4173:
                 return sprギ.const_0;
+#endif
             case 4174:
                 return 0;
             case 4175:
@@ -1077,18 +1081,22 @@ internal class ShapeAttributes : FormatBase
                 return 0;
             case 4178:
                 return new sprぎ(this, 4178);
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
             case 4179:
                 return new sprく();
+#endif
             case 4180:
                 return 6500;
             case 4181:
                 return 1000000;
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
             case 4182:
                 return sprグ.const_0;
             case 4183:
                 return sprグ.const_0;
             case 4184:
                 return sprゲ.const_0;
+#endif
             case 4185:
             case 4186:
             case 4187:
@@ -1161,8 +1169,10 @@ internal class ShapeAttributes : FormatBase
                 return new sprぎ(this, 6010);
             case 6011:
                 return ShapeType.NonPrimitive;
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
             case 6012:
                 return new List<sprこ>();
+#endif
             case 6013:
                 return 0;
             case 6014:
@@ -1173,6 +1183,7 @@ internal class ShapeAttributes : FormatBase
                 return false;
             case 6018:
                 return string.Empty;
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
             case 6020:
                 return new sprぐ();
             case 6021:
@@ -1195,6 +1206,7 @@ internal class ShapeAttributes : FormatBase
                 return new sprけ();
             case 6030:
                 return new List<sprげ>();
+#endif
             case 6040:
                 return new sprぎ(this, 6040);
             case 6041:
@@ -1219,8 +1231,10 @@ internal class ShapeAttributes : FormatBase
                 return new sprぎ(this, 6052);
             case 6053:
                 return new sprぎ(this, 6053);
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
             case 6054:
                 return sprケ.const_19;
+#endif
             case 6060:
                 return 100f;
             case 6061:

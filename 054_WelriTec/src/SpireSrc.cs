@@ -90,6 +90,7 @@ internal class SectionWriter3 {
 }
 
 
+#if WELRITEC_ENVIRONMENTHELPER_UNUSED // a second copy of the built CultureHelper (CultureHelper.cs: the same members in the same order, GetEmbeddedResource = OpenEmbeddedResource); its callers ShapeLookup and Utilities call CultureHelper (WT329 S32)
 internal class EnvironmentHelper {
     private static readonly System.Globalization.CultureInfo originalCulture;
     private static readonly System.Globalization.CultureInfo defaultCulture;
@@ -251,3 +252,4 @@ internal class EnvironmentHelper {
         defaultCulture = new System.Globalization.CultureInfo(WelriTec.BookmarkStart.b("", 14));
     }
 }
+#endif

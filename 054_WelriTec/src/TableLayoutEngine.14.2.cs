@@ -175,9 +175,9 @@ internal partial class TableLayoutEngine : LayoutBase
                                         minWidth = eiq().GetPictureSize(picture).Width;
                                     }
                                 }
-                                else if (paragraph.WidgetCollection[0] is XmlParagraphItem2)
+                                else if (paragraph.WidgetCollection[0] is PictureParagraph)
                                 {
-                                    XmlParagraphItem2 wrapper = paragraph.WidgetCollection[0] as XmlParagraphItem2;
+                                    PictureParagraph wrapper = paragraph.WidgetCollection[0] as PictureParagraph;
 
                                     if (wrapper.Picture != null
                                         && wrapper.Picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
@@ -185,11 +185,11 @@ internal partial class TableLayoutEngine : LayoutBase
                                     {
                                         minWidth = eiq().GetPictureSize(wrapper.Picture).Width;
                                     }
-                                    else if (wrapper.Drawing != null
-                                        && wrapper.Drawing.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind
-                                        && wrapper.Drawing.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+                                    else if (wrapper.Shape != null
+                                        && wrapper.Shape.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind
+                                        && wrapper.Shape.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
-                                        minWidth = eiq().MeasureShape(wrapper.Drawing as ShapeObject).Width;
+                                        minWidth = eiq().MeasureShape(wrapper.Shape as ShapeObject).Width;
                                     }
                                 }
                                 else if (paragraph.WidgetCollection[0] is ShapeObject)

@@ -1,5 +1,6 @@
 using System;
 
+#if WELRITEC_3_ELEMENTOPTIONS_UNUSED // IElementOptions (Option1..36 flags over IPairedBody) and IElementHost.Options: implemented and read by nothing built (IElementHost is named only by the interfaces ICellCollectionOwner and IRowCollection, which nothing built names or implements) (WT329 S32)
 internal interface IElementOptions : IDisposable, IPairedBody
 {
     bool Option1 { get; set; }
@@ -86,6 +87,7 @@ internal interface IElementOptions : IDisposable, IPairedBody
 
     bool Option36 { get; set; }
 }
+#endif
 internal interface IInvokable
 {
     void Invoke();
@@ -689,7 +691,9 @@ internal interface IShapeMeasurer
 #endif
 internal interface IElementHost
 {
+#if WELRITEC_3_ELEMENTOPTIONS_UNUSED
     IElementOptions Options { get; }
+#endif
 }
 internal interface ITextSource
 {

@@ -9,7 +9,7 @@ internal partial class ParagraphLayoutInfo
 	internal CharacterCategory ListTextDirection { get; set; }
 
 	// The tab stop after the list number (its leader fills the gap to the text).
-	internal Tab ListTabStop { get; set; }
+	internal TabStopLayout.TabStop ListTabStop { get; set; }
 
 	// Left edge of the drawn list number, kept by the renderer.
 	internal float NumberX { get; set; }
@@ -30,7 +30,7 @@ internal partial class ParagraphLayoutInfo
 		NumberX = x;
 	}
 
-	internal Tab pcx()
+	internal TabStopLayout.TabStop pcx()
 	{
 		return ListTabStop;
 	}
