@@ -208,11 +208,11 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, int columnIndex, bool preserveFormat)
 	{
 		ParameterSet options = new ParameterSet();
-		options.IsLocked(insertHeaders);
+		options.IsLocked = insertHeaders;
 		int[] attrFilter = new int[1];
 		attrFilter[0] = columnIndex;
-		options.Codes(attrFilter);
-		options.IsVisible(preserveFormat);
+		options.Codes = attrFilter;
+		options.IsVisible = preserveFormat;
 		return WriteTo(dataView, firstRow, firstColumn, options);
 	}
 
@@ -227,12 +227,12 @@ internal partial class Allocator : IEnumerable
 			int[] attrFilter;
 
 			ParameterSet options = new ParameterSet();
-			options.IsLocked(insertHeaders);
+			options.IsLocked = insertHeaders;
 
 			attrFilter = new int[1];
 			attrFilter[0] = columnIndex;
-			options.Codes(attrFilter);
-			options.IsVisible(preserveFormat);
+			options.Codes = attrFilter;
+			options.IsVisible = preserveFormat;
 			return WriteTo(dataTable, firstRow, firstColumn, options);
 		}
 		else
@@ -244,11 +244,11 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, int columnIndex, bool preserveFormat)
 	{
 		ParameterSet options = new ParameterSet();
-		options.IsLocked(insertHeaders);
+		options.IsLocked = insertHeaders;
 		int[] columnFilter = new int[1];
 		columnFilter[0] = columnIndex;
-		options.Codes(columnFilter);
-		options.IsVisible(preserveFormat);
+		options.Codes = columnFilter;
+		options.IsVisible = preserveFormat;
 		return WriteTo(dataTable, firstRow, firstColumn, options);
 	}
 
@@ -256,13 +256,13 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, int columnIndex, bool preserveFormat, object colunmName)
 	{
 		ParameterSet options = new ParameterSet();
-		options.IsLocked(insertHeaders);
+		options.IsLocked = insertHeaders;
 		int[] columnFilter = new int[1];
 		columnFilter[0] = columnIndex;
-		options.Codes(columnFilter);
-		options.IsVisible(preserveFormat);
+		options.Codes = columnFilter;
+		options.IsVisible = preserveFormat;
 		if(colunmName != null)
-			options.Values(new object[] {colunmName});
+			options.Values = new object[] {colunmName};
 		
 		return WriteTo(dataTable, firstRow, firstColumn, options);
 	}

@@ -9,7 +9,7 @@ internal partial struct ArrayConstantReader
         int keyIndex = 18;
         SegmentCollection seriesList = preview.PageListHost();
         int seriesCount = seriesList.Count;
-        Color[] seriesColors = preview.StyleSetHost().qcd().akiv(preview.ActivePage(), seriesList.ExtentLength());
+        Color[] seriesColors = preview.StyleSetHost().qcd().akiv(preview.ActivePage(), seriesList.ExtentLength);
         Color accentColor = preview.StyleSetHost().qcd().akix(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex));
         Color darkColor = preview.StyleSetHost().qcd().akix(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex));
 

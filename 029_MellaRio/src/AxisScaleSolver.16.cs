@@ -220,7 +220,7 @@ internal partial class AxisScaleSolver {
             {
                 TreeNode3 range = new TreeNode3(null, (object)index);
                 range.IsLocked(false);
-                range.Value(text);
+                range.Value = text;
                 columnRanges.Add(range);
                 columnNumbers.Add(index);
             }

@@ -12,8 +12,8 @@ internal class BlipStoreContainer : RecordContainer2
 {
     public BlipStoreContainer(EscherRecord parent) : base(parent)
     {
-        this.Version(15);
-        this.Instance(1);
+        this.Version = 15;
+        this.Instance = 1;
     }
 
     public BlipStoreContainer(EscherRecord parent, byte[] data, int offset) : base(parent, data, offset)
@@ -26,7 +26,7 @@ internal class BlipStoreContainer : RecordContainer2
 
     public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
-        this.Instance(this.ToChildArray().Length);
+        this.Instance = this.ToChildArray().Length;
         base.WriteTo(stream, offset, breaks, records);
     }
 }

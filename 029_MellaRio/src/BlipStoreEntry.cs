@@ -115,7 +115,7 @@ internal class BlipStoreEntry : EscherRecord
   public MsoBlipType BlipType() => (MsoBlipType) this.Instance;
 
   [SpecialName]
-  public void BlipType(MsoBlipType value) => this.Instance((int) value);
+  public void BlipType(MsoBlipType value) => this.Instance = (int) value;
 
   [SpecialName]
   public IBlipData Blip() => this.m_blip as IBlipData;

@@ -52,8 +52,8 @@ internal struct CategoryLabelPainter
         float columnWidth = (float)width / (float)columnCount;
         bool useFormattedValues = false;
         LogarithmicAxis axis = sheet.HorizontalBar();
-        ArrayList items = sheet.PageListHost().PrimaryList();
-        ArrayList[] buckets = sheet.PageListHost().PrimaryBuckets();
+        ArrayList items = sheet.PageListHost().PrimaryList;
+        ArrayList[] buckets = sheet.PageListHost().PrimaryBuckets;
         ItemTextFormat painter = axis.Painter();
 
         if (painter.IsAutoText && items.Count > 0)
@@ -92,7 +92,7 @@ internal struct CategoryLabelPainter
             graphics.DrawString(text, font, brush, textBounds, format);
         }
 
-        if (buckets != null && buckets.Length > 0 && sheet.PageListHost().PrimaryList().Count > 0)
+        if (buckets != null && buckets.Length > 0 && sheet.PageListHost().PrimaryList.Count > 0)
         {
             LogarithmicAxis bucketAxis = sheet.HorizontalBar();
             float bucketSpacing = headerOffset;
@@ -344,8 +344,8 @@ internal struct CategoryLabelPainter
         int height = 0;
         height += headerOffset;
         Font font = style.Font();
-        ArrayList items = sheet.PageListHost().PrimaryList();
-        ArrayList[] buckets = sheet.PageListHost().PrimaryBuckets();
+        ArrayList items = sheet.PageListHost().PrimaryList;
+        ArrayList[] buckets = sheet.PageListHost().PrimaryBuckets;
         float columnWidth = (float)bounds.Width / (float)items.Count;
         System.Drawing.SizeF cellSize = new System.Drawing.SizeF(columnWidth, bounds.Height / 2f);
         System.Drawing.Size labelSize = new System.Drawing.Size(0, 0);

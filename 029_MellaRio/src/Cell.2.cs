@@ -41,7 +41,7 @@ internal partial class Cell
 			Cell cell = context.GetCellOrCreate(row, column);
 			if (cell != null && cell.IsRecord() && cell.Handle() != null && cell.Handle().abqx())
 			{
-				((Entry2)Value).IsLoaded(true);
+				((Entry2)Value).IsLoaded = true;
 			}
 		}
 	}

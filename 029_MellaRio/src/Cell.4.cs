@@ -234,11 +234,11 @@ internal partial class Cell
 		int width = (int)context.GetColumnWidthChars(columnIndex);
 		if (width <= 11)
 		{
-			settings.Parent(new CountSourceAdjuster(width, true));
+			settings.Parent = new CountSourceAdjuster(width, true);
 		}
 		else
 		{
-			settings.Parent(new CountSourceAdjuster(11, false));
+			settings.Parent = new CountSourceAdjuster(11, false);
 		}
 		StyledText text = null;
 		if (actual is double)
@@ -304,7 +304,7 @@ internal partial class Cell
 		Worksheet().ParentBook().Options().Settings();
 		ParseSettings settings = new ParseSettings();
 		TextWidthMeasurer measurer = new TextWidthMeasurer(this);
-		settings.Parent(measurer);
+		settings.Parent = measurer;
 		StyledText text = DefaultFormatter().Format(settings, actual);
 		if (text.IsDirty())
 		{

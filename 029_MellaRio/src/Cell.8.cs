@@ -431,7 +431,7 @@ internal partial class Cell {
         A_0 = A_0.Trim();
         context.Context().rhn().WriteSharedFormula(this, A_0, A_1, A_2);
         byte[] content = ((Entry2)Value).Content;
-        ((Entry2)Value).IsLoaded(true);
+        ((Entry2)Value).IsLoaded = true;
         for (rw = rowIndex; rw < rowIndex + A_1; rw++)
         {
             for (col = columnIndex; col < columnIndex + A_2; col++)
@@ -447,7 +447,7 @@ internal partial class Cell {
                 Array.Copy(content, rpos, content.Length);
 
                 cell.Value = new Entry2(A_0, rpos, null);
-                ((Entry2)cell.Value).IsLoaded(true);
+                ((Entry2)cell.Value).IsLoaded = true;
 
                 if (!cell.context.Context().Calculator().AutoCalculate)
                 {
@@ -474,7 +474,7 @@ internal partial class Cell {
         bounds.FirstY = columnIndex;
         bounds.LastY = columnIndex + A_1 - 1;
         link.Range = bounds;
-        sf.Owner(link);
+        sf.Owner = link;
         link.SetHasLocation(A_6);
         link.SetHasTextMark(A_7);
 

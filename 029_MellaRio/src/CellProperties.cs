@@ -36,8 +36,8 @@ internal class CellProperties
     private bool isNumericFlag = true;
     private bool isAutoFirstStep = true;
     private bool isAutoSecondStep = true;
-    private BorderStyle7 fill = BorderStyle7.Outside;
-    private BorderStyle7 pattern = BorderStyle7.None;
+    private RowLayout2 fill = RowLayout2.Outside;
+    private RowLayout2 pattern = RowLayout2.None;
     private SaveMode lineStyle = SaveMode.NextToAxis;
     private double tolerance = 10.0;
     private bool isSecondOption = true;
@@ -336,23 +336,23 @@ internal class CellProperties
         return border;
     }
 
-    public BorderStyle7 Fill()
+    public RowLayout2 Fill()
     {
         return fill;
     }
 
-    public void SetFill(BorderStyle7 newFill)
+    public void SetFill(RowLayout2 newFill)
     {
         fill = newFill;
         hasChanges = true;
     }
 
-    public BorderStyle7 Pattern()
+    public RowLayout2 Pattern()
     {
         return pattern;
     }
 
-    public void SetPattern(BorderStyle7 newPattern)
+    public void SetPattern(RowLayout2 newPattern)
     {
         pattern = newPattern;
         hasChanges = true;

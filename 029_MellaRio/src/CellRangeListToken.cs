@@ -22,7 +22,7 @@ internal class CellRangeListToken : BinaryOperatorToken
         if (strFirstArea.Length == 0)
             throw new ArgumentException("strFirstArea");
 
-        Value = strFirstArea;
+        SetText(strFirstArea);
         TokenCode = FormulaToken.tCellRangeList;
     }
 
@@ -35,6 +35,6 @@ internal class CellRangeListToken : BinaryOperatorToken
    
 	public override string ToString(FormulaUtil util, int iRow, int iColumn, bool bIsArrayFormula)
 	{
-        return GetValueText(util);
+        return GetListSeparator(util);
 	}
 }

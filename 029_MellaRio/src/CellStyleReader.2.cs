@@ -82,7 +82,7 @@ internal partial class CellStyleReader
         shape.Offset = new SheetInfo(true);
         if (layout.Mode() == ShapeKind.TextBox)
         {
-            ((SheetRecord3)shape).GetProps().IsDirty(true);
+            ((SheetRecord3)shape).GetProps().IsDirty = true;
         }
         return true;
     }

@@ -424,7 +424,7 @@ internal partial class ColorParser
                 }
                 else if (localName == "tipo")
                 {
-                    shadow.Alignment(EnumTextConverter2.ParseColumnKind(reader.Value));
+                    shadow.Alignment = EnumTextConverter2.ParseColumnKind(reader.Value);
                 }
             }
             reader.MoveToElement();
@@ -759,27 +759,27 @@ internal partial class ColorParser
                 string localName = reader.LocalName;
                 if (localName == "Minimum")
                 {
-                    layout.Width(EnumTextConverter2.ParseDouble(reader.Value));
+                    layout.Width = EnumTextConverter2.ParseDouble(reader.Value);
                 }
                 else if (localName == "SelectionPosition")
                 {
-                    layout.Height(EnumTextConverter2.ParseDouble(reader.Value));
+                    layout.Height = EnumTextConverter2.ParseDouble(reader.Value);
                 }
                 else if (localName == "Divisions")
                 {
-                    layout.HorizontalGap(EnumTextConverter2.ParseDouble(reader.Value) / 1000.0);
+                    layout.HorizontalGap = EnumTextConverter2.ParseDouble(reader.Value) / 1000.0;
                 }
                 else if (localName == "SelectionDivisions")
                 {
-                    layout.VerticalGap(EnumTextConverter2.ParseDouble(reader.Value) / 1000.0);
+                    layout.VerticalGap = EnumTextConverter2.ParseDouble(reader.Value) / 1000.0;
                 }
                 else if (localName == "Maximum")
                 {
-                    layout.Fill(EnumTextConverter2.ParseArrowStyle(reader.Value));
+                    layout.Fill = EnumTextConverter2.ParseArrowStyle(reader.Value);
                 }
                 else if (localName == "Position")
                 {
-                    layout.Alignment(EnumTextConverter2.ParseTextEffect(reader.Value));
+                    layout.Alignment = EnumTextConverter2.ParseTextEffect(reader.Value);
                 }
             }
             reader.MoveToElement();

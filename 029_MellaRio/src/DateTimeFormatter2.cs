@@ -80,7 +80,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
             {
                 var info = base.FormatDateTime(highlight, time, doubleTime, isDate);
                 if (info.Mode() == ProtectionLevel.Raw)
-                    info.SetSingleChar(highlight.Separator());
+                    info.SetSingleChar(highlight.Separator);
                 return info;
             }
 

@@ -210,7 +210,7 @@ internal class ElementList : System.Collections.CollectionBase	,IRecordCollectio
     {
         foreach (ChartSeriesGroup group in this)
         {
-            // Matches on NextToken, while FindFirstByTag below matches on GetPatternKind.
+            // Matches on NextToken, while FindFirstByTag below matches on GetBaseType.
             if (group.NextToken() == tag && kind == group.GetLayoutMode())
             {
                 return group;
@@ -223,7 +223,7 @@ internal class ElementList : System.Collections.CollectionBase	,IRecordCollectio
     {
         foreach (ChartSeriesGroup group in this)
         {
-            if (group.GetPatternKind() == tag)
+            if (group.GetBaseType() == tag)
             {
                 return group;
             }

@@ -516,7 +516,7 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 		serie.TrendErrorBarIndex++;
 
 		ChartSerParentRecord parent = (ChartSerParentRecord)RecordFactory.CreateRecord( TBIFFRecord.ChartSerParent );
-		parent.ParentIndex( (ushort)( seriesIndex + 1 ) );
+		parent.ParentIndex = (ushort)( seriesIndex + 1 );
 		serieRecords.Add( parent );
 
 		if ( isYErrorBars )

@@ -280,7 +280,7 @@ internal class ExcelStyleReader {
             if (reader.NodeType != XmlNodeType.Element) {
                 reader.Skip();
             } else if (reader.LocalName == "t") {
-                shape.Name(reader.ReadElementString());
+                shape.Name = reader.ReadElementString();
             } else if (reader.LocalName == "is") {
                 int row = 0;
                 int column = 0;

@@ -17,7 +17,7 @@ internal class FontBuilder
     public void SetFont(string fontName, int size, FontStyle style)
     {
         selector = new FontSelector(fontName, size, style);
-        settings.Parent(selector);
+        settings.Parent = selector;
     }
 
     public StyledText CreateText(object source, string format, bool flag)

@@ -24,7 +24,7 @@ internal partial class FontRegistry
     private Hashtable names;
     private FontFile fontFile;
     private CellFormatTable entryTable;
-    private RecordTable4 aobp;
+    private RecordTable5 aobp;
     private CompressedStringTable stringTable;
     private EndianWriter writer;
     private MemoryStream mainStream;
@@ -46,12 +46,12 @@ internal partial class FontRegistry
     {
         FontFolders = new ArrayList();
         FontDirectories = new ArrayList();
-        resolvedNames = HashtableFactory.keo();
-        familyNames = HashtableFactory.keo();
-        knownFamilies = HashtableFactory.keo();
-        FontFiles = HashtableFactory.keo();
-        metricsCache = HashtableFactory.keo();
-        fontCaches = HashtableFactory.keo();
+        resolvedNames = CollectionConverter.CreateCaseInsensitiveHashtable();
+        familyNames = CollectionConverter.CreateCaseInsensitiveHashtable();
+        knownFamilies = CollectionConverter.CreateCaseInsensitiveHashtable();
+        FontFiles = CollectionConverter.CreateCaseInsensitiveHashtable();
+        metricsCache = CollectionConverter.CreateCaseInsensitiveHashtable();
+        fontCaches = CollectionConverter.CreateCaseInsensitiveHashtable();
         requiredTables = new string[]
         {
             RecordTableEnumerator.b("", 18),
@@ -372,15 +372,15 @@ internal partial class FontRegistry
     internal GlyphVisitor BuildGlyphTable(TextMetrics metrics)
     {
         GlyphVisitor table = new GlyphVisitor();
-        int segmentCount = metrics.HeaderTable().axry / 2;
+        int segmentCount = metrics.HeaderTable().SegmentCountX2 / 2;
         for (int segment = 0; segment < segmentCount; segment++)
         {
-            int start = metrics.HeaderTable().axsd[segment];
-            int end = metrics.HeaderTable().axsc[segment];
+            int start = metrics.HeaderTable().StartCodes[segment];
+            int end = metrics.HeaderTable().EndCodes[segment];
             for (int code = start; code <= end; code++)
             {
-                PageMargins margins = metrics.GlyphMapper().auda(code);
-                table.abbs(code, margins.Top);
+                Region2 margins = metrics.GlyphMapper().FindItem(code);
+                table.abbs(code, margins.FirstColumn());
             }
         }
 
@@ -451,22 +451,22 @@ internal partial class FontRegistry
             }
 
             bool shortOffsets = summary.Descent == 0;
-            WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
-            ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 12)), this.GetTable(RecordTableEnumerator.b("", 12)), glyphs);
+            RecordStreamWriter2 workbookWriter = new RecordStreamWriter2(reader, shortOffsets, entryTable);
+            ushort glyphCount = (ushort)workbookWriter.WriteRecord(this.GetTable(RecordTableEnumerator.b("", 12)), this.GetTable(RecordTableEnumerator.b("", 12)), glyphs);
             if (glyphCount != glyphs.abbv())
             {
                 throw new InvalidOperationException(RecordTableEnumerator.b("", 12));
             }
 
-            mainStream = workbookWriter.MainStream;
-            dataStream = workbookWriter.DataStream;
-            tableStream = workbookWriter.TableStream;
-            format.Version = glyphCount;
-            header.flags = glyphCount;
+            mainStream = workbookWriter.BodyStream();
+            dataStream = workbookWriter.ShapeStream();
+            tableStream = workbookWriter.ExtraStream();
+            format.Length = glyphCount;
+            header.Value16 = glyphCount;
             if (includeLookups)
             {
-                aobp.BuildLookup(lookupGlyphs);
-                stringTable.Read(glyphs);
+                aobp.BuildIndex(lookupGlyphs);
+                stringTable.Load(glyphs);
             }
 
             this.WriteOutput(includeLookups, output);
@@ -504,8 +504,8 @@ internal partial class FontRegistry
                 this.ReadTableDirectory();
                 this.ReadSummary();
                 bool shortOffsets = summary.Descent == 0;
-                WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
-                return workbookWriter.BuildIndex(this.GetTable(RecordTableEnumerator.b("", 5)), this.GetTable(RecordTableEnumerator.b("", 5)), glyphs, options);
+                RecordStreamWriter2 workbookWriter = new RecordStreamWriter2(reader, shortOffsets, entryTable);
+                return workbookWriter.ReadEntries(this.GetTable(RecordTableEnumerator.b("", 5)), this.GetTable(RecordTableEnumerator.b("", 5)), glyphs, options);
             }
             else
             {
@@ -527,8 +527,8 @@ internal partial class FontRegistry
                             this.ReadTableDirectory();
                             this.ReadSummary();
                             bool faceShortOffsets = summary.Descent == 0;
-                            WorkbookWriter faceWriter = new WorkbookWriter(reader, faceShortOffsets, entryTable);
-                            return faceWriter.BuildIndex(this.GetTable(RecordTableEnumerator.b("", 5)), this.GetTable(RecordTableEnumerator.b("", 5)), glyphs, options);
+                            RecordStreamWriter2 faceWriter = new RecordStreamWriter2(reader, faceShortOffsets, entryTable);
+                            return faceWriter.ReadEntries(this.GetTable(RecordTableEnumerator.b("", 5)), this.GetTable(RecordTableEnumerator.b("", 5)), glyphs, options);
                         }
                     }
                 }
@@ -597,13 +597,13 @@ internal partial class FontRegistry
             this.ReadFormatRecord();
             this.ReadEntryTable();
             bool shortOffsets = summary.Descent == 0;
-            WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
-            ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 14)), this.GetTable(RecordTableEnumerator.b("", 14)), glyphs);
-            mainStream = workbookWriter.MainStream;
-            dataStream = workbookWriter.DataStream;
-            tableStream = workbookWriter.TableStream;
-            format.Version = glyphCount;
-            header.flags = glyphCount;
+            RecordStreamWriter2 workbookWriter = new RecordStreamWriter2(reader, shortOffsets, entryTable);
+            ushort glyphCount = (ushort)workbookWriter.WriteRecord(this.GetTable(RecordTableEnumerator.b("", 14)), this.GetTable(RecordTableEnumerator.b("", 14)), glyphs);
+            mainStream = workbookWriter.BodyStream();
+            dataStream = workbookWriter.ShapeStream();
+            tableStream = workbookWriter.ExtraStream();
+            format.Length = glyphCount;
+            header.Value16 = glyphCount;
             writer = new EndianWriter(output);
             int dataOffset = this.WriteTableDirectory();
             writer.OutputStream().Position = dataOffset;
@@ -620,6 +620,7 @@ internal partial class FontRegistry
         }
     }
 
+#if MELLARIO_FONTSUBSET_UNUSED // WriteFont(Document4, ...): called only by the out PageImageExporter.2 (fonts.aoci); Document4 is declared nowhere
     internal void WriteFont(Document4 document, GlyphVisitor glyphs, Stream output, bool includeLookups, bool copyWhole)
     {
         if (document == null)
@@ -680,13 +681,13 @@ internal partial class FontRegistry
             this.ReadFormatRecord();
             this.ReadEntryTable();
             bool shortOffsets = summary.Descent == 0;
-            WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
-            ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 16)), this.GetTable(RecordTableEnumerator.b("", 16)), glyphs);
-            mainStream = workbookWriter.MainStream;
-            dataStream = workbookWriter.DataStream;
-            tableStream = workbookWriter.TableStream;
-            format.Version = glyphCount;
-            header.flags = glyphCount;
+            RecordStreamWriter2 workbookWriter = new RecordStreamWriter2(reader, shortOffsets, entryTable);
+            ushort glyphCount = (ushort)workbookWriter.WriteRecord(this.GetTable(RecordTableEnumerator.b("", 16)), this.GetTable(RecordTableEnumerator.b("", 16)), glyphs);
+            mainStream = workbookWriter.BodyStream();
+            dataStream = workbookWriter.ShapeStream();
+            tableStream = workbookWriter.ExtraStream();
+            format.Length = glyphCount;
+            header.Value16 = glyphCount;
             writer = new EndianWriter(output);
             int dataOffset = this.WriteTableDirectory();
             writer.OutputStream().Position = dataOffset;
@@ -702,6 +703,7 @@ internal partial class FontRegistry
             }
         }
     }
+#endif
 
     private void WriteOutput(bool includeLookups, Stream output)
     {
@@ -756,8 +758,8 @@ internal partial class FontRegistry
     private void WriteAllTables(bool includeLookups)
     {
         this.CopyTable(RecordTableEnumerator.b("", 0));
-        this.WriteTable(RecordTableEnumerator.b("", 0), header.ToStream());
-        this.WriteTable(RecordTableEnumerator.b("", 0), format.ToStream());
+        this.WriteTable(RecordTableEnumerator.b("", 0), header.ToMemoryStream());
+        this.WriteTable(RecordTableEnumerator.b("", 0), format.ToMemoryStream());
         this.WriteTable(RecordTableEnumerator.b("", 0), tableStream);
         this.CopyTable(RecordTableEnumerator.b("", 0));
         this.CopyTable(RecordTableEnumerator.b("", 0));
@@ -968,13 +970,13 @@ internal partial class FontRegistry
         }
 
         this.SeekTable(RecordTableEnumerator.b("", 7));
-        entryTable = new CellFormatTable(reader, header.flags, format.Version);
+        entryTable = new CellFormatTable(reader, header.Value16, format.Length);
     }
 
     internal void ReadRecordTable()
     {
         this.SeekTable(RecordTableEnumerator.b("", 12));
-        aobp = new RecordTable4(reader);
+        aobp = new RecordTable5(reader);
     }
 
     internal int FindCmapOffset()
@@ -1030,11 +1032,11 @@ internal partial class FontRegistry
         metrics.StyleName(this.GetRequiredName(ExportFormat2.SubfamilyName));
         metrics.FamilyName(this.GetRequiredName(ExportFormat2.FullName));
         metrics.FullName(this.GetName(ExportFormat2.PostScriptName));
-        metrics.Ascent((int)header.left);
-        metrics.Descent((int)Math.Abs(header.top));
-        metrics.CellSize(metrics.Ascent() + metrics.Descent() + header.right);
-        metrics.ScaleFactor((float)(-Math.Atan2(header.horizontalAlignment, header.lastRow) * 180d / Math.PI));
-        metrics.CacheVersion((int)header.rowCount);
+        metrics.Ascent((int)header.Value1);
+        metrics.Descent((int)Math.Abs(header.Value2));
+        metrics.CellSize(metrics.Ascent() + metrics.Descent() + header.Value3);
+        metrics.ScaleFactor((float)(-Math.Atan2(header.Value9, header.Value8) * 180d / Math.PI));
+        metrics.CacheVersion((int)header.Value4);
         metrics.GlyphCount(summary.Version);
         metrics.OriginX((int)fontFile.TopMargin);
         metrics.OriginY((int)fontFile.BottomMargin);
@@ -1047,7 +1049,7 @@ internal partial class FontRegistry
         metrics.CmapTable(this.GetTable(RecordTableEnumerator.b("", 1)));
         metrics.KernTable(this.GetTable(RecordTableEnumerator.b("", 1)));
         metrics.IsVertical(summary.Descent == 0);
-        metrics.GlyphMapper(aobp.LookupPages(entryTable, metrics.FontName()));
+        metrics.GlyphMapper(aobp.FindCells(entryTable, metrics.FontName()));
         metrics.HeaderTable(aobp);
         metrics.LookupIndex(new LookupIndex(reader, this.GetTable(RecordTableEnumerator.b("", 1)), metrics.GlyphMapper().Count + 1));
         metrics.GlyphOutlines(entryTable);
@@ -1055,9 +1057,9 @@ internal partial class FontRegistry
         if (hintTable != null)
         {
             metrics.HasHinting(true);
-            reader.Source().Position = hintTable.Length;
+            reader.Source().Position = hintTable.Revision;
             SheetReader4 sheetReader = new SheetReader4(reader);
-            metrics.UsesSubpixel(sheetReader.HasResult());
+            metrics.UsesSubpixel(sheetReader.HasCurrent());
         }
 
         metrics.IsLoaded((fontFile.Underline & 4) != 0 && (fontFile.Underline & 8) == 0);
@@ -1067,7 +1069,7 @@ internal partial class FontRegistry
     internal void SeekTable(string tableName)
     {
         FileHeader2 table = this.GetTable(tableName);
-        reader.Source().Position = table.Length;
+        reader.Source().Position = table.Revision;
     }
 
     internal FileHeader2 GetTable(string tableName)
@@ -1084,8 +1086,8 @@ internal partial class FontRegistry
     internal byte[] ReadTable(string tableName)
     {
         FileHeader2 table = this.GetTable(tableName);
-        reader.Source().Position = table.Length;
-        return reader.ReadBytes(table.Checksum);
+        reader.Source().Position = table.Revision;
+        return reader.ReadBytes(table.Length);
     }
 
     internal string GetName(ExportFormat2 key)
@@ -1131,8 +1133,8 @@ internal partial class FontRegistry
     internal void WriteTables()
     {
         this.CopyTable(RecordTableEnumerator.b("", 13));
-        this.WriteTable(RecordTableEnumerator.b("", 13), header.ToStream());
-        this.WriteTable(RecordTableEnumerator.b("", 13), format.ToStream());
+        this.WriteTable(RecordTableEnumerator.b("", 13), header.ToMemoryStream());
+        this.WriteTable(RecordTableEnumerator.b("", 13), format.ToMemoryStream());
         this.WriteTable(RecordTableEnumerator.b("", 13), tableStream);
         this.CopyTable(RecordTableEnumerator.b("", 13));
         this.CopyTable(RecordTableEnumerator.b("", 13));
@@ -1144,10 +1146,10 @@ internal partial class FontRegistry
     internal void WriteTable(string tableName, MemoryStream data)
     {
         FileHeader2 table = this.GetTable(tableName);
-        table.Length = (int)writer.OutputStream().Position;
+        table.Revision = (int)writer.OutputStream().Position;
         writer.WriteBytes(data.GetBuffer(), 0, (int)data.Length);
         table.Version = FileHeader2.ComputeChecksum(data.GetBuffer(), 0, (int)data.Length);
-        table.Checksum = (int)data.Length;
+        table.Length = (int)data.Length;
         this.AlignOutput();
     }
 
@@ -1156,9 +1158,9 @@ internal partial class FontRegistry
         try
         {
             FileHeader2 table = this.GetTable(tableName);
-            reader.Source().Position = table.Length;
-            byte[] data = reader.ReadBytes(table.Checksum);
-            table.Length = (int)writer.OutputStream().Position;
+            reader.Source().Position = table.Revision;
+            byte[] data = reader.ReadBytes(table.Length);
+            table.Revision = (int)writer.OutputStream().Position;
             writer.WriteBytes(data, 0, data.Length);
             this.AlignOutput();
         }
@@ -1251,14 +1253,14 @@ internal partial class FontRegistry
                     familyName = (string)((Hashtable)allNames[(ushort)1033])[1];
                     try
                     {
-                        if (Defaults.axrf < stream.Length)
+                        if (DefaultLabels.DefaultTimeoutTicks < stream.Length)
                         {
                             Hashtable english = (Hashtable)allNames[(ushort)1033];
                             if (((string)english[2]).ToLower() == RecordTableEnumerator.b("", 5))
                             {
-                                Defaults.axrd = (string)english[1];
-                                Defaults.axrf = stream.Length;
-                                Defaults.axre = (string)english[2];
+                                DefaultLabels.PrimaryLabel = (string)english[1];
+                                DefaultLabels.DefaultTimeoutTicks = stream.Length;
+                                DefaultLabels.SecondaryLabel = (string)english[2];
                             }
                         }
                     }

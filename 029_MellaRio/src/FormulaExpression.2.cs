@@ -112,7 +112,7 @@ internal partial class FormulaExpression : IRecordProperties
 		{
 		case ValueKind4.Union:
 		{
-			string text = workbook.rcy().amdi(-1, -1, tokens, 0, 0, false);
+			string text = workbook.feb().EncodeSegment(-1, -1, tokens, 0, 0, false);
 			return text.Substring(1, text.Length - 1);
 		}
 		case ValueKind4.Array:
@@ -121,7 +121,7 @@ internal partial class FormulaExpression : IRecordProperties
 		case ValueKind4.Cell:
 		case ValueKind4.Range:
 		case ValueKind4.Name:
-			return workbook.rcy().amdi(-1, -1, tokens, 0, 0, false);
+			return workbook.feb().EncodeSegment(-1, -1, tokens, 0, 0, false);
 		default:
 			return "";
 		}

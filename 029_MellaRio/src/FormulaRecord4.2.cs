@@ -35,9 +35,9 @@ internal class FormulaRecord4 : PacketBase {
                 int formulaLength = formula.Count;
                 bool plainText = false;
                 if (formulaLength == 1) {
-                    plainText = !formula.Filtered() && formula.ascb(0) is string;
+                    plainText = !formula.Filtered && formula.ascb(0) is string;
                 } else if (formulaLength == 2) {
-                    plainText = !formula.Filtered() && formula.ascb(0) is string && formula.ascb(1) is string;
+                    plainText = !formula.Filtered && formula.ascb(0) is string && formula.ascb(1) is string;
                 }
                 if (plainText) {
                     Load(new MessageFrame(element));
@@ -62,7 +62,7 @@ internal class FormulaRecord4 : PacketBase {
         int valueColor = -1;
         string dataText = null;
         string valueText = null;
-        if (!frame.HasPayload()) {
+        if (!frame.HasPayload) {
             if (frame.ValueKind != AnchorType.None && frame.Data is string) {
                 dataText = (string)frame.Data;
                 if (dataText.Length > 0 && dataText[0] == '#') {
@@ -116,7 +116,7 @@ internal class FormulaRecord4 : PacketBase {
         Array.Copy(BitConverter.GetBytes(frame.Flags), 0, data, 2, 2);
 
         if (frame.Data == null) {
-            if (frame.HasPayload()) {
+            if (frame.HasPayload) {
                 return;
             }
             data[2] = 0x04;

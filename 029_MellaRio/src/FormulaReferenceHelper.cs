@@ -870,6 +870,7 @@ A_4=format.IsVisible();
 }
 #endif
 
+#if MELLARIO_HELPER_UNUSED // session 32 MR290: called by no file
 public static int[] FindMatchingIndexes(Worksheet2 A_0)
 {
 bool found=false;
@@ -922,6 +923,7 @@ int[] result=new int[used];
 Array.Copy(indexes, result, used);
 return result;
 }
+#endif
 
 public static bool IsNoneKind(TokenKind3 A_0)
 {

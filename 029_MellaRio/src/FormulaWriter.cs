@@ -643,7 +643,7 @@ internal partial class FormulaWriter
 		this.ApplyScaledValue(A_0.GetEnvironment(), false);
 		if (this.SortIndex != -1)
 		{
-			A_0.Rotation2(this.SortIndex);
+			A_0.Rotation2 = this.SortIndex;
 		}
 		if (!this.ShowHeader)
 		{

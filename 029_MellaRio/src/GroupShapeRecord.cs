@@ -54,7 +54,7 @@ internal partial class GroupShapeRecord : EscherRecord
     }
     public GroupShapeRecord(EscherRecord parent) : base(parent)
     {
-        Version(1);
+        Version = 1;
     }
     public GroupShapeRecord(EscherRecord parent, byte[] data, int offset) : base(parent, data, offset)
     {

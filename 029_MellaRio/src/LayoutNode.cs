@@ -119,7 +119,7 @@ internal partial class LayoutNode : IWorkbookObject
             return;
         }
 
-        PatternKind2 kind = parentHost.Axis.GetPatternKind();
+        PatternKind2 kind = parentHost.Axis.LastToken();
         switch (kind)
         {
             case PatternKind2.Ring:
@@ -139,7 +139,7 @@ internal partial class LayoutNode : IWorkbookObject
         // The pattern kind is read again here. This second switch only adjusts line-end size and
         // never touches the symbol or alignment, so reordering the two switches changes nothing
         // for the kinds they share.
-        PatternKind2 current = parentHost.Axis.GetPatternKind();
+        PatternKind2 current = parentHost.Axis.LastToken();
         switch (current)
         {
             case PatternKind2.Ring:
@@ -382,7 +382,7 @@ internal partial class LayoutNode : IWorkbookObject
     {
         if (useDefaultHeight)
         {
-            return parentHost.Axis.GetDefaultHeight();
+            return parentHost.Axis.Width();
         }
         return cachedHeight;
     }

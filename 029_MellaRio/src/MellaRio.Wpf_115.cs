@@ -486,9 +486,9 @@ internal class ImageRecordFactory
                 state.Items = holder.Items();
                 states.Add(state);
             }
-            collection.Items(states);
-            collection.EndOffset(paragraph.endOffset);
-            collection.StartOffset(paragraph.startOffset);
+            collection.Items = states;
+            collection.EndOffset = paragraph.endOffset;
+            collection.StartOffset = paragraph.startOffset;
             groups.Add(collection);
         }
         itemList.SetItems(groups);

@@ -1014,7 +1014,7 @@ internal partial class NumberFormatter
 
     internal static string FormatNumberSection(string format, double value, bool isDate1904, bool keepPadding)
     {
-        string adjusted = NumberFormatter2.vyd(ref value, format);
+        string adjusted = FormatValue(ref value, format);
         return FormatNumberCore(adjusted, value, isDate1904, keepPadding);
     }
 

@@ -167,7 +167,7 @@ internal class PageWriter2 : PacketBase
 		bufferPos += 4;
 		Array.Copy(BitConverter.GetBytes(block.State2.adci), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
-		Array.Copy(BitConverter.GetBytes(block.State2.adcj), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.State2.LastRow), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
 		foreach (GridPosition position in block.Blocks2)
 		{

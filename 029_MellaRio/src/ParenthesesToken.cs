@@ -10,6 +10,7 @@ using MellaRio.Core.Parser.Biff_Records;
 internal class ParenthesesToken : UnaryOperatorToken
 {
     static int chrLeftParentheses = 40;
+    static FormulaTokenAttribute[] m_attributes;
 
     static ParenthesesToken()
     {

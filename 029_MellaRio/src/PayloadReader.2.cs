@@ -89,8 +89,8 @@ internal class LayoutRect
     public static LayoutRect Create(int x1, int y1, int x2, int y2, int horizontalResolution, int verticalResolution)
     {
         int width = x2 - x1, height = y2 - y1;
-        double horizontalInch = width / NumericHelper2.auth(horizontalResolution);
-        double verticalInch = height / NumericHelper2.auth(verticalResolution);
+        double horizontalInch = width / UnitConverter2.EmuToInches(horizontalResolution);
+        double verticalInch = height / UnitConverter2.EmuToInches(verticalResolution);
         return new LayoutRect(x1, y1, width, height, horizontalInch, verticalInch);
     }
 
@@ -111,19 +111,20 @@ internal class LayoutRect
     public int Height { get { return _Height; } set { _Height = value; } }
     public double DpiX { get { return _HorizontalResolution; } set { _HorizontalResolution = value; } }
     public double DpiY { get { return _VerticalResolution; } set { _VerticalResolution = value; } }
-    public double ScaledWidth { get { return NumericHelper2.ausy((double)_Width, _HorizontalResolution); } }
-    public double ScaledHeight { get { return NumericHelper2.ausy((double)_Height, _VerticalResolution); } }
+    public double ScaledWidth { get { return UnitConverter2.PixelsToPoints((double)_Width, _HorizontalResolution); } }
+    public double ScaledHeight { get { return UnitConverter2.PixelsToPoints((double)_Height, _VerticalResolution); } }
 
     /// <summary>
     /// Both pixel sizes use the same two-step conversion; the Truncated pair below uses a single
     /// different call.
     /// </summary>
-    public int PixelWidth { get { double scaled = NumericHelper2.ausy((double)Width, DpiX); return NumericHelper2.ausy(scaled); } }
-    public int PixelHeight { get { double scaled = NumericHelper2.ausy((double)Height, DpiY); return NumericHelper2.ausy(scaled); } }
-    public int PixelWidthTruncated { get { return NumericHelper2.ausz((double)Width, DpiX); } }
-    public int PixelHeightTruncated { get { return NumericHelper2.ausz((double)Height, DpiY); } }
+    public int PixelWidth { get { double scaled = UnitConverter2.PixelsToPoints((double)Width, DpiX); return UnitConverter2.PointsToEmu(scaled); } }
+    public int PixelHeight { get { double scaled = UnitConverter2.PixelsToPoints((double)Height, DpiY); return UnitConverter2.PointsToEmu(scaled); } }
+    public int PixelWidthTruncated { get { return UnitConverter2.PixelsToTwips((double)Width, DpiX); } }
+    public int PixelHeightTruncated { get { return UnitConverter2.PixelsToTwips((double)Height, DpiY); } }
 }
 
+#if MELLARIO_CACHEERROR_UNUSED // session 32 MR290: the three exceptions repeat ReaderStateException, ReaderLimitException and ReaderValueException (same Guids, same constructors) and are named by no file
 [Guid("ebc25cf6-9120-4283-b972-0e5520d0000B")]
 internal class CacheException : CacheErrorBase
 {
@@ -173,7 +174,9 @@ internal class CacheAccessException : CacheErrorBase
     protected CacheAccessException(System.Runtime.Serialization.SerializationInfo info,
         System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
 }
+#endif
 
+#if MELLARIO_DATACURSOR_UNUSED // session 32 MR290: the two data-import cursors are named by no built file (DataTableCursor only by out SheetDataWriter.5, whose RecordFiller and DataRecordBase are declared nowhere)
 internal class ArgumentCursor : DataRecordBase
 {
     internal string[] names;
@@ -251,6 +254,7 @@ internal class DataTableCursor : DataRecordBase
         return false;
     }
 }
+#endif
 
 internal class PathUtil
 {

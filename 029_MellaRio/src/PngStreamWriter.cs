@@ -136,7 +136,7 @@ internal class PngStreamWriter : PngChunkReader
     private void CopyChunk()
     {
         this.output.Write(this.HeaderBuffer, 0, this.HeaderBuffer.Length);
-        int length = this.ReadInt32();
+        int length = this.ReadInt32;
         if (length < 0)
         {
             return;

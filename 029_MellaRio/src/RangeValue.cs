@@ -1187,8 +1187,8 @@ internal class RangeValue
 		}
 		try
 		{
-			NumberFormatter4 formatter = A_0.rcy();
-			string text = formatter.amdi(0, A_1, A_4, A_5, true);
+			EncodingRouter formatter = A_0.feb();
+			string text = formatter.EncodeBytes(0, A_1, A_4, A_5, true);
 			switch (A_3)
 			{
 			case DataValidationType.List:

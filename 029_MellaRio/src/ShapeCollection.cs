@@ -2240,7 +2240,7 @@ internal partial class ShapeCollection : CollectionBase
 		case ShapeKind.ComboBox:
 		{
 			ColumnCursor cursor = Writer.FormatInfo();
-			cursor.Start(cursor.Start() - 1);
+			cursor.Start = cursor.Start - 1;
 			break;
 		}
 		case ShapeKind.OleObject:

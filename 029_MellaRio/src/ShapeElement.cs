@@ -102,7 +102,7 @@ internal partial class ShapeElement : IWorkbookObject
         PatternKind2 kind;
         if (samples != null && samples.Axis != null)
         {
-            kind = samples.Axis.GetPatternKind();
+            kind = samples.Axis.GetBaseType();
             if (kind == PatternKind2.Solid)
             {
                 elementStyle.SetTextAlign(TextAlign.Left);
@@ -323,7 +323,7 @@ internal partial class ShapeElement : IWorkbookObject
     {
         if (useAxisHeight)
         {
-            return samples.Axis.GetDefaultHeight();
+            return samples.Axis.Offset();
         }
         return cachedHeight;
     }

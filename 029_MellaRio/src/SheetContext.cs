@@ -186,14 +186,14 @@ internal partial class SheetContext
         {
             CellEntry range = Records.GetAt(i);
             if (range.LowerBoundFormula != null
-                && range.LowerBoundFormula().Tokens() != null
-                && range.LowerBoundFormula().Tokens().Length > 0)
+                && range.LowerBoundFormula().Tokens != null
+                && range.LowerBoundFormula().Tokens.Count > 0)
             {
                 RebuildRangeRows(flag, range.LowerBoundFormula());
             }
             if (range.Formula != null
-                && range.Formula().Tokens() != null
-                && range.Formula().Tokens().Length > 0)
+                && range.Formula().Tokens != null
+                && range.Formula().Tokens.Count > 0)
             {
                 RebuildRanges(range.Formula());
             }

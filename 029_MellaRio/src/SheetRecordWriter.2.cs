@@ -96,7 +96,7 @@ internal partial class SheetRecordWriter
                     if (sheet.GetEntries().Count >= 1)
                     {
                         valueEntry = sheet.GetEntries().GetAt(0);
-                        valueEntry.FormulaText(valueReference);
+                        valueEntry.FormulaText = valueReference;
                     }
                     else
                     {
@@ -119,7 +119,7 @@ internal partial class SheetRecordWriter
                 if (sheet.GetEntries().Count >= 1)
                 {
                     columnEntry = sheet.GetEntries().GetAt(0);
-                    columnEntry.FormulaText(columnReference);
+                    columnEntry.FormulaText = columnReference;
                 }
                 else
                 {
@@ -201,7 +201,7 @@ internal partial class SheetRecordWriter
             if (entryIndex < sheet.GetEntries().Count)
             {
                 entry = sheet.GetEntries().GetAt(entryIndex);
-                entry.FormulaText(reference);
+                entry.FormulaText = reference;
             }
             else
             {

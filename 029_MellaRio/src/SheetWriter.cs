@@ -185,7 +185,7 @@ internal partial class SheetWriter {
 						resultRecord.WriteCellValue((ushort)rowIndex, (byte)column, (ushort)format, result, cell.IsDirty(), _globalSubSheet.Document().Settings().Mode, _globalSubSheet.Document().Settings().IsEnabled());
 						resultRecord.Write(cells);
 						if(formula.Handle != null) {
-							if(formula.Handle.IsDataRecord()) {
+							if(formula.Handle.IsHidden) {
 								DataRecordWriter2 dataRecord = new DataRecordWriter2();
 								dataRecord.WriteDataRecord(formula.Handle);
 								dataRecord.Write(cells);

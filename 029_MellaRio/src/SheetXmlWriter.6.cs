@@ -79,15 +79,15 @@ internal partial class SheetXmlWriter
         {
             WriteValueElement(writer, RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
             writer.WriteStartElement(RecordTableEnumerator.b("", 11), null);
-            if (format.Glow().aici())
+            if (format.Glow().FormatIsAuto())
             {
-                string text = ResolveAltText(format.Glow());
+                string text = ResolveValueText(format.Glow());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", 11), text);
                 writer.WriteAttributeString(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
             }
             else
             {
-                string text2 = ResolveAltText(format.Glow());
+                string text2 = ResolveValueText(format.Glow());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", 11), text2);
                 writer.WriteAttributeString(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
             }
@@ -113,7 +113,7 @@ internal partial class SheetXmlWriter
             FontInfo2 font = format.Glow().aiby();
             if (font == null && format.Glow().aicg() != 0)
             {
-                font = format.Glow().aibx();
+                font = format.Glow().BuildRecords();
             }
             WriteCellValue(writer, font, format.Glow().aicj(), format.Glow().aicg(), null);
         }
@@ -188,7 +188,7 @@ internal partial class SheetXmlWriter
         }
         if (format.Marker() != Precision2.Custom)
         {
-            WriteValueElement(writer, RecordTableEnumerator.b("", 11), EnumTextConverter2.ToInvariantString(format.Glow().aica()));
+            WriteValueElement(writer, RecordTableEnumerator.b("", 11), EnumTextConverter2.ToInvariantString(format.Glow().Scale()));
             if (!format.HasHeader())
             {
                 WriteValueElement(writer, RecordTableEnumerator.b("", 11), EnumTextConverter2.ToInvariantString(format.ColumnCount()));

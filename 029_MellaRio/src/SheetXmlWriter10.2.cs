@@ -216,9 +216,9 @@ internal partial class SheetXmlWriter10
     private void WriteRangeList(CellEntry entry, int entryIndex)
     {
         ItemList4 runs = entry.TextRun();
-        if (runs != null && runs.TotalCount() >= 1)
+        if (runs != null && runs.TotalCount >= 1)
         {
-            int count = runs.TotalCount();
+            int count = runs.TotalCount;
             int index = 0;
             TabState previous = null;
             while (index < count)

@@ -10,7 +10,7 @@ internal class SpContainerRecord : RecordContainer2
 	public SpContainerRecord(EscherRecord escher)
 		: base(escher)
 	{
-		Version(15);
+		Version = 15;
 	}
 
 	public SpContainerRecord(EscherRecord escher, byte[] data, int pos)

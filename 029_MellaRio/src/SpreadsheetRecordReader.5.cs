@@ -373,7 +373,7 @@ internal partial class SpreadsheetRecordReader
     private void ProcessPositionRecord(BinaryPart part)
     {
         this.ReadPayload();
-        part.IsLocked(!((this.recordData[18] & 16) == 0));
+        part.IsLocked = !((this.recordData[18] & 16) == 0);
         int left = BitConverter.ToInt32(this.recordData, 0);
         int top = BitConverter.ToInt32(this.recordData, 4);
         if (left >= 0 && top >= 0)

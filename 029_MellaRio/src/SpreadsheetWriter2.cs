@@ -296,9 +296,9 @@ internal class SpreadsheetWriter2
         ShapeCollection shapes = sheet.Sorting();
         shapes.NextId = shapes.NextId + (filters - 1);
         ColumnCursor endCursor = sheet.Sorting().Writer.FormatInfo();
-        endCursor.End(endCursor.End() + (filters - 1));
+        endCursor.End = endCursor.End + (filters - 1);
         ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
-        startCursor.Start(startCursor.Start() + (filters - 1));
+        startCursor.Start = startCursor.Start + (filters - 1);
         this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
       }
       if (sheet.Rows2().ayft())
@@ -320,9 +320,9 @@ internal class SpreadsheetWriter2
           ShapeCollection shapes = sheet.Sorting();
           shapes.NextId = shapes.NextId + (names.Count() - 1);
           ColumnCursor endCursor = sheet.Sorting().Writer.FormatInfo();
-          endCursor.End(endCursor.End() + (names.Count() - 1));
+          endCursor.End = endCursor.End + (names.Count() - 1);
           ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
-          startCursor.Start(startCursor.Start() + (names.Count() - 1));
+          startCursor.Start = startCursor.Start + (names.Count() - 1);
           this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, names.Count() - 1);
         }
       }

@@ -16,7 +16,7 @@ internal class StrokeHolder : IWorkbookPart
 	{
 		primaryPen = new ElementStyle(A_0);
 		secondaryPen = new TileStyle(A_0);
-		secondaryPen.SecondaryColor(A_0.GetPalette(false).GetColor(55));
+		secondaryPen.SecondaryColor = A_0.GetPalette(false).GetColor(55);
 		primaryPen.LineColor(A_0.GetPalette(false).GetColor(40));
 	}
 

@@ -12,7 +12,7 @@ internal class TextMetrics
 	private string familyName;
 	private string fullName;
 	private string filePath;
-	private IndexedCellTable glyphMapper;
+	private ItemCollection7 glyphMapper;
 	private FontStyle style;
 	private int emSize;
 	private int ascent;
@@ -38,7 +38,7 @@ internal class TextMetrics
 	private bool isVertical;
 	private CellFormatTable glyphOutlines;
 	private bool isLoaded;
-	private RecordTable4 headerTable;
+	private RecordTable5 headerTable;
 	private bool hasHinting;
 	private bool usesSubpixel;
 	private int[] glyphOffsets;
@@ -77,10 +77,10 @@ internal class TextMetrics
 	public void FilePath(string value)
 	{ filePath = value; }
 
-	public IndexedCellTable GlyphMapper()
+	public ItemCollection7 GlyphMapper()
 	{ return glyphMapper; }
 
-	public void GlyphMapper(IndexedCellTable value)
+	public void GlyphMapper(ItemCollection7 value)
 	{ glyphMapper = value; }
 
 	public FontStyle Style()
@@ -170,10 +170,10 @@ internal class TextMetrics
 	public void PaddingLeft(int value)
 	{ paddingLeft = value; }
 
-	internal RecordTable4 HeaderTable()
+	internal RecordTable5 HeaderTable()
 	{ return headerTable; }
 
-	internal void HeaderTable(RecordTable4 value)
+	internal void HeaderTable(RecordTable5 value)
 	{ headerTable = value; }
 
 	public int PaddingTop()
@@ -208,7 +208,7 @@ internal class TextMetrics
 
 	public int GetGlyphIndex(char ch)
 	{
-		return glyphMapper.Find((int)ch).Top;
+		return glyphMapper.FindItem((int)ch).FirstColumn();
 	}
 
 	public int MeasureStringWidth(string text)
@@ -216,16 +216,16 @@ internal class TextMetrics
 		int width = 0;
 		for (int i = 0; i < text.Length; i++)
 		{
-			PageMargins margins = glyphMapper.Find((int)text[i]);
-			width += margins.Right;
+			Region2 margins = glyphMapper.FindItem((int)text[i]);
+			width += margins.LastRow();
 		}
 		return width;
 	}
 
 	public float GetCharWidth(char ch, float size)
 	{
-		PageMargins margins = glyphMapper.Find((int)ch);
-		return (float)margins.Right * size / (float)EmSize * 1.3334f;
+		Region2 margins = glyphMapper.FindItem((int)ch);
+		return (float)margins.LastRow() * size / (float)EmSize * 1.3334f;
 	}
 
 	public float MeasureChar(char ch, float size)
@@ -369,8 +369,8 @@ internal class TextMetrics
 		}
 		else
 		{
-			PageMargins margins = GlyphMapper().Find((int)ch);
-			int width = margins.Right;
+			Region2 margins = GlyphMapper().FindItem((int)ch);
+			int width = margins.LastRow();
 			width = FixedPointMath.FixedMultiply(width, result.audd);
 			width = FixedPointMath.RoundTo64(width);
 			result.audj = width + 63 >> 6;
@@ -522,21 +522,21 @@ internal class TextMetrics
 
 	private static int FindLookupValue(int glyphIndex, int pixelSize, LookupIndex lookup)
 	{
-		if (lookup.ycq == null)
+		if (lookup.Entries == null)
 		{
 			return -1;
 		}
-		if (lookup.ycq.Length <= 0)
+		if (lookup.Entries.Length <= 0)
 		{
 			return -1;
 		}
-		LookupSubtable[] subtables = lookup.ycq;
+		LookupSubtable[] subtables = lookup.Entries;
 		for (int i = 0; i < subtables.Length; i++)
 		{
 			LookupSubtable subtable = subtables[i];
-			if (subtable.ahqx == pixelSize && glyphIndex < subtable.ahqz.Length)
+			if (subtable.ahtk == pixelSize && glyphIndex < subtable.ahtm.Length)
 			{
-				return subtable.ahqz[glyphIndex];
+				return subtable.ahtm[glyphIndex];
 			}
 		}
 		return -1;
@@ -575,10 +575,10 @@ internal class TextMetrics
 		try
 		{
 			BinaryStreamReader2 reader = new BinaryStreamReader2(stream);
-			reader.Source().Position = (long)CmapTable().Length;
+			reader.Source().Position = (long)CmapTable().Revision;
 			if (!isVertical)
 			{
-				int count = CmapTable().Checksum / 2;
+				int count = CmapTable().Length / 2;
 				glyphOffsets = new int[count];
 				for (int i = 0; i < count; i++)
 				{
@@ -587,7 +587,7 @@ internal class TextMetrics
 			}
 			else
 			{
-				int count = CmapTable().Checksum / 4;
+				int count = CmapTable().Length / 4;
 				glyphOffsets = new int[count];
 				for (int i = 0; i < count; i++)
 				{
@@ -595,7 +595,7 @@ internal class TextMetrics
 				}
 			}
 			int glyphIndex = GetGlyphIndex(ch);
-			reader.Source().Position = (long)(KernTable().Length + glyphOffsets[glyphIndex]);
+			reader.Source().Position = (long)(KernTable().Revision + glyphOffsets[glyphIndex]);
 			int remaining = glyphOffsets[glyphIndex + 1] - glyphOffsets[glyphIndex];
 			short contourCount = reader.ReadShort();
 			if (remaining <= 0)

@@ -51,7 +51,7 @@ internal class UnaryOperatorToken : FormulaTokenBase
         FormulaTokenAttribute attrInfo;
         if (!_dicNameToToken.TryGetValue(name, out attrInfo))
         {
-            FormulaTokenAttribute[] arrInfos = GetTokenInfoAttributes();
+            FormulaTokenAttribute[] arrInfos = GetTokenAttributes();
             if (arrInfos == null)
                 throw new ArgumentNullException("GetTokenInfoAttributes()");
 
@@ -70,9 +70,9 @@ internal class UnaryOperatorToken : FormulaTokenBase
                 throw new ArgumentNullException("name");
         }
 
-        Value = name;
+        SetText(name);
         TokenCode = attrInfo.Token;
-        SetIsPercent(attrInfo.IsReference);
+        SetVolatileFlag(attrInfo.IsReference);
     }
 
     public UnaryOperatorToken(DataProvider dataProvider, int nOffset, ExcelVersion version)
@@ -107,7 +107,7 @@ internal class UnaryOperatorToken : FormulaTokenBase
         string strSuffix = (string)stackCalc.Pop();
         string strPrefix = (string)stackCalc.Pop();
 
-        if (this.IsPercent())
+        if (this.GetVolatileFlag())
             stackCalc.Push(strPrefix + strSuffix);
         else
             stackCalc.Push(strSuffix + strPrefix);
@@ -115,7 +115,7 @@ internal class UnaryOperatorToken : FormulaTokenBase
 
     public override string ToString(FormulaUtil util, int iRow, int iColumn, bool bIsArrayFormula, NumberFormatInfo numberFormat, bool isR1C1Mode)
     {
-        return Value;
+        return GetText();
     }
 
 	public override string[] ParseOperands( string strValue, ref int iPosition, FormulaUtil util )

@@ -203,9 +203,9 @@ internal partial class WorksheetReader4 : XlsObject {
         var record = (FormulaRecord)RecordFactory2.ltt(TBIFFRecord.Formula);
         formula = UtilityMethods.baia(formula);
         record.Tokens(formulaUtil.baxs(formula, sheet, null, row - 1, column - 1, true));
-        record.FirstValue(row - 1);
-        record.Priority(column - 1);
-        record.ShortValue((ushort)extFormatIndex);
+        record.FirstValue = row - 1;
+        record.Priority = column - 1;
+        record.ShortValue = (ushort)extFormatIndex;
 
         cells.SetCellRecord(row, column, record);
         SetCellValue(sheet, row, column, value, cellType);

@@ -299,8 +299,8 @@ internal partial class WorksheetReader6
     {
         string typeText = reader.GetAttribute("");
         string valueText = reader.GetAttribute("");
-        slot.Owner(EnumTextConverter2.ParseValueKind2(typeText));
-        slot.Index(Convert.ToInt32(valueText));
+        slot.Owner = EnumTextConverter2.ParseValueKind2(typeText);
+        slot.Index = Convert.ToInt32(valueText);
         reader.Skip();
     }
 

@@ -128,11 +128,11 @@ internal partial class WorksheetXmlReader2
 				string overlay = ReadStringValue(reader);
 				if (overlay == RecordTableEnumerator.GetString("", key))
 				{
-					legend.IsVisible(true);
+					legend.IsVisible = true;
 				}
 				else
 				{
-					legend.IsVisible(false);
+					legend.IsVisible = false;
 				}
 			}
 			else

@@ -275,7 +275,7 @@ internal partial class WorksheetXmlReader2
                 {
                     if (parts[0] != null)
                     {
-                        settings.FormulaText(parts[0]);
+                        settings.FormulaText = parts[0];
                     }
                 }
                 catch
@@ -284,7 +284,7 @@ internal partial class WorksheetXmlReader2
                     {
                         if (parts[1] != null)
                         {
-                            settings.FormulaText(parts[1]);
+                            settings.FormulaText = parts[1];
                         }
                     }
                     catch (Exception)
@@ -299,7 +299,7 @@ internal partial class WorksheetXmlReader2
                 {
                     if (parts[0] != null)
                     {
-                        settings.ArrayFormulaText(parts[0]);
+                        settings.ArrayFormulaText = parts[0];
                     }
                 }
                 catch
@@ -308,7 +308,7 @@ internal partial class WorksheetXmlReader2
                     {
                         if (parts[1] != null)
                         {
-                            settings.ArrayFormulaText(parts[1]);
+                            settings.ArrayFormulaText = parts[1];
                         }
                     }
                     catch (Exception)

@@ -272,7 +272,7 @@ internal class XlsxWriter
         string path = RecordTableEnumerator.b("", 2) + fileName;
         SheetPartReader sheet = new SheetPartReader(proxy, item, enabled);
         XmlTextReader reader = OpenXmlPart(recordEnum, path);
-        sheet.ValueConverter(rowReader);
+        sheet.ValueConverter = rowReader;
         sheet.ReadSheetElement(reader);
         reader.Close();
     }

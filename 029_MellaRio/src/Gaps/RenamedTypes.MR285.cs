@@ -5,12 +5,7 @@
 // FontRegistry.BuildGlyphTable = XlsWorkbookLoader.ReadIndexTable, CompressedStringTable.Remap = LzwStringTable.Remap,
 // WorkbookWriter.2.CopyGlyphs = RecordStreamWriter2.CopyRecords, RecordTable4.2.BuildLookup = RecordTable5.BuildIndex.
 global using GlyphVisitor = global::ByteTableReader;
-// The font tables' serializer base of the same rendering: CompressedStringTable, RecordTable4 (.2) and SheetReader4 derive
-// from ReaderBase where their twins LzwStringTable, RecordTable5 and RecordTableLoader derive from RecordSerializerBase;
-// FontRegistry writes aobp.aden()/stringTable.aden() where XlsWorkbookLoader writes mTable/mStyle.SerializeToStream().
-global using ReaderBase = global::RecordSerializerBase;
 // The glyph outline collector both renderings scale glyph points into (DpiConverter.Converter / ScaleHolder.Scaler(), made
 // with 1024f / size) is RelativePath: constructor (float scale) and AddPoint(x, y, onCurve, endOfContour), which
 // WorkbookWriter.2.ReadSimpleGlyph calls by that name at the statement where RecordStreamWriter2.ReadSimple calls aqyy.
-global using PixelScale = global::RelativePath;
 global using spr750 = global::RelativePath;

@@ -269,10 +269,10 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 ClientDataRecord tObject = 
                     (ClientDataRecord)RecordFactory.CreateRecord(TBIFFRecord.OBJ);
                 obj = new CmoSubRecord();
-                obj.ObjectType(TObjType.otText);
-                obj.IsPrintable(true);
-                obj.IsLocked(true);
-                obj.IsDefaultSize(true);
+                obj.ObjectType = TObjType.otText;
+                obj.IsPrintable = true;
+                obj.IsLocked = true;
+                obj.IsDefaultSize = true;
                 EndSubRecord endRecord = new EndSubRecord();
                 tObject.AddObjRecord(obj);
                 tObject.AddObjRecord(endRecord);
@@ -286,11 +286,11 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
             if (OldObjId > 0)
             {
-                obj.ObjectId((ushort)OldObjId);
+                obj.ObjectId = (ushort)OldObjId;
             }
             else
             {
-                obj.ObjectId((ushort)ParentWorkbook.CurrentObjectId);
+                obj.ObjectId = (ushort)ParentWorkbook.CurrentObjectId;
             }
             spContainer.AddChild(this.ctz);
             OptionTable tOptData = SerializeOptions(spContainer);
