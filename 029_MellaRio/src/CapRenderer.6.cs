@@ -244,10 +244,10 @@ internal partial struct CapRenderer
         float num2 = 0f;
         float num3 = 0f;
         float num4 = 0f;
-        double angle = AngleConverter3.ToRadians(slot.rotation());
+        double angle = AngleConverter3.ToRadians(slot.Rotation());
         // cos(90 - θ) equals sin θ, so the width is |w cos θ| + |h sin θ|: the axis-aligned box of
         // the rotated shape. For w 100, h 50 at 90 degrees, the box is 50 wide and 100 tall.
-        double angle2 = AngleConverter3.ToRadians(90 - slot.rotation());
+        double angle2 = AngleConverter3.ToRadians(90 - slot.Rotation());
         num = (float)(slot.shape_width() * Math.Sin(angle));
         num2 = (float)(slot.shape_width() * Math.Cos(angle));
         num3 = (float)(slot.shape_height() * Math.Cos(angle2));
@@ -269,8 +269,8 @@ internal partial struct CapRenderer
         float num2 = 0f;
         float num3 = 0f;
         float num4 = 0f;
-        double angle = AngleConverter3.ToRadians(slot.rotation());
-        double angle2 = AngleConverter3.ToRadians(90 - slot.rotation());
+        double angle = AngleConverter3.ToRadians(slot.Rotation());
+        double angle2 = AngleConverter3.ToRadians(90 - slot.Rotation());
         num = (float)(slot.shape_width() * Math.Sin(angle));
         num2 = (float)(slot.shape_width() * Math.Cos(angle));
         num3 = (float)(slot.shape_height() * Math.Cos(angle2));
@@ -305,8 +305,8 @@ internal partial struct CapRenderer
         float num2 = 0f;
         float num3 = 0f;
         float num4 = 0f;
-        double angle = AngleConverter3.ToRadians(slot.rotation());
-        double angle2 = AngleConverter3.ToRadians(90 - slot.rotation());
+        double angle = AngleConverter3.ToRadians(slot.Rotation());
+        double angle2 = AngleConverter3.ToRadians(90 - slot.Rotation());
         num = (float)(slot.shape_width() * Math.Sin(angle));
         num2 = (float)(slot.shape_width() * Math.Cos(angle));
         num3 = (float)(slot.shape_height() * Math.Cos(angle2));

@@ -36,7 +36,7 @@ internal partial struct LabelRenderer
         }
         preview.PageListHost();
         ItemTextFormat format = axis.Painter();
-        ArrayList items = preview.PageListHost().Items();
+        ArrayList items = preview.PageListHost().PrimaryList;
         float gap = axis.Painter().LabelOffset();
         if (axis.Scaling() != Alignment6.None)
         {

@@ -69,13 +69,13 @@ internal partial struct LabelRenderer
 		ArrayList[] levels;
 		if (axis.Mode2() != 0)
 		{
-			items = preview.PageListHost().AlternateItems();
-			levels = preview.PageListHost().AlternateLevels();
+			items = preview.PageListHost().SecondaryList;
+			levels = preview.PageListHost().SecondaryBuckets;
 		}
 		else
 		{
-			items = preview.PageListHost().Items();
-			levels = preview.PageListHost().Levels();
+			items = preview.PageListHost().PrimaryList;
+			levels = preview.PageListHost().PrimaryBuckets;
 		}
 
 		bool showLabels = true;

@@ -27,12 +27,12 @@ internal partial struct LabelRenderer
         if (axis.Mode2() == 0)
         {
             items = preview.PageListHost().PrimaryList;
-            preview.PageListHost().PrimaryBuckets();
+            _ = preview.PageListHost().PrimaryBuckets;
         }
         else
         {
             items = preview.PageListHost().SecondaryList;
-            preview.PageListHost().SecondaryBuckets();
+            _ = preview.PageListHost().SecondaryBuckets;
         }
 
         float distance = axis.Painter().LabelDistance();
