@@ -18,7 +18,7 @@ internal partial class ColumnBalancer : LayoutBase
         FrameLayoutState state = FrameLayoutState.None;
         double rightSpacing = UseSimpleLayout ? 0.0 : element.ContentWidth();
         double bottomSpacing = UseSimpleLayout ? 0.0 : element.ContentHeight();
-        PrepareFrame();
+        FinishLayout();
 
         if (element.GetOwner() is Paragraph)
         {
@@ -34,7 +34,7 @@ internal partial class ColumnBalancer : LayoutBase
             }
         }
 
-        if (PageBounds.Owner() is Paragraph && !(element.GetOwner() is ParagraphBase) && IsFrameContent(PageBounds.Owner() as Paragraph))
+        if (PageBounds.Owner() is Paragraph && !(element.GetOwner() is ParagraphBase) && IsFloatingFrameParagraph(PageBounds.Owner() as Paragraph))
         {
             LayoutBlock lastLine = PageBounds.Children()[PageBounds.Children().Count - 1];
             Paragraph frameParagraph = PageBounds.Owner() as Paragraph;
@@ -232,7 +232,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
-            if (IsStandaloneTable(table) && !eje().IsCompactMode())
+            if (IsStandaloneTable(table) && !eje().isNewPage)
             {
                 LayoutFrameTable(table);
             }
@@ -280,7 +280,7 @@ internal partial class ColumnBalancer : LayoutBase
             && element.GetOwner() is Paragraph
             && (element.GetOwner() as Paragraph).Format.IsFrame
             && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as LayoutInfo).IsFloating
-            && eje().IsCompactMode())
+            && eje().isNewPage)
         {
             PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(frame.Width, 0f)));
         }

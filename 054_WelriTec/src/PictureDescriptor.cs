@@ -149,6 +149,7 @@ internal partial class PictureDescriptor
 		return 360.0 + normalized;
 	}
 
+#if PICTUREDESCRIPTOR_FROMSHAPE_UNUSED // the constructor from a shape: named by nothing (the built writers use the empty one); its PicfSubType values have no source (WT331 S32)
 	internal PictureDescriptor(ShapeBase shape)
 		: this()
 	{
@@ -213,6 +214,7 @@ internal partial class PictureDescriptor
 		scaleX = (int)Math.Round(sizeF.Width / shape.Width * 1000.0);
 		scaleY = (int)Math.Round(sizeF.Height / shape.Height * 1000.0);
 	}
+#endif
 
 #if WELRITEC_PICF_TOBORDER // ToBorder: named by no file (its twin sprm_AUTOLNUMLVL.ToBorder likewise); over aar, declared nowhere
 	internal Border ToBorder(object value)
@@ -269,6 +271,7 @@ internal partial class PictureDescriptor
 		writer.Write((short)propertyCount);
 	}
 
+#if PICTUREDESCRIPTOR_APPLYTO_UNUSED // ApplyTo: named only by SubDocumentWriter (out of the build) (WT331 S32)
 	internal void ApplyTo(ShapeBase shape)
 	{
 		SizeF sizeF = GetRotatedSize(new SizeF(goalWidth, goalHeight), shape.Rotation);
@@ -306,6 +309,7 @@ internal partial class PictureDescriptor
 			bottomBorder.ᜀ(shape.ShapePr.GetBorders().Bottom);
 		}
 	}
+#endif
 
 	internal bool HasSize
 	{

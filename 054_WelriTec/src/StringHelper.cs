@@ -54,6 +54,7 @@ internal partial class StringHelper
 		return value;
 	}
 
+#if STRINGHELPER_BREAKS_UNUSED // named by nothing; tt (the class of the break characters) is declared in no file (WT331 S32)
 	internal static string ReplaceBreaksWithNewLine(string value)
 	{
 		System.Text.StringBuilder obj = new System.Text.StringBuilder(value);
@@ -69,6 +70,7 @@ internal partial class StringHelper
 		obj.Replace(tt.ᜭ, tt.ᜮ);
 		return obj.ToString();
 	}
+#endif
 
 	internal static string ToUpperFirst(string value)
 	{

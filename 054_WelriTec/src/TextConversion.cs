@@ -54,6 +54,7 @@ internal class TextConversion
         return text;
     }
 
+#if TEXTCONVERSION_SPECIALSPACES_UNUSED // named by nothing (ReplaceVariantSpaces is the called one) (WT331 S32)
     internal static string ReplaceSpecialSpaces(string text)
     {
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(text);
@@ -61,6 +62,7 @@ internal class TextConversion
         stringBuilder.Replace(FieldKeys.uva, FieldKeys.uuz);
         return stringBuilder.ToString();
     }
+#endif
 
     internal static string ReplaceVariantSpaces(string text)
     {

@@ -403,7 +403,7 @@ internal class Border2
 
     private void SetLineWidthCore(double width, bool strict)
     {
-        double clamped = AngleConverter.ᜁ(width,
+        double clamped = MathHelper.Clamp(width,
           0,
           MaxLineWidth);
 
@@ -419,7 +419,7 @@ internal class Border2
 
         if (IsExtendedStyle())
         {
-            rawWidth = AngleConverter.ᜂ(clamped);
+            rawWidth = MathHelper.RoundToInt(clamped);
         }
         else
         {

@@ -2,8 +2,8 @@
 using System.Drawing;
 
 /// <summary>
-/// A document item that the layout places and the page renderer draws: XmlParagraphItem2 implements it (so did the shape class rendering ShapeItem.cs, out of the build),
-/// IMeasurableShape and ITextRenderer extend it, the line fitters split text runs into pieces of it.
+/// A document item that the layout places and the page renderer draws: XmlParagraphItem2 and the shape class rendering ShapeItem.cs
+/// implemented it (both out of the build), ITextRenderer extends it, the line fitters split text runs into pieces of it.
 /// </summary>
 internal interface DocElement
 {
