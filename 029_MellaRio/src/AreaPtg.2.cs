@@ -184,7 +184,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
     public virtual FormulaToken GetFormulaToken()
     {
         int index = GetAreaIndex();
-        return AreaErrPtg.GetErrorToken(index);
+        return AreaErrPtg.GetTokenCode(index);
     }
 
     protected bool IsSingleRowFullWidth(IWorkbook workbook)

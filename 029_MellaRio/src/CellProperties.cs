@@ -548,6 +548,7 @@ internal class CellProperties
         return parent;
     }
 
+#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: the axis title of this B rendering of ChartElementFormat (twin LinkedSeries/DataLabels, which build ChartLabel); its title class ShapeFormat2.2.cs is out (a repeat of ChartLabel, mtasm.cs) and no file calls these
     public void SetParent(LegendPosition newParent)
     {
         if (parent != newParent)
@@ -581,12 +582,14 @@ internal class CellProperties
     {
         return comment;
     }
+#endif
 
     public bool IsCommentHidden()
     {
         return isCommentHidden;
     }
 
+#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: the axis title switch (twin ChartElementFormat.IsEnabled(bool)); title class out as above, no file calls it
     public void SetCommentHidden(bool hidden)
     {
         switch (hidden)
@@ -602,6 +605,7 @@ internal class CellProperties
         }
         isCommentHidden = hidden;
     }
+#endif
 
     internal void SetCommentHiddenRaw(bool hidden)
     {
@@ -714,6 +718,7 @@ internal class CellProperties
         isMerged = merged;
     }
 
+#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: copies the axis title through Comment() (out above); no file calls it
     internal void CopyFrom(CellProperties source, CopyOptions options)
     {
         kind = source.kind;
@@ -812,6 +817,7 @@ internal class CellProperties
             filterList.CopyAll(source.filterList);
         }
     }
+#endif
 
     internal StyleSource2 LineBorderValue()
     {

@@ -181,7 +181,6 @@ internal class LayoutWriter
 		attributes.abkr(RecordKind3.Anchored);
 	}
 
-#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: takes the title class of ShapeFormat2.2.cs (out, a repeat of ChartLabel), not the built line format ShapeFormat2; called by no file
 	internal void WriteAnchorLayout(Worksheet2 worksheet, ShapeFormat2 shape)
 	{
 		int num = 15;
@@ -202,5 +201,4 @@ internal class LayoutWriter
 			shape.SetHiddenFlag(true);
 		}
 	}
-#endif
 }

@@ -23,7 +23,7 @@ internal class RecordXmlWriter
     private RecordXmlWriter(PictureContext context, ChartItem item)
     {
         this.pictureContext = context;
-        this.workbook = context.afch.zkz;
+        this.workbook = context.Writer.Workbook;
         this.item = item;
     }
 
@@ -31,7 +31,7 @@ internal class RecordXmlWriter
     {
         this.isValueContext = true;
         this.valueContext = context;
-        this.workbook = context.apiv.zkz;
+        this.workbook = context.Writer.Workbook;
     }
 
     private bool WriteShapeProperties(XmlTextWriter writer)

@@ -25,15 +25,15 @@ internal partial class ShapeXmlWriter2
         int key = 6;
         m_chartNamespace = RecordTableEnumerator.b("", key);
         m_context = context;
-        m_dpiX = m_context.apiv.zkz.adbc().rii();
-        m_shape = m_context.apin;
+        m_dpiX = m_context.Writer.Workbook.adbc().rii();
+        m_shape = m_context.Drawing;
         m_pictureCache = context.Context;
-        if (m_context.apio == SizeKind.Relative)
+        if (m_context.Kind == SizeKind.Relative)
             m_prefix = RecordTableEnumerator.b("", key);
         else
             m_prefix = RecordTableEnumerator.b("", key);
-        if (context.apin.Offset != null)
-            m_properties = context.apin.Offset.Options;
+        if (context.Drawing.Offset != null)
+            m_properties = context.Drawing.Offset.Options;
     }
 
     #endregion
@@ -45,9 +45,9 @@ internal partial class ShapeXmlWriter2
     internal void WriteShape(XmlTextWriter writer)
     {
         int key = 12;
-        if (!m_context.apix)
+        if (!m_context.Handled)
         {
-            switch (m_context.apio)
+            switch (m_context.Kind)
             {
                 case SizeKind.Absolute:
                     writer.WriteStartElement(RecordTableEnumerator.b("", key));
@@ -63,7 +63,7 @@ internal partial class ShapeXmlWriter2
                     writer.WriteStartElement(RecordTableEnumerator.b("", key));
                     break;
             }
-            if (m_context.apio == SizeKind.TwoCell && m_shape.State() != ScaleMode.TwoCell)
+            if (m_context.Kind == SizeKind.TwoCell && m_shape.State() != ScaleMode.TwoCell)
             {
                 string editAs = EnumTextConverter2.ToLabel(m_shape.State());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), editAs);
@@ -76,7 +76,7 @@ internal partial class ShapeXmlWriter2
         WriteGroupShape(writer);
         WriteAutoShape(writer);
 
-        if (!m_context.apix)
+        if (!m_context.Handled)
         {
             WriteClientData(writer);
             writer.WriteEndElement();
@@ -86,9 +86,9 @@ internal partial class ShapeXmlWriter2
     internal void WriteShapeContent(XmlTextWriter writer)
     {
         int key = 2;
-        if (!m_context.apix)
+        if (!m_context.Handled)
         {
-            switch (m_context.apio)
+            switch (m_context.Kind)
             {
                 case SizeKind.Absolute:
                     writer.WriteStartElement(RecordTableEnumerator.b("", key));
@@ -104,7 +104,7 @@ internal partial class ShapeXmlWriter2
                     writer.WriteStartElement(RecordTableEnumerator.b("", key));
                     break;
             }
-            if (m_context.apio == SizeKind.TwoCell && m_shape.State() != ScaleMode.TwoCell)
+            if (m_context.Kind == SizeKind.TwoCell && m_shape.State() != ScaleMode.TwoCell)
             {
                 string editAs = EnumTextConverter2.ToLabel(m_shape.State());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), editAs);
@@ -114,7 +114,7 @@ internal partial class ShapeXmlWriter2
 
         WriteWordArtShape(writer);
 
-        if (!m_context.apix)
+        if (!m_context.Handled)
         {
             WriteClientData(writer);
             writer.WriteEndElement();
@@ -139,7 +139,7 @@ internal partial class ShapeXmlWriter2
         for (int i = 0; i < children.Length; i++)
         {
             CellValueContext childContext = new CellValueContext(m_pictureCache, children[i]);
-            childContext.apix = true;
+            childContext.Handled = true;
             ShapeXmlWriter2 childWriter = new ShapeXmlWriter2(childContext);
             childWriter.WriteShape(writer);
         }
@@ -171,7 +171,7 @@ internal partial class ShapeXmlWriter2
     private void WriteClientData(XmlTextWriter writer)
     {
         int key = 15;
-        if (m_context.apio == SizeKind.Relative)
+        if (m_context.Kind == SizeKind.Relative)
             return;
 
         string raw = GetRawXml(CellFlags.ClientData);
@@ -263,22 +263,22 @@ internal partial class ShapeXmlWriter2
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Left.Name);
-        RecordXmlWriter.WriteCellValue(writer, references.Left.Data, -1, m_context.apiv.zkz);
+        RecordXmlWriter.WriteCellValue(writer, references.Left.Data, -1, m_context.Writer.Workbook);
         writer.WriteEndElement();
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Top.Name);
-        RecordXmlWriter.WriteCellValue(writer, references.Top.Data, -1, m_context.apiv.zkz);
+        RecordXmlWriter.WriteCellValue(writer, references.Top.Data, -1, m_context.Writer.Workbook);
         writer.WriteEndElement();
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Right.Name);
-        RecordXmlWriter.WriteCellValue(writer, references.Right.Data, -1, m_context.apiv.zkz);
+        RecordXmlWriter.WriteCellValue(writer, references.Right.Data, -1, m_context.Writer.Workbook);
         writer.WriteEndElement();
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Bottom.Name);
-        RecordXmlWriter.WriteCellValue(writer, references.Bottom.Data, -1, m_context.apiv.zkz);
+        RecordXmlWriter.WriteCellValue(writer, references.Bottom.Data, -1, m_context.Writer.Workbook);
         writer.WriteEndElement();
 
         writer.WriteEndElement();
@@ -331,12 +331,12 @@ internal partial class ShapeXmlWriter2
         SourceEntry source;
         if (m_shape.Mode() != ShapeKind.TextBox)
         {
-            source = SourceEntry.FromNodeSource(props, m_context.apiv.zkz);
+            source = SourceEntry.FromNodeSource(props, m_context.Writer.Workbook);
             SheetXmlWriter.WriteRichText(writer, source);
             return;
         }
 
-        source = SourceEntry.FromWrapper((SheetRecord3)m_shape, m_context.apiv.zkz);
+        source = SourceEntry.FromWrapper((SheetRecord3)m_shape, m_context.Writer.Workbook);
         if (props.Text() == null && props.Span() > 0)
             SheetXmlWriter.WriteElementContent(writer, source);
         else
@@ -687,7 +687,7 @@ internal partial class ShapeXmlWriter2
     private void WritePicture(XmlTextWriter writer)
     {
         int key = 8;
-        if (m_context.apin.Mode() != ShapeKind.Picture)
+        if (m_context.Drawing.Mode() != ShapeKind.Picture)
             return;
 
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
@@ -704,16 +704,16 @@ internal partial class ShapeXmlWriter2
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         if (!m_context.apir)
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.apiq);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.RelationId);
         else
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.apiq);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.RelationId);
 
-        if (m_context.apin.Handle().ColorSlots != null)
+        if (m_context.Drawing.Handle().ColorSlots != null)
             WriteBlipColors(writer);
-        if (m_context.apin.Handle().Items != null)
+        if (m_context.Drawing.Handle().Items != null)
         {
-            for (int i = 0; i < m_context.apin.Handle().Items.Count; i++)
-                writer.WriteRaw((string)m_context.apin.Handle().Items[i]);
+            for (int i = 0; i < m_context.Drawing.Handle().Items.Count; i++)
+                writer.WriteRaw((string)m_context.Drawing.Handle().Items[i]);
         }
         writer.WriteEndElement();
 
@@ -733,10 +733,10 @@ internal partial class ShapeXmlWriter2
         int key = 8;
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        RecordXmlWriter.WriteCellValue(writer, m_context.apin.Handle().ColorSlots.ajkg.bagm, m_context.apin.Handle().ColorSlots.ajkh, m_context.apiv.zkz);
+        RecordXmlWriter.WriteCellValue(writer, m_context.Drawing.Handle().ColorSlots.ajkg.bagm, m_context.Drawing.Handle().ColorSlots.ajkh, m_context.Writer.Workbook);
         writer.WriteEndElement();
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        RecordXmlWriter.WriteCellValue(writer, m_context.apin.Handle().ColorSlots.ajki.bagm, m_context.apin.Handle().ColorSlots.ajkj, m_context.apiv.zkz);
+        RecordXmlWriter.WriteCellValue(writer, m_context.Drawing.Handle().ColorSlots.ajki.bagm, m_context.Drawing.Handle().ColorSlots.ajkj, m_context.Writer.Workbook);
         writer.WriteEndElement();
         writer.WriteEndElement();
     }
@@ -780,7 +780,7 @@ internal partial class ShapeXmlWriter2
     private void WriteChartFrame(XmlTextWriter writer)
     {
         int key = 3;
-        if (m_context.apin.Mode() != ShapeKind.Chart)
+        if (m_context.Drawing.Mode() != ShapeKind.Chart)
             return;
 
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
@@ -795,7 +795,7 @@ internal partial class ShapeXmlWriter2
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.apiq);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.RelationId);
         writer.WriteEndElement();
         writer.WriteEndElement();
         writer.WriteEndElement();
@@ -937,7 +937,7 @@ internal partial class ShapeXmlWriter2
         if (flipVertical)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 
-        int dpiY = m_context.apiv.zkz.adbc().rgm();
+        int dpiY = m_context.Writer.Workbook.adbc().rgm();
         int x = 0;
         int y = 0;
         int width = 0;
@@ -953,7 +953,7 @@ internal partial class ShapeXmlWriter2
         }
         else
         {
-            if (m_context.apio != SizeKind.Relative)
+            if (m_context.Kind != SizeKind.Relative)
             {
                 x = EnumTextConverter2.PixelsToEmu(m_shape.ResolveWidth(), m_dpiX);
                 y = EnumTextConverter2.PixelsToEmu(m_shape.GetFrozenExtent(), dpiY);
@@ -964,9 +964,9 @@ internal partial class ShapeXmlWriter2
                 m_shape.GetPlacement(out left, out top, out right, out bottom);
                 double relativeX = Math.Min(1d, left / 4000d);
                 double relativeY = Math.Min(1d, top / 4000d);
-                double offsetX = relativeX * m_context.apit.ptf().GetWidthPixels();
+                double offsetX = relativeX * m_context.Sheet.ptf().GetWidthPixels();
                 x = EnumTextConverter2.PixelsToEmu((int)offsetX, m_dpiX);
-                double offsetY = relativeY * m_context.apit.ptf().GetHeightPixels();
+                double offsetY = relativeY * m_context.Sheet.ptf().GetHeightPixels();
                 y = EnumTextConverter2.PixelsToEmu((int)offsetY, dpiY);
             }
             width = EnumTextConverter2.PixelsToEmu(m_shape.GetWidthPixels(), m_dpiX);
@@ -1320,7 +1320,7 @@ internal partial class ShapeXmlWriter2
 
     private void WriteAnchorPosition(XmlTextWriter writer)
     {
-        switch (m_context.apio)
+        switch (m_context.Kind)
         {
             case SizeKind.Absolute:
                 WriteAbsoluteAnchor(writer);
