@@ -102,14 +102,14 @@ internal partial class ColumnBalancer : LayoutBase
                 if (resumeItem != null && !resumeBounds.IsEmpty && pushedCount <= section.Columns.Count)
                 {
                     section.ReLayout = true;
-                    SectionLayouter sectionLayouter = eix.Self();
+                    SectionLayouter sectionLayouter = (eix as SectionLayouter).Self;
                     // Item index and document column index are rewound by the number of removed
                     // blocks; the rewound item index is then used to pick the column width, e.g. 2
                     // removed from index 3 selects Columns[1].
                     sectionLayouter.ItemIndex = sectionLayouter.ItemIndex - pushedCount;
                     DocumentPaginator documentLayouter = eje().rra().GetInstance();
                     documentLayouter.SetColumnIndex(documentLayouter.GetColumnIndex() - pushedCount);
-                    int columnIndex = eix.Self().ItemIndex();
+                    int columnIndex = (eix as SectionLayouter).Self.ItemIndex;
                     eje().rra().GetInstance().SetCurrentY(section.Columns[columnIndex].Width + section.Columns[columnIndex].Space);
                     eir = resumeItem;
                     eiq = resumeItem;
@@ -240,7 +240,7 @@ internal partial class ColumnBalancer : LayoutBase
         RectangleF balancedBounds = new RectangleF(origin, new SizeF(targetSection.Columns[0].Width, balancedHeight));
         targetSection.ReLayout = true;
         targetSection.Height = balancedHeight;
-        eix.Self().ItemIndex(0);
+        (eix as SectionLayouter).Self.ItemIndex = 0;
         // Layout restarts at the first item and column index 1 with the first column's width plus
         // spacing.
         eje().rra().GetInstance().SetColumnIndex(1);

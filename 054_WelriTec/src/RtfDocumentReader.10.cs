@@ -30,7 +30,7 @@ internal partial class RtfDocumentReader : IDisposable
 
         if (GetCurrentParagraph().LastItem != null && currentShape != null
             && ((currentShape.IsImage && !currentShape.HasImageBytes) || hasEndMark)
-            && GetCurrentParagraph().LastItem is ShapeGroup)
+            && (GetCurrentParagraph().LastItem as PictureParagraph)?.Shape is ShapeGroup)
         {
             currentShape.SetShapeProperty(4102, DecodeHexToBytes(hexData));
             isOpenGroup = false;
@@ -40,8 +40,8 @@ internal partial class RtfDocumentReader : IDisposable
         DocPicture newPicture = CreatePicture(hexData);
         if (GetCurrentParagraph().LastItem != null && currentShape != null
             && ((currentShape.IsImage && !currentShape.HasImageBytes) || hasEndMark)
-            && GetCurrentParagraph().LastItem is ShapeObject
-            && !(GetCurrentParagraph().LastItem is ShapeGroup)
+            && GetCurrentParagraph().LastItem is PictureParagraph
+            && !((GetCurrentParagraph().LastItem as PictureParagraph).Shape is ShapeGroup)
             && lastFontName.ToLower() != "")
         {
             newPicture.IsHeaderPicture = currentShape.IsHeaderAutoShape;
