@@ -275,22 +275,22 @@ internal partial class DocumentReader : ContentReaderBase
                     shading.SetPatternColor(MeasureConverter.dip(jhn()));
                     break;
                 case RTFHelper.ShdThemeFill:
-                    shading.adlv(jhn());
+                    shading.SetComment(jhn());
                     break;
                 case RTFHelper.ShdThemeFillShade:
                     shading.adly(jhn());
                     break;
                 case RTFHelper.ShdThemeColor:
-                    shading.SetColor(jhn());
+                    shading.SetCaption(jhn());
                     break;
                 case RTFHelper.ShdThemeFillTint:
                     shading.adlx(jhn());
                     break;
                 case RTFHelper.ShdThemeShade:
-                    shading.adlr(jhn());
+                    shading.SetAlias(jhn());
                     break;
                 case RTFHelper.ShdThemeTint:
-                    shading.adme(jhn());
+                    shading.SetTitle(jhn());
                     break;
                 default:
                     break;

@@ -69,9 +69,9 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         get { return document; }
     }
 
-    internal DocumentHost HostContext
+    internal FormatHandler HostContext
     {
-        get { return context.Host; }
+        get { return context.Options; }
     }
 
     internal MarkupWriter Writer

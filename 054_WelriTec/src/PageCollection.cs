@@ -199,8 +199,9 @@ internal partial class ImageCollection
         try
         {
             MemoryStream stream = new MemoryStream();
-            CompressWriter writer = new CompressWriter(stream, true);
-            writer.ᜂ(data, 0, data.Length, true);
+            ZlibDataStream writer = new ZlibDataStream(stream, CompressionMode.Compress, true);
+            writer.Write(data, 0, data.Length);
+            writer.Close();
             stream.Close();
             result = stream.ToArray();
         }
@@ -225,13 +226,13 @@ internal partial class ImageCollection
         try
         {
             MemoryStream input = new MemoryStream(data);
-            ReadStreamWrapper reader = new ReadStreamWrapper(input);
+            ZlibDataStream reader = new ZlibDataStream(input, CompressionMode.Decompress);
             MemoryStream output = new MemoryStream();
             byte[] buffer = new byte[4096];
             int read = 0;
             do
             {
-                read = reader.ᜀ(buffer, 0, buffer.Length);
+                read = reader.Read(buffer, 0, buffer.Length);
                 if (read > 0)
                 {
                     output.Write(buffer, 0, read);

@@ -783,7 +783,7 @@ internal class ShapeAttributes : FormatBase
             case 777:
                 return Choice400.Value0;
             case 778:
-                return ShapeFlipMode.const_0;
+                return ResultCode.Code0;
             case 824:
                 return false;
             case 825:

@@ -110,7 +110,7 @@ internal partial class FormatHelper
 
 	internal static string FormatBytes(byte[] A_0, int A_1)
 	{
-		return PatternMatcher.ᜀ(A_0, A_1, 4, true);
+		return SupportUtils.FormatHex(A_0, A_1, 4, true);
 	}
 
 	internal static string ToHexString(int A_0)
@@ -139,7 +139,7 @@ internal partial class FormatHelper
 
 	internal static int ParseHexInt32(string A_0)
 	{
-		if (A_0.Length != 8 && PatternMatcher.ᜅ(A_0))
+		if (A_0.Length != 8 && SupportUtils.IsAllDigits(A_0))
 		{
 			return (int)(sprẬ.ᜅ(A_0) & 0xFFFFFFFFL);
 		}
@@ -202,7 +202,7 @@ internal partial class FormatHelper
 		{
 			for (int i = 0; i < A_0.Length; i++)
 			{
-				if (!PatternMatcher.ᜀ(A_0[i]))
+				if (!SupportUtils.IsHexDigit(A_0[i]))
 				{
 					return false;
 				}
@@ -223,7 +223,7 @@ internal partial class FormatHelper
 	internal static int ParseVersion(string A_0)
 	{
 		int result = 0;
-		if (PatternMatcher.ᜋ(A_0))
+		if (SupportUtils.HasText(A_0))
 		{
 			string[] array = A_0.Split('.');
 			int num = sprẬ.ᜑ(array[0]);
@@ -239,12 +239,12 @@ internal partial class FormatHelper
 
 	internal static string BytesToString(byte[] A_0)
 	{
-		return kr.ᜀ(A_0, BookmarkStart.b("", 7));
+		return Base64Lines.WrapBase64(A_0, BookmarkStart.b("", 7));
 	}
 
 	internal static int ParseTrailingNumber(string A_0)
 	{
-		if (!PatternMatcher.ᜋ(A_0))
+		if (!SupportUtils.HasText(A_0))
 		{
 			return int.MinValue;
 		}
@@ -527,7 +527,7 @@ internal class MailMergeOptions
 	[SpecialName]
 	public void SetPrimaryField(string A_0)
 	{
-		PatternMatcher.ᜀ((object)A_0, BookmarkStart.b("", 10));
+		SupportUtils.ThrowIfNull((object)A_0, BookmarkStart.b("", 10));
 		primaryField = A_0;
 	}
 
@@ -540,7 +540,7 @@ internal class MailMergeOptions
 	[SpecialName]
 	public void SetSecondaryField(string A_0)
 	{
-		PatternMatcher.ᜀ((object)A_0, BookmarkStart.b("", 12));
+		SupportUtils.ThrowIfNull((object)A_0, BookmarkStart.b("", 12));
 		secondaryField = A_0;
 	}
 
