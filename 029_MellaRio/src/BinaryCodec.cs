@@ -22,7 +22,7 @@ internal class BinaryCodec
       // The last entry in the buffer ends at the text length; every other entry ends where the
       // next entry starts.
       if (offset + 4 == A_3.Length)
-        segmentEnd = A_2.Text.Length;
+        segmentEnd = A_2.Text().Length;
       else
         segmentEnd = (int) System.BitConverter.ToUInt16(A_3, offset + 4);
       CellReference reference = A_2.FindOrAddSegment(segmentStart, segmentEnd - segmentStart);

@@ -156,7 +156,7 @@ internal class CellCollection2
         {
             foreach (FormulaCell cell in this.cells)
             {
-                if (cell.SharedFormula.HasValue)
+                if (cell.SharedFormula().HasValue)
                 {
                     return true;
                 }
@@ -205,7 +205,7 @@ internal class CellCollection2
                 case ValueKind3.Expression:
                     return includeExpressions;
                 case ValueKind3.CellValue:
-                    if (cell.HasSpecialCategory || cell.SharedFormula.HasValue)
+                    if (cell.HasSpecialCategory || cell.SharedFormula().HasValue)
                     {
                         return true;
                     }
@@ -276,8 +276,8 @@ internal class CellCollection2
         FormulaCell cell = new FormulaCell(this);
         cell.Category(category);
         cell.Kind(kind);
-        cell.FormulaText = formula;
-        cell.SharedFormulaText = sharedFormula;
+        cell.FormulaText(formula);
+        cell.SharedFormulaText(sharedFormula);
         cells.Add(cell);
         cell.Offset(Context.CellOffset);
         Context.CellOffset++;

@@ -897,21 +897,21 @@ internal class CellRange2
 
    private void MoveCellRecord(int source, int target)
    {
-      int index = this.worksheet.Cells.aogm(source);
+      int index = this.worksheet.Cells().aogm(source);
 
       if (index == -1)
       {
-         index = this.worksheet.Cells.aogm(target);
+         index = this.worksheet.Cells().aogm(target);
 
          if (index != -1)
-            this.worksheet.Cells.RemoveAt(index);
+            this.worksheet.Cells().RemoveAt(index);
 
          return;
       }
 
-      Cell item = this.worksheet.Cells.aogh(index);
+      Cell item = this.worksheet.Cells().aogh(index);
 
-      this.worksheet.Cells.RemoveAt(index);
+      this.worksheet.Cells().RemoveAt(index);
 
       this.worksheet.Cells[target].vlt(item);
    }
@@ -1141,17 +1141,17 @@ internal class CellRange2
       {
          for (int column = to.EndRow; column < to.EndRow + columns; column++)
          {
-            int index = this.worksheet.Cells.aogm(column);
+            int index = this.worksheet.Cells().aogm(column);
             if (index != -1)
-               this.worksheet.Cells.RemoveAt(index);
+               this.worksheet.Cells().RemoveAt(index);
          }
 
          for (int column = from.EndRow; column <= from.EndColumn; column++)
          {
-            int index = source.worksheet.Cells.aogm(column);
+            int index = source.worksheet.Cells().aogm(column);
             if (index != -1)
             {
-               Cell entry = source.worksheet.Cells.aogh(index);
+               Cell entry = source.worksheet.Cells().aogh(index);
                Cell target = this.worksheet.Cells[entry.vlp() + to.EndRow - from.EndRow];
                target.vlt(entry);
             }
@@ -1576,17 +1576,17 @@ internal class CellRange2
       {
          for (int column = to.EndRow; column < to.EndRow + columns; column++)
          {
-            int index = this.worksheet.Cells.aogm(column);
+            int index = this.worksheet.Cells().aogm(column);
             if (index != -1)
-               this.worksheet.Cells.RemoveAt(index);
+               this.worksheet.Cells().RemoveAt(index);
          }
 
          for (int column = from.EndRow; column <= from.EndColumn; column++)
          {
-            int index = source.worksheet.Cells.aogm(column);
+            int index = source.worksheet.Cells().aogm(column);
             if (index != -1)
             {
-               Cell entry = source.worksheet.Cells.aogh(index);
+               Cell entry = source.worksheet.Cells().aogh(index);
                Cell target = this.worksheet.Cells[entry.vlp() + to.EndRow - from.EndRow];
                target.vlt(entry);
             }

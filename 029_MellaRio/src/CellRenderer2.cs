@@ -704,7 +704,7 @@ internal partial struct CellRenderer2
         int frameTop = top - CellMargin;
         int frameWidth = label.GetIsCollapsed() ? width + 2 * CellMargin : width;
         int frameHeight = height + 2 * CellMargin;
-        label.GetDocument().Bounds = new Rectangle(frameLeft, frameTop, frameWidth, frameHeight);
+        label.GetDocument().Bounds(new Rectangle(frameLeft, frameTop, frameWidth, frameHeight));
         BrushFactory3.FillRectangle(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().GetTextFlow());
         LineStyleRenderer.DrawRectangleOutline(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().GetFormatSettings());
 

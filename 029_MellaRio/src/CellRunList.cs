@@ -439,7 +439,7 @@ internal partial class CellRunList : CollectionBase
 			return;
 
 		Track block = (Track)InnerList[CursorBlock];
-		block.Events.RemoveAt(CursorCell);
+		block.Events().RemoveAt(CursorCell);
 		CellTotal--;
 		if (CellTotal == 0)
 		{
@@ -455,9 +455,9 @@ internal partial class CellRunList : CollectionBase
 			for (; CursorBlock >= 0; CursorBlock--)
 			{
 				block = (Track)InnerList[CursorBlock];
-				if (block.Events.Count != 0)
+				if (block.Events().Count != 0)
 				{
-					CursorCell = block.Events.Count - 1;
+					CursorCell = block.Events().Count - 1;
 					return;
 				}
 			}
@@ -944,7 +944,7 @@ internal partial class CellRunList : CollectionBase
 		for (int i = 0; i < source.Count; i++)
 		{
 			Track from = source.BlockAt(i);
-			Track to = AppendNewBlock(from.channel, from.Events.Count);
+			Track to = AppendNewBlock(from.channel, from.Events().Count);
 			to.CopyFrom(from, properties);
 			for (int j = 0; j < from.Count(); j++)
 			{

@@ -115,7 +115,7 @@ internal struct ChartLabelLayout2
 			bounds.Height-=10;
 		}
 		bounds = ComputePlotArea(A_0, series, bounds, array2, array, array3);
-		A_1.GetPlotArea().Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		A_1.GetPlotArea().Bounds(new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 		RoundedPainter.PaintRoundedBorder(A_0, A_1.GetPlotArea());
 
 		PieChart2 pieChart = new PieChart2(bounds.X, bounds.Y, bounds.Width, bounds.Height, array2, array, A_1.get_ZoomFactor(), array3, points);

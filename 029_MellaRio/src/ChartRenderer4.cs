@@ -955,7 +955,7 @@ internal partial struct ChartRenderer4
 					{
 						textRect = new Rectangle((int)trendline.Origin.X - textSize.Width / 2, (int)trendline.Origin.Y + 10, textSize.Width, textSize.Height);
 					}
-					textOverlay.GetDocument().Bounds = textRect;
+					textOverlay.GetDocument().Bounds(textRect);
 					textOverlay.GetDocument().Layout();
 					RectangleF textBounds = new RectangleF((float)textOverlay.GetDocument().currentBounds.X, (float)textOverlay.GetDocument().currentBounds.Y, (float)textOverlay.GetDocument().currentBounds.Width, (float)textOverlay.GetDocument().currentBounds.Height);
 					CellRenderer2.ClipToPage(ref textBounds, trendline.GetWorkbook());
@@ -1248,7 +1248,7 @@ internal partial struct ChartRenderer4
 			{
 				labelBounds = new RectangleF(trendline.Origin.X - width / 2f, trendline.Origin.Y + 10f, width, height);
 			}
-			overlay.GetDocument().Bounds = Rectangle.Round(labelBounds);
+			overlay.GetDocument().Bounds(Rectangle.Round(labelBounds));
 			overlay.GetDocument().Layout();
 			RectangleF contentBounds = GraphicsUtilities.ToRectangleF(GraphicsUtilities.CloneRectangle(overlay.GetDocument().currentBounds));
 			CellRenderer2.ClipToPage(ref contentBounds, trendline.GetWorkbook());

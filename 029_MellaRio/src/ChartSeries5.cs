@@ -37,7 +37,7 @@ internal class ChartSeries5
     {
         get
         {
-            return m_collection.ParentSheet.HasFormulaValue;
+            return m_collection.ParentSheet().HasFormulaValue();
         }
     }
 
@@ -81,7 +81,7 @@ internal class ChartSeries5
     {
         get
         {
-            return m_collection.ParentSheet.Book.Document.Context;
+            return m_collection.ParentSheet().Book().Document.Context;
         }
     }
 
@@ -94,9 +94,9 @@ internal class ChartSeries5
     {
             m_name = value;
             SheetRegion region = m_collection.ParentSheet();
-            if (region.IsUnitScale)
+            if (region.IsUnitScale())
             {
-                Allocator allocator = region.Book.Document.Allocator;
+                Allocator allocator = region.Book().Document.Allocator;
                 allocator.GetCellFlagged(region.FirstRow, Position(), false).ParseAndSetText(value);
             }
         }
@@ -123,7 +123,7 @@ internal class ChartSeries5
 
     internal int Position()
     {
-            return m_collection.ParentSheet.FirstColumn + Offset;
+            return m_collection.ParentSheet().FirstColumn() + Offset();
         }
 
     public CellKind4 Kind()
@@ -137,9 +137,9 @@ internal class ChartSeries5
                 return;
             SheetRegion region = m_collection.ParentSheet();
             m_kind = value;
-            if (!region.IsCollapsed)
+            if (!region.IsCollapsed())
                 return;
-            Allocator allocator = region.Book.Document.Allocator;
+            Allocator allocator = region.Book().Document.Allocator;
             Cell cell = allocator.GetCellFlagged(region.LastRow, Position(), false);
             if (value != CellKind4.None)
                 cell.Text(BuildFormula(value));
@@ -162,7 +162,7 @@ internal class ChartSeries5
         int number = GetFunctionNumber(kind);
         builder.Append(number);
         builder.Append("");
-        CellRange6 range = m_collection.ParentSheet.CreateRangeInfo();
+        CellRange6 range = m_collection.ParentSheet().CreateRangeInfo();
         string address = FormatDetector.FormatCellAddress(range.FirstColumn, Position());
         builder.Append(address);
         builder.Append("");
@@ -277,7 +277,7 @@ internal class ChartSeries5
             if (HeadCell == null)
             {
                 HeadCell = new CellFormat7(Workbook);
-                HeadCell.Flags = 0;
+                HeadCell.Flags(0);
             }
             return HeadCell;
         }
@@ -290,7 +290,7 @@ internal class ChartSeries5
             if (TailCell == null)
             {
                 TailCell = new CellFormat7(Workbook);
-                TailCell.Flags = 0;
+                TailCell.Flags(0);
             }
             return TailCell;
         }

@@ -180,7 +180,7 @@ internal class FlipTransformedShape : ShapeRenderer7
 
         // A horizontal flip mirrors the x values about the width, so the room needed on the left
         // becomes what the unflipped leader needed on the right.
-        if (Shape.IsFlippedHorizontally)
+        if (Shape.IsFlippedHorizontally())
         {
             leftMin = -leftMin + width;
             rightMin = -rightMin + width;
@@ -191,7 +191,7 @@ internal class FlipTransformedShape : ShapeRenderer7
 
         // A vertical flip does the same for y values, and the top offset takes the bottom
         // overhang.
-        if (Shape.IsFlippedVertically)
+        if (Shape.IsFlippedVertically())
         {
             leftMax = -leftMax + height;
             rightMax = -rightMax + height;
@@ -359,7 +359,7 @@ internal class FlipTransformedShape : ShapeRenderer7
             topConstraint = 0;
         }
 
-        if (Shape.IsFlippedHorizontally)
+        if (Shape.IsFlippedHorizontally())
         {
             leftMin = -leftMin + width;
             rightMin = -rightMin + width;
@@ -368,7 +368,7 @@ internal class FlipTransformedShape : ShapeRenderer7
             leftConstraint = rightConstraint;
         }
 
-        if (Shape.IsFlippedVertically)
+        if (Shape.IsFlippedVertically())
         {
             leftMax = -leftMax + height;
             rightMax = -rightMax + height;

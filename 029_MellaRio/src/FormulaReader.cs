@@ -148,7 +148,7 @@ internal class FormulaReader
 
 		if (drawing.Mode() == ShapeKind.Comment)
 		{
-			ApplyText(entries, ((ShapeWrapper)(object)drawing).GetTarget().GetTextSegmenter(), font);
+			ApplyText(entries, ((ShapeWrapper)(object)drawing).GetTarget().Format, font);
 		}
 	}
 

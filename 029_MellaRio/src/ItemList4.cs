@@ -81,7 +81,7 @@ internal class ItemList4
         bool created = false;
         TabState state = this.GetOrCreate(key, out created);
         if (created && this.owner.PeekDependencyHandler() != null)
-          state.Observers.ecm(this.owner.DependencyHandler);
+          state.Observers().ecm(this.owner.DependencyHandler);
         return state;
       }
     }

@@ -21,7 +21,7 @@ internal partial class ItemTextFormat : IDisplayItem
         int key = 9;
         context = axis;
         isAutoColor = true;
-        color = axis.Owner2.StyleSetHost.Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+        color = axis.Owner2().StyleSetHost().Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         caption = "";
         width = 100;
         depth = 0;
@@ -36,8 +36,8 @@ internal partial class ItemTextFormat : IDisplayItem
     {
             if (font == null)
             {
-                font = RenderHelpers.CloneFont(GetContext().Owner2.FontValue);
-                IsEnabled(context.Owner2.Settings.Enabled);
+                font = RenderHelpers.CloneFont(GetContext().Owner2().FontValue);
+                IsEnabled(context.Owner2().Settings.Enabled);
             }
 
             return font;
@@ -53,11 +53,11 @@ internal partial class ItemTextFormat : IDisplayItem
             {
                 return color;
             }
-            if (context.Owner2.ActivePage <= 40)
+            if (context.Owner2().ActivePage() <= 40)
             {
-                return context.Owner2.StyleSetHost.Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                return context.Owner2().StyleSetHost().Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             }
-            return context.Owner2.StyleSetHost.Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+            return context.Owner2().StyleSetHost().Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         }
 
     public void ForeColor(Color value)
@@ -129,7 +129,7 @@ internal partial class ItemTextFormat : IDisplayItem
     internal float GetPointSize()
     {
         return RenderHelpers.CeilingToInt(
-            context.Owner2.Canvas.TextMeasurer.MeasureHeight(Font()));
+            context.Owner2().Canvas.TextMeasurer.MeasureHeight(Font()));
     }
 
     ~ItemTextFormat()

@@ -194,15 +194,15 @@ internal class LayoutElement : IPropertyHolder
 			CellTextStyle item = (CellTextStyle)obj;
 			if (item.Layout() == BorderKind2.Chart)
 			{
-				ChartSeries2 series = item.Series;
-				if (series != null && !item.Active && series.IsArithmeticOperator && series.MarkerFormat.Properties.Style != ItemStyle.None)
+				ChartSeries2 series = item.Series();
+				if (series != null && !item.Active && series.IsArithmeticOperator && series.MarkerFormat().Properties.Style != ItemStyle.None)
 				{
 					return true;
 				}
 			}
 			else
 			{
-				DrawingItem drawing = item.DataBinding;
+				DrawingItem drawing = item.DataBinding();
 				if (drawing != null && !item.Active && drawing.Style.Properties.Style != ItemStyle.None)
 				{
 					return true;

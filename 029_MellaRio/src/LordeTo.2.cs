@@ -188,7 +188,7 @@ internal partial class RefErrorPtg : RelativeRefPtg, IRangeResolver
 
     public RefErrorPtg(RelativeRefPtg ptg) : base(ptg)
     {
-        int index = RelativeRefPtg.GetTokenIndex(ptg.TokenCode);
+        int index = RelativeRefPtg.GetPtgType(ptg.TokenCode);
         this.TokenCode = RefErrorPtg.GetErrorToken(index);
     }
 

@@ -275,7 +275,7 @@ internal partial class StyleRecord : PacketBase
 		{
 			options |= 24;
 		}
-		if (context.Series.Count > 1)
+		if (context.Series().Count > 1)
 		{
 			options |= 1;
 		}

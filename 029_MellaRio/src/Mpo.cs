@@ -599,13 +599,13 @@ internal class BatteryShape : ShapeRenderer3
 		graphicsPath.AddPolygon(array);
 		// Fill and outline are skipped independently, so an outline can be drawn without a fill
 		// and the reverse.
-		if (!Shape.LayoutHandler.IsVisible)
+		if (!Shape.LayoutHandler().IsVisible)
 		{
 			Target.FillRectangle(brush, rectangleF);
 			Target.FillRectangle(brush, rectangleF2);
 			Target.FillPath(brush, graphicsPath);
 		}
-		if (!Shape.PaddingCalc.aiey())
+		if (!Shape.PaddingCalc().aiey())
 		{
 			Target.DrawRectangle(pen, num, num2 + num9, num15, num10);
 			Target.DrawRectangle(pen, num + 0.06444f * num14, num2 + num9, width, num10);

@@ -226,7 +226,7 @@ internal partial class PagePreview : IRecordReader
 			gapVertical = value;
 			foreach (ChartSeries2 series in pageList)
 			{
-				series.GapWidth = value;
+				series.GapWidth(value);
 			}
 		}
 

@@ -302,7 +302,7 @@ internal partial struct PieChartRenderer2
 		PatternKind horizontalAlign = label.GetHorizontalAlign();
 		PatternKind verticalAlign = label.GetVerticalAlign();
 		SizeF sizeF = new SizeF((float)label.ComputeLayoutRank(), (float)label.ComputeBaseSize());
-		label.GetDocument().Bounds = new Rectangle((int)A_5.X, (int)A_5.Y, (int)A_5.Width, (int)A_5.Height);
+		label.GetDocument().Bounds(new Rectangle((int)A_5.X, (int)A_5.Y, (int)A_5.Width, (int)A_5.Height));
 		label.GetDocument().ClipBounds = label.GetDocument().Bounds;
 		RoundedPainter.PaintRoundedBorder(A_0, label.GetDocument());
 		int x;

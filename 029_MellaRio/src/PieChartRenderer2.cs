@@ -35,7 +35,7 @@ internal partial struct PieChartRenderer2
          return;
          case PatternKind2.Pie:
          LayoutLevelsInRect(canvas, view, ref bounds, group);
-         view.GetPlotArea().Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+         view.GetPlotArea().Bounds(new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height));
          RoundedPainter.PaintRoundedBorder(canvas, view.GetPlotArea());
          DrawPieSlices(canvas, view, bounds, group);
          return;
@@ -44,7 +44,7 @@ internal partial struct PieChartRenderer2
          return;
          case PatternKind2.Doughnut:
          LayoutLevelsInRect(canvas, view, ref bounds, group);
-         view.GetPlotArea().Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+         view.GetPlotArea().Bounds(new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height));
          RoundedPainter.PaintRoundedBorder(canvas, view.GetPlotArea());
          RenderDoughnut(canvas, view, bounds, group);
          return;

@@ -265,7 +265,7 @@ class RelativeRefPtg : Ptg, FormulaHolder, IFormulaCopyable
         if (!isRelative)
             readValue = readValue.Substring(1);
 
-        return CellReferenceHelper.GetColumnIndex(readValue) - 1;
+        return ColumnLetterConverter.GetColumn(readValue) - 1;
     }
 
     public static int ParseRowOrColumn(int baseRowCol, string readValue, bool isRelative, out bool isRelative1)
@@ -629,7 +629,7 @@ class RelativeRefPtg : Ptg, FormulaHolder, IFormulaCopyable
     private static string ConvertToA1(int column, int row,
         bool columnRelative, bool rowRelative)
     {
-        string colName = CellReferenceHelper.GetColumnName(column + 1);
+        string colName = ColumnLetterConverter.GetColumnName(column + 1);
         int value = row + 1;
         string refName = value.ToString();
 

@@ -182,11 +182,11 @@ internal partial class ShapeXmlReader
             }
             if (settings.FontSize.HasValue)
             {
-                excelFont.Size = (float)settings.FontSize.Value;
+                excelFont.Size((float)settings.FontSize.Value);
             }
             if (settings.FontName != null)
             {
-                excelFont.FontName = settings.FontName;
+                excelFont.FontName(settings.FontName);
             }
             if (settings.Striked.HasValue)
             {
@@ -199,7 +199,7 @@ internal partial class ShapeXmlReader
                 XlsFont minorFont = null;
                 if (workbook.MinorFonts.TryGetValue("lt", out minorFont))
                 {
-                    excelFont.FontName = minorFont.FontName;
+                    excelFont.FontName(minorFont.FontName);
                 }
             }
             if (settings.FontColor.HasValue)

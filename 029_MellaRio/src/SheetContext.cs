@@ -185,13 +185,13 @@ internal partial class SheetContext
         for (int i = 0; i < Records.Count; i++)
         {
             CellEntry range = Records.GetAt(i);
-            if (range.LowerBoundFormula != null
+            if (range.LowerBoundFormula() != null
                 && range.LowerBoundFormula().Tokens != null
                 && range.LowerBoundFormula().Tokens.Count > 0)
             {
                 RebuildRangeRows(flag, range.LowerBoundFormula());
             }
-            if (range.Formula != null
+            if (range.Formula() != null
                 && range.Formula().Tokens != null
                 && range.Formula().Tokens.Count > 0)
             {
@@ -1749,7 +1749,7 @@ CollectEntries(System.Collections.ArrayList output)
             AddToRowOrder(format.Glow().BuildRecords(), output);
             format.Glow().SetIndex(format.Glow().BuildRecords().Index);
         }
-        if (format.DataLabelsRaw != null && format.DataLabelsRaw.ResolveDisplay() != null)
+        if (format.DataLabelsRaw() != null && format.DataLabelsRaw().ResolveDisplay() != null)
         {
             AddToRowOrder(format.DataLabels().BuildDisplay(), output);
             format.DataLabels().SetIndex(format.DataLabels().BuildDisplay().Index());
@@ -1795,7 +1795,7 @@ CollectEntries(System.Collections.ArrayList output)
             {
                 foreach (TabState tab in entry.PeekTextRun().Items)
                 {
-                    if (tab.CurrentAdapter == null || !tab.CurrentAdapter.HasAnyStateOrFormat)
+                    if (tab.CurrentAdapter() == null || !tab.CurrentAdapter().HasAnyStateOrFormat())
                         continue;
                     format = tab.CurrentAdapter();
                     if (!format.AutoSize() && format.GetSource() != null)

@@ -205,7 +205,7 @@ internal class StyledCell2 : TextBlock2
             node.SetExpanded(!(target == null));
             if (!HasMatchingColor())
             {
-                node.CurrentItem.Color = backColor;
+                node.CurrentItem().Color = backColor;
             }
         }
         if (!GetNeedsRefresh())

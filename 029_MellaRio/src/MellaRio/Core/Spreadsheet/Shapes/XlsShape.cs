@@ -303,7 +303,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
         internal virtual void ParseClientData(ObjectDataContainer clientData, ExcelParseOptions options)
         {
-            _obj = clientData.ClientData;
+            _obj = clientData.ClientData();
             List<ObjSubRecord> records = _obj.GetSubRecords();
             ObjSubRecord record;
 
@@ -316,7 +316,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 if (record.SubRecordType == TObjSubRecordType.ftMacro)
                 {
                     MacroSubRecord macro = (MacroSubRecord)record;
-                    this._onActionPtgs = macro.MacroFormula;
+                    this._onActionPtgs = macro.MacroFormula();
                     return;
                 }
             }
@@ -1642,7 +1642,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
             if (mso is ObjectDataContainer)
             {
-                _obj = (mso as ObjectDataContainer).ClientData;
+                _obj = (mso as ObjectDataContainer).ClientData();
                 return (true);
             }
 
