@@ -103,7 +103,7 @@ internal class ColorParser
             {
                 return Color.Empty;
             }
-            return ColorNameConverter.GetColor(knownColorName);
+            return ColorNameTable.ColorForName(knownColorName);
         }
 
         if (!string.IsNullOrEmpty(hexText))
@@ -202,7 +202,7 @@ internal class ColorParser
             return stringBuilder.ToString();
         }
 
-        string knownName = ColorNameConverter.GetName(value);
+        string knownName = ColorNameTable.NameForColor(value);
         if (knownName != "")
         {
             return knownName;

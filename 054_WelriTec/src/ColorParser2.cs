@@ -246,12 +246,12 @@ internal partial class ColorParser2
 
     private static string FormatByte(int value)
     {
-        return NumberParser.vzz(value);
+        return NumberParser.ToHexString(value);
     }
 
     private static string FormatNibble(int value)
     {
-        return NumberParser.war(value % 16);
+        return NumberParser.ToHexDigit(value % 16);
     }
 
     private static bool HasRepeatedDigits(int value)

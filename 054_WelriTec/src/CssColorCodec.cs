@@ -92,7 +92,7 @@ internal class CssColorCodec
             {
                 return Color.Empty;
             }
-            return spr9502.aeya(name);
+            return ColorNameTable.ColorForName(name);
         }
 
         if (!string.IsNullOrEmpty(hex))
@@ -185,7 +185,7 @@ internal class CssColorCodec
             return builder.ToString();
         }
 
-        string name = spr9502.aeya(color);
+        string name = ColorNameTable.NameForColor(color);
         if (name != "")
         {
             return name;
@@ -213,12 +213,12 @@ internal class CssColorCodec
 
     private static string FormatHexByte(int value)
     {
-        return NumberParser.adff(value);
+        return NumberParser.ToHexString(value);
     }
 
     private static string FormatHexDigit(int value)
     {
-        return NumberParser.adfx(value % 16);
+        return NumberParser.ToHexDigit(value % 16);
     }
 
     private static bool IsRepeatedHexDigit(int value)

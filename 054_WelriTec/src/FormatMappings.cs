@@ -34,6 +34,7 @@ internal class FormatMappings
 	}
 	#endregion
 
+#if FORMATMAPPINGS_ENTRYKIND_UNUSED // ParseKind/FormatKind are named only by ListStyleReader.2, which is out of the build (WT335 S32)
 	#region EntryKind
 	private static Hashtable entryKindMapping;
 	private static Hashtable entryKindMappingReverse;
@@ -48,6 +49,7 @@ internal class FormatMappings
 		return (string)DictionaryHelper.GetValue(entryKindMappingReverse, kind, "");
 	}
 	#endregion
+#endif
 
 	#region Static members
 	static FormatMappings()
@@ -56,6 +58,7 @@ internal class FormatMappings
 		listNumberAlignmentMappingReverse = new Hashtable();
 		followCharacterMapping = new Hashtable();
 		followCharacterMappingReverse = new Hashtable();
+#if FORMATMAPPINGS_ENTRYKIND_UNUSED
 		entryKindMapping = new Hashtable();
 		entryKindMappingReverse = new Hashtable();
 
@@ -64,6 +67,7 @@ internal class FormatMappings
 			new object[] { "1001", EntryKind.Top, "1002", EntryKind.Center, "1003", EntryKind.Bottom },
 			entryKindMapping, entryKindMappingReverse
 		);
+#endif
 
 		// FollowCharacterType
 		DictionaryHelper.InitMapping(

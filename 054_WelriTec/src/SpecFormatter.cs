@@ -131,7 +131,7 @@ internal class SpecFormatter
 		if (segmentList.Count > 0)
 		{
 			PathSegment last = (PathSegment)segmentList[segmentList.Count - 1];
-			segmentList[segmentList.Count - 1] = new PathSegment(last.qou(), GetRepeatCount(last, valueCount / 2));
+			segmentList[segmentList.Count - 1] = new PathSegment(last.PathType, GetRepeatCount(last, valueCount / 2));
 		}
 		string str = buffer.ToString().ToLower();
 		buffer.Length = 0;
@@ -143,11 +143,11 @@ internal class SpecFormatter
 
 	private static int GetRepeatCount(PathSegment segment, int pointCount)
 	{
-		if (segment.qou() == PathSegmentType.Close)
+		if (segment.PathType == PathSegmentType.Close)
 		{
 			return 1;
 		}
-		int pointsPerCommand = segment.qoy();
+		int pointsPerCommand = segment.GetPointsPerSegment();
 		if (pointsPerCommand > 0)
 		{
 			return pointCount / pointsPerCommand;
@@ -177,7 +177,7 @@ internal class SpecFormatter
 				return PathSegmentType.CurveTo;
 			}
 		}
-		return EnumFormatter.aewr(command);
+		return ShapeEnumConverter.ParsePathType(command);
 	}
 
 	private static bool IsRelativeCommand(string command)
