@@ -1567,7 +1567,7 @@ internal class CellRange2
          for (int column = from.EndRow; column <= from.EndColumn; column++)
          {
             Cell3 cell = track.FindAt(column);
-            if (cell != null && cell.HasFormula() && cell.IsLinked)
+            if (cell != null && cell.HasFormula() && cell.IsLinked())
                cell.Unmerge();
          }
       }

@@ -1559,7 +1559,7 @@ internal partial class CellRange6
             for (int y = from.FirstY; y <= from.LastY; y++)
             {
                 Cell cell = track.FindEventAtOrAfter(y);
-                if (cell != null && cell.IsRecord() && cell.IsDirty)
+                if (cell != null && cell.IsRecord() && cell.IsDirty())
                 {
                     cell.Unmerge();
                 }

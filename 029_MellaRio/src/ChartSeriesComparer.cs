@@ -7,22 +7,22 @@ internal class ChartSeriesComparer : IComparer
         ChartSeries2 left = (ChartSeries2)first;
         ChartSeries2 right = (ChartSeries2)second;
 
-        if (left.Order > right.Order)
+        if (left.Order() > right.Order())
         {
             return 1;
         }
 
-        if (left.Order != right.Order)
+        if (left.Order() != right.Order())
         {
             return -1;
         }
 
-        if (left.SeriesIndex < right.SeriesIndex)
+        if (left.SeriesIndex() < right.SeriesIndex())
         {
             return -1;
         }
 
-        if (left.SeriesIndex > right.SeriesIndex)
+        if (left.SeriesIndex() > right.SeriesIndex())
         {
             return 1;
         }

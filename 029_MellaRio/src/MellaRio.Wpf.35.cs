@@ -82,7 +82,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
     public bool IsDibFormat {
         get {
             BlipStoreEntry bse = Parent as BlipStoreEntry;
-            return ( bse.BlipType == MsoBlipType.msoblipDIB );
+            return ( bse.BlipType() == MsoBlipType.msoblipDIB );
         }
     }
     #endregion

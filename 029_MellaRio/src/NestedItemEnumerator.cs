@@ -22,7 +22,7 @@ internal partial class NestedItemEnumerator : IEnumerator {
         }
         if (trackIndex != -1) {
             cellIndex++;
-            if (cellIndex < cells.Count && ((Cell)cells[cellIndex]).Column <= range.LastY)
+            if (cellIndex < cells.Count && ((Cell)cells[cellIndex]).Column() <= range.LastY)
                 return true;
         }
         trackIndex++;

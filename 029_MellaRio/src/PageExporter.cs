@@ -202,7 +202,7 @@ internal class PageExporter
             return;
         }
         Worksheet2 sheet = ((ImageRenderer)exporter.PageSegments[currentPage]).Book;
-        if (sheet.ActiveCell().Orientation == 0)
+        if (sheet.ActiveCell().Orientation() == 0)
         {
             document.DefaultPageSettings.Landscape = true;
         }

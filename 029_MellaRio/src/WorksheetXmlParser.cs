@@ -406,7 +406,7 @@ internal class WorksheetXmlParser
                     bool enabled = enabledText == "";
                     for (int j = 0; j < target.pug().Count; j++)
                     {
-                        if (target.pug().krn(j).Kind == kind && target.pug().krn(j).Enabled == enabled)
+                        if (target.pug().krn(j).Kind() == kind && target.pug().krn(j).Enabled() == enabled)
                         {
                             cell.SetCurrentRecord(target.pug().krn(j));
                         }
