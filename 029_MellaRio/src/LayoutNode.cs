@@ -382,7 +382,7 @@ internal partial class LayoutNode : IWorkbookObject
     {
         if (useDefaultHeight)
         {
-            return parentHost.Axis.Width();
+            return parentHost.Axis.GetDefaultHeight();
         }
         return cachedHeight;
     }

@@ -185,7 +185,7 @@ internal partial class SpreadsheetRecordReader {
     private void ReadColumnWidth(ChartElementFormat format) {
         ReadPayload();
         if (format.Kind() == 0) {
-            format.Glow().aicd(System.BitConverter.ToUInt16(recordData, 4));
+            format.Glow().SetScale(System.BitConverter.ToUInt16(recordData, 4));
             if (format.ColumnCount() == 1)
                 format.HasHeader((recordData[8] & 1) != 0);
         }

@@ -76,13 +76,13 @@ internal partial class WorksheetXmlReader2
 				string text = reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5));
 				if (text != null)
 				{
-					format.Glow().Assign(text);
+					format.Glow().SetFormatString(text);
 				}
 				text = reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5));
 				if (text != null)
 				{
 					CellEditor editor = format.Glow();
-					editor.SetLinked(text != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5));
+					editor.SetFormatIsAuto(text != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5));
 				}
 				reader.Skip();
 			}
@@ -220,7 +220,7 @@ internal partial class WorksheetXmlReader2
 				string text = this.ReadStringValue(reader);
 				if (text != null)
 				{
-					format.Glow().Assign(EnumTextConverter2.ParseInt(text));
+					format.Glow().SetScale(EnumTextConverter2.ParseInt(text));
 				}
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
