@@ -21,7 +21,7 @@ internal class BookmarkedPage
     /// <param name="name">The name.</param>
     internal void SetPageName(string name)
     {
-        StringHelper.Validate(name, "");
+        SupportUtils.ValidateNotEmpty(name, "");
         this.m_name = name;
     }
 

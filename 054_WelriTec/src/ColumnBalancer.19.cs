@@ -146,13 +146,13 @@ internal partial class ColumnBalancer : LayoutBase
           bool breaked = false;
           if (PageBounds.Owner() is WelriTec.Section && htz is WelriTec.Documents.Paragraph)
           {
-            WelriTec.Documents.Paragraph.k pendingInfo = htz.GetLayoutInfo() as WelriTec.Documents.Paragraph.k;
+            ParagraphLayoutInfo pendingInfo = htz.GetLayoutInfo() as ParagraphLayoutInfo;
             breaked = pendingInfo != null && pendingInfo.cct();
           }
 
           if (!breaked && PageBounds.Owner() is WelriTec.Documents.Paragraph)
           {
-            WelriTec.Documents.Paragraph.k ownerInfo = PageBounds.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.k;
+            ParagraphLayoutInfo ownerInfo = PageBounds.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
             breaked = ownerInfo != null && ownerInfo.cct() && ownerInfo.cdw();
           }
 

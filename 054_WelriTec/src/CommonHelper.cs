@@ -557,7 +557,7 @@ internal class CommonHelper
     /// <returns></returns>
     public static bool MatchesText(string str1, string str2)
     {
-        return RegionMatcher.ᜃ(str1, str2);
+        return StringHelper.EqualsIgnoreCase(str1, str2);
     }
 
     public static bool SizesAreEqual(SizeF size1,

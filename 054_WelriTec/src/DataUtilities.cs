@@ -643,7 +643,7 @@ internal class DataUtilities
 	/// <returns></returns>
 	public static bool EqualsOrdinal(string first, string second)
 	{
-		return OrdinalTextComparer.AreEqual(first, second);
+		return StringHelper.EqualsIgnoreCase(first, second);
 	}
 
 	/// <summary>
@@ -697,7 +697,7 @@ internal class DataUtilities
     /// <returns></returns>
     public static char[] GetSeparators()
     {
-        switch (NumberFormatHelper.GetDecimalSeparator())
+        switch (ValueConverter2.GetDecimalSeparatorChar())
         {
             case ',':
                 return semicolonSeparators;

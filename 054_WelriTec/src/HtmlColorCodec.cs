@@ -183,7 +183,7 @@ internal class HtmlColorCodec
 
     internal static string ToDelimitedHex(byte[] A_0)
     {
-        return BinaryEncoder.Encode(A_0, WelriTec.BookmarkStart.b("0001-12-31t00:00:00.0000000", 9));
+        return Base64Lines.WrapBase64(A_0, WelriTec.BookmarkStart.b("0001-12-31t00:00:00.0000000", 9));
     }
 
     internal static int ParseTrailingNumber(string A_0)

@@ -36,6 +36,7 @@ internal class ListStyleTracker
 		return this.customStyleIds;
 	}
 
+#if LISTSTYLETRACKER_SAVELEVEL_UNUSED // SaveLevel/RestoreLevel/SaveListId are named by nothing; the provider has no argument-less id calls (WT335 S32)
 	/// <summary>
 	/// Takes a fresh id from the provider, keeps it for RestoreLevel, and restarts at level 0.
 	/// </summary>
@@ -58,6 +59,7 @@ internal class ListStyleTracker
 		this.savedListId = this.properties.FrameHeight;
 		this.properties.TableCellSpacing = (byte)0;
 	}
+#endif
 
 	public void IncrementLevel()
 	{

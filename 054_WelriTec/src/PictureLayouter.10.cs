@@ -447,7 +447,7 @@ internal partial class PictureLayouter : LayoutBase
 				&& picture.TextWrappingStyleEx != TextWrappingStyle.InFrontOfText
 				&& this.LayoutGeometry.hvo().Y - this.PageBounds.Bounds().Y > 1f)
 			{
-				this.PageBounds.IsLocked(true);
+				this.PageBounds.IsHidden = true;
 				picture.HasRelayout = true;
 			}
 		}

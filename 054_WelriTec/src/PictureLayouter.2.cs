@@ -74,8 +74,8 @@ internal partial class PictureLayouter : LayoutBase
             Paragraph ownerParagraph = hostRun.OwnerParagraph;
             if (hostRun.StartPos == 0 && !string.IsNullOrEmpty(hostText) && hostText == hostRun.Text && ownerParagraph != null)
             {
-                Paragraph.k paragraphInfo = ((LayoutElement2)ownerParagraph).GetLayoutInfo() as Paragraph.k;
-                tabSize.Width += paragraphInfo.cea();
+                ParagraphLayoutInfo paragraphInfo = ((LayoutElement2)ownerParagraph).GetLayoutInfo() as ParagraphLayoutInfo;
+                tabSize.Width += paragraphInfo.XPosition;
             }
         }
 

@@ -71,11 +71,11 @@ internal partial class PictureLayouter : LayoutBase {
 		} else {
 			nextWord = next.Text.TrimEnd(' ');
 		}
-		SizeF nextSize = Measurer().MeasureString(next, nextWord);
+		SizeF nextSize = Measurer().MeasureText(next, nextWord);
 
 		float indentWidth = 0f;
 		if (range.Owner != null && range.Owner.Owner != null && range.Owner.Owner is WelriTec.TableCell) {
-			Paragraph paragraph = Target().GetParagraph(range);
+			Paragraph paragraph = Target().GetOwningParagraph(range);
 			LayoutElement2 paragraphItem = paragraph;
 			indentWidth = (float)(paragraphItem.Style().Paddings().Left() + paragraphItem.Style().Paddings().Right());
 			float firstLineIndent;

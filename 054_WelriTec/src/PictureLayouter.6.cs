@@ -31,7 +31,7 @@ internal partial class PictureLayouter : LayoutBase
             return result;
         }
 
-        WelriTec.Section section = paragraph.cbc();
+        WelriTec.Section section = paragraph.GetOwnerSection();
         int tabCount = paragraph.Format.Tabs.Count;
         // With no tab stops, or when cap is false, the paragraph is never checked against the
         // client width.

@@ -44,7 +44,7 @@ internal class ShapeZOrderComparer : IComparer
 	{
 		IOrderedShape first = x;
 		IOrderedShape second = y;
-		int num = first.imethod_0().CompareTo(second.imethod_0());
+		int num = first.Order.CompareTo(second.Order);
 		if (num == 0)
 		{
 			// Ties keep their original list order; the public constructor has no list and falls

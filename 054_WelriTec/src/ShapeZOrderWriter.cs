@@ -43,7 +43,9 @@ internal partial class ShapeZOrderWriter
 
 	internal Hashtable Bookmarks = new Hashtable();
 
+#if SHAPEZORDERWRITER_RELATIONSHIPS_UNUSED // named by nothing (WT335 S32)
 	internal ObjectList Relationships = new ObjectList();
+#endif
 
 	private readonly ArrayList primaryShapes = new ArrayList();
 

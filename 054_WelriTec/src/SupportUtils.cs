@@ -129,7 +129,7 @@ internal class SupportUtils
 
 	public static Stream OpenResourceStream()
 	{
-		return spr6326.addp(BookmarkStart.b("", 13));
+		return CultureHelper.OpenEmbeddedResource(BookmarkStart.b("", 13));
 	}
 
 	public static byte[] ReadResourceBytes()
@@ -385,7 +385,7 @@ internal class SupportUtils
 
 	public static bool IsEqualText(string first, string second)
 	{
-		return spr5432.rzm(first, second);
+		return StringHelper.EqualsIgnoreCase(first, second);
 	}
 
 	public static string TrimTrailingDigits(string value)

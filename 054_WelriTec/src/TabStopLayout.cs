@@ -279,7 +279,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 		layout.SavedTabs.Clear();
 		layout.stops.Clear();
 		ParagraphFormat pf = paragraph.Format;
-		bool noHangingTab = paragraph.Document.Settings.zjf().zjo(ListLevelNumber2.NoTabHangIndent);
+		bool noHangingTab = paragraph.Document.Settings.Compatibility.GetOption(CompatibilityOptions.NoTabHangIndent);
 
 		if (!noHangingTab && pf.FirstLineIndent < 0f)
 		{

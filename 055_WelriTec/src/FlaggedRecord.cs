@@ -24,8 +24,8 @@ internal class FlaggedRecord : EscherPropertyBase
 		{
 			header |= 16384;
 		}
-		LittleEndianWriter.Write(stream, (Int16)header);
-		LittleEndianWriter.Write(stream, flagValue);
+		BinaryIoHelper.WriteInt16(stream, (Int16)header);
+		BinaryIoHelper.WriteUInt32(stream, flagValue);
 	}
 	internal override EscherPropertyBase Clone()
 	{

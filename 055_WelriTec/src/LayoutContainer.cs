@@ -225,7 +225,7 @@ internal class LayoutContainer : ChildContainer, IDisposable
 		container.Tabs.Clear();
 		container.TabStopItems.Clear();
 		ParagraphFormat format = paragraph.Format;
-		bool flag = paragraph.Document.Settings.ᜃ().ᜁ(CompatibilityOptions.NoTabForInd);
+		bool flag = paragraph.Document.Settings.Compatibility.GetOption(CompatibilityOptions.NoTabForInd);
 		if (!flag && format.FirstLineIndent < 0f)
 		{
 			container.AddTab(offset + format.LeftIndent, TabJustification.Left, TabLeader.NoLeader);

@@ -47,12 +47,12 @@ internal class ParentShape : ShapeObject2
     {
         get
         {
-            return (EditAs)this.GetValue(1280);
+            return (EditAs)this.GetShapeAttr(1280);
         }
 
         set
         {
-            this.SetValue(1280, value);
+            this.SetShapeAttr(1280, value);
         }
     }
 

@@ -26,6 +26,8 @@ namespace WelriTec.Documents
 		internal void ᜁ(CompatibilityOptions option, bool value) { SetOption(option, value); }
 		internal void lvg(CompatibilityOptions option, bool value) { SetOption(option, value); }
 		internal bool GetOption(CompatibilityOptions option) { return IsEnabled(option); }
+		// The tab layout asks by the setter's name with the option alone (055 LayoutContainer.ApplyParagraphTabs; twin TabsLayoutInfo GetOption).
+		internal bool ᜁ(CompatibilityOptions option) { return IsEnabled(option); }
 		// The settings reader sets and the writers and layout ask by this name (Settings.zka().zkj(SettingKind.X)).
 		internal void zkj(CompatibilityOptions option, bool value) { SetOption(option, value); }
 		internal bool zkj(CompatibilityOptions option) { return IsEnabled(option); }

@@ -28,5 +28,7 @@ namespace WelriTec
 		internal static string ResolveString(string text, int key) { return text; }
 
 		internal static string smethod_0(string text, int key) { return text; }
+
+		internal static string spr8792ad84a05ef8c3(string text, int key) { return text; }
 	}
 }
