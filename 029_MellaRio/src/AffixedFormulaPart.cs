@@ -22,7 +22,7 @@ internal abstract class AffixedFormulaPart : DateTimeFormatter
         }
         return spr;
     }
-    protected override void __n5feceb66ffc86f38d952786c(char[] chars, int start, int length)
+    protected override void ParseFormat(char[] chars, int start, int length)
     {
     }
     internal string Prefix
@@ -59,7 +59,7 @@ internal abstract class AffixedFormulaPart : DateTimeFormatter
             stringBuilder.Append(this.suffix);
         }
     }
-    public override void __n5feceb66ffc86f38d952786c(FormatContext context)
+    public override void Register(FormatContext context)
     {
     }
 }

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 [CLSCompliant(false)]
 [FormulaTokenAttribute(FormulaToken.tArea3)]
 [FormulaTokenAttribute(FormulaToken.tArea2)]
-internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
+internal class AreaPtg : Ptg, FormulaHolder, IFormulaCopyable
 {
     #region Fields
 

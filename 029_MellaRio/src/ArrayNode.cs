@@ -11,7 +11,7 @@ internal class ArrayNode : ScaledNumberWriter
 	{
 		return igv;
 	}
-	protected override void __n5feceb66ffc86f38d952786c(char[] format, int start, int end)
+	protected override void ParseFormat(char[] format, int start, int end)
 	{
 		int stringKey = 6;
 		StringBuilder text = new StringBuilder(end - start);
@@ -525,7 +525,7 @@ internal class ArrayNode : ScaledNumberWriter
 		value = Math.Floor(value * denominator + 0.5) / denominator;
 		return negative ? -value : value;
 	}
-	internal override void __n5feceb66ffc86f38d952786c(ParseSettings settings, double value, StyledText output)
+	internal override void Format(ParseSettings settings, double value, StyledText output)
 	{
 		StringBuilder text = new StringBuilder();
 		bool negative = value < 0.0;
@@ -613,21 +613,21 @@ internal class ArrayNode : ScaledNumberWriter
 			{
 				text.Append('-');
 			}
-			written = __n5feceb66ffc86f38d952786c(output, ((ValueWriterBase)igr).__n5feceb66ffc86f38d952786c(settings, TypeCode.Double, whole), text, 0);
+			written = AppendNumberText(output, ((ValueWriterBase)igr).Format(settings, TypeCode.Double, whole), text, 0);
 			negative = false;
 		}
-		written = __n5feceb66ffc86f38d952786c(output, ((ValueWriterBase)igt).__n5feceb66ffc86f38d952786c(settings, TypeCode.Double, negative ? -numerator : numerator), text, written);
+		written = AppendNumberText(output, ((ValueWriterBase)igt).Format(settings, TypeCode.Double, negative ? -numerator : numerator), text, written);
 		text.Append('/');
 		if (igu != null)
 		{
-			written = __n5feceb66ffc86f38d952786c(output, igu.__n5feceb66ffc86f38d952786c(settings, TypeCode.Int32, denominator), text, written);
+			written = AppendNumberText(output, igu.Format(settings, TypeCode.Int32, denominator), text, written);
 		}
 		output.adjd(ProtectionLevel.Content, text.ToString().ToCharArray());
 	}
 	private void WriteWhole(ParseSettings settings, double value, StyledText output, StringBuilder text)
 	{
 		output.SetAttributes(igw);
-		__n5feceb66ffc86f38d952786c(output, ((ValueWriterBase)igs).__n5feceb66ffc86f38d952786c(settings, TypeCode.Double, value), text, 0);
+		AppendNumberText(output, ((ValueWriterBase)igs).Format(settings, TypeCode.Double, value), text, 0);
 		output.adjd(ProtectionLevel.Content, text.ToString().ToCharArray());
 	}
 	private int FindDenominator(double fraction)
@@ -651,7 +651,7 @@ internal class ArrayNode : ScaledNumberWriter
 		}
 		return result;
 	}
-	public override void __n5feceb66ffc86f38d952786c(FormatContext formatContext)
+	public override void Register(FormatContext formatContext)
 	{
 		igt.Register(formatContext);
 		igu.Register(formatContext);

@@ -140,11 +140,11 @@ internal partial class BiffSheetReader
                     break;
                 case 1:
                     format.SetColorScheme((Margin)1);
-                    format.SetScale((double)BitConverter.ToInt16(this.recordData, 6));
+                    format.SetScale(BitConverter.ToDouble(this.recordData, 12));
                     break;
                 case 2:
                     format.SetColorScheme((Margin)2);
-                    format.SetScale(BitConverter.ToDouble(this.recordData, 12));
+                    format.SetScale((double)BitConverter.ToInt16(this.recordData, 6));
                     break;
                 case 3:
                     format.SetColorScheme((Margin)3);

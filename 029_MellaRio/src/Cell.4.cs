@@ -108,7 +108,7 @@ internal partial class Cell
 		{
 			factory = Worksheet().ParentBook().Options().Settings().FindSpec(format.Name(), true);
 		}
-		StyledText text = factory.Format(Worksheet().ParentBook().Options().Settings().CacheStore(), typeCode, actual);
+		StyledText text = factory.Create(Worksheet().ParentBook().Options().Settings().CacheStore(), typeCode, actual);
 		if (text.IsDirty())
 		{
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
@@ -162,7 +162,7 @@ internal partial class Cell
 			return new StyledText();
 		}
 		IPtgFactory factory = GetFormatter(format);
-		return factory.Format(settings, obj);
+		return factory.Create(settings, obj);
 	}
 
 	internal StyledText Format(ParseSettings settings)
@@ -251,7 +251,7 @@ internal partial class Cell
 		}
 		else
 		{
-			text = DefaultFormatter().Format(Worksheet().ParentBook().Options().Settings().CacheStore(), actual);
+			text = DefaultFormatter().Create(Worksheet().ParentBook().Options().Settings().CacheStore(), actual);
 		}
 		return text.PadToWidth(1, false);
 	}
@@ -264,7 +264,7 @@ internal partial class Cell
 			return "";
 		}
 		FormatContext settings = Worksheet().ParentBook().Options().Settings();
-		StyledText text = DefaultFormatter().Format(settings.CacheStore(), actual);
+		StyledText text = DefaultFormatter().Create(settings.CacheStore(), actual);
 		if (text.IsDirty())
 		{
 			if (width > 1)
@@ -305,7 +305,7 @@ internal partial class Cell
 		ParseSettings settings = new ParseSettings();
 		TextWidthMeasurer measurer = new TextWidthMeasurer(this);
 		settings.Parent = measurer;
-		StyledText text = DefaultFormatter().Format(settings, actual);
+		StyledText text = DefaultFormatter().Create(settings, actual);
 		if (text.IsDirty())
 		{
 			CellFormat7 format = GetRecord2();

@@ -116,6 +116,13 @@ internal class CellTextStyle : ElementBase
 		index = value;
 	}
 
+	// ElementBase in property form over the accessor methods the callers use.
+	Font ElementBase.Font { set { Font(value); } }
+
+	Color ElementBase.Color { get { return Color(); } set { Color(value); } }
+
+	int ElementBase.Index { get { return Index(); } set { Index(value); } }
+
 	internal string Text()
 	{
 		return text;

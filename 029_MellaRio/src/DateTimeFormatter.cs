@@ -140,7 +140,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     break;
                 case 'B':
                 case 'b':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)30, this.context.Source.LocaleId))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)30, this.context.Source.Lcid()))
                     {
                         sb.Append('y');
                         this.SetFlag(FlagYear, true);
@@ -173,7 +173,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     break;
                 case 'G':
                 case 'g':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)16, this.context.Source.LocaleId))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)16, this.context.Source.Lcid()))
                     {
                         sb.Append('d');
                         this.SetFlag(FlagDay, true);
@@ -195,7 +195,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     startIndex++;
                     break;
                 case 'J':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)7, this.context.Source.LocaleId))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)7, this.context.Source.Lcid()))
                     {
                         sb.Append('y');
                         this.SetFlag(FlagYear, true);
@@ -208,7 +208,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     startIndex++;
                     break;
                 case 'T':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)7, this.context.Source.LocaleId))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)7, this.context.Source.Lcid()))
                     {
                         sb.Append('d');
                         this.SetFlag(FlagDay, true);
@@ -280,8 +280,8 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     break;
                 case 'R':
                 case 'r':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)17, this.context.Source.LocaleId)
-                        || LocaleIdentifiers.HasSamePrimaryLanguage((short)2052, this.context.Source.LocaleId))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)17, this.context.Source.Lcid())
+                        || LocaleIdentifiers.HasSamePrimaryLanguage((short)2052, this.context.Source.Lcid()))
                     {
                         sb.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey));
                         this.SetFlag(FlagYear, true);
@@ -328,7 +328,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     startIndex++;
                     break;
                 case '\u0E14':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)30, this.context.Source.LocaleId))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)30, this.context.Source.Lcid()))
                     {
                         sb.Append('M');
                         this.SetFlag(FlagMonth, true);
@@ -370,7 +370,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
         }
     }
 
-    protected override int AppendEscaped(char[] format, int startIndex, int endIndex, System.Text.StringBuilder sb)
+    protected override int AppendPlainText(char[] format, int startIndex, int endIndex, System.Text.StringBuilder sb)
     {
         int middleStartIndex = DateTimeHelper.ScanDateToken(format, startIndex, endIndex);
         if (middleStartIndex > startIndex)
@@ -424,9 +424,9 @@ internal abstract class DateTimeFormatter : ValueWriterBase
         get { return true; }
     }
 
-    public override ProtectionLevel Mode
+    public override ProtectionLevel Parser()
     {
-        get { return ProtectionLevel.DateTime; }
+        return ProtectionLevel.DateTime;
     }
 
     internal bool HasFlag(short flag)

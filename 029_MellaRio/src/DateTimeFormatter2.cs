@@ -36,7 +36,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
 
 
         this.rry = LocaleIdentifiers.ToCultureInfo(AppContext.Index);
-        if (this.__n5feceb66ffc86f38d952786c((short)256))
+        if (this.HasFlag((short)256))
         {
             if (LocaleIdentifiers.HasSamePrimaryLanguage(17, AppContext.Index))
                 this.rry.DateTimeFormat.Calendar = new JapaneseCalendar();
@@ -45,7 +45,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
         }
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(char[] arrChar, int startIndex, int length)
+    protected override void ParseFormat(char[] arrChar, int startIndex, int length)
     {
     }
 
@@ -62,7 +62,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
         int num = 0;
         while (num < chars.Length)
         {
-            num = this.__n5feceb66ffc86f38d952786c(chars, num, chars.Length, translatedString);
+            num = this.AppendToken(chars, num, chars.Length, translatedString);
         }
 
         return translatedString.ToString();
@@ -107,7 +107,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
         return dateTimeInfo;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(FormatContext numberFormat)
+    public override void Register(FormatContext numberFormat)
     {
         switch (AppContext.Index)
         {

@@ -24,16 +24,14 @@ internal partial class ElapsedTimeFormat : AffixedFormulaPart
         }
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    public override bool IsTimeBased()
+    public override bool IsElapsedSpan
     {
-        return true;
+        get { return true; }
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    public override bool IsDateBased()
+    public override bool UsesSerialDates
     {
-        return false;
+        get { return false; }
     }
 
     protected override void __n5feceb66ffc86f38d952786c

@@ -264,7 +264,7 @@ internal partial class EntryIndexer : IDisposable
                 item.Caption(this.RenderSettings.Document().Formats().GetFormatString(formatIndex));
             }
         }
-        item.SetTextDirection(editor.TextDirection());
+        item.ScalePercent(editor.Scale());
         if (!editor.AngleIsAuto())
         {
             item.Depth(editor.Angle());

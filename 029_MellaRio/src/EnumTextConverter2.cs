@@ -5,33 +5,33 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class EnumTextConverter2
 {
-    internal static LineStyle5 ParseKindOf(string value)
+    internal static MellaRio.FontUnderlineType ParseKindOf(string value)
     {
         if (value == null)
         {
-            return LineStyle5.Solid;
+            return MellaRio.FontUnderlineType.Single;
         }
         if (value == RecordTableEnumerator.b("", 7))
         {
-            return LineStyle5.Solid;
+            return MellaRio.FontUnderlineType.Single;
         }
         if (value == RecordTableEnumerator.b("", 7))
         {
-            return LineStyle5.Dot;
+            return MellaRio.FontUnderlineType.SingleAccounting;
         }
         if (value == RecordTableEnumerator.b("", 7))
         {
-            return LineStyle5.Dash;
+            return MellaRio.FontUnderlineType.Double;
         }
         if (value == RecordTableEnumerator.b("", 7))
         {
-            return LineStyle5.DashDot;
+            return MellaRio.FontUnderlineType.DoubleAccounting;
         }
         if (value == RecordTableEnumerator.b("", 7))
         {
-            return LineStyle5.None;
+            return MellaRio.FontUnderlineType.None;
         }
-        return LineStyle5.Solid;
+        return MellaRio.FontUnderlineType.Single;
     }
 
     internal static int ReadUInt16(byte[] buffer, int offset)

@@ -20,7 +20,7 @@ internal partial class VLookupFunction
             return lookupValue;
         }
 
-        object columnValue = FormulaHelper.ParseNumericText(evaluator.EvaluateToken((DocumentNode)children[2], cell), evaluator.Context.Workbook().IsDate1904());
+        object columnValue = FormulaHelper.ParseNumericText(evaluator.EvaluateToken((DocumentNode)children[2], cell), evaluator.Context.GetWorkbook().IsDate1904());
         if (columnValue is ErrorValue2)
         {
             return columnValue;
@@ -62,7 +62,7 @@ internal partial class VLookupFunction
                         }
                         break;
                     case TypeCode.DateTime:
-                        if (FormatDetector.ToSerialDate((DateTime)rangeLookup, evaluator.Context.Workbook().IsDate1904()) == 0d)
+                        if (FormatDetector.ToSerialDate((DateTime)rangeLookup, evaluator.Context.GetWorkbook().IsDate1904()) == 0d)
                         {
                             approximate = false;
                         }
@@ -96,7 +96,7 @@ internal partial class VLookupFunction
         }
 
         CellAnchor anchor = (CellAnchor)table;
-        Worksheet2 sheet = evaluator.Context.Worksheets().GetSheet(anchor.SheetIndex);
+        Worksheet2 sheet = evaluator.Context.GetWorksheets().GetSheet(anchor.SheetIndex);
         int firstRow = anchor.Range.FirstRow;
         int firstColumn = anchor.Range.FirstColumn;
         int lastRow = anchor.Range.LastRow;
@@ -157,7 +157,7 @@ internal partial class VLookupFunction
                 result = LookupNumber(evaluator, (double)value, rows, approximate);
                 break;
             case TypeCode.DateTime:
-                result = LookupNumber(evaluator, FormatDetector.ToSerialDate((DateTime)value, evaluator.Context.Workbook().IsDate1904()), rows, approximate);
+                result = LookupNumber(evaluator, FormatDetector.ToSerialDate((DateTime)value, evaluator.Context.GetWorkbook().IsDate1904()), rows, approximate);
                 break;
             case TypeCode.String:
                 if (approximate)

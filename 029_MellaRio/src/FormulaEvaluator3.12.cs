@@ -121,13 +121,13 @@ internal partial class FormulaEvaluator3 {
 
 		if (!isNumber) {
 			System.DateTime date = (System.DateTime)value;
-			object[] parts = FormatHelper.abqf(formatText, Context.Document().xjx(), false);
+			object[] parts = FormatHelper.ParseFormatTokens(formatText, Context.Document().xjx(), false);
 			formatText = (string)parts[0];
-			return FormatHelper.abqh(formatText, date, Context.Document().xjx(), Context.Document().xip());
+			return FormatHelper.FormatDateSections(formatText, date, Context.Document().xjx(), Context.Document().xip());
 		}
 
 		double number = (double)value;
-		return FormatHelper.abqh(formatText, number, Context.Document().xip(), false);
+		return FormatHelper.FormatNumberSections(formatText, number, Context.Document().xip(), false);
 	}
 
 	private object ComputeMatrixFunction(DocumentNode node, Cell cell) {

@@ -74,6 +74,6 @@ internal partial class FormulaEvaluator7
         }
 
         CellAnchor anchor = (CellAnchor)target;
-        return anchor.Sheet.jvk().roc(anchor.Range.abqk, anchor.Range.abqm, name.ToString(), arguments);
+        return anchor.Sheet.Colors2().roc(anchor.Range.abqk, anchor.Range.abqm, name.ToString(), arguments);
     }
 }

@@ -25,7 +25,7 @@ internal partial class FractionalSecondsToken : AffixedFormulaPart
                 millisecond = (int)(millisecond / 10f);
                 break;
         }
-        builder.Append(this.context.get_Source().moa().NumberFormat.NumberDecimalSeparator);
+        builder.Append(this.context.Source.Culture().NumberFormat.NumberDecimalSeparator);
         string text = millisecond.ToString();
         for (int num = text.Length; num < this.ajqe; num++)
         {

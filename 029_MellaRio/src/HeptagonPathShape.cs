@@ -84,7 +84,7 @@ internal class HeptagonPathShape : ShapeRenderer3
 
         // Orientations 1 and 4 point the head down; 2 and 3 point it up. Any other value leaves
         // the points at their default (0,0), and the path collapses.
-        switch (Shape.Orientation())
+        switch (Shape.level)
         {
             case 1:
             case 4:

@@ -5,8 +5,8 @@ using System.Drawing.Imaging;
 using System.IO;
 
 internal class LayoutItem : ElementBase {
-    private Document3 owner;
-    private ElementKind2 kind;
+    private ElementCollection4 owner;
+    private ShadowKind kind;
     private ShapeKind5 command;
     private bool isLocked;
     private Workbook3 borderStyle;
@@ -18,8 +18,8 @@ internal class LayoutItem : ElementBase {
     private float offsetY;
     private int rotation;
     private ElementStyle2 layoutHandler;
-    private PaddingCalculator paddingCalc;
-    private Effect effect;
+    private ShapeStyle2 paddingCalc;
+    private CursorKind effect;
     private int zOrder;
     private float opacity;
     private float scaleX;
@@ -27,7 +27,7 @@ internal class LayoutItem : ElementBase {
     private float skewAngle;
     private Margins2 marker;
     private GraphicsPath outline;
-    private Anchor3 anchor;
+    private SelectionMode anchor;
     private int priority;
     private bool isHidden;
     private bool isFrozen;
@@ -103,7 +103,7 @@ internal class LayoutItem : ElementBase {
     private System.Drawing.Color color = System.Drawing.Color.Black;
     private ShapeKind2 alignment = (ShapeKind2)7;
     private ShapeKind2 verticalAlignment = (ShapeKind2)9;
-    private BorderStyle8 orientation = (BorderStyle8)2;
+    private ValueKind7 orientation = (ValueKind7)2;
     private bool isActive = true;
     /// <summary>
     /// Written only when the draw bounds are computed for commands 33 to 40. Otherwise it stays
@@ -126,26 +126,26 @@ internal class LayoutItem : ElementBase {
     internal RectangleF layoutBounds = new RectangleF(0f, 0f, 0f, 0f);
     internal RectangleF drawBounds = new RectangleF(0f, 0f, 0f, 0f);
 
-    public LayoutItem(Document3 owner, ElementKind2 kind) {
+    public LayoutItem(ElementCollection4 owner, ShadowKind kind) {
         this.owner = owner;
         this.kind = kind;
         boundsReady = false;
         layoutHandler = new ElementStyle2(this);
-        paddingCalc = new PaddingCalculator(this);
+        paddingCalc = new ShapeStyle2(this);
     }
 
-    public LayoutItem(ElementKind2 kind) : this((Document3)null, kind) {
+    public LayoutItem(ShadowKind kind) : this((ElementCollection4)null, kind) {
     }
 
-    public Document3 Owner() {
+    public ElementCollection4 Owner() {
         return owner;
     }
 
-    public ElementKind2 Kind() {
+    public ShadowKind Kind() {
         return kind;
     }
 
-    public void SetKind(ElementKind2 value) {
+    public void SetKind(ShadowKind value) {
         kind = value;
     }
 
@@ -224,11 +224,11 @@ internal class LayoutItem : ElementBase {
         layoutHandler = value;
     }
 
-    public PaddingCalculator PaddingCalc() {
+    public ShapeStyle2 PaddingCalc() {
         return paddingCalc;
     }
 
-    public void SetPaddingCalc(PaddingCalculator value) {
+    public void SetPaddingCalc(ShapeStyle2 value) {
         paddingCalc = value;
     }
 
@@ -264,19 +264,19 @@ internal class LayoutItem : ElementBase {
         verticalAlignment = value;
     }
 
-    public Effect Effect() {
+    public CursorKind Effect() {
         return effect;
     }
 
-    public void SetEffect(Effect value) {
+    public void SetEffect(CursorKind value) {
         effect = value;
     }
 
-    public BorderStyle8 Orientation() {
+    public ValueKind7 Orientation() {
         return orientation;
     }
 
-    public void SetOrientation(BorderStyle8 value) {
+    public void SetOrientation(ValueKind7 value) {
         orientation = value;
     }
 
@@ -340,11 +340,11 @@ internal class LayoutItem : ElementBase {
         return children;
     }
 
-    public Anchor3 Anchor() {
+    public SelectionMode Anchor() {
         return anchor;
     }
 
-    public void SetAnchor(Anchor3 value) {
+    public void SetAnchor(SelectionMode value) {
         anchor = value;
     }
 

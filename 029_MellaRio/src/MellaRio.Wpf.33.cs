@@ -123,8 +123,8 @@ internal partial class CellFormatWriter : ValueWriterBase {
             FormatNumber(settings, (double)value, result, omitValue);
             break;
         case TypeCode.DateTime:
-            DateToSerial((DateTime)value);
-            FormatNumber(settings, DateToSerial((DateTime)value), result, omitValue);
+            ToSerialNumber((DateTime)value);
+            FormatNumber(settings, ToSerialNumber((DateTime)value), result, omitValue);
             break;
         default:
             FormatText(settings, value.ToString(), result, omitValue);
@@ -239,13 +239,11 @@ internal partial class CellFormatWriter : ValueWriterBase {
         writePosition += chars.Length;
     }
 
-    public override ProtectionLevel ResultLevel {
-        get {
-            return ProtectionLevel.Text;
-        }
+    public override ProtectionLevel Parser() {
+        return ProtectionLevel.Text;
     }
 
-    public override void ApplyOptions(FormatContext options) {
+    public override void Register(FormatContext options) {
     }
 
     private static string MapDigit(Match match) {

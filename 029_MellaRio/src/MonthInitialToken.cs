@@ -11,7 +11,7 @@ internal partial class MonthInitialToken : AffixedFormulaPart
 
     protected override void __n5feceb66ffc86f38d952786c(ParseSettings A_0, DateTime A_1, double A_2, StringBuilder A_3)
     {
-        var sfNext = eww.FormatValue(A_0, A_1, A_2, false);
+        var sfNext = eww.FormatDateTime(A_0, A_1, A_2, false);
         var sTemp = sfNext.Chars();
 
         if (sTemp == null || sTemp.Length == 0)

@@ -102,7 +102,7 @@ internal class NameReferencePtg : Ptg, IFormulaRenderer, IRangeResolver
 			}
 			if (nameIndex >= 1)
 			{
-				XlsName xlsName = ((XlsWorkbook)formulaUtil.ParentWorkbook).InnerNamesColection[nameIndex - 1];
+				INamedRange xlsName = ((XlsWorkbook)formulaUtil.ParentWorkbook).InnerNamesColection[nameIndex - 1];
 				IWorksheet worksheet = xlsName.Worksheet;
 				if (worksheet != null && worksheet != sheet)
 				{
@@ -114,7 +114,7 @@ internal class NameReferencePtg : Ptg, IFormulaRenderer, IRangeResolver
 		}
 		int bookIndex = xlsWorkbook.GetBookIndex(identifier);
 		XlsExternWorkbook xlsExternWorkbook = xlsWorkbook.ExternWorkbooks[bookIndex];
-		ExternName name = xlsExternWorkbook.ExternNames.drd(nameIndex - 1);
+		ExternName name = xlsExternWorkbook.ExternNames.GetEntryAt(nameIndex - 1);
 		return string.Format(RecordTableEnumerator.b("`a|5\nr~P?\\#y=wkwj2HN/|t", 8), xlsExternWorkbook.URL, name.Name);
 	}
 

@@ -415,7 +415,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 		}
 	}
 
-	protected override void Parse(char[] format, int start, int end)
+	protected override void ParseFormat(char[] format, int start, int end)
 	{
 		ApplyCulture(context.Source);
 		StringBuilder text = new StringBuilder(end - start);
@@ -553,7 +553,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 		thousandSeparator = formatContext.Symbols().GroupSeparator();
 	}
 
-	public override void UpdateContext(FormatContext formatContext)
+	public override void Register(FormatContext formatContext)
 	{
 		ApplyCulture(formatContext);
 		sectionFormatter.Register(formatContext);

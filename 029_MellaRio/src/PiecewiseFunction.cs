@@ -100,7 +100,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 
 	internal IPtgFactory SelectPiece(ParseSettings context, DateTime date)
 	{
-		double number = base.DateToNumber(date);
+		double number = base.ToSerialNumber(date);
 		for (int iIndex = 0; iIndex < pieces.Length; iIndex++)
 		{
 			if (tests[iIndex].MatchesThreshold(number))
@@ -151,7 +151,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 
 	private StyledText FormatDate(ParseSettings context, DateTime oValue)
 	{
-		double number = base.DateToNumber(oValue);
+		double number = base.ToSerialNumber(oValue);
 		IPtgFactory xfs = SelectPiece(context, number);
 		if (xfs == null)
 		{
@@ -190,12 +190,12 @@ internal partial class PiecewiseFunction : ValueWriterBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ProtectionLevel GetFormatKind()
+	public override ProtectionLevel Parser()
 	{
 		return ProtectionLevel.Conditional;
 	}
 
-	public override void ApplyOptions(FormatContext recs)
+	public override void Register(FormatContext recs)
 	{
 		IPtgFactory[] arrXfs = pieces;
 		for (int iIndex = 0; iIndex < arrXfs.Length; iIndex++)

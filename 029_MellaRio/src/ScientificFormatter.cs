@@ -37,7 +37,7 @@ internal class ScientificFormatter : ScaledNumberWriter
         scientificFormat = "" + mantissaText.Substring(mantissaText.IndexOf('E'));
     }
 
-    protected override int ParseToken(char[] chars, int index, int end, StringBuilder builder)
+    protected override int AppendToken(char[] chars, int index, int end, StringBuilder builder)
     {
         char current = chars[index];
 
@@ -45,13 +45,13 @@ internal class ScientificFormatter : ScaledNumberWriter
         {
             if (exponentPosition == -1)
                 exponentPosition = -builder.Length - 2;
-            return base.ParseToken(chars, index, end, builder);
+            return base.AppendToken(chars, index, end, builder);
         }
 
         if (current == 'E' || current == 'e')
         {
             if (exponentPosition >= 0)
-                return base.ParseToken(chars, index, end, builder);
+                return base.AppendToken(chars, index, end, builder);
 
             if (exponentPosition == -1)
                 exponentPosition = builder.Length;
@@ -63,7 +63,7 @@ internal class ScientificFormatter : ScaledNumberWriter
             return index;
         }
 
-        return base.ParseToken(chars, index, end, builder);
+        return base.AppendToken(chars, index, end, builder);
     }
 
     protected override double __n5feceb66ffc86f38d952786c(double value)
@@ -73,7 +73,7 @@ internal class ScientificFormatter : ScaledNumberWriter
         return NumericHelper.RoundAwayFromZero(value, state.aazu());
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(ParseSettings settings, double value, StyledText output)
+    internal override void Format(ParseSettings settings, double value, StyledText output)
     {
         string text = null;
 
@@ -109,7 +109,7 @@ internal class ScientificFormatter : ScaledNumberWriter
         exponentSeparator = formatContext.Symbols().ahuk();
     }
 
-    public override void Initialize(FormatContext formatContext)
+    public override void Register(FormatContext formatContext)
     {
         InitializeSymbols(formatContext);
     }

@@ -733,10 +733,10 @@ internal partial class ShapeXmlWriter2
         int key = 8;
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        RecordXmlWriter.WriteCellValue(writer, m_context.Drawing.Handle().ColorSlots.ajkg.bagm, m_context.Drawing.Handle().ColorSlots.ajkh, m_context.Writer.Workbook);
+        RecordXmlWriter.WriteCellValue(writer, m_context.Drawing.Handle().ColorSlots.FirstColor.bagm, m_context.Drawing.Handle().ColorSlots.FirstIndex, m_context.Writer.Workbook);
         writer.WriteEndElement();
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        RecordXmlWriter.WriteCellValue(writer, m_context.Drawing.Handle().ColorSlots.ajki.bagm, m_context.Drawing.Handle().ColorSlots.ajkj, m_context.Writer.Workbook);
+        RecordXmlWriter.WriteCellValue(writer, m_context.Drawing.Handle().ColorSlots.SecondColor.bagm, m_context.Drawing.Handle().ColorSlots.SecondIndex, m_context.Writer.Workbook);
         writer.WriteEndElement();
         writer.WriteEndElement();
     }
@@ -964,9 +964,9 @@ internal partial class ShapeXmlWriter2
                 m_shape.GetPlacement(out left, out top, out right, out bottom);
                 double relativeX = Math.Min(1d, left / 4000d);
                 double relativeY = Math.Min(1d, top / 4000d);
-                double offsetX = relativeX * m_context.Sheet.ptf().GetWidthPixels();
+                double offsetX = relativeX * m_context.Sheet.ChartShape().GetWidthPixels();
                 x = EnumTextConverter2.PixelsToEmu((int)offsetX, m_dpiX);
-                double offsetY = relativeY * m_context.Sheet.ptf().GetHeightPixels();
+                double offsetY = relativeY * m_context.Sheet.ChartShape().GetHeightPixels();
                 y = EnumTextConverter2.PixelsToEmu((int)offsetY, dpiY);
             }
             width = EnumTextConverter2.PixelsToEmu(m_shape.GetWidthPixels(), m_dpiX);

@@ -151,7 +151,7 @@ internal class SheetCell {
         if (rawValue is byte[]) {
             byte[] data;
             data = (byte[]) rawValue;
-            return Workbook().rcy().amdi(-1, -1, data, 0, 0, false);
+            return Workbook().feb().EncodeSegment(-1, -1, data, 0, 0, false);
         }
         if (rawValue is string) {
             return (string) this.rawValue;

@@ -28,7 +28,7 @@ internal partial class SheetXmlReader
     {
         Context = new CellRangeScanner(context.Schema.jtp);
         Context.IsLocked = true;
-        context.Schema.jvk().roc(Context);
+        context.Schema.Colors2().roc(Context);
         ReadRoot(reader);
         if (reader.IsEmptyElement)
         {

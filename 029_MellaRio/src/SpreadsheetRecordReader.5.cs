@@ -139,11 +139,11 @@ internal partial class SpreadsheetRecordReader
                     break;
                 case 1:
                     options.FillFormat(ViewMode4.Value);
-                    options.ScaleFactor((double)BitConverter.ToInt16(this.recordData, 6));
+                    options.ScaleFactor(BitConverter.ToDouble(this.recordData, 12));
                     break;
                 case 2:
                     options.FillFormat(ViewMode4.Percent);
-                    options.ScaleFactor(BitConverter.ToDouble(this.recordData, 12));
+                    options.ScaleFactor((double)BitConverter.ToInt16(this.recordData, 6));
                     break;
                 case 3:
                     options.FillFormat(ViewMode4.Custom);

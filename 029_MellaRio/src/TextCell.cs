@@ -107,6 +107,10 @@ internal class TextCell : ElementBase
 	{
 		index = value;
 	}
+	// ElementBase in property form over the accessor methods the callers use.
+	System.Drawing.Font ElementBase.Font { set { set_Font(value); } }
+	System.Drawing.Color ElementBase.Color { get { return get_Color(); } set { set_Color(value); } }
+	int ElementBase.Index { get { return get_Index(); } set { set_Index(value); } }
 	[System.Runtime.CompilerServices.SpecialName]
 	internal string get_Text()
 	{

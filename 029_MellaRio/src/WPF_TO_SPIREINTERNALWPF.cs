@@ -64,7 +64,7 @@ internal abstract class ScaledNumberWriter : ValueWriterBase
 
     protected abstract double __n5feceb66ffc86f38d952786c(double value);
 
-    internal abstract void __n5feceb66ffc86f38d952786c(ParseSettings settings, double value, StyledText result);
+    internal abstract void Format(ParseSettings settings, double value, StyledText result);
 
     internal double ScaleRoundTrip(double value)
     {
@@ -76,28 +76,28 @@ internal abstract class ScaledNumberWriter : ValueWriterBase
         get { return state; }
     }
 
-    public override StyledText __n5feceb66ffc86f38d952786c(ParseSettings settings, System.TypeCode typeCode, object value)
+    public override StyledText Format(ParseSettings settings, System.TypeCode typeCode, object value)
     {
-        StyledText result = base.__n5feceb66ffc86f38d952786c(settings, typeCode, value);
+        StyledText result = base.Format(settings, typeCode, value);
         if (result.Mode() != ProtectionLevel.Numeric)
         {
             return result;
         }
         if (typeCode == System.TypeCode.Int32)
         {
-            __n5feceb66ffc86f38d952786c(settings, (int)value * state.GetScale(), result);
+            Format(settings, (int)value * state.GetScale(), result);
             return result;
         }
         switch (typeCode)
         {
             case System.TypeCode.Double:
-                __n5feceb66ffc86f38d952786c(settings, (double)value * state.GetScale(), result);
+                Format(settings, (double)value * state.GetScale(), result);
                 return result;
             case System.TypeCode.DateTime:
-                __n5feceb66ffc86f38d952786c(settings, base.__n5feceb66ffc86f38d952786c((System.DateTime)value) * state.GetScale(), result);
+                Format(settings, base.ToSerialNumber((System.DateTime)value) * state.GetScale(), result);
                 return result;
             default:
-                base.__n5feceb66ffc86f38d952786c(value, typeCode, result);
+                base.WriteValue(value, typeCode, result);
                 return result;
         }
     }
@@ -111,7 +111,7 @@ internal abstract class ScaledNumberWriter : ValueWriterBase
         end = format.Length;
         while (index < end)
         {
-            index = __n5feceb66ffc86f38d952786c(format, index, end, output);
+            index = AppendToken(format, index, end, output);
         }
     }
 
@@ -267,7 +267,7 @@ internal abstract class ScaledNumberWriter : ValueWriterBase
         output.Insert(digitPositions[0], groupPrefix);
     }
 
-    protected override int __n5feceb66ffc86f38d952786c(char[] format, int index, int end, System.Text.StringBuilder output)
+    protected override int AppendToken(char[] format, int index, int end, System.Text.StringBuilder output)
     {
         char ch = format[index];
         bool copy;
@@ -294,14 +294,14 @@ internal abstract class ScaledNumberWriter : ValueWriterBase
         }
         if (!copy)
         {
-            return base.__n5feceb66ffc86f38d952786c(format, index, end, output);
+            return base.AppendToken(format, index, end, output);
         }
         output.Append(format[index]);
         index++;
         return index;
     }
 
-    public override ProtectionLevel __n4e07408562bedb8b60ce05c1()
+    public override ProtectionLevel Parser()
     {
         return ProtectionLevel.Scaled;
     }

@@ -20,17 +20,17 @@ internal class WikiTextParser : DateTimeFormatter
         return columnIndexes;
     }
 
-    internal override StyledText Format(ParseSettings settings, DateTime value, double number, bool round)
+    internal override StyledText FormatDateTime(ParseSettings settings, DateTime value, double number, bool round)
     {
         // Rounding is skipped when the parser reset it to zero (three or more fractional digits)
         // or when no part shows a date or time.
-        if (round && roundingMilliseconds != 0 && HasDateTime())
+        if (round && roundingMilliseconds != 0 && UsesSerialDates)
         {
             // Adding the rounding offset past roundingLimit would exceed DateTime.MaxValue, so
             // such values are handed to the base formatter unrounded.
             if (value.CompareTo(roundingLimit) > 0)
             {
-                StyledText overflow = base.Format(settings, value, number, round);
+                StyledText overflow = base.FormatDateTime(settings, value, number, round);
                 if (overflow.Mode() == ProtectionLevel.Unresolved)
                 {
                     // An unresolved result at the top of the range is shown as a single separator
@@ -46,7 +46,7 @@ internal class WikiTextParser : DateTimeFormatter
 
         // The base formatter is called with round false because rounding has already been applied
         // to value.
-        StyledText result = base.Format(settings, value, number, false);
+        StyledText result = base.FormatDateTime(settings, value, number, false);
         // A result the base formatter already resolved is returned as is; the parts are joined
         // only when it stays unresolved.
         if (result.Mode() != ProtectionLevel.Unresolved)
@@ -71,7 +71,7 @@ internal class WikiTextParser : DateTimeFormatter
             }
             else
             {
-                StyledText partText = ((DateTimeFormatter)parts[index]).Format(settings, value, number, false);
+                StyledText partText = ((DateTimeFormatter)parts[index]).FormatDateTime(settings, value, number, false);
                 text.Append(partText.Chars());
             }
         }
@@ -79,7 +79,7 @@ internal class WikiTextParser : DateTimeFormatter
         return result;
     }
 
-    protected override void Parse(char[] format, int start, int end)
+    protected override void ParseFormat(char[] format, int start, int end)
     {
         hasElapsedTime = false;
         hasDateTime = false;
@@ -406,7 +406,7 @@ internal class WikiTextParser : DateTimeFormatter
                     // so rounding applies to them.
                     if (!hasDateTime && parts[index].Parser() == ProtectionLevel.DateTime)
                     {
-                        hasDateTime = ((DateTimeFormatter)parts[index]).HasDateTime();
+                        hasDateTime = ((DateTimeFormatter)parts[index]).UsesSerialDates;
                     }
                 }
             }
@@ -506,22 +506,22 @@ internal class WikiTextParser : DateTimeFormatter
     /// <summary>
     /// Formats with elapsed-time counters report themselves as preformatted.
     /// </summary>
-    public override bool IsPreformatted()
+    public override bool IsElapsedSpan
     {
-        return hasElapsedTime;
+        get { return hasElapsedTime; }
     }
 
-    public override bool HasDateTime()
+    public override bool UsesSerialDates
     {
-        return hasDateTime;
+        get { return hasDateTime; }
     }
 
-    public override ProtectionLevel Category()
+    public override ProtectionLevel Parser()
     {
         return ProtectionLevel.DateTime;
     }
 
-    public override void Attach(FormatContext formatContext)
+    public override void Register(FormatContext formatContext)
     {
         IPtgFactory[] items = parts;
         for (int index = 0; index < items.Length; index++)

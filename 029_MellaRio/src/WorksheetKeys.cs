@@ -635,9 +635,9 @@ internal enum AlignmentMode2
 
 internal interface BitSource : IAttachmentList
 {
-    int Width { get; }
-    int Height { get; }
-    bool IsScaled { get; }
+    int Width();
+    int Height();
+    bool IsScaled();
 }
 
 internal enum Alignment5

@@ -2,50 +2,50 @@ using System.Collections.Generic;
 
 internal partial class EnumTextConverter
 {
-    internal static string Format(ListMode value)
+    internal static string Format(CellFormat9 value)
     {
         switch (value)
         {
-            case ListMode.First:
+            case (CellFormat9)0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
 
-            case ListMode.Second:
+            case (CellFormat9)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
 
-            case ListMode.Third:
+            case (CellFormat9)2:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
         }
         return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
     }
 
-    internal static ListMode ParseMode(string text)
+    internal static CellFormat9 ParseMode(string text)
     {
         string str;
         if ((str = text.ToLower()) != null)
         {
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0))
             {
-                return ListMode.First;
+                return (CellFormat9)0;
             }
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0))
             {
-                return ListMode.Second;
+                return (CellFormat9)1;
             }
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0))
             {
-                return ListMode.Third;
+                return (CellFormat9)2;
             }
         }
-        return ListMode.First;
+        return (CellFormat9)0;
     }
 
-    internal static ColorIndex ParseColorIndex(string text)
+    internal static FormatKind ParseColorIndex(string text)
     {
         string str;
         int num;
         if ((str = text.ToLower()) == null)
         {
-            return ColorIndex.First;
+            return (FormatKind)0;
         }
         if (FunctionTable.azsr == null)
         {
@@ -62,63 +62,63 @@ internal partial class EnumTextConverter
         }
         if (!FunctionTable.azsr.TryGetValue(str, out num))
         {
-            return ColorIndex.First;
+            return (FormatKind)0;
         }
         switch (num)
         {
             case 0:
-                return ColorIndex.Third;
+                return (FormatKind)2;
 
             case 1:
-                return ColorIndex.Fourth;
+                return (FormatKind)3;
 
             case 2:
-                return ColorIndex.Seventh;
+                return (FormatKind)6;
 
             case 3:
-                return ColorIndex.Second;
+                return (FormatKind)1;
 
             case 4:
-                return ColorIndex.Sixth;
+                return (FormatKind)5;
 
             case 5:
-                return ColorIndex.Eighth;
+                return (FormatKind)7;
 
             case 6:
-                return ColorIndex.First;
+                return (FormatKind)0;
 
             case 7:
-                return ColorIndex.Fifth;
+                return (FormatKind)4;
         }
-        return ColorIndex.First;
+        return (FormatKind)0;
     }
 
-    internal static string Format(ColorIndex value)
+    internal static string Format(FormatKind value)
     {
         switch (value)
         {
-            case ColorIndex.First:
+            case (FormatKind)0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Second:
+            case (FormatKind)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Third:
+            case (FormatKind)2:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Fourth:
+            case (FormatKind)3:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Fifth:
+            case (FormatKind)4:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Sixth:
+            case (FormatKind)5:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Seventh:
+            case (FormatKind)6:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
-            case ColorIndex.Eighth:
+            case (FormatKind)7:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
             default:
@@ -173,66 +173,66 @@ internal partial class EnumTextConverter
         return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19);
     }
 
-    internal static AlignmentKind4 ParseAlignment(string text)
+    internal static BorderStyle3 ParseAlignment(string text)
     {
         string str;
         if ((str = text.ToLower()) != null)
         {
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
             {
-                return AlignmentKind4.First;
+                return (BorderStyle3)0;
             }
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
             {
-                return AlignmentKind4.Second;
+                return (BorderStyle3)1;
             }
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
             {
-                return AlignmentKind4.Fourth;
+                return (BorderStyle3)3;
             }
         }
-        return AlignmentKind4.Third;
+        return (BorderStyle3)2;
     }
 
-    internal static string Format(AlignmentKind4 value)
+    internal static string Format(BorderStyle3 value)
     {
         switch (value)
         {
-            case AlignmentKind4.First:
+            case (BorderStyle3)0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
 
-            case AlignmentKind4.Second:
+            case (BorderStyle3)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
 
-            case AlignmentKind4.Third:
+            case (BorderStyle3)2:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
 
-            case AlignmentKind4.Fourth:
+            case (BorderStyle3)3:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
         }
         return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
     }
 
-    internal static AlignmentCode ParseFlag(string text)
+    internal static FillPattern3 ParseFlag(string text)
     {
         string strA = text;
         if (strA != null)
         {
             if (strA != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18))
             {
-                return AlignmentCode.First;
+                return (FillPattern3)0;
             }
         }
         else
         {
-            return AlignmentCode.First;
+            return (FillPattern3)0;
         }
-        return AlignmentCode.Second;
+        return (FillPattern3)1;
     }
 
-    internal static string Format(AlignmentCode value)
+    internal static string Format(FillPattern3 value)
     {
-        return (value == AlignmentCode.Second) ? MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) : MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
+        return (value == (FillPattern3)1) ? MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) : MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
     }
 
     internal static ShapeKind5 Parse(string text)

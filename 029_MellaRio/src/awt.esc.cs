@@ -19,7 +19,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 		internal GeneralNumberFormat(ColorTagParser parser, ValueWriterBase prefix, ValueWriterBase suffix)
 			: base(parser, "")
 		{
-			ApplySymbols(context.get_Source());
+			ApplySymbols(context.Source);
 			prefixFormat = prefix;
 			suffixFormat = suffix;
 			hasAffixes = false;
@@ -28,7 +28,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			if (prefix != null)
 			{
 				hasAffixes = true;
-				if (prefix.Parser() == ProtectionLevel.Elapsed && ((DateTimeFormatter)(object)prefix).IsTimeBased())
+				if (prefix.Parser() == ProtectionLevel.Elapsed && ((DateTimeFormatter)(object)prefix).IsElapsedSpan)
 				{
 					prefixHasElapsedTime = true;
 				}
@@ -40,7 +40,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			if (suffix != null)
 			{
 				hasAffixes = true;
-				if (suffix.Parser() == ProtectionLevel.Elapsed && ((DateTimeFormatter)(object)suffix).IsTimeBased())
+				if (suffix.Parser() == ProtectionLevel.Elapsed && ((DateTimeFormatter)(object)suffix).IsElapsedSpan)
 				{
 					suffixHasElapsedTime = true;
 				}
@@ -67,7 +67,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			return columnIndexes;
 		}
 
-		protected override void ParsePattern(char[] pattern, int start, int end)
+		protected override void ParseFormat(char[] pattern, int start, int end)
 		{
 		}
 
@@ -137,7 +137,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			int digits;
 			if (settings.Parent == null)
 			{
-				digits = context.get_Source().Count();
+				digits = context.Source.Count();
 			}
 			else
 			{
@@ -464,7 +464,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			builder.Append(exponent);
 		}
 
-		public override ProtectionLevel Kind()
+		public override ProtectionLevel Parser()
 		{
 			return ProtectionLevel.None;
 		}
@@ -474,7 +474,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			decimalSeparator = formatContext.Symbols().GetDecimalSeparator();
 		}
 
-		public override void Configure(FormatContext formatContext)
+		public override void Register(FormatContext formatContext)
 		{
 			ApplySymbols(formatContext);
 		}

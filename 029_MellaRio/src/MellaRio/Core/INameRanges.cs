@@ -17,6 +17,7 @@ namespace MellaRio.Core
         INamedRange this[int index] { get; }
         INamedRange Add(INamedRange namedRange);
         INamedRange Add(string name);
+        bool Contains(string name);
         int Count { get; }
         IWorksheet ParentWorksheet { get; }
     }
