@@ -112,7 +112,7 @@ internal partial class ColumnBalancer : LayoutBase
                     int columnIndex = (eix as SectionLayouter).Self.ItemIndex;
                     eje().rra().GetInstance().SetCurrentY(section.Columns[columnIndex].Width + section.Columns[columnIndex].Space);
                     eir = resumeItem;
-                    eiq = resumeItem;
+                    eic = resumeItem;
                     SetCurrentIndex(0);
                     eip = global::LayoutState.Unknown;
                     // PageBounds is cleared before Relayout, so every use of PageBounds further down must stay before
@@ -217,9 +217,9 @@ internal partial class ColumnBalancer : LayoutBase
         }
         else
         {
-            // With no trailing blocks the current block's maximum baseline becomes the lower bound
-            // on the balanced height.
-            minimumHeight = PageBounds.MaxBaseline();
+            // With no trailing blocks the height of the current block's tallest child becomes the
+            // lower bound on the balanced height.
+            minimumHeight = PageBounds.GetMaxChildMetric();
         }
 
         if (lastItem == null)
@@ -246,7 +246,7 @@ internal partial class ColumnBalancer : LayoutBase
         eje().rra().GetInstance().SetColumnIndex(1);
         eje().rra().GetInstance().SetCurrentY(targetSection.Columns[0].Width + targetSection.Columns[0].Space);
         eir = lastItem;
-        eiq = lastItem;
+        eic = lastItem;
         SetCurrentIndex(0);
         eip = global::LayoutState.Unknown;
         PageBounds = null;

@@ -53,7 +53,7 @@ internal class EmbeddedObjectTable
         for (var i = 0; i < fileCount; i++)
         {
             r.BaseStream.Position = fileOffsets[i];
-            entries.Add(new EmbeddedEntry(fileGuids[i], r));
+            entries.Add(new PropertySet(fileGuids[i], r));
         }
     }
 
@@ -81,12 +81,12 @@ internal class EmbeddedObjectTable
         var compoundData = new MemoryStream();
         for (var i = 0; i < entries.Count; i++)
         {
-            var file = (EmbeddedEntry)entries[i];
-            w.Write(file.ᜁ().ToByteArray());
+            var file = (PropertySet)entries[i];
+            w.Write(file.GetSetId().ToByteArray());
             var currentDataOffset = dataOffset + (int)compoundData.Length;
             w.Write(currentDataOffset);
 
-            var data = file.ᜀ();
+            var data = file.Serialize();
             compoundData.Write(data, 0, data.Length);
         }
         stream.Write(compoundData.GetBuffer(), 0, (int)compoundData.Length);

@@ -126,8 +126,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (A_1.Owner() is TextSegment)
             format.esf = (A_1.Owner() as TextSegment).GetPunctuationMarks();
-        else if (((A_1.Owner() as TextRange).LayoutInfo as BlockSpacing).evo())
-            format.esf = ((A_1.Owner() as TextRange).LayoutInfo as BlockSpacing).evn();
+        else if ((A_1.Owner() as TextRange).CompressedPunctuations.Count > 0)
+            format.esf = (A_1.Owner() as TextRange).CompressedPunctuations;
 
         if (A_0.Owner is Paragraph && (A_0.Owner as Paragraph).Owner is TableCell)
         {

@@ -88,7 +88,7 @@ internal partial class LayoutBlock : IDisposable {
                 RectangleF rowBounds = item.GetBounds();
                 Table frameTable = (owner as TableRow).OwnerTable;
                 bool adjusted = false;
-                if (frameTable.FrameFormat.FrameHeightRule == ScanMode.Exact && frameTable.FrameFormat.FrameHeightEx < rowBounds.Height) {
+                if (frameTable.FrameFormat.FrameHeightRule == FrameSizeRule.Exact && frameTable.FrameFormat.FrameHeightEx < rowBounds.Height) {
                     rowBounds.Height = frameTable.FrameFormat.FrameHeightEx;
                     adjusted = true;
                 }

@@ -11,8 +11,19 @@ namespace WelriTec.Collections
 	{
 		private readonly List<DropDownItem> m_items = new List<DropDownItem>();
 
+		private readonly Document m_document;
+
 		internal DropDownCollection()
 		{
+		}
+
+		/// <summary>
+		/// An empty entry list owned by <paramref name="doc" /> (session 32 WT336: the form-field attribute renderings
+		/// FormFieldAttributes/.2/.3 and FormFieldProperties pass a new document, the RTF reader RtfDocumentReader.15 the one it reads).
+		/// </summary>
+		internal DropDownCollection(Document doc)
+		{
+			m_document = doc;
 		}
 
 		public int Count
