@@ -29,7 +29,7 @@ internal partial class FormulaEvaluator7
             case 67:
             case 99:
                 int nameIndex = BitConverter.ToUInt16(node.Payload(), 1) - 1;
-                CellRecord record = Context.Sheets().Names().GetRecord(nameIndex);
+                CellRecord record = Context.Sheets().Names().GetItem(nameIndex);
                 CellRange6 range = record.ResolveRange;
                 if (range == null)
                 {
