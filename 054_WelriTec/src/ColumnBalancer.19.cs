@@ -147,13 +147,13 @@ internal partial class ColumnBalancer : LayoutBase
           if (PageBounds.Owner() is WelriTec.Section && htz is WelriTec.Documents.Paragraph)
           {
             ParagraphLayoutInfo pendingInfo = htz.GetLayoutInfo() as ParagraphLayoutInfo;
-            breaked = pendingInfo != null && pendingInfo.cct();
+            breaked = pendingInfo != null && pendingInfo.HasPageBreakAfter();
           }
 
           if (!breaked && PageBounds.Owner() is WelriTec.Documents.Paragraph)
           {
             ParagraphLayoutInfo ownerInfo = PageBounds.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
-            breaked = ownerInfo != null && ownerInfo.cct() && ownerInfo.cdw();
+            breaked = ownerInfo != null && ownerInfo.HasPageBreakAfter() && ownerInfo.IsPageBreakPending();
           }
 
           // With no items left, the state is Breaked only when the pending paragraph info reports

@@ -194,7 +194,7 @@ internal partial class ColumnBalancer : LayoutBase
     {
         if (A_0 is Paragraph)
         {
-            (A_0.GetLayoutInfo() as ParagraphLayoutInfo).ceg(true);
+            (A_0.GetLayoutInfo() as ParagraphLayoutInfo).SetSplit(true);
             if (!IsFloatingFrameParagraph(A_0 as Paragraph))
             {
                 ParagraphLayoutInfo partTemp = A_0.GetLayoutInfo() as ParagraphLayoutInfo;

@@ -178,7 +178,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         }
 
         if (node.Section != null && node.Section.lhk() == WelriTec.Documents.Rendering.DrawPageState.DrawBody
-            && node.Section.lhn().Count > 2 && !paragraph.adod())
+            && node.Section.lhn().Count > 2 && !paragraph.IsInTextBox())
         {
             RectangleF nextBounds = node.Section.lhn().ItemAt(1).Bounds();
             if (b.Bottom > nextBounds.Top)

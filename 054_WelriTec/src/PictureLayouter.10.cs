@@ -106,7 +106,7 @@ internal partial class PictureLayouter : LayoutBase
 			}
 			else
 			{
-				Paragraph anchorParagraph = picture.cyr();
+				Paragraph anchorParagraph = picture.GetAnchorParagraph();
 				// This reads three owners up from the paragraph, so a paragraph in a cell must sit
 				// in a row inside a table.
 				if (anchorParagraph.IsInCell && picture.LayoutInCell && !(anchorParagraph.Owner.Owner.Owner as Table).IsSDTTable)

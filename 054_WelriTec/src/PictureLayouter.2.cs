@@ -196,7 +196,7 @@ internal partial class PictureLayouter : LayoutBase
             if (updateStatus)
             {
                 ParagraphLayoutInfo info = ejc() as ParagraphLayoutInfo;
-                bool canBreak = info != null && info.cct();
+                bool canBreak = info != null && info.HasPageBreakAfter();
                 if (canBreak && !ejc().__n7902699be42c8a8e46fbbb45())
                 {
                     LayoutStatus = LayoutState.Breaked;
