@@ -1,70 +1,70 @@
 internal partial class CellTokenMapper {
-    internal static string FlagsToString(AddressMode mode) {
+    internal static string FlagsToString(Flag mode) {
         switch (mode) {
-        case (AddressMode)1:
+        case (Flag)1:
             return "";
-        case (AddressMode)2:
+        case (Flag)2:
             return "";
-        case (AddressMode)4:
+        case (Flag)4:
             return "";
-        case (AddressMode)8:
+        case (Flag)8:
             return "";
-        case (AddressMode)16:
+        case (Flag)16:
             return "";
-        case (AddressMode)32:
+        case (Flag)32:
             return "";
-        case (AddressMode)64:
+        case (Flag)64:
             return "";
-        case (AddressMode)128:
+        case (Flag)128:
             return "";
-        case (AddressMode)256:
+        case (Flag)256:
             return "";
-        case (AddressMode)512:
+        case (Flag)512:
             return "";
-        case (AddressMode)1024:
+        case (Flag)1024:
             return "";
-        case (AddressMode)2048:
+        case (Flag)2048:
             return "";
         default:
             return null;
         }
     }
-    internal static AddressMode ParseFlags(string text) {
+    internal static Flag ParseFlags(string text) {
         if (text == "") {
-            return (AddressMode)8;
+            return (Flag)8;
         }
         if (text == "") {
-            return (AddressMode)4;
+            return (Flag)4;
         }
         if (text == "") {
-            return (AddressMode)128;
+            return (Flag)128;
         }
         if (text == "") {
-            return (AddressMode)16;
+            return (Flag)16;
         }
         if (text == "") {
-            return (AddressMode)32;
+            return (Flag)32;
         }
         if (text == "") {
-            return (AddressMode)64;
+            return (Flag)64;
         }
         if (text == "") {
-            return (AddressMode)256;
+            return (Flag)256;
         }
         if (text == "") {
-            return (AddressMode)512;
+            return (Flag)512;
         }
         if (text == "") {
-            return (AddressMode)2;
+            return (Flag)2;
         }
         if (text == "") {
-            return (AddressMode)1024;
+            return (Flag)1024;
         }
         if (text == "") {
-            return (AddressMode)2048;
+            return (Flag)2048;
         }
         if (text == "" || text == "" || text == "" || text == "") {
-            return (AddressMode)1;
+            return (Flag)1;
         }
         throw new RecordException((ErrorCode)6, "");
     }

@@ -296,7 +296,7 @@ internal partial class CellTokenMapper
         }
     }
 
-    internal static AngleValue ParseState(string A_0)
+    internal static SummaryType ParseState(string A_0)
     {
         string text;
         if ((text = A_0) != null)
@@ -307,38 +307,38 @@ internal partial class CellTokenMapper
                 {
                     if (text == RecordTableEnumerator.b("糡踣糡", 16))
                     {
-                        return (AngleValue)0;
+                        return (SummaryType)0;
                     }
                 }
                 else
                 {
-                    return (AngleValue)1;
+                    return (SummaryType)1;
                 }
             }
             else
             {
-                return (AngleValue)2;
+                return (SummaryType)2;
             }
         }
-        return (AngleValue)1;
+        return (SummaryType)1;
     }
 
-    internal static string DescribeState(AngleValue A_0)
+    internal static string DescribeState(SummaryType A_0)
     {
         switch (A_0)
         {
-            case (AngleValue)0:
+            case (SummaryType)0:
                 return RecordTableEnumerator.b("", 6);
-            case (AngleValue)1:
+            case (SummaryType)1:
                 return RecordTableEnumerator.b("", 6);
-            case (AngleValue)2:
+            case (SummaryType)2:
                 return RecordTableEnumerator.b("", 6);
             default:
                 return RecordTableEnumerator.b("", 6);
         }
     }
 
-    internal static AlignmentKind7 ParseAlignment(string A_0)
+    internal static Alignment9 ParseAlignment(string A_0)
     {
         string text;
         int num;
@@ -379,45 +379,45 @@ internal partial class CellTokenMapper
                 switch (num)
                 {
                     case 0:
-                        return (AlignmentKind7)5;
+                        return (Alignment9)5;
                     case 1:
-                        return (AlignmentKind7)3;
+                        return (Alignment9)3;
                     case 2:
-                        return (AlignmentKind7)0;
+                        return (Alignment9)0;
                     case 3:
-                        return (AlignmentKind7)4;
+                        return (Alignment9)4;
                     case 4:
-                        return (AlignmentKind7)2;
+                        return (Alignment9)2;
                     case 5:
-                        return (AlignmentKind7)1;
+                        return (Alignment9)1;
                 }
             }
         }
-        return (AlignmentKind7)0;
+        return (Alignment9)0;
     }
 
-    internal static string DescribeAlignment(AlignmentKind7 A_0)
+    internal static string DescribeAlignment(Alignment9 A_0)
     {
         switch (A_0)
         {
-            case (AlignmentKind7)1:
+            case (Alignment9)1:
                 return RecordTableEnumerator.b("", 0);
-            case (AlignmentKind7)0:
+            case (Alignment9)0:
                 return RecordTableEnumerator.b("", 0);
-            case (AlignmentKind7)5:
+            case (Alignment9)5:
                 return RecordTableEnumerator.b("", 0);
-            case (AlignmentKind7)3:
+            case (Alignment9)3:
                 return RecordTableEnumerator.b("", 0);
-            case (AlignmentKind7)4:
+            case (Alignment9)4:
                 return RecordTableEnumerator.b("", 0);
-            case (AlignmentKind7)2:
+            case (Alignment9)2:
                 return RecordTableEnumerator.b("", 0);
             default:
                 return RecordTableEnumerator.b("", 0);
         }
     }
 
-    internal static ArrowWidth ParseSide(string A_0)
+    internal static ZoomLevel2 ParseSide(string A_0)
     {
         string text;
         if ((text = A_0) != null)
@@ -428,19 +428,19 @@ internal partial class CellTokenMapper
                 {
                     if (text == RecordTableEnumerator.b("䷸䵺", 14))
                     {
-                        return (ArrowWidth)0;
+                        return (ZoomLevel2)0;
                     }
                 }
                 else
                 {
-                    return (ArrowWidth)1;
+                    return (ZoomLevel2)1;
                 }
             }
             else
             {
-                return (ArrowWidth)2;
+                return (ZoomLevel2)2;
             }
         }
-        return (ArrowWidth)1;
+        return (ZoomLevel2)1;
     }
 }

@@ -1,14 +1,14 @@
 internal partial class CellTokenMapper
 {
-	internal static string GetCategoryKey(ArrowWidth value)
+	internal static string GetCategoryKey(ZoomLevel2 value)
 	{
 		switch (value)
 		{
-		case ArrowWidth.Narrow:
+		case ZoomLevel2.Low:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
-		case ArrowWidth.Medium:
+		case ZoomLevel2.Medium:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
-		case ArrowWidth.Wide:
+		case ZoomLevel2.High:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
 		}
 		return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
@@ -305,57 +305,57 @@ internal partial class CellTokenMapper
 		return CellFont.Font22;
 	}
 
-	internal static string GetReferenceKey(AttributeKind2 value)
+	internal static string GetReferenceKey(TableStyleKind value)
 	{
 		switch (value)
 		{
-		case AttributeKind2.Kind0:
+		case TableStyleKind.None:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
-		case AttributeKind2.Kind1:
+		case TableStyleKind.Light:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
-		case AttributeKind2.Kind2:
+		case TableStyleKind.Medium:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
-		case AttributeKind2.Kind3:
+		case TableStyleKind.Dark:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
-		case AttributeKind2.Kind4:
+		case TableStyleKind.Custom:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
-		case AttributeKind2.Kind5:
+		case TableStyleKind.Other:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
 		}
 		return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
 	}
 
-	internal static AttributeKind2 ParseReferenceKind(string text)
+	internal static TableStyleKind ParseReferenceKind(string text)
 	{
 		string value;
 		if ((value = text) == null)
 		{
-			return AttributeKind2.Kind0;
+			return TableStyleKind.None;
 		}
 		if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 		{
-			return AttributeKind2.Kind0;
+			return TableStyleKind.None;
 		}
 		if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 		{
-			return AttributeKind2.Kind1;
+			return TableStyleKind.Light;
 		}
 		if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 		{
-			return AttributeKind2.Kind2;
+			return TableStyleKind.Medium;
 		}
 		if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 		{
-			return AttributeKind2.Kind3;
+			return TableStyleKind.Dark;
 		}
 		if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 		{
-			return AttributeKind2.Kind4;
+			return TableStyleKind.Custom;
 		}
 		if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 		{
-			return AttributeKind2.Kind5;
+			return TableStyleKind.Other;
 		}
-		return AttributeKind2.Kind0;
+		return TableStyleKind.None;
 	}
 }

@@ -105,30 +105,30 @@ internal partial class CellTokenMapper
         return string.Compare(value, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), true) == 0;
     }
 
-    internal static AlignmentKind3 ParseAlignment2(string value)
+    internal static SheetState ParseAlignment2(string value)
     {
         string text;
         if ((text = value) != null)
         {
             if (text == akti.apnm.azag(141142705, 8))
             {
-                return (AlignmentKind3)1;
+                return (SheetState)1;
             }
             if (text == akti.apnm.azag(141139985, 8))
             {
-                return (AlignmentKind3)2;
+                return (SheetState)2;
             }
         }
-        return (AlignmentKind3)0;
+        return (SheetState)0;
     }
 
-    internal static string ToDisplayName(AlignmentKind3 kind)
+    internal static string ToDisplayName(SheetState kind)
     {
         switch (kind)
         {
-            case (AlignmentKind3)1:
+            case (SheetState)1:
                 return akti.apnm.azag(141143597, 7);
-            case (AlignmentKind3)2:
+            case (SheetState)2:
                 return akti.apnm.azag(141139081, 7);
         }
         return null;

@@ -301,20 +301,20 @@ internal partial class CellTokenMapper
 		throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));
 	}
 
-	internal static string GetScopeName(BorderMode mode)
+	internal static string GetScopeName(PrintOrder mode)
 	{
 		switch (mode)
 		{
-		case BorderMode.Inside:
+		case PrintOrder.OverThenDown:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 147);
-		case BorderMode.Outside:
+		case PrintOrder.DownThenOver:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 136);
 		default:
 			throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));
 		}
 	}
 
-	internal static BorderMode ParseScopeName(string name)
+	internal static PrintOrder ParseScopeName(string name)
 	{
 		string text = name.ToLower();
 
@@ -322,11 +322,11 @@ internal partial class CellTokenMapper
 		{
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 147))
 			{
-				return BorderMode.Inside;
+				return PrintOrder.OverThenDown;
 			}
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 136))
 			{
-				return BorderMode.Outside;
+				return PrintOrder.DownThenOver;
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));

@@ -1,31 +1,31 @@
 internal partial class CellTokenMapper
 {
-	internal static string FormatKind(CellDataType2 kind)
+	internal static string FormatKind(HorizontalAlign kind)
 	{
 		int key = 14;
 		switch (kind)
 		{
-		case CellDataType2.StringInterpolationIdentifier:
+		case HorizontalAlign.General:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.Binary:
+		case HorizontalAlign.Left:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.Octal:
+		case HorizontalAlign.Center:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.Hexadecimal:
+		case HorizontalAlign.Right:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.Decimal:
+		case HorizontalAlign.Fill:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.Real:
+		case HorizontalAlign.Justify:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.Enum:
+		case HorizontalAlign.CenterAcrossSelection:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case CellDataType2.String:
+		case HorizontalAlign.Distributed:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
 		}
 		throw new RecordException((ErrorCode)6, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 	}
 
-	internal static CellDataType2 ParseKind2(string name)
+	internal static HorizontalAlign ParseKind2(string name)
 	{
 		int key = 10;
 		if (name != null)
@@ -49,21 +49,21 @@ internal partial class CellTokenMapper
 				switch (value)
 				{
 				case 0:
-					return CellDataType2.String;
+					return HorizontalAlign.Distributed;
 				case 1:
-					return CellDataType2.StringInterpolationIdentifier;
+					return HorizontalAlign.General;
 				case 2:
-					return CellDataType2.Decimal;
+					return HorizontalAlign.Fill;
 				case 3:
-					return CellDataType2.Octal;
+					return HorizontalAlign.Center;
 				case 4:
-					return CellDataType2.Hexadecimal;
+					return HorizontalAlign.Right;
 				case 5:
-					return CellDataType2.Enum;
+					return HorizontalAlign.CenterAcrossSelection;
 				case 6:
-					return CellDataType2.Real;
+					return HorizontalAlign.Justify;
 				case 7:
-					return CellDataType2.Binary;
+					return HorizontalAlign.Left;
 				}
 			}
 		}
@@ -197,54 +197,54 @@ internal partial class CellTokenMapper
 		return stringBuilder.ToString();
 	}
 
-	internal static string FormatTokenType(AlignmentCode code)
+	internal static string FormatTokenType(FillPattern3 code)
 	{
 		int key = 12;
 		switch (code)
 		{
-		case AlignmentCode.VerticalScrollBar:
+		case FillPattern3.None:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.CheckBox:
+		case FillPattern3.Solid:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.ComboBox:
+		case FillPattern3.MediumGray:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.ListBox:
+		case FillPattern3.DarkGray:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.TextBox:
+		case FillPattern3.LightGray:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Label:
+		case FillPattern3.DarkHorizontal:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.ListControl:
+		case FillPattern3.DarkVertical:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Picture:
+		case FillPattern3.DarkDown:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.PictureButton:
+		case FillPattern3.DarkUp:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Rectangle:
+		case FillPattern3.DarkGrid:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Ellipse:
+		case FillPattern3.DarkTrellis:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.CommandButton:
+		case FillPattern3.LightHorizontal:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.SpinButton:
+		case FillPattern3.LightVertical:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.ToggleButton:
+		case FillPattern3.LightDown:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.OptionButton:
+		case FillPattern3.LightUp:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.OptionButtonGroup:
+		case FillPattern3.LightGrid:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Line:
+		case FillPattern3.LightTrellis:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Embedded:
+		case FillPattern3.Gray125:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-		case AlignmentCode.Unknown:
+		case FillPattern3.Gray0625:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
 		}
 		throw new RecordException((ErrorCode)6, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 	}
 
-	internal static AlignmentCode ParseTokenType(string name)
+	internal static FillPattern3 ParseTokenType(string name)
 	{
 		int key = 15;
 		if (name != null)
@@ -279,43 +279,43 @@ internal partial class CellTokenMapper
 				switch (value)
 				{
 				case 0:
-					return AlignmentCode.VerticalScrollBar;
+					return FillPattern3.None;
 				case 1:
-					return AlignmentCode.CheckBox;
+					return FillPattern3.Solid;
 				case 2:
-					return AlignmentCode.ListBox;
+					return FillPattern3.DarkGray;
 				case 3:
-					return AlignmentCode.ComboBox;
+					return FillPattern3.MediumGray;
 				case 4:
-					return AlignmentCode.TextBox;
+					return FillPattern3.LightGray;
 				case 5:
-					return AlignmentCode.Embedded;
+					return FillPattern3.Gray125;
 				case 6:
-					return AlignmentCode.Unknown;
+					return FillPattern3.Gray0625;
 				case 7:
-					return AlignmentCode.Label;
+					return FillPattern3.DarkHorizontal;
 				case 8:
-					return AlignmentCode.ListControl;
+					return FillPattern3.DarkVertical;
 				case 9:
-					return AlignmentCode.Picture;
+					return FillPattern3.DarkDown;
 				case 10:
-					return AlignmentCode.PictureButton;
+					return FillPattern3.DarkUp;
 				case 11:
-					return AlignmentCode.Rectangle;
+					return FillPattern3.DarkGrid;
 				case 12:
-					return AlignmentCode.Ellipse;
+					return FillPattern3.DarkTrellis;
 				case 13:
-					return AlignmentCode.CommandButton;
+					return FillPattern3.LightHorizontal;
 				case 14:
-					return AlignmentCode.SpinButton;
+					return FillPattern3.LightVertical;
 				case 15:
-					return AlignmentCode.ToggleButton;
+					return FillPattern3.LightDown;
 				case 16:
-					return AlignmentCode.OptionButton;
+					return FillPattern3.LightUp;
 				case 17:
-					return AlignmentCode.OptionButtonGroup;
+					return FillPattern3.LightGrid;
 				case 18:
-					return AlignmentCode.Line;
+					return FillPattern3.LightTrellis;
 				}
 			}
 		}

@@ -97,20 +97,20 @@ internal partial class CellTokenMapper {
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}
 
-	internal static string ToDisplayName(CellKind7 value) {
+	internal static string ToDisplayName(DataType2 value) {
 		int key = 16;
 		switch (value) {
-		case CellKind7.Blank: return RecordTableEnumerator.b("", key);
-		case CellKind7.Number: return RecordTableEnumerator.b("", key);
-		case CellKind7.Text: return RecordTableEnumerator.b("", key);
-		case CellKind7.Boolean: return RecordTableEnumerator.b("", key);
-		case CellKind7.Error: return RecordTableEnumerator.b("", key);
-		case CellKind7.Formula: return RecordTableEnumerator.b("", key);
+		case DataType2.Text: return RecordTableEnumerator.b("", key);
+		case DataType2.Number: return RecordTableEnumerator.b("", key);
+		case DataType2.Boolean: return RecordTableEnumerator.b("", key);
+		case DataType2.Date: return RecordTableEnumerator.b("", key);
+		case DataType2.Error: return RecordTableEnumerator.b("", key);
+		case DataType2.Blank: return RecordTableEnumerator.b("", key);
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}
 
-	internal static CellKind7 ParseChartKind(string value) {
+	internal static DataType2 ParseChartKind(string value) {
 		string name;
 		int index;
 		int key = 15;
@@ -127,35 +127,35 @@ internal partial class CellTokenMapper {
 			}
 			if (FunctionTable.azqd.TryGetValue(name, out index)) {
 				switch (index) {
-				case 0: return CellKind7.Number;
-				case 1: return CellKind7.Blank;
-				case 2: return CellKind7.Text;
-				case 3: return CellKind7.Boolean;
-				case 4: return CellKind7.Error;
-				case 5: return CellKind7.Formula;
+				case 0: return DataType2.Number;
+				case 1: return DataType2.Text;
+				case 2: return DataType2.Boolean;
+				case 3: return DataType2.Date;
+				case 4: return DataType2.Error;
+				case 5: return DataType2.Blank;
 				}
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}
 
-	internal static string ToDisplayName(ValueKind11 value) {
+	internal static string ToDisplayName(ValueKind9 value) {
 		int key = 11;
 		switch (value) {
-		case ValueKind11.Empty: return RecordTableEnumerator.b("", key);
-		case ValueKind11.Numeric: return RecordTableEnumerator.b("", key);
-		case ValueKind11.Logical: return RecordTableEnumerator.b("", key);
+		case ValueKind9.Auto: return RecordTableEnumerator.b("", key);
+		case ValueKind9.Fixed: return RecordTableEnumerator.b("", key);
+		case ValueKind9.Relative: return RecordTableEnumerator.b("", key);
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}
 
-	internal static ValueKind11 ParseScopeKind(string value) {
+	internal static ValueKind9 ParseScopeKind(string value) {
 		string name;
 		int key = 10;
 		if ((name = value) != null) {
-			if (name == RecordTableEnumerator.b("", key)) return ValueKind11.Empty;
-			if (name == RecordTableEnumerator.b("", key)) return ValueKind11.Numeric;
-			if (name == RecordTableEnumerator.b("", key)) return ValueKind11.Logical;
+			if (name == RecordTableEnumerator.b("", key)) return ValueKind9.Auto;
+			if (name == RecordTableEnumerator.b("", key)) return ValueKind9.Fixed;
+			if (name == RecordTableEnumerator.b("", key)) return ValueKind9.Relative;
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}

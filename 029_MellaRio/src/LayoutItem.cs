@@ -99,7 +99,7 @@ internal class LayoutItem : ElementBase {
         outline = value;
     }
 
-    private System.Drawing.Font font = GeometryHelper3.mxn;
+    private System.Drawing.Font font = CapRenderer.DefaultFont;
     private System.Drawing.Color color = System.Drawing.Color.Black;
     private ShapeKind2 alignment = (ShapeKind2)7;
     private ShapeKind2 verticalAlignment = (ShapeKind2)9;

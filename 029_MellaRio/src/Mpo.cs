@@ -561,8 +561,8 @@ internal class BatteryShape : ShapeRenderer3
 		RectangleF bounds = new RectangleF(num, num2, num3, num4);
 		GraphicsPath boundsPath = new GraphicsPath();
 		boundsPath.AddRectangle(bounds);
-		Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler, boundsPath);
-		Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc);
+		Brush brush = CapRenderer.CreatePathBrush(Shape.LayoutHandler(), boundsPath);
+		Pen pen = CapRenderer.CreatePen(Shape.PaddingCalc());
 		// Adjust values are read in units of 1/100000 of the shorter side. 50000 gives half the
 		// shorter side. kqt needs at least two entries once the first one exists.
 		if (Shape.placement != null && Shape.placement.kqt.Count > 0)

@@ -449,7 +449,7 @@ internal struct PointGeometry
             float heightDelta = (style.aosl().Height - clientRectangle.Height) / 2f;
             clientRectangle = new System.Drawing.RectangleF(clientRectangle.X, clientRectangle.Y - heightDelta, clientRectangle.Width, style.aosl().Height);
         }
-        CapRenderer.DrawRotatedText(canvas, style, clientRectangle, style.aosw(), ValueKind7.Horizontal, style.aosl(), System.Drawing.Color.Black, ShapeStyleKind.Left, ShapeStyleKind.Distributed);
+        CapRenderer.DrawRotatedText(canvas, style, clientRectangle, style.aosw(), ValueKind7.Horizontal, style.aosl(), System.Drawing.Color.Black, ShapeStyleKind.Left, ShapeStyleKind.Top);
     }
 
     /// <summary>
@@ -773,7 +773,7 @@ internal struct PointGeometry
         DrawBorderAndFill(canvas, style);
         System.Drawing.RectangleF textRectangle = style.aosi();
         textRectangle.Inflate(-3f, -1f);
-        CapRenderer.DrawRotatedText(canvas, style, textRectangle, style.aosw(), ValueKind7.Horizontal, style.aosl(), System.Drawing.Color.Black, ShapeStyleKind.Left, ShapeStyleKind.Distributed);
+        CapRenderer.DrawRotatedText(canvas, style, textRectangle, style.aosw(), ValueKind7.Horizontal, style.aosl(), System.Drawing.Color.Black, ShapeStyleKind.Left, ShapeStyleKind.Top);
         if (!(style.aori != System.Drawing.PointF.Empty))
         {
             return;

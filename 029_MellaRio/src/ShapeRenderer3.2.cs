@@ -153,7 +153,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
         // The outline path is stored on the item before it is drawn.
         Shape.SetOutline(path);
         SmoothingMode pre = context.SmoothingMode();
-        var p = GeometryHelper3.mxo(Shape.PaddingCalc());
+        var p = CapRenderer.CreatePen(Shape.PaddingCalc());
         // Smoothing is turned on only for outlines of width 2 or more, and the previous mode is
         // restored afterwards.
         if (Shape.PaddingCalc().aiff() >= 2)
@@ -175,7 +175,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
         RectangleF rect = new RectangleF(left, top, width, height);
         GraphicsPath path = this.CreateShapePath(rect);
         SmoothingMode pre = g.SmoothingMode();
-        Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler(), path);
+        Brush brush = CapRenderer.CreatePathBrush(Shape.LayoutHandler(), path);
         g.SetSmoothingMode(SmoothingMode.AntiAlias);
         g.SetSmoothingMode(SmoothingMode.HighQuality);
         g.FillPath(brush, path);
@@ -303,7 +303,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
             rect.Inflate(-(Shape.PaddingCalc().aiff() / 2f), -(Shape.PaddingCalc().aiff() / 2f));
         }
 
-        delta = GeometryHelper3.mxo(Shape.Font());
+        delta = CapRenderer.MeasureFontPadding(Shape.Font());
         if (Shape.Alignment() == ShapeKind2.LeftIndent || Shape.Alignment() == ShapeKind2.DistributedIndent)
         {
             rect.X += delta;

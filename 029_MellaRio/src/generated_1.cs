@@ -290,13 +290,14 @@ internal enum ValueKind7
     Kind1,
     Kind2,
     Kind3,
+    // text direction: the twins CellPainter.cs:180/376 pass (ValueKind7)2 where PointGeometry.cs:452/776 name Horizontal
+    Horizontal = Kind2,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     Category = 4,
     Center = 5,
     Downward = 6,
     Exact = 7,
     Far = 8,
-    Horizontal = 9,
     Justify = 10,
     Landscape = 11,
     Multiply = 12,
