@@ -271,7 +271,7 @@ internal partial class Cell
 			CellReference reference = (CellReference)entries[i];
 			Segment2 segment = new Segment2();
 			segment.Text = resource.Name.Substring(reference.Row(), reference.Column());
-			segment.Token = reference.CurrentTarget != null ? reference.Target() : format.Rules();
+			segment.Token = reference.CurrentTarget() != null ? reference.Target() : format.Rules();
 			segments.Add(segment);
 		}
 		return segments;

@@ -207,7 +207,7 @@ internal partial class CellRecordEncoder {
         }
     }
     private OperandKind[] EncodeSumFunction(FormulaNode2 node, OperandKind kind) {
-        if (node.Arguments == null || node.Arguments().Count == 0) {
+        if (node.Arguments() == null || node.Arguments().Count == 0) {
             node.Bytes = new byte[4];
             node.Bytes[0] = 25;
             node.Bytes[1] = 16;
@@ -239,7 +239,7 @@ internal partial class CellRecordEncoder {
             node.Bytes[0] = 98;
             break;
         }
-        if (node.Arguments != null && node.Arguments().Count != 0) {
+        if (node.Arguments() != null && node.Arguments().Count != 0) {
             node.Bytes[1] = (byte)node.Arguments().Count;
         }
         Array.Copy(BitConverter.GetBytes(functionId), 0, node.Bytes, 2, 2);

@@ -1065,7 +1065,7 @@ internal partial class CellRunList : CollectionBase
 					else if (block.HasSelection())
 					{
 						Cell filler = GetOrCreateCell(block.channel, targetColumn + k, false, false, true);
-						if (Owner.Context != source.Owner.Context)
+						if (Owner.Context() != source.Owner.Context())
 							filler.SetState(block.CopySelection());
 						else
 							filler.SetState(block.Velocity());
@@ -1459,7 +1459,7 @@ internal partial class CellRunList : CollectionBase
 				if (!cell.IsRecord())
 					continue;
 
-				if (cell.Handle == null)
+				if (cell.Handle() == null)
 				{
 					byte[] data = cell.RawData();
 					if (SerializerDispatch.IsValid(data, -1, -1, context))

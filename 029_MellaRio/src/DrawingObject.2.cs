@@ -533,7 +533,7 @@ internal partial class DrawingObject
 		{
 			return false;
 		}
-		return ((SharedString)(object)this).Source != null;
+		return ((SharedString)(object)this).Source() != null;
 	}
 
 	internal bool IsGroupShape()

@@ -258,7 +258,7 @@ class Entry2
 		if (template.Handle != null && template.Handle.IsHidden)
 		{
 			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData(), -1, 0, 0);
-			if (source.Handle != null)
+			if (source.Handle() != null)
 			{
 				Handle = new ShapeRecord();
 				Handle.CopyFrom(source.Handle(), source.Context().Context(), target.Context().Context());
@@ -291,7 +291,7 @@ class Entry2
 				return false;
 			}
 			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData(), -1, 0, 0);
-			if (source.Handle != null)
+			if (source.Handle() != null)
 			{
 				Handle = new ShapeRecord();
 				Handle.CopyFrom(source.Handle(), source.Context().Context(), target.Context().Context());

@@ -86,7 +86,7 @@ internal partial class FormulaEvaluator7
           if (cell.RawData() != null && this.Context.Sheets().rhn().CheckRecordMarker(1, cell.RawData()))
           {
             Cell source = cell.ResolveCell();
-            if (source != null && source.Mode() == 0 && source.Handle != null && !source.Handle().abqx())
+            if (source != null && source.Mode() == 0 && source.Handle() != null && !source.Handle().abqx())
               this.CopyCell(source, cell);
           }
           if (cell.Mode() != 0)

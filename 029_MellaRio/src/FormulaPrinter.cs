@@ -38,7 +38,7 @@ internal partial class FormulaPrinter
 		for (int i = 0; i < tokens.rgg().Count; i++)
 		{
 			link = tokens.rgg().ahio(i);
-			if (link.IsFileLink() || link.BaseAddress == null || link.BaseAddress().Trim() == "")
+			if (link.IsFileLink() || link.BaseAddress() == null || link.BaseAddress().Trim() == "")
 			{
 				skipped++;
 				continue;

@@ -50,7 +50,7 @@ internal class ItemList4
         get
       {
         int total = 0;
-        if (this.owner.Formula == null)
+        if (this.owner.Formula() == null)
             return total;
         bool found = false;
         ArrayList values = this.owner.Formula().ReadValues(true, this.owner.SheetRows().aics().ptl(), ref found);

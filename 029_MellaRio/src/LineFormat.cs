@@ -105,7 +105,7 @@ internal partial class LineFormat : ICloneable, BorderWriter
 
     public bool IsSameAs(LineFormat otherlines)
     {
-        if (this.HasKind != otherlines.HasKind)
+        if (this.HasKind() != otherlines.HasKind())
             return false;
         if (!this.HasKind())
             return true;

@@ -28,7 +28,7 @@ internal class MetafilePicture
     {
         get
         {
-            if (this.Body == null || this.Body().Body == null)
+            if (this.Body() == null || this.Body().Body == null)
                 return ImageFormat.Bmp;
             byte type = this.Flags();
             if (type == 0x00 || type == 0x01 || type == 0x20 || type == 0xff)

@@ -15,7 +15,7 @@ internal class NameInfoPacket : BiffRecord
         int num3 = 0;
         int num6 = 0;
         // Without options the first value falls back to 124226 and all other fields stay zero.
-        if (workbook.Options == null)
+        if (workbook.Options() == null)
         {
             num4 = 124226;
         }

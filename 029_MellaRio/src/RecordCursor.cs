@@ -41,7 +41,7 @@ internal class RecordCursor
         {
             this.Tracker = new CellFormatSnapshot2(format.Rules());
         }
-        else if (parent != null && format.ExistingRules != null)
+        else if (parent != null && format.ExistingRules() != null)
         {
             FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules : format.Workbook().GetDefaultFont();
             if (format.Rules().Index() != 0 && !format.Rules().IsEqualWith(baseFont, format.Workbook().GetWorkbook(), format.Workbook().GetWorkbook()))

@@ -436,7 +436,7 @@ internal class ScreenModel
         // point to the same neighbouring rows.
         to.ParseAndSetText(null);
         to.RawData(from.RawData());
-        if (from.Row == to.Row)
+        if (from.Row() == to.Row())
             return;
         SerializerDispatch.WriteRef(sheet.Document(), true, 0, to.Row() - from.Row(), 0, 0, -1, -1, to.RawData());
     }
@@ -691,7 +691,7 @@ internal class ScreenModel
         }
         to.ParseAndSetText(null);
         to.RawData(from.RawData());
-        if (from.Column == to.Column)
+        if (from.Column() == to.Column())
             return;
         // References in a moved formula shift by the column distance, as in CopyRowCell.
         SerializerDispatch.WriteBody(sheet.Document(), true, 0, to.Column() - from.Column(), 0, 0, -1, -1, to.RawData());

@@ -1728,7 +1728,7 @@ CollectEntries(System.Collections.ArrayList output)
             AddToRowOrder(block.BuildDisplay(), output);
         foreach (CellReference run in block.GetCharacterRuns())
         {
-            if (run.CurrentTarget != null)
+            if (run.CurrentTarget() != null)
                 AddToRowOrder(run.CurrentTarget(), output);
         }
     }
@@ -1744,7 +1744,7 @@ CollectEntries(System.Collections.ArrayList output)
     {
         if (format == null)
             return;
-        if (format.GlowOrNull != null && format.Glow().GetSelected() != null)
+        if (format.GlowOrNull() != null && format.Glow().GetSelected() != null)
         {
             AddToRowOrder(format.Glow().BuildRecords(), output);
             format.Glow().SetIndex(format.Glow().BuildRecords().Index);
@@ -1826,11 +1826,11 @@ CollectEntries(System.Collections.ArrayList output)
             object value = entry.CellValue;
             if (value != null && value is byte[])
                 entry.CellValue(RecordSerializer2.EncodeBlock((byte[])value, -1, 0, 0, false));
-            if (entry.LowerBoundFormula != null)
+            if (entry.LowerBoundFormula() != null)
                 entry.SetLowerBoundFormula((FormulaBase)((ParsedFormula)(object)entry.LowerBoundFormula()).Clone());
-            if (entry.Formula != null)
+            if (entry.Formula() != null)
                 entry.SetFormula((FormulaBase)((ParsedFormula)(object)entry.Formula).Clone());
-            if (entry.UpperBoundFormula != null)
+            if (entry.UpperBoundFormula() != null)
                 entry.SetUpperBoundFormula((FormulaBase)((ParsedFormula)(object)entry.UpperBoundFormula()).Clone());
             CellFormulaSettings settings = entry.GetPrimarySettings();
             if (settings != null)
@@ -1854,7 +1854,7 @@ CollectEntries(System.Collections.ArrayList output)
                 for (int j = 0; j < tabs.Count; j++)
                 {
                     TabState tab = (TabState)tabs[j];
-                    if (tab.CurrentAdapter == null)
+                    if (tab.CurrentAdapter() == null)
                         continue;
                     CellFormat3 format = tab.CurrentAdapter();
                     if (format.Data != null)
@@ -1882,11 +1882,11 @@ CollectEntries(System.Collections.ArrayList output)
             object value = entry.CellValue;
             if (value != null && value is byte[])
                 entry.CellValue(StreamEncoder.EncodeRecords((byte[])value, -1));
-            if (entry.LowerBoundFormula != null)
+            if (entry.LowerBoundFormula() != null)
                 entry.SetLowerBoundFormula((FormulaBase)((FormulaBuilder)(object)entry.LowerBoundFormula()).CreateCopy());
-            if (entry.Formula != null)
+            if (entry.Formula() != null)
                 entry.SetFormula((FormulaBase)((FormulaBuilder)(object)entry.Formula).CreateCopy());
-            if (entry.UpperBoundFormula != null)
+            if (entry.UpperBoundFormula() != null)
                 entry.SetUpperBoundFormula((FormulaBase)((FormulaBuilder)(object)entry.UpperBoundFormula()).CreateCopy());
             CellFormulaSettings settings = entry.GetPrimarySettings();
             if (settings != null)
@@ -1910,7 +1910,7 @@ CollectEntries(System.Collections.ArrayList output)
                 for (int j = 0; j < tabs.Count; j++)
                 {
                     TabState tab = (TabState)tabs[j];
-                    if (tab.CurrentAdapter == null)
+                    if (tab.CurrentAdapter() == null)
                         continue;
                     CellFormat3 format = tab.CurrentAdapter();
                     if (format.Data != null)

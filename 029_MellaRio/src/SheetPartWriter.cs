@@ -44,7 +44,7 @@ internal partial class SheetPartWriter
 				cell = (CellRecord3)arrayList[i];
 				TextRecord3 textRecord = new TextRecord3(cell);
 				textRecord.WriteTo(stream);
-				if (cell.Payload != null)
+				if (cell.Payload() != null)
 				{
 					RawPayload rawPayload = new RawPayload(cell);
 					rawPayload.WriteTo(stream);

@@ -69,13 +69,13 @@ internal partial class SheetXmlWriter
     private void WriteCellFormula(XmlTextWriter writer, CellFormat3 format)
     {
         int key = 18;
-        if (format.Text() == null && format.EncodedPayload == null)
+        if (format.Text() == null && format.EncodedPayload() == null)
         {
             return;
         }
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-        if (format.EncodedPayload != null)
+        if (format.EncodedPayload() != null)
         {
             string text = format.Text();
             string[] values = text == null ? null : new string[] { text };

@@ -9,7 +9,7 @@ internal class SortedIndexBuilder
 		for (int i = 0; i < runs.Length; i++)
 		{
 			CellReference run = runs[i];
-			if (run.CurrentTarget == null)
+			if (run.CurrentTarget() == null)
 			{
 				continue;
 			}

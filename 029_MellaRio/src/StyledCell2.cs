@@ -656,7 +656,7 @@ internal class StyledCell2 : TextBlock2
         destination.SetIndex(source.GetIndex());
         // The display is built on the destination only when the source has a root node to copy
         // from.
-        if (source.RootNode != null)
+        if (source.RootNode() != null)
         {
             destination.BuildDisplay().CopyFrom(source.RootNode());
         }

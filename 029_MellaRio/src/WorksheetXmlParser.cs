@@ -411,7 +411,7 @@ internal class WorksheetXmlParser
                             cell.SetCurrentRecord(target.pug().krn(j));
                         }
                     }
-                    if (cell.CurrentRecord == null)
+                    if (cell.CurrentRecord() == null)
                     {
                         ChartOptions options = new ChartOptions(target.pug(), kind, enabled);
                         target.pug().kro(options);

@@ -1429,10 +1429,10 @@ internal partial class WordBinaryDocument
 
         if (shapeTable != null)
         {
-            if (shapeTable.MainTextRecords != null)
+            if (shapeTable.MainTextRecords() != null)
                 normalAppender.GroupContainer.GetChildren();
 
-            if (shapeTable.HeaderTextRecords != null)
+            if (shapeTable.HeaderTextRecords() != null)
                 headerAppender.GroupContainer.GetChildren();
 
             int tableIndex = pieceTable.EntryCount();
