@@ -124,7 +124,7 @@ internal partial class ColumnBalancer : LayoutBase
     // The block counts as first unless an earlier block already ends exactly where these bounds
     // begin.
     bool isFirstBlock = true;
-    if (eje().hyw().Count > 1 && eje().GetActiveItem() != null && eje().GetActiveItem().vkc().Count >= 2)
+    if (eje().GetLayoutItems().Count > 1 && eje().GetActiveItem() != null && eje().GetActiveItem().vkc().Count >= 2)
     {
       System.Drawing.RectangleF firstBounds = eje().GetActiveItem().vkc()[0].Bounds();
       if (firstBounds.Bottom == bounds.Top)
