@@ -8,9 +8,9 @@ internal class ColumnDimension
 		}
 		set
 		{
-			if (value > 0.0 && unit == LengthUnit.Auto)
+			if (value > 0.0 && unit == DashKind.None)
 			{
-				unit = LengthUnit.Point;
+				unit = DashKind.Absolute;
 			}
 			WidthUnits = (int)(value * SpreadsheetConstants.EmusPerPoint);
 		}
@@ -24,15 +24,15 @@ internal class ColumnDimension
 		}
 		set
 		{
-			if (value > 0.0 && unit == LengthUnit.Auto)
+			if (value > 0.0 && unit == DashKind.None)
 			{
-				unit = LengthUnit.Point;
+				unit = DashKind.Absolute;
 			}
 			HeightUnits = (int)(value * SpreadsheetConstants.EmusPerPoint);
 		}
 	}
 
-	public LengthUnit Unit
+	public DashKind Unit
 	{
 		get
 		{
@@ -55,5 +55,5 @@ internal class ColumnDimension
 
 	internal int HeightUnits;
 
-	private LengthUnit unit = LengthUnit.Point;
+	private DashKind unit = DashKind.Absolute;
 }

@@ -37,7 +37,7 @@ internal partial class FormulaEvaluator3 {
 			RecordList6 parsed = new RecordList6();
 			SerializerDispatch.ReadRecord(child.Payload(), 0, child.Payload().Length - 1, cell.Row(), cell.Column(), Context.Sheets(), cell.Context(), parsed, false, (string)null, cell.Context().aect().jvp());
 			if (parsed.Count == 1)
-				references.Add(parsed.rnz(0));
+				references.Add(parsed[0]);
 			else
 				references.Add((ReferenceKey)null);
 		}

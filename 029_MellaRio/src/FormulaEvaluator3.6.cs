@@ -278,7 +278,7 @@ partial class FormulaEvaluator3
 		}
 		for (int row = firstRow; row <= lastRow; row++)
 		{
-			Track track = sheet.Context().Rows().GetRow(row);
+			Track track = sheet.Context().aecs().EnsureBlock(row);
 			if (track == null)
 			{
 				continue;
@@ -344,7 +344,7 @@ partial class FormulaEvaluator3
 		}
 		for (int row = firstRow; row <= lastRow; row++)
 		{
-			Track track = sheet.Context().Rows().GetRow(row);
+			Track track = sheet.Context().aecs().EnsureBlock(row);
 			if (track == null)
 			{
 				continue;
@@ -389,7 +389,7 @@ partial class FormulaEvaluator3
 		}
 		for (int row = firstRow; row <= lastRow; row++)
 		{
-			Track track = sheet.Context().Rows().GetRow(row);
+			Track track = sheet.Context().aecs().EnsureBlock(row);
 			if (track == null)
 			{
 				continue;

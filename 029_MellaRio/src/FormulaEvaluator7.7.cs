@@ -383,7 +383,7 @@ internal partial class FormulaEvaluator7
 		}
 		for (int num2 = firstRow; num2 <= lastRow; num2++)
 		{
-			Track track = sheet.Context().Rows().GetTrack(num2);
+			Track track = sheet.Context().aecs().EnsureBlock(num2);
 			if (track == null)
 			{
 				continue;

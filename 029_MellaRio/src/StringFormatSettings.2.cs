@@ -9,7 +9,7 @@ internal class StringFormatSettings
     private StringAlignment horizontalAlignment;
     private StringAlignment verticalAlignment;
     private Brush2 layoutTemplate;
-    private ResizeMode trimming = ResizeMode.Kind2;
+    private ValueKind7 trimming = ValueKind7.Kind2;
 
     public StringAlignment HorizontalAlignment
     {
@@ -47,7 +47,7 @@ internal class StringFormatSettings
         }
     }
 
-    public ResizeMode Trimming
+    public ValueKind7 Trimming
     {
         get
         {
