@@ -4,7 +4,7 @@ internal class FormatOptions
 {
     private int bufferSize = 2000;
 
-    private DigitHelper resolver;
+    private ITextMeasurer resolver;
 
     private bool useCache = true;
 
@@ -22,7 +22,7 @@ internal class FormatOptions
         }
     }
 
-    public DigitHelper Resolver
+    public ITextMeasurer Resolver
     {
         get
         {
