@@ -252,21 +252,5 @@ namespace WelriTec
 			get { return GetInt(m_documentHash, BuiltInProperty.SlideCount); }
 			set { SetValue(m_documentHash, BuiltInProperty.SlideCount, value); }
 		}
-
-		// A copy of the collection for the .doc writer (DocumentExporter.6.2 WriteDocumentProperties, through
-		// WordDocumentWriter.SetBuiltinProperties); the properties themselves are shared, the writer only reads them (WT325 S32).
-		internal BuiltinDocumentProperties Clone()
-		{
-			BuiltinDocumentProperties clone = new BuiltinDocumentProperties();
-			foreach (KeyValuePair<int, DocumentProperty> entry in m_summaryHash)
-			{
-				clone.m_summaryHash.Add(entry.Key, entry.Value);
-			}
-			foreach (KeyValuePair<int, DocumentProperty> entry in m_documentHash)
-			{
-				clone.m_documentHash.Add(entry.Key, entry.Value);
-			}
-			return clone;
-		}
 	}
 }

@@ -35,7 +35,6 @@ internal abstract partial class DocumentWriterBase
 		picture.HorizontalAlignment = format.GetHorizontalAlignment();
 		picture.VerticalAlignment = format.GetVerticalAlignment();
 		picture.IsShape = true;
-		picture.ShapeBase = component;
 		if (IsPictureBullet(chunk, format.GetId()))
 		{
 			this.nad().Add(picture);
