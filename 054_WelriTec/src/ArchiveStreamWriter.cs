@@ -16,7 +16,7 @@ internal partial class ArchiveStreamWriter
 			}
 		}
 
-		writer = WriterFactory.uhl(stream, encoding);
+		writer = WriterFactory.Create(stream, encoding);
 		escapeBuffer = new System.Text.StringBuilder(2048);
 	}
 

@@ -18,6 +18,7 @@ internal class AttributeCollection : IEnumerable
 		}
 	}
 
+#if ATTRIBUTECOLLECTION_CLONEFORDOCUMENT_UNUSED // AttributeCollection is named by nothing; AttributeValue4.SetDocument is held nowhere and its twin FootnoteSeparatorCollection.cs:28 (out) names it ams (WT343 S33)
 	internal AttributeCollection CloneForDocument(Document A_0)
 	{
 		AttributeCollection clone = (AttributeCollection)MemberwiseClone();
@@ -40,6 +41,7 @@ internal class AttributeCollection : IEnumerable
 
 		return clone;
 	}
+#endif
 
 	internal int Count()
 	{

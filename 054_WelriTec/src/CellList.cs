@@ -18,7 +18,7 @@ internal class CellList : System.Collections.ArrayList, IFlagged
         // Count is read on each pass, so the loop tracks removals made during iteration.
         while (i < Count)
         {
-            if (this[i].dwh(value))
+            if (this[i].HasKey(value))
             {
                 return true;
             }

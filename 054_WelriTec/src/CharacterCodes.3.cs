@@ -5,6 +5,7 @@ using WelriTec.Fields.Shape;
 
 internal partial class CharacterCodes
 {
+#if WELRITEC_DASHSPEC_UNUSED // BuildDashSpec/FormatDashSpec: their callers ShapeWriter and ShapeMarkupWriter are out; TextRecord2.dgu is declared nowhere and settled by no twin (WT342 S33)
 	internal static TextRecord2 BuildDashSpec(ShapeBase shape, int id)
 	{
 		TextRecord2 record = new TextRecord2();
@@ -64,6 +65,7 @@ internal partial class CharacterCodes
 		record.SixthValue = sixthValue;
 		return record;
 	}
+#endif
 
 	private static string FormatOptionalText(string value)
 	{

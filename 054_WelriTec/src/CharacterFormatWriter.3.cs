@@ -579,7 +579,9 @@ internal class CharacterFormatWriter {
 		});
 	}
 
+#if CHARACTERFORMATWRITER_RESOLVEATTRVALUE_UNUSED // named by nothing; AttrValue is held nowhere (WT343 S33)
 	private static object ResolveAttrValue(object flag, IRunAttrSource source, int index) {
 		return AttrValue.pxr((bool)flag).pxr(source, index);
 	}
+#endif
 }

@@ -163,7 +163,7 @@ internal class CodePointUtility
 			return new int[0];
 		}
 		List<int> list = new List<int>();
-		foreach (int item in new CodePointSequence(text))
+		foreach (int item in new CodePointEnumerator(text))
 		{
 			list.Add(item);
 		}

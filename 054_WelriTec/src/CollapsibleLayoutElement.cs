@@ -1,6 +1,6 @@
 using Spire.Layouting;
 
-internal class CollapsibleLayoutElement : LayoutElement
+internal class CollapsibleLayoutElement : ChildrenLayoutConfig
 {
     private bool isExpanded;
     private bool isVisible;

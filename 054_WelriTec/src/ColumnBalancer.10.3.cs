@@ -87,7 +87,7 @@ internal partial class ColumnBalancer : LayoutBase
         candidateFont = eiq().GetFont(range);
         // The taller font wins and the shorter one is disposed, so only one font stays live. The
         // replaced font is not disposed here.
-        if (candidateFont != null && GetFontCache().GetLineHeight(font) < GetFontCache().GetLineHeight(candidateFont))
+        if (candidateFont != null && eiq().GetLineHeight(font) < eiq().GetLineHeight(candidateFont))
         {
           font = candidateFont;
         }
@@ -110,7 +110,7 @@ internal partial class ColumnBalancer : LayoutBase
           && (block.Owner().GetLayoutInfo() as ParagraphLayoutInfo).IsSplit())
         {
           listFont = eiq().GetFont(ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat);
-          if (font != null && GetFontCache().GetLineHeight(font) < GetFontCache().GetLineHeight(listFont))
+          if (font != null && eiq().GetLineHeight(font) < eiq().GetLineHeight(listFont))
           {
             font = listFont;
           }
@@ -124,7 +124,7 @@ internal partial class ColumnBalancer : LayoutBase
       {
         font = eiq().GetFont(paragraph.BreakCharacterFormat);
       }
-      lineHeight = GetFontCache().GetLineHeight(font);
+      lineHeight = eiq().GetLineHeight(font);
       // Multiple spacing is stored in twelfths of a line, so 12 means single and 18 means one and
       // a half. A 14pt line height at a spacing of 18 gives 14 * 18 / 12 = 21.
       height = lineHeight * (paragraph.Format.LineSpacing / 12f);
@@ -288,7 +288,7 @@ internal partial class ColumnBalancer : LayoutBase
       // multiple.
       if (lineSpacingRule.HasValue && lineSpacingRule.Value == WelriTec.LineSpacingRule.Multiple)
       {
-        spacing = GetFontCache().GetLineHeight(paragraph.BreakCharacterFormat.Font) * (lineSpacing.Value / 12f);
+        spacing = eiq().GetLineHeight(paragraph.BreakCharacterFormat.Font) * (lineSpacing.Value / 12f);
       }
       else
       {
@@ -298,7 +298,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     if (paragraph.Format.LineSpacingRule == WelriTec.LineSpacingRule.Multiple)
     {
-      spacing = GetFontCache().GetLineHeight(paragraph.BreakCharacterFormat.Font) * (paragraph.Format.LineSpacing / 12f);
+      spacing = eiq().GetLineHeight(paragraph.BreakCharacterFormat.Font) * (paragraph.Format.LineSpacing / 12f);
     }
     else
     {

@@ -196,9 +196,9 @@ internal partial class ColumnBalancer : LayoutBase
             return false;
         }
 
-        // With keep-together off, or when the flag to ignore it is set, the last paragraph stays
-        // on this page.
-        if (!paragraphInfo.IsKeepLinesTogether() || this.ignoreKeepTogether)
+        // With keep-together off, or once the pass has set hub (an item was placed), the last
+        // paragraph stays on this page.
+        if (!paragraphInfo.IsKeepLinesTogether() || this.hub)
             return false;
 
         this.PageBounds.Children().RemoveAt(this.PageBounds.Children().Count - 1);
@@ -310,9 +310,9 @@ internal partial class ColumnBalancer : LayoutBase
             (this.PageBounds.Owner() is ChildWindow && (this.PageBounds.Owner() as ChildWindow).Parent is TableCell))
         {
             double cellTop = (this.PageBounds.Owner().GetLayoutInfo() as CellLayoutInfo).GetContentTop()
-                - this.PageBounds.Owner().GetLayoutInfo().GetTopPadding().GetValue()
-                - this.PageBounds.Owner().GetLayoutInfo().GetTopBorder().GetValue();
-            RectangleF rowbound = (this.ownerLayouter as SectionLayouter).LastBounds();
+                - (this.PageBounds.Owner().GetLayoutInfo() as LayoutContainer2).GetMargins().GetTop()
+                - (this.PageBounds.Owner().GetLayoutInfo() as LayoutContainer2).GetPaddings().GetTop();
+            RectangleF rowbound = (this.LayoutContext as SectionLayouter).LastBounds;
 
             if (cellTop == rowbound.Y)
             {

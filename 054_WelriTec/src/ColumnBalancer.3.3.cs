@@ -158,11 +158,11 @@ internal partial class ColumnBalancer : LayoutBase {
             }
         }
         // A paragraph indent is added only to a rectangle that doesn't start at the client X, and
-        // only when no floating items are registered yet. This keeps the indent from being applied
+        // only while the block holds no laid-out item yet. This keeps the indent from being applied
         // twice.
         if (!rectangleF4.IsEmpty
             && rectangleF4.X != GetContainer().GetClientBounds().X
-            && GetFloatingContext().GetFloatingItems().Count == 0
+            && PageBounds.Children().Count == 0
             && GetLayoutInfo() is ParagraphLayoutInfo paragraphInfo
             && paragraphInfo.IsSplit()
             && paragraphInfo.GetFirstLineIndent() > 0f)
@@ -196,14 +196,14 @@ internal partial class ColumnBalancer : LayoutBase {
             else if (textRange.OwnerEmptyParagraph != null)
             {
                 ownerParagraphValue = textRange.OwnerEmptyParagraph;
-                // Every owner paragraph except a field's owner has DetectRestartLocation run
+                // Every owner paragraph except a field's owner has its owner section looked up
                 // before measuring.
-                ownerParagraphValue.DetectRestartLocation();
+                ownerParagraphValue.GetOwnerSection();
             }
             else
             {
                 ownerParagraphValue = textRange.OwnerParagraph;
-                ownerParagraphValue.DetectRestartLocation();
+                ownerParagraphValue.GetOwnerSection();
             }
             isSmallCaps = textRange.CharacterFormat.IsSmallCaps;
             if (isSmallCaps)
@@ -231,12 +231,12 @@ internal partial class ColumnBalancer : LayoutBase {
             else if (ownerRange.OwnerEmptyParagraph != null)
             {
                 ownerParagraphValue = ownerRange.OwnerEmptyParagraph;
-                ownerParagraphValue.DetectRestartLocation();
+                ownerParagraphValue.GetOwnerSection();
             }
             else
             {
                 ownerParagraphValue = ownerRange.OwnerParagraph;
-                ownerParagraphValue.DetectRestartLocation();
+                ownerParagraphValue.GetOwnerSection();
             }
             bool isSmallCaps2 = ownerRange.CharacterFormat.IsSmallCaps;
             if (isSmallCaps2)
@@ -259,8 +259,8 @@ internal partial class ColumnBalancer : LayoutBase {
             // Any other element is taken as a ParagraphBase and as a LayoutElement, and it
             // measures itself.
             ownerParagraphValue = (value.GetOwner() as WelriTec.Fields.ParagraphBase).OwnerParagraph;
-            ownerParagraphValue.DetectRestartLocation();
-            result = (value.GetOwner() as LayoutElement).Measure(eiq());
+            ownerParagraphValue.GetOwnerSection();
+            result = (value.GetOwner() as IMeasurable).Measure(eiq());
         }
         return result;
     }

@@ -154,7 +154,7 @@ internal partial class ColumnBalancer : LayoutBase
                         continue;
                     }
                     hub = true;
-                    Paragraph emptyParagraph = textRange.OwnerEmptyParagraph != null ? textRange.OwnerEmptyParagraph : textRange.aez();
+                    Paragraph emptyParagraph = textRange.OwnerEmptyParagraph != null ? textRange.OwnerEmptyParagraph : textRange.OwnerParagraph;
                     if (emptyParagraph != null && emptyParagraph.NextSibling is Table
                         && (emptyParagraph.NextSibling as Table).TableFormat.WrapTextAround)
                     {

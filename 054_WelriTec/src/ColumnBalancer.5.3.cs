@@ -13,7 +13,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     this.RelayoutSections(element);
     bool movedToNextFrame = this.MoveNextFrame();
-    if (this.eje().GetLayoutItems().Count > 1 && this.eje().GetSection().Columns.Count == 2 && element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
+    if (this.eje().GetLayoutItems().Count > 1 && this.eje().GetSection().Columns.Count == 2 && element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as ParagraphLayoutInfo).IsSuppressed)
     {
       LayoutBlock previousBlock = this.eje().GetLayoutItems()[this.eje().GetLayoutItems().Count - 2].FindEnclosingSection();
       if (previousBlock != null)

@@ -93,7 +93,7 @@ internal partial class ColumnBalancer : LayoutBase
 			}
 		}
 		ParagraphFormat LFormat = A_0.Format;
-		RectangleF LFrame = GetFrameBounds(A_0, A_1);
+		RectangleF LFrame = CalculateParagraphBounds(A_0, A_1);
 		if (A_0.Format.FrameWidthRule == FrameSizeRule.Exact)
 		{
 			if (!A_0.IsInCell)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
  /// <summary>
  /// Sorts by DistanceX, largest first.
  /// </summary>
- internal class DistanceDescendingComparer : IComparer<LayoutElement> {
-	public int Compare(LayoutElement x, LayoutElement y){
-LayoutElement second = y; return second.DistanceX().CompareTo(x.DistanceX()); }
+ internal class DistanceDescendingComparer : IComparer<Column2> {
+	public int Compare(Column2 x, Column2 y){
+Column2 second = y; return second.DistanceX().CompareTo(x.DistanceX()); }
 }

@@ -296,6 +296,7 @@ internal partial class DocEnumConverter
 		return (string)LookupTable04[type] ?? "Normal";
 	}
 
+#if WELRITEC_STYLENAME_UNUSED // StyleName: its one caller RtfExporter.23 is out; the istd warning ReportWarning is declared nowhere and settled by no twin (055 DocEnumMapper.7 SetName: another meaning) (WT342 S33)
 	internal static string StyleName(S::Style style)
 	{
 		if (style == null)
@@ -315,6 +316,7 @@ internal partial class DocEnumConverter
 		}
 		return ResolveStyleName(style.Name, style.StyleIdentifier);
 	}
+#endif
 
 	private static string ResolveStyleName(string name, BuiltInStyleId styleId)
 	{

@@ -10,7 +10,9 @@ internal class DocumentOptions2
 
 	private string author = "";
 
+#if DOCUMENTOPTIONS2_FORMATVERSION_UNUSED // read and set only by the out ElementCollection.2 (GroupByIndex); its FormatVersion (Standard/Hidden, and EnumConverter's Legacy/Current, out) is not the built FormatVersion (Value0-Value8) and is declared nowhere (WT343 S33)
 	private FormatVersion formatVersion = FormatVersion.Standard;
+#endif
 
 	public DocumentOptions2()
 	{
@@ -90,6 +92,7 @@ internal class DocumentOptions2
 		author = value;
 	}
 
+#if DOCUMENTOPTIONS2_FORMATVERSION_UNUSED
 	public FormatVersion GetFormatVersion()
 	{
 		return formatVersion;
@@ -99,4 +102,5 @@ internal class DocumentOptions2
 	{
 		formatVersion = value;
 	}
+#endif
 }

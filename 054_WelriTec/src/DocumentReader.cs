@@ -42,17 +42,21 @@ internal partial class DocumentReader : ContentReaderBase
     {
         base.jht();
     }
+#if WELRITEC_DOCUMENTREADER_ISSUPPORTED_UNUSED // named by no file; its message RTFHelper.NotSupportedError is written nowhere (WT342 S33)
     internal virtual bool IsSupported
     {
         get { throw new InvalidOperationException(RTFHelper.NotSupportedError); }
     }
+#endif
     #endregion
 
     #region Parse Values
+#if WELRITEC_DOCUMENTREADER_READTEXT_UNUSED // named by no file; the attribute name RTFHelper.Text is written nowhere (a hidden string in the twin DocFieldReader) (WT342 S33)
     internal string ReadText()
     {
         return jhm(RTFHelper.Text, (string)null);
     }
+#endif
     internal string ReadValue()
     {
         return jhm(RTFHelper.Gr, (string)null);
@@ -106,6 +110,7 @@ internal partial class DocumentReader : ContentReaderBase
         return defaultValue;
     }
 
+#if WELRITEC_DOCUMENTREADER_SYMBOL_BORDER_SHADING_UNUSED // ParseSymbol, ParseBorderValue, ReadShadowBorder, ReadShadingProperties: named only by the out docx readers (ParagraphFormatReader.2 and others, through AttributeReader jji/jjj); RTFHelper Symbol/Brsp/BrdrWidth/BrdrTbl/BrdrSz, AttributeParser and ShadingInfo adly/adlx are settled by no twin (WT342 S33)
     internal char ParseSymbol(CharacterFormat charFormat)
     {
         char c = '\xF0FF';
@@ -298,6 +303,7 @@ internal partial class DocumentReader : ContentReaderBase
         }
         return shading;
     }
+#endif
 
     internal int ReadPreferredWidthValue()
     {

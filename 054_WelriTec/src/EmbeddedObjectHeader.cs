@@ -35,7 +35,7 @@ internal class EmbeddedObjectHeader : BinaryIoHelper
 
 		if (Option2 > 0)
 		{
-			throw new NotImplementedException(Messages.SPIRE_NOT_IMPLEMENTED);
+			throw new NotImplementedException();
 		}
 	}
 

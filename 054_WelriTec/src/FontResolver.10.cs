@@ -27,7 +27,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		float height = footnotePainter.Bounds().Height;
 
 		CharacterFormat fontInfo = footnoteMarkerTextRange.CharacterFormat;
-		((IContentProvider)fontInfo).InitValuesFromNative();
+		_ = ((IContentProvider)fontInfo).Format;
 
 		RectangleF clientBounds = footnotePainter.Bounds();
 

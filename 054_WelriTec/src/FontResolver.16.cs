@@ -25,7 +25,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		state.CharacterSpacing = obj.GetCharacterSpacing();
 		state.Scale = obj.GetTextScale();
 		bool distribute = false;
-		if (state.Alignment == TextWrapSide.Distribute)
+		if (state.Direction == WelriTec.Rendering.DrawingTextDirection.RightToLeft)
 		{
 			distribute = true;
 		}
@@ -364,7 +364,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 			else
 			{
 				float height = textBounds.Height;
-				if (this.IsUnboundedHeight() && !this.IsFixedHeight())
+				if (this.IsUnboundedHeight() && !this.IsDrawingEnabled())
 				{
 					height = float.MaxValue;
 				}

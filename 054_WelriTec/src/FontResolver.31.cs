@@ -105,12 +105,12 @@ using WelriTec.Collections;
 					if (this.GetStyleTable().ContainsKey(styledKey))
 					{
 						FontResource resource = this.GetStyleTable()[styledKey];
-						resource.MarkUsed();
+						_ = resource.FontCollection;
 					}
 					else if (this.GetStyleTable().ContainsKey(resourceName.ToLower()))
 					{
 						FontResource resource2 = this.GetStyleTable()[resourceName.ToLower()];
-						resource2.MarkUsed();
+						_ = resource2.FontCollection;
 					}
 				}
 			}

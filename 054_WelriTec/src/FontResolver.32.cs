@@ -154,6 +154,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return false;
 	}
 
+#if WELRITEC_FONTRESOLVER32_FILLPARAGRAPHENTRY_UNUSED // FillParagraphEntry: called by nothing, nor its twins ParagraphLayouter.37 ApplyOutlineLevel, FontResolver.35 FillOutlineEntry (WT339 S33)
 	internal void FillParagraphEntry(Paragraph pp, BookmarkEntry2 refSavedObj)
 	{
 		if (refSavedObj.GetTarget() == null)
@@ -170,6 +171,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		if (refSavedObj.GetLevel() == 0 && pp.Format.OutlineLevelEx <= 9)
 			refSavedObj.SetLevel(pp.Format.OutlineLevelEx);
 	}
+#endif
 
 	#endregion
 
@@ -233,6 +235,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return lastDrawnTextIndex;
 	}
 
+#if WELRITEC_FONTRESOLVER32_FITTEXTSEGMENT_UNUSED // FitTextSegment: called by nothing (FitTextToWidth calls FindWrapIndex, Gaps/FontResolver.WT159.cs); WouldOverflowLine is declared nowhere (WT339 S33)
 	/// <summary>
 	/// Gets the index of the last character of the segment that fits in the given width.
 	/// </summary>
@@ -315,6 +318,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 		return lastDrawnTextIndex;
 	}
+#endif
 
 	#endregion
 

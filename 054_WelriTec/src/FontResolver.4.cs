@@ -42,7 +42,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
             bottomBorder = styleBorders.Bottom;
 
         RectangleF b = node.Bounds();
-        SpacingMetrics metrics = (node.Owner().GetLayoutInfo() as LayoutInfo).ipu();
+        SpacingMetrics metrics = (node.Owner().GetLayoutInfo() as LayoutInfo).GetMargins();
 
         if (node.Children().Count == 1 && node.Children().ItemAt(0).Owner() is Paragraph)
         {

@@ -242,7 +242,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 if ((child.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped()) {
                     continue;
                 }
-                if (paragraph.Document.Settings.zjf().zjo(ListLevelNumber2.ExactLineHeightBaseline)) {
+                if (paragraph.Document.Settings.Compatibility.GetOption(WelriTec.Documents.CompatibilityOptions.DontMakeSpaceForUL)) {
                     float ascentRatio = (float)(metrics.eqz() / (metrics.eqz() + metrics.erd()));
                     float descentOffset = lineHeight - (float)metrics.erd();
                     System.Drawing.RectangleF bounds = child.Bounds();

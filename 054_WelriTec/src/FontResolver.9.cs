@@ -294,7 +294,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
 
         if (justify)
-            elx(A_2, fc, pf, word_bounds, A_1, format);
+            DrawDistributedText(A_2, fc, pf, word_bounds, A_1, format);
 
         DrawRangeBorders(A_0, A_1);
 

@@ -56,7 +56,7 @@ internal class ForwardingStream : ByteStream
     /// The base is built from the inner stream's source, while all calls still go to innerStream
     /// itself.
     /// </summary>
-    public ForwardingStream(ByteStream stream) : base(stream.GetSource())
+    public ForwardingStream(ByteStream stream) : base(stream.Name)
     {
         innerStream = stream;
     }

@@ -49,6 +49,7 @@ internal class HslColor {
             this.saturation = 0.0;
         }
     }
+#if WELRITEC_HSLCOLOR_ARGB_UNUSED // nothing built calls ToCustomColor (the callers use ToColor); ArgbColor has no (r, g, b) factory and its twin HslColor.cs:126 names spr䎛.ᜀ, held nowhere (WT341 S33)
     internal ArgbColor ToCustomColor()
     {
         double red;
@@ -78,6 +79,7 @@ internal class HslColor {
         return ArgbColor.__ne7f6c011776e8db7cd330b54((int)(255.0 * red), (int)(255.0 * green), (int)(255.0 * blue));
     }
 
+#endif
     public System.Drawing.Color ToColor()
     {
         double red;

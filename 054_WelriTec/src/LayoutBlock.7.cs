@@ -52,7 +52,7 @@ partial class LayoutBlock : IDisposable
                                 block.Label = range.Text.TrimEnd(new char[] { ' ' });
                                 SizeF size = layouter.MeasureText(range, block.Label);
                                 float remainder = block.Bounds().Width - size.Width;
-                                extraWidth = block.Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
+                                extraWidth = (block.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped() ? remainder : remainder + extraWidth;
                                 block.Bounds(new RectangleF(block.Bounds().Location, size));
                                 block.IsSplit = true;
                             }
@@ -196,7 +196,7 @@ partial class LayoutBlock : IDisposable
                     runs[i].Label = texts[i].TrimEnd(new char[] { ' ' });
                     SizeF size = layouter.MeasureText(range, range.Text.TrimEnd(new char[] { ' ' }));
                     float remainder = runs[i].Bounds().Width - size.Width;
-                    extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
+                    extraWidth = (runs[i].Owner().GetLayoutInfo() as LayoutInfo).IsSkipped() ? remainder : remainder + extraWidth;
                     runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(size.Width, runs[i].Bounds().Height)));
                 }
                 else if (runs[i].Owner() is TextSegment)
@@ -205,7 +205,7 @@ partial class LayoutBlock : IDisposable
                     shape.Text = texts[i].TrimEnd(new char[] { ' ' });
                     SizeF size = shape.Measure(layouter);
                     float remainder = runs[i].Bounds().Width - size.Width;
-                    extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
+                    extraWidth = (runs[i].Owner().GetLayoutInfo() as LayoutInfo).IsSkipped() ? remainder : remainder + extraWidth;
                     runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(size.Width, runs[i].Bounds().Height)));
                 }
                 runs[i].IsSplit = true;

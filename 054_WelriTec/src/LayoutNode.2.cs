@@ -68,7 +68,7 @@ internal partial class LayoutBlock : IDisposable {
                     matrix.Translate(centerX, centerY);
                     matrix.Rotate(rotate);
                     matrix.Translate(-centerX, -centerY);
-                    ((GraphicsContext)paintContext.GetPsRenderer().GetContext()).GetCurrentState().GetTransform().Multiply(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.OffsetX, matrix.OffsetY);
+                    paintContext.GetPsRenderer().InnerGraphics.MultiplyTransform(new Matrix(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.OffsetX, matrix.OffsetY));
                 } else {
                     state = paintContext.GetGraphics().Save();
                     paintContext.GetGraphics().TranslateTransform(centerX, centerY);

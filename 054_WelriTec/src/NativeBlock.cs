@@ -7,7 +7,7 @@ internal class NativeBlock
    public int SecondValue;
    public int ThirdValue;
    public int FourthValue;
-   public ShowState State = ShowState.ShowNoActivate;
+   public ShowState State = ShowState.Value4;
    /// <summary>
    /// U1 makes each bool one byte natively rather than the default four-byte Windows BOOL.
    /// </summary>

@@ -5,9 +5,11 @@ internal class NullSafe {
     private NullSafe() {
     }
     // Methods
+#if NULLSAFE_WRAP_UNUSED // named by nothing; DictionaryAdapter is held nowhere (its repeats ValueHelper.WrapDictionary/NullableWrapper.Wrap, out, name DictionaryWrapper/DictionaryAdapter, also held nowhere) (WT343 S33)
     public static IDictionaryView Wrap(IDictionary dictionary) {
         return new DictionaryAdapter(dictionary);
     }
+#endif
     internal static object ValueOrMarker(object value) {
         if (value != null) {
             return value;

@@ -251,7 +251,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
     {
         using (FontResolver engine = new FontResolver())
         {
-            bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
+            bool useGdiMeasuring = ((Document)this.Document).UsePsConversion;
             SizeF size = default(SizeF);
 
             if (!listLevel.IsEmptyPicture || listLevel.PicBullet != null)
@@ -296,7 +296,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         MergeTabs tabContext = new MergeTabs(this.Paragraph, listLevel);
         using (FontResolver engine = new FontResolver())
         {
-            bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
+            bool useGdiMeasuring = ((Document)this.Document).UsePsConversion;
             SizeF size = default(SizeF);
 
             if (!listLevel.IsEmptyPicture || listLevel.PicBullet != null)

@@ -454,7 +454,7 @@ internal partial class PictureLayouter : LayoutBase
 
 		if (picture.ShapeInfo != null)
 		{
-			picture.ShapeInfo.SetPosition(this.PageBounds.Bounds().Location);
+			picture.ShapeInfo.StartPoint = this.PageBounds.Bounds().Location;
 		}
 
 		float wrapTop = picture.WrapDistanceTop;

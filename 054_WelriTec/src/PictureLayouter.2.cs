@@ -286,14 +286,14 @@ internal partial class PictureLayouter : LayoutBase
         if (elementRun != null && elementRun.NextSibling is Break
             && (elementRun.NextSibling as Break).BreakType == BreakType.LineBreak)
         {
-            PageBounds.IsOpen(true);
+            PageBounds.IsWhitespace = true;
         }
 
         if (eje().IsRunning && PageBounds.Owner() is DocPicture
             && (PageBounds.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline
             && PageBounds.Bounds().Right > eje().GetActiveItem().GetPageSetup().PageSize.Width)
         {
-            PageBounds.IsFloating(true);
+            PageBounds.IsMarked = true;
         }
 
         if (element is Break && (element as Break).BreakType == BreakType.ColumnBreak)

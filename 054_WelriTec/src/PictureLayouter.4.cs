@@ -77,7 +77,7 @@ internal partial class PictureLayouter : LayoutBase {
 		if (range.Owner != null && range.Owner.Owner != null && range.Owner.Owner is WelriTec.TableCell) {
 			Paragraph paragraph = Target().GetOwningParagraph(range);
 			LayoutElement2 paragraphItem = paragraph;
-			indentWidth = (float)(paragraphItem.Style().Paddings().Left() + paragraphItem.Style().Paddings().Right());
+			indentWidth = (float)((paragraphItem.GetLayoutInfo() as LayoutInfo).GetMargins().GetLeft() + (paragraphItem.GetLayoutInfo() as LayoutInfo).GetMargins().GetRight());
 			float firstLineIndent;
 			if (paragraph.Format.FirstLineIndent < 0f) {
 				firstLineIndent = paragraph.Format.FirstLineIndent;
@@ -140,7 +140,7 @@ internal partial class PictureLayouter : LayoutBase {
 
 		bool previousIsSpecial = false;
 		ISplittable[] parts = new ISplittable[2];
-		RectangleF key = new RectangleF(new PointF((float)(area.X - PageContext().Margins().Left()), (float)(area.Y - PageContext().Margins().Top())), new SizeF(0f, 0f));
+		RectangleF key = new RectangleF(new PointF((float)(area.X - ejc().Primary().ude()), (float)(area.Y - ejc().Primary().udg())), new SizeF(0f, 0f));
 		TextRange previousRange = range.PreviousSibling as TextRange;
 		string previousText = string.Empty;
 		if (previousRange != null) {

@@ -101,7 +101,7 @@ internal partial class PictureLayouter : LayoutBase
 				FitsWithTrailingSpace(A_1, A_0);
 			}
 		}
-		eis = null;
+		PageBounds = null;
 		return null;
 	}
 

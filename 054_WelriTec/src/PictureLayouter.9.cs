@@ -197,8 +197,8 @@ internal partial class PictureLayouter : LayoutBase
 
 	protected override void ApplyPendingLayout()
 	{
-		LayoutState2 state = ejc() as LayoutState2;
-		bool pending = state != null && state.huy() > -1;
+		FlagState state = ejc() as FlagState;
+		bool pending = state != null && state.Position > -1;
 		if (pending && PageBounds != null)
 		{
 			eix.__n5feceb66ffc86f38d952786c(PageBounds);

@@ -35,7 +35,7 @@ internal class SectionLayouter : ILayoutListener2
     /// </summary>
     public static void ResetLayoutState()
     {
-		LayoutManager.ein().eio();
+		ThreadState.GetInstance().ClearEntries();
     }
 
     /// <summary>

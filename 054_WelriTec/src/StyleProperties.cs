@@ -101,6 +101,7 @@ internal class StyleProperties
 		}
 	}
 
+#if WELRITEC_STYLEPROPERTIES_CTOR_UNUSED // its one caller StylesXmlWriter is out; the message host Cjk is declared nowhere (WT342 S33)
 	/// <summary>
 	/// Constructor
 	/// </summary>
@@ -123,4 +124,5 @@ internal class StyleProperties
 		this.isDefault = isDefault;
 		this.semiHidden = semiHidden;
 	}
+#endif
 }

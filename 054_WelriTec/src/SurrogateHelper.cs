@@ -248,7 +248,7 @@ internal class SurrogateHelper
     {
         if (DataUtilities.HasText(text))
         {
-            var result = new CodePointBuffer();
+            var result = new System.Collections.Generic.List<int>();
             foreach (int v in new CodePointEnumerator(text))
             {
                 result.Add(v);

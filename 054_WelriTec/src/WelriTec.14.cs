@@ -291,7 +291,7 @@ internal class FormFieldRecord
 
 	internal void Flag16384(bool value)
 	{
-		BitHelper.ckp(flags, 16384, 14, value ? 1 : 0);
+		flags = (ushort)(value ? flags | 0x4000 : flags & ~0x4000);
 	}
 
 	internal bool Flag1024()
@@ -301,7 +301,7 @@ internal class FormFieldRecord
 
 	internal void Flag1024(bool value)
 	{
-		BitHelper.ckp(flags, 1024, 11, value ? 1 : 0);
+		flags = (ushort)(value ? flags | 0x400 : flags & ~0x400);
 	}
 
 	internal bool Flag512()
@@ -311,7 +311,7 @@ internal class FormFieldRecord
 
 	internal void Flag512(bool value)
 	{
-		BitHelper.ckp(flags, 512, 10, value ? 1 : 0);
+		flags = (ushort)(value ? flags | 0x200 : flags & ~0x200);
 	}
 
 	internal TextFormFieldType TextType()

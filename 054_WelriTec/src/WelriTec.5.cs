@@ -102,7 +102,7 @@ internal partial class CollectionSlice : IIndexedCollection
 			{
 				LayoutElement line = first.Children()[first.Children().Count - 1];
 				int itemCount = line.Children().Count;
-				if (itemCount > 0 && line.Children()[0].Alignment != Spire.Layouting.HorizontalAlignment.Distributed && (line.Children()[itemCount - 1].Owner() is FieldLayout || line.Children()[itemCount - 1].Owner() is WelriTec.Fields.TextRange))
+				if (itemCount > 0 && line.Children()[0].Alignment != Spire.Layouting.HorizontalAlignment.Distributed && (line.Children()[itemCount - 1].Owner() is TextSegment || line.Children()[itemCount - 1].Owner() is WelriTec.Fields.TextRange))
 				{
 					for (int i = 0; i < line.Children().Count; i++)
 					{

@@ -180,8 +180,8 @@ internal class CodePointConverter
 			return new int[0];
 		}
 
-		IndexTree tree = new IndexTree();
-		foreach (int codePoint in new CodePointSequence(text))
+		System.Collections.Generic.List<int> tree = new System.Collections.Generic.List<int>();
+		foreach (int codePoint in new CodePointEnumerator(text))
 		{
 			tree.Add(codePoint);
 		}

@@ -188,10 +188,12 @@ class HexConverter
 		return (num << 16) | num2;
 	}
 
+#if HEXCONVERTER_ENCODEBYTES_UNUSED // named by nothing; spr4632 is held nowhere and the twins differ (WelriTec.9.cs:241 Base64Lines.WrapBase64, 055 FormatConverter.cs:210 sprᩚ.ᜀ(data, "X2")) (WT343 S33)
 	internal static string EncodeBytes(byte[] A_0)
 	{
 		return spr4632.__n6b86b273ff34fce19d6b804e(A_0, Spire.CompoundFile.Doc.ClipboardData.b("⁔", 0));
 	}
+#endif
 
 	internal static int ParseTrailingNumber(string A_0)
 	{

@@ -385,7 +385,7 @@ internal partial class ZipEntry : IDisposable
             {
                 if (this.compressionMethod != CompressionMethod.Deflated)
                 {
-                    throw new NotSupportedException(BookmarkStart.b("", 6) + EnumNameHelper.ojf(this.compressionMethod) + BookmarkStart.b("", 6));
+                    throw new NotSupportedException(BookmarkStart.b("", 6) + this.compressionMethod.ToString() + BookmarkStart.b("", 6));
                 }
                 else
                 {

@@ -204,7 +204,7 @@ internal class Border2
         return IsLinked() ? GetParentBorder().GetLineWidthPoints()
           :
           IsExtendedStyle() ? lineWidth
-              : sprỹ.gbv(lineWidth);
+              : UnitConverter.EighthPointsToPoints(lineWidth);
     }
 
     public void SetLineWidthPoints(double width)
@@ -423,7 +423,7 @@ internal class Border2
         }
         else
         {
-            rawWidth = sprỹ.ᜌ(clamped);
+            rawWidth = UnitConverter.EighthPointsRounded(clamped);
         }
 
         LineWidth = rawWidth;

@@ -25,6 +25,7 @@ internal partial class DocumentReader
 		return this.ReadBool();
 	}
 
+#if WELRITEC_DOCUMENTREADER_SYMBOL_BORDER_SHADING_UNUSED // jji/jjj: called by no built file (their callers ParagraphFormatReader.2 and the other docx readers are out); the members they name are under the same #if in DocumentReader.cs (WT342 S33)
 	internal Border jji(Border A_0)
 	{
 		return this.ReadShadowBorder(A_0);
@@ -34,6 +35,7 @@ internal partial class DocumentReader
 	{
 		return this.ReadShadingProperties();
 	}
+#endif
 
 	internal int jjz()
 	{

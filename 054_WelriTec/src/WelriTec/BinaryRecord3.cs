@@ -482,7 +482,7 @@ namespace WelriTec
 			{
 				throw new ArgumentOutOfRangeException(BookmarkStart.DecryptString("", 19));
 			}
-			BinaryHelper.GetInstance().Parse(data, offset, count, record);
+			record.Parse(data, offset);
 		}
 
 		internal virtual void ReadFrom(Stream stream, int count)
@@ -523,7 +523,7 @@ namespace WelriTec
 			{
 				throw new ArgumentNullException(BookmarkStart.DecryptString("", 5));
 			}
-			BinaryHelper.GetInstance().Serialize(record, data, offset, num);
+			record.WriteTo(data, offset);
 			return num;
 		}
 
