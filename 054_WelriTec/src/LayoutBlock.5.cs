@@ -20,14 +20,14 @@ internal partial class LayoutBlock : IDisposable
         for (; i < num3; i++)
         {
             LayoutBlock block = Children().ItemAt(i);
-            // Children whose container is not yet laid out, or that belong to a header or footer,
-            // do not widen the footer bounds.
+            // Children whose container is not yet laid out, or that are left out of the flow (the
+            // layout data's IsSkipped), do not widen the footer bounds.
             if (!block.Owner().Container().IsLaidOut())
             {
                 continue;
             }
 
-            if (block.Owner().Container().IsHeaderFooter())
+            if ((block.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
             {
                 continue;
             }
