@@ -430,6 +430,7 @@ internal partial class DocumentReader : ContentReaderBase
         }
     }
 
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere (WT342 S33)
     internal int ReadLeftMargin()
     {
         return RoundOff(ParseMeasure(ReadValue(), NMLUnit.HalfPoints));
@@ -467,6 +468,7 @@ internal partial class DocumentReader : ContentReaderBase
         }
         return result;
     }
+#endif
     internal int ParseTwips(string str)
     {
         if (IsPercentage(str))
@@ -487,6 +489,7 @@ internal partial class DocumentReader : ContentReaderBase
         }
         return false;
     }
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere (WT342 S33)
     private static double ConvertMeasure(double value, NMLUnit unitType, NMLUnit targetUnit)
     {
         double scaleFactor = value;
@@ -514,6 +517,7 @@ internal partial class DocumentReader : ContentReaderBase
         scaleFactor *= GetConversionFactor(targetUnit);
         return scaleFactor;
     }
+#endif
     private static float GetConversionFactor(NMLUnit unitType)
     {
         switch (unitType)
@@ -603,6 +607,7 @@ internal partial class DocumentReader : ContentReaderBase
         set { _fieldDepth = value; }
     }
 
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere (WT342 S33)
     internal int ReadLeftMarginRaw()
     {
         return RoundOff(ParseMeasure(jhn(), NMLUnit.HalfPoints));
@@ -611,6 +616,7 @@ internal partial class DocumentReader : ContentReaderBase
     {
         return RoundOff(ParseMeasure(jhn(), NMLUnit.Twips));
     }
+#endif
 
     internal float ReadSpacingPoints()
     {

@@ -37,10 +37,12 @@ internal partial class DocumentReader
 	}
 #endif
 
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // jjz: called by no built file (its callers, the docx readers, are out); ReadRightMarginRaw is under the same #if in DocumentReader.cs (WT342 S33)
 	internal int jjz()
 	{
 		return this.ReadRightMarginRaw();
 	}
+#endif
 
 	internal float jka()
 	{
