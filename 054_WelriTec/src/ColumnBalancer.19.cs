@@ -213,7 +213,7 @@ internal partial class ColumnBalancer : LayoutBase
         }
       }
 
-      layouter.ejc().__n4b227777d4dd1fc61c6f884f(ejc().__ne7f6c011776e8db7cd330b54());
+      layouter.ejc().SetLineIndex(ejc().GetLineIndex());
       layouter.eje().SetLayoutArea(ejd());
       ProcessLayouter(layouter);
       DispatchLayoutState(layouter);

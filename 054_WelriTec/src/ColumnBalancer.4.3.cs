@@ -88,7 +88,7 @@ internal partial class ColumnBalancer : LayoutBase
                 if (paragraph.BreakCharacterFormat != null)
                 {
                     htzisHidden = paragraph.BreakCharacterFormat.Hidden;
-                    hasFrame = paragraph.cbm();
+                    hasFrame = paragraph.HasOnlyHiddenText();
                 }
 
                 if (!IsFloatingFrameParagraph(paragraph))

@@ -107,14 +107,14 @@ internal partial class ColumnBalancer : LayoutBase
     }
     if (this.Document is ChildWindow && (this.Document as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
       this.childArea = null;
-    if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange != null)
+    if (element.ejc().IsBreakable() && this.BuildFieldTextRange != null)
     {
       this.PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.GetString("", 18);
       this.CreateLayoutArea(this.BuildFieldTextRange);
       this.eip = global::LayoutState.Splitted;
       return;
     }
-    if (element.LayoutInfo().IsSplittable() && !this.IsBreakInCell((LayoutElement2) element.GetOwner()) && (element.GetOwner() is WelriTec.Break || element.GetOwner() is WelriTec.Table))
+    if (element.ejc().IsSplittable() && !this.IsBreakInCell((LayoutElement2) element.GetOwner()) && (element.GetOwner() is WelriTec.Break || element.GetOwner() is WelriTec.Table))
     {
       if (this.BuildFieldTextRange == null)
         this.childArea = new ChildWindow(this.Document, (LayoutElement2) element.GetOwner(), this.Document.Count - 1);

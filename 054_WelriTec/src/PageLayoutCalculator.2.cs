@@ -100,6 +100,7 @@ internal partial class PageLayoutCalculator : IDisposable
         return GetContainer(block.Children().FirstItem());
     }
 
+#if WELRITEC_REMOVEFOOTNOTE_UNUSED // called only by the out FloatingObjectLayouter.5 (LayoutFootnotes); no built layouter takes a footnote back (WT344 S33)
     internal void RemoveFootnote(LayoutBlock block)
     {
         for (int i = 0; i < FirstPageHeaders.Count; i++)
@@ -136,6 +137,7 @@ internal partial class PageLayoutCalculator : IDisposable
             return;
         }
     }
+#endif
 
     internal void Track(WrapShape shape)
     {
