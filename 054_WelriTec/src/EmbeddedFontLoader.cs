@@ -116,7 +116,7 @@ internal class EmbeddedFontLoader
 		}
 		else if (source == WelriTec.Documents.EmbeddedFontFormat.EmbeddedOpenType)
 		{
-			array = DataUtility.__nd4735e3a265e16eee03f5971(fontBytes);
+			array = DataUtility.TryExtractFont(fontBytes);
 		}
 		if (array == null)
 		{

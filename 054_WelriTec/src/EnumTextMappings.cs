@@ -856,7 +856,7 @@ internal class EnumTextMappings
 
 	internal static string FormatColorName(Color color, bool alternate)
 	{
-		WelriTec.Fields.Shape.Word97Color officeColor = ColorConverter.ewj(color);
+		WelriTec.Fields.Shape.Word97Color officeColor = ColorConverter.ToWord97Color(color);
 		switch (officeColor)
 		{
 		case WelriTec.Fields.Shape.Word97Color.Auto:

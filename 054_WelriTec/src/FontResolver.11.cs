@@ -156,7 +156,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	{
 		const PixelFormat Cmyk32bppPixelFormat = (PixelFormat)8207;
 
-		if (!ImageUtils.zos(shape.ImageData.aje()))
+		if (!RectInsets.IsNullOrZero(shape.ImageData.GetCropMargins()))
 		{
 			System.Drawing.Image image = shape.ImageData.Image;
 			string pixelFormatName = image.PixelFormat.ToString().ToLowerInvariant();
@@ -191,12 +191,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				}
 			}
 
-			if (!ImageUtils.zos(shape.ImageData.aje()) && image is Bitmap)
+			if (!RectInsets.IsNullOrZero(shape.ImageData.GetCropMargins()) && image is Bitmap)
 			{
 				Bitmap original = image as Bitmap;
 				GraphicsUnit unit = GraphicsUnit.Pixel;
 				System.Drawing.RectangleF cropBounds = image.GetBounds(ref unit);
-				cropBounds = shape.ImageData.aje().zop(cropBounds);
+				cropBounds = shape.ImageData.GetCropMargins().ApplyTo(cropBounds);
 				if (scale > 0f && scale != 1f)
 				{
 					cropBounds = new System.Drawing.RectangleF((int)(cropBounds.X * scale), (int)(cropBounds.Y * scale), (int)(cropBounds.Width * scale), (int)(cropBounds.Height * scale));

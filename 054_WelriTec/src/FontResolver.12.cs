@@ -71,7 +71,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // the translation from affecting later drawing.
             GraphicsState state = GetCanvas().Save();
             GetCanvas().TranslateTransform(bounds.X, bounds.Y);
-            shape.Render(GetCanvas(), GetRenderContext());
+            shape.Render(GetCanvas(), emh());
             GetCanvas().Restore(state);
         }
 
@@ -195,7 +195,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             float cellLeft = (cell.LayoutInfo as CellLayoutInfo).GetContentLeft();
             float cellTop = (cell.LayoutInfo as CellLayoutInfo).GetContentTop();
             (cell.LayoutInfo as CellLayoutInfo).GetRight();
-            float indent = (float)cell.CellLayout.GetTableLayout().GetHorizontalIndent();
+            float indent = (float)(cell.LayoutInfo as CellLayoutInfo).GetPaddings().GetLeft();
             float offsetY = cellTop - bounds.Y + (bounds.X - cellLeft) + indent;
             if (cell.CellFormat.TextDirection == TextDirection.TopToBottom)
             {

@@ -305,7 +305,7 @@ using WelriTec.Collections;
 			num = num - left - right;
 			if (tableCell.CellFormat.TextDirection != TextDirection.TopToBottom && docObj is TextRange)
 			{
-				num = (float)(((IHasIdentity)tableCell).Identity() as CellLayoutInfo).GetHeight() - top - bottom;
+				num = (float)(((IHasIdentity)tableCell).Identity() as CellLayoutInfo).Offset() - top - bottom;
 			}
 			ParagraphLayoutInfo layoutInfo = ((IHasIdentity)paragraph).Identity() as ParagraphLayoutInfo;
 			if (layoutInfo.IsSplit())

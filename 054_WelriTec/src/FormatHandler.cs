@@ -2,7 +2,7 @@ using System;
 using WelriTec;
 using WelriTec.Fields;
 
-internal abstract class FormatHandler
+internal abstract partial class FormatHandler
 {
 	private bool isActive;
 

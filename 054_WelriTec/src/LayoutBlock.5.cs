@@ -22,7 +22,7 @@ internal partial class LayoutBlock : IDisposable
             LayoutBlock block = Children().ItemAt(i);
             // Children whose container is not yet laid out, or that are left out of the flow (the
             // layout data's IsSkipped), do not widen the footer bounds.
-            if (!block.Owner().Container().IsLaidOut())
+            if (!(block.Owner().GetLayoutInfo() as LayoutInfo).IsLaidOut())
             {
                 continue;
             }

@@ -197,7 +197,7 @@ internal partial class PictureLayouter : LayoutBase
             {
                 ParagraphLayoutInfo info = ejc() as ParagraphLayoutInfo;
                 bool canBreak = info != null && info.HasPageBreakAfter();
-                if (canBreak && !ejc().__n7902699be42c8a8e46fbbb45())
+                if (canBreak && !ejc().IsEnabled)
                 {
                     LayoutStatus = LayoutState.Breaked;
                 }

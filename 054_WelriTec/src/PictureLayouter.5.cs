@@ -160,7 +160,7 @@ internal partial class PictureLayouter : LayoutBase
         {
             width = indent - (position - (float)tabs.Offset);
         }
-        if (!range.Document.DOP.GetCompatibility().UsesLegacyTabs()
+        if (!range.Document.DOP.GetCompatibility().GetOption(CompatibilityOptions.NoTabHangIndent)
             && tabs.TabStops.Count == 0
             && indent != 0f
             && position + width < indent + tabs.Offset)

@@ -24,7 +24,7 @@ internal partial class PictureLayouter : LayoutBase
         }
         else
         {
-            paragraph = textRange.aez();
+            paragraph = textRange.OwnerParagraph;
         }
         if (paragraph == null)
         {

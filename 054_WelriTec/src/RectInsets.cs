@@ -71,12 +71,14 @@ internal class RectInsets
 		return RectangleF.FromLTRB((float)leftEdge, (float)topEdge, (float)rightEdge, (float)bottomEdge);
 	}
 
+#if RECTINSETS_IMAGE_UNUSED // reached by nothing built; RasterImage is LanvoDex-internal (WT345 S33)
 	public RasterImage CropImage(byte[] imageData)
 	{
 		using RasterImage image = new RasterImage(imageData);
 		Rectangle cropRect = ApplyTo(new Rectangle(0, 0, image.GetWidth(), image.GetHeight()));
 		return image.Crop(cropRect);
 	}
+#endif
 
 	public override int GetHashCode()
 	{
@@ -89,6 +91,7 @@ internal class RectInsets
 		return insets?.IsZero() ?? true;
 	}
 
+#if RECTINSETS_IMAGE_UNUSED // reached by nothing built; GuidProvider is declared nowhere (WT345 S33)
 	public static int ComputeHashCode(byte[] data, RectInsets insets)
 	{
 		Guid guid = GuidProvider.ComputeGuid(data);
@@ -106,4 +109,5 @@ internal class RectInsets
 		}
 		return hashCode;
 	}
+#endif
 }

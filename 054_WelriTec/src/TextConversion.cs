@@ -64,6 +64,7 @@ internal class TextConversion
     }
 #endif
 
+#if TEXTCONVERSION_REPLACEVARIANTSPACES_UNUSED // called only by out files (ContextProvider.cs, WelriTec.Base.cs); FieldKeys is held nowhere (WT347 S33)
     internal static string ReplaceVariantSpaces(string text)
     {
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(text);
@@ -71,6 +72,7 @@ internal class TextConversion
         stringBuilder.Replace(FieldKeys.uuz, FieldKeys.uva);
         return stringBuilder.ToString();
     }
+#endif
 
     internal static string ToTitleCase(string text)
     {

@@ -70,7 +70,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
         context.AssignZOrder();
         document = doc;
-        writer = new Utf8RtfWriter(stream, context.Options.ᜈ());
+        writer = new Utf8RtfWriter(stream, context.Options.GetWriterSettings());
         documentContext = new EmbeddedObjectExporter(context, doc, writer.Writer, options);
         ((IPicturePartContext)documentContext).IsActive = true;
         runFormatWriter = new FieldTextProcessor(this);
@@ -85,7 +85,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         context.AssignZOrder();
         document = context.Document;
-        writer = new Utf8RtfWriter(context.OutputStream, context.Options.ᜈ());
+        writer = new Utf8RtfWriter(context.OutputStream, context.Options.GetWriterSettings());
         documentContext = new EmbeddedObjectExporter(context, writer.Writer);
         runFormatWriter = new FieldTextProcessor(this);
         fieldMarkStack = new Stack();
@@ -107,7 +107,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
         context.AssignZOrder();
         document = doc;
-        writer = new Utf8RtfWriter(stream, context.Options.ᜈ());
+        writer = new Utf8RtfWriter(stream, context.Options.GetWriterSettings());
         documentContext = new EmbeddedObjectExporter(context, doc, writer.Writer);
         runFormatWriter = new FieldTextProcessor(this);
         fieldMarkStack = new Stack();
@@ -158,10 +158,10 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         WriteNamespaces();
         writer.ᜇ(BookmarkStart.b("", 13), HasEmbeddedData(document) ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
         writer.ᜇ(BookmarkStart.b("", 13), documentContext.SourceDocument.HasDocOleObject ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
-        writer.ᜇ(BookmarkStart.b("", 13), documentContext.Source.ᜈ ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), documentContext.Source.HasOleControls ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
         writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
         writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
-        if (documentContext.HostContext.ᜊ())
+        if (documentContext.HostContext.HasComment())
         {
             writer.ᜏ().ᜃ(string.Format(BookmarkStart.b("", 13), (object)BookmarkStart.b("", 13)));
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 namespace WelriTec
 {
+#if WELRITEC_ITEMCOLLECTION_UNUSED // WelriTec.ItemCollection: named by no built file (the global ItemCollection names in the out files are other classes); its items' Dispose is held by no DocumentItem (IHasIdentity) (WT347 S33)
 	internal class ItemCollection : IDisposable
 
 	{
@@ -45,4 +46,5 @@ namespace WelriTec
 			}
 		}
 	}
+#endif
 }

@@ -1,0 +1,60 @@
+// Written from their callers (WT345 S33): members the built renderer (FontResolver) reads that nothing in any rendering sets,
+// kept as plain values with their type's default, and the hidden-string constant of the justified-line drawer.
+using System.Drawing;
+
+internal partial class FontResolver
+{
+	// Read by FontResolver.13 (resample the drawn image) and FontResolver.12 (shape drawing flag); the renderings keep it as
+	// ParagraphLayouter.cs Suspended (IsSuspended at both statements, ParagraphLayouter.15/.13), whose SetSuspended nothing calls.
+	private bool suspended;
+
+	internal bool emh()
+	{
+		return suspended;
+	}
+}
+
+internal partial class LayoutContainer2
+{
+	// Read by FontResolver.12 RenderPicture (twins FontResolver.9.3 IsInTableCell, ParagraphLayouter.14/spr_.4.4 hashed); nothing sets it.
+	private bool inTableCell;
+
+	internal bool IsInTableCell()
+	{
+		return inTableCell;
+	}
+}
+
+// The text FontResolver.16 DrawDistributedText trims from a field's text, as its twin spr_.5 (149/162/177) calls the host.
+internal static class ControlChar
+{
+	internal static readonly string AnsiCharMovie = WelriTec.BookmarkStart.b("⨉", 3);
+}
+
+namespace WelriTec
+{
+	public partial class TableCell
+	{
+		// Read by FontResolver.4/.9/.20 (the cell's drawn box); only the out painter DocumentPainter.15 DrawCell sets it.
+		internal RectangleF Bounds { get; set; }
+	}
+}
+
+namespace WelriTec.Fields
+{
+	public partial class TextRange
+	{
+		// Read by FontResolver.9 (twins FontResolver.6.3/.9.2, DocumentPainter.8, ParagraphLayouter.11); nothing sets it.
+		internal bool IsAddForEmptyPara { get; set; }
+	}
+
+	public partial class DocPicture
+	{
+		// The crop as insets (fractions of the image's width and height), which FontResolver.11 CreateShapeImage tests and
+		// applies to the image bounds (twins FontResolver.8.3 GetCropMargins/Margins2, ParagraphLayouter.13); as CropRectangle cuts.
+		internal RectInsets GetCropMargins()
+		{
+			return new RectInsets(CropFromLeft, CropFromRight, CropFromTop, CropFromBottom);
+		}
+	}
+}
