@@ -18,7 +18,7 @@ internal abstract class AffixedFormulaPart : DateTimeFormatter
         {
             StringBuilder stringBuilder = new StringBuilder();
             this.AppendFormatted(settings, dateTime, value, stringBuilder);
-            spr.adjd(ProtectionLevel.Resolved, stringBuilder.ToString());
+            spr.SetText(ProtectionLevel.Resolved, stringBuilder.ToString());
         }
         return spr;
     }

@@ -622,13 +622,13 @@ internal class ArrayNode : ScaledNumberWriter
 		{
 			written = AppendNumberText(output, igu.Format(settings, TypeCode.Int32, denominator), text, written);
 		}
-		output.adjd(ProtectionLevel.Content, text.ToString().ToCharArray());
+		output.SetText(ProtectionLevel.Content, text.ToString().ToCharArray());
 	}
 	private void WriteWhole(ParseSettings settings, double value, StyledText output, StringBuilder text)
 	{
 		output.SetAttributes(igw);
 		AppendNumberText(output, ((ValueWriterBase)igs).Format(settings, TypeCode.Double, value), text, 0);
-		output.adjd(ProtectionLevel.Content, text.ToString().ToCharArray());
+		output.SetText(ProtectionLevel.Content, text.ToString().ToCharArray());
 	}
 	private int FindDenominator(double fraction)
 	{

@@ -3,7 +3,7 @@
 /// </summary>
 internal interface BrushBuilderBase
 {
-    BorderSide3 Side { set; }
+    FillKind Side { set; }
     IColorPalette2 Palette { get; }
     GradientAngle Angle { get; set; }
 }

@@ -7,7 +7,7 @@ internal partial struct CapRenderer
     private static void ComputeRotatedLayout(Canvas A_0, ShapeStyle5 A_1, RectangleF A_2)
     {
         StringFormatSettings vFormatSettings = new StringFormatSettings();
-        vFormatSettings.Options(A_1.Border);
+        vFormatSettings.Options = A_1.Border;
         vFormatSettings.HorizontalAlignment = ToAlignment(A_1.GetHorizontalAlignment());
         vFormatSettings.Trimming = A_1.WrapMode;
         vFormatSettings.VerticalAlignment = ToAlignment(A_1.GetVerticalAlignment());

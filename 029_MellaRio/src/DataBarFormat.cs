@@ -1,5 +1,5 @@
 using System.Drawing;
-using MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX;
+using MellaRio.Core.Spreadsheet.ConditionalFormatting;
 using MellaRio.Core.Spreadsheet.Collections;
 
 internal class DataBarFormat

@@ -35,7 +35,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                 return this.FormatDateTime(formatProvider, (System.DateTime)value);
             default:
                 wrapper = base.Format(formatProvider, targetCode, value);
-                if (wrapper.Mode == ProtectionLevel.Invalid)
+                if (wrapper.Mode() == ProtectionLevel.Invalid)
                 {
                     this.FormatFallback(value, targetCode, wrapper);
                 }
@@ -53,7 +53,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
         bool isInSecondFormat)
     {
         StyledText wrapper = base.Format(formatProvider, System.TypeCode.DateTime, dt);
-        if (wrapper.Mode == ProtectionLevel.Invalid && oaDate < 0 && this.UsesSerialDates)
+        if (wrapper.Mode() == ProtectionLevel.Invalid && oaDate < 0 && this.UsesSerialDates)
         {
             wrapper.SetSingleChar(formatProvider.Separator);
         }

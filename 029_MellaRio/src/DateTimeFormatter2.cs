@@ -99,11 +99,11 @@ internal class DateTimeFormatter2 : DateTimeFormatter
             var val1 = DateTime.FromOADate(1).ToString(this.rrz, this.rry);
             var val2 = time.ToString(this.rrz, this.rry);
             val2 = val2.Replace(val1, result);
-            dateTimeInfo.adjd(ProtectionLevel.Time, val2);
+            dateTimeInfo.SetText(ProtectionLevel.Time, val2);
             return dateTimeInfo;
         }
 
-        dateTimeInfo.adjd(ProtectionLevel.Time, time.ToString(this.rrz, this.rry));
+        dateTimeInfo.SetText(ProtectionLevel.Time, time.ToString(this.rrz, this.rry));
         return dateTimeInfo;
     }
 

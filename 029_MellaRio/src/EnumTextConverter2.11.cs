@@ -1,21 +1,21 @@
 using System;
 
 internal partial class EnumTextConverter2 {
-    internal static MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition ParseDataBarAxisPosition(string value) {
+    internal static MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition ParseDataBarAxisPosition(string value) {
         if (value == null)
-            return MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition.DataBarAxisAutomatic;
+            return MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisAutomatic;
         if (value == "1")
-            return MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition.DataBarAxisNone;
+            return MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisNone;
         if (value == "2")
-            return MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition.DataBarAxisMidpoint;
-        return MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition.DataBarAxisAutomatic;
+            return MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisMidpoint;
+        return MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisAutomatic;
     }
 
-    internal static string FormatDataBarAxisPosition(MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition position) {
+    internal static string FormatDataBarAxisPosition(MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition position) {
         switch (position) {
-            case MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition.DataBarAxisMidpoint:
+            case MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisMidpoint:
                 return "2";
-            case MellaRio.Core.Converter.Spreadsheet.ConditionalFormatting.XLSX.DataBarAxisPosition.DataBarAxisNone:
+            case MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisNone:
                 return "1";
         }
         return null;

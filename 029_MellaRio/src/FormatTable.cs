@@ -42,7 +42,7 @@ internal class FormatTable : XlsObject
 
 	private System.Collections.Generic.Dictionary<string, int[]> formatGroups;
 
-	public FormatTable(ApplicationImplementation application, object parent)
+	public FormatTable(IApplicationContext application, object parent)
 		: base(application, parent)
 	{
 		int c = 14;

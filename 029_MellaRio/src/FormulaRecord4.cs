@@ -12,7 +12,7 @@ internal class FormulaRecord4 : PacketBase
 		FormulaCell3 cell = state.Item;
 		int num = 18;
 		num += 8;
-		if (state.Value != null)
+		if (state.Entries != null)
 		{
 			num += state.ComputeLength();
 		}
@@ -42,11 +42,11 @@ internal class FormulaRecord4 : PacketBase
 			data[num2] |= 2;
 		}
 		num2++;
-		if (state.Value != null)
+		if (state.Entries != null)
 		{
 			data[num2] = 1;
 			num2++;
-			num2 = RecordWriter4.WriteValue(state.Format, state.Value, data, num2);
+			num2 = RecordWriter4.WriteValue(state.Writer, state.Entries, data, num2);
 		}
 		else
 		{

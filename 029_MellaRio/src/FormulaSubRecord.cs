@@ -9,7 +9,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Charts.DataReaders;
 using MellaRio.Core.Parser.Biff_Records.X12Common;
-using MellaRio.Core.Spreadsheet.OleStorage;
 
 internal partial class FormulaSubRecord : ObjSubRecord, IPtgWriter
 {

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial class GradientBrushBuilder2 : BrushBuilderBase
 {
-	private BorderSide3 fillType;
+	private FillKind fillType;
 
 	private float angle;
 
@@ -15,13 +15,13 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 
 	internal GradientBrushBuilder2()
 	{
-		fillType = BorderSide3.Linear;
+		fillType = FillKind.Linear;
 		angle = 0f;
 		stops = new GradientStopCollection();
 		direction = GradientAngle.Center;
 	}
 
-	public BorderSide3 FillType
+	public FillKind FillType
 	{
 		get
 		{
@@ -91,7 +91,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 			return new SolidBrush(Color.Empty);
 		}
 		ColorBlend blend = CreateColorBlend(brightness);
-		if (FillType == BorderSide3.Linear)
+		if (FillType == FillKind.Linear)
 		{
 			// Red and green only satisfy the constructor; the InterpolationColors set below
 			// replace them.
@@ -100,7 +100,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 			return linearBrush;
 		}
 		PathGradientBrush pathBrush;
-		if (FillType == BorderSide3.Rectangle || FillType == BorderSide3.Circle)
+		if (FillType == FillKind.Rectangle || FillType == FillKind.Circle)
 		{
 			pathBrush = new PathGradientBrush(CreateGradientPath(bounds));
 		}
@@ -155,7 +155,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		// For a path gradient, position 0 is the outline and 1 is the centre. The list is mirrored
 		// so the first stop sits at the centre. For example, stops 0.2 red and 1 blue become blue
 		// at 0, red at 0.8 and red at 1.
-		bool reversed = FillType != BorderSide3.Linear;
+		bool reversed = FillType != FillKind.Linear;
 		for (int w = 0; w < colors.Count; w++)
 		{
 			int source = reversed ? colors.Count - 1 - w : w;
@@ -175,7 +175,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		GraphicsPath path = new GraphicsPath();
 		if (Direction == GradientAngle.Center)
 		{
-			if (FillType != BorderSide3.Rectangle)
+			if (FillType != FillKind.Rectangle)
 			{
 				// The radius is half the diagonal so the circle reaches the corners; a 6×8 box
 				// gives a radius of 5.
@@ -206,7 +206,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		{
 			origin = new PointF(bounds.Right, bounds.Top);
 		}
-		if (FillType != BorderSide3.Rectangle)
+		if (FillType != FillKind.Rectangle)
 		{
 			// From a corner, the full diagonal reaches the opposite corner; a 6×8 box gives a
 			// radius of 10.

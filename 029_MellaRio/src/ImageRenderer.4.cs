@@ -133,9 +133,9 @@ internal partial class ImageRenderer : CanvasTarget
 		if (cell != null)
 		{
 			StyledText styled = cell.Format(parseSettings);
-			if (!ColorHelper.IsEmptyColor(styled.Tint()))
+			if (!ColorHelper.IsEmptyColor(styled.BackColor()))
 			{
-				layout.Parent().Rules().viv(styled.Tint());
+				layout.Parent().Rules().viv(styled.BackColor());
 			}
 		}
 

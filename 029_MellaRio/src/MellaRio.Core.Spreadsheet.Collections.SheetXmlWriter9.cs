@@ -103,7 +103,7 @@ internal partial class SheetXmlWriter9
             {
                 writer.WriteAttributeString("", "");
             }
-            if (format.AxisPosition() != DataBarAxisPosition.Automatic)
+            if (format.AxisPosition() != MellaRio.Core.Spreadsheet.ConditionalFormatting.DataBarAxisPosition.DataBarAxisAutomatic)
             {
                 writer.WriteAttributeString("", EnumTextConverter2.FormatDataBarAxisPosition(format.AxisPosition()));
             }

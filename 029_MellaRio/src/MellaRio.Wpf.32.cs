@@ -2201,7 +2201,7 @@ internal struct ClipboardData2
     public IntPtr Handle;
     public DVASPECT Aspect;
     public int Index;
-    public TYMED Medium;
+    public System.Runtime.InteropServices.ComTypes.TYMED Medium;
 }
 
 internal enum GradientKind : int

@@ -108,7 +108,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
 
     internal StyledText FormatValue(ParseSettings settings, TypeCode typeCode, object value, bool omitValue) {
         StyledText result = base.Format(settings, typeCode, value);
-        if (result.Mode() != ProtectionLevel.General) {
+        if (result.Mode() != ProtectionLevel.Default) {
             return result;
         }
 
@@ -154,7 +154,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
 
     private void WriteGeneralNumber(StyledText target, double number) {
         string text = FormatGeneral(number);
-        target.SetValue(ProtectionLevel.Text, text);
+        target.SetText(ProtectionLevel.Text, text);
     }
 
     private static string FormatGeneral(double number) {
@@ -191,13 +191,13 @@ internal partial class CellFormatWriter : ValueWriterBase {
             writePosition += textChars.Length;
             CopySection(buffer, i, result);
         }
-        result.SetValue(ProtectionLevel.Text, buffer);
+        result.SetText(ProtectionLevel.Text, buffer);
     }
 
     private void WriteText(StyledText target, string text) {
         target.SetAttributes(null);
         target.SetBackColor(Color.Empty);
-        target.SetValue(ProtectionLevel.Text, text);
+        target.SetText(ProtectionLevel.Text, text);
     }
 
     private void WriteSection(StyledText target, bool negative) {
@@ -220,7 +220,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
         } else {
             chars = sections[0] != null ? sections[0] : new char[0];
         }
-        target.SetValue(ProtectionLevel.Text, chars);
+        target.SetText(ProtectionLevel.Text, chars);
     }
 
     private void CopySection(char[] buffer, int section, StyledText target) {

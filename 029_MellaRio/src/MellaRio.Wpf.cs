@@ -537,6 +537,8 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
     MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (propertySet, propertiesByName.Values);
   }
 
+#if MELLARIO_NATIVE_STORAGE
+  // called only by the native COM-storage branch of the .xls serializer (WorkbookExcel97Serializator, XlsWorkbook.8), under the same #if
   [System.CLSCompliant(false)]
   internal void WriteProperties(IStorageRoot storage)
   {
@@ -547,6 +549,7 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
   {
     MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (storage, FormatId, propertiesByName, List, true, false);
   }
+#endif
 
   [System.CLSCompliant(false)]
   internal void ReadProperties(PropertySetStream table)

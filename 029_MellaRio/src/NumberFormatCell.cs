@@ -26,7 +26,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	/// </summary>
 	/// <param name="book">The book.</param>
 	/// <param name="parent">The parent.</param>
-	protected NumberFormatCell(ApplicationImplementation book, object parent)
+	protected NumberFormatCell(IApplicationContext book, object parent)
 		: base(book, parent)
 	{
 		FindParents();
@@ -39,7 +39,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	/// <param name="parent">The parent.</param>
 	/// <param name="format">The format.</param>
 	/// <exception cref="T:ArgumentNullException"><c>format</c> is null.</exception>
-	public NumberFormatCell(ApplicationImplementation book, object parent, FormatRecord format)
+	public NumberFormatCell(IApplicationContext book, object parent, FormatRecord format)
 		: this(book, parent)
 	{
 		if (format == null)
@@ -59,7 +59,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	/// <param name="formatString">The format string.</param>
 	/// <exception cref="T:ArgumentException"><paramref name="formatString"/> is an empty string ("").</exception>
 	/// <exception cref="T:ArgumentNullException"><paramref name="formatString"/> is null.</exception>
-	public NumberFormatCell(ApplicationImplementation book, object parent, int index, string formatString)
+	public NumberFormatCell(IApplicationContext book, object parent, int index, string formatString)
 		: this(book, parent)
 	{
 

@@ -13,7 +13,7 @@ class NumberFormatter2 : NumberSectionFormatter
     {
     }
 
-    protected override double RoundValue(double value)
+    protected override double __n5feceb66ffc86f38d952786c(double value)
     {
         bool negative = false;
         int exponent;
@@ -50,7 +50,7 @@ class NumberFormatter2 : NumberSectionFormatter
     /// Records in positions and kinds where the mantissa ends and how the exponent sign is shown:
     /// kind 2 means an explicit sign follows the E, kind 1 means no sign, kind 0 means no exponent.
     /// </summary>
-    protected override char[] PrepareExponent(char[] format,
+    protected override char[] AlignValue(char[] format,
          int[] positions, int[] kinds)
     {
         positions[1] = -1;
@@ -58,7 +58,7 @@ class NumberFormatter2 : NumberSectionFormatter
         {
             // A literal character ends the mantissa before any E, so a later E does not move
             // positions[1].
-            if (format[index] == LiteralChar())
+            if (format[index] == LiteralChar)
             {
                 positions[1] = index;
                 kinds[1] = 1;
@@ -119,7 +119,7 @@ class NumberFormatter2 : NumberSectionFormatter
         return format;
     }
 
-    protected override void ParseSection(
+    protected override void ParseTokens(
         char[] format, int start, int end, ChunkWriter writer)
     {
         bool useZero = false;
@@ -127,11 +127,11 @@ class NumberFormatter2 : NumberSectionFormatter
 
         // Defaults to forcing the sign; only a '-' directly after the E clears it.
         forceExponentSign = true;
-        // The digit count must be read before the digit limit is reset, since it fixes the
-        // rounding in RoundValue.
-        significantDigits = sectionState.GetDigitCount();
-        sectionState.SetDigitLimit(-1);
-        sectionState.SetExponentIndex(-1);
+        // The mantissa's decimal digit count fixes the rounding; the decimal point and the
+        // exponent positions are found afresh below.
+        significantDigits = state.GetLevel();
+        state.SetPriority(-1);
+        state.SetOrder(-1);
 
         while (start < end)
         {
@@ -142,28 +142,28 @@ class NumberFormatter2 : NumberSectionFormatter
                 continue;
             }
 
-            // An E after the decimal point is kept as literal text, not taken as an exponent.
-            if (sectionState.GetDecimalIndex() >= 0)
+            // An E after the exponent has been placed is kept as literal text.
+            if (state.GetOrder() >= 0)
             {
-                writer.CurrentText().Append(format[start]);
+                writer.CurrentText.Append(format[start]);
                 start++;
                 continue;
             }
 
-            if (sectionState.GetGroupIndex() >= 0)
+            if (state.GetPriority() >= 0)
             {
-                exponentIndex = sectionState.GetGroupIndex();
-                writer.ResolveRecords(false, sectionState.GetGroupIndex() + 1);
+                exponentIndex = state.GetPriority();
+                writer.ResolveRecords(false, state.GetPriority() + 1);
             }
             else
             {
-                exponentIndex = writer.SourceText().Length;
+                exponentIndex = writer.SourceText.Length;
                 writer.ResolveRecords(true, exponentIndex);
                 writer.ResolveRecords(true, exponentIndex);
             }
 
-            sectionState.SetExponentIndex(writer.SourceText().Length);
-            writer.SourceText().Append('E');
+            state.SetOrder(writer.SourceText.Length);
+            writer.SourceText.Append('E');
             useZero = false;
             // Only the first '+' or '-' after the E is the exponent sign; later ones go through
             // ConsumeToken as ordinary tokens.
@@ -179,19 +179,19 @@ class NumberFormatter2 : NumberSectionFormatter
                         writer.FlushChunk();
                         // Once a '0' has appeared, later '#' or '?' digits are written as '0', so
                         // zero padding carries through the rest of the exponent.
-                        writer.SourceText().Append(useZero ? '0' : '#');
+                        writer.SourceText.Append(useZero ? '0' : '#');
                         start++;
                         break;
                     case '?':
                         writer.MarkBoundary(false);
                         writer.FlushChunk();
-                        writer.SourceText().Append(useZero ? '0' : '#');
+                        writer.SourceText.Append(useZero ? '0' : '#');
                         start++;
                         break;
                     case '0':
                         writer.FlushChunk();
                         useZero = true;
-                        writer.SourceText().Append('0');
+                        writer.SourceText.Append('0');
                         start++;
                         break;
                     case '+':
@@ -218,7 +218,7 @@ class NumberFormatter2 : NumberSectionFormatter
                         }
                         break;
                     case '.':
-                        writer.CurrentText().Append(LiteralChar());
+                        writer.CurrentText.Append(LiteralChar);
                         start++;
                         // Everything after a point inside the exponent is literal text, with '#'
                         // placeholders dropped, and it runs to the section end.
@@ -230,7 +230,7 @@ class NumberFormatter2 : NumberSectionFormatter
                             }
                             else
                             {
-                                start = AppendPlainText(format, start, end, writer.CurrentText());
+                                start = AppendPlainText(format, start, end, writer.CurrentText);
                             }
                         }
                         break;
@@ -241,18 +241,18 @@ class NumberFormatter2 : NumberSectionFormatter
             }
         }
 
-        writer.ResolveRecords(true, writer.SourceText().Length);
-        // Trailing '#' placeholders after the decimal point are removed; if that leaves the point
-        // last, a '0' is appended so at least one fractional digit is kept.
-        for (int index = writer.SourceText().Length - 1;
-            index > sectionState.GetDecimalIndex(); index--)
+        writer.ResolveRecords(true, writer.SourceText.Length);
+        // Trailing '#' placeholders of the exponent are removed; if that leaves the E last, a '0'
+        // is appended so at least one exponent digit is kept.
+        for (int index = writer.SourceText.Length - 1;
+            index > state.GetOrder(); index--)
         {
-            if (writer.SourceText()[index] == '#')
-                writer.SourceText().Remove(index, 1);
+            if (writer.SourceText[index] == '#')
+                writer.SourceText.Remove(index, 1);
         }
-        if (sectionState.GetDecimalIndex() + 1 == writer.SourceText().Length)
+        if (state.GetOrder() + 1 == writer.SourceText.Length)
         {
-            writer.SourceText().Append('0');
+            writer.SourceText.Append('0');
         }
     }
 }

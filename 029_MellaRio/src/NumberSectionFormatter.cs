@@ -73,7 +73,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 	internal void FormatValue(char[] value, ParseSettings settings, StyledText result)
 	{
 		indexOffsetLeft[0] = 0;
-		if (Context.Title.ToLower().Contains("el"))
+		if (context.Title.ToLower().Contains("el"))
 		{
 			if (value.Length == 0)
 			{
@@ -130,7 +130,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 						if (buffer == null)
 						{
 							// копируем все до целой части числа
-							buffer = new char[value.Length + (state.UsesGrouping()
+							buffer = new char[value.Length + (state.GetFlagFour()
 								? aFullDigitsCountIntegerPart + 1 + (aFullDigitsCountIntegerPart - 1) / 3
 								: aFullDigitsCountIntegerPart)];
 							Array.Copy(value, 0, buffer, 0, start);
@@ -147,7 +147,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 						source = start;
 						int separators = 0;
 						int run = 0;
-						if (state.UsesGrouping())
+						if (state.GetFlagFour())
 						{
 							// вычисляем сдвиги в позиции записи числа
 							// так как необходимо добавить разделитель для тысяч, если патерн указывает на его наличии
@@ -182,7 +182,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 						{
 							buffer[position] = digits[k] < 0 ? ' ' : '0';
 							position++;
-							if (state.UsesGrouping() && separators > 0 && (last - k + run) % 3 == 0)
+							if (state.GetFlagFour() && separators > 0 && (last - k + run) % 3 == 0)
 							{
 								buffer[position] = digits[k] < 0 ? ' ' : thousandSeparator;
 								position++;
@@ -509,7 +509,7 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 				return context.ParseColorTag(format, index, end, writer.CurrentText, false);
 
 			case ',':
-				if (state.DecimalPosition() >= 0 || index <= 0)
+				if (state.GetPriority() >= 0 || index <= 0)
 				{
 					writer.CurrentText.Append(',');
 				}
@@ -528,14 +528,14 @@ internal abstract partial class NumberSectionFormatter : ScaledNumberWriter
 				break;
 
 			case '.':
-				if (state.DecimalPosition() >= 0)
+				if (state.GetPriority() >= 0)
 				{
 					writer.CurrentText.Append(decimalSeparator);
 				}
 				else
 				{
 					writer.ResolveRecords(true, writer.SourceText.Length);
-					state.SetDecimalPosition(writer.SourceText.Length);
+					state.SetPriority(writer.SourceText.Length);
 					writer.SourceText.Append('.');
 				}
 				break;

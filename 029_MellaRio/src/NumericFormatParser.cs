@@ -11,7 +11,7 @@ internal class NumericFormatParser : NumberSectionFormatter
         {
             return 0;
         }
-        return NumericHelper.RoundAwayFromZero(number, state.DecimalDigits());
+        return NumericHelper.RoundAwayFromZero(number, state.GetLevel());
     }
 
     protected override char[] AlignValue(char[] pattern, int[] iNumbers, int[] iDecimals)
@@ -30,14 +30,14 @@ internal class NumericFormatParser : NumberSectionFormatter
 
     protected override void ParseTokens(char[] pattern, int iIndex, int iNumberCount, ChunkWriter sbResult)
     {
-        state.SetDecimalPosition(-1);
+        state.SetPriority(-1);
         while (iIndex < iNumberCount)
         {
             iIndex = ConsumeToken(pattern, iIndex, iNumberCount, sbResult);
         }
-        if (state.DecimalPosition() >= 0)
+        if (state.GetPriority() >= 0)
         {
-            sbResult.ResolveRecords(false, state.DecimalPosition() + 1);
+            sbResult.ResolveRecords(false, state.GetPriority() + 1);
             return;
         }
         sbResult.ResolveRecords(true, sbResult.SourceText.Length);

@@ -68,7 +68,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 				if (SerialDateConverter.IsKnownKey((string)oValue))
 				{
 					output.Reset();
-					output.SetContent(ProtectionLevel.Text, oValue.ToString());
+					output.SetText(ProtectionLevel.Text, oValue.ToString());
 					return output;
 				}
 				break;
@@ -185,7 +185,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 	private StyledText EmptyResult()
 	{
 		output.Reset();
-		output.SetContent(ProtectionLevel.Text, "");
+		output.SetText(ProtectionLevel.Text, "");
 		return output;
 	}
 

@@ -24,7 +24,7 @@ internal partial class PivotCacheFieldCollection : CollectionExtended<XlsPivotCa
 	/// </summary>
 	/// <param name="application">Parent application.</param>
 	/// <param name="owner">Parent object. </param>
-	internal PivotCacheFieldCollection(ApplicationImplementation application, object owner)
+	internal PivotCacheFieldCollection(IApplicationContext application, object owner)
 		: base(application, owner)
 	{
 	}

@@ -83,7 +83,7 @@ internal class RecordWriter4 : PacketBase
 			}
 		}
 		offset += 4;
-		offset = WriteValue(state.FormatWriter, state.Entries, data, offset);
+		offset = WriteValue(state.Writer, state.Entries, data, offset);
 		if (formula != null)
 		{
 			System.Array.Copy(formula, 2, data, offset, formula.Length - 2);

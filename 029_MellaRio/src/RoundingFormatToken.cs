@@ -23,7 +23,7 @@ internal class RoundingFormatToken : NumberSectionFormatter
 
     protected override void ParseTokens(char[] buffer, int start, int end, ChunkWriter writer)
     {
-        this.state.aazs(-1);
+        this.state.SetPriority(-1);
         while (start < end)
         {
             start = this.ConsumeToken(buffer, start, end, writer);

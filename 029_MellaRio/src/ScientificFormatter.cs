@@ -100,7 +100,7 @@ internal class ScientificFormatter : ScaledNumberWriter
             }
         }
 
-        output.adjd(ProtectionLevel.Number, text);
+        output.SetText(ProtectionLevel.Number, text);
     }
 
     private void InitializeSymbols(FormatContext formatContext)

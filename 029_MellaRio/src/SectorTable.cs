@@ -76,15 +76,15 @@ internal class SectorTable {
         }
     }
 
-    internal void Resize(int count, IdAllocator allocator) {
+    internal void Resize(int count, FatTable allocator) {
         int numDIFSectors = count - 109;
         if (numDIFSectors > 0) {
-            int sectorsPerDIF = (int)System.Math.Ceiling((double)(numDIFSectors * 4) / (double)(allocator.zqb() - 4));
+            int sectorsPerDIF = (int)System.Math.Ceiling((double)(numDIFSectors * 4) / (double)(allocator.SectorSize() - 4));
             SetDifSectorCount(sectorsPerDIF, allocator);
         }
     }
 
-    private void SetDifSectorCount(int count, IdAllocator allocator) {
+    private void SetDifSectorCount(int count, FatTable allocator) {
         int currentCount = difSectorIds.Count;
 
         if (currentCount == count) {
@@ -98,7 +98,7 @@ internal class SectorTable {
         }
     }
 
-    private void RemoveDifSectors(int count, IdAllocator allocator) {
+    private void RemoveDifSectors(int count, FatTable allocator) {
         if (count >= 0) {
             if (count == 0) {
                 return;
@@ -108,7 +108,7 @@ internal class SectorTable {
                 int position = difSectorIds.Count - 1;
                 while (removed < count) {
                     int streamSectorStartId = difSectorIds[position];
-                    allocator.zqf(streamSectorStartId);
+                    allocator.FreeSector(streamSectorStartId);
                     removed++;
                     position--;
                 }
@@ -122,12 +122,12 @@ internal class SectorTable {
         throw new System.ArgumentOutOfRangeException("newSystemSectors");
     }
 
-    private void AddDifSectors(int count, IdAllocator allocator) {
+    private void AddDifSectors(int count, FatTable allocator) {
         if (count >= 0) {
             if (allocator != null) {
                 int added = 0;
                 while (added < count) {
-                    int streamSectorStartId = allocator.zqb(-4);
+                    int streamSectorStartId = allocator.AllocateSector(-4);
                     difSectorIds.Add(streamSectorStartId);
                     added++;
                 }

@@ -1075,11 +1075,11 @@ internal class SheetCell {
         return 0;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public CellEntry5 CurrentItem() {
+    public CellRecord4 CurrentItem() {
         ItemList items = SheetRows().Owner().Canvas.yru();
         return items[FindIndex()];
     }
-    internal CellEntry5 CurrentItemOrNull() {
+    internal CellRecord4 CurrentItemOrNull() {
         if (SheetRows().Owner().Canvas.yrw() == null) {
             return null;
         }

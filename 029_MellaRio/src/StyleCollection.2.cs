@@ -9,7 +9,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
 {
-    internal StyleCollection(ApplicationImplementation application, object parent) : base(application, parent)
+    internal StyleCollection(AppHost application, object parent) : base(application, parent)
     {
         this.m_styleLookup = new Dictionary<CellFormat11, CellFormat11>();
     }

@@ -50,6 +50,11 @@ internal class UIntList
             this.items[(int)index] = value;
         }
     }
+    // the entry at an index, the next sector of a chain (CompoundDocument2.ReadStream and ValidateSectorTable follow chains with it)
+    internal uint GetAt(uint index)
+    {
+        return this[index];
+    }
     internal int Count
     {
         get

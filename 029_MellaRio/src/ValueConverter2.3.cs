@@ -843,6 +843,7 @@ internal partial class ValueConverter2
         return -1;
     }
 
+#if MELLARIO_CFRULE_UNUSED // session 33 MR310: writes the rule into FormulaCell.2.cs (out: a repeat of the conditional-format rule FormulaCell3) - called by no file
     internal static void WriteCell(byte[] data, int ruleType, int template, int textOperator, FormulaCell rule)
     {
         switch (ruleType)
@@ -986,6 +987,7 @@ internal partial class ValueConverter2
 
         throw new FormulaException3(ErrorCode.InvalidData, CellsColor.GetColorRGB("", 10));
     }
+#endif
 
     internal static NodeKind ParseShadow(int code)
     {

@@ -75,7 +75,7 @@ internal class WikiTextParser : DateTimeFormatter
                 text.Append(partText.Chars());
             }
         }
-        result.SetResult(ProtectionLevel.DateTime, text.ToString());
+        result.SetText(ProtectionLevel.DateTime, text.ToString());
         return result;
     }
 

@@ -1186,7 +1186,7 @@ internal enum StreamKind
 /// </summary>
 internal struct ComStreamRef
 {
-    public TYMED Tymed;
+    public System.Runtime.InteropServices.ComTypes.TYMED Tymed;
     public IntPtr Data;
     public IntPtr ReleaseObject;
 }

@@ -241,7 +241,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 				global::System.Array.Copy(chars, 0, signed, 1, chars.Length);
 				chars = signed;
 			}
-			result.SetContent(ProtectionLevel.Formatted, chars);
+			result.SetText(ProtectionLevel.Formatted, chars);
 		}
 
 		private string FormatDigits(ParseSettings settings, double value, int digits)

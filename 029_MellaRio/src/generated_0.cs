@@ -997,6 +997,8 @@ internal enum ChartType3
     Script = Underline
 }
 
+#if MELLARIO_NATIVE_STORAGE
+// the native ole32 storage (COM IStorage): named only by CompoundFileStream and CompoundDocument, both out of the build
 /// <summary>
 /// IUnknown-based, so the order of these members defines the native vtable and must not change. The
 /// Guid identifies the native interface and must stay as given.
@@ -1072,6 +1074,7 @@ internal interface IStorageCompound
 
     int Stat(ref ComBuffer statistics, uint flags);
 }
+#endif
 
 internal interface IDisposeHandle
 {

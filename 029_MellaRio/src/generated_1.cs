@@ -292,6 +292,8 @@ internal enum ValueKind7
     Kind3,
     // text direction: the twins CellPainter.cs:180/376 pass (ValueKind7)2 where PointGeometry.cs:452/776 name Horizontal
     Horizontal = Kind2,
+    // trimming: StringFormatSettings.cs starts its trimming at Word where its twin StringFormatSettings.2.cs has Kind2
+    Word = Kind2,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     Category = 4,
     Center = 5,

@@ -72,11 +72,14 @@ internal class RawRecord : BinaryCodec2
 		data = A_0;
 	}
 
+#if MELLARIO_NATIVE_STORAGE
+	// called by nothing; writes to the native ole32 storage stream CompoundFileStream (out of the build)
 	internal void Save(CompoundFileStream A_0)
 	{
 		data = new byte[6] { 128, 0, 3, 0, 4, 0 };
 		A_0.Write(data, 0, data.Length);
 	}
+#endif
 }
 internal class ConditionalFormatApplier
 {

@@ -16,8 +16,9 @@ internal class ComparisonCriterion
         this.threshold = threshold;
     }
 
-    // An operator outside the six listed never matches.
-    private bool Matches(double value)
+    // An operator outside the six listed never matches. PiecewiseFunction calls it for a number (PiecewiseFunction.cs:93/106/171,
+    // twin TextSink.cs:86/98/158 Matches).
+    internal bool MatchesThreshold(double value)
     {
         switch (this.op)
         {
@@ -39,9 +40,9 @@ internal class ComparisonCriterion
         {
             case TypeCode.Boolean: return true;
             case TypeCode.String: return true;
-            case TypeCode.Int32: return this.Matches((double)((int)value));
-            case TypeCode.Double: return this.Matches((double)value);
-            case TypeCode.DateTime: return this.Matches(DateConversion.DateTimeToOaDate((DateTime)value, isDate1904));
+            case TypeCode.Int32: return this.MatchesThreshold((double)((int)value));
+            case TypeCode.Double: return this.MatchesThreshold((double)value);
+            case TypeCode.DateTime: return this.MatchesThreshold(DateConversion.DateTimeToOaDate((DateTime)value, isDate1904));
             default: return false;
         }
     }

@@ -58,13 +58,13 @@ internal abstract class ValueWriterBase : IPtgFactory
         output.Reset();
         if (typeCode == TypeCode.String && DateConversion.IsErrorText((string)value))
         {
-            output.SetKindAndText((ValueKind4)1, value.ToString());
+            output.SetText((ProtectionLevel)1, value.ToString());
             return output;
         }
         // no colour tag leaves the colour empty (FormulaParser5.cs:649 tests the tag the same way)
         if (!object.Equals(Color.Empty, context.ColorValue))
         {
-            output.SetColor(context.ColorValue);
+            output.SetBackColor(context.ColorValue);
         }
         return output;
     }
@@ -81,13 +81,13 @@ internal abstract class ValueWriterBase : IPtgFactory
         {
             case TypeCode.Boolean:
             {
-                output.SetKindAndText((ValueKind4)1, (bool)value ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19));
+                output.SetText((ProtectionLevel)1, (bool)value ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19));
                 break;
             }
 
             default:
             {
-                output.SetKindAndText((ValueKind4)1, value.ToString());
+                output.SetText((ProtectionLevel)1, value.ToString());
                 break;
             }
         }
@@ -101,13 +101,13 @@ internal abstract class ValueWriterBase : IPtgFactory
 
     protected int AppendNumberText(StyledText target, StyledText source, StringBuilder text, int index)
     {
-        int count = source.CellCount();
+        int count = source.Length();
         if (count > 0)
         {
             int start = text.Length;
             for (int i = 0; i < count; i++)
             {
-                target.SetRunLength(index, start + source.GetRunLength(i));
+                target.SetStyleBits(index, start + source.GetStyleBits(i));
                 index++;
             }
         }

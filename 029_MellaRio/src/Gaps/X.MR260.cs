@@ -271,4 +271,10 @@ internal partial class GradientBrushBuilder2
         get { return Direction; }
         set { Direction = value; }
     }
+
+    // MR310: the interface's one gradient shape, write-only (EntryIndexer.7 sets Linear/Rectangle/Path): FillType.
+    FillKind BrushBuilderBase.Side
+    {
+        set { FillType = value; }
+    }
 }

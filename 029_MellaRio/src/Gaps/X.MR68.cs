@@ -1,4 +1,4 @@
-// Joined from src/NumberFormatter.cs (out of the build, a struct copy of the class): the member its callers use, on the built partial class NumberFormatter (StyledText.PadToWidth is Render in the built StyledText.2.cs).
+// Joined from src/NumberFormatter.cs (out of the build, a struct copy of the class): the member its callers use, on the built partial class NumberFormatter.
 internal partial class NumberFormatter
 {
 	internal static string FormatWithContext(FormatContext context, object value, string format) {
@@ -6,6 +6,6 @@ internal partial class NumberFormatter
 			format = null;
 		}
 		StyledText text = context.ResolveByName(format, value, false);
-		return text.Render(0, true);
+		return text.PadToWidth(0, true);
 	}
 }

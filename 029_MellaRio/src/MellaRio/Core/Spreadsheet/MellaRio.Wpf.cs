@@ -85,7 +85,7 @@ namespace MellaRio.Core.Spreadsheet
             this.sectorTable = new SectorTable(this.baseStream, this.header);
             this.sectorTable.ReadSectors();
             this.ValidateSectorTable();
-            this.miniFat = new UIntList(this.ReadStream(this.header.MiniFatStartSector, this.header.MiniFatByteLength, this.header.MiniFatByteLength, true));
+            this.miniFat = new UIntList(this.ReadStream(this.header.FirstMiniFatSector, this.header.MiniFatByteLength, this.header.MiniFatByteLength, true));
             this.ReadDirectory();
         }
 
@@ -133,14 +133,14 @@ namespace MellaRio.Core.Spreadsheet
                 int sectorCount;
                 this.directory.GetRecord(0u).StartSector = this.WriteStream(this.miniStream, true);
                 this.directory.GetRecord(0u).Size = this.miniStream.Length;
-                this.header.MiniFatStartSector = this.WriteStream(this.miniFat.ToStream(), true, out sectorCount);
+                this.header.FirstMiniFatSector = this.WriteStream(this.miniFat.ToStream(), true, out sectorCount);
                 this.header.MiniFatSectorCount = sectorCount;
             }
             else
             {
-                this.header.MiniFatStartSector = 4294967294u;
+                this.header.FirstMiniFatSector = 4294967294u;
             }
-            this.header.DirectoryStartSector = this.WriteStream(this.directory.Serialize(), true);
+            this.header.FirstDirectorySector = this.WriteStream(this.directory.Serialize(), true);
             this.sectorTable.WriteSectors();
             this.baseStream.Position = 0L;
             this.header.Write(new System.IO.BinaryWriter(this.baseStream, System.Text.Encoding.Unicode));
@@ -223,7 +223,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             this.directory = new RecordCollection3();
             System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(this.baseStream, System.Text.Encoding.Unicode);
-            uint sector = this.header.DirectoryStartSector;
+            uint sector = this.header.FirstDirectorySector;
             int sectorsRead = 0;
             while (sector != 4294967294u)
             {

@@ -502,7 +502,7 @@ namespace MellaRio.Core.Spreadsheet
                 FormatContext context = new FormatContext(default(CellKind));
                 StyledText formatted = context.FindSpec(numberFormat.FormatString(), false)
                     .Create(new ParseSettings(), number);
-                return formatted.Render(0, true);
+                return formatted.PadToWidth(0, true);
             }
         }
     }    

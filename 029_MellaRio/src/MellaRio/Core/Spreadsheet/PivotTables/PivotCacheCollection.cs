@@ -112,7 +112,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 			if (range == null)
 				throw new ArgumentNullException("range");
 
-			PivotCache pivotCache = new PivotCache( Application, this, range );
+			PivotCache pivotCache = new PivotCache( (ExcelObjectFactory)(object)Application, this, range );
 			RegisterCache( pivotCache );
 			m_order.Add( pivotCache.Index );
 			return pivotCache;
@@ -173,7 +173,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 			get { return m_eximCache.Count; }
 		}
 
-		internal SpreadsheetApplication Application
+		internal IApplicationContext Application
 		{
 			get { return Workbook.AppImplementation; }
 		}
@@ -199,13 +199,13 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
 		#region Constructors
 
-		internal PivotCacheCollection(SpreadsheetApplication application, object parent)
+		internal PivotCacheCollection(IApplicationContext application, object parent)
 		{
 			Workbook = FindParent(parent);
 		}
 
 
-		internal PivotCacheCollection(SpreadsheetApplication application, object parent,
+		internal PivotCacheCollection(IApplicationContext application, object parent,
 			 OleStorage bStorage, IDecryptor decryptor)
 			: this(application, parent)
 		{

@@ -48,7 +48,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 			get { return base.FindParent(typeof(XlsWorksheet)) as XlsWorksheet; }
 		}
 
-		internal PivotTableCollection(SpreadsheetApplication application, object parent) : base(application, parent)
+		internal PivotTableCollection(IApplicationContext application, object parent) : base(application, parent)
 		{
 		}
 
@@ -67,7 +67,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 			record = (BiffRecordRaw)data[iPos];
 			while (record.TypeCode == TBIFFRecord.PivotViewDefinition)
 			{
-				XlsPivotTable pivotTable = new XlsPivotTable((SpreadsheetApplication)this.AppImplementation, this);
+				XlsPivotTable pivotTable = new XlsPivotTable((IApplicationContext)this.AppImplementation, this);
 
 				iPos = pivotTable.Parse(data, iPos);
 				record = (BiffRecordRaw)data[iPos];

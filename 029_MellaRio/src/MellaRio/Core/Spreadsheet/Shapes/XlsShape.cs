@@ -182,6 +182,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
         #region Option writing helpers
 
+#if MELLARIO_OPTIONCONTAINER_UNUSED // session 33 MR309: the option writers over IOptionContainer (declared nowhere) call only each other; built code writes options through WriteOption(OptionTable, ...) below
         [CLSCompliant(false)]
         internal static void WriteOption(IOptionContainer container, MsoOptions id, byte[] value)
         {
@@ -224,6 +225,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
             container.AddOption(option);
         }
+#endif
         #endregion
 
         #region Vitrual Methods
