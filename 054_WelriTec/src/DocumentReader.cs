@@ -671,7 +671,7 @@ internal partial class DocumentReader : ContentReaderBase
     {
         switch (val)
         {
-            case RTFHelper.D:
+            case string d when d == RTFHelper.D:
             case RTFHelper.One:
             case RTFHelper.True:
             case RTFHelper.On:
@@ -679,7 +679,7 @@ internal partial class DocumentReader : ContentReaderBase
             case RTFHelper.Zero:
             case RTFHelper.False:
             case RTFHelper.Off:
-            case RTFHelper.None:
+            case string n when n == RTFHelper.None:
                 return false;
             default:
                 throw new InvalidOperationException(RTFHelper.InvalidBooleanError);

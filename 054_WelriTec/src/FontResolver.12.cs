@@ -194,7 +194,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             TableCell cell = (node.Owner() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
             float cellLeft = (cell.LayoutInfo as CellLayoutInfo).GetContentLeft();
             float cellTop = (cell.LayoutInfo as CellLayoutInfo).GetContentTop();
-            (cell.LayoutInfo as CellLayoutInfo).GetRight();
+            (cell.LayoutInfo as CellLayoutInfo).Offset();
             float indent = (float)(cell.LayoutInfo as CellLayoutInfo).GetPaddings().GetLeft();
             float offsetY = cellTop - bounds.Y + (bounds.X - cellLeft) + indent;
             if (cell.CellFormat.TextDirection == TextDirection.TopToBottom)

@@ -180,7 +180,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     for (int i = 1; i < line.Children().Count; i++)
                     {
                         var previousItem = (line.Children().ItemAt(i - 1).Owner().GetLayoutInfo() as LayoutInfo);
-                        if (previousItem.__ne7f6c011776e8db7cd330b54() || previousItem.__n7902699be42c8a8e46fbbb45())
+                        if (previousItem.IsFloating || previousItem.__n7902699be42c8a8e46fbbb45())
                         {
                             LayoutBlock previous = line.Children().ItemAt(i - 1);
                             LayoutBlock current = line.Children().ItemAt(i);

@@ -215,7 +215,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             TableRow row = cell.OwnerRow.OwnerTable.Rows[r];
             BorderStyle nextType = row.Cells[index + 1].CellFormat.Borders.Left.BorderType;
             bool nextVisible = nextType != BorderStyle.Cleared && nextType != BorderStyle.None;
-            if (nextVisible || right.BorderPosition == Border.ef.Right)
+            if (nextVisible || right.BorderPosition == Border.ef.Vertical)
             {
               RectangleF part = node.Segments()[k];
               this.DrawBorderLine(right, new PointF(part.Right, part.Top), new PointF(part.Right, part.Bottom));

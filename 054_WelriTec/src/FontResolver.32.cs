@@ -36,8 +36,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			case HyperlinkType.Bookmark:
 				Dictionary<string, BookmarkEntry2> hyperObj = new Dictionary<string, BookmarkEntry2>();
 				BookmarkEntry2 refSavedObj = new BookmarkEntry2();
-				refSavedObj.SetTarget(hpLink.Field.Value.Replace(BookmarkStart.bookmarkName, string.Empty));
-				if (hpLink.BookmarkName.ToLower().StartsWith(BookmarkStart.bookmarkName))
+				refSavedObj.SetTarget(hpLink.Field.Value.Replace(BookmarkStart.b("\uf790\uf432\uf509\uf60d\uf6ed\uf4a0\uf707\uf7c4\uf62e\uf713\uf762\uf667", 2), string.Empty));
+				if (hpLink.BookmarkName.ToLower().StartsWith(BookmarkStart.b("\uf790\uf432\uf509\uf60d\uf6ed\uf4a0", 2)))
 				{
 					refSavedObj.SetSourceBounds(CurrentBounds);
 					refSavedObj.SetIsTocLink(true);

@@ -44,6 +44,8 @@ namespace WelriTec.Documents
 			m_vertical = new Border(this, 6);
 			m_diagonalDown = new Border(this, 7);
 			m_diagonalUp = new Border(this, 8);
+			m_diagonalDown.BorderPosition = Border.ef.DiagonalDown;
+			m_diagonalUp.BorderPosition = Border.ef.DiagonalUp;
 		}
 
 		/// <summary>
@@ -58,13 +60,15 @@ namespace WelriTec.Documents
 			m_sideKeys = sideKeys;
 			m_diagonalDown = new Border(this, 7);
 			m_diagonalUp = new Border(this, 8);
+			m_diagonalDown.BorderPosition = Border.ef.DiagonalDown;
+			m_diagonalUp.BorderPosition = Border.ef.DiagonalUp;
 		}
 
 		private Border GetSide(ref Border side, int index)
 		{
 			if (m_keyOwner == null)
 			{
-				return side;
+				return Positioned(side, index);
 			}
 			int key = m_sideKeys[index];
 			if (m_keyOwner.HasKey(key))
@@ -72,7 +76,7 @@ namespace WelriTec.Documents
 				Border stored = m_keyOwner[key] as Border;
 				if (stored != null)
 				{
-					return stored;
+					return Positioned(stored, index);
 				}
 			}
 			if (side == null)
@@ -83,6 +87,15 @@ namespace WelriTec.Documents
 					side.BaseFormat = m_keyOwner.BaseFormat[key] as Border;
 				}
 			}
+			return Positioned(side, index);
+		}
+
+		/// <summary>
+		/// The side with its place among the borders (the index of Left, Top, Bottom, Right, Horizontal, Vertical).
+		/// </summary>
+		private static Border Positioned(Border side, int index)
+		{
+			side.BorderPosition = (Border.ef)index;
 			return side;
 		}
 

@@ -49,4 +49,14 @@ internal static class RTFHelper
 	internal const string UnitPc = "pc";
 	internal const string UnitPi = "pi";
 	internal const string Pt = "pt";
+
+	// Named values whose twin statements hold a hidden-string call, each that call as it stands (no text of its own). Twin:
+	// DocFieldReader, the rendering of DocumentReader over the same ContentReaderBase (same constructors, same member order).
+	// The attribute ReadValue reads (DocFieldReader.ReadValueText:61, the value ReadInt/ReadLong/ReadFlag parse).
+	internal static readonly string Gr = WelriTec.BookmarkStart.b("", 16);
+	// IsOnValue's first "on" value, last "off" value and its error message (DocFieldReader.ParseBoolean:778-785: every value
+	// and the message are the same call).
+	internal static readonly string D = WelriTec.BookmarkStart.b("", 11);
+	internal static readonly string None = WelriTec.BookmarkStart.b("", 11);
+	internal static readonly string InvalidBooleanError = WelriTec.BookmarkStart.b("", 11);
 }

@@ -58,3 +58,26 @@ namespace WelriTec.Fields
 		}
 	}
 }
+
+namespace WelriTec.Formatting
+{
+	public partial class Border
+	{
+		// Which side of its borders a border is (Borders sets it as it hands the side out). FontResolver.22 DrawCellBorders draws a
+		// vertically merged cell's right border on every row when it is the borders' inside vertical line (twins FontResolver.21.3,
+		// FontResolver.23.2 Border.ef.Vertical, ParagraphLayouter.24, DocumentPainter.17 BorderPositions.Vertical).
+		internal enum ef
+		{
+			Left,
+			Top,
+			Bottom,
+			Right,
+			Horizontal,
+			Vertical,
+			DiagonalDown,
+			DiagonalUp
+		}
+
+		internal ef BorderPosition { get; set; }
+	}
+}
