@@ -246,6 +246,7 @@ internal class CharacterSprmHelper
         }
     }
 
+#if WELRITEC_DOC_WRITER_UNUSED // the .doc save of a list level's character properties: called only by ListStyleWriter.SaveLevelProperties (under the same #if), reached only from the out .doc writer (WT348 S33)
     /// <summary>
     /// Writes the format's character properties back into props. Entries already in props win, so a
     /// record is copied only when props has no entry with the same raw value.
@@ -291,6 +292,7 @@ internal class CharacterSprmHelper
 			}
 		}
 	}
+#endif
 
     /// <summary>
     /// Removes at most one record, the first one the indexer returns for 27139.

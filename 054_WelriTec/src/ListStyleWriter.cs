@@ -45,6 +45,7 @@ internal class ListStyleWriter
 		}
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // called only by the out .doc driver DocExporter (DocumentExporter.5.2) (WT348 S33)
 	public static void CopyListStyleLevels(ListStyle listStyle, ListContext context, IParentNode parent)
 	{
 		int i = 0;
@@ -58,6 +59,7 @@ internal class ListStyleWriter
 			i++;
 		}
 	}
+#endif
 
 	private static void ApplyListStyle(ListFormat listFormat, DocumentChunkReader reader, int listId, ListContext context, int levelNumber)
 	{
@@ -183,6 +185,7 @@ internal class ListStyleWriter
 		SprmWriter.WriteParagraphFormat(savedLevel.ParagraphProps, level.ParagraphFormat);
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // called only by CopyListStyleLevels and SaveOverrideLevels (under the same #if) (WT348 S33)
 	internal static void SaveLevelProperties(ListLevel level, ListLevel2 savedLevel, IParentNode parent, int levelIndex)
 	{
 		savedLevel.NumberFormat = level.PatternType;
@@ -239,6 +242,7 @@ internal class ListStyleWriter
 		}
 		SprmWriter.WriteParagraphProperties(savedLevel.ParagraphProps, level.ParagraphFormat, null);
 	}
+#endif
 
 	private static void ComputeLevelOffsets(string levelText, ref byte[] offsets)
 	{
@@ -332,6 +336,7 @@ internal class ListStyleWriter
 		}
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // called only by ListIdProvider.loy (under the same #if) (WT348 S33)
 	internal static void SaveOverrideLevels(OverrideEntry entry, ListOverrideInfo overrideInfo, IParentNode parent)
 	{
 		overrideInfo.Identifier = entry.Identifier;
@@ -353,4 +358,5 @@ internal class ListStyleWriter
 			overrideInfo.Levels().Add(savedLevel);
 		}
 	}
+#endif
 }

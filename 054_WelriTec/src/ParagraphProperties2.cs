@@ -983,10 +983,12 @@ internal class ParagraphProperties2
 		  {
 			  return Sprms.GetCursor();
 		  }
+#if WELRITEC_DOC_WRITER_UNUSED // set only by the out .doc writer (ChunkWriter.WriteRowEnd/WriteChunk); PropertyCollection.SetCursor is under the same #if (WT348 S33)
 		  set
 		  {
 			  Sprms.SetCursor(value);
 		  }
+#endif
 	  }
 
 	  internal int TabCount

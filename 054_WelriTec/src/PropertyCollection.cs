@@ -396,10 +396,12 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         return new TableLayout(this);
     }
 
+#if WELRITEC_DOC_WRITER_UNUSED // called only by the ParagraphProperties2.Outline setter, which only the out .doc writer (ChunkWriter) sets (WT348 S33)
     internal void SetCursor(TableLayout cursor)
     {
         cursor.WriteSprms(this);
     }
+#endif
 
     internal PropertyCollection Clone()
     {

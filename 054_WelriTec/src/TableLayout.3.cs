@@ -367,6 +367,7 @@ internal class TableLayout
 	{
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // the .doc table sprms (TAP) writer: called only by PropertyCollection.SetCursor, whose one caller (the ParagraphProperties2.Outline setter) is set only by the out .doc writer (ChunkWriter) (WT348 S33)
 	internal void WriteSprms(SprmCollection A_0)
 	{
 		A_0.__n5feceb66ffc86f38d952786c(38402, new byte[2] { 108, 0 });
@@ -440,6 +441,7 @@ internal class TableLayout
 			A_0.__n5feceb66ffc86f38d952786c(54880, array);
 		}
 	}
+#endif
 
 	internal void ReadSprms(SprmCollection A_0)
 	{
@@ -689,6 +691,7 @@ internal class TableLayout
 		}
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // sprmTDefTable writer: called only by WriteSprms (under the same #if) (WT348 S33)
 	internal void WriteBounds(SprmCollection A_0)
 	{
 		byte[] array = null;
@@ -715,6 +718,7 @@ internal class TableLayout
 		}
 		A_0.__n5feceb66ffc86f38d952786c(54792, array);
 	}
+#endif
 
 	internal bool AreColumnBoundsSet()
 	{
@@ -833,6 +837,7 @@ internal class TableLayout
 		A_0.__n5feceb66ffc86f38d952786c(A_1, array);
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // called only by WriteBounds (under the same #if); its TC border accessors sig/sii/siq/sib are settled by no twin (WT348 S33)
 	private void NormalizeCellBorders(int A_0)
 	{
 		if (cells[A_0].sig().phv() == 255 && cells[A_0].sig().phx() == 255)
@@ -856,6 +861,7 @@ internal class TableLayout
 			cells[A_0].sib().phz(byte.MaxValue);
 		}
 	}
+#endif
 
 	private void WriteFramePosition(SprmCollection A_0)
 	{

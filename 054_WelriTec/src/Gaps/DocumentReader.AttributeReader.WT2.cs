@@ -1,6 +1,6 @@
 // AttributeReader: the attribute reader DocumentReader (DocumentReader.cs) under the name its docx shape, settings, section and paragraph readers use.
 // Those callers name its members with short names; each maps to the DocumentReader member the DocumentReader-typed twin of the
-// same code calls (spire_x86_x64-combined.8.dll.cs: ReadValue, ReadBool, ReadShadowBorder, ReadSpacingPoints, ReadShadowFlag,
+// same code calls (in that twin file: ReadValue, ReadBool, ReadShadowBorder, ReadSpacingPoints, ReadShadowFlag,
 // ReadRightMarginRaw, Document; ReadInt, ReadShadingProperties and ReadScaledValue by the value each caller stores).
 global using AttributeReader = DocumentReader;
 using WelriTec;

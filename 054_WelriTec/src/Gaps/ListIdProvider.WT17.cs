@@ -77,6 +77,7 @@ internal class ListIdProvider
 		return (short)overrides.Count;
 	}
 
+#if WELRITEC_DOC_WRITER_UNUSED // called only by the out .doc writer's ListStyleTracker (WT348 S33)
 	/// <summary>
 	/// As loz, and the LFO takes the overridden levels of the document's list override named by the format.
 	/// </summary>
@@ -90,6 +91,7 @@ internal class ListIdProvider
 		}
 		return ilfo;
 	}
+#endif
 
 	/// <summary>
 	/// PlfLst (cLst, the LSTFs) followed by the LVLs of each list; returns the size of the PlfLst alone (lcbPlfLst).
