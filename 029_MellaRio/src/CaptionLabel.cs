@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Caption label that lazily takes its font and colour from the owning chart and derives spacing in
 /// pixels from the font height.
 /// </summary>
-internal class CaptionLabel : ControlBase
+internal partial class CaptionLabel : ControlBase
 {
     private ChartView chartView;
 

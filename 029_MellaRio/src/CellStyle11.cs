@@ -1,6 +1,6 @@
 using System;
 
-internal class CellStyle11 : ControlBase
+internal partial class CellStyle11 : ControlBase
 {
 	private PagePreview sheet;
 

@@ -576,8 +576,7 @@ internal partial class TextFormat : IDocumentReader
     }
 }
 
-// ColorStop copy (colour and width) left out: the built ColorStop is in SpreadsheetCursor.cs
-#if MELLARIO_WPF25_COLORSTOP_COPY
+// ColorStop: the stop GradientBrushBuilder2 sorts (ItemComparer2) and reads as IColorStyle (colour and width).
 internal class ColorStop : IColorStyle
 {
     private System.Drawing.Color color;
@@ -638,4 +637,3 @@ internal class ColorStop : IColorStyle
         return true;
     }
 }
-#endif

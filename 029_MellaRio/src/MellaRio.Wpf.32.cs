@@ -75,7 +75,9 @@ internal enum NodeColor2
 {
     Default = 0x00,
 
-    Alternate = 0x01
+    Alternate = 0x01,
+    // DirectoryEntry2's name for the directory entry colour 0x01 (MS-CFB: 0x00 red, 0x01 black; twin 015 DirectoryEntry.cs:31)
+    Black = Alternate
 }
 
 /// <summary>
@@ -1007,7 +1009,9 @@ internal enum EntryType : int
     Stream = 0x02,
     LockBytes = 0x03,
     Property = 0x04,
-    Root = 0x05
+    Root = 0x05,
+    // DirectoryEntry2's name for the unallocated entry (MS-CFB object type 0x00; twin 015 DirectoryEntry.cs:30 Invalid)
+    Empty = Invalid
 }
 
 internal enum FormatMode : int

@@ -33,7 +33,7 @@ internal class RecordCollection3
 
     internal DirectoryEntry2 FindRecord(string name)
     {
-        DirectoryEntry2 root = this.ResolveRecord(this[0U], this[0U].amaq);
+        DirectoryEntry2 root = this.ResolveRecord(this[0U], this[0U].Child);
         return this.SearchTree(root, name);
     }
 
@@ -44,12 +44,12 @@ internal class RecordCollection3
 
     private DirectoryEntry2 SearchTree(DirectoryEntry2 node, string name, bool[] visited)
     {
-        if (node.amal == name)
+        if (node.Name == name)
         {
             return node;
         }
 
-        DirectoryEntry2 left = this.ResolveUnvisited(node, node.amao, visited);
+        DirectoryEntry2 left = this.ResolveUnvisited(node, node.LeftSibling, visited);
         if (left != null)
         {
             DirectoryEntry2 found = this.SearchTree(left, name, visited);
@@ -59,7 +59,7 @@ internal class RecordCollection3
             }
         }
 
-        DirectoryEntry2 right = this.ResolveUnvisited(node, node.amap, visited);
+        DirectoryEntry2 right = this.ResolveUnvisited(node, node.RightSibling, visited);
         if (right == null)
         {
             return null;

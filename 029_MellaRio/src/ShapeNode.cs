@@ -91,7 +91,9 @@ internal partial class ShapeNode : ConverterContext
 
     public bool Linked;
 
+#if MELLARIO_SHAPENODE_DRAW // session 33 MR309: read only by Draw (under the same #if below), set by no file; its chart type SheetModel (Worksheet2.2.cs) is out
     public SheetModel Exporter;
+#endif
 
 #if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: a shape CellStyle9 (out, project file); read and set by no file
     public CellStyle9 BorderSettings;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 // SpreadsheetCursor: a chart element cursor over the ChartData chart model (out of the build with it); no built file names it.
-// ColorStop and HatchFill below are built.
+// ColorStop and HatchFill below are under #if (the built ColorStop is in MellaRio.Wpf.25.cs; HatchFill is named by no file).
 #if MELLARIO_SPREADSHEETCURSOR_CHARTDATA
 internal class SpreadsheetCursor : CacheBase
 {
@@ -154,6 +154,7 @@ internal class SpreadsheetCursor : CacheBase
 }
 #endif
 
+#if MELLARIO_COLORSTOP_GRADIENTSTOP2 // session 33 MR310: ColorStop a second time over LanvoDex's internal GradientStop2; its callers (ItemComparer2, GradientBrushBuilder2) use the IColorStyle copy in MellaRio.Wpf.25.cs
 internal class ColorStop : GradientStop2
 {
     private Color color;
@@ -198,7 +199,9 @@ internal class ColorStop : GradientStop2
         return true;
     }
 }
+#endif
 
+#if MELLARIO_HATCHFILL_UNUSED // session 33 MR310: the hatch/path/texture fill holder: named by no file (ColorParser's "HatchFill" is an XML element name), like its IHatchBrush and GradientBrushFactory (out)
 internal class HatchFill : IHatchBrush
 {
     private FillContext context;
@@ -379,3 +382,4 @@ internal class HatchFill : IHatchBrush
         this.disposed = true;
     }
 }
+#endif

@@ -131,8 +131,8 @@ namespace MellaRio.Core.Spreadsheet
             if (this.miniStream.Length > 0L)
             {
                 int sectorCount;
-                this.directory.GetRecord(0u).StartSector = this.WriteStream(this.miniStream, true);
-                this.directory.GetRecord(0u).Size = this.miniStream.Length;
+                this.directory[0u].StartSector = this.WriteStream(this.miniStream, true);
+                this.directory[0u].Size = this.miniStream.Length;
                 this.header.FirstMiniFatSector = this.WriteStream(this.miniFat.ToStream(), true, out sectorCount);
                 this.header.MiniFatSectorCount = sectorCount;
             }
@@ -247,7 +247,7 @@ namespace MellaRio.Core.Spreadsheet
             bool useMainStream = forceMainStream ? true : this.header.IsMiniStream((long)length);
             if (!useMainStream)
             {
-                DirectoryEntry2 rootEntry = this.directory.GetRecord(0u);
+                DirectoryEntry2 rootEntry = this.directory[0u];
                 if (rootEntry.StartSector != uint.MaxValue && this.miniStream == null)
                 {
                     this.miniStream = this.ReadStream(rootEntry.StartSector, (int)rootEntry.Size, (int)rootEntry.Size, true);
@@ -302,17 +302,17 @@ namespace MellaRio.Core.Spreadsheet
 
         private void LoadRoot()
         {
-            this.LoadEntry(this.directory.GetRecord(0u), null);
+            this.LoadEntry(this.directory[0u], null);
         }
 
         private void LoadEntry(DirectoryEntry2 entry, StreamStore parent)
         {
             StreamStore container = null;
-            if (entry.Visited)
+            if (entry.Handled)
             {
                 return;
             }
-            entry.Visited = true;
+            entry.Handled = true;
             EntryType entryType = entry.Type;
             switch (entryType)
             {
@@ -320,7 +320,7 @@ namespace MellaRio.Core.Spreadsheet
                     return;
                 case EntryType.Storage:
                 case EntryType.Root:
-                    container = new StreamStore(entry.ClassId);
+                    container = new StreamStore(entry.Clsid);
                     if (entry.Type == EntryType.Root && this.root == null)
                     {
                         this.root = container;
