@@ -3,7 +3,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio;
-using MellaRio.Core.Spreadsheet.NameRecord;
 using MellaRio.Core.Spreadsheet.Charts.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Converter.Security;

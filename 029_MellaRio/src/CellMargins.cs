@@ -4,7 +4,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio;
-using MellaRio.Core.Spreadsheet.NameRecord;
 using MellaRio.Core.Spreadsheet.Charts.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Converter.Security;
@@ -47,33 +46,33 @@ internal class CellMargins : ViewNode
 		this.IsHorizontalAuto = false;
 		this.SetIsCollapsed(false);
 	}
-	public override int ReadHeight()
+	public override int GetTop()
 	{
 		return this.GetTopRaw();
 	}
-	public override void WriteHeight(int value)
+	public override void SetTop(int value)
 	{
 		this.SetTopRaw(value);
 		this.SetNeedsRefresh(false);
-		this.png = false;
+		this.IsVerticalAuto = false;
 		this.SetIsCollapsed(false);
 	}
-	public override int ReadDepth()
+	public override int GetRight()
 	{
 		return this.GetRightRaw();
 	}
-	public override void WriteDepth(int value)
+	public override void SetRight(int value)
 	{
 		this.SetRightRaw(value);
 		this.SetNeedsRefresh(false);
 		this.IsFixed = false;
 		this.SetIsCollapsed(false);
 	}
-	public override int ReadBottom()
+	public override int GetBottom()
 	{
 		return this.GetBottomRaw();
 	}
-	public override void WriteBottom(int value)
+	public override void SetBottom(int value)
 	{
 		this.SetBottomRaw(value);
 		this.SetNeedsRefresh(false);
@@ -104,7 +103,7 @@ internal class CellMargins : ViewNode
 		{
 			this.TopMargin = value;
 			this.SetNeedsRefresh(false);
-			this.png = false;
+			this.IsVerticalAuto = false;
 			this.SetIsCollapsed(true);
 		}
 	}
