@@ -313,7 +313,7 @@ internal partial class Cell
 			{
 				return FormatValue();
 			}
-			int count = measurer.Measure((string)null, '#');
+			int count = measurer.GetAvailableCharCount((string)null, '#');
 			if (count >= 1)
 			{
 				return new string('#', count);
@@ -326,7 +326,7 @@ internal partial class Cell
 			{
 				continue;
 			}
-			int width = measurer.Measure(text.Text(), text.GetChar(i));
+			int width = measurer.GetAvailableCharCount(text.Text(), text.GetChar(i));
 			if (width > 0)
 			{
 				return text.PadToWidth(width, true);

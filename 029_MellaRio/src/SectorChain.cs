@@ -63,8 +63,8 @@ internal class SectorChain
         if (num3 > 0)
         {
             // Overflow sectors begin at the current position and their count is accumulated here.
-            header.amae = SectorAlignment.OffsetToSector(stream.Position, true);
-            header.amaf = 0;
+            header.FirstDifatSector = SectorAlignment.OffsetToSector(stream.Position, true);
+            header.DifatSectorCount = 0;
             int num4;
             while (num3 > 0)
             {
@@ -76,7 +76,7 @@ internal class SectorChain
                 }
                 SectorAlignment.PadToSector(binaryWriter);
                 num3 -= num4;
-                header.amaf++;
+                header.DifatSectorCount++;
                 // Step back over the last four bytes of the padded sector to write the link.
                 stream.Position -= 4L;
                 if (num3 > 0)
@@ -95,8 +95,8 @@ internal class SectorChain
         else
         {
             // No overflow sectors: end-of-chain marker and a count of zero.
-            header.amae = uint.MaxValue - 1;
-            header.amaf = 0;
+            header.FirstDifatSector = uint.MaxValue - 1;
+            header.DifatSectorCount = 0;
         }
     }
 }

@@ -7,94 +7,100 @@ internal class TextWidthMeasurer : AutoFitBase
 		this.cell = A_0;
 	}
 
-	public virtual int MeasureChar(string A_0, char A_1)
+	public virtual int GetAvailableCharCount(string A_0, char A_1)
 	{
 		if (this.cell.GetRecord2().IsUnderlined())
 		{
 			return 0;
 		}
-		return base.MeasureChar(A_0, A_1);
+		return base.GetAvailableCharCount(A_0, A_1);
 	}
 
-	public override double AvailableWidth()
+	public override double AvailableWidth
 	{
-		if (this.availableWidth < 0.0)
+		get
 		{
-			CellRange6 range = this.cell.GetCellStyle();
-			if (range != null)
+			if (this.availableWidth < 0.0)
 			{
-				int num = range.FirstRow;
-				int num2 = num + range.Height();
-				Allocator allocator = this.cell.Context();
-				this.availableWidth = 0.0;
-				while (num < num2)
+				CellRange6 range = this.cell.GetCellStyle();
+				if (range != null)
 				{
-					this.availableWidth += allocator.GetColumnWidthChars(num);
-					num++;
+					int num = range.FirstRow;
+					int num2 = num + range.Height();
+					Allocator allocator = this.cell.Context();
+					this.availableWidth = 0.0;
+					while (num < num2)
+					{
+						this.availableWidth += allocator.GetColumnWidthChars(num);
+						num++;
+					}
+				}
+				else
+				{
+					this.availableWidth = (double)this.cell.Context().GetColumnWidthChars(this.cell.Column());
 				}
 			}
-			else
-			{
-				this.availableWidth = (double)this.cell.Context().GetColumnWidthChars(this.cell.Column());
-			}
+			return this.availableWidth;
 		}
-		return this.availableWidth;
 	}
 
-	protected override int MeasureText(string A_0)
+	protected override int GetAvailableCharCount(string A_0)
 	{
 		if (this.cell.GetRecord2().IsUnderlined())
 		{
 			return 11;
 		}
-		return base.MeasureText(A_0);
+		return base.GetAvailableCharCount(A_0);
 	}
 
-	protected override bool FontsMatch()
+	protected override bool IsPrimary
 	{
-		if (this.PrimaryRange != null)
+		get
 		{
-			return this.PrimaryRange.IsSameKey(this.SecondaryRange);
-		}
-		int num = this.cell.ComputeIndex();
-		if (num == 15 || num < 0 || num >= this.cell.Context().Context().ExtendedFormats().Count)
-		{
-			return true;
-		}
-		CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().Sheets().rhx();
-		FontInfo2 defaultFont = defaultFormat.Rules();
-		CellFormat7 format = this.cell.Context().Context().ExtendedFormats().GetFormat(num);
-		FontInfo2 font = format.ExistingRules();
-		if (font == null)
-		{
-			format = format.SheetEntry();
-			if (format == null || (object)format == (object)defaultFormat)
+			if (this.PrimaryRange != null)
+			{
+				return this.PrimaryRange.IsSameKey(this.SecondaryRange);
+			}
+			int num = this.cell.ComputeIndex();
+			if (num == 15 || num < 0 || num >= this.cell.Context().Context().ExtendedFormats().Count)
 			{
 				return true;
 			}
-			font = format.ExistingRules();
+			CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().Sheets().rhx();
+			FontInfo2 defaultFont = defaultFormat.Rules();
+			CellFormat7 format = this.cell.Context().Context().ExtendedFormats().GetFormat(num);
+			FontInfo2 font = format.ExistingRules();
 			if (font == null)
 			{
-				return true;
+				format = format.SheetEntry();
+				if (format == null || (object)format == (object)defaultFormat)
+				{
+					return true;
+				}
+				font = format.ExistingRules();
+				if (font == null)
+				{
+					return true;
+				}
 			}
+			if (font.ToFontStyle() != defaultFont.ToFontStyle() || !(font.FontName() == defaultFont.FontName()))
+			{
+				this.PrimaryRange = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), true, null);
+				this.MeasurePrimary();
+				this.SecondaryRange = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), true, null);
+				this.MeasureSecondary();
+				return false;
+			}
+			if (font.IntegerSize() != defaultFont.IntegerSize())
+			{
+				this.PrimaryRange = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), GraphicsUtilities.CreateTextFont(defaultFont.FontName(), defaultFont.ToFontStyle()));
+				this.MeasurePrimary();
+				this.SecondaryRange = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), this.PrimaryRange.Font);
+				this.MeasureSecondary();
+				return false;
+			}
+			return true;
 		}
-		if (font.ToFontStyle() != defaultFont.ToFontStyle() || !(font.FontName() == defaultFont.FontName()))
-		{
-			this.PrimaryRange = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), true, null);
-			this.MeasurePrimary();
-			this.SecondaryRange = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), true, null);
-			this.MeasureSecondary();
-			return false;
-		}
-		if (font.IntegerSize() != defaultFont.IntegerSize())
-		{
-			this.PrimaryRange = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), GraphicsUtilities.CreateTextFont(defaultFont.FontName(), defaultFont.ToFontStyle()));
-			this.MeasurePrimary();
-			this.SecondaryRange = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), this.PrimaryRange.Font);
-			this.MeasureSecondary();
-			return false;
-		}
-		return true;
 	}
 
 	protected override void InitializePrimary()
