@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-internal class ArrayNode : ScaledNumberWriter
+internal partial class ArrayNode : ScaledNumberWriter
 {
 	internal ArrayNode(ColorTagParser parser, string format)
 		: base(parser, format)

@@ -4,6 +4,10 @@ using System.Text;
 
 internal class DateTimeFormatter2 : DateTimeFormatter
 {
+    // The culture and the .NET date/time pattern the section is written with (twin LocaleDateFormatter.cs:10-11, m_culture and m_pattern).
+    private CultureInfo rry;
+    private string rrz;
+
     static DateTimeFormatter2()
     {
         MaxTime = DateTime.MaxValue.AddMilliseconds(-500);
@@ -12,20 +16,20 @@ internal class DateTimeFormatter2 : DateTimeFormatter
     internal DateTimeFormatter2(ColorTagParser workbook, string value, bool isDate)
         : base(workbook, value)
     {
-        var prefix = AppContext.Index;
+        var prefix = context.Index;
 
         switch (prefix)
         {
             case -3072:
-                rry = AppContext.Source.Culture();
+                rry = context.Source.Culture();
                 rrz = rry.DateTimeFormat.LongTimePattern;
                 return;
             case -2048:
-                rry = AppContext.Source.Culture();
+                rry = context.Source.Culture();
                 rrz = rry.DateTimeFormat.LongDatePattern;
                 return;
             case 0:
-                rry = AppContext.Source.Culture();
+                rry = context.Source.Culture();
                 rrz = ConvertPattern(value, isDate);
                 return;
             default:
@@ -35,12 +39,12 @@ internal class DateTimeFormatter2 : DateTimeFormatter
         this.rrz = this.ConvertPattern(value, isDate);
 
 
-        this.rry = LocaleIdentifiers.ToCultureInfo(AppContext.Index);
+        this.rry = LocaleIdentifiers.ToCultureInfo(context.Index);
         if (this.HasFlag((short)256))
         {
-            if (LocaleIdentifiers.HasSamePrimaryLanguage(17, AppContext.Index))
+            if (LocaleIdentifiers.HasSamePrimaryLanguage(17, context.Index))
                 this.rry.DateTimeFormat.Calendar = new JapaneseCalendar();
-            else if (LocaleIdentifiers.HasSamePrimaryLanguage(18, AppContext.Index))
+            else if (LocaleIdentifiers.HasSamePrimaryLanguage(18, context.Index))
                 this.rry.DateTimeFormat.Calendar = new KoreanCalendar();
         }
     }
@@ -109,7 +113,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
 
     public override void Register(FormatContext numberFormat)
     {
-        switch (AppContext.Index)
+        switch (context.Index)
         {
             case -3072:
                 this.rry = numberFormat.Culture();

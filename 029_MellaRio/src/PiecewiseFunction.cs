@@ -132,7 +132,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 
 		for (int i = 0; i < pieces.Length; i++)
 		{
-			if (tests[i].MatchesTypedValue(typeCode, oValue, context.Source.IsEnabled()))
+			if (tests[i].MatchesTypedValue(typeCode, oValue, this.context.Source.IsEnabled()))
 			{
 				return pieces[i];
 			}

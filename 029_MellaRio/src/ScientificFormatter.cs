@@ -28,7 +28,7 @@ internal class ScientificFormatter : ScaledNumberWriter
         if (exponentPosition <= 1)
             return;
 
-        if (state.aazv() > -1)
+        if (state.GetPriority() > -1)
         {
             scientificFormat = "" + mantissaText.Substring(mantissaText.IndexOf('.'));
             return;
@@ -70,7 +70,7 @@ internal class ScientificFormatter : ScaledNumberWriter
     {
         if (value == 0d)
             return 0d;
-        return NumericHelper.RoundAwayFromZero(value, state.aazu());
+        return NumericHelper.RoundAwayFromZero(value, state.GetLevel());
     }
 
     internal override void Format(ParseSettings settings, double value, StyledText output)
@@ -87,7 +87,7 @@ internal class ScientificFormatter : ScaledNumberWriter
         if (text == null)
             text = value.ToString(mantissaText, formatProvider);
 
-        if (state.aazv() > -1 && text.IndexOf(exponentSeparator) < 0)
+        if (state.GetPriority() > -1 && text.IndexOf(exponentSeparator) < 0)
         {
             if (exponentPosition <= -1)
             {
@@ -106,7 +106,7 @@ internal class ScientificFormatter : ScaledNumberWriter
     private void InitializeSymbols(FormatContext formatContext)
     {
         formatProvider = formatContext.Culture();
-        exponentSeparator = formatContext.Symbols().ahuk();
+        exponentSeparator = formatContext.Symbols().DecimalSeparator().ToString();
     }
 
     public override void Register(FormatContext formatContext)

@@ -7,7 +7,7 @@ using System.Text;
 /// counters, fractional seconds, number sections for padding and fill) and joins their rendered
 /// text, rounding the value to the shown precision first.
 /// </summary>
-internal class WikiTextParser : DateTimeFormatter
+internal partial class WikiTextParser : DateTimeFormatter
 {
     private const short AmPmFlag = 128;
 

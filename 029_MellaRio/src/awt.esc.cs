@@ -6,7 +6,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 
 		private ValueWriterBase suffixFormat;
 
-		private string decimalSeparator;
+		private char decimalSeparator;
 
 		private int[] columnIndexes;
 
@@ -471,7 +471,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 
 		private void ApplySymbols(FormatContext formatContext)
 		{
-			decimalSeparator = formatContext.Symbols().GetDecimalSeparator();
+			decimalSeparator = formatContext.Symbols().DecimalSeparator();
 		}
 
 		public override void Register(FormatContext formatContext)

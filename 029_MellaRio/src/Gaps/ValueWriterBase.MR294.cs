@@ -93,6 +93,12 @@ internal abstract class ValueWriterBase : IPtgFactory
         }
     }
 
+    // the serial number as a date by the book's 1904 setting (B ToDateTime, CellValueWriter.cs:91; called by DateTimeFormatter.cs:85)
+    protected DateTime ToDateTime(double value)
+    {
+        return DateConversion.OaDateToDateTime(value, context.Source.IsEnabled());
+    }
+
     // the date as a serial number by the book's 1904 setting (B ToOaDate; Context.wop().GetIsCustom() = Source.IsEnabled(), TextSink.cs:125 at PiecewiseFunction.cs:135)
     protected double ToSerialNumber(DateTime value)
     {
