@@ -204,7 +204,7 @@ internal partial class ColumnBalancer : LayoutBase
   }
 
   /// <summary>
-  /// True only for a top-aligned cell with no content offset, when its row height is not exact or
+  /// True only for a top-aligned cell with no bottom margin, when its row height is not exact or
   /// its exact height is at most 1 in magnitude.
   /// </summary>
   private bool IsExactHeightTopAligned()
@@ -216,7 +216,7 @@ internal partial class ColumnBalancer : LayoutBase
     {
       if ((PageBounds.Owner() as WelriTec.TableCell).CellFormat.VerticalAlignment == WelriTec.Documents.VerticalAlignment.Top)
       {
-        if (PageBounds.Owner().GetLayoutInfo().GetCellInfo().GetContentOffset() <= 0)
+        if ((PageBounds.Owner().GetLayoutInfo() as LayoutInfo).Margins.Bottom <= 0)
         {
           if ((PageBounds.Owner() as WelriTec.TableCell).OwnerRow.HeightType != WelriTec.Documents.TableRowHeightType.Exactly)
           {

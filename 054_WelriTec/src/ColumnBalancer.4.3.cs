@@ -173,7 +173,11 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
+#if WELRITEC_UNSETTLED_FIELDSEPARATORNODE // the type FieldSeparatorNode is held nowhere (twin BodyLayouter.4:154 names it FloatingShape, a data class, not an item); no built object is of it
             if (item is ShapeObject2 || item is FieldSeparatorNode || item is GroupedShapeObject || item is PictureParagraph)
+#else
+            if (item is ShapeObject2 || item is GroupedShapeObject || item is PictureParagraph)
+#endif
             {
                 return LayoutBase.ejl(item, eix, eiw.hvg(), ejk());
             }

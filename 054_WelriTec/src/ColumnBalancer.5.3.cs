@@ -13,6 +13,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     this.RelayoutSections(element);
     bool movedToNextFrame = this.MoveNextFrame();
+#if WELRITEC_UNSETTLED_PARAGRAPH_LAYOUT_FLAG // the paragraph flag ParagraphLayoutInfo.IsSuppressed reads (Paragraph.IsContextualSpacing, ParagraphLayoutInfo.2:75) is held nowhere (twins of this statement ColumnBalancer.8:42 pau(), DocumentLayouter2.7:36 ipk(); no body); the two-column line move is not done
     if (this.eje().GetLayoutItems().Count > 1 && this.eje().GetSection().Columns.Count == 2 && element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as ParagraphLayoutInfo).IsSuppressed)
     {
       LayoutBlock previousBlock = this.eje().GetLayoutItems()[this.eje().GetLayoutItems().Count - 2].FindEnclosingSection();
@@ -105,8 +106,10 @@ internal partial class ColumnBalancer : LayoutBase
         }
       }
     }
+#endif
     if (this.Document is ChildWindow && (this.Document as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
       this.childArea = null;
+#if WELRITEC_UNSETTLED_LAYOUTDATA_BREAK_FLAGS // the two layout-data flags are held nowhere (twins ColumnBalancer.5.2:139/146 k5/k7, BodyLayouter.5:30/38 k7/k9, FrameLayoutEngine.5:166/172 k5/k7, BodyLayoutPass.9:194/202 CanBreakField/IsInFieldResult, DocumentLayouter2.7:127/133, ColumnBalancer.8:152/159; no body, no built setter): taken as not set
     if (element.ejc().IsBreakable() && this.BuildFieldTextRange != null)
     {
       this.PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.GetString("", 18);
@@ -128,6 +131,7 @@ internal partial class ColumnBalancer : LayoutBase
       this.eip = global::LayoutState.Breaked;
       return;
     }
+#endif
     if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.IsFloatingFrameParagraph(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
       System.Drawing.RectangleF frameBounds = this.CalculateBounds((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.LayoutMetrics.GetClientBounds());

@@ -475,7 +475,11 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                 {
                     if (PreviousChunk.Vanish)
                         type = WordChunkType.TableRow;
-                    else if (PreviousChunk.Hidden && !BinaryDocument.ListLevels.mlb(ChunkEndCp))
+                    else if (PreviousChunk.Hidden
+#if WELRITEC_UNSETTLED_LISTLEVELS_MLB // ListLevelTable.mlb held nowhere; PeekChunkType below decides the same chunk by Hidden alone
+                        && !BinaryDocument.ListLevels.mlb(ChunkEndCp)
+#endif
+                        )
                         type = WordChunkType.TableCell;
                     else
                         type = WordChunkType.ParagraphEnd;

@@ -212,11 +212,14 @@ internal partial class DocumentPaginator : IDisposable
         PageIndex = 0;
         (document as Document).LayoutVariables.Reset();
         SectionLayouter.ResetLayoutState();
+#if WELRITEC_UNSETTLED_PREPARELAYOUT // Document.PrepareLayout is held nowhere (twins DocumentLayouter.2:212, PageLayouter.3:197 PrepareLayout, DocumentLayouter.3.2:55 azo; no body in any rendering)
         (document as Document).PrepareLayout();
+#endif
         StartNewPage();
 
         if (GetUsePsConversion())
         {
+#if WELRITEC_UNSETTLED_GRAPHICSCANVAS // the PostScript canvas GraphicsCanvas is LanvoDex-internal (024) and FontResolver has no canvas constructor; twins DocumentLayouter.2 (Canvas), PageLayouter.3 (PageCanvas) name it as nothing built
             GraphicsCanvas canvas = new GraphicsCanvas(CurrentPage.GetPageSetup().PageSize, true);
             FontResolver resolver = new FontResolver(canvas, CurrentPage.GetPageSetup().PageSize);
             resolver.SetPdfParameters(GetPdfParameters());
@@ -224,6 +227,9 @@ internal partial class DocumentPaginator : IDisposable
             PendingPage.CurrentPage = CurrentPage;
             PendingPage.Pages = Pages;
             FinishRendering();
+#else
+            throw new NotSupportedException("PostScript conversion (UsePSCoversion) is not supported.");
+#endif
         }
         else
         {

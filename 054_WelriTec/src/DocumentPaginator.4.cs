@@ -66,10 +66,17 @@ if (s.Owner is WelriTec.Documents.Paragraph)
 (s.Owner as WelriTec.Documents.Paragraph).Items.Remove(s);
 continue;
 }
+#if WELRITEC_UNSETTLED_PARAGRAPH_ADMY // Paragraph.admy(int, bool) is held nowhere (twins PageLayouter.4:48 adly, DocumentLayouter.4.3:52 PrepareRemoval, .3.2:169 cad, .3:53 ResetLayout; no body); the IF-field list is filled by nothing, so this loop does not run
 if (s is WelriTec.Documents.Paragraph)
 {
 (s as WelriTec.Documents.Paragraph).admy(0, true);
 }
+#else
+if (s is WelriTec.Documents.Paragraph)
+{
+throw new NotSupportedException("Removing a paragraph an IF field added is not supported.");
+}
+#endif
 s.Owner.ChildObjects.Remove(s);
 }
 }

@@ -63,7 +63,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     disposable.Dispose();
                 }
             }
+#if WELRITEC_UNSETTLED_SHAPE_DRAWING // ClipController.DrawShape and ShapeObject.GetGeometry are held nowhere (twins FontResolver.8.3:235 GetLayoutContext().RegisterShape(.., GetShapeId()), ParagraphLayouter.13:160, spr_.3.5:198, ___.cs:202 hashed; no body)
             GetPsRenderer().DrawShape(bounds.Location, shape.GetGeometry());
+#else
+            throw new NotSupportedException("Drawing a shape is not supported.");
+#endif
         }
         else
         {
@@ -71,7 +75,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // the translation from affecting later drawing.
             GraphicsState state = GetCanvas().Save();
             GetCanvas().TranslateTransform(bounds.X, bounds.Y);
+#if WELRITEC_UNSETTLED_SHAPE_DRAWING // ShapeObject.Render(Graphics, bool) is held nowhere (twins FontResolver.8.3:241 Draw, ParagraphLayouter.13:166, spr_.3.5:204, ___.cs:208 hashed; no body)
             shape.Render(GetCanvas(), emh());
+#else
+            throw new NotSupportedException("Drawing a shape is not supported.");
+#endif
             GetCanvas().Restore(state);
         }
 

@@ -180,7 +180,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     for (int i = 1; i < line.Children().Count; i++)
                     {
                         var previousItem = (line.Children().ItemAt(i - 1).Owner().GetLayoutInfo() as LayoutInfo);
+#if WELRITEC_UNSETTLED_LAYOUTFLAG7 // the layout data member hashed k=7 (no parameters) is held nowhere (twins spr_.21:175 ᜇ(), 800_6:122 ᜇ(), ParagraphLayouter.3:151 StartsWithColumnBreak on another class; no body); taken as not set
                         if (previousItem.IsFloating || previousItem.__n7902699be42c8a8e46fbbb45())
+#else
+                        if (previousItem.IsFloating)
+#endif
                         {
                             LayoutBlock previous = line.Children().ItemAt(i - 1);
                             LayoutBlock current = line.Children().ItemAt(i);

@@ -276,6 +276,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     nextMergeBorders = null;
                 }
 
+#if WELRITEC_UNSETTLED_NOBORDEREX // Borders.NoBorderEx is held nowhere (read by FontResolver.17.3:218, ParagraphLayouter.21:273, WelriTec/BackgroundRenderer:233, all at this statement; no body, no hashed twin)
                 if (!nextParagraph.Format.Borders.NoBorderEx)
                 {
                     nextBorders = nextParagraph.Format.Borders;
@@ -288,6 +289,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     nextBorders = null;
                 }
+#endif
 
                 // Borders are merged only when both format comparisons pass and the next paragraph
                 // is not an empty section-end mark.
@@ -427,6 +429,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
 
             // The horizontal border separates this paragraph from a bordered next one.
+#if WELRITEC_UNSETTLED_NOBORDEREX // Borders.NoBorderEx is held nowhere (twins ParagraphLayouter.21:444, WelriTec/BackgroundRenderer:360 name it the same; no body)
             if (!bottomDrawn
                 && paragraph.NextSibling is WelriTec.Documents.Paragraph
                 && nextBorders != null
@@ -435,6 +438,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 DrawBorderLine(horizontalBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f, bottomY + horizontalWidth * 0.6f), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f, bottomY + horizontalWidth * 0.6f));
             }
+#else
+            if (!bottomDrawn
+                && paragraph.NextSibling is WelriTec.Documents.Paragraph
+                && horizontalBorder.BorderType != BorderStyle.None)
+            {
+                throw new NotSupportedException("Drawing the border between paragraphs is not supported.");
+            }
+#endif
         }
 
         if (alignBordersAndEdges)

@@ -175,7 +175,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             return false;
         }
+#if WELRITEC_UNSETTLED_SUPPORTSNONLATIN // the font descriptor's East Asian coverage test is held nowhere (twins FontResolver.33.2:150 GetFontData().GetFamily().IsDefault(), ParagraphLayouter.35:184 GetBaseFont().GetDescriptor().IsEmpty(), spr_.3:140/spr_.4:177 hashed; no body)
         return font.GetFamily().GetDescriptor().SupportsNonLatin();
+#else
+        throw new NotSupportedException("Choosing the font of East Asian text is not supported.");
+#endif
     }
 
     private ResolvedFont ResolveParagraphFont(TextRange range, ResolvedFont baseFont)

@@ -237,6 +237,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 paragraph = paragraph2;
             }
         }
+#if WELRITEC_UNSETTLED_PARAGRAPH_ADOC // Paragraph.adoc() is held nowhere and no rendering of this method names it; without it no line is shifted here
         if (paragraph != null)
         {
             // Only paragraphs whose adoc() returns true are shifted.
@@ -262,5 +263,6 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     break;
             }
         }
+#endif
     }
 }

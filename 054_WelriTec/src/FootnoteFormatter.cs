@@ -26,7 +26,11 @@ internal class FootnoteFormatter
 		}
 		if (numberFormat != null)
 		{
+#if WELRITEC_UNSETTLED_BORDERTYPECONVERTER // BorderTypeConverter held nowhere (BorderMapper2 in SectionConverter, zmz/zmz in the out FootnoteWriter.3:30; value tables hidden in all)
 			writer.WriteText("numfmt", BorderTypeConverter.ToAttributeValue(BorderTypeConverter.ToNumberStyle((FootnoteNumberFormat)numberFormat)));
+#else
+			throw new System.NotSupportedException("The footnote number format cannot be written to WordML: its value converter is not built.");
+#endif
 		}
 		if (startAt != null)
 		{

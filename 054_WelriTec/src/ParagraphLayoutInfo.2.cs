@@ -67,6 +67,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         }
     }
 
+#if WELRITEC_UNSETTLED_PARAGRAPH_LAYOUT_FLAG // Paragraph.IsContextualSpacing() is held nowhere (no rendering of this cached flag reads a member with a body); its only reader ColumnBalancer.5.3:17 is under the same name
     public bool IsSuppressed
     {
         get
@@ -76,6 +77,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             return (bool)isContextSpacing;
         }
     }
+#endif
 
     /// <summary>
     /// Gets the IDocument document attached to this object.

@@ -172,7 +172,11 @@ internal partial class PictureLayouter : LayoutBase {
 				if (!keepTogether && char.IsPunctuation(nextWord, 0) && PunctuationRules.IsOpeningPunctuation(nextWord[0])) {
 					keepTogether = true;
 				}
+#if WELRITEC_UNSETTLED_NOBREAKTEXT // the measurer's no-break text test is held nowhere (twins BookmarkLayoutChecker.3:209 IsComplexScript, CellFitLayout.4:188 lhn, FloatingPictureLayout.4:274 eld, DocumentLayoutHelper.4:172 rqs, FloatingPictureLayout.4.2:200 nvj; no body)
 				if (!keepTogether && (Measurer().IsNoBreakText(text) || Measurer().IsNoBreakText(nextWord) || previousIsSpecial)) {
+#else
+				if (!keepTogether && previousIsSpecial) {
+#endif
 					keepTogether = true;
 				}
 			}

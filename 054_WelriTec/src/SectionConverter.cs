@@ -107,8 +107,12 @@ internal class SectionConverter
 				break;
 			}
 			case 2010:
+#if WELRITEC_UNSETTLED_BORDERTYPECONVERTER // BorderMapper2 held nowhere (BorderTypeConverter/EnumTextMapper/BorderStyleConverter in out renderings; value tables hidden in all)
 				pageNumberFormat = BorderMapper2.GetLabel((object)(WelriTec.Documents.ListPatternType)value);
 				break;
+#else
+				throw new NotSupportedException("The page number format of a section cannot be written to WordML: its value converter is not built.");
+#endif
 			case 2020:
 				chapterSeparator = EnumTextConverter.FormatChapterPageSeparator((WelriTec.Fields.Shape.ChapterPageSeparator)value, isOoxml);
 				break;
@@ -210,8 +214,12 @@ internal class SectionConverter
 				gridType = EnumTextConverter.FormatGridPitchType((WelriTec.Documents.GridPitchType)value, isOoxml);
 				break;
 			case 2440:
+#if WELRITEC_UNSETTLED_BORDERTYPECONVERTER // BorderMapper2 held nowhere (as case 2010)
 				textFlow = BorderMapper2.GetLabel((WelriTec.Documents.TextDirection)value);
 				break;
+#else
+				throw new NotSupportedException("The text direction of a section cannot be written to WordML: its value converter is not built.");
+#endif
 			case 2450:
 				rtlGutter = value;
 				break;

@@ -227,6 +227,7 @@ internal partial class ShapeImporter
 		case 12:
 			reader.Skip();
 			break;
+#if WELRITEC_UNSETTLED_OLESHAPEIMPORTER // OleShapeImporter held only by the out OleShapeImporter.2 (30 gaps: ResourceFile, PropertySetWriter, ...) and OleShapeImporter (52)
 		case 13:
 			shape = OleShapeImporter.ImportEmbeddedShape(context);
 			break;
@@ -236,6 +237,12 @@ internal partial class ShapeImporter
 		case 15:
 			OleShapeImporter.ApplyOleLinkProperties(context);
 			break;
+#else
+		case 13:
+		case 14:
+		case 15:
+			throw new System.NotSupportedException("OLE objects and controls in VML shapes cannot be imported: their importer is not built.");
+#endif
 		default:
 			reader.Skip();
 			break;

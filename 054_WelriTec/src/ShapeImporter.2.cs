@@ -478,9 +478,11 @@ internal partial class ShapeImporter
 			}
 		}
 
+#if WELRITEC_UNSETTLED_SHAPEFINALIZE // ShapeBase.uo/up held nowhere: RequiresFinalize/FinalizeShape (ShapeAttributeApplier.2:398), ur/us (ShapeImporter2:474), ut/uu (ShapeAttributeMapper.7:488), no body
 		if (shape.uo())
 		{
 			shape.up();
 		}
+#endif
 	}
 }

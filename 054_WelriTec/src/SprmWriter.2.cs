@@ -33,8 +33,10 @@ internal partial class SprmWriter
 
         // A short-form record has no line width or space, so those two border values keep whatever
         // they held before this call.
+#if WELRITEC_UNSETTLED_ISSHORTFORM // BorderRecord.IsShortForm held nowhere; the built BorderRecord (Gaps/BorderRecord.WT7.cs) holds width and space in both its forms
         if (borderFormat.IsShortForm())
             return;
+#endif
 
         // Line width is stored in eighths of a point, so the value is divided by 8 here and
         // multiplied by 8 in WriteBorder; a stored 12 becomes 1.5 pt.

@@ -482,7 +482,7 @@ internal class FormFieldRecord
 	{
 		int length = isUnicode ? reader.ReadInt16() * 2 : reader.ReadByte();
 		byte[] bytes = reader.ReadBytes(length);
-		string text = isUnicode ? Encoding.Unicode.GetString(bytes) : TextCodec.eeg(bytes);
+		string text = isUnicode ? Encoding.Unicode.GetString(bytes) : BinaryTextCodec.SelectEncoding(false).GetString(bytes);
 		if (terminated)
 		{
 			if (isUnicode)

@@ -98,7 +98,9 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
             }
         }
 
+#if WELRITEC_UNSETTLED_DOCUMENT_AFC // Document.afc held nowhere: RegisterClonedItem (ShapeParagraph.4:122), UpdateClonedItem (ShapeParagraph.5:94), CloneParagraphStyleTo (055 ShapeParagraph:105), awj (ShapeItem:126), no body
         Document.afc(document, this);
+#endif
         IsShared = false;
     }
 

@@ -561,7 +561,11 @@ internal class Border2
 
     private Border2 GetParentBorder()
     {
+#if WELRITEC_UNSETTLED_BORDERTABLE // the owner's table (BorderTable/spr᭯) is declared nowhere; only the out BorderCollection renderings call the linking constructor, so parent stays null
         return (Border2)parent.GetKey(key);
+#else
+        throw new NotSupportedException("A border linked to its owner's border table is not supported: the table class is not built.");
+#endif
     }
 
     public bool HasParent()
