@@ -115,7 +115,11 @@ internal partial class CharacterFormatSerializer
 		{
 			return;
 		}
+#if WELRITEC_UNSETTLED_DOCUMENTAZZ // Document.azz held nowhere; twins DocumentXmlWriter2.16:199/252/279 azu, 055 DocumentXmlWriter.5.2:153/207/229 ado, none readable; the readable rendering DocumentXmlWriter.cs (ExportToFile/WriteDocument) has neither it nor the licence check before it, so it may belong to that check's effect: it is not skipped, the save fails plainly
 		document.azz();
+#else
+		throw new NotSupportedException("Saving as HTML is not supported yet.");
+#endif
 		sourceDocument = document;
 		fileBaseName = Path.GetFileNameWithoutExtension(fileName);
 		outputDirectory = Path.GetDirectoryName(fileName) + "\\";
@@ -168,7 +172,11 @@ internal partial class CharacterFormatSerializer
 		{
 			return;
 		}
+#if WELRITEC_UNSETTLED_DOCUMENTAZZ // as in SaveToFile: Document.azz held nowhere
 		document.azz();
+#else
+		throw new NotSupportedException("Saving as HTML is not supported yet.");
+#endif
 		sourceDocument = document;
 		epubStage = 1;
 		imageStreams = new Dictionary<string, Stream>();
@@ -188,7 +196,11 @@ internal partial class CharacterFormatSerializer
 		{
 			return;
 		}
+#if WELRITEC_UNSETTLED_DOCUMENTAZZ // as in SaveToFile: Document.azz held nowhere
 		document.azz();
+#else
+		throw new NotSupportedException("Saving as HTML is not supported yet.");
+#endif
 		sourceDocument = document;
 		if (!document.HtmlExportOptions.ImagesPath.EndsWith("\\"))
 		{

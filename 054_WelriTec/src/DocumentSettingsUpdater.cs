@@ -86,6 +86,7 @@ internal partial class StyleNameCache
         {
             namesByStyleId.Add(style.StyleId, uniqueName);
         }
+#if WELRITEC_UNSETTLED_STYLEALIASES // StyleCollection.cjg (a style's aliases, w:aliases) held nowhere; twin StyleNameCache.cs:26 cjq; the built model keeps no style aliases (the readers that split w:aliases are out), so the table stays empty
         string aliases = style.Document.Styles.cjg(style, false);
         if (!StringHelper.nns(aliases))
         {
@@ -97,6 +98,7 @@ internal partial class StyleNameCache
             aliasNames[i] = CreateUniqueAlias(uniqueName, aliasNames[i]);
         }
         aliasesByIstd.Add(istd, aliasNames);
+#endif
     }
 
     private string CreateUniqueAlias(string fallbackName,

@@ -102,7 +102,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         if (table.Rows.Count <= 0)
             return;
-        table.bzp();
+        table.UpdateTableGrid();
         writer.aezt("w", tagNames["w-tbl"]);
         if (!table.IsHasCaculatedCellWidth)
             table.ApplyStyle();

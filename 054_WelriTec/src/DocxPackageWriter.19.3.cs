@@ -146,7 +146,9 @@ internal partial class DocxPackageWriter : IDisposable
         string referenceText = string.Empty;
         bool isAutoNumber = false;
 
+#if WELRITEC_UNSETTLED_FOOTNOTELABEL // Footnote.aib held nowhere; its twins name it UpdateFootnoteLabel (DocumentXmlWriter.29:130), ResetSpId (055 OXml:200), Prepare (055 spr_.3.2:158), no body anywhere; the mark is written below from the note's own fields
         footnote.aib();
+#endif
 
         if (footnote.FootnoteType == FootnoteType.Endnote)
             isAutoNumber = true;

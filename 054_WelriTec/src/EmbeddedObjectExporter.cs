@@ -118,8 +118,12 @@ internal class EmbeddedObjectExporter : IPicturePartContext
                 string key = current.Key;
                 DocOleObject value = current.Value;
                 Guid classId = OleObjectMapper.GetOleObjectClassId(OleObjectMapper.ParseOleObjectType(value.ObjectType));
+#if WELRITEC_UNSETTLED_OLESTORAGE // OleHelper.CreateStorage (the object's OLE storage from class id, program id, object and icon flag) held nowhere; twins ShapeExporter.2:120 OleObjectFactory.ᜀ, DocumentImageExporter:97 ImageWriter2.pit, neither held; the object data cannot be written without it
                 CompoundStorage storage = OleHelper.CreateStorage(classId, value.ObjectType, value, value.DisplayAsIcon);
                 storageContext.Root().Add(key, PackStorage(storage));
+#else
+                throw new NotSupportedException("Writing OLE objects as WordML is not supported yet.");
+#endif
             }
         }
         finally

@@ -115,7 +115,9 @@ internal partial class ExtendedCellFormat : CellFormat
 
     internal void MarkUpdated(int code)
     {
+#if WELRITEC_UNSETTLED_PROPERTYUPDATED // FormatBase.IsPropertyUpdated held nowhere; its twins (055 ExtendedCellFormat:110, TableRowFormat:168, ExtendedRowFormat:158, CellFormatSettings:87) all call it as a statement, no body anywhere; GetAttribute goes on with this[code] only
         this.IsPropertyUpdated(code);
+#endif
     }
 
     override internal bool HasValue(int code)

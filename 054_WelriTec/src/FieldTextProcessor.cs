@@ -160,22 +160,26 @@ internal class FieldTextProcessor
 			value = match.Groups[9].Value;
 			if (Utilities.IsNonEmptyString(value))
 			{
+#if WELRITEC_UNSETTLED_FIELDKEYS // FieldKeys (uvs/uvj) held nowhere; twin FootnoteTextWriter:185/196 names them Delimiters.utx/uto, held nowhere (the text each names is shown nowhere); skipped, the mark stays in the run already open
 				if (!text.StartsWith(FieldKeys.uvs))
 				{
 					ResetRevisionFlags();
 					BeginRun(textRange);
 				}
+#endif
 				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 				continue;
 			}
 			value = match.Groups[8].Value;
 			if (Utilities.IsNonEmptyString(value))
 			{
+#if WELRITEC_UNSETTLED_FIELDKEYS // as above (Delimiters.uto in FootnoteTextWriter:196)
 				if (!text.StartsWith(FieldKeys.uvj))
 				{
 					ResetRevisionFlags();
 					BeginRun(textRange);
 				}
+#endif
 				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 			}
 		}

@@ -76,7 +76,12 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             {
                 continue;
             }
+#if WELRITEC_UNSETTLED_RTFSHAPEATTR // the enum rtfShapeAttr (RTF shape property names by property id) is held nowhere; its twins DocumentTextExporter.13, DocumentTextExporter2.9, DocumentDescriber.11, RtfExporter2_6_7, 055 RTFToDocObject name it, no folder declares it or a table of its names; without it no shape property can be written
             string attrName = Enum.GetName(typeof(WelriTec.Core.DataStreamParser.Escher.rtfShapeAttr), nAttr);
+#else
+            string attrName = null;
+            throw new NotSupportedException("Writing shape properties as RTF is not supported yet.");
+#endif
             if (attrName == null)
             {
                 continue;

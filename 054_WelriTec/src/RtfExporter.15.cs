@@ -134,7 +134,11 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             BookmarkStart.b("отеӔ", i),
             controlPrefix,
             BookmarkStart.b("отеӔ", i) }));
+#if WELRITEC_UNSETTLED_OLEOBJDATA // DocOleObject.zm (the object's bytes written as \objdata) held nowhere; twins DocumentTextExporter.15:72 / RtfExporter2.12:54 zr, DocumentTextExporter2.11:182 dgq, DocumentDescriber_334:153 dha, none readable or held; the object cannot be written without its data
         sb.AppendText(BytesToHexString(ole.zm()));
+#else
+        throw new NotSupportedException("Writing an OLE object as RTF is not supported yet.");
+#endif
         sb.AppendText(BookmarkStart.b("отеӔ", i));
         sb.AppendText(string.Concat(BookmarkStart.b("отеӔ", i), controlPrefix, BookmarkStart.b("отеӔ", i)));
         sb.Append(BuildPicture(ole.OlePicture));

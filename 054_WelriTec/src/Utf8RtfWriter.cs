@@ -67,6 +67,7 @@ internal partial class Utf8RtfWriter : FieldValueWriter
 		int bookmarkIndex = 9;
 		if (el != null)
 		{
+#if WELRITEC_UNSETTLED_SHADINGCOLOR // ColorFormatter is CssColorCodec (twins WordMlWriter.2:773/786/795 = WordMlWriter.cs FormatColor(c, false, true)), but its 2-argument Format(Color, bool) is held in no rendering (ColorParser/.2, ColorParser2, ColorStringConverter, 055 CssColorConverter have 1 and 3 arguments); the shading element cannot be written without it
 			WriteElement(BookmarkStart.b(string.Empty, bookmarkIndex), new object[6]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
@@ -76,6 +77,9 @@ internal partial class Utf8RtfWriter : FieldValueWriter
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				el.ForeColor()
 			});
+#else
+			throw new NotSupportedException("Writing a cell or row shading as WordML is not supported yet.");
+#endif
 		}
 	}
 

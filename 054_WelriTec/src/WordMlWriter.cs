@@ -167,13 +167,15 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         DocumentPropertyWriter2.WriteDocumentProperties(document, writer, false);
         FontTableWriter.WriteFontTable(document, writer);
+#if WELRITEC_UNSETTLED_FRAMESET // vj held nowhere (twins WordMlWriter.2:170 ThemeWriter.Write, .3:196 PageSetupWriter.ᜀ, neither held); by its place after w:fonts and its (document, writer, bool) shape it is the frames-page writer of the out DocumentWriter2.4 (Frame2, held nowhere): the model keeps no frameset, so there is nothing to write
         vj.ᜀ(document, writer, false);
+#endif
         WriteNumbering();
         WriteStyles();
         WriteOleData();
         WriteCustomData();
         WriteBackground(document.Background, writer.Writer, (IPicturePartContext)documentContext);
-        fm.ᜀ(this);
+        SettingsPartWriter.WriteDocument(this);
         writer.ᜊ(BookmarkStart.b("", 13));
         DocumentObject child = document.FirstChild;
         while (child != null)
@@ -568,7 +570,9 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     public override VisitorAction VisitShapeGroup(ShapeGroup shape)
     {
+#if WELRITEC_UNSETTLED_SHAPEPREPARE // GroupShape/ShapeObject.ឞ held nowhere; twins WordMlWriter.2:554/586 PrepareForSave, .3 ហ(), no body in any folder; the shape is written below from its own properties
         shape.ឞ();
+#endif
         if (shape.IsTopLevel)
         {
             OpenShapeRun((ShapeObject)shape);
@@ -605,7 +609,9 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         {
             isOoxmlControl = false;
         }
+#if WELRITEC_UNSETTLED_SHAPEPREPARE // as in VisitShapeGroup: PrepareForSave held nowhere
         shape.ឞ();
+#endif
         if (shape.IsHyperlinkedInline)
         {
             WriteShapeHyperlink(shape);
@@ -809,7 +815,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
                     {
                         output.ᜊ(BookmarkStart.b("", 2));
                         output.ᜇ(BookmarkStart.b("", 2), CssColorCodec.FormatColor(picture.Fill.ColorInternal, false, true));
+#if WELRITEC_UNSETTLED_PICTUREVML // yx is the VML shape writer (twins WordMlWriter.2:787 ShapeWriter.WriteShapeStart, .3:978 ShapeWriter.ᜀ((ShapeBase)docPicture, ...); the built one is ShapeSerializer), but here the picture is a DocPicture, which in this model is no ShapeBase, and no folder holds a VML writer for it
                         yx.ᜀ(picture, true, output, context);
+#else
+                        throw new NotSupportedException("Writing a picture page background as WordML is not supported yet.");
+#endif
                         output.ᜐ();
                         output.ᜐ();
                     }
@@ -1059,7 +1069,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
                 writer.ᜊ(BookmarkStart.b("", 9));
                 writer.ᜀ(BookmarkStart.b("", 9), (int)level.PicBulletId);
                 writer.ᜊ(BookmarkStart.b("", 9));
+#if WELRITEC_UNSETTLED_PICTUREVML // as in WriteBackground: the picture bullet is a DocPicture, no ShapeBase; twins WordMlWriter.2:1034, .3:1218 ShapeWriter
                 yx.ᜀ(level.PicBullet, writer, (IPicturePartContext)documentContext);
+#else
+                throw new NotSupportedException("Writing picture bullets as WordML is not supported yet.");
+#endif
                 writer.ᜐ();
                 writer.ᜐ();
                 writer.ᜐ();

@@ -30,9 +30,13 @@ internal class SettingsPartWriter
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.BordersDoNotSurroundHeader);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.BordersDoNotSurroundFooter);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.GutterAtTop);
+#if WELRITEC_UNSETTLED_SETTINGSFLAGS // its first value SettingsModel.ᜤ held nowhere (twins SettingsWriter.2:113 ᜤ, DocumentSettingsWriter:123 dno, none readable); the optional element is not written
 		WriteFormattedPair(settings, writer);
+#endif
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.ViewSetup.FormsDesign);
+#if WELRITEC_UNSETTLED_SETTINGSFLAGS // SettingsModel.ᜦ held nowhere; twins SettingsWriter.2:32 ᜦ, DocumentSettingsWriter:37 dnq, none readable; a flag written only when set
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ᜦ);
+#endif
 		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatBreakKind(settings.AutoFormatType));
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.TrackRevisions);
 		WriteProtection(document, writer);
@@ -57,7 +61,9 @@ internal class SettingsPartWriter
 		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatCharacterSpacing(settings.CharacterSpacingControl));
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.TwoLinesInOne);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.UseKinsokuLevel);
+#if WELRITEC_UNSETTLED_KINSOKU // DocumentPropertyWriter2.WriteLinkTargets takes the out DocumentSettings (languageTag/fontFamily) and is under #if (WT319); twins SettingsWriter.2:57 PropertyValueChecker.ᜀ, DocumentSettingsWriter:62 OptionWriter.wdn, none held; which SettingsModel text (NoLineBreaksBefore/After) each element takes is shown nowhere: the two optional kinsoku elements are not written
 		DocumentPropertyWriter2.WriteLinkTargets(settings, writer, EnumTextMappings.GetLocaleName((int)settings.KinsokuLanguage, false));
+#endif
 		host.WriteAttributes(document.FootnoteOptions, true);
 		host.WriteAttributes(document.EndnoteOptions, true);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotEmbedSystemFonts);
@@ -66,12 +72,14 @@ internal class SettingsPartWriter
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.SaveInvalidXml);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.IgnoreMixedContent);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ApplyCustomTransform);
+#if WELRITEC_UNSETTLED_SETTINGSFLAGS // SettingsModel.ᝨ (a text) held nowhere; twins SettingsWriter.2:66 ᝨ, DocumentSettingsWriter:70 dqf, none readable; an element written only when the text is set
 		if (CommonHelper.IsNotNullOrEmpty(settings.ᝨ))
 		{
 			writer.ᜊ(BookmarkStart.b("", key));
 			writer.ᜇ(BookmarkStart.b("", key), settings.ᝨ);
 			writer.ᜐ();
 		}
+#endif
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.WebSettings.Enabled);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.RelyOnVml);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.AllowPng);
@@ -97,8 +105,10 @@ internal class SettingsPartWriter
 		}
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotDemarcateInvalidXml);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.LinkStyles);
+#if WELRITEC_UNSETTLED_SETTINGSFLAGS // SettingsModel.ixw/ixv held nowhere; twins SettingsWriter.2:93-94 iyo/iyn, DocumentSettingsWriter:101-102 dnd/dnc, none readable; flags written only when set
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ixw);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ixv);
+#endif
 		WriteCompatibility(settings.GetCompatibility(), writer);
 		WriteVariables(document.Variables, writer);
 		writer.ᜐ();
@@ -116,6 +126,7 @@ internal class SettingsPartWriter
 		writer.ᜐ();
 	}
 
+#if WELRITEC_UNSETTLED_SETTINGSFLAGS // its only caller is under the same label above
 	private static void WriteFormattedPair(SettingsModel settings, Utf8RtfWriter writer)
 	{
 		const int key = 5;
@@ -127,6 +138,7 @@ internal class SettingsPartWriter
 			EnumNameMapper2.FormatToggleState(settings.GrammarState)
 		});
 	}
+#endif
 
 	private static void WriteProtection(Document document, Utf8RtfWriter writer)
 	{
