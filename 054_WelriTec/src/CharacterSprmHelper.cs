@@ -177,9 +177,11 @@ internal class CharacterSprmHelper
 				// The format takes the entry collection itself, so later edits to format.Sprms
 				// also reach props.Entries().
 				format.Sprms = props.Entries;
+#if WELRITEC_UNSETTLED_CHARACTERFORMAT_CHPX // CharacterFormat.jq/jv/jt(CellFormat3): held nowhere, no rendering of this helper or of its callers names them (055 ListFormatConverter's CharacterFormatCopier/CharacterFormatWriter are declared nowhere); the sprms set just above are read into a style's format by DocumentWriterBase.nae(format)
 				format.jq(props);
 				format.jv(props);
 				format.jt(props);
+#endif
 				WordSprm spr = null;
 				// Style names are resolved only for formats not owned by a Style, because a style
 				// does not reference a character style by name.
@@ -223,9 +225,11 @@ internal class CharacterSprmHelper
             if ((props.RecordGroup != null) && (props.Entries != null))
             {
                 format.Sprms = props.Entries;
+#if WELRITEC_UNSETTLED_CHARACTERFORMAT_CHPX // as in ApplyStyleProperties
                 format.jq(props);
                 format.jv(props);
                 format.jt(props);
+#endif
                 WordSprm spr = props.Entries[18992];
                 if ((spr != null) && !skipStyleNames)
                 {

@@ -59,11 +59,7 @@ internal partial class ShapeImporter
 					byte[] imageBytes = context.ReadImageBytes(value);
 					if (imageBytes != null)
 					{
-#if WELRITEC_UNSETTLED_FORMATRESOLVER // FormatResolver.FromImageBytes = ImageHolder.NormalizeImageBytes (ShapeAttributeMapper.2:60); ImageHolder and 055 ImageStreamHelper.ConvertImageBytes out (LanvoDex internals)
 						shape.SetShapeProperty(4111, FormatResolver.FromImageBytes(imageBytes));
-#else
-						throw new System.NotSupportedException("Picture fills of VML shapes cannot be imported: the image normalizer is not built.");
-#endif
 					}
 					break;
 				case 2:

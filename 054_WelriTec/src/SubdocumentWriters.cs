@@ -250,7 +250,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private void ResetState()
 	{
+#if WELRITEC_UNSETTLED_DOCUMENT_AZR // Document.azr(): held nowhere; its only twin, 055 DocumentWriter2.PrepareDocument, calls it edn.bms(), also unnamed and without a body
 		this.mzz.azr();
+#endif
 	}
 
 	private void WriteSubdocument(CompoundDocumentFile context, WelriTec.Core.WordSubdocument subdocument)
@@ -369,7 +371,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		this.mzz.StandardFarEastFont = context.pta();
 		this.mzz.StandardNonFarEastFont = context.ptb();
 		this.mzz.StandardBidiFont = context.ptc();
+#if WELRITEC_UNSETTLED_DOCUMENT_PROPERTIES // Document.Properties and CompoundDocumentFile.jtl(): held nowhere; the twin 055 DocumentWriter2.ReadDocumentSettings:252 has edn.Properties.X(A_0.Y()) with unreadable names too
 		this.mzz.Properties.bad(context.jtl());
+#endif
 	}
 
 	private void WriteBuiltInProperties(CompoundDocumentFile context)
