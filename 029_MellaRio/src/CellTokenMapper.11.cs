@@ -198,6 +198,7 @@ internal partial class CellTokenMapper {
     internal static bool IsSuccess(TokenKind3 kind) {
         return true;
     }
+#if MELLARIO_SHEETMODEL_UNUSED // session 33 MR312: the chart-group list ContentList of the chart SheetModel (out; ContentList/ChartFormat out with it), reached by nothing built; no file calls it
     /// <summary>
     /// Indicates if an operator stack is completed.
     /// </summary>
@@ -213,6 +214,7 @@ internal partial class CellTokenMapper {
         }
         return true;
     }
+#endif
     /// <summary>
     /// Indicates if the string is a known token.
     /// </summary>

@@ -2,7 +2,7 @@
 using System.Collections;
 
 [System.Reflection.DefaultMember("Item")]
-internal class ElementList : System.Collections.CollectionBase	,IRecordCollection
+internal partial class ElementList : System.Collections.CollectionBase	,IRecordCollection
 {
     // Fields
     private ChartView chartView;

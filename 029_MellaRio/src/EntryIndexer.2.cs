@@ -72,7 +72,7 @@ internal partial class EntryIndexer : System.IDisposable
         {
             order = (SortOrder)orders[index];
             kind = Formatter.ToPatternKindAlt(order.GetSourceItem().ValueKind());
-            item = Output.PageListView().Add(kind);
+            item = Output.PageListView().GetItem(kind);
             item.ShapePropertiesRef(order.GetRank());
             WriteRecord(order.GetSourceItem(), item);
             if (item.PointsRef().Count == 0)

@@ -5,6 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class SheetXmlWriter9
 {
+#if MELLARIO_SHEETMODEL_UNUSED // session 33 MR312: the series list of the chart SheetModel (SheetCell, out with it), reached by nothing built; no file calls it
     private static string JoinRecordTexts(Worksheet2 worksheet) {
         StringBuilder builder = new StringBuilder();
         string sequenceArrayDelimiter = "";
@@ -20,6 +21,7 @@ internal partial class SheetXmlWriter9
 
         return null;
     }
+#endif
 
     private static void AppendNodeText(IRecordProperties node, StringBuilder builder) {
         ValueKind4 gettingTokenType = default(ValueKind4);

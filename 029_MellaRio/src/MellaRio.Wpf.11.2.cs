@@ -323,6 +323,7 @@ class PrefixRecord : PacketBase
 		}
 
 	}
+#if MELLARIO_SHEETMODEL_UNUSED // session 33 MR312: the chart-group flags record over ChartFormat (out with the chart SheetModel); no file constructs it
 class SheetFlagsRecord : PacketBase
 	{
 		internal SheetFlagsRecord(ChartFormat A_0)
@@ -337,6 +338,7 @@ class SheetFlagsRecord : PacketBase
 			data[2] = 0x12;
 		}
 	}
+#endif
 class OptionRecord : PacketBase
 	{
 		internal OptionRecord()

@@ -1,4 +1,4 @@
-internal class ModelNode : IValueHolder
+internal partial class ModelNode : IValueHolder
 {
     private object value;
     private bool hasValue;

@@ -138,7 +138,7 @@ internal partial class RichTextLayout
         {
             TextLabel2 style = (TextLabel2)labels[i];
 
-            if (style.Mode() != DisplayMode.Text)
+            if (style.Mode() != LabelMode.Text)
             {
                 continue;
             }
@@ -188,7 +188,7 @@ internal partial class RichTextLayout
 
         foreach (TextLabel2 style in labels)
         {
-            if (style.Mode() != DisplayMode.Text)
+            if (style.Mode() != LabelMode.Text)
             {
                 continue;
             }
@@ -200,7 +200,7 @@ internal partial class RichTextLayout
             style.Bounds.X -= lineSpacing - ascent - descent;
 
             StringFormat aFormat = new StringFormat(StringFormat.GenericTypographic);
-            context.DrawString(style.Text(), style.LabelFont(), new SolidBrush(style.Color()), style.Bounds.Location, aFormat);
+            context.DrawString(style.Text(), style.LabelFont(), new SolidBrush(style.TextColor), style.Bounds.Location, aFormat);
         }
     }
 
@@ -238,13 +238,13 @@ internal partial class RichTextLayout
             {
                 if (sepStrings[j] != "")
                 {
-                    items.Insert(i, new TextLabel2(sepStrings[j], lineStyle.LabelFont(), lineStyle.Color(), DisplayMode.Text));
+                    items.Insert(i, new TextLabel2(sepStrings[j], lineStyle.LabelFont(), lineStyle.TextColor, LabelMode.Text));
                     ++i;
                 }
 
                 if (j != sepStrings.Length - 1)
                 {
-                    items.Insert(i, new TextLabel2("", lineStyle.LabelFont(), lineStyle.Color(), DisplayMode.LineBreak));
+                    items.Insert(i, new TextLabel2("", lineStyle.LabelFont(), lineStyle.TextColor, LabelMode.LineBreak));
                     ++i;
                 }
             }
@@ -271,18 +271,18 @@ internal partial class RichTextLayout
                 if (matches[m].Index > start)
                 {
                     string before = refer.Text().Substring(start, matches[m].Index - start);
-                    items.Insert(i, new TextLabel2(before, refer.LabelFont(), refer.Color(), DisplayMode.Text));
+                    items.Insert(i, new TextLabel2(before, refer.LabelFont(), refer.TextColor, LabelMode.Text));
                     i++;
                 }
 
-                items.Insert(i, new TextLabel2(matches[m].Value, refer.LabelFont(), refer.Color(), DisplayMode.Separator));
+                items.Insert(i, new TextLabel2(matches[m].Value, refer.LabelFont(), refer.TextColor, LabelMode.Whitespace));
                 i++;
                 start = matches[m].Index + matches[m].Value.Length;
 
                 if (m == matches.Count - 1 && start <= refer.Text().Length - 1)
                 {
                     string tail = refer.Text().Substring(start, refer.Text().Length - start);
-                    items.Insert(i, new TextLabel2(tail, refer.LabelFont(), refer.Color(), DisplayMode.Text));
+                    items.Insert(i, new TextLabel2(tail, refer.LabelFont(), refer.TextColor, LabelMode.Text));
                     i++;
                 }
             }
@@ -296,7 +296,7 @@ internal partial class RichTextLayout
             TextLabel2 refer = (TextLabel2)items[i];
             SizeF newSize;
 
-            if (refer.Mode() == DisplayMode.LineBreak)
+            if (refer.Mode() == LabelMode.LineBreak)
             {
                 newSize = MeasureText(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7), refer.LabelFont());
             }
@@ -482,12 +482,12 @@ internal partial class RichTextLayout
     private void InsertHead(ArrayList items, int index, TextLabel2 style, float splitWidth, float headWidth, PointF position)
     {
         string[] splitStrings = SplitToWidth(style.Text(), splitWidth, style.LabelFont());
-        TextLabel2 newStyle = new TextLabel2(splitStrings[0], style.LabelFont(), style.Color(), DisplayMode.Text);
+        TextLabel2 newStyle = new TextLabel2(splitStrings[0], style.LabelFont(), style.TextColor, LabelMode.Text);
         newStyle.Bounds = new RectangleF(position, new SizeF(headWidth, style.MeasuredSize.Height));
         newStyle.MeasuredSize = newStyle.Bounds.Size;
         items.Insert(index, newStyle);
 
-        style.SetText(splitStrings[1]);
+        style.Text(splitStrings[1]);
         style.MeasuredSize = MeasureText(style.Text(), style.LabelFont());
     }
 
@@ -501,14 +501,14 @@ internal partial class RichTextLayout
             TextLabel2 style = (TextLabel2)items[index];
             float width = area.Right - position.X;
 
-            if (style.Mode() == DisplayMode.LineBreak)
+            if (style.Mode() == LabelMode.LineBreak)
             {
                 style.Bounds = new RectangleF(area.X, position.Y, area.Width, style.MeasuredSize.Height);
                 position.X = area.Location.X;
                 position.Y += (height == float.MinValue ? style.MeasuredSize.Height : height);
                 height = float.MinValue;
             }
-            else if (style.Mode() == DisplayMode.Separator)
+            else if (style.Mode() == LabelMode.Whitespace)
             {
                 if (style.MeasuredSize.Width < width)
                 {
@@ -526,7 +526,7 @@ internal partial class RichTextLayout
                     height = float.MinValue;
                 }
             }
-            else if (style.Mode() == DisplayMode.Text)
+            else if (style.Mode() == LabelMode.Text)
             {
                 TextLabel2 previous = null;
                 TextLabel2 seek = null;
@@ -541,7 +541,7 @@ internal partial class RichTextLayout
                     seek = (TextLabel2)items[index + 1];
                 }
 
-                if (previous == null || previous.Mode() != DisplayMode.Separator)
+                if (previous == null || previous.Mode() != LabelMode.Whitespace)
                 {
                     if (style.MeasuredSize.Width < width)
                     {
@@ -593,7 +593,7 @@ internal partial class RichTextLayout
                     {
                         seek = (TextLabel2)items[newIndex];
 
-                        if (seek.Mode() != DisplayMode.Text)
+                        if (seek.Mode() != LabelMode.Text)
                         {
                             break;
                         }
@@ -747,7 +747,7 @@ internal partial class RichTextLayout
         {
             refer = (TextLabel2)items[index];
 
-            if (refer.Mode() == DisplayMode.LineBreak)
+            if (refer.Mode() == LabelMode.LineBreak)
             {
                 continue;
             }
@@ -759,12 +759,12 @@ internal partial class RichTextLayout
                 {
                     TextLabel2 tail = (TextLabel2)items[prevPos];
 
-                    if (tail.Mode() == DisplayMode.Text)
+                    if (tail.Mode() == LabelMode.Text)
                     {
                         break;
                     }
 
-                    if (tail.Mode() == DisplayMode.Separator)
+                    if (tail.Mode() == LabelMode.Whitespace)
                     {
                         entireWidth -= tail.MeasuredSize.Width;
                     }
@@ -776,7 +776,7 @@ internal partial class RichTextLayout
                 {
                     TextLabel2 moved = (TextLabel2)items[rowPos];
 
-                    if (moved.Mode() == DisplayMode.Text)
+                    if (moved.Mode() == LabelMode.Text)
                     {
                         moved.Bounds.X += remainWidth;
                     }
@@ -794,12 +794,12 @@ internal partial class RichTextLayout
         {
             TextLabel2 tail = (TextLabel2)items[prevPos];
 
-            if (tail.Mode() == DisplayMode.Text)
+            if (tail.Mode() == LabelMode.Text)
             {
                 break;
             }
 
-            if (tail.Mode() == DisplayMode.Separator)
+            if (tail.Mode() == LabelMode.Whitespace)
             {
                 entireWidth -= tail.MeasuredSize.Width;
             }
@@ -811,7 +811,7 @@ internal partial class RichTextLayout
         {
             TextLabel2 moved = (TextLabel2)items[rowPos];
 
-            if (moved.Mode() == DisplayMode.Text)
+            if (moved.Mode() == LabelMode.Text)
             {
                 moved.Bounds.X += remainWidth;
             }
@@ -830,7 +830,7 @@ internal partial class RichTextLayout
         {
             TextLabel2 refer = (TextLabel2)items[index];
 
-            if (refer.Mode() != DisplayMode.Text)
+            if (refer.Mode() != LabelMode.Text)
             {
                 continue;
             }
@@ -881,7 +881,7 @@ internal partial class RichTextLayout
         {
             TextLabel2 refer = (TextLabel2)items[index];
 
-            if (refer.Mode() != DisplayMode.Text || (object)refer == (object)tallest)
+            if (refer.Mode() != LabelMode.Text || (object)refer == (object)tallest)
             {
                 continue;
             }
@@ -902,11 +902,11 @@ internal partial class RichTextLayout
         {
             TextLabel2 refer = (TextLabel2)items[index];
 
-            if (refer.Mode() == DisplayMode.LineBreak)
+            if (refer.Mode() == LabelMode.LineBreak)
             {
                 if (index < items.Count - 1)
                 {
-                    if (((TextLabel2)items[index + 1]).Mode() == DisplayMode.Text)
+                    if (((TextLabel2)items[index + 1]).Mode() == LabelMode.Text)
                     {
                         totalHeight += rowHeight;
                     }
@@ -919,7 +919,7 @@ internal partial class RichTextLayout
                 rowHeight = float.MinValue;
                 rowTop = float.MinValue;
             }
-            else if (refer.Mode() == DisplayMode.Text)
+            else if (refer.Mode() == LabelMode.Text)
             {
                 if (refer.Bounds.Y < rowTop)
                 {
@@ -947,7 +947,7 @@ internal partial class RichTextLayout
         {
             TextLabel2 refer = (TextLabel2)items[index];
 
-            if (refer.Mode() == DisplayMode.Text)
+            if (refer.Mode() == LabelMode.Text)
             {
                 refer.Bounds.Y += offset;
             }

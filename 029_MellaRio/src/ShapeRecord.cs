@@ -154,7 +154,7 @@ internal partial class ShapeRecord : MsoRecordBase
     public ShapeRecord(MsoRecordBase parRecord)
         : base(parRecord)
     {
-        SetVersion(2);
+        Version = 2;
     }
     /// <summary>
     /// Class constructor from parent MSO record, array of bytes and position into it

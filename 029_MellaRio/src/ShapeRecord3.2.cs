@@ -190,7 +190,7 @@ internal class ShapeRecord3 : MsoRecordBase
   public ShapeRecord3(MsoRecordBase parent)
     : base(parent)
   {
-    this.dtd(2);
+    this.Version = 2;
   }
 
   public ShapeRecord3(MsoRecordBase parent, byte[] data, int offset)
@@ -198,7 +198,7 @@ internal class ShapeRecord3 : MsoRecordBase
   {
   }
 
-  public override void Serialize(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+  public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
   {
     MsoRecordBase.dth(stream, (uint) this.shapeId);
     BiffRecordRaw.SetBitInVar(ref this.flagBits, this.isGroup, 0);
@@ -217,7 +217,7 @@ internal class ShapeRecord3 : MsoRecordBase
     this.m_iLength = 8;
   }
 
-  public override void Deserialize(Stream stream)
+  public override void WriteContent(Stream stream)
   {
     this.shapeId = MsoRecordBase.dtk(stream);
     this.flagBits = MsoRecordBase.dtl(stream);
@@ -235,7 +235,7 @@ internal class ShapeRecord3 : MsoRecordBase
     this.hasSpt = BiffRecordRaw.GetBitFromVar(this.flagBits, 11);
   }
 
-  public override int GetRecordSize(ExcelVersion version)
+  public override int GetStoreSize(ExcelVersion version)
   {
     return 8;
   }

@@ -450,7 +450,7 @@ internal class SheetCell {
         inherited = other.inherited;
         cachedFont = other.cachedFont;
         if (other.shapeProperties != null) {
-            this.shapeProperties = new StyleFormat(cellValue.GetOwner().GetOwner(), this, ConnectorKind.Cell);
+            this.shapeProperties = new StyleFormat(cellValue.GetOwner().GetOwner(), this, ConnectorKind.Row);
             shapeProperties.CopyAll(other.shapeProperties);
         }
         locked = other.locked;

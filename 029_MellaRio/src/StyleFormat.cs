@@ -10,9 +10,11 @@ internal class StyleFormat {
     internal ConnectorKind TargetKind;
     private ShapeFormat4 fill;
     private BorderFormat3 border;
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // session 33 MR311: the outline, shadow and protection parts (ChartItem's ChartFillFormat, SheetPropertiesAdapter, FrameFormat2; their renderings over StyleFormat stand in no file) are made and read only by members no built file calls; built callers use the constructors, CopyFrom and CopyAll
     private OutlineFormat outline;
     private ShadowFormat shadow;
     private ProtectionFormat protection;
+#endif
     internal StyleFormat(Workbook3 workbook, object target, ConnectorKind targetKind) {
         this.workbook = workbook;
         Target = target;
@@ -68,6 +70,7 @@ internal class StyleFormat {
             border = value;
         }
     }
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED
     internal OutlineFormat PeekOutline() {
         return outline;
     }
@@ -82,15 +85,18 @@ internal class StyleFormat {
             return outline;
         }
     }
+#endif
     /// <summary>
     /// Replaces only the parts the source has; a part missing on the source is kept as is here, not
     /// cleared. New parts are bound to this instance before copying.
     /// </summary>
     internal void CopyFrom(StyleFormat source) {
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED
         if (source.outline != null) {
             outline = new OutlineFormat(this);
             outline.alrr(source.outline);
         }
+#endif
         if (source.fill != null) {
             fill = new ShapeFormat4(this);
             fill.CopyFrom(source.fill);
@@ -105,10 +111,12 @@ internal class StyleFormat {
     /// and this target can supply a destination.
     /// </summary>
     internal void CopyAll(StyleFormat source) {
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED
         if (source.outline != null) {
             outline = new OutlineFormat(this);
             outline.alrr(source.outline);
         }
+#endif
         if (source.fill != null) {
             fill = new ShapeFormat4(this);
             fill.CopyFrom(source.fill);
@@ -130,6 +138,7 @@ internal class StyleFormat {
             }
         }
     }
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // session 33 MR311: called by no built file (HasOutline needs the outline part above)
     internal void ApplyToTarget() {
         // Mirror of LoadFromTarget for the same three kinds; other kinds are ignored.
         if (TargetKind == ConnectorKind.Layer) {
@@ -190,6 +199,7 @@ internal class StyleFormat {
     internal void ResetFillMode() {
         Fill.Kind(CellKind5.None);
     }
+#endif
     /// <summary>
     /// Read-side lookup: used on the source to test for a value, while ResolveFallbackValue is used
     /// on the destination as the object to copy into.
@@ -268,7 +278,7 @@ internal class StyleFormat {
     internal StyleSource2 GetTargetProperty() {
         switch (TargetKind) {
         case ConnectorKind.Cell:
-            return ((CellProperties)Target).rzm();
+            return ((CellProperties)Target).BorderValue();
         case ConnectorKind.CellLine:
             return ((CellProperties)Target).LineBorderValue();
         case ConnectorKind.CellOutline:
@@ -349,6 +359,7 @@ internal class StyleFormat {
             }
         }
     }
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // session 33 MR311: called by no built file (the outline, shadow and protection parts above)
     /// <summary>
     /// Reading this creates the outline part if needed.
     /// </summary>
@@ -433,4 +444,5 @@ internal class StyleFormat {
         CellStyle4 style = outline.alrw();
         return settings != null || style != null;
     }
+#endif
 }

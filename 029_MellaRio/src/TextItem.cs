@@ -1,6 +1,6 @@
 using System;
 
-internal class TextItem : ISeriesFormat
+internal partial class TextItem : ISeriesFormat
 {
 	internal VerticalAlignment2 Style;
 	internal System.Drawing.SizeF Size;

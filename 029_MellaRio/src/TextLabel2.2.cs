@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal class TextLabel2 : ReportElement
 {
-	internal DisplayMode StyleMode;
+	internal LabelMode StyleMode;
 
 	internal RectangleF Bounds = new RectangleF(0f, 0f, 0f, 0f);
 
@@ -17,12 +17,12 @@ internal class TextLabel2 : ReportElement
 
 	private bool disposed;
 
-	public DisplayMode Mode()
+	public LabelMode Mode()
 	{
 			return this.StyleMode;
 		}
 
-	public void Mode(DisplayMode value)
+	public void Mode(LabelMode value)
 	{
 			this.StyleMode = value;
 		}
@@ -59,17 +59,17 @@ internal class TextLabel2 : ReportElement
 		}
 	}
 
-	internal TextLabel2(string text, Font font, Color color, DisplayMode mode)
+	internal TextLabel2(string text, Font font, Color color, LabelMode mode)
 	{
 		this.text = text;
 		this.font = font;
 		this.color = color;
 		this.StyleMode = mode;
-		// A Custom label with null or empty text falls back to Auto, so Custom always carries
+		// A Text label with null or empty text falls back to None, so Text always carries
 		// text.
-		if (mode == DisplayMode.Custom && (text == null || text == ""))
+		if (mode == LabelMode.Text && (text == null || text == ""))
 		{
-			this.Mode(DisplayMode.Auto);
+			this.Mode(LabelMode.None);
 		}
 	}
 

@@ -1,4 +1,4 @@
-internal class TreeNode3 : IValueHolder
+internal partial class TreeNode3 : IValueHolder
 {
     private object value;
     private bool hasValue;

@@ -32,6 +32,12 @@ namespace MellaRio.Core.Parser.Biff_Records.MsoDrawing
             WriteInt32(stream, value);
         }
 
+        // ShapeRecord3.2 writes its uint flags (and shape id) with it, where its twin ShapeRecord.cs calls WriteUInt32
+        internal static void dth(Stream stream, uint value)
+        {
+            WriteUInt32(stream, value);
+        }
+
         internal static int dtk(Stream stream)
         {
             return ReadInt32(stream);
