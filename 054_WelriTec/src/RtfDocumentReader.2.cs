@@ -259,7 +259,7 @@ internal partial class RtfDocumentReader : IDisposable
 				{
 					if (value.StartsWith(BookmarkStart.b("", 12)))
 					{
-						return Encoding.GetEncoding(0x2af0);
+						return Encoding.GetEncoding(0x2710);
 					}
 
 					if (value.StartsWith(BookmarkStart.b("", 12)))

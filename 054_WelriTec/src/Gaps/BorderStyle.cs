@@ -36,6 +36,9 @@ namespace WelriTec.Documents
 		ThinThinSmallGap = 28,
 		ThickThickThinMediumGap = 29,
 		TwistedLines1 = 30,
-		Cleared = 255
+		Cleared = 255,
+		// An art page border the 007 demo sets (PageSetup.Borders.BorderType); no code table in the files and no caller gives
+		// its stored code, and nothing compares stored codes with it: a fresh value outside the byte codes.
+		ResidentialADecorativeArt3dOrange = 256
 	}
 }

@@ -59,7 +59,7 @@ namespace WelriTec.Reporting
 			{
 				records.Add(record);
 			}
-			while (MergeRegion(m_doc, table.GroupName, records, null))
+			while (MergeRegion(new List<DocumentObject> { m_doc }, table.GroupName, records, null))
 			{
 			}
 		}
@@ -74,10 +74,10 @@ namespace WelriTec.Reporting
 			{
 				return;
 			}
-			NestedMerge(m_doc, dataSource, commands, 0, new Dictionary<string, DataRow>(StringComparer.OrdinalIgnoreCase));
+			NestedMerge(new List<DocumentObject> { m_doc }, dataSource, commands, 0, new Dictionary<string, DataRow>(StringComparer.OrdinalIgnoreCase));
 		}
 
-		private void NestedMerge(DocumentObject scope, DataSet dataSource, List<DictionaryEntry> commands, int index, Dictionary<string, DataRow> currentRows)
+		private void NestedMerge(List<DocumentObject> scope, DataSet dataSource, List<DictionaryEntry> commands, int index, Dictionary<string, DataRow> currentRows)
 		{
 			string tableName = (string)commands[index].Key;
 			DataTable table = dataSource.Tables[tableName];
@@ -107,7 +107,7 @@ namespace WelriTec.Reporting
 			NestedFill nested = null;
 			if (index + 1 < commands.Count)
 			{
-				nested = delegate(DocumentObject cloneScope, object record)
+				nested = delegate(List<DocumentObject> cloneScope, object record)
 				{
 					currentRows[tableName] = (DataRow)record;
 					NestedMerge(cloneScope, dataSource, commands, index + 1, currentRows);
@@ -118,16 +118,22 @@ namespace WelriTec.Reporting
 			}
 		}
 
-		private delegate void NestedFill(DocumentObject scope, object record);
+		// scope: the children one record's copy of the enclosing region is made of (a nested region may span several)
+		private delegate void NestedFill(List<DocumentObject> scope, object record);
 
 		/// <summary>
 		/// Finds the first region of the group under scope and repeats it per record; false when there is none.
 		/// </summary>
-		private bool MergeRegion(DocumentObject scope, string groupName, List<object> records, NestedFill nested)
+		private bool MergeRegion(List<DocumentObject> scope, string groupName, List<object> records, NestedFill nested)
 		{
 			MergeField start = null;
 			MergeField end = null;
-			foreach (MergeField field in CollectMergeFields(scope))
+			List<MergeField> scopeFields = new List<MergeField>();
+			foreach (DocumentObject node in scope)
+			{
+				CollectMergeFields(node, scopeFields);
+			}
+			foreach (MergeField field in scopeFields)
 			{
 				if (!string.Equals(field.RegionName, groupName, StringComparison.OrdinalIgnoreCase))
 				{
@@ -180,22 +186,26 @@ namespace WelriTec.Reporting
 				originals.Add(children[i]);
 			}
 			int insertAt = first;
+			List<DocumentObject> made = new List<DocumentObject>();
 			for (int row = 0; row < records.Count; row++)
 			{
+				// each copy goes just before the originals (a nested merge in the last copy changes the count before them)
+				insertAt = children.IndexOf(originals[0]);
 				List<DocumentObject> clones = new List<DocumentObject>();
 				foreach (DocumentObject original in originals)
 				{
 					DocumentObject clone = original.Clone();
 					children.Insert(insertAt++, clone);
 					clones.Add(clone);
+					made.Add(clone);
 				}
 				List<MergeField> markers = new List<MergeField>();
+				if (nested != null)
+				{
+					nested(clones, records[row]);
+				}
 				foreach (DocumentObject clone in clones)
 				{
-					if (nested != null)
-					{
-						nested(clone, records[row]);
-					}
 					foreach (MergeField field in CollectMergeFields(clone))
 					{
 						if (string.Equals(field.RegionName, groupName, StringComparison.OrdinalIgnoreCase) && (field.IsRegionStart || field.IsRegionEnd))
@@ -218,6 +228,13 @@ namespace WelriTec.Reporting
 			foreach (DocumentObject original in originals)
 			{
 				children.Remove(original);
+			}
+			// where the region's children are themselves scope entries, the copies take their place there
+			int at = scope.IndexOf(originals[0]);
+			if (at >= 0 && at + originals.Count <= scope.Count)
+			{
+				scope.RemoveRange(at, originals.Count);
+				scope.InsertRange(at, made);
 			}
 			return true;
 		}

@@ -131,7 +131,7 @@ using WelriTec;
 				}
 			}
 
- 			public string ToString2()
+ 			public override string ToString()
  			{
 				return buffer.ToString();
 			}
