@@ -207,7 +207,6 @@ namespace PDFpagesDLL
         {
             try
             {
-#if WELRITEC // WelriTec.Document: the WelriTec library is not built yet (build with -p:UseWelriTec=true once it is)
                 //word(local)
                 WelriTec.Document doc = new WelriTec.Document(filepath);
 
@@ -219,9 +218,6 @@ namespace PDFpagesDLL
                     wordpagecount = 0;
                 }
                 return wordpagecount;
-#else
-                throw new NotSupportedException("WelriTec is not in this build.");
-#endif
             }
             catch
             {

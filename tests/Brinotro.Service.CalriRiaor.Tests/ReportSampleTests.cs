@@ -120,8 +120,8 @@ public class ReportSampleTests
     }
 
     /// <summary>
-    /// The text of a Word sample as the WelriTec reader gives it, while WelriTec is out of the build:
-    /// a Word sample holds the document's text lines.
+    /// The text of a Word sample as WelriTec's GetText would give it (WelriTec's .doc load stops at a hidden
+    /// string, README): a Word sample holds the document's text lines.
     /// </summary>
     private sealed class TextWordReader : IWordReader
     {
