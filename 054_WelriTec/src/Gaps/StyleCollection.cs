@@ -42,11 +42,12 @@ namespace WelriTec.Collections
 		}
 
 		/// <summary>
-		/// The paragraph style paragraphs without a style of their own take; "Normal" when none was set.
+		/// The paragraph style paragraphs without a style of their own take; "Normal" when none was set; a document
+		/// without one (made in code) takes a new built-in Normal, as the layout's tab code does (TabLayout.cs:295-297).
 		/// </summary>
 		internal ParagraphStyle DefaultParaStyle
 		{
-			get { return m_defaultParaStyle ?? FindByName("Normal", StyleType.ParagraphStyle) as ParagraphStyle; }
+			get { return m_defaultParaStyle ?? FindByName("Normal", StyleType.ParagraphStyle) as ParagraphStyle ?? (ParagraphStyle)Style.CreateBuiltinStyle(StyleIdentifier.Normal, m_doc); }
 			set { m_defaultParaStyle = value; }
 		}
 
