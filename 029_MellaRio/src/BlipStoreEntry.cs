@@ -96,11 +96,13 @@ internal class BlipStoreEntry : EscherRecord
   [SpecialName]
   public void DelayOffset(uint value) => this.m_delayOffset = value;
 
+#if MELLARIO_BLIPUSAGE_UNUSED // called by no file; MsoBlipUsage is held in no rendering (BlipStoreEntry.2/.3 name it too)
   [SpecialName]
   public MsoBlipUsage Usage() => (MsoBlipUsage) this.m_usage;
 
   [SpecialName]
   public void Usage(MsoBlipUsage value) => this.m_usage = (byte) value;
+#endif
 
   [SpecialName]
   public byte NameLength() => this.m_nameLength;
@@ -123,8 +125,10 @@ internal class BlipStoreEntry : EscherRecord
   [SpecialName]
   public void Blip(IBlipData value) => this.m_blip = value as EscherRecord;
 
+#if MELLARIO_BLIPUSAGE_UNUSED // called by no file; no base of EscherRecord declares IsValid (the twins .2/.3 override IsPersistent/IsPresent of their own bases)
   [SpecialName]
   public override bool IsValid() => true;
+#endif
 
   [SpecialName]
   public int Index() => this.m_index;

@@ -186,7 +186,7 @@ internal class BrushBuilder
         ArrayList stops = new ArrayList();
         for (i = 0; i < colorStops.Count; i++)
         {
-            stops.Add(colorStops.GetItem(i));
+            stops.Add(colorStops[i]);
         }
 
         stops.Sort(new ValueComparer2());

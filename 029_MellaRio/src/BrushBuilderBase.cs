@@ -1,7 +1,7 @@
 /// <summary>
 /// Side is write-only and Palette read-only. Only Angle can be read and set.
 /// </summary>
-internal interface BrushBuilderBase
+internal partial interface BrushBuilderBase
 {
     FillKind Side { set; }
     IColorPalette2 Palette { get; }

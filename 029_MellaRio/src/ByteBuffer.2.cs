@@ -1,12 +1,9 @@
-using MellaRio.Core.Converter.Spreadsheet.XLS.FileFormat;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Converter.Office.DrawingML;
 using MellaRio.Core.Converter.Official;
 using MellaRio.Core.Converter.Office.OMath;
 using MellaRio.Core.Converter.Spreadsheet.XLS;
-using MellaRio.Core.Converter.Office.Chart;
 using MellaRio.Core.Converter.Office.Common;
-using MellaRio.Core.Converter.Spreadsheet.XLS.Record;
 using MellaRio.Core.Converter.Office.CtrlProp;
 using System.Runtime.CompilerServices;
 using MellaRio.Core.Converter.Office.Security;

@@ -4,6 +4,7 @@ using System.Text;
 
 internal partial class CellTokenMapper
 {
+#if MELLARIO_CELLTOKENMAPPER14_UNUSED // session 33 MR310: text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
     internal static TextMode2 ParseTextMode(string value)
     {
         if (value == null)
@@ -32,6 +33,7 @@ internal partial class CellTokenMapper
         }
         return null;
     }
+#endif
 
     internal static ValueKind3 ParseDisplayMode(string value)
     {
@@ -77,6 +79,7 @@ internal partial class CellTokenMapper
         throw new RecordException(ErrorCode.InvalidValue, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3));
     }
 
+#if MELLARIO_CELLTOKENMAPPER14_UNUSED // session 33 MR310: text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
     internal static string GetAlignmentLabel(AlignmentStyle style)
     {
         switch (style)
@@ -154,6 +157,7 @@ internal partial class CellTokenMapper
         }
         throw new RecordException(ErrorCode.InvalidValue, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
     }
+#endif
 
     internal static int GetDataTypeGroup(Cell5 type)
     {
@@ -363,6 +367,7 @@ internal partial class CellTokenMapper
         return CellKind3.None;
     }
 
+#if MELLARIO_CELLTOKENMAPPER14_UNUSED // session 33 MR310: text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
     internal static string GetBorderLabel(AxisKind2 kind)
     {
         switch (kind)
@@ -405,4 +410,5 @@ internal partial class CellTokenMapper
         }
         throw new RecordException(ErrorCode.InvalidValue, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14));
     }
+#endif
 }

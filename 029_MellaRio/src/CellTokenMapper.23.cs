@@ -2,6 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class CellTokenMapper
 {
+#if MELLARIO_CELLTOKENMAPPER23_UNUSED // the four converters are called by no file; Definition and the public MatchState are held nowhere
     internal static Definition ClassifyStatus(string name)
     {
         int value = 15;
@@ -75,4 +76,5 @@ internal partial class CellTokenMapper
             return RecordTableEnumerator.b(RecordTableEnumerator.sI1uoCkBc8.OSradxWncPiQOnwzHs79RxfS4k5J8XDKWWWslqbsPpaZPIIuZBlABfbpFpvZnOf2Sv4gd6RCF2ScMOl7ByyjOYSyUM6FHXzEvEndVbRtd7QiuOd7LNA9asgLmAWnVGPhoyW9X5xQXp4o7WhNAT6Cpzg, value);
         }
     }
+#endif
 }

@@ -88,7 +88,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 		while (totalCount >= 0)
 		{
 			BiffRecordRaw record = this.ankc[totalCount];
-			if (record is ObjRecord)
+			if (record is NoteRecord)
 			{
 				this.ankc.RemoveAt(totalCount);
 				totalCount--;
@@ -140,7 +140,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 			for (int index = this.ankc.Count - 1; index >= 0; index--)
 			{
 				BiffRecordRaw raw = this.ankc[index];
-				if (raw is ObjRecord)
+				if (raw is NoteRecord)
 				{
 					this.ankc.RemoveAt(index);
 				}

@@ -7,7 +7,9 @@ internal class CsvOptions : ConfigBase
 {
 	private string delimiterText;
 
+#if MELLARIO_CSVQUOTE_UNUSED // the quote mode: read or set by no file (IsQuoted/QuoteMode below); its kind SortKey2 is held nowhere
 	private SortKey2 quoteMode;
+#endif
 
 	private Encoding encoding = Encoding.Default;
 
@@ -119,6 +121,7 @@ internal class CsvOptions : ConfigBase
 		return csvOptions;
 	}
 
+#if MELLARIO_CSVQUOTE_UNUSED
 	public bool IsQuoted()
 	{
 		return quoteMode == SortKey2.Quoted;
@@ -138,4 +141,5 @@ internal class CsvOptions : ConfigBase
 	{
 		quoteMode = A_0;
 	}
+#endif
 }

@@ -5,6 +5,7 @@ using System.Collections;
 /// </summary>
 internal partial class ElementCollection3
 {
+#if MELLARIO_PATHSEGMENTS_UNUSED // the path segment list (kind + item list): its constructors are called only by RasterCommandWriter (out), Sheet/Items read by no file; SegmentKind2 held nowhere
     private SegmentKind2 _sheet;
 
     private ArrayList _items;
@@ -41,4 +42,5 @@ internal partial class ElementCollection3
             return _items;
         }
     }
+#endif
 }

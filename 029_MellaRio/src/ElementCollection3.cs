@@ -17,6 +17,7 @@ using System.Drawing.Text;
 
 
 internal partial class ElementCollection3 : System.Collections.CollectionBase {
+#if MELLARIO_FILTERVALUES_UNUSED // the filter value list: a repeat of the built ConditionCollection (MellaRio.Wpf.26.cs:315, same RemoveMatching/RemoveByName/CopyFrom); its readers and writers (SheetRecordReader.2, SheetReader3.4, SheetXmlWriter8.3, CellRecordWriter2, RecordGroup, NameRecord3) are out; AttributeKind2 held nowhere, Element2 internal to LanvoDex
     private bool active;
 
     internal string label;
@@ -190,6 +191,7 @@ internal partial class ElementCollection3 : System.Collections.CollectionBase {
         }
         return false;
     }
+#endif
 }
 
 

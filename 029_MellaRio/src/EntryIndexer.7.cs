@@ -20,25 +20,25 @@ internal partial class EntryIndexer : IDisposable
             }
             if (variant == 1)
             {
-                builder.GetStops().Add(firstColor, 0f);
-                builder.GetStops().Add(secondColor, 100f);
+                builder.Palette.Add(firstColor, 0f);
+                builder.Palette.Add(secondColor, 100f);
             }
             else if (variant == 2)
             {
-                builder.GetStops().Add(secondColor, 0f);
-                builder.GetStops().Add(firstColor, 100f);
+                builder.Palette.Add(secondColor, 0f);
+                builder.Palette.Add(firstColor, 100f);
             }
             else if (variant == 3)
             {
-                builder.GetStops().Add(firstColor, 0f);
-                builder.GetStops().Add(secondColor, 50f);
-                builder.GetStops().Add(firstColor, 100f);
+                builder.Palette.Add(firstColor, 0f);
+                builder.Palette.Add(secondColor, 50f);
+                builder.Palette.Add(firstColor, 100f);
             }
             else
             {
-                builder.GetStops().Add(secondColor, 0f);
-                builder.GetStops().Add(firstColor, 50f);
-                builder.GetStops().Add(secondColor, 100f);
+                builder.Palette.Add(secondColor, 0f);
+                builder.Palette.Add(firstColor, 50f);
+                builder.Palette.Add(secondColor, 100f);
             }
         }
         else if ((orientation == Orientation3.DiagonalUp) || (orientation == Orientation3.DiagonalDown))
@@ -53,61 +53,61 @@ internal partial class EntryIndexer : IDisposable
             }
             if (variant == 1)
             {
-                builder.GetStops().Add(firstColor, 0f);
-                builder.GetStops().Add(secondColor, 100f);
+                builder.Palette.Add(firstColor, 0f);
+                builder.Palette.Add(secondColor, 100f);
             }
             else if (variant == 2)
             {
-                builder.GetStops().Add(secondColor, 0f);
-                builder.GetStops().Add(firstColor, 100f);
+                builder.Palette.Add(secondColor, 0f);
+                builder.Palette.Add(firstColor, 100f);
             }
             else if (variant == 3)
             {
-                builder.GetStops().Add(firstColor, 0f);
-                builder.GetStops().Add(secondColor, 50f);
-                builder.GetStops().Add(firstColor, 100f);
+                builder.Palette.Add(firstColor, 0f);
+                builder.Palette.Add(secondColor, 50f);
+                builder.Palette.Add(firstColor, 100f);
             }
             else
             {
-                builder.GetStops().Add(secondColor, 0f);
-                builder.GetStops().Add(firstColor, 50f);
-                builder.GetStops().Add(secondColor, 100f);
+                builder.Palette.Add(secondColor, 0f);
+                builder.Palette.Add(firstColor, 50f);
+                builder.Palette.Add(secondColor, 100f);
             }
         }
         else if (orientation == Orientation3.FromCorner)
         {
-            builder.GetStops().Add(firstColor, 0f);
-            builder.GetStops().Add(secondColor, 100f);
-            builder.SetGradientKind(BorderSide3.Rectangle);
+            builder.Palette.Add(firstColor, 0f);
+            builder.Palette.Add(secondColor, 100f);
+            builder.Side = FillKind.Rectangle;
             if (variant == 1)
             {
-                builder.SetGradientAngle(GradientAngle.TopLeft);
+                builder.Angle = GradientAngle.TopLeft;
             }
             else if (variant == 2)
             {
-                builder.SetGradientAngle(GradientAngle.TopRight);
+                builder.Angle = GradientAngle.TopRight;
             }
             else if (variant == 3)
             {
-                builder.SetGradientAngle(GradientAngle.BottomLeft);
+                builder.Angle = GradientAngle.BottomLeft;
             }
             else
             {
-                builder.SetGradientAngle(GradientAngle.BottomRight);
+                builder.Angle = GradientAngle.BottomRight;
             }
         }
         else
         {
-            builder.SetGradientKind(BorderSide3.Path);
+            builder.Side = FillKind.Path;
             if (variant == 1)
             {
-                builder.GetStops().Add(firstColor, 0f);
-                builder.GetStops().Add(secondColor, 100f);
+                builder.Palette.Add(firstColor, 0f);
+                builder.Palette.Add(secondColor, 100f);
             }
             else
             {
-                builder.GetStops().Add(secondColor, 0f);
-                builder.GetStops().Add(firstColor, 100f);
+                builder.Palette.Add(secondColor, 0f);
+                builder.Palette.Add(firstColor, 100f);
             }
         }
     }
@@ -115,7 +115,7 @@ internal partial class EntryIndexer : IDisposable
     private void WriteColorBlend(BrushBuilderBase builder, ColorBlend blend, int angle)
     {
         int i;
-        builder.SetGradientKind(BorderSide3.Linear);
+        builder.Side = FillKind.Linear;
         if (angle == 90)
         {
             builder.SetAngle(0f);
@@ -136,14 +136,14 @@ internal partial class EntryIndexer : IDisposable
         {
             for (i = 0; i < blend.Colors.Length; i++)
             {
-                builder.GetStops().Add(blend.Colors[i], blend.Positions[i] * 100f);
+                builder.Palette.Add(blend.Colors[i], blend.Positions[i] * 100f);
             }
         }
         else
         {
             for (i = blend.Colors.Length - 1; i >= 0; i--)
             {
-                builder.GetStops().Add(blend.Colors[i], 100f - blend.Positions[i] * 100f);
+                builder.Palette.Add(blend.Colors[i], 100f - blend.Positions[i] * 100f);
             }
         }
     }

@@ -130,10 +130,12 @@ internal class ExcelObjectFactory : AppHost
     {
         return new ChartSheet(this, owner);
     }
+#if MELLARIO_COMMENTSRANGE_UNUSED // forwards to a base member AppHost does not declare; called by no file; CommentsRange held nowhere
     public override MellaRio.Core.Spreadsheet.Shapes.CommentsRange CreateCommentsRange(MellaRio.Core.IXLSRange owner)
     {
         return base.CreateCommentsRange(owner);
     }
+#endif
     public override MellaRio.Core.Spreadsheet.Shapes.XlsComment CreateComment(object owner)
     {
         return base.CreateComment(owner);
@@ -146,10 +148,12 @@ internal class ExcelObjectFactory : AppHost
     {
         return new MellaRio.ExcelCommentWrapper(this, owner, records, options);
     }
+#if MELLARIO_CONDFORMATS3_UNUSED // forwards to a base member AppHost does not declare (only the ICombinedRange form, Gaps/AppHost.MR107.cs:13); called by no file
     internal override MellaRio.Core.Spreadsheet.Collections.XlsConditionalFormats CreateConditionalFormatsImpl(object owner, ConditionalFormatRecord2 collection, System.Collections.IList list)
     {
         return base.CreateConditionalFormatsImpl(owner, collection, list);
     }
+#endif
     public override MellaRio.ConditionalFormats CreateConditionalFormatsImpl(MellaRio.Core.ICombinedRange owner)
     {
         return base.CreateConditionalFormatsImpl(owner);

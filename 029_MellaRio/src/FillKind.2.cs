@@ -25,5 +25,7 @@ internal enum FillKind : int
     Circle = 6,
     Inherited = 7,
     Linear = 8,
-    Rectangle = 9
+    Rectangle = 9,
+    // the path-shaped gradient (EntryIndexer.7 sets it where the fill is neither linear nor from a corner): fresh
+    Path = 10
 }

@@ -34,7 +34,7 @@ class FontSelector : AutoFitBase
         fontStyle = style;
     }
 
-    protected override bool IsPending
+    protected override bool IsPrimary
     {
         get { return usePrimary; }
     }
@@ -85,7 +85,7 @@ class FontSelector : AutoFitBase
         MeasureSecondary();
     }
 
-    public override double ScaleFactor
+    public override double AvailableWidth
     {
         get { return scale; }
     }

@@ -10,7 +10,7 @@ internal class GradientBrushBuilder
 {
     private FillKind fillMode;
     private float angle;
-    private ColorStopList colorStops;
+    private ColorStopCollection colorStops;
     private ShapeKind4 shape;
 
     public FillKind GetFillMode()
@@ -33,12 +33,12 @@ internal class GradientBrushBuilder
         angle = value;
     }
 
-    internal ColorStopList GetInternalColorStops()
+    internal ColorStopCollection GetInternalColorStops()
     {
         return colorStops;
     }
 
-    public ColorStopList GetColorStops()
+    public ColorStopCollection GetColorStops()
     {
         return colorStops;
     }
@@ -57,7 +57,7 @@ internal class GradientBrushBuilder
     {
         fillMode = FillKind.Linear;
         angle = 0;
-        colorStops = new ColorStopList();
+        colorStops = new ColorStopCollection();
         shape = ShapeKind4.Center;
     }
 
@@ -112,18 +112,18 @@ internal class GradientBrushBuilder
             alClor.Add(this.colorStops[i]);
         }
         // Stops are sorted so positions increase, which ColorBlend requires.
-        alClor.Sort(new ItemOrderComparer());
+        alClor.Sort(new ValueComparer2());
         int length = alClor.Count;
         ArrayList alClor2 = new ArrayList();
         ArrayList alOfffset = new ArrayList();
         for (int i = 0; i < length; i++)
         {
-            GradientStop cs2 = (GradientStop)alClor[i];
-            Color c = cs2.ayft();
+            StrokeStyle cs2 = (StrokeStyle)alClor[i];
+            Color c = cs2.Tint();
             // Brightness scales RGB but not alpha; a value above 1 can push a channel past 255 and
             // make FromArgb throw.
             Color tempcolor2 = Color.FromArgb(c.A, (int)(c.R * brightness), (int)(c.G * brightness), (int)(c.B * brightness));
-            float offset2 = cs2.ayfu() / 100.0f;
+            float offset2 = cs2.Thickness() / 100.0f;
             alClor2.Add(tempcolor2);
             alOfffset.Add(offset2);
             // ColorBlend needs positions starting at 0 and ending at 1, so the first and last
@@ -233,9 +233,9 @@ internal class GradientBrushBuilder
     {
         if (other == null) return false;
         if (this.GetFillMode() != other.GetFillMode()) return false;
-        // Colour stops are compared through akcm; any other difference in settings makes the
+        // Colour stops are compared through ContentEquals; any other difference in settings makes the
         // builders unequal.
-        if (this.GetInternalColorStops().akcm(other.GetInternalColorStops()) == false) return false;
+        if (this.GetInternalColorStops().ContentEquals(other.GetInternalColorStops()) == false) return false;
         if (this.GetAngle() != other.GetAngle()) return false;
         if (this.GetShape() != other.GetShape()) return false;
         return true;

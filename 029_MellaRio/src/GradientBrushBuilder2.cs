@@ -121,7 +121,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		ArrayList sortedStops = new ArrayList();
 		for (int index = 0; index < stops.Count; index++)
 		{
-			sortedStops.Add(stops.GetItem(index));
+			sortedStops.Add(stops[index]);
 		}
 		sortedStops.Sort((IComparer)new ItemComparer2());
 		int count = sortedStops.Count;

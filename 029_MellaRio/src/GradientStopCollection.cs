@@ -15,9 +15,15 @@ internal class GradientStopCollection : CollectionBase, IColorPalette2
 	public void Add(Color color, float position)
 	{
 		ColorStop stop = new ColorStop();
-		stop.Color = color;
-		stop.Position = position;
+		stop.SetColor(color);
+		stop.SetWidth(position);
 		base.InnerList.Add(stop);
+	}
+
+	// the item getter as its interface IColorPalette2 declares it (a method Item(int), the default member)
+	IColorStyle IColorPalette2.Item(int index)
+	{
+		return this[index];
 	}
 
 	internal ColorStop GetStop(int index)
@@ -35,7 +41,7 @@ internal class GradientStopCollection : CollectionBase, IColorPalette2
 		}
 		for (int i = 0; i < this.InnerList.Count; i++)
 		{
-			if (!this.GetStop(i).IsEqual(other.GetStop(i)))
+			if (!this.GetStop(i).IsSameAs(other.GetStop(i)))
 			{
 				return false;
 			}

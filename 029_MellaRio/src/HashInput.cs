@@ -3,6 +3,6 @@
 /// </summary>
 internal class HashInput
 {
-    public HashAlgorithm Algorithm;
+    public HashKind Algorithm;
     public uint Length;
 }

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// Image data record.
 /// </summary>
 [RecordType( TBIFFRecord.ImageData )]
-internal class ImageDataRecord : EncryptedRecordBase
+internal class ImageDataRecord : RecordTable3
 {
 	#region Constructors
 

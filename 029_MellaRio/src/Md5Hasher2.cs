@@ -6,10 +6,10 @@ internal class Md5Hasher2
 {
     private Md5Hasher2() { }
 
-    public static Md5Session WrapInput(HashAlgorithm prev)
+    public static Md5Session WrapInput(HashKind prev)
     {
-        // Only HashAlgorithm.None gets a session; any other value returns null.
-        return ((prev == HashAlgorithm.None) ? CreateSession() : null);
+        // Only HashKind.MD5 gets a session; any other value returns null.
+        return ((prev == HashKind.MD5) ? CreateSession() : null);
     }
 
     public static HyperlinkKind UpdateHash(Md5Session session, byte[] data, uint offset, uint length)
@@ -19,7 +19,7 @@ internal class Md5Hasher2
 
         if (data != default(byte[]))
         {
-            if (session.Info.Algorithm != HashAlgorithm.None)
+            if (session.Info.Algorithm != HashKind.MD5)
                 return HyperlinkKind.ERR_UNSUPPORTED_ALGORITHM;
 
             Md5State md5 = session.Context;
@@ -73,7 +73,7 @@ internal class Md5Hasher2
         {
             if (output != default(byte[]))
             {
-                if (session.Info.Algorithm != HashAlgorithm.None)
+                if (session.Info.Algorithm != HashKind.MD5)
                     return HyperlinkKind.ERR_UNSUPPORTED_ALGORITHM;
 
                 // The output must hold at least Info.Length bytes, which is 16 for sessions made
@@ -189,7 +189,7 @@ internal class Md5Hasher2
     private static Md5Session CreateSession()
     {
         Md5Session session = new Md5Session();
-        session.Info.Algorithm = HashAlgorithm.None;
+        session.Info.Algorithm = HashKind.MD5;
         session.Info.Length = 16;
 
         ResetState(session.Context);

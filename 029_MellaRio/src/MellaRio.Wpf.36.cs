@@ -68,6 +68,7 @@ internal class BookBoolRecord : BiffRecordRaw
     }
 }
 
+#if MELLARIO_ENCRYPTEDRECORDBASE_COPY // a second rendering of the built RecordTable3 (RecordTable3.cs: same fields, constructors, FillRecord/Serialize/CollectRecordData/AddRecordData/Clone statement by statement; StateNotifier = RecordChunkWriter, Records = Reader); its one built subclass ImageDataRecord derives from RecordTable3
 [CLSCompliant(false)]
 internal abstract class EncryptedRecordBase : RawDataRecord, ICloneable
 {
@@ -257,6 +258,7 @@ internal abstract class EncryptedRecordBase : RawDataRecord, ICloneable
         return result;
     }
 }
+#endif
 
 #if MELLARIO_FORMATPARTBASE_TOKENS // session 28 MR200: the FormatPartBase renderings of YearToken, MinuteToken and MilliSecondToken, named only by the out NumberFormatParser.cs.
 internal class YearFormatPart : FormatPartBase

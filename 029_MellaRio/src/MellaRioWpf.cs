@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
+#if MELLARIO_CONNECTREQUEST_UNUSED // session 33 MR312: the record 2175 writer over the pivot connection CellValue5 (out); made only by the out SessionWriter, by no built file
 internal class ConnectRequestPacket : PacketBase
 {
   internal ConnectRequestPacket()
@@ -55,6 +56,7 @@ internal class ConnectRequestPacket : PacketBase
     Array.Copy((Array) BitConverter.GetBytes(range.lastRow), 0, (Array) this.Data, 26, 4);
   }
 }
+#endif
 internal partial class HandshakePacket : PacketBase
 {
   internal HandshakePacket(SheetContext context)

@@ -66,7 +66,7 @@ internal partial class ObjectDataContainer : EscherRecord
 
         while (state >= 0)
         {
-            if (!(anmm[state] is ObjectRecord))
+            if (!(anmm[state] is NoteRecord))
             {
                 break;
             }
@@ -133,7 +133,7 @@ internal partial class ObjectDataContainer : EscherRecord
 
         while (index >= 0)
         {
-            if (!(anmm[index] is ObjectRecord))
+            if (!(anmm[index] is NoteRecord))
             {
                 break;
             }

@@ -276,12 +276,12 @@ internal class TextBlock2 : ViewNode
 		SetIsHorizontalAuto(false);
 	}
 
-	public override int GetBaseOffset()
+	public override int GetTop()
 	{
 		return GetTopRaw();
 	}
 
-	public override void SetBaseOffset(int value)
+	public override void SetTop(int value)
 	{
 		SetTopRaw(value);
 		SetIsPinnedCore(true);

@@ -62,13 +62,13 @@ internal class TextWidthMeasurer : AutoFitBase
 				return this.PrimaryRange.IsSameKey(this.SecondaryRange);
 			}
 			int num = this.cell.ComputeIndex();
-			if (num == 15 || num < 0 || num >= this.cell.Context().Context().ExtendedFormats().Count)
+			if (num == 15 || num < 0 || num >= this.cell.Context().Context().Formats().Count)
 			{
 				return true;
 			}
 			CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().Sheets().rhx();
 			FontInfo2 defaultFont = defaultFormat.Rules();
-			CellFormat7 format = this.cell.Context().Context().ExtendedFormats().GetFormat(num);
+			CellFormat7 format = this.cell.Context().Context().Formats().GetFormat(num);
 			FontInfo2 font = format.ExistingRules();
 			if (font == null)
 			{
@@ -131,11 +131,11 @@ internal class TextWidthMeasurer : AutoFitBase
 	protected override void InitializeSecondary()
 	{
 		int num = this.cell.ComputeIndex();
-		if (num != 15 && num >= 0 && num < this.cell.Context().Context().ExtendedFormats().Count)
+		if (num != 15 && num >= 0 && num < this.cell.Context().Context().Formats().Count)
 		{
 			CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().Sheets().rhx();
 			FontInfo2 defaultFont = defaultFormat.Rules();
-			CellFormat7 format = this.cell.Context().Context().ExtendedFormats().GetFormat(num);
+			CellFormat7 format = this.cell.Context().Context().Formats().GetFormat(num);
 			FontInfo2 font = format.ExistingRules();
 			if (font == null)
 			{

@@ -49,6 +49,7 @@ internal partial class XmlPartWriter : PacketBase
 		package.Flush();
 	}
 
+#if MELLARIO_STYLEPART_UNUSED // session 33 MR312: writes the styles part through StyleXmlWriter (out: named by nothing else); no file calls this
 	internal void WritePackage(EvaluationContext context)
 	{
 		MemoryStream memoryStream = new MemoryStream();
@@ -74,6 +75,7 @@ internal partial class XmlPartWriter : PacketBase
 		data[1] = 8;
 		Array.Copy(memoryStream.GetBuffer(), 0, data, 16, (int)memoryStream.Length);
 	}
+#endif
 
 	internal void WriteHeader(BinaryStreamWriter writer)
 	{

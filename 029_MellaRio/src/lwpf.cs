@@ -126,6 +126,7 @@ internal class SearchOptions
 
 //=============================================================================
 
+#if MELLARIO_HUFFMANTREE_UNUSED // named by no file (no caller of its trees or DecodeSymbol); its bit reader InflateReader is held nowhere
 internal class HuffmanTree
 {
 	private static int maxBits;
@@ -324,3 +325,4 @@ internal class HuffmanTree
 		return fixedDistanceTree;
 	}
 }
+#endif

@@ -387,22 +387,23 @@ internal class BoundedValue : ViewNode
 		SetLeftRaw(value);
 	}
 
-	public override int Trailing
+	public override int GetTop()
 	{
-		get { return GetTopRaw(); }
-		set
-		{
-			if (value < 0 || value > 4000)
-			{
-				return;
-			}
-			SetTopRaw(value);
-		}
+		return GetTopRaw();
 	}
 
-	public override int Upper
+	public override void SetTop(int value)
 	{
-		get { return GetRightRaw(); }
+		if (value < 0 || value > 4000)
+		{
+			return;
+		}
+		SetTopRaw(value);
+	}
+
+	public override int GetRight()
+	{
+		return GetRightRaw();
 	}
 
 	public override void SetRight(int value)
@@ -414,17 +415,18 @@ internal class BoundedValue : ViewNode
 		SetRightRaw(value);
 	}
 
-	public override int Bottom
+	public override int GetBottom()
 	{
-		get { return GetBottomRaw(); }
-		set
+		return GetBottomRaw();
+	}
+
+	public override void SetBottom(int value)
+	{
+		if (value < 0 || value > 4000)
 		{
-			if (value < 0 || value > 4000)
-			{
-				return;
-			}
-			SetBottomRaw(value);
+			return;
 		}
+		SetBottomRaw(value);
 	}
 
 	public override FontInfo2 BuildDisplay()

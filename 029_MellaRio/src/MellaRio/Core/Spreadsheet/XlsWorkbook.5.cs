@@ -178,6 +178,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.LoadFromStream(A_2, null, A_4, A_3);
 		}
 
+#if MELLARIO_XMLREADER_UNUSED // session 33 MR312: the SpreadsheetML (XmlOpenType.MSExcel) load over BorderReader (out); no file calls this constructor (AppHost and Workbook make XlsWorkbook from files and streams only)
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, XmlReader A_2, XmlOpenType A_3) : base(A_0, A_1)
 		{
 			this.ContainsMacros = true;
@@ -222,6 +223,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.throwOnUnknownNames = throwOnUnknown;
 			this.fLoading = false;
 		}
+#endif
 
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, Stream A_2, ExcelParseOptions A_3, bool A_4, string A_5, ExcelVersion A_6) : base(A_0, A_1)
 		{

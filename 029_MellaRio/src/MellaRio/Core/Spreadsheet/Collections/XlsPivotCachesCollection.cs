@@ -209,13 +209,14 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		///</summary>
 		public object Clone( object parent )
 		{
-			PivotCacheCollection retVal = (PivotCacheCollection)base.MemberwiseClone();
+			XlsPivotCachesCollection retVal = (XlsPivotCachesCollection)base.MemberwiseClone();
 
-			retVal.Workbook = this.FindParentWorkbook( parent );
+			retVal.m_book = this.FindParentWorkbook( parent );
+			retVal.m_caches = new Dictionary<int, XlsPivotCache>();
 			foreach ( XlsPivotCache cache in m_caches.Values )
 			{
 				XlsPivotCache cloned = (XlsPivotCache)cache.Clone( retVal );
-				retVal.RegisterCache( cloned );
+				retVal.Add( cloned );
 			}
 			return retVal;
 		}
