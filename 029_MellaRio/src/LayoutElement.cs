@@ -5,7 +5,7 @@ using System.Collections;
 /// Owns the viewport and both item sets; Dispose releases the viewport and every CellTextStyle in
 /// either set.
 /// </summary>
-internal class LayoutElement : IPropertyHolder
+internal partial class LayoutElement : IPropertyHolder
 {
 	internal LayoutElement(PagePreview app, object parent, AreaKind kind)
 	{

@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-// SpreadsheetCursor: a chart element cursor over the ChartData chart model (out of the build with it); no built file names it.
-// ColorStop and HatchFill below are under #if (the built ColorStop is in MellaRio.Wpf.25.cs; HatchFill is named by no file).
-#if MELLARIO_SPREADSHEETCURSOR_CHARTDATA
 internal class SpreadsheetCursor : CacheBase
 {
     private CellLayout layout;
@@ -152,9 +149,7 @@ internal class SpreadsheetCursor : CacheBase
         this.disposed = true;
     }
 }
-#endif
 
-#if MELLARIO_COLORSTOP_GRADIENTSTOP2 // session 33 MR310: ColorStop a second time over LanvoDex's internal GradientStop2; its callers (ItemComparer2, GradientBrushBuilder2) use the IColorStyle copy in MellaRio.Wpf.25.cs
 internal class ColorStop : GradientStop2
 {
     private Color color;
@@ -199,9 +194,7 @@ internal class ColorStop : GradientStop2
         return true;
     }
 }
-#endif
 
-#if MELLARIO_HATCHFILL_UNUSED // session 33 MR310: the hatch/path/texture fill holder: named by no file (ColorParser's "HatchFill" is an XML element name), like its IHatchBrush and GradientBrushFactory (out)
 internal class HatchFill : IHatchBrush
 {
     private FillContext context;
@@ -272,7 +265,7 @@ internal class HatchFill : IHatchBrush
         switch (this.FillType())
         {
             case FillMode3.Gradient:
-                return this.PathBrush().GetBrush(path, (Pen)null, flag, brightness);
+                return this.PathBrush().CreateBrush(path, (Pen)null, flag, brightness);
             case FillMode3.Texture:
                 return this.TextureBrush().CreateBrush(path, brightness);
             case FillMode3.Hatch:
@@ -326,7 +319,7 @@ internal class HatchFill : IHatchBrush
         if (this.FillType() != other.FillType())
             return false;
         if (this.FillType() == FillMode3.Gradient)
-            return this.PathBrush().IsEqual(other.PathBrush());
+            return this.PathBrush().SameAs(other.PathBrush());
         if (this.FillType() == FillMode3.Hatch)
         {
             if (this.HatchBrush().HatchStyle != other.HatchBrush().HatchStyle)
@@ -382,4 +375,3 @@ internal class HatchFill : IHatchBrush
         this.disposed = true;
     }
 }
-#endif
