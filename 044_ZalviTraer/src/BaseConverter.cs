@@ -11,7 +11,7 @@ using LanvoDex.Widget;
 
 namespace ZalviTraer
 {
-    public abstract class BaseConverter
+    public abstract partial class BaseConverter
     {
         /// <summary>
         /// 指定加密

@@ -43,9 +43,9 @@ namespace ZalviTraer
             PdfTrueTypeFont awesomeFont = new PdfTrueTypeFont(font);
 
             //创建PdfFont对象，通过以下不同的构造函数生成不同的字体
-            PdfFont arial = new PdfCjkStandardFont(PdfCjkFontFamily.HeiseiKakuGothicW5, 10f);
-            PdfFont simsun = new PdfCjkStandardFont(PdfCjkFontFamily.SinoTypeSongLight, 10f);
-            PdfFont simheib = new PdfCjkStandardFont(PdfCjkFontFamily.HeiseiMinchoW3, 10f);
+            PdfFontBase arial = new PdfCjkStandardFont(PdfCjkFontFamily.HeiseiKakuGothicW5, 10f);
+            PdfFontBase simsun = new PdfCjkStandardFont(PdfCjkFontFamily.SinoTypeSongLight, 10f);
+            PdfFontBase simheib = new PdfCjkStandardFont(PdfCjkFontFamily.HeiseiMinchoW3, 10f);
 
             //创建正则表达式类的对象，用来检验字符串是否匹配该表达式支持的框
             Regex isChineseRegex = new Regex("[\u4e00-\u9fa5]");

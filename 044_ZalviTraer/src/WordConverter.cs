@@ -3,6 +3,7 @@ using WelriTec;
 using System.Configuration;
 using System.IO;
 using LanvoDex;
+using FileFormat = WelriTec.FileFormat;
 
 namespace ZalviTraer
 {

@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal class PageDescriptor : EventArgs
+internal partial class PageDescriptor : EventArgs
 {
 	private int pageIndex;
 
