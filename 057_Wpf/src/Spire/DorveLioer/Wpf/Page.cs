@@ -22,6 +22,7 @@ internal partial class Page : Canvas {
 	private DrawingGroup drawingGroup;
 	private DrawingImage drawingImage;
 	private List<Dictionary<string, Rect>> hrefBounds;
+	private List<Dictionary<string, BookmarkTarget>> bookmarkhyperlinkBounds;
 	public List<Dictionary<string, BookmarkTarget>> Bookmarkhyperlink {
 		get {
 			return bookmarkhyperlinkBounds;

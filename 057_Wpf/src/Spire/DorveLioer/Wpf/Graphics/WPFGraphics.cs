@@ -4,10 +4,12 @@ namespace Spire.DorveLioer.Wpf.Graphics
 {
     public sealed class WPFGraphicsState
     {
+#if DORVELIOER_WPF_GRAPHICSSTATE_UNUSED // the surface's state (GraphicsState) is held by no folder and nothing reads this field
         /// <summary>
         /// Stores graphics state
         /// </summary>
         internal GraphicsState NativeState;
+#endif
 
         /// <summary>
         /// Creates a new instance of GraphicsState
