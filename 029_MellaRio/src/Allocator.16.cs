@@ -138,6 +138,7 @@ internal partial class Allocator
         return null;
     }
 
+#if MELLARIO_CELLFINDER_UNUSED // called by no file; its finder CellFinder (out) reads the search options by names held nowhere (lmd/llx/lme/lma, ChartSeriesKind)
     public Cell FindCellByObject(object value, Cell after, SearchOptions options)
     {
         Cell resultCell;
@@ -153,6 +154,7 @@ internal partial class Allocator
 
         return resultCell;
     }
+#endif
 
     /// <summary>
     /// Returns the last non-blank cell of the given row, or null.

@@ -282,6 +282,7 @@ internal partial class Allocator : IEnumerable
         return table;
     }
 
+#if MELLARIO_RANGEWRITER_UNUSED // session 33 MR314: the data import over SheetRangeWriter (out): called only by the Write* methods of Allocator.7.cs (under #if), reached by nothing built (XlsWorksheet.InsertDataTable writes the cells itself)
     public int WriteTo(INamedCollection source, int row, int column, ParameterSet options)
     {
         return SheetRangeWriter.WriteCellRange(source, this, row, column, options);
@@ -304,4 +305,5 @@ internal partial class Allocator : IEnumerable
         INamedCollection source = new DataReaderRecordSource(dataReader, -1);
         return SheetRangeWriter.WriteCellRange(source, this, row, column, options);
     }
+#endif
 }

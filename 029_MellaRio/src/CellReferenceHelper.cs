@@ -148,6 +148,7 @@ internal class CellReferenceHelper
         }
 #endif
 
+#if MELLARIO_VALIDATION_UNUSED // session 33 MR314: over the data validation RangeValue (out with NodeCollection) - called by no file
         public static string[] GetOperandPair(RangeValue value, SheetContext context)
         {
             int row = 0;
@@ -176,6 +177,7 @@ internal class CellReferenceHelper
 
             return result;
         }
+#endif
 
         public static string FormatNameReference(NameRecord name, Workbook2 workbook)
         {

@@ -1,5 +1,4 @@
 using System.Drawing;
-using MellaRio.Core.Spreadsheet.Chart;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet;
 using System;

@@ -49,6 +49,7 @@ internal partial class CellTokenMapper
     }
 #endif
 
+#if MELLARIO_LISTBOX_UNUSED // session 33 MR314: the list box selection kind RepeatMode2 (declared nowhere); called only by the out WorksheetXmlReader2.15 (ParseMode4) and SheetXmlWriter7.2 (ToDisplayName), over the out list box FormulaRecord4 of Collections/
     internal static string ToDisplayName(RepeatMode2 mode)
     {
         switch (mode)
@@ -83,6 +84,7 @@ internal partial class CellTokenMapper
         }
         return (RepeatMode2)0;
     }
+#endif
 
     internal static bool MatchesKeyword(string value)
     {

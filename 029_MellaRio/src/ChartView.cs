@@ -1,7 +1,6 @@
 using MellaRio;
 using MellaRio.Core.Converter;
 using MellaRio.Core.Converter.Exporting.EMF;
-using MellaRio.Core.Graphics;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 

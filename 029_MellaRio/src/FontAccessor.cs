@@ -9,7 +9,6 @@ using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Charts;
 using System.Drawing;
 
-[System.Reflection.DefaultMember("Item")]
 internal class FontAccessor : XlsObject, IFont
 {
     private CellStyle12 m_firstFont;

@@ -741,6 +741,7 @@ return result;
 }
 #endif
 
+#if MELLARIO_VALIDATION_UNUSED // session 33 MR314: over the data validation RangeValue (out with NodeCollection) - called by no file
 public static string[] BuildRangeFormulaPair(RangeValue A_0, SheetContext A_1)
 {
 int row=0;
@@ -766,6 +767,7 @@ result[1]=encoder.Encode(0, altData, row, column, true);
 }
 return result;
 }
+#endif
 
 public static string BuildFormulaString(Workbook2 A_0, CellRecord A_1)
 {

@@ -2,9 +2,11 @@ using System.Collections;
 
 internal interface IRecordProperties
 {
+#if MELLARIO_FORMULAFLAGS_UNUSED // called by no built file; FormulaExpression.2 lacks both (its twin FormulaBuilder.cs holds them in the same slots as HasValidReferences/TryReadRangeTokens)
   bool IsEnabled();
 
   bool IsHidden();
+#endif
 
   bool IsReadOnly();
 

@@ -1,11 +1,11 @@
 using System;
 
 /// <summary>
-/// Disposing the host is the caller's duty, and Writer and Context are read-only.
+/// Disposing the host is the caller's duty, and Border and Context are read-only.
 /// </summary>
 internal interface ISessionHost : IDisposable
 {
-	BorderWriter Writer
+	BorderWriter Border
 	{
 		get;
 	}

@@ -945,11 +945,15 @@ internal enum EventKind : int
 /// </summary>
 internal partial interface IWorkbookObject : IDisposable
 {
+#if MELLARIO_WORKBOOKOBJECT_FLAGS_UNUSED // called through the interface by no file; which of the points' flags it names is settled by no twin (ShapeElement/LayoutNode hold no member of this name)
     bool GetIsInitialized();
+#endif
     bool GetIsDirty();
     void SetIsDirty(bool value);
+#if MELLARIO_WORKBOOKOBJECT_FLAGS_UNUSED // as above
     bool GetIsActive();
     void SetIsActive(bool value);
+#endif
     BrushHost GetBrushHost();
     BorderWriter GetController();
     IStreamReader GetEventRouter();

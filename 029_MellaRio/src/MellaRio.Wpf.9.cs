@@ -1,3 +1,4 @@
+using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 internal class PivotField2
 {
 	internal RecordList2 sheet;

@@ -79,17 +79,11 @@ internal class PairRecord : BiffRecordRaw, IRecordStorage
     }
 
     [SpecialName]
-    public override int MinimumRecordSize()
-    {
-        return 4;
-    }
+    public override int MinimumRecordSize => 4;
 
 
     [SpecialName]
-    public override int MaximumRecordSize()
-    {
-        return 4;
-    }
+    public override int MaximumRecordSize => 4;
     #endregion
    
 }

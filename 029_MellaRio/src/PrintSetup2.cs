@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Reflection;
 
-[DefaultMember("Item")]
 internal class PrintSetup2 : CollectionBase
 {
     internal Worksheet2 Owner;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Reflection;
 
-[DefaultMember("Item")]
 internal partial class ReferenceCollection : CollectionBase
 {
 	[System.Runtime.CompilerServices.SpecialName]

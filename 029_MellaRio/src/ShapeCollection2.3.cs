@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// The default member lets the collection be indexed through GetItem.
 /// </summary>
-[DefaultMember("Item")]
 internal partial class ShapeCollection2 : CollectionBase
 {
 	private object owner;

@@ -6,7 +6,6 @@ using MellaRio.Core;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Spreadsheet.AutoFilter;
 using MellaRio.Core.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Styles.IO;

@@ -23,7 +23,9 @@ internal class SearchOptions
 
 	private bool enabled = true;
 
+#if MELLARIO_SEARCHLOOKIN_UNUSED // the look-in kind: GetLayout/SetLayout are called by no file (CellFinder reads it as lmd(), held nowhere); ChartSeriesKind is held nowhere and no twin names it (MatchFinder.cs, out, has ScanState.GetLookIn, also held nowhere)
 	private ChartSeriesKind layout;
+#endif
 
 	private bool locked;
 
@@ -103,6 +105,7 @@ internal class SearchOptions
 		this.enabled = value;
 	}
 
+#if MELLARIO_SEARCHLOOKIN_UNUSED
 	public ChartSeriesKind GetLayout()
 	{
 		return this.layout;
@@ -112,6 +115,7 @@ internal class SearchOptions
 	{
 		this.layout = value;
 	}
+#endif
 
 	public bool GetLocked()
 	{

@@ -294,26 +294,27 @@ internal class ChartLabel : ViewNode
 		return Display;
 	}
 
-	public override bool Checked
+	public override bool GetIsEnabled()
 	{
-		get { return IsEnabled; }
-		set
+		return IsEnabled;
+	}
+
+	public override void SetIsEnabled(bool value)
+	{
+		if (IsEnabled == value)
 		{
-			if (IsEnabled == value)
-			{
-				return;
-			}
-			if (!value)
-			{
-				BuildDisplay().Tag(null);
-			}
-			else if (Display != null)
-			{
-				LayoutCursor cursor = new LayoutCursor(GetEnvironment(), Display.IntegerSize(), true);
-				Display.Tag(cursor);
-			}
-			IsEnabled = value;
+			return;
 		}
+		if (!value)
+		{
+			BuildDisplay().Tag(null);
+		}
+		else if (Display != null)
+		{
+			LayoutCursor cursor = new LayoutCursor(GetEnvironment(), Display.IntegerSize(), true);
+			Display.Tag(cursor);
+		}
+		IsEnabled = value;
 	}
 
 	public LockMode Format()

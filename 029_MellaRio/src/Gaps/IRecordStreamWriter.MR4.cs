@@ -19,5 +19,10 @@ namespace MellaRio.Core.Spreadsheet
 {
     public partial class XlsPageSetupBase : IRecordStreamWriter
     {
+        // FillStream is internal (it takes the internal DataProvider/IEncryptor, as FillStreamStart); the list reaches it here.
+        int IRecordStreamWriter.FillStream(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition)
+        {
+            return FillStream(writer, provider, encryptor, streamPosition);
+        }
     }
 }

@@ -32,8 +32,6 @@ global using CellScope = global::MellaRio.AlertStyleType;
 // (Workbook3's BookModel, ArrayOperation) are WorkbookOptions2.
 global using Workbook3 = global::Workbook2;
 global using ArrayOperation = global::WorkbookOptions2;
-// Workbook3's package content index (its ActiveSheet field, OptionalPart): Workbook2's ContentIndex.
-global using OptionalPart = global::ContentIndex;
 // BitHelper: the token scanners' and encoders' name for the cell-reference byte codec CellRefCodec (src/CellRefCodec.cs).
 global using BitHelper = global::CellRefCodec;
 // The cell format (XF) class under the name of its CellFormat11.cs rendering (StyleCollection.2, ForwardingContext).

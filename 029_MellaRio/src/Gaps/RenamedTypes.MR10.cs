@@ -4,9 +4,6 @@
 global using TokenKind3 = global::TokenKind;
 // NumberFormatId = FunctionId: the same kind of list (number format kinds, subtotal functions, Value0..Value72 by number).
 global using NumberFormatId = global::FunctionId;
-// CellChar = TokenKind: ShapeFormat.2 switches on Type7, Type8, Type10 ... exactly as ChartFormat does on Kind7, Kind8, Kind10
-// (chart type numbers); its other callers name chart types (Pie, Doughnut, Stock..., Surface...) and KindN.
-global using CellChar = global::TokenKind;
 // PeriodKind, CellFont = FontSizeIndex: the dynamic auto-filter type (see Gaps/FontSizeIndex.MR10.cs).
 global using PeriodKind = global::FontSizeIndex;
 global using CellFont = global::FontSizeIndex;

@@ -9,7 +9,6 @@ global using ResolveResult = global::CompressionLevel2;
 global using TrendType2 = global::ArchiveFlag;
 // The base of the operator and function tokens under the names its other renderings use (FormulaOperatorPtg.cs).
 global using FormulaTokenBase = global::FormulaOperatorPtg;
-global using PtgBase = global::FormulaOperatorPtg;
 // The range tokens' interface under the name some of its users give it.
 global using IRangeProvider = global::IRangeResolver;
 // The range tokens' bounds interface under the name the name-token (ExternNamePtg.cs) gives it.

@@ -1808,7 +1808,7 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         ///
         /// <returns>Actual array size.</returns>
-        public int FillStream(System.IO.BinaryWriter writer, DataProvider provider, IEncryptor encryptor,
+        internal int FillStream(System.IO.BinaryWriter writer, DataProvider provider, IEncryptor encryptor,
             int streamPosition)
         {
             int pos = FillStreamStart(writer, provider, encryptor, streamPosition);

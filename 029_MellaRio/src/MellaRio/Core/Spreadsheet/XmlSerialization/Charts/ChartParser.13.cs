@@ -4,7 +4,6 @@ using System.Xml;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Utilities;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet;

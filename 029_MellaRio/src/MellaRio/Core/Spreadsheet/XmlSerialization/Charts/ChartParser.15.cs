@@ -8,7 +8,6 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.XmlReaders;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 
-using MellaRio.Core.Constants;
 using MellaRio.Core.Spreadsheet;
 
 namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts

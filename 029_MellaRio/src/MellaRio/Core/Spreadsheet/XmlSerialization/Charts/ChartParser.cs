@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using MellaRio.Core.Spreadsheet.Chart;
 using MellaRio.Core.Interfaces;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.XmlReaders;
@@ -55,7 +54,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
         /// </summary>
         /// <param name="reader">The reader.</param>
         /// <param name="chart">The chart.</param>
-        public void ParseChart(XmlReader reader, XlsChart chart, RelationsCollection relations)
+        internal void ParseChart(XmlReader reader, XlsChart chart, RelationsCollection relations)
         {
             IChartFrameFormat chartArea;
             string elementName;
