@@ -12,7 +12,7 @@ internal partial class Cell
         }
     }
 
-    public override string ToString3()
+    public override string ToString()
     {
         StringBuilder builder = new StringBuilder();
         builder.Append(RecordTableEnumerator.b("", 6));

@@ -812,7 +812,7 @@ internal class CellFormat3 : ViewNode
 		}
 	}
 
-	public override FontInfo2 BuildNode()
+	public override FontInfo2 BuildDisplay()
 	{
 		SheetContext context = GetEnvironment();
 		if (Display == null && GetIndex() == -1 && owner is TabState)

@@ -57,7 +57,7 @@ internal partial class CellFormatOptions : DrawingObject
 		return (ZoomLevel2)Context.aubf().axqh((ushort)468, 1);
 	}
 
-	public void Style(ZoomLevel2 value)
+	public void Style26(ZoomLevel2 value)
 	{
 		Context.aubf().axqi((ushort)468, (PropertyKind)0, (object)(int)value);
 	}

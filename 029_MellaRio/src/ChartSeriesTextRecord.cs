@@ -64,9 +64,9 @@ internal class ChartSeriesTextRecord : BiffRecordRaw, IRecordStorage
 	/// <summary>
 	/// Gets length of the fixed record data part
 	/// </summary>
-	public override int GetTextTypeId()
+	public override int MinimumRecordSize
 	{
-        return TextTypeId;
+        get { return TextTypeId; }
 	}
     #endregion
 

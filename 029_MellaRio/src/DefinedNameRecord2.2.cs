@@ -555,7 +555,7 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 	/// Clones this instance.
 	/// </summary>
 	/// <returns></returns>
-	public override object CloneRecord()
+	public override object Clone()
 	{
 		DefinedNameRecord2 newRecord = (DefinedNameRecord2)base.Clone();
 		newRecord.SetFormulaTokens(ArrayCloner.qxt(m_arrFormulaTokens));

@@ -110,7 +110,7 @@ internal class ShapePainter4 : ShapeRenderer4
 	{
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		int left = (int)Shape.getX();
 		int top = (int)Shape.getY();
@@ -214,7 +214,7 @@ internal class ShapeOutline : ShapeRenderer4
 	/// Builds a block-arrow outline from up to two adjustments, each in 21600 units. For example,
 	/// with a width of 100 and a first value of 5400, headStart is 100 - 5400/21600*100 = 75.
 	/// </summary>
-	internal override System.Drawing.Drawing2D.GraphicsPath GetPath(RectangleF bounds)
+	internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(RectangleF bounds)
 	{
 		float shaftHeight = 1f;
 		float headStart = 1f;

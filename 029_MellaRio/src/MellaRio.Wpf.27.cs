@@ -378,7 +378,7 @@ internal class GuidedShape : ShapeRenderer4
 	{
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		// Position and size are cut to whole units before drawing, so fractional parts are
 		// dropped.

@@ -19,7 +19,10 @@ Code117=0x75,Code118=0x76,Code119=0x77,Code120=0x78,Code121=0x79,Code122=0x7a,Co
 Code124=0x7c,Code125=0x7d,Code126=0x7e,Code127=0x7f,Code128=0x80,Code129=0x81,Code130=0x82,
 Code131=0x83,Code132=0x84,Code133=0x85,Code134=0x86,Code135=0x87,Code136=0x88;}
 internal class FlagSet{private uint flags;
+#if MELLARIO_FLAGSET_UNUSED // HasFlag/SetFlag: called by no file (FlagSet only passes as null); FlagValue is declared nowhere
   internal bool HasFlag(FlagValue flag){
   return((flags&(uint)flag)!=0);}
   internal void SetFlag(FlagValue flag){
-  flags|=(uint)flag;}}
+  flags|=(uint)flag;}
+#endif
+}

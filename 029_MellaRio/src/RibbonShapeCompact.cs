@@ -41,7 +41,7 @@ internal class RibbonShapeCompact:ShapeRenderer4
 		private static readonly PointPair[] textRectangles;
 
 
-		internal override void Draw()
+		internal override void Render()
 		{
 				int left;
 				left=(int) Shape.getX();

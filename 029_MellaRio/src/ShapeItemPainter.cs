@@ -25,7 +25,7 @@ private static void DrawFrame(Canvas canvas, Shape shape) {
     }
 }
 
-internal override void ArrangeContent() {
+internal override void RenderContent() {
     DrawFrame(Canvas, Shape);
     RectangleF a = Shape.getBoundsRect();
     // Shrinks the text area by half the border weight so the label stays inside the stroke.

@@ -31,7 +31,7 @@ internal partial class ShapeRenderer3 : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         int x = (int)this.Shape.getX();
         int y = (int)this.Shape.getY();

@@ -41,7 +41,7 @@ internal class SharedAreaPtg : RelativeRefPtg
         }
     }
 
-    public override bool FirstRow
+    public override bool IsRowRelative
     {
         get
         {
@@ -128,7 +128,7 @@ internal class SharedAreaPtg : RelativeRefPtg
         return MellaRio.Core.Parser.Biff_Records.Formula.FormulaToken.tRef2;
     }
 
-    protected override MellaRio.Core.Parser.Biff_Records.Formula.Ptg ConvertPtgTo(RelativeRefPtg ptg, int externSheetIndex,
+    protected override MellaRio.Core.Parser.Biff_Records.Formula.Ptg MoveToSheet(RelativeRefPtg ptg, int externSheetIndex,
             System.Drawing.Rectangle cloneParentRange, int currentSheet, int iFromRow, int iFromCol, MellaRio.Core.Spreadsheet.XlsWorkbook parentWorkbook)
     {
         return Offset(iFromRow, iFromCol,parentWorkbook);

@@ -40,7 +40,7 @@ internal class WaveRibbonShape:ShapeRenderer4
 		private static readonly PointPair[] textRectangles;
 
 
-		internal override void Draw()
+		internal override void Render()
 		{
 				int left;
 				left=(int) Shape.getX();

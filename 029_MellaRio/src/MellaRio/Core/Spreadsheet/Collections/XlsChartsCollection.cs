@@ -129,9 +129,9 @@ namespace MellaRio.Core.Spreadsheet.Collections
             CollectionExtended<IChart>.ChangeName(this.hash, args);
         }
 
-        protected override void OnClear()
+        protected override void OnClearComplete()
         {
-            base.OnClear();
+            base.OnClearComplete();
             this.hash.Clear();
         }
 
