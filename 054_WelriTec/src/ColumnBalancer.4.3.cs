@@ -15,6 +15,7 @@ internal partial class ColumnBalancer : LayoutBase
             htz = item;
             if (item == null)
             {
+                hub = true;
                 return null;
             }
 

@@ -184,20 +184,19 @@ internal partial class PictureLayouter
 {
 	/// <summary>
 	/// The block the picture layouter builds for its item (Layout returns it): PictureLayouter.2/.9/.10/.11 name it
-	/// PageBounds, PictureLayouter.4 LayoutResult.
+	/// PageBounds, PictureLayouter.4 LayoutResult: the element the layouter pass builds (eie), which the column balancer reads
+	/// from the child layouter it placed (CurrentBlock, ColumnBalancer.5.3), as ColumnBalancer's PageBounds.
 	/// </summary>
-	private LayoutBlock m_block;
-
 	private LayoutBlock PageBounds
 	{
-		get { return m_block; }
-		set { m_block = value; }
+		get { return eie; }
+		set { eie = value; }
 	}
 
 	private LayoutBlock LayoutResult
 	{
-		get { return m_block; }
-		set { m_block = value; }
+		get { return eie; }
+		set { eie = value; }
 	}
 }
 

@@ -191,7 +191,7 @@ namespace WelriTec
 	/// <summary>
 	/// The laid-out pages of a rendered document.
 	/// </summary>
-	public class PageList
+	public partial class PageList
 	{
 		private readonly List<PageLayoutCalculator> pages;
 
