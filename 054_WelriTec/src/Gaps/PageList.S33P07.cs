@@ -5,6 +5,7 @@
 // Children()); a block's text is its TextRange's or TextSegment's Text (DocumentLayoutHelper.2.cs:84-93), its bounds Bounds().
 using System.Collections.Generic;
 using System.Drawing;
+using WelriTec.Fields;
 
 namespace WelriTec
 {

@@ -867,7 +867,7 @@ namespace Spire.DorveLioer.Wpf
         {
             if (startindex > altPageCount)
                 throw new IndexOutOfRangeException("index was out of bounds!");
-            return LoadedDocument.SaveToImages(startindex - 1, PageImageType);
+            return PageImages.ToBitmapSource(LoadedDocument.SaveToImages(startindex - 1, PageImageType));
         }
 
         /// <summary>
@@ -888,7 +888,7 @@ namespace Spire.DorveLioer.Wpf
                 throw new IndexOutOfRangeException("index was out of bounds!");
             if (startIndex > endIndex)
                 throw new ArgumentException("Start index can't be greater than end index!");
-            return LoadedDocument.SaveToImages(startIndex - 1, endIndex, PageImageType);
+            return PageImages.ToBitmapSources(LoadedDocument.SaveToImages(startIndex - 1, endIndex, PageImageType));
         }
 
         #endregion

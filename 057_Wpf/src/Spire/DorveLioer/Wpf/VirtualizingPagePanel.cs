@@ -165,8 +165,8 @@ namespace Spire.DorveLioer.Wpf
         {
             InitializeComponent();
 
-            defaultCursor = new Cursor(new MemoryStream(DorveLioer.Wpf.ResourceStream.isbook));
-            highlightCursor = new Cursor(new MemoryStream(DorveLioer.Wpf.ResourceStream.HelpCSharp));
+            defaultCursor = new Cursor(new MemoryStream(Spire.DorveLioer.Wpf.ResourceStream.isbook));
+            highlightCursor = new Cursor(new MemoryStream(Spire.DorveLioer.Wpf.ResourceStream.HelpCSharp));
             this.VerticalAlignment = VerticalAlignment.Top;
             this.Background = Brushes.White;
         }

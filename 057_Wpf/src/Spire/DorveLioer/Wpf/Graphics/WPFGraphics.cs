@@ -162,7 +162,7 @@ namespace Spire.DorveLioer.Wpf.Graphics
             }
         }
     }
-    public sealed class WpfFontFamily
+    public sealed partial class WpfFontFamily
     {
         /// <summary>
         /// Gets font name
