@@ -1,5 +1,6 @@
 internal class ObjectRegistry
 {
+#if MELLARIO_OBJECTREGISTRY_UNUSED // SetEntry/GetEntry: called by no file; their key type PropertyKey2 is declared nowhere
 	internal void SetEntry(PropertyKey2 key, object value)
 	{
 		if (entries.ContainsKey(key))
@@ -13,6 +14,7 @@ internal class ObjectRegistry
 	{
 		return entries[key];
 	}
+#endif
 
 	internal System.Collections.Hashtable entries = new System.Collections.Hashtable();
 }

@@ -328,6 +328,7 @@ internal partial class ShapeCollection : CollectionBase
 		return shape;
 	}
 
+#if MELLARIO_STYLEDSHAPE_UNUSED // both AddStyledShape overloads: called by no file; their ShapeSpec is declared nowhere
 	public DrawingObject AddStyledShape(ShapeSpec spec, string name, string text, int number, bool enabled, bool flag, int x, int y, int width, int height)
 	{
 		if (!IsInChart)
@@ -362,6 +363,7 @@ internal partial class ShapeCollection : CollectionBase
 		Register(shape);
 		return shape;
 	}
+#endif
 
 	public WorksheetAccessor AddRectangle(int row, int rowOffset, int column, int columnOffset, int height, int width)
 	{

@@ -148,6 +148,7 @@ internal class FontData : ICloneable
         return Convert.ToSingle(nSize);
     }
 
+#if MELLARIO_FONTDATA_UNUSED // called by no file (ToFont reads the instance GetCharSet); MellaRio.ExcelFont is held nowhere
     /// <summary>
     /// Gives null when the internal font is not an XlsFont, so ToFont then uses the constructor
     /// without a character set.
@@ -161,6 +162,7 @@ internal class FontData : ICloneable
         }
         return null;
     }
+#endif
 
     internal System.Drawing.Font ToFont()
     {

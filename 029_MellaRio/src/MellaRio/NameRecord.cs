@@ -8,6 +8,7 @@ namespace MellaRio {
             iws = 48;
         }
 
+#if MELLARIO_NAMERECORD_UNUSED // called by no file; its font entry type is LanvoDex-internal
 		internal void BuildNameRecord(FontEntry A_0) {
             string name = A_0.agnm;
             iwr = new byte[12 + name.Length * 2];
@@ -36,5 +37,6 @@ namespace MellaRio {
             int offset = 8;
             BinaryCodec.WriteString(iwr, ref offset, A_0.agnm);
         }
+#endif
     }
 }

@@ -11,6 +11,7 @@ namespace MellaRio.Core.Spreadsheet
 {
 	public partial class XlsWorkbook : XlsObject, IWorkbook
 	{
+#if MELLARIO_SORTER_UNUSED // the workbook sorter: GetSorter is called by no file; DataSorter is held nowhere
 		internal DataSorter GetSorter()
 		{
 			if (this.dataSorter == null)
@@ -19,6 +20,7 @@ namespace MellaRio.Core.Spreadsheet
 			}
 			return this.dataSorter;
 		}
+#endif
 
         /// <summary>
 		/// Pass all the Workbook content to the clipboard buffer so it can be used for cut/copy paste operations

@@ -224,7 +224,9 @@ namespace MellaRio.Core.Spreadsheet
         private CompatibilityRecord compatibility;
         private Stream sstStream;
         private bool hasInlineStrings;
+#if MELLARIO_SORTER_UNUSED // the workbook sorter: GetSorter is called by no file; DataSorter is held nowhere
         private MellaRio.Core.Spreadsheet.Sorting.DataSorter dataSorter;
+#endif
         private bool isConverted;
         private List<Stream> preservedPivotCaches;
         private ExcelParseOptions parseOptions;
