@@ -1098,6 +1098,7 @@ internal class ShapeConverter {
                 return BlendDirection2.Default;
         }
     }
+#if MELLARIO_MAPDASHKIND_UNUSED // called by no file; its PrintMode is declared nowhere
     /// <summary>
     /// Codes outside 1 to 4 map to Flat.
     /// </summary>
@@ -1115,6 +1116,7 @@ internal class ShapeConverter {
                 return PrintMode.Flat;
         }
     }
+#endif
 
     /// <summary>
     /// Unknown arrow kinds map to Triangle, not None.

@@ -42,10 +42,12 @@ internal class AreaErr3dPtg : Area3DPtg, IRangeResolver
       return workbook == null ? "#REF!" : string.Format("{0}!#REF!", (object) arFullAddress, (object) "#REF!");
     }
 
+#if MELLARIO_AREAERR3D_GETSIZE_UNUSED // called by no file; no base declares GetSize() (the size class 1-3, not Ptg.GetSize(version)'s byte count)
     public override int GetSize()
     {
       return FormulaToken2PtgSize(this.TokenCode);
     }
+#endif
 
     public override Ptg Offset(int row1, int row2, int col1, int col2, Rectangle rectDestination, int iSheetIndex, Rectangle rectSource, out bool actionTaken, XlsWorkbook book)
     {

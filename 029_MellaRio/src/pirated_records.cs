@@ -51,10 +51,12 @@ internal class RawBiffRecord : RawDataRecord, ICloneable
     public RawBiffRecord(int A_0)
         : base(A_0)
     { }
+#if MELLARIO_RAWBIFF_ISUNKNOWN_UNUSED // called by no file; no base declares IsUnknown
     public override bool IsUnknown()
     {
         return true;
     }
+#endif
     public int ReadCode()
     {
         return RecordCode;
@@ -163,12 +165,14 @@ internal class ExternNameRecord : RawDataRecord
     /// User defined means any flag set other than BuiltIn alone; a record with no flags is not user
     /// defined.
     /// </summary>
+#if MELLARIO_EXTERNNAME_ISUSERDEFINED_UNUSED // called by no file; no base declares IsUserDefined
     public override bool IsUserDefined()
     {
         if (m_optFlags != OptionFlags.None)
             return m_optFlags != OptionFlags.BuiltIn;
         return false;
     }
+#endif
     #region Option Properties
     public bool IsBuiltIn()
     {
