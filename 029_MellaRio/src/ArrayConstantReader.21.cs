@@ -57,11 +57,11 @@ internal partial struct ArrayConstantReader
         }
         else if (horizontal)
         {
-            limit = (int)axis.Owner2().HeaderBandHost().aehi();
+            limit = (int)axis.Owner2().HeaderBandHost().Width();
         }
         else
         {
-            limit = (int)axis.Owner2().HeaderBandHost().aehk();
+            limit = (int)axis.Owner2().HeaderBandHost().Inset();
         }
 
         while (axis.PrintGridlines() && values.Count > 3 && extent > limit && limit != 0)

@@ -50,12 +50,12 @@ internal partial class AxisScaleSolver
 						group.MarkerFormat().Border().SetColor(lineColor);
 						// With no marker style yet, the fill is left empty for hollow indices, so
 						// some automatic markers are drawn as outlines only.
-						group.MarkerFormat().Fill().SetColor(IsHollowIndex(seriesIndex) ? Color.Empty : lineColor);
+						group.MarkerFormat().Fill().ApplySecondaryColor(IsHollowIndex(seriesIndex) ? Color.Empty : lineColor);
 					}
 					else if (style != ImageFormat2.Automatic)
 					{
 						group.MarkerFormat().Border().SetColor(lineColor);
-						group.MarkerFormat().Fill().SetColor(IsOutlineStyle(group.MarkerFormat().GetStyle()) ? Color.Empty : lineColor);
+						group.MarkerFormat().Fill().ApplySecondaryColor(IsOutlineStyle(group.MarkerFormat().GetStyle()) ? Color.Empty : lineColor);
 					}
 					// This runs after recolouring, so a marker picks up its automatic shape only
 					// once its colours are set.
@@ -78,7 +78,7 @@ internal partial class AxisScaleSolver
 					if (group.MarkerFormat().GetStyle() != ImageFormat2.Automatic)
 					{
 						group.MarkerFormat().Border().SetColor(Color.Black);
-						group.MarkerFormat().Fill().SetColor(lineColor);
+						group.MarkerFormat().Fill().ApplySecondaryColor(lineColor);
 					}
 					// Markers in selected groups are always forced to Format3, whatever style they
 					// had.
@@ -109,7 +109,7 @@ internal partial class AxisScaleSolver
 						pointLineIndex += 8;
 					}
 					Color pointLineColor = A_0.GetPalette(group.IsSelected()).GetColor(pointLineIndex);
-					point.PageSetup().SetColor(pointAreaColor);
+					point.PageSetup().ApplySecondaryColor(pointAreaColor);
 
 					if (!group.IsSelected())
 					{
@@ -125,14 +125,14 @@ internal partial class AxisScaleSolver
 							if (style == ImageFormat2.None)
 							{
 								point.FormatCache().Border().SetColor(pointLineColor);
-								point.FormatCache().Fill().SetColor(IsHollowIndex(pointIndex) ? Color.Empty : pointLineColor);
+								point.FormatCache().Fill().ApplySecondaryColor(IsHollowIndex(pointIndex) ? Color.Empty : pointLineColor);
 							}
 							else if (style != ImageFormat2.Automatic)
 							{
 								// An explicit point style is coloured from the series line colour,
 								// not the per-point colour used in the None branch above.
 								point.FormatCache().Border().SetColor(lineColor);
-								point.FormatCache().Fill().SetColor(IsOutlineStyle(point.FormatCache().GetStyle()) ? Color.Empty : lineColor);
+								point.FormatCache().Fill().ApplySecondaryColor(IsOutlineStyle(point.FormatCache().GetStyle()) ? Color.Empty : lineColor);
 							}
 							if (point.FormatCache().GetStyle() == ImageFormat2.None)
 							{
@@ -153,7 +153,7 @@ internal partial class AxisScaleSolver
 							if (point.FormatCache().GetStyle() != ImageFormat2.Automatic)
 							{
 								point.FormatCache().Border().SetColor(pointLineColor);
-								point.FormatCache().Fill().SetColor(Color.Black);
+								point.FormatCache().Fill().ApplySecondaryColor(Color.Black);
 							}
 							point.FormatCache().SetStyle(ImageFormat2.Format3);
 						}
@@ -161,7 +161,7 @@ internal partial class AxisScaleSolver
 				}
 				else
 				{
-					point.PageSetup().SetColor(areaColor);
+					point.PageSetup().ApplySecondaryColor(areaColor);
 
 					if (!group.IsSelected())
 					{
@@ -179,12 +179,12 @@ internal partial class AxisScaleSolver
 								point.FormatCache().Border().SetColor(lineColor);
 								// Points that share series colours also choose hollowness and
 								// marker kind by series index, so all points of a series match.
-								point.FormatCache().Fill().SetColor(IsHollowIndex(seriesIndex) ? Color.Empty : lineColor);
+								point.FormatCache().Fill().ApplySecondaryColor(IsHollowIndex(seriesIndex) ? Color.Empty : lineColor);
 							}
 							else if (style != ImageFormat2.Automatic)
 							{
 								point.FormatCache().Border().SetColor(lineColor);
-								point.FormatCache().Fill().SetColor(IsOutlineStyle(point.FormatCache().GetStyle()) ? Color.Empty : lineColor);
+								point.FormatCache().Fill().ApplySecondaryColor(IsOutlineStyle(point.FormatCache().GetStyle()) ? Color.Empty : lineColor);
 							}
 							if (point.FormatCache().GetStyle() == ImageFormat2.None)
 							{
@@ -205,7 +205,7 @@ internal partial class AxisScaleSolver
 							if (point.FormatCache().GetStyle() != ImageFormat2.Automatic)
 							{
 								point.FormatCache().Border().SetColor(Color.Black);
-								point.FormatCache().Fill().SetColor(lineColor);
+								point.FormatCache().Fill().ApplySecondaryColor(lineColor);
 							}
 							point.FormatCache().SetStyle(ImageFormat2.Format3);
 						}

@@ -271,7 +271,7 @@ internal partial struct BarChartLayout
 
                 // One pixel is taken off for the border here and given back in the rectangle
                 // below, so bordered bars end up at the computed height.
-                if (point.GetMainController().HasBorder())
+                if (point.GetMainController().HasVisibleLine())
                 {
                     barHeight--;
                 }

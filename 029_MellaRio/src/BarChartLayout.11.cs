@@ -264,7 +264,7 @@ internal partial struct BarChartLayout
                 }
 
                 // Shrinks by one pixel so the outline stays within the stacked extent.
-                if (point.GetMainController().HasOutline())
+                if (point.GetMainController().HasVisibleLine())
                 {
                     height--;
                 }

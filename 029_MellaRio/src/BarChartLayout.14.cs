@@ -18,8 +18,8 @@ internal partial struct BarChartLayout
 		ArrayList placements = new ArrayList();
 		// Each category takes an equal share of the plot extent; with A_4 = 4 and an extent of
 		// 400, a category is 100 wide.
-		float categoryWidth = A_1.HeaderBandHost().aehi() / A_4;
-		float barWidth = A_1.HeaderBandHost().aehi(false, A_4, segmentCount);
+		float categoryWidth = A_1.HeaderBandHost().Width() / A_4;
+		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, A_4, segmentCount);
 		float depth = A_1.HeaderBandHost().aehn();
 		// GapVertical is a percentage of one bar's width, so 150 with a bar width of 20 gives a
 		// gap of 30. Half of it goes before the first bar of each category.
@@ -51,7 +51,7 @@ internal partial struct BarChartLayout
 				// rather than closing up.
 				float seriesOffset = seriesPosition * barWidth;
 				float x = categoryWidth * row + gap / 2f + seriesOffset;
-				x = A_1.HeaderBandHost().aehg() + x;
+				x = A_1.HeaderBandHost().Left() + x;
 				SampleCollection2 samples = current.Points();
 				int sampleIndex = row;
 				// When the category axis is fitted to the page, points are read from the far end,
@@ -70,7 +70,7 @@ internal partial struct BarChartLayout
 				// The bar length is the distance from A_3 to the axis-mapped value, as a fraction
 				// of the axis span, scaled to the plot extent. The span LeftMargin - BottomMargin
 				// must not be zero, or the length becomes infinite or NaN.
-				float length = (float)RenderHelpers.SubtractWithPrecision(A_3, baseValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
+				float length = (float)RenderHelpers.SubtractWithPrecision(A_3, baseValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				// A value axis fitted to the page grows bars the other way, so the sign flips.
 				if (valueAxis.FitToPage())
 				{
@@ -108,8 +108,8 @@ internal partial struct BarChartLayout
 		int last = (int)categoryAxis.BottomMargin();
 		ValueRange range = categoryAxis.Kind();
 		int categoryCount = LabelRenderer.GetUnitDifference(range, first, last, A_1.IsDirty()) + 1;
-		float categoryWidth = A_1.HeaderBandHost().aehi() / categoryCount;
-		float barWidth = A_1.HeaderBandHost().aehi(false, categoryCount, segmentCount);
+		float categoryWidth = A_1.HeaderBandHost().Width() / categoryCount;
+		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, categoryCount, segmentCount);
 		float depth = A_1.HeaderBandHost().aehn();
 		float gap = barWidth * A_1.GapVertical() / 100f;
 		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
@@ -128,7 +128,7 @@ internal partial struct BarChartLayout
 			categoryValue = LabelRenderer.TruncateToUnit(range, categoryValue, A_1.IsDirty());
 			int slot = LabelRenderer.GetUnitDifference(range, categoryValue, (int)categoryAxis.BottomMargin(), A_1.IsDirty());
 			float start = (float)(categoryWidth * slot);
-			start += A_1.HeaderBandHost().aehg() + gap / 2f;
+			start += A_1.HeaderBandHost().Left() + gap / 2f;
 			IList series = segments.GetSortedCopy();
 			double plotState = 1.0;
 			for (int index = 0; index < series.Count; index++)
@@ -154,7 +154,7 @@ internal partial struct BarChartLayout
 					continue;
 				}
 				double baseValue = valueAxis.ToLog(node.GetWidthValue());
-				float length = (float)RenderHelpers.SubtractWithPrecision(A_3, baseValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
+				float length = (float)RenderHelpers.SubtractWithPrecision(A_3, baseValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				if (valueAxis.FitToPage())
 				{
 					length = -length;
@@ -196,11 +196,11 @@ internal partial struct BarChartLayout
 		// is measured from depends on whether the value axis is fitted to the page.
 		if (!valueAxis.FitToPage())
 		{
-			origin = A_1.HeaderBandHost().aehh() - (float)Math.Abs((valueAxis.BottomMargin() - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin())) * A_1.HeaderBandHost().aehk();
+			origin = A_1.HeaderBandHost().Top() - (float)Math.Abs((valueAxis.BottomMargin() - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin())) * A_1.HeaderBandHost().Inset();
 		}
 		else
 		{
-			origin = A_1.HeaderBandHost().aehh() - (float)Math.Abs((valueAxis.LeftMargin() - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin())) * A_1.HeaderBandHost().aehk();
+			origin = A_1.HeaderBandHost().Top() - (float)Math.Abs((valueAxis.LeftMargin() - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin())) * A_1.HeaderBandHost().Inset();
 		}
 		if (categoryAxis.Orientation() == Orientation2.Vertical)
 		{
@@ -208,10 +208,10 @@ internal partial struct BarChartLayout
 			return;
 		}
 		ArrayList placements = new ArrayList();
-		float categoryWidth = A_1.HeaderBandHost().aehi() / A_3;
+		float categoryWidth = A_1.HeaderBandHost().Width() / A_3;
 		// Stacked bars share one slot per category, so the bar width is computed for a single
 		// series.
-		float barWidth = A_1.HeaderBandHost().aehi(false, A_3, 1);
+		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, A_3, 1);
 		float depth = A_1.HeaderBandHost().aehn();
 		float gap = barWidth * A_1.GapVertical() / 100f;
 		for (int category = 0; category < A_3; category++)
@@ -221,7 +221,7 @@ internal partial struct BarChartLayout
 			{
 				row = A_3 - 1 - category;
 			}
-			float x = A_1.HeaderBandHost().aehg() + categoryWidth * row + gap / 2f;
+			float x = A_1.HeaderBandHost().Left() + categoryWidth * row + gap / 2f;
 			ArrayList pending = new ArrayList();
 			for (int index = 0; index < series.Count; index++)
 			{
@@ -253,11 +253,11 @@ internal partial struct BarChartLayout
 				{
 					value -= baseline;
 				}
-				float length = (float)value / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
+				float length = (float)value / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				// The segment starts at end - length from the origin. For a span of 100, an extent
 				// of 200, a cumulative of 30 and a value of 10, end is 60, length is 20, and the
 				// segment begins 40 from the origin.
-				float end = (float)(cumulative - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
+				float end = (float)(cumulative - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				float top;
 				if (!valueAxis.FitToPage())
 				{
@@ -309,8 +309,8 @@ internal partial struct BarChartLayout
 		int last = (int)categoryAxis.BottomMargin();
 		ValueRange range = categoryAxis.Kind();
 		int categoryCount = LabelRenderer.GetUnitDifference(range, first, last, A_1.IsDirty()) + 1;
-		float categoryWidth = A_1.HeaderBandHost().aehi() / categoryCount;
-		float barWidth = A_1.HeaderBandHost().aehi(false, categoryCount, 1);
+		float categoryWidth = A_1.HeaderBandHost().Width() / categoryCount;
+		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, categoryCount, 1);
 		float depth = A_1.HeaderBandHost().aehn();
 		float gap = barWidth * A_1.GapVertical() / 100f;
 		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
@@ -326,7 +326,7 @@ internal partial struct BarChartLayout
 			categoryValue = LabelRenderer.TruncateToUnit(range, categoryValue, A_1.IsDirty());
 			int slot = LabelRenderer.GetUnitDifference(range, categoryValue, (int)categoryAxis.BottomMargin(), A_1.IsDirty());
 			float offset = (float)(categoryWidth * slot);
-			float x = A_1.HeaderBandHost().aehg() + gap / 2f + offset;
+			float x = A_1.HeaderBandHost().Left() + gap / 2f + offset;
 			ArrayList pending = new ArrayList();
 			IList series = segments.GetSortedCopy();
 			for (int index = 0; index < series.Count; index++)
@@ -350,10 +350,10 @@ internal partial struct BarChartLayout
 				{
 					continue;
 				}
-				float length = (float)value / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
+				float length = (float)value / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				// Unlike the wrapped layout, this path does not subtract any baseline from
 				// cumulative. A_2 is the origin the caller has already computed.
-				float end = (float)cumulative / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
+				float end = (float)cumulative / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				float top;
 				if (!valueAxis.FitToPage())
 				{

@@ -21,9 +21,9 @@ internal partial struct BarChartLayout
     // example, LeftMargin 100 and BottomMargin -50 give |100/150| = 0.667 of aehk(). Which margin
     // is used depends on FitToPage of the value axis.
     if (preview.RulerTopHost().FitToPage())
-      baseline = preview.HeaderBandHost().aehh() - (float) Math.Abs(valueAxis.LeftMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().aehk();
+      baseline = preview.HeaderBandHost().Top() - (float) Math.Abs(valueAxis.LeftMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().Inset();
     else
-      baseline = preview.HeaderBandHost().aehh() - (float) Math.Abs(valueAxis.BottomMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().aehk();
+      baseline = preview.HeaderBandHost().Top() - (float) Math.Abs(valueAxis.BottomMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().Inset();
     if (categoryAxis.Orientation() == Orientation2.Vertical)
     {
       LayoutLabelsBackward(canvas, preview, baseline, baseValue);
@@ -32,8 +32,8 @@ internal partial struct BarChartLayout
     ArrayList labels = new ArrayList();
     // Each category gets an equal slot. For example, aehi() 600 over 4 categories gives 150 per
     // slot. A categoryCount of zero skips the loop but still divides.
-    float slotWidth = preview.HeaderBandHost().aehi() / categoryCount;
-    float barWidth = preview.HeaderBandHost().aehi(false, categoryCount, 1);
+    float slotWidth = preview.HeaderBandHost().Width() / categoryCount;
+    float barWidth = preview.HeaderBandHost().ComputeOffset(false, categoryCount, 1);
     float top = preview.HeaderBandHost().aehn();
     float gap = barWidth * preview.GapVertical() / 100f;
     for (int category = 0; category < categoryCount; category++)
@@ -43,7 +43,7 @@ internal partial struct BarChartLayout
       // and therefore which bars overlap which.
       if (preview.ShadowSize() > 180)
         slot = categoryCount - 1 - category;
-      float x = preview.HeaderBandHost().aehg() + slotWidth * slot + gap / 2f;
+      float x = preview.HeaderBandHost().Left() + slotWidth * slot + gap / 2f;
       ArrayList plots = new ArrayList();
       IList seriesList = segments.GetSortedCopy();
       for (int seriesPosition = 0; seriesPosition < seriesList.Count; seriesPosition++)
@@ -73,8 +73,8 @@ internal partial struct BarChartLayout
         // Value and stack start are turned into percentages of the total, then scaled by the value
         // range into drawing units. For example, value 30 of total 120 is 25; over a range of 100
         // that is 0.25 of aehk().
-        float height = (float) value * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
-        float end = (float) start * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+        float height = (float) value * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
+        float end = (float) start * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
         float y;
         // The sign of height follows the value axis direction, so y always marks the same edge of
         // the bar for both directions.
@@ -137,8 +137,8 @@ internal partial struct BarChartLayout
     ValueRange range = categoryAxis.Kind();
     // The slot count spans minimum to maximum inclusive, hence the + 1.
     int slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
-    float slotWidth = preview.HeaderBandHost().aehi() / slotCount;
-    float barWidth = preview.HeaderBandHost().aehi(false, slotCount, 1);
+    float slotWidth = preview.HeaderBandHost().Width() / slotCount;
+    float barWidth = preview.HeaderBandHost().ComputeOffset(false, slotCount, 1);
     float top = preview.HeaderBandHost().aehn();
     float gap = barWidth * preview.GapVertical() / 100f;
     ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
@@ -156,7 +156,7 @@ internal partial struct BarChartLayout
       // entry's position in the list.
       int slotPosition = LabelRenderer.GetUnitDifference(range, key, (int) categoryAxis.BottomMargin(), preview.IsDirty());
       float offset = (float) (slotWidth * slotPosition);
-      float x = preview.HeaderBandHost().aehg() + gap / 2f + offset;
+      float x = preview.HeaderBandHost().Left() + gap / 2f + offset;
       ArrayList plots = new ArrayList();
       IList seriesList = segments.GetSortedCopy();
       for (int seriesPosition = 0; seriesPosition < seriesList.Count; seriesPosition++)
@@ -177,8 +177,8 @@ internal partial struct BarChartLayout
         double start;
         if (!RenderHelpers.TryDistributeByPercent(ref value, out start, seriesList, seriesPosition, pointIndex, valueAxis, total))
           continue;
-        float height = (float) value * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
-        float end = (float) start * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+        float height = (float) value * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
+        float end = (float) start * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
         float y;
         if (valueAxis.FitToPage())
         {
@@ -243,7 +243,7 @@ internal partial struct BarChartLayout
     float spacingRatio = preview.ZoomHeight() / 100f;
     float gapRatio = preview.GapVertical() / 100f;
     ArrayList labels = new ArrayList();
-    float slotWidth = preview.HeaderBandHost().aehi() / categoryCount;
+    float slotWidth = preview.HeaderBandHost().Width() / categoryCount;
     // The slot is split into bar and gap. For example, slot 150 with GapVertical 50 gives ratio
     // 0.5, bar 100 and gap 50. The bar starts 25 into the slot.
     float barWidth = slotWidth / (1f + gapRatio);
@@ -274,7 +274,7 @@ internal partial struct BarChartLayout
           if (preview.ShadowSize() >= 180)
             slot = categoryCount - 1 - slot;
           float x = slotWidth * slot + gap / 2f;
-          x = preview.HeaderBandHost().aehg() + x;
+          x = preview.HeaderBandHost().Left() + x;
           int pointIndex = slot;
           if (categoryAxis.FitToPage())
             pointIndex = categoryCount - 1 - slot;
@@ -284,7 +284,7 @@ internal partial struct BarChartLayout
           double value = valueAxis.ToLog(node.GetWidthValue());
           // Unlike the stacked layouts, height here is the distance from baseValue to the
           // axis-converted value, not a percentage of a total.
-          float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+          float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
           if (valueAxis.FitToPage())
             height = -height;
           PlaceSeriesLabels(canvas, node, preview, baseline, height, x, barWidth, depth, seriesIndex + 1, seriesList.Count);
@@ -325,7 +325,7 @@ internal partial struct BarChartLayout
           ChartSeries2 series = (ChartSeries2) seriesList[seriesPosition];
           int seriesIndex = series.SeriesIndex();
           float x = slotWidth * slot + gap / 2f;
-          x = preview.HeaderBandHost().aehg() + x;
+          x = preview.HeaderBandHost().Left() + x;
           SampleCollection2 points = series.Points();
           int pointIndex = slot;
           if (categoryAxis.FitToPage())
@@ -334,7 +334,7 @@ internal partial struct BarChartLayout
           if (node == null || node.GetIsExpanded())
             continue;
           double value = valueAxis.ToLog(node.GetWidthValue());
-          float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+          float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
           if (valueAxis.FitToPage())
             height = -height;
           PlaceSeriesLabels(canvas, node, preview, baseline, height, x, barWidth, depth, seriesIndex + 1, seriesList.Count);

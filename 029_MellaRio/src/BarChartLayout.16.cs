@@ -23,7 +23,7 @@ internal partial struct BarChartLayout {
         // One more than the slot index of the right margin, so both ends of the range get a slot.
         // With slot indices 0 to 4 this gives 5 slots.
         int slotCount = LabelRenderer.GetUnitDifference(range, left, bottom, preview.IsDirty()) + 1;
-        float slotWidth = preview.HeaderBandHost().aehi() / slotCount;
+        float slotWidth = preview.HeaderBandHost().Width() / slotCount;
         // Each slot holds one bar plus a gap of gapRatio times the bar. With slotWidth 30 and a
         // 50% gap, the bar is 20 and the gap is 10.
         float barWidth = slotWidth / (1f + gapRatio);
@@ -69,7 +69,7 @@ internal partial struct BarChartLayout {
                     float offset = (float)(slotWidth * slot);
                     // Half the gap sits on each side of the bar, so the bar is centred in its
                     // slot.
-                    float position = preview.HeaderBandHost().aehg() + offset + gapWidth / 2f;
+                    float position = preview.HeaderBandHost().Left() + offset + gapWidth / 2f;
                     // The draw order comes from categoryIndex, but the sample is read from the
                     // mirrored index when the category axis is reversed.
                     int sampleIndex = categoryIndex;
@@ -87,7 +87,7 @@ internal partial struct BarChartLayout {
                     // Bar length is the distance from baseValue, scaled by the value axis span
                     // onto the plot extent. The sign gives the direction, and reversing the value
                     // axis flips it.
-                    float length = (float)RenderHelpers.SubtractWithPrecision(baseValue, value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+                    float length = (float)RenderHelpers.SubtractWithPrecision(baseValue, value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                     if (valueAxis.FitToPage()) {
                         length = -length;
                     }
@@ -121,7 +121,7 @@ internal partial struct BarChartLayout {
                 category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
                 int slot = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
                 float offset = (float)(slotWidth * slot);
-                float position = preview.HeaderBandHost().aehg() + offset + gapWidth / 2f;
+                float position = preview.HeaderBandHost().Left() + offset + gapWidth / 2f;
                 for (int seriesPos = 0; seriesPos < sortedSeries.Count; seriesPos++) {
                     int seriesIndex = seriesPos;
                     if (preview.ShadowSize() >= 270) {
@@ -146,7 +146,7 @@ internal partial struct BarChartLayout {
                     }
 
                     double value = valueAxis.ToLog(node.GetWidthValue());
-                    float length = (float)RenderHelpers.SubtractWithPrecision(baseValue, value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+                    float length = (float)RenderHelpers.SubtractWithPrecision(baseValue, value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                     if (valueAxis.FitToPage()) {
                         length = -length;
                     }

@@ -40,7 +40,7 @@ internal partial struct BarChartLayout
 				slotCount = 1;
 			}
 		}
-		float slotWidth = preview.HeaderBandHost().GetWidth() / slotCount;
+		float slotWidth = preview.HeaderBandHost().Width() / slotCount;
 		// Depth shrinks as the gap grows, e.g. slotWidth 40, depthRatio 1.5 and gapRatio 0.5 give
 		// a depth of 40.
 		float depth = slotWidth * depthRatio / (1f + gapRatio);
@@ -71,7 +71,7 @@ internal partial struct BarChartLayout
 					{
 						slot = pointCount - 1 - slot;
 					}
-					float x = preview.HeaderBandHost().GetLeft() + slotWidth * slot;
+					float x = preview.HeaderBandHost().Left() + slotWidth * slot;
 					if (centered)
 					{
 						x += slotWidth / 2f;
@@ -94,7 +94,7 @@ internal partial struct BarChartLayout
 					// Height is the base-to-value distance as a fraction of the axis range times
 					// plot height, e.g. base 0, value 50 and range 0..100 on a 200-pixel band give
 					// -100.
-					float height = (float)(baseValue - value) / (float)(maxValue - minValue) * preview.HeaderBandHost().GetHeight();
+					float height = (float)(baseValue - value) / (float)(maxValue - minValue) * preview.HeaderBandHost().Inset();
 					if (valueAxis.FitToPage())
 					{
 						height = -height;
@@ -143,7 +143,7 @@ internal partial struct BarChartLayout
 					{
 						slot = pointCount - 1 - slot;
 					}
-					float x = preview.HeaderBandHost().GetLeft() + slotWidth * slot;
+					float x = preview.HeaderBandHost().Left() + slotWidth * slot;
 					if (centered)
 					{
 						x += slotWidth / 2f;
@@ -159,7 +159,7 @@ internal partial struct BarChartLayout
 						continue;
 					}
 					double value = valueAxis.ToLog(node.GetWidthValue());
-					float height = (float)(baseValue - value) / (float)(maxValue - minValue) * preview.HeaderBandHost().GetHeight();
+					float height = (float)(baseValue - value) / (float)(maxValue - minValue) * preview.HeaderBandHost().Inset();
 					if (valueAxis.FitToPage())
 					{
 						height = -height;

@@ -32,7 +32,7 @@ internal partial struct BarChartLayout
 		// With cross-between or printing there is one extra step, so each category sits in the
 		// middle of its slot. Otherwise the step count is forced to at least 1 to avoid dividing
 		// by zero.
-		float stepWidth = A_1.HeaderBandHost().GetWidth() / categorySteps;
+		float stepWidth = A_1.HeaderBandHost().Width() / categorySteps;
 		// Example: stepWidth 60, num 0.8, num2 0.5 gives a bar width of 32.
 		float barWidth = stepWidth * num / (1f + num2);
 		ArrayList connectors = new ArrayList();
@@ -83,7 +83,7 @@ internal partial struct BarChartLayout
 				value = LabelRenderer.TruncateToUnit(gridLine, value, A_1.IsDirty());
 				int steps = LabelRenderer.GetUnitDifference(gridLine, value, (int)axis2.BottomMargin(), A_1.IsDirty());
 				float offset = stepWidth * steps;
-				float left = A_1.HeaderBandHost().GetLeft() + offset;
+				float left = A_1.HeaderBandHost().Left() + offset;
 				if (flag)
 				{
 					left += stepWidth / 2f;
@@ -108,7 +108,7 @@ internal partial struct BarChartLayout
 				// Height is the share of the axis span between the baseline A_3 and the scaled
 				// value. Example: A_3=0, scaled=50, span 0..100, band 200 gives -100, which is 100
 				// up in screen coordinates.
-				float height = (float)(A_3 - scaled) / (float)(axis.LeftMargin() - axis.BottomMargin()) * A_1.HeaderBandHost().GetHeight();
+				float height = (float)(A_3 - scaled) / (float)(axis.LeftMargin() - axis.BottomMargin()) * A_1.HeaderBandHost().Inset();
 				if (axis.FitToPage())
 				{
 					height = -height;
@@ -190,7 +190,7 @@ internal partial struct BarChartLayout
 	private static PointF OffsetPoint(PagePreview A_0, float A_1, float A_2, float A_3, float A_4, float A_5, bool A_6)
 	{
 		float half = A_2 / 2f;
-		float bottom = A_0.HeaderBandHost().GetBottom();
+		float bottom = A_0.HeaderBandHost().Top();
 		A_1 += half;
 		PointF empty = PointF.Empty;
 		float length;
@@ -255,7 +255,7 @@ internal partial struct BarChartLayout
 			shift = A_2 / 2f;
 			break;
 		}
-		float bottom = A_0.HeaderBandHost().GetBottom();
+		float bottom = A_0.HeaderBandHost().Top();
 		A_1 += shift;
 		float length;
 		int corner;
@@ -291,7 +291,7 @@ internal partial struct BarChartLayout
 				below = (bool)entry[3];
 			}
 			DataLabelRenderer renderer = segments.SegmentAt(seriesIndex).Points().GetSample(sampleIndex).GetFooterElement();
-			SizeF size = CellTextRenderer.MeasureContent(A_0, A_1.HorizontalBar(), segments, seriesIndex, sampleIndex, (int)A_1.HeaderBandHost().GetWidth());
+			SizeF size = CellTextRenderer.MeasureContent(A_0, A_1.HorizontalBar(), segments, seriesIndex, sampleIndex, (int)A_1.HeaderBandHost().Width());
 			float x = point.X - size.Width / 2f;
 			float y = point.Y - size.Height / 2f;
 			if (hasPlacement)

@@ -238,7 +238,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static PointF GetCornerPoint(PagePreview preview, float centerY, float length, float breadth, int corner)
 	{
-		PointF position = new PointF(preview.HeaderBandHost().aehg() + preview.HeaderBandHost().aehi() / 2f, centerY);
+		PointF position = new PointF(preview.HeaderBandHost().Left() + preview.HeaderBandHost().Width() / 2f, centerY);
 		// Folds the angle into 0 to 45 degrees, so 60 becomes 30 and 100 becomes 10.
 		int num = preview.ShadowSize() % 90;
 		if (num >= 45)

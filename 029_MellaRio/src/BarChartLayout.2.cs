@@ -210,7 +210,7 @@ internal partial struct BarChartLayout
             // is left at full height.
             if (A_2.Bottom > A_5.Bottom && !A_1.GetMainController().HasVisibleLine())
                 A_2.Height -= A_2.Bottom - A_5.Bottom;
-            A_1.GetChildLayoutField().FillRectangle(A_2);
+            A_1.GetChildLayoutField().FillArea(A_2);
         }
         // Shrinks by half the line width so the stroke stays inside the bar area.
         A_2.Width -= A_1.GetMainController().ComputeWidth() / 2f;
@@ -230,12 +230,12 @@ internal partial struct BarChartLayout
         // back to white with a black outline.
         if (A_0.GetContext().ColorDepth() > 16)
         {
-            fill.SetForeColor(fill.GetAutomaticColor());
+            fill.ForeColor = fill.GetAutomaticColor();
             return;
         }
-        Color color = fill.GetForeColor();
+        Color color = fill.ForeColor;
         if (color.IsEmpty)
-            fill.SetForeColor(Color.White);
+            fill.ForeColor = Color.White;
         if (line.Kind() != TextAlign.None)
             line.SetColor(Color.Black);
     }

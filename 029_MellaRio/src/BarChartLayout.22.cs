@@ -44,7 +44,7 @@ internal partial struct BarChartLayout {
             {
                 brushFactory.FillArea(path, 0.33333334f);
             }
-            node.GetMainController().FillShape(path);
+            node.GetMainController().DrawPath(path);
         }
         else
         {
@@ -280,7 +280,7 @@ internal partial struct BarChartLayout {
                     path.AddPolygon(new[] { points[4], points[5], points[6], points[7] });
                 }
                 brushFactory.FillArea(path, 0.6666667f);
-                node.GetMainController().FillShape(path);
+                node.GetMainController().DrawPath(path);
             }
             else if (preview.BorderSize() < 0)
             {
@@ -294,7 +294,7 @@ internal partial struct BarChartLayout {
                     path.AddPolygon(new[] { points[0], points[1], points[2], points[3] });
                 }
                 brushFactory.FillArea(path, 0.33333334f);
-                node.GetMainController().FillShape(path);
+                node.GetMainController().DrawPath(path);
             }
         }
         // The pen from CreatePen is owned by this method and is released once all drawing is done.

@@ -192,7 +192,7 @@ internal partial struct BarChartLayout
                 if (ratio == 1f)
                     ratio -= 0.011111111f;
 
-                brushes.FillPath(path, ratio);
+                brushes.FillArea(path, ratio);
                 curveY += space;
             }
         }
@@ -218,19 +218,19 @@ internal partial struct BarChartLayout
         {
             if (bottomY < 0f)
             {
-                brushes.FillPath(bottomPath, 0.7f);
+                brushes.FillArea(bottomPath, 0.7f);
                 node.GetMainController().DrawPath(bottomPath);
                 DrawArc(canvas, node, topMaxKey, topMinKey, topCache);
             }
             else if (bottomY > 0f)
             {
-                brushes.FillPath(topPath, 0.7f);
+                brushes.FillArea(topPath, 0.7f);
                 node.GetMainController().DrawPath(topPath);
                 DrawArc(canvas, node, topMaxKey, topMinKey, bottomCache);
             }
             else
             {
-                brushes.FillPath(topPath, 0.7f);
+                brushes.FillArea(topPath, 0.7f);
                 node.GetMainController().DrawPath(topPath);
             }
         }
@@ -245,19 +245,19 @@ internal partial struct BarChartLayout
         {
             if (bottomY < 0f)
             {
-                brushes.FillPath(topPath, 0.33333334f);
+                brushes.FillArea(topPath, 0.33333334f);
                 node.GetMainController().DrawPath(topPath);
                 DrawArc(canvas, node, topMaxKey, topMinKey, bottomCache);
             }
             else if (bottomY > 0f)
             {
-                brushes.FillPath(bottomPath, 0.33333334f);
+                brushes.FillArea(bottomPath, 0.33333334f);
                 node.GetMainController().DrawPath(bottomPath);
                 DrawArc(canvas, node, topMaxKey, topMinKey, topCache);
             }
             else
             {
-                brushes.FillPath(topPath, 0.33333334f);
+                brushes.FillArea(topPath, 0.33333334f);
                 node.GetMainController().DrawPath(topPath);
             }
         }

@@ -73,7 +73,7 @@ internal class BezierPath : System.IDisposable
         {
             return;
         }
-        node.GetChildLayoutField().FillPath(this.path, 0.5f);
+        node.GetChildLayoutField().FillArea(this.path, 0.5f);
         node.GetMainController().DrawPath(this.path);
     }
 

@@ -133,7 +133,7 @@ internal struct BorderRenderer
 
         GraphicsPath path = new GraphicsPath();
         path.AddPolygon(polygon);
-        serie.ErrorBars().AddPath(path);
-        serie.MarkerFormat().FillPath(path);
+        serie.ErrorBars().FillArea(path);
+        serie.MarkerFormat().DrawPath(path);
     }
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// The chart line writer: the line kind is set through Kind(value) and the line ends through LineEndsView(); the rest are queries.
 /// </summary>
-internal interface BorderWriter
+internal partial interface BorderWriter
 {
     TextAlign Source();
     BrushBuilderBase BrushBuilder();

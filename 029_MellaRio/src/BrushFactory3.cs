@@ -48,11 +48,11 @@ internal struct BrushFactory3
             // primary picks the foreground colour, otherwise the background colour.
             if (primary)
             {
-                brush = new System.Drawing.SolidBrush(style.ForeColor());
+                brush = new System.Drawing.SolidBrush(style.SecondaryColor);
             }
             else
             {
-                brush = new SolidBrush(style.BackColor());
+                brush = new SolidBrush(style.PrimaryColor);
             }
         }
 
@@ -77,9 +77,9 @@ internal struct BrushFactory3
             brush = style.GetRenderer().CreateBrush(path, false, factor);
             return brush;
         }
-        color = Color.FromArgb((int)(ColorHelper.GetRed(style.BackColor()) * factor), (int)(ColorHelper.GetGreen(style.BackColor()) * factor), (int)(ColorHelper.GetBlue(style.BackColor()) * factor));
+        color = Color.FromArgb((int)(ColorHelper.GetRed(style.PrimaryColor) * factor), (int)(ColorHelper.GetGreen(style.PrimaryColor) * factor), (int)(ColorHelper.GetBlue(style.PrimaryColor) * factor));
         // An empty background stays Color.Empty rather than becoming a scaled black.
-        if (ColorHelper.IsEmptyColor(style.BackColor()))
+        if (ColorHelper.IsEmptyColor(style.PrimaryColor))
         {
             color = Color.Empty;
         }

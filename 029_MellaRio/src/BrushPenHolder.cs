@@ -10,10 +10,10 @@ internal class BrushPenHolder : IWorkbookPart
     {
         this.innerBrush = new LineFormat(preview, BrushStyle.Line);
         this.outerPen = new BrushFactory(preview, this, AreaKind.Fill);
-        this.outerPen.Marker(TextAlign.Parent);
-        this.outerPen.SetColor(Color.Empty);
+        this.outerPen.FillType = TextAlign.Parent;
+        this.outerPen.SetSolidColor(Color.Empty);
         this.innerBrush.Kind(TextAlign.Parent);
-        this.innerBrush.Marker(Color.Empty);
+        this.innerBrush.SetColor(Color.Empty);
     }
 
     internal LineFormat InnerBrush()

@@ -23,7 +23,7 @@ internal class CappedPenRenderer : ICappedLineRenderer
         canvas.DrawPath(pen, path);
     }
 
-    public void SetOffset(PointF offset)
+    public void MoveTo(PointF offset)
     {
     }
 }

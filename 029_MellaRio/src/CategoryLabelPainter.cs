@@ -15,7 +15,7 @@ internal struct CategoryLabelPainter
         int headerOffset = markerSize.Width * style.GetSheet().HorizontalBar().Printer().__n4b227777d4dd1fc61c6f884f() / 300;
         PagePreview sheet = style.GetSheet();
         System.Drawing.Text.TextRenderingHint savedHint = sheet.Canvas.TextRenderingHint();
-        if (sheet.CanvasHost().Fill().aime())
+        if (sheet.CanvasHost().Fill().IsTransparent)
             sheet.Canvas.SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
         sheet.ViewModeValue();
@@ -166,7 +166,7 @@ internal struct CategoryLabelPainter
         if (brush != null)
             brush.Dispose();
 
-        if (sheet.CanvasHost().Fill().aime())
+        if (sheet.CanvasHost().Fill().IsTransparent)
             sheet.Canvas.SetTextRenderingHint(savedHint);
     }
 

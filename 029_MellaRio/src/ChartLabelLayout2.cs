@@ -79,13 +79,13 @@ internal struct ChartLabelLayout2
 			point = points.GetItem(num);
 			if (!series.IsInvertedFlag())
 			{
-				point.PageSetup().SetForeColor(series.GetFormat().GetForeColor());
+				point.PageSetup().ApplySecondaryColor(series.GetFormat().GetForeColor());
 			}
 			else
 			{
-				point.PageSetup().SetForeColor(A_1.GetPalette(series.IsSelected()).GetColorAt(num));
+				point.PageSetup().ApplySecondaryColor(A_1.GetPalette(series.IsSelected()).GetColorAt(num));
 			}
-			array[num] = point.PageSetup().GetForeColor();
+			array[num] = point.PageSetup().SecondaryColor;
 		}
 		
 		double[] array2 = new double[points.Count];

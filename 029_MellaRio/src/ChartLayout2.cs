@@ -82,14 +82,14 @@ internal partial struct ChartLayout2
             LayoutNode point = list.GetSample(i);
             if (series.IsInvertedFlag())
             {
-                point.GetChildLayoutField().SetColor(palette[i]);
+                point.GetChildLayoutField().SetSolidColor(palette[i]);
             }
             else
             {
-                point.GetChildLayoutField().SetColor(series.ErrorBars().GetColor());
+                point.GetChildLayoutField().SetSolidColor(series.ErrorBars().ForeColor);
             }
 
-            array[i] = point.GetChildLayoutField().GetColor();
+            array[i] = point.GetChildLayoutField().ForeColor;
         }
 
         double[] values = new double[list.Count];

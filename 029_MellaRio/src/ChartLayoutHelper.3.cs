@@ -368,7 +368,7 @@ internal partial struct ChartLayoutHelper
                     fpo = new PointF(rectangleF2.Left, rectangleF2.Bottom);
                 }
             }
-            series.SurfaceFormat().AddConnector(pt, fpo);
+            series.SurfaceFormat().DrawLine(pt, fpo);
         }
         // previous is replaced only by a bar that was drawn, so gaps are bridged.
         if (current.Count > 0)

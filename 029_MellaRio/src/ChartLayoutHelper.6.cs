@@ -389,8 +389,8 @@ internal partial struct ChartLayoutHelper
         }
 
         ArrayList labels = new ArrayList();
-        float categoryHeight = preview.HeaderBandHost().PlotHeight() / categoryCount;
-        float barHeight = preview.HeaderBandHost().GetBarThickness(true, categoryCount, seriesCount);
+        float categoryHeight = preview.HeaderBandHost().Inset() / categoryCount;
+        float barHeight = preview.HeaderBandHost().ComputeOffset(true, categoryCount, seriesCount);
         float depth = preview.HeaderBandHost().Depth();
         float gap = barHeight * preview.GapVertical() / 100f;
         for (int category = 0; category < categoryCount; category++)
@@ -409,7 +409,7 @@ internal partial struct ChartLayoutHelper
                 int seriesIndex = current.SeriesIndex();
                 float offset = position * barHeight;
                 float top = categoryHeight * category + gap / 2f + offset;
-                top = preview.HeaderBandHost().PlotBottom() - top;
+                top = preview.HeaderBandHost().Top() - top;
                 SampleCollection2 samples = current.Points();
                 int pointIndex = category;
                 if (categoryAxis.FitToPage())
@@ -427,7 +427,7 @@ internal partial struct ChartLayoutHelper
                 double scaled = valueAxis.ToLog(node.GetWidthValue());
                 // The length is measured from origin in axis units and scaled to plot width; a
                 // reversed axis negates it so bars grow leftward.
-                float length = (float)(scaled - origin) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().PlotWidth();
+                float length = (float)(scaled - origin) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Width();
                 if (valueAxis.FitToPage())
                 {
                     length = -length;

@@ -14,8 +14,8 @@ internal partial struct ChartLayoutHelper
         var minimum = (int)categoryAxis.BottomMargin();
         var range = categoryAxis.Kind();
         var categoryCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
-        float bandSize = preview.HeaderBandHost().GetCategoryExtent() / categoryCount;
-        float barSize = preview.HeaderBandHost().GetValueExtent(true, categoryCount, 1);
+        float bandSize = preview.HeaderBandHost().Inset() / categoryCount;
+        float barSize = preview.HeaderBandHost().ComputeOffset(true, categoryCount, 1);
         float depth = preview.HeaderBandHost().GetDepth();
         float gap = barSize * preview.GapVertical() / 100f;
         var categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());

@@ -66,7 +66,7 @@ internal partial struct ChartLayoutHelper
 				corners[5],
 				corners[4]
 			});
-			brushes.FillPath(front);
+			brushes.FillArea(front);
 			GraphicsPath cap = new GraphicsPath();
 			cap.AddPolygon(new PointF[4]
 			{
@@ -75,7 +75,7 @@ internal partial struct ChartLayoutHelper
 				corners[6],
 				corners[7]
 			});
-			brushes.FillPath(cap, 0.6666667f);
+			brushes.FillArea(cap, 0.6666667f);
 			line.DrawPath(front);
 			line.DrawPath(cap);
 		}
@@ -89,7 +89,7 @@ internal partial struct ChartLayoutHelper
 				corners[6],
 				corners[5]
 			});
-			brushes.FillPath(side, 0.5f);
+			brushes.FillArea(side, 0.5f);
 			line.DrawPath(side);
 			return;
 		}
@@ -103,7 +103,7 @@ internal partial struct ChartLayoutHelper
 				corners[7],
 				corners[4]
 			});
-			brushes.FillPath(side, 0f);
+			brushes.FillArea(side, 0f);
 			line.DrawPath(side);
 			return;
 		}
@@ -115,7 +115,7 @@ internal partial struct ChartLayoutHelper
 			corners[7],
 			corners[4]
 		});
-		brushes.FillPath(flat, 0.5f);
+		brushes.FillArea(flat, 0.5f);
 		line.DrawPath(flat);
 	}
 
@@ -244,7 +244,7 @@ internal partial struct ChartLayoutHelper
 				{
 					shade -= 0.011111111f;
 				}
-				brushes.FillPath(face, shade);
+				brushes.FillArea(face, shade);
 				// Together these two lines advance position by step.
 				position += step - segment;
 				position += segment;
@@ -273,19 +273,19 @@ internal partial struct ChartLayoutHelper
 		}
 		else if (valueDelta > 0f)
 		{
-			brushes.FillPath(endPath, 0.7f);
+			brushes.FillArea(endPath, 0.7f);
 			line.DrawPath(endPath);
 			BarChartLayout.DrawEdgeLines(canvas, node, lowestKey, highestKey, startPoints);
 		}
 		else if (valueDelta < 0f)
 		{
-			brushes.FillPath(startPath, 0f);
+			brushes.FillArea(startPath, 0f);
 			line.DrawPath(startPath);
 			BarChartLayout.DrawEdgeLines(canvas, node, lowestKey, highestKey, endPoints);
 		}
 		else
 		{
-			brushes.FillPath(startPath, 0.7f);
+			brushes.FillArea(startPath, 0.7f);
 			line.DrawPath(startPath);
 		}
 		if (valueDelta != 0f)

@@ -214,16 +214,16 @@ internal partial struct ChartLayoutHelper {
     private static void FitCellBounds(Canvas canvas, LayoutNode node, RectangleF bounds, float origin, LogarithmicAxis axis) {
         // The node takes the full rectangle only when it has a child layout mode or a border; the
         // main controller always takes it less half the border width.
-        if (node.GetChildLayoutField().GetLayoutMode() != 0 || node.GetMainController().HasBorder()) {
+        if (node.GetChildLayoutField().FillType != 0 || node.GetMainController().HasVisibleLine()) {
             node.SetBounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
         }
         BarChartLayout.ApplyDefaultStyle(node);
-        if (node.GetChildLayoutField().GetLayoutMode() != 0) {
-            node.GetChildLayoutField().SetBounds(bounds);
+        if (node.GetChildLayoutField().FillType != 0) {
+            node.GetChildLayoutField().FillArea(bounds);
         }
         bounds.Width -= node.GetMainController().ComputeWidth() / 2f;
         bounds.Height -= node.GetMainController().ComputeWidth() / 2f;
-        node.GetMainController().SetBounds(bounds);
+        node.GetMainController().DrawRectangle(bounds);
     }
 
     #region ComDatatables

@@ -210,12 +210,12 @@ internal struct ChartPainter
             (float)RenderHelpers.CeilingToInt(2f * (float)radius));
         GraphicsPath path = new GraphicsPath();
         path.AddEllipse(ellipse);
-        if (point.GetChildLayoutField().GetKind() != 0)
+        if (point.GetChildLayoutField().FillType != 0)
         {
             // Only positive sizes get the series path. Bubbles drawn from a negative size are
             // filled white instead.
             if (point.GetMinimumValue() > 0d)
-                point.GetChildLayoutField().SetPath(path);
+                point.GetChildLayoutField().FillArea(path);
             else
                 canvas.FillEllipse(new SolidBrush(Color.White), ellipse);
         }

@@ -366,7 +366,7 @@ internal partial struct ChartPointBuilder
 				}
 				GraphicsPath graphicsPath = new GraphicsPath();
 				graphicsPath.AddPolygon(polygon);
-				series.ErrorBars().FillPath(graphicsPath);
+				series.ErrorBars().FillArea(graphicsPath);
 				series.MarkerFormat().DrawPath(graphicsPath);
 				PointF first = polygon[0];
 				series.MarkerFormat().DrawLine(first.X, first.Y, first.X, baseline);

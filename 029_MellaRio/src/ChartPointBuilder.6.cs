@@ -47,7 +47,7 @@ internal partial struct ChartPointBuilder
                 divisions = 1;
             }
         }
-        float step = preview.HeaderBandHost().GetWidth() / divisions;
+        float step = preview.HeaderBandHost().Width() / divisions;
         // Both ratios come from percentages, e.g. 150% and 50% give step * 1.5 / 1.5 = step.
         float barWidth = step * gapRatio / (1f + overlapRatio);
         ArrayList points = new ArrayList();
@@ -86,7 +86,7 @@ internal partial struct ChartPointBuilder
                     {
                         slot = count - 1 - slot;
                     }
-                    float x = preview.HeaderBandHost().GetLeft() + step * slot;
+                    float x = preview.HeaderBandHost().Left() + step * slot;
                     if (between)
                     {
                         x += step / 2f;
@@ -109,7 +109,7 @@ internal partial struct ChartPointBuilder
                     }
                     // Height is the value's distance from the crossing value as a fraction of the
                     // axis span, scaled to the plot height; a reversed value axis flips its sign.
-                    float height = (float)(crossValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+                    float height = (float)(crossValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                     if (valueAxis.FitToPage())
                     {
                         height = -height;
@@ -132,7 +132,7 @@ internal partial struct ChartPointBuilder
                         // averages samples 1 and 2.
                         if (sampleIndex == 0)
                         {
-                            float center = preview.HeaderBandHost().GetLeft() + preview.HeaderBandHost().GetWidth() / 2f;
+                            float center = preview.HeaderBandHost().Left() + preview.HeaderBandHost().Width() / 2f;
                             double middleValue;
                             if (count % 2 != 0)
                             {
@@ -142,7 +142,7 @@ internal partial struct ChartPointBuilder
                             {
                                 middleValue = (samples.GetSample(count / 2).GetWidthValue() + samples.GetSample(count / 2 - 1).GetWidthValue()) / 2d;
                             }
-                            float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+                            float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                             if (valueAxis.FitToPage())
                             {
                                 middleHeight = -middleHeight;
@@ -193,7 +193,7 @@ internal partial struct ChartPointBuilder
                     {
                         slot = count - 1 - slot;
                     }
-                    float x = preview.HeaderBandHost().GetLeft() + step * slot;
+                    float x = preview.HeaderBandHost().Left() + step * slot;
                     if (between)
                     {
                         x += step / 2f;
@@ -212,7 +212,7 @@ internal partial struct ChartPointBuilder
                         value = node.GetWidthValue();
                         lastNode = node;
                     }
-                    float height = (float)(crossValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+                    float height = (float)(crossValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                     if (valueAxis.FitToPage())
                     {
                         height = -height;
@@ -230,7 +230,7 @@ internal partial struct ChartPointBuilder
                         // Same single-label placement as in the first branch.
                         if (sampleIndex == 0)
                         {
-                            float center = preview.HeaderBandHost().GetLeft() + preview.HeaderBandHost().GetWidth() / 2f;
+                            float center = preview.HeaderBandHost().Left() + preview.HeaderBandHost().Width() / 2f;
                             double middleValue;
                             if (count % 2 != 0)
                             {
@@ -240,7 +240,7 @@ internal partial struct ChartPointBuilder
                             {
                                 middleValue = (samples.GetSample(count / 2).GetWidthValue() + samples.GetSample(count / 2 - 1).GetWidthValue()) / 2d;
                             }
-                            float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+                            float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                             if (valueAxis.FitToPage())
                             {
                                 middleHeight = -middleHeight;

@@ -30,7 +30,7 @@ internal partial struct ChartPointBuilder
 				categoryCount = 1;
 			}
 		}
-		float step = preview.HeaderBandHost().aehi() / categoryCount;
+		float step = preview.HeaderBandHost().Width() / categoryCount;
 		// Bar width is the gap share of a slot shrunk by the overlap share; e.g. step 40, ratios
 		// 1.5 and 0.5 give 40.
 		float width = step * gapRatio / (1f + overlapRatio);
@@ -65,7 +65,7 @@ internal partial struct ChartPointBuilder
 					int category = angle < 180 ? p : pointCount - 1 - p;
 					int position = LabelRenderer.TruncateToUnit(range, int.Parse(categories[category].ToString()), preview.IsDirty());
 					int slot = LabelRenderer.GetUnitDifference(range, position, (int)categoryAxis.BottomMargin(), preview.IsDirty());
-					float x = preview.HeaderBandHost().aehg() + step * slot;
+					float x = preview.HeaderBandHost().Left() + step * slot;
 					if (betweenCategories)
 					{
 						// Between-category bars sit in the middle of their slot rather than on the
@@ -85,7 +85,7 @@ internal partial struct ChartPointBuilder
 					// Bar length is the share of the value-axis span times the plot height,
 					// measured from baseValue; e.g. base 0, value 25, span 100, height 200 gives
 					// -50. A zero span divides by zero.
-					float length = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+					float length = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 					// A reversed value axis flips the sign so bars grow the other way.
 					if (valueAxis.FitToPage())
 					{
@@ -112,8 +112,8 @@ internal partial struct ChartPointBuilder
 						{
 							continue;
 						}
-						float center = preview.HeaderBandHost().aehi() / 2f;
-						center = preview.HeaderBandHost().aehg() + center;
+						float center = preview.HeaderBandHost().Width() / 2f;
+						center = preview.HeaderBandHost().Left() + center;
 						double median;
 						// Median of the first pointCount samples: with 5 points it is sample 2,
 						// with 4 points it is the mean of samples 1 and 2. A null sample at either
@@ -126,7 +126,7 @@ internal partial struct ChartPointBuilder
 						{
 							median = (samples.GetSample(pointCount / 2).GetWidthValue() + samples.GetSample(pointCount / 2 - 1).GetWidthValue()) / 2d;
 						}
-						float medianLength = (float)(baseValue - median) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+						float medianLength = (float)(baseValue - median) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 						if (valueAxis.FitToPage())
 						{
 							medianLength = -medianLength;
@@ -170,7 +170,7 @@ internal partial struct ChartPointBuilder
 					int category = angle < 270 ? p : pointCount - 1 - p;
 					int position = LabelRenderer.TruncateToUnit(range, int.Parse(categories[category].ToString()), preview.IsDirty());
 					int slot = LabelRenderer.GetUnitDifference(range, position, (int)categoryAxis.BottomMargin(), preview.IsDirty());
-					float x = preview.HeaderBandHost().aehg() + step * slot;
+					float x = preview.HeaderBandHost().Left() + step * slot;
 					if (betweenCategories)
 					{
 						x += step / 2f;
@@ -185,7 +185,7 @@ internal partial struct ChartPointBuilder
 						value = sample.GetWidthValue();
 						lastSample = sample;
 					}
-					float length = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+					float length = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 					if (valueAxis.FitToPage())
 					{
 						length = -length;
@@ -205,8 +205,8 @@ internal partial struct ChartPointBuilder
 						{
 							continue;
 						}
-						float center = preview.HeaderBandHost().aehi() / 2f;
-						center = preview.HeaderBandHost().aehg() + center;
+						float center = preview.HeaderBandHost().Width() / 2f;
+						center = preview.HeaderBandHost().Left() + center;
 						double median;
 						if (pointCount % 2 != 0)
 						{
@@ -216,7 +216,7 @@ internal partial struct ChartPointBuilder
 						{
 							median = (samples.GetSample(pointCount / 2).GetWidthValue() + samples.GetSample(pointCount / 2 - 1).GetWidthValue()) / 2d;
 						}
-						float medianLength = (float)(baseValue - median) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
+						float medianLength = (float)(baseValue - median) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 						if (valueAxis.FitToPage())
 						{
 							medianLength = -medianLength;

@@ -29,11 +29,11 @@ internal partial struct ChartPointBuilder
 		    // The baseline sits at the proportional position of LeftMargin within the span
 		    // LeftMargin - BottomMargin. If that span is zero, the division yields infinity or
 		    // NaN.
-		    baseline = (float)preview.HeaderBandHost().GetBottom() - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+		    baseline = (float)preview.HeaderBandHost().Top() - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 	    }
 	    else
 	    {
-		    baseline = (float)(preview.HeaderBandHost().GetBottom() - preview.HeaderBandHost().GetHeight()) + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+		    baseline = (float)(preview.HeaderBandHost().Top() - preview.HeaderBandHost().Inset()) + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 	    }
 	    ArrayList labels = new ArrayList();
 	    bool centered;
@@ -61,7 +61,7 @@ internal partial struct ChartPointBuilder
 			    slotCount = 1;
 		    }
 	    }
-	    float slotWidth = preview.HeaderBandHost().GetWidth() / slotCount;
+	    float slotWidth = preview.HeaderBandHost().Width() / slotCount;
 	    // The depth radius scales with slot width. For example, a slot of 100 with zoom width 50%
 	    // and zoom height 100% gives 100 * 0.5 / 2 = 25.
 	    float radius = slotWidth * zoomWidth / (1f + zoomHeight);
@@ -69,7 +69,7 @@ internal partial struct ChartPointBuilder
 	    ArrayList baseRow = new ArrayList();
 	    for (int index = 0; index < pointCount; index++)
 	    {
-		    float x = preview.HeaderBandHost().GetLeft() + slotWidth * index;
+		    float x = preview.HeaderBandHost().Left() + slotWidth * index;
 		    if (centered)
 		    {
 			    x += slotWidth / 2f;
@@ -94,7 +94,7 @@ internal partial struct ChartPointBuilder
 		    }
 		    for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 		    {
-			    float pointX = preview.HeaderBandHost().GetLeft() + slotWidth * pointIndex;
+			    float pointX = preview.HeaderBandHost().Left() + slotWidth * pointIndex;
 			    if (centered)
 			    {
 				    pointX += slotWidth / 2f;
@@ -144,11 +144,11 @@ internal partial struct ChartPointBuilder
 					    // can shift or run out of range.
 					    continue;
 				    }
-				    extent = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+				    extent = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 			    }
 			    else
 			    {
-				    extent = (float)Math.Abs(stacked) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().GetHeight();
+				    extent = (float)Math.Abs(stacked) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 			    }
 			    float pointY;
 			    if (valueAxis.FitToPage())

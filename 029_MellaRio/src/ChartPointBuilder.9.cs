@@ -17,11 +17,11 @@ internal partial struct ChartPointBuilder
 			// The zero line sits at the fraction max / (max - min) of the plot height, measured
 			// from the bottom or the top depending on axis direction. For example, a max of 10 and
 			// a min of -10 over a height of 200 puts it 100 from that edge.
-			zeroY = (float)preview.HeaderBandHost().Bottom() - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Height();
+			zeroY = (float)preview.HeaderBandHost().Top() - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Height();
 		}
 		else
 		{
-			zeroY = (float)(preview.HeaderBandHost().Bottom() - preview.HeaderBandHost().Height()) + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Height();
+			zeroY = (float)(preview.HeaderBandHost().Top() - preview.HeaderBandHost().Height()) + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Height();
 		}
 		ArrayList labels = new ArrayList();
 		ValueRange range = categoryAxis.Kind();

@@ -232,7 +232,7 @@ internal partial struct ChartRenderer2
         radius *= scale;
         RectangleF rect = new RectangleF(center.X - (float)radius, center.Y - (float)radius, 2f * (float)radius, 2f * (float)radius);
 
-        if (point.PageSetup().FillType() != 0)
+        if (point.PageSetup().Mode != 0)
         {
             // The sign test uses the raw value, so shown negative bubbles get a white fill instead
             // of the pattern fill.

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Image fill for chart shapes; setters clamp their inputs, and CreateBrush builds a texture brush
 /// sized to a path's bounds.
 /// </summary>
-internal class ImageFillStyle : IChartImage
+internal partial class ImageFillStyle : IChartImage
 {
     private Image image;
     private int index;

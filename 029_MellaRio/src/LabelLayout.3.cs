@@ -206,7 +206,7 @@ internal partial struct LabelLayout
 				// When the command queue changes between points, the curve is drawn so far and a
 				// new one begins. The new curve keeps the previous last point so the two pieces
 				// still join.
-				if (!currentShape.CommandQueue().Matches(shape.CommandQueue()) && segment.Count > 1)
+				if (!currentShape.CommandQueue().IsSameAs(shape.CommandQueue()) && segment.Count > 1)
 				{
 					DrawSmoothedCurve(canvas, ToPointArray(segment), currentShape);
 					currentShape = shape;

@@ -24,7 +24,7 @@ internal partial struct LabelRenderer
         // The offset is the fraction of the ruler range, (minimum - threshold) / (offset -
         // threshold), scaled by the band length. For example, a range of 0 to 100 with minimum 25
         // over a band of 200 gives 25/100*200 = 50. Casting to int truncates toward zero.
-        int shift = (int)(minimum / (offset - threshold) * preview.HeaderBandHost().aehk());
+        int shift = (int)(minimum / (offset - threshold) * preview.HeaderBandHost().Inset());
         if (shift != 0) axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);
         if (preview.BorderSize() >= 0) axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
 

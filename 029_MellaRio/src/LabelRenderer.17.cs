@@ -40,7 +40,7 @@ internal partial struct LabelRenderer {
             if (!draw) {
                 continue;
             }
-            float position = (float)((raw - minimum) / (maximum - minimum) * preview.HeaderBandHost().GetWidth());
+            float position = (float)((raw - minimum) / (maximum - minimum) * preview.HeaderBandHost().Width());
             if (axis.FitToPage()) {
                 position = corners[1].X - position;
             } else {
@@ -164,12 +164,12 @@ internal partial struct LabelRenderer {
         } else {
             crossing = preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().Minimum();
         }
-        int offset = (int)(crossing / (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().BottomMargin()) * preview.HeaderBandHost().GetWidth());
+        int offset = (int)(crossing / (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().BottomMargin()) * preview.HeaderBandHost().Width());
         if (offset != 0) {
-            axis.MajorAxis().DrawLine(corners[0].X + offset, corners[0].Y, corners[0].X + offset, corners[0].Y - preview.HeaderBandHost().GetHeight());
+            axis.MajorAxis().DrawLine(corners[0].X + offset, corners[0].Y, corners[0].X + offset, corners[0].Y - preview.HeaderBandHost().Inset());
         }
         if (preview.BorderSize() >= 0) {
-            axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y, corners[0].X, corners[0].Y - preview.HeaderBandHost().GetHeight());
+            axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y, corners[0].X, corners[0].Y - preview.HeaderBandHost().Inset());
         }
         if (axis.Scaling() == Alignment6.High) {
             corners[0].X += offset;
@@ -180,7 +180,7 @@ internal partial struct LabelRenderer {
         }
         PatternKind horizontal = PatternKind.Right;
         float left = corners[0].X - axis.bottomMargin - gap;
-        float slot = preview.HeaderBandHost().GetHeight() / levelCount;
+        float slot = preview.HeaderBandHost().Inset() / levelCount;
         ItemTextFormat format = axis.Painter();
         ArrayList categories = axis.Owner2().PageListHost().GetCategories();
         bool useSourceFormat = false;
@@ -194,7 +194,7 @@ internal partial struct LabelRenderer {
             if (!axis.FitToPage()) {
                 top = (float)(corners[0].Y - center) - axis.rightMargin / 2f;
             } else {
-                top = (float)(corners[0].Y - preview.HeaderBandHost().GetHeight() + center) - axis.rightMargin / 2f;
+                top = (float)(corners[0].Y - preview.HeaderBandHost().Inset() + center) - axis.rightMargin / 2f;
             }
             if (axis.Scaling() == Alignment6.None) {
                 continue;
@@ -230,7 +230,7 @@ internal partial struct LabelRenderer {
         RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().Canvas, firstText, 0, format.Font(), new SizeF((float)rectangle.Width, (float)rectangle.Height), PatternKind.Center, PatternKind.Center);
         float nodeTop;
         if (axis.FitToPage()) {
-            nodeTop = corners[0].Y - preview.HeaderBandHost().GetHeight();
+            nodeTop = corners[0].Y - preview.HeaderBandHost().Inset();
         } else {
             nodeTop = corners[0].Y;
         }

@@ -414,7 +414,7 @@ internal partial class TextFormat : IDocumentReader
     {
         layout = new TextBoxLayout(view, owner, kind);
         index = 0;
-        layout.GetTextFlow().SetAlignment(TextAlign.General);
+        layout.GetTextFlow().SetMode(TextAlign.General);
         isActive = true;
     }
 

@@ -453,7 +453,7 @@ internal partial struct BarChartLayout
 
                 // Bordered bars lose one unit of height; the rectangle below adds 1 back for all
                 // bars.
-                if (sample.GetMainController().HasBorder())
+                if (sample.GetMainController().HasVisibleLine())
                 {
                     barHeight--;
                 }

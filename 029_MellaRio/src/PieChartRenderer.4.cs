@@ -117,7 +117,7 @@ internal partial struct PieChartRenderer
                 // Palette entry count is one past the last point's colour, so the combined slice
                 // gets a colour no real point uses.
                 Color[] colors = preview.StyleSetHost().GetPalette().GetColors(preview.ActivePage(), count + 1);
-                current.GetChildLayoutField().SetColor(colors[count]);
+                current.GetChildLayoutField().SetSolidColor(colors[count]);
                 point = current;
             }
             sweepAngle = ComputeArcAngle(values[index], mainSum);
@@ -136,7 +136,7 @@ internal partial struct PieChartRenderer
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPie(mainBounds.X, mainBounds.Y, mainBounds.Width, mainBounds.Height, (float)startAngle, (float)sweepAngle);
-            point.GetChildLayoutField().SetPath(path);
+            point.GetChildLayoutField().FillArea(path);
             if (point.GetCachedHeight() > 0f)
             {
                 canvas.ResetTransform();
@@ -225,7 +225,7 @@ internal partial struct PieChartRenderer
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPie(secondBounds.X, secondBounds.Y, secondBounds.Width, secondBounds.Height, (float)startAngle, (float)sweepAngle);
-            point.GetChildLayoutField().SetPath(path);
+            point.GetChildLayoutField().FillArea(path);
             if (point.GetCachedHeight() > 0f)
             {
                 canvas.ResetTransform();

@@ -110,7 +110,7 @@ internal partial struct PieChartRenderer
                 // The palette is requested with one extra colour, and that last colour goes to the
                 // grouped slice, so it does not repeat any point's colour.
                 Color[] colors = preview.StyleSetHost().GetPalette().GetColors(preview.ActivePage(), pointCount + 1);
-                otherPoint.GetChildLayoutField().Apply(colors[pointCount]);
+                otherPoint.GetChildLayoutField().SetSolidColor(colors[pointCount]);
                 slice = otherPoint;
             }
 
@@ -126,7 +126,7 @@ internal partial struct PieChartRenderer
 
             GraphicsPath slicePath = new GraphicsPath();
             slicePath.AddPie(pieRect.X, pieRect.Y, pieRect.Width, pieRect.Height, (float)startAngle, (float)sweep);
-            slice.GetChildLayoutField().Apply(slicePath);
+            slice.GetChildLayoutField().FillArea(slicePath);
 
             if (slice.GetCachedHeight() > 0f)
                 canvas.ResetTransform();
@@ -167,7 +167,7 @@ internal partial struct PieChartRenderer
                 outline.AddPie(pieRect.X, pieRect.Y, pieRect.Width, pieRect.Height, (float)startAngle, (float)sweep);
             else
                 outline.AddArc(pieRect, (float)startAngle, (float)sweep);
-            slice.GetMainController().Add(outline);
+            slice.GetMainController().DrawPath(outline);
 
             if (slice.GetCachedHeight() > 0f)
                 canvas.ResetTransform();
@@ -188,8 +188,8 @@ internal partial struct PieChartRenderer
             // 75 high.
             double barHeight = Math.Abs(secondValues[k]) / secondTotal * 2d * barSize;
             RectangleF barRect = new RectangleF((float)barLeft, (float)barTop, (float)barSize, (float)barHeight);
-            bar.GetChildLayoutField().Apply(barRect);
-            bar.GetMainController().Add(barRect);
+            bar.GetChildLayoutField().FillArea(barRect);
+            bar.GetMainController().DrawRectangle(barRect);
             barTop += barHeight;
         }
 
@@ -228,8 +228,8 @@ internal partial struct PieChartRenderer
                 lowerStart.X += shift;
             }
 
-            series.SurfaceFormat().Add(upperStart, upperEnd);
-            series.SurfaceFormat().Add(lowerStart, lowerEnd);
+            series.SurfaceFormat().DrawLine(upperStart, upperEnd);
+            series.SurfaceFormat().DrawLine(lowerStart, lowerEnd);
         }
 
         DataLabelRenderer labels = series.DataLabels();

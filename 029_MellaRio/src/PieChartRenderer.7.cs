@@ -98,10 +98,9 @@ internal partial struct PieChartRenderer
 				outerRect.Width += 2f * (float)ringWidth;
 				outerRect.Height += 2f * (float)ringWidth;
 				path.AddArc(outerRect, (float)startAngle, (float)sweepAngle);
-				// The same path is stored as the point's shape and as its region, so the drawn
-				// slice and its hit area stay identical.
-				node.GetChildLayoutField().Add(path);
-				node.GetMainController().SetRegion(path);
+				// The same path is filled with the point's fill and outlined with its line.
+				node.GetChildLayoutField().FillArea(path);
+				node.GetMainController().DrawPath(path);
 				startAngle += sweepAngle;
 			}
 			innerRadius += ringWidth;
@@ -285,8 +284,8 @@ internal partial struct PieChartRenderer
 				pointY = centerY - pointY;
 				System.Drawing.PointF startOuter = new System.Drawing.PointF((float)pointX, (float)pointY);
 				path.AddLine(startOuter, startInner);
-				node.GetChildLayoutField().Add(path);
-				node.GetMainController().SetRegion(path);
+				node.GetChildLayoutField().FillArea(path);
+				node.GetMainController().DrawPath(path);
 				startAngle += sweepAngle;
 			}
 			innerRadius += ringWidth;

@@ -92,7 +92,7 @@ internal partial struct PieChartRenderer
                 DrawRotatedBand(point, rectf, start, (double)(float)(csweep == 0d ? 0.01 : csweep), cstart);
                 GraphicsPath p = new GraphicsPath();
                 p.AddPie(rectf.X, rectf.Y, rectf.Width, rectf.Height, (float)start, (float)(csweep == 0d ? 0.01 : csweep));
-                point.GetChildLayoutField().SetPath(p);
+                point.GetChildLayoutField().FillArea(p);
                 wholeCirclePath.AddPath(p, false);
                 pathList.Add(p);
                 canvas.ResetTransform();
@@ -101,7 +101,7 @@ internal partial struct PieChartRenderer
             {
                 GraphicsPath p = new GraphicsPath();
                 p.AddPie(rectf.X, rectf.Y, rectf.Width, rectf.Height, (float)start, (float)(csweep == 0d ? 0.01 : csweep));
-                point.GetChildLayoutField().SetPath(p);
+                point.GetChildLayoutField().FillArea(p);
                 wholeCirclePath.AddPath(p, false);
                 pathList.Add(p);
             }
@@ -138,8 +138,8 @@ internal partial struct PieChartRenderer
                 outline.AddArc(rectf, (float)start, (float)csweep);
                 outline.AddLine(current, center);
             }
-            point.GetMainController().SetShapePath(outline);
-            if (!centerDrawn && point.GetMainController().HasBorder() && point.GetCachedHeight() <= 0f)
+            point.GetMainController().DrawPath(outline);
+            if (!centerDrawn && point.GetMainController().HasVisibleLine() && point.GetCachedHeight() <= 0f)
             {
                 canvas.FillPie(new SolidBrush(Color.Black), center.X - 0.5f, center.Y - 0.5f, 1f, 1f, 0f, 360f);
                 centerDrawn = true;

@@ -117,7 +117,7 @@ internal partial struct PieChartRenderer2
                 color = view.GetPalette(group.IsSelected()).srm(count);
                 if (groupShape != null)
                 {
-                    groupShape.PageSetup().gdp(color);
+                    groupShape.PageSetup().ApplySecondaryColor(color);
                     shape = groupShape;
                 }
             }

@@ -144,7 +144,7 @@ internal partial struct PieChartRenderer2
                 color = view.GetPalette(data.IsSelected()).GetColor(height);
                 if (otherSlice != null)
                 {
-                    otherSlice.PageSetup().SetForeColor(color);
+                    otherSlice.PageSetup().ApplySecondaryColor(color);
                     serie = otherSlice;
                 }
             }
@@ -275,7 +275,7 @@ internal partial struct PieChartRenderer2
             int pointIndex = yValues.Length - 1 + i;
             Color color = view.GetPalette(data.IsSelected()).GetColor(pointIndex);
             ShapeElement bar = sc.GetShape(pointIndex);
-            bar.PageSetup().SetForeColor(color);
+            bar.PageSetup().ApplySecondaryColor(color);
             // Each part's height is its share of the bar total; for example parts of 1 and 3 with
             // markerSize 50 give heights of 25 and 75.
             double barHeight = Math.Abs(xValues[i]) / totalW * 2d * markerSize;

@@ -90,7 +90,7 @@ partial class RenderContext : IStreamReader
         if (!IsActive()) return true;
         if (ImageFormat != cf.ImageFormat) return false;
         if (!renderer.IsSameAppearance(cf.GetRendererInternal())) return false;
-        if (!layout.IsSameAppearance(cf.GetLayoutInternal())) return false;
+        if (!layout.IsSameAs(cf.GetLayoutInternal())) return false;
         if (ImageFormat != cf.ImageFormat) return false;
         if (Scale != cf.Scale) return false;
         return true;

@@ -132,7 +132,7 @@ internal partial class RotatedTextBox : IDocumentSession
         canvas.Translate((float)centerX, (float)centerY);
         canvas.Rotate((float)(-Rotation()));
         viewport.TextOptions().SetBounds(area);
-        viewport.Fill().SetBounds(area);
+        viewport.Fill().FillArea(area);
 
         if (HasItems())
         {

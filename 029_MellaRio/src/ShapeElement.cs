@@ -105,7 +105,7 @@ internal partial class ShapeElement : IWorkbookObject
             kind = samples.Axis.GetBaseType();
             if (kind == PatternKind2.Solid)
             {
-                elementStyle.SetTextAlign(TextAlign.Left);
+                elementStyle.SetMode(TextAlign.Left);
             }
         }
     }

@@ -21,10 +21,10 @@ internal partial class ShapeStyle : ISessionHost
         this.host = A_0;
         this.line = new LineFormat(A_0, BrushStyle.Shape);
         this.brush = new BrushFactory(A_0, this, AreaKind.Shape);
-        this.brush.Kind = TextAlign.Center;
-        this.brush.Color = Color.Empty;
+        this.brush.FillType = TextAlign.Center;
+        this.brush.ForeColor = Color.Empty;
         this.line.Kind(TextAlign.Center);
-        this.line.BackColor = Color.Empty;
+        this.line.Color = Color.Empty;
     }
 
     internal PagePreview Host

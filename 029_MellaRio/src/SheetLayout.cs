@@ -106,7 +106,7 @@ struct SheetLayout
             System.Drawing.RectangleF ellipseBounds = new System.Drawing.RectangleF(bounds.X, (bounds.Y + ((bounds.Height - diameter) / 2.0f)), diameter, diameter);
             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
             path.AddEllipse(ellipseBounds);
-            series.ErrorBars().Fill(path);
+            series.ErrorBars().FillArea(path);
             line.DrawPath(path);
             return;
         }
@@ -114,7 +114,7 @@ struct SheetLayout
         {
             float side = bounds.Width;
             System.Drawing.RectangleF squareBounds = new System.Drawing.RectangleF(bounds.X, (bounds.Y + ((bounds.Height - side) / 2.0f)), side, side);
-            series.ErrorBars().Fill(squareBounds);
+            series.ErrorBars().FillArea(squareBounds);
             line.DrawRectangle(squareBounds);
             return;
         }
@@ -207,7 +207,7 @@ struct SheetLayout
     {
         for (int index = 1; index < samples.Count; index++)
         {
-            if (!samples.GetSample(0).GetChildLayoutField().IsSameAs(samples.GetSample(index).GetChildLayoutField()))
+            if (!samples.GetSample(0).GetChildLayoutField().HasSameFill(samples.GetSample(index).GetChildLayoutField()))
             {
                 return false;
             }
@@ -339,7 +339,7 @@ struct SheetLayout
             System.Drawing.RectangleF ellipseBounds = new System.Drawing.RectangleF(bounds.X, bounds.Y + (bounds.Height - diameter) / 2f, diameter, diameter);
             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
             path.AddEllipse(ellipseBounds);
-            point.GetChildLayoutField().Fill(path);
+            point.GetChildLayoutField().FillArea(path);
             point.GetMainController().DrawPath(path);
             return;
         }
@@ -348,7 +348,7 @@ struct SheetLayout
             float width = bounds.Width;
             float height = bounds.Width;
             System.Drawing.RectangleF squareBounds = new System.Drawing.RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - height / 2f, width, height);
-            point.GetChildLayoutField().Fill(squareBounds);
+            point.GetChildLayoutField().FillArea(squareBounds);
             point.GetMainController().DrawRectangle(squareBounds);
             return;
         }
@@ -1018,7 +1018,7 @@ struct SheetLayout
             System.Drawing.RectangleF ellipseBounds = new System.Drawing.RectangleF(bounds.X, (bounds.Y + ((bounds.Height - diameter) / 2.0f)), diameter, diameter);
             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
             path.AddEllipse(ellipseBounds);
-            series.ErrorBars().Fill(path);
+            series.ErrorBars().FillArea(path);
             markerLine.DrawPath(path);
             return;
         }
@@ -1027,7 +1027,7 @@ struct SheetLayout
             float width = bounds.Width;
             float height = element.GetLabelWidth();
             System.Drawing.RectangleF boxBounds = new System.Drawing.RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - height / 2f, width, height);
-            series.ErrorBars().Fill(boxBounds);
+            series.ErrorBars().FillArea(boxBounds);
             markerLine.DrawRectangle(boxBounds);
             return;
         }

@@ -205,7 +205,7 @@ internal struct SheetLayout2
     {
         if (marker.GetStyle() == ImageFormat2.None)
             return;
-        using (Brush fill = new SolidBrush(marker.GetRendererInternal().GetColor()))
+        using (Brush fill = new SolidBrush(marker.GetRendererInternal().SecondaryColor))
         using (Pen pen = new Pen(marker.GetLayoutInternal().GetColor()))
         using (Brush solid = new SolidBrush(marker.GetLayoutInternal().GetColor()))
         {
@@ -359,7 +359,7 @@ internal struct SheetLayout2
     {
         for (int index = 1; index < points.Count; index++)
         {
-            if (!points.GetItem(0).PageSetup().IsSameAs(points.GetItem(index).PageSetup()))
+            if (!points.GetItem(0).PageSetup().IsSameAppearance(points.GetItem(index).PageSetup()))
                 return false;
             if (!points.GetItem(0).CommandQueue().IsSameAs(points.GetItem(index).CommandQueue()))
                 return false;

@@ -199,7 +199,7 @@ internal partial class SheetXmlWriter10
                 }
                 if (cellItem != null)
                 {
-                    this.WriteTextProperties(cellItem.ErrorBarsRef().__n4e07408562bedb8b60ce05c1(), rtf.MaxBound, rtf.FormatData().mxi());
+                    this.WriteTextProperties(cellItem.ErrorBarsRef().Color, rtf.MaxBound, rtf.FormatData().mxi());
                 }
                 else
                 {

@@ -782,8 +782,8 @@ internal struct LayoutPlanner
 		int segmentCount = preview.PageListHost().MaxSegmentCount();
 		float horizontalOffset = ArrayConstantReader.InterpolateOffset(preview.RulerTopHost(), (int)preview.HeaderBandHost().Left(), (int)preview.HeaderBandHost().Width(), isFrame);
 		double rulerValue = preview.RulerTopHost().Minimum();
-		float verticalOffset = ArrayConstantReader.InterpolateOffset(preview.RulerTopHost(), (int)(preview.HeaderBandHost().Bottom() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame);
-		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)(preview.HeaderBandHost().Bottom() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame, preview.PageListHost());
+		float verticalOffset = ArrayConstantReader.InterpolateOffset(preview.RulerTopHost(), (int)(preview.HeaderBandHost().Top() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame);
+		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)(preview.HeaderBandHost().Top() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame, preview.PageListHost());
 		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)preview.HeaderBandHost().Left(), (int)preview.HeaderBandHost().Width(), isFrame, preview.PageListHost());
 		preview.OverlayHost().UpdateBounds();
 		Rectangle plotBounds = preview.OverlayHost().InnerBounds;
@@ -855,7 +855,7 @@ internal struct LayoutPlanner
 			}
 		}
 
-		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.OverlayHost().Fill().NeedsSmoothing())
+		if (preview.CanvasHost().Fill().IsTransparent && preview.OverlayHost().Fill().IsTransparent)
 		{
 			preview.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -885,7 +885,7 @@ internal struct LayoutPlanner
 		{
 			LabelRenderer.DrawLabels(canvas, preview.CornerBarHost());
 		}
-		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.OverlayHost().Fill().NeedsSmoothing())
+		if (preview.CanvasHost().Fill().IsTransparent && preview.OverlayHost().Fill().IsTransparent)
 		{
 			preview.Canvas.SetTextRenderingHint(savedHint);
 		}
@@ -915,7 +915,7 @@ internal struct LayoutPlanner
 			return;
 		}
 
-		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.ToolbarHost().Frame().Fill().NeedsSmoothing())
+		if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Frame().Fill().IsTransparent)
 		{
 			preview.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -927,7 +927,7 @@ internal struct LayoutPlanner
 		{
 			SheetLayout.DrawGroupLabels(canvas, preview.ToolbarHost(), isFrame, firstSeries);
 		}
-		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.ToolbarHost().Frame().Fill().NeedsSmoothing())
+		if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Frame().Fill().IsTransparent)
 		{
 			preview.Canvas.SetTextRenderingHint(savedHint);
 		}
@@ -971,7 +971,7 @@ internal struct LayoutPlanner
 	/// </summary>
 	private static PointF[] ComputeCorners(PagePreview preview, out int octant)
 	{
-		PointF center = new PointF(preview.HeaderBandHost().CenterX(), preview.HeaderBandHost().Bottom());
+		PointF center = new PointF(preview.HeaderBandHost().CenterX(), preview.HeaderBandHost().Top());
 		int angle = preview.ShadowSize() % 90;
 		if (angle >= 45)
 		{

@@ -120,7 +120,7 @@ internal partial class SymbolPainter : IStreamReader
 		{
 			return false;
 		}
-		if (!GetCanvas().IsSameAs(A_0.GetCanvas()))
+		if (!GetCanvas().HasSameFill(A_0.GetCanvas()))
 		{
 			return false;
 		}
@@ -189,7 +189,7 @@ internal partial class SymbolPainter : IStreamReader
 			// drawing lines within it.
 			A_0 -= num;
 			A_1 -= num;
-			GetCanvas().Fill(new RectangleF(A_0, A_1, num * 2f, num * 2f));
+			GetCanvas().FillArea(new RectangleF(A_0, A_1, num * 2f, num * 2f));
 			stroke.DrawLine(A_0, A_1, A_0 + num * 2f, A_1 + num * 2f);
 			stroke.DrawLine(A_0, A_1 + num * 2f, A_0 + num * 2f, A_1);
 			stroke.DrawLine(A_0 + num, A_1, A_0 + num, A_1 + num * 2f);
@@ -199,7 +199,7 @@ internal partial class SymbolPainter : IStreamReader
 		{
 			A_0 -= num;
 			A_1 -= num;
-			GetCanvas().Fill(new RectangleF(A_0, A_1, num * 2f, num * 2f));
+			GetCanvas().FillArea(new RectangleF(A_0, A_1, num * 2f, num * 2f));
 			stroke.DrawLine(A_0, A_1 + num, A_0 + num * 2f, A_1 + num);
 			stroke.DrawLine(A_0 + num, A_1, A_0 + num, A_1 + num * 2f);
 			break;
@@ -216,7 +216,7 @@ internal partial class SymbolPainter : IStreamReader
 			array[3].X = A_0;
 			array[3].Y = A_1 + num;
 			graphicsPath.AddPolygon(array);
-			GetCanvas().Fill(graphicsPath);
+			GetCanvas().FillArea(graphicsPath);
 			stroke.DrawPath(graphicsPath);
 			break;
 		}
@@ -230,7 +230,7 @@ internal partial class SymbolPainter : IStreamReader
 			array[2].X = A_0 + num;
 			array[2].Y = A_1 + num;
 			graphicsPath.AddPolygon(array);
-			GetCanvas().Fill(graphicsPath);
+			GetCanvas().FillArea(graphicsPath);
 			stroke.DrawPath(graphicsPath);
 			break;
 		}
@@ -250,7 +250,7 @@ internal partial class SymbolPainter : IStreamReader
 			{
 				A_1 = (int)(A_1 - num3 / 2 + 0.5);
 			}
-			GetCanvas().Fill(new RectangleF(A_0, A_1, num2, num3));
+			GetCanvas().FillArea(new RectangleF(A_0, A_1, num2, num3));
 			stroke.DrawRectangle(new RectangleF(A_0, A_1, num2, num3));
 			break;
 		}
@@ -261,14 +261,14 @@ internal partial class SymbolPainter : IStreamReader
 			int num3 = RenderHelpers.RoundToInt(a / 4f);
 			A_0 -= num2 / 2;
 			A_1 -= num3 / 2;
-			GetCanvas().Fill(new RectangleF(A_0, A_1, num2, num3));
+			GetCanvas().FillArea(new RectangleF(A_0, A_1, num2, num3));
 			stroke.DrawRectangle(new RectangleF(A_0, A_1, num2, num3));
 			break;
 		}
 		case ImageFormat2.Cross:
 			A_0 -= num;
 			A_1 -= num;
-			GetCanvas().Fill(new RectangleF(A_0, A_1, num * 2f, num * 2f));
+			GetCanvas().FillArea(new RectangleF(A_0, A_1, num * 2f, num * 2f));
 			stroke.DrawLine(new PointF(A_0, A_1), new PointF(A_0 + num * 2f, A_1 + num * 2f));
 			stroke.DrawLine(new PointF(A_0, A_1 + num * 2f), new PointF(A_0 + num * 2f, A_1));
 			break;
@@ -277,7 +277,7 @@ internal partial class SymbolPainter : IStreamReader
 			A_0 -= num;
 			A_1 -= num;
 			graphicsPath.AddEllipse(A_0, A_1, num * 2f, num * 2f);
-			GetCanvas().Fill(graphicsPath);
+			GetCanvas().FillArea(graphicsPath);
 			stroke.DrawPath(graphicsPath);
 			break;
 		}
@@ -286,7 +286,7 @@ internal partial class SymbolPainter : IStreamReader
 			A_0 -= num;
 			A_1 -= num;
 			graphicsPath.AddRectangle(new RectangleF(A_0, A_1, 2f * num, 2f * num));
-			GetCanvas().Fill(graphicsPath);
+			GetCanvas().FillArea(graphicsPath);
 			stroke.DrawPath(graphicsPath);
 			break;
 		}

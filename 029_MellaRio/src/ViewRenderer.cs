@@ -29,10 +29,10 @@ internal partial class ViewRenderer : ISessionHost
 		this.view = view;
 		renderer = new ElementStyle(view);
 		backBuffer = new TileStyle(view);
-		Context().SetFill(TextAlign.Solid);
-		Context().SecondaryColor(System.Drawing.Color.White);
+		Context().SetFillType(TextAlign.Solid);
+		Context().SetForeColor(System.Drawing.Color.White);
 		Border().Kind(TextAlign.Solid);
-		Border().SetLine(System.Drawing.Color.Black);
+		Border().SetColor(System.Drawing.Color.Black);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -260,7 +260,7 @@ internal partial class StrokeContext : IDocumentSession
         layout.GetTextFlow().SetMode(TextAlign.Left);
         startCap = PatternKind.Solid;
         secondary = PatternKind.Solid;
-        layout.FormatSettings().SetAlignment(TextAlign.Left);
+        layout.FormatSettings().Kind(TextAlign.Left);
         items = new TextItemCollection2();
     }
 
