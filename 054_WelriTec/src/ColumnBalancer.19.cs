@@ -153,7 +153,9 @@ internal partial class ColumnBalancer : LayoutBase
           if (!breaked && PageBounds.Owner() is WelriTec.Documents.Paragraph)
           {
             ParagraphLayoutInfo ownerInfo = PageBounds.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
-            breaked = ownerInfo != null && ownerInfo.HasPageBreakAfter() && ownerInfo.IsPageBreakPending();
+            // The factory gives a paragraph no paragraph layouter over this balancer, so the paragraph layouter's step for
+            // its fitted items is taken here: a break after the paragraph ends it (ListParagraphLayout.2 ApplyFitResult).
+            breaked = ownerInfo != null && ownerInfo.HasPageBreakAfter();
           }
 
           // With no items left, the state is Breaked only when the pending paragraph info reports

@@ -109,7 +109,7 @@ internal partial class ColumnBalancer : LayoutBase
 #endif
     if (this.Document is ChildWindow && (this.Document as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
       this.childArea = null;
-#if WELRITEC_UNSETTLED_LAYOUTDATA_BREAK_FLAGS // the two layout-data flags are held nowhere (twins ColumnBalancer.5.2:139/146 k5/k7, BodyLayouter.5:30/38 k7/k9, FrameLayoutEngine.5:166/172 k5/k7, BodyLayoutPass.9:194/202 CanBreakField/IsInFieldResult, DocumentLayouter2.7:127/133, ColumnBalancer.8:152/159; no body, no built setter): taken as not set
+#if WELRITEC_UNSETTLED_LAYOUTDATA_BREAK_FLAGS // the first of the two layout-data flags is held nowhere (twins ColumnBalancer.5.2:139 k5, BodyLayouter.5:30 k7, FrameLayoutEngine.5:166 k5, BodyLayoutPass.9:194 CanBreakField, DocumentLayouter2.7:127, ColumnBalancer.8:152; no body, no built setter): taken as not set
     if (element.ejc().IsBreakable() && this.BuildFieldTextRange != null)
     {
       this.PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.GetString("", 18);
@@ -117,6 +117,7 @@ internal partial class ColumnBalancer : LayoutBase
       this.eip = global::LayoutState.Splitted;
       return;
     }
+#endif
     if (element.ejc().IsSplittable() && !this.IsBreakInCell((LayoutElement2) element.GetOwner()) && (element.GetOwner() is WelriTec.Break || element.GetOwner() is WelriTec.Table))
     {
       if (this.BuildFieldTextRange == null)
@@ -131,7 +132,6 @@ internal partial class ColumnBalancer : LayoutBase
       this.eip = global::LayoutState.Breaked;
       return;
     }
-#endif
     if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.IsFloatingFrameParagraph(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
       System.Drawing.RectangleF frameBounds = this.CalculateBounds((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.LayoutMetrics.GetClientBounds());

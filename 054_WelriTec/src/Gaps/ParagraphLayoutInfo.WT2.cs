@@ -101,9 +101,11 @@ internal partial class ParagraphLayoutInfo
 		return KeepWithNext;
 	}
 
+	// Any break after the paragraph (its own page break after, a section break, the next paragraph's break before): the twin
+	// PageLayouter.5 reads it as paq, the value ParagraphLayoutFormatter sets last (par), not its page-break-after (pal).
 	internal bool HasPageBreakAfter()
 	{
-		return PageBreakAfter;
+		return BreakAfter;
 	}
 
 	internal LineSpacingRule GetLineSpacingRule()
