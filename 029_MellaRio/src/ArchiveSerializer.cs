@@ -311,7 +311,7 @@ internal class ArchiveSerializer
 
     private void WriteCellFormats()
     {
-        ElementCollection3 list = this.workbook.Sheets().GetFormats();
+        CellFormatRecords list = this.workbook.Sheets().GetFormats();
         int count = list.Count;
         if (count == 0)
         {
@@ -324,7 +324,7 @@ internal class ArchiveSerializer
 
         for (int i = 0; i < list.Count; i++)
         {
-            CellFormat7 format = list.GetItem(i);
+            CellFormat7 format = list.GetFormat(i);
             SheetRecordWriter4 xfRecord = new SheetRecordWriter4();
             // The false argument is passed on every cell format in this section.
             xfRecord.WriteCellFormat(format, false, this.workbook);

@@ -134,7 +134,7 @@ internal partial class Cell
 			}
 			if (ValueKind() == ValueKind8.String)
 			{
-				context.Context().rdt.aqdm(Value, this);
+				context.Context().rdt.RemoveWithWriter(Value, this);
 			}
 			Value = null;
 			if (context.Context().rgl().adac != null)
@@ -174,7 +174,7 @@ internal partial class Cell
 		case FillMode3.ArrayFormula:
 			break;
 		case FillMode3.String:
-			context.Context().rdt.aqdm(Value, this);
+			context.Context().rdt.RemoveWithWriter(Value, this);
 			break;
 		}
 		Value = null;
@@ -246,7 +246,7 @@ internal partial class Cell
 		{
 			throw new CriteriaException(StatusCode.StringTooLong, Address() + RecordTableEnumerator.b("轮堯䉱䅳㭵噷噹", 9));
 		}
-		context.Context().rdt.aqdm(text, this);
+		context.Context().rdt.WriteEntry(text, this);
 	}
 
 	public void SetDateTime(DateTime value)

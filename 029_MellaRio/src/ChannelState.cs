@@ -75,7 +75,7 @@ internal class ChannelState {
       // When the format itself has no left border flag, the format at SheetIndex is checked
       // instead, but only for an index inside the range 1 to Count - 1.
       if (!hasValues && format.SheetIndex() > 0 && format.SheetIndex() < format.Workbook().CellFormats().Count) {
-        CellFormat7 parent = format.Workbook().CellFormats().GetAt(format.SheetIndex());
+        CellFormat7 parent = format.Workbook().CellFormats().GetFormat(format.SheetIndex());
         hasValues = parent.HasLeftBorder();
       }
       if (!hasValues) {

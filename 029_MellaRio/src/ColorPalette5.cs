@@ -1,4 +1,4 @@
-internal class ColorPalette5 {
+internal partial class ColorPalette5 {
     private System.Drawing.Color[] colors = new System.Drawing.Color[12];
     public ColorPalette5() {
         InitializeColors();

@@ -1,7 +1,7 @@
 /// <summary>
 /// Creates its palette once at construction and always hands out that same instance.
 /// </summary>
-internal class ContextHolder
+internal partial class ContextHolder
 {
 	internal ColorPalette5 Context
 	{

@@ -420,7 +420,7 @@ internal class PackageWriter5
 	private void BuildRangeMap()
 	{
 		int num = 1;
-		ReferenceCollection references = this.Workbook.Sheets().GetReferences();
+		ReferenceCollection references = this.Workbook.Sheets().PivotCaches();
 		int count = references.Count;
 		if (count == 0)
 		{
@@ -429,7 +429,7 @@ internal class PackageWriter5
 		this.RangeMap = new Hashtable(count);
 		for (int i = 0; i < count; i++)
 		{
-			PivotCache2 cache = references.GetItem(i);
+			PivotCache2 cache = references[i];
 			int num2 = num + i;
 			LookupEntry entry = new LookupEntry();
 			entry.FileName = cache.Tag;

@@ -15,7 +15,7 @@ internal class PointListChunk : BiffRecord
         int orgX = 0;
         while (orgX < orgY)
         {
-            CellAddress address = context.Addresses().GetAt(orgX);
+            CellAddress address = context.Addresses().GetEntry(orgX);
             // Each value is cast to short before widening, so it is cut to 16 bits and
             // sign-extended. For example, 65535 is written as -1.
             Array.Copy(BitConverter.GetBytes((int)(short)address.ColumnIndex), 0, this.data, pixT, 4);

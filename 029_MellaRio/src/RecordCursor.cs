@@ -20,9 +20,9 @@ internal class RecordCursor
         if (format.Text() == null)
         {
             this.text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7) + SpreadsheetHelpers.FormatInt(index);
-            if (format.SheetIndex() >= 0 && format.SheetIndex < format.Workbook().GetFormats().Count)
+            if (format.SheetIndex() >= 0 && format.SheetIndex() < format.Workbook().GetFormats().Count)
             {
-                parent = format.Workbook().GetFormats().GetAt(format.SheetIndex);
+                parent = format.Workbook().GetFormats().GetFormat(format.SheetIndex());
                 this.Label = parent.Text();
             }
         }
@@ -43,7 +43,7 @@ internal class RecordCursor
         }
         else if (parent != null && format.ExistingRules() != null)
         {
-            FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules : format.Workbook().GetDefaultFont();
+            FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules() : format.Workbook().GetDefaultFont();
             if (format.Rules().Index() != 0 && !format.Rules().IsEqualWith(baseFont, format.Workbook().GetWorkbook(), format.Workbook().GetWorkbook()))
             {
                 this.Tracker = new CellFormatSnapshot2(format.Rules());

@@ -359,6 +359,6 @@ internal partial class RecordParser4
 
     private void FinishReading()
     {
-        context.rdt.aqdp();
+        context.rdt.Prepare();
     }
 }

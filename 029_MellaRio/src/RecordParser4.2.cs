@@ -243,7 +243,7 @@ internal partial class RecordParser4
 					ReadStringList(reader);
 					break;
 				case 0x00EB:
-					ReadFormatRecord(reader, context.DrawingGroup());
+					ReadDrawingGroup(reader, context.DrawingGroup());
 					break;
 				case 0x00FC:
 					ReadArrayBlocks(reader);
@@ -308,7 +308,7 @@ internal partial class RecordParser4
 					context.RawRecords().ExtensionRecords().Add(recordData);
 					break;
 				case 0x0866:
-					ReadFormatRecord(reader, context.HeaderFooterDrawingGroup());
+					ReadDrawingGroup(reader, context.HeaderFooterDrawingGroup());
 					break;
 				case 0x087D:
 					ReadObjectEntry(reader);

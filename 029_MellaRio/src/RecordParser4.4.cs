@@ -265,21 +265,21 @@ internal partial class RecordParser4
     private void ReadWindowSettings(BinaryRecordReader reader)
     {
         ReadRecordPayload(reader);
-        context.Settings().Window().SetLeft((int)BitConverter.ToUInt16(recordData, 0));
-        context.Settings().Window().SetTop((int)BitConverter.ToUInt16(recordData, 2));
-        context.Settings().Window().SetWidth((int)BitConverter.ToUInt16(recordData, 4));
-        context.Settings().Window().SetHeight((int)BitConverter.ToUInt16(recordData, 6));
+        context.GetSettings().SetWindowLeft((int)BitConverter.ToUInt16(recordData, 0));
+        context.GetSettings().SetWindowTop((int)BitConverter.ToUInt16(recordData, 2));
+        context.GetSettings().SetWindowWidth((int)BitConverter.ToUInt16(recordData, 4));
+        context.GetSettings().SetWindowHeight((int)BitConverter.ToUInt16(recordData, 6));
 
         byte flags = recordData[8];
-        context.Settings().Window().SetHidden((flags & 1) != 0);
-        context.Settings().Window().SetMinimized((flags & 2) != 0);
-        context.Settings().Window().SetShowHorizontalScroll((flags & 8) != 0);
-        context.Settings().Window().SetShowVerticalScroll((flags & 16) != 0);
-        context.Settings().Window().SetShowTabs((flags & 32) != 0);
+        context.GetSettings().SetHidden((flags & 1) != 0);
+        context.GetSettings().SetMinimized((flags & 2) != 0);
+        context.GetSettings().xjp((flags & 8) != 0);
+        context.GetSettings().xjr((flags & 16) != 0);
+        context.GetSettings().SetTabsVisible((flags & 32) != 0);
 
         context.SetActiveSheetIndex((int)BitConverter.ToUInt16(recordData, 10));
         context.SetFirstVisibleSheet((int)BitConverter.ToUInt16(recordData, 12));
-        context.Settings().Window().SetTabRatio((int)BitConverter.ToUInt16(recordData, 16));
+        context.GetSettings().Padding((int)BitConverter.ToUInt16(recordData, 16));
     }
 
     private void ReadNameComment(BinaryRecordReader reader)

@@ -1457,7 +1457,7 @@ internal class SheetRecordReader3
         }
         _context.rio().pgm(_context.rgg());
         ReadSheets(reader);
-        _context.rdt.aqdp();
+        _context.rdt.Prepare();
     }
 
     private void ReadPalette(BinaryRecordReader reader)

@@ -377,14 +377,14 @@ internal class SheetSerializer
         if (styles.Count == 0)
             return;
 
-        ElementCollection3 formats = workbook.Sheets().ExtendedFormats();
+        CellFormatRecords formats = workbook.Sheets().ExtendedFormats();
         int count = formats.Count;
         if (count == 0)
             return;
 
         for (int i = 0; i < formats.Count; i++)
         {
-            CellFormat7 format = formats.GetItem(i);
+            CellFormat7 format = formats.GetFormat(i);
             RecordEncoder2 encoder = new RecordEncoder2();
             encoder.EncodeRecords(format, false, workbook);
             encoder.WriteTo(writer);

@@ -33,7 +33,7 @@ internal class TableLoader
         this.packageReader = packageReader;
         this.recordIndex = recordIndex;
         this.name = name;
-        this.references = recordIndex.Context.Sheets().GetReferences();
+        this.references = recordIndex.Context.Sheets().PivotCaches();
         this.pivotCache = pivotCache;
         this.workbook = recordIndex.Context;
         this.recordTable = recordTable;

@@ -529,7 +529,7 @@ internal class WorksheetXmlWriter2 {
     }
     private void WriteCellFormats(System.Xml.XmlTextWriter writer) {
         int key = 10;
-        ElementCollection3 formats = workbook.Sheets().CellFormats();
+        CellFormatRecords formats = workbook.Sheets().CellFormats();
         int count = formats.Count;
         if (count == 0) {
             return;
@@ -537,7 +537,7 @@ internal class WorksheetXmlWriter2 {
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(count));
         for (int i = 0; i < formats.Count; i++) {
-            CellFormat7 format = formats.GetAt(i);
+            CellFormat7 format = formats.GetFormat(i);
             WriteCellStyle(writer, format, (string)null);
         }
         writer.WriteEndElement();
