@@ -26,7 +26,7 @@ internal partial class Allocator : IEnumerable
 				}
 			}
 		}
-		if (shList.adpy())
+		if (shList.Flag1)
 		{
 			int handle = Context().rfl(workbookInfo);
 			headRecord.SetHandle(handle);

@@ -26,7 +26,7 @@ internal partial class Allocator : IEnumerable
         for (int num = index; num < index + rowCount; num++)
         {
             DataRow dataRow = table.NewRow();
-            track = this.Cells().FindRow(num, true, false);
+            track = this.Cells().FindOrInsertBlock(num, true, false);
             if (track == null)
             {
                 continue;
@@ -178,7 +178,7 @@ internal partial class Allocator : IEnumerable
         if (row == 0xfffff || rows == 1)
         {
             dataTable = new DataTable();
-            track = this.Cells().FindRow(row, true, false);
+            track = this.Cells().FindOrInsertBlock(row, true, false);
             for (int num2 = column; num2 < column + columns; num2++)
             {
                 DataColumn column2 = dataTable.Columns.Add();
@@ -196,7 +196,7 @@ internal partial class Allocator : IEnumerable
         }
         dataTable = this.ReadRecords(row + 1, column, rows - 1, columns);
         int index = 0;
-        track = this.Cells().FindRow(row, true, false);
+        track = this.Cells().FindOrInsertBlock(row, true, false);
         for (int num2 = column; num2 < column + columns; num2++)
         {
             DataColumn column2 = dataTable.Columns[index];

@@ -14,7 +14,7 @@ internal partial class Allocator
         Track recordTable = null;
         if (columnNamesInFirstRow)
         {
-            recordTable = Cells().Get(firstRow, true, false);
+            recordTable = Cells().FindOrInsertBlock(firstRow, true, false);
             if (recordTable != null)
             {
                 for (int i = 0; i < columnIndexes.Length; i++)
@@ -31,7 +31,7 @@ internal partial class Allocator
         for (int rowIndex = firstRow; rowIndex < firstRow + rowCount; rowIndex++)
         {
             DataRow dataRow = dataTable.NewRow();
-            recordTable = Cells().Get(rowIndex, true, false);
+            recordTable = Cells().FindOrInsertBlock(rowIndex, true, false);
             if (recordTable == null)
                 continue;
 

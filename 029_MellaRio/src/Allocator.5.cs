@@ -22,7 +22,7 @@ internal partial class Allocator : System.Collections.IEnumerable
         Track track = null;
 
         if(columnHeaders) {
-            track = Cells().tvq(firstRow, true, false);
+            track = Cells().FindOrInsertBlock(firstRow, true, false);
             if(track != null) {
                 for(int index = 0; index < columnCount; index++) {
                     DataColumn headerColumn = table.Columns[index];
@@ -37,7 +37,7 @@ internal partial class Allocator : System.Collections.IEnumerable
 
         for(int rowIndex = firstRow; rowIndex < firstRow + rowCount; rowIndex++) {
             DataRow dataRow = table.NewRow();
-            track = Cells().tvq(rowIndex, true, false);
+            track = Cells().FindOrInsertBlock(rowIndex, true, false);
             if(track == null) {
                 continue;
             }

@@ -18,7 +18,7 @@ internal partial class Allocator : IEnumerable
         Track track = null;
         if (columnNames)
         {
-            track = this.Cells().GetRow(firstRow, true, false);
+            track = this.Cells().FindOrInsertBlock(firstRow, true, false);
             if (track != null)
             {
                 for (int j = 0; j < columns.Length; j++)
@@ -36,7 +36,7 @@ internal partial class Allocator : IEnumerable
         for (int i = firstRow; i < firstRow + count; i++)
         {
             DataRow row = dataTable.NewRow();
-            track = this.Cells().GetRow(i, true, false);
+            track = this.Cells().FindOrInsertBlock(i, true, false);
             if (track == null)
             {
                 continue;
@@ -212,7 +212,7 @@ internal partial class Allocator : IEnumerable
         {
             DataRow row = table.NewRow();
             table.Rows.Add(row);
-            reader = this.Cells().GetRow(j, true, false);
+            reader = this.Cells().FindOrInsertBlock(j, true, false);
             if (reader == null)
             {
                 continue;

@@ -206,7 +206,7 @@ internal partial struct ArrayConstantReader
         PatternKind2 kind = series.LastToken();
         PagePreview preview = axis.Owner2();
         ItemTextFormat format = axis.Painter();
-        LayoutNode node = series.Points().fzp(0);
+        LayoutNode node = series.Points().GetSample(0);
         string numberFormat = node.GetSubtitleText();
         bool isLinked = node.GetIsEnabled();
         bool useNumberFormat = false;

@@ -129,7 +129,7 @@ internal partial struct ArrayConstantReader
 		PatternKind2 seriesKind = series.LastToken();
 		PagePreview owner = axis.Owner2();
 		ItemTextFormat textFormat = axis.Painter();
-		LayoutNode labelNode = series.Points().fzp(0);
+		LayoutNode labelNode = series.Points().GetSample(0);
 		string numberFormat = labelNode.GetSubtitleText();
 		bool linkedToSource = labelNode.GetIsEnabled();
 		bool useNumberFormat = false;

@@ -31,7 +31,7 @@ internal partial struct ArrayConstantReader
 					SampleCollection2 samples = series.Points();
 					for (int sampleIndex = 0; sampleIndex < samples.Count; sampleIndex++)
 					{
-						samples.ValueAt(sampleIndex).SetValue(sampleIndex + 1);
+						samples.GetSample(sampleIndex).SetWidthValue(sampleIndex + 1);
 					}
 				}
 			}

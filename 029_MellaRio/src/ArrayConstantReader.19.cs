@@ -84,7 +84,7 @@ internal partial struct ArrayConstantReader
 			ChartSeries2 series = segments.SegmentAt(num5);
 			for (int num8 = 0; num8 < arraylist.Count; num8++)
 			{
-				LayoutNode node = series.Points().fzp(num8);
+				LayoutNode node = series.Points().GetSample(num8);
 				if (node != null)
 				{
 					ModelNode cachevalue = (ModelNode)arraylist[num8];

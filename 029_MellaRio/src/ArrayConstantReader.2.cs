@@ -324,7 +324,7 @@ internal partial struct ArrayConstantReader
         {
             ApplyDockMode(A_0.HorizontalBar(), A_0.RulerTopHost(), primary, A_0);
             Size primaryFit = LabelRenderer.MeasureAutoFit(canvas, A_0.HorizontalBar(), bounds, fullArea, primaryGroups, primaryFramed, primarySeries);
-            int primaryExtent = (int)(A_0.HorizontalBar().Painter().GetExtent() + A_0.HorizontalBar().ColumnCount() + A_0.HorizontalBar().RowCount() + 0.5);
+            int primaryExtent = (int)(A_0.HorizontalBar().Painter().GetPointSize() + A_0.HorizontalBar().ColumnCount() + A_0.HorizontalBar().RowCount() + 0.5);
             if (A_0.PageListHost().PrimaryBuckets != null)
                 primaryExtent += primaryExtent * A_0.PageListHost().PrimaryBuckets.Length;
             if (primarySeries.LastToken() == PatternKind2.StackedBar || primarySeries.LastToken() == PatternKind2.Bar)
@@ -394,7 +394,7 @@ internal partial struct ArrayConstantReader
             {
                 ApplyDockMode(A_0.VerticalBar(), A_0.RulerLeftHost(), secondary, A_0);
                 Size secondaryFit = LabelRenderer.MeasureAutoFit(canvas, A_0.VerticalBar(), bounds, fullArea, secondaryGroups, secondaryFramed, secondarySeries);
-                int secondaryExtent = (int)(A_0.VerticalBar().Painter().GetExtent() + A_0.VerticalBar().ColumnCount() + A_0.VerticalBar().RowCount() + 0.5);
+                int secondaryExtent = (int)(A_0.VerticalBar().Painter().GetPointSize() + A_0.VerticalBar().ColumnCount() + A_0.VerticalBar().RowCount() + 0.5);
                 if (secondarySeries.LastToken() == PatternKind2.StackedBar || secondarySeries.LastToken() == PatternKind2.Bar)
                 {
                     ApplyRotationToggleAlt(A_0.HorizontalBar(), secondaryFramed);

@@ -233,7 +233,7 @@ internal partial struct ArrayConstantReader
 
         PagePreview owner = axis.Owner2();
         ItemTextFormat textFormat = axis.Painter();
-        LayoutNode firstPoint = series.Points().fzp(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         string format = firstPoint.GetSubtitleText();
         bool linked = firstPoint.GetIsEnabled();
         bool useFormat = false;

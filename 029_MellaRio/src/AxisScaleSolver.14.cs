@@ -275,7 +275,7 @@ internal partial class AxisScaleSolver
             }
 
             Size area = new Size(layout.Model().Width, layout.Model().get_Height());
-            Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetGraphics(), text, style.RotationAngle(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
+            Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetGraphics(), text, style.GetDepth(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
             if (size.Width < minWidth)
             {
                 minWidth = size.Width;

@@ -11,7 +11,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void RenderPlot(Canvas canvas, LayoutNode node, PagePreview preview, float left, float top, float width, float height, float depth, double baseValue, ref double defaultScale)
 	{
-		ChartSeries2 series = node.GetParentHost().fzp();
+		ChartSeries2 series = node.GetParentHost().Axis;
 		double result = 1.0;
 		double result2 = 1.0;
 		DataSourceInfo sourceType = series.DataSource();

@@ -75,7 +75,7 @@ internal partial struct BarChartLayout
     {
         // Style 2 adds no shape; styles 0 and 1 build boxes or pyramids, and styles 3 and 4 build
         // cylinders or cones.
-        switch (node.GetParentHost().fzp().DataSource())
+        switch (node.GetParentHost().Axis.DataSource())
         {
             case DataSourceInfo.drawPlusShapeStyle_0_value:
                 LayoutLabelRing(canvas, node, preview, left, inset, bottom, height, barWidth, column, columnCount, 1.0f);

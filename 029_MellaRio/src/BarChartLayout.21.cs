@@ -214,7 +214,7 @@ internal partial struct BarChartLayout
 		for (int i = 0; i < segments.Count; i++)
 		{
 			ChartSeries2 series = segments.SegmentAt(i);
-			double value = series.Points().GetAt(pointIndex).GetWidthValue();
+			double value = series.Points().GetSample(pointIndex).GetWidthValue();
 			// A zero value adds to neither sum.
 			if (value > 0d)
 			{

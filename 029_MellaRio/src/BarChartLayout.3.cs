@@ -30,11 +30,11 @@ internal partial struct BarChartLayout {
 			if (series.IsSmoothed()) {
 				ArrayList segment = new ArrayList();
 				for (int i = 0; i < points.Count; i++) {
-					LayoutNode pointFormat = series.Points().GetFormat(i);
+					LayoutNode pointFormat = series.Points().GetSample(i);
 					// For radar series the last point closes the ring back to the first, so it
 					// takes the first point's format.
 					if (i == points.Count - 1 && (series.NextToken() == PatternKind2.Radar || series.NextToken() == PatternKind2.RadarMarkers)) {
-						pointFormat = series.Points().GetFormat(0);
+						pointFormat = series.Points().GetSample(0);
 					}
 					// Hidden, locked or transparent points are skipped without breaking the line,
 					// so their neighbours are joined directly.
@@ -62,7 +62,7 @@ internal partial struct BarChartLayout {
 				// Finds the first point that is not skipped and starts the line with its format,
 				// even if that point itself is null.
 				for (int first = 0; first < points.Count; first++) {
-					LayoutNode firstFormat = series.Points().GetFormat(first);
+					LayoutNode firstFormat = series.Points().GetSample(first);
 					if (firstFormat != null && (firstFormat.GetIsHidden() || firstFormat.GetIsLocked() || firstFormat.GetIsTransparent())) {
 						continue;
 					}
@@ -74,9 +74,9 @@ internal partial struct BarChartLayout {
 				}
 				for (int j = 1; j < points.Count; j++) {
 					object point = points[j];
-					LayoutNode pointFormat = series.Points().GetFormat(j);
+					LayoutNode pointFormat = series.Points().GetSample(j);
 					if (j == points.Count - 1 && (series.NextToken() == PatternKind2.Radar || series.NextToken() == PatternKind2.RadarMarkers)) {
-						pointFormat = series.Points().GetFormat(0);
+						pointFormat = series.Points().GetSample(0);
 					}
 					if (pointFormat != null && (pointFormat.GetIsHidden() || pointFormat.GetIsLocked() || pointFormat.GetIsTransparent())) {
 						continue;

@@ -72,7 +72,7 @@ internal partial struct BarChartLayout
 		ArrayList connectors = new ArrayList();
 		for (int index = 0; index < categoryCount; index++)
 		{
-			LayoutNode node = series.Points().GetNode(index);
+			LayoutNode node = series.Points().GetSample(index);
 			// Bar width splits the slot among the series, less the overlap, plus one gap. With
 			// slotWidth 120, two series, overlap 0 and gap 1.5, this gives 120 / 3.5 ≈ 34.3.
 			float barWidth = (float)(slotWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth));
@@ -126,7 +126,7 @@ internal partial struct BarChartLayout
 				{
 					for (int i = 0; i < seriesPosition; i++)
 					{
-						LayoutNode previous = ((ChartSeries2)sameAxisSeries[i]).Points().GetNode(index);
+						LayoutNode previous = ((ChartSeries2)sameAxisSeries[i]).Points().GetSample(index);
 						if (previous != null)
 						{
 							double previousValue = previous.GetWidthValue();
@@ -141,7 +141,7 @@ internal partial struct BarChartLayout
 				{
 					for (int i = 0; i < seriesPosition; i++)
 					{
-						LayoutNode previous = ((ChartSeries2)sameAxisSeries[i]).Points().GetNode(index);
+						LayoutNode previous = ((ChartSeries2)sameAxisSeries[i]).Points().GetSample(index);
 						if (previous != null)
 						{
 							double previousValue = previous.GetWidthValue();

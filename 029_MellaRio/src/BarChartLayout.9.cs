@@ -104,7 +104,7 @@ internal partial struct BarChartLayout
 
             for (int index = 0; index < categoryCount; index++)
             {
-                LayoutNode node = current.Points().fzp(index);
+                LayoutNode node = current.Points().GetSample(index);
                 // An empty slot keeps points aligned with category indices, so points[index] in
                 // the high-low pass refers to the same category in every series.
                 if (node == null || node.GetIsExpanded())
@@ -150,7 +150,7 @@ internal partial struct BarChartLayout
                 {
                     for (int below = 0; below < order; below++)
                     {
-                        LayoutNode belowNode = ((ChartSeries2)stackedSeries[below]).Points().fzp(index);
+                        LayoutNode belowNode = ((ChartSeries2)stackedSeries[below]).Points().GetSample(index);
                         if (belowNode == null)
                         {
                             continue;
@@ -166,7 +166,7 @@ internal partial struct BarChartLayout
                 {
                     for (int below = 0; below < order; below++)
                     {
-                        LayoutNode belowNode = ((ChartSeries2)stackedSeries[below]).Points().fzp(index);
+                        LayoutNode belowNode = ((ChartSeries2)stackedSeries[below]).Points().GetSample(index);
                         if (belowNode == null)
                         {
                             continue;

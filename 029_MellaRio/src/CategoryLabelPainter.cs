@@ -148,7 +148,7 @@ internal struct CategoryLabelPainter
                 if (reversed)
                     pointIndex = series.Points().Count - column - 1;
 
-                LayoutNode point = series.Points().fzp(pointIndex);
+                LayoutNode point = series.Points().GetSample(pointIndex);
                 if (point.GetIsExpanded())
                     continue;
                 if (point.GetTagObject() != null && point.GetTagObject().ToString().Equals(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)))

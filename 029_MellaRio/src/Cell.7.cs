@@ -7,7 +7,7 @@ internal partial class Cell
     {
         if (this.rowIndex != 0 && (format.Annotation() == null || format.Annotation2().ysb(BorderEdge.Top).ayeb() == 0))
         {
-            Track above = this.context.Cells().tvq(this.rowIndex - 1, true, false);
+            Track above = this.context.Cells().FindOrInsertBlock(this.rowIndex - 1, true, false);
             if (above != null && !above.IsSelected())
             {
                 Cell aboveCell = above.FindEventAtOrAfter(this.columnIndex);
@@ -29,7 +29,7 @@ internal partial class Cell
         }
         if (this.rowIndex != 1048575 && (format.Annotation() == null || format.Annotation2().ysb(BorderEdge.Bottom).ayeb() == 0))
         {
-            Track below = this.context.Cells().tvq(this.rowIndex + 1, true, false);
+            Track below = this.context.Cells().FindOrInsertBlock(this.rowIndex + 1, true, false);
             if (below != null && !below.IsSelected())
             {
                 Cell belowCell = below.FindEventAtOrAfter(this.columnIndex);
@@ -53,7 +53,7 @@ internal partial class Cell
         int position = -1;
         if (this.columnIndex != 0 && (format.Annotation() == null || format.Annotation2().ysb(BorderEdge.Left).ayeb() == 0))
         {
-            row = this.context.Cells().tvq(this.rowIndex, true, false);
+            row = this.context.Cells().FindOrInsertBlock(this.rowIndex, true, false);
             if (row == null)
             {
                 position = 0;
@@ -103,7 +103,7 @@ internal partial class Cell
         }
         else if (position < 0)
         {
-            row = this.context.Cells().tvq(this.rowIndex, true, false);
+            row = this.context.Cells().FindOrInsertBlock(this.rowIndex, true, false);
             if (row != null)
             {
                 position = row.BinarySearchEvent(this.columnIndex + 1, 0, row.Count() - 1);

@@ -66,7 +66,7 @@ internal partial class Cell
 	{
 		get
 		{
-			return context.Context().rgl().adac.vgp(context.Document, rowIndex, columnIndex);
+			return context.Context().rgl().adac.vgp(context.Document(), rowIndex, columnIndex);
 		}
 	}
 

@@ -455,9 +455,9 @@ internal partial struct CellRenderer2
             }
             else
             {
-                object key = ((TreeNode3)values[pointIndex]).GetValue();
+                object key = ((TreeNode3)values[pointIndex]).Value;
                 int index = AxisScaleSolver.ConvertToInt(key, chart.UseIntegerValues());
-                object nameValue = ((TreeNode3)names[pointIndex]).GetValue();
+                object nameValue = ((TreeNode3)names[pointIndex]).Value;
                 if (index != -1)
                 {
                     categoryText = FormatValue(chart.RendererHost(), nameValue, format, flag);
@@ -643,9 +643,9 @@ internal partial struct CellRenderer2
             }
             else
             {
-                object key = ((TreeNode3)values[pointIndex]).GetValue();
+                object key = ((TreeNode3)values[pointIndex]).Value;
                 int index = AxisScaleSolver.ConvertToInt(key, chart.UseIntegerValues());
-                object nameValue = ((TreeNode3)names[pointIndex]).GetValue();
+                object nameValue = ((TreeNode3)names[pointIndex]).Value;
                 if (index != -1)
                 {
                     categoryText = FormatValue(chart.RendererHost(), nameValue, format, flag);

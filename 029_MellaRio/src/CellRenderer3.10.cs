@@ -751,7 +751,7 @@ internal partial struct CellRenderer3
 			{
 				foreach (TreeNode3 node in categories)
 				{
-					if (AxisScaleSolver.ConvertToInt(node.GetValue(), view.IsDirty()) != Convert.ToInt32(values[index]))
+					if (AxisScaleSolver.ConvertToInt(node.Value, view.IsDirty()) != Convert.ToInt32(values[index]))
 					{
 						continue;
 					}

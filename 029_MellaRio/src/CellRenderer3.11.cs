@@ -33,7 +33,7 @@ internal partial struct CellRenderer3
 		for (int index = 0; index < categories.Count; index++)
 		{
 			TreeNode3 node = (TreeNode3)categories[index];
-			if (node.GetValue() == null || node.GetValue().Equals(""))
+			if (node.Value == null || node.Value.Equals(""))
 			{
 				if (isLeading)
 				{
@@ -156,7 +156,7 @@ internal partial struct CellRenderer3
 		for (int index = 0; index < nodes.Count; index++)
 		{
 			TreeNode3 node = (TreeNode3)nodes[index];
-			string text = CellRenderer2.FormatValue(style.Owner().Model().RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
+			string text = CellRenderer2.FormatValue(style.Owner().Model().RendererHost(), node.Value, node.GetName(), node.HasValue());
 			Size size = TextMeasure.MeasureRotatedSize(canvas, text, rotation, style.TextFont(), maxSize, PatternKind.Center, PatternKind.Center);
 			if (size.Width > width)
 			{
@@ -385,14 +385,14 @@ internal partial struct CellRenderer3
 
 	internal static int CountLeaves(TreeNode3 node)
 	{
-		if (node.GetChildren() == null || node.GetChildren().Count == 0)
+		if (node.Info == null || node.Info.Count == 0)
 		{
 			return 1;
 		}
 		int result = 0;
-		for (int index = 0; index < node.GetChildren().Count; index++)
+		for (int index = 0; index < node.Info.Count; index++)
 		{
-			TreeNode3 child = (TreeNode3)(object)node.GetChildren().GetItem(index);
+			TreeNode3 child = (TreeNode3)(object)node.Info[index];
 			result += CountLeaves(child);
 		}
 		return result;
@@ -401,10 +401,10 @@ internal partial struct CellRenderer3
 	private static int GetDepth(TreeNode3 node)
 	{
 		int result = 0;
-		while (node.GetChildren() != null)
+		while (node.Info != null)
 		{
 			result++;
-			node = (TreeNode3)(object)node.GetChildren().GetItem(0);
+			node = (TreeNode3)(object)node.Info[0];
 		}
 		return result;
 	}

@@ -31,7 +31,7 @@ internal partial struct CellRenderer3
             for (int d = 0; d < array.Count; d++)
             {
                 TreeNode3 node = (TreeNode3)array[d];
-                string label = CellRenderer2.FormatValue(layout.Model().RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
+                string label = CellRenderer2.FormatValue(layout.Model().RendererHost(), node.Value, node.GetName(), node.HasValue());
                 int leaves = CountLeaves(node);
                 // Width of a group = leaf count × unitWidth. For example, 3 leaves at 12.5 give
                 // 37.5.
@@ -58,7 +58,7 @@ internal partial struct CellRenderer3
                 if (layout.Fill() != PaneKind.Collapsed)
                 {
                     float childBottom = downward ? y + (spacing + size1.Height) : y - (spacing + size1.Height);
-                    LayoutItems(canvas, node.GetChildren(), x, lineTop, childBottom, downward, layout, unitWidth);
+                    LayoutItems(canvas, node.Info, x, lineTop, childBottom, downward, layout, unitWidth);
                 }
                 if (layout.FitToPage())
                 {
@@ -92,7 +92,7 @@ internal partial struct CellRenderer3
         float x = left;
         for (int index = 0; index < items.Count; index++)
         {
-            TreeNode3 node = (TreeNode3)items.GetItem(index);
+            TreeNode3 node = (TreeNode3)items[index];
             int leaves = CountLeaves(node);
             float num = (float)(leaves * unitWidth);
             if (layout.FitToPage())

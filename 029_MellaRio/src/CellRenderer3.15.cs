@@ -16,7 +16,7 @@ internal partial struct CellRenderer3
         LineStyleRenderer.DrawLineCoords(x, standLineStart.X, standLineStart.Y, standLineStart.X,
             standLineStart.Y - rect.Margin(), renderer.PrimaryAxis());
         TextStyle majorTick = renderer.Renderer();
-        ChartSeriesGroup firstSheet = axis.GetDataSeries().GetGroup(0);
+        ChartSeriesGroup firstSheet = axis.GetDataSeries().ElementAt(0);
         ShapeElement format = firstSheet.GetShapes().GetShape(0);
         string formatStr = format.GetSubtitleText();
         bool isRightToLeft = format.GetIsEnabled();
@@ -90,7 +90,7 @@ internal partial struct CellRenderer3
                 }
 
                 RectangleF bounds = new RectangleF(posX, posY - renderer.tickHeight / 2f, renderer.tickWidth, renderer.tickHeight);
-                DrawAlignedText(x, Rectangle.Round(bounds), label, majorTick.TextAngle(), majorTick.TextFont(), bkColor, rot, PatternKind.Center);
+                DrawAlignedText(x, Rectangle.Round(bounds), label, majorTick.GetDepth(), majorTick.TextFont(), bkColor, rot, PatternKind.Center);
             }
 
             DrawUnderline(x, renderer, standLineStart.X, posY);

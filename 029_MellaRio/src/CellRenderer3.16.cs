@@ -69,7 +69,7 @@ internal partial struct CellRenderer3
         TextStyle style = layout.Renderer();
         ArrayList categories = view.GetDataSeries().GetCategories();
         ArrayList[] levels = view.GetDataSeries().GetCategoryLevels();
-        float spacing = layout.Renderer().LabelOffset();
+        float spacing = layout.Renderer().MeasuredWidth();
         // Printing always places labels between categories, whatever the layout says.
         bool betweenCategories = layout.IsBetweenCategories() || view.IsPrinting();
 
@@ -298,7 +298,7 @@ internal partial struct CellRenderer3
         IList firstLevel = levels[0];
         // Uses the first node of the first level as a sample label for text measurement.
         TreeNode3 first = (TreeNode3)firstLevel[0];
-        string sample = CellRenderer2.FormatValue(layout.Model().RendererHost(), first.GetValue(), first.GetName(), first.HasValue());
+        string sample = CellRenderer2.FormatValue(layout.Model().RendererHost(), first.Value, first.GetName(), first.HasValue());
         TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), sample, 0, style.TextFont(), new SizeF((float)bounds.Width, (float)bounds.Height), PatternKind.Center, PatternKind.Center);
 
         float startX;

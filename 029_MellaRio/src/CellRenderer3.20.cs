@@ -16,7 +16,7 @@ internal partial struct CellRenderer3
         LineStyleRenderer.DrawLineBetween(A_0, corners[0], corners[1], A_1.PrimaryAxis());
 
         TextStyle labelStyle = A_1.Renderer();
-        ChartSeriesGroup seriesGroup = chart.GetDataSeries().GetGroup(0);
+        ChartSeriesGroup seriesGroup = chart.GetDataSeries().ElementAt(0);
         ShapeElement firstSeries = seriesGroup.GetSeriesList().GetItem(0);
         string numberFormat = firstSeries.GetSubtitleText();
         bool sourceLinked = firstSeries.GetIsEnabled();
@@ -221,7 +221,7 @@ internal partial struct CellRenderer3
         if (A_1.Scaling() == Alignment6.High)
             corners[0].X += offset;
 
-        float indent = A_1.Renderer().Indent();
+        float indent = A_1.Renderer().MeasuredWidth();
         PatternKind horizontalAlignment = PatternKind.Far;
         float left = corners[0].X - A_1.gapY - indent;
         float rowHeight = chart.GetGridStyle().Margin() / A_2;
@@ -291,7 +291,7 @@ internal partial struct CellRenderer3
 
         ArrayList firstLevel = levels[0];
         TreeNode3 firstNode = (TreeNode3)firstLevel[0];
-        string firstText = CellRenderer2.FormatValue(A_1.Model().RendererHost(), firstNode.GetValue(), firstNode.GetName(), firstNode.HasValue());
+        string firstText = CellRenderer2.FormatValue(A_1.Model().RendererHost(), firstNode.Value, firstNode.GetName(), firstNode.HasValue());
         TextMeasure.MeasureRotatedSize(A_1.Model().GetCanvas(), firstText, 0, labelStyle.TextFont(), new SizeF(A_3.Width, A_3.Height), PatternKind.Center, PatternKind.Center);
 
         float levelTop;

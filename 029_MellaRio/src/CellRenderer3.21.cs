@@ -41,7 +41,7 @@ internal partial struct CellRenderer3
         }
 
         ArrayList labelIndexes = layout.tickValues;
-        float labelOffset = layout.Renderer().Offset();
+        float labelOffset = layout.Renderer().MeasuredWidth();
         float halfHeight = layout.tickHeight / 2f;
         PatternKind horizontalAlignment = PatternKind.Right;
         float labelX = corners[0].X - layout.tickWidth - labelOffset;
@@ -93,7 +93,7 @@ internal partial struct CellRenderer3
                 {
                     // The first category whose converted key equals the value wins; later
                     // duplicates are ignored.
-                    if (AxisScaleSolver.ConvertToInt(node.GetKey(), view.IsDirty()) == value)
+                    if (AxisScaleSolver.ConvertToInt(node.Value, view.IsDirty()) == value)
                     {
                         string name = node.GetName();
                         bool hasValue = node.HasValue();

@@ -60,7 +60,7 @@ internal partial struct CellRenderer3
 		view.GetDataSeries();
 		TextStyle textStyle = layout.Renderer();
 		view.GetDataSeries().GetCount();
-		float gap = layout.Renderer().Offset();
+		float gap = layout.Renderer().MeasuredWidth();
 		double angle;
 		// A vertical edge would divide by zero in the slope, so it takes pi/2 directly.
 		if (corners[1].X == corners[0].X)

@@ -10,7 +10,7 @@ internal partial struct CellRenderer3
         ChartView view = layout.Model();
         LineStyleRenderer.DrawLineCoords(canvas, bounds.X, axisY, bounds.Right, axisY, layout.PrimaryAxis());
         float labelTop = 0f;
-        float offset = layout.Renderer().LabelOffset();
+        float offset = layout.Renderer().MeasuredWidth();
         if (layout.selectedIndex != 0)
             offset += layout.LabelPrecision();
 
@@ -116,7 +116,7 @@ internal partial struct CellRenderer3
                     color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
                     foreach (TreeNode3 node in formats)
                     {
-                        if (AxisScaleSolver.ConvertToInt(node.GetKey(), view.IsDirty()) == Convert.ToInt32(layout.tickValues[index]))
+                        if (AxisScaleSolver.ConvertToInt(node.Value, view.IsDirty()) == Convert.ToInt32(layout.tickValues[index]))
                         {
                             string format = node.GetName();
                             bool linked = node.HasValue();

@@ -125,18 +125,18 @@ internal partial struct CellRenderer3
         float rotatedX = 0f;
         // Labels sit clear of the axis by the tick length, the LabelDigits extent and the text
         // spacing together.
-        float offset = layout.LabelPrecision() + layout.LabelDigits() + layout.Renderer().Spacing();
+        float offset = layout.LabelPrecision() + layout.LabelDigits() + layout.Renderer().MeasuredWidth();
         float halfHeight = layout.tickHeight / 2f;
         PatternKind alignment = PatternKind.Right;
         float labelExtent = 0f;
 
         // Only 0 and ±90 degrees give a known label extent; at any other angle labelExtent stays 0
         // and labels keep right alignment.
-        if (layout.Renderer().RotationAngle() == 0)
+        if (layout.Renderer().GetDepth() == 0)
         {
             labelExtent = layout.tickHeight;
         }
-        else if (Math.Abs(layout.Renderer().RotationAngle()) == 90)
+        else if (Math.Abs(layout.Renderer().GetDepth()) == 90)
         {
             labelExtent = layout.tickWidth;
         }
@@ -264,13 +264,13 @@ internal partial struct CellRenderer3
                 RectangleF textBounds = new RectangleF(textX, labelY - halfHeight, layout.gapY, layout.gapX);
                 // Unrotated and 90 degree text goes through the aligned rectangle path; other
                 // angles are drawn rotated about the label point.
-                if (style.RotationAngle() == 0 || style.RotationAngle() == 90)
+                if (style.GetDepth() == 0 || style.GetDepth() == 90)
                 {
-                    DrawAlignedText(canvas, Rectangle.Round(textBounds), text, style.RotationAngle(), style.TextFont(), color, alignment, PatternKind.Center);
+                    DrawAlignedText(canvas, Rectangle.Round(textBounds), text, style.GetDepth(), style.TextFont(), color, alignment, PatternKind.Center);
                 }
                 else
                 {
-                    DrawRotatedText(canvas, text, new PointF(rotatedX, labelY), new SizeF(layout.tickWidth, layout.tickHeight), style.RotationAngle(), style.TextFont(), color, layout.Palette());
+                    DrawRotatedText(canvas, text, new PointF(rotatedX, labelY), new SizeF(layout.tickWidth, layout.tickHeight), style.GetDepth(), style.TextFont(), color, layout.Palette());
                 }
             }
 
@@ -407,7 +407,7 @@ internal partial struct CellRenderer3
                 // span.
                 int span = CountLeaves(node);
                 float spanHeight = (float)(span * cellHeight);
-                string text = CellRenderer2.FormatValue(layout.Model().RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
+                string text = CellRenderer2.FormatValue(layout.Model().RendererHost(), node.Value, node.GetName(), node.HasValue());
                 // textSize is overwritten per node; the level advance below uses the size of the
                 // last node measured at this level.
                 textSize = TextMeasure.MeasureRotatedSize(layout.Model().GetMeasureCanvas(), text, 90, style.TextFont(), new SizeF(bounds.Size.Width, (float)bounds.Size.Height), PatternKind.Center, PatternKind.Center);
@@ -451,7 +451,7 @@ internal partial struct CellRenderer3
                     {
                         childX = levelX - (offset + textSize.Width);
                     }
-                    DrawCellList(canvas, node.GetChildren(), axisX, childX, startY, layout, cellHeight);
+                    DrawCellList(canvas, node.Info, axisX, childX, startY, layout, cellHeight);
                 }
 
                 //Update the position coordinate.
@@ -487,7 +487,7 @@ internal partial struct CellRenderer3
         float y = startY;
         for (int index = 0; index < items.Count; index++)
         {
-            TreeNode3 node = (TreeNode3)items.GetItem(index);
+            TreeNode3 node = (TreeNode3)items[index];
             int span = CountLeaves(node);
             float spanHeight = (float)(span * cellHeight);
             if (layout.FitToPage())

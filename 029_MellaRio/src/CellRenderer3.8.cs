@@ -32,7 +32,7 @@ internal partial struct CellRenderer3
             LineStyleRenderer.DrawLineCoords(A_0, A_4.X, A_3, A_4.Right, A_3, A_1.PrimaryAxis());
             legend = A_1.LegendPanel();
             labelTop = 0f;
-            offset = A_1.Renderer().LabelOffset();
+            offset = A_1.Renderer().MeasuredWidth();
             // The label band sits below the plot area for 1, above it for 2, and beside the axis
             // line for 3. The A_2 flag decides the side for 3. For 0 labels are never drawn and
             // labelTop stays 0, but the ticks are still drawn.
@@ -228,7 +228,7 @@ internal partial struct CellRenderer3
                     groups = view.GetDataSeries().SecondGroups();
                     view.GetDataSeries().SecondBuckets();
                 }
-                offset = A_2.Renderer().LabelOffset();
+                offset = A_2.Renderer().MeasuredWidth();
                 count = AxisScaleSolver.GetLargestCount((IList)A_1.InnerElements());
                 // The rim is divided evenly by the largest element count; a count of 6 gives
                 // 60-degree steps. A count of zero would make the step infinite.

@@ -74,7 +74,7 @@ internal partial struct CellRenderer3
 					color = CellRenderer2.PickColor(displayValue, firstPoint.GetSubtitleText(), color);
 				}
 				Font font = layout.Renderer().TextFont();
-				int rotation = layout.Renderer().RotationAngle();
+				int rotation = layout.Renderer().GetDepth();
 				Size size = TextMeasure.MeasureRotatedSize(layout.Model().MeasureCanvas(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), PatternKind.Center, PatternKind.Center);
 				x = x - size.Width - layout.Model().ChartWidth() * 0.011;
 				y -= size.Height / 2;
@@ -211,7 +211,7 @@ internal partial struct CellRenderer3
 			{
 				text = FormatTickLabel(layout, displayValue);
 			}
-			Size size = TextMeasure.MeasureRotatedSize(layout.Model().MeasureCanvas(), text, style.RotationAngle(), style.TextFont(), new SizeF((float)layout.Model().PlotArea().Bounds.Width, (float)layout.Model().PlotArea().Bounds.Height), PatternKind.Center, PatternKind.Center);
+			Size size = TextMeasure.MeasureRotatedSize(layout.Model().MeasureCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF((float)layout.Model().PlotArea().Bounds.Width, (float)layout.Model().PlotArea().Bounds.Height), PatternKind.Center, PatternKind.Center);
 			if (size.Width > width)
 			{
 				width = size.Width;

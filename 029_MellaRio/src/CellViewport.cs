@@ -326,7 +326,7 @@ internal partial class CellViewport : ITextLayout
             }
             else
             {
-                token = ((LayoutNode)this.source).GetParentHost().fzp().LastToken;
+                token = ((LayoutNode)this.source).GetParentHost().Axis.LastToken();
             }
         }
 
@@ -486,7 +486,7 @@ internal partial class CellViewport : ITextLayout
             }
             else
             {
-                token = ((LayoutNode)this.source).GetParentHost().fzp().LastToken;
+                token = ((LayoutNode)this.source).GetParentHost().Axis.LastToken();
             }
         }
 

@@ -102,7 +102,7 @@ internal partial struct ChartLayout2
         double total = 0.0;
         for (int i = 0; i < list.Count; i++)
         {
-            total += System.Math.Abs(list.SampleAt(i).GetWidthValue());
+            total += System.Math.Abs(list.GetSample(i).GetWidthValue());
         }
 
         if (total == 0.0)
@@ -258,7 +258,7 @@ internal partial struct ChartLayout2
 
     private static ArrayList LayoutLabels(Canvas canvas, PieChart desComposite)
     {
-        PagePreview style = desComposite.GetData().GetOwner();
+        PagePreview style = desComposite.GetData().Sheet;
         double total = 0;
         double[] arr = desComposite.GetValues();
         for (int i = 0; i < arr.Length; i++)
@@ -277,7 +277,7 @@ internal partial struct ChartLayout2
             }
 
             LayoutNode dataPointFormat = part.GetDataPoint();
-            ChartSeries2 series = dataPointFormat.GetParentHost().GetSeries();
+            ChartSeries2 series = dataPointFormat.GetParentHost().Axis;
             DataLabelRenderer dataLabel = dataPointFormat.GetFooterElement();
             double fraction;
             if (total != 0d)

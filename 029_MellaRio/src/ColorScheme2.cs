@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ColorScheme2
+internal partial class ColorScheme2
 {
 	internal string Name = string.Empty;
 

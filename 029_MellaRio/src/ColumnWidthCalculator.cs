@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-internal class ColumnWidthCalculator
+internal partial class ColumnWidthCalculator
 {
 	internal string _culture;
 	internal ExportSettings PrimaryNames = new ExportSettings();

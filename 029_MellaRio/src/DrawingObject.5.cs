@@ -352,7 +352,7 @@ internal partial class DrawingObject
 			rows.Cells().Find(row, out index);
 			if (index < rows.Cells().Count)
 			{
-				Track track = rows.Cells().GetAt(index);
+				Track track = rows.Cells().BlockAt(index);
 				while (row <= 1048575)
 				{
 					if (track.channel != row)
@@ -381,7 +381,7 @@ internal partial class DrawingObject
 							rowHeight = defaultHeight;
 							break;
 						}
-						track = rows.Cells().GetAt(index);
+						track = rows.Cells().BlockAt(index);
 					}
 					row++;
 				}
@@ -441,7 +441,7 @@ internal partial class DrawingObject
 		rows.Cells().Find(startRow, out index);
 		while (index < rows.Cells().Count)
 		{
-			Track track = rows.Cells().GetAt(index);
+			Track track = rows.Cells().BlockAt(index);
 			if (track.channel >= startRow)
 			{
 				if (track.channel >= endRow)

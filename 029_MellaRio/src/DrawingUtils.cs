@@ -354,7 +354,7 @@ internal struct DrawingUtils
 		{
 			for (int seriesIndex = 0; seriesIndex < series.Count; seriesIndex++)
 			{
-				for (int pointIndex = 0; pointIndex < series.GetGroup(seriesIndex).PointsRef().Count; pointIndex++)
+				for (int pointIndex = 0; pointIndex < series.ElementAt(seriesIndex).PointsRef().Count; pointIndex++)
 				{
 					ShapeElement element = series.ElementAt(seriesIndex).GetSamples().GetItem(pointIndex);
 					if (element == null)
@@ -379,7 +379,7 @@ internal struct DrawingUtils
 		}
 		for (int seriesIndex = 0; seriesIndex < series.Count; seriesIndex++)
 		{
-			for (int pointIndex = 0; pointIndex < series.GetGroup(seriesIndex).PointsRef().Count; pointIndex++)
+			for (int pointIndex = 0; pointIndex < series.ElementAt(seriesIndex).PointsRef().Count; pointIndex++)
 			{
 				ShapeElement element = series.ElementAt(seriesIndex).GetSamples().GetItem(pointIndex);
 				if (element == null)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class EntryRegistry
+internal partial class EntryRegistry
 {
 	public System.Collections.ArrayList GetEntries(Cell cell)
 	{

@@ -186,7 +186,7 @@ internal partial class WorksheetReader6 {
       reader.MoveToElement();
     }
 
-    Track track = Context.Context().aecs().tvq(rowIndex, false, false);
+    Track track = Context.Context().aecs().FindOrInsertBlock(rowIndex, false, false);
     if (styleKey != -1 && customFormat) {
       object mapped = WorkbookContext.Sheets[styleKey];
       if (mapped == null) {

@@ -293,7 +293,7 @@ internal class AttributeValue
         cells.ResetCursor();
         // With this flag set the style is applied as-is; otherwise it is merged into each cell's
         // existing style.
-        if (A_1.adpy())
+        if (A_1.Flag1)
         {
             SetToken(A_0);
             for (int index = 0; index < context.Cells().Count; index++)

@@ -174,7 +174,7 @@ internal partial struct LabelRenderer
             return;
         }
         PagePreview preview = axis.Owner2();
-        LayoutNode firstPoint = series.Points().fzp(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         PatternKind2 token = series.LastToken();
         ItemTextFormat format = axis.Painter();
         string numberFormat = firstPoint.GetSubtitleText();

@@ -106,7 +106,7 @@ internal partial struct LabelRenderer
                 }
 
                 RectangleF bounds = new RectangleF(labelLeft, labelY - axis.topMargin / 2f, axis.leftMargin, axis.topMargin);
-                DrawRotatedText(canvas, Rectangle.Round(bounds), text, textFormat.TextRotation(), textFormat.Font, color, alignment, PatternKind.Center);
+                DrawRotatedText(canvas, Rectangle.Round(bounds), text, textFormat.Depth(), textFormat.Font(), color, alignment, PatternKind.Center);
             }
 
             DrawHorizontalRule(canvas, axis, origin.X, labelY);

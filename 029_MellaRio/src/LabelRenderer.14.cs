@@ -37,7 +37,7 @@ internal partial struct LabelRenderer
         preview.PageListHost();
         ItemTextFormat format = axis.Painter();
         ArrayList items = preview.PageListHost().PrimaryList;
-        float gap = axis.Painter().LabelOffset();
+        float gap = axis.Painter().GetPointSize();
         if (axis.Scaling() != Alignment6.None)
         {
             // Non-None placement pushes labels further from the line by the axis's column and row

@@ -66,7 +66,7 @@ internal partial struct LabelRenderer {
                 color = CellTextRenderer.PickHighlightColor((object)value, numberFormat, color);
             }
             RectangleF bounds = new RectangleF(position - axis.leftMargin / 2f, top, axis.leftMargin, axis.topMargin);
-            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.TextRotation(), format.Font, color, PatternKind.Center, PatternKind.Top);
+            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Top);
         }
         DrawBorders(chart, axis);
     }
@@ -174,7 +174,7 @@ internal partial struct LabelRenderer {
         if (axis.Scaling() == Alignment6.High) {
             corners[0].X += offset;
         }
-        float gap = axis.Painter().LabelOffset();
+        float gap = axis.Painter().GetPointSize();
         if (axis.Scaling() != Alignment6.None) {
             gap += axis.ColumnCount() + axis.RowCount();
         }
@@ -217,7 +217,7 @@ internal partial struct LabelRenderer {
                 color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
             }
             RectangleF bounds = new RectangleF(left, top, axis.bottomMargin, axis.rightMargin);
-            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.TextRotation(), format.Font, color, horizontal, PatternKind.Center);
+            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, horizontal, PatternKind.Center);
         }
         DrawTicks(chart, axis, offset, levelCount);
         ArrayList[] levels = preview.PageListHost().GetCategoryLevels();

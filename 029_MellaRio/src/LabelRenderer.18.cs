@@ -35,7 +35,7 @@ internal partial struct LabelRenderer
             corners[0].X += offset;
 
         ArrayList values = axis.values;
-        float indent = axis.Painter().Indent();
+        float indent = axis.Painter().GetPointSize();
         float halfHeight = axis.topMargin / 2f;
         PatternKind horizontal = PatternKind.Right;
         float left = corners[0].X - axis.leftMargin - indent;

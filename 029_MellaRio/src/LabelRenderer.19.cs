@@ -59,7 +59,7 @@ internal partial struct LabelRenderer
         preview.PageListHost();
         ItemTextFormat format = axis.Painter();
         preview.PageListHost().Refresh();
-        float labelOffset = axis.Painter().GetLabelOffset();
+        float labelOffset = axis.Painter().GetPointSize();
         double angle;
         // A vertical axis would divide by zero in the slope, so it is given 90 degrees directly.
         if (endpoints[1].X == endpoints[0].X)

@@ -150,7 +150,7 @@ internal partial struct LabelRenderer
         PagePreview owner = axis.Owner2();
         PatternKind2 token = series.LastToken();
         ItemTextFormat format = axis.Painter();
-        LayoutNode firstPoint = series.Points().fzp(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         string numberFormat = firstPoint.GetSubtitleText();
         bool linked = firstPoint.GetIsEnabled();
         bool useSourceFormat = format.IsAutoText && firstPoint != null;

@@ -24,7 +24,7 @@ internal partial struct LabelRenderer
 		axis.MajorAxis().DrawLine((float)bounds.X, linePosition, (float)bounds.Right, linePosition);
 		float top = 0f;
 		PatternKind alignment = PatternKind.Top;
-		float spacing = axis.Painter().LineSpacing();
+		float spacing = axis.Painter().GetPointSize();
 		// Index 0 draws no labels or headings, so only the other positions push the label baseline
 		// past the tick length.
 		if (axis.index != 0)

@@ -136,7 +136,7 @@ internal partial struct LabelRenderer
         preview = axis.Owner2();
         axis.MajorAxis().DrawLine(((float)bounds.X), position, ((float)bounds.Right), position);
         labelTop = (float)(0.0d);
-        spacing = axis.Painter().LabelOffset();
+        spacing = axis.Painter().GetPointSize();
         // Every axis except index 0 adds ColumnCount to the label gap, which keeps labels clear of
         // the ticks.
         if (axis.index != 0)

@@ -22,15 +22,15 @@ internal partial struct LabelRenderer
 		PagePreview preview = axis.Owner2();
 		float labelLeft = 0f;
 		float labelAnchor = 0f;
-		float tickSpace = axis.ColumnCount() + axis.RowCount() + axis.Painter().Spacing();
+		float tickSpace = axis.ColumnCount() + axis.RowCount() + axis.Painter().GetPointSize();
 		float halfTop = axis.topMargin / 2f;
 		PatternKind alignment = PatternKind.Right;
 		float labelExtent = 0f;
-		if (axis.Painter().Angle() == 0)
+		if (axis.Painter().Depth() == 0)
 		{
 			labelExtent = axis.topMargin;
 		}
-		else if (Math.Abs(axis.Painter().Angle()) == 90)
+		else if (Math.Abs(axis.Painter().Depth()) == 90)
 		{
 			labelExtent = axis.leftMargin;
 		}
@@ -144,13 +144,13 @@ internal partial struct LabelRenderer
 					color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
 				}
 				RectangleF labelRect = new RectangleF(labelLeft, labelY - halfTop, axis.bottomMargin, axis.rightMargin);
-				if (format.Angle() == 0 || format.Angle() == 90)
+				if (format.Depth() == 0 || format.Depth() == 90)
 				{
-					DrawRotatedText(canvas, Rectangle.Round(labelRect), text, format.Angle(), format.Font(), color, alignment, PatternKind.Center);
+					DrawRotatedText(canvas, Rectangle.Round(labelRect), text, format.Depth(), format.Font(), color, alignment, PatternKind.Center);
 				}
 				else
 				{
-					DrawAngledText(canvas, text, new PointF(labelAnchor, labelY), new SizeF(axis.bottomMargin, axis.rightMargin), format.Angle(), format.Font(), color, axis.Pane());
+					DrawAngledText(canvas, text, new PointF(labelAnchor, labelY), new SizeF(axis.bottomMargin, axis.rightMargin), format.Depth(), format.Font(), color, axis.Pane());
 				}
 			}
 			if (index == 0)
@@ -343,7 +343,7 @@ internal partial struct LabelRenderer
 		float y = startY;
 		for (int i = 0; i < items.Count; i++)
 		{
-			ModelNode item = (ModelNode)(object)items.GetItem(i);
+			ModelNode item = (ModelNode)(object)items[i];
 			int leaves = CountLeaves((IValueHolder)item);
 			// A group's height is its leaf count times the step, so a group with 3 leaves and a
 			// step of 40 spans 120.

@@ -9,7 +9,7 @@ internal partial struct LabelRenderer {
         PagePreview preview = axis.Owner2();
         axis.MajorAxis().DrawLine(position, (float)bounds.Y, position, (float)bounds.Bottom);
         float labelX = 0f;
-        float spacing = axis.Painter().Spacing();
+        float spacing = axis.Painter().GetPointSize();
         PatternKind alignment = PatternKind.Far;
 
         // The index selects the label side: 1 puts labels left of the plot, right-aligned; 2 puts
@@ -170,7 +170,7 @@ internal partial struct LabelRenderer {
         PagePreview preview = axis.Owner2();
         CellRenderer renderer = axis.Cursor();
         float labelY = 0f;
-        float spacing = axis.Painter().Spacing();
+        float spacing = axis.Painter().GetPointSize();
 
         // The index picks the label row: 1 is below the plot, 2 is above it, and 3 is beside the
         // crossing position.

@@ -35,7 +35,7 @@ internal partial struct LabelRenderer
             _ = preview.PageListHost().SecondaryBuckets;
         }
 
-        float distance = axis.Painter().LabelDistance();
+        float distance = axis.Painter().GetPointSize();
         Int32 count = ArrayConstantReader.MaxGroupWidth(segments.Items);
         // Gives one equal angular step per category. With 6 categories the step is 60 degrees.
         Double step = (System.Math.PI * 2d) / count;
@@ -69,7 +69,7 @@ internal partial struct LabelRenderer
             }
 
             System.Drawing.Font font = format.Font();
-            int rotation = format.TextRotation();
+            int rotation = format.Depth();
             System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().Canvas, text, rotation, font, area, PatternKind.Center, PatternKind.Center);
             // Anchor point just outside the plot edge, with y positive upwards.
             double dx = (radius + distance) * System.Math.Cos(angle);

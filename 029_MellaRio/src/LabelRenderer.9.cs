@@ -73,7 +73,7 @@ internal partial struct LabelRenderer {
                 }
 
                 Font font = axis.Painter().Font();
-                int rotation = axis.Painter().TextRotation();
+                int rotation = axis.Painter().Depth();
                 Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, rotation, font, bounds.Size, PatternKind.Center, PatternKind.Center);
                 labelX = labelX - textSize.Width - axis.Owner2().GetChartWidth() * 0.011;
                 labelY -= textSize.Height / 2;
@@ -209,7 +209,7 @@ internal partial struct LabelRenderer {
                 text = FormatAxisValue(axis, labelValue);
             }
 
-            Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, textFormat.TextRotation(), textFormat.Font, axis.Owner2().OverlayHost().bounds.Size, PatternKind.Center, PatternKind.Center);
+            Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, textFormat.Depth(), textFormat.Font, axis.Owner2().OverlayHost().bounds.Size, PatternKind.Center, PatternKind.Center);
             if (textSize.Width > width) {
                 width = textSize.Width;
             }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class LayoutItem : ElementBase {
+internal partial class LayoutItem : ElementBase {
     private ElementCollection4 owner;
     private ShadowKind kind;
     private ShapeKind5 command;

@@ -569,7 +569,7 @@ internal class LineLayout
 		{
 			for (int i = firstRow; i < row; i++)
 			{
-				int index = allocator.Cells().FindIndex(i);
+				int index = allocator.Cells().FindBlockIndex(i);
 				if (index != -1 && allocator.Cells().GetBlock(index).IsSelected())
 				{
 					firstRow--;

@@ -366,6 +366,7 @@ class OptionRecord : PacketBase
             }
 		}
 	}
+#if MELLARIO_UNSETTLED_NAMERECORD_WRITERS // the BIFF NAME record writer over a defined-name model with menu, description, help and status texts that no folder holds (the built NameRecord is the BIFF record itself); no file constructs it
  class HyperlinkRecord3 : PacketBase
     {
 		internal HyperlinkRecord3(NameRecord A_0)
@@ -460,6 +461,7 @@ class OptionRecord : PacketBase
 			}
 		}
 	}
+#endif
  class UnicodeStringRecord4 : PacketBase
     {
 		internal UnicodeStringRecord4()

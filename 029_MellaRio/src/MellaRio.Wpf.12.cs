@@ -98,7 +98,7 @@ internal partial struct LabelRenderer
                         color = CellTextRenderer.PickHighlightColor(value, textFormat.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(position - halfWidth, top, axis.leftMargin, axis.topMargin - padding);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, textFormat.TextRotation(), textFormat.Font, color, PatternKind.Center, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, textFormat.Depth(), textFormat.Font(), color, PatternKind.Center, PatternKind.Center);
                 }
                 DrawGuide(canvas, axis, isOpposite, position, baseline, bounds);
             }
@@ -150,7 +150,7 @@ internal partial struct LabelRenderer
                         color = CellTextRenderer.PickHighlightColor(value, textFormat.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(position - halfWidth, top, axis.leftMargin, axis.topMargin - padding);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, textFormat.TextRotation(), textFormat.Font, color, PatternKind.Center, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, textFormat.Depth(), textFormat.Font(), color, PatternKind.Center, PatternKind.Center);
                 }
                 DrawGuide(canvas, axis, isOpposite, position, baseline, bounds);
             }

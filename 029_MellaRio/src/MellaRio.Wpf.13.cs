@@ -76,7 +76,7 @@ internal partial struct LabelRenderer
         float x = left;
         for (int index = 0; index < items.Count; index++)
         {
-            ModelNode node = (ModelNode)(object)items.GetItem(index);
+            ModelNode node = (ModelNode)(object)items[index];
             int span = GetLeafCount((IValueHolder)node);
             float width = (float)(span * unitWidth);
             if (axis.FitToPage())

@@ -22,7 +22,7 @@ internal class PageCollection2 : CollectionBase, ItemList2
         return (TreeNode3)InnerList[index];
     }
 
-    public IValueHolder Add(object name)
+    public IValueHolder Find(object name)
     {
         // Each new node gets this collection's parent worksheet; adding through InnerList skips
         // the CollectionBase OnInsert and OnValidate hooks.
@@ -38,7 +38,7 @@ internal class PageCollection2 : CollectionBase, ItemList2
     {
         foreach (object name in objects)
         {
-            Add(name);
+            Find(name);
         }
     }
 }

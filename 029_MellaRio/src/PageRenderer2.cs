@@ -252,7 +252,7 @@ internal partial class DataLabelRenderer : IWorkbookStream
         }
         else if (this.source.Source is LayoutNode)
         {
-            series = ((LayoutNode)this.source.Source).GetParentHost().fzp();
+            series = ((LayoutNode)this.source.Source).GetParentHost().Axis;
         }
 
         return series;

@@ -68,17 +68,17 @@ internal partial struct PieChartRenderer
         {
             if (index + 1 >= mainCount)
             {
-                secondValues[index + 1 - mainCount] = Math.Abs(points.GetValuePoint(index).GetWidthValue());
+                secondValues[index + 1 - mainCount] = Math.Abs(points.GetSample(index).GetWidthValue());
                 secondSum += secondValues[index + 1 - mainCount];
             }
             else
             {
-                values[index + 1] = Math.Abs(points.GetValuePoint(index).GetWidthValue());
+                values[index + 1] = Math.Abs(points.GetSample(index).GetWidthValue());
                 mainSum += values[index + 1];
             }
             // total covers every point but not the combined slice, so label ratios are shares of
             // the whole series.
-            total += Math.Abs(points.GetValuePoint(index).GetWidthValue());
+            total += Math.Abs(points.GetSample(index).GetWidthValue());
         }
         // Slot 0 of the main pie is the combined slice. Adding it to mainSum makes the main pie
         // sweep a full 360 degrees.

@@ -66,15 +66,15 @@ internal partial struct PieChartRenderer
             // from 1 upward, because slot 0 is left for the grouped total.
             if (k + 1 >= mainCount)
             {
-                secondValues[k + 1 - mainCount] = Math.Abs(points.GetPoint(k).GetValue());
+                secondValues[k + 1 - mainCount] = Math.Abs(points.GetSample(k).GetWidthValue());
                 secondTotal += secondValues[k + 1 - mainCount];
             }
             else
             {
-                mainValues[k + 1] = Math.Abs(points.GetPoint(k).GetValue());
+                mainValues[k + 1] = Math.Abs(points.GetSample(k).GetWidthValue());
                 mainTotal += mainValues[k + 1];
             }
-            total += Math.Abs(points.GetPoint(k).GetValue());
+            total += Math.Abs(points.GetSample(k).GetWidthValue());
         }
         mainValues[0] = secondTotal;
         mainTotal += secondTotal;

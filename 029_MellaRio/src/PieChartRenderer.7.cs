@@ -28,7 +28,7 @@ internal partial struct PieChartRenderer
 			SampleCollection2 points = series.Points();
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
-				total += System.Math.Abs(points.GetPointData(pointIndex).GetValue());
+				total += System.Math.Abs(points.GetSample(pointIndex).GetWidthValue());
 			}
 			// Subtracting 90 means a rotation of 0 starts the first slice at 12 o'clock, since -90
 			// degrees in GDI+ points straight up.
@@ -38,11 +38,11 @@ internal partial struct PieChartRenderer
 			{
 				LayoutNode node = points.GetSample(pointIndex);
 				// Zero-value points get no slice and no label, and they do not advance startAngle.
-				if (points.GetPointData(pointIndex).GetValue() == 0d)
+				if (points.GetSample(pointIndex).GetWidthValue() == 0d)
 				{
 					continue;
 				}
-				sweepAngle = ComputeArcAngle(points.GetPointData(pointIndex).GetValue(), total);
+				sweepAngle = ComputeArcAngle(points.GetSample(pointIndex).GetWidthValue(), total);
 				// A tiny but nonzero sweep keeps a degenerate arc out of the path.
 				if (sweepAngle == 0d)
 				{
@@ -120,14 +120,14 @@ internal partial struct PieChartRenderer
 			double total = 0d;
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
-				total += System.Math.Abs(points.GetPointData(pointIndex).GetValue());
+				total += System.Math.Abs(points.GetSample(pointIndex).GetWidthValue());
 			}
 			// Labels sit halfway across their ring. For ring 1 of the example above this is 50 +
 			// 25 + 12.5 = 87.5.
 			double labelRadius = holeRadius + ringIndex * ringWidth + ringWidth / 2d;
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
-				if (points.GetPointData(pointIndex).GetValue() == 0d)
+				if (points.GetSample(pointIndex).GetWidthValue() == 0d)
 				{
 					continue;
 				}
@@ -151,14 +151,14 @@ internal partial struct PieChartRenderer
 				}
 				else
 				{
-					ratio = System.Math.Abs(points.GetPointData(pointIndex).GetValue()) / total;
+					ratio = System.Math.Abs(points.GetSample(pointIndex).GetWidthValue()) / total;
 				}
 				System.Drawing.SizeF labelSize = MeasureText(canvas, preview.PageListHost(), seriesIndex, pointIndex, ratio, fontSize, labelHeight, 0d);
-				sweepAngle = ComputeArcAngle(points.GetPointData(pointIndex).GetValue(), total);
+				sweepAngle = ComputeArcAngle(points.GetSample(pointIndex).GetWidthValue(), total);
 				if (ringIndex == seriesList.Count - 1)
 				{
 					double explodeAngle = (360d - startAngle - sweepAngle / 2d) * 3.141592653589793 / 180d;
-					double explosion = radius * points.GetPointData(pointIndex).GetExplosion() / 100d;
+					double explosion = radius * points.GetSample(pointIndex).GetExplosion() / 100d;
 					double offsetX = explosion * System.Math.Cos(explodeAngle);
 					double offsetY = explosion * System.Math.Sin(explodeAngle);
 					centerX = bounds.X + bounds.Width / 2d + offsetX;
@@ -216,18 +216,18 @@ internal partial struct PieChartRenderer
 			SampleCollection2 points = series.Points();
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
-				total += System.Math.Abs(points.GetPointData(pointIndex).GetValue());
+				total += System.Math.Abs(points.GetSample(pointIndex).GetWidthValue());
 			}
 			double startAngle = rotation - 90f;
 			double sweepAngle = 0d;
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
 				LayoutNode node = points.GetSample(pointIndex);
-				if (points.GetPointData(pointIndex).GetValue() == 0d)
+				if (points.GetSample(pointIndex).GetWidthValue() == 0d)
 				{
 					continue;
 				}
-				sweepAngle = ComputeArcAngle(points.GetPointData(pointIndex).GetValue(), total);
+				sweepAngle = ComputeArcAngle(points.GetSample(pointIndex).GetWidthValue(), total);
 				if (sweepAngle == 0d)
 				{
 					sweepAngle = 0.001;
@@ -309,12 +309,12 @@ internal partial struct PieChartRenderer
 			double total = 0d;
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
-				total += System.Math.Abs(points.GetPointData(pointIndex).GetValue());
+				total += System.Math.Abs(points.GetSample(pointIndex).GetWidthValue());
 			}
 			innerRadius = holeRadius + ringIndex * ringWidth + ringWidth / 2d;
 			for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 			{
-				if (points.GetPointData(pointIndex).GetValue() == 0d)
+				if (points.GetSample(pointIndex).GetWidthValue() == 0d)
 				{
 					continue;
 				}
@@ -335,14 +335,14 @@ internal partial struct PieChartRenderer
 				}
 				else
 				{
-					ratio = System.Math.Abs(points.GetPointData(pointIndex).GetValue()) / total;
+					ratio = System.Math.Abs(points.GetSample(pointIndex).GetWidthValue()) / total;
 				}
 				System.Drawing.SizeF labelSize = MeasureText(canvas, preview.PageListHost(), seriesIndex, pointIndex, ratio, fontSize, labelHeight, 0d);
-				sweepAngle = ComputeArcAngle(points.GetPointData(pointIndex).GetValue(), total);
+				sweepAngle = ComputeArcAngle(points.GetSample(pointIndex).GetWidthValue(), total);
 				if (ringIndex == seriesList.Count - 1)
 				{
 					double explodeAngle = (360d - startAngle - sweepAngle / 2d) * 3.141592653589793 / 180d;
-					double explosion = radius * points.GetPointData(pointIndex).GetExplosion() / 100d;
+					double explosion = radius * points.GetSample(pointIndex).GetExplosion() / 100d;
 					double offsetX = explosion * System.Math.Cos(explodeAngle);
 					double offsetY = explosion * System.Math.Sin(explodeAngle);
 					centerX = bounds.X + bounds.Width / 2d + offsetX;

@@ -172,7 +172,7 @@ internal partial struct PieChartRenderer
         SampleCollection2 points = series.Points();
         for (int i = 0; i < points.Count; i++)
         {
-            total += Math.Abs(points.GetValueAt(i).GetValue());
+            total += Math.Abs(points.GetSample(i).GetWidthValue());
         }
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;
@@ -203,10 +203,10 @@ internal partial struct PieChartRenderer
             }
             else
             {
-                ratio = Math.Abs(points.GetValueAt(pointIndex).GetValue()) / total;
+                ratio = Math.Abs(points.GetSample(pointIndex).GetWidthValue()) / total;
             }
             SizeF labelSize = MeasureText(graphics, preview.PageListHost(), seriesIndex, pointIndex, ratio, spacing, height, 0d);
-            sweepAngle = ComputeArcAngle(points.GetValueAt(pointIndex).GetValue(), total);
+            sweepAngle = ComputeArcAngle(points.GetSample(pointIndex).GetWidthValue(), total);
             // Angles run clockwise from the top as negative degrees; the % keeps the midpoint
             // within (-360, 360), so the adjust helpers only ever see that range.
             double midAngle = (startAngle - sweepAngle / 2d) % 360d;

@@ -626,7 +626,7 @@ internal class ProjectWriter
         int trackIndex = -1;
         while (channel <= lastChannel)
         {
-            trackIndex = allocator.Cells().tvv(channel);
+            trackIndex = allocator.Cells().FindBlockIndex(channel);
             if (trackIndex != -1)
             {
                 break;
@@ -666,11 +666,11 @@ internal class ProjectWriter
         {
             if (previous == -1)
             {
-                found = allocator.Cells().tvv(channel);
+                found = allocator.Cells().FindBlockIndex(channel);
             }
             else
             {
-                found = allocator.Cells().tvq(channel, previous, allocator.Cells().Count - 1);
+                found = allocator.Cells().SearchBlockIndex(channel, previous, allocator.Cells().Count - 1);
             }
             if (found != -1)
             {

@@ -1388,7 +1388,7 @@ internal class RecordParser
     {
         data = packageReader.ReadPrefixedBytes(reader);
         int row = BitConverter.ToInt32(data, 0);
-        Track track = allocator.Cells().GetOrCreateRow(row, false, false);
+        Track track = allocator.Cells().FindOrInsertBlock(row, false, false);
         track.SetWidth(BitConverter.ToUInt16(data, 8));
         track.SetPitch((byte)(data[11] & 7));
         track.SetLocked((data[11] & 8) != 0);

@@ -699,11 +699,11 @@ internal struct SheetLayout2
         string format = category.GetName();
         if (category.IsDateValue())
         {
-            double serial = Convert.ToDouble(category.GetValue());
+            double serial = Convert.ToDouble(category.Value);
             DateTime date = DrawingUtils.ConvertFromSerialDate(serial, use1904);
             return NumberFormatter.FormatWithContext(chart.RendererHost(), (object)date, format);
         }
-        return NumberFormatter.FormatWithContext(chart.RendererHost(), category.GetValue(), format);
+        return NumberFormatter.FormatWithContext(chart.RendererHost(), category.Value, format);
     }
 
     internal static SizeF MeasureTextColumn(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)

@@ -76,7 +76,7 @@ internal struct SheetPrinter
 				float levelSpacing = A_1.PreferredWidth();
 				IList list = array[0];
 				TreeNode3 first = (TreeNode3)list[0];
-				string text = CellRenderer2.FormatValue(spr.RendererHost(), first.GetValue(), first.GetName(), first.HasValue());
+				string text = CellRenderer2.FormatValue(spr.RendererHost(), first.Value, first.GetName(), first.HasValue());
 				TextMeasure.MeasureRotatedSizeBox(layout.Model().GetCanvas(), text, 0, font, new Size(width, A_1.Padding()), PatternKind.Center, PatternKind.Center);
 				float start = flag ? rectangle.Right : rectangle.Left;
 				DrawHeaderLevels(A_0, array, start, destinationRect.Top, levelSpacing, false, layout, (double)num2, A_1, PatternKind.Center, y, rectangle, false);
@@ -227,7 +227,7 @@ internal struct SheetPrinter
 			for (int j = 0; j < list.Count; j++)
 			{
 				TreeNode3 spr2 = (TreeNode3)list[j];
-				string text = CellRenderer2.FormatValue(spr.RendererHost(), spr2.GetValue(), spr2.GetName(), spr2.HasValue());
+				string text = CellRenderer2.FormatValue(spr.RendererHost(), spr2.Value, spr2.GetName(), spr2.HasValue());
 				int leaves = CellRenderer3.CountLeaves(spr2);
 				float num3 = (float)(leaves * A_7);
 				float x = A_6.FitToPage() ? (num2 - num3 / 2f - size.Width / 2) : (num2 + num3 / 2f - size.Width / 2);
@@ -238,7 +238,7 @@ internal struct SheetPrinter
 				{
 					LineStyleRenderer.DrawLineCoords(A_0, num2, A_10, num2, num, A_8.TextLayout());
 					float bottom = A_5 ? (num + (A_4 + size.Height)) : (num - (A_4 + size.Height));
-					DrawChildSeparators(A_0, spr2.GetChildren(), num2, A_10, bottom, A_5, A_6, A_7);
+					DrawChildSeparators(A_0, spr2.Info, num2, A_10, bottom, A_5, A_6, A_7);
 				}
 				if (A_6.FitToPage())
 				{
@@ -271,7 +271,7 @@ internal struct SheetPrinter
 		for (int i = 0; i < A_1.Count; i++)
 		{
 			TreeNode3 spr = (TreeNode3)A_1[i];
-			string name = CellRenderer2.FormatValue(A_3.Owner().RendererHost(), spr.GetValue(), spr.GetName(), spr.HasValue());
+			string name = CellRenderer2.FormatValue(A_3.Owner().RendererHost(), spr.Value, spr.GetName(), spr.HasValue());
 			Size size2 = TextMeasure.MeasureRotatedSize(A_0, name, A_2, A_3.GetFont(), A_4, PatternKind.Center, PatternKind.Center);
 			if (num < size2.Width)
 			{
@@ -290,7 +290,7 @@ internal struct SheetPrinter
 		float pre = A_2;
 		for (int num = 0; num < A_1.Count; num++)
 		{
-			TreeNode3 c = (TreeNode3)(object)A_1.GetItem(num);
+			TreeNode3 c = (TreeNode3)(object)A_1[num];
 			int name = CellRenderer3.CountLeaves(c);
 			float num2 = (float)(name * A_7);
 			if (A_6.FitToPage())
@@ -358,7 +358,7 @@ internal struct SheetPrinter
 			for (int i = 0; i < aibd.Count; i++)
 			{
 				TreeNode3 spr2 = (TreeNode3)aibd[i];
-				string name = CellRenderer2.FormatValue(A_1.Owner().RendererHost(), spr2.GetValue(), spr2.GetName(), spr2.HasValue());
+				string name = CellRenderer2.FormatValue(A_1.Owner().RendererHost(), spr2.Value, spr2.GetName(), spr2.HasValue());
 				Size size3 = TextMeasure.MeasureRotatedSize(A_0, name, 0, font, pre, PatternKind.Center, PatternKind.Center);
 				if (size2.Width < size3.Width)
 				{

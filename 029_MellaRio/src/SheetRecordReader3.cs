@@ -764,7 +764,7 @@ internal class SheetRecordReader3
         ushort row = BitConverter.ToUInt16(_data, 0);
         ushort column = BitConverter.ToUInt16(_data, 2);
         ushort format = BitConverter.ToUInt16(_data, 4);
-        Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+        Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
         object value = null;
         if (_data[12] == 255 && _data[13] == 255)
@@ -871,7 +871,7 @@ internal class SheetRecordReader3
         ushort row = BitConverter.ToUInt16(_data, 0);
         ushort column = BitConverter.ToUInt16(_data, 2);
         ushort format = BitConverter.ToUInt16(_data, 4);
-        Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+        Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
         cell.ReadRecord(_data, _version);
         _recordId = reader.ReadUInt16(_buffer);
@@ -984,13 +984,13 @@ internal class SheetRecordReader3
         byte isError = _data[7];
         if (isError == 0)
         {
-            Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+            Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
             cell.SetState(format);
             cell.SetBoolean(value != 0);
         }
         else
         {
-            Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+            Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
             cell.SetState(format);
             cell.Bind(CodeConverter.ByteToText(value));
         }
@@ -1002,7 +1002,7 @@ internal class SheetRecordReader3
         ushort row = BitConverter.ToUInt16(_data, 0);
         byte column = _data[2];
         ushort format = BitConverter.ToUInt16(_data, 4);
-        Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+        Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
     }
 
@@ -1014,7 +1014,7 @@ internal class SheetRecordReader3
         for (int i = 0; i < _data.Length / 2 - 3; i++)
         {
             ushort format = BitConverter.ToUInt16(_data, 4 + 2 * i);
-            Cell cell = _cells.Cells().tvq(row, firstColumn + i, false, false, false);
+            Cell cell = _cells.Cells().GetOrCreateCell(row, firstColumn + i, false, false, false);
             cell.SetState(format);
         }
     }
@@ -1026,7 +1026,7 @@ internal class SheetRecordReader3
         byte column = _data[2];
         ushort format = BitConverter.ToUInt16(_data, 4);
         double value = BitConverter.ToDouble(_data, 6);
-        Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+        Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
         cell.SetNumber(value);
     }
@@ -1054,7 +1054,7 @@ internal class SheetRecordReader3
         {
             value /= 100d;
         }
-        Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+        Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
         cell.SetNumber(value);
     }
@@ -1085,7 +1085,7 @@ internal class SheetRecordReader3
             {
                 value /= 100d;
             }
-            Cell cell = _cells.Cells().tvq(row, firstColumn + i, false, false, false);
+            Cell cell = _cells.Cells().GetOrCreateCell(row, firstColumn + i, false, false, false);
             cell.SetState(format);
             cell.SetDoubleValue(value);
         }
@@ -1098,7 +1098,7 @@ internal class SheetRecordReader3
         byte column = _data[2];
         ushort format = BitConverter.ToUInt16(_data, 4);
         int index = BitConverter.ToInt32(_data, 6);
-        Cell cell = _cells.Cells().tvq(row, column, false, false, false);
+        Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
         _cells.Host.aqdm(cell, index);
     }
@@ -1242,7 +1242,7 @@ internal class SheetRecordReader3
         {
             height = BitConverter.ToUInt16(_data, 6);
         }
-        Track track = _cells.Cells().tvq(row, false, false);
+        Track track = _cells.Cells().FindOrInsertBlock(row, false, false);
         track.SetLength(height);
         uint flags = BitConverter.ToUInt32(_data, 12);
         if ((flags & 0xF0000000u) != 0u)

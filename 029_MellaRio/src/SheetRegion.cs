@@ -314,7 +314,7 @@ internal class SheetRegion
 	{
 		Allocator sheet = Book().Owner().jvi();
 		firstRow--;
-		Track track = sheet.Cells().tvq(firstRow, false, true);
+		Track track = sheet.Cells().FindOrInsertBlock(firstRow, false, true);
 		for (int i = 0; i < Cells().Count; i++)
 		{
 			track.ahnj(firstColumn + i).ParseAndSetText(Cells().Item(i).Name());

@@ -481,7 +481,7 @@ internal struct LayoutPlanner
 
 		// value axis
 		Size valueLabelSize = LabelRenderer.MeasureAutoFit(canvas, preview.HorizontalBar(), area, area, segmentCount, isFrame, segments.SegmentAt(0));
-		int valueExtra = (int)(preview.HorizontalBar().Painter().LineWidth() + preview.HorizontalBar().ColumnCount() + preview.HorizontalBar().RowCount() + 0.5);
+		int valueExtra = (int)(preview.HorizontalBar().Painter().GetPointSize() + preview.HorizontalBar().ColumnCount() + preview.HorizontalBar().RowCount() + 0.5);
 		if (preview.PageListHost().PrimaryBuckets != null)
 		{
 			valueExtra += valueExtra * preview.PageListHost().PrimaryBuckets.Length;

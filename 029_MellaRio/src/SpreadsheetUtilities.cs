@@ -1179,94 +1179,94 @@ internal class SpreadsheetUtilities
 
 	internal static void CopyStyleFlags(CellFormat7 source, CellFormat7 target, FlagSet2 flags)
 	{
-		if (flags.adpy())
+		if (flags.Flag1)
 		{
 			flags = new FlagSet2();
-			flags.adqb(true);
-			flags.adpy(true);
-			flags.adqk(true);
-			flags.adqc(true);
-			flags.adqw(true);
-			flags.adqx(true);
-			flags.adqn(true);
-			flags.adqp(true);
-			flags.adqy(true);
-			flags.adqr(true);
-			flags.adqm(true);
-			flags.adqe(true);
-			flags.adqz(true);
+			flags.Flag4 = true;
+			flags.Flag1 = true;
+			flags.Flag13 = true;
+			flags.Flag5 = true;
+			flags.Flag25 = true;
+			flags.Flag26 = true;
+			flags.Flag16 = true;
+			flags.Flag18 = true;
+			flags.Flag27 = true;
+			flags.Flag20 = true;
+			flags.Flag15 = true;
+			flags.Flag7 = true;
+			flags.Flag28 = true;
 		}
-		if (flags.adqa())
+		if (flags.Flag3)
 		{
 			target.Annotation2().ysb(source.Annotation2());
 		}
 		else
 		{
-			if (flags.adqc())
+			if (flags.Flag5)
 			{
 				CopyBorderEdge(source, target, (BorderEdge)1);
 			}
-			if (flags.adqb())
+			if (flags.Flag4)
 			{
 				CopyBorderEdge(source, target, (BorderEdge)2);
 			}
-			if (flags.adqe())
+			if (flags.Flag7)
 			{
 				CopyBorderEdge(source, target, (BorderEdge)4);
 			}
-			if (flags.adqg())
+			if (flags.Flag9)
 			{
 				CopyBorderEdge(source, target, (BorderEdge)8);
 			}
-			if (flags.adqi())
+			if (flags.Flag11)
 			{
 				CopyBorderEdge(source, target, (BorderEdge)16);
 			}
-			if (flags.adqk())
+			if (flags.Flag13)
 			{
 				CopyBorderEdge(source, target, (BorderEdge)32);
 			}
 		}
-		if (flags.adqm())
+		if (flags.Flag15)
 		{
 			target.Rules().CopyFrom(source.Rules());
 		}
 		else
 		{
-			if (flags.adqr())
+			if (flags.Flag20)
 			{
 				target.Rules().IsBold(source.Rules().IsBold());
 			}
-			if (flags.adqp())
+			if (flags.Flag18)
 			{
 				target.Rules().Color(source.Rules().Color());
 			}
-			if (flags.adqo())
+			if (flags.Flag17)
 			{
 				target.Rules().IsItalic(source.Rules().IsItalic());
 			}
-			if (flags.adqn())
+			if (flags.Flag16)
 			{
 				target.Rules().SetNameMode(source.Rules().FontName(), source.Rules().LineMode);
 			}
-			if (flags.adqd())
+			if (flags.Flag6)
 			{
 				target.Rules().RawScriptOffset = source.Rules().RawScriptOffset;
 			}
-			if (flags.adpz())
+			if (flags.Flag2)
 			{
 				target.Rules().IntegerSize(source.Rules().IntegerSize());
 			}
-			if (flags.adqs())
+			if (flags.Flag21)
 			{
 				target.Rules().IsStrikeout(source.Rules().IsStrikeout());
 			}
-			if (flags.adqf())
+			if (flags.Flag8)
 			{
 				target.Rules().UnderlineKind(source.Rules().UnderlineKind());
 			}
 		}
-		if (flags.adqq())
+		if (flags.Flag19)
 		{
 			if (source.Name() == null || source.Name() == "")
 			{
@@ -1277,45 +1277,45 @@ internal class SpreadsheetUtilities
 				target.Name2(source.Name());
 			}
 		}
-		if (flags.adqu())
+		if (flags.Flag23)
 		{
 			target.VerticalAlignment(source.VerticalAlignment());
 		}
-		if (flags.adqj())
+		if (flags.Flag12)
 		{
 			target.Alignment(source.Alignment());
 		}
-		if (flags.adqh())
+		if (flags.Flag10)
 		{
 			target.SetIndentRaw(source.Indent());
 		}
-		if (flags.adql())
+		if (flags.Flag14)
 		{
 			target.Rotation(source.Rotation());
 		}
-		if (flags.adqy())
+		if (flags.Flag27)
 		{
 			target.IsShrunk(source.IsShrunk());
 		}
-		if (flags.adqz())
+		if (flags.Flag28)
 		{
 			target.IsUnderlined(source.IsUnderlined());
 		}
-		if (flags.adqx())
+		if (flags.Flag26)
 		{
 			target.IsStrikethrough(source.amjy());
 		}
-		if (flags.adqt())
+		if (flags.Flag22)
 		{
 			target.BackColor(source.BackColor());
 			target.FontColor(source.FontColor());
 			target.PatternKind(source.PatternKind());
 		}
-		if (flags.adqw())
+		if (flags.Flag25)
 		{
 			target.IsItalic(source.IsItalic());
 		}
-		if (flags.adqv())
+		if (flags.Flag24)
 		{
 			target.IsLocked(source.IsLocked());
 		}
@@ -1329,40 +1329,40 @@ internal class SpreadsheetUtilities
 
 	internal static void CopyStyleFlagsToTarget(CellFormat7 source, FontInfo2 target, FlagSet2 flags)
 	{
-		if (flags.adqm() || flags.adpy())
+		if (flags.Flag15 || flags.Flag1)
 		{
 			target.CopyFrom(source.Rules());
 			return;
 		}
-		if (flags.adqr())
+		if (flags.Flag20)
 		{
 			target.IsBold(source.Rules().IsBold());
 		}
-		if (flags.adqp())
+		if (flags.Flag18)
 		{
 			target.Color(source.Rules().Color());
 		}
-		if (flags.adqo())
+		if (flags.Flag17)
 		{
 			target.IsItalic(source.Rules().IsItalic());
 		}
-		if (flags.adqn())
+		if (flags.Flag16)
 		{
 			target.SetName(source.Rules().FontName());
 		}
-		if (flags.adqd())
+		if (flags.Flag6)
 		{
 			target.RawScriptOffset = source.Rules().RawScriptOffset;
 		}
-		if (flags.adpz())
+		if (flags.Flag2)
 		{
 			target.IntegerSize(source.Rules().IntegerSize());
 		}
-		if (flags.adqs())
+		if (flags.Flag21)
 		{
 			target.IsStrikeout(source.Rules().IsStrikeout());
 		}
-		if (flags.adqf())
+		if (flags.Flag8)
 		{
 			target.UnderlineKind(source.Rules().UnderlineKind());
 		}

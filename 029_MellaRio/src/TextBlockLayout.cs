@@ -40,7 +40,7 @@ internal partial class TextBlockLayout
 		items = new ArrayList();
 		for (int i = 0; i < runs.Count; i++)
 		{
-			items.Add(runs.GetItem(i));
+			items.Add(runs.Item(i));
 		}
 		this.font = font;
 		this.scaleX = scaleX;

@@ -1,6 +1,6 @@
 using System;
 
-internal class TextItemCollection2 : System.Collections.CollectionBase, ITextRunCollection
+internal partial class TextItemCollection2 : System.Collections.CollectionBase, ITextRunCollection
 {
 	/// <summary>
 	/// Indices at or past the end give null rather than throwing; negative indices are passed to

@@ -10,6 +10,7 @@ internal partial class TextRecord3 : BiffRecord
 	#endregion
 
 	#region Methods
+#if MELLARIO_UNSETTLED_NAMERECORD_WRITERS // the .xlsb name record writer over the same defined-name model (menu, description, help and status texts); called by no file
 	internal void WriteFields(NameRecord name)
 	{
 		int size = 9;
@@ -70,6 +71,7 @@ internal partial class TextRecord3 : BiffRecord
 		WriteNullableString(name.HelpTopic(), ref offset, nullMarker);
 		WriteNullableString(name.StatusText(), ref offset, nullMarker);
 	}
+#endif
 
 	private static int GetStringSize(string value)
 	{

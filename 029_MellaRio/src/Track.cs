@@ -983,7 +983,7 @@ internal class Track
 
         // In the whole-format case, the row format is replaced and every cell gets the same style
         // index.
-        if (flags.adpy())
+        if (flags.Flag1)
         {
             SetFormat(format);
             int index = Velocity();

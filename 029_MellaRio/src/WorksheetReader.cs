@@ -470,12 +470,12 @@ internal partial class WorksheetReader
                 }
                 if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(655) && reader.Value == Excel.Collections.RecordTableEnumerator.Get(656))
                 {
-                    this.recordIndex.Context.GetSettings().SetScrollBarsVisible(false);
+                    this.recordIndex.Context.GetSettings().xjp(false);
                     continue;
                 }
                 if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(657) && reader.Value == Excel.Collections.RecordTableEnumerator.Get(658))
                 {
-                    this.recordIndex.Context.GetSettings().SetScrollBarsVisible(false);
+                    this.recordIndex.Context.GetSettings().xjr(false);
                     continue;
                 }
                 if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(659) && reader.Value == Excel.Collections.RecordTableEnumerator.Get(660))

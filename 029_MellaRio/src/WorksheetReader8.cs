@@ -409,7 +409,7 @@ internal class WorksheetReader8
         }
         for (int i = 0; i < count; i++)
         {
-            Track row = this.allocator.Cells().tvq(this.rowIndex + i + 1, false, false);
+            Track row = this.allocator.Cells().FindOrInsertBlock(this.rowIndex + i + 1, false, false);
             row.SetPitch((byte) this.outlineLevel);
             row.SetVelocity(style);
             row.SetWidth((ushort) ((height * 20.0) + 0.5));
@@ -817,7 +817,7 @@ internal class WorksheetReader8
             Cell source = cell;
             for (int column = 1; column < span; column++)
             {
-                cell = this.allocator.Cells().tvq(this.rowIndex, this.columnIndex + column, false, false, false);
+                cell = this.allocator.Cells().GetOrCreateCell(this.rowIndex, this.columnIndex + column, false, false, false);
                 cell.Assign(source);
             }
         }

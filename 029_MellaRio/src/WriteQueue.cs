@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class WriteQueue
+internal partial class WriteQueue
 {
 	private int position = 0;
 	private Hashtable keys = new Hashtable(8);

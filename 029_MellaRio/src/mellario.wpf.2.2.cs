@@ -41,14 +41,14 @@ internal partial class FormulaCodec
 		}
 		switch (source.rdq().aczj())
 		{
-		case FileFormatKind.Legacy:
-			if (target.rdq().aczj() == FileFormatKind.Extended)
+		case ChangeState.Legacy:
+			if (target.rdq().aczj() == ChangeState.Pending)
 			{
 				array = RecordCodec.WriteSizedBlock(data, offset, rowShift, columnShift, false);
 			}
 			break;
-		case FileFormatKind.Extended:
-			if (target.rdq().aczj() == FileFormatKind.Legacy)
+		case ChangeState.Pending:
+			if (target.rdq().aczj() == ChangeState.Legacy)
 			{
 				array = TableEncoder.Transform(data, offset);
 			}

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Draws text as a path, first stroking the outline and then filling the glyphs over it, so the
 /// fill hides the inner half of the stroke.
 /// </summary>
-internal class OutlinedText : TextBase
+internal class OutlinedText : TextEffectBase
 {
 	protected Color FillColor;
 
@@ -48,7 +48,7 @@ internal class OutlinedText : TextBase
 		this.FillOnce = fillOnce;
 	}
 
-	public Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format)
+	public override Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
@@ -56,7 +56,7 @@ internal class OutlinedText : TextBase
 		return true;
 	}
 
-	public Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format)
+	public override Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
@@ -108,7 +108,7 @@ internal class OutlinedText : TextBase
 	/// The size starts from the origin, is adjusted from the path offsets, and then grows by the
 	/// outline width converted to device units; the result is false when either step fails.
 	/// </summary>
-	public Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format, ref Single width, ref Single height)
+	public override Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format, ref Single width, ref Single height)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
@@ -130,7 +130,7 @@ internal class OutlinedText : TextBase
 		return false;
 	}
 
-	public Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format, ref Single width, ref Single height)
+	public override Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format, ref Single width, ref Single height)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);

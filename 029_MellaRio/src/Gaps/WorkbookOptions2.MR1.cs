@@ -135,45 +135,40 @@ internal partial class WorkbookOptions2
 	}
 
 	// WINDOW1 display flags (bit 3 horizontal scroll bar, bit 4 vertical scroll bar, bit 5 sheet tabs; all shown by
-	// default): the BIFF readers set them as xjp/xjr/xio, the workbook XML writers read them.
-	private bool showHorizontalScroll = true;
-
-	private bool showVerticalScroll = true;
-
-	private bool showSheetTabs = true;
-
+	// default): the BIFF readers set them as xjp/xjr/xio, into the fields the WINDOW1 writer SheetViewRecord2 reads
+	// (hasGridlines, showFormulas, showHeaders).
 	internal void xjp(bool value)
 	{
-		showHorizontalScroll = value;
+		hasGridlines = value;
 	}
 
 	internal void xjr(bool value)
 	{
-		showVerticalScroll = value;
+		showFormulas = value;
 	}
 
 	internal void xio(bool value)
 	{
-		showSheetTabs = value;
+		showHeaders = value;
 	}
 
 	internal bool ShowHorizontalScroll()
 	{
-		return showHorizontalScroll;
+		return hasGridlines;
 	}
 
 	internal bool ShowVerticalScroll()
 	{
-		return showVerticalScroll;
+		return showFormulas;
 	}
 
 	internal bool ShowSheetTabs()
 	{
-		return showSheetTabs;
+		return showHeaders;
 	}
 
 	internal void SetTabsVisible(bool value)
 	{
-		showSheetTabs = value;
+		showHeaders = value;
 	}
 }
