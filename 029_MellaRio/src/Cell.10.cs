@@ -344,7 +344,7 @@ internal partial class Cell
 	{
 		get
 		{
-			CellRangeCollection2 entries = context.Document().CellEntries;
+			CellRangeCollection2 entries = context.Document().CellEntries();
 			for (int i = 0; i < entries.Count; i++)
 			{
 				CellEntry2 entry = entries.ItemAt(i);

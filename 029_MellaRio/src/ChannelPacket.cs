@@ -80,7 +80,7 @@ internal class ChannelPacket : PacketBase
         {
             data[24] |= 4;
         }
-        if (ShapeCollection2.IsWordArt(format.GetEnvironment().GetSettings()))
+        if (ShapeCollection2.IsWordArt(format.GetEnvironment().puf()))
         {
             if (format.FrozenEffective())
             {

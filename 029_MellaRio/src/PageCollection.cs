@@ -49,11 +49,11 @@ internal class PageCollection : CollectionBase
 		FontInfo2 font = this.FindDetail(level);
 		if (font == null)
 			return false;
-		if (context.GetDocument().GetCurrentPage() == null)
+		if (context.GetDocument().ResolveDisplay() == null)
 		{
 			return true;
 		}
-		return font.Index() == context.GetDocument().GetCurrentFont().Index();
+		return font.Index() == context.GetDocument().BuildDisplay().Index();
 	}
 
 	internal FontInfo2 FindDetail(int level)

@@ -1537,23 +1537,23 @@ BuildRowOrder(System.Collections.ArrayList output)
 FontInfo2 entry,
         System.Collections.ArrayList output)
     {
-        LayoutCursor sht = (LayoutCursor)entry.Tag;
+        LayoutCursor sht = (LayoutCursor)entry.Tag();
         if (sht == null)
             return;
         foreach (LayoutCursor st in rowOrder)
         {
             if (st.IsSameAs(sht, entry))
             {
-                entry.Index(st.Position);
-                sht.Position = entry.Index;
+                entry.Index(st.FontIndex);
+                sht.FontIndex = entry.Index();
                 return;
             }
         }
         output.Add(entry);
         entry.Index(output.Count);
-        LayoutCursor newItem = (LayoutCursor)entry.Tag;
+        LayoutCursor newItem = (LayoutCursor)entry.Tag();
         rowOrder.Add(newItem);
-        newItem.Position = entry.Index;
+        newItem.FontIndex = entry.Index();
     }
     internal int FindOrAppend(
 FontInfo2 entry,
@@ -1605,7 +1605,7 @@ AddReferencedEntry(
             }
             foreach (LayoutCursor st in rowOrder)
             {
-                if (st.Position == entry.Index)
+                if (st.FontIndex == entry.Index())
                 {
                     found = true;
                     break;
@@ -1627,7 +1627,7 @@ LayoutCursor FindRowOrderItem(
             return null;
         foreach (LayoutCursor st in rowOrder)
         {
-            if (st.Position == position)
+            if (st.FontIndex == position)
             {
                 return st;
             }
@@ -1649,7 +1649,7 @@ System.Collections.ArrayList output)
             RowOrder.Remove(display.Tag());
             RowOrder.Insert(0, display.Tag());
             LayoutCursor cursor = new LayoutCursor(this, 0, false);
-            cursor.CopyFrom((LayoutCursor)display.Tag);
+            cursor.CopyFrom((LayoutCursor)display.Tag());
             cursor.Step = 0;
             FontInfo2 compoundEntry = new FontInfo2(Workbook, (object)cursor, true);
             compoundEntry.CopyFrom(display);
@@ -1701,14 +1701,14 @@ CollectEntries(System.Collections.ArrayList output)
             {
                 ItemList4 runs = entry.TextRun();
                 for (int j = 0; j < runs.Count; j++)
-                    AddToRowOrder((ViewNode)runs.GetAt(j).CurrentAdapter, output);
+                    AddToRowOrder((ViewNode)runs.GetAt(j).CurrentAdapter(), output);
             }
             if (entry.PeekStyleList() != null && entry.StyleList().Count != 0)
             {
                 for (int j = 0; j < entry.StyleList().Count; j++)
                 {
                     SpreadsheetShape shape = entry.StyleList()[j];
-                    AddToRowOrder((ViewNode)shape.CurrentShapeData, output);
+                    AddToRowOrder((ViewNode)shape.CurrentShapeData(), output);
                 }
             }
         }
@@ -1765,7 +1765,7 @@ CollectEntries(System.Collections.ArrayList output)
             display = first.DataLabels().BuildDisplay();
             AddToRowOrder(display, output);
             if (first.DataLabels().GetIsEnabled())
-                ((LayoutCursor)display.Tag).Position = display.Index;
+                ((LayoutCursor)display.Tag()).FontIndex = display.Index();
             first.DataLabels().SetIndex(display.Index());
         }
         linked = second.Kind() == RowHeightMode.Number && second.LinkedSeries() != 0 && second.IsEnabled();
@@ -1774,7 +1774,7 @@ CollectEntries(System.Collections.ArrayList output)
             display = second.DataLabels().BuildDisplay();
             AddToRowOrder(display, output);
             if (second.DataLabels().GetIsEnabled())
-                ((LayoutCursor)display.Tag).Position = display.Index;
+                ((LayoutCursor)display.Tag()).FontIndex = display.Index();
             second.DataLabels().SetIndex(display.Index());
         }
     }

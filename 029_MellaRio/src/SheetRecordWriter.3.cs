@@ -1,4 +1,5 @@
-internal class SheetRecordWriter {
+internal partial class SheetRecordWriter {
+#if MELLARIO_SHEETRECORDWRITER3_FIELDS
     private CellRangeScanner context;
     private int leftOffset;
     private bool flushPending;
@@ -6,6 +7,7 @@ internal class SheetRecordWriter {
     private int columnCount2;
     private System.Collections.Hashtable[,] cellTables;
     private System.Collections.Hashtable[,] borderNeighbourLinks;
+#endif
 
 
     private void PlaceTiles() {

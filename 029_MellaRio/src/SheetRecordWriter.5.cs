@@ -217,7 +217,7 @@ internal partial class SheetRecordWriter
         this.WriteMatchingRows(whiteFilledDelegate);
         // Computed once and shared by both conditional factories and the later highlight step, so
         // they cannot disagree about the column option.
-        bool columnOption = this.HasColumnOption(this.context.Columns());
+        bool columnOption = this.HasNoMarkedEntries(this.context.Columns());
         CellFormat7 conditional = StyleFactory.CreateConditional(workbook, columnOption);
         CellFormat7 conditionalFlagged = StyleFactory.CreateConditionalFlagged(workbook, columnOption);
         // The span's first and end styles are the same instance, while the middle one is the
@@ -284,7 +284,7 @@ internal partial class SheetRecordWriter
         // Here the end style matches the second style, not the first, unlike the span below.
         CellFormat7 blockEnd = quadSeriesGridAlt;
         this.WriteBlock(quadSeriesPlain, quadSeriesGridAlt, blockEnd);
-        bool columnOption = this.HasColumnOption(this.context.Columns());
+        bool columnOption = this.HasNoMarkedEntries(this.context.Columns());
         // Both conditional presets take the same flag, and the first one also serves as the span
         // end style.
         CellFormat7 conditionalSeriesSet = StyleFactory.CreateConditionalSeriesSet(workbook, columnOption);

@@ -56,14 +56,14 @@ internal partial class SheetRecordWriter
         CellFormat7 cornerFormat = StyleFactory.CreateThreeRunStyle(activeWorkBook);
         this.WriteRowLabels(lastRowFormat, lastColumnFormat, cornerFormat);
 
-        bool useColband = this.IsSingleBand(this.context.Columns());
+        bool useColband = this.HasNoMarkedEntries(this.context.Columns());
 
         CellFormat7 oddFormat = StyleFactory.CreateOptionalRunStyle(activeWorkBook, useColband);
         CellFormat7 evenFormat = StyleFactory.CreateOptionalBodyStyle(activeWorkBook, useColband);
         this.WriteSpan(oddFormat, oddFormat, evenFormat);
 
         CellFormat7 formatting = StyleFactory.CreateTyped(activeWorkBook);
-        this.WriteFirstBlocks(formatting);
+        this.WriteLabeledRows(formatting);
 
         CellFormat7 evenColFormatting = StyleFactory.CreateSwappedTwoRunStyle(activeWorkBook);
         this.DrawRangeBorders(evenColFormatting);
@@ -81,7 +81,7 @@ internal partial class SheetRecordWriter
 
         if (this.context.Columns().anyp() > 1)
         {
-            this.WriteCellFormat(cell, this.context.AnchorRight - this.context.BaseIndex, 0, true);
+            this.WriteRowSpan(cell, this.context.AnchorRight - this.context.BaseIndex, 0, true);
         }
 
         if (this.context.Rows().anyp() > 1)
@@ -101,12 +101,12 @@ internal partial class SheetRecordWriter
                     int[] colBandSizeArray = this.ParseIntegers(colFormatString.Split('+'));
                     if (colBandSizeArray[0] == 1)
                     {
-                        this.WriteCellFormat(cell, 1, col, true);
+                        this.WriteRowSpan(cell, 1, col, true);
                     }
                 }
                 else if (key == RecordTableEnumerator.b("", stringKey))
                 {
-                    this.WriteCellFormat(cell, 1, col, true);
+                    this.WriteRowSpan(cell, 1, col, true);
                 }
             }
         }
@@ -225,8 +225,8 @@ internal partial class SheetRecordWriter
         tableIndex = this.context.AnchorRight - this.context.BaseIndex;
         column = this.context.AnchorBottom - this.context.BaseColumn;
         CellFormat7 defaultFormat = StyleFactory.CreateTopBlackStyle(activeWorkBook);
-        this.WriteCellFormat(defaultFormat, tableIndex, column, true);
-        this.WriteCellFormat(defaultFormat, tableIndex, 0, true);
+        this.WriteRowSpan(defaultFormat, tableIndex, column, true);
+        this.WriteRowSpan(defaultFormat, tableIndex, 0, true);
 
         CellFormat7 hyperlinkBorderFormat = StyleFactory.CreateDarkRedHeaderStyle(activeWorkBook);
         this.WriteRightBlocks(hyperlinkBorderFormat);
@@ -251,7 +251,7 @@ internal partial class SheetRecordWriter
         CellFormat7 hyperlinkBorderCornerFormatting = StyleFactory.CreateBoldThreeSideBlackStyle(activeWorkBook);
         this.WriteRowLabels(hyperlinkBorderLeftFormatting, hyperlinkBorderCornerFormatting, hyperlinkBorderCornerFormatting);
 
-        bool useColBand = this.IsSingleBand(this.context.Columns());
+        bool useColBand = this.HasNoMarkedEntries(this.context.Columns());
 
         CellFormat7 rightCellFormatting = StyleFactory.CreateConditionalBorderStyle(activeWorkBook, useColBand);
         this.WriteSpan(rightCellFormatting, rightCellFormatting, rightCellFormatting);
@@ -260,7 +260,7 @@ internal partial class SheetRecordWriter
         this.WriteColumnLabels(lastRowMiddleCellFormatting);
 
         CellFormat7 formatting = StyleFactory.CreateTyped(activeWorkBook);
-        this.WriteFirstBlocks(formatting);
+        this.WriteLabeledRows(formatting);
 
         CellFormat7 hyperlinkMiddleBorderFormatting = StyleFactory.CreateBoldDarkRedBorderStyle(activeWorkBook);
         this.DrawRangeBorders(hyperlinkMiddleBorderFormatting);
@@ -303,7 +303,7 @@ internal partial class SheetRecordWriter
 
                 if (rowExpArray[0] == 1)
                 {
-                    this.WriteCellFormat(defaultFormat, 1, idx, true);
+                    this.WriteRowSpan(defaultFormat, 1, idx, true);
                 }
 
                 if (this.context.Rows().anyp() >= 3 && rowExpArray[1] == 2)
@@ -325,7 +325,7 @@ internal partial class SheetRecordWriter
                     RecordFlags expConfig = new RecordFlags();
                     expConfig.Option3 = true;
                     RecordCopier.CopyWithIndex(this.context.Grid[2, idx], evenFormat, expConfig, SheetRecordWriter.DefaultStyleIndex, this.cellTables[2, idx]);
-                    this.WriteCellFormat(evenFormat, tableIndex, idx, true);
+                    this.WriteRowSpan(evenFormat, tableIndex, idx, true);
                 }
 
                 if (this.context.Rows().anyp() >= 4 && rowExpArray[0] == 3)
@@ -333,12 +333,12 @@ internal partial class SheetRecordWriter
                     RecordFlags expConfig = new RecordFlags();
                     expConfig.Option3 = true;
                     RecordCopier.CopyWithIndex(this.context.Grid[3, idx], oddFormat, expConfig, SheetRecordWriter.DefaultStyleIndex, this.cellTables[3, idx]);
-                    this.WriteCellFormat(oddFormat, tableIndex, idx, true);
+                    this.WriteRowSpan(oddFormat, tableIndex, idx, true);
                 }
             }
             else if (cell == RecordTableEnumerator.b("", stringKey))
             {
-                this.WriteCellFormat(defaultFormat, 1, idx, true);
+                this.WriteRowSpan(defaultFormat, 1, idx, true);
             }
         }
     }
@@ -413,15 +413,15 @@ internal partial class SheetRecordWriter
         tableIndex = this.context.AnchorRight - this.context.BaseIndex;
         column = this.context.AnchorBottom - this.context.BaseColumn;
         CellFormat7 cornerFormatting = StyleFactory.CreateTopBlackThirteenStyle(activeWorkBook);
-        this.WriteCellFormat(cornerFormatting, tableIndex, column, true);
-        this.WriteCellFormat(cornerFormatting, tableIndex, 0, true);
+        this.WriteRowSpan(cornerFormatting, tableIndex, column, true);
+        this.WriteRowSpan(cornerFormatting, tableIndex, 0, true);
 
         CellFormat7 lastRowLeftCellFormatting = StyleFactory.CreateWhiteBackgroundHeaderStyle(activeWorkBook);
         CellFormat7 lastRowCenterCellFormatting = StyleFactory.CreateBlackThreeSideStyle(activeWorkBook);
         CellFormat7 lastRowRightCellFormatting = StyleFactory.CreateBlackThreeSideFourteenStyle(activeWorkBook);
         this.WriteRowLabels(lastRowLeftCellFormatting, lastRowCenterCellFormatting, lastRowRightCellFormatting);
 
-        bool useColBand = this.IsSingleBand(this.context.Columns());
+        bool useColBand = this.HasNoMarkedEntries(this.context.Columns());
 
         CellFormat7 oddFormatting = StyleFactory.CreateConditionalBoldStyle(activeWorkBook, useColBand);
         CellFormat7 evenFormatting = StyleFactory.CreateConditionalBlackStyle(activeWorkBook, useColBand);
@@ -434,7 +434,7 @@ internal partial class SheetRecordWriter
         }
 
         CellFormat7 headerFormatting = StyleFactory.CreateTyped(activeWorkBook);
-        this.WriteFirstBlocks(headerFormatting);
+        this.WriteLabeledRows(headerFormatting);
 
         CellFormat7 evenColFormatting = StyleFactory.aqoh(activeWorkBook);
         this.DrawRangeBorders(evenColFormatting);
@@ -474,12 +474,12 @@ internal partial class SheetRecordWriter
                 }
                 else
                 {
-                    this.WriteCellFormat(cell, colBandSizeArray[0], idx, true);
+                    this.WriteRowSpan(cell, colBandSizeArray[0], idx, true);
                 }
             }
             else if (key == RecordTableEnumerator.b("", stringKey))
             {
-                this.WriteCellFormat(cell, 1, idx, true);
+                this.WriteRowSpan(cell, 1, idx, true);
             }
         }
     }
