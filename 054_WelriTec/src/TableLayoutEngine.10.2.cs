@@ -190,7 +190,7 @@ internal partial class TableLayoutEngine : LayoutBase
 		}
 		else
 		{
-			(layout.eio() as CellLayout).SetIsFixedSize((this.qaw.skh().GetLayoutInfo() as CellLayout).IsFixedSize());
+			(layout.eio() as CellLayout).SetIsFixedSize((this.qaw.skh().GetLayoutInfo() as CellLayoutInfo).IsFixedSize());
 			(layout.eio() as CellLayout).SetContentLeft((float)(bounds.X + layout.eio().__n4a44dc15364204a80fe80e90().ucp() + layout.eio().__n4fc82b26aecb47d2868c4efb().ucp()));
 			(layout.eio() as CellLayout).SetContentTop((float)(bounds.Y + layout.eio().__n4a44dc15364204a80fe80e90().ucr() + layout.eio().__n4fc82b26aecb47d2868c4efb().ucr()));
 			element = layout.Layout(bounds);

@@ -221,7 +221,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void HandleSplit(LayoutBase A_0)
     {
-        CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
+        CellLayoutInfo cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayoutInfo;
         // Both cells are flagged, and the table state becomes Splitted only if it is still
         // Unknown. A later split does not overwrite an earlier Breaked state.
         if (!cellLayout.IsSplit() && !A_0.eio().verticalParagraphText)
@@ -254,7 +254,7 @@ internal partial class TableLayoutEngine : LayoutBase
             this.eib = LayoutState.NotFitted;
             return;
         }
-        CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
+        CellLayoutInfo cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayoutInfo;
         if (!cellLayout.IsSplit())
         {
             this.eib = LayoutState.NotFitted;
@@ -272,7 +272,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void LayoutCellContent(LayoutBase A_0)
     {
-        if (!((CellLayout)this.qaw.skh().GetLayoutInfo()).IsSplit())
+        if (!((CellLayoutInfo)this.qaw.skh().GetLayoutInfo()).IsSplit())
         {
             LayoutSlice slice = A_0.eja() as LayoutSlice;
             if (slice == null)

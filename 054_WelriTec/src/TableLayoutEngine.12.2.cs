@@ -101,7 +101,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
         }
 
-        CellLayout cellLayout = qaw.skh().GetLayoutInfo() as CellLayout;
+        CellLayoutInfo cellLayout = qaw.skh().GetLayoutInfo() as CellLayoutInfo;
         if (cellLayout.IsFixedSize())
         {
             height = cellLayout.Size();

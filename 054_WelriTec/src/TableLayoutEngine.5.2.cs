@@ -154,7 +154,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
         }
 
-        CellLayout rowLayout = qaw.skh().GetLayoutInfo() as CellLayout;
+        CellLayoutInfo rowLayout = qaw.skh().GetLayoutInfo() as CellLayoutInfo;
         double rowHeight = rowLayout.Size();
         if (!rowLayout.IsFixedSize())
         {

@@ -196,7 +196,7 @@ internal partial class TableLayoutEngine : LayoutBase
             qay[qat] = remaining > 0d ? remaining : 0d;
         }
 
-        if (element.slk()[0].slk().Count > 0 && (qaw.skh().GetLayoutInfo() as CellLayout).IsSplit())
+        if (element.slk()[0].slk().Count > 0 && (qaw.skh().GetLayoutInfo() as CellLayoutInfo).IsSplit())
         {
             SplitRowAtPageBottom(element);
         }

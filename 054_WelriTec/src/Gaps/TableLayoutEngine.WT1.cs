@@ -20,8 +20,9 @@ internal partial class TableLayoutEngine
 		}
 	}
 
-	// Index of the row being laid out (AdjustRowCountForKeepWithNext moves it back by reference).
-	private int currentRowIndex;
+	// Index of the row being laid out (AdjustRowCountForKeepWithNext moves it back by reference); -1 before the first row,
+	// as TryAdvance steps to the next row before laying it out.
+	private int currentRowIndex = -1;
 
 	// The row index under the names the other parts read it by (each compares it with qbe.Rows.Count - 1).
 	private int GetCurrentRowIndex()
