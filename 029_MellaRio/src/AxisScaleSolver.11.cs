@@ -301,7 +301,7 @@ internal partial class AxisScaleSolver
 
         // The further scaling pass runs only for chart kinds that IsValueToken accepts, or
         // whenever checkType is false.
-        if (checkType && !IsValueToken(layout.Model().TertiaryAxis()))
+        if (checkType && !IsValueToken(layout.Model()))
             return;
         SolveScale(layout, axisMin, axisMax, ref majorUnit, boundMode, lengthA, lengthB, optionA, optionB, optionC);
     }

@@ -243,9 +243,9 @@ internal partial class AxisScaleSolver
             return 0;
         }
 
-        PatternKind2 chartType = group.GetChartType();
+        PatternKind2 chartType = group.GetBaseType();
         TextStyle textStyle = chart.Renderer();
-        ShapeElement element = group.Series().GetElement(0);
+        ShapeElement element = group.GetPoints().GetElement(0);
         string nf = element.GetSubtitleText();
         bool ne = element.GetIsEnabled();
         bool useSourceFormat = false;

@@ -246,9 +246,9 @@ internal partial class AxisScaleSolver
 
     private static float MeasureLabelWidth(ChartLayout layout, ChartSeriesGroup group, float axisLength)
     {
-        PatternKind2 valueKind = group.GetValueKind();
+        PatternKind2 valueKind = group.GetBaseType();
         TextStyle style = layout.Renderer();
-        ShapeElement label = group.GetDataLabels().ItemAt(0);
+        ShapeElement label = group.GetPoints().ItemAt(0);
         string numberFormat = label != null ? label.GetSubtitleText() : null;
         bool sourceLinked = label != null && label.GetIsEnabled();
         bool useLabelFormat = style.IsActive() && label != null;
@@ -275,7 +275,7 @@ internal partial class AxisScaleSolver
             }
 
             Size area = new Size(layout.Model().Width, layout.Model().get_Height());
-            Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetGraphics(), text, style.GetDepth(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
+            Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetCanvas(), text, style.GetDepth(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
             if (size.Width < minWidth)
             {
                 minWidth = size.Width;

@@ -55,8 +55,8 @@ internal partial class AxisScaleSolver
 
         if (!layout.PrintGridlines() && !layout.DraftQuality())
         {
-            int majorDays = CellRenderer3.AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), 1, layout.Model().IsDate1904());
-            int minorDays = CellRenderer3.AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), 1, layout.Model().IsDate1904());
+            int majorDays = CellRenderer3.AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), 1, layout.Model().IsDirty());
+            int minorDays = CellRenderer3.AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), 1, layout.Model().IsDirty());
             if (majorDays < minorDays)
             { throw new ArgumentException(); }
         }

@@ -43,7 +43,7 @@ internal partial class AxisScaleSolver
 
         // Both axes are clipped together, so later steps that test only one clipped flag hold for
         // both axes.
-        if (!view.VerticalBarView().ShowGridlines() && HasStructuredMarkers(view))
+        if (!view.GetYAxisView().ShowGridlines() && HasStructuredMarkers(view))
         {
             view.GetYAxis().isClipped = true;
             view.GetXAxis().isClipped = true;
@@ -68,7 +68,7 @@ internal partial class AxisScaleSolver
         // this branch runs exactly when the clipping applied.
         if (view.GetYAxis().isClipped)
         {
-            CopyState(view.VerticalBarView(), view.HorizontalBarView());
+            CopyState(view.GetYAxis(), view.GetXAxis());
             CloneItems(view);
         }
 
@@ -321,14 +321,14 @@ internal partial class AxisScaleSolver
             // selections reset. The panesReset flag then skips the axis label layout below.
             if (!primaryRotated && !secondaryRotated
                 && view.HorizontalBarView().GetOrientation() != Orientation2.Vertical
-                && view.VerticalBarView().GetOrientation() != Orientation2.Vertical)
+                && view.GetYAxisView().GetOrientation() != Orientation2.Vertical)
             {
                 view.GetXAxis().selectedIndex = 0;
                 view.HorizontalBarView().UpperFillMode(PaneKind.None);
                 view.HorizontalBarView().Fill(PaneKind.None);
                 view.GetYAxis().selectedIndex = 0;
-                view.VerticalBarView().UpperFillMode(PaneKind.None);
-                view.VerticalBarView().Fill(PaneKind.None);
+                view.GetYAxisView().UpperFillMode(PaneKind.None);
+                view.GetYAxisView().Fill(PaneKind.None);
                 panesReset = true;
             }
 

@@ -129,9 +129,9 @@ internal partial class AxisScaleSolver
 			PatternKind2 kind = group.GetResolvedKind();
 			if (kind == (PatternKind2)35 || kind == (PatternKind2)44)
 			{
-				if (group.IsCombined())
+				if (group.IsInvertedDefault())
 				{
-					group.SetMarked(true);
+					group.IsInvertedFlag(true);
 				}
 				A_0.set_IsDirty(false);
 				if (group.GetLayoutMode() != (AxisKind)1)

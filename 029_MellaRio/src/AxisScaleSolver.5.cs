@@ -16,7 +16,7 @@ internal partial class AxisScaleSolver
 		for (int groupIndex = 0; groupIndex < groups.Count; groupIndex++)
 		{
 			ChartSeriesGroup group = groups.ElementAt(groupIndex);
-			int seriesIndex = group.SeriesIndex();
+			int seriesIndex = group.SeriesNumber();
 			PatternKind2 kind = group.NextToken();
 			bool hasMarkers = group.IsTextType();
 			// The palette depends on IsSelected, so area and line colours for selected and

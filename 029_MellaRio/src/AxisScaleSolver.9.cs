@@ -11,8 +11,8 @@ internal partial class AxisScaleSolver
         for (int groupIndex = 0; groupIndex < sorted.Count; groupIndex++)
         {
             ChartSeriesGroup group = (ChartSeriesGroup)sorted[groupIndex];
-            PatternKind2 pattern = group.Pattern();
-            ChartSeries3 bars = horizontal ? group.HorizontalBars() : group.VerticalBars();
+            PatternKind2 pattern = group.GetBaseType();
+            ChartSeries3 bars = horizontal ? group.GetSecondarySeries() : group.GetFillSeries();
             if (bars == null || bars.Kind() == ChartKind.None)
                 continue;
 

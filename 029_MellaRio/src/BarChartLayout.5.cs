@@ -303,13 +303,13 @@ internal partial struct BarChartLayout
 			case LabelPosition.Left:
 				left = anchor.X - size.Width - distance;
 				top = anchor.Y - size.Height / 2f;
-				if (label.UsesPadding())
+				if (label.GetIsExpanded())
 					left -= CellTextRenderer.Padding;
 				break;
 			default:
 				left = anchor.X + distance;
 				top = anchor.Y - size.Height / 2f;
-				if (label.UsesPadding())
+				if (label.GetIsExpanded())
 					left += CellTextRenderer.Padding;
 				break;
 		}

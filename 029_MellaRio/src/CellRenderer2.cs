@@ -419,7 +419,7 @@ internal partial struct CellRenderer2
         string seriesName = group.Name();
         string categoryText = "";
 
-        if (IsFakeLeapDay(group.GetSeriesType()))
+        if (IsFakeLeapDay(group.GetBaseType()))
         {
             object category = point.GetCachedValue();
             categoryText = FormatValue(chart.RendererHost(), category, format, flag);
@@ -436,7 +436,7 @@ internal partial struct CellRenderer2
             }
             else
             {
-                categoryText = FormatValue(layout.Model().GetFormatContext(), layout.tickValues[pointIndex], format, flag);
+                categoryText = FormatValue(layout.Model().RendererHost(), layout.tickValues[pointIndex], format, flag);
             }
         }
         else
@@ -456,7 +456,7 @@ internal partial struct CellRenderer2
             else
             {
                 object key = ((TreeNode3)values[pointIndex]).Value;
-                int index = AxisScaleSolver.ConvertToInt(key, chart.UseIntegerValues());
+                int index = AxisScaleSolver.ConvertToInt(key, chart.IsDirty());
                 object nameValue = ((TreeNode3)names[pointIndex]).Value;
                 if (index != -1)
                 {
@@ -477,16 +477,16 @@ internal partial struct CellRenderer2
             value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().GetUnitExponent());
         }
 
-        string valueText = FormatValue(styleSource.Model().GetFormatContext(), (object)value, format, flag);
+        string valueText = FormatValue(styleSource.Model().RendererHost(), (object)value, format, flag);
         if (useSourceFormat)
         {
-            valueText = FormatValue(styleSource.Model().GetFormatContext(), (object)value, point.GetSubtitleText(), point.GetIsEnabled());
+            valueText = FormatValue(styleSource.Model().RendererHost(), (object)value, point.GetSubtitleText(), point.GetIsEnabled());
         }
 
         string extraText = FormatValue(chart.RendererHost(), (object)point.GetMinimumValue(), format, flag);
         if (useSourceFormat)
         {
-            extraText = FormatValue(point.Workbook().GetFormatContext(), (object)point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
+            extraText = FormatValue(point.Workbook().RendererHost(), (object)point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
         }
 
         if (point.HasContent())
@@ -602,7 +602,7 @@ internal partial struct CellRenderer2
         string categoryText = "";
         bool categoryNegative = false;
 
-        if (IsFakeLeapDay(group.GetSeriesType()))
+        if (IsFakeLeapDay(group.GetBaseType()))
         {
             object category = point.GetCachedValue();
             categoryText = FormatValue(chart.RendererHost(), category, format, flag);
@@ -620,7 +620,7 @@ internal partial struct CellRenderer2
             }
             else
             {
-                categoryText = FormatValue(layout.Model().GetFormatContext(), layout.tickValues[pointIndex], format, flag);
+                categoryText = FormatValue(layout.Model().RendererHost(), layout.tickValues[pointIndex], format, flag);
             }
             if (pointIndex < layout.tickValues.Count && useSourceFormat)
             {
@@ -644,7 +644,7 @@ internal partial struct CellRenderer2
             else
             {
                 object key = ((TreeNode3)values[pointIndex]).Value;
-                int index = AxisScaleSolver.ConvertToInt(key, chart.UseIntegerValues());
+                int index = AxisScaleSolver.ConvertToInt(key, chart.IsDirty());
                 object nameValue = ((TreeNode3)names[pointIndex]).Value;
                 if (index != -1)
                 {

@@ -52,8 +52,8 @@ internal partial struct CellRenderer3
 		bool hasMultiLevel = levels != null && levels.Length > 0 && categories.Count > 0 && layout.selectedIndex != 0;
 		TextStyle style = layout.Renderer();
 		float scale = DrawingUtils.ComputeScaleFactor(view, vertical);
-		string numberFormat = group.NumberFormats().GetFormat(0).FormatCode();
-		bool sourceLinked = group.NumberFormats().GetFormat(0).IsSourceLinked();
+		string numberFormat = group.GetPoints().GetItem(0).GetSubtitleText();
+		bool sourceLinked = group.GetPoints().GetItem(0).GetIsEnabled();
 		bool hasCategories = false;
 		PatternKind2 kind = group.GetKind();
 		bool scaleByKind = kind == PatternKind2.Bubble || kind == PatternKind2.Scatter;

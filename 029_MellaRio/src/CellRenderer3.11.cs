@@ -176,7 +176,7 @@ internal partial struct CellRenderer3
 		{
 			return;
 		}
-		ShapeElement series = group.GetSeries().GetItem(0);
+		ShapeElement series = group.GetPoints().GetItem(0);
 		PatternKind2 kind = group.GetKind();
 		TextStyle style = layout.Renderer();
 		string numberFormat = series.GetSubtitleText();
@@ -211,7 +211,7 @@ internal partial struct CellRenderer3
 				}
 				text = CellRenderer2.FormatValue(layout.Model().RendererHost(), value, numberFormat, sourceLinked);
 			}
-			size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF(layout.Model().GetPlotArea().Bounds.Width, layout.Model().GetPlotArea().Bounds.Height), PatternKind.Center, PatternKind.Center);
+			size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF(layout.Model().GetPlotArea().GetBounds().Width, layout.Model().GetPlotArea().GetBounds().Height), PatternKind.Center, PatternKind.Center);
 			if (isFirst)
 			{
 				startPad = isHorizontal ? size.Width / 2 : size.Height / 2;

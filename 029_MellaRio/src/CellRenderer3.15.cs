@@ -17,7 +17,7 @@ internal partial struct CellRenderer3
             standLineStart.Y - rect.Margin(), renderer.PrimaryAxis());
         TextStyle majorTick = renderer.Renderer();
         ChartSeriesGroup firstSheet = axis.GetDataSeries().ElementAt(0);
-        ShapeElement format = firstSheet.GetShapes().GetShape(0);
+        ShapeElement format = firstSheet.GetPoints().GetShape(0);
         string formatStr = format.GetSubtitleText();
         bool isRightToLeft = format.GetIsEnabled();
         bool useSourceFormat = false;

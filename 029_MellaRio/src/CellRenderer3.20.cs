@@ -17,7 +17,7 @@ internal partial struct CellRenderer3
 
         TextStyle labelStyle = A_1.Renderer();
         ChartSeriesGroup seriesGroup = chart.GetDataSeries().ElementAt(0);
-        ShapeElement firstSeries = seriesGroup.GetSeriesList().GetItem(0);
+        ShapeElement firstSeries = seriesGroup.GetPoints().GetItem(0);
         string numberFormat = firstSeries.GetSubtitleText();
         bool sourceLinked = firstSeries.GetIsEnabled();
         bool useSeriesFormat = false;

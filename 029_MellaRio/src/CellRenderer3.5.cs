@@ -186,9 +186,9 @@ internal partial struct CellRenderer3
         if (DrawingUtils.IsDegenerate(bounds))
             return;
 
-        PatternKind2 valueKind = group.GetValueKind();
+        PatternKind2 valueKind = group.GetBaseType();
         TextStyle style = layout.Renderer();
-        ShapeElement series = group.GetSeries().GetItem(0);
+        ShapeElement series = group.GetPoints().GetItem(0);
         string numberFormat = series.GetSubtitleText();
         bool sourceLinked = series.GetIsEnabled();
         bool useSourceFormat = false;

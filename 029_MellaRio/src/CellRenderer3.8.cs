@@ -64,7 +64,7 @@ internal partial struct CellRenderer3
             // The legend panel is right-aligned to the plot area's right edge.
             legend.Metrics().Bounds.X = A_4.Right - legend.Metrics().Bounds.Width;
             style = A_1.Renderer();
-            firstItem = A_5.SeriesItems().ItemAt(0);
+            firstItem = A_5.GetPoints().ItemAt(0);
             numberFormat = firstItem.NumberFormat();
             isVisible = firstItem.GetIsVisible();
             useSourceFormat = false;

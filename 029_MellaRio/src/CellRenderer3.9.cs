@@ -17,7 +17,7 @@ internal partial struct CellRenderer3
 		}
 		ChartSeriesGroup firstGroup = elements.ElementAt(0);
 		TextStyle style = layout.Renderer();
-		ShapeElement firstPoint = firstGroup.Series().ItemAt(0);
+		ShapeElement firstPoint = firstGroup.GetPoints().ItemAt(0);
 		bool useSourceFormat = false;
 		if (style.IsActive() && firstPoint != null)
 		{
@@ -70,13 +70,13 @@ internal partial struct CellRenderer3
 				color = CellRenderer2.PickColor(displayValue, layout.Renderer().Caption(), color);
 				if (useSourceFormat)
 				{
-					text = CellRenderer2.FormatValue(layout.Model().Workbook(), displayValue, firstPoint.GetSubtitleText(), firstPoint.GetIsEnabled());
+					text = CellRenderer2.FormatValue(layout.Model().RendererHost(), displayValue, firstPoint.GetSubtitleText(), firstPoint.GetIsEnabled());
 					color = CellRenderer2.PickColor(displayValue, firstPoint.GetSubtitleText(), color);
 				}
 				Font font = layout.Renderer().TextFont();
 				int rotation = layout.Renderer().GetDepth();
-				Size size = TextMeasure.MeasureRotatedSize(layout.Model().MeasureCanvas(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), PatternKind.Center, PatternKind.Center);
-				x = x - size.Width - layout.Model().ChartWidth() * 0.011;
+				Size size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), PatternKind.Center, PatternKind.Center);
+				x = x - size.Width - layout.Model().GetWidth() * 0.011;
 				y -= size.Height / 2;
 				Rectangle labelBounds = new Rectangle((int)x, (int)y, size.Width, size.Height);
 				DrawAlignedText(canvas, labelBounds, text, rotation, font, color, PatternKind.Center, PatternKind.Center);
@@ -163,8 +163,8 @@ internal partial struct CellRenderer3
 		{
 			return new Size(0, 0);
 		}
-		ShapeElement firstPoint = group.Series().ItemAt(0);
-		PatternKind2 valueKind = group.ValueKind();
+		ShapeElement firstPoint = group.GetPoints().ItemAt(0);
+		PatternKind2 valueKind = group.GetBaseType();
 		TextStyle style = layout.Renderer();
 		string numberFormat = firstPoint.GetSubtitleText();
 		bool sourceLinked = firstPoint.GetIsEnabled();
@@ -205,13 +205,13 @@ internal partial struct CellRenderer3
 			string text;
 			if (useSourceFormat)
 			{
-				text = CellRenderer2.FormatValue(layout.Model().Workbook(), displayValue, numberFormat, sourceLinked);
+				text = CellRenderer2.FormatValue(layout.Model().RendererHost(), displayValue, numberFormat, sourceLinked);
 			}
 			else
 			{
 				text = FormatTickLabel(layout, displayValue);
 			}
-			Size size = TextMeasure.MeasureRotatedSize(layout.Model().MeasureCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF((float)layout.Model().PlotArea().Bounds.Width, (float)layout.Model().PlotArea().Bounds.Height), PatternKind.Center, PatternKind.Center);
+			Size size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF((float)layout.Model().GetPlotArea().GetBounds().Width, (float)layout.Model().GetPlotArea().GetBounds().Height), PatternKind.Center, PatternKind.Center);
 			if (size.Width > width)
 			{
 				width = size.Width;

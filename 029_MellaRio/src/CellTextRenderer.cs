@@ -145,11 +145,11 @@ internal struct CellTextRenderer
 		}
 		else
 		{
-			if (label.ShowSeriesName())
+			if (label.GetIsBusy())
 			{
 				text += seriesName;
 			}
-			if (label.ShowCategoryName())
+			if (label.GetIsModified())
 			{
 				if (text != "")
 				{
@@ -165,7 +165,7 @@ internal struct CellTextRenderer
 				}
 				text += valueText;
 			}
-			if (label.ShowPercentage())
+			if (label.GetIsDirty())
 			{
 				if (text != "")
 				{
@@ -363,11 +363,11 @@ internal struct CellTextRenderer
 		}
 		else
 		{
-			if (label.ShowSeriesName())
+			if (label.GetIsBusy())
 			{
 				text += seriesName;
 			}
-			if (label.ShowCategoryName())
+			if (label.GetIsModified())
 			{
 				if (text != "")
 				{
@@ -383,7 +383,7 @@ internal struct CellTextRenderer
 				}
 				text += valueText;
 			}
-			if (label.ShowPercentage())
+			if (label.GetIsDirty())
 			{
 				if (text != "")
 				{
@@ -472,7 +472,7 @@ internal struct CellTextRenderer
 		switch (label.GetMode())
 		{
 			case ModeKind.Distributed:
-				if (label.ShowCategoryName() && label.ShowBubbleSize() && !label.ShowSeriesName() && !label.GetIsLocked())
+				if (label.GetIsModified() && label.GetIsHidden() && !label.GetIsBusy() && !label.GetIsLocked())
 				{
 					strValue = RecordTableEnumerator.GetString("", 5);
 				}

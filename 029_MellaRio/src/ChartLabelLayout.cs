@@ -473,7 +473,7 @@ internal struct ChartLabelLayout
 				view.GetTitleBox().ShowGridlinesEnabled(showGrid);
 				view.GetTitleBox().ZoomEnabled(zoom);
 				view.GetTitleBox().CenterVertically(center);
-				AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().tickValues, view.GetDataSeries().ElementAt(0).GetChartType(), bounds, isBar, view.GetDataSeries().ElementAt(0));
+				AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().tickValues, view.GetDataSeries().ElementAt(0).GetBaseType(), bounds, isBar, view.GetDataSeries().ElementAt(0));
 			}
 		}
 		if (!DrawingUtils.IsDegenerate(bounds) && view.GetXAxis().Scroller().HasLabel() && view.GetXAxis().ShowGridlines())
@@ -758,9 +758,9 @@ internal struct ChartLabelLayout
 		}
 		foreach (ChartSeriesGroup group in view.GetDataSeries())
 		{
-			if (group.HasCustomColors())
+			if (group.IsInvertedDefault())
 			{
-				group.SetVaryColors(true);
+				group.IsInvertedFlag(true);
 			}
 			view.set_IsDirty(false);
 			view.GetXAxis().IsVisible(false);

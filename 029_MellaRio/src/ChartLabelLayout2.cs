@@ -68,7 +68,7 @@ internal struct ChartLabelLayout2
 	//饼图的坐标处理
 	internal static void BuildChartSeries(Canvas A_0, ChartView A_1)
 	{
-		ChartSeriesGroup series = (ChartSeriesGroup)A_1.GetDataSeries().GetSeriesList()[0];
+		ChartSeriesGroup series = (ChartSeriesGroup)A_1.GetDataSeries().ElementAt(0);
 		SampleCollection points = series.GetPoints();
 		Color[] array = new Color[points.Count];
 		int num = 0;
@@ -79,11 +79,11 @@ internal struct ChartLabelLayout2
 			point = points.GetItem(num);
 			if (!series.IsInvertedFlag())
 			{
-				point.PageSetup().ApplySecondaryColor(series.GetFormat().GetForeColor());
+				point.PageSetup().ApplySecondaryColor(series.GetErrorBars().SecondaryColor);
 			}
 			else
 			{
-				point.PageSetup().ApplySecondaryColor(A_1.GetPalette(series.IsSelected()).GetColorAt(num));
+				point.PageSetup().ApplySecondaryColor(A_1.GetPalette(series.IsSelected()).GetColor(num));
 			}
 			array[num] = point.PageSetup().SecondaryColor;
 		}
@@ -108,7 +108,7 @@ internal struct ChartLabelLayout2
 			double num3 = (double)point.GetWidthValue() / num2;
 			array3[l] = BuildDataLabelText(series, l, num3);
 		}
-		Rectangle bounds = A_1.GetPlotArea().Bounds;
+		Rectangle bounds = A_1.GetPlotArea().GetBounds();
 		if (A_1.GetChartType() == PatternKind2.Pie3D)
 		{
 			bounds.Y+=5;
@@ -140,21 +140,21 @@ internal struct ChartLabelLayout2
 		string valueText;
 		string percentText;
 		string separator;
-		if (labels.GetEntries())
+		if (labels.GetIsDirty())
 		{
 			numberFormat = "";
 		}
 		else
 		{
-			numberFormat = labels.GetText();
+			numberFormat = labels.GetSeparator();
 		}
-		if (labels.GetText() == "")
+		if (labels.GetSeparator() == "")
 		{
 			percentFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 		}
 		else
 		{
-			percentFormat = labels.GetText();
+			percentFormat = labels.GetSeparator();
 		}
 		seriesName = A_0.Name();
 		if (A_1 < axis.tickValues.Count)
@@ -196,11 +196,11 @@ internal struct ChartLabelLayout2
 		percentText = CellRenderer2.FormatValue(chart.RendererHost(), (object)A_2, percentFormat, formatFlag);
 		separator = CellRenderer2.ToDisplayText(labels.GetFillStyle());
 		string text = "";
-		if (labels.ShowSeriesName())
+		if (labels.GetIsBusy())
 		{
 			text += seriesName;
 		}
-		if (labels.GetDocumentView())
+		if (labels.GetIsPinned())
 		{
 			if (text != "")
 			{
@@ -216,7 +216,7 @@ internal struct ChartLabelLayout2
 			}
 			text += valueText;
 		}
-		if (labels.GetEntries())
+		if (labels.GetIsDirty())
 		{
 			if (text != "")
 			{
@@ -243,7 +243,7 @@ internal struct ChartLabelLayout2
 		
 		LayoutDataLabels(A_0, pieChart);
 		
-		if (chart.GetPlotArea().IsAutoSize())
+		if (chart.GetPlotArea().IsEnabled())
 		{
 			overflow = MeasureLabelOverflow(A_2, A_1);
 			if (overflow.Width > A_2.Width * 0.3f)

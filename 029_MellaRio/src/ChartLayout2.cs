@@ -134,10 +134,10 @@ internal partial struct ChartLayout2
         ArrayList objectList = style.PageListHost().GetCategoryList();
         LogarithmicAxis dataTable = style.HorizontalBar();
         DataLabelRenderer dataLabel = point.GetFooterElement();
-        bool isLinked = dataLabel.GetIsLinked();
+        bool isLinked = dataLabel.GetIsExpanded();
         bool useCategoryFormat = dataLabel.GetIsActive();
-        string valueFormat = dataLabel.ShowPercentage() ? "" : dataLabel.NumberFormat();
-        string percentFormat = dataLabel.NumberFormat() == "" ? "" : dataLabel.NumberFormat();
+        string valueFormat = dataLabel.GetIsDirty() ? "" : dataLabel.GetText();
+        string percentFormat = dataLabel.GetText() == "" ? "" : dataLabel.GetText();
         string seriesName = shapeFormat.Name();
 
         string categoryText;
@@ -177,19 +177,19 @@ internal partial struct ChartLayout2
         }
 
         string percentText = CellTextRenderer.FormatValue(style.RendererHost(), (object)percentage, percentFormat, isLinked);
-        string separator = CellTextRenderer.GetSeparator(dataLabel.NumberFormat());
+        string separator = CellTextRenderer.GetSeparator(dataLabel.GetText());
         dataLabel.Source().GetFormat();
         dataLabel.GetIndex();
         dataLabel.GetHorizontalAlign();
         dataLabel.GetVerticalAlign();
 
         string text = "";
-        if (dataLabel.ShowSeriesName())
+        if (dataLabel.GetIsBusy())
         {
             text += seriesName;
         }
 
-        if (dataLabel.ShowCategoryName())
+        if (dataLabel.GetIsModified())
         {
             if (text != "")
             {
@@ -209,7 +209,7 @@ internal partial struct ChartLayout2
             text += valueText;
         }
 
-        if (dataLabel.ShowPercentage())
+        if (dataLabel.GetIsDirty())
         {
             if (text != "")
             {

@@ -317,11 +317,11 @@ internal partial struct ChartLayout3
 					polygon[polygon.Length - 1 - corner] = new PointF(top.X, baseLine);
 				}
 				RectangleF boundingBox = GetBounds(polygon);
-				Brush brush = BrushFactory3.CreateBrush(seriesGroup.GetFillStyle(), boundingBox);
+				Brush brush = BrushFactory3.CreateBrush(seriesGroup.GetErrorBars(), boundingBox);
 				try
 				{
 					canvas.FillPolygon(brush, polygon);
-					canvas.DrawPolygon(LineStyleRenderer.CreateDashedPen(seriesGroup.GetBorderStyle()), polygon);
+					canvas.DrawPolygon(LineStyleRenderer.CreateDashedPen(seriesGroup.GetLineStyle()), polygon);
 				}
 				finally
 				{
@@ -331,7 +331,7 @@ internal partial struct ChartLayout3
 				// The first corner is the run's left top, so this line closes its left side down
 				// to the baseline.
 				PointF first = polygon[0];
-				LineStyleRenderer.DrawLineCoords(canvas, first.X, first.Y, first.X, baseLine, seriesGroup.GetBorderStyle());
+				LineStyleRenderer.DrawLineCoords(canvas, first.X, first.Y, first.X, baseLine, seriesGroup.GetLineStyle());
 			}
 			segment = new ArrayList();
 		}

@@ -81,7 +81,7 @@ internal partial struct ChartRenderer2
             // Offset is measured from origin, not yMin, so bubbles sit relative to the baseline.
             // Example: origin 0, range 0..100, height 200, value 25 gives offset 50.
             double offset = (point.GetWidthValue() - origin) / (yMax - yMin) * bounds.Height;
-            ChartSeries3 xErrors = group.XErrorBars();
+            ChartSeries3 xErrors = group.GetSecondarySeries();
             PointF center = new PointF((float)x, baseline);
             // Pixel Y grows downward, so a normal axis subtracts the offset and a reversed axis
             // adds it.
@@ -125,7 +125,7 @@ internal partial struct ChartRenderer2
                 xErrors.AddPoint(center, plusLength, minusLength);
             }
 
-            ChartSeries3 yErrors = group.YErrorBars();
+            ChartSeries3 yErrors = group.GetFillSeries();
             plus = 0d;
             minus = 0d;
             plusLength = 0f;

@@ -190,7 +190,7 @@ internal struct DrawingUtils
 		}
 		for (int index = 0; index < entries.Count; index++)
 		{
-			double value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDate1904());
+			double value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDirty());
 			if (!layout.CenterVertically() && value > layout.LeftMargin())
 			{
 				RemoveSampleAt(series, index);
@@ -274,7 +274,7 @@ internal struct DrawingUtils
 			}
 			else
 			{
-				value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDate1904());
+				value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDirty());
 			}
 			if (value > layout.LeftMargin())
 			{
@@ -308,7 +308,7 @@ internal struct DrawingUtils
 		}
 		else
 		{
-			value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDate1904());
+			value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDirty());
 		}
 		if (value < layout.BottomMargin())
 		{

@@ -110,7 +110,7 @@ internal partial class ElementList : System.Collections.CollectionBase	,IRecordC
         // Index, order and draw order all start as the current count, so a new series sorts after
         // every series already present.
         ChartSeriesGroup group = new ChartSeriesGroup(chartView, this, kind);
-        group.SetIndex(this.Count);
+        group.SeriesNumber(this.Count);
         group.Order(this.Count);
         group.ZOrder(this.Count);
         this.InnerList.Add(group);
@@ -346,7 +346,7 @@ internal partial class ElementList : System.Collections.CollectionBase	,IRecordC
         for (int index = 0; index < list2.Count; index++)
         {
             ChartSeriesGroup group = (ChartSeriesGroup) list2[index];
-            list.AddRange(group.GetChildren().GetAll());
+            list.AddRange(group.GetEntries().Items);
         }
         return list;
     }
@@ -363,9 +363,9 @@ internal partial class ElementList : System.Collections.CollectionBase	,IRecordC
             {
                 continue;
             }
-            for (int index2 = 0; index2 < group.GetChildren().Count; index2++)
+            for (int index2 = 0; index2 < group.GetEntries().Count; index2++)
             {
-                list.Add(group.GetChildren().GetItem(index2));
+                list.Add(group.GetEntries().GetEntry(index2));
             }
         }
         return list;
@@ -381,9 +381,9 @@ internal partial class ElementList : System.Collections.CollectionBase	,IRecordC
             {
                 continue;
             }
-            for (int index2 = 0; index2 < group.GetChildren().Count; index2++)
+            for (int index2 = 0; index2 < group.GetEntries().Count; index2++)
             {
-                list.Add(group.GetChildren().GetItem(index2));
+                list.Add(group.GetEntries().GetEntry(index2));
             }
         }
         return list;

@@ -4,7 +4,7 @@ using MellaRio.Core.Parser.Biff_Records;
 [CLSCompliant(false)]
 internal interface IPrioritized
 {
-  int Order { get; }
+  int FirstValue { get; }
 
   int Priority { get; set; }
 

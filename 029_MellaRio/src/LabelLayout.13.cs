@@ -8,7 +8,7 @@ internal partial struct LabelLayout
     {
         ChartView view = series.GetView();
         PatternKind2[] kinds = new PatternKind2[] { PatternKind2.Line100PercentStacked, PatternKind2.LineMarkers100PercentStacked };
-        AxisKind axisKind = series.GetAxisKind();
+        AxisKind axisKind = series.GetLayoutMode();
 
         ChartLayout categoryAxis;
         ChartLayout valueAxis;

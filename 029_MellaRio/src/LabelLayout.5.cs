@@ -379,7 +379,7 @@ internal partial struct LabelLayout
 			int pointIndex = (int)entry[1];
 			PointF location = (PointF)entry[2];
 			ChartLayout axis = (ChartLayout)entry[3];
-			int scale = (int)(view.GetScaleFactor() * DrawingUtils.BarGapRatio);
+			int scale = (int)(view.get_ZoomFactor() * DrawingUtils.BarGapRatio);
 			PlaceLabel(canvas, axis, seriesIndex, pointIndex, location, scale);
 		}
 	}

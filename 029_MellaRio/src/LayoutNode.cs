@@ -382,7 +382,7 @@ internal partial class LayoutNode : IWorkbookObject
     {
         if (useDefaultHeight)
         {
-            return parentHost.Axis.GetDefaultHeight();
+            return parentHost.Axis.Width();
         }
         return cachedHeight;
     }

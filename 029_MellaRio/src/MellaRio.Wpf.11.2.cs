@@ -482,6 +482,7 @@ class OptionRecord : PacketBase
 			System.Array.Copy(str, 0, data, 3, Size() - 3);
 		}
 	}
+#if MELLARIO_UNSETTLED_CHARTFLAG // the sheet BOF record over the sheet kind ChartFlag, held nowhere; made only by WorksheetRecordWriter.cs and SheetRecordWriter.27.cs (out)
 class PatternRecord : PacketBase
     {
 		internal PatternRecord(ChartFlag A_0, RecordContext A_1)
@@ -550,6 +551,7 @@ class PatternRecord : PacketBase
 			System.Array.Copy(System.BitConverter.GetBytes(A_0), 0, data, 12, 4);
 		}
 	}
+#endif
 class SharedStringTable2 : BiffRecord
 	{
 		internal SharedStringTable2(ExternalReference2 A_0)
@@ -568,6 +570,7 @@ class SharedStringTable2 : BiffRecord
 				BinarySerializer.WriteString(payload, ref k, A_0.SheetNames()[i]);
 		}
 	}
+#if MELLARIO_UNSETTLED_NUMERICVALUE // the index/value record over NumericValue, held nowhere (made only by ChunkedPacket.cs, out); no file constructs it
 class NumberRecord2 : BiffRecord
 	{
 		internal NumberRecord2()
@@ -582,6 +585,7 @@ class NumberRecord2 : BiffRecord
 			System.Array.Copy(System.BitConverter.GetBytes((double)A_0.pea), 0, payload, 4, 8);
 		}
 	}
+#endif
 partial class ReferenceRecord : BiffRecord
 	{
 

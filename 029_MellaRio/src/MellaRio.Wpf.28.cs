@@ -200,7 +200,7 @@ internal partial struct PieChartRenderer
 			{
 				LayoutNode node = points.GetSample(num);
 				DataLabelRenderer label = node.GetFooterElement();
-				label.HasLeaderLine = true;
+				label.IsRotated = true;
 				if (label.ElbowPoint.IsEmpty)
 				{
 					if (label.IsFacingLeft())
@@ -237,7 +237,7 @@ internal partial struct PieChartRenderer
 			{
 				LayoutNode node = series.Points().GetSample((int)group[num3]);
 				DataLabelRenderer label = node.GetFooterElement();
-				label.HasLeaderLine = true;
+				label.IsRotated = true;
 				if (label.ElbowPoint.IsEmpty)
 				{
 					if (label.IsFacingLeft())
@@ -334,7 +334,7 @@ internal partial struct PieChartRenderer
 		while (num2 < indices.Count)
 		{
 			DataLabelRenderer label = series.Points().GetSample((int)indices[num2]).GetFooterElement();
-			label.LabelBounds = label.OriginalBounds;
+			label.LabelBounds = label.innerBounds;
 			label.EdgePoint = PointF.Empty;
 			label.ElbowPoint = PointF.Empty;
 			num2++;

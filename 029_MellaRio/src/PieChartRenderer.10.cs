@@ -20,7 +20,7 @@ using System.Collections;
 			for (int index = start + 1; index <= end; index++)
 			{
 				DataLabelRenderer current = series.Points().GetSample((int)indices[index]).GetFooterElement();
-				bool moveToFront = ascending ? current.Position < pivot.Position : current.Position > pivot.Position;
+				bool moveToFront = ascending ? current.Angle < pivot.Angle : current.Angle > pivot.Angle;
 				if (moveToFront)
 				{
 					// After inserting at start, the entry that was at index shifts to index + 1,
@@ -95,7 +95,7 @@ using System.Collections;
 					{
 						continue;
 					}
-					if (!AreRectanglesWithinGap(points.GetSample(index).GetFooterElement().Bounds, points.GetSample(other).GetFooterElement().Bounds, gap))
+					if (!AreRectanglesWithinGap(points.GetSample(index).GetFooterElement().LabelBounds, points.GetSample(other).GetFooterElement().LabelBounds, gap))
 					{
 						continue;
 					}

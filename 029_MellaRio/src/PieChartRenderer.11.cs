@@ -35,8 +35,8 @@ internal partial struct PieChartRenderer
       categoryText = CellTextRenderer.FormatValue(workbook.RendererHost(), axis.values[A_3], categoryFormat, hasValue);
     else
       categoryText = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-    bool useSourceFormat = options.GetIsActive() || options.ShowPercentage();
-    string valueFormat = options.ShowPercentage() ? "" : options.NumberFormat();
+    bool useSourceFormat = options.GetIsActive() || options.GetIsDirty();
+    string valueFormat = options.GetIsDirty() ? "" : options.GetText();
     string valueText;
     if (A_3 == -1)
       valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_7, valueFormat, options.GetIsExpanded());
@@ -51,7 +51,7 @@ internal partial struct PieChartRenderer
     }
     else
     {
-      string percentFormat = options.NumberFormat() == "" ? MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) : options.NumberFormat();
+      string percentFormat = options.GetText() == "" ? MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) : options.GetText();
       percentText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_4, percentFormat, options.GetIsExpanded());
     }
     string separator = CellTextRenderer.FormatCellText(options);
@@ -67,9 +67,9 @@ internal partial struct PieChartRenderer
     }
     else
     {
-      if (options.ShowSeriesName())
+      if (options.GetIsBusy())
         text += seriesName;
-      if (options.ShowCategoryName())
+      if (options.GetIsModified())
       {
         if (text != "")
           text += separator;
@@ -81,7 +81,7 @@ internal partial struct PieChartRenderer
           text += separator;
         text += valueText;
       }
-      if (options.ShowPercentage())
+      if (options.GetIsDirty())
       {
         if (text != "")
           text += separator;

@@ -57,14 +57,14 @@ internal partial struct PieChartRenderer
 
         // Value text of the point
         bool useSourceFormat = label.GetIsActive();
-        if (label.ShowPercentage())
+        if (label.GetIsDirty())
             useSourceFormat = true;
 
         string valueFormat;
-        if (label.ShowPercentage())
+        if (label.GetIsDirty())
             valueFormat = "";
         else
-            valueFormat = label.NumberFormat();
+            valueFormat = label.GetText();
 
         bool isValueNegative = false;
         string valueText;
@@ -97,10 +97,10 @@ internal partial struct PieChartRenderer
         else
         {
             string percentFormat;
-            if (label.NumberFormat() == "")
+            if (label.GetText() == "")
                 percentFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2);
             else
-                percentFormat = label.NumberFormat();
+                percentFormat = label.GetText();
             percentText = CellTextRenderer.FormatValue(preview.RendererHost(), percent, percentFormat, label.GetIsExpanded());
         }
 
@@ -144,10 +144,10 @@ internal partial struct PieChartRenderer
         }
         else
         {
-            if (label.ShowSeriesName())
+            if (label.GetIsBusy())
                 txtValue += seriesName;
 
-            if (label.ShowCategoryName())
+            if (label.GetIsModified())
             {
                 if (txtValue != "")
                     txtValue += separator;
@@ -161,7 +161,7 @@ internal partial struct PieChartRenderer
                 txtValue += valueText;
             }
 
-            if (label.ShowPercentage())
+            if (label.GetIsDirty())
             {
                 if (txtValue != "")
                     txtValue += separator;

@@ -408,7 +408,7 @@ internal partial struct PieChartRenderer
 		}
 		else if (series.HasUnsetPoints())
 		{
-			if (series.DataLabels().GetPosition() == LabelPosition.OutsideEnd || series.DataLabels().GetPosition() == LabelPosition.Automatic)
+			if (series.DataLabels().GetAnchor() == LabelPosition.OutsideEnd || series.DataLabels().GetAnchor() == LabelPosition.Automatic)
 			{
 				reserveLabelSpace = true;
 			}

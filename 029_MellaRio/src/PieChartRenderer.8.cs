@@ -211,7 +211,7 @@ internal partial struct PieChartRenderer
             // within (-360, 360), so the adjust helpers only ever see that range.
             double midAngle = (startAngle - sweepAngle / 2d) % 360d;
             double midAngleRadians = midAngle * Math.PI / 180d;
-            label.MidAngle = midAngleRadians;
+            label.Angle = midAngleRadians;
             // GetCachedHeight is read as an explosion percentage, so 25 gives 0.25 and pushes the
             // slice out by a quarter of the radius.
             double explosion = point.GetCachedHeight() / 100f;
@@ -311,7 +311,7 @@ internal partial struct PieChartRenderer
             label.LabelBounds = labelBounds;
             // Initial bounds are kept apart from the current bounds, so later overlap passes can
             // still see where each label started.
-            label.InitialLabelBounds = labelBounds;
+            label.innerBounds = labelBounds;
         }
     }
 

@@ -61,7 +61,7 @@ internal partial struct PieChartRenderer
 						// the current label moves, by the full 6.
 						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y -= half;
 							neighbor.LabelBounds.Y += half;
@@ -119,7 +119,7 @@ internal partial struct PieChartRenderer
 					{
 						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y += half;
 							neighbor.LabelBounds.Y -= half;
@@ -173,7 +173,7 @@ internal partial struct PieChartRenderer
 						// downward like quadrant 2.
 						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y += half;
 							neighbor.LabelBounds.Y -= half;
@@ -222,7 +222,7 @@ internal partial struct PieChartRenderer
 						// upward like quadrant 1.
 						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y -= half;
 							neighbor.LabelBounds.Y += half;
@@ -366,7 +366,7 @@ internal partial struct PieChartRenderer
 					{
 						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y -= half;
 							neighbor.LabelBounds.Y += half;
@@ -413,7 +413,7 @@ internal partial struct PieChartRenderer
 					{
 						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y += half;
 							neighbor.LabelBounds.Y -= half;
@@ -460,7 +460,7 @@ internal partial struct PieChartRenderer
 					{
 						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y += half;
 							neighbor.LabelBounds.Y -= half;
@@ -507,7 +507,7 @@ internal partial struct PieChartRenderer
 					{
 						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
-						if (neighbor.aseu)
+						if (neighbor.IsRotated)
 						{
 							current.LabelBounds.Y -= half;
 							neighbor.LabelBounds.Y += half;

@@ -172,14 +172,14 @@ internal partial struct PieChartRenderer
             }
             else
             {
-                string format = label.GetNumberFormat() == "" ? RecordTableEnumerator.b("", 15) : label.GetNumberFormat();
+                string format = label.GetText() == "" ? RecordTableEnumerator.b("", 15) : label.GetText();
                 if (format.Substring(format.Length - 1, 1) == RecordTableEnumerator.b("", 15))
                 {
                     string prefix = format.Substring(0, format.Length - 1);
                     if (prefix.Length == 1)
                     {
                         strs[stri, 0] = string.Format(RecordTableEnumerator.b("", 15), percent);
-                        strs[stri, 1] = CellTextRenderer.FormatValue(preview.RendererHost(), percent, format, label.IsSourceLinked());
+                        strs[stri, 1] = CellTextRenderer.FormatValue(preview.RendererHost(), percent, format, label.GetIsExpanded());
                         double value = Convert.ToDouble(strs[stri, 0].Substring(prefix.Length + 3, 15)) - 5d * Math.Pow(10d, strs[stri, 0].Length - prefix.Length - 4);
                         strs[stri, 2] = value.ToString();
                         strs = AdjustTableValues(stri, strs, prefix.Length);
@@ -187,7 +187,7 @@ internal partial struct PieChartRenderer
                     else if (prefix.Length > 2)
                     {
                         strs[stri, 0] = string.Format(RecordTableEnumerator.b("", 15), percent);
-                        strs[stri, 1] = CellTextRenderer.FormatValue(preview.RendererHost(), percent, format, label.IsSourceLinked());
+                        strs[stri, 1] = CellTextRenderer.FormatValue(preview.RendererHost(), percent, format, label.GetIsExpanded());
                         double value = Convert.ToDouble(strs[stri, 0].Substring(prefix.Length + 2, strs[stri, 0].Length - prefix.Length - 2)) - 5d * Math.Pow(10d, strs[stri, 0].Length - prefix.Length - 3);
                         strs[stri, 2] = value.ToString();
                         strs = AdjustTableValues(stri, strs, prefix.Length);
@@ -212,7 +212,7 @@ internal partial struct PieChartRenderer
             double explosion = point.GetCachedHeight() / 100f;
             double x = (1d + explosion) * r * Math.Cos(angle);
             double y = (1d + explosion) * r * Math.Sin(angle);
-            RectangleF labelRect = label.LabelRect;
+            RectangleF labelRect = label.LabelBounds;
             preview.AdjustRectBorderLimit(ref labelRect);
             DrawCellText(canvas, preview, seriesIndex, i, value, labelRect, 0d);
             label.LabelAnchorPoint = new PointF((float)(centerX + x), (float)(centerY - y));

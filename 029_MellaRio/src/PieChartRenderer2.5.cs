@@ -112,7 +112,7 @@ internal partial struct PieChartRenderer2
         //
         // radius
         //
-        double radius = space / (double)(1f + data.GetGapWidth() / 100f);
+        double radius = space / (double)(1f + data.GapWidth() / 100f);
 
         // The radius is space shrunk by the gap width percent; for example space 100 with gap
         // width 25 gives a radius of 80.
@@ -341,7 +341,7 @@ internal partial struct PieChartRenderer2
         //
         // data labels of the pie
         //
-        PageOverlay labels = data.GetDataLabels();
+        PageOverlay labels = data.GetOverlay();
         // The first label measurement uses yValues[0]. Later labels are given the value computed
         // in the previous iteration, because the measurement comes before the update.
         double valueForLabel1 = yValues[0];
@@ -450,7 +450,7 @@ internal partial struct PieChartRenderer2
         // data labels of the bar
         //
         double labelTop = pieBottom - markerSize;
-        labels = data.GetDataLabels();
+        labels = data.GetOverlay();
         for (int i = 0; i < xValues.Length; i++)
         {
             if (xValues[i] == 0d)

@@ -107,7 +107,7 @@ internal partial struct PieChartRenderer2
 				PageOverlay last = samples.GetItem((int)cluster[cluster.Count - 1]).GetOverlay();
 				// Crossing is tested against the view height using only the top Y of the last
 				// label, so a label whose bottom alone passes the edge is not reported.
-				if (last.ClipBounds.Y > view.Height)
+				if (last.ClipBounds.Y > view.get_Height())
 				{
 					for (int k = 0; k < cluster.Count; k++)
 					{
@@ -145,7 +145,7 @@ internal partial struct PieChartRenderer2
 					current = next;
 				}
 				PageOverlay last = samples.GetItem((int)cluster[cluster.Count - 1]).GetOverlay();
-				if (last.ClipBounds.Y > view.Height)
+				if (last.ClipBounds.Y > view.get_Height())
 				{
 					for (int k = 0; k < cluster.Count; k++)
 					{

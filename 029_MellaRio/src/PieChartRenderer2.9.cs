@@ -30,7 +30,7 @@ internal partial struct PieChartRenderer2
 		ShapeElement point = series.DataPoints().FindByIndex(A_3);
 		if (point == null)
 		{
-			point = series.DefaultPoint();
+			point = series.GetShape();
 		}
 		ChartLayout axis;
 		ArrayList arrayList;
@@ -192,7 +192,7 @@ internal partial struct PieChartRenderer2
 		ShapeElement point = series.DataPoints().FindByIndex(A_3);
 		if (point == null)
 		{
-			point = series.DefaultPoint();
+			point = series.GetShape();
 		}
 		ChartLayout axis;
 		ArrayList arrayList;

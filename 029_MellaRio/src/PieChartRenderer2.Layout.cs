@@ -196,11 +196,11 @@ internal partial struct PieChartRenderer2
 
             float fontSize;
             if (overlay.GetDocument().GetFormatSettings().HasMode())
-                fontSize = view.GetFontSize() * 0.175f;
+                fontSize = view.GetWidth() * 0.175f;
             else
-                fontSize = view.GetFontSize() * 0.2f;
+                fontSize = view.GetWidth() * 0.2f;
 
-            float height = view.Height;
+            float height = view.get_Height();
 
             double share;
             // With a zero total every label is measured as a 1% share, which avoids a division by

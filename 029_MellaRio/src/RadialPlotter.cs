@@ -114,7 +114,7 @@ internal struct RadialPlotter
 			}
 			angle -= step;
 		}
-		if (group.GetFillKind() == PatternKind2.Filled)
+		if (group.GetBaseType() == PatternKind2.Filled)
 		{
 			FillArea(canvas, areaPoints, group);
 		}
@@ -158,7 +158,7 @@ internal struct RadialPlotter
 			array[i] = pointF;
 		}
 		RectangleF area = ChartLayout3.GetBounds(array);
-		Brush brush = BrushFactory3.CreateBrush(group.GetFillStyle(), area);
+		Brush brush = BrushFactory3.CreateBrush(group.GetErrorBars(), area);
 		try
 		{
 			canvas.FillPolygon(brush, array);

@@ -1191,9 +1191,9 @@ internal partial struct SeriesRenderer
 				rSquaredLines.Add(RecordTableEnumerator.Decrypt("", key));
 				bool useDefaultFormat = true;
 				string format = RecordTableEnumerator.Decrypt("", key);
-				if (trendline.Content.GetNumberFormat() != "")
+				if (trendline.Content.GetText() != "")
 				{
-					format = trendline.Content.GetNumberFormat();
+					format = trendline.Content.GetText();
 					useDefaultFormat = false;
 					if (format.ToLower().Equals(RecordTableEnumerator.Decrypt("gec", key)))
 					{

@@ -323,7 +323,7 @@ internal partial class ShapeElement : IWorkbookObject
     {
         if (useAxisHeight)
         {
-            return samples.Axis.GetDefaultHeight();
+            return samples.Axis.Offset();
         }
         return cachedHeight;
     }

@@ -134,7 +134,7 @@ internal struct SheetLayout2
         {
             float side = bounds.Width;
             RectangleF box = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - side / 2f, side, side);
-            BrushFactory3.FillRectangle(canvas, box, group.GetFill());
+            BrushFactory3.FillRectangle(canvas, box, group.GetErrorBars());
             LineStyleRenderer.DrawRectangleOutline(canvas, box, group.GetLineFormat());
             return;
         }
@@ -594,7 +594,7 @@ internal struct SheetLayout2
         group.GetChart().GetPalette(group.IsSelected()).Resolve(group.GetIndex());
         ShapeElement point = group.GetPoints().GetItem(index);
         if (point == null)
-            point = group.GetDefaultPoint();
+            point = group.GetShape();
         if (group.HasFillKey())
         {
             float side = group.GetChart().GetChartBorder().GetPadding();
@@ -1299,7 +1299,7 @@ internal struct SheetLayout2
         {
             float side = layout.GetPadding();
             RectangleF box = new RectangleF(bounds.X, bounds.Y + (bounds.Height - side) / 2f, side, side);
-            using (Brush brush = BrushFactory3.CreateBrush(group.GetFill(), box))
+            using (Brush brush = BrushFactory3.CreateBrush(group.GetErrorBars(), box))
             {
                 canvas.FillRectangle(brush, box);
             }
@@ -1314,7 +1314,7 @@ internal struct SheetLayout2
             float width = bounds.Width;
             float height = layout.GetPadding();
             RectangleF box = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - height / 2f, width, height);
-            BrushFactory3.FillRectangle(canvas, box, group.GetFill());
+            BrushFactory3.FillRectangle(canvas, box, group.GetErrorBars());
             LineStyleRenderer.DrawRectangleOutline(canvas, box, group.GetLineFormat());
             return;
         }

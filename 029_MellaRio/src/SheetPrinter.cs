@@ -142,7 +142,7 @@ internal struct SheetPrinter
 		{
 			float size = A_1.ColumnCount();
 			RectangleF rectangleF = new RectangleF(A_2.X, A_2.Y + (A_2.Height - size) / 2f, size, size);
-			Brush brush = BrushFactory3.CreateBrush(A_3.GetFillFormat(), rectangleF);
+			Brush brush = BrushFactory3.CreateBrush(A_3.GetErrorBars(), rectangleF);
 			try
 			{
 				A_0.FillRectangle(brush, rectangleF);
@@ -172,7 +172,7 @@ internal struct SheetPrinter
 		{
 			float height = A_1.ColumnCount();
 			RectangleF rectangleF2 = new RectangleF(A_2.X, A_2.Y + A_2.Height / 2f - height / 2f, A_2.Width, height);
-			BrushFactory3.FillRectangle(A_0, rectangleF2, A_3.GetFillFormat());
+			BrushFactory3.FillRectangle(A_0, rectangleF2, A_3.GetErrorBars());
 			LineStyleRenderer.DrawRectangleOutline(A_0, rectangleF2, A_3.GetLineFormat());
 			return;
 		}
@@ -234,7 +234,7 @@ internal struct SheetPrinter
 				float y = A_5 ? num : (num - size.Height);
 				RectangleF rectangleF = new RectangleF(x, y, (float)size.Width, (float)size.Height);
 				CellRenderer3.DrawAlignedText(A_0, Rectangle.Round(rectangleF), text, rotation, A_8.GetFont(), A_8.ForeColor(), PatternKind.Center, A_9);
-				if (A_6.Model().GetTableFormat().ShowVerticalLines())
+				if (A_6.Model().GetRenderOptions().IsItalic())
 				{
 					LineStyleRenderer.DrawLineCoords(A_0, num2, A_10, num2, num, A_8.TextLayout());
 					float bottom = A_5 ? (num + (A_4 + size.Height)) : (num - (A_4 + size.Height));
@@ -249,7 +249,7 @@ internal struct SheetPrinter
 					num2 += num3;
 				}
 			}
-			if (A_6.Model().GetTableFormat().ShowVerticalLines())
+			if (A_6.Model().GetRenderOptions().IsItalic())
 			{
 				LineStyleRenderer.DrawLineCoords(A_0, num2, A_10, num2, num, A_8.TextLayout());
 			}
@@ -301,7 +301,7 @@ internal struct SheetPrinter
 			{
 				pre += num2;
 			}
-			LineStyleRenderer.DrawLineCoords(A_0, pre, A_3, pre, A_4, A_6.Model().GetDataTable().TextLayout());
+			LineStyleRenderer.DrawLineCoords(A_0, pre, A_3, pre, A_4, A_6.Model().GetRenderOptions().TextLayout());
 		}
 	}
 

@@ -39,9 +39,9 @@ internal partial class SheetXmlWriter10
             this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, this.EncodeText(cell.Formula()));
         }
 
-        if (!this.IsTextKind(this.currentChar) || !this.IsNumericKind(cell.CurrentRecord().GetFunctionId()))
+        if (!this.IsTextKind(this.currentChar) || !this.IsNumericKind(cell.CurrentRecord().Kind()))
         {
-            FunctionId kind = cell.CurrentRecord().GetFunctionId();
+            FunctionId kind = cell.CurrentRecord().Kind();
             if (kind == FunctionId.Date || kind == FunctionId.Time)
             {
                 this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, RecordTableEnumerator.b("", 13));
@@ -64,7 +64,7 @@ internal partial class SheetXmlWriter10
 
         this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, (string)this.attributeValues[key]);
 
-        if (this.IsBooleanKind(cell.CurrentRecord().GetFunctionId()) || this.IsErrorKind(cell.CurrentRecord().GetFunctionId()))
+        if (this.IsBooleanKind(cell.CurrentRecord().Kind()) || this.IsErrorKind(cell.CurrentRecord().Kind()))
         {
             if (cell.LowerBoundFormula() != null)
             {

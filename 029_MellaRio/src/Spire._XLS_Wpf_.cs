@@ -122,7 +122,7 @@ internal partial struct ChartLayout3
 					}
 				}
 				RectangleF rect = GetBounds(points);
-				using (Brush brush = BrushFactory3.CreateBrush(spr.GetFill(), rect))
+				using (Brush brush = BrushFactory3.CreateBrush(spr.GetErrorBars(), rect))
 				{
 					A_0.FillPolygon(brush, points);
 				}

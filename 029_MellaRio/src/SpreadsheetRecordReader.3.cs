@@ -13,26 +13,26 @@ internal partial class SpreadsheetRecordReader
 			Workbook.GetView().GetSurface().SetVisible(false);
 		}
 
-		FunctionId chartType = Workbook.ChartGroups().GetGroup(false).GroupType();
+		FunctionId chartType = Workbook.ChartGroups().GetGroup(false).Kind();
 		int groupCount = Workbook.ChartGroups().Count;
 
 		if (Workbook.Series().Count == 3)
 		{
-			if (groupCount == 1 && chartType == FunctionId.Line && Workbook.ChartFormats.GetGroup(0).HasHighLowLines())
+			if (groupCount == 1 && chartType == FunctionId.Line && Workbook.ChartFormats.GetGroup(0).IsEditable())
 				chartType = FunctionId.StockHighLowClose;
 		}
 		else if (Workbook.Series().Count == 4)
 		{
 			if (groupCount == 1)
 			{
-				if (chartType == FunctionId.Line && Workbook.ChartGroups().GetGroup(0).HasUpDownBars())
+				if (chartType == FunctionId.Line && Workbook.ChartGroups().GetGroup(0).Hidden())
 					chartType = FunctionId.StockOpenHighLowClose;
 			}
 			else if (groupCount == 2
-				&& !Workbook.ChartGroups().GetGroup(0).IsSecondaryAxis()
-				&& Workbook.ChartGroups().GetGroup(1).IsSecondaryAxis()
+				&& !Workbook.ChartGroups().GetGroup(0).Enabled()
+				&& Workbook.ChartGroups().GetGroup(1).Enabled()
 				&& chartType == FunctionId.Column
-				&& Workbook.ChartGroups().GetGroup(1).GroupType() == FunctionId.Line)
+				&& Workbook.ChartGroups().GetGroup(1).Kind() == FunctionId.Line)
 			{
 				chartType = FunctionId.StockVolumeHighLowClose;
 			}
@@ -40,11 +40,11 @@ internal partial class SpreadsheetRecordReader
 		else if (Workbook.Series().Count == 5)
 		{
 			if (groupCount == 2
-				&& !Workbook.ChartGroups().GetGroup(0).IsSecondaryAxis()
-				&& Workbook.ChartGroups().GetGroup(1).IsSecondaryAxis()
+				&& !Workbook.ChartGroups().GetGroup(0).Enabled()
+				&& Workbook.ChartGroups().GetGroup(1).Enabled()
 				&& chartType == FunctionId.Column
-				&& Workbook.ChartGroups().GetGroup(1).GroupType() == FunctionId.Line
-				&& Workbook.ChartGroups().GetGroup(1).HasUpDownBars())
+				&& Workbook.ChartGroups().GetGroup(1).Kind() == FunctionId.Line
+				&& Workbook.ChartGroups().GetGroup(1).Hidden())
 			{
 				chartType = FunctionId.StockVolumeOpenHighLowClose;
 			}

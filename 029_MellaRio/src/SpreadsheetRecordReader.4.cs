@@ -372,7 +372,7 @@ internal partial class SpreadsheetRecordReader {
                     break;
                 case 4199:
                     ReadPayload();
-                    options.aicy = recordData;
+                    options.rawData = recordData;
                     options.UseAutoScale(false);
                     break;
                 default:

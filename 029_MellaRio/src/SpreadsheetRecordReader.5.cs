@@ -59,7 +59,7 @@ internal partial class SpreadsheetRecordReader
         switch (selector)
         {
             case 0:
-                options.aieq(true);
+                options.SetTransparent(true);
                 element = options.TertiaryLabel();
                 break;
             case 1:

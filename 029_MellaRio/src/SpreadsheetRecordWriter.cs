@@ -384,7 +384,7 @@ internal class SpreadsheetRecordWriter
       return true;
     if (!this.sheet.SecondaryValueAxis().IsFilled())
       return false;
-    this.sheet.AxisGroups().GetAt(0).SetSecondary(true);
+    this.sheet.AxisGroups().GetAt(0).Enabled(true);
     return true;
   }
 
@@ -781,11 +781,11 @@ internal class SpreadsheetRecordWriter
       case FunctionId.Kind49:
         VariantPacket variantPacket = new VariantPacket(options);
         variantPacket.WriteTo(this.writer);
-        if (options.ExtraData != null)
+        if (options.rawData != null)
         {
           this.writer.Write((short) 4199);
-          this.writer.Write((short) options.ExtraData.Length);
-          this.writer.Write(options.ExtraData);
+          this.writer.Write((short) options.rawData.Length);
+          this.writer.Write(options.rawData);
         }
         break;
       case FunctionId.Kind57:

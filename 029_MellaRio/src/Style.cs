@@ -20,16 +20,16 @@ internal struct RoundedPainter
 	{
 		ElementStyle style = view.GetChartArea().GetFormatSettings();
 		float lineWidth = (float)style.GetBorder().GetWeight();
-		Size size = view.GetSize();
+		Size size = view.GetImageSize();
 		Rectangle bounds = new Rectangle(0, 0, size.Width, size.Height);
 		RectangleF frame;
 		if (lineWidth <= 1f)
 		{
-			frame = new RectangleF(0f, 0f, view.Width - 1, view.Height - 1);
+			frame = new RectangleF(0f, 0f, view.Width - 1, view.get_Height() - 1);
 		}
 		else
 		{
-			frame = new RectangleF(lineWidth / 2f, lineWidth / 2f, view.Width, view.Height);
+			frame = new RectangleF(lineWidth / 2f, lineWidth / 2f, view.Width, view.get_Height());
 		}
 		if (view.AllowZoom())
 		{

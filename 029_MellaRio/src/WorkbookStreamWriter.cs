@@ -206,6 +206,7 @@ internal class WorkbookStreamWriter
 	}
 }
 #endif
+#if MELLARIO_UNSETTLED_NUMERICVALUE // the index/flag record over NumericValue, held nowhere; no file constructs it
 internal class FlagsRecord2 : BiffRecord
 {
 	internal FlagsRecord2()
@@ -220,6 +221,7 @@ internal class FlagsRecord2 : BiffRecord
 		payload[4] = (byte)((bool)value.Flag ? 1 : 0);
 	}
 }
+#endif
 internal class TwoPartRecord : BiffRecord
 {
 	internal TwoPartRecord(ColorValue2 color, Workbook3 workbook)

@@ -985,7 +985,9 @@ internal enum ExtendedRecordId
 
 internal interface IChartRangeRecord
 {
+#if MELLARIO_UNSETTLED_CHARTRANGE_ISDEFAULT // neither range record (ChartCategoryRangeRecord, ChartValueRangeRecord) holds it and no file reads it
     bool IsDefault { get; set; }
+#endif
 }
 
 internal enum LayoutMode
