@@ -1,7 +1,6 @@
 internal partial class AxisScaleSolver
 {
-	public static int EdgeMargin;
-	public static int ControlGap;
+	// EdgeMargin and ControlGap are declared in AxisScaleSolver.6.cs.
 	public static int LargeGap;
 	public static int FourthValue;
 
@@ -13,6 +12,8 @@ internal partial class AxisScaleSolver
 		FourthValue = 16;
 	}
 
+#if MELLARIO_UNSETTLED_AXISSCALESOLVER_COPY // CopyProperties (called by nothing) and CloneItems (AxisScaleSolver.2) read page-setup
+	// members CellWriter2 has under no name and item lists and flags ElementList/IValueHolder have under no name
 	/// <summary>
 	/// Does nothing when the target's ShowGridlines() is true, so no setting reaches that target.
 	/// </summary>
@@ -87,6 +88,8 @@ internal partial class AxisScaleSolver
 		}
 	}
 
+#endif
+
 	/// <summary>
 	/// Returns null when the depth is 0 or 1; otherwise one list per level except the deepest. For
 	/// example, depth 3 gives two lists, for levels 0 and 1.
@@ -131,12 +134,12 @@ internal partial class AxisScaleSolver
 		{
 			return 0;
 		}
-		IValueHolder item = list.GetItem(0);
+		IValueHolder item = list[0];
 		int depth = 1;
-		while (item.GetChildren().Count > 0)
+		while (item.GetItems().Count > 0)
 		{
 			depth++;
-			item = item.GetChildren().GetItem(0);
+			item = item.GetItems()[0];
 		}
 		return depth;
 	}
@@ -151,15 +154,15 @@ internal partial class AxisScaleSolver
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
-				IValueHolder item = list.GetItem(i);
+				IValueHolder item = list[i];
 				result.Add(item);
 			}
 			return;
 		}
 		for (int j = 0; j < list.Count; j++)
 		{
-			IValueHolder child = list.GetItem(j);
-			CollectLevel(child.GetChildren(), targetLevel, level + 1, result);
+			IValueHolder child = list[j];
+			CollectLevel(child.GetItems(), targetLevel, level + 1, result);
 		}
 	}
 }

@@ -68,7 +68,7 @@ internal class DataTableWriter
 
         {
 
-            xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 18), EnumTextConverter2.InitialSuffix);
+            xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 18), EnumTextConverter2.akpl);
 
         }
 
@@ -210,7 +210,7 @@ internal class DataTableWriter
 
         }
 
-        string value = EnumTextConverter2.SaveString(text);
+        string value = CellTokenMapper.EncodeName(text);
 
         xmlWriter.WriteString(value);
 

@@ -17,13 +17,14 @@ internal enum FormulaErrorKind : int
     Rgb = 2,
     Indexed = 3,
     Theme = 4,
-    // The built-in style tables pass Thin, Value, aovf1 and double_1 with an ARGB colour (Color.Black.ToArgb() ...): RGB colours;
+    // The built-in style tables pass Thin, Value, Medium, aovf1 and double_1 with an ARGB colour (Color.Black.ToArgb() ...): RGB colours;
     // ThemeColor with a theme colour index and a tint: theme colours. The XLSB colour reader (RecordParser4.10) gives the
     // file's colour types 0 (automatic) and 3 (theme) the names ArgbColor and NamedColor; Empty is the no-colour code.
     Thin = Rgb,
     Value = Rgb,
     aovf1 = Rgb,
     double_1 = Rgb,
+    Medium = Rgb,
     ThemeColor = Theme,
     ArgbColor = Automatic,
     NamedColor = Theme,

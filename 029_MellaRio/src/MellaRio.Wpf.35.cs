@@ -164,7 +164,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         if ( m_arrUID != null )
             blip.m_arrUID = ArrayCloner.CloneByteArray ( m_arrUID );
         if ( m_objImageData != null )
-            blip.m_objImageData = UtilityMethods.CloneMemoryStream ( m_objImageData );
+            blip.m_objImageData = UtilityMethods.CloneStream ( m_objImageData );
         if ( m_imgPicture != null )
             blip.m_imgPicture = m_objImageData != null
                 ? UnitConverter.CreateImage ( blip.m_objImageData )

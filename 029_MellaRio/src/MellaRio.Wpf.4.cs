@@ -362,7 +362,7 @@ internal partial class SheetReader2
         reader.WhitespaceHandling = WhitespaceHandling.Significant;
         reader.MoveToContent();
         string uri = reader.NamespaceURI;
-        if (!EnumTextConverter2.akpp(uri))
+        if (!CellTokenMapper.IsPresent(uri))
         {
             throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", key) + uri);
         }

@@ -453,31 +453,31 @@ internal class NamedItemCollection3 : CollectionBase
                 return TableStyleFactory.BuildFourthThemeStyles(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleMedium23:
-                return TableStyleFactory.atna(this.owner);
+                return TableStyleFactory.CreateLineChartTemplate(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleMedium24:
-                return TableStyleFactory.atnb(this.owner);
+                return TableStyleFactory.CreateAreaChartTemplate(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleMedium25:
-                return TableStyleFactory.atnc(this.owner);
+                return TableStyleFactory.CreateFirstStyle(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleMedium26:
-                return TableStyleFactory.atnd(this.owner);
+                return TableStyleFactory.CreateSecondStyle(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleMedium27:
-                return TableStyleFactory.atne(this.owner);
+                return TableStyleFactory.CreateThirdStyle(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleMedium28:
-                return TableStyleFactory.atnf(this.owner);
+                return TableStyleFactory.CreateFourthStyle(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark1:
-                return TableStyleFactory.atng(this.owner);
+                return TableStyleFactory.CreateFifthStyle(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark2:
                 return TableStyleFactory.CreateBandedRowStyle(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark3:
-                return TableStyleFactory.atkt(this.owner);
+                return TableStyleFactory.BuildChartTemplate9(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark4:
                 return TableStyleFactory.BuildSecondaryStyleSet(this.owner);
@@ -519,40 +519,40 @@ internal class NamedItemCollection3 : CollectionBase
                 return TableStyleFactory.CreateStyleFromPalette19(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark17:
-                return TableStyleFactory.atkp(this.owner);
+                return TableStyleFactory.BuildChartTemplate6(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark18:
-                return TableStyleFactory.atkq(this.owner);
+                return TableStyleFactory.BuildChartTemplate8(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark19:
-                return TableStyleFactory.atkr(this.owner);
+                return TableStyleFactory.BuildChartTemplate16(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark20:
-                return TableStyleFactory.atks(this.owner);
+                return TableStyleFactory.BuildChartTemplate0(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark21:
-                return TableStyleFactory.atku(this.owner);
+                return TableStyleFactory.BuildChartTemplate1(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark22:
-                return TableStyleFactory.atkv(this.owner);
+                return TableStyleFactory.CreateLayoutPresetOne(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark23:
-                return TableStyleFactory.atkw(this.owner);
+                return TableStyleFactory.CreateLayoutPresetTwo(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark24:
-                return TableStyleFactory.atkx(this.owner);
+                return TableStyleFactory.CreateLayoutPresetThree(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark25:
-                return TableStyleFactory.atky(this.owner);
+                return TableStyleFactory.CreateLayoutPresetFour(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark26:
-                return TableStyleFactory.atkz(this.owner);
+                return TableStyleFactory.CreateLayoutPresetFive(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark27:
-                return TableStyleFactory.atla(this.owner);
+                return TableStyleFactory.CreateLayoutPresetSix(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDark28:
-                return TableStyleFactory.atlb(this.owner);
+                return TableStyleFactory.CreateLayoutPresetSeven(this.owner);
 
             case MellaRio.PivotBuiltInStyles.PivotStyleDefault:
                 return TableStyleFactory.BuildPrimaryStyleSet(this.owner);

@@ -111,23 +111,23 @@ internal class ObjectNameCollection : CollectionBase
 		switch (kind)
 		{
 			case FunctionCode2.Style1:
-				return AnimationPresetFactory.BuildStyle1(context);
+				return AnimationPresetFactory.CreateNeutralPreset(context);
 			case FunctionCode2.Style2:
-				return AnimationPresetFactory.BuildStyle2(context);
+				return AnimationPresetFactory.CreateAccent1Preset(context);
 			case FunctionCode2.Style3:
-				return AnimationPresetFactory.BuildStyle3(context);
+				return AnimationPresetFactory.CreateAccent2Preset(context);
 			case FunctionCode2.Style4:
-				return AnimationPresetFactory.BuildStyle4(context);
+				return AnimationPresetFactory.CreateAccent3Preset(context);
 			case FunctionCode2.Style5:
-				return AnimationPresetFactory.BuildStyle5(context);
+				return AnimationPresetFactory.CreateAccent4Preset(context);
 			case FunctionCode2.Style6:
-				return AnimationPresetFactory.BuildStyle6(context);
+				return AnimationPresetFactory.CreateAccent5Preset(context);
 			case FunctionCode2.Style7:
-				return AnimationPresetFactory.BuildStyle7(context);
+				return AnimationPresetFactory.CreateAccent6Preset(context);
 			case FunctionCode2.Style8:
-				return AnimationPresetFactory.BuildStyle8(context);
+				return AnimationPresetFactory.CreateNeutralBorderedPreset(context);
 			case FunctionCode2.Style9:
-				return AnimationPresetFactory.BuildStyle9(context);
+				return AnimationPresetFactory.CreateAccent1BorderedPreset(context);
 			case FunctionCode2.StyleSet1:
 				return AnimationPresetFactory.BuildStyleSet1(context);
 			case FunctionCode2.StyleSet2:
@@ -193,23 +193,23 @@ internal class ObjectNameCollection : CollectionBase
 			case FunctionCode2.ChartTemplate1B:
 				return AnimationPresetFactory.BuildChartTemplate1B(context);
 			case FunctionCode2.TemplateStyle1:
-				return AnimationPresetFactory.BuildTemplateStyle1(context);
+				return AnimationPresetFactory.CreateBackgroundStyle(context);
 			case FunctionCode2.ChartTemplate9:
 				return AnimationPresetFactory.BuildChartTemplate9(context);
 			case FunctionCode2.TemplateStyle2:
-				return AnimationPresetFactory.BuildTemplateStyle2(context);
+				return AnimationPresetFactory.CreateAccent1Style(context);
 			case FunctionCode2.TemplateStyle3:
-				return AnimationPresetFactory.BuildTemplateStyle3(context);
+				return AnimationPresetFactory.CreateAccent2Style(context);
 			case FunctionCode2.TemplateStyle4:
-				return AnimationPresetFactory.BuildTemplateStyle4(context);
+				return AnimationPresetFactory.CreateAccent3Style(context);
 			case FunctionCode2.TemplateStyle5:
-				return AnimationPresetFactory.BuildTemplateStyle5(context);
+				return AnimationPresetFactory.CreateAccent4Style(context);
 			case FunctionCode2.TemplateStyle6:
-				return AnimationPresetFactory.BuildTemplateStyle6(context);
+				return AnimationPresetFactory.CreateAccent5Style(context);
 			case FunctionCode2.TemplateStyle7:
-				return AnimationPresetFactory.BuildTemplateStyle7(context);
+				return AnimationPresetFactory.CreateAccent6Style(context);
 			case FunctionCode2.TemplateStyle8:
-				return AnimationPresetFactory.BuildTemplateStyle8(context);
+				return AnimationPresetFactory.CreateTextStyle(context);
 			case FunctionCode2.PresetOne:
 				return AnimationPresetFactory.BuildPresetOne(context);
 			case FunctionCode2.PresetTwo:

@@ -723,7 +723,7 @@ internal class PivotCacheDefinitionReader
 			{
 				SharedState text = new SharedState();
 				string raw = reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-				text.Payload = EnumTextConverter2.UnescapeText(raw);
+				text.Payload = CellTokenMapper.UnescapeName(raw);
 				if (reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 				{
 					text.IsActive = true;
@@ -1436,7 +1436,7 @@ internal class PivotCacheDefinitionReader
 		reader.WhitespaceHandling = WhitespaceHandling.Significant;
 		reader.MoveToContent();
 		string uri = reader.NamespaceURI;
-		if (!EnumTextConverter2.IsSupportedNamespace(uri))
+		if (!CellTokenMapper.IsPresent(uri))
 		{
 			throw new CriteriaException(StatusCode.InvalidFormat, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + uri);
 		}

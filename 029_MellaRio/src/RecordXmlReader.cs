@@ -189,7 +189,7 @@ internal partial class RecordXmlReader
 		reader.WhitespaceHandling = WhitespaceHandling.Significant;
 		reader.MoveToContent();
 		string namespaceURI = reader.NamespaceURI;
-		if (!EnumTextConverter2.IsKnownNamespace(namespaceURI))
+		if (!CellTokenMapper.IsPresent(namespaceURI))
 		{
 			throw new CriteriaException(StatusCode.InvalidFormat, "Invalid_custom_view_datasource" + namespaceURI);
 		}

@@ -254,7 +254,7 @@ internal class SheetDataReader
         reader.MoveToContent();
 
         name = reader.NamespaceURI;
-        if (EnumTextConverter2.akpp(name))
+        if (CellTokenMapper.IsPresent(name))
         {
             if (reader.NodeType == System.Xml.XmlNodeType.Element)
             {

@@ -517,7 +517,7 @@ internal class SheetPartReader
         reader.WhitespaceHandling = WhitespaceHandling.Significant;
         reader.MoveToContent();
         string documentNamespace = reader.NamespaceURI;
-        if (!EnumTextConverter2.IsSupportedNamespace(documentNamespace))
+        if (!CellTokenMapper.IsPresent(documentNamespace))
         {
             throw new CriteriaException(StatusCode.FormatError, "" + documentNamespace);
         }

@@ -401,7 +401,7 @@ internal partial class SheetRecordWriter
         CellFormat7 firstColumnFormatting = StyleFactory.CreateBoldFourSideBlackStyle(activeWorkBook);
         this.WriteBlock(headerRowFormatting, firstColumnFormatting, firstColumnFormatting);
 
-        CellFormat7 columnLabelFormatting = StyleFactory.aqok(activeWorkBook);
+        CellFormat7 columnLabelFormatting = StyleFactory.CreateSecondThird(activeWorkBook);
         this.WriteColumnLabels(columnLabelFormatting);
 
         CellFormat7 lastRowFormatting = StyleFactory.CreateTextAlignmentStyle(activeWorkBook);
@@ -436,7 +436,7 @@ internal partial class SheetRecordWriter
         CellFormat7 headerFormatting = StyleFactory.CreateTyped(activeWorkBook);
         this.WriteLabeledRows(headerFormatting);
 
-        CellFormat7 evenColFormatting = StyleFactory.aqoh(activeWorkBook);
+        CellFormat7 evenColFormatting = StyleFactory.CreateBoldWithoutThird(activeWorkBook);
         this.DrawRangeBorders(evenColFormatting);
 
         CellFormat7 firstColBorderFormatting = StyleFactory.CreateFourSideBlackAlignedStyle(activeWorkBook);
@@ -450,7 +450,7 @@ internal partial class SheetRecordWriter
             return;
         }
 
-        CellFormat7 cell = StyleFactory.aqoj(activeWorkBook);
+        CellFormat7 cell = StyleFactory.CreateSecondOnly(activeWorkBook);
         column = this.context.AnchorBottom - this.context.BaseColumn;
 
         for (int idx = column; idx < this.columnCount2; ++idx)

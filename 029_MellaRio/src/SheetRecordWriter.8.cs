@@ -5,16 +5,16 @@ internal partial class SheetRecordWriter
   private void ApplyCompactStyles()
   {
     WorkbookContext worksheet = this.context.Book.rob.jvg().adbc();
-    CellFormat7 label = StyleFactory.aqol(worksheet);
+    CellFormat7 label = StyleFactory.CreateAllFour(worksheet);
     this.WriteRowBlocks(label);
     this.WriteRowBlocksAlt(label);
-    CellFormat7 blank = StyleFactory.aqom(worksheet);
+    CellFormat7 blank = StyleFactory.CreateBold(worksheet);
     this.WriteColumnBlocks(blank);
-    CellFormat7 rectangle = StyleFactory.aqon(worksheet);
+    CellFormat7 rectangle = StyleFactory.CreateBoldAllFour(worksheet);
     this.WriteRightBlocks(rectangle);
-    CellFormat7 number = StyleFactory.aqoo(worksheet);
+    CellFormat7 number = StyleFactory.CreateBoldFirstOnly(worksheet);
     this.WriteLeftBlocks(number);
-    CellFormat7 numberRecord = StyleFactory.aqop(worksheet);
+    CellFormat7 numberRecord = StyleFactory.CreateBoldGoldOnBlack(worksheet);
     int firstRow = this.context.AnchorBottom - this.context.BaseColumn;
     int labelColumn = 0;
     if (this.context.Rows().Count() > 0)
@@ -23,23 +23,23 @@ internal partial class SheetRecordWriter
     {
       RecordCopier.CopyWithIndex(this.context.Grid[labelColumn, row], numberRecord, new RecordFlags(), 22, this.cellTables[labelColumn, row]);
     }
-    CellFormat7 block = StyleFactory.aqoq(worksheet);
+    CellFormat7 block = StyleFactory.CreateAllFour2(worksheet);
     this.WriteBlock(block, block, block);
-    CellFormat7 columnLabel = StyleFactory.aqor(worksheet);
+    CellFormat7 columnLabel = StyleFactory.CreateSecondThird2(worksheet);
     this.WriteColumnLabels(columnLabel);
-    CellFormat7 footer = StyleFactory.aqos(worksheet);
+    CellFormat7 footer = StyleFactory.CreateSmallBoldCentered(worksheet);
     this.WriteFooterRows(footer);
-    CellFormat7 labelRange = StyleFactory.aqot(worksheet);
+    CellFormat7 labelRange = StyleFactory.CreateSecondThird3(worksheet);
     this.ReadLabelRanges(labelRange, labelRange, labelRange);
     int lastColumn = this.context.AnchorRight - this.context.BaseIndex;
-    CellFormat7 dateTime = StyleFactory.aqou(worksheet);
+    CellFormat7 dateTime = StyleFactory.CreateSecondOnly2(worksheet);
     this.WriteRowSpan(dateTime, lastColumn, firstRow, true);
     this.WriteRowSpan(dateTime, lastColumn, 0, true);
-    CellFormat7 rowLabel = StyleFactory.aqov(worksheet);
-    CellFormat7 rowLabelEnd = StyleFactory.aqow(worksheet);
+    CellFormat7 rowLabel = StyleFactory.CreateBoldGoldHeader(worksheet);
+    CellFormat7 rowLabelEnd = StyleFactory.CreateWithoutSecond(worksheet);
     this.WriteRowLabels(rowLabel, rowLabelEnd, rowLabelEnd);
     bool plainColumns = this.HasNoMarkedEntries(this.context.Columns());
-    CellFormat7 span = StyleFactory.aqox(worksheet, plainColumns);
+    CellFormat7 span = StyleFactory.CreateWhiteLabeledWideSheet(worksheet, plainColumns);
     this.WriteSpan(span, span, span);
     if (plainColumns)
     {
@@ -48,15 +48,15 @@ internal partial class SheetRecordWriter
     }
     CellFormat7 typed = StyleFactory.CreateTyped(worksheet);
     this.WriteLabeledRows(typed);
-    CellFormat7 rangeBorder = StyleFactory.aqoy(worksheet);
+    CellFormat7 rangeBorder = StyleFactory.CreateBoldGoldOnBlackWithoutThird(worksheet);
     this.DrawRangeBorders(rangeBorder);
-    CellFormat7 columnBorder = StyleFactory.aqoz(worksheet);
+    CellFormat7 columnBorder = StyleFactory.CreateCenteredAllFour(worksheet);
     this.DrawColumnBorders(columnBorder);
     if (this.context.Rows().Count() <= 1)
       return;
-    dateTime = StyleFactory.aqou(worksheet);
-    CellFormat7 startTime = StyleFactory.aqpa(worksheet);
-    CellFormat7 endTime = StyleFactory.aqpb(worksheet);
+    dateTime = StyleFactory.CreateSecondOnly2(worksheet);
+    CellFormat7 startTime = StyleFactory.CreateSecondOnly3(worksheet);
+    CellFormat7 endTime = StyleFactory.CreateSecondOnly4(worksheet);
     for (int row = firstRow; row < this.columnCount2; ++row)
     {
       string format = (string) this.columnLabels[(object) (row - firstRow)];
@@ -104,23 +104,23 @@ internal partial class SheetRecordWriter
   private void ApplyLabelStyles()
   {
     WorkbookContext worksheet = this.context.Book.rob.jvg().adbc();
-    CellFormat7 rightmax = StyleFactory.aqpd(worksheet);
+    CellFormat7 rightmax = StyleFactory.CreateAllFour3(worksheet);
     this.WriteAllBlocks(rightmax);
-    CellFormat7 label = StyleFactory.aqpe(worksheet);
+    CellFormat7 label = StyleFactory.CreateThirdOnly(worksheet);
     this.WriteRowBlocks(label);
-    CellFormat7 blank = StyleFactory.aqpf(worksheet);
+    CellFormat7 blank = StyleFactory.CreateThirdFirst(worksheet);
     this.WriteColumnBlocks(blank);
     CellFormat7 number = StyleFactory.CreateColoredRowAlt(worksheet);
     this.WriteRowBlocks2(number);
     CellFormat7 dateTime = StyleFactory.CreateColoredRow(worksheet);
     this.WriteTopBlocks(dateTime);
-    CellFormat7 rectangle = StyleFactory.aqpg(worksheet);
+    CellFormat7 rectangle = StyleFactory.CreateAllFive(worksheet);
     this.WriteRightBlocks(rectangle);
-    CellFormat7 picture = StyleFactory.aqph(worksheet);
+    CellFormat7 picture = StyleFactory.CreateAllFour4(worksheet);
     this.WriteLeftBlocks(picture);
-    CellFormat7 right = StyleFactory.aqpi(worksheet);
+    CellFormat7 right = StyleFactory.CreateAllFour5(worksheet);
     this.WriteBlock(right, right, right);
-    CellFormat7 bottom1 = StyleFactory.aqpj(worksheet);
+    CellFormat7 bottom1 = StyleFactory.CreateSecondThird4(worksheet);
     this.WriteColumnLabels(bottom1);
     CellFormat7 twoCellLabel = StyleFactory.BuildTwoCellLabelStyle(worksheet);
     this.ReadLabelRanges(twoCellLabel, twoCellLabel, twoCellLabel);

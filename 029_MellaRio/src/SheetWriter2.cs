@@ -20,7 +20,7 @@ internal class SheetWriter2
 	{
 		writer.WriteStartDocument(true);
 		writer.WriteStartElement("" + 19);
-		writer.WriteAttributeString("" + 19, EnumTextConverter2.SpreadsheetNamespace);
+		writer.WriteAttributeString("" + 19, EnumTextConverter2.akpl);
 
 		RecordKind2 kind = link.Kind();
 

@@ -301,7 +301,7 @@ internal partial class SheetXmlReader
         reader.WhitespaceHandling = WhitespaceHandling.Significant;
         reader.MoveToContent();
         string namespaceUri = reader.NamespaceURI;
-        if (!EnumTextConverter2.IsValidNamespace(namespaceUri))
+        if (!CellTokenMapper.IsPresent(namespaceUri))
         {
             throw new CriteriaException(StatusCode.UnsupportedNamespace, RecordTableEnumerator.b("", 6) + namespaceUri);
         }

@@ -229,7 +229,7 @@ internal partial class SheetXmlWriter
                 text = "=" + text.Substring(1);
             }
         }
-        text = EnumTextConverter2.NormalizeFormulaText(text);
+        text = CellTokenMapper.NormalizeFormula(text);
         if ((formula.ResultKind == ValueKind4.Reference || formula.ResultKind == ValueKind4.Union) && text[0] != '(' && text.IndexOf(',') != -1 && text[0] != '{')
         {
             text = "(" + text + ")";

@@ -169,7 +169,7 @@ internal partial class SheetXmlWriter
         else
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 10), null);
-            writer.WriteString(EnumTextConverter2.NormalizeText(text));
+            writer.WriteString(CellTokenMapper.EncodeName(text));
             writer.WriteEndElement();
         }
         writer.WriteEndElement();
@@ -177,7 +177,7 @@ internal partial class SheetXmlWriter
 
     private void WriteStringValue(XmlTextWriter writer, string value)
     {
-        value = EnumTextConverter2.CleanText(value);
+        value = CellTokenMapper.EncodeName(value);
         writer.WriteStartElement(RecordTableEnumerator.b("", 12), null);
         writer.WriteStartElement(RecordTableEnumerator.b("", 12), null);
         writer.WriteString(value);
@@ -187,7 +187,7 @@ internal partial class SheetXmlWriter
 
     private void WriteStringArray(XmlTextWriter writer, string name, string[] values)
     {
-        name = EnumTextConverter2.CleanText(name);
+        name = CellTokenMapper.EncodeName(name);
         writer.WriteStartElement(RecordTableEnumerator.b("", 3), null);
         writer.WriteStartElement(RecordTableEnumerator.b("", 3), null);
         writer.WriteString(name);

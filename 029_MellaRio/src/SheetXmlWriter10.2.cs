@@ -39,14 +39,14 @@ internal partial class SheetXmlWriter10
         ElementRecord fillStyle = sheet.pum().GetSurface();
         sheet.pum().GetLayer().mxi().aygw();
         writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.Diagonal"));
-        writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, DefaultTexts.anct + ++idCounter);
+        writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, DefaultTexts.Text + ++idCounter);
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, spr3158.spr1854("BIFF8.Border.Diagonal"));
 
         this.WriteTextProperties(color, fillStyle, sheet.pum().GetLayer().mxi());
 
         writer.WriteEndElement();
 
-        attributeValues.Add(sheetRelationKey, DefaultTexts.anct + idCounter);
+        attributeValues.Add(sheetRelationKey, DefaultTexts.Text + idCounter);
     }
 
     private void WriteSheetItem(TextBlock2 item, string key)
@@ -57,12 +57,12 @@ internal partial class SheetXmlWriter10
             ElementRecord fillStyle = item.GetSurface();
             System.Drawing.Color color = item.GetLayer().mxe();
             writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.Diagonal"));
-            writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, DefaultTexts.anct + ++idCounter);
+            writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, DefaultTexts.Text + ++idCounter);
             writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, spr3158.spr1854("BIFF8.Border.Diagonal"));
             this.WriteTextProperties(color, fillStyle, item.GetLayer().mxi());
             this.WriteFontElement(font);
             writer.WriteEndElement();
-            attributeValues.Add(key, DefaultTexts.anct + idCounter);
+            attributeValues.Add(key, DefaultTexts.Text + idCounter);
         }
     }
 
@@ -84,7 +84,7 @@ internal partial class SheetXmlWriter10
         nativeFont = font.BuildDisplay();
 
         writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.Footer"));
-        writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Footer"), spr3158.spr1854("BIFF8.Border.Footer"), null, DefaultTexts.anct + ++idCounter);
+        writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Footer"), spr3158.spr1854("BIFF8.Border.Footer"), null, DefaultTexts.Text + ++idCounter);
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Footer"), spr3158.spr1854("BIFF8.Border.Footer"), null, spr3158.spr1854("BIFF8.Border.Footer"));
 
         if (sheet.put().GetIsAutoSized())
@@ -97,14 +97,14 @@ internal partial class SheetXmlWriter10
         this.WriteTextProperties(color, fillStyle, font.GetLayer().mxi());
         this.WriteFontElement(nativeFont);
         writer.WriteEndElement();
-        attributeValues.Add(backgroundRelationKey, DefaultTexts.anct + idCounter);
+        attributeValues.Add(backgroundRelationKey, DefaultTexts.Text + idCounter);
     }
 
     void WriteChartLegend()
     {
         ViewNode text = sheet.pul();
         writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.GradientColor"));
-        writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.GradientColor"), spr3158.spr1854("BIFF8.Border.GradientColor"), null, DefaultTexts.anct + ++idCounter);
+        writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.GradientColor"), spr3158.spr1854("BIFF8.Border.GradientColor"), null, DefaultTexts.Text + ++idCounter);
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.GradientColor"), spr3158.spr1854("BIFF8.Border.GradientColor"), null, spr3158.spr1854("BIFF8.Border.GradientColor"));
 
         this.szh();
@@ -112,7 +112,7 @@ internal partial class SheetXmlWriter10
         this.WriteTextProperties(sheet.pul().GetLayer().mxe(), sheet.pul().GetSurface(), text.GetLayer().mxi());
         writer.WriteEndElement();
 
-        attributeValues.Add(RootKey, DefaultTexts.anct + idCounter);
+        attributeValues.Add(RootKey, DefaultTexts.Text + idCounter);
     }
 
     private void WriteCellContent()
@@ -128,7 +128,7 @@ internal partial class SheetXmlWriter10
             {
                 CellEntry rtf = sheet.puh().aicp(index);
                 writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
-                writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, DefaultTexts.anct + ++idCounter);
+                writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, DefaultTexts.Text + ++idCounter);
                 writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                 writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                 if (rtf.NumberFormatIndex != 0)
@@ -184,7 +184,7 @@ internal partial class SheetXmlWriter10
                 }
                 if (rtf.MergeRegion().abov() && rtf.MergeRegion().abnc() != 0)
                 {
-                    string text = EnumTextConverter2.akpq(rtf.MergeRegion().abnc());
+                    string text = EnumTextConverter2.FormatRecordKind(rtf.MergeRegion().abnc());
                     writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                     writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                     writer.WriteString(text);
@@ -206,7 +206,7 @@ internal partial class SheetXmlWriter10
                     this.WriteTextProperties(rtf.FormatData().mxe(), rtf.MaxBound, rtf.FormatData().mxi());
                 }
                 writer.WriteEndElement();
-                attributeValues.Add(ItemPrefix + index, DefaultTexts.anct + idCounter);
+                attributeValues.Add(ItemPrefix + index, DefaultTexts.Text + idCounter);
                 this.WriteRangeList(rtf, index);
                 index++;
             }
@@ -227,7 +227,7 @@ internal partial class SheetXmlWriter10
                 if (this.HasDifferentStyle(previous, current))
                 {
                     writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooterFont"));
-                    writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooterFont"), spr3158.spr1854("BIFF8.Border.HeaderFooterFont"), null, DefaultTexts.anct + ++idCounter);
+                    writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooterFont"), spr3158.spr1854("BIFF8.Border.HeaderFooterFont"), null, DefaultTexts.Text + ++idCounter);
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooterFont"), spr3158.spr1854("BIFF8.Border.HeaderFooterFont"), null, spr3158.spr1854("BIFF8.Border.HeaderFooterFont"));
                     if (current.ItemCount() != 0)
                     {
@@ -235,7 +235,7 @@ internal partial class SheetXmlWriter10
                     }
                     this.WriteTextProperties(current.Anchor().mxe(), current.Bounds(), current.Anchor().mxi());
                     writer.WriteEndElement();
-                    attributeValues.Add(CellPrefix + entryIndex + index, DefaultTexts.anct + idCounter);
+                    attributeValues.Add(CellPrefix + entryIndex + index, DefaultTexts.Text + idCounter);
                 }
                 previous = current;
                 index++;
@@ -272,11 +272,11 @@ internal partial class SheetXmlWriter10
         if (sheet.pvk() != null)
         {
             writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"));
-            writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), null, DefaultTexts.anct + ++idCounter);
+            writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), null, DefaultTexts.Text + ++idCounter);
             writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), null, spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"));
             this.WriteTextProperties(sheet.pvk().mxe(), sheet.pvk().mxq(), sheet.pvk().mxi());
             writer.WriteEndElement();
-            attributeValues.Add(HeaderKey, DefaultTexts.anct + idCounter);
+            attributeValues.Add(HeaderKey, DefaultTexts.Text + idCounter);
         }
     }
 

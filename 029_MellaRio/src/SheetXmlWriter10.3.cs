@@ -12,13 +12,13 @@ internal partial class SheetXmlWriter10
             XmlTextWriter xmlWriter = this.writer;
             string localName = "item";
             string ns = "";
-            string idPrefix = DefaultTexts.anct;
+            string idPrefix = DefaultTexts.Text;
             this.idCounter++;
             xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
             this.writer.WriteAttributeString("item", "item", null, "item");
             this.WriteTextProperties(this.sheet.pvi().mxe(), this.sheet.pvi().mxq(), this.sheet.pvi().mxi());
             this.writer.WriteEndElement();
-            this.attributeValues.Add(this.FooterKey, DefaultTexts.anct + this.idCounter);
+            this.attributeValues.Add(this.FooterKey, DefaultTexts.Text + this.idCounter);
         }
     }
 
@@ -102,7 +102,7 @@ internal partial class SheetXmlWriter10
         XmlTextWriter xmlWriter = this.writer;
         string localName = "r";
         string ns = "";
-        string idPrefix = DefaultTexts.anct;
+        string idPrefix = DefaultTexts.Text;
         this.idCounter++;
         xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
         this.writer.WriteAttributeString("t", "t", null, "t");
@@ -111,7 +111,7 @@ internal partial class SheetXmlWriter10
         this.WriteTextProperties(format.Fill().mxe(), format.Border(), format.Fill().mxi());
         this.WriteFontElement(format.Glow().BuildRecords());
         this.writer.WriteEndElement();
-        this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
+        this.attributeValues.Add(key, DefaultTexts.Text + this.idCounter);
     }
 
     private void WriteRangeNode(ChartElementFormat format, string key)
@@ -120,7 +120,7 @@ internal partial class SheetXmlWriter10
         XmlTextWriter xmlWriter = this.writer;
         string localName = "r";
         string ns = "";
-        string idPrefix = DefaultTexts.anct;
+        string idPrefix = DefaultTexts.Text;
         this.idCounter++;
         xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
         this.writer.WriteAttributeString("t", "t", null, "t");
@@ -129,7 +129,7 @@ internal partial class SheetXmlWriter10
         this.WriteTextProperties(format.Fill().mxe(), format.Border(), format.Fill().mxi());
         this.WriteFontElement(format.Glow().BuildRecords());
         this.writer.WriteEndElement();
-        this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
+        this.attributeValues.Add(key, DefaultTexts.Text + this.idCounter);
     }
 
     private void WriteTypedNode(ElementRecord record, string key, bool flag)
@@ -138,13 +138,13 @@ internal partial class SheetXmlWriter10
         XmlTextWriter xmlWriter = this.writer;
         string localName = "r";
         string ns = "";
-        string idPrefix = DefaultTexts.anct;
+        string idPrefix = DefaultTexts.Text;
         this.idCounter++;
         xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
         this.writer.WriteAttributeString("t", "t", null, "t");
         this.WriteRecordContent(record.aolc(), record, null, flag);
         this.writer.WriteEndElement();
-        this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
+        this.attributeValues.Add(key, DefaultTexts.Text + this.idCounter);
     }
 
     private void WriteEmptyEntry(CellEditor editor)

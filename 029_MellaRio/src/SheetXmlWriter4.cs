@@ -15,7 +15,7 @@ internal partial class SheetXmlWriter4
     {
         writer.WriteStartDocument(true);
         writer.WriteStartElement(RecordTableEnumerator.b("", 4));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 4), EnumTextConverter2.SpreadsheetNamespace);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 4), EnumTextConverter2.akpl);
         WriteAttributes(writer);
         if (region.GetFormulas() != null && region.GetFormulas().GetCount() > 0)
         {
@@ -78,10 +78,10 @@ internal partial class SheetXmlWriter4
         writer.WriteAttributeString(RecordTableEnumerator.b("", 8), EnumTextConverter2.ToInvariantString(id));
         if (column.Subtitle() != null)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), EnumTextConverter2.EncodeXmlName(column.Subtitle()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), CellTokenMapper.EncodeNameLenient(column.Subtitle()));
         }
 
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 8), EnumTextConverter2.EncodeXmlName(column.Name()));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 8), CellTokenMapper.EncodeNameLenient(column.Name()));
 
         string formatId = GetColumnFormatId(column, 1);
         if (formatId != null)

@@ -261,17 +261,17 @@ internal partial class SheetXmlWriter9
                     }
                     catch
                     {
-                        str = EnumTextConverter2.TranslateFormula(str);
+                        str = CellTokenMapper.NormalizeFormula(str);
                     }
                 }
             }
             else
             {
-                str = EnumTextConverter2.TranslateFormula(str);
+                str = CellTokenMapper.NormalizeFormula(str);
             }
 
             writer.WriteStartElement(RecordTableEnumerator.b("",14));
-            writer.WriteString(EnumTextConverter2.SanitizeText(str));
+            writer.WriteString(CellTokenMapper.EncodeName(str));
             writer.WriteEndElement();
         }
 
@@ -280,7 +280,7 @@ internal partial class SheetXmlWriter9
         {
             writer.WriteStartElement(RecordTableEnumerator.b("",14));
 
-            text2 = EnumTextConverter2.TranslateFormula(item.Formula);
+            text2 = CellTokenMapper.NormalizeFormula(item.Formula);
 
             if (item.ValueKind == HorizontalAlign.Date || item.ValueKind == HorizontalAlign.Time)
             {
@@ -307,13 +307,13 @@ internal partial class SheetXmlWriter9
                     catch
                     {
 
-                        text2 = EnumTextConverter2.TranslateFormula(text2);
+                        text2 = CellTokenMapper.NormalizeFormula(text2);
 
                     }
                 }
             }
 
-            writer.WriteString(EnumTextConverter2.SanitizeText(text2));
+            writer.WriteString(CellTokenMapper.EncodeName(text2));
             writer.WriteEndElement();
         }
 

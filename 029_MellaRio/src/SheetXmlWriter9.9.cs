@@ -79,7 +79,7 @@ internal partial class SheetXmlWriter9 {
       writer.WriteStartElement(RecordTableEnumerator.b("議證讆讅", key));
     else
       writer.WriteStartElement(RecordTableEnumerator.b("議讙讈讏", key));
-    writer.WriteAttributeString(RecordTableEnumerator.b("讏讆讏讆", key), EnumTextConverter2.akpq(valueType));
+    writer.WriteAttributeString(RecordTableEnumerator.b("讏讆讏讆", key), EnumTextConverter2.FormatRecordKind(valueType));
     string uniqueKey = cell.UniqueKey;
     if (cell.HasInlineValue() && undo)
       writer.WriteAttributeString(RecordTableEnumerator.b("證識讆讅", key), uniqueKey);

@@ -2,12 +2,7 @@ using System.Drawing;
 
 internal partial class StyleFactory
 {
-  internal static int FirstColumn;
-  internal static int SecondColumn;
-  internal static int ThirdColumn;
-  internal static int FourthColumn;
-  internal static int FifthColumn;
-  internal static int SixthColumn;
+  // FirstColumn to SixthColumn are declared in StyleFactory.4.cs.
   internal static CellFormat7 CreateEnabled (WorkbookContext workbook)
   {
     CellFormat7 style = new CellFormat7(workbook);

@@ -17,7 +17,7 @@ internal class WorkbookWriter2
     {
         writer.WriteStartDocument(true);
         writer.WriteStartElement("sst");
-        writer.WriteAttributeString("xmlns", EnumTextConverter2.MainNamespace);
+        writer.WriteAttributeString("xmlns", EnumTextConverter2.akpl);
         WriteTableAttributes(writer);
         WriteLocation(writer);
         WritePivotFields(writer);

@@ -828,7 +828,7 @@ internal partial class WorksheetReader
         reader.WhitespaceHandling = WhitespaceHandling.None;
         reader.MoveToContent();
         string mainNamespace = reader.NamespaceURI;
-        if(!EnumTextConverter2.IsKnownNamespace(mainNamespace))
+        if(!CellTokenMapper.IsPresent(mainNamespace))
             throw new CriteriaException(StatusCode.InvalidFormat, Excel.Collections.RecordTableEnumerator.Get(698) + mainNamespace);
         if(reader.NodeType != XmlNodeType.Element || reader.LocalName != Excel.Collections.RecordTableEnumerator.Get(699))
             throw new CriteriaException(StatusCode.InvalidFormat, Excel.Collections.RecordTableEnumerator.Get(700));

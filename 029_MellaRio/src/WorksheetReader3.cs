@@ -1333,7 +1333,7 @@ internal class WorksheetReader3
                 string fontName = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (fontName != null)
                 {
-                    font.Value = EnumTextConverter2.DecodeXmlText(fontName);
+                    font.Value = CellTokenMapper.UnescapeName(fontName);
                 }
                 reader.Skip();
             }
@@ -1507,7 +1507,7 @@ internal class WorksheetReader3
         reader.WhitespaceHandling = WhitespaceHandling.None;
         reader.MoveToContent();
         string namespaceUri = reader.NamespaceURI;
-        if (!EnumTextConverter2.IsSpreadsheetNamespace(namespaceUri))
+        if (!CellTokenMapper.IsPresent(namespaceUri))
         {
             throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", 9) + namespaceUri);
         }

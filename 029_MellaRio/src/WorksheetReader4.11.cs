@@ -21,7 +21,7 @@ internal partial class WorksheetReader4 : XlsObject {
                 break;
             case XmlSerializationCellType.DateTime:
                 var date = XmlConvert.ToDateTime(value, XmlDateTimeSerializationMode.Unspecified);
-                var serial = UtilityMethods.baia(date);
+                var serial = UtilityMethods.DateToDouble(date);
                 cells.SetNumberValue(row, column, serial, extFormatIndex);
                 break;
             case XmlSerializationCellType.Boolean:
@@ -201,7 +201,7 @@ internal partial class WorksheetReader4 : XlsObject {
     void SetFormulaCell(XlsWorksheet sheet, int row, int column, string formula, string value, XmlSerializationCellType cellType, int extFormatIndex) {
         XlsCellRecordCollection cells = sheet.CellRecords;
         var record = (FormulaRecord)RecordFactory2.ltt(TBIFFRecord.Formula);
-        formula = UtilityMethods.baia(formula);
+        formula = UtilityMethods.RemoveEqualSign(formula);
         record.Tokens(formulaUtil.baxs(formula, sheet, null, row - 1, column - 1, true));
         record.FirstValue = row - 1;
         record.Priority = column - 1;
@@ -226,7 +226,7 @@ internal partial class WorksheetReader4 : XlsObject {
             var cell = entry.Value;
             var formula = cell.Formula;
             if (formula[0] == '=')
-                formula = UtilityMethods.baia(formula);
+                formula = UtilityMethods.RemoveEqualSign(formula);
             var sheet = (XlsWorksheet)sheets[sheetIndex];
             SetFormulaCell(sheet, row, column, formula, cell.Value, cell.CellType, cell.ExtFormatIndex);
         }

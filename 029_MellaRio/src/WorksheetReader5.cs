@@ -498,7 +498,7 @@ internal class WorksheetReader5
         reader.WhitespaceHandling = WhitespaceHandling.Significant;
         reader.MoveToContent();
         string namespaceUri = reader.NamespaceURI;
-        if (!EnumTextConverter2.akpp(namespaceUri))
+        if (!CellTokenMapper.IsPresent(namespaceUri))
             throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", key) + namespaceUri);
         if (reader.NodeType != XmlNodeType.Element || reader.LocalName != RecordTableEnumerator.b("", key))
             throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", key));

@@ -14,7 +14,7 @@ internal partial class WorksheetReader6
 		reader.WhitespaceHandling = System.Xml.WhitespaceHandling.None;
 		reader.MoveToContent();
 		string uri = reader.NamespaceURI;
-		if (!EnumTextConverter2.IsSupportedNamespace(uri))
+		if (!CellTokenMapper.IsPresent(uri))
 		{
 			throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", 5) + uri);
 		}

@@ -101,7 +101,7 @@ internal partial class WorksheetReader6
             return false;
         }
 
-        RecordKind kind = EnumTextConverter2.akrl(typeText);
+        RecordKind kind = EnumTextConverter2.ParseRecordKind(typeText);
         int index = 0;
         CellFormat7 style = null;
 

@@ -22,7 +22,7 @@ internal partial class WorksheetReader6
         if (reader.NamespaceURI != "")
           continue;
         if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName)
-          item.Mode = EnumTextConverter2.ParseAccessMode(reader.Value);
+          item.Mode = EnumTextConverter2.ParseValueKind(reader.Value);
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName)
           item.ResultMode = EnumTextConverter2.ParseDataKind(reader.Value);
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName
@@ -139,9 +139,9 @@ internal partial class WorksheetReader6
         reader.Skip();
     }
     if (firstFormula != null)
-      firstFormula = EnumTextConverter2.NormalizeFormula(firstFormula);
+      firstFormula = CellTokenMapper.NormalizeFormula(firstFormula);
     if (secondFormula != null)
-      secondFormula = EnumTextConverter2.NormalizeFormula(secondFormula);
+      secondFormula = CellTokenMapper.NormalizeFormula(secondFormula);
     item.SetTextAndFormula(firstFormula, secondFormula);
     reader.ReadEndElement();
   }

@@ -255,7 +255,7 @@ internal class WorksheetReader7
 		reader.WhitespaceHandling = WhitespaceHandling.Significant;
 		reader.MoveToContent();
 		string rootNamespace = reader.NamespaceURI;
-		if (!EnumTextConverter2.akpp(rootNamespace))
+		if (!CellTokenMapper.IsPresent(rootNamespace))
 		{
 			throw new CriteriaException(StatusCode.InvalidFormat, "sst" + rootNamespace);
 		}

@@ -160,7 +160,7 @@ internal class WorksheetWriter
 
         xmlWriter.WriteStartElement(ExcelElements.ElementPrefix + elementName);
 
-        xmlWriter.WriteString(EnumTextConverter2.SaveString(str2));
+        xmlWriter.WriteString(CellTokenMapper.EncodeName(str2));
 
         xmlWriter.WriteEndElement();
 

@@ -27,7 +27,7 @@ internal partial class WorksheetXmlWriter
         }
         else
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.DefaultSuffix);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.akpl);
         }
         writer.WriteAttributeString(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num), null, RecordTableEnumerator.b("", num));
         this.WriteSheetProperties(writer);

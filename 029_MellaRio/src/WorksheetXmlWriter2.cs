@@ -30,7 +30,7 @@ internal class WorksheetXmlWriter2 {
     private void WriteRootAttributes(System.Xml.XmlTextWriter writer) {
         int key = 0;
         if (EnumTextConverter2.IsFirstRun) {
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.DefaultSuffix);
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.akpl);
         } else {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ResolvedSuffix);
         }
@@ -185,7 +185,7 @@ internal class WorksheetXmlWriter2 {
         }
         if (font.FontName() != null) {
             writer.WriteStartElement(fontElement);
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.FormatFontName(font.FontName()));
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), CellTokenMapper.EncodeName(font.FontName()));
             writer.WriteEndElement();
         }
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
@@ -584,7 +584,7 @@ internal class WorksheetXmlWriter2 {
             WriteElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(font.IntegerSize()));
         }
         if (format.HasProperty(RecordKind4.FontName) && font.FontName() != null) {
-            WriteElement(writer, fontElement, EnumTextConverter2.FormatFontName(font.FontName()));
+            WriteElement(writer, fontElement, CellTokenMapper.EncodeName(font.FontName()));
         }
         if (format.HasProperty(RecordKind4.FontFamily)) {
             WriteElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(font.FontFamily));

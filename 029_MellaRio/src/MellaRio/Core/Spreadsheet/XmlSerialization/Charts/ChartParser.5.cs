@@ -97,21 +97,21 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             Stream stream = ShapeParser.ReadNodeAsStream(reader);
             stream.Position = 0;
 
-            reader = UtilityMethods.CreateXmlReaderForContext(stream);
+            reader = UtilityMethods.CreateReader(stream, false);
             reader.Read();
 
             ChartTypeInfo chartTypeInfo = ReadChartData(reader);
 
             stream.Position = 0;
 
-            reader = UtilityMethods.CreateXmlReaderForContext(stream);
+            reader = UtilityMethods.CreateReader(stream, false);
             reader.Read();
 
             ReadAxes(reader, chart, relations, worksheetReader, chartTypeInfo);
 
             stream.Position = 0;
 
-            reader = UtilityMethods.CreateXmlReaderForContext(stream);
+            reader = UtilityMethods.CreateReader(stream, false);
             reader.Read();
 
             ReadPlotArea(reader, chart, relations, worksheetReader);
