@@ -28,9 +28,9 @@ internal partial struct ArrayConstantReader
         ApplyPartLayouts(A_0);
         if (A_0.PageListView().GetPrimaryItems().Count > 0) A_0.PageListHost().IsReversed = true;
         if (A_0.PageListView().GetSecondaryItems().Count > 0) A_0.PageListHost().IsFrozen = true;
-        A_0.PageListHost().SetPrimaryBuckets(SplitByLevel(A_0.PageListHost().First()));
+        A_0.PageListHost().SetPrimaryBuckets(SplitByLevel(A_0.PageListHost().SortColumns));
         A_0.PageListHost().SetSecondaryBuckets(SplitByLevel(A_0.PageListHost().Last));
-        A_0.PageListHost().SetPrimaryList(FlattenTree(A_0.PageListHost().First()));
+        A_0.PageListHost().SetPrimaryList(FlattenTree(A_0.PageListHost().SortColumns));
         A_0.PageListHost().SetSecondaryList(FlattenTree(A_0.PageListHost().Last));
         if (!A_0.VerticalBarView().ShowGridlines() && IsSimpleReference(A_0))
         {
@@ -41,7 +41,7 @@ internal partial struct ArrayConstantReader
         RenderHelpers.PruneEmptyItems(A_0.VerticalBar(), A_0.PageListHost().SecondaryList, secondary);
         ChartSeries2 primarySeries = primary.SegmentAt(0);
         ChartSeries2 secondarySeries = new ChartSeries2(A_0, null, PatternKind2.Line);
-        if (secondary.Count > 0) secondarySeries = secondary.ItemAt(0);
+        if (secondary.Count > 0) secondarySeries = secondary.SegmentAt(0);
         RenderHelpers.ApplyLogTransform(A_0.HorizontalBar(), A_0.RulerTopHost(), primary, primarySeries);
         RenderHelpers.ApplyLogTransform(A_0.VerticalBar(), A_0.RulerLeftHost(), secondary, secondarySeries);
         bool primaryFramed = IsFrameKind(primarySeries.LastToken());
@@ -73,8 +73,8 @@ internal partial struct ArrayConstantReader
                 {
                     for (int index = 1; index < A_0.PageListHost().Count; index++)
                     {
-                        if (A_0.PageListHost().ItemAt(index).PointsRef() != null && anchor.Points() != null
-                            && A_0.PageListHost().ItemAt(index).PointsRef().Count > anchor.Points().Count)
+                        if (A_0.PageListHost().SegmentAt(index).PointsRef() != null && anchor.Points() != null
+                            && A_0.PageListHost().SegmentAt(index).PointsRef().Count > anchor.Points().Count)
                         {
                             anchor = A_0.PageListHost().SegmentAt(index);
                         }

@@ -42,7 +42,7 @@ internal partial struct ArrayConstantReader
         ChartSeries2 secondaryFirst = new ChartSeries2(preview, null, PatternKind2.Kind14);
         if (secondary.Count > 0)
         {
-            secondaryFirst = (ChartSeries2)secondary.ItemAt(0);
+            secondaryFirst = (ChartSeries2)secondary.SegmentAt(0);
         }
 
         bool primaryFramed = IsFrameKind(primaryFirst.LastToken());
@@ -465,9 +465,9 @@ internal partial struct ArrayConstantReader
                 {
                     for (int position = 1; position < preview.PageListHost().Count; position++)
                     {
-                        if (preview.PageListHost().ItemAt(position).PointsRef() != null
+                        if (preview.PageListHost().SegmentAt(position).PointsRef() != null
                             && source.Points() != null
-                            && preview.PageListHost().ItemAt(position).PointsRef().Count > source.Points().Count)
+                            && preview.PageListHost().SegmentAt(position).PointsRef().Count > source.Points().Count)
                         {
                             source = preview.PageListHost().SegmentAt(position);
                         }

@@ -24,9 +24,9 @@ internal partial struct CellRenderer3 {
         for (int index = 0; index < values.Count; index++) {
             string text = "";
             if ((int)A_1.Connection() != 0) {
-                text = avnm(A_1, values[index]);
+                text = FormatAxisLabel(A_1, values[index]);
             } else if (!useSeriesFormat) {
-                text = avnm(A_1, values[index]);
+                text = FormatAxisLabel(A_1, values[index]);
             } else {
                 // Values past the last node fall back to an empty format and no value flag.
                 if (index < nodes.Count) {
@@ -119,9 +119,9 @@ internal partial struct CellRenderer3 {
             if (centered) {
                 // Centred placement needs one slot more than the range count; edge placement keeps
                 // the count but clamps zero to one.
-                count = avno(range, minIndex, maxIndex, A_1.Model().IsDirty()) + 1;
+                count = GetUnitDifference(range, minIndex, maxIndex, A_1.Model().IsDirty()) + 1;
             } else {
-                count = avno(range, minIndex, maxIndex, A_1.Model().IsDirty());
+                count = GetUnitDifference(range, minIndex, maxIndex, A_1.Model().IsDirty());
                 if (count == 0) {
                     count = 1;
                 }

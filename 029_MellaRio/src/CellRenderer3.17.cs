@@ -83,11 +83,11 @@ internal partial struct CellRenderer3
         int num4;
         if (onTickMarks)
         {
-            num4 = avno(unit, leftMargin, bottomMargin, layout.Model().IsDirty()) + 1;
+            num4 = GetUnitDifference(unit, leftMargin, bottomMargin, layout.Model().IsDirty()) + 1;
         }
         else
         {
-            num4 = avno(unit, leftMargin, bottomMargin, layout.Model().IsDirty());
+            num4 = GetUnitDifference(unit, leftMargin, bottomMargin, layout.Model().IsDirty());
             if (num4 == 0)
             {
                 num4 = 1;
@@ -111,7 +111,7 @@ internal partial struct CellRenderer3
             object value2 = layout.tickValues[index];
             string text = "";
             System.Drawing.Color color = horizonralLineInfo.ForeColor();
-            text = avnm(layout, value2);
+            text = FormatAxisLabel(layout, value2);
             color = CellRenderer2.PickColor(value2, horizonralLineInfo.Caption(), color);
             // A matching series entry, compared as integers against the label value, replaces both
             // the text and the colour. Only the first match is used.

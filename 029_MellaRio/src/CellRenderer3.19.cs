@@ -51,7 +51,7 @@ internal partial struct CellRenderer3
 
         // This is the number of intervals between the ends. When inclusive, one more interval is
         // added. Zero is raised to 1 so the step sizes below never divide by zero.
-        int steps = avno(range, left, bottom, layout.Model().IsDirty());
+        int steps = GetUnitDifference(range, left, bottom, layout.Model().IsDirty());
         if (inclusive)
         {
             steps += 1;
@@ -151,8 +151,8 @@ internal partial struct CellRenderer3
                     // Each advance is the base step times a multiplier, so a major mark falls only
                     // every few intervals. If the multiplier is zero, x and y never move, and the
                     // loop only ends if the rounding test fails.
-                    x += stepX * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
-                    y += stepY * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
                 }
 
                 bool minorAbove = false;
@@ -210,8 +210,8 @@ internal partial struct CellRenderer3
 
                     // The minor advance uses PaperSource and RightMargin where the major pass uses
                     // PaperSize and TopMargin, so minor spacing can differ from major spacing.
-                    x += stepX * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
-                    y += stepY * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
                 }
             }
             else
@@ -303,8 +303,8 @@ internal partial struct CellRenderer3
                         LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), y, x, y, layout.PrimaryAxis());
                     }
 
-                    x += stepX * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
-                    y += stepY * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
                 }
 
                 bool minorRight = false;
@@ -375,8 +375,8 @@ internal partial struct CellRenderer3
                     }
 
                     bool dirty = layout.Model().IsDirty();
-                    x += stepX * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty);
-                    y += stepY * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty);
+                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty);
+                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty);
                 }
             }
 

@@ -35,10 +35,10 @@ internal partial struct CellRenderer3 {
             int count;
             if (isDateAxis) {
                 if (between) {
-                    count = avno(layout.PrimaryUnit(), (int)upper, (int)minimum, layout.Model().IsDirty()) + 1;
-                    maximum = avnm(layout.PrimaryUnit(), layout.PaperSize(), 1, (int)maximum, layout.Model().IsDirty());
+                    count = GetUnitDifference(layout.PrimaryUnit(), (int)upper, (int)minimum, layout.Model().IsDirty()) + 1;
+                    maximum = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), 1, (int)maximum, layout.Model().IsDirty());
                 } else {
-                    count = avno(layout.PrimaryUnit(), (int)upper, (int)minimum, layout.Model().IsDirty());
+                    count = GetUnitDifference(layout.PrimaryUnit(), (int)upper, (int)minimum, layout.Model().IsDirty());
                     if (count == 0) {
                         count = 1;
                     }
@@ -75,7 +75,7 @@ internal partial struct CellRenderer3 {
             while (value <= maximum) {
                 double offset;
                 if (isDateAxis) {
-                    int units = avno(layout.PrimaryUnit(), (int)value, (int)minimum, layout.Model().IsDirty());
+                    int units = GetUnitDifference(layout.PrimaryUnit(), (int)value, (int)minimum, layout.Model().IsDirty());
                     offset = scale * units;
                 } else {
                     offset = scale * (value - minimum);
@@ -97,7 +97,7 @@ internal partial struct CellRenderer3 {
                     }
                 }
                 if (isDateAxis) {
-                    value = avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)majorUnit, (int)value, layout.Model().IsDirty());
+                    value = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)majorUnit, (int)value, layout.Model().IsDirty());
                 } else if (stepByCategory) {
                     // Category steps are multiplied by FirstPageNumber, so the major unit counts
                     // groups of that many categories.
@@ -150,17 +150,17 @@ internal partial struct CellRenderer3 {
         }
         int step = 0;
         if (isDateAxis) {
-            int next = avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)majorUnit, (int)minimum, layout.Model().IsDirty());
+            int next = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)majorUnit, (int)minimum, layout.Model().IsDirty());
             // The step is the number of date units in one major step from minimum. Minor positions
             // that are a multiple of it coincide with major lines.
-            step = avno(layout.PrimaryUnit(), next, (int)minimum, layout.Model().IsDirty());
+            step = GetUnitDifference(layout.PrimaryUnit(), next, (int)minimum, layout.Model().IsDirty());
         }
         double minorValue = minimum;
         while (minorValue <= maximum) {
             bool onMajorLine = false;
             double minorOffset;
             if (isDateAxis) {
-                int units = avno(layout.PrimaryUnit(), (int)minorValue, (int)minimum, layout.Model().IsDirty());
+                int units = GetUnitDifference(layout.PrimaryUnit(), (int)minorValue, (int)minimum, layout.Model().IsDirty());
                 minorOffset = scale * units;
                 // A minor line is suppressed only when major lines are enabled. Otherwise it is
                 // still drawn at that position.
@@ -186,7 +186,7 @@ internal partial struct CellRenderer3 {
                 }
             }
             if (isDateAxis) {
-                minorValue = avnm(layout.PrimaryUnit(), layout.PaperSource(), (int)minorUnit, (int)minorValue, layout.Model().IsDirty());
+                minorValue = AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)minorUnit, (int)minorValue, layout.Model().IsDirty());
             } else if (stepByCategory) {
                 minorValue += minorUnit * layout.FirstPageNumber();
             } else {

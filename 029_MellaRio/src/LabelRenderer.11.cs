@@ -9,15 +9,15 @@ internal partial struct LabelRenderer
         bool hasItems = false;
         if (axis.Mode2() == (ElementKind)0)
         {
-            items = preview.PageListHost().nbz();
+            items = preview.PageListHost().PrimaryList;
             preview.PageListHost().ncd();
-            hasItems = preview.PageListHost().nbu;
+            hasItems = preview.PageListHost().IsReversed;
         }
         else
         {
-            items = preview.PageListHost().ncb();
+            items = preview.PageListHost().SecondaryList;
             preview.PageListHost().ncc();
-            hasItems = preview.PageListHost().nbv;
+            hasItems = preview.PageListHost().IsFrozen;
         }
         if (!hasItems)
         {

@@ -22,7 +22,7 @@ internal partial struct LabelRenderer
         axis.MajorAxis().DrawLine(origin.X, origin.Y, origin.X, origin.Y - header.Inset());
 
         ItemTextFormat textFormat = axis.Painter();
-        ChartSeries2 series = preview.PageListHost().GetItem(0);
+        ChartSeries2 series = preview.PageListHost().SegmentAt(0);
         LayoutNode firstPoint = series.Points().GetSample(0);
         string numberFormat = firstPoint.GetSubtitleText();
         bool isEnabled = firstPoint.GetIsEnabled();

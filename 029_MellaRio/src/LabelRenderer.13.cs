@@ -35,7 +35,7 @@ internal partial struct LabelRenderer
 
         preview.PageListHost();
         ItemTextFormat format = axis.Painter();
-        System.Collections.ArrayList nodes = preview.PageListHost().nbz();
+        System.Collections.ArrayList nodes = preview.PageListHost().PrimaryList;
 
         float margin = axis.Painter().GetPointSize();
         if (axis.Scaling() != (Alignment6)3) margin += axis.ColumnCount() + axis.RowCount();
@@ -269,7 +269,7 @@ internal partial struct LabelRenderer
         // with it.
         DrawDashedLine(canvas, axis, shift, labelCount);
 
-        System.Collections.ArrayList[] groups = preview.PageListHost().ncd();
+        System.Collections.ArrayList[] groups = preview.PageListHost().PrimaryBuckets;
 
         preview.RulerTopHost().FitToPage();
         float top = corners[0].Y;

@@ -173,13 +173,13 @@ internal partial struct LabelRenderer
         format = axis.Painter();
         if (axis.Mode2() != 0)
         {
-            items = preview.PageListHost().ColumnItems();
-            groups = preview.PageListHost().ColumnGroups();
+            items = preview.PageListHost().SecondaryList;
+            groups = preview.PageListHost().SecondaryBuckets;
         }
         else
         {
-            items = preview.PageListHost().RowItems();
-            groups = preview.PageListHost().RowGroups();
+            items = preview.PageListHost().PrimaryList;
+            groups = preview.PageListHost().PrimaryBuckets;
         }
         useNames = false;
         // Either switch turns on names, but only when there are items to name.

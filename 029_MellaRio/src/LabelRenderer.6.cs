@@ -89,13 +89,13 @@ internal partial struct LabelRenderer
 		ArrayList[] levels;
 		if ((int)axis.Mode2() == 0)
 		{
-			items = preview.PageListHost().GetPrimaryItems();
-			levels = preview.PageListHost().GetPrimaryLevels();
+			items = preview.PageListHost().PrimaryList;
+			levels = preview.PageListHost().PrimaryBuckets;
 		}
 		else
 		{
-			items = preview.PageListHost().GetSecondaryItems();
-			levels = preview.PageListHost().GetSecondaryLevels();
+			items = preview.PageListHost().SecondaryList;
+			levels = preview.PageListHost().SecondaryBuckets;
 		}
 		bool useNodes = false;
 		if (format.IsMultiLevel() && items.Count > 0)

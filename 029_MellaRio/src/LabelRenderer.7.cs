@@ -33,11 +33,11 @@ internal partial struct LabelRenderer {
         ArrayList items;
         ArrayList[] groups;
         if (axis.Mode2() != 0) {
-            items = preview.PageListHost().SecondaryItems();
-            groups = preview.PageListHost().SecondaryGroups();
+            items = preview.PageListHost().SecondaryList;
+            groups = preview.PageListHost().SecondaryBuckets;
         } else {
-            items = preview.PageListHost().PrimaryItems();
-            groups = preview.PageListHost().PrimaryGroups();
+            items = preview.PageListHost().PrimaryList;
+            groups = preview.PageListHost().PrimaryBuckets;
         }
 
         bool useItemFormat = false;

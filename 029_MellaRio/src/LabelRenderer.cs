@@ -39,17 +39,17 @@ internal partial struct LabelRenderer
         {
             max = (int)axis.LeftMargin();
             min = (int)axis.BottomMargin();
-            bool between = axis.Owner2().PlotArea().IsBetweenCategories() || axis.Owner2().IsAxisBetween();
+            bool between = axis.Owner2().PlotArea().IsBetweenCategories() || axis.Owner2().IsPrinting();
             int count;
             if (isDate)
             {
-                count = CountDateUnits(axis.Kind(), (int)max, (int)min, axis.Owner2().IsDate1904());
+                count = GetUnitDifference(axis.Kind(), (int)max, (int)min, axis.Owner2().IsDirty());
                 if (between)
                 {
                     // Between-category placement adds one slot, so the last gridline moves one
                     // date unit past the maximum.
                     count++;
-                    limit = AddDateUnits(axis.Kind(), axis.PaperSize(), 1, (int)limit, axis.Owner2().IsDate1904());
+                    limit = AddInterval(axis.Kind(), axis.PaperSize(), 1, (int)limit, axis.Owner2().IsDirty());
                 }
                 else if (count == 0)
                 {
@@ -88,7 +88,7 @@ internal partial struct LabelRenderer
                 {
                     // Date offsets count whole units from the minimum rather than raw day
                     // differences, because months and years vary in length.
-                    int units = CountDateUnits(axis.Kind(), (int)value, (int)min, axis.Owner2().IsDate1904());
+                    int units = GetUnitDifference(axis.Kind(), (int)value, (int)min, axis.Owner2().IsDirty());
                     offset = scale * units;
                 }
                 else
@@ -116,7 +116,7 @@ internal partial struct LabelRenderer
                 }
 
                 if (isDate)
-                    value = AddDateUnits(axis.Kind(), axis.PaperSize(), (int)majorUnit, (int)value, axis.Owner2().IsDate1904());
+                    value = AddInterval(axis.Kind(), axis.PaperSize(), (int)majorUnit, (int)value, axis.Owner2().IsDirty());
                 else if (continuous)
                     value = RenderHelpers.AddWithPrecision(value, majorUnit);
                 else
@@ -176,8 +176,8 @@ internal partial struct LabelRenderer
         {
             // Finds the number of date units covered by one major step, so that minor lines
             // landing on a major gridline can be recognised.
-            int majorEnd = AddDateUnits(axis.Kind(), axis.PaperSize(), (int)majorUnit, (int)min, axis.Owner2().IsDate1904());
-            majorSpan = CountDateUnits(axis.Kind(), majorEnd, (int)min, axis.Owner2().IsDate1904());
+            int majorEnd = AddInterval(axis.Kind(), axis.PaperSize(), (int)majorUnit, (int)min, axis.Owner2().IsDirty());
+            majorSpan = GetUnitDifference(axis.Kind(), majorEnd, (int)min, axis.Owner2().IsDirty());
         }
 
         double current = min;
@@ -187,7 +187,7 @@ internal partial struct LabelRenderer
             double offset;
             if (isDate)
             {
-                int units = CountDateUnits(axis.Kind(), (int)current, (int)min, axis.Owner2().IsDate1904());
+                int units = GetUnitDifference(axis.Kind(), (int)current, (int)min, axis.Owner2().IsDirty());
                 offset = scale * units;
                 if (units % majorSpan == 0 && axis.MinorAxis().HasVisibleLine())
                     onMajor = true;
@@ -218,7 +218,7 @@ internal partial struct LabelRenderer
             }
 
             if (isDate)
-                current = AddDateUnits(axis.Kind(), axis.PaperSource(), (int)minorUnit, (int)current, axis.Owner2().IsDate1904());
+                current = AddInterval(axis.Kind(), axis.PaperSource(), (int)minorUnit, (int)current, axis.Owner2().IsDirty());
             else if (continuous)
                 current = RenderHelpers.AddWithPrecision(current, minorUnit);
             else

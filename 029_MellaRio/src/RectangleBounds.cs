@@ -1,6 +1,6 @@
 using System;
 
-internal class RectangleBounds
+internal partial class RectangleBounds
 {
 	internal int Left;
 
@@ -10,7 +10,11 @@ internal class RectangleBounds
 
 	internal int Bottom;
 
-	internal int Index;
+	internal int FormatIndex;
+
+	internal RectangleBounds()
+	{
+	}
 
 	internal RectangleBounds(RangeBounds range)
 	{

@@ -332,7 +332,7 @@ internal partial class SheetXmlWriter5
         ArrayList records = builder.TakeRecords(row, column);
         Hyperlink hyperlink = null;
         CellEntry2 entry = null;
-        if (bounds == null || (bounds.ColumnStart == column && bounds.RowStart == row))
+        if (bounds == null || (bounds.Top == column && bounds.Left == row))
         {
             hyperlink = FindHyperlink(row, column);
             entry = builder.FindEntry(row, column);
@@ -361,9 +361,9 @@ internal partial class SheetXmlWriter5
                 {
                     if (node.Children == null)
                     {
-                        node.Children = new LayoutNode2[bounds.Bottom - bounds.ColumnStart];
+                        node.Children = new LayoutNode2[bounds.Bottom - bounds.Top];
                     }
-                    node.Children[next - bounds.ColumnStart - 1] = child;
+                    node.Children[next - bounds.Top - 1] = child;
                 }
             }
         }
@@ -562,8 +562,8 @@ internal partial class SheetXmlWriter5
         {
             if (node.Bounds != null)
             {
-                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.Bottom - node.Bounds.ColumnStart + 1));
-                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.RowEnd - node.Bounds.RowStart + 1));
+                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.Bottom - node.Bounds.Top + 1));
+                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.Right - node.Bounds.Left + 1));
             }
             int style = cells.MeasureHeight(null, row, column);
             if (style != -1 && style != 15)
@@ -632,8 +632,8 @@ internal partial class SheetXmlWriter5
 
             if (node.Bounds != null)
             {
-                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.Bottom - node.Bounds.ColumnStart + 1));
-                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.RowEnd - node.Bounds.RowStart + 1));
+                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.Bottom - node.Bounds.Top + 1));
+                writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(node.Bounds.Right - node.Bounds.Left + 1));
             }
 
             hyperlink = node.Sibling;
@@ -742,14 +742,14 @@ internal partial class SheetXmlWriter5
 
     private void WriteTrailingCells(LayoutNode2 node)
     {
-        if (node.Bounds == null || node.Bounds.ColumnStart == node.Bounds.Bottom)
+        if (node.Bounds == null || node.Bounds.Top == node.Bounds.Bottom)
         {
             return;
         }
 
         if (node.Children == null)
         {
-            WriteEmptyCells(node.Bounds.Bottom - node.Bounds.ColumnStart);
+            WriteEmptyCells(node.Bounds.Bottom - node.Bounds.Top);
             return;
         }
 
@@ -786,7 +786,7 @@ internal partial class SheetXmlWriter5
 
         if (node.Children == null)
         {
-            int count = node.Bounds.Bottom - node.Bounds.ColumnStart;
+            int count = node.Bounds.Bottom - node.Bounds.Top;
             if (last == node.EndIndex - 1)
             {
                 count++;

@@ -38,7 +38,7 @@ internal class WorksheetWriter
 
         writer.WriteAttributeString(RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5));
 
-        writer.WriteAttributeString(ExcelElements.DocumentProperties, ExcelElements.XsiSchema, null, ExcelElements.DocumentProperties);
+        writer.WriteAttributeString("xmlns", ExcelElements.XsiSchema, null, WorksheetXmlWriter5.DocPropsVTypesNamespace);
 
         DefinedNameCollection2 properties = m_workbook.Sheets().GetCustomProperties();
 

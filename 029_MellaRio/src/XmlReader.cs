@@ -102,11 +102,11 @@ internal class LayoutNode2
 		{
 			return false;
 		}
-		if (this.Bounds.ancg != this.StartIndex)
+		if (this.Bounds.Left != this.StartIndex)
 		{
 			return false;
 		}
-		return this.Bounds.anci == this.EndIndex;
+		return this.Bounds.Top == this.EndIndex;
 	}
 
 	internal bool HasMoreRuns()
@@ -115,11 +115,11 @@ internal class LayoutNode2
 		{
 			return false;
 		}
-		if (this.Bounds.ancg != this.StartIndex)
+		if (this.Bounds.Left != this.StartIndex)
 		{
 			return true;
 		}
-		return this.Bounds.anci != this.EndIndex;
+		return this.Bounds.Top != this.EndIndex;
 	}
 
 	internal int LastIndex()

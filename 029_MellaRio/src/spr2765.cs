@@ -153,7 +153,7 @@ internal class OutlinedText : TextEffectBase
 	}
 }
 
-internal struct RectangleBounds
+internal partial class RectangleBounds
 {
 	/// <summary>
 	/// Grows the rectangle just enough to contain the point while keeping its existing far edges; a
