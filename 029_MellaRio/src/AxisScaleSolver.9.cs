@@ -246,10 +246,10 @@ internal partial class AxisScaleSolver
         {
             ChartSeriesGroup group = (ChartSeriesGroup)series[index];
             TextCell cell = new TextCell(view, view.GetRenderOptionsView(), index);
-            cell.SetText(group.Name());
-            cell.SetKind(BorderKind2.SeriesEntry);
+            cell.set_Text(group.Name());
+            cell.set_Formatter(BorderKind2.SeriesEntry);
             // The entry keeps a link to its series group in addition to the name it shows.
-            cell.SetSource(group);
+            cell.set_SeriesGroup(group);
             entries.Append(cell);
         }
     }

@@ -227,7 +227,7 @@ internal partial class Cell
                 // Because the colour is copied straight into the field, its flag is set by hand so
                 // the change is recorded.
                 combined.SetFlag(RecordKind4.FontColor);
-                combined.Rules().color.CopyFrom(format.Rules().color);
+                combined.Rules().formatData.CopyFrom(format.Rules().formatData);
             }
 
             if (format.HasFlag(RecordKind4.FontWeight))
@@ -237,39 +237,39 @@ internal partial class Cell
 
             if (format.HasFlag(RecordKind4.FontFamily))
             {
-                combined.Rules().Family(format.Rules().Family());
+                combined.Rules().FontFamily = format.Rules().FontFamily;
             }
 
             if (format.HasFlag(RecordKind4.FontStrikeout))
             {
-                combined.Rules().Strikeout(format.Rules().Strikeout());
+                combined.Rules().SetIsStrikeout(format.Rules().IsStrikeout());
             }
 
             // Script and baseline are copied together under the one flag.
             if (format.HasFlag(RecordKind4.FontScript))
             {
                 combined.Rules().Script(format.Rules().Script());
-                combined.Rules().Baseline(format.Rules().Baseline());
+                combined.Rules().RawScriptOffset = format.Rules().RawScriptOffset;
             }
 
             if (format.HasFlag(RecordKind4.FontName))
             {
-                combined.Rules().Name(format.Rules().Name());
+                combined.Rules().SetName(format.Rules().FontName());
             }
 
             if (format.HasFlag(RecordKind4.FontCharset))
             {
-                combined.Rules().Charset(format.Rules().Charset());
+                combined.Rules().CharSet = format.Rules().CharSet;
             }
 
             if (format.HasFlag(RecordKind4.FontUnderline))
             {
-                combined.Rules().Underline(format.Rules().Underline());
+                combined.Rules().SetUnderlineKind(format.Rules().UnderlineKind());
             }
 
             if (format.HasFlag(RecordKind4.FontItalic))
             {
-                combined.Rules().Italic(format.Rules().Italic());
+                combined.Rules().SetIsItalic(format.Rules().IsItalic());
             }
         }
 

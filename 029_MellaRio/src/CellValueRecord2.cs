@@ -62,7 +62,7 @@ internal class CellValueRecord2 : PacketBase
 		data[1] = 1;
 		if (!format.AutoSize() || format.ReadOnlyEffective())
 		{
-			if (format.NumberFormat() != null && format.NumberFormat() != "")
+			if (format.get_Text() != null && format.get_Text() != "")
 			{
 				data[2] = 1;
 				ushort value = (ushort)format.Position2();
@@ -170,7 +170,7 @@ internal class CellValueRecord2 : PacketBase
 	internal void WriteOperands(SheetContext context, CellEntry entry, WorkbookContext workbook, int sheetIndex, BinaryStreamWriter writer)
 	{
 		WriteCellRecord(context, entry, workbook, sheetIndex, writer);
-		WriteOperand((byte)1, entry.Formula(), sheetIndex, writer, entry.FormatIndex);
+		WriteOperand((byte)1, entry.Formula(), sheetIndex, writer, entry.indexHint);
 		WriteOperand((byte)2, entry.LowerBoundFormula(), sheetIndex, writer, 0);
 		if (ShapeCollection2.IsAutoShapeType(entry.ValueKind()))
 		{
@@ -230,9 +230,9 @@ internal class CellValueRecord2 : PacketBase
 				string text = cell.DisplayText();
 				WriteUnicodeString(workbook.GetSession(), text, writer);
 			}
-			else if (entry.CachedText != null)
+			else if (entry.cellText != null)
 			{
-				WriteUnicodeString(workbook.GetSession(), entry.CachedText, writer);
+				WriteUnicodeString(workbook.GetSession(), entry.cellText, writer);
 			}
 		}
 	}

@@ -87,7 +87,7 @@ internal class ChannelPacket : PacketBase
                 data[25] |= 64;
             }
         }
-        else if (format.ShowCategory())
+        else if (format.IsLockedResolved())
         {
             data[25] |= 64;
         }
@@ -95,7 +95,7 @@ internal class ChannelPacket : PacketBase
         {
             data[25] |= 32;
         }
-        if (format.ReadOnlyEffective() && format.ShowCategory())
+        if (format.ReadOnlyEffective() && format.IsLockedResolved())
         {
             data[25] |= 8;
         }
@@ -115,7 +115,7 @@ internal class ChannelPacket : PacketBase
                 {
                     data[25] &= 15;
                 }
-                else if (format.ShowCategory())
+                else if (format.IsLockedResolved())
                 {
                     data[25] &= 79;
                 }
@@ -130,14 +130,14 @@ internal class ChannelPacket : PacketBase
             }
         }
 
-        if (format.ShowLegendKey())
+        if (format.IsHoveredResolved())
         {
             data[24] |= 2;
         }
         // An automatically placed label keeps the low bits of data[28] at zero. The switch below
         // sets a placement code only for a manual position. Kinds not listed also leave it at
         // zero.
-        if (format.AutoPosition)
+        if (format.kindIsDefault)
         {
             return;
         }

@@ -54,10 +54,10 @@ internal class ColorTokenParser : NameResolver
 				Context.Writer.viv(MellaRio.FontUnderlineType.Single);
 				break;
 			case 'X':
-				Context.Writer.vjg(true);
+				Context.Writer.IsSuperscript(true);
 				break;
 			case 'Y':
-				Context.Writer.viv(true);
+				Context.Writer.IsSubscript(true);
 				break;
 			default:
 				readSize = true;

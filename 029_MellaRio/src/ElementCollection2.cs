@@ -30,7 +30,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         int count = 0;
         foreach (TextCell cell in List)
         {
-            if (cell.IsActive())
+            if (cell.get_Visible())
             {
                 count++;
             }
@@ -43,7 +43,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         int count = 0;
         foreach (TextCell cell in List)
         {
-            if (!cell.IsActive())
+            if (!cell.get_Visible())
             {
                 count++;
             }
@@ -74,7 +74,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         // also set it; once typed is true it stays true.
         if (horizontal.Count > 0)
         {
-            ChartSeriesGroup group = ((TextCell)horizontal[0]).GetSeriesGroup();
+            ChartSeriesGroup group = ((TextCell)horizontal[0]).get_SeriesGroup();
             if (group.IsCategoryType() || group.IsFormulaType())
             {
                 typed = true;
@@ -82,7 +82,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         }
         if (horizontalSmooth.Count > 0)
         {
-            ChartSeriesGroup group = ((TextCell)horizontalSmooth[0]).GetSeriesGroup();
+            ChartSeriesGroup group = ((TextCell)horizontalSmooth[0]).get_SeriesGroup();
             if (group.IsCategoryType() || group.IsFormulaType())
             {
                 typed = true;
@@ -139,7 +139,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
     {
         foreach (TextCell cell in InnerList)
         {
-            if (cell.GetKey() == key)
+            if (cell.get_Index() == key)
             {
                 return cell;
             }
@@ -160,7 +160,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         // be null in that case. Smooth horizontal cells are not consulted here.
         if (horizontal.Count > 0)
         {
-            seriesGroup = ((TextCell)horizontal[0]).GetSeriesGroup();
+            seriesGroup = ((TextCell)horizontal[0]).get_SeriesGroup();
         }
 
         bool typed = seriesGroup.IsCategoryType() || seriesGroup.IsFormulaType();
@@ -206,7 +206,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
             return cells;
         }
 
-        current = ((TextCell)cells[0]).GetSeriesGroup();
+        current = ((TextCell)cells[0]).get_SeriesGroup();
         ArrayList firstRun = new ArrayList();
         firstRun.Add(cells[0]);
         runs.Add(firstRun);
@@ -216,9 +216,9 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
             TextCell cell = (TextCell)cells[index];
             // Runs follow adjacency, so a group id that appears again later starts a new run
             // instead of joining its earlier one.
-            if (cell.GetSeriesGroup().GetGroupId() != current.GetGroupId())
+            if (cell.get_SeriesGroup().GetGroupId() != current.GetGroupId())
             {
-                current = cell.GetSeriesGroup();
+                current = cell.get_SeriesGroup();
                 ArrayList run = new ArrayList();
                 run.Add(cells[index]);
                 runs.Add(run);
@@ -249,11 +249,11 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         for (int index = 0; index < Count; index++)
         {
             TextCell cell = this[index];
-            if (cell.Formatter != kind)
+            if (cell.get_Formatter() != kind)
             {
                 continue;
             }
-            if (cell.GetSeriesGroup().IsSmooth() != smooth)
+            if (cell.get_SeriesGroup().IsSmooth() != smooth)
             {
                 continue;
             }
@@ -279,11 +279,11 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         }
         foreach (TextCell cell in List)
         {
-            if (cell.Formatter == BorderKind2.Vertical)
+            if (cell.get_Formatter() == BorderKind2.Vertical)
             {
                 return true;
             }
-            if (cell.Formatter == BorderKind2.Horizontal && cell.GetSeriesGroup().IsNumericType())
+            if (cell.get_Formatter() == BorderKind2.Horizontal && cell.get_SeriesGroup().IsNumericType())
             {
                 return true;
             }

@@ -11,8 +11,8 @@ internal partial class EntryIndexer : IDisposable {
             if (entry.CellValue() is string) {
                 item.Name(entry.CellTextValue);
             }
-            else if (HasContent && entry.RawFormula != null) {
-                item.Name(entry.RawFormula);
+            else if (HasContent && entry.cellText != null) {
+                item.Name(entry.cellText);
             }
             else {
                 bool isArray = false;
@@ -20,8 +20,8 @@ internal partial class EntryIndexer : IDisposable {
                 formula.Load((byte[])entry.CellValue());
                 ArrayList items = formula.ReadValues(false, HasContent, ref isArray);
                 if (isArray) {
-                    if (entry.RawFormula != null) {
-                        item.Name(entry.RawFormula);
+                    if (entry.cellText != null) {
+                        item.Name(entry.cellText);
                     }
                 }
                 else if (items != null && items.Count != 0) {

@@ -322,8 +322,8 @@ internal partial class EntryIndexer : IDisposable
                 stream.SetCaption("");
             }
         }
-        stream.SetIsModified(cell.abng());
-        stream.SetIsExpanded(cell.abol());
+        stream.SetIsModified(cell.IsLockedResolved());
+        stream.SetIsExpanded(cell.IsHoveredResolved());
         stream.SetIsDirty(cell.ReadOnlyEffective());
         stream.SetIsBusy(cell.FrozenEffective());
         stream.SetIsLocked(cell.EnabledEffective());
@@ -331,7 +331,7 @@ internal partial class EntryIndexer : IDisposable
         stream.SetMode(Formatter.ToLevelKind(cell.Border2()));
         // When abna is set, the shape kind comes from the function token instead of the cell's own
         // Kind.
-        if (!cell.abna)
+        if (!cell.kindIsDefault)
         {
             stream.SetAnchor(Formatter.ToShapeKind(cell.Kind()));
         }
@@ -377,9 +377,9 @@ internal partial class EntryIndexer : IDisposable
             {
                 stream.SetText(RenderSettings.Document().Settings().GetFormat(cell.Position()));
             }
-            else if (cell.abon() != null && cell.abon() != "")
+            else if (cell.get_Text() != null && cell.get_Text() != "")
             {
-                stream.SetText(cell.abon());
+                stream.SetText(cell.get_Text());
             }
         }
         stream.SetIndex(cell.Index2());

@@ -115,7 +115,7 @@ internal partial class ShapeLayout : IPropertyHolder
             return false;
         }
 
-        if (cell.IsHidden())
+        if (cell.get_Visible())
         {
             return true;
         }
@@ -286,13 +286,13 @@ internal partial class ShapeLayout : IPropertyHolder
         {
             if (cell.get_Formatter() == BorderKind2.Series)
             {
-                ChartSeriesGroup series = cell.get_Series();
+                ChartSeriesGroup series = cell.get_SeriesGroup();
                 if (series == null)
                 {
                     continue;
                 }
 
-                if (cell.IsHidden())
+                if (cell.get_Visible())
                 {
                     continue;
                 }
@@ -316,7 +316,7 @@ internal partial class ShapeLayout : IPropertyHolder
                 continue;
             }
 
-            if (cell.IsHidden())
+            if (cell.get_Visible())
             {
                 continue;
             }

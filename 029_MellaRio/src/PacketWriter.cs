@@ -78,7 +78,7 @@ internal class PacketWriter : PacketBase {
 			this.WriteAttributeEntry((FormulaRecord2)item);
 			return;
 		case ShapeKind.DropDown:
-			if (item.Context.aubk().eho())
+			if (item.Context.aubk().Flagged())
 			{
 				this.WriteItemList(item);
 			}

@@ -1631,11 +1631,11 @@ internal partial class PageSetup2
         picture.set_Link(null);
         stream.Close();
         picture.get_Context().aubf().axqi(50048, PropertyKind.String, (object)name);
-        picture.get_Context().aubk().ehn(ScaleMode.None);
-        picture.get_Context().aubk().ehw(0);
-        picture.get_Context().aubk().ehp(0);
-        picture.get_Context().aubk().ehv(picture.LastImagePart().anse());
-        picture.get_Context().aubk().ehy(picture.LastImagePart().ansn());
+        picture.get_Context().aubk().Kind(ScaleMode.None);
+        picture.get_Context().aubk().Index(0);
+        picture.get_Context().aubk().Level(0);
+        picture.get_Context().aubk().Span(picture.LastImagePart().anse());
+        picture.get_Context().aubk().Count(picture.LastImagePart().ansn());
         return picture;
     }
 

@@ -422,11 +422,11 @@ internal partial class RecordParser4
             else if (type == 61456)
             {
                 pos += 8;
-                shape.Context.aubk().ehn(ScaleMode.None);
-                shape.Context.aubk().ehw(0);
-                shape.Context.aubk().ehp(0);
-                shape.Context.aubk().ehv(BitConverter.ToInt32(recordData, pos));
-                shape.Context.aubk().ehy(BitConverter.ToInt32(recordData, pos + 4));
+                shape.Context.aubk().Kind(ScaleMode.None);
+                shape.Context.aubk().Index(0);
+                shape.Context.aubk().Level(0);
+                shape.Context.aubk().Span(BitConverter.ToInt32(recordData, pos));
+                shape.Context.aubk().Count(BitConverter.ToInt32(recordData, pos + 4));
                 pos += 8;
             }
             else

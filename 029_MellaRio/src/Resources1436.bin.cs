@@ -387,7 +387,7 @@ internal partial class SpreadsheetRecordReader
          return;
       case 1:
          target.Formula(formula);
-         target.arms = num2;
+         target.indexHint = num2;
          return;
       case 2:
          target.LowerBoundFormula(formula);

@@ -26,19 +26,19 @@ internal partial class ShapeCollection2 : CollectionBase
 		worksheet.Sorting().trq(context.StyledCell);
 		if (worksheet.PrintMode() == ErrorKind.spr5746)
 		{
-			context.StyledCell.get_Context().aubk().ehn(ScaleMode.spr3826);
-			context.StyledCell.get_Context().aubk().ehp(0);
-			context.StyledCell.get_Context().aubk().ehw(0);
-			context.StyledCell.get_Context().aubk().ehv(900);
-			context.StyledCell.get_Context().aubk().ehy(600);
+			context.StyledCell.get_Context().aubk().Kind(ScaleMode.spr3826);
+			context.StyledCell.get_Context().aubk().Level(0);
+			context.StyledCell.get_Context().aubk().Index(0);
+			context.StyledCell.get_Context().aubk().Span(900);
+			context.StyledCell.get_Context().aubk().Count(600);
 		}
 		else
 		{
-			context.StyledCell.get_Context().aubk().ehn(ScaleMode.spr3826);
-			context.StyledCell.get_Context().aubk().ehp(top);
-			context.StyledCell.get_Context().aubk().ehw(left);
-			context.StyledCell.get_Context().aubk().ehv(width);
-			context.StyledCell.get_Context().aubk().ehy(height);
+			context.StyledCell.get_Context().aubk().Kind(ScaleMode.spr3826);
+			context.StyledCell.get_Context().aubk().Level(top);
+			context.StyledCell.get_Context().aubk().Index(left);
+			context.StyledCell.get_Context().aubk().Span(width);
+			context.StyledCell.get_Context().aubk().Count(height);
 		}
 		return Count - 1;
 	}
@@ -51,11 +51,11 @@ internal partial class ShapeCollection2 : CollectionBase
 		worksheet.Sorting().trq(context.StyledCell);
 		if (worksheet.PrintMode() == ErrorKind.spr5746)
 		{
-			context.StyledCell.get_Context().aubk().ehn(ScaleMode.spr3826);
-			context.StyledCell.get_Context().aubk().ehp(0);
-			context.StyledCell.get_Context().aubk().ehw(0);
-			context.StyledCell.get_Context().aubk().ehv(900);
-			context.StyledCell.get_Context().aubk().ehy(600);
+			context.StyledCell.get_Context().aubk().Kind(ScaleMode.spr3826);
+			context.StyledCell.get_Context().aubk().Level(0);
+			context.StyledCell.get_Context().aubk().Index(0);
+			context.StyledCell.get_Context().aubk().Span(900);
+			context.StyledCell.get_Context().aubk().Count(600);
 		}
 		else
 		{

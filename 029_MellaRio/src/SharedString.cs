@@ -17,7 +17,7 @@ internal class SharedString : DrawingObject
     internal SharedString(ShapeCollection shapes, object value) : base(shapes, ShapeKind.ComboBox, shapes)
     {
         this.source = value;
-        get_Context().aubk().ehn(true);
+        get_Context().aubk().Flagged(true);
     }
     internal object Source()
     {

@@ -1798,13 +1798,13 @@ CollectEntries(System.Collections.ArrayList output)
                     if (tab.CurrentAdapter() == null || !tab.CurrentAdapter().HasAnyStateOrFormat())
                         continue;
                     format = tab.CurrentAdapter();
-                    if (!format.AutoSize() && format.GetSource() != null)
-                        format.SetSource(workbook.ResolveSource(format.GetSource()));
+                    if (!format.AutoSize() && format.Label() != null)
+                        format.Label(workbook.ResolveSource(format.Label()));
                 }
             }
             format = entry.PeekMergeRegion();
-            if (format != null && format.HasAnyStateOrFormat() && !format.AutoSize() && format.GetSource() != null)
-                format.SetSource(workbook.ResolveSource(format.GetSource()));
+            if (format != null && format.HasAnyStateOrFormat() && !format.AutoSize() && format.Label() != null)
+                format.Label(workbook.ResolveSource(format.Label()));
         }
     }
     internal void EncodeParsedData()
@@ -1832,7 +1832,7 @@ CollectEntries(System.Collections.ArrayList output)
                 entry.SetFormula((FormulaBase)((ParsedFormula)(object)entry.Formula).Clone());
             if (entry.UpperBoundFormula() != null)
                 entry.SetUpperBoundFormula((FormulaBase)((ParsedFormula)(object)entry.UpperBoundFormula()).Clone());
-            CellFormulaSettings settings = entry.GetPrimarySettings();
+            CellFormulaSettings settings = entry.PeekPrimaryFormulaSettings();
             if (settings != null)
             {
                 if (settings.ArrayFormula != null)
@@ -1840,7 +1840,7 @@ CollectEntries(System.Collections.ArrayList output)
                 if (settings.Formula != null)
                     settings.Formula = (FormulaBase)((ParsedFormula)(object)settings.Formula).Clone();
             }
-            settings = entry.GetSecondarySettings();
+            settings = entry.PeekSecondaryFormulaSettings();
             if (settings != null)
             {
                 if (settings.ArrayFormula != null)
@@ -1857,8 +1857,8 @@ CollectEntries(System.Collections.ArrayList output)
                     if (tab.CurrentAdapter() == null)
                         continue;
                     CellFormat3 format = tab.CurrentAdapter();
-                    if (format.Data != null)
-                        format.Data = RecordSerializer2.EncodeBlock(format.Data, -1, 0, 0, false);
+                    if (format.payloadData != null)
+                        format.payloadData = RecordSerializer2.EncodeBlock(format.payloadData, -1, 0, 0, false);
                 }
             }
         }
@@ -1888,7 +1888,7 @@ CollectEntries(System.Collections.ArrayList output)
                 entry.SetFormula((FormulaBase)((FormulaBuilder)(object)entry.Formula).CreateCopy());
             if (entry.UpperBoundFormula() != null)
                 entry.SetUpperBoundFormula((FormulaBase)((FormulaBuilder)(object)entry.UpperBoundFormula()).CreateCopy());
-            CellFormulaSettings settings = entry.GetPrimarySettings();
+            CellFormulaSettings settings = entry.PeekPrimaryFormulaSettings();
             if (settings != null)
             {
                 if (settings.ArrayFormula != null)
@@ -1896,7 +1896,7 @@ CollectEntries(System.Collections.ArrayList output)
                 if (settings.Formula != null)
                     settings.Formula = (FormulaBase)((FormulaBuilder)(object)settings.Formula).CreateCopy();
             }
-            settings = entry.GetSecondarySettings();
+            settings = entry.PeekSecondaryFormulaSettings();
             if (settings != null)
             {
                 if (settings.ArrayFormula != null)
@@ -1913,8 +1913,8 @@ CollectEntries(System.Collections.ArrayList output)
                     if (tab.CurrentAdapter() == null)
                         continue;
                     CellFormat3 format = tab.CurrentAdapter();
-                    if (format.Data != null)
-                        format.Data = StreamEncoder.EncodeRecords(format.Data, -1);
+                    if (format.payloadData != null)
+                        format.payloadData = StreamEncoder.EncodeRecords(format.payloadData, -1);
                 }
             }
         }

@@ -1155,7 +1155,7 @@ internal struct SheetLayout2
         for (int index = 0; index < cells.Count; index++)
         {
             TextCell cell = cells.ItemAt(index);
-            if (cell.IsHidden())
+            if (cell.get_Visible())
                 continue;
             SizeF size = TextMeasure.MeasureWrappedText(canvas, cell.get_Text(), layout.Metrics().CellFont(), box);
             size.Width += 2 * markerSize;
@@ -1294,7 +1294,7 @@ internal struct SheetLayout2
         }
         if (entry.get_Formatter() != BorderKind2.Series)
             return;
-        ChartSeriesGroup group = entry.GetSeries();
+        ChartSeriesGroup group = entry.get_SeriesGroup();
         if (group.HasFillKey())
         {
             float side = layout.GetPadding();

@@ -43,7 +43,7 @@ internal struct SheetPrinter
 			for (int i = 0; i < arrayList.Count - 1; i++)
 			{
 				TextCell spr2 = (TextCell)arrayList[i];
-				ChartSeriesGroup spr3 = spr2.GetSeriesGroup();
+				ChartSeriesGroup spr3 = spr2.get_SeriesGroup();
 				num += (float)spr3.cachedSize.Height;
 				LineStyleRenderer.DrawLineCoords(A_0, destinationRect.Left, num, destinationRect.Right, num, A_1.TextLayout());
 			}
@@ -85,7 +85,7 @@ internal struct SheetPrinter
 			for (int k = 0; k < arrayList.Count; k++)
 			{
 				TextCell spr4 = (TextCell)arrayList[k];
-				ChartSeriesGroup spr5 = spr4.GetSeriesGroup();
+				ChartSeriesGroup spr5 = spr4.get_SeriesGroup();
 				PointF location = new PointF((float)(destinationRect.Left + A_1.PreferredHeight()), num3 + A_1.PreferredWidth());
 				float width2 = spr5.cachedSize.Width;
 				float height2 = spr5.cachedSize.Height;
@@ -322,7 +322,7 @@ internal struct SheetPrinter
 		for (int num2 = 0; num2 < spr2.Count; num2++)
 		{
 			TextCell spr3 = spr2.FindByKey(num2);
-			ChartSeriesGroup spr4 = spr3.GetSeriesGroup();
+			ChartSeriesGroup spr4 = spr3.get_SeriesGroup();
 			string name = spr4.Name();
 			SizeF sizeF2 = TextMeasure.MeasureWrappedText(A_0, name, A_1.GetFont(), pre);
 			sizeF2.Width += 2 * A_1.PreferredHeight();

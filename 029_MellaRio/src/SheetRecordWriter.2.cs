@@ -238,7 +238,7 @@ internal partial class SheetRecordWriter
                     }
                 }
             }
-            entry.DisplayText = caption.ToString();
+            entry.cellText = caption.ToString();
             ArrayList parts = new ArrayList();
             ArrayList rowLabels = new ArrayList();
             for (int lineIndex = 0; lineIndex < context.Lines.Count; lineIndex++)

@@ -77,13 +77,13 @@ internal partial class SheetXmlWriter
         {
             this.WriteRows(writer, entry.StyleList());
         }
-        if (!isText && !isBasic && entry.PeekSecondaryFormula() != null && entry.SecondaryFormula().Kind() != ValueKind9.Empty)
+        if (!isText && !isBasic && entry.PeekSecondaryFormulaSettings() != null && entry.SecondaryFormulaSettings.Alignment != ValueKind9.Empty)
         {
-            this.WriteRecordGroups(writer, entry.SecondaryFormula());
+            this.WriteDataPoint(writer, entry.SecondaryFormulaSettings);
         }
-        if (isFormControl && entry.PeekPrimaryFormula() != null && entry.PrimaryFormula().Kind() != ValueKind9.Empty)
+        if (isFormControl && entry.PeekPrimaryFormulaSettings() != null && entry.PrimaryFormulaSettings.Alignment != ValueKind9.Empty)
         {
-            this.WriteRecordGroups(writer, entry.PrimaryFormula());
+            this.WriteDataPoint(writer, entry.PrimaryFormulaSettings);
         }
         if (isFormControl || isAutoShape)
         {

@@ -92,7 +92,7 @@ internal partial class SheetXmlWriter
                     }
 
                     bool hasKind = false;
-                    if (!item.IsKindSuppressed && item.Kind() != RecordKind3.Inherited)
+                    if (!item.kindIsDefault && item.Kind() != RecordKind3.Inherited)
                     {
                         string kindText = EnumTextConverter2.ParseToken(item.Kind(), functionId);
                         if (kindText != null)
@@ -138,7 +138,7 @@ internal partial class SheetXmlWriter
                 WriteCellValue(writer, display, false, mergeFormat.Index2(), mergeFormat);
             }
 
-            if (!mergeFormat.IsKindSuppressed)
+            if (!mergeFormat.kindIsDefault)
             {
                 string kindText = EnumTextConverter2.ParseToken(mergeFormat.Kind(), functionId);
                 if (kindText != null)
@@ -190,7 +190,7 @@ internal partial class SheetXmlWriter
             }
         }
 
-        if (item.IsCustomized || item.GetIsDirty())
+        if (item.isExplicit || item.GetIsDirty())
         {
             XmlTextWriter target = writer;
             string name = RecordTableEnumerator.b("{386.$&",11);
@@ -230,7 +230,7 @@ internal partial class SheetXmlWriter
                 WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), spill);
             }
 
-            if (item.IsCustomized)
+            if (item.isExplicit)
             {
                 string readOnly = item.ReadOnlyEffective() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11);
                 WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), readOnly);
@@ -240,7 +240,7 @@ internal partial class SheetXmlWriter
                 WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), RecordTableEnumerator.b("{386.$&",11));
             }
         }
-        else if (item.IsCustomized)
+        else if (item.isExplicit)
         {
             WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), RecordTableEnumerator.b("{386.$&",11));
         }

@@ -150,7 +150,7 @@ internal partial class SheetXmlWriter
             writer.WriteStartElement(RecordTableEnumerator.b("", 10), null);
             writer.WriteString(text.Substring(1));
             writer.WriteEndElement();
-            if (cell.Note != null)
+            if (cell.cellText != null)
             {
                 writer.WriteStartElement(RecordTableEnumerator.b("", 10), null);
                 writer.WriteStartElement(RecordTableEnumerator.b("", 10), null);
@@ -159,7 +159,7 @@ internal partial class SheetXmlWriter
                 writer.WriteStartElement(RecordTableEnumerator.b("", 10), null);
                 writer.WriteAttributeString(RecordTableEnumerator.b("", 10), RecordTableEnumerator.b("", 10));
                 writer.WriteStartElement(RecordTableEnumerator.b("", 10), null);
-                writer.WriteString(cell.Note);
+                writer.WriteString(cell.cellText);
                 writer.WriteEndElement();
                 writer.WriteEndElement();
                 writer.WriteEndElement();

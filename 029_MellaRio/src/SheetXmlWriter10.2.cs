@@ -174,9 +174,9 @@ internal partial class SheetXmlWriter10
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                 }
-                if (!rtf.MergeRegion().abna && rtf.MergeRegion().abom() != RecordKind3.Unknown)
+                if (!rtf.MergeRegion().kindIsDefault && rtf.MergeRegion().Kind() != RecordKind3.Unknown)
                 {
-                    token = EnumTextConverter2.ParseToken(rtf.MergeRegion().abom(), rtf.CurrentRecord().aiep());
+                    token = EnumTextConverter2.ParseToken(rtf.MergeRegion().Kind(), rtf.CurrentRecord().aiep());
                     if (token != null)
                     {
                         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, token);

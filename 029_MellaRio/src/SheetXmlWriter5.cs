@@ -1122,7 +1122,7 @@ internal partial class SheetXmlWriter5
         string result = "";
         for (int i = 0; i < series.Count; i++)
         {
-            string formula = series.ItemAt(i).GetFormula();
+            string formula = series.ItemAt(i).FormulaText;
             if (formula.IndexOf(RecordTableEnumerator.b("", 11)) >= 0)
             {
                 string reference = formula.Substring(1).Replace(RecordTableEnumerator.b("", 11), "");

@@ -930,13 +930,13 @@ internal class SpreadsheetHelpers
         int max = colNum - 1;
         for (int j = 0; j < max; j++)
         {
-            if (!IsNoneCategory(brk.aicp(j).aroy().Kind()))
+            if (!IsNoneCategory(brk.aicp(j).CurrentRecord().Kind()))
             {
                 continue;
             }
             for (int k = max; k > j; k--)
             {
-                if (!IsNoneCategory(brk.aicp(k).aroy().Kind()))
+                if (!IsNoneCategory(brk.aicp(k).CurrentRecord().Kind()))
                 {
                     continue;
                 }

@@ -176,7 +176,7 @@ internal partial class SpreadsheetRecordReader
 				{
 					string text = ReadString();
 					if (entry.CellValue() != null)
-						entry.TextValue = text;
+						entry.cellText = text;
 					else
 						entry.CellValue(text);
 					break;
@@ -340,7 +340,7 @@ internal partial class SpreadsheetRecordReader
 				return;
 		}
 
-		CellFormulaSettings settings = vertical ? owner.GetVerticalSettings() : owner.GetHorizontalSettings();
+		CellFormulaSettings settings = vertical ? owner.SecondaryFormulaSettings : owner.PrimaryFormulaSettings;
 		if (state != null)
 		{
 			state.Payload = settings;

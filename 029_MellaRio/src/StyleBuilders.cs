@@ -756,7 +756,7 @@ internal class StyleBuilders
     {
         format.Rules().SetSize(source.Rules().Size());
         format.Rules().SetFontName(source.Rules().FontName(), ConnectorKind2.Minor);
-        format.Rules().SetFamily(source.Rules().Family());
+        format.Rules().SetFamily(source.Rules().FontFamily);
         format.Rules().FontColor.SetColor(FormulaErrorKind.Theme, themeIndex);
         format.SetApplied(RecordKind4.Font);
     }

@@ -147,7 +147,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildGreyFilledBorderedStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Italic = true;
+		style.Rules().SetIsItalic(true);
 		style.VerticalAlignment(ItemKind.Hair);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(192, 192, 192));

@@ -375,10 +375,10 @@ internal class StyledCell2 : TextBlock2
                 return;
             }
         }
-        format.abme = leadingBytes;
+        format.rawData = leadingBytes;
         CopyCommonProperties(format, false, false);
         format.Text2(Text);
-        format.abmm = Payload;
+        format.payloadData = Payload;
         // Bit 16 controls visibility and bit 64 controls locking, the same bits CopyTo uses for
         // auto sizing and text suppression.
         format.Visible(!((flags & 16) == 0));
@@ -430,7 +430,7 @@ internal class StyledCell2 : TextBlock2
                 format.Position(index);
             }
         }
-        format.abom(flagged);
+        format.SetHoveredRaw(flagged);
         // When the cursor flag is set, a non-zero scope byte supplies the protection flags: bit 1
         // locked, 2 editable, 4 enabled, 8 read-only, 16 required. A scope of zero falls back to
         // element flag bits 4, 4096, 8192 and 16384.
@@ -477,7 +477,7 @@ internal class StyledCell2 : TextBlock2
                 }
             }
         }
-        else if (!format.abmy)
+        else if (!format.isExplicit)
         {
             format.ApplyFlag(ShadowType.Enabled, !((flags & 4) == 0));
             format.ApplyFlag(ShadowType.ReadOnly, !((flags & 4096) == 0));
@@ -535,13 +535,13 @@ internal class StyledCell2 : TextBlock2
                 format.Position(index);
             }
         }
-        format.abnj(flagged);
+        format.SetHovered(flagged);
         // Unlike WriteSection, a zero scope here clears all five protection flags rather than
         // falling back to the element flags.
         if (Cursor.ftp)
         {
             byte scope = Cursor.Scope;
-            format.aboc(!((scope & 1) == 0));
+            format.SetTransparent(!((scope & 1) == 0));
             format.Editable(!((scope & 2) == 0));
             format.Enabled2(!((scope & 4) == 0));
             format.ReadOnly2(!((scope & 8) == 0));
@@ -568,7 +568,7 @@ internal class StyledCell2 : TextBlock2
                 }
             }
         }
-        else if (format.abmy)
+        else if (format.isExplicit)
         {
             format.Enabled2(!((flags & 4) == 0));
             format.ReadOnly2(!((flags & 4096) == 0));
@@ -665,9 +665,9 @@ internal class StyledCell2 : TextBlock2
         {
             // The source label wins over its position when non-empty, matching the rule
             // WriteSection uses.
-            if (!string.IsNullOrEmpty(source.abon()))
+            if (!string.IsNullOrEmpty(source.get_Text()))
             {
-                destination.Label(source.abon());
+                destination.Label(source.get_Text());
             }
             else
             {
@@ -678,7 +678,7 @@ internal class StyledCell2 : TextBlock2
         destination.Alignment(source.Alignment());
         destination.VerticalAlignment(source.VerticalAlignment());
         destination.Style(source.Style());
-        if (source.abmy)
+        if (source.isExplicit)
         {
             if (source.EnabledEffective())
             {
@@ -688,7 +688,7 @@ internal class StyledCell2 : TextBlock2
             {
                 destination.ReadOnly2(true);
             }
-            if (source.abng())
+            if (source.IsLockedResolved())
             {
                 destination.Editable(true);
             }

@@ -285,7 +285,7 @@ internal class TabState
 			if (context.PeekMergeRegion() != null)
 			{
 				adapter.CopyFrom(context.MergeRegion());
-				adapter.abmy = false;
+				adapter.isExplicit = false;
 			}
 		}
 		return adapter;

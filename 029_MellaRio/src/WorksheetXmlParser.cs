@@ -466,29 +466,29 @@ internal class WorksheetXmlParser
                         }
                         if (cellStyle.DisplayMode != (RecordKind3)8)
                         {
-                            cell.MergeRegion().abni(cellStyle.DisplayMode);
+                            cell.MergeRegion().SetKindInternal(cellStyle.DisplayMode);
                         }
                         cell.MergeRegion().abnj(cellStyle.Appearance);
                         if (cellStyle.IsReadOnly)
                         {
-                            cell.MergeRegion().abom(true);
+                            cell.MergeRegion().SetHoveredRaw(true);
                         }
                         if (cellStyle.IsArchived)
                         {
-                            cell.MergeRegion().abnj((ShadowType)5, true);
+                            cell.MergeRegion().ApplyFlag((ShadowType)5, true);
                         }
                         if (cellStyle.Prefix == "")
                         {
-                            cell.MergeRegion().abnj((ShadowType)1, true);
-                            cell.MergeRegion().abnj((ShadowType)2, true);
+                            cell.MergeRegion().ApplyFlag((ShadowType)1, true);
+                            cell.MergeRegion().ApplyFlag((ShadowType)2, true);
                         }
                         else if (cellStyle.Prefix == "")
                         {
-                            cell.MergeRegion().abnj((ShadowType)1, true);
+                            cell.MergeRegion().ApplyFlag((ShadowType)1, true);
                         }
                         else if (cellStyle.Prefix == "")
                         {
-                            cell.MergeRegion().abnj((ShadowType)2, true);
+                            cell.MergeRegion().ApplyFlag((ShadowType)2, true);
                         }
                     }
                     this.ReadCellFormat(element.ChildNodes, target, cell, cellStyle);

@@ -21,7 +21,7 @@ internal partial class WorksheetXmlReader2
 						text = A_0.ReadElementString();
 						if (A_1.CellValue() != null)
 						{
-							A_1.armm = text;
+							A_1.cellText = text;
 						}
 						else
 						{
@@ -139,19 +139,19 @@ internal partial class WorksheetXmlReader2
 			return;
 		}
 		A_1.SetAutoSized(true);
-		if (!relationships.pum().BuildDisplay().viv((RecordKind4)17))
+		if (!relationships.pum().BuildDisplay().ShouldNotify((RecordKind4)17))
 		{
 			A_1.BuildDisplay().vjc(true);
 		}
-		if (relationships.pum().BuildDisplay().viv((RecordKind4)12))
+		if (relationships.pum().BuildDisplay().ShouldNotify((RecordKind4)12))
 		{
-			A_1.BuildDisplay().vjb(relationships.pum().BuildDisplay().vjo() * 1.2);
+			A_1.BuildDisplay().SetSize(relationships.pum().BuildDisplay().Size() * 1.2);
 			return;
 		}
 		int num = relationships.ptc();
 		if (num == -1 || num == 2)
 		{
-			A_1.BuildDisplay().vjb(18.0);
+			A_1.BuildDisplay().SetSize(18.0);
 			return;
 		}
 		switch (num)
@@ -164,11 +164,11 @@ internal partial class WorksheetXmlReader2
 		case 46:
 		case 47:
 		case 48:
-			A_1.BuildDisplay().vjb(18.0);
+			A_1.BuildDisplay().SetSize(18.0);
 			A_1.BuildDisplay().viv(Color.White);
 			return;
 		}
-		A_1.BuildDisplay().vjb(18.0);
+		A_1.BuildDisplay().SetSize(18.0);
 	}
 
 	private string ReadStringValue(XmlTextReader A_0)

@@ -230,12 +230,12 @@ internal partial class WorksheetXmlReader2
 			{
 				CellEntry entry = ReadSheet(reader, options);
 
-				if (entry.Order == -1)
+				if (entry.linkIndex == -1)
 				{
-					entry.Order = order;
+					entry.linkIndex = order;
 				}
 
-				order = entry.Order;
+				order = entry.linkIndex;
 				entries.Add(entry);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.Decode("", 1))
@@ -308,7 +308,7 @@ internal partial class WorksheetXmlReader2
 			{
 				first = entry;
 			}
-			else if (entry.Order < first.Order)
+			else if (entry.linkIndex < first.linkIndex)
 			{
 				first = entry;
 			}

@@ -221,13 +221,13 @@ internal partial class WorksheetXmlReader2
     private void ReadConditionalFormat(XmlTextReader reader, CellEntry entry)
     {
         CellFormulaSettings settings = null;
-        if (entry.arpm() != null)
+        if (entry.PeekSecondaryFormulaSettings() != null)
         {
-            settings = entry.aroc();
+            settings = entry.PrimaryFormulaSettings;
         }
         else
         {
-            settings = entry.arpl();
+            settings = entry.SecondaryFormulaSettings;
         }
 
         reader.Read();
@@ -245,11 +245,11 @@ internal partial class WorksheetXmlReader2
                 string kind = ReadStringValue(reader);
                 if (kind == "1")
                 {
-                    settings = entry.arpl();
+                    settings = entry.SecondaryFormulaSettings;
                 }
                 else
                 {
-                    settings = entry.aroc();
+                    settings = entry.PrimaryFormulaSettings;
                 }
             }
             else if (reader.LocalName == "refersTo")

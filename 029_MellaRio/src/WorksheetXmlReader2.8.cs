@@ -111,7 +111,7 @@ internal partial class WorksheetXmlReader2
       {
         value = ReadStringValue(reader);
         if (value != null)
-          format.abom(!(value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10)));
+          format.SetHoveredRaw(!(value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10)));
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {

@@ -68,7 +68,7 @@ internal partial class WorksheetXmlReader2
                 string value = this.ReadStringValue(reader);
                 if (value != null && format != null)
                 {
-                    format.Editable3(value != RecordTableEnumerator.Decrypt("", key));
+                    format.Editable2(value != RecordTableEnumerator.Decrypt("", key));
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))

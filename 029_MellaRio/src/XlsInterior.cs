@@ -52,7 +52,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 	{
 		get
 		{
-			return this.format.GetPatternColor();
+			return this.format.PatternColor;
 		}
 		set
 		{
@@ -70,7 +70,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 	{
 		get
 		{
-			return this.format.GetKnownColor();
+			return this.format.KnownColor;
 		}
 		set
 		{
@@ -79,7 +79,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 			{
 				this.SetPattern(ExcelPatternType.Solid);
 			}
-			this.format.SetKnownColor(value);
+			this.format.KnownColor = value;
 			this.EndUpdate();
 		}
 	}
@@ -88,7 +88,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 	{
 		get
 		{
-			return this.format.GetColor();
+			return this.format.Color;
 		}
 		set
 		{
@@ -97,7 +97,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 			{
 				this.SetPattern(ExcelPatternType.Solid);
 			}
-			this.format.SetColor(value);
+			this.format.SetFillColor(value);
 			this.EndUpdate();
 		}
 	}
@@ -135,7 +135,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 			else
 			{
 				this.gradient = null;
-				this.format.SetGradient((IGradient)null);
+				this.format.SetFillGradient((IGradient)null);
 			}
 			this.EndUpdate();
 		}
@@ -170,7 +170,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 	private void OnGradientChanged(object sender, EventArgs e)
 	{
 		this.BeginUpdate();
-		this.format.SetGradient((IGradient)this.gradient.ShapeFill());
+		this.format.SetFillGradient((IGradient)this.gradient.ShapeFill());
 		this.EndUpdate();
 	}
 
@@ -186,7 +186,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 		this.gradient = new GradientShapeFill(shapeFill);
 		this.gradient.AddChanged(new EventHandler(this.OnGradientChanged));
 		this.BeginUpdate();
-		this.format.SetGradient((IGradient)this.gradient.ShapeFill());
+		this.format.SetFillGradient((IGradient)this.gradient.ShapeFill());
 		this.EndUpdate();
 	}
 

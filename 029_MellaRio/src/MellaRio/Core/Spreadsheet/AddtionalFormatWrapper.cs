@@ -768,7 +768,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (m_interior == null)
                 {
                     m_interior = new XlsInterior(m_format);
-                    m_interior.AfterChangeEvent += InnerInterior_AfterChange;
+                    m_interior.AddChanged(InnerInterior_AfterChange);
                 }
                 BeforeRead();
                 return m_interior;
