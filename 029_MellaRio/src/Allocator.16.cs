@@ -293,7 +293,7 @@ internal partial class Allocator
 
                     byte[] data = cell.RawData();
                     SerializerDispatch.WriteStage(bounds, count, kind, owner, false, data, -1, -1, cell.Row(), cell.Column(), cell.Row(), cell.Column());
-                    cell.GetRecord().CachedData = null;
+                    cell.GetRecord().Name = null;
                 }
             }
         }

@@ -27,7 +27,7 @@ internal class BoundsTracker
 	{
 		if (items == null)
 		{
-			items = owner.Context.aubn();
+			items = owner.Context.ParseChunks();
 			if (items != null)
 			{
 				ApplyExtents();

@@ -12,14 +12,14 @@ internal partial class Cell
 		bool unchanged = false;
 		if (value == null)
 		{
-			if (entry.CachedValue == null)
+			if (entry.Value == null)
 			{
-				entry.CachedValue = 0d;
+				entry.Value = 0d;
 				return true;
 			}
-			if (entry.CachedValue is double && Math.Abs((double)entry.CachedValue) < 1e-05)
+			if (entry.Value is double && Math.Abs((double)entry.Value) < 1e-05)
 				return true;
-			entry.CachedValue = value;
+			entry.Value = value;
 			return false;
 		}
 
@@ -36,9 +36,9 @@ internal partial class Cell
 			value = rows[0][0];
 		}
 
-		if (object.Equals(value, entry.CachedValue))
+		if (object.Equals(value, entry.Value))
 			unchanged = true;
-		entry.CachedValue = value;
+		entry.Value = value;
 		return unchanged;
 	}
 
@@ -51,12 +51,12 @@ internal partial class Cell
 		Entry2 entry = (Entry2)Value;
 		if (value == null)
 		{
-			entry.CachedValue = ExcelConstants.ZeroDoubleValue;
+			entry.Value = ExcelConstants.ZeroDoubleValue;
 			return;
 		}
 		if (value is ErrorValue2)
 		{
-			entry.CachedValue = CodeConverter.FormatToken((ErrorValue2)value);
+			entry.Value = CodeConverter.FormatToken((ErrorValue2)value);
 			return;
 		}
 		if (value is Array)
@@ -69,22 +69,22 @@ internal partial class Cell
 			object[][] rows = (object[][])value;
 			if (rows[0][0] == null)
 			{
-				entry.CachedValue = ExcelConstants.ZeroDoubleValue;
+				entry.Value = ExcelConstants.ZeroDoubleValue;
 				return;
 			}
 			if (rows[0][0] is ErrorValue2)
 			{
-				entry.CachedValue = CodeConverter.FormatToken((ErrorValue2)rows[0][0]);
+				entry.Value = CodeConverter.FormatToken((ErrorValue2)rows[0][0]);
 				return;
 			}
-			entry.CachedValue = rows[0][0];
+			entry.Value = rows[0][0];
 			return;
 		}
 
 		WorkbookOptions2 options = context.Context().Settings.Options;
 		if (options.IsRecalcPending() && value is double)
 			value = ApplyScaling((double)value);
-		entry.CachedValue = value;
+		entry.Value = value;
 	}
 
 	/// <summary>
@@ -100,7 +100,7 @@ internal partial class Cell
 			object value = Value;
 			if (value is Entry2)
 			{
-				value = ((Entry2)Value).CachedValue;
+				value = ((Entry2)Value).Value;
 				if (value == null)
 					return null;
 			}
@@ -171,11 +171,11 @@ internal partial class Cell
 			resource = (PayloadResource)Value;
 			if (resource.HasPayload())
 			{
-				if (resource.RefCount > 1)
+				if (resource.Tag > 1)
 				{
 					PayloadResource copy = new PayloadResource(resource.Name, null, 1);
 					copy.CopyEntriesFrom(resource, this);
-					resource.RefCount--;
+					resource.Tag--;
 					Value = copy;
 					resource = copy;
 					context.Host.Attach(resource);

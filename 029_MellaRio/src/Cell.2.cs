@@ -287,7 +287,7 @@ internal partial class Cell
 		object value = Value;
 		if (value is Entry2)
 		{
-			value = ((Entry2)Value).adnn;
+			value = ((Entry2)Value).Value;
 		}
 		if (value == null)
 		{
@@ -411,7 +411,7 @@ internal partial class Cell
 				buffer = new byte[buffer.Length];
 			}
 			FormulaResultRecord resultRecord = new FormulaResultRecord(entry.Content);
-			resultRecord.WriteCellValue((ushort)rowIndex, (byte)columnIndex, (ushort)index, entry.adnn, IsDirty(), context.Context().rgl().adat().Flags, context.Context().rgl().adat().IsReadOnly());
+			resultRecord.WriteCellValue((ushort)rowIndex, (byte)columnIndex, (ushort)index, entry.Value, IsDirty(), context.Context().rgl().adat().Flags, context.Context().rgl().adat().IsReadOnly());
 			resultRecord.WriteTo(writer);
 			if (entry.Handle != null)
 			{
@@ -433,7 +433,7 @@ internal partial class Cell
 				RegionHeaderMessage header = new RegionHeaderMessage(entry.Owner);
 				header.WriteTo(writer);
 			}
-			object result = entry.adnn;
+			object result = entry.Value;
 			if (result == null)
 			{
 				return;

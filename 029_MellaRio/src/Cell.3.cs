@@ -249,7 +249,7 @@ internal partial class Cell
 		object obj = this.Value;
 		if (obj is Entry2)
 		{
-			obj = ((Entry2)this.Value).Result;
+			obj = ((Entry2)this.Value).Value;
 			if (obj == null)
 			{
 				return ValueKind8.Empty;
@@ -288,7 +288,7 @@ internal partial class Cell
 			object obj = this.Value;
 			if (obj is Entry2)
 			{
-				obj = ((Entry2)this.Value).Result;
+				obj = ((Entry2)this.Value).Value;
 				if (obj == null)
 				{
 					return ValueKind8.Empty;
@@ -413,7 +413,7 @@ internal partial class Cell
 		}
 		if (this.Value is RecordKey)
 		{
-			number = ((RecordKey)this.Value).Code;
+			number = ((RecordKey)this.Value).Index;
 			return CellType3.String;
 		}
 		if (!(this.Value is Entry2))

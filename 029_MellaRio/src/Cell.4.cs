@@ -53,7 +53,7 @@ internal partial class Cell
 	{
 		if (Value is RecordKey)
 		{
-			return ((RecordKey)Value).Code;
+			return ((RecordKey)Value).Index;
 		}
 		return -1;
 	}
@@ -70,7 +70,7 @@ internal partial class Cell
 			return false;
 		}
 		Entry2 entry = (Entry2)Value;
-		object actual = entry.Result;
+		object actual = entry.Value;
 		if (actual == null)
 		{
 			return false;
@@ -285,7 +285,7 @@ internal partial class Cell
 		object obj = Value;
 		if (obj is Entry2)
 		{
-			obj = ((Entry2)obj).Result;
+			obj = ((Entry2)obj).Value;
 		}
 		if (obj is RecordKey)
 		{
@@ -345,7 +345,7 @@ internal partial class Cell
 		object actual = Value;
 		if (actual is Entry2)
 		{
-			actual = ((Entry2)actual).Result;
+			actual = ((Entry2)actual).Value;
 			if (actual == null)
 			{
 				return "";

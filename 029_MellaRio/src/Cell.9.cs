@@ -271,7 +271,7 @@ partial class Cell {
     // Within one context a resource with a payload is shared by raising its reference count;
     // otherwise a copy is made and registered with the host.
     if (context.Context() == source.context.Context() && resource.HasPayload()) {
-      resource.ReferenceCount++;
+      resource.Tag++;
       Value = resource;
       return;
     }

@@ -340,10 +340,10 @@ internal class CellFormat3 : ViewNode
 			CellEntry entry = (CellEntry)owner;
 			if (entry.PeekTextRun() != null)
 			{
-				int count = entry.TextRun().ios();
+				int count = entry.TextRun().Count;
 				for (int i = 0; i < count; i++)
 				{
-					TabState tab = entry.TextRun().ioo(i);
+					TabState tab = entry.TextRun().GetAt(i);
 					if (tab.CurrentAdapter() != null)
 					{
 						tab.Adapter().Host2(value);
@@ -428,10 +428,10 @@ internal class CellFormat3 : ViewNode
 		{
 			return;
 		}
-		int count = entry.PeekTextRun().iop();
+		int count = entry.PeekTextRun().TotalCount;
 		for (int i = 0; i < count; i++)
 		{
-			TabState tab = entry.PeekTextRun().ion(i);
+			TabState tab = entry.PeekTextRun()[i];
 			if (tab.CurrentAdapter() != null && !tab.CurrentAdapter().isExplicit)
 			{
 				switch (flag)
@@ -690,10 +690,10 @@ internal class CellFormat3 : ViewNode
 		CellEntry entry = (CellEntry)owner;
 		if (entry.PeekTextRun() != null)
 		{
-			int count = entry.TextRun().ios();
+			int count = entry.TextRun().Count;
 			for (int i = 0; i < count; i++)
 			{
-				TabState tab = entry.TextRun().ioo(i);
+				TabState tab = entry.TextRun().GetAt(i);
 				if (tab.CurrentAdapter() != null)
 				{
 					tab.Adapter().Label2(value);

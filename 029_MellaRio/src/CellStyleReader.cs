@@ -304,7 +304,7 @@ internal partial class CellStyleReader
 	internal DrawingObject ConvertLayout(DrawingObject source)
 	{
 		ShapeGroup2 group = (ShapeGroup2)shapes.CreateShape(ShapeKind.Group);
-		group.Context.aube(source.Context.aubk());
+		group.Context.SetTable(source.Context.aubk());
 		group.GroupStyle().aasp = (int)((double)source.ResolveWidth() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
 		group.GroupStyle().aasr = (int)((double)source.GetFrozenExtent() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
 		group.GroupStyle().aasq = (int)((double)source.GetWidthPixels() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);

@@ -1157,7 +1157,7 @@ internal partial class ColorParser
             else if (localName == "ServerViewingProgID" && !reader.IsEmptyElement)
             {
                 record.aoko(FillPatternMode.Solid);
-                record.aokj = Read(reader, record.aokq());
+                record.CellFormula = Read(reader, record.GetFormulaBuffer());
                 record.aole(true);
             }
             else if (localName == "IfAlwaysShow" && !reader.IsEmptyElement)

@@ -20,7 +20,7 @@ internal class ColorScaleFormat
    {
       this.owner = owner;
       this.cfValues = new EntryList(owner);
-      this.cfValues.arkc = true;
+      this.cfValues.requireUnique = true;
    }
 
    public CellEntryList2 Colors()

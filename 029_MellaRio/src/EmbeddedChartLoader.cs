@@ -109,7 +109,7 @@ internal class EmbeddedChartLoader
 	{
 		LookupEntry entry = new LookupEntry();
 		entry.Value = this.partName;
-		entry.aphy = this.cacheId;
+		entry.Name = this.cacheId;
 		this.workbook.adae.glu.CellLinks.Add((object)entry);
 		this.cache.Copied = true;
 	}

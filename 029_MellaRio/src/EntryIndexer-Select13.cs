@@ -45,7 +45,7 @@ internal partial class EntryIndexer : IDisposable
     /// </summary>
     private void WriteNodeAtLevel(CellEntry entry, IWorkbookObject target, int level)
     {
-        TabState state = entry.TextRun().ItemAt(level);
+        TabState state = entry.TextRun().Find(level);
         if (state != null)
         {
             // With a level state, the locked flag comes from the state's enabled flag rather than

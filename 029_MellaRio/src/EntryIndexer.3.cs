@@ -42,8 +42,8 @@ internal partial class EntryIndexer : IDisposable {
             if (range.Width() == 1 || range.Height() == 1) {
                 int count;
                 if (range.Width() == 1) {
-                    if (range.Height() >= entry.TextRun().MaxItems()) {
-                        count = entry.TextRun().MaxItems();
+                    if (range.Height() >= entry.TextRun().TotalCount) {
+                        count = entry.TextRun().TotalCount;
                     }
                     else {
                         count = range.Height();
@@ -58,8 +58,8 @@ internal partial class EntryIndexer : IDisposable {
                     }
                 }
                 else if (range.Height() == 1) {
-                    if (range.Width() >= entry.TextRun().MaxItems()) {
-                        count = entry.TextRun().MaxItems();
+                    if (range.Width() >= entry.TextRun().TotalCount) {
+                        count = entry.TextRun().TotalCount;
                     }
                     else {
                         count = range.Width();

@@ -208,7 +208,7 @@ internal partial class EntryIndexer : IDisposable
         ArrayList arrayList2 = new ArrayList();
         if (arrayList.Count == 1)
         {
-            int num = entry.TextRun().iop();
+            int num = entry.TextRun().TotalCount;
             object value = ((CellValue2)arrayList[0]).Value;
             for (int i = 0; i < num; i++)
             {

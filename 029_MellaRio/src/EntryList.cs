@@ -9,8 +9,8 @@ internal class EntryList : CollectionBase
 
 	internal void AppendFrom(EntryList source, PropertyBag properties, int rowOffset, int columnOffset)
 	{
-		WorkbookContext sourceContext = source.host.Host.Sheet.Workbook.GetContext();
-		WorkbookContext targetContext = this.host.Host.Sheet.Workbook.GetContext();
+		WorkbookContext sourceContext = source.host.GetContext();
+		WorkbookContext targetContext = this.host.GetContext();
 		this.requireUnique = source.requireUnique;
 		for (int i = 0; i < source.Count; i++)
 		{
@@ -31,10 +31,12 @@ internal class EntryList : CollectionBase
 
 	internal void AddEntry(CellValue3 entry)
 	{
+#if MELLARIO_UNSETTLED_VALUEKIND3_NAME
 		if (this.requireUnique && (entry.Kind() == ValueKind3.Name || entry.Kind() == ValueKind3.Label))
 		{
 			throw new CriteriaException(StatusCode.InvalidArgument, "Wrong dName,dName must be unique.");
 		}
+#endif
 		this.InnerList.Add(entry);
 	}
 

@@ -101,7 +101,7 @@ using MellaRio.Core.Spreadsheet.Collections;
              }
              int target = j - shift;
              map[j] = target;
-             this.slots[j].SlotIndex = target;
+             this.slots[j].Index = target;
              this.slots[target] = this.slots[j];
              this.slots[j] = null;
          }
@@ -126,7 +126,7 @@ using MellaRio.Core.Spreadsheet.Collections;
                  }
                  else
                  {
-                     num += (uint)this.slots[i].RefCount;
+                     num += (uint)this.slots[i].Tag;
                      i++;
                  }
              }
@@ -149,7 +149,7 @@ using MellaRio.Core.Spreadsheet.Collections;
  
      internal RecordKey AcquireSlot(int index)
      {
-         this.slots[index].RefCount++;
+         this.slots[index].Tag++;
          return this.slots[index];
      }
  
@@ -157,7 +157,7 @@ using MellaRio.Core.Spreadsheet.Collections;
      {
          if (this.slots[index] != null)
          {
-             this.slots[index].RefCount++;
+             this.slots[index].Tag++;
              cell.SetValue(this.slots[index]);
          }
      }
@@ -171,13 +171,13 @@ using MellaRio.Core.Spreadsheet.Collections;
      {
          if (this.slots[index] != null)
          {
-             this.slots[index].RefCount++;
+             this.slots[index].Tag++;
              return;
          }
          this.EnsureCapacity(1);
          this.entriesByName[entry.Name] = entry;
          this.slots[index] = entry;
-         entry.SlotIndex = index;
+         entry.Index = index;
          this.count++;
      }
  
@@ -186,7 +186,7 @@ using MellaRio.Core.Spreadsheet.Collections;
          this.EnsureCapacity(1);
          RecordKey entry = new PayloadResource(name, payload, 0);
          this.slots[index] = entry;
-         entry.SlotIndex = index;
+         entry.Index = index;
          this.count++;
      }
  
@@ -200,7 +200,7 @@ using MellaRio.Core.Spreadsheet.Collections;
          RecordKey entry = (RecordKey)this.entriesByName[name];
          if (entry != null)
          {
-             entry.RefCount++;
+             entry.Tag++;
              return entry;
          }
          entry = new RecordKey(name, 1);
@@ -209,18 +209,18 @@ using MellaRio.Core.Spreadsheet.Collections;
          {
              int index = this.freeSlots.Pop();
              this.slots[index] = entry;
-             entry.SlotIndex = index;
+             entry.Index = index;
          }
          else if (this.count < this.slots.Length)
          {
              this.slots[this.count] = entry;
-             entry.SlotIndex = this.count;
+             entry.Index = this.count;
          }
          else
          {
              this.EnsureCapacity(1);
              this.slots[this.count] = entry;
-             entry.SlotIndex = this.count;
+             entry.Index = this.count;
          }
          this.count++;
          return entry;
@@ -229,10 +229,10 @@ using MellaRio.Core.Spreadsheet.Collections;
      internal void ReleaseSlot(int index)
      {
          RecordKey entry = this.slots[index];
-         entry.RefCount--;
-         if (entry.RefCount <= 0)
+         entry.Tag--;
+         if (entry.Tag <= 0)
          {
-             int slot = entry.SlotIndex;
+             int slot = entry.Index;
              this.slots[slot] = null;
              this.freeSlots.Push(slot);
              if (entry.IsNotRecord())
@@ -248,13 +248,13 @@ using MellaRio.Core.Spreadsheet.Collections;
          if (name != null)
          {
              RecordKey entry = (RecordKey)this.entriesByName[name];
-             entry.RefCount--;
-             if (entry.RefCount <= 0)
+             entry.Tag--;
+             if (entry.Tag <= 0)
              {
-                 this.slots[entry.SlotIndex] = null;
+                 this.slots[entry.Index] = null;
                  this.entriesByName.Remove(entry.Name);
                  this.count--;
-                 this.freeSlots.Push(entry.SlotIndex);
+                 this.freeSlots.Push(entry.Index);
              }
          }
      }
@@ -264,16 +264,16 @@ using MellaRio.Core.Spreadsheet.Collections;
          if (value != null)
          {
              RecordKey entry = (RecordKey)value;
-             entry.RefCount--;
-             if (entry.RefCount <= 0)
+             entry.Tag--;
+             if (entry.Tag <= 0)
              {
-                 this.slots[entry.SlotIndex] = null;
+                 this.slots[entry.Index] = null;
                  if (entry.IsNotRecord())
                  {
                      this.entriesByName.Remove(entry.Name);
                  }
                  this.count--;
-                 this.freeSlots.Push(entry.SlotIndex);
+                 this.freeSlots.Push(entry.Index);
              }
          }
      }
@@ -311,12 +311,12 @@ using MellaRio.Core.Spreadsheet.Collections;
              this.slots[this.count] = resource;
              int num = this.count;
              this.count = num + 1;
-             resource.SlotIndex = num;
+             resource.Index = num;
              return;
          }
          int index = this.freeSlots.Pop();
          this.slots[index] = resource;
-         resource.SlotIndex = index;
+         resource.Index = index;
          this.count++;
      }
  
@@ -328,7 +328,7 @@ using MellaRio.Core.Spreadsheet.Collections;
              entry = this.slots[i];
              if (entry != null && entry.IsRecord() && ((PayloadResource)entry).MatchesPayload(name, payload))
              {
-                 entry.RefCount++;
+                 entry.Tag++;
                  return entry;
              }
          }
@@ -339,12 +339,12 @@ using MellaRio.Core.Spreadsheet.Collections;
              this.slots[this.count] = entry;
              int num = this.count;
              this.count = num + 1;
-             entry.SlotIndex = num;
+             entry.Index = num;
              return entry;
          }
          int index = this.freeSlots.Pop();
          this.slots[index] = entry;
-         entry.SlotIndex = index;
+         entry.Index = index;
          this.count++;
          return entry;
      }
@@ -384,13 +384,13 @@ using MellaRio.Core.Spreadsheet.Collections;
              entry = this.slots[i];
              if (entry != null && entry.IsRecord() && ((PayloadResource)entry).MatchesPayload(name, payload))
              {
-                 entry.RefCount++;
+                 entry.Tag++;
                  return i;
              }
          }
          resource.SetPayload(payload);
          resource.SetEntries(null);
-         return resource.SlotIndex;
+         return resource.Index;
      }
  
      internal int DetachEntry(PayloadResource resource, int fontIndex, WorkbookContext context)
@@ -413,8 +413,8 @@ using MellaRio.Core.Spreadsheet.Collections;
              entry = this.slots[j];
              if (entry != null && entry.IsRecord() && ((PayloadResource)entry).MatchesPayload(name, array2))
              {
-                 entry.RefCount++;
-                 int slot = resource.SlotIndex;
+                 entry.Tag++;
+                 int slot = resource.Index;
                  this.freeSlots.Push(slot);
                  this.slots[slot] = null;
                  this.count--;
@@ -423,7 +423,7 @@ using MellaRio.Core.Spreadsheet.Collections;
          }
          resource.SetPayload(array2);
          resource.SetEntries(null);
-         return resource.SlotIndex;
+         return resource.Index;
      }
  
      internal string[] ListKeys()

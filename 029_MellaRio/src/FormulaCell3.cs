@@ -1004,7 +1004,7 @@ internal class FormulaCell3
             case (RecordKind)4:
                 for (int i = 0; i < this.Rules.CfValues().Count; i++)
                 {
-                    CellValue3 cellValue = this.Rules.CfValues().arkd(i);
+                    CellValue3 cellValue = this.Rules.CfValues()[i];
                     cellValue.ApplyStyle(byRows, index, count);
                 }
                 break;

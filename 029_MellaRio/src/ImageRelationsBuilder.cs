@@ -58,11 +58,11 @@ internal class ImageRelationsBuilder
             }
         }
 
-        int l = this.Source.Images.Count;
+        int l = this.Source.ImageDescriptors.Count;
 
         for (int n = 0; n < l; n++)
         {
-            ImageDescriptor index = (ImageDescriptor)this.Source.Images[n];
+            ImageDescriptor index = (ImageDescriptor)this.Source.ImageDescriptors[n];
 
             if (index.ImageNote != null)
             {

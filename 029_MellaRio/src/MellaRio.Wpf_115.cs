@@ -461,8 +461,8 @@ internal class ImageRecordFactory
 
     private static void ApplyFlags(DrawingObject shape, ShapeStyle5 style)
     {
-        style.SetFlipVertical(shape.get_Context().GetTransform().IsFlippedVertically());
-        style.SetFlipHorizontal(shape.get_Context().GetTransform().IsFlippedHorizontally());
+        style.SetFlipVertical(shape.get_Context().Buffer().IsFlippedVertically());
+        style.SetFlipHorizontal(shape.get_Context().Buffer().IsFlippedHorizontally());
         style.Rotation(shape.Height);
     }
 
@@ -781,8 +781,8 @@ internal class ImageRecordFactory
     private static void ApplyOrientation(DrawingObject shape, ShapeStyle5 style)
     {
         CellErrorValue kind = shape.Options();
-        bool flipH = shape.get_Context().GetTransform().IsFlippedHorizontally();
-        bool flipV = shape.get_Context().GetTransform().IsFlippedVertically();
+        bool flipH = shape.get_Context().Buffer().IsFlippedHorizontally();
+        bool flipV = shape.get_Context().Buffer().IsFlippedVertically();
         if ((kind == CellErrorValue.StraightConnector1 || kind == CellErrorValue.BentConnector)
             && !shape.IsNestedShape() && !shape.IsGrouped2())
         {
@@ -1327,8 +1327,8 @@ internal class ImageRecordFactory
 
     private static void ApplyFlip(DrawingObject shape, ShapeStyle5 style)
     {
-        style.SetFlipHorizontal(shape.get_Context().GetTransform().IsFlippedHorizontally());
-        style.SetFlipVertical(shape.get_Context().GetTransform().IsFlippedVertically());
+        style.SetFlipHorizontal(shape.get_Context().Buffer().IsFlippedHorizontally());
+        style.SetFlipVertical(shape.get_Context().Buffer().IsFlippedVertically());
     }
 
     private static void ApplyTextAlignment(CodedRecord record, ShapeStyle5 style)

@@ -986,12 +986,12 @@ internal class PackageLoader
         {
             LookupEntry lookupEntry = (LookupEntry)items[i];
 
-            if (!lookup.ContainsKey(lookupEntry.apia))
-                throw new CriteriaException(StatusCode.PartNotFound, StringDecoder.b("", 2) + lookupEntry.apia + StringDecoder.b("", 2));
+            if (!lookup.ContainsKey(lookupEntry.Target))
+                throw new CriteriaException(StatusCode.PartNotFound, StringDecoder.b("", 2) + lookupEntry.Target + StringDecoder.b("", 2));
 
-            FilePathInfo info = (FilePathInfo)lookup[lookupEntry.apia];
+            FilePathInfo info = (FilePathInfo)lookup[lookupEntry.Target];
             string fileName = Path.GetFileName(info.Path);
-            PivotCacheDefinitionReader definitionReader = new PivotCacheDefinitionReader(_recordIndex, info.Path, lookupEntry.aphy, _archive, fileName);
+            PivotCacheDefinitionReader definitionReader = new PivotCacheDefinitionReader(_recordIndex, info.Path, lookupEntry.Name, _archive, fileName);
             Hashtable relations = ReadLookupTable(fileName);
             string path = StringDecoder.b("", 2) + fileName;
             XmlTextReader reader = OpenXmlReader(_archive, path);

@@ -176,29 +176,29 @@ internal class PackageWriter2
             string definitionPath;
             string relationsPath;
             string recordsPath;
-            if (entry.SourceName != null)
+            if (entry.Value != null)
             {
                 string baseName = "";
-                int index = entry.SourceName.IndexOf(RecordTableEnumerator.b("", 17));
+                int index = entry.Value.IndexOf(RecordTableEnumerator.b("", 17));
                 if (index != -1)
                 {
-                    baseName = entry.SourceName.Substring(0, index);
+                    baseName = entry.Value.Substring(0, index);
                     definitionPath = RecordTableEnumerator.b("", 17) + baseName + RecordTableEnumerator.b("", 17);
                     relationsPath = RecordTableEnumerator.b("", 17) + baseName + RecordTableEnumerator.b("", 17);
                     recordsPath = RecordTableEnumerator.b("", 17) + baseName.Substring(20) + RecordTableEnumerator.b("", 17);
                 }
                 else
                 {
-                    definitionPath = RecordTableEnumerator.b("", 17) + entry.SourceName;
-                    relationsPath = RecordTableEnumerator.b("", 17) + entry.SourceName + RecordTableEnumerator.b("", 17);
-                    recordsPath = RecordTableEnumerator.b("", 17) + entry.SourceName.Substring(20);
+                    definitionPath = RecordTableEnumerator.b("", 17) + entry.Value;
+                    relationsPath = RecordTableEnumerator.b("", 17) + entry.Value + RecordTableEnumerator.b("", 17);
+                    recordsPath = RecordTableEnumerator.b("", 17) + entry.Value.Substring(20);
                 }
             }
             else
             {
-                definitionPath = RecordTableEnumerator.b("", 17) + entry.Id + RecordTableEnumerator.b("", 17);
-                relationsPath = RecordTableEnumerator.b("", 17) + entry.Id + RecordTableEnumerator.b("", 17);
-                recordsPath = RecordTableEnumerator.b("", 17) + entry.Id + RecordTableEnumerator.b("", 17);
+                definitionPath = RecordTableEnumerator.b("", 17) + entry.Name + RecordTableEnumerator.b("", 17);
+                relationsPath = RecordTableEnumerator.b("", 17) + entry.Name + RecordTableEnumerator.b("", 17);
+                recordsPath = RecordTableEnumerator.b("", 17) + entry.Name + RecordTableEnumerator.b("", 17);
             }
             PivotCacheWriter cacheWriter = new PivotCacheWriter(cache);
             XmlTextWriter writer = XmlHelper.CreatePackageXmlWriter(definitionPath, m_archive);
@@ -225,7 +225,7 @@ internal class PackageWriter2
             }
             else
             {
-                string target = RecordTableEnumerator.b("", 17) + entry.Id + RecordTableEnumerator.b("", 17);
+                string target = RecordTableEnumerator.b("", 17) + entry.Name + RecordTableEnumerator.b("", 17);
                 WriteRelation(relationsPath, RecordTableEnumerator.b("", 17), target, null);
             }
             if (cache.ItemStoreData != null)
@@ -539,10 +539,10 @@ internal class PackageWriter2
             }
             LookupEntry entry = (LookupEntry)m_package.RangeMap[scanner.Data];
             XmlTextWriter writer = XmlHelper.CreatePackageXmlWriter(partPath, m_archive);
-            WorkbookWriter2 rangeWriter = new WorkbookWriter2(scanner, entry.Data);
+            WorkbookWriter2 rangeWriter = new WorkbookWriter2(scanner, entry.Name);
             rangeWriter.WriteDocument(writer);
             writer.Flush();
-            string target = RecordTableEnumerator.b("", 8) + entry.Id + RecordTableEnumerator.b("", 8);
+            string target = RecordTableEnumerator.b("", 8) + entry.Name + RecordTableEnumerator.b("", 8);
             WriteRelation(relationsPath, RecordTableEnumerator.b("", 8), target, null);
         }
     }

@@ -401,7 +401,7 @@ internal class PackageWriter5
 				string text = null;
 				if (cache.Tag == null)
 				{
-					text = RecordTableEnumerator.b("", a) + entry.Number + this.Suffix;
+					text = RecordTableEnumerator.b("", a) + entry.Index + this.Suffix;
 				}
 				else
 				{
@@ -432,15 +432,15 @@ internal class PackageWriter5
 			PivotCache2 cache = references[i];
 			int num2 = num + i;
 			LookupEntry entry = new LookupEntry();
-			entry.FileName = cache.Tag;
-			entry.Number = num2;
-			if (entry.FileName != null)
+			entry.Value = cache.Tag;
+			entry.Index = num2;
+			if (entry.Value != null)
 			{
-				int length = entry.FileName.LastIndexOf('.');
-				string text = entry.FileName.Substring(0, length);
-				entry.Number = EnumTextConverter2.ParseTrailingInteger(text);
+				int length = entry.Value.LastIndexOf('.');
+				string text = entry.Value.Substring(0, length);
+				entry.Index = EnumTextConverter2.ParseTrailingInteger(text);
 			}
-			entry.Id = EnumTextConverter2.ToInvariantString(cache.SourceId);
+			entry.Name = EnumTextConverter2.ToInvariantString(cache.SourceId);
 			this.RangeMap[cache] = entry;
 		}
 	}
@@ -664,10 +664,10 @@ internal class PackageWriter5
 		for (int i = 0; i < count; i++)
 		{
 			PackageWriter4 part = (PackageWriter4)this.Parts[i];
-			int count2 = part.Images.Count;
+			int count2 = part.ImageDescriptors.Count;
 			for (int j = 0; j < count2; j++)
 			{
-				ImageDescriptor image = (ImageDescriptor)part.Images[j];
+				ImageDescriptor image = (ImageDescriptor)part.ImageDescriptors[j];
 				string text = null;
 				string str = null;
 				if (image.ImageTitle != null && image.ImageTitle != "")
@@ -779,10 +779,10 @@ internal class PackageWriter5
 			{
 				LookupEntry entry = (LookupEntry)enumerator.Value;
 				PivotCache2 cache = (PivotCache2)enumerator.Key;
-				string str = RecordTableEnumerator.b("", a) + entry.Number + RecordTableEnumerator.b("", a);
+				string str = RecordTableEnumerator.b("", a) + entry.Index + RecordTableEnumerator.b("", a);
 				if (cache.ItemStoreData != null || (this.Workbook.ExternalData != null && this.Workbook.ExternalData.Notifier.CellLinks.Count > 0))
 				{
-					string str2 = RecordTableEnumerator.b("", a) + entry.Number + RecordTableEnumerator.b("", a);
+					string str2 = RecordTableEnumerator.b("", a) + entry.Index + RecordTableEnumerator.b("", a);
 					this.AddExternalRelation(str2, RecordTableEnumerator.b("", a));
 				}
 				this.AddExternalRelation(str, RecordTableEnumerator.b("", a));

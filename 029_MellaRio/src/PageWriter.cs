@@ -38,25 +38,25 @@ partial class PageWriter
 
     private void WriteFormula(SheetCacheBuilder sec)
     {
-        if (sec.F != null)
+        if (sec.HeaderRuns != null)
         {
             _writer.WriteStartElement("f");
 
-            WriteFormulaInfo("t", sec.F[0]);
-            WriteFormulaInfo("t", sec.F[1]);
-            WriteFormulaInfo("t", sec.F[2]);
+            WriteFormulaInfo("t", sec.HeaderRuns[0]);
+            WriteFormulaInfo("t", sec.HeaderRuns[1]);
+            WriteFormulaInfo("t", sec.HeaderRuns[2]);
 
             _writer.WriteEndElement();
             _writer.WriteStartElement("f");
-            if (!sec.DifferentFirst)
+            if (!sec.HasAlternateHeaders)
             {
                 _writer.WriteAttributeString("t", "t", null, "t");
             }
             else
             {
-                WriteFormulaInfo("t", sec.FirstHeader[0]);
-                WriteFormulaInfo("t", sec.FirstHeader[1]);
-                WriteFormulaInfo("t", sec.FirstHeader[2]);
+                WriteFormulaInfo("t", sec.AlternateHeaderRuns[0]);
+                WriteFormulaInfo("t", sec.AlternateHeaderRuns[1]);
+                WriteFormulaInfo("t", sec.AlternateHeaderRuns[2]);
             }
             _writer.WriteEndElement();
         }
@@ -73,25 +73,25 @@ partial class PageWriter
 
     private void Write(SheetCacheBuilder sec)
     {
-        if (sec.Footer != null)
+        if (sec.FooterRuns != null)
         {
             _writer.WriteStartElement("t");
 
-            WriteFormulaInfo("t", sec.Footer[0]);
-            WriteFormulaInfo("t", sec.Footer[1]);
-            WriteFormulaInfo("t", sec.Footer[2]);
+            WriteFormulaInfo("t", sec.FooterRuns[0]);
+            WriteFormulaInfo("t", sec.FooterRuns[1]);
+            WriteFormulaInfo("t", sec.FooterRuns[2]);
 
             _writer.WriteEndElement();
             _writer.WriteStartElement("t");
-            if (!sec.DifferentFirst)
+            if (!sec.HasAlternateHeaders)
             {
                 _writer.WriteAttributeString("t", "t", null, "t");
             }
             else
             {
-                WriteFormulaInfo("t", sec.FirstFooter[0]);
-                WriteFormulaInfo("t", sec.FirstFooter[1]);
-                WriteFormulaInfo("t", sec.FirstFooter[2]);
+                WriteFormulaInfo("t", sec.AlternateFooterRuns[0]);
+                WriteFormulaInfo("t", sec.AlternateFooterRuns[1]);
+                WriteFormulaInfo("t", sec.AlternateFooterRuns[2]);
             }
             _writer.WriteEndElement();
         }

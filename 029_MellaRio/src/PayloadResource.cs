@@ -11,7 +11,7 @@ internal class PayloadResource : RecordKey {
         Name=(name);
 
         this.row = row;
-        ahoc = endRow;
+        Tag = endRow;
     }
 
     internal bool IsDirty() {
@@ -40,7 +40,7 @@ internal class PayloadResource : RecordKey {
     internal void ReplacePayload(byte[] row) {
         this.row = row;
         entries = null;
-        this.ahoc = 0;
+        this.Tag = 0;
     }
 
     internal bool HasPayload() {

@@ -50,7 +50,7 @@ internal class PictureShape : DrawingObject
 
         this.Caption2(source.Caption2());
 
-        this.Context.CopyFrom(source.Context);
+        this.Context.CopyChunksFrom(source.Context);
 
         if (source.Link != null)
 

@@ -862,7 +862,7 @@ internal class PivotCacheDefinitionReader
 			workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 			{
 				Value = cacheName,
-				Key = cacheId
+				Name = cacheId
 			});
 			definition.Copied = true;
 			reader.Skip();
@@ -1112,7 +1112,7 @@ internal class PivotCacheDefinitionReader
 				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 				{
 					Value = cacheName,
-					Key = cacheId
+					Name = cacheId
 				});
 				definition.Copied = true;
 				return;
@@ -1142,7 +1142,7 @@ internal class PivotCacheDefinitionReader
 				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 				{
 					Value = cacheName,
-					Key = cacheId
+					Name = cacheId
 				});
 				definition.Copied = true;
 				return;
@@ -1161,7 +1161,7 @@ internal class PivotCacheDefinitionReader
 			workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 			{
 				Value = cacheName,
-				Key = cacheId
+				Name = cacheId
 			});
 			definition.Copied = true;
 			return;
@@ -1176,7 +1176,7 @@ internal class PivotCacheDefinitionReader
 			workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 			{
 				Value = cacheName,
-				Key = cacheId
+				Name = cacheId
 			});
 			definition.Copied = true;
 			return;
@@ -1272,7 +1272,7 @@ internal class PivotCacheDefinitionReader
 				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 				{
 					Value = cacheName,
-					Key = cacheId
+					Name = cacheId
 				});
 				definition.Copied = true;
 				return;
@@ -1282,7 +1282,7 @@ internal class PivotCacheDefinitionReader
 				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 				{
 					Value = cacheName,
-					Key = cacheId
+					Name = cacheId
 				});
 				definition.Copied = true;
 				return;
@@ -1315,7 +1315,7 @@ internal class PivotCacheDefinitionReader
 					workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 					{
 						Value = cacheName,
-						Key = cacheId
+						Name = cacheId
 					});
 					definition.Copied = true;
 					return;
@@ -1342,7 +1342,7 @@ internal class PivotCacheDefinitionReader
 					workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 					{
 						Value = cacheName,
-						Key = cacheId
+						Name = cacheId
 					});
 					definition.Copied = true;
 					return;
@@ -1396,7 +1396,7 @@ internal class PivotCacheDefinitionReader
 					workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
 					{
 						Value = cacheName,
-						Key = cacheId
+						Name = cacheId
 					});
 					definition.Copied = true;
 					return;

@@ -62,7 +62,7 @@ internal class PixelColorPacket : PacketBase
 	internal void WritePixels(ElementRecord element,int index)
 	{
 		targetElement = element;
-		if (!targetElement.IsFilled())
+		if (!targetElement.IsVisible())
 		{
 			data[4] = 5;
 			data[6] = byte.MaxValue;
@@ -108,10 +108,10 @@ internal class PixelColorPacket : PacketBase
 		}
 		// The style overwrites byte 4 on every filled path, so the value 5 only survives for
 		// unfilled elements, which return early.
-		data[4] = (byte)targetElement.GetStyle();
-		if (targetElement.GetOrder() != SortOrder3.None)
+		data[4] = (byte)targetElement.GetLineStyle();
+		if (targetElement.GetWeight() != SortOrder3.None)
 		{
-			data[6] = (byte)targetElement.GetOrder();
+			data[6] = (byte)targetElement.GetWeight();
 			data[7] = 0;
 		}
 		else
@@ -166,8 +166,8 @@ internal class PixelColorPacket : PacketBase
 				}
 			}
 		}
-		data[4] = (byte)targetElement.GetStyle();
-		if (!targetElement.IsFilled())
+		data[4] = (byte)targetElement.GetLineStyle();
+		if (!targetElement.IsVisible())
 		{
 			data[4] = 5;
 			if (highlight)
@@ -181,9 +181,9 @@ internal class PixelColorPacket : PacketBase
 		{
 			data[8] = 4;
 		}
-		if (targetElement.GetOrder() != SortOrder3.None)
+		if (targetElement.GetWeight() != SortOrder3.None)
 		{
-			data[6] = (byte)targetElement.GetOrder();
+			data[6] = (byte)targetElement.GetWeight();
 			data[7] = 0;
 		}
 		else

@@ -426,7 +426,7 @@ internal class ProjectWriter
         addressBuilder.WriteTo(buffer);
         for (int i = 0; i < colorScale.CfValues().Count; i++)
         {
-            CellValue3 cfValue = colorScale.CfValues().arkd(i);
+            CellValue3 cfValue = colorScale.CfValues()[i];
             this.WriteCfValue(cfValue);
         }
         BiffRecord endRecord = new BiffRecord(466);

@@ -11,7 +11,7 @@ internal class PropertyAccessor
 
     internal PropertySet2 Records
     {
-        get { return drawingObject.Context.GetProperties(); }
+        get { return drawingObject.Context.Primary(); }
     }
 
     public PatternType FillPattern

@@ -4,18 +4,20 @@
  {
  	internal string Name;
  
+ 	// slot in the string table
  	internal int Index;
  
+ 	// reference count
  	internal int Tag;
  	
  	internal RecordKey()
  	{
  	}
  	
- 	internal RecordKey(string name, int index)
+ 	internal RecordKey(string name, int refCount)
  	{
  		this.Name = name;
- 		this.Index = index;
+ 		this.Tag = refCount;
  	}
  
  	internal bool IsNotRecord() => !(this is PayloadResource);

@@ -688,16 +688,16 @@ internal class RecordParser
                     reader.Skip(1L);
                     if (values.Count == 2)
                     {
-                        colorScale.NormalStyleValue = values.EntryAt(0);
-                        colorScale.TotalStyleValue = values.EntryAt(1);
+                        colorScale.NormalStyleValue = values[0];
+                        colorScale.TotalStyleValue = values[1];
                         colorScale.ForeColorStore = (ColorValue2)colors[0];
                         colorScale.BorderColorRecords = (ColorValue2)colors[1];
                     }
                     else if (values.Count == 3)
                     {
-                        colorScale.NormalStyleValue = values.EntryAt(0);
-                        colorScale.HeaderStyleValue = values.EntryAt(1);
-                        colorScale.TotalStyleValue = values.EntryAt(2);
+                        colorScale.NormalStyleValue = values[0];
+                        colorScale.HeaderStyleValue = values[1];
+                        colorScale.TotalStyleValue = values[2];
                         colorScale.ForeColorRecords = (ColorValue2)colors[0];
                         colorScale.BackColorRecords = (ColorValue2)colors[1];
                         colorScale.BorderColorRecords = (ColorValue2)colors[2];
@@ -1326,7 +1326,7 @@ internal class RecordParser
                     byte[] formula = new byte[data.Length - 17];
                     Array.Copy(data, 17, formula, 0, formula.Length);
                     cell.Handle(new ShapeRecord(range, true, formula));
-                    cell.GetRecord().SetIsArrayFormula(true);
+                    cell.GetRecord().IsLoaded = true;
                     break;
                 }
                 case 427:

@@ -142,7 +142,7 @@ internal partial class RecordParser4
         byte[] data = new byte[System.Math.Max(0, System.Math.Min(recordLength, recordData.Length) - 12)];
         System.Array.Copy((System.Array)recordData, 12, (System.Array)data, 0, data.Length);
         cell.SetHandle(new ShapeRecord(bounds, true, data));
-        cell.GetRecord().adnt(true);
+        cell.GetRecord().IsLoaded = true;
     }
     private void ReadRecordEntry(Cell cell, BinaryRecordReader reader)
     {

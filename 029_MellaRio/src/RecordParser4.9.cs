@@ -527,7 +527,7 @@ internal partial class RecordParser4
 				for (int i = 0; i < count; i++)
 				{
 					CellValue3 value = new CellValue3(cell);
-					cell.Rules.CfValues().Add(value);
+					cell.Rules.CfValues().AddEntry(value);
 					offset = WriteTag(offset, value);
 					value.IsEnabled = recordData[offset] == 1;
 					offset += 5;

@@ -1111,7 +1111,7 @@ internal class RecordReader
     {
         ApplyShapeHeader(shape, header);
         shape.get_Context().aubf().Clear();
-        shape.get_Context().aubh();
+        shape.get_Context().ClearSecondary();
         ShapeGroup2 group = null;
         int size = 0;
         int containerSize = 0;
@@ -1385,7 +1385,7 @@ internal class RecordReader
                     CheckLength(data, position, size + 8);
                     byte[] blob = new byte[size + 8];
                     Array.Copy(data, position, blob, 0, blob.Length);
-                    shape.get_Context().aubd().Add(blob);
+                    shape.get_Context().Chunks().Add(blob);
                     position += 8 + size;
                     break;
                 }

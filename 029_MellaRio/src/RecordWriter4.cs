@@ -413,7 +413,7 @@ internal class RecordWriter4 : PacketBase
 		}
 		for (int i = 0; i < expected; i++)
 		{
-			CellValue3 value = format.CfValues().ItemAt(i);
+			CellValue3 value = format.CfValues()[i];
 			offset = WriteCellValue(value, buffer, offset);
 			if (value.IsEnabled)
 			{

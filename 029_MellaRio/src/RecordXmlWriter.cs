@@ -802,18 +802,18 @@ internal class RecordXmlWriter
         object value = null;
         if (line.IsWidthSet())
         {
-            string width = EnumTextConverter2.ToInvariantString(EnumTextConverter2.PointsToEmu(line.aolk()));
+            string width = EnumTextConverter2.ToInvariantString(EnumTextConverter2.PointsToEmu(line.GetWidth()));
             writer.WriteAttributeString("", width);
         }
         if (line.IsVisible())
         {
-            value = line.aokq().pnd((PropertyKey)2);
+            value = line.GetFormulaBuffer().pnd((PropertyKey)2);
             if (value != null)
             {
                 ColorValue cap = (ColorValue)value;
                 writer.WriteAttributeString("", EnumTextConverter2.DescribeOutcome(cap));
             }
-            value = line.aokq().pnd((PropertyKey)0);
+            value = line.GetFormulaBuffer().pnd((PropertyKey)0);
             if (value != null)
             {
                 DashStyle2 compound = (DashStyle2)value;
@@ -839,7 +839,7 @@ internal class RecordXmlWriter
                 this.WriteSolidFill(writer, line);
             }
         }
-        value = line.aokq().pnd((PropertyKey)1);
+        value = line.GetFormulaBuffer().pnd((PropertyKey)1);
         if (value != null)
         {
             string dash = EnumTextConverter2.ToFormatName(line.aoks());
@@ -859,16 +859,16 @@ internal class RecordXmlWriter
         string suffix = null;
         if (isHead)
         {
-            type = line.aokq().pnd((PropertyKey)4);
-            width = line.aokq().pnd((PropertyKey)5);
-            length = line.aokq().pnd((PropertyKey)6);
+            type = line.GetFormulaBuffer().pnd((PropertyKey)4);
+            width = line.GetFormulaBuffer().pnd((PropertyKey)5);
+            length = line.GetFormulaBuffer().pnd((PropertyKey)6);
             suffix = "";
         }
         else
         {
-            type = line.aokq().pnd((PropertyKey)7);
-            width = line.aokq().pnd((PropertyKey)8);
-            length = line.aokq().pnd((PropertyKey)9);
+            type = line.GetFormulaBuffer().pnd((PropertyKey)7);
+            width = line.GetFormulaBuffer().pnd((PropertyKey)8);
+            length = line.GetFormulaBuffer().pnd((PropertyKey)9);
             suffix = "";
         }
         if (type == null && width == null && length == null)
@@ -893,7 +893,7 @@ internal class RecordXmlWriter
 
     private void WriteLineJoin(XmlTextWriter writer, ElementRecord line)
     {
-        object value = line.aokq().pnd((PropertyKey)3);
+        object value = line.GetFormulaBuffer().pnd((PropertyKey)3);
         if (value == null)
         {
             return;
@@ -919,12 +919,12 @@ internal class RecordXmlWriter
     {
         writer.WriteStartElement("", null);
         int alpha = -1;
-        object value = line.aokq().pnd((PropertyKey)10);
+        object value = line.GetFormulaBuffer().pnd((PropertyKey)10);
         if (value != null)
         {
             alpha = (int)value;
         }
-        WriteCellValue(writer, line.aokj, alpha, this.workbook);
+        WriteCellValue(writer, line.CellFormula, alpha, this.workbook);
         writer.WriteEndElement();
     }
 

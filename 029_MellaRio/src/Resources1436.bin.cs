@@ -114,7 +114,7 @@ internal partial class SpreadsheetRecordReader
          }
          else
          {
-            TabState point = entry.TextRun().ios((int)pointIndex);
+            TabState point = entry.TextRun().LookupEntry((int)pointIndex);
             point.SetSnapshot(state);
             owner = point;
             isPoint = true;
@@ -178,7 +178,7 @@ internal partial class SpreadsheetRecordReader
          case 4148:
             if (isPoint && !hasArea && !hasLine)
             {
-               state.GetPresenter().aolg(true);
+               state.GetPresenter().SetAutomatic(true);
                state.GetCanvas().ColorType(ColorKind.None);
             }
 
@@ -490,7 +490,7 @@ internal partial class SpreadsheetRecordReader
       bool isAuto = (this.recordData[8] & 1) != 0;
       if (isAuto)
       {
-         line.aolg(isAuto);
+         line.SetAutomatic(isAuto);
          return;
       }
 

@@ -1443,7 +1443,7 @@ internal partial class ShapeCollection : CollectionBase
 			{
 				throw new CriteriaException(StatusCode.InvalidOperation, RecordTableEnumerator.GetString("", 7));
 			}
-			shapes[i].Context.Flags().SetChild(true);
+			shapes[i].Context.Buffer().SetChild(true);
 			int first = 0;
 			int second = 0;
 			int[] box = new int[4];
@@ -1566,7 +1566,7 @@ internal partial class ShapeCollection : CollectionBase
 	{
 		for (int i = 0; i < shapes.Length; i++)
 		{
-			shapes[i].Context.Flags().SetChild(true);
+			shapes[i].Context.Buffer().SetChild(true);
 		}
 		int left = group.GroupStyle().ChildLeft;
 		int top = group.GroupStyle().ChildTop;
@@ -1586,7 +1586,7 @@ internal partial class ShapeCollection : CollectionBase
 	{
 		for (int i = 0; i < shapes.Length; i++)
 		{
-			shapes[i].Context.Flags().SetChild(true);
+			shapes[i].Context.Buffer().SetChild(true);
 		}
 		int width = group.GroupStyle().ChildWidth;
 		int height = group.GroupStyle().ChildHeight;
@@ -1618,7 +1618,7 @@ internal partial class ShapeCollection : CollectionBase
 			{
 				DrawingObject child = children[i];
 				child.Owner = group.Owner;
-				child.Context.Flags().SetChild(false);
+				child.Context.Buffer().SetChild(false);
 				child.Context.Anchor().Kind(ScaleMode.TwoCell);
 				child.Context.Anchor().Index((int)(width * child.Context.Anchor().Index() / 4000f + 0.5 + left));
 				child.Context.Anchor().Level((int)(height * child.Context.Anchor().Level() / 4000f + 0.5 + top));
@@ -1640,7 +1640,7 @@ internal partial class ShapeCollection : CollectionBase
 			for (int i = 0; i < children.Length; i++)
 			{
 				DrawingObject child = children[i];
-				child.Context.Flags().SetChild(false);
+				child.Context.Buffer().SetChild(false);
 				child.Owner = group.Owner;
 				child.Context.Anchor().Kind(ScaleMode.TwoCell);
 				int size = (int)(width * child.Context.Anchor().Index() / 4000f + 0.5);

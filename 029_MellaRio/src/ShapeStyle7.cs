@@ -162,7 +162,7 @@ internal class ShapeStyle7
 	{
 		get
 		{
-			return Fill.aolc();
+			return Fill.GetColor();
 		}
 		set
 		{
@@ -184,7 +184,7 @@ internal class ShapeStyle7
 				case FillPatternMode.Automatic:
 					return ColorKind.Automatic;
 				case FillPatternMode.Solid:
-					if (fill.aokj.fqf())
+					if (fill.CellFormula.fqf())
 					{
 						return ColorKind.Automatic;
 					}
@@ -201,7 +201,7 @@ internal class ShapeStyle7
 			{
 			case ColorKind.Automatic:
 				Fill.aoko(FillPatternMode.Automatic);
-				Fill.aokj.fqf(true);
+				Fill.CellFormula.IsSystem(true);
 				break;
 			case ColorKind.None:
 				Fill.aoko(FillPatternMode.None);
@@ -249,7 +249,7 @@ internal class ShapeStyle7
 		switch (A_0)
 		{
 		case ColorKind.Automatic:
-			Fill.aokj.fqf(true);
+			Fill.CellFormula.IsSystem(true);
 			break;
 		case ColorKind.None:
 			Fill.aoko(FillPatternMode.None);

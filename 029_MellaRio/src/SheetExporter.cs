@@ -59,7 +59,7 @@ internal partial class SheetExporter {
     bool flag = array == null;
     string text;
     if (flag) {
-      text = cell.GetRecord().adnm;
+      text = cell.GetRecord().Name;
     } else {
       bool flag2 = this.Workbook.Sheets().rhn().kkk(1, array);
       if (flag2) {

@@ -80,7 +80,7 @@ internal class SheetLoader
         this.buffer = this.packageReader.ReadPrefixedBytes(this.stream);
         LookupEntry entry = new LookupEntry();
         int kind = BitConverter.ToInt32(this.buffer, 0);
-        entry.aphy = EnumTextConverter2.ToInvariantString(kind);
+        entry.Name = EnumTextConverter2.ToInvariantString(kind);
         int num = 4;
         string text = BinaryCodec.ReadString(this.buffer, ref num);
         Hashtable hashtable = this.packageReader.Model.GetLookup();
@@ -88,7 +88,7 @@ internal class SheetLoader
         {
             throw new CriteriaException(StatusCode.InvalidFormat, "Cannot find the bookmark " + text + "!");
         }
-        entry.apia = text;
+        entry.Target = text;
         this.packageReader.Model.Items.Add(entry);
     }
     private void ReadRegionRecord()

@@ -64,7 +64,7 @@ internal class SheetObjectRenderer : CellContent
             }
             for (int index = format.CfValues().Count - 1; index >= 0; index--)
             {
-                CellValue3 criterion = format.CfValues().ItemAt(index);
+                CellValue3 criterion = format.CfValues()[index];
                 double threshold = (double)thresholds[index];
                 if (cell.ValueKind2() == FillMode3.Error || cell.ValueKind2() == FillMode3.Text)
                 {

@@ -958,7 +958,7 @@ internal class SheetRecordReader3
         byte[] formula = new byte[_recordSize - 12];
         Array.Copy(_data, 12, formula, 0, formula.Length);
         cell.Handle(new ShapeRecord(range, true, formula));
-        cell.GetRecord().adnt(true);
+        cell.GetRecord().IsLoaded = true;
     }
 
     private void ReadSharedFormula(Cell cell, BinaryRecordReader reader)

@@ -180,7 +180,7 @@ internal partial class SheetWriter {
 						if(formula.Content == null) {
 							break;
 						}
-						object result = formula.CachedValue;
+						object result = formula.Value;
 						FormulaResultRecord resultRecord = new FormulaResultRecord(formula.Content);
 						resultRecord.WriteCellValue((ushort)rowIndex, (byte)column, (ushort)format, result, cell.IsDirty(), _globalSubSheet.Document().Settings().Mode, _globalSubSheet.Document().Settings().IsEnabled());
 						resultRecord.Write(cells);

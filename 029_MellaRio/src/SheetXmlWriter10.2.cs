@@ -223,7 +223,7 @@ internal partial class SheetXmlWriter10
             TabState previous = null;
             while (index < count)
             {
-                TabState current = runs.ion(index);
+                TabState current = runs[index];
                 if (this.HasDifferentStyle(previous, current))
                 {
                     writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooterFont"));

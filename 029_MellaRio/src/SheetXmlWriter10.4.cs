@@ -26,13 +26,13 @@ internal partial class SheetXmlWriter10
         int key = 8;
         writer.WriteStartElement(RecordTableEnumerator.GetString("", key));
         writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, GetCellValueText(element, false));
-        double size = element.GetSize();
+        double size = element.GetWidth();
         if (size != 0d)
         {
             double converted = SpreadsheetHelpers.ConvertPointsToCentimeters(sheet.GetUnitContext(), size);
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, converted.ToString() + RecordTableEnumerator.GetString("", key));
         }
-        if (element.HasColor())
+        if (element.IsColorSet())
         {
             Color color = element.GetColor();
             if (color.Name != null)
@@ -74,13 +74,13 @@ internal partial class SheetXmlWriter10
         int key = 16;
         writer.WriteStartElement(RecordTableEnumerator.GetString("", key));
         writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, GetCellValueText(element, useValue));
-        double size = element.GetSize();
+        double size = element.GetWidth();
         if (size != 0d)
         {
             double converted = SpreadsheetHelpers.ConvertPointsToCentimeters(sheet.GetUnitContext(), size);
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, converted.ToString() + RecordTableEnumerator.GetString("", key));
         }
-        if (element.HasColor())
+        if (element.IsColorSet())
         {
             Color color = element.GetColor();
             if (color.Name != null)

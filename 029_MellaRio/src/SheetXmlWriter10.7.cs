@@ -218,13 +218,13 @@ internal partial class SheetXmlWriter10
             return true;
         }
 
-        Color fillColor = current.Bounds().GetFillColor();
-        if (!fillColor.Equals(previous.Bounds().GetFillColor()))
+        Color fillColor = current.Bounds().GetColor();
+        if (!fillColor.Equals(previous.Bounds().GetColor()))
         {
             return true;
         }
 
-        return current.Bounds().GetFillPattern() != previous.Bounds().GetFillPattern();
+        return current.Bounds().GetFillMode() != previous.Bounds().GetFillMode();
     }
 
     private void WriteItemRecord(SpreadsheetShape shape)

@@ -146,8 +146,8 @@ internal partial class SheetXmlWriter5
 
     private void WriteColumns()
     {
-        builder.CellStore.ResolveWidth((short)0);
-        EntryList3 columns = builder.CellStore.FormatTable();
+        builder.SheetAllocator.ResolveWidth((short)0);
+        EntryList3 columns = builder.SheetAllocator.FormatTable();
         int lastWritten = -1;
         int start = 0;
 
@@ -216,7 +216,7 @@ internal partial class SheetXmlWriter5
     private void WriteColumnElement(int count)
     {
         writer.WriteStartElement(RecordTableEnumerator.b("", 2));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), null, builder.DefaultColumnStyle.GetStyleName());
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), null, builder.DefaultColumnTable.Text);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), null, RecordTableEnumerator.b("", 2));
         if (count != 1)
         {
@@ -534,9 +534,9 @@ internal partial class SheetXmlWriter5
             writer.WriteStartElement(RecordTableEnumerator.b("", 0));
         }
         writer.WriteStartElement(RecordTableEnumerator.b("", 0));
-        if (builder.DefaultRowStyle != null && builder.DefaultRowStyle.GetStyleName() != null)
+        if (builder.DefaultRowTable != null && builder.DefaultRowTable.Name() != null)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 0), RecordTableEnumerator.b("", 0), null, builder.DefaultRowStyle.GetStyleName());
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 0), RecordTableEnumerator.b("", 0), null, builder.DefaultRowTable.Name());
         }
         return inPrintRange;
     }
@@ -1192,7 +1192,7 @@ internal partial class SheetXmlWriter5
     {
         writer.WriteStartElement(RecordTableEnumerator.b("", 12));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), null, SpreadsheetHelpers.FormatInt(count));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), null, builder.DefaultRowStyle.GetStyleName());
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), null, builder.DefaultRowTable.Name());
         if (builder.PadToFullSheet)
         {
             WriteStyledFiller(15, 256);

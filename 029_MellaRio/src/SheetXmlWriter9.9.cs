@@ -198,7 +198,7 @@ internal partial class SheetXmlWriter9 {
       writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
     for (int index1 = 0; index1 < rules.CfValues().Count; ++index1)
     {
-      CellValue3 value = rules.CfValues().arkd(index1);
+      CellValue3 value = rules.CfValues()[index1];
       this.WriteCursorElement(writer, value, undo, false);
     }
     if (rules.HasColors() && undo)

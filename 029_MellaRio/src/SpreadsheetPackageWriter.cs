@@ -351,11 +351,11 @@ internal partial class SpreadsheetPackageWriter
       int count;
       int j;
 
-      if (part.DrawingRelations.Output == null)
+      if (part.ImageRelations.Output == null)
          return;
 
       string s;
-      s = RecordTableEnumerator.b("",3) + part.DrawingRelations.IdSuffix;
+      s = RecordTableEnumerator.b("",3) + part.ImageRelations.IdSuffix;
 
       SheetXmlWriter6 packagePart;
       packagePart = new SheetXmlWriter6(part);
@@ -363,23 +363,23 @@ internal partial class SpreadsheetPackageWriter
 
       string tempVar;
       tempVar = RecordTableEnumerator.b("",3);
-      targetFilePath = tempVar + part.DrawingRelations.IdSuffix + RecordTableEnumerator.b("",3);
+      targetFilePath = tempVar + part.ImageRelations.IdSuffix + RecordTableEnumerator.b("",3);
 
-      if (part.DrawingRelations.Relations.Count > 0)
+      if (part.ImageRelations.Relations.Count > 0)
       {
          writer = CreateXmlEntry(targetFilePath, archiveWriter);
-         RecordTableXmlWriter.WriteRecordList(writer, part.DrawingRelations.Relations);
+         RecordTableXmlWriter.WriteRecordList(writer, part.ImageRelations.Relations);
          writer.Flush();
       }
 
-      count = part.DrawingRelations.ImageRecords.Count;
+      count = part.ImageRelations.ImageRecords.Count;
       if (count == 0)
          return;
 
       j = 0;
       while (j < count)
       {
-         data = (ImageData2)part.DrawingRelations.ImageRecords[j];
+         data = (ImageData2)part.ImageRelations.ImageRecords[j];
 
          WriteImage(data);
          package.AddRelationTarget(data.FileName);

@@ -55,7 +55,7 @@ internal partial class SpreadsheetRecordReader
 		foreach (CellEntry cell in Workbook.Series())
 		{
 			if (cell.Formula() != null && cell.PeekTextRun() != null)
-				cell.PeekTextRun().Refresh();
+				cell.PeekTextRun().Truncate();
 		}
 
 		if (Workbook.DrawingList() != null && Workbook.DrawingList().Count != 0)

@@ -82,7 +82,7 @@ internal class SpreadsheetRecordWriter
     this.WriteCellContent(this.sheet.PrimaryValueAxis());
     if (ShapeCollection2.IsChartType(kind) && this.sheet.SeriesAxis() != null && this.sheet.SeriesAxis().TextFormatOrNull() != null)
       this.WriteCellContent(this.sheet.SeriesAxis());
-    if (this.sheet.PlotFrame().GetLayer().ColorType() != ColorKind.Kind1 || this.sheet.PlotFrame().GetSurface().IsDefined())
+    if (this.sheet.PlotFrame().GetLayer().ColorType() != ColorKind.Kind1 || this.sheet.PlotFrame().GetSurface().IsVisible())
     {
       this.writer.Write(4149);
       this.WriteRowData(this.sheet.PlotFrame(), false);
@@ -435,7 +435,7 @@ internal class SpreadsheetRecordWriter
       return;
     if (format.LineOrNull() == null)
       return;
-    if (!format.LineOrCreate().IsDefined())
+    if (!format.LineOrCreate().IsVisible())
       return;
     SingleBytePacket singleBytePacket = new SingleBytePacket(1);
     singleBytePacket.WriteTo(this.writer);
@@ -450,7 +450,7 @@ internal class SpreadsheetRecordWriter
       return;
     if (format.SecondLineOrNull() == null)
       return;
-    if (!format.SecondLine().IsDefined())
+    if (!format.SecondLine().IsVisible())
       return;
     SingleBytePacket singleBytePacket = new SingleBytePacket(2);
     singleBytePacket.WriteTo(this.writer);

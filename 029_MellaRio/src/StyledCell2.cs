@@ -222,7 +222,7 @@ internal class StyledCell2 : TextBlock2
         // reset to General. The tail of this method sets them again when the element is not
         // hidden.
         block.GetSurface().SetVisible(true);
-        block.GetSurface().aolg(true);
+        block.GetSurface().SetAutomatic(true);
         block.GetLayer().ColorType(ColorKind.Automatic);
         // The clip bounds are set again after the common copy, and the fixed flag is forced on
         // whatever the source had.
@@ -356,7 +356,7 @@ internal class StyledCell2 : TextBlock2
                 // row's merge region and records the row, so runs are collected at the end.
                 if (Cursor.Column != 65535)
                 {
-                    TabState tab = entry.TextRun().ios((int) Cursor.Column);
+                    TabState tab = entry.TextRun().LookupEntry((int) Cursor.Column);
                     format = tab.Adapter();
                 }
                 else
@@ -605,9 +605,9 @@ internal class StyledCell2 : TextBlock2
         }
         if (excludedColumns.Count != 0)
         {
-            for (int tabIndex = 0; tabIndex < entry.TextRun().ios(); tabIndex++)
+            for (int tabIndex = 0; tabIndex < entry.TextRun().Count; tabIndex++)
             {
-                TabState tab = entry.TextRun().ioo(tabIndex);
+                TabState tab = entry.TextRun().GetAt(tabIndex);
                 CellFormat3 adapter = tab.CurrentAdapter();
                 if (adapter == null)
                 {
@@ -631,9 +631,9 @@ internal class StyledCell2 : TextBlock2
         }
         else
         {
-            for (int tabIndex = 0; tabIndex < entry.TextRun().ios(); tabIndex++)
+            for (int tabIndex = 0; tabIndex < entry.TextRun().Count; tabIndex++)
             {
-                CellFormat3 adapter = entry.TextRun().ioo(tabIndex).CurrentAdapter;
+                CellFormat3 adapter = entry.TextRun().GetAt(tabIndex).CurrentAdapter();
                 if (adapter != null)
                 {
                     CopyInto(format, adapter);

@@ -219,14 +219,14 @@ internal class WorkbookPackageReader
         for (int index = 0; index < items.Count; index++)
         {
             LookupEntry entry = (LookupEntry)items[index];
-            if (!lookup.ContainsKey(entry.apia))
+            if (!lookup.ContainsKey(entry.Target))
             {
-                throw new CriteriaException(StatusCode.InvalidRelationship, RecordTableEnumerator.b("", 9) + entry.apia + RecordTableEnumerator.b("", 9));
+                throw new CriteriaException(StatusCode.InvalidRelationship, RecordTableEnumerator.b("", 9) + entry.Target + RecordTableEnumerator.b("", 9));
             }
 
-            FilePathInfo info = (FilePathInfo)lookup[entry.apia];
+            FilePathInfo info = (FilePathInfo)lookup[entry.Target];
             string fileName = System.IO.Path.GetFileName(info.Path);
-            EmbeddedChartLoader loader = new EmbeddedChartLoader(this, Model, info.Path, entry.aphy, Archive, fileName);
+            EmbeddedChartLoader loader = new EmbeddedChartLoader(this, Model, info.Path, entry.Name, Archive, fileName);
             Hashtable relations = LoadChartRelationships(fileName);
             string chartPath = RecordTableEnumerator.b("", 9) + fileName;
             loader.ReadRecord(ReadPartBytes(Archive, chartPath));

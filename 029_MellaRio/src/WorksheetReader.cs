@@ -352,12 +352,12 @@ internal partial class WorksheetReader
             if(object.ReferenceEquals(reader.NamespaceURI, m_mainNamespace) && reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(636))
             {
                 LookupEntry entry = new LookupEntry();
-                entry.Key = reader.GetAttribute(Excel.Collections.RecordTableEnumerator.Get(637));
+                entry.Name = reader.GetAttribute(Excel.Collections.RecordTableEnumerator.Get(637));
                 string relationId = reader.GetAttribute(Excel.Collections.RecordTableEnumerator.Get(638), m_relNamespace);
                 Hashtable table = this.recordIndex.GetLookup();
                 if(!table.ContainsKey(relationId))
                     throw new CriteriaException(StatusCode.InvalidFormat, Excel.Collections.RecordTableEnumerator.Get(639) + relationId + Excel.Collections.RecordTableEnumerator.Get(640));
-                entry.RelationId = relationId;
+                entry.Target = relationId;
                 this.recordIndex.Items.Add(entry);
                 reader.Skip();
                 continue;

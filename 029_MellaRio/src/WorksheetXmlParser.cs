@@ -677,7 +677,7 @@ internal class WorksheetXmlParser
             string countText = EnumTextConverter2.GetAttributeValue(element, "");
             if (style.Subtitle == "")
             {
-                cell.TextRun().ion(runIndex).yvu().aolv(false);
+                cell.TextRun()[runIndex].Bounds().SetVisible(false);
             }
             if (this.IsNullOrEmpty(countText) && this.IsNullOrEmpty(styleId))
             {
@@ -690,7 +690,7 @@ internal class WorksheetXmlParser
                     Color border = style.BorderColor;
                     if (!border.IsEmpty)
                     {
-                        cell.TextRun().ion(runIndex).yvw().mxf(style.BorderColor);
+                        cell.TextRun()[runIndex].Anchor().mxf(style.BorderColor);
                     }
                 }
                 runIndex++;
@@ -710,17 +710,17 @@ internal class WorksheetXmlParser
                         Color runBorder = runStyle.BorderColor;
                         if (!runBorder.IsEmpty)
                         {
-                            cell.TextRun().ion(runIndex).yvw().mxf(runStyle.BorderColor);
+                            cell.TextRun()[runIndex].Anchor().mxf(runStyle.BorderColor);
                         }
                         else
                         {
-                            cell.TextRun().ion(runIndex).yvw().mxf(style.BorderColor);
+                            cell.TextRun()[runIndex].Anchor().mxf(style.BorderColor);
                         }
                     }
                 }
                 if (!this.IsNullOrEmpty(runStyle.Alias))
                 {
-                    cell.TextRun().ion(runIndex).yvr(int.Parse(runStyle.Alias));
+                    cell.TextRun()[runIndex].SelectItem(int.Parse(runStyle.Alias));
                 }
                 runIndex++;
             }
@@ -743,7 +743,7 @@ internal class WorksheetXmlParser
                             Color border = style.BorderColor;
                             if (!border.IsEmpty)
                             {
-                                cell.TextRun().ion(runIndex).yvw().mxf(style.BorderColor);
+                                cell.TextRun()[runIndex].Anchor().mxf(style.BorderColor);
                             }
                         }
                         runIndex++;
@@ -768,14 +768,14 @@ internal class WorksheetXmlParser
                         Color border = style.BorderColor;
                         if (!border.IsEmpty)
                         {
-                            cell.TextRun().ion(runIndex).yvw().mxf(runStyle.BorderColor);
+                            cell.TextRun()[runIndex].Anchor().mxf(runStyle.BorderColor);
                         }
                         runIndex++;
                     }
                 }
                 if (!this.IsNullOrEmpty(runStyle.Alias))
                 {
-                    cell.TextRun().ion(runIndex).yvr(int.Parse(runStyle.Alias));
+                    cell.TextRun()[runIndex].SelectItem(int.Parse(runStyle.Alias));
                 }
             }
         }

@@ -59,7 +59,7 @@ internal partial class WorksheetXmlReader2
 				bool hasFill = this.ReadOptionalRecord(reader, format.EffectReflection());
 				if (!hasFill)
 				{
-					line.SetFillPattern(FillPatternMode.None);
+					line.SetCellType(FillPatternMode.None);
 				}
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
@@ -68,7 +68,7 @@ internal partial class WorksheetXmlReader2
 				bool hasFill = this.ReadOptionalRecord(reader, format.EffectSoftEdge());
 				if (!hasFill)
 				{
-					secondLine.SetFillPattern(FillPatternMode.None);
+					secondLine.SetCellType(FillPatternMode.None);
 				}
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))

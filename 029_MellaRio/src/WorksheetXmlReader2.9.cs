@@ -31,7 +31,7 @@ internal partial class WorksheetXmlReader2
                 if (value != null)
                 {
                     int index = EnumTextConverter2.ParseInt(value);
-                    level = entry.TextRun().GetLevel(index);
+                    level = entry.TextRun()[index];
                     format = level.Adapter();
                 }
             }
@@ -241,7 +241,7 @@ internal partial class WorksheetXmlReader2
             level.SelectItem(entry.IndentLevel);
         }
         level.Version = number;
-        entry.TextRun().AddLevel(level);
+        entry.TextRun().InsertSorted(level);
     }
 
     private bool ReadFontProperties(XmlTextReader reader, ShapeStyle7 style)

@@ -41,16 +41,16 @@ internal partial class WorksheetXmlWriter
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.PrimaryPart.RelationshipId);
             writer.WriteEndElement();
         }
-        if (this.packageWriter.DrawingPart.Id != null)
+        if (this.packageWriter.ImageRelations.Output != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", num));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.DrawingPart.Id);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.ImageRelations.Output);
             writer.WriteEndElement();
         }
-        if (this.packageWriter.HeaderFooterDrawingId != null)
+        if (this.packageWriter.DefinedNames.Output != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", num));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.HeaderFooterDrawingId);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.DefinedNames.Output);
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

@@ -271,7 +271,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
             ShapeWrapper body = cell.Body;
             int end = count < 0 ? row - count : row + count;
             int length = body.ComputeSpanLength(row, 0, end, 0);
-            RowFormat format = cell.Body.Context.RowFormat;
+            RowFormat format = cell.Body.Context.Table();
             if (count >= 0)
             {
                 format.Level(format.Level() + length);
@@ -314,7 +314,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
             ShapeWrapper body = cell.Body;
             int end = count < 0 ? column - count : column + count;
             int length = body.SumSpanHeight(column, 0, end, 0);
-            RowFormat format = cell.Body.Context.RowFormat;
+            RowFormat format = cell.Body.Context.Table();
             if (count >= 0)
             {
                 format.Index(format.Index() + length);
@@ -416,7 +416,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
                 continue;
             }
             int length = cell.Body.SumSpanHeight(bounds.FirstY, 0, bounds.FirstY + count, 0);
-            RowFormat format = cell.Body.Context.RowFormat;
+            RowFormat format = cell.Body.Context.Table();
             format.Index(format.Index() + length);
         }
     }
@@ -436,7 +436,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
                 continue;
             }
             int length = cell.Body.ComputeSpanLength(bounds.FirstX, 0, bounds.FirstX + count, 0);
-            RowFormat format = cell.Body.Context.RowFormat;
+            RowFormat format = cell.Body.Context.Table();
             format.Level(format.Level() + length);
         }
     }
