@@ -181,10 +181,10 @@ internal partial class TableLayoutEngine : LayoutBase
 
     protected virtual void HandleBreak(LayoutBase A_0)
     {
-        CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
+        CellLayout cellLayout = this.qax.skh().GetLayoutInfo() as CellLayout;
         // The layout result is stored as a slice so the cell can be continued later. A new slice
         // is made when the result holds none.
-        if (cellLayout.IsSplit())
+        if (((CellLayoutInfo)this.qaw.skh().GetLayoutInfo()).IsSplit())
         {
             LayoutSlice slice = A_0.eja() as LayoutSlice;
             if (slice == null)

@@ -28,5 +28,29 @@ namespace WelriTec.Tests
             Assert.Single(pages);
             Assert.NotNull(pages[0]);
         }
+
+        static Document LongTable()
+        {
+            Document doc = new Document();
+            Section section = doc.AddSection();
+            Table table = section.AddTable(true);
+            table.ResetCells(80, 2);
+            for (int r = 0; r < 80; r++)
+            {
+                table.Rows[r].Cells[0].AddParagraph().AppendText("A" + r);
+                table.Rows[r].Cells[1].AddParagraph().AppendText("B" + r);
+            }
+            return doc;
+        }
+
+        [Fact]
+        public void LongTableContinuesOnTheNextPages()
+        {
+            int pageCount = LongTable().PageCount;
+            Assert.True(pageCount > 1);
+            Image[] pages = LongTable().SaveToImages(ImageType.Bitmap);
+            Assert.Equal(pageCount, pages.Length);
+            Assert.All(pages, page => Assert.NotNull(page));
+        }
     }
 }

@@ -3,7 +3,7 @@
 // table model, the row the rest of the table starts at and, for a row split inside its cells, the parts of the row's
 // cells left over (null for a cell that fitted). The twins: FloatingTableLayout.11's m_SplitInfo (GetRowCount,
 // GetSplitCells), TableLayoutEngine.3.3's SplitPoint(GetHost(), 0).
-internal class ColumnSplitState
+internal partial class ColumnSplitState
 {
 	private ITableModel m_table;
 

@@ -24,19 +24,20 @@ internal partial class TableLayoutEngine
 	// as TryAdvance steps to the next row before laying it out.
 	private int currentRowIndex = -1;
 
-	// The row index under the names the other parts read it by (each compares it with qbe.Rows.Count - 1).
+	// The row index under the names the other parts read it by (each compares it with qbe.Rows.Count - 1); while the
+	// header rows of a continued table are laid out again (qaq), the header row's (055 TableLayout.CellIndex).
 	private int GetCurrentRowIndex()
 	{
-		return this.currentRowIndex;
+		return this.qaq ? this.qar : this.currentRowIndex;
 	}
 
 	private int GetRowIndex()
 	{
-		return this.currentRowIndex;
+		return this.qaq ? this.qar : this.currentRowIndex;
 	}
 
 	private int qbt()
 	{
-		return this.currentRowIndex;
+		return this.qaq ? this.qar : this.currentRowIndex;
 	}
 }

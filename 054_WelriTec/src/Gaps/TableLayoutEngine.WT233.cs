@@ -6,7 +6,7 @@ internal partial class TableLayoutEngine
 {
 	/// <summary>
 	/// Header rows of a continued table are still to be laid out again at the top of the new area (055 TableLayout.rowsPending;
-	/// its continuation constructor sets it, which no built piece holds, so it stays false and rows only advance).
+	/// the continuation constructor sets it, Gaps/TableLayoutEngine.WT359.cs).
 	/// </summary>
 	private bool qaq;
 

@@ -30,6 +30,10 @@ internal abstract partial class LayoutBase
 	internal static LayoutBase ejl(LayoutElement2 item, object context, double width)
 	{
 		ILayoutListener2 listener = context as ILayoutListener2;
+		if (item is ColumnSplitState)
+		{
+			return new TableLayoutEngine((ColumnSplitState)item, listener);
+		}
 		if (item is WelriTec.Table)
 		{
 			return new TableLayoutEngine(item, listener);
