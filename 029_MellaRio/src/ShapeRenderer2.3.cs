@@ -39,18 +39,18 @@ internal class ShapeRenderer2 : IDisposable
 
         switch (Item.apwj())
         {
-            case CommandId.VerticalText:
+            case CellErrorValue.NotPrimitive:
                 if (Item.Rotation == 270)
                 {
                     Rotate(180);
                     return;
                 }
-                // Any VerticalText angle other than 270 rotates by the shape's own angle; 270 is
+                // Any NotPrimitive angle other than 270 rotates by the shape's own angle; 270 is
                 // replaced by a half turn about the center.
                 Rotate(item.Rotation);
                 return;
-            case CommandId.RoundRectangle:
-            case CommandId.Oval:
+            case CellErrorValue.Line:
+            case CellErrorValue.StraightConnector1:
                 // A shape is rotated about its center only when its apvg extent is no larger than
                 // the outline width; next, if apve is no larger, it is mirrored instead; otherwise
                 // the rotation matrix that swaps center axes is used.
@@ -66,17 +66,17 @@ internal class ShapeRenderer2 : IDisposable
                 }
                 Canvas.MultiplyTransform(CreateRotationMatrix(Item));
                 return;
-            case CommandId.Line:
-            case CommandId.Triangle:
-            case CommandId.RightTriangle:
-            case CommandId.Diamond:
-            case CommandId.Callout1:
-            case CommandId.Callout2:
-            case CommandId.Callout3:
-            case CommandId.Callout4:
+            case CellErrorValue.BentConnector2:
+            case CellErrorValue.BentConnector3:
+            case CellErrorValue.BentConnector4:
+            case CellErrorValue.BentConnector5:
+            case CellErrorValue.CurvedConnector2:
+            case CellErrorValue.CurvedConnector3:
+            case CellErrorValue.CurvedConnector4:
+            case CellErrorValue.CurvedConnector5:
                 Canvas.MultiplyTransform(CreateOrientationMatrix(Item));
                 return;
-            case CommandId.VerticalUpText:
+            case CellErrorValue.Ribbon:
                 if (Item.Checked)
                 {
                     if (Item.Rotation > 0)
@@ -90,10 +90,10 @@ internal class ShapeRenderer2 : IDisposable
                 Item.Rotation = Item.Rotation + 180;
                 Rotate(Item.Rotation);
                 return;
-            case CommandId.RLVerticalText:
+            case CellErrorValue.Ribbon2:
                 if (Item.Checked)
                 {
-                    // Same half-turn adjustment as VerticalUpText, but applied when Checked is set
+                    // Same half-turn adjustment as Ribbon, but applied when Checked is set
                     // rather than when it is clear.
                     Item.Rotation = Item.Rotation + 180;
                     Rotate(Item.Rotation);
@@ -131,7 +131,7 @@ internal class ShapeRenderer2 : IDisposable
     {
         RectangleF bounds = new RectangleF(x, y, width, height);
         GraphicsPath path = this.CreatePath(bounds);
-        Pen pen = PaintFactory.auev(Item.apvf());
+        Pen pen = CapRenderer.CreatePen(Item.apvf());
         SmoothingMode previousMode = graphics.SmoothingMode();
         // Smoothing is switched on only for outlines wider than 2; the earlier mode is read first
         // and restored after drawing so later shapes are unaffected.
@@ -151,7 +151,7 @@ internal class ShapeRenderer2 : IDisposable
         RectangleF bounds = new RectangleF(x, y, width, height);
         GraphicsPath path = this.CreatePath(bounds);
         // The brush is built from the path, so the path must exist before the brush is requested.
-        Brush brush = PaintFactory.auev(Item.Fill, path);
+        Brush brush = CapRenderer.CreatePathBrush(Item.Fill, path);
         SmoothingMode previousMode = graphics.SmoothingMode();
         if (Item.apvf().afuv() > 2)
         {
@@ -238,7 +238,7 @@ internal class ShapeRenderer2 : IDisposable
             textBounds.Inflate(-(Item.apvf().afuv() / 2),
                 -(Item.apvf().afuv() / 2));
         }
-        float indent = PaintFactory.auev(Item.apvn());
+        float indent = GraphicsHelper.GetFontScale(Item.apvn());
         switch (Item.StartKind)
         {
             case ShapeKind2.ExplosionBack1:
