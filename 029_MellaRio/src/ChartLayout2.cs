@@ -267,16 +267,16 @@ internal partial struct ChartLayout2
         }
 
         ArrayList labelList = new ArrayList();
-        LabelItem[] chartpartArray = desComposite.GetSlices();
+        PieSlice[] chartpartArray = desComposite.GetSlices();
         for (int i = 0; i < chartpartArray.Length; i++)
         {
-            LabelItem part = chartpartArray[i];
-            if (part == null || part.GetPath().Length < 1)
+            PieSlice part = chartpartArray[i];
+            if (part == null || part.LabelLines().Length < 1)
             {
                 continue;
             }
 
-            LayoutNode dataPointFormat = part.GetDataPoint();
+            LayoutNode dataPointFormat = part.DataPoint();
             ChartSeries2 series = dataPointFormat.GetParentHost().Axis;
             DataLabelRenderer dataLabel = dataPointFormat.GetFooterElement();
             double fraction;
@@ -342,7 +342,7 @@ internal partial struct ChartLayout2
 
                 if (angle >= 0f && angle <= 180f)
                 {
-                    location.Y += part.GetLabelOffset();
+                    location.Y += part.Depth();
                 }
                 else if (angle < 225f && angle > 180f)
                 {

@@ -14,7 +14,7 @@ internal class PieChart : IDisposable
  protected float BoundsHeight;
  protected float Depth;
  protected float StartAngle;
- protected LabelItem[] Slices;
+ protected PieSlice[] Slices;
  protected ArrayList SliceOrder = new ArrayList();
  protected double[] ValueArray = new double [0];
  protected SampleCollection2 Data;
@@ -177,7 +177,7 @@ internal class PieChart : IDisposable
   // objects.
   if (disposing && Slices != null)
   {
-   foreach (LabelItem slice in Slices)
+   foreach (PieSlice slice in Slices)
    {
     slice.Dispose();
    }
@@ -187,7 +187,7 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 返回扇形数组
  /// </summary>
- internal LabelItem[] GetSlices()
+ internal PieSlice[] GetSlices()
  {
   return Slices;
  }
@@ -426,7 +426,7 @@ internal class PieChart : IDisposable
  internal void Render(ChartSeries2 series)
  {
   SampleCollection2 points = series.Points();
-  int firstAngle = series.Workbook().__n785f3ec7eb32f30b90cd0fcf();
+  int firstAngle = series.Rotation();
   // The angle from the series is shifted by 90 degrees back. For example, a first-slice angle of 0
   // becomes 270, which in GDI+ angles, measured clockwise from the positive x axis, points
   // straight up.
@@ -479,13 +479,13 @@ internal class PieChart : IDisposable
   }
   GraphicsPath slicesPath = CreateSlicesPath();
   RectangleF slicesBounds = GraphicsUtilities.GetPathBounds(slicesPath);
-  foreach (LabelItem slice in this.Slices)
+  foreach (PieSlice slice in this.Slices)
   {
-   if (slice == null || slice.asco().Length < 1)
+   if (slice == null || slice.LabelLines().Length < 1)
    {
     continue;
    }
-   LayoutNode node = slice.ascz();
+   LayoutNode node = slice.DataPoint();
    ChartSeries2 series = node.GetParentHost().Axis;
    DataLabelRenderer label = node.GetFooterElement();
    if (!label.CanRender())
@@ -520,20 +520,20 @@ internal class PieChart : IDisposable
    switch (position)
    {
     case LabelPosition.Center:
-     location = slice.__n5feceb66ffc86f38d952786c(0.25f, out angle);
+     location = slice.GetPointAt(0.25f, out angle);
      location.X -= size.Width / 2f;
      location.Y -= size.Height / 2f;
      break;
     case LabelPosition.OutsideEnd:
-     location = slice.__n5feceb66ffc86f38d952786c(0.485f, out angle);
+     location = slice.GetPointAt(0.485f, out angle);
      AdjustLabelByAngle(slice, ref location, angle, size);
      break;
     case LabelPosition.BestFit:
-     location = slice.__n5feceb66ffc86f38d952786c(0.5f, out angle);
+     location = slice.GetPointAt(0.5f, out angle);
      AdjustLabelByAnchor(slice, ref location, angle, size, label.GetAnchor());
      break;
     case LabelPosition.Custom:
-     location = slice.__n5feceb66ffc86f38d952786c(0.5f, out angle);
+     location = slice.GetPointAt(0.5f, out angle);
      AdjustCenteredLabel(slice, ref location, angle, size);
      RectangleF customRect = new RectangleF(RenderHelpers.CeilingToInt(location.X), RenderHelpers.CeilingToInt(location.Y), RenderHelpers.CeilingToInt(size.Width), RenderHelpers.CeilingToInt(size.Height));
      preview.AdjustRectBorderLimit(ref customRect);
@@ -542,7 +542,7 @@ internal class PieChart : IDisposable
      location = new PointF(label.Source().Bounds.X, label.Source().Bounds.Y);
      break;
     default:
-     location = slice.__n5feceb66ffc86f38d952786c(0.47f, out angle);
+     location = slice.GetPointAt(0.47f, out angle);
      AdjustLabelByAngle(slice, ref location, angle, size);
      if (!FitsInsideSlice(canvas, slice, new RectangleF(location, size)))
      {
@@ -555,7 +555,7 @@ internal class PieChart : IDisposable
       {
        // 放不下时改为最佳位置并绘制引导线
        position = LabelPosition.BestFit;
-       location = slice.__n5feceb66ffc86f38d952786c(0.5f, out angle);
+       location = slice.GetPointAt(0.5f, out angle);
        AdjustLabelByAnchor(slice, ref location, angle, size, label.GetAnchor());
       }
      }
@@ -564,7 +564,7 @@ internal class PieChart : IDisposable
    RectangleF labelRect = new RectangleF(location, size);
    // The label rectangle is stored on the slice before the next slices are placed, so that
    // AvoidOverlap sees it when placing later labels.
-   slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(new Rectangle((int)labelRect.X, (int)labelRect.Y, (int)labelRect.Width, (int)labelRect.Height));
+   slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(new Rectangle((int)labelRect.X, (int)labelRect.Y, (int)labelRect.Width, (int)labelRect.Height));
    preview.AdjustRectBorderLimit(ref labelRect);
    PieChartRenderer.DrawCellText(canvas, preview, series.SeriesIndex(), node.IndexInParent(), ratio, labelRect, 0d);
    if (!node.GetParentHost().Axis.IsEnabled())
@@ -573,28 +573,28 @@ internal class PieChart : IDisposable
    }
    if (position == LabelPosition.BestFit || label.GetAnchor() == LabelPosition.Custom)
    {
-    PointF anchor = slice.__n5feceb66ffc86f38d952786c(0.5f, out angle);
+    PointF anchor = slice.GetPointAt(0.5f, out angle);
     // For slices in the lower half, 0 to 180 degrees, the anchor is moved down by the slice
     // thickness so the line meets the visible side wall.
     if (angle >= 0f && angle <= 180f)
     {
-     anchor.Y += slice.ascw();
+     anchor.Y += slice.Depth();
     }
     DrawLeaderLine(canvas, slicesBounds, slice, node.GetParentHost().Axis.AreaFormat(), labelRect, anchor);
    }
   }
  }
- private PointF GetCenteredLabelPoint(LabelItem slice, SizeF size)
+ private PointF GetCenteredLabelPoint(PieSlice slice, SizeF size)
  {
   float angle;
-  PointF point = slice.__n5feceb66ffc86f38d952786c(0.5f, out angle);
+  PointF point = slice.GetPointAt(0.5f, out angle);
   this.AdjustCenteredLabel(slice, ref point, angle, size);
   return point;
  }
  /// <summary>
  /// 根据角度获取数据标签相应的位置(Offset Center)
  /// </summary>
- private void AdjustCenteredLabel(LabelItem slice, ref PointF point, float angle, SizeF size)
+ private void AdjustCenteredLabel(PieSlice slice, ref PointF point, float angle, SizeF size)
  {
   this.AdjustLabelByAnchor(slice, ref point, angle, size, LabelPosition.BestFit);
  }
@@ -608,11 +608,11 @@ internal class PieChart : IDisposable
  {
   for (int index = 0; index < Slices.Length; index++)
   {
-   LabelItem slice = Slices[index];
-   int left = slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__ne7f6c011776e8db7cd330b54();
-   int top = slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__n7902699be42c8a8e46fbbb45();
-   int width = slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f();
-   int height = slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__nef2d127de37b942baad06145();
+   PieSlice slice = Slices[index];
+   int left = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__ne7f6c011776e8db7cd330b54();
+   int top = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__n7902699be42c8a8e46fbbb45();
+   int width = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f();
+   int height = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__nef2d127de37b942baad06145();
    if (height <= 0 || width <= 0)
    {
     continue;
@@ -686,14 +686,14 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 根据标签位置类型调整数据标签位置
  /// </summary>
- private void AdjustLabelByAnchor(LabelItem slice, ref PointF point, float angle, SizeF size, LabelPosition anchor)
+ private void AdjustLabelByAnchor(PieSlice slice, ref PointF point, float angle, SizeF size, LabelPosition anchor)
  {
-  float dx = slice.asbx.X - slice.asbz.X;
-  float dy = slice.asbx.Y - slice.asbz.Y;
+  float dx = slice.StartPoint.X - slice.EndPoint.X;
+  float dy = slice.StartPoint.Y - slice.EndPoint.Y;
   float halfLength = (float)Math.Sqrt(dx * dx + dy * dy) / 2f;
-  // Passing slice.ascj()/360 to Math.Tan treats it as radians. This offset is only used to nudge
+  // Passing slice.SweepAngle()/360 to Math.Tan treats it as radians. This offset is only used to nudge
   // Auto labels further out when there is room.
-  float offset = halfLength - halfLength * (float)Math.Tan(slice.ascj() / 360f);
+  float offset = halfLength - halfLength * (float)Math.Tan(slice.SweepAngle() / 360f);
   // Between 67.5 and 112.5 degrees the label slides across its own width in proportion to the
   // angle. For example, at 90 degrees it moves left by half its width, which centres it below the
   // anchor.
@@ -722,14 +722,14 @@ internal class PieChart : IDisposable
   }
   if (angle >= 0f && angle <= 180f)
   {
-   point.Y += slice.ascw();
+   point.Y += slice.Depth();
    if (anchor == LabelPosition.Auto)
    {
-    if (point.Y + slice.ascw() < slice.ascz().GetContext().__n02d20bbd7e394ad5999a4ceb())
+    if (point.Y + slice.Depth() < slice.DataPoint().GetContext().Height())
     {
-     point.Y += slice.ascw();
+     point.Y += slice.Depth();
     }
-    else if (point.Y + offset < slice.ascz().GetContext().__n02d20bbd7e394ad5999a4ceb())
+    else if (point.Y + offset < slice.DataPoint().GetContext().Height())
     {
      point.Y += offset;
     }
@@ -754,7 +754,7 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 基于pie中心获取相应角度的数据标签位置
  /// </summary>
- private void AdjustLabelByAngle(LabelItem slice, ref PointF point, float angle, SizeF size)
+ private void AdjustLabelByAngle(PieSlice slice, ref PointF point, float angle, SizeF size)
  {
   // The label is placed on the outside of the anchor point. Near 90 and 270 degrees it slides
   // across linearly, over a band of 45 degrees, so the position has no jump at the band edges.
@@ -792,9 +792,9 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 绘制从数据标签到扇形的引导线
  /// </summary>
- private void DrawLeaderLine(Canvas canvas, RectangleF slicesBounds, LabelItem slice, LineFormat line, RectangleF labelRect, PointF anchor)
+ private void DrawLeaderLine(Canvas canvas, RectangleF slicesBounds, PieSlice slice, LineFormat line, RectangleF labelRect, PointF anchor)
  {
-  RectangleF sliceBounds = slice.ascv();
+  RectangleF sliceBounds = slice.Bounds();
   float margin = sliceBounds.Width / 2 * 0.05F;
   PointF center = new PointF(slicesBounds.X + slicesBounds.Width / 2, slicesBounds.Y + slicesBounds.Height / 2);
   PointF start = anchor;
@@ -822,7 +822,7 @@ internal class PieChart : IDisposable
   Pen pen = null;
   // Case 9 is used when the anchor lies inside the label rectangle, on a top slice between 225 and
   // 315 degrees, and above the slice's mid height. A straight vertical line is drawn in that case.
-  if (side == 0 && slice.ascl() > 225f && slice.ascl() < 315f && anchor.Y < (slice.asbx.Y + slice.asbz.Y) / 2f)
+  if (side == 0 && slice.DisplayAngle() > 225f && slice.DisplayAngle() < 315f && anchor.Y < (slice.StartPoint.Y + slice.EndPoint.Y) / 2f)
   {
    side = 9;
   }
@@ -874,9 +874,9 @@ internal class PieChart : IDisposable
    case 9:
     {
      // 标签位于扇形上方时画一条竖直的引导线
-     float middleX = (slice.asbx.X + slice.asbz.X) / 2f;
-     float middleY = (slice.asbx.Y + slice.asbz.Y) / 2f;
-     float depth = Math.Abs(slice.asbx.Y - slice.asbz.Y);
+     float middleX = (slice.StartPoint.X + slice.EndPoint.X) / 2f;
+     float middleY = (slice.StartPoint.Y + slice.EndPoint.Y) / 2f;
+     float depth = Math.Abs(slice.StartPoint.Y - slice.EndPoint.Y);
      Point from = new Point((int)middleX, (int)(middleY - 1f));
      Point to = new Point(from.X, (int)(anchor.Y - depth));
      GraphicsPath path = new GraphicsPath();
@@ -929,12 +929,12 @@ internal class PieChart : IDisposable
  /// <returns>不与任何扇形相交时返回 true</returns>
  private bool IsClearOfSlices(Canvas canvas, GraphicsPath path)
  {
-  foreach (LabelItem slice in this.Slices)
+  foreach (PieSlice slice in this.Slices)
   {
    GraphicsPath topPie = new GraphicsPath();
    // Both the top face and the face shifted down by the thickness are tested, so the line cannot
    // cut through the side of the 3D pie.
-   topPie.AddPie(slice.ascv().X, slice.ascv().Y, slice.ascv().Width, slice.ascv().Height, slice.asci(), slice.ascj());
+   topPie.AddPie(slice.Bounds().X, slice.Bounds().Y, slice.Bounds().Width, slice.Bounds().Height, slice.StartAngle(), slice.SweepAngle());
    using (Region region = new Region(path))
    {
     region.Intersect(topPie);
@@ -944,7 +944,7 @@ internal class PieChart : IDisposable
     }
    }
    GraphicsPath bottomPie = new GraphicsPath();
-   bottomPie.AddPie(slice.ascv().X, slice.ascv().Y + slice.ascw(), slice.ascv().Width, slice.ascv().Height, slice.asci(), slice.ascj());
+   bottomPie.AddPie(slice.Bounds().X, slice.Bounds().Y + slice.Depth(), slice.Bounds().Width, slice.Bounds().Height, slice.StartAngle(), slice.SweepAngle());
    using (Region region = new Region(path))
    {
     region.Intersect(bottomPie);
@@ -1015,31 +1015,31 @@ internal class PieChart : IDisposable
  private GraphicsPath CreateSlicesPath()
  {
   GraphicsPath path = new GraphicsPath();
-  foreach (LabelItem pie in Slices)
+  foreach (PieSlice pie in Slices)
   {
-   path.AddPie(pie.ascv().X, pie.ascv().Y, pie.ascv().Width, pie.ascv().Height, pie.asci(), pie.ascj());
-   path.AddPie(pie.ascv().X, pie.ascv().Y + pie.ascw(), pie.ascv().Width,
-     pie.ascv().Height, pie.asci(), pie.ascj());
+   path.AddPie(pie.Bounds().X, pie.Bounds().Y, pie.Bounds().Width, pie.Bounds().Height, pie.StartAngle(), pie.SweepAngle());
+   path.AddPie(pie.Bounds().X, pie.Bounds().Y + pie.Depth(), pie.Bounds().Width,
+     pie.Bounds().Height, pie.StartAngle(), pie.SweepAngle());
   }
   return path;
  }
  /// <summary>
  /// 判断数据标签是否完全位于扇形内
  /// </summary>
- private bool FitsInsideSlice(Canvas canvas, LabelItem slice, RectangleF labelRect)
+ private bool FitsInsideSlice(Canvas canvas, PieSlice slice, RectangleF labelRect)
  {
   using (GraphicsPath chartPath = new GraphicsPath())
   {
    chartPath.AddRectangle(new RectangleF(this.OriginX, this.OriginY, this.BoundsWidth, this.BoundsHeight));
    GraphicsPath slicePath = new GraphicsPath();
-   slicePath.AddPie(slice.ascv().X, slice.ascv().Y, slice.ascv().Width, slice.ascv().Height, slice.asci(), slice.ascj());
+   slicePath.AddPie(slice.Bounds().X, slice.Bounds().Y, slice.Bounds().Width, slice.Bounds().Height, slice.StartAngle(), slice.SweepAngle());
    using (Region region = new Region(chartPath))
    {
     // XOR with the slice leaves the chart area outside the slice, so any remaining part of the
     // label rectangle means the label sticks out of its slice.
     region.Xor(slicePath);
-    if ((int)slice.ascz().GetFooterElement().Source().gat().Kind() == 0
-     || slice.ascz().GetFooterElement().Source().gat().__n5feceb66ffc86f38d952786c().IsEmpty)
+    if ((int)slice.DataPoint().GetFooterElement().Source().Fill().FillType == 0
+     || slice.DataPoint().GetFooterElement().Source().Fill().ForeColor.IsEmpty)
     {
      // Labels without a box kind, or with an empty one, are shrunk by the text padding before the
      // test, so the padding may overhang the slice edge.
@@ -1053,7 +1053,7 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 沿扇形旋转寻找能放下数据标签的位置
  /// </summary>
- private PointF FindLabelPosition(Canvas canvas, LabelItem slice, SizeF size, float angle)
+ private PointF FindLabelPosition(Canvas canvas, PieSlice slice, SizeF size, float angle)
  {
   float offset = 0f;
   float fitted = 0f;
@@ -1080,15 +1080,15 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 朝一个方向旋转，返回可放置范围的中间位置
  /// </summary>
- private bool SearchFittingPosition(Canvas canvas, LabelItem slice, SizeF size, float step, ref float offset, ref float fitted, out PointF location)
+ private bool SearchFittingPosition(Canvas canvas, PieSlice slice, SizeF size, float step, ref float offset, ref float fitted, out PointF location)
  {
   bool inside = false;
-  LabelItem rotated = RotateSlice(slice, 0f);
+  PieSlice rotated = RotateSlice(slice, 0f);
   // The search steps 0.5 degrees at a time until half the sweep has been covered. Once the fitting
   // run ends, it returns the middle of that run, at offset minus half the fitted span.
   while (step > 0f
-   ? rotated.ascm() < slice.ascm() + slice.ascn() / 2f
-   : rotated.ascm() > slice.ascm() - slice.ascn() / 2f)
+   ? rotated.CentralAngle() < slice.CentralAngle() + slice.ArcSpan() / 2f
+   : rotated.CentralAngle() > slice.CentralAngle() - slice.ArcSpan() / 2f)
   {
    rotated = RotateSlice(rotated, step);
    RectangleF bounds = GetLabelBounds(rotated, size);
@@ -1111,19 +1111,19 @@ internal class PieChart : IDisposable
   location = PointF.Empty;
   return false;
  }
- private LabelItem RotateSlice(LabelItem slice, float angle)
+ private PieSlice RotateSlice(PieSlice slice, float angle)
  {
-  LabelItem rotated = slice.asch(angle);
+  PieSlice rotated = slice.Rotate(angle);
   return rotated;
  }
  /// <summary>
  /// 计算扇形边缘处数据标签的范围
  /// </summary>
- private RectangleF GetLabelBounds(LabelItem slice, SizeF size)
+ private RectangleF GetLabelBounds(PieSlice slice, SizeF size)
  {
   float radiusRatio = 0.485F;
   float angle;
-  PointF point = slice.__n5feceb66ffc86f38d952786c(radiusRatio, out angle);
+  PointF point = slice.GetPointAt(radiusRatio, out angle);
   // The rectangle's corner is moved so it extends inward from the rim point, toward the pie
   // centre.
   if (angle <= 90f || angle >= 270f)
@@ -1158,16 +1158,16 @@ internal class PieChart : IDisposable
   list.AddRange(Slices);
   // The first slice is split at 270 degrees so the painted list runs in angle order starting from
   // the back.
-  LabelItem[] parts = Slices[0].asck(270f);
+  PieSlice[] parts = Slices[0].SplitAt(270f);
   if (parts.Length > 1)
   {
    list[0] = parts[1];
-   if (parts[0].ascj() > 0f)
+   if (parts[0].SweepAngle() > 0f)
    {
     list.Add(parts[0]);
    }
   }
-  LabelItem[] ordered = (LabelItem[])list.ToArray(typeof(LabelItem));
+  PieSlice[] ordered = (PieSlice[])list.ToArray(typeof(PieSlice));
   int found = -1;
   int first = 0;
   int last = ordered.Length - 1;
@@ -1175,10 +1175,10 @@ internal class PieChart : IDisposable
   // an earlier one, so the slice nearest the front that contains the point wins.
   while (first <= last)
   {
-   LabelItem lastSlice = ordered[last];
-   float limit = 270f - lastSlice.asci();
-   LabelItem firstSlice = ordered[first];
-   float start = (firstSlice.ascl() + 90f) % 360f;
+   PieSlice lastSlice = ordered[last];
+   float limit = 270f - lastSlice.StartAngle();
+   PieSlice firstSlice = ordered[first];
+   float start = (firstSlice.DisplayAngle() + 90f) % 360f;
    if (start < limit)
    {
     if (firstSlice.asch(point))
@@ -1244,18 +1244,18 @@ internal class PieChart : IDisposable
  /// <summary>
  /// 找出覆盖 90 度方向的扇形索引
  /// </summary>
- private int FindFrontSliceIndex(LabelItem[] slices)
+ private int FindFrontSliceIndex(PieSlice[] slices)
  {
   for (int index = 0; index < slices.Length; index++)
   {
-   LabelItem slice = slices[index];
-   if (slice.asci() <= 90f && slice.asci() + slice.ascj() >= 90f)
+   PieSlice slice = slices[index];
+   if (slice.StartAngle() <= 90f && slice.StartAngle() + slice.SweepAngle() >= 90f)
    {
     return index;
    }
    // A slice that wraps past 360 degrees also counts if it covers 450 degrees, which is 90 degrees
    // on the next turn.
-   if (slice.asci() + slice.ascj() > 360f && slice.asci() <= 450f && slice.asci() + slice.ascj() >= 450f)
+   if (slice.StartAngle() + slice.SweepAngle() > 360f && slice.StartAngle() <= 450f && slice.StartAngle() + slice.SweepAngle() >= 450f)
    {
     return index;
    }
@@ -1266,10 +1266,10 @@ internal class PieChart : IDisposable
  protected RectangleF GetBoundingRect()
  {
   // This expects at least one slice; an empty Slices array throws here.
-  RectangleF bounds = Slices[0].ascy();
+  RectangleF bounds = Slices[0].FullBounds();
   for (int index = 1; index < Slices.Length; index++)
   {
-   bounds = RectangleF.Union(bounds, Slices[index].ascy());
+   bounds = RectangleF.Union(bounds, Slices[index].FullBounds());
   }
   return bounds;
  }
@@ -1279,14 +1279,14 @@ internal class PieChart : IDisposable
   // labels, fills the chart bounds. Thickness scales with the vertical factor.
   float scaleX = this.BoundsWidth / bounds.Width, scaleY = this.BoundsHeight / bounds.Height;
   float shiftX = bounds.X - this.OriginX, shiftY = bounds.Y - this.OriginY;
-  foreach (LabelItem slice in this.Slices)
+  foreach (PieSlice slice in this.Slices)
   {
-   float x = slice.ascv().X - shiftX;
-   float y = slice.ascv().Y - shiftY;
-   float width = slice.ascv().Width * scaleX;
-   float height = slice.ascv().Height * scaleY;
-   float depth = slice.ascw() * scaleY;
-   slice.ascp(x, y, width, height, depth);
+   float x = slice.Bounds().X - shiftX;
+   float y = slice.Bounds().Y - shiftY;
+   float width = slice.Bounds().Width * scaleX;
+   float height = slice.Bounds().Height * scaleY;
+   float depth = slice.Depth() * scaleY;
+   slice.SetBounds(x, y, width, height, depth);
   }
  }
  protected float GetMaxExplode()
@@ -1363,7 +1363,7 @@ internal class PieChart : IDisposable
     offsetX = offset.Width;
     offsetY = offset.Height;
    }
-   LabelItem slice;
+   PieSlice slice;
    if (index == SelectedIndex)
    {
     // Only the selected slice uses the overload without a node, and that overload softens its
@@ -1381,7 +1381,7 @@ internal class PieChart : IDisposable
    }
    // Labels must hold at least as many entries as ValueArray; a null or shorter Labels array
    // throws here.
-   slice.__n5feceb66ffc86f38d952786c(Labels[index]);
+   slice.SetText(Labels[index]);
    // 跨过 270 度的扇形及其后的扇形排在最前面绘制
    if (insertIndex > -1 || (angle <= 270d && angle + sweep > 270d) || (angle >= 270d && angle + sweep > 630d))
    {
@@ -1414,16 +1414,16 @@ internal class PieChart : IDisposable
     angle -= 360d;
    }
   }
-  this.Slices = (LabelItem[])slices.ToArray(typeof(LabelItem));
+  this.Slices = (PieSlice[])slices.ToArray(typeof(PieSlice));
  }
- protected virtual LabelItem CreateSlice(float x, float y, float width, float height, float depth, float startAngle, float sweepAngle, Color color, SliceStyle style, ContrastMode placement, float scale, LayoutNode node)
+ protected virtual PieSlice CreateSlice(float x, float y, float width, float height, float depth, float startAngle, float sweepAngle, Color color, SliceStyle style, ContrastMode placement, float scale, LayoutNode node)
  {
-  return new LabelItem(x, y, width, height, depth, startAngle % 360f, sweepAngle, color, style, placement, scale, node);
+  return new PieSlice(x, y, width, height, depth, startAngle % 360f, sweepAngle, color, style, placement, scale, node);
  }
- protected virtual LabelItem CreateSlice(float x, float y, float width, float height, float depth, float startAngle, float sweepAngle, Color color, SliceStyle style, ContrastMode placement, float scale)
+ protected virtual PieSlice CreateSlice(float x, float y, float width, float height, float depth, float startAngle, float sweepAngle, Color color, SliceStyle style, ContrastMode placement, float scale)
  {
   Color shaded = ColorShade.AdjustBrightness(color, ColorShade.SoftAmount);
-  return new LabelItem(x, y, width, height, depth, startAngle % 360f, sweepAngle, shaded, style, placement, scale);
+  return new PieSlice(x, y, width, height, depth, startAngle % 360f, sweepAngle, shaded, style, placement, scale);
  }
  protected SizeF ComputeOffset(float angle, float explode)
  {
@@ -1449,34 +1449,34 @@ internal class PieChart : IDisposable
  {
   ArrayList ordered = new ArrayList();
   ordered.AddRange(Slices);
-  LabelItem slice;
+  PieSlice slice;
   // If the first painted slice runs from the back half past 450 degrees, it is split at 0 degrees
   // so each piece can be painted in its proper turn.
-  if (Slices[0].asci() > 90f && Slices[0].asci() <= 270f && Slices[0].asci() + Slices[0].ascj() > 450f)
+  if (Slices[0].StartAngle() > 90f && Slices[0].StartAngle() <= 270f && Slices[0].StartAngle() + Slices[0].SweepAngle() > 450f)
   {
-   slice = (LabelItem)ordered[0];
-   LabelItem[] parts = slice.asck(0f);
+   slice = (PieSlice)ordered[0];
+   PieSlice[] parts = slice.SplitAt(0f);
    ordered[0] = parts[0];
-   if (parts[1].ascj() > 0f)
+   if (parts[1].SweepAngle() > 0f)
    {
     ordered.Insert(1, parts[1]);
    }
   }
-  else if ((Slices[0].asci() > 270f && Slices[0].asci() + Slices[0].ascj() > 450f)
-   || (Slices[0].asci() < 90f && Slices[0].asci() + Slices[0].ascj() > 270f))
+  else if ((Slices[0].StartAngle() > 270f && Slices[0].StartAngle() + Slices[0].SweepAngle() > 450f)
+   || (Slices[0].StartAngle() < 90f && Slices[0].StartAngle() + Slices[0].SweepAngle() > 270f))
   {
    // If it crosses the back another way, it is split at 180 degrees. The second piece stays at the
    // front of the paint order and the first is painted last.
-   slice = (LabelItem)ordered[0];
-   LabelItem[] parts = slice.asck(180f);
+   slice = (PieSlice)ordered[0];
+   PieSlice[] parts = slice.SplitAt(180f);
    ordered[0] = parts[1];
-   if (parts[1].ascj() > 0f)
+   if (parts[1].SweepAngle() > 0f)
    {
     ordered.Add(parts[0]);
    }
   }
-  slice = (LabelItem)ordered[0];
-  slice.asch(canvas);
+  slice = (PieSlice)ordered[0];
+  slice.DrawSides(canvas);
   int front = 1;
   int back = ordered.Count - 1;
   // This is a two-pointer merge. At each step it paints whichever of the next front or back slice
@@ -1484,46 +1484,46 @@ internal class PieChart : IDisposable
   // to 180 count as 0, so nearer slices are painted later and cover the ones behind.
   while (front < back)
   {
-   LabelItem backSlice = (LabelItem)ordered[back];
-   float backAngle = backSlice.asci() - 90f;
+   PieSlice backSlice = (PieSlice)ordered[back];
+   float backAngle = backSlice.StartAngle() - 90f;
    if (backAngle > 180f || backAngle < 0f)
    {
     backAngle = 0f;
    }
-   LabelItem frontSlice = (LabelItem)ordered[front];
-   float frontAngle = (450f - frontSlice.ascl()) % 360f;
+   PieSlice frontSlice = (PieSlice)ordered[front];
+   float frontAngle = (450f - frontSlice.DisplayAngle()) % 360f;
    if (frontAngle > 180f || frontAngle < 0f)
    {
     frontAngle = 0f;
    }
    if (frontAngle >= backAngle)
    {
-    frontSlice.asch(canvas);
+    frontSlice.DrawSides(canvas);
     front++;
    }
    else if (frontAngle < backAngle)
    {
-    backSlice.asch(canvas);
+    backSlice.DrawSides(canvas);
     back--;
    }
   }
   // Once front meets back, one slice is left; it is painted last so it ends up on top.
-  slice = (LabelItem)ordered[back];
-  slice.asch(canvas);
+  slice = (PieSlice)ordered[back];
+  slice.DrawSides(canvas);
  }
 
  protected void DrawSlices(Canvas canvas)
  {
-  foreach (LabelItem slice in this.Slices)
+  foreach (PieSlice slice in this.Slices)
   {
-   slice.asci(canvas);
+   slice.DrawShadow(canvas);
   }
  }
  protected void TransformSlices(Canvas canvas)
  {
-  foreach (LabelItem slice in this.Slices)
+  foreach (PieSlice slice in this.Slices)
   {
-   slice.ascp(canvas);
+   slice.DrawTop(canvas);
   }
  }
  private bool AreValidExplodes(float[] values)

@@ -1049,16 +1049,19 @@ internal enum LayoutMode
 
 internal enum ContrastMode
 {
-    Mode0,
-    Mode1,
-    Mode2,
-    Mode3,
-    Mode4,
-    Mode5,
-    Mode6,
-    Mode7,
-    Mode8,
-    Mode9
+    // the names ContrastColorHelper.ResolveColor tests (the pie slice edge colour); no number of theirs is stored
+    Transparent,
+    WindowText,
+    Original,
+    Darker,
+    MuchDarker,
+    Lighter,
+    MuchLighter,
+    BlackOrWhite,
+    AutoSubtle,
+    AutoStrong,
+    // PieChart's default: ResolveColor names no case for it, so it keeps the slice colour
+    Normal
 }
 
 /// <summary>

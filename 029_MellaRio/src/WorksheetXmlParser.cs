@@ -334,46 +334,46 @@ internal class WorksheetXmlParser
                         {
                             if (seriesMode == "")
                             {
-                                target.pun().sca().aoko(seriesStyle.FillColor);
-                                target.pun().sca().aoko(seriesStyle.Layout);
-                                target.pun().sbn().aibx().vjc(seriesStyle.ActiveSession.vjp());
+                                target.pun().Border().aoko(seriesStyle.FillColor);
+                                target.pun().Border().aoko(seriesStyle.Layout);
+                                target.pun().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
                                 target.pun().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
-                                    target.pun().sbn().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
+                                    target.pun().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
                                 }
                             }
                             else if (seriesMode == "cy")
                             {
-                                target.puo().sca().aoko(seriesStyle.FillColor);
-                                target.puo().sca().aoko(seriesStyle.Layout);
-                                target.puo().sbn().aibx().vjc(seriesStyle.ActiveSession.vjp());
+                                target.puo().Border().aoko(seriesStyle.FillColor);
+                                target.puo().Border().aoko(seriesStyle.Layout);
+                                target.puo().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
                                 target.puo().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
-                                    target.puo().sbn().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
+                                    target.puo().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
                                 }
                             }
                             else if (seriesMode == "maxwidth")
                             {
-                                target.puq().sca().aoko(seriesStyle.FillColor);
-                                target.puq().sca().aoko(seriesStyle.Layout);
-                                target.puq().sbn().aibx().vjc(seriesStyle.ActiveSession.vjp());
+                                target.puq().Border().aoko(seriesStyle.FillColor);
+                                target.puq().Border().aoko(seriesStyle.Layout);
+                                target.puq().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
                                 target.puq().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
-                                    target.puq().sbn().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
+                                    target.puq().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
                                 }
                             }
                             else if (seriesMode == "cx")
                             {
-                                target.pup().sca().aoko(seriesStyle.FillColor);
-                                target.pup().sca().aoko(seriesStyle.Layout);
-                                target.pup().sbn().aibx().vjc(seriesStyle.ActiveSession.vjp());
+                                target.pup().Border().aoko(seriesStyle.FillColor);
+                                target.pup().Border().aoko(seriesStyle.Layout);
+                                target.pup().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
                                 target.pup().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
-                                    target.pup().sbn().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
+                                    target.pup().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
                                 }
                             }
                         }
@@ -580,19 +580,19 @@ internal class WorksheetXmlParser
                 }
                 if (mode == "")
                 {
-                    target.pun().sdb().aoko(seriesStyle.FillColor);
+                    target.pun().LineOrCreate().aoko(seriesStyle.FillColor);
                 }
                 else if (mode == "cy")
                 {
-                    target.puo().sdb().aoko(seriesStyle.FillColor);
+                    target.puo().LineOrCreate().aoko(seriesStyle.FillColor);
                 }
                 else if (mode == "maxwidth")
                 {
-                    target.puq().sdb().aoko(seriesStyle.FillColor);
+                    target.puq().LineOrCreate().aoko(seriesStyle.FillColor);
                 }
                 else if (mode == "cx")
                 {
-                    target.pup().sdb().aoko(seriesStyle.FillColor);
+                    target.pup().LineOrCreate().aoko(seriesStyle.FillColor);
                 }
             }
             else if (name == "")
@@ -619,34 +619,34 @@ internal class WorksheetXmlParser
             DocumentItem seriesStyle = (DocumentItem)this.styles[styleId];
             if (mode == "")
             {
-                target.pun().scu().abjh = element.InnerText;
+                target.pun().DataLabels().Text(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.pun().scu().abju(this.NormalizeAngle(seriesStyle.Notes));
+                    target.pun().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
             if (mode == "cy")
             {
-                target.puo().scu().abjh = element.InnerText;
+                target.puo().DataLabels().Text(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.puo().scu().abju(this.NormalizeAngle(seriesStyle.Notes));
+                    target.puo().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
             if (mode == "maxwidth")
             {
-                target.puq().scu().abjh = element.InnerText;
+                target.puq().DataLabels().Text(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.puq().scu().abju(this.NormalizeAngle(seriesStyle.Notes));
+                    target.puq().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
             if (mode == "cx")
             {
-                target.pup().scu().abjh = element.InnerText;
+                target.pup().DataLabels().Text(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.pup().scu().abju(this.NormalizeAngle(seriesStyle.Notes));
+                    target.pup().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
         }
