@@ -303,11 +303,11 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
     /// Gets the ptg bytes.
     /// </summary>
     /// <returns>Bytes.</returns>
-    public BiffBuffer Serialize()
+    public ByteBuffer Serialize()
     {
-        BiffBuffer arrayData = new BiffBuffer(false);
+        ByteBuffer arrayData = new ByteBuffer(false);
         arrayData.WriteByte((byte)MaxColIndex);
-        arrayData.WriteByte(BitConverter.GetBytes((ushort)MaxRowIndex));
+        arrayData.WriteBytes(BitConverter.GetBytes((ushort)MaxRowIndex));
 
         for (int i = Data.GetLowerBound(0); i <= Data.GetUpperBound(0); i++)
         {
@@ -317,25 +317,25 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
                 if (oData is string)
                 {
                     arrayData.WriteByte(TextType);
-                    arrayData.WriteByte(STRINGToRKNumString((string)oData));
+                    arrayData.WriteBytes(STRINGToRKNumString((string)oData));
                     continue;
                 }
                 if (oData is double)
                 {
                     arrayData.WriteByte(NumberType);
-                    arrayData.WriteByte(RKToDoubleByte((double)oData));
+                    arrayData.WriteBytes(RKToDoubleByte((double)oData));
                     continue;
                 }
                 if (oData is bool)
                 {
                     arrayData.WriteByte(BooleanType);
-                    arrayData.WriteByte(BoolStringToBoolNumByte((bool)oData));
+                    arrayData.WriteBytes(BoolStringToBoolNumByte((bool)oData));
                     continue;
                 }
                 if (oData is byte)
                 {
                     arrayData.WriteByte(ErrorType);
-                    arrayData.WriteByte(ByteToStringByte((byte)oData));
+                    arrayData.WriteBytes(ByteToStringByte((byte)oData));
                     continue;
                 }
                 if (oData != null)
@@ -343,7 +343,7 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
                     throw new ArrayTypeMismatchException(string.Empty);
                 }
                 arrayData.WriteByte(EmptyType);
-                arrayData.WriteByte(EmptyToByteArray());
+                arrayData.WriteBytes(EmptyToByteArray());
             }
         }
         return arrayData;

@@ -4,7 +4,9 @@ internal class Cell2
 {
 	internal int kind;
 
+#if MELLARIO_UNSETTLED_INSERTOPTIONS // type held by no folder; the field is set and read by no file
 	internal InsertOptions sheet;
+#endif
 
 	internal int extra;
 
@@ -37,11 +39,13 @@ internal class Cell2
 		return cursor;
 	}
 
+#if MELLARIO_UNSETTLED_INSERTOPTIONS // called by no file
 	[System.Runtime.CompilerServices.SpecialName]
 	public InsertOptions GetSheet()
 	{
 		return sheet;
 	}
+#endif
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public int Kind()

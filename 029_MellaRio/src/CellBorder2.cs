@@ -3,7 +3,7 @@ using System.Drawing;
 using MellaRio;
 using MellaRio.Core;
 
-internal class CellBorder2 : IBorder, ICloneable
+internal class CellBorder2 : IBorder, ICloneable, IExcelApplication
 {
     private LineStyleType _lineStyle;
     private bool _showDiagonalLine = false;

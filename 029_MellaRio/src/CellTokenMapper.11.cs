@@ -143,11 +143,13 @@ internal partial class CellTokenMapper {
         fonts.Add(font);
         return fonts.Count;
     }
+#if MELLARIO_UNSETTLED_COLORLIST2 // called by no file; ColorList2 is held by no folder
     internal static int WriteItems(ColorList2 colors, Workbook2 book) {
         FontInfo2 font = new FontInfo2(book.Sheets(), null, false);
         colors.whd(font);
         return AppendToList(font, book);
     }
+#endif
     /// <summary>
     /// Gets the customized string of a <see cref="T:ViewMode4"/> value.
     /// </summary>

@@ -69,7 +69,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 		this.ankc = new List<BiffRecordRaw>();
 	}
 
-	public ClientDataRecord(MsoRecordBase parent, byte[] data, int offset, IMsoOptions _getDefaultRecords)
+	public ClientDataRecord(MsoRecordBase parent, byte[] data, int offset, BiffRecordProvider _getDefaultRecords)
 		: base(parent, data, offset, _getDefaultRecords)
 	{
 		this.ankc = new List<BiffRecordRaw>();

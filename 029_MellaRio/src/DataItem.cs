@@ -18,7 +18,7 @@ internal class DataItem : DrawingObject
     /// Returns the formula text without a leading '='; null when neither this shape nor any peer
     /// holds formula bytes.
     /// </summary>
-    public override string ReadValue()
+    public override string GetFormulaText()
     {
         byte[] propertyBytes = this.Data;
         // An empty own formula falls back to the first peer that has one, so every member of a
@@ -77,7 +77,7 @@ internal class DataItem : DrawingObject
     /// Null or empty text clears only this shape's formula, while non-empty text is written to
     /// every peer.
     /// </summary>
-    public override void SetFormulaText3(string A_0)
+    public override void SetFormulaText(string A_0)
     {
         if ((A_0 == null) || (A_0 == ""))
         {

@@ -3,7 +3,7 @@ using MellaRio.Core;
 using System.Drawing;
 using System.Collections.Generic;
 
-internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWrapper, IFormulaHolder, MellaRio.Core.IDataValidation
+internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWrapper, IFormulaHolder, MellaRio.Core.IDataValidation, MellaRio.Core.IExcelApplication
 {
     /// <summary>
     /// Per-cell validations gathered by BeginCellUpdate while an update is open; SetForAll writes

@@ -8,7 +8,7 @@ internal abstract class DimensionCalculatorBase : CountSourceBase
 
 	protected abstract int GetAvailableCharCount(string text);
 
-	public int GetAvailableCharCount(string text, bool hasSign)
+	public int GetCount(string text, bool hasSign)
 	{
 		int count = GetAvailableCharCount(text);
 		if (hasSign)

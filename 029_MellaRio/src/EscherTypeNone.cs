@@ -37,7 +37,7 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 	/// <summary>
 	/// Image
 	/// </summary>
-	public System.Drawing.Image Image 
+	public System.Drawing.Image Picture 
 	{
 		get
 		{
@@ -358,17 +358,11 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 	/// <summary>
 	/// Frees all resources and make a final cleanup.
 	/// </summary>
-	protected override void Finalize()
+	~EscherTypeNone()
 	{
-		try
-		{
-			if ( m_ImageDataStream != null )
-				Dispose();
-		}
-		finally
-		{
-			base.Finalize();
-		}
+		// the destructor runs the base finalizer after this body
+		if ( m_ImageDataStream != null )
+			Dispose();
 	}
 
 	#endregion

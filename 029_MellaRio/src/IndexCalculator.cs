@@ -13,7 +13,7 @@ internal class IndexCalculator : SearchBase
     /// The value argument is ignored. Only in domain mode with isStart set does it return the row
     /// before startRow, so row 5 gives 4.
     /// </summary>
-    public int Parse(string value, bool isDomain)
+    public int Find(string value, bool isDomain)
     {
         if (isDomain)
         {

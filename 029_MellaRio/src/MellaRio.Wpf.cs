@@ -244,12 +244,14 @@ class PivotFieldSettings
     return items;
   }
 
+#if MELLARIO_UNSETTLED_FIRSTITEMINDEX // called by no file; the item member jlx is named nowhere else (SubtotalOptions has Level, Position and FirstValue)
   internal int FirstItemIndex()
   {
     if (items != null)
       return items[0].jlx ();
     return -1;
   }
+#endif
 
   public PivotFieldSettings(MellaRio.Core.Spreadsheet.PivotTables.XlsPivotCacheField cacheField)
   {

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class PaletteColorProvider:PaletteProviderBase{
+internal class PaletteColorProvider:IColorPalette{
    private ColorPalette2 palette;
 
    internal PaletteColorProvider(ColorPalette2 palette){

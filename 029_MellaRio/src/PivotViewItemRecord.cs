@@ -41,9 +41,9 @@ internal partial class PivotViewItemRecord : RawDataRecord
     /// <summary>
     /// Type of the view item
     /// </summary>
-    public ItemTypes ItemType
+    public PivotItemType ItemType
     {
-        get { return (ItemTypes)m_dataType; }
+        get { return (PivotItemType)m_dataType; }
         set { m_dataType = (ushort)value; }
     }
 

@@ -41,7 +41,7 @@ internal partial class RecordTable : MsoRecordBase
 
     }
 
-    public RecordTable(MsoRecordBase parent, byte[] arrBuffer, int iOffset, IMsoOptions msoContinues)
+    public RecordTable(MsoRecordBase parent, byte[] arrBuffer, int iOffset, BiffRecordProvider msoContinues)
         : base(parent, arrBuffer, iOffset, msoContinues)
     {
         BiffRecordRaw[] contRecords = msoContinues();

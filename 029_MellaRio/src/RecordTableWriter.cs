@@ -60,6 +60,8 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     private RowRecord.OptionFlags RowOptionFlags;
 
     private ushort DefaultXfIndex;
+
+    private ushort RowIndex;
     #endregion Private Members
 
 
@@ -79,11 +81,27 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             };
 
         RowOptionFlags = RowRecord.OptionFlags.ShowOutlineGroups;
+        RowIndex = (ushort)row;
         DefaultRowHeight = (ushort)rowHeight;
         SetFormatIndex((ushort)xfIndex);
     }
 
     #endregion Construction
+
+
+    #region ICloneableCell Members
+
+    ushort ICloneableCell.GetIndex()
+    {
+        return RowIndex;
+    }
+
+    void ICloneableCell.SetIndex(ushort value)
+    {
+        RowIndex = value;
+    }
+
+    #endregion ICloneableCell Members
 
 
     #region IDisposable Members

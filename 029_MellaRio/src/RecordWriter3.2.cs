@@ -28,7 +28,7 @@ internal class RecordWriter3 : IDisposable
 
 	private BinaryWriter m_raw;
 	private byte[] m_arrBuffer;
-	private ByteDataProvider m_provider;
+	private ByteArrayDataProvider m_provider;
 	#endregion
 
 	#region Properties
@@ -50,7 +50,7 @@ internal class RecordWriter3 : IDisposable
 	private RecordWriter3()
 	{
 		m_arrBuffer = new byte[8228];
-		m_provider = new ByteDataProvider(m_arrBuffer);
+		m_provider = new ByteArrayDataProvider(m_arrBuffer);
 	}
 
 	public RecordWriter3(Stream stream) : this(stream, false )
@@ -60,7 +60,7 @@ internal class RecordWriter3 : IDisposable
 	public RecordWriter3(Stream stream, bool disposeStream)
 	{
 		m_arrBuffer = new byte[8228];
-		m_provider = new ByteDataProvider(m_arrBuffer);
+		m_provider = new ByteArrayDataProvider(m_arrBuffer);
 
 
 		m_bDisposeStream = disposeStream;

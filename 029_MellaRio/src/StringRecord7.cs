@@ -53,7 +53,7 @@ internal class StringRecord7 : BiffRecordRaw, IValueHolder2, IRecordStorage
     #endregion Properties
 
     #region Override methods
-    public override bool IsPresent
+    public override bool NeedDataArray
     {
         get
         {

@@ -29,7 +29,8 @@ internal class UnknownObjRecord : EscherRecord
 		}
 	}
 
-	public override bool IsRawRecord()
+	public override bool NeedDataArray => IsRawRecord();
+	public bool IsRawRecord()
 	{
 		return true;
 	}

@@ -218,6 +218,10 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	string IExtendedFormat.NumberFormat
 	{
+		get
+		{
+			return workbook.InnerFormats.GetFormat(GetNumberFormatIndex()).FormatString();
+		}
 		set
 		{
 			SetNumberFormatIndex((ushort)workbook.InnerFormats.GetOrAddIndex(value));

@@ -72,6 +72,13 @@ internal class RawRecord : BinaryCodec2
 		data = A_0;
 	}
 
+	internal override int Serialize(byte[] A_0, int A_1)
+	{
+		data = new byte[6] { 128, 0, 3, 0, 4, 0 };
+		WriteBytes(A_0, ref A_1, data);
+		return A_1;
+	}
+
 #if MELLARIO_NATIVE_STORAGE
 	// called by nothing; writes to the native ole32 storage stream CompoundFileStream (out of the build)
 	internal void Save(CompoundFileStream A_0)

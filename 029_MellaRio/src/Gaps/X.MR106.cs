@@ -132,6 +132,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public string NumberFormat
         {
+            get { return m_wrapped.NumberFormat; }
             set { m_wrapped.NumberFormat = value; }
         }
 
@@ -393,6 +394,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public string NumberFormat
         {
+            get { return CommonValue(style => style.NumberFormat); }
             set { foreach (IStyle style in CellStyles()) style.NumberFormat = value; }
         }
 

@@ -36,7 +36,7 @@ namespace MellaRio.Core
         System.Boolean JustifyLast { get; set; }
         MellaRio.ExcelColors KnownColor { get; set; }
         System.Boolean Locked { get; set; }
-        System.String NumberFormat { set; }
+        System.String NumberFormat { get; set; }
         System.Int32 NumberFormatIndex { get; set; }
         System.String NumberFormatLocal { get; set; }
         INumberFormat NumberFormatSettings { get; }

@@ -22,6 +22,11 @@ namespace MellaRio.Core.Parser.Biff_Records.MsoDrawing
         {
         }
 
+        protected MsoRecordBase(EscherRecord parent, byte[] data, int offset, BiffRecordProvider provider)
+            : base(parent, data, offset, provider)
+        {
+        }
+
         protected MsoRecordBase(EscherRecord parent, Stream stream)
             : base(parent, stream, null)
         {
