@@ -13,7 +13,7 @@ internal partial class Allocator : System.Collections.IEnumerable
 /// </summary>
 public void ShiftSpans(int position, int count, bool updateOtherSheets)
 {
-this.Context().Loader().EnsureLoaded();
+this.Context().rgl().aday();
 SpreadsheetUtilities.ValidateColumnIndex(position);
 this.aech.SplitEntriesAt(position, count);
 // Only a last index at or past position moves back by count.
@@ -81,9 +81,9 @@ if (this.aecb.Conditions().Count != 0)
 {
 this.aecb.Conditions().Shift(this, position, -count, true);
 }
-if (this.aecb.MergedRegions().Count != 0)
+if (this.aecb.GetRecordList().Count != 0)
 {
-this.aecb.MergedRegions().Shift(position, -count);
+this.aecb.GetRecordList().RemoveMatchingPairs(position, -count);
 }
 }
 
@@ -95,9 +95,9 @@ bounds.FirstX = firstX;
 bounds.LastX = firstX + width - 1;
 bounds.FirstY = firstY;
 bounds.LastY = firstY + height - 1;
-if (this.aecb.MergedRegions().Count != 0)
+if (this.aecb.GetRecordList().Count != 0)
 {
-if (!this.aecb.MergedRegions().IsFree(firstX, firstY, width, height))
+if (!this.aecb.GetRecordList().AllRecordsMatch(firstX, firstY, width, height))
 {
 return false;
 }
@@ -138,7 +138,7 @@ if (count <= 0)
 {
 return false;
 }
-this.Context().Loader().EnsureLoaded();
+this.Context().rgl().aday();
 SpreadsheetUtilities.ValidateRowIndex(start);
 // Clamp the range so it ends at the last of 1,048,576 rows. For example, start 1048570 with count
 // 10 becomes count 6.
@@ -180,9 +180,9 @@ if (this.aecb.Calculator().Count != 0)
 {
 this.aecb.Calculator().Remove(start, -count);
 }
-if (this.aecb.MergedRegions().Count != 0)
+if (this.aecb.GetRecordList().Count != 0)
 {
-this.aecb.MergedRegions().Remove(start, -count);
+this.aecb.GetRecordList().RemoveMatchingCells(start, -count);
 }
 if (this.aecb.Conditions().Count != 0)
 {
@@ -244,7 +244,7 @@ sheet.Children().ExportImages(position, -count, this.aecb, false);
 
 public void ResetSpans()
 {
-this.Context().Loader().EnsureLoaded();
+this.Context().rgl().aday();
 if (this.CellCount == 0)
 {
 this.aeca.ResetAll();
@@ -278,7 +278,7 @@ this.FlushAll(position);
 /// </summary>
 public bool ContainsPosition(int position)
 {
-this.Context().Loader().EnsureLoaded();
+this.Context().rgl().aday();
 for (int blockIndex = 0; blockIndex < this.aeca.Count; blockIndex++)
 {
 Track track = this.aeca.BlockAt(blockIndex);
@@ -293,7 +293,7 @@ return true;
 
 public void RebuildSpans()
 {
-this.Context().Loader().EnsureLoaded();
+this.Context().rgl().aday();
 if (this.CellCount == 0)
 {
 this.aeca.ResetAll();
@@ -342,7 +342,7 @@ this.TryRemoveRange(0, next);
 /// </summary>
 public void ResizeSpans(int position, int count)
 {
-this.Context().Loader().EnsureLoaded();
+this.Context().rgl().aday();
 SpreadsheetUtilities.ValidateColumnIndex(position);
 this.aeca.ApplyRowHeight(position, count);
 if (position <= this.cursorIndex)
@@ -389,9 +389,9 @@ if (this.aecb.Conditions().Count != 0)
 {
 this.aecb.Conditions().Shift(this, position, count, true);
 }
-if (this.aecb.MergedRegions().Count != 0)
+if (this.aecb.GetRecordList().Count != 0)
 {
-this.aecb.MergedRegions().Shift(position, count);
+this.aecb.GetRecordList().RemoveMatchingPairs(position, count);
 }
 }
 }

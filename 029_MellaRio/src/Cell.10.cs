@@ -81,7 +81,7 @@ internal partial class Cell
 			return;
 		}
 
-		WorkbookOptions2 options = context.Context().Settings.Options;
+		WorkbookOptions2 options = context.Context().rgl().adat();
 		if (options.IsRecalcPending() && value is double)
 			value = ApplyScaling((double)value);
 		entry.Value = value;
@@ -109,14 +109,14 @@ internal partial class Cell
 			if (typeCode == TypeCode.Int32)
 			{
 				if (GetRecord2().IsAutoWrap())
-					return FormatDetector.ToDateTimeValue((double)(int)value, context.Context().Settings.Options.IsReadOnly);
+					return FormatDetector.ToDateTimeValue((double)(int)value, context.Context().rgl().adat().IsReadOnly());
 				return value;
 			}
 			if (typeCode == TypeCode.Double && GetRecord2().IsAutoWrap())
 			{
 				double number = (double)value;
 				if (number >= 0d)
-					return FormatDetector.ToDateTimeValue((double)value, context.Context().Settings.Options.IsReadOnly);
+					return FormatDetector.ToDateTimeValue((double)value, context.Context().rgl().adat().IsReadOnly());
 			}
 			return value;
 	}
@@ -422,8 +422,8 @@ internal partial class Cell
 		DetachFromSheet();
 		string text = formula.Trim();
 		context.Context().rhn().WriteArrayFormula(this, text, rows, columns);
-		if (context.Context().Settings.IsChainEnabled)
-			context.Context().Settings.CalcChain.Register(this);
+		if (context.Context().rgl().adaa)
+			context.Context().rgl().adab.yqd(this);
 
 		byte[] data = RawData();
 		for (int row = rowIndex; row < rowIndex + rows; row++)
@@ -438,8 +438,8 @@ internal partial class Cell
 				byte[] content = new byte[data.Length];
 				Array.Copy(data, content, data.Length);
 				cell.Value = new Entry2(null, content, null);
-				if (cell.context.Context().Settings.IsChainEnabled)
-					cell.context.Context().Settings.CalcChain.Register(cell);
+				if (cell.context.Context().rgl().adaa)
+					cell.context.Context().rgl().adab.yqd(cell);
 			}
 		}
 	}

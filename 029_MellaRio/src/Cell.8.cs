@@ -134,11 +134,11 @@ internal partial class Cell {
         {
             context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, true);
         }
-        if (!context.Context().Calculator().AutoCalculate)
+        if (!context.Context().rgl().adaa)
         {
             return;
         }
-        context.Context().Calculator().Dependencies.Add(this);
+        context.Context().rgl().adab.yqd(this);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -449,11 +449,11 @@ internal partial class Cell {
                 cell.Value = new Entry2(A_0, rpos, null);
                 ((Entry2)cell.Value).IsLoaded = true;
 
-                if (!cell.context.Context().Calculator().AutoCalculate)
+                if (!cell.context.Context().rgl().adaa)
                 {
                     continue;
                 }
-                cell.context.Context().Calculator().Dependencies.Add(cell);
+                cell.context.Context().rgl().adab.yqd(cell);
             }
         }
     }
@@ -512,11 +512,11 @@ internal partial class Cell {
                 Array.Copy(rpos, rpos2, rpos.Length);
                 cell.Value = new Entry2(null, rpos2, null);
 
-                if (!cell.context.Context().Calculator().AutoCalculate)
+                if (!cell.context.Context().rgl().adaa)
                 {
                     continue;
                 }
-                cell.context.Context().Calculator().Dependencies.Add(cell);
+                cell.context.Context().rgl().adab.yqd(cell);
             }
         }
     }

@@ -167,10 +167,9 @@ partial class Cell {
     if (!IsRecord()) {
       return;
     }
-    // While loading, records are queued in PendingCells so they are processed after loading
-    // finishes.
-    if (context.Context().Options().IsLoading) {
-      context.Context().Options().PendingCells.Enqueue(this);
+    // Once the workbook has been calculated, records are queued to be recalculated.
+    if (context.Context().rgl().adaa) {
+      context.Context().rgl().adab.yqd(this);
     }
     if (source.rowIndex == rowIndex && source.columnIndex == columnIndex) {
       return;
@@ -226,8 +225,8 @@ partial class Cell {
       Value = source.Value;
       return;
     }
-    if (context.Context().Options().IsLoading) {
-      context.Context().Options().PendingCells.Enqueue(this);
+    if (context.Context().rgl().adaa) {
+      context.Context().rgl().adab.yqd(this);
     }
     // Records get a fresh Entry2 so the target never shares a mutable entry with the source.
     Value = new Entry2();
@@ -243,8 +242,8 @@ partial class Cell {
         SetValue(source.DisplayText());
       }
     } else if (source.IsRecord()) {
-      if (context.Context().Options().IsLoading) {
-        context.Context().Options().PendingCells.Enqueue(this);
+      if (context.Context().rgl().adaa) {
+        context.Context().rgl().adab.yqd(this);
       }
       Value = new Entry2();
       // If the entry cannot be rebuilt, text falls back to its display text and other kinds keep
@@ -370,7 +369,7 @@ partial class Cell {
         return Math.Round(number, 14);
       }
       case TypeCode.DateTime:
-        return FormatDetector.ToSerialDate((DateTime)value, context.Context().Options().Settings().Uses1904DateSystem());
+        return FormatDetector.ToSerialDate((DateTime)value, context.Context().rgl().adat().IsReadOnly());
       case TypeCode.String: {
         bool isError = false;
         ErrorValue2 error = CodeConverter.ParseToken((string)value, out isError);

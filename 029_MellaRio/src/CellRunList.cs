@@ -296,7 +296,7 @@ internal partial class CellRunList : CollectionBase
 				block.RemoveSpan(start, end - start + 1);
 		}
 
-		RecordList8 regions = Owner.Document().MergedRegions;
+		RecordList8 regions = Owner.Document().GetRecordList();
 		if (regions.Count == 0)
 			return;
 		int k = 0;

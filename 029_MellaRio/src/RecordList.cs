@@ -33,37 +33,37 @@ internal class RecordList : ArrayList
 	/// </summary>
 	internal void AddLeftItems(WorkbookContext context)
 	{
-		if(context.GetLeftPart()==null)
+		if(context.rir()==null)
 		{
 			return;
 		}
-		if(context.GetLeftPart().GetItems()==null)
+		if(context.rir().Store()==null)
 		{
 			return;
 		}
-		if(context.GetLeftPart().Items.Count==0)
+		if(context.rir().Store().Count==0)
 		{
 			return;
 		}
-		RecordCollection records=context.LeftPart.Items;
+		RecordCollection records=context.rir().Store();
 		this.CollectRecords(records);
 	}
 
 	internal void AddRightItems(WorkbookContext context)
 	{
-		if(context.GetRightPart()==null)
+		if(context.ris()==null)
 		{
 			return;
 		}
-		if(context.GetRightPart().GetItems()==null)
+		if(context.ris().Store()==null)
 		{
 			return;
 		}
-		if(context.GetRightPart().Items.Count==0)
+		if(context.ris().Store().Count==0)
 		{
 			return;
 		}
-		RecordCollection records=context.RightPart.Items;
+		RecordCollection records=context.ris().Store();
 		this.CollectRecords(records);
 	}
 
