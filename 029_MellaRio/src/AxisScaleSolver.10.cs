@@ -2,7 +2,7 @@ internal partial class AxisScaleSolver
 {
 	internal static void BuildLayout(ChartView A_0)
 	{
-		System.Collections.ArrayList seriesList = A_0.GetDataSeries().apdp();
+		System.Collections.ArrayList seriesList = A_0.GetDataSeries().SortedCopy();
 		ShapeLayout layout = A_0.GetChartBorder();
 		ElementCollection2 shapes = layout.Shapes();
 		ElementCollection2 pending = layout.PendingShapes();
@@ -35,7 +35,7 @@ internal partial class AxisScaleSolver
 				pending.Append(cell);
 			}
 		}
-		System.Collections.ArrayList pages = flag ? A_0.GetDataSeries().apdr() : A_0.GetDataSeries().apds();
+		System.Collections.ArrayList pages = flag ? A_0.GetDataSeries().FlattenChildren() : A_0.GetDataSeries().FlattenFiltered();
 		// Page cells are only sorted in from the last series entry onward, so they land after all
 		// but possibly the last series cell.
 		int start = (pending.Count > 0) ? (pending.Count - 1) : 0;

@@ -39,15 +39,15 @@ internal partial struct CellRenderer3
 		bool lookupByValue;
 		if ((int)layout.Connection() != 0)
 		{
-			categories = view.GetDataSeries().SecondaryCategories();
-			levels = view.GetDataSeries().SecondaryLevels();
-			lookupByValue = view.GetDataSeries().SecondaryLookup;
+			categories = view.GetDataSeries().SecondGroups();
+			levels = view.GetDataSeries().SecondBuckets();
+			lookupByValue = view.GetDataSeries().isLocked;
 		}
 		else
 		{
-			categories = view.GetDataSeries().PrimaryCategories();
-			levels = view.GetDataSeries().PrimaryLevels();
-			lookupByValue = view.GetDataSeries().PrimaryLookup;
+			categories = view.GetDataSeries().FirstGroups();
+			levels = view.GetDataSeries().FirstBuckets();
+			lookupByValue = view.GetDataSeries().isSorted;
 		}
 		bool hasMultiLevel = levels != null && levels.Length > 0 && categories.Count > 0 && layout.selectedIndex != 0;
 		TextStyle style = layout.Renderer();

@@ -11,15 +11,15 @@ internal partial struct CellRenderer3
 		bool hasLevels;
 		if (layout.Connection() != ElementKind.PrimaryCategory)
 		{
-			categories = view.GetDataSeries().GetSecondaryCategories();
-			view.GetDataSeries().RefreshSecondaryCategories();
-			hasLevels = view.GetDataSeries().HasSecondaryCategoryLevels;
+			categories = view.GetDataSeries().SecondGroups();
+			view.GetDataSeries().SecondBuckets();
+			hasLevels = view.GetDataSeries().isLocked;
 		}
 		else
 		{
-			categories = view.GetDataSeries().GetPrimaryCategories();
-			view.GetDataSeries().RefreshPrimaryCategories();
-			hasLevels = view.GetDataSeries().HasPrimaryCategoryLevels;
+			categories = view.GetDataSeries().FirstGroups();
+			view.GetDataSeries().FirstBuckets();
+			hasLevels = view.GetDataSeries().isSorted;
 		}
 		if (!hasLevels || categories.Count == 1)
 		{

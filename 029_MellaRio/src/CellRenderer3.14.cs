@@ -10,8 +10,8 @@ internal partial struct CellRenderer3 {
         string format = "";
         bool hasValue = false;
         bool useSeriesFormat = false;
-        ArrayList nodes = view.GetDataSeries().apdg();
-        ArrayList[] groups = view.GetDataSeries().apdk();
+        ArrayList nodes = view.GetDataSeries().FirstGroups();
+        ArrayList[] groups = view.GetDataSeries().FirstBuckets();
         // Series names are used as number formats when the label style or data series groups call
         // for it and data nodes exist.
         if (style.IsActive() && nodes.Count > 0) {

@@ -67,8 +67,8 @@ internal partial struct CellRenderer3
 
         view.GetDataSeries();
         TextStyle style = layout.Renderer();
-        ArrayList categories = view.GetDataSeries().GetCategories();
-        ArrayList[] levels = view.GetDataSeries().GetCategoryLevels();
+        ArrayList categories = view.GetDataSeries().FirstGroups();
+        ArrayList[] levels = view.GetDataSeries().FirstBuckets();
         float spacing = layout.Renderer().MeasuredWidth();
         // Printing always places labels between categories, whatever the layout says.
         bool betweenCategories = layout.IsBetweenCategories() || view.IsPrinting();

@@ -53,7 +53,7 @@ internal partial struct CellRenderer3
 
         activeGrid.GetDataSeries();
         TextStyle horizonralLineInfo = layout.Renderer();
-        System.Collections.ArrayList gridLines = activeGrid.GetDataSeries().apdg();
+        System.Collections.ArrayList gridLines = activeGrid.GetDataSeries().FirstGroups();
         float labelGap = layout.Renderer().__n5feceb66ffc86f38d952786c();
 
         // Angle of the axis against the horizontal in radians, 0 to pi/2. A vertical axis is
@@ -115,7 +115,7 @@ internal partial struct CellRenderer3
             color = CellRenderer2.PickColor(value2, horizonralLineInfo.Caption(), color);
             // A matching series entry, compared as integers against the label value, replaces both
             // the text and the colour. Only the first match is used.
-            if (horizonralLineInfo.IsActive() && activeGrid.GetDataSeries().apdb)
+            if (horizonralLineInfo.IsActive() && activeGrid.GetDataSeries().isSorted)
             {
                 foreach (TreeNode3 current in gridLines)
                 {

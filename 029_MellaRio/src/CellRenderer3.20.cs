@@ -226,7 +226,7 @@ internal partial struct CellRenderer3
         float left = corners[0].X - A_1.gapY - indent;
         float rowHeight = chart.GetGridStyle().Margin() / A_2;
         TextStyle labelStyle = A_1.Renderer();
-        ArrayList categories = A_1.Model().GetDataSeries().GetCategories();
+        ArrayList categories = A_1.Model().GetDataSeries().FirstGroups();
         bool useCategoryFormat = false;
         if (labelStyle.IsActive() && categories.Count > 0)
             useCategoryFormat = true;
@@ -281,7 +281,7 @@ internal partial struct CellRenderer3
         DrawBranch(A_0, A_1, offset, A_2);
         chart.GetTitleBox().FitToPage();
 
-        ArrayList[] levels = chart.GetDataSeries().GetCategoryLevels();
+        ArrayList[] levels = chart.GetDataSeries().FirstBuckets();
         if (levels == null || levels.Length <= 0)
             return;
         if (categories.Count <= 0)

@@ -46,7 +46,7 @@ internal partial struct CellRenderer3
         PatternKind horizontalAlignment = PatternKind.Right;
         float labelX = corners[0].X - layout.tickWidth - labelOffset;
         TextStyle style = layout.Renderer();
-        ArrayList categoryLabels = layout.Model().GetDataSeries().GetCategoryLabels();
+        ArrayList categoryLabels = layout.Model().GetDataSeries().FirstGroups();
         int maximum = (int)layout.LeftMargin();
         int minimum = (int)layout.BottomMargin();
         ValueRange unit = layout.PrimaryUnit();
@@ -87,7 +87,7 @@ internal partial struct CellRenderer3
             // The colour is first chosen from the axis caption format and then replaced by the
             // matching category label's format when labels come from the source.
             color = CellRenderer2.PickColor(value, style.Caption(), color);
-            if (style.IsActive() && view.GetDataSeries().hasCategoryLabels)
+            if (style.IsActive() && view.GetDataSeries().isSorted)
             {
                 foreach (TreeNode3 node in categoryLabels)
                 {

@@ -59,7 +59,7 @@ internal partial struct CellRenderer3
 		}
 		view.GetDataSeries();
 		TextStyle textStyle = layout.Renderer();
-		view.GetDataSeries().GetCount();
+		view.GetDataSeries().FirstGroups();
 		float gap = layout.Renderer().MeasuredWidth();
 		double angle;
 		// A vertical edge would divide by zero in the slope, so it takes pi/2 directly.

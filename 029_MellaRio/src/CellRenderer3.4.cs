@@ -49,11 +49,11 @@ internal partial struct CellRenderer3 {
         // The category list and its grouping come from one of two pairs of series lists, chosen by
         // Connection.
         if ((int)layout.Connection() != 0) {
-            categories = view.GetDataSeries().apdi();
-            groups = view.GetDataSeries().apdj();
+            categories = view.GetDataSeries().SecondGroups();
+            groups = view.GetDataSeries().SecondBuckets();
         } else {
-            categories = view.GetDataSeries().apdg();
-            groups = view.GetDataSeries().apdk();
+            categories = view.GetDataSeries().FirstGroups();
+            groups = view.GetDataSeries().FirstBuckets();
         }
         bool useCategoryNames = false;
         if (textStyle.IsActive() && categories.Count > 0) {

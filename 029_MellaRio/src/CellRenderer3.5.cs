@@ -45,15 +45,15 @@ internal partial struct CellRenderer3
         bool hasFormats;
         if (layout.Connection() != 0)
         {
-            formats = view.GetDataSeries().GetSecondaryFormats();
-            levels = view.GetDataSeries().GetSecondaryLevels();
-            hasFormats = view.GetDataSeries().hasSecondaryFormats;
+            formats = view.GetDataSeries().SecondGroups();
+            levels = view.GetDataSeries().SecondBuckets();
+            hasFormats = view.GetDataSeries().isLocked;
         }
         else
         {
-            formats = view.GetDataSeries().GetPrimaryFormats();
-            levels = view.GetDataSeries().GetPrimaryLevels();
-            hasFormats = view.GetDataSeries().hasPrimaryFormats;
+            formats = view.GetDataSeries().FirstGroups();
+            levels = view.GetDataSeries().FirstBuckets();
+            hasFormats = view.GetDataSeries().isSorted;
         }
 
         bool useFormats = false;

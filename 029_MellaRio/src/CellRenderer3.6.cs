@@ -200,13 +200,13 @@ internal partial struct CellRenderer3
         // A nonzero connection reads labels and levels from the secondary axis data.
         if (layout.Connection() != 0)
         {
-            labels = view.GetDataSeries().GetSecondaryLabels();
-            levels = view.GetDataSeries().GetSecondaryLevels();
+            labels = view.GetDataSeries().SecondGroups();
+            levels = view.GetDataSeries().SecondBuckets();
         }
         else
         {
-            labels = view.GetDataSeries().GetPrimaryLabels();
-            levels = view.GetDataSeries().GetPrimaryLevels();
+            labels = view.GetDataSeries().FirstGroups();
+            levels = view.GetDataSeries().FirstBuckets();
         }
 
         bool useSourceText = false;

@@ -116,15 +116,15 @@ internal partial struct CellRenderer3
 		bool useNodeNames;
 		if (layout.Connection() != 0)
 		{
-			nodes = view.GetDataSeries().apdi();
-			groups = view.GetDataSeries().apdj();
-			useNodeNames = view.GetDataSeries().apdc;
+			nodes = view.GetDataSeries().SecondGroups();
+			groups = view.GetDataSeries().SecondBuckets();
+			useNodeNames = view.GetDataSeries().isLocked;
 		}
 		else
 		{
-			nodes = view.GetDataSeries().apdg();
-			groups = view.GetDataSeries().apdk();
-			useNodeNames = view.GetDataSeries().apdb;
+			nodes = view.GetDataSeries().FirstGroups();
+			groups = view.GetDataSeries().FirstBuckets();
+			useNodeNames = view.GetDataSeries().isSorted;
 		}
 		// Node names are only tried when there are nodes and either the style flag or a non-empty
 		// group list allows it.

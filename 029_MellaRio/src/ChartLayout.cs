@@ -583,11 +583,11 @@ internal partial class ChartLayout : CellWriter2
     {
         if (Connection() == ElementKind.Title)
         {
-            return chartView.GetDataSeries().GetItems().Count == 0;
+            return chartView.GetDataSeries().FirstGroups().Count == 0;
         }
         if (Connection() == ElementKind.Legend)
         {
-            return chartView.GetDataSeries().GetLegendItems().Count == 0;
+            return chartView.GetDataSeries().SecondGroups().Count == 0;
         }
         return true;
     }

@@ -60,7 +60,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         bool axisFlag = view.GetXAxis().IsEnabled();
         bool titleFlag = view.GetTitleBox().IsEnabled();
         bool standardOrder = true;
-        ArrayList groups = view.GetDataSeries().GetGroups();
+        ArrayList groups = view.GetDataSeries().SortedCopy();
 
         // If the first series group is smooth, the smooth lists are placed before the plain ones
         // in each direction.

@@ -1243,7 +1243,11 @@ internal enum AnchorKind : int
         None,
         Inner,
         Outer,
-        All
+        All,
+        // the texture flips (ShapeConverter Map from ArrowStyle's flips): no number of theirs reaches a file; fresh values
+        FlipX = 4,
+        FlipY = 5,
+        FlipBoth = 6
     }
 
 internal enum Alignment6 : int
@@ -1897,7 +1901,10 @@ internal enum BorderSide
     Top = 3,
     Bottom = 4,
     DiagonalDown = 5,
-    DiagonalUp = 6
+    DiagonalUp = 6,
+    // the shadow sides ShapeConverter maps: no number of theirs reaches a file; fresh values after the placeholders
+    Outer = 7,
+    Inner = 8
 }
 
         /// <summary>

@@ -189,7 +189,7 @@ internal partial class ShapeCollection : CollectionBase
 		DrawingObject copy = CopyShape(source, null, options);
 		ScaleMode mode = copy.State();
 		copy.State(ScaleMode.OneCell);
-		int size = Sheet.Context().GetRowHeight(row);
+		int size = Sheet.Context().GetRowHeightPixels(row);
 		rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / size + 0.5);
 		size = Sheet.Context().GetColumnWidth(column);
 		columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / size + 0.5);
@@ -1076,7 +1076,7 @@ internal partial class ShapeCollection : CollectionBase
 				{
 					continue;
 				}
-				int position = Sheet.Rows().AddAt(destRow + entry.Span - sourceRow, entry.Width);
+				int position = Sheet.Rows().AppendCell(destRow + entry.Span - sourceRow, entry.Width);
 				CellEntry2 copyEntry = Sheet.Rows().GetAt(position);
 				copyEntry.CopyFrom(entry);
 				copyEntry.Body.SetWidthPixels(note.GetWidthPixels());
@@ -1379,7 +1379,7 @@ internal partial class ShapeCollection : CollectionBase
 			Register(entry.Body);
 			if (!IsInChart)
 			{
-				m_workbook.GetSheet(m_sheet.Count()).Rows().Add(entry);
+				m_workbook.GetSheet(m_sheet.Count()).Rows().AppendCellRecord(entry);
 			}
 			break;
 		}
@@ -1541,10 +1541,11 @@ internal partial class ShapeCollection : CollectionBase
 		group.Context.Anchor().Level(top);
 		group.Context.Anchor().Span(width);
 		group.Context.Anchor().Count(height);
-		group.GroupStyle().ChildLeft = left;
-		group.GroupStyle().ChildTop = top;
-		group.GroupStyle().ChildWidth = width;
-		group.GroupStyle().ChildHeight = height;
+		// Insets2 holds the group's child box as RecordReader reads it: Left = x, Right = y, Top = width, Bottom = height.
+		group.GroupStyle().Left = left;
+		group.GroupStyle().Right = top;
+		group.GroupStyle().Top = width;
+		group.GroupStyle().Bottom = height;
 		group.Context.Anchor().Kind(ScaleMode.Absolute);
 		if (!IsInChart)
 		{
@@ -1568,10 +1569,10 @@ internal partial class ShapeCollection : CollectionBase
 		{
 			shapes[i].Context.Buffer().SetChild(true);
 		}
-		int left = group.GroupStyle().ChildLeft;
-		int top = group.GroupStyle().ChildTop;
-		int width = group.GroupStyle().ChildWidth;
-		int height = group.GroupStyle().ChildHeight;
+		int left = group.GroupStyle().Left;
+		int top = group.GroupStyle().Right;
+		int width = group.GroupStyle().Top;
+		int height = group.GroupStyle().Bottom;
 		for (int i = 0; i < shapes.Length; i++)
 		{
 			shapes[i].Context.Anchor().Index((int)((shapes[i].Context.Anchor().Index() - left) * 4000f / width + 0.5));
@@ -1588,8 +1589,8 @@ internal partial class ShapeCollection : CollectionBase
 		{
 			shapes[i].Context.Buffer().SetChild(true);
 		}
-		int width = group.GroupStyle().ChildWidth;
-		int height = group.GroupStyle().ChildHeight;
+		int width = group.GroupStyle().Top;
+		int height = group.GroupStyle().Bottom;
 		for (int i = 0; i < shapes.Length; i++)
 		{
 			shapes[i].Context.Anchor().Index((int)(shapes[i].Context.Anchor().Index() * 4000f / width + 0.5));
@@ -1728,7 +1729,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		if (Sheet.Rows().Count != 0)
 		{
-			Sheet.Rows().InsertRows(row, count);
+			Sheet.Rows().ShiftRows(row, count);
 		}
 		if (Sheet.Children().Count != 0)
 		{
@@ -1889,7 +1890,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		if (Sheet.Rows().Count != 0)
 		{
-			Sheet.Rows().InsertColumns(column, count);
+			Sheet.Rows().ShiftColumns(column, count);
 		}
 		if (Sheet.Children().Count != 0)
 		{
@@ -2050,7 +2051,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		if (Sheet.Rows().Count != 0)
 		{
-			Sheet.Rows().ShiftRange(range, count, change);
+			Sheet.Rows().ShiftCells(range, count, change);
 		}
 		if (Sheet.Children().Count != 0)
 		{
@@ -2249,7 +2250,7 @@ internal partial class ShapeCollection : CollectionBase
 			m_sheet.OleObjects().Remove((EmbeddedObject)shape);
 			break;
 		case ShapeKind.Comment:
-			m_sheet.Rows().Remove(((ShapeWrapper)shape).GetTarget());
+			m_sheet.Rows().RemoveCellRecord(((ShapeWrapper)shape).GetTarget());
 			break;
 		}
 		Worksheet2 sheet = (Worksheet2)m_parent;
@@ -2304,7 +2305,7 @@ internal partial class ShapeCollection : CollectionBase
 			}
 			else if (kind == ShapeKind.Picture || kind == ShapeKind.OleObject)
 			{
-				int pictureId = this[index].Context.Properties().GetValue((ushort)16644, 0);
+				int pictureId = this[index].Context.Properties().GetInt((ushort)16644, 0);
 				if (pictureId != 0 && pictureId == id)
 				{
 					return true;
@@ -2341,7 +2342,7 @@ internal partial class ShapeCollection : CollectionBase
 			}
 			else if (kind == ShapeKind.Picture || kind == ShapeKind.OleObject)
 			{
-				int pictureId = this[index].Context.Properties().GetValue((ushort)16644, 0);
+				int pictureId = this[index].Context.Properties().GetInt((ushort)16644, 0);
 				if (pictureId != 0 && pictureId > id)
 				{
 					this[index].Context.Properties().SetValue((ushort)16644, PropertyKind.Integer, pictureId - 1);
@@ -2490,7 +2491,7 @@ internal partial class ShapeCollection : CollectionBase
 			DrawingObject shape = this[index];
 			if (shape.CaptionText != null && shape.CaptionText != "" && shape.Link != null)
 			{
-				shape.Link.Resolve(m_workbook, m_sheet, shape.CaptionText);
+				shape.Link.WriteRecords(m_workbook, m_sheet, shape.CaptionText);
 			}
 			ShapeKind kind = shape.Mode();
 			if (kind == ShapeKind.Chart)

@@ -172,8 +172,8 @@ internal class ShapeConverter {
         float offsetY = 0;
         while (shape.IsNestedShape()) {
             DrawingObject parent = (DrawingObject)shape.Tag;
-            offsetX += parent.GetWidthPixels() * shape.get_Context().GetGroupScale().ScaleX() / 4000f;
-            offsetY += parent.GetHeightPixels() * shape.get_Context().GetGroupScale().ScaleY() / 4000f;
+            offsetX += parent.GetWidthPixels() * shape.get_Context().Anchor().Index() / 4000f;
+            offsetY += parent.GetHeightPixels() * shape.get_Context().Anchor().Level() / 4000f;
             shape = parent;
         }
         return new float[] {offsetX, offsetY};
@@ -342,9 +342,9 @@ internal class ShapeConverter {
                 // A null or empty formula adds no items. Otherwise every cell from firstRow to
                 // lastRow inclusive, in the formula's column, adds its text as one item.
                 if (_slCellableShape.GetFormulaText2() != null && _slCellableShape.GetFormulaText2() != "") {
-                    int _slBeginIndex = _slCellableShape.ParseFormula().firstRow;
-                    while (_slBeginIndex <= _slCellableShape.ParseFormula().lastRow) {
-                        string _slText = _slCellableShape.GetSheetLayout().GetCells().GetCell(_slBeginIndex, _slCellableShape.ParseFormula().column, false).GetText();
+                    int _slBeginIndex = _slCellableShape.ParseFormula().FirstRow;
+                    while (_slBeginIndex <= _slCellableShape.ParseFormula().LastRow) {
+                        string _slText = _slCellableShape.GetSheetLayout().GetCells().GetCell(_slBeginIndex, _slCellableShape.ParseFormula().FirstColumn, false).GetText();
                         target.getChildren().Add(_slText);
                         _slBeginIndex += 1;
                     }
@@ -361,9 +361,9 @@ internal class ShapeConverter {
                 // The same rule applies to the edit box: cells from firstRow to lastRow inclusive
                 // are read. The text is set only when a formula is present.
                 if (_slTextShape.FormulaText() != null && _slTextShape.FormulaText() != "") {
-                    int _slTextIndex = _slTextShape.Range().firstRow;
-                    while (_slTextIndex <= _slTextShape.Range().lastRow) {
-                        string _slText = _slTextShape.GetSheetLayout().GetCells().GetCell(_slTextIndex, _slTextShape.Range().column, false).GetText();
+                    int _slTextIndex = _slTextShape.Range().FirstRow;
+                    while (_slTextIndex <= _slTextShape.Range().LastRow) {
+                        string _slText = _slTextShape.GetSheetLayout().GetCells().GetCell(_slTextIndex, _slTextShape.Range().FirstColumn, false).GetText();
                         target.getChildren().Add(_slText);
                         _slTextIndex += 1;
                     }
@@ -373,7 +373,7 @@ internal class ShapeConverter {
                 break;
             case ShapeKind.Comment:
                 ShapeWrapper _slTextBoxShape = (ShapeWrapper)(object)shape;
-                ApplyFormat(_slTextBoxShape.GetTarget().GetProps(), target);
+                ApplyFormat(_slTextBoxShape.GetTarget().Format, target);
                 break;
             case ShapeKind.AutoShape:
                 target.drawingObject = shape;
@@ -398,8 +398,8 @@ internal class ShapeConverter {
     }
 
     private static void ApplyLockState(DrawingObject shape, Shape target) {
-        target.setIsHidden(shape.get_Context().GetProtection().IsHidden());
-        target.setIsLocked(shape.get_Context().GetProtection().IsLocked());
+        target.setIsHidden(shape.get_Context().GetFlip().IsFlippedHorizontally());
+        target.setIsLocked(shape.get_Context().GetFlip().IsFlippedVertically());
     }
     /// <summary>
     /// Line-like shapes may have one zero dimension (a horizontal or vertical line) but not both,
@@ -439,7 +439,7 @@ internal class ShapeConverter {
     /// switch so that the gradient, texture and hatch branches can configure it.
     /// </summary>
     private static void ApplyFill(DrawingObject shape, Shape target) {
-        if (!shape.Fill().HasFill())
+        if (!shape.Fill().IsVisible())
             return;
         var _slBlipFill = shape.Drawing();
         var _slBlip = target.getSelectionHandler().Fill;
@@ -498,18 +498,18 @@ internal class ShapeConverter {
             return;
         texture.SetTiled(_slBlipFillImageData.IsAgileEncryption());
         if (_slBlipFillImageData.IsAgileEncryption()) {
-            texture.SetShiftX(_slBlipFillImageData.GetAgileInfo().ShiftX());
-            texture.SetShiftY(_slBlipFillImageData.GetAgileInfo().ShiftY());
-            texture.SetSoftness(_slBlipFillImageData.GetAgileInfo().Softness());
-            texture.SetSharpness(_slBlipFillImageData.GetAgileInfo().Sharpness());
+            texture.SetShiftX(_slBlipFillImageData.GetAgileInfo().Width);
+            texture.SetShiftY(_slBlipFillImageData.GetAgileInfo().Height);
+            texture.SetSoftness(_slBlipFillImageData.GetAgileInfo().HorizontalGap);
+            texture.SetSharpness(_slBlipFillImageData.GetAgileInfo().VerticalGap);
             texture.SetMode(Map(_slBlipFillImageData.GetAgileInfo().Alignment));
-            texture.SetAlignment(Map(_slBlipFillImageData.GetAgileInfo().Flip()));
+            texture.SetAlignment(Map(_slBlipFillImageData.GetAgileInfo().Fill));
         } else {
-            texture.SetFit(Map(_slBlipFillImageData.GetStandardInfo().FitKind()));
-            texture.SetAngle(_slBlipFillImageData.GetStandardInfo().Angle());
-            texture.SetSkewX(_slBlipFillImageData.GetStandardInfo().SkewX());
-            texture.SetSkewY(_slBlipFillImageData.GetStandardInfo().SkewY());
-            texture.SetShear(_slBlipFillImageData.GetStandardInfo().Shear());
+            texture.SetFit(Map(_slBlipFillImageData.GetStandardInfo().Fill));
+            texture.SetAngle(_slBlipFillImageData.GetStandardInfo().Width);
+            texture.SetSkewX(_slBlipFillImageData.GetStandardInfo().Height);
+            texture.SetSkewY(_slBlipFillImageData.GetStandardInfo().Margin);
+            texture.SetShear(_slBlipFillImageData.GetStandardInfo().Depth);
             texture.SetScale(_slBlipFillImageData.GetStandardInfo().Scale);
         }
     }
@@ -683,15 +683,15 @@ internal class ShapeConverter {
         }
     }
     /// <summary>
-    /// Lock state is encoded as follows: hidden and locked gives 3, hidden only gives 4, locked
-    /// only gives 2, and neither gives 1.
+    /// Flip state is encoded as follows: both flips give 3, horizontal only gives 4, vertical
+    /// only gives 2, and neither gives 1 (the shape record's flip bits, as the painter reads them).
     /// </summary>
     private static void ApplyEdgeFlags(DrawingObject shape, Shape target) {
-        if (shape.get_Context().GetProtection().IsHidden() && shape.get_Context().GetProtection().IsLocked())
+        if (shape.get_Context().GetFlip().IsFlippedHorizontally() && shape.get_Context().GetFlip().IsFlippedVertically())
             target.level = 3;
-        else if (shape.get_Context().GetProtection().IsHidden() && !shape.get_Context().GetProtection().IsLocked())
+        else if (shape.get_Context().GetFlip().IsFlippedHorizontally() && !shape.get_Context().GetFlip().IsFlippedVertically())
             target.level = 4;
-        else if (!shape.get_Context().GetProtection().IsHidden() && shape.get_Context().GetProtection().IsLocked())
+        else if (!shape.get_Context().GetFlip().IsFlippedHorizontally() && shape.get_Context().GetFlip().IsFlippedVertically())
             target.level = 2;
         else
             target.level = 1;
@@ -921,20 +921,20 @@ internal class ShapeConverter {
                 return PivotFieldKind.Single;
         }
     }
-    private static PaperSize2 Map(Alignment9 alignment) {
+    private static ArrowHead Map(Alignment9 alignment) {
         switch (alignment) {
             case Alignment9.Left:
-                return PaperSize2.Left;
+                return ArrowHead.Left;
             case Alignment9.Center:
-                return PaperSize2.Center;
+                return ArrowHead.Center;
             case Alignment9.Right:
-                return PaperSize2.Right;
+                return ArrowHead.Right;
             case Alignment9.Justify:
-                return PaperSize2.Justify;
+                return ArrowHead.Justify;
             case Alignment9.Distributed:
-                return PaperSize2.Distributed;
+                return ArrowHead.Distributed;
             default:
-                return PaperSize2.None;
+                return ArrowHead.None;
         }
     }
 
@@ -1165,20 +1165,20 @@ internal class ShapeConverter {
         }
     }
     private static void ApplyFormat(ParagraphFormat format, Shape target) {
-        target.getOutline().SetValue(Map(format.Borders().HorizontalAlign()));
-        target.getOutline().SetValue(Map(format.Borders().Rotation()));
-        target.getOutline().SetOption(Map(format.Borders().VerticalAlign()));
-        target.getOutline().SetOption(Map(format.Borders().TextWrap()));
-        target.getOutline().SetOption(Map(format.Borders().Indent()));
-        target.getOutline().SetValue(Map(format.Borders().VerticalJustify()));
+        target.getHandleStyle().Offset(Map(format.Borders().HorizontalAlign()));
+        target.getHandleStyle().Effect(Map(format.Borders().Rotation()));
+        target.getHandleStyle().Target(Map(format.Borders().VerticalAlign()));
+        target.getHandleStyle().Origin(Map(format.Borders().TextWrap()));
+        target.getHandleStyle().Mask(Map(format.Borders().Indent()));
+        target.getHandleStyle().Source(Map(format.Borders().VerticalJustify()));
     }
     private static void ApplyFormat(CodedRecord record, Shape target) {
-        target.getOutline().SetValue(Map(record.Borders().HorizontalAlign()));
-        target.getOutline().SetValue(Map(record.Borders().Rotation()));
-        target.getOutline().SetOption(Map(record.Borders().VerticalAlign()));
-        target.getOutline().SetOption(Map(record.Borders().TextWrap()));
-        target.getOutline().SetOption(Map(record.Borders().Indent()));
-        target.getOutline().SetValue(Map(record.Borders().VerticalJustify()));
+        target.getHandleStyle().Offset(Map(record.Borders().HorizontalAlign()));
+        target.getHandleStyle().Effect(Map(record.Borders().Rotation()));
+        target.getHandleStyle().Target(Map(record.Borders().VerticalAlign()));
+        target.getHandleStyle().Origin(Map(record.Borders().TextWrap()));
+        target.getHandleStyle().Mask(Map(record.Borders().Indent()));
+        target.getHandleStyle().Source(Map(record.Borders().VerticalJustify()));
     }
     /// <summary>
     /// Only adjust codes 327 to 336 that have a value are kept. The list is replaced on every call,
@@ -1332,7 +1332,7 @@ internal class ShapeConverter {
     /// are skipped, and the active ones keep their start and end offsets.
     /// </summary>
     private static void ApplyEntries(DrawingObject shape, Shape target) {
-        var textList = shape.Helper().GetCollections();
+        var textList = shape.Helper().Items();
         var _sldaListElementList = new ItemHolder();
         ArrayList _sldaListElements = new ArrayList();
         if (textList.Count == 0)
@@ -1345,14 +1345,14 @@ internal class ShapeConverter {
                 var textRows = textElement.GetEntries();
                 foreach (ItemHolder2 textRow in textRows) {
                     var _sldaRow = new ShapeGroupInfo();
-                    _sldaRow.Assign(Map(textRow.Owner));
-                    _sldaRow.Assign(textRow.Items());
+                    _sldaRow.SetTarget(Map(textRow.Owner));
+                    _sldaRow.SetShapes(textRow.Items());
                     _sldaRows.Add(_sldaRow);
                 }
                 _sldaListElement = new ShapeState();
-                _sldaListElement.Items(_sldaRows);
-                _sldaListElement.SetEnd(textElement.endOffset);
-                _sldaListElement.SetStart(textElement.startOffset);
+                _sldaListElement.SetItems(_sldaRows);
+                _sldaListElement.SetRevision(textElement.endOffset);
+                _sldaListElement.SetTimestamp(textElement.startOffset);
                 _sldaListElements.Add(_sldaListElement);
             }
 

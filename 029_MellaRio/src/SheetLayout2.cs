@@ -44,7 +44,7 @@ internal struct SheetLayout2
                 continue;
             if (IsFilledType(group.NextToken()))
                 continue;
-            if (group.HasFillKey())
+            if (group.IsGroupedType())
                 continue;
             return true;
         }
@@ -70,7 +70,7 @@ internal struct SheetLayout2
 
     internal static void CenterInRect(ShapeLayout layout, Rectangle rect)
     {
-        Size size = layout.Metrics().Bounds.Size;
+        Size size = layout.Metrics().initialBounds.Size;
         int height = rect.Height;
         int width = rect.Width;
         switch (layout.Mode())
@@ -78,12 +78,12 @@ internal struct SheetLayout2
             case LayoutMode2.Bottom:
             case LayoutMode2.Top:
                 if (width > size.Width)
-                    layout.Metrics().Bounds.X = rect.X + (width - size.Width) / 2;
+                    layout.Metrics().initialBounds.X = rect.X + (width - size.Width) / 2;
                 break;
             case LayoutMode2.Left:
             case LayoutMode2.Right:
                 if (height > size.Height)
-                    layout.Metrics().Bounds.Y = rect.Y + (height - size.Height) / 2;
+                    layout.Metrics().initialBounds.Y = rect.Y + (height - size.Height) / 2;
                 break;
         }
     }
@@ -363,7 +363,7 @@ internal struct SheetLayout2
                 return false;
             if (!points.GetItem(0).CommandQueue().IsSameAs(points.GetItem(index).CommandQueue()))
                 return false;
-            if (!points.GetItem(0).FormatCache().IsSameAs(points.GetItem(index).FormatCache()))
+            if (!points.GetItem(0).FormatCache().IsSameAppearance(points.GetItem(index).FormatCache()))
                 return false;
         }
         return true;
@@ -376,7 +376,7 @@ internal struct SheetLayout2
             DrawTextBlock(canvas, layout, group);
             return;
         }
-        layout.Metrics().Prepare();
+        layout.Metrics().Layout();
         int count = layout.GetEntryCount(group);
         ChartView chart = layout.Metrics().GetSheet();
         chart.GetChartType();
@@ -473,7 +473,7 @@ internal struct SheetLayout2
 
     internal static void DrawTextBlock(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
-        layout.Metrics().Prepare();
+        layout.Metrics().Layout();
         int count = layout.GetEntryCount(group);
         ChartView chart = layout.Metrics().GetSheet();
         chart.GetChartType();
@@ -591,11 +591,11 @@ internal struct SheetLayout2
     internal static void DrawItemAtIndex(Canvas canvas, RectangleF bounds, ChartSeriesGroup group, int index)
     {
         PatternKind2 kind = group.NextToken();
-        group.GetChart().GetPalette(group.IsSelected()).Resolve(group.GetIndex());
+        group.GetChart().GetPalette(group.IsSelected()).GetColor(group.GetIndex());
         ShapeElement point = group.GetPoints().GetItem(index);
         if (point == null)
             point = group.GetShape();
-        if (group.HasFillKey())
+        if (group.IsGroupedType())
         {
             float side = group.GetChart().GetChartBorder().GetPadding();
             RectangleF box = new RectangleF(bounds.X, bounds.Y + (bounds.Height - side) / 2f, side, side);
@@ -605,7 +605,7 @@ internal struct SheetLayout2
             }
             using (Pen pen = LineStyleRenderer.CreateDashedPen(point.CommandQueue()))
             {
-                canvas.DrawRectangle(pen, box);
+                canvas.DrawRectangle(pen, box.X, box.Y, box.Width, box.Height);
             }
             return;
         }
@@ -835,7 +835,7 @@ internal struct SheetLayout2
         int chartWidth = layout.Workbook().Width;
         int margin = AxisScaleSolver.EdgeMargin;
         int gap = AxisScaleSolver.ControlGap;
-        layout.Metrics().Bounds.Size = size;
+        layout.Metrics().initialBounds.Size = size;
         switch (layout.Mode())
         {
             case LayoutMode2.Bottom:
@@ -848,7 +848,7 @@ internal struct SheetLayout2
                 if (!layout.Workbook().GetSeriesFactory().HasLabel())
                     y = margin;
                 else
-                    y = margin + layout.Workbook().GetSeriesFactory().GetTitle().Bounds.Height + gap;
+                    y = margin + layout.Workbook().GetSeriesFactory().GetRenderer().initialBounds.Height + gap;
                 area.Width -= size.Width + gap;
                 if (size.Height * 2 < area.Height)
                     area.Height -= size.Height + gap;
@@ -870,15 +870,15 @@ internal struct SheetLayout2
                 break;
             case LayoutMode2.Top:
                 x = (chartWidth - size.Width) / 2;
-                y = margin + layout.Workbook().GetSeriesFactory().GetTitle().Bounds.Height + gap;
+                y = margin + layout.Workbook().GetSeriesFactory().GetRenderer().initialBounds.Height + gap;
                 area.Y += size.Height + gap;
                 area.Height -= size.Height + gap;
                 break;
         }
-        layout.Metrics().Bounds.X = (int)x;
-        layout.Metrics().Bounds.Y = (int)y;
-        layout.Metrics().Bounds.Size = size;
-        return new Point(layout.Metrics().Bounds.X, layout.Metrics().Bounds.Y);
+        layout.Metrics().initialBounds.X = (int)x;
+        layout.Metrics().initialBounds.Y = (int)y;
+        layout.Metrics().initialBounds.Size = size;
+        return new Point(layout.Metrics().initialBounds.X, layout.Metrics().initialBounds.Y);
     }
 
     internal static SizeF MeasureWithinSize(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group, SizeF box)
@@ -1000,7 +1000,7 @@ internal struct SheetLayout2
                 if (!layout.Metrics().GetSheet().GetSeriesFactory().HasLabel())
                     y = margin;
                 else
-                    y = margin + layout.Metrics().GetSheet().GetSeriesFactory().GetTitle().Bounds.Height + gap;
+                    y = margin + layout.Metrics().GetSheet().GetSeriesFactory().GetRenderer().initialBounds.Height + gap;
                 area.Width -= size.Width + gap;
                 if (area.Height > size.Height * 2)
                 {
@@ -1025,15 +1025,15 @@ internal struct SheetLayout2
                 break;
             case LayoutMode2.Top:
                 x = (chartWidth - size.Width) / 2;
-                y = margin + layout.Metrics().GetSheet().GetSeriesFactory().GetTitle().Bounds.Height + gap;
+                y = margin + layout.Metrics().GetSheet().GetSeriesFactory().GetRenderer().initialBounds.Height + gap;
                 area.Y += size.Height + gap;
                 area.Height -= size.Height + gap;
                 break;
         }
-        layout.Metrics().Bounds.X = (int)x;
-        layout.Metrics().Bounds.Y = (int)y;
-        layout.Metrics().Bounds.Size = size;
-        return new Point(layout.Metrics().Bounds.X, layout.Metrics().Bounds.Y);
+        layout.Metrics().initialBounds.X = (int)x;
+        layout.Metrics().initialBounds.Y = (int)y;
+        layout.Metrics().initialBounds.Size = size;
+        return new Point(layout.Metrics().initialBounds.X, layout.Metrics().initialBounds.Y);
     }
 
     internal static Size MeasureCellSize(Canvas canvas, ShapeLayout layout)
@@ -1128,8 +1128,8 @@ internal struct SheetLayout2
         int markerSize = layout.GetMarkerSize();
         for (int index = 0; index < cells.Count; index++)
         {
-            string text = cells.ItemAt(index).get_Text();
-            if (cells.ItemAt(index).IsHidden())
+            string text = cells[index].get_Text();
+            if (cells[index].get_Visible())
                 continue;
             SizeF size = TextMeasure.MeasureWrappedText(canvas, text, layout.Metrics().CellFont(), box);
             size.Width += 2 * markerSize;
@@ -1154,7 +1154,7 @@ internal struct SheetLayout2
         int markerSize = layout.GetMarkerSize();
         for (int index = 0; index < cells.Count; index++)
         {
-            TextCell cell = cells.ItemAt(index);
+            TextCell cell = cells[index];
             if (cell.get_Visible())
                 continue;
             SizeF size = TextMeasure.MeasureWrappedText(canvas, cell.get_Text(), layout.Metrics().CellFont(), box);
@@ -1169,7 +1169,7 @@ internal struct SheetLayout2
 
     internal static void DrawEntries(Canvas canvas, ShapeLayout layout, bool reverse, ChartSeriesGroup group)
     {
-        layout.Metrics().Prepare();
+        layout.Metrics().Layout();
         ArrayList entries = layout.PendingShapes().OrderedElements(layout.AutoSize(), reverse);
         int count = entries.Count;
         ChartView chart = layout.Workbook();
@@ -1295,7 +1295,7 @@ internal struct SheetLayout2
         if (entry.get_Formatter() != BorderKind2.Series)
             return;
         ChartSeriesGroup group = entry.get_SeriesGroup();
-        if (group.HasFillKey())
+        if (group.IsGroupedType())
         {
             float side = layout.GetPadding();
             RectangleF box = new RectangleF(bounds.X, bounds.Y + (bounds.Height - side) / 2f, side, side);
@@ -1305,7 +1305,7 @@ internal struct SheetLayout2
             }
             using (Pen pen = LineStyleRenderer.CreateDashedPen(group.GetLineFormat()))
             {
-                canvas.DrawRectangle(pen, box);
+                canvas.DrawRectangle(pen, box.X, box.Y, box.Width, box.Height);
             }
             return;
         }

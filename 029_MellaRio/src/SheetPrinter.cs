@@ -48,7 +48,7 @@ internal struct SheetPrinter
 				LineStyleRenderer.DrawLineCoords(A_0, destinationRect.Left, num, destinationRect.Right, num, A_1.TextLayout());
 			}
 		}
-		int exp = spr.GetDataSeries().GetCategoryCount();
+		int exp = spr.GetDataSeries().MaxChildCount();
 		Font font = A_1.GetFont();
 		Brush brush = new SolidBrush(A_1.ForeColor());
 		try
@@ -62,15 +62,15 @@ internal struct SheetPrinter
 					LineStyleRenderer.DrawLineCoords(A_0, x1, rectangle.Top, x1, rectangle.Top + A_1.Margin(), A_1.TextLayout());
 				}
 				int index = flag ? exp - j - 1 : j;
-				string pos = (index > spr.GetDataSeries().GetCategories().Count - 1) ? "" : ((TreeNode3)spr.GetDataSeries().GetCategories()[index]).GetValue().ToString();
+				string pos = (index > spr.GetDataSeries().FirstGroups().Count - 1) ? "" : ((TreeNode3)spr.GetDataSeries().FirstGroups()[index]).Value.ToString();
 				RectangleF rectangleF = new RectangleF(x + j * num2, (float)(y + A_1.PreferredWidth()), num2, (float)(A_1.Margin() - A_1.PreferredWidth()));
 				StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
 				stringFormat.LineAlignment = StringAlignment.Near;
 				stringFormat.Alignment = StringAlignment.Center;
 				A_0.DrawString(pos, font, brush, rectangleF, stringFormat);
 			}
-			ArrayList[] array = spr.GetDataSeries().GetCategoryLevels();
-			if (array != null && array.Length > 0 && spr.GetDataSeries().GetCategories().Count > 0)
+			ArrayList[] array = spr.GetDataSeries().FirstBuckets();
+			if (array != null && array.Length > 0 && spr.GetDataSeries().FirstGroups().Count > 0)
 			{
 				ChartLayout layout = spr.GetXAxis();
 				float levelSpacing = A_1.PreferredWidth();
@@ -348,8 +348,8 @@ internal struct SheetPrinter
 		int num3 = 0;
 		Font font = A_1.GetFont();
 		ChartView spr = A_1.Owner();
-		ArrayList aibd = spr.GetDataSeries().GetCategories();
-		ArrayList[] array = spr.GetDataSeries().GetCategoryLevels();
+		ArrayList aibd = spr.GetDataSeries().FirstGroups();
+		ArrayList[] array = spr.GetDataSeries().FirstBuckets();
 		float num4 = (float)A_2.Width / (float)aibd.Count;
 		SizeF pre = new SizeF(num4, A_2.Height / 2f);
 		Size size2 = new Size(0, 0);

@@ -586,7 +586,10 @@ internal enum BorderSideKind
     Right,
     Bottom,
     DiagonalDown,
-    DiagonalUp
+    DiagonalUp,
+    // the shadow sides ShapeConverter maps: no number of theirs reaches a file; fresh values after the placeholders
+    Outer = 7,
+    Inner = 8
 }
 
 internal enum RelationKind

@@ -677,7 +677,10 @@ internal enum ErrorCode6
     DropDown = 20,
     OleObject = 24,
     Comment = 25,
-    AutoShape = 30
+    AutoShape = 30,
+    // ShapeConverter's other kinds: no number of theirs reaches a file; fresh values after the placeholders
+    Camera = 31,
+    Equation = 32
 }
 
 internal enum SizeMode
