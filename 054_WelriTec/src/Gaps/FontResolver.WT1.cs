@@ -15,10 +15,27 @@ internal partial class FontResolver
     // Measuring without a page: a 1x1 bitmap's graphics in points, as the other renderings of the class make it.
     internal FontResolver()
     {
-        Bitmap scratch = new Bitmap(1, 1);
-        scratch.SetResolution(120f, 120f);
-        this.canvas = Graphics.FromImage(scratch);
+        this.scratch = new Bitmap(1, 1);
+        this.scratch.SetResolution(120f, 120f);
+        this.canvas = Graphics.FromImage(this.scratch);
         this.canvas.PageUnit = GraphicsUnit.Point;
+    }
+
+    private Bitmap scratch;
+
+    // The measuring canvas the renderer made and its scratch bitmap are let go with the renderer, as its twin renderer spr᪺
+    // (src/__.cs ReleaseFields) lets go its graphics and buffer; left to the finalizer, the graphics could outlive its bitmap.
+    // A canvas the caller handed in stays the caller's.
+    public override void ReleaseFields()
+    {
+        base.ReleaseFields();
+        if (this.scratch != null)
+        {
+            this.canvas.Dispose();
+            this.canvas = null;
+            this.scratch.Dispose();
+            this.scratch = null;
+        }
     }
 
     internal FontResolver(Graphics graphics, GraphicsUnit unit, SizeF size)

@@ -1,0 +1,15 @@
+// Written from its callers (WT358 S34): a text box as a layout item. ColumnBalancer.4.3 gives a text box that has no shape of its
+// own (one made in code) the leaf layouter, which measures it through DocElement (PictureLayouter.2); its size is the box of its
+// format, as the table layouter measures a text box on a line by Format.Width (TableLayoutEngine.14.2).
+using System.Drawing;
+
+namespace WelriTec.Fields
+{
+	public partial class TextBox : DocElement
+	{
+		SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
+		{
+			return new SizeF(Format.Width, Format.Height);
+		}
+	}
+}
