@@ -137,7 +137,7 @@ internal partial class CellStyleReader
 			}
 			else if (xmlAttribute.LocalName == RecordTableEnumerator.b("", 12))
 			{
-				formatting.Alignment(EnumTextConverter2.akrn(xmlAttribute.Value));
+				formatting.Alignment(EnumTextConverter2.ParseTokenKind2(xmlAttribute.Value));
 			}
 			else if (xmlAttribute.LocalName == RecordTableEnumerator.b("", 12))
 			{

@@ -337,7 +337,7 @@ internal class SheetContext2
 		{
 			return null;
 		}
-		return EnumTextConverter2.akrm(rangeReference.FormulaText);
+		return EnumTextConverter2.StripFormulaPrefix(rangeReference.FormulaText);
 	}
 
 	public void ApplyRange(string value)

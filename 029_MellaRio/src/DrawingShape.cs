@@ -45,7 +45,7 @@ internal class DrawingShape
             }
             else
             {
-                return EnumTextConverter2.akrm(reference.FormulaText);
+                return EnumTextConverter2.StripFormulaPrefix(reference.FormulaText);
             }
         }
         set

@@ -305,7 +305,7 @@ internal class PivotField2
 	{
 		if (parent != null && parent.sxCache != null)
 		{
-			return EnumTextConverter2.akrm(parent.sxCache.antg);
+			return EnumTextConverter2.StripFormulaPrefix(parent.sxCache.antg);
 		}
 		return null;
 	}

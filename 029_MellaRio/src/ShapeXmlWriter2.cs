@@ -527,7 +527,7 @@ internal partial class ShapeXmlWriter2
         {
             if (props.Alignment() != ItemKind.Top)
             {
-                string anchor = EnumTextConverter2.akqp(props.Alignment());
+                string anchor = EnumTextConverter2.FormatTokenKind(props.Alignment());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), anchor);
             }
             if (props.Mode() != BlendMode.Horizontal)

@@ -405,7 +405,7 @@ internal class SheetSerializer
         header.WriteTo(writer);
         for (int i = 0; i < count; i++)
         {
-            NamedStyle style = styles.GetItem(i);
+            NamedStyle style = styles.Item(i);
             WriteNamedStyle(style, writer);
         }
     }
@@ -417,7 +417,7 @@ internal class SheetSerializer
         int count = style.Entries().Count;
         for (int i = 0; i < count; i++)
         {
-            CellReference2 reference = style.Entries().GetItem(i);
+            CellReference2 reference = style.Entries()[i];
             InfoPacket info = new InfoPacket(reference);
             info.WriteTo(writer);
         }

@@ -72,15 +72,15 @@ internal class WorksheetXmlParser
         int index;
         if (category == null)
         {
-            index = sheet.Children().ajwq(item.Parent, left, top, width, height);
+            index = sheet.Children().AddShape(item.Parent, left, top, width, height);
         }
         else
         {
             FormatDetector.ParseCellAddress(category, out anchorRow, out anchorColumn);
-            index = sheet.Children().ajwr(item.Parent, row, column, anchorRow, anchorColumn);
+            index = sheet.Children().AddShapeSized(item.Parent, row, column, anchorRow, anchorColumn);
         }
         SheetContext result = sheet.Children().ajws(index);
-        result.StyledCell.eje(row, top, column, left, height, width);
+        result.StyledCell.SetCropped(row, top, column, left, height, width);
         return result;
     }
 
@@ -169,12 +169,12 @@ internal class WorksheetXmlParser
                     }
                     if (style != null && !this.IsNullOrEmpty(style.Notes))
                     {
-                        target.pui().abju(this.NormalizeAngle(style.Notes));
+                        target.pui().SetRotation(this.NormalizeAngle(style.Notes));
                     }
                     string left = EnumTextConverter2.GetAttributeValue(element, "startX");
                     if (!this.IsNullOrEmpty(left))
                     {
-                        ((ViewNode)target.pui()).__n4e07408562bedb8b60ce05c1((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
+                        ((ViewNode)target.pui()).SetLeft((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
                     }
                     string top = EnumTextConverter2.GetAttributeValue(element, "startY");
                     if (!this.IsNullOrEmpty(top))
@@ -189,12 +189,12 @@ internal class WorksheetXmlParser
                 string alignment = EnumTextConverter2.GetAttributeValue(element, "cx");
                 if (!this.IsNullOrEmpty(alignment))
                 {
-                    target.put().yuh(this.ParseAlignmentKind(alignment));
+                    target.put().Mode = this.ParseAlignmentKind(alignment);
                 }
                 string left = EnumTextConverter2.GetAttributeValue(element, "cy");
                 if (!this.IsNullOrEmpty(left))
                 {
-                    target.put().__n4e07408562bedb8b60ce05c1((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
+                    target.put().SetLeft((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
                 }
                 string top = EnumTextConverter2.GetAttributeValue(element, "category");
                 if (!this.IsNullOrEmpty(top))
@@ -211,7 +211,7 @@ internal class WorksheetXmlParser
                 string left = EnumTextConverter2.GetAttributeValue(element, "clientdata");
                 if (!this.IsNullOrEmpty(left))
                 {
-                    target.pul().__n4e07408562bedb8b60ce05c1((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
+                    target.pul().SetLeft((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
                 }
                 string top = EnumTextConverter2.GetAttributeValue(element, "");
                 if (!this.IsNullOrEmpty(top))
@@ -260,12 +260,12 @@ internal class WorksheetXmlParser
 
     private double ToHorizontalUnits(SheetContext target, double value)
     {
-        return value * 4000d / target.StyledCell.emc();
+        return value * 4000d / target.StyledCell.GetWidthPixels();
     }
 
     private double ToVerticalUnits(SheetContext target, double value)
     {
-        return value * 4000d / target.StyledCell.emi();
+        return value * 4000d / target.StyledCell.GetHeightPixels();
     }
 
     private void ReadName(XmlNodeList nodes, SheetContext target)
@@ -280,7 +280,7 @@ internal class WorksheetXmlParser
             XmlElement element = (XmlElement)node;
             if (element.LocalName == "name")
             {
-                target.pui().abjh = element.InnerText;
+                target.pui().SetText(element.InnerText);
             }
         }
     }
@@ -336,7 +336,7 @@ internal class WorksheetXmlParser
                             {
                                 target.pun().Border().aoko(seriesStyle.FillColor);
                                 target.pun().Border().aoko(seriesStyle.Layout);
-                                target.pun().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
+                                target.pun().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
                                 target.pun().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
@@ -347,7 +347,7 @@ internal class WorksheetXmlParser
                             {
                                 target.puo().Border().aoko(seriesStyle.FillColor);
                                 target.puo().Border().aoko(seriesStyle.Layout);
-                                target.puo().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
+                                target.puo().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
                                 target.puo().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
@@ -358,7 +358,7 @@ internal class WorksheetXmlParser
                             {
                                 target.puq().Border().aoko(seriesStyle.FillColor);
                                 target.puq().Border().aoko(seriesStyle.Layout);
-                                target.puq().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
+                                target.puq().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
                                 target.puq().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
@@ -369,7 +369,7 @@ internal class WorksheetXmlParser
                             {
                                 target.pup().Border().aoko(seriesStyle.FillColor);
                                 target.pup().Border().aoko(seriesStyle.Layout);
-                                target.pup().Glow().GetSelected().vjc(seriesStyle.ActiveSession.vjp());
+                                target.pup().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
                                 target.pup().sbf(seriesStyle.Policy);
                                 if (seriesStyle.Notes != null)
                                 {
@@ -619,34 +619,34 @@ internal class WorksheetXmlParser
             DocumentItem seriesStyle = (DocumentItem)this.styles[styleId];
             if (mode == "")
             {
-                target.pun().DataLabels().Text(element.InnerText);
+                target.pun().TextFormat().SetText(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.pun().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
+                    target.pun().TextFormat().SetRotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
             if (mode == "cy")
             {
-                target.puo().DataLabels().Text(element.InnerText);
+                target.puo().TextFormat().SetText(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.puo().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
+                    target.puo().TextFormat().SetRotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
             if (mode == "maxwidth")
             {
-                target.puq().DataLabels().Text(element.InnerText);
+                target.puq().TextFormat().SetText(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.puq().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
+                    target.puq().TextFormat().SetRotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
             if (mode == "cx")
             {
-                target.pup().DataLabels().Text(element.InnerText);
+                target.pup().TextFormat().SetText(element.InnerText);
                 if (seriesStyle != null && !this.IsNullOrEmpty(seriesStyle.Notes))
                 {
-                    target.pup().DataLabels().Rotation(this.NormalizeAngle(seriesStyle.Notes));
+                    target.pup().TextFormat().SetRotation(this.NormalizeAngle(seriesStyle.Notes));
                 }
             }
         }
@@ -791,20 +791,20 @@ internal class WorksheetXmlParser
         Color fillColor = style.FillColor;
         if (!fillColor.IsEmpty)
         {
-            cell.FormatProperties().advk(style.FillColor);
+            cell.FormatProperties().FillColor = style.FillColor;
         }
         Color borderColor = style.BorderColor;
         if (!borderColor.IsEmpty)
         {
-            cell.FormatProperties().advh(style.BorderColor);
+            cell.FormatProperties().LineColor = style.BorderColor;
         }
         if (style.Kind != (FontWeight)5)
         {
-            cell.FormatProperties().advk(style.Kind);
+            cell.FormatProperties().Kind = style.Kind;
         }
         if (style.Width != 0d)
         {
-            cell.FormatProperties().advk((int)SpreadsheetHelpers.RoundCentimetersToPixels(this.workbook.Owner.adbc(), style.Width));
+            cell.FormatProperties().FontSize = (int)SpreadsheetHelpers.RoundCentimetersToPixels(this.workbook.Owner.adbc(), style.Width);
         }
         if (style.Height != 0d)
         {

@@ -337,7 +337,7 @@ internal partial class WorksheetXmlReader2
 				}
 				if (attribute2 != null)
 				{
-					writer.HorizontalAlign(EnumTextConverter2.akrn(attribute2));
+					writer.HorizontalAlign(EnumTextConverter2.ParseTokenKind2(attribute2));
 				}
 				if (attribute3 == "reflection")
 				{

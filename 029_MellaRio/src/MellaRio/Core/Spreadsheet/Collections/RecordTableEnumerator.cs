@@ -10,6 +10,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
         internal static string b(int index, uint key) { return string.Empty; }
         internal static string GetString(string text, int key) { return text; }
         internal static string getString(string text, int key) { return text; }
+        internal static string getString(int index, int key) { return string.Empty; }
         internal static string DecodeString(string text, int key) { return text; }
         internal static string Decode(string text, int key) { return text; }
         internal static string Decrypt(string text, int key) { return text; }
