@@ -272,7 +272,9 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void LayoutCellContent(LayoutBase A_0)
     {
-        if (!((CellLayoutInfo)this.qaw.skh().GetLayoutInfo()).IsSplit())
+        // As in HandleBreak, a cell's remainder is kept once the row is split, so the split cell
+        // and the cells after it continue on the next page.
+        if (((CellLayoutInfo)this.qaw.skh().GetLayoutInfo()).IsSplit())
         {
             LayoutSlice slice = A_0.eja() as LayoutSlice;
             if (slice == null)
@@ -291,7 +293,7 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 switch ((this.qax.skh() as TableCell).CellFormat.TextDirection)
                 {
-                    case TextDirection.TopToBottom:
+                    case TextDirection.LeftToRight:
                     case TextDirection.LeftToRightRotated:
                     case TextDirection.RightToLeft:
                     case TextDirection.RightToLeftRotated:

@@ -125,7 +125,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             switch (cell.CellFormat.TextDirection)
             {
-                case TextDirection.TopToBottom:
+                case TextDirection.LeftToRight:
                 case TextDirection.LeftToRightRotated:
                 case TextDirection.RightToLeft:
                 case TextDirection.RightToLeftRotated:

@@ -256,10 +256,10 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             cell = null;
         }
-        TextDirection direction = cell != null ? cell.CellFormat.TextDirection : TextDirection.LeftToRight;
+        TextDirection direction = cell != null ? cell.CellFormat.TextDirection : TextDirection.TopToBottom;
         switch (direction)
         {
-            case TextDirection.TopToBottom:
+            case TextDirection.LeftToRight:
             case TextDirection.LeftToRightRotated:
             case TextDirection.RightToLeft:
             case TextDirection.RightToLeftRotated:

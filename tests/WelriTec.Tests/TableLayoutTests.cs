@@ -1,4 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using WelriTec;
 using WelriTec.Documents;
 using Xunit;
@@ -51,6 +55,79 @@ namespace WelriTec.Tests
             Image[] pages = LongTable().SaveToImages(ImageType.Bitmap);
             Assert.Equal(pageCount, pages.Length);
             Assert.All(pages, page => Assert.NotNull(page));
+        }
+
+        // Rows of two cells, each cell holding several one-line paragraphs.
+        static Document LinedTable(int rows, int lines)
+        {
+            Document doc = new Document();
+            Section section = doc.AddSection();
+            Table table = section.AddTable(true);
+            table.ResetCells(rows, 2);
+            for (int r = 0; r < rows; r++)
+            {
+                for (int line = 0; line < lines; line++)
+                {
+                    table.Rows[r].Cells[0].AddParagraph().AppendText("A" + r + "." + line);
+                    table.Rows[r].Cells[1].AddParagraph().AppendText("B" + r + "." + line);
+                }
+            }
+            return doc;
+        }
+
+        // The texts of the paragraphs laid out on the pages. The paginator and the laid-out blocks
+        // are internal, so they are reached by reflection.
+        static List<string> LaidOutTexts(Document doc)
+        {
+            const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Type paginatorType = typeof(Document).Assembly.GetType("DocumentPaginator");
+            object paginator = Activator.CreateInstance(paginatorType, true);
+            paginatorType.GetMethod("SetImageType", Any).Invoke(paginator, new object[] { ImageType.Bitmap });
+            List<string> texts = new List<string>();
+            foreach (object page in (IEnumerable)paginatorType.GetMethod("Initialize", Any).Invoke(paginator, new object[] { doc }))
+            {
+                Collect((IEnumerable)page.GetType().GetMethod("GetLayoutItems", Any).Invoke(page, null), texts, new HashSet<object>());
+            }
+            return texts;
+        }
+
+        static void Collect(IEnumerable blocks, List<string> texts, HashSet<object> seen)
+        {
+            const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (blocks == null)
+            {
+                return;
+            }
+            foreach (object block in blocks)
+            {
+                if (block == null || !seen.Add(block))
+                {
+                    continue;
+                }
+                Type type = block.GetType();
+                if (type.GetMethod("Owner", Any, null, Type.EmptyTypes, null)?.Invoke(block, null) is Paragraph paragraph
+                    && paragraph.Text.Length > 0)
+                {
+                    texts.Add(paragraph.Text);
+                }
+                Collect(type.GetMethod("Children", Any, null, Type.EmptyTypes, null)?.Invoke(block, null) as IEnumerable, texts, seen);
+            }
+        }
+
+        [Fact]
+        public void CellsOfSeveralLinesLayOutAcrossThePage()
+        {
+            // Cells are as wide as their columns: three rows of four lines a cell fit on one page.
+            Assert.Equal(1, LinedTable(3, 4).PageCount);
+        }
+
+        [Fact]
+        public void RowsSplitOverPagesKeepEveryLine()
+        {
+            Assert.True(LinedTable(40, 4).PageCount > 1);
+            List<string> texts = LaidOutTexts(LinedTable(40, 4));
+            Assert.Equal(40 * 4 * 2, texts.Count);
+            Assert.Equal(texts.Count, new HashSet<string>(texts).Count);
         }
     }
 }
