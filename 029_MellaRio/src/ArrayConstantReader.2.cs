@@ -201,8 +201,8 @@ internal partial struct ArrayConstantReader
                 A_0.OverlayHost().Height = 4000 - A_0.OverlayHost().GetLineCount();
             bounds.X = A_0.OverlayHost().Left;
             bounds.Y = A_0.OverlayHost().GetLineCount();
-            bounds.Width = A_0.OverlayHost().GetExtentWidth();
-            bounds.Height = A_0.OverlayHost().GetExtentHeight();
+            bounds.Width = A_0.OverlayHost().GetPixelWidth();
+            bounds.Height = A_0.OverlayHost().GetPixelHeight();
             if (bounds.Right > A_0.Width()) bounds.Width = A_0.Width() - bounds.X;
             if (bounds.Bottom > A_0.Height()) bounds.Height = A_0.Height() - bounds.Y;
             SizeF captionSize = RotatedTextHelper.MeasureTextSize(canvas, "", A_0.HorizontalBar().Printer().GetFont());
@@ -627,12 +627,12 @@ internal partial struct ArrayConstantReader
 
         if (RenderHelpers.HasPositiveSize(bounds))
         {
-            A_0.SetPlotArea(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
+            A_0.ViewBounds = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
         }
         else
         {
             ClampToContainer(A_0, ref bounds);
-            A_0.SetPlotArea(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
+            A_0.ViewBounds = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
             FitTextToBounds(canvas, A_0, primarySeries, secondarySeries, ref bounds);
         }
         A_0.OverlayHost().OriginalBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);

@@ -20,7 +20,7 @@ internal partial struct BarChartLayout
 		// 400, a category is 100 wide.
 		float categoryWidth = A_1.HeaderBandHost().Width() / A_4;
 		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, A_4, segmentCount);
-		float depth = A_1.HeaderBandHost().aehn();
+		float depth = A_1.HeaderBandHost().ScaledHeight();
 		// GapVertical is a percentage of one bar's width, so 150 with a bar width of 20 gives a
 		// gap of 30. Half of it goes before the first bar of each category.
 		float gap = barWidth * A_1.GapVertical() / 100f;
@@ -110,7 +110,7 @@ internal partial struct BarChartLayout
 		int categoryCount = LabelRenderer.GetUnitDifference(range, first, last, A_1.IsDirty()) + 1;
 		float categoryWidth = A_1.HeaderBandHost().Width() / categoryCount;
 		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, categoryCount, segmentCount);
-		float depth = A_1.HeaderBandHost().aehn();
+		float depth = A_1.HeaderBandHost().ScaledHeight();
 		float gap = barWidth * A_1.GapVertical() / 100f;
 		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
 		int count = categories.Count;
@@ -212,7 +212,7 @@ internal partial struct BarChartLayout
 		// Stacked bars share one slot per category, so the bar width is computed for a single
 		// series.
 		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, A_3, 1);
-		float depth = A_1.HeaderBandHost().aehn();
+		float depth = A_1.HeaderBandHost().ScaledHeight();
 		float gap = barWidth * A_1.GapVertical() / 100f;
 		for (int category = 0; category < A_3; category++)
 		{
@@ -311,7 +311,7 @@ internal partial struct BarChartLayout
 		int categoryCount = LabelRenderer.GetUnitDifference(range, first, last, A_1.IsDirty()) + 1;
 		float categoryWidth = A_1.HeaderBandHost().Width() / categoryCount;
 		float barWidth = A_1.HeaderBandHost().ComputeOffset(false, categoryCount, 1);
-		float depth = A_1.HeaderBandHost().aehn();
+		float depth = A_1.HeaderBandHost().ScaledHeight();
 		float gap = barWidth * A_1.GapVertical() / 100f;
 		ArrayList categories = ArrayConstantReader.FlattenNodes(A_1.PageListHost().PrimaryList, A_1.IsDirty());
 		int count = categories.Count;

@@ -34,7 +34,7 @@ internal partial struct BarChartLayout
     // slot. A categoryCount of zero skips the loop but still divides.
     float slotWidth = preview.HeaderBandHost().Width() / categoryCount;
     float barWidth = preview.HeaderBandHost().ComputeOffset(false, categoryCount, 1);
-    float top = preview.HeaderBandHost().aehn();
+    float top = preview.HeaderBandHost().ScaledHeight();
     float gap = barWidth * preview.GapVertical() / 100f;
     for (int category = 0; category < categoryCount; category++)
     {
@@ -139,7 +139,7 @@ internal partial struct BarChartLayout
     int slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
     float slotWidth = preview.HeaderBandHost().Width() / slotCount;
     float barWidth = preview.HeaderBandHost().ComputeOffset(false, slotCount, 1);
-    float top = preview.HeaderBandHost().aehn();
+    float top = preview.HeaderBandHost().ScaledHeight();
     float gap = barWidth * preview.GapVertical() / 100f;
     ArrayList categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
     int categoryCount = categories.Count;

@@ -15,9 +15,9 @@ internal partial struct BarChartLayout
         // gap of 10, and half of it is taken on each side.
         float gap = (barWidth * preview.ZoomHeight()) / 100f;
         PointF[] points = new PointF[2];
-        float baseline = preview.HeaderBandHost().aehm();
+        float baseline = preview.HeaderBandHost().CenterX();
         LogarithmicAxis axis = preview.CornerBarHost();
-        float columnWidth = preview.HeaderBandHost().aehj() / columnCount;
+        float columnWidth = preview.HeaderBandHost().Height() / columnCount;
         // For an even count such as 4 the middle is 2.0, so columns 3 and 4 fall on the right.
         float middle = columnCount / 2f;
         float depth;
@@ -102,13 +102,13 @@ internal partial struct BarChartLayout
     {
         float gap = barWidth * preview.ZoomHeight() / 100f;
         PointF[] points = new PointF[8];
-        float baseline = preview.HeaderBandHost().aehm();
+        float baseline = preview.HeaderBandHost().CenterX();
         LogarithmicAxis axis = preview.CornerBarHost();
         float lower = bottom;
         // With topScale 1 the top starts at bottom; with 0 it starts at bottom + height / 2, the
         // bar's middle.
         float upper = bottom + ((height * (1f - topScale)) / 2f);
-        float columnWidth = preview.HeaderBandHost().aehj() / columnCount;
+        float columnWidth = preview.HeaderBandHost().Height() / columnCount;
         float middle = columnCount / 2f;
         if (axis.FitToPage())
         {
@@ -206,13 +206,13 @@ internal partial struct BarChartLayout
 
     private static void LayoutSegment(Canvas canvas, LayoutNode node, PagePreview preview, float left, float inset, float bottom, float height, float barWidth, int column, int columnCount, float topScale)
     {
-        float baseline = preview.HeaderBandHost().aehm();
+        float baseline = preview.HeaderBandHost().CenterX();
         Hashtable bottomRing = new Hashtable();
         Hashtable topRing = new Hashtable();
         float center = bottom + (height / 2f);
         float gap = (barWidth * preview.ZoomHeight()) / 100f;
         LogarithmicAxis axis = preview.CornerBarHost();
-        float columnWidth = preview.HeaderBandHost().aehj() / columnCount;
+        float columnWidth = preview.HeaderBandHost().Height() / columnCount;
         float middle = columnCount / 2f;
         if (axis.FitToPage())
         {

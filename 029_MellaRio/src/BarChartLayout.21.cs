@@ -100,11 +100,11 @@ internal partial struct BarChartLayout
 			shiftY = depth / 2f;
 			break;
 		}
-		float center = preview.HeaderBandHost().GetMidpoint();
+		float center = preview.HeaderBandHost().CenterX();
 		position += shiftX;
 		LogarithmicAxis axis = preview.CornerBarHost();
 		float zoomedDepth = depth * preview.ZoomHeight() / 100f;
-		float slotHeight = preview.HeaderBandHost().GetExtent() / count;
+		float slotHeight = preview.HeaderBandHost().Height() / count;
 		float half = count / 2f;
 		// With FitToPage the slot order is reversed, so index 1 becomes count.
 		if (axis.FitToPage())
@@ -252,7 +252,7 @@ internal partial struct BarChartLayout
 	private static void DrawShadowBands(Canvas canvas, LayoutNode node, PagePreview preview, float start, float length, float depth, float left, float top, float outerScale, float innerScale)
 	{
 		PointF[] corners = new PointF[8];
-		float center = preview.HeaderBandHost().GetMidpoint();
+		float center = preview.HeaderBandHost().CenterX();
 		int span = 3;
 		PointF point = PointF.Empty;
 		// Centres the scaled band inside the slot. For example, length 100 and scale 0.8 give an

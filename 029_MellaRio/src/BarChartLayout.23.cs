@@ -12,7 +12,7 @@ internal partial struct BarChartLayout
     private static void DrawCylinder(Canvas canvas, LayoutNode node, PagePreview preview, float left, float width, float value,
         float depth, float bottomY, float bottomScale, float topScale)
     {
-        float axisX = preview.HeaderBandHost().GetOriginX();
+        float axisX = preview.HeaderBandHost().CenterX();
         Hashtable topCache = new Hashtable();
         Hashtable bottomCache = new Hashtable();
         float middleX = left + width / 2f;
@@ -92,7 +92,7 @@ internal partial struct BarChartLayout
     private static PointF GetPointByDegree(Canvas canvas, LayoutNode node, PagePreview preview, float left, float width, float value,
         float depth, float bottomY, float bottomScale, float topScale, double degree)
     {
-        float axisX = preview.HeaderBandHost().GetOriginX();
+        float axisX = preview.HeaderBandHost().CenterX();
         float middleX = left + width / 2f;
         double radians = degree * Math.PI / 180;
         // The passed value is overwritten here, so the radius always comes from width. Degrees

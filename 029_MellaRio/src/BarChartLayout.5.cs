@@ -275,9 +275,9 @@ internal partial struct BarChartLayout
 		// Bubbles and visible markers push the label out by half their size, so it clears the
 		// symbol.
 		if (series.NextToken() == PatternKind2.Bubble || series.NextToken() == PatternKind2.Bubble3D)
-			distance += point.Radius / 2f;
-		else if (point.GetSecondaryHandler().GetFormat() != ImageFormat2.None)
-			distance += (int)(point.GetSecondaryHandler().GetSize() / 2f);
+			distance += point.measuredWidth / 2f;
+		else if (point.GetSecondaryHandler().GetShape() != ImageFormat2.None)
+			distance += (int)(point.GetSecondaryHandler().Scale() / 2f);
 
 		LabelPosition position = label.GetAnchor();
 		// Default defers to the position chosen for this series' chart type.

@@ -43,7 +43,7 @@ internal partial struct CellRenderer3
                 PointF previous = PointF.Empty;
                 for (int index = 0; index < segmentCount; index++)
                 {
-                    if (layout.SecondaryAxis().avny())
+                    if (layout.SecondaryAxis().HasMode())
                     {
                         PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                         if (index == 0)
@@ -70,7 +70,7 @@ internal partial struct CellRenderer3
                 PointF previous = PointF.Empty;
                 for (int index = 0; index < segmentCount; index++)
                 {
-                    if (layout.TertiaryAxis().avny())
+                    if (layout.TertiaryAxis().HasMode())
                     {
                         PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                         if (index == 0)

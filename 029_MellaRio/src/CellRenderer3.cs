@@ -5,7 +5,7 @@ internal partial struct CellRenderer3 {
         if (DrawingUtils.IsDegenerate(bounds)) {
             return;
         }
-        if (!layout.SecondaryAxis().avny() && !layout.TertiaryAxis().avny()) {
+        if (!layout.SecondaryAxis().HasMode() && !layout.TertiaryAxis().HasMode()) {
             return;
         }
 
@@ -70,7 +70,7 @@ internal partial struct CellRenderer3 {
             scale = span / (upper - minimum);
         }
 
-        if (layout.SecondaryAxis().avny() && majorUnit > 0d) {
+        if (layout.SecondaryAxis().HasMode() && majorUnit > 0d) {
             double value = minimum;
             while (value <= maximum) {
                 double offset;
@@ -112,7 +112,7 @@ internal partial struct CellRenderer3 {
             double minorBase = layout.RightMargin();
             int exponent = DrawingUtils.avmo(minorBase);
             double logStep = layout.IsUpdating() ? DrawingUtils.Log10Value(minorBase) : minorBase;
-            if (!layout.TertiaryAxis().avny() || !(minorBase > 0d)) {
+            if (!layout.TertiaryAxis().HasMode() || !(minorBase > 0d)) {
                 return;
             }
             // The loop runs one step past maximum so that minor lines inside the last decade are
@@ -145,7 +145,7 @@ internal partial struct CellRenderer3 {
         }
 
         double minorUnit = layout.RightMargin();
-        if (!layout.TertiaryAxis().avny() || !(minorUnit > 0d)) {
+        if (!layout.TertiaryAxis().HasMode() || !(minorUnit > 0d)) {
             return;
         }
         int step = 0;
@@ -164,14 +164,14 @@ internal partial struct CellRenderer3 {
                 minorOffset = scale * units;
                 // A minor line is suppressed only when major lines are enabled. Otherwise it is
                 // still drawn at that position.
-                if (units % step == 0 && layout.SecondaryAxis().avny()) {
+                if (units % step == 0 && layout.SecondaryAxis().HasMode()) {
                     onMajorLine = true;
                 }
             } else {
                 minorOffset = scale * (minorValue - minimum);
                 // A zero remainder means this minor value falls on a major line. It is then left
                 // to the major pass, but only if major lines are drawn at all.
-                if (DrawingUtils.SubtractWithPrecision(minorValue, minimum) % majorUnit == 0d && layout.SecondaryAxis().avny()) {
+                if (DrawingUtils.SubtractWithPrecision(minorValue, minimum) % majorUnit == 0d && layout.SecondaryAxis().HasMode()) {
                     onMajorLine = true;
                 }
             }

@@ -54,7 +54,7 @@ internal struct CellTextRenderer
 			categoryText = FormatValue(chart.RendererHost(), cachedValue, numberFormat, isLinked);
 			if (useOwnFormat)
 			{
-				categoryText = FormatValue(chart.RendererHost(), cachedValue, point.GetNumberFormat(), point.GetIsVisible());
+				categoryText = FormatValue(chart.RendererHost(), cachedValue, point.GetTitleText(), point.GetIsVisible());
 			}
 		}
 		else if (useLists)
@@ -240,8 +240,8 @@ internal struct CellTextRenderer
 			categoryText = FormatValue(chart.RendererHost(), cachedValue, numberFormat, isLinked);
 			if (useOwnFormat)
 			{
-				categoryText = FormatValue(chart.RendererHost(), cachedValue, point.GetNumberFormat(), point.GetIsVisible());
-				isNegative = IsNegativeWithMarker(cachedValue, point.GetNumberFormat());
+				categoryText = FormatValue(chart.RendererHost(), cachedValue, point.GetTitleText(), point.GetIsVisible());
+				isNegative = IsNegativeWithMarker(cachedValue, point.GetTitleText());
 			}
 		}
 		else if (useLists)
@@ -422,7 +422,7 @@ internal struct CellTextRenderer
 		}
 
 		TextRenderingHint oldHint = chart.Canvas.TextRenderingHint();
-		if (chart.CanvasHost().Settings().UseAntiAlias() && label.Source().Settings().UseAntiAlias())
+		if (chart.CanvasHost().Fill().IsTransparent && label.Source().Fill().IsTransparent)
 		{
 			chart.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -435,7 +435,7 @@ internal struct CellTextRenderer
 				ChartLayoutHelper.DrawConnectorLines(point, textBounds, canvas);
 			}
 		}
-		if (chart.CanvasHost().Settings().UseAntiAlias() && label.Source().Settings().UseAntiAlias())
+		if (chart.CanvasHost().Fill().IsTransparent && label.Source().Fill().IsTransparent)
 		{
 			chart.Canvas.SetTextRenderingHint(oldHint);
 		}
@@ -661,7 +661,7 @@ internal struct CellTextRenderer
 	{
 		bool hintChanged = false;
 		TextRenderingHint pri = canvas.TextRenderingHint();
-		if (label.Source().Preview().CanvasHost().Settings().UseAntiAlias() && label.Source().Settings().UseAntiAlias())
+		if (label.Source().Preview().CanvasHost().Fill().IsTransparent && label.Source().Fill().IsTransparent)
 		{
 			hintChanged = true;
 			canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);

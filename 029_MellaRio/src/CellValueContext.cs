@@ -25,7 +25,7 @@ internal class CellValueContext
 	internal CellValueContext(PictureCache cache, DrawingObject drawing)
 	{
 		this.Context = cache;
-		this.Writer = cache.afbr;
+		this.Writer = cache.Writer;
 		this.Drawing = drawing;
 		if (cache.DrawingPart != null)
 		{
@@ -34,7 +34,7 @@ internal class CellValueContext
 		}
 		else
 		{
-			this.Source = cache.afbs;
+			this.Source = cache.SheetWriter;
 			ErrorKind mode = cache.afbs.Workbook.PrintMode();
 			if (mode == ErrorKind.Warning)
 			{

@@ -116,7 +116,7 @@ internal partial struct ChartLayout2
             labels[i] = BuildLabelText(series, i, value / total);
         }
 
-        Rectangle rectangle = style.OverlayHost().PlotBounds;
+        Rectangle rectangle = style.OverlayHost().Bounds;
         FitPieRectangle(ref rectangle, style);
         PieChart desComposite = new PieChart(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height, values, array, style.ScaleFactor(), labels, list);
         using (desComposite)

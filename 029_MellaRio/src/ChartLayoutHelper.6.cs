@@ -391,7 +391,7 @@ internal partial struct ChartLayoutHelper
         ArrayList labels = new ArrayList();
         float categoryHeight = preview.HeaderBandHost().Inset() / categoryCount;
         float barHeight = preview.HeaderBandHost().ComputeOffset(true, categoryCount, seriesCount);
-        float depth = preview.HeaderBandHost().Depth();
+        float depth = preview.HeaderBandHost().ScaledHeight();
         float gap = barHeight * preview.GapVertical() / 100f;
         for (int category = 0; category < categoryCount; category++)
         {

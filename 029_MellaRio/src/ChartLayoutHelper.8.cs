@@ -16,7 +16,7 @@ internal partial struct ChartLayoutHelper
         var categoryCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
         float bandSize = preview.HeaderBandHost().Inset() / categoryCount;
         float barSize = preview.HeaderBandHost().ComputeOffset(true, categoryCount, 1);
-        float depth = preview.HeaderBandHost().GetDepth();
+        float depth = preview.HeaderBandHost().ScaledHeight();
         float gap = barSize * preview.GapVertical() / 100f;
         var categories = ArrayConstantReader.FlattenNodes(preview.PageListHost().PrimaryList, preview.IsDirty());
         var count = categories.Count;
@@ -28,7 +28,7 @@ internal partial struct ChartLayoutHelper
             var position = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
             float offset = (float)(bandSize * position);
             float location = offset + gap / 2f;
-            location = preview.HeaderBandHost().GetOrigin() - location;
+            location = preview.HeaderBandHost().Top() - location;
             var series = segments.GetSortedCopy();
             for (var seriesIndex = 0; seriesIndex < series.Count; seriesIndex++)
             {
@@ -73,10 +73,10 @@ internal partial struct ChartLayoutHelper
                 // 30 with sum 120 on a 0..100 axis gives 25% of the extent.
                 float start = (float)value * 100f / (float)sum / (float)(valueAxis.LeftMargin() -
                                                                         valueAxis.BottomMargin()) *
-                              preview.HeaderBandHost().GetValueExtent();
+                              preview.HeaderBandHost().Width();
                 float end = (float)previous * 100f / (float)sum / (float)(valueAxis.LeftMargin() -
                                                                          valueAxis.BottomMargin()) *
-                            preview.HeaderBandHost().GetValueExtent();
+                            preview.HeaderBandHost().Width();
                 float center;
                 // On a reversed value axis the segment grows the other way, so both the center and
                 // the start offset flip sign.
@@ -187,7 +187,7 @@ internal partial struct ChartLayoutHelper
         var corner = default(int);
         float distance = default(float);
         float top = center + offset;
-        float middle = preview.HeaderBandHost().GetCenter();
+        float middle = preview.HeaderBandHost().CenterX();
         // The distance from the band center is doubled, and the corner index (0 to 3) picks the
         // side of the center and the direction of the segment.
         if (top <= middle)
@@ -215,7 +215,7 @@ internal partial struct ChartLayoutHelper
         // The anchor is taken at the midpoint of the segment, so half of the offset is added to
         // the center.
         center += offset / 2f;
-        float middle = preview.HeaderBandHost().GetCenter();
+        float middle = preview.HeaderBandHost().CenterX();
         if (center <= middle)
         {
             distance = 2f * (middle - center);
@@ -242,7 +242,7 @@ internal partial struct ChartLayoutHelper
             var pointIndex = (int) anchor[1];
             var point = (PointF) anchor[2];
             var label = segments.SegmentAt(seriesIndex).Points().GetSample(pointIndex).GetFooterElement();
-            var sizeF = CellTextRenderer.MeasureContent(canvas, preview.HorizontalBar(), segments, seriesIndex, pointIndex, (int) preview.HeaderBandHost().GetValueExtent());
+            var sizeF = CellTextRenderer.MeasureContent(canvas, preview.HorizontalBar(), segments, seriesIndex, pointIndex, (int) preview.HeaderBandHost().Width());
             // The label rectangle is centered on the anchor point, and its size comes from the
             // measured text.
             label.Source().Bounds = new Rectangle((int) (point.X - sizeF.Width / 2f), (int) (point.Y - sizeF.Height / 2f),

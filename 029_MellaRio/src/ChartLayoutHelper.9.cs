@@ -14,7 +14,7 @@ internal partial struct ChartLayoutHelper
 		BrushFactory brushes = node.GetChildLayoutField();
 		LineFormat line = node.GetMainController();
 		PointF[] corners = new PointF[8];
-		float baseValue = preview.HeaderBandHost().GetBaseValue();
+		float baseValue = preview.HeaderBandHost().CenterX();
 		float value = startValue;
 		int offset = 3;
 		float depth = width * startScale;
@@ -126,7 +126,7 @@ internal partial struct ChartLayoutHelper
 	private static void DrawArcOutline(Canvas canvas, LayoutNode node, PagePreview preview, float center, float height, float width, float startValue, float valueDelta, float endScale, float startScale)
 	{
 		BrushFactory brushes = node.GetChildLayoutField();
-		float baseValue = preview.HeaderBandHost().GetBaseValue();
+		float baseValue = preview.HeaderBandHost().CenterX();
 		Hashtable startPoints = new Hashtable();
 		Hashtable endPoints = new Hashtable();
 		float middle = center - height / 2f;

@@ -158,7 +158,7 @@ internal struct ChartPainter
             entry[1] = index;
             entry[2] = center;
             entry[3] = xAxis;
-            point.renderedSize = bubbleWidth;
+            point.measuredWidth = bubbleWidth;
             result.Add(entry);
         }
 

@@ -129,7 +129,7 @@ internal partial struct ChartPointBuilder
     private static PointF[] ComputeCurveControls(PagePreview preview, float y, float depth, float x, Canvas canvas)
     {
         PointF[] points = new PointF[2];
-        float midline = preview.HeaderBandHost().GetMidline();
+        float midline = preview.HeaderBandHost().CenterX();
         float size;
         if (y <= midline)
         {

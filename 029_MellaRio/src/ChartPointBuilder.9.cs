@@ -102,7 +102,7 @@ internal partial struct ChartPointBuilder
 				LayoutNode node = points.GetSample(pointIndex);
 				double stacked = 0d;
 				double total = 0d;
-				if (node != null && !node.GetIsEmpty())
+				if (node != null && !node.GetIsExpanded())
 				{
 					nodes[seriesIndex] = node;
 					stacked = node.GetWidthValue();
@@ -120,7 +120,7 @@ internal partial struct ChartPointBuilder
 				for (int k = 0; k < seriesList.Count; k++)
 				{
 					LayoutNode other = ((ChartSeries2)seriesList[k]).Points().GetSample(pointIndex);
-					if (other != null && !other.GetIsEmpty())
+					if (other != null && !other.GetIsExpanded())
 					{
 						total += Math.Abs(other.GetWidthValue());
 					}
@@ -162,7 +162,7 @@ internal partial struct ChartPointBuilder
 				}
 				PointF[] top = ComputeCurveControls(preview, x, depth, y, canvas);
 				row.Add(top);
-				if (node == null || node.GetIsEmpty())
+				if (node == null || node.GetIsExpanded())
 				{
 					continue;
 				}

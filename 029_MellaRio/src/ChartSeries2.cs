@@ -156,7 +156,7 @@ internal partial class ChartSeries2 : CellItem
             case PatternKind2.Value46:
             case PatternKind2.Value49:
                 this.currentPoint = new LayoutNode(this.workbook);
-                this.currentPoint.SetParent(this.points);
+                this.currentPoint.SetParentHost(this.points);
                 this.ShowLeaderLines(true);
                 break;
             case PatternKind2.Value60:

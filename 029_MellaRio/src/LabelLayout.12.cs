@@ -268,7 +268,7 @@ internal partial struct LabelLayout
 					}
 				}
 
-				if (point.CommandQueue().HasBorder())
+				if (point.CommandQueue().HasMode())
 				{
 					// One pixel comes off the height when the bar has a border, and the rectangle
 					// below adds one back.

@@ -18,7 +18,7 @@ internal partial struct LabelRenderer
         double crossOffset = ((!preview.RulerTopHost().FitToPage()) ? (preview.RulerTopHost().Minimum() - preview.RulerTopHost().BottomMargin()) : (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().Minimum()));
         // Scales the offset into drawing units; e.g. range 0..100 crossing at 25 over an extent of
         // 200 gives a shift of 50. A zero-width range divides by zero here.
-        int shift = (int)(crossOffset / (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().BottomMargin()) * preview.HeaderBandHost().Extent());
+        int shift = (int)(crossOffset / (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().BottomMargin()) * preview.HeaderBandHost().Width());
         if (shift != 0)
         {
             axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);

@@ -36,7 +36,7 @@ internal partial struct LabelRenderer
         // Converts the value span into a pixel shift: for example minimum 25, offset 100,
         // threshold 0 and an extent of 200 give (25 / 100) * 200 = 50 pixels. The truncating cast
         // drops any fraction, and offset equal to threshold divides by zero.
-        int shift = (int)((minimum / (offset - threshold)) * preview.HeaderBandHost().GetExtent());
+        int shift = (int)((minimum / (offset - threshold)) * preview.HeaderBandHost().Width());
         if (shift != 0)
         {
             // The endpoints are read here without the shift applied; a non-negative border size

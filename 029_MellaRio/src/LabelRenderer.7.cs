@@ -196,7 +196,7 @@ internal partial struct LabelRenderer {
         ItemTextFormat format = axis.Painter();
         // The series format comes from the first point only and is applied to every label.
         LayoutNode firstPoint = series.Points().GetSample(0);
-        string numberFormat = firstPoint.GetFormatCode();
+        string numberFormat = firstPoint.GetTitleText();
         bool linked = firstPoint.GetIsVisible();
         bool useSeriesFormat = false;
         if (format.IsShown() && firstPoint != null) {

@@ -209,7 +209,7 @@ internal partial struct LabelRenderer {
                 text = FormatAxisValue(axis, labelValue);
             }
 
-            Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, textFormat.Depth(), textFormat.Font, axis.Owner2().OverlayHost().bounds.Size, PatternKind.Center, PatternKind.Center);
+            Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, textFormat.Depth(), textFormat.Font(), axis.Owner2().OverlayHost().Bounds.Size, PatternKind.Center, PatternKind.Center);
             if (textSize.Width > width) {
                 width = textSize.Width;
             }

@@ -60,9 +60,9 @@ internal partial struct LineStyleRenderer
 	/// </summary>
 	public static Pen CreateDashedPen(ElementStyle style)
 	{
-		float width = (float)style.Line().Width();
+		float width = (float)style.GetSegments().Width();
 		Pen pen = new Pen(style.LineColor(), width);
-		switch (style.Line().Kind())
+		switch (style.GetSegments().Theme())
 		{
 		case ItemStyle.Dash:
 			pen.DashStyle = DashStyle.Custom;

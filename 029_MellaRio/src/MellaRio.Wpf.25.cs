@@ -321,7 +321,7 @@ internal partial class ShapeLayout : IPropertyHolder
                 continue;
             }
 
-            if (pageView.GetViewOptions().Line().Pattern() == ItemStyle.None)
+            if (pageView.GetViewOptions().GetSegments().Theme() == ItemStyle.None)
             {
                 continue;
             }

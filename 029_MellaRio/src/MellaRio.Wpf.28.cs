@@ -196,7 +196,7 @@ internal partial struct PieChartRenderer
 		int num = 0;
 		while (num < points.Count)
 		{
-			if (points.GetSample(num).DataLabels().Position() == LabelPosition.BestFit)
+			if (points.GetSample(num).GetFooterElement().GetAnchor() == LabelPosition.BestFit)
 			{
 				LayoutNode node = points.GetSample(num);
 				DataLabelRenderer label = node.GetFooterElement();

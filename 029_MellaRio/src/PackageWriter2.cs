@@ -663,7 +663,7 @@ internal class PackageWriter2
 
     private void WritePrimaryPart(PackageWriter4 part)
     {
-        if (part.PrimaryPart.Content == null)
+        if (part.PrimaryPart.PictureMarkup == null)
         {
             return;
         }

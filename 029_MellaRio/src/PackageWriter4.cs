@@ -414,7 +414,7 @@ internal class PackageWriter4
 		this.PrimaryPart = new PictureCache(this);
 		if (this.PrimaryPart.PictureMarkup != null)
 		{
-			this.PrimaryPart.RelationId = this.AddPartWithId(" r:id=\"", " r:id=\"" + this.PrimaryPart.PictureMarkup);
+			this.PrimaryPart.MarkupRelationId = this.AddPartWithId(" r:id=\"", " r:id=\"" + this.PrimaryPart.PictureMarkup);
 		}
 	}
 

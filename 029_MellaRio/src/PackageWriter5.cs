@@ -605,9 +605,9 @@ internal class PackageWriter5
 				this.AddTargetRelation(RecordTableEnumerator.b("", a), RecordTableEnumerator.b("", a));
 				flag = true;
 			}
-			if (part.PrimaryPart.Data != null)
+			if (part.PrimaryPart.PictureMarkup != null)
 			{
-				string str3 = RecordTableEnumerator.b("", a) + part.PrimaryPart.Name;
+				string str3 = RecordTableEnumerator.b("", a) + part.PrimaryPart.PictureMarkup;
 				this.AddExternalRelation(str3, RecordTableEnumerator.b("", a));
 			}
 		}
@@ -841,9 +841,9 @@ internal class PackageWriter5
 				this.AddTargetRelation(RecordTableEnumerator.b("", a), RecordTableEnumerator.b("", a));
 				flag = true;
 			}
-			if (part.PrimaryPart.Data != null)
+			if (part.PrimaryPart.PictureMarkup != null)
 			{
-				string str3 = RecordTableEnumerator.b("", a) + part.PrimaryPart.Name;
+				string str3 = RecordTableEnumerator.b("", a) + part.PrimaryPart.PictureMarkup;
 				this.AddExternalRelation(str3, RecordTableEnumerator.b("", a));
 			}
 		}

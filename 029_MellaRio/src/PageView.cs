@@ -24,7 +24,7 @@ internal class PageView : ItemBase {
         Origin = System.Drawing.PointF.Empty;
         workbook = A_0;
         viewOptions = new ElementStyle(A_0);
-        viewOptions.GetLine().SetWidth(2d);
+        viewOptions.GetSegments().Width(2d);
         worksheet = A_1;
         zoom = 0d;
         isEnabled = false;

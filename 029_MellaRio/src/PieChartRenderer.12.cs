@@ -210,8 +210,8 @@ internal partial struct PieChartRenderer
     {
         bool hintChanged = false;
         TextRenderingHint oldHint = canvas.TextRenderingHint();
-        if (label.Source().Preview().CanvasHost().Options().SmoothText()
-            && label.Source().Options().SmoothText()
+        if (label.Source().Preview().CanvasHost().Fill().IsTransparent
+            && label.Source().Fill().IsTransparent
             && label.GetAnchor() == LabelPosition.Center)
         {
             hintChanged = true;

@@ -158,7 +158,7 @@ internal partial struct PieChartRenderer
 				if (ringIndex == seriesList.Count - 1)
 				{
 					double explodeAngle = (360d - startAngle - sweepAngle / 2d) * 3.141592653589793 / 180d;
-					double explosion = radius * points.GetSample(pointIndex).GetExplosion() / 100d;
+					double explosion = radius * points.GetSample(pointIndex).GetCachedHeight() / 100d;
 					double offsetX = explosion * System.Math.Cos(explodeAngle);
 					double offsetY = explosion * System.Math.Sin(explodeAngle);
 					centerX = bounds.X + bounds.Width / 2d + offsetX;
@@ -342,7 +342,7 @@ internal partial struct PieChartRenderer
 				if (ringIndex == seriesList.Count - 1)
 				{
 					double explodeAngle = (360d - startAngle - sweepAngle / 2d) * 3.141592653589793 / 180d;
-					double explosion = radius * points.GetSample(pointIndex).GetExplosion() / 100d;
+					double explosion = radius * points.GetSample(pointIndex).GetCachedHeight() / 100d;
 					double offsetX = explosion * System.Math.Cos(explodeAngle);
 					double offsetY = explosion * System.Math.Sin(explodeAngle);
 					centerX = bounds.X + bounds.Width / 2d + offsetX;

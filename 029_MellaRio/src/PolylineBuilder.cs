@@ -229,9 +229,9 @@ internal struct PolylineBuilder
 
 			LayoutNode node = series.Points().GetSample(i);
 			PointF pointF = (PointF)item;
-			if (!(pointF.X < (float)bounds.X) && !(pointF.Y < (float)bounds.Y) && !(pointF.X > (float)bounds.Right) && !(pointF.Y > (float)bounds.Bottom) && node.GetSecondaryHandler().aciu())
+			if (!(pointF.X < (float)bounds.X) && !(pointF.Y < (float)bounds.Y) && !(pointF.X > (float)bounds.Right) && !(pointF.Y > (float)bounds.Bottom) && node.GetSecondaryHandler().HasShape())
 			{
-				node.GetSecondaryHandler().acir(pointF.X, pointF.Y);
+				node.GetSecondaryHandler().DrawSymbol(pointF.X, pointF.Y);
 			}
 		}
 	}

@@ -612,7 +612,7 @@ internal class RecordXmlWriter
         }
         else
         {
-            relationId = this.valueContext.Context.afbz(picture.GetHeaderPayload());
+            relationId = this.valueContext.Context.RegisterImage(picture.GetHeaderPayload());
         }
         writer.WriteStartElement("", null);
         writer.WriteStartElement("", null);

@@ -25,7 +25,7 @@ internal partial class RotatedTextBox : IDocumentSession
         viewport.TextOptions().Align(TextAlign.Left);
         horizontalAlignment = PatternKind.Center;
         verticalAlignment = PatternKind.Center;
-        viewport.InnerArea().Align(TextAlign.Left);
+        viewport.Line.Kind(TextAlign.Left);
         textRuns = new TextItemCollection2();
     }
 

@@ -51,7 +51,7 @@ internal partial class SampleCollection2 : CollectionBase, IFormulaCollection
     private int Add(LayoutNode comment)
     {
         int retVal = InnerList.Add(comment);
-        comment.SetParent(this);
+        comment.SetParentHost(this);
         comment.UpdateState();
         return retVal;
     }

@@ -122,17 +122,17 @@ struct SheetLayout
         {
             line.DrawLine(new System.Drawing.PointF(bounds.X, (bounds.Y + (bounds.Height / 2.0f))), new System.Drawing.PointF((bounds.X + bounds.Width), (bounds.Y + (bounds.Height / 2.0f))));
         }
-        if (series.ShapeProperties().HasMarker())
+        if (series.ShapeProperties().HasShape())
         {
             float centerX = (bounds.X + (bounds.Width / 2.0f));
             float centerY = (bounds.Y + (bounds.Height / 2.0f));
             float maxSize = (bounds.Height * DefaultValues.DefaultRatio);
-            float size = series.ShapeProperties().MarkerSize();
+            float size = series.ShapeProperties().Scale();
             if (size > maxSize)
             {
                 size = maxSize;
             }
-            series.ShapeProperties().DrawMarker(centerX, centerY, size);
+            series.ShapeProperties().DrawShape(centerX, centerY, size);
         }
     }
     internal static ImageFormat2 ResolveKind(ChartSeries2 series, int index)
@@ -224,12 +224,12 @@ struct SheetLayout
     }
     internal static void RenderItems(Canvas canvas, LayoutElement element, ChartSeries2 series)
     {
-        element.Metrics().BeginLayout();
+        element.Metrics().UpdateBounds();
         PagePreview preview = element.Metrics().Preview();
         preview.ViewModeValue();
         SampleCollection2 samples = series.Points();
         preview.RulerTopHost().Reset();
-        element.Metrics().ApplyLayout();
+        element.Metrics().ApplyBounds();
         System.Drawing.SizeF markerSize = MeasureContentSize(canvas, element);
         System.Drawing.SizeF labelSize = MeasureLabelsSize(canvas, element, series);
         int itemWidth = ((int)((markerSize.Width + labelSize.Width)));
@@ -356,29 +356,29 @@ struct SheetLayout
         {
             point.GetMainController().DrawLine(bounds.X, bounds.Y + bounds.Height / 2f, bounds.X + bounds.Width, bounds.Y + bounds.Height / 2f);
         }
-        if (point.GetSecondaryHandler().HasMarker())
+        if (point.GetSecondaryHandler().HasShape())
         {
             float centerX = bounds.X + (bounds.Width / 2.0f);
             float centerY = bounds.Y + (bounds.Height / 2.0f);
             float size;
-            if (series.ShapeProperties().MarkerSize() == 0)
+            if (series.ShapeProperties().Scale() == 0)
             {
                 size = (bounds.Height * ContentRatio);
             }
-            else if (series.ShapeProperties().MarkerSize() <= bounds.Height * ContentRatio)
+            else if (series.ShapeProperties().Scale() <= bounds.Height * ContentRatio)
             {
-                size = series.ShapeProperties().MarkerSize();
+                size = series.ShapeProperties().Scale();
             }
             else
             {
-                float scale = series.ShapeProperties().MarkerSize() / series.Workbook().CanvasHost().ZoomWidth();
+                float scale = series.ShapeProperties().Scale() / series.Workbook().CanvasHost().ZoomWidth();
                 if (scale > 1f)
                 {
                     scale = 1f;
                 }
                 size = bounds.Height * ContentRatio * (1.0f + scale);
             }
-            point.GetSecondaryHandler().DrawMarker(centerX, centerY, size);
+            point.GetSecondaryHandler().DrawShape(centerX, centerY, size);
         }
     }
     internal static System.Drawing.SizeF MeasureLabelsSize(Canvas canvas, LayoutElement element, ChartSeries2 series)
@@ -862,11 +862,11 @@ struct SheetLayout
     }
     internal static void DrawGroupLabels(Canvas canvas, LayoutElement element, bool includeHidden, ChartSeries2 series)
     {
-        element.Metrics().BeginLayout();
+        element.Metrics().UpdateBounds();
         System.Collections.ArrayList items = element.SecondSet().BuildGroups(element.IsVisible(), includeHidden);
         int itemCount = items.Count;
         PagePreview preview = element.Metrics().Preview();
-        element.Metrics().ApplyLayout();
+        element.Metrics().ApplyBounds();
         float maxTextHeight = (preview.Height() / 3.0f);
         System.Drawing.SizeF boxSize = GetPreferredSize(canvas, element);
         int innerPadding = element.GetInnerPadding();
@@ -1035,22 +1035,22 @@ struct SheetLayout
         {
             markerLine.DrawLine(bounds.X, bounds.Y + bounds.Height / 2f, bounds.X + bounds.Width, bounds.Y + bounds.Height / 2f);
         }
-        if (series.ShapeProperties().MarkerStyle() == ImageFormat2.Kind1)
+        if (series.ShapeProperties().GetShape() == ImageFormat2.Kind1)
         {
             return;
         }
         float centerX = (bounds.X + (bounds.Width / 2.0f));
         float centerY = (bounds.Y + (bounds.Height / 2.0f));
         float size;
-        if ((series.ShapeProperties().MarkerSize() != 0) && (series.ShapeProperties().MarkerSize() <= bounds.Height * DefaultValues.DefaultRatio))
+        if ((series.ShapeProperties().Scale() != 0) && (series.ShapeProperties().Scale() <= bounds.Height * DefaultValues.DefaultRatio))
         {
-            size = series.ShapeProperties().MarkerSize();
+            size = series.ShapeProperties().Scale();
         }
         else
         {
             size = bounds.Height * DefaultValues.DefaultRatio;
         }
-        series.ShapeProperties().DrawMarker(centerX, centerY, size);
+        series.ShapeProperties().DrawShape(centerX, centerY, size);
     }
     private static int ComputeLineWidth(LayoutElement element)
     {

@@ -786,7 +786,7 @@ internal struct LayoutPlanner
 		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)(preview.HeaderBandHost().Top() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame, preview.PageListHost());
 		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)preview.HeaderBandHost().Left(), (int)preview.HeaderBandHost().Width(), isFrame, preview.PageListHost());
 		preview.OverlayHost().UpdateBounds();
-		Rectangle plotBounds = preview.OverlayHost().InnerBounds;
+		Rectangle plotBounds = preview.OverlayHost().Bounds;
 		LayoutHelper.RenderShapeOutline(canvas, preview, isFrame);
 		ChartSeries2 firstSeries = (ChartSeries2)preview.PageListHost().GetSortedCopy()[0];
 
@@ -982,11 +982,11 @@ internal struct LayoutPlanner
 		if (octant == 0 || octant == 3 || octant == 4 || octant == 7 || octant == 8)
 		{
 			width = preview.HeaderBandHost().Width();
-			depth = preview.HeaderBandHost().Depth();
+			depth = preview.HeaderBandHost().Height();
 		}
 		else
 		{
-			width = preview.HeaderBandHost().Depth();
+			width = preview.HeaderBandHost().Height();
 			depth = preview.HeaderBandHost().Width();
 		}
 		float offset = depth * (float)Math.Sin(angle * Math.PI / 180d);

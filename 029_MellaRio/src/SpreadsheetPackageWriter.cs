@@ -561,7 +561,7 @@ internal partial class SpreadsheetPackageWriter
    private void WritePictureCache(PictureContext picture)
    {
       string s1;
-      s1 = RecordTableEnumerator.b("",9) + picture.Cache.Name;
+      s1 = RecordTableEnumerator.b("",9) + picture.Cache.PictureMarkup;
 
       XmlTextWriter w;
       w = CreateXmlEntry(s1, archiveWriter);
@@ -572,12 +572,12 @@ internal partial class SpreadsheetPackageWriter
       w.Flush();
 
       ArrayList list;
-      list = picture.Cache.Records;
+      list = picture.Cache.Relations;
 
       if (list != null && list.Count > 0)
       {
          string s;
-         s = RecordTableEnumerator.b("",9) + picture.Cache.Name + RecordTableEnumerator.b("",9);
+         s = RecordTableEnumerator.b("",9) + picture.Cache.PictureMarkup + RecordTableEnumerator.b("",9);
          w = CreateXmlEntry(s, archiveWriter);
          RecordTableXmlWriter.WriteRecordList(w, list);
          w.Flush();
@@ -592,11 +592,11 @@ internal partial class SpreadsheetPackageWriter
       string q2;
       XmlTextWriter xmlWriter;
 
-      if (part.PrimaryPart.Content == null)
+      if (part.PrimaryPart.PictureMarkup == null)
          return;
 
-      s = RecordTableEnumerator.b("",6) + part.PrimaryPart.Name;
-      q2 = RecordTableEnumerator.b("",6) + part.PrimaryPart.Name + RecordTableEnumerator.b("",6);
+      s = RecordTableEnumerator.b("",6) + part.PrimaryPart.PictureMarkup;
+      q2 = RecordTableEnumerator.b("",6) + part.PrimaryPart.PictureMarkup + RecordTableEnumerator.b("",6);
 
       xmlWriter = CreateXmlEntry(s, archiveWriter);
 
@@ -605,14 +605,14 @@ internal partial class SpreadsheetPackageWriter
       partWriter.WriteTo(xmlWriter);
       xmlWriter.Flush();
 
-      if (part.PrimaryPart.Records == null)
+      if (part.PrimaryPart.Relations == null)
          return;
 
-      if (part.PrimaryPart.Records.Count <= 0)
+      if (part.PrimaryPart.Relations.Count <= 0)
          return;
 
       xmlWriter = CreateXmlEntry(q2, archiveWriter);
-      RecordTableXmlWriter.WriteRecordList(xmlWriter, part.PrimaryPart.Records);
+      RecordTableXmlWriter.WriteRecordList(xmlWriter, part.PrimaryPart.Relations);
       xmlWriter.Flush();
    }
 

@@ -19,7 +19,7 @@ internal struct RoundedPainter
 	public static void PaintControlFrame(Canvas canvas, ChartView view)
 	{
 		ElementStyle style = view.GetChartArea().GetFormatSettings();
-		float lineWidth = (float)style.GetBorder().GetWeight();
+		float lineWidth = (float)style.GetSegments().Width();
 		Size size = view.GetImageSize();
 		Rectangle bounds = new Rectangle(0, 0, size.Width, size.Height);
 		RectangleF frame;

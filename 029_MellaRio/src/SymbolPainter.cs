@@ -106,7 +106,7 @@ internal partial class SymbolPainter : IStreamReader
 	/// Returns true when only one has a shape or neither has one; otherwise false on any mismatch
 	/// of shape, fill or outline, and true only when the sizes match.
 	/// </summary>
-	internal bool IsDifferent(SymbolPainter A_0)
+	internal bool IsSameAs(SymbolPainter A_0)
 	{
 		if (HasShape() != A_0.HasShape())
 		{

@@ -35,10 +35,10 @@ internal partial class WorksheetXmlWriter
         this.WritePictureData(writer);
         this.WritePageMargins(writer);
         this.WritePageSetup(writer);
-        if (this.packageWriter.PrimaryPart.RelationshipId != null)
+        if (this.packageWriter.PrimaryPart.MarkupRelationId != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", num));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.PrimaryPart.RelationshipId);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), (string)null, this.packageWriter.PrimaryPart.MarkupRelationId);
             writer.WriteEndElement();
         }
         if (this.packageWriter.ImageRelations.Output != null)
