@@ -149,10 +149,8 @@ namespace WelriTec.Fields
 
 		public void LoadImage(byte[] imageBytes)
 		{
-			using (MemoryStream stream = new MemoryStream(imageBytes))
-			{
-				LoadImage(Image.FromStream(stream));
-			}
+			// The image keeps reading its stream (as ImageData.TryDecodeImage): left open.
+			LoadImage(Image.FromStream(new MemoryStream(imageBytes)));
 			m_imageBytes = imageBytes;
 		}
 
