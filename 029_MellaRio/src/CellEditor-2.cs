@@ -7,11 +7,11 @@ internal partial class CellEditor
     {
         if (font == null)
         {
-            font = new FontInfo2(owner.Workbook().Fonts(), null, true);
+            font = new FontInfo2(owner.Workbook().Workbook, null, true);
             font.IntegerSize(10);
             if (fontIndex == -1)
             {
-                font.CopyFrom(owner.Workbook().Defaults().CreateDefaultFont());
+                font.CopyFrom(owner.Workbook().pum().BuildDisplay());
                 if (IsEnabled())
                 {
                     font.Tag(new LayoutCursor(owner.Workbook(), font.IntegerSize(), true));
@@ -19,10 +19,10 @@ internal partial class CellEditor
             }
             else
             {
-                font.CopyFrom(owner.Workbook().Fonts().GetFont(fontIndex));
+                font.CopyFrom(owner.Workbook().Workbook.GetFont(fontIndex));
                 font.formatData.SetModified(true);
                 LayoutCursor cursor;
-                cursor = owner.Workbook().GetLayoutCursor(fontIndex);
+                cursor = owner.Workbook().pto(fontIndex);
                 if (cursor != null)
                 {
                     LayoutCursor copy;
@@ -198,7 +198,7 @@ internal partial class CellEditor
         fontIndex = -1;
         if (A_0.font != null || A_0.fontIndex != -1)
         {
-            font = new FontInfo2(owner.Workbook().Fonts(), null, true);
+            font = new FontInfo2(owner.Workbook().Workbook, null, true);
             font.CopyFrom(A_0.BuildRecords());
             if (A_0.BuildRecords().Tag() != null && A_0.isEnabled)
             {

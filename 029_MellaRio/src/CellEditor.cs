@@ -18,16 +18,16 @@ internal partial class CellEditor
     internal CellEditor(ChartElementFormat A_0)
     {
         owner = A_0;
-        if (A_0.Workbook().Defaults() != null)
+        if (A_0.Workbook().pum() != null)
         {
-            isEnabled = A_0.Workbook().Defaults().DefaultEnabled();
+            isEnabled = A_0.Workbook().pum().GetIsEnabled();
         }
     }
     internal FontInfo2 GetSelected()
     {
         if (font == null && fontIndex != -1)
         {
-            return owner.Workbook().Fonts().GetFont(fontIndex);
+            return owner.Workbook().Workbook.GetFont(fontIndex);
         }
         return font;
     }

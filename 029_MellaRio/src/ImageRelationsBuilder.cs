@@ -271,9 +271,9 @@ internal class ImageRelationsBuilder
                     if (expression.Mode() == ShapeKind.Group)
                     {
                         SheetContext context = ((StyledCell)expression).StyleValue();
-                        if (context.Items() != null && context.Items().Count > 0)
+                        if (context.PeekShapes() != null && context.PeekShapes().Count > 0)
                         {
-                            foreach (DrawingObject innerExpression in context.Items())
+                            foreach (DrawingObject innerExpression in context.PeekShapes())
                             {
                                 if (EnumTextConverter2.IsSkippableCell(innerExpression))
                                 {

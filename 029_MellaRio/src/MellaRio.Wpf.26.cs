@@ -271,7 +271,7 @@ internal partial class StyleRecord : PacketBase
 	{
 		data = new byte[4];
 		int options = context.GetOptions();
-		if (!context.GetChart().IsAutoPositioned() || !context.GetChart().IsAutoSized())
+		if (!context.Margins.GetIsAutoSized() || !context.Margins.GetIsFixedCore())
 		{
 			options |= 24;
 		}

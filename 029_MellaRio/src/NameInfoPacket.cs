@@ -21,7 +21,7 @@ internal class NameInfoPacket : BiffRecord
         }
         else
         {
-            ReferenceUpdater updater = workbook.Options().Updater;
+            ReferenceUpdater updater = workbook.Options().References;
             if (updater.PrefixText == null)
             {
                 num4 = 124226;

@@ -36,8 +36,8 @@ internal class ShapeAnchorRecord : PacketBase {
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes(part.GetLeft()), 0, (System.Array)data, 4, 4);
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes(part.GetTop()), 0, (System.Array)data, 8, 4);
 		if (!part.GetIsFixedCore()) {
-			offsets[0] = (int)(part.GetBottom() / 4000f * part.GetEnvironment().GetPageSetup().GetScaledWidth() - part.StartIndex);
-			offsets[1] = (int)(part.GetRight() / 4000f * part.GetEnvironment().GetPageSetup().GetScaledHeight() - part.EndIndex);
+			offsets[0] = (int)(part.GetBottom() / 4000f * part.GetEnvironment().ChartShape().GetWidthPixels() - part.StartIndex);
+			offsets[1] = (int)(part.GetRight() / 4000f * part.GetEnvironment().ChartShape().GetHeightPixels() - part.EndIndex);
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(offsets[0]), 0, (System.Array)data, 12, 4);
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(offsets[1]), 0, (System.Array)data, 16, 4);
 			data[2] = 1;
@@ -56,10 +56,10 @@ internal class ShapeAnchorRecord : PacketBase {
 			int left = block.GetLeft() - block.GetPaddingLeft();
 			int top = block.GetTop() - block.GetPaddingTop();
 			ChartElementFormat format = block.ElementFormat;
-			float x = left * format.Workbook().GetPageSetup().GetWidth() / 4000f;
-			float y = top * format.Workbook().GetPageSetup().GetHeight() / 4000f;
-			float width = format.Workbook().Margins.GetBottom() * format.Workbook().GetPageSetup().GetWidth() / 4000f;
-			float height = format.Workbook().Margins.GetRight() * format.Workbook().GetPageSetup().GetHeight() / 4000f;
+			float x = left * format.Workbook().ChartShape().GetWidthPixels() / 4000f;
+			float y = top * format.Workbook().ChartShape().GetHeightPixels() / 4000f;
+			float width = format.Workbook().Margins.GetBottom() * format.Workbook().ChartShape().GetWidthPixels() / 4000f;
+			float height = format.Workbook().Margins.GetRight() * format.Workbook().ChartShape().GetHeightPixels() / 4000f;
 			int relativeX = (int)(x * 1000f / width + 0.5);
 			int relativeY = (int)(y * 1000f / height + 0.5);
 			int anchorX = 0;
@@ -93,8 +93,8 @@ internal class ShapeAnchorRecord : PacketBase {
 			data[16] = 23;
 			return;
 		}
-		double scaledWidth = block.GetBottom() * block.GetEnvironment().GetPageSetup().GetScaledWidth() / 4000.0;
-		double scaledHeight = block.GetRight() * block.GetEnvironment().GetPageSetup().GetScaledHeight() / 4000.0;
+		double scaledWidth = block.GetBottom() * block.GetEnvironment().ChartShape().GetWidthPixels() / 4000.0;
+		double scaledHeight = block.GetRight() * block.GetEnvironment().ChartShape().GetHeightPixels() / 4000.0;
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes((int)scaledWidth), 0, (System.Array)data, 12, 4);
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes((int)scaledHeight), 0, (System.Array)data, 16, 4);
 	}

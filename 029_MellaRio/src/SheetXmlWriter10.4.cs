@@ -29,7 +29,7 @@ internal partial class SheetXmlWriter10
         double size = element.GetWidth();
         if (size != 0d)
         {
-            double converted = SpreadsheetHelpers.ConvertPointsToCentimeters(sheet.GetUnitContext(), size);
+            double converted = SpreadsheetHelpers.ConvertPointsToCentimeters(sheet.Workbook, size);
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, converted.ToString() + RecordTableEnumerator.GetString("", key));
         }
         if (element.IsColorSet())
@@ -77,7 +77,7 @@ internal partial class SheetXmlWriter10
         double size = element.GetWidth();
         if (size != 0d)
         {
-            double converted = SpreadsheetHelpers.ConvertPointsToCentimeters(sheet.GetUnitContext(), size);
+            double converted = SpreadsheetHelpers.ConvertPointsToCentimeters(sheet.Workbook, size);
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, converted.ToString() + RecordTableEnumerator.GetString("", key));
         }
         if (element.IsColorSet())

@@ -196,7 +196,7 @@ internal partial class SpreadsheetRecordReader
 					break;
 				case 4165:
 					ReadRowOffset(entry);
-					Workbook.GetCellStore().Add(entry);
+					Workbook.Records.Include(entry);
 					entries.Add(new BufferState(entry, 0));
 					break;
 				case 4170:
@@ -220,7 +220,7 @@ internal partial class SpreadsheetRecordReader
 		if (itemIndex == 65535)
 			itemIndex = index;
 
-		CellRef cellRef = Workbook.GetBinaryPart().Items.GetItem(itemIndex);
+		CellRef cellRef = Workbook.BinaryPart.Items.GetOrAdd(itemIndex);
 		BufferState state = (BufferState)entries[index];
 		state.OwnerToken = cellRef;
 		if ((recordData[2] & 1) != 0)

@@ -32,10 +32,10 @@ internal partial class SpreadsheetRecordReader
 
     private void ProcessRequest(ChartOptions options)     {
         ViewState2 details = options.GetDetails();
-        // With no details on the options, a workbook with exactly one sheet lends that sheet's
-        // view state; with several sheets nothing is resolved.
-        if (details == null && Workbook.GetSheets().Count == 1) {
-            details = Workbook.GetSheets().GetAt(0).GetViewState();
+        // With no details on the options, a chart with exactly one series lends that series'
+        // view state; with several series nothing is resolved.
+        if (details == null && Workbook.Records.Count == 1) {
+            details = Workbook.Records.GetAt(0).PeekFormatInfo();
         }
         if (details == null) {
             return;

@@ -153,7 +153,7 @@ internal partial class WorksheetReader
             }
             if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(616))
             {
-                this.recordIndex.Context.GetSettings().SetCodeName(reader.Value);
+                this.recordIndex.Context.Sheets().SetCodeName(reader.Value);
             }
         }
 

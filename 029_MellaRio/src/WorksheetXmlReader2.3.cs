@@ -113,7 +113,7 @@ internal partial class WorksheetXmlReader2
 		}
 
 		reader.ReadEndElement();
-		relationships.RegisterKind(options.Kind());
+		relationships.ptz(options.Kind());
 	}
 
 	private void ReadStringCell(XmlTextReader reader, bool threeDimensional)
@@ -195,7 +195,7 @@ internal partial class WorksheetXmlReader2
 		reader.ReadEndElement();
 		options.Kind(EnumTextConverter2.ParseKind(kindText, threeDimensional));
 		cellTexts.Add(options, ranges.ToString());
-		relationships.RegisterKind(options.Kind());
+		relationships.ptz(options.Kind());
 	}
 
 	private void ReadRowCells(XmlTextReader reader, bool threeDimensional)
@@ -298,7 +298,7 @@ internal partial class WorksheetXmlReader2
 			}
 		}
 
-		relationships.RegisterKind(options.Kind());
+		relationships.ptz(options.Kind());
 
 		CellEntry first = null;
 
@@ -376,6 +376,6 @@ internal partial class WorksheetXmlReader2
 		reader.ReadEndElement();
 		options.Kind(EnumTextConverter2.ParseToken(kindText));
 		cellTexts.Add(options, ranges.ToString());
-		relationships.RegisterKind(options.Kind());
+		relationships.ptz(options.Kind());
 	}
 }
