@@ -772,7 +772,7 @@ internal partial class AxisScaleSolver
         // Thin out ticks that do not fit
         if (!DrawingUtils.IsDegenerate(rect) && view.GetTitleBox().ShowGridlines() && !primaryGroup.IsLogicalType())
         {
-            int span = MeasureSpan(canvas, view.GetTitleBox(), primaryRotated, primaryGroup, rect);
+            int span = MeasureTickLabels(canvas, view.GetTitleBox(), primaryRotated, primaryGroup, rect);
             int available = primaryRotated ? rect.Width : rect.Height;
             bool cramped = rect.Height <= 15 || rect.Height <= view.GetTitleBox().Printer().GetSize().Height;
             int minimumTicks = cramped ? 2 : 3;
@@ -803,7 +803,7 @@ internal partial class AxisScaleSolver
         // length. Its minimum is fixed at 3 ticks.
         if (view.GetPlotArea().IsEnabled() && view.GetXAxis().ShowGridlines() && primaryGroup.GetKind() == PatternKind2.BarStacked)
         {
-            int span = MeasureSpan(canvas, view.GetXAxis(), true, primaryGroup, rect);
+            int span = MeasureTickLabels(canvas, view.GetXAxis(), true, primaryGroup, rect);
             int available = primaryRotated ? rect.Width : rect.Height;
             if (xGridlines && view.GetXAxis().tickValues.Count > 3 && span > available && available != 0)
             {

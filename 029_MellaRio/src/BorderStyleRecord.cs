@@ -12,11 +12,11 @@ internal class BorderStyleRecord : PacketBase
 		switch (type)
 		{
 		case FunctionId.AreaStacked:
-		case FunctionId.Area3DStacked:
+		case FunctionId.AreaStacked3D:
 			data[0] = 1;
 			break;
 		case FunctionId.AreaStacked100:
-		case FunctionId.Area3DStacked100:
+		case FunctionId.AreaStacked100_3D:
 			data[0] = 3;
 			break;
 		}

@@ -192,7 +192,7 @@ internal class CellEntry
 			{
 				byte[] formula = (byte[])cellValue;
 				
-				return OwnerWorkbook.GetFormulaRenderer().Render(-1, -1, formula, 0, 0, false);
+				return OwnerWorkbook.rfp().EncodeSegment(-1, -1, formula, 0, 0, false);
 			}
 			else if(cellValue is string)
 				return (string)cellValue;
@@ -508,7 +508,7 @@ internal class CellEntry
 
 	internal void CopyFrom(CellEntry source, PropertyBag properties)
 	{
-		SetCurrentRecord(owner.Host.Records.Get(source.CurrentRecord().IndexInOwner()));
+		SetCurrentRecord(owner.Host.GroupItems.GetAt(source.CurrentRecord().IndexInOwner()));
 
 		if(source.cellValue != null)
 		{
@@ -636,22 +636,22 @@ internal class CellEntry
 			switch(value)
 			{
 				case FunctionId.FormLabel:
-					MinBound.SetChecked(false);
+					MinBound.SetVisible(false);
 					HorizontalAlign = FontWeight.Heavy;
 					break;
 				case FunctionId.FormCheckBox:
-					MinBound.SetChecked(true);
+					MinBound.SetVisible(true);
 					IsFilled = true;
 					HorizontalAlign = FontWeight.Regular;
 					break;
 				case FunctionId.FormOptionButton:
-					MinBound.SetChecked(true);
+					MinBound.SetVisible(true);
 					IsFilled = true;
 					HorizontalAlign = FontWeight.Heavy;
 					break;
 				case FunctionId.FormListBox:
 				case FunctionId.FormComboBox:
-					MinBound.SetChecked(true);
+					MinBound.SetVisible(true);
 					IsFilled = false;
 					HorizontalAlign = FontWeight.Heavy;
 					break;
@@ -755,7 +755,7 @@ internal class CellEntry
 			if(previous.Enabled())
 				throw new CriteriaException(StatusCode.None, "The cell kind cannot be changed.");
 			enabled = true;
-			if(!context.Records.HasDefault())
+			if(!context.GroupItems.HasAnyFlagged)
 			{
 				if(single)
 				{
@@ -764,18 +764,18 @@ internal class CellEntry
 				}
 				else
 				{
-					currentRecord = new ChartOptions(context.Records, value, true);
-					context.Records.Add(currentRecord);
+					currentRecord = new ChartOptions(context.GroupItems, value, true);
+					context.GroupItems.Add(currentRecord);
 				}
 				return;
 			}
-			if(!ShapeCollection2.IsCompatibleKind(context.Records.GetDefault(true).Kind, value))
+			if(!ShapeCollection2.IsCompatibleKind(context.GroupItems.FindFirst(true).Kind(), value))
 				throw new CriteriaException(StatusCode.None, "The cell kind cannot be changed.");
 		}
 		if(single)
-			context.Records.Release(currentRecord);
+			context.GroupItems.Remove(currentRecord);
 
-		foreach(ChartOptions record in context.Records)
+		foreach(ChartOptions record in context.GroupItems)
 		{
 			if(record.Enabled() != enabled)
 				continue;
@@ -792,13 +792,13 @@ internal class CellEntry
 			}
 		}
 
-		currentRecord = new ChartOptions(context.Records, value, enabled);
-		context.Records.Add(currentRecord);
+		currentRecord = new ChartOptions(context.GroupItems, value, enabled);
+		context.GroupItems.Add(currentRecord);
 	}
 
 	internal void ResetRecord(FunctionId value)
 	{
-		currentRecord = owner.Host.Records.Get(0);
+		currentRecord = owner.Host.GroupItems.GetAt(0);
 	}
 	internal FunctionId CurrentValue()
 	{
@@ -953,16 +953,16 @@ internal class CellEntry
 
 		SheetContext context = owner.Host;
 		if(currentRecord.CountInOwner == 1)
-			context.Records.Release(currentRecord);
+			context.GroupItems.Remove(currentRecord);
 
-		ChartOptions detectMatch = context.Records.GetDefault(value);
+		ChartOptions detectMatch = context.GroupItems.FindFirst(value);
 		if(detectMatch == null)
 		{
-			ChartOptions created = new ChartOptions(context.Records);
+			ChartOptions created = new ChartOptions(context.GroupItems);
 			created.CopyFrom(currentRecord);
 			created.Enabled(value);
 			currentRecord = created;
-			context.Records.Add(created);
+			context.GroupItems.Add(created);
 			if(value && !context.GetPrimarySettings().IsFixed() && !context.GetSecondarySettings().IsFixed() && context.GetLayoutSettings().GetMode() == 0)
 				context.GetSecondarySettings().SetMode(ValueKind5.Manual);
 			return;
@@ -970,7 +970,7 @@ internal class CellEntry
 		if(!ShapeCollection2.IsCompatibleKind(detectMatch.Kind(), currentRecord.Kind()))
 			throw new CriteriaException(StatusCode.None, "The record state cannot be changed.");
 
-		foreach(ChartOptions xlsPtg in context.Records)
+		foreach(ChartOptions xlsPtg in context.GroupItems)
 		{
 			if(xlsPtg.Enabled() != value)
 				continue;
@@ -987,11 +987,11 @@ internal class CellEntry
 			}
 		}
 
-		ChartOptions copy = new ChartOptions(context.Records);
+		ChartOptions copy = new ChartOptions(context.GroupItems);
 		copy.CopyFrom(currentRecord);
 		copy.Enabled(value);
 		currentRecord = copy;
-		context.Records.Add(copy);
+		context.GroupItems.Add(copy);
 	}
 	public CellFormulaSettings PrimaryFormulaSettings
 	{
@@ -1123,7 +1123,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return (short)currentRecord.ZoomPercent;
+			return (short)currentRecord.ZoomPercent();
 		}
 		set
 		{
@@ -1135,7 +1135,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return (short)currentRecord.Rotation;
+			return (short)currentRecord.Rotation();
 		}
 		set
 		{
@@ -1147,7 +1147,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return (short)currentRecord.Overlap;
+			return (short)currentRecord.Overlap();
 		}
 		set
 		{
@@ -1159,7 +1159,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return (short)currentRecord.HoleSizePercent;
+			return (short)currentRecord.HoleSizePercent();
 		}
 		set
 		{
@@ -1252,20 +1252,20 @@ internal class CellEntry
 			if(formatInfo != null)
 			{
 				if(formatInfo.GetZoomDirect() != null)
-					return formatInfo.GetZoomDirect().Level;
+					return formatInfo.GetZoomDirect().GetLevel();
 			}
 			if(currentRecord.GetDetails() == null)
 				return 0;
 			else if(currentRecord.Details().GetZoomDirect() == null)
 				return 0;
 			else
-				return currentRecord.Details().GetZoom().Level;
+				return currentRecord.Details().GetZoom().GetLevel();
 		}
 		set
 		{
 			if(ShapeCollection2.IsTextBased(currentRecord.Kind()) || ShapeCollection2.IsCommentShape(currentRecord.Kind()))
 			{
-				EnsureFormat.GetZoom().Level = value;
+				EnsureFormat.GetZoom().SetLevel(value);
 			}
 		}
 	}

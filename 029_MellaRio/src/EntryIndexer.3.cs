@@ -322,10 +322,10 @@ internal partial class EntryIndexer : IDisposable {
             WriteNodeChildren(entry.BottomBorder, item.ValueLabelsRef());
         }
         item.SetFontIndex((int)entry.FontIndex);
-        item.SetXfIndex((int)entry.XfIndex);
+        item.Overlap((int)entry.XfIndex);
         item.SetNumberFormatIndex((int)entry.NumberFormatIndex);
         item.SetAutoSizeWidth(entry.AutoSizeWidth);
-        item.SetPrefixIndex((int)entry.PrefixIndex);
+        item.HoleSize((int)entry.PrefixIndex);
         if (!entry.HasMergedRange) {
             item.Transparency((float)entry.IndentLevel);
         }

@@ -84,5 +84,13 @@ internal enum ItemKind
 	Trapezoid = 41,
 	Triangle = 42,
 	Unknown = 43,
-	Unspecified = 44
+	Unspecified = 44,
+	// the built-in cell styles' names (StyleFactory.8 passes Hair, MediumDashed and Thick to the alignment setter,
+	// its twin StyleFactory.10 aozt2, aozt3 and aozt4 at the same places): no number of theirs is known; fresh values
+	Hair = 45,
+	MediumDashed = 46,
+	Thick = 47,
+	aozt2 = Hair,
+	aozt3 = MediumDashed,
+	aozt4 = Thick
 }

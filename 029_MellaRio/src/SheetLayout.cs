@@ -99,7 +99,7 @@ struct SheetLayout
         {
             lineWidth = 2;
         }
-        line.Ends().SetWidth(lineWidth);
+        line.Ends().Width(lineWidth);
         if (series.IsBooleanToken())
         {
             float diameter = bounds.Width;
@@ -537,7 +537,7 @@ struct SheetLayout
             System.Drawing.SizeF contentSize = MeasureContentSize(canvas, element);
             System.Drawing.SizeF labelsSize = MeasureLabelsSize(canvas, element, series);
             int itemWidth = ((int)((contentSize.Width + labelsSize.Width))) + 1;
-            int availableWidth = element.Metrics().Preview().CanvasHost().GetLegendStyleBase() - (2 * ArrayConstantReader.Margin) - CellPadding;
+            int availableWidth = element.Metrics().Preview().CanvasHost().Width - (2 * ArrayConstantReader.Margin) - CellPadding;
             int columns = (availableWidth / itemWidth);
             if (columns == 0)
             {
@@ -594,7 +594,7 @@ struct SheetLayout
                 break;
             case LayoutMode2.Corner:
                 x = (preview.CenteredBounds().Right - margin - size.Width);
-                if (element.Metrics().Preview().ZoomControlHost().HasTitle())
+                if (element.Metrics().Preview().ZoomControlHost().HasText())
                 {
                     y = (preview.CenteredBounds().Y + margin + element.Metrics().Preview().ZoomControlHost().Context().OriginalBounds.Height + spacing);
                 }
@@ -611,7 +611,7 @@ struct SheetLayout
                 bounds.Width -= size.Width + spacing;
                 break;
             case LayoutMode2.NotDocked:
-                int positionX = element.Metrics().GetPositionX();
+                int positionX = element.Metrics().Left;
                 x = (positionX * preview.CenteredBounds().Width / 4000);
                 int positionY = element.Metrics().GetLineCount();
                 y = (positionY * preview.CenteredBounds().Height / 4000);
@@ -655,7 +655,7 @@ struct SheetLayout
                 break;
             case LayoutMode2.Corner:
                 x = (width - margin - size.Width);
-                if (element.Metrics().Preview().ZoomControlHost().HasTitle())
+                if (element.Metrics().Preview().ZoomControlHost().HasText())
                 {
                     y = (margin + element.Metrics().Preview().ZoomControlHost().Context().OriginalBounds.Height + spacing);
                 }
@@ -811,8 +811,8 @@ struct SheetLayout
         int outerPadding = element.GetOuterPadding();
         for (int index = 0; index < items.Count; index++)
         {
-            string text = items.ItemAt(index).Text();
-            if (items.ItemAt(index).Active())
+            string text = items[index].Text();
+            if (items[index].Active())
             {
                 continue;
             }
@@ -842,7 +842,7 @@ struct SheetLayout
         int outerPadding = element.GetOuterPadding();
         for (int index = 0; index < items.Count; index++)
         {
-            CellTextStyle item = items.ItemAt(index);
+            CellTextStyle item = items[index];
             if (item.Active())
             {
                 continue;
@@ -994,10 +994,10 @@ struct SheetLayout
         {
             System.Drawing.PointF start = new System.Drawing.PointF(bounds.X, (bounds.Y + (bounds.Height / 2.0f)));
             System.Drawing.PointF end = new System.Drawing.PointF(bounds.Right, (bounds.Y + (bounds.Height / 2.0f)));
-            LineFormat line = ((LineFormat)(style.DataBinding().Line().Clone()));
+            LineFormat line = ((LineFormat)(style.DataBinding().Style.Clone()));
             if ((line.ComputeWidth() > lineWidth))
             {
-                line.Ends().SetWidth(lineWidth);
+                line.Ends().Width(lineWidth);
             }
             line.DrawLine(start, end);
             return;
@@ -1010,7 +1010,7 @@ struct SheetLayout
         LineFormat markerLine = ((LineFormat)(series.MarkerFormat().Clone()));
         if ((markerLine.ComputeWidth() > lineWidth) && !series.IsPrefixOperator())
         {
-            markerLine.Ends().SetWidth(lineWidth);
+            markerLine.Ends().Width(lineWidth);
         }
         if (series.IsBooleanToken())
         {

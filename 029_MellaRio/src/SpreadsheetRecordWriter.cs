@@ -32,7 +32,7 @@ internal class SpreadsheetRecordWriter
     if (color == null)
       return;
     ColorFormatRecord colorRecord = new ColorFormatRecord(this.session, this.workbook.GetColorTable());
-    colorRecord.SetFormat(color);
+    colorRecord.Source = color;
     colorRecord.WriteTo(this.writer);
     this.WriteColorDetails(color, colorRecord.HasChanged);
   }
@@ -405,7 +405,7 @@ internal class SpreadsheetRecordWriter
     this.writer.WriteInt16(4161);
     this.writer.WriteInt16(18);
     this.writer.Write((short) mode);
-    if (this.sheet.PlotFrame().GetWidth() + this.sheet.PlotFrame().GetHeight() == 0)
+    if (this.sheet.PlotFrame().GetBottom() + this.sheet.PlotFrame().GetRight() == 0)
     {
       this.sheet.Invalidate(false, false);
       this.sheet.PlotFrame().SetIsHorizontalAuto(false);
@@ -423,10 +423,10 @@ internal class SpreadsheetRecordWriter
         this.sheet.StyleRecord = null;
       }
     }
-    this.writer.Write(this.sheet.PlotFrame().GetX());
-    this.writer.Write(this.sheet.PlotFrame().GetY());
-    this.writer.Write(this.sheet.PlotFrame().GetWidth());
-    this.writer.Write(this.sheet.PlotFrame().GetHeight());
+    this.writer.Write(this.sheet.PlotFrame().GetLeft());
+    this.writer.Write(this.sheet.PlotFrame().GetTop());
+    this.writer.Write(this.sheet.PlotFrame().GetBottom());
+    this.writer.Write(this.sheet.PlotFrame().GetRight());
   }
 
   internal void WriteDimensionRecord(ChartElementFormat format)
@@ -870,7 +870,7 @@ internal class SpreadsheetRecordWriter
 
   private void WriteLabelElement(byte mode, ElementRecord element)
   {
-    BytePacket bytePacket = new BytePacket(mode);
+    SingleBytePacket bytePacket = new SingleBytePacket(mode);
     bytePacket.WriteTo(this.writer);
     PixelColorPacket pixelPacket = new PixelColorPacket(this.session, this.workbook.GetColorTable());
     pixelPacket.WritePixels(element, false);
@@ -898,7 +898,7 @@ internal class SpreadsheetRecordWriter
     pixelPacket.WriteTo(this.writer);
     ColorFormatRecord colorRecord = new ColorFormatRecord(Session.Kind5, this.workbook.GetColorTable());
     if (border != null)
-      colorRecord.SetFormat(border.FontPart);
+      colorRecord.Source = border.FontPart;
     colorRecord.WriteTo(this.writer);
     if (border != null)
       this.WriteColorDetails(border.FontPart, colorRecord.HasChanged);
@@ -913,7 +913,7 @@ internal class SpreadsheetRecordWriter
     pixelPacket.WriteTo(this.writer);
     colorRecord = new ColorFormatRecord(Session.Kind5, this.workbook.GetColorTable());
     if (border != null)
-      colorRecord.SetFormat(border.FontPart);
+      colorRecord.Source = border.FontPart;
     colorRecord.WriteTo(this.writer);
     if (border != null)
       this.WriteColorDetails(border.FontPart, colorRecord.HasChanged);
@@ -949,7 +949,7 @@ internal class SpreadsheetRecordWriter
     if (details.GetCanvas() != null)
     {
       ColorFormatRecord colorRecord = new ColorFormatRecord(this.session, this.workbook.GetColorTable());
-      colorRecord.SetFormat(details.GetCanvas());
+      colorRecord.Source = details.GetCanvas();
       colorRecord.WriteTo(this.writer);
     }
     if (details.GetZoom() != null)

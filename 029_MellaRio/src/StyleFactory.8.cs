@@ -5,7 +5,9 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildTwoCellLabelStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
+#if MELLARIO_UNSETTLED_OMAP // the operator text table Utils.Omap and CFOperator stand in no folder
 		style.SetCustomValue(SecondColumn, Utils.Omap[CFOperator.NotBetween], FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
+#endif
 		style.SetCustomValue(ThirdColumn, string.Empty, FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -95,7 +97,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -105,7 +107,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -174,7 +176,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -191,7 +193,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildWhiteFilledCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -205,7 +207,7 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -215,7 +217,7 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -249,7 +251,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.FromArgb(51, 51, 51));
+		style.Rules().SetColor(Color.FromArgb(51, 51, 51));
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
@@ -257,20 +259,20 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.FromArgb(51, 51, 51));
+		style.Rules().SetColor(Color.FromArgb(51, 51, 51));
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyBorderStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Color(Color.FromArgb(51, 51, 51));
+		style.Rules().SetColor(Color.FromArgb(51, 51, 51));
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyTextStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Color(Color.FromArgb(51, 51, 51));
+		style.Rules().SetColor(Color.FromArgb(51, 51, 51));
 		return style;
 	}
 	internal static CellFormat7 BuildBoldTwoCellStyle(WorkbookContext workbook)
@@ -310,7 +312,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.FromArgb(51, 51, 51));
+		style.Rules().SetColor(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "85", FormulaErrorKind.Value, Color.FromArgb(51, 51, 51).ToArgb(), 0.0);
 		return style;
 	}
@@ -324,7 +326,7 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.SetCustomValue(FirstColumn, "40", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -336,7 +338,7 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -348,7 +350,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "30", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -398,7 +400,7 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
 		return style;
@@ -412,7 +414,7 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(102, 102, 153));
 		return style;
@@ -422,7 +424,7 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
-		style.Rules().Color(Color.White);
+		style.Rules().SetColor(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(102, 102, 153));
 		style.VerticalAlignment(ItemKind.MediumDashed);
