@@ -48,9 +48,9 @@ internal class ColumnDescriptor
     }
 
 
-    private ListMode format;
+    private CellFormat9 format;
 
-    internal ListMode Format
+    internal CellFormat9 Format
     {
         get
         {

@@ -1139,27 +1139,27 @@ internal class Formatter {
     }
 
     /// <summary>
-    /// Value1 and Value2 are swapped, giving BorderSide3.Value2 and Value1. The fallback Value1
-    /// matches the Value2 input.
+    /// Value1 and Value2 are swapped, giving Circle and Rectangle. The fallback Rectangle
+    /// matches the Value2 input (the gradient shape, as ShapeConverter.MapHorizontalAlign maps it).
     /// </summary>
-    internal static BorderSide3 ToScaleKind(SizeMode mode)
+    internal static FillKind ToScaleKind(SizeMode mode)
     {
         switch (mode)
         {
             case SizeMode.Value0:
-                return BorderSide3.Value0;
+                return FillKind.Linear;
 
             case SizeMode.Value1:
-                return BorderSide3.Value2;
+                return FillKind.Circle;
 
             case SizeMode.Value2:
-                return BorderSide3.Value1;
+                return FillKind.Rectangle;
 
             case SizeMode.Value3:
-                return BorderSide3.Value3;
+                return FillKind.Path;
         }
 
-        return BorderSide3.Value1;
+        return FillKind.Rectangle;
     }
 
     internal static GradientAngle ToRotateKind(ReasonKind reason)

@@ -9,6 +9,8 @@ using MellaRio.Core.Spreadsheet.Collections;
 		{
 		}
 
+#if MELLARIO_UNSETTLED_CELLBORDER
+		// the public border wrapper MellaRio.CellBorder is held by no folder; nothing calls this indexer
 		public MellaRio.CellBorder this[BordersLineType lineType]
 		{
 			get
@@ -16,5 +18,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 				return new MellaRio.CellBorder( base[lineType] );
 			}
 		}
+#endif
 
 	}

@@ -75,6 +75,7 @@ partial class FixedPointMath
         return ((A_0 + 64-1) &(~(64-1)));
     }
 }
+#if MELLARIO_UNSETTLED_IPAINTER // GraphicsTextMeasurer: the measuring painter of the out exporter chain (ImageExporter2.2, MetafileExporter); IPainter is held nowhere
 class GraphicsTextMeasurer: IPainter
 {
     private System.Drawing.Bitmap bitmap;
@@ -172,6 +173,7 @@ class GraphicsTextMeasurer: IPainter
         }
     }
 }
+#endif
 #if MELLARIO_EXPRNODE_TREE // OwnershipLink: named by nothing built, over the ExprNode tree (MR203)
 class OwnershipLink
 {

@@ -14,7 +14,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 
 	private FormatRecord m_formatRecord;
 
-	private NumberFormatter6 m_colorFormats;
+	private NumberFormatCollection m_colorFormats;
 
 	private EntryCollection3 m_formatCollection;
 
@@ -117,7 +117,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		get
 		{
 			this.Update();
-			return m_colorFormats[0].Type;
+			return m_colorFormats[0].FormatType;
 		}
 	}
 
@@ -126,7 +126,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		get
 		{
 			this.Update();
-			return m_colorFormats[0].IsFraction;
+			return m_colorFormats[0].IsMinuteMode;
 		}
 	}
 
@@ -135,7 +135,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		get
 		{
 			this.Update();
-			return m_colorFormats[0].IsScientific;
+			return m_colorFormats[0].HasDecimalPart;
 		}
 	}
 
@@ -144,7 +144,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		get
 		{
 			this.Update();
-			return m_colorFormats[0].IsThousandSeparator;
+			return m_colorFormats[0].HasThousandsSeparator;
 		}
 	}
 
@@ -153,7 +153,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		get
 		{
 			this.Update();
-			return m_colorFormats[0].DecimalPlacesCount;
+			return m_colorFormats[0].DecimalPlaces;
 		}
 	}
 	#endregion
@@ -188,13 +188,13 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	public CellFormatType FindFormatType(double val)
 	{
 		this.Update();
-		return m_colorFormats.GetCellFormatType(val);
+		return m_colorFormats.FormatTypeOf(val);
 	}
 
 	public CellFormatType FindFormatType(string val)
 	{
 		this.Update();
-		return m_colorFormats.GetCellFormatType(val);
+		return m_colorFormats.GetStringFormatType(val);
 	}
 
 
@@ -217,7 +217,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	public string FormatNumber(double value, bool use1904)
 	{
 		this.Update();
-		return m_colorFormats.GetColor(value, use1904);
+		return m_colorFormats.FormatNumber(value, use1904);
 	}
 
 	/// <summary>
@@ -239,13 +239,13 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	public string FormatText(string value, bool preserveAllSpaces)
 	{
 		this.Update();
-		return m_colorFormats.GetColor(value, preserveAllSpaces);
+		return m_colorFormats.FormatText(value, preserveAllSpaces);
 	}
 
 	internal bool IsDateValue(double val)
 	{
 		this.Update();
-		return m_colorFormats.IsDateFormat(val);
+		return m_colorFormats.IsDateValue(val);
 	}
 
 
@@ -258,7 +258,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		clone.m_formatRecord = (FormatRecord)ArrayCopier.CloneCell(m_formatRecord);
 
 		if (m_colorFormats != null)
-			clone.m_colorFormats = (NumberFormatter6)m_colorFormats.Clone(clone);
+			clone.m_colorFormats = (NumberFormatCollection)m_colorFormats.Clone(clone);
 
 		return clone;
 	}

@@ -5,7 +5,9 @@ partial class PlotLayout
 
     public int Id;
 
+#if MELLARIO_UNSETTLED_PAGEBOUNDS2 // the page bounds type is held nowhere; only the out page layouter (PageLayoutEngine, CellRecordWriter4) sets and reads Data
     public PageBounds2 Data;
+#endif
 
     internal double[] Samples;
     internal int Count;

@@ -30,7 +30,9 @@ internal class ReadContext
 
     internal ArrayList Pending;
 
+#if MELLARIO_UNSETTLED_READERSTATE // the reader state type is held nowhere; nothing reads State
     internal ReaderState State;
+#endif
 
     internal string Prefix;
 
@@ -68,7 +70,9 @@ internal class ReadContext
         this.Fills = new Hashtable();
         this.Ranges = new Hashtable();
         this.Pending = new ArrayList();
+#if MELLARIO_UNSETTLED_READERSTATE
         this.State = new ReaderState();
+#endif
         this.Relations = new Hashtable();
     }
 }

@@ -119,6 +119,7 @@ internal partial class RecordCollection4 : System.Collections.CollectionBase
 		}
 	}
 
+#if MELLARIO_UNSETTLED_ANCHOR4 // the shift-direction type is held nowhere in the build; nothing calls RemoveMatching
 	internal void RemoveMatching(CellRange7 range, int index, Anchor4 anchor)
 	{
 		for (int i = 0; i < Count; i++)
@@ -130,6 +131,7 @@ internal partial class RecordCollection4 : System.Collections.CollectionBase
 			RemoveAt(i--);
 		}
 	}
+#endif
 
 	internal bool ContainsRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{

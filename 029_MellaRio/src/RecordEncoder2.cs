@@ -14,6 +14,7 @@ internal class RecordEncoder2 : PacketBase
     }
 
 
+#if MELLARIO_UNSETTLED_CELLCOLLECTION // the cell collection type is held nowhere; nothing calls WriteRecords
     internal void WriteRecords(CellCollection cells)
     {
         CellCollection collection = cells;
@@ -29,5 +30,6 @@ internal class RecordEncoder2 : PacketBase
         }
 
     }
+#endif
 
 }

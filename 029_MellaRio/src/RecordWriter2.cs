@@ -19,6 +19,7 @@ internal partial class RecordWriter2 : RecordBase2
         BinaryCodec.WriteString(iwr, ref position, text);
     }
 
+#if MELLARIO_UNSETTLED_DOCUMENT2 // the rich-text source type is held nowhere; nothing calls WritePacket
     /// <summary>
     /// Writes the packet that BinaryCodec.WriteLinks reads: flag 1, the string, an Int32 run count,
     /// then (start, font index) UInt16 pairs.
@@ -48,6 +49,7 @@ internal partial class RecordWriter2 : RecordBase2
             position += 2;
         }
     }
+#endif
 
     /// <summary>
     /// Linear search; returns the first list position whose font index equals fontId, or -1.

@@ -4,7 +4,7 @@ internal class SheetPair
 
 	internal ColorValue2 SecondaryBorders = new ColorValue2(false);
 
-	internal AlignmentCode PrimaryModel;
+	internal FillPattern3 PrimaryModel;
 
 	internal LineFormat SecondaryModel;
 

@@ -62,7 +62,7 @@ internal partial class StyleRecord
 		Part16 = A_0.afjt();
 	}
 
-	internal void WriteTo(RecordWriter7 A_0)
+	internal void WriteTo(EndianWriter A_0)
 	{
 		A_0.afjm(Signature);
 		A_0.afjm(Part1);
@@ -86,7 +86,7 @@ internal partial class StyleRecord
 	internal MemoryStream ToStream()
 	{
 		MemoryStream memoryStream = new MemoryStream();
-		RecordWriter7 a = new RecordWriter7(memoryStream);
+		EndianWriter a = new EndianWriter(memoryStream);
 		WriteTo(a);
 		a.afjn();
 		return memoryStream;

@@ -587,7 +587,7 @@ namespace LordeTo {
 		/// The canvas smoothing mode is saved, forced to AntiAlias for the draw, and then put back.
 		/// This keeps the mode from leaking into shapes painted later on the same canvas.
 		/// </summary>
-		internal override void @__n5feceb66ffc86f38d952786c() {
+		internal override void Render() {
 			System.Drawing.Drawing2D.SmoothingMode previousMode = Canvas.SmoothingMode();
 			Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 			// Drawing is skipped when afuo is true, matching the early empty-path return above.

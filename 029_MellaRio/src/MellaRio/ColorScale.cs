@@ -14,10 +14,9 @@ namespace MellaRio {
 
 		#region Properties
 
-		internal WrappedColorScale Wrapped
+		internal IColorScale Wrapped
 		{
-			// Null when the wrapped object is another IColorScale implementation.
-			get { return wrapped as WrappedColorScale; }
+			get { return wrapped; }
 		}
 
 		public IList<ColorConditionValue> Criteria
