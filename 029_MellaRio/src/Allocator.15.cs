@@ -92,7 +92,7 @@ internal partial class Allocator : IEnumerable
                 {
                     // The wildcard compare is called with false here, so this path is
                     // case-sensitive. A result of 0 means a match.
-                    if (TextHelpers.CompareWithWildcards(text, cellText, false) != 0)
+                    if (TextHelpers.CompareWildcard(text, cellText, false) != 0)
                     {
                         continue;
                     }
@@ -321,7 +321,7 @@ internal partial class Allocator : IEnumerable
                 }
                 if (hasWildcards)
                 {
-                    if (TextHelpers.CompareWithWildcards(text, cell.DisplayText(), !options.MatchCase()) != 0)
+                    if (TextHelpers.CompareWildcard(text, cell.DisplayText(), !options.MatchCase()) != 0)
                     {
                         continue;
                     }

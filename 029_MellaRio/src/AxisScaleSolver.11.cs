@@ -24,7 +24,7 @@ internal partial class AxisScaleSolver
                 double span = dataMax - dataMin;
                 double step;
                 double margin;
-                ComputeStep(span, out step, out margin);
+                GetNiceStep(span, out step, out margin);
                 // The axis leaves zero only when the data sits far from it relative to its spread.
                 // For example, with dataMin 100 and dataMax 110, the span is 10 and 100/10 = 10 >=
                 // 5, so the axis starts near the data. With dataMin 10 and dataMax 30, 10/20 =
@@ -76,7 +76,7 @@ internal partial class AxisScaleSolver
                 double span = dataMin - dataMax;
                 double step;
                 double margin;
-                ComputeStep(span, out step, out margin);
+                GetNiceStep(span, out step, out margin);
                 if (dataMin / span >= 5.0)
                 {
                     axisMax = dataMax - margin / 2.0;
@@ -165,8 +165,8 @@ internal partial class AxisScaleSolver
         double minBound;
         double maxStep;
         double maxBound;
-        ComputeStep(dataMin, out minStep, out minBound);
-        ComputeStep(dataMax, out maxStep, out maxBound);
+        GetNiceStep(dataMin, out minStep, out minBound);
+        GetNiceStep(dataMax, out maxStep, out maxBound);
         // Each limit is widened to its rounded bound only when that bound lies further out than
         // the data. The data itself is never clipped.
         axisMin = dataMin < minBound ? dataMin : minBound;
@@ -178,7 +178,7 @@ internal partial class AxisScaleSolver
             double span = DrawingUtils.SubtractWithPrecision(dataMax, dataMin);
             double step;
             double margin;
-            ComputeStep(span, out step, out margin);
+            GetNiceStep(span, out step, out margin);
             if (dataMin / span >= 5.0)
             {
                 axisMin = DrawingUtils.SubtractWithPrecision(dataMin, margin) / 2.0;
@@ -211,7 +211,7 @@ internal partial class AxisScaleSolver
             double span = dataMin - dataMax;
             double step;
             double margin;
-            ComputeStep(span, out step, out margin);
+            GetNiceStep(span, out step, out margin);
             if (dataMin / span >= 5.0)
             {
                 axisMax = dataMax - margin / 2.0;
@@ -246,7 +246,7 @@ internal partial class AxisScaleSolver
             double span = dataMax - dataMin;
             double step;
             double margin;
-            ComputeStep(span, out step, out margin);
+            GetNiceStep(span, out step, out margin);
             majorUnit = Math.Abs(step);
             // Mixed-sign data uses a looser threshold of 8.5 before coarsening the step.
             if ((dataMax - dataMin) / majorUnit > 8.5)
@@ -295,7 +295,7 @@ internal partial class AxisScaleSolver
             double range = DrawingUtils.SubtractWithPrecision(dataMax, dataMin);
             double step;
             double margin;
-            ComputeStep(range, out step, out margin);
+            GetNiceStep(range, out step, out margin);
             majorUnit = step;
         }
 

@@ -26,7 +26,7 @@ internal partial struct BarChartLayout
 
 		if (points.Count < minPointCount)
 		{
-			canvas.DrawCurve(pen, GetPointFArray(points), curveTension);
+			canvas.DrawCurve(pen, ToPointArray(points), curveTension);
 		}
 		else
 		{
@@ -134,7 +134,7 @@ internal partial struct BarChartLayout
 
 					if (segment.Count == 2 || splitIndex == 0)
 					{
-						DrawPolyline(canvas, pen, GetPointFArray(segment), lineTension);
+						DrawPolyline(canvas, pen, ToPointArray(segment), lineTension);
 						segment.Clear();
 						segment.Add(pointF);
 						hasOutside = false;
@@ -152,7 +152,7 @@ internal partial struct BarChartLayout
 				}
 				else if (!isOutside && hasOutside)
 				{
-					DrawPolyline(canvas, pen, GetPointFArray(segment), lineTension);
+					DrawPolyline(canvas, pen, ToPointArray(segment), lineTension);
 					segment.Clear();
 					segment.Add(pointF);
 					hasOutside = false;
@@ -171,7 +171,7 @@ internal partial struct BarChartLayout
 			{
 				if (hasOutside)
 				{
-					DrawPolyline(canvas, pen, GetPointFArray(segment), lineTension);
+					DrawPolyline(canvas, pen, ToPointArray(segment), lineTension);
 				}
 				else
 				{
@@ -179,17 +179,17 @@ internal partial struct BarChartLayout
 					{
 						if (pair.Key != null && pair.Key.Contains(RecordTableEnumerator.b("", keyId)))
 						{
-							canvas.DrawCurve(pen, GetPointFArray(pair.Value), curveTension);
+							canvas.DrawCurve(pen, ToPointArray(pair.Value), curveTension);
 							drawNormalRun = false;
 						}
 						else
 						{
-							canvas.DrawCurve(pen, GetPointFArray(pair.Value));
+							canvas.DrawCurve(pen, ToPointArray(pair.Value));
 						}
 					}
 
 					if (drawNormalRun)
-						canvas.DrawCurve(pen, GetPointFArray(normalRun), curveTension);
+						canvas.DrawCurve(pen, ToPointArray(normalRun), curveTension);
 				}
 			}
 		}

@@ -18,11 +18,11 @@ internal partial class CellFormulaEncoder
         }
 
         int linkIndex = 0;
-        if (kjj.rgg() != null && kjj.rgg().Count != 0)
+        if (Context.rgg() != null && Context.rgg().Count != 0)
         {
-            for (int index = 0; index < kjj.rgg().Count; index++)
+            for (int index = 0; index < Context.rgg().Count; index++)
             {
-                Hyperlink3 link = kjj.rgg().ahio(index);
+                Hyperlink3 link = Context.rgg().ahio(index);
                 if (link.IsFileLink())
                 {
                     linkIndex = index;
@@ -35,11 +35,11 @@ internal partial class CellFormulaEncoder
         {
             string sheetName = first.Substring(0, separatorIndex);
             sheetName = UnquoteSheetName(sheetName);
-            int[] parsed = FormulaHelper.ParseReference(kjj, sheetName);
+            int[] parsed = FormulaHelper.ParseReference(Context, sheetName);
             int sheetIndex = parsed[0];
             if (sheetIndex == -1)
             {
-                sheetIndex = kjj.rgr().kly(linkIndex, -1);
+                sheetIndex = Context.rgr().kly(linkIndex, -1);
             }
 
             byte[] data = new byte[11];
@@ -275,7 +275,7 @@ internal partial class CellFormulaEncoder
         int linkIndex = -1;
         int sheetIndex = -1;
         int nameIndex = -1;
-        NameCollection links = kjj.rgg();
+        NameCollection links = Context.rgg();
         bool linkFound = false;
         bool nameFound = false;
         Hyperlink3 link = null;
@@ -293,7 +293,7 @@ internal partial class CellFormulaEncoder
 
         if (linkFound)
         {
-            sheetIndex = kjj.rgr().klz(linkIndex, 65534, 65534);
+            sheetIndex = Context.rgr().klz(linkIndex, 65534, 65534);
             for (int index = 0; index < link.Entries().Count; index++)
             {
                 CellRecord3 entry = (CellRecord3)link.Entries()[index];
@@ -321,8 +321,8 @@ internal partial class CellFormulaEncoder
             newEntry.SetTextAndData(name, false);
             link.Entries().Add(newEntry);
             nameIndex = 1;
-            kjj.rgg().AddEntry(link);
-            sheetIndex = kjj.rgr().kly((ushort)(kjj.rgg().Count - 1), (ushort)65534, (ushort)65534);
+            Context.rgg().AddEntry(link);
+            sheetIndex = Context.rgr().kly((ushort)(Context.rgg().Count - 1), (ushort)65534, (ushort)65534);
         }
 
         byte[] data = new byte[7];

@@ -124,7 +124,7 @@ internal partial struct CellRenderer3
             // default colour.
             if (item < layout.tickValues.Count)
             {
-                text = FormatLabel(layout, layout.tickValues[item]);
+                text = FormatAxisLabel(layout, layout.tickValues[item]);
                 color = CellRenderer2.PickColor(layout.tickValues[item], style.Caption(), color);
                 if (style.ShowNames() && categories.Count > 0)
                 {

@@ -68,11 +68,11 @@ internal partial struct CellRenderer3
         ValueRange range = layout.PrimaryUnit();
         if (view.GetXAxis().IsBetweenCategories() || view.IsPrinting())
         {
-            stepCount = CountSteps(range, start, end, layout.Model().IsDirty()) + 1;
+            stepCount = GetUnitDifference(range, start, end, layout.Model().IsDirty()) + 1;
         }
         else
         {
-            stepCount = CountSteps(range, start, end, layout.Model().IsDirty());
+            stepCount = GetUnitDifference(range, start, end, layout.Model().IsDirty());
             if (stepCount == 0)
                 stepCount = 1;
         }
@@ -88,9 +88,9 @@ internal partial struct CellRenderer3
         for (int index = 0; index < values.Count; index++)
         {
             int category = int.Parse(layout.tickValues[index].ToString());
-            int steps = CountSteps(range, category, end, layout.Model().IsDirty());
+            int steps = GetUnitDifference(range, category, end, layout.Model().IsDirty());
             float labelOffset = (float)(stepWidth * steps);
-            float tickStep = (float)(stepWidth * CountSteps(range, NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), category, layout.Model().IsDirty()), category, layout.Model().IsDirty()));
+            float tickStep = (float)(stepWidth * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), category, layout.Model().IsDirty()), category, layout.Model().IsDirty()));
             if (layout.IsBetweenCategories() || view.IsPrinting())
                 labelOffset += (float)(stepWidth / 2d);
 
@@ -112,7 +112,7 @@ internal partial struct CellRenderer3
                 Color color = style.ForeColor();
                 if (useFormats && hasFormats)
                 {
-                    text = FormatLabel(layout, layout.tickValues[index]);
+                    text = FormatAxisLabel(layout, layout.tickValues[index]);
                     color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
                     foreach (TreeNode3 node in formats)
                     {
@@ -128,7 +128,7 @@ internal partial struct CellRenderer3
                 }
                 else
                 {
-                    text = FormatLabel(layout, layout.tickValues[index]);
+                    text = FormatAxisLabel(layout, layout.tickValues[index]);
                     color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
                 }
 
@@ -155,20 +155,20 @@ internal partial struct CellRenderer3
             minorX = bounds.X;
 
         int previous = end;
-        int nextMajor = NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), end, layout.Model().IsDirty());
+        int nextMajor = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), end, layout.Model().IsDirty());
         do
         {
             bool isMinor = true;
-            int current = NextStep(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), previous, layout.Model().IsDirty());
+            int current = AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), previous, layout.Model().IsDirty());
             if (current == nextMajor)
             {
                 isMinor = false;
-                nextMajor = NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
+                nextMajor = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
             }
             if (current >= nextMajor)
-                nextMajor = NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
+                nextMajor = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
 
-            float minorStep = (float)(stepWidth * CountSteps(range, current, previous, layout.Model().IsDirty()));
+            float minorStep = (float)(stepWidth * GetUnitDifference(range, current, previous, layout.Model().IsDirty()));
             if (layout.FitToPage())
                 minorX -= minorStep;
             else
@@ -270,7 +270,7 @@ internal partial struct CellRenderer3
                     }
                     else
                     {
-                        text = FormatLabel(layout, value);
+                        text = FormatAxisLabel(layout, value);
                         color = CellRenderer2.PickColor(value, style.Caption(), color);
                     }
 
@@ -315,7 +315,7 @@ internal partial struct CellRenderer3
                     }
                     else
                     {
-                        text = FormatLabel(layout, value);
+                        text = FormatAxisLabel(layout, value);
                         color = CellRenderer2.PickColor(value, style.Caption(), color);
                     }
 

@@ -257,7 +257,7 @@ internal partial struct CellRenderer3
                 }
                 else
                 {
-                    text = FormatLabel(layout, layout.tickValues[index]);
+                    text = FormatAxisLabel(layout, layout.tickValues[index]);
                     color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
                 }
 

@@ -146,11 +146,11 @@ internal partial struct CellRenderer3
 		// divides by zero.
 		if (view.GetXAxis().IsBetweenCategories() || view.IsPrinting())
 		{
-			stepCount = CountSteps(unit, start, end, layout.Model().IsDirty()) + 1;
+			stepCount = GetUnitDifference(unit, start, end, layout.Model().IsDirty()) + 1;
 		}
 		else
 		{
-			stepCount = CountSteps(unit, start, end, layout.Model().IsDirty());
+			stepCount = GetUnitDifference(unit, start, end, layout.Model().IsDirty());
 			if (stepCount == 0)
 			{
 				stepCount = 1;
@@ -175,11 +175,11 @@ internal partial struct CellRenderer3
 		{
 			// Each entry must parse as an int; a non-numeric entry throws a FormatException.
 			int value = int.Parse(layout.tickValues[index].ToString());
-			int offsetSteps = CountSteps(unit, value, end, layout.Model().IsDirty());
+			int offsetSteps = GetUnitDifference(unit, value, end, layout.Model().IsDirty());
 			float labelOffset = (float)(stepHeight * offsetSteps);
 			// Major tick positions accumulate from the start edge, so each step depends on every
 			// earlier entry.
-			tickStep = (float)(stepHeight * CountSteps(unit, NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), value, layout.Model().IsDirty()), value, layout.Model().IsDirty()));
+			tickStep = (float)(stepHeight * GetUnitDifference(unit, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), value, layout.Model().IsDirty()), value, layout.Model().IsDirty()));
 			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				labelOffset += (float)(stepHeight / 2d);
@@ -245,23 +245,23 @@ internal partial struct CellRenderer3
 			position = bounds.Y + bounds.Height;
 		}
 		int current = end;
-		int nextMajor = NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), end, layout.Model().IsDirty());
+		int nextMajor = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), end, layout.Model().IsDirty());
 		do
 		{
 			bool isMinor = true;
-			int next = NextStep(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), current, layout.Model().IsDirty());
+			int next = AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), current, layout.Model().IsDirty());
 			// A minor step landing on the next major value is not drawn, since a major tick
 			// already sits there.
 			if (next == nextMajor)
 			{
 				isMinor = false;
-				nextMajor = NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
+				nextMajor = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
 			}
 			if (next >= nextMajor)
 			{
-				nextMajor = NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
+				nextMajor = AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), nextMajor, layout.Model().IsDirty());
 			}
-			float step = (float)(stepHeight * CountSteps(unit, next, current, layout.Model().IsDirty()));
+			float step = (float)(stepHeight * GetUnitDifference(unit, next, current, layout.Model().IsDirty()));
 			if (layout.FitToPage())
 			{
 				position += step;

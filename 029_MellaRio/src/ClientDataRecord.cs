@@ -123,7 +123,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 	protected override object CloneImpl()
 	{
 		ClientDataRecord res = (ClientDataRecord)base.CloneImpl();
-		res.ankc = ArrayCloner.qxt(this.ankc);
+		res.ankc = ArrayCloner.CloneBiffRecordList(this.ankc);
 		return res;
 	}
 	#endregion // Clone

@@ -61,7 +61,7 @@ internal class CriteriaEvaluator
         {
             if (allowWildcards
                 && criterion.IndexOfAny(new char[] { '*', '?' }) != -1
-                && TextHelpers.CompareWithWildcards(criterion, text, true) == 0)
+                && TextHelpers.CompareWildcard(criterion, text, true) == 0)
             {
                 return 1;
             }
@@ -109,7 +109,7 @@ internal class CriteriaEvaluator
         if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             if (criterion.IndexOfAny(new char[] { '*', '?' }) != -1
-                && TextHelpers.CompareWithWildcards(criterion, text, true) == 0)
+                && TextHelpers.CompareWildcard(criterion, text, true) == 0)
             {
                 return 1;
             }

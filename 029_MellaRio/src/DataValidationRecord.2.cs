@@ -379,8 +379,8 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
     public object Clone()
     {
         DataValidationRecord valid = (DataValidationRecord)base.Clone();
-        valid.m_arrFormula1 = ArrayCloner.qxt(m_arrFormula1);
-        valid.m_arrFormula2 = ArrayCloner.qxt(m_arrFormula2);
+        valid.m_arrFormula1 = ArrayCloner.ClonePtgArray(m_arrFormula1);
+        valid.m_arrFormula2 = ArrayCloner.ClonePtgArray(m_arrFormula2);
 
         int iCount = m_arrAddresses.Count;
         valid.m_arrAddresses = new List<TAddr>(iCount);

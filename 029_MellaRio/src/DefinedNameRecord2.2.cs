@@ -558,7 +558,7 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 	public override object Clone()
 	{
 		DefinedNameRecord2 newRecord = (DefinedNameRecord2)base.Clone();
-		newRecord.SetFormulaTokens(ArrayCloner.qxt(m_arrFormulaTokens));
+		newRecord.SetFormulaTokens(ArrayCloner.ClonePtgArray(m_arrFormulaTokens));
 		return newRecord;
 	}
 

@@ -14,7 +14,7 @@ internal class DimensionsRecord2 : PacketBase
     internal DimensionsRecord2()
         : base((short)0x1060)
     {
-        this.SetLength(10);
+        this.Size(10);
         data = new byte[10];
     }
 

@@ -276,9 +276,9 @@ internal class SpokedShape : ShapeRenderer3 {
 		{
             // Sine is negated because screen y grows downward, so angles run counterclockwise. The
             // int casts truncate every point to whole pixels.
-            arrP[0] = new PointF((float)(int)(X + width / 2f + System.Math.Cos(AngleMath.aecy(i * 15)) * width / 2.0), (float)(int)(Y + height / 2f + -System.Math.Sin(AngleMath.aecy(i * 15)) * height / 2.0));
-            arrP[2] = new PointF((float)(int)(X + width / 2f + System.Math.Cos(AngleMath.aecy((i + 1) * 15)) * width / 2.0), (float)(int)(Y + height / 2f + -System.Math.Sin(AngleMath.aecy((i + 1) * 15)) * height / 2.0));
-            arrP[1] = new PointF((float)(int)(X + width / 2f + System.Math.Cos(AngleMath.aecy(7.5 + i * 15)) * l / 2.0), (float)(int)(Y + height / 2f + -System.Math.Sin(AngleMath.aecy(7.5 + i * 15)) * r / 2.0));
+            arrP[0] = new PointF((float)(int)(X + width / 2f + System.Math.Cos(AngleConverter3.ToRadians(i * 15)) * width / 2.0), (float)(int)(Y + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians(i * 15)) * height / 2.0));
+            arrP[2] = new PointF((float)(int)(X + width / 2f + System.Math.Cos(AngleConverter3.ToRadians((i + 1) * 15)) * width / 2.0), (float)(int)(Y + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians((i + 1) * 15)) * height / 2.0));
+            arrP[1] = new PointF((float)(int)(X + width / 2f + System.Math.Cos(AngleConverter3.ToRadians(7.5 + i * 15)) * l / 2.0), (float)(int)(Y + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians(7.5 + i * 15)) * r / 2.0));
    
 
 			gp.AddLine(arrP[0],arrP[1]);

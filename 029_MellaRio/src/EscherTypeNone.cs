@@ -94,8 +94,8 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 		m_BoundingRectangle.X = 0;
 		m_BoundingRectangle.Width = m_Image.Width;
 		m_BoundingRectangle.Height = m_Image.Height;
-		m_MetaFileSize.X = (int)UnitConverter.ConvertFromPixels(m_Image.Width, MellaRio.MeasureUnits.EMU);
-		m_MetaFileSize.Y = (int)UnitConverter.ConvertFromPixels(m_Image.Height, MellaRio.MeasureUnits.EMU);
+		m_MetaFileSize.X = (int)UnitConverter.ConvertLength(m_Image.Width, MellaRio.MeasureUnits.EMU);
+		m_MetaFileSize.Y = (int)UnitConverter.ConvertLength(m_Image.Height, MellaRio.MeasureUnits.EMU);
 
 		if (MsoType == 0)
 		{

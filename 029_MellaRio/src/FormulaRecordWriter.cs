@@ -59,15 +59,15 @@ internal class FormulaRecordWriter : PacketBase
 		int num = 54;
 		if (region.PrimaryCell != null)
 		{
-			num = PairWriter2.akkt(primaryWriter, region.CreateCellSet(region.EnsurePrimaryCell()), data, num);
+			num = RecordWriter4.WriteValue(primaryWriter, region.CreateCellSet(region.EnsurePrimaryCell()), data, num);
 		}
 		if (region.TopCell != null)
 		{
-			num = PairWriter2.akkt(topWriter, region.CreateCellSet(region.EnsureTopCell()), data, num);
+			num = RecordWriter4.WriteValue(topWriter, region.CreateCellSet(region.EnsureTopCell()), data, num);
 		}
 		if (region.CornerCell != null)
 		{
-			num = PairWriter2.akkt(cornerWriter, region.CreateCellSet(region.EnsureCornerCell()), data, num);
+			num = RecordWriter4.WriteValue(cornerWriter, region.CreateCellSet(region.EnsureCornerCell()), data, num);
 		}
 	}
 

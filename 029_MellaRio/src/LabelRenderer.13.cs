@@ -83,7 +83,7 @@ internal partial struct LabelRenderer
             // When there are more labels than values, the extra slots keep an empty text and the
             // default colour. This avoids indexing past the value list.
             if (item < axis.values.Count) {
-                text = sre(axis, axis.values[item]);
+                text = FormatAxisValue(axis, axis.values[item]);
                 fontColor = CellTextRenderer.PickHighlightColor(axis.values[item], format.Caption(), fontColor);
 
                 if (format.IsAutoText) {

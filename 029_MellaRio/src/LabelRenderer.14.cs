@@ -97,7 +97,7 @@ internal partial struct LabelRenderer
             // of range.
             if (valueIndex < axis.values.Count)
             {
-                text = FormatLabel(axis, axis.values[valueIndex]);
+                text = FormatAxisValue(axis, axis.values[valueIndex]);
                 color = CellTextRenderer.PickHighlightColor(axis.values[valueIndex], format.Caption(), color);
                 // Linked formats take the number format from the matching page item; indexes past
                 // the item list fall back to an empty format and no value.

@@ -26,7 +26,7 @@ internal partial struct LabelRenderer
             else
                 angle = Math.Atan(Math.Abs((corners[0].Y - corners[1].Y) / (corners[1].X - corners[0].X)));
 
-            // Margins are truncated to int before being passed to srg.
+            // Margins are truncated to int before being passed to GetUnitDifference.
             int leftMargin = (int)axis.LeftMargin();
             int bottomMargin = (int)axis.BottomMargin();
             ValueRange range = axis.Kind();
@@ -34,15 +34,15 @@ internal partial struct LabelRenderer
             bool extraStep = axis.IsBetweenCategories() || preview.IsPrinting();
 
             int steps;
-            // With the extra step the axis gets one more interval than srg reports. Otherwise a
+            // With the extra step the axis gets one more interval than GetUnitDifference reports. Otherwise a
             // zero result becomes 1, so the per-step deltas stay finite.
             if (extraStep)
             {
-                steps = srg(range, leftMargin, bottomMargin, axis.Owner2().IsDirty()) + 1;
+                steps = GetUnitDifference(range, leftMargin, bottomMargin, axis.Owner2().IsDirty()) + 1;
             }
             else
             {
-                steps = srg(range, leftMargin, bottomMargin, axis.Owner2().IsDirty());
+                steps = GetUnitDifference(range, leftMargin, bottomMargin, axis.Owner2().IsDirty());
                 if (steps == 0)
                     steps = 1;
             }
@@ -73,7 +73,7 @@ internal partial struct LabelRenderer
                 }
 
                 // This is one interval from start to end. For X going from 0 to 300 with 3 steps,
-                // stepX is 100. Each advance below scales it by the srg result for the tick kind.
+                // stepX is 100. Each advance below scales it by the GetUnitDifference result for the tick kind.
                 float stepX = (end.X - start.X) / steps;
                 float stepY = (end.Y - start.Y) / steps;
 
@@ -121,8 +121,8 @@ internal partial struct LabelRenderer
                             axis.MajorAxis().DrawLine(x, y - axis.ColumnCount(), x, y);
                         if (majorBelow)
                             axis.MajorAxis().DrawLine(x, y, x, y + axis.ColumnCount());
-                        x += stepX * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
-                        y += stepY * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                     }
 
                     bool minorAbove = false;
@@ -160,8 +160,8 @@ internal partial struct LabelRenderer
                             axis.MajorAxis().DrawLine(x, y - axis.RowCount(), x, y);
                         if (minorBelow)
                             axis.MajorAxis().DrawLine(x, y, x, y + axis.RowCount());
-                        x += stepX * srg(range, sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
-                        y += stepY * srg(range, sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                     }
                 }
                 else
@@ -204,8 +204,8 @@ internal partial struct LabelRenderer
                             axis.MajorAxis().DrawLine(x, y, x + axis.ColumnCount(), y);
                         if (majorLeft)
                             axis.MajorAxis().DrawLine(x - axis.ColumnCount(), y, x, y);
-                        x += stepX * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
-                        y += stepY * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                     }
 
                     bool minorRight = false;
@@ -243,8 +243,8 @@ internal partial struct LabelRenderer
                         // IsDirty is read once per tick here and reused for both the X and the Y
                         // advance.
                         bool dirty = axis.Owner2().IsDirty();
-                        x += stepX * srg(range, sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty);
-                        y += stepY * srg(range, sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty);
+                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty);
+                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty);
                     }
                 }
 

@@ -86,7 +86,7 @@ internal partial struct LabelRenderer
             }
             else
             {
-                text = FormatLabel(axis, axis.values[index]);
+                text = FormatAxisValue(axis, axis.values[index]);
                 color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
             }
 

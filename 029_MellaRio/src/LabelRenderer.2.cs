@@ -245,7 +245,7 @@ internal partial struct LabelRenderer
                     }
                     else
                     {
-                        text = sre(axis, value);
+                        text = FormatAxisValue(axis, value);
                         color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(left, top - halfHeight, axis.leftMargin - gap, axis.topMargin);
@@ -297,7 +297,7 @@ internal partial struct LabelRenderer
                     }
                     else
                     {
-                        text = sre(axis, value);
+                        text = FormatAxisValue(axis, value);
                         color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(left, top - halfHeight, axis.leftMargin - gap, axis.topMargin);

@@ -92,7 +92,7 @@ internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 	public override object Clone()
 	{
 		MacroObjSubRecord res = (MacroObjSubRecord)base.Clone();
-		res.anjw = ArrayCloner.qxt(anjw);
+		res.anjw = ArrayCloner.ClonePtgArray(anjw);
 		return res;
 	}
 

@@ -137,7 +137,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         iHeaderLength++;
         m_iOffsetInStream = iHeaderLength;
         LoadPictures ( stream, iHeaderLength );
-        m_imgPicture = UnitConverter.CreateImage ( m_objImageData );
+        m_imgPicture = UnitConverter.LoadImage ( m_objImageData );
     }
     private int GetExtraHeaderSize ( Stream stream ) {
         int iLength = 0;
@@ -167,7 +167,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
             blip.m_objImageData = UtilityMethods.CloneStream ( m_objImageData );
         if ( m_imgPicture != null )
             blip.m_imgPicture = m_objImageData != null
-                ? UnitConverter.CreateImage ( blip.m_objImageData )
+                ? UnitConverter.LoadImage ( blip.m_objImageData )
                 : (Image)m_imgPicture.Clone ();
 
         return blip;

@@ -644,10 +644,10 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 	public override object Clone()
 	{
 		ConditionalFormatRecord record = (ConditionalFormatRecord)base.Clone();
-		record.m_formula1Data = ArrayCloner.CloneArray(m_formula1Data);
-		record.m_formula2Data = ArrayCloner.CloneArray(m_formula2Data);
-		record.m_formula1Tokens = ArrayCloner.CloneArray(m_formula1Tokens);
-		record.m_formula2Tokens = ArrayCloner.CloneArray(m_formula2Tokens);
+		record.m_formula1Data = ArrayCloner.CloneByteArray(m_formula1Data);
+		record.m_formula2Data = ArrayCloner.CloneByteArray(m_formula2Data);
+		record.m_formula1Tokens = ArrayCloner.ClonePtgArray(m_formula1Tokens);
+		record.m_formula2Tokens = ArrayCloner.ClonePtgArray(m_formula2Tokens);
 		return record;
 	}
 

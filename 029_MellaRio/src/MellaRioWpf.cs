@@ -62,8 +62,8 @@ internal partial class HandshakePacket : PacketBase
   internal HandshakePacket(SheetContext context)
   {
     this.SetRecordType((short) 449);
-    this.SetLength((short) 8);
-    this.Data = new byte[(int) this.GetLength()];
+    this.Size((short) 8);
+    this.Data = new byte[(int) this.Size()];
     this.Data[0] = (byte) 193;
     this.Data[1] = (byte) 1;
     this.Data[4] = (byte) 34;
@@ -80,7 +80,7 @@ internal partial class ValuePacket : PacketBase
 
   internal void WriteRawBytes(byte[] source, int start, int count)
   {
-    this.SetLength((short) count);
+    this.Size((short) count);
     this.Data = new byte[count];
     Array.Copy((Array) source, start, (Array) this.Data, 0, count);
   }
@@ -117,32 +117,32 @@ internal partial class ValuePacket : PacketBase
     {
       if (flag)
       {
-        this.SetLength((short) 8224);
-        this.Data = new byte[(int) this.GetLength()];
+        this.Size((short) 8224);
+        this.Data = new byte[(int) this.Size()];
         this.Data[0] = (byte) 0;
       }
       else
       {
         // An odd length keeps the UTF-16 payload at 8222 bytes, so no character is split across
         // records.
-        this.SetLength((short) 8223);
-        this.Data = new byte[(int) this.GetLength()];
+        this.Size((short) 8223);
+        this.Data = new byte[(int) this.Size()];
         this.Data[0] = (byte) 1;
       }
-      Array.Copy((Array) bytes, num3, (Array) this.Data, 1, (int) this.GetLength() - 1);
-      num3 += (int) this.GetLength() - 1;
+      Array.Copy((Array) bytes, num3, (Array) this.Data, 1, (int) this.Size() - 1);
+      num3 += (int) this.Size() - 1;
       this.WriteTo(writer);
     }
     // The remainder can be empty, leaving a one-byte record with only the flag.
-    this.SetLength((short) (bytes.Length - num3 + 1));
-    this.Data = new byte[(int) this.GetLength()];
+    this.Size((short) (bytes.Length - num3 + 1));
+    this.Data = new byte[(int) this.Size()];
     this.Data[0] = (byte) (flag ? 0U : 1U);
-    Array.Copy((Array) bytes, num3, (Array) this.Data, 1, (int) this.GetLength() - 1);
+    Array.Copy((Array) bytes, num3, (Array) this.Data, 1, (int) this.Size() - 1);
   }
 
   internal void WriteAddressPair(ushort first, ushort second)
   {
-    this.SetLength((short) 16);
+    this.Size((short) 16);
     this.Data = new byte[16];
     Array.Copy((Array) BitConverter.GetBytes(first), 0, (Array) this.Data, 2, 2);
     Array.Copy((Array) BitConverter.GetBytes(second), 0, (Array) this.Data, 8, 2);
@@ -154,8 +154,8 @@ internal partial class ValuePacket : PacketBase
   {
     // Each entry takes 8 bytes: row and column in the first four, the rest left zero. An empty
     // list gives a zero-length record.
-    this.SetLength((short) (entries.Count * 8));
-    this.Data = new byte[(int) this.GetLength()];
+    this.Size((short) (entries.Count * 8));
+    this.Data = new byte[(int) this.Size()];
     int offset = 0;
     foreach (CellEntry4 entry in entries)
     {
@@ -178,12 +178,12 @@ internal class NamePacket : PacketBase
     // If the encoded length differs from the character count the name was stored two bytes per
     // character, and offset 2 is marked with 1.
     byte[] numArray = ArrayWriter.GetStringBytes(name);
-    this.SetLength((short) (numArray.Length + 3));
-    this.Data = new byte[(int) this.GetLength()];
+    this.Size((short) (numArray.Length + 3));
+    this.Data = new byte[(int) this.Size()];
     // Only the low two bytes of the character count are kept.
     Array.Copy((Array) BitConverter.GetBytes(name.Length), (Array) this.Data, 2);
     if (numArray.Length != name.Length)
       this.Data[2] = (byte) 1;
-    Array.Copy((Array) numArray, 0, (Array) this.Data, 3, (int) this.GetLength() - 3);
+    Array.Copy((Array) numArray, 0, (Array) this.Data, 3, (int) this.Size() - 3);
   }
 }

@@ -26,18 +26,18 @@ internal class MergeRenderer : ShapeRenderer7
 			new NamedValue("pathLst", adjustment)
 		}, new FormulaToken5[12]
 		{
-			new FormulaToken5("pathLst", SegmentKind.b, 50000L, -27273042329603L, -27273042329604L, false),
-			new FormulaToken5("pathLst", SegmentKind.f, 0L, 27273042316901L, -27273042329612L, false),
-			new FormulaToken5("pathLst", SegmentKind.b, -27273042329604L, -27273042329613L, 100000L, false),
-			new FormulaToken5("pathLst", SegmentKind.a, -27273042329611L, 0L, -27273042329614L, false),
-			new FormulaToken5("pathLst", SegmentKind.d, -27273042329602L, 2700000L, 0L, false),
-			new FormulaToken5("pathLst", SegmentKind.e, -27273042329614L, 2700000L, 0L, false),
-			new FormulaToken5("pathLst", SegmentKind.a, -27273042329610L, 0L, -27273042329616L, false),
-			new FormulaToken5("pathLst", SegmentKind.a, -27273042329614L, 0L, -27273042329617L, false),
-			new FormulaToken5("pathLst", SegmentKind.a, -27273042329611L, -27273042329617L, -27273042329614L, false),
-			new FormulaToken5("pathLst", SegmentKind.b, -27273042329601L, 1L, 4L, true),
-			new FormulaToken5("pathLst", SegmentKind.b, -27273042329601L, 1L, 2L, true),
-			new FormulaToken5("pathLst", SegmentKind.b, -27273042329601L, 3L, 4L, true)
+			new FormulaToken5("pathLst", SegmentKind.MultiplyDivide, 50000L, -27273042329603L, -27273042329604L, false),
+			new FormulaToken5("pathLst", SegmentKind.Pin, 0L, 27273042316901L, -27273042329612L, false),
+			new FormulaToken5("pathLst", SegmentKind.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
+			new FormulaToken5("pathLst", SegmentKind.AddSubtract, -27273042329611L, 0L, -27273042329614L, false),
+			new FormulaToken5("pathLst", SegmentKind.Cos, -27273042329602L, 2700000L, 0L, false),
+			new FormulaToken5("pathLst", SegmentKind.Sin, -27273042329614L, 2700000L, 0L, false),
+			new FormulaToken5("pathLst", SegmentKind.AddSubtract, -27273042329610L, 0L, -27273042329616L, false),
+			new FormulaToken5("pathLst", SegmentKind.AddSubtract, -27273042329614L, 0L, -27273042329617L, false),
+			new FormulaToken5("pathLst", SegmentKind.AddSubtract, -27273042329611L, -27273042329617L, -27273042329614L, false),
+			new FormulaToken5("pathLst", SegmentKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+			new FormulaToken5("pathLst", SegmentKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+			new FormulaToken5("pathLst", SegmentKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
 		}, new ArchiveEntry2[3]
 		{
 			new ArchiveEntry2(-27273042329610L, -27273042329609L, -27273042329621L),

@@ -22,10 +22,10 @@ internal partial class ObjectDataRecord : ObjSubRecord, ICloneable
 
 	protected override void ParseBits(byte[] _data)
 	{
-		if (DataLength == 0)
+		if (DataSize == 0)
 		{
-			DataLength = 2;
-			_data = new byte[DataLength];
+			DataSize = 2;
+			_data = new byte[DataSize];
 		}
 		rawData = (byte[])_data.Clone();
 		code = BiffRecordRaw.GetInt16(_data, 0);
@@ -43,7 +43,7 @@ internal partial class ObjectDataRecord : ObjSubRecord, ICloneable
 	public override object Clone()
 	{
 		ObjectDataRecord obj = (ObjectDataRecord)base.Clone();
-		obj.rawData = ArrayCloner.CloneArray(rawData);
+		obj.rawData = ArrayCloner.CloneByteArray(rawData);
 		return obj;
 	}
 

@@ -27,10 +27,10 @@ internal class ObjectSubRecord : ObjSubRecord, ICloneable
     }
     protected override void ParseBits(byte[] data)
     {
-        if (this.DataLength == 0)
+        if (this.DataSize == 0)
         {
-            this.DataLength = 2;
-            rawData = new byte[DataLength];
+            this.DataSize = 2;
+            rawData = new byte[DataSize];
         }
         rawData = (byte[])data.Clone();
         isLocked = BiffRecordRaw.GetBit(data, 0, 5);

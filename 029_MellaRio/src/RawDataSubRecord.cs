@@ -22,15 +22,15 @@ internal class RawDataSubRecord : ObjSubRecord, ICloneable
 
     protected override void ParseBits(byte[] array)
     {
-        _array = new byte[DataLength];
-        System.Array.Copy(array, 0, _array, 0, DataLength);
+        _array = new byte[DataSize];
+        System.Array.Copy(array, 0, _array, 0, DataSize);
     }
 
     public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider Record, int iArrayOffset)
     {
         Record.WriteInt16(iArrayOffset, (short)SubRecordType);
         iArrayOffset += 2;
-        Record.WriteInt16(iArrayOffset, (short)DataLength);
+        Record.WriteInt16(iArrayOffset, (short)DataSize);
         iArrayOffset += 2;
         Record.WriteBytes(iArrayOffset, _array, 0, _array.Length);
     }
@@ -43,6 +43,6 @@ internal class RawDataSubRecord : ObjSubRecord, ICloneable
 
     public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
-        return DataLength + 4;
+        return DataSize + 4;
     }
 }

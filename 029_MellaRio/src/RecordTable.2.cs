@@ -149,7 +149,7 @@ internal partial class RecordTable : MsoRecordBase
     protected override object CloneImpl()
     {
         RecordTable newRecord = (RecordTable)base.CloneImpl();
-        newRecord.m_arrMembers = ArrayCloner.CloneCollection(m_arrMembers);
+        newRecord.m_arrMembers = ArrayCloner.CloneBiffRecordList(m_arrMembers);
         return newRecord;
     }
 

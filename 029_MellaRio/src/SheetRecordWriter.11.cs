@@ -182,7 +182,7 @@ internal partial class SheetRecordWriter
 
 			CellFormat7 format = null;
 			int formatIndex = 0;
-			object[] resolved = BuildCellValues(field, new CellFormat7[] { first, second, third });
+			object[] resolved = PickMergedOperands(field, new CellFormat7[] { first, second, third });
 			if (resolved != null)
 			{
 				format = (CellFormat7)resolved[0];
@@ -292,7 +292,7 @@ internal partial class SheetRecordWriter
 
 				CellFormat7 format = null;
 				int formatIndex = 0;
-				object[] resolved = BuildCellValues(fieldIndex, new CellFormat7[] { first, second, third });
+				object[] resolved = PickMergedOperands(fieldIndex, new CellFormat7[] { first, second, third });
 				if (resolved != null)
 				{
 					format = (CellFormat7)resolved[0];

@@ -51,7 +51,7 @@ internal partial class SheetRecordWriter
 
 			CellFormat7 format = null;
 			int formatIndex = 0;
-			object[] values = BuildCellValues(field, new CellFormat7[] { startFormat, startFormat2, startFormat3 });
+			object[] values = PickMergedOperands(field, new CellFormat7[] { startFormat, startFormat2, startFormat3 });
 			if (values != null)
 			{
 				format = (CellFormat7)values[0];
@@ -193,7 +193,7 @@ internal partial class SheetRecordWriter
 
 				if (id != indexes.Length - 1)
 				{
-					values = BuildCellValues(indexes[id] - 1, new CellFormat7[] { startFormat, startFormat2, startFormat3 });
+					values = PickMergedOperands(indexes[id] - 1, new CellFormat7[] { startFormat, startFormat2, startFormat3 });
 					if (values != null)
 					{
 						format = (CellFormat7)values[0];
@@ -213,7 +213,7 @@ internal partial class SheetRecordWriter
 					continue;
 				}
 
-				values = BuildCellValues(indexes[id] - 1, new CellFormat7[] { spanFormat, spanFormat2, spanFormat3 });
+				values = PickMergedOperands(indexes[id] - 1, new CellFormat7[] { spanFormat, spanFormat2, spanFormat3 });
 				if (values != null)
 				{
 					format = (CellFormat7)values[0];
@@ -240,7 +240,7 @@ internal partial class SheetRecordWriter
 					format = null;
 				}
 
-				values = BuildCellValues(indexes[id] - 1, new CellFormat7[] { startFormat, startFormat2, startFormat3 });
+				values = PickMergedOperands(indexes[id] - 1, new CellFormat7[] { startFormat, startFormat2, startFormat3 });
 				if (values != null)
 				{
 					format = (CellFormat7)values[0];
@@ -258,7 +258,7 @@ internal partial class SheetRecordWriter
 				}
 
 				format = null;
-				values = BuildCellValues(indexes[id] - 1, new CellFormat7[] { endFormat, endFormat2, endFormat3 });
+				values = PickMergedOperands(indexes[id] - 1, new CellFormat7[] { endFormat, endFormat2, endFormat3 });
 				if (values != null)
 				{
 					format = (CellFormat7)values[0];

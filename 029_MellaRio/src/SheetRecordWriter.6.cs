@@ -60,11 +60,11 @@ internal partial class SheetRecordWriter
 
                 if (values == null || values[0] != 1)
                 {
-                    ApplyHeaderStyle(headerFormat, firstRow, start, false);
+                    WriteRowSpan(headerFormat, firstRow, start, false);
                 }
                 else if (!groupOpen)
                 {
-                    ApplyHeaderStyle(headerFormat, firstRow, start, true);
+                    WriteRowSpan(headerFormat, firstRow, start, true);
                     groupOpen = true;
                 }
                 else
@@ -99,7 +99,7 @@ internal partial class SheetRecordWriter
 
                     for (int column = start; column < end; column++)
                     {
-                        ApplyHeaderStyle(headerFormat, firstRow, column, column == start);
+                        WriteRowSpan(headerFormat, firstRow, column, column == start);
 
                         RecordFlags flags = new RecordFlags();
                         RecordCopier.CopyWithIndex(context.Grid[1, column], plainFormat, flags, 3, cellTables[1, column]);
@@ -121,7 +121,7 @@ internal partial class SheetRecordWriter
                         }
                     }
 
-                    ApplyHeaderStyle(headerFormat, firstRow, end, false);
+                    WriteRowSpan(headerFormat, firstRow, end, false);
                 }
 
                 end++;
@@ -234,7 +234,7 @@ internal partial class SheetRecordWriter
         CellFormat7 cornerFormat = StyleFactory.CreateTextCellStyle(workbook, ImageLayer.Corner);
         CellFormat7 firstLevelFormat = StyleFactory.CreateTextCellStyle(workbook, ImageLayer.FirstLevel);
         CellFormat7 secondLevelFormat = StyleFactory.CreateTextCellStyle(workbook, ImageLayer.SecondLevel);
-        ApplyHeaderStyle(cornerFormat, firstRow, firstColumn, true);
+        WriteRowSpan(cornerFormat, firstRow, firstColumn, true);
 
         if (context.Rows().anyp() > 1)
         {
@@ -248,10 +248,10 @@ internal partial class SheetRecordWriter
                 int[] levels = ParseIntegers(tmpString.Split(new char[] { '+' }));
 
                 if (levels[0] == 1)
-                    ApplyHeaderStyle(firstLevelFormat, 1, column, true);
+                    WriteRowSpan(firstLevelFormat, 1, column, true);
 
                 if (levels[0] == 2 || (levels.Length >= 2 && levels[1] == 2))
-                    ApplyHeaderStyle(secondLevelFormat, 2, column, true);
+                    WriteRowSpan(secondLevelFormat, 2, column, true);
             }
         }
 
@@ -330,15 +330,15 @@ internal partial class SheetRecordWriter
                 string tmpString = label.Substring(RecordTableEnumerator.b("", key).Length);
                 int[] values = ParseIntegers(tmpString.Split(new char[] { '+' }));
                 if (values[0] == 1)
-                    ApplyHeaderStyle(darkRedFormat, 1, column, true);
+                    WriteRowSpan(darkRedFormat, 1, column, true);
             }
             else if (label == RecordTableEnumerator.b("", key))
             {
-                ApplyHeaderStyle(darkRedFormat, 1, column, true);
+                WriteRowSpan(darkRedFormat, 1, column, true);
             }
             else if (label == RecordTableEnumerator.b("", key))
             {
-                ApplyHeaderStyle(plainBlackFormat, 1, column, true);
+                WriteRowSpan(plainBlackFormat, 1, column, true);
             }
         }
     }

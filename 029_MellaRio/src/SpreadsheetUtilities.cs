@@ -715,7 +715,7 @@ internal class SpreadsheetUtilities
 		}
 		if ((header & 0xFF) == 60)
 		{
-			string tag = TextHelpers.ReadFixedString(reader, 5, isUnicode).ToLower();
+			string tag = TextHelpers.ReadEncodedString(reader, 5, isUnicode).ToLower();
 			if (tag.Equals(RecordTableEnumerator.b("", 10)))
 			{
 				stream.Seek(0L, SeekOrigin.Begin);
@@ -728,7 +728,7 @@ internal class SpreadsheetUtilities
 			}
 			if (tag.Equals(RecordTableEnumerator.b("", 10)))
 			{
-				tag += TextHelpers.ReadFixedString(reader, 9, isUnicode).ToLower();
+				tag += TextHelpers.ReadEncodedString(reader, 9, isUnicode).ToLower();
 				if (tag == RecordTableEnumerator.b("", 10))
 				{
 					stream.Seek(0L, SeekOrigin.Begin);
@@ -738,7 +738,7 @@ internal class SpreadsheetUtilities
 		}
 		else if ((header & 0xFF) == 77)
 		{
-			string tag = TextHelpers.ReadFixedString(reader, 4, isUnicode).ToLower();
+			string tag = TextHelpers.ReadEncodedString(reader, 4, isUnicode).ToLower();
 			if (tag.Equals(RecordTableEnumerator.b("", 10)))
 			{
 				stream.Seek(0L, SeekOrigin.Begin);

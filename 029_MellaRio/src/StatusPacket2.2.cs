@@ -13,8 +13,8 @@ internal class StatusPacket2 : PacketBase
     /// </summary>
     internal void WriteRect(int left, int top, int right, int bottom)
     {
-        this.SetLength((short)12);
-        this.data = new byte[this.GetLength()];
+        this.Size((short)12);
+        this.data = new byte[this.Size()];
         // The first two bytes repeat the record type 2130 (0x0852) in little-endian order.
         byte[] bytes = new byte[] { 82, 8 };
         System.Array.Copy(bytes, 0, this.data, 0, 2);
@@ -34,9 +34,9 @@ internal class StatusPacket2 : PacketBase
     /// </summary>
     internal void WriteState(int state)
     {
-        this.SetLength((short)12);
+        this.Size((short)12);
         // Each call replaces the body, so only the last Write call on an instance takes effect.
-        this.data = new byte[this.GetLength()];
+        this.data = new byte[this.Size()];
         byte[] bytes = new byte[] { 82, 8 };
         System.Array.Copy(bytes, 0, this.data, 0, 2);
         switch (state)
@@ -67,8 +67,8 @@ internal class StatusPacket2 : PacketBase
     /// </summary>
     internal void WriteMode(int mode)
     {
-        this.SetLength((short)12);
-        this.data = new byte[this.GetLength()];
+        this.Size((short)12);
+        this.data = new byte[this.Size()];
         byte[] bytes = new byte[] { 82, 8 };
         System.Array.Copy(bytes, 0, this.data, 0, 2);
         switch (mode)

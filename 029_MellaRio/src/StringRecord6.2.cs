@@ -19,7 +19,7 @@ internal class StringRecord6 : PacketBase
         Str = EscapeFormat(val);
         index = idx;
 
-        SetLength((short)(Str.Length * 2 + 5));
+        Size((short)(Str.Length * 2 + 5));
         data = new byte[Length];
         Array.Copy(BitConverter.GetBytes(idx), data, 2);
         Array.Copy(BitConverter.GetBytes((ushort)Str.Length), 0, data, 2, 2);

@@ -56,7 +56,7 @@ internal class SubRecordWithPayload : ObjSubRecord, ICloneable
     public override object Clone()
     {
         SubRecordWithPayload retValue = (SubRecordWithPayload)base.Clone();
-        retValue.data = ArrayCloner.qxt(data);
+        retValue.data = ArrayCloner.CloneByteArray(data);
 
         return retValue;
     }

@@ -8,35 +8,35 @@ internal class UnicodeStringRecord : PacketBase
 
     internal UnicodeStringRecord(short type, string text, RecordContext context)
     {
-        RecordID = 133;
+        Tag(133);
         reserved = 0;
         this.type = type;
-        Context = context;
+        this.context = context;
 
         byte[] str = System.Text.Encoding.Unicode.GetBytes(text);
         if (TextExistence(str))
         {
-            DataArray = new byte[2 * text.Length + 2];
-            DataArray[0] = (byte)text.Length;
-            DataArray[1] = 1;
-            Array.Copy(str, 0, DataArray, 2, str.Length);
+            Data = new byte[2 * text.Length + 2];
+            Data[0] = (byte)text.Length;
+            Data[1] = 1;
+            Array.Copy(str, 0, Data, 2, str.Length);
 
-            RecordLength = (short)(8 + 2 * text.Length);
+            Size((short)(8 + 2 * text.Length));
             return;
         }
 
-        DataArray = new byte[text.Length + 2];
-        DataArray[0] = (byte)text.Length;
+        Data = new byte[text.Length + 2];
+        Data[0] = (byte)text.Length;
         byte[] formulaString = new byte[text.Length];
-        DataArray[1] = 0;
+        Data[1] = 0;
         for (int j = 0; j < formulaString.Length; j++)
         {
             formulaString[j] = str[2 * j];
         }
 
-        Array.Copy(formulaString, 0, DataArray, 2, formulaString.Length);
+        Array.Copy(formulaString, 0, Data, 2, formulaString.Length);
 
-        RecordLength = (short)(8 + text.Length);
+        Size((short)(8 + text.Length));
     }
 
     private bool TextExistence(byte[] str)
@@ -68,10 +68,10 @@ internal class UnicodeStringRecord : PacketBase
 
     internal override void WriteTo(BinaryStreamWriter writer)
     {
-        writer.Write(RecordID);
-        writer.Write(RecordLength);
+        writer.Write(Tag());
+        writer.Write(Size());
         writer.Write(reserved);
         writer.Write(type);
-        writer.Write(DataArray);
+        writer.Write(Data);
     }
 }

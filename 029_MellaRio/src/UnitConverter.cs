@@ -132,12 +132,12 @@ internal partial class UnitConverter
 
 	public static int PointsToDeviceUnitsRounded(double points)
 	{
-		return FlagDecoder.qcu(PointsToDeviceUnits(points));
+		return ByteUtil.RoundToInt32(PointsToDeviceUnits(points));
 	}
 
 	public static int PointsToUnitsRounded(double points, double unitsPerInch)
 	{
-		return FlagDecoder.qcu(PointsToUnits(points, unitsPerInch));
+		return ByteUtil.RoundToInt32(PointsToUnits(points, unitsPerInch));
 	}
 
 	/// <summary>
@@ -160,7 +160,7 @@ internal partial class UnitConverter
 
 	public static int PointsToThousandthMillimetersRounded(double points)
 	{
-		return FlagDecoder.qcu(PointsToThousandthMillimeters(points));
+		return ByteUtil.RoundToInt32(PointsToThousandthMillimeters(points));
 	}
 
 	public static double DeviceUnitsToPoints(double value)
@@ -213,7 +213,7 @@ internal partial class UnitConverter
 
 	public static int MillimetersToDeviceUnits(double millimeters)
 	{
-		return FlagDecoder.qcu(millimeters * DpiSettings.aopn / 25.4);
+		return ByteUtil.RoundToInt32(millimeters * DpiSettings.aopn / 25.4);
 	}
 
 	public static double CentimetersToPoints(double centimeters)
@@ -266,7 +266,7 @@ internal partial class UnitConverter
 
 	public static int PointsToTwips(double points)
 	{
-		return FlagDecoder.qcu(points * 20.0);
+		return ByteUtil.RoundToInt32(points * 20.0);
 	}
 
 	public static double TwipsToPoints(int twips)
@@ -315,7 +315,7 @@ internal partial class UnitConverter
 
 	public static int PointsToEmu(double points)
 	{
-		return FlagDecoder.qcu(points * 12700.0);
+		return ByteUtil.RoundToInt32(points * 12700.0);
 	}
 
 	public static double EmuToPoints(int emu)
@@ -481,6 +481,6 @@ internal partial class UnitConverter
 		{
 			value = -32768.99998474121;
 		}
-		return FlagDecoder.qcu(value * 65536.0);
+		return ByteUtil.RoundToInt32(value * 65536.0);
 	}
 }

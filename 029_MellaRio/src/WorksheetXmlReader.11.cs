@@ -285,8 +285,8 @@ internal partial class WorksheetXmlReader
         {
             num1 = int.Parse(reader.Value);
         }
-        num = (int)Math.Round(UnitConverter.tey((double)num, MeasureUnits.EMU));
-        num1 = (int)Math.Round(UnitConverter.tey((double)num1, MeasureUnits.EMU));
+        num = (int)Math.Round(UnitConverter.ConvertLength((double)num, MeasureUnits.EMU, MeasureUnits.Pixel));
+        num1 = (int)Math.Round(UnitConverter.ConvertLength((double)num1, MeasureUnits.EMU, MeasureUnits.Pixel));
         return new Size(num, num1);
     }
 
@@ -309,8 +309,8 @@ internal partial class WorksheetXmlReader
         {
             num1 = int.Parse(reader.Value);
         }
-        num = (int)Math.Round(UnitConverter.tey((double)num, MeasureUnits.EMU));
-        num1 = (int)Math.Round(UnitConverter.tey((double)num1, MeasureUnits.EMU));
+        num = (int)Math.Round(UnitConverter.ConvertLength((double)num, MeasureUnits.EMU, MeasureUnits.Pixel));
+        num1 = (int)Math.Round(UnitConverter.ConvertLength((double)num1, MeasureUnits.EMU, MeasureUnits.Pixel));
         return new Size(num, num1);
     }
 
@@ -401,7 +401,7 @@ internal partial class WorksheetXmlReader
         if (num2 <= sheet.Workbook.MaxRowCount)
         {
             height1 = (double)rect.Height;
-            height1 = UnitConverter.tey(height1, MeasureUnits.EMU);
+            height1 = UnitConverter.ConvertLength(height1, MeasureUnits.EMU, MeasureUnits.Pixel);
             height = (sheet as XlsWorksheet).GetRowHeightPixels(num2);
             height = height != 0 ? (int)Math.Round(height1 * 256 / ((double)height)) : 0;
         }
@@ -413,7 +413,7 @@ internal partial class WorksheetXmlReader
         if (width <= sheet.Workbook.MaxColumnCount)
         {
             num1 = (double)rect.Width;
-            num1 = UnitConverter.tey(num1, MeasureUnits.EMU);
+            num1 = UnitConverter.ConvertLength(num1, MeasureUnits.EMU, MeasureUnits.Pixel);
             num = (sheet as XlsWorksheet).GetColumnWidthPixels(width);
             num = num != 0 ? (int)Math.Round(num1 * 1024 / ((double)num)) : 0;
         }

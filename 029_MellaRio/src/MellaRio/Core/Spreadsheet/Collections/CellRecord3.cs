@@ -15,8 +15,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		internal FormulaCellPacket(byte[] tokens)
 		{
 			SetCode((short)6);
-			SetLength((short)(20 + tokens.Length));
-			Data = new byte[(int)GetLength()];
+			Size((short)(20 + tokens.Length));
+			Data = new byte[(int)Size()];
 			Data[19] = byte.MaxValue;
 			Array.Copy(tokens, 0, Data, 20, tokens.Length);
 		}

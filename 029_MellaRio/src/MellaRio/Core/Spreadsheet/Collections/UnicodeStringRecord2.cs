@@ -12,7 +12,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			Context = context;
 			if (text == null || text == "")
 			{
-				SetLength(4);
+				Size(4);
 				Data = new byte[4];
 			}
 			else
@@ -22,8 +22,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
 					throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", 10));
 				}
 				byte[] bytes = Encoding.Unicode.GetBytes(text);
-				SetLength((short)(4 + bytes.Length));
-				Data = new byte[(int)GetLength()];
+				Size((short)(4 + bytes.Length));
+				Data = new byte[(int)Size()];
 				Data[2] = (byte)text.Length;
 				Data[3] = 1;
 				Array.Copy(bytes, 0, Data, 4, bytes.Length);

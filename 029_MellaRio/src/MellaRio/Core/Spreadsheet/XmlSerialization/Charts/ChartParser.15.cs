@@ -56,7 +56,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 throw new System.ArgumentNullException("chartSerie");
 
             if (reader.LocalName != "dropBars")
-                throw new System.Xml.XmlException(Const.XML_READING_ERROR);
+                throw new System.Xml.XmlException(XmlReaderStrings.XmlCorrupted);
 
             MellaRio.Core.Spreadsheet.Charts.XlsChartFormat format = (MellaRio.Core.Spreadsheet.Charts.XlsChartFormat)chartSerie.Format.Options;
             WorkbookDataHolder holder = chartSerie.ParentBook.DataHolder;
@@ -139,13 +139,13 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
         private void ParseChartDataTable(System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.Charts.XlsChart chart)
         {
             if (reader == null)
-                throw new System.ArgumentNullException(Const.READER_STRING);
+                throw new System.ArgumentNullException(XmlReaderStrings.XmlReaderCannotBeNull);
 
             if (chart == null)
                 throw new System.ArgumentNullException("chart");
 
             if (reader.LocalName != "dTable")
-                throw new System.Xml.XmlException(Const.XML_READING_ERROR);
+                throw new System.Xml.XmlException(XmlReaderStrings.XmlCorrupted);
 
             WorksheetXmlReader parser = chart.ParentWorkbook.DataHolder.GetWorksheetReader();
             chart.HasDataTable = true;
@@ -194,13 +194,13 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
         private void ParseSeriesDataFormat(System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.Charts.XlsChartSerie chartSerie, RelationsCollection relations)
         {
             if (reader == null)
-                throw new System.ArgumentNullException(Const.READER_STRING);
+                throw new System.ArgumentNullException(XmlReaderStrings.XmlReaderCannotBeNull);
 
             if (chartSerie == null)
                 throw new System.ArgumentNullException("chartSerie");
 
             if (reader.LocalName != "spPr")
-                throw new System.Xml.XmlException(Const.XML_READING_ERROR);
+                throw new System.Xml.XmlException(XmlReaderStrings.XmlCorrupted);
 
             MellaRio.Core.Spreadsheet.Charts.XlsChartSerieDataFormat dataFormat = (MellaRio.Core.Spreadsheet.Charts.XlsChartSerieDataFormat)chartSerie.Format;
             WorkbookDataHolder holder = chartSerie.ParentChart.DataHolder.GetContext();
@@ -218,7 +218,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 throw new System.ArgumentNullException("textFormat");
 
             if (reader.LocalName != "txPr")
-                throw new System.Xml.XmlException(Const.XML_READING_ERROR);
+                throw new System.Xml.XmlException(XmlReaderStrings.XmlCorrupted);
 
             reader.Read();
             textArea.ParagraphType = ChartParagraphType.Default;

@@ -1,0 +1,9 @@
+// The string lookups DateConversion.IsErrorText and ValueConverter2's colour-name switch build once on first use.
+using System.Collections.Generic;
+
+internal static class ColorIndexTable
+{
+	internal static Dictionary<string, int> ErrorTextMap;
+
+	internal static Dictionary<string, int> NameIndex;
+}
