@@ -94,25 +94,25 @@ internal class BlockTable
 		Blocks2.Add(position);
 		int end = (blocks.Count * 1024) + 1;
 
-		if (end < State2.adch)
+		if (end < State2.SheetIndex)
 		{
-			int usedBlocks = (int)Math.Ceiling((State2.adch - 1) / 1024d);
+			int usedBlocks = (int)Math.Ceiling((State2.SheetIndex - 1) / 1024d);
 			if (usedBlocks > blocks.Count)
 			{
-				end = ((State2.adch / 1024) + 1) * 1024 + 1;
+				end = ((State2.SheetIndex / 1024) + 1) * 1024 + 1;
 			}
 		}
 
-		State2.adch = end;
+		State2.SheetIndex = end;
 		State2.LastRow = 1;
-		State2.adci = 1;
-		return new ChartWriter(shapes, chunkSet, (int)lastId, State2.adch - 1);
+		State2.FirstRow = 1;
+		return new ChartWriter(shapes, chunkSet, (int)lastId, State2.SheetIndex - 1);
 	}
 
 
 	internal void ShrinkBlock(int id, int count)
 	{
-		State2.adci -= count;
+		State2.FirstRow -= count;
 
 		for (int i = blocks.Count - 1; i >= 0; i--)
 		{
@@ -124,7 +124,7 @@ internal class BlockTable
 
 			if (i == blocks.Count - 1)
 			{
-				State2.adch -= count;
+				State2.SheetIndex -= count;
 			}
 
 			position.Column -= count;
@@ -154,18 +154,18 @@ internal class BlockTable
 			blocks.Add(added);
 			int end = (blocks.Count * 1024) + 1;
 
-			if (end < State2.adch)
+			if (end < State2.SheetIndex)
 			{
-				int usedBlocks = (int)Math.Ceiling((State2.adch - 1) / 1024d);
+				int usedBlocks = (int)Math.Ceiling((State2.SheetIndex - 1) / 1024d);
 				if (usedBlocks > blocks.Count)
 				{
-					end = ((State2.adch / 1024) + 1) * 1024 + 1;
+					end = ((State2.SheetIndex / 1024) + 1) * 1024 + 1;
 				}
 			}
 
 			end--;
-			State2.adch = end;
-			return State2.adch;
+			State2.SheetIndex = end;
+			return State2.SheetIndex;
 		}
 		return -1;
 	}
@@ -173,7 +173,7 @@ internal class BlockTable
 
 	internal int ResizeBlock(int id, int count)
 	{
-		State2.adci += count;
+		State2.FirstRow += count;
 
 		for (int i = blocks.Count - 1; i >= 0; i--)
 		{
@@ -183,9 +183,9 @@ internal class BlockTable
 				continue;
 			}
 
-			if (i == blocks.Count - 1 && (State2.adch / 1024) <= blocks.Count)
+			if (i == blocks.Count - 1 && (State2.SheetIndex / 1024) <= blocks.Count)
 			{
-				State2.adch = (blocks.Count + 1) * 1024 + 1;
+				State2.SheetIndex = (blocks.Count + 1) * 1024 + 1;
 			}
 
 			position.Column += count;
@@ -202,17 +202,17 @@ internal class BlockTable
 			blocks.Add(added);
 			int end = (blocks.Count * 1024) + 1;
 
-			if (end < State2.adch)
+			if (end < State2.SheetIndex)
 			{
-				int usedBlocks = (int)Math.Ceiling((State2.adch - 1) / 1024d);
+				int usedBlocks = (int)Math.Ceiling((State2.SheetIndex - 1) / 1024d);
 				if (usedBlocks > blocks.Count)
 				{
-					end = ((State2.adch / 1024) + 1) * 1024 + 1;
+					end = ((State2.SheetIndex / 1024) + 1) * 1024 + 1;
 				}
 			}
 
-			State2.adch = end;
-			return State2.adch;
+			State2.SheetIndex = end;
+			return State2.SheetIndex;
 		}
 		return -1;
 	}

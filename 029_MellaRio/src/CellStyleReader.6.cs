@@ -209,11 +209,11 @@ internal partial class CellStyleReader {
             if (offsetElement != null) {
                 offsetX = EnumTextConverter2.GetAttributeValue(offsetElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 if (offsetX != null) {
-                    group.GroupStyle().aasp = EnumTextConverter2.ParseInt(offsetX);
+                    group.GroupStyle().Left = EnumTextConverter2.ParseInt(offsetX);
                 }
                 offsetY = EnumTextConverter2.GetAttributeValue(offsetElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 if (offsetY != null) {
-                    group.GroupStyle().aasr = EnumTextConverter2.ParseInt(offsetY);
+                    group.GroupStyle().Right = EnumTextConverter2.ParseInt(offsetY);
                 }
             }
 
@@ -221,11 +221,11 @@ internal partial class CellStyleReader {
             if (extentElement != null) {
                 extentX = EnumTextConverter2.GetAttributeValue(extentElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 if (extentX != null) {
-                    group.GroupStyle().aasq = EnumTextConverter2.ParseInt(extentX);
+                    group.GroupStyle().Top = EnumTextConverter2.ParseInt(extentX);
                 }
                 extentY = EnumTextConverter2.GetAttributeValue(extentElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 if (extentY != null) {
-                    group.GroupStyle().aass = EnumTextConverter2.ParseInt(extentY);
+                    group.GroupStyle().Bottom = EnumTextConverter2.ParseInt(extentY);
                 }
             }
         }

@@ -305,10 +305,10 @@ internal partial class CellStyleReader
 	{
 		ShapeGroup2 group = (ShapeGroup2)shapes.CreateShape(ShapeKind.Group);
 		group.Context.SetTable(source.Context.aubk());
-		group.GroupStyle().aasp = (int)((double)source.ResolveWidth() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
-		group.GroupStyle().aasr = (int)((double)source.GetFrozenExtent() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
-		group.GroupStyle().aasq = (int)((double)source.GetWidthPixels() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
-		group.GroupStyle().aass = (int)((double)source.GetHeightPixels() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
+		group.GroupStyle().Left = (int)((double)source.ResolveWidth() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
+		group.GroupStyle().Right = (int)((double)source.GetFrozenExtent() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
+		group.GroupStyle().Top = (int)((double)source.GetWidthPixels() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
+		group.GroupStyle().Bottom = (int)((double)source.GetHeightPixels() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
 		ArrayList arrayList = new ArrayList();
 		int num = 0;
 		XmlNode xmlNode = null;

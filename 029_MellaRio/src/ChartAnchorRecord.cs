@@ -106,7 +106,7 @@ internal class ChartAnchorRecord
 			}
 			if ((RightRef == null || RightRef == RecordTableEnumerator.GetString("", num)) && OffsetXText != null)
 			{
-				margins.SetHorizontalOffset((int)(4000.0 * EnumTextConverter2.ParseDouble(OffsetXText) + 0.5));
+				margins.SetBottom((int)(4000.0 * EnumTextConverter2.ParseDouble(OffsetXText) + 0.5));
 				margins.SetIsSelectable(false);
 			}
 			if ((BottomRef == null || BottomRef == RecordTableEnumerator.GetString("", num)) && OffsetYText != null)

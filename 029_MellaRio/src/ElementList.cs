@@ -166,7 +166,7 @@ internal partial class ElementList : System.Collections.CollectionBase	,IRecordC
             SampleCollection samples = this.ElementAt(i).GetSamples();
             for (int j = 0; j < samples.Count; ++j)
             {
-                double value = samples.GetItem(j).GetValue();
+                double value = samples.GetItem(j).GetWidthValue();
                 if (value < min)
                 {
                     min = value;

@@ -177,10 +177,10 @@ internal partial class EntryIndexer : IDisposable
         {
             // The auto-layout flag is cleared so that the explicit position written next is the one used.
             Output.OverlayView().SetChildContainer(false);
-            Output.OverlayView().SetLeft(Sheet.OverlayNode().GetOffsetLeft());
-            Output.OverlayView().SetTop(Sheet.OverlayNode().GetOffsetTop());
-            Output.OverlayView().SetBottom(Sheet.OverlayNode().GetOffsetBottom());
-            Output.OverlayView().SetRight(Sheet.OverlayNode().GetOffsetRight());
+            Output.OverlayView().SetLeft(Sheet.OverlayNode().Left);
+            Output.OverlayView().SetTop(Sheet.OverlayNode().Top);
+            Output.OverlayView().SetBottom(Sheet.OverlayNode().Bottom);
+            Output.OverlayView().SetRight(Sheet.OverlayNode().Right);
         }
     }
 

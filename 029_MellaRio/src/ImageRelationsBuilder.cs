@@ -43,7 +43,7 @@ internal class ImageRelationsBuilder
             for (int c = 0; c < this.Source.Workbook.GetPictures().Count; c++)
             {
                 DrawingObject shape = this.Source.Workbook.GetPictures().GetItem(c);
-                if (shape.Offset == null || shape.Offset.SecondaryId == null) continue;
+                if (shape.Offset == null || shape.Offset.SheetTitle == null) continue;
 
                 if (shape.Mode() == ShapeKind.Picture)
                 {
@@ -69,13 +69,13 @@ internal class ImageRelationsBuilder
                 index.ImageAlt = this.AddRelation(string.Empty, string.Empty + index.ImageNote);
             }
 
-            if (index.Owner.Offset != null && index.Owner.Offset.SecondaryId != null)
+            if (index.Owner.Offset != null && index.Owner.Offset.SheetTitle != null)
             {
-                index.ImageName = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(index.Owner.Offset.SecondaryId));
+                index.ImageName = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(index.Owner.Offset.SheetTitle));
             }
-            else if (index.Owner.Offset != null && index.Owner.Offset.PrimaryId != null)
+            else if (index.Owner.Offset != null && index.Owner.Offset.Name != null)
             {
-                index.ImageName = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(index.Owner.Offset.PrimaryId));
+                index.ImageName = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(index.Owner.Offset.Name));
             }
             else
             {
@@ -96,13 +96,13 @@ internal class ImageRelationsBuilder
                     conditionalRange.Caption = this.AddRelation(String.Empty, string.Empty + conditionalRange.Detail);
                 }
 
-                if (conditionalRange.Source.Offset != null && conditionalRange.Source.Offset.SecondaryId != null)
+                if (conditionalRange.Source.Offset != null && conditionalRange.Source.Offset.SheetTitle != null)
                 {
-                    conditionalRange.Address = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(conditionalRange.Source.Offset.SecondaryId));
+                    conditionalRange.Address = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(conditionalRange.Source.Offset.SheetTitle));
                 }
-                else if (conditionalRange.Source.Offset != null && conditionalRange.Source.Offset.PrimaryId != null)
+                else if (conditionalRange.Source.Offset != null && conditionalRange.Source.Offset.Name != null)
                 {
-                    conditionalRange.Address = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(conditionalRange.Source.Offset.PrimaryId));
+                    conditionalRange.Address = EnumTextConverter2.ToInvariantString(EnumTextConverter2.ParseTrailingInteger(conditionalRange.Source.Offset.Name));
                 }
                 else
                 {

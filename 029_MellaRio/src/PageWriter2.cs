@@ -160,12 +160,12 @@ internal class PageWriter2 : PacketBase
 		buffer[bufferPos + 3] = 240;
 		Array.Copy(BitConverter.GetBytes(block.Size), 0, buffer, bufferPos + 4, 4);
 		bufferPos += 8;
-		Array.Copy(BitConverter.GetBytes(block.State2.adch), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.State2.SheetIndex), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
 		// The stored count is one more than the number of positions written below.
 		Array.Copy(BitConverter.GetBytes(block.Blocks2.Count + 1), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
-		Array.Copy(BitConverter.GetBytes(block.State2.adci), 0, buffer, bufferPos, 4);
+		Array.Copy(BitConverter.GetBytes(block.State2.FirstRow), 0, buffer, bufferPos, 4);
 		bufferPos += 4;
 		Array.Copy(BitConverter.GetBytes(block.State2.LastRow), 0, buffer, bufferPos, 4);
 		bufferPos += 4;

@@ -40,11 +40,11 @@ internal class PictureShape : DrawingObject
 
             this.Offset = new SheetInfo();
 
-            this.Offset.SheetIndex = source.Offset.SheetIndex;
+            this.Offset.Name = source.Offset.Name;
 
             this.Offset.SheetTitle = source.Offset.SheetTitle;
 
-            this.Offset.SheetPosition = source.Offset.SheetPosition;
+            this.Offset.StartIndex = source.Offset.StartIndex;
 
         }
 

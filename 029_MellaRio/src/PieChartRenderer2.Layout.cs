@@ -179,7 +179,7 @@ internal partial struct PieChartRenderer2
         SampleCollection samples = group.GetSamples();
         for (int i = 0; i < samples.Count; i++)
         {
-            total += Math.Abs(samples.GetSample(i).GetValue());
+            total += Math.Abs(samples.GetSample(i).GetWidthValue());
         }
 
         double centerX = bounds.X + bounds.Width / 2d;
@@ -208,10 +208,10 @@ internal partial struct PieChartRenderer2
             if (total == 0d)
                 share = 0.01;
             else
-                share = Math.Abs(samples.GetSample(index).GetValue()) / total;
+                share = Math.Abs(samples.GetSample(index).GetWidthValue()) / total;
 
             SizeF labelSize = MeasureCell(canvas, view.GetDataSeries(), groupIndex, index, share, fontSize, height, 0d);
-            sweep = ComputeSweepAngle(samples.GetSample(index).GetValue(), total);
+            sweep = ComputeSweepAngle(samples.GetSample(index).GetWidthValue(), total);
             // C# % keeps the sign of the dividend, so the mid angle stays in (-360, 360) and is
             // negative past 12 o'clock going clockwise. The offset tables below are written for
             // that range. Example: rotation 0 and a first slice of 25% give sweep 90, so the mid

@@ -129,7 +129,7 @@ internal partial struct PieChartRenderer2
       SampleCollection samples = group.GetSamples();
       for (int d = 0; d < samples.Count; d++)
       {
-         total += Math.Abs(samples.GetSample(d).GetValue());
+         total += Math.Abs(samples.GetSample(d).GetWidthValue());
       }
 
       // GDI+ angles run clockwise from the x-axis, while angle runs counter-clockwise in the math
@@ -148,7 +148,7 @@ internal partial struct PieChartRenderer2
       for (int w = 0; w < samples.Count; w++)
       {
          ShapeElement shape = samples.GetShape(w);
-         sweep = ComputeSweepAngle(samples.GetSample(w).GetValue(), total);
+         sweep = ComputeSweepAngle(samples.GetSample(w).GetWidthValue(), total);
          GraphicsPath slicePath = new GraphicsPath();
          // A zero-value slice is given a sweep of 0.01 so it still produces a path, a brush area
          // and an outline part.
@@ -195,7 +195,7 @@ internal partial struct PieChartRenderer2
          ShapeElement shape = samples.GetShape(k);
          Pen pen = LineStyleRenderer.CreateDashedPen(shape.CommandQueue());
          try {
-            sweep = ComputeSweepAngle(samples.GetSample(k).GetValue(), total);
+            sweep = ComputeSweepAngle(samples.GetSample(k).GetWidthValue(), total);
             // Only the first slice computes its start point. Each later slice reuses the previous
             // end point, so shared edges meet exactly.
             if (k == 0)
@@ -273,9 +273,9 @@ internal partial struct PieChartRenderer2
          }
          else
          {
-            share = Math.Abs(samples.GetSample(tr).GetValue()) / total;
+            share = Math.Abs(samples.GetSample(tr).GetWidthValue()) / total;
          }
-         sweep = ComputeSweepAngle(samples.GetSample(tr).GetValue(), total);
+         sweep = ComputeSweepAngle(samples.GetSample(tr).GetWidthValue(), total);
          // The slice midpoint is in radians, reduced modulo a full turn. A pulled-out slice pushes
          // its label outward by the same factor.
          double midAngle = (startAngle - sweep / 2d) * Math.PI / 180d % (2 * Math.PI);

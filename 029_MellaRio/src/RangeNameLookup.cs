@@ -136,7 +136,7 @@ internal class RangeNameLookup
 
         }
 
-        if (context.XFTable[name] == null)
+        if (context.IndexTable[name] == null)
 
         {
 
@@ -150,7 +150,7 @@ internal class RangeNameLookup
 
         }
 
-        object index = context.XFTable[name];
+        object index = context.IndexTable[name];
 
         CellFormat7 format = context.Owner.Sheets().Styles().GetFormat((int) index);
 

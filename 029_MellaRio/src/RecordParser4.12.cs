@@ -309,9 +309,9 @@ internal partial class RecordParser4
             {
                 BlockTable table = chunks.Resolver();
                 SheetRange range = table.State2;
-                range.adch = BitConverter.ToInt32(recordData, pos);
+                range.SheetIndex = BitConverter.ToInt32(recordData, pos);
                 int clusterCount = BitConverter.ToInt32(recordData, pos + 4) - 1;
-                range.adci = BitConverter.ToInt32(recordData, pos + 8);
+                range.FirstRow = BitConverter.ToInt32(recordData, pos + 8);
                 range.LastRow = BitConverter.ToInt32(recordData, pos + 12);
                 pos += 16;
                 for (int w = 0; w < clusterCount; w++)

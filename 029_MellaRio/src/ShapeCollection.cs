@@ -1177,8 +1177,8 @@ internal partial class ShapeCollection : CollectionBase
 				copy = AddShape(ShapeKind.Other, 0, 0, 0, 0, 0, 0);
 			}
 			copy.Offset = new SheetInfo();
-			copy.Offset.SheetId = item.Offset.SheetId;
-			copy.Offset.Position = item.Offset.Position;
+			copy.Offset.Path = item.Offset.Path;
+			copy.Offset.Index = item.Offset.Index;
 			copy.Offset.Name = item.Offset.Name;
 		}
 	}

@@ -946,10 +946,10 @@ internal partial class ShapeXmlWriter2
         {
             RowFormat bounds = m_shape.get_Context().aubk();
             ShapeGroup2 group = (ShapeGroup2)m_shape.Tag;
-            x = (int)(bounds.Index() * (group.GroupStyle().Top / 4000d) + 0.5) + group.GroupStyle().aasp;
-            y = (int)(bounds.Level() * (group.GroupStyle().aass / 4000d) + 0.5) + group.GroupStyle().Right;
+            x = (int)(bounds.Index() * (group.GroupStyle().Top / 4000d) + 0.5) + group.GroupStyle().Left;
+            y = (int)(bounds.Level() * (group.GroupStyle().Bottom / 4000d) + 0.5) + group.GroupStyle().Right;
             width = (int)(bounds.Span() * (group.GroupStyle().Top / 4000d) + 0.5);
-            height = (int)(bounds.Count() * (group.GroupStyle().aass / 4000d) + 0.5);
+            height = (int)(bounds.Count() * (group.GroupStyle().Bottom / 4000d) + 0.5);
         }
         else
         {
@@ -990,12 +990,12 @@ internal partial class ShapeXmlWriter2
         {
             Insets2 childBounds = ((ShapeGroup2)m_shape).GroupStyle();
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(childBounds.aasp));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(childBounds.Left));
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(childBounds.Right));
             writer.WriteEndElement();
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(childBounds.Top));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(childBounds.aass));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(childBounds.Bottom));
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

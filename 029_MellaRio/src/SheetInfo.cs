@@ -1,4 +1,4 @@
-internal class SheetInfo
+internal partial class SheetInfo
 {
     internal string Name;
 

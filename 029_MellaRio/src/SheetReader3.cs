@@ -319,7 +319,7 @@ internal partial class SheetReader3
         if (cellStyleName != null)
         {
             segment.label = cellStyleName;
-            object formatIndex = this.context.avwd[cellStyleName];
+            object formatIndex = this.context.IndexTable[cellStyleName];
             if (formatIndex != null)
             {
                 CellFormat7 format = this.context.Owner.adbc().rhv().yqz((int) formatIndex);

@@ -170,7 +170,7 @@ internal class SheetXmlParser
       return;
     }
     int index = 0;
-    context.avwd[(object) context.Label] = (object) 15;
+    context.IndexTable[(object) context.Label] = (object) 15;
     reader.Read();
     while (XmlElementSerializer.ValidateXmlReader(reader))
     {

@@ -6,7 +6,7 @@ internal partial class SheetXmlWriter
 	private void WriteRecordContent(XmlTextWriter xmlWriter)
 	{
 		xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 5), null);
-		if (chartModel.pul().__nd4735e3a265e16eee03f5971())
+		if (chartModel.pul().GetBottom() + chartModel.pul().GetRight() == 0)
 		{
 			chartModel.ptd(false, false);
 			chartModel.pul().SetIsHorizontalAuto(false);

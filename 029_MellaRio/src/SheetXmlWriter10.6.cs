@@ -18,7 +18,7 @@ internal partial class SheetXmlWriter10
 		}
 		if (hasFlag)
 		{
-			string text2 = sheet.pul().__n4e07408562bedb8b60ce05c1();
+			string text2 = sheet.pul().Caption;
 			if (text2 != null)
 			{
 				writer.WriteAttributeString("", "        alt", null, text2);
@@ -75,8 +75,8 @@ internal partial class SheetXmlWriter10
 		{
 			return;
 		}
-		double num = ConvertWidthToPoints(sheet.pul().__n2c624232cdd221771294dfbb());
-		double num2 = ConvertWidthToUnits(sheet.pul().pqa());
+		double num = ConvertWidthToPoints(sheet.pul().GetLeft());
+		double num2 = ConvertWidthToUnits(sheet.pul().GetBottom());
 		double num3 = 0.0;
 		if (offsets[1] != null)
 		{
@@ -98,8 +98,8 @@ internal partial class SheetXmlWriter10
 			num2 = bottomLimit;
 		}
 		writer.WriteAttributeString("", "         viewcoordinate", null, string.Concat(SpreadsheetHelpers.FormatTwoDecimals(SpreadsheetHelpers.InchesToCentimeters(num2)), ""));
-		num = ConvertHeightToPoints(sheet.pul().ppj());
-		num2 = ConvertHeightToUnits(sheet.pul().ppx());
+		num = ConvertHeightToPoints(sheet.pul().GetTop());
+		num2 = ConvertHeightToUnits(sheet.pul().GetRight());
 		num3 = 0.0;
 		if (offsets[2] != null)
 		{

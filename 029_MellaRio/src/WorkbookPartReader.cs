@@ -696,9 +696,9 @@ internal class WorkbookPartReader
                 format.SetMerged(false);
             }
         }
-        if (this.parentName != null && this.context.avwd[this.parentName] != null)
+        if (this.parentName != null && this.context.IndexTable[this.parentName] != null)
         {
-            parentIndex = (int)this.context.avwd[this.parentName];
+            parentIndex = (int)this.context.IndexTable[this.parentName];
             if (parentIndex < this.workbook.rhv().Count)
             {
                 CellFormat7 parent = this.workbook.rhv().yqz(parentIndex);
@@ -773,13 +773,13 @@ internal class WorkbookPartReader
         {
             index = this.workbook.rhv().yrd(format);
         }
-        if (this.context.avwd[this.styleName] == null)
+        if (this.context.IndexTable[this.styleName] == null)
         {
-            this.context.avwd.Add(this.styleName, index);
+            this.context.IndexTable.Add(this.styleName, index);
         }
         else
         {
-            this.context.avwd[this.styleName] = index;
+            this.context.IndexTable[this.styleName] = index;
         }
         this.alternateMode = false;
     }

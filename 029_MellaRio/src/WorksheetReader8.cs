@@ -393,7 +393,7 @@ internal class WorksheetReader8
         IndexedName block = this.segments.FindBlock(this.rowIndex + 1);
         if ((block != null) && (block.Title != null))
         {
-            object index = this.context.avwd[block.Title];
+            object index = this.context.IndexTable[block.Title];
             if (index != null)
             {
                 style = (int) index;
@@ -511,7 +511,7 @@ internal class WorksheetReader8
             int cellStyle = 15;
             if (styleName != null)
             {
-                object index = this.context.avwd[styleName];
+                object index = this.context.IndexTable[styleName];
                 if (index != null)
                 {
                     cellStyle = (int) index;
@@ -653,7 +653,7 @@ internal class WorksheetReader8
         }
         else if (!skipRowStyle)
         {
-            int cellStyle = ((styleName != null) && (this.context.avwd[styleName] != null)) ? ((int) this.context.avwd[styleName]) : 15;
+            int cellStyle = ((styleName != null) && (this.context.IndexTable[styleName] != null)) ? ((int) this.context.IndexTable[styleName]) : 15;
             int[] styles = new int[span];
             bool changed = false;
             for (int i = 0; i < span; i++)

@@ -219,11 +219,11 @@ internal class WorksheetXmlParser
                     target.pul().SetTop((int)this.ToVerticalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(top))));
                 }
                 string right = EnumTextConverter2.GetAttributeValue(element, "x:BackColor");
-                target.pul().__nef2d127de37b942baad06145((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(right) - this.ParseLength(left))));
+                target.pul().SetBottom((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(right) - this.ParseLength(left))));
                 string bottom = EnumTextConverter2.GetAttributeValue(element, "x:ForeColor");
                 target.pul().SetRight((int)this.ToVerticalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(bottom) - this.ParseLength(top))));
                 string verticalAlign = EnumTextConverter2.GetAttributeValue(element, "x:TextVAlign");
-                target.pul().yte(verticalAlign);
+                target.pul().Caption = verticalAlign;
                 if (this.IsNullOrEmpty(styleId))
                 {
                     continue;

@@ -65,7 +65,7 @@ internal class XmlPartWriter2
 					WritePicture(content, writer);
 					break;
 				case ShapeKind.OleObject:
-					if (content.Offset != null && content.Offset.RawXml != null)
+					if (content.Offset != null && content.Offset.Path != null)
 						WriteRawXml(content, writer);
 					else
 						WriteEmbeddedShape(content, writer);
@@ -86,9 +86,9 @@ internal class XmlPartWriter2
 
 	private void WriteRawXml(DrawingObject content, XmlTextWriter writer)
 	{
-		if (content.Offset != null && content.Offset.RawXml != null)
+		if (content.Offset != null && content.Offset.Path != null)
 		{
-			writer.WriteRaw(content.Offset.RawXml);
+			writer.WriteRaw(content.Offset.Path);
 		}
 	}
 
