@@ -51,7 +51,9 @@ internal partial class DocumentPaginator : IDisposable
             return;
         }
 
-        IHasIdentity element = (IHasIdentity)last.Owner();
+        // A split row's finished cell ends the page as an empty rest of its content (a collection slice),
+        // which names no paragraph.
+        IHasIdentity element = last.Owner() as IHasIdentity;
         DocumentObject owner = null;
         if (element is Paragraph)
         {

@@ -304,6 +304,8 @@ internal partial class TableLayoutEngine : LayoutBase
 				qat = -1;
 				LayoutTableRows2();
 				qaw = new LayoutElement(qbs().GetRow(qbt()));
+				// Each row element starts unsplit (the rest of a split row too), so the row can split again.
+				(qaw.skh().GetLayoutInfo() as CellLayoutInfo).SetIsSplit(false);
 				qaw.skf(new RectangleF(LayoutMetrics.hvb().Location, new SizeF()));
 				return true;
 			}

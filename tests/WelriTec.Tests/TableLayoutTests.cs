@@ -129,5 +129,34 @@ namespace WelriTec.Tests
             Assert.Equal(40 * 4 * 2, texts.Count);
             Assert.Equal(texts.Count, new HashSet<string>(texts).Count);
         }
+
+        [Fact]
+        public void RowsTallerThanAPageKeepEveryLine()
+        {
+            // Each row's cells continue over more than two pages, so the row splits again on the
+            // pages it continues on.
+            List<string> texts = LaidOutTexts(LinedTable(2, 120));
+            Assert.Equal(2 * 120 * 2, texts.Count);
+            Assert.Equal(texts.Count, new HashSet<string>(texts).Count);
+
+            // One tall cell beside a one-line cell, then short rows: the short cell's finished
+            // rest ends the pages the tall row continues on.
+            Document doc = new Document();
+            Table table = doc.AddSection().AddTable(true);
+            table.ResetCells(11, 2);
+            for (int line = 0; line < 150; line++)
+            {
+                table.Rows[0].Cells[0].AddParagraph().AppendText("A0." + line);
+            }
+            table.Rows[0].Cells[1].AddParagraph().AppendText("B0");
+            for (int r = 1; r < 11; r++)
+            {
+                table.Rows[r].Cells[0].AddParagraph().AppendText("A" + r);
+                table.Rows[r].Cells[1].AddParagraph().AppendText("B" + r);
+            }
+            texts = LaidOutTexts(doc);
+            Assert.Equal(150 + 1 + 10 * 2, texts.Count);
+            Assert.Equal(texts.Count, new HashSet<string>(texts).Count);
+        }
     }
 }
