@@ -263,6 +263,7 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 
 	}
 
+#if MELLARIO_UNSETTLED_WRITENAMESPACES // the namespaces hook (SparklineSheetWriter.WriteNamespaces) WorksheetXmlWriter5 lacks; nothing calls it
 	protected override void __n5feceb66ffc86f38d952786c(XmlWriter writer) {
 		switch (Version) {
 			case MellaRio.ExcelVersion.Version2013:
@@ -273,6 +274,7 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 
 		WorksheetXmlWriter5.__n5feceb66ffc86f38d952786c(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7), null);
 	}
+#endif
 	#endregion Methods
 
 }

@@ -1078,7 +1078,8 @@ internal interface IStorageCompound
 
 internal interface IDisposeHandle
 {
-    void Release();
+    // Dispose, as NameRangeCollection2 calls it (XlsObject.Dispose serves the implementers).
+    void Dispose();
 }
 
 internal enum HorizontalAlign
