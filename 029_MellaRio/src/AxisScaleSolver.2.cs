@@ -59,10 +59,10 @@ internal partial class AxisScaleSolver
         {
             view.GetDataSeries().isLocked = true;
         }
-        view.GetDataSeries().SetSecondGroups(PartitionGroups(view.GetDataSeries().First()));
-        view.GetDataSeries().SetFirstGroups(PartitionGroups(view.GetDataSeries().Last()));
-        view.GetDataSeries().SetSecondBuckets(AllItemsMatch(view.GetDataSeries().First()));
-        view.GetDataSeries().SetFirstBuckets(AllItemsMatch(view.GetDataSeries().Last()));
+        view.GetDataSeries().SetSecondGroups(ListLevelNodes(view.GetDataSeries().First()));
+        view.GetDataSeries().SetFirstGroups(ListLevelNodes(view.GetDataSeries().Last()));
+        view.GetDataSeries().SetSecondBuckets(SplitByLevel(view.GetDataSeries().First()));
+        view.GetDataSeries().SetFirstBuckets(SplitByLevel(view.GetDataSeries().Last()));
 
         // Only the Y axis flag is tested here. It is set together with the X axis flag above, so
         // this branch runs exactly when the clipping applied.

@@ -27,7 +27,7 @@ internal class CacheWriter
 		CipherHeader cipherHeader = new CipherHeader(worksheet.PrintMode(), workbookContext.rgj());
 		cipherHeader.WriteTo(writer);
 		long start = writer.GetPosition();
-		WriteIndexHeader(writer, sheetWriter.rowOffsets.auvx());
+		WriteIndexHeader(writer, sheetWriter.rowOffsets.Count());
 		WriteTimestamps(writer, start);
 		// A record of type 512 with a 14-byte body, written as zeros here and filled in by
 		// WriteIndexOffsets once the row data exists.
@@ -39,7 +39,7 @@ internal class CacheWriter
 		}
 		// Captured after the 14-byte zero body so the back-patch can step 14 bytes back into it.
 		int indexPosition = (int)writer.GetPosition();
-		sheetWriter.gfp(writer);
+		sheetWriter.Write(writer);
 		WriteIndexOffsets(sheetWriter, writer, start, indexPosition);
 		WriteRecords(writer);
 		// The cells are cleared only after every record that reads them has been written.
@@ -232,7 +232,7 @@ internal class CacheWriter
 		{
 			for (int i = 0; i < worksheet.Formulas().Count; i++)
 			{
-				LabeledValue labeledValue = worksheet.Formulas().ysl(i);
+				LabeledValue labeledValue = worksheet.Formulas()[i];
 				ContinuedStringRecord continuedStringRecord = new ContinuedStringRecord(labeledValue);
 				continuedStringRecord.WriteChunked(writer);
 			}
@@ -441,7 +441,7 @@ internal class CacheWriter
 			for (int i = 0; i < worksheet.PrintSetup.Count; i++)
 			{
 				EntryListPacket entryListPacket = new EntryListPacket();
-				entryListPacket.SerializeEntries(worksheet.PrintSetup.rwo(i));
+				entryListPacket.SerializeEntries(worksheet.PrintSetup[i]);
 				entryListPacket.WriteTo(writer);
 			}
 		}
@@ -450,7 +450,7 @@ internal class CacheWriter
 			EntryCollection2 entries = worksheet.Columns();
 			for (int i = 0; i < entries.Count; i++)
 			{
-				NameDefinition nameDefinition = entries.ahoh(i);
+				NameDefinition nameDefinition = entries[i];
 				StringTableRecord2 stringTableRecord = new StringTableRecord2();
 				stringTableRecord.WriteStringTable(nameDefinition);
 				stringTableRecord.WriteTo(writer);
@@ -565,12 +565,12 @@ internal class CacheWriter
 		writer.Write(sheet.rowOffset);
 		// start + 20 is the first per-row slot, after the 4-byte header and the 16 fixed bytes.
 		writer.SetPosition(start + 20);
-		int count = sheet.rowOffsets.auvx();
+		int count = sheet.rowOffsets.Count();
 		for (int i = 0; i < count; i++)
 		{
 			// Row offsets are kept relative to the index position and are made absolute here; for
 			// example, a relative offset of 40 with indexPosition 300 is stored as 340.
-			writer.Write(sheet.rowOffsets.auwa(i) + indexPosition);
+			writer.Write(sheet.rowOffsets[i] + indexPosition);
 		}
 		writer.SetPosition((long)position);
 	}
@@ -582,7 +582,7 @@ internal class CacheWriter
 		for (int i = 0; i < entries.Count; i++)
 		{
 			AttributeValue attributeValue = entries.ReadEntry(i);
-			rowBitmapRecord.gfr((byte)attributeValue.GetCode());
+			rowBitmapRecord.ClearBit((byte)attributeValue.GetCode());
 		}
 		rowBitmapRecord.WriteTo(writer);
 		if (allocator.IsDeferred)

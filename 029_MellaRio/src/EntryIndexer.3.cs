@@ -201,7 +201,7 @@ internal partial class EntryIndexer : IDisposable {
         }
 
         if (ShapeCollection2.IsAutoShapeType(entry.ValueKind()) && entry.UpperBoundFormula() != null) {
-            item.SetPrecision(entry.Precision);
+            item.DepthPercent(entry.Precision);
             item.ShowDropLines(entry.HasRichValue);
             item.Layout(Formatter.ToFlagKind(entry.RichValue));
             values = entry.UpperBoundFormula().ReadValues(true, HasContent, ref hasArray);
@@ -321,11 +321,11 @@ internal partial class EntryIndexer : IDisposable {
             WriteNodeChildren(entry.Border, item.CategoryLabelsRef());
             WriteNodeChildren(entry.BottomBorder, item.ValueLabelsRef());
         }
-        item.SetFontIndex((int)entry.FontIndex);
+        item.GapWidth((int)entry.FontIndex);
         item.Overlap((int)entry.XfIndex);
-        item.SetNumberFormatIndex((int)entry.NumberFormatIndex);
-        item.SetAutoSizeWidth(entry.AutoSizeWidth);
-        item.HoleSize((int)entry.PrefixIndex);
+        item.Rotation((int)entry.NumberFormatIndex);
+        item.HoleSize(entry.AutoSizeWidth);
+        item.SecondPlotSize((int)entry.PrefixIndex);
         if (!entry.HasMergedRange) {
             item.Transparency((float)entry.IndentLevel);
         }
