@@ -1365,13 +1365,13 @@ internal class CellRange2
 
                         if (cell != null)
                         {
-                           this.worksheet.GetCellAtWithFlag(j + this.Bounds.StartRow, i + this.Bounds.EndRow, false).Reconcile(cell, options.Target);
+                           this.worksheet.GetCellAtWithFlag(j + this.Bounds.StartRow, i + this.Bounds.EndRow, false).Synchronize(cell, options.Target);
                         }
                         else if (!options.IsLocked)
                         {
                            Cell3 target = this.worksheet.GetCellAt(j + this.Bounds.StartRow, i + this.Bounds.EndRow);
                            if (target != null)
-                              target.Reconcile(cell, options.Target);
+                              target.Synchronize(cell, options.Target);
                         }
                      }
                   }
@@ -1381,7 +1381,7 @@ internal class CellRange2
                      {
                         Cell3 target = this.worksheet.GetCellAt(j + this.Bounds.StartRow, i + this.Bounds.EndRow);
                         if (target != null)
-                           target.Reconcile(null, options.Target);
+                           target.Synchronize(null, options.Target);
                      }
                   }
                }
@@ -1446,13 +1446,13 @@ internal class CellRange2
                         {
                            if (snapshot[i][j] != null)
                            {
-                              this.worksheet.GetCellAtWithFlag(i + this.Bounds.StartRow, j + this.Bounds.EndRow, false).Reconcile(snapshot[i][j], options.Target);
+                              this.worksheet.GetCellAtWithFlag(i + this.Bounds.StartRow, j + this.Bounds.EndRow, false).Synchronize(snapshot[i][j], options.Target);
                            }
                            else if (!options.IsLocked)
                            {
                               Cell3 target = this.worksheet.GetCellAt(i + this.Bounds.StartRow, j + this.Bounds.EndRow);
                               if (target != null)
-                                 target.Reconcile(null, options.Target);
+                                 target.Synchronize(null, options.Target);
                            }
                         }
                      }
@@ -1465,7 +1465,7 @@ internal class CellRange2
                            {
                               Cell3 target = targetRow.FindAt(j + this.Bounds.EndRow);
                               if (target != null)
-                                 target.Reconcile(null, options.Target);
+                                 target.Synchronize(null, options.Target);
                            }
                         }
                      }
@@ -1485,13 +1485,13 @@ internal class CellRange2
 
                            if (cell != null)
                            {
-                              this.worksheet.GetCellAtWithFlag(i + this.Bounds.StartRow, j + this.Bounds.EndRow, false).Reconcile(cell, options.Target);
+                              this.worksheet.GetCellAtWithFlag(i + this.Bounds.StartRow, j + this.Bounds.EndRow, false).Synchronize(cell, options.Target);
                            }
                            else if (!options.IsLocked)
                            {
                               Cell3 target = this.worksheet.GetCellAt(i + this.Bounds.StartRow, j + this.Bounds.EndRow);
                               if (target != null)
-                                 target.Reconcile(cell, options.Target);
+                                 target.Synchronize(cell, options.Target);
                            }
                         }
                      }
@@ -1504,7 +1504,7 @@ internal class CellRange2
                            {
                               Cell3 target = targetRow.FindAt(j + this.Bounds.EndRow);
                               if (target != null)
-                                 target.Reconcile(null, options.Target);
+                                 target.Synchronize(null, options.Target);
                            }
                         }
                      }

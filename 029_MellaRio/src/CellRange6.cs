@@ -689,16 +689,16 @@ internal partial class CellRange6
 
     private void MoveColumnFormat(int from, int to)
     {
-        int index = m_sheet.FormatTable().IndexOf(from);
+        int index = m_sheet.FormatTable().BinarySearchIndex(from);
         if (index != -1)
         {
-            AttributeValue source = m_sheet.FormatTable().ItemAt(index);
+            AttributeValue source = m_sheet.FormatTable().GetEntry(index);
             m_sheet.FormatTable().RemoveAt(index);
-            AttributeValue target = m_sheet.FormatTable().GetOrAdd(to);
+            AttributeValue target = m_sheet.FormatTable().GetOrAddEntry(to);
             target.CopyFrom(source);
             return;
         }
-        index = m_sheet.FormatTable().IndexOf(to);
+        index = m_sheet.FormatTable().BinarySearchIndex(to);
         if (index != -1)
         {
             m_sheet.FormatTable().RemoveAt(index);
@@ -880,7 +880,7 @@ internal partial class CellRange6
             entry.Body.Column = entry.Width + offsetY;
         }
 
-        m_sheet.Notifier().Move(range, rows, columns, firstX, firstY);
+        m_sheet.Notifier().MoveRangeTo(range, rows, columns, firstX, firstY);
         range = default(RangeBounds);
         range.FirstX = firstX;
         range.FirstY = firstY;
@@ -1050,7 +1050,7 @@ internal partial class CellRange6
     {
         for (int column = to.FirstY; column < to.FirstY + columns; column++)
         {
-            int index = m_sheet.FormatTable().IndexOf(column);
+            int index = m_sheet.FormatTable().BinarySearchIndex(column);
             if (index != -1)
             {
                 m_sheet.FormatTable().RemoveAt(index);
@@ -1058,11 +1058,11 @@ internal partial class CellRange6
         }
         for (int column = from.FirstY; column <= from.LastY; column++)
         {
-            int index = source.m_sheet.FormatTable().IndexOf(column);
+            int index = source.m_sheet.FormatTable().BinarySearchIndex(column);
             if (index != -1)
             {
-                AttributeValue value = source.m_sheet.FormatTable().ItemAt(index);
-                AttributeValue copy = m_sheet.FormatTable().GetOrAdd(value.GetCode() + to.FirstY - from.FirstY);
+                AttributeValue value = source.m_sheet.FormatTable().GetEntry(index);
+                AttributeValue copy = m_sheet.FormatTable().GetOrAddEntry(value.GetCode() + to.FirstY - from.FirstY);
                 copy.CopyFrom(value);
             }
         }
@@ -1148,7 +1148,7 @@ internal partial class CellRange6
         CopyMergedCells(source, false);
         if (source.m_sheet.Document().Subtotals2().Count != 0)
         {
-            m_sheet.Document().Subtotals2().CopyRange(source.m_sheet.Document().Subtotals2(), source.range, range, options, false);
+            m_sheet.Document().Subtotals2().ShiftRegions(source.m_sheet.Document().Subtotals2(), source.range, range, options, false);
         }
     }
 
@@ -1196,7 +1196,7 @@ internal partial class CellRange6
         // Remove merged areas lying inside the target
         for (int i = 0; i < m_sheet.Notifier().Count; i++)
         {
-            RangeBounds merged = m_sheet.Notifier().ItemAt(i);
+            RangeBounds merged = m_sheet.Notifier()[i];
             if (merged.FirstX >= target.FirstX && merged.LastX <= target.LastX &&
                 merged.FirstY >= target.FirstY && merged.LastY <= target.LastY)
             {
@@ -1208,7 +1208,7 @@ internal partial class CellRange6
         int count = source.m_sheet.Notifier().Count;
         for (int i = 0; i < count; i++)
         {
-            RangeBounds merged = source.m_sheet.Notifier().ItemAt(i);
+            RangeBounds merged = source.m_sheet.Notifier()[i];
             if (merged.FirstX < origin.FirstX || merged.LastX > origin.LastX ||
                 merged.FirstY < origin.FirstY || merged.LastY > origin.LastY)
             {
@@ -1311,7 +1311,7 @@ internal partial class CellRange6
             case MergeState.AllExceptBorders:
             case MergeState.Formats:
                 CopyMergedCells(source, state.Visible);
-                m_sheet.Document().Subtotals2().CopyRange(source.m_sheet.Document().Subtotals2(), source.Bounds, this.Bounds, options, state.Visible);
+                m_sheet.Document().Subtotals2().ShiftRegions(source.m_sheet.Document().Subtotals2(), source.Bounds, this.Bounds, options, state.Visible);
                 break;
         }
 
@@ -1320,7 +1320,7 @@ internal partial class CellRange6
             case MergeState.All:
             case MergeState.AllExceptBorders:
             case MergeState.Comments:
-                m_sheet.Document().Rows().CopyRange(source, this, state.Visible);
+                m_sheet.Document().Rows().CopyRangeTo(source, this, state.Visible);
                 break;
         }
 
@@ -1329,7 +1329,7 @@ internal partial class CellRange6
             case MergeState.All:
             case MergeState.AllExceptBorders:
             case MergeState.Validation:
-                m_sheet.Document().Rows2().CopyRange(source.m_sheet.Document().Rows2(), source.Bounds, this.Bounds, options, state.Visible);
+                m_sheet.Document().Rows2().Relocate(source.m_sheet.Document().Rows2(), source.Bounds, this.Bounds, options, state.Visible);
                 break;
         }
 
@@ -1427,7 +1427,7 @@ internal partial class CellRange6
                     }
                     else
                     {
-                        Cell copy = new Cell(cell.Row(), (short)cell.Column, source.m_sheet);
+                        Cell copy = new Cell(cell.Row(), (short)cell.Column(), source.m_sheet);
                         copy.Merge(cell);
                         snapshot[row][column] = copy;
                     }
@@ -1646,7 +1646,7 @@ internal partial class CellRange6
             RemoveMergedOverlapping(to);
         }
 
-        m_sheet.Document().Rows().CopyRange(source, this, false);
+        m_sheet.Document().Rows().CopyRangeTo(source, this, false);
         m_name = source.m_name;
         CopyMergedCells(source, false);
         if (source.m_sheet.Document().Workbook().Count != 0)
@@ -1659,11 +1659,11 @@ internal partial class CellRange6
         }
         if (source.m_sheet.Document().Rows2().Count != 0)
         {
-            m_sheet.Document().Rows2().CopyRange(source.m_sheet.Document().Rows2(), source.range, range, options, false);
+            m_sheet.Document().Rows2().Relocate(source.m_sheet.Document().Rows2(), source.range, range, options, false);
         }
         if (source.m_sheet.Document().Subtotals2().Count != 0)
         {
-            m_sheet.Document().Subtotals2().CopyRange(source.m_sheet.Document().Subtotals2(), source.range, range, options, false);
+            m_sheet.Document().Subtotals2().ShiftRegions(source.m_sheet.Document().Subtotals2(), source.range, range, options, false);
         }
     }
 

@@ -347,7 +347,7 @@ internal class SheetContext2
 			rangeReference = null;
 			return;
 		}
-		Worksheet2 sheet = records.Owner().Workbook().GetOwner();
+		Worksheet2 sheet = records.Owner.Workbook().GetOwner();
 		CellRangeReference reference = new CellRangeReference(sheet);
 		reference.ParseReference(value);
 		reference.ApplyFormula();
@@ -444,7 +444,7 @@ internal class SheetContext2
 		defaultLayout = other.defaultLayout;
 		for (int i = 0; i < other.records.Count; i++)
 		{
-			DrawingShape source = other.records.mge(i);
+			DrawingShape source = other.records[i];
 			DrawingShape shape = new DrawingShape(records);
 			records.Add(shape);
 			shape.CopyFrom(source, bag);

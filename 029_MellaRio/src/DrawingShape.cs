@@ -51,7 +51,7 @@ internal class DrawingShape
         set
         {
             Worksheet2 sheet;
-            sheet = owner.Owner.Workbook.rjb();
+            sheet = owner.Owner.Workbook().GetOwner();
             reference = new CellRangeReference(sheet);
             reference.ParseReference(value);
             reference.ApplyFormula();
@@ -105,7 +105,7 @@ internal class DrawingShape
             settings = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
         }
 
-        sheet = owner.Owner.Workbook.rjb();
+        sheet = owner.Owner.Workbook().GetOwner();
         columnPixels = sheet.Context().GetColumnWidth2((int)left);
         rowPixels = sheet.Context().GetWidthInPixels(top);
         return ImageExporter2.CreateBitmap(settings, this.owner.Owner, this, columnPixels, rowPixels);
@@ -122,7 +122,7 @@ internal class DrawingShape
             settings = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
         }
 
-        sheet = owner.Owner.Workbook.rjb();
+        sheet = owner.Owner.Workbook().GetOwner();
         columnPixels = sheet.Context().GetColumnWidth2((int)left);
         rowPixels = sheet.Context().GetWidthInPixels(top);
 
@@ -140,7 +140,7 @@ internal class DrawingShape
             settings = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
         }
 
-        sheet = owner.Owner.Workbook.rjb();
+        sheet = owner.Owner.Workbook().GetOwner();
         columnPixels = sheet.Context().GetColumnWidth2((int)left);
         rowPixels = sheet.Context().GetWidthInPixels(top);
 

@@ -172,13 +172,13 @@ internal partial class ImageRenderer : CanvasTarget
 		{
 			SheetContext2 context = Book.Conditions()[index];
 			RangeCollection3 shapes = context.GetRecords();
-			if (shapes.Context().RowCount() != Book.RowCount())
+			if (shapes.Context.RowCount() != Book.RowCount())
 			{
 				continue;
 			}
 			for (int shapeIndex = 0; shapeIndex < shapes.Count; shapeIndex++)
 			{
-				DrawingShape shape = shapes.mge(shapeIndex);
+				DrawingShape shape = shapes[shapeIndex];
 				if (shape.Top < range.StartRow || shape.Top > range.EndRow || shape.Left < range.StartCol || shape.Left > range.EndCol)
 				{
 					continue;

@@ -112,7 +112,7 @@ internal class RangeCollection3 : CollectionBase
 	{
 		get
 		{
-			return owner.Workbook.Worksheet;
+			return owner.Workbook().GetOwner();
 		}
 	}
 
@@ -120,8 +120,8 @@ internal class RangeCollection3 : CollectionBase
 	{
 		get
 		{
-			return owner.Workbook.Worksheet.Document
-				.Context;
+			return owner.Workbook().GetOwner().Document()
+				.Sheets();
 		}
 	}
 

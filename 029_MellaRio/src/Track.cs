@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 /// Represents a row of cells in a spreadsheet worksheet.
 /// </summary>
 [DefaultMember("Item")]
-internal class Track
+internal partial class Track
 {
     /// <summary>
     /// 983296 is 15 &lt;&lt; 16, so a new row's style index reads back as 15 from Velocity(), with

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
+#if MELLARIO_EXTERNSHEETS_REPEAT // the extern-sheet list of CellAddress: a repeat of SheetReferenceTable (what GetExternSheets returns); it shares its name with the drawing-shape list RangeCollection3.cs that the callers use
 internal class RangeCollection3:CollectionBase{
 internal void SortByFirstValue(int sheetIndex){
 int index,insertAt;CellAddress range;
@@ -248,6 +249,7 @@ return range.RowIndex;
 return -1;
 }
 }
+#endif
 internal partial class	NamedValue{string label;Object value;public string GetLabel(){return label;}public void SetLabel(string text){label=text;}public string GetValue(){return value.ToString();}public void SetValue(string text){value=text;}public string GetDisplay(){return value.ToString();}public void SetDisplay(string text){value=text;}}
 internal class DefinedName2
 {
