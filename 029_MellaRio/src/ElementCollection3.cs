@@ -196,6 +196,7 @@ internal partial class ElementCollection3 : System.Collections.CollectionBase {
 
 
 
+#if MELLARIO_LAYOUTITEM_SPOKED // SpokedShape: a LayoutItem preset renderer (ShapeRenderer3.2 base) that nothing built names or constructs
 internal class SpokedShape : ShapeRenderer3 {
 
     internal SpokedShape(Canvas context, float x, float y, LayoutItem item):base (context,x,y,item)
@@ -295,3 +296,4 @@ internal class SpokedShape : ShapeRenderer3 {
 	}
 
 }
+#endif

@@ -542,6 +542,7 @@ internal class TrapezoidShape : ShapeRenderer3
 	}
 }
 #endif
+#if MELLARIO_LAYOUTITEM_BATTERY // BatteryShape: a LayoutItem preset renderer (ShapeRenderer3.2 base) that nothing built names or constructs
 internal class BatteryShape : ShapeRenderer3
 {
 	internal BatteryShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3)
@@ -614,3 +615,4 @@ internal class BatteryShape : ShapeRenderer3
 		base.RenderContent();
 	}
 }
+#endif

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Draws a block arc whose geometry is defined in a 21600 by 21600 coordinate space. It is driven
 /// by two adjustment values, the start angle and the thickness.
 /// </summary>
-internal partial class ShapeRenderer3 : ShapeRenderer4
+internal class ShapeRenderer3 : ShapeRenderer4
 {
     /// <summary>
     /// The int minimum is passed for both optional geometry limits. Vertex entries near
@@ -91,12 +91,12 @@ internal partial class ShapeRenderer3 : ShapeRenderer4
         }
         PathGeometry2 geometry = new PathGeometry2(ShapeRenderer3.Vertices, ShapeRenderer3.Segments, ShapeRenderer3.Guides, this.adjustValues, (PointPair[])null, 21600, 21600, UnsetValue, UnsetValue, ShapeRenderer3.TextRectangles);
         // A missing fill color is replaced with white before the renderer reads it.
-        if (this.Shape.getSelectionHandler().isEmpty())
+        if (this.Shape.getSelectionHandler().HasFill())
         {
-            this.Shape.getSelectionHandler().setColor(Color.White);
+            this.Shape.getSelectionHandler().OutlineColor = Color.White;
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BlockArc, x, y, width, height, this.Shape.getStroke().getColor(), this.Shape.getStroke().getWeight(), this.Shape.getSelectionHandler().getColor(), geometry);
-        renderer.SetAngle((float)this.Shape.getAngle());
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BlockArc, x, y, width, height, this.Shape.arxi().avif(), this.Shape.arxi().avij(), this.Shape.getSelectionHandler().OutlineColor, geometry);
+        renderer.Rotation = (float)this.Shape.getAngle();
         renderer.Draw(this.Canvas, this.Shape, r);
     }
 

@@ -6,6 +6,7 @@ using System.Drawing;
 
 internal partial class ElementStyle2
 {
+#if MELLARIO_LAYOUTITEM // LayoutItem is out: nothing built constructs it
     // The shape item whose fill this is, when the settings belong to a LayoutItem rather than a ShapeStyle5.
     private LayoutItem owner;
 
@@ -19,6 +20,7 @@ internal partial class ElementStyle2
     {
         return owner;
     }
+#endif
 
     internal bool IsNone()
     {

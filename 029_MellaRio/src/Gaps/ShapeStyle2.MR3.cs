@@ -8,10 +8,12 @@ global using PaintSource = global::ArrowHead;
 
 internal partial class ShapeStyle2
 {
+#if MELLARIO_SHAPENODE // ShapeNode is out: nothing built constructs it
     // A node's border has no ShapeStyle5 owner (the owner is only kept, never read).
     internal ShapeStyle2(ShapeNode node) : this((ShapeStyle5)null)
     {
     }
+#endif
 
     internal bool afuo() => IsNone();
 
@@ -39,9 +41,11 @@ internal partial class ShapeStyle2
     internal void SetEndCap(ArrowHead value) => Highlight(value);
 }
 
+#if MELLARIO_SHAPENODE // ShapeNode is out: nothing built constructs it
 internal partial class ShapeNode
 {
     internal ShapeStyle2 apvf() => Border;
 
     internal ShapeStyle2 GetLine() => Border;
 }
+#endif

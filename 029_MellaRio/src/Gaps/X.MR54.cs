@@ -1,9 +1,11 @@
 // Written from its callers (MR54): the ElementStyle2 fill settings of a ShapeNode (as for its twins LayoutItem and ShapeStyle5) and ShapeNode's drawing-object kind.
 internal partial class ElementStyle2
 {
+#if MELLARIO_SHAPENODE // ShapeNode is out: nothing built constructs it
     internal ElementStyle2(ShapeNode node) : this((ShapeStyle5)null)
     {
     }
+#endif
 }
 
 // The drawing-object kind of a ShapeNode (ShapeNode.Kind), under the names ShapeNode.Draw and ComputeBounds switch on.
