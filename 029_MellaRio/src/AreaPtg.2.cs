@@ -540,7 +540,7 @@ internal class AreaPtg : Ptg, FormulaHolder, IFormulaCopyable
         return FormulaUtil.CreatePtg(token, new object[] { this });
     }
 
-    public Ptg ConvertTo3dPtg(int sheetIndex)
+    public Ptg ConvertTo3D(int sheetIndex)
     {
         Ptg ptg = new Area3DPtg(sheetIndex, FirstRow, FirstColumn, LastRow, LastColumn, FirstFlags, LastFlags);
         if (TokenCode == FormulaToken.tArea3d1

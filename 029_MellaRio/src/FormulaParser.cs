@@ -46,7 +46,7 @@ internal partial class FormulaParser
 
     public void AppendCharacter(char first, char second)
     {
-        tokenizer.AppendCharacter(first);
+        tokenizer.ListSeparator = first;
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ internal partial class FormulaParser
             throw new ArgumentException(RecordTableEnumerator.b("", 15));
         }
 
-        CultureInfo culture = workbook.AppImplementation.GetCulture();
+        CultureInfo culture = workbook.AppImplementation.GetFileCultureInfo();
         if (culture == null)
         {
             tokenizer.NumberFormat = System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat;
@@ -336,7 +336,7 @@ internal partial class FormulaParser
     {
         Ptg ptg = null;
         AttrToken spaces = null;
-        CultureInfo culture = workbook.AppImplementation.GetCulture();
+        CultureInfo culture = workbook.AppImplementation.GetFileCultureInfo();
         bool readNext;
 
         do
@@ -465,7 +465,7 @@ internal partial class FormulaParser
                         }
 
                         int index = FormulaUtil.ResolveArgumentCount(typeof(ArrayPtg), 1, depths, argumentIndex, options);
-                        FormulaToken code = ArrayPtg.IndexToToken(index);
+                        FormulaToken code = ArrayPtg.CalculateSeria(index);
                         ptg = ParseArray(code, parameters);
                         tokenizer.ReadToken();
                         break;
@@ -612,10 +612,10 @@ internal partial class FormulaParser
         externName.Record.SetOptions((ushort)DdeNameOptions);
 
         int tokenIndex = FormulaUtil.ResolveArgumentCount(typeof(ArrayPtg), 1, depths, argumentIndex, options);
-        FormulaToken code = NameReferencePtg.IndexToToken(tokenIndex);
+        FormulaToken code = NameReferencePtg.GetTokenCode(tokenIndex);
         NameReferencePtg namePtg = (NameReferencePtg)FormulaUtil.CreatePtg(code);
         namePtg.NameIndex = (ushort)(nameIndex + 1);
-        namePtg.ExternSheetIndex = (ushort)bookIndex;
+        namePtg.Identifier = (ushort)bookIndex;
         return namePtg;
     }
 
@@ -973,7 +973,7 @@ internal partial class FormulaParser
 
         if (workbook.FormulaUtil.ParseCellRange(reference, isR1C1, out row, out column, out lastRow, out lastColumn))
         {
-            code = AreaPtg.ToFormulaToken(FormulaUtil.ResolveArgumentCount(typeof(AreaPtg), 0, depths, argumentIndex, options));
+            code = AreaPtg.TokenFromAreaIndex(FormulaUtil.ResolveArgumentCount(typeof(AreaPtg), 0, depths, argumentIndex, options));
             ptg = FormulaUtil.CreatePtg(code, cellRow, cellColumn, row, column, lastRow, lastColumn, isR1C1, book);
         }
         else if (FormulaUtil.IsCell(reference, isR1C1, out row, out column))
@@ -988,12 +988,12 @@ internal partial class FormulaParser
             if (!isAbsolute && depths != null && depths.ContainsKey(typeof(RelativeReferenceToken)))
             {
                 index = FormulaUtil.ResolveArgumentCount(typeof(RelativeReferenceToken), 0, depths, argumentIndex, options) + 1;
-                code = RelativeReferenceToken.IndexToToken(index);
+                code = RelativeReferenceToken.ConvertToken(index);
             }
             else
             {
                 index = FormulaUtil.ResolveArgumentCount(typeof(RelativeRefPtg), 0, depths, argumentIndex, options);
-                code = RelativeRefPtg.IndexToToken(index);
+                code = RelativeRefPtg.GetPtgType(index);
             }
 
             ptg = FormulaUtil.CreatePtg(code, cellRow, cellColumn, row, column, isR1C1);
@@ -1002,12 +1002,12 @@ internal partial class FormulaParser
             {
                 if (tokens.Count == 0)
                 {
-                    baseColumn = CellReferenceHelper.GetColumnIndex(column) - 1;
+                    baseColumn = CellKeyHelper.GetColumn(column) - 1;
                     baseRow = int.Parse(row) - 1;
                 }
 
                 RelativeRefPtg relative = ptg as RelativeRefPtg;
-                if (relative.RowRelative)
+                if (relative.IsRowRelative)
                 {
                     relative.Row = Math.Abs(relative.Row - baseRow);
                 }
@@ -1168,7 +1168,7 @@ internal partial class FormulaParser
 
         if (sheetReference >= 0)
         {
-            FormulaToken code = NameReferencePtg.IndexToToken(
+            FormulaToken code = NameReferencePtg.GetTokenCode(
                 FormulaUtil.ResolveArgumentCount(typeof(NameReferencePtg), 0, depths, argumentIndex, options));
             ptg = FormulaUtil.CreatePtg(code, new object[] { sheetReference, nameIndex });
         }
@@ -1270,7 +1270,7 @@ internal partial class FormulaParser
         else
         {
             int index = FormulaUtil.ResolveArgumentCount(typeof(FunctionVarToken), 0, depths, argumentIndex, options);
-            FormulaToken code = FunctionVarToken.IndexToToken(index);
+            FormulaToken code = FunctionVarToken.FromIndex(index);
             functionToken = (FunctionToken)FormulaUtil.CreatePtg(code, function);
             functionToken.SetParamCount((byte)(offsets.Count - 1));
         }
@@ -1344,7 +1344,7 @@ internal partial class FormulaParser
         }
 
         int index = FormulaUtil.ResolveArgumentCount(typeof(FunctionVarToken), 1, depths, argumentIndex, options);
-        FormulaToken code = FunctionVarToken.IndexToToken(index);
+        FormulaToken code = FunctionVarToken.FromIndex(index);
         FunctionToken function = (FunctionToken)FormulaUtil.CreatePtg(code, ExcelFunction.IF);
         function.SetParamCount((byte)(offsets.Count - 1));
         return function;
@@ -1389,7 +1389,7 @@ internal partial class FormulaParser
 
         List<int> offsets = ParseArguments(options, depths, parameters, ExcelFunction.CustomFunction);
         int index = FormulaUtil.ResolveArgumentCount(typeof(FunctionVarToken), 1, depths, argumentIndex, options);
-        FormulaToken code = FunctionVarToken.IndexToToken(index);
+        FormulaToken code = FunctionVarToken.FromIndex(index);
         FunctionVarToken function = (FunctionVarToken)FormulaUtil.CreatePtg(code, ExcelFunction.CustomFunction);
         function.SetParamCount((byte)offsets.Count);
         return function;
@@ -1418,9 +1418,9 @@ internal partial class FormulaParser
         ExcelFunction function)
     {
         Dictionary<Type, DepthAttribute> argumentDepths = null;
-        lock (FormulaUtil.FunctionArgumentDepths)
+        lock (FormulaUtil.bayi)
         {
-            argumentDepths = FormulaUtil.FunctionArgumentDepths[function];
+            argumentDepths = FormulaUtil.bayi[function];
         }
 
         ParseFormulaOptions argumentOptions = options;
@@ -1436,7 +1436,7 @@ internal partial class FormulaParser
 
         argumentOptions |= ParseFormulaOptions.ParseOperand;
 
-        if (FormulaUtil.IndexOf(FormulaUtil.VolatileFunctions, function) != -1)
+        if (FormulaUtil.IndexOf(FormulaUtil.bayo, function) != -1)
         {
             tokens.Add(FormulaUtil.CreatePtg(FormulaToken.tAttr, (ushort)1, (ushort)0));
         }
@@ -1515,11 +1515,11 @@ internal partial class FormulaParser
                 codeIndex = FormulaUtil.ResolveArgumentCount(typeof(RefErrorPtg), 1, depths, argumentIndex, options);
                 if (sheet != null)
                 {
-                    code = RefErrorPtg.IndexToToken(codeIndex);
+                    code = RefErrorPtg.GetErrorToken(codeIndex);
                 }
                 else
                 {
-                    code = ReferenceError3dToken.IndexToToken(codeIndex);
+                    code = ReferenceError3dToken.ConvertToken(codeIndex);
                 }
 
                 ptg = FormulaUtil.CreatePtg(code);
@@ -1534,7 +1534,7 @@ internal partial class FormulaParser
             ExternalReferencePtg externalReference = ptg as ExternalReferencePtg;
             if (externalReference != null)
             {
-                externalReference.ReferenceIndex = 65535;
+                externalReference.Identifier = 65535;
             }
         }
         else
@@ -1543,9 +1543,9 @@ internal partial class FormulaParser
             text = text.Trim('\'');
             int sheetIndex = workbook.AddSheetReference(text);
             codeIndex = FormulaUtil.ResolveArgumentCount(typeof(ReferenceError3dToken), 1, depths, argumentIndex, options);
-            code = ReferenceError3dToken.IndexToToken(codeIndex);
+            code = ReferenceError3dToken.ConvertToken(codeIndex);
             ptg = FormulaUtil.CreatePtg(code);
-            ((Reference3dToken)ptg).ReferenceIndex = (ushort)sheetIndex;
+            ((Reference3dToken)ptg).Identifier = (ushort)sheetIndex;
         }
 
         return ptg;

@@ -18,6 +18,10 @@ internal class ParenthesesToken : UnaryOperatorToken
     }
 
 
+    public ParenthesesToken()
+    {
+    }
+
     public ParenthesesToken(DataProvider provider, int position, ExcelVersion version)
         : base(provider, position, version)
     {

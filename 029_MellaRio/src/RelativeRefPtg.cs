@@ -438,7 +438,7 @@ class RelativeRefPtg : Ptg, FormulaHolder, IFormulaCopyable
         return res;
     }
 
-    public Ptg CreateSimplePtg(int sheetIndex)
+    public Ptg ConvertTo3D(int sheetIndex)
     {
         int ptgType = GetPtgType(TokenCode);
 

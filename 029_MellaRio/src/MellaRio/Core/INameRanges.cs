@@ -18,6 +18,7 @@ namespace MellaRio.Core
         INamedRange Add(INamedRange namedRange);
         INamedRange Add(string name);
         bool Contains(string name);
+        INamedRange GetByName(string name);
         int Count { get; }
         IWorksheet ParentWorksheet { get; }
     }

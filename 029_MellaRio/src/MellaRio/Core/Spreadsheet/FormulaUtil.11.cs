@@ -24,7 +24,7 @@ namespace MellaRio.Core.Spreadsheet
         internal FormulaParser Parser;
 
         // Function tables: argument info, names both ways and fixed argument counts by function.
-        private static Dictionary<ExcelFunction, Dictionary<Type, ParseFunctionInfo>> bayi = new Dictionary<ExcelFunction, Dictionary<Type, ParseFunctionInfo>>();
+        internal static Dictionary<ExcelFunction, Dictionary<Type, ParseFunctionInfo>> bayi = new Dictionary<ExcelFunction, Dictionary<Type, ParseFunctionInfo>>();
         internal static Dictionary<ExcelFunction, string> FunctionIdToAlias = new Dictionary<ExcelFunction, string>();
         internal static Dictionary<string, ExcelFunction> FunctionAliasToId = new Dictionary<string, ExcelFunction>();
         internal static Dictionary<ExcelFunction, int> FunctionIdToParamCount = new Dictionary<ExcelFunction, int>();
@@ -58,7 +58,7 @@ namespace MellaRio.Core.Spreadsheet
         }
 
         // Volatile functions: the parser puts a tAttrVolatile before them (BIFF8 formula tokens).
-        private static readonly ExcelFunction[] bayo = new ExcelFunction[]
+        internal static readonly ExcelFunction[] bayo = new ExcelFunction[]
         {
             ExcelFunction.RAND, ExcelFunction.NOW, ExcelFunction.OFFSET, ExcelFunction.CELL, ExcelFunction.INDIRECT,
             ExcelFunction.TODAY, ExcelFunction.INFO, ExcelFunction.RANDBETWEEN

@@ -121,7 +121,7 @@ namespace MellaRio.Core.Spreadsheet
 
             ParseParameters parameters = new ParseParameters(sheet, dic, useR1C1Format, iRow, iColumn, this, bayu);
             Parser.ParseFormula(strFormula, null, 0, options, parameters);
-            return Parser.Ptgs().ToArray();
+            return Parser.Ptgs.ToArray();
         }
 
         internal Ptg[] ParseFormulaWithOptions(string strFormula, IWorksheet sheet,
@@ -131,7 +131,7 @@ namespace MellaRio.Core.Spreadsheet
             bool useR1C1Format = ((options & ParseFormulaOptions.UseR1C1) != 0);
             ParseParameters parameters = new ParseParameters(sheet, dic, useR1C1Format, iRow, iColumn, this, bayu);
             Parser.ParseFormula(strFormula, functionInfos, level, options, parameters);
-            return Parser.Ptgs().ToArray();
+            return Parser.Ptgs.ToArray();
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace MellaRio.Core.Spreadsheet
             BuildOperatorTables();
 
             Parser = new FormulaParser(bayu);
-            Parser.NumberFormat(nf);
+            Parser.NumberFormat = nf;
             bayt = nf;
             SetSeparators(parametersSeparator, alternativeSeparator);
         }

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Security;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-    public class XlsExternBookCollection : CollectionExtended<XlsExternWorkbook>, ICloneParent
+    public partial class XlsExternBookCollection : CollectionExtended<XlsExternWorkbook>, ICloneParent
     {
         // CRN, the cached cells of an external sheet (XCT, ExternCount, comes before them).
         private const TBIFFRecord CachedCells = (TBIFFRecord)0x005A;
