@@ -287,8 +287,8 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
 
-        item.SetIsWrapped(entry.IsWrapped);
-        item.IsHidden(entry.IsHidden);
+        item.IsSmooth(entry.IsWrapped);
+        item.IsInvertedFlag(entry.IsHidden);
         if (entry.PeekMergeRegion() != null) {
             WriteDrawingObject(entry.MergeRegion(), item.Stream(), entry.ValueKind());
             if (!hasCustomPoints) {
@@ -297,26 +297,26 @@ internal partial class EntryIndexer : IDisposable {
                 }
             }
         }
-        if (entry.PeekLineFormat() != null) {
-            WriteCellFormat(entry.LineFormat(), item.LineFormatRef());
+        if (entry.PeekPrimaryFormulaSettings() != null) {
+            WriteCellFormat(entry.PrimaryFormulaSettings, item.FillFormatRef());
         }
-        if (entry.PeekFillFormat() != null) {
-            WriteFill(entry.FillFormat(), item.FillFormatRef());
+        if (entry.PeekSecondaryFormulaSettings() != null) {
+            WriteCellFormat(entry.SecondaryFormulaSettings, item.BorderFormatRef());
         }
         item.SetIsFilled(entry.IsFilled);
-        item.SetIsVerticalText(entry.IsVerticalText);
+        item.IsHidden(entry.IsVerticalText);
         if (entry.IsVerticalText) {
-            WriteRunProperties(entry.ProtectionValue, item.ProtectionRef());
+            WriteBorder(entry.ProtectionValue, item.LineFormatRef());
         }
         item.IsExploded(entry.IsShrinkToFit);
         if (entry.IsShrinkToFit) {
-            WriteGroupStyle(entry.IndentValue, item.IndentRef());
+            WriteBorder(entry.IndentValue, item.LabelFormatRef());
         }
-        item.SetHasSpill(entry.HasSpill);
+        item.IsEnabled(entry.HasSpill);
         if (entry.HasSpill) {
             WriteBorder(entry.SourceValue, item.AreaFormatRef());
         }
-        item.SetIsProtected(entry.IsProtected);
+        item.IsPlotOrderFixed(entry.IsProtected);
         if (entry.IsProtected) {
             WriteNodeChildren(entry.Border, item.CategoryLabelsRef());
             WriteNodeChildren(entry.BottomBorder, item.ValueLabelsRef());
@@ -336,12 +336,12 @@ internal partial class EntryIndexer : IDisposable {
             item.MarkerShape(Formatter.ToFormatKind(entry.DataValue));
             item.BubbleSize(entry.NumericValue);
         }
-        item.SetIsRotated(entry.IsRotated);
+        item.ShowLeaderLines(entry.IsRotated);
         if (entry.IsRotated) {
             WriteBorder(entry.RotationValue, item.SurfaceFormatRef());
         }
-        item.SetRowIndex(entry.RowIndex);
-        item.SetSelfIndex(entry.IndexOfSelf);
+        item.Order(entry.RowIndex);
+        item.ZOrder(entry.IndexOfSelf);
         if (!CanRender) {
             item.IsSelected(entry.IsReadOnly);
         }

@@ -388,30 +388,30 @@ internal partial class EntryIndexer : IDisposable
         this.Output.IsDirty(this.Sheet.IsDirty());
         this.Output.OffsetX(this.Sheet.ColumnOffset());
         this.Output.SetVisible(this.Sheet.IsVisible());
-        this.Output.set_BorderWidth((int)this.Sheet.Border());
-        if (this.Sheet.Legend() != null)
+        this.Output.set_BorderWidth((int)this.Sheet.HeightPercent);
+        if (this.Sheet.PeekControlHost() != null)
         {
-            this.WriteBand(this.Sheet.LegendStyle(), this.Output.GetLegendStyleBase());
+            this.WriteContainerStyle(this.Sheet.ControlHost, this.Output.GetLegendStyleBase());
         }
-        if (this.Sheet.Band() != null)
+        if (this.Sheet.PeekPanel() != null)
         {
-            this.WriteBand(this.Sheet.BandStyle(), this.Output.HeaderBandView());
+            this.WriteBand(this.Sheet.Panel, this.Output.HeaderBandView());
         }
-        if (this.Sheet.Body() != null)
+        if (this.Sheet.PeekSecondaryPanel() != null)
         {
-            this.WriteBand(this.Sheet.BodyStyle(), this.Output.BodyBandView());
+            this.WriteGroupStyle(this.Sheet.SecondaryPanel, this.Output.BodyBandView());
         }
-        else if (this.Sheet.Band() != null)
+        else if (this.Sheet.PeekPanel() != null)
         {
-            this.WriteBand(this.Sheet.BandStyle(), this.Output.BodyBandView());
+            this.WriteGroupStyle(this.Sheet.Panel, this.Output.BodyBandView());
         }
         if (this.Sheet.Footer() != null)
         {
             this.WriteBand(this.Sheet.FooterStyle(), this.Output.FooterBandView());
         }
-        else if (this.Sheet.Band() != null)
+        else if (this.Sheet.PeekPanel() != null)
         {
-            this.WriteBand(this.Sheet.BandStyle(), this.Output.FooterBandView());
+            this.WriteGroupStyle(this.Sheet.Panel, this.Output.FooterBandView());
         }
     }
 

@@ -1008,9 +1008,9 @@ CopyFrom(SheetContext source,
             Hashtable protectedSheetRangeDict = new Hashtable();
             Worksheet2 clonedWorkbook = source.Worksheet;
             int[] indexs = clonedWorkbook.Records().GetReferences().FindIndex(
-clonedWorkbook.Records().GetBookIndex(), clonedWorkbook.RowCount);
+clonedWorkbook.Records().GetBookIndex(), clonedWorkbook.RowCount());
             int newIndex = Workbook.GetReferences().AddIndex(
-Workbook.GetBookIndex(), Worksheet.RowCount);
+Workbook.GetBookIndex(), Worksheet.RowCount());
             for (int i = 0; i < indexs.Length; i++)
             {
                 protectedSheetRangeDict.Add(indexs[i], newIndex);
@@ -1031,8 +1031,8 @@ Workbook.GetBookIndex(), Worksheet.RowCount);
                     if (target == null)
                         continue;
                     int[] sheetIndexes = clonedWorkbook.Records().GetReferences().FindIndex(
-clonedWorkbook.Records().GetBookIndex(), sheet.RowCount);
-                    int targetIndex = Workbook.GetReferences().AddIndex(Workbook.GetBookIndex(), target.RowCount);
+clonedWorkbook.Records().GetBookIndex(), sheet.RowCount());
+                    int targetIndex = Workbook.GetReferences().AddIndex(Workbook.GetBookIndex(), target.RowCount());
                     for (int j = 0; j < sheetIndexes.Length; j++)
                     {
                         protectedSheetRangeDict[sheetIndexes[j]] = targetIndex;

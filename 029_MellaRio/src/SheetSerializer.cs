@@ -21,7 +21,7 @@ internal class SheetSerializer
     {
         int stringKey = 5;
 
-        CipherHeader header = new CipherHeader(context.Header());
+        CipherHeader header = new CipherHeader(context.GetSession());
         header.WriteTo(writer);
 
         if (workbook.Document().HasValue())
@@ -241,7 +241,7 @@ internal class SheetSerializer
         WriteNamedStyles(writer);
 
         SortedIndexRecord sortedIndex = new SortedIndexRecord();
-        sortedIndex.WriteSortedIndexes(context.SortedIndexes());
+        sortedIndex.WriteSortedIndexes(context.rgk());
         sortedIndex.WriteTo(writer);
 
         if (context.UserViews() != null)
@@ -332,17 +332,17 @@ internal class SheetSerializer
         WindowRecord window = new WindowRecord(Session.Biff8);
         window.WriteTo(writer);
 
-        if (context.Drawings() != null && context.Drawings().Items().Count != 0)
+        if (context.Drawings() != null && context.Drawings().EnsureStore().Count != 0)
         {
             FragmentedFrame fragments = new FragmentedFrame();
             fragments.ConfigureFragments(context, context.Drawings());
             fragments.WriteFragments(writer);
         }
 
-        if (context.Metadata() != null)
+        if (context.rir() != null)
         {
             PageWriter2 pageWriter = new PageWriter2(context, 0);
-            pageWriter.WriteEntry(context.Metadata());
+            pageWriter.WriteNodes(context.rir());
             pageWriter.WriteTo(writer);
         }
 
@@ -494,7 +494,7 @@ internal class SheetSerializer
 
     private void WriteNotes(BinaryStreamWriter writer, int nameIndex)
     {
-        NamedRangeCollection cells = context.NoteCells();
+        NamedRangeCollection cells = context.GetNamedRanges();
         for (int i = 0; i < cells.Count; i++)
         {
             CellRecord cell = cells.GetItem(i);
@@ -511,7 +511,7 @@ internal class SheetSerializer
 
     private void WriteNameTable(BinaryStreamWriter writer, int nameIndex)
     {
-        ChunkedListPacket packet = new ChunkedListPacket(context.Header());
+        ChunkedListPacket packet = new ChunkedListPacket(context.GetSession());
         context.ReferenceTable().CopyTo(packet.Entries);
         packet.WriteTo(writer);
     }
