@@ -153,8 +153,8 @@ internal partial class ColumnBalancer : LayoutBase
           if (!breaked && PageBounds.Owner() is WelriTec.Documents.Paragraph)
           {
             ParagraphLayoutInfo ownerInfo = PageBounds.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
-            // The factory gives a paragraph no paragraph layouter over this balancer, so the paragraph layouter's step for
-            // its fitted items is taken here: a break after the paragraph ends it (ListParagraphLayout.2 ApplyFitResult).
+            // A break after the paragraph ends it, as the paragraph layouter's step for its fitted items does
+            // (ListParagraphLayout.2 SplitElement); the pending flag this test also read is set by nothing.
             breaked = ownerInfo != null && ownerInfo.HasPageBreakAfter();
           }
 

@@ -1,8 +1,8 @@
 internal class ListParagraphLayout : ColumnBalancer
 {
-    public ListParagraphLayout(DocumentSource source, ILayoutListener2 listener) : base(source, listener)
+    public ListParagraphLayout(IIndexedCollection source, ILayoutListener2 listener) : base(source, listener)
     {
-        eit = true;
+        UseSimpleLayout = true;
     }
 
     protected override void ProcessLayouter(LayoutBase layouter)
@@ -12,34 +12,34 @@ internal class ListParagraphLayout : ColumnBalancer
         bool hasIndent = false;
         if (info != null)
         {
-            hasIndent = info.ccz() != 0f;
+            hasIndent = info.IndentOffset != 0f;
         }
-        if (eis.Children().Count == 0)
+        if (PageBounds.Children().Count == 0)
         {
-            if (hasIndent && !(layouter.eji() is ChildWindow) && info.ccv() < 0)
+            if (hasIndent && !(layouter.GetOwner() is ChildWindow) && info.ListLevelNumber < 0)
             {
-                bounds.X += info.ccz();
-                bounds.Width -= info.ccz();
+                bounds.X += info.IndentOffset;
+                bounds.Width -= info.IndentOffset;
             }
-            if (info.ccv() < 0)
+            if (info.ListLevelNumber < 0)
             {
-                bounds.X += info.cdh();
-                bounds.Width -= info.cdh();
+                bounds.X += info.FirstLineIndent;
+                bounds.Width -= info.FirstLineIndent;
             }
-            if (info.ccv() != -1)
+            if (info.ListLevelNumber != -1)
             {
                 if (!hasIndent)
                 {
-                    bounds.X += info.cdh();
-                    bounds.Width -= info.cdh();
+                    bounds.X += info.FirstLineIndent;
+                    bounds.Width -= info.FirstLineIndent;
                 }
-                else if (!(layouter.eji() is ChildWindow))
+                else if (!(layouter.GetOwner() is ChildWindow))
                 {
-                    bounds.X += info.ccz() + info.cdh();
-                    bounds.Width -= info.ccz() + info.cdh();
+                    bounds.X += info.IndentOffset + info.FirstLineIndent;
+                    bounds.Width -= info.IndentOffset + info.FirstLineIndent;
                 }
             }
-            ChildWindow window = layouter.eji() as ChildWindow;
+            ChildWindow window = layouter.GetOwner() as ChildWindow;
             if (window != null)
             {
                 WelriTec.Documents.Paragraph paragraph = window.Parent as WelriTec.Documents.Paragraph;
@@ -53,55 +53,56 @@ internal class ListParagraphLayout : ColumnBalancer
                             && (lastBreak.BreakType == WelriTec.Documents.BreakType.PageBreak
                                 || lastBreak.BreakType == WelriTec.Documents.BreakType.ColumnBreak))
                         {
-                            bounds.X += info.ccz() + info.cdh();
-                            bounds.Width -= info.ccz() + info.cdh();
+                            bounds.X += info.IndentOffset + info.FirstLineIndent;
+                            bounds.Width -= info.IndentOffset + info.FirstLineIndent;
                         }
                     }
                 }
             }
         }
-        hua = layouter.ejl(bounds);
-        (eix as SectionLayouter).Options(new TabStopLayout.TabStopEntry());
-        (eix as SectionLayouter).Spacing(0f);
+        CurrentBlock = layouter.Relayout(bounds);
+        (eix as SectionLayouter).Options = new TabStopLayout.TabStop();
+        (eix as SectionLayouter).Spacing = 0f;
     }
 
     protected override LayoutBase LayoutObject()
     {
-        if (Document() == null)
+        if (Document == null)
         {
             return null;
         }
-        return new ColumnBalancer(Document(), eix);
+        return new ColumnBalancer(Document, eix);
     }
 
-    protected override void __n4e07408562bedb8b60ce05c1(LayoutBase layouter)
+    protected override void LayoutRemainingItems(LayoutBase layouter)
     {
         eiy = layouter.ejj();
         if (!hub)
         {
-            eip = Spire.Layouting.LayoutState.NotFitted;
+            eip = LayoutState.NotFitted;
             return;
         }
         ParagraphLayoutInfo info = ejc() as ParagraphLayoutInfo;
-        bool keepTogether = info != null && info.cdd();
+        bool keepTogether = info != null && info.KeepLines;
         if (keepTogether)
         {
-            eip = Spire.Layouting.LayoutState.NotFitted;
+            eip = LayoutState.NotFitted;
             return;
         }
-        eiq = layouter.eja();
-        eip = Spire.Layouting.LayoutState.Splitted;
+        // The line that did not fit was not split: its rest is the whole item it was made over (055 OnNotFitted item.Source).
+        eic = layouter.GetOwner();
+        eip = LayoutState.Splitted;
     }
 
-    protected override void ApplyFitResult(LayoutBase layouter)
+    protected override void SplitElement(LayoutBase layouter)
     {
         RelayoutSections(layouter);
-        eip = Spire.Layouting.LayoutState.Fitted;
+        eip = LayoutState.Fitted;
         ParagraphLayoutInfo info = layouter.ejc() as ParagraphLayoutInfo;
-        if (info != null && info.cct())
+        if (info != null && info.HasPageBreakAfter())
         {
             eiw.hvr();
-            eip = Spire.Layouting.LayoutState.Breaked;
+            eip = LayoutState.Breaked;
         }
     }
 
@@ -112,27 +113,30 @@ internal class ListParagraphLayout : ColumnBalancer
         hub = true;
     }
 
-    protected override void ArrangeFramedParagraphs()
+    protected override void LayoutFieldsAndFrames()
     {
-        System.Drawing.RectangleF bounds = hua.Bounds();
+        System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
+#if WELRITEC_UNSETTLED_FLOATING_TOP // the page's floating-top flag and start (hzj().vkf/vkh/vkg; ParagraphFrameLayout HasFloatingTop) are held and set by no built file
         if (!eje().hzj().vkf())
+#endif
         {
             if (eiw.hvo().X != eiw.hvp().X)
             {
                 eiw.hvq();
             }
-            bounds.Height -= (float)hua.Owner().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().udg();
+            bounds.Height -= (float)(CurrentBlock.Owner().GetLayoutInfo() as LayoutContainer2).GetMargins().GetBottom();
             eiw.hvq(bounds.Bottom);
             return;
         }
+#if WELRITEC_UNSETTLED_FLOATING_TOP
         eiw.hvk(eje().hzj().vkh());
         eje().hzj().vkg(false);
         eje().hzj().vkg(0f);
         System.Collections.Generic.List<System.Drawing.RectangleF> pictureBounds = new System.Collections.Generic.List<System.Drawing.RectangleF>();
-        int count = hua.Children().Count;
+        int count = CurrentBlock.Children().Count;
         for (int i = 0; i < count; i++)
         {
-            LayoutBlock child = hua.Children()[i];
+            LayoutBlock child = CurrentBlock.Children()[i];
             WelriTec.Fields.DocPicture picture = child.Owner() as WelriTec.Fields.DocPicture;
             if (picture != null && picture.TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline)
             {
@@ -152,64 +156,67 @@ internal class ListParagraphLayout : ColumnBalancer
         {
             return;
         }
-        lowest.Height -= (float)hua.Owner().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().udg();
+        lowest.Height -= (float)(CurrentBlock.Owner().GetLayoutInfo() as LayoutContainer2).GetMargins().GetBottom();
         WelriTec.Documents.Paragraph paragraph = GetParagraph();
         if (paragraph != null)
         {
-            FontMetrics metrics = eje().rqz(eje().rrg(paragraph.BreakCharacterFormat));
-            lowest.Height -= (float)metrics.rrt();
+            FontMetrics metrics = eje().GetFontMetrics(eje().GetFont(paragraph.BreakCharacterFormat));
+            lowest.Height -= (float)metrics.GetHeight();
         }
         eiw.hvq(lowest.Bottom);
+#endif
     }
 
-    protected override void __n4e07408562bedb8b60ce05c1()
+    protected override void FinishLayout()
     {
         bool openFirstLine = false;
         bool skipAlignment = false;
-        int childCount = hua.Children().Count;
-        hua.LayoutParagraphs(eje());
-        WelriTec.Documents.Paragraph ownerParagraph = hua.Owner() as WelriTec.Documents.Paragraph;
+        int childCount = CurrentBlock.Children().Count;
+        CurrentBlock.LayoutPage(eje());
+        WelriTec.Documents.Paragraph ownerParagraph = CurrentBlock.Owner() as WelriTec.Documents.Paragraph;
+#if WELRITEC_UNSETTLED_PARAGRAPH_FRAME_X // the frame's left position in the paragraph layout info (Paragraph.k cdn) is held by no built file
         if (ownerParagraph != null
             && ownerParagraph.Format.IsFrame
-            && (hua.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.k).cdn() != float.MinValue)
+            && (CurrentBlock.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.k).cdn() != float.MinValue)
         {
-            hua.Limit((hua.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.k).cdn() + ownerParagraph.Format.FrameWidthEx);
+            CurrentBlock.RightEdge = (CurrentBlock.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.k).cdn() + ownerParagraph.Format.FrameWidthEx;
         }
         else
+#endif
         {
-            hua.Limit(eiw.hvp().Right);
+            CurrentBlock.RightEdge = eiw.hvp().Right;
         }
-        ParagraphLayoutInfo info = hua.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = CurrentBlock.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         Spire.Layouting.HorizontalAlignment alignment = info != null
-            ? (Spire.Layouting.HorizontalAlignment)info.ccx()
+            ? info.HorizontalAlignment
             : Spire.Layouting.HorizontalAlignment.Left;
-        double offset = eje().rqx(hua);
+        double offset = eje().MeasureRemainingSpace(CurrentBlock);
 
         System.Drawing.PointF location;
-        if (childCount > 0 && hua.Bounds().Location != hua.Children()[0].Bounds().Location)
+        if (childCount > 0 && CurrentBlock.Bounds().Location != CurrentBlock.Children()[0].Bounds().Location)
         {
-            location = hua.Children()[0].Bounds().Location;
+            location = CurrentBlock.Children()[0].Bounds().Location;
         }
         else
         {
-            location = hua.Bounds().Location;
+            location = CurrentBlock.Bounds().Location;
         }
-        System.Drawing.RectangleF area = new System.Drawing.RectangleF(location, new System.Drawing.SizeF((float)(hua.Bounds().Width + offset), hua.Bounds().Height));
-        ShapeRegion region = eje().hzj().vkg(area, eis.Owner());
+        System.Drawing.RectangleF area = new System.Drawing.RectangleF(location, new System.Drawing.SizeF((float)(CurrentBlock.Bounds().Width + offset), CurrentBlock.Bounds().Height));
+        WrapShape region = eje().GetActiveItem().FindTopLayoutItem(area, PageBounds.Owner());
         if (!region.GetBounds().IsEmpty)
         {
             WelriTec.Documents.TextWrappingStyle style = region.GetStyle().icn();
             if (style != WelriTec.Documents.TextWrappingStyle.Inline
                 && style != WelriTec.Documents.TextWrappingStyle.Behind
                 && style != WelriTec.Documents.TextWrappingStyle.InFrontOfText
-                && region.GetBounds().X > hua.Bounds().X)
+                && region.GetBounds().X > CurrentBlock.Bounds().X)
             {
-                offset = region.GetBounds().X - hua.Bounds().Right;
+                offset = region.GetBounds().X - CurrentBlock.Bounds().Right;
             }
         }
 
         WelriTec.Documents.Paragraph paragraph = GetParagraph();
-        if (paragraph != null && __n4e07408562bedb8b60ce05c1(paragraph) && paragraph.Format.FrameWidth == 0)
+        if (paragraph != null && IsFloatingFrameParagraph(paragraph) && paragraph.Format.FrameWidth == 0)
         {
             offset = 0d;
         }
@@ -226,15 +233,15 @@ internal class ListParagraphLayout : ColumnBalancer
                 _ = section.PageSetup.CharacterSpacingControl;
             }
             if (alignment == Spire.Layouting.HorizontalAlignment.Justify
-                && hua.Label() != Spire.CompoundFile.Doc.ClipboardData.b("", 17)
-                && hua.Children().Count > 0
-                && !hua.Children()[0].IsOpen())
+                && CurrentBlock.Label != Spire.CompoundFile.Doc.ClipboardData.b("", 17)
+                && CurrentBlock.Children().Count > 0
+                && !CurrentBlock.Children()[0].IsPageBreak)
             {
                 openFirstLine = true;
             }
             bool expandShiftReturn = paragraph.Document.Settings.lvs().lvv(WelriTec.Documents.CompatibilityOptions.ExpShRtn);
             if (alignment == Spire.Layouting.HorizontalAlignment.Justify
-                && hua.Label() == Spire.CompoundFile.Doc.ClipboardData.b("", 17)
+                && CurrentBlock.Label == Spire.CompoundFile.Doc.ClipboardData.b("", 17)
                 && !expandShiftReturn)
             {
                 skipAlignment = true;
@@ -247,22 +254,23 @@ internal class ListParagraphLayout : ColumnBalancer
             {
                 case Spire.Layouting.HorizontalAlignment.Center:
                     offset /= 2d;
-                    hua.Shift(offset, 0d, true);
+                    CurrentBlock.Move(offset, 0d, true);
                     break;
                 case Spire.Layouting.HorizontalAlignment.Right:
-                    hua.AdjustTrailing(eje(), offset);
+                    CurrentBlock.ApplyOffset(eje(), offset);
                     break;
                 case Spire.Layouting.HorizontalAlignment.Justify:
                 case Spire.Layouting.HorizontalAlignment.Distributed:
-                    hua.JustifyLines(eje(), offset);
-                    for (int i = 0; i < hua.Children().Count; i++)
+                    int breakIndex = 0;
+                    CurrentBlock.JustifyParagraph(eje(), offset, ref breakIndex);
+                    for (int i = 0; i < CurrentBlock.Children().Count; i++)
                     {
-                        hua.Children()[i].Alignment(alignment);
-                        LayoutBlock line = hua.Children()[i];
+                        CurrentBlock.Children()[i].Alignment = alignment;
+                        LayoutBlock line = CurrentBlock.Children()[i];
                         line.Bounds(line.Bounds());
-                        if (i < hua.Children().Count - 1)
+                        if (i < CurrentBlock.Children().Count - 1)
                         {
-                            LayoutBlock nextLine = hua.Children()[i + 1];
+                            LayoutBlock nextLine = CurrentBlock.Children()[i + 1];
                             nextLine.Bounds(nextLine.Bounds());
                         }
                     }
@@ -270,36 +278,38 @@ internal class ListParagraphLayout : ColumnBalancer
             }
         }
 
-        if (hua.Top() == float.MinValue || !(hua.Bounds().Y < hua.Top()) || !hua.ContainsBounds())
+#if WELRITEC_UNSETTLED_LINE_TOP // the line's anchored top, its shift and the bounds test (LayoutBlock Top/Shift/ContainsBounds) are held by no built file
+        if (CurrentBlock.Top() == float.MinValue || !(CurrentBlock.Bounds().Y < CurrentBlock.Top()) || !CurrentBlock.ContainsBounds())
         {
             return;
         }
         float overlap = 0f;
-        if (hua.Shift() == 0f)
+        if (CurrentBlock.Shift() == 0f)
         {
-            overlap = hua.Top() - hua.Bounds().Y;
+            overlap = CurrentBlock.Top() - CurrentBlock.Bounds().Y;
         }
-        else if (hua.Shift() < 0f && hua.Bounds().Y - hua.Shift() != hua.Top())
+        else if (CurrentBlock.Shift() < 0f && CurrentBlock.Bounds().Y - CurrentBlock.Shift() != CurrentBlock.Top())
         {
-            overlap = hua.Top() - hua.Bounds().Y + hua.Shift();
+            overlap = CurrentBlock.Top() - CurrentBlock.Bounds().Y + CurrentBlock.Shift();
         }
         if (overlap != 0f)
         {
-            System.Drawing.RectangleF current = hua.Bounds();
-            hua.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(current.X, hua.Top()), new System.Drawing.SizeF(current.Width, current.Height - overlap)));
+            System.Drawing.RectangleF current = CurrentBlock.Bounds();
+            CurrentBlock.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(current.X, CurrentBlock.Top()), new System.Drawing.SizeF(current.Width, current.Height - overlap)));
         }
+#endif
     }
 
-    protected override void ShiftHorizontally(short alignment)
+    protected override void ResetFrameOffset(short alignment)
     {
-        System.Drawing.RectangleF bounds = hua.Bounds();
+        System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
         if (alignment == -16 || alignment == -8)
         {
-            hua.Shift(-bounds.Width, 0d, false);
+            CurrentBlock.Move(-bounds.Width, 0d, false);
         }
         else if (alignment == -4)
         {
-            hua.Shift(-bounds.Width / 2f, 0d, false);
+            CurrentBlock.Move(-bounds.Width / 2f, 0d, false);
         }
     }
 
@@ -315,11 +325,11 @@ internal class ListParagraphLayout : ColumnBalancer
 
     private WelriTec.Documents.Paragraph GetParagraph()
     {
-        if (hua.Owner() is WelriTec.Documents.Paragraph)
+        if (CurrentBlock.Owner() is WelriTec.Documents.Paragraph)
         {
-            return hua.Owner() as WelriTec.Documents.Paragraph;
+            return CurrentBlock.Owner() as WelriTec.Documents.Paragraph;
         }
-        ChildWindow window = hua.Owner() as ChildWindow;
+        ChildWindow window = CurrentBlock.Owner() as ChildWindow;
         if (window == null)
         {
             return null;
@@ -362,7 +372,7 @@ internal class ListParagraphLayout : ColumnBalancer
     {
         ejc();
         WelriTec.Documents.Paragraph paragraph = GetParagraph();
-        if ((eix as SectionLayouter).HasOverflow())
+        if ((eix as SectionLayouter).HasOverflow)
         {
             NotifyOutlineParagraph(paragraph);
         }
@@ -370,19 +380,19 @@ internal class ListParagraphLayout : ColumnBalancer
 
     private void NotifyOutlineParagraph(WelriTec.Documents.Paragraph paragraph)
     {
-        if ((eix as SectionLayouter).PageIndices().Count <= 0)
+        if ((eix as SectionLayouter).PageIndices.Count <= 0)
         {
             return;
         }
         int outlineLevel = paragraph.Format.OutlineLevelEx;
-        if (!(eix as SectionLayouter).PageIndices().Contains(outlineLevel))
+        if (!(eix as SectionLayouter).PageIndices.Contains(outlineLevel))
         {
             return;
         }
-        if (!(eis.Bounds().Width > 0f))
+        if (!(PageBounds.Bounds().Width > 0f))
         {
             return;
         }
-        eix.__n5feceb66ffc86f38d952786c(eis);
+        eix.__n5feceb66ffc86f38d952786c(PageBounds);
     }
 }

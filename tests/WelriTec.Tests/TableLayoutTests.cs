@@ -108,7 +108,9 @@ namespace WelriTec.Tests
                 if (type.GetMethod("Owner", Any, null, Type.EmptyTypes, null)?.Invoke(block, null) is Paragraph paragraph
                     && paragraph.Text.Length > 0)
                 {
+                    // A paragraph's block holds its line blocks, which have the paragraph as owner too: counted once.
                     texts.Add(paragraph.Text);
+                    continue;
                 }
                 Collect(type.GetMethod("Children", Any, null, Type.EmptyTypes, null)?.Invoke(block, null) as IEnumerable, texts, seen);
             }

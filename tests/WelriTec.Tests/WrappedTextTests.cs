@@ -18,12 +18,24 @@ namespace WelriTec.Tests
         [Fact]
         public void ParagraphLongerThanALineLaysOut()
         {
-            // The page count is not checked: the paragraph's split lines do not yet stack on one page (each goes to a page
-            // of its own), as no paragraph line layouter is made yet.
-            Assert.True(OneLongParagraph().PageCount >= 1);
+            // The paragraph layouter stacks the wrapped lines: 60 words take a few lines of one page.
+            Assert.Equal(1, OneLongParagraph().PageCount);
             Image[] pages = OneLongParagraph().SaveToImages(ImageType.Bitmap);
             Assert.NotEmpty(pages);
             Assert.All(pages, page => Assert.NotNull(page));
+        }
+
+        [Fact]
+        public void PageBreakInsideAParagraphStartsAPage()
+        {
+            // The text after the break goes on to the second page.
+            Document doc = new Document();
+            Paragraph paragraph = doc.AddSection().AddParagraph();
+            paragraph.AppendText("Before the break.");
+            paragraph.AppendBreak(BreakType.PageBreak);
+            paragraph.AppendText("After the break.");
+            Assert.Equal(2, doc.PageCount);
+            Assert.Equal(2, doc.SaveToImages(ImageType.Bitmap).Length);
         }
     }
 }

@@ -17,7 +17,7 @@ internal partial class ColumnBalancer
 	/// <summary>
 	/// Set by LayoutObject once an item was placed; Layout then decides between Breaked and Fitted.
 	/// </summary>
-	private bool hub;
+	protected bool hub;
 
 	/// <summary>
 	/// The item LayoutObject took last (Layout reads its paragraph layout info).
@@ -27,7 +27,7 @@ internal partial class ColumnBalancer
 	/// <summary>
 	/// The block the current child layouter returned (ProcessLayouter sets it; LayoutCurrentElement adds it to PageBounds).
 	/// </summary>
-	private LayoutBlock CurrentBlock { get; set; }
+	protected LayoutBlock CurrentBlock { get; set; }
 
 	/// <summary>
 	/// The window over Document the next pass starts from (CreateLayoutArea and SplitElement make it): the rest of the
@@ -43,7 +43,7 @@ internal partial class ColumnBalancer
 	/// The layout state of the pass (Layout, BalanceColumns, SplitElement, DispatchLayoutState ... set it; .5.3 called it state, .7.3/.11.2 layoutState):
 	/// LayoutBase.eib (Gaps/X.WT85.cs).
 	/// </summary>
-	private LayoutState eip
+	protected LayoutState eip
 	{
 		get { return eib; }
 		set { eib = value; }

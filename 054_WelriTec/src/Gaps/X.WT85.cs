@@ -22,7 +22,7 @@ internal abstract partial class LayoutBase
 
 	/// <summary>
 	/// Makes the layouter for an item: a container of items (section, body, cell, window over the rest of one) gets the
-	/// column balancer, a table the table layouter, any other item (text, picture, shape, break, field mark) the leaf
+	/// column balancer (a paragraph, or a window over the rest of one, the paragraph layouter over it), a table the table layouter, any other item (text, picture, shape, break, field mark) the leaf
 	/// layouter. The layouter is made with the context of the caller, the listener it reports its blocks to (the section
 	/// layouter every layouter of the pass works for; callers hand it over as eix, eij or LayoutContext); the width of the
 	/// area the caller lays out in is read by no layouter (each makes its layout area from the bounds Layout is given).
@@ -37,6 +37,10 @@ internal abstract partial class LayoutBase
 		if (item is WelriTec.Table)
 		{
 			return new TableLayoutEngine(item, listener);
+		}
+		if (item is WelriTec.Documents.Paragraph || (item is ChildWindow && ((ChildWindow)item).Parent is WelriTec.Documents.Paragraph))
+		{
+			return new ListParagraphLayout((IIndexedCollection)item, listener);
 		}
 		if (item is IIndexedCollection)
 		{

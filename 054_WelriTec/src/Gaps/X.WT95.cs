@@ -18,7 +18,7 @@ internal partial class ColumnBalancer
 	/// 055 ParagraphLayoutElement.OnNotFitted Finished = item.IsFinished (the balancer's names are the table layouter's moved on
 	/// by 14 letters: eip/eiq/eiw/eix = eib/eic/eii/eij), LayoutBase.IsOverflowing (WT233 S28; it was joined to the rest eic).
 	/// </summary>
-	private bool eiy
+	protected bool eiy
 	{
 		get { return IsOverflowing; }
 		set { IsOverflowing = value; }
