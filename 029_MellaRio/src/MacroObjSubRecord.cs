@@ -56,7 +56,7 @@ internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 		int formulaLength = System.BitConverter.ToUInt16(A_0, index);
 		index += 2;
 		index += 4;//reserved
-		DataProvider data = new ByteDataProvider(A_0);
+		DataProvider data = new ByteArrayDataProvider(A_0);
 		this.anjw = FormulaUtil.baxs(data, index, formulaLength, out index, ExcelVersion.Version97to2003);
 	}
 	public override void WriteBody(DataProvider A_0, int A_1)

@@ -430,8 +430,8 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		offset += m_formula1Length;
 		m_formula2Data = new byte[(int)m_formula2Length];
 		provider.ReadArray(offset, m_formula2Data);
-		m_formula1Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.DecodeFormula((MellaRio.Core.Parser.Biff_Records.DataProvider)new ByteDataProvider(m_formula1Data), (int)m_formula1Length, version);
-		m_formula2Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.DecodeFormula((MellaRio.Core.Parser.Biff_Records.DataProvider)new ByteDataProvider(m_formula2Data), (int)m_formula2Length, version);
+		m_formula1Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.DecodeFormula((MellaRio.Core.Parser.Biff_Records.DataProvider)new MellaRio.Core.Parser.Biff_Records.ByteArrayDataProvider(m_formula1Data), (int)m_formula1Length, version);
+		m_formula2Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.DecodeFormula((MellaRio.Core.Parser.Biff_Records.DataProvider)new MellaRio.Core.Parser.Biff_Records.ByteArrayDataProvider(m_formula2Data), (int)m_formula2Length, version);
 		if (version == MellaRio.ExcelVersion.Version2007)
 			return;
 		if (m_formula1Length > 0)

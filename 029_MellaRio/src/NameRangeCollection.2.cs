@@ -473,10 +473,10 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 			for (int num = array.Length; i < num; i++)
 			{
 				Ptg ptg = array[i];
-				ExpressionRef expressionRef = ptg as ExpressionRef;
+				ExternalReferencePtg expressionRef = ptg as ExternalReferencePtg;
 				if (expressionRef != null)
 				{
-					expressionRef.__n4b227777d4dd1fc61c6f884f((ushort)index);
+					expressionRef.Identifier = (ushort)index;
 				}
 			}
 			return;
@@ -570,8 +570,8 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 				{
 					continue;
 				}
-				ExpressionRef expressionRef = holder as ExpressionRef;
-				if (expressionRef != null && _workbook.IsExternalReference(expressionRef.__n4e07408562bedb8b60ce05c1()))
+				ExternalReferencePtg expressionRef = holder as ExternalReferencePtg;
+				if (expressionRef != null && _workbook.IsExternalReference(expressionRef.Identifier))
 				{
 					continue;
 				}

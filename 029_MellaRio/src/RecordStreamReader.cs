@@ -40,7 +40,7 @@ internal class RecordStreamReader : IDisposable
     {
         recordLimit = 0x600;
         buffer = new byte[8228];
-        dataProvider = new ByteDataProvider(buffer);
+        dataProvider = new ByteArrayDataProvider(buffer);
     }
     public RecordStreamReader(Stream A_0) : this()
     {

@@ -2,9 +2,11 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class RecordWriter3 : PacketBase
+// Built under the name PacketChunk: the CONTINUE packet (60) that carries the rest of a long record (CellValueRecord's
+// sheet-name chunks); the name RecordWriter3 stays with RecordWriter3.2.cs, the record stream writer.
+internal class PacketChunk : PacketBase
 {
-	internal RecordWriter3()
+	internal PacketChunk()
 	{
 		Tag((short)60);
 	}
