@@ -99,15 +99,15 @@ internal partial struct ArrayConstantReader
 		BuildAxisTicks(axis, baseUnit, majorUnit, rangeEnd, rangeStart, values, max, min, majorIsAuto, minorIsAuto, isOperator);
 		int scaleCount = MeasureTextWidth(controller, axis, showTick, configurations, frame);
 		int axisLength = 0;
-		if (axis.Owner2().HasPlotArea())
+		if (axis.Owner2().CanRenderPage())
 		{
 			if (showTick)
 			{
-				axisLength = (int)axis.Owner2().PlotArea().GetWidth();
+				axisLength = (int)axis.Owner2().HeaderBandHost().Width();
 			}
 			else
 			{
-				axisLength = (int)axis.Owner2().PlotArea().GetHeight();
+				axisLength = (int)axis.Owner2().HeaderBandHost().Height();
 			}
 		}
 		else

@@ -291,7 +291,7 @@ internal partial struct ArrayConstantReader
                     {
                         preview.ClipHeight += labelSize.Height;
                         preview.ClipHeight += titleSize.Height;
-                        preview.PlotArea().location.Y += labelSize.Height + titleSize.Height;
+                        preview.RendererStyle.Bounds.Y += labelSize.Height + titleSize.Height;
                     }
                     else
                     {
@@ -338,7 +338,7 @@ internal partial struct ArrayConstantReader
                 {
                     if (preview.IsPrinting())
                     {
-                        Size areaSize = preview.PlotArea().GetSize();
+                        Size areaSize = preview.RendererStyle.Size();
                         // When printing, only the part of the label and title width that exceeds
                         // the plot area width is reserved.
                         if (labelSize.Width + titleSize.Width > areaSize.Width)
@@ -357,7 +357,7 @@ internal partial struct ArrayConstantReader
                 }
                 else if (preview.IsPrinting())
                 {
-                    Size areaSize = preview.PlotArea().GetSize();
+                    Size areaSize = preview.RendererStyle.Size();
                     if (labelSize.Width + titleSize.Width > areaSize.Width)
                     {
                         bounds.X += labelSize.Width + titleSize.Width - areaSize.Width;

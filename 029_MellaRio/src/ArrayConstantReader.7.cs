@@ -20,7 +20,7 @@ internal partial struct ArrayConstantReader
                     {
                         if (preview.IsPrinting())
                         {
-                            Size layoutSize = preview.Layout().GetSize();
+                            Size layoutSize = preview.RendererStyle.Size();
                             // When printing, only the part of the label that does not fit in the
                             // layout width is reserved. Example: width 50 plus gap 5 against a
                             // layout width of 40 shifts by 15.
@@ -37,7 +37,7 @@ internal partial struct ArrayConstantReader
                     }
                     if (preview.IsPrinting())
                     {
-                        Size layoutSize = preview.Layout().GetSize();
+                        Size layoutSize = preview.RendererStyle.Size();
                         if (itemSize.Width + gap > layoutSize.Width)
                         {
                             preview.ClipX -= itemSize.Width + gap - layoutSize.Width;
@@ -87,7 +87,7 @@ internal partial struct ArrayConstantReader
                 preview.ClipHeight += itemSize.Height + gap;
                 // Pushes the layout down by the same amount the bounds grew, so the layout stays
                 // in step with the enlarged area.
-                preview.Layout().Location.Y += itemSize.Height + gap;
+                preview.RendererStyle.Bounds.Y += itemSize.Height + gap;
                 return;
             case 2:
                 if (preview.OverlayHost().IsEnabled() || (!preview.OverlayView().IsEnabled() && !preview.IsReadOnly()))

@@ -39,7 +39,7 @@ internal partial struct LabelRenderer
         {
             max = (int)axis.LeftMargin();
             min = (int)axis.BottomMargin();
-            bool between = axis.Owner2().PlotArea().IsBetweenCategories() || axis.Owner2().IsPrinting();
+            bool between = axis.Owner2().HorizontalBar().IsBetweenCategories() || axis.Owner2().IsPrinting();
             int count;
             if (isDate)
             {
@@ -98,7 +98,7 @@ internal partial struct LabelRenderer
 
                 // Gridlines on the first and last positions are left out when the frame border has
                 // a line, since they would overlap it.
-                bool atEdge = axis.Owner2().Frame().Border().HasLine() && (value == min || value == limit);
+                bool atEdge = axis.Owner2().OverlayHost().Line.HasVisibleLine() && (value == min || value == limit);
                 if (!atEdge)
                 {
                     if (horizontal)
@@ -202,7 +202,7 @@ internal partial struct LabelRenderer
                     onMajor = true;
             }
 
-            bool atEdge = axis.Owner2().Frame().Border().IsVisible() && (current == min || current == limit);
+            bool atEdge = axis.Owner2().OverlayHost().Line.HasVisibleLine() && (current == min || current == limit);
             if (!atEdge && !onMajor)
             {
                 if (horizontal)
