@@ -27,13 +27,13 @@ internal partial struct ArrayConstantReader
                 continue;
             }
             CellTextStyle style = new CellTextStyle(A_0, layout, index);
-            style.SetText(series.Name());
-            style.SetKind(BorderKind2.Series);
-            style.SetSource(series);
+            style.Text(series.Name());
+            style.Layout(BorderKind2.Series);
+            style.Series(series);
             if (source != null)
             {
-                style.SetFont(source.Font());
-                style.SetColor(source.Color());
+                style.Font(source.Font());
+                style.Color(source.Color());
             }
             targetItems.AddItem(style);
         }
@@ -54,14 +54,14 @@ internal partial struct ArrayConstantReader
                 continue;
             }
             CellTextStyle style = new CellTextStyle(A_0, layout, index);
-            style.SetText(drawing.Label);
-            style.SetKind(BorderKind2.Drawing);
+            style.Text(drawing.Label);
+            style.Layout(BorderKind2.Drawing);
             style.SetLevel(drawing.Owner.Index());
-            style.SetSource(drawing);
+            style.DataBinding(drawing);
             if (source != null)
             {
-                style.SetFont(source.Font());
-                style.SetColor(source.Color());
+                style.Font(source.Font());
+                style.Color(source.Color());
             }
             InsertSorted(style, targetItems, start);
         }

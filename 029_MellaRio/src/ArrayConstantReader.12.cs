@@ -89,7 +89,7 @@ internal partial struct ArrayConstantReader
                 // An item counts only when its style is enabled; only the largest extent and
                 // largest angle among enabled items are kept, so several error bars do not add up.
                 DrawingItem drawingItem = re1.ValueItems().GetItem(k);
-                if (!drawingItem.Style.IsEnabled())
+                if (!drawingItem.Style.HasVisibleLine())
                 {
                     continue;
                 }

@@ -271,9 +271,9 @@ internal partial struct ArrayConstantReader
         {
             ChartSeries2 series = (ChartSeries2)arrayList[num];
             CellTextStyle entry = new CellTextStyle(sheet, sheet.RendererView(), num);
-            entry.SetText(series.Name());
-            entry.SetKind(BorderKind2.Series);
-            entry.SetSeries(series);
+            entry.Text(series.Name());
+            entry.Layout(BorderKind2.Series);
+            entry.Series(series);
             item.AddItem(entry);
             num++;
         }

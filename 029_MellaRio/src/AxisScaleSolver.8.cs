@@ -114,8 +114,8 @@ internal partial class AxisScaleSolver {
             yMargin = 0;
             if (firstGroup.IsLogicalType() && showXLabels) {
                 xSample = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringIndex), chart.GetXAxis().Renderer().TextFont());
-                chart.GetXAxis().Renderer().SetMargin(xSample.Width / 2);
-                xMargin = chart.GetXAxis().Renderer().GetMargin();
+                chart.GetXAxis().Renderer().SetIndex(xSample.Width / 2);
+                xMargin = chart.GetXAxis().Renderer().Index();
                 for (xIndex = 0; xIndex < chart.GetXAxis().tickValues.Count; xIndex++) {
                     xText = (chart.GetXAxis().tickValues[xIndex].ToString());
                     xFont = chart.GetXAxis().Renderer().TextFont();
@@ -133,8 +133,8 @@ internal partial class AxisScaleSolver {
             }
             if (secondGroup.IsLogicalType() && showYLabels) {
                 ySample = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringIndex), chart.GetYAxis().Renderer().TextFont());
-                chart.GetYAxis().Renderer().SetMargin(ySample.Width / 2);
-                yMargin = chart.GetYAxis().Renderer().GetMargin();
+                chart.GetYAxis().Renderer().SetIndex(ySample.Width / 2);
+                yMargin = chart.GetYAxis().Renderer().Index();
                 for (yIndex = 0; yIndex < chart.GetYAxis().tickValues.Count; yIndex++) {
                     yText = (chart.GetYAxis().tickValues[yIndex].ToString());
                     yFont = chart.GetYAxis().Renderer().TextFont();

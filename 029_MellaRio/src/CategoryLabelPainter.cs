@@ -116,7 +116,7 @@ internal struct CategoryLabelPainter
         for (int row = 0; row < rows.Count; row++)
         {
             CellTextStyle rowStyle = (CellTextStyle)rows[row];
-            ChartSeries2 series = rowStyle.__n5feceb66ffc86f38d952786c();
+            ChartSeries2 series = rowStyle.Series();
             float rowTop = rowBounds.Top + row * rowHeight;
             float nameOffset = 0f;
 

@@ -301,7 +301,7 @@ internal partial class Cell
 				return ValueKind8.Boolean;
 			case TypeCode.Int32:
 			case TypeCode.Double:
-				if (!this.GetRecord2().IsDateFormat())
+				if (!this.GetRecord2().IsAutoWrap())
 				{
 					return ValueKind8.Number;
 				}

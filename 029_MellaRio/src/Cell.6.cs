@@ -406,7 +406,7 @@ internal partial class Cell
 
             if (format.HasFlag(RecordKind4.PatternFill))
             {
-                combined.PatternProps.CopyFrom(format.PatternProps);
+                combined.ForeProps.CopyFrom(format.ForeProps);
                 combined.SetFlag(RecordKind4.PatternFill);
             }
         }

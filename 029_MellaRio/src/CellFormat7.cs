@@ -302,7 +302,7 @@ internal partial class CellFormat7
       if ((object) record == (object) this || record.Text() == this.Text())
       {
         if ((object) record != (object) this)
-          records.yqz(index, this);
+          records[index] = this;
         found = true;
         break;
       }

@@ -224,7 +224,7 @@ internal partial struct CellRenderer3
 					}
 					if (index == 0 && passes <= 0)
 					{
-						layout.Renderer().SetSpacing(DrawingUtils.RoundUp(sampleSize.Width * layout.Renderer().Width() / scale));
+						layout.Renderer().SetIndex(DrawingUtils.RoundUp(sampleSize.Width * layout.Renderer().Width() / scale));
 					}
 					string text;
 					if (passes > 0)
@@ -479,7 +479,7 @@ internal partial struct CellRenderer3
 				{
 					if (index == 0 && passes <= 0)
 					{
-						layout.Renderer().SetSpacing(DrawingUtils.RoundHalfUp(sampleSize.Width * layout.Renderer().Width() / scale));
+						layout.Renderer().SetIndex(DrawingUtils.RoundHalfUp(sampleSize.Width * layout.Renderer().Width() / scale));
 					}
 					string text;
 					if (passes > 0)
@@ -572,7 +572,7 @@ internal partial struct CellRenderer3
 			{
 				if (index == 0)
 				{
-					layout.Renderer().SetSpacing(DrawingUtils.RoundHalfUp(charSize.Width * layout.Renderer().Width() / scale));
+					layout.Renderer().SetIndex(DrawingUtils.RoundHalfUp(charSize.Width * layout.Renderer().Width() / scale));
 				}
 				string text = GetLabelText(layout, view, values, categories, index, isDateAxis, hasCategories, lookupByValue, group.IsPercentType(), numberFormat, sourceLinked);
 				if (text.Length > longest.Length)
@@ -640,7 +640,7 @@ internal partial struct CellRenderer3
 				if (index == 0)
 				{
 					Size sampleSize = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(null, 17), style.TextFont());
-					layout.Renderer().SetSpacing(DrawingUtils.RoundUp(sampleSize.Width * layout.Renderer().Width() / scale));
+					layout.Renderer().SetIndex(DrawingUtils.RoundUp(sampleSize.Width * layout.Renderer().Width() / scale));
 				}
 				string text = GetLabelText(layout, view, values, categories, index, isDateAxis, hasCategories, lookupByValue, scaleByKind, numberFormat, sourceLinked);
 				Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.GetDepth(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);

@@ -95,7 +95,7 @@ internal partial struct CellRenderer3 {
             corners[1].Y -= shift;
         }
 
-        float labelOffset = A_1.Renderer().__n5feceb66ffc86f38d952786c();
+        float labelOffset = A_1.Renderer().MeasuredWidth();
         bool centered = A_1.IsBetweenCategories() || view.IsPrinting();
 
         int count = 0;

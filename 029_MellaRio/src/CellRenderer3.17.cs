@@ -54,7 +54,7 @@ internal partial struct CellRenderer3
         activeGrid.GetDataSeries();
         TextStyle horizonralLineInfo = layout.Renderer();
         System.Collections.ArrayList gridLines = activeGrid.GetDataSeries().FirstGroups();
-        float labelGap = layout.Renderer().__n5feceb66ffc86f38d952786c();
+        float labelGap = layout.Renderer().MeasuredWidth();
 
         // Angle of the axis against the horizontal in radians, 0 to pi/2. A vertical axis is
         // handled separately to avoid dividing by zero.

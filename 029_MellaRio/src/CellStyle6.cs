@@ -101,31 +101,31 @@ internal partial class CellStyle6
 
         if (_borders != null)
         {
-            CellBorder2 border = (CellBorder2)_borders[BordersLineType.EdgeBottom];
+            MellaRio.Core.IBorder border = (CellBorder2)_borders[BordersLineType.EdgeBottom];
             if (border != null)
             {
-                rule.BottomBorderColorObject.CopyFrom(border.ColorObject, true);
+                rule.BottomBorderColorObject.CopyFrom(border.OColor, true);
                 rule.BottomBorderStyle = border.LineStyle;
             }
 
             border = (CellBorder2)_borders[BordersLineType.EdgeLeft];
             if (border != null)
             {
-                rule.LeftBorderColorObject.CopyFrom(border.ColorObject, true);
+                rule.LeftBorderColorObject.CopyFrom(border.OColor, true);
                 rule.LeftBorderStyle = border.LineStyle;
             }
 
             border = (CellBorder2)_borders[BordersLineType.EdgeRight];
             if (border != null)
             {
-                rule.RightBorderColorObject.CopyFrom(border.ColorObject, true);
+                rule.RightBorderColorObject.CopyFrom(border.OColor, true);
                 rule.RightBorderStyle = border.LineStyle;
             }
 
             border = (CellBorder2)_borders[BordersLineType.EdgeTop];
             if (border != null)
             {
-                rule.TopBorderColorObject.CopyFrom(border.ColorObject, true);
+                rule.TopBorderColorObject.CopyFrom(border.OColor, true);
                 rule.TopBorderStyle = border.LineStyle;
             }
         }

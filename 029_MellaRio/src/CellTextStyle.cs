@@ -5,7 +5,7 @@ using System.Drawing;
 /// Text settings for one chart text item. Font and colour fall back to the source object, then to
 /// the context, until set explicitly.
 /// </summary>
-internal class CellTextStyle : ElementBase
+internal partial class CellTextStyle : ElementBase
 {
 	object source;
 	bool active;

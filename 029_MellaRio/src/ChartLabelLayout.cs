@@ -268,7 +268,7 @@ internal struct ChartLabelLayout
 		// The depth label size is measured here, before bounds shrink further, and reused when the
 		// depth title is placed near the end.
 		Size depthLabelSize = CellRenderer3.MeasureLayout(canvas, view.GetDataLabels(), bounds, series.Count, false, series.ElementAt(0));
-		int depthSpacing = view.GetDataLabels().Renderer().GetSpacing();
+		int depthSpacing = view.GetDataLabels().Renderer().Index();
 		if (!DrawingUtils.IsDegenerate(bounds) && view.GetDataLabels().Scaling() != (Alignment6)3 && view.GetDataLabels().ShowGridlines() && hasDepth)
 		{
 			Rectangle depthBounds = CellRenderer3.GetLabelBounds(canvas, view.GetDataLabels(), maxChildren, isBar);
@@ -367,7 +367,7 @@ internal struct ChartLabelLayout
 			CellRenderer3.MeasureSeriesLabels(canvas, view.GetTitleBox(), series.ElementAt(0), isBar);
 		}
 		Size axisSize = CellRenderer3.MeasureLayout(canvas, view.GetXAxis(), bounds, maxChildren, isBar, series.ElementAt(0));
-		int axisSpacing = view.GetXAxis().Renderer().GetSpacing();
+		int axisSpacing = view.GetXAxis().Renderer().Index();
 		// Each bucket level of nested category labels adds one more spacing step. Example: spacing
 		// 4 with 2 buckets gives 12.
 		if (view.GetDataSeries().FirstBuckets() != null)

@@ -172,7 +172,7 @@ internal class ColorFormatRecord : PacketBase
 			data[10] = 0;
 			break;
 		}
-		if (source.CurrentColorInfo() != null && source.ColorInfo().GetFillKind() == FillKind4.Gradient)
+		if (source.CurrentColorInfo() != null && source.ColorInfo().GetStatus() == FillKind4.Gradient)
 		{
 			WriteCellKind();
 		}
@@ -188,7 +188,7 @@ internal class ColorFormatRecord : PacketBase
 		{
 			return;
 		}
-		if (source.ColorInfo().GetFillKind() != FillKind4.Gradient)
+		if (source.ColorInfo().GetStatus() != FillKind4.Gradient)
 		{
 			return;
 		}

@@ -18,7 +18,7 @@ internal partial class ColorScheme2
 		for (i = 0; i < colors.Length; i++)
 		{
 			setting = new ColorSetting2();
-			setting.wmb(colors[i]);
+			setting.SetColor(colors[i]);
 			this.Colors[i] = setting;
 			setting.Name = EnumTextConverter2.FormatIndex(i);
 		}
@@ -35,7 +35,7 @@ internal partial class ColorScheme2
 			setting = new ColorSetting2();
 
 			setting.Name = source.Colors[i].Name;
-			setting.wmb(source.Colors[i].wmb());
+			setting.SetColor(source.Colors[i].GetColor());
 			this.Colors[i] = setting;
 		}
 
@@ -69,7 +69,7 @@ internal partial class ColorScheme2
 			return Color.Empty;
 		}
 
-        return Colors[index].wmb();
+        return Colors[index].GetColor();
 	}
 
 	internal Color GetColorByName(string name)
@@ -104,8 +104,8 @@ internal partial class ColorScheme2
 				ColorSetting2 setting = new ColorSetting2();
 
 				setting.Name = theme.SCHEMECOLOR_OUT_SRGBCLR_TAGNAME;
-				setting.wmb(EnumTextConverter2.ParseHexColor(theme.SCHEMECOLOR_NAME_WHITE));
-				setting.wmb(true);
+				setting.SetColor(EnumTextConverter2.ParseHexColor(theme.SCHEMECOLOR_NAME_WHITE));
+				setting.SetAutomatic(true);
 				setting.Description = theme.SCHEMECOLOR_NAME_WHITE;
 				return setting;
 		}
@@ -114,8 +114,8 @@ internal partial class ColorScheme2
 				ColorSetting2 setting = new ColorSetting2();
 
 				setting.Name = theme.SCHEMECOLOR_OUT_SRGBCLR_TAGNAME;
-				setting.wmb(EnumTextConverter2.ParseHexColor(theme.SCHEMECOLOR_NAME_BLACK));
-				setting.wmb(true);
+				setting.SetColor(EnumTextConverter2.ParseHexColor(theme.SCHEMECOLOR_NAME_BLACK));
+				setting.SetAutomatic(true);
 				setting.Description = theme.SCHEMECOLOR_NAME_BLACK;
 				return setting;
         }
@@ -148,7 +148,7 @@ internal partial class ColorScheme2
 	{
 		ColorSetting2 setting = new ColorSetting2();
 		setting.Name = name;
-		setting.wmb(EnumTextConverter2.ParseHexColor(color));
+		setting.SetColor(EnumTextConverter2.ParseHexColor(color));
 		return setting;
 	}
 }

@@ -16,7 +16,7 @@ internal partial class DrawingObject
         {
             return true;
         }
-        return Link.tuq();
+        return Link.Locked;
     }
 
     public void Active(bool value)
@@ -25,7 +25,7 @@ internal partial class DrawingObject
         {
             return;
         }
-        Link.tur(value);
+        Link.Enabled = value;
     }
 
     public bool Active()
@@ -34,7 +34,7 @@ internal partial class DrawingObject
         {
             return true;
         }
-        return Link.tup();
+        return Link.Enabled;
     }
 
     public void Enabled2(bool value)
@@ -43,7 +43,7 @@ internal partial class DrawingObject
         {
             return;
         }
-        Link.tuq(value);
+        Link.Locked = value;
     }
 
     public bool Ready()
@@ -63,12 +63,12 @@ internal partial class DrawingObject
         {
             return ShapeKind.Default;
         }
-        return Link.tuu();
+        return Link.Owner;
     }
 
     internal void ApplyMode(ShapeKind value)
     {
-        Link.tup(value);
+        Link.Owner = value;
     }
 
     public CellErrorValue Options()

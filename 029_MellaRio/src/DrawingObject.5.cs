@@ -285,12 +285,12 @@ internal partial class DrawingObject
 
 	public bool IsCustomHeight()
 	{
-		return Fill().IsCustomHeight();
+		return Fill().IsVisible();
 	}
 
 	public void SetCustomHeight(bool value)
 	{
-		Fill().SetCustomHeight(value);
+		Fill().IsVisible(value);
 	}
 
 	public bool IsAutoFit()

@@ -132,7 +132,7 @@ internal partial class EntryIndexer : IDisposable
             Color[] array3 = new Color[12];
             for (int k = 0; k < array3.Length && k < array.Length; k++)
             {
-                array3[k] = array[k].wmb();
+                array3[k] = array[k].GetColor();
             }
             Output.SetPalette(array3);
             return;

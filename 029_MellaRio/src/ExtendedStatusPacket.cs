@@ -76,11 +76,11 @@ internal class ExtendedStatusPacket : BiffRecord
                 {
                     num |= 1;
                 }
-                if (style.GetLockMode() == LockMode.Partial)
+                if (style.ReadingOrder() == LockMode.Partial)
                 {
                     num |= 4;
                 }
-                else if (style.GetLockMode() == LockMode.Full)
+                else if (style.ReadingOrder() == LockMode.Full)
                 {
                     num |= 8;
                 }

@@ -136,7 +136,7 @@ internal class ImageRelationsBuilder
 
     private void AddImage(DrawingObject shape)
     {
-        byte[] bytes = shape.Fill().GetImageBytes();
+        byte[] bytes = shape.Fill().ImageBytes();
         if (bytes == null)
         {
             return;

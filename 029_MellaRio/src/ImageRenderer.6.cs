@@ -81,7 +81,7 @@ internal partial class ImageRenderer : CanvasTarget
                 setting.ImageFormat = ImageFormat.Emf;
                 layout.Sheet().Export(s1, setting);
             }
-            else if (layout.Kind() == ShapeKind.AutoShape && layout.Sheet().Drawing().ayhr() != null)
+            else if (layout.Kind() == ShapeKind.AutoShape && layout.Sheet().Drawing().GetRawData() != null)
             {
                 layout.Sheet().Export(s1, ImageFormat.Png);
             }

@@ -67,7 +67,7 @@ internal partial class ItemCollection2: CollectionBase, IElementSet
 	{
 		foreach (CellTextStyle item in InnerList)
 		{
-			if (item.Id() != id)
+			if (item.Index() != id)
 				continue;
 			CellTextStyle found = item;
 			return found;

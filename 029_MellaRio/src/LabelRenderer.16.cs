@@ -13,7 +13,7 @@ internal partial struct LabelRenderer
             // MajorAxis check fails.
             if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
                 return;
-            if (!axis.MajorAxis().aell())
+            if (!axis.MajorAxis().HasVisibleLine())
                 return;
 
             PointF[] corners = LayoutPlanner.ComputeRotatedCorners(preview);

@@ -33,7 +33,7 @@ internal partial struct LabelRenderer
                     PointF previous = PointF.Empty;
                     for (int index = 0; index < count; index++)
                     {
-                        if (axis.MinorAxis().aell())
+                        if (axis.MinorAxis().HasVisibleLine())
                         {
                             PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                             if (index == 0)
@@ -60,7 +60,7 @@ internal partial struct LabelRenderer
                     PointF previous = PointF.Empty;
                     for (int index = 0; index < count; index++)
                     {
-                        if (axis.LabelAxis().aell())
+                        if (axis.LabelAxis().HasVisibleLine())
                         {
                             PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                             if (index == 0)
@@ -94,7 +94,7 @@ internal partial struct LabelRenderer
                 PointF previous = PointF.Empty;
                 for (int index = 0; index < count; index++)
                 {
-                    if (axis.MinorAxis().aell())
+                    if (axis.MinorAxis().HasVisibleLine())
                     {
                         PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                         if (index == 0)
@@ -121,7 +121,7 @@ internal partial struct LabelRenderer
                 PointF previous = PointF.Empty;
                 for (int index = 0; index < count; index++)
                 {
-                    if (axis.LabelAxis().aell())
+                    if (axis.LabelAxis().HasVisibleLine())
                     {
                         PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                         if (index == 0)

@@ -99,9 +99,9 @@ internal partial struct LabelRenderer {
                 double tickRadius = radius * Math.Abs(position - rangeStart) / (rangeEnd - rangeStart);
                 double tickAngle = Math.PI / 2;
                 for (int spoke = 0; spoke < spokeCount; spoke++) {
-                    if (!axis.MinorAxis().IsHidden()
+                    if (axis.MinorAxis().HasVisibleLine()
                         && axis.TickAlignment() != PaneKind.None
-                        && !axis.LabelAxis().IsHidden()
+                        && axis.LabelAxis().HasVisibleLine()
                         && axis.ShowGridlines()) {
                         AddRadialTick(axis, centerX, centerY, tickRadius, tickAngle, axis.ColumnCount());
                     }
@@ -115,7 +115,7 @@ internal partial struct LabelRenderer {
                 double tickRadius = radius * Math.Abs(position - rangeStart) / (rangeEnd - rangeStart);
                 double tickAngle = Math.PI / 2;
                 for (int spoke = 0; spoke < spokeCount; spoke++) {
-                    if (!axis.LabelAxis().IsHidden()
+                    if (axis.LabelAxis().HasVisibleLine()
                         && axis.PrintRange() != PaneKind.None
                         && axis.ShowGridlines()) {
                         AddRadialTick(axis, centerX, centerY, tickRadius, tickAngle, axis.RowCount());

@@ -195,7 +195,7 @@ internal partial class LayoutElement : IPropertyHolder
 			if (item.Layout() == BorderKind2.Chart)
 			{
 				ChartSeries2 series = item.Series();
-				if (series != null && !item.Active && series.IsArithmeticOperator && series.MarkerFormat().Properties.Style != ItemStyle.None)
+				if (series != null && !item.Active() && series.IsArithmeticOperator() && series.MarkerFormat().Ends().Theme() != ItemStyle.None)
 				{
 					return true;
 				}
@@ -203,7 +203,7 @@ internal partial class LayoutElement : IPropertyHolder
 			else
 			{
 				DrawingItem drawing = item.DataBinding();
-				if (drawing != null && !item.Active && drawing.Style.Properties.Style != ItemStyle.None)
+				if (drawing != null && !item.Active() && drawing.Style.Ends().Theme() != ItemStyle.None)
 				{
 					return true;
 				}

@@ -121,7 +121,7 @@ internal class PacketWriter : PacketBase {
 			this.WriteTableEntry((EmbeddedObject)item);
 			return;
 		}
-		byte[] extra = item.Link.tuk;
+		byte[] extra = item.Link.Payload;
 		if (extra != null)
 		{
 			// The (short) cast wraps if the total passes 32767 bytes.
@@ -889,15 +889,15 @@ internal class PacketWriter : PacketBase {
 		{
 			this.data[offset + 4] |= 16;
 		}
-		if (item.Link.tut())
+		if (item.Link.Dirty)
 		{
 			this.data[offset + 5] |= 1;
 		}
-		if (item.Link.tur())
+		if (item.Link.Hidden)
 		{
 			this.data[offset + 5] |= 32;
 		}
-		if (item.Link.tus())
+		if (item.Link.Printable)
 		{
 			this.data[offset + 5] |= 64;
 		}

@@ -136,7 +136,7 @@ internal class PageReader
 	private ColorSetting2 ReadColorSetting(XmlElement element)
 	{
 		ColorSetting2 setting = new ColorSetting2();
-		setting.wmb(Color.Empty);
+		setting.SetColor(Color.Empty);
 
 		XmlNodeList children = element.ChildNodes;
 		for (int i = 0; i < children.Count; i++)
@@ -166,7 +166,7 @@ internal class PageReader
 					}
 				}
 
-				setting.wmb(true);
+				setting.SetAutomatic(true);
 			}
 
 			if (child.LocalName == RecordTableEnumerator.b("", 2))
@@ -194,7 +194,7 @@ internal class PageReader
 
 		setting.Name = element.LocalName;
 
-		if (ColorHelper.IsEmptyColor(setting.wmb()))
+		if (ColorHelper.IsEmptyColor(setting.GetColor()))
 			return null;
 		return setting;
 	}

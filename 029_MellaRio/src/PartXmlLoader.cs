@@ -179,9 +179,9 @@ internal class PartXmlLoader
 			else if (localName.Equals(RecordTableEnumerator.b("", 16)))
 			{
 				if (value.Equals(RecordTableEnumerator.b("", 16)))
-					shape.Fill().SetVisible(false);
+					shape.Fill().IsVisible(false);
 				else if (value.Equals(RecordTableEnumerator.b("", 16)))
-					shape.Fill().SetVisible(true);
+					shape.Fill().IsVisible(true);
 				filled = value;
 			}
 			else if (localName.Equals(RecordTableEnumerator.b("", 16)))
@@ -219,7 +219,7 @@ internal class PartXmlLoader
 		if (shape.Mode() == ShapeKind.CheckBox || shape.Mode() == ShapeKind.OptionButton)
 		{
 			if (filled == null)
-				shape.Fill().SetVisible(true);
+				shape.Fill().IsVisible(true);
 			if (stroked == null)
 				shape.Borders().Visible(true);
 		}
@@ -232,8 +232,8 @@ internal class PartXmlLoader
 			Color color = this.ParseColor(fillColor, m_recordIndex.Context.GetWorkbook());
 			if (!color.IsEmpty)
 			{
-				shape.Drawing().SetFillKind(FillKind.Solid);
-				shape.Drawing().GetFillFormat().SetColor(color);
+				shape.Drawing().SetMode(FillKind.Solid);
+				shape.Drawing().GetFontHandler().SetForegroundColor(color);
 			}
 		}
 
@@ -601,16 +601,16 @@ internal class PartXmlLoader
 				double opacity = ParseOpacity(value);
 				if (opacity > -1d)
 				{
-					if (shape.Drawing().GetFillKind() == FillKind.None)
-						shape.Drawing().SetFillKind(FillKind.Solid);
-					shape.Fill().SetTransparency(opacity);
+					if (shape.Drawing().GetMode() == FillKind.None)
+						shape.Drawing().SetMode(FillKind.Solid);
+					shape.Fill().Opacity(opacity);
 				}
 			}
 			else if (localName.Equals(RecordTableEnumerator.b("", 11)))
 			{
 				byte[] image = this.ReadImageData(value);
 				if (image != null)
-					shape.Fill().SetImageData(image);
+					shape.Fill().ImageBytes(image);
 			}
 		}
 	}

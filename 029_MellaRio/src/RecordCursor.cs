@@ -78,7 +78,7 @@ internal class RecordCursor
                 || format.IsShrunk() != source.IsShrunk()
                 || format.IsUnderlined() != source.IsUnderlined()
                 || format.Rotation() != source.Rotation()
-                || format.IsWrapped != source.IsWrapped)
+                || format.ReadingOrder() != source.ReadingOrder())
             {
                 this.AlignmentChanged = true;
             }

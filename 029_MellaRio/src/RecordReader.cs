@@ -1096,11 +1096,11 @@ internal class RecordReader
         {
             shape.Sheet.NextId = (int)shape.ZOrder;
         }
-        shape.get_Link().tur((header[8] & 1) != 0);
-        shape.get_Link().tuq((header[8] & 16) != 0);
-        shape.get_Link().tuu((header[9] & 1) != 0);
-        shape.get_Link().tus((header[9] & 32) != 0);
-        shape.get_Link().tup((header[9] & 64) != 0);
+        shape.get_Link().Locked = (header[8] & 1) != 0;
+        shape.get_Link().Enabled = (header[8] & 16) != 0;
+        shape.get_Link().Dirty = (header[9] & 1) != 0;
+        shape.get_Link().Hidden = (header[9] & 32) != 0;
+        shape.get_Link().Printable = (header[9] & 64) != 0;
         if (header.Length > 26)
         {
             shape.get_Link().tuh = SplitContinuations(header, 22);

@@ -992,7 +992,7 @@ internal partial struct SeriesRenderer
 				else if (text != "")
 				{
 					DataLabelRenderer label = trendline.Content;
-					SizeF area = new SizeF((float)trendline.Style.GetPlotArea().GetWidth(), (float)trendline.Style.GetPlotArea().GetHeight());
+					SizeF area = new SizeF((float)trendline.Style.Context.Width(), (float)trendline.Style.Context.Height());
 					Size textSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, label.GetIndex(), label.Source().Font(), area, label.GetHorizontalAlign(), label.GetVerticalAlign());
 					Rectangle labelBounds = new Rectangle((int)trendline.Location.X - textSize.Width - 8, (int)trendline.Location.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 					if (isBarChart)
@@ -1002,7 +1002,7 @@ internal partial struct SeriesRenderer
 					label.Source().Bounds = labelBounds;
 					label.Source().UpdateBounds();
 					RectangleF actualBounds = new RectangleF(label.Source().Bounds.X, label.Source().Bounds.Y, label.Source().Bounds.Width, label.Source().Bounds.Height);
-					trendline.Style.GetPlotArea().Clamp(ref actualBounds);
+					trendline.Style.Context.AdjustRectBorderLimit(ref actualBounds);
 					RectangleF frame = actualBounds;
 					frame.Inflate(0f, 4f);
 					label.Source().Fill().FillArea(frame);
@@ -1295,7 +1295,7 @@ internal partial struct SeriesRenderer
 			labelContent.Source().Bounds = Rectangle.Round(box);
 			labelContent.Source().UpdateBounds();
 			RectangleF labelBox = new RectangleF(labelContent.Source().Bounds.X, labelContent.Source().Bounds.Y, labelContent.Source().Bounds.Width, labelContent.Source().Bounds.Height);
-			trendline.Style.GetPlotArea().Clamp(ref labelBox);
+			trendline.Style.Context.AdjustRectBorderLimit(ref labelBox);
 			RectangleF labelFrame = labelBox;
 			labelFrame.Inflate(2f, 4f);
 			labelContent.Source().Fill().FillArea(labelFrame);

@@ -1101,10 +1101,10 @@ internal partial class ShapeXmlWriter2
 
     private void WriteFill(XmlTextWriter writer)
     {
-        if ((int)m_shape.Drawing().aygw() == 0 && m_shape.Drawing().aygv)
+        if ((int)m_shape.Drawing().aygw() == 0 && m_shape.Drawing().Dirty)
         {
-            m_shape.Drawing().aygx(FillKind.Solid);
-            m_shape.Drawing().aygx().arma(Color.White);
+            m_shape.Drawing().SetMode(FillKind.Solid);
+            m_shape.Drawing().GetFontHandler().SetForegroundColor(Color.White);
         }
         RecordXmlWriter recordWriter = new RecordXmlWriter(m_context);
         recordWriter.WriteChartFormat(writer, m_shape.Drawing());

@@ -70,7 +70,7 @@ internal partial class SheetXmlWriter6
         else if (kind != ShapeKind.ListBox && kind != ShapeKind.ScrollBar)
         {
             string filled;
-            if (shape.Fill() != null && shape.Fill().mhp())
+            if (shape.Fill() != null && shape.Fill().IsVisible())
             {
                 filled = "";
             }

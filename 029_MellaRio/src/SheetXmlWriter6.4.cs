@@ -97,7 +97,7 @@ internal partial class SheetXmlWriter6
 
         if (record.Drawing().aygw() == FillKind.Solid)
         {
-            excelColor = record.Drawing().aygx().arlz();
+            excelColor = record.Drawing().GetFontHandler().ForegroundColor();
 
             if (excelColor.IsEmpty)
                 return RecordTableEnumerator.b("", 15);
@@ -136,8 +136,8 @@ internal partial class SheetXmlWriter6
                 child1 = this.AppendQualifiedElement(parent, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), apks);
                 if (name != null)
                     this.AddQualifiedAttribute(child1, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), attributeName, name);
-                if (record.Fill().mhk() != 1)
-                    this.AddAttribute(child1, RecordTableEnumerator.b("", 13), EnumTextConverter2.ToInvariantString(record.Fill().mhk()));
+                if (record.Fill().Opacity() != 1)
+                    this.AddAttribute(child1, RecordTableEnumerator.b("", 13), EnumTextConverter2.ToInvariantString(record.Fill().Opacity()));
                 this.AddAttribute(child1, RecordTableEnumerator.b("", 13), this.GetFillColor(record));
                 if (name != null)
                     this.AddAttribute(child1, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13));
@@ -148,13 +148,13 @@ internal partial class SheetXmlWriter6
                 this.AddQualifiedAttribute(child1, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), attributeName, RecordTableEnumerator.b("", 13));
                 break;
             default:
-                if (name == null && record.Fill().mhk() == 1)
+                if (name == null && record.Fill().Opacity() == 1)
                     return;
                 child1 = this.AppendQualifiedElement(parent, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), apks);
                 if (name != null)
                     this.AddQualifiedAttribute(child1, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), attributeName, name);
-                if (record.Fill().mhk() != 1)
-                    this.AddAttribute(child1, RecordTableEnumerator.b("", 13), EnumTextConverter2.ToInvariantString(record.Fill().mhk()));
+                if (record.Fill().Opacity() != 1)
+                    this.AddAttribute(child1, RecordTableEnumerator.b("", 13), EnumTextConverter2.ToInvariantString(record.Fill().Opacity()));
                 if (name != null)
                     this.AddAttribute(child1, RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13));
                 break;

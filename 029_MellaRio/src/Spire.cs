@@ -159,9 +159,9 @@ internal class PageRecord
         bool applies = format.apbe();
         // When this format does not apply alignment itself, it falls back to the parent format at
         // index apax, but only for an index above zero and inside the list bounds.
-        if (!applies && format.apax() > 0 && format.apax() < format.apas().fgg().Count)
+        if (!applies && format.apax() > 0 && format.apax() < format.Workbook().rhv().Count)
         {
-            CellFormat7 parent = format.apas().fgg().atsg(format.apax());
+            CellFormat7 parent = format.Workbook().rhv().atsg(format.apax());
             applies = parent.apbe();
         }
         // Null means no alignment applies here or on the parent, so callers must handle a missing
@@ -191,9 +191,9 @@ internal class PageRecord
         {
             record.Level = rotation;
         }
-        record.IsHidden = format.apbr();
+        record.IsHidden = format.IsShrunk();
         record.Offset = format.apbk();
-        record.IsLocked = format.apbx();
+        record.IsLocked = format.IsUnderlined();
         record.Owner = format.LockState();
         record.Primary = format.apbq();
         record.Secondary = format.apbp();

@@ -114,7 +114,7 @@ internal partial class SpreadsheetRecordReader {
             recordId = reader.ReadUInt16(buffer);
             reader.SkipBytes(-10);
         }
-        format.ColorInfo().aygx(format.ColorInfo().aygx(parts), false);
+        format.ColorInfo().Load(format.ColorInfo().Build(parts), false);
     }
 
     private void ReadValue(ShapeColorFormat format) {
@@ -123,7 +123,7 @@ internal partial class SpreadsheetRecordReader {
         byte kind;
 
         ReadPayload();
-        target = format.ColorInfo().ayhd();
+        target = format.ColorInfo().GetBorderHandler();
         if (target == null)
             return;
 
@@ -157,7 +157,7 @@ internal partial class SpreadsheetRecordReader {
             recordId = reader.ReadUInt16(buffer);
         } while (recordId == 4198 || recordId == 60);
         reader.SkipBytes(-2);
-        format.ColorInfo().aygx(format.ColorInfo().aygx(parts), false);
+        format.ColorInfo().Load(format.ColorInfo().Build(parts), false);
     }
 
     private void ReadProtection(ChartElementFormat format) {

@@ -47,8 +47,8 @@ internal class SpreadsheetRecordWriter
     notifyPacket.SetInfo(color.ColorInfo());
     notifyPacket.WriteTo(this.writer);
     CellFormat4 cellFormat = null;
-    if (color.ColorInfo().FillType() == FillKind4.Kind2)
-      cellFormat = color.ColorInfo().FillSource().GetCellFormat();
+    if (color.ColorInfo().GetStatus() == FillKind4.Kind2)
+      cellFormat = color.ColorInfo().GetBorderHandler().GetStandardInfo();
     if (cellFormat == null)
       return;
     this.writer.Write(4147);

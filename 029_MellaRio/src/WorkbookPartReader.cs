@@ -1360,21 +1360,21 @@ internal class WorkbookPartReader
                         if (value == "" || value == "")
                         {
                             format.IsLocked(true);
-                            format.SetIsItalic(true);
+                            format.IsItalic(true);
                         }
                         else if (value == "")
                         {
-                            format.SetIsItalic(false);
+                            format.IsItalic(false);
                             format.IsLocked(false);
                         }
                         else if (value == "")
                         {
-                            format.SetIsItalic(false);
+                            format.IsItalic(false);
                             format.IsLocked(true);
                         }
                         else if (value == "")
                         {
-                            format.SetIsItalic(true);
+                            format.IsItalic(true);
                             format.IsLocked(false);
                         }
                         break;

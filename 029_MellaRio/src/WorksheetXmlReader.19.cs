@@ -280,8 +280,8 @@ internal partial class WorksheetXmlReader
                 else
                 {
                     CellBorder2 diagonalDown = (CellBorder2)border.Clone();
-                    border.ShowDiagonalLine = hasDiagonalUp;
-                    diagonalDown.ShowDiagonalLine = hasDiagonalDown;
+                    ((IBorder)border).ShowDiagonalLine = hasDiagonalUp;
+                    ((IBorder)diagonalDown).ShowDiagonalLine = hasDiagonalDown;
                     ret.SetBorder(BordersLineType.DiagonalUp, border);
                     ret.SetBorder(BordersLineType.DiagonalDown, diagonalDown);
                 }
@@ -307,12 +307,12 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(ConstStrings.Style))
         {
             lStyle = (XLSXBorderLineStyle)Enum.Parse(typeof(XLSXBorderLineStyle), reader.Value, true);
-            ret.LineStyle = (LineStyleType)lStyle;
+            ((IBorder)ret).LineStyle = (LineStyleType)lStyle;
             reader.MoveToElement();
         }
-        if (ret.LineStyle != LineStyleType.None && ret.Color == ExcelColors.None)
+        if (((IBorder)ret).LineStyle != LineStyleType.None && ((IBorder)ret).KnownColor == ExcelColors.None)
         {
-            ret.OColor.SetKnownColorValue(ExcelColors.Black);
+            ((IBorder)ret).OColor.SetKnownColorValue(ExcelColors.Black);
         }
         if (reader.IsEmptyElement)
         {
@@ -323,7 +323,7 @@ internal partial class WorksheetXmlReader
         {
             if (reader.NodeType == XmlNodeType.Element && reader.LocalName == ConstStrings.Color)
             {
-                ReadColor(reader, ret.OColor);
+                ReadColor(reader, ((IBorder)ret).OColor);
             }
             reader.Skip();
         }

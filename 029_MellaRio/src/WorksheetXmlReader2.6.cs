@@ -141,7 +141,7 @@ internal partial class WorksheetXmlReader2
                 ColorValue2 color = ColorParser.Read(reader, new BindingCollection());
                 if (!color.IsSystem() && entry.FormatData().mxi().aygw() == FillKind.Solid)
                 {
-                    entry.FormatData().mxi().aygx().arlv = color;
+                    entry.FormatData().mxi().GetFontHandler().foregroundColors = color;
                 }
             }
             else
@@ -155,7 +155,7 @@ internal partial class WorksheetXmlReader2
 
     private void ReadProtectionOptions(XmlTextReader reader, CellEntry entry)
     {
-        WorkbookEncryption encryption = entry.FormatData().mxi().ayhd();
+        WorkbookEncryption encryption = entry.FormatData().mxi().GetBorderHandler();
         if (encryption.GetStandardInfo() == null)
         {
             encryption.SetStandardInfo(new CellFormat4());

@@ -151,12 +151,12 @@ internal partial class XmlPartWriter
         {
             XmlElement systemColor = CreateElement(colorElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), namespaceUri);
             AddAttribute(systemColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), A_1.Description);
-            AddAttribute(systemColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), EnumTextConverter2.ColorToRgbHex(A_1.wmb()));
+            AddAttribute(systemColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), EnumTextConverter2.ColorToRgbHex(A_1.GetColor()));
             return;
         }
 
         XmlElement rgbColor = CreateElement(colorElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), namespaceUri);
-        AddAttribute(rgbColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), EnumTextConverter2.ColorToRgbHex(A_1.wmb()));
+        AddAttribute(rgbColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), EnumTextConverter2.ColorToRgbHex(A_1.GetColor()));
 
         object attributes = A_1.Items.GetValue(ContentKind.Attributes);
         if (attributes == null)

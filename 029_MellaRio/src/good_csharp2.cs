@@ -122,7 +122,7 @@ internal class ClientSession : PacketBase {
         if (!format.IsResolved()) {
             return;
         }
-        if ((int)format.ColorInfo().Kind() == 0) {
+        if ((int)format.ColorInfo().GetMode() == 0) {
             return;
         }
         NotifyPacket packet = new NotifyPacket();

@@ -1,0 +1,6 @@
+// The vertical alignment code of the format (bits 3-5 of the alignment byte, as Alignment() reads them) under the
+// name the alignment record reader (PageRecord.ReadFrom in Spire.cs) gives it beside apbq(), the horizontal code.
+internal partial class CellFormat7
+{
+  internal Alignment2 apbp() => (Alignment2) (((int) this.alignment & 56) >> 3);
+}
