@@ -547,16 +547,16 @@ internal partial class FormulaExpression : IRecordProperties
 		}
 		case ValueKind4.Name:
 		{
-			CellRange2 range = Style();
+			CellRange6 range = Style();
 			if (range == null)
 			{
 				return 0;
 			}
-			if (range.RowCount == 1)
+			if (range.Width() == 1)
 			{
-				return range.ColumnCount;
+				return range.Height();
 			}
-			return range.RowCount;
+			return range.Width();
 		}
 		case ValueKind4.Union:
 		{

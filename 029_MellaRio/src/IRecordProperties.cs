@@ -24,7 +24,7 @@ internal interface IRecordProperties
 
   int Length();
 
-  CellRange2 Style();
+  CellRange6 Style();
 
   int Left();
 

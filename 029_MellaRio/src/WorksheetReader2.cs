@@ -39,6 +39,7 @@ internal class WorksheetReader2
         WorkbookPartReader workbookPartReader = new WorkbookPartReader(this.context, true);
         workbookPartReader.ReadTypedElement(this.reader);
       }
+#if MELLARIO_UNSETTLED_WORKBOOKPARTS // SpreadsheetXmlReader.cs / XmlRecordReader.cs (the WorkbookContext2 readers) are out; built in they add 22 errors
       else if (localName == RecordTableEnumerator.DecodeString("", 12))
       {
         SpreadsheetXmlReader spreadsheetXmlReader = new SpreadsheetXmlReader(this.context);
@@ -49,6 +50,7 @@ internal class WorksheetReader2
         XmlRecordReader xmlRecordReader = new XmlRecordReader(this.context);
         xmlRecordReader.ReadWorksheet(this.reader);
       }
+#endif
       else
       {
         this.reader.Skip();
@@ -91,8 +93,8 @@ internal class WorksheetReader2
           str2 = this.reader.Value;
       }
     }
-    if (str1 != null && this.context.Properties[(object) str1] == null)
-      this.context.Properties.Add((object) str1, (object) str2);
+    if (str1 != null && this.context.avwr[(object) str1] == null)
+      this.context.avwr.Add((object) str1, (object) str2);
     this.reader.Skip();
   }
 }

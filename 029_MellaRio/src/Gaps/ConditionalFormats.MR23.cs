@@ -258,6 +258,7 @@ namespace MellaRio.Core.Spreadsheet
     {
         private AboveAverage m_aboveAverage = new AboveAverage();
         private Top10 m_top10 = new Top10();
+        private IconCriteria2 m_dataBar = new IconCriteria2();
 
         internal XlsConditionalFormat(IApplicationContext application, object parent)
             : base(application, parent)
@@ -269,6 +270,7 @@ namespace MellaRio.Core.Spreadsheet
             XlsConditionalFormat copy = (XlsConditionalFormat)base.Clone(parent);
             copy.m_aboveAverage = m_aboveAverage.Clone();
             copy.m_top10 = m_top10.Clone();
+            copy.m_dataBar = m_dataBar.Clone();
             return copy;
         }
 
@@ -288,6 +290,12 @@ namespace MellaRio.Core.Spreadsheet
         public Top10 Top10
         {
             get { return m_top10; }
+        }
+
+        // The rule's data bar (cfRule dataBar), which WorksheetXmlReader.23 reads into (Gaps/IconCriteria2.MR349.cs).
+        internal IconCriteria2 InnerDataBar
+        {
+            get { return m_dataBar; }
         }
     }
 }
