@@ -351,7 +351,7 @@ internal partial class Allocator
         owner.Rows2().ApplyRangeChange(bounds, count, kind, owner, true);
         Context().GetDependencies().ApplyRangeChange(owner, bounds, count, kind);
         MergeRanges.ApplyRangeOperation(bounds, count, kind);
-        owner.DataValidations().ApplyRangeChange(bounds, count, kind);
+        owner.GetRecordList().RemoveMatchingRanges(bounds, count, kind);
         owner.Colors2().ApplyRangeChange(bounds, count, kind);
     }
 

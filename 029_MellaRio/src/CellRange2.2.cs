@@ -971,8 +971,8 @@ internal class CellRange2
    {
       this.Workbook.jso().acyi();
 
-      if (source.worksheet.GetOptions().jub().Count != 0)
-         this.worksheet.GetOptions().jub().aqwi(source.worksheet.GetOptions().jub(), source.Bounds, this.Bounds);
+      if (source.worksheet.GetOptions().Workbook().Count != 0)
+         this.worksheet.GetOptions().Workbook().aqwi(source.worksheet.GetOptions().Workbook(), source.Bounds, this.Bounds);
 
       CellRange7 from = source.range;
       CellRange7 to = this.range;
@@ -1205,8 +1205,8 @@ internal class CellRange2
 
       this.CopyMergedCells(source, false);
 
-      if (source.worksheet.GetOptions().jvs().Count != 0)
-         this.worksheet.GetOptions().jvs().amlm(source.worksheet.GetOptions().jvs(), source.range, this.range, options, false);
+      if (source.worksheet.GetOptions().Subtotals2().Count != 0)
+         this.worksheet.GetOptions().Subtotals2().amlm(source.worksheet.GetOptions().Subtotals2(), source.range, this.range, options, false);
    }
 
    private int ResolveStyleIndex(int row, int column)
@@ -1517,22 +1517,22 @@ internal class CellRange2
       if (options.Target == PasteType.All || options.Target == PasteType.AllExceptBorders || options.Target == PasteType.Formats)
       {
          this.CopyMergedCells(source, options.IsHidden);
-         this.worksheet.GetOptions().jvs().amlm(sourceSheet.GetOptions().jvs(), source.Bounds, this.Bounds, copyOptions, options.IsHidden);
+         this.worksheet.GetOptions().Subtotals2().amlm(sourceSheet.GetOptions().Subtotals2(), source.Bounds, this.Bounds, copyOptions, options.IsHidden);
       }
 
       if (options.Target == PasteType.All || options.Target == PasteType.AllExceptBorders || options.Target == PasteType.Comments)
-         this.worksheet.GetOptions().jsp().mhm(source, this, options.IsHidden);
+         this.worksheet.GetOptions().Rows().mhm(source, this, options.IsHidden);
 
       if (options.Target == PasteType.All || options.Target == PasteType.AllExceptBorders || options.Target == PasteType.Validation)
-         this.worksheet.GetOptions().jva().aydh(sourceSheet.GetOptions().jva(), source.Bounds, this.Bounds, copyOptions, options.IsHidden);
+         this.worksheet.GetOptions().Rows2().aydh(sourceSheet.GetOptions().Rows2(), source.Bounds, this.Bounds, copyOptions, options.IsHidden);
 
       if (options.Target != PasteType.All && options.Target != PasteType.AllExceptBorders)
          return;
 
-      if (sourceSheet.GetOptions().juv().Count == 0 || options.IsHidden)
+      if (sourceSheet.GetOptions().Sorting().Count == 0 || options.IsHidden)
          return;
 
-      this.worksheet.GetOptions().juv().tow(sourceSheet.GetOptions().juv(), source.range, this.range, copyOptions);
+      this.worksheet.GetOptions().Sorting().tow(sourceSheet.GetOptions().Sorting(), source.range, this.range, copyOptions);
    }
 
    public void PasteFrom(CellRange2 source)
@@ -1680,23 +1680,23 @@ internal class CellRange2
          this.ExcludeRegion(to);
       }
 
-      this.worksheet.GetOptions().jsp().mhm(source, this, false);
+      this.worksheet.GetOptions().Rows().mhm(source, this, false);
 
       this.label = source.label;
 
       this.CopyMergedCells(source, false);
 
-      if (source.worksheet.GetOptions().jub().Count != 0)
-         this.worksheet.GetOptions().jub().aqwi(source.worksheet.GetOptions().jub(), source.Bounds, this.Bounds);
+      if (source.worksheet.GetOptions().Workbook().Count != 0)
+         this.worksheet.GetOptions().Workbook().aqwi(source.worksheet.GetOptions().Workbook(), source.Bounds, this.Bounds);
 
-      if (source.worksheet.GetOptions().juv().Count != 0)
-         this.worksheet.GetOptions().juv().tow(source.worksheet.GetOptions().juv(), source.range, this.range, options);
+      if (source.worksheet.GetOptions().Sorting().Count != 0)
+         this.worksheet.GetOptions().Sorting().tow(source.worksheet.GetOptions().Sorting(), source.range, this.range, options);
 
-      if (source.worksheet.GetOptions().jva().Count != 0)
-         this.worksheet.GetOptions().jva().aydh(source.worksheet.GetOptions().jva(), source.range, this.range, options, false);
+      if (source.worksheet.GetOptions().Rows2().Count != 0)
+         this.worksheet.GetOptions().Rows2().aydh(source.worksheet.GetOptions().Rows2(), source.range, this.range, options, false);
 
-      if (source.worksheet.GetOptions().jvs().Count != 0)
-         this.worksheet.GetOptions().jvs().amlm(source.worksheet.GetOptions().jvs(), source.range, this.range, options, false);
+      if (source.worksheet.GetOptions().Subtotals2().Count != 0)
+         this.worksheet.GetOptions().Subtotals2().amlm(source.worksheet.GetOptions().Subtotals2(), source.range, this.range, options, false);
    }
 
    public Cell3 this[int row, int column]

@@ -25,7 +25,7 @@ internal partial class CellStyleReader
 		isEmbedded = false;
 		repeatName = "repeat-rows";
 		itemIndex = index;
-		shapes = itemIndex.Schema.jxn();
+		shapes = itemIndex.Schema.Sorting();
 		recordTable = table;
 		workbook = index.Schema.jvg();
 		offset = workbook.Sheets().rii();

@@ -86,7 +86,7 @@ internal partial class FormulaEvaluator3
             }
             return item;
         }
-        if ((A_1 != null) && A_1.Context().aect().jvv())
+        if ((A_1 != null) && A_1.Context().aect().IsAutoFit())
         {
             if ((left is string) && (((string) left).Trim() == ""))
             {

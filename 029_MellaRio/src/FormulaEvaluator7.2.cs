@@ -181,7 +181,7 @@ internal partial class FormulaEvaluator7
             return result;
         }
 
-        if (cell != null && cell.Context().Worksheet().IsBlankAsZero())
+        if (cell != null && cell.Context().Worksheet().IsAutoFit())
         {
             if (left != null && left is string && ((string)left).Trim() == "")
             {

@@ -29,7 +29,7 @@ internal class FunctionInvoker
 			CellAnchor anchor = (CellAnchor)source;
 			int cellRow = anchor.Range.FirstRow + row;
 			int cellColumn = anchor.Range.FirstColumn + column;
-			Allocator cells = context.GetSheet(anchor.Sheet).GetCells();
+			Allocator cells = anchor.Sheet.GetCells();
 			Cell target = cells.GetCellOrCreate(cellRow, cellColumn);
 			if (target == null)
 			{

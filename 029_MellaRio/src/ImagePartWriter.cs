@@ -42,7 +42,7 @@ internal class ImagePartWriter
                 continue;
             }
 
-            byte[] bytes = (byte[])part.Workbook.jyj();
+            byte[] bytes = (byte[])part.Workbook.Data();
             string entryName = RecordTableEnumerator.b("", key) + part.ImageTarget;
             Image image = Image.FromStream(new MemoryStream(bytes));
             if (image.RawFormat.Equals(ImageFormat.Bmp))

@@ -30,19 +30,19 @@ internal class ImageRelationsBuilder
             return;
         }
 
-        if (this.Source.Workbook.PartList != null && this.Source.Workbook.PartList.Parts.Count > 0)
+        if (this.Source.Workbook.Pictures != null && this.Source.Workbook.Pictures.Extras.Count > 0)
         {
-            foreach (FilePathInfo part in this.Source.Workbook.PartList.Parts)
+            foreach (FilePathInfo part in this.Source.Workbook.Pictures.Extras)
             {
                 this.Relations.Add(part);
             }
         }
 
-        if (this.Source.Workbook.GetPictures().Count > 0)
+        if (this.Source.Workbook.PictureList().Count > 0)
         {
-            for (int c = 0; c < this.Source.Workbook.GetPictures().Count; c++)
+            for (int c = 0; c < this.Source.Workbook.PictureList().Count; c++)
             {
-                DrawingObject shape = this.Source.Workbook.GetPictures().GetItem(c);
+                DrawingObject shape = this.Source.Workbook.PictureList().GetItem(c);
                 if (shape.Offset == null || shape.Offset.SheetTitle == null) continue;
 
                 if (shape.Mode() == ShapeKind.Picture)

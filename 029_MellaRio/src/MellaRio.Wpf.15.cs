@@ -207,7 +207,7 @@ internal partial class FormulaEvaluator3 {
                 rightValue = null;
                 break;
             }
-            if (cell != null && cell.Context().aect().jvv()) {
+            if (cell != null && cell.Context().aect().IsAutoFit()) {
                 if (leftValue != null && leftValue is string) {
                     leftValue = 0d;
                 }

@@ -70,11 +70,11 @@ internal partial class RecordParser4
                     break;
                 case 0x12:
                     ReadRecordPayload(reader);
-                    CurrentSheet.GetProtection().SetAllowEditContents(recordData[0] == 0);
+                    CurrentSheet.Format().SetIsVisibleFlag(recordData[0] == 0);
                     break;
                 case 0x13:
                     ReadRecordPayload(reader);
-                    CurrentSheet.GetProtection().SetPasswordHash(BitConverter.ToUInt16(recordData, 0));
+                    CurrentSheet.Format().SetChecksum(BitConverter.ToUInt16(recordData, 0));
                     break;
                 case 0x14:
                     ReadRecordPayload(reader);
@@ -226,7 +226,7 @@ internal partial class RecordParser4
                     break;
                 case 0x63:
                     ReadRecordPayload(reader);
-                    CurrentSheet.GetProtection().SetAllowEditObjects(recordData[0] == 0);
+                    CurrentSheet.Format().SetIsEnabled(recordData[0] == 0);
                     break;
                 case 0x7D:
                     ReadIndexedValues(reader, columnStyles);
@@ -254,8 +254,8 @@ internal partial class RecordParser4
                     break;
                 case 0x90:
                     ReadRecordPayload(reader);
-                    CurrentSheet.SetSortRecord(new BinaryPayloadMessage());
-                    CurrentSheet.GetSortRecord().SetPayload(recordData);
+                    CurrentSheet.SetTables(new BinaryPayloadMessage());
+                    CurrentSheet.Hyperlinks().SetPayload(recordData);
                     break;
                 case 0x99:
                     {
@@ -330,7 +330,7 @@ internal partial class RecordParser4
                     break;
                 case 0xDD:
                     ReadRecordPayload(reader);
-                    CurrentSheet.GetProtection().SetAllowEditScenarios(recordData[0] == 0);
+                    CurrentSheet.Format().SetIsPinned(recordData[0] == 0);
                     break;
                 case 0xE5:
                     ReadFieldTable(reader);
@@ -359,7 +359,7 @@ internal partial class RecordParser4
                 case 0x1B2:
                     {
                         ReadRecordPayload(reader);
-                        CurrentSheet.GetValidations().SetHeader(recordData);
+                        CurrentSheet.Rows2().Load(recordData);
                         int validationCount = BitConverter.ToInt32(recordData, 14);
                         for (int index = 0; index < validationCount; index++)
                         {
@@ -369,7 +369,7 @@ internal partial class RecordParser4
                             SharedFormula validation = codec.Deserialize(recordData);
                             if (validation != null)
                             {
-                                CurrentSheet.GetValidations().Add(validation);
+                                CurrentSheet.Rows2().Append(validation);
                             }
                         }
                         break;
@@ -411,13 +411,13 @@ internal partial class RecordParser4
                     ReadSheetExtension(reader);
                     break;
                 case 0x866:
-                    ReadFormatRecord(reader, CurrentSheet.GetHeaderFooterPictures());
+                    ReadHeaderFooterShapes(reader, Drawings.GetPageSetup());
                     break;
                 case 0x867:
                     ReadRecordPayload(reader);
                     if (recordData[12] == 2)
                     {
-                        CurrentSheet.GetProtection().SetEnhancedOptions(recordData);
+                        CurrentSheet.Format().ParseFlags(recordData);
                     }
                     break;
                 case 0x868:

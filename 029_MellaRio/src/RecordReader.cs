@@ -243,7 +243,7 @@ internal class RecordReader
                 SheetRecord3 sheetRecord = new SheetRecord3(shapes);
                 if (!IsTableOwner)
                 {
-                    worksheet.jwj().aaso(sheetRecord);
+                    worksheet.TextBoxes().Add(sheetRecord);
                 }
                 shape = sheetRecord;
                 int sheetSize = 0;
@@ -274,7 +274,7 @@ internal class RecordReader
                 {
                     if (!IsTableOwner)
                     {
-                        worksheet.jwg().atzu(picture);
+                        worksheet.PictureList().Add(picture);
                     }
                 }
                 else
@@ -306,7 +306,7 @@ internal class RecordReader
                 VisibilityController controller = new VisibilityController(shapes);
                 if (!IsTableOwner)
                 {
-                    worksheet.jwk().tvk(controller);
+                    worksheet.CheckBoxes().Add(controller);
                 }
                 shape = controller;
                 int controllerSize = 0;

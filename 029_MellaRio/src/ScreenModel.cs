@@ -297,7 +297,7 @@ internal class ScreenModel
         // Hyperlink positions are copied first, then updated in this array, then written back at
         // the end. Because the live positions are never read part-way through, a link cannot be
         // moved twice when its new row is also another link's old row.
-        RangeCollection links = sheet.Document().jwt();
+        RangeCollection links = sheet.Document().Workbook();
         RangeBounds[] linkBounds = new RangeBounds[links.Count];
         for (int k = 0; k < linkBounds.Length; k++)
             linkBounds[k] = links.aqyr(k).Position();
@@ -362,7 +362,7 @@ internal class ScreenModel
     {
         if (block == null)
             return;
-        RangeCollection links = sheet.Document().jwt();
+        RangeCollection links = sheet.Document().Workbook();
         for (int k = 0; k < links.Count; k++)
         {
             RangeBounds bounds = links.aqyr(k).Position();

@@ -101,7 +101,7 @@ internal class ShapeLayout2
 		int num = 4;
 		if (Kind == RecordTableEnumerator.GetString("", num))
 		{
-			if (Target != null && Target is StyledCell && Target.GetSheetLayout().GetLayoutKind() == ErrorKind.Absolute)
+			if (Target != null && Target is StyledCell && Target.GetSheetLayout().PrintMode() == BoundSheetType.Chart)
 			{
 				Target.SetWidthPixels(WidthUnits);
 				Target.SetHeightPixels(HeightUnits);

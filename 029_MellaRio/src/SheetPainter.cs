@@ -120,9 +120,9 @@ internal class SheetPainter
 
 	private static bool HasFilterButton(Allocator sheet, int row, int column)
 	{
-		if (sheet.Document().jxb() > 0)
+		if (sheet.Document().FilterCount() > 0)
 		{
-			RangeBounds bounds = sheet.Document().jxa().aefh();
+			RangeBounds bounds = sheet.Document().Filters().CurrentRange;
 			if (row == bounds.FirstX && column >= bounds.FirstY && column <= bounds.LastY)
 			{
 				return true;

@@ -364,7 +364,7 @@ internal partial class SheetRecordWriter
                 Cell cell = this.context.Book.Sheet.GetCells().GetCell(row, column, false);
                 if (cell != null)
                 {
-                    cell.CompareKey(new CellFormat7(this.context.Book.Sheet.GetDefaultStyle()));
+                    cell.CompareKey(new CellFormat7(this.context.Book.Sheet.GetWorkbookContext()));
                 }
             }
         }
@@ -383,7 +383,7 @@ internal partial class SheetRecordWriter
                 Cell nameCell = this.context.Book.Sheet.GetCells().GetCell(row, column, false);
                 if (nameCell != null)
                 {
-                    nameCell.CompareKey(new CellFormat7(this.context.Book.Sheet.GetDefaultStyle()));
+                    nameCell.CompareKey(new CellFormat7(this.context.Book.Sheet.GetWorkbookContext()));
                 }
             }
         }

@@ -74,7 +74,7 @@ internal partial class SheetXmlWriter6
 
                                 string format = FormatDetector.FormatCellAddress(base_Signed, length_Signed);
 
-                                var ss = cellWriter.Workbook.jvh().mkg(format);
+                                var ss = cellWriter.Workbook.Rows()[format];
 
                                 if (ss != null)
                                 {
@@ -186,7 +186,7 @@ internal partial class SheetXmlWriter6
 
     private DrawingObject FindEntry(string A_0, string A_1)
     {
-        foreach (DrawingObject shape in cellWriter.Workbook.jxn())
+        foreach (DrawingObject shape in cellWriter.Workbook.Sorting())
         {
             if (shape.Offset != null && shape.Offset.Name == A_0 && shape.Offset.SheetTitle == A_1)
             {

@@ -415,11 +415,11 @@ internal partial class SpreadsheetPackageWriter
 
    private void WritePart(PackageWriter4 part)
    {
-      if (part.Workbook.GetKind() == ErrorKind.Macro)
+      if (part.Workbook.PrintMode() == BoundSheetType.Worksheet)
       {
          WriteProjectPart(part);
       }
-      else if (part.Workbook.GetKind() == ErrorKind.Chart)
+      else if (part.Workbook.PrintMode() == BoundSheetType.Chart)
       {
          WritePackagePart(part);
       }
@@ -644,7 +644,7 @@ internal partial class SpreadsheetPackageWriter
 
       s = string.Concat(RecordTableEnumerator.b("",5), part.OutputIndex, RecordTableEnumerator.b("",5));
 
-      if (part.Workbook.GetKind() == ErrorKind.Chart)
+      if (part.Workbook.PrintMode() == BoundSheetType.Chart)
       {
          s = string.Concat(RecordTableEnumerator.b("",5), part.OutputIndex, RecordTableEnumerator.b("",5));
       }

@@ -130,8 +130,8 @@ internal class WorksheetReader7
 			reader.Skip();
 			return;
 		}
-		int styleIndex = itemIndex.Schema.jvh().mke(attribute);
-		CellEntry2 cell = itemIndex.Schema.jvh().mkf(styleIndex);
+		int styleIndex = itemIndex.Schema.Rows().AddCellFromAddress(attribute);
+		CellEntry2 cell = itemIndex.Schema.Rows().mkf(styleIndex);
 		if (index < sharedStrings.Count && index >= 0)
 		{
 			cell.Label = (string)sharedStrings[index];

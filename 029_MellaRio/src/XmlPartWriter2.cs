@@ -40,9 +40,9 @@ internal class XmlPartWriter2
 
 	private void WriteXmlContents(XmlTextWriter writer)
 	{
-		if (!m_bIsChart && m_writer.Workbook.GetKind() == ErrorKind.Error)
+		if (!m_bIsChart && m_writer.Workbook.PrintMode() == BoundSheetType.Chart)
 		{
-			WritePicture((DrawingObject)m_writer.Workbook.GetSheets().GetItem(0).GetOwner(), writer);
+			WritePicture((DrawingObject)m_writer.Workbook.Children()[0].GetOwner(), writer);
 			return;
 		}
 		if (m_cache.Pictures == null || m_cache.Pictures.Length == 0)
@@ -129,7 +129,7 @@ internal class XmlPartWriter2
 
 	private void WriteEmbeddedShape(DrawingObject content, XmlTextWriter writer)
 	{
-		if (!m_bIsChart && m_writer.Workbook.GetKind() != ErrorKind.Warning)
+		if (!m_bIsChart && m_writer.Workbook.PrintMode() != BoundSheetType.Worksheet)
 		{
 			return;
 		}
@@ -164,7 +164,7 @@ internal class XmlPartWriter2
 		StyledCell cell = (StyledCell)(object)content;
 		ArrayList contexts = m_cache.Contexts;
 		int count = contexts.Count;
-		if (!m_bIsChart && m_writer.Workbook.GetKind() == ErrorKind.Error)
+		if (!m_bIsChart && m_writer.Workbook.PrintMode() == BoundSheetType.Chart)
 		{
 			count = Math.Min(1, count);
 		}
