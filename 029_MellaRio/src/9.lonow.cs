@@ -26,7 +26,7 @@ internal partial class CellRecordEncoder
                     return;
                 }
 
-                if (book.GetApplication().GetSettings().UnescapeStrings)
+                if (book.GetSettings().UnescapeStrings)
                 {
                     text = CellTokenMapper.UnescapeName(text);
                     length = text.Length - 2;

@@ -28,7 +28,7 @@ internal partial class Cell
 		{
 			return;
 		}
-		if (!context.Context().rgl().adat().xix())
+		if (!context.Context().rgl().adat().AutoRecalc())
 		{
 			return;
 		}

@@ -261,7 +261,7 @@ internal partial class EntryIndexer : IDisposable
             }
             else if (formatIndex != 0)
             {
-                item.Caption(this.RenderSettings.Document().Formats().GetFormatString(formatIndex));
+                item.Caption(this.RenderSettings.Document().Settings().GetFormat(formatIndex));
             }
         }
         item.ScalePercent(editor.Scale());

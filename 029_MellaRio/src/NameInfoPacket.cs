@@ -64,7 +64,7 @@ internal class NameInfoPacket : BiffRecord
         // Bit 5 of the first flag byte is always set; other bits are added by protection and the
         // parsed values.
         this.data[0] = 32;
-        if (workbook.Document().IsProtected())
+        if (workbook.Document().IsReadOnly())
         {
             this.data[0] |= 1;
         }

@@ -449,7 +449,7 @@ internal class PartXmlLoader
 			embedded.LoadFromBytes(packageData);
 			if (!embedded.IsLinked())
 				embedded.SetSourceInfo(Path.GetFileName(packagePath), true, true);
-			m_recordIndex.Context.Resources.EmbeddedFiles.Add(Path.GetFileName(packagePath));
+			m_recordIndex.Context.adae.glt.Add(Path.GetFileName(packagePath));
 		}
 
 		if (link.Trademark != null)
@@ -476,7 +476,7 @@ internal class PartXmlLoader
 
 		links.Remove(link);
 		if (picturePath != null)
-			m_recordIndex.Context.Resources.LinkedFiles.Add(Path.GetFileName(picturePath));
+			m_recordIndex.Context.adae.glt.Add(Path.GetFileName(picturePath));
 		return embedded;
 	}
 

@@ -859,7 +859,7 @@ internal class PivotCacheDefinitionReader
 		definition.SourceKind = EnumTextConverter2.ParseArrowHeadStyle(type);
 		if (definition.SourceKind != SourceKind.Worksheet && definition.SourceKind != SourceKind.Consolidation)
 		{
-			workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+			workbook.adae.glu.CellLinks.Add(new LookupEntry
 			{
 				Value = cacheName,
 				Name = cacheId
@@ -1109,7 +1109,7 @@ internal class PivotCacheDefinitionReader
 			sourceSheet = workbook.Sheets().FindByName(sheetName);
 			if (sourceSheet == null)
 			{
-				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+				workbook.adae.glu.CellLinks.Add(new LookupEntry
 				{
 					Value = cacheName,
 					Name = cacheId
@@ -1139,7 +1139,7 @@ internal class PivotCacheDefinitionReader
 			sourceSheet = workbook.Sheets().FindByName(sheetName);
 			if (sourceSheet == null)
 			{
-				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+				workbook.adae.glu.CellLinks.Add(new LookupEntry
 				{
 					Value = cacheName,
 					Name = cacheId
@@ -1158,7 +1158,7 @@ internal class PivotCacheDefinitionReader
 		}
 		if (named == null)
 		{
-			workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+			workbook.adae.glu.CellLinks.Add(new LookupEntry
 			{
 				Value = cacheName,
 				Name = cacheId
@@ -1173,7 +1173,7 @@ internal class PivotCacheDefinitionReader
 		CellRange6 range = named.GetRange();
 		if (range == null)
 		{
-			workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+			workbook.adae.glu.CellLinks.Add(new LookupEntry
 			{
 				Value = cacheName,
 				Name = cacheId
@@ -1269,7 +1269,7 @@ internal class PivotCacheDefinitionReader
 						definition.Areas[index] = (ReferenceToken2)areas[index];
 					}
 				}
-				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+				workbook.adae.glu.CellLinks.Add(new LookupEntry
 				{
 					Value = cacheName,
 					Name = cacheId
@@ -1279,7 +1279,7 @@ internal class PivotCacheDefinitionReader
 			}
 			if (sourceSheet == null)
 			{
-				workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+				workbook.adae.glu.CellLinks.Add(new LookupEntry
 				{
 					Value = cacheName,
 					Name = cacheId
@@ -1312,7 +1312,7 @@ internal class PivotCacheDefinitionReader
 				sourceSheet = workbook.Sheets().FindByName(sheetName);
 				if (sourceSheet == null)
 				{
-					workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+					workbook.adae.glu.CellLinks.Add(new LookupEntry
 					{
 						Value = cacheName,
 						Name = cacheId
@@ -1339,7 +1339,7 @@ internal class PivotCacheDefinitionReader
 				range = named.GetRange();
 				if (range == null)
 				{
-					workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+					workbook.adae.glu.CellLinks.Add(new LookupEntry
 					{
 						Value = cacheName,
 						Name = cacheId
@@ -1393,7 +1393,7 @@ internal class PivotCacheDefinitionReader
 				}
 				if (!found)
 				{
-					workbook.Settings.Diagnostics.SkippedCaches.Add(new LookupEntry
+					workbook.adae.glu.CellLinks.Add(new LookupEntry
 					{
 						Value = cacheName,
 						Name = cacheId

@@ -324,7 +324,7 @@ internal partial class RecordParser4
                     ReadUShortArray(reader, columnStyles);
                     break;
                 case 0xD7:
-                    context.GetWorkbook().CountCellBlock();
+                    context.GetWorkbook().CheckEncryption();
                     recordLength = reader.ReadUInt16(headerBuffer);
                     reader.SkipBytes(recordLength);
                     break;

@@ -26,9 +26,9 @@ internal partial class RecordEncoder
                                         node.Payload()[0] = (byte)0x17;
                                         return;
                                 }
-                                if (context.Workbook().Settings().ConvertStrings)
+                                if (context.Workbook().GetSettings().UnescapeStrings)
                                 {
-                                        text = EnumTextConverter2.Convert(text);
+                                        text = CellTokenMapper.UnescapeName(text);
                                         strLen = text.Length - 2;
                                 }
                                 byte[] bytes = System.Text.Encoding.Unicode.GetBytes(text);

@@ -221,8 +221,8 @@ internal partial class RecordParser4
     private void ReadIndexPair(BinaryRecordReader reader)
     {
         ReadRecordPayload(reader);
-        context.rgl().adat().xjv(this.MapCodeToEnum((int)System.BitConverter.ToUInt16(recordData, 0)));
-        context.rgl().adat().xjd(this.MapCodeToEnum((int)System.BitConverter.ToUInt16(recordData, 2)));
+        context.rgl().adat().FormatRules(this.MapCodeToEnum((int)System.BitConverter.ToUInt16(recordData, 0)));
+        context.rgl().adat().ActiveFormat(this.MapCodeToEnum((int)System.BitConverter.ToUInt16(recordData, 2)));
     }
     private CellKind MapCodeToEnum(int code)
     {

@@ -15,7 +15,7 @@ internal partial class SectionReader
     internal SectionReader(RecordIndex recordIndex)
     {
         this.index = recordIndex;
-        table = this.index.Context.CreateNamedValues();
+        table = this.index.Context.DocumentProperties();
     }
 
     /// <summary>

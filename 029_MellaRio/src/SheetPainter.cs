@@ -17,9 +17,9 @@ internal class SheetPainter
 	{
 		using (Graphics graphics = CreateMeasureGraphics())
 		{
-			sheet.Context().rgl().adat().xgu = true;
+			sheet.Context().rgl().adat().IsSaved = true;
 			AutoFitColumns(graphics, sheet, firstRow, lastRow, firstColumn, lastColumn, flags);
-			sheet.Context().rgl().adat().xgu = false;
+			sheet.Context().rgl().adat().IsSaved = false;
 		}
 	}
 
@@ -47,7 +47,7 @@ internal class SheetPainter
 			{
 				fontStyle |= FontStyle.Underline;
 			}
-			fontName = format.Workbook().rgl().adas(font.FontName());
+			fontName = format.Workbook().rgl().MapName(font.FontName());
 			fontSize = font.IntegerSize();
 		}
 		TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(fontName, fontStyle, false);

@@ -346,7 +346,7 @@ internal class SheetPartReader
             else if (reader.LocalName == "" && valueType == "" && ValueConverter != null)
             {
                 int index = ValueConverter.ReadSharedStrings(reader);
-                workbook.Context.Workbook().SharedStrings.Assign(cell, index);
+                workbook.Context.Sheets().StringTable.ReportEntry(cell, index);
             }
             else
             {
@@ -373,7 +373,7 @@ internal class SheetPartReader
         else if (valueType == "")
         {
             int index = EnumTextConverter2.ParseInt(value);
-            workbook.Context.Workbook().SharedStrings.Assign(cell, index);
+            workbook.Context.Sheets().StringTable.ReportEntry(cell, index);
         }
         else if (valueType == "" || valueType == "")
         {

@@ -75,7 +75,7 @@ internal partial class SheetWriter {
 		ArrayList numberTypes = new ArrayList();
 		ArrayList offsets = new ArrayList();
 		while(row != null) {
-			_globalSubSheet.Document().Refresh();
+			_globalSubSheet.Document().CheckEncryption();
 			bool useRowFormat = row.HasSelection();
 			int rowFormat = row.Velocity();
 			// Formats at or above 4095 fall back to format 15, both for the row and for each cell.
@@ -103,7 +103,7 @@ internal partial class SheetWriter {
 				}
 			}
 			while(cell != null) {
-				_globalSubSheet.Document().Refresh();
+				_globalSubSheet.Document().CheckEncryption();
 				column = cell.Column();
 				// Columns past 255 are dropped, as the format stores at most 256 columns.
 				if(column > 255) {
@@ -182,7 +182,7 @@ internal partial class SheetWriter {
 						}
 						object result = formula.Value;
 						FormulaResultRecord resultRecord = new FormulaResultRecord(formula.Content);
-						resultRecord.WriteCellValue((ushort)rowIndex, (byte)column, (ushort)format, result, cell.IsDirty(), _globalSubSheet.Document().Settings().Mode, _globalSubSheet.Document().Settings().IsEnabled());
+						resultRecord.WriteCellValue((ushort)rowIndex, (byte)column, (ushort)format, result, cell.IsDirty(), _globalSubSheet.Document().Document().Flags, _globalSubSheet.Document().Document().IsReadOnly());
 						resultRecord.Write(cells);
 						if(formula.Handle != null) {
 							if(formula.Handle.IsHidden) {

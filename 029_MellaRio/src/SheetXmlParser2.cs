@@ -12,7 +12,7 @@ internal class SheetXmlParser2
 	internal SheetXmlParser2(RecordIndex index)
 	{
 		recordIndex = index;
-		links = recordIndex.Context.PackageInfo.Links;
+		links = recordIndex.Context.adae.Folders;
 	}
 
 	internal static Session ParseDocument(RecordTable6 table)
@@ -115,7 +115,7 @@ internal class SheetXmlParser2
 			if (type.ToLower().Equals(RecordTableEnumerator.b("", key).ToLower())
 				|| type.ToLower().Equals(RecordTableEnumerator.b("", key).ToLower()))
 			{
-				recordIndex.Context.PackageInfo.HasMacros = true;
+				recordIndex.Context.adae.IsModified = true;
 				recordIndex.Context.Format = Session.Xlsm;
 			}
 		}
@@ -124,11 +124,11 @@ internal class SheetXmlParser2
 			string path = target.Trim();
 			if (path[0] == '/')
 				path = path.Substring(1);
-			recordIndex.Context.PackageInfo.PartPath = path;
+			recordIndex.Context.adae.ActivePath = path;
 		}
 
 		if (type.ToLower().Equals(RecordTableEnumerator.b("", key)))
-			recordIndex.Context.PackageInfo.HasCustomPart = true;
+			recordIndex.Context.adae.IsUpdating = true;
 	}
 
 	private void SetDescription(string target, string excludedSuffix)

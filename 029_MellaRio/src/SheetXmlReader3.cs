@@ -26,7 +26,7 @@ internal class SheetXmlReader3
     internal SheetXmlReader3( RecordIndex owner_workbook )
     {
         recordIndex = owner_workbook;
-        sharedStrings = recordIndex.Context.adcd();
+        sharedStrings = recordIndex.Context.DocumentProperties();
     }
 
     #endregion

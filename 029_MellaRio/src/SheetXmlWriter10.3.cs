@@ -194,7 +194,7 @@ internal partial class SheetXmlWriter10
     {
         this.writer.WriteStartElement("a");
         char[] separator = new char[] { '-' };
-        string[] strArray = this.sheetProvider.GetSheetLayout().jvg().adat().xjy().Name.Split(separator);
+        string[] strArray = this.sheetProvider.GetSheetLayout().jvg().adat().Culture().Name.Split(separator);
         this.writer.WriteAttributeString("a", "a", null, this.selectionKey);
         this.writer.WriteAttributeString("a", "a", null, strArray[0]);
         this.writer.WriteAttributeString("a", "a", null, strArray[1]);
