@@ -4,8 +4,8 @@ internal class CellFormula
 {
     private ArrayTable table;
     internal SheetContext Sheet;
-    internal CellRange2 Range;
-    internal CellRange2 OtherRange;
+    internal CellRange6 Range;
+    internal CellRange6 OtherRange;
     internal string Name;
     internal bool IsTableRef;
     internal string Caption;
@@ -28,7 +28,7 @@ internal class CellFormula
         {
             return Name;
         }
-        if (Range.Label != null)
+        if (Range.Name() != null)
         {
             return Name;
         }
@@ -61,13 +61,13 @@ internal class CellFormula
                 bool sheetIsCompressed = SpreadsheetUtilities.IsLatin1Compatible( sheetName );
                 length += 4 + ( sheetIsCompressed ? sheetName.Length + 1 : sheetName.Length * 2 + 2 );
             }
-            else if (Name == null || (Range != null && Range.Label != null))
+            else if (Name == null || (Range != null && Range.Name() != null))
             {
                 length += 2;
             }
-            if (Range != null && Range.Label != null)
+            if (Range != null && Range.Name() != null)
             {
-                length += 6 + SpreadsheetUtilities.GetUnicodeStringSize(Range.Label);
+                length += 6 + SpreadsheetUtilities.GetUnicodeStringSize(Range.Name());
             }
             else
             {
@@ -82,7 +82,7 @@ internal class CellFormula
         int start = offset;
         if (Range != null)
         {
-            if (Range.Label == null)
+            if (Range.Name() == null)
             {
                 offset += WriteAreaRecord( buffer, offset );
             }
@@ -108,10 +108,10 @@ internal class CellFormula
         offset += 4;
         if (Range != null)
         {
-            Array.Copy( BitConverter.GetBytes( (short) Range.FirstRow ), 0, buffer, offset, 2 );
-            Array.Copy( BitConverter.GetBytes( (short) (Range.FirstRow + Range.RowCount - 1) ), 0, buffer, offset + 2, 2 );
-            buffer[offset + 4] = (byte) Range.FirstColumn;
-            buffer[offset + 5] = (byte) (Range.FirstColumn + Range.ColumnCount - 1);
+            Array.Copy( BitConverter.GetBytes( (short) Range.Bounds.FirstX ), 0, buffer, offset, 2 );
+            Array.Copy( BitConverter.GetBytes( (short) Range.Bounds.LastX ), 0, buffer, offset + 2, 2 );
+            buffer[offset + 4] = (byte) Range.Bounds.FirstY;
+            buffer[offset + 5] = (byte) Range.Bounds.LastY;
         }
         offset += 6;
         if (Sheet != null)
@@ -135,16 +135,16 @@ internal class CellFormula
         buffer[offset] = 0x52;
         buffer[offset + 1] = 0;
         offset += 4;
-        buffer[offset++] = (byte) Range.Label.Length;
+        buffer[offset++] = (byte) Range.Name().Length;
         offset++;
-        byte[] labelBytes = SpreadsheetUtilities.EncodeAsSingleByteChars( Range.Label );
+        byte[] labelBytes = SpreadsheetUtilities.EncodeAsSingleByteChars( Range.Name() );
         if (labelBytes == null)
         {
             buffer[offset++] = 0;
         }
         else
         {
-            buffer[offset++] = (byte) (labelBytes.Length != Range.Label.Length ? 1 : 0);
+            buffer[offset++] = (byte) (labelBytes.Length != Range.Name().Length ? 1 : 0);
             Array.Copy( labelBytes, 0, buffer, offset, labelBytes.Length );
             offset += labelBytes.Length;
         }

@@ -187,11 +187,11 @@ internal class CellRecord7
 		int code = GetFunctionCode(kind);
 		builder.Append(code);
 		builder.Append(RecordTableEnumerator.b("", 4));
-		CellRange2 range = m_rows.Table().DataRange();
-		string text = DateConverter.asia(range.FirstRow, GetAbsoluteIndex());
+		CellRange6 range = m_rows.Table().DataRange();
+		string text = DateConverter.asia(range.Bounds.FirstX, GetAbsoluteIndex());
 		builder.Append(text);
 		builder.Append(RecordTableEnumerator.b("", 4));
-		text = DateConverter.asia(range.FirstRow + range.RowCount - 1, GetAbsoluteIndex());
+		text = DateConverter.asia(range.Bounds.LastX, GetAbsoluteIndex());
 		builder.Append(text);
 		builder.Append(RecordTableEnumerator.b("", 4));
 		return builder.ToString();
@@ -222,7 +222,7 @@ internal class CellRecord7
 		}
 	}
 
-	public CellRange2 GetRange()
+	public CellRange6 GetRange()
 	{
 		CellContext context = m_rows.Table();
 		context.FirstColumn();

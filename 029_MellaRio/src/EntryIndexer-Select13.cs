@@ -289,7 +289,7 @@ internal partial class EntryIndexer : IDisposable
             // system; other values are cast to double and rounded to fifteen digits.
             if (element.AlternateValue() is DateTime)
             {
-                writer.SetAlternateValue(FormatDetector.ToSerialDate((DateTime)element.AlternateValue(), Sheet.Shapes.Owner().Workbook().Settings().Calculation().Uses1904Dates()));
+                writer.SetAlternateValue(FormatDetector.ToSerialDate((DateTime)element.AlternateValue(), Sheet.ptj().jvg().Document().Uses1904Dates()));
             }
             else
             {
@@ -302,7 +302,7 @@ internal partial class EntryIndexer : IDisposable
         {
             if (element.NumericValue() is DateTime)
             {
-                writer.SetNumericValue(FormatDetector.ToSerialDate((DateTime)element.NumericValue(), Sheet.Shapes.Owner().Workbook().Settings().Calculation().Uses1904Dates()));
+                writer.SetNumericValue(FormatDetector.ToSerialDate((DateTime)element.NumericValue(), Sheet.ptj().jvg().Document().Uses1904Dates()));
             }
             else
             {

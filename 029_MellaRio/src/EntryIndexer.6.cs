@@ -62,13 +62,13 @@ internal partial class EntryIndexer : IDisposable
             }
             else if (CanRender)
             {
-                if ((Sheet.GetSheets().Count == 1 || ShapeCollection2.IsTextBased(Sheet.Kind()))
-                    && Sheet.GetSheets().GetSheet(0).GetTitle() != null)
+                if ((Sheet.Records.Count == 1 || ShapeCollection2.IsTextBased(Sheet.Kind()))
+                    && Sheet.Records.GetAt(0).CellValue() != null)
                 {
-                    string title = ResolveCellText(Sheet.GetSheets().GetSheet(0));
+                    string title = ResolveCellText(Sheet.Records.GetAt(0));
                     if (title != null)
                     {
-                        Output.GetProperties().Add(title);
+                        Output.Title().SetText(title);
                     }
                     else
                     {
@@ -336,20 +336,20 @@ internal partial class EntryIndexer : IDisposable
         image.Apply(settings.IsAgileEncryption());
         if (settings.IsAgileEncryption())
         {
-            image.Apply(settings.GetAgileInfo().GetOffsetX());
-            image.SetIndex(settings.GetAgileInfo().GetOffsetY());
-            image.SetVisible(settings.GetAgileInfo().GetScaleX());
-            image.SetTop(settings.GetAgileInfo().GetScaleY());
+            image.Apply(settings.GetAgileInfo().Width);
+            image.SetIndex(settings.GetAgileInfo().Height);
+            image.SetVisible(settings.GetAgileInfo().HorizontalGap);
+            image.SetTop(settings.GetAgileInfo().VerticalGap);
             image.Apply(Formatter.ToTileKind(settings.GetAgileInfo().GetAlignment()));
             image.Apply(Formatter.ToRotateKind(settings.GetAgileInfo().GetFlip()));
             return;
         }
 
         image.Apply(Formatter.ToFormatKind(settings.GetStandardInfo().GetKind()));
-        image.SetHeight(settings.GetStandardInfo().GetLeft());
-        image.SetWidth(settings.GetStandardInfo().GetTop());
-        image.Spacing(settings.GetStandardInfo().GetRight());
-        image.Spread(settings.GetStandardInfo().GetBottom());
-        image.Zoom(settings.GetStandardInfo().GetScale());
+        image.SetHeight(settings.GetStandardInfo().Width);
+        image.SetWidth(settings.GetStandardInfo().Height);
+        image.Spacing(settings.GetStandardInfo().Margin);
+        image.Spread(settings.GetStandardInfo().Depth);
+        image.Zoom(settings.GetStandardInfo().Scale);
     }
 }

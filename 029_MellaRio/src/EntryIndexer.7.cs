@@ -316,7 +316,7 @@ internal partial class EntryIndexer : IDisposable
     private void WriteGroupStyle(ThemedPanel panel, ISessionHost session)
     {
         WriteTextRun((ShapeColorFormat)panel, session.Context);
-        WriteBorder(panel.GetSurface(), session.Border());
+        WriteBorder(panel.GetSurface(), session.Border);
     }
 
     private Color WithAlpha(Color color, int percent)

@@ -279,10 +279,10 @@ internal partial class EntryIndexer : IDisposable
             this.CanRender = true;
         }
         this.Sheet = sheet;
-        this.HasContent = sheet.Content() != null && sheet.Content().Length > 0;
-        if (this.HasContent && sheet.Pages().Count == 0)
+        this.HasContent = sheet.ReferenceText != null && sheet.ReferenceText.Length > 0;
+        if (this.HasContent && sheet.Records.Count == 0)
         {
-            sheet.Prepare();
+            sheet.ApplyReference();
         }
         Font font = this.CreateFont(sheet.RootNode().GetDisplay());
         Color color = Color.Empty;
@@ -351,9 +351,9 @@ internal partial class EntryIndexer : IDisposable
                         this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
                     }
                 }
-                else if (this.Sheet.Title().IsLinked() && this.Sheet.Pages().Count == 1 && this.Sheet.Pages().Item(0).Header() != null)
+                else if (this.Sheet.Title().GetAutoSized() && this.Sheet.Records.Count == 1 && this.Sheet.Records.GetAt(0).CellValue() != null)
                 {
-                    string text = this.ResolveCellText(this.Sheet.Pages().Item(0));
+                    string text = this.ResolveCellText(this.Sheet.Records.GetAt(0));
                     if (text != null)
                     {
                         this.Output.Title().SetText(text);
@@ -361,9 +361,9 @@ internal partial class EntryIndexer : IDisposable
                     }
                 }
             }
-            else if (this.Sheet.Pages().Count == 1 && this.Sheet.Pages().Item(0).Header() != null)
+            else if (this.Sheet.Records.Count == 1 && this.Sheet.Records.GetAt(0).CellValue() != null)
             {
-                string text = this.ResolveCellText(this.Sheet.Pages().Item(0));
+                string text = this.ResolveCellText(this.Sheet.Records.GetAt(0));
                 if (text != null)
                 {
                     this.Output.Title().SetText(text);
@@ -372,7 +372,7 @@ internal partial class EntryIndexer : IDisposable
         }
         else if (this.Sheet.TitleSource() != null)
         {
-            if (!this.Sheet.Title().IsCustom() || (this.Sheet.Title().Text != null && this.Sheet.Title().Text != ""))
+            if (!this.Sheet.Title().GetTextLocked() || (this.Sheet.Title().Text != null && this.Sheet.Title().Text != ""))
             {
                 this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
             }

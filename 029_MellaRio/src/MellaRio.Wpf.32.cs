@@ -698,6 +698,7 @@ internal interface IPropertyHolder : IDisposable
     LayoutMode2 Mode();
     void SetMode(LayoutMode2 mode);
     IElementSet GetElements();
+    ITextLayout Layout();
 }
 
     internal enum AlignmentMode3 : int

@@ -255,7 +255,7 @@ internal partial class CellContext
 	}
 
 	// the rows below the header row and above the totals row
-	internal CellRange2 DataRange()
+	internal CellRange6 DataRange()
 	{
 		int top = ShowHeaderRow() ? firstRow + 1 : firstRow;
 		int bottom = showTotalsRow ? lastRow - 1 : lastRow;
@@ -263,7 +263,7 @@ internal partial class CellContext
 		{
 			return null;
 		}
-		return new CellRange2(top, firstColumn, bottom - top + 1, lastColumn - firstColumn + 1, tables.Owner().jsq());
+		return new CellRange6(top, firstColumn, bottom - top + 1, lastColumn - firstColumn + 1, tables.Owner().jsq());
 	}
 
 	// column names taken from the header row cells
