@@ -33,27 +33,27 @@ internal partial struct ArrayConstantReader
                     continue;
                 }
 
-                if (res.GetSample(j).ZOrder())
+                if (res.GetSample(j).GetIsExpanded())
                 {
                     continue;
                 }
 
-                if (res.GetSample(j).IsSmooth() == ConnectorKind.intervenevalue)
+                if (res.GetSample(j).GetPrimaryStyle() == ConnectorKind.intervenevalue)
                 {
                     continue;
                 }
 
-                if (res.GetSample(j).IsSmooth() == ConnectorKind.frozenvalue)
+                if (res.GetSample(j).GetPrimaryStyle() == ConnectorKind.frozenvalue)
                 {
                     continue;
                 }
 
-                if (res.GetSample(j).IsSmooth() == ConnectorKind.dropoutvalue)
+                if (res.GetSample(j).GetPrimaryStyle() == ConnectorKind.dropoutvalue)
                 {
                     continue;
                 }
 
-                double num32 = res.GetSample(j).Name();
+                double num32 = res.GetSample(j).GetWidthValue();
                 // The first counted sample sets both bounds, so the seed values never leak into a
                 // series with data.
                 if (flag2)

@@ -308,7 +308,7 @@ internal partial struct ArrayConstantReader
         int limit = IsLineBreak(axis.Owner2().ViewModeValue()) ? 10 : 11;
         // Too many intervals, or exactly the limit with the lower bound equal to aiob, means the
         // step moves one rung up the ladder. The bounds are not recalculated here.
-        if (count > limit || (axis.Owner2().aiob == lower && count == limit))
+        if (count > limit || (axis.Owner2().ScrollX == lower && count == limit))
         {
             NormalizeMagnitude(ref step);
             return;

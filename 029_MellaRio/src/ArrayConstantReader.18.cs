@@ -117,7 +117,7 @@ internal partial struct ArrayConstantReader
 				ChartSeries2 series = primary.SegmentAt(seriesIndex);
 				for (int pointIndex = 0; pointIndex < series.Points().Count; pointIndex++)
 				{
-					series.Points().GetSample(pointIndex).SetX(pointIndex + 1);
+					series.Points().GetSample(pointIndex).SetScaleFactor(pointIndex + 1);
 				}
 			}
 		}
@@ -151,7 +151,7 @@ internal partial struct ArrayConstantReader
 				ChartSeries2 series = primary.SegmentAt(seriesIndex);
 				for (int pointIndex = 0; pointIndex < series.Points().Count; pointIndex++)
 				{
-					series.Points().GetSample(pointIndex).SetX(pointIndex + 1);
+					series.Points().GetSample(pointIndex).SetScaleFactor(pointIndex + 1);
 				}
 			}
 		}

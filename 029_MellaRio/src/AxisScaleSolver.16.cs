@@ -4,10 +4,10 @@ using System.Drawing;
 
 internal partial class AxisScaleSolver {
     private static bool CanEvaluateCell(ChartLayout layout) {
-        bool flag = layout.Orientation() != Orientation2.Auto;
+        bool flag = layout.PrimaryScale() != Orientation2.Auto;
         if (flag)
         {
-            return layout.Orientation() == Orientation2.Column;
+            return layout.PrimaryScale() == Orientation2.Column;
         }
         ChartView sheetInner = layout.Model();
         ArrayList columnRange = new ArrayList();
@@ -72,7 +72,7 @@ internal partial class AxisScaleSolver {
     }
     private static bool EvaluateCriteria(ChartLayout layout)
     {
-        bool flag = layout.Orientation() == Orientation2.Row;
+        bool flag = layout.PrimaryScale() == Orientation2.Row;
         if (flag)
         {
             return false;
@@ -95,8 +95,8 @@ internal partial class AxisScaleSolver {
         {
             return false;
         }
-        bool result = AxisScaleSolver.CellMatchesAny(columnRange, layout.Orientation());
-        if (layout.Orientation() != Orientation2.Auto)
+        bool result = AxisScaleSolver.CellMatchesAny(columnRange, layout.PrimaryScale());
+        if (layout.PrimaryScale() != Orientation2.Auto)
         {
             result = result || columnRange.Count <= 0;
         }

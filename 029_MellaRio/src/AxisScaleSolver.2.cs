@@ -464,7 +464,7 @@ internal partial class AxisScaleSolver
             Size axisSize = CellRenderer3.MeasureLayout(canvas, view.GetXAxis(), labelArea, primaryCount, primaryRotated, primaryGroup);
             // Adding 0.5 before the int cast rounds the sum half up for non-negative values. For
             // example, 18.6 becomes 19, and 18.4 stays 18.
-            int axisExtent = (int)(view.GetXAxis().Renderer().MeasuredWidth() + view.GetXAxis().LabelOffset() + view.GetXAxis().LabelDigits() + 0.5);
+            int axisExtent = (int)(view.GetXAxis().Renderer().MeasuredWidth() + view.GetXAxis().LabelPrecision() + view.GetXAxis().LabelDigits() + 0.5);
             if (view.GetDataSeries().FirstBuckets() != null)
             {
                 // Each bucket adds another full copy of the base extent. A base of 20 with 2
@@ -548,7 +548,7 @@ internal partial class AxisScaleSolver
             {
                 ComputeLayoutState(view.GetYAxis(), view.GetLegend(), secondaryGroups, view);
                 Size axisSize = CellRenderer3.MeasureLayout(canvas, view.GetYAxis(), rect, secondaryCount, secondaryRotated, secondaryGroup);
-                int axisExtent = (int)(view.GetYAxis().Renderer().MeasuredWidth() + view.GetYAxis().LabelOffset() + view.GetYAxis().LabelDigits() + 0.5);
+                int axisExtent = (int)(view.GetYAxis().Renderer().MeasuredWidth() + view.GetYAxis().LabelPrecision() + view.GetYAxis().LabelDigits() + 0.5);
                 if (secondaryGroup.GetKind() == PatternKind2.BarStacked || secondaryGroup.GetKind() == PatternKind2.Bar)
                 {
                     ApplyAlternateToggle(view.GetXAxis(), secondaryRotated);

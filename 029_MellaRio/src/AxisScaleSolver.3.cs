@@ -67,7 +67,7 @@ internal partial class AxisScaleSolver
 		// Pie charts get no rounded plot border; their border is reset instead.
 		if (primaryGroup.NextToken() == PatternKind2.Pie || primaryGroup.NextToken() == PatternKind2.PieExploded)
 		{
-			view.GetPlotArea().ResetBorder();
+			view.GetPlotArea().Layout();
 		}
 		else
 		{

@@ -8,7 +8,7 @@ internal partial class AxisScaleSolver
 	/// </summary>
 	internal static void ApplyFormatting(ChartView A_0)
 	{
-		if (A_0.GetPlotArea().GetLineFormat().GetAlignment() == TextAlign.Automatic)
+		if (A_0.GetPlotArea().GetFormatSettings().GetMode() == TextAlign.Automatic)
 		{
 			A_0.IsMultiSeriesType();
 		}

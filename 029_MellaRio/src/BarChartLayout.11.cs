@@ -331,7 +331,7 @@ internal partial struct BarChartLayout
                         labelInfo[4] = isAbove;
                         // Hidden points are still drawn and may still add connector data, but get
                         // no label entry.
-                        if (!point.IsHidden())
+                        if (!point.GetIsExpanded())
                         {
                             result.Add(labelInfo);
                         }

@@ -89,7 +89,7 @@ internal partial struct BarChartLayout
             else
                 left -= seriesPosition * (barWidth - overlapWidth);
             // Hidden or missing points still occupy their slot; only drawing is skipped.
-            if (point == null || point.IsHidden())
+            if (point == null || point.GetIsExpanded())
                 continue;
             double value = point.GetWidthValue();
             // Height is signed: the baseline minus the value, scaled to the plot height. A
@@ -245,7 +245,7 @@ internal partial struct BarChartLayout
         for (int index = 0; index < A_2.Count; ++index)
         {
             object[] objArray = (object[]) A_2[index];
-            BarChartLayout.DrawLabel(A_0, (LogarithmicAxis) objArray[3], (int) objArray[0], (int) objArray[1], (RectangleF) objArray[2], (bool) objArray[4], (int) (A_1.LabelScale() * RenderHelpers.PixelsPerPoint));
+            BarChartLayout.DrawLabel(A_0, (LogarithmicAxis) objArray[3], (int) objArray[0], (int) objArray[1], (RectangleF) objArray[2], (bool) objArray[4], (int) (A_1.ScaleFactor() * RenderHelpers.PixelsPerPoint));
         }
     }
 

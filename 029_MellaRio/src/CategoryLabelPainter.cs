@@ -8,7 +8,7 @@ internal struct CategoryLabelPainter
     {
         if (!style.GetSheet().IsPrinting())
             return;
-        if (style.GetSheet().OverlayHost().gbe())
+        if (style.GetSheet().OverlayHost().IsBoundsEmpty())
             return;
 
         System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), style.Font());
@@ -208,10 +208,10 @@ internal struct CategoryLabelPainter
                 LabelRenderer.DrawRotatedTrimmedText(graphics, System.Drawing.Rectangle.Round(textBounds), text, angle, style.Font(), style.ForeColor(),
                                                      PatternKind.Center, textRender);
 
-                if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
+                if (axis.Owner2().RendererStyle.IsItalic())
                     style.GetBorders().DrawLine(position, lineTop, position, levelTop);
 
-                if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
+                if (axis.Owner2().RendererStyle.IsItalic())
                 {
                     float childBottom;
                     if (downwards)
@@ -227,7 +227,7 @@ internal struct CategoryLabelPainter
                     position += spanWidth;
             }
 
-            if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
+            if (axis.Owner2().RendererStyle.IsItalic())
                 style.GetBorders().DrawLine(position, lineTop, position, levelTop);
 
             if (downwards)
@@ -275,7 +275,7 @@ internal struct CategoryLabelPainter
             else
                 position += spanWidth;
 
-            axis.Owner2().__n2c624232cdd221771294dfbb().avlx().aelk(position, lineTop, position, bottom);
+            axis.Owner2().RendererStyle.GetBorders().DrawLine(position, lineTop, position, bottom);
         }
     }
 

@@ -55,7 +55,7 @@ internal partial struct CellRenderer2
         {
             case ModeKind.Auto:
             {
-                if (!label.GetDocumentView() || !label.GetEntries() || label.GetShowSeriesName() || label.GetIsLocked())
+                if (!label.GetIsPinned() || !label.GetIsDirty() || label.GetIsBusy() || label.GetIsLocked())
                 {
                     text = RecordTableEnumerator.Decode("", 5);
                 }
@@ -340,7 +340,7 @@ internal partial struct CellRenderer2
         bool hintChanged = false;
         System.Drawing.Text.TextRenderingHint previousHint = canvas.TextRenderingHint();
 
-        if (label.GetDocument().GetParentChart().GetChartArea().Fill().IsEmpty() && label.GetDocument().Fill().IsEmpty())
+        if (label.GetDocument().GetSheet().GetChartArea().GetTextFlow().IsTransparent && label.GetDocument().GetTextFlow().IsTransparent)
         {
             hintChanged = true;
             canvas.SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
@@ -413,7 +413,7 @@ internal partial struct CellRenderer2
             names = values;
         }
 
-        string format = label.GetNumberFormat();
+        string format = label.GetSeparator();
         bool flag = label.GetIsCollapsed();
         bool useSourceFormat = label.GetIsActive();
         string seriesName = group.Name();
@@ -512,11 +512,11 @@ internal partial struct CellRenderer2
         }
         else
         {
-            if (label.GetShowSeriesName())
+            if (label.GetIsBusy())
             {
                 text += seriesName;
             }
-            if (label.GetDocumentView())
+            if (label.GetIsPinned())
             {
                 if (text != "")
                 {
@@ -532,7 +532,7 @@ internal partial struct CellRenderer2
                 }
                 text += valueText;
             }
-            if (label.GetShowSecondaryValue())
+            if (label.GetIsHighlighted())
             {
                 if (text != "")
                 {
@@ -595,7 +595,7 @@ internal partial struct CellRenderer2
             names = values;
         }
 
-        string format = label.GetNumberFormat();
+        string format = label.GetSeparator();
         bool flag = label.GetIsCollapsed();
         bool useSourceFormat = label.GetIsActive();
         string seriesName = group.Name();
@@ -705,8 +705,8 @@ internal partial struct CellRenderer2
         int frameWidth = label.GetIsCollapsed() ? width + 2 * CellMargin : width;
         int frameHeight = height + 2 * CellMargin;
         label.GetDocument().Bounds(new Rectangle(frameLeft, frameTop, frameWidth, frameHeight));
-        BrushFactory3.FillRectangle(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().GetTextFlow());
-        LineStyleRenderer.DrawRectangleOutline(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().GetFormatSettings());
+        BrushFactory3.FillRectangle(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().GetBounds()), label.GetDocument().GetTextFlow());
+        LineStyleRenderer.DrawRectangleOutline(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().GetBounds()), label.GetDocument().GetFormatSettings());
 
         if (label.GetIsCollapsed())
         {
@@ -723,11 +723,11 @@ internal partial struct CellRenderer2
         }
         else
         {
-            if (label.GetShowSeriesName())
+            if (label.GetIsBusy())
             {
                 text += seriesName;
             }
-            if (label.GetDocumentView())
+            if (label.GetIsPinned())
             {
                 if (text != "")
                 {
@@ -743,7 +743,7 @@ internal partial struct CellRenderer2
                 }
                 text += valueText;
             }
-            if (label.GetShowSecondaryValue())
+            if (label.GetIsHighlighted())
             {
                 if (text != "")
                 {

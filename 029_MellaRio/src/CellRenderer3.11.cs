@@ -96,7 +96,7 @@ internal partial struct CellRenderer3
 		{
 			return true;
 		}
-		if (layout.HasCustomRotation())
+		if (layout.IsBetweenCategories())
 		{
 			return false;
 		}
@@ -129,7 +129,7 @@ internal partial struct CellRenderer3
 		{
 			return false;
 		}
-		if (!layout.HasCustomRotation())
+		if (!layout.IsBetweenCategories())
 		{
 			return false;
 		}

@@ -6,7 +6,7 @@ internal partial struct CellRenderer3
 {
     internal static void RenderCell(Canvas x, ChartLayout renderer)
     {
-        if (renderer.Model().GetPlotArea().IsDeleted())
+        if (renderer.Model().GetPlotArea().HasValidBounds())
             return;
 
         ChartView axis = renderer.Model();

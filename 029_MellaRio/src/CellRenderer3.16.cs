@@ -16,7 +16,7 @@ internal partial struct CellRenderer3
         }
         // Radial axes have their own layout, so none of the straight-axis geometry below applies
         // to them.
-        if (layout.LabelOrientation() == Orientation2.Radial)
+        if (layout.PrimaryScale() == Orientation2.Radial)
         {
             DrawRadialAxisLabels(canvas, layout);
             return;

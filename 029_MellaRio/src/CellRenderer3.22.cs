@@ -10,7 +10,7 @@ internal partial struct CellRenderer3
 	/// </summary>
 	internal static void LayoutLabels(Canvas canvas, ChartLayout layout)
 	{
-		if (layout.Model().GetPlotArea().IsDeleted())
+		if (layout.Model().GetPlotArea().HasValidBounds())
 		{
 			return;
 		}

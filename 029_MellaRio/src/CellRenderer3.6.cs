@@ -113,7 +113,7 @@ internal partial struct CellRenderer3
 
         // Horizontal label orientation is drawn entirely by RenderNodes, so none of the vertical
         // layout below applies.
-        if (layout.LabelOrientation() == Orientation2.Horizontal)
+        if (layout.PrimaryScale() == Orientation2.Horizontal)
         {
             RenderNodes(canvas, layout, flipped, axisX, bounds);
             return;

@@ -56,7 +56,7 @@ internal partial class CellStyle11 : ControlBase
 		if (font == null)
 		{
 			font = RenderHelpers.CloneFont(sheet.FontValue());
-			Set(GetSheet().__n6b51d431df5d7f141cbececc().__n4e07408562bedb8b60ce05c1());
+			Set(GetSheet().ColorValue());
 		}
 		return font;
 	}

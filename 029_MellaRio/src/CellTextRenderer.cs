@@ -343,8 +343,8 @@ internal struct CellTextRenderer
 		label.Source().Bounds = new Rectangle(boundsX, boundsY, boundsWidth, boundsHeight);
 		if (label.Source().Bounds.Width > 0 && label.Source().Bounds.Height > 0)
 		{
-			label.Source().Settings().SetLabelBounds(label.Source().Bounds);
-			label.Source().LabelArea().SetBounds(label.Source().Bounds);
+			label.Source().Fill().FillArea(label.Source().Bounds);
+			label.Source().Line.DrawRectangle(label.Source().Bounds);
 		}
 		left += label.Source().Bounds.X - boundsX;
 		top += label.Source().Bounds.Y - boundsY;

@@ -110,7 +110,7 @@ internal partial class CellViewport : ITextLayout
                         break;
                     }
 
-                    this.SetFont(this.Preview().__n6b51d431df5d7f141cbececc().__n4e07408562bedb8b60ce05c1());
+                    this.Color(this.Preview().ColorValue());
                 }
             }
 

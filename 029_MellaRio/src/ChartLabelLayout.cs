@@ -572,7 +572,7 @@ internal struct ChartLabelLayout
 		ChartSeriesGroup firstGroup = (ChartSeriesGroup)view.GetDataSeries().SortedCopy()[0];
 		if (firstGroup.IsStringType())
 		{
-			view.GetPlotArea().PaintBackground();
+			view.GetPlotArea().Layout();
 		}
 		else
 		{

@@ -26,7 +26,7 @@ internal struct ChartLabelLayout2
 		}
 		int num2 = 6;
 		num2 += DrawingUtils.RoundUp((float)(num - 70) * 14f / 230f);
-		if (A_0.GetPlotArea().HasBorder())
+		if (A_0.GetPlotArea().GetFormatSettings().HasMode())
 		{
 			A_1.X += num2;
 			A_1.Y += num2;

@@ -68,7 +68,7 @@ internal partial struct ChartLayout2
 
         double depth = rectangle.Width * depthFactor * style.PageSpacing() / 100.0 * System.Math.Cos(angle);
         double ratio = depth / rectangle.Height;
-        style.SetDepthRatio((float)ratio);
+        style.ScaleFactor((float)ratio);
     }
 
     internal static void PaintChartSeries(Canvas canvas, PagePreview style)
@@ -178,7 +178,7 @@ internal partial struct ChartLayout2
 
         string percentText = CellTextRenderer.FormatValue(style.RendererHost(), (object)percentage, percentFormat, isLinked);
         string separator = CellTextRenderer.GetSeparator(dataLabel.GetText());
-        dataLabel.Source().GetFormat();
+        dataLabel.Source().Font();
         dataLabel.GetIndex();
         dataLabel.GetHorizontalAlign();
         dataLabel.GetVerticalAlign();

@@ -311,7 +311,7 @@ internal partial struct ChartLayoutHelper {
 
         // Position is rounded and size is rounded up so the text is never cut off by truncation.
         curDataTable.Source().OriginalBounds = new Rectangle(RenderHelpers.RoundToInt(curCellLeft), RenderHelpers.RoundToInt(curCellTop), RenderHelpers.CeilingToInt(curCellSize.Width), RenderHelpers.CeilingToInt(curCellSize.Height));
-        curDataTable.Source().SetExtendsRight(extendsRight);
+        curDataTable.Source().ForwardOffset = extendsRight;
         curDataTable.Source().UpdateBounds();
         CellTextRenderer.DrawContentInRectangle(canvas, axis, segments, seriesIndex, pointIndex, curDataTable.Source().Bounds);
     }

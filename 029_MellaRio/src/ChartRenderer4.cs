@@ -37,19 +37,19 @@ internal partial struct ChartRenderer4
 				switch (trendline.GetAlignment())
 				{
 					case TrendType.Exponential:
-						trendline.SetCoefficients(FitExponential(yValues, xValues, trendline.IsModified(), trendline.GetOffsetY(), out rSquared));
+						trendline.SetColumnWidths(FitExponential(yValues, xValues, trendline.IsModified(), trendline.GetOffsetY(), out rSquared));
 						break;
 					case TrendType.Linear:
-						trendline.SetCoefficients(FitLinear(yValues, xValues, trendline.IsModified(), trendline.GetOffsetY(), out rSquared));
+						trendline.SetColumnWidths(FitLinear(yValues, xValues, trendline.IsModified(), trendline.GetOffsetY(), out rSquared));
 						break;
 					case TrendType.Logarithmic:
-						trendline.SetCoefficients(FitLogarithmic(yValues, xValues, out rSquared));
+						trendline.SetColumnWidths(FitLogarithmic(yValues, xValues, out rSquared));
 						break;
 					case TrendType.Polynomial:
-						trendline.SetCoefficients(FitPolynomial(yValues, xValues, trendline.GetRow(), trendline.IsModified(), trendline.GetOffsetY(), out rSquared));
+						trendline.SetColumnWidths(FitPolynomial(yValues, xValues, trendline.GetRow(), trendline.IsModified(), trendline.GetOffsetY(), out rSquared));
 						break;
 					case TrendType.Power:
-						trendline.SetCoefficients(FitPower(yValues, xValues, out rSquared));
+						trendline.SetColumnWidths(FitPower(yValues, xValues, out rSquared));
 						break;
 				}
 				trendline.SetRatio(rSquared);
@@ -774,7 +774,7 @@ internal partial struct ChartRenderer4
 			maxX = 0.0;
 		}
 		minX -= trendline.GetZoom();
-		maxX += trendline.GetForecastForward();
+		maxX += trendline.GetOffsetX();
 	}
 
 	private static bool HasValidCoefficients(double[] coefficients)
@@ -928,9 +928,9 @@ internal partial struct ChartRenderer4
 				continue;
 			}
 			string text = null;
-			if (trendline.GetLabel().GetText() != null)
+			if (trendline.GetRenderer().GetCaption() != null)
 			{
-				text = trendline.GetLabel().GetText();
+				text = trendline.GetRenderer().GetCaption();
 				if (trendline.GetRenderer().HasEntries())
 				{
 					PageOverlay richOverlay = trendline.GetRenderer();
@@ -969,7 +969,7 @@ internal partial struct ChartRenderer4
 			}
 			ArrayList equationParts = new ArrayList();
 			ArrayList rSquaredParts = new ArrayList();
-			if (trendline.GetShowEquation())
+			if (trendline.GetIsEnabled())
 			{
 				double[] coefficients = trendline.GetColumnWidths();
 				string[] formatted = FormatCoefficients(group.GetChart(), trendline.GetColumnWidths(), trendline);
@@ -1147,9 +1147,9 @@ internal partial struct ChartRenderer4
 				rSquaredParts.Add(RecordTableEnumerator.DecodeString("", 3));
 				bool useGeneral = true;
 				string format = RecordTableEnumerator.DecodeString("", 3);
-				if (trendline.GetLabel().GetName() != "")
+				if (trendline.GetRenderer().GetSeparator() != "")
 				{
-					format = trendline.GetLabel().GetName();
+					format = trendline.GetRenderer().GetSeparator();
 					useGeneral = false;
 					if (format.ToLower().Equals("frequency"))
 					{

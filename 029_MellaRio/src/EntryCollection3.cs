@@ -42,7 +42,7 @@ internal class EntryCollection3 : CollectionBase, IItemCollection
 	public int Add(TrendType type)
 	{
 		PageView entry = new PageView(m_owner, this);
-		entry.SetType(type);
+		entry.SetAlignment(type);
 		return InnerList.Add(entry);
 	}
 
@@ -54,8 +54,8 @@ internal class EntryCollection3 : CollectionBase, IItemCollection
 	public int Add(TrendType type, string name)
 	{
 		PageView entry = new PageView(m_owner, this);
-		entry.SetType(type);
-		entry.SetName(name);
+		entry.SetAlignment(type);
+		entry.SetText(name);
 		return InnerList.Add(entry);
 	}
 

@@ -37,7 +37,7 @@ internal partial class ItemTextFormat : IDisplayItem
             if (font == null)
             {
                 font = RenderHelpers.CloneFont(GetContext().Owner2().FontValue);
-                IsEnabled(context.Owner2().Settings.Enabled);
+                ForeColor(context.Owner2().ColorValue());
             }
 
             return font;

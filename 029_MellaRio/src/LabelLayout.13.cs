@@ -311,7 +311,7 @@ internal partial struct LabelLayout
             }
 
             if (series.IsExploded() && hasHigh && hasLow
-                && TryPlaceLabel(valueAxis.ClipMode(), bounds, ref x, ref high, ref x, ref low))
+                && TryPlaceLabel(valueAxis.LabelPrecision(), bounds, ref x, ref high, ref x, ref low))
             {
                 LineStyleRenderer.DrawLineCoords(canvas, x, high, x, low, highLowLines);
             }

@@ -391,7 +391,7 @@ internal partial struct LabelLayout
                 }
             }
 
-            if (group.IsExploded() && hasMax && hasMin && TryPlaceLabel(valueAxis.ClipMode(), plotArea, ref lineX, ref maxY, ref lineX, ref minY))
+            if (group.IsExploded() && hasMax && hasMin && TryPlaceLabel(valueAxis.LabelPrecision(), plotArea, ref lineX, ref maxY, ref lineX, ref minY))
             {
                 LineStyleRenderer.DrawLineCoords(canvas, lineX, maxY, lineX, minY, highLowLineStyle);
             }

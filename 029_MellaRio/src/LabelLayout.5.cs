@@ -279,7 +279,7 @@ internal partial struct LabelLayout
 			}
 			// The high-low line is drawn only when at least two groups have a value and
 			// TryPlaceLabel keeps its ends near the bounds.
-			if (series.IsExploded() && hasMax && hasMin && TryPlaceLabel(valueAxis.GetLineWidth(), bounds, ref lineX, ref maxY, ref lineX, ref minY))
+			if (series.IsExploded() && hasMax && hasMin && TryPlaceLabel(valueAxis.LabelPrecision(), bounds, ref lineX, ref maxY, ref lineX, ref minY))
 			{
 				LineStyleRenderer.DrawLineCoords(canvas, lineX, maxY, lineX, minY, highLowStyle);
 			}

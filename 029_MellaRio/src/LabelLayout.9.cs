@@ -331,7 +331,7 @@ internal partial struct LabelLayout
 			}
 			// The high-low line is drawn only when at least two series have a point here and the
 			// clipped line survives.
-			if (group.IsExploded() && hasHigh && hasLow && TryPlaceLabel(valueAxis.GetClipMode(), bounds, ref pointX, ref high, ref pointX, ref low))
+			if (group.IsExploded() && hasHigh && hasLow && TryPlaceLabel(valueAxis.LabelPrecision(), bounds, ref pointX, ref high, ref pointX, ref low))
 			{
 				LineStyleRenderer.DrawLineCoords(canvas, pointX, high, pointX, low, highLowStyle);
 			}

@@ -10,7 +10,7 @@ internal partial struct LabelRenderer
     {
         int formatKey = 4;
 
-        if (axis.Owner2().OverlayHost().IsEmpty())
+        if (axis.Owner2().OverlayHost().IsBoundsEmpty())
         {
             return;
         }

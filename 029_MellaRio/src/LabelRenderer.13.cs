@@ -1,7 +1,7 @@
 internal partial struct LabelRenderer
 {
     internal static void RenderBranch(Canvas canvas, LogarithmicAxis axis, int labelCount, System.Drawing.Rectangle bounds, bool flag) {
-        if (axis.Owner2().OverlayHost().gbe()) return;
+        if (axis.Owner2().OverlayHost().IsBoundsEmpty()) return;
 
         if (axis.Orientation() == (Orientation2)2) {
             DrawLabels3(canvas, axis);

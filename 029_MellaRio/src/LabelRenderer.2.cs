@@ -17,7 +17,7 @@ internal partial struct LabelRenderer
         double radius = bounds.Width / 2;
         double angle;
 
-        if (!axis.Owner2().ainz || !ReferenceEquals(axis, axis.Owner2().RulerTopHost()))
+        if (!axis.Owner2().PendingLayout || !ReferenceEquals(axis, axis.Owner2().RulerTopHost()))
         {
             double upper = axis.EffectiveOffset();
             double lower = axis.EffectiveThreshold();

@@ -75,14 +75,14 @@ internal partial struct LabelRenderer {
                 Font font = axis.Painter().Font();
                 int rotation = axis.Painter().Depth();
                 Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, rotation, font, bounds.Size, PatternKind.Center, PatternKind.Center);
-                labelX = labelX - textSize.Width - axis.Owner2().GetChartWidth() * 0.011;
+                labelX = labelX - textSize.Width - axis.Owner2().Width() * 0.011;
                 labelY -= textSize.Height / 2;
                 Rectangle textBounds = new Rectangle((int)labelX, (int)labelY, textSize.Width, textSize.Height);
                 DrawRotatedText(canvas, textBounds, text, rotation, font, color, PatternKind.Center, PatternKind.Center);
             }
         }
 
-        if (axis.Owner2().hasRulerAxis && object.ReferenceEquals(axis, axis.Owner2().RulerTopHost())) {
+        if (axis.Owner2().PendingLayout && object.ReferenceEquals(axis, axis.Owner2().RulerTopHost())) {
             rangeEnd = axis.IsAutoScaled() ? axis.ToLog(axis.dataMinimum) : axis.dataMinimum;
             rangeStart = axis.IsAutoScaled() ? axis.ToLog(axis.dataMaximum) : axis.dataMaximum;
             majorUnit = axis.IsAutoScaled() ? axis.ToLog(axis.viewMinimum) : axis.viewMinimum;
@@ -147,7 +147,7 @@ internal partial struct LabelRenderer {
         if (axis.Scaling() == Alignment6.None) {
             return new Size(0, 0);
         }
-        if (axis.Owner2().OverlayHost().IsDeleted()) {
+        if (axis.Owner2().OverlayHost().IsBoundsEmpty()) {
             return new Size(0, 0);
         }
 

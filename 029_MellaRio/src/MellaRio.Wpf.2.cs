@@ -361,9 +361,9 @@ internal partial class AxisScaleSolver
                 PageView errBar = barOrLine.GetErrorBars().GetView(errIndex);
                 if (errBar.GetViewOptions().IsEnabled())
                 {
-                    if (errBar.GetPlusExtent() > plusExtent)
+                    if (errBar.GetOffsetX() > plusExtent)
                     {
-                        plusExtent = errBar.GetPlusExtent();
+                        plusExtent = errBar.GetOffsetX();
                     }
                     if (errBar.GetZoom() > minusExtent)
                     {

@@ -518,7 +518,7 @@ internal partial struct BarChartLayout
                         entry[2] = originalBounds;
                         entry[3] = categoryAxis;
                         entry[4] = isAbove;
-                        if (!sample.IsHidden())
+                        if (!sample.GetIsExpanded())
                         {
                             result.Add(entry);
                         }

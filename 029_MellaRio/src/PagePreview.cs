@@ -76,7 +76,7 @@ internal partial class PagePreview : IRecordReader
 		canvasViewport = new CellViewport(this, this, AreaKind.Canvas, BrushStyle.Canvas);
 		canvasViewport.Width = 480;
 		canvasViewport.Height = 288;
-		canvasViewport.__n4e07408562bedb8b60ce05c1();
+		canvasViewport.Color();
 		canvasViewport.SetFont(font);
 		if (!color.IsEmpty)
 		{

@@ -385,7 +385,7 @@ internal partial class DataLabelRenderer : IWorkbookStream
             factor = 0.465f;
         }
 
-        int tier = RenderHelpers.RoundToInt(this.Source().gbd() * factor);
+        int tier = RenderHelpers.RoundToInt(this.Source().GetFontHeight() * factor);
         if (tier >= 3)
         {
             return tier;
@@ -401,7 +401,7 @@ internal partial class DataLabelRenderer : IWorkbookStream
             return 0;
         }
 
-        return RenderHelpers.RoundToInt(this.Source().gbd());
+        return RenderHelpers.RoundToInt(this.Source().GetFontHeight());
     }
 
     internal bool IsFacingLeft()

@@ -83,7 +83,7 @@ using System.Collections;
 			{
 				// Only points whose anchor is 0 start a group or join one. A nonzero-anchor
 				// neighbour still sets found, so the point can form a group of just itself.
-				if (points.GetSample(index).ShapePropertiesRef().GetAnchor() != 0)
+				if (points.GetSample(index).GetFooterElement().GetAnchor() != 0)
 				{
 					continue;
 				}
@@ -100,7 +100,7 @@ using System.Collections;
 						continue;
 					}
 					found = true;
-					if (points.GetSample(other).ShapePropertiesRef().GetAnchor() == 0)
+					if (points.GetSample(other).GetFooterElement().GetAnchor() == 0)
 					{
 						group.Add(other);
 					}

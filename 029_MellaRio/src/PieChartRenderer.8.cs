@@ -186,7 +186,7 @@ internal partial struct PieChartRenderer
             LayoutNode point = points.GetSample(pointIndex);
             DataLabelRenderer label = point.GetFooterElement();
             float spacing;
-            if (!label.Source().GetFrame().HasBorder())
+            if (!label.Source().Line.HasKind())
             {
                 spacing = preview.Width() * 0.2f;
             }

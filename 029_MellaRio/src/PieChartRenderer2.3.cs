@@ -542,14 +542,14 @@ internal partial struct PieChartRenderer2
                     // by 500, in radius units.
                     if (overlay.GetAnchor() == LabelPosition.Custom)
                     {
-                        if (!overlay.GetDocument().__n19581e27de7ced00ff1ce50b())
+                        if (!overlay.GetDocument().IsWrapped())
                         {
-                            angle -= overlay.GetDocument().__ne29c9c180c6279b0b02abd6a() * Math.PI / 180d;
+                            angle -= overlay.GetDocument().BoundsLeft() * Math.PI / 180d;
                             angle %= 2d * Math.PI;
                         }
-                        if (!overlay.GetDocument().__n4a44dc15364204a80fe80e90())
+                        if (!overlay.GetDocument().IsVisible())
                         {
-                            distance += radius * overlay.GetDocument().__n7902699be42c8a8e46fbbb45() / 500d;
+                            distance += radius * overlay.GetDocument().GetLineCount() / 500d;
                         }
                         labelX = distance * Math.Cos(angle);
                         labelY = distance * Math.Sin(angle);

@@ -422,15 +422,15 @@ internal partial struct PieChartRenderer2
                     OffsetPointByAngle(ref idTitleX, ref idTitleY, middle, titleSize1);
                     if (position == LabelPosition.BestFit)
                     {
-                        if (!labels.GetDocument().IsAutoAngle())
+                        if (!labels.GetDocument().IsWrapped())
                         {
-                            phase -= labels.GetDocument().GetAngle() * Math.PI / 180d;
+                            phase -= labels.GetDocument().BoundsLeft() * Math.PI / 180d;
                             phase %= 2d * Math.PI;
                         }
-                        if (!labels.GetDocument().IsAutoDistance())
+                        if (!labels.GetDocument().IsVisible())
                         {
                             // A manual distance adds a fifth of the radius for every 100 units.
-                            distance += radius * labels.GetDocument().GetDistance() / 500d;
+                            distance += radius * labels.GetDocument().GetLineCount() / 500d;
                         }
                         idTitleX = distance * Math.Cos(phase);
                         idTitleY = distance * Math.Sin(phase);

@@ -74,7 +74,7 @@ internal partial struct PieChartRenderer2
 				{
 					label.ClipBounds.X = (float) (label.Origin.X + offset + distance * Math.Abs(Math.Cos(label.Angle)));
 				}
-				if (label.__n4e07408562bedb8b60ce05c1())
+				if (label.IsAngleInUpperHalf())
 				{
 					// Y is centred on the pushed point by subtracting half the height.
 					label.ClipBounds.Y = (float) (label.Origin.Y + distance * Math.Abs(Math.Sin(label.Angle)) - label.ClipBounds.Height / 2f);

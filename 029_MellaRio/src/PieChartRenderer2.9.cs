@@ -48,22 +48,22 @@ internal partial struct PieChartRenderer2
 		bool flag = label.GetIsCollapsed();
 		bool flag2 = label.GetIsActive();
 		string format;
-		if (label.GetEntries())
+		if (label.GetIsDirty())
 		{
 			format = "";
 		}
 		else
 		{
-			format = label.GetNumberFormat();
+			format = label.GetSeparator();
 		}
 		string left;
-		if (label.GetNumberFormat() == "")
+		if (label.GetSeparator() == "")
 		{
 			left = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 		}
 		else
 		{
-			left = label.GetNumberFormat();
+			left = label.GetSeparator();
 		}
 		string seriesName = series.Name();
 		string category = "";
@@ -136,11 +136,11 @@ internal partial struct PieChartRenderer2
 		}
 		else
 		{
-			if (label.GetShowSeriesName())
+			if (label.GetIsBusy())
 			{
 				str1 += seriesName;
 			}
-			if (label.GetDocumentView())
+			if (label.GetIsPinned())
 			{
 				if (str1 != "")
 				{
@@ -156,7 +156,7 @@ internal partial struct PieChartRenderer2
 				}
 				str1 += text;
 			}
-			if (label.GetEntries())
+			if (label.GetIsDirty())
 			{
 				if (str1 != "")
 				{
@@ -210,22 +210,22 @@ internal partial struct PieChartRenderer2
 		bool flag = label.GetIsCollapsed();
 		bool flag2 = label.GetIsActive();
 		string format;
-		if (label.GetEntries())
+		if (label.GetIsDirty())
 		{
 			format = "";
 		}
 		else
 		{
-			format = label.GetNumberFormat();
+			format = label.GetSeparator();
 		}
 		string left;
-		if (label.GetNumberFormat() == "")
+		if (label.GetSeparator() == "")
 		{
 			left = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 		}
 		else
 		{
-			left = label.GetNumberFormat();
+			left = label.GetSeparator();
 		}
 		string seriesName = series.Name();
 		string category = "";
@@ -303,7 +303,7 @@ internal partial struct PieChartRenderer2
 		PatternKind verticalAlign = label.GetVerticalAlign();
 		SizeF sizeF = new SizeF((float)label.ComputeLayoutRank(), (float)label.ComputeBaseSize());
 		label.GetDocument().Bounds(new Rectangle((int)A_5.X, (int)A_5.Y, (int)A_5.Width, (int)A_5.Height));
-		label.GetDocument().ClipBounds = label.GetDocument().Bounds;
+		label.GetDocument().initialBounds = label.GetDocument().GetBounds();
 		RoundedPainter.PaintRoundedBorder(A_0, label.GetDocument());
 		int x;
 		if (label.GetIsCollapsed())
@@ -339,11 +339,11 @@ internal partial struct PieChartRenderer2
 		}
 		else
 		{
-			if (label.GetShowSeriesName())
+			if (label.GetIsBusy())
 			{
 				str4 += seriesName;
 			}
-			if (label.GetDocumentView())
+			if (label.GetIsPinned())
 			{
 				if (str4 != "")
 				{
@@ -359,7 +359,7 @@ internal partial struct PieChartRenderer2
 				}
 				str4 += text;
 			}
-			if (label.GetEntries())
+			if (label.GetIsDirty())
 			{
 				if (str4 != "")
 				{

@@ -265,17 +265,17 @@ internal partial struct PieChartRenderer2
 
                     if (overlay.GetAnchor() == LabelPosition.BestFit)
                     {
-                        if (!overlay.GetDocument().IsAngleAuto())
+                        if (!overlay.GetDocument().IsWrapped())
                         {
-                            radians -= overlay.GetDocument().GetAngleOffset() * Math.PI / 180d;
+                            radians -= overlay.GetDocument().BoundsLeft() * Math.PI / 180d;
                             radians %= 2 * Math.PI;
                         }
 
-                        if (!overlay.GetDocument().IsDistanceAuto())
+                        if (!overlay.GetDocument().IsVisible())
                         {
                             // The user distance is scaled by radius / 500, so a distance of 100
                             // adds a fifth of the radius.
-                            distance += radius * overlay.GetDocument().GetDistance() / 500d;
+                            distance += radius * overlay.GetDocument().GetLineCount() / 500d;
                         }
 
                         x = distance * Math.Cos(radians);

@@ -22,7 +22,7 @@ internal partial class RotatedTextBox : IDocumentSession
         viewport = new CellViewport(preview, owner, areaKind, brushStyle);
         rotation = 0;
         text = "";
-        viewport.TextOptions().Align(TextAlign.Left);
+        viewport.Fill().FillType = TextAlign.Left;
         horizontalAlignment = PatternKind.Center;
         verticalAlignment = PatternKind.Center;
         viewport.Line.Kind(TextAlign.Left);
@@ -188,13 +188,13 @@ internal partial class RotatedTextBox : IDocumentSession
             Size textExtent = RotatedTextHelper.MeasureTextSize(canvas, text, TextFormat().GetFont());
             if (lineSize.Height < size.Height
                 && !Title().Contains(RecordTableEnumerator.GetString("", 9))
-                && viewport.Preview().AvailableWidth() > textExtent.Width)
+                && viewport.Preview().Width() > textExtent.Width)
             {
                 size.Height = lineSize.Height;
                 size.Width = 2 * size.Width;
-                if (size.Width > viewport.Preview().AvailableWidth() - lineSize.Width)
+                if (size.Width > viewport.Preview().Width() - lineSize.Width)
                 {
-                    size.Width = viewport.Preview().AvailableWidth() - lineSize.Width;
+                    size.Width = viewport.Preview().Width() - lineSize.Width;
                 }
             }
         }

@@ -371,7 +371,7 @@ struct SheetLayout
             }
             else
             {
-                float scale = series.ShapeProperties().Scale() / series.Workbook().CanvasHost().ZoomWidth();
+                float scale = series.ShapeProperties().Scale() / series.Workbook().CanvasHost().GetFontHeight();
                 if (scale > 1f)
                 {
                     scale = 1f;

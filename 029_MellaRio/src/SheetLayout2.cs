@@ -154,7 +154,7 @@ internal struct SheetLayout2
             }
             else
             {
-                float ratio = lineWidth / group.GetChart().GetChartArea().GetBaseMarkerSize();
+                float ratio = lineWidth / group.GetChart().GetChartArea().ComputeScale();
                 if (ratio > 1f)
                     ratio = 1f;
                 markerSize = bounds.Height * LineSpacingFactor * (1f + ratio);
@@ -633,7 +633,7 @@ internal struct SheetLayout2
             }
             else
             {
-                float ratio = lineWidth / group.GetChart().GetChartArea().GetBaseMarkerSize();
+                float ratio = lineWidth / group.GetChart().GetChartArea().ComputeScale();
                 if (ratio > 1f)
                     ratio = 1f;
                 markerSize = bounds.Height * LineSpacingFactor * (1f + ratio);
@@ -1289,7 +1289,7 @@ internal struct SheetLayout2
         {
             PointF start = new PointF(bounds.X, bounds.Y + bounds.Height / 2f);
             PointF end = new PointF(bounds.Right, bounds.Y + bounds.Height / 2f);
-            LineStyleRenderer.DrawLineBetween(canvas, start, end, entry.get_Style().GetLine());
+            LineStyleRenderer.DrawLineBetween(canvas, start, end, entry.get_Style().GetViewOptions());
             return;
         }
         if (entry.get_Formatter() != BorderKind2.Series)
@@ -1334,7 +1334,7 @@ internal struct SheetLayout2
             }
             else
             {
-                float ratio = lineWidth / group.GetChart().GetChartArea().GetBaseMarkerSize();
+                float ratio = lineWidth / group.GetChart().GetChartArea().ComputeScale();
                 if (ratio > 1f)
                     ratio = 1f;
                 markerSize = bounds.Height * LineSpacingFactor * (1f + ratio);

@@ -11,7 +11,7 @@ internal struct SheetPrinter
 		{
 			return;
 		}
-		if (A_1.Owner().GetPlotArea().IsEmpty())
+		if (A_1.Owner().GetPlotArea().HasValidBounds())
 		{
 			return;
 		}
@@ -201,7 +201,7 @@ internal struct SheetPrinter
 			}
 			else
 			{
-				float num5 = num4 / A_3.GetChartView().GetChartArea().GetBaseSize();
+				float num5 = num4 / A_3.GetChartView().GetChartArea().ComputeScale();
 				if (num5 > 1f)
 				{
 					num5 = 1f;
