@@ -38,7 +38,7 @@ internal class DateTokenParser : NameResolver{
 				break;
 			case 'F': //File name
 				try{
-					Context.CurrentText += Path.GetFileName( Context.Context.GetWorkbook().GetFullName() );
+					Context.CurrentText += Path.GetFileName( Context.Context.Document().GetFullPath() );
 				}
 				catch{
 				}
@@ -54,7 +54,7 @@ internal class DateTokenParser : NameResolver{
 				break;
 			case 'Z': //Path
 				try{
-					Context.CurrentText += Path.GetDirectoryName( Context.Context.GetWorkbook().GetFullName() );
+					Context.CurrentText += Path.GetDirectoryName( Context.Context.Document().GetFullPath() );
 				}
 				catch{
 				}

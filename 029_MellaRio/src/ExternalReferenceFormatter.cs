@@ -30,7 +30,7 @@ internal class ExternalReferenceFormatter
             }
             else
             {
-                String path = supbook.FormatAddress(book.GetAddressSettings());
+                String path = supbook.FormatAddress(book.GetWorkbook());
                 int iSlash = path.LastIndexOf('\\');
                 if (iSlash != -1)
                 {

@@ -100,12 +100,12 @@ internal partial class NameCollection : CollectionBase {
             Hyperlink3 name3 = new Hyperlink3();
             index = base.InnerList.Count;
             base.InnerList.Add(name3);
-            string text1 = sourceWorkbook.Document().FileName();
+            string text1 = sourceWorkbook.GetWorkbook().FileName();
             if (((text1 == null)
                         || (text1 == ""))) {
                 string text2 = RecordTableEnumerator.GetString("", 3);
                 string text3;
-                if (sourceWorkbook.Document().UsesNewFormat()) {
+                if (sourceWorkbook.GetWorkbook().IsPendingState()) {
                     text3 = RecordTableEnumerator.GetString("", 3);
                 }
                 else {

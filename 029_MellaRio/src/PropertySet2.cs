@@ -366,7 +366,7 @@ internal partial class PropertySet2
 			case 8:
 				// This needs the owner to be CellFormat2 or ModelSerializer, because Palette() is
 				// null otherwise.
-				result = Palette().ColorPalette().GetColor(num & 0xFFFFFF);
+				result = Palette().GetPalette().GetColor(num & 0xFFFFFF);
 				if (result.IsEmpty)
 					return defaultColor;
 				break;

@@ -88,7 +88,7 @@ internal class RecordCollection : CollectionBase
         try
         {
             byte[] bytes = StreamHelper2.ReadStreamBytes(stream, false);
-            Picture2 picture = new Picture2(bytes, owner.Owner().GetDefaultKind());
+            Picture2 picture = new Picture2(bytes, owner.Owner().rii());
             byte[] data = picture.GetData();
 
             for (int i = 0; i < Count; i++)

@@ -81,7 +81,7 @@ internal class RecordEnumerator
 		storage.Root().Remove(SharedStringsKey);
 		storage.Root().Remove(SharedStringsKey);
 		this.table.Sheets().GetEmbeddedItems().Clear();
-		this.table.Sheets().SetHasStorage(false);
+		this.table.Sheets().SetHasVbaProject(false);
 		this.table.Document().SetModified(false);
 
 		for (int i = 0; i < this.table.Sheets().Count; i++)

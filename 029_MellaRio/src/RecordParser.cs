@@ -1427,7 +1427,7 @@ internal class RecordParser
                 info.SetCode(column);
             }
             info.SetHandle(style);
-            int standardWidth = workbook.Sheets().GetStandardWidth();
+            int standardWidth = workbook.Sheets().rie();
             workbook.Sheets().GetPadding();
             info.SetAmount((width - standardWidth) / 256d);
             if (hidden)

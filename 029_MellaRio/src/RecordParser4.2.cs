@@ -154,7 +154,7 @@ internal partial class RecordParser4
 							{
 								cipher = new RecordCipher(password, salt, verifier, verifierHash);
 							}
-							context.SetRecordCipher(cipher);
+							context.rfo(cipher);
 							PatchStreams((Stream)reader.stream, secondaryDocument, cipher);
 						}
 						catch

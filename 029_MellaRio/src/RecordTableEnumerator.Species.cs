@@ -616,7 +616,7 @@ internal class EmbeddedObject : DrawingObject
 
         WorkbookContext workbook = Sheet.Workbook;
         workbook.GetNames();
-        recordIndex = recordIndex + (workbook.GetLinkCount() > index ? 1 : 0);
+        recordIndex = recordIndex + (workbook.GetNames().Count > index ? 1 : 0);
         return "" + recordIndex + "";
     }
 

@@ -27,10 +27,10 @@ internal class SheetSerializer
         if (workbook.Document().HasValue())
             writer.Write(134);
 
-        if (context.EncryptionKeys() != null)
+        if (context.rgp() != null)
         {
             LoginPacket keys = new LoginPacket();
-            keys.WriteKeys(context.EncryptionKeys());
+            keys.WriteKeys(context.rgp());
             keys.WriteTo(writer);
         }
         else if (workbook.Document().ActiveSheetName() != null && workbook.Document().ActiveSheetName() != "")
@@ -47,7 +47,7 @@ internal class SheetSerializer
                 LoginPacket login = new LoginPacket();
                 login.WriteBody(cipher);
                 login.WriteTo(writer);
-                context.SetCipher(cipher);
+                context.rfo(cipher);
             }
         }
 
@@ -512,7 +512,7 @@ internal class SheetSerializer
     private void WriteNameTable(BinaryStreamWriter writer, int nameIndex)
     {
         ChunkedListPacket packet = new ChunkedListPacket(context.GetSession());
-        context.ReferenceTable().CopyTo(packet.Entries);
+        context.rgr().CopyTo(packet.Entries);
         packet.WriteTo(writer);
     }
 

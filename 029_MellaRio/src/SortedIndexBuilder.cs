@@ -13,11 +13,11 @@ internal class SortedIndexBuilder
 			{
 				continue;
 			}
-			context.RegisterFont(run.CurrentTarget);
+			context.RegisterFont(run.CurrentTarget());
 			int end = run.Row() + run.Column();
 			if (end < text.Length)
 			{
-				table[run.Row()] = run.Target().Index;
+				table[run.Row()] = run.Target().Index();
 				int position = table.IndexOfKey(run.Row());
 				if (position == table.Count - 1)
 				{
@@ -39,7 +39,7 @@ internal class SortedIndexBuilder
 					key = (int)table.GetKey(j + 1);
 					if (key > end)
 					{
-						table[end] = run.Target().Index;
+						table[end] = run.Target().Index();
 						break;
 					}
 					table.RemoveAt(j);
@@ -48,7 +48,7 @@ internal class SortedIndexBuilder
 			}
 			else
 			{
-				table[run.Row()] = run.Target().Index;
+				table[run.Row()] = run.Target().Index();
 				int position = table.IndexOfKey(run.Row());
 				while (table.Count - 1 > position)
 				{

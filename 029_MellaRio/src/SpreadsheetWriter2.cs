@@ -65,7 +65,7 @@ internal class SpreadsheetWriter2
       if (source != null)
       {
         CompoundDocument2 document = new CompoundDocument2(source);
-        this.Table.rge(true);
+        this.Table.SetHasVbaProject(true);
         this.Table.rfv().Root().AddContainer(RecordTableEnumerator.b("", 5), document.Root());
       }
     }
