@@ -178,7 +178,7 @@ this.aecb.Cells().Remove(start, -count);
 this.aecb.ActiveCell().OnRowsRemoved(start, -count);
 if (this.aecb.Calculator().Count != 0)
 {
-this.aecb.Calculator().Remove(start, -count);
+this.aecb.Calculator().ShiftRows(start, -count);
 }
 if (this.aecb.GetRecordList().Count != 0)
 {

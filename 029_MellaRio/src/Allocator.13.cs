@@ -152,7 +152,7 @@ internal partial class Allocator : IEnumerable
 		owner.ActiveCell().OnRowsRemoved(A_0, A_1);
 		if (owner.Calculator().Count != 0)
 		{
-			owner.Calculator().ouf(A_0, A_1);
+			owner.Calculator().ShiftRows(A_0, A_1);
 		}
 		if (owner.jwh().Count != 0)
 		{

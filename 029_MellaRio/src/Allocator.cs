@@ -188,7 +188,7 @@ internal partial class Allocator : IEnumerable
         {
             for (int i = SharedFormatTable.Count - 1; i >= 0; i--)
             {
-                ColorAdjustment adjustment = SharedFormatTable.oue(i);
+                ColorAdjustment adjustment = SharedFormatTable[i];
                 if (adjustment.BaseValue > 65535 || adjustment.Offset > 255)
                     SharedFormatTable.RemoveEntry(i);
                 else if (adjustment.Maximum > 255)

@@ -100,15 +100,15 @@ internal partial struct ArrayConstantReader
 			for (int index = 0; index < nodes.Count && index < maxWidth; index++)
 			{
 				ModelNode node = (ModelNode)nodes[index];
-				if (node.IsDate() && hasStrings)
+				if (node.IsEnabled() && hasStrings)
 				{
-					DateTime date = RenderHelpers.FromExcelSerial(Convert.ToDouble(node.Value()), preview.IsDirty());
+					DateTime date = RenderHelpers.FromExcelSerial(Convert.ToDouble(node.GetValue()), preview.IsDirty());
 					string text = NumberFormatter.FormatWithContext(preview.RendererHost(), date, node.GetName());
 					values.Add(text);
 				}
 				else
 				{
-					values.Add(node.Value());
+					values.Add(node.GetValue());
 				}
 			}
 
@@ -176,7 +176,7 @@ internal partial struct ArrayConstantReader
 		for (int index = 0; index < nodes.Count; index++)
 		{
 			ModelNode node = (ModelNode)nodes[index];
-			TypeCode code = Type.GetTypeCode(node.Value().GetType());
+			TypeCode code = Type.GetTypeCode(node.GetValue().GetType());
 			if (code == TypeCode.String)
 			{
 				return true;
@@ -292,7 +292,7 @@ internal partial struct ArrayConstantReader
 		}
 
 		ModelNode first = (ModelNode)nodes[0];
-		if (!(first.IsDate() && HasSpecialMarker(first.GetName())) && orientation != Orientation2.Date)
+		if (!(first.IsEnabled() && HasSpecialMarker(first.GetName())) && orientation != Orientation2.Date)
 		{
 			return false;
 		}
@@ -306,18 +306,18 @@ internal partial struct ArrayConstantReader
 			{
 				continue;
 			}
-			if (node.Value() != null && node.Value().ToString().Equals(""))
+			if (node.GetValue() != null && node.GetValue().ToString().Equals(""))
 			{
 				continue;
 			}
 
 			allSkipped = false;
 			bool isBlank = false;
-			if (node.Value() == null)
+			if (node.GetValue() == null)
 			{
 				isBlank = true;
 			}
-			else if (node.Value().Equals(""))
+			else if (node.GetValue().Equals(""))
 			{
 				isBlank = true;
 			}
@@ -329,7 +329,7 @@ internal partial struct ArrayConstantReader
 			}
 
 			bool isNumeric = false;
-			TypeCode code = Type.GetTypeCode(node.Value().GetType());
+			TypeCode code = Type.GetTypeCode(node.GetValue().GetType());
 			switch (code)
 			{
 				case TypeCode.Boolean:

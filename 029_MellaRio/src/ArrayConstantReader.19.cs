@@ -74,7 +74,7 @@ internal partial struct ArrayConstantReader
 			{
 				ModelNode sourcecache = new ModelNode(null, num2);
 				sourcecache.IsEnabled(false);
-				sourcecache.__n5feceb66ffc86f38d952786c(text);
+				sourcecache.SetName(text);
 				arraylist.Add(sourcecache);
 				arraylist2.Add(num2);
 			}

@@ -404,10 +404,10 @@ internal partial class Cell
                 combined.SetFlag(RecordKind4.Fill);
             }
 
-            if (format.HasFlag(RecordKind4.PatternFill))
+            if (format.HasFlag(RecordKind4.ForeColor))
             {
                 combined.ForeProps.CopyFrom(format.ForeProps);
-                combined.SetFlag(RecordKind4.PatternFill);
+                combined.SetFlag(RecordKind4.ForeColor);
             }
         }
 

@@ -1344,7 +1344,7 @@ internal partial class ColorParser
                 string name = reader.GetAttribute("color");
                 if (name != null)
                 {
-                    value.SetColor(FormulaErrorKind.Rgb, EnumTextConverter2.GetColorByName(name).ToArgb());
+                    value.SetColor(FormulaErrorKind.Rgb, Color.FromName(name).ToArgb());
                 }
                 Read(reader, value);
             }

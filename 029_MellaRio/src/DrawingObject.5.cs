@@ -295,22 +295,22 @@ internal partial class DrawingObject
 
 	public bool IsAutoFit()
 	{
-		return Context.GetFlags().IsAutoFit();
+		return Context.GetFlip().IsFlippedHorizontally();
 	}
 
 	public void SetAutoFit(bool value)
 	{
-		Context.GetFlags().SetAutoFit(value);
+		Context.GetFlip().SetFlippedHorizontally(value);
 	}
 
 	public bool IsBestFit()
 	{
-		return Context.GetFlags().IsBestFit();
+		return Context.GetFlip().IsFlippedVertically();
 	}
 
 	public void SetHidden(bool value)
 	{
-		Context.GetFlags().SetHidden(value);
+		Context.GetFlip().SetFlippedVertically(value);
 	}
 
 	internal int[] ComputeRowSpan(int row, int offset, int height)

@@ -36,7 +36,7 @@ internal partial class EntryIndexer : IDisposable
 
         // The locked flag is written last and unconditionally, even when none of the parts above
         // were present.
-        target.SetLocked(entry.IsLocked);
+        target.SetIsHighlighted(entry.IsLocked);
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ internal partial class EntryIndexer : IDisposable
         {
             // With a level state, the locked flag comes from the state's enabled flag rather than
             // from the entry.
-            target.SetLocked(state.IsEnabled());
+            target.SetIsHighlighted(state.IsEnabled());
             // The item count is copied only while the state is not ready; otherwise the target
             // keeps its current count.
             if (!state.IsReady())
@@ -103,7 +103,7 @@ internal partial class EntryIndexer : IDisposable
         }
         else
         {
-            target.SetLocked(entry.IsLocked);
+            target.SetIsHighlighted(entry.IsLocked);
 
             ElementRecord border = entry.PeekRange();
             if (border == null)

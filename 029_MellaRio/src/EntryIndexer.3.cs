@@ -109,13 +109,13 @@ internal partial class EntryIndexer : IDisposable {
             double numberValue;
             TryParseNumber(pointValue, out numberValue);
             IWorkbookObject point = item.PointsRef().AddPoint(numberValue);
-            point.SetCachedValue(pointValue.Value);
+            point.SetTagObject(pointValue.Value);
             point.SetSecondaryStyle(Formatter.ToCompositeKind(pointValue.ValueKind));
             text = pointValue.Text;
             if ((text == null || text == "") && pointValue.Position != 0) {
                 text = RenderSettings.Document().Settings().GetFormat(pointValue.Position);
             }
-            point.SetTitleText(text);
+            point.SetSubtitleText(text);
             point.SetIsEnabled(hidden);
             if (pointValue.IsNull) {
                 if (Sheet.DisplayBlanksAs() == AlignKind.Gap) {
@@ -147,15 +147,15 @@ internal partial class EntryIndexer : IDisposable {
                     if (categoryPoint == null) {
                         continue;
                     }
-                    categoryPoint.SetCategoryNumber(categoryNumber);
-                    categoryPoint.SetCategoryValue(categoryValue.Value);
-                    categoryPoint.SetCategoryKind(Formatter.ToCompositeKind(categoryValue.ValueKind));
+                    categoryPoint.SetScaleFactor(categoryNumber);
+                    categoryPoint.SetCachedValue(categoryValue.Value);
+                    categoryPoint.SetPrimaryStyle(Formatter.ToCompositeKind(categoryValue.ValueKind));
                     text = categoryValue.Text;
                     if ((text == null || text == "") && categoryValue.Position != 0) {
                         text = RenderSettings.Document().Settings().GetFormat(categoryValue.Position);
                     }
-                    categoryPoint.SetCategoryText(text);
-                    categoryPoint.SetIsCategoryHidden(hidden);
+                    categoryPoint.SetTitleText(text);
+                    categoryPoint.SetIsVisible(hidden);
                     if (categoryValue.ValueKind == ValueKind8.String) {
                         categoryPoint.SetIsCategoryText(true);
                     }
@@ -192,7 +192,7 @@ internal partial class EntryIndexer : IDisposable {
                     IWorkbookObject numbered = item.PointsRef().GetPoint(index);
                     numbered.SetIsDirty(false);
                     numbered.SetIsCategoryText(false);
-                    numbered.SetCategoryNumber((double)(index + 1));
+                    numbered.SetScaleFactor((double)(index + 1));
                 }
                 if (ShapeCollection2.IsAutoShapeType(entry.ValueKind())) {
                     Output.CategoryAxis().SetInterval(1d);
@@ -214,12 +214,12 @@ internal partial class EntryIndexer : IDisposable {
                     double number;
                     TryParseNumber(value, out number);
                     IWorkbookObject target = item.PointsRef().GetPoint(current);
-                    target.SetSubtitleValue(number);
+                    target.SetMinimumValue(number);
                     text = value.Text;
                     if ((text == null || text == "") && value.Position != 0) {
                         text = RenderSettings.Document().Settings().GetFormat(value.Position);
                     }
-                    target.SetSubtitleText(text);
+                    target.SetLabelText(text);
                     target.SetIsSelected(hidden);
                     position++;
                     if (current == item.PointsRef().Count - 1) {

@@ -50,7 +50,7 @@ internal class ChartWriter
     internal int Save(DrawingObject objShape, System.IO.Stream objStream)
     {
         FormatInfo().Shift(Writer(), 1);
-        objShape.get_Context().GetSheet().SetLastShapeId(FormatInfo().End);
+        objShape.get_Context().GetFormat().Width = FormatInfo().End;
         if (objStream != null)
         {
             return chunks.LoadFrom(objStream);
@@ -64,7 +64,7 @@ internal class ChartWriter
     internal void Prepare(DrawingObject objShape)
     {
         FormatInfo().Shift(Writer(), 1);
-        objShape.get_Context().GetSheet().SetLastShapeId(FormatInfo().End);
+        objShape.get_Context().GetFormat().Width = FormatInfo().End;
     }
     /// <summary>
     /// Gets the cursor of the container.

@@ -85,9 +85,9 @@ internal class FormulaFiller
 
         for (_row = range.FirstX; _row <= range.LastX; _row++)
         {
-            int pageBreak = _sheet.Rows().ouh(_row + 1);
+            int pageBreak = _sheet.Rows().IndexOfRow(_row + 1);
             if (pageBreak != -1)
-                _sheet.Rows().ouf(pageBreak);
+                _sheet.Rows().RemoveEntry(pageBreak);
         }
 
         _groupColumn = range.FirstY + groupBy;
@@ -289,7 +289,7 @@ internal class FormulaFiller
                     _sheet.Pack(start, existingRow - 1, false);
             }
             if (_pageBreaks && !done)
-                _sheet.Rows().oue(_row + 1, 0);
+                _sheet.Rows().CreateEntryFrom(_row + 1, 0);
             label = groupCell.DisplayText();
             if (existingRow == -1)
             {
@@ -345,7 +345,7 @@ internal class FormulaFiller
         }
         if (_outline && !done)
             _sheet.Pack(_range.FirstX, _row - 1, false);
-        _sheet.Rows().oue(_row + 1, 0);
+        _sheet.Rows().CreateEntryFrom(_row + 1, 0);
     }
 
     private void WriteTotalsAbove()
@@ -427,7 +427,7 @@ internal class FormulaFiller
             }
             existingRow = -1;
             if (_pageBreaks && !done)
-                _sheet.Rows().oue(end + 1, 0);
+                _sheet.Rows().CreateEntryFrom(end + 1, 0);
             label = text;
             end = _row;
             if (done)
@@ -461,6 +461,6 @@ internal class FormulaFiller
         }
         if (_outline)
             _sheet.Pack(_range.FirstX + 1, _range.LastX, false);
-        _sheet.Rows().oue(end + 1, 0);
+        _sheet.Rows().CreateEntryFrom(end + 1, 0);
     }
 }

@@ -292,7 +292,7 @@ internal class SortedEntriesRecord : PacketBase
 
 		for (iPos = 0; iPos < count; iPos++)
 		{
-			ColorAdjustment entry = ser.GetEntry(iPos);
+			ColorAdjustment entry = ser[iPos];
 			sorted.Add(entry, entry);
 		}
 

@@ -84,7 +84,7 @@ internal partial struct LabelRenderer
 			ModelNode firstItem = (ModelNode)items[0];
 			// When labels are shown every Copies() items and the first item has no value, all
 			// labels are suppressed.
-			if (!axis.CenterHorizontally() && axis.Copies() > 0 && (firstItem.Value() == null || firstItem.Value().Equals("")))
+			if (!axis.CenterHorizontally() && axis.Copies() > 0 && (firstItem.GetValue() == null || firstItem.GetValue().Equals("")))
 			{
 				showLabels = false;
 			}
@@ -293,7 +293,7 @@ internal partial struct LabelRenderer
 		float levelsHeight = (levels.Length + 1) * spacing;
 		IList firstLevel = levels[0];
 		ModelNode firstNode = (ModelNode)firstLevel[0];
-		string sample = CellTextRenderer.FormatValue(preview.RendererHost(), firstNode.Value(), firstNode.GetName(), firstNode.HasValue());
+		string sample = CellTextRenderer.FormatValue(preview.RendererHost(), firstNode.GetValue(), firstNode.GetName(), firstNode.HasValue());
 		Size sampleSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, sample, 0, format.Font(), bounds.Size, PatternKind.Center, PatternKind.Center);
 		float lineStart = 0f;
 		bool upward = true;

@@ -308,7 +308,7 @@ internal partial struct LabelRenderer
 					{
 						childX = labelX - (gap + size.Width);
 					}
-					DrawNodes(canvas, item.GetChildren(), lineStart, childX, y, axis, step);
+					DrawNodes(canvas, item.Children(), lineStart, childX, y, axis, step);
 				}
 				if (axis.FitToPage())
 				{

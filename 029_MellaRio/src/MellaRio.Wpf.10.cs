@@ -67,21 +67,21 @@ internal class CellEntry2
     {
         // This initial value is always overwritten by the width branch below before it is read.
         int byteLength = width + 1;
-        body.Context.ImageData.ScaleMode = ScaleMode.None;
+        body.Context.GetRowFormat().Kind(ScaleMode.None);
 
         // A zero span gets a fixed length of 1 instead of a computed one, so ComputeSpanLength is
         // never called with a negative end (span - 1 would be -1).
         if (span == 0)
         {
-            body.Context.ImageData.Length = 1;
+            body.Context.GetRowFormat().Level(1);
         }
         else if (span <= 1048570)
         {
-            body.Context.ImageData.Length = body.ComputeSpanLength(0, 0, span - 1, 0x69);
+            body.Context.GetRowFormat().Level(body.ComputeSpanLength(0, 0, span - 1, 0x69));
         }
         else
         {
-            body.Context.ImageData.Length = body.ComputeSpanLength(0, 0, span - 5, 0x69);
+            body.Context.GetRowFormat().Level(body.ComputeSpanLength(0, 0, span - 5, 0x69));
         }
 
         // Widths up to 16380 add 1 (e.g. 100 gives 101); larger widths subtract 3 (e.g. 16383
@@ -94,9 +94,9 @@ internal class CellEntry2
         {
             byteLength = width - 3;
         }
-        body.Context.ImageData.TotalLength = body.SumSpanHeight(0, 0, byteLength, 0xf0);
-        body.Context.ImageData.BlockCount = 0x80;
-        body.Context.ImageData.ImageFormatCode = 0x4a;
+        body.Context.GetRowFormat().Index(body.SumSpanHeight(0, 0, byteLength, 0xf0));
+        body.Context.GetRowFormat().Span(0x80);
+        body.Context.GetRowFormat().Count(0x4a);
     }
     #endregion
     #region  Methods

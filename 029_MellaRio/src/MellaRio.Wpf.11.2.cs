@@ -31,6 +31,7 @@ class FileLoadOptions
 			return Payload;
 		}
 
+#if MELLARIO_UNSETTLED_FILEKIND // FromCode switches over a file-kind enum (package, document, text, markup, portable, image and web kinds) that no folder declares: RecordContext is the record writers' context class; nothing calls FromCode
 		internal static FileLoadOptions FromCode(RecordContext A_0)
 		{
 			FileLoadOptions a = null;
@@ -86,6 +87,7 @@ class FileLoadOptions
             }
 			return a;
 		}
+#endif
 
 		internal void SetContent(ContentKind A_0)
 		{

@@ -48,7 +48,7 @@ internal partial struct LabelRenderer
                 if (axis.TickAlignment() != PaneKind.Compact)
                 {
                     float childTop = downward ? y + (spacing + labelSize.Height) : y - (spacing + labelSize.Height);
-                    DrawItemSequence(canvas, node.GetChildren(), x, lineTop, childTop, downward, axis, unitWidth);
+                    DrawItemSequence(canvas, node.Children(), x, lineTop, childTop, downward, axis, unitWidth);
                 }
                 if (axis.FitToPage())
                 {

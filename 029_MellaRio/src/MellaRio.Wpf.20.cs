@@ -99,7 +99,7 @@ internal class ShapeGroup2 : DrawingObject
         : base(sheet, ShapeKind.Group, sheet)
     {
         children = new ArrayList();
-        Context.Header.SetRecordType(513);
+        Context.GetFormat().OptionFlags = 513;
         groupStyle = new Insets2();
     }
 

@@ -113,7 +113,7 @@ internal partial class SampleCollection : CollectionBase, IFormulaCollection
             {
                 break;
             }
-            this[i].SetValue(A_0[i]);
+            this[i].SetWidthValue(A_0[i]);
         }
     }
 
@@ -125,7 +125,7 @@ internal partial class SampleCollection : CollectionBase, IFormulaCollection
             {
                 break;
             }
-            this[i].Height(A_0[i]);
+            this[i].SetScaleFactor(A_0[i]);
         }
     }
 

@@ -239,8 +239,8 @@ internal class ImageRecordFactory
         while (shape.IsNestedShape())
         {
             DrawingObject parent = (DrawingObject)shape.Tag;
-            x += parent.GetWidthPixels() * shape.get_Context().GetAnchor().GetX() / 4000f;
-            y += parent.GetHeightPixels() * shape.get_Context().GetAnchor().GetY() / 4000f;
+            x += parent.GetWidthPixels() * shape.get_Context().GetRowFormat().Index() / 4000f;
+            y += parent.GetHeightPixels() * shape.get_Context().GetRowFormat().Level() / 4000f;
             shape = parent;
         }
         return new float[2] { x, y };

@@ -308,7 +308,7 @@ internal class ProjectWriter
             for (int tVPageIndex = 0; tVPageIndex < sheet.Calculator().Count; tVPageIndex++)
             {
                 HeaderWriter vectorWriter = new HeaderWriter();
-                vectorWriter.WriteVector(sheet.Calculator().oue(tVPageIndex));
+                vectorWriter.WriteVector(sheet.Calculator()[tVPageIndex]);
                 vectorWriter.WriteTo(buffer);
             }
             BiffRecord vectorsEnd = new BiffRecord(393);

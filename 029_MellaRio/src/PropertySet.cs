@@ -116,13 +116,13 @@ internal class PropertySet
 			// size.
 			int type = size - offset;
  
-			if (prop.Id >= 2)
+			if (prop.GetId() >= 2)
 			{
 				prop.ReadValue(doc, type);
 				string name;
-				if (data != null && data.TryGetValue(prop.Id, out name))
+				if (data != null && data.TryGetValue(prop.GetId(), out name))
 				{
-					prop.Name = name;
+					prop.SetName(name);
 				}
 			}
 			else
@@ -179,7 +179,7 @@ internal class PropertySet
  
 			propertyOffsets.Add((int)workbookStream.Position);
  
-			property.Store(workbookStream);
+			property.Write(workbookStream);
 		}
  
 		long end = workbookStream.Position;
@@ -189,7 +189,7 @@ internal class PropertySet
 		for (int i = 0; i < propertyOffsets.Count; i++)
 		{
 			int relativeOffset = propertyOffsets[i] - m_offset;
-			StreamBinaryHelper.WriteInt32(workbookStream, m_properties[i].Id);
+			StreamBinaryHelper.WriteInt32(workbookStream, m_properties[i].GetId());
 			StreamBinaryHelper.WriteInt32(workbookStream, relativeOffset);
 		}
  
@@ -210,7 +210,7 @@ internal class PropertySet
 		, int dataSize
 		, ref Dictionary<int, string> data)
 	{			
-		int propId = prop.Id;
+		int propId = prop.GetId();
 		if (propId == 0)
 		{
 			data = ParseDictionary(doc);
@@ -253,9 +253,9 @@ internal class PropertySet
 		while (index < propCount)
 		{
 			PropertyEntry p = m_properties[index];
-			if (p.Name != null)
+			if (p.GetName() != null)
 			{
-				result.Add(p.Id, p.Name);
+				result.Add(p.GetId(), p.GetName());
 			}
 			index++;
 		}

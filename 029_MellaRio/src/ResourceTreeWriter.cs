@@ -32,13 +32,12 @@ internal class ResourceTreeWriter {
         RecordBuilder builder;
         bool isFirst = true;
         System.Collections.IEnumerator enumerator = shapes.GetEnumerator();
-        // Every shape's counters are reset before any is written, because WriteLeaf increments a
-        // shared format width while writing and a second pass would otherwise start from stale
-        // values.
+        // Every shape's property table (geometry, fill) is rebuilt from its current state before
+        // any is written.
         try {
             while (enumerator.MoveNext()) {
                 DrawingObject shape = (DrawingObject) enumerator.Current;
-                shape.get_Context().Reset();
+                shape.get_Context().BuildChunks();
             }
         } finally {
             System.IDisposable disposable = enumerator as System.IDisposable;

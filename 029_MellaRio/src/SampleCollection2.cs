@@ -79,7 +79,7 @@ internal partial class SampleCollection2 : CollectionBase, IFormulaCollection
     {
         for (int i = 0; i < y_axis.Length && i < InnerList.Count; i++)
         {
-            this[i].SetValue(y_axis[i]);
+            this[i].SetWidthValue(y_axis[i]);
         }
     }
 

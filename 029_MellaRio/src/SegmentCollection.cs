@@ -195,7 +195,7 @@ internal partial class SegmentCollection : CollectionBase, IRecordCollection
 
 			while (j < samples.Count)
 			{
-				num = samples[j].Value();
+				num = samples[j].GetWidthValue();
 				if (num < A_0)
 				{
 					A_0 = num;

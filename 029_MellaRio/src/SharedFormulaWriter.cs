@@ -88,7 +88,7 @@ internal class SharedFormulaWriter
 
         for (currentRow = range.FirstX; currentRow <= range.LastX; currentRow++)
         {
-            int breakIndex = sheet.Rows().IndexOf(currentRow + 1);
+            int breakIndex = sheet.Rows().IndexOfRow(currentRow + 1);
             if (breakIndex != -1)
             {
                 sheet.Rows().RemoveAt(breakIndex);
@@ -327,7 +327,7 @@ internal class SharedFormulaWriter
                 }
                 if (pageBreaks && !reachedEnd)
                 {
-                    sheet.Rows().Add(currentRow + 1, 0);
+                    sheet.Rows().CreateEntryFrom(currentRow + 1, 0);
                 }
                 groupValue = value;
                 currentRow++;
@@ -421,7 +421,7 @@ internal class SharedFormulaWriter
         {
             sheet.Pack(range.FirstX, currentRow - 1, false);
         }
-        sheet.Rows().Add(currentRow + 1, 0);
+        sheet.Rows().CreateEntryFrom(currentRow + 1, 0);
     }
 
     private void InsertSubtotalsAbove()
@@ -516,7 +516,7 @@ internal class SharedFormulaWriter
             formulaRow = -1;
             if (pageBreaks && !reachedTop)
             {
-                sheet.Rows().Add(groupEnd + 1, 0);
+                sheet.Rows().CreateEntryFrom(groupEnd + 1, 0);
             }
             groupValue = value;
             groupEnd = currentRow;
@@ -576,7 +576,7 @@ internal class SharedFormulaWriter
         {
             sheet.Pack(range.FirstX + 1, range.LastX, false);
         }
-        sheet.Rows().Add(groupEnd + 1, 0);
+        sheet.Rows().CreateEntryFrom(groupEnd + 1, 0);
     }
 
     private void ResetCellFormat(bool reset, Cell cell)

@@ -153,7 +153,7 @@ internal class SheetCacheBuilder
 			RowNames = new ArrayList();
 			for (int i = 0; i < count; i++)
 			{
-				ColorAdjustment adjustment = Sheet.Calculator().GetItem(i);
+				ColorAdjustment adjustment = Sheet.Calculator()[i];
 				if (adjustment != null)
 				{
 					RowNames.Add(adjustment.BaseValue);

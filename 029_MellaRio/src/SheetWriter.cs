@@ -22,7 +22,7 @@ internal partial class SheetWriter {
 		_globalSubSheet = A_0.Resolver.Book.Sheets().GetSheet(A_1);
 		int v = -1;
 		initialIndex = v;
-		CellRunList l = _globalSubSheet.Context().Rows();
+		CellRunList l = _globalSubSheet.Context().Cells();
 		if(l.Count > 0) {
 			int lastRow = -1;
 			for(int c=l.Count-1; c>-1;c--) {

@@ -1253,10 +1253,10 @@ internal partial class SheetXmlWriter5
         body.State(ScaleMode.None);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, entry.IsVisible ? RecordTableEnumerator.b("", 9) : RecordTableEnumerator.b("", 9));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, text);
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetHeight()));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetWidth()));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetLeft()));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetTop()));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetRowFormat().Count()));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetRowFormat().Span()));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetRowFormat().Index()));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetRowFormat().Level()));
         SheetXmlWriter8.WriteRecord(writer, entry.Format, text);
         body.State(mode);
         writer.WriteEndElement();

@@ -207,7 +207,7 @@ internal partial class SheetXmlWriter9
         A_0.WriteAttributeString("manualBreakCount", EnumTextConverter2.ToInvariantString(num));
      for (int i = 0; i < num; i++)
     {
-            ColorAdjustment rowBreak = afen.Calculator().oue(i);
+            ColorAdjustment rowBreak = afen.Calculator()[i];
          if (rowBreak == null)
     {
             continue;

@@ -139,8 +139,8 @@ internal class PageRecord
                 format.apao(Offset);
             }
         }
-        format.apbd(IsHidden);
-        format.apay(IsLocked);
+        format.IsShrunk(IsHidden);
+        format.IsUnderlined(IsLocked);
         // 255 is excluded from the mapping; any other Level above 90 is written as 90 minus it, so
         // 120 becomes -30, undoing ReadFrom.
         if (Level != 255 && Level > 90)

@@ -190,7 +190,7 @@ internal partial class WorksheetReader6
       {
         if (from == -1 && to == -1)
         {
-          this.Context.Calculator().ApplyRange(index, 0);
+          this.Context.Calculator().CreateEntryFrom(index, 0);
         }
         else
         {
@@ -198,7 +198,7 @@ internal partial class WorksheetReader6
             from = 0;
           if (to == -1 || to > (int) byte.MaxValue)
             to = (int) byte.MaxValue;
-          this.Context.Calculator().ApplyRange(index, from, to);
+          this.Context.Calculator().InsertEntry(index, from, to);
         }
       }
       else
