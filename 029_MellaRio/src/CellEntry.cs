@@ -828,7 +828,7 @@ internal class CellEntry
 	{
 		get
 		{
-			if(!owner.Host.UsesFormulaCache())
+			if(!owner.Host.PlotVisibleOnly())
 				return true;
 
 			if(cellFormula != null)

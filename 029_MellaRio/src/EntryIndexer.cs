@@ -328,7 +328,7 @@ internal partial class EntryIndexer : IDisposable
     private void FillDocumentInfo()
     {
         this.Output.SetTitle(this.Sheet.Parent().Workbook().Document().Title());
-        this.Output.ActivePage(this.Sheet.PageIndex());
+        this.Output.ActivePage(this.Sheet.GetZoom());
         if (this.Output.ActivePage() == -1)
         {
             this.Output.ActivePage(2);

@@ -17,7 +17,7 @@ internal partial class FormulaExpression : IRecordProperties
 	[System.Runtime.CompilerServices.SpecialNameAttribute]
 	private int GetContextSheet()
 	{
-		return context.jtv();
+		return context.GetSheetIndex();
 	}
 
 	[System.Runtime.CompilerServices.SpecialNameAttribute]

@@ -129,7 +129,7 @@ internal partial class FormulaWriter
 		{
 			return;
 		}
-		CellStyle8 attributes = A_0.defaultCell.cellStyle;
+		CellStyle8 attributes = A_0.Reference.Target;
 		if (attributes != null)
 		{
 			if (A_1)

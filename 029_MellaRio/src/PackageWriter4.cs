@@ -110,9 +110,9 @@ internal class PackageWriter4
 		for (int i = 0; i < this.Workbook.Children().Count; i++)
 		{
 			SheetContext child = this.Workbook.Children()[i];
-			if (child.Content() != null)
+			if (child.Reference != null)
 			{
-				this.ContentRegistry.PartNames.AddRange(child.Content().GetNames());
+				this.ContentRegistry.PartNames.AddRange(child.Reference.Names);
 			}
 		}
 		if (this.Workbook.Pictures != null)

@@ -207,7 +207,7 @@ internal partial class SheetXmlWriter
             return;
         }
         writer.WriteStartElement("formula", null);
-        bool b = FormulaHelpers2.MatchesFormulaTokens(formula, this.chartModel.GetFormulaTokens());
+        bool b = FormulaHelpers2.MatchesFormulaTokens(formula, this.chartModel.Workbook);
         this.WriteRecordElement(writer, formula, true, b);
         writer.WriteEndElement();
     }

@@ -128,7 +128,7 @@ internal partial class SheetXmlWriter
             writer.WriteEndElement();
             WriteExtensionLink(writer, mergeFormat.GetTransition());
 
-            if (!IsSameRankedItem(chartModel.GetDefaultView().ResolveDisplay(), mergeFormat.RootNode()) || mergeFormat.Index2() != 0)
+            if (!IsSameRankedItem(chartModel.RootNode().ResolveDisplay(), mergeFormat.RootNode()) || mergeFormat.Index2() != 0)
             {
                 FontInfo2 display = mergeFormat.ResolveDisplay();
                 if (mergeFormat.Index2() != 0)

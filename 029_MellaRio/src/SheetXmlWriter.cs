@@ -21,7 +21,7 @@ internal partial class SheetXmlWriter
 
     private void BuildCellIndex()
     {
-        if (this.chartModel.GetSource().GetData() == null)
+        if (this.chartModel.put().PeekItems() == null)
         {
             this.cellIndex = null;
             return;
@@ -58,9 +58,9 @@ internal partial class SheetXmlWriter
         io_xmlWriter.WriteAttributeString("xmlns", "v", (string)null, "urn:schemas-microsoft-com:vml");
         io_xmlWriter.WriteAttributeString("xmlns", "o", (string)null, "urn:schemas-microsoft-com:office:office");
         io_xmlWriter.WriteAttributeString("xmlns", "x", (string)null, "urn:schemas-microsoft-com:office:excel");
-        WriteValueElement(io_xmlWriter, RecordTableEnumerator.b("", 8), this.chartModel.IsCompact() ? RecordTableEnumerator.b("", 8) : RecordTableEnumerator.b("", 8));
+        WriteValueElement(io_xmlWriter, RecordTableEnumerator.b("", 8), this.chartModel.IsHeaderShown ? RecordTableEnumerator.b("", 8) : RecordTableEnumerator.b("", 8));
         this.WriteRawHeader(io_xmlWriter);
-        if (this.chartModel.GetEmptyNotice() != null)
+        if (this.chartModel.ReferenceText != null)
             this.WriteStringValue(io_xmlWriter);
         this.WriteBodyElements(io_xmlWriter);
         this.WriteExtensionLink(io_xmlWriter, this.chartModel.GetView().GetTransition());
@@ -76,12 +76,12 @@ internal partial class SheetXmlWriter
 
     private void WriteRawHeader(XmlTextWriter io_writer)
     {
-        if (this.chartModel.RawMarkup != null && this.chartModel.RawMarkup.Header != null)
+        if (this.chartModel.Reference != null && this.chartModel.Reference.Detail != null)
         {
-            io_writer.WriteRaw(this.chartModel.RawMarkup.Header);
+            io_writer.WriteRaw(this.chartModel.Reference.Detail);
             return;
         }
-        int index = this.chartModel.GetTitleIndex();
+        int index = this.chartModel.GetZoom();
         if (index == -1)
             return;
         io_writer.WriteStartElement("meta");
@@ -99,11 +99,11 @@ internal partial class SheetXmlWriter
 
     private void WriteRawContent(XmlTextWriter io_writer)
     {
-        if (this.chartModel.RawMarkup == null)
+        if (this.chartModel.Reference == null)
             return;
-        if (this.chartModel.RawMarkup.Content != null)
+        if (this.chartModel.Reference.Comment != null)
         {
-            io_writer.WriteRaw(this.chartModel.RawMarkup.Content);
+            io_writer.WriteRaw(this.chartModel.Reference.Comment);
         }
     }
 
@@ -111,7 +111,7 @@ internal partial class SheetXmlWriter
     {
         io_writer.WriteStartElement("p", (string)null);
         io_writer.WriteStartElement("font", (string)null);
-        io_writer.WriteString("This sheet does not have any contents at present.\n" + this.chartModel.GetEmptyNotice());
+        io_writer.WriteString("This sheet does not have any contents at present.\n" + this.chartModel.ReferenceText);
         io_writer.WriteEndElement();
         io_writer.WriteEndElement();
     }
@@ -133,7 +133,7 @@ internal partial class SheetXmlWriter
         this.WriteSectionGroup(io_writer);
         this.WriteRecordContent(io_writer);
         this.WriteSeriesCollection(io_writer);
-        if (this.chartModel.IsHidden())
+        if (this.chartModel.PlotVisibleOnly())
             WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         else
             WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));

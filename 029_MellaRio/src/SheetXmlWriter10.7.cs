@@ -97,14 +97,14 @@ internal partial class SheetXmlWriter10
         string text = (string)this.attributeValues[this.RootKey];
         if (this.hasFlag)
         {
-            if (this.sheet.GetHeader() != null)
+            if (this.sheet.pvk() != null)
             {
                 this.writer.WriteStartElement(RecordTableEnumerator.b("", 6));
                 this.writer.WriteAttributeString(RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), null, (string)this.attributeValues[this.HeaderKey]);
                 this.writer.WriteEndElement();
             }
 
-            if (this.sheet.GetFooter() != null)
+            if (this.sheet.pvi() != null)
             {
                 this.writer.WriteStartElement(RecordTableEnumerator.b("", 6));
                 this.writer.WriteAttributeString(RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), null, (string)this.attributeValues[this.FooterKey]);

@@ -132,7 +132,7 @@ internal partial class SheetXmlWriter10
     public void Save()
     {
         WriteDocument();
-        sheet.SetState(false);
+        sheet.SetDirty(false);
     }
 
     private void LoadState()
@@ -140,8 +140,8 @@ internal partial class SheetXmlWriter10
         bottomLimit = sheetProvider.GetWidthUnits();
         heightFactor = sheetProvider.GetHeightUnits();
         currentChar = sheet.GetFunctionId();
-        hasFlag = sheet.HasFlag();
-        sheet.SetState(false, false);
+        hasFlag = sheet.IsFormKind;
+        sheet.Invalidate(false, false);
     }
 
     private void WriteDocument()

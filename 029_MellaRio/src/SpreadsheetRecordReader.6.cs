@@ -235,7 +235,7 @@ internal partial class SpreadsheetRecordReader
         else
         {
             ReadRecordChain(Workbook.pum());
-            Workbook.pvc(!Workbook.pum().GetLayer().IsDirty());
+            Workbook.IsHeaderShown = !Workbook.pum().GetLayer().IsDirty();
         }
     }
 

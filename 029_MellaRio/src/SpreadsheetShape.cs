@@ -57,7 +57,7 @@ internal class SpreadsheetShape : ElementRecord
 
     private void ApplyDefaults(CellEntry entry)
     {
-        if (entry.SheetRows().Host.pwj() == ContentMode.File95)
+        if (entry.SheetRows().Host.ContentMode == ContentMode.File95)
         {
             aoko(SortOrder3.Descending);
         }

@@ -20,6 +20,6 @@ internal class StyledCell : DrawingObject
     internal void MergeFrom(StyledCell source, PropertyBag options)
     {
         CopyFrom(source, options);
-        context.ptd(source.context, options);
+        context.CopyFrom(source.context, options);
     }
 }

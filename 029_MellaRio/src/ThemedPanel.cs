@@ -79,7 +79,7 @@ internal class ThemedPanel : ControlHost
 		// the display color is a light gray (192, 192, 192).
 		if (context.HasObjectKind())
 		{
-			if (!ShapeCollection2.IsTextBased(context.GetObjectKind()))
+			if (!ShapeCollection2.IsTextBased(context.ChartKind))
 			{
 				DisplayColor(System.Drawing.Color.FromArgb(192, 192, 192));
 			}

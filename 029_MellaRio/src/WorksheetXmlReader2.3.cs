@@ -183,7 +183,7 @@ internal partial class WorksheetXmlReader2
 
 				if (indexText != null)
 				{
-					relationships.SetActiveIndex(EnumTextConverter2.ParseInt(indexText));
+					relationships.pve(EnumTextConverter2.ParseInt(indexText));
 				}
 			}
 			else

@@ -58,7 +58,7 @@ internal partial class WorksheetXmlReader2
 				}
 			}
 		}
-		relationships.psw = counter;
+		relationships.Revision = counter;
 	}
 
 	internal void ReadDataElement(XmlTextReader reader)
@@ -113,7 +113,7 @@ internal partial class WorksheetXmlReader2
 				string value = ReadStringValue(reader);
 				if (value != null && value == RecordTableEnumerator.b("", 8))
 				{
-					relationships.pvc(false);
+					relationships.IsHeaderShown = false;
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 8) && !reader.IsEmptyElement)

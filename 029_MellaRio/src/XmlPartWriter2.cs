@@ -42,7 +42,7 @@ internal class XmlPartWriter2
 	{
 		if (!m_bIsChart && m_writer.Workbook.PrintMode() == BoundSheetType.Chart)
 		{
-			WritePicture((DrawingObject)m_writer.Workbook.Children()[0].GetOwner(), writer);
+			WritePicture((DrawingObject)m_writer.Workbook.Children()[0].StyledCell, writer);
 			return;
 		}
 		if (m_cache.Pictures == null || m_cache.Pictures.Length == 0)
@@ -154,7 +154,7 @@ internal class XmlPartWriter2
 		{
 			return;
 		}
-		CellValueContext context = new CellValueContext(m_cache, picture.Shape.GetOwner());
+		CellValueContext context = new CellValueContext(m_cache, picture.Shape.StyledCell);
 		ShapeXmlWriter2 shapeWriter = new ShapeXmlWriter2(context);
 		shapeWriter.WriteShape(writer);
 	}
@@ -171,7 +171,7 @@ internal class XmlPartWriter2
 		for (int i = 0; i < count; i++)
 		{
 			PictureContext picture = (PictureContext)contexts[i];
-			if (picture.Shape != null && (object)picture.Shape.GetOwner() == (object)cell)
+			if (picture.Shape != null && (object)picture.Shape.StyledCell == (object)cell)
 			{
 				return picture;
 			}
