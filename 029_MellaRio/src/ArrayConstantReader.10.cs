@@ -5,7 +5,7 @@ internal partial struct ArrayConstantReader
 {
     internal static void BuildLines(PagePreview A_0)
     {
-        ArrayList seriesList = A_0.PageListHost().SeriesItems();
+        ArrayList seriesList = A_0.PageListHost().GetSortedCopy();
         LayoutElement layout = A_0.ToolbarHost();
         ItemCollection2 sourceItems = layout.FirstSet();
         ItemCollection2 targetItems = layout.SecondSet();
@@ -37,7 +37,7 @@ internal partial struct ArrayConstantReader
             }
             targetItems.AddItem(style);
         }
-        ArrayList drawings = useShapes ? A_0.PageListHost().ShapeItems() : A_0.PageListHost().DrawingItems();
+        ArrayList drawings = useShapes ? A_0.PageListHost().CollectActiveChildren() : A_0.PageListHost().CollectVisibleChildren();
         // Drawing entries are only inserted from the last series entry onward, so they never land
         // between series entries. With 3 series entries the scan starts at 2; with none it starts
         // at 0.

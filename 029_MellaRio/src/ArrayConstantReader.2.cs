@@ -363,7 +363,7 @@ internal partial struct ArrayConstantReader
                 bool found = TryGetExtent(secondary.Items, out low, out high, A_0.RulerLeftHost());
                 LayoutAxis(canvas, A_0.RulerLeftHost(), high, low, found, A_0.RulerLeftHost().values, secondarySeries.LastToken(), bounds, secondaryFramed, secondary.SegmentAt(0));
             }
-            ApplyRecordFlags(A_0.RulerLeftHost(), secondary);
+            ApplyRecordFlags(secondary, A_0.RulerLeftHost());
             if (A_0.HorizontalBar().isLocked)
             {
                 A_0.VerticalBar().values = A_0.HorizontalBar().values;
@@ -376,7 +376,7 @@ internal partial struct ArrayConstantReader
             {
                 ReadArrayValues(canvas, A_0.VerticalBar(), A_0.VerticalBar().values, bounds, secondarySeries.LastToken(), secondary, secondaryFramed);
             }
-            ApplyRecordFlags(A_0.VerticalBar(), secondary);
+            ApplyRecordFlags(secondary, A_0.VerticalBar());
 
             if (!RenderHelpers.HasPositiveSize(bounds) && A_0.RulerLeftHost().ShowGridlines()
                 && secondarySeries.LastToken() != PatternKind2.Pie && secondarySeries.LastToken() != PatternKind2.Doughnut)

@@ -14,9 +14,9 @@ internal class AttributeChunk : BiffRecord
         {
             imageData = image.Owner.BuildRecordBytes();
         }
-        if (image.Owner.GetAlternativeText() != null && image.Owner.GetAlternativeText().Length > 0)
+        if (image.Owner.DisplayName() != null && image.Owner.DisplayName().Length > 0)
         {
-            size += 4 + image.Owner.GetAlternativeText().Length * 2;
+            size += 4 + image.Owner.DisplayName().Length * 2;
         }
         else
         {
@@ -35,7 +35,8 @@ internal class AttributeChunk : BiffRecord
             size += 4 + image.ImagePath.Length * 2;
         }
         this.data = new byte[size];
-        int kind = image.Owner.IsDefault() ? 0 : 1;
+        // The aspect: 1 for an object shown as an icon (IsReadOnly, which the loader sets from this field), else 0.
+        int kind = image.Owner.IsReadOnly() ? 1 : 0;
         Array.Copy(BitConverter.GetBytes(kind), 0, this.data, 0, 4);
         int locked = image.Owner.IsLocked ? 1 : 0;
         Array.Copy(BitConverter.GetBytes(locked), 0, this.data, 4, 4);
@@ -47,9 +48,9 @@ internal class AttributeChunk : BiffRecord
         }
         this.data[12] = flags;
         int offset = 14;
-        if (image.Owner.GetAlternativeText() != null && image.Owner.GetAlternativeText().Length > 0)
+        if (image.Owner.DisplayName() != null && image.Owner.DisplayName().Length > 0)
         {
-            BinaryCodec.WriteString(this.data, ref offset, image.Owner.GetAlternativeText());
+            BinaryCodec.WriteString(this.data, ref offset, image.Owner.DisplayName());
         }
         else
         {

@@ -81,18 +81,19 @@ partial class Cell {
         Attach(source);
         CellFormat7 format = CloneRange();
         FlagSet2 flags = new FlagSet2();
-        flags.CopyNumberFormat(true);
-        flags.CopyFont(true);
-        flags.CopyAlignment(true);
-        flags.CopyBorders(true);
-        flags.CopyFill(true);
-        flags.CopyProtection(true);
-        flags.CopyIndent(true);
-        flags.CopyRotation(true);
-        flags.CopyWrapText(true);
-        flags.CopyShrinkToFit(true);
-        flags.CopyPattern(true);
-        flags.CopyHidden(true);
+        // Every part but the borders (twin Cell3.9, AllExceptBorders): the top-level flags of SpreadsheetUtilities.CopyStyleFlags.
+        flags.Flag19 = true;
+        flags.Flag15 = true;
+        flags.Flag12 = true;
+        flags.Flag23 = true;
+        flags.Flag22 = true;
+        flags.Flag24 = true;
+        flags.Flag10 = true;
+        flags.Flag14 = true;
+        flags.Flag27 = true;
+        flags.Flag28 = true;
+        flags.Flag26 = true;
+        flags.Flag25 = true;
         SpreadsheetUtilities.CopyStyleFlags(source.CloneRange(), format, flags);
         CompareKey(format);
         break;
@@ -113,7 +114,7 @@ partial class Cell {
       case MergeState.ContentAndNumberFormat: {
         Attach(source);
         FlagSet2 flags = new FlagSet2();
-        flags.CopyNumberFormat(true);
+        flags.Flag19 = true;
         CellFormat7 format = CloneRange();
         SpreadsheetUtilities.CopyStyleFlags(source.CloneRange(), format, flags);
         CompareKey(format);
@@ -125,7 +126,7 @@ partial class Cell {
         break;
       case MergeState.NumberFormats: {
         FlagSet2 flags = new FlagSet2();
-        flags.CopyNumberFormat(true);
+        flags.Flag19 = true;
         CellFormat7 format = CloneRange();
         SpreadsheetUtilities.CopyStyleFlags(source.CloneRange(), format, flags);
         CompareKey(format);

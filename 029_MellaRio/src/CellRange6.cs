@@ -445,7 +445,7 @@ internal partial class CellRange6
         CellRunList cells = m_sheet.Cells();
         cells.ResetCursor();
 
-        if (flags.AppliesAll())
+        if (flags.Flag1)
         {
             int index = -1;
             if (format != null)

@@ -139,7 +139,7 @@ internal partial class CellRecordEncoder
             int sheetIndex = -1;
             if (sheetReference != null)
             {
-                sheetIndex = sheetReference.Workbook2().aead().juy();
+                sheetIndex = sheetReference.Workbook2().Document().juy();
             }
             int[] location = names.orz(sheetIndex, name, true, true);
             int externIndex = location[0];

@@ -111,7 +111,7 @@ internal class CellReferenceHelper
 
         public static string FormatRangeAddress(Cell3 cell)
         {
-            ReferenceFormatter2 formatter = new ReferenceFormatter2(cell.Workbook2().aebi());
+            ReferenceFormatter2 formatter = new ReferenceFormatter2(cell.Workbook2().Context());
             return formatter.abdw(cell);
         }
 

@@ -73,7 +73,7 @@ internal partial struct ChartLayout2
 
     internal static void PaintChartSeries(Canvas canvas, PagePreview style)
     {
-        ChartSeries2 series = (ChartSeries2)style.PageListHost().GetSeriesList()[0];
+        ChartSeries2 series = (ChartSeries2)style.PageListHost().GetSortedCopy()[0];
         SampleCollection2 list = series.Points();
         Color[] array = new Color[list.Count];
         Color[] palette = style.StyleSetHost().GetPalette().GetColors(style.ActivePage(), list.Count);
@@ -131,7 +131,7 @@ internal partial struct ChartLayout2
     {
         PagePreview style = shapeFormat.Workbook();
         LayoutNode point = shapeFormat.Points().GetSample(index);
-        ArrayList objectList = style.PageListHost().GetCategoryList();
+        ArrayList objectList = style.PageListHost().PrimaryList;
         LogarithmicAxis dataTable = style.HorizontalBar();
         DataLabelRenderer dataLabel = point.GetFooterElement();
         bool isLinked = dataLabel.GetIsExpanded();

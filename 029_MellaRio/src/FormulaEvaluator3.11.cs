@@ -722,7 +722,7 @@ internal partial class FormulaEvaluator3 {
         ArrayList arguments = new ArrayList();
         ArrayList parameters = new ArrayList();
         parameters.Add(Context);
-        parameters.Add(cell.Context().Owner());
+        parameters.Add(cell.Context().Document());
         parameters.Add(cell);
         ArrayList texts = new ArrayList();
         RecordList6 records = new RecordList6();

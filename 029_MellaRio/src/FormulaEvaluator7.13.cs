@@ -516,7 +516,7 @@ internal partial class FormulaEvaluator7
         ArrayList arguments = new ArrayList();
         ArrayList context = new ArrayList();
         context.Add(Context);
-        context.Add(cell.Context().GetWorkbook());
+        context.Add(cell.Context().Document());
         context.Add(cell);
         ArrayList references = new ArrayList();
         RecordList6 records = new RecordList6(false);

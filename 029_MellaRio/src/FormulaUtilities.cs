@@ -181,7 +181,7 @@ internal class FormulaUtilities
         {
             return 8;
         }
-        return (int)(cell.Workbook2().aebc(cell.GetColumn()) + 0.5);
+        return (int)(cell.Workbook2().GetColumnWidthChars(cell.GetColumn()) + 0.5);
     }
 
     internal static string GetTypeName(Cell3 cell)

@@ -88,7 +88,7 @@ internal partial class ItemCollection2: CollectionBase, IElementSet
 		bool barVisible = preview.HorizontalBar().IsVisible();
 		bool rulerVisible = preview.RulerTopHost().IsVisible();
 		bool keepOrder = true;
-		ArrayList pages = preview.PageListHost().GetItems();
+		ArrayList pages = preview.PageListHost().GetSortedCopy();
 		// A smooth first page swaps the order so smooth items come before non-smooth ones in each
 		// kind.
 		if (pages.Count > 0 && ((ChartSeries2) pages[0]).IsSmooth())

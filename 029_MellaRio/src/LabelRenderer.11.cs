@@ -10,13 +10,13 @@ internal partial struct LabelRenderer
         if (axis.Mode2() == (ElementKind)0)
         {
             items = preview.PageListHost().PrimaryList;
-            preview.PageListHost().ncd();
+            _ = preview.PageListHost().PrimaryBuckets;
             hasItems = preview.PageListHost().IsReversed;
         }
         else
         {
             items = preview.PageListHost().SecondaryList;
-            preview.PageListHost().ncc();
+            _ = preview.PageListHost().SecondaryBuckets;
             hasItems = preview.PageListHost().IsFrozen;
         }
         if (!hasItems)

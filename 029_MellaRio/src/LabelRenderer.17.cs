@@ -182,7 +182,7 @@ internal partial struct LabelRenderer {
         float left = corners[0].X - axis.bottomMargin - gap;
         float slot = preview.HeaderBandHost().Inset() / levelCount;
         ItemTextFormat format = axis.Painter();
-        ArrayList categories = axis.Owner2().PageListHost().GetCategories();
+        ArrayList categories = axis.Owner2().PageListHost().PrimaryList;
         bool useSourceFormat = false;
         if (format.IsAutoText && categories.Count > 0) {
             useSourceFormat = true;
@@ -220,7 +220,7 @@ internal partial struct LabelRenderer {
             DrawRotatedText(chart, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, horizontal, PatternKind.Center);
         }
         DrawTicks(chart, axis, offset, levelCount);
-        ArrayList[] levels = preview.PageListHost().GetCategoryLevels();
+        ArrayList[] levels = preview.PageListHost().PrimaryBuckets;
         if (levels == null || levels.Length <= 0 || categories.Count <= 0 || axis.Scaling() == Alignment6.None) {
             return;
         }

@@ -40,7 +40,7 @@ internal partial struct LabelRenderer
         PatternKind horizontal = PatternKind.Right;
         float left = corners[0].X - axis.leftMargin - indent;
         ItemTextFormat format = axis.Painter();
-        ArrayList nodes = axis.Owner2().PageListHost().GetItems();
+        ArrayList nodes = axis.Owner2().PageListHost().PrimaryList;
         bool useNodes = format.IsAutoText && nodes.Count > 0;
 
         int maximum = (int)axis.LeftMargin();

@@ -58,7 +58,7 @@ internal partial struct LabelRenderer
         }
         preview.PageListHost();
         ItemTextFormat format = axis.Painter();
-        preview.PageListHost().Refresh();
+        _ = preview.PageListHost().PrimaryList;
         float labelOffset = axis.Painter().GetPointSize();
         double angle;
         // A vertical axis would divide by zero in the slope, so it is given 90 degrees directly.

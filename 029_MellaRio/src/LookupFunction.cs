@@ -48,7 +48,7 @@ internal class LookupFunction {
             lastRow = anchor.Range.LastRow;
             // A sheet whose context index is -1 cannot be read, so the lookup reports not
             // available.
-            if (sheet.Context().GetIndex() == -1) {
+            if (sheet.Context().Length == -1) {
                 return ErrorValue2.NotAvailable;
             }
             lastColumn = anchor.Range.LastColumn;

@@ -87,7 +87,7 @@ internal partial class SheetXmlWriter6 {
             XmlElement alt = this.AppendQualifiedElement(clientData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), XmlPrefix);
             XmlHelper2.SetInnerText(alt, RecordTableEnumerator.b("", key));
         }
-        if (image.Owner.ahkn()) {
+        if (image.Owner.IsOpen()) {
             this.AppendQualifiedElement(clientData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), XmlPrefix);
         }
     }

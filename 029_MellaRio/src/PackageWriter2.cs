@@ -339,7 +339,7 @@ internal class PackageWriter2
             WriteSheet(part);
             if (m_workbook.SaveOptions().IsLocked)
             {
-                part.Workbook.Context().Release();
+                part.Workbook.Context().ClearCells();
             }
         }
     }
@@ -472,7 +472,7 @@ internal class PackageWriter2
             {
                 continue;
             }
-            byte[] data = descriptor.Owner.GetBytes();
+            byte[] data = descriptor.Owner.BuildStorageBytes();
             string name = RecordTableEnumerator.b("", 8) + descriptor.ImageTitle;
             ArchiveEntry entry = m_archive.AddEntry(name);
             entry.SetLastModified(DateTime.Now);

@@ -25,12 +25,12 @@ internal partial struct PieChartRenderer
         if (series.Visibility() == AxisKind.Horizontal)
         {
             axis = preview.HorizontalBar();
-            items = preview.PageListHost().HorizontalItems();
+            items = preview.PageListHost().PrimaryList;
         }
         else
         {
             axis = preview.VerticalBar();
-            items = preview.PageListHost().VerticalItems();
+            items = preview.PageListHost().SecondaryList;
         }
 
         DataLabelRenderer label = point.GetFooterElement();

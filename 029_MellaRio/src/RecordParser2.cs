@@ -695,8 +695,8 @@ internal partial class RecordParser2
         int style = BitConverter.ToInt32(data, 8);
         filter.FormatStyle = ContentTypeCatalog.FormulaTokenKindFromCode(style);
         filter.ModeFlag = BitConverter.ToInt32(data, 12);
-        filter.audd = BitConverter.ToInt32(data, 16);
-        filter.aude = BitConverter.ToInt32(data, 20);
+        filter.ExtraIndex = BitConverter.ToInt32(data, 16);
+        filter.DepthValue = BitConverter.ToInt32(data, 20);
         byte flags = data[28];
         bool hasTag = (flags & 1) != 0;
         bool hasValue = (flags & 4) != 0;
@@ -712,20 +712,20 @@ internal partial class RecordParser2
         }
         if (hasExtra)
         {
-            filter.audi = BinaryCodec.ReadString(data, ref offset);
+            filter.LabelText = BinaryCodec.ReadString(data, ref offset);
         }
         while (true)
         {
             recordType = reader.ReadVarInt();
             if (recordType == 161)
             {
-                ReadAutoFilter(filter.audg);
+                ReadAutoFilter(filter.SheetRange);
             }
             else if (recordType == 602)
             {
-                for (int i = 0; i < filter.audg.CellStore().Count; i++)
+                for (int i = 0; i < filter.SheetRange.CellStore().Count; i++)
                 {
-                    StyleEntry2 entry = filter.audg.CellStore().GetEntry(i);
+                    StyleEntry2 entry = filter.SheetRange.CellStore().GetEntry(i);
                     if (entry.Kind() == ChartType2.Top10)
                     {
                         PivotField2 field = scanner.Cells().anyq(filter.RankIndex);

@@ -486,7 +486,7 @@ internal class SheetPartReader
                 return;
             }
 
-            AttributeValue columnInfo = worksheet.Context().ColumnStyles().GetOrCreate((byte)column);
+            AttributeValue columnInfo = worksheet.Context().FormatTable().GetOrAddEntry((byte)column);
             if (hasWidth && customWidth)
             {
                 worksheet.Context().SetColumnWidth(column, (int)(width * workbook.Context.Workbook().ColumnWidthScale()));

@@ -62,7 +62,7 @@ internal partial class SheetReader3
             }
         }
         this.table.Extent = columnWidth;
-        this.table.Layout.Context().aedi(columnWidth / 72.0);
+        this.table.Layout.Context().SetScaleRatio(columnWidth / 72.0);
         this.table.ApplyToSegments(this.currentRow);
         double rowHeight = 13.68;
         threshold = this.defaultRowCount;
@@ -81,7 +81,7 @@ internal partial class SheetReader3
                 }
             }
         }
-        this.table.Layout.Context().aebu = (ushort) ((rowHeight * 20.0) + 0.5);
+        this.table.Layout.Context().RowHeight = (ushort) ((rowHeight * 20.0) + 0.5);
     }
 
     private void SetPrintArea(string range)

@@ -116,11 +116,11 @@ internal partial class SheetXmlReader
                 }
                 else if (name == RecordTableEnumerator.b("", 1))
                 {
-                    valueReader.StartIndex = EnumTextConverter2.ParseInt(reader.Value);
+                    valueReader.ExtraIndex = EnumTextConverter2.ParseInt(reader.Value);
                 }
                 else if (name == RecordTableEnumerator.b("", 1))
                 {
-                    valueReader.EndIndex = EnumTextConverter2.ParseInt(reader.Value);
+                    valueReader.DepthValue = EnumTextConverter2.ParseInt(reader.Value);
                 }
                 else if (name == RecordTableEnumerator.b("", 1))
                 {
@@ -132,7 +132,7 @@ internal partial class SheetXmlReader
                 }
                 else if (name == RecordTableEnumerator.b("", 1))
                 {
-                    valueReader.NoteText = reader.Value;
+                    valueReader.LabelText = reader.Value;
                 }
                 else if (name == RecordTableEnumerator.b("", 1))
                 {

@@ -265,18 +265,18 @@ internal partial class SheetXmlWriter9
     {
         var text = "lpwstr";
         writer.WriteStartElement(text);
-        if (image.Owner.ahkl() != null)
+        if (image.Owner.DisplayName() != null)
         {
-            writer.WriteAttributeString(spr151.aqgz, image.Owner.ahkl());
+            writer.WriteAttributeString(spr151.aqgz, image.Owner.DisplayName());
         }
-        if (image.Owner.ahkq())
+        if (image.Owner.IsReadOnly())
         {
             writer.WriteAttributeString(spr151.aqgz, spr151.aqgz);
         }
-        if (image.Owner.ahkp())
+        if (image.Owner.IsLocked3())
         {
-            writer.WriteAttributeString(spr151.aqgz, image.Owner.ahlf());
-            if (image.Owner.ahlk())
+            writer.WriteAttributeString(spr151.aqgz, image.Owner.BuildEntryTag());
+            if (image.Owner.IsDetached())
             {
                 writer.WriteAttributeString(spr151.aqgz, spr151.aqgz);
             }

@@ -32,9 +32,9 @@ internal struct LayoutPlanner
 		{
 			preview.PageListHost().IsFrozen = true;
 		}
-		preview.PageListHost().SetSecondaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().First()));
+		preview.PageListHost().SetSecondaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().SortColumns));
 		preview.PageListHost().SetPrimaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().Last));
-		preview.PageListHost().SetSecondaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().First()));
+		preview.PageListHost().SetSecondaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().SortColumns));
 		preview.PageListHost().SetPrimaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().Last));
 		string error = ArrayConstantReader.SerializeTable(preview);
 		if (error != "")

@@ -93,7 +93,7 @@ internal class StringSplitter
 
 	public static string SerializeCell(Cell cell)
 	{
-		RecordSerializer serializer = new RecordSerializer(cell.Context().GetParserContext());
+		RecordSerializer serializer = new RecordSerializer(cell.Context().Context());
 		return serializer.Serialize(cell);
 	}
 

@@ -262,8 +262,8 @@ internal class WorkbookWriter2
             writer.WriteAttributeString("rank", EnumTextConverter2.ToInvariantString(entry.RankIndex));
             writer.WriteAttributeString("style", SpreadsheetCodec.KindToText(entry.FormatStyle));
             writer.WriteAttributeString("mode", EnumTextConverter2.ToInvariantString(entry.ModeFlag));
-            writer.WriteAttributeString("order", EnumTextConverter2.ToInvariantString(entry.Order));
-            writer.WriteAttributeString("id", EnumTextConverter2.ToInvariantString(entry.Identifier));
+            writer.WriteAttributeString("order", EnumTextConverter2.ToInvariantString(entry.ExtraIndex));
+            writer.WriteAttributeString("id", EnumTextConverter2.ToInvariantString(entry.DepthValue));
             if (entry.TagText != null)
             {
                 writer.WriteAttributeString("tag", entry.TagText);
@@ -272,15 +272,15 @@ internal class WorkbookWriter2
             {
                 writer.WriteAttributeString("value", entry.ValueText);
             }
-            if (entry.Description != null)
+            if (entry.LabelText != null)
             {
-                writer.WriteAttributeString("description", entry.Description);
+                writer.WriteAttributeString("description", entry.LabelText);
             }
             if (entry.OffsetValue != -1)
             {
                 writer.WriteAttributeString("offset", EnumTextConverter2.ToInvariantString(entry.OffsetValue));
             }
-            SheetXmlWriter9.WriteSheetItem(writer, entry.Filter);
+            SheetXmlWriter9.WriteTreeNode(writer, entry.SheetRange);
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

@@ -276,7 +276,7 @@ internal class WorksheetReader3
         double ratio = (double)(width - context.CellPadding()) / (double)context.MaxDigitWidth();
         for (int i = 0; i < context.Count; i++)
         {
-            Allocator rows = context.GetWorksheet(i).Rows();
+            Allocator rows = context.GetWorksheet(i).Context();
             rows.MarkZoomChanged(ratio);
         }
     }

@@ -153,11 +153,11 @@ internal partial class WorksheetReader6
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 18))
 				{
-					Context.Context().aede((byte)EnumTextConverter2.ParseInt(reader.Value));
+					Context.Context().OtherFlags((byte)EnumTextConverter2.ParseInt(reader.Value));
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 18))
 				{
-					Context.Context().aedi((byte)EnumTextConverter2.ParseInt(reader.Value));
+					Context.Context().LevelFlags((byte)EnumTextConverter2.ParseInt(reader.Value));
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 18) && reader.Value == RecordTableEnumerator.b("", 18))
 				{

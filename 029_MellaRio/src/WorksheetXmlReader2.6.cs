@@ -75,7 +75,7 @@ internal partial class WorksheetXmlReader2
             if (reader.LocalName == "fileSharing")
             {
                 string text = reader.ReadElementString();
-                CellRange6 range = relationships.ptj().jvi().aede(text);
+                CellRange6 range = relationships.ptj().jvi().ResolveAddress(text);
                 entry.EventBinding = range;
             }
             else
