@@ -210,9 +210,9 @@ internal partial class Cell {
             int x = 0;
             int y = 0;
 
-            if (context.Context().GetFormulaCodec().MatchesCellToken((byte)1, rpos))
+            if (context.Context().rhn().CheckRecordMarker((byte)1, rpos))
             {
-                context.Context().GetFormulaCodec().ReadDimensions(rpos, out x, out y);
+                context.Context().rhn().ReadRowAndColumn(rpos, out x, out y);
                 referencedCell = context.GetCellOrCreate(x, y);
                 if (referencedCell == null)
                 {
@@ -294,7 +294,7 @@ internal partial class Cell {
         {
             return null;
         }
-        if (context.Context().GetFormulaCodec().MatchesCellToken((byte)1, rpos))
+        if (context.Context().rhn().CheckRecordMarker((byte)1, rpos))
         {
             byte[] record = new byte[17];
             record[0] = (byte)5;
@@ -338,7 +338,7 @@ internal partial class Cell {
 
         content = entry.Content;
 
-        context.Context().GetFormulaCodec().ReadDimensions(content, out row, out col);
+        context.Context().rhn().ReadRowAndColumn(content, out row, out col);
         cell = context.GetCellFlagged(row, col, false);
         entry = (Entry2)cell.Value;
         return entry.Handle.Range;
@@ -379,7 +379,7 @@ internal partial class Cell {
     {
         int x;
         int y;
-        context.Context().GetFormulaCodec().ReadDimensions(RawData(), out x, out y);
+        context.Context().rhn().ReadRowAndColumn(RawData(), out x, out y);
         return context.GetCellFlagged(x, y, false);
     }
     internal void Unmerge()
@@ -398,11 +398,11 @@ internal partial class Cell {
         sf = (Entry2)Value;
         content = sf.Content;
 
-        if (!context.Context().GetFormulaCodec().MatchesCellToken((byte)1, content))
+        if (!context.Context().rhn().CheckRecordMarker((byte)1, content))
         {
             return;
         }
-        context.Context().GetFormulaCodec().ReadDimensions(content, out row, out col);
+        context.Context().rhn().ReadRowAndColumn(content, out row, out col);
         cell = context.GetCellOrCreate(row, col);
         if (cell == null || !cell.IsRecord())
         {

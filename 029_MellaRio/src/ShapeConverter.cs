@@ -1206,13 +1206,17 @@ internal class ShapeConverter {
     private static void ApplyShadow(DrawingObject shape, Shape target) {
         var _slShadow = shape.CreateFormatter();
         var _sldaIdElement = new ViewState();
+#if MELLARIO_UNSETTLED_SHADOWSOURCE // which text effect settings IsVisible/IsSelected read is not known (the painter reads neither)
         _sldaIdElement.SetVisible(_slShadow.IsVisible());
         _sldaIdElement.SetSelected(_slShadow.IsSelected());
+#endif
         _sldaIdElement.SetLevel(_slShadow.Level());
         _sldaIdElement.SetEnabled(_slShadow.IsEnabled());
         _sldaIdElement.SetTitle(_slShadow.Title());
         _sldaIdElement.SetCaption(_slShadow.Caption());
+#if MELLARIO_UNSETTLED_SHADOWSOURCE // which text effect setting Side (a BorderSideKind) reads is not known (the painter does not read it)
         _sldaIdElement.SetStyle(Map(_slShadow.Side()));
+#endif
         _sldaIdElement.SetOwner(Map(_slShadow.ColorIndex()));
         target.setBrush(_sldaIdElement);
     }

@@ -348,6 +348,7 @@ internal partial class ShapeXmlWriter2
         int key = 19;
         ShadowSource format = m_shape.CreateFormatter();
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
+#if MELLARIO_UNSETTLED_SHADOWSOURCE // the name table of the effect presets that atzf reads atzq into is held in no file
         string fontName = ShadowSource.atzf(format.atzq());
         if (fontName != null)
         {
@@ -355,16 +356,19 @@ internal partial class ShapeXmlWriter2
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), fontName);
             writer.WriteEndElement();
         }
+#endif
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
         writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(format.atzi() * 100));
+#if MELLARIO_UNSETTLED_SHADOWSOURCE // which of the effect's flags (bold, italic, ...) atzk, atzj and atzl read is not known
         if (format.atzk())
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         if (format.atzj())
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         if (format.atzl())
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
+#endif
 
         double spacing = format.atzp();
         if (spacing < 1d)

@@ -17,7 +17,9 @@ internal partial class WorkbookContext
     private NameCollection hyperlinks = new NameCollection();
     private CellFormat7 pageLayout;
     private CompoundDocument2 compoundDocument;
+#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs, out) repeats CellFormulaCodec (rhn()); no built file calls it
     private FormulaCodec formulaCodec;
+#endif
     private bool projectRemoved;
     internal System.Collections.Hashtable Cache;
 
@@ -26,7 +28,9 @@ internal partial class WorkbookContext
         this.workbook = workbook;
         sharedStrings = new PageList(this);
         namedRanges = new NamedRangeCollection(this);
+#if MELLARIO_FORMULACODEC_UNUSED // as the field above
         formulaCodec = new FormulaCodec(workbook);
+#endif
     }
 
     internal int Count
@@ -59,10 +63,12 @@ internal partial class WorkbookContext
         return hyperlinks;
     }
 
+#if MELLARIO_FORMULACODEC_UNUSED // as the field above
     internal FormulaCodec GetFormulaCodec()
     {
         return formulaCodec;
     }
+#endif
 
     internal CellFormat7 GetPageLayout()
     {

@@ -74,10 +74,12 @@ internal partial class Workbook2
 
     // The sheet list's formula codec (WorkbookContext.GetFormulaCodec(): SetSharedFormula, MatchesCellToken,
     // ReadDimensions, ParseCellFormula), which those callers reach as rew().
+#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
     internal FormulaCodec rew()
     {
         return sheets.GetFormulaCodec();
     }
+#endif
 
     // The sheet list (Sheets()) under the name the package readers and the formula evaluators give it
     // (Context.GetWorkbook().SetActiveSheetIndex(...), GetWorkbook().GetOwner().GetSettings()).
