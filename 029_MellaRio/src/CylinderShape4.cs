@@ -20,9 +20,9 @@ internal class CylinderShape4 : ShapeRenderer7
 		this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddRectangle(bounds);
-		Brush brush = CapRenderer.CreatePathBrush(this.Shape.Fill(), graphicsPath);
+		Brush brush = CapRenderer.CreatePathBrush(this.Shape.GetFill(), graphicsPath);
 		Pen pen = CapRenderer.CreatePen(this.Shape.Line());
-		if (!this.Shape.Fill().IsNone())
+		if (!this.Shape.GetFill().IsNone())
 		{
 			this.Canvas.FillEllipse(brush, left + 2f * width / 3f, top, width / 3f, height);
 			GraphicsPath bodyPath = new GraphicsPath();

@@ -380,9 +380,9 @@ internal class FlipTransformedShape : ShapeRenderer7
         rect2 = new RectangleF(x + leftConstraint, y + topConstraint, width, height);
         // A visible outline is drawn centred on the edge, so half its width is taken from each
         // side before text is placed.
-        if (!Shape.Outline.IsHidden)
+        if (!Shape.GetLine().IsNone())
         {
-            rect2.Inflate(-(Shape.Outline.Width / 2f), -(Shape.Outline.Width / 2f));
+            rect2.Inflate(-(Shape.GetLine().GetWidth() / 2f), -(Shape.GetLine().GetWidth() / 2f));
         }
 
         padding = CapRenderer.MeasureFontPadding(Shape.Font());

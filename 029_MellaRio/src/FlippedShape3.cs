@@ -54,11 +54,11 @@ internal class FlippedShape3 : ShapeRenderer7 {
 			float tailY = Shape.Height() / 2f + Shape.Height() * Math.Abs((float)adjustY / 100000f);
 			if (tailX <= Shape.Width() && tailY <= Shape.Height())
 			{
-				if (!Shape.Fill().IsNone())
+				if (!Shape.GetFill().IsNone())
 				{
 					System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 					graphicsPath.AddRectangle(new System.Drawing.RectangleF(Shape.X(), Shape.Y(), Shape.Width(), Shape.Height()));
-					System.Drawing.Brush brush = CapRenderer.CreatePathBrush(Shape.Fill(), graphicsPath);
+					System.Drawing.Brush brush = CapRenderer.CreatePathBrush(Shape.GetFill(), graphicsPath);
 					Canvas.FillRectangle(brush, Shape.X(), Shape.Y(), Shape.Width(), Shape.Height());
 				}
 				if (!Shape.Line().IsNone())
@@ -163,9 +163,9 @@ internal class FlippedShape3 : ShapeRenderer7 {
 		}
 		for (int i = 0; i < pathCount; i++)
 		{
-			if (!Shape.Fill().IsNone())
+			if (!Shape.GetFill().IsNone())
 			{
-				System.Drawing.Brush brush2 = CapRenderer.CreatePathBrush(Shape.Fill(), paths[i]);
+				System.Drawing.Brush brush2 = CapRenderer.CreatePathBrush(Shape.GetFill(), paths[i]);
 				Canvas.FillPath(brush2, paths[i]);
 			}
 			if (!Shape.Line().IsNone())

@@ -26,6 +26,13 @@ internal struct GridPosition2
         Dotted = 3,
         DashDot = 4,
         DashDotDot = 5,
+        // ShapeRenderer9's names (the one user): the fill mode of a path of a drawing's custom geometry, in the
+        // DrawingML order (none, norm, lighten, lightenLess, darken, darkenLess) as FillMode2 numbers it.
+        Normal = Solid,
+        Lighten = Dashed,
+        LightenLess = Dotted,
+        Darken = DashDot,
+        DarkenLess = DashDotDot,
     }
 
     /// <summary>
@@ -36,6 +43,9 @@ internal struct GridPosition2
         None = 0,
         Single = 1,
         Double = 2,
+        // ShapeRenderer9's names: the path's stroke drawn with the shape's line (Standard) or with the plain pen (Flat).
+        Standard = Single,
+        Flat = Double,
     }
     #endregion
 }

@@ -473,7 +473,7 @@ class OptionRecord : PacketBase
 
 		internal void WriteText(string A_0)
 		{
-			byte[] str = StringCodec.ainq(A_0);
+			byte[] str = StringCodec.GetCompactBytes(A_0);
 			Size((short)(str.Length + 3));
 			data = new byte[Size()];
 			System.Array.Copy(System.BitConverter.GetBytes(A_0.Length), data, 2);

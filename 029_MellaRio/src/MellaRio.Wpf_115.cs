@@ -434,7 +434,7 @@ internal class ImageRecordFactory
                     break;
                 }
             case ShapeKind.Embedded:
-                ApplyText(((ShapeWrapper)shape).GetTarget().GetTextProps(), style, hasFormula);
+                ApplyText(((ShapeWrapper)shape).GetTarget().Format, style, hasFormula);
                 break;
             case ShapeKind.Comment:
                 style.formatter = shape;
@@ -468,7 +468,7 @@ internal class ImageRecordFactory
 
     private static void ApplyParagraphs(DrawingObject shape, ShapeStyle5 style)
     {
-        ArrayList paragraphs = shape.Helper().GetParagraphs();
+        ArrayList paragraphs = shape.Helper().Items();
         ItemList itemList = new ItemList();
         ArrayList groups = new ArrayList();
         if (paragraphs.Count == 0)
@@ -573,8 +573,8 @@ internal class ImageRecordFactory
                     style.GetFill().SetBrushBuilder(null);
                     return;
                 }
-                if (shape.Layout().Fill != null && System.Convert.ToInt32(shape.Layout().Fill.Kind) != 0)
-                    style.GetFill().SetColor(BlendColor(0d, shape.Layout().Fill.Color.ToColor(shape.GetColumnInfo().GetWorkbook())));
+                if (shape.Layout().Top != null && System.Convert.ToInt32(shape.Layout().Top.Name) != 0)
+                    style.GetFill().SetColor(BlendColor(0d, shape.Layout().Top.Data.ResolveColor(shape.GetColumnInfo().GetWorkbook())));
                 style.GetFill().SetBrushBuilder(null);
                 return;
             case FillKind.Automatic:
@@ -649,7 +649,7 @@ internal class ImageRecordFactory
         if (shape.Drawing().GetFillHandler() == null)
             return;
         GradientFill fill = shape.Drawing().GetFillHandler();
-        brush.Angle((float)fill.Angle());
+        brush.SetAngle((float)fill.Angle());
         brush.Mode(Map(fill.Placement()));
         brush.Shape(Map(fill.Pick()));
         for (int i = 0; i < fill.Stops().Count; i++)
@@ -657,7 +657,7 @@ internal class ImageRecordFactory
             ColorTint stop = fill.Stops().GetItem(i);
             Color stopColor = stop.CellColor.Color;
             Color color = Color.FromArgb(stop.GetPercent() * 255 / 100, stopColor.R, stopColor.G, stopColor.B);
-            brush.Stops().Add(color, (float)stop.GetSeconds());
+            brush.GetColorStops().Add(color, (float)stop.GetSeconds());
         }
     }
 
@@ -669,20 +669,20 @@ internal class ImageRecordFactory
         fill.SetTiled(info.IsAgileEncryption());
         if (info.IsAgileEncryption())
         {
-            fill.SetOffsetX(info.GetAgileInfo().GetOffsetX());
-            fill.SetOffsetY(info.GetAgileInfo().GetOffsetY());
-            fill.SetOpacity(info.GetAgileInfo().GetOpacity());
-            fill.SetQuality(info.GetAgileInfo().GetQuality());
-            fill.SetKind(Map(info.GetAgileInfo().GetKind()));
-            fill.SetPlacement(Map(info.GetAgileInfo().GetPlacement()));
+            fill.SetOffsetX(info.GetAgileInfo().Width);
+            fill.SetOffsetY(info.GetAgileInfo().Height);
+            fill.SetOpacity(info.GetAgileInfo().HorizontalGap);
+            fill.SetQuality(info.GetAgileInfo().VerticalGap);
+            fill.SetKind(Map(info.GetAgileInfo().Alignment));
+            fill.SetPlacement(Map(info.GetAgileInfo().Fill));
             return;
         }
-        fill.SetRepeat(Map(info.GetStandardInfo().GetRepeat()));
-        fill.SetSkew(info.GetStandardInfo().GetSkew());
-        fill.SetShear(info.GetStandardInfo().GetShear());
-        fill.SetSpread(info.GetStandardInfo().GetSpread());
-        fill.SetBlur(info.GetStandardInfo().GetBlur());
-        fill.SetZoom(info.GetStandardInfo().GetZoom());
+        fill.SetRepeat(Map(info.GetStandardInfo().Fill));
+        fill.SetSkew(info.GetStandardInfo().Width);
+        fill.SetShear(info.GetStandardInfo().Height);
+        fill.SetSpread(info.GetStandardInfo().Margin);
+        fill.SetBlur(info.GetStandardInfo().Depth);
+        fill.SetZoom(info.GetStandardInfo().Scale);
     }
 
     private static void ApplyBorder(DrawingObject shape, ShapeStyle5 style)

@@ -195,7 +195,7 @@ internal class ShapeRenderer7 : IDisposable
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
         System.Drawing.Drawing2D.GraphicsPath path = this.CreateBasePath(bounds);
         System.Drawing.Drawing2D.SmoothingMode smoothingMode = canvas.SmoothingMode();
-        System.Drawing.Brush brush = CapRenderer.CreatePathBrush(this.Shape.Fill(), path);
+        System.Drawing.Brush brush = CapRenderer.CreatePathBrush(this.Shape.GetFill(), path);
         canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.HighQuality);
         canvas.FillPath(brush, path);
@@ -308,7 +308,7 @@ internal class ShapeRenderer7 : IDisposable
         Left -= insetX;
         Top -= insetY;
 
-        if (!this.Shape.Fill().IsEmpty())
+        if (!this.Shape.GetFill().IsEmpty())
         {
             FillShape(Canvas, Left, Top, this.Shape.Bounds().Width, this.Shape.Bounds().Height);
         }

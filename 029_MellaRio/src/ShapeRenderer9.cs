@@ -142,8 +142,8 @@ internal class ShapeRenderer9
 
 	private RectangleF GetBounds(int index)
 	{
-		Point point = this.Geometry.Bounds[index].TopLeft;
-		Point point2 = this.Geometry.Bounds[index].BottomRight;
+		Point point = this.Geometry.Bounds[index].Start;
+		Point point2 = this.Geometry.Bounds[index].End;
 		float shapeWidth = this.Width;
 		float shapeHeight = this.Height;
 		float x = ((point.X & -2147483648) != 0 && point.X < -1073741824) ? this.ResolveValue((short)(point.X & 65535), shapeWidth, shapeHeight) : point.X;
@@ -613,8 +613,8 @@ internal class ShapeRenderer9
 
 	private void NormalizeArcPoints(PointF[] points)
 	{
-		float num = this.Adjustments.GetValue(0) / 65536 % 360;
-		float num2 = this.Adjustments.GetValue(1) / 65536 % 360;
+		float num = this.Adjustments[0] / 65536 % 360;
+		float num2 = this.Adjustments[1] / 65536 % 360;
 		if (num < 0f)
 		{
 			num += 360f;

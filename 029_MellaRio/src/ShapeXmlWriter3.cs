@@ -64,15 +64,15 @@ internal abstract partial class ShapeXmlWriter3
         if (shape == null)
             throw new ArgumentNullException("shape");
 
-        writer.WriteStartElement(TagName, NamespaceURI);
+        writer.WriteStartElement(XmlTagClientData, XmlExcelNamespaceURI);
         writer.WriteAttributeString(XmlAttrName, name);
 
-        writer.WriteElementString(XmlTagMoveWithCells, NamespaceURI, (!shape.IsMoveWithCell).ToString());
+        writer.WriteElementString(XmlTagMoveWithCells, XmlExcelNamespaceURI, (!shape.IsMoveWithCell).ToString());
 
-        writer.WriteElementString(XmlTagSizeWithCells, NamespaceURI, (!shape.IsSizeWithCell).ToString());
+        writer.WriteElementString(XmlTagSizeWithCells, XmlExcelNamespaceURI, (!shape.IsSizeWithCell).ToString());
 
         string strRange = GetRange(shape);
-        writer.WriteElementString(XmlTagRange, NamespaceURI, strRange);
+        writer.WriteElementString(XmlTagRange, XmlExcelNamespaceURI, strRange);
         SerializeShapeAdditionalProperty(writer,shape);
         writer.WriteEndElement();
     }
@@ -93,7 +93,7 @@ internal abstract partial class ShapeXmlWriter3
             TextBoxShapeBase fill = textbox as TextBoxShapeBase;
             WorkbookDataHolder dataHolder;
 
-            writer.WriteStartElement(XmlTagFill, NamespaceURI);
+            writer.WriteStartElement(XmlTagFill, XmlVmlNamespaceURI);
             
             ShapeFillType type = fill.Fill.FillType;
             switch(type)
@@ -105,13 +105,13 @@ internal abstract partial class ShapeXmlWriter3
                     WriteGradientFill(writer, fill);
                     break;
                 case ShapeFillType.Texture:
-                    writer.WriteAttributeString(XmlAttrFillOn, TagName);
+                    writer.WriteAttributeString(XmlAttrFillOn, XmlTagTrue);
                     dataHolder = partWriter.GetContext();
                     WriteTextureFill(writer, fill, dataHolder, itemRelations);
                     SerializeFill(writer, fill);
                     break;
                 case ShapeFillType.Picture:
-                    writer.WriteAttributeString(XmlAttrFillOn, TagName);
+                    writer.WriteAttributeString(XmlAttrFillOn, XmlTagTrue);
                     dataHolder = partWriter.GetContext();
                     SerializePictureFillType(writer, fill, dataHolder, itemRelations);
                     break;
@@ -208,7 +208,7 @@ internal abstract partial class ShapeXmlWriter3
         string attackmentId = itemRelations.GenerateRelationId();
         itemRelations[attackmentId] = new NamedFlag("/" + filePath, CellTokenMapper.ImageRelationship);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
-        writer.WriteAttributeString(XmlAttrTitle, NamespaceURI, fileName);
+        writer.WriteAttributeString(XmlAttrTitle, XmlOfficeNamespaceURI, fileName);
     }
 
     protected virtual void SerializePictureFillType(XmlWriter writer, TextBoxShapeBase fill, WorkbookDataHolder dataHolder, RelationsCollection itemRelations)
@@ -249,7 +249,7 @@ internal abstract partial class ShapeXmlWriter3
         string attackmentId = itemRelations.GenerateRelationId();
         itemRelations[attackmentId] = new NamedFlag("/" + path, CellTokenMapper.ImageRelationship);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
-        writer.WriteAttributeString(XmlAttrTitle, NamespaceURI, s);
+        writer.WriteAttributeString(XmlAttrTitle, XmlOfficeNamespaceURI, s);
     }
 
     protected virtual void WriteGradientStyle(XmlWriter writer, TextBoxShapeBase fill)
@@ -262,7 +262,7 @@ internal abstract partial class ShapeXmlWriter3
         writer.WriteAttributeString(XmlAttrOpacity, DoubleToUniformString(fill.Fill.TransparencyFrom));
         writer.WriteAttributeString(XmlAttrRotate, XmlTagTrue);
         writer.WriteAttributeString(XmlAttrMethod, XmlTagMethodNone);
-        writer.WriteAttributeString(XmlAttrOpacity2, NamespaceURI, DoubleToUniformString(fill.Fill.TransparencyTo));
+        writer.WriteAttributeString(XmlAttrOpacity2, XmlOfficeNamespaceURI, DoubleToUniformString(fill.Fill.TransparencyTo));
 
         double angle;
         switch (fill.Fill.GradientStyle)
@@ -290,7 +290,7 @@ internal abstract partial class ShapeXmlWriter3
                 writer.WriteAttributeString(XmlAttrAngle, angle.ToString());
                 writer.WriteAttributeString(XmlAttrType, XmlTagGradientRadial);
                 writer.WriteStartElement(XmlTagFillFocus, XmlOfficeNamespaceURI);
-                writer.WriteAttributeString(XmlAttrExtension, NamespaceURI, XmlTagView);
+                writer.WriteAttributeString(XmlAttrExtension, XmlVmlNamespaceURI, XmlTagView);
                 writer.WriteAttributeString(XmlAttrType, XmlTagGradientCenter);
                 writer.WriteEndElement();
                 break;
@@ -339,7 +339,7 @@ internal abstract partial class ShapeXmlWriter3
         if (textbox == null)
             throw new ArgumentNullException("textbox");
 
-        writer.WriteStartElement(XmlTagBorders, NamespaceURI);
+        writer.WriteStartElement(XmlTagBorders, XmlVmlNamespaceURI);
         if (textbox.Line.HasPattern)
         {
             WriteLinePattern(writer, textbox, dataHolder, itemRelations);
@@ -379,7 +379,7 @@ internal abstract partial class ShapeXmlWriter3
         string attackmentId = itemRelations.GenerateRelationId();
         itemRelations[attackmentId] = new NamedFlag("/" + path, CellTokenMapper.ImageRelationship);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
-        writer.WriteAttributeString(XmlAttrTitle, NamespaceURI, s);
+        writer.WriteAttributeString(XmlAttrTitle, XmlOfficeNamespaceURI, s);
     }
 
     protected string FormatAlpha(double value)

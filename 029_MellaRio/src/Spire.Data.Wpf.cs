@@ -24,18 +24,18 @@ internal struct LayoutPlanner
 		{
 			return;
 		}
-		if (preview.PageListView().PrimaryItems().Count > 0)
+		if (preview.PageListView().First().Count > 0)
 		{
 			preview.PageListHost().IsReversed = true;
 		}
-		if (preview.PageListView().SecondaryItems().Count > 0)
+		if (preview.PageListView().Last().Count > 0)
 		{
 			preview.PageListHost().IsFrozen = true;
 		}
-		preview.PageListHost().SetSecondaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().SortColumns));
-		preview.PageListHost().SetPrimaryList(ArrayConstantReader.SplitByLevel(preview.PageListHost().Last));
-		preview.PageListHost().SetSecondaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().SortColumns));
-		preview.PageListHost().SetPrimaryBuckets(ArrayConstantReader.FlattenTree(preview.PageListHost().Last));
+		preview.PageListHost().SetPrimaryBuckets(AxisScaleSolver.SplitByLevel(preview.PageListHost().SortColumns));
+		preview.PageListHost().SetSecondaryBuckets(AxisScaleSolver.SplitByLevel(preview.PageListHost().Last));
+		preview.PageListHost().SetPrimaryList(AxisScaleSolver.ListLevelNodes(preview.PageListHost().SortColumns));
+		preview.PageListHost().SetSecondaryList(AxisScaleSolver.ListLevelNodes(preview.PageListHost().Last));
 		string error = ArrayConstantReader.SerializeTable(preview);
 		if (error != "")
 		{
@@ -247,7 +247,7 @@ internal struct LayoutPlanner
 
 		int segmentCount = preview.PageListHost().MaxSegmentCount();
 		Size categorySize = LabelRenderer.MeasureCellSize(canvas, preview.CornerBarHost(), preview.CornerBarHost().values, area);
-		int labelSpacing = preview.CornerBarHost().Painter().Spacing() * preview.CenteredBounds().Height / 4000;
+		int labelSpacing = preview.CornerBarHost().Painter().Width() * preview.CenteredBounds().Height / 4000;
 
 		// series axis
 		if (!RenderHelpers.HasPositiveSize(area) && preview.CornerBarHost().Scaling() != Alignment6.Hidden && preview.CornerBarHost().ShowGridlines())
@@ -807,7 +807,7 @@ internal struct LayoutPlanner
 				case PatternKind2.BarClustered:
 				case PatternKind2.CylinderBarClustered:
 				case PatternKind2.ConeBarClustered:
-					ChartLayoutHelper.ArrangeLabelRows(canvas, preview, horizontalOffset, rulerValue, segmentCount);
+					ChartLayoutHelper.PlaceLabelRun(canvas, preview, horizontalOffset, rulerValue, segmentCount);
 					break;
 				case PatternKind2.ColumnStacked:
 				case PatternKind2.BarStacked:
@@ -915,7 +915,7 @@ internal struct LayoutPlanner
 			return;
 		}
 
-		if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Frame().Fill().IsTransparent)
+		if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Metrics().Fill().IsTransparent)
 		{
 			preview.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -927,7 +927,7 @@ internal struct LayoutPlanner
 		{
 			SheetLayout.DrawGroupLabels(canvas, preview.ToolbarHost(), isFrame, firstSeries);
 		}
-		if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Frame().Fill().IsTransparent)
+		if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Metrics().Fill().IsTransparent)
 		{
 			preview.Canvas.SetTextRenderingHint(savedHint);
 		}
@@ -1494,7 +1494,7 @@ internal struct LayoutPlanner
 			ChartSeries2 item = (ChartSeries2)series[index];
 			values.Add(item.DisplayName());
 		}
-		axis.StartValue(0d);
+		axis.BottomMargin(0d);
 		axis.Offset((double)series.Count);
 		axis.Interval((double)axis.FirstPageNumber());
 		axis.Step(axis.TopMargin() / 2d);

@@ -51,7 +51,7 @@ internal class SpreadsheetShapeRenderer : ShapeRenderer7
 		this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		GraphicsPath rectanglePath = new GraphicsPath();
 		rectanglePath.AddRectangle(bounds);
-		CapRenderer.CreatePathBrush(this.Shape.Fill(), rectanglePath);
+		CapRenderer.CreatePathBrush(this.Shape.GetFill(), rectanglePath);
 		Pen pen = CapRenderer.CreatePen(this.Shape.Line());
 		GraphicsPath[] outlines = geometry.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		int count = outlines.Length;
