@@ -128,7 +128,7 @@ internal struct ChartLabelLayout2
 	{
 		ChartView chart = A_0.GetChart();
 		ShapeElement point = A_0.GetPoints().GetItem(A_1);
-		ArrayList legendEntries = chart.GetDataSeries().GetLegendEntries();
+		ArrayList legendEntries = chart.GetDataSeries().FirstGroups();
 		ChartLayout axis = chart.GetXAxis();
 		PageOverlay labels = point.ChildShapes();
 		bool formatFlag = labels.GetIsCollapsed();
@@ -264,7 +264,7 @@ internal struct ChartLabelLayout2
 		return result;
 	}
 	
-	private static ArrayList LayoutDataLabels(Canvas A_0, PieChart2 A_1)
+	internal static ArrayList LayoutDataLabels(Canvas A_0, PieChart2 A_1)
 	{
 		ChartView chart = A_1.GetContext().GetChart();
 		double total = 0.0;
