@@ -66,7 +66,7 @@ this.Context().Names().Shift(this.aecb.Count(), position, -count);
 this.aecb.Rows2().Shift(position, -count);
 if (this.aecb.Subtotals != null)
 {
-this.aecb.Subtotals.Shift(position, -count);
+this.aecb.Subtotals.ExtendColumns(position, -count);
 }
 if (this.aecb.IsPrinting())
 {
@@ -79,7 +79,7 @@ this.aecb.Filters().MoveRange(position, -count);
 }
 if (this.aecb.Conditions().Count != 0)
 {
-this.aecb.Conditions().Shift(this, position, -count, true);
+this.aecb.Conditions().ReplaceMatches(this, position, -count, true);
 }
 if (this.aecb.GetRecordList().Count != 0)
 {
@@ -169,7 +169,7 @@ this.MergeRanges.OffsetRangeBounds(start, -count);
 this.aecb.Rows2().Remove(start, -count);
 if (this.aecb.Subtotals != null)
 {
-this.aecb.Subtotals2().Remove(start, -count);
+this.aecb.Subtotals2().ExtendRows(start, -count);
 }
 if (this.aecb.IsPrinting())
 {
@@ -186,7 +186,7 @@ this.aecb.GetRecordList().RemoveMatchingCells(start, -count);
 }
 if (this.aecb.Conditions().Count != 0)
 {
-this.aecb.Conditions().Remove(this, start, -count, true);
+this.aecb.Conditions().RemoveMatches(this, start, -count, true);
 }
 if (this.aecb.Colors != null && this.aecb.Colors.Count != 0)
 {
@@ -362,7 +362,7 @@ this.aecb.Sorting().InsertColumns(position, count, this.aecb, true);
 this.aecb.Rows2().Shift(position, count);
 if (this.aecb.Subtotals != null)
 {
-this.aecb.Subtotals.Shift(position, count);
+this.aecb.Subtotals.ExtendColumns(position, count);
 }
 this.MergeRanges.OffsetRangeRows(position, count);
 this.FormulaTable.SubtractOffsetSpan(position, count);
@@ -387,7 +387,7 @@ this.aecb.Filters().MoveRange(position, count);
 }
 if (this.aecb.Conditions().Count != 0)
 {
-this.aecb.Conditions().Shift(this, position, count, true);
+this.aecb.Conditions().ReplaceMatches(this, position, count, true);
 }
 if (this.aecb.GetRecordList().Count != 0)
 {

@@ -144,7 +144,7 @@ internal partial class Allocator : IEnumerable
 			owner.Filters().ResizeRange(A_0, A_1);
 		}
 		owner.Rows2().ayfr(A_0, A_1);
-		owner.Subtotals2().amnx(A_0, A_1);
+		owner.Subtotals2().ExtendRows(A_0, A_1);
 		if (owner.IsPrinting())
 		{
 			owner.Cells().kdj(A_0, A_1);
@@ -160,7 +160,7 @@ internal partial class Allocator : IEnumerable
 		}
 		if (owner.Conditions().Count != 0)
 		{
-			owner.Conditions().rje(this, A_0, A_1, true);
+			owner.Conditions().RemoveMatches(this, A_0, A_1, true);
 		}
 		if (owner.Colors != null && owner.Colors.Count != 0)
 		{
@@ -194,7 +194,7 @@ internal partial class Allocator : IEnumerable
 		}
 		owner.Rows2().ayfr(A_0, A_1);
 		Context().rft().ouq(owner.Count(), A_0, A_1);
-		owner.Subtotals2().amnx(A_0, A_1);
+		owner.Subtotals2().ExtendRows(A_0, A_1);
 	}
 
 	public void RemoveRow(int A_0)

@@ -346,7 +346,7 @@ internal partial class Allocator
             owner.Sorting().ShiftRange(bounds, count, kind, owner, true);
 
         if (owner.Subtotals != null)
-            owner.Subtotals2().ApplyRangeChange(bounds, count, kind, owner, true);
+            owner.Subtotals2().ApplyOperation(bounds, count, kind, owner, true);
 
         owner.Rows2().ApplyRangeChange(bounds, count, kind, owner, true);
         Context().GetDependencies().ApplyRangeChange(owner, bounds, count, kind);

@@ -224,7 +224,7 @@ internal partial struct ArrayConstantReader
                 numberFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
             }
             string text;
-            value *= Math.Pow(10d, (int)axis.Cursor().__n6b86b273ff34fce19d6b804e());
+            value *= Math.Pow(10d, (int)axis.Cursor().Status);
             if (useNumberFormat)
             {
                 text = CellTextRenderer.FormatValue(preview.RendererHost(), value, numberFormat, isLinked);

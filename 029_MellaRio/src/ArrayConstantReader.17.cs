@@ -147,7 +147,7 @@ internal partial struct ArrayConstantReader
 				value /= 100d;
 				numberFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
 			}
-			value *= Math.Pow(10d, (int)axis.Cursor().__n6b86b273ff34fce19d6b804e());
+			value *= Math.Pow(10d, (int)axis.Cursor().Status);
 
 			string text;
 			if (useNumberFormat)

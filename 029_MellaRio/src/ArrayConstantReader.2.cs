@@ -315,7 +315,7 @@ internal partial struct ArrayConstantReader
             Size topLabels = LabelRenderer.MeasureRadialLabels(canvas, A_0.RulerTopHost(), primarySeries, primaryFramed);
             ApplyRotationToggleAlt(A_0.RulerTopHost(), primaryFramed);
             SizeF topAvailable = new SizeF((float)initial.Width, (float)initial.Height);
-            Size topCursor = A_0.RulerTopHost().Cursor().Measure(topAvailable);
+            Size topCursor = A_0.RulerTopHost().Cursor().MeasureSize(topAvailable);
             AdjustBoundsForMargins(A_0, canvas, A_0.RulerTopHost(), topLabels, topCursor, ref bounds, primaryFramed);
         }
 
@@ -331,7 +331,7 @@ internal partial struct ArrayConstantReader
             {
                 ApplyRotationToggleAlt(A_0.HorizontalBar(), primaryFramed);
                 SizeF barAvailable = new SizeF((float)initial.Width, (float)initial.Height);
-                Size barCursor = A_0.HorizontalBar().Cursor().Measure(barAvailable);
+                Size barCursor = A_0.HorizontalBar().Cursor().MeasureSize(barAvailable);
                 primaryExtent += barCursor.Height;
             }
             ArrangeCell(A_0, canvas, A_0.HorizontalBar(), primaryFit, primaryExtent, ref bounds, primaryFramed, hasArray);
@@ -385,7 +385,7 @@ internal partial struct ArrayConstantReader
                 Size leftLabels = LabelRenderer.MeasureRadialLabels(canvas, A_0.RulerLeftHost(), secondarySeries, secondaryFramed);
                 ApplyRotationToggleAlt(A_0.RulerLeftHost(), secondaryFramed);
                 SizeF leftAvailable = new SizeF((float)initial.Width, (float)initial.Height);
-                Size leftCursor = A_0.RulerLeftHost().Cursor().Measure(leftAvailable);
+                Size leftCursor = A_0.RulerLeftHost().Cursor().MeasureSize(leftAvailable);
                 AdjustBoundsForMargins(A_0, canvas, A_0.RulerLeftHost(), leftLabels, leftCursor, ref bounds, secondaryFramed);
             }
 
@@ -399,7 +399,7 @@ internal partial struct ArrayConstantReader
                 {
                     ApplyRotationToggleAlt(A_0.HorizontalBar(), secondaryFramed);
                     SizeF barAvailable = new SizeF((float)initial.Width, (float)initial.Height);
-                    Size barCursor = A_0.HorizontalBar().Cursor().Measure(barAvailable);
+                    Size barCursor = A_0.HorizontalBar().Cursor().MeasureSize(barAvailable);
                     secondaryExtent += barCursor.Height;
                 }
                 LogarithmicAxis partner = primaryFramed == secondaryFramed ? A_0.HorizontalBar() : A_0.RulerTopHost();

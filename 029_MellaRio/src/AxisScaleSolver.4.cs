@@ -124,7 +124,7 @@ internal partial class AxisScaleSolver
 		{
 			if (group.GetResolvedKind() != (PatternKind2)60 && group.GetResolvedKind() != (PatternKind2)12)
 			{
-				group.GetFormat().SetChartKind((ChartKind)2);
+				group.GetSecondarySeries().SetPosition((ChartKind)2);
 			}
 			PatternKind2 kind = group.GetResolvedKind();
 			if (kind == (PatternKind2)35 || kind == (PatternKind2)44)

@@ -102,9 +102,9 @@ internal partial struct BarChartRenderer
 			indPoint = (int)pointData[1];
 			textCenter = (PointF)pointData[2];
 
-			// The series is refreshed before measuring so the size reflects the current cell
-			// content.
-			dataSeriesCollection.ElementAt(idxSeries).Refresh();
+			// The series' points are read before measuring (the place where LabelLayout.18 reads the
+			// point's label).
+			dataSeriesCollection.ElementAt(idxSeries).GetPoints();
 			SizeF boundsSize = CellRenderer2.MeasureCell(canvas,
 				view.GetXAxis(), dataSeriesCollection, idxSeries, indPoint, (int)view.GetGridStyle().OffsetY());
 			RectangleF rect = new RectangleF(

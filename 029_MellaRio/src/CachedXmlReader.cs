@@ -233,15 +233,15 @@ internal class CachedXmlReader
 				}
 				else if (reader.LocalName == "")
 				{
-					item.SetFlagsHigh(EnumTextConverter2.IsBooleanText(reader.Value));
+					item.SetOle(EnumTextConverter2.IsBooleanText(reader.Value));
 				}
 				else if (reader.LocalName == "")
 				{
-					item.SetExtraOne(EnumTextConverter2.IsBooleanText(reader.Value));
+					item.SetAdvise(EnumTextConverter2.IsBooleanText(reader.Value));
 				}
 				else if (reader.LocalName == "")
 				{
-					item.SetExtraEight(EnumTextConverter2.IsBooleanText(reader.Value));
+					item.SetPreferPicture(EnumTextConverter2.IsBooleanText(reader.Value));
 				}
 			}
 			reader.MoveToElement();

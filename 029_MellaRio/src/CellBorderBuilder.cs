@@ -310,7 +310,7 @@ internal class CellBorderBuilder
 
     private static void ApplyDarkPattern(SheetContext2 context, int accent, int negative)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, accent, -0.499984740745262));
         context.SetBorderColor(CreateColor(workbook, null, negative, 0d));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 5), -1, 0d));
@@ -335,7 +335,7 @@ internal class CellBorderBuilder
 
     private static void ApplyMutedPattern(SheetContext2 context, int accent, int negative)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, accent, -0.249977111117893));
         context.SetBorderColor(CreateColor(workbook, null, negative, 0d));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 0), -1, 0d));
@@ -360,7 +360,7 @@ internal class CellBorderBuilder
 
     private static void ApplyPlainPattern(SheetContext2 context, int accent, int negative)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, accent, 0d));
         context.SetBorderColor(CreateColor(workbook, null, negative, 0d));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 19), -1, 0d));
@@ -385,7 +385,7 @@ internal class CellBorderBuilder
 
     private static void ApplyLightPattern(SheetContext2 context, int accent, int negative)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, accent, 0.3999755851924192));
         context.SetBorderColor(CreateColor(workbook, null, negative, -0.499984740745262));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 11), -1, 0d));
@@ -410,7 +410,7 @@ internal class CellBorderBuilder
 
     private static void ApplyPalePattern(SheetContext2 context)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, 1, 0.499984740745262));
         context.SetBorderColor(CreateColor(workbook, null, 1, 0.249977111117893));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 12), -1, 0d));
@@ -435,7 +435,7 @@ internal class CellBorderBuilder
 
     private static void ApplyContrastPattern(SheetContext2 context)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, 1, 0.3499862666707358));
         context.SetBorderColor(CreateColor(workbook, null, 0, -0.249977111117893));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 16), -1, 0d));
@@ -460,7 +460,7 @@ internal class CellBorderBuilder
 
     private static void ApplyRgbPattern(SheetContext2 context, string series, string other)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, series, -1, 0d));
         context.SetBorderColor(CreateColor(workbook, other, -1, 0d));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 3), -1, 0d));
@@ -485,7 +485,7 @@ internal class CellBorderBuilder
 
     private static void ApplyRgbPattern(SheetContext2 context, string series, string negative, string markers, string first, string last, string high, string low)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, series, -1, 0d));
         context.SetBorderColor(CreateColor(workbook, negative, -1, 0d));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 9), -1, 0d));
@@ -510,7 +510,7 @@ internal class CellBorderBuilder
 
     private static void ApplyMultiAccentPattern(SheetContext2 context, int series)
     {
-        Workbook2 workbook = context.Workbook().rjb().jvg();
+        Workbook2 workbook = context.Workbook().GetOwner().jvg();
         context.SetShadowColor(CreateColor(workbook, null, series, 0d));
         context.SetBorderColor(CreateColor(workbook, null, 9, 0d));
         context.SetLineColor(CreateColor(workbook, RecordTableEnumerator.b("", 13), -1, 0d));

@@ -298,7 +298,7 @@ internal partial class CellRecordEncoder {
             }
             if (!nameFound) {
                 CellRecord3 value = new CellRecord3(reference);
-                value.SetName(name, true);
+                value.SetTextAndData(name, true);
                 reference.Parts().Add(value);
                 nameIndex = reference.Parts().Count;
             }
@@ -306,7 +306,7 @@ internal partial class CellRecordEncoder {
             reference = new ExternalReference2();
             reference.Kind(CellValueKind3.AddIn);
             CellRecord3 value2 = new CellRecord3(reference);
-            value2.SetName(name, true);
+            value2.SetTextAndData(name, true);
             reference.Parts().Add(value2);
             nameIndex = 1;
             book.ExternalReferences().Add(reference);

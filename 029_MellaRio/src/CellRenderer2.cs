@@ -425,7 +425,7 @@ internal partial struct CellRenderer2
             categoryText = FormatValue(chart.RendererHost(), category, format, flag);
             if (useSourceFormat)
             {
-                categoryText = FormatValue(chart.RendererHost(), category, point.GetNumberFormat(), point.GetIsVisible());
+                categoryText = FormatValue(chart.RendererHost(), category, point.GetTitleText(), point.GetIsVisible());
             }
         }
         else if (!useGroups)
@@ -608,8 +608,8 @@ internal partial struct CellRenderer2
             categoryText = FormatValue(chart.RendererHost(), category, format, flag);
             if (useSourceFormat)
             {
-                categoryText = FormatValue(chart.RendererHost(), category, point.GetNumberFormat(), point.GetIsVisible());
-                categoryNegative = IsNonNegativeNumber(category, point.GetNumberFormat());
+                categoryText = FormatValue(chart.RendererHost(), category, point.GetTitleText(), point.GetIsVisible());
+                categoryNegative = IsNonNegativeNumber(category, point.GetTitleText());
             }
         }
         else if (!useGroups)

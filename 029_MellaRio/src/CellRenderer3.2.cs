@@ -19,7 +19,7 @@ internal partial struct CellRenderer3
         double minimum;
         double majorStep;
         double minorStep;
-        if (layout.Model().aeot && layout == layout.Model().aepi())
+        if (layout.Model().IsInitialized && layout == layout.Model().GetTitleBox())
         {
             maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.leftMargin) : layout.leftMargin;
             minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.topMargin) : layout.topMargin;

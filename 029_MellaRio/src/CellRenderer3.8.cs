@@ -65,7 +65,7 @@ internal partial struct CellRenderer3
             legend.Metrics().Bounds.X = A_4.Right - legend.Metrics().Bounds.Width;
             style = A_1.Renderer();
             firstItem = A_5.GetPoints().ItemAt(0);
-            numberFormat = firstItem.NumberFormat();
+            numberFormat = firstItem.GetTitleText();
             isVisible = firstItem.GetIsVisible();
             useSourceFormat = false;
             // Linked formatting follows the first series item's number format, and the color is

@@ -82,7 +82,7 @@ internal partial struct CellRenderer3
 				DrawAlignedText(canvas, labelBounds, text, rotation, font, color, PatternKind.Center, PatternKind.Center);
 			}
 		}
-		if (layout.Model().HasSecondaryAxis && layout == layout.Model().SecondaryValueAxis())
+		if (layout.Model().IsInitialized && layout == layout.Model().GetTitleBox())
 		{
 			if (layout.IsUpdating())
 			{
@@ -159,7 +159,7 @@ internal partial struct CellRenderer3
 		{
 			return new Size(0, 0);
 		}
-		if (layout.Model().PlotArea().IsHidden())
+		if (layout.Model().GetPlotArea().HasValidBounds())
 		{
 			return new Size(0, 0);
 		}

@@ -31,7 +31,7 @@ internal partial struct CellRenderer3 {
         if (stepByCategory) {
             upper = (int)layout.LeftMargin();
             minimum = (int)layout.BottomMargin();
-            bool between = layout.Model().aepb().__n5feceb66ffc86f38d952786c() || layout.Model().IsPrinting();
+            bool between = layout.Model().GetXAxis().IsBetweenCategories() || layout.Model().IsPrinting();
             int count;
             if (isDateAxis) {
                 if (between) {
@@ -82,7 +82,7 @@ internal partial struct CellRenderer3 {
                 }
                 // End lines are skipped only when the model's edge setting is on. Values in
                 // between are always drawn.
-                bool atEdge = layout.Model().aeph().aemp().avny() && (value == minimum || value == maximum);
+                bool atEdge = layout.Model().GetPlotArea().GetFormatSettings().HasMode() && (value == minimum || value == maximum);
                 if (!atEdge) {
                     if (horizontal) {
                         // FitToPage reverses the direction: offsets are measured from the top edge
@@ -175,7 +175,7 @@ internal partial struct CellRenderer3 {
                     onMajorLine = true;
                 }
             }
-            bool atEdge = layout.Model().aeph().aemp().avny() && (minorValue == minimum || minorValue == maximum);
+            bool atEdge = layout.Model().GetPlotArea().GetFormatSettings().HasMode() && (minorValue == minimum || minorValue == maximum);
             if (!atEdge && !onMajorLine) {
                 if (horizontal) {
                     float lineY = (float)(layout.FitToPage() ? bounds.Y + minorOffset : bounds.Bottom - minorOffset);

@@ -676,7 +676,7 @@ internal class CellTextLayout
 
     private int GetFontPixelSize(Font textFont)
     {
-        return CapRenderer.CeilingToInt((double)canvas.GetUnitConverter().GetSizeInPixels(textFont));
+        return CapRenderer.CeilingToInt((double)canvas.Context().GetFontHeight(textFont));
     }
 
     private bool IsChineseCharacter(string text)

@@ -113,7 +113,7 @@ internal struct CellTextRenderer
 		}
 		else
 		{
-			value = value * Math.Pow(10d, (int)style.Cursor().Exponent());
+			value = value * Math.Pow(10d, (int)style.Cursor().Status);
 		}
 		string valueText = FormatValue(chart.RendererHost(), value, numberFormat, isLinked);
 		if (useOwnFormat)
@@ -308,7 +308,7 @@ internal struct CellTextRenderer
 		}
 		else
 		{
-			value = value * Math.Pow(10d, (int)style.Cursor().Exponent());
+			value = value * Math.Pow(10d, (int)style.Cursor().Status);
 		}
 		string valueText = FormatValue(chart.RendererHost(), value, numberFormat, isLinked);
 		bool isValueNegative = false;

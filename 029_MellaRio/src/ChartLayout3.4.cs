@@ -108,7 +108,7 @@ internal partial struct ChartLayout3
                     double pointValue = 0d;
                     // A missing or empty point keeps value 0. axisUnit ends up as the last
                     // non-empty point seen in this series.
-                    if (point != null && !point.IsEmptyPoint())
+                    if (point != null && !point.GetIsPinned())
                     {
                         pointValue = point.GetWidthValue();
                         axisUnit = point;
@@ -129,7 +129,7 @@ internal partial struct ChartLayout3
                     arrayList.Add(end);
                     // Each point adds a start and an end entry. Empty points add a third null
                     // entry, so the list is not a fixed stride per point.
-                    if (point == null || point.IsEmptyPoint())
+                    if (point == null || point.GetIsPinned())
                     {
                         arrayList.Add(null);
                     }
@@ -253,7 +253,7 @@ internal partial struct ChartLayout3
                     // Unlike the loop above, a non-null empty point here keeps its own width value
                     // instead of 0, which sets its bar length.
                     double pointValue = point != null ? point.GetWidthValue() : 0d;
-                    if (point != null && !point.IsEmptyPoint())
+                    if (point != null && !point.GetIsPinned())
                     {
                         pointValue = point.GetWidthValue();
                         axisUnit = point;
@@ -267,7 +267,7 @@ internal partial struct ChartLayout3
                     arrayList.Add(start);
                     PointF[] end = LabelLayout.BuildEdgePoints(sheet, chart, startAngle, posX, posY, interval_0, number + 1, axisLabelCol.Count);
                     arrayList.Add(end);
-                    if (point == null || point.IsEmptyPoint())
+                    if (point == null || point.GetIsPinned())
                     {
                         arrayList.Add(null);
                     }

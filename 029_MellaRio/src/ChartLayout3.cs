@@ -56,7 +56,7 @@ internal partial struct ChartLayout3
         valueAxis.BottomMargin();
         valueAxis.LeftMargin();
         bool isHidden = series.IsHidden();
-        ElementStyle style = series.GetStyle();
+        ElementStyle style = series.GetLineStyle();
         int slotCount = 0;
         int categoryCount = pointCount;
 
@@ -285,7 +285,7 @@ internal partial struct ChartLayout3
         valueAxis.BottomMargin();
         valueAxis.LeftMargin();
         bool isHidden = firstSeries.IsHidden();
-        ElementStyle style = firstSeries.GetStyle();
+        ElementStyle style = firstSeries.GetLineStyle();
         int categoryCount = categoryValues.Count;
         ValueRange unit = categoryAxis.PrimaryUnit();
         int minimum = (int)categoryAxis.BottomMargin();

@@ -708,7 +708,7 @@ internal partial struct ChartRenderer4
 			}
 			else
 			{
-				canvas.DrawOpenPath(pen, array);
+				canvas.DrawLines(pen, array);
 			}
 		}
 	}

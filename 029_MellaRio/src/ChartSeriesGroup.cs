@@ -169,7 +169,7 @@ internal partial class ChartSeriesGroup : CellItem
 			if (type == PatternKind2.Pattern46 || type == PatternKind2.Pattern49)
 			{
 				m_shape = new ShapeElement(m_view);
-				m_shape.SetSamples(m_points);
+				m_shape.SetOwner(m_points);
 				IsDirty(true);
 				return;
 			}

@@ -388,7 +388,7 @@ internal struct DrawingUtils
 				}
 				if (element.GetWidthValue() > 0d)
 				{
-					element.SetOriginalWidth(element.GetWidthValue());
+					element.Padding(element.GetWidthValue());
 					element.Width(Math.Log(element.GetWidthValue(), (double)logBase));
 				}
 				else

@@ -75,7 +75,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         if (horizontal.Count > 0)
         {
             ChartSeriesGroup group = ((TextCell)horizontal[0]).get_SeriesGroup();
-            if (group.IsCategoryType() || group.IsFormulaType())
+            if (group.IsStackedType() || group.IsFormulaType())
             {
                 typed = true;
             }
@@ -83,7 +83,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         if (horizontalSmooth.Count > 0)
         {
             ChartSeriesGroup group = ((TextCell)horizontalSmooth[0]).get_SeriesGroup();
-            if (group.IsCategoryType() || group.IsFormulaType())
+            if (group.IsStackedType() || group.IsFormulaType())
             {
                 typed = true;
             }
@@ -163,7 +163,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
             seriesGroup = ((TextCell)horizontal[0]).get_SeriesGroup();
         }
 
-        bool typed = seriesGroup.IsCategoryType() || seriesGroup.IsFormulaType();
+        bool typed = seriesGroup.IsStackedType() || seriesGroup.IsFormulaType();
 
         bool reverse;
         if (applyAxisRule)

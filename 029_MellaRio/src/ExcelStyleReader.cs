@@ -148,7 +148,7 @@ internal class ExcelStyleReader {
             return;
         }
         SheetContext2 format = new SheetContext2(worksheet.Conditions());
-        worksheet.Conditions().rjc(format);
+        worksheet.Conditions().Add(format);
         ReadFormatAttributes(reader, format);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement) {

@@ -44,7 +44,7 @@ internal class HexagonShape3 : ShapeRenderer4
 
     internal override void RenderContent()
     {
-        Canvas.BeginRender();
+        Canvas.ResetTransform();
         RectangleF bounds = Shape.getBoundsRect();
 
         if (Shape.getHandleStyle().IsActive() == false)

@@ -129,7 +129,7 @@ internal partial class ItemTextFormat : IDisplayItem
     internal float GetPointSize()
     {
         return RenderHelpers.CeilingToInt(
-            context.Owner2().Canvas.TextMeasurer.MeasureHeight(Font()));
+            context.Owner2().Canvas.Context().GetFontHeight(Font()));
     }
 
     ~ItemTextFormat()

@@ -471,7 +471,7 @@ internal partial struct LabelLayout
             bool flag = (bool)array[4];
             // The label margin is the view value scaled by the shared bar gap ratio. It is
             // computed the same way for every row.
-            int aSampleMargin = (int)(view.__n5feceb66ffc86f38d952786c() * DrawingUtils.BarGapRatio);
+            int aSampleMargin = (int)(view.get_ZoomFactor() * DrawingUtils.BarGapRatio);
 
             LabelLayout.PositionLabel(canvas, s, aSampleWidth, aSamplePos, area, flag, aSampleMargin);
         }

@@ -132,7 +132,7 @@ internal partial struct LabelLayout
 					// segment without breaking it, and record their indices in skipped.
 					// DrawPathSegment needs those indices to map segment positions back to series
 					// indices.
-					if (shape != null && !smooth && (shape.GetIsPinned() || shape.HasContent() || shape.IsSkipped()))
+					if (shape != null && !smooth && (shape.GetIsPinned() || shape.HasContent() || shape.GetIsDirty()))
 					{
 						skipped.Add(index);
 						continue;
@@ -170,7 +170,7 @@ internal partial struct LabelLayout
 			for (int index = 0; index < points.Count; index++)
 			{
 				ShapeElement shape = series.Points().PointAt(index);
-				if (shape == null || smooth || !(shape.GetIsPinned() || shape.HasContent() || shape.IsSkipped()))
+				if (shape == null || smooth || !(shape.GetIsPinned() || shape.HasContent() || shape.GetIsDirty()))
 				{
 					object first = points[index];
 					currentShape = shape;
@@ -189,7 +189,7 @@ internal partial struct LabelLayout
 				{
 					shape = series.Points().PointAt(0);
 				}
-				if (shape != null && !smooth && (shape.GetIsPinned() || shape.HasContent() || shape.IsSkipped()))
+				if (shape != null && !smooth && (shape.GetIsPinned() || shape.HasContent() || shape.GetIsDirty()))
 				{
 					continue;
 				}

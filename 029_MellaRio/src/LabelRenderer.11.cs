@@ -193,7 +193,7 @@ internal partial struct LabelRenderer
                 continue;
             }
             string text = "";
-            double value = (double)axis.values[index] * System.Math.Pow(10d, (double)(int)axis.Cursor().__n6b86b273ff34fce19d6b804e());
+            double value = (double)axis.values[index] * System.Math.Pow(10d, (double)(int)axis.Cursor().Status);
             if (isDate)
             {
                 text = FormatAxisValue(axis, (object)value);

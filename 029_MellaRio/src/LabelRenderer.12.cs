@@ -91,7 +91,7 @@ internal partial struct LabelRenderer
 
                 double displayValue = axis.IsAutoScaled()
                     ? labelValue
-                    : labelValue * Math.Pow(10d, (double)(int)axis.Cursor().Context());
+                    : labelValue * Math.Pow(10d, (double)(int)axis.Cursor().Status);
                 Color color = textFormat.ForeColor();
                 string text;
                 if (useSourceFormat)

@@ -55,7 +55,7 @@ internal partial struct LabelRenderer {
             }
             string text = "";
             if (!axis.IsAutoScaled()) {
-                value = value * Math.Pow(10d, (double)(int)axis.Cursor().Exponent());
+                value = value * Math.Pow(10d, (double)(int)axis.Cursor().Status);
             }
             Color color = format.ForeColor();
             if (!useSourceFormat) {

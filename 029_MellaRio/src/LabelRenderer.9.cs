@@ -199,7 +199,7 @@ internal partial struct LabelRenderer {
             }
 
             if (!axis.IsAutoScaled()) {
-                labelValue = labelValue * Math.Pow(10d, (int)axis.Cursor().UnitPower());
+                labelValue = labelValue * Math.Pow(10d, (int)axis.Cursor().Status);
             }
 
             string text;

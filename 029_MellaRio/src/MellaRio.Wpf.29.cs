@@ -192,7 +192,7 @@ internal partial struct PieChartRenderer2
             try
             {
                 region.Intersect(alternativeShape);
-                if (!canvas.GetSurface().IsRegionEmpty(region))
+                if (!canvas.Context().IsRegionEmpty(region))
                 {
                     return false;
                 }

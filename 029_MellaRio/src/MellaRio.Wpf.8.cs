@@ -79,7 +79,7 @@ internal partial class SampleCollection : CollectionBase, IFormulaCollection
         // The index is taken before SetParent and Apply, so those calls run with the element
         // already in the list.
         int num = this.InnerList.Add(A_0);
-        A_0.SetParent(this);
+        A_0.SetOwner(this);
         A_0.Apply();
         return num;
     }

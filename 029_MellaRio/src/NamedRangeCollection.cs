@@ -195,7 +195,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			RowCollection rows = sheet.Subtotals2();
 			for (int l = 0; l < rows.Count; l++)
 			{
-				RecordTable table = rows.GetTable(l);
+				RecordTable table = rows[l];
 				for (int m = 0; m < table.RecordCount(); m++)
 				{
 					FormulaCell3 formulaCell = table.GetRecord(m);
@@ -355,7 +355,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			RowCollection rows = sheet.Subtotals2();
 			for (int l = 0; l < rows.Count; l++)
 			{
-				RecordTable table = rows.GetTable(l);
+				RecordTable table = rows[l];
 				for (int m = 0; m < table.RecordCount(); m++)
 				{
 					FormulaCell3 formulaCell = table.GetRecord(m);
@@ -504,7 +504,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			RowCollection rows = workbook.GetSheet(i).Subtotals2();
 			for (int l = 0; l < rows.Count; l++)
 			{
-				RecordTable table = rows.GetTable(l);
+				RecordTable table = rows[l];
 				for (int m = 0; m < table.RecordCount(); m++)
 				{
 					FormulaCell3 formulaCell = table.GetRecord(m);

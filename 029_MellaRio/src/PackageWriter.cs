@@ -57,19 +57,19 @@ internal partial class PackageWriter
             record = new StringPacket3(this.part.PrimaryPart.Text);
             record.WriteTo(this.stream);
         }
-        if (this.part.LocalNames.Value != null)
+        if (this.part.ImageRelations.Output != null)
         {
-            record = new UnicodeStringRecord2(this.part.LocalNames.Value);
+            record = new UnicodeStringRecord2(this.part.ImageRelations.Output);
             record.WriteTo(this.stream);
         }
-        if (this.part.DefinedNames.Value != null)
+        if (this.part.DefinedNames.Output != null)
         {
-            record = new StringRecord5(this.part.DefinedNames.Value);
+            record = new StringRecord5(this.part.DefinedNames.Output);
             record.WriteTo(this.stream);
         }
-        if (this.part.Labels != null)
+        if (this.part.ImageRelationId != null)
         {
-            record = new LabelPacket(this.part.Labels);
+            record = new LabelPacket(this.part.ImageRelationId);
             record.WriteTo(this.stream);
         }
         record = new BiffRecord(130);

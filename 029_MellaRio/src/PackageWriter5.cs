@@ -600,7 +600,7 @@ internal class PackageWriter5
 			{
 				this.AddExternalRelation(RecordTableEnumerator.b("", a) + part.SheetPath, RecordTableEnumerator.b("", a));
 			}
-			if (!flag && (part.SecondaryPart.Content != null || part.DefinedNames.Content != null))
+			if (!flag && (part.ImageRelations.Output != null || part.DefinedNames.Output != null))
 			{
 				this.AddTargetRelation(RecordTableEnumerator.b("", a), RecordTableEnumerator.b("", a));
 				flag = true;
@@ -836,7 +836,7 @@ internal class PackageWriter5
 			{
 				this.AddExternalRelation(RecordTableEnumerator.b("", a) + part.SheetPath, RecordTableEnumerator.b("", a));
 			}
-			if (!flag && (part.SecondaryPart.Content != null || part.DefinedNames.Content != null))
+			if (!flag && (part.ImageRelations.Output != null || part.DefinedNames.Output != null))
 			{
 				this.AddTargetRelation(RecordTableEnumerator.b("", a), RecordTableEnumerator.b("", a));
 				flag = true;

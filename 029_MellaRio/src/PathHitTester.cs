@@ -85,8 +85,8 @@ using System.Drawing;
     /// </summary>
     public static bool ConvertOffset(Canvas context,float valueX,float valueY,ref float resultX,ref float resultY) {
       GraphicsUnit graphicsUnit=context.PageUnit();
-      float dpiX=context.GetDpiX();
-      float dpiY=context.GetDpiY();
+      float dpiX=context.DpiX();
+      float dpiY=context.DpiY();
       switch(graphicsUnit) {
         case GraphicsUnit.Display:
         case GraphicsUnit.Pixel:

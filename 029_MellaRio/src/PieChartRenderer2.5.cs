@@ -21,7 +21,7 @@ internal partial struct PieChartRenderer2
         // two values also set the pie radius and the bar's half-height.
         int space = view.ExportWidth;
         int markerSize = view.ExportHeight;
-        ShapeElement otherSlice = data.GetOtherSlice();
+        ShapeElement otherSlice = data.GetShape();
 
         int pieX = rect.X + space;
         int pieY = rect.Y + rect.Height / 2;

@@ -289,7 +289,7 @@ internal partial struct PieChartRenderer2
          // Leader lines are drawn only when the label has both an anchor and a pivot.
          if (group.IsEnabled() && !label.AnchorPoint.IsEmpty && !label.Pivot.IsEmpty)
          {
-            DrawArrowSegments(canvas, outlineBounds, slicePaths, group.GetLeaderLines(), labelBounds, label.Origin, arrowInset);
+            DrawArrowSegments(canvas, outlineBounds, slicePaths, group.GetAreaFormat(), labelBounds, label.Origin, arrowInset);
          }
          startAngle -= sweep;
       }

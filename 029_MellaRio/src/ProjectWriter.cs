@@ -89,19 +89,19 @@ internal class ProjectWriter
             StringPacket3 stringPacket = new StringPacket3(part.PrimaryPart.afbl);
             stringPacket.WriteTo(buffer);
         }
-        if (part.afab.iyb != null)
+        if (part.ImageRelations.Output != null)
         {
-            UnicodeStringRecord2 unicodeRecord = new UnicodeStringRecord2(part.afab.iyb);
+            UnicodeStringRecord2 unicodeRecord = new UnicodeStringRecord2(part.ImageRelations.Output);
             unicodeRecord.WriteTo(buffer);
         }
-        if (part.DefinedNames.iyb != null)
+        if (part.DefinedNames.Output != null)
         {
-            StringRecord5 stringRecord = new StringRecord5(part.DefinedNames.iyb);
+            StringRecord5 stringRecord = new StringRecord5(part.DefinedNames.Output);
             stringRecord.WriteTo(buffer);
         }
-        if (part.afaf != null)
+        if (part.ImageRelationId != null)
         {
-            LabelPacket labelPacket = new LabelPacket(part.afaf);
+            LabelPacket labelPacket = new LabelPacket(part.ImageRelationId);
             labelPacket.WriteTo(buffer);
         }
         WriteAttributeChunks();
@@ -117,7 +117,7 @@ internal class ProjectWriter
     /// </summary>
     private void WriteAttributeChunks()
     {
-        ArrayList intervalRecords = part.afac;
+        ArrayList intervalRecords = part.ImageDescriptors;
         int intervalRecordsCount = intervalRecords.Count;
         if (intervalRecordsCount == 0)
         {

@@ -501,8 +501,8 @@ internal class RecordParser
     private void ReadConditionalFormatting()
     {
         data = packageReader.ReadPrefixedBytes(reader);
-        int index = worksheet.Subtotals2().AddNew();
-        RecordTable table = worksheet.Subtotals2().GetAt(index);
+        int index = worksheet.Subtotals2().AppendRow();
+        RecordTable table = worksheet.Subtotals2()[index];
         table.IsFiltered = data[4] == 1;
         FormulaCell3 rule = null;
         table.Ranges = BinaryCodec.ReadRegions(data, 8);

@@ -18,7 +18,7 @@ partial class RenderContext : IStreamReader
         this.owner = owner;      
         // Falls back to 96 DPI when no display is available, so the spacing is still defined.
         float dpiX = 1.0f * 96;
-        if (wb.GetDisplay() != null) dpiX = wb.GetDisplay().GetDpiX();
+        if (wb.GetRenderContext() != null) dpiX = wb.GetRenderContext().DpiX();
         // Converts 5 points to device pixels, rounding to nearest: at 96 DPI, 5 * 96 / 72 + 0.5 =
         // 7.17, stored as 7; at 120 DPI it gives 8.
         this.scale = (int)((float)5 * dpiX / 72 + 0.5f);

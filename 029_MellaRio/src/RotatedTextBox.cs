@@ -129,8 +129,8 @@ internal partial class RotatedTextBox : IDocumentSession
         int centerX = viewport.Bounds.X + viewport.Bounds.Width / 2;
         int centerY = viewport.Bounds.Y + viewport.Bounds.Height / 2;
         RectangleF area = new RectangleF((float)(-textSize.Width / 2), (float)(-textSize.Height / 2), (float)textSize.Width, (float)textSize.Height);
-        canvas.Translate((float)centerX, (float)centerY);
-        canvas.Rotate((float)(-Rotation()));
+        canvas.TranslateTransform((float)centerX, (float)centerY);
+        canvas.RotateTransform((float)(-Rotation()));
         viewport.TextOptions().SetBounds(area);
         viewport.Fill().FillArea(area);
 

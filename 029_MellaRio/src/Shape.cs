@@ -521,7 +521,7 @@ internal partial class Shape : IObjectReference
 
 	/// <summary>
 	/// Paints this shape on A_0. When A_1 is true, the shape and its bounds are first shifted by
-	/// the gap between the shape origin and the bounds origin. BeginPaint is called even for kinds
+	/// the gap between the shape origin and the bounds origin. ResetTransform is called even for kinds
 	/// that draw nothing.
 	/// </summary>
 	public virtual void PaintWith(Canvas A_0, bool A_1)
@@ -534,7 +534,7 @@ internal partial class Shape : IObjectReference
 		{
 			OffsetToBounds();
 		}
-		A_0.BeginPaint();
+		A_0.ResetTransform();
 		ErrorCode6 l = getKind();
 		switch (l)
 		{

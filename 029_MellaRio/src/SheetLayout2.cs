@@ -765,7 +765,7 @@ internal struct SheetLayout2
         int count = layout.GetEntryCount(group);
         int width;
         int height;
-        int plotHeight = layout.Workbook().GetPlotBounds().GetHeight();
+        int plotHeight = layout.Workbook().GetChartArea().BoundsHeight();
         bool horizontal = layout.Mode() == LayoutMode2.Top
             || layout.Mode() == LayoutMode2.Bottom
             || (layout.Mode() == LayoutMode2.Floating && !layout.Visible());
@@ -775,7 +775,7 @@ internal struct SheetLayout2
             SizeF keySize = MeasureContent(canvas, layout);
             SizeF itemSize = MeasureItemsInBox(canvas, layout, group, box);
             int entryWidth = (int)(keySize.Width + itemSize.Width) + 1;
-            int available = layout.Workbook().GetPlotBounds().GetWidth() - 2 * AxisScaleSolver.EdgeMargin - CellPadding;
+            int available = layout.Workbook().GetChartArea().BoundsWidth() - 2 * AxisScaleSolver.EdgeMargin - CellPadding;
             int perRow = available / entryWidth;
             if (perRow == 0)
                 perRow = 1;
@@ -1055,7 +1055,7 @@ internal struct SheetLayout2
         int markerSize = layout.GetMarkerSize();
         chart.GetDataSeries();
         int count = layout.PendingShapes().InactiveCount();
-        int plotHeight = chart.GetPlotBounds().GetHeight();
+        int plotHeight = chart.GetChartArea().BoundsHeight();
         int width;
         int height;
         bool horizontal = layout.Mode() == LayoutMode2.Top

@@ -197,7 +197,7 @@ internal class SheetWriter2
 			{
 				writer.WriteAttributeString("" + 12, EnumTextConverter2.ToInvariantString(record.ShortIndex() - 1));
 			}
-			string text = record.GetFormula(packageWriter.Workbook.GetFormulaParser());
+			string text = record.GetFormula(packageWriter.Workbook.feb());
 			if (text != null && text != "")
 			{
 				writer.WriteAttributeString("" + 12, text);
@@ -237,7 +237,7 @@ internal class SheetWriter2
 			{
 				writer.WriteAttributeString("" + 4, "" + 4);
 			}
-			if (record.IsExtraOne())
+			if (record.IsAdvise())
 			{
 				writer.WriteAttributeString("" + 4, "" + 4);
 			}
@@ -272,11 +272,11 @@ internal class SheetWriter2
 			CellRecord3 record = (CellRecord3)arrayList[i];
 			writer.WriteStartElement("" + 1);
 			writer.WriteAttributeString("" + 1, record.Text());
-			if (record.IsExtraOne())
+			if (record.IsAdvise())
 			{
 				writer.WriteAttributeString("" + 1, "" + 1);
 			}
-			if (record.IsExtraEight())
+			if (record.IsPreferPicture())
 			{
 				writer.WriteAttributeString("" + 1, "" + 1);
 			}

@@ -83,7 +83,7 @@ internal partial class SheetXmlWriter9
     {
         A_0.WriteAttributeString("zoomScale", EnumTextConverter2.ToInvariantString(pageSetup.Zoom()));
     }
-         string sourceRef = definedNames.afag;
+         string sourceRef = definedNames.MediaRelationId;
      if (sourceRef != null)
     {
         A_0.WriteAttributeString("sourceRef", sourceRef);

@@ -66,22 +66,22 @@ internal partial class SheetXmlWriter9
             writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.PrimaryPart.afbl);
             writer.WriteEndElement();
         }
-        if (this.definedNames.ImageRelations.iyb != null)
+        if (this.definedNames.ImageRelations.Output != null)
         {
             writer.WriteStartElement(spr151.aqgz);
-            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.ImageRelations.iyb);
+            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.ImageRelations.Output);
             writer.WriteEndElement();
         }
-        if (this.definedNames.DefinedNames.iyb != null)
+        if (this.definedNames.DefinedNames.Output != null)
         {
             writer.WriteStartElement(spr151.aqgz);
-            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.DefinedNames.iyb);
+            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.DefinedNames.Output);
             writer.WriteEndElement();
         }
-        if (this.definedNames.afaf != null)
+        if (this.definedNames.ImageRelationId != null)
         {
             writer.WriteStartElement(spr151.aqgz);
-            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.afaf);
+            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.ImageRelationId);
             writer.WriteEndElement();
         }
         this.WriteEntries(writer);

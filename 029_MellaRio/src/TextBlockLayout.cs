@@ -337,7 +337,7 @@ internal partial class TextBlockLayout
 
 	private SizeF MeasureText(Canvas canvas, string text, Font font, SizeF layoutArea)
 	{
-		int fontHeight = (int)Math.Ceiling(canvas.FontMetrics().GetHeight(font));
+		int fontHeight = (int)Math.Ceiling(canvas.Context().GetFontHeight(font));
 		if (text == null || text.Length == 0)
 		{
 			return new SizeF(0f, fontHeight);
@@ -873,6 +873,6 @@ internal partial class TextBlockLayout
 
 	private float GetLineHeight(Font font)
 	{
-		return (int)Math.Ceiling(canvas.FontMetrics().GetHeight(font));
+		return (int)Math.Ceiling(canvas.Context().GetFontHeight(font));
 	}
 }

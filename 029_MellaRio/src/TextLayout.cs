@@ -694,6 +694,6 @@ internal partial class TextLayout
     /// <returns></returns>
     private float GetOriFont(Font font)
     {
-        return GraphicsHelper.CeilToInt(graph.GetUnitConverter().ConvertFontSize(font));
+        return GraphicsHelper.CeilToInt(graph.Context().GetFontHeight(font));
     }
 }

@@ -147,7 +147,7 @@ internal struct TextMeasure
     public static SizeF MeasureWrappedText(Canvas _page, string text, Font font, SizeF bounds)
     {
         bounds = new SizeF(bounds.Width, bounds.Height);
-        int lineHeight = DrawingUtils.RoundUp(_page.GetFontMetrics().GetHeight(font));
+        int lineHeight = DrawingUtils.RoundUp(_page.Context().GetFontHeight(font));
 
         StringFormat sf;
         SizeF sizef;

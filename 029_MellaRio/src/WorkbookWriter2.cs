@@ -465,7 +465,7 @@ internal class WorkbookWriter2
         }
         for (int i = 0; i < sheet.Subtotals2().Count; i++)
         {
-            RecordTable table = sheet.Subtotals2().TableAt(i);
+            RecordTable table = sheet.Subtotals2()[i];
             for (int j = 0; j < table.RecordCount(); j++)
             {
                 num++;

@@ -91,7 +91,7 @@ internal partial class WorksheetReader6
 						table.Ranges.AddRange(ranges);
 						if (table.RecordCount() > 0)
 						{
-							index = Context.Subtotals2().Add(table);
+							index = Context.Subtotals2().AppendRow(table);
 							table.Book = Context.Subtotals2();
 						}
 					}
@@ -117,7 +117,7 @@ internal partial class WorksheetReader6
 			else
 			{
 				table.Ranges.AddRange(ranges);
-				index = Context.Subtotals2().Add(table);
+				index = Context.Subtotals2().AppendRow(table);
 				table.Book = Context.Subtotals2();
 			}
 			reader.Read();

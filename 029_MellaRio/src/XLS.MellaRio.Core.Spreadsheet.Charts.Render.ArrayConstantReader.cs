@@ -141,9 +141,9 @@ internal partial struct ArrayConstantReader
         {
             A_1 = !A_1;
         }
-        if (A_1 && A_0.Cursor().CanRotate())
+        if (A_1 && A_0.Cursor().IsReady)
         {
-            A_0.Cursor().Rotation(90);
+            A_0.Cursor().PageNumber = 90;
         }
     }
 

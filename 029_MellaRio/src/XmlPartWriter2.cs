@@ -16,7 +16,7 @@ internal class XmlPartWriter2
 		m_cache = cache;
 
 		if (m_cache.DrawingPart == null)
-			this.m_writer = cache.Writer;
+			this.m_writer = cache.SheetWriter;
 		else
 		{
 			this.m_bIsChart = true;
