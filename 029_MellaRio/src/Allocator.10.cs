@@ -160,7 +160,7 @@ internal partial class Allocator : IEnumerable
 		MergeRanges.SplitRange(sourceTable.MergeRanges, startRow, endRow, rowCount);
 		if (sourceTable.owner.Rows2().Count > 0)
 		{
-			owner.Rows2().ayfr(sourceTable.owner.Rows2(), startRow, endRow, rowCount, null);
+			owner.Rows2().RebaseColumns(sourceTable.owner.Rows2(), startRow, endRow, rowCount, null);
 		}
 		if (sourceTable.owner.Sorting().Count > 0)
 		{
@@ -215,7 +215,7 @@ internal partial class Allocator : IEnumerable
 		}
 		if (sourceTable.owner.Rows2().Count > 0)
 		{
-			owner.Rows2().ayfp(sourceTable.owner.Rows2(), startRow, endRow, rowCount, null);
+			owner.Rows2().RebaseRows(sourceTable.owner.Rows2(), startRow, endRow, rowCount, null);
 		}
 		if (sourceTable.owner.CurrentSorting() != null && sourceTable.owner.CurrentSorting().Count > 0)
 		{

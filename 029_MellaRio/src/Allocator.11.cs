@@ -180,7 +180,7 @@ internal partial class Allocator : IEnumerable
             // Which side gets the summary marker depends on the palette flag. With it set, the
             // last entry in the range and the one after it are locked. Otherwise the first entry
             // and the one before it are locked.
-            if (i == A_1 && this.owner.ColorPalette().ouj)
+            if (i == A_1 && this.owner.ColorPalette().IsVisible)
             {
                 entry.SetLocked(true);
                 // The neighbour after the range is only added below index 16383, so it never goes
@@ -200,7 +200,7 @@ internal partial class Allocator : IEnumerable
                     entry.SetLocked(true);
                 }
             }
-            else if (i == A_0 && !this.owner.ColorPalette().ouj)
+            else if (i == A_0 && !this.owner.ColorPalette().IsVisible)
             {
                 entry.SetLocked(true);
                 // At index 0 there is no earlier neighbour, so only the range's own first entry is
@@ -310,7 +310,7 @@ internal partial class Allocator : IEnumerable
                 continue;
             }
             // The marker is placed only when collapsing (A_2 true). A plain raise skips it.
-            if (i == A_1 && this.owner.ColorPalette().oui)
+            if (i == A_1 && this.owner.ColorPalette().IsActive)
             {
                 track.SetHighlighted(true);
                 // Blocks use a top index of 1048575 here. The next block is only created below
@@ -321,7 +321,7 @@ internal partial class Allocator : IEnumerable
                     track.SetHighlighted(true);
                 }
             }
-            else if (i == A_0 && !this.owner.ColorPalette().oui)
+            else if (i == A_0 && !this.owner.ColorPalette().IsActive)
             {
                 track.SetHighlighted(true);
                 if (i > 0)

@@ -63,7 +63,7 @@ foreach (CellRange6 range in this.ranges)
 range.Shift(position, -count);
 }
 this.Context().Names().Shift(this.aecb.Count(), position, -count);
-this.aecb.Rows2().Shift(position, -count);
+this.aecb.Rows2().ResizeAll(position, -count);
 if (this.aecb.Subtotals != null)
 {
 this.aecb.Subtotals.ExtendColumns(position, -count);
@@ -166,7 +166,7 @@ if (this.aecb.FilterCount() != 0)
 this.aecb.Filters().ResizeRange(start, -count);
 }
 this.MergeRanges.OffsetRangeBounds(start, -count);
-this.aecb.Rows2().Remove(start, -count);
+this.aecb.Rows2().TrimAll(start, -count);
 if (this.aecb.Subtotals != null)
 {
 this.aecb.Subtotals2().ExtendRows(start, -count);
@@ -359,7 +359,7 @@ if (this.aecb.CurrentSorting() != null)
 {
 this.aecb.Sorting().InsertColumns(position, count, this.aecb, true);
 }
-this.aecb.Rows2().Shift(position, count);
+this.aecb.Rows2().ResizeAll(position, count);
 if (this.aecb.Subtotals != null)
 {
 this.aecb.Subtotals.ExtendColumns(position, count);

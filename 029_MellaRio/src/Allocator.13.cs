@@ -143,7 +143,7 @@ internal partial class Allocator : IEnumerable
 		{
 			owner.Filters().ResizeRange(A_0, A_1);
 		}
-		owner.Rows2().ayfr(A_0, A_1);
+		owner.Rows2().TrimAll(A_0, A_1);
 		owner.Subtotals2().ExtendRows(A_0, A_1);
 		if (owner.IsPrinting())
 		{
@@ -192,7 +192,7 @@ internal partial class Allocator : IEnumerable
 		{
 			range.ClampExtent(A_0, A_1);
 		}
-		owner.Rows2().ayfr(A_0, A_1);
+		owner.Rows2().TrimAll(A_0, A_1);
 		Context().rft().ouq(owner.Count(), A_0, A_1);
 		owner.Subtotals2().ExtendRows(A_0, A_1);
 	}

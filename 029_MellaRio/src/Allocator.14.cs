@@ -287,7 +287,7 @@ internal partial class Allocator : System.Collections.IEnumerable
       // stored cell extent.
       for(i = 0; i < FormulaTable.Count; i++)
       {
-         range = FormulaTable.kdx(i);
+         range = FormulaTable[i];
          right = System.Math.Max(right, range.LastX);
          bot = System.Math.Max(bot, range.LastY);
       }

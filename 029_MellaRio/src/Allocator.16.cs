@@ -348,7 +348,7 @@ internal partial class Allocator
         if (owner.Subtotals != null)
             owner.Subtotals2().ApplyOperation(bounds, count, kind, owner, true);
 
-        owner.Rows2().ApplyRangeChange(bounds, count, kind, owner, true);
+        owner.Rows2().Split(bounds, count, kind, owner, true);
         Context().GetDependencies().ApplyRangeChange(owner, bounds, count, kind);
         MergeRanges.ApplyRangeOperation(bounds, count, kind);
         owner.GetRecordList().RemoveMatchingRanges(bounds, count, kind);

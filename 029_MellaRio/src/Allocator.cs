@@ -139,10 +139,10 @@ internal partial class Allocator : IEnumerable
 
         for (int i = 0; i < FormulaTable.Count - 1; i++)
         {
-            RangeBounds current = FormulaTable.kdx(i);
+            RangeBounds current = FormulaTable[i];
             for (int j = FormulaTable.Count - 1; j > i; j--)
             {
-                RangeBounds other = FormulaTable.kdx(j);
+                RangeBounds other = FormulaTable[j];
                 if (RangeUtilities.IntersectRanges(current, other) == null)
                     continue;
 

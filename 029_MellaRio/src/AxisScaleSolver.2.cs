@@ -333,9 +333,9 @@ internal partial class AxisScaleSolver
             }
 
             Size headerSize = SheetPrinter.MeasureSize(canvas, view.GetRenderOptions(), rect);
-            view.GetRenderOptions().SetMeasuredSize(headerSize);
+            view.GetRenderOptions().SetSize(headerSize);
             int footerHeight = SheetPrinter.MeasureHeight(canvas, view.GetRenderOptions(), rect);
-            view.GetRenderOptions().SetMeasuredSize(footerHeight);
+            view.GetRenderOptions().SetPadding(footerHeight);
             // The header takes width on the left, and the header and footer heights together come
             // off the bottom. For a numeric category axis, the render options sit just below the
             // plot, with one more ControlGap reserved.

@@ -241,7 +241,7 @@ internal partial class AxisScaleSolver
         // One legend entry per series, in sorted order, and each entry's index matches its
         // position in that order.
         ArrayList series = view.GetDataSeries().SortedCopy();
-        ElementCollection2 entries = view.GetRenderOptions().Entries();
+        ElementCollection2 entries = view.GetRenderOptions().Children();
         for (int index = 0; index < series.Count; index++)
         {
             ChartSeriesGroup group = (ChartSeriesGroup)series[index];

@@ -192,7 +192,7 @@ internal partial struct BarChartLayout
                 bool isEmpty = height == 0f;
 
                 ChartSeries4 errorBars = series.FillFormat();
-                if (errorBars != null && errorBars.Direction() != ChartKind.Horizontal)
+                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal)
                 {
                     PointF errorOrigin = new PointF(left + barWidth / 2f, baseline);
                     double plusValue = 0d;

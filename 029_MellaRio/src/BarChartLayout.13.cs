@@ -183,7 +183,7 @@ internal partial struct BarChartLayout
                     {
                         case StepKind2.Custom:
                             plus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0d;
-                            minus = errorBars.MinusValues().Count > index ? errorBars.ConvertToDouble(errorBars.MinusValues()[index]) : 0d;
+                            minus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.FixedValue:
                             plus = errorBars.Weight();

@@ -144,7 +144,7 @@ internal partial struct BarChartLayout
                 float height = (float)(value - origin) / (float)(maximum - minimum) * plotRect.Height;
 
                 ChartSeries4 errorBars = series.FillFormat();
-                if (errorBars != null && current.Equals(series) && errorBars.DisplayKind() != ChartKind.None)
+                if (errorBars != null && current.Equals(series) && errorBars.Kind() != ChartKind.None)
                 {
                     PointF anchor = new PointF(x, baseY);
                     double plus = 0d;
@@ -153,7 +153,7 @@ internal partial struct BarChartLayout
                     {
                         case StepKind2.Custom:
                             plus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0d;
-                            minus = errorBars.MinusItems().Count > index ? errorBars.ConvertToDouble(errorBars.MinusItems()[index]) : 0d;
+                            minus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plus = errorBars.Weight();

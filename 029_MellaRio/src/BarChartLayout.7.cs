@@ -179,9 +179,9 @@ internal partial struct BarChartLayout
 						{
 							plus = 0d;
 						}
-						if (errorBars.MinusItems().Count > index)
+						if (errorBars.Values().Count > index)
 						{
-							minus = errorBars.ConvertToDouble(errorBars.MinusItems()[index]);
+							minus = errorBars.ConvertToDouble(errorBars.Values()[index]);
 						}
 						else
 						{

@@ -125,7 +125,7 @@ internal class CacheWriter
 		{
 			array[1] |= 1;
 		}
-		if (worksheet.ColorPalette().oui)
+		if (worksheet.ColorPalette().IsActive)
 		{
 			array[0] |= 64;
 		}
@@ -133,7 +133,7 @@ internal class CacheWriter
 		{
 			array[0] &= 191;
 		}
-		if (worksheet.ColorPalette().ouj)
+		if (worksheet.ColorPalette().IsVisible)
 		{
 			array[0] |= 128;
 		}

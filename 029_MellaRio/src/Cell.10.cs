@@ -331,13 +331,13 @@ internal partial class Cell
 	{
 		get
 		{
-			return context.Notifier().IsProtected(rowIndex, (int)columnIndex);
+			return context.Notifier().ContainsCell(rowIndex, (int)columnIndex);
 		}
 	}
 
 	internal CellRange6 GetCellStyle()
 	{
-		return context.Notifier().GetCellStyle(context, rowIndex, (int)columnIndex);
+		return context.Notifier().GetIntersection(context, rowIndex, (int)columnIndex);
 	}
 
 	internal CellEntry2 Cell2

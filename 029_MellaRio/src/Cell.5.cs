@@ -169,7 +169,7 @@ internal partial class Cell
 								format = new CellFormat7( format.Workbook() );
 								shared = false;
 							}
-							if ( !left.Worksheet().GetAllocator().FormatTable().GetColumn( left.Column() ).IsDefault()
+							if ( left.Worksheet().GetAllocator().FormatTable().IsEntryEnabled( left.Column() )
 								|| ( format.Annotation() != null
 									&& ( format.Annotation2().GetBorder( BorderEdge.Right ).LineStyle() != 0
 										|| format.Annotation2().GetBorder( BorderEdge.Left ).LineStyle() != 0
@@ -236,7 +236,7 @@ internal partial class Cell
 						format = new CellFormat7( format.Workbook() );
 						shared = false;
 					}
-					if ( !right.Worksheet().GetAllocator().FormatTable().GetColumn( right.Column() ).IsDefault()
+					if ( right.Worksheet().GetAllocator().FormatTable().IsEntryEnabled( right.Column() )
 						|| ( format.Annotation() != null
 							&& ( format.Annotation2().GetBorder( BorderEdge.Right ).LineStyle() != 0
 								|| format.Annotation2().GetBorder( BorderEdge.Left ).LineStyle() != 0

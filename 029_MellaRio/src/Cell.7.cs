@@ -175,9 +175,9 @@ internal partial class Cell
         {
             return state == track.Velocity();
         }
-        int formatIndex = this.context.FormatTable().aoiw(this.columnIndex);
+        int formatIndex = this.context.FormatTable().BinarySearchIndex(this.columnIndex);
         if (formatIndex == -1) return state == 15;
-        AttributeValue attribute = this.context.FormatTable().aoir(formatIndex);
+        AttributeValue attribute = this.context.FormatTable().ReadEntry(formatIndex);
         if (!attribute.IsHandleValid()) return state == 15;
         return attribute.GetHandle() == state;
     }

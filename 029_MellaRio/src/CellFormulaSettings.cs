@@ -198,7 +198,7 @@ internal class CellFormulaSettings : ElementRecord
 		{
 			if (_inputMessager == null)
 			{
-				_inputMessager = new ChartItem(_workbook.CurrentRecord().Range.Index, this, ChartElementType.Auto);
+				_inputMessager = new ChartItem(_workbook.CurrentRecord().Owner().GetOwner(), this, ChartElementType.Auto);
 			}
 			return _inputMessager;
 		}
@@ -223,7 +223,7 @@ internal class CellFormulaSettings : ElementRecord
 		_requiredPart = rec._requiredPart;
 		if (rec._inputMessager != null)
 		{
-			_inputMessager = new ChartItem(_workbook.CurrentRecord().Range.Index, this, ChartElementType.Auto);
+			_inputMessager = new ChartItem(_workbook.CurrentRecord().Owner().GetOwner(), this, ChartElementType.Auto);
 			_inputMessager.CopyFrom(rec._inputMessager);
 		}
 	}

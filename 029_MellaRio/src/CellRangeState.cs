@@ -127,7 +127,7 @@ internal class CellRangeState
 		{
 			for (int i = 0; i < merged.Count; i++)
 			{
-				RangeBounds bounds = merged.GetAt(i);
+				RangeBounds bounds = merged[i];
 				if (row < bounds.FirstX || row > bounds.LastX || column < bounds.FirstY || column > bounds.LastY)
 				{
 					continue;
@@ -542,7 +542,7 @@ internal class CellRangeState
 			{
 				for (int i = 0; i < merged.Count; i++)
 				{
-					RangeBounds bounds = merged.GetAt(i);
+					RangeBounds bounds = merged[i];
 					if (row < bounds.FirstX || row > bounds.LastX || column < bounds.FirstY || column > bounds.LastY)
 					{
 						continue;

@@ -213,9 +213,9 @@ internal struct ChartLabelLayout
 		{
 			AxisScaleSolver.BuildRows(view);
 			Size labelSize = SheetPrinter.MeasureLabelSize(canvas, view.GetRenderOptions(), bounds);
-			view.GetRenderOptions().SetLabelSize(labelSize);
+			view.GetRenderOptions().SetSize(labelSize);
 			int rowsHeight = SheetPrinter.MeasureHeight(canvas, view.GetRenderOptions(), bounds);
-			view.GetRenderOptions().SetExtraHeight(rowsHeight);
+			view.GetRenderOptions().SetPadding(rowsHeight);
 			// Table height is the header label height plus the measured row height. The later pass
 			// only adds any growth beyond GetBaseHeight.
 			int tableHeight = labelSize.Height + rowsHeight;
@@ -421,10 +421,10 @@ internal struct ChartLabelLayout
 		if (!DrawingUtils.IsDegenerate(bounds) && view.IsPrinting())
 		{
 			int tableHeight = SheetPrinter.MeasureHeight(canvas, view.GetRenderOptions(), bounds);
-			if (tableHeight > view.GetRenderOptions().GetBaseHeight())
+			if (tableHeight > view.GetRenderOptions().Padding())
 			{
-				view.GetRenderOptions().SetExtraHeight(tableHeight);
-				int extraHeight = tableHeight - view.GetRenderOptions().GetBaseHeight();
+				int extraHeight = tableHeight - view.GetRenderOptions().Padding();
+				view.GetRenderOptions().SetPadding(tableHeight);
 				view.GetRenderOptions().bounds.Height += extraHeight;
 				GetRotatedCorners(view);
 				if (view.GetLegendWidth() <= 0 || isBar)

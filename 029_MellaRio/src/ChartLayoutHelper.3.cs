@@ -170,9 +170,9 @@ internal partial struct ChartLayoutHelper
                             {
                                 plus = 0d;
                             }
-                            if (errorBars.MinusItems().Count > index)
+                            if (errorBars.Values().Count > index)
                             {
-                                minus = errorBars.ConvertToDouble(errorBars.MinusItems()[index]);
+                                minus = errorBars.ConvertToDouble(errorBars.Values()[index]);
                             }
                             else
                             {

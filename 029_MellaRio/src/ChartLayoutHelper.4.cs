@@ -176,7 +176,7 @@ internal partial struct ChartLayoutHelper
                         case StepKind2.Custom:
                             // Custom error values past the end of either list count as zero.
                             plusValue = errorBars.Items().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Items()[pointIndex]) : 0d;
-                            minusValue = errorBars.MinusItems().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.MinusItems()[pointIndex]) : 0d;
+                            minusValue = errorBars.Values().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Values()[pointIndex]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plusValue = errorBars.Weight();

@@ -57,7 +57,7 @@ internal class ContinueRecord : PacketBase
 				}
 				else if (index % rowsPerChunk == 0)
 				{
-					RecordWriter3 chunk = new RecordWriter3();
+					PacketChunk chunk = new PacketChunk();
 					int left = rows.Count - index;
 					int count = (left > rowsPerChunk) ? rowsPerChunk : left;
 					buffer = new byte[count * rowSize];
@@ -89,7 +89,7 @@ internal class ContinueRecord : PacketBase
 					Array.Copy(BitConverter.GetBytes((ushort)row[position]), 0, current, offset, 2);
 					offset += 2;
 				}
-				RecordWriter3 chunk = new RecordWriter3();
+				PacketChunk chunk = new PacketChunk();
 				int carried = rowSize - remainder;
 				written = -1;
 				// The next chunk's room is counted after the carried values, so its row count and
@@ -146,9 +146,9 @@ internal class ContinueRecord : PacketBase
 		{
 			return;
 		}
-		foreach (RecordWriter3 item in chunks)
+		foreach (PacketChunk item in chunks)
 		{
-			item.Accept(writer);
+			item.WriteTo(writer);
 		}
 	}
 }

@@ -496,12 +496,12 @@ internal partial class FormulaWriter
 	{
 		if (this.SortIndex != -1)
 		{
-			A_0.SetSortIndex(this.SortIndex);
+			A_0.SetRotation(this.SortIndex);
 		}
 		if (this.CurrentFormatting != null)
 		{
 			this.ApplyScaledValue(A_1, false);
-			A_0.ApplyFormatting(EnumTextConverter2.AddNewEntry(this.CurrentFormatting, A_2));
+			A_0.SetSelectedIndex(EnumTextConverter2.AddNewEntry(this.CurrentFormatting, A_2));
 		}
 		A_0.SetLockMode(this.Fallback);
 	}

@@ -140,7 +140,7 @@ internal class AttributeValue
         // table.
         if (!A_0 && Amount == 0.0)
         {
-            Amount = worksheet.Context().FormatTable().aoip();
+            Amount = worksheet.Context().FormatTable().Scale;
         }
     }
 
@@ -420,6 +420,6 @@ internal class AttributeValue
         }
         // A column needs writing if anything differs from the defaults, including a width other
         // than the default.
-        return this.Amount != this.worksheet.Context().FormatTable().aoip();
+        return this.Amount != this.worksheet.Context().FormatTable().Scale;
     }
 }

@@ -25,7 +25,7 @@ internal class ItemListPacket : PacketBase
         int num = 0;
         for (int i = 0; i < collection.Count; i++)
         {
-            SharedFormula formula = collection.GetItem(i);
+            SharedFormula formula = collection[i];
             if (formula.IsClean)
             {
                 continue;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct LayoutHelper
+internal partial struct LayoutHelper
 {
 #if MELLARIO_SHEETPREVIEW_ENGINE
     // Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):

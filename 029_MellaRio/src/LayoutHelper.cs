@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct LayoutHelper
+internal partial struct LayoutHelper
 {
 	/// <summary>
 	/// Sizes the header band from the preview's zoom, gap, spacing and two angles. It sets Width,
@@ -19,7 +19,7 @@ internal struct LayoutHelper
 		double zoomY = preview.ZoomHeight() / 100d;
 		double gap = preview.GapVertical() / 100d;
 		int seriesCount = 0;
-		int rowCount = preview.PageListHost().ncf();
+		int rowCount = preview.PageListHost().MaxSegmentCount();
 		int pageCount = preview.PageListHost().Count;
 		// Single-row kinds count as one page whatever the page list holds.
 		bool singleRow = IsSingleRowKind(preview.ViewModeValue());
@@ -27,9 +27,9 @@ internal struct LayoutHelper
 		{
 			pageCount = 1;
 		}
-		if (preview.HorizontalBar().__n4e07408562bedb8b60ce05c1() != (Orientation2)2)
+		if (preview.HorizontalBar().Orientation() != (Orientation2)2)
 		{
-			if (!IsGroupedKind(preview.ViewModeValue()) || preview.HorizontalBar().__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+			if (!IsGroupedKind(preview.ViewModeValue()) || preview.HorizontalBar().IsBetweenCategories() || preview.IsPrinting())
 			{
 				seriesCount = rowCount;
 			}
@@ -47,13 +47,13 @@ internal struct LayoutHelper
 		else
 		{
 			LogarithmicAxis bar = preview.HorizontalBar();
-			if (!IsGroupedKind(preview.ViewModeValue()) || bar.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+			if (!IsGroupedKind(preview.ViewModeValue()) || bar.IsBetweenCategories() || preview.IsPrinting())
 			{
-				seriesCount = LabelRenderer.srg(preview.HorizontalBar().Kind(), (int)preview.HorizontalBar().LeftMargin(), (int)preview.HorizontalBar().BottomMargin(), preview.IsDirty()) + 1;
+				seriesCount = LabelRenderer.GetUnitDifference(preview.HorizontalBar().Kind(), (int)preview.HorizontalBar().LeftMargin(), (int)preview.HorizontalBar().BottomMargin(), preview.IsDirty()) + 1;
 			}
 			else
 			{
-				seriesCount = LabelRenderer.srg(preview.HorizontalBar().Kind(), (int)preview.HorizontalBar().LeftMargin(), (int)preview.HorizontalBar().BottomMargin(), preview.IsDirty());
+				seriesCount = LabelRenderer.GetUnitDifference(preview.HorizontalBar().Kind(), (int)preview.HorizontalBar().LeftMargin(), (int)preview.HorizontalBar().BottomMargin(), preview.IsDirty());
 				// The count is raised to 1 so that scale stays nonzero, because the width formulas
 				// below divide by it.
 				if (seriesCount == 0)
@@ -86,7 +86,7 @@ internal struct LayoutHelper
 		// ShadowSize / 45 selects the case. Octant 8 is reached only for values from 360 to 404,
 		// and it is drawn like octant 0.
 		int octant = preview.ShadowSize() / 45;
-		if (!preview.ShowGuides())
+		if (!preview.ShowGuides)
 		{
 			double spacing = preview.PageSpacing() / 100d;
 			if (preview.PageListHost().Count == 1)
@@ -301,7 +301,7 @@ internal struct LayoutHelper
 		{
 			return;
 		}
-		if (preview.OverlayHost().gbe())
+		if (preview.OverlayHost().IsBoundsEmpty())
 		{
 			return;
 		}
@@ -439,7 +439,7 @@ internal struct LayoutHelper
 			if (preview.BorderSize() > 0)
 			{
 				GraphicsPath topPath = CreateFace(corners, 0, 1, 2, 3);
-				preview.aioo().ayks().__n5feceb66ffc86f38d952786c(topPath, opacity);
+				preview.BrushHolder.OuterPen().FillArea(topPath, opacity);
 			}
 			// Every octant follows the same order: stroke both faces, draw three sets of ticks,
 			// draw the outline, then pass the face paths again. Changing the order changes what is
@@ -450,9 +450,9 @@ internal struct LayoutHelper
 			case 1:
 			case 8:
 				frontPath = CreateFace(corners, 0, 3, 7, 4);
-				preview.FooterBandHost().Stroke().__n5feceb66ffc86f38d952786c(frontPath, opacity);
+				preview.FooterBandHost().Stroke().FillArea(frontPath, opacity);
 				sidePath = CreateFace(corners, 2, 3, 7, 6);
-				preview.BodyBandHost().Stroke().__n5feceb66ffc86f38d952786c(sidePath);
+				preview.BodyBandHost.Stroke().FillArea(sidePath);
 				// FitToPage reverses each pair of points, so the ticks count from the opposite end
 				// of the edge.
 				if (preview.RulerTopHost().FitToPage())
@@ -483,15 +483,15 @@ internal struct LayoutHelper
 				}
 				DrawTickMarks(canvas, preview.CornerBarHost(), sides);
 				DrawOutline(canvas, preview, corners, vertical);
-				preview.BodyBandHost().Fill().aelk(sidePath);
-				preview.FooterBandHost().Fill().aelk(frontPath);
+				preview.BodyBandHost.Fill().DrawPath(sidePath);
+				preview.FooterBandHost().Fill().DrawPath(frontPath);
 				break;
 			case 2:
 			case 3:
 				frontPath = CreateFace(corners, 0, 3, 7, 4);
-				preview.FooterBandHost().Stroke().__n5feceb66ffc86f38d952786c(frontPath, opacity);
+				preview.FooterBandHost().Stroke().FillArea(frontPath, opacity);
 				sidePath = CreateFace(corners, 0, 1, 5, 4);
-				preview.BodyBandHost().Stroke().__n5feceb66ffc86f38d952786c(sidePath);
+				preview.BodyBandHost.Stroke().FillArea(sidePath);
 				if (preview.RulerTopHost().FitToPage())
 				{
 					SelectSides(sides, corners, 5, 1, 4, 0, 7, 3);
@@ -520,15 +520,15 @@ internal struct LayoutHelper
 				}
 				DrawTickMarks(canvas, preview.CornerBarHost(), sides);
 				DrawOutline(canvas, preview, corners, vertical);
-				preview.BodyBandHost().Fill().aelk(sidePath);
-				preview.FooterBandHost().Fill().aelk(frontPath);
+				preview.BodyBandHost.Fill().DrawPath(sidePath);
+				preview.FooterBandHost().Fill().DrawPath(frontPath);
 				break;
 			case 4:
 			case 5:
 				sidePath = CreateFace(corners, 0, 1, 5, 4);
-				preview.BodyBandHost().Stroke().__n5feceb66ffc86f38d952786c(sidePath);
+				preview.BodyBandHost.Stroke().FillArea(sidePath);
 				frontPath = CreateFace(corners, 1, 2, 6, 5);
-				preview.FooterBandHost().Stroke().__n5feceb66ffc86f38d952786c(frontPath, opacity);
+				preview.FooterBandHost().Stroke().FillArea(frontPath, opacity);
 				if (preview.RulerTopHost().FitToPage())
 				{
 					SelectSides(sides, corners, 4, 0, 5, 1, 6, 2);
@@ -557,15 +557,15 @@ internal struct LayoutHelper
 				}
 				DrawTickMarks(canvas, preview.CornerBarHost(), sides);
 				DrawOutline(canvas, preview, corners, vertical);
-				preview.BodyBandHost().Fill().aelk(sidePath);
-				preview.FooterBandHost().Fill().aelk(frontPath);
+				preview.BodyBandHost.Fill().DrawPath(sidePath);
+				preview.FooterBandHost().Fill().DrawPath(frontPath);
 				break;
 			case 6:
 			case 7:
 				frontPath = CreateFace(corners, 1, 2, 6, 5);
-				preview.FooterBandHost().Stroke().__n5feceb66ffc86f38d952786c(frontPath, opacity);
+				preview.FooterBandHost().Stroke().FillArea(frontPath, opacity);
 				sidePath = CreateFace(corners, 2, 3, 7, 6);
-				preview.BodyBandHost().Stroke().__n5feceb66ffc86f38d952786c(sidePath);
+				preview.BodyBandHost.Stroke().FillArea(sidePath);
 				if (preview.RulerTopHost().FitToPage())
 				{
 					SelectSides(sides, corners, 7, 3, 6, 2, 5, 1);
@@ -594,8 +594,8 @@ internal struct LayoutHelper
 				}
 				DrawTickMarks(canvas, preview.CornerBarHost(), sides);
 				DrawOutline(canvas, preview, corners, vertical);
-				preview.BodyBandHost().Fill().aelk(sidePath);
-				preview.FooterBandHost().Fill().aelk(frontPath);
+				preview.BodyBandHost.Fill().DrawPath(sidePath);
+				preview.FooterBandHost().Fill().DrawPath(frontPath);
 				break;
 			}
 		}
@@ -604,12 +604,12 @@ internal struct LayoutHelper
 			if (preview.BorderSize() >= 0)
 			{
 				GraphicsPath topPath = CreateFace(corners, 0, 3, 7, 4);
-				preview.aioo().ayks().__n5feceb66ffc86f38d952786c(topPath, opacity);
+				preview.BrushHolder.OuterPen().FillArea(topPath, opacity);
 			}
 			GraphicsPath frontFace = CreateFace(corners, 0, 1, 2, 3);
-			preview.FooterBandHost().Stroke().__n5feceb66ffc86f38d952786c(frontFace, opacity);
+			preview.FooterBandHost().Stroke().FillArea(frontFace, opacity);
 			GraphicsPath sideFace = CreateFace(corners, 2, 3, 7, 6);
-			preview.BodyBandHost().Stroke().__n5feceb66ffc86f38d952786c(sideFace);
+			preview.BodyBandHost.Stroke().FillArea(sideFace);
 			if (preview.RulerTopHost().FitToPage())
 			{
 				SelectSides(sides, corners, 1, 0, 2, 3, 6, 7);
@@ -629,8 +629,8 @@ internal struct LayoutHelper
 			}
 			DrawTickMarks(canvas, preview.HorizontalBar(), sides);
 			DrawOutline(canvas, preview, corners, vertical);
-			preview.BodyBandHost().Fill().aelk(sideFace);
-			preview.FooterBandHost().Fill().aelk(frontFace);
+			preview.BodyBandHost.Fill().DrawPath(sideFace);
+			preview.FooterBandHost().Fill().DrawPath(frontFace);
 		}
 		// A zero offset means no marker line is drawn.
 		int offset = ComputeAxisOffset(preview.RulerTopHost(), vertical);
@@ -643,11 +643,11 @@ internal struct LayoutHelper
 		{
 			// Horizontal layout: the marker follows edge 2 to 3, raised by offset. Vertical
 			// layout: it is an upright line offset to the right of corner 2 and Inset tall.
-			preview.HorizontalBar().MajorAxis().aelk(rotated[2].X, rotated[2].Y - offset, rotated[3].X, rotated[3].Y - offset);
+			preview.HorizontalBar().MajorAxis().DrawLine(rotated[2].X, rotated[2].Y - offset, rotated[3].X, rotated[3].Y - offset);
 		}
 		else
 		{
-			preview.HorizontalBar().MajorAxis().aelk(rotated[2].X + offset, rotated[2].Y, rotated[2].X + offset, rotated[2].Y - preview.HeaderBandHost().Inset());
+			preview.HorizontalBar().MajorAxis().DrawLine(rotated[2].X + offset, rotated[2].Y, rotated[2].X + offset, rotated[2].Y - preview.HeaderBandHost().Inset());
 		}
 	}
 
@@ -686,9 +686,9 @@ internal struct LayoutHelper
 	private static int ComputeAxisOffset(LogarithmicAxis axis, bool vertical)
 	{
 		PagePreview owner = axis.Owner2();
-		double value = axis.IsAutoScaled() ? axis.apae(axis.LegendInterface()) : axis.LegendInterface();
-		double max = axis.IsAutoScaled() ? axis.apae(axis.LeftMargin()) : axis.LeftMargin();
-		double min = axis.IsAutoScaled() ? axis.apae(axis.BottomMargin()) : axis.BottomMargin();
+		double value = axis.IsAutoScaled() ? axis.ToLog(axis.Minimum()) : axis.Minimum();
+		double max = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+		double min = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
 		if (axis.FitToPage())
 		{
 			value = max - value;
@@ -729,7 +729,7 @@ internal struct LayoutHelper
 			outline.AddLine(corners[7], corners[4]);
 			outline.AddLine(corners[4], corners[0]);
 		}
-		preview.aioo().aykr().aelk(outline);
+		preview.BrushHolder.InnerBrush().DrawPath(outline);
 	}
 
 	/// <summary>
@@ -738,7 +738,7 @@ internal struct LayoutHelper
 	/// </summary>
 	private static bool UsesCategoryScale(LogarithmicAxis axis)
 	{
-		return (int)axis.Mode2() == 0 && axis.__n4e07408562bedb8b60ce05c1() == (Orientation2)2;
+		return (int)axis.Mode2() == 0 && axis.Orientation() == (Orientation2)2;
 	}
 
 	/// <summary>
@@ -750,15 +750,15 @@ internal struct LayoutHelper
 	{
 		PagePreview owner = axis.Owner2();
 		ValueRange kind = axis.Kind();
-		double max = axis.IsAutoScaled() ? axis.apae(axis.LeftMargin()) : axis.LeftMargin();
-		double min = axis.IsAutoScaled() ? axis.apae(axis.BottomMargin()) : axis.BottomMargin();
-		double majorStep = axis.IsAutoScaled() ? axis.apae(axis.TopMargin()) : axis.TopMargin();
-		double minorStep = axis.IsAutoScaled() ? axis.apae(axis.RightMargin()) : axis.RightMargin();
+		double max = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+		double min = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
+		double majorStep = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
+		double minorStep = axis.IsAutoScaled() ? axis.ToLog(axis.RightMargin()) : axis.RightMargin();
 		// On the category scale, count is a number of categories plus one, not the value span.
 		double count;
 		if (UsesCategoryScale(axis))
 		{
-			count = LabelRenderer.srg(kind, (int)max, (int)min, owner.IsDirty()) + 1;
+			count = LabelRenderer.GetUnitDifference(kind, (int)max, (int)min, owner.IsDirty()) + 1;
 		}
 		else
 		{
@@ -767,13 +767,13 @@ internal struct LayoutHelper
 		double stepX = (points[1].X - points[0].X) / count;
 		double stepY = (points[1].Y - points[0].Y) / count;
 		// On the numeric scale the loop ends only when the step is positive. On the category scale
-		// it relies on sre moving position forward.
-		if (axis.MinorAxis().aell() && majorStep > 0d)
+		// it relies on AddInterval moving position forward.
+		if (axis.MinorAxis().HasVisibleLine() && majorStep > 0d)
 		{
 			double position;
 			if (UsesCategoryScale(axis))
 			{
-				position = LabelRenderer.sre(axis.Kind(), axis.PaperSize(), (int)majorStep, (int)min, owner.IsDirty());
+				position = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSize(), (int)majorStep, (int)min, owner.IsDirty());
 			}
 			else
 			{
@@ -787,7 +787,7 @@ internal struct LayoutHelper
 				double offset;
 				if (UsesCategoryScale(axis))
 				{
-					offset = LabelRenderer.srg(kind, (int)position, (int)min, owner.IsDirty());
+					offset = LabelRenderer.GetUnitDifference(kind, (int)position, (int)min, owner.IsDirty());
 				}
 				else
 				{
@@ -799,11 +799,11 @@ internal struct LayoutHelper
 				second.Y = points[2].Y + (float)(stepY * offset);
 				third.X = points[4].X + (float)(stepX * offset);
 				third.Y = points[4].Y + (float)(stepY * offset);
-				axis.MinorAxis().aelk(first, second);
-				axis.MinorAxis().aelk(second, third);
+				axis.MinorAxis().DrawLine(first, second);
+				axis.MinorAxis().DrawLine(second, third);
 				if (UsesCategoryScale(axis))
 				{
-					position = LabelRenderer.sre(axis.Kind(), axis.PaperSize(), (int)majorStep, (int)position, owner.IsDirty());
+					position = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSize(), (int)majorStep, (int)position, owner.IsDirty());
 				}
 				else
 				{
@@ -811,12 +811,12 @@ internal struct LayoutHelper
 				}
 			}
 		}
-		if (axis.LabelAxis().aell() && minorStep > 0d)
+		if (axis.LabelAxis().HasVisibleLine() && minorStep > 0d)
 		{
 			double position;
 			if (UsesCategoryScale(axis))
 			{
-				position = LabelRenderer.sre(axis.Kind(), axis.PaperSource(), (int)minorStep, (int)min, owner.IsDirty());
+				position = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSource(), (int)minorStep, (int)min, owner.IsDirty());
 			}
 			else
 			{
@@ -832,7 +832,7 @@ internal struct LayoutHelper
 				double offset;
 				if (UsesCategoryScale(axis))
 				{
-					offset = LabelRenderer.srg(kind, (int)position, (int)min, owner.IsDirty());
+					offset = LabelRenderer.GetUnitDifference(kind, (int)position, (int)min, owner.IsDirty());
 				}
 				else
 				{
@@ -844,11 +844,11 @@ internal struct LayoutHelper
 				second.Y = points[2].Y + (float)(stepY * offset);
 				third.X = points[4].X + (float)(stepX * offset);
 				third.Y = points[4].Y + (float)(stepY * offset);
-				axis.LabelAxis().aelk(first, second);
-				axis.LabelAxis().aelk(second, third);
+				axis.LabelAxis().DrawLine(first, second);
+				axis.LabelAxis().DrawLine(second, third);
 				if (UsesCategoryScale(axis))
 				{
-					position = LabelRenderer.sre(axis.Kind(), axis.PaperSource(), (int)minorStep, (int)position, axis.Owner2().IsDirty());
+					position = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSource(), (int)minorStep, (int)position, axis.Owner2().IsDirty());
 				}
 				else
 				{

@@ -580,8 +580,8 @@ internal class LineLayout
 		{
 			for (int i = firstColumn; i < column; i++)
 			{
-				int index = allocator.FormatTable().FindIndex(i);
-				if (index != -1 && allocator.FormatTable().GetAttribute(index).IsEnabled)
+				int index = allocator.FormatTable().BinarySearchIndex(i);
+				if (index != -1 && allocator.FormatTable().ReadEntry(index).IsEnabled())
 				{
 					firstColumn--;
 				}

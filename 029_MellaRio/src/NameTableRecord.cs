@@ -138,7 +138,7 @@ internal class NameTableRecord : PacketBase
 						offset += 3;
 					}
 				}
-				RecordWriter3 continueRecord = new RecordWriter3();
+				PacketChunk continueRecord = new PacketChunk();
 				continueRecord.SetPayload(chunk);
 				this.continueRecords.Add(continueRecord);
 				chunkSize = 0;
@@ -169,7 +169,7 @@ internal class NameTableRecord : PacketBase
 				offset += 3;
 			}
 		}
-		RecordWriter3 lastRecord = new RecordWriter3();
+		PacketChunk lastRecord = new PacketChunk();
 		lastRecord.SetPayload(lastChunk);
 		this.continueRecords.Add(lastRecord);
 	}
@@ -243,7 +243,7 @@ internal class NameTableRecord : PacketBase
 		}
 		for (int i = 0; i < this.continueRecords.Count; i++)
 		{
-			RecordWriter3 continueRecord = (RecordWriter3)this.continueRecords[i];
+			PacketChunk continueRecord = (PacketChunk)this.continueRecords[i];
 			continueRecord.WriteTo(writer);
 		}
 	}

@@ -65,7 +65,7 @@ internal class PageTableBuilder : PacketBase
 		record.Size((short)length);
 		totalSize -= length;
 		length = 0;
-		RecordWriter3 next = new RecordWriter3();
+		PacketChunk next = new PacketChunk();
 		byte[] buffer = ((totalSize < 8224) ? new byte[totalSize] : new byte[8224]);
 		next.SetPayload(buffer);
 		continuations.Add(next);
@@ -341,7 +341,7 @@ internal class PageTableBuilder : PacketBase
 		}
 		for (int i = 0; i < continuations.Count; i++)
 		{
-			RecordWriter3 record = (RecordWriter3)continuations[i];
+			PacketChunk record = (PacketChunk)continuations[i];
 			record.WriteTo(writer);
 		}
 	}

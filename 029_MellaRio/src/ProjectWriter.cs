@@ -488,7 +488,7 @@ internal class ProjectWriter
         startRecord.WriteTo(buffer);
         for (int intervalId = 0; intervalId < ranges.Count; intervalId++)
         {
-            RangeBounds node = ranges.kdx(intervalId);
+            RangeBounds node = ranges[intervalId];
             IntQuadPayload payload = new IntQuadPayload(node);
             payload.WriteTo(buffer);
         }

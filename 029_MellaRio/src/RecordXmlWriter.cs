@@ -43,7 +43,7 @@ internal class RecordXmlWriter
             CellEntry entry = (CellEntry)this.item.target;
             if (entry.ValueKind() == (FunctionId)60)
             {
-                line = entry.CurrentRecord().aiem();
+                line = entry.CurrentRecord().GetLegend();
             }
         }
         this.item.Refresh();

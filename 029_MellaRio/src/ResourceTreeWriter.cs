@@ -308,7 +308,7 @@ internal class ResourceTreeWriter {
         RecordBuilder builder;
         PacketSectionBuilder section;
         int textLength, span;
-        RecordWriter3 textWriter;
+        PacketChunk textWriter;
         builder = new RecordBuilder();
         builder.BuildTextHeader();
         builder.Flush(writer);
@@ -323,11 +323,11 @@ internal class ResourceTreeWriter {
         entries = section.BuildEntries(item, text, span, (ushort) textLength);
         section.Flush(writer);
         if (textLength != 0) {
-            textWriter = new RecordWriter3();
+            textWriter = new PacketChunk();
             textWriter.WriteUnicodeString(text.Text(), writer);
-            textWriter.Flush(writer);
+            textWriter.WriteTo(writer);
             textWriter.WriteEntries(entries);
-            textWriter.Flush(writer);
+            textWriter.WriteTo(writer);
         }
     }
 }

@@ -1747,7 +1747,7 @@ CollectEntries(System.Collections.ArrayList output)
         if (format.GlowOrNull() != null && format.Glow().GetSelected() != null)
         {
             AddToRowOrder(format.Glow().BuildRecords(), output);
-            format.Glow().SetIndex(format.Glow().BuildRecords().Index);
+            format.Glow().SetSelectedIndex(format.Glow().BuildRecords().Index());
         }
         if (format.DataLabelsRaw() != null && format.DataLabelsRaw().ResolveDisplay() != null)
         {
@@ -1785,8 +1785,8 @@ CollectEntries(System.Collections.ArrayList output)
             if (format == null)
                 continue;
             CellEditor editor = format.GlowOrNull();
-            if (editor != null && editor.GetSource() != null && !editor.IsResolved())
-                editor.SetSource(workbook.ResolveSource(editor.GetSource()));
+            if (editor != null && editor.FormatString() != null && !editor.FormatIsAuto())
+                editor.SetFormatString(workbook.ResolveSource(editor.FormatString()));
         }
         foreach (CellEntry entry in records)
         {

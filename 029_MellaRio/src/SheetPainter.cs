@@ -144,7 +144,7 @@ internal class SheetPainter
 		{
 			for (int index = 0; index < sheet.FormatTable().Count; index++)
 			{
-				AttributeValue columnInfo = sheet.FormatTable().aoir(index);
+				AttributeValue columnInfo = sheet.FormatTable().ReadEntry(index);
 				if (columnInfo.GetCode() >= firstColumn && columnInfo.GetCode() <= lastColumn && flags.Underline() && columnInfo.IsEnabled())
 				{
 					skippedColumns[columnInfo.GetCode()] = true;
@@ -237,7 +237,7 @@ internal class SheetPainter
 						int styleIndex = row.Velocity();
 						if (styleIndex < 0 || styleIndex == 15)
 						{
-							AttributeValue nextColumn = sheet.FormatTable().aois(cell.Column() + 1);
+							AttributeValue nextColumn = sheet.FormatTable().FindEntry(cell.Column() + 1);
 							if (nextColumn != null)
 							{
 								styleIndex = nextColumn.GetHandle();
@@ -289,7 +289,7 @@ internal class SheetPainter
 				continue;
 			}
 			sheet.SetColumnWidthClamped((int)widthEnumerator.Key, width);
-			sheet.FormatTable().aoiu((int)widthEnumerator.Key).SetHidden(true);
+			sheet.FormatTable().GetOrAddEntry((int)widthEnumerator.Key).SetHidden(true);
 		}
 	}
 
@@ -376,7 +376,7 @@ internal class SheetPainter
 	{
 		for (int i = 0; i < sheet.Notifier().Count; i++)
 		{
-			RangeBounds bounds = sheet.Notifier().kdx(i);
+			RangeBounds bounds = sheet.Notifier()[i];
 			if (bounds.FirstX > row || bounds.LastX < row || bounds.FirstY > column || bounds.LastY < column)
 			{
 				continue;

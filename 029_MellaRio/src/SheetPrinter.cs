@@ -23,9 +23,9 @@ internal struct SheetPrinter
 		}
 		spr.GetChartType();
 		bool flag = spr.GetXAxis().FitToPage();
-		int x = A_1.Bounds.X;
-		int y = A_1.Bounds.Y;
-		int width = A_1.Bounds.Width;
+		int x = A_1.bounds.X;
+		int y = A_1.bounds.Y;
+		int width = A_1.bounds.Width;
 		Size size = A_1.Size();
 		int height = size.Height + A_1.Padding();
 		SheetLayout2.MeasureContent(A_0, A_1.Owner().GetChartBorder());
@@ -37,7 +37,7 @@ internal struct SheetPrinter
 			LineStyleRenderer.DrawRectangleOutline(A_0, rectangle, A_1.TextLayout());
 			LineStyleRenderer.DrawRectangleOutline(A_0, destinationRect, A_1.TextLayout());
 		}
-		if (A_1.ShowRowLines())
+		if (A_1.IsWrapped())
 		{
 			float num = destinationRect.Top;
 			for (int i = 0; i < arrayList.Count - 1; i++)
@@ -91,7 +91,7 @@ internal struct SheetPrinter
 				float height2 = spr5.cachedSize.Height;
 				if (A_1.Visible())
 				{
-					RectangleF keyRect = new RectangleF((float)(destinationRect.Left + A_1.BaselineOffset()), num3 + A_1.PreferredWidth(), (float)A_1.LineCount(), A_1.KeyHeight());
+					RectangleF keyRect = new RectangleF((float)(destinationRect.Left + A_1.BaselineOffset()), num3 + A_1.PreferredWidth(), (float)A_1.LineCount(), A_1.ColumnCount());
 					DrawCell(A_0, A_1, keyRect, spr5);
 					location.X += A_1.BaselineOffset() + A_1.LineCount();
 					width2 -= A_1.BaselineOffset() + A_1.LineCount();

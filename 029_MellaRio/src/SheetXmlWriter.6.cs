@@ -115,7 +115,7 @@ internal partial class SheetXmlWriter
             {
                 font = format.Glow().BuildRecords();
             }
-            WriteCellValue(writer, font, format.Glow().aicj(), format.Glow().aicg(), null);
+            WriteCellValue(writer, font, format.Glow().AngleIsAuto(), format.Glow().aicg(), null);
         }
     }
 

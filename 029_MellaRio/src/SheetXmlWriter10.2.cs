@@ -176,7 +176,7 @@ internal partial class SheetXmlWriter10
                 }
                 if (!rtf.MergeRegion().kindIsDefault && rtf.MergeRegion().Kind() != RecordKind3.Unknown)
                 {
-                    token = EnumTextConverter2.ParseToken(rtf.MergeRegion().Kind(), rtf.CurrentRecord().aiep());
+                    token = EnumTextConverter2.ParseToken(rtf.MergeRegion().Kind(), rtf.CurrentRecord().Kind());
                     if (token != null)
                     {
                         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, token);

@@ -160,7 +160,7 @@ internal partial class SheetXmlWriter10
         string str = editor.aicc();
         if (str != null)
         {
-            ArrayList list = this.ParseReferenceList(editor.aick(), str);
+            ArrayList list = this.ParseReferenceList(editor.RawFormatIndex(), str);
             str = null;
             foreach (FormulaParser2 parser in list)
             {

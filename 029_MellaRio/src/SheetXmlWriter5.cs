@@ -47,7 +47,7 @@ internal partial class SheetXmlWriter5
 
         for (int i = 0; i < cells.Notifier().Count; i++)
         {
-            RangeBounds range = cells.Notifier().ItemAt(i);
+            RangeBounds range = cells.Notifier()[i];
             if (range.LastY > maxColumn)
             {
                 maxColumn = range.LastY;

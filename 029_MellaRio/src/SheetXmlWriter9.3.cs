@@ -224,7 +224,7 @@ internal partial class SheetXmlWriter9
 				tabName = this.worksheet.TabName();
 			}
 		}
-		bool writeOutline = !(this.worksheet.ColorPalette().ouj && this.worksheet.ColorPalette().oui);
+		bool writeOutline = !(this.worksheet.ColorPalette().IsVisible && this.worksheet.ColorPalette().IsActive);
 		string pictureName = null;
 		if (this.worksheet.Pictures != null)
 		{
@@ -269,11 +269,11 @@ internal partial class SheetXmlWriter9
 		if (writeOutline)
 		{
 			writer.WriteStartElement("spNumRef");
-			if (!this.worksheet.ColorPalette().oui)
+			if (!this.worksheet.ColorPalette().IsActive)
 			{
 				writer.WriteAttributeString("spBelow", "false");
 			}
-			if (!this.worksheet.ColorPalette().ouj)
+			if (!this.worksheet.ColorPalette().IsVisible)
 			{
 				writer.WriteAttributeString("spRight", "false");
 			}

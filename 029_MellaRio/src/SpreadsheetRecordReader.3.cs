@@ -285,12 +285,12 @@ internal partial class SpreadsheetRecordReader
 					int index = ReadIndexValue();
 					if (index != -1)
 					{
-						element.Glow().SetFontIndex(index);
+						element.Glow().SetSelectedIndex(index);
 						LayoutCursor cursor = FindBorderByIndex(index);
-						element.Glow().SetHasLayout(cursor != null);
+						element.Glow().SetEnabledValue(cursor != null);
 						FontInfo2 font = FindCellFormat(index);
 						if (!MatchesCellFormat(font, color))
-							element.Glow().Font().Color(color);
+							element.Glow().BuildRecords().SetColor(color);
 					}
 					break;
 

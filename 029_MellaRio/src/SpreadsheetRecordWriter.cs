@@ -658,7 +658,7 @@ internal class SpreadsheetRecordWriter
     CellEditor editor = format.GlowOrNull();
     if (editor.GetFormatCode() != null && editor.GetFormatCode() != "")
     {
-      ushort codeIndex = (ushort) editor.GetCodeIndex();
+      ushort codeIndex = (ushort) editor.RawFormatIndex();
       this.writer.WriteInt16(4174);
       this.writer.WriteInt16(2);
       this.writer.Write(codeIndex);

@@ -271,7 +271,7 @@ internal class SpreadsheetShape : ElementRecord
         aoko(source);
         if (source.connector != null)
         {
-            connector = new ChartItem(hostSheet.CurrentRecord().aief().krn(), this, ChartElementType.Shape);
+            connector = new ChartItem(hostSheet.CurrentRecord().Owner().GetOwner(), this, ChartElementType.Shape);
             connector.CopyFrom(source.connector);
         }
     }
@@ -280,7 +280,7 @@ internal class SpreadsheetShape : ElementRecord
     {
         if (connector == null)
         {
-            connector = new ChartItem(hostSheet.CurrentRecord().aief().krn(), this, ChartElementType.Shape);
+            connector = new ChartItem(hostSheet.CurrentRecord().Owner().GetOwner(), this, ChartElementType.Shape);
         }
         return connector;
     }

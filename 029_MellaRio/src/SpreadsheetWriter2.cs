@@ -268,7 +268,7 @@ internal class SpreadsheetWriter2
         this.shapeElementsStore[index].Settings.CopyFrom(sheet.Sorting().Writer.FormatInfo());
       }
       int filterCount = sheet.FilterCount();
-      int rowCount = sheet.Rows2().ayft() ? 1 : 0;
+      int rowCount = sheet.Rows2().HasOverlap ? 1 : 0;
       int nameCount = 0;
       if (sheet.Colors != null && sheet.Colors.Count > 0)
       {
@@ -301,11 +301,11 @@ internal class SpreadsheetWriter2
         startCursor.Start = startCursor.Start + (filters - 1);
         this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
       }
-      if (sheet.Rows2().ayft())
+      if (sheet.Rows2().HasOverlap)
       {
         SharedString rowsShape = new SharedString(sheet.Sorting(), (object) sheet.Rows2());
         sheet.Sorting().trq(rowsShape);
-        sheet.Rows2().ayfr((int) rowsShape.ZOrder);
+        sheet.Rows2().CachedIndex = (int) rowsShape.ZOrder;
       }
       if (sheet.Colors != null && sheet.Colors.Count > 0)
       {

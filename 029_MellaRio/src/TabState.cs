@@ -330,7 +330,7 @@ internal class TabState
 		}
 		if (source.observers != null)
 		{
-			observers = new ChartItem(Context().CurrentRecord().aief().krn(), this, ChartElementType.Tab);
+			observers = new ChartItem(Context().CurrentRecord().Owner().GetOwner(), this, ChartElementType.Tab);
 			observers.CopyFrom(source.observers);
 		}
 		if (source.adapter != null)
@@ -344,7 +344,7 @@ internal class TabState
 	{
 		if (observers == null)
 		{
-			observers = new ChartItem(Context().CurrentRecord().aief().krn(), this, ChartElementType.Tab);
+			observers = new ChartItem(Context().CurrentRecord().Owner().GetOwner(), this, ChartElementType.Tab);
 		}
 		return observers;
 	}

@@ -399,7 +399,7 @@ internal class TextLayout4
             int index = 0;
             while (index < A_0.Notifier().Count)
             {
-                RangeBounds a = A_0.Notifier().kdx(index);
+                RangeBounds a = A_0.Notifier()[index];
 
                 if ((a.FirstX <= A_1) && (a.LastX >= A_1) && (a.FirstY <= A_2) && (a.LastY >= A_2))
                 {
@@ -421,7 +421,7 @@ internal class TextLayout4
 
             for (int i = 0; i < a.Count(); i++)
             {
-                RangeBounds rangeNo = A_0.Notifier().kdx(a.auwa(i));
+                RangeBounds rangeNo = A_0.Notifier()[a.auwa(i)];
                 if (((rangeNo.FirstY <= A_3) && (rangeNo.LastY >= A_3)))
                 {
                     return rangeNo;
@@ -436,7 +436,7 @@ internal class TextLayout4
             Hashtable hashtable = new Hashtable();
             for (int j = 0; j < A_0.Notifier().Count; j++)
             {
-                RangeBounds rangeNo = A_0.Notifier().kdx(j);
+                RangeBounds rangeNo = A_0.Notifier()[j];
                 if (rangeNo.LastX >= A_1 && rangeNo.FirstX <= A_2)
                 {
                     for (int i = rangeNo.FirstX; i <= rangeNo.LastX; i++)

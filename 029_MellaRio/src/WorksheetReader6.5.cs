@@ -83,12 +83,12 @@ internal partial class WorksheetReader6
 				{
 					if (reader.Value == RecordTableEnumerator.b("", 15))
 					{
-						Context.ColorPalette().oui = false;
+						Context.ColorPalette().IsActive = false;
 					}
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 15) && reader.Value == RecordTableEnumerator.b("", 15))
 				{
-					Context.ColorPalette().ouj = false;
+					Context.ColorPalette().IsVisible = false;
 				}
 			}
 			reader.MoveToElement();

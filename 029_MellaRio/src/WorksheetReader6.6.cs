@@ -10,7 +10,7 @@ internal partial class WorksheetReader6
     string secondFormula;
     string rangeText;
     SharedFormula item;
-    item = this.Context.Rows2().InsertAt(this.Context.Rows2().GetCount());
+    item = this.Context.Rows2()[this.Context.Rows2().AppendNew()];
     item.IsShared = false;
     item.IsEnabled = false;
     item.IsReadOnly = false;

@@ -168,7 +168,7 @@ internal partial class WorksheetXmlReader2
 				string text = this.ReadStringValue(reader);
 				if (text != null)
 				{
-					format.Glow().Assign(EnumTextConverter2.ParseAlignmentMode(text));
+					format.Glow().SetProtection(EnumTextConverter2.ParseAlignmentMode(text));
 				}
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
