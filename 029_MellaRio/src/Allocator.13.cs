@@ -156,7 +156,7 @@ internal partial class Allocator : IEnumerable
 		}
 		if (owner.jwh().Count != 0)
 		{
-			owner.jwh().rpd(A_0, A_1);
+			owner.jwh().RemoveMatchingCells(A_0, A_1);
 		}
 		if (owner.Conditions().Count != 0)
 		{

@@ -121,7 +121,7 @@ internal class ArchiveSerializer
 
         for (int i = 0; i < count; i++)
         {
-            NamedStyle style = styles.GetItem(i);
+            NamedStyle style = styles.Item(i);
             this.WriteNamedStyle(style);
         }
 

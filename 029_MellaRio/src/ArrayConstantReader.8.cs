@@ -127,8 +127,8 @@ internal partial struct ArrayConstantReader
 				preview.HorizontalBar().leftMargin = maxLabelSize.Width;
 				preview.HorizontalBar().topMargin = maxLabelSize.Height;
 				System.Drawing.Size sampleSize = RotatedTextHelper.MeasureTextSize(canvas, RecordTableEnumerator.GetString("", sampleTextKey), preview.HorizontalBar().Painter().Font());
-				preview.HorizontalBar().Painter().Padding(sampleSize.Width / 2);
-				horizontalPadding = preview.HorizontalBar().Painter().Padding();
+				preview.HorizontalBar().Painter().Index = sampleSize.Width / 2;
+				horizontalPadding = preview.HorizontalBar().Painter().Index;
 				for (int index = 0; index < preview.HorizontalBar().values.Count; index++)
 				{
 					string text = preview.HorizontalBar().values[index].ToString();
@@ -151,8 +151,8 @@ internal partial struct ArrayConstantReader
 				preview.VerticalBar().leftMargin = maxLabelSize.Width;
 				preview.VerticalBar().topMargin = maxLabelSize.Height;
 				System.Drawing.Size sampleSize = RotatedTextHelper.MeasureTextSize(canvas, RecordTableEnumerator.GetString("", sampleTextKey), preview.VerticalBar().Painter().Font());
-				preview.VerticalBar().Painter().Padding(sampleSize.Width / 2);
-				verticalPadding = preview.VerticalBar().Painter().Padding();
+				preview.VerticalBar().Painter().Index = sampleSize.Width / 2;
+				verticalPadding = preview.VerticalBar().Painter().Index;
 				for (int index = 0; index < preview.VerticalBar().values.Count; index++)
 				{
 					string text = preview.VerticalBar().values[index].ToString();

@@ -263,7 +263,7 @@ internal partial class AxisScaleSolver
                 num /= 100.0;
                 nf = "";
             }
-            num *= System.Math.Pow(10.0, (int)chart.LegendPanel().DisplayUnit());
+            num *= System.Math.Pow(10.0, (int)chart.LegendPanel().Status());
             string text2;
             if (useSourceFormat)
             {

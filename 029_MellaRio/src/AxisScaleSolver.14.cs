@@ -262,7 +262,7 @@ internal partial class AxisScaleSolver
                 value /= 100d;
                 numberFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString("", 7);
             }
-            value *= Math.Pow(10d, (int)layout.LegendPanel().GetUnitExponent());
+            value *= Math.Pow(10d, (int)layout.LegendPanel().Status());
 
             string text;
             if (useLabelFormat)

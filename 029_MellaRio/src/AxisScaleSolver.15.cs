@@ -361,7 +361,7 @@ internal partial class AxisScaleSolver
             return;
         }
         TreeNode3 first = (TreeNode3)groups[0];
-        if (!first.__n4e07408562bedb8b60ce05c1() || !MatchesCriteriaText(first.GetName()))
+        if (!first.HasValue() || !MatchesCriteriaText(first.GetName()))
         {
             return;
         }

@@ -28,7 +28,7 @@ internal partial class AxisScaleSolver {
             return false;
         }
         TreeNode3 header = (TreeNode3)columnRange[0];
-        bool flag3 = !header.IsTitle() || !AxisScaleSolver.MatchesCriteriaText(header.GetName());
+        bool flag3 = !header.HasValue() || !AxisScaleSolver.MatchesCriteriaText(header.GetName());
         if (flag3)
         {
             return false;
@@ -109,7 +109,7 @@ internal partial class AxisScaleSolver {
             return false;
         }
         TreeNode3 header = (TreeNode3)ranges[0];
-        bool isHeader = header.IsTitle() && AxisScaleSolver.MatchesCriteriaText(header.GetName());
+        bool isHeader = header.HasValue() && AxisScaleSolver.MatchesCriteriaText(header.GetName());
         if (!isHeader && orientation != Orientation2.Column)
         {
             return false;

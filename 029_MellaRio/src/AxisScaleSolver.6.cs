@@ -70,8 +70,8 @@ internal partial class AxisScaleSolver
     layout.Model();
     if (layout.Connection() == ElementKind.Bar || layout.Connection() == ElementKind.StackedBar)
       isVertical = !isVertical;
-    if (isVertical && layout.LegendPanel().IsRotatable())
-      layout.LegendPanel().SetRotation(90);
+    if (isVertical && layout.LegendPanel().IsActive())
+      layout.LegendPanel().Index(90);
   }
 
   /// <summary>

@@ -474,7 +474,7 @@ internal partial struct CellRenderer2
         value = styleSource.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
         if (!styleSource.IsUpdating())
         {
-            value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().GetUnitExponent());
+            value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().Status());
         }
 
         string valueText = FormatValue(styleSource.Model().RendererHost(), (object)value, format, flag);
@@ -666,7 +666,7 @@ internal partial struct CellRenderer2
         value = styleSource.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
         if (!styleSource.IsUpdating())
         {
-            value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().GetUnitExponent());
+            value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().Status());
         }
 
         string valueText = FormatValue(chart.RendererHost(), (object)value, format, flag);

@@ -768,7 +768,7 @@ internal partial struct CellRenderer3
 		bool linked = index < categories.Count && ((TreeNode3)categories[index]).HasValue();
 		if (scaleValue)
 		{
-			return CellRenderer2.FormatValue(layout.Model().RendererHost(), Convert.ToDouble(values[index]) * Math.Pow(10d, (int)layout.LegendPanel().Exponent()), numberFormat, sourceLinked);
+			return CellRenderer2.FormatValue(layout.Model().RendererHost(), Convert.ToDouble(values[index]) * Math.Pow(10d, (int)layout.LegendPanel().Status()), numberFormat, sourceLinked);
 		}
 		return CellRenderer2.FormatValue(layout.Model().RendererHost(), values[index], formatCode, linked);
 	}

@@ -198,7 +198,7 @@ internal partial struct CellRenderer3
 				continue;
 			}
 			string text;
-			double value = (double)layout.tickValues[index] * Math.Pow(10d, (int)layout.LegendPanel().GetDisplayUnit());
+			double value = (double)layout.tickValues[index] * Math.Pow(10d, (int)layout.LegendPanel().Status());
 			if (!useSeriesFormat)
 			{
 				text = FormatAxisLabel(layout, value);

@@ -119,7 +119,7 @@ internal partial struct CellRenderer3
             {
                 foreach (TreeNode3 current in gridLines)
                 {
-                    if (AxisScaleSolver.ConvertToInt(current.__n5feceb66ffc86f38d952786c(), activeGrid.IsDirty()) != System.Convert.ToInt32(value2))
+                    if (AxisScaleSolver.ConvertToInt(current.Value, activeGrid.IsDirty()) != System.Convert.ToInt32(value2))
                     {
                         continue;
                     }

@@ -81,7 +81,7 @@ internal partial struct CellRenderer3
             }
 
             if (!A_1.IsUpdating())
-                value = value * Math.Pow(10d, (int)A_1.LegendPanel().Exponent());
+                value = value * Math.Pow(10d, (int)A_1.LegendPanel().Status());
 
             string text;
             Color color = labelStyle.ForeColor();

@@ -81,7 +81,7 @@ internal class ChartSeries5
     {
         get
         {
-            return m_collection.ParentSheet().Book().Document.Context;
+            return m_collection.ParentSheet().Book().Owner().Records();
         }
     }
 
@@ -96,7 +96,7 @@ internal class ChartSeries5
             SheetRegion region = m_collection.ParentSheet();
             if (region.IsUnitScale())
             {
-                Allocator allocator = region.Book().Document.Allocator;
+                Allocator allocator = region.Book().Owner().Context();
                 allocator.GetCellFlagged(region.FirstRow, Position(), false).ParseAndSetText(value);
             }
         }
@@ -139,7 +139,7 @@ internal class ChartSeries5
             m_kind = value;
             if (!region.IsCollapsed())
                 return;
-            Allocator allocator = region.Book().Document.Allocator;
+            Allocator allocator = region.Book().Owner().Context();
             Cell cell = allocator.GetCellFlagged(region.LastRow, Position(), false);
             if (value != CellKind4.None)
                 cell.Text(BuildFormula(value));

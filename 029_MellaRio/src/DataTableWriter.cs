@@ -134,7 +134,7 @@ internal class DataTableWriter
 
         FontInfo2 defaultFont = cell.DefaultOptions();
 
-        if (cell.Format.Runs() == null || cell.Format.Runs().Count == 0)
+        if (cell.Format.Segments() == null || cell.Format.Segments().Count == 0)
 
         {
 
@@ -146,7 +146,7 @@ internal class DataTableWriter
 
         {
 
-            int count = cell.Format.Runs().Count;
+            int count = cell.Format.Segments().Count;
 
             int index = 0;
 
@@ -154,7 +154,7 @@ internal class DataTableWriter
 
             {
 
-                CellReference run = (CellReference) cell.Format.Runs()[index];
+                CellReference run = (CellReference) cell.Format.Segments()[index];
 
                 FontInfo2 font = run.CurrentTarget();
 

@@ -190,7 +190,7 @@ internal struct DrawingUtils
 		}
 		for (int index = 0; index < entries.Count; index++)
 		{
-			double value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDirty());
+			double value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).Value, layout.Model().IsDirty());
 			if (!layout.CenterVertically() && value > layout.LeftMargin())
 			{
 				RemoveSampleAt(series, index);
@@ -269,12 +269,12 @@ internal struct DrawingUtils
 				}
 				value = position + 1;
 				node = new TreeNode3(null, (object)value);
-				node.SetText(label);
+				node.SetName(label);
 				entries.Add(node);
 			}
 			else
 			{
-				value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDirty());
+				value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).Value, layout.Model().IsDirty());
 			}
 			if (value > layout.LeftMargin())
 			{
@@ -303,12 +303,12 @@ internal struct DrawingUtils
 			}
 			value = position + 1;
 			node = new TreeNode3(null, (object)value);
-			node.SetText(label);
+			node.SetName(label);
 			entries.Add(node);
 		}
 		else
 		{
-			value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).GetText(), layout.Model().IsDirty());
+			value = AxisScaleSolver.ConvertToInt(((TreeNode3)entries[index]).Value, layout.Model().IsDirty());
 		}
 		if (value < layout.BottomMargin())
 		{

@@ -278,7 +278,7 @@ internal partial class EntryIndexer : IDisposable
         if (node.ResolveDisplay() != null || node.GetIndex() != -1)
         {
             layout.SetFont(this.CreateFont(node.BuildDisplay()));
-            if (!node.BuildDisplay().ColorInfo.IsAuto())
+            if (!node.BuildDisplay().formatData.IsSystem())
             {
                 Color fontColor = node.BuildDisplay().GetColor();
                 if (!fontColor.IsEmpty)

@@ -234,7 +234,7 @@ internal partial class FormulaWriter
 		}
 		if (this.Label != null)
 		{
-			A_1.SetLabel(this.Label);
+			A_1.SetFormulaText(this.Label);
 		}
 		A_1.SetAppearance(this.Fallback);
 	}
@@ -327,7 +327,7 @@ internal partial class FormulaWriter
 		}
 		if (this.Label != null)
 		{
-			A_0.SetLabel(this.Label);
+			A_0.SetFormulaText(this.Label);
 		}
 		A_0.SetAppearance(this.Fallback);
 	}

@@ -41,7 +41,7 @@ internal partial class IndexRangeRecord : PacketBase
 				}
 				entry = new Position2();
 				entry.Row = current.Row();
-				entry.Column = (current.CurrentTarget() != null) ? current.Target().vjt() : defaultValue;
+				entry.Column = (current.CurrentTarget() != null) ? current.Target().Index() : defaultValue;
 				list.Add(entry);
 			}
 			num = current.Row() + current.Column();

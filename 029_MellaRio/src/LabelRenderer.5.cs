@@ -183,7 +183,7 @@ internal partial struct LabelRenderer
         }
         useNames = false;
         // Either switch turns on names, but only when there are items to name.
-        if (format.ShowItemNames() && items.Count > 0)
+        if (format.IsAutoText && items.Count > 0)
         {
             useNames = true;
         }

@@ -98,7 +98,7 @@ internal partial struct LabelRenderer
 			levels = preview.PageListHost().SecondaryBuckets;
 		}
 		bool useNodes = false;
-		if (format.IsMultiLevel() && items.Count > 0)
+		if (format.IsAutoText && items.Count > 0)
 		{
 			useNodes = true;
 		}

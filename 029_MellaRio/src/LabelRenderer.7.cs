@@ -44,7 +44,7 @@ internal partial struct LabelRenderer {
         // The item number format is used when the format is shown or when groups exist, and in
         // either case only if there are items. Values beyond the item count fall back to an empty
         // format.
-        if (format.IsShown() && items.Count > 0) {
+        if (format.IsAutoText && items.Count > 0) {
             useItemFormat = true;
         }
         if (groups != null && groups.Length > 0 && items.Count > 0) {
@@ -199,7 +199,7 @@ internal partial struct LabelRenderer {
         string numberFormat = firstPoint.GetTitleText();
         bool linked = firstPoint.GetIsVisible();
         bool useSeriesFormat = false;
-        if (format.IsShown() && firstPoint != null) {
+        if (format.IsAutoText && firstPoint != null) {
             useSeriesFormat = true;
         }
 

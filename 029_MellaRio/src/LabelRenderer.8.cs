@@ -55,7 +55,7 @@ internal partial struct LabelRenderer
             // Layout box passed to the measurement of the rotated text.
             System.Drawing.SizeF area = new System.Drawing.SizeF(axis.leftMargin, axis.topMargin);
 
-            if (format.UseItemNames() && items.Count > 0)
+            if (format.IsAutoText && items.Count > 0)
             {
                 String name = i < items.Count ? ((ModelNode)items[i]).GetName() : "";
                 bool hasValue = i < items.Count && ((ModelNode)items[i]).HasValue();

@@ -339,7 +339,7 @@ internal partial struct LabelRenderer
             if (index == 0)
             {
                 Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, RecordTableEnumerator.Decrypt("", 8), painter.Depth(), painter.Font(), bounds.Size, PatternKind.Center, PatternKind.Center);
-                axis.Painter().SetWidth(sample.Width * axis.Painter().Width() / baseWidth);
+                axis.Painter().Index = sample.Width * axis.Painter().Width() / baseWidth;
             }
         }
         axis.leftMargin = maxWidth;

@@ -48,7 +48,7 @@ internal partial class SheetReader2
         region.SetFirstColumn(bounds.FirstY);
         region.SetLastRow(bounds.LastX);
         region.SetLastColumn(bounds.LastY);
-        schema.jwh().rpd(region);
+        schema.jwh().Append(region);
         string revision = null;
         while (reader.MoveToNextAttribute())
         {

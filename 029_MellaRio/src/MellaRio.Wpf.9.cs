@@ -1,5 +1,5 @@
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
-internal class PivotField2
+internal partial class PivotField2
 {
 	internal RecordList2 sheet;
 	internal BitField flagSet;

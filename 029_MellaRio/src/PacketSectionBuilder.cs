@@ -173,7 +173,7 @@ internal class PacketSectionBuilder : PacketBase
                 _struct.Row = segment.Row();
                 if (segment.CurrentTarget() != null)
                 {
-                    _struct.Column = segment.Target().vjt();
+                    _struct.Column = segment.Target().Index();
                 }
                 else
                 {

@@ -111,7 +111,7 @@ partial class PageWriter
         string[] value;
         int i;
         _writer.WriteStartElement("t");
-        _writer.WriteAttributeString("t", "t", null, record.Style == null ? "t" : "t" + record.Style.GetId());
+        _writer.WriteAttributeString("t", "t", null, record.Style == null ? "t" : "t" + record.Style.Index());
         switch (record.Kind)
         {
             case OutlineLevel.Text:
@@ -129,7 +129,7 @@ partial class PageWriter
                     {
                         _writer.WriteStartElement("t");
                         _writer.WriteStartElement("t");
-                        _writer.WriteAttributeString("t", "t", null, record.Style == null ? "t" : "t" + record.Style.GetId());
+                        _writer.WriteAttributeString("t", "t", null, record.Style == null ? "t" : "t" + record.Style.Index());
                         _writer.WriteString(value[i]);
                         if (i < value.Length - 1)
                         {

@@ -336,7 +336,7 @@ internal partial class PropertySet2
 	internal WorkbookContext Palette()
 	{
 		if (owner is CellFormat2)
-			return ((CellFormat2)owner).GetTarget().GetParent().GetWorkbookContext();
+			return ((CellFormat2)owner).GetTarget().Owner().Workbook;
 		if (owner is ModelSerializer)
 			return ((ModelSerializer)owner).Settings().GetWorkbookContext();
 		return null;

@@ -15,7 +15,7 @@ internal partial class RangeRecordWriter : PacketBase {
         int offset = 12;
         Array.Copy(BitConverter.GetBytes((short)A_1), 0, this.data, offset, 2);
         offset += 2;
-        int flags = (A_0.Flag ? 1 : 0) | A_2 << 1;
+        int flags = (A_0.OptionFlag ? 1 : 0) | A_2 << 1;
         Array.Copy(BitConverter.GetBytes((short)flags), 0, this.data, offset, 2);
         offset += 10;
         Array.Copy(BitConverter.GetBytes((ushort)count), 0, this.data, offset, 2);

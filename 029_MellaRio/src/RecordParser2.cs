@@ -987,8 +987,8 @@ internal partial class RecordParser2
         SheetCursor cursor = new SheetCursor(scanner.Items);
         scanner.Items.addi(cursor);
         cursor.State = data[0];
-        cursor.addd = BitConverter.ToInt32(data, 2);
-        ReadRule(cursor.adde);
+        cursor.index = BitConverter.ToInt32(data, 2);
+        ReadRule(cursor.flags);
     }
 
     private void ReadConditionalFormat(EntryCollection8 formats)

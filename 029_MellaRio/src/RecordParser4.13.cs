@@ -301,7 +301,7 @@ internal partial class RecordParser4
 					wrapper.Content().SetSize((int)BitConverter.ToInt16(recordData, position + 4));
 					break;
 				case 37:
-					wrapper.Content().SetScheme(ContentTypeCatalog.CompressionMethodFromByte(recordData[position + 4]));
+					wrapper.Content().LineMode = ContentTypeCatalog.CompressionMethodFromByte(recordData[position + 4]);
 					break;
 				case 38:
 					int formatOffset = position + 4;

@@ -133,7 +133,7 @@ internal partial class RecordPatcher {
                         // offset 10.
                         int regionId = BitConverter.ToInt32(data, pos + 6);
                         int column = BitConverter.ToUInt16(data, pos + 10);
-                        SheetRegion region = sheet.jwh().rpd(regionId);
+                        SheetRegion region = sheet.jwh().FindById(regionId);
                         // A missing region or an out-of-range column still yields an 11-byte
                         // token, but with type 61, so the size arithmetic holds.
                         if (region != null && column < region.Cells().Count) {

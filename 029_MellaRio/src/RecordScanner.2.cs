@@ -239,7 +239,7 @@ internal partial class RecordScanner {
                 if (subType == 25) {
                     int regionId = System.BitConverter.ToInt32(data, pos + 6);
                     int column = System.BitConverter.ToUInt16(data, pos + 10);
-                    SheetRegion region = sheet.jwh().rpd(regionId);
+                    SheetRegion region = sheet.jwh().FindById(regionId);
                     // An unknown region, or a column past the region's cells, falls to the else
                     // branch. There only the token byte is written, and the other 14 bytes keep
                     // the array's zero fill.

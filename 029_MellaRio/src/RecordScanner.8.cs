@@ -95,7 +95,7 @@ using System;
 						sheetIndex = sheet.Records().rgr().kma(sheetKey);
 						if (workbookIndex == sheet.Records().rgu() && sheetIndex >= 0 && sheetIndex <= sheet.Records().Count)
 						{
-							region = sheet.Records().rgm(sheetIndex).jwh().rpd(regionId);
+							region = sheet.Records().rgm(sheetIndex).jwh().FindById(regionId);
 							if (region != null && (data[position + 5] & 48) == 0)
 							{
 								first = BitConverter.ToUInt16(data, position + 10);

@@ -556,12 +556,12 @@ internal class RecordWriter4 : PacketBase
 
 	private StringBuilder AppendLocation(StringBuilder builder)
 	{
-		RangeBounds bounds = (RangeBounds)cell.Host.Areas[0];
+		RangeBounds bounds = (RangeBounds)cell.Host.Ranges[0];
 		if (builder == null)
 		{
 			builder = new StringBuilder();
 		}
-		builder.Append("").Append(cell.Host.State.Sheet.GetName()).Append("");
+		builder.Append("").Append(cell.Host.Counter.GetName()).Append("");
 		builder.Append(FormatDetector.FormatCellAddress(bounds.FirstX, bounds.FirstY));
 		builder.Append("");
 		builder.Append(FormatDetector.FormatCellAddress(bounds.LastX, bounds.LastY));

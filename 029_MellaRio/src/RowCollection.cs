@@ -379,7 +379,7 @@ internal partial class RowCollection : System.Collections.CollectionBase
     {
       int index = AppendRow();
       RecordTable newTable = this[index];
-      newTable.Options = table.Options;
+      newTable.OptionFlag = table.OptionFlag;
       newTable.Ranges.Add(spans[i]);
       for (int j = 0; j < table.RecordCount(); j ++)
       {
@@ -406,7 +406,7 @@ internal partial class RowCollection : System.Collections.CollectionBase
     {
       int index = AppendRow();
       RecordTable newTable = this[index];
-      newTable.Options = table.Options;
+      newTable.OptionFlag = table.OptionFlag;
       RangeBounds range = (RangeBounds)ranges[i];
       RangeBounds copy = new RangeBounds();
       copy.FirstX = range.FirstX;

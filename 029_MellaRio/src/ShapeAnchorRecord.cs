@@ -51,11 +51,11 @@ internal class ShapeAnchorRecord : PacketBase {
 			int top = block.GetTop() - block.GetPaddingTop();
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(left), 0, (System.Array)data, 4, 4);
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(top), 0, (System.Array)data, 8, 4);
-		} else if (block.GetStyleSheet() == ErrorCode3.XLBottom && (block.GetIsPinnedCore() || block.GetIsExpandedCore()) && block.ElementFormat != null) {
+		} else if (block.GetStyleSheet() == ErrorCode3.XLBottom && (block.GetIsPinnedCore() || block.GetIsExpandedCore()) && block.format != null) {
 			block.GetEnvironment().Invalidate(false, false);
 			int left = block.GetLeft() - block.GetPaddingLeft();
 			int top = block.GetTop() - block.GetPaddingTop();
-			ChartElementFormat format = block.ElementFormat;
+			ChartElementFormat format = block.format;
 			float x = left * format.Workbook().ChartShape().GetWidthPixels() / 4000f;
 			float y = top * format.Workbook().ChartShape().GetHeightPixels() / 4000f;
 			float width = format.Workbook().Margins.GetBottom() * format.Workbook().ChartShape().GetWidthPixels() / 4000f;

@@ -281,7 +281,7 @@ internal partial class ShapeCollection : CollectionBase
 		ChildCollector shape = new ChildCollector(this);
 		shape.Context.Anchor().Kind(ScaleMode.OneCell);
 		shape.SetCropped(row, rowOffset, column, columnOffset, height, width);
-		shape.GetProps().Range().SetType(8);
+		shape.GetProps().Range().SetIntegerSize(8);
 		shape.GetProps().Range().SetName(RecordTableEnumerator.GetString("", 0));
 		shape.GetProps().IsDirty = true;
 		Register(shape);

@@ -454,7 +454,7 @@ struct SheetLayout
     private static string FormatValueText(PagePreview preview, IValueHolder holder, bool dateFlag)
     {
         string format = holder.GetName();
-        if (holder.IsDateValue())
+        if (holder.HasValue())
         {
             double serial = System.Convert.ToDouble(holder.GetValue());
             System.DateTime date = RenderHelpers.FromExcelSerial(serial, dateFlag);

@@ -697,7 +697,7 @@ internal struct SheetLayout2
     private static string FormatCategory(ChartView chart, TreeNode3 category, bool use1904)
     {
         string format = category.GetName();
-        if (category.IsDateValue())
+        if (category.HasValue())
         {
             double serial = Convert.ToDouble(category.Value);
             DateTime date = DrawingUtils.ConvertFromSerialDate(serial, use1904);

@@ -132,7 +132,7 @@ internal class SheetPainter
 		{
 			return false;
 		}
-		return sheet.Document().jwh().rpf(row, column);
+		return sheet.Document().jwh().ContainsCell(row, column);
 	}
 
 	private static void AutoFitColumns(Graphics graphics, Allocator sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, FlagSet flags)

@@ -321,7 +321,7 @@ internal partial class SheetRecordWriter
 	{
 		CellFormat7 source = cursor.Next();
 		int state = cursor.State;
-		ArrayList positions = CollectIndexes(cursor.Target);
+		ArrayList positions = CollectIndexes(cursor.flags);
 		for (int i = 0; i < positions.Count; i++)
 		{
 			Cell cell = context.Book.Parent.GetCells().GetCellFlagged(((int[])positions[i])[0], ((int[])positions[i])[1], false);

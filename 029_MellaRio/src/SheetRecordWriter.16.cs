@@ -36,7 +36,7 @@ internal partial class SheetRecordWriter {
 				// Span items whose Span is -2 are skipped. The rest each add one cell in the
 				// column right after BaseColumn.
 				if (span != -2) {
-					int offset = context.Cells().anyq(span).osm();
+					int offset = context.Cells().anyq(span).GetLevel();
 					result.Add((object) new int[]{context.BaseIndex - 1 - context.Names().anyp() + offset, context.BaseColumn + 1});
 				}
 			}
@@ -57,7 +57,7 @@ internal partial class SheetRecordWriter {
 			short lastSpan = (short) last.Span();
 			int band;
 			if (lastSpan != -2) {
-				band = context.Cells().anyq((int) lastSpan).osm();
+				band = context.Cells().anyq((int) lastSpan).GetLevel();
 			} else {
 				// A Span of -2 marks an item with no cell of its own, so the band falls back to
 				// recordIndex.
@@ -69,7 +69,7 @@ internal partial class SheetRecordWriter {
 			if (last.BuildFlags() == 1 || context.Columns().anyq(band).osr()) {
 				// The last band, a band failing ott, or a collapsed outline keeps only the segment
 				// end. In those cases the positions are left as collected.
-				if (band == context.Columns().anyp() - 1 || !context.Columns().anyq(band).ott() || !flags.IsExpanded()) {
+				if (band == context.Columns().anyp() - 1 || !context.Columns().anyq(band).HasTotals() || !flags.IsExpanded()) {
 					offsets.Add((object) end);
 				} else if (flags.alva != 255) {
 					ArrayList expanded = new ArrayList();
@@ -124,7 +124,7 @@ internal partial class SheetRecordWriter {
 			short lastSpan = (short) last.Span();
 			int band;
 			if (lastSpan != -2) {
-				band = context.Cells().anyq((int) lastSpan).osm();
+				band = context.Cells().anyq((int) lastSpan).GetLevel();
 			} else {
 				band = recordIndex;
 			}

@@ -272,7 +272,7 @@ internal partial class SheetRecordWriter
 				continue;
 			}
 
-			MellaRio.AxisTypes fieldAxis = context.Cells().GetItem(field).Axis;
+			MellaRio.AxisTypes fieldAxis = context.Cells().GetItem(field).kind;
 			if (fieldAxis == MellaRio.AxisTypes.Column)
 			{
 				InsertNode(context.Cells().GetItem(field).GetLevel(), group, columnGroups);

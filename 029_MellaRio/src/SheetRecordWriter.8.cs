@@ -299,7 +299,7 @@ internal partial class SheetRecordWriter
   {
     for (int ptrRecord = 0; ptrRecord < A_0.Count(); ++ptrRecord)
     {
-      if (A_0.anyq(ptrRecord).ott())
+      if (A_0.anyq(ptrRecord).HasTotals())
       {
         return false;
       }

@@ -172,9 +172,9 @@ internal partial class SheetRecordWriter
 	{
 		var cursor = new SheetCursor(this.context.Items);
 		this.context.Items.addi(cursor);
-		cursor.addd = this.context.Book.rob.Records().rgy().adrw(format);
+		cursor.index = this.context.Book.rob.Records().rgy().adrw(format);
 		RecordFlags2 flags = new RecordFlags2();
-		cursor.adde = flags;
+		cursor.flags = flags;
 		// The annotation row is written unsealed and visible, in group 3.
 		flags.SetSealed(false);
 		flags.SetHidden(false);

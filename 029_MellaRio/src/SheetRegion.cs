@@ -157,7 +157,7 @@ internal class SheetRegion
 			if (style == null)
 			{
 				int entryIndex = names.AddEntry(styleName);
-				style = names.aqyh(entryIndex);
+				style = names.Item(entryIndex);
 				NamedStyle sourceStyle = source.Book().Owner().jvf().rix().FindEntry(styleName);
 				if (sourceStyle != null)
 				{

@@ -99,7 +99,7 @@ internal partial class SheetXmlReader {
                         int cellIndex = EnumTextConverter2.ParseInt(reader.Value);
                         field = new PivotField2();
                         field.sheet = values;
-                        field.baseField = Context.Cells().ItemAt(cellIndex);
+                        field.parent = Context.Cells().ItemAt(cellIndex);
                         field.SetIndex(values.Count());
                         values.Append(field);
                         field.SetSelected(true);

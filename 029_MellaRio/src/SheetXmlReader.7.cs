@@ -158,7 +158,7 @@ internal partial class SheetXmlReader
     {
         int stringKey = 3;
         RecordFlags2 record = new RecordFlags2();
-        cursor.adde = record;
+        cursor.flags = record;
 
         if (reader.HasAttributes)
         {

@@ -26,7 +26,7 @@ internal partial class SheetXmlReader
                 }
                 else if (name == RecordTableEnumerator.b("", 4))
                 {
-                    cursor.Index = EnumTextConverter2.ParseInt(reader.Value);
+                    cursor.index = EnumTextConverter2.ParseInt(reader.Value);
                 }
             }
             reader.MoveToElement();

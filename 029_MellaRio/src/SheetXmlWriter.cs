@@ -223,7 +223,7 @@ internal partial class SheetXmlWriter
         if (io_text.GetIsPinnedCore() && io_text.GetIsExpandedCore())
             tagName = RecordTableEnumerator.b("", 15);
         this.WriteShapeAnchor(io_writer, io_text, tagName, true, fixedSize, io_text.GetIsCollapsed());
-        if (io_text.IsTracked)
+        if (io_text.modifiedAssigned)
         {
             if (io_text.GetModified())
                 WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));

@@ -212,8 +212,8 @@ internal partial class SheetXmlWriter10
             return true;
         }
 
-        Color anchorColor = current.Anchor().GetColor();
-        if (!anchorColor.Equals(previous.Anchor().GetColor()))
+        Color anchorColor = current.Anchor().Color();
+        if (!anchorColor.Equals(previous.Anchor().Color()))
         {
             return true;
         }

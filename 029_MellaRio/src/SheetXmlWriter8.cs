@@ -49,7 +49,7 @@ internal partial class SheetXmlWriter8
 				{
 					str1 = str.Substring(nums.Row());
 				}
-				int span = nums.CurrentTarget() == null ? 0 : nums.Target().vjt();
+				int span = nums.CurrentTarget() == null ? 0 : nums.Target().Index();
 				SheetXmlWriter8.WriteLines(writer, str1, span, style);
 				i = nums.Row() + nums.Column() - 1;
 				if (i >= str.Length)

@@ -109,7 +109,7 @@ internal partial class SheetXmlWriter9
         for (int i = 0; i < printSetup.Count; i++)
         {
             RecordList3 item = printSetup[i];
-            if (item.ayec != null && item.ayec.Count != 0)
+            if (item.items != null && item.items.Count != 0)
             {
                 hasItems = true;
                 break;
@@ -123,12 +123,12 @@ internal partial class SheetXmlWriter9
         for (int num = 0; num < printSetup.Count; num++)
         {
             RecordList3 spr2 = printSetup[num];
-            if (spr2.ayec == null || spr2.ayec.Count == 0)
+            if (spr2.items == null || spr2.items.Count == 0)
             {
                 continue;
             }
             writer.WriteStartElement(spr151.aqgz);
-            writer.WriteAttributeString(spr151.aqgz, EnumTextConverter2.JoinRangeWithSeparator(spr2.ayec, 0, spr2.ayec.Count));
+            writer.WriteAttributeString(spr151.aqgz, EnumTextConverter2.JoinRangeWithSeparator(spr2.items, 0, spr2.items.Count));
             if (!spr2.IsFlagClear(FlagOption.Option4))
             {
                 writer.WriteAttributeString(spr151.aqgz, spr151.aqgz);

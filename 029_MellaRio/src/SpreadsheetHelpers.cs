@@ -763,7 +763,7 @@ internal class SpreadsheetHelpers
     {
         A_0.RefreshEncodedForms();
         TextEncoder cf = new TextEncoder(A_0.Host.Book.Owner.Records());
-        int shtSharedStringCount = A_0.Host.aygc();
+        int shtSharedStringCount = A_0.Host.RangeCount;
         if (shtSharedStringCount == 0)
             return null;
 

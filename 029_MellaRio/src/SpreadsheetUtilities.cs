@@ -1512,7 +1512,7 @@ internal class SpreadsheetUtilities
 		string name = new string(chars);
 		for (int i = 0; i < workbook.Count; i++)
 		{
-			SheetRegion region = workbook.rgm(i).jwh().rpd(name);
+			SheetRegion region = workbook.rgm(i).jwh().FindByName(name);
 			if (region != null)
 			{
 				return new RangeBounds

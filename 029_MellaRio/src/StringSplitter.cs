@@ -100,13 +100,13 @@ internal class StringSplitter
 	public static string[] SerializeFormulaCell(FormulaCell3 formulaCell)
 	{
 		formulaCell.RefreshEncodedForms();
-		RecordSerializer serializer = new RecordSerializer(formulaCell.Host.Owner.Sheet.Records());
-		int count = formulaCell.Host.GetRangeCount();
+		RecordSerializer serializer = new RecordSerializer(formulaCell.Host.Counter.Records());
+		int count = formulaCell.Host.RangeCount;
 		if (count == 0)
 		{
 			return null;
 		}
-		int[] firstCell = formulaCell.Host.GetFirstCell();
+		int[] firstCell = formulaCell.Host.GetTopLeft();
 		int row = firstCell[0];
 		int column = firstCell[1];
 		string[] result = new string[2];

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class TextBlock2 : ViewNode
+internal partial class TextBlock2 : ViewNode
 {
 	internal ChartElementFormat format;
 

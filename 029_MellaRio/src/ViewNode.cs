@@ -28,7 +28,7 @@ internal class ViewNode
 			// skips the sheet default and the enabled tag.
 			if (context.Workbook.rgl().adcb() && this is TextBlock2)
 			{
-				TextBlock2.ApplyTextStyle(context, Display, ((TextBlock2)(object)this).abjc == null);
+				TextBlock2.ApplyTextStyle(context, Display, ((TextBlock2)(object)this).format == null);
 				return Display;
 			}
 			resultArray = context.pum().BuildDisplay();

@@ -55,7 +55,7 @@ internal partial class WorkbookWriter {
     private void WriteSheet(CellEntry2 A_0) {
         ObjectBoundsRecord tSYMBOL = new ObjectBoundsRecord(0, A_0);
         tSYMBOL.WriteTo(stream);
-        if (A_0.Format.tqr() != null) {
+        if (A_0.Format.Text() != null) {
             IndexRecordWriter tPROTECTION = new IndexRecordWriter();
             tPROTECTION.WriteSheetRecords(A_0.Format, parts.ContentRegistry);
             tPROTECTION.WriteTo(stream);

@@ -553,11 +553,11 @@ internal class WorkbookWriter2
             {
                 writer.WriteAttributeString("blank", "blank");
             }
-            if (cursor.FormatIndex != -1)
+            if (cursor.index != -1)
             {
-                writer.WriteAttributeString("formatId", EnumTextConverter2.ToInvariantString(cursor.FormatIndex));
+                writer.WriteAttributeString("formatId", EnumTextConverter2.ToInvariantString(cursor.index));
             }
-            RecordFlags2 area = cursor.Area;
+            RecordFlags2 area = cursor.flags;
             writer.WriteStartElement("g");
             if (area.IsEnabled())
             {

@@ -16,12 +16,12 @@ internal class WorksheetAccessor : DrawingObject
 
     public CellReference FindRecord( Int32 row, Int32 column )
     {
-        return GetProps().tqk(row, column);
+        return GetProps().FindOrAddSegment(row, column);
     }
 
     public System.Collections.ArrayList ListItems()
     {
-        return GetProps().tqy();
+        return GetProps().Segments();
     }
 
     internal void CopyFrom( WorksheetAccessor source, PropertyBag properties )

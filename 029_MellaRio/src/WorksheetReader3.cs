@@ -127,8 +127,8 @@ internal class WorksheetReader3
     private void ReadTableStyles(XmlTextReader reader)
     {
         ObjectNameCollection tableStyles = m_wbook.TableStyles();
-        tableStyles.SetDefaultTableStyle(reader.GetAttribute(RecordTableEnumerator.b("", 8)));
-        tableStyles.SetDefaultPivotStyle(reader.GetAttribute(RecordTableEnumerator.b("", 8)));
+        tableStyles.SetText(reader.GetAttribute(RecordTableEnumerator.b("", 8)));
+        tableStyles.SetBaseName(reader.GetAttribute(RecordTableEnumerator.b("", 8)));
         if (reader.IsEmptyElement)
         {
             reader.Skip();
@@ -178,7 +178,7 @@ internal class WorksheetReader3
         if (name != null)
         {
             int index = m_wbook.TableStyles().AddEntryPlain(name);
-            style = m_wbook.TableStyles().GetStyle(index);
+            style = m_wbook.TableStyles().Item(index);
             if (pivot != null)
             {
                 style.SetIsEnabled(pivot == RecordTableEnumerator.b("", 3));

@@ -297,7 +297,7 @@ internal partial class WorksheetReader6
 					string text2 = A_0.Value;
 					ArrayList texts = new ArrayList();
 					ParseValueList(text2, texts);
-					item.ayec = texts;
+					item.items = texts;
 					break;
 				}
 				case 1:

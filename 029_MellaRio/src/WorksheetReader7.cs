@@ -200,7 +200,7 @@ internal class WorksheetReader7
 			}
 		}
 		reader.ReadEndElement();
-		cell.Format.tqk(new ArrayList());
+		cell.Format.Segments(new ArrayList());
 		StringBuilder stringBuilder = new StringBuilder();
 		int position = 0;
 		for (int i = 0; i < runs.Count; i++)
@@ -220,9 +220,9 @@ internal class WorksheetReader7
 			}
 			position += length;
 			stringBuilder.Append(run.Message);
-			cell.Format.tqy().Add(item);
+			cell.Format.Segments().Add(item);
 		}
-		cell.Format.tqt(stringBuilder.ToString());
+		cell.Format.UpdateText(stringBuilder.ToString());
 	}
 	private ValidationPrompt ReadRun(XmlTextReader reader)
 	{

@@ -78,7 +78,7 @@ internal partial class WorksheetXmlReader2
 				if (item.CurrentFormatting != null)
 				{
 					relationships.pum().SetIndex(EnumTextConverter2.AddNewEntry(item.CurrentFormatting, workbookContext));
-					relationships.pqx.nlr = item.CurrentFormatting;
+					relationships.pqx.Target = item.CurrentFormatting;
 				}
 			}
 			else
@@ -122,7 +122,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 8))
 			{
-				relationships.pqx.nlk = reader.GetAttribute(RecordTableEnumerator.b("", 8), RecordTableEnumerator.b("", 8));
+				relationships.pqx.Address = reader.GetAttribute(RecordTableEnumerator.b("", 8), RecordTableEnumerator.b("", 8));
 				reader.Skip();
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 8))
@@ -143,8 +143,8 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 8))
 			{
-				relationships.pqx.nln = reader.ReadOuterXml();
-				XmlTextReader innerReader = XmlHelper.CreateXmlReaderFromStringReader(new StringReader(relationships.pqx.nln));
+				relationships.pqx.Detail = reader.ReadOuterXml();
+				XmlTextReader innerReader = XmlHelper.CreateXmlReaderFromStringReader(new StringReader(relationships.pqx.Detail));
 				innerReader.Read();
 				innerReader.MoveToContent();
 				if (innerReader.NodeType == XmlNodeType.Element && innerReader.LocalName == RecordTableEnumerator.b("", 8))
@@ -173,7 +173,7 @@ internal partial class WorksheetXmlReader2
 										if (styleIndex >= 1 && styleIndex <= 48)
 										{
 											ApplyStyle(styleIndex);
-											relationships.pqx.nln = null;
+											relationships.pqx.Detail = null;
 										}
 									}
 								}
@@ -185,7 +185,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 8))
 			{
-				relationships.pqx.nlo = reader.ReadOuterXml();
+				relationships.pqx.Comment = reader.ReadOuterXml();
 			}
 			else
 			{

@@ -71,7 +71,7 @@ internal class WorksheetXmlWriter2 {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), styles.BaseName());
         }
         for (int i = 0; i < count; i++) {
-            NamedStyle style = styles.GetStyle(i);
+            NamedStyle style = styles.Item(i);
             WriteNamedStyle(style, writer);
         }
         writer.WriteEndElement();

@@ -1,0 +1,14 @@
+// Written from its caller (MR365): the cells a pivot format rule covers. WriteRow (SheetRecordWriter.14) styles each
+// {row, column} pair it gets for the rule; TraceOutline (SheetRecordWriter.16) collects those pairs from the rule's filters
+// (RecordFlags2.items, the SXFILT list it splits by axis) and the rule's own flags.
+using System.Collections;
+
+internal partial class SheetRecordWriter
+{
+	private ArrayList CollectIndexes(RecordFlags2 flags)
+	{
+		ArrayList result = new ArrayList();
+		TraceOutline(flags.items, result, flags);
+		return result;
+	}
+}
