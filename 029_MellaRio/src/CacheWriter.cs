@@ -24,7 +24,7 @@ internal class CacheWriter
 
 	internal void WriteFile(BinaryStreamWriter writer)
 	{
-		CipherHeader cipherHeader = new CipherHeader(worksheet.PrintMode(), workbookContext.rgj());
+		CipherHeader cipherHeader = new CipherHeader(worksheet.PrintMode(), workbookContext.GetSession());
 		cipherHeader.WriteTo(writer);
 		long start = writer.GetPosition();
 		WriteIndexHeader(writer, sheetWriter.rowOffsets.Count());
@@ -43,7 +43,7 @@ internal class CacheWriter
 		WriteIndexOffsets(sheetWriter, writer, start, indexPosition);
 		WriteRecords(writer);
 		// The cells are cleared only after every record that reads them has been written.
-		if (workbook.SaveOptions().jdc())
+		if (workbook.SaveOptions().IsActive)
 		{
 			allocator.ClearCells();
 		}
@@ -223,7 +223,7 @@ internal class CacheWriter
 			}
 			else if (obj is byte[])
 			{
-				BitmapPacket bitmapPacket = new BitmapPacket();
+				BitmapRecord2 bitmapPacket = new BitmapRecord2();
 				bitmapPacket.LoadBitmap((byte[])obj);
 				bitmapPacket.WriteTo(writer);
 			}
@@ -239,29 +239,29 @@ internal class CacheWriter
 		}
 		if (worksheet.HasFormat())
 		{
-			if (!worksheet.Format().opw())
+			if (!worksheet.Format().GetIsVisible())
 			{
 				writer.WriteInt16(18);
 				writer.WriteInt16(2);
 				writer.WriteInt16(1);
 			}
-			if (!worksheet.Format().opn())
+			if (!worksheet.Format().GetIsPinned())
 			{
 				writer.WriteInt16(221);
 				writer.WriteInt16(2);
 				writer.WriteInt16(1);
 			}
-			if (!worksheet.Format().opf())
+			if (!worksheet.Format().GetIsEnabled())
 			{
 				writer.WriteInt16(99);
 				writer.WriteInt16(2);
 				writer.WriteInt16(1);
 			}
-			if (worksheet.Format().ooz() != 0)
+			if (worksheet.Format().GetChecksum() != 0)
 			{
 				writer.WriteInt16(19);
 				writer.WriteInt16(2);
-				writer.Write(BitConverter.GetBytes((short)worksheet.Format().ooz()));
+				writer.Write(BitConverter.GetBytes((short)worksheet.Format().GetChecksum()));
 			}
 		}
 		// A deferred allocator skips the back-patch, which leaves that header slot at zero.
@@ -298,7 +298,7 @@ internal class CacheWriter
 				if (cellEntry.IsSpanned)
 				{
 					LabelRecord labelRecord = new LabelRecord();
-					labelRecord.BuildLabelRecord((ushort)cellEntry.Span, (byte)cellEntry.Width, cellEntry.Body.ekl(), cellEntry.IsVisible, cellEntry.Label);
+					labelRecord.BuildLabelRecord((ushort)cellEntry.Span, (byte)cellEntry.Width, cellEntry.Body.ZOrder, cellEntry.IsVisible, cellEntry.Label);
 					labelRecord.WriteTo(writer);
 				}
 			}
@@ -517,10 +517,10 @@ internal class CacheWriter
 
 	private void WriteFrameHeader(BinaryStreamWriter writer)
 	{
-		FrameHeader frameHeader = new FrameHeader();
+		ChannelCommandPacket frameHeader = new ChannelCommandPacket();
 		if (allocator.Zoom >= 0.0)
 		{
-			frameHeader.WriteField(allocator.Flags, (ushort)allocator.Zoom);
+			frameHeader.WriteCommand(allocator.Flags, (ushort)allocator.Zoom);
 		}
 		frameHeader.WriteTo(writer);
 	}
@@ -782,7 +782,7 @@ internal class CacheWriter
 			{
 				continue;
 			}
-			NameRecordWriter nameRecordWriter = new NameRecordWriter(hyperlink.Position(), hyperlink.DisplayText(), hyperlink.Address(), hyperlink);
+			HyperlinkRecord nameRecordWriter = new HyperlinkRecord(hyperlink.Position(), hyperlink.DisplayText(), hyperlink.Address(), hyperlink);
 			if (num < array.Length)
 			{
 				if (num + 4 + nameRecordWriter.Payload().Length >= array.Length)
@@ -831,7 +831,7 @@ internal class CacheWriter
 		{
 			return;
 		}
-		if (worksheet.Filters().aefa())
+		if (worksheet.Filters().HasCells)
 		{
 			// Writes the int 155 as a 4-byte value, which is unlike the other type-length pairs.
 			writer.Write(155);
@@ -852,7 +852,7 @@ internal class CacheWriter
 				if (styleEntry != null)
 				{
 					CellWriter cellWriter = new CellWriter();
-					cellWriter.__n5feceb66ffc86f38d952786c(styleEntry);
+					cellWriter.Write(styleEntry);
 					cellWriter.WriteTo(writer);
 				}
 			}
@@ -863,7 +863,7 @@ internal class CacheWriter
 			return;
 		}
 		RangeBounds region = screenModel.CurrentRegion;
-		FormatRecord formatRecord = new FormatRecord();
+		SortDataRecord formatRecord = new SortDataRecord();
 		formatRecord.WriteFormatData(screenModel, region);
 		formatRecord.WriteTo(writer);
 		foreach (FormulaCell2 formulaCell in screenModel.Entries)

@@ -9,11 +9,11 @@ internal class CellBlockRecord : PacketBase
 
 	internal void WriteCellBlock(RecordTable table, int recordCount, int id)
 	{
-		int rangeCount = table.RangeCount();
+		int rangeCount = table.RangeCount;
 		int num = 14 + rangeCount * 8;
 		if (num > 8224)
 		{
-			throw new CriteriaException(StatusCode.RecordTooLarge, "");
+			throw new CriteriaException(StatusCode.DataTooLarge, "");
 		}
 		this.Size((short)num);
 		this.data = new byte[(int)this.Size()];
@@ -21,7 +21,7 @@ internal class CellBlockRecord : PacketBase
 		Array.Copy(BitConverter.GetBytes((short)recordCount), 0, this.data, offset, 2);
 		int num2 = id * 2;
 		int num3 = 0;
-		if (table.NeedsRecalc)
+		if (table.OptionFlag)
 		{
 			num3 = 1;
 		}

@@ -4,8 +4,8 @@ internal class ChannelCommandPacket : PacketBase
 {
     internal ChannelCommandPacket()
     {
-        this.SetCode((Int16)0x225);
-        this.SetLength(4);
+        this.Tag((Int16)0x225);
+        this.Size(4);
         this.Data = new Byte[4] { 0, 0, 255, 0 };
     }
 

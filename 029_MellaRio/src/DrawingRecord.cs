@@ -5,16 +5,16 @@ internal class DrawingRecord : PacketBase
 		Tag(47);
 	}
 
-	internal void WriteImage(ImageInfo image)
+	internal void WriteImage(RecordCipher image)
 	{
 		base.Size(54);
 		data = new byte[54];
 		data[0] = 1;
 		data[2] = 1;
 		data[4] = 1;
-		System.Array.Copy(image.aiip(), 0, data, 6, 16);
-		System.Array.Copy(image.aiim, 0, data, 22, 16);
-		System.Array.Copy(image.aiin, 0, data, 38, 16);
+		System.Array.Copy(image.Salt, 0, data, 6, 16);
+		System.Array.Copy(image.verifier, 0, data, 22, 16);
+		System.Array.Copy(image.verifierHash, 0, data, 38, 16);
 	}
 
 	internal void WriteCodes(string value)
@@ -25,10 +25,10 @@ internal class DrawingRecord : PacketBase
 		System.Array.Copy(System.BitConverter.GetBytes((ushort)StringCodes.apdi(value)), 0, data, 4, 2);
 	}
 
-	internal void WriteObject(EncryptionState state)
+	internal void WriteObject(PasswordCipher state)
 	{
-		base.Size((short)(18 + state.Seed.Length * 2 + state.Digest.Length));
-		int headerLength = 36 + state.Identifier.Length * 2 + 2;
+		base.Size((short)(18 + state.Salt.Length * 2 + state.Digest.Length));
+		int headerLength = 36 + state.Label.Length * 2 + 2;
 		base.Size((short)(Size() + headerLength));
 		data = new byte[Size()];
 		data[0] = 1;
@@ -44,19 +44,19 @@ internal class DrawingRecord : PacketBase
 		offset += 4;
 		System.Array.Copy(System.BitConverter.GetBytes(32772), 0, data, offset, 4);
 		offset += 4;
-		System.Array.Copy(System.BitConverter.GetBytes(state.KeyLengthBits), 0, data, offset, 4);
+		System.Array.Copy(System.BitConverter.GetBytes(state.KeyLength), 0, data, offset, 4);
 		offset += 4;
-		System.Array.Copy(System.BitConverter.GetBytes(state.Version), 0, data, offset, 4);
+		System.Array.Copy(System.BitConverter.GetBytes(state.AlgorithmId), 0, data, offset, 4);
 		offset += 12;
-		byte[] bytes = System.Text.Encoding.Unicode.GetBytes(state.Identifier);
+		byte[] bytes = System.Text.Encoding.Unicode.GetBytes(state.Label);
 		System.Array.Copy(bytes, 0, data, offset, bytes.Length);
 		offset += bytes.Length + 2;
-		System.Array.Copy(System.BitConverter.GetBytes(state.Seed.Length), 0, data, offset, 4);
+		System.Array.Copy(System.BitConverter.GetBytes(state.Salt.Length), 0, data, offset, 4);
 		offset += 4;
-		System.Array.Copy(state.Seed, 0, data, offset, state.Seed.Length);
-		offset += state.Seed.Length;
-		System.Array.Copy(state.Block, 0, data, offset, state.Seed.Length);
-		offset += state.Seed.Length;
+		System.Array.Copy(state.Salt, 0, data, offset, state.Salt.Length);
+		offset += state.Salt.Length;
+		System.Array.Copy(state.Verifier, 0, data, offset, state.Salt.Length);
+		offset += state.Salt.Length;
 		System.Array.Copy(System.BitConverter.GetBytes(state.Digest.Length), 0, data, offset, 4);
 		offset += 4;
 		System.Array.Copy(state.Digest, 0, data, offset, state.Digest.Length);

@@ -4,19 +4,19 @@ internal class FlagsRecord : BiffRecord
     {
         this.recordId = 0x1dd;
         this.data = new byte[2];
-        if (pageSetup.HasFirstOption())
+        if (pageSetup.CenterHorizontally())
         {
             this.data[0] = (byte) (this.data[0] | 1);
         }
-        if (pageSetup.HasSecondOption())
+        if (pageSetup.CenterVertically())
         {
             this.data[0] = (byte) (this.data[0] | 2);
         }
-        if (pageSetup.HasThirdOption())
+        if (pageSetup.PrintHeadings)
         {
             this.data[0] = (byte) (this.data[0] | 4);
         }
-        if (pageSetup.HasFourthOption())
+        if (pageSetup.PrintGridlines)
         {
             this.data[0] = (byte) (this.data[0] | 0x18);
         }

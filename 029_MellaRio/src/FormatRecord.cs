@@ -1,8 +1,8 @@
 using System;
 
-internal class FormatRecord : PacketBase
+internal class SortDataRecord : PacketBase
 {
-  internal FormatRecord()
+  internal SortDataRecord()
   {
     this.Tag((short) 2197);
   }
@@ -13,20 +13,20 @@ internal class FormatRecord : PacketBase
     this.data = new byte[(int) this.Size()];
     this.data[0] = (byte) 149;
     this.data[1] = (byte) 8;
-    if (model.IsLocked())
+    if (model.IsLocked)
       this.data[12] |= (byte) 1;
-    if (model.IsEnabled())
+    if (model.IsEnabled)
       this.data[12] |= (byte) 2;
     if (model.label != null && model.label != "")
       this.data[12] |= (byte) 4;
     byte format = (byte) 0;
-    if (model.Source() is CellRangeState)
+    if (model.Source is CellRangeState)
       format = (byte) 2;
     this.data[12] |= (byte) ((uint) format << 3);
     Array.Copy((Array) BitConverter.GetBytes(bounds.FirstX), 0, (Array) this.data, 14, 4);
     Array.Copy((Array) BitConverter.GetBytes(bounds.LastX), 0, (Array) this.data, 18, 4);
     Array.Copy((Array) BitConverter.GetBytes(bounds.FirstY), 0, (Array) this.data, 22, 4);
     Array.Copy((Array) BitConverter.GetBytes(bounds.LastY), 0, (Array) this.data, 26, 4);
-    Array.Copy((Array) BitConverter.GetBytes(model.Entries().Count), 0, (Array) this.data, 30, 4);
+    Array.Copy((Array) BitConverter.GetBytes(model.Entries.Count), 0, (Array) this.data, 30, 4);
   }
 }

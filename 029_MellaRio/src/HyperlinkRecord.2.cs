@@ -4,22 +4,22 @@ using System.Text.RegularExpressions;
 
 class HyperlinkRecord : PacketBase
 {
-	private CellRange7 cellRange;
+	private RangeBounds cellRange;
 	private byte[] linkBuffer;
 	private byte[] urlMoniker;
 
-	internal HyperlinkRecord(CellRange7 range, string description, string address, CellData2 cellData)
+	internal HyperlinkRecord(RangeBounds range, string description, string address, Hyperlink cellData)
 	{
 		Tag((short)440);
 		Initialize(range, description, address, cellData);
 	}
 
-	private void WriteAbsolutePath(CellData2 cellData)
+	private void WriteAbsolutePath(Hyperlink cellData)
 	{
 		string location = null;
-		int hashIndex = cellData.GetAddress().IndexOf('#');
-		string path = cellData.GetAddress();
-		string description = cellData.GetLabel();
+		int hashIndex = cellData.Address().IndexOf('#');
+		string path = cellData.Address();
+		string description = cellData.DisplayText();
 		bool hasDescription = description != null && description != "";
 		if (hashIndex != -1)
 		{
@@ -65,11 +65,11 @@ class HyperlinkRecord : PacketBase
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
 		data = new byte[(int)Size()];
-		cellRange = cellData.GetRange();
-		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartRow), 0, data, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartColumn), 0, data, 2, 2);
-		data[4] = (byte)cellRange.EndRow;
-		data[6] = (byte)cellRange.EndColumn;
+		cellRange = cellData.Position();
+		Array.Copy(BitConverter.GetBytes((ushort)cellRange.FirstX), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)cellRange.LastX), 0, data, 2, 2);
+		data[4] = (byte)cellRange.FirstY;
+		data[6] = (byte)cellRange.LastY;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
 		Array.Copy(linkBuffer, 0, data, 8, 20);
 		linkBuffer = null;
@@ -126,7 +126,7 @@ class HyperlinkRecord : PacketBase
 		}
 	}
 
-	private void WriteUncPath(CellRange7 range, string description, string path)
+	private void WriteUncPath(RangeBounds range, string description, string path)
 	{
 		string location = null;
 		int hashIndex = path.LastIndexOf('#');
@@ -141,10 +141,10 @@ class HyperlinkRecord : PacketBase
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
 		data = new byte[(int)Size()];
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, 2, 2);
-		data[4] = (byte)range.EndRow;
-		data[6] = (byte)range.EndColumn;
+		Array.Copy(BitConverter.GetBytes((ushort)range.FirstX), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.LastX), 0, data, 2, 2);
+		data[4] = (byte)range.FirstY;
+		data[6] = (byte)range.LastY;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
 		Array.Copy(linkBuffer, 0, data, 8, 20);
 		data[28] = 23;
@@ -168,7 +168,7 @@ class HyperlinkRecord : PacketBase
 		}
 	}
 
-	private void WriteRelativePath(CellRange7 range, string description, string address)
+	private void WriteRelativePath(RangeBounds range, string description, string address)
 	{
 		int stringIndex = 6;
 		int upLevelCount = 0;
@@ -211,10 +211,10 @@ class HyperlinkRecord : PacketBase
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
 		data = new byte[(int)Size()];
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, 2, 2);
-		data[4] = (byte)range.EndRow;
-		data[6] = (byte)range.EndColumn;
+		Array.Copy(BitConverter.GetBytes((ushort)range.FirstX), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.LastX), 0, data, 2, 2);
+		data[4] = (byte)range.FirstY;
+		data[6] = (byte)range.LastY;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
 		Array.Copy(linkBuffer, 0, data, 8, 20);
 		data[28] = 21;
@@ -270,7 +270,7 @@ class HyperlinkRecord : PacketBase
 		}
 	}
 
-	private void Initialize(CellRange7 range, string description, string address, CellData2 cellData)
+	private void Initialize(RangeBounds range, string description, string address, Hyperlink cellData)
 	{
 		if (description == null || description == "")
 		{
@@ -328,10 +328,10 @@ class HyperlinkRecord : PacketBase
 			Size((short)(60 + 2 * (description.Length + address.Length)));
 		}
 		data = new byte[(int)Size()];
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, 2, 2);
-		data[4] = (byte)range.EndRow;
-		data[6] = (byte)range.EndColumn;
+		Array.Copy(BitConverter.GetBytes((ushort)range.FirstX), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.LastX), 0, data, 2, 2);
+		data[4] = (byte)range.FirstY;
+		data[6] = (byte)range.LastY;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
 		Array.Copy(linkBuffer, 0, data, 8, 20);
 		if (isLocation)

@@ -84,9 +84,9 @@ internal class ProjectWriter
         }
         // Page setup has no guard, so it is written for every sheet, even with default settings.
         WritePageSetup(sheet);
-        if (part.PrimaryPart.afbl != null)
+        if (part.PrimaryPart.MarkupRelationId != null)
         {
-            StringPacket3 stringPacket = new StringPacket3(part.PrimaryPart.afbl);
+            StringPacket3 stringPacket = new StringPacket3(part.PrimaryPart.MarkupRelationId);
             stringPacket.WriteTo(buffer);
         }
         if (part.ImageRelations.Output != null)
@@ -321,7 +321,7 @@ internal class ProjectWriter
             for (int tVPageIndex = 0; tVPageIndex < sheet.Styles2().Count; tVPageIndex++)
             {
                 HeaderWriter packedWriter = new HeaderWriter();
-                packedWriter.WritePackedVector(sheet.Styles2().ajoi(tVPageIndex));
+                packedWriter.WritePackedVector(sheet.Styles2()[tVPageIndex]);
                 packedWriter.WriteTo(buffer);
             }
             BiffRecord packedEnd = new BiffRecord(395);
@@ -545,7 +545,7 @@ internal class ProjectWriter
                 }
                 defaultValue.SetCode(next);
                 BorderFormatRecord gapRecord = new BorderFormatRecord();
-                gapRecord.WriteCellFormat(defaultValue, current.GetCode() - 1, workbook.Sheets().rie(), package.Relations.wlc);
+                gapRecord.WriteCellFormat(defaultValue, current.GetCode() - 1, workbook.Sheets().rie(), package.Relations.stringTable);
                 gapRecord.WriteTo(buffer);
             }
             current.GetHandle();
@@ -565,7 +565,7 @@ internal class ProjectWriter
                 index++;
             }
             BorderFormatRecord runRecord = new BorderFormatRecord();
-            runRecord.WriteCellFormat(current, current.GetCode() + run, workbook.Sheets().rie(), package.Relations.wlc);
+            runRecord.WriteCellFormat(current, current.GetCode() + run, workbook.Sheets().rie(), package.Relations.stringTable);
             runRecord.WriteTo(buffer);
             // next is the first code after the run, used to detect the following gap.
             next = current.GetCode() + run + 1;
@@ -581,7 +581,7 @@ internal class ProjectWriter
             }
             defaultValue.SetCode(next);
             BorderFormatRecord tailRecord = new BorderFormatRecord();
-            tailRecord.WriteCellFormat(defaultValue, 16383, workbook.Sheets().rie(), package.Relations.wlc);
+            tailRecord.WriteCellFormat(defaultValue, 16383, workbook.Sheets().rie(), package.Relations.stringTable);
             tailRecord.WriteTo(buffer);
         }
         BiffRecord endRecord = new BiffRecord(391);
@@ -641,7 +641,7 @@ internal class ProjectWriter
         {
             Track currentRange = allocator.Cells().GetBlock(trackIndex);
             FileHeaderRecord headerRecord = new FileHeaderRecord();
-            headerRecord.WriteRecord(currentRange, 0, 0, package.Relations.wlc);
+            headerRecord.WriteRecord(currentRange, 0, 0, package.Relations.stringTable);
             headerRecord.WriteTo(buffer);
             trackIndex++;
         }
@@ -650,7 +650,7 @@ internal class ProjectWriter
     private void WriteTrack(Track track)
     {
         FileHeaderRecord headerRecord = new FileHeaderRecord();
-        headerRecord.WriteRecord(track, 0, 0, package.Relations.wlc);
+        headerRecord.WriteRecord(track, 0, 0, package.Relations.stringTable);
         headerRecord.WriteTo(buffer);
     }
 
@@ -676,7 +676,7 @@ internal class ProjectWriter
             {
                 Track range = allocator.Cells().GetBlock(found);
                 FileHeaderRecord headerRecord = new FileHeaderRecord();
-                headerRecord.WriteRecord(range, 0, 0, package.Relations.wlc);
+                headerRecord.WriteRecord(range, 0, 0, package.Relations.stringTable);
                 headerRecord.WriteTo(buffer);
                 previous = found;
             }
@@ -689,7 +689,7 @@ internal class ProjectWriter
     /// </summary>
     private void WriteTrackCells(Allocator allocator, Track track, ArrayList cells)
     {
-        Hashtable relations = package.Relations.wlc;
+        Hashtable relations = package.Relations.stringTable;
         int fcolumn = ((Cell)cells[0]).Column();
         int lcolumn = ((Cell)cells[cells.Count - 1]).Column();
         FileHeaderRecord headerRecord = new FileHeaderRecord();

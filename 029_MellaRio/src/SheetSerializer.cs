@@ -29,23 +29,23 @@ internal class SheetSerializer
 
         if (context.rgp() != null)
         {
-            LoginPacket keys = new LoginPacket();
-            keys.WriteKeys(context.rgp());
+            DrawingRecord keys = new DrawingRecord();
+            keys.WriteImage(context.rgp());
             keys.WriteTo(writer);
         }
         else if (workbook.Document().ActiveSheetName() != null && workbook.Document().ActiveSheetName() != "")
         {
             if (workbook.ExportFormat() == EncryptionMode.Xor)
             {
-                LoginPacket plain = new LoginPacket();
-                plain.WriteName(workbook.Document().ActiveSheetName());
+                DrawingRecord plain = new DrawingRecord();
+                plain.WriteCodes(workbook.Document().ActiveSheetName());
                 plain.WriteTo(writer);
             }
             else
             {
                 PasswordCipher cipher = PasswordCipher.Create(workbook.Document().ActiveSheetName(), workbook.ExportFormat(), workbook.BlockSize);
-                LoginPacket login = new LoginPacket();
-                login.WriteBody(cipher);
+                DrawingRecord login = new DrawingRecord();
+                login.WriteObject(cipher);
                 login.WriteTo(writer);
                 context.rfo(cipher);
             }
@@ -139,9 +139,9 @@ internal class SheetSerializer
             fontSerializer.WriteTo(writer);
         }
 
-        for (int cr = 0; cr < context.DefinedNames().Count; cr++)
+        for (int cr = 0; cr < context.rhu().Count; cr++)
         {
-            DefinedNameRecord3 definedName = (DefinedNameRecord3)context.DefinedNames()[cr];
+            DefinedNameRecord3 definedName = (DefinedNameRecord3)context.rhu()[cr];
             definedName.WriteTo(writer);
         }
 
@@ -180,7 +180,7 @@ internal class SheetSerializer
             if (format.Text() == null || format.Text() == "")
                 continue;
 
-            PropertyRecord property = new PropertyRecord();
+            ColorIndexRecord property = new ColorIndexRecord();
             string name = format.Text();
             bool isBuiltIn = false;
             byte builtInId = 0;
@@ -232,9 +232,9 @@ internal class SheetSerializer
             }
 
             if (isBuiltIn)
-                property.SetValue((ushort)tr, builtInId);
+                property.SetIndexedValue((ushort)tr, builtInId);
             else
-                property.SetValue((ushort)tr, format.Text());
+                property.SetStringValue((ushort)tr, format.Text());
             property.WriteTo(writer);
         }
 
@@ -297,11 +297,11 @@ internal class SheetSerializer
         lcid.WriteTo(writer);
         int nameIndex = -1;
 
-        if (context.Names() != null && context.Names().Count != 0)
+        if (context.GetNames() != null && context.GetNames().Count != 0)
         {
-            for (int i = 0; i < context.Names().Count; i++)
+            for (int i = 0; i < context.GetNames().Count; i++)
             {
-                Hyperlink3 link = context.Names().GetEntry(i);
+                Hyperlink3 link = context.GetNames().GetEntry(i);
                 NameTableRecord nameRecord = new NameTableRecord();
                 nameRecord.WriteRecord(link, sheetCount);
                 nameRecord.WriteTo(writer);

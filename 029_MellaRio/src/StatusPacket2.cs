@@ -8,7 +8,7 @@ internal class StatusPacket2 : PacketBase
         // The first two data bytes repeat the tag 0x862 in little-endian order. Extended colours
         // need the 40-byte form with the colour at offset 24; other colours use 20 bytes.
         Tag((short)0x862);
-        if (color.Kind() == FormulaErrorKind.Extended)
+        if (color.Kind() == FormulaErrorKind.Name)
         {
             Size(40);
             data = new byte[40];
@@ -26,7 +26,7 @@ internal class StatusPacket2 : PacketBase
         data[0] = 0x62;
         data[1] = 8;
         System.Array.Copy(BitConverter.GetBytes(value), 0, data, 16, 4);
-        if (color.Kind() == FormulaErrorKind.Extended)
+        if (color.Kind() == FormulaErrorKind.Name)
         {
             RecordWriter4.WriteColor(color, data, 24);
         }

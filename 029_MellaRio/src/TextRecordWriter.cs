@@ -15,7 +15,7 @@ internal class TextRecordWriter : BiffRecord
 		}
 		base.data = new byte[num2];
 		int num = 0;
-		if (!A_0.ActiveCell().tzy())
+		if (!A_0.ActiveCell().IsPercentScale)
 		{
 			num |= 1;
 		}
@@ -25,7 +25,7 @@ internal class TextRecordWriter : BiffRecord
 		}
 		base.data[0] = 201;
 		base.data[1] = (byte)num;
-		WriteColor(base.data, 3, A_0.jvq());
+		WriteColor(base.data, 3, A_0.TabColor());
 		for (int num3 = 11; num3 <= 18; num3++)
 		{
 			base.data[num3] = byte.MaxValue;

@@ -114,18 +114,18 @@ internal class WorkbookWriter2
             PivotField2 field = names.ItemAt(i);
             writer.WriteStartElement("entry");
             writer.WriteAttributeString("index", EnumTextConverter2.ToInvariantString(field.index));
-            if (field.extension.ItemIndex != 32765)
+            if (field.extension.Flags != 32765)
             {
-                writer.WriteAttributeString("item", EnumTextConverter2.ToInvariantString(field.extension.ItemIndex));
+                writer.WriteAttributeString("item", EnumTextConverter2.ToInvariantString(field.extension.Flags));
             }
-            writer.WriteAttributeString("hierarchy", EnumTextConverter2.ToInvariantString(field.extension.HierarchyIndex));
-            if (field.extension.Title != null)
-            {
-                writer.WriteAttributeString("title", field.extension.Title);
-            }
+            writer.WriteAttributeString("hierarchy", EnumTextConverter2.ToInvariantString(field.extension.EndIndex));
             if (field.extension.Caption != null)
             {
-                writer.WriteAttributeString("caption", field.extension.Caption);
+                writer.WriteAttributeString("title", field.extension.Caption);
+            }
+            if (field.extension.Note != null)
+            {
+                writer.WriteAttributeString("caption", field.extension.Note);
             }
             writer.WriteEndElement();
         }
@@ -257,10 +257,10 @@ internal class WorkbookWriter2
         writer.WriteAttributeString("count", EnumTextConverter2.ToInvariantString(count));
         for (int i = 0; i < count; i++)
         {
-            CellValueReader entry = entries.EntryAt(i);
+            CellValueReader entry = entries[i];
             writer.WriteStartElement("filter");
             writer.WriteAttributeString("rank", EnumTextConverter2.ToInvariantString(entry.RankIndex));
-            writer.WriteAttributeString("style", SpreadsheetCodec.KindToText(entry.FormatStyle));
+            writer.WriteAttributeString("style", SpreadsheetCodec.FunctionIdToName(entry.FormatStyle));
             writer.WriteAttributeString("mode", EnumTextConverter2.ToInvariantString(entry.ModeFlag));
             writer.WriteAttributeString("order", EnumTextConverter2.ToInvariantString(entry.ExtraIndex));
             writer.WriteAttributeString("id", EnumTextConverter2.ToInvariantString(entry.DepthValue));
@@ -297,7 +297,7 @@ internal class WorkbookWriter2
         {
             writer.WriteAttributeString("fStrikeout", "fStrikeout");
         }
-        writer.WriteAttributeString("underline", EnumTextConverter2.ToText(area.kind));
+        writer.WriteAttributeString("underline", EnumTextConverter2.ToInvariantString(area.kind));
         if (area.GetLevel() == 2)
         {
             writer.WriteAttributeString("verticalAlign", "verticalAlign");
@@ -507,7 +507,7 @@ internal class WorkbookWriter2
         writer.WriteAttributeString("count", EnumTextConverter2.ToInvariantString(count));
         for (int i = 0; i < count; i++)
         {
-            SheetBuilder rule = options.EntryAt(i);
+            SheetBuilder rule = options[i];
             writer.WriteStartElement("rule");
             if (rule.Sequence != 0)
             {
@@ -547,7 +547,7 @@ internal class WorkbookWriter2
         writer.WriteAttributeString("count", EnumTextConverter2.ToInvariantString(count));
         for (int i = 0; i < items.Count; i++)
         {
-            SheetCursor cursor = items.ItemAt(i);
+            SheetCursor cursor = items[i];
             writer.WriteStartElement("format");
             if (cursor.State == 0)
             {
@@ -567,7 +567,7 @@ internal class WorkbookWriter2
             {
                 writer.WriteAttributeString("fStrikeout", "fStrikeout");
             }
-            writer.WriteAttributeString("underline", EnumTextConverter2.ToText(area.kind));
+            writer.WriteAttributeString("underline", EnumTextConverter2.ToInvariantString(area.kind));
             if (area.GetLevel() == 2)
             {
                 writer.WriteAttributeString("verticalAlign", "verticalAlign");
@@ -1213,7 +1213,7 @@ internal class WorkbookWriter2
     {
         bool onRows = true;
         int position = -1;
-        if (this.scanner.CacheFields.FieldList.Count() > 1)
+        if (this.scanner.CacheFields.ExtraRecords.Count() > 1)
         {
             PivotField2 anchor = this.scanner.CurrentAnchor();
             if (anchor != null)
@@ -1265,12 +1265,12 @@ internal class WorkbookWriter2
         writer.WriteAttributeString("datatype", text);
         writer.WriteAttributeString("cacheId", text);
         writer.WriteAttributeString("cacheIndex", "cacheIndex");
-        writer.WriteAttributeString("otherStyle", this.scanner.CacheFields.CacheName);
+        writer.WriteAttributeString("otherStyle", this.scanner.CacheFields.Label);
         if (this.scanner.GetLabel() != "")
         {
             writer.WriteAttributeString("orientation", this.scanner.GetLabel());
         }
-        if (this.scanner.CellStyles != null && this.scanner.CellStyles.StyleName != null)
+        if (this.scanner.CellStyles != null && this.scanner.CellStyles.Name != null)
         {
             writer.WriteAttributeString("refreshTime", this.scanner.GetStoredName());
         }
