@@ -337,7 +337,7 @@ internal partial class FormulaEvaluator7
 			break;
 		}
 
-		if (cell != null && cell.Context().Settings().TreatTextAsZero())
+		if (cell != null && cell.Context().Document().TreatTextAsZero())
 		{
 			if (leftValue is string)
 			{

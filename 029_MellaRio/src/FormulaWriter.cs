@@ -249,11 +249,11 @@ internal partial class FormulaWriter
 			this.CurrentFormatting = new CellStyle8();
 		}
 		this.ApplyScaledValue(A_0.GetEnvironment(), A_2);
-		if (A_2 && !this.CurrentFormatting.changeTracker.HasChange(ChangeFlag.WidthUnits))
+		if (A_2 && !this.CurrentFormatting.changeTracker.HasFlag(ChangeFlag.WidthUnits))
 		{
 			this.CurrentFormatting.WidthUnits = 360;
 		}
-		if (!this.CurrentFormatting.changeTracker.HasChange(ChangeFlag.Italic))
+		if (!this.CurrentFormatting.changeTracker.HasFlag(ChangeFlag.Italic))
 		{
 			this.CurrentFormatting.Italic = true;
 		}

@@ -1,8 +1,10 @@
 using System;
 
-internal class PaneRecord : PacketBase
+// The chart PIE record (0x1019: angle of the first slice, doughnut hole %, flags), which the chart writer writes for the pie
+// and doughnut groups; renamed from PaneRecord, the name the global record of MellaRio.Wpf.11.2.cs holds.
+internal class PieFormatRecord : PacketBase
 {
-    internal PaneRecord(ChartOptions options)
+    internal PieFormatRecord(ChartOptions options)
     {
         base.Tag(0x1019);
         base.Size(6);

@@ -142,7 +142,7 @@ internal partial class RecordParser2
         scanner.MinIndex = data[14];
         scanner.Level = data[14];
         int lineStyle = BitConverter.ToInt16(data, 20);
-        scanner.SelectCollection(EnumTextConverter2.ToBorderLineStyle(lineStyle));
+        scanner.ApplyKind(EnumTextConverter2.ToBorderLineStyle(lineStyle));
         scanner.Slot = BitConverter.ToInt32(data, 28);
         int offset = 32;
         scanner.CacheFields.Caption = BinaryCodec.ReadString(data, ref offset);
@@ -876,15 +876,15 @@ internal partial class RecordParser2
                         PeriodWindow period = new PeriodWindow();
                         entry.SetValue((object)period);
                         int dynamicType = BitConverter.ToInt32(data, 0);
-                        period.yxb(ContentTypeCatalog.FunctionIdFromCode(dynamicType));
+                        period.FilterType = ContentTypeCatalog.FunctionIdFromCode(dynamicType);
                         bool hasMaximum = data[4] == 1;
                         double minimum = BitConverter.ToDouble(data, 5);
                         double maximum = BitConverter.ToDouble(data, 13);
                         if (hasMaximum)
                         {
-                            period.yxb((object)maximum);
+                            period.End = maximum;
                         }
-                        period.yxc((object)minimum);
+                        period.Start = minimum;
                         break;
                     }
                 case 172:
@@ -947,7 +947,7 @@ internal partial class RecordParser2
             conditions.IsDirty = true;
         }
         int calendar = BitConverter.ToInt32(data, 4);
-        conditions.avef = ContentTypeCatalog.GetLookupName(calendar);
+        conditions.name = ContentTypeCatalog.GetLookupName(calendar);
         while (true)
         {
             recordType = reader.ReadVarInt();
@@ -985,7 +985,7 @@ internal partial class RecordParser2
     {
         data = packageReader.ReadPrefixedBytes(reader);
         SheetCursor cursor = new SheetCursor(scanner.Items);
-        scanner.Items.addi(cursor);
+        scanner.Items.AddItem(cursor);
         cursor.State = data[0];
         cursor.index = BitConverter.ToInt32(data, 2);
         ReadRule(cursor.flags);
@@ -995,7 +995,7 @@ internal partial class RecordParser2
     {
         data = packageReader.ReadPrefixedBytes(reader);
         int position = formats.AddWithFlag();
-        SheetBuilder format = formats.anvv(position);
+        SheetBuilder format = formats[position];
         format.ModeCode = ContentTypeCatalog.ProtectionModeFromCode(BitConverter.ToInt32(data, 0));
         format.Sequence = BitConverter.ToInt32(data, 8);
         RecordFlags2 rule = new RecordFlags2();
@@ -1043,7 +1043,7 @@ internal partial class RecordParser2
                         format.Strikeout = (flags & 4) != 0;
                         format.Shadow = (flags & 8) != 0;
                         format.WrapText = (flags & 16) != 0;
-                        format.ico = (flags & 32) != 0;
+                        format.Underlined = (flags & 32) != 0;
                         format.Indented = (flags & 64) != 0;
                         format.Rotated = (flags & 128) != 0;
                         format.Shrink = (flags & 256) != 0;

@@ -145,7 +145,7 @@ internal partial class SpreadsheetRecordReader
             this.ApplyColorRecords(state.GetLayout());
             break;
          case 4106:
-            this.ReadCellStyle(state.GetCanvas());
+            this.WriteFormatRecords(state.GetCanvas());
             hasArea = true;
             break;
          case 4107:
@@ -191,7 +191,7 @@ internal partial class SpreadsheetRecordReader
 
             break;
          case 4156:
-            this.ReadColumnRanges(state.GetCanvas());
+            this.ReadValue(state.GetCanvas());
             break;
          case 4189:
             this.ReadFlags(state);

@@ -61,7 +61,7 @@ internal partial class SheetContext
     private double scaleY = 1;
     private PageSetup2 pageSetup = null;
     internal int Revision;
-    private ContentMode contentMode = null;
+    private ContentMode contentMode;
     private StyleRecord styleRecord = null;
     #region Api
     internal int ZoomValue
@@ -456,7 +456,7 @@ builder[builder.Length - 1] == separator)
     {
         workbook = sheet.Records();
         worksheet = sheet;
-        storeCurrentRowsCols = !sheet.Records().GetSettings().IsObfuscated();
+        storeCurrentRowsCols = !sheet.Records().GetSettings().IsLoading();
 
         styledCell = new StyledCell(sheet.Sorting(), this);
         records = new RecordList5(this);
@@ -480,7 +480,7 @@ builder[builder.Length - 1] == separator)
     {
         workbook = sheet.Records();
         worksheet = sheet;
-        storeCurrentRowsCols = !sheet.Records().GetSettings().IsObfuscated();
+        storeCurrentRowsCols = !sheet.Records().GetSettings().IsLoading();
 
         styledCell = new StyledCell(sheet.Sorting(), this);
         records = new RecordList5(this);
@@ -498,7 +498,7 @@ builder[builder.Length - 1] == separator)
     {
         workbook = sheet.Records();
         worksheet = sheet;
-        storeCurrentRowsCols = !sheet.Records().GetSettings().IsObfuscated();
+        storeCurrentRowsCols = !sheet.Records().GetSettings().IsLoading();
 
         styledCell = new StyledCell(sheetShapes, this);
         records = new RecordList5(this);
@@ -512,7 +512,7 @@ builder[builder.Length - 1] == separator)
     }
     private void InitializeDefaults()
     {
-        if (worksheet.PrintMode == ErrorKind.Publish)
+        if (worksheet.PrintMode() == BoundSheetType.Chart)
             flags = (byte)(flags | 0x04);
         if (ShapeCollection2.IsTextBased(kind))
         {
@@ -610,7 +610,7 @@ builder[builder.Length - 1] == separator)
         {
             if (shapes == null)
             {
-                shapes = new ShapeCollection(workbook, worksheet, workbook.GetSheetCount(), this, -1);
+                shapes = new ShapeCollection(workbook, worksheet, workbook.DrawingGroup(), this, -1);
             }
             return shapes;
         }
@@ -1385,7 +1385,7 @@ RecordTableEnumerator.GetString("", 7)
             if (pageSetup == null)
             {
                 pageSetup = new PageSetup2(worksheet);
-                pageSetup.Initialize();
+                pageSetup.ResetOrientation();
             }
             return pageSetup;
         }
@@ -1523,7 +1523,7 @@ FontInfo2 entry,
     internal void
 BuildRowOrder(System.Collections.ArrayList output)
     {
-        if (Workbook.GetSettings().IsObfuscated())
+        if (Workbook.GetSettings().IsLoading())
             return;
         referenceStream = new ArrayList();
         if (rowOrder == null)
@@ -1638,7 +1638,7 @@ LayoutCursor FindRowOrderItem(
 AddBoundedValue(
 System.Collections.ArrayList output)
     {
-        if (workbook.GetSettings().GetChangeState() == ChangeState.Changed && boundedValue.ResolveDisplay() == null)
+        if (workbook.GetWorkbook().IsPendingState() && boundedValue.ResolveDisplay() == null)
             return;
         if (boundedValue.ResolveDisplay() == null && boundedValue.GetIndex() != -1 && boundedValue.Priority != -1)
             return;
@@ -1823,7 +1823,7 @@ CollectEntries(System.Collections.ArrayList output)
         for (int i = 0; i < records.Count; i++)
         {
             CellEntry entry = records.GetAt(i);
-            object value = entry.CellValue;
+            object value = entry.CellValue();
             if (value != null && value is byte[])
                 entry.CellValue(RecordSerializer2.EncodeBlock((byte[])value, -1, 0, 0, false));
             if (entry.LowerBoundFormula() != null)
@@ -1879,7 +1879,7 @@ CollectEntries(System.Collections.ArrayList output)
         for (int i = 0; i < records.Count; i++)
         {
             CellEntry entry = records.GetAt(i);
-            object value = entry.CellValue;
+            object value = entry.CellValue();
             if (value != null && value is byte[])
                 entry.CellValue(StreamEncoder.EncodeRecords((byte[])value, -1));
             if (entry.LowerBoundFormula() != null)

@@ -67,7 +67,7 @@ internal partial class SpreadsheetRecordReader {
                     break;
                 case 4135:
                     ReadHeaderFields(cell.Cursor);
-                    if (cell.Cursor.ftm == 4 && !cell.IsExpanded) {
+                    if (cell.Cursor.Kind == 4 && !cell.IsExpanded) {
                         if (sections == null)
                             sections = new System.Collections.ArrayList();
                         sections.Add(cell.Cursor);
@@ -280,7 +280,7 @@ internal partial class SpreadsheetRecordReader {
         editor = format.Glow();
         editor.aicg(false);
         index = System.BitConverter.ToUInt16(recordData, 0);
-        name = FindNameByIndex(index);
+        name = Styles.GetFieldName(index);
         if (name != null && name != "")
             editor.aicd(name);
         else

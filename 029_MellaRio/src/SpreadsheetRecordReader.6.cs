@@ -208,11 +208,11 @@ internal partial class SpreadsheetRecordReader
         if (context.PrintMode() == BoundSheetType.Chart && object.ReferenceEquals(Workbook, context.Children().ajws(0)))
         {
             ReadPayload();
-            Workbook.StyledCell.eko().aubk().ehn(ScaleMode.Manual);
-            Workbook.StyledCell.eko().aubk().ehw(ReadTwips(recordData, 0));
-            Workbook.StyledCell.eko().aubk().ehp(ReadTwips(recordData, 4));
-            Workbook.StyledCell.eko().aubk().ehv(ReadTwips(recordData, 8));
-            Workbook.StyledCell.eko().aubk().ehy(ReadTwips(recordData, 12));
+            Workbook.StyledCell.Context.aubk().Kind(ScaleMode.Manual);
+            Workbook.StyledCell.Context.aubk().Index(ReadTwips(recordData, 0));
+            Workbook.StyledCell.Context.aubk().Level(ReadTwips(recordData, 4));
+            Workbook.StyledCell.Context.aubk().Span(ReadTwips(recordData, 8));
+            Workbook.StyledCell.Context.aubk().Count(ReadTwips(recordData, 12));
             return;
         }
         ReadPayload();
@@ -293,7 +293,7 @@ internal partial class SpreadsheetRecordReader
         {
             case 0:
             case 1:
-                if (cell.Cursor == null || !cell.Cursor.ftp)
+                if (cell.Cursor == null || !cell.Cursor.IsRelative)
                 {
                     return;
                 }
@@ -309,7 +309,7 @@ internal partial class SpreadsheetRecordReader
             case 3:
                 if (cell.GetIndex() != -1)
                 {
-                    Workbook.pum().amqd(cell.GetIndex());
+                    Workbook.pum().Priority = cell.GetIndex();
                 }
                 return;
         }
@@ -333,8 +333,8 @@ internal partial class SpreadsheetRecordReader
                     break;
                 case 2205:
                     ReadPayload();
-                    cell.abky = new byte[recordLength];
-                    System.Array.Copy(recordData, 0, cell.abky, 0, recordLength);
+                    cell.leadingBytes = new byte[recordLength];
+                    System.Array.Copy(recordData, 0, cell.leadingBytes, 0, recordLength);
                     break;
                 case 2213:
                     ReadPayload();
@@ -417,7 +417,7 @@ internal partial class SpreadsheetRecordReader
         {
             return;
         }
-        range.ftp = true;
+        range.IsRelative = true;
         range.Scope = recordData[12];
         int length = System.BitConverter.ToUInt16(recordData, 14);
         if (length == 0)
@@ -450,11 +450,11 @@ internal partial class SpreadsheetRecordReader
     private void ReadTextProperties(StyledCell2 cell)
     {
         ReadPayload();
-        cell.abks = ((recordData[2] & 1) == 0);
-        if (!cell.abks)
+        cell.autoSize = ((recordData[2] & 1) == 0);
+        if (!cell.autoSize)
         {
             int index = System.BitConverter.ToUInt16(recordData, 4);
-            string name = FindNameByIndex(index);
+            string name = Styles.GetFieldName(index);
             if (name != null && name != "")
             {
                 cell.Text4 = name;

@@ -234,7 +234,7 @@ internal partial class SpreadsheetRecordReader {
 					ReadRecordValue(cell, true);
 					if (cell.GetCursor() != null)
 					{
-						byte kind = cell.Cursor.ftm;
+						byte kind = cell.Cursor.Kind;
 						if (kind == 1)
 						{
 							cell.ablc(Workbook.pui());

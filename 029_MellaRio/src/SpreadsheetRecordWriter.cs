@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using MellaRio.Core.Spreadsheet.Excel.Record;
 
 internal class SpreadsheetRecordWriter
 {
@@ -322,7 +323,7 @@ internal class SpreadsheetRecordWriter
     if (!hasText && !textBlock.GetAutoSized())
       return;
     ChannelPacket channelPacket = new ChannelPacket(this.session);
-    channelPacket.ComputeLayout(textBlock);
+    channelPacket.SetNaming(textBlock);
     channelPacket.WriteTo(this.writer);
     this.writer.Write(4147);
     if (textBlock.GetLeftRaw() != 0 || textBlock.GetTopRaw() != 0)
@@ -380,7 +381,7 @@ internal class SpreadsheetRecordWriter
   {
     if (this.sheet.AxisGroups().Count <= 1)
       return false;
-    if (this.sheet.ChartItems.HasMultiple())
+    if (this.sheet.ChartItems.HasAnyFlagged)
       return true;
     if (!this.sheet.SecondaryValueAxis().IsFilled())
       return false;
@@ -495,7 +496,7 @@ internal class SpreadsheetRecordWriter
     clientSession.WriteTo(this.writer);
     if (clientSession.TrySendRoute(label.ResolveDisplay(), label.GetIndex()))
       clientSession.WriteTo(this.writer);
-    clientSession.SendRaw(label.RawData);
+    clientSession.SendRaw(label.tokens);
     clientSession.WriteTo(this.writer);
     if (label.Text() != null && label.Text().Length != 0)
     {
@@ -756,7 +757,7 @@ internal class SpreadsheetRecordWriter
       case FunctionId.Kind36:
       case FunctionId.Kind44:
       case FunctionId.Kind47:
-        PaneRecord paneRecord = new PaneRecord(options);
+        PieFormatRecord paneRecord = new PieFormatRecord(options);
         paneRecord.WriteTo(this.writer);
         break;
       case FunctionId.Kind37:
@@ -773,7 +774,7 @@ internal class SpreadsheetRecordWriter
         break;
       case FunctionId.Kind45:
       case FunctionId.Kind48:
-        PaneRecord parameterPaneRecord = new PaneRecord(options);
+        PieFormatRecord parameterPaneRecord = new PieFormatRecord(options);
         parameterPaneRecord.WriteTo(this.writer);
         this.WriteParameters();
         break;
@@ -989,7 +990,7 @@ internal class SpreadsheetRecordWriter
       scaledAnchor.WriteTo(this.writer);
     }
     ChannelPacket channelPacket = new ChannelPacket(this.session);
-    int[] layout = channelPacket.ComputeLayout((ViewNode) this.sheet.Part());
+    int[] layout = channelPacket.SetNaming((ViewNode) this.sheet.Part());
     channelPacket.WriteTo(this.writer);
     this.writer.Write(4147);
     ShapeAnchorRecord anchor = new ShapeAnchorRecord(false);

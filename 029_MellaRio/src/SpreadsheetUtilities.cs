@@ -1198,7 +1198,7 @@ internal class SpreadsheetUtilities
 		}
 		if (flags.Flag3)
 		{
-			target.Annotation2().ysb(source.Annotation2());
+			target.Annotation2().CopyFrom(source.Annotation2());
 		}
 		else
 		{
@@ -1235,15 +1235,15 @@ internal class SpreadsheetUtilities
 		{
 			if (flags.Flag20)
 			{
-				target.Rules().IsBold(source.Rules().IsBold());
+				target.Rules().SetIsBold(source.Rules().IsBold());
 			}
 			if (flags.Flag18)
 			{
-				target.Rules().Color(source.Rules().Color());
+				target.Rules().SetColor(source.Rules().Color());
 			}
 			if (flags.Flag17)
 			{
-				target.Rules().IsItalic(source.Rules().IsItalic());
+				target.Rules().SetIsItalic(source.Rules().IsItalic());
 			}
 			if (flags.Flag16)
 			{
@@ -1255,15 +1255,15 @@ internal class SpreadsheetUtilities
 			}
 			if (flags.Flag2)
 			{
-				target.Rules().IntegerSize(source.Rules().IntegerSize());
+				target.Rules().SetIntegerSize(source.Rules().IntegerSize());
 			}
 			if (flags.Flag21)
 			{
-				target.Rules().IsStrikeout(source.Rules().IsStrikeout());
+				target.Rules().SetIsStrikeout(source.Rules().IsStrikeout());
 			}
 			if (flags.Flag8)
 			{
-				target.Rules().UnderlineKind(source.Rules().UnderlineKind());
+				target.Rules().SetUnderlineKind(source.Rules().UnderlineKind());
 			}
 		}
 		if (flags.Flag19)
@@ -1303,7 +1303,7 @@ internal class SpreadsheetUtilities
 		}
 		if (flags.Flag26)
 		{
-			target.IsStrikethrough(source.amjy());
+			target.ReadingOrder(source.amjy());
 		}
 		if (flags.Flag22)
 		{
@@ -1323,7 +1323,7 @@ internal class SpreadsheetUtilities
 
 	private static void CopyBorderEdge(CellFormat7 source, CellFormat7 target, BorderEdge edge)
 	{
-		target.Annotation2().ysb(edge).ayea(source.Annotation2().ysb(edge).aydz());
+		target.Annotation2().ysb(edge).ayea(source.Annotation2().ysb(edge));
 		target.Annotation2().ysb(edge).aydz(source.Annotation2().ysb(edge).ayeb());
 	}
 
@@ -1336,15 +1336,15 @@ internal class SpreadsheetUtilities
 		}
 		if (flags.Flag20)
 		{
-			target.IsBold(source.Rules().IsBold());
+			target.SetIsBold(source.Rules().IsBold());
 		}
 		if (flags.Flag18)
 		{
-			target.Color(source.Rules().Color());
+			target.SetColor(source.Rules().Color());
 		}
 		if (flags.Flag17)
 		{
-			target.IsItalic(source.Rules().IsItalic());
+			target.SetIsItalic(source.Rules().IsItalic());
 		}
 		if (flags.Flag16)
 		{
@@ -1356,15 +1356,15 @@ internal class SpreadsheetUtilities
 		}
 		if (flags.Flag2)
 		{
-			target.IntegerSize(source.Rules().IntegerSize());
+			target.SetIntegerSize(source.Rules().IntegerSize());
 		}
 		if (flags.Flag21)
 		{
-			target.IsStrikeout(source.Rules().IsStrikeout());
+			target.SetIsStrikeout(source.Rules().IsStrikeout());
 		}
 		if (flags.Flag8)
 		{
-			target.UnderlineKind(source.Rules().UnderlineKind());
+			target.SetUnderlineKind(source.Rules().UnderlineKind());
 		}
 	}
 
@@ -1745,7 +1745,7 @@ internal class SpreadsheetUtilities
 				return double.Parse(amount);
 			}
 		}
-		if (!Regex.IsMatch(text, FormatHelper.DatePattern, RegexOptions.IgnoreCase))
+		if (!Regex.IsMatch(text, FormatHelper.DateTokenPattern, RegexOptions.IgnoreCase))
 		{
 			return text;
 		}

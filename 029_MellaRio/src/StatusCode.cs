@@ -29,6 +29,8 @@ internal enum StatusCode
 	Value21,
 	Code6 = Value6,
 	Kind0 = Value0,
+	// a text over 255 characters (UnicodeStringRecord; TextBlock2.SetText throws the same check as (StatusCode)10)
+	InvalidLength = Value10,
 	ArgumentOutOfRange = 1000,
 	CalculationError = 1001,
 	CircularReference = 1002,

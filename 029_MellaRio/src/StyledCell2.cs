@@ -434,7 +434,7 @@ internal class StyledCell2 : TextBlock2
         // When the cursor flag is set, a non-zero scope byte supplies the protection flags: bit 1
         // locked, 2 editable, 4 enabled, 8 read-only, 16 required. A scope of zero falls back to
         // element flag bits 4, 4096, 8192 and 16384.
-        if (Cursor.ftp)
+        if (Cursor.IsRelative)
         {
             byte scope = Cursor.Scope;
             if (scope != 0)
@@ -538,7 +538,7 @@ internal class StyledCell2 : TextBlock2
         format.SetHovered(flagged);
         // Unlike WriteSection, a zero scope here clears all five protection flags rather than
         // falling back to the element flags.
-        if (Cursor.ftp)
+        if (Cursor.IsRelative)
         {
             byte scope = Cursor.Scope;
             format.SetTransparent(!((scope & 1) == 0));
