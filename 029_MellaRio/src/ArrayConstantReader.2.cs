@@ -26,15 +26,15 @@ internal partial struct ArrayConstantReader
         }
         ApplySheetLayout(A_0, primary, secondary);
         ApplyPartLayouts(A_0);
-        if (A_0.PageListView().GetPrimaryItems().Count > 0) A_0.PageListHost().IsReversed = true;
-        if (A_0.PageListView().GetSecondaryItems().Count > 0) A_0.PageListHost().IsFrozen = true;
-        A_0.PageListHost().SetPrimaryBuckets(SplitByLevel(A_0.PageListHost().SortColumns));
-        A_0.PageListHost().SetSecondaryBuckets(SplitByLevel(A_0.PageListHost().Last));
-        A_0.PageListHost().SetPrimaryList(FlattenTree(A_0.PageListHost().SortColumns));
-        A_0.PageListHost().SetSecondaryList(FlattenTree(A_0.PageListHost().Last));
+        if (A_0.PageListView().First().Count > 0) A_0.PageListHost().IsReversed = true;
+        if (A_0.PageListView().Last().Count > 0) A_0.PageListHost().IsFrozen = true;
+        A_0.PageListHost().SetPrimaryBuckets(AxisScaleSolver.SplitByLevel(A_0.PageListHost().SortColumns));
+        A_0.PageListHost().SetSecondaryBuckets(AxisScaleSolver.SplitByLevel(A_0.PageListHost().Last));
+        A_0.PageListHost().SetPrimaryList(AxisScaleSolver.ListLevelNodes(A_0.PageListHost().SortColumns));
+        A_0.PageListHost().SetSecondaryList(AxisScaleSolver.ListLevelNodes(A_0.PageListHost().Last));
         if (!A_0.VerticalBarView().ShowGridlines() && IsSimpleReference(A_0))
         {
-            CopyFrom(A_0.VerticalBarView(), A_0.HorizontalBarView());
+            CopyFrom(A_0.VerticalBar(), A_0.HorizontalBar());
             CloneCells(A_0);
         }
         RenderHelpers.PruneEmptyItems(A_0.HorizontalBar(), A_0.PageListHost().PrimaryList, primary);
@@ -48,7 +48,7 @@ internal partial struct ArrayConstantReader
         bool secondaryFramed = IsFrameKind(secondarySeries.LastToken());
         TraverseChildren(A_0, primaryFramed, secondaryFramed);
         bool supported = SheetLayout.IsSupportedType(A_0);
-        A_0.ToolbarHost().IsSupported = supported;
+        A_0.ToolbarHost().UseItemRendering = supported;
         PaintRows(A_0);
         Rectangle centered = A_0.CenteredBounds();
         Rectangle bounds = new Rectangle(Margin + centered.X, Margin + centered.Y, centered.Width - Margin * 2, centered.Height - Margin * 2);
@@ -205,7 +205,7 @@ internal partial struct ArrayConstantReader
             bounds.Height = A_0.OverlayHost().GetPixelHeight();
             if (bounds.Right > A_0.Width()) bounds.Width = A_0.Width() - bounds.X;
             if (bounds.Bottom > A_0.Height()) bounds.Height = A_0.Height() - bounds.Y;
-            SizeF captionSize = RotatedTextHelper.MeasureTextSize(canvas, "", A_0.HorizontalBar().Printer().GetFont());
+            SizeF captionSize = RotatedTextHelper.MeasureTextSize(canvas, "", A_0.HorizontalBar().Painter().Font());
             int captionHeight = (int)captionSize.Height;
             if (A_0.Height() - bounds.Bottom < captionHeight)
                 bounds.Height -= captionHeight - (A_0.Height() - bounds.Bottom);
@@ -223,11 +223,11 @@ internal partial struct ArrayConstantReader
             if (!primaryFramed && !secondaryFramed && !hasArray)
             {
                 A_0.HorizontalBar().index = 0;
-                A_0.HorizontalBarView().TickLabelAlignment(PaneKind.None);
-                A_0.HorizontalBarView().TickAlignment(PaneKind.None);
+                A_0.HorizontalBarView().SetFillKind(PaneKind.None);
+                A_0.HorizontalBarView().SetLineKind(PaneKind.None);
                 A_0.VerticalBar().index = 0;
-                A_0.VerticalBarView().TickLabelAlignment(PaneKind.None);
-                A_0.VerticalBarView().TickAlignment(PaneKind.None);
+                A_0.VerticalBarView().SetFillKind(PaneKind.None);
+                A_0.VerticalBarView().SetLineKind(PaneKind.None);
                 labelsHidden = true;
             }
             Size labelSize = CategoryLabelPainter.GetRowHeaderSize(canvas, A_0.RendererStyle);

@@ -1,11 +1,11 @@
 using System.Collections;
 
-internal struct ArrayConstantReader
+internal partial struct ArrayConstantReader
 {
-	public static int Margin;
-	public static int Spacing;
+	// Margin and Spacing are declared by the built half XLS.MellaRio.Core.Spreadsheet.Charts.Render.ArrayConstantReader.cs.
 	public static int MaxCells;
 
+#if MELLARIO_UNSETTLED_AXISSCALECOPY // called by no built file, and the scale setters it calls are not on CellWriter2 yet
 	private static void WriteRow(CellWriter2 target, CellWriter2 source)
 	{
 		if (target.ShowGridlines())
@@ -43,36 +43,38 @@ internal struct ArrayConstantReader
 			target.__nef2d127de37b942baad06145(source.BottomMargin());
 		}
 	}
+#endif
 
 	private static void CloneCells(PagePreview preview)
 	{
 		int index = 0;
-		while (index < preview.PageListHost().SecondaryList().Count)
+		while (index < preview.PageListHost().SecondaryList.Count)
 		{
-			IValueHolder source = (IValueHolder)preview.PageListHost().SecondaryList()[index];
-			IValueHolder copy = new ModelNode(null, source.__n5feceb66ffc86f38d952786c());
-			copy.__n5feceb66ffc86f38d952786c(source.HasValue());
-			copy.__n6b86b273ff34fce19d6b804e(source.__n4e07408562bedb8b60ce05c1());
+			IValueHolder source = (IValueHolder)preview.PageListHost().SecondaryList[index];
+			ModelNode copy = new ModelNode(null, source.GetValue());
+			copy.SetHasValue(source.HasValue());
+			copy.IsEnabled(source.IsEmpty());
 			copy.SetLocked(source.IsLocked());
-			copy.__n5feceb66ffc86f38d952786c(source.GetName());
-			preview.PageListHost().Entries().Add(copy);
+			copy.SetName(source.GetName());
+			preview.PageListHost().Entries.Add(copy);
 			index++;
 		}
-		preview.PageListHost().SecondaryList().Clear();
+		preview.PageListHost().SecondaryList.Clear();
 		int primaryIndex = 0;
-		while (primaryIndex < preview.PageListHost().PrimaryList().Count)
+		while (primaryIndex < preview.PageListHost().PrimaryList.Count)
 		{
-			IValueHolder source = (IValueHolder)preview.PageListHost().PrimaryList()[primaryIndex];
-			IValueHolder copy = new ModelNode(null, source.__n5feceb66ffc86f38d952786c());
-			copy.__n5feceb66ffc86f38d952786c(source.HasValue());
-			copy.__n6b86b273ff34fce19d6b804e(source.__n4e07408562bedb8b60ce05c1());
+			IValueHolder source = (IValueHolder)preview.PageListHost().PrimaryList[primaryIndex];
+			ModelNode copy = new ModelNode(null, source.GetValue());
+			copy.SetHasValue(source.HasValue());
+			copy.IsEnabled(source.IsEmpty());
 			copy.SetLocked(source.IsLocked());
-			copy.__n5feceb66ffc86f38d952786c(source.GetName());
-			preview.PageListHost().SecondaryList().Add(copy);
+			copy.SetName(source.GetName());
+			preview.PageListHost().SecondaryList.Add(copy);
 			primaryIndex++;
 		}
 	}
 
+#if MELLARIO_LEVELSPLIT_REPEAT // repeat of AxisScaleSolver.20's SplitByLevel/ListLevelNodes/MeasureDepth/CollectLevel, which the callers use
 	internal static ArrayList[] SplitByLevel(ItemList2 items)
 	{
 		ArrayList[] levels = null;
@@ -137,6 +139,8 @@ internal struct ArrayConstantReader
 			index++;
 		}
 	}
+
+#endif
 
 	static ArrayConstantReader()
 	{

@@ -106,9 +106,9 @@ internal partial class AxisScaleSolver
             // rect drops by the title height plus ControlGap.
             SizeF titleArea = new SizeF(rect.Width * 0.8f, rect.Height * 0.5f);
             Size titleSize = ElementRenderer.MeasureText(canvas, view.GetSeriesFactory(), titleArea);
-            view.GetSeriesFactory().GetLayout().bounds.X = (view.Width - titleSize.Width) / 2;
-            view.GetSeriesFactory().GetLayout().bounds.Y = EdgeMargin;
-            view.GetSeriesFactory().GetLayout().bounds.Size = titleSize;
+            view.GetSeriesFactory().GetRenderer().initialBounds.X = (view.Width - titleSize.Width) / 2;
+            view.GetSeriesFactory().GetRenderer().initialBounds.Y = EdgeMargin;
+            view.GetSeriesFactory().GetRenderer().initialBounds.Size = titleSize;
             rect.Y += titleSize.Height + ControlGap;
             rect.Height -= titleSize.Height + ControlGap;
         }
@@ -320,19 +320,19 @@ internal partial class AxisScaleSolver
             // In print mode, unrotated charts with no vertical bars have their pane fills and
             // selections reset. The panesReset flag then skips the axis label layout below.
             if (!primaryRotated && !secondaryRotated
-                && view.HorizontalBarView().GetOrientation() != Orientation2.Vertical
-                && view.GetYAxisView().GetOrientation() != Orientation2.Vertical)
+                && view.GetXAxis().PrimaryScale() != Orientation2.Vertical
+                && view.GetYAxis().PrimaryScale() != Orientation2.Vertical)
             {
                 view.GetXAxis().selectedIndex = 0;
-                view.HorizontalBarView().UpperFillMode(PaneKind.None);
-                view.HorizontalBarView().Fill(PaneKind.None);
+                view.HorizontalBarView().SetFillKind(PaneKind.None);
+                view.HorizontalBarView().SetLineKind(PaneKind.None);
                 view.GetYAxis().selectedIndex = 0;
-                view.GetYAxisView().UpperFillMode(PaneKind.None);
-                view.GetYAxisView().Fill(PaneKind.None);
+                view.GetYAxisView().SetFillKind(PaneKind.None);
+                view.GetYAxisView().SetLineKind(PaneKind.None);
                 panesReset = true;
             }
 
-            Size headerSize = SheetPrinter.MeasureSize(canvas, view.GetRenderOptions(), rect);
+            Size headerSize = SheetPrinter.MeasureRowHeaders(canvas, view.GetRenderOptions(), rect);
             view.GetRenderOptions().SetSize(headerSize);
             int footerHeight = SheetPrinter.MeasureHeight(canvas, view.GetRenderOptions(), rect);
             view.GetRenderOptions().SetPadding(footerHeight);

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 
 internal partial class AxisScaleSolver {
-    public static int ControlGap;
+    // ControlGap is declared by the built half AxisScaleSolver.6.cs.
 
     /// <summary>
     /// Picks where tick labels go: 0 none, 1 and 2 the two sides of the plot, 3 next to the
@@ -39,11 +39,11 @@ internal partial class AxisScaleSolver {
         // NextToAxis starts at 3 and keeps it unless the crossing settings push the labels to a
         // plot edge.
         target.selectedIndex = 3;
-        if (source.CrossMode() == AlignMode.Maximum)
+        if (source.UpdateStatus() == AlignMode.Maximum)
         {
             target.selectedIndex = source.FitToPage() ? 1 : 2;
         }
-        else if (source.CrossMode() == AlignMode.Auto)
+        else if (source.UpdateStatus() == AlignMode.Auto)
         {
             switch (source.Connection())
             {
@@ -65,7 +65,7 @@ internal partial class AxisScaleSolver {
             }
         }
 
-        if (source.CrossMode() != AlignMode.Custom)
+        if (source.UpdateStatus() != AlignMode.Custom)
         {
             return;
         }
@@ -73,7 +73,7 @@ internal partial class AxisScaleSolver {
         // Value-style positioning compares the crossing value with the BottomMargin minimum.
         // Category positioning counts categories instead. Scatter and bubble charts always use
         // values.
-        bool byMargin = source.Orientation() == Orientation2.Vertical;
+        bool byMargin = source.PrimaryScale() == Orientation2.Vertical;
         if (!byMargin)
         {
             ElementKind connection = source.Connection();
@@ -87,7 +87,7 @@ internal partial class AxisScaleSolver {
             double margin = source.BottomMargin();
             // A crossing at or below the minimum sits on the plot edge, so labels move to that
             // side instead of floating beside the axis.
-            if (source.ScrollerSource() <= margin)
+            if (source.ZoomLevel() <= margin)
             {
                 target.selectedIndex = source.FitToPage() ? 2 : 1;
             }
@@ -96,7 +96,7 @@ internal partial class AxisScaleSolver {
 
         int count = GetLargestCount((IList)elements.InnerElements());
         // A crossing between categories, or printing, adds one slot to the category count.
-        if (source.BetweenCategories() || view.IsPrinting())
+        if (source.IsBetweenCategories() || view.IsPrinting())
         {
             count++;
         }
@@ -109,8 +109,8 @@ internal partial class AxisScaleSolver {
 
         // Clamps the crossing into 1..count. Only a crossing at the first slot moves labels to a
         // side.
-        double position = source.ScrollerSource();
-        if (source.CrossMode() == AlignMode.Maximum)
+        double position = source.ZoomLevel();
+        if (source.UpdateStatus() == AlignMode.Maximum)
         {
             position = count;
         }
@@ -166,7 +166,7 @@ internal partial class AxisScaleSolver {
                     // from the render options is taken from the plot.
                     if (view.IsPrinting())
                     {
-                        Size reserved = view.GetRenderOptions().GetSize();
+                        Size reserved = view.GetRenderOptions().Size();
                         if (first.Width + second.Width > reserved.Width)
                         {
                             bounds.X += first.Width + second.Width - reserved.Width;
@@ -205,7 +205,7 @@ internal partial class AxisScaleSolver {
                 case 1:
                     if (view.IsPrinting())
                     {
-                        Size reserved = view.GetRenderOptions().GetSize();
+                        Size reserved = view.GetRenderOptions().Size();
                         if (labelSize.Width + spacing > reserved.Width)
                         {
                             bounds.X += labelSize.Width + spacing - reserved.Width;
@@ -230,7 +230,7 @@ internal partial class AxisScaleSolver {
         {
             // When printing, labels on a non-vertical axis are hidden. The index and fills are
             // reset and spacing dropped, so nothing is reserved.
-            if (view.IsPrinting() && layout.Orientation() != Orientation2.Vertical)
+            if (view.IsPrinting() && layout.PrimaryScale() != Orientation2.Vertical)
             {
                 layout.selectedIndex = 0;
                 layout.Fill(PaneKind.None);
@@ -244,7 +244,7 @@ internal partial class AxisScaleSolver {
                     bounds.Height -= labelSize.Height + spacing;
                     break;
                 case 2:
-                    if (view.IsPrinting() && layout.Orientation() == Orientation2.Vertical)
+                    if (view.IsPrinting() && layout.PrimaryScale() == Orientation2.Vertical)
                     {
                         bounds.Y += labelSize.Height + spacing;
                         // Printing a vertical axis also takes ControlGap from the height.
@@ -257,7 +257,7 @@ internal partial class AxisScaleSolver {
                     }
                     break;
                 case 3:
-                    if (view.IsPrinting() && layout.Orientation() == Orientation2.Vertical)
+                    if (view.IsPrinting() && layout.PrimaryScale() == Orientation2.Vertical)
                     {
                         bounds.Height -= ControlGap;
                     }
@@ -289,13 +289,13 @@ internal partial class AxisScaleSolver {
 
         // With Fill set, position and bounds are compared on a log10 scale, so the crossing offset
         // is proportional in log space.
-        double position = layout.Fill() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
-        double maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
-        double minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
+        double position = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ZoomLevel()) : layout.ZoomLevel();
+        double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+        double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
 
         // A Maximum cross mode always puts the crossing at the top of the range, whatever the
         // stored position.
-        if (layout.CrossMode() == AlignMode.Maximum)
+        if (layout.UpdateStatus() == AlignMode.Maximum)
         {
             position = maximum;
         }

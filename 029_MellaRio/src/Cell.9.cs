@@ -13,7 +13,7 @@ partial class Cell {
       byte[] reference = entry.Content;
       int row;
       int column;
-      context.Context().References().Decode(reference, out row, out column);
+      context.Context().rhn().ReadRowAndColumn(reference, out row, out column);
       Cell anchor = context.GetCellFlagged(row, column, false);
       entry = (Entry2)anchor.Value;
       shape = entry.Handle;
@@ -158,7 +158,7 @@ partial class Cell {
     if (this == source) {
       return;
     }
-    context.Context().Options().Invalidate();
+    context.Context().rgl().CheckEditable();
     DetachFromSheet();
     // A dirty source is unmerged before its value is read.
     if (source.IsDirty()) {
@@ -277,7 +277,7 @@ partial class Cell {
     }
     PayloadResource copy = new PayloadResource(resource.Name, (byte[])null);
     copy.CloneFrom(source, resource, this);
-    context.Host.AddResource(copy);
+    context.Host.Attach(copy);
     Value = copy;
   }
 
@@ -318,15 +318,15 @@ partial class Cell {
     if (format == null) {
       CompareResult = -1;
     } else if (format.SheetIndex() == -1 || format.SheetIndex() == 0) {
-      CompareResult = context.Context().ImportFormat(format);
+      CompareResult = context.Context().rfl(format);
     } else {
       // A parent format is added once per bag and its new index is reused for later child formats.
       if (bag.LocalTable[format.SheetIndex()] == null) {
         CellFormat7 parent = source.context.Context().GetFormat(format.SheetIndex());
-        bag.LocalTable.Add(format.SheetIndex(), context.Context().FormatTable().AddParentFormat(parent));
+        bag.LocalTable.Add(format.SheetIndex(), context.Context().GetCellFormats().FindOrAppendValue(parent));
       }
       int parentIndex = (int)bag.LocalTable[format.SheetIndex()];
-      CompareResult = context.Context().FormatTable().AddFormat(format, parentIndex);
+      CompareResult = context.Context().GetCellFormats().FindOrInsertAt(format, parentIndex);
     }
     // The key is the source index read before CompareResult changed, so later cells with the same
     // format hit the cache.

@@ -244,7 +244,7 @@ internal partial class FormulaExpression : IRecordProperties
 		{
 			entries.HasEntries();
 		}
-		object[][] array = RasterIO.ihu(entries, startRow, startColumn, rowCount, columnCount);
+		object[][] array = RangeEvaluator.BuildObjectGrid(entries, startRow, startColumn, rowCount, columnCount);
 		for (int i = 0; i < array.Length; i++)
 		{
 			for (int j = 0; j < array[i].Length; j++)
@@ -730,7 +730,7 @@ internal partial class FormulaExpression : IRecordProperties
 	{
 		int num = 0;
 		int num2 = 0;
-		int[] array = CellValueHelpers.ajqe(workbook, sheetText);
+		int[] array = FormulaHelper.ParseReference(workbook.Sheets(), sheetText);
 		num2 = array[0];
 		num = array[1];
 		int num5 = address.IndexOf(':');
@@ -748,7 +748,7 @@ internal partial class FormulaExpression : IRecordProperties
 				array2[index] = 58;
 				kind = ValueKind4.Cell;
 				BitHelper.amcq(array2, index + 3, row, 0, true, false);
-				BitHelper.amco(array2, index + 7, column, 0, true, false);
+				BitHelper.WriteColumn(array2, index + 7, column, 0, true, false);
 			}
 			else
 			{
@@ -785,11 +785,11 @@ internal partial class FormulaExpression : IRecordProperties
 			string text = address.Substring(0, num5).Trim();
 			TryParseCell(text, true, out row, out column);
 			BitHelper.amcq(array2, index + 3, row, 0, true, false);
-			BitHelper.amco(array2, index + 11, column, 0, true, false);
+			BitHelper.WriteColumn(array2, index + 11, column, 0, true, false);
 			string text2 = address.Substring(num5 + 1).Trim();
 			TryParseCell(text2, true, out row, out column);
 			BitHelper.amcq(array2, index + 7, row, 0, true, false);
-			BitHelper.amco(array2, index + 13, column, 0, true, false);
+			BitHelper.WriteColumn(array2, index + 13, column, 0, true, false);
 		}
 		Array.Copy(BitConverter.GetBytes((ushort)num2), 0, array2, 5, 2);
 		return array2;
@@ -903,7 +903,9 @@ internal partial class FormulaExpression : IRecordProperties
 		}
 		else
 		{
+#if MELLARIO_UNSETTLED_EXPRESSIONCOPY // the copy type of the other rendering (as ParsedFormula is FormulaBuilder's): declared by no built file
 			other = ((ExpressionWriter)source).pja();
+#endif
 		}
 		kind = other.kind;
 		if (other.values != null)
@@ -949,13 +951,13 @@ internal partial class FormulaExpression : IRecordProperties
 			case 121:
 			{
 				int referenceIndex = BitConverter.ToUInt16(data, pos + 1);
-				Triplet entry = other.workbook.rdz()[referenceIndex];
+				CellAddress entry = other.workbook.rdz().GetItem(referenceIndex);
 				if (options.zpm[referenceIndex] != null)
 				{
 					referenceIndex = (int)options.zpm[referenceIndex];
 					Array.Copy(BitConverter.GetBytes((ushort)referenceIndex), 0, data, pos + 1, 2);
 				}
-				if (entry.Major == other.workbook.red())
+				if (entry.ColumnIndex == other.workbook.red())
 				{
 					int nameIndex = BitConverter.ToUInt16(data, pos + 3) - 1;
 					if (options.zpg[nameIndex] != null)
@@ -982,7 +984,7 @@ internal partial class FormulaExpression : IRecordProperties
 				}
 				else if (!sameWorkbook)
 				{
-					referenceIndex = RasterIO.ihu(referenceIndex, other.workbook, workbook, options.zpm, options.zpn);
+					referenceIndex = RangeEvaluator.ResolveCellIndex(referenceIndex, other.workbook.Sheets(), workbook.Sheets(), options.zpm, options.zpn);
 					if (referenceIndex == -1)
 					{
 						referenceIndex = defaultReference;
@@ -1035,7 +1037,7 @@ internal partial class FormulaExpression : IRecordProperties
 		{
 			return;
 		}
-		if (!BinaryFieldCodec.ReadFlagValue(tokens, -1, -1, workbook))
+		if (!SerializerDispatch.IsValid(tokens, -1, -1, workbook.Sheets()))
 		{
 			return;
 		}
@@ -1069,6 +1071,7 @@ internal partial class FormulaExpression : IRecordProperties
 		kind = ValueKind4.Array;
 	}
 
+#if MELLARIO_UNSETTLED_EXPRESSIONCOPY // returns that copy type (XmlReader.cs's ExpressionWriter is another class); its one caller Worksheet2.2.cs is out
 	internal ExpressionWriter CloneExpression()
 	{
 		ExpressionWriter writer = new ExpressionWriter(workbook, context);
@@ -1084,4 +1087,5 @@ internal partial class FormulaExpression : IRecordProperties
 		writer.piz(kind);
 		return writer;
 	}
+#endif
 }

@@ -385,15 +385,15 @@ internal class RecordParser
                     PeriodWindow period = new PeriodWindow();
                     entry.SetValue(period);
                     int function = BitConverter.ToInt32(data, 0);
-                    period.SetFunction(ContentTypeCatalog.FunctionIdFromCode(function));
+                    period.FilterType = ContentTypeCatalog.FunctionIdFromCode(function);
                     bool hasMaxValue = data[4] == 1;
                     double value = BitConverter.ToDouble(data, 5);
                     double maxValue = BitConverter.ToDouble(data, 13);
                     if (hasMaxValue)
                     {
-                        period.SetMaxValue((object)maxValue);
+                        period.End = (object)maxValue;
                     }
-                    period.SetValue((object)value);
+                    period.Start = (object)value;
                     break;
                 }
                 case 172:
@@ -460,7 +460,7 @@ internal class RecordParser
             conditions.IsDirty = true;
         }
         int calendar = BitConverter.ToInt32(data, 4);
-        conditions.CalendarType = ContentTypeCatalog.GetLookupName(calendar);
+        conditions.name = ContentTypeCatalog.GetLookupName(calendar);
         while (true)
         {
             recordType = reader.ReadVarInt();
@@ -962,7 +962,7 @@ internal class RecordParser
         string text = BinaryCodec.ReadString(data, ref offset);
         if (text != null && text != "")
         {
-            parts = StringSplitter.Split(text);
+            parts = StringSplitter.SplitSections(text);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (parts[i] != null)
@@ -974,7 +974,7 @@ internal class RecordParser
         text = BinaryCodec.ReadString(data, ref offset);
         if (text != null && text != "")
         {
-            parts = StringSplitter.Split(text);
+            parts = StringSplitter.SplitSections(text);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (parts[i] != null)
@@ -986,7 +986,7 @@ internal class RecordParser
         text = BinaryCodec.ReadString(data, ref offset);
         if (text != null && text != "")
         {
-            parts = StringSplitter.Split(text);
+            parts = StringSplitter.SplitSections(text);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (parts[i] != null)
@@ -998,7 +998,7 @@ internal class RecordParser
         text = BinaryCodec.ReadString(data, ref offset);
         if (text != null && text != "")
         {
-            parts = StringSplitter.Split(text);
+            parts = StringSplitter.SplitSections(text);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (parts[i] != null)
@@ -1010,7 +1010,7 @@ internal class RecordParser
         text = BinaryCodec.ReadString(data, ref offset);
         if (text != null && text != "")
         {
-            parts = StringSplitter.Split(text);
+            parts = StringSplitter.SplitSections(text);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (parts[i] != null)
@@ -1022,7 +1022,7 @@ internal class RecordParser
         text = BinaryCodec.ReadString(data, ref offset);
         if (text != null && text != "")
         {
-            parts = StringSplitter.Split(text);
+            parts = StringSplitter.SplitSections(text);
             for (int i = 0; i < parts.Length; i++)
             {
                 if (parts[i] != null)
@@ -1053,7 +1053,7 @@ internal class RecordParser
                 }
             }
         }
-        int linkIndex = worksheet.Workbook().AddHyperlink(range.FirstX, range.FirstY, range.LastX - range.FirstX + 1, range.LastY - range.FirstY + 1, location);
+        int linkIndex = worksheet.Workbook().AddOrFindRange(range.FirstX, range.FirstY, range.LastX - range.FirstX + 1, range.LastY - range.FirstY + 1, location);
         Hyperlink link = worksheet.Workbook().GetHyperlink(linkIndex);
         if (tooltip != null && tooltip.Length != 0)
         {
@@ -1227,9 +1227,9 @@ internal class RecordParser
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadCell(data, 0, row);
                     int stringIndex = BitConverter.ToInt32(data, 8);
-                    if (stringIndex < allocator.Host.StringCount())
+                    if (stringIndex < allocator.Host.Count)
                     {
-                        allocator.Host.AssignString(cell, stringIndex);
+                        allocator.Host.ReportEntry(cell, stringIndex);
                     }
                     break;
                 }
@@ -1310,9 +1310,9 @@ internal class RecordParser
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadNextCell(data, 0, cell);
                     int stringIndex = BitConverter.ToInt32(data, 4);
-                    if (stringIndex < allocator.Host.StringCount())
+                    if (stringIndex < allocator.Host.Count)
                     {
-                        allocator.Host.AssignString(cell, stringIndex);
+                        allocator.Host.ReportEntry(cell, stringIndex);
                     }
                     break;
                 }
@@ -1325,7 +1325,7 @@ internal class RecordParser
                     RangeBounds range = BinaryCodec.ReadRegion(data, 0);
                     byte[] formula = new byte[data.Length - 17];
                     Array.Copy(data, 17, formula, 0, formula.Length);
-                    cell.Handle(new ShapeRecord(range, true, formula));
+                    cell.SetHandle(new ShapeRecord(range, true, formula));
                     cell.GetRecord().IsLoaded = true;
                     break;
                 }
@@ -1335,7 +1335,7 @@ internal class RecordParser
                     RangeBounds range = BinaryCodec.ReadRegion(data, 0);
                     byte[] formula = new byte[data.Length - 16];
                     Array.Copy(data, 16, formula, 0, formula.Length);
-                    cell.Handle(new ShapeRecord(range, false, formula));
+                    cell.SetHandle(new ShapeRecord(range, false, formula));
                     break;
                 }
                 default:
@@ -1453,7 +1453,7 @@ internal class RecordParser
         ColorValue2 tabColor = ReadTokenValue(data, 3, out hasMoreData);
         if (!hasMoreData && !tabColor.IsSystem())
         {
-            worksheet.SetFirstRow(tabColor.ResolveColor(workbook));
+            worksheet.SetTabColor(tabColor.ResolveColor(workbook));
         }
         int value = BitConverter.ToInt32(data, 11);
         if (value != -1)
@@ -1571,7 +1571,7 @@ internal class RecordParser
             case 1:
                 if (bytes[pos + 1] < 64)
                 {
-                    color.SetColor(streamType, workbook.Sheets().Palette().GetColor(bytes[pos + 1]));
+                    color.SetColor(streamType, workbook.Sheets().Palette().GetBgrValue(bytes[pos + 1]));
                 }
                 else
                 {

@@ -30,7 +30,7 @@ internal partial class SheetXmlWriter9
             this.columnNameCache = new Hashtable(this.worksheet.Context().ResolveWidth((short)0));
         }
         this.exportSettings = settings;
-        this.settingsEnabled = settings.liy();
+        this.settingsEnabled = settings.IsActive;
         this.pendingItems = new ArrayList();
     }
 
@@ -49,7 +49,7 @@ internal partial class SheetXmlWriter9
         this.WriteElements(writer);
         if (this.worksheet.FilterCount() > 0)
         {
-            this.WriteSheetItem(writer, this.worksheet.Filters());
+            WriteTreeNode(writer, this.worksheet.Filters());
         }
         this.WriteRawContent(writer);
         this.WriteMergedRanges(writer);
@@ -60,10 +60,10 @@ internal partial class SheetXmlWriter9
         this.WriteHeaderXml(writer);
         this.WriteFormatAttributes(writer);
         this.WriteSheetLinks(writer);
-        if (this.definedNames.PrimaryPart.afbl != null)
+        if (this.definedNames.PrimaryPart.MarkupRelationId != null)
         {
             writer.WriteStartElement(spr151.aqgz);
-            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.PrimaryPart.afbl);
+            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.PrimaryPart.MarkupRelationId);
             writer.WriteEndElement();
         }
         if (this.definedNames.ImageRelations.Output != null)

@@ -392,7 +392,8 @@ internal enum ElementKind
     Stacked = 23,
     StackedBar = 24,
     Value = 25,
-    Zero = 28
+    Zero = 28,
+    Time = 29
 }
 
 /// <summary>
