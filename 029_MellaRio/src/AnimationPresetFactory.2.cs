@@ -45,7 +45,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(4, RecordTableEnumerator.GetString("", 19), FormulaErrorKind.Theme, 5, 0.0);
 		format.SetCustomValue(5, RecordTableEnumerator.GetString("", 19), FormulaErrorKind.Theme, 5, 0.0);
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 19), FormulaErrorKind.Theme, 5, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 19));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 19));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[8]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[7]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[6]);
@@ -102,7 +102,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(4, RecordTableEnumerator.GetString("", 17), FormulaErrorKind.Theme, 6, 0.0);
 		format.SetCustomValue(5, RecordTableEnumerator.GetString("", 17), FormulaErrorKind.Theme, 6, 0.0);
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 17), FormulaErrorKind.Theme, 6, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 17));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 17));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[8]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[7]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[6]);
@@ -159,7 +159,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(4, RecordTableEnumerator.GetString("", 18), FormulaErrorKind.Theme, 7, 0.0);
 		format.SetCustomValue(5, RecordTableEnumerator.GetString("", 18), FormulaErrorKind.Theme, 7, 0.0);
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 18), FormulaErrorKind.Theme, 7, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 18));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 18));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[8]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[7]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[6]);
@@ -216,7 +216,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(4, RecordTableEnumerator.GetString("", 9), FormulaErrorKind.Theme, 8, 0.0);
 		format.SetCustomValue(5, RecordTableEnumerator.GetString("", 9), FormulaErrorKind.Theme, 8, 0.0);
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 9), FormulaErrorKind.Theme, 8, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 9));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 9));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[8]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[7]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[6]);
@@ -273,7 +273,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(4, RecordTableEnumerator.GetString("", 16), FormulaErrorKind.Theme, 9, 0.0);
 		format.SetCustomValue(5, RecordTableEnumerator.GetString("", 16), FormulaErrorKind.Theme, 9, 0.0);
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 16), FormulaErrorKind.Theme, 9, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 16));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 16));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[8]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[7]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[6]);
@@ -328,7 +328,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 6), FormulaErrorKind.Theme, 1, 0.0);
 		format.SetCustomValue(8, RecordTableEnumerator.GetString("", 6), FormulaErrorKind.Theme, 1, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.GetString("", 6), FormulaErrorKind.Theme, 1, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 6));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 6));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[6]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[5]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[4]);
@@ -381,7 +381,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 16), FormulaErrorKind.Theme, 4, 0.0);
 		format.SetCustomValue(8, RecordTableEnumerator.GetString("", 16), FormulaErrorKind.Theme, 4, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.GetString("", 16), FormulaErrorKind.Theme, 4, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 16));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 16));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[6]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[5]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[4]);
@@ -434,7 +434,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(0, RecordTableEnumerator.GetString("", 3), FormulaErrorKind.Theme, 5, 0.0);
 		format.SetCustomValue(8, RecordTableEnumerator.GetString("", 3), FormulaErrorKind.Theme, 5, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.GetString("", 3), FormulaErrorKind.Theme, 5, 0.0);
-		NamedStyle style = new NamedStyle(context.GetOwner(), RecordTableEnumerator.GetString("", 3));
+		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.GetString("", 3));
 		style.AddEntry(CommentKind.WholeTable, 1, formats[6]);
 		style.AddEntry(CommentKind.HeaderRow, 1, formats[5]);
 		style.AddEntry(CommentKind.TotalRow, 1, formats[4]);

@@ -963,8 +963,8 @@ internal class CellEntry
 			created.Enabled(value);
 			currentRecord = created;
 			context.GroupItems.Add(created);
-			if(value && !context.GetPrimarySettings().IsFixed() && !context.GetSecondarySettings().IsFixed() && context.GetLayoutSettings().GetMode() == 0)
-				context.GetSecondarySettings().SetMode(ValueKind5.Manual);
+			if(value && !context.DefaultFormat.IsFixed() && !context.SecondaryDefaultFormat.IsFixed() && context.SecondaryNumberFormat.GetMode() == 0)
+				context.SecondaryDefaultFormat.SetMode(ValueKind5.Manual);
 			return;
 		}
 		if(!ShapeCollection2.IsCompatibleKind(detectMatch.Kind(), currentRecord.Kind()))

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ChartElementFormat
+internal partial class ChartElementFormat
 {
     #region Fields
 

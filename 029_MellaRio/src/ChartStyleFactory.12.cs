@@ -80,7 +80,7 @@ internal partial class ChartStyleFactory
         format = new CellFormat7(context);
         formats[index++] = format;
         format.SetRangeValue(0, FormulaErrorKind.Theme, 1, 0.0);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "b340");
+        NamedStyle style = new NamedStyle(context.rix(), "b340");
         style.AddEntry(CommentKind.WholeTable, 1, formats[11]);
         style.AddEntry(CommentKind.HeaderRow, 1, formats[10]);
         style.AddEntry(CommentKind.GrandTotalRow, 1, formats[9]);
@@ -167,7 +167,7 @@ internal partial class ChartStyleFactory
         format = new CellFormat7(context);
         formats[index++] = format;
         format.SetRangeValue(0, FormulaErrorKind.Theme, 1, 0.0);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "b4096");
+        NamedStyle style = new NamedStyle(context.rix(), "b4096");
         style.AddEntry(CommentKind.WholeTable, 1, formats[11]);
         style.AddEntry(CommentKind.HeaderRow, 1, formats[10]);
         style.AddEntry(CommentKind.GrandTotalRow, 1, formats[9]);
@@ -254,7 +254,7 @@ internal partial class ChartStyleFactory
         format = new CellFormat7(context);
         formats[index++] = format;
         format.SetRangeValue(0, FormulaErrorKind.Theme, 1, 0.0);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "b5000");
+        NamedStyle style = new NamedStyle(context.rix(), "b5000");
         style.AddEntry(CommentKind.WholeTable, 1, formats[11]);
         style.AddEntry(CommentKind.HeaderRow, 1, formats[10]);
         style.AddEntry(CommentKind.GrandTotalRow, 1, formats[9]);
@@ -354,7 +354,7 @@ internal partial class ChartStyleFactory
         format.SetCustomValue(3, "annualDuration", FormulaErrorKind.Theme, 0, Shade15);
         format.SetCustomValue(4, "annualDuration", FormulaErrorKind.Theme, 0, Shade15);
         format.SetCustomValue(8, "annualDuration", FormulaErrorKind.Theme, 0, Shade15);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "annualDuration");
+        NamedStyle style = new NamedStyle(context.rix(), "annualDuration");
         style.AddEntry(CommentKind.WholeTable, 1, formats[12]);
         style.AddEntry(CommentKind.HeaderRow, 1, formats[11]);
         style.AddEntry(CommentKind.GrandTotalRow, 1, formats[10]);

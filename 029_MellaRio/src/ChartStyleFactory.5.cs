@@ -122,7 +122,7 @@ internal partial class ChartStyleFactory
 		elementEffect.SetCustomValue( 8,
 			RecordTableEnumerator.GetText( "", num ), FormulaErrorKind.Theme, 0, 0 );
 
-		NamedStyle rv = new NamedStyle( context.GetOwner(),
+		NamedStyle rv = new NamedStyle( context.rix(),
 			RecordTableEnumerator.GetText( "", num ) );
 
 		rv.AddEntry( CommentKind.WholeTable, 1, elementEffects[ 11 ] );
@@ -284,7 +284,7 @@ internal partial class ChartStyleFactory
 			RecordTableEnumerator.GetText( "", num ), FormulaErrorKind.Theme, 5,
 			( 0.7999816888943144d ) );
 
-		NamedStyle rv = new NamedStyle( context.GetOwner(),
+		NamedStyle rv = new NamedStyle( context.rix(),
 			RecordTableEnumerator.GetText( "", num ) );
 
 		rv.AddEntry( CommentKind.WholeTable, 1, elementEffects[ 9 ] );
@@ -444,7 +444,7 @@ internal partial class ChartStyleFactory
 			RecordTableEnumerator.GetText( "", num ), FormulaErrorKind.Theme, 6,
 			( 0.7999816888943144d ) );
 
-		NamedStyle rv = new NamedStyle( context.GetOwner(),
+		NamedStyle rv = new NamedStyle( context.rix(),
 			RecordTableEnumerator.GetText( "", num ) );
 
 		rv.AddEntry( CommentKind.WholeTable, 1, elementEffects[ 9 ] );
@@ -604,7 +604,7 @@ internal partial class ChartStyleFactory
 			RecordTableEnumerator.GetText( "", num ), FormulaErrorKind.Theme, 7,
 			( 0.7999816888943144d ) );
 
-		NamedStyle rv = new NamedStyle( context.GetOwner(),
+		NamedStyle rv = new NamedStyle( context.rix(),
 			RecordTableEnumerator.GetText( "", num ) );
 
 		rv.AddEntry( CommentKind.WholeTable, 1, elementEffects[ 9 ] );
@@ -764,7 +764,7 @@ internal partial class ChartStyleFactory
 			RecordTableEnumerator.GetText( "", num ), FormulaErrorKind.Theme, 8,
 			( 0.7999816888943144d ) );
 
-		NamedStyle rv = new NamedStyle( context.GetOwner(),
+		NamedStyle rv = new NamedStyle( context.rix(),
 			RecordTableEnumerator.GetText( "", num ) );
 
 		rv.AddEntry( CommentKind.WholeTable, 1, elementEffects[ 9 ] );
@@ -924,7 +924,7 @@ internal partial class ChartStyleFactory
 			RecordTableEnumerator.GetText( "", num ), FormulaErrorKind.Theme, 9,
 			( 0.7999816888943144d ) );
 
-		NamedStyle rv = new NamedStyle( context.GetOwner(),
+		NamedStyle rv = new NamedStyle( context.rix(),
 			RecordTableEnumerator.GetText( "", num ) );
 
 		rv.AddEntry( CommentKind.WholeTable, 1, elementEffects[ 9 ] );

@@ -35,7 +35,7 @@ internal partial class ChartStyleFactory
         format10.SetCustomValue(5, "", FormulaErrorKind.Theme, 6, 0d);
         format10.SetCustomValue(0, "", FormulaErrorKind.Theme, 6, 0d);
         format10.SetCustomValue(8, "", FormulaErrorKind.Theme, 6, 0d);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "");
+        NamedStyle style = new NamedStyle(context.rix(), "");
         style.AddEntry(CommentKind.WholeTable, 1, format10);
         style.AddEntry(CommentKind.FirstHeaderCell, 1, format9);
         style.AddEntry(CommentKind.PageFieldValues, 1, format8);
@@ -84,7 +84,7 @@ internal partial class ChartStyleFactory
         format10.SetCustomValue(5, "", FormulaErrorKind.Theme, 7, 0d);
         format10.SetCustomValue(0, "", FormulaErrorKind.Theme, 7, 0d);
         format10.SetCustomValue(8, "", FormulaErrorKind.Theme, 7, 0d);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "");
+        NamedStyle style = new NamedStyle(context.rix(), "");
         style.AddEntry(CommentKind.WholeTable, 1, format10);
         style.AddEntry(CommentKind.FirstHeaderCell, 1, format9);
         style.AddEntry(CommentKind.PageFieldValues, 1, format8);
@@ -133,7 +133,7 @@ internal partial class ChartStyleFactory
         format10.SetCustomValue(5, "", FormulaErrorKind.Theme, 8, 0d);
         format10.SetCustomValue(0, "", FormulaErrorKind.Theme, 8, 0d);
         format10.SetCustomValue(8, "", FormulaErrorKind.Theme, 8, 0d);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "");
+        NamedStyle style = new NamedStyle(context.rix(), "");
         style.AddEntry(CommentKind.WholeTable, 1, format10);
         style.AddEntry(CommentKind.FirstHeaderCell, 1, format9);
         style.AddEntry(CommentKind.PageFieldValues, 1, format8);
@@ -182,7 +182,7 @@ internal partial class ChartStyleFactory
         format10.SetCustomValue(5, "", FormulaErrorKind.Theme, 9, 0d);
         format10.SetCustomValue(0, "", FormulaErrorKind.Theme, 9, 0d);
         format10.SetCustomValue(8, "", FormulaErrorKind.Theme, 9, 0d);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "");
+        NamedStyle style = new NamedStyle(context.rix(), "");
         style.AddEntry(CommentKind.WholeTable, 1, format10);
         style.AddEntry(CommentKind.FirstHeaderCell, 1, format9);
         style.AddEntry(CommentKind.PageFieldValues, 1, format8);
@@ -248,7 +248,7 @@ internal partial class ChartStyleFactory
         CellFormat7 format11 = new CellFormat7(context);
         format11.SetRangeValue(0, FormulaErrorKind.Theme, 1, 0d);
         format11.SetCustomValue(7, "", FormulaErrorKind.Theme, 5, 0.7999816888943144);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "");
+        NamedStyle style = new NamedStyle(context.rix(), "");
         style.AddEntry(CommentKind.WholeTable, 1, format11);
         style.AddEntry(CommentKind.FirstHeaderCell, 1, format10);
         style.AddEntry(CommentKind.PageFieldValues, 1, format9);
@@ -315,7 +315,7 @@ internal partial class ChartStyleFactory
         CellFormat7 format11 = new CellFormat7(context);
         format11.SetRangeValue(0, FormulaErrorKind.Theme, 1, 0d);
         format11.SetCustomValue(7, "", FormulaErrorKind.Theme, 6, 0.7999816888943144);
-        NamedStyle style = new NamedStyle(context.GetWorkbook(), "");
+        NamedStyle style = new NamedStyle(context.rix(), "");
         style.AddEntry(CommentKind.WholeTable, 1, format11);
         style.AddEntry(CommentKind.FirstHeaderCell, 1, format10);
         style.AddEntry(CommentKind.PageFieldValues, 1, format9);
