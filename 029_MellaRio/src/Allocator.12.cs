@@ -70,7 +70,7 @@ this.aecb.Subtotals.ExtendColumns(position, -count);
 }
 if (this.aecb.IsPrinting())
 {
-this.aecb.Cells().Shift(position, -count);
+this.aecb.Cells().ShiftBox(position, -count);
 }
 this.aecb.ActiveCell().OnColumnsRemoved(position, -count);
 if (this.aecb.FilterCount() != 0)
@@ -173,7 +173,7 @@ this.aecb.Subtotals2().ExtendRows(start, -count);
 }
 if (this.aecb.IsPrinting())
 {
-this.aecb.Cells().Remove(start, -count);
+this.aecb.Cells().ExtendBox(start, -count);
 }
 this.aecb.ActiveCell().OnRowsRemoved(start, -count);
 if (this.aecb.Calculator().Count != 0)
@@ -378,7 +378,7 @@ this.aecb.Pictures.ShiftColumns(position, count);
 }
 if (this.aecb.IsPrinting())
 {
-this.aecb.Cells().Shift(position, count);
+this.aecb.Cells().ShiftBox(position, count);
 }
 this.aecb.ActiveCell().OnColumnsRemoved(position, count);
 if (this.aecb.FilterCount() != 0)

@@ -147,7 +147,7 @@ internal partial class Allocator : IEnumerable
 		owner.Subtotals2().ExtendRows(A_0, A_1);
 		if (owner.IsPrinting())
 		{
-			owner.Cells().kdj(A_0, A_1);
+			owner.Cells().ExtendBox(A_0, A_1);
 		}
 		owner.ActiveCell().OnRowsRemoved(A_0, A_1);
 		if (owner.Calculator().Count != 0)

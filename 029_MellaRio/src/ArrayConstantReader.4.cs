@@ -204,6 +204,6 @@ internal partial struct ArrayConstantReader {
             return;
         }
         LayoutSettings settings = line.Ends();
-        settings.Size((double)value);
+        settings.Width((double)value);
     }
 }

@@ -105,7 +105,7 @@ internal partial struct ArrayConstantReader
 
         // Category crossing applies unless the first segment is value based, in which case the
         // value scale below applies.
-        if (!segments.SegmentAt(0).IsValueBased())
+        if (!segments.SegmentAt(0).IsLogicalOperator())
         {
             axis.Minimum(value);
             if (invert)
@@ -154,7 +154,7 @@ internal partial struct ArrayConstantReader
     /// </summary>
     private static void ApplyDockMode(LogarithmicAxis axis, LogarithmicAxis valueAxis, SegmentCollection segments, PagePreview preview)
     {
-        PatternKind2 kind = segments.SegmentAt(0).Pattern();
+        PatternKind2 kind = segments.SegmentAt(0).NextToken();
         switch (axis.Scaling())
         {
             case Alignment6.Low:
@@ -225,8 +225,8 @@ internal partial struct ArrayConstantReader
 
         if (valueAxis.Orientation() != Orientation2.Time
             && (valueAxis.Mode2() == ElementKind.Auto || valueAxis.Mode2() == ElementKind.Edge)
-            && segments.SegmentAt(0).Pattern() != PatternKind2.Stacked
-            && segments.SegmentAt(0).Pattern() != PatternKind2.StackedPercent)
+            && segments.SegmentAt(0).NextToken() != PatternKind2.Stacked
+            && segments.SegmentAt(0).NextToken() != PatternKind2.StackedPercent)
         {
             // Repeats the category clamp used in InterpolatePosition; a crossing at the first
             // category puts the axis on the edge.

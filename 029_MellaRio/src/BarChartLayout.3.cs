@@ -27,7 +27,7 @@ internal partial struct BarChartLayout {
 			}
 		}
 		if (points.Count > 1) {
-			if (series.IsSmoothed()) {
+			if (series.IsSmooth()) {
 				ArrayList segment = new ArrayList();
 				for (int i = 0; i < points.Count; i++) {
 					LayoutNode pointFormat = series.Points().GetSample(i);

@@ -275,7 +275,7 @@ internal partial class Cell
 	{
 		WorkbookOptions2 options = format.Workbook().rgl().adat();
 		bool isSaved = options.IsSaved;
-		return FormatHelper.abqf(format.OutlineLevel(), format.Name(), value, options.IsReadOnly(), options.ActiveFormat(), options.Culture(), isSaved);
+		return FormatHelper.FormatByTypeCode(format.OutlineLevel(), format.Name(), value, options.IsReadOnly(), (CultureCode)options.ActiveFormat(), options.Culture(), isSaved);
 	}
 
 	public DateTime DateValue()

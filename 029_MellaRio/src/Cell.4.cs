@@ -439,7 +439,7 @@ internal partial class Cell
 				return (string)actual;
 			}
 			WorkbookOptions2 options = format.Workbook().Book().Options();
-			object[] parsed = FormatHelper.ParseSection(sections[3], options.ActiveFormat(), options.IsSaved);
+			object[] parsed = FormatHelper.ParseFormatTokens(sections[3], (CultureCode)options.ActiveFormat(), options.IsSaved);
 			string pattern = (string)parsed[0];
 			if (pattern == null || !(pattern != ""))
 			{

@@ -489,8 +489,8 @@ internal partial class CellFormat7
       else
       {
         this.formatString = record.Name();
-        string normalized = FormatHelper.abqh(this.formatString);
-        if (Regex.IsMatch(normalized, FormatHelper.DatePattern, RegexOptions.IgnoreCase))
+        string normalized = FormatHelper.UnquoteString(this.formatString);
+        if (Regex.IsMatch(normalized, FormatHelper.DateTokenPattern, RegexOptions.IgnoreCase))
           this.options |= (ushort) 128 /*0x80*/;
         else
           this.options &= (ushort) 65407;
@@ -1404,8 +1404,8 @@ internal partial class CellFormat7
       if (value.Length > (int) byte.MaxValue)
         throw new CriteriaException(StatusCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
       this.formatString = value;
-      string normalized = FormatHelper.abqh(this.formatString);
-      if (Regex.IsMatch(normalized, FormatHelper.DatePattern, RegexOptions.IgnoreCase))
+      string normalized = FormatHelper.UnquoteString(this.formatString);
+      if (Regex.IsMatch(normalized, FormatHelper.DateTokenPattern, RegexOptions.IgnoreCase))
         this.options |= (ushort) 128 /*0x80*/;
       else
         this.options &= (ushort) 65407;

@@ -186,7 +186,7 @@ internal partial struct CellRenderer3 {
             if ((index + 1) % layout.FirstPageNumber() == 0) {
                 // A tick is skipped when it lies within half the axis line width of the previous
                 // one, so close ticks do not overdraw.
-                if (majorPos >= bounds.X && majorPos <= bounds.X + bounds.Width && System.Math.Abs(lastMajor - majorPos) > (float)layout.PrimaryAxis().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2f) {
+                if (majorPos >= bounds.X && majorPos <= bounds.X + bounds.Width && System.Math.Abs(lastMajor - majorPos) > (float)layout.PrimaryAxis().GetSegments().Width() / 2f) {
                     DrawMajorTick(canvas, layout, flip, majorPos, axisY, bounds);
                     lastMajor = majorPos;
                 }
@@ -196,7 +196,7 @@ internal partial struct CellRenderer3 {
                 } else {
                     minorPos -= (float)(step * layout.FirstPageNumber() / 2d);
                 }
-                if (minorPos > bounds.X && minorPos < bounds.X + bounds.Width && System.Math.Abs(lastMinor - minorPos) > (float)layout.PrimaryAxis().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2f) {
+                if (minorPos > bounds.X && minorPos < bounds.X + bounds.Width && System.Math.Abs(lastMinor - minorPos) > (float)layout.PrimaryAxis().GetSegments().Width() / 2f) {
                     DrawMinorTick(canvas, layout, flip, minorPos, axisY, bounds);
                     lastMinor = minorPos;
                 }

@@ -114,7 +114,7 @@ internal partial struct CellRenderer3
 				angle = Math.PI / 2;
 				for (int i = 0; i < spokeCount; i++)
 				{
-					if (!layout.SecondaryAxis().IsEmpty() && layout.Fill() != PaneKind.None && !layout.TertiaryAxis().IsEmpty() && layout.ShowGridlines())
+					if (layout.SecondaryAxis().HasMode() && layout.Fill() != PaneKind.None && layout.TertiaryAxis().HasMode() && layout.ShowGridlines())
 					{
 						DrawRadarTick(canvas, layout, centerX, centerY, tickRadius, layout.LabelPrecision(), angle);
 					}
@@ -130,7 +130,7 @@ internal partial struct CellRenderer3
 				angle = Math.PI / 2;
 				for (int i = 0; i < spokeCount; i++)
 				{
-					if (!layout.TertiaryAxis().IsEmpty() && layout.PrintRange() != PaneKind.None && layout.ShowGridlines())
+					if (layout.TertiaryAxis().HasMode() && layout.PrintRange() != PaneKind.None && layout.ShowGridlines())
 					{
 						DrawRadarTick(canvas, layout, centerX, centerY, tickRadius, layout.LabelDigits(), angle);
 					}

@@ -48,7 +48,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
         if (this.Reader != null)
         {
             this.__n5feceb66ffc86f38d952786c(this.TypeCode);
-            base.Prepare();
+            base.DecryptRecords();
             this.ParseEntries();
             this.RecordOffsets.Clear();
         }

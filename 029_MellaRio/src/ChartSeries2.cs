@@ -185,7 +185,7 @@ internal partial class ChartSeries2 : CellItem
             case PatternKind2.Value62:
             case PatternKind2.Value63:
             case PatternKind2.Value64:
-                this.markerFormat.Ends().SetSize(3d);
+                this.markerFormat.Ends().Width(3d);
                 break;
         }
     }

@@ -79,7 +79,7 @@ internal partial class ChartView : IRecordReader
         this.selectionBounds = Rectangle.Empty;
         this.ClipBounds = Rectangle.Empty;
         Initialize(null, Color.Empty);
-        plotArea.GetFormatSettings().__n6b86b273ff34fce19d6b804e(GetPalette(false).GetColor(55));
+        plotArea.GetFormatSettings().LineColor(GetPalette(false).GetColor(55));
     }
 
     private void Initialize(Font font, Color color)
@@ -550,7 +550,7 @@ internal partial class ChartView : IRecordReader
     /// </summary>
     public Size GetImageSize()
     {
-        int extra = (int)GetChartArea().GetFormatSettings().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c();
+        int extra = (int)GetChartArea().GetFormatSettings().GetSegments().Width();
         if (extra <= 1)
         {
             return new Size(Width, get_Height());

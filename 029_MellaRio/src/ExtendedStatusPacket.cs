@@ -39,13 +39,13 @@ internal class ExtendedStatusPacket : BiffRecord
             CellFormat7 style = format.ColorScale;
             if (format.Operand != null)
             {
-                data[10] = (byte)format.Operand.Index;
-                data[11] = (byte)format.Operand.SubIndex;
+                data[10] = (byte)format.Operand.Level;
+                data[11] = (byte)format.Operand.IndentLevel;
                 // Byte 12 packs the vertical code in the low bits, the horizontal code shifted by
                 // 3, and shrink as bit 6.
-                num |= ContentTypeCatalog.PatternTypeToAlternateCode(format.Operand.VerticalKind);
-                num |= (ContentTypeCatalog.PatternTypeToCode(format.Operand.HorizontalKind) << 3);
-                if (format.Operand.IsShrink)
+                num |= ContentTypeCatalog.PatternTypeToAlternateCode(format.Operand.VerticalAlign);
+                num |= (ContentTypeCatalog.PatternTypeToCode(format.Operand.Target) << 3);
+                if (format.Operand.Shrink)
                 {
                     num |= 64;
                 }
@@ -53,15 +53,15 @@ internal class ExtendedStatusPacket : BiffRecord
                 // The counter is reset and reused for byte 13: bit 0 underline, bits 2 and 3 the
                 // lock mode.
                 num = 0;
-                if (format.Operand.IsUnderlined)
+                if (format.Operand.Underline)
                 {
                     num |= 1;
                 }
-                if (format.Operand.Mode == LockMode.Partial)
+                if (format.Operand.Anchor == LockMode.Partial)
                 {
                     num |= 4;
                 }
-                else if (format.Operand.Mode == LockMode.Full)
+                else if (format.Operand.Anchor == LockMode.Full)
                 {
                     num |= 8;
                 }

@@ -444,7 +444,7 @@ internal class ImageHelper
 	{
 		int num = (int)reader.BaseStream.Position;
 		WmfHeader header = new WmfHeader();
-		header.ReadFrom(reader);
+		header.Read(reader);
 		reader.BaseStream.Position = (long)num;
 		byte[] array = new byte[14 + length];
 		using (MemoryStream memoryStream = new MemoryStream(array))
@@ -452,7 +452,7 @@ internal class ImageHelper
 			BinaryWriter writer = new BinaryWriter(memoryStream);
 			BitmapFileHeader fileHeader = new BitmapFileHeader();
 			fileHeader.FileSize = (uint)(14 + length);
-			fileHeader.DataOffset = (uint)(54 + header.GetPaletteSize());
+			fileHeader.DataOffset = (uint)(54 + header.GetColorTableSize());
 			fileHeader.WriteTo(writer);
 			writer.Flush();
 			reader.Read(array, 14, length);
@@ -464,8 +464,8 @@ internal class ImageHelper
 	{
 		int num = (int)reader.BaseStream.Position;
 		WmfHeader header = new WmfHeader();
-		header.ReadFrom(reader);
-		int paletteSize = header.GetPaletteSize();
+		header.Read(reader);
+		int paletteSize = header.GetColorTableSize();
 		long remaining = reader.BaseStream.Length - reader.BaseStream.Position;
 		if (paletteSize < 0 || paletteSize > remaining)
 		{
@@ -482,7 +482,7 @@ internal class ImageHelper
 			fileHeader.FileSize = (uint)(14 + num2 + dataLength);
 			fileHeader.DataOffset = (uint)(14 + num2);
 			fileHeader.WriteTo(writer);
-			header.WriteTo(writer);
+			header.Write(writer);
 			writer.Write(palette);
 			writer.Flush();
 			reader.Read(array, 14 + num2, dataLength);
@@ -543,7 +543,7 @@ internal class ImageHelper
 			header.BitDepth = (ushort)bitCount;
 			header.Width = horizontalResolution;
 			header.Height = verticalResolution;
-			header.WriteTo(writer);
+			header.Write(writer);
 			writer.Write(0);
 			writer.Write(16777215);
 			writer.Flush();
@@ -574,7 +574,7 @@ internal class ImageHelper
 			memoryStream.Position = 14L;
 			BinaryReader reader = new BinaryReader(memoryStream);
 			WmfHeader header = new WmfHeader();
-			header.ReadFrom(reader);
+			header.Read(reader);
 			ImageBounds result = ImageBounds.Create(header.Version, header.Flags, header.Width / InchesPerMeter, header.Height / InchesPerMeter);
 			if (result.DpiX() == 0.0)
 			{
@@ -844,7 +844,7 @@ internal class ImageHelper
 		BitmapFileHeader fileHeader = new BitmapFileHeader();
 		fileHeader.ReadFrom(binaryReader);
 		WmfHeader header = new WmfHeader();
-		header.ReadFrom(binaryReader);
+		header.Read(binaryReader);
 		memoryStream.Seek(-40L, SeekOrigin.Current);
 		byte[] array = new byte[data.Length - 14];
 		memoryStream.Read(array, 0, array.Length);

@@ -129,7 +129,7 @@ internal partial class LayoutNode : IWorkbookObject
             case PatternKind2.PyramidFull:
             case PatternKind2.CylinderStacked:
                 GetSecondaryHandler().SetShape(ImageFormat2.None);
-                GetMainController().Ends().SetSize(3d);
+                GetMainController().Ends().Width(3d);
                 break;
             case PatternKind2.Pyramid:
                 lineFormat.Kind(TextAlign.Left);
@@ -154,7 +154,7 @@ internal partial class LayoutNode : IWorkbookObject
             case PatternKind2.PyramidFull:
             case PatternKind2.Cylinder:
             case PatternKind2.CylinderStacked:
-                GetMainController().Ends().SetSize(3d);
+                GetMainController().Ends().Width(3d);
                 break;
         }
     }

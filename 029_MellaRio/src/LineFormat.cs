@@ -68,7 +68,7 @@ internal partial class LineFormat : ICloneable, BorderWriter
             int weight = 0;
             if (this.Kind() == TextAlign.None)
                 return 0;
-            weight = RenderHelpers.FloorToInt(_ends.Weight);
+            weight = RenderHelpers.FloorToInt(_ends.Width());
             if (weight < 1)
                 weight = 1;
             return weight;
@@ -118,7 +118,7 @@ internal partial class LineFormat : ICloneable, BorderWriter
         Color lineColor = this.Color;
         if (!lineColor.Equals(otherlines.Color))
             return false;
-        if (!this._ends.IsSameAs(otherlines.Ends))
+        if (!this._ends.IsEqual(otherlines.Ends()))
             return false;
         return true;
     }
@@ -433,9 +433,9 @@ internal partial class LineFormat : ICloneable, BorderWriter
 
     private void ApplyArrowHeads(Pen pen, LayoutSettings ends)
     {
-        if (ends.StartFlow != ArrowHead.None)
+        if (ends.Head() != ArrowHead.None)
         {
-            this.SetArrowHead(pen, ends.StartFlow, ends.Alignment, ends.Unit, true);
+            this.SetArrowHead(pen, ends.Head(), ends.Alignment(), ends.Unit(), true);
         }
 
         if (ends.Flow() != ArrowHead.None)

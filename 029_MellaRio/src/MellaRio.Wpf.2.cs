@@ -359,7 +359,7 @@ internal partial class AxisScaleSolver
             for (int errIndex = 0; errIndex < barOrLine.GetErrorBars().Count; errIndex++)
             {
                 PageView errBar = barOrLine.GetErrorBars().GetView(errIndex);
-                if (errBar.GetViewOptions().IsEnabled())
+                if (errBar.GetViewOptions().HasMode())
                 {
                     if (errBar.GetOffsetX() > plusExtent)
                     {

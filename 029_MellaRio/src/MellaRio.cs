@@ -454,7 +454,7 @@ internal class EntryList7 : ArrayList
         int kind = 3;
         if (worksheet.CurrentCells() != null)
         {
-            kind = worksheet.Cells().kdn();
+            kind = worksheet.Cells().GetAlignment();
         }
         return (byte)kind;
     }
@@ -463,7 +463,7 @@ internal class EntryList7 : ArrayList
     {
         if (worksheet.CurrentCells() != null)
         {
-            worksheet.Cells().kdk(kind);
+            worksheet.Cells().SetAlignment(kind);
         }
     }
 

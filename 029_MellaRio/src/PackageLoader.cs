@@ -1135,7 +1135,7 @@ internal class PackageLoader
         if (book.adae.gll == null)
             return null;
 
-        book.adae.gll.lgz();
+        book.adae.gll.Reset();
         RecordTable6 archive = book.adae.gll.lgx;
 
         string path = drawing.Description;

@@ -63,7 +63,7 @@ internal class PackageWriter2
         {
             if (m_workbook.Source != null && m_workbook.Source.ExportOptions != null)
             {
-                m_workbook.Source.ExportOptions.Close();
+                m_workbook.Source.ExportOptions.Release();
             }
         }
     }
@@ -1180,7 +1180,7 @@ internal class PackageWriter2
         m_workbook.Sheets().PrepareSave();
         if (m_workbook.Source != null && m_workbook.Source.ExportOptions != null)
         {
-            m_workbook.Source.ExportOptions.Open();
+            m_workbook.Source.ExportOptions.Reset();
             m_sourceRecords = m_workbook.Source.ExportOptions.Records;
         }
         m_package = new PackageWriter5(m_workbook, m_sourceRecords, m_isLaterVersion, m_version);

@@ -99,7 +99,7 @@ internal class RecordChunkWriter
 			PatchRecordLength();
 			CompleteRecord();
 		}
-		Output.Write(WritePosition, value);
+		Output.WriteByte(WritePosition, value);
 		Advance(1);
 	}
 
@@ -108,7 +108,7 @@ internal class RecordChunkWriter
 		int chunks = 0;
 		if (!WouldOverflow(count))
 		{
-			Output.Write(WritePosition, data, offset, count);
+			Output.WriteBytes(WritePosition, data, offset, count);
 			Advance(count);
 		}
 		else
@@ -120,7 +120,7 @@ internal class RecordChunkWriter
 				CompleteRecord();
 				chunks++;
 				int length = (end - current < MaxChunkSize) ? (end - current) : MaxChunkSize;
-				Output.Write(WritePosition, data, current, length);
+				Output.WriteBytes(WritePosition, data, current, length);
 				Advance(length);
 			}
 		}
@@ -135,7 +135,7 @@ internal class RecordChunkWriter
 			PatchRecordLength();
 			CompleteRecord();
 		}
-		Output.Write(WritePosition, value);
+		Output.WriteUInt16(WritePosition, value);
 		Advance(2);
 	}
 
@@ -154,11 +154,11 @@ internal class RecordChunkWriter
 		chunkCount++;
 		Output.RecordOffsets.Add(WritePosition);
 		TBIFFRecord type = (chunkCount == 1) ? RecordType : ContinueType;
-		Output.Write(WritePosition, (ushort)type);
+		Output.WriteUInt16(WritePosition, (ushort)type);
 		WritePosition += 2;
 		lengthPosition = WritePosition;
 		chunkLength = 0;
-		Output.Write(WritePosition, (ushort)chunkLength);
+		Output.WriteUInt16(WritePosition, (ushort)chunkLength);
 		WritePosition += 2;
 		totalSize += 4;
 		MaxChunkSize = MaximumRecordSize;
@@ -168,7 +168,7 @@ internal class RecordChunkWriter
 	{
 		if (lengthPosition >= 0)
 		{
-			Output.Write(lengthPosition, (ushort)chunkLength);
+			Output.WriteUInt16(lengthPosition, (ushort)chunkLength);
 		}
 	}
 

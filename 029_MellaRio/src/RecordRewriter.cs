@@ -314,6 +314,7 @@ partial class RecordRewriter
         return res;
     }
     // cce == 0 -> 'такого формула не содержит'
+#if MELLARIO_UNSETTLED_REFORMAT // reads the sheet context's region list under names it no longer has; called by nothing, the built copy is RecordPatcher.RewriteBlock
     static public byte[] Reformat(byte[] buf, int pos, int cb, SheetContext ew)
     {
         // Each 14-byte extended table token becomes an 11-byte area token, so the output is
@@ -580,4 +581,5 @@ partial class RecordRewriter
 
         return res;
     }
+#endif
 }

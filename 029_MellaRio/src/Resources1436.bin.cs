@@ -79,7 +79,7 @@ internal partial class SpreadsheetRecordReader
    private void ReadRowOffset(CellEntry entry)
    {
       this.ReadPayload();
-      entry.CurrentRecord(this.GetOrAddRow((int)BitConverter.ToUInt16(this.recordData, 0)));
+      entry.SetCurrentRecord(this.Workbook.pug().AddNew((int)BitConverter.ToUInt16(this.recordData, 0)));
    }
 
    private void ReadRecord(object owner)
@@ -203,8 +203,8 @@ internal partial class SpreadsheetRecordReader
             this.ReadTextProperties(state.GetCanvas());
             break;
          default:
-            this.adzy = this.reader.ReadUInt16(this.buffer);
-            this.reader.SkipBytes((int)this.adzy);
+            this.recordLength = this.reader.ReadUInt16(this.buffer);
+            this.reader.SkipBytes((int)this.recordLength);
             break;
          }
       }
@@ -213,7 +213,7 @@ internal partial class SpreadsheetRecordReader
    private void ReadBlobData(ViewState2 state)
    {
       this.ReadPayload();
-      int available = Math.Max(0, this.adzy - 16);
+      int available = Math.Max(0, this.recordLength - 16);
       int length = BitConverter.ToInt32(this.recordData, 20) + 8;
       if (length < 0 || length > available)
       {
@@ -308,7 +308,7 @@ internal partial class SpreadsheetRecordReader
    private void ReadIndexOffset(CellEntry entry)
    {
       this.ReadPayload();
-      this.aead = (int)BitConverter.ToUInt16(this.recordData, 6);
+      this.sheetIndex = (int)BitConverter.ToUInt16(this.recordData, 6);
    }
 
    private string ReadString()

@@ -488,9 +488,9 @@ internal partial class SegmentCollection : CollectionBase, IRecordCollection
 			int num = this.InnerList.Count;
 			foreach (ChartSeries2 innerList in this.InnerList)
 			{
-				if (innerList.Index() + 1 > num)
+				if (innerList.Order() + 1 > num)
 				{
-					num = innerList.Index() + 1;
+					num = innerList.Order() + 1;
 				}
 			}
 			return num;

@@ -15,7 +15,7 @@ internal class SerializerDispatch
 		{
 			return RecordScanner.EncodeValue(value);
 		}
-		return RecordPatcher.Serialize(value);
+		return RecordRewriter.Serialize(value);
 	}
 
 	internal static object Deserialize(WorkbookContext context, byte[] data, int offset)
@@ -24,7 +24,7 @@ internal class SerializerDispatch
 		{
 			return RecordScanner.DecodeValue(data, offset);
 		}
-		return RecordPatcher.Deserialize(data, offset);
+		return RecordRewriter.Deserialize(data, offset);
 	}
 
 	internal static string ReadString(WorkbookContext context, byte[] data, int offset)
@@ -33,7 +33,7 @@ internal class SerializerDispatch
 		{
 			return RecordScanner.ReadStringOperand(data, offset);
 		}
-		return RecordPatcher.ReadStringOperand(data, offset);
+		return RecordPatcher.FindStringLiteral(data, offset);
 	}
 
 	internal static bool ReadFlag(WorkbookContext context, byte[] data, int offset, bool flag)
@@ -42,7 +42,7 @@ internal class SerializerDispatch
 		{
 			return RecordScanner.ValidateEntry(data, offset, flag);
 		}
-		return RecordPatcher.ValidateRecord(data, offset, flag);
+		return RecordRewriter.Matches(data, offset, flag);
 	}
 
 	/// <summary>
@@ -280,7 +280,7 @@ internal class SerializerDispatch
 		}
 		else
 		{
-			RecordPatcher.MarkOffsets(data, offset, length, flags);
+			RecordRewriter.ReadFlags(data, offset, length, flags);
 		}
 	}
 
@@ -291,7 +291,7 @@ internal class SerializerDispatch
 			RecordScanner.MarkReferencesInTable(data, offset, length, list);
 			return;
 		}
-		RecordPatcher.MarkOffsetsInList(data, offset, length, list);
+		RecordRewriter.ReadFlagMap(data, offset, length, list);
 	}
 
 	internal static ArrayList ReadItems(byte[] data, int offset, int length, WorkbookContext context, Allocator allocator)
@@ -364,7 +364,7 @@ internal class SerializerDispatch
 		}
 		else
 		{
-			RecordPatcher.RelocateRecords(bounds, index, sheet, flag, data, offset, length);
+			RecordPatcher.ShiftReferences(bounds, index, sheet, flag, data, offset, length);
 		}
 	}
 

@@ -11,7 +11,7 @@ internal class SessionRunner
 		finally
 		{
 			A_0.Document().UnescapeStrings = false;
-			A_0.adae.gll.lgy();
+			A_0.adae.gll.Release();
 		}
 	}
 }

@@ -79,13 +79,13 @@ internal partial class SheetXmlWriter10
             this.WriteItemRecord(cell.StyleList()[0]);
         }
 
-        if (cell.FormulaSettings().Alignment() != ValueKind9.Default)
+        if (cell.PrimaryFormulaSettings.Alignment != ValueKind9.Default)
         {
-            this.WriteEmptyRecord(cell.FormulaSettings());
+            this.WriteEmptyRecord(cell.PrimaryFormulaSettings);
         }
-        else if (cell.FallbackFormulaSettings().Alignment() != ValueKind9.Default)
+        else if (cell.SecondaryFormulaSettings.Alignment != ValueKind9.Default)
         {
-            this.WriteEmptyRecord(cell.FallbackFormulaSettings());
+            this.WriteEmptyRecord(cell.SecondaryFormulaSettings);
         }
 
         this.WriteCellContent(cell);

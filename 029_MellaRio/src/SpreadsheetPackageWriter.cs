@@ -60,7 +60,7 @@ internal partial class SpreadsheetPackageWriter
          if (workbook.Original != null)
          {
             if (workbook.Original.Reader != null)
-               workbook.Original.Reader.Close();
+               workbook.Original.Reader.Release();
          }
       }
    }
@@ -859,8 +859,8 @@ internal partial class SpreadsheetPackageWriter
 
       if (workbook.Original != null)
       {
-         workbook.Original.Reader.Open();
-         sourceEntries = workbook.Original.Reader.Entries;
+         workbook.Original.Reader.Reset();
+         sourceEntries = workbook.Original.Reader.Records;
       }
 
       package = new PackageWriter5(workbook, sourceEntries, option, false);

@@ -583,7 +583,7 @@ internal class StyledCell2 : TextBlock2
 
     internal void CollectRuns(CellFormat3 format, int row, System.Collections.ArrayList ranges)
     {
-        CellEntry entry = (CellEntry) format.Owner3;
+        CellEntry entry = (CellEntry) format.Owner3();
         // A row with no text runs has nothing to propagate.
         if (entry.PeekTextRun() == null)
         {

@@ -141,7 +141,7 @@ internal class WorkbookPackageReader
                 reader.Close();
             }
 
-            Workbook.adae.gll.lgy();
+            Workbook.adae.gll.Release();
         }
     }
 

@@ -644,7 +644,7 @@ internal class WorksheetReader3
             if (code != null)
             {
                 numberFormat.SetName(code, id);
-                numberFormat.IsHidden = FormatHelper.IsHiddenFormat(code);
+                numberFormat.IsHidden = FormatHelper.MatchesPattern(code);
                 if (id > m_wbook.MaxNumberFormatId())
                 {
                     m_wbook.SetMaxNumberFormatId(id);

@@ -153,26 +153,26 @@ internal partial class WorksheetReader4 : XlsObject
 			if (reader.LocalName == RecordTableEnumerator.b("", 4) && reader.NamespaceURI == RecordTableEnumerator.b("", 4))
 			{
 				reader.Read();
-				selection.Pane = XmlConvert.ToByte(reader.Value);
+				selection.SetPane(XmlConvert.ToByte(reader.Value));
 				reader.Skip();
 			}
 			if (reader.LocalName == RecordTableEnumerator.b("", 4) && reader.NamespaceURI == RecordTableEnumerator.b("", 4))
 			{
 				reader.Read();
-				selection.ActiveColumn = XmlConvert.ToUInt16(reader.Value);
+				selection.SetActiveColumn(XmlConvert.ToUInt16(reader.Value));
 				reader.Skip();
 			}
 			if (reader.LocalName == RecordTableEnumerator.b("", 4) && reader.NamespaceURI == RecordTableEnumerator.b("", 4))
 			{
 				reader.Read();
-				selection.ActiveRow = XmlConvert.ToUInt16(reader.Value);
+				selection.SetActiveRow(XmlConvert.ToUInt16(reader.Value));
 				reader.Skip();
 			}
 			reader.Skip();
 		}
-		SelectionRecord.SelectionEntry[] entries = new SelectionRecord.SelectionEntry[1];
-		entries[0] = new SelectionRecord.SelectionEntry(selection.ActiveRow, selection.ActiveRow, (byte)selection.ActiveColumn, (byte)selection.ActiveColumn);
-		selection.SetEntries(entries);
+		SelectionRecord.SelectionRange[] entries = new SelectionRecord.SelectionRange[1];
+		entries[0] = new SelectionRecord.SelectionRange(selection.GetActiveRow(), selection.GetActiveRow(), (byte)selection.GetActiveColumn(), (byte)selection.GetActiveColumn());
+		selection.SetRanges(entries);
 		sheet.Selections.Add(selection);
 	}
 }

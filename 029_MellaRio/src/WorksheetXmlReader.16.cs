@@ -139,15 +139,15 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
             rvXF.Indent = XmlConvert.ToByte(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
-            rvXF.acyg(XmlConvert.ToBoolean(reader.Value));
+            rvXF.JustifyLast = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
-            rvXF.acyt(XmlConvert.ToUInt16(reader.Value));
+            rvXF.ReadingOrder = XmlConvert.ToUInt16(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
-            rvXF.acyq(XmlConvert.ToBoolean(reader.Value));
+            rvXF.ShrinkToFit = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
-            rvXF.acyk(XmlConvert.ToUInt16(reader.Value));
+            rvXF.Rotation = XmlConvert.ToUInt16(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
-            rvXF.acyd(XmlConvert.ToBoolean(reader.Value));
+            rvXF.WrapText = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
         {
             strVerticalAlignment = reader.Value;
@@ -167,9 +167,9 @@ internal partial class WorksheetXmlReader
             throw new XmlException(RecordTableEnumerator.b("", 16));
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 16)))
-            rvXF.acyc(XmlConvert.ToBoolean(reader.Value));
+            rvXF.FormulaHidden = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 16)))
-            rvXF.acyf(XmlConvert.ToBoolean(reader.Value));
+            rvXF.Locked = XmlConvert.ToBoolean(reader.Value);
     }
 
     private void ReadStyleFlags(XmlReader reader, ExtendedFormat2 xf, Nullable<bool> Hidden)

@@ -283,7 +283,7 @@ internal partial class WorksheetXmlReader
 			}
 			if (localName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 			{
-				result = this.ReadPatternFill(reader, copyPattern);
+				result = this.ParseFill(reader, copyPattern);
 			}
 			else if (localName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 			{
@@ -330,10 +330,10 @@ internal partial class WorksheetXmlReader
 		}
 		MellaRio.Core.Spreadsheet.XlsFill result = new MellaRio.Core.Spreadsheet.XlsFill();
 		result.FillType = MellaRio.ShapeFillType.Gradient;
-		double left = this.ReadDoubleAttribute(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-		double right = this.ReadDoubleAttribute(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-		double top = this.ReadDoubleAttribute(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-		double bottom = this.ReadDoubleAttribute(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+		double left = this.ParseDegree(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+		double right = this.ParseDegree(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+		double top = this.ParseDegree(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+		double bottom = this.ParseDegree(reader, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		if (left == 0.5 && right == 0.5 && top == 0.5 && bottom == 0.5)
 		{
 			result.GradientStyle = MellaRio.GradientStyleType.From_Center;
@@ -360,7 +360,7 @@ internal partial class WorksheetXmlReader
 			result.GradientVariant = MellaRio.GradientVariantsType.ShadingVariants1;
 		}
 		reader.Read();
-		System.Collections.Generic.List<MellaRio.OColor> list = this.ReadGradientColors(reader);
+		System.Collections.Generic.List<MellaRio.OColor> list = this.ParseColorList(reader);
 		result.PatternColorObject.CopyFrom(list[0], true);
 		result.OColor.CopyFrom(list[1], true);
 		return result;

@@ -256,7 +256,7 @@ internal partial class WorksheetXmlReader
       }
       else if (localName == RecordTableEnumerator.b("", 17))
       {
-        cellStyle.Borders(this.ReadBorders(reader));
+        cellStyle.Borders(this.ParseLineStyle(reader));
       }
       else if (localName == RecordTableEnumerator.b("", 17))
       {

@@ -241,7 +241,7 @@ internal partial class WorksheetXmlReader
 			gradient.GradientVariant = fill.GradientVariant;
 			gradient.BackColorObject.CopyFrom(fill.PatternColorObject, true);
 			gradient.ForeColorObject.CopyFrom(fill.OColor, true);
-			format.GetFormatRecord().acyq(4000);
+			format.GetFormatRecord().FillPattern = 4000;
 		}
 		else
 		{

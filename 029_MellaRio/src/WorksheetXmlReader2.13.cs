@@ -282,7 +282,7 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num) && !reader.IsEmptyElement)
 				{
-					this.ReadTextElement2(reader, format.DataLabels());
+					this.ReadRow(reader, format.DataLabels());
 					format.IsEnabledRaw(true);
 				}
 				else
