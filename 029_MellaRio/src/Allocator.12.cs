@@ -24,7 +24,7 @@ this.cursorIndex -= (short) count;
 this.aeca.InsertRowRange(position, count);
 if (updateOtherSheets)
 {
-this.Context().Calculation().Reset(this.Context().Mode(), this.aecb.Count());
+this.Context().rgr().kly(this.Context().rgu(), this.aecb.Count());
 for (int sheetIndex = 0; sheetIndex < this.Context().Count; sheetIndex++)
 {
 // The index from aecb.Count() is this sheet. Its own data is shifted by the steps after this loop.
@@ -192,9 +192,9 @@ if (this.aecb.Colors != null && this.aecb.Colors.Count != 0)
 {
 this.aecb.Colors.Shift(start, -count);
 }
-if (this.Context().Links() != null && this.Context().Links().Count != 0)
+if (this.Context().riv() != null && this.Context().riv().Count != 0)
 {
-this.Context().Links().Shift(start, -count, this.aecb);
+this.Context().riv().ApplyRange(start, -count, this.aecb);
 }
 return true;
 }
@@ -214,7 +214,7 @@ if (!updateOtherSheets)
 {
 return;
 }
-this.Context().Calculation().Reset(this.Context().Mode(), this.aecb.Count());
+this.Context().rgr().kly(this.Context().rgu(), this.aecb.Count());
 for (int sheetIndex = 0; sheetIndex < this.Context().Count; sheetIndex++)
 {
 if (sheetIndex == this.aecb.Count())

@@ -166,9 +166,9 @@ internal partial class Allocator : IEnumerable
 		{
 			owner.Colors.roe(A_0, A_1);
 		}
-		if (Context().riu() != null && Context().riu().Count != 0)
+		if (Context().riv() != null && Context().riv().Count != 0)
 		{
-			Context().riu().aaya(A_0, A_1, owner);
+			Context().riv().ApplyRange(A_0, A_1, owner);
 		}
 	}
 

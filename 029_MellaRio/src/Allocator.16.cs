@@ -262,19 +262,19 @@ internal partial class Allocator
 
     public void RefreshRegion(RangeBounds bounds, int row, int column)
     {
-        Context().GetCalcEngine().ClearCache();
+        Context().rho().Commit();
         CellRange6 range = new CellRange6(bounds.FirstX, bounds.FirstY, bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1, this);
         range.MoveTo(row, column);
     }
 
     public void WriteRangeCells(RangeBounds bounds, int count, ChangeKind kind, bool updateOtherSheets)
     {
-        Context().GetCalcEngine().ClearCache();
+        Context().rho().Commit();
         ApplyRangeValues(bounds, count, kind);
         if (!updateOtherSheets)
             return;
 
-        Context().GetDefinedNames().Update(Context().GetSheetList(), owner.Count());
+        Context().rgr().kly(Context().rgu(), owner.Count());
 
         for (int sheetIndex = 0; sheetIndex < Context().Count; sheetIndex++)
         {
@@ -301,7 +301,7 @@ internal partial class Allocator
 
     public void WriteRangeWithMode(RangeBounds bounds, ChangeKind kind)
     {
-        Context().GetCalcEngine().ClearCache();
+        Context().rho().Commit();
         if (kind == ChangeKind.InsertColumns)
         {
             ApplyRangeValues(bounds, bounds.LastY - bounds.FirstY + 1, kind);
@@ -312,7 +312,7 @@ internal partial class Allocator
 
     public void ApplyRangeValues(RangeBounds bounds, int count, ChangeKind kind)
     {
-        Context().GetCalcEngine().ClearCache();
+        Context().rho().Commit();
         if (kind == ChangeKind.DeleteRows || kind == ChangeKind.DeleteColumns || kind == ChangeKind.ClearCells)
             throw new CriteriaException(StatusCode.NotSupported, string.Empty);
 
@@ -349,7 +349,7 @@ internal partial class Allocator
             owner.Subtotals2().ApplyOperation(bounds, count, kind, owner, true);
 
         owner.Rows2().Split(bounds, count, kind, owner, true);
-        Context().GetDependencies().ApplyRangeChange(owner, bounds, count, kind);
+        Context().Names().ApplyChange(owner, bounds, count, kind);
         MergeRanges.ApplyRangeOperation(bounds, count, kind);
         owner.GetRecordList().RemoveMatchingRanges(bounds, count, kind);
         owner.Colors2().ApplyRangeChange(bounds, count, kind);

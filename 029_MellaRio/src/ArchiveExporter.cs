@@ -83,7 +83,7 @@ internal class ArchiveExporter
 
 	private void WriteWindowOptions()
 	{
-		if (workbook.Sheets().HasWindowSettings() || workbook.Sheets().HasViewSettings())
+		if (workbook.Sheets().ProtectsWindows() || workbook.Sheets().ProtectsStructure())
 		{
 			WindowOptionsRecord options = new WindowOptionsRecord(workbook.Sheets());
 			options.WriteTo(stream);

@@ -31,7 +31,7 @@ internal class BinaryCodec
       if (key < A_1.Count)
       {
         int entry = (int) A_1[(object) key];
-        reference.Target().Add(A_0.GetEntry(entry));
+        reference.Target().CopyFrom(A_0.GetEntry(entry));
       }
       offset += 4;
     }

@@ -118,7 +118,7 @@ internal partial class Cell {
         {
             return null;
         }
-        context.Context().Calculator().EnsureReady();
+        context.Context().rgl().WriteCells();
         Entry2 entry = (Entry2)Value;
         if (entry.Name != null && entry.Name != "")
         {
@@ -159,7 +159,7 @@ internal partial class Cell {
     [System.Runtime.CompilerServices.SpecialName]
     internal void SetFormula(string A_0)
     {
-        if (context.Context().Calculator().Options().ParseOnAssign())
+        if (context.Context().rgl().adat().AutoRecalc())
         {
             context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, false);
         }
@@ -177,7 +177,7 @@ internal partial class Cell {
     {
         if (IsRecord())
         {
-            context.Context().Calculator().EnsureReady();
+            context.Context().rgl().WriteCells();
             return StringSplitter.SerializeCell(this);
         }
         return null;
@@ -204,7 +204,7 @@ internal partial class Cell {
     {
         if (IsRecord())
         {
-            context.Context().Calculator().EnsureReady();
+            context.Context().rgl().WriteCells();
             byte[] rpos = RawData();
             Cell referencedCell = null;
             int x = 0;
@@ -229,7 +229,7 @@ internal partial class Cell {
     {
         if (IsRecord())
         {
-            context.Context().Calculator().EnsureReady();
+            context.Context().rgl().WriteCells();
             byte[] rpos = RawData();
             RecordList6 cloner = new RecordList6();
             SerializerDispatch.ReadRecord(rpos, -1, -1, rowIndex, (int)columnIndex, context.Context(), context, cloner, false, null, (context.Document()).Name());

@@ -750,7 +750,7 @@ internal partial class CellRange6
             return;
         }
 
-        m_sheet.Context().Calculator.Reset();
+        m_sheet.Context().rho().Commit();
         CellRange6 target = new CellRange6(firstX, firstY, this.Width(), this.Height(), m_sheet);
         int rows = this.Width();
         int columns = this.Height();

@@ -369,16 +369,16 @@ internal class CellRangeCollection3 : System.Collections.CollectionBase
             switch ( kind )
             {
                 case ChangeKind . DeleteRows :
-                RangeUtilities . ForEachSplitRange ( formula . Ranges , records . Settings ( ) . UseExtendedFormat ( ) , area , count , kept , moved ) ;
+                RangeUtilities . ForEachSplitRange ( formula . Ranges , records . GetWorkbook ( ) . IsPendingState ( ) , area , count , kept , moved ) ;
                 break ;
                 case ChangeKind . InsertColumns :
-                RangeUtilities . ForEachShiftedRange ( formula . Ranges , records . Settings ( ) . UseExtendedFormat ( ) , area , count , kept , moved ) ;
+                RangeUtilities . ForEachShiftedRange ( formula . Ranges , records . GetWorkbook ( ) . IsPendingState ( ) , area , count , kept , moved ) ;
                 break ;
                 case ChangeKind . DeleteColumns :
-                RangeUtilities . ForEachShiftedRowRange ( formula . Ranges , records . Settings ( ) . UseExtendedFormat ( ) , area , count , kept , moved ) ;
+                RangeUtilities . ForEachShiftedRowRange ( formula . Ranges , records . GetWorkbook ( ) . IsPendingState ( ) , area , count , kept , moved ) ;
                 break ;
                 case ChangeKind . InsertRows :
-                RangeUtilities . ForEachSplitRangeBlock ( formula . Ranges , records . Settings ( ) . UseExtendedFormat ( ) , area , count , kept , moved ) ;
+                RangeUtilities . ForEachSplitRangeBlock ( formula . Ranges , records . GetWorkbook ( ) . IsPendingState ( ) , area , count , kept , moved ) ;
                 break ;
             }
 

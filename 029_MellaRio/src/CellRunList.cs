@@ -313,7 +313,7 @@ internal partial class CellRunList : CollectionBase
 
 	public void ResetAll()
 	{
-		Owner.Context().Formulas.Reset();
+		Owner.Context().rho().Commit();
 		InnerList.Clear();
 		CellTotal = 0;
 		CursorRow = CursorBlock = CursorCell = -1;

@@ -219,7 +219,7 @@ internal class CellValueRecord2 : PacketBase
 			WriteTo(writer);
 			int num = 2;
 			int key = BitConverter.ToUInt16(array, num + 1);
-			sheetIndex = workbook.SheetIndexMap().IndexOf(key);
+			sheetIndex = workbook.rgr().klz(workbook, key);
 			if (sheetIndex >= 0 && sheetIndex < workbook.Count)
 			{
 				Worksheet2 sheet = workbook.GetSheet(sheetIndex);

@@ -10,7 +10,7 @@ internal class ImageInfoChunk : BiffRecord
         Array.Copy(marker, 0, this.data, 0, 4);
         // Adds 5 scaled units before truncating. A height of 15 at scale 20 gives (300 + 5) / 20 =
         // 15. Only the low two bytes of the height and of the zoom are stored.
-        int height = (int)(sheet.Context().FormatTable().Scale * workbook.Sheets().UnitScale() + 5d) / workbook.Sheets().UnitScale();
+        int height = (int)(sheet.Context().FormatTable().Scale * workbook.Sheets().GetMaxDigitWidth() + 5d) / workbook.Sheets().GetMaxDigitWidth();
         Array.Copy(BitConverter.GetBytes(height), 0, this.data, 4, 2);
         Array.Copy(BitConverter.GetBytes((int)sheet.Context().Zoom), 0, this.data, 6, 2);
         byte flags = 0;

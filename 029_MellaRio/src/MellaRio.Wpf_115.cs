@@ -298,7 +298,7 @@ internal class ImageRecordFactory
         {
             string formula = shape.GetFormulaText();
             string text = null;
-            Cell cell = shape.GetColumnInfo().FindCell(formula);
+            Cell cell = shape.ResolveImage();
             if (cell != null && cell.DisplayText() != null)
                 text = cell.DisplayText();
             else

@@ -993,7 +993,7 @@ internal class PackageWriter5
 
 	internal bool HasWorksheets()
 	{
-		if (this.Workbook.Sheets().GetWorksheetList().GetCount() <= 0)
+		if (this.Workbook.Sheets().GetCustomProperties().Count <= 0)
 		{
 			return false;
 		}

@@ -180,7 +180,7 @@ internal partial class ReferenceCollection : CollectionBase
         for (int i = 0; i < Count; i++)
         {
             PivotCache2 rge = this[i];
-            rge.Adjust(row, column, vis);
+            rge.AdjustAreasForRows(row, column, vis);
         }
     }
 

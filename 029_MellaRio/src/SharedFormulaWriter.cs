@@ -37,7 +37,7 @@ internal class SharedFormulaWriter
         this.replace = replace;
         this.pageBreaks = pageBreaks;
         this.summaryBelowData = summaryBelowData;
-        functionLabel = EnumTextConverter.DescribeErrorWithOptions(function, sheet.Context().Settings().Resources());
+        functionLabel = EnumTextConverter.DescribeErrorWithOptions(function, sheet.Context().GetSettings());
         grandTotalLabel = "" + functionLabel;
         labelColumn = range.FirstY + groupByColumn;
 

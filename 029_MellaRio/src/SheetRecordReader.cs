@@ -103,7 +103,7 @@ internal class SheetRecordReader
         for (int i = 0; i < this.fonts.Count; i++)
         {
             FontInfo2 font = (FontInfo2)this.fonts[i];
-            this.context.rfo(font);
+            this.context.AddFont(font);
             this.model.Pending.Add(i, font.Index());
         }
 

@@ -129,7 +129,7 @@ internal partial class WorksheetXmlReader2
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 			{
 				FormulaWriter writer = this.ReadItemEntry(reader);
-				writer.WriteHeader(format.Glow(), this.relationships, this.workbook);
+				writer.WriteHeader(format.Glow(), this.relationships, this.workbookContext);
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 			{
