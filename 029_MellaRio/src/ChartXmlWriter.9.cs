@@ -172,7 +172,7 @@ partial class ChartXmlWriter
 
             if(records.SerieType == ExcelChartType.Bubble3D)
             {
-                ChartTextAreaWriter.WriteNamedElement(writer, Excel2007Ns.XlSerieName3D, Excel2007Ns.XlSerieName3D);
+                ChartTextAreaWriter.WriteNamedElement(writer, Excel2007Ns.XlSerieName3D, Excel9Ns.True);
             }
 
             writer.WriteEndElement();
@@ -246,7 +246,7 @@ partial class ChartXmlWriter
             if(hasInvert)
             {
                 bool invert = serie.InvertNegaColor.GetValueOrDefault();
-                value = invert ? Excel9Ns.False : Excel9Ns.True;
+                value = invert ? Excel9Ns.True : Excel9Ns.False;
                 ChartTextAreaWriter.WriteNamedElement(writer, Excel9Ns.AnalyticsExcel9v1InvertIfNegative, value);
             }
 

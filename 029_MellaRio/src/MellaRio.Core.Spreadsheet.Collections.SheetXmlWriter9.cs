@@ -83,23 +83,23 @@ internal partial class SheetXmlWriter9
         {
             writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(format.MinimumLength()));
             writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(format.MaximumLength()));
-            if (format.FillType() == BarFillType.Solid)
+            if (format.FillType() == LinkMode.Solid)
             {
                 writer.WriteAttributeString("", "");
             }
-            if (format.Conditions().ColorKind() == PageOrder.Solid)
+            if (format.Conditions().Palette == PageOrder.Solid)
             {
                 writer.WriteAttributeString("", "");
             }
-            if (format.Direction() != BarDirection.Context)
+            if (format.Direction() != LockMode.Context)
             {
                 writer.WriteAttributeString("", EnumTextConverter2.FormatResultState(format.Direction()));
             }
-            if (format.Ranges().PrimaryKind() != CfvoKind.SameAsPositive)
+            if (format.Ranges().GetPrimaryEffect() != CfvoKind.SameAsPositive)
             {
                 writer.WriteAttributeString("", "");
             }
-            if (format.Ranges().SecondaryKind() == CfvoKind.SameAsPositive)
+            if (format.Ranges().GetSecondaryEffect() == CfvoKind.SameAsPositive)
             {
                 writer.WriteAttributeString("", "");
             }
@@ -127,18 +127,18 @@ internal partial class SheetXmlWriter9
         this.WriteCursorElement(writer, format.MaximumRule(), extended, true);
         if (extended)
         {
-            if (format.Conditions().ColorKind() == PageOrder.Solid)
+            if (format.Conditions().Palette == PageOrder.Solid)
             {
-                WorksheetXmlWriter2.WriteColorAttribute(writer, format.Conditions().ColorValue(), "");
+                WorksheetXmlWriter2.WriteColorAttribute(writer, format.Conditions().Settings, "");
             }
-            if (format.Ranges().SecondaryKind() == CfvoKind.Color)
+            if (format.Ranges().GetSecondaryEffect() == CfvoKind.Color)
             {
-                WorksheetXmlWriter2.WriteColorAttribute(writer, format.Ranges().SecondaryColor(), "");
+                WorksheetXmlWriter2.WriteColorAttribute(writer, format.Ranges().GetSecondaryPaint(), "");
             }
-            if (format.Conditions().ColorKind() == PageOrder.Solid
-                && format.Ranges().PrimaryKind() != CfvoKind.SameAsPositive)
+            if (format.Conditions().Palette == PageOrder.Solid
+                && format.Ranges().GetPrimaryEffect() != CfvoKind.SameAsPositive)
             {
-                WorksheetXmlWriter2.WriteColorAttribute(writer, format.Ranges().PrimaryColor(), "");
+                WorksheetXmlWriter2.WriteColorAttribute(writer, format.Ranges().GetPrimaryPaint(), "");
             }
             WorksheetXmlWriter2.WriteColorAttribute(writer, format.BorderColorObject(), "");
         }

@@ -11,7 +11,7 @@ internal partial class SheetRecordWriter {
         if (!context.IsInitialized) {
             // The switch has no default case. An unlisted style id applies no preset formats, but
             // the tables are still applied below.
-            switch (context.CellStyles.GetStyleId()) {
+            switch (context.CellStyles.GetKind()) {
             case NumberFormatId.Format0:
                 BuildDefaultPass();
                 break;

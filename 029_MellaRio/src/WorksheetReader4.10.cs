@@ -174,7 +174,7 @@ internal partial class WorksheetReader4 : XlsObject
 		workSheet.DisplayedTab = displayedTab;
 	}
 
-	private ExtendedFormat2 GetOrCreateFormat(StyleCollection style, string name, string builtInName, string idKey)
+	private ExtendedFormat2 GetOrCreateFormat(XfRecordCollection style, string name, string builtInName, string idKey)
 	{
 		ExtendedFormat2 record;
 		if (name == "")
@@ -200,7 +200,7 @@ internal partial class WorksheetReader4 : XlsObject
 				record = (ExtendedFormat2)this.workbook.CreateExtFormat(false);
 			else
 			{
-				record = (ExtendedFormat2)style[0].CloneFormat();
+				record = (ExtendedFormat2)style[0].CloneSelf();
 				record.SetRecordXfIndex(record.GetWorkbook().MaxXFCount);
 			}
 		}
@@ -211,7 +211,7 @@ internal partial class WorksheetReader4 : XlsObject
 		return record;
 	}
 
-	private void RegisterStyle(XlsWorkbook workbook, StyleCollection _records, ExtendedFormat2 format, string desName, string idKey)
+	private void RegisterStyle(XlsWorkbook workbook, XfRecordCollection _records, ExtendedFormat2 format, string desName, string idKey)
 	{
 		if (workbook == null)
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
@@ -223,7 +223,7 @@ internal partial class WorksheetReader4 : XlsObject
 		if (desName == "workbook")
 			return;
 
-		format = _records.InternItem(format);
+		format = _records.AttachItem(format);
 		this.NameIndexMap.Add(desName, format.GetIndex());
 
 		if (format.GetXfType() != XfRecord.TXFType.XF_STYLE)
@@ -242,10 +242,10 @@ internal partial class WorksheetReader4 : XlsObject
 			return;
 		}
 
-		StyleOptions styleRecord = (StyleOptions)RecordFactory2.ltt(TBIFFRecord.Style);
-		styleRecord.luc((ushort)format.GetIndex());
-		styleRecord.luc(idKey);
-		XlsStyle XLSStyleRecord = AppImplementation.tcj(workbook, styleRecord);
+		StyleRecord2 styleRecord = (StyleRecord2)RecordFactory2.ltt(TBIFFRecord.Style);
+		styleRecord.SetXfIndex((ushort)format.GetIndex());
+		styleRecord.SetStyleName(idKey);
+		XlsStyle XLSStyleRecord = ((AppHost)AppImplementation).CreateStyle(workbook, styleRecord);
 		styleOld.Add(XLSStyleRecord);
 	}
 
@@ -265,7 +265,7 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			sValue = sValue.Substring(indexOf + 1);
 			value = int.Parse(sValue, NumberStyles.HexNumber);
-			color = PresetColors.FromArgb(value);
+			color = PresetColors.ColorFromArgb(value);
 			return color;
 		}
 

@@ -44,7 +44,7 @@ internal partial class WorksheetReader4 : XlsObject {
             throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 2));
         if (sheet == null)
             throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 2));
-        StyleCollection formats = sheet.ParentWorkbook.InnerExtFormats;
+        XfRecordCollection formats = sheet.ParentWorkbook.InnerExtFormats;
         ExtendedFormat2 format = formats[NameIndexMap[styleId]];
         format = format.GetOwnFormat();
 

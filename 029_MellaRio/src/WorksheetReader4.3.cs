@@ -101,7 +101,7 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			throw new ArgumentNullException("wb");
 		}
-		StyleCollection formats = book.InnerExtFormats;
+		XfRecordCollection formats = book.InnerExtFormats;
 		string name = null;
 		string parent = null;
 		string value = null;

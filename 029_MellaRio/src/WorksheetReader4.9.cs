@@ -32,59 +32,59 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 
 			while (reader.NodeType != XmlNodeType.EndElement)
 			{
-				if (reader.LocalName == "NumberofCopies" && reader.NamespaceURI == OUTPUT_NS)
+				if (reader.LocalName == "NumberofCopies" && reader.NamespaceURI == SpreadsheetNamespace)
 				{
 					reader.Read();
 					pgSetup.Copies = XmlConvert.ToInt32(reader.Value);
 					reader.Read();
 				}
-				if (reader.LocalName == "PrintQuality" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "PrintQuality" && reader.NamespaceURI == ExcelNamespace)
 				{
 					reader.Read();
 					pgSetup.PrintQuality = XmlConvert.ToInt32(reader.Value);
 					reader.Skip();
 				}
-				if (reader.LocalName == "PaperSizeIndex" && reader.NamespaceURI == OUTPUT_NS)
+				if (reader.LocalName == "PaperSizeIndex" && reader.NamespaceURI == SpreadsheetNamespace)
 				{
 					reader.Read();
 					pgSetup.PaperSize = (PaperSizeType)XmlConvert.ToInt16(reader.Value);
 					reader.Skip();
 				}
-				if (reader.LocalName == "FitWidth" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "FitWidth" && reader.NamespaceURI == ExcelNamespace)
 				{
 					reader.Read();
 					pgSetup.FitToPagesWide = (XmlConvert.ToInt32(reader.Value));
 					reader.Skip();
 				}
-				if (reader.LocalName == "FitToPage" && reader.NamespaceURI == OUTPUT_NS)
+				if (reader.LocalName == "FitToPage" && reader.NamespaceURI == SpreadsheetNamespace)
 				{
 					reader.Read();
 					pgSetup.FitToPagesTall = XmlConvert.ToInt32(reader.Value);
 					reader.Skip();
 				}
-				if (reader.LocalName == "Scale" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "Scale" && reader.NamespaceURI == ExcelNamespace)
 				{
 					reader.Read();
 					pgSetup.Zoom = XmlConvert.ToInt32(reader.Value);
 					reader.Skip();
 				}
-				if (reader.LocalName == "gridlines" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "gridlines" && reader.NamespaceURI == ExcelNamespace)
 				{
 					pgSetup.IsPrintGridlines = true;
 				}
-				if (reader.LocalName == "BlackAndWhite" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "BlackAndWhite" && reader.NamespaceURI == ExcelNamespace)
 				{
 					pgSetup.BlackAndWhite = true;
 				}
-				if (reader.LocalName == "Draft" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "Draft" && reader.NamespaceURI == ExcelNamespace)
 				{
 					pgSetup.Draft = true;
 				}
-				if (reader.LocalName == "Gridlines" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "Gridlines" && reader.NamespaceURI == ExcelNamespace)
 				{
 					pgSetup.IsPrintGridlines = true;
 				}
-				if (reader.LocalName == "COMMENTS" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "COMMENTS" && reader.NamespaceURI == ExcelNamespace)
 				{
 					reader.Read();
 					iBlackAndWhite = Array.IndexOf<string>(BorderStyleNames.awnt, reader.Value);
@@ -95,7 +95,7 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 					}
 					reader.Skip();
 				}
-				if (reader.LocalName == "PrintErrors" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "PrintErrors" && reader.NamespaceURI == ExcelNamespace)
 				{
 					reader.Read();
 					iPrintErrors = Array.IndexOf<string>(BorderStyleNames.awnu, reader.Value);
@@ -105,7 +105,7 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 					}
 					reader.Skip();
 				}
-				if (reader.LocalName == "PageOrder" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "PageOrder" && reader.NamespaceURI == ExcelNamespace)
 				{
 					sheet.PageSetup.Order = OrderType.OverThenDown;
 				}
@@ -127,7 +127,7 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 			reader.Read();
 			while (reader.NodeType != XmlNodeType.EndElement)
 			{
-				if (reader.LocalName == "Name" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "Name" && reader.NamespaceURI == ExcelNamespace)
 				{
 					ReadDefinedName(reader, nameRanges, sheetIndex);
 				}
@@ -152,11 +152,11 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 				throw new ArgumentNullException("sheetIndex");
 
 			DefinedNameRecord2 nameRecord = (DefinedNameRecord2)RecordFactory2.ltt(TBIFFRecord.Name);
-			if (reader.MoveToAttribute("Hidden", EXCEL_NS))
+			if (reader.MoveToAttribute("Hidden", ExcelNamespace))
 				nameRecord.SetFlagOne(System.Xml.XmlConvert.ToBoolean(reader.Value));
-			reader.MoveToAttribute("Name", EXCEL_NS);
+			reader.MoveToAttribute("Name", ExcelNamespace);
 			nameRecord.SetDefinedName(reader.Value);
-			reader.MoveToAttribute("Value", OUTPUT_NS);
+			reader.MoveToAttribute("Value", SpreadsheetNamespace);
 			PendingNames.Add(reader.Value);
 			nameRecord.SetChecksum((ushort)sheetIndex);
 			XlsName range = new XlsName(ReservedHandle, (object)nameRanges, nameRecord);
@@ -176,9 +176,9 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 			if (comment == null)
 				throw new ArgumentNullException("comment");
 
-			if (reader.MoveToAttribute("Author", EXCEL_NS))
+			if (reader.MoveToAttribute("Author", ExcelNamespace))
 				comment.Author = reader.Value;
-			if (reader.MoveToAttribute("Visible", EXCEL_NS))
+			if (reader.MoveToAttribute("Visible", ExcelNamespace))
 				comment.IsVisible = XmlConvert.ToBoolean(reader.Value); ;
 
 			comment.ShapeType = ExcelShapeType.Comment;
@@ -190,7 +190,7 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 			reader.Read();
 			while (reader.NodeType != XmlNodeType.EndElement)
 			{
-				if (reader.LocalName == "Data" && reader.NamespaceURI == EXCEL_NS)
+				if (reader.LocalName == "Data" && reader.NamespaceURI == ExcelNamespace)
 				{
 					RichTextString2 textObject = ((RichTextString)comment.RichText).TextObject;
 					ReadElementContent(reader, col, textObject);

@@ -423,7 +423,12 @@ internal enum BorderStyle5
 internal enum LinkMode
 {
     Mode0,
-    Mode1
+    Mode1,
+    // the callers' other names (a data bar's fill type: DataBarFormat, GradientShapeBuilder, SheetXmlWriter9's x14 data bar
+    // writer): no number of theirs reaches a file; fresh values after the placeholders
+    None = 2,
+    Gradient = 3,
+    Solid = 4
 }
 
 internal enum RowLayout2

@@ -334,7 +334,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 throw new ArgumentNullException("options");
 
             _options = options;
-            OptionTable.OptionEntry[] entries = options.GetOptions();
+            OptionTable.OptionEntry[] entries = options.EntryArray;
 
             for (int j = 0, i = entries.Length; j < i; j++)
             {
@@ -1785,13 +1785,13 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         internal void RemapFormulaIds(int[] ids)
         {
             if (_onActionPtgs != null)
-                _book.FormulaUtil.UpdateNameIndexes(_onActionPtgs, ids);
+                _book.FormulaUtil.ApplyTokens(_onActionPtgs, ids);
         }
 
         internal void RemapFormulaIndexes(IDictionary<int, int> indexes)
         {
             if (_onActionPtgs != null)
-                _book.FormulaUtil.UpdateNameIndexes(_onActionPtgs, indexes);
+                _book.FormulaUtil.RemapReferenceTokens(_onActionPtgs, indexes);
         }
 
         internal void ResetOffsets(bool reset)
