@@ -94,9 +94,9 @@ internal partial struct ArrayConstantReader
                     continue;
                 }
 
-                if (drawingItem.get_Extent() > num17)
+                if (drawingItem.Width > num17)
                 {
-                    num17 = drawingItem.get_Extent();
+                    num17 = drawingItem.Width;
                 }
 
                 if (drawingItem.Angle > num16)

@@ -318,7 +318,7 @@ internal partial struct ArrayConstantReader
             }
             else if (primaryKind == PatternKind2.Kind60 || primaryKind == PatternKind2.Kind12)
             {
-                LabelRenderer.DrawValueLabels(canvas, preview.HorizontalBar(), preview.RulerTopHost().FitToPage(), primaryOffsetY, plotArea, primaryFirst);
+                LabelRenderer.DrawHorizontalAxisLabels(canvas, preview.HorizontalBar(), preview.RulerTopHost().FitToPage(), primaryOffsetY, plotArea, primaryFirst);
             }
             else
             {
@@ -339,7 +339,7 @@ internal partial struct ArrayConstantReader
             }
             else if (secondaryKind == PatternKind2.Kind60 || secondaryKind == PatternKind2.Kind12)
             {
-                LabelRenderer.DrawValueLabels(canvas, preview.VerticalBar(), preview.RulerLeftHost().FitToPage(), secondaryOffsetY, plotArea, secondaryFirst);
+                LabelRenderer.DrawHorizontalAxisLabels(canvas, preview.VerticalBar(), preview.RulerLeftHost().FitToPage(), secondaryOffsetY, plotArea, secondaryFirst);
             }
             else
             {

@@ -78,7 +78,7 @@ internal partial struct ArrayConstantReader
 
             if (series.IsPrefixOperator())
             {
-                series.ShapeProperties().acit().aelk(lineColor);
+                series.ShapeProperties().GetCanvas().SetSolidColor(lineColor);
                 if (preview.ActivePage() <= 8)
                 {
                     series.ShapeProperties().SetSize(7);
@@ -100,11 +100,11 @@ internal partial struct ArrayConstantReader
                 int lineKind = (int)series.ShapeProperties().GetShape();
                 if (lineKind == 5 || lineKind == 6 || lineKind == 8)
                 {
-                    series.ShapeProperties().acis().__n5feceb66ffc86f38d952786c(Color.Empty);
+                    series.ShapeProperties().GetStroke().SetColor(Color.Empty);
                 }
                 else
                 {
-                    series.ShapeProperties().acis().__n5feceb66ffc86f38d952786c(lineColor);
+                    series.ShapeProperties().GetStroke().SetColor(lineColor);
                 }
             }
 
@@ -206,7 +206,7 @@ internal partial struct ArrayConstantReader
                     continue;
                 }
 
-                point.GetSecondaryHandler().acit().aelk(edgeColor);
+                point.GetSecondaryHandler().GetCanvas().SetSolidColor(edgeColor);
                 if (preview.ActivePage() <= 8)
                 {
                     point.GetSecondaryHandler().SetSize(7);
@@ -228,11 +228,11 @@ internal partial struct ArrayConstantReader
                 int pointLineKind = (int)point.GetSecondaryHandler().GetShape();
                 if (pointLineKind == 5 || pointLineKind == 6 || pointLineKind == 8)
                 {
-                    point.GetSecondaryHandler().acis().__n5feceb66ffc86f38d952786c(Color.Empty);
+                    point.GetSecondaryHandler().GetStroke().SetColor(Color.Empty);
                 }
                 else
                 {
-                    point.GetSecondaryHandler().acis().__n5feceb66ffc86f38d952786c(edgeColor);
+                    point.GetSecondaryHandler().GetStroke().SetColor(edgeColor);
                 }
             }
         }

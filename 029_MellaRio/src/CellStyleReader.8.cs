@@ -182,7 +182,7 @@ internal partial class CellStyleReader
 							string key = EnumTextConverter2.GetAttributeValue(node, "endPos");
 							FilePathInfo info = (FilePathInfo)styles[key];
 							string fileName = PathUtil.GetFileName(info.Path).Replace("a:", "sp:");
-							string path = EnumTextConverter2.NormalizePath(PathUtil.GetDirectory(info.Path) + ":" + fileName);
+							string path = EnumTextConverter2.NormalizePath(PathUtil.GetDirectoryName(info.Path) + ":" + fileName);
 							shape.Target.eij = path;
 							CollectNames((XmlElement)node, fileName);
 						}

@@ -139,7 +139,7 @@ internal class ChartAnchorRecord
 		}
 		if ((RightRef == null || RightRef == RecordTableEnumerator.GetString("", num)) && OffsetXText != null)
 		{
-			part.SetHorizontalOffset((int)(EnumTextConverter2.ParseDouble(OffsetXText) * 4000.0 + 0.5));
+			part.SetBottom((int)(EnumTextConverter2.ParseDouble(OffsetXText) * 4000.0 + 0.5));
 			part.SetIsSelectable(false);
 		}
 		if ((BottomRef == null || BottomRef == RecordTableEnumerator.GetString("", num)) && OffsetYText != null)

@@ -310,11 +310,11 @@ internal partial struct ChartRenderer4
 		ArrayList points = new ArrayList();
 		SampleCollection samples = group.GetSamples();
 		ArrayList sorted = samples.SortedByValue();
-		for (int i = trendline.GetIsDirty() - 1; i < sorted.Count; i++)
+		for (int i = trendline.GetLevel() - 1; i < sorted.Count; i++)
 		{
 			ShapeElement point = (ShapeElement)sorted[i];
 			double average;
-			if (IsAverageUndefined(i, trendline.GetIsDirty(), sorted, out average))
+			if (IsAverageUndefined(i, trendline.GetLevel(), sorted, out average))
 			{
 				continue;
 			}
@@ -602,11 +602,11 @@ internal partial struct ChartRenderer4
 		ArrayList points = new ArrayList();
 		SampleCollection samples = group.GetSamples();
 		ArrayList sorted = samples.SortedByValue();
-		for (int i = trendline.GetIsDirty() - 1; i < sorted.Count; i++)
+		for (int i = trendline.GetLevel() - 1; i < sorted.Count; i++)
 		{
 			ShapeElement point = (ShapeElement)sorted[i];
 			double average;
-			if (IsAverageUndefined(i, trendline.GetIsDirty(), sorted, out average))
+			if (IsAverageUndefined(i, trendline.GetLevel(), sorted, out average))
 			{
 				continue;
 			}

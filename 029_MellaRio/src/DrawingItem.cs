@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class DrawingItem : ItemBase
+internal partial class DrawingItem : ItemBase
 {
     private LineFormat style;
     private DrawingItemCollection owner;

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class DrawingItemCollection : System.Collections.CollectionBase, IItemCollection
+internal partial class DrawingItemCollection : System.Collections.CollectionBase, IItemCollection
 {
     private ChartSeries2 series;
     private PagePreview preview;

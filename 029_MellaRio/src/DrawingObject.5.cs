@@ -275,12 +275,12 @@ internal partial class DrawingObject
 
 	public bool IsVisible()
 	{
-		return Borders().IsVisible();
+		return Borders().Visible();
 	}
 
 	public void SetVisible(bool value)
 	{
-		Borders().SetVisible(value);
+		Borders().Visible(value);
 	}
 
 	public bool IsCustomHeight()

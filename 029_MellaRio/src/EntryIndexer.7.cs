@@ -278,32 +278,32 @@ internal partial class EntryIndexer : IDisposable
         foreach (SpreadsheetShape l_shape in entry.StyleList())
         {
             TrendType l_type = Formatter.ToCapKind(l_shape.Style());
-            int l_index = item.Trendlines().Add(l_type);
-            ItemBase l_trendline = item.Trendlines().GetItem(l_index);
-            l_trendline.SetIsActive(l_shape.IsActive());
+            int l_index = item.EntriesRef().Add(l_type);
+            ItemBase l_trendline = item.EntriesRef()[l_index];
+            l_trendline.SetIsDirty(l_shape.IsActive());
             if (!l_shape.IsActive())
             {
-                l_trendline.SetCaption(l_shape.Caption());
+                l_trendline.SetText(l_shape.Caption());
             }
             WriteBorder((ElementRecord)l_shape, l_trendline.GetBorder());
             if (l_type == TrendType.Polynomial)
             {
-                l_trendline.SetLevel(l_shape.Level());
+                l_trendline.SetRow(l_shape.Level());
             }
             else if (l_type == TrendType.MovingAverage)
             {
-                l_trendline.SetDepth(l_shape.Depth());
+                l_trendline.SetLevel(l_shape.Depth());
             }
-            l_trendline.SetSpacing(l_shape.Spacing());
-            l_trendline.SetRatio(l_shape.Ratio());
-            WriteDrawingObject(l_shape.EnsureShapeData(), l_trendline.GetLabelFormat(), entry.ValueKind());
+            l_trendline.SetOffsetX(l_shape.Spacing());
+            l_trendline.SetZoom(l_shape.Ratio());
+            WriteDrawingObject(l_shape.EnsureShapeData(), l_trendline.ExposeRenderer(), entry.ValueKind());
             if (l_shape.HasOffset())
             {
-                l_trendline.SetOffset(l_shape.Offset());
+                l_trendline.SetOffsetY(l_shape.Offset());
             }
-            l_trendline.SetIsDrawn(l_shape.IsDrawn());
-            l_trendline.SetIsVisible(l_shape.IsVisible());
-            l_trendline.SetIndex(l_shape.Index());
+            l_trendline.SetIsEnabled(l_shape.IsDrawn());
+            l_trendline.SetHidden(l_shape.IsVisible());
+            l_trendline.SetPosition(l_shape.Index());
         }
     }
 

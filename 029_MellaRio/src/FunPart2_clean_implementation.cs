@@ -79,7 +79,7 @@ internal class MessageBuilder : BiffRecord
 		  {
 		    data[0] = (5);
 		    data[4] = (5);
-		    data[16] = (byte)cell.Layout.avdh();
+		    data[16] = (byte)cell.Layout.Limit;
 		    break;
 		  }
 
@@ -296,12 +296,12 @@ internal class MessageBuilder : BiffRecord
 		// Bits 8 and 16 need Layout. Without it only the shared bit 2 can be set.
 		if (cell.Layout != null)
 		{
-		  if (cell.Layout.avdf())
+		  if (cell.Layout.Visible)
 		  {
 		    flags |= 8;
 		  }
 
-		  if (cell.Layout.avdg())
+		  if (cell.Layout.Enabled)
 		  {
 		    flags |= 16;
 		  }

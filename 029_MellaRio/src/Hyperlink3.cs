@@ -304,7 +304,7 @@ internal partial class Hyperlink3
 					}
 					else
 					{
-						stringBuilder.Append(PathUtil.GetRoot(workbook.Directory));
+						stringBuilder.Append(PathUtil.GetPathRoot(workbook.Directory));
 					}
 					break;
 				case '\u0003':

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// IsDirty can only be set. Left, Top, Index and Count are read-only, while Width can also be set.
 /// </summary>
-internal interface ItemBase : IDisposable
+internal partial interface ItemBase : IDisposable
 {
 #if MELLARIO_TRENDLINE_UNUSED // session 32 MR287: no built file reads or sets these through ItemBase, and its implementers DrawingItem and PageView hold them under other names that no twin settles
     BorderWriter Writer { get; }

@@ -845,7 +845,7 @@ internal class PackageLoader
         WorksheetReader6 worksheetReader = new WorksheetReader6(_recordIndex, item);
         XmlTextReader reader = OpenXmlReader(_archive, path);
 
-        worksheetReader.gnq(_rowReader);
+        worksheetReader.SetExtensionReader(_rowReader);
         worksheetReader.ReadElements(reader);
         reader.Close();
 

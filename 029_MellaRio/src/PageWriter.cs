@@ -28,8 +28,8 @@ partial class PageWriter
     private void WriteCell(SheetCacheBuilder sec)
     {
         _writer.WriteStartElement("c");
-        _writer.WriteAttributeString("r", "r", null, "r" + sec.R);
-        _writer.WriteAttributeString("r", "r", null, "r" + sec.R);
+        _writer.WriteAttributeString("r", "r", null, "r" + sec.SheetName);
+        _writer.WriteAttributeString("r", "r", null, "r" + sec.SheetName);
         _writer.WriteAttributeString("r", "r", null, "r" + (sec.Sheet.GetIndex() + 1));
         WriteFormula(sec);
         Write(sec);

@@ -190,7 +190,7 @@ internal class PictureShape : DrawingObject
 
     {
 
-        return this.Borders().GetColor();
+        return this.Borders().LineColor();
 
     }
 
@@ -200,7 +200,7 @@ internal class PictureShape : DrawingObject
 
     {
 
-        this.Borders().SetColor(color);
+        this.Borders().LineColor(color);
 
     }
 
@@ -210,7 +210,7 @@ internal class PictureShape : DrawingObject
 
     {
 
-        return this.Borders().GetWeight();
+        return this.Borders().LineWidth();
 
     }
 
@@ -220,7 +220,7 @@ internal class PictureShape : DrawingObject
 
     {
 
-        this.Borders().SetWeight(width);
+        this.Borders().LineWidth(width);
 
     }
 

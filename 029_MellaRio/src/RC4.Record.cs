@@ -51,7 +51,7 @@ internal class RecordCipher
             throw new ArgumentException();
 
         byte[] results = new byte[tosize];
-        _reader.Reset(cipherText, offset, originaloffset);
+        _reader.Attach(cipherText, offset, originaloffset);
 
         if (!_haskey)
         {
@@ -62,7 +62,7 @@ internal class RecordCipher
         //the key stream has to follow the position of the data
         SyncPosition(_reader, _lastoffset);
         DecryptInto(_reader, results, tosize);
-        _streamposition = _reader.GetLimit();
+        _streamposition = _reader.GetEnd();
 
         return results;
     }
@@ -72,7 +72,7 @@ internal class RecordCipher
         if (!_haskey)
             return;
 
-        uint position = reader.GetLimit();
+        uint position = reader.GetEnd();
         if (_streamposition != position || _lastoffset != offset)
         {
             InitializeKeyForBlock(_streamposition, position, offset);
@@ -113,13 +113,13 @@ internal class RecordCipher
 
         while (remaining > 0)
         {
-            ushort available = (ushort)(1024 - GetPositionInBlockFromStreamPosition(reader.GetLimit()));
+            ushort available = (ushort)(1024 - GetPositionInBlockFromStreamPosition(reader.GetEnd()));
             ushort chunk = Math.Min(remaining, available);
             total += (ushort)reader.Read(buffer, (int)position, (uint)chunk);
             _rc4.EncryptBlock(buffer, (uint)position, (uint)chunk, buffer, (uint)position, (uint)chunk);
 
-            if (GetPositionInBlockFromStreamPosition(reader.GetLimit()) == 0)
-                _rc4.VerifyKey(GetBlockNumberFromStreamPosition(reader.GetLimit()));
+            if (GetPositionInBlockFromStreamPosition(reader.GetEnd()) == 0)
+                _rc4.VerifyKey(GetBlockNumberFromStreamPosition(reader.GetEnd()));
 
             position += chunk;
             remaining -= chunk;

@@ -329,8 +329,8 @@ internal partial class RecordParser4
 	{
 		int size = 14;
 
-		model.HasHeaderRow((recordData[12] & 1) != 0);
-		model.HasTotalsRow((recordData[12] & 2) != 0);
+		model.IsLocked = (recordData[12] & 1) != 0;
+		model.IsEnabled = (recordData[12] & 2) != 0;
 
 		if ((recordData[12] & 4) != 0)
 		{
@@ -342,7 +342,7 @@ internal partial class RecordParser4
 		bounds.LastX = BitConverter.ToUInt16(recordData, 18);
 		bounds.FirstY = BitConverter.ToUInt16(recordData, 22);
 		bounds.LastY = BitConverter.ToUInt16(recordData, 26);
-		model.SetRange(bounds);
+		model.CurrentRegion = bounds;
 		int remaining = BitConverter.ToInt32(recordData, 30);
 
 		while (remaining > 0)

@@ -108,7 +108,7 @@ internal class ReferenceUpdater
 			for (int j = 0; j < A_0.Count; j++)
 			{
 				string text = (string)A_0[j];
-				if (PathUtil.GetFileName(text) == PathUtil.GetFileName(lookupEntry.Value) && PathUtil.GetDirectory(text) == PathUtil.GetDirectory(lookupEntry.Value))
+				if (PathUtil.GetFileName(text) == PathUtil.GetFileName(lookupEntry.Value) && PathUtil.GetDirectoryName(text) == PathUtil.GetDirectoryName(lookupEntry.Value))
 				{
 					flag = true;
 					break;
@@ -184,7 +184,7 @@ internal class ReferenceUpdater
 			for (int j = 0; j < count2; j++)
 			{
 				string text = (string)A_0[j];
-				if (PathUtil.GetFileName(text) == PathUtil.GetFileName(linkInfo.Id) && PathUtil.GetDirectory(text) == PathUtil.GetDirectory(linkInfo.Id))
+				if (PathUtil.GetFileName(text) == PathUtil.GetFileName(linkInfo.Id) && PathUtil.GetDirectoryName(text) == PathUtil.GetDirectoryName(linkInfo.Id))
 				{
 					flag = true;
 					break;

@@ -16,7 +16,7 @@ internal class SegmentWriter : PacketBase
 		FormulaCell3 item = state.Item;
 		// The 6-byte header is always counted; without a packet, 6 more bytes are reserved and
 		// left zero, so the base is 12.
-		int size = (state.Packet != null) ? (state.Packet.Size() + 6) : 12;
+		int size = (state.Writer != null) ? (state.Writer.Size() + 6) : 12;
 		int formulaLength = 0;
 		int valueLength = 0;
 		RecordKind kind = item.ValueType;
@@ -66,10 +66,10 @@ internal class SegmentWriter : PacketBase
 		Array.Copy(BitConverter.GetBytes((short)formulaLength), 0, data, num, 2);
 		Array.Copy(BitConverter.GetBytes((short)valueLength), 0, data, num + 2, 2);
 		num += 4;
-		if (state.Packet != null)
+		if (state.Writer != null)
 		{
-			Array.Copy(state.Packet.Payload(), 0, data, num, state.Packet.Size());
-			num += state.Packet.Size();
+			Array.Copy(state.Writer.Payload(), 0, data, num, state.Writer.Size());
+			num += state.Writer.Size();
 		}
 		else
 		{

@@ -47,19 +47,19 @@ internal partial struct SeriesRenderer
 					switch (trendline.Kind)
 					{
 					case TrendType.Exponential:
-						trendline.SetCoefficients(FitExponential(yValues, xValues, trendline.SizeChanged, trendline.Height, out rSquared));
+						trendline.Values = FitExponential(yValues, xValues, trendline.SizeChanged, trendline.Height, out rSquared);
 						break;
 					case TrendType.Linear:
-						trendline.SetCoefficients(FitLinear(yValues, xValues, trendline.SizeChanged, trendline.Height, out rSquared));
+						trendline.Values = FitLinear(yValues, xValues, trendline.SizeChanged, trendline.Height, out rSquared);
 						break;
 					case TrendType.Logarithmic:
-						trendline.SetCoefficients(FitLogarithmic(yValues, xValues, out rSquared));
+						trendline.Values = FitLogarithmic(yValues, xValues, out rSquared);
 						break;
 					case TrendType.Polynomial:
-						trendline.SetCoefficients(FitPolynomial(yValues, xValues, trendline.Row, trendline.SizeChanged, trendline.Height, out rSquared));
+						trendline.Values = FitPolynomial(yValues, xValues, trendline.Row, trendline.SizeChanged, trendline.Height, out rSquared);
 						break;
 					case TrendType.Power:
-						trendline.SetCoefficients(FitPower(yValues, xValues, out rSquared));
+						trendline.Values = FitPower(yValues, xValues, out rSquared);
 						break;
 					}
 					trendline.Scale = rSquared;
@@ -818,7 +818,7 @@ internal partial struct SeriesRenderer
 			maximum = 0d;
 		}
 		minimum = minimum - trendline.Angle;
-		maximum = maximum + trendline.GetForward();
+		maximum = maximum + trendline.Width;
 	}
 
 	private static bool HasValidValues(double[] values)
@@ -1013,7 +1013,7 @@ internal partial struct SeriesRenderer
 			}
 			ArrayList equationLines = new ArrayList();
 			ArrayList rSquaredLines = new ArrayList();
-			if (trendline.GetDisplayEquation())
+			if (trendline.IsVisible)
 			{
 				double[] values = trendline.Values;
 				string[] coefficients = FormatCoefficients(series.Workbook(), trendline.Values, trendline);

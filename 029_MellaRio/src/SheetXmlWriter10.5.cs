@@ -205,9 +205,9 @@ internal partial class SheetXmlWriter10
 			{
 				if (sheet.put() != null)
 				{
-					if (sheet.put().yug() != AlignmentKind.Default)
+					if (sheet.put().Mode != AlignmentKind.Default)
 					{
-						writer.WriteAttributeString("u", this.GetUnitName(sheet.put().yug()));
+						writer.WriteAttributeString("u", this.GetUnitName(sheet.put().Mode));
 					}
 					writer.WriteAttributeString("x", SpreadsheetHelpers.FormatTwoDecimals(this.ConvertWidthToPoints(sheet.put().GetLeft())) + "g");
 					writer.WriteAttributeString("y", SpreadsheetHelpers.FormatTwoDecimals(this.ConvertHeightToPoints(sheet.put().GetTop())) + "g");

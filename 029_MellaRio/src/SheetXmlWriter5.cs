@@ -114,7 +114,7 @@ internal partial class SheetXmlWriter5
         writer.WriteStartElement(RecordTableEnumerator.b("", 7));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, builder.SheetName);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, RecordTableEnumerator.b("", 7) + (builder.Sheet.RowCount() + 1));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, builder.SheetId);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, builder.DefaultPrefix);
 
         string printArea = builder.Sheet.ActiveCell().PrintArea;
         if (printArea != null && printArea != "")
@@ -484,7 +484,7 @@ internal partial class SheetXmlWriter5
                 {
                     WriteStyledFiller(track.Velocity(), previousNode == null ? 256 : 255 - previousNode.LastIndex());
                 }
-                else if (builder.PadToFullSheet)
+                else if (builder.HasValidHandle)
                 {
                     WriteStyledFiller(15, previousNode == null ? 256 : 255 - previousNode.LastIndex());
                 }
@@ -498,7 +498,7 @@ internal partial class SheetXmlWriter5
         }
 
         CloseOpenGroups();
-        if (builder.PadToFullSheet && lastRow != 65535)
+        if (builder.HasValidHandle && lastRow != 65535)
         {
             WriteEmptyRows(65535 - lastRow);
         }
@@ -1193,7 +1193,7 @@ internal partial class SheetXmlWriter5
         writer.WriteStartElement(RecordTableEnumerator.b("", 12));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), null, SpreadsheetHelpers.FormatInt(count));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), null, builder.DefaultRowTable.Name());
-        if (builder.PadToFullSheet)
+        if (builder.HasValidHandle)
         {
             WriteStyledFiller(15, 256);
         }

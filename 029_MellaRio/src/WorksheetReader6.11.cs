@@ -228,15 +228,15 @@ internal partial class WorksheetReader6
             {
                 if (rankText != null)
                 {
-                    rule.Layout.avdf(EnumTextConverter2.ParseInt(rankText));
+                    rule.Layout.Limit = EnumTextConverter2.ParseInt(rankText);
                 }
                 if (percentText == "")
                 {
-                    rule.Layout.avdf(true);
+                    rule.Layout.Enabled = true;
                 }
                 if (bottomText == "")
                 {
-                    rule.Layout.avdg(true);
+                    rule.Layout.Visible = true;
                 }
             }
             else if (kind == RecordKind.AboveAverage)

@@ -205,11 +205,11 @@ internal partial class WorksheetReader6
         while (xmlReader.MoveToNextAttribute())
         {
             if (xmlReader.LocalName == RecordTableEnumerator.b("", 13))
-                model.SetPrimaryFlag(EnumTextConverter2.IsBooleanText(xmlReader.Value));
+                model.IsEnabled = EnumTextConverter2.IsBooleanText(xmlReader.Value);
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 13))
-                model.SetSecondaryFlag(EnumTextConverter2.IsBooleanText(xmlReader.Value));
+                model.IsLocked = EnumTextConverter2.IsBooleanText(xmlReader.Value);
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 13))
-                model.SetRange(EnumTextConverter2.ParseRange(xmlReader.Value));
+                model.CurrentRegion = EnumTextConverter2.ParseRange(xmlReader.Value);
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 13))
                 model.label = xmlReader.Value;
         }

@@ -120,7 +120,7 @@ internal partial class WorksheetXmlReader2
 				if (textProperties.CurrentFormatting != null)
 				{
 					textProperties.ApplyScaledValue(relationships, false);
-					legend.SetFontIndex(EnumTextConverter2.AddNewEntry(textProperties.CurrentFormatting, workbookContext));
+					legend.SetIndex(EnumTextConverter2.AddNewEntry(textProperties.CurrentFormatting, workbookContext));
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))

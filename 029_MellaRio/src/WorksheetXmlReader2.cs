@@ -35,7 +35,7 @@ internal partial class WorksheetXmlReader2
 	{
 		int counter = 0;
 		int count = relationships.puh().Count;
-		PageCollection pages = relationships.put().yul();
+		PageCollection pages = relationships.put().PeekItems();
 		if (pages != null)
 		{
 			foreach (CellRef cellRef in pages)

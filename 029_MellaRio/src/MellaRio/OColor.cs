@@ -181,8 +181,8 @@ namespace MellaRio
             if (m_tint == 0d)
                 return color;
 
-            int rowLength = Core.Spreadsheet.XlsWorkbook.IndexPalette.Length;
-            double[] tintValues = Core.Spreadsheet.XlsWorkbook.ThemeTintValues;
+            int rowLength = Core.Spreadsheet.XlsWorkbook.DefaultColorSets.Length;
+            double[] tintValues = Core.Spreadsheet.XlsWorkbook.DefaultTints;
 
             int tintIndex = 0;
             for (; tintIndex < tintValues.Length; tintIndex++)
@@ -200,7 +200,7 @@ namespace MellaRio
             }
 
             if (colorIndex < rowLength && tintIndex < tintValues.Length)
-                return Core.Spreadsheet.XlsWorkbook.IndexPalette[colorIndex][tintIndex];
+                return Core.Spreadsheet.XlsWorkbook.DefaultColorSets[colorIndex][tintIndex];
 
             return WorksheetXmlReader.ApplyTint(color, m_tint);
         }

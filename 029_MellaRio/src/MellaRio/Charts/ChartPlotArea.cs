@@ -7,7 +7,7 @@ namespace MellaRio.Charts
     /// <summary>
     /// including the axes, the category labels, the series name, and the data labels.
     /// </summary>
-    public class ChartPlotArea : XlsChartPlotArea
+    public partial class ChartPlotArea : XlsChartPlotArea
     {
         #region Constructors Internal
         internal ChartPlotArea(ExcelObjectFactory e, Object parent) : base((IApplicationContext)e, parent) { }
