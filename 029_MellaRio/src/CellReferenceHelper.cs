@@ -111,8 +111,8 @@ internal class CellReferenceHelper
 
         public static string FormatRangeAddress(Cell3 cell)
         {
-            ReferenceFormatter2 formatter = new ReferenceFormatter2(cell.Workbook2().Context());
-            return formatter.abdw(cell);
+            FormulaDecoder3 formatter = new FormulaDecoder3(cell.Workbook2().Context().Owner());
+            return formatter.DecodeRecord(cell);
         }
 
 #if MELLARIO_CFRULE2_UNUSED // session 30 MR250: the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file

@@ -11,13 +11,13 @@ internal class ChildrenRecord : PacketBase
 
 	internal override void WriteTo(BinaryStreamWriter storage)
 	{
-		base.Serialize(storage);
+		base.WriteTo(storage);
 		if (children != null)
 		{
 			PacketBase[] array = children;
 			for (int i = 0; i < array.Length; i++)
 			{
-				array[i].Serialize(storage);
+				array[i].WriteTo(storage);
 			}
 		}
 	}

@@ -247,7 +247,7 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 
 			if ( !m_parentSerie.ParentBook.Loading )
 			{
-				m_formula.SetTokens( ( value as FormulaRangeWrapper ).GetTokens() );
+				m_formula.SetTokens( ( value as IRangeCopy ).GetNativePtg() );
 				m_bIsCustomPlus = true;
 			}
 		}
@@ -272,7 +272,7 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 
 			if ( !m_parentSerie.ParentBook.Loading )
 			{
-				m_formula.SetTokens( ( value as FormulaRangeWrapper ).GetTokens() );
+				m_formula.SetTokens( ( value as IRangeCopy ).GetNativePtg() );
 				m_bIsCustomPlus = true;
 			}
 		}
@@ -549,7 +549,7 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 
 		IXLSRange range = isPositive ? m_plusRange : m_minusRange;
 
-		return ( range != null ) ? ( (FormulaRangeWrapper)range ).GetTokens() : null;
+		return ( range != null ) ? ( (IRangeCopy)range ).GetNativePtg() : null;
 	}
 
 	#endregion

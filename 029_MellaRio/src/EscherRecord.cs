@@ -55,7 +55,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
         m_dicTypes.Add(typeof(OptionTable), 0xF00B);
         m_dicTypes.Add(typeof(SpContainerRecord), 0xF004);
         m_dicTypes.Add(typeof(SplitMenuColorsRecord), 0xF11E);
-        m_dicTypes.Add(typeof(DrawingRecord13), 0xF006);
+        m_dicTypes.Add(typeof(DrawingGroupRecord), 0xF006);
         m_dicTypes.Add(typeof(BlipStoreEntry), 0xF007);
         m_dicTypes.Add(typeof(GroupShapeRecord), 0xF009);
         m_dicTypes.Add(typeof(BlipStoreContainer), 0xF001);
@@ -176,7 +176,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
             offset += 4;
 
             if (m_iLength < MinimumRecordSize)
-                throw new RecordTooSmallException("The record " + m_iCode.ToString() + " has a size " + m_iLength +
+                throw new RecordFormatException("The record " + m_iCode.ToString() + " has a size " + m_iLength +
                                                   " smaller than its minimum size of " + MinimumRecordSize.ToString());
 
             if (m_iLength > MaximumRecordSize)
@@ -315,7 +315,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     /// </summary>
     /// <param name="iStream">Stream for parsing.</param>
     /// <exception cref="ApplicationFailureException">If record size exceeds permitted size.</exception>
-    /// <exception cref="RecordTooSmallException">If record size less than permitted size.</exception>
+    /// <exception cref="RecordFormatException">If record size less than permitted size.</exception>
     /// <exception cref="ArgumentNullException">If iStream is null value.</exception>
     internal void Parse(Stream iStream)
     {
@@ -335,7 +335,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
             m_iLength = ReadInt32(iStream);
 
             if (m_iLength < MinimumRecordSize)
-                throw new RecordTooSmallException("The record " + m_iCode.ToString() + " has a size " + m_iLength +
+                throw new RecordFormatException("The record " + m_iCode.ToString() + " has a size " + m_iLength +
                                                   " smaller than its minimum size of " + MinimumRecordSize.ToString());
 
             if (m_iLength > MaximumRecordSize)

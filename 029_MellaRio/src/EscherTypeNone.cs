@@ -195,7 +195,7 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 
 		if (m_Compression == MsoBlipCompression.msoCompressionDeflate)
 		{
-			InflateReader d = new InflateReader(tmpData);
+			ZlibDataStream d = new ZlibDataStream(tmpData, System.IO.Compression.CompressionMode.Decompress);
 
 			byte[] blockStorage = new byte[32768];
 			int iPosition;
@@ -299,7 +299,7 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 
 		m_UncompressSize = (int)stream.Length;
 
-		DeflateWriter defInflater = new DeflateWriter(compressed, CompressionLevel.Best, false);
+		ZlibDataStream defInflater = new ZlibDataStream(compressed, System.IO.Compression.CompressionMode.Compress, true);
 		int iPos;
 		byte[] blockStorage = new byte[32768];
 
@@ -309,8 +309,10 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 
 		while((iPos = stream.Read(blockStorage, 0, 32768)) > 0) 
 		{
-			defInflater.Write(blockStorage, 0, iPos, stream.Position + 1 >= length);
+			defInflater.Write(blockStorage, 0, iPos);
 		}
+		// closing ends the deflate data and writes the Adler-32 trailer
+		defInflater.Close();
 
 		compressed.Position = 0;
 		m_iLength  = (int)iStartLen;

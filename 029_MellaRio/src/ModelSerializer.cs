@@ -401,16 +401,22 @@ internal partial class ModelSerializer {
         ResetFillProperties();
         ColorCodes fill = host.Context2();
 
+        if (format.GetMode() == FillKind.Automatic) {
+            if (host.Layout() != null && host.Layout().Top != null) {
+                fill.hlw(PrintScaleKind.Solid);
+                fill.hly(host.Layout().Top.Data.ResolveColor(host.GetColumnInfo().rgl()));
+            }
+            return;
+        }
+        WriteFill(format, fill, Primary(), host.GetColumnInfo().rgl());
+    }
+
+    // The fill as fill style properties, for every mode but the automatic one (which takes the shape's layout colour);
+    // the chart frame record NotifyPacket writes its fill with it too.
+    internal static void WriteFill(CellFormat2 format, ColorCodes fill, PropertySet2 properties, Workbook2 book) {
         switch (format.GetMode()) {
-            case FillKind.Automatic: {
-                    if (host.Layout() != null && host.Layout().Top != null) {
-                        fill.hlw(PrintScaleKind.Solid);
-                        fill.hly(host.Layout().Top.Data.ResolveColor(host.GetColumnInfo().rgl()));
-                    }
-                    break;
-                }
             case FillKind.None: {
-                    Primary().Set(447, PropertyKind.Integer, 0x100000);
+                    properties.Set(447, PropertyKind.Integer, 0x100000);
                     break;
                 }
             case FillKind.Solid: {
@@ -466,7 +472,7 @@ internal partial class ModelSerializer {
                             int pos = 6;
                             for (int n = 0; n < stopList.Count; n++) {
                                 ColorTint stop = stopList.ampd(n);
-                                Color color = stop.Styles.ResolveColor(host.GetColumnInfo().rgl());
+                                Color color = stop.Styles.ResolveColor(book);
                                 stops[pos] = color.R;
                                 stops[pos + 1] = color.G;
                                 stops[pos + 2] = color.B;
@@ -634,7 +640,7 @@ internal partial class ModelSerializer {
         }
     }
 
-    private byte[] ToTintBytes(double value) {
+    private static byte[] ToTintBytes(double value) {
         byte[] tmpReturn = new byte[2];
 
         if (value < 0.5) {

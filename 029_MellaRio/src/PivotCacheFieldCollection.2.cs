@@ -79,7 +79,7 @@ internal partial class PivotCacheFieldCollection : CollectionExtended<XlsPivotCa
 			TBIFFRecord id = storage.GetRecordId();
 
 			if (id != TBIFFRecord.PivotField)
-				throw new BiffFormatException();
+				throw new RecordFormatException();
 
 			XlsPivotCacheField field = new XlsPivotCacheField(storage);
 			AddField(field);

@@ -129,10 +129,10 @@ internal partial class PropertySet2
 						// A link is turned into bytes here, minus the 8-byte record header, and
 						// the entry becomes ByteArray. Serialize relies on this running before its
 						// write loop, because that loop has no Struct case.
-						NameRecordWriter writer = new NameRecordWriter(link.Position(), "", link.Address(), link);
-						int length = writer.GetSize() - 8;
+						HyperlinkRecord writer = new HyperlinkRecord(link.Position(), "", link.Address(), link);
+						int length = writer.Size() - 8;
 						byte[] array = new byte[length];
-						Array.Copy(writer.GetData(), 8, array, 0, length);
+						Array.Copy(writer.Payload(), 8, array, 0, length);
 						record.SetValue(array);
 						record.SetKey(PropertyKind.ByteArray);
 						num += length;

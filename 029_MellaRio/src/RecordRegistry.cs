@@ -162,7 +162,7 @@ internal class RecordRegistry
         prototypes.Add((int)MsoRecords.msofbtSpContainer, MSODrawingPtg);
         MSODrawingPtg = new SplitMenuColorsRecord(null);
         prototypes.Add((int)MsoRecords.msofbtSplitMenuColors, MSODrawingPtg);
-        MSODrawingPtg = new DrawingRecord13(null);
+        MSODrawingPtg = new DrawingGroupRecord(null);
         prototypes.Add((int)MsoRecords.msofbtDgg, MSODrawingPtg);
         MSODrawingPtg = new BlipStoreEntry(null);
         prototypes.Add((int)MsoRecords.msofbtBSE, MSODrawingPtg);

@@ -264,9 +264,9 @@ internal partial class ShapeXmlReader
             string fillType = value;
             int patternFrom = 28;
             if (fillType != null)
-                patternFrom = (int)Enum.Parse(typeof(XLSXGradientPattern), fillType, false);
+                patternFrom = (int)Enum.Parse(typeof(GradientPattern2007), fillType, false);
 
-            XLSXGradientPattern xlsxPattern = (XLSXGradientPattern)patternFrom;
+            GradientPattern2007 xlsxPattern = (GradientPattern2007)patternFrom;
             GradientPatternType pattern = (GradientPatternType)xlsxPattern;
             fill.Pattern = pattern;
             reader.MoveToElement();

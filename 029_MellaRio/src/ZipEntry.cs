@@ -526,12 +526,12 @@ internal partial class ZipEntry : IDisposable
 	/// </summary>
 	private void DecompressWithInflater()
 	{
-		InflateReader reader = new InflateReader(m_stream, true);
+		System.IO.Compression.DeflateStream reader = new System.IO.Compression.DeflateStream(m_stream, System.IO.Compression.CompressionMode.Decompress, true);
 		MemoryStream memStream = new MemoryStream();
 
 		Byte[] b = new Byte[ChunkSize];
 		int intRead;
-		while (((intRead = reader.awfb(b, 0, ChunkSize)) > 0))
+		while (((intRead = reader.Read(b, 0, ChunkSize)) > 0))
 		{
 			memStream.Write(b, 0, intRead);
 		}

@@ -126,7 +126,7 @@ internal class ClientSession : PacketBase {
             return;
         }
         NotifyPacket packet = new NotifyPacket();
-        packet.Apply(format.ColorInfo());
+        packet.SetInfo(format.ColorInfo());
         AddRecord(packet);
         WriteTo(writer);
     }

@@ -35,7 +35,7 @@ namespace MellaRio.Core.Spreadsheet
             currentFont = baseWorkbook.InnerFonts[0];
 
             if (currentFont.Size == 0)
-                throw new ConversionException(StringUtil.fontSizeErrorMessage);
+                throw new RecordException(ErrorCode.InvalidArgument, StringUtil.fontSizeErrorMessage);
 
             columnWidth2 = 0;
             dpix = 96;
@@ -187,7 +187,7 @@ namespace MellaRio.Core.Spreadsheet
             int width = 0;
 
             if ((int)font.Size == 0)
-                throw new ConversionException(StringUtil.fontSizeErrorMessage);
+                throw new RecordException(ErrorCode.InvalidArgument, StringUtil.fontSizeErrorMessage);
 
             string strMeasure = StringUtil.constString2;
             CharacterRange[] characterRanges = { new CharacterRange(0, 1) };

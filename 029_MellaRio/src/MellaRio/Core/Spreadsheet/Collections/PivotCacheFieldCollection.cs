@@ -51,7 +51,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 				TBIFFRecord tBIFFRecord = reader.PeekRecordType();
 				if (tBIFFRecord != TBIFFRecord.PivotField)
 				{
-					throw new ConversionException();
+					throw new RecordFormatException();
 				}
 				XlsPivotCacheField xlsPivotCacheField = new XlsPivotCacheField(reader);
 				AddField(xlsPivotCacheField);

@@ -101,7 +101,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
         public PivotTable Add(string name, CellRange location, PivotCache cache)
         {
-            PivotTable pivot = new PivotTable((IApplicationHost)(object)this.AppImplementation, this, cache.Index, location) { Name = name };
+            PivotTable pivot = new PivotTable((ExcelObjectFactory)(object)this.AppImplementation, this, cache.Index, location) { Name = name };
             pivot.Cache.IsRefreshOnLoad = true;
             AddTable(pivot);
             return pivot;
@@ -109,7 +109,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
         public PivotTablesCollection Clone(XlsWorksheet worksheet, Dictionary<string, string> hashWorksheetNames)
         {
-            PivotTablesCollection pivots = new PivotTablesCollection((IApplicationHost)(object)worksheet.AppImplementation, worksheet);
+            PivotTablesCollection pivots = new PivotTablesCollection((ExcelObjectFactory)(object)worksheet.AppImplementation, worksheet);
             XlsWorkbook workbook = worksheet.ParentWorkbook;
 
             int i = 0, count = Count;
@@ -157,7 +157,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         private void RemovePivotCache(XlsPivotTable pivot)
         {
             XlsWorkbook book = pivot.Workbook;
-            PivotCachesCollection caches = book.PivotCaches;
+            XlsPivotCachesCollection caches = book.PivotCaches;
             book.RemovePivotCache(pivot.CacheIndex);
             pivot.SubstitudeCache();
         }

@@ -269,7 +269,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         break;
                     case "splitType":
                         string splitValue = ShapeXmlReader.ReadStringValue(reader);
-                        XLSXSplitType xlsxSplitType = ((XLSXSplitType)(Enum.Parse(typeof(XLSXSplitType), splitValue, true)));
+                        SplitType2007 xlsxSplitType = ((SplitType2007)(Enum.Parse(typeof(SplitType2007), splitValue, true)));
                         format = serie.Format.Options;
                         format.SplitType = ((SplitType)(xlsxSplitType));
                         break;
