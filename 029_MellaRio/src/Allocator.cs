@@ -200,7 +200,7 @@ internal partial class Allocator : IEnumerable
         {
             for (int i = NameTable.Count - 1; i >= 0; i--)
             {
-                ColumnRange range = NameTable.ajoi(i);
+                ColumnRange range = NameTable[i];
                 if (range.GetStart() > 255 || range.GetEnd() > 65535)
                     NameTable.RemoveRangeAt(i);
                 else if (range.GetExtent() > 65535)

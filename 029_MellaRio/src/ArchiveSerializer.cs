@@ -139,7 +139,7 @@ internal class ArchiveSerializer
         int count = style.Entries().Count;
         for (int i = 0; i < count; i++)
         {
-            CellReference2 record = style.Entries().GetItem(i);
+            CellReference2 record = style.Entries()[i];
             DimensionsRecord4 cellStyleXfRecord = new DimensionsRecord4(record);
             cellStyleXfRecord.WriteTo(this.stream);
         }

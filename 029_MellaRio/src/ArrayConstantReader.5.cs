@@ -21,7 +21,7 @@ internal partial struct ArrayConstantReader
             Color baseColor = seriesColors[seriesIndex];
             Color markerColor = seriesColors[seriesIndex];
             Color lineColor = markerColor;
-            series.ErrorBars().__n5feceb66ffc86f38d952786c(baseColor);
+            series.ErrorBars().SetSolidColor(baseColor);
 
             if (series.IsPrefixOperator())
             {
@@ -138,14 +138,14 @@ internal partial struct ArrayConstantReader
                     fillColor = pointColors[pointIndex];
                     edgeColor = fillColor;
                     styleIndex = pointIndex;
-                    point.GetChildLayoutField().__n5feceb66ffc86f38d952786c(pointBaseColor);
+                    point.GetChildLayoutField().SetSolidColor(pointBaseColor);
                 }
                 else
                 {
                     fillColor = markerColor;
                     edgeColor = lineColor;
                     styleIndex = seriesIndex;
-                    point.GetChildLayoutField().__n5feceb66ffc86f38d952786c(baseColor);
+                    point.GetChildLayoutField().SetSolidColor(baseColor);
                 }
 
                 if (series.IsPrefixOperator())

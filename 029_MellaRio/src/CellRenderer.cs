@@ -24,7 +24,7 @@ internal partial class CellRenderer : IDocumentReader
     {
         this.viewport = new CellViewport(preview, owner, AreaKind.TextBox, BrushStyle.NoFill);
         this.pageNumber = 0;
-        this.viewport.Fill().__n5feceb66ffc86f38d952786c(TextAlign.Left);
+        this.viewport.Fill().FillType = TextAlign.Left;
         this.primaryMode = PatternKind.Center;
         this.secondaryMode = PatternKind.Center;
         this.isReady = true;

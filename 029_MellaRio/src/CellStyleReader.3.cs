@@ -73,7 +73,7 @@ internal partial class CellStyleReader
 				for (int k = 0; k < formulaWriter.Entries.Count; k++)
 				{
 					ValidationPrompt prompt = (ValidationPrompt)formulaWriter.Entries[k];
-					if (prompt.Rule == null || !string.IsNullOrEmpty(prompt.Rule.wjx()) || prompt.Rule.wjn() || shape.Mode() != ShapeKind.Chart)
+					if (prompt.Rule == null || !string.IsNullOrEmpty(prompt.Rule.Value) || prompt.Rule.wjn() || shape.Mode() != ShapeKind.Chart)
 					{
 						continue;
 					}
@@ -83,7 +83,7 @@ internal partial class CellStyleReader
 					{
 						text = RecordTableEnumerator.b("", 1);
 					}
-					prompt.Rule.wjr(text);
+					prompt.Rule.Value = text;
 				}
 			}
 			formulaWriter.WriteFormula(formatting, workbook.Sheets());

@@ -35,7 +35,7 @@ internal class CellValueContext
 		else
 		{
 			this.Source = cache.SheetWriter;
-			ErrorKind mode = cache.afbs.Workbook.PrintMode();
+			ErrorKind mode = cache.SheetWriter.Workbook.PrintMode();
 			if (mode == ErrorKind.Warning)
 			{
 				this.Kind = SizeKind.Absolute;

@@ -22,7 +22,7 @@ internal override GraphicsPath CreatePath(RectangleF bounds) {
 
     GraphicsPath path = new GraphicsPath();
     PointF[] points = new PointF[5];
-    int direction = Shape.Direction;
+    int direction = Shape.level;
     // Directions 1 and 2 point right and 3 and 4 point left; any other value adds nothing and
     // returns an empty path.
     switch (direction) {

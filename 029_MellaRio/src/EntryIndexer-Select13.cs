@@ -401,7 +401,7 @@ internal partial class EntryIndexer : IDisposable
         holder.Layout().SetVerticalAuto(table.GetIsVerticalAuto());
         // Without rendering, a distributed table whose position is not locked, under a fixed
         // auto-sized overlay, is forced to horizontal auto after the copied value.
-        if (!CanRender && table.Mode == AlignmentKind.Distributed && !holder.Layout().IsPositionLocked()
+        if (!CanRender && table.Mode == AlignmentKind.Distributed && !holder.Layout().IsEnabled()
             && Sheet.OverlayNode().GetIsFixedCore() && Sheet.OverlayNode().GetIsAutoSized())
         {
             holder.Layout().SetHorizontalAuto(true);

@@ -262,7 +262,7 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
         else if ((entry.PeekRange() != null && !entry.MaxBound.IsAutomatic())
-            || (entry.PeekFormatData() != null && entry.FormatData().Mode() != 0)
+            || (entry.PeekFormatData() != null && entry.FormatData().ColorInfo().GetMode() != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Kind != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Line.ColorType() != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Area().Mode() != 0)) {

@@ -22,7 +22,7 @@ internal class EntryTableMessage : PacketBase
       System.Collections.SortedList sortedList = new System.Collections.SortedList((System.Collections.IComparer) new SortableItemComparer());
       for (int index = 0; index < count; ++index)
       {
-        ColumnRange range = A_0.GetItem(index);
+        ColumnRange range = A_0[index];
         sortedList.Add((object) range, (object) range);
       }
       int num = 0;

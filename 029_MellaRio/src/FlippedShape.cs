@@ -12,7 +12,7 @@ internal class FlippedShape : ShapeRenderer4
         // Mode 2 mirrors vertically, 3 both ways and 4 horizontally; any other value leaves the
         // canvas as it is. Each matrix also translates by the height or width so the mirrored
         // shape stays in the same box, for example y' = height - y.
-        switch (this.Shape.flipMode)
+        switch (this.Shape.level)
         {
         case 2:
         {

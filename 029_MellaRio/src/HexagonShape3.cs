@@ -67,8 +67,8 @@ internal class HexagonShape3 : ShapeRenderer4
         }
 
         // The text keeps clear of the slanted sides by the inset on both sides.
-        bounds.X += (float)Shape.getMargins().GetLeft() + inset;
-        bounds.Y += (float)Shape.getMargins().GetTop();
+        bounds.X += (float)Shape.getShadow().GetLeft() + inset;
+        bounds.Y += (float)Shape.getShadow().GetTop();
         bounds.Width -= inset * 2;
 
         // A box shorter than the font is grown to the font height and centered vertically, so one

@@ -208,7 +208,7 @@ internal class ObjectReader
         {
             return;
         }
-        string[] parts = StringSplitter.Split(text);
+        string[] parts = StringSplitter.SplitSections(text);
         for (int i = 0; i < parts.Length; i++)
         {
             if (parts[i] != null)

@@ -52,9 +52,9 @@ internal partial class PackageWriter
             status.WriteTo(this.stream);
         }
         BiffRecord record;
-        if (this.part.PrimaryPart.Text != null)
+        if (this.part.PrimaryPart.MarkupRelationId != null)
         {
-            record = new StringPacket3(this.part.PrimaryPart.Text);
+            record = new StringPacket3(this.part.PrimaryPart.MarkupRelationId);
             record.WriteTo(this.stream);
         }
         if (this.part.ImageRelations.Output != null)

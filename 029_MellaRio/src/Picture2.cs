@@ -354,7 +354,7 @@ internal class Picture2 {
 		offset += 16;
 		System.Array.Copy(System.BitConverter.GetBytes(this.options.Flags), 0, buffer, offset, 2);
 		System.Array.Copy(System.BitConverter.GetBytes(recordSize + 8u), 0, buffer, offset + 2, 4);
-		System.Array.Copy(System.BitConverter.GetBytes(this.options.Revision), 0, buffer, offset + 6, 4);
+		System.Array.Copy(System.BitConverter.GetBytes(this.options.RefCount), 0, buffer, offset + 6, 4);
 		buffer[offset + 14] = this.options.Reserved1;
 		buffer[offset + 15] = 0;
 		offset += 18;
@@ -603,12 +603,12 @@ internal class Picture2 {
 
 	internal void IncrementRevision()
 	{
-		GetHeader().Revision++;
+		GetHeader().RefCount++;
 	}
 
 	internal void MarkRevised()
 	{
-		GetHeader().Revision++;
+		GetHeader().RefCount++;
 	}
 
 	internal int GetWidth()

@@ -58,7 +58,7 @@ internal class RecordCollection : CollectionBase
             bool match = true;
             for (int j = 0; j < 16; j++)
             {
-                if (picture.GetHeader().Uid[j] != existing.GetHeader().Uid[j])
+                if (picture.GetHeader().Payload[j] != existing.GetHeader().Payload[j])
                 {
                     match = false;
                     break;
@@ -97,7 +97,7 @@ internal class RecordCollection : CollectionBase
                 bool match = true;
                 for (int j = 0; j < 16; j++)
                 {
-                    if (data[j] != existing.GetHeader().Uid[j])
+                    if (data[j] != existing.GetHeader().Payload[j])
                     {
                         match = false;
                         break;

@@ -162,7 +162,7 @@ internal partial class RecordParser4
                     options.Flags = BitConverter.ToInt16(data, offset);
                     uint size = BitConverter.ToUInt32(data, offset + 2);
                     offset += 6;
-                    options.aave = BitConverter.ToInt32(data, offset);
+                    options.RefCount = BitConverter.ToInt32(data, offset);
                     offset += 8;
                     options.Reserved1 = data[offset];
                     byte nameLength = data[offset + 1];

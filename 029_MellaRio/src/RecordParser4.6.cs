@@ -109,7 +109,7 @@ internal partial class RecordParser4
 		int value = BitConverter.ToInt32(recordData, 6);
 		Cell cell = ResolveCellValue(row, column);
 		cell.SetState(state);
-		Drawings.Host.aqdm(cell, value);
+		Drawings.Host.ReportEntry(cell, value);
 	}
 
 	private void ReadNameEntry(BinaryRecordReader reader)

@@ -30,7 +30,7 @@ internal class SheetBuilder
         Entries.Add(pel);
 
         ModeCode = AnchorMode.Circle;
-        Serializer = new RecordTable(spa.Workbook);
+        Serializer = new RecordTable(spa.worksheet);
         Serializer.IsFiltered = true;
     }
 
@@ -40,7 +40,7 @@ internal class SheetBuilder
         if (Entries == null)
             Entries = new System.Collections.ArrayList();
         ModeCode = AnchorMode.Circle;
-        Serializer = new RecordTable(spa.Workbook);
+        Serializer = new RecordTable(spa.worksheet);
         Serializer.IsFiltered = true;
     }
 

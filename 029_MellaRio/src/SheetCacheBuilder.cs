@@ -169,7 +169,7 @@ internal class SheetCacheBuilder
 			ColumnNames = new ArrayList();
 			for (int j = 0; j < count2; j++)
 			{
-				ColumnRange range = Sheet.Styles2().GetItem(j);
+				ColumnRange range = Sheet.Styles2()[j];
 				if (range != null)
 				{
 					ColumnNames.Add(range.GetStart());

@@ -1100,7 +1100,7 @@ internal class SheetRecordReader3
         int index = BitConverter.ToInt32(_data, 6);
         Cell cell = _cells.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(format);
-        _cells.Host.aqdm(cell, index);
+        _cells.Host.ReportEntry(cell, index);
     }
 
     private void ReadDrawing(BinaryRecordReader reader)

@@ -1115,8 +1115,8 @@ internal class SheetRegion
 		format = ApplyEntry(format, style, (CommentKind)0, row, column, -1, -1, edges);
 		if (IsTemporary())
 		{
-			CellReference2 firstStripe = style.Entries().auep((CommentKind)3);
-			CellReference2 secondStripe = style.Entries().auep((CommentKind)4);
+			CellReference2 firstStripe = style.Entries().FindByKey((CommentKind)3);
+			CellReference2 secondStripe = style.Entries().FindByKey((CommentKind)4);
 			int firstSize = 1;
 			if (firstStripe != null)
 			{
@@ -1140,8 +1140,8 @@ internal class SheetRegion
 		}
 		if (IsLinked())
 		{
-			CellReference2 firstStripe = style.Entries().auep((CommentKind)5);
-			CellReference2 secondStripe = style.Entries().auep((CommentKind)6);
+			CellReference2 firstStripe = style.Entries().FindByKey((CommentKind)5);
+			CellReference2 secondStripe = style.Entries().FindByKey((CommentKind)6);
 			int firstSize = 1;
 			if (firstStripe != null)
 			{
@@ -1200,7 +1200,7 @@ internal class SheetRegion
 
 	private CellFormat7 ApplyEntry(CellFormat7 format, NamedStyle style, CommentKind kind, int row, int column, int index, int count, Hashtable edges)
 	{
-		CellReference2 entry = style.Entries().auep(kind);
+		CellReference2 entry = style.Entries().FindByKey(kind);
 		RecordFlags edgeFlags = GetEdgeFlags(kind, row, column, index, count);
 		if (entry != null && entry.GetValue() != null)
 		{

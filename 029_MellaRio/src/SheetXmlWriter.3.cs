@@ -30,8 +30,8 @@ internal partial class SheetXmlWriter
         }
         if (isConnector || isAutoShape)
         {
-            WriteValueElement(writer, "enableRefresh", entry.FormatData().IsShared() ? "1" : "0");
-            if (entry.FormatData().IsShared() && entry.extensionData.rawXml != null)
+            WriteValueElement(writer, "enableRefresh", entry.FormatData().IsDirty() ? "1" : "0");
+            if (entry.FormatData().IsDirty() && entry.extensionData.rawXml != null)
             {
                 writer.WriteRaw(entry.extensionData.rawXml);
             }
@@ -62,7 +62,7 @@ internal partial class SheetXmlWriter
                 }
                 if (isConnector)
                 {
-                    WriteValueElement(writer, "databaseField", item.Anchor().IsShared() ? "1" : "0");
+                    WriteValueElement(writer, "databaseField", item.Anchor().IsDirty() ? "1" : "0");
                 }
                 this.WriteExtensionLink(writer, item.Observers());
                 if ((isLegacy || isFormControl || isBasic) && item.FindAppearance() != null)
@@ -145,15 +145,15 @@ internal partial class SheetXmlWriter
         {
             return;
         }
-        if (entry.FormatData().Alignment() != Alignment4.Center)
+        if (entry.FormatData().ColorType() != ColorKind.Custom)
         {
             return;
         }
-        if (entry.FormatData().Settings().FillKind() != FillKind4.Solid)
+        if (entry.FormatData().ColorInfo().GetStatus() != FillKind4.Texture)
         {
             return;
         }
-        WorkbookEncryption encryption = entry.FormatData().Settings().Encryption();
+        WorkbookEncryption encryption = entry.FormatData().ColorInfo().GetBorderHandler();
         if (encryption.IsAgileEncryption())
         {
             return;

@@ -6,12 +6,12 @@ internal partial class SheetXmlWriter10
     {
         writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.Diagonal"));
 
-        nodeTypeNameA = WriteText(sheet.pun().sbn());
-        mergeKey = WriteText(sheet.puo().sbn());
+        nodeTypeNameA = WriteEntryTree(sheet.pun().Glow());
+        mergeKey = WriteEntryTree(sheet.puo().Glow());
 
         if (sheet.pvz())
         {
-            selectionKey = WriteText(sheet.pur().sbn());
+            selectionKey = WriteEntryTree(sheet.pur().Glow());
         }
 
         WriteSheetView();

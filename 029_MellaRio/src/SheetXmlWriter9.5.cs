@@ -232,7 +232,7 @@ internal partial class SheetXmlWriter9
         A_0.WriteAttributeString("manualBreakCount", EnumTextConverter2.ToInvariantString(num2));
      for (int j = 0; j < num2; j++)
     {
-         ColumnRange columnBreak = afen.Styles2().ajoi(j);
+         ColumnRange columnBreak = afen.Styles2()[j];
          if (columnBreak == null)
     {
             continue;

@@ -167,7 +167,7 @@ internal partial class SheetXmlWriter9
                 continue;
             for (int index2 = 0; index2 < options.Count; ++index2)
             {
-                RecordTable table = options.anvv(index2).aaxq;
+                RecordTable table = options[index2].Serializer;
                 table.SplitRecords();
                 if (table.RecordCount() != 0 && !table.ContainsMatchingRecord(false))
                     this.WriteRecordAttributes(writer, table, false);
@@ -239,7 +239,7 @@ internal partial class SheetXmlWriter9
             this.afew = this.CountOutlineRows();
             for (int index2 = 0; index2 < options.Count; ++index2)
             {
-                RecordTable table = options.anvv(index2).aaxq;
+                RecordTable table = options[index2].Serializer;
                 if (table.ContainsMatchingRecord(true))
                     this.WriteRecordAttributes(writer, table, true);
             }

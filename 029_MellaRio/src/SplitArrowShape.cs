@@ -21,7 +21,7 @@ internal class SplitArrowShape : ShapeRenderer4
         width = bounds.Width;
         height = bounds.Height;
         path = new GraphicsPath();
-        direction = Shape.Direction;
+        direction = Shape.level;
         switch (direction)
         {
             case 1:

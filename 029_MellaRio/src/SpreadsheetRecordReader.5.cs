@@ -332,8 +332,8 @@ internal partial class SpreadsheetRecordReader
                     throw new IOException("");
                 case 2205:
                     this.ReadPayload();
-                    styledCell.abky = new byte[(int)this.recordLength];
-                    Array.Copy(this.recordData, 0, styledCell.abky, 0, (int)this.recordLength);
+                    styledCell.leadingBytes = new byte[(int)this.recordLength];
+                    Array.Copy(this.recordData, 0, styledCell.leadingBytes, 0, (int)this.recordLength);
                     break;
                 case 2213:
                     this.ReadPayload();

@@ -237,7 +237,7 @@ internal partial class SpreadsheetRecordReader {
 						byte kind = cell.Cursor.Kind;
 						if (kind == 1)
 						{
-							cell.ablc(Workbook.pui());
+							cell.CopyTo(Workbook.pui());
 						}
 						else if (kind == 4)
 						{

@@ -18,7 +18,7 @@ internal class TriangleShape : ShapeRenderer4
 		float num = rect.Width / 2f;
 		// Orientations 1 and 4 put the apex at top centre, 2 and 3 at bottom centre; any other
 		// value leaves all three points at the origin.
-		switch (Shape.Orientation)
+		switch (Shape.level)
 		{
 		case 1:
 		case 4:

@@ -133,11 +133,11 @@ internal partial class WorksheetReader4 : XlsObject
         while (first <= last)
         {
             ColumnInfoRecord col = (ColumnInfoRecord)RecordFactory2.GetRecord(TBIFFRecord.ColumnInfo);
-            col.FirstColumn = (ushort)(first - 1);
-            col.LastColumn = (ushort)(first - 1);
-            col.IsHidden = isHidden;
-            col.XfIndex = (ushort)style;
-            col.ColumnWidth = (ushort)width;
+            col.SetFirstColumn((ushort)(first - 1));
+            col.SetLastColumn((ushort)(first - 1));
+            col.SetHidden(isHidden);
+            col.SetFormatIndex((ushort)style);
+            col.SetWidth((ushort)width);
             sheet.ColumnInformation[first] = col;
             first++;
         }
@@ -176,7 +176,7 @@ internal partial class WorksheetReader4 : XlsObject
             if (rowFormatIndex != extFormatIndex)
                 extFormatIndex = (sheet.GetDefaultRowStyle(row) as AddtionalFormatWrapper).ExtendedFormatIndex;
             else if (colInfo != null)
-                extFormatIndex = colInfo.XfIndex;
+                extFormatIndex = colInfo.GetFormatIndex();
         }
 
         int mergedCount = ReadMergedCells(reader, sheet, row - 1, index - 1, extFormatIndex);

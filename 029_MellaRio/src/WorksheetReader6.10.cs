@@ -184,7 +184,7 @@ internal partial class WorksheetReader6
 		}
 		for (int i = 0; i < entries.Count; i++)
 		{
-			SheetBuilder builder = entries.GetBuilder(i);
+			SheetBuilder builder = entries[i];
 			if (table.RecordCount() > 0 && builder.Sequence == table.GetRecord(0).Position)
 			{
 				builder.Serializer = table;

@@ -205,7 +205,7 @@ internal partial class WorksheetReader6
       {
         if (from == -1 && to == -1)
         {
-          this.Context.Styles2().ApplyRange(0, index);
+          this.Context.Styles2().AddFullSpanIndexed(0, index);
         }
         else
         {
@@ -213,7 +213,7 @@ internal partial class WorksheetReader6
             from = 0;
           if (to == -1 || to > (int) ushort.MaxValue)
             to = (int) ushort.MaxValue;
-          this.Context.Styles2().ApplyRange(from, to, index);
+          this.Context.Styles2().AddRange(from, to, index);
         }
       }
     }

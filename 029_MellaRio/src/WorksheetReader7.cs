@@ -215,7 +215,7 @@ internal class WorksheetReader7
 			if (run.Rule != null)
 			{
 				FontInfo2 font = new FontInfo2(itemIndex.Schema.jvf(), null, true);
-				run.Rule.wju(font);
+				run.Rule.ExportTo(font);
 				item.Target(font);
 			}
 			position += length;

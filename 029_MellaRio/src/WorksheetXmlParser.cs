@@ -126,8 +126,8 @@ internal class WorksheetXmlParser
                 return;
             }
             target.ptd(this.ParseFunctionId(type));
-            target.StyledCell.eki((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
-            target.StyledCell.ekb((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
+            target.StyledCell.SetWidthPixels((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
+            target.StyledCell.SetHeightPixels((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
             string styleId = EnumTextConverter2.GetAttributeValue(element, "color");
             if (!this.IsNullOrEmpty(styleId))
             {

@@ -163,7 +163,7 @@ internal partial class WorksheetXmlReader
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
-            columnInfo.SetPhonetic(XmlConvert.ToBoolean(reader.Value));
+            columnInfo.SetStyle(XmlConvert.ToBoolean(reader.Value));
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {

@@ -91,7 +91,7 @@ internal class WorksheetXmlWriter2 {
             int count = entries.Count;
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(count));
             for (int i = 0; i < count; i++) {
-                CellReference2 entry = entries.GetAt(i);
+                CellReference2 entry = entries[i];
                 CommentKind kind = entry.Owner;
                 if (style.IsEnabled() || !style.IsLocked()) {
                     if (kind == CommentKind.LegacyText) {

@@ -11,7 +11,7 @@ internal class MirroredShape : ShapeRenderer4 {
                                Shape shape)
     : base(canvas, x,
            y, shape) {
-        switch (Shape.orientation) {
+        switch (Shape.level) {
             case XlSlideAngle.Rotate270:
                 // Negating both axes and shifting by width and height keeps the bounds in place,
                 // e.g. 100 by 50 maps (0,0) to (100,50).
