@@ -138,7 +138,7 @@ internal partial class CellRecordEncoder
             {
                 if (!TryParseCellAddress(reference, out row, out column, false, ref rowAbsolute, ref columnAbsolute, ref wholeRow, ref wholeColumn))
                 {
-                    return EncodeDefinedName(node, reference, kind);
+                    return EncodeReference(node, reference, kind);
                 }
 
                 array = new byte[7];
@@ -201,7 +201,7 @@ internal partial class CellRecordEncoder
             string cellName = reference.Substring(index + 1);
             if (sheetIndex == -1)
             {
-                return EncodeDefinedName(node, reference, kind);
+                return EncodeReference(node, reference, kind);
             }
 
             if (!TryParseCellAddress(cellName, out row, out column, false, ref rowAbsolute, ref columnAbsolute, ref wholeRow, ref wholeColumn))
@@ -260,7 +260,7 @@ internal partial class CellRecordEncoder
         }
         catch (Exception)
         {
-            return EncodeDefinedName(node, reference, kind);
+            return EncodeReference(node, reference, kind);
         }
     }
 

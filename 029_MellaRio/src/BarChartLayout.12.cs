@@ -286,7 +286,7 @@ internal partial struct BarChartLayout
 
             if (isTarget)
             {
-                DrawSeriesLine(canvas, current, points, bounds);
+                DrawSeriesLines(canvas, current, points, bounds);
             }
             seriesPoints.Add(points);
         }

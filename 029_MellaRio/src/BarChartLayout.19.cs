@@ -155,7 +155,7 @@ internal partial struct BarChartLayout
 				DrawShadowBands(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
 				return;
 			case 3:
-				amsa(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
+				DrawCylinder(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
 				return;
 			case 4:
 				if (series.IsFunctionStart() || series.IsUnaryOperator())
@@ -180,7 +180,7 @@ internal partial struct BarChartLayout
 				{
 					result = 0.0;
 				}
-				amsa(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
+				DrawCylinder(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
 				return;
 			case 5:
 				if (series.IsFunctionStart())
@@ -224,7 +224,7 @@ internal partial struct BarChartLayout
 					result = ComputeOverlapRatio(node);
 					result2 = 1.0;
 				}
-				amsa(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
+				DrawCylinder(canvas, node, preview, left, top, width, height, depth, (float)result, (float)result2);
 				return;
 			default:
 				return;

@@ -159,7 +159,7 @@ internal partial struct BarChartLayout
 			}
 
 			if (current.Equals(series) && points.Count > 1)
-				DrawSeriesLine(canvas, series, points, bounds);
+				DrawSeriesLines(canvas, series, points, bounds);
 			rows.Add(points);
 		}
 

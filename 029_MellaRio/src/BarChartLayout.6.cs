@@ -221,7 +221,7 @@ internal partial struct BarChartLayout
 
             if (current.Equals(series) && points.Count > 1)
             {
-                DrawSeriesLine(canvas, series, points, plotRect);
+                DrawSeriesLines(canvas, series, points, plotRect);
             }
             pointLists.Add(points);
         }

@@ -146,7 +146,7 @@ internal partial class CellFormulaEncoder
         }
         catch (Exception)
         {
-            throw new CriteriaException(StatusCode.InvalidFormula, kjd);
+            throw new CriteriaException(StatusCode.InvalidFormula, DefaultText);
         }
     }
 
@@ -156,13 +156,13 @@ internal partial class CellFormulaEncoder
         {
             Array.Copy(BitConverter.GetBytes(row), 0, data, offset, 2);
         }
-        else if (row < kjh)
+        else if (row < MaxColumn)
         {
-            Array.Copy(BitConverter.GetBytes((ushort)(65535 - kjh + row + 1)), 0, data, offset, 2);
+            Array.Copy(BitConverter.GetBytes((ushort)(65535 - MaxColumn + row + 1)), 0, data, offset, 2);
         }
         else
         {
-            Array.Copy(BitConverter.GetBytes((ushort)(row - kjh)), 0, data, offset, 2);
+            Array.Copy(BitConverter.GetBytes((ushort)(row - MaxColumn)), 0, data, offset, 2);
         }
     }
 
@@ -172,13 +172,13 @@ internal partial class CellFormulaEncoder
         {
             data[offset] = (byte)column;
         }
-        else if (column < kji)
+        else if (column < Length)
         {
-            data[offset] = (byte)(255 - kji + column + 1);
+            data[offset] = (byte)(255 - Length + column + 1);
         }
         else
         {
-            data[offset] = (byte)(column - kji);
+            data[offset] = (byte)(column - Length);
         }
     }
 
@@ -194,7 +194,7 @@ internal partial class CellFormulaEncoder
 
         if (node.Children().Count > 255)
         {
-            throw new CriteriaException(StatusCode.InvalidFormula, kjd);
+            throw new CriteriaException(StatusCode.InvalidFormula, DefaultText);
         }
 
         node.Payload(new byte[4]);

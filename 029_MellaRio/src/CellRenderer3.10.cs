@@ -746,7 +746,7 @@ internal partial struct CellRenderer3
 	{
 		if (isDateAxis)
 		{
-			string text = FormatAxisValue(layout, values[index]);
+			string text = FormatAxisLabel(layout, values[index]);
 			if (hasCategories && lookupByValue)
 			{
 				foreach (TreeNode3 node in categories)
@@ -762,7 +762,7 @@ internal partial struct CellRenderer3
 		}
 		if (!hasCategories)
 		{
-			return FormatAxisValue(layout, values[index]);
+			return FormatAxisLabel(layout, values[index]);
 		}
 		string formatCode = index < categories.Count ? ((TreeNode3)categories[index]).GetName() : "";
 		bool linked = index < categories.Count && ((TreeNode3)categories[index]).HasValue();

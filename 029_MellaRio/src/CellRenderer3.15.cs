@@ -85,7 +85,7 @@ internal partial struct CellRenderer3
                 }
                 else
                 {
-                    label = FormatTickLabel(renderer, tempValue);
+                    label = FormatAxisLabel(renderer, tempValue);
                     bkColor = CellRenderer2.PickColor(tempValue, majorTick.Caption(), bkColor);
                 }
 

@@ -92,7 +92,7 @@ internal partial struct CellRenderer3
             }
             else
             {
-                text = FormatAxisValue(A_1, value);
+                text = FormatAxisLabel(A_1, value);
                 color = CellRenderer2.PickColor(value, labelStyle.Caption(), color);
             }
 
@@ -270,7 +270,7 @@ internal partial struct CellRenderer3
             }
             else
             {
-                text = FormatAxisValue(A_1, A_1.tickValues[index]);
+                text = FormatAxisLabel(A_1, A_1.tickValues[index]);
                 color = CellRenderer2.PickColor(A_1.tickValues[index], labelStyle.Caption(), color);
             }
 

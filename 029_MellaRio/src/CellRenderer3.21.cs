@@ -52,13 +52,13 @@ internal partial struct CellRenderer3
         ValueRange unit = layout.PrimaryUnit();
         // One slot per unit from minimum to maximum, plus one, so a range of 0 to 4 with a unit of
         // 1 gives five slots.
-        int slotCount = CountUnits(unit, maximum, minimum, layout.Model().IsDirty()) + 1;
+        int slotCount = GetUnitDifference(unit, maximum, minimum, layout.Model().IsDirty()) + 1;
         float slotHeight = gridStyle.Margin() / slotCount;
 
         for (int index = 0; index < labelIndexes.Count; index++)
         {
             int value = int.Parse(layout.tickValues[index].ToString());
-            int position = CountUnits(unit, value, minimum, layout.Model().IsDirty());
+            int position = GetUnitDifference(unit, value, minimum, layout.Model().IsDirty());
             float distance = (float)(slotHeight * position);
             // Labels sit in the middle of their slot rather than on its lower edge.
             distance += slotHeight / 2f;
@@ -302,7 +302,7 @@ internal partial struct CellRenderer3
             // gets a slot; otherwise it is the plain numeric range, maximum minus minimum.
             if (layout.Connection() == 0 && layout.PrimaryScale() == Orientation2.Time)
             {
-                span = CountUnits(unit, (int)layout.LeftMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()) + 1;
+                span = GetUnitDifference(unit, (int)layout.LeftMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()) + 1;
             }
             else
             {
@@ -327,7 +327,7 @@ internal partial struct CellRenderer3
                 // Each major step spans the unit count from the axis minimum to the next major
                 // value, times the height of one unit, so date scales step by whole calendar units
                 // rather than a fixed pixel height.
-                y += unitHeight * CountUnits(unit, OffsetValue(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                y += unitHeight * GetUnitDifference(unit, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
             }
 
             bool minorRight = false;
@@ -360,7 +360,7 @@ internal partial struct CellRenderer3
                 }
                 // Minor ticks step the same way from the minor unit settings and use LabelDigits
                 // as their length, so they can be shorter than the major ticks.
-                y += unitHeight * CountUnits(unit, OffsetValue(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                y += unitHeight * GetUnitDifference(unit, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
             }
 
             if (shift <= 0)

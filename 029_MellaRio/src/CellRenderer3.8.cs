@@ -123,7 +123,7 @@ internal partial struct CellRenderer3
                         }
                         else
                         {
-                            text = FormatTickValue(A_1, labelValue);
+                            text = FormatAxisLabel(A_1, labelValue);
                             color = CellRenderer2.PickColor(labelValue, style.Caption(), color);
                         }
                         // Each label cell is one tick width wide and is centred on the tick
@@ -168,7 +168,7 @@ internal partial struct CellRenderer3
                         }
                         else
                         {
-                            text = FormatTickValue(A_1, labelValue);
+                            text = FormatAxisLabel(A_1, labelValue);
                             color = CellRenderer2.PickColor(labelValue, style.Caption(), color);
                         }
                         labelBounds = new RectangleF((position - (A_1.tickWidth / 2f)), labelTop, A_1.tickWidth, A_1.tickHeight);
@@ -256,7 +256,7 @@ internal partial struct CellRenderer3
                     }
                     else
                     {
-                        text = FormatTickValue(A_2, A_2.tickValues[index]);
+                        text = FormatAxisLabel(A_2, A_2.tickValues[index]);
                         color = CellRenderer2.PickColor(A_2.tickValues[index], style.Caption(), color);
                     }
                     font = style.TextFont();

@@ -65,7 +65,7 @@ internal partial struct CellRenderer3
 				double labelRadius = radius * distance / (max - min);
 				double x = centerX + labelRadius * Math.Cos(Math.PI / 2);
 				double y = centerY - labelRadius * Math.Sin(Math.PI / 2);
-				string text = FormatTickLabel(layout, displayValue);
+				string text = FormatAxisLabel(layout, displayValue);
 				Color color = layout.Renderer().ForeColor();
 				color = CellRenderer2.PickColor(displayValue, layout.Renderer().Caption(), color);
 				if (useSourceFormat)
@@ -209,7 +209,7 @@ internal partial struct CellRenderer3
 			}
 			else
 			{
-				text = FormatTickLabel(layout, displayValue);
+				text = FormatAxisLabel(layout, displayValue);
 			}
 			Size size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF((float)layout.Model().GetPlotArea().GetBounds().Width, (float)layout.Model().GetPlotArea().GetBounds().Height), PatternKind.Center, PatternKind.Center);
 			if (size.Width > width)

@@ -24,7 +24,7 @@ internal class DateConversion
 	{
 		if (date1904)
 		{
-			TimeSpan span1904 = date - UnitScale.BaseDate1904;
+			TimeSpan span1904 = date - SpreadsheetConstants.MacEpoch;
 			double totalDays1904 = span1904.TotalDays;
 			if (totalDays1904 < 0.0)
 			{
@@ -37,14 +37,14 @@ internal class DateConversion
 		{
 			return -1.0;
 		}
-		timeSpan = date - UnitScale.LeapDayCutoff;
+		timeSpan = date - SpreadsheetConstants.LotusEpoch;
 		if (timeSpan.TotalDays > 0.0)
 		{
-			timeSpan = date - UnitScale.BaseDate1900;
+			timeSpan = date - SpreadsheetConstants.ExcelEpoch;
 		}
 		else
 		{
-			timeSpan = date - UnitScale.BaseDate1900Early;
+			timeSpan = date - SpreadsheetConstants.ExcelLeapYearEpoch;
 		}
 		if (timeSpan.TotalDays < 0.0)
 		{

@@ -14,14 +14,14 @@ internal class FlippedShape6 : ShapeRenderer7
     {
         switch (Shape.Flip)
         {
-            case FlipKind.Both:
+            case FlipType.Both:
                 Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetFrame().Width, Shape.GetFrame().Height));
                 break;
-            case FlipKind.Vertical:
+            case FlipType.Vertical:
                 var matrixv = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, Shape.GetFrame().Height);
                 Canvas.MultiplyTransform(matrixv);
                 break;
-            case FlipKind.Horizontal:
+            case FlipType.Horizontal:
                 var matrix = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, Shape.GetFrame().Width, 0);
                 Canvas.MultiplyTransform(matrix);
                 break;

@@ -64,11 +64,11 @@ internal partial struct LabelRenderer
         int count;
         if (betweenTicks)
         {
-            count = CountBetween(range, first, last, axis.Owner2().IsDirty()) + 1;
+            count = GetUnitDifference(range, first, last, axis.Owner2().IsDirty()) + 1;
         }
         else
         {
-            count = CountBetween(range, first, last, axis.Owner2().IsDirty());
+            count = GetUnitDifference(range, first, last, axis.Owner2().IsDirty());
             // At least one slot keeps the step sizes below finite.
             if (count == 0)
             {
@@ -90,7 +90,7 @@ internal partial struct LabelRenderer
                 valueIndex = values.Count - 1 - index;
             }
             int value = Convert.ToInt32(axis.values[index]);
-            CountBetween(range, value, last, axis.Owner2().IsDirty());
+            GetUnitDifference(range, value, last, axis.Owner2().IsDirty());
             string text = "";
             Color color = format.ForeColor();
             // Text and colour default to empty and the format's fore colour when valueIndex is out

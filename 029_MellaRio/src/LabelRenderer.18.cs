@@ -48,13 +48,13 @@ internal partial struct LabelRenderer
         ValueRange range = axis.Kind();
         // One more than the index of the maximum, so the band holds every step from minimum to
         // maximum inclusive. Each label is centred in its own slot.
-        int stepCount = GetStepIndex(range, maximum, minimum, axis.Owner2().IsDirty()) + 1;
+        int stepCount = GetUnitDifference(range, maximum, minimum, axis.Owner2().IsDirty()) + 1;
         float stepHeight = band.Inset() / stepCount;
 
         for (int index = 0; index < values.Count; index++)
         {
             int value = Convert.ToInt32(axis.values[index]);
-            int step = GetStepIndex(range, value, minimum, axis.Owner2().IsDirty());
+            int step = GetUnitDifference(range, value, minimum, axis.Owner2().IsDirty());
             float position = (float)(stepHeight * step);
             // Half a slot moves the label from the slot edge to its middle. Example: stepHeight
             // 20, step 3 gives 70.
@@ -219,7 +219,7 @@ internal partial struct LabelRenderer
             // For a time category in mode 0, steps come from the step-index mapping; otherwise the
             // axis is linear in raw value units.
             if (axis.Mode2() == 0 && axis.Orientation() == Orientation2.Time)
-                stepCount = GetStepIndex(range, (int)axis.LeftMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()) + 1;
+                stepCount = GetUnitDifference(range, (int)axis.LeftMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()) + 1;
             else
                 stepCount = axis.LeftMargin() - axis.BottomMargin();
 
@@ -236,7 +236,7 @@ internal partial struct LabelRenderer
 
                 // The next value is mapped to a step index from the minimum, so the spacing
                 // follows the axis scale. If that index is zero the loop never advances.
-                y += unit * GetStepIndex(range, GetNextValue(range, axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                y += unit * GetUnitDifference(range, AddInterval(range, axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
             }
 
             PaneKind minorKind = axis.PrintRange();
@@ -254,7 +254,7 @@ internal partial struct LabelRenderer
                 if (minorOutside)
                     axis.MajorAxis().DrawLine(x - axis.RowCount(), y, x, y);
 
-                y += unit * GetStepIndex(range, GetNextValue(range, axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                y += unit * GetUnitDifference(range, AddInterval(range, axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
             }
 
             if (offset <= 0)

@@ -167,7 +167,7 @@ internal partial struct LabelRenderer
 				}
 				else
 				{
-					labelText = FormatTickValue(axis, axis.values[i]);
+					labelText = FormatAxisValue(axis, axis.values[i]);
 					color = CellTextRenderer.PickHighlightColor(axis.values[i], format.Caption(), color);
 				}
 

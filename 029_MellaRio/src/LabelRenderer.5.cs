@@ -199,11 +199,11 @@ internal partial struct LabelRenderer
         // of 400 with a span of 4 gives a step of 100.
         if (preview.HorizontalBar().IsVisible() || preview.IsPrinting())
         {
-            span = SpanLength(range, lastIndex, firstIndex, axis.Owner2().IsDirty()) + 1;
+            span = GetUnitDifference(range, lastIndex, firstIndex, axis.Owner2().IsDirty()) + 1;
         }
         else
         {
-            span = SpanLength(range, lastIndex, firstIndex, axis.Owner2().IsDirty());
+            span = GetUnitDifference(range, lastIndex, firstIndex, axis.Owner2().IsDirty());
             if (span == 0)
             {
                 span = 1;
@@ -225,9 +225,9 @@ internal partial struct LabelRenderer
         for (int index = 0; index < values.Count; index++)
         {
             value = System.Convert.ToInt32(axis.values[index]);
-            spanIndex = SpanLength(range, value, firstIndex, axis.Owner2().IsDirty());
+            spanIndex = GetUnitDifference(range, value, firstIndex, axis.Owner2().IsDirty());
             offset = (float)(step * spanIndex);
-            cellWidth = (float)(step * SpanLength(range, NextIndex(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), value, axis.Owner2().IsDirty()), value, axis.Owner2().IsDirty()));
+            cellWidth = (float)(step * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), value, axis.Owner2().IsDirty()), value, axis.Owner2().IsDirty()));
             // Centred or printed labels sit in the middle of their cell. For example, index 2 with
             // a step of 100 lands at 250.
             if (axis.IsBetweenCategories() || preview.IsPrinting())
@@ -303,21 +303,21 @@ internal partial struct LabelRenderer
         // The walk moves from one index to the next. A rule is skipped at the exact group
         // boundary, where next equals limit, and limit moves on to the following boundary.
         previous = firstIndex;
-        limit = NextIndex(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), firstIndex, axis.Owner2().IsDirty());
+        limit = AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), firstIndex, axis.Owner2().IsDirty());
         do
         {
             drawRule = true;
-            next = NextIndex(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), previous, axis.Owner2().IsDirty());
+            next = AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), previous, axis.Owner2().IsDirty());
             if (next == limit)
             {
                 drawRule = false;
-                limit = NextIndex(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), limit, axis.Owner2().IsDirty());
+                limit = AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), limit, axis.Owner2().IsDirty());
             }
             if (next >= limit)
             {
-                limit = NextIndex(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), limit, axis.Owner2().IsDirty());
+                limit = AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), limit, axis.Owner2().IsDirty());
             }
-            ruleWidth = (float)(step * SpanLength(range, next, previous, axis.Owner2().IsDirty()));
+            ruleWidth = (float)(step * GetUnitDifference(range, next, previous, axis.Owner2().IsDirty()));
             if (axis.FitToPage())
             {
                 ruleX -= ruleWidth;

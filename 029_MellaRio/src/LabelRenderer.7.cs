@@ -59,9 +59,9 @@ internal partial struct LabelRenderer {
         // that labels sit between slots. Otherwise a zero count is raised to one, which keeps the
         // division that follows from being by zero.
         if (preview.HorizontalBar().IsBetweenCategories() || preview.IsPrinting()) {
-            intervalCount = CountIntervals(range, start, end, axis.Owner2().IsDirty()) + 1;
+            intervalCount = GetUnitDifference(range, start, end, axis.Owner2().IsDirty()) + 1;
         } else {
-            intervalCount = CountIntervals(range, start, end, axis.Owner2().IsDirty());
+            intervalCount = GetUnitDifference(range, start, end, axis.Owner2().IsDirty());
             if (intervalCount == 0) {
                 intervalCount = 1;
             }
@@ -81,10 +81,10 @@ internal partial struct LabelRenderer {
 
         for (int i = 0; i < values.Count; i++) {
             int value = Convert.ToInt32(axis.values[i]);
-            int offsetCount = CountIntervals(range, value, end, axis.Owner2().IsDirty());
+            int offsetCount = GetUnitDifference(range, value, end, axis.Owner2().IsDirty());
             float offset = (float)(step * offsetCount);
             int next = AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), value, axis.Owner2().IsDirty());
-            span = (float)(step * CountIntervals(range, next, value, axis.Owner2().IsDirty()));
+            span = (float)(step * GetUnitDifference(range, next, value, axis.Owner2().IsDirty()));
             // Between-tick or printing layout shifts each label by half a step, so it is centred
             // within its slot.
             if (axis.IsBetweenCategories() || preview.IsPrinting()) {
@@ -148,7 +148,7 @@ internal partial struct LabelRenderer {
             if (current >= limit) {
                 limit = AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), limit, axis.Owner2().IsDirty());
             }
-            float distance = (float)(step * CountIntervals(range, current, previous, axis.Owner2().IsDirty()));
+            float distance = (float)(step * GetUnitDifference(range, current, previous, axis.Owner2().IsDirty()));
             if (axis.FitToPage()) {
                 linePosition += distance;
             } else {

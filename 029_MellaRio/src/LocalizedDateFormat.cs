@@ -3,6 +3,10 @@ using System.Text;
 
 internal class LocalizedDateFormat : AffixedFormulaPart
 {
+	private DateTimeFormatter2 formatter;
+
+	private bool lastCharOnly;
+
 	internal LocalizedDateFormat(ColorTagParser parser, string prefix, string suffix, bool useSixteenPattern)
 		: base(parser, prefix, suffix)
 	{
@@ -20,7 +24,7 @@ internal class LocalizedDateFormat : AffixedFormulaPart
 
 	protected override void __n5feceb66ffc86f38d952786c(ParseSettings settings, DateTime date, double value, StringBuilder builder)
 	{
-		StyledText styledText = formatter.Format(settings, date, value, false);
+		StyledText styledText = formatter.FormatDateTime(settings, date, value, false);
 		char[] array = styledText.Chars();
 		if (array != null && array.Length >= 1)
 		{

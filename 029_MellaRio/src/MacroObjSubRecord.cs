@@ -11,6 +11,8 @@ using MellaRio.Core.Spreadsheet.Security;
 /// </summary>
 internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 {
+	private Ptg[] anjw;
+
 	#region Properties
 	/// <summary>
 	/// Gets or sets the PTGs.

@@ -8,6 +8,8 @@ using MellaRio.Core.Spreadsheet;
 
 internal partial class MacroSubRecord : ObjSubRecord, ICloneable
 {
+    private Ptg[] anmg;
+
     [SpecialName]
     public Ptg [] MacroFormula()
     {

@@ -14,15 +14,15 @@ internal class RawPayloadRecord : EscherRecord {
     public RawPayloadRecord ( EscherRecord parent, byte [] arrData, int iOffset ) : base ( parent, arrData, iOffset ) {
     }
     public override void WriteContent ( Stream stream, int iMaxTotalSize, List<int> Sizes, List<List<BiffRecordRaw>> addBlips ) {
-        m_iLength = m_arrData == null ? 0 : m_arrData.Length;
+        m_iLength = Data == null ? 0 : Data.Length;
         if ( m_iLength > 0 ) {
-            stream.Write ( m_arrData, 0, m_iLength );
+            stream.Write ( Data, 0, m_iLength );
         }
     }
     public override void WriteContent ( Stream stream ) {
         if( m_iLength > 0 ) {
-            m_arrData = new byte[m_iLength];
-            stream.Read( m_arrData, 0, m_iLength );
+            Data = new byte[m_iLength];
+            stream.Read( Data, 0, m_iLength );
         }
     }
 }

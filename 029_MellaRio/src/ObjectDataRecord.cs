@@ -6,6 +6,9 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 [CLSCompliant(false)]
 internal partial class ObjectDataRecord : ObjSubRecord, ICloneable
 {
+	private short code;
+	private byte[] rawData;
+
 	public short Code
 	{
 		get

@@ -168,7 +168,7 @@ internal partial struct PieChartRenderer
             using (Region region = new Region(path))
             {
                 region.Intersect(other);
-                if (!canvas.GetGraphics().IsEmpty(region))
+                if (!canvas.Context().IsRegionEmpty(region))
                 {
                     return false;
                 }
@@ -249,7 +249,7 @@ internal partial struct PieChartRenderer
     private static void DrawRotatedBand(LayoutNode node, RectangleF bounds, double extent, double sweepAngle, double angle)
     {
         PagePreview preview = node.GetContext();
-        Canvas canvas = preview.GetCanvas();
+        Canvas canvas = preview.Canvas;
         Rectangle pageRect = new Rectangle(0, 0, preview.Width(), preview.Height());
         float explosion = node.GetCachedHeight();
         double centerX = bounds.X + bounds.Width / 2d;
@@ -293,6 +293,6 @@ internal partial struct PieChartRenderer
         // Only the final shift is applied, as a translation on the canvas.
         Matrix matrix = new Matrix();
         matrix.Translate((float)(shiftedCenter.X - centerX), (float)(shiftedCenter.Y - centerY));
-        canvas.ApplyTransform(matrix);
+        canvas.MultiplyTransform(matrix);
     }
 }

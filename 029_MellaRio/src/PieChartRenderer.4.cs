@@ -486,7 +486,7 @@ internal partial struct PieChartRenderer
                         distance = offset + radius * 0.96;
                         labelX = distance * Math.Cos(angle);
                         labelY = distance * Math.Sin(angle);
-                        OffsetInsideEnd(ref labelX, ref labelY, middleAngle, labelSize);
+                        PieChartRenderer2.OffsetPointByInnerAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         placed = true;
                         break;
                     case LabelPosition.OutsideEnd:
@@ -494,7 +494,7 @@ internal partial struct PieChartRenderer
                         distance = offset + radius * 1.04;
                         labelX = distance * Math.Cos(angle);
                         labelY = distance * Math.Sin(angle);
-                        OffsetOutsideEnd(ref labelX, ref labelY, middleAngle, labelSize);
+                        PieChartRenderer2.OffsetPointByAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         placed = true;
                         break;
                     case LabelPosition.BestFit:
@@ -502,7 +502,7 @@ internal partial struct PieChartRenderer
                         distance = offset + radius * 0.96;
                         labelX = distance * Math.Cos(angle);
                         labelY = distance * Math.Sin(angle);
-                        OffsetInsideEnd(ref labelX, ref labelY, middleAngle, labelSize);
+                        PieChartRenderer2.OffsetPointByInnerAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         RectangleF labelBounds = new RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
                         if (IsLabelVisible(canvas, (float)labelAngle, (float)startAngle, (float)sweepAngle, (float)radius, (float)offset, labelBounds, labels))
                         {

@@ -303,7 +303,7 @@ internal partial struct PieChartRenderer
                         distance = offset + radius * 0.96;
                         labelX = distance * Math.Cos(middleRadians);
                         labelY = distance * Math.Sin(middleRadians);
-                        AlignLabelInside(ref labelX, ref labelY, middleAngle, labelSize);
+                        PieChartRenderer2.OffsetPointByInnerAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         placed = true;
                         break;
                     case LabelPosition.OutsideEnd:
@@ -311,14 +311,14 @@ internal partial struct PieChartRenderer
                         distance = offset + radius * 1.04;
                         labelX = distance * Math.Cos(middleRadians);
                         labelY = distance * Math.Sin(middleRadians);
-                        AlignLabelOutside(ref labelX, ref labelY, middleAngle, labelSize);
+                        PieChartRenderer2.OffsetPointByAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         placed = true;
                         break;
                     default:
                         distance = offset + radius * 0.96;
                         labelX = distance * Math.Cos(middleRadians);
                         labelY = distance * Math.Sin(middleRadians);
-                        AlignLabelInside(ref labelX, ref labelY, middleAngle, labelSize);
+                        PieChartRenderer2.OffsetPointByInnerAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         RectangleF candidate = new RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
                         if (IsLabelVisible(canvas, (float)labelStartAngle, (float)startAngle, (float)sweep,
                             (float)pieRadius, (float)offset, candidate, labels))

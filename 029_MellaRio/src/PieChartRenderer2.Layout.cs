@@ -296,7 +296,7 @@ internal partial struct PieChartRenderer2
         }
     }
 
-    private static void OffsetPointByAngle(ref double x, ref double y, double angle, SizeF size)
+    internal static void OffsetPointByAngle(ref double x, ref double y, double angle, SizeF size)
     {
         if (angle <= -67.5 && angle >= -112.5)
         {
@@ -341,7 +341,7 @@ internal partial struct PieChartRenderer2
         }
     }
 
-    private static void OffsetPointByInnerAngle(ref double x, ref double y, double angle, SizeF size)
+    internal static void OffsetPointByInnerAngle(ref double x, ref double y, double angle, SizeF size)
     {
         if (angle >= -112.5 && angle <= -67.5)
         {

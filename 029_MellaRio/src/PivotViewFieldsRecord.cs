@@ -105,16 +105,16 @@ internal class PivotViewFieldsRecord : RawDataRecord
 
     public override void AfterDataLoaded()
     {
-        axisType = GetUInt16(0);
-        fieldIndex = GetUInt16(2);
-        subtotalType = GetUInt16(4);
-        optionFlags = GetUInt16(6);
-        nameLength = GetUInt16(8);
+        axisType = ReadUInt16(0);
+        fieldIndex = ReadUInt16(2);
+        subtotalType = ReadUInt16(4);
+        optionFlags = ReadUInt16(6);
+        nameLength = ReadUInt16(8);
         name = null;
         if (nameLength != 65535)
         {
             int size;
-            name = GetUnicodeString(10, (int)nameLength, out size, false);
+            name = ReadCharacters(10, (int)nameLength, out size, false);
         }
     }
 
@@ -122,11 +122,11 @@ internal class PivotViewFieldsRecord : RawDataRecord
     {
         m_iLength = 10;
         Data = new byte[m_iLength];
-        SetUInt16(0, axisType);
-        SetUInt16(2, fieldIndex);
-        SetUInt16(4, subtotalType);
-        SetUInt16(6, optionFlags);
-        SetUInt16(8, nameLength);
+        WriteUInt16(0, axisType);
+        WriteUInt16(2, fieldIndex);
+        WriteUInt16(4, subtotalType);
+        WriteUInt16(6, optionFlags);
+        WriteUInt16(8, nameLength);
         if (name != null)
             m_iLength += WriteAdaptiveString(10, name);
     }

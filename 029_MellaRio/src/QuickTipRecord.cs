@@ -61,7 +61,7 @@ internal class QuickTipRecord : RawDataRecord
 
     public override void AfterDataLoaded()
     {
-        flags = GetUInt16(0);
+        flags = ReadUInt16(0);
         if (flags != 2048)
             throw new TableLoadException(RecordTableEnumerator.b("", 19));
         if (m_iLength % 2 != 0)
@@ -78,9 +78,9 @@ internal class QuickTipRecord : RawDataRecord
     public override void InfillInternalData(ExcelVersion version)
     {
         Data = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
-        SetUInt16(0, flags);
+        WriteUInt16(0, flags);
         m_iLength = 2;
-        SetAddr(m_iLength, address);
+        WriteAddress(m_iLength, address);
         m_iLength += 8;
         byte[] bytes = Encoding.Unicode.GetBytes(text);
         int length = bytes.Length;

@@ -27,11 +27,11 @@ internal partial class RadioButtonWriter : ShapeXmlSerializer
     {
         if (writer == null)
         {
-            throw new ArgumentNullException(SPIRE_ARGUMENTNULLEXCEPTON_VALUE);
+            throw new ArgumentNullException(Errors.ARGUMENTNULL);
         }
         if (sh == null)
         {
-            throw new ArgumentNullException(SPIRE_ARGUMENTNULLEXCEPTON_VALUE);
+            throw new ArgumentNullException(Errors.ARGUMENTNULL);
         }
 
         RadioButton rb = sh as RadioButton;
@@ -116,11 +116,11 @@ internal partial class RadioButtonWriter : ShapeXmlSerializer
 
         if (writer == null)
         {
-            throw new ArgumentNullException(SPIRE_ARGUMENTNULLEXCEPTON_VALUE);
+            throw new ArgumentNullException(Errors.ARGUMENTNULL);
         }
         if (shape == null)
         {
-            throw new ArgumentNullException(SPIRE_ARGUMENTNULLEXCEPTON_VALUE);
+            throw new ArgumentNullException(Errors.ARGUMENTNULL);
         }
 
         txtBox = shape as TextBoxShapeBase;

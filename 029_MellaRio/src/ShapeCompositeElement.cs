@@ -9,19 +9,19 @@ internal ShapeCompositeElement(Canvas canvas, float offsetX, float offsetY, Shap
     // canvas is mirrored within the shape's own width and height.
     switch (Shape.level)
     {
-        case ShapeFlip.Both: // Mirror image left-to-right and top-to-bottom 
+        case FlipType.Both: // Mirror image left-to-right and top-to-bottom 
             // Maps x to Width - x and y to Height - y, a point reflection about the centre of the
             // bounds.
             var mh = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(mh);
             break;
 
-        case ShapeFlip.Vertical: // Mirror image top-to-bottom 
+        case FlipType.Vertical: // Mirror image top-to-bottom 
             var mv = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(mv);
             break;
 
-        case ShapeFlip.Horizontal: // Mirror image left-to-right 
+        case FlipType.Horizontal: // Mirror image left-to-right 
             var m2 = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, Shape.GetBounds().Width, 0);
             Canvas.MultiplyTransform(m2);
             break;

@@ -20,11 +20,11 @@ internal class StringRecord6 : PacketBase
         index = idx;
 
         Size((short)(Str.Length * 2 + 5));
-        data = new byte[Length];
+        data = new byte[Size()];
         Array.Copy(BitConverter.GetBytes(idx), data, 2);
         Array.Copy(BitConverter.GetBytes((ushort)Str.Length), 0, data, 2, 2);
         data[4] = 1;
-        Array.Copy(System.Text.Encoding.Unicode.GetBytes(Str), 0, data, 5, Length - 5);
+        Array.Copy(System.Text.Encoding.Unicode.GetBytes(Str), 0, data, 5, Size() - 5);
     }
 
     private string EscapeFormat(string format)

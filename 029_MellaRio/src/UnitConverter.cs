@@ -119,7 +119,7 @@ internal partial class UnitConverter
 
 	public static double PointsToDeviceUnits(double points)
 	{
-		return PointsToUnits(points, DpiSettings.aopn);
+		return PointsToUnits(points, ImageHelper.DefaultDpi);
 	}
 
 	/// <summary>
@@ -165,7 +165,7 @@ internal partial class UnitConverter
 
 	public static double DeviceUnitsToPoints(double value)
 	{
-		return UnitsToPoints(value, DpiSettings.aopn);
+		return UnitsToPoints(value, ImageHelper.DefaultDpi);
 	}
 
 	public static double UnitsToPoints(double value, double unitsPerInch)
@@ -213,7 +213,7 @@ internal partial class UnitConverter
 
 	public static int MillimetersToDeviceUnits(double millimeters)
 	{
-		return ByteUtil.RoundToInt32(millimeters * DpiSettings.aopn / 25.4);
+		return ByteUtil.RoundToInt32(millimeters * ImageHelper.DefaultDpi / 25.4);
 	}
 
 	public static double CentimetersToPoints(double centimeters)

@@ -12,18 +12,18 @@ internal class MirroredShape : ShapeRenderer4 {
     : base(canvas, x,
            y, shape) {
         switch (Shape.level) {
-            case XlSlideAngle.Rotate270:
+            case FlipType.Both:
                 // Negating both axes and shifting by width and height keeps the bounds in place,
                 // e.g. 100 by 50 maps (0,0) to (100,50).
                 System.Drawing.Drawing2D.Matrix trans270 = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
                 Canvas.MultiplyTransform(trans270);
                 break;
-            case XlSlideAngle.Flip:
+            case FlipType.Vertical:
                 // Mirrors top to bottom; the height shift keeps the shape inside its bounds.
                 System.Drawing.Drawing2D.Matrix transf = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, (float)Shape.GetBounds().Height);
                 Canvas.MultiplyTransform(transf);
                 break;
-            case XlSlideAngle.Rotate180:
+            case FlipType.Horizontal:
                 // Mirrors left to right within the width.
                 System.Drawing.Drawing2D.Matrix trans180 = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, Shape.GetBounds().Width, 0);
                 Canvas.MultiplyTransform(trans180);

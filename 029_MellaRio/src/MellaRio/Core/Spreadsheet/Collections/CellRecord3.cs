@@ -14,7 +14,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	{
 		internal FormulaCellPacket(byte[] tokens)
 		{
-			SetCode((short)6);
+			Tag((short)6);
 			Size((short)(20 + tokens.Length));
 			Data = new byte[(int)Size()];
 			Data[19] = byte.MaxValue;

@@ -7,7 +7,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	{
 		internal ContinueRecord()
 		{
-			SetCode((short)77);
+			Tag((short)77);
 		}
 
 		internal void SetPayload(byte[] payload)

@@ -8,7 +8,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	{
 		internal UnicodeStringRecord2(RecordContext context, string text)
 		{
-			SetCode((short)4109);
+			Tag((short)4109);
 			Context = context;
 			if (text == null || text == "")
 			{
