@@ -7,7 +7,7 @@ internal partial class SheetRecordWriter {
         ResetBlocks();
         // Two exclusive paths. An uninitialised context runs the preset chosen by the style id,
         // and an initialised one applies the custom style elements. Both paths fall through to the
-        // ApplyTables calls at the end.
+        // ReconcileBorders calls at the end.
         if (!context.IsInitialized) {
             // The switch has no default case. An unlisted style id applies no preset formats, but
             // the tables are still applied below.
@@ -81,7 +81,7 @@ internal partial class SheetRecordWriter {
             }
         } else {
             ApplyCustomStyle();
-            // Returning here skips both ApplyTables calls below, so an initialised context with no
+            // Returning here skips both ReconcileBorders calls below, so an initialised context with no
             // custom style writes nothing to either grid.
             if (context.Value() == null) {
                 return;
@@ -266,11 +266,11 @@ internal partial class SheetRecordWriter {
         // The secondary grid is written only when flushPending is set. It takes the neighbour
         // links, one column per name and a fixed second size of 2.
         if (flushPending) {
-            ApplyTables(context.SecondaryGrid, borderNeighbourLinks, context.Names().GetCount(), 2);
+            ReconcileBorders(context.SecondaryGrid, borderNeighbourLinks, context.Names().GetCount(), 2);
         }
         // The main grid is always written after either path, including when the switch matched no
         // preset. In that case it receives whatever the blocks hold after ResetBlocks.
-        ApplyTables(context.Grid, cellTables, columnCount, columnCount2);
+        ReconcileBorders(context.Grid, cellTables, columnCount, columnCount2);
     }
     /// <summary>
     /// This preset writes no all-cell block or row labels. It starts with the row blocks.

@@ -107,7 +107,7 @@ internal partial class SheetXmlWriter10
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.GradientColor"), spr3158.spr1854("BIFF8.Border.GradientColor"), null, DefaultTexts.Text + ++idCounter);
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.GradientColor"), spr3158.spr1854("BIFF8.Border.GradientColor"), null, spr3158.spr1854("BIFF8.Border.GradientColor"));
 
-        this.szh();
+        this.WriteCategoryElement();
 
         this.WriteTextProperties(sheet.pul().GetLayer().mxe(), sheet.pul().GetSurface(), text.GetLayer().mxi());
         writer.WriteEndElement();
@@ -144,24 +144,24 @@ internal partial class SheetXmlWriter10
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, dataType);
                 }
-                functionLabel = SpreadsheetHelpers.GetFunctionLabel(rtf.FormatProperties().advj(), rtf.IndexOfSelf);
+                functionLabel = SpreadsheetHelpers.GetFunctionLabel(rtf.FormatProperties().Kind, rtf.IndexOfSelf);
                 if (functionLabel != spr3158.spr1854("BIFF8.Border.HeaderFooter"))
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, functionLabel);
                 }
-                if (rtf.FormatProperties().advj() != FontWeight.Bold && rtf.FormatProperties().advj() != 0)
+                if (rtf.FormatProperties().Kind != FontWeight.Bold && rtf.FormatProperties().Kind != 0)
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
 
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null,
-                        (SpreadsheetHelpers.PixelsToCentimeters(rtf.FormatProperties().advl()).ToString() + spr3158.spr1854("Border.Left.Value")));
+                        (SpreadsheetHelpers.PixelsToCentimeters(rtf.FormatProperties().FontSize).ToString() + spr3158.spr1854("Border.Left.Value")));
 
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null,
-                        (SpreadsheetHelpers.PixelsToCentimeters(rtf.FormatProperties().advl()).ToString() + spr3158.spr1854("Border.Left.Value")));
+                        (SpreadsheetHelpers.PixelsToCentimeters(rtf.FormatProperties().FontSize).ToString() + spr3158.spr1854("Border.Left.Value")));
                 }
-                if (rtf.MergeRegion().abny())
+                if (rtf.MergeRegion().EnabledEffective())
                 {
-                    if (rtf.MergeRegion().aboc())
+                    if (rtf.MergeRegion().ReadOnlyEffective())
                     {
                         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                     }
@@ -170,7 +170,7 @@ internal partial class SheetXmlWriter10
                         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                     }
                 }
-                else if (rtf.MergeRegion().aboc())
+                else if (rtf.MergeRegion().ReadOnlyEffective())
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                 }
@@ -182,9 +182,9 @@ internal partial class SheetXmlWriter10
                         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, token);
                     }
                 }
-                if (rtf.MergeRegion().abov() && rtf.MergeRegion().abnc() != 0)
+                if (rtf.MergeRegion().HasBorder() && rtf.MergeRegion().Border() != 0)
                 {
-                    string text = EnumTextConverter2.FormatRecordKind(rtf.MergeRegion().abnc());
+                    string text = CellTokenMapper.ToDisplayName(rtf.MergeRegion().Border());
                     writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                     writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                     writer.WriteString(text);

@@ -1863,6 +1863,17 @@ internal enum EditFlags
 internal class XmlFormatException : ApplicationException
 {
     private const string DefaultMessage = "Error occured when parse.";
+
+    public XmlFormatException(string message)
+        : base(message)
+    {
+    }
+
+    // The part of the document being read and what is wrong with it (the XML spreadsheet readers).
+    public XmlFormatException(string part, string message)
+        : base(DefaultMessage + " " + part + ": " + message)
+    {
+    }
 }
 
 internal enum AxisKind

@@ -84,7 +84,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 
 		if (flag)
-			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+			throw new XmlFormatException("The document is corrupted.", "The document is corrupted.");
 
 		this.ReadWorkbookBody(textReader, workSheet);
 	}
@@ -101,9 +101,9 @@ internal partial class WorksheetReader4 : XlsObject
 
 		textReader.MoveToContent();
 		if (textReader.LocalName != "workbook")
-			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+			throw new XmlFormatException("The document is corrupted.", "The document is corrupted.");
 		if (textReader.IsEmptyElement)
-			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+			throw new XmlFormatException("The document is corrupted.", "The document is corrupted.");
 
 		textReader.Read();
 		bool flag = false;
@@ -166,7 +166,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 
 		if (!flag)
-			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+			throw new XmlFormatException("The document is corrupted.", "The document is corrupted.");
 
 		this.LoadDefinedNames(workSheet);
 		this.ApplyDeferredCells(workSheet);
@@ -178,7 +178,7 @@ internal partial class WorksheetReader4 : XlsObject
 	{
 		ExtendedFormat2 record;
 		if (name == "")
-			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+			throw new XmlFormatException("The document is corrupted.", "The document is corrupted.");
 
 		if (name == RecordTableEnumerator.b("", 15))
 		{

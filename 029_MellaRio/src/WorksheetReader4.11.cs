@@ -74,15 +74,15 @@ internal partial class WorksheetReader4 : XlsObject {
         if (book == null)
             throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 12));
 
-        NameRangeCollection names = book.InnerNamesColection;
+        NameRangeCollection2 names = book.InnerNamesColection;
         int index = 0;
         int count = PendingNames.Count;
         while (index < count) {
-            var name = names.__nd4735e3a265e16eee03f5971(index);
+            var name = names.GetRecord(index);
             var formula = PendingNames[index];
             if (formula[0] == '=')
                 formula = formula.Substring(1);
-            name.SetFormulaTokens(formulaUtil.baxs(formula, null, null, 0, 0, true));
+            name.Formula = formulaUtil.ParseFormula(formula, null, null, 0, 0, true);
             index++;
         }
     }
@@ -202,7 +202,7 @@ internal partial class WorksheetReader4 : XlsObject {
         XlsCellRecordCollection cells = sheet.CellRecords;
         var record = (FormulaRecord)RecordFactory2.ltt(TBIFFRecord.Formula);
         formula = UtilityMethods.RemoveEqualSign(formula);
-        record.Tokens(formulaUtil.baxs(formula, sheet, null, row - 1, column - 1, true));
+        record.Tokens(formulaUtil.ParseFormula(formula, sheet, null, row - 1, column - 1, true));
         record.FirstValue = row - 1;
         record.Priority = column - 1;
         record.ShortValue = (ushort)extFormatIndex;

@@ -20,7 +20,7 @@ internal partial class WorksheetReader4 : XlsObject
 		richText = new RichTextString2(fontIndex);
 		if (!reader.MoveToAttribute("Type", "2009/9/main"))
 		{
-			throw new ReaderException(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
+			throw new XmlFormatException(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 		}
 		string text = reader.Value;
 		cellType = (XmlSerializationCellType)Enum.Parse(typeof(XmlSerializationCellType), text, ignoreCase: true);

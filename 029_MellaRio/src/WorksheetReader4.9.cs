@@ -151,19 +151,19 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 			if (sheetIndex < 0)
 				throw new ArgumentNullException("sheetIndex");
 
-			DefinedNameRecord2 nameRecord = (DefinedNameRecord2)RecordFactory2.ltt(TBIFFRecord.Name);
+			NameRecord nameRecord = (NameRecord)RecordFactory2.ltt(TBIFFRecord.Name);
 			if (reader.MoveToAttribute("Hidden", ExcelNamespace))
-				nameRecord.SetFlagOne(System.Xml.XmlConvert.ToBoolean(reader.Value));
+				nameRecord.Hidden = System.Xml.XmlConvert.ToBoolean(reader.Value);
 			reader.MoveToAttribute("Name", ExcelNamespace);
-			nameRecord.SetDefinedName(reader.Value);
+			nameRecord.Name = reader.Value;
 			reader.MoveToAttribute("Value", SpreadsheetNamespace);
 			PendingNames.Add(reader.Value);
-			nameRecord.SetChecksum((ushort)sheetIndex);
+			nameRecord.DataLength = (ushort)sheetIndex;
 			XlsName range = new XlsName(ReservedHandle, (object)nameRanges, nameRecord);
 			string formula = reader.Value;
 			if (formula[0] == '=')
 				formula = reader.Value.Substring(1);
-			range.bauc(formulaUtil.baxs(formula, null, null, 0, 0, true));
+			range.SetFormulaTokens(formulaUtil.ParseFormula(formula, null, null, 0, 0, true));
 			nameRanges.Add(range);
 			reader.MoveToElement();
 		}

@@ -99,7 +99,7 @@ internal partial class WorksheetReader4 : XlsObject
 		if (book == null)
 			throw new ArgumentNullException("");
 		if (!reader.MoveToAttribute("", "") || reader.Value == null || reader.Value.Length <= 0)
-			throw new ReaderException("", "");
+			throw new XmlFormatException("", "");
 		worksheet = (XlsWorksheet)book.Worksheets.Create(reader.Value);
 		if (reader.MoveToAttribute("", ""))
 			worksheet.IsRightToLeft = XmlConvert.ToBoolean(reader.Value);

@@ -36,6 +36,13 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
+        // A name read with its record (the XML spreadsheet reader); the collection numbers it when it is added.
+        internal XlsName(IApplicationContext application, object parent, global::NameRecord nameRecord)
+            : base(application, parent)
+        {
+            record = nameRecord;
+        }
+
         internal global::NameRecord Record
         {
             get { return record; }
@@ -142,6 +149,11 @@ namespace MellaRio.Core.Spreadsheet
             {
                 record.Formula = value == null ? null : Workbook.FormulaUtil.ParseFormulaString(value.RangeGlobalAddress);
             }
+        }
+
+        internal void SetFormulaTokens(Ptg[] tokens)
+        {
+            record.Formula = tokens;
         }
 
         internal void SetIndex(int value)

@@ -450,7 +450,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
             if (worksheet != null)
             {
-                if (_book.Styles.Contains(ExtendedFormatRecord.DEF_STYLE_XF_INDEX))
+                if (_book.Styles.Count > ExtendedFormatRecord.DEF_STYLE_XF_INDEX)
                     (_book.Styles[ExtendedFormatRecord.DEF_STYLE_XF_INDEX].Font as FontWrapper).AfterChangeEvent -= new EventHandler(OnDrawingFontAfterChange);
 
                 worksheet.ColumnWidthChanged -= new XlsEventHandler(OnColumnWidthChanged);
