@@ -18,9 +18,9 @@ internal struct ShapeRenderer2
         // Each percentage setting becomes a ratio, so a value of 100 gives 1.0.
         double depthRatio = view.ZoomWidth() / 100d;
         double heightRatio = view.ZoomHeight() / 100d;
-        double gapRatio = view.GetTitleBoxView() / 100d;
+        double gapRatio = view.GetSeriesDepth() / 100d;
         int categoryCount = 0;
-        int pointCount = view.GetDataSeries().MaxPointCount();
+        int pointCount = view.GetDataSeries().MaxChildCount();
         int seriesCount = view.GetDataSeries().Count;
         // Stacked kinds put all series in one slot, so seriesCount becomes 1 before any scale is
         // taken from it. Setting it later would change the stacked ratio.
@@ -32,7 +32,7 @@ internal struct ShapeRenderer2
 
         ChartLayout xAxis = view.GetXAxis();
         // A Kind2 axis counts categories in axis units between its bounds, not in data points.
-        if (xAxis.GetOrientation() != Orientation2.Kind2)
+        if (xAxis.PrimaryScale() != Orientation2.Time)
         {
             // Clustered kinds that don't sit between categories and aren't printing get one
             // category fewer, because points lie on the edges rather than in slots. With 5 points
@@ -58,11 +58,11 @@ internal struct ShapeRenderer2
             {
                 // The index of the maximum from the minimum, plus one, counts both end units. For
                 // units 0..4 that is 5.
-                categoryCount = CellRenderer3.GetUnitIndex(xAxis.PrimaryUnit(), (int)xAxis.LeftMargin(), (int)xAxis.BottomMargin(), view.IsDirty()) + 1;
+                categoryCount = CellRenderer3.GetUnitDifference(xAxis.PrimaryUnit(), (int)xAxis.LeftMargin(), (int)xAxis.BottomMargin(), view.IsDirty()) + 1;
             }
             else
             {
-                categoryCount = CellRenderer3.GetUnitIndex(xAxis.PrimaryUnit(), (int)xAxis.LeftMargin(), (int)xAxis.BottomMargin(), view.IsDirty());
+                categoryCount = CellRenderer3.GetUnitDifference(xAxis.PrimaryUnit(), (int)xAxis.LeftMargin(), (int)xAxis.BottomMargin(), view.IsDirty());
                 // The same floor of 1 keeps the scale from becoming zero.
                 if (categoryCount == 0)
                 {
@@ -91,7 +91,7 @@ internal struct ShapeRenderer2
 
         // The elevation's sine sets how much the depth shows vertically. Abs keeps negative
         // elevations from shrinking the box.
-        double depth = Math.Abs(Math.Sin(view.GetRenderOptionsView() * Math.PI / 180d));
+        double depth = Math.Abs(Math.Sin(view.GetLegendWidth() * Math.PI / 180d));
         // The rotation is folded into 0..45 degrees, because a turn past 45 shows the same amount
         // of side as its mirror. For example, 60 folds to 30.
         int angle = view.ShadowSize() % 90;
@@ -301,7 +301,7 @@ internal struct ShapeRenderer2
         {
             return;
         }
-        if (view.GetPlotArea().IsEmpty())
+        if (view.GetPlotArea().HasValidBounds())
         {
             return;
         }
@@ -339,7 +339,7 @@ internal struct ShapeRenderer2
         // shiftX and shiftY are the screen offsets of the back edge from the front edge. Unlike
         // RenderShape, shiftY keeps the elevation's sign.
         float shiftX = depth * (float)Math.Sin(angle * Math.PI / 180d);
-        float shiftY = depth * (float)Math.Sin(view.GetRenderOptionsView() * Math.PI / 180d);
+        float shiftY = depth * (float)Math.Sin(view.GetLegendWidth() * Math.PI / 180d);
         // corners 0-3 are the floor quad in the order each octant case sets them. Corners 4-7 are
         // the same points raised by the wall height.
         PointF[] corners = new PointF[8];
@@ -441,9 +441,9 @@ internal struct ShapeRenderer2
         {
             // The side face is filled only at non-negative elevation. The vertical branch below
             // requires strict positivity for the floor.
-            if (view.GetRenderOptionsView() >= 0)
+            if (view.GetLegendWidth() >= 0)
             {
-                FillFace(canvas, view.GetLegendStyle().FillStyle(), SelectPoints(corners, 0, 3, 7, 4));
+                FillFace(canvas, view.GetLegendStyle().GetSecondaryPen(), SelectPoints(corners, 0, 3, 7, 4));
             }
             // Back walls are filled before gridlines so the lines draw on top of them. The front
             // outline and edges come last.
@@ -472,9 +472,9 @@ internal struct ShapeRenderer2
         }
         else
         {
-            if (view.GetRenderOptionsView() > 0)
+            if (view.GetLegendWidth() > 0)
             {
-                FillFace(canvas, view.GetLegendStyle().FillStyle(), SelectPoints(corners, 0, 1, 2, 3));
+                FillFace(canvas, view.GetLegendStyle().GetSecondaryPen(), SelectPoints(corners, 0, 1, 2, 3));
             }
             using (Pen pen = LineStyleRenderer.CreateDashedPen(view.GetGridStyle().Renderer()))
             {
@@ -631,11 +631,11 @@ internal struct ShapeRenderer2
 
     private static void DrawFrontOutline(Canvas canvas, ChartView view, PointF[] corners, bool horizontal)
     {
-        using (Pen pen = LineStyleRenderer.CreateDashedPen(view.GetLegendStyle().LineStyle()))
+        using (Pen pen = LineStyleRenderer.CreateDashedPen(view.GetLegendStyle().GetPrimaryPen()))
         {
             // At zero or negative elevation the front face is hidden, so its outline is skipped.
             // The pen is still created and disposed.
-            if (view.GetRenderOptionsView() <= 0)
+            if (view.GetLegendWidth() <= 0)
             {
                 return;
             }
@@ -662,7 +662,7 @@ internal struct ShapeRenderer2
     /// </summary>
     private static bool IsCategoryAxis(ChartLayout axis)
     {
-        return axis.Connection() == 0 && axis.GetOrientation() == Orientation2.Kind2;
+        return axis.Connection() == 0 && axis.PrimaryScale() == Orientation2.Time;
     }
 
     /// <summary>
@@ -674,15 +674,15 @@ internal struct ShapeRenderer2
         ChartView view = axis.Model();
         ValueRange unit = axis.PrimaryUnit();
         // Log axes map bounds and steps through Log10 so spacing is linear on screen.
-        double maximum = axis.Fill() ? DrawingUtils.Log10Value(axis.LeftMargin()) : axis.LeftMargin();
-        double minimum = axis.Fill() ? DrawingUtils.Log10Value(axis.BottomMargin()) : axis.BottomMargin();
-        double majorStep = axis.Fill() ? DrawingUtils.Log10Value(axis.TopMargin()) : axis.TopMargin();
-        double minorStep = axis.Fill() ? DrawingUtils.Log10Value(axis.RightMargin()) : axis.RightMargin();
+        double maximum = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.LeftMargin()) : axis.LeftMargin();
+        double minimum = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.BottomMargin()) : axis.BottomMargin();
+        double majorStep = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.TopMargin()) : axis.TopMargin();
+        double minorStep = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.RightMargin()) : axis.RightMargin();
 
         double span;
         if (IsCategoryAxis(axis))
         {
-            span = CellRenderer3.GetUnitIndex(unit, (int)maximum, (int)minimum, view.IsDirty()) + 1;
+            span = CellRenderer3.GetUnitDifference(unit, (int)maximum, (int)minimum, view.IsDirty()) + 1;
         }
         else
         {
@@ -700,7 +700,7 @@ internal struct ShapeRenderer2
             double value;
             if (IsCategoryAxis(axis))
             {
-                value = CellRenderer3.GetNextUnit(axis.PrimaryUnit(), axis.PaperSize(), (int)majorStep, (int)minimum, view.IsDirty());
+                value = CellRenderer3.AddUnits(axis.PrimaryUnit(), axis.PaperSize(), (int)majorStep, (int)minimum, view.IsDirty());
             }
             else
             {
@@ -716,7 +716,7 @@ internal struct ShapeRenderer2
                 double offset;
                 if (IsCategoryAxis(axis))
                 {
-                    offset = CellRenderer3.GetUnitIndex(unit, (int)value, (int)minimum, view.IsDirty());
+                    offset = CellRenderer3.GetUnitDifference(unit, (int)value, (int)minimum, view.IsDirty());
                 }
                 else
                 {
@@ -732,7 +732,7 @@ internal struct ShapeRenderer2
                 LineStyleRenderer.DrawLineBetween(canvas, middle, end, axis.SecondaryAxis());
                 if (IsCategoryAxis(axis))
                 {
-                    value = CellRenderer3.GetNextUnit(axis.PrimaryUnit(), axis.PaperSize(), (int)majorStep, (int)value, view.IsDirty());
+                    value = CellRenderer3.AddUnits(axis.PrimaryUnit(), axis.PaperSize(), (int)majorStep, (int)value, view.IsDirty());
                 }
                 else
                 {
@@ -748,7 +748,7 @@ internal struct ShapeRenderer2
             double value;
             if (IsCategoryAxis(axis))
             {
-                value = CellRenderer3.GetNextUnit(axis.PrimaryUnit(), axis.PaperSource(), (int)axis.RightMargin(), (int)minimum, view.IsDirty());
+                value = CellRenderer3.AddUnits(axis.PrimaryUnit(), axis.PaperSource(), (int)axis.RightMargin(), (int)minimum, view.IsDirty());
             }
             else
             {
@@ -762,7 +762,7 @@ internal struct ShapeRenderer2
                 double offset;
                 if (IsCategoryAxis(axis))
                 {
-                    offset = CellRenderer3.GetUnitIndex(unit, (int)value, (int)minimum, view.IsDirty());
+                    offset = CellRenderer3.GetUnitDifference(unit, (int)value, (int)minimum, view.IsDirty());
                 }
                 else
                 {
@@ -778,7 +778,7 @@ internal struct ShapeRenderer2
                 LineStyleRenderer.DrawLineBetween(canvas, middle, end, axis.TertiaryAxis());
                 if (IsCategoryAxis(axis))
                 {
-                    value = CellRenderer3.GetNextUnit(axis.PrimaryUnit(), axis.PaperSource(), (int)axis.RightMargin(), (int)value, view.IsDirty());
+                    value = CellRenderer3.AddUnits(axis.PrimaryUnit(), axis.PaperSource(), (int)axis.RightMargin(), (int)value, view.IsDirty());
                 }
                 else
                 {
@@ -793,9 +793,9 @@ internal struct ShapeRenderer2
         ChartView view = axis.Model();
         // The crossing point is measured from the minimum, or from the maximum when the axis runs
         // reversed.
-        double crossValue = axis.Fill() ? DrawingUtils.Log10Value(axis.ScrollerSource()) : axis.ScrollerSource();
-        double maximum = axis.Fill() ? DrawingUtils.Log10Value(axis.LeftMargin()) : axis.LeftMargin();
-        double minimum = axis.Fill() ? DrawingUtils.Log10Value(axis.BottomMargin()) : axis.BottomMargin();
+        double crossValue = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.ZoomLevel()) : axis.ZoomLevel();
+        double maximum = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.LeftMargin()) : axis.LeftMargin();
+        double minimum = axis.IsUpdating() ? DrawingUtils.Log10Value(axis.BottomMargin()) : axis.BottomMargin();
         if (!axis.FitToPage())
         {
             crossValue -= minimum;
