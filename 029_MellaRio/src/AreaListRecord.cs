@@ -14,7 +14,7 @@ internal class AreaListRecord : PacketBase
 		Size((short)(6 * list.Count()));
 		data = new byte[Size()];
 		int num = 0;
-		int num2 = list.anyo;
+		int num2 = list.tag;
 		foreach (PivotField2 field in list.anyl)
 		{
 			System.Array.Copy(System.BitConverter.GetBytes((short)field.GetParentIndex()), 0, data, num, 2);

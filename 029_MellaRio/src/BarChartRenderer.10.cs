@@ -10,7 +10,7 @@ internal partial struct BarChartRenderer
     private static void DrawCurvedRing(Canvas canvas, ShapeElement shape, ChartView view, float center, float height, float radius, float elevation, float thickness, float innerScale, float outerScale)
     {
         TileStyle style = shape.PageSetup();
-        float baseline = view.GetGridStyle().GetBaseline();
+        float baseline = view.GetGridStyle().CenterX();
         Hashtable outerRing = new Hashtable();
         Hashtable innerRing = new Hashtable();
         float middle = center - height / 2f;

@@ -17,7 +17,7 @@ internal partial struct BarChartRenderer
 		PointF ret;
 		int direction;
 		float endPos = start + length;
-		float zeroPos = view.GetGridStyle().ZeroPosition();
+		float zeroPos = view.GetGridStyle().CenterX();
 		float extent;
 
 		if (endPos > zeroPos)
@@ -61,7 +61,7 @@ internal partial struct BarChartRenderer
 		// This moves to the segment's midpoint before comparing it with the zero line. A midpoint
 		// exactly on the zero line takes the below-zero branch.
 		endPos += length / 2f;
-		float zeroPos = view.GetGridStyle().ZeroPosition();
+		float zeroPos = view.GetGridStyle().CenterX();
 		if (endPos <= zeroPos)
 		{
 			extent = 2f * (zeroPos - endPos);

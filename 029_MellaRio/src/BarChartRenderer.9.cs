@@ -11,7 +11,7 @@ internal partial struct BarChartRenderer
 	{
 		TileStyle fill = shape.PageSetup();
 		PointF[] points = new PointF[8];
-		float baseline = view.GetGridStyle().gcq();
+		float baseline = view.GetGridStyle().CenterX();
 		float value = startValue;
 		int offset = 3;
 		float scaledDepth = depth * startScale;

@@ -204,7 +204,7 @@ internal class CacheDataRecord : BiffRecordRaw, IRecordStorage
 			throw new ArgumentNullException("Reference");
 		_strServerClass_Buffer = value;
 		_cchServerClass = (ushort)_strServerClass_Buffer.Length;
-		_utf16strBHandler = !RawDataRecord.HasLowOnlyChar(value);
+		_utf16strBHandler = !RawDataRecord.IsAsciiString(value);
 	}
 	#endregion
 	#region Overrides/public

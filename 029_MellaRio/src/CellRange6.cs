@@ -874,10 +874,10 @@ internal partial class CellRange6
             int oldY = entry.Width;
             entry.Span = firstX + offsetX;
             entry.Width = firstY + offsetY;
-            offsetX = entry.Body.Row - oldX;
-            offsetY = entry.Body.Column - oldY;
-            entry.Body.Row = entry.Span + offsetX;
-            entry.Body.Column = entry.Width + offsetY;
+            offsetX = entry.Body.Left() - oldX;
+            offsetY = entry.Body.Top() - oldY;
+            entry.Body.Left(entry.Span + offsetX);
+            entry.Body.Top(entry.Width + offsetY);
         }
 
         m_sheet.Notifier().MoveRangeTo(range, rows, columns, firstX, firstY);

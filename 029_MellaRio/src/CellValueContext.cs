@@ -30,23 +30,23 @@ internal class CellValueContext
 		if (cache.DrawingPart != null)
 		{
 			this.Sheet = cache.DrawingPart;
-			this.Kind = SizeKind.Fixed;
+			this.Kind = SizeKind.Relative;
 		}
 		else
 		{
 			this.Source = cache.SheetWriter;
-			ErrorKind mode = cache.SheetWriter.Workbook.PrintMode();
-			if (mode == ErrorKind.Warning)
+			BoundSheetType mode = cache.SheetWriter.Workbook.PrintMode();
+			if (mode == BoundSheetType.Worksheet)
 			{
-				this.Kind = SizeKind.Absolute;
+				this.Kind = SizeKind.TwoCell;
 				if (drawing.Offset != null && drawing.Offset.Id == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12))
 				{
-					this.Kind = SizeKind.Linked;
+					this.Kind = SizeKind.OneCell;
 				}
 			}
-			else if (mode == ErrorKind.Information)
+			else if (mode == BoundSheetType.Chart)
 			{
-				this.Kind = SizeKind.Relative;
+				this.Kind = SizeKind.Absolute;
 			}
 		}
 		if (drawing.Mode() == ShapeKind.Picture)

@@ -137,7 +137,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
             record = (RawDataRecord)RecordFactory.CreateRecord(type);
             byte[] chunk = new byte[this.DEF_RECORD_MAX_SIZE];
             Array.Copy(this.Data, offset, chunk, 0, this.DEF_RECORD_MAX_SIZE);
-            record.dun(chunk);
+            record.SetRawData(chunk);
             record.Length = this.DEF_RECORD_MAX_SIZE;
             biffRecordRawList.Add(record);
             offset += this.DEF_RECORD_MAX_SIZE;
@@ -150,7 +150,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
             int rest = this.Data.Length - offset;
             byte[] lastChunk = new byte[rest];
             Array.Copy(this.Data, offset, lastChunk, 0, rest);
-            record.dun(lastChunk);
+            record.SetRawData(lastChunk);
             record.Length = rest;
             biffRecordRawList.Add(record);
         }

@@ -21,7 +21,7 @@ internal class EntryXmlWriter
         while (index < properties.Count)
         {
             RecordCursor2 entry;
-            entry = properties.fsc(index);
+            entry = properties[index];
             WriteEntry(writer, entry);
             index++;
         }

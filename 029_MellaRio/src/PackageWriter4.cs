@@ -73,7 +73,7 @@ internal class PackageWriter4
 		this.RegisterShapeRelations();
 		this.PrepareImage();
 		this.AddMediaRelations();
-		if (this.Workbook.PrintMode() == ErrorKind.Reference)
+		if (this.Workbook.PrintMode() == BoundSheetType.Worksheet)
 			this.AddFormulaDocuments();
 		this.RegisterColorReferences();
 	}

@@ -27,7 +27,7 @@ internal partial struct PieChartRenderer2
 	{
 		ChartSeriesGroup series = A_1.ElementAt(A_2);
 		ChartView chartView = series.GetChart();
-		ShapeElement point = series.DataPoints().FindByIndex(A_3);
+		ShapeElement point = series.DataPoints().GetElement(A_3);
 		if (point == null)
 		{
 			point = series.GetShape();
@@ -189,7 +189,7 @@ internal partial struct PieChartRenderer2
 	internal static void RenderCell(Canvas A_0, ChartView A_1, int A_2, int A_3, double A_4, RectangleF A_5, double A_6)
 	{
 		ChartSeriesGroup series = A_1.GetDataSeries().ElementAt(A_2);
-		ShapeElement point = series.DataPoints().FindByIndex(A_3);
+		ShapeElement point = series.DataPoints().GetElement(A_3);
 		if (point == null)
 		{
 			point = series.GetShape();

@@ -343,7 +343,7 @@ internal class RecordList5 : CollectionBase
                 {
                     sheetName = Factory.rgm(sheetIndex).SheetName();
                 }
-                else if (Factory.rgm(Context.Count()).PrintMode == ErrorKind.Invalid)
+                else if (Factory.rgm(Context.Count()).PrintMode() == BoundSheetType.Chart)
                 {
                     throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 17));
                 }

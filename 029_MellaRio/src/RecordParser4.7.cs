@@ -303,7 +303,7 @@ internal partial class RecordParser4
             }
         }
 
-        pageSetup.SetOptions(recordData[offset]);
+        pageSetup.HeaderFooterFlags = recordData[offset];
         offset += 2;
         int evenHeaderLength = BitConverter.ToUInt16(recordData, offset);
         int evenFooterLength = BitConverter.ToUInt16(recordData, offset + 2);

@@ -125,7 +125,7 @@ int adjust6;
 					Shape.getSelectionHandler().OutlineColor = Color.White;
 				}
 				ShapeRenderer9 renderer;
-				renderer=new ShapeRenderer9(ShapeKind3.RibbonCompact, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+				renderer=new ShapeRenderer9(ShapeKind3.Type42, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 				renderer.Rotation = ((float) Shape.getAngle());
 				renderer.Draw(Canvas, Shape, bounds);
 				base.RenderContent();

@@ -24,7 +24,7 @@ internal partial class ShapeCollection2 : CollectionBase
 		context = new SheetContext(worksheet, kind);
 		InnerList.Add(context);
 		worksheet.Sorting().trq(context.StyledCell);
-		if (worksheet.PrintMode() == ErrorKind.spr5746)
+		if (worksheet.PrintMode() == BoundSheetType.Chart)
 		{
 			context.StyledCell.get_Context().aubk().Kind(ScaleMode.spr3826);
 			context.StyledCell.get_Context().aubk().Level(0);
@@ -49,7 +49,7 @@ internal partial class ShapeCollection2 : CollectionBase
 		context = new SheetContext(worksheet, kind);
 		InnerList.Add(context);
 		worksheet.Sorting().trq(context.StyledCell);
-		if (worksheet.PrintMode() == ErrorKind.spr5746)
+		if (worksheet.PrintMode() == BoundSheetType.Chart)
 		{
 			context.StyledCell.get_Context().aubk().Kind(ScaleMode.spr3826);
 			context.StyledCell.get_Context().aubk().Level(0);
@@ -380,7 +380,7 @@ internal partial class ShapeCollection2 : CollectionBase
 	public void RemoveShape(int index)
 	{
 		SheetContext context = this[index];
-		if (worksheet.PrintMode() == ErrorKind.spr5745)
+		if (worksheet.PrintMode() == BoundSheetType.Worksheet)
 		{
 			worksheet.Sorting().Remove(context.StyledCell);
 		}

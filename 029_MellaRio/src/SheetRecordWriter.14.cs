@@ -312,7 +312,7 @@ internal partial class SheetRecordWriter
 		}
 		for (int i = 0; i < context.Items.Count; i++)
 		{
-			SheetCursor cursor = context.Items.GetItem(i);
+			SheetCursor cursor = context.Items[i];
 			WriteRow(cursor);
 		}
 	}

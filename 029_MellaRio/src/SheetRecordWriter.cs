@@ -171,7 +171,7 @@ internal partial class SheetRecordWriter
 	internal void EmitAnnotation(CellFormat7 format)
 	{
 		var cursor = new SheetCursor(this.context.Items);
-		this.context.Items.addi(cursor);
+		this.context.Items.AddItem(cursor);
 		cursor.index = this.context.Book.rob.Records().rgy().adrw(format);
 		RecordFlags2 flags = new RecordFlags2();
 		cursor.flags = flags;

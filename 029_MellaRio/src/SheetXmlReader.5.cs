@@ -17,7 +17,7 @@ internal partial class SheetXmlReader
 		field.SetIsFrozen(true);
 		field.SetOption128(true);
 		field.SetOption1(true);
-		Context.Cells().anyt(field);
+		Context.Cells().Append(field);
 		bool kindSet = false;
 		if (reader.HasAttributes)
 		{

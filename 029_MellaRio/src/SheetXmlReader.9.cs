@@ -7,7 +7,7 @@ internal partial class SheetXmlReader
     private void ReadEntry(XmlTextReader reader)
     {
         SheetCursor cursor = new SheetCursor(Context.Items);
-        Context.Items.Add(cursor);
+        Context.Items.AddItem(cursor);
         if (reader.HasAttributes)
         {
             while (reader.MoveToNextAttribute())

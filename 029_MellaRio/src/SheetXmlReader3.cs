@@ -208,7 +208,7 @@ internal class SheetXmlReader3
                 if ( reader.LocalName == RecordTableEnumerator.b( "", 12 ) )
                 {
                     string s_ref = reader.GetAttribute( afdg.ay );
-                    RecordCursor2 name = sharedStrings.fsc( s_ref );
+                    RecordCursor2 name = sharedStrings[ s_ref ];
 
                     if ( name == null )
                         reader.Skip();

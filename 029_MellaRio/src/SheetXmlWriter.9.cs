@@ -14,7 +14,7 @@ internal partial class SheetXmlWriter
 
         if (entry.Items == null || entry.Items.Count == 0)
         {
-            WriteStringItem(writer, baseFont, entry.Label, entry.Workbook, entry.UseUniqueId);
+            WriteStringItem(writer, baseFont, entry.Label, entry.Workbook, entry.HasFormula);
         }
         else
         {
@@ -24,7 +24,7 @@ internal partial class SheetXmlWriter
                 CellReference run = (CellReference)entry.Items[i];
                 if (i == 0 && run.Row() != 0)
                 {
-                    WriteStringItem(writer, baseFont, entry.Label.Substring(0, run.Row()), entry.Workbook, entry.UseUniqueId);
+                    WriteStringItem(writer, baseFont, entry.Label.Substring(0, run.Row()), entry.Workbook, entry.HasFormula);
                 }
 
                 FontInfo2 runFont = run.CurrentTarget();
@@ -34,11 +34,11 @@ internal partial class SheetXmlWriter
                 }
 
                 string part = entry.Label.Substring(run.Row(), run.Column());
-                WriteStringItem(writer, runFont, part, entry.Workbook, entry.UseUniqueId);
+                WriteStringItem(writer, runFont, part, entry.Workbook, entry.HasFormula);
 
                 if (i == count - 1 && run.Row() + run.Column() < entry.Label.Length)
                 {
-                    WriteStringItem(writer, baseFont, entry.Label.Substring(run.Row() + run.Column()), entry.Workbook, entry.UseUniqueId);
+                    WriteStringItem(writer, baseFont, entry.Label.Substring(run.Row() + run.Column()), entry.Workbook, entry.HasFormula);
                 }
             }
         }

@@ -66,7 +66,7 @@ internal partial class SheetXmlWriter2
 		for (int index = 0; index < properties.Count; index++)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("戀倀缀一一怭恑快惊恄愬恿快恬怆", 14), null);
-			RecordCursor2 item = properties.GetItem(index);
+			RecordCursor2 item = properties[index];
 			writer.WriteAttributeString(RecordTableEnumerator.b("戀昀", 14), RecordTableEnumerator.b("", 14) + (item.FindIndex + 1) + RecordTableEnumerator.b("恿昀", 14) + item.Title);
 			writer.WriteAttributeString(RecordTableEnumerator.b("怀昀", 14), RecordTableEnumerator.b("", 14));
 			writer.WriteEndElement();
@@ -95,7 +95,7 @@ internal partial class SheetXmlWriter2
 			writer.WriteEndElement();
 			for (int index = 0; index < properties.Count; index++)
 			{
-				RecordCursor2 item = properties.GetItem(index);
+				RecordCursor2 item = properties[index];
 				if (item.FindIndex != group)
 				{
 					continue;

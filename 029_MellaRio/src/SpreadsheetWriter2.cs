@@ -316,7 +316,7 @@ internal class SpreadsheetWriter2
             continue;
           SharedString scannerShape = new SharedString(sheet.Sorting(), (object) scanner);
           sheet.Sorting().trq(scannerShape);
-          names.anyo = scannerShape.ZOrder;
+          names.tag = scannerShape.ZOrder;
           ShapeCollection shapes = sheet.Sorting();
           shapes.NextId = shapes.NextId + (names.Count() - 1);
           ColumnCursor endCursor = sheet.Sorting().Writer.FormatInfo();

@@ -46,7 +46,7 @@ internal class StringRecord7 : BiffRecordRaw, IValueHolder2, IRecordStorage
                 throw new ArgumentNullException(RecordTableEnumerator.b("\u0096\u009e\u008f\u008b\u009e\u0097\u0088\u008d\u0086\u009a\u008b\u0086\u0008\u00ad\u0094\u0094\u00aa\u0099\u0099\u00a2", 14));
 
             m_str16bit = value;
-            m_bWrite = RawDataRecord.IsUnicodeString(value);
+            m_bWrite = RawDataRecord.IsAsciiString(value);
         }
     }
 

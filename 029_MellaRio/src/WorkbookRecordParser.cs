@@ -163,7 +163,7 @@ internal class WorkbookRecordParser
             ReadDifferentialFormat(data, ref position, format);
             cursor.Locate(format);
         }
-        view.Items.Add(cursor);
+        view.Items.AddItem(cursor);
     }
 
     private void ReadDifferentialFormat(byte[] buffer, ref int offset, CellFormat7 format)

@@ -1588,11 +1588,11 @@ internal class WorksheetReader3
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
-                parts.Fill = ReadFill(reader);
+                parts.Formats = ReadFill(reader);
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
-                parts.Border = ReadBorder(reader, true);
+                parts.Styles = ReadBorder(reader, true);
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
@@ -1600,11 +1600,11 @@ internal class WorksheetReader3
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
-                parts.Alignment = ReadAlignment(reader);
+                parts.State = ReadAlignment(reader);
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
-                parts.Protection = ReadProtection(reader);
+                parts.Toggle = ReadProtection(reader);
             }
             else
             {

@@ -57,13 +57,13 @@ internal partial class WorksheetReader6
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
                 record.SetIsMarked(!EnumTextConverter2.IsBooleanText(xmlReader.Value));
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
-                record.GetStore().AlgorithmName = xmlReader.Value;
+                record.GetStore().Title = xmlReader.Value;
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
-                record.GetStore().HashValue = Convert.FromBase64String(xmlReader.Value);
+                record.GetStore().CodeBytes = Convert.FromBase64String(xmlReader.Value);
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
-                record.GetStore().SaltValue = Convert.FromBase64String(xmlReader.Value);
+                record.GetStore().Salt = Convert.FromBase64String(xmlReader.Value);
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
-                record.GetStore().SpinCount = EnumTextConverter2.ParseInt(xmlReader.Value);
+                record.GetStore().Iterations = EnumTextConverter2.ParseInt(xmlReader.Value);
         }
 
         xmlReader.MoveToElement();
