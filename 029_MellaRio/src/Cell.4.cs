@@ -223,6 +223,7 @@ internal partial class Cell
 		}
 	}
 
+#if MELLARIO_UNSETTLED_COUNTSOURCEADJUSTER // called by nothing; the column-width adjuster CountSourceAdjuster is declared nowhere
 	internal string RenderText()
 	{
 		object actual = UnwrapValue();
@@ -255,6 +256,7 @@ internal partial class Cell
 		}
 		return text.PadToWidth(1, false);
 	}
+#endif
 
 	internal string FormatDecimals(int width, bool pad)
 	{

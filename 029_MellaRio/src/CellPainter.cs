@@ -837,10 +837,12 @@ internal partial struct CellPainter {
       TrapezoidPath renderer = new TrapezoidPath(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
    }
+#if MELLARIO_UNSETTLED_DIAMONDSHAPE4 // called by nothing (Shape.cs's kind switch names no DrawDiamondShape4); DiamondShape4 is declared nowhere
    internal static void DrawDiamondShape4(Canvas canvas, Shape shape) {
       DiamondShape4 renderer = new DiamondShape4(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
    }
+#endif
    internal static void DrawRoundedRectangleRenderer(Canvas canvas, Shape shape) {
       RoundedRectangleRenderer renderer = new RoundedRectangleRenderer(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
@@ -885,10 +887,12 @@ internal partial struct CellPainter {
       QuadrilateralRenderer renderer = new QuadrilateralRenderer(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
    }
+#if MELLARIO_UNSETTLED_ARROWSHAPE9 // called by nothing (Shape.cs's kind switch names no DrawArrowShape9); ArrowShape9 is declared nowhere
    internal static void DrawArrowShape9(Canvas canvas, Shape shape) {
       ArrowShape9 renderer = new ArrowShape9(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
    }
+#endif
    internal static void DrawArcShapeRenderer(Canvas canvas, Shape shape) {
       ArcShapeRenderer renderer = new ArcShapeRenderer(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
@@ -945,10 +949,12 @@ internal partial struct CellPainter {
       ShapeRenderer11 renderer = new ShapeRenderer11(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
    }
+#if MELLARIO_UNSETTLED_CURVEDSHAPE // called by nothing (Shape.cs's kind switch names no DrawCurvedShape); CurvedShape is declared nowhere
    internal static void DrawCurvedShape(Canvas canvas, Shape shape) {
       CurvedShape renderer = new CurvedShape(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();
    }
+#endif
    internal static void DrawTripleAdjustShape(Canvas canvas, Shape shape) {
       TripleAdjustShape renderer = new TripleAdjustShape(canvas, shape.arxk(), shape.getY(), shape);
       renderer.Render();

@@ -39,6 +39,7 @@ partial class CellStyle7
         this.StringValue = source.StringValue;
     }
 
+#if MELLARIO_UNSETTLED_READCONTEXT // called by nothing; its ReadContext (the context of the Workbook3 xlsx loader ReportLoader, out) is made by no built file and is out
     internal void ResolveStringIndex(ReadContext context, int offset)
     {
         const int key = 0;
@@ -115,4 +116,5 @@ partial class CellStyle7
 
         this.Lookup = null;
     }
+#endif
 }

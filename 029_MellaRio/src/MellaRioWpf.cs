@@ -150,6 +150,7 @@ internal partial class ValuePacket : PacketBase
     Array.Copy((Array) BitConverter.GetBytes(first), 0, (Array) this.Data, 10, 2);
   }
 
+#if MELLARIO_UNSETTLED_CELLENTRY4 // called only by GroupWriter.cs (out); its entry type CellEntry4 is declared nowhere
   internal void WriteEntries(ArrayList entries)
   {
     // Each entry takes 8 bytes: row and column in the first four, the rest left zero. An empty
@@ -165,6 +166,7 @@ internal partial class ValuePacket : PacketBase
       offset += 8;
     }
   }
+#endif
 }
 internal class NamePacket : PacketBase
 {

@@ -14,6 +14,7 @@ internal class Token
         this.position = aPosition;
     }
 
+#if MELLARIO_UNSETTLED_DOCUMENT2 // read by nothing; the error token Document2 they test for is declared nowhere (no class derives from Token)
     internal bool IsNotErrorValue
     {
         get
@@ -29,4 +30,5 @@ internal class Token
             return this is Document2;
         }
     }
+#endif
 }

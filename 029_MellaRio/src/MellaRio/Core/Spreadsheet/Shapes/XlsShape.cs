@@ -1254,6 +1254,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             }
         }
 
+#if MELLARIO_UNSETTLED_PIOGRBIT // read by nothing; the ftPioGrbit sub-record PioGrbitSubRecord is declared nowhere
         internal bool IsActiveX
         {
             get
@@ -1264,6 +1265,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 return false;
             }
         }
+#endif
 
         internal Dictionary<string, string> StyleProperties
         {
