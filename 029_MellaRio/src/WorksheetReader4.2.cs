@@ -53,12 +53,12 @@ internal partial class WorksheetReader4 : XlsObject
         int end = rowIndex + count;
         while (start <= end)
         {
-            Cell4 row = RowFormatProvider.GetOrCreateRow(sheet, start - 1, true);
+            RecordTableWriter row = WorksheetHelper.FindCell(sheet, start - 1, true);
             height = Math.Min(height, 409.5);
-            row.Height = (ushort)(height * 20d);
-            row.IsBadFontHeight = true;
-            row.XfIndex = (ushort)style;
-            row.IsHidden = isHidden;
+            row.RowHeight = (ushort)(height * 20d);
+            row.HasBadFontHeight = true;
+            row.SetFormatIndex((ushort)style);
+            row.HasZeroHeight = isHidden;
 
             if (sheet.FirstRow < 0 || sheet.FirstRow > start)
                 sheet.FirstRow = start;
@@ -111,7 +111,7 @@ internal partial class WorksheetReader4 : XlsObject
         if (reader.MoveToAttribute("width", _workbookNamespaceURI))
         {
             width = XmlConvert.ToDouble(reader.Value);
-            width = ReservedHandle.ConvertFromTo((float)width, MeasureUnits.Point, MeasureUnits.Pixel);
+            width = ReservedHandle.ConvertUnits((float)width, MeasureUnits.Point, MeasureUnits.Pixel);
             width = sheet.PixelsToColumnWidth((int)width) * 256d;
         }
 

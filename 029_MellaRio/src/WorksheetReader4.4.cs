@@ -56,7 +56,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 		if (reader.MoveToAttribute("relativeIndent", ""))
 		{
-			format.__n7902699be42c8a8e46fbbb45(System.Xml.XmlConvert.ToBoolean(reader.Value));
+			format.SetWrapText(System.Xml.XmlConvert.ToBoolean(reader.Value));
 		}
 		if (reader.MoveToAttribute("wrapText", "") && System.Xml.XmlConvert.ToBoolean(reader.Value))
 		{

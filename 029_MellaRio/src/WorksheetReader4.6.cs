@@ -127,8 +127,8 @@ internal partial class WorksheetReader4 : XlsObject
 
 								XlsVPageBreaksCollection pageBreaks = sheet.VPageBreaks as XlsVPageBreaksCollection;
 								XlsVPageBreak pageBreak = new XlsVPageBreak((AppHost)pageBreaks.ReservedHandle, pageBreaks);
-								pageBreak.bha(id_vtm, min_htm, max_htm);
-								pageBreaks.ox(pageBreak);
+								pageBreak.SetRange(id_vtm, min_htm, max_htm);
+								pageBreaks.Add(pageBreak);
 							}
 						}
 					}
@@ -191,8 +191,8 @@ internal partial class WorksheetReader4 : XlsObject
 
 								XlsHPageBreaksCollection pageBreaks = sheet.HPageBreaks as XlsHPageBreaksCollection;
 								HPageBreak pageBreak = new HPageBreak((ExcelObjectFactory)pageBreaks.ReservedHandle, pageBreaks);
-								pageBreak.aff(id_htm, min_vtm, max_vtm);
-								pageBreaks.su(pageBreak);
+								pageBreak.SetRange(id_htm, min_vtm, max_vtm);
+								pageBreaks.Add(pageBreak);
 							}
 						}
 					}

@@ -83,7 +83,7 @@ internal partial class WorksheetXmlReader
 
         this.ReadStyleElement(reader, rvXF);
 
-        if (xf.IsExtendedFormatShared() && !xf.__naea92132c4cbeb263e6ac2bf())
+        if (xf.IsExtendedFormatShared() && !xf.GetIncludeAlignment())
             xf.SetIncludeAlignment(true);
 
         return xf;

@@ -69,28 +69,28 @@ internal partial class WorksheetXmlReader
 		}
 		IBorder border;
 		border = borders[BordersLineType.EdgeLeft];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetLeftBorderColor(), format.LeftBorderLineStyle)))
+		if (border != null && (format.GetIncludeBorder() || IsBorderChanged(border, format.GetLeftBorderColor(), format.LeftBorderLineStyle)))
 		{
 			format.SetIncludeBorder(true);
 			format.GetLeftBorderColor().CopyFrom(border.OColor, true);
 			format.SetLeftBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.EdgeRight];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetRightBorderColor(), format.RightBorderLineStyle)))
+		if (border != null && (format.GetIncludeBorder() || IsBorderChanged(border, format.GetRightBorderColor(), format.RightBorderLineStyle)))
 		{
 			format.SetIncludeBorder(true);
 			format.GetRightBorderColor().CopyFrom(border.OColor, true);
 			format.SetRightBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.EdgeTop];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetTopBorderColor(), format.TopBorderLineStyle)))
+		if (border != null && (format.GetIncludeBorder() || IsBorderChanged(border, format.GetTopBorderColor(), format.TopBorderLineStyle)))
 		{
 			format.SetIncludeBorder(true);
 			format.GetTopBorderColor().CopyFrom(border.OColor, true);
 			format.SetTopBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.EdgeBottom];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetBottomBorderColor(), format.BottomBorderLineStyle)))
+		if (border != null && (format.GetIncludeBorder() || IsBorderChanged(border, format.GetBottomBorderColor(), format.BottomBorderLineStyle)))
 		{
 			format.SetIncludeBorder(true);
 			format.GetBottomBorderColor().CopyFrom(border.OColor, true);
@@ -99,7 +99,7 @@ internal partial class WorksheetXmlReader
 		border = borders[BordersLineType.DiagonalDown];
 		if (border != null)
 		{
-			if (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetDiagonalBorderColor(), format.DiagonalDownBorderLineStyle))
+			if (format.GetIncludeBorder() || IsBorderChanged(border, format.GetDiagonalBorderColor(), format.DiagonalDownBorderLineStyle))
 			{
 				format.SetIncludeBorder(true);
 				format.GetDiagonalBorderColor().CopyFrom(border.OColor, true);
@@ -110,7 +110,7 @@ internal partial class WorksheetXmlReader
 		border = borders[BordersLineType.DiagonalUp];
 		if (border != null)
 		{
-			if (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetDiagonalBorderColor(), format.DiagonalUpBorderLineStyle))
+			if (format.GetIncludeBorder() || IsBorderChanged(border, format.GetDiagonalBorderColor(), format.DiagonalUpBorderLineStyle))
 			{
 				format.SetIncludeBorder(true);
 				format.GetDiagonalBorderColor().CopyFrom(border.OColor, true);
