@@ -205,7 +205,7 @@ internal class CellFormulaSettings : ElementRecord
 	}
 
 	internal CellFormulaSettings(CellEntry sheet, bool r)
-		: base(sheet.SheetRows().CellsFactory, sheet)
+		: base(sheet.SheetRows().Host, sheet)
 	{
 		_workbook = sheet;
 		_requiredPart = r;

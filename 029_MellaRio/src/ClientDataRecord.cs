@@ -132,7 +132,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 
 	public override void Reset()
 	{
-		BiffRecordRaw[] records = this.dti().Invoke();
+		BiffRecordRaw[] records = this.Context.Invoke();
 		if (records != null)
 		{
 			this.ankc.Clear();

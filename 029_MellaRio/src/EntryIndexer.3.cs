@@ -98,7 +98,7 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
         if (!hasNumbers) {
-            entry.FormatProperties().SetKind(FontWeight.Category);
+            entry.FormatProperties().Kind = FontWeight.Category;
         }
 
         for (int index = 0; index < values.Count; index++) {

@@ -13,11 +13,11 @@ internal partial class ObjectDataContainer : EscherRecord
     #region Properties
 
     [SpecialName]
-    public ClientDataRecord ClientData()
+    public ObjRecord2 ClientData()
     {
-        if (anmm.Count > 0 && anmm[0] is ClientDataRecord)
+        if (anmm.Count > 0 && anmm[0] is ObjRecord2)
         {
-            return (ClientDataRecord)anmm[0];
+            return (ObjRecord2)anmm[0];
         }
 
         return null;
@@ -118,7 +118,7 @@ internal partial class ObjectDataContainer : EscherRecord
 
     public override void Reset()
     {
-        BiffRecordRaw[] olds = Context()();
+        BiffRecordRaw[] olds = Context();
 
         if (olds == null)
         {

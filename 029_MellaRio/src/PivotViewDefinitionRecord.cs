@@ -364,15 +364,15 @@ internal class PivotViewDefinitionRecord : RawDataRecord
 		WriteUInt16(34, m_usReservedWordTwo);
 		WriteUInt16(36, m_usReservedWordThree);
 
-		this.SetBit(36, m_bIsRowGrandTotals, 0);
-		this.SetBit(36, m_bIsColumnGrandTotals, 1);
-		this.SetBit(36, m_bShowDrillIndicators, 3);
-		this.SetBit(36, m_bShowPageMultipleItems, 4);
-		this.SetBit(36, m_bUseAutoFormat, 5);
-		this.SetBit(36, m_bPreserveFormatting, 6);
-		this.SetBit(36, m_bShowItemsWithNoData, 7);
-		this.SetBit(37, m_bIsCompact, 0);
-		this.SetBit(37, m_bIsOutline, 1);
+		this.WriteBit(36, m_bIsRowGrandTotals, 0);
+		this.WriteBit(36, m_bIsColumnGrandTotals, 1);
+		this.WriteBit(36, m_bShowDrillIndicators, 3);
+		this.WriteBit(36, m_bShowPageMultipleItems, 4);
+		this.WriteBit(36, m_bUseAutoFormat, 5);
+		this.WriteBit(36, m_bPreserveFormatting, 6);
+		this.WriteBit(36, m_bShowItemsWithNoData, 7);
+		this.WriteBit(37, m_bIsCompact, 0);
+		this.WriteBit(37, m_bIsOutline, 1);
 
 		WriteUInt16(38, m_usPageFieldFlags);
 		WriteUInt16(40, m_usRowCaptionLength);

@@ -95,7 +95,7 @@ internal class SheetXmlReader3
             {
                 if ( reader.LocalName == afdg.ad )
                 {
-                    name.adtr = reader.GetAttribute( afdg.a );
+                    name.Text = reader.GetAttribute( afdg.a );
 
                     ReadAttributeValues( reader, name );
                 }
@@ -133,7 +133,7 @@ internal class SheetXmlReader3
                 if ( reader.LocalName == afdg.ax )
                 {
                     entry = reader.GetAttribute( afdg.aw );
-                    name.adts.Add( entry );
+                    name.Items.Add( entry );
 
                     reader.Skip();
                 }
@@ -173,7 +173,7 @@ internal class SheetXmlReader3
                 }
                 else if ( reader.LocalName == afdg.az )
                 {
-                    name.adtt = reader.ReadInnerXml();
+                    name.Tag = reader.ReadInnerXml();
                 }
                 else
                 {

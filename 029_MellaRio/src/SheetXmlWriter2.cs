@@ -107,28 +107,28 @@ internal partial class SheetXmlWriter2
 				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Title);
 				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Value);
 				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Title);
-				if (item.RawXml != null)
+				if (item.Tag != null)
 				{
 					writer.WriteStartElement(RecordTableEnumerator.b("", 14), null);
-					writer.WriteRaw(item.RawXml);
+					writer.WriteRaw(item.Tag);
 					writer.WriteEndElement();
 				}
 				else
 				{
 					writer.WriteStartElement(RecordTableEnumerator.b("", 14), null);
 					writer.WriteStartElement(RecordTableEnumerator.b("", 14), null);
-					if (item.Reference != null)
+					if (item.Text != null)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Reference);
+						writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Text);
 					}
 					else
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14));
 					}
-					for (int entry = 0; entry < item.Entries.Count; entry++)
+					for (int entry = 0; entry < item.Items.Count; entry++)
 					{
 						writer.WriteStartElement(RecordTableEnumerator.b("", 14), null);
-						writer.WriteAttributeString(RecordTableEnumerator.b("", 14), (string)item.Entries[entry]);
+						writer.WriteAttributeString(RecordTableEnumerator.b("", 14), (string)item.Items[entry]);
 						writer.WriteEndElement();
 					}
 					writer.WriteEndElement();

@@ -5,7 +5,7 @@ internal partial class SpreadsheetRecordReader
     private void ValidateOperation(ChartOptions options, ViewState2 viewState) {
         // A missing layout counts as plain, and a missing presenter counts as visible.
         bool isPlain = viewState.GetLayoutDirect() == null
-            || viewState.GetLayout().GetWeight() != FontWeight.Bold;
+            || viewState.GetLayout().Kind != FontWeight.Bold;
         bool isVisible = viewState.GetPresenterDirect() == null
             || viewState.GetPresenter().IsVisible();
         bool isLocked = viewState.GetLocked();

@@ -328,11 +328,11 @@ internal class ViewState2
 		{
 			if (owner is TabState)
 			{
-				return ((TabState)owner).Context().SheetRows().GetSheetContext();
+				return ((TabState)owner).Context().SheetRows().Host;
 			}
 			else if (owner is CellEntry)
 			{
-				return ((CellEntry)owner).SheetRows().GetSheetContext();
+				return ((CellEntry)owner).SheetRows().Host;
 			}
 			else if (owner is ChartOptions)
 			{

@@ -233,10 +233,10 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             coordiantes = new Rectangle(0, 1, 2076450, 1557338);
             m_middleOffset = 50000;
             ShapeType = ExcelShapeType.Line;
-            if (this.ctz != null)
+            if (this.InnerSpRecord != null)
             {
-                FlipH = this.ctz.GetFlipH();
-                FlipV = this.ctz.GetFlipV();
+                FlipH = this.InnerSpRecord.IsFlipHorizontal;
+                FlipV = this.InnerSpRecord.IsFlipVertical;
             }
         }
 
@@ -246,11 +246,11 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         /// </summary>
         protected override void OnPrepareForSerialization()
         {
-            this.ctz = (ShapeRecord3)RecordRegistry.GetRecord(MsoRecords.msofbtSp);
-            this.ctz.Version(2);
-            this.ctz.Instance(202);
-            this.ctz.SetHaveAnchor(true);
-            this.ctz.SetHaveSpt(true);
+            this.InnerSpRecord = (ShapeRecord3)RecordRegistry.GetRecord(MsoRecords.msofbtSp);
+            this.InnerSpRecord.Version = 2;
+            this.InnerSpRecord.Instance = 202;
+            this.InnerSpRecord.HasAnchor = true;
+            this.InnerSpRecord.HasSpt = true;
         }
 
         [CLSCompliant(false)]
@@ -266,21 +266,21 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             CmoSubRecord obj = null;
             if (Obj == null)
             {
-                ClientDataRecord tObject = 
-                    (ClientDataRecord)RecordFactory.CreateRecord(TBIFFRecord.OBJ);
+                ObjRecord2 tObject = 
+                    (ObjRecord2)RecordFactory.CreateRecord(TBIFFRecord.OBJ);
                 obj = new CmoSubRecord();
                 obj.ObjectType = TObjType.otText;
                 obj.IsPrintable = true;
                 obj.IsLocked = true;
                 obj.IsDefaultSize = true;
                 EndSubRecord endRecord = new EndSubRecord();
-                tObject.AddObjRecord(obj);
-                tObject.AddObjRecord(endRecord);
+                tObject.AddSubRecord(obj);
+                tObject.AddSubRecord(endRecord);
                 spOptions.AddRecord(tObject);
             }
             else
             {
-                obj = Obj.GetObjList()[0] as CmoSubRecord;
+                obj = Obj.GetSubRecords()[0] as CmoSubRecord;
                 spOptions.AddRecord(Obj);
             }
 
@@ -292,7 +292,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             {
                 obj.ObjectId = (ushort)ParentWorkbook.CurrentObjectId;
             }
-            spContainer.AddChild(this.ctz);
+            spContainer.AddChild(this.InnerSpRecord);
             OptionTable tOptData = SerializeOptions(spContainer);
             if (tOptData.GetProperties().Length > 0)
             {

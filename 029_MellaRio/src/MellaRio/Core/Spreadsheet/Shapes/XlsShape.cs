@@ -57,7 +57,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         private ShapeRecord3 _innerRecord;
         private ClientAnchor2 _clientAnchor;
         private OptionTable _options;
-        private ClientDataRecord _obj;
+        private ObjRecord2 _obj;
 
         private Rectangle _bounds = new Rectangle();
 
@@ -143,7 +143,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 _innerRecord = (ShapeRecord3)ArrayCloner.CloneInContext(srcShape._innerRecord, null);
             CloneClientAnchor(srcShape._clientAnchor);
 
-            _obj = (ClientDataRecord)ArrayCloner.CloneObject(srcShape._obj);
+            _obj = (ObjRecord2)ArrayCloner.CloneObject(srcShape._obj);
         }
 
         internal XlsShape(IApplicationContext application, object parent, EscherRecord[] msoRecords, int start)
@@ -1013,7 +1013,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             get { return m_shapes.WorksheetBase; }
         }
 
-        internal ClientDataRecord Obj
+        internal ObjRecord2 Obj
         {
             get { return _obj; }
         }
@@ -1176,6 +1176,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         internal ShapeRecord3 InnerSpRecord
         {
             get { return _innerRecord; }
+            set { _innerRecord = value; }
         }
 
         public bool IsShortVersion
@@ -1259,7 +1260,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         {
             get
             {
-                PioGrbitSubRecord pioGrbit = (PioGrbitSubRecord)Obj.GetSubRecord(TObjSubRecordType.ftPioGrbit);
+                PioGrbitSubRecord pioGrbit = (PioGrbitSubRecord)Obj.FindSubRecord(TObjSubRecordType.ftPioGrbit);
                 if (pioGrbit != null)
                     return pioGrbit.IsActiveXControl();
                 return false;
@@ -1341,7 +1342,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         {
         }
 
-        internal void SetObjRecord(ClientDataRecord obj)
+        internal void SetObjRecord(ObjRecord2 obj)
         {
             if (obj == null)
                 throw new ArgumentNullException("obj");
