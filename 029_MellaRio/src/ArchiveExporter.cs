@@ -98,7 +98,7 @@ internal class ArchiveExporter
 	{
 		BiffRecord begin = new BiffRecord(353);
 		begin.WriteTo(stream);
-		NameCollection names = context.Names();
+		NameCollection names = context.GetNames();
 		for (int i = 0; i < names.Count; i++)
 		{
 			Hyperlink3 link = names.GetEntry(i);

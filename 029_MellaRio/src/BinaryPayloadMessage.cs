@@ -25,7 +25,7 @@ internal class BinaryPayloadMessage : PacketBase
 	/// </summary>
 	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		base.Write(writer);
+		base.WriteTo(writer);
 		if (data != null)
 		{
 			writer.WriteInt16(512);

@@ -37,7 +37,7 @@ internal partial struct ChartPointBuilder
 	    }
 	    ArrayList labels = new ArrayList();
 	    bool centered;
-	    if (categoryAxis.IsDeleted())
+	    if (categoryAxis.IsBetweenCategories())
 	    {
 		    centered = true;
 	    }

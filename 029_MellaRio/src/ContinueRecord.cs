@@ -141,7 +141,7 @@ internal class ContinueRecord : PacketBase
 	/// </summary>
 	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		base.Accept(writer);
+		base.WriteTo(writer);
 		if (chunks == null)
 		{
 			return;

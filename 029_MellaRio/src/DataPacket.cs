@@ -11,22 +11,22 @@ class DataPacket : PacketBase
 		Tag(249);
 		// Without tokens the payload is just the 4-byte counts block, with the token length left
 		// at zero.
-		if (A_0.Tokens != null)
+		if (A_0.CompiledFormula != null)
 		{
-			Size((short)(A_0.Tokens.Length + 4));
+			Size((short)(A_0.CompiledFormula.Length + 4));
 			data = new byte[(int)Size()];
-			if (A_0.Tokens != null)
+			if (A_0.CompiledFormula != null)
 			{
-				Array.Copy(BitConverter.GetBytes((ushort)A_0.Tokens.Length), 0, data, 0, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)A_0.CompiledFormula.Length), 0, data, 0, 2);
 			}
 			if (A_0.Areas != null)
 			{
 				// With no areas, the area count stays zero.
 				Array.Copy(BitConverter.GetBytes((ushort)A_0.Areas.Count), 0, data, 2, 2);
 			}
-			if (A_0.Tokens != null)
+			if (A_0.CompiledFormula != null)
 			{
-				Array.Copy(A_0.Tokens, 0, data, 4, A_0.Tokens.Length);
+				Array.Copy(A_0.CompiledFormula, 0, data, 4, A_0.CompiledFormula.Length);
 				return;
 			}
 		}
@@ -34,9 +34,9 @@ class DataPacket : PacketBase
 		{
 			Size(4);
 			data = new byte[(int)Size()];
-			if (A_0.Tokens != null)
+			if (A_0.CompiledFormula != null)
 			{
-				Array.Copy(BitConverter.GetBytes((ushort)A_0.Tokens.Length), 0, data, 0, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)A_0.CompiledFormula.Length), 0, data, 0, 2);
 			}
 			if (A_0.Areas != null)
 			{

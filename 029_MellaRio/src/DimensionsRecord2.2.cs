@@ -12,8 +12,8 @@ internal class DimensionsRecord2 : PacketBase
     }
 
     internal DimensionsRecord2()
-        : base((short)0x1060)
     {
+        this.Tag((short)0x1060);
         this.Size(10);
         data = new byte[10];
     }

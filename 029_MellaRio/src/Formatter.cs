@@ -1013,19 +1013,19 @@ internal class Formatter {
         switch (color)
         {
             case ColorValue.Value0:
-                return LineStyle2.Value1;
+                return LineStyle2.Style1;
 
             case ColorValue.Value1:
-                return LineStyle2.Value2;
+                return LineStyle2.Style2;
 
             case ColorValue.Value2:
-                return LineStyle2.Value3;
+                return LineStyle2.Style3;
 
             case ColorValue.Value3:
-                return LineStyle2.Value0;
+                return LineStyle2.Style0;
         }
 
-        return LineStyle2.Value2;
+        return LineStyle2.Style2;
     }
 
     /// <summary>

@@ -68,7 +68,7 @@ internal class ImagePartWriter
         int count = records.Count;
         for (int i = 0; i < count; i++)
         {
-            ImageData imageData = records.edm(i);
+            ImageData imageData = records[i];
             if (imageData.GetImageBytes() == null)
             {
                 continue;

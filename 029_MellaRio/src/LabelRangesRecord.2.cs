@@ -70,7 +70,7 @@ internal class LabelRangesRecord : RawDataRecord
 
     public override void AfterDataLoaded()
     {
-        this.SyncFields();
+        this.ReadFieldValues();
         this.rows = new MellaRio.Core.Parser.Biff_Records.TAddr[this.row_count];
         int offset = 2;
         for (int i = 0; i < this.row_count; i++)
@@ -94,18 +94,18 @@ internal class LabelRangesRecord : RawDataRecord
 
     public override void InfillInternalData(ExcelVersion excel_0)
     {
-        this.SyncFields();
+        this.ReadFieldValues();
         int offset = 2;
         for (int i = 0; i < this.row_count; i++)
         {
-            this.WriteValue(offset, this.rows[i]);
+            this.WriteAddress(offset, this.rows[i]);
             offset += 8;
         }
-        this.WriteValue(offset, this.col_count);
+        this.WriteUInt16(offset, this.col_count);
         offset += 2;
         for (int j = 0; j < this.col_count; j++)
         {
-            this.WriteValue(offset, this.cols[j]);
+            this.WriteAddress(offset, this.cols[j]);
             offset += 8;
         }
     }

@@ -151,7 +151,7 @@ internal partial struct LabelRenderer {
         if (axis.Owner2().OverlayHost().IsBoundsEmpty()) {
             return;
         }
-        if (axis.LabelOrientation() == Orientation2.Vertical) {
+        if (axis.Orientation() == Orientation2.Vertical) {
             DrawLabels2(chart, axis);
             return;
         }

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-  internal class LocaleFormatInfo
+  internal partial class LocaleFormatInfo
   {
     private readonly CultureInfo _cultureInfo;
     private readonly char _decSeparator;

@@ -14,9 +14,9 @@ internal partial class TextRunCopy : ExtendedFormat2
     source.CopyStyleFrom(this);
     this.font = this.AppImplementation.CloneFont(source.Font);
     // Index -1 detaches the copy from any shared font table entry.
-    this.SetFontIndex(-1);
+    this.SetFormatIndex(-1);
     // Color objects must exist before CopyAllColorsFrom can fill them.
-    this.CreateColorObjects();
+    this.InitializeOColors();
     this.CopyAllColorsFrom(source);
   }
 

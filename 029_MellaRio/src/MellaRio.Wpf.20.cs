@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 /// </summary>
 internal class WorkbookHolder : IDisposable
 {
-    private UnitConverter application;
+    private ExcelObjectFactory application;
     private bool disposed;
     private bool isOpen = true;
 
@@ -58,7 +58,7 @@ internal class WorkbookHolder : IDisposable
             return;
         }
 
-        IWorkbooks workbooks = application.GetWorkbooks();
+        IWorkbooks workbooks = application.Workbooks();
         for (int i = workbooks.Count - 1; i >= 0; i--)
         {
             (workbooks[i] as XlsWorkbook).ReleaseResources();

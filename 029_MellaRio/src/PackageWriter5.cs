@@ -940,7 +940,7 @@ internal class PackageWriter5
 		this.StringIndex = new Hashtable();
 		for (int i = 0; i < count; i++)
 		{
-			ImageData image = list.GetImage(i);
+			ImageData image = list[i];
 			if (image.GetImageBytes() != null)
 			{
 				int id = this.NextUniqueId();
@@ -981,7 +981,7 @@ internal class PackageWriter5
 		this.RowStyles = new Hashtable(count);
 		for (int i = 0; i < count; i++)
 		{
-			ImageData image = list.GetImage(i);
+			ImageData image = list[i];
 			if (image.GetImageBytes() != null)
 			{
 				int id = this.NextUniqueId();

@@ -1246,11 +1246,11 @@ internal class PartXmlLoader
 		int count = items.Count;
 		if (count > 0)
 		{
-			comboBox.Items = new string[count];
+			comboBox.items = new string[count];
 			for (int index = 0; index < count; index++)
 			{
 				string item = (string)items[index];
-				comboBox.Items[index] = item;
+				comboBox.items[index] = item;
 			}
 			if (selected > 0)
 				comboBox.SetIndex(selected - 1);

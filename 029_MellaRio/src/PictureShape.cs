@@ -100,17 +100,17 @@ internal class PictureShape : DrawingObject
 
         this.State(ScaleMode.Absolute);
 
-        this.Context.Anchor().SetOffset(0);
+        this.Context.Anchor().Padding(0);
 
-        this.Context.Anchor().SetSize(size);
+        this.Context.Anchor().Span(size);
 
-        int offset = this.Context.Anchor().GetOffset();
+        int offset = this.Context.Anchor().Span();
 
         int[] range = this.ComputeCellRange(index + 1, 0, offset);
 
-        this.Context.Anchor().SetStart(range[0]);
+        this.Context.Anchor().Margin(range[0]);
 
-        this.Context.Anchor().SetEnd(range[1]);
+        this.Context.Anchor().Index(range[1]);
 
         this.State(previousState);
 

@@ -227,7 +227,7 @@ internal class PivotCacheDefinitionReader
 				}
 				else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 				{
-					flags.FieldIndex = (byte)EnumTextConverter2.ParseShort(reader.Value);
+					flags.Index = (byte)EnumTextConverter2.ParseShort(reader.Value);
 				}
 			}
 			reader.MoveToElement();

@@ -169,7 +169,7 @@ internal partial class RecordEncoder
                 node.Kind(OperandKind2.Name);
             }
 
-            NamedRangeCollection names = context.GetNames();
+            NamedRangeCollection names = context.Names();
             int sheetIndex = Context != null ? Context.Context().GetWorksheet().GetIndex() : -1;
             int[] location = names.ResolveExternal(sheetIndex, upperName, node.Kind() == OperandKind2.Name, true);
             int sheetReference = location[0];
@@ -213,7 +213,7 @@ internal partial class RecordEncoder
 
             if (!isDeferred)
             {
-                CellRecord record = context.GetNames().GetItem(nameIndex);
+                CellRecord record = context.Names().GetItem(nameIndex);
                 byte[] data = record.Data();
                 if (data != null && data.Length > 8 && data[4] == 25 && data[5] == 1)
                 {
@@ -237,9 +237,9 @@ internal partial class RecordEncoder
         try
         {
             byte[] buffer = null;
-            NamedRangeCollection names = context.GetNames();
+            NamedRangeCollection names = context.Names();
             int sheetIndex = Context != null ? Context.Context().GetWorksheet().GetIndex() : -1;
-            int[] location = names.Locate(sheetIndex, name, true, true);
+            int[] location = names.ResolveExternal(sheetIndex, name, true, true);
             int sheetReference = location[0];
             int nameIndex = location[1];
 

@@ -707,7 +707,7 @@ internal partial class ShapeXmlWriter2
         int key = 1;
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        if (!m_context.apir)
+        if (!m_context.IsAlternate)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.RelationId);
         else
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.RelationId);
@@ -817,8 +817,8 @@ internal partial class ShapeXmlWriter2
         string id = GetRawXml(CellFlags.ShapeId);
         if (id != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), id);
-        else if (m_context.apip != -1)
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(m_context.apip));
+        else if (m_context.PictureIndex != -1)
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(m_context.PictureIndex));
 
         string name = m_shape.Key();
         if (name != null && name != "")
@@ -835,10 +835,10 @@ internal partial class ShapeXmlWriter2
         if (m_shape.IsHidden())
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 
-        if (m_context.apis != null)
+        if (m_context.ResolvedName != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.apis);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_context.ResolvedName);
             writer.WriteEndElement();
         }
 

@@ -92,7 +92,7 @@ internal class SharedAreaPtg : RelativeRefPtg
     public override string ToString(MellaRio.Core.Spreadsheet.FormulaUtil util, int row,
         int column, bool isStartExcelR1C1, System.Globalization.NumberFormatInfo numberFormat, bool isMccs)
     {
-        return FormulaConsts.TableStyleStart + CellReferenceHelper.iv(Column
+        return FormulaConsts.TableStyleStart + MellaRio.Core.Spreadsheet.CellKeyHelper.GetCellName(Column
             + 1, Row + 1) + FormulaConsts.TableStyleEnd;
     }
 

@@ -19,7 +19,7 @@ internal partial class SheetWriter {
 	internal IntStack rowOffsets = new IntStack();
 	internal SheetWriter(StoragePathBuilder A_0 , int A_1) {
 		_workBook = A_0;
-		_globalSubSheet = A_0.Resolver.Book.Sheets().GetSheet(A_1);
+		_globalSubSheet = A_0.Resolver.Source.Sheets().GetSheet(A_1);
 		int v = -1;
 		initialIndex = v;
 		CellRunList l = _globalSubSheet.Context().Cells();
@@ -46,7 +46,7 @@ internal partial class SheetWriter {
 		WriteCells(A_0, new RecordEnumerator2(_globalSubSheet));
 	}
 	private void WriteCells(BinaryStreamWriter A_0 , IRowCursor A_1) {
-		_workBook.Resolver.Prepare(_globalSubSheet);
+		_workBook.Resolver.Populate(_globalSubSheet);
 		// Any slots pushed by the constructor are discarded; FlushBlock pushes one offset per
 		// block written.
 		rowOffsets.Clear();
@@ -126,7 +126,7 @@ internal partial class SheetWriter {
 					} else if(column - nextColumn <= 3) {
 						for(int id = nextColumn; id < column; id++) {
 							if(rowFormat == 15) {
-								formats.Push(_workBook.Resolver.ColumnFormat(id));
+								formats.Push(_workBook.Resolver.GetValue(id));
 							} else {
 								formats.Push(rowFormat);
 							}
@@ -140,7 +140,7 @@ internal partial class SheetWriter {
 					if(useRowFormat) {
 						format = rowFormat;
 					} else {
-						format = _workBook.Resolver.ColumnFormat(column);
+						format = _workBook.Resolver.GetValue(column);
 					}
 				}
 				if(format >= 4095) {
@@ -183,20 +183,20 @@ internal partial class SheetWriter {
 						object result = formula.Value;
 						FormulaResultRecord resultRecord = new FormulaResultRecord(formula.Content);
 						resultRecord.WriteCellValue((ushort)rowIndex, (byte)column, (ushort)format, result, cell.IsDirty(), _globalSubSheet.Document().Document().Flags, _globalSubSheet.Document().Document().IsReadOnly());
-						resultRecord.Write(cells);
+						resultRecord.WriteTo(cells);
 						if(formula.Handle != null) {
 							if(formula.Handle.IsHidden) {
 								DataRecordWriter2 dataRecord = new DataRecordWriter2();
 								dataRecord.WriteDataRecord(formula.Handle);
-								dataRecord.Write(cells);
+								dataRecord.WriteTo(cells);
 							} else {
 								RangeRecord rangeRecord = new RangeRecord();
 								rangeRecord.WriteRange(formula.Handle);
-								rangeRecord.Write(cells);
+								rangeRecord.WriteTo(cells);
 							}
 						} else if(formula.Owner != null) {
 							RegionHeaderMessage header = new RegionHeaderMessage(formula.Owner);
-							header.Write(cells);
+							header.WriteTo(cells);
 						}
 						if(result != null) {
 							string text = null;
@@ -210,7 +210,7 @@ internal partial class SheetWriter {
 							}
 							if(text != null) {
 								TextPacket textRecord = new TextPacket(text);
-								textRecord.Write(cells);
+								textRecord.WriteTo(cells);
 							}
 						}
 						break;
@@ -254,11 +254,11 @@ internal partial class SheetWriter {
 			// The first row of a block supplies the table header: block position, row record
 			// length, and a zero slot later replaced by cell positions.
 			if(offsets.Count >= 1) {
-				rowRecord.Write(rows);
+				rowRecord.WriteTo(rows);
 			} else {
 				offsets.Add((uint)A_0.GetPosition());
 				long before = rowStream.Position;
-				rowRecord.Write(rows);
+				rowRecord.WriteTo(rows);
 				offsets.Add((uint)(rowStream.Position - before));
 				offsets.Add((uint)0);
 			}
@@ -313,7 +313,7 @@ internal partial class SheetWriter {
 		rowOffsets.Push((int)A_3.GetPosition()-A_4);
 		OffsetTable P_1 = new OffsetTable();
 		P_1.SetOffsets(A_0);
-		P_1.Write(A_3);
+		P_1.WriteTo(A_3);
 		A_0.Clear();
 	}
 	/// <summary>
@@ -328,7 +328,7 @@ internal partial class SheetWriter {
 			A_0.Write((short)14);
 			A_0.Write((ushort)A_4);
 			A_0.Write((short)A_5);
-			A_0.Write((short)A_2.ValueAt(0));
+			A_0.Write((short)A_2[0]);
 			A_0.Write(BitConverter.GetBytes((double)A_1[0]));
 		} else {
 			A_0.Write((short)189);
@@ -337,7 +337,7 @@ internal partial class SheetWriter {
 			A_0.Write((ushort)A_4);
 			A_0.Write((short)A_5);
 			for(int P_1 = 0; P_1 < P_0; P_1++) {
-				A_0.Write((short)A_2.ValueAt(P_1));
+				A_0.Write((short)A_2[P_1]);
 				A_0.Write(PairListPacket.EncodeDouble((double)A_1[P_1]));
 				A_5++;
 			}
@@ -358,14 +358,14 @@ internal partial class SheetWriter {
 			A_0.Write((short)6);
 			A_0.Write((ushort)A_2);
 			A_0.Write((short)A_3);
-			A_0.Write((short)A_1.ValueAt(0));
+			A_0.Write((short)A_1[0]);
 		} else {
 			A_0.Write((short)190);
 			A_0.Write((short)(6+(2*P_0)));
 			A_0.Write((ushort)A_2);
 			A_0.Write((short)A_3);
 			for(int P_1 = 0; P_1 < P_0; P_1++) {
-				A_0.Write((short)A_1.ValueAt(P_1));
+				A_0.Write((short)A_1[P_1]);
 				A_3++;
 			}
 			A_0.Write((short)(A_3-1));

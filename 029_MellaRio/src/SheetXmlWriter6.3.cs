@@ -175,12 +175,12 @@ internal partial class SheetXmlWriter6
 		}
 		xmlElement = AppendQualifiedElement(A_0, "", "", XmlPrefix);
 		XmlHelper2.SetInnerText(xmlElement, "");
-		if (sharedString.Items != null)
+		if (sharedString.items != null)
 		{
-			int num = sharedString.Items.Length;
+			int num = sharedString.items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string value = sharedString.Items[i];
+				string value = sharedString.items[i];
 				xmlElement = AppendQualifiedElement(A_0, "", "", XmlPrefix);
 				XmlHelper2.SetInnerText(xmlElement, value);
 			}

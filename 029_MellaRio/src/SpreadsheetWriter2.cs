@@ -214,7 +214,7 @@ internal class SpreadsheetWriter2
     activeSheet.SetMerged(true);
     for (int index = 0; index < this.wSheetCount; ++index)
     {
-      this.fFormatIndexes.Resolver.apnp.CheckEncryption();
+      this.fFormatIndexes.Resolver.Source.CheckEncryption();
       long position = writer.GetPosition();
       writer.SetPosition((long) offsets[index]);
       writer.Write((uint) position);

@@ -762,7 +762,7 @@ internal partial class SpreadsheetXmlExporter : IDisposable
 
     private void WritePictures(XlsWorksheetBase worksheet, XmlTextWriter writer, string outputDirectory, HTMLOptions options)
     {
-        IPictures pictures = worksheet.Pictures;
+        IPictures pictures = ((MellaRio.Core.ITabSheet)worksheet).Pictures;
         for (int i = 0; i < pictures.Count; i++)
         {
             IPictureShape picture = pictures[i];

@@ -10,8 +10,8 @@ internal class StringRecord6 : PacketBase
     private int index = -1;
 
     internal StringRecord6()
-        : base((short)0x041E)
     {
+        Tag((short)0x041E);
     }
 
     internal void SetContent(string val, ushort idx)
@@ -121,7 +121,7 @@ internal class StringRecord6 : PacketBase
 
     internal void CopyFrom(StringRecord6 iTMD)
     {
-        base.Clone(iTMD);
+        base.CopyFrom(iTMD);
         Str = iTMD.Str;
         index = iTMD.index;
     }

@@ -421,7 +421,7 @@ internal class TextLayout4
 
             for (int i = 0; i < a.Count(); i++)
             {
-                RangeBounds rangeNo = A_0.Notifier()[a.auwa(i)];
+                RangeBounds rangeNo = A_0.Notifier()[a[i]];
                 if (((rangeNo.FirstY <= A_3) && (rangeNo.LastY >= A_3)))
                 {
                     return rangeNo;

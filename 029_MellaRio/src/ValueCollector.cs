@@ -142,13 +142,13 @@ internal class ValueCollector
             textEntries = new ArrayList();
         }
         ColorSetting entry = default(ColorSetting);
-        entry.Text = value;
-        entry.Index = index;
+        entry.Name = value;
+        entry.Value = index;
         bool inserted = false;
         for (int i = 0; i < textEntries.Count; i++)
         {
             ColorSetting current = (ColorSetting)textEntries[i];
-            if (string.Compare(value, current.Text) == -1)
+            if (string.Compare(value, current.Name) == -1)
             {
                 textEntries.Insert(i, entry);
                 inserted = true;
@@ -216,7 +216,7 @@ internal class ValueCollector
                 for (int i = 0; i < textEntries.Count; i++)
                 {
                     ColorSetting entry = (ColorSetting)textEntries[i];
-                    result[position++] = entry.Index;
+                    result[position++] = entry.Value;
                 }
             }
             if (falseIndices != null)
@@ -286,7 +286,7 @@ internal class ValueCollector
             for (int i = textEntries.Count - 1; i >= 0; i--)
             {
                 ColorSetting entry = (ColorSetting)textEntries[i];
-                result[position++] = entry.Index;
+                result[position++] = entry.Value;
             }
         }
         if (numberEntries != null)

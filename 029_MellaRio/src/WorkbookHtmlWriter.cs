@@ -847,7 +847,7 @@ internal partial class WorkbookHtmlWriter : IDisposable
 
     private void WriteImages(XlsWorksheetBase sheet, XmlTextWriter writer, string strDir, HTMLOptions options)
     {
-        IPictures pictures = sheet.Pictures;
+        IPictures pictures = ((ITabSheet)sheet).Pictures;
         for (int index = 0; index < pictures.Count; index++)
         {
             IPictureShape pShape = pictures[index];

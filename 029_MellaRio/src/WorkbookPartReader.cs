@@ -855,15 +855,15 @@ internal class WorkbookPartReader
                         }
                         if (value == "")
                         {
-                            settings.Style(CellFormat9.Normal);
+                            settings.Style(CellFormat9.Format0);
                         }
                         else if (value == "")
                         {
-                            settings.Style(CellFormat9.Compact);
+                            settings.Style(CellFormat9.Format1);
                         }
                         else if (value == "")
                         {
-                            settings.Style(CellFormat9.Expanded);
+                            settings.Style(CellFormat9.Format2);
                         }
                     }
                 }

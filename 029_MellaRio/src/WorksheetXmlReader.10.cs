@@ -80,7 +80,7 @@ internal partial class WorksheetXmlReader
         for (int i = 0; i < parts.Length; i++)
         {
             int firstRow, firstColumn, lastRow, lastColumn;
-            CellReferenceHelper.ParseRange(parts[i], workbook, out firstRow, out firstColumn, out lastRow, out lastColumn);
+            CellKeyHelper.ParseAddress(parts[i], workbook, out firstRow, out firstColumn, out lastRow, out lastColumn);
             Rectangle rect = Rectangle.FromLTRB(firstColumn - 1, firstRow - 1, lastColumn - 1, lastRow - 1);
             errorRanges.AddMerged(rect);
         }

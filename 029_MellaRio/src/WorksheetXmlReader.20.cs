@@ -178,7 +178,7 @@ internal partial class WorksheetXmlReader
 
         if (reader.MoveToAttribute(""))
         {
-            CellReferenceHelper.ParseCellReference(reader.Value, out row, out column);
+            MellaRio.Core.Spreadsheet.CellKeyHelper.ParseAddress(reader.Value, null, out row, out column, out _, out _);
         }
 
         if (reader.MoveToAttribute(""))

@@ -20,7 +20,7 @@ internal partial class WorksheetXmlReader
 
         if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1)))
         {
-            sheet.IsTransitionEvaluation = System.Xml.XmlConvert.ToBoolean(reader.Value);
+            ((MellaRio.Core.Spreadsheet.XlsWorksheet)sheet).IsTransitionEvaluation = System.Xml.XmlConvert.ToBoolean(reader.Value);
         }
 
         reader.MoveToElement();

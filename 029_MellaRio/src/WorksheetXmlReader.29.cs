@@ -75,7 +75,7 @@ internal partial class WorksheetXmlReader
         {
             int row = 0;
             int column = 0;
-            CellReferenceHelper.ix(reference, out row, out column);
+            CellKeyHelper.ParseAddress(reference, null, out row, out column, out _, out _);
             array.SetFirstRow(row - 1);
             array.SetFirstColumn(column - 1);
             array.SetLastRow(row - 1);

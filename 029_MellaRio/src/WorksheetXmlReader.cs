@@ -257,9 +257,9 @@ internal partial class WorksheetXmlReader
 	public void ApplyRecordOffsets(System.Collections.Generic.Dictionary<int, int> recordOffsets)
 	{
 		MellaRio.Core.ITabSheets objects = workbook.Objects;
-		UnitConverter appImplementation = workbook.AppImplementation;
+		AppHost appImplementation = (AppHost)workbook.AppImplementation;
 		int num = objects.Count + 4;
-		appImplementation.tex(4L, num);
+		appImplementation.RaiseProgress(4L, num);
 		int num2 = 0;
 		int count = objects.Count;
 		while (num2 < count)
@@ -267,7 +267,7 @@ internal partial class WorksheetXmlReader
 			MellaRio.Core.Spreadsheet.XlsWorksheetBase xlsWorksheetBase = (MellaRio.Core.Spreadsheet.XlsWorksheetBase)objects[num2];
 			xlsWorksheetBase.ParseData(recordOffsets);
 			xlsWorksheetBase.IsSaved = false;
-			appImplementation.tex(num2 + 5, num);
+			appImplementation.RaiseProgress(num2 + 5, num);
 			num2++;
 		}
 	}

@@ -516,7 +516,7 @@ internal partial class Workbook2
 // Written from its callers: the pivot tables of one sheet (Worksheet2.Colors2(), made with the sheet; each
 // CellRangeScanner keeps it as Book). Its callers read the owning sheet as rob / Sheet / Worksheet / Parent / Owner
 // and the tables by index as roc(i) / GetItem(i).
-internal class PivotTableList : CollectionBase
+internal partial class PivotTableList : CollectionBase
 {
     private Worksheet2 sheet;
 

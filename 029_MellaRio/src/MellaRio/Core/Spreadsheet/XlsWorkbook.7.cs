@@ -190,7 +190,7 @@ namespace MellaRio.Core.Spreadsheet
 
             this.dbgRecords = null;
             this.mRecords.Clear();
-            ((UnitConverter)this.ReservedHandle).tex(this);
+            ((AppHost)this.ReservedHandle).SetActiveWorkbook(this);
             this.fLoading = false;
             this.ClearExternalLinks();
             this.ParseAllAutoFilters();

@@ -1,0 +1,33 @@
+// Rest of PivotTableList (Gaps/X.MR51.cs): how the sheet's pivot tables follow rows and columns inserted or deleted
+// (Allocator.12/.13 row shifts as Shift/roe, Allocator.16's range operation as ApplyRangeChange). Each table moves
+// itself (CellRangeScanner.6 CanMoveRows, CellRangeScanner.7 CheckBounds) and answers true when the deleted block
+// covers it; such a table leaves the list.
+internal partial class PivotTableList
+{
+    internal void Shift(int index, int count)
+    {
+        for (int i = Count - 1; i >= 0; i--)
+        {
+            if (GetItem(i).CanMoveRows(index, count))
+            {
+                RemoveAt(i);
+            }
+        }
+    }
+
+    internal void roe(int index, int count)
+    {
+        Shift(index, count);
+    }
+
+    internal void ApplyRangeChange(RangeBounds bounds, int count, ChangeKind kind)
+    {
+        for (int i = Count - 1; i >= 0; i--)
+        {
+            if (GetItem(i).CheckBounds(bounds, count, kind))
+            {
+                RemoveAt(i);
+            }
+        }
+    }
+}
