@@ -62,7 +62,7 @@ foreach (CellRange6 range in this.ranges)
 {
 range.Shift(position, -count);
 }
-this.Context().Names().Shift(this.aecb.Count(), position, -count);
+this.Context().Names().FillRangeWith(this.aecb.Count(), position, -count);
 this.aecb.Rows2().ResizeAll(position, -count);
 if (this.aecb.Subtotals != null)
 {
@@ -147,10 +147,10 @@ if (start + count > 1048576)
 count = 1048576 - start;
 }
 this.aeca.RemoveRowRange(start, count);
-this.Context().Names().Remove(this.aecb.Count(), start, -count);
+this.Context().Names().FillRange(this.aecb.Count(), start, -count);
 if (this.aecb.CurrentSorting() != null)
 {
-this.aecb.Sorting().Remove(start, -count, this.aecb, true);
+this.aecb.Sorting().InsertRows(start, -count, this.aecb, true);
 }
 if (this.aecb.Pictures != null)
 {
@@ -371,7 +371,7 @@ foreach (CellRange6 range in this.ranges)
 {
 range.Shift(position, count);
 }
-this.Context().Names().Shift(this.aecb.Count(), position, count);
+this.Context().Names().FillRangeWith(this.aecb.Count(), position, count);
 if (this.aecb.Pictures != null)
 {
 this.aecb.Pictures.ShiftColumns(position, count);

@@ -90,7 +90,7 @@ internal partial class Allocator : IEnumerable
 				}
 				if (sheet.Children().Count > 0)
 				{
-					sheet.Children().ajwr(A_0, A_1, owner, false);
+					sheet.Children().ExportImages(A_0, A_1, owner, false);
 				}
 			}
 		}
@@ -127,7 +127,7 @@ internal partial class Allocator : IEnumerable
 		// The stored row records are rewritten first so that the merged areas, formulas, filters
 		// and other parts below adjust against the new row positions.
 		aeca.WriteRowRecords(A_0, A_1, A_2);
-		Context().rft().ouq(owner.Count(), A_0, A_1);
+		Context().rft().FillRange(owner.Count(), A_0, A_1);
 		owner.Pictures?.ShiftCells(A_0, A_1);
 		if (owner.CurrentSorting() != null && owner.CurrentSorting().Count != 0)
 		{
@@ -193,7 +193,7 @@ internal partial class Allocator : IEnumerable
 			range.ClampExtent(A_0, A_1);
 		}
 		owner.Rows2().TrimAll(A_0, A_1);
-		Context().rft().ouq(owner.Count(), A_0, A_1);
+		Context().rft().FillRange(owner.Count(), A_0, A_1);
 		owner.Subtotals2().ExtendRows(A_0, A_1);
 	}
 

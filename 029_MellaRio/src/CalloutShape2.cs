@@ -14,19 +14,19 @@ internal class CalloutShape2 : ShapeRenderer7
       {
       case 2:
       {
-         this.Canvas.Transform(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0.0f, Shape.GetBounds().Height));
+         this.Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0.0f, Shape.GetBounds().Height));
          break;
       }
       case 3:
       {
          System.Drawing.Drawing2D.Matrix Matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, (float)Shape.GetBounds().Width, (float)Shape.GetBounds().Height);
-         this.Canvas.Transform(Matrix);
+         this.Canvas.MultiplyTransform(Matrix);
          break;
       }
       case 4:
       {
          System.Drawing.Drawing2D.Matrix Matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, (float)Shape.GetBounds().Width, 0.0f);
-         this.Canvas.Transform(Matrix);
+         this.Canvas.MultiplyTransform(Matrix);
          break;
       }
       }

@@ -14,6 +14,8 @@ interface Canvas
     void DrawLines(System.Drawing.Pen pen, System.Drawing.PointF[] points);
     void DrawCurve(System.Drawing.Pen pen, System.Drawing.Point[] points);
     void DrawCurve(System.Drawing.Pen pen, System.Drawing.PointF[] points);
+    void DrawCurve(System.Drawing.Pen pen, System.Drawing.PointF[] points, float tension);
+    void DrawCurve(System.Drawing.Pen pen, System.Drawing.PointF[] points, int offset, int numberOfSegments, float tension);
     void DrawImage(System.Drawing.Image image, System.Drawing.Rectangle destination, int sourceX, int sourceY, int sourceWidth, int sourceHeight, System.Drawing.GraphicsUnit unit);
     void DrawPolygon(System.Drawing.Pen pen, System.Drawing.Point[] points);
     void DrawRectangle(System.Drawing.Pen pen, System.Drawing.Rectangle rect);

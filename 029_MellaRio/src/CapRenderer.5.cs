@@ -157,7 +157,7 @@ internal partial struct CapRenderer
 		}
 		if (A_0.aosk().aihw() != StateKind.None)
 		{
-			AdjustEdgeOffsets(A_0.aosk().aihw(), A_0.aosk().aihx(), A_0.aosk().aihm(), A_0.aosk(), ref capInset, ref endExtent);
+			AdjustEdgeOffsets(A_0.aosk().aihw(), A_0.aosk().aihx(), A_0.aosk().Shadow(), A_0.aosk(), ref capInset, ref endExtent);
 		}
 		if (A_0.aosb() > A_0.aosd())
 		{

@@ -120,7 +120,7 @@ internal partial class Cell
 			{
 				RefreshSharedFormulas();
 				context.Context().rgl().adab.yqd(this);
-				Mode(0);
+				SetMode(0);
 				if (context.Context().rgl().adac != null)
 				{
 					context.Context().rgl().adac.vgq(this);
@@ -148,7 +148,7 @@ internal partial class Cell
 				{
 					Cell child = (Cell)children.Current;
 					context.Context().rgl().adab.yqd(child);
-					child.Mode(0);
+					child.SetMode(0);
 				}
 			}
 			if (Cells.Count <= 0)
@@ -158,7 +158,7 @@ internal partial class Cell
 			foreach (Cell cell in Cells)
 			{
 				context.Context().rgl().adab.yqd(cell);
-				cell.Mode(0);
+				cell.SetMode(0);
 			}
 			return;
 		}

@@ -8,7 +8,7 @@ internal partial class CellEditor
         if (font == null)
         {
             font = new FontInfo2(owner.Workbook().Workbook, null, true);
-            font.IntegerSize(10);
+            font.SetIntegerSize(10);
             if (fontIndex == -1)
             {
                 font.CopyFrom(owner.Workbook().pum().BuildDisplay());

@@ -845,7 +845,7 @@ internal class CellFormat3 : ViewNode
 			return Display;
 		}
 		Display = new FontInfo2(context.Workbook, null, true);
-		Display.IntegerSize(10);
+		Display.SetIntegerSize(10);
 		if (Index == -1)
 		{
 			FontInfo2 baseDisplay = context.pum().BuildDisplay();

@@ -198,7 +198,7 @@ internal partial class CellFormulaEncoder
         {
             NamedRangeCollection names = this.Context.GetNamedRanges();
             int sheetIndex = this.Token == null ? -1 : this.Token.Context().GetWorksheet().GetIndex();
-            int[] position = names.Resolve(sheetIndex, name, true, true);
+            int[] position = names.ResolveExternal(sheetIndex, name, true, true);
             int sheet = position[0];
             int index = position[1];
 

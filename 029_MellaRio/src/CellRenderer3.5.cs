@@ -145,7 +145,7 @@ internal partial struct CellRenderer3
             }
 
             if (index % layout.FirstPageNumber() == 0 && tickX >= bounds.X && tickX <= bounds.X + bounds.Width)
-                DrawTickMark(canvas, layout, isAbove, tickX, axisY, bounds);
+                DrawMajorTick(canvas, layout, isAbove, tickX, axisY, bounds);
         }
 
         float minorX;
@@ -175,7 +175,7 @@ internal partial struct CellRenderer3
                 minorX += minorStep;
 
             if (isMinor && minorX >= bounds.X && minorX <= bounds.X + bounds.Width)
-                DrawMinorTickMark(canvas, layout, isAbove, minorX, axisY, bounds);
+                DrawMinorTick(canvas, layout, isAbove, minorX, axisY, bounds);
             previous = current;
         }
         while (minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
@@ -277,7 +277,7 @@ internal partial struct CellRenderer3
                     RectangleF labelRect = new RectangleF(x - halfWidth, labelTop, layout.tickWidth, layout.tickHeight - tickSpace);
                     DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                 }
-                DrawTickMark(canvas, layout, isAbove, x, axisY, bounds);
+                DrawMajorTick(canvas, layout, isAbove, x, axisY, bounds);
             }
         }
         else
@@ -322,7 +322,7 @@ internal partial struct CellRenderer3
                     RectangleF labelRect = new RectangleF(x - halfWidth, labelTop, layout.tickWidth, layout.tickHeight - tickSpace);
                     DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                 }
-                DrawTickMark(canvas, layout, isAbove, x, axisY, bounds);
+                DrawMajorTick(canvas, layout, isAbove, x, axisY, bounds);
             }
         }
 

@@ -131,7 +131,7 @@ internal partial struct CellRenderer3
                         labelBounds = new RectangleF((position - (A_1.tickWidth / 2f)), labelTop, A_1.tickWidth, A_1.tickHeight);
                         DrawAlignedText(A_0, Rectangle.Round(labelBounds), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                     }
-                    DrawTickMark(A_0, A_1, A_2, position, A_3, A_4);
+                    DrawMajorTick(A_0, A_1, A_2, position, A_3, A_4);
                 }
             }
             else
@@ -174,7 +174,7 @@ internal partial struct CellRenderer3
                         labelBounds = new RectangleF((position - (A_1.tickWidth / 2f)), labelTop, A_1.tickWidth, A_1.tickHeight);
                         DrawAlignedText(A_0, Rectangle.Round(labelBounds), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                     }
-                    DrawTickMark(A_0, A_1, A_2, position, A_3, A_4);
+                    DrawMajorTick(A_0, A_1, A_2, position, A_3, A_4);
                 }
             }
             // This runs after every tick has been placed, once per call, across the full width of

@@ -31,7 +31,7 @@ internal struct CellTextRenderer
 			useLists = chart.PageListHost().IsFrozen;
 			valueList = chart.PageListHost().SecondaryList;
 			nameList = valueList;
-			if (!chart.VerticalBar().IsVisible() && useLists)
+			if (!chart.VerticalBar().IsEnabled() && useLists)
 			{
 				nameList = chart.PageListHost().Entries;
 			}
@@ -216,7 +216,7 @@ internal struct CellTextRenderer
 			useLists = chart.PageListHost().IsFrozen;
 			valueList = chart.PageListHost().SecondaryList;
 			nameList = valueList;
-			if (!chart.VerticalBar().IsVisible() && useLists)
+			if (!chart.VerticalBar().IsEnabled() && useLists)
 			{
 				nameList = chart.PageListHost().Entries;
 			}

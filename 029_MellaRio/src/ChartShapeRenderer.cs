@@ -240,7 +240,7 @@ internal class ChartShapeRenderer : ShapeRenderer7
         var rect = new RectangleF(left, top, width, height);
         var smoothingMode = Canvas.SmoothingMode();
 
-        Canvas.SmoothingMode(SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         var pen = CapRenderer.CreatePen(Shape.GetLine());
         var graphicsPaths = geometry.BuildPaths(rect.X, rect.Y, rect.Width, rect.Height);
         var count = graphicsPaths.Length;
@@ -265,7 +265,7 @@ internal class ChartShapeRenderer : ShapeRenderer7
 
         base.DrawLabel();
 
-        Canvas.SmoothingMode(smoothingMode);
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     #endregion

@@ -55,7 +55,7 @@ internal class CodeNameRecord : RawDataRecord
         int iNameLength = ReadUInt16(0);
         int iBytesRead;
 
-        m_strName = ReadString(2, iNameLength, out iBytesRead);
+        m_strName = ReadCharacters(2, iNameLength, out iBytesRead);
 
         if (3 + iBytesRead != Length)
             throw new TableLoadException(RecordTableEnumerator.b("", 3));

@@ -57,8 +57,8 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         ArrayList horizontalSmooth = ByKind(BorderKind2.Horizontal, true);
         ArrayList vertical = ByKind(BorderKind2.Vertical, false);
         ArrayList verticalSmooth = ByKind(BorderKind2.Vertical, true);
-        bool axisFlag = view.GetXAxis().IsEnabled();
-        bool titleFlag = view.GetTitleBox().IsEnabled();
+        bool axisFlag = view.GetXAxis().FitToPage();
+        bool titleFlag = view.GetTitleBox().FitToPage();
         bool standardOrder = true;
         ArrayList groups = view.GetDataSeries().SortedCopy();
 
@@ -153,8 +153,8 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
         ArrayList horizontalSmooth = ByKind(BorderKind2.Horizontal, true);
         ArrayList vertical = ByKind(BorderKind2.Vertical, false);
         ArrayList verticalSmooth = ByKind(BorderKind2.Vertical, true);
-        bool axisFlag = view.GetXAxis().IsEnabled();
-        bool titleFlag = view.GetTitleBox().IsEnabled();
+        bool axisFlag = view.GetXAxis().FitToPage();
+        bool titleFlag = view.GetTitleBox().FitToPage();
 
         // The passed seriesGroup is used only when no plain horizontal cell exists, so it must not
         // be null in that case. Smooth horizontal cells are not consulted here.

@@ -73,7 +73,7 @@ internal partial class EntryIndexer : System.IDisposable
             order = (SortOrder)orders[index];
             kind = Formatter.ToPatternKindAlt(order.GetSourceItem().ValueKind());
             item = Output.PageListView().GetItem(kind);
-            item.ShapePropertiesRef(order.GetRank());
+            item.SeriesNumber(order.GetRank());
             WriteRecord(order.GetSourceItem(), item);
             if (item.PointsRef().Count == 0)
             {

@@ -214,7 +214,7 @@ internal class FormulaHelper
         if (context.GetWorkbook().FilePath() != null && context.GetWorkbook().FilePath().EndsWith(path))
         {
             bookIndex = context.GetSelfBookIndex();
-            refIndex = context.GetReferenceTable().LookupReference(bookIndex, 65534, 65534, true);
+            refIndex = context.GetReferenceTable().kjh(bookIndex, 65534, 65534, true);
             return new int[] { bookIndex, refIndex };
         }
 
@@ -229,7 +229,7 @@ internal class FormulaHelper
                 int[] position = FindSubAddress(context, entry, entry.Address(), sheetName, bookIndex);
                 found = position != null;
                 if (found)
-                    refIndex = context.GetReferenceTable().LookupReference(bookIndex, position[0], position[1], true);
+                    refIndex = context.GetReferenceTable().kjh(bookIndex, position[0], position[1], true);
             }
             else
             {
@@ -243,7 +243,7 @@ internal class FormulaHelper
                     if (found)
                     {
                         bookIndex = i;
-                        refIndex = context.GetReferenceTable().LookupReference(i, position[0], position[1], true);
+                        refIndex = context.GetReferenceTable().kjh(i, position[0], position[1], true);
                         break;
                     }
                 }

@@ -1,6 +1,6 @@
 using System;
-internal class HyperlinkRecord : BiffRecord {
-    internal HyperlinkRecord(ChartSeries5 A_0) {
+internal class ListColumnRecord : BiffRecord {
+    internal ListColumnRecord(ChartSeries5 A_0) {
         recordId = 347;
         int cb = 48;
         Byte[] FlagForObject = new Byte[] {

@@ -85,8 +85,8 @@ internal partial class ItemCollection2: CollectionBase, IElementSet
 		ArrayList arrayList2 = SelectItems(BorderKind2.Grow, true);
 		ArrayList arrayList3 = SelectItems(BorderKind2.Sequence, false);
 		ArrayList arrayList4 = SelectItems(BorderKind2.Sequence, true);
-		bool barVisible = preview.HorizontalBar().IsVisible();
-		bool rulerVisible = preview.RulerTopHost().IsVisible();
+		bool barVisible = preview.HorizontalBar().FitToPage();
+		bool rulerVisible = preview.RulerTopHost().FitToPage();
 		bool keepOrder = true;
 		ArrayList pages = preview.PageListHost().GetSortedCopy();
 		// A smooth first page swaps the order so smooth items come before non-smooth ones in each
@@ -160,8 +160,8 @@ internal partial class ItemCollection2: CollectionBase, IElementSet
 		ArrayList arrayList2 = SelectItems(BorderKind2.Grow, true);
 		ArrayList arrayList3 = SelectItems(BorderKind2.Sequence, false);
 		ArrayList arrayList4 = SelectItems(BorderKind2.Sequence, true);
-		bool barVisible = preview.HorizontalBar().IsVisible();
-		bool rulerVisible = preview.RulerTopHost().IsVisible();
+		bool barVisible = preview.HorizontalBar().FitToPage();
+		bool rulerVisible = preview.RulerTopHost().FitToPage();
 		if (arrayList.Count > 0)
 		{
 			// A non-empty first Grow list overrides the passed series; otherwise the passed series

@@ -197,7 +197,7 @@ internal partial struct LabelRenderer
         // The span counts both end indices when the scroll bar is visible or when printing.
         // Otherwise a zero span becomes 1 so that step never divides by zero. For example, a width
         // of 400 with a span of 4 gives a step of 100.
-        if (preview.HorizontalBar().IsVisible() || preview.IsPrinting())
+        if (preview.HorizontalBar().IsBetweenCategories() || preview.IsPrinting())
         {
             span = GetUnitDifference(range, lastIndex, firstIndex, axis.Owner2().IsDirty()) + 1;
         }

@@ -61,7 +61,7 @@ internal partial struct LineStyleRenderer
 	public static Pen CreateDashedPen(ElementStyle style)
 	{
 		float width = (float)style.GetSegments().Width();
-		Pen pen = new Pen(style.LineColor(), width);
+		Pen pen = new Pen(style.GetColor(), width);
 		switch (style.GetSegments().Theme())
 		{
 		case ItemStyle.Dash:

@@ -83,7 +83,7 @@ internal class NodeState
         if (this.currentItem == null)
         {
             this.currentItem = new FontInfo2(this.context.Workbook, null, true);
-            this.currentItem.IntegerSize(10);
+            this.currentItem.SetIntegerSize(10);
             if (this.selectedIndex != -1)
             {
                 System.Collections.ArrayList arrayList = this.context.Workbook.rht();

@@ -433,7 +433,7 @@ internal class PartXmlLoader
 			}
 		}
 
-		int objectIndex = m_itemIndex.Schema.GetEmbeddedObjects().Add(1, 1, 1, 1, picture);
+		int objectIndex = m_itemIndex.Schema.GetEmbeddedObjects().WriteRange(1, 1, 1, 1, picture);
 		EmbeddedObject embedded = m_itemIndex.Schema.GetEmbeddedObjects().GetItem(objectIndex);
 
 		if (link.Version != null)
@@ -983,7 +983,7 @@ internal class PartXmlLoader
 					isChecked = true;
 			}
 		}
-		optionButton.IsDirty(enabled);
+		optionButton.SetLockedState(enabled);
 		optionButton.SetLocked(isChecked);
 	}
 

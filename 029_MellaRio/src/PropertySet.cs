@@ -164,7 +164,7 @@ internal class PropertySet
 		{
 			codePageValue = -535;
 		}
-		newCodePage.SetValue(codePageValue);
+		newCodePage.SetRawValue(codePageValue);
  
 		int count = m_properties.Count;
 		StreamBinaryHelper.WriteInt32(workbookStream, count);
@@ -262,7 +262,7 @@ internal class PropertySet
 		if (result.Count > 0)
 		{
 			PropertyEntry d = new PropertyEntry(0);
-			d.SetValue(result);
+			d.SetRawValue(result);
 			m_properties.Insert(0, d);
 		}
 		return result;            

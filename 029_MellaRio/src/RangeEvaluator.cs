@@ -19,7 +19,7 @@ internal class RangeEvaluator
             string address = null;
             if (!link.IsFileLink())
             {
-                targetEntry = target.rgg().ahio(link);
+                targetEntry = target.rgg().IndexOfEntry(link);
             }
             else
             {
@@ -38,11 +38,11 @@ internal class RangeEvaluator
                     }
                     address = prefix + suffix;
                 }
-                targetEntry = target.rgg().ahio(address);
+                targetEntry = target.rgg().IndexOfName(address);
             }
             if (targetEntry == -1)
             {
-                targetEntry = target.rgg().ahio(target, source, entryIndex, cellMap);
+                targetEntry = target.rgg().BuildNameTable(target, source, entryIndex, cellMap);
             }
             entryMap.Add(entryIndex, targetEntry);
         }

@@ -369,7 +369,7 @@ internal partial class RecordEncoder
 
 		if (found)
 		{
-			referenceIndex = context.GetReferenceTable().FindReference(entryIndex, 65534, 65534);
+			referenceIndex = context.GetReferenceTable().FindOrAddReference(entryIndex, 65534, 65534);
 			found = true;
 			for (int j = 0; j < link.Entries().Count; j++)
 			{

@@ -378,12 +378,12 @@ internal partial class RecordParser4
 					offset += 9;
 					break;
 				case 1:
-					packet.WriteEntry(previousColumn, column, MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Number, recordData, offset + 1);
+					packet.WriteValue(previousColumn, column, ValueKind.Number, recordData, offset + 1);
 					offset += 9;
 					break;
 				case 2:
 				{
-					packet.WriteEntry(previousColumn, column, MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String, recordData, offset + 1);
+					packet.WriteValue(previousColumn, column, ValueKind.String, recordData, offset + 1);
 					int length = BitConverter.ToUInt16(recordData, offset + 1);
 					if (recordData[offset + 3] != 0)
 					{
@@ -396,11 +396,11 @@ internal partial class RecordParser4
 					break;
 				}
 				case 4:
-					packet.WriteEntry(previousColumn, column, MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Boolean, recordData, offset + 1);
+					packet.WriteValue(previousColumn, column, ValueKind.Boolean, recordData, offset + 1);
 					offset += 9;
 					break;
 				case 16:
-					packet.WriteEntry(previousColumn, column, MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error, recordData, offset + 1);
+					packet.WriteValue(previousColumn, column, ValueKind.Error, recordData, offset + 1);
 					offset += 9;
 					break;
 				default:

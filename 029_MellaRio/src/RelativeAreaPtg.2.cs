@@ -57,9 +57,9 @@ internal class RelativeAreaPtg : AreaPtg
         bool allColumns = this.SpansAllColumns(book);
         bool allRows = SpansAllRows(book);
         int firstColumn = FirstColumnRelative && !allColumns ? column + FirstRow2() : FirstRow2();
-        int firstRow = FirstRowRelative && !allRows ? row + FirstRow() : FirstRow();
+        int firstRow = FirstRowRelative && !allRows ? row + base.FirstRow : base.FirstRow;
         int lastColumn = LastColumnRelative && !allColumns ? column + LastRow3() : LastRow3();
-        int lastRow = LastRowRelative && !allRows ? row + LastRow() : LastRow();
+        int lastRow = LastRowRelative && !allRows ? row + base.LastRow : base.LastRow;
         if (book.Version == MellaRio.ExcelVersion.Version97to2003)
         {
             firstColumn = (byte)firstColumn;
@@ -107,8 +107,8 @@ internal class RelativeAreaPtg : AreaPtg
             return base.ToByteArray(version);
         byte[] result = base.ToByteArray(version);
         int offset = 1;
-        int firstRow = FirstRow() - baseRow;
-        int lastRow = LastRow() - baseRow;
+        int firstRow = base.FirstRow - baseRow;
+        int lastRow = base.LastRow - baseRow;
         int firstColumn = FirstRow2() - baseColumn;
         int lastColumn = LastRow3() - baseColumn;
         if (firstRow > 65535 || lastRow > 65535 || firstColumn > 255 || lastColumn > 255)

@@ -386,14 +386,14 @@ internal partial class SpreadsheetRecordReader
          target.CellValue((object)array);
          return;
       case 1:
-         target.Formula(formula);
+         target.SetFormula(formula);
          target.indexHint = num2;
          return;
       case 2:
-         target.LowerBoundFormula(formula);
+         target.SetLowerBoundFormula(formula);
          return;
       case 3:
-         target.UpperBoundFormula(formula);
+         target.SetUpperBoundFormula(formula);
          return;
       }
    }

@@ -122,7 +122,7 @@ internal partial class RotatedTextBox : IDocumentSession
         TextRenderingHint oldHint = viewport.Preview().Canvas.TextRenderingHint();
         if (viewport.Preview().CanvasHost().Fill().IsTransparent && viewport.Fill().IsTransparent)
         {
-            canvas.TextRenderingHint(TextRenderingHint.AntiAlias);
+            canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
         }
 
         viewport.UpdateBounds();
@@ -150,7 +150,7 @@ internal partial class RotatedTextBox : IDocumentSession
         canvas.ResetTransform();
         if (viewport.Preview().CanvasHost().Fill().IsTransparent && viewport.Fill().IsTransparent)
         {
-            canvas.TextRenderingHint(oldHint);
+            canvas.SetTextRenderingHint(oldHint);
         }
     }
 

@@ -199,7 +199,7 @@ internal class SerializerDispatch
 			RecordScanner.PatchRecords(sheet, flag, value1, value2, value3, value4, value5, value6, data);
 			return;
 		}
-		RecordPatcher.PatchRecords(sheet, flag, value1, value2, value3, value4, value5, value6, data);
+		RecordPatcher.RewriteRecords(sheet, flag, value1, value2, value3, value4, value5, value6, data);
 	}
 
 	/// <summary>

@@ -252,7 +252,7 @@ internal class SharedFormulaWriter
         string formulaPrefix = string.Concat("", functionNumber, "");
         Cell labelCell = null;
         CellFormat7 totalFormat = new CellFormat7(sheet.Context());
-        totalFormat.Rules().IsBold(true);
+        totalFormat.Rules().SetIsBold(true);
         totalFormat.IsShrunk(true);
         int totalFormatIndex = sheet.Context().AddFormat(totalFormat);
 
@@ -434,7 +434,7 @@ internal class SharedFormulaWriter
         string formulaPrefix = string.Concat("", functionNumber, "");
         Cell labelCell = null;
         CellFormat7 totalFormat = new CellFormat7(sheet.Context());
-        totalFormat.Rules().IsBold(true);
+        totalFormat.Rules().SetIsBold(true);
         totalFormat.IsShrunk(true);
         int totalFormatIndex = sheet.Context().AddFormat(totalFormat);
 

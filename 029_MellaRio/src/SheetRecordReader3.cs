@@ -957,7 +957,7 @@ internal class SheetRecordReader3
         range.LastY = _data[5];
         byte[] formula = new byte[_recordSize - 12];
         Array.Copy(_data, 12, formula, 0, formula.Length);
-        cell.Handle(new ShapeRecord(range, true, formula));
+        cell.SetHandle(new ShapeRecord(range, true, formula));
         cell.GetRecord().IsLoaded = true;
     }
 
@@ -971,7 +971,7 @@ internal class SheetRecordReader3
         range.LastY = _data[5];
         byte[] formula = new byte[_recordSize - 8];
         Array.Copy(_data, 8, formula, 0, formula.Length);
-        cell.Handle(new ShapeRecord(range, false, formula));
+        cell.SetHandle(new ShapeRecord(range, false, formula));
     }
 
     private void ReadBoolErr(BinaryRecordReader reader)

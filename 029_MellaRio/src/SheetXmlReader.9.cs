@@ -217,7 +217,7 @@ internal partial class SheetXmlReader
     private void ReadElement(XmlTextReader reader, EntryCollection8 entries)
     {
         int position = entries.AddWithFlag();
-        SheetBuilder builder = entries.ContainsRequiredEntry(position);
+        SheetBuilder builder = entries[position];
         if (reader.HasAttributes)
         {
             while (reader.MoveToNextAttribute())

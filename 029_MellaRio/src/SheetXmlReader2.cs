@@ -346,7 +346,7 @@ internal class SheetXmlReader2
           break;
       }
     }
-    sheet.AutoFilter().SetRange(FormatDetector.FormatCellAddress(activeRow, activeColumn));
+    sheet.SetFilter(FormatDetector.FormatCellAddress(activeRow, activeColumn));
   }
 
   private void ReadOption()

@@ -13,7 +13,7 @@ internal partial class SheetXmlWriter
         {
             if (!node.GetHasPadding())
             {
-                node.GetEnvironment().Refresh(false, false);
+                node.GetEnvironment().Invalidate(false, false);
             }
             node.SetMarginLeft(node.GetLeft()- node.GetPaddingLeft());
             node.SetMarginTop(node.GetTop()- node.GetPaddingTop());

@@ -61,7 +61,7 @@ internal partial class SpreadsheetRecordReader
                         }
                         else
                         {
-                            cell.Formula(formula);
+                            cell.SetFormula(formula);
                         }
                         break;
 
@@ -72,7 +72,7 @@ internal partial class SpreadsheetRecordReader
                         }
                         else
                         {
-                            cell.LowerBoundFormula(formula);
+                            cell.SetLowerBoundFormula(formula);
                         }
                         break;
 
@@ -83,7 +83,7 @@ internal partial class SpreadsheetRecordReader
                         }
                         else
                         {
-                            cell.UpperBoundFormula(formula);
+                            cell.SetUpperBoundFormula(formula);
                         }
                         break;
                 }

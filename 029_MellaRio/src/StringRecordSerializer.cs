@@ -16,7 +16,7 @@ private int GetColorIndex(FontInfo2 font, out bool isAutomatic)
 		return 32767;
 	}
 
-	return font.formatData.fqf(font.sheet, 32767, out isAutomatic);
+	return font.formatData.ResolveComponent(font.sheet, 32767, out isAutomatic);
 }
 
 internal EntryCollection5 BuildRecord(FontInfo2 font, Session session)

@@ -218,18 +218,18 @@ internal partial class TextLayout
             {
                 if (splits[i] == "ltr" || splits[i] == "rtl")
                 {
-                    st.IsBold(true);
+                    st.SetIsBold(true);
                     continue;
                 }
                 if (splits[i] == "eastasian" || splits[i] == "")
                 {
-                    st.IsItalic(true);
+                    st.SetIsItalic(true);
                     continue;
                 }
                 if (splits[i] == "" || splits[i] == "")
                 {
-                    st.IsItalic(false);
-                    st.IsBold(false);
+                    st.SetIsItalic(false);
+                    st.SetIsBold(false);
                     continue;
                 }
             }

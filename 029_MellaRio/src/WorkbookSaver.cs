@@ -42,7 +42,7 @@ partial class WorkbookSaver
     }
     private void WriteSeries(ChartSeries5 series)
     {
-        new HyperlinkRecord(series).WriteTo(this.stream);
+        new ListColumnRecord(series).WriteTo(this.stream);
         if (series.RawHeader != null)
         {
             new ExtraDataWriter(series).WriteTo(this.stream);

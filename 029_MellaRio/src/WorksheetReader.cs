@@ -780,8 +780,8 @@ internal partial class WorksheetReader
             {
                 if(sheetIndex != -1)
                     sheetIndex = this.recordIndex.GetEntry(sheetIndex).RowCount();
-                int index = workbook.GetNames().Add(sheetIndex, name);
-                CellRecord record = workbook.GetNames().GetItem(index);
+                int index = workbook.GetNamedRanges().AddUnique(sheetIndex, name);
+                CellRecord record = workbook.GetNamedRanges().GetItem(index);
                 record.Note(comment);
                 if(isBuiltIn)
                     record.SetText(upperName);

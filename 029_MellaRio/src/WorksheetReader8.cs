@@ -1259,9 +1259,9 @@ internal class WorksheetReader8
                 {
                     link = link.Replace('.', '!');
                 }
-                else if (this.context.Owner.adbc().rgg(link) != null)
+                else if (this.context.Owner.adbc().FindByName(link) != null)
                 {
-                    link = link + "!" + this.context.Owner.adbc().rgg(link).Filter();
+                    link = link + "!" + this.context.Owner.adbc().FindByName(link).Filter();
                 }
             }
             int rangeIndex = ranges.AddOrFindRange(this.rowIndex, this.columnIndex, rows, columns, link);

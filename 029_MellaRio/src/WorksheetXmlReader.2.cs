@@ -210,7 +210,7 @@ internal partial class WorksheetXmlReader
             }
             if (indexMap != null)
             {
-                sheet.UpdateFormula(indexMap, new IndexChangedHandler(sheet.ParentWorkbook.InnerSST.AddIncrease));
+                sheet.CellRecords.Table.ForEachMappedRecord(indexMap, new IndexChangedHandler(sheet.ParentWorkbook.InnerSST.AddIncrease));
             }
         }
 

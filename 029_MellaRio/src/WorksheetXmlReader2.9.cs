@@ -100,7 +100,7 @@ internal partial class WorksheetXmlReader2
                 string value = this.ReadStringValue(reader);
                 if (value != null && format != null)
                 {
-                    format.ReadOnlyEffective(value != RecordTableEnumerator.Decrypt("", key));
+                    format.ReadOnly(value != RecordTableEnumerator.Decrypt("", key));
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))

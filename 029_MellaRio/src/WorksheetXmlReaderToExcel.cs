@@ -60,7 +60,7 @@ internal partial class WorksheetXmlReader {
             dataValidation.ErrorTitle = reader.Value;
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2))) {
-            dataValidation.CompareOperator = ParseComparisonOperator(reader.Value);
+            dataValidation.CompareOperator = ParseValidationOperator(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2))) {
             dataValidation.InputMessage = ReplaceEscapes(reader.Value);

@@ -119,6 +119,11 @@ internal class ExternalRange : IXLSRange, ICombinedRange
         throw ReadOnlyRange();
     }
 
+    public void Merge()
+    {
+        throw ReadOnlyRange();
+    }
+
     public bool BooleanValue
     {
         get { return false; }

@@ -21,5 +21,6 @@ namespace MellaRio.Core
         MellaRio.ExcelColors ForeKnownColor { get; set; }
         MellaRio.GradientStyleType GradientStyle { get; set; }
         MellaRio.GradientVariantsType GradientVariant { get; set; }
+        int CompareTo(IGradient gradient);
     }
 }

@@ -15,6 +15,7 @@ namespace MellaRio.Core
         void BorderAround(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors borderColor);
         void BorderInside(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors borderColor);
         MellaRio.Core.IXLSRange Merge(MellaRio.Core.IXLSRange range);
+        void Merge();
         bool BooleanValue { get; set; }
         MellaRio.Core.IBorders Borders { get; }
         System.Nullable<MellaRio.BuiltInStyles> BuiltInStyle { get; set; }

@@ -11,6 +11,12 @@ namespace MellaRio.Core.Spreadsheet
         private object m_parent;
         protected bool m_bIsDisposed;
 
+        // Objects made without an application or parent (PivotCacheFieldCollection(), the package sheet reader
+        // WorksheetReader4(RecordIndex)).
+        internal XlsObject()
+        {
+        }
+
         internal XlsObject(IApplicationContext application, object parent)
         {
             m_application = application;

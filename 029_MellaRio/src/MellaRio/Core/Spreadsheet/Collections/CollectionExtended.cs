@@ -23,6 +23,10 @@ namespace MellaRio.Core.Spreadsheet.Collections
     {
         private List<T> m_list = new List<T>();
 
+        internal CollectionExtended()
+        {
+        }
+
         internal CollectionExtended(IApplicationContext application, object parent) : base(application, parent)
         {
         }

@@ -21,13 +21,19 @@ namespace MellaRio.Core.Spreadsheet.XmlReaders.Shapes
         // The current node with its content, as UTF-8 XML in a stream (the reader moves past the node).
         public static Stream ReadNodeAsStream(XmlReader reader)
         {
+            return ReadNodeAsStream(reader, false);
+        }
+
+        // As above; defaultAttributes as XmlWriter.WriteNode takes it (the chart reader passes true for the kept dropLines).
+        public static Stream ReadNodeAsStream(XmlReader reader, bool defaultAttributes)
+        {
             MemoryStream stream = new MemoryStream();
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Encoding = new UTF8Encoding(false);
             settings.OmitXmlDeclaration = true;
             using (XmlWriter writer = XmlWriter.Create(stream, settings))
             {
-                writer.WriteNode(reader, false);
+                writer.WriteNode(reader, defaultAttributes);
             }
             stream.Position = 0;
             return stream;
