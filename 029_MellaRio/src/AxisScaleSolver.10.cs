@@ -51,7 +51,7 @@ internal partial class AxisScaleSolver
 				TextCell cell = new TextCell(A_0, layout, key);
 				cell.set_Text(page.GetText());
 				cell.set_Formatter(BorderKind2.SheetValue);
-				cell.__n5feceb66ffc86f38d952786c(page.GetWorksheet().aipq());
+				cell.set_SeriesGroup(page.GetWorksheet().Source);
 				cell.set_Style(page);
 				InsertSorted(cell, pending, start);
 			}
@@ -60,7 +60,7 @@ internal partial class AxisScaleSolver
 				TextCell cell = new TextCell(A_0, layout, key);
 				cell.set_Text(page.GetText());
 				cell.set_Formatter(BorderKind2.SheetValue);
-				cell.__n5feceb66ffc86f38d952786c(page.GetWorksheet().aipq());
+				cell.set_SeriesGroup(page.GetWorksheet().Source);
 				cell.set_Style(page);
 				cell.set_Font(existing.get_Font());
 				InsertSorted(cell, pending, start);

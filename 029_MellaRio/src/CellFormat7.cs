@@ -1157,7 +1157,7 @@ internal partial class CellFormat7
     return this.font;
   }
 
-  internal Color GetPaletteColor(int index) => this.workbook.rgk().phf(index);
+  internal Color GetPaletteColor(int index) => this.workbook.rgk().GetColor(index);
 
   public int Rotation() => this.rotation;
 

@@ -349,7 +349,7 @@ internal partial class DrawingObject
 		}
 		else
 		{
-			rows.Cells().Find(row, out index);
+			rows.Cells().TryFindBlock(row, out index);
 			if (index < rows.Cells().Count)
 			{
 				Track track = rows.Cells().BlockAt(index);
@@ -438,7 +438,7 @@ internal partial class DrawingObject
 		startRow++;
 		int index = 0;
 		int customRows = 0;
-		rows.Cells().Find(startRow, out index);
+		rows.Cells().TryFindBlock(startRow, out index);
 		while (index < rows.Cells().Count)
 		{
 			Track track = rows.Cells().BlockAt(index);

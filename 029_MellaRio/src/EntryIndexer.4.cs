@@ -137,7 +137,7 @@ internal partial class EntryIndexer : IDisposable
             Output.SetPalette(array3);
             return;
         }
-        SortedList sortedList = workbook.Sheets().rgk().pha();
+        SortedList sortedList = workbook.Sheets().rgk().IndexedColors();
         // Output holds one colour per entry from index 8 onward, so a list of 56 entries gives 48
         // colours; a list shorter than 8 throws here.
         Color[] array2 = new Color[sortedList.Count - 8];

@@ -81,7 +81,7 @@ internal partial class EnumTextConverter2
             return false;
         }
         if (drawingObject.Options() == CellErrorValue.NotPrimitive
-            || ToLegacyScanCode(drawingObject.Options()) == FunctionCode.Custom)
+            || ToLegacyScanCode(drawingObject.Options()) == (FunctionCode)188)
         {
             return drawingObject.Mode() == ShapeKind.AutoShape;
         }

@@ -38,7 +38,7 @@ internal class FormatTable : XlsObject
 
 	private System.Collections.Generic.Dictionary<string, NumberFormatCell> formatsByText;
 
-	private EntryCollection3 collection;
+	private FormatParser3 collection;
 
 	private System.Collections.Generic.Dictionary<string, int[]> formatGroups;
 
@@ -122,11 +122,11 @@ internal class FormatTable : XlsObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public EntryCollection3 Collection()
+	public FormatParser3 Collection()
 	{
 		if (collection == null)
 		{
-			collection = new EntryCollection3(ReservedHandle, this);
+			collection = new FormatParser3((ExcelObjectFactory)ReservedHandle, this);
 		}
 		return collection;
 	}

@@ -16,7 +16,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 
 	private NumberFormatCollection m_colorFormats;
 
-	private EntryCollection3 m_formatCollection;
+	private FormatParser3 m_formatCollection;
 
 	#endregion
 	#region Constructors
@@ -182,7 +182,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		if (m_colorFormats != null)
 			return;
 
-		m_colorFormats = m_formatCollection.StoreNumberFormat(GetFormatRecord());
+		m_colorFormats = m_formatCollection.ParseSections(GetFormatRecord().Text());
 	}
 
 	public CellFormatType FindFormatType(double val)

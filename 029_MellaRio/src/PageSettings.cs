@@ -69,22 +69,22 @@ internal class PageSettings
 
         if (Left > 0)
         {
-            shape.Handle().SetLeft(Left);
+            shape.Handle().Bottom(Left);
         }
 
         if (Right > 0)
         {
-            shape.Handle().SetRight(Right);
+            shape.Handle().Hanging(Right);
         }
 
         if (Bottom > 0)
         {
-            shape.Handle().SetBottom(Bottom);
+            shape.Handle().Trailing(Bottom);
         }
 
         if (Top > 0)
         {
-            shape.Handle().SetTop(Top);
+            shape.Handle().Leading(Top);
         }
     }
 

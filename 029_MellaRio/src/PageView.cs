@@ -162,7 +162,7 @@ internal class PageView : ItemBase {
         ratio = A_0;
     }
     internal int IndexInSheet() {
-        return GetWorksheet().GetItems().IndexOf((object)this);
+        return GetWorksheet().Items.IndexOf((object)this);
     }
     public int GetPosition() {
         return position;

@@ -361,8 +361,8 @@ internal partial class RecordParser4
             shapes = new ShapeCollection(context, CurrentSheet, context.ris(), pageSetup, drawingId);
             pageSetup.SetHeaderFooterShapes(shapes);
             pos += 16;
-            shapes.Writer.FormatInfo().tuy(BitConverter.ToInt32(recordData, pos));
-            shapes.Writer.FormatInfo().tva(BitConverter.ToInt32(recordData, pos + 4));
+            shapes.Writer.FormatInfo().Start = BitConverter.ToInt32(recordData, pos);
+            shapes.Writer.FormatInfo().End = BitConverter.ToInt32(recordData, pos + 4);
             pos += 16;
             int groupLength = BitConverter.ToInt32(recordData, pos + 4);
             pos += 8 + groupLength;

@@ -93,8 +93,8 @@ internal class RecordReader
                 }
                 SetShapes(shapes);
                 offset += 16;
-                shapes.Writer.FormatInfo().tuy(BitConverter.ToInt32(recordData, offset));
-                shapes.Writer.FormatInfo().tva(BitConverter.ToInt32(recordData, offset + 4));
+                shapes.Writer.FormatInfo().Start = BitConverter.ToInt32(recordData, offset);
+                shapes.Writer.FormatInfo().End = BitConverter.ToInt32(recordData, offset + 4);
                 offset += 8;
                 ushort containerKind;
                 do

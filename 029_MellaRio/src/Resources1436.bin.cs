@@ -519,7 +519,7 @@ internal partial class SpreadsheetRecordReader
       int colorIndex = (int)this.recordData[10];
       if (colorIndex < 64)
       {
-         line.aoko(this.Styles.rgk().phf(colorIndex));
+         line.aoko(this.Styles.rgk().GetColor(colorIndex));
       }
 
       switch (this.recordData[4])

@@ -1021,7 +1021,7 @@ internal partial class ShapeXmlWriter2
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
             FunctionCode preset = EnumTextConverter2.ToLegacyScanCode(m_shape.Options());
-            if (preset == FunctionCode.Rectangle)
+            if (preset == (FunctionCode)5) // the rectangle preset (ToLegacyScanCode maps legacy code 1 to 5)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             else
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.GetRecordName(preset));

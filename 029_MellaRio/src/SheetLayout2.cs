@@ -147,7 +147,7 @@ internal struct SheetLayout2
         float markerSize;
         if (group.GetMarker().Scale != 0)
         {
-            int lineWidth = (int)(group.ShapePropertiesRef().GetLineWidth() * 72 / canvas.PageScale());
+            int lineWidth = (int)(group.ShapePropertiesRef().Scale() * 72 / canvas.PageScale());
             if (lineWidth <= bounds.Height * LineSpacingFactor)
             {
                 markerSize = group.GetMarker().Scale;
@@ -626,7 +626,7 @@ internal struct SheetLayout2
         float markerSize;
         if (group.GetMarker().Scale != 0)
         {
-            int lineWidth = (int)(group.ShapePropertiesRef().GetLineWidth() * 72 / canvas.PageScale());
+            int lineWidth = (int)(group.ShapePropertiesRef().Scale() * 72 / canvas.PageScale());
             if (lineWidth <= bounds.Height * LineSpacingFactor)
             {
                 markerSize = group.GetMarker().Scale;
@@ -1327,7 +1327,7 @@ internal struct SheetLayout2
         float markerSize;
         if (group.GetMarker().Scale != 0)
         {
-            int lineWidth = (int)(group.ShapePropertiesRef().GetLineWidth() * 72 / canvas.PageScale());
+            int lineWidth = (int)(group.ShapePropertiesRef().Scale() * 72 / canvas.PageScale());
             if (lineWidth <= bounds.Height * LineSpacingFactor)
             {
                 markerSize = group.GetMarker().Scale;

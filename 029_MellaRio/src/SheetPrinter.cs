@@ -194,7 +194,7 @@ internal struct SheetPrinter
 		}
 		else
 		{
-			int num4 = (int)(A_3.ShapePropertiesRef().GetSize() * 72 / A_0.PageScale());
+			int num4 = (int)(A_3.ShapePropertiesRef().Scale() * 72 / A_0.PageScale());
 			if (num4 <= A_2.Height * SheetLayout2.LineSpacingFactor)
 			{
 				height2 = A_3.GetMarker().GetSize();

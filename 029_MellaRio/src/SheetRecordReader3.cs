@@ -1467,7 +1467,7 @@ internal class SheetRecordReader3
         for (int i = 0; i < count; i++)
         {
             int color = BitConverter.ToInt32(_data, 4 * i + 2);
-            _context.rgk().pha(color, i + 8);
+            _context.rgk().SetIndexedColor(color, i + 8);
         }
     }
 

@@ -925,7 +925,7 @@ internal class SheetRegion
 		CellFormat7 parentFormat = Context().rhx();
 		for (int row = FirstRow(); row <= LastRow(); row++)
 		{
-			Track track = Book().Owner().jvi().Cells().tvs(row);
+			Track track = Book().Owner().jvi().Cells().FindOrInsertBlock(row, false, false);
 			for (int column = FirstColumn(); column <= LastColumn(); column++)
 			{
 				CellFormat7 format = GetCell(row, column);

@@ -191,12 +191,12 @@ internal partial class WorksheetXmlReader
             str = reader.Value;
         }
         MellaRio.Core.Spreadsheet.XlsExternWorkbook current = this.ResolveExternWorkbook(relations, str, (List<string>) null);
-        int index = current.ExternNames.drf(RecordTableEnumerator.b(@"Cosgka", 1));
+        int index = current.ExternNames.AddExternName(RecordTableEnumerator.b(@"Cosgka", 1));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 1)))
         {
             current.ProgramId = reader.Value;
         }
-        ExternNameRecord record = current.ExternNames.drd(index).drp();
+        ExternNameRecord record = current.ExternNames.GetEntryAt(index).Record;
         record.SetIsOleLink(true);
         record.SetIsOle(false);
         record.SetWantsPicture(true);
@@ -306,7 +306,7 @@ internal partial class WorksheetXmlReader
         {
             str = reader.Value;
         }
-        workbook.ExternNames.drf(str);
+        workbook.ExternNames.AddExternName(str);
     }
 
     private void ReadExternalSheets(XmlReader reader, MellaRio.Core.Spreadsheet.XlsExternWorkbook workbook)

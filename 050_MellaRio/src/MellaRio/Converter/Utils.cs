@@ -8,6 +8,7 @@ namespace MellaRio.Converter
     /// </summary>
     internal static partial class Utils
     {
+#if MELLARIO_UNSETTLED_FONTBUILDER // called by nothing; the drawing-font builder it names is declared nowhere (029's FontBuilder.cs, a number-text builder, is out; built twin: 013 FontSettings.ToFont)
         /// <summary>
         ///	Returns a System.Drawing.Font based on the font name and size parameters, regular style and a world unit of display.
         /// </summary>
@@ -16,12 +17,13 @@ namespace MellaRio.Converter
         /// <returns>The font corresponding to the specified parameters.</returns>
         public static Font GetDefaultFont(string fontName, float fontSize)
         {
-            FontBuilder fontBuilder = new FontBuilder();
-            fontBuilder.SetFontName(fontName);
-            fontBuilder.SetFontSize(fontSize);
-            fontBuilder.SetFontStyle(System.Drawing.FontStyle.Regular);
-            return fontBuilder.Build();
+            FontSettings fontBuilder = new FontSettings();
+            fontBuilder.FontName = fontName;
+            fontBuilder.Size = fontSize;
+            fontBuilder.Style = System.Drawing.FontStyle.Regular;
+            return fontBuilder.ToFont();
         }
+#endif
 
         /// <summary>
         /// Xml forbidden char 

@@ -53,7 +53,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             iExternBookIndex = eb.Index;
-            iExtNamesIndex = eb.ExternNames.GetIndex(cell);
+            iExtNamesIndex = eb.ExternNames.GetIndexByName(cell);
             return iExtNamesIndex >= 0;
         }
 

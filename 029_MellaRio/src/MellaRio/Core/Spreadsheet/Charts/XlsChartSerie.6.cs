@@ -341,15 +341,15 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				throw new System.ApplicationException();
 			}
 
-			IXLSRange firstRange = curr.__n19581e27de7ced00ff1ce50b();
-			IXLSRange secondRange = curr.__nb17ef6d19c7a5b1ee83b907c();
+			IXLSRange firstRange = ((IChartErrorBars)curr).PlusRange;
+			IXLSRange secondRange = ((IChartErrorBars)curr).MinusRange;
 			if (secondRange != null)
 			{
-				target.__n6b86b273ff34fce19d6b804e(secondRange);
+				((IChartErrorBars)target).MinusRange = secondRange;
 			}
 			if (firstRange != null)
 			{
-				target.__nd4735e3a265e16eee03f5971(firstRange);
+				((IChartErrorBars)target).PlusRange = firstRange;
 			}
 
 			if ((((IChartErrorBars)curr).Include == ErrorBarIncludeType.Minus)
