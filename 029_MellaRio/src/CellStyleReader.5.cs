@@ -32,22 +32,22 @@ internal partial class CellStyleReader
 				{
 					if (A_2)
 					{
-						A_1.VerticalAlign(EnumTextConverter2.ClassifyConversion(value));
+						A_1.HorizontalAlign(EnumTextConverter2.ClassifyConversion(value));
 					}
 					else
 					{
-						A_1.VerticalJustify(EnumTextConverter2.ClassifyConversion(value));
+						A_1.TextWrap(EnumTextConverter2.ClassifyConversion(value));
 					}
 				}
 				else if (localName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
 				{
 					if (A_2)
 					{
-						A_1.HorizontalAlign(EnumTextConverter2.ClassifyScan(value));
+						A_1.VerticalAlign(EnumTextConverter2.ClassifyScan(value));
 					}
 					else
 					{
-						A_1.TextWrap(EnumTextConverter2.ClassifyScan(value));
+						A_1.VerticalJustify(EnumTextConverter2.ClassifyScan(value));
 					}
 				}
 			}

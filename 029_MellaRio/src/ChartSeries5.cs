@@ -97,7 +97,7 @@ internal class ChartSeries5
             if (region.IsUnitScale())
             {
                 Allocator allocator = region.Book().Owner().Context();
-                allocator.GetCellFlagged(region.FirstRow, Position(), false).ParseAndSetText(value);
+                allocator.GetCellFlagged(region.FirstRow(), Position(), false).ParseAndSetText(value);
             }
         }
 
@@ -140,7 +140,7 @@ internal class ChartSeries5
             if (!region.IsCollapsed())
                 return;
             Allocator allocator = region.Book().Owner().Context();
-            Cell cell = allocator.GetCellFlagged(region.LastRow, Position(), false);
+            Cell cell = allocator.GetCellFlagged(region.LastRow(), Position(), false);
             if (value != CellKind4.None)
                 cell.Text(BuildFormula(value));
             else

@@ -119,23 +119,23 @@ internal partial class DrawingItem : ItemBase
             switch (Kind)
             {
                 case TrendType.Exponential:
-                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 case TrendType.Linear:
-                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 case TrendType.Logarithmic:
-                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 case TrendType.MovingAverage:
                     return string.Concat(new object[]
                     {
                         column,
                         MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key),
-                        series.Name,
+                        series.Name(),
                         MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)
                     });
                 case TrendType.Polynomial:
-                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 case TrendType.Power:
-                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    return string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), series.Name(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             }
             return "";
         }

@@ -72,7 +72,7 @@ internal partial class Hyperlink2
 		}
 		else
 		{
-			entryIndex = context.rft().ouq(scope, address);
+			entryIndex = context.rft().AddUnique(scope, address);
 			CellRecord record = context.rft().ouq(entryIndex);
 			record.Alignment = TextDirection.LeftToRight;
 			record.IsProtected = true;

@@ -36,7 +36,7 @@ internal partial class ItemTextFormat : IDisplayItem
     {
             if (font == null)
             {
-                font = RenderHelpers.CloneFont(GetContext().Owner2().FontValue);
+                font = RenderHelpers.CloneFont(GetContext().Owner2().FontValue());
                 ForeColor(context.Owner2().ColorValue());
             }
 

@@ -433,7 +433,7 @@ internal class LineLayout
 		if (leftPosition == 0)
 		{
 			selection = new CellSelection(3);
-			selection.SelectCell(worksheet.FirstRow, worksheet.FirstColumn);
+			selection.SelectCell(worksheet.FirstRow(), worksheet.FirstColumn());
 			autoFilter.Add(selection);
 			selection = new CellSelection(1);
 			alignment = 1;
@@ -443,7 +443,7 @@ internal class LineLayout
 		else if (topPosition == 0)
 		{
 			selection = new CellSelection(3);
-			selection.SelectCell(worksheet.FirstRow, worksheet.FirstColumn);
+			selection.SelectCell(worksheet.FirstRow(), worksheet.FirstColumn());
 			autoFilter.Add(selection);
 			selection = new CellSelection(2);
 			alignment = 2;
@@ -453,13 +453,13 @@ internal class LineLayout
 		else
 		{
 			selection = new CellSelection(3);
-			selection.SelectCell(worksheet.FirstRow, worksheet.FirstColumn);
+			selection.SelectCell(worksheet.FirstRow(), worksheet.FirstColumn());
 			autoFilter.Add(selection);
 			selection = new CellSelection(2);
-			selection.SelectCell(leftPosition, worksheet.FirstColumn);
+			selection.SelectCell(leftPosition, worksheet.FirstColumn());
 			autoFilter.Add(selection);
 			selection = new CellSelection(1);
-			selection.SelectCell(worksheet.FirstRow, topPosition);
+			selection.SelectCell(worksheet.FirstRow(), topPosition);
 			autoFilter.Add(selection);
 			selection = new CellSelection(0);
 			alignment = 0;

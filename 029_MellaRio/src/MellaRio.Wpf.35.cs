@@ -106,7 +106,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         int iStartStream = IsDibFormat ? 14 : 0;
 
         MemoryStream streamImage = new MemoryStream ();
-        m_imgPicture.Save ( streamImage, BlipStoreEntry.GetImageFormat ( ( Parent as BlipStoreEntry ).BlipType ) );
+        m_imgPicture.Save ( streamImage, BlipStoreEntry.GetImageFormat ( ( Parent as BlipStoreEntry ).BlipType() ) );
         streamImage.Position = 0;
         int iImageLength = (int)streamImage.Length;
         const int cBufferSize = 10240;
@@ -220,7 +220,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
     /// </summary>
     private void CalculateChecksum () {
         using ( MemoryStream ms = new MemoryStream () ) {
-            m_imgPicture.Save ( ms, BlipStoreEntry.GetImageFormat ( ( Parent as BlipStoreEntry ).BlipType ) );
+            m_imgPicture.Save ( ms, BlipStoreEntry.GetImageFormat ( ( Parent as BlipStoreEntry ).BlipType() ) );
             ms.Position = 0;
 
             try {

@@ -557,8 +557,8 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 		for (int j = 0; j < listCount; j++)
 		{
 			XlsName xlsName = (XlsName)innerList[j];
-			DefinedNameRecord2 record = xlsName.Record;
-			Ptg[] array = record.GetFormulaTokens();
+			NameRecord record = xlsName.Record;
+			Ptg[] array = record.Formula;
 			if (array == null)
 			{
 				continue;
@@ -582,7 +582,7 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 				}
 				array[i] = ptg;
 			}
-			record.SetFormulaTokens(array);
+			record.Formula = array;
 		}
 	}
 
@@ -616,8 +616,8 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 		int num = ListCount();
 		while (i < num)
 		{
-			DefinedNameRecord2 record = ((XlsName)innerList[i]).Record;
-			Ptg[] array = record.GetFormulaTokens();
+			NameRecord record = ((XlsName)innerList[i]).Record;
+			Ptg[] array = record.Formula;
 			FormulaUtil.baxs(array, flags);
 			i++;
 		}
@@ -629,11 +629,11 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 		int i = 0;
 		for (int count = ListCount(); i < count; i++)
 		{
-			DefinedNameRecord2 record = ((XlsName)innerList[i]).Record;
-			Ptg[] array = record.GetFormulaTokens();
+			NameRecord record = ((XlsName)innerList[i]).Record;
+			Ptg[] array = record.Formula;
 			if (FormulaUtil.baxs(array, indexes))
 			{
-				record.SetFormulaTokens(array);
+				record.Formula = array;
 			}
 		}
 	}

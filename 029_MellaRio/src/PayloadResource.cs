@@ -149,7 +149,7 @@ internal class PayloadResource : RecordKey {
     /// </summary>
     internal System.Collections.ArrayList BuildEntries(WorkbookContext sst, Cell wb) {
         if (entries != null && entries.Count != 0) {
-            SortedIndexBuilder.RebuildRanges(entries, wb.DisplayText().Length, wb.CloneRange().Rules, false);
+            SortedIndexBuilder.RebuildRanges(entries, wb.DisplayText().Length, wb.CloneRange().Rules(), false);
             var crsLast = (CellReference)entries[0];
             // Entries are expected to cover the whole text, so a gap before the first entry gets a
             // default-styled filler at position 0.

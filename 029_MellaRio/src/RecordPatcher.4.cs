@@ -115,7 +115,7 @@ internal partial class RecordPatcher
                             {
                                 row = -1;
                             }
-                            int added = target.rft().ouq(row, record.Caption());
+                            int added = target.rft().AddUnique(row, record.Caption());
                             CellRecord copy = target.rft().ouq(added);
                             copy.CopyFormulaFrom(record);
                             // The new entry is recorded so later tokens that refer to the same

@@ -269,7 +269,7 @@ internal partial class RecordScanner
                         {
                             insertAt = -1;
                         }
-                        int added = targetContext.rft().ouq(insertAt, record.Caption());
+                        int added = targetContext.rft().AddUnique(insertAt, record.Caption());
                         CellRecord copy = targetContext.rft().ouq(added);
                         copy.CopyFormulaFrom(record);
                         // Recording the new name lets later tokens and later calls that reuse this

@@ -51,7 +51,7 @@ internal class ShapeRenderer11 : ShapeRenderer4
 		{
 			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Moon, x, y, width, height, Shape.getOutline().getWeight(), Shape.getOutline().getDashStyle(), Shape.getSelectionHandler().OutlineColor, geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Moon, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation must be set before Draw so the path is transformed when it is drawn.
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);

@@ -222,7 +222,7 @@ internal class SheetDataReader
             if (index != -1)
                 index = recordIndex.GetEntry(index).RowCount();
 
-            int nameIndex = book.rft().ouq(index, name);
+            int nameIndex = book.rft().AddUnique(index, name);
             cell = book.rft().ouq(nameIndex);
             if (isBuiltIn)
                 cell.Text(upperName);

@@ -151,7 +151,7 @@ internal partial class SheetRecordWriter
                     }
                     column = FindSegmentEnd(indexes[i] - 1);
                     context.Grid[r, column].Name2(field.GetLabelText());
-                    context.Grid[r, column].Name(field.GetSpan());
+                    context.Grid[r, column].OutlineLevel(field.GetSpan());
                 }
             }
             else if (label.StartsWith(RecordTableEnumerator.b("", 16)))
@@ -162,7 +162,7 @@ internal partial class SheetRecordWriter
                 {
                     column = FindSegmentEnd(index - 1);
                     context.Grid[r, column].Name2(field.GetLabelText());
-                    context.Grid[r, column].Name(field.GetSpan());
+                    context.Grid[r, column].OutlineLevel(field.GetSpan());
                 }
             }
             else if (label == RecordTableEnumerator.b("", 16))
@@ -172,7 +172,7 @@ internal partial class SheetRecordWriter
                     PivotField2 field = context.Columns().anyq(0);
                     column = 0;
                     context.Grid[r, column].Name2(field.GetLabelText());
-                    context.Grid[r, column].Name(field.GetSpan());
+                    context.Grid[r, column].OutlineLevel(field.GetSpan());
                 }
             }
         }
@@ -200,7 +200,7 @@ internal partial class SheetRecordWriter
                     }
                     row = indexes[i];
                     context.Grid[row, c].Name2(field.GetLabelText());
-                    context.Grid[row, c].Name(field.GetSpan());
+                    context.Grid[row, c].OutlineLevel(field.GetSpan());
                 }
             }
             else if (label.StartsWith(RecordTableEnumerator.b("", 16)))
@@ -211,7 +211,7 @@ internal partial class SheetRecordWriter
                 {
                     row = index;
                     context.Grid[row, c].Name2(field.GetLabelText());
-                    context.Grid[row, c].Name(field.GetSpan());
+                    context.Grid[row, c].OutlineLevel(field.GetSpan());
                 }
             }
             else if (label == RecordTableEnumerator.b("", 16))
@@ -221,7 +221,7 @@ internal partial class SheetRecordWriter
                     PivotField2 field = context.Rows().anyq(0);
                     row = 1;
                     context.Grid[row, c].Name2(field.GetLabelText());
-                    context.Grid[row, c].Name(field.GetSpan());
+                    context.Grid[row, c].OutlineLevel(field.GetSpan());
                 }
             }
         }
@@ -237,7 +237,7 @@ internal partial class SheetRecordWriter
             for (int r = firstRow; r <= lastRow; r++)
             {
                 context.Grid[r, c].Name2(field.GetLabelText());
-                context.Grid[r, c].Name(field.GetSpan());
+                context.Grid[r, c].OutlineLevel(field.GetSpan());
             }
         }
     }

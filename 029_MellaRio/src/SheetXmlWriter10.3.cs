@@ -40,7 +40,7 @@ internal partial class SheetXmlWriter10
             {
                 this.WriteTypedNode(firstPart.LineOrCreate(), this.referenceKey, true);
             }
-            this.WriteRangeNode(firstPart.TextFormat(), this.firstKey);
+            this.WriteSheetItem(firstPart.TextFormat(), this.firstKey);
         }
         if (secondPart.IsFilled() || SpreadsheetHelpers.IsBlankCategory(this.currentChar))
         {
@@ -53,7 +53,7 @@ internal partial class SheetXmlWriter10
             {
                 this.WriteTypedNode(secondPart.LineOrCreate(), this.PageKey, true);
             }
-            this.WriteRangeNode(secondPart.TextFormat(), this.rowKey);
+            this.WriteSheetItem(secondPart.TextFormat(), this.rowKey);
         }
         if (thirdPart.IsFilled())
         {
@@ -66,7 +66,7 @@ internal partial class SheetXmlWriter10
             {
                 this.WriteTypedNode(thirdPart.LineOrCreate(), this.PageKey, true);
             }
-            this.WriteRangeNode(thirdPart.TextFormat(), this.fifthKey);
+            this.WriteSheetItem(thirdPart.TextFormat(), this.fifthKey);
         }
         if (fourthPart.IsFilled())
         {
@@ -79,7 +79,7 @@ internal partial class SheetXmlWriter10
             {
                 this.WriteTypedNode(fourthPart.LineOrCreate(), this.linkKey, true);
             }
-            this.WriteRangeNode(fourthPart.TextFormat(), this.columnKey);
+            this.WriteSheetItem(fourthPart.TextFormat(), this.columnKey);
         }
         if (fifthPart.IsFilled())
         {
@@ -92,7 +92,7 @@ internal partial class SheetXmlWriter10
             {
                 this.WriteTypedNode(fifthPart.LineOrCreate(), this.imageKey, true);
             }
-            this.WriteRangeNode(fifthPart.TextFormat(), this.formulaKey);
+            this.WriteSheetItem(fifthPart.TextFormat(), this.formulaKey);
         }
     }
 

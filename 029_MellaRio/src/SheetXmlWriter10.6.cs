@@ -221,32 +221,32 @@ internal partial class SheetXmlWriter10
 		{
 			if (name == "")
 			{
-				WriteFormatNode(format.TextFormat(), firstKey);
+				WriteHeaderFooterItem(format.TextFormat(), firstKey);
 			}
 			else if (name == "")
 			{
-				WriteFormatNode(format.TextFormat(), rowKey);
+				WriteHeaderFooterItem(format.TextFormat(), rowKey);
 			}
 			else if (name == "")
 			{
-				WriteFormatNode(format.TextFormat(), fifthKey);
+				WriteHeaderFooterItem(format.TextFormat(), fifthKey);
 			}
 			else if (name == "")
 			{
-				WriteFormatNode(format.TextFormat(), columnKey);
+				WriteHeaderFooterItem(format.TextFormat(), columnKey);
 			}
 			else if (name == "")
 			{
-				WriteFormatNode(format.TextFormat(), formulaKey);
+				WriteHeaderFooterItem(format.TextFormat(), formulaKey);
 			}
 		}
 		if (format.LineOrCreate().aoll() != FillPatternMode.None)
 		{
-			WriteFormatNode(format.LineOrCreate(), "");
+			WriteTaggedValue(format.LineOrCreate(), "");
 		}
 		if (format.SecondLine().aoll() != FillPatternMode.None)
 		{
-			WriteFormatNode(format.SecondLine(), "");
+			WriteTaggedValue(format.SecondLine(), "");
 		}
 		writer.WriteEndElement();
 	}

@@ -377,7 +377,7 @@ internal class ConditionalFormatApplier
 	{
 		if (conditionalFormat.IsBackgroundColorPresent)
 		{
-			format.SetKnownColorValue(conditionalFormat.BackColor);
+			format.SetKnownColorValue(conditionalFormat.BackKnownColor);
 		}
 	}
 
@@ -419,22 +419,22 @@ internal class ConditionalFormatApplier
 		}
 		if (conditionalFormat.IsLeftBorderModified)
 		{
-			format.GetLeftBorderColor().SetKnownColor(conditionalFormat.LeftBorderColor);
+			format.GetLeftBorderColor().SetKnownColor(conditionalFormat.LeftBorderKnownColor);
 			format.SetLeftBorderLineStyle(conditionalFormat.LeftBorderStyle);
 		}
 		if (conditionalFormat.IsRightBorderModified)
 		{
-			format.GetRightBorderColor().SetKnownColor(conditionalFormat.RightBorderColor);
+			format.GetRightBorderColor().SetKnownColor(conditionalFormat.RightBorderKnownColor);
 			format.SetRightBorderLineStyle(conditionalFormat.RightBorderStyle);
 		}
 		if (conditionalFormat.IsTopBorderModified)
 		{
-			format.GetTopBorderColor().SetKnownColor(conditionalFormat.TopBorderColor);
+			format.GetTopBorderColor().SetKnownColor(conditionalFormat.TopBorderKnownColor);
 			format.SetTopBorderLineStyle(conditionalFormat.TopBorderStyle);
 		}
 		if (conditionalFormat.IsBottomBorderModified)
 		{
-			format.GetBottomBorderColor().SetKnownColor(conditionalFormat.BottomBorderColor);
+			format.GetBottomBorderColor().SetKnownColor(conditionalFormat.BottomBorderKnownColor);
 			format.SetBottomBorderLineStyle(conditionalFormat.BottomBorderStyle);
 		}
 	}
