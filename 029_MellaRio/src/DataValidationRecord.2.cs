@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 [RecordType(TBIFFRecord.DV)]
 [CLSCompliant(false)]
 //this record stores the meta information of cell data validation
-internal class DataValidationRecord : RawDataRecord, ICloneable
+internal partial class DataValidationRecord : RawDataRecord, ICloneable
 {
     #region BaseProperties
     public uint Flags
@@ -219,7 +219,7 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
 
         ByteArrayDataProvider provider = new ByteArrayDataProvider(arrFormula1Data);
         m_arrFormula1 = FormulaUtil.baxs(provider, uiLength1, ExcelVersion.Version97to2003);
-        provider.__n5feceb66ffc86f38d952786c(arrFormula2Data);
+        provider.SetBuffer(arrFormula2Data);
         m_arrFormula2 = FormulaUtil.baxs(provider, uiLength2, ExcelVersion.Version97to2003);
 
         //Addresses

@@ -24,7 +24,7 @@ internal class NumberFormatCollection
 
     #region Constructors
 
-    private NumberFormatCollection(ExcelObjectFactory book, object parent)
+    protected NumberFormatCollection(ExcelObjectFactory book, object parent)
         : base((IApplicationContext)book, parent)
     {
     }

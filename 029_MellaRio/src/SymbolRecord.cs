@@ -29,6 +29,6 @@ internal class SymbolRecord : BiffRecord
         int num = (int)A_2[A_1.ComputeIndex()];
         Array.Copy(BitConverter.GetBytes(num), 0, payload, i, 4);
         i += 4;
-        Array.Copy(BitConverter.GetBytes(A_1.Index), 0, payload, i, 4);
+        Array.Copy(BitConverter.GetBytes(A_1.ErrorCode()), 0, payload, i, 4);
     }
 }

@@ -121,6 +121,12 @@ namespace MellaRio.Core.Parser.Biff_Records
 
         public bool IsCleared => m_buffer.Length == 0;
 
+        // Points the provider at another caller's array (DataValidationRecord: the second formula, parsed in place).
+        public void SetBuffer(byte[] data)
+        {
+            m_buffer = data ?? new byte[0];
+        }
+
         // The buffer itself: the row storages' stream writer fills it and writes it out through WriteInto.
         public byte[] Find() => m_buffer;
 
