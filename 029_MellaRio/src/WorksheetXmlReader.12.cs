@@ -80,7 +80,7 @@ internal partial class WorksheetXmlReader
             throw new XmlException("Unexpected xml tag.");
 
         // Now we can create shape object, we know the type.
-        XlsBitmapShape picture = new ExcelPicture(worksheet.AppImplementation, worksheet.InnerShapes);
+        XlsBitmapShape picture = new ExcelPicture((ExcelObjectFactory)worksheet.AppImplementation, worksheet.InnerShapes);
 
         WorksheetPartWriter partWriter = worksheet.DataHolder;
         RelationsCollection relations = partWriter.GetShapeRelations();

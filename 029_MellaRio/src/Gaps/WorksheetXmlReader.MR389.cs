@@ -1,0 +1,7 @@
+// Written from its caller (WorksheetXmlReader.12, the picture reader): the picture's macro attribute and the
+// relationships namespace its blip's embed attribute lives in, under the names that file gives them.
+internal partial class WorksheetXmlReader
+{
+    private const string Macro = OfficePackageConstants.Macro_Attribute;
+    private const string RelationNamespace = WorksheetXmlWriter5.OfficeDocumentRelation;
+}
