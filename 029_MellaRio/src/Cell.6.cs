@@ -54,7 +54,7 @@ internal partial class Cell
                 // The style is always copied, so a None edge clears the neighbour's facing edge.
                 // The line data is copied only when the edge is visible.
                 neighbourFormat.Borders().Edge(BorderEdge.Right).Style(border.Style());
-                if (border.Style() != LineStyle.None)
+                if (border.Style() != ImageLayer.None)
                 {
                     neighbourFormat.Borders().Edge(BorderEdge.Right).line.CopyFrom(border.line);
                 }
@@ -74,7 +74,7 @@ internal partial class Cell
                 neighbourFormat = neighbour.CreateCellRange();
                 border = format.Borders().Edge(BorderEdge.Top);
                 neighbourFormat.Borders().Edge(BorderEdge.Bottom).Style(border.Style());
-                if (border.Style() != LineStyle.None)
+                if (border.Style() != ImageLayer.None)
                 {
                     neighbourFormat.Borders().Edge(BorderEdge.Bottom).line.CopyFrom(border.line);
                 }
@@ -93,7 +93,7 @@ internal partial class Cell
                 neighbourFormat = neighbour.CreateCellRange();
                 border = format.Borders().Edge(BorderEdge.Right);
                 neighbourFormat.Borders().Edge(BorderEdge.Left).Style(border.Style());
-                if (border.Style() != LineStyle.None)
+                if (border.Style() != ImageLayer.None)
                 {
                     neighbourFormat.Borders().Edge(BorderEdge.Left).line.CopyFrom(border.line);
                 }
@@ -112,7 +112,7 @@ internal partial class Cell
                 neighbourFormat = neighbour.CreateCellRange();
                 border = format.Borders().Edge(BorderEdge.Bottom);
                 neighbourFormat.Borders().Edge(BorderEdge.Top).Style(border.Style());
-                if (border.Style() != LineStyle.None)
+                if (border.Style() != ImageLayer.None)
                 {
                     neighbourFormat.Borders().Edge(BorderEdge.Top).line.CopyFrom(border.line);
                 }
@@ -248,7 +248,7 @@ internal partial class Cell
             // Script and baseline are copied together under the one flag.
             if (format.HasFlag(RecordKind4.FontScript))
             {
-                combined.Rules().Script(format.Rules().Script());
+                combined.Rules().LineMode = format.Rules().LineMode;
                 combined.Rules().RawScriptOffset = format.Rules().RawScriptOffset;
             }
 
@@ -292,7 +292,7 @@ internal partial class Cell
                         neighbourFormat = neighbour.CreateCellRange();
                         border = format.Borders().Edge(BorderEdge.Top);
                         neighbourFormat.Borders().Edge(BorderEdge.Bottom).Style(border.Style());
-                        if (border.Style() != LineStyle.None)
+                        if (border.Style() != ImageLayer.None)
                         {
                             neighbourFormat.Borders().Edge(BorderEdge.Bottom).line.CopyFrom(border.line);
                         }
@@ -314,7 +314,7 @@ internal partial class Cell
                         neighbourFormat = neighbour.CreateCellRange();
                         border = format.Borders().Edge(BorderEdge.Bottom);
                         neighbourFormat.Borders().Edge(BorderEdge.Top).Style(border.Style());
-                        if (border.Style() != LineStyle.None)
+                        if (border.Style() != ImageLayer.None)
                         {
                             neighbourFormat.Borders().Edge(BorderEdge.Top).line.CopyFrom(border.line);
                         }
@@ -336,7 +336,7 @@ internal partial class Cell
                         neighbourFormat = neighbour.CreateCellRange();
                         border = format.Borders().Edge(BorderEdge.Left);
                         neighbourFormat.Borders().Edge(BorderEdge.Right).Style(border.Style());
-                        if (border.Style() != LineStyle.None)
+                        if (border.Style() != ImageLayer.None)
                         {
                             neighbourFormat.Borders().Edge(BorderEdge.Right).line.CopyFrom(border.line);
                         }
@@ -358,7 +358,7 @@ internal partial class Cell
                         neighbourFormat = neighbour.CreateCellRange();
                         border = format.Borders().Edge(BorderEdge.Right);
                         neighbourFormat.Borders().Edge(BorderEdge.Left).Style(border.Style());
-                        if (border.Style() != LineStyle.None)
+                        if (border.Style() != ImageLayer.None)
                         {
                             neighbourFormat.Borders().Edge(BorderEdge.Left).line.CopyFrom(border.line);
                         }
@@ -382,7 +382,7 @@ internal partial class Cell
             }
         }
 
-        if (format.HasTopBorder() && format.HasFlag(RecordKind4.Tag))
+        if (format.HasTopBorder() && format.HasFlag(RecordKind4.NumberFormat))
         {
             combined.SetTag(format.TagId(), format.NameRaw());
             combined.IsAutoWrap(combined.IsAutoWrap());

@@ -91,10 +91,10 @@ internal partial class RecordParser4
                     }
                     break;
                 case 0x1A:
-                    ReadVerticalPageBreaks(reader);
+                    ReadExternRanges(reader);
                     break;
                 case 0x1B:
-                    ReadHorizontalPageBreaks(reader);
+                    ReadExternSheets(reader);
                     break;
                 case 0x1C:
                     ReadFormulaBlock(reader);
@@ -408,7 +408,7 @@ internal partial class RecordParser4
                     LoadEntries(reader);
                     break;
                 case 0x862:
-                    ReadSheetExtension(reader);
+                    ReadSheetHeader(reader);
                     break;
                 case 0x866:
                     ReadHeaderFooterShapes(reader, Drawings.GetPageSetup());

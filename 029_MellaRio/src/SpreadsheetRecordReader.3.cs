@@ -64,7 +64,7 @@ internal partial class SpreadsheetRecordReader
 			{
 				if (drawing.State() != ScaleMode.Fixed)
 				{
-					drawing.get_Context().Settings().SetScaleMode(ScaleMode.Fixed);
+					drawing.get_Context().Table().Kind(ScaleMode.Fixed);
 					drawing.State(ScaleMode.Stretch);
 				}
 			}
@@ -162,7 +162,7 @@ internal partial class SpreadsheetRecordReader
 			if (entry.Flags == 0)
 			{
 				if (entry.OwnerToken != null)
-					entry.OwnerToken.AssignIndex(position);
+					entry.OwnerToken.Position = position;
 				position++;
 			}
 		}
@@ -175,7 +175,7 @@ internal partial class SpreadsheetRecordReader
 			if (entry.Flags == 1)
 			{
 				if (entry.OwnerToken != null)
-					entry.OwnerToken.AssignIndex(position);
+					entry.OwnerToken.Position = position;
 
 				SpreadsheetShape shape = (SpreadsheetShape)entry.Payload;
 				shape.SetIndex(position - seriesCount);
@@ -363,7 +363,7 @@ internal partial class SpreadsheetRecordReader
 	{
 		foreach (LayoutCursor cursor in Workbook.Cursors())
 		{
-			if (cursor.Index == index)
+			if (cursor.FontIndex == index)
 				return cursor;
 		}
 
