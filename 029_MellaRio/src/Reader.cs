@@ -293,7 +293,7 @@ internal partial class RecordParser4
                         if (denominator != 0)
                         {
                             zoomRead = true;
-                            CurrentSheet.SetZoom(numerator * 100 / denominator);
+                            sheetZoom = numerator * 100 / denominator;
                         }
                         break;
                     }
