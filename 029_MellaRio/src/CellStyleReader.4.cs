@@ -288,7 +288,7 @@ internal partial class CellStyleReader
 			attrValue = attribute.Value;
 			if (attrName == RecordTableEnumerator.b("", number))
 			{
-				shape.ApplyMinWidth(EnumTextConverter2.akpv(attrValue));
+				shape.ApplyMinWidth(EnumTextConverter2.ParseInt(attrValue));
 			}
 			else if (attrName == RecordTableEnumerator.b("", number))
 			{

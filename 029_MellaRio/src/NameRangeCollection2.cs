@@ -227,12 +227,17 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 
 	internal INamedRange AddRecord(NameRecord record)
 	{
+		return AddRecordWithOptions(record, true);
+	}
+
+	internal INamedRange AddRecordWithOptions(NameRecord record, bool raiseEvents)
+	{
 		if (record == null)
 		{
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 5));
 		}
 		XlsName xlsName = new XlsName(ReservedHandle, this, record.Name, List.Count);
-		AddName(xlsName);
+		AddName(xlsName, raiseEvents);
 		xlsName.Parse(record);
 		return xlsName;
 	}
@@ -487,7 +492,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 		XlsName xlsName = (XlsName)name;
 		NameRecord record = xlsName.Record.Clone() as NameRecord;
 		XlsWorkbook workbook = xlsName.Workbook as XlsWorkbook;
-		NameRangeCollection.RemapSheetReferences(record, workbook, nameIndexes, sheetIndexes, m_book);
+		RemapSheetReferences(record, workbook, nameIndexes, sheetIndexes, m_book);
 		if (!Contains(nameText))
 		{
 			iNamedRange = AddRecord(record);
@@ -495,10 +500,61 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 		else
 		{
 			record.DataLength = (ushort)(sheet.Index + 1);
-			NameRangeCollection names = (NameRangeCollection)((XlsWorksheet)sheet).Names;
+			NameRangeCollection2 names = (NameRangeCollection2)((XlsWorksheet)sheet).Names;
 			iNamedRange = names.AddRecordWithOptions(record, false);
 		}
 		return iNamedRange;
+	}
+
+	internal static void RemapSheetReferences(NameRecord record, XlsWorkbook sourceBook, IDictionary sheetNames, Dictionary<int, int> nameIndexes, XlsWorkbook destinationBook)
+	{
+		if (nameIndexes == null)
+		{
+			return;
+		}
+		Ptg[] tokens = record.Formula;
+		if (tokens == null || tokens.Length == 0)
+		{
+			return;
+		}
+		if (sourceBook == null)
+		{
+			throw new ArgumentException("sourceBook");
+		}
+		if (destinationBook == null)
+		{
+			throw new ArgumentNullException("destinationBook");
+		}
+		for (int i = 0, len = tokens.Length; i < len; i++)
+		{
+			ExternalReferencePtg token = tokens[i] as ExternalReferencePtg;
+			if (token == null)
+			{
+				continue;
+			}
+			int reference = token.Identifier;
+			if (reference >= UInt16.MaxValue)
+			{
+				continue;
+			}
+			string sheetName = sourceBook.GetSheetNameByReference(reference);
+			if (sheetName != null && sheetNames.Contains(sheetName))
+			{
+				sheetName = (string)sheetNames[sheetName];
+			}
+			if (sheetName == String.Empty)
+			{
+				if (!nameIndexes.ContainsKey(reference))
+				{
+					continue;
+				}
+				token.Identifier = (ushort)nameIndexes[reference];
+			}
+			else
+			{
+				token.Identifier = (ushort)destinationBook.AddSheetReference(sheetName);
+			}
+		}
 	}
 
 	private void UpdateExternalReferences(NameRecord record, int referenceIndex)

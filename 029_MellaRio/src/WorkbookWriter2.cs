@@ -1116,7 +1116,7 @@ internal class WorkbookWriter2
         writer.WriteStartElement("extensions");
         writer.WriteStartElement("extension");
         writer.WriteAttributeString("id", this.scanner.Prefix);
-        writer.WriteAttributeString("namespace", EnumTextConverter2.ExtensionNamespace);
+        writer.WriteAttributeString("namespace", CellTokenMapper.SpreadsheetMl2009Namespace);
         writer.WriteStartElement("definition");
         if (this.scanner.AllowCopy)
         {
@@ -1144,7 +1144,7 @@ internal class WorkbookWriter2
         writer.WriteStartElement("extensions");
         writer.WriteStartElement("extension");
         writer.WriteAttributeString("id", field.label);
-        writer.WriteAttributeString("namespace", EnumTextConverter2.ExtensionNamespace);
+        writer.WriteAttributeString("namespace", CellTokenMapper.SpreadsheetMl2009Namespace);
         if (field.IsLocked)
         {
             writer.WriteStartElement("family");
