@@ -8,7 +8,7 @@ class CellRefCodec
     {
         string sheetName = default;
         StringBuilder sheetRec = default;
-        ExternalLink info = default;
+        Hyperlink3 info = default;
         string linkAddr = default, extBook = default;
         int temp01 = default;
         CellAddress range;
@@ -37,13 +37,13 @@ class CellRefCodec
         }
 
         sheetRec = new StringBuilder();
-        info = book.GetExternalLinks().GetItem(first);
-        if (info.Kind == RecordKind.AddIn)
+        info = book.GetExternalReferences().GetItem(first);
+        if (info.Kind() == RecordKind2.AddIn)
             return "";
-        if (info.SheetNames == null || second < 0 || second >= info.SheetNames.Length)
+        if (info.SheetNames() == null || second < 0 || second >= info.SheetNames().Length)
             return Convert.ToChar(34).ToString();
 
-        linkAddr = info.SheetNames[second]; //get refed table name
+        linkAddr = info.SheetNames()[second]; //get refed table name
         sheetRec.Append('\'');
         if (extSheetNumber == 1)
         {
@@ -52,7 +52,7 @@ class CellRefCodec
         }
         else
         {
-            extBook = info.FormatReference(book.GetReferenceStyle()); //get refed book path
+            extBook = info.FormatAddress(book); //get refed book path
             extBook = extBook.Replace('/', '\\');
             temp01 = extBook.LastIndexOf('\\');
             if (temp01 != -1)
@@ -82,7 +82,7 @@ class CellRefCodec
         if (second != last)
         {
             sheetRec.Append(':');
-            linkAddr = info.SheetNames[last];
+            linkAddr = info.SheetNames()[last];
             if (linkAddr.IndexOf('\'') != -1)
                 linkAddr = linkAddr.Replace(Convert.ToChar(39), Convert.ToChar(34));
             sheetRec.Append(linkAddr);
