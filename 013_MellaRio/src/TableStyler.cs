@@ -161,7 +161,7 @@ internal class TableStyler
         }
 
         TableStyleDefinition definition = styles[table.BuiltInTableStyle];
-        ExtendedFormat2 result = new ShapeCopy(format);
+        ExtendedFormat2 result = new TextRunCopy(format);
         System.Collections.Generic.Dictionary<string, string> values = new System.Collections.Generic.Dictionary<string, string>();
         int offset = range.Row - table.Location.Row;
         System.Collections.Generic.List<string> elementNames = new System.Collections.Generic.List<string>();

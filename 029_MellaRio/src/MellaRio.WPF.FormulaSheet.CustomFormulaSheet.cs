@@ -12,12 +12,12 @@ internal partial class TextRunCopy : ExtendedFormat2
     // The font is taken from the source, then replaced with a private clone so that changes to
     // this copy do not reach the source font.
     source.CopyStyleFrom(this);
-    this.font = this.AppImplementation.CloneFont(source.Font);
+    this.font = ((AppHost)this.AppImplementation).CreateFont(source.Font);
     // Index -1 detaches the copy from any shared font table entry.
     this.SetFormatIndex(-1);
-    // Color objects must exist before CopyAllColorsFrom can fill them.
+    // Color objects must exist before CopyOColorsFrom can fill them.
     this.InitializeOColors();
-    this.CopyAllColorsFrom(source);
+    this.CopyOColorsFrom(source);
   }
 
   /// <summary>

@@ -227,7 +227,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 	[CLSCompliant(false)]
 	internal void ConvertSharedFormula(XlsWorkbook book, int row, int column, SharedFormulaRecord2 range)
 	{
-		int index_r = book.ReservedHandle.GetNext();
+		int index_r = book.ReservedHandle.Decimals();
 		if (HasMultiRkBlank)
 		{
 			FlushBlock(false, index_r);

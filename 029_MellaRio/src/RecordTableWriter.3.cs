@@ -156,7 +156,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       return longList;
     if (row > lastIndex)
       return longList;
-    FlushBlock(false, xlsWorkbook.ReservedHandle.__n35135aaa6cc23891b40cb3f3());
+    FlushBlock(false, xlsWorkbook.ReservedHandle.Decimals());
     bool flag3;
     for (int index = SeekRecord(row, out flag3); index < dataLength; index = SkipRecord(index))
     {

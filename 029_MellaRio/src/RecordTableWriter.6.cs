@@ -142,7 +142,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         {
             formula.IsVolatile = true;
             int storeSize = formula.GetStoreSize(ExcelVersion);
-            ReplaceRecordData(offset, recordSize + 4, storeSize + 4, formula, workbook.ReservedHandle.GetBlockSize());
+            ReplaceRecordData(offset, recordSize + 4, storeSize + 4, formula, workbook.ReservedHandle.Decimals());
         }
     }
 

@@ -547,9 +547,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 
     public RecordTableWriter CloneWithSharedStrings(SSTDictionary sourceStrings, SSTDictionary targetStrings, Dictionary<int, int> indexMap, Dictionary<string, string> nameMap, Dictionary<int, int> fontMap, Dictionary<int, int> formatMap, Dictionary<int, int> styleMap)
     {
-        UnitConverter converter = targetStrings.Workbook.AppImplementation;
-
-        RecordTableWriter clone = new RecordTableWriter(0, converter.tfa(), DefaultXfIndex);
+        RecordTableWriter clone = new RecordTableWriter(0, DefaultRowHeight, DefaultXfIndex);
         clone.minOffset = minOffset;
         clone.lastIndex = lastIndex;
         clone.dataLength = dataLength;

@@ -343,7 +343,7 @@ internal class ConditionalFormatApplier
 
 	private ExtendedFormat2 CreateFormat(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
-		ExtendedFormat2 result = new ShapeCopy(format);
+		ExtendedFormat2 result = new TextRunCopy(format);
 		ApplyFill(conditionalFormat, result);
 		ApplyFont(conditionalFormat, result);
 		ApplyBorders(conditionalFormat, result);
