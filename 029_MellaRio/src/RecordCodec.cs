@@ -3,21 +3,21 @@ using System.Text;
 
 internal class RecordCodec
 {
-	internal static void PadHeader(CellRecord4 record)
+	internal static void PadHeader(CellRecord3 record)
 	{
-		byte[] header = record.auvu();
+		byte[] header = record.Data();
 		if (header != null && header.Length >= 2)
 		{
 			if (header.Length == 2)
 			{
-				record.auvq(new byte[4]);
+				record.SetData(new byte[4]);
 			}
 			else
 			{
 				byte[] padded = new byte[header.Length + 2];
 				Array.Copy(header, 0, padded, 0, 2);
 				Array.Copy(header, 2, padded, 4, header.Length - 2);
-				record.auvq(padded);
+				record.SetData(padded);
 			}
 		}
 	}

@@ -9,12 +9,12 @@ internal partial class ReferenceFormatter
 	{
 	}
 
-	internal string FormatReference(CellRecord4 record, bool useShortOffset)
+	internal string FormatReference(CellRecord3 record, bool useShortOffset)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append('=');
-		byte[] array = record.auvu();
-		string[] array2 = record.auvp().alnt();
+		byte[] array = record.Data();
+		string[] array2 = record.StringTable().SubAddresses();
 		int offset = 4;
 		if (useShortOffset)
 		{

@@ -174,7 +174,7 @@ internal partial class SheetRecordWriter
 				}
 				loopCount++;
 			}
-			else if (child.Request.mls())
+			else if (child.Request.IsVisible())
 			{
 				string refBit = (string)rowLabels[loopCount];
 				if (refBit != null && refBit.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey)))

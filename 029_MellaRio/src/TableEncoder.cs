@@ -7,19 +7,19 @@ internal class TableEncoder
 	/// Removes bytes 2 and 3 of the record value. A value of exactly 4 bytes becomes 2 empty bytes,
 	/// and a value shorter than 4 bytes is left unchanged.
 	/// </summary>
-	internal static void RemoveSegment(CellRecord4 record)
+	internal static void RemoveSegment(CellRecord3 record)
 	{
-	    var data = record.auvu();
+	    var data = record.Data();
         if (data != null)
         {
             if (data.Length == 4)
-                record.auvq((new byte[2]));
+                record.SetData((new byte[2]));
             else if (data.Length >= 4)
             {
                 var buffer = new byte[data.Length - 2];
                 Array.Copy(data, 0, buffer, 0, 2);
                 Array.Copy(data, 4, buffer, 2, data.Length - 4);
-                record.auvq(buffer);
+                record.SetData(buffer);
             }
         }
 	}
