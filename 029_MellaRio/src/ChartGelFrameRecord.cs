@@ -47,7 +47,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
     {
         if (this.Reader != null)
         {
-            this.__n5feceb66ffc86f38d952786c(this.TypeCode);
+            this.TrackRecordId(this.TypeCode);
             base.DecryptRecords();
             this.ParseEntries();
             this.RecordOffsets.Clear();
@@ -131,16 +131,16 @@ internal partial class ChartGelFrameRecord : RecordTable3
         RawDataRecord record = this;
         int offset = 0;
         int count = 0;
-        for (; length > this.DEF_RECORD_MAX_SIZE; length -= this.DEF_RECORD_MAX_SIZE)
+        for (; length > DEF_RECORD_MAX_SIZE; length -= DEF_RECORD_MAX_SIZE)
         {
             TBIFFRecord type = count < 2 ? TBIFFRecord.ChartGelFrame : TBIFFRecord.Continue;
             record = (RawDataRecord)RecordFactory.CreateRecord(type);
-            byte[] chunk = new byte[this.DEF_RECORD_MAX_SIZE];
-            Array.Copy(this.Data, offset, chunk, 0, this.DEF_RECORD_MAX_SIZE);
+            byte[] chunk = new byte[DEF_RECORD_MAX_SIZE];
+            Array.Copy(this.Data, offset, chunk, 0, DEF_RECORD_MAX_SIZE);
             record.SetRawData(chunk);
-            record.Length = this.DEF_RECORD_MAX_SIZE;
+            record.Length = DEF_RECORD_MAX_SIZE;
             biffRecordRawList.Add(record);
-            offset += this.DEF_RECORD_MAX_SIZE;
+            offset += DEF_RECORD_MAX_SIZE;
             ++count;
         }
         if (offset != 0)

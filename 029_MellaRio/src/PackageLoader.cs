@@ -730,7 +730,7 @@ internal class PackageLoader
                 continue;
 
             reader = OpenXmlReader(_archive, relationPath);
-            sheetReader.goq().ovf = XmlEntryReader.ReadTable(reader);
+            sheetReader.Region.Attributes = XmlEntryReader.ReadTable(reader);
             reader.Close();
         }
     }
@@ -754,7 +754,7 @@ internal class PackageLoader
             byte[] data = new byte[(int)entry.fjb()];
             stream.Read(data, 0, (int)entry.fjb());
             string text = Encoding.Unicode.GetString(data);
-            item.Schema.Formulas().ysl(key, text);
+            item.Schema.Formulas().AddPair(key, text);
         }
     }
 
@@ -1025,7 +1025,7 @@ internal class PackageLoader
         if (item.ItemsByName.Count == 0)
             return;
 
-        item.Schema.Colors = new Workbook3(item.Schema);
+        item.Schema.Colors = new PivotTableList(item.Schema);
 
         ArrayList entries = XmlEntryReader.FindAllEntries(item.ItemsByName, StringDecoder.b("", 8));
 
@@ -1161,7 +1161,7 @@ internal class PackageLoader
         CellStyleReader styleReader = new CellStyleReader(item, xmlDoc, relations, archive);
         ShapeCollection shapes = new ShapeCollection(sheet.Records(), sheet, new ChunkSet(sheet.Records(), NumberKind.None), sheet, -1);
 
-        styleReader.asmp = shapes;
+        styleReader.shapes = shapes;
 
         return styleReader.ConvertLayout(drawing);
     }

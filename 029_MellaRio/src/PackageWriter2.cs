@@ -379,7 +379,7 @@ internal class PackageWriter2
         }
         for (int i = 0; i < items.Count; i++)
         {
-            PrintOptions options = items.GetItem(i);
+            PrintOptions options = items[i];
             string caption = options.Caption;
             if (caption == null)
             {

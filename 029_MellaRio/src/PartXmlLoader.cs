@@ -1059,11 +1059,11 @@ internal class PartXmlLoader
 
 		switch (listBox.GetReferenceStyle())
 		{
-			case AnchorKind.Single:
+			case AnchorKind.TwoCell:
 				if (selected > 0)
 					listBox.ResetColumnIndexes(selected - 1);
 				break;
-			case AnchorKind.Multi:
+			case AnchorKind.OneCell:
 				if (selection != null)
 				{
 					string[] parts = selection.Split(',');
@@ -1073,7 +1073,7 @@ internal class PartXmlLoader
 					listBox.SetColumnIndexes(indexes);
 				}
 				break;
-			case AnchorKind.Extend:
+			case AnchorKind.Absolute:
 				if (selected > 0)
 					listBox.ResetColumnIndexes(selected - 1);
 				if (selection != null)

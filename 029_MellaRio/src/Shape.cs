@@ -741,10 +741,10 @@ internal partial class Shape : IObjectReference
 				CellPainter.DrawWaveRibbonShape(A_0, this);
 				return;
 			case CellErrorValue.Ribbon:
-				CellPainter.DrawRibbon(A_0, this);
+				CellPainter.DrawShapeCompositeElement(A_0, this);
 				return;
 			case CellErrorValue.Ribbon2:
-				CellPainter.DrawRibbon2(A_0, this);
+				CellPainter.DrawRoundedTabShape(A_0, this);
 				return;
 			case CellErrorValue.Chevron:
 				CellPainter.DrawHexagonArrowShape(A_0, this);
@@ -870,10 +870,10 @@ internal partial class Shape : IObjectReference
 				CellPainter.DrawArcShapeRenderer(A_0, this);
 				return;
 			case CellErrorValue.VerticalScroll:
-				CellPainter.DrawVerticalScroll(A_0, this);
+				CellPainter.DrawCornerFrameElement(A_0, this);
 				return;
 			case CellErrorValue.HorizontalScroll:
-				CellPainter.DrawHorizontalScroll(A_0, this);
+				CellPainter.DrawShapeRenderer8(A_0, this);
 				return;
 			case CellErrorValue.CircularArrow:
 				CellPainter.DrawShapeRenderer10(A_0, this);
@@ -888,10 +888,10 @@ internal partial class Shape : IObjectReference
 				CellPainter.DrawShapeRenderer6(A_0, this);
 				return;
 			case CellErrorValue.CurvedUpArrow:
-				CellPainter.DrawCurvedUpArrow(A_0, this);
+				CellPainter.DrawShapeSeven(A_0, this);
 				return;
 			case CellErrorValue.CurvedDownArrow:
-				CellPainter.DrawCurvedDownArrow(A_0, this);
+				CellPainter.DrawShapeEight(A_0, this);
 				return;
 			case CellErrorValue.CloudCallout:
 				CellPainter.DrawPresetShape(A_0, this);

@@ -155,13 +155,13 @@ internal partial class WorksheetReader6
 				ReadFormulaReference(A_0);
 				break;
 			case 16:
-				gnv(A_0);
+				ReadPictureReference(A_0);
 				break;
 			case 17:
 				ReadSheet(A_0, false);
 				break;
 			case 18:
-				ReadSheet(A_0, Context2.Schema.Filters());
+				ReadSection(A_0, Context2.Schema.Filters());
 				break;
 			case 19:
 				ReadElement(A_0);
@@ -176,7 +176,7 @@ internal partial class WorksheetReader6
 				ReadSheetEntries(A_0);
 				break;
 			case 23:
-				gnw(A_0);
+				ReadRelationId(A_0);
 				break;
 			case 24:
 				ReadRequiredAttributeValue(A_0);
@@ -369,8 +369,8 @@ internal partial class WorksheetReader6
 			{
 				ArrayList texts = new ArrayList();
 				ParseValueList(value, texts);
-				int num2 = Context.Columns().ahoh(attribute, texts);
-				NameDefinition val = Context.Columns().ahoh(num2);
+				int num2 = Context.Columns().AddWithList(attribute, texts);
+				NameDefinition val = Context.Columns()[num2];
 				if (attribute2 != null && attribute2 != "")
 				{
 					val.SheetIndex = ushort.Parse(attribute2, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
