@@ -39,30 +39,30 @@ internal partial struct CellRenderer3
             if (A_1.selectedIndex == 1)
             {
                 labelTop = A_4.Bottom + offset;
-                legend.Metrics().Bounds.Y = (int)(labelTop + A_1.tickHeight);
+                legend.Metrics().initialBounds.Y = (int)(labelTop + A_1.tickHeight);
             }
             else if (A_1.selectedIndex == 2)
             {
                 // Above the plot, the label band's top is raised by its own height, so the band
                 // ends at the offset gap. The legend panel is then set just above that band.
                 labelTop = A_4.Y - offset - A_1.tickHeight;
-                legend.Metrics().Bounds.Y = ((int)labelTop) - legend.Metrics().Bounds.Height;
+                legend.Metrics().initialBounds.Y = ((int)labelTop) - legend.Metrics().initialBounds.Height;
             }
             else if (A_1.selectedIndex == 3)
             {
                 if (A_2)
                 {
                     labelTop = A_3 - offset - A_1.tickHeight;
-                    legend.Metrics().Bounds.Y = ((int)labelTop) - legend.Metrics().Bounds.Height;
+                    legend.Metrics().initialBounds.Y = ((int)labelTop) - legend.Metrics().initialBounds.Height;
                 }
                 else
                 {
                     labelTop = A_3 + offset;
-                    legend.Metrics().Bounds.Y = (int)(labelTop + A_1.tickHeight);
+                    legend.Metrics().initialBounds.Y = (int)(labelTop + A_1.tickHeight);
                 }
             }
             // The legend panel is right-aligned to the plot area's right edge.
-            legend.Metrics().Bounds.X = A_4.Right - legend.Metrics().Bounds.Width;
+            legend.Metrics().initialBounds.X = A_4.Right - legend.Metrics().initialBounds.Width;
             style = A_1.Renderer();
             firstItem = A_5.GetPoints().ItemAt(0);
             numberFormat = firstItem.GetTitleText();

@@ -205,7 +205,7 @@ internal class StyledCell2 : TextBlock2
             node.SetExpanded(!(target == null));
             if (!HasMatchingColor())
             {
-                node.CurrentItem().Color = backColor;
+                node.CurrentItem().SetColor(backColor);
             }
         }
         if (!GetNeedsRefresh())
@@ -272,7 +272,7 @@ internal class StyledCell2 : TextBlock2
         {
             format.IsEnabledRaw(false);
         }
-        label.ampk = Payload;
+        label.tokens = Payload;
         label.Format(GetAppearance());
         label.LabelPosition(GetLeadingStyle());
         label.LegendPosition(GetTrailingStyle());

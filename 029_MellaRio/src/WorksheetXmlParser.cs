@@ -540,7 +540,7 @@ internal class WorksheetXmlParser
         }
         if (!this.IsNullOrEmpty(linkedRange) && !this.CanResolveReference(linkedRange))
         {
-            target.puh().aicq(this.NormalizeReference(linkedRange));
+            target.puh().ApplyText(this.NormalizeReference(linkedRange));
         }
         target.ptu(false);
     }
@@ -808,7 +808,7 @@ internal class WorksheetXmlParser
         }
         if (style.Height != 0d)
         {
-            cell.FormatProperties().advi().mxf(1d - style.Height);
+            cell.FormatProperties().GetFill().SetTransparency(1d - style.Height);
         }
     }
 
