@@ -172,11 +172,11 @@ internal class PageRecord
         }
 
         PageRecord record = new PageRecord();
-        if (format.apam(FontChange.Primary))
+        if (format.apam(RecordKind4.HorizontalAlignment))
         {
             record.Path = ValueConverter4.adsk(format.apbq());
         }
-        if (format.apam(FontChange.Secondary))
+        if (format.apam(RecordKind4.VerticalAlignment))
         {
             record.Key = ValueConverter4.adsm(format.apbp());
         }
