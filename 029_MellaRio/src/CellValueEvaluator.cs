@@ -175,6 +175,7 @@ internal abstract class CellValueEvaluator
         return check;
     }
 
+#if MELLARIO_UNSETTLED_CELLRECALC // EvaluationContext2 holds none of the recalculation members these use (llk, llq, lln, llg; llv is its HasFormula, cf. ReferenceFormula.EvaluateCell, out); nothing calls either method
     public static void PrepareContext(EvaluationContext2 evaluation, ParseContext context)
     {
         ParseContext copy = new ParseContext(context);
@@ -193,6 +194,7 @@ internal abstract class CellValueEvaluator
         }
         return evaluation.llg(context);
     }
+#endif
 
     public static Operand FromDateTime(DateTime value, ParseContext context)
     {

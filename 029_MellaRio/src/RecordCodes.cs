@@ -18,7 +18,7 @@ Code110=0x6e,Code111=0x6f,Code112=0x70,Code113=0x71,Code114=0x72,Code115=0x73,Co
 Code117=0x75,Code118=0x76,Code119=0x77,Code120=0x78,Code121=0x79,Code122=0x7a,Code123=0x7b,
 Code124=0x7c,Code125=0x7d,Code126=0x7e,Code127=0x7f,Code128=0x80,Code129=0x81,Code130=0x82,
 Code131=0x83,Code132=0x84,Code133=0x85,Code134=0x86,Code135=0x87,Code136=0x88;}
-internal class FlagSet{private uint flags;
+internal partial class FlagSet{private uint flags;
 #if MELLARIO_FLAGSET_UNUSED // HasFlag/SetFlag: called by no file (FlagSet only passes as null); FlagValue is declared nowhere
   internal bool HasFlag(FlagValue flag){
   return((flags&(uint)flag)!=0);}

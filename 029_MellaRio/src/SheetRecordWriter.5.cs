@@ -30,7 +30,7 @@ internal partial class SheetRecordWriter
         brownAccent = StyleFactory.CreateBrownAccentStyle(workbook);
         this.WriteRightBlocks(brownAccent);
         brownAccentPattern = StyleFactory.CreateBrownAccentPatternStyle(workbook);
-        this.WriteTableBlocks(brownAccentPattern);
+        this.WriteLeftBlocks(brownAccentPattern);
         navyBorder = StyleFactory.CreateNavyBorderStyle(workbook);
         navyBorderBold = StyleFactory.CreateNavyBorderBoldStyle(workbook);
         navyBorderAlt = StyleFactory.CreateNavyBorderAltStyle(workbook);
@@ -60,7 +60,7 @@ internal partial class SheetRecordWriter
         CellFormat7 delegatedF = StyleFactory.CreateDelegatedStyleF(workbook);
         this.WriteRightBlocks(delegatedF);
         CellFormat7 delegatedG = StyleFactory.CreateDelegatedStyleG(workbook);
-        this.WriteTableBlocks(delegatedG);
+        this.WriteLeftBlocks(delegatedG);
         CellFormat7 whiteBlackTwelve = StyleFactory.CreateWhiteBlackTwelveStyle(workbook);
         CellFormat7 silverBorder = StyleFactory.CreateSilverBorderStyle(workbook);
         CellFormat7 boldFontOnly = StyleFactory.CreateBoldFontOnlyStyle(workbook);
@@ -91,7 +91,7 @@ internal partial class SheetRecordWriter
         CellFormat7 whiteGreyBorder = StyleFactory.CreateWhiteGreyBorderStyle(workbook);
         this.WriteRightBlocks(whiteGreyBorder);
         CellFormat7 whiteGreyBorderBrown = StyleFactory.CreateWhiteGreyBorderBrownStyle(workbook);
-        this.WriteTableBlocks(whiteGreyBorderBrown);
+        this.WriteLeftBlocks(whiteGreyBorderBrown);
         CellFormat7 whiteSteelBorder = StyleFactory.CreateWhiteSteelBorderStyle(workbook);
         CellFormat7 blackDualTwelve = StyleFactory.CreateBlackDualTwelveStyle(workbook);
         CellFormat7 blackDualSeven = StyleFactory.CreateBlackDualSevenStyle(workbook);
@@ -122,7 +122,7 @@ internal partial class SheetRecordWriter
         CellFormat7 whiteHeader = StyleFactory.CreateWhiteHeaderSheet(workbook);
         this.WriteRightBlocks(whiteHeader);
         CellFormat7 whiteHeaderStyled = StyleFactory.CreateWhiteHeaderStyledSheet(workbook);
-        this.WriteTableBlocks(whiteHeaderStyled);
+        this.WriteLeftBlocks(whiteHeaderStyled);
         CellFormat7 whiteHeaderGray = StyleFactory.CreateWhiteHeaderGraySheet(workbook);
         CellFormat7 lightGrayLabeled = StyleFactory.CreateLightGrayLabeledSheet(workbook);
         CellFormat7 lightGrayBorder = StyleFactory.CreateLightGrayBorderSheet(workbook);
@@ -147,7 +147,7 @@ internal partial class SheetRecordWriter
         CellFormat7 whiteHeaderLabeled = StyleFactory.CreateWhiteHeaderLabeledSheet(workbook);
         this.WriteRightBlocks(whiteHeaderLabeled);
         CellFormat7 whiteHeaderEight = StyleFactory.CreateWhiteHeaderEightSheet(workbook);
-        this.WriteTableBlocks(whiteHeaderEight);
+        this.WriteLeftBlocks(whiteHeaderEight);
         CellFormat7 sized = StyleFactory.CreateSizedSheet(workbook);
         CellFormat7 sizedPlain = StyleFactory.CreateSizedPlainSheet(workbook);
         CellFormat7 goldAccent = StyleFactory.CreateGoldAccentSheet(workbook);
@@ -229,14 +229,14 @@ internal partial class SheetRecordWriter
         CellFormat7 pair = StyleFactory.CreatePair(workbook);
         this.WriteRowLabels(whiteFilledRowNine, flaggedPair, pair);
         // Highlight blocks are written only when the column option is set; otherwise
-        // WriteHighlightBlocks is never called in this layout.
+        // ApplyStyleToMarkedRows is never called in this layout.
         if (columnOption)
         {
             CellFormat7 singleCellStyle = StyleFactory.BuildSingleCellStyleC(workbook);
-            this.WriteHighlightBlocks(singleCellStyle);
+            this.ApplyStyleToMarkedRows(singleCellStyle);
         }
         CellFormat7 singleCell = StyleFactory.CreateSingleCell(workbook);
-        this.WriteSummaryBlocks(singleCell);
+        this.WriteDateLabelRows(singleCell);
         CellFormat7 coloredRowFifteen = StyleFactory.CreateColoredRowFifteen(workbook);
         this.DrawColumnBorders(coloredRowFifteen);
         CellFormat7 threeCellsEight = StyleFactory.CreateThreeCellsEight(workbook);
@@ -300,10 +300,10 @@ internal partial class SheetRecordWriter
         if (columnOption)
         {
             CellFormat7 singleCellStyle = StyleFactory.BuildSingleCellStyleC(workbook);
-            this.WriteHighlightBlocks(singleCellStyle);
+            this.ApplyStyleToMarkedRows(singleCellStyle);
         }
         CellFormat7 singleCell = StyleFactory.CreateSingleCell(workbook);
-        this.WriteSummaryBlocks(singleCell);
+        this.WriteDateLabelRows(singleCell);
         CellFormat7 whiteStyledSeries = StyleFactory.CreateWhiteStyledSeries(workbook);
         CellFormat7 greySeriesPair = StyleFactory.CreateGreySeriesPair(workbook);
         CellFormat7 dualSeriesAlt = StyleFactory.CreateDualSeriesAlt(workbook);

@@ -117,11 +117,11 @@ internal partial class SheetRecordWriter
         if (useColband)
         {
             CellFormat7 summaryFormat = StyleFactory.BuildSingleCellStyleC(activeWorkBook);
-            this.WriteBandBlocks(summaryFormat);
+            this.ApplyStyleToMarkedRows(summaryFormat);
         }
 
         CellFormat7 headerRowCellFormat = StyleFactory.CreateSingleRunFormatStyle(activeWorkBook);
-        this.WriteTotalBlocks(headerRowCellFormat);
+        this.WriteDateColumns(headerRowCellFormat);
 
         int firstRow = this.context.AnchorRight - this.context.BaseIndex;
         for (int row = firstRow; row < this.columnCount; ++row)
@@ -274,7 +274,7 @@ internal partial class SheetRecordWriter
         if (useColBand)
         {
             CellFormat7 cell = StyleFactory.BuildSingleCellStyleC(activeWorkBook);
-            this.WriteBandBlocks(cell);
+            this.ApplyStyleToMarkedRows(cell);
         }
 
         if (this.context.Rows().anyp() <= 1)
@@ -430,7 +430,7 @@ internal partial class SheetRecordWriter
         if (useColBand)
         {
             CellFormat7 summaryFormatting = StyleFactory.BuildSingleCellStyleC(activeWorkBook);
-            this.WriteBandBlocks(summaryFormatting);
+            this.ApplyStyleToMarkedRows(summaryFormatting);
         }
 
         CellFormat7 headerFormatting = StyleFactory.CreateTyped(activeWorkBook);

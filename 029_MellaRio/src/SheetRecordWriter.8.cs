@@ -44,7 +44,7 @@ internal partial class SheetRecordWriter
     if (plainColumns)
     {
       CellFormat7 singleCell = StyleFactory.BuildSingleCellStyleC(worksheet);
-      this.aqwb(singleCell);
+      this.ApplyStyleToMarkedRows(singleCell);
     }
     CellFormat7 typed = StyleFactory.CreateTyped(worksheet);
     this.WriteLabeledRows(typed);
@@ -132,7 +132,7 @@ internal partial class SheetRecordWriter
     if (flag)
     {
       CellFormat7 singleCell = StyleFactory.BuildSingleCellStyleC(worksheet);
-      this.aqwb(singleCell);
+      this.ApplyStyleToMarkedRows(singleCell);
     }
     CellFormat7 rangeBorder = StyleFactory.BuildThreeCellLabelStyleAlt(worksheet);
     this.DrawRangeBorders(rangeBorder);
