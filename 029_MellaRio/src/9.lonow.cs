@@ -85,7 +85,7 @@ internal partial class CellRecordEncoder
             return;
         }
 
-        if (book.GetParentWorkbook() == null && IsStructuredReference(node.GetText()))
+        if (book.rfn() == null && IsStructuredReference(node.GetText()))
         {
             int sheetIndex = -1;
             if (sheetReference != null)

@@ -164,7 +164,7 @@ internal partial class Allocator : IEnumerable
 		}
 		if (sourceTable.owner.Sorting().Count > 0)
 		{
-			owner.Sorting().trp(sourceTable.owner.Sorting(), startRow, endRow, rowCount);
+			owner.Sorting().CopyColumns(sourceTable.owner.Sorting(), startRow, endRow, rowCount);
 		}
 	}
 
@@ -219,7 +219,7 @@ internal partial class Allocator : IEnumerable
 		}
 		if (sourceTable.owner.CurrentSorting() != null && sourceTable.owner.CurrentSorting().Count > 0)
 		{
-			owner.Sorting().trk(sourceTable.owner.CurrentSorting(), startRow, endRow, rowCount);
+			owner.Sorting().CopyRows(sourceTable.owner.CurrentSorting(), startRow, endRow, rowCount);
 		}
 	}
 

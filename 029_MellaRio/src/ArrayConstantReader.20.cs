@@ -52,7 +52,7 @@ internal partial struct ArrayConstantReader
         }
         else
         {
-            if (axis.Printer().FormatCode() == "200.-221")
+            if (axis.Printer().Caption() == "200.-221")
             {
                 type = ValueRange.Year;
                 axis.Kind(ValueRange.Year);
@@ -109,7 +109,7 @@ internal partial struct ArrayConstantReader
             }
             if (vert && !calcOnly && axis.Painter().Depth() > 0)
             {
-                if (axis.Printer().FormatCode() == "200.-221")
+                if (axis.Printer().Caption() == "200.-221")
                 {
                     if (axis.Painter().Depth() != 90) l *= 2f;
                 }

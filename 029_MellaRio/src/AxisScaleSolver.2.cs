@@ -455,11 +455,11 @@ internal partial class AxisScaleSolver
             // An axis counts as compact when the plot is no taller than 15 pixels or than one
             // printed label line. The label area is then enlarged by two label heights only for
             // measuring, and no space is reserved for the axis by ArrangeInRect.
-            bool compact = rect.Height <= 15 || rect.Height <= view.GetXAxis().Printer().GetSize().Height;
+            bool compact = rect.Height <= 15 || rect.Height <= view.GetXAxis().Renderer().MeasuredWidth();
             Rectangle labelArea = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
             if (compact)
             {
-                labelArea.Height += 2 * view.GetXAxis().Printer().GetSize().Height;
+                labelArea.Height += 2 * (int)view.GetXAxis().Renderer().MeasuredWidth();
             }
             Size axisSize = CellRenderer3.MeasureLayout(canvas, view.GetXAxis(), labelArea, primaryCount, primaryRotated, primaryGroup);
             // Adding 0.5 before the int cast rounds the sum half up for non-negative values. For
@@ -577,7 +577,7 @@ internal partial class AxisScaleSolver
         if (!DrawingUtils.IsDegenerate(rect) && view.GetTitleBox().ShowGridlines()
             && view.GetTitleBox().Scaling() != Alignment6.None && !primaryGroup.IsLogicalType())
         {
-            bool tooSmall = rect.Height <= 15 || rect.Height <= view.GetTitleBox().Printer().GetSize().Height;
+            bool tooSmall = rect.Height <= 15 || rect.Height <= view.GetTitleBox().Renderer().MeasuredWidth();
             if (!tooSmall)
             {
                 CellRenderer3.ComputeLabelPadding(canvas, view.GetTitleBox(), primaryGroup, primaryRotated);
@@ -774,7 +774,7 @@ internal partial class AxisScaleSolver
         {
             int span = MeasureTickLabels(canvas, view.GetTitleBox(), primaryRotated, primaryGroup, rect);
             int available = primaryRotated ? rect.Width : rect.Height;
-            bool cramped = rect.Height <= 15 || rect.Height <= view.GetTitleBox().Printer().GetSize().Height;
+            bool cramped = rect.Height <= 15 || rect.Height <= view.GetTitleBox().Renderer().MeasuredWidth();
             int minimumTicks = cramped ? 2 : 3;
             // Ticks are recomputed only when the labels need more room than the plot edge offers.
             // There must also be more than the minimum number of ticks, so a layout is never

@@ -285,7 +285,7 @@ internal partial struct CapRenderer
 		// Only nonzero right-angle rotations of unflipped shapes rotate the canvas. The steps move
 		// the origin to the centre of the bounds, rotate by the negated angle, then move back, so
 		// the text turns about the shape's centre.
-		if (shape.GetRotateMode() == 1 && shape.Rotation() != 0 && shape.Rotation() % 90 == 0 && !shape.flipped)
+		if (shape.FlipMode == 1 && shape.Rotation() != 0 && shape.Rotation() % 90 == 0 && !shape.flipped)
 		{
 			canvas.TranslateTransform(bounds.X, bounds.Y);
 			canvas.TranslateTransform(bounds.Width / 2f, bounds.Height / 2f);
@@ -324,7 +324,7 @@ internal partial struct CapRenderer
 			DrawRotatedText(canvas, shape, bounds, text, angle, font, color, horizontalKind, verticalKind);
 		}
 
-		if (shape.GetRotateMode() == 1 && shape.Rotation() != 0 && shape.Rotation() % 90 == 0)
+		if (shape.FlipMode == 1 && shape.Rotation() != 0 && shape.Rotation() % 90 == 0)
 		{
 			canvas.RotateTransform(shape.Rotation());
 		}

@@ -12,7 +12,7 @@ internal struct CategoryLabelPainter
             return;
 
         System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), style.Font());
-        int headerOffset = markerSize.Width * style.GetSheet().HorizontalBar().Printer().__n4b227777d4dd1fc61c6f884f() / 300;
+        int headerOffset = markerSize.Width * style.GetSheet().HorizontalBar().Printer().Width() / 300;
         PagePreview sheet = style.GetSheet();
         System.Drawing.Text.TextRenderingHint savedHint = sheet.Canvas.TextRenderingHint();
         if (sheet.CanvasHost().Fill().IsTransparent)
@@ -340,7 +340,7 @@ internal struct CategoryLabelPainter
     {
         PagePreview sheet = style.GetSheet();
         System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.Font());
-        int headerOffset = markerSize.Width * sheet.HorizontalBar().Printer().__n4b227777d4dd1fc61c6f884f() / 300;
+        int headerOffset = markerSize.Width * sheet.HorizontalBar().Printer().Width() / 300;
         int height = 0;
         height += headerOffset;
         Font font = style.Font();

@@ -27,7 +27,7 @@ internal partial class CellFormulaEncoder
         if (definition.Code == 255)
         {
             node.Kind(OperandKind2.NameReference);
-            this.RegisterDefinedName(node, node.Title, kind);
+            this.EncodeExternalName(node, node.Title, kind);
             return definition.ArgKinds;
         }
 
@@ -392,7 +392,7 @@ internal partial class CellFormulaEncoder
             for (int i = 0; i < links.Count; i++)
             {
                 Hyperlink3 link = links.GetEntry(i);
-                if (!link.IsEmpty)
+                if (!link.IsEmpty())
                 {
                     continue;
                 }

@@ -213,7 +213,7 @@ internal class CellFormulaSettings : ElementRecord
 
 	internal void CopyFrom(CellFormulaSettings rec)
 	{
-		SetPlacement(rec);
+		base.CopyFrom(rec);
 		_valueObject = rec._valueObject;
 		_setValue = rec._setValue;
 		_valueType = rec._valueType;

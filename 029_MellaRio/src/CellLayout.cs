@@ -170,7 +170,7 @@ internal class CellLayout
         ShapeKind kind = sheet.Mode();
         if (kind == ShapeKind.TextBox)
         {
-            if (!sheet.HasExtraData)
+            if (!sheet.HasExtraData())
             {
                 return "";
             }

@@ -67,12 +67,12 @@ internal class CellRangeReference
                 CellDescriptor descriptor = new CellDescriptor();
                 if (cell == null)
                 {
-                    descriptor.ahiz = ValueKind8.Empty;
+                    descriptor.Kind = ValueKind8.Empty;
                 }
                 else
                 {
-                    descriptor.ahiz = cell.ValueKind;
-                    descriptor.Tag = cell.ComputedValue;
+                    descriptor.Kind = cell.ValueKind();
+                    descriptor.Tag = cell.ComputedValue();
                 }
                 arrayCellRanges[i] = descriptor;
             }
@@ -87,12 +87,12 @@ internal class CellRangeReference
                 CellDescriptor descriptor = new CellDescriptor();
                 if (cell == null)
                 {
-                    descriptor.ahiz = ValueKind8.Empty;
+                    descriptor.Kind = ValueKind8.Empty;
                 }
                 else
                 {
-                    descriptor.ahiz = cell.ValueKind;
-                    descriptor.Tag = cell.ComputedValue;
+                    descriptor.Kind = cell.ValueKind();
+                    descriptor.Tag = cell.ComputedValue();
                 }
                 arrayCellRanges[i] = descriptor;
             }

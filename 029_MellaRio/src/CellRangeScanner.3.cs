@@ -296,7 +296,7 @@ internal partial class CellRangeScanner
 		// otherwise Result is left unchanged.
 		if (source.Items.Count == 0 || source.Result != null)
 		{
-			int index = context.GetStyles().GetIndex(source.Value().Name());
+			int index = context.GetStyles().AddEntryPlain(source.Value().Name());
 			NamedStyle style = context.GetStyles().Item(index);
 			style.CopyFrom(source.Value());
 			Text = style.Name();

@@ -113,7 +113,7 @@ internal partial class CellRangeScanner
 			{
 				keep = true;
 			}
-			else if (field.GetSxRange() != null && field.GetSxRange().dfe.Count > 0)
+			else if (field.GetSxRange() != null && field.GetSxRange().groupItems.Count > 0)
 			{
 				keep = true;
 			}

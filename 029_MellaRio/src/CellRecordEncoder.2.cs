@@ -4,7 +4,7 @@ internal partial class CellRecordEncoder {
     private byte[] EncodeSheetArea(FormulaNode2 node, string sheetName, string firstCell, string lastCell, OperandKind kind) {
         try {
             sheetName = UnquoteSheetName(sheetName);
-            int[] sheetIndices = CellValueHelpers.GetSheetIndices(book, sheetName);
+            int[] sheetIndices = FormulaHelper.ParseReference(book.Sheets(), sheetName);
             byte[] result = new byte[15];
             Array.Copy(BitConverter.GetBytes((ushort)sheetIndices[0]), 0, result, 1, 2);
             bool firstRowAbsolute = false;
@@ -114,7 +114,7 @@ internal partial class CellRecordEncoder {
         try {
             string sheetName = firstCell.Substring(0, separatorIndex);
             sheetName = UnquoteSheetName(sheetName);
-            int[] sheetIndices = CellValueHelpers.GetSheetIndices(book, sheetName);
+            int[] sheetIndices = FormulaHelper.ParseReference(book.Sheets(), sheetName);
             int sheetIndex = sheetIndices[0];
             if (sheetIndex == -1) {
                 sheetIndex = book.ReferenceTable().AddReference(localIndex, -1);

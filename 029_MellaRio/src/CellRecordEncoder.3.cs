@@ -34,7 +34,7 @@ internal partial class CellRecordEncoder
             {
                 node.pdg(NodeKind.Name);
                 node.pcz = node.pcz.Substring("".Length);
-                EncodeAddInFunctionName(node, node.pcz, kind);
+                EncodeAddInName(node, node.pcz, kind);
                 return BinaryConstants.ahwc;
             }
 
@@ -69,7 +69,7 @@ internal partial class CellRecordEncoder
         if (function.ahvv == 255)
         {
             node.pdg(NodeKind.Name);
-            EncodeAddInFunctionName(node, node.pcz, kind);
+            EncodeAddInName(node, node.pcz, kind);
             return function.ahvz;
         }
 

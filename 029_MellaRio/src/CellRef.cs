@@ -201,7 +201,7 @@ internal class CellRef
             // font without a cursor.
             if (source.BuildBuffer().Tag() != null && source.enabled)
             {
-                LayoutCursor cursor = (LayoutCursor)source.BuildBuffer().Tag;
+                LayoutCursor cursor = (LayoutCursor)source.BuildBuffer().Tag();
                 LayoutCursor copy = new LayoutCursor(this.part.GetEnvironment(), 0, false);
                 copy.CopyFrom(cursor);
                 this.font.Tag(copy);

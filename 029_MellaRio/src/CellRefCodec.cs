@@ -31,7 +31,7 @@ class CellRefCodec
                 sheetName = Convert.ToChar(34) + sheetName.Replace(Convert.ToChar(34), Convert.ToChar(34)) + Convert.ToChar(34);
                 return sheetName;
             }
-            if (NameValidator.RequiresQuotes(sheetName))
+            if (SpreadsheetUtilities.IsValidNamedRange(sheetName))
                 sheetName = Convert.ToChar(34) + sheetName + Convert.ToChar(34);
             return sheetName;
         }

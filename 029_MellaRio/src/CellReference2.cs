@@ -33,7 +33,7 @@ internal class CellReference2
     {
         get
         {
-            return m_list.Parent.Worksheet.Context;
+            return m_list.Parent.Owner().Owner();
         }
     }
 

@@ -59,12 +59,12 @@ internal partial struct CellRenderer3
 		bool scaleByKind = kind == PatternKind2.Bubble || kind == PatternKind2.Scatter;
 		if (scaleByKind)
 		{
-			if (style.WrapText())
+			if (style.IsActive())
 			{
 				hasCategories = true;
 			}
 		}
-		else if (style.WrapText() && categories.Count > 0)
+		else if (style.IsActive() && categories.Count > 0)
 		{
 			hasCategories = true;
 		}
@@ -90,7 +90,7 @@ internal partial struct CellRenderer3
 				labelCount = 1;
 			}
 		}
-		int maxStep = GetMaxLabelStep(layout);
+		int maxStep = GetLabelInterval(layout);
 		int stepIncrement = 1;
 		if (!group.IsPercentType())
 		{
@@ -709,7 +709,7 @@ internal partial struct CellRenderer3
 					cellSize.Width = (float)(bounds.Width / labels.Count);
 					cellSize.Height = bounds.Height * 0.5f;
 				}
-				Size levelSize = MeasureLevelLabels(canvas, labels, levelRotation, style, cellSize);
+				Size levelSize = MeasureLargestLabel(canvas, labels, levelRotation, style, cellSize);
 				if (vertical)
 				{
 					width += levelSize.Width;
@@ -722,7 +722,7 @@ internal partial struct CellRenderer3
 		}
 		layout.tickWidth = width;
 		layout.tickHeight = height;
-		if (UsesCenteredPadding(layout, group))
+		if (IsStackedLabelLayout(layout, group))
 		{
 			if (vertical)
 			{
@@ -734,7 +734,7 @@ internal partial struct CellRenderer3
 			}
 			layout.padY = layout.padX;
 		}
-		else if (UsesEdgePadding(layout, group))
+		else if (IsRotatedLabelLayout(layout, group))
 		{
 			layout.padX = startPad;
 			layout.padY = endPad;

@@ -26,7 +26,7 @@ internal partial struct CellRenderer3
             }
             // One measured size is used for every label in this level, so labels in the same row
             // line up.
-            Size size1 = MeasureGroup(canvas, array, angle, style, size);
+            Size size1 = MeasureLargestLabel(canvas, array, angle, style, size);
             float x = left;
             for (int d = 0; d < array.Count; d++)
             {
@@ -270,7 +270,7 @@ internal partial struct CellRenderer3
     internal static void ResetBorderStates(ChartView view)
     {
         // A manual plot-area layout keeps its placement, so nothing is reset.
-        if (view.GetPlotArea().HasManualLayout())
+        if (!view.GetPlotArea().IsEnabled())
         {
             return;
         }

@@ -18,7 +18,7 @@ internal partial struct CellRenderer3
         // to them.
         if (layout.PrimaryScale() == Orientation2.Radial)
         {
-            DrawRadialAxisLabels(canvas, layout);
+            DrawCategoryLabels(canvas, layout);
             return;
         }
 
@@ -126,7 +126,7 @@ internal partial struct CellRenderer3
             {
                 text = FormatAxisLabel(layout, layout.tickValues[item]);
                 color = CellRenderer2.PickColor(layout.tickValues[item], style.Caption(), color);
-                if (style.ShowNames() && categories.Count > 0)
+                if (style.IsActive() && categories.Count > 0)
                 {
                     string name = item < categories.Count ? ((TreeNode3)categories[item]).GetName() : "";
                     bool hasValue = item < categories.Count ? ((TreeNode3)categories[item]).HasValue() : false;

@@ -110,7 +110,7 @@ internal partial struct CellRenderer3 {
 
         if (layout.IsUpdating()) {
             double minorBase = layout.RightMargin();
-            int exponent = DrawingUtils.avmo(minorBase);
+            int exponent = DrawingUtils.GetMagnitude(minorBase);
             double logStep = layout.IsUpdating() ? DrawingUtils.Log10Value(minorBase) : minorBase;
             if (!layout.TertiaryAxis().HasMode() || !(minorBase > 0d)) {
                 return;

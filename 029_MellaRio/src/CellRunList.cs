@@ -767,7 +767,7 @@ internal partial class CellRunList : CollectionBase
 			}
 		}
 
-		if (context.CopyRowStyle && Count != 0 && row > 0)
+		if (context.IsVisible && Count != 0 && row > 0)
 		{
 			Track previous = FindOrInsertBlock(row - 1, true, false);
 			if (previous != null)
@@ -780,7 +780,7 @@ internal partial class CellRunList : CollectionBase
 			}
 		}
 
-		if (context.CopyCellStyles)
+		if (context.IsEnabled)
 			CopyFormatsFromPreviousRow(row, count);
 	}
 
@@ -1040,7 +1040,7 @@ internal partial class CellRunList : CollectionBase
 			block = BlockAt(i);
 			for (int j = 0; j < block.Count(); j++)
 			{
-				Cell cell = (Cell)block.Events[j];
+				Cell cell = (Cell)block.Events()[j];
 				if (cell.Column() < targetColumn)
 					continue;
 				if (cell.Column() >= targetColumn + count)
@@ -1066,7 +1066,7 @@ internal partial class CellRunList : CollectionBase
 					{
 						Cell filler = GetOrCreateCell(block.channel, targetColumn + k, false, false, true);
 						if (Owner.Context() != source.Owner.Context())
-							filler.SetState(block.CopySelection());
+							filler.CompareKey(block.CopySelection());
 						else
 							filler.SetState(block.Velocity());
 					}
@@ -1076,7 +1076,7 @@ internal partial class CellRunList : CollectionBase
 
 			for (int j = 0; j < block.Count(); j++)
 			{
-				Cell cell = (Cell)block.Events[j];
+				Cell cell = (Cell)block.Events()[j];
 				if (cell.Column() < sourceColumn)
 					continue;
 				if (cell.Column() >= sourceColumn + count)
@@ -1191,7 +1191,7 @@ internal partial class CellRunList : CollectionBase
 					}
 					else
 					{
-						moved.SetState(block.HasSelection() ? block.Velocity : 15);
+						moved.SetState(block.HasSelection() ? block.Velocity() : 15);
 					}
 				}
 				block.RemoveRange(range.FirstY, range.LastY);

@@ -167,9 +167,9 @@ internal partial class CellStyle11 : ControlBase
 		SegmentCollection segments = sheet.PageListHost();
 		if (!segments.HasEnabledSegment)
 		{
-			return sheet.ToolbarHost().qcu();
+			return sheet.ToolbarHost().GetLabelWidth();
 		}
-		return sheet.ToolbarHost().qcv();
+		return sheet.ToolbarHost().GetWidth;
 	}
 
 	internal int GetIconSize()

@@ -285,7 +285,7 @@ internal partial class CellStyleReader
                 {
                     ColorValue2 color = ColorParser.Read(reader, (BindingCollection)null);
                     borders.Bottom.Data = color;
-                    if (!segmenter.Range().viv(RecordKind4.Color))
+                    if (!segmenter.Range().ShouldNotify(RecordKind4.Color))
                     {
                         segmenter.Range().vig = color;
                     }

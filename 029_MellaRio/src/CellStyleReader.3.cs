@@ -198,7 +198,7 @@ internal partial class CellStyleReader
 			}
 			worksheet.Sorting().trq(context.StyledCell);
 		}
-		context.pul().ppc();
+		context.pul().ApplyDefaults();
 		context.pqx = new ReferenceRecord();
 		context.pqx.Caption = fullpath;
 		shape.Target = context.StyledCell;

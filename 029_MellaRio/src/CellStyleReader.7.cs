@@ -186,7 +186,7 @@ internal partial class CellStyleReader
         ext=(FilePathInfo)styles[wb.Name];
         if(wb.IsLocked)
         {
-            DrawingObject link=shapes.trp(0, 0, 0, 0, ext.Path);
+            DrawingObject link=shapes.AddLinkedPicture(0, 0, 0, 0, ext.Path);
             wb.Target=link;
             wb.ApplyLayout();
             link.Offset=new SheetInfo(true);
@@ -197,11 +197,11 @@ internal partial class CellStyleReader
         if(ext.Path!=spr5433.b(0, 30))
         {
             extfn=EnumTextConverter2.NormalizePath(ext.Path);
-            s1=itemIndex.Document.avtj[extfn];
+            s1=itemIndex.Document.Cache[extfn];
             if(s1!=null)
             {
                 extid=(int)s1;
-                workbook.Sheets().riq().anro().alto(extid-1).ansl();
+                workbook.Sheets().riq().Store()[extid-1].IncrementRevision();
             }
             else
             {
@@ -216,8 +216,8 @@ internal partial class CellStyleReader
                         return;
                     }
                     st.Read(data, 0, (int)img.fjb());
-                    extid=workbook.Sheets().riq().anrm(new MemoryStream(data));
-                    itemIndex.Document.avtj.Add(extfn, extid);
+                    extid=workbook.Sheets().riq().LoadFrom(new MemoryStream(data));
+                    itemIndex.Document.Cache.Add(extfn, extid);
                 }
             }
         }

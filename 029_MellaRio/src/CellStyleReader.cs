@@ -297,7 +297,7 @@ internal partial class CellStyleReader
 			{
 				array[num2++] = (DrawingObject)item;
 			}
-			shapes.trp((ShapeGroup2)layout.Target, array);
+			shapes.AddToGroup((ShapeGroup2)layout.Target, array);
 		}
 	}
 
@@ -348,7 +348,7 @@ internal partial class CellStyleReader
 			{
 				array[num2++] = (DrawingObject)item;
 			}
-			shapes.trk(group, array);
+			shapes.AddToGroupRelative(group, array);
 		}
 		return group;
 	}

@@ -132,7 +132,7 @@ internal struct ChartLabelLayout
 		}
 		else
 		{
-			view.SetSelectionBounds(view.GetPlotArea().GetLayoutBounds());
+			view.SetSelectionBounds(view.GetPlotArea().GetBounds());
 			// Manual layout positions are clamped so that position plus size never passes 4000.
 			if (view.GetPlotArea().BoundsLeft() + view.GetPlotArea().BoundsWidth() > 4000)
 			{

@@ -35,7 +35,7 @@ internal class ContentArranger : ShapeRenderer7
   internal override void DrawShape()
   {
     ContentArranger.DrawFrame(this.Canvas, this.Shape);
-    if (this.Shape.GetOrientation() == 1)
+    if (this.Shape.FlipMode == 1)
       this.Canvas.ResetTransform();
     RectangleF rect = this.Shape.GetBounds();
     if (!this.Shape.GetLine().IsEmpty())

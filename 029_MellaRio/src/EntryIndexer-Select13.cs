@@ -151,8 +151,8 @@ internal partial class EntryIndexer : IDisposable
         WriteStyleProperties((ViewNode)Sheet.RootNode(), Output.HeaderBandView());
         // Only the bottom and right edges come from the sheet extent; the other edges are left as
         // WriteStyleProperties set them.
-        Output.HeaderBandView().SetBottom(Sheet.Extent().GetBottom());
-        Output.HeaderBandView().SetRight(Sheet.Extent().GetRight());
+        Output.HeaderBandView().SetBottom(Sheet.StyledCell.GetWidthPixels());
+        Output.HeaderBandView().SetRight(Sheet.StyledCell.GetHeightPixels());
     }
 
     private void WriteItemProperties()

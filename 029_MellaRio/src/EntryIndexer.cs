@@ -381,13 +381,13 @@ internal partial class EntryIndexer : IDisposable
         {
             return;
         }
-        this.Output.SetChartType(this.Sheet.ViewMode());
+        this.Output.SetChartType(this.Sheet.GapWidth);
         this.Output.SetHeight(this.Sheet.RowHeight());
-        this.Output.IsGridVisible(this.Sheet.ShowGrid());
-        this.Output.SetFlags(this.Sheet.Options());
+        this.Output.IsGridVisible(this.Sheet.Elevation);
+        this.Output.SetFlags(this.Sheet.Rotation);
         this.Output.IsDirty(this.Sheet.IsDirty());
         this.Output.OffsetX(this.Sheet.ColumnOffset());
-        this.Output.SetVisible(this.Sheet.IsVisible());
+        this.Output.SetVisible(this.Sheet.DepthPercent);
         this.Output.set_BorderWidth((int)this.Sheet.HeightPercent);
         if (this.Sheet.PeekControlHost() != null)
         {

@@ -69,7 +69,7 @@ internal class FormatXmlWriter
 		{
 			WriteNamedValue("srgbClr", "a", "000000");
 		}
-		WriteNamedValue("srgbClr", "a", workbook.Document().IsFlagSet() ? "1" : "0");
+		WriteNamedValue("srgbClr", "a", workbook.Document().UseCompatibility() ? "1" : "0");
 		WriteNamedValue("transparency", "c5", SpreadsheetHelpers.FormatInt(workbook.Document().GetLevel()));
 		if (worksheet.IsVerticalText())
 		{

@@ -550,9 +550,9 @@ internal partial class FormulaWriter
 					Workbook2 workbook = A_1.GetWorkbook();
 					if (string.IsNullOrEmpty(spr.Value) && (!string.IsNullOrEmpty(spr.Title) || !string.IsNullOrEmpty(spr.Notes) || !string.IsNullOrEmpty(spr.Subtitle)))
 					{
-						if ((int)workbook.Document().LanguageId() == 0)
+						if ((int)workbook.Document().ActiveFormat() == 0)
 						{
-							string text = workbook.Services.TextResolver.Resolve(token.Rule.Comment, token.Rule.Tag, spr);
+							string text = workbook.Locale.FontNames.GetLocaleNameWithSpec(token.Rule.Comment, token.Rule.Tag, spr);
 							if (text != null)
 							{
 								token.Rule.Value = text;
@@ -560,7 +560,7 @@ internal partial class FormulaWriter
 						}
 						else
 						{
-							string text2 = workbook.Services.TextResolver.Resolve(workbook.Document().LanguageId(), spr);
+							string text2 = workbook.Locale.FontNames.GetLanguageNameWithFallback(workbook.Document().ActiveFormat(), spr);
 							if (text2 != null)
 							{
 								token.Rule.Value = text2;
@@ -569,14 +569,14 @@ internal partial class FormulaWriter
 					}
 					else if (token.Rule.Value == null && A_0.Range().StyleName != null)
 					{
-						if ((int)workbook.Document().LanguageId() == 0)
+						if ((int)workbook.Document().ActiveFormat() == 0)
 						{
 							bool flag = true;
 							if (A_0.Range().StyleName.ToLower() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
 							{
 								flag = false;
 							}
-							string text3 = workbook.Services.TextResolver.Resolve(token.Rule.Comment, token.Rule.Tag, flag);
+							string text3 = workbook.Locale.FontNames.GetLocaleName(token.Rule.Comment, token.Rule.Tag, flag);
 							if (text3 != null)
 							{
 								token.Rule.Value = text3;
@@ -589,7 +589,7 @@ internal partial class FormulaWriter
 							{
 								flag2 = false;
 							}
-							string text4 = workbook.Services.TextResolver.Resolve(workbook.Document().LanguageId(), flag2);
+							string text4 = workbook.Locale.FontNames.GetLanguageName(workbook.Document().ActiveFormat(), flag2);
 							if (text4 != null)
 							{
 								token.Rule.Value = text4;

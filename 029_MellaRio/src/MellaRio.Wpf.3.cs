@@ -269,7 +269,7 @@ internal partial class AxisScaleSolver
         }
 
         bool compact = false;
-        if (bounds.Height <= 15 || bounds.Height <= view.GetTitleBox().Printer().GetBounds().Height)
+        if (bounds.Height <= 15 || bounds.Height <= view.GetTitleBox().Renderer().MeasuredWidth())
         {
             compact = true;
         }

@@ -99,25 +99,25 @@ internal class PackageWriter4
 
 	internal void WriteSheetEntries()
 	{
-		if (this.ContentRegistry.PartNames == null)
+		if (this.ContentRegistry.ActiveSheet == null)
 		{
 			return;
 		}
 		if (this.Workbook.CurrentSorting() != null)
 		{
-			this.ContentRegistry.PartNames.AddRange(this.Workbook.CurrentSorting().Relations);
+			this.ContentRegistry.ActiveSheet.MergeCollection(this.Workbook.CurrentSorting().Relations);
 		}
 		for (int i = 0; i < this.Workbook.Children().Count; i++)
 		{
 			SheetContext child = this.Workbook.Children()[i];
 			if (child.Reference != null)
 			{
-				this.ContentRegistry.PartNames.AddRange(child.Reference.Names);
+				this.ContentRegistry.ActiveSheet.MergeCollection(child.Reference.Names);
 			}
 		}
 		if (this.Workbook.Pictures != null)
 		{
-			this.ContentRegistry.PartNames.AddRange(this.Workbook.Pictures.Extras);
+			this.ContentRegistry.ActiveSheet.MergeCollection(this.Workbook.Pictures.Extras);
 			if (this.Workbook.Pictures.RawXml != null)
 			{
 				this.ReplaceResourceIds();

@@ -178,7 +178,7 @@ internal partial struct PieChartRenderer2
         float maxLabelWidth;
         // With automatic layout, labels may be up to a fifth of the view width. With manual layout
         // they may be as wide as the pie.
-        if (!view.GetPlotArea().IsManualLayout())
+        if (view.GetPlotArea().IsEnabled())
         {
             maxLabelWidth = view.GetWidth() * 0.2f;
         }
@@ -415,7 +415,7 @@ internal partial struct PieChartRenderer2
         centerX = bounds.X + bounds.Width / 2.0;
         centerY = bounds.Y + bounds.Height / 2.0;
         float maxLabelWidth;
-        if (!view.GetPlotArea().IsManualLayout())
+        if (view.GetPlotArea().IsEnabled())
         {
             maxLabelWidth = view.GetWidth() * 0.2f;
         }

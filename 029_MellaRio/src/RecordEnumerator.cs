@@ -37,12 +37,12 @@ internal class RecordEnumerator
 				return this.table.Sheets().GetStorage().Root().Find(SharedStringsKey) != null;
 			}
 
-			if (this.table.externalLinks == null)
+			if (this.table.ExternalData == null)
 			{
 				return false;
 			}
 
-			foreach (LinkInfo link in this.table.externalLinks.items)
+			foreach (LinkInfo link in this.table.ExternalData.Folders)
 			{
 				if (link.Text.Equals(SharedStringsKey))
 				{

@@ -410,7 +410,7 @@ internal partial class ShapeCollection2 : CollectionBase
 			shape = worksheet.Sorting().trj(num);
 			if (shape.Mode() == ShapeKind.spr2182)
 			{
-				worksheet.Sorting().trm(shape);
+				worksheet.Sorting().RemoveShape(shape);
 				num--;
 			}
 			num++;

@@ -67,5 +67,11 @@ internal enum ShapeStyleKind : int
     Trapezoid = 49,
     Triangle = 50,
     VerticalFar = 51,
-    VerticalNear = 52
+    VerticalNear = 52,
+    // the text directions OrientedShape tests against HorizontalAlign (session 36 MR405): no number of theirs reaches a
+    // file either; fresh values after the others
+    EastAsianVertical = 53,
+    Vertical = 54,
+    Vertical270 = 55,
+    WordArtVertical = 56
 }

@@ -226,7 +226,7 @@ internal partial class SheetXmlWriter
         }
         if (kind != ItemKind.None)
         {
-            string kindName = EnumTextConverter2.ToKindName(kind);
+            string kindName = EnumTextConverter2.FormatTokenKind(kind);
             writer.WriteAttributeString(RecordTableEnumerator.b("", 10), kindName);
         }
         writer.WriteEndElement();
@@ -237,7 +237,7 @@ internal partial class SheetXmlWriter
         writer.WriteStartElement(RecordTableEnumerator.b("", 2), null);
         if (kind != ItemKind.Standard)
         {
-            string kindCode = EnumTextConverter2.ToKindCode(kind);
+            string kindCode = EnumTextConverter2.FormatTokenSymbol(kind);
             writer.WriteAttributeString(RecordTableEnumerator.b("", 2), kindCode);
         }
         if (mode == LockMode.Locked)

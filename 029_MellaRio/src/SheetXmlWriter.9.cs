@@ -116,7 +116,7 @@ internal partial class SheetXmlWriter
         {
             if (format.Alignment() != ItemKind.Unspecified)
             {
-                string alignmentText = EnumTextConverter2.akpr(format.Alignment());
+                string alignmentText = EnumTextConverter2.FormatTokenSymbol(format.Alignment());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), alignmentText);
             }
             if (format.Style() == LockMode.Locked)

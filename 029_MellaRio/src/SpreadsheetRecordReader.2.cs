@@ -175,7 +175,7 @@ internal partial class SpreadsheetRecordReader
 
     private void ParseSheetRecords()
     {
-        this.Workbook.SetReading(true);
+        this.Workbook.StoreCurrentRowsCols = true;
         this.ReadFlagBits();
         int depth = 0;
         NodeState state = this.Workbook.GetNodeState();

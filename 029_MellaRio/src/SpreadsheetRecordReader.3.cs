@@ -138,7 +138,7 @@ internal partial class SpreadsheetRecordReader
 			}
 		}
 
-		Workbook.MergedCount = mergeCount;
+		Workbook.Revision = mergeCount;
 
 		if (mergeCount != 0)
 			LayoutObjectBlocks();
@@ -146,9 +146,9 @@ internal partial class SpreadsheetRecordReader
 		if (ShapeCollection2.IsFormType(Workbook.GetChartType()))
 		{
 			if (!isCompleted)
-				Workbook.GetFrame().SetAlignment(Alignment4.General);
+				Workbook.Panel.ColorType(ColorKind.None);
 
-			Workbook.GetFrames().Register(Workbook.GetFrame());
+			Workbook.SecondaryPanelOrCreate.CopyFrom(Workbook.Panel);
 		}
 	}
 

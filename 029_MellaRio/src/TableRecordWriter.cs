@@ -103,7 +103,7 @@ internal class TableRecordWriter : BiffRecord
 		System.Array.Copy(System.BitConverter.GetBytes(A_0.Column()), 0, base.data, 0, 4);
 		int value2 = (int)A_1[A_0.ComputeIndex()];
 		System.Array.Copy(System.BitConverter.GetBytes(value2), 0, base.data, 4, 4);
-		if (A_0.Context().Context().rgl().Document().xiv())
+		if (A_0.Context().Context().rgl().Document().UseCompatibility())
 		{
 			base.data[num] = 2;
 		}

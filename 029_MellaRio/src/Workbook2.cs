@@ -534,7 +534,7 @@ internal partial class Workbook2
             {
                 Worksheet2 sheet = Sheets().GetSheet(i);
                 for (int j = 0; j < sheet.Children().Count; j++)
-                    sheet.Children()[j].UpdateLayout();
+                    sheet.Children()[j].UpdateRanges();
             }
         }
         for (int i = 0; i < sheets.Count; i++)

@@ -1431,9 +1431,9 @@ internal class WorksheetReader3
                 Workbook2 workbook = index.Context;
                 CellKind kind = CellKind.Default;
                 int currentLcid = workbook.Locale.FontNames.GetLcid(CultureInfo.CurrentCulture.Name);
-                if (workbook.Document().ThemeLanguage() != CellKind.Unknown)
+                if (workbook.Document().ActiveFormat() != CellKind.Unknown)
                 {
-                    kind = workbook.Document().ThemeLanguage();
+                    kind = workbook.Document().ActiveFormat();
                 }
                 int themeLcid = ColumnWidthCalculator.GetLcidForKey(kind);
                 if (currentLcid != themeLcid)

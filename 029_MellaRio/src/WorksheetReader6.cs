@@ -33,8 +33,8 @@ internal partial class WorksheetReader6
 		Context = A_1.Schema;
 		binaryParts = new Hashtable();
 		cellWriter = WorkbookContext.Context.adbc().rdt;
-		hasExtensionList = !WorkbookContext.Context.adat().xij;
-		hasSharedStrings = A_0.Context.adat().xik;
+		hasExtensionList = !WorkbookContext.Context.adat().IsClosing;
+		hasSharedStrings = A_0.Context.adat().IsOpen;
 	}
 
 	internal void ReadElements(XmlTextReader A_0)

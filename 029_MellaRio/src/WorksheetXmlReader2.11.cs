@@ -83,7 +83,7 @@ internal partial class WorksheetXmlReader2
         if (mode != null && mode == RecordTableEnumerator.ToSmallString("", 12))
             writer.Fallback = LockMode.Explicit;
         if (align != null)
-            writer.VerticalAlign(EnumTextConverter2.ParseAlignment(align));
+            writer.VerticalAlign(EnumTextConverter2.ParseTokenKeyword(align));
 
         if (reader.IsEmptyElement)
         {
