@@ -41,7 +41,7 @@ internal class BitmapBinarizer
 
         int stride;
         byte[] pixels;
-        BitmapCalriRiaor.anar(argbBitmap, out pixels, out stride);
+        BitmapPixelCodec.ExtractPixels(argbBitmap, out pixels, out stride);
 
         Bitmap result = new Bitmap((int)(argbBitmap.Width + 1.99f) / 2 * 2, (int)(argbBitmap.Height + 1.99f) / 2 * 2, PixelFormat.Format1bppIndexed);
         result.SetResolution(source.HorizontalResolution, source.VerticalResolution);

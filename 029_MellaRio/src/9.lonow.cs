@@ -65,7 +65,7 @@ internal partial class CellRecordEncoder
 
         if (IsSheetNameLiteral(node.GetText()))
         {
-            int[] indices = RangeList.GetNameIndices(book, node.GetText());
+            int[] indices = RangeList.ResolveReference(book.Sheets(), node.GetText());
             node.SetBytes(new byte[7]);
             switch (kind)
             {
@@ -94,7 +94,7 @@ internal partial class CellRecordEncoder
             }
 
             bool isVolatile;
-            node.SetBytes(Placeholder.EncodeTableReference(book, sheetIndex, rowOffset, columnOffset, node.GetText(), kind, out isVolatile));
+            node.SetBytes(FormulaCodec.EncodeFormula(book.Sheets(), sheetIndex, rowOffset, columnOffset, node.GetText(), kind, out isVolatile));
             if (isVolatile)
             {
                 IsVolatile = true;
@@ -194,7 +194,7 @@ internal partial class CellRecordEncoder
                 sheetName = reference.Substring(0, index);
             }
 
-            int[] sheetIndices = CellValueHelpers.GetSheetIndices(book, sheetName);
+            int[] sheetIndices = FormulaHelper.ParseReference(book.Sheets(), sheetName);
             int sheetIndex = sheetIndices[0];
             int externalIndex = sheetIndices[1];
             int lastSheetIndex = sheetIndices[2];
@@ -226,7 +226,7 @@ internal partial class CellRecordEncoder
                     return array;
                 }
 
-                return EncodeNameReference(book, externalIndex, sheetIndex, lastSheetIndex, cellName, node.GetNameScope(), kind);
+                return EncodeNameReference(book, externalIndex, sheetIndex, lastSheetIndex, cellName, node.Kind(), kind);
             }
 
             array = new byte[9];
@@ -286,7 +286,7 @@ internal partial class CellRecordEncoder
             sheetSeparator = start.LastIndexOf('!');
             if (sheetSeparator != -1)
             {
-                return EncodeRangeWithSheet(node, start, end, sheetSeparator, kind);
+                return EncodeQualifiedRange(node, start, end, sheetSeparator, kind);
             }
 
             return EncodeExternalRange(node, start, end, kind);
@@ -297,7 +297,7 @@ internal partial class CellRecordEncoder
             string sheets = node.GetText().Substring(0, sheetSeparator);
             string rangeStart = node.GetText().Substring(sheetSeparator + 1, last - sheetSeparator - 1);
             string rangeEnd = node.GetText().Substring(last + 1);
-            return EncodeMultiSheetRange(node, sheets, rangeStart, rangeEnd, kind);
+            return EncodeSheetArea(node, sheets, rangeStart, rangeEnd, kind);
         }
 
         string[] parts = node.GetText().Split(':');

@@ -107,7 +107,7 @@ internal class AdjustableShape : ShapeRenderer4
         // bounds' far corner.
         PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, this.adjustValues, textRectangles, 21600, 21600, -2147483648, -2147483648, connectionSites);
         // A shape with no fill colour is filled white.
-        if (!this.Shape.getSelectionHandler().hasColor())
+        if (!this.Shape.getSelectionHandler().HasFill())
         {
             this.Shape.getSelectionHandler().OutlineColor = Color.White;
         }

@@ -109,7 +109,7 @@ internal partial class Allocator : IEnumerable
 				Cell cell = track.GetEvent(n);
 				if (cell.IsFormula())
 				{
-					cell.GetBlob().aluq(cell, workbookInfo, shList);
+					cell.GetBlob().ApplyRelocations(cell, workbookInfo, shList);
 				}
 				if (resetXfArr[cell.GetState()] == null)
 				{
@@ -239,7 +239,7 @@ internal partial class Allocator : IEnumerable
 		if (options != null)
 		{
 			bool locked = false;
-			if (options.IsDetached || Context() == source.Context() || Context().rid().vjb(source.Context().rid()))
+			if (options.IsDetached || Context() == source.Context() || Context().rid().IsEquivalentTo(source.Context().rid()))
 			{
 				locked = true;
 			}

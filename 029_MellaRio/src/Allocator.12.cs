@@ -250,13 +250,13 @@ if (this.CellCount == 0)
 this.aeca.ResetAll();
 this.aech.Clear();
 }
-if (this.aech.Count > 0 && this.cursorIndex < this.aech.ReadEntry(this.aech.Count - 1).GetIndex())
+if (this.aech.Count > 0 && this.cursorIndex < this.aech.ReadEntry(this.aech.Count - 1).GetCode())
 {
 // Entries are trimmed from the end, and the scan stops at the first index at or below aecf. This
 // relies on entries being in ascending index order.
 for (int entryIndex = this.aech.Count - 1; entryIndex >= 0; entryIndex--)
 {
-if (this.aech.ReadEntry(entryIndex).GetIndex() <= this.cursorIndex)
+if (this.aech.ReadEntry(entryIndex).GetCode() <= this.cursorIndex)
 {
 break;
 }

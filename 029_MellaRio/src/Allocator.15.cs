@@ -299,7 +299,7 @@ internal partial class Allocator : IEnumerable
         int startIndex = -1;
         // Upper-casing happens before the wildcard test. This ordering is harmless because '?' and
         // '*' are unchanged by ToUpper.
-        if (!options.MatchCase())
+        if (!options.GetReady())
         {
             text = text.ToUpper();
         }
@@ -321,13 +321,13 @@ internal partial class Allocator : IEnumerable
                 }
                 if (hasWildcards)
                 {
-                    if (TextHelpers.CompareWildcard(text, cell.DisplayText(), !options.MatchCase()) != 0)
+                    if (TextHelpers.CompareWildcard(text, cell.DisplayText(), !options.GetReady()) != 0)
                     {
                         continue;
                     }
                     return cell;
                 }
-                if (!options.MatchCase())
+                if (!options.GetReady())
                 {
                     if (cell.DisplayText().ToUpper() == text)
                     {

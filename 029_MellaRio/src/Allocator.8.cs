@@ -280,7 +280,7 @@ internal partial class Allocator : IEnumerable
 		{
 			for (int j = 0; j <= num2; j++)
 			{
-				GetCellFlagged(row + i, column + j, false).AssignText(values[i, j]);
+				GetCellFlagged(row + i, column + j, false).SetNumber(values[i, j]);
 			}
 		}
 	}

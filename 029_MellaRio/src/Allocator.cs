@@ -451,7 +451,7 @@ internal partial class Allocator : IEnumerable
     private double ComputeScaleFactor()
     {
         double result;
-        if (owner.TextDirection == SheetState.Excel2007)
+        if (owner.TextDirection() == SheetState.VeryHidden)
             result = 1.05;
         else
             result = 1.0;

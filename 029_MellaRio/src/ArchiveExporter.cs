@@ -59,7 +59,7 @@ internal class ArchiveExporter
 	{
 		BiffRecord begin = new BiffRecord(135);
 		begin.WriteTo(stream);
-		CellFormatRecord3 format = new CellFormatRecord3();
+		BookViewRecord format = new BookViewRecord();
 		format.WriteCellFormat(workbook);
 		format.WriteTo(stream);
 		BiffRecord end = new BiffRecord(136);
@@ -175,7 +175,7 @@ internal class ArchiveExporter
 			// The name is looked up by the link object, so every Local and Self link with an
 			// address needs an entry in ShapeNames.
 			string text2 = (string)writer.ShapeNames[link];
-			DefinedNameRecord2 record = new DefinedNameRecord2(text2);
+			ShortStringRecord record = new ShortStringRecord(text2);
 			record.WriteTo(stream);
 		}
 	}

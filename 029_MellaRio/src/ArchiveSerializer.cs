@@ -150,7 +150,7 @@ internal class ArchiveSerializer
 
     private void WriteNames()
     {
-        ArrayList fonts = this.workbook.Sheets().GetNames();
+        ArrayList fonts = this.workbook.Sheets().rhu();
         if (fonts.Count == 0)
         {
             return;
@@ -327,7 +327,7 @@ internal class ArchiveSerializer
             CellFormat7 format = list.GetFormat(i);
             SheetRecordWriter4 xfRecord = new SheetRecordWriter4();
             // The false argument is passed on every cell format in this section.
-            xfRecord.WriteCellFormat(format, false, this.workbook);
+            xfRecord.Build(format, false, this.workbook);
             xfRecord.WriteTo(this.stream);
         }
         BiffRecord endCellXfs = new BiffRecord(506);

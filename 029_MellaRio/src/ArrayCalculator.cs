@@ -115,7 +115,7 @@ internal class ArrayCalculator
 		}
 		if (guess == 0.1)
 		{
-			return CalcErrorConfig.spr1353;
+			return ErrorValue2.Number;
 		}
 		return this.CalculateYield(cashFlows, flowDates, 0.1);
 	}

@@ -56,7 +56,7 @@ internal partial struct ArrayConstantReader
             CellTextStyle style = new CellTextStyle(A_0, layout, index);
             style.Text(drawing.Label);
             style.Layout(BorderKind2.Drawing);
-            style.SetLevel(drawing.Owner.Index());
+            style.SetLevel(drawing.Owner.GetSeries().ZOrder());
             style.DataBinding(drawing);
             if (source != null)
             {
@@ -78,7 +78,7 @@ internal partial struct ArrayConstantReader
             {
                 // Using <= puts the new entry after entries with an equal key, so equal keys keep
                 // their arrival order.
-                if (A_1.ItemAt(i).SortKey() <= A_0.SortKey())
+                if (A_1[i].SortKey() <= A_0.SortKey())
                 {
                     continue;
                 }

@@ -334,9 +334,9 @@ internal partial struct ArrayConstantReader
         A_0.values = A_1.values;
         A_0.Offset(A_1.LeftMargin());
         A_0.BottomMargin(A_1.BottomMargin());
-        A_0.IsIntervalAuto(A_1.PaperSize());
+        A_0.Scale(A_1.PaperSize());
         A_0.Interval(A_1.TopMargin());
-        A_0.Orientation(A_1.PaperSource());
+        A_0.Format(A_1.PaperSource());
         A_0.Step(A_1.RightMargin());
     }
 

@@ -9,8 +9,8 @@ internal partial struct ArrayConstantReader
         ArrayList result = new ArrayList();
         for (int index = 0; index < nodes.Count; index++)
         {
-            ArrayList children = FlattenNodes(((IValueHolder)nodes[index]).__n5feceb66ffc86f38d952786c(), option);
-            result.Add(children);
+            int value = ToNumericValue(((IValueHolder)nodes[index]).GetValue(), option);
+            result.Add(value);
         }
         return result;
     }

@@ -83,7 +83,7 @@ internal partial struct ArrayConstantReader
             secondaryBarX = InterpolatePosition(preview.VerticalBar(), plotArea.X, plotArea.Width, secondaryFramed, secondary);
             // When both rulers share a position other than 3, the secondary bar is shifted left by
             // the width of the primary labels so the two label sets do not overlap.
-            if (preview.RulerLeftHost().Position() != 3 && preview.RulerLeftHost().Position() == preview.RulerTopHost().Position())
+            if (preview.RulerLeftHost().Scaling() != Alignment6.Hidden && preview.RulerLeftHost().Scaling() == preview.RulerTopHost().Scaling())
             {
                 Size labelSize = LabelRenderer.MeasureRadialLabels(canvas, preview.RulerTopHost(), primaryFirst, primaryFramed);
                 secondaryBarX -= labelSize.Width;
@@ -445,7 +445,7 @@ internal partial struct ArrayConstantReader
             CategoryLabelPainter.Draw(canvas, preview.RendererStyle, preview.RendererStyle.Bounds.X, preview.RendererStyle.Bounds.Y, preview.RendererStyle.Bounds.Width, primaryFramed);
         }
 
-        bool showAll = preview.ToolbarHost().ShowAll;
+        bool showAll = preview.ToolbarHost().UseItemRendering;
         if (preview.IsGridVisible())
         {
             if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Metrics().Fill().IsTransparent)

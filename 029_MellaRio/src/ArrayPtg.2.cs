@@ -211,7 +211,7 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
                         break;
                     case TextType:
                         int length;
-                        string strValue = Ptg.GetString16Bit(provider, offset, out length);
+                        string strValue = Ptg.GetString16Bit(new ByteArrayDataProvider(provider), offset, out length);
                         Data[i, j] = strValue;
                         offset += length;
                         break;
@@ -267,7 +267,7 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
     object ParseValue(string value, FormulaUtil util)
     {
         Ptg[] ptgs;
-        FormulaExpression2 _PtgRef;
+        ErrorValuePtg _PtgRef;
         double d_value;
         if (value.Length == 0)
             throw new ArgumentException(string.Empty);
@@ -290,10 +290,10 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
         ptgs = util.ParseFormulaString(value);
         if (ptgs != null && ptgs.Length == 1)
         {
-            _PtgRef = ptgs[0] as FormulaExpression2;
+            _PtgRef = ptgs[0] as ErrorValuePtg;
             if (_PtgRef != null)
             {
-                return _PtgRef.GetValue();
+                return _PtgRef.GetErrorCode();
             }
         }
         return null;

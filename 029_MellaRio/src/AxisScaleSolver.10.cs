@@ -82,7 +82,7 @@ internal partial class AxisScaleSolver
 		bool flag = false;
 		for (int num = A_2; num < A_1.Count; num++)
 		{
-			if (A_1.nct(num).__n4e07408562bedb8b60ce05c1() > A_0.get_Index())
+			if (A_1[num].get_Index() > A_0.get_Index())
 			{
 				A_1.InsertAt(num, A_0);
 				flag = true;

@@ -61,8 +61,8 @@ internal partial class AxisScaleSolver
     // deciding on rotation.
     if (layout.Connection() == ElementKind.Bar || layout.Connection() == ElementKind.StackedBar)
       isVertical = !isVertical;
-    if (isVertical && layout.Scroller().isRotatable)
-      layout.Scroller().SetRotation(90);
+    if (isVertical && layout.Scroller().isFresh)
+      layout.Scroller().SetIndex(90);
   }
 
   private static void ApplyAlternateToggle(ChartLayout layout, bool isVertical)
@@ -287,7 +287,7 @@ internal partial class AxisScaleSolver
 
     // The category clamp above is replaced here when the first element carries numeric values, and
     // the axis is then scaled like a value axis.
-    if (elements.ElementAt(0).HasNumericValues())
+    if (elements.ElementAt(0).IsPercentType())
     {
       value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ZoomLevel()) : layout.ZoomLevel();
       double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();

@@ -248,7 +248,7 @@ internal partial struct BarChartLayout
             }
 
             if (current.Equals(series))
-                DrawSeriesPoints(canvas, current, linePoints, plotArea);
+                DrawSeriesLines(canvas, current, linePoints, plotArea);
             seriesPoints.Add(linePoints);
         }
 

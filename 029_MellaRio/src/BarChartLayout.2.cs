@@ -224,7 +224,7 @@ internal partial struct BarChartLayout
         LineFormat line = A_0.GetMainController();
         bool flag = fill.IsAutomatic();
         // Defaults apply only to automatic fills with no explicit colour and a non-zero fill type.
-        if (!flag || fill.IsColorSet() || (int) fill.FillType == 0)
+        if (!flag || fill.IsTransparent || (int) fill.FillType == 0)
             return;
         // At colour depths above 16 the automatic palette colour is used. Otherwise the fill falls
         // back to white with a black outline.

@@ -1,6 +1,6 @@
 using System;
-internal class CellFormatRecord3 : BiffRecord {
-    internal CellFormatRecord3() {
+internal class BookViewRecord : BiffRecord {
+    internal BookViewRecord() {
         recordId = 158;
     }
     internal void WriteCellFormat(Workbook2 A_0) {
