@@ -130,7 +130,7 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, bool preserveFormat, string languageId, 
 		bool useNumberFormats)
 	{
-		Context().DataProvider().CheckWritePoint();
+		Context().rgl().aday();
 		SpreadsheetUtilities.ValidateCellCoordinates(firstRow, firstColumn);
 
 		if(firstRow >= GetOffset(0))
@@ -220,7 +220,7 @@ internal partial class Allocator : IEnumerable
 	public int WriteTableColumnByName(DataTable dataTable, bool insertHeaders, 
 		int firstRow, int firstColumn, string sign, bool preserveFormat)
 	{
-		Context().DataProvider().CheckWritePoint();
+		Context().rgl().aday();
 		int columnIndex;
 		columnIndex = dataTable.Columns.IndexOf(sign);
 		if (columnIndex != -1)
@@ -302,7 +302,7 @@ internal partial class Allocator : IEnumerable
 	public int WriteTableFormattedFull(DataTable dataTable, bool insertHeaders, int firstRow, int firstColumn, 
 				int maxRows, int maxCols, bool preserveFormat, string dateFormat, bool replaceStrings)
 	{
-		Context().DataProvider().CheckWritePoint();
+		Context().rgl().aday();
 		SpreadsheetUtilities.ValidateCellCoordinates(firstRow, firstColumn);
 
 		if(maxCols < 0)
@@ -433,7 +433,7 @@ internal partial class Allocator : IEnumerable
 	/// <param name="firstColumn">The first column of the import index</param>
 	public void WriteRow(DataRow dataRow, int firstRow, int firstColumn)
 	{
-		Context().DataProvider().CheckWritePoint();
+		Context().rgl().aday();
 		SpreadsheetUtilities.ValidateCellCoordinates(firstRow, firstColumn);
 		object[] objs = dataRow.ItemArray ;
 		int colCount = objs.Length ; 
@@ -485,7 +485,7 @@ internal partial class Allocator : IEnumerable
 	public void WriteArrayCells(object[,] values, object [,] formats, int firstRow, int firstColumn, 
 		bool preserveFormat)
 	{
-		Context().DataProvider().CheckWritePoint();
+		Context().rgl().aday();
 		if(firstRow < 0 || firstRow > 1048575)
 		{
 			throw new ArgumentException("Array data out of defined range.");

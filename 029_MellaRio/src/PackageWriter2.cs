@@ -1177,7 +1177,7 @@ internal class PackageWriter2
 
     private void Prepare()
     {
-        m_workbook.Sheets().PrepareSave();
+        m_workbook.WriteCells();
         if (m_workbook.Source != null && m_workbook.Source.ExportOptions != null)
         {
             m_workbook.Source.ExportOptions.Reset();

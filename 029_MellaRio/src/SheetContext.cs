@@ -1778,6 +1778,7 @@ CollectEntries(System.Collections.ArrayList output)
             second.DataLabels().SetIndex(display.Index());
         }
     }
+#if MELLARIO_RESOLVESOURCES_UNUSED // session 36 MR401: called by no file; the workbook-side ResolveSource(string) it passes format strings and labels through is declared nowhere
     internal void ResolveSources()
     {
         foreach (ChartElementFormat format in new ChartElementFormat[] { defaultFormat, numberFormat, SecondaryNumberFormat, textFormat, SecondaryDefaultFormat })
@@ -1807,6 +1808,7 @@ CollectEntries(System.Collections.ArrayList output)
                 format.Label(workbook.ResolveSource(format.Label()));
         }
     }
+#endif
     internal void EncodeParsedData()
     {
         if (PeekShapes() != null && PeekShapes().Count > 0)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
+#if MELLARIO_COUNTHEADER_UNUSED // session 36 MR401: made only by SheetBinaryWriter.cs (out, a rendering of ProjectWriter); the column-break list it counts (arfe()) is held by no built class
 internal class CountHeader : RecordBase2
 {
     // 构造函数
@@ -14,6 +15,7 @@ internal class CountHeader : RecordBase2
         Array.Copy(BitConverter.GetBytes(context.arfe().Count), 0, iwr, 4, 4);
     }
 }
+#endif
 
 internal class ResultSet
 {

@@ -99,7 +99,7 @@ internal partial class SpreadsheetPackageWriter
       serializer = new ArchiveSerializer(this, package);
       serializer.WriteArchive(str5, archiveWriter);
 
-      if (workbook.Sheets().Storage.GetCount() != 0)
+      if (workbook.Sheets().rdt.Count != 0)
       {
          string str;
          str = RecordTableEnumerator.b("",recordString);
@@ -855,7 +855,7 @@ internal partial class SpreadsheetPackageWriter
 
    private void Initialize()
    {
-      workbook.Sheets().Prepare();
+      workbook.WriteCells();
 
       if (workbook.Original != null)
       {
