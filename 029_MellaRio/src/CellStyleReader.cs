@@ -107,7 +107,7 @@ internal partial class CellStyleReader
 					ReadContainer(element, layout);
 					if (isEmbedded)
 					{
-						sheetContext.pqx.nlp.Add(layout.Caption);
+						sheetContext.pqx.Names.Add(layout.Caption);
 					}
 				}
 				if (layout.Target == null)
@@ -172,7 +172,7 @@ internal partial class CellStyleReader
 			ReadContainer(element, layout);
 			if (isEmbedded)
 			{
-				sheetContext.pqx.nlp.Add(layout.Caption);
+				sheetContext.pqx.Names.Add(layout.Caption);
 			}
 		}
 		else if (layout.Mode() == ShapeKind.Variant)

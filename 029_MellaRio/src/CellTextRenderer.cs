@@ -109,7 +109,7 @@ internal struct CellTextRenderer
 		double value = point.GetWidthValue();
 		if (style.IsAutoScaled())
 		{
-			value = style.ScaleValue(value);
+			value = style.ToLog(value);
 		}
 		else
 		{
@@ -304,7 +304,7 @@ internal struct CellTextRenderer
 		double value = point.GetWidthValue();
 		if (style.IsAutoScaled())
 		{
-			value = style.ScaleValue(value);
+			value = style.ToLog(value);
 		}
 		else
 		{

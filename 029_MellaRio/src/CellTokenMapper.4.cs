@@ -229,15 +229,15 @@ internal partial class CellTokenMapper
 		{
 			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19))
 			{
-				return CellScope.a;
+				return CellScope.Stop;
 			}
 			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19))
 			{
-				return CellScope.c;
+				return CellScope.Info;
 			}
 			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19))
 			{
-				return CellScope.b;
+				return CellScope.Warning;
 			}
 		}
 		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));

@@ -51,7 +51,7 @@ internal class ChannelBinder
     PrintOptions printOptions = new PrintOptions();
     // The options are attached before the flags are read, so they are attached even when the later
     // fields are unset.
-    this.worksheet.Protection2().Attach(printOptions);
+    this.worksheet.Protection2().AddItem(printOptions);
     int int32 = BitConverter.ToInt32(this.buffer, 0);
     // Bit 0x20 sets the printable state and bit 0x800 the selectable state.
     printOptions.PrintableState = (int32 & 32) > 0;

@@ -482,7 +482,7 @@ internal class ChartAxisWriter
         bool writeText;
         if (axis.ParagraphType == ChartParagraphType.Default)
             writeText = true;
-        else if (axis.ParagraphType == ChartParagraphType.Normal
+        else if (axis.ParagraphType == ChartParagraphType.None
             && !this.DecideParagraphConf(axis.Font, chart.ParentWorkbook.InnerFonts[0]))
             writeText = true;
         else

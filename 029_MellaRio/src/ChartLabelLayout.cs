@@ -212,7 +212,7 @@ internal struct ChartLabelLayout
 		if (!DrawingUtils.IsDegenerate(bounds) && view.IsPrinting())
 		{
 			AxisScaleSolver.BuildRows(view);
-			Size labelSize = SheetPrinter.MeasureLabelSize(canvas, view.GetRenderOptions(), bounds);
+			Size labelSize = SheetPrinter.MeasureRowHeaders(canvas, view.GetRenderOptions(), bounds);
 			view.GetRenderOptions().SetSize(labelSize);
 			int rowsHeight = SheetPrinter.MeasureHeight(canvas, view.GetRenderOptions(), bounds);
 			view.GetRenderOptions().SetPadding(rowsHeight);
@@ -464,7 +464,7 @@ internal struct ChartLabelLayout
 		// zero skips this to avoid working against a collapsed grid.
 		if (!DrawingUtils.IsDegenerate(bounds) && view.GetTitleBox().ShowGridlines())
 		{
-			int extent = AxisScaleSolver.GetLabelExtent(canvas, view.GetTitleBox(), isBar, view.GetDataSeries().ElementAt(0), bounds);
+			int extent = AxisScaleSolver.MeasureTickLabels(canvas, view.GetTitleBox(), isBar, view.GetDataSeries().ElementAt(0), bounds);
 			int limit = isBar ? DrawingUtils.RoundUp(view.GetGridStyle().OffsetY()) : DrawingUtils.RoundUp(view.GetGridStyle().Margin());
 			if (fitToPage && view.GetTitleBox().tickValues.Count > 3 && extent > limit && limit != 0)
 			{

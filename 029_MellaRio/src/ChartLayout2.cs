@@ -177,7 +177,7 @@ internal partial struct ChartLayout2
         }
 
         string percentText = CellTextRenderer.FormatValue(style.RendererHost(), (object)percentage, percentFormat, isLinked);
-        string separator = CellTextRenderer.GetSeparator(dataLabel.GetText());
+        string separator = CellTextRenderer.AlignmentToText(dataLabel.GetMode());
         dataLabel.Source().Font();
         dataLabel.GetIndex();
         dataLabel.GetHorizontalAlign();

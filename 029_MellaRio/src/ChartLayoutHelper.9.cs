@@ -275,13 +275,13 @@ internal partial struct ChartLayoutHelper
 		{
 			brushes.FillArea(endPath, 0.7f);
 			line.DrawPath(endPath);
-			BarChartLayout.DrawEdgeLines(canvas, node, lowestKey, highestKey, startPoints);
+			BarChartLayout.DrawArc(canvas, node, lowestKey, highestKey, startPoints);
 		}
 		else if (valueDelta < 0f)
 		{
 			brushes.FillArea(startPath, 0f);
 			line.DrawPath(startPath);
-			BarChartLayout.DrawEdgeLines(canvas, node, lowestKey, highestKey, endPoints);
+			BarChartLayout.DrawArc(canvas, node, lowestKey, highestKey, endPoints);
 		}
 		else
 		{

@@ -124,7 +124,7 @@ internal partial class ChartSeries2 : CellItem
         this.labelFormat = new LineFormat(A_0, BrushStyle.Value23);
         this.categoryLabels = new CellViewport(A_0, this, AreaKind.Value14, BrushStyle.Value16);
         this.valueLabels = new CellViewport(A_0, this, AreaKind.Value15, BrushStyle.Value17);
-        this.valueLabels.Font().SetColor(Color.Black);
+        this.valueLabels.Color(Color.Black);
         this.ApplyTypeDefaults();
     }
 
@@ -895,7 +895,7 @@ internal partial class ChartSeries2 : CellItem
     {
         foreach (LayoutNode node in this.points)
         {
-            if (!node.GetFooterElement().IsAutomatic())
+            if (!node.GetFooterElement().NeedsRefresh())
             {
                 return false;
             }

@@ -156,7 +156,7 @@ internal partial class ChartSeriesGroup : CellItem
 		m_seriesLineStyle = new ElementStyle(view);
 		m_categoryLabels = new TextBoxLayout(view, this, AreaKind.Area14);
 		m_valueLabels = new TextBoxLayout(view, this, AreaKind.Area15);
-		m_valueLabels.GetTextFlow().LineColor(Color.Black);
+		m_valueLabels.FontColor(Color.Black);
 		m_isReversed = false;
 		InitializeDefaults();
 	}

@@ -45,7 +45,7 @@ internal class ChildNodeCollector
             {
                 XmlElement xmlElement2 = (XmlElement)current;
                 string outerXml = xmlElement2.OuterXml;
-                record.acmi.Add(outerXml);
+                record.Items.Add(outerXml);
             }
         }
 

@@ -190,8 +190,8 @@ internal partial class ClientAnchorRecord : MsoRecordBase
 		if (!this.esp)
 		{
 			this.m_iLength = 18;
-			this.SetBitInVar(ref this.esm, this.esn, 0);
-			this.SetBitInVar(ref this.esm, this.eso, 1);
+			BiffRecordRaw.SetBitInVar(ref this.esm, this.esn, 0);
+			BiffRecordRaw.SetBitInVar(ref this.esm, this.eso, 1);
 			MsoRecordBase.esc(stream, this.esm);
 			MsoRecordBase.esc(stream, num3);
 			MsoRecordBase.esc(stream, num);

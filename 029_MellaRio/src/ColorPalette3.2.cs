@@ -60,7 +60,7 @@ internal partial class ColorPalette3
         int index = 0;
         for (; index < A_0.Length && index < this.colors.Length; ++index)
         {
-            if (ColorHelper.adjm(A_0[index]))
+            if (ColorHelper.IsEmpty(A_0[index]))
                 this.colors[index] = this.GetDefaultColor(index);
             else
                 this.colors[index] = Color.FromArgb(byte.MaxValue, A_0[index].R, A_0[index].G, A_0[index].B);

@@ -5,7 +5,7 @@ internal partial class ColorParser
 {
     private System.Drawing.Color tint = System.Drawing.Color.Empty;
     private string label;
-    private ColorPalette palette;
+    private FormatContext palette;
     private short hexValue;
 
     internal string Label
@@ -14,7 +14,7 @@ internal partial class ColorParser
         set { this.label = value; }
     }
 
-    internal ColorPalette Palette
+    internal FormatContext Palette
     {
         get { return this.palette; }
         set { this.palette = value; }
@@ -174,13 +174,13 @@ internal partial class ColorParser
                                 {
                                     // Without a workbook palette the fixed default table is used;
                                     // otherwise the palette's own colours take precedence.
-                                    if (this.palette.mll() == null)
+                                    if (this.palette.Host() == null)
                                     {
                                         tint = NamedColors2.alws(number);
                                     }
                                     else
                                     {
-                                        tint = this.palette.mll().__n5feceb66ffc86f38d952786c(number);
+                                        tint = this.palette.Host().GetColor(number);
                                     }
 
                                     return index + 1;
@@ -357,7 +357,7 @@ internal partial class ColorParser
         }
         else
         {
-            FormatPatternSource.rqj(output, chars, start, end);
+            DateTimeHelper.AppendQuotedRange(output, chars, start, end);
         }
     }
 }

@@ -20,8 +20,8 @@ internal class ColorScaleRenderer : CellContent
 
 	private ShapeGroup RenderTwoColor(RectangleF rect, double[] values, ItemKind kind)
 	{
-		double maximum = ResolveValue(cell, style.TotalStyle, bounds, storage);
-		double minimum = ResolveValue(cell, style.NormalStyle, bounds, storage);
+		double maximum = (double)ResolveValue(cell, style.TotalStyle, bounds, storage);
+		double minimum = (double)ResolveValue(cell, style.NormalStyle, bounds, storage);
 		double ratio = 0.0;
 		try
 		{
@@ -57,9 +57,9 @@ internal class ColorScaleRenderer : CellContent
 
 	private ShapeGroup RenderThreeColor(RectangleF rect, double[] values, ItemKind kind)
 	{
-		double maximum = ResolveValue(cell, style.TotalStyle, bounds, storage);
-		double minimum = ResolveValue(cell, style.NormalStyle, bounds, storage);
-		double midpoint = ResolveValue(cell, style.HeaderStyle, bounds, storage);
+		double maximum = (double)ResolveValue(cell, style.TotalStyle, bounds, storage);
+		double minimum = (double)ResolveValue(cell, style.NormalStyle, bounds, storage);
+		double midpoint = (double)ResolveValue(cell, style.HeaderStyle, bounds, storage);
 		double ratio = 0.0;
 		try
 		{
