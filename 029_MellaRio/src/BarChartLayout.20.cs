@@ -296,7 +296,7 @@ internal partial struct BarChartLayout
                 topRing.Add(angle, point);
             }
         }
-        DrawCylinderShape(canvas, node, bottomRing, topRing, inset);
+        DrawCylinderBody(canvas, node, bottomRing, topRing, inset);
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ internal partial struct BarChartLayout {
 					}
 					// Hidden, locked or transparent points are skipped without breaking the line,
 					// so their neighbours are joined directly.
-					if (pointFormat != null && (pointFormat.GetIsExpanded() || pointFormat.GetIsLocked() || pointFormat.GetIsTransparent())) {
+					if (pointFormat != null && (pointFormat.GetIsExpanded() || pointFormat.GetIsLocked() || pointFormat.GetIsDirty())) {
 						continue;
 					}
 					// A missing format or a dropped point ends the current run. Runs of fewer than
@@ -63,7 +63,7 @@ internal partial struct BarChartLayout {
 				// even if that point itself is null.
 				for (int first = 0; first < points.Count; first++) {
 					LayoutNode firstFormat = series.Points().GetSample(first);
-					if (firstFormat != null && (firstFormat.GetIsExpanded() || firstFormat.GetIsLocked() || firstFormat.GetIsTransparent())) {
+					if (firstFormat != null && (firstFormat.GetIsExpanded() || firstFormat.GetIsLocked() || firstFormat.GetIsDirty())) {
 						continue;
 					}
 					lineFormat = firstFormat;
@@ -78,7 +78,7 @@ internal partial struct BarChartLayout {
 					if (j == points.Count - 1 && (series.NextToken() == PatternKind2.Radar || series.NextToken() == PatternKind2.RadarMarkers)) {
 						pointFormat = series.Points().GetSample(0);
 					}
-					if (pointFormat != null && (pointFormat.GetIsExpanded() || pointFormat.GetIsLocked() || pointFormat.GetIsTransparent())) {
+					if (pointFormat != null && (pointFormat.GetIsExpanded() || pointFormat.GetIsLocked() || pointFormat.GetIsDirty())) {
 						continue;
 					}
 					if (pointFormat == null || point == null) {

@@ -330,7 +330,7 @@ internal partial struct BarChartLayout
 			int pointIndex = (int)label[1];
 			PointF location = (PointF)label[2];
 			LogarithmicAxis axis = (LogarithmicAxis)label[3];
-			int scale = (int)(preview.ScaleFactor() * RenderHelpers.BaseScale);
+			int scale = (int)(preview.ScaleFactor() * DrawingUtils.BarGapRatio);
 			PlaceLabel(canvas, axis, seriesIndex, pointIndex, location, scale);
 		}
 	}

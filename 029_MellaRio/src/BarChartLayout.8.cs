@@ -251,7 +251,7 @@ internal partial struct BarChartLayout
             // entries, empty ones included.
             if (current.Equals(series) && points.Count > 1)
             {
-                DrawLineSegments(canvas, series, points, plotArea);
+                DrawSeriesLines(canvas, series, points, plotArea);
             }
             seriesPoints.Add(points);
         }

@@ -295,7 +295,7 @@ internal partial struct BarChartLayout
             {
                 // Only the requested series' line is drawn; the other series' points only feed the
                 // high-low and up/down pass.
-                amrz(canvas, current, points, bounds);
+                DrawSeriesLines(canvas, current, points, bounds);
             }
             seriesPoints.Add(points);
         }

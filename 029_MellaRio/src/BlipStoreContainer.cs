@@ -27,6 +27,6 @@ internal class BlipStoreContainer : RecordContainer2
     public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
         this.Instance = this.ToChildArray().Length;
-        base.WriteTo(stream, offset, breaks, records);
+        base.WriteContent(stream, offset, breaks, records);
     }
 }

@@ -103,7 +103,7 @@ internal struct BorderRenderer
         }
         else if (alPoints.Count > 1)
         {
-            BarChartLayout.DrawLines(canvas, serie, alPoints, rect);
+            BarChartLayout.DrawSeriesLines(canvas, serie, alPoints, rect);
         }
         return alLabel;
     }

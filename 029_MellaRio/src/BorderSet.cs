@@ -23,7 +23,7 @@ internal class BorderSet
 				break;
 
 			default:
-				Left.Data.Effects.abgw(new CacheSlot((OptionKind2) 1, 50000));
+				Left.Data.Effects.AddEntry(new CacheSlot((OptionKind2) 1, 50000));
 				break;
 		}
 

@@ -48,7 +48,7 @@ internal class BordersCollection2 : CollectionExtended<object>, IBorders
 	/// </summary>
 	public IBorders GetBorder(int index)
 	{
-		return m_cellSheet.GetBorders( index ).Borders;
+		return m_cellSheet.GetStyle( index ).Borders;
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ internal class BordersCollection2 : CollectionExtended<object>, IBorders
 	/// <returns>The count.</returns>
 	public int GetCount()
 	{
-		return m_cellSheet.GetBordersCount( );
+		return m_cellSheet.GetCount( );
 	}
 
 	ExcelColors IBorders.KnownColor

@@ -88,7 +88,7 @@ internal class BrushBuilder
     /// </summary>
     private static Color GetShadedColor(ShapeFormat3 format, float factor, float offset)
     {
-        Color baseColor = format.Fill.GetGradient().GetColorStopList().GetItem(0).Tint();
+        Color baseColor = format.Fill.GetGradientFill().GetColorStopList().GetStop(0).Tint();
         float alpha = baseColor.A;
         // The offset is truncated to an integer before adding, so 9.9 adds 9.
         float red = baseColor.R + (int)offset;

@@ -345,7 +345,7 @@ internal class BrushBuilder2
                 StyledBrushBuilder builder = new StyledBrushBuilder(Context());
                 // This depends on owner and its element being set, and on Context, which nothing
                 // in this class assigns.
-                return builder.CreateBrush(path, null, owner.GetElement().GetFill(), reverse, scale);
+                return builder.CreateBrush(path, null, owner.GetElement().Outline, reverse, scale);
 
             case BrushKind.Texture:
                 return pathTexture;

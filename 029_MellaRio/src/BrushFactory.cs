@@ -397,7 +397,7 @@ internal partial class BrushFactory : BrushHost {
             return InvertIfNegative && node.HasNegativeWidth();
         }
         LayoutNode point = (LayoutNode)owner;
-        if (!point.GetParentHost().fzp().aeju().__n5feceb66ffc86f38d952786c()) {
+        if (!point.GetParentHost().Axis.ErrorBars().InvertIfNegative) {
             return false;
         }
         return point.HasNegativeWidth();

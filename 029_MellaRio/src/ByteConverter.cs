@@ -2,6 +2,6 @@ internal class ByteConverter
 {
   public static byte[] ConvertBytes(byte[] data)
   {
-    return Md5Hash.ComputeHash(data);
+    return HashDigest.ComputeHash(data);
   }
 }

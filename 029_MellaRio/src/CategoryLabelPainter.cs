@@ -23,7 +23,7 @@ internal struct CategoryLabelPainter
         System.Drawing.Size rowHeaderSize = style.Size();
         int totalHeight = rowHeaderSize.Height + style.Spacing();
         System.Drawing.SizeF boxSize = SheetLayout.MeasureContentSize(graphics, style.GetSheet().ToolbarHost());
-        ArrayList rows = style.GetShadow().ncq(true, includeAll);
+        ArrayList rows = style.GetShadow().BuildGroups(true, includeAll);
         System.Drawing.Rectangle headerBounds = new System.Drawing.Rectangle(left, top, width, totalHeight);
         System.Drawing.Rectangle rowBounds = new System.Drawing.Rectangle(left - rowHeaderSize.Width, top + style.Spacing(), width + rowHeaderSize.Width, rowHeaderSize.Height);
 

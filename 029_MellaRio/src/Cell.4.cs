@@ -217,7 +217,7 @@ internal partial class Cell
 		case ProtectionLevel.Scientific:
 			return ((ScaledNumberWriter)factory).ScaleRoundTrip(value);
 		case ProtectionLevel.Conditional:
-			return ((PiecewiseFunction)factory).Evaluate(value);
+			return ((PiecewiseFunction)factory).AdjustForSection(value);
 		default:
 			return value;
 		}

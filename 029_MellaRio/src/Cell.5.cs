@@ -111,7 +111,7 @@ internal partial class Cell
 							shared = false;
 						}
 						format.Annotation2().GetBorder( BorderEdge.Top ).SetLineStyle( neighbour.Annotation2().GetBorder( BorderEdge.Bottom ).LineStyle() );
-						format.Annotation2().GetBorder( BorderEdge.Top ).Color.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Bottom ).Color );
+						format.Annotation2().GetBorder( BorderEdge.Top ).LineColor.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Bottom ).LineColor );
 					}
 				}
 			}
@@ -136,7 +136,7 @@ internal partial class Cell
 							shared = false;
 						}
 						format.Annotation2().GetBorder( BorderEdge.Bottom ).SetLineStyle( neighbour.Annotation2().GetBorder( BorderEdge.Top ).LineStyle() );
-						format.Annotation2().GetBorder( BorderEdge.Bottom ).Color.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Top ).Color );
+						format.Annotation2().GetBorder( BorderEdge.Bottom ).LineColor.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Top ).LineColor );
 					}
 				}
 			}
@@ -177,7 +177,7 @@ internal partial class Cell
 										|| format.Annotation2().GetBorder( BorderEdge.Bottom ).LineStyle() != 0 ) ) )
 							{
 								format.Annotation2().GetBorder( BorderEdge.Left ).SetLineStyle( neighbour.Annotation2().GetBorder( BorderEdge.Right ).LineStyle() );
-								format.Annotation2().GetBorder( BorderEdge.Left ).Color.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Right ).Color );
+								format.Annotation2().GetBorder( BorderEdge.Left ).LineColor.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Right ).LineColor );
 							}
 						}
 					}
@@ -244,7 +244,7 @@ internal partial class Cell
 								|| format.Annotation2().GetBorder( BorderEdge.Bottom ).LineStyle() != 0 ) ) )
 					{
 						format.Annotation2().GetBorder( BorderEdge.Right ).SetLineStyle( neighbour.Annotation2().GetBorder( BorderEdge.Left ).LineStyle() );
-						format.Annotation2().GetBorder( BorderEdge.Right ).Color.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Left ).Color );
+						format.Annotation2().GetBorder( BorderEdge.Right ).LineColor.CopyFrom( neighbour.Annotation2().GetBorder( BorderEdge.Left ).LineColor );
 					}
 				}
 			}

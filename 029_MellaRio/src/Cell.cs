@@ -332,7 +332,7 @@ internal partial class Cell
 		{
 			StorageProxy2 storage = new StorageProxy2(context.Context().rgl());
 			storage.StoreItem(ignoreErrors, options);
-			storage.Backend = PrintOrientation.Portrait;
+			storage.Backend = PrintOrientation.Orientation1;
 			object item = storage.LoadItem(this);
 			ApplyValue(item, 2);
 		}

@@ -13,7 +13,7 @@ internal class CellBorder2 : IBorder, ICloneable, IExcelApplication
 
     ExcelColors IBorder.KnownColor
     {
-        get { return _color.ColorType == MellaRio.ColorType.Indexed ? (ExcelColors)_color.Value : ExcelColors.None; }
+        get { return _color.ColorType == MellaRio.ColorType.Known ? (ExcelColors)_color.Value : ExcelColors.None; }
         set { _color.SetKnownColor(value); }
     }
 

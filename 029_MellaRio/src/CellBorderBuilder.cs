@@ -150,7 +150,7 @@ internal class CellBorderBuilder
         {
             return BorderPattern.Pattern36;
         }
-        return BorderPattern.Custom;
+        return BorderPattern.Pattern0;
     }
 
     internal static void ApplyBorderPattern(SheetContext2 context, BorderPattern pattern)

@@ -36,7 +36,7 @@ internal class CellFormula
         {
             return Name;
         }
-        return ColorConverter2.emv( Range.Bounds, Sheet.jsx() );
+        return SpreadsheetCodec.BuildRangeReference( Range.Bounds, Sheet.jsx() );
     }
 
     internal int ByteLength
@@ -116,14 +116,14 @@ internal class CellFormula
         offset += 6;
         if (Sheet != null)
         {
-            offset += StringCodec.ainq( buffer, offset, Sheet.jsx(), 2, (byte) 2 );
+            offset += StringCodec.WriteRecord( buffer, offset, Sheet.jsx(), 2, (byte) 2 );
         }
         else
         {
             string name = Name;
             name = ExternalReference2.EscapeName( name, EncodingKind.Default );
             name = name.Substring( 1 );
-            offset += StringCodec.ainq( buffer, offset, name, 2, (byte) 2 );
+            offset += StringCodec.WriteRecord( buffer, offset, name, 2, (byte) 2 );
         }
         Array.Copy( BitConverter.GetBytes( (short) (offset - start - 4) ), 0, buffer, start + 2, 2 );
         return offset - start;
@@ -155,7 +155,7 @@ internal class CellFormula
         }
         else
         {
-            offset += StringCodec.ainq( buffer, offset, Sheet.jsx(), 2, (byte) 2 );
+            offset += StringCodec.WriteRecord( buffer, offset, Sheet.jsx(), 2, (byte) 2 );
         }
         Array.Copy( BitConverter.GetBytes( (short) (offset - start - 4) ), 0, buffer, start + 2, 2 );
         return offset - start;

@@ -244,7 +244,7 @@ internal partial class CellFormulaEncoder
                 bool flag3 = false;
                 bool flag4 = false;
                 A_1 = A_1.ToUpper();
-                if (!this.TryParseCellReference(A_1, out num1, out num2, false, ref flag2, ref flag1, ref flag3, ref flag4))
+                if (!TryParseCellReference(A_1, out num1, out num2, false, ref flag2, ref flag1, ref flag3, ref flag4))
                 {
                     return this.BuildFormulaRecord(A_0, A_1, A_2);
                 }
@@ -326,7 +326,7 @@ internal partial class CellFormulaEncoder
             }
             bool flag5 = false;
             bool flag6 = false;
-            if (this.TryParseCellReference(str2, out num1, out num2, false, ref flag2, ref flag1, ref flag5, ref flag6))
+            if (TryParseCellReference(str2, out num1, out num2, false, ref flag2, ref flag1, ref flag5, ref flag6))
             {
                 byte[] numArray4 = new byte[7];
                 this.WriteRelativeOffsets(numArray4, 3, num1, num2, flag2, flag1);
@@ -363,7 +363,7 @@ internal partial class CellFormulaEncoder
                 Array.Copy(BitConverter.GetBytes((ushort)num3), 0, numArray5, 1, 2);
                 return numArray5;
             }
-            return this.EncodeSheetReference(this.Context, num4, num3, num5, str2, A_0.Kind(), A_2);
+            return EncodeSheetReference(this.Context, num4, num3, num5, str2, A_0.Kind(), A_2);
         }
         catch (Exception)
         {

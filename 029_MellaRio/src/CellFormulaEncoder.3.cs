@@ -59,7 +59,7 @@ internal partial class CellFormulaEncoder
             int sheetEnd = left.LastIndexOf('!');
             if (sheetEnd != -1)
             {
-                return this.EncodeReferencePair(node, left, right, sheetEnd, kind);
+                return this.EncodeSheetArea(node, left, right, sheetEnd, kind);
             }
             return this.EncodeArea(node, left, right, kind);
         }
@@ -124,8 +124,8 @@ internal partial class CellFormulaEncoder
             int column;
             int row2;
             int column2;
-            bool parsed = this.TryParseCellReference(first, out row, out column, true, ref rowAbsolute, ref columnAbsolute, ref wholeRow, ref wholeColumn);
-            bool parsed2 = this.TryParseCellReference(second, out row2, out column2, true, ref rowAbsolute2, ref columnAbsolute2, ref wholeRow2, ref wholeColumn2);
+            bool parsed = TryParseCellReference(first, out row, out column, true, ref rowAbsolute, ref columnAbsolute, ref wholeRow, ref wholeColumn);
+            bool parsed2 = TryParseCellReference(second, out row2, out column2, true, ref rowAbsolute2, ref columnAbsolute2, ref wholeRow2, ref wholeColumn2);
             if (!parsed || !parsed2 || wholeRow != wholeRow2 || wholeColumn != wholeColumn2)
             {
                 if (kind != OperandKind.Array)

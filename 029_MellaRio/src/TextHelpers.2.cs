@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class TextHelpers
+internal partial class TextHelpers
 {
     internal static string[] SplitRespectingQuotes(string text, char separator)
     {
