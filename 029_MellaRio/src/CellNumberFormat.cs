@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet;
 
-internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
+internal partial class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
 {
     /// <summary>
     /// Format record

@@ -67,7 +67,7 @@ internal class ColumnCursor
 	{
 		this.start += delta;
 		this.end += delta;
-		int resolvedEnd = chunks.Resolver().aqge(column, delta);
+		int resolvedEnd = chunks.Resolver().ResizeBlock(column, delta);
 		if (resolvedEnd != -1)
 		{
 			end = resolvedEnd;

@@ -67,7 +67,7 @@ internal class SheetContext2
 			hasFontColor = true;
 		}
 		records = new RangeCollection3(this, text, append, bounds);
-		SetViewMode(BorderPattern.None);
+		SetViewMode(BorderPattern.Pattern0);
 	}
 
 	internal SheetContext2(ElementCollection owner)

@@ -194,7 +194,7 @@ internal class DataTableWriter
 
             xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 16));
 
-            WorksheetXmlWriter2.WriteFontProperties(font, xmlWriter, RecordTableEnumerator.b("", 16));
+            WorksheetXmlWriter2.WriteFont(font, xmlWriter, RecordTableEnumerator.b("", 16));
 
             xmlWriter.WriteEndElement();
 

@@ -548,7 +548,7 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
             {
                 return null;
             }
-            if (GetCommonFormula1() == range.Cells[0].DataValidation.Formula1)
+            if (((IDataValidation)this).Formula1 == range.Cells[0].DataValidation.Formula1)
             {
                 return values;
             }
@@ -571,7 +571,7 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
             {
                 return null;
             }
-            if (GetCommonFormula1() == range.Cells[0].DataValidation.Formula1)
+            if (((IDataValidation)this).Formula1 == range.Cells[0].DataValidation.Formula1)
             {
                 return dataRange;
             }

@@ -37,7 +37,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                 wrapper = base.Format(formatProvider, targetCode, value);
                 if (wrapper.Mode() == ProtectionLevel.Invalid)
                 {
-                    this.FormatFallback(value, targetCode, wrapper);
+                    this.WriteValue(value, targetCode, wrapper);
                 }
 
                 break;
@@ -403,7 +403,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
 
         if (format[startIndex] == '/')
         {
-            sb.Append(this.context.Source.FormatInfo.DateSeparator);
+            sb.Append(this.context.Source.Symbols().DateSeparator());
             startIndex++;
         }
         else

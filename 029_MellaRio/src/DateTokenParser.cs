@@ -33,7 +33,7 @@ internal class DateTokenParser : NameResolver{
 				break;
 			case 'D': //Date
 				date = DateTime.Now;
-				Context.CurrentText += Context.Context.GetWorkbook().GetStyles().GetNumberFormats().Format( 14, date ).GetText();
+				Context.CurrentText += Context.Context.GetWorkbook().GetSettings().Settings().ResolveByIndex( 14, date ).Text();
 				Context.ActiveHandler = Context.ContentHandlerField;
 				break;
 			case 'F': //File name

@@ -37,7 +37,7 @@ internal override void DrawShape()
         points[1] = new PointF(bounds.Right / 2f, bounds.Y);
         points[2] = new PointF(bounds.Right, bounds.Bottom / 2f);
         points[3] = new PointF(bounds.Right / 2f, bounds.Bottom);
-        Canvas.DrawRectangle(pen, bounds);
+        Canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         Canvas.DrawLine(pen, points[0], points[2]);
         Canvas.DrawLine(pen, points[1], points[3]);
     }

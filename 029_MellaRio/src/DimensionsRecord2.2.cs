@@ -5,7 +5,7 @@ internal class DimensionsRecord2 : PacketBase
     {
         System.Array.Copy(System.BitConverter.GetBytes(bounds.left),0, data, 0, 2);
         System.Array.Copy(System.BitConverter.GetBytes(bounds.right),0, data, 2, 2);
-        System.Array.Copy(System.BitConverter.GetBytes(bounds.top),0, data, 4, 2);
+        System.Array.Copy(System.BitConverter.GetBytes(bounds.height),0, data, 4, 2);
         System.Array.Copy(System.BitConverter.GetBytes(bounds.level), 0, data, 6, 2);
         System.Array.Copy(System.BitConverter.GetBytes((ushort)bounds.sheetIndex),0, data, 8, 2);
         

@@ -148,11 +148,11 @@ internal class DistributionMath
 			// the integrand.
 			if (x < 5.0)
 			{
-				area = density.__n5feceb66ffc86f38d952786c(0.0, x, 1E-20);
+				area = density.Romberg(0.0, x, 1E-20);
 			}
 			else
 			{
-				area = density.__n5feceb66ffc86f38d952786c(0.0, 5.0, 1E-20) + density.__n5feceb66ffc86f38d952786c(5.0, x, 1E-20);
+				area = density.Romberg(0.0, 5.0, 1E-20) + density.Romberg(5.0, x, 1E-20);
 			}
 			error = false;
 			// The density is symmetric, so 0.5 minus the area from 0 to x is one tail. That tail

@@ -15,7 +15,7 @@ internal class DrawingGroup : MsoRecordBase
 
 	public DrawingGroup(MsoRecordBase parent) : base(parent)
 	{
-		this.esa(1);
+		this.Instance = 1;
 	}
 
 	public DrawingGroup(MsoRecordBase parent, byte[] data, int offset) : base(parent, data, offset)

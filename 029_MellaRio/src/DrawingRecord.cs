@@ -21,8 +21,8 @@ internal class DrawingRecord : PacketBase
 	{
 		base.Size(6);
 		data = new byte[Size()];
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)StringCodes.apdh(value)), 0, data, 2, 2);
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)StringCodes.apdi(value)), 0, data, 4, 2);
+		System.Array.Copy(System.BitConverter.GetBytes((ushort)XorObfuscator.ComputeCheckHash(value)), 0, data, 2, 2);
+		System.Array.Copy(System.BitConverter.GetBytes((ushort)XorObfuscator.ComputeXorHash(value)), 0, data, 4, 2);
 	}
 
 	internal void WriteObject(PasswordCipher state)

@@ -29,12 +29,12 @@ internal struct DrawingUtils
 		{
 			return;
 		}
-		for (int index = 0; index < series.LayoutBoxes.Count; index++)
+		for (int index = 0; index < series.points.Count; index++)
 		{
-			LayoutBox box = (LayoutBox)series.LayoutBoxes[index];
-			PointF point = box.Position;
-			float minusLength = box.MinusLength;
-			float plusLength = box.PlusLength;
+			LayoutBox box = (LayoutBox)series.points[index];
+			PointF point = box.Location;
+			float minusLength = box.Height;
+			float plusLength = box.Width;
 			if (point.IsEmpty)
 			{
 				continue;

@@ -216,7 +216,7 @@ internal partial class ElementCollection2 : CollectionBase, IElementSet
             TextCell cell = (TextCell)cells[index];
             // Runs follow adjacency, so a group id that appears again later starts a new run
             // instead of joining its earlier one.
-            if (cell.get_SeriesGroup().GetGroupId() != current.GetGroupId())
+            if (cell.get_SeriesGroup().GetIndex() != current.GetIndex())
             {
                 current = cell.get_SeriesGroup();
                 ArrayList run = new ArrayList();

@@ -94,7 +94,7 @@ internal class ElementReader {
                     case 2:
                     case 3:
                     {
-                        int intValue = spr5794.ParseInt(value);
+                        int intValue = EnumTextConverter2.ParseInt(value);
                         if (entry != null)
                         {
                             entry.Value = intValue;
@@ -108,7 +108,7 @@ internal class ElementReader {
                     case 4:
                     case 5:
                     {
-                        double doubleValue = spr5794.ParseDouble(value);
+                        double doubleValue = EnumTextConverter2.ParseDouble(value);
                         if (entry != null)
                         {
                             entry.Value = doubleValue;

@@ -100,6 +100,6 @@ internal partial class ElementStyle : BorderWriter
 	{
 		// Two styles with no mode count as equal. Otherwise mode, theme, colour and kind must all
 		// match.
-		return this.HasMode() == other.HasMode() && (!this.HasMode() || !other.HasMode() || (this.GetMode() == other.GetMode() && this.GetPageLayout().Theme() == other.GetPageLayout().Theme() && this.GetColor().Equals(other.GetColor()) && this.GetPageLayout().Kind() == other.GetPageLayout().Kind()));
+		return this.HasMode() == other.HasMode() && (!this.HasMode() || !other.HasMode() || (this.GetMode() == other.GetMode() && this.GetPageLayout().Theme() == other.GetPageLayout().Theme() && this.GetColor().Equals(other.GetColor()) && this.GetPageLayout().Offset() == other.GetPageLayout().Offset()));
 	}
 }

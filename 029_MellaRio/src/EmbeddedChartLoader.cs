@@ -965,7 +965,7 @@ internal class EmbeddedChartLoader
 				format.Strikeout = (style & 2) != 0;
 				format.Shadow = (style & 4) != 0;
 				format.WrapText = (style & 8) != 0;
-				format.ico = (style & 16) != 0;
+				format.Underlined = (style & 16) != 0;
 				format.Indented = (style & 32) != 0;
 				format.Rotated = (style & 64) != 0;
 				format.Shrink = (style & 128) != 0;

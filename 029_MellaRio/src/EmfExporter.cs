@@ -309,7 +309,7 @@ internal partial class EmfExporter : GraphicsWrapper
 
     public override void Finish()
     {
-        EndDraw();
+        Paint();
     }
 
     #endregion

@@ -124,7 +124,7 @@ internal partial class EmfImageExporter : GraphicsWrapper
         }
         finally
         {
-            Cleanup();
+            Paint();
         }
     }
 
@@ -151,7 +151,7 @@ internal partial class EmfImageExporter : GraphicsWrapper
             m_bitmap = null;
         }
 
-        Cleanup();
+        Paint();
     }
 
     #endregion

@@ -139,17 +139,17 @@ internal class EncryptedContainer
 		case 26126u:
 			derivedKey = new byte[16];
 			Array.Copy(array4, 0, derivedKey, 0, 16);
-			cipher = new RijndaelCipher(RijndaelCipher.KeySize.Bits128, derivedKey, CipherMode.ECB);
+			cipher = new RijndaelCipher(RijndaelCipher.KeySize.Aes128, derivedKey, CipherMode.ECB);
 			break;
 		case 26127u:
 			derivedKey = new byte[24];
 			Array.Copy(array4, 0, derivedKey, 0, 24);
-			cipher = new RijndaelCipher(RijndaelCipher.KeySize.Bits192, derivedKey, CipherMode.ECB);
+			cipher = new RijndaelCipher(RijndaelCipher.KeySize.Aes192, derivedKey, CipherMode.ECB);
 			break;
 		case 26128u:
 			derivedKey = new byte[32];
 			Array.Copy(array4, 0, derivedKey, 0, 32);
-			cipher = new RijndaelCipher(RijndaelCipher.KeySize.Bits256, derivedKey, CipherMode.ECB);
+			cipher = new RijndaelCipher(RijndaelCipher.KeySize.Aes256, derivedKey, CipherMode.ECB);
 			break;
 		}
 	}

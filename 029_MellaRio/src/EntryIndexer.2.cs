@@ -71,7 +71,7 @@ internal partial class EntryIndexer : System.IDisposable
         for (index = 0; index < orders.Count; index++)
         {
             order = (SortOrder)orders[index];
-            kind = Formatter.ToPatternKindAlt(order.GetSourceItem().ValueKind());
+            kind = Formatter.ToColorCode(order.GetSourceItem().ValueKind());
             item = Output.PageListView().GetItem(kind);
             item.SeriesNumber(order.GetRank());
             WriteRecord(order.GetSourceItem(), item);

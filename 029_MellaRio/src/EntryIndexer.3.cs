@@ -265,7 +265,7 @@ internal partial class EntryIndexer : IDisposable {
             || (entry.PeekFormatData() != null && entry.FormatData().ColorInfo().GetMode() != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Kind != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Line.ColorType() != 0)
-            || (entry.PeekFormatProperties() != null && entry.FormatProperties().Area().Mode() != 0)) {
+            || (entry.PeekFormatProperties() != null && entry.FormatProperties().FillKind != 0)) {
             hasCustomPoints = true;
             for (int index = 0; index < item.PointsRef().Count; index++) {
                 WriteNode(entry, item.PointsRef().GetPoint(index));
