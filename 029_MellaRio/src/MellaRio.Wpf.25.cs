@@ -302,7 +302,7 @@ internal partial class ShapeLayout : IPropertyHolder
                     continue;
                 }
 
-                if (series.GetFormat().Line().Pattern() == ItemStyle.None)
+                if (series.GetMarkerFormat().GetSegments().Theme() == ItemStyle.None)
                 {
                     continue;
                 }

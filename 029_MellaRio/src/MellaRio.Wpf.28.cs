@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 internal partial struct PieChartRenderer
 {
 	/// <summary>
-	/// True when the label rectangle meets the canvas clip within the Xor of the label frame and
+	/// True when nothing of the label rectangle lies in the Xor of the label frame and
 	/// the exploded slice. The slice is shifted by explosion along its middle angle, as in
 	/// ComputeLabelBounds.
 	/// </summary>
@@ -35,7 +35,7 @@ internal partial struct PieChartRenderer
 		}
 		// Y is negated for the same flip between label and path coordinates.
 		region.Intersect(new RectangleF(labelBounds.X, -labelBounds.Y, labelBounds.Width, labelBounds.Height));
-		bool visible = canvas.Clip().IsVisible(region);
+		bool visible = canvas.Context().IsRegionEmpty(region);
 		// The region holds GDI+ resources and is released before returning.
 		region.Dispose();
 		return visible;

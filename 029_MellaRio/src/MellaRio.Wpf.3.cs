@@ -254,8 +254,8 @@ internal partial class AxisScaleSolver
             }
         }
 
-        FillTickValues(layout, count, step, spacing, origin, ticks, originalMin, originalMax, centerVertically, printComments, isOperator);
-        int extent = MeasureLabelExtent(canvas, layout, horizontal, group, bounds);
+        ComputeTickValues(layout, count, step, spacing, origin, ticks, originalMin, originalMax, centerVertically, printComments, isOperator);
+        int extent = MeasureTickLabels(canvas, layout, horizontal, group, bounds);
         int available = 0;
         if (!layout.Model().IsMultiSeriesType())
         {
@@ -282,10 +282,10 @@ internal partial class AxisScaleSolver
         while (layout.PrintGridlines() && ticks.Count > minimumTickCount && extent > available && available != 0)
         {
             double fraction;
-            Decompose(step, out step, out fraction);
+            GetNiceStep(step, out step, out fraction);
             step *= 10d;
-            FillTickValues(layout, count, step, spacing, origin, ticks, originalMin, originalMax, centerVertically, printComments, isOperator);
-            extent = MeasureLabelExtent(canvas, layout, horizontal, group, bounds);
+            ComputeTickValues(layout, count, step, spacing, origin, ticks, originalMin, originalMax, centerVertically, printComments, isOperator);
+            extent = MeasureTickLabels(canvas, layout, horizontal, group, bounds);
         }
 
         if (ticks.Count < 2)

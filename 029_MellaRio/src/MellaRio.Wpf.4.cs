@@ -119,7 +119,7 @@ internal partial class SheetReader2
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                region.SetValueTag(EnumTextConverter2.ParseOrientation(reader.Value));
+                region.SetHost(EnumTextConverter2.ParseOrientation(reader.Value));
             }
         }
         reader.MoveToElement();

@@ -608,7 +608,7 @@ class OffsetRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.C
   {
   }
 
-  protected OffsetRecord(System.IO.BinaryReader reader, out int length) : base (reader, out length)
+  protected OffsetRecord(System.IO.BinaryReader reader, out int length) : base (reader.BaseStream, out length)
   {
   }
 

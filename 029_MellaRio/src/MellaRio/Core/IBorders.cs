@@ -10,7 +10,7 @@ using System;
 
 namespace MellaRio.Core
 {
-    public interface IBorders
+    public interface IBorders : System.Collections.IEnumerable
     {
         IBorder this[BordersLineType index] { get; }
         Color Color { get; set; }
@@ -18,5 +18,6 @@ namespace MellaRio.Core
         ExcelColors KnownColor { get; set; }
         LineStyleType LineStyle { get; set; }
         LineStyleType Value { get; set; }
+        object Parent { get; }
     }
 }

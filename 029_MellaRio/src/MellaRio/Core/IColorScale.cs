@@ -11,5 +11,6 @@ namespace MellaRio.Core
     public interface IColorScale
     {
         IList<IColorConditionValue> Criteria { get; }
+        void SetConditionCount(int count);
     }
 }

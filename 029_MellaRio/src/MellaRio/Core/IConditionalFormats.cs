@@ -16,5 +16,6 @@ namespace MellaRio.Core
     {
         IConditionalFormat this[int index] { get; }
         int Count { get; }
+        IConditionalFormat AddCondition();
     }
 }

@@ -18,5 +18,10 @@ namespace MellaRio.Core
 
         // a new text box placed on the sheet (the xlsx drawing reader reads a text box into it)
         ITextBoxLinkShape AddTextBox();
+
+        // a new picture placed on the sheet (the sheet's Pictures add theirs through it)
+        IPictureShape AddPicture(System.Drawing.Image image, string pictureName, MellaRio.ImageFormatType imageFormat);
+
+        IPictureShape AddPicture(string fileName);
     }
 }

@@ -63,7 +63,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (m_format == null || m_format.GetExtendedIndex() != index)
             {
-                m_format = m_book.InnerExtFormats.InnerCreate(index);
+                m_format = m_book.InnerExtFormats.GetAt(index);
                 int iFont = m_format.GetFormatIndex();
                 XlsFont xlsFont = m_book.InnerFonts[iFont] as XlsFont;
 

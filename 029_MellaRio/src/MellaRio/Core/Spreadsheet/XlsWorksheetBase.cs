@@ -37,7 +37,13 @@ namespace MellaRio.Core.Spreadsheet
         public string Name
         {
             get { return m_name; }
-            set { m_name = value ?? ""; }
+            set
+            {
+                string oldName = m_name;
+                m_name = value ?? "";
+                if (NameChanged != null && oldName != m_name)
+                    NameChanged(this, new XlsEventArgs(oldName, m_name, "Name"));
+            }
         }
 
         public int Index

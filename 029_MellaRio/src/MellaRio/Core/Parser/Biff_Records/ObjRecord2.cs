@@ -50,7 +50,7 @@ namespace MellaRio.Core.Parser.Biff_Records
 				ObjSubRecord d = CreateSubRecord(A_0, A_1, a, c); 
 				m_subRecords.Add(d); 				
 				if (d.SubRecordType == TObjSubRecordType.ftCmo) { c = (d as CmoSubRecord).ObjectType; }
-				A_1 += 4 + d.DataLength;
+				A_1 += 4 + d.DataSize;
 			} 
 			while (A_1 < b);
 		} 
@@ -64,7 +64,7 @@ namespace MellaRio.Core.Parser.Biff_Records
 			{ 
 				if (!(a < b)) break; 
 				ObjSubRecord d = m_subRecords[a]; 
-				d.InfillData(A_0, A_1); 
+				d.SaveData(A_0, A_1); 
 				int c = d.GetStoreSize(A_2); 
 				m_iLength += c; 
 				A_1 += c; 

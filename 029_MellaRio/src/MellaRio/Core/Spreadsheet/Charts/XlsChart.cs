@@ -295,9 +295,9 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return;
             }
 
-            if (cgf != null)
+            if (DataHolder != null)
             {
-                cgf.tbs(this);
+                DataHolder.LoadChartPart(this);
                 IsParsed = true;
                 return;
             }

@@ -184,7 +184,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			}
 			if (Array.IndexOf(XlsChart.BubbleChartTypes, type) != -1)
 			{
-				chart.PrimaryParentAxis.wuo();
+				chart.PrimaryParentAxis.ClearGridLines();
 			}
 			ApplyChartFormatForType(type);
 		}

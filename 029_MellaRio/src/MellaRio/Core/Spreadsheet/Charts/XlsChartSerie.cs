@@ -237,7 +237,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 }
                 if (!value)
                 {
-                    chart.SecondaryParentAxis.UpdateSecondaryAxis(true);
+                    chart.SecondaryParentAxis.InitializeAxes(true);
                 }
                 if (!chartSeries.HasSecondaryAxisSeries())
                     chart.ApplyAxisVisibility();

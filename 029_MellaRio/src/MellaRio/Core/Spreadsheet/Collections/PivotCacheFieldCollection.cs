@@ -125,7 +125,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 				bool flag = true;
 				if (inner.IsFieldGroup)
 				{
-					flag = !inner.FieldGroup.atrg();
+					flag = !inner.FieldGroup.IsDiscrete();
 				}
 				if (!inner.IsFormulaField && flag)
 				{

@@ -9,7 +9,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		internal UnicodeStringRecord2(RecordContext context, string text)
 		{
 			Tag((short)4109);
-			Context = context;
+			this.context = context;
 			if (text == null || text == "")
 			{
 				Size(4);

@@ -17,7 +17,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         private XlsWorkbook workbook;
 
-        private Dictionary<string, IChart> hash = new Dictionary<string, IChart>(StringComparer.CurrentCultureIgnoreCase);
+        private Dictionary<string, IChart> hash = new Dictionary<string, IChart>(System.StringComparer.CurrentCultureIgnoreCase);
 
         internal XlsChartsCollection(IApplicationContext application, object parent) : base(application, parent)
         {
