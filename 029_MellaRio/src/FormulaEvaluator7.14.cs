@@ -96,7 +96,7 @@ internal partial class FormulaEvaluator7 {
         if (convert) {
             pattern = RecordParser3.NormalizeSeparators(pattern, Context.Document());
         }
-        return RecordParser3.CreateQuery(value, pattern, Context.Document()).adjh();
+        return RecordParser3.CreateQuery(value, pattern, Context.Document()).PadToWidth(0, true);
     }
     private object BuildNumericArray(DocumentNode node, Cell cell) {
         object values = ResolveValue((DocumentNode)node.Children()[0], cell);

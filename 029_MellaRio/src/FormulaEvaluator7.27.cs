@@ -297,7 +297,7 @@ internal partial class FormulaEvaluator7
                     arg = col + s1;
                 }
 
-                object[] ctr = CriteriaEvaluator.SplitCriteria(A_1.Worksheet().Cells().GetCell(arg).ComputedValue().ToString());
+                object[] ctr = CriteriaEvaluator.SplitCriteria(A_1.Worksheet().Context().CellByAddress(arg).ComputedValue().ToString());
                 e[0] = (string)ctr[0];
                 g[0] = ctr[1];
             }

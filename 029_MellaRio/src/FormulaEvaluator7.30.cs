@@ -241,7 +241,7 @@ internal partial class FormulaEvaluator7
                         {
                             if (infoKey == RecordTableEnumerator.DecodeString("RE95", stringKey))
                             {
-                                return (double)(int)(Context.Sheets().GetSheet(sheetIndex).Cells().GetColumnWidth(reference[1]) + 0.5);
+                                return (double)(int)(Context.Sheets().GetSheet(sheetIndex).Context().GetColumnWidthChars(reference[1]) + 0.5);
                             }
                             targetCell = Context.Sheets().GetSheet(sheetIndex).Context().GetCell(reference[0], reference[1]);
                         }

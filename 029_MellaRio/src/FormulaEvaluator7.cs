@@ -72,7 +72,7 @@ internal partial class FormulaEvaluator7 {
     if (this.GetCachedSpan(sheetIndex) == 0) {
       return 0;
     }
-    key = sheetIndex + SlData.uvv[2].ToString() + column;
+    key = sheetIndex + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 7) + column;
     if ((this.valueCache[key] != null)) {
       return (int)this.valueCache[key];
     }
@@ -474,7 +474,7 @@ internal partial class FormulaEvaluator7 {
     if ((intersection == null)) {
       return ErrorValue2.Null;
     }
-    if ((node.Parent() != null) && (node.Name() == SlData.uvv[2])) {
+    if ((node.Parent() != null) && (node.Name() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 7))) {
       return 1d;
     }
     bounds = (RangeBounds)intersection;

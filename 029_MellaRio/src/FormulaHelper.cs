@@ -1144,7 +1144,7 @@ internal class FormulaHelper
 
             case 29: case 61: case 62: case 78:
             case 324: case 325: case 326: case 327: case 328: case 329: case 331: case 346:
-                return RecordDefinition.ReferenceKinds;
+                return RecordDefinition.PairKinds;
 
             case 83: case 163: case 164: case 165: case 228: case 252:
             case 303: case 304: case 305: case 306: case 307: case 308:

@@ -156,7 +156,7 @@ internal partial class HatchBrushPainter : GradientBuilder
 		// unknown types never compare equal.
 		if (this.FillType == TextAlign.Gradient)
 		{
-			return this.Paths.IsSameAs(other.Paths);
+			return this.Paths.IsEqual(other.Paths);
 		}
 		if (this.FillType == TextAlign.Pattern)
 		{
@@ -182,7 +182,7 @@ internal partial class HatchBrushPainter : GradientBuilder
 		}
 		if (this.FillType == TextAlign.Texture)
 		{
-			return this.Textures.IsSameAs(other.Textures);
+			return this.Textures.IsEqual(other.Textures);
 		}
 		return false;
 	}

@@ -36,13 +36,13 @@ internal class IgnoreErrorCollection : CollectionExtended<IgnoredErrorRanges>,IC
         if (item == null)
             throw new ArgumentNullException();
 
-        IgnoreErrorType ie = item.GetErrorType();
-        ApplyRectangles(item.GetRectangles().ToArray());
+        IgnoreErrorType ie = item.GetIgnoreOptions();
+        ApplyRectangles(item.Rectangles.ToArray());
 
         IgnoredErrorRanges addedItem;
         if (_dic.TryGetValue(ie, out addedItem))
         {
-            addedItem.Add(item);
+            addedItem.AddFrom(item);
 
             return addedItem;
         }
@@ -88,7 +88,7 @@ internal class IgnoreErrorCollection : CollectionExtended<IgnoredErrorRanges>,IC
 		{
 		    buf = kv.Value;
 
-			buf.CopyTo(cellRange);
+			buf.Remove(cellRange);
 		}
 	}
 

@@ -197,10 +197,10 @@ class ImageComparer
             bitmap2 = new Bitmap(480, 288);
             using (var graphics = Graphics.FromImage(bitmap2))
             {
-                string text = Splitter.JAPANESE_INTERPUNCT_SYMBOL + first.Size.ToString() + Splitter.JAPANESE_INTERPUNCT_SYMBOL + second.Size.ToString();
+                string text = "Expected Bitmap Size" + first.Size.ToString() + "Actual Bitmap Size" + second.Size.ToString();
                 Rectangle layoutRectangle = new Rectangle(0, 0, bitmap2.Width, bitmap2.Height);
                 float emSize = 15f;
-                Font font = RenderHelpers.CreateFontSafe(Splitter.JAPANESE_INTERPUNCT_SYMBOL, emSize, FontStyle.Regular);
+                Font font = RenderHelpers.CreateFontSafe("Courier New", emSize, FontStyle.Regular);
                 SolidBrush brush = new SolidBrush(Color.Red);
                 SizeF sizeF = graphics.MeasureString(text, font, (int)((float)layoutRectangle.Width * 0.8f));
                 float x = (float)layoutRectangle.Left + ((float)layoutRectangle.Width - sizeF.Width) / 2f;

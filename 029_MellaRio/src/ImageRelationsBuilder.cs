@@ -50,7 +50,7 @@ internal class ImageRelationsBuilder
                     PictureShape picture = (PictureShape)shape;
                     if (!this.FormatIds.ContainsKey(picture.PartCount()))
                     {
-                        string definedNameRange = string.Empty + (string)this.Source.PackageState.PartNames[picture.PartCount()];
+                        string definedNameRange = string.Empty + (string)this.Source.PackageState.StringIndex[picture.PartCount()];
                         string definedName = this.AddRelation(string.Empty, definedNameRange);
                         this.FormatIds.Add(picture.PartCount(), definedName);
                     }
@@ -126,7 +126,7 @@ internal class ImageRelationsBuilder
             this.AddImage(external);
         }
 
-        this.IdSuffix = string.Empty + EnumTextConverter2.ToInvariantString(this.Source.PackageState.NextDrawingNumber()) + string.Empty;
+        this.IdSuffix = string.Empty + EnumTextConverter2.ToInvariantString(this.Source.PackageState.NextDrawingId()) + string.Empty;
 
         string s0 = string.Empty + IdSuffix;
         this.Output = this.Source.AddPartWithId(string.Empty, s0);
@@ -147,7 +147,7 @@ internal class ImageRelationsBuilder
         using (MemoryStream ms = new MemoryStream(bytes))
         {
             Image image = Image.FromStream(ms);
-            sr.FileName = EnumTextConverter2.FormatFileName("img", this.Source.PackageState.NextImageNumber(), image.RawFormat);
+            sr.FileName = EnumTextConverter2.FormatFileName("img", this.Source.PackageState.NextImageId(), image.RawFormat);
         }
         sr.Tag = shape;
         this.ImageRecords.Add(sr);

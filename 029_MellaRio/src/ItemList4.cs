@@ -53,9 +53,9 @@ internal class ItemList4
         if (this.owner.Formula() == null)
             return total;
         bool found = false;
-        ArrayList values = this.owner.Formula().ReadValues(true, this.owner.SheetRows().aics().ptl(), ref found);
+        ArrayList values = this.owner.Formula().ReadValues(true, this.owner.SheetRows().Host.HasReferenceText, ref found);
         total += values.Count;
-        if (this.owner.SheetRows().aics().ptt())
+        if (this.owner.SheetRows().Host.PlotVisibleOnly())
         {
             for (int index = 0; index < values.Count; ++index)
             {
@@ -81,7 +81,7 @@ internal class ItemList4
         bool created = false;
         TabState state = this.GetOrCreate(key, out created);
         if (created && this.owner.PeekDependencyHandler() != null)
-          state.Observers().ecm(this.owner.DependencyHandler);
+          state.Observers().CopyFrom(this.owner.DependencyHandler);
         return state;
       }
     }

@@ -345,7 +345,7 @@ internal partial struct LabelLayout
 				}
 			}
 
-			AppendRegion(canvas, group, ref regions, regionData);
+			DrawConnector(canvas, group, ref regions, regionData);
 		}
 
 		return result;

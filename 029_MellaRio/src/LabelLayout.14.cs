@@ -282,7 +282,7 @@ internal partial struct LabelLayout
                 {
                     // After the first point, points are appended through the step helper rather
                     // than directly; the first point has nothing before it to step from.
-                    AppendStepPoint(position, path, categoryAxis.FitToPage());
+                    InsertByX(position, path, categoryAxis.FitToPage());
                 }
                 else
                 {

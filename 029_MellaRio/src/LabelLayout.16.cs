@@ -354,7 +354,7 @@ internal partial struct LabelLayout {
 					RenderLayout(canvas, element, view, center, height, left, barWidth, barDepth
 					, seriesIndex + 1, groups.Count);
 					System.Drawing.PointF anchor;
-					anchor = ComputeSegmentAnchor(view, center, height, left, barWidth, barDepth
+					anchor = ComputeBarAnchor(view, center, height, left, barWidth, barDepth
 					, seriesIndex + 1, groups.Count);
 					// Positions are cleared and applied per element, so each label is placed right
 					// after its bar is rendered.
@@ -417,7 +417,7 @@ internal partial struct LabelLayout {
 						RenderLayout(canvas, element, view, center, height, left, barWidth, barDepth
 						, seriesIndex + 1, groups.Count);
 						System.Drawing.PointF anchor;
-						anchor = ComputeSegmentAnchor(view, center, height, left, barWidth, barDepth
+						anchor = ComputeBarAnchor(view, center, height, left, barWidth, barDepth
 						, seriesIndex + 1, groups.Count);
 						positions.Clear();
 						positions.Add(new object[3] {

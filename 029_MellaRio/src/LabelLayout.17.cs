@@ -83,7 +83,7 @@ internal partial struct LabelLayout
                         height = -height;
                     }
                     RenderLayout(canvas, element, view, depth, height, left, barWidth, barDepth, seriesIndex + 1, series.Count);
-                    PointF labelPoint = ComputeLabelPoint(view, depth, height, left, barWidth, barDepth, seriesIndex + 1, series.Count);
+                    PointF labelPoint = ComputeBarAnchor(view, depth, height, left, barWidth, barDepth, seriesIndex + 1, series.Count);
                     // The list is emptied and refilled for every element, so each label is placed
                     // as soon as its bar is drawn. That keeps labels in the same back-to-front
                     // order as the bars.
@@ -130,7 +130,7 @@ internal partial struct LabelLayout
                         height = -height;
                     }
                     RenderLayout(canvas, element, view, depth, height, left, barWidth, barDepth, seriesIndex + 1, series.Count);
-                    PointF labelPoint = ComputeLabelPoint(view, depth, height, left, barWidth, barDepth, seriesIndex + 1, series.Count);
+                    PointF labelPoint = ComputeBarAnchor(view, depth, height, left, barWidth, barDepth, seriesIndex + 1, series.Count);
                     positions.Clear();
                     positions.Add(new object[]
                     {

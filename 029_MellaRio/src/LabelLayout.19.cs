@@ -31,7 +31,7 @@ internal partial struct LabelLayout
         switch (kind)
         {
             case DataSourceInfo.ColumnClustered:
-                BuildSliceLayer(A_0, A_1, A_2, A_3, A_4, A_5, A_6, A_7, (float)xelde, (float)xelde_b);
+                DrawTaperedBar(A_0, A_1, A_2, A_3, A_4, A_5, A_6, A_7, (float)xelde, (float)xelde_b);
                 return;
 
             case DataSourceInfo.BarClustered:
@@ -137,7 +137,7 @@ internal partial struct LabelLayout
 
         if (kind == DataSourceInfo.ColumnStacked || kind == DataSourceInfo.ColumnPercentStacked)
         {
-            BuildSliceLayer(A_0, A_1, A_2, A_3, A_4, A_5, A_6, A_7, (float)xelde, (float)xelde_b);
+            DrawTaperedBar(A_0, A_1, A_2, A_3, A_4, A_5, A_6, A_7, (float)xelde, (float)xelde_b);
         }
         else
         {

@@ -39,8 +39,8 @@ internal partial struct LabelLayout
                     maxY = points[index].Y;
             }
 
-            int widthDigits = DrawingUtils.GetDigitCount((double) (maxX - minX));
-            int heightDigits = DrawingUtils.GetDigitCount((double) (maxY - minY));
+            int widthDigits = DrawingUtils.GetMagnitude((double) (maxX - minX));
+            int heightDigits = DrawingUtils.GetMagnitude((double) (maxY - minY));
             int digits = heightDigits;
 
             if (widthDigits > heightDigits)

@@ -233,6 +233,6 @@ internal partial struct LabelRenderer
             }
             DrawRotatedText(canvas, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
         }
-        DrawAxisLine(canvas, axis, shift);
+        DrawRotatedTickMarks(canvas, axis, shift);
     }
 }

@@ -88,7 +88,7 @@ internal partial struct LabelRenderer
                 valueIndex = axis.values.Count - 1 - position;
             }
             string text = "";
-            text = FormatValueText(axis, axis.values[valueIndex]);
+            text = FormatAxisValue(axis, axis.values[valueIndex]);
             if (axis.Scaling() == Alignment6.Hidden)
             {
                 continue;

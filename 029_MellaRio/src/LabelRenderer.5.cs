@@ -262,7 +262,7 @@ internal partial struct LabelRenderer
                 }
                 else
                 {
-                    text = GetLabelText(axis, axis.values[index]);
+                    text = FormatAxisValue(axis, axis.values[index]);
                     color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
                 }
                 height = axis.rightMargin;

@@ -64,7 +64,7 @@ internal partial struct LabelRenderer
             }
             else
             {
-                text = FormatAxisLabel(axis, axis.values[i]);
+                text = FormatAxisValue(axis, axis.values[i]);
                 fillCol = CellTextRenderer.PickHighlightColor(axis.values[i], format.Caption(), fillCol);
             }
 

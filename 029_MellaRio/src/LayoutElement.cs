@@ -238,7 +238,8 @@ internal partial class LayoutElement : IPropertyHolder
 			}
 			if (this.secondSet != null)
 			{
-				using (IEnumerator enumerator = this.secondSet.GetEnumerator())
+				IEnumerator enumerator = this.secondSet.GetEnumerator();
+				using (enumerator as IDisposable)
 				{
 					while (enumerator.MoveNext())
 					{
@@ -249,7 +250,8 @@ internal partial class LayoutElement : IPropertyHolder
 			}
 			if (this.firstSet != null)
 			{
-				using (IEnumerator enumerator2 = this.firstSet.GetEnumerator())
+				IEnumerator enumerator2 = this.firstSet.GetEnumerator();
+				using (enumerator2 as IDisposable)
 				{
 					while (enumerator2.MoveNext())
 					{

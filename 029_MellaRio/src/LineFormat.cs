@@ -114,7 +114,7 @@ internal partial class LineFormat : ICloneable, BorderWriter
         if (this.Kind() != otherlines.Kind())
             return false;
         if (this.Kind() == TextAlign.Gradient)
-            return this.Fill.IsSameAs(otherlines.Fill);
+            return this.Fill.IsEqual(otherlines.Fill);
         Color lineColor = this.Color;
         if (!lineColor.Equals(otherlines.Color))
             return false;

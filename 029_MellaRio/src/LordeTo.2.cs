@@ -225,7 +225,7 @@ internal partial class RefErrorPtg : RelativeRefPtg, IRangeResolver
     public override Ptg ConvertPtgToNPtg(IWorkbook book, int row, int column)
     {
         int column2 = this.ColumnRelative ? this.Column - column : this.Column;
-        int row2 = this.RowRelative ? this.Row - row : this.Row;
+        int row2 = this.IsRowRelative ? this.Row - row : this.Row;
         FormulaToken token = RefErrorPtg.GetErrorToken(this.GetTokenCode());
         RefErrorPtg result = (RefErrorPtg)FormulaUtil.CreatePtg(token);
         if (book.Version != ExcelVersion.Version97to2003)
@@ -239,7 +239,7 @@ internal partial class RefErrorPtg : RelativeRefPtg, IRangeResolver
             result.Row = row2;
             result.Column = column2;
         }
-        ((RelativeRefPtg)result).Flags2 = this.Flags2;
+        result.Flags2 = this.Flags2;
         return result;
     }
 
@@ -355,7 +355,7 @@ internal class ConditionalFormatRecord2 : BiffRecordRaw, ICloneable, IRecordStor
         iOffset += 2;
         this.enabled = data.ReadUInt16(iOffset);
         iOffset += 2;
-        this.address = data.hkt(iOffset);
+        this.address = data.ReadAddr(iOffset);
         iOffset += 8;
         this.ParseRanges(data, ref iOffset);
     }
@@ -367,7 +367,7 @@ internal class ConditionalFormatRecord2 : BiffRecordRaw, ICloneable, IRecordStor
         data.WriteUInt16(iOffset, this.options);
         data.WriteUInt16(iOffset + 2, this.enabled);
         iOffset += 4;
-        data.WriteAddr(iOffset, this.address);
+        data.WriteAddr(iOffset, this.address.GetRectangle());
         iOffset += 8;
         data.WriteUInt16(iOffset, this.rangeCount);
         iOffset += 2;

@@ -243,11 +243,11 @@ internal class CellEntry2
     {
         get
         {            
-            return body.TextFrame().Locked;
+            return body.Locked;
         }
         set
         {            
-            body.TextFrame().Locked = value;
+            body.Locked = value;
         }
     }
 

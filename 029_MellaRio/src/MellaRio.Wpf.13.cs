@@ -24,13 +24,13 @@ internal partial struct LabelRenderer
                 cellSize.Height = (float)(bounds.Height / items.Count);
                 cellSize.Width = bounds.Width * 0.5f;
             }
-            Size labelSize = MeasureLabels(canvas, items, rotation, format, cellSize);
+            Size labelSize = MeasureMaxLabelSize(canvas, items, rotation, format, cellSize);
             float x = left;
             for (int index = 0; index < items.Count; index++)
             {
                 ModelNode node = (ModelNode)items[index];
                 string text = CellTextRenderer.FormatValue(preview.RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
-                int span = GetLeafCount((IValueHolder)node);
+                int span = CountLeaves((IValueHolder)node);
                 float width = (float)(span * unitWidth);
                 float labelLeft;
                 if (axis.FitToPage())
@@ -77,7 +77,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < items.Count; index++)
         {
             ModelNode node = (ModelNode)(object)items[index];
-            int span = GetLeafCount((IValueHolder)node);
+            int span = CountLeaves((IValueHolder)node);
             float width = (float)(span * unitWidth);
             if (axis.FitToPage())
             {
@@ -326,7 +326,7 @@ internal partial struct LabelRenderer
         int maxHeight = 0;
         for (int index = 0; index < labels.Count; index++)
         {
-            string text = GetLabelText(axis, axis.values[index]);
+            string text = FormatAxisValue(axis, axis.values[index]);
             Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Depth(), painter.Font(), cellSize, PatternKind.Center, PatternKind.Center);
             if (size.Width > maxWidth)
             {

@@ -201,7 +201,7 @@ internal partial class ColorTagParser
                         // own, possibly customised, palette for the same number.
                         if (source.Host() == null)
                         {
-                            colorValue = ColorPalette3.GetDefaultColor(number);
+                            colorValue = new PaletteColorProvider(new ColorPalette2()).GetColor(number);
                         }
                         else
                         {

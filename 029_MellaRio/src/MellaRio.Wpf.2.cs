@@ -241,7 +241,7 @@ internal partial class AxisScaleSolver
 
                     // This sample still sets hasBounds to true, but its value is left out of the
                     // minimum and maximum.
-                    if (valObject.FormatCache())
+                    if (valObject.GetIsDirty())
                     {
                         hasBounds = true;
                         continue;
@@ -356,9 +356,9 @@ internal partial class AxisScaleSolver
             // Only the largest enabled plus extent and the largest enabled minus extent are used,
             // taken across all of this group's error bars. Both start at 0, so negative extents
             // are ignored.
-            for (int errIndex = 0; errIndex < barOrLine.GetErrorBars().Count; errIndex++)
+            for (int errIndex = 0; errIndex < barOrLine.GetEntries().Count; errIndex++)
             {
-                PageView errBar = barOrLine.GetErrorBars().GetView(errIndex);
+                PageView errBar = barOrLine.GetEntries().GetEntry(errIndex);
                 if (errBar.GetViewOptions().HasMode())
                 {
                     if (errBar.GetOffsetX() > plusExtent)

@@ -723,14 +723,14 @@ internal partial class CellStyle12 : XlsObject, IStyle, MellaRio.Core.Interfaces
     {
         get
         {
-            int formatIndex = GetCommonNumberFormatIndex();
+            int formatIndex = ((IExtendedFormat)this).NumberFormatIndex;
             if (formatIndex < 0)
             {
                 return null;
             }
             else
             {
-                return GetWorkbook().InnerFormats[GetCommonNumberFormatIndex()];
+                return GetWorkbook().InnerFormats[((IExtendedFormat)this).NumberFormatIndex];
             }
         }
     }

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace MellaRio.Core.Parser.Biff_Records
 {
-    internal class DataProvider : IDisposable
+    internal partial class DataProvider : IDisposable
     {
         private byte[] m_buffer;
 

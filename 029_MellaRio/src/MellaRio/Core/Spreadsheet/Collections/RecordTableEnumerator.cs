@@ -2,7 +2,7 @@
 // Each returns its text argument unchanged (no decoding); the forms that pass only a number return an empty text.
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-    internal static class RecordTableEnumerator
+    internal static partial class RecordTableEnumerator
     {
         internal static string b(string text, int key) { return text; }
         internal static string b(int index) { return string.Empty; }
