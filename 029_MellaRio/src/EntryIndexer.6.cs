@@ -55,7 +55,7 @@ internal partial class EntryIndexer : IDisposable
         {
             if (!useSheetTitle)
             {
-                if (block.propertyRecord != null)
+                if (block.format != null)
                 {
                     session.SetText(RecordTableEnumerator.Decode("<arialUnicodeMS x=\"reqwreq8urw9yr8r8wqur\" y=\"9...fudusqfuysduhfsduiafudfusdhfusdhfusdhfudshfduhfuwehrucusdhfuehweufhsduh" + "fudsfuehufqwheufsduifduahfduiafuusdhfusduhfusdhfhrwey ;><!@%#@$#$@$@$^$%$#!fdfdsfdfd</arialUnicodeMS>", key));
                 }
@@ -207,12 +207,12 @@ internal partial class EntryIndexer : IDisposable
             return;
         }
 
-        writer.SetLineType(Formatter.ToStyleKind(line.GetLineType()));
+        writer.Kind(Formatter.ToJoinKind(line.GetFillMode()));
         Color lineColor = line.GetColor();
         if (!lineColor.IsEmpty)
         {
             writer.SetAutoColor(false);
-            writer.SetColor(WithAlpha(line.GetColor(), line.GetTransparency()));
+            writer.SetColor(WithAlpha(line.GetColor(), line.GetAlpha()));
         }
         else
         {
@@ -340,12 +340,12 @@ internal partial class EntryIndexer : IDisposable
             image.SetIndex(settings.GetAgileInfo().Height);
             image.SetVisible(settings.GetAgileInfo().HorizontalGap);
             image.SetTop(settings.GetAgileInfo().VerticalGap);
-            image.Apply(Formatter.ToTileKind(settings.GetAgileInfo().GetAlignment()));
-            image.Apply(Formatter.ToRotateKind(settings.GetAgileInfo().GetFlip()));
+            image.Apply(Formatter.ToSmoothKind(settings.GetAgileInfo().Alignment));
+            image.Apply(Formatter.ToRenderKind(settings.GetAgileInfo().Fill));
             return;
         }
 
-        image.Apply(Formatter.ToFormatKind(settings.GetStandardInfo().GetKind()));
+        image.Apply(Formatter.ToHintKind(settings.GetStandardInfo().Fill));
         image.SetHeight(settings.GetStandardInfo().Width);
         image.SetWidth(settings.GetStandardInfo().Height);
         image.Spacing(settings.GetStandardInfo().Margin);

@@ -102,7 +102,7 @@ internal class EntryList3 : global::System.Collections.CollectionBase
     {
         // The 1.05 factor applies only when both the caller asks for it and the sheet is in the
         // compact state.
-        bool compact = worksheet.TextDirection() == SheetState.Compact;
+        bool compact = worksheet.TextDirection() == SheetState.VeryHidden;
         double factor = 1.0;
         if (applyFactor && compact)
         {

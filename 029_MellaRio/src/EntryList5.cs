@@ -105,7 +105,7 @@ internal partial class EntryList5
 		foreach (CellRecord4 record in Items)
 		{
 			packet.WriteRequest(record);
-			packet.Serialize(writer);
+			packet.WriteTo(writer);
 		}
 		PivotField2 owner = Owner;
 		// Flag bit 0 on a visible field writes one record of type 1 and nothing for the other
@@ -113,7 +113,7 @@ internal partial class EntryList5
 		if (owner.IsVisible() && (owner.flagSet.Flags & 1) != 0)
 		{
 			packet.WriteRequestBody((short)1, 0, ushort.MaxValue, null);
-			packet.Serialize(writer);
+			packet.WriteTo(writer);
 			return;
 		}
 		if (owner.HasFlag(Flag.None))
@@ -128,7 +128,7 @@ internal partial class EntryList5
 			if ((bits >> i & 1) != 0)
 			{
 				packet.WriteRequestBody((short)(i + 1), 0, ushort.MaxValue, null);
-				packet.Serialize(writer);
+				packet.WriteTo(writer);
 			}
 		}
 	}

@@ -109,7 +109,7 @@ internal class EntryListReader
                 }
                 else if (RecordTableEnumerator.GetString("", 6) == reader.LocalName)
                 {
-                    settings.Caption = reader.Value;
+                    settings.Description = reader.Value;
                 }
                 else if (RecordTableEnumerator.GetString("", 6) == reader.LocalName)
                 {

@@ -31,6 +31,8 @@ internal partial class ErrorValue : ArrayBase
 
     public override void AppendTo(System.Text.StringBuilder builder, ParseContext context)
     {
+        // NameUtil (the sheet-name writer of a 3-D error's sheet range) is held nowhere; this ParseContext text form is reached only by the ExprNode tree (out, MR203)
+#if MELLARIO_UNSETTLED_NAMEUTIL
         if (sheetRange != null)
         {
             if (context == null)
@@ -43,6 +45,7 @@ internal partial class ErrorValue : ArrayBase
             }
             builder.Append('!');
         }
+#endif
         builder.Append(CodeConverter.FormatToken(errorCode));
     }
     public override bool IsSameAs(Operand other)

@@ -219,7 +219,7 @@ internal class ExcelStyleReader {
             } else if (reader.LocalName == "cm") {
                 format.SetMargin(EnumTextConverter2.ParseDouble(reader.Value));
             } else if (reader.LocalName == "t") {
-                format.SetViewMode(EnumTextConverter2.ParseHorizontalAlign(reader.Value));
+                format.SetOptions(EnumTextConverter2.ParseHorizontalAlign(reader.Value));
             } else if (reader.LocalName == "ph") {
                 format.SetHasGradient((reader.Value == "0") ? false : true);
             } else if (reader.LocalName == "showPhonetic") {

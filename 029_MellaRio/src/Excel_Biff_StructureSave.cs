@@ -162,7 +162,7 @@ internal class ChartWriter
     {
         GridPosition IDClusterData;
         int RequiredClustersNumber = 0;
-        System.Collections.ArrayList IDClusters = chunks.Resolver().GetClusters();
+        System.Collections.ArrayList IDClusters = chunks.Resolver().Blocks2;
         while (RequiredClustersNumber < IDClusters.Count)
         {
             IDClusterData = (GridPosition)IDClusters[RequiredClustersNumber];

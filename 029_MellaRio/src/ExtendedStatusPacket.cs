@@ -87,11 +87,11 @@ internal class ExtendedStatusPacket : BiffRecord
             }
             if (format.SecondOperand != null)
             {
-                if (format.SecondOperand.FirstFlag)
+                if (format.SecondOperand.Enabled)
                 {
                     num |= 16;
                 }
-                if (format.SecondOperand.SecondFlag)
+                if (format.SecondOperand.Locked)
                 {
                     num |= 32;
                 }

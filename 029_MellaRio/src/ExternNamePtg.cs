@@ -115,7 +115,7 @@ class ExternNamePtg : Ptg, IFormulaRange, IRangeProvider
         XlsWorkbook book = (XlsWorkbook)workbook;
 		book.CheckForInternalReference(ExternSheetIndex());
 		XlsName name = (XlsName)book.Names[NameIndex() - 1];
-		return name;
+		return name.RefersToRange;
 	}
 
 	public Rectangle GetBounds()

@@ -83,7 +83,7 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
     }
     public override object Clone() {
         ExternSheetRecord clone = (ExternSheetRecord)base.Clone();
-        clone.m_entries = ArrayCloner.CloneBiffRecordList<ExternSheetRecord.ExternSheetEntry>(this.m_entries);
+        clone.m_entries = ArrayCloner.CloneList<ExternSheetRecord.ExternSheetEntry>(this.m_entries);
         return clone;
     }
     public override void AfterDataLoaded() {

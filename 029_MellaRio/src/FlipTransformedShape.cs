@@ -232,10 +232,10 @@ internal class FlipTransformedShape : ShapeRenderer7
         float bottomConstraint, rightConstraint, topConstraint, leftConstraint;
         float padding, insetX, insetY;
         RectangleF rect2;
-        var x = Shape.X;
-        var y = Shape.Y;
-        var width = Shape.Width;
-        var height = Shape.Height;
+        var x = Shape.X();
+        var y = Shape.Y();
+        var width = Shape.Width();
+        var height = Shape.Height();
         leftMin = 0f;
         leftMax = 0f;
         rightMin = 0f;

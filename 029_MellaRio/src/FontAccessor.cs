@@ -15,12 +15,12 @@ internal class FontAccessor : XlsObject, IFont
 
     public IFont this[int index]
     {
-        get { return m_firstFont[index].Font; }
+        get { return m_firstFont.GetStyle(index).Font; }
     }
 
     public int GetFontCount()
     {
-        return m_firstFont.CountInternal;
+        return m_firstFont.GetCount();
     }
 
     internal FontAccessor(IApplicationContext parent, object owner) : base(parent, owner)

@@ -594,7 +594,7 @@ internal class FormatHelper
                     switch (formatIndex)
                     {
                         case 14:
-                            return date.ToString(ColorHexFormatter.afkg(14,(int)culture));
+                            return date.ToString(NumberFormatter3.GetBuiltInFormat(14,(int)culture));
                         case 15:
                         case 16:
                         case 18:
@@ -607,7 +607,7 @@ internal class FormatHelper
                         case 21:
                             return date.ToString(CellsColor.b("",3),System.Globalization.CultureInfo.InvariantCulture);
                         case 22:
-                            return date.ToString(ColorHexFormatter.afkg(22,(int)culture));
+                            return date.ToString(NumberFormatter3.GetBuiltInFormat(22,(int)culture));
                         case 46:
                             str=string.Concat((int)(DateConverter.anfe(date,isDate1904)*24d),CellsColor.b("",3),date.ToString(CellsColor.b("",3)));
                             break;

@@ -543,7 +543,7 @@ internal class AxisScale : DimensionCalculatorBase
 	{
 		FontInfo2 defaultFont = workbook.PageLayout.amjm();
 		FontCacheKey defaultKey = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), true, (FontCacheKey)null);
-		double defaultWidth = __n5feceb66ffc86f38d952786c(defaultKey);
+		double defaultWidth = MeasureCharWidth(defaultKey);
 		CellFormatRecords records = workbook.Sheets().rhv();
 		fontKeys = new FontCacheKey[records.Count];
 		widthRatios = new double[fontKeys.Length];
@@ -569,9 +569,9 @@ internal class AxisScale : DimensionCalculatorBase
 			{
 				fontKeys[i] = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), false, defaultKey);
 				if (useAbsoluteWidths)
-					widthRatios[i] = __n5feceb66ffc86f38d952786c(fontKeys[i]);
+					widthRatios[i] = MeasureCharWidth(fontKeys[i]);
 				else
-					widthRatios[i] = __n5feceb66ffc86f38d952786c(fontKeys[i]) / defaultWidth;
+					widthRatios[i] = MeasureCharWidth(fontKeys[i]) / defaultWidth;
 			}
 			else
 			{

@@ -121,9 +121,9 @@ internal partial class FormulaEvaluator3 {
 
 		if (!isNumber) {
 			System.DateTime date = (System.DateTime)value;
-			object[] parts = FormatHelper.ParseFormatTokens(formatText, Context.Document().xjx(), false);
+			object[] parts = FormatHelper.ParseFormatTokens(formatText, (CultureCode)Context.Document().xjx(), false);
 			formatText = (string)parts[0];
-			return FormatHelper.FormatDateSections(formatText, date, Context.Document().xjx(), Context.Document().xip());
+			return FormatHelper.FormatDateSections(formatText, date, (CultureCode)Context.Document().xjx(), Context.Document().xip());
 		}
 
 		double number = (double)value;

@@ -1,7 +1,9 @@
 // Written from its callers: the picture fill the chart writer sets (EntryIndexer.6 WriteFill/WriteLine) through
 // GradientBuilder.Image, implemented by ImageFillStyle. The writer sets the values in ImageFillStyle's declaration order
 // (image, index, tiled flag, the tile offsets/scales/alignment/flip, then the stretch mode, its four insets and zoom),
-// so each member forwards to the ImageFillStyle member of that place; the enum values pass over by number.
+// so each member forwards to the ImageFillStyle member of that place. The tile alignment, flip and stretch mode come as
+// ImageFillStyle's own types, from the Formatter conversions of the fill's tile/stretch info (ToSmoothKind, ToRenderKind,
+// ToHintKind over PageLayout3.Alignment/Fill and CellFormat4.Fill; MR411).
 using System.Drawing;
 
 internal interface IChartImage
@@ -20,11 +22,11 @@ internal interface IChartImage
 
     void SetTop(double scaleY);
 
-    void Apply(DataSourceInfo alignment);
+    void Apply(ColorTheme alignment);
 
-    void Apply(GradientAngle flip);
+    void Apply(DataValidationType2 flip);
 
-    void Apply(ErrorCode7 mode);
+    void Apply(FillKind5 mode);
 
     void SetHeight(double left);
 
@@ -74,19 +76,19 @@ internal partial class ImageFillStyle
         Contrast(scaleY);
     }
 
-    void IChartImage.Apply(DataSourceInfo alignment)
+    void IChartImage.Apply(ColorTheme alignment)
     {
-        Anchor((ColorTheme)alignment);
+        Anchor(alignment);
     }
 
-    void IChartImage.Apply(GradientAngle flip)
+    void IChartImage.Apply(DataValidationType2 flip)
     {
-        Wrap((DataValidationType2)flip);
+        Wrap(flip);
     }
 
-    void IChartImage.Apply(ErrorCode7 mode)
+    void IChartImage.Apply(FillKind5 mode)
     {
-        Mode((FillKind5)mode);
+        Mode(mode);
     }
 
     void IChartImage.SetHeight(double left)
