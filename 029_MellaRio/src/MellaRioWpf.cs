@@ -61,7 +61,7 @@ internal partial class HandshakePacket : PacketBase
 {
   internal HandshakePacket(SheetContext context)
   {
-    this.SetRecordType((short) 449);
+    this.Tag((short) 449);
     this.Size((short) 8);
     this.Data = new byte[(int) this.Size()];
     this.Data[0] = (byte) 193;
@@ -75,7 +75,7 @@ internal partial class ValuePacket : PacketBase
 {
   internal ValuePacket()
   {
-    this.SetRecordType((short) 60);
+    this.Tag((short) 60);
   }
 
   internal void WriteRawBytes(byte[] source, int start, int count)
@@ -172,14 +172,14 @@ internal class NamePacket : PacketBase
 {
   internal NamePacket()
   {
-    this.SetRecordType((short) 442);
+    this.Tag((short) 442);
   }
 
   internal void WriteName(string name)
   {
     // If the encoded length differs from the character count the name was stored two bytes per
     // character, and offset 2 is marked with 1.
-    byte[] numArray = ArrayWriter.GetStringBytes(name);
+    byte[] numArray = StringCodec.GetCompactBytes(name);
     this.Size((short) (numArray.Length + 3));
     this.Data = new byte[(int) this.Size()];
     // Only the low two bytes of the character count are kept.

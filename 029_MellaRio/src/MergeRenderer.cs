@@ -59,7 +59,7 @@ internal class MergeRenderer : ShapeRenderer7
 			{
 				-27273042329610L, -27273042329611L, -27273042329602L, -27273042329614L, -27273042329621L, -27273042329621L, -27273042329608L, -27273042329614L, -27273042329602L, -27273042329614L,
 				-27273042329622L, -27273042329621L
-			}, 0L, 0L, FillMode2.b, false, false),
+			}, 0L, 0L, FillMode2.Normal, false, false),
 			new PathGeometry(new PathPointType[4]
 			{
 				PathPointType.b,
@@ -70,9 +70,9 @@ internal class MergeRenderer : ShapeRenderer7
 			{
 				-27273042329610L, -27273042329611L, -27273042329602L, -27273042329614L, -27273042329621L, -27273042329621L, -27273042329608L, -27273042329614L, -27273042329602L, -27273042329614L,
 				-27273042329622L, -27273042329621L
-			}, 0L, 0L, FillMode2.a, true, true)
+			}, 0L, 0L, FillMode2.None, true, true)
 		}, new SegmentBounds(-27273042329618L, -27273042329619L), new SegmentBounds(-27273042329610L, -27273042329620L));
-		geometry.Kind(RenderFlags.b);
+		geometry.Kind(RenderFlags.None);
 		SmoothingMode graphicsSmoothMode = Canvas.SmoothingMode();
 		float x = OriginalLeft;
 		float y = OriginalTop;

@@ -179,7 +179,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get 
 		{
-            return CellReferenceHelper.ix(TopRow, LeftColumn, BottomRow, RightColumn, true);
+            return MellaRio.Core.Spreadsheet.CellKeyHelper.GetAddressLocal(TopRow, LeftColumn, BottomRow, RightColumn, true);
 		}
 	}
 

@@ -47,6 +47,18 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             }
         }
 
+        // Writes the cache's records back to its stream of the pivot cache storage (the .xls serializer names the
+        // stream by StreamId), encrypted when the workbook is.
+        internal void SaveCacheStream(Stream stream, IEncryptor encryptor)
+        {
+            if (stream == null)
+                throw new ArgumentNullException("stream");
+            using (BiffStreamWriter writer = new BiffStreamWriter(stream, false))
+            {
+                writer.WriteCollection(m_records, encryptor);
+            }
+        }
+
         public int Index { get; set; }
 
         public ushort StreamId { get; set; }

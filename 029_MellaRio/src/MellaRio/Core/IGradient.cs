@@ -22,5 +22,7 @@ namespace MellaRio.Core
         MellaRio.GradientStyleType GradientStyle { get; set; }
         MellaRio.GradientVariantsType GradientVariant { get; set; }
         int CompareTo(IGradient gradient);
+        void TwoColorGradient();
+        void TwoColorGradient(MellaRio.GradientStyleType style, MellaRio.GradientVariantsType variant);
     }
 }

@@ -10,7 +10,7 @@ using System.Text;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    internal static class CellKeyHelper
+    internal static partial class CellKeyHelper
     {
         #region Cell keys
 

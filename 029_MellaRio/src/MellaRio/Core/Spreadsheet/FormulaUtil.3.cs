@@ -185,16 +185,16 @@ namespace MellaRio.Core.Spreadsheet
         }
 
         [CLSCompliant(false)]
-        internal string ToFormulaString(CellRecord cellRecord)
+        internal string ToFormulaString(FormulaRecord cellRecord)
         {
             return ToFormulaString(cellRecord, false);
         }
 
         [CLSCompliant(false)]
-        internal string ToFormulaString(CellRecord cellRecord, bool IsColHeaderRowHeader)
+        internal string ToFormulaString(FormulaRecord cellRecord, bool IsColHeaderRowHeader)
         {
             Ptg[] arr = cellRecord.Tokens();
-            return ToFormulaString(arr, cellRecord.FirstRow(), cellRecord.FirstCol(),
+            return ToFormulaString(arr, cellRecord.FirstValue, cellRecord.Priority,
                 IsColHeaderRowHeader, false);
         }
 

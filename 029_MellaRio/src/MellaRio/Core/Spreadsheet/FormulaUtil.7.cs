@@ -72,7 +72,7 @@ namespace MellaRio.Core.Spreadsheet
 
             ExcelFunction excelFunction = ExcelFunction.IF;
 
-            FormulaToken functionToken = FunctionVarToken.GetTokenByIndex(iIndex);
+            FormulaToken functionToken = FunctionVarToken.FromIndex(iIndex);
             FormulaTokenBase function = (FormulaTokenBase)CreatePtg(functionToken, excelFunction);
 
             if (IndexOf(bayo, excelFunction) != -1)
@@ -173,7 +173,7 @@ namespace MellaRio.Core.Spreadsheet
 
             ExcelFunction eFunction = ExcelFunction.CustomFunction;
 
-            FormulaToken functionToken = FunctionVarToken.GetTokenByIndex(iIndex);
+            FormulaToken functionToken = FunctionVarToken.FromIndex(iIndex);
             FormulaTokenBase function = (FormulaTokenBase)CreatePtg(functionToken, eFunction);
 
             if (IndexOf(bayo, eFunction) != -1)

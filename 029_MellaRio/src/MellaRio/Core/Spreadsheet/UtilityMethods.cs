@@ -23,7 +23,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             XmlTextWriter result = new XmlTextWriter(writer);
             if (indent)
-                result.Formatting = Formatting.Indented;
+                result.Formatting = System.Xml.Formatting.Indented;
             return result;
         }
 

@@ -1871,7 +1871,7 @@ namespace MellaRio.Core.Spreadsheet
                 encryptor.Encrypt(provider, 4, strLen, streamPosition + 4);
             }
 
-            provider.WriteInto(writer, 0, strLen, byteProvider.hks());
+            provider.WriteInto(writer, 0, strLen, byteProvider.Find());
             return strLen;
         }
 

@@ -163,14 +163,14 @@ namespace MellaRio.Core.Spreadsheet
             int lastRow = LastRow;
             if ((LastRow - FirstRow) <= m_book.MaxRowCount - (LastRow - FirstRow) || LastRow != m_book.MaxRowCount)
             {
-                worksheet.IsVisible = false;
+                worksheet.CustomHeight = false;
             }
             else
             {
                 firstRow = 1;
                 lastRow = FirstRow - 1;
                 worksheet.IsZeroHeight = true;
-                worksheet.IsVisible = true;
+                worksheet.CustomHeight = true;
             }
             for (int row = firstRow; row <= lastRow; row++)
             {

@@ -236,7 +236,7 @@ namespace MellaRio.Core.Spreadsheet {
             fSaving = true;
             Encoding unicode = new UTF8Encoding(false);
             XmlTextWriter xmlTextWriter = new XmlTextWriter(fileName, unicode);
-            xmlTextWriter.Formatting = Formatting.Indented;
+            xmlTextWriter.Formatting = System.Xml.Formatting.Indented;
             WriteXml(xmlTextWriter, saveType);
             xmlTextWriter.Close();
             fSaving = false;
@@ -251,7 +251,7 @@ namespace MellaRio.Core.Spreadsheet {
             fSaving = true;
             Encoding unicode = new UTF8Encoding(false);
             XmlTextWriter xmlTextWriter = new XmlTextWriter(stream, unicode);
-            xmlTextWriter.Formatting = Formatting.Indented;
+            xmlTextWriter.Formatting = System.Xml.Formatting.Indented;
             WriteXml(xmlTextWriter, saveType);
             xmlTextWriter.Flush();
             fSaving = false;

@@ -192,7 +192,7 @@ namespace MellaRio.Core.Spreadsheet
             using (FileStream stream = new FileStream(fileName, FileMode.CreateNew))
             {
                 SpreadsheetXmlExporter converter = new SpreadsheetXmlExporter();
-                converter.Convert(stream, this, folder, saveOption);
+                converter.Save(stream, this, folder, saveOption);
                 stream.Close();
             }
         }

@@ -294,7 +294,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             }
             spContainer.AddChild(this.InnerSpRecord);
             OptionTable tOptData = SerializeOptions(spContainer);
-            if (tOptData.GetProperties().Length > 0)
+            if (tOptData.EntryArray.Length > 0)
             {
                 spContainer.AddChild(tOptData);
             }

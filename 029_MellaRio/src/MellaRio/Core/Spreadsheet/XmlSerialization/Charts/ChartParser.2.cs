@@ -289,7 +289,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                     case 6:
                         {
                             IChartTextAreaExtended titleArea = chart.ChartTitleArea as IChartTextAreaExtended;
-                            ShapeXmlReader.SetWorkbook(workbook);
+                            ShapeXmlReader.SetWorkbook(m_book);
                             ShapeXmlReader.ReadAreaElement(reader, titleArea, holder, relations, 18f);
                         }
                         break;

@@ -121,7 +121,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             WorksheetXmlReader worksheetReader)
         {
             int index;
-            WorkbookDataHolder dataHolder = chart.DataHolder.GetTextHolder();
+            WorkbookDataHolder dataHolder = chart.DataHolder.GetContext();
             Dictionary<int, int> dicSeriesIndexes = new Dictionary<int, int>();
 
             bool roundBorder = chart.PlotArea != null ? chart.PlotArea.IsBorderCornersRound : false;
@@ -276,8 +276,8 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             WorksheetXmlReader worksheetReader, ChartTypeInfo chartTypeInfo)
         {
             int index;
-            ChartAxisReader axisReader = new ChartAxisReader(workbook);
-            chart.DataHolder.GetTextHolder();
+            ChartAxisReader axisReader = new ChartAxisReader(m_book);
+            chart.DataHolder.GetContext();
 
             int numberSeries = 0, numberYSeries = 0;
             ExcelChartType chartType = chart.ChartType;

@@ -190,7 +190,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
         private ExcelChartType ResolveChartType(bool isWireframe, bool is3D)
         {
             if (isWireframe)
-                return is3D ? ExcelChartType.SurfaceNoColor3D : ExcelChartType.SurfaceContourNoColor;
+                return is3D ? ExcelChartType.Surface3DNoColor : ExcelChartType.SurfaceContourNoColor;
 
             return is3D ? ExcelChartType.Surface3D : ExcelChartType.SurfaceContour;
         }
