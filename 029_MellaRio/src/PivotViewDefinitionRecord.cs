@@ -336,7 +336,7 @@ internal class PivotViewDefinitionRecord : RawDataRecord
 		m_usRowCaptionLength = ReadUInt16(40);
 		m_usColumnCaptionLength = ReadUInt16(42);
 		int nDataPosition = 44;
-		m_sRowFieldCaption = ParseLongString(ref nDataPosition, (int)m_usRowCaptionLength);
+		m_sRowFieldCaption = ReadString(ref nDataPosition, (int)m_usRowCaptionLength);
 		m_sColumnFieldCaption = ReadCharacters(nDataPosition, m_usColumnCaptionLength);
 	}
 
@@ -354,7 +354,7 @@ internal class PivotViewDefinitionRecord : RawDataRecord
 		WriteUInt16(14, m_usOptionFlags);
 		WriteUInt16(16, m_usRowFieldCount);
 		WriteUInt16(18, m_usColumnFieldCount);
-		WriteUInt16(20, m_sPageFieldCount);
+		WriteInt16(20, m_sPageFieldCount);
 		WriteUInt16(22, m_usDataFieldCount);
 		WriteUInt16(24, m_usAutoFormatIndex);
 		WriteUInt16(26, m_usCacheIndex);

@@ -19,7 +19,7 @@ internal class PolygonShape2 : ShapeRenderer4
 		PointF[] array = new PointF[5];
 		// 1 cuts the top left corner, 2 bottom left, 3 bottom right, 4 top right; any other value
 		// leaves all five points at the origin, giving a degenerate path.
-		switch (ShapeContext2.CornerIndex)
+		switch (Shape.level)
 		{
 			case 1:
 				// In a 100x50 rectangle at the origin, the cut runs from (20,0) to (0,10).

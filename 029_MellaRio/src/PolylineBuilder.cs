@@ -208,7 +208,7 @@ internal struct PolylineBuilder
 		ClipPointsToRect(canvas, series, points, plotArea);
 		if (points.Count > 1)
 		{
-			BarChartLayout.amrz(canvas, series, points, plotArea);
+			BarChartLayout.DrawSeriesLines(canvas, series, points, plotArea);
 		}
 
 		return result;

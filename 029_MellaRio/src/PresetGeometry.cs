@@ -10,7 +10,7 @@ internal partial class PresetGeometry
 	internal const long NegativeIndexBase = -27273042329612L;
 	internal const long NegativeIndexLimit = -27273042329600L;
 	internal const long PositiveIndexBase = 27273042316901L;
-	private RenderFlags kind = RenderFlags.ShapeTypeMixed;
+	private RenderFlags kind = RenderFlags.None;
 	private PresetGeometry preset;
 	internal NamedValue[] Formulas;
 	private ArchiveEntry2[] entries;
@@ -171,7 +171,7 @@ internal partial class PresetGeometry
 			{
 				return (float)index;
 			}
-			return this.Formulas[(int)(index - 27273042316900L - 1L)].GetValue();
+			return this.Formulas[(int)(index - 27273042316900L - 1L)].Offset();
 		}
 		else
 		{
@@ -198,7 +198,7 @@ internal partial class PresetGeometry
 			{
 				return index;
 			}
-			return this.Formulas[(int)(index - 27273042316900L - 1L)].GetValue();
+			return this.Formulas[(int)(index - 27273042316900L - 1L)].Offset();
 		}
 	}
 	internal void ComputeGuides(float width, float height, out CellFlags2[] flags, out double[] values)

@@ -338,7 +338,7 @@ internal partial class PropertySet2
 		if (owner is CellFormat2)
 			return ((CellFormat2)owner).GetTarget().Owner().Workbook;
 		if (owner is ModelSerializer)
-			return ((ModelSerializer)owner).Settings().GetWorkbookContext();
+			return ((ModelSerializer)owner).Settings().Root();
 		return null;
 	}
 

@@ -156,7 +156,7 @@ internal partial class RadioButtonWriter : ShapeXmlSerializer
         if (txtBox.Line.BackColor != Color.FromArgb(0, 0, 0, 0))
         {
             value = FormatColor(txtBox.Line.BackColor);
-            writer.WriteAttributeString(STRING_ATTRIBUTE_COLOR, value);
+            writer.WriteAttributeString(STRING_ATTRIBUTE_STROKE_COLOR, value);
         }
 
         if (txtBox.Line.Weight > 0)
@@ -171,7 +171,7 @@ internal partial class RadioButtonWriter : ShapeXmlSerializer
             writer.WriteAttributeString(STRING_ALTERMATIVE_TEXT, txtBox.AlternativeText);
         }
 
-        WriteDefaultValue(writer, shape);
+        WriteShapeProperties(writer, shape);
         writer.WriteAttributeString(STRING_ATTRIBUTE_INSET_MODE, STRING_OFFICE_NAMESPACE, STRING_CONST_AUTO);
 
         if (txtBox.HasFill)

@@ -53,7 +53,7 @@ internal class RangeLookupEvaluator {
 
         if (range is CellAnchor) {
             CellAnchor anchor = (CellAnchor)range;
-            sheet = workbook.Sheets().GetByName(anchor.SheetName);
+            sheet = workbook.Sheets().GetSheet(anchor.SheetIndex);
             firstRow = anchor.Range.FirstRow;
             firstColumn = anchor.Range.FirstColumn;
             lastColumn = anchor.Range.LastColumn;

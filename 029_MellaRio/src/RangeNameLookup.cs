@@ -152,13 +152,13 @@ internal class RangeNameLookup
 
         object index = context.IndexTable[name];
 
-        CellFormat7 format = context.Owner.Sheets().Styles().GetFormat((int) index);
+        CellFormat7 format = context.Owner.Sheets().Formats().GetFormat((int) index);
 
         if (format.Text() != null && format.Text() != "")
 
         {
 
-            matchIndex = context.Owner.Sheets().Styles().IndexOf(format, (int) index);
+            matchIndex = context.Owner.Sheets().Formats().FindOrInsertAt(format, (int) index);
 
         }
 

@@ -59,7 +59,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 	}
 
 	protected RawDataRecord(BinaryReader reader, out int itemSize)
-		: base(reader, out itemSize)
+		: base(reader.BaseStream, out itemSize)
 	{
 	}
 
@@ -652,7 +652,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			return;
 
 		int oldLength = this.Data != null ? this.Data.Length : 0;
-		int maxSizeMemory = System.Math.Min(index * 2 + needSize + 16, MaximumMemorySize);
+		int maxSizeMemory = System.Math.Min(index * 2 + needSize + 16, MaximumRecordSize);
 
 		if (maxSizeMemory <= oldLength)
 			return;

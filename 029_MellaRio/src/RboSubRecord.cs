@@ -21,7 +21,7 @@ internal class RboSubRecord : ObjSubRecordBase
     }
     public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
     {
-        provider.WriteInt16(offset, (short)eqg());
+        provider.WriteInt16(offset, (short)SubRecordType);
         offset += 2;
         short length = (short)(GetStoreSize(MellaRio.ExcelVersion.Version97to2003) - 4);
         provider.WriteInt16(offset, length);

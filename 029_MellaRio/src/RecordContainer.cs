@@ -173,7 +173,7 @@ internal partial class RecordContainer : EscherRecord
 
 	public override void Reset()
 	{
-		BiffRecordRaw[] array = Context().Invoke();
+		BiffRecordRaw[] array = Context.Invoke();
 		if (array == null)
 		{
 			throw new ArgumentException(RecordTableEnumerator.b("", 1));

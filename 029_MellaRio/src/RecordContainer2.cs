@@ -58,10 +58,10 @@ abstract class RecordContainer2 : EscherRecord
         EscherRecord record;
         while (streamEnd > stream.Position)
         {
-            if (Context() == null)
+            if (Context == null)
                 record = RecordRegistry.ReadRecord(this, stream);
             else
-                record = RecordRegistry.ReadRecord(this, stream, Context());
+                record = RecordRegistry.ReadRecord(this, stream, Context);
             m_lstRecords.Add(record);
         }
     }

@@ -340,7 +340,7 @@ internal partial class RecordEncoder
 
         if (bookIndex == currentIndex)
         {
-            nameIndex = workbook.GetNames().IndexOf(scopeIndex, name);
+            nameIndex = workbook.GetNamedRanges().IndexOf(scopeIndex, name);
         }
         else
         {

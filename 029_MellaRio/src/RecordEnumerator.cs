@@ -34,7 +34,7 @@ internal class RecordEnumerator
 
 			if (this.table.Sheets().GetStorage() != null)
 			{
-				return this.table.Sheets().GetStorage().Root().Find(SharedStringsKey) != null;
+				return this.table.Sheets().GetStorage().Root().FindStream(SharedStringsKey) != null;
 			}
 
 			if (this.table.ExternalData == null)

@@ -25,7 +25,7 @@ else
 key=record.Text()+RecordTableEnumerator.GetString("",1);
 }
 CursorState state=new CursorState(record);
-state.OriginalIndex=oldIndex;
+state.Index=oldIndex;
 sortedEntries[key]=state;
 }
 ranges.Reset();
@@ -34,7 +34,7 @@ for (;newIndex<sortedEntries.Count;newIndex++)
 {
 CursorState state = (CursorState)sortedEntries.GetByIndex(newIndex);
 ranges.AddItem(state.Record,false);
-indexMap[state.OriginalIndex]=newIndex;
+indexMap[state.Index]=newIndex;
 }
 return indexMap;
 }

@@ -15,7 +15,7 @@ internal class RecordList : ArrayList
 		data.SetImageFormat(picture.GetFormat());
 		data.SetImageBytes(picture.ExportData());
 		// Kind 4 marks the entry as special.
-		data.IsSpecial=picture.GetKind()==4;
+		data.Marked=picture.GetKind()==4;
 		return data;
 	}
 

@@ -52,7 +52,7 @@ internal partial class RecordList2
 	internal void AppendEntry(SheetRecord record)
 	{
 		PivotField2 field = new PivotField2(this);
-		field.flagSet.aqgx = 0;
+		field.flagSet.Flags = 0;
 		field.optionSet.Flags = 13328;
 		field.sxCache = record;
 		field.SetIndex(Count());

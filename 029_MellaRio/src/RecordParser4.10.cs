@@ -134,7 +134,7 @@ internal partial class RecordParser4
         else
         {
             position += 2;
-            position = this.WriteBlock(position, cell.Encoder);
+            position = DecodeRecord(this.recordData, position, cell.Encoder);
         }
         this.ReadCellValue(cell, valueType, position, false, 0);
     }

@@ -142,7 +142,7 @@ internal partial class RecordParser4
                     }
                     storeRemaining -= length + 8;
                     picture = new Picture2();
-                    chunks.EnsureStore().alto(picture);
+                    chunks.EnsureStore().AddRecord(picture);
                     picture.SetKind((byte)instance);
                     data = new byte[length];
                     pos = CopyRecordBytes(reader, start, pos, data, 0, length);

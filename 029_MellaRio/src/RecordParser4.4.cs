@@ -147,7 +147,7 @@ internal partial class RecordParser4
         if (name != null && name != "")
         {
             CellFormat7 format = context.Formats().ItemAt(formatIndex);
-            context.NamedStyles().Add(format);
+            context.GetSharedStrings().Add(format);
             format.SetText(name);
         }
     }

@@ -31,9 +31,9 @@ internal partial class RecordParser4
             else
             {
                 int nameIndex = data[offset + 1];
-                for (int k = 0; k < workbook.DefinedNames().Count; k++)
+                for (int k = 0; k < workbook.NumberFormats().Count; k++)
                 {
-                    DefinedNameRecord3 definedName = (DefinedNameRecord3)workbook.DefinedNames()[k];
+                    DefinedNameRecord3 definedName = (DefinedNameRecord3)workbook.NumberFormats()[k];
                     if (definedName.Index != nameIndex)
                     {
                         continue;
@@ -378,6 +378,6 @@ internal partial class RecordParser4
             }
             value = Encoding.Unicode.GetString(buffer.GetBuffer(), 0, (int)buffer.Length);
         }
-        CurrentSheet.Formulas().SetValue(key, value);
+        CurrentSheet.Formulas().AddPair(key, value);
     }
 }

@@ -286,7 +286,7 @@ internal class RecordReader
                     shape = embedded;
                     if (!IsTableOwner)
                     {
-                        worksheet.jwl().alqu(embedded);
+                        worksheet.jwl().AddItem(embedded);
                     }
                     embedded.SetModified(true);
                     ParseFormatRecord(embedded);
@@ -392,7 +392,7 @@ internal class RecordReader
             case 25:
             {
                 CellEntry2 entry = new CellEntry2(worksheet.Rows());
-                worksheet.Rows().mkg(entry);
+                worksheet.Rows().AppendCellRecord(entry);
                 shape = entry.Body;
                 int entrySize;
                 shape = ParseProperties(out entrySize, shape, data, 0, recordData);
@@ -869,7 +869,7 @@ internal class RecordReader
                 item.SetDirtyFlag(record[4] == 1);
                 if (record[0] == 18)
                 {
-                    item.alqq((record[10] & 1) == 0);
+                    item.SetLockedState((record[10] & 1) == 0);
                 }
                 continue;
             }
@@ -1733,7 +1733,7 @@ internal class RecordReader
         if (owner is SheetContext)
         {
             SheetContext context = (SheetContext)owner;
-            context.ptd(collection);
+            context.SetShapes(collection);
             return;
         }
         Worksheet2 sheet = (Worksheet2)owner;

@@ -54,7 +54,7 @@ internal class RecordReader3
                 this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
                 int stringIndex = BitConverter.ToInt32(this.buffer, 4);
                 RangeBounds bounds = BinaryCodec.ReadRegion(this.buffer, 4);
-                int position = this.sheet.Rows().GetIndex(bounds.FirstX, bounds.FirstY);
+                int position = this.sheet.Rows().AppendCell(bounds.FirstX, bounds.FirstY);
                 entry = this.sheet.Rows().GetEntry(position);
                 // An index outside the collected strings leaves the cell unlabelled instead of
                 // throwing.

@@ -93,7 +93,7 @@ internal class RecordRegistry
         else
             newObj = prototypes[0xFFFF];
         newObj = (EscherRecord)newObj.Clone();
-        newObj.ReadFromStream(stream);
+        newObj.Parse(stream);
         return newObj;
     }
 
@@ -119,7 +119,7 @@ internal class RecordRegistry
 
         newObj = (EscherRecord)newObj.Clone();
         newObj.Context = parentContainer;
-        newObj.ReadFromStream(stream);
+        newObj.Parse(stream);
         newObj.Reset();
         return newObj;
     }

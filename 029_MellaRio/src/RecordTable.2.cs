@@ -57,7 +57,7 @@ internal partial class RecordTable : MsoRecordBase
     public string LookupString()
     {
         TextObjectRecord a = FirstRecord;
-        int num = a != null ? a.FormattingRunLength : 0;
+        int num = a != null ? a.TextLength : 0;
         int sizez = m_arrMembers.Count;
         if (num == 0)
         {
@@ -98,7 +98,7 @@ internal partial class RecordTable : MsoRecordBase
         if (textObject == null)
             return result;
 
-        int size = textObject.ReservedWord;
+        int size = textObject.FormatRunCount;
         int collected = 0;
         int count = m_arrMembers.Count;
         int index = count - 1;
@@ -155,7 +155,7 @@ internal partial class RecordTable : MsoRecordBase
 
     public override void Reset()
     {
-        BiffRecordRaw[] contRecords = FindContinues()();
+        BiffRecordRaw[] contRecords = Context.Invoke();
         if (contRecords == null)
             throw new ArgumentException("Mso should has continues");
 
@@ -183,11 +183,11 @@ internal partial class RecordTable : MsoRecordBase
             if (!flag)
             {
                 int charCount = (num3) / 2;
-                result += member.GetString(0, charCount);
+                result += member.ReadCharacters(0, charCount);
             }
             else
             {
-                result += member.GetString(0, num3);
+                result += member.ReadCharacters(0, num3);
             }
         }
         return result;
