@@ -108,9 +108,9 @@ internal class PageWriter2 : PacketBase
 			byte[] bytes = new byte[picture.GetTotalSize() + 8];
 			picture.WriteBytes(bytes);
 			WriteBytes(bytes);
-			if (picture.GetRecord().aavw() != null)
+			if (picture.GetRecord().ImageBytes() != null)
 			{
-				WriteBytes(picture.GetRecord().aavw());
+				WriteBytes(picture.GetRecord().ImageBytes());
 			}
 		}
 	}

@@ -39,11 +39,11 @@ internal class PartBuilder
         int key=14;
         FormatRecord4 first=new FormatRecord4();
         first.Style=new CellEntry3();
-        first.Style.acly=RecordTableEnumerator.b("",key);
+        first.Style.Pattern=RecordTableEnumerator.b("",key);
         first.Index=formats.Add(first);
         FormatRecord4 second=new FormatRecord4();
         second.Style=new CellEntry3();
-        second.Style.acly=RecordTableEnumerator.b("",key);
+        second.Style.Pattern=RecordTableEnumerator.b("",key);
         second.Index=formats.Add(second);
     }
     internal void AddDefaultBorder()

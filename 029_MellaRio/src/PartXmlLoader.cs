@@ -157,7 +157,7 @@ internal class PartXmlLoader
 			{
 				shape.Key(value);
 				if (shape.Mode() != ShapeKind.Comment && shape.Mode() != ShapeKind.Picture)
-					m_itemIndex.Schema.Registry.PendingNames.Add(value);
+					m_itemIndex.Schema.Pictures.Backlog.Add(value);
 				shape.Offset.Name = value;
 			}
 			else if (localName.Equals(RecordTableEnumerator.b("", 16)))
@@ -212,9 +212,9 @@ internal class PartXmlLoader
 		}
 
 		if (shape.Offset.SheetTitle != null)
-			m_itemIndex.Schema.Registry.UsedNames.Add(shape.Offset.SheetTitle);
+			m_itemIndex.Schema.Pictures.Batch.Add(shape.Offset.SheetTitle);
 		else if (shape.Offset.Name != null)
-			m_itemIndex.Schema.Registry.UsedNames.Add(shape.Offset.Name);
+			m_itemIndex.Schema.Pictures.Batch.Add(shape.Offset.Name);
 
 		if (shape.Mode() == ShapeKind.CheckBox || shape.Mode() == ShapeKind.OptionButton)
 		{
@@ -353,7 +353,7 @@ internal class PartXmlLoader
 			return null;
 
 		DrawingObject picture = m_itemIndex.Schema.GetShapes().AddShape(ShapeKind.Picture, ScaleMode.FreeFloating, 0, 0, 0, 0, 0, 0, 0, 0, data);
-		m_itemIndex.Schema.Registry.ImageRanges.Add(firstName + RecordTableEnumerator.b("", 2) + secondName);
+		m_itemIndex.Schema.Pictures.Outgoing.Add(firstName + RecordTableEnumerator.b("", 2) + secondName);
 		return picture;
 	}
 

@@ -131,7 +131,7 @@ internal class Picture2 {
 			pngStream.Position = 0L;
 			System.IO.MemoryStream output = new System.IO.MemoryStream();
 			PngStreamWriter writer = new PngStreamWriter(data, output);
-			writer.Write(pngStream);
+			writer.chunk_handle_OnChunk(pngStream);
 			pngStream.Close();
 			data = output.ToArray();
 			output.Close();

@@ -64,7 +64,7 @@ internal class PictureShape : DrawingObject
 
         {
 
-            this.Link.Target = null;
+            this.Link.Records = null;
 
         }
 
@@ -302,7 +302,7 @@ internal class PictureShape : DrawingObject
 
         this.Flags(14);
 
-        if (this.Context.Properties().Find(16644) != null)
+        if (this.Context.Properties().GetEntry(16644) != null)
 
         {
 

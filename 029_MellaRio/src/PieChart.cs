@@ -564,7 +564,7 @@ internal class PieChart : IDisposable
    RectangleF labelRect = new RectangleF(location, size);
    // The label rectangle is stored on the slice before the next slices are placed, so that
    // AvoidOverlap sees it when placing later labels.
-   slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(new Rectangle((int)labelRect.X, (int)labelRect.Y, (int)labelRect.Width, (int)labelRect.Height));
+   slice.DataPoint().GetFooterElement().Source().SetBounds(new Rectangle((int)labelRect.X, (int)labelRect.Y, (int)labelRect.Width, (int)labelRect.Height));
    preview.AdjustRectBorderLimit(ref labelRect);
    PieChartRenderer.DrawCellText(canvas, preview, series.SeriesIndex(), node.IndexInParent(), ratio, labelRect, 0d);
    if (!node.GetParentHost().Axis.IsEnabled())
@@ -609,10 +609,10 @@ internal class PieChart : IDisposable
   for (int index = 0; index < Slices.Length; index++)
   {
    PieSlice slice = Slices[index];
-   int left = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__ne7f6c011776e8db7cd330b54();
-   int top = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__n7902699be42c8a8e46fbbb45();
-   int width = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f();
-   int height = slice.DataPoint().GetFooterBar().__n5feceb66ffc86f38d952786c().__nef2d127de37b942baad06145();
+   int left = slice.DataPoint().GetFooterElement().Source().Left;
+   int top = slice.DataPoint().GetFooterElement().Source().GetLineCount();
+   int width = slice.DataPoint().GetFooterElement().Source().Width;
+   int height = slice.DataPoint().GetFooterElement().Source().Height;
    if (height <= 0 || width <= 0)
    {
     continue;

@@ -132,7 +132,7 @@ internal partial struct PieChartRenderer
         if (label.GetIsExpanded())
         {
             RectangleF keyRect = new RectangleF(bounds.X + CellTextRenderer.Padding, bounds.Y + CellTextRenderer.Padding, keySize.Width, keySize.Height);
-            SheetLayout.DrawLegendKey(canvas, keyRect, series, pointIndex);
+            SheetLayout.DrawSampleMarker(canvas, keyRect, series, pointIndex);
             x += (int)keySize.Width;
             width -= (int)keySize.Width;
         }

@@ -37,14 +37,14 @@ internal partial struct PieChartRenderer
                 LayoutRingLevel(canvas, preview, rect, list);
                 return;
             case PatternKind2.Pie:
-                PreparePlotArea(canvas, preview, rect, series);
+                FitBounds(canvas, preview, ref rect, series);
                 DrawPieSlices(canvas, preview, rect, series);
                 return;
             case PatternKind2.PieOfPie:
                 Render(canvas, preview, rect, series);
                 return;
             case PatternKind2.PieExploded:
-                PreparePlotArea(canvas, preview, rect, series);
+                FitBounds(canvas, preview, ref rect, series);
                 DrawPieSlices2(canvas, preview, rect, series);
                 return;
             case PatternKind2.BarOfPie:

@@ -90,7 +90,7 @@ internal partial struct PieChartRenderer2
             RectangleF labelBounds = label.ClipBounds;
             RenderCell(canvas, view, groupIndex, index, share, labelBounds, 0d);
             label.Origin = new PointF((float)labelX, (float)labelY);
-            float leaderLength = (float)(radius * avmv);
+            float leaderLength = (float)(radius * DefaultInset);
             if (group.IsEnabled())
             {
                 LabelPosition position = label.GetAnchor();

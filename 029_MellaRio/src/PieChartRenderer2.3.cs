@@ -114,7 +114,7 @@ internal partial struct PieChartRenderer2
                 // The aggregate slice takes palette entry count, one past the last point index, so
                 // its color differs from every point's. Its fill is also written back into the
                 // group shape.
-                color = view.GetPalette(group.IsSelected()).srm(count);
+                color = view.GetPalette(group.IsSelected()).GetColor(count);
                 if (groupShape != null)
                 {
                     groupShape.PageSetup().ApplySecondaryColor(color);
@@ -125,7 +125,7 @@ internal partial struct PieChartRenderer2
             {
                 // Main slot i maps to point i - 1 because slot 0 is the aggregate.
                 shape = samples.ncx(index - 1);
-                color = view.GetPalette(group.IsSelected()).srm(index - 1);
+                color = view.GetPalette(group.IsSelected()).GetColor(index - 1);
             }
             sweepAngle = ComputeSweepAngle(primaryValues[index], primaryTotal);
             if (sweepAngle == 0d)
@@ -257,7 +257,7 @@ internal partial struct PieChartRenderer2
             // Secondary slot i maps back to point primaryCount - 1 + i, which reverses the split
             // done earlier.
             int shapeIndex = primaryValues.Length - 1 + index;
-            Color color = view.GetPalette(group.IsSelected()).srm(shapeIndex);
+            Color color = view.GetPalette(group.IsSelected()).GetColor(shapeIndex);
             ShapeElement shape = samples.ncx(shapeIndex);
             // Secondary sweeps are proportional to the secondary total, so that pie always closes
             // at 360 degrees.

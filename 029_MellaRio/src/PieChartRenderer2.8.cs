@@ -21,7 +21,7 @@ internal partial struct PieChartRenderer2
 		cluster.Add(firstIndex);
 		// Gathers into cluster the pending indices whose labels overlap the first one; cluster
 		// always starts holding firstIndex, so cluster.Count is at least 1 below.
-		CollectOverlapping(group, cluster, pending, first);
+		CollectSameQuadrant(group, cluster, pending, first);
 		// Cases 1 and 4 push labels upward (Y decreases) and cases 2 and 3 push them downward; any
 		// other value leaves the cluster unmoved but still continues with the rest of pending.
 		switch (first.ClassifyAngle())
@@ -195,7 +195,7 @@ internal partial struct PieChartRenderer2
 		}
 		// Recursion continues with the remaining pending indices; pending shrinks each call
 		// because the first entry and its cluster are taken out.
-		ContinueArrange(group, pending, bounds, plotArea, shifted);
+		ArrangeItems(group, pending, bounds, plotArea, shifted);
 	}
 
 	// Sorts the indices in the given range by the angle of their items.

@@ -75,7 +75,7 @@ internal partial struct PieChartRenderer2
         // Labels are laid out again on the final bounds, because the half-width passed to
         // PrepareLabels must match the radius that was used.
         LayoutLevels(canvas, view, bounds, group);
-        PrepareLabels(group, (double)(bounds.Width / 2));
+        ApplyLeaderLines(group, (double)(bounds.Width / 2));
         clusters = ClusterIndices(group, bounds);
 
         // At most ten rearrangement passes are made. The loop stops early when nothing overlaps or
@@ -85,7 +85,7 @@ internal partial struct PieChartRenderer2
             if (clusters.Count <= 0)
                 return;
 
-            SortClusters(group, (double)(bounds.Width / 2), clusters);
+            OffsetLabelGroups(group, (double)(bounds.Width / 2), clusters);
 
             // The membership is copied before PlaceClusters runs, so RestoreClusters can see the
             // clusters as they were before placement.
@@ -102,8 +102,8 @@ internal partial struct PieChartRenderer2
             }
 
             ArrayList placed = new ArrayList();
-            PlaceClusters(group, clusters, bounds, bounds, placed);
-            RestoreClusters(group, (double)(bounds.Width / 2), copies, placed);
+            ArrangeLabelGroups(group, clusters, bounds, bounds, placed);
+            SetLeaderAnchors(group, (double)(bounds.Width / 2), copies, placed);
             clusters = ClusterIndices(group, bounds);
 
             int total = 0;

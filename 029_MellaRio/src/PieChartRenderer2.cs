@@ -46,10 +46,10 @@ internal partial struct PieChartRenderer2
          LayoutLevelsInRect(canvas, view, ref bounds, group);
          view.GetPlotArea().Bounds(new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height));
          RoundedPainter.PaintRoundedBorder(canvas, view.GetPlotArea());
-         RenderDoughnut(canvas, view, bounds, group);
+         DrawExplodedPie(canvas, view, bounds, group);
          return;
          case PatternKind2.ExplodedPie:
-         RenderSecondaryPie(canvas, view, bounds, group);
+         DrawChartInGdi(canvas, view, bounds, group);
          return;
       }
    }

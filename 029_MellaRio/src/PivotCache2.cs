@@ -235,9 +235,9 @@ internal partial class PivotCache2
         Fields.Add(calculatedField);
         RecordCount++;
         WorkbookContext context = Workbook.Document;
-        context.rfo((object)this);
+        context.SetFormulaSource((object)this);
         calculatedField.anth = context.rhn().kkk(formula, 0, 0, GridlineMode.None, OperandKind.Value, false, false);
-        context.rfo((object)null);
+        context.SetFormulaSource((object)null);
 
         foreach (Worksheet2 sheet in Workbook.Document)
         {
@@ -1227,7 +1227,7 @@ internal partial class PivotCache2
         }
         for (int i = 0; i < Writer.Count; i++)
         {
-            PacketWriter2.WriteFlagRecords(writer, Writer.evk(i));
+            PacketWriter2.WriteRawPacket(writer, Writer.GetBytes(i));
         }
     }
 

@@ -1378,8 +1378,8 @@ internal class PivotCacheDefinitionReader
 						int colon = cleaned.IndexOf(':');
 						string firstColumnName = cleaned.Substring(tableName.Length + 2, colon - tableName.Length - 3);
 						string lastColumnName = cleaned.Substring(colon + 2, cleaned.Length - colon - 4);
-						int firstColumn = region.Cells().IndexOf(firstColumnName);
-						int lastColumn = region.Cells().IndexOf(lastColumnName);
+						int firstColumn = region.Cells().IndexOfName(firstColumnName);
+						int lastColumn = region.Cells().IndexOfName(lastColumnName);
 						if (firstColumn == -1 || lastColumn == -1)
 						{
 							continue;

@@ -67,7 +67,7 @@ internal partial class PivotCacheFieldCollection : CollectionExtended<XlsPivotCa
 
 	#region Methods
 	#region Serialization / parsing (private)
-	internal void ReadFields(BiffRecordReader storage, int count)
+	internal void ReadFields(BiffRecordReader2 storage, int count)
 	{
 		if (storage == null)
 			throw new System.ArgumentNullException("storage");
@@ -76,7 +76,7 @@ internal partial class PivotCacheFieldCollection : CollectionExtended<XlsPivotCa
 
 		while (i < count)
 		{
-			TBIFFRecord id = storage.GetRecordId();
+			TBIFFRecord id = storage.PeekRecordType();
 
 			if (id != TBIFFRecord.PivotField)
 				throw new RecordFormatException();
@@ -184,7 +184,7 @@ internal partial class PivotCacheFieldCollection : CollectionExtended<XlsPivotCa
 		{
 			if (!field.IsFormulaField )
 			{
-				if (field.IsFieldGroup && field.FieldGroup.IsRangeGrouping())
+				if (field.IsFieldGroup && field.FieldGroup.IsDateRange())
 					continue;
 				else
 					starNum += 1;

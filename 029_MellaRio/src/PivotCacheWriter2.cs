@@ -330,7 +330,7 @@ internal class PivotCacheWriter2
             throw new ArgumentNullException(RecordTableEnumerator.DecodeString("", 17));
         bool isNumeric = false;
         writer.WriteStartElement("pivotCacheDefinition", "http://schemas.openxmlformats.org/spreadsheetml/2006/main");
-        int fieldCount = fields.CacheFields.CountDataFields();
+        int fieldCount = fields.CacheFields.CountCalculatedFields();
 
         if (fields.SourceRange == null)
         {

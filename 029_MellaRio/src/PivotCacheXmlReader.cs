@@ -659,7 +659,7 @@ internal class PivotCacheXmlReader
 
         reader.Read();
 
-        int fieldsCount = cache.CacheFields.CountDataFields();
+        int fieldsCount = cache.CacheFields.CountCalculatedFields();
 
         while (reader.NodeType != XmlNodeType.EndElement && !reader.EOF)
         {

@@ -380,7 +380,7 @@ internal partial class PivotTableOptions : IPivotTableOptions
 			get { return m_viewInfo.GetCaption(); }
 			set
 			{
-				IsMergeLabels = true;
+				((IPivotTableOptions)this).MergeLabels = true;
 				m_viewInfo.SetCaption(value);
 			}
 		}

@@ -14,7 +14,7 @@ internal class RecordTableReader {
     internal RecordTableReader(RecordIndex index, PivotCache2 cache, string namespaceUri, RecordTable6 recordTable) {
         recordIndex = index;
         xmlns = namespaceUri;
-        references = index.Context.Sheets().riu();
+        references = index.Context.Sheets().PivotCaches();
         pivotCache = cache;
         workbook = index.Context;
         table = recordTable;
@@ -23,7 +23,7 @@ internal class RecordTableReader {
     internal void ReadRows(XmlTextReader reader) {
         int index = 0;
         if (pivotCache.ItemStoreData != null) {
-            pivotCache.ItemStoreData.ouc();
+            pivotCache.ItemStoreData.FillFlags();
         }
         ReadRootElement(reader);
         if (reader.IsEmptyElement) {
@@ -51,43 +51,43 @@ internal class RecordTableReader {
         while (reader.NodeType != XmlNodeType.EndElement) {
             reader.MoveToContent();
             if (reader.LocalName == RecordTableEnumerator.b("f", 17) && reader.NodeType == XmlNodeType.Element) {
-                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.oty.Count && position < ((object[])pivotCache.ItemStoreData.oty[index]).Length) {
-                    ((object[])pivotCache.ItemStoreData.oty[index])[position] = EnumTextConverter2.ParseInt(reader.GetAttribute(RecordTableEnumerator.b("f", 17)));
+                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.rows.Count && position < ((object[])pivotCache.ItemStoreData.rows[index]).Length) {
+                    ((object[])pivotCache.ItemStoreData.rows[index])[position] = EnumTextConverter2.ParseInt(reader.GetAttribute(RecordTableEnumerator.b("f", 17)));
                     position++;
                 }
                 reader.Skip();
             } else if (reader.LocalName == RecordTableEnumerator.b("f", 17) && reader.NodeType == XmlNodeType.Element) {
-                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.oty.Count && position < ((object[])pivotCache.ItemStoreData.oty[index]).Length) {
-                    ((object[])pivotCache.ItemStoreData.oty[index])[position] = reader.GetAttribute(RecordTableEnumerator.b("f", 17));
+                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.rows.Count && position < ((object[])pivotCache.ItemStoreData.rows[index]).Length) {
+                    ((object[])pivotCache.ItemStoreData.rows[index])[position] = reader.GetAttribute(RecordTableEnumerator.b("f", 17));
                     position++;
                 }
                 reader.Skip();
             } else if (reader.LocalName == RecordTableEnumerator.b("f", 17) && reader.NodeType == XmlNodeType.Element) {
-                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.oty.Count && position < ((object[])pivotCache.ItemStoreData.oty[index]).Length) {
+                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.rows.Count && position < ((object[])pivotCache.ItemStoreData.rows[index]).Length) {
                     string str = reader.GetAttribute(RecordTableEnumerator.b("f", 17));
                     if (SpreadsheetUtilities.IsValidNumericText(str)) {
-                        ((object[])pivotCache.ItemStoreData.oty[index])[position] = EnumTextConverter2.ParseDouble(str);
+                        ((object[])pivotCache.ItemStoreData.rows[index])[position] = EnumTextConverter2.ParseDouble(str);
                     } else {
-                        ((object[])pivotCache.ItemStoreData.oty[index])[position] = 0;
+                        ((object[])pivotCache.ItemStoreData.rows[index])[position] = 0;
                     }
                     position++;
                 }
                 reader.Skip();
             } else if (reader.LocalName == RecordTableEnumerator.b("f", 17) && reader.NodeType == XmlNodeType.Element) {
-                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.oty.Count && position < ((object[])pivotCache.ItemStoreData.oty[index]).Length) {
-                    ((object[])pivotCache.ItemStoreData.oty[index])[position] = Convert.ToDateTime(reader.GetAttribute(RecordTableEnumerator.b("f", 17)));
+                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.rows.Count && position < ((object[])pivotCache.ItemStoreData.rows[index]).Length) {
+                    ((object[])pivotCache.ItemStoreData.rows[index])[position] = Convert.ToDateTime(reader.GetAttribute(RecordTableEnumerator.b("f", 17)));
                     position++;
                 }
                 reader.Skip();
             } else if (reader.LocalName == RecordTableEnumerator.b("f", 17) && reader.NodeType == XmlNodeType.Element) {
-                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.oty.Count && position < ((object[])pivotCache.ItemStoreData.oty[index]).Length) {
-                    ((object[])pivotCache.ItemStoreData.oty[index])[position] = reader.GetAttribute(RecordTableEnumerator.b("f", 17)) == RecordTableEnumerator.b("t", 17);
+                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.rows.Count && position < ((object[])pivotCache.ItemStoreData.rows[index]).Length) {
+                    ((object[])pivotCache.ItemStoreData.rows[index])[position] = reader.GetAttribute(RecordTableEnumerator.b("f", 17)) == RecordTableEnumerator.b("t", 17);
                     position++;
                 }
                 reader.Skip();
             } else if (reader.LocalName == RecordTableEnumerator.b("f", 17) && reader.NodeType == XmlNodeType.Element) {
-                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.oty.Count && position < ((object[])pivotCache.ItemStoreData.oty[index]).Length) {
-                    ((object[])pivotCache.ItemStoreData.oty[index])[position] = null;
+                if (pivotCache.ItemStoreData != null && index < pivotCache.ItemStoreData.rows.Count && position < ((object[])pivotCache.ItemStoreData.rows[index]).Length) {
+                    ((object[])pivotCache.ItemStoreData.rows[index])[position] = null;
                     position++;
                 }
                 reader.Skip();
@@ -102,7 +102,7 @@ internal class RecordTableReader {
         reader.WhitespaceHandling = WhitespaceHandling.Significant;
         reader.MoveToContent();
         string namespaceUri = reader.NamespaceURI;
-        if (!EnumTextConverter2.akpp(namespaceUri)) {
+        if (!CellTokenMapper.IsPresent(namespaceUri)) {
             throw new CriteriaException(StatusCode.UnsupportedNamespace, RecordTableEnumerator.b("", 6) + namespaceUri);
         }
         if (reader.NodeType != XmlNodeType.Element || reader.LocalName != RecordTableEnumerator.b("", 6)) {

@@ -88,7 +88,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         public PivotDataType DataType { get; set; }
 
         // True once the shared items are read from the file.
-        public bool IsParsed { get; set; }
+        public bool? IsParsed { get; set; }
 
         public int ParentFeildGroupIndex { get; set; }
 
