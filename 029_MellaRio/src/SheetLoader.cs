@@ -110,7 +110,7 @@ internal class SheetLoader
         }
         else
         {
-            record.xwx(BinaryCodec.ReadString(this.buffer, ref num));
+            record.SetTextAndKind(BinaryCodec.ReadString(this.buffer, ref num));
         }
         int num2 = BitConverter.ToInt32(this.buffer, num);
         if (num2 < 0 || num2 > this.buffer.Length - num - 8)

@@ -59,7 +59,7 @@ internal class SheetObjectRenderer : CellContent
             {
                 if (criterion.Data() != null)
                 {
-                    thresholds.Add(CellContent.EvaluateThreshold(cell, criterion, bounds, storage));
+                    thresholds.Add(CellContent.ResolveValue(cell, criterion, bounds, storage));
                 }
             }
             for (int index = format.CfValues().Count - 1; index >= 0; index--)
@@ -108,9 +108,9 @@ internal class SheetObjectRenderer : CellContent
         {
             icon = GetIcon(format.ValueType(), index);
         }
-        else if (format.Colors().ItemAt(index).IconSet() != BorderKind.None)
+        else if (format.Colors()[index].Owner != BorderKind.None)
         {
-            icon = GetIcon(format.Colors().ItemAt(index).IconSet(), format.Colors().ItemAt(index).IconIndex());
+            icon = GetIcon(format.Colors()[index].Owner, format.Colors()[index].Index);
         }
         else
         {

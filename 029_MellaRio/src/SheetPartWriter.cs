@@ -147,7 +147,7 @@ internal partial class SheetPartWriter
 		}
 		case ValueKind8.Ememo:
 		{
-			StringRecord6 stringRecord = new StringRecord6();
+			StringPayload stringRecord = new StringPayload();
 			stringRecord.WriteString(a);
 			stringRecord.WriteTo(stream);
 			return;

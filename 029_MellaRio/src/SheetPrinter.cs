@@ -157,7 +157,7 @@ internal struct SheetPrinter
 			Pen pen = LineStyleRenderer.CreateDashedPen(A_3.GetLineFormat());
 			try
 			{
-				A_0.DrawRectangle(pen, rectangleF);
+				A_0.DrawRectangle(pen, rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
 			}
 			finally
 			{

@@ -246,7 +246,7 @@ internal class SheetRecordReader2
                 }
                 else
                 {
-                    sourceSheet = this.sheet.Records().GetSheet(sheetName);
+                    sourceSheet = this.sheet.Records().FindByName(sheetName);
                 }
                 if (sourceSheet == null)
                 {
@@ -289,7 +289,7 @@ internal class SheetRecordReader2
                 }
                 else
                 {
-                    sourceSheet = this.sheet.Records().GetSheet(sheetName);
+                    sourceSheet = this.sheet.Records().FindByName(sheetName);
                 }
                 if (sourceSheet == null)
                 {

@@ -1336,7 +1336,7 @@ internal class SheetRecordReader3
         _sheet.SetFlags((ushort)(BitConverter.ToUInt16(_data, 0) & 1023));
         if ((_data[1] & 8) != 0)
         {
-            _sheet.SetTextDirection(SheetState.PageBreakPreview);
+            _sheet.SetTextDirection(SheetState.Hidden);
         }
         _sheet.SetFirstRow(BitConverter.ToUInt16(_data, 2));
         _sheet.SetFirstColumn(_data[4] & 255);
@@ -1346,12 +1346,12 @@ internal class SheetRecordReader3
             int zoom = BitConverter.ToUInt16(_data, 10);
             if (zoom != 0)
             {
-                _sheet.Margins2[1] = zoom;
+                _sheet.Margins2()[1] = zoom;
             }
             zoom = BitConverter.ToUInt16(_data, 12);
             if (zoom != 0)
             {
-                _sheet.Margins2[0] = zoom;
+                _sheet.Margins2()[0] = zoom;
             }
         }
     }

@@ -75,7 +75,7 @@ internal partial class SheetRecordWriter
 		}
 
 		short span = (short)((CellFormat6)groups[groups.Count - 1]).Span();
-		if (span == -2 || !context.Cells().GetItem(span).HasTotals() || context.Cells().GetItem(span).IsCollapsed())
+		if (span == -2 || !context.Cells().GetItem(span).HasTotals() || context.Cells().GetItem(span).HasFlag(Flag.Collapsed))
 		{
 			return indexes;
 		}

@@ -112,7 +112,7 @@ internal partial class SheetRecordWriter
                 }
                 else
                 {
-                    ArrayList filtered = FilterEmptyItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
+                    ArrayList filtered = FilterItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
                     allocator.GetCellFlagged(row, column + index, false).SetObject(ResolveEmpty(filtered, true, group, current));
                 }
                 continue;

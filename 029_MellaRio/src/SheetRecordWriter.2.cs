@@ -100,7 +100,7 @@ internal partial class SheetRecordWriter
                     }
                     else
                     {
-                        sheet.GetEntries().Add(valueReference, true);
+                        sheet.GetEntries().ParseRows(valueReference, true);
                         valueEntry = sheet.GetEntries().GetAt(0);
                     }
                     valueEntry.LowerBoundText = this.FormatRangeReference(true, sheetName, valueBounds.FirstX - 1, valueBounds.FirstY, valueBounds.FirstX - 1, valueBounds.LastY);
@@ -123,7 +123,7 @@ internal partial class SheetRecordWriter
                 }
                 else
                 {
-                    sheet.GetEntries().Add(columnReference, true);
+                    sheet.GetEntries().ParseRows(columnReference, true);
                     columnEntry = sheet.GetEntries().GetAt(0);
                 }
                 columnEntry.LowerBoundText = this.FormatRangeReference(true, sheetName, columnBounds.FirstX, labelBounds.FirstY, columnBounds.LastX, labelBounds.LastY);
@@ -205,7 +205,7 @@ internal partial class SheetRecordWriter
             }
             else
             {
-                sheet.GetEntries().Add(reference, true);
+                sheet.GetEntries().ParseRows(reference, true);
                 entry = sheet.GetEntries().GetAt(entryIndex);
             }
             if (context.Columns().GetCount() == 0 || (context.Rows().GetCount() == 1 && context.Rows().GetItem(0).index == -2))

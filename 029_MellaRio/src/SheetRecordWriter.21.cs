@@ -16,16 +16,16 @@ internal partial class SheetRecordWriter
             if (level + 1 == fields.Count() || child.Request.IsVisible())
             {
                 // last level or visible item: label only
-                if (sWord != null && sWord.StartsWith(indexSeparator))
-                    columnLabels[keyCounter] = sWord + indexSeparator + (level + 1);
+                if (sWord != null && sWord.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2)))
+                    columnLabels[keyCounter] = sWord + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2) + (level + 1);
                 else
                     columnLabels[keyCounter] = (level + 1).ToString();
                 keyCounter++;
             }
             else
             {
-                if (sWord != null && sWord.StartsWith(indexSeparator))
-                    columnLabels[keyCounter] = sWord + indexSeparator + (level + 1);
+                if (sWord != null && sWord.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2)))
+                    columnLabels[keyCounter] = sWord + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2) + (level + 1);
                 else
                     columnLabels[keyCounter] = (level + 1).ToString();
                 WriteNode(child, fields, level + 1);
@@ -281,7 +281,7 @@ internal partial class SheetRecordWriter
             return;
         }
 
-        AddRowWithCells(iterator, rowCells);
+        AddRowWithCells(iterator, entries);
     }
 
     private void WriteLeafMask(int[] iterator, RecordList2 fields)

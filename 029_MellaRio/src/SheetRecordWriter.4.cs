@@ -287,7 +287,7 @@ internal partial class SheetRecordWriter {
         CellFormat7 rightFormat = StyleFactory.BuildWhiteFilledStyle(workbook);
         WriteRightBlocks(rightFormat);
         CellFormat7 bodyFormat = StyleFactory.BuildWhiteFilledStyleWithBorder(workbook);
-        WriteBodyBlocks(bodyFormat);
+        WriteLeftBlocks(bodyFormat);
         CellFormat7 border1 = StyleFactory.BuildBoldBorderedStyle(workbook);
         CellFormat7 border2 = StyleFactory.BuildDelegatedBoldStyle(workbook);
         CellFormat7 border3 = StyleFactory.BuildBorderStyleFive(workbook);
@@ -319,7 +319,7 @@ internal partial class SheetRecordWriter {
         CellFormat7 rightFormat = StyleFactory.BuildBoldWhiteStyle(workbook);
         WriteRightBlocks(rightFormat);
         CellFormat7 bodyFormat = StyleFactory.BuildBoldWhiteBorderedStyle(workbook);
-        WriteBodyBlocks(bodyFormat);
+        WriteLeftBlocks(bodyFormat);
         CellFormat7 label1 = StyleFactory.BuildYellowFillStyle(workbook);
         CellFormat7 label2 = StyleFactory.BuildBoldOnlyStyleB(workbook);
         CellFormat7 label3 = StyleFactory.BuildDarkGreyCellStyle(workbook);
@@ -345,7 +345,7 @@ internal partial class SheetRecordWriter {
         CellFormat7 rightFormat = StyleFactory.BuildBoldWhiteCellStyle(workbook);
         WriteRightBlocks(rightFormat);
         CellFormat7 bodyFormat = StyleFactory.BuildBoldWhiteBorderedCellStyle(workbook);
-        WriteBodyBlocks(bodyFormat);
+        WriteLeftBlocks(bodyFormat);
         CellFormat7 border1 = StyleFactory.BuildGreyTextCellStyle(workbook);
         CellFormat7 border2 = StyleFactory.BuildSingleCellStyleSix(workbook);
         CellFormat7 border3 = StyleFactory.BuildBoldOnlyStyleC(workbook);
@@ -369,7 +369,7 @@ internal partial class SheetRecordWriter {
         CellFormat7 rightFormat = StyleFactory.BuildPurpleFillStyle(workbook);
         WriteRightBlocks(rightFormat);
         CellFormat7 bodyFormat = StyleFactory.BuildPurpleBorderedStyle(workbook);
-        WriteBodyBlocks(bodyFormat);
+        WriteLeftBlocks(bodyFormat);
         CellFormat7 label1 = StyleFactory.BuildLavenderFillStyle(workbook);
         CellFormat7 label2 = StyleFactory.BuildBlueCellStyle(workbook);
         CellFormat7 label3 = StyleFactory.CreateBlueHeaderBorderedStyle(workbook);
@@ -395,7 +395,7 @@ internal partial class SheetRecordWriter {
         CellFormat7 rightFormat = StyleFactory.CreateDelegatedStyleB(workbook);
         WriteRightBlocks(rightFormat);
         CellFormat7 bodyFormat = StyleFactory.CreateDelegatedStyleC(workbook);
-        WriteBodyBlocks(bodyFormat);
+        WriteLeftBlocks(bodyFormat);
         CellFormat7 label1 = StyleFactory.CreateGreyBorderStyle(workbook);
         CellFormat7 label2 = StyleFactory.CreateBlackTextBorderStyle(workbook);
         CellFormat7 label3 = StyleFactory.CreateGreyTextBorderStyle(workbook);

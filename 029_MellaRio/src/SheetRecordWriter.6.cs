@@ -302,10 +302,10 @@ internal partial class SheetRecordWriter
         CellFormat7 nineBlackFormat = StyleFactory.CreateNineBlackStyle(workbook);
         WriteRowLabels(borderFormat, nineBlackFormat, nineBlackFormat);
 
-        bool hasColumns = NullToDefault(context.Columns());
+        bool hasColumns = HasNoMarkedEntries(context.Columns());
         if (hasColumns)
         {
-            WriteSubtotalBlocks(StyleFactory.BuildSingleCellStyleC(workbook));
+            ApplyStyleToMarkedRows(StyleFactory.BuildSingleCellStyleC(workbook));
         }
 
         WriteColumnLabels(StyleFactory.CreateDoubleBlackStyle(workbook));

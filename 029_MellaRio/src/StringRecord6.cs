@@ -1,8 +1,8 @@
 using System;
 
-internal class StringRecord6 : BiffRecord
+internal class StringPayload : BiffRecord
 {
-	internal StringRecord6()
+	internal StringPayload()
 	{
 		base.recordId = 371;
 	}
