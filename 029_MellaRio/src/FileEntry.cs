@@ -1,4 +1,4 @@
-internal class FileEntry
+internal partial class FileEntry
 {
 	internal int Length;
 

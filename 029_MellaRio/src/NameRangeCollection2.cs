@@ -670,7 +670,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 				int num5 = array.Length;
 				while (num4 < num5)
 				{
-					FormulaExpression expression = array[num4] as FormulaExpression;
+					FormulaHolder expression = array[num4] as FormulaHolder;
 					if (expression != null)
 					{
 						ExternalReferencePtg externalPtg = expression as ExternalReferencePtg;
@@ -679,7 +679,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 							Ptg shifted = ShiftReference(expression, sheetName, index, insert, isRow, count, xlsName.Worksheet);
 							if (shifted == null)
 							{
-								shifted = expression.ConvertToErrorPtg();
+								shifted = expression.CreatePtg();
 							}
 							array[num4] = shifted;
 						}
@@ -692,7 +692,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 		}
 	}
 
-	private Ptg ShiftReference(FormulaExpression expression, string sheetName, int index, bool insert, bool isRow, int count, IWorksheet sheet)
+	private Ptg ShiftReference(FormulaHolder expression, string sheetName, int index, bool insert, bool isRow, int count, IWorksheet sheet)
 	{
 		if (expression == null)
 		{
@@ -705,14 +705,14 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 		{
 			return ptg;
 		}
-		Rectangle rectangle = expression.GetRectangle();
+		Rectangle rectangle = expression.GetBounds();
 		MergeCellsRecord.CellRange2 range = new MergeCellsRecord.CellRange2(rectangle.Top, rectangle.Bottom, rectangle.Left, rectangle.Right);
 		shifted = (isRow ? MergedCellsCollection.ShiftRange(range, index, insert, count, m_book) : MergedCellsCollection.ShiftRangeEdge(range, index, insert, count, m_book));
 		if (shifted == null)
 		{
 			return null;
 		}
-		return expression.UpdateRectangle(shifted.ToRectangle());
+		return expression.CreatePtg(shifted.ToRectangle());
 	}
 
 	internal void MarkUsedNames(bool[] usedNames)

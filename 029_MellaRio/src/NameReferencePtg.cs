@@ -155,7 +155,7 @@ internal class NameReferencePtg : Ptg, IFormulaRenderer, IRangeResolver
 		XlsWorkbook xlsWorkbook = (XlsWorkbook)book;
 		xlsWorkbook.CheckForInternalReference(Identifier);
 		XlsName xlsName = (XlsName)xlsWorkbook.Names[NameIndex - 1];
-		return xlsName;
+		return xlsName.RefersToRange;
 	}
 
 	public Rectangle GetRectangle()

@@ -255,7 +255,7 @@ internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		clone.SetParent(parent);
 
 		clone.FindParents();
-		clone.m_formatRecord = (FormatRecord)ArrayCopier.CloneCell(m_formatRecord);
+		clone.m_formatRecord = (FormatRecord)ArrayCloner.CloneObject(m_formatRecord);
 
 		if (m_colorFormats != null)
 			clone.m_colorFormats = (NumberFormatCollection)m_colorFormats.Clone(clone);

@@ -31,7 +31,7 @@ internal partial class NumberFormatter
                 }
                 string condition = match.Groups[2].Value;
                 string result = match.Groups[1].Value + match.Groups[3].Value;
-                object[] parsed = ReferenceResolver.qgb(condition.Substring(1, condition.Length - 2));
+                object[] parsed = CriteriaEvaluator.SplitCriteria(condition.Substring(1, condition.Length - 2));
                 double threshold = 0.0;
                 if (parsed[1] is double)
                     threshold = (double) parsed[1];
@@ -39,7 +39,7 @@ internal partial class NumberFormatter
                     threshold = DateConverter.anfe((DateTime) parsed[1], false);
                 else
                     continue;
-                if (!ReferenceResolver.qgb(value, threshold, (string) parsed[0]))
+                if (!CriteriaEvaluator.EvaluateNumericCriterion(value, threshold, (string) parsed[0]))
                     continue;
                 if (threshold < 0)
                     value = Math.Abs(value);

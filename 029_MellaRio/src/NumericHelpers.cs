@@ -112,7 +112,7 @@ class NumericHelpers
             result[2][1] = 0.0d;
             // Row 3 column 0 holds a marker object instead of a double, so callers reading the
             // table must not cast every cell to double.
-            result[3][0] = Marker2.Number;
+            result[3][0] = ErrorValue2.Number;
             result[3][1] = (double)(rowCount - columnCount);
             result[4][0] = 0.0d;
             result[4][1] = 0.0d;
@@ -728,7 +728,7 @@ class NumericHelpers
         // zero. It checks before normalising, because only exact zero matters here.
         if (varianceFirst == 0.0d || varianceSecond == 0.0d)
         {
-            return Marker2.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         // Everything is divided by first.Count. The n cancels in the ratio, so dividing by n or
         // n-1 gives the same r. second must have at least as many items as first.
@@ -799,7 +799,7 @@ class NumericHelpers
         {
             return (count * sumProducts - sumFirst * sumSecond) / denominator;
         }
-        return Marker2.DivisionByZero;
+        return ErrorValue2.DivisionByZero;
     }
 
     /// <summary>

@@ -82,7 +82,7 @@ internal partial class PackageWriter
         // writes.
         BiffRecord viewsBegin = new BiffRecord(139);
         viewsBegin.WriteTo(this.stream);
-        PaneRecord2 pane = new PaneRecord2();
+        SheetPaneRecord pane = new SheetPaneRecord();
         pane.WritePane(this.part.Workbook);
         pane.WriteTo(this.stream);
         BiffRecord viewEnd = new BiffRecord(142);

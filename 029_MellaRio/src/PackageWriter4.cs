@@ -188,7 +188,7 @@ internal class PackageWriter4
 		int count = this.Workbook.CurrentFormulas().Count;
 		for (int i = 0; i < count; i++)
 		{
-			LabeledValue item = this.Workbook.Formulas().GetItem(i);
+			LabeledValue item = this.Workbook.Formulas()[i];
 			DocumentData document = new DocumentData();
 			document.Title = item.Label();
 			document.Extension = "rId" + this.PackageState.NextPivotId();

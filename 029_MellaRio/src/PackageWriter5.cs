@@ -951,7 +951,7 @@ internal class PackageWriter5
 		for (int j = 0; j < this.Workbook.Sheets().Count; j++)
 		{
 			Worksheet2 sheet = this.Workbook.Sheets().GetSheet(j);
-			RecordCollection2 shapes = sheet.GetShapes();
+			RecordCollection2 shapes = sheet.GetRecordItems();
 			for (int k = 0; k < shapes.Count; k++)
 			{
 				PictureShape shape = shapes.GetItem(k);

@@ -98,13 +98,13 @@ internal class PageExporter
         ImageRenderer page = (ImageRenderer)exporter.PageSegments[pageIndex];
         if (setting.ImageFormat == ImageFormat.Tiff)
         {
-            return new Size((int)Math.Ceiling(page.LeftMargin * setting.XDpi) + 2, (int)Math.Ceiling(page.Height * setting.YDpi) + 2);
+            return new Size((int)Math.Ceiling(page.LeftMargin * setting.XDpi) + 2, (int)Math.Ceiling(page.TopMargin * setting.YDpi) + 2);
         }
         if (setting.ImageFormat == ImageFormat.Emf)
         {
-            return new Size((int)Math.Ceiling(page.LeftMargin * 96d) + 1, (int)Math.Ceiling(page.Height * 96d) + 1);
+            return new Size((int)Math.Ceiling(page.LeftMargin * 96d) + 1, (int)Math.Ceiling(page.TopMargin * 96d) + 1);
         }
-        return new Size((int)Math.Ceiling(page.LeftMargin * setting.XDpi) + 1, (int)Math.Ceiling(page.Height * setting.YDpi) + 1);
+        return new Size((int)Math.Ceiling(page.LeftMargin * setting.XDpi) + 1, (int)Math.Ceiling(page.TopMargin * setting.YDpi) + 1);
     }
 
     public void Save(Stream stream)
@@ -210,7 +210,7 @@ internal class PageExporter
         {
             document.DefaultPageSettings.Landscape = false;
         }
-        int paperKind = (int)sheet.ActiveCell().PaperSize;
+        int paperKind = (int)sheet.ActiveCell().PaperSize();
         foreach (PaperSize paperSize in document.DefaultPageSettings.PrinterSettings.PaperSizes)
         {
             if ((int)paperSize.Kind == paperKind)

@@ -26,7 +26,7 @@ internal class PageInfoLoader
 		string itemId;
 		options = new PrintOptions();
 		options.Caption = caption;
-		worksheet.Protection2().Add(options);
+		worksheet.Protection2().AddItem(options);
 		nodes = document.GetElementsByTagName("ds:schemaRef");
 		if (nodes == null)
 		{

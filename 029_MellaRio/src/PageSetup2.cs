@@ -1634,8 +1634,8 @@ internal partial class PageSetup2
         picture.get_Context().aubk().Kind(ScaleMode.None);
         picture.get_Context().aubk().Index(0);
         picture.get_Context().aubk().Level(0);
-        picture.get_Context().aubk().Span(picture.LastImagePart().anse());
-        picture.get_Context().aubk().Count(picture.LastImagePart().ansn());
+        picture.get_Context().aubk().Span(picture.LastImagePart().GetWidth());
+        picture.get_Context().aubk().Count(picture.LastImagePart().GetHeight());
         return picture;
     }
 

@@ -1,6 +1,8 @@
 using System;
-internal class PaneRecord2 : BiffRecord {
-    internal PaneRecord2() {
+// Renamed in place (MR416): the view record 141 PackageWriter writes between 139 and 140; the global name PaneRecord2 is
+// held by the PANE record of PaneRecord2.2.cs.
+internal class SheetPaneRecord : BiffRecord {
+    internal SheetPaneRecord() {
         recordId = 141;
     }
     internal void WritePane(Worksheet2 A_0) {

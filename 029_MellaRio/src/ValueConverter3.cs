@@ -1,6 +1,6 @@
 using System;
 
-internal class ValueConverter3
+internal partial class ValueConverter3
 {
     /// <summary>
     /// Maps a value to its type code: 1 for numbers, dates and null, 2 for text, 4 for booleans, 16

@@ -340,6 +340,11 @@ namespace MellaRio
         /// <summary>
         /// The style is Dark1.
         /// </summary>
-        PivotStyleDark1
+        PivotStyleDark1,
+        /// <summary>
+        /// The default style (NamedItemCollection3.CreateByCode builds it after Dark1, where its twin
+        /// ObjectNameCollection.CreateByCategory builds PresetOne).
+        /// </summary>
+        PivotStyleDefault
     }
 }

@@ -10,7 +10,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public class XlsName : XlsObject, INamedRange, INamedEntry
+    public partial class XlsName : XlsObject, INamedRange, INamedEntry
     {
         public delegate void NameIndexChangedEventHandler(object sender, NameIndexChangedEventArgs e);
 
