@@ -19,7 +19,7 @@ internal static class ComponentUtilities
 				LicenseType type = LicenseHelper.GetLicenseType(license);
 				if (((int)type & 2) == 2)
 				{
-					pdf.__n5feceb66ffc86f38d952786c(new InternalLicense
+					pdf.SetCustomAttribute(new InternalLicense
 					{
 						License = (LicenseInfo)license,
 						LicenseType = type,
