@@ -171,7 +171,7 @@ internal partial class RecordTable
         {
             foreach (FormulaCell3 l in records)
             {
-                if (l.Rules.IsFlagged())
+                if (l.Rules.HasColors())
                 {
                     return true;
                 }
@@ -231,7 +231,7 @@ internal partial class RecordTable
                             return true;
                         }
 
-                        if (l.Rules.IsFlagged())
+                        if (l.Rules.HasColors())
                         {
                             return true;
                         }

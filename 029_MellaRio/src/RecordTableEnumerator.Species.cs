@@ -147,7 +147,7 @@ internal class EmbeddedObject : DrawingObject
     {
         Context.GetPropertyTable().SetValue(49413, PropertyKind.String, value);
         SetObjectType(14);
-        if (Context.GetPropertyTable().Find(16644) != null)
+        if (Context.GetPropertyTable().GetEntry(16644) != null)
         {
             GetCurrentEntry().MarkRevised();
             Context.GetPropertyTable().Remove(16644);

@@ -56,7 +56,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         if (flag3)
         {
           FormulaRecord formulaRecord = (FormulaRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-          string formula = "=" + xlsWorkbook.FormulaUtil.bazj(formulaRecord);
+          string formula = "=" + xlsWorkbook.FormulaUtil.ToFormulaString(formulaRecord);
           flag5 = excelFindOptions != 0 ? TextMatches(formula, TextToFind, excelFindOptions, xlsWorkbook) : formula == TextToFind;
         }
         int nextIndex = index + num1 + 4;
@@ -189,7 +189,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         if (flag1)
         {
           IRecordValue number_record = (IRecordValue) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-          flag3 = number_record.__n5feceb66ffc86f38d952786c() == valueToFind;
+          flag3 = number_record.Value == valueToFind;
         }
       }
       if (flag3)

@@ -246,8 +246,8 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 
         if (!found)
         {
-            BiffRecord3 blankRecord = UtilityMethods.baju(row, column, TBIFFRecord.Blank);
-            blankRecord.__n5feceb66ffc86f38d952786c((ushort)xfIndex);
+            BiffRecord3 blankRecord = UtilityMethods.CreateCellRecord(row, column, TBIFFRecord.Blank);
+            ((ChartCoordinateRecordBase)blankRecord).ShortValue = (ushort)xfIndex;
 
             WriteRecord(column, blankRecord, block);
             return;

@@ -84,7 +84,7 @@ internal partial class RecordXmlReader
 				}
 				else if (reader.LocalName == "dxfId")
 				{
-					info.SetValue(reader.Value);
+					info.Title = reader.Value;
 				}
 				else if (reader.LocalName == "ref")
 				{
@@ -174,7 +174,7 @@ internal partial class RecordXmlReader
 			}
 			else if (reader.LocalName == "dynamicFilter")
 			{
-				container.AddValue(reader.Value);
+				container.BodyText = reader.Value;
 			}
 			else
 			{

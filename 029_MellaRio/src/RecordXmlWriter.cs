@@ -718,8 +718,8 @@ internal class RecordXmlWriter
             if (gradient.IsSolidOrEmpty())
             {
                 writer.WriteStartElement("", null);
-                writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(gradient.GetSolidBrush().ryb));
-                if (gradient.GetSolidBrush().ryc)
+                writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(gradient.GetSolidBrush().Offset));
+                if (gradient.GetSolidBrush().HasValue)
                 {
                     writer.WriteAttributeString("", "");
                 }
@@ -842,7 +842,7 @@ internal class RecordXmlWriter
         value = line.GetFormulaBuffer().pnd((PropertyKey)1);
         if (value != null)
         {
-            string dash = EnumTextConverter2.ToFormatName(line.aoks());
+            string dash = EnumTextConverter2.ToFormatName(line.GetDashStyle());
             WriteValueElement(writer, "", "", dash);
         }
         this.WriteLineJoin(writer, line);
@@ -1020,10 +1020,10 @@ internal class RecordXmlWriter
         {
             return;
         }
-        CacheSlot slot = color.Effects.abgx((OptionKind2)2);
+        CacheSlot slot = color.Effects.FindEntry((OptionKind2)2);
         if (slot == null)
         {
-            color.Effects.abgx((OptionKind2)2, alpha);
+            color.Effects.CreateEntry((OptionKind2)2, alpha);
             return;
         }
         slot.Index = alpha;

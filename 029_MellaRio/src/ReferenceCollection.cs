@@ -118,7 +118,7 @@ internal partial class ReferenceCollection : CollectionBase
             {
                 for (int i = 0; i < refers.Length; i++)
                 {
-                    if (!refers[i].Equals(rge.Areas[i].GetAddress()))
+                    if (!refers[i].Equals(rge.Areas[i].FormatRange()))
                     {
                         found = false;
                         break;
@@ -171,7 +171,7 @@ internal partial class ReferenceCollection : CollectionBase
         for (int i = 0; i < Count; i++)
         {
             PivotCache2 rge = this[i];
-            rge.Update(row, column, vis);
+            rge.ExtendAreas(row, column, vis);
         }
     }
 

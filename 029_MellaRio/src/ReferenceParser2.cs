@@ -257,7 +257,7 @@ internal partial class ReferenceParser2
         for (int part = 0; part < parts.Length; part++)
         {
             string text = parts[part];
-            byte[] token = EncodeReferenceToken(workbook, sheetIndex, text, true, tokenOption, true, out success);
+            byte[] token = ObveRoc.EncodeReference(workbook.Sheets(), sheetIndex, text, true, tokenOption, true, out success);
             // A single bad part makes the whole call return null with success left false.
             if (!success)
             {

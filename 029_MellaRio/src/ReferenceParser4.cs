@@ -246,7 +246,7 @@ internal partial class ReferenceParser4
 		int totalLength = 0;
 		for (int i = 0; i < items.Length; i++)
 		{
-			byte[] blob = BuildItemBlob(workbook, index, items[i], true, option, true, out isValid);
+			byte[] blob = FormulaTokenEncoder.BuildFormulaTokens(workbook.Sheets(), index, items[i], true, option, true, out isValid);
 			// One failing item fails the whole list, and null is returned.
 			if (!isValid)
 			{

@@ -295,7 +295,7 @@ internal class ResourceTreeWriter {
                 WriteEntry(item, ((ChildCollector) item).GetProps());
                 break;
             case ShapeKind.Wrapper:
-                WriteEntry(item, ((ShapeWrapper) item).GetTarget().GetProps());
+                WriteEntry(item, ((ShapeWrapper) item).GetTarget().Format);
                 break;
             case ShapeKind.Paragraph:
                 WriteEntry(item, ((ParagraphFormat) item).GetProps());
@@ -321,7 +321,7 @@ internal class ResourceTreeWriter {
         }
         span = text.Span();
         entries = section.BuildEntries(item, text, span, (ushort) textLength);
-        section.Flush(writer);
+        section.WriteTo(writer);
         if (textLength != 0) {
             textWriter = new PacketChunk();
             textWriter.WriteUnicodeString(text.Text(), writer);

@@ -37,8 +37,8 @@ internal partial class SpreadsheetRecordReader
          break;
       }
 
-      int index = target.StyleList().fst(kind);
-      SpreadsheetShape shape = target.StyleList().fst(index);
+      int index = target.StyleList().AddCounted(kind);
+      SpreadsheetShape shape = target.StyleList()[index];
       if (pending != null)
       {
          pending.Payload = shape;
@@ -54,7 +54,7 @@ internal partial class SpreadsheetRecordReader
       }
       else if (kind == DataType2.Polynomial)
       {
-         shape.arkr = this.recordData[1];
+         shape.level = this.recordData[1];
       }
 
       double d = System.BitConverter.ToDouble(this.recordData, 2);
@@ -200,7 +200,7 @@ internal partial class SpreadsheetRecordReader
             this.ReadBorderLines(state);
             break;
          case 4198:
-            this.ReadTextProperties(state.GetCanvas());
+            this.ReadTextRecords(state.GetCanvas());
             break;
          default:
             this.recordLength = this.reader.ReadUInt16(this.buffer);

@@ -106,6 +106,8 @@ internal partial class RichTextLayout
                             }
                             font = FontCache.GetCached(run.Owner.Token.FontName(), size, style);
                             element = new TextElement2(font.ToDescriptor(), color, new PointF(left, line.Offset - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
+                            // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
+#if MELLARIO_UNSETTLED_XPSEXPORTER
                             if (Measurer is ChartImageExporter2)
                             {
                                 bounds = element.GetBounds();
@@ -114,6 +116,7 @@ internal partial class RichTextLayout
                                     run.Y = element.GetBounds().Width;
                                 }
                             }
+#endif
                             left += run.Y * (float)scales[0];
                             if (run.Owner != null && run.Owner.Text.Length > 0)
                             {

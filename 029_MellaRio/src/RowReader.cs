@@ -76,8 +76,8 @@ internal class RowReader {
                 short start = runs[runIndex * 2];
                 short style = runs[runIndex * 2 + 1];
                 runIndex++;
-                spr5794.WriteInt16(data, position * 4, start);
-                spr5794.WriteInt16(data, position * 4 + 2, style);
+                EnumTextConverter2.WriteInt16(data, position * 4, start);
+                EnumTextConverter2.WriteInt16(data, position * 4 + 2, style);
                 position++;
             }
             string value = builder.ToString();
@@ -121,7 +121,7 @@ internal class RowReader {
             styleIndex = -1;
         }
         if (style != null) {
-            styleIndex = spr5794.AddNewEntry(style, recordIndex.Context.adbc());
+            styleIndex = EnumTextConverter2.AddNewEntry(style, recordIndex.Context.adbc());
         }
         runs[runIndex * 2] = start;
         runs[runIndex * 2 + 1] = (short)styleIndex;
@@ -130,7 +130,7 @@ internal class RowReader {
         reader.WhitespaceHandling = System.Xml.WhitespaceHandling.Significant;
         reader.MoveToContent();
         string uri = reader.NamespaceURI;
-        if (!spr5794.akpp(uri)) {
+        if (!CellTokenMapper.IsPresent(uri)) {
             throw new CriteriaException(StatusCode.InvalidFormat, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18) + uri);
         }
         if (reader.NodeType != System.Xml.XmlNodeType.Element || reader.LocalName != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {

@@ -48,7 +48,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 		{
 			num3 = rectangleF.Height * 0.24f;
 		}
-		if (!Shape.GetFill().isNone())
+		if (!Shape.GetFill().IsNone())
 		{
 			// A zero depth collapses every bevel face, so the whole bounds are filled as one plain
 			// rectangle.

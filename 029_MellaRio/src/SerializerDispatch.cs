@@ -119,7 +119,7 @@ internal class SerializerDispatch
 	{
 		if (sheet.Records().GetWorkbook().IsPendingState())
 		{
-			return RecordScanner.RewriteBlock(data, offset, length, sheet);
+			return RecordScanner.ScanRecord(data, offset, length, sheet);
 		}
 		return RecordPatcher.RewriteBlock(data, offset, length, sheet);
 	}
@@ -298,7 +298,7 @@ internal class SerializerDispatch
 	{
 		if (context.GetWorkbook().IsPendingState())
 		{
-			return RecordScanner.ReadCellRanges(data, offset, length, context, allocator);
+			return RecordScanner.CollectRanges(data, offset, length, context, allocator);
 		}
 		return RecordPatcher.ReadCellRanges(data, offset, length, context, allocator);
 	}
@@ -307,7 +307,7 @@ internal class SerializerDispatch
 	{
 		if (context.GetWorkbook().IsPendingState())
 		{
-			RecordScanner.RemapRecordIndices(data, offset, length, table, context);
+			RecordScanner.RemapNameIndices(data, offset, length, table, context);
 			return;
 		}
 		RecordPatcher.RemapRecordIndices(data, offset, length, table, context);

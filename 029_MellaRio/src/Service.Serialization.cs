@@ -273,7 +273,7 @@ internal partial class WorksheetXmlReader
                 int numFmtIndex = -1;
                 string format = null;
                 ReadNumberFormatEntry(reader, out numFmtIndex, out format);
-                aprt.InnerFormats.AddFormat(numFmtIndex, format, true);
+                aprt.InnerFormats.RegisterNameIndex(numFmtIndex, format, true);
             }
             reader.Skip();
         }

@@ -1439,7 +1439,7 @@ internal partial class ShapeCollection : CollectionBase
 			{
 				throw new CriteriaException(StatusCode.InvalidOperation, RecordTableEnumerator.GetString("", 7));
 			}
-			if (shapes[i].Link.IsLocked())
+			if (shapes[i].Link.Locked)
 			{
 				throw new CriteriaException(StatusCode.InvalidOperation, RecordTableEnumerator.GetString("", 7));
 			}
@@ -2273,7 +2273,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		else
 		{
-			m_writer.Writer().EnsureStore().GetPicture(id - 1).MarkRevised();
+			m_writer.Writer().EnsureStore()[id - 1].MarkRevised();
 		}
 	}
 

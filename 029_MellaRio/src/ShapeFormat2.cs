@@ -206,7 +206,7 @@ internal class ShapeFormat2
 		int defaultWidth = 9525;
 		if (drawing.GetColumnInfo().rgl().adcb() && drawing.Layout() != null)
 		{
-			defaultWidth = drawing.Layout().aqgm(drawing);
+			defaultWidth = drawing.Layout().GetBorderWidth(drawing);
 		}
 		return PropertyTable().GetInt(459, defaultWidth) / 12700f;
 	}

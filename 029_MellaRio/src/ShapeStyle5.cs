@@ -698,7 +698,7 @@ internal partial class ShapeStyle5 : IObjectReference
                         PointGeometry.RenderShapeEl(canvas, this);
                         return;
                     case CellErrorValue.Value39:
-                        PointGeometry.DrawPresetShape(canvas, this);
+                        PointGeometry.RenderShapeEv(canvas, this);
                         return;
                     case CellErrorValue.Value42:
                         PointGeometry.RenderShapeDv(canvas, this);

@@ -169,24 +169,24 @@ internal partial class ShapeXmlReader
             && font is XlsChartDataLabels
             && font.Font.Equals(((XlsWorkbook)parentWorkbook).InnerFonts[0]))
         {
-            ExcelFont excelFont = new ExcelFont(parentWorkbook.CreateFont());
+            IFont excelFont = parentWorkbook.CreateFont();
             font.Font.TextSettings = settings;
 
             if (settings.Bold.HasValue)
             {
-                excelFont.SetIsBold(settings.Bold.Value);
+                excelFont.IsBold = settings.Bold.Value;
             }
             if (settings.Italic.HasValue)
             {
-                excelFont.SetIsItalic(settings.Italic.Value);
+                excelFont.IsItalic = settings.Italic.Value;
             }
             if (settings.FontSize.HasValue)
             {
-                excelFont.Size((float)settings.FontSize.Value);
+                excelFont.Size = (float)settings.FontSize.Value;
             }
             if (settings.FontName != null)
             {
-                excelFont.FontName(settings.FontName);
+                excelFont.FontName = settings.FontName;
             }
             if (settings.Striked.HasValue)
             {
@@ -199,7 +199,7 @@ internal partial class ShapeXmlReader
                 XlsFont minorFont = null;
                 if (workbook.MinorFonts.TryGetValue("lt", out minorFont))
                 {
-                    excelFont.FontName(minorFont.FontName);
+                    excelFont.FontName = minorFont.FontName;
                 }
             }
             if (settings.FontColor.HasValue)
