@@ -60,7 +60,7 @@ internal partial class WorksheetXmlReader2
 			else if (A_0.LocalName == "prstShdw")
 			{
 				string attribute = ReadStringValue(A_0);
-				A_1.__n4e07408562bedb8b60ce05c1(attribute == "prst");
+				A_1.SetModified(attribute == "prst");
 			}
 			else if (A_0.IsEmptyElement)
 			{
@@ -252,7 +252,7 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (A_0.LocalName == "schemeClr")
 				{
-					record.aewe = ReadStringValue(A_0);
+					record.WidthText = ReadStringValue(A_0);
 				}
 				else if (A_0.LocalName == "srgbClr")
 				{

@@ -134,12 +134,12 @@ internal partial class WorksheetXmlReader2
             CopyMappedItem(dZ, dZero);
             if (dZero.Source.Kind() == RowHeightMode.Auto)
             {
-                relationships.ptd(false, dZero.Source);
+                relationships.ReplaceFormat(false, dZero.Source);
                 continue;
             }
 
-            relationships.ptd(hideFormulaAndZeroValues, dZero.Source);
-            relationships.ptd(hideFormulaAndZeroValues, dZ.Source);
+            relationships.ReplaceFormat(hideFormulaAndZeroValues, dZero.Source);
+            relationships.ReplaceFormat(hideFormulaAndZeroValues, dZ.Source);
             dZ.IsEnabled = !hideFormulaAndZeroValues;
             dZero.IsEnabled = !hideFormulaAndZeroValues;
             if (!hideFormulaAndZeroValues)

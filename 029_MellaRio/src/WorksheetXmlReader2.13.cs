@@ -39,7 +39,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5) && !reader.IsEmptyElement)
 			{
-				format.TextFormat().SetCustomRotation(true);
+				format.TextFormat().SetTextDefault(true);
 				if (this.relationships.GetFunctionId() == FunctionId.Chart)
 				{
 					if (elementName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
@@ -51,7 +51,7 @@ internal partial class WorksheetXmlReader2
 						format.TextFormat().SetRotation(0);
 					}
 				}
-				this.ReadRecords(reader, format.TextFormat(), false);
+				this.ReadSeriesBody(reader, format.TextFormat(), false);
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 			{
@@ -278,7 +278,7 @@ internal partial class WorksheetXmlReader2
 				if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
 				{
 					string text = this.ReadStringValue(reader);
-					format.ValueMode(EnumTextConverter2.ParseValueKind3(text));
+					format.LinkedSeries(EnumTextConverter2.ParseValueKind3(text));
 				}
 				else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num) && !reader.IsEmptyElement)
 				{

@@ -90,7 +90,7 @@ internal partial class WorksheetXmlReader2 {
                 indexText = ReadStringValue(reader);
                 if ((indexText != null)) {
                     index = EnumTextConverter2.ParseInt(indexText);
-                    cell = part.Items.plr(index);
+                    cell = part.Items.GetOrAdd(index);
                 }
             } else if ((reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6))) {
                 flagText = ReadStringValue(reader);

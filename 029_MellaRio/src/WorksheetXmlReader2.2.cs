@@ -112,7 +112,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key) && !reader.IsEmptyElement)
 			{
-				ReadSheetProperties(reader, legend.GetFormat());
+				ReadSectionBody(reader, legend.GetTransition());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key) && !reader.IsEmptyElement)
 			{

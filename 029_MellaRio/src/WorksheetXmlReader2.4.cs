@@ -216,11 +216,11 @@ internal partial class WorksheetXmlReader2
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", 19))
             {
-                ReadOptionalRecord(reader, options.LeftBorder().yuw());
+                ReadOptionalRecord(reader, options.LeftBorder().BorderPart);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", 19))
             {
-                ReadOptionalRecord(reader, options.RightBorder().yuw());
+                ReadOptionalRecord(reader, options.RightBorder().BorderPart);
             }
             else
             {

@@ -257,7 +257,7 @@ internal partial class WorksheetXmlReader2
                 string value = ReadStringValue(reader);
                 if (value != null)
                 {
-                    settings.SetWidth(EnumTextConverter2.ParseUnit(value));
+                    settings.SetAlignment(EnumTextConverter2.ParseUnit(value));
                 }
             }
             else if (reader.LocalName == "value")

@@ -342,7 +342,7 @@ shape.SetIsVisible(!(visible == MellaRio.Core.Spreadsheet.Collections.RecordTabl
 }
 else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 {
-ReadAttributes(reader, shape.EnsureShapeData());
+ReadSheetProperties(reader, shape.EnsureShapeData());
 }
 else
 {
@@ -350,6 +350,6 @@ reader.Skip();
 }
 }
 reader.ReadEndElement();
-cell.StyleList().fst(shape);
+cell.StyleList().AddEntry(shape);
 }
 }

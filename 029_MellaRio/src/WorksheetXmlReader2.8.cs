@@ -148,7 +148,7 @@ internal partial class WorksheetXmlReader2
         reader.WhitespaceHandling = WhitespaceHandling.All;
         value = reader.ReadElementString();
         if (value != null)
-          format.Editable2(EnumTextConverter2.ParseFlag(value));
+          format.Border(EnumTextConverter2.ParseFlag(value));
         reader.WhitespaceHandling = WhitespaceHandling.Significant;
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10) && entry != null)

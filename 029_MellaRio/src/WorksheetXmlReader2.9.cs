@@ -117,7 +117,7 @@ internal partial class WorksheetXmlReader2
                 string value = this.ReadStringValue(reader);
                 if (value != null && format != null)
                 {
-                    format.Editable2(EnumTextConverter2.ParseFlag(value));
+                    format.Border(EnumTextConverter2.ParseFlag(value));
                 }
                 reader.WhitespaceHandling = WhitespaceHandling.Significant;
             }
@@ -143,7 +143,7 @@ internal partial class WorksheetXmlReader2
                 string value = this.ReadStringValue(reader);
                 if (value != null)
                 {
-                    format.SetAlignment(EnumTextConverter2.LookupTokenKind(value));
+                    format.SetKindInternal(EnumTextConverter2.LookupTokenKind(value));
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)
@@ -253,7 +253,7 @@ internal partial class WorksheetXmlReader2
             if (reader.NodeType == XmlNodeType.EndElement)
             {
                 reader.ReadEndElement();
-                return style.Shadow.HasValue();
+                return style.Shadow.HasFill;
             }
             reader.MoveToContent();
             if (reader.NodeType != XmlNodeType.Element)

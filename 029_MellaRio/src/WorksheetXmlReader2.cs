@@ -54,7 +54,7 @@ internal partial class WorksheetXmlReader2
 			{
 				for (int j = 0; j < entry.StyleList().Count; j++)
 				{
-					entry.StyleList().fst(j).arlg(counter++);
+					entry.StyleList()[j].SetIndex(counter++);
 				}
 			}
 		}
@@ -197,7 +197,7 @@ internal partial class WorksheetXmlReader2
 
 	private void ApplyStyle(int styleIndex)
 	{
-		relationships.pta(styleIndex);
+		relationships.Zoom = styleIndex;
 		switch (styleIndex)
 		{
 		case 41:

@@ -45,7 +45,7 @@ internal partial class WorksheetXmlReader {
             }
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2))) {
-            dataValidation.AllowType = ParseCellDataType(reader.Value);
+            dataValidation.AllowType = ParseDataType(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2))) {
             dataValidation.IgnoreBlank = XmlConvert.ToBoolean(reader.Value);

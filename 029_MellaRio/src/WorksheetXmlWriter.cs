@@ -88,7 +88,7 @@ internal partial class WorksheetXmlWriter
     {
         int num = 16;
         PageSetup2 setup = this.pageSetup;
-        if (setup == null || !setup.IsCustomized())
+        if (setup == null || !setup.IsModified)
         {
             return;
         }
@@ -127,10 +127,10 @@ internal partial class WorksheetXmlWriter
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.PrintQuality));
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.PrintQuality));
         }
-        writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatOrientation(setup.Orientation()));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", num), CellTokenMapper.GetOrientationName(setup.Orientation()));
         if ((int)setup.Order != 0)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToText(setup.Order));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatSheetScope(setup.Order));
         }
         if (setup.PaperSize() != (PaperSize3)1)
         {

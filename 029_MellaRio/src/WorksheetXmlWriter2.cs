@@ -134,7 +134,7 @@ internal class WorksheetXmlWriter2 {
     }
     private void WriteDefinedNames(System.Xml.XmlTextWriter writer) {
         int key = 15;
-        System.Collections.ArrayList names = workbook.Sheets().DefinedNames();
+        System.Collections.ArrayList names = workbook.Sheets().NumberFormats();
         int count = names.Count;
         if (count == 0) {
             return;

@@ -36,7 +36,7 @@ internal class WorksheetXmlWriter4
             System.Collections.IEnumerator aEnum_0 = default(System.Collections.IEnumerator);
             try
             {
-                for (aEnum_0 = aStateSrc.acmi.GetEnumerator(); aEnum_0.MoveNext(); )
+                for (aEnum_0 = aStateSrc.Items.GetEnumerator(); aEnum_0.MoveNext(); )
                 {
                     var aStateDataItem_0 = (string)aEnum_0.Current;
                     writer.WriteRaw(aStateDataItem_0);

@@ -100,7 +100,7 @@ internal partial class WorksheetXmlWriter5
         switch (type)
         {
             case ConditionalFormatType.DataBar:
-                SerializeDataBar(writer, cf.DataBar.Wrapped);
+                SerializeDataBar(writer, (cf as XlsConditionalFormat).InnerDataBar);
                 if (cf is XlsConditionalFormat)
                     SerializeExtension(writer, (cf as XlsConditionalFormat).ID);
                 break;

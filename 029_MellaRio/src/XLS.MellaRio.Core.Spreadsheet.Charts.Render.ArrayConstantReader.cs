@@ -128,7 +128,7 @@ internal partial struct ArrayConstantReader
         {
             A_1 = !A_1;
         }
-        if (A_1 && A_0.Legend().CanRotate)
+        if (A_1 && A_0.Legend().rotationIsDefault)
         {
             A_0.Legend().Rotation(90);
         }

@@ -6,6 +6,7 @@ using MellaRio.Core;
 using MellaRio.Core.Interfaces;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Shapes;
+using SR = MellaRio.Core.Spreadsheet.Extensions.StringRes;
 
 internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 {

@@ -2,7 +2,7 @@
 // search). No resource file of the library is held, so each message stands in as its own resource name (as Resources).
 namespace MellaRio.Core.Spreadsheet.Extensions
 {
-    internal static class StringRes
+    internal static partial class StringRes
     {
         internal static string FindNotImplemented
         {
