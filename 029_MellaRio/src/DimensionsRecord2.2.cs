@@ -1,4 +1,4 @@
-internal class DimensionsRecord2 : PacketBase
+internal partial class DimensionsRecord2 : PacketBase
 {
 
     internal void WriteDimensions(ColumnBounds bounds)

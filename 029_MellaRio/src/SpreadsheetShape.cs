@@ -126,7 +126,7 @@ internal class SpreadsheetShape : ElementRecord
         int num = 0;
         if (hostSheet.Formula() != null)
         {
-            num = hostSheet.Formula().BuildDisplay();
+            num = hostSheet.Formula().Column;
         }
         if (value < 2 || value > num)
         {

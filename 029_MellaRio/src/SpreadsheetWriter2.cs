@@ -137,7 +137,7 @@ internal class SpreadsheetWriter2
     for (int sheetIndex = 0; sheetIndex < this.wSheetCount; ++sheetIndex)
     {
       Worksheet2 sheet = this.Table.rgm(sheetIndex);
-      if (sheet.jwm() == null || sheet.jwl().alqu() || sheet.jwl().Count <= 0)
+      if (sheet.jwm() == null || sheet.jwl().AllItemsValid() || sheet.jwl().Count <= 0)
         continue;
       if (this.Table.rfv().Root().FindStream(RecordTableEnumerator.b("", 5)) == null)
       {
@@ -148,7 +148,7 @@ internal class SpreadsheetWriter2
       }
       for (int objectIndex = 0; objectIndex < sheet.jwl().Count; ++objectIndex)
       {
-        EmbeddedObject embedded = sheet.jwl().alqt(objectIndex);
+        EmbeddedObject embedded = sheet.jwl().GetItem(objectIndex);
         if (embedded.IsModified())
           continue;
         string storageName = RecordTableEnumerator.b("", 5) + ValueConverter2.IntegerToWideString(embedded.GetObjectId());

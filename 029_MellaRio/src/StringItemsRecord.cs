@@ -102,7 +102,7 @@ internal class StringItemsRecord : RawDataRecord, BiffRecord3, INamedRecord
         WriteUInt16(2, (ushort)m_top);
         WriteUInt16(4, m_flags);
         m_iLength = 6;
-        WriteCompactString(ref m_iLength, m_title);
+        WriteUInt16LengthStringWithFlag(ref m_iLength, m_title);
         WriteUInt16(m_iLength, m_itemCount);
         m_iLength += 2;
         for (int i = 0; i < m_itemCount; i++)

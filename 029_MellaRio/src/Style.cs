@@ -74,7 +74,7 @@ internal struct RoundedPainter
 		graphicsPath.AddLine(x, y + height - radius * 2f, x, y + radius);
 		graphicsPath.AddArc(x, y, radius * 2f, radius * 2f, 180f, 90f);
 		graphicsPath.CloseFigure();
-		canvas.DrawPath(brush, graphicsPath);
+		canvas.FillPath(brush, graphicsPath);
 	}
 }
 

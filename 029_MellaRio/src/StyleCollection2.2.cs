@@ -17,15 +17,15 @@ internal class StyleCollection2 : CollectionBase
 		tableStyle = A_0;
 	}
 
-	public CellStyle5 this[int index]
+	public TableStyleElement this[int index]
 	{
 		get
 		{
-			return (CellStyle5)base.InnerList[index];
+			return (TableStyleElement)base.InnerList[index];
 		}
 	}
 
-	public CellStyle5 this[TableStyleElementType type]
+	public TableStyleElement this[TableStyleElementType type]
 	{
 		get
 		{
@@ -49,11 +49,11 @@ internal class StyleCollection2 : CollectionBase
 				return i;
 			}
 		}
-		CellStyle5 style = new CellStyle5(this, type);
+		TableStyleElement style = new TableStyleElement(this, type);
 		return AddItem(style);
 	}
 
-	internal int AddItem(CellStyle5 A_0)
+	internal int AddItem(TableStyleElement A_0)
 	{
 		base.InnerList.Add(A_0);
 		return Count - 1;
@@ -63,8 +63,8 @@ internal class StyleCollection2 : CollectionBase
 	{
 		for (int num = 0; num < A_0.Count; num++)
 		{
-			CellStyle5 spr = A_0[num];
-			CellStyle5 value = new CellStyle5(this, spr.nht());
+			TableStyleElement spr = A_0[num];
+			TableStyleElement value = new TableStyleElement(this, spr.nht());
 			value.nhr(spr);
 			base.InnerList.Add(value);
 		}

@@ -291,10 +291,10 @@ internal class StyledCell2 : TextBlock2
             switch (Cursor.Kind)
             {
                 case 2:
-                    Text4 = sheet.pup().TextFormat;
+                    CopyTo(sheet.pup().TextFormat());
                     break;
                 case 3:
-                    Text4 = sheet.puq().TextFormat;
+                    CopyTo(sheet.puq().TextFormat());
                     break;
             }
         }
@@ -303,13 +303,13 @@ internal class StyledCell2 : TextBlock2
             switch (Cursor.Kind)
             {
                 case 2:
-                    Text4 = sheet.puo().TextFormat;
+                    CopyTo(sheet.puo().TextFormat());
                     break;
                 case 3:
-                    Text4 = sheet.pun().TextFormat;
+                    CopyTo(sheet.pun().TextFormat());
                     break;
                 case 7:
-                    Text4 = sheet.pur().TextFormat;
+                    CopyTo(sheet.pur().TextFormat());
                     break;
             }
         }

@@ -161,7 +161,7 @@ internal class SupBookRecord : ContinuedRecordBase
         {
             byte[] buffer = null;
             int length = typeCode * 2 + 3;
-            SharedStringTable2.EnsureBufferSize(ref buffer, length);
+            SstRecord.ResizeBuffer(ref buffer, length);
             int offset = 0;
             string bookName = externalName != null ? externalName : sheetName;
             BiffRecordRaw.SetString16BitUpdateOffset(buffer, ref offset, bookName);
@@ -174,7 +174,7 @@ internal class SupBookRecord : ContinuedRecordBase
                 {
                     string name = nameList[i];
                     length = name.Length * 2 + 3;
-                    SharedStringTable2.EnsureBufferSize(ref buffer, length);
+                    SstRecord.ResizeBuffer(ref buffer, length);
                     offset = 0;
                     BiffRecordRaw.SetString16BitUpdateOffset(buffer, ref offset, name);
                     if (writer.BytesWritten < length)

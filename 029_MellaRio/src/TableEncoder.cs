@@ -100,7 +100,7 @@ internal class TableEncoder
 		// constants, if any.
 		int end2 = nNewLen + (lenNew != 0 ? ms1.Length() : 0);
 		byte[] buff = new byte[end2 + 2];
-		Array.Copy(BitConverter.GetBytes((ushort)ms.Length), 0, buff, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)ms.Length()), 0, buff, 0, 2);
 		ms.CopyTo(buff, 2);
 		if (lenNew != 0)
 			ms1.CopyTo(buff, ms.Length() + 2);

@@ -202,7 +202,7 @@ internal partial class TextBlock2 : ViewNode
 
 	internal static void ApplyTextStyle(SheetContext context, FontInfo2 font, bool isTitle)
 	{
-		FontInfo2 defaultFont = context.pum().__n19581e27de7ced00ff1ce50b();
+		FontInfo2 defaultFont = context.pum().BuildDisplay();
 		font.CopyFrom(defaultFont);
 		font.ResetExtraFlags();
 		if (!isTitle)

@@ -22,7 +22,7 @@ internal class TextContainer {/// <summary>
     /// <summary>
     /// The document
     /// </summary>
-    internal Underline2 Layout = null;
+    internal Underline2 Layout;
 
     /// <summary>
     /// Reads and writes the Title field directly, with no check or copy, so a node never given text

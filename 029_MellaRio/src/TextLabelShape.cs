@@ -35,7 +35,7 @@ class TextLabelShape : ShapeRenderer4
         if (outline.IsVisible())
         {
             renderer.SetClip(true);
-            renderer.PrepareShadow();
+            renderer.ClearShadow();
             renderer.SetShadow(Color.FromArgb(alpha, outline.FillColor().R, outline.FillColor().G, outline.FillColor().B), offset, new Point((int) outline.Angle(), (int) outline.Radius()));
         }
         else

@@ -30,6 +30,6 @@ internal class TreeNodeEnumerator : System.Collections.IEnumerator {
         if (current == null) {
             return false;
         }
-        return !current.IsNil;
+        return !current.IsSentinelNode;
     }
 }

@@ -384,7 +384,7 @@ internal partial class ValueConverter2
 
     private static bool MatchesAt(string text, int index, string value)
     {
-        return SubstringMatcher.ajra(text, index, value, 0, value.Length);
+        return SubstringMatcher.RangeEquals(text, index, value, 0, value.Length);
     }
 
     public static string GetShortDatePattern()

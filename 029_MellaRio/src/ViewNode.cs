@@ -648,7 +648,7 @@ internal class ViewNode
 			// that a disabled element carries no tag.
 			if (A_0.BuildDisplay().Tag() != null && A_0.IsEnabled)
 			{
-				LayoutCursor selectedSchemeClr = (LayoutCursor)A_0.BuildDisplay().Tag;
+				LayoutCursor selectedSchemeClr = (LayoutCursor)A_0.BuildDisplay().Tag();
 				LayoutCursor commonClr = new LayoutCursor(context, 0, false);
 	            commonClr.CopyFrom(selectedSchemeClr);
 				Display.Tag(commonClr);

@@ -445,7 +445,7 @@ internal partial class WikiTextParser : DateTimeFormatter
         }
         else if (text.Length > 0)
         {
-            part.SetPrefix(Unquote(text));
+            part.Prefix = Unquote(text);
         }
         items.Add(part);
     }

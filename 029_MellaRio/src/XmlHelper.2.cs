@@ -79,11 +79,18 @@ internal abstract partial class XmlHelper
 
     internal static bool CheckReader(XmlTextReader reader)
     {
-        return XmlReaderFactory.aods(reader);
+        return AdvanceToElement(reader);
     }
 
     internal static XmlTextReader OpenXmlReader(PackageArchive archive, string path)
     {
-        return XmlReaderFactory.aods(archive, path);
+        ZipEntry entry = archive.ffk(path);
+        if (entry == null)
+        {
+            return null;
+        }
+        XmlTextReader xmlTextReader = new XmlTextReader(archive.fer(entry));
+        xmlTextReader.XmlResolver = null;
+        return xmlTextReader;
     }
 }

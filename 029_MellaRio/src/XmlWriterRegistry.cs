@@ -21,7 +21,10 @@ internal sealed class XmlWriterRegistry
 	    static XmlWriterRegistry()
 	    {
 	        mappings = new Dictionary<int, IXlsWriter>();
+            // the SpreadsheetML 2003 writer (an IXlsWriter) is held by no folder; XlsWorkbook.WriteXml/WriteXmlFile/WriteXmlStream, its only users, have no callers
+#if MELLARIO_UNSETTLED_XMLSPREADSHEET_WRITER
             Register(XmlSaveType.MSExcel, typeof(BorderLineNames));
+#endif
         }
 
         private XmlWriterRegistry()

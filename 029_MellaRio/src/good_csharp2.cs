@@ -52,7 +52,7 @@ internal class ClientSession : PacketBase {
     }
     internal void SendChannelCommand(ChartElementFormat format, ChartLabel label, Session session) {
         ChannelPacket packet = new ChannelPacket(session);
-        packet.WriteChannel(format, label);
+        packet.SetNaming(format, label);
         AddRecord(packet);
     }
     /// <summary>
@@ -108,7 +108,7 @@ internal class ClientSession : PacketBase {
     }
     internal void SendSubscribe(ShapeColorFormat format, Session session, ColorPalette2 palette) {
         ColorFormatRecord record = new ColorFormatRecord(session, palette);
-        record.WriteFormat(format);
+        record.Source = format;
         AddRecord(record);
     }
     /// <summary>

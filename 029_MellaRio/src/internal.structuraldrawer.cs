@@ -223,14 +223,14 @@ internal partial struct ChartLayout3
         PointF d = ((PointF[])A_1[A_2])[0];
         PointF lower;
         PointF upper;
-        bool crossed = IntersectSegments(a, b, c, d, out lower);
+        bool crossed = TryIntersect(a, b, c, d, out lower);
         a = ((PointF[])A_0[A_2 - 1])[1];
         b = ((PointF[])A_0[A_2])[1];
         c = ((PointF[])A_1[A_2 - 1])[1];
         d = ((PointF[])A_1[A_2])[1];
         // The result of this second intersection is ignored. The return value reflects only the
         // crossing of the point-0 line.
-        IntersectSegments(a, b, c, d, out upper);
+        TryIntersect(a, b, c, d, out upper);
         A_3[0] = lower;
         A_3[1] = upper;
         return crossed;

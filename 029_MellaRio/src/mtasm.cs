@@ -232,13 +232,13 @@ internal class ChartLabel : ViewNode
 			}
 			switch (element.LinkedSeries())
 			{
-			case LegendPosition.None:
+			case global::LegendPosition.None:
 				return "";
-			case LegendPosition.ChartTitle:
-			case LegendPosition.CategoryAxis:
-			case LegendPosition.ValueAxis:
-			case LegendPosition.SeriesAxis:
-			case LegendPosition.DisplayUnit:
+			case global::LegendPosition.Hundreds:
+			case global::LegendPosition.Thousands:
+			case global::LegendPosition.Millions:
+			case global::LegendPosition.Billions:
+			case global::LegendPosition.Trillions:
 				return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 			default:
 				return text;

@@ -241,7 +241,7 @@ internal class ExternNameRecord : RawDataRecord
         unknowShort1 = ReadUInt16(iOffset); iOffset += 2;
         unknownShort2 = ReadUInt16(iOffset); iOffset += 2;
         int nameSize;
-        m_name = ReadUnicodeString(iOffset, out nameSize);
+        m_name = ReadByteLengthString(iOffset, out nameSize);
         iOffset += nameSize + 2;
 
         if (IsBuiltIn())
@@ -294,7 +294,7 @@ internal class ExternNameRecord : RawDataRecord
         WriteUInt16(2, unknowShort1);
         WriteUInt16(4, unknownShort2);
         m_iLength = 6;
-        WriteUnicodeString(ref m_iLength, m_name);
+        m_iLength += WriteByteLengthString(m_iLength, m_name);
         if (m_optFlags == OptionFlags.None || m_optFlags == OptionFlags.BuiltIn)
         {
             WriteUInt16(m_iLength, cce);
@@ -320,7 +320,7 @@ internal class ExternNameRecord : RawDataRecord
         WriteInt32(m_iLength, 0);//unknowShort1, unknownShort2
         m_iLength += 4;
         //name
-        m_iLength += WriteUnicodeString(m_iLength, m_name);
+        m_iLength += WriteByteLengthString(m_iLength, m_name);
         if (m_content != null && m_content.Length > 0)
         {
             WriteByteArray(m_iLength, m_content);

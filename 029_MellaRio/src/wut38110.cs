@@ -262,7 +262,7 @@ ColorName=CellsColor.b("",key);
 }
 internal int FindNameIndex()
 {
-ArrayList names=Sheet.anam;
+ArrayList names=Sheet.itemList;
 for(int i=0;i<names.Count;i++)
 {
 string z=(string)names[i];

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public class XlsChartBorder : XlsObject, IChartBorder
+    public partial class XlsChartBorder : XlsObject, IChartBorder
     {
         // icv 0x004D: the default chart foreground color (MS-XLS 2.5.161 Icv).
         private const ushort DefaultForegroundIndex = 0x004D;
@@ -117,6 +117,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
             XlsChartBorder result = (XlsChartBorder)MemberwiseClone();
             result.SetParent(parent);
             result.m_record = (ChartBorderRecord)m_record.Clone();
+            if (m_lineFill != null)
+                result.m_lineFill = m_lineFill.Clone(result);
             return result;
         }
     }

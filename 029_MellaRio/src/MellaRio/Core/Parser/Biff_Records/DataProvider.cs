@@ -230,11 +230,13 @@ namespace MellaRio.Core.Parser.Biff_Records
             Buffer.BlockCopy(data, start, m_buffer, offset, count);
         }
 
-        public void WriteString16Bit(int offset, string value)
+        public int WriteString16Bit(int offset, string value)
         {
+            int start = offset;
             WriteUInt16(offset, (ushort)value.Length);
             offset += 2;
             WriteStringNoLenUpdateOffset(ref offset, value, true);
+            return offset - start;
         }
 
         public void WriteString16BitUpdateOffset(ref int offset, string value)
