@@ -10,5 +10,6 @@ internal enum PictureStretch : int
     CryptoApi = 3,
     None = 4,
     Stretch = 5,
-    Tile = 6
+    Tile = 6,
+    Xor = 7
 }

@@ -31,6 +31,6 @@ internal class SheetRecordWriter3 : BiffRecord
 	private void WriteStyle(int A_0, TextStyle2 A_1)
 	{
 		base.data[A_0] = (byte)ContentTypeCatalog.HorizontalAlignmentToCode(A_1.FontInfo);
-		WriteCellRef(base.data, A_0 + 2, A_1.Formatting, 64);
+		WriteNumericValue(base.data, A_0 + 2, A_1.Formatting, 64);
 	}
 }

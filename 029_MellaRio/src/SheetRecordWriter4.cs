@@ -55,7 +55,7 @@ internal class SheetRecordWriter4 : BiffRecord
         {
           int count = gradient.Weights.Length;
           for (int index = 0; index < count; ++index)
-            this.properties.Add((object) this.CreateProperty(4, gradient.Weights[index], gradient.amxt[index], workbook));
+            this.properties.Add((object) this.CreateProperty(4, gradient.Weights[index], gradient.Colors[index], workbook));
         }
       }
       else

@@ -35,7 +35,7 @@ internal class SheetSerializer
         }
         else if (workbook.Document().ActiveSheetName() != null && workbook.Document().ActiveSheetName() != "")
         {
-            if (workbook.ExportFormat() == EncryptionMode.Xor)
+            if (workbook.ExportFormat() == PictureStretch.Xor)
             {
                 DrawingRecord plain = new DrawingRecord();
                 plain.WriteCodes(workbook.Document().ActiveSheetName());
@@ -53,7 +53,7 @@ internal class SheetSerializer
 
         if (workbook.Document().HasValue())
         {
-            StringRecord stringRecord = new StringRecord(workbook);
+            FileSharingPacket stringRecord = new FileSharingPacket(workbook);
             stringRecord.WriteTo(writer);
         }
 

@@ -87,7 +87,7 @@ internal partial class SheetXmlReader
                 switch (index)
                 {
                     case 0:
-                        Context.CacheFields.PrimaryText = reader.Value;
+                        Context.CacheFields.Caption = reader.Value;
                         break;
                     case 1:
                         int slot = EnumTextConverter2.ParseInt(reader.Value);
@@ -179,12 +179,12 @@ internal partial class SheetXmlReader
                         Context.SetLabel(reader.Value);
                         break;
                     case 19:
-                        Context.CacheFields.SecondaryText = reader.Value;
+                        Context.CacheFields.Label = reader.Value;
                         break;
                     case 20:
                         if (Context.CellStyles != null)
                         {
-                            Context.CellStyles.StyleName = reader.Value;
+                            Context.CellStyles.Name = reader.Value;
                         }
                         break;
                     case 21:

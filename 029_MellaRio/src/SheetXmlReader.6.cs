@@ -49,7 +49,7 @@ internal partial class SheetXmlReader
             else if (reader.LocalName == "Cell")
             {
                 value = reader.GetAttribute("MergeAcross");
-                field.attributes.aaxb = EnumTextConverter2.ParseMode3(value);
+                field.attributes.Reference = EnumTextConverter2.ParseMode3(value);
                 reader.Skip();
             }
             else if (reader.LocalName == "Comment")

@@ -100,7 +100,7 @@ internal partial class SheetXmlReader
 					case 5:
 						if (reader.Value == OnOurCloud.smethReplacementForLDToken<string>(268435495))
 						{
-							format.Extended = true;
+							format.Bold = true;
 						}
 						break;
 					case 6:

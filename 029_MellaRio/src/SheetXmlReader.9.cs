@@ -92,7 +92,7 @@ internal partial class SheetXmlReader
     private void ReadItem(XmlTextReader reader)
     {
         CellValueReader valueReader = new CellValueReader(context.Schema);
-        Context.Document.AddReader(valueReader);
+        Context.Document.AddEntry(valueReader);
         if (reader.HasAttributes)
         {
             while (reader.MoveToNextAttribute())

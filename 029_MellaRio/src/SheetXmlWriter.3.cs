@@ -31,9 +31,9 @@ internal partial class SheetXmlWriter
         if (isConnector || isAutoShape)
         {
             WriteValueElement(writer, "enableRefresh", entry.FormatData().IsDirty() ? "1" : "0");
-            if (entry.FormatData().IsDirty() && entry.extensionData.rawXml != null)
+            if (entry.FormatData().IsDirty() && entry.textHolder.Text != null)
             {
-                writer.WriteRaw(entry.extensionData.rawXml);
+                writer.WriteRaw(entry.textHolder.Text);
             }
         }
         if (isConnector || isWordArt)
@@ -131,7 +131,7 @@ internal partial class SheetXmlWriter
         }
         if (isConnector && isForm)
         {
-            string text = EnumTextConverter2.ToText(entry.Alignment);
+            string text = EnumTextConverter2.GetTokenText(entry.Alignment);
             if (text != null)
             {
                 WriteValueElement(writer, "type", text);

@@ -154,10 +154,10 @@ internal partial class SheetXmlWriter
             }
         }
 
-        if (entry.CurrentRecord().GetLinkSource() != null)
+        if (entry.CurrentRecord().GetTitleLabel() != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("{386.$&",4), (string) null);
-            WriteExtensionLink(writer, entry.CurrentRecord().GetLink());
+            WriteExtensionLink(writer, entry.CurrentRecord().Trendlines);
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

@@ -132,7 +132,7 @@ internal partial class SheetXmlWriter
             this.WriteNode(io_writer, this.chartModel.PeekTextBlock(), true);
         this.WriteSectionGroup(io_writer);
         this.WriteRecordContent(io_writer);
-        this.WriteSeriesCollection(io_writer);
+        this.WriteDefaultPart(io_writer);
         if (this.chartModel.PlotVisibleOnly())
             WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         else

@@ -142,7 +142,7 @@ internal partial class SheetXmlWriter10
         this.idCounter++;
         xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
         this.writer.WriteAttributeString("t", "t", null, "t");
-        this.WriteRecordContent(record.aolc(), record, null, flag);
+        this.WriteTextProperties(record.GetColor(), record, null, flag);
         this.writer.WriteEndElement();
         this.attributeValues.Add(key, DefaultTexts.Text + this.idCounter);
     }

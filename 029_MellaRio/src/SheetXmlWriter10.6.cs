@@ -53,7 +53,7 @@ internal partial class SheetXmlWriter10
 					}
 					if (options.IsEditable())
 					{
-						WriteItemRecord(options.PrimaryLabel());
+						WriteBlankElement(options.PrimaryLabel());
 					}
 				}
 			}

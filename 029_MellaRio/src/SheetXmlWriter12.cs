@@ -81,7 +81,7 @@ internal class SheetXmlWriter12
             if(segment.Token !=null)
             {
                 writer.WriteStartElement(RecordTableEnumerator.b("",key));
-                WorksheetXmlWriter2.acnk(segment.Token,writer,RecordTableEnumerator.b("",key));
+                WorksheetXmlWriter2.WriteFont(segment.Token,writer,RecordTableEnumerator.b("",key));
                 writer.WriteEndElement();
             }
             WriteText(writer,segment.Text);
