@@ -909,7 +909,7 @@ internal partial class WorkbookOptions2
 		isCalculated = false;
 		tolerance = 0.001;
 		iterations = 100;
-		protection = CalcMode.xn;
+		protection = global::CalcMode.Automatic;
 		switch (P_0)
 		{
 		case Session.xv:

@@ -193,9 +193,9 @@ internal class WorkbookRecordParser
             else
             {
                 int formatIndex = buffer[offset + 1];
-                for (int i = 0; i < workbook.DefinedNames().Count; i++)
+                for (int i = 0; i < workbook.NumberFormats().Count; i++)
                 {
-                    DefinedNameRecord3 name = (DefinedNameRecord3)workbook.DefinedNames()[i];
+                    DefinedNameRecord3 name = (DefinedNameRecord3)workbook.NumberFormats()[i];
                     if (name.Index != formatIndex)
                         continue;
                     if (name.Name() != null && name.Name() != "")

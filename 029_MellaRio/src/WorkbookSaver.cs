@@ -21,7 +21,7 @@ partial class WorkbookSaver
     internal void WriteHeader()
     {
         new HeaderSerializer(this.region).WriteTo(this.stream);
-        if (this.region.GetFormulas() != null && this.region.GetFormulas().aeff() > 0)
+        if (this.region.GetFormulas() != null && this.region.GetFormulas().Extent > 0)
         {
             ProjectWriter.WriteNode(this.region.GetFormulas(), this.stream);
         }

@@ -171,7 +171,7 @@ internal partial class WorksheetReader6
 		}
 		else
 		{
-			scanner = Context.Colors.FindScanner(0);
+			scanner = Context.Colors.GetItem(0);
 		}
 		if (scanner == null)
 		{

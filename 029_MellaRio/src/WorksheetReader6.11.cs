@@ -194,7 +194,7 @@ internal partial class WorksheetReader6
                     WorksheetReader3 tableReader = new WorksheetReader3(this.Context2.Document);
                     WorkbookParts parts = tableReader.ReadTableDefinition(reader);
                     style = new CellFormat7(this.Context.Records());
-                    this.WriteStyleProperties(style, parts);
+                    WriteStyleProperties(style, parts);
                 }
                 else if (reader.LocalName == "" && !isExtension)
                 {

@@ -24,7 +24,7 @@ internal partial class WorksheetReader6
         if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName)
           item.Mode = EnumTextConverter2.ParseValueKind(reader.Value);
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName)
-          item.ResultMode = EnumTextConverter2.ParseDataKind(reader.Value);
+          item.ResultMode = ParseErrorStyle(reader.Value);
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName
                  && MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.Value)
           item.IsShared = true;
@@ -47,7 +47,7 @@ internal partial class WorksheetReader6
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName)
           this.ParseValueList(reader.Value, item.Ranges);
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName)
-          item.ValueKind = EnumTextConverter2.ParseValueKind(reader.Value);
+          item.ValueKind = EnumTextConverter2.ParseDataKind(reader.Value);
         else if (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.LocalName
                  && MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) == reader.Value)
           item.NeedsRecalculation = false;

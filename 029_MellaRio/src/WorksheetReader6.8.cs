@@ -157,7 +157,7 @@ internal partial class WorksheetReader6
                     string firstText = reader.GetAttribute(RecordTableEnumerator.b("", 11));
                     string secondText = reader.GetAttribute(RecordTableEnumerator.b("", 11));
                     cell.ApplyValidation(bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1, third, fourth, firstText, secondText, first, second);
-                    cell.Link.mtj(linked);
+                    cell.Link.SetHasDescription(linked);
                     reader.Skip();
                 }
                 else

@@ -252,7 +252,7 @@ internal partial class WorksheetReader6
                     string flags = reader.GetAttribute(RecordTableEnumerator.b("", 11));
                     if (flags != null)
                         text.Flags = EnumTextConverter2.ParseInt(flags);
-                    record.aypc.Add(text);
+                    record.Entries.Add(text);
                 }
                 reader.Skip();
             }

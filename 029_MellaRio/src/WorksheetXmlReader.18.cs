@@ -315,7 +315,7 @@ internal partial class WorksheetXmlReader
 		}
 		else
 		{
-			result = ReadDefaultGradientFill(reader);
+			result = ParseGradientFill(reader);
 		}
 		reader.Skip();
 		return result;

@@ -177,19 +177,19 @@ internal partial class WorksheetXmlReader
       if (reader.NodeType == XmlNodeType.Element)
       {
         string localName = reader.LocalName;
-        this.AdvanceToContent(reader);
+        AdvanceToContent(reader);
         Color color = PresetColors.Black;
         if (reader.LocalName == RecordTableEnumerator.b("", 2))
         {
           if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2)))
             color = PresetColors.ColorFromArgb(int.Parse(reader.Value, NumberStyles.HexNumber));
-          this.AdvanceToContent(reader);
+          AdvanceToContent(reader);
         }
         else if (reader.LocalName == RecordTableEnumerator.b("", 2))
         {
           if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2)))
             color = PresetColors.ColorFromName(reader.Value);
-          this.AdvanceToContent(reader);
+          AdvanceToContent(reader);
         }
         colorList.Add(color);
         this.aprx.Add(localName, color);

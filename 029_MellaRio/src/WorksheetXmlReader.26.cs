@@ -69,7 +69,7 @@ internal partial class WorksheetXmlReader
         reader.Read();
     }
 
-    private void ReadBackgroundImage(System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.XlsWorksheet sheet, string path)
+    private void ReadBackgroundImage(System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.XlsWorksheetBase sheet, string path)
     {
         if (reader == null)
         {
@@ -97,7 +97,7 @@ internal partial class WorksheetXmlReader
             System.IO.MemoryStream imageStream = new System.IO.MemoryStream();
             System.IO.MemoryStream entryStream = (System.IO.MemoryStream)entry.DataStream;
             entryStream.WriteTo(imageStream);
-            sheet.PageSetup.BackgoundImage = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(imageStream);
+            sheet.PageSetupBase.BackgoundImage = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(imageStream);
             relations.Remove(relationId);
         }
 

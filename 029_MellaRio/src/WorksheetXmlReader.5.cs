@@ -211,7 +211,7 @@ internal partial class WorksheetXmlReader
                     throw new XmlException(RecordTableEnumerator.b("", 4) + reader.Value);
                 }
 
-                this.ReadRelation(reader, relations);
+                ReadRelation(reader, relations);
             }
 
             reader.Read();

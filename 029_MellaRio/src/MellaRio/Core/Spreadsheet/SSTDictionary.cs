@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    internal class SSTDictionary
+    internal partial class SSTDictionary
     {
         private readonly XlsWorkbook workbook;
         private readonly List<object> entries = new List<object>();
