@@ -17,7 +17,7 @@ internal partial class SheetXmlWriter4
         writer.WriteStartElement(RecordTableEnumerator.b("", 4));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 4), EnumTextConverter2.akpl);
         WriteAttributes(writer);
-        if (region.GetFormulas() != null && region.GetFormulas().GetCount() > 0)
+        if (region.GetFormulas() != null && region.GetFormulas().Extent > 0)
         {
             SheetXmlWriter9.WriteTreeNode(writer, region.GetFormulas());
         }
@@ -64,7 +64,7 @@ internal partial class SheetXmlWriter4
         writer.WriteAttributeString(RecordTableEnumerator.b("", 17), EnumTextConverter2.ToInvariantString(count));
         for (int index = 0; index < count; index++)
         {
-            ChartSeries5 column = region.Cells().GetItem(index);
+            ChartSeries5 column = region.Cells().Item(index);
             WriteColumn(writer, column);
         }
 
@@ -119,9 +119,9 @@ internal partial class SheetXmlWriter4
         if (column.Anchor != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 8));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), EnumTextConverter2.ToInvariantString(column.Anchor.MapId));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), column.Anchor.XPath);
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), column.Anchor.DataType);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), EnumTextConverter2.ToInvariantString(column.Anchor.Offset));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), column.Anchor.Label);
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 8), column.Anchor.Text);
             writer.WriteEndElement();
         }
 

@@ -33,7 +33,7 @@ internal partial class SheetXmlWriter6
 		{
 			AppendQualifiedElement(A_0, "", "", XmlPrefix);
 		}
-		XmlHelper2.SetInnerText(AppendQualifiedElement(A_0, "", "", XmlPrefix), EnumTextConverter2.FormatReferenceStyle(formulaRecord.GetReferenceStyle()));
+		XmlHelper2.SetInnerText(AppendQualifiedElement(A_0, "", "", XmlPrefix), EnumTextConverter2.ToDisplayText(formulaRecord.GetReferenceStyle()));
 		if (formulaRecord.GetReferenceStyle() != default && formulaRecord.GetColumnIndexes() != null && formulaRecord.GetColumnIndexes().Count > 0)
 		{
 			StringBuilder stringBuilder = new StringBuilder(((ushort)formulaRecord.GetColumnIndexes()[0] + 1).ToString());

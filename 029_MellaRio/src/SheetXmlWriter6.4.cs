@@ -45,7 +45,7 @@ internal partial class SheetXmlWriter6
 
         var child2 = this.AppendQualifiedElement(parent, RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), apks);
         string style = RecordTableEnumerator.b("", 6);
-        if (shape.TextFrame().atzx())
+        if (shape.TextFrame().FlagOne())
             style += RecordTableEnumerator.b("", 6);
         this.AddAttribute(child2, RecordTableEnumerator.b("", 6), style);
         var child3 = this.AppendChildElement(child2, RecordTableEnumerator.b("", 6));

@@ -172,7 +172,7 @@ internal partial class SheetXmlWriter7
 
 	private void WriteFormat(CellFormatSnapshot2 format)
 	{
-		LineStyle5 border = format.Border();
+		MellaRio.FontUnderlineType border = format.Border();
 		writer.WriteStartElement(RecordTableEnumerator.b("", 12));
 		if (!SpreadsheetHelpers.IsEmpty(format.FontName()))
 		{
@@ -205,12 +205,12 @@ internal partial class SheetXmlWriter7
 			string colorText = SpreadsheetHelpers.ColorToRgbHex(format.FillColor());
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, colorText);
 		}
-		if (border == LineStyle5.Medium || border == LineStyle5.Dotted)
+		if (border == MellaRio.FontUnderlineType.Double || border == MellaRio.FontUnderlineType.DoubleAccounting)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
-		else if (border == LineStyle5.Thin || border == LineStyle5.Dashed)
+		else if (border == MellaRio.FontUnderlineType.Single || border == MellaRio.FontUnderlineType.SingleAccounting)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));

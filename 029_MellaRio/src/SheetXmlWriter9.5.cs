@@ -70,10 +70,10 @@ internal partial class SheetXmlWriter9
         A_0.WriteAttributeString("rangeTotal", EnumTextConverter2.ToInvariantString(pageSetup.PrintQuality));
     }
     }
-        A_0.WriteAttributeString("syncHorizontal", EnumTextConverter2.ToInvariantString(pageSetup.Orientation()));
+        A_0.WriteAttributeString("syncHorizontal", CellTokenMapper.GetOrientationName(pageSetup.Orientation()));
      if (pageSetup.Order != 0)
     {
-        A_0.WriteAttributeString("syncRef", EnumTextConverter2.ToInvariantString(pageSetup.Order));
+        A_0.WriteAttributeString("syncRef", EnumTextConverter2.FormatSheetScope(pageSetup.Order));
     }
      if (pageSetup.PaperSize() != PaperSize3.Letter)
     {

@@ -127,7 +127,7 @@ internal partial class SheetXmlWriter9 : object
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), entry.Caption);
 			writer.WriteEndElement();
 		}
-		ArrayList items = record.aypc;
+		ArrayList items = record.Entries;
 		for (int i = 0; i < items.Count; i++)
 		{
 			TextRecord4 item = (TextRecord4) items[i];

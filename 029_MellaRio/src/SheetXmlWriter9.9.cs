@@ -119,7 +119,7 @@ internal partial class SheetXmlWriter9 {
       }
       case RecordKind.Comparison:
       {
-        string comparison = EnumTextConverter2.ComparisonResultToString(cell.Comparison);
+        string comparison = EnumTextConverter2.FormatNumberFormatKind(cell.Comparison);
         writer.WriteAttributeString(RecordTableEnumerator.b("初", key), comparison);
         break;
       }
@@ -205,7 +205,7 @@ internal partial class SheetXmlWriter9 {
     {
       for (int index1 = 0; index1 < rules.colorStops.Count; ++index1)
       {
-        ValueSlot stop = rules.colorStops.ayfu(index1);
+        ValueSlot stop = rules.colorStops[index1];
         this.WriteColumnRange(writer, stop);
       }
     }

@@ -74,7 +74,7 @@ internal class SourceEntry
 
 	internal static SourceEntry FromWrapper(SheetRecord3 A_0, Workbook2 A_1)
 	{
-		SourceEntry result = SourceEntry.FromReader(A_0.GetProps(), A_1);
+		SourceEntry result = SourceEntry.FromNodeSource(A_0.GetProps(), A_1);
 		// A formula is flagged only when formula text exists; every other field comes from
 		// FromReader.
 		if (A_0.GetFormulaText() != null)

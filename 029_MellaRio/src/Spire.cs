@@ -122,11 +122,11 @@ internal class PageRecord
     {
         if (Path != null)
         {
-            format.apaj(ValueConverter4.adsl(Path));
+            format.VerticalAlignment(EnumTextConverter2.ParseDirection(Path));
         }
         if (Key != null)
         {
-            format.apam(ValueConverter4.adsn(Key));
+            format.Alignment(EnumTextConverter2.ParseSymbol(Key));
         }
         // Offset is written only when positive; the flag picks which of the two setters receives
         // it.
@@ -176,11 +176,11 @@ internal class PageRecord
         PageRecord record = new PageRecord();
         if (format.apam(RecordKind4.HorizontalAlignment))
         {
-            record.Path = ValueConverter4.adsk(format.apbq());
+            record.Path = EnumTextConverter2.FormatDirection(format.VerticalAlignment());
         }
         if (format.apam(RecordKind4.VerticalAlignment))
         {
-            record.Key = ValueConverter4.adsm(format.apbp());
+            record.Key = EnumTextConverter2.FormatSymbol(format.Alignment());
         }
         // A negative rotation is stored as 90 minus it, so -30 becomes 120; WriteTo turns values
         // above 90 back into negatives, and 255 passes through unchanged both ways.

@@ -5,11 +5,11 @@ class SplitSegment
     internal string Text;
     internal FontFormat Owner;
     internal int Position;
-    internal ItemKind Mode = ItemKind.ayuw;
-    internal static ArrayList SplitRanges(Anchor anchor, FontFormat defaultFont, Workbook3 workbook)
+    internal ItemKind Mode = ItemKind.None;
+    internal static ArrayList SplitRanges(PayloadResource anchor, FontFormat defaultFont, Workbook3 workbook)
     {
-        string text = anchor.ahlo;
-        byte[] runs = anchor.alsi();
+        string text = anchor.Name;
+        byte[] runs = anchor.GetPayload();
         ArrayList segments = new ArrayList();
         int start = -1;
         int fontIndex = -1;

@@ -302,7 +302,7 @@ internal partial class FormulaDecoder2
         case 65:
         case 97:
           offset++;
-          aybv(data, offset, positions);
+          AppendTokenText(data, offset, positions);
           offset += 2;
           break;
         case 34:

@@ -500,10 +500,10 @@ internal partial class SpreadsheetPackageWriter
 
    private void WritePictures(PackageWriter4 part)
    {
-      for (int i = 0; i < part.PrimaryPart.Pictures.Count; i++)
+      for (int i = 0; i < part.PrimaryPart.Contexts.Count; i++)
       {
          PictureContext picture;
-         picture = (PictureContext) part.PrimaryPart.Pictures[i];
+         picture = (PictureContext) part.PrimaryPart.Contexts[i];
 
          string targetFile;
          targetFile = RecordTableEnumerator.b("",1) + EnumTextConverter2.ToInvariantString(picture.ShapeIndex) + RecordTableEnumerator.b("",1);

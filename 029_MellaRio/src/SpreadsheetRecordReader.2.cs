@@ -235,7 +235,7 @@ internal partial class SpreadsheetRecordReader
     {
         this.ReadPayloadAt(this.recordId);
         ArrayList list = new ArrayList();
-        this.Workbook.Records = list;
+        this.Workbook.PendingItems = list;
         list.Add(this.recordData);
         while (true)
         {
@@ -303,7 +303,7 @@ internal partial class SpreadsheetRecordReader
         cursor.OffsetY = BitConverter.ToUInt16(this.recordData, 2);
         cursor.Extent = BitConverter.ToUInt16(this.recordData, 4);
         cursor.Step = BitConverter.ToUInt16(this.recordData, 6);
-        cursor.Span = BitConverter.ToUInt16(this.recordData, 8);
+        cursor.FontIndex = BitConverter.ToUInt16(this.recordData, 8);
         ranges.Add(cursor);
     }
 

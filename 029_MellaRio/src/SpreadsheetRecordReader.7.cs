@@ -12,11 +12,11 @@ internal partial class SpreadsheetRecordReader
 			return;
 		if (!Workbook.GetSettings().IsRawUnits())
 		{
-			part.StartIndex = (int)(part.GetBottom() / 4000f * startOffset * 72f / Styles.GetHorizontalDpi() - BitConverter.ToInt32(recordData, 12));
+			part.StartIndex = (int)(part.GetBottom() / 4000f * blockIndex * 72f / Styles.GetHorizontalDpi() - BitConverter.ToInt32(recordData, 12));
 			part.EndIndex = (int)(part.GetRight() / 4000f * endOffset * 72f / Styles.GetVerticalDpi() - BitConverter.ToInt32(recordData, 16));
 			return;
 		}
-		part.StartIndex = (int)(part.GetBottomRaw() * startOffset * 72f / (Styles.GetHorizontalDpi() * 4000) - BitConverter.ToInt32(recordData, 12));
+		part.StartIndex = (int)(part.GetBottomRaw() * blockIndex * 72f / (Styles.GetHorizontalDpi() * 4000) - BitConverter.ToInt32(recordData, 12));
 		part.EndIndex = (int)(part.GetRightRaw() * endOffset * 72f / (Styles.GetHorizontalDpi() * 4000) - BitConverter.ToInt32(recordData, 16));
 	}
 
@@ -390,7 +390,7 @@ internal partial class SpreadsheetRecordReader
 		}
 		settings.Locked = recordData[2] == 1;
 		settings.SetWidth(BitConverter.ToDouble(recordData, 4));
-		settings.SetMinimum(source.MinBound);
+		settings.CopyFrom(source.MinBound);
 		if (settings.Kind != EdgeCode.Custom)
 			return;
 
