@@ -20,7 +20,7 @@ internal class ArcWedgeShape : ShapeRenderer7
     Pen pen = CapRenderer.CreatePen(this.Shape.aosk());
     this.Canvas.FillEllipse(brush, bounds);
     this.Canvas.DrawEllipse(pen, bounds);
-    this.Shape.aosj().absv();
+    this.Shape.aosj().GetTint();
 
     float width = this.Shape.aosi().Width;
     float height = this.Shape.aosi().Height;

@@ -228,7 +228,7 @@ internal partial struct BarChartLayout
             return;
         // At colour depths above 16 the automatic palette colour is used. Otherwise the fill falls
         // back to white with a black outline.
-        if (A_0.GetContext().ColorDepth() > 16)
+        if (A_0.GetContext().ActivePage() > 16)
         {
             fill.ForeColor = fill.GetAutomaticColor();
             return;
@@ -245,7 +245,7 @@ internal partial struct BarChartLayout
         for (int index = 0; index < A_2.Count; ++index)
         {
             object[] objArray = (object[]) A_2[index];
-            BarChartLayout.DrawLabel(A_0, (LogarithmicAxis) objArray[3], (int) objArray[0], (int) objArray[1], (RectangleF) objArray[2], (bool) objArray[4], (int) (A_1.ScaleFactor() * RenderHelpers.PixelsPerPoint));
+            BarChartLayout.DrawLabel(A_0, (LogarithmicAxis) objArray[3], (int) objArray[0], (int) objArray[1], (RectangleF) objArray[2], (bool) objArray[4], (int) (A_1.ScaleFactor() * DrawingUtils.BarGapRatio));
         }
     }
 

@@ -115,7 +115,7 @@ internal partial struct BarChartLayout
 
     private static void DrawCylinderBody(Canvas canvas, LayoutNode node, Hashtable topCache, Hashtable bottomCache, float bottomY)
     {
-        node.GetParentHost().Prepare();
+        _ = node.GetParentHost().Axis;
         PagePreview preview = node.GetContext();
         BrushFactory brushes = node.GetChildLayoutField();
         int angle = preview.ShadowSize();

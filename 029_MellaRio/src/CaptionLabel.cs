@@ -126,7 +126,7 @@ internal partial class CaptionLabel : ControlBase
         ElementList series = chartView.GetDataSeries();
         int num = 0;
         // The source of the count depends on whether the chart's data series contains a leaf.
-        num = ((!series.ContainsLeaf()) ? chartView.GetChartBorder().asie() : chartView.GetChartBorder().asif());
+        num = ((!series.ContainsLeaf()) ? chartView.GetChartBorder().GetMarkerSize() : chartView.GetChartBorder().GetPadding());
         return num;
     }
     internal int ColumnCount()

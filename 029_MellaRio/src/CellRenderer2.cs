@@ -401,7 +401,7 @@ internal partial struct CellRenderer2
             useGroups = chart.GetDataSeries().isLocked;
             values = chart.GetDataSeries().SecondGroups();
             names = values;
-            if (!chart.GetYAxis().IsFixed() && useGroups)
+            if (!chart.GetYAxis().IsVisible() && useGroups)
             {
                 names = chart.GetDataSeries().Pending();
             }
@@ -583,7 +583,7 @@ internal partial struct CellRenderer2
             useGroups = chart.GetDataSeries().isLocked;
             values = chart.GetDataSeries().SecondGroups();
             names = values;
-            if (!chart.GetYAxis().IsFixed() && useGroups)
+            if (!chart.GetYAxis().IsVisible() && useGroups)
             {
                 names = chart.GetDataSeries().Pending();
             }

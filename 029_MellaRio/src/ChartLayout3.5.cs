@@ -168,7 +168,7 @@ internal partial struct ChartLayout3
 				}
 			}
 
-			DrawFaces(canvas, view, lastPoint, faces);
+			PaintSeriesSegments(canvas, view, lastPoint, faces);
 			faces.Clear();
 			LabelLayout.ApplyLabelPositions(canvas, view, labelPoints);
 			labelPoints.Clear();

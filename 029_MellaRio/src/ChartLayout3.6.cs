@@ -13,7 +13,7 @@ internal partial struct ChartLayout3
 		// A vertical category axis uses the other overload, which takes no category count.
 		if (xAxis.PrimaryScale() == Orientation2.Vertical)
 		{
-			DrawSeries(canvas, view, baseLine, extent, percentStacked);
+			LayoutStackedSeries(canvas, view, baseLine, extent, percentStacked);
 			return;
 		}
 		float widthRatio = view.ZoomWidth() / 100f;

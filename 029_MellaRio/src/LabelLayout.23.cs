@@ -8,7 +8,7 @@ internal partial struct LabelLayout
     private static void BuildPetalLayer(Canvas canvas, ShapeElement shape, ChartView view, float left, float width, float radiusY, float perspective, float thickness, float bottomScale, float topScale)
     {
         float centerX = view.GetGridStyle().CenterX();
-        shape.Owner().EnsureLayout();
+        shape.Owner().GetSeriesGroup();
         Hashtable topPoints = new Hashtable();
         Hashtable bottomPoints = new Hashtable();
         float midX = left + width / 2f;
@@ -113,7 +113,7 @@ internal partial struct LabelLayout
 
     private static void DrawPetalOutline(Canvas canvas, ShapeElement shape, Hashtable topPoints, Hashtable bottomPoints, float thickness)
     {
-        shape.Owner().EnsureLayout();
+        shape.Owner().GetSeriesGroup();
         ChartView view = shape.Workbook();
         TileStyle style = shape.PageSetup();
         int firstAngle = view.ShadowSize();

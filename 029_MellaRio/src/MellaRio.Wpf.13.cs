@@ -277,7 +277,7 @@ internal partial struct LabelRenderer
 
     internal static void ApplyBorderDefaults(PagePreview preview)
     {
-        if (preview.OverlayHost().IsActive())
+        if (preview.OverlayHost().IsBoundsEmpty())
         {
             return;
         }

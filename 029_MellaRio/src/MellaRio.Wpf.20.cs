@@ -6,6 +6,8 @@ using MellaRio.Core;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Spreadsheet;
 
+#if MELLARIO_WORKBOOKHOLDER_UNUSED
+// named by nothing built (its twin WorkbookContainer is out); IWorkbooks has no indexer, XlsWorkbook no ReleaseResources
 /// <summary>
 /// Holds the application context and closes its workbooks when disposed.
 /// </summary>
@@ -70,6 +72,7 @@ internal class WorkbookHolder : IDisposable
         GC.SuppressFinalize(this);
     }
 }
+#endif
 
 internal class CellAddress2
 {

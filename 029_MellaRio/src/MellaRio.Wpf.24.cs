@@ -372,7 +372,7 @@ internal partial class WorksheetXmlReader
 		MellaRio.Core.Spreadsheet.Shapes.XlsChartShape chartShape = null;
 		if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey))
 		{
-			chartShape = (MellaRio.Core.Spreadsheet.Shapes.XlsChartShape)(sheet.Charts as MellaRio.Core.Spreadsheet.Collections.XlsWorksheetChartsCollection).Add();
+			chartShape = (MellaRio.Core.Spreadsheet.Shapes.XlsChartShape)(((MellaRio.Worksheet)sheet).Charts as MellaRio.Core.Spreadsheet.Collections.XlsWorksheetChartsCollection).Add();
 			MellaRio.Core.Spreadsheet.Charts.XlsChart chart = chartShape.ChartObject;
 			WorksheetPartWriter partWriter = sheet.DataHolder;
 			WorkbookDataHolder context = partWriter.GetContext();

@@ -203,6 +203,8 @@ internal class CellRecord4
 		return ((SharedState)table.Items[itemIndex]).Payload;
 	}
 
+#if MELLARIO_PIVOTITEMTEXT_UNUSED
+	// called by nothing built (only by PivotField2.GetItemNames, itself unused); the field list's Strings is held nowhere
 	[SpecialName]
 	public string GetStringValue()
 	{
@@ -248,6 +250,7 @@ internal class CellRecord4
 		}
 		return ((SharedState)Table().Items[ItemIndex()]).Payload.ToString();
 	}
+#endif
 
 	[SpecialName]
 	internal string GetFallbackText()

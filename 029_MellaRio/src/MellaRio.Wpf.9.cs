@@ -1199,6 +1199,8 @@ internal partial class PivotField2
 			record.SetPrimary(value);
 		}
 	}
+#if MELLARIO_PIVOTITEMTEXT_UNUSED
+	// called by nothing built; CellRecord4.GetStringValue it reads is unsettled (the field list's Strings)
 	[System.Runtime.CompilerServices.SpecialName]
 	public string[] GetItemNames()
 	{
@@ -1216,6 +1218,7 @@ internal partial class PivotField2
 		}
 		return array;
 	}
+#endif
 	[System.Runtime.CompilerServices.SpecialName]
 	public string[] GetSxItemNames()
 	{

@@ -7,7 +7,7 @@ using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ImageRecordFactory
+internal partial class ImageRecordFactory
 {
     internal static RectangleF GetBounds(DrawingObject shape)
     {
@@ -158,7 +158,7 @@ internal class ImageRecordFactory
                 result = true;
                 break;
             }
-            if (child.GetTransparency() != 0)
+            if (child.Opacity != 0)
             {
                 result = true;
                 break;
@@ -650,8 +650,8 @@ internal class ImageRecordFactory
             return;
         GradientFill fill = shape.Drawing().GetFillHandler();
         brush.SetAngle((float)fill.Angle());
-        brush.Mode(Map(fill.Placement()));
-        brush.Shape(Map(fill.Pick()));
+        brush.SetFillMode(Formatter.ToScaleKind(fill.Placement()));
+        brush.SetShape(MapFocus(fill.Pick()));
         for (int i = 0; i < fill.Stops().Count; i++)
         {
             ColorTint stop = fill.Stops().GetItem(i);

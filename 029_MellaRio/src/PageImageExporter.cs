@@ -45,7 +45,7 @@ class PageImageExporter
                 Boolean calcEnabled = book.Document().AutoRecalc();
                 book.Document().AutoRecalc(false);
                 book.Recalculate();
-                book.Sheets().RefreshFormulas();
+                book.Sheets().rho();
                 book.Document().AutoRecalc(calcEnabled);
             }
         }
@@ -265,6 +265,8 @@ class PageImageExporter
         }
         if (converterSetting.SaveFormat == BuiltinFormat.Xps)
         {
+#if MELLARIO_UNSETTLED_XPSEXPORTER
+            // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
             ChartImageExporter2 exporter = new ChartImageExporter2();
             exporter.ChartImageType = converterSetting.ChartImageType;
             ImageRenderer page = (ImageRenderer)PageSegments[index];
@@ -272,6 +274,7 @@ class PageImageExporter
             exporter.Finish();
             exporter.GetWriter().Save(stream);
             stream.Position = 0;
+#endif
         }
     }
     internal void SavePageToFile(Int32 index, String fileName, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting)
@@ -545,15 +548,21 @@ class PageImageExporter
         {
             return false;
         }
+#if MELLARIO_UNSETTLED_XPSEXPORTER
+        // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
         ChartImageExporter2 exporter = new ChartImageExporter2();
         exporter.ChartImageType = converterSetting.ChartImageType;
+#endif
         Int32 lastSheet = -1;
         for (Int32 pageIndex = 0; pageIndex < PageSegments.Count; pageIndex++)
         {
             ImageRenderer page = (ImageRenderer)PageSegments[pageIndex];
             if (page.Book.Count() != lastSheet && lastSheet != -1)
             {
+#if MELLARIO_UNSETTLED_XPSEXPORTER
+                // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
                 exporter.NewSection();
+#endif
             }
             if (pageIndex % 50 == 0 && pageIndex != 0)
             {
@@ -562,7 +571,10 @@ class PageImageExporter
             }
             try
             {
+#if MELLARIO_UNSETTLED_XPSEXPORTER
+                // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
                 exporter.Draw(page);
+#endif
             }
             catch (System.Exception)
             {
@@ -582,16 +594,25 @@ class PageImageExporter
                 height = height * 72;
             }
             CanvasTarget canvas = new CanvasTarget(((Single)(width)), ((Single)(height)));
+#if MELLARIO_UNSETTLED_XPSEXPORTER
+            // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
             exporter.Draw(canvas);
+#endif
         }
+#if MELLARIO_UNSETTLED_XPSEXPORTER
+        // the XPS page exporter ChartImageExporter2 (a ChartCanvas) is held in no folder
         exporter.Finish();
         exporter.GetWriter().Save(stream);
+#endif
         stream.Position = 0;
         return true;
     }
     internal Queue<Byte[]> EncodePagesToBytes()
     {
+#if MELLARIO_UNSETTLED_SVGWRITER
+        // the SVG page writer ChartMarkupWriter is held in no folder
         ChartMarkupWriter writer = new ChartMarkupWriter();
+#endif
         Queue<Byte[]> pages = new Queue<Byte[]>();
         Int32 index = 0;
         for(; index < PageSegments.Count ; ++index)
@@ -605,9 +626,12 @@ class PageImageExporter
             }
             try
             {
+#if MELLARIO_UNSETTLED_SVGWRITER
+                // the SVG page writer ChartMarkupWriter is held in no folder
                 String markup = writer.Write(ref page, true);
                 Byte[] bytes = System.Text.Encoding.UTF8.GetBytes(markup);
                 pages.Enqueue(bytes);
+#endif
             }
             catch (System.Exception)
             {
@@ -626,9 +650,12 @@ class PageImageExporter
                 height = height * 72;
             }
             CanvasTarget blank = new CanvasTarget(((Single)(width)), ((Single)(height)));
+#if MELLARIO_UNSETTLED_SVGWRITER
+            // the SVG page writer ChartMarkupWriter is held in no folder
             String blankMarkup = writer.Write(ref blank, false);
             Byte[] blankBytes = System.Text.Encoding.UTF8.GetBytes(blankMarkup);
             pages.Enqueue(blankBytes);
+#endif
         }
         return pages;
     }
@@ -903,11 +930,14 @@ class PageImageExporter
     void WriteEmbeddedFont(DocumentSource source, ExportOptions options, Stream stream)
     {
         XlsWorkbookLoader loader = new XlsWorkbookLoader(false);
+#if MELLARIO_UNSETTLED_FONTSUBSET
+        // the subset descriptor's Initialize/SetStyle/SetEmbedded are held nowhere (twin PageImageExporter.2 abbr/abbu/abbw); no built code makes the ExportOptions this callback gets
         ByteTableReader table = new ByteTableReader();
         table.Initialize(options.GetFontName(), (object[])options.GetGlyphs());
         table.SetStyle(options.GetStyle());
         table.SetEmbedded(options.IsEmbedded());
         loader.WriteDocument(XlsWorkbookLoader.LoadSheetByName(source.Name, source.Style, false), table, stream, false, false);
+#endif
     }
     void RenderDocument()
     {

@@ -72,7 +72,7 @@ internal partial struct PieChartRenderer2
       {
          return;
       }
-      if (!view.GetPlotArea().HasRoundedCorners())
+      if (!view.GetPlotArea().IsEnabled())
       {
          return;
       }

@@ -131,7 +131,7 @@ internal partial class RotatedTextBox : IDocumentSession
         RectangleF area = new RectangleF((float)(-textSize.Width / 2), (float)(-textSize.Height / 2), (float)textSize.Width, (float)textSize.Height);
         canvas.TranslateTransform((float)centerX, (float)centerY);
         canvas.RotateTransform((float)(-Rotation()));
-        viewport.TextOptions().SetBounds(area);
+        viewport.Line.DrawRectangle(area);
         viewport.Fill().FillArea(area);
 
         if (HasItems())

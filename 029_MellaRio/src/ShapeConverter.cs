@@ -656,9 +656,9 @@ internal class ShapeConverter {
             target.setFont(CreateFont(text.Range()));
             target.setColor(Color.FromArgb(255, text.Range().Color()));
         }
-        target.setAlignment(MapBlendKind(text.Kind()));
+        target.setStartCap(MapArrowKind(text.Kind()));
         target.setEndCap(MapArrowKind(text.Alignment()));
-        target.setTextStyle(Map(text.Mode()));
+        target.setAlignment(MapBlendKind(text.Mode()));
 
         if (!text.HasSegments)
             return;

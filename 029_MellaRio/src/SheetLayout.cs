@@ -228,7 +228,7 @@ struct SheetLayout
         PagePreview preview = element.Metrics().Preview();
         preview.ViewModeValue();
         SampleCollection2 samples = series.Points();
-        preview.RulerTopHost().Reset();
+        preview.RulerTopHost().FitToPage();
         element.Metrics().ApplyBounds();
         System.Drawing.SizeF markerSize = MeasureContentSize(canvas, element);
         System.Drawing.SizeF labelSize = MeasureLabelsSize(canvas, element, series);

@@ -381,7 +381,7 @@ internal struct SheetLayout2
         ChartView chart = layout.Metrics().GetSheet();
         chart.GetChartType();
         SampleCollection points = group.GetPoints();
-        chart.GetTitleBox().Update();
+        chart.GetTitleBox().FitToPage();
         RoundedPainter.PaintRoundedBorder(canvas, layout.Metrics());
         float maxTextHeight = chart.get_Height() / 3f;
         SizeF keySize = MeasureContent(canvas, layout);
@@ -478,7 +478,7 @@ internal struct SheetLayout2
         ChartView chart = layout.Metrics().GetSheet();
         chart.GetChartType();
         SampleCollection points = group.GetPoints();
-        chart.GetTitleBox().Update();
+        chart.GetTitleBox().FitToPage();
         RoundedPainter.PaintRoundedBorder(canvas, layout.Metrics());
         float maxTextHeight = chart.get_Height() / 3f;
         SizeF keySize = GetInnerSize(layout);

@@ -25,6 +25,16 @@ namespace MellaRio.Core.Spreadsheet
             get { return m_wrapped; }
         }
 
+        public void BeginUpdate()
+        {
+            m_wrapped.BeginUpdate();
+        }
+
+        public void EndUpdate()
+        {
+            m_wrapped.EndUpdate();
+        }
+
         public MellaRio.Core.IBorders Borders
         {
             get { return m_wrapped.Borders; }
@@ -255,6 +265,22 @@ namespace MellaRio.Core.Spreadsheet
             foreach (IXLSRange cell in m_range)
             {
                 yield return cell.Style;
+            }
+        }
+
+        public void BeginUpdate()
+        {
+            foreach (IStyle style in CellStyles())
+            {
+                style.BeginUpdate();
+            }
+        }
+
+        public void EndUpdate()
+        {
+            foreach (IStyle style in CellStyles())
+            {
+                style.EndUpdate();
             }
         }
 

@@ -10,7 +10,7 @@ using System;
 
 namespace MellaRio.Core
 {
-    public interface IStyle : IExtendedFormat
+    public interface IStyle : IExtendedFormat, MellaRio.Core.Interfaces.IOptimizedUpdate
     {
         bool BuiltIn { get; }
         IInterior Interior { get; }
