@@ -176,6 +176,8 @@ internal partial class ChartGelFrameRecord : RecordTable3
         return gelFrame;
     }
 
+    // called by nothing built; the fill option id GradientColorType (set to 1) is named nowhere
+#if MELLARIO_GELFRAME_OPTIONS_UNUSED
     public void EnsureRequiredOptions()
     {
         this.m_iLength = -1;
@@ -200,6 +202,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
             this.aqak.Insert(index, fillHitTest);
         }
     }
+#endif
 
     private bool FindEntry(MsoOptions option, out int index)
     {

@@ -57,8 +57,11 @@ internal class ComboBoxShapeSerializer : ShapeXmlWriter3 {
 		writer.WriteAttributeString("w10", "urn:schemas-microsoft-com:office:word");
 		writer.WriteElementString("PrintOject", "urn:schemas-microsoft-com:office:office", (!comboBox.IsMoveWithCell).ToString());
 		writer.WriteElementString("Disabled", "urn:schemas-microsoft-com:office:office", (!comboBox.IsSizeWithCell).ToString());
+		// the LCT value of a combo box (ShapeXmlWriter3.GetLctValue) is held nowhere
+#if MELLARIO_UNSETTLED_COMBOBOX_LCT
 		string val = ShapeXmlWriter3.GetLctValue(comboBox);
 		writer.WriteElementString("LCT", "urn:schemas-microsoft-com:office:office", val);
+#endif
 		writer.WriteElementString("VTEdit", "urn:schemas-microsoft-com:office:office", "0");
 		MellaRio.Core.IXLSRange linkedCell = comboBox.LinkedCell;
 		if (linkedCell != null)

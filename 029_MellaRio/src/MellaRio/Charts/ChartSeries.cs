@@ -23,6 +23,8 @@ namespace MellaRio.Charts
             return (ChartSerie)base.Add(serieToAdd);
         }
 
+        // called by nothing built; XlsChartSeries holds no ClearDataFormats
+#if MELLARIO_CLEARDATAFORMATS_UNUSED
         /// <summary>
         /// Clears sorecified format in series
         /// </summary>
@@ -31,6 +33,7 @@ namespace MellaRio.Charts
         {
             base.ClearDataFormats(format);
         }       
+#endif
         #endregion
 
 

@@ -231,6 +231,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
             }
         }
 
+        // called by nothing built; XlsChart holds no ResetDrawingObjects nor ClonedFromIChart
+#if MELLARIO_CLONEDCHART_UNUSED
         /// <summary>
         /// 克隆图表到集合
         /// </summary>
@@ -247,5 +249,6 @@ namespace MellaRio.Core.Spreadsheet.Collections
             xlsChart.ClonedFromIChart = null;
             this.workbook.InnerCharts.Add(xlsChart);
         }
+#endif
     }
 }

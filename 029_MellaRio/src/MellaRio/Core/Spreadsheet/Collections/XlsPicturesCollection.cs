@@ -129,7 +129,10 @@ namespace MellaRio.Core.Spreadsheet.Collections
             picture.LeftColumn = leftColumn;
             picture.TopRow = topRow;
             picture.EvaluateTopLeftPosition();
+            // the client anchor flag ajbr sets is named nowhere (ClientAnchor2 has no such member, no twin calls it)
+#if MELLARIO_UNSETTLED_PICTURE_ANCHOR_FLAG
             picture.ClientAnchor.ajbr(true);
+#endif
 
             return picture;
         }
