@@ -398,11 +398,14 @@ internal partial class CellRangeScanner
 		writer.EmitAnnotation(format);
 	}
 
+	// called by nothing built; SheetRecordWriter.LayoutCell (one cell's format as a pivot area) is held nowhere
+#if MELLARIO_APPLYRANGE_UNUSED
 	public void ApplyRange(int row, int column, CellFormat7 format)
 	{
 		SheetRecordWriter writer = new SheetRecordWriter(this);
 		writer.LayoutCell(row, column, format);
 	}
+#endif
 
 	internal bool CanMoveRows(int index, int count)
 	{

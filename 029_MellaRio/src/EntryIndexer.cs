@@ -382,11 +382,7 @@ internal partial class EntryIndexer : IDisposable
             return;
         }
         this.Output.SetChartType(this.Sheet.GapWidth);
-<<<<<<< 029_MellaRio/src/EntryIndexer.cs
         this.Output.SetHeight(this.Sheet.RowHeight());
-=======
-        this.Output.SetHeight(this.Sheet.Perspective);
->>>>>>> /tmp/w/t13/MR428/f/029_MellaRio/src/EntryIndexer.cs
         this.Output.IsGridVisible(this.Sheet.Elevation);
         this.Output.SetFlags(this.Sheet.Rotation);
         this.Output.IsDirty(this.Sheet.IsDirty());

@@ -68,6 +68,8 @@ internal partial class SheetRecordWriter
         }
     }
 
+    // called by nothing built; its compact-form test HasCompactColumns is held nowhere
+#if MELLARIO_APPLYROWLABELSTYLES_UNUSED
     private void ApplyRowLabelStyles()
     {
         WorkbookContext workbook = context.Book.rob.jvg().adbc();
@@ -124,6 +126,7 @@ internal partial class SheetRecordWriter
             }
         }
     }
+#endif
 
     private void ApplyFieldNames()
     {

@@ -66,7 +66,12 @@ internal partial class SheetRecordWriter {
 			int end = FindSegmentEnd(band);
 			ArrayList offsets = new ArrayList();
 
-			if (last.BuildFlags() == 1 || context.Columns().anyq(band).osr()) {
+			if (last.BuildFlags() == 1
+				// the band field's test osr (the row field's compact form, as the mirrored row branch below lacks it) is held nowhere
+#if MELLARIO_UNSETTLED_PIVOTFIELD_OSR
+				|| context.Columns().anyq(band).osr()
+#endif
+				) {
 				// The last band, a band failing ott, or a collapsed outline keeps only the segment
 				// end. In those cases the positions are left as collected.
 				if (band == context.Columns().anyp() - 1 || !context.Columns().anyq(band).HasTotals() || !flags.IsExpanded()) {

@@ -67,7 +67,12 @@ internal partial class SheetRecordWriter
 		context.AnchorBottom = b + indexStep;
 
 		if (context.Rows().Count() == 0
-			&& (context.IsLocked2() || context.Book.rob.jvg().adby() == Session.Compact)
+			&& (context.IsLocked2()
+				// the workbook's pivot layout adby (compact, outline or tabular) is held nowhere
+#if MELLARIO_UNSETTLED_WORKBOOK_PIVOTLAYOUT
+				|| context.Book.rob.jvg().adby() == Session.Compact
+#endif
+				)
 			&& (context.CurrentAnchor() == null || context.CurrentAnchor().kind != MellaRio.AxisTypes.Row))
 		{
 			context.AnchorLeft = c + 1;
@@ -113,12 +118,16 @@ internal partial class SheetRecordWriter
 				context.ColumnSpan = context.AnchorBottom;
 			}
 
+			// the workbook's pivot layout adby (compact, outline or tabular) is held nowhere
+#if MELLARIO_UNSETTLED_WORKBOOK_PIVOTLAYOUT
 			if (!context.IsLocked2()
 				&& (context.Book.rob.jvg().adby() == Session.Outline || context.Book.rob.jvg().adby() == Session.Tabular))
 			{
 				context.AnchorRight = c;
 			}
-			else if (context.CurrentAnchor() != null && context.CurrentAnchor().kind == MellaRio.AxisTypes.Row)
+			else
+#endif
+			if (context.CurrentAnchor() != null && context.CurrentAnchor().kind == MellaRio.AxisTypes.Row)
 			{
 				context.AnchorRight = c;
 			}

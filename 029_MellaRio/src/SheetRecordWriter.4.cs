@@ -4,7 +4,7 @@ internal partial class SheetRecordWriter {
         // Otherwise the tables applied at the end could include cells collected by an earlier
         // call.
         Initialize();
-        ResetBlocks();
+        ApplyFieldNames();
         // Two exclusive paths. An uninitialised context runs the preset chosen by the style id,
         // and an initialised one applies the custom style elements. Both paths fall through to the
         // ReconcileBorders calls at the end.
@@ -13,10 +13,10 @@ internal partial class SheetRecordWriter {
             // the tables are still applied below.
             switch (context.CellStyles.GetKind()) {
             case NumberFormatId.Format0:
-                BuildDefaultPass();
+                ApplyLabelStyles();
                 break;
             case NumberFormatId.Format1:
-                BuildBasePass();
+                ApplyDetailStyles();
                 break;
             case NumberFormatId.Format2:
                 BuildShadowPass();
@@ -55,7 +55,10 @@ internal partial class SheetRecordWriter {
                 ExportSummary();
                 break;
             case NumberFormatId.Format14:
+                // the Table3 preset's formats are held nowhere (no unused preset of SheetRecordWriter is left for it)
+#if MELLARIO_UNSETTLED_PIVOTTABLE3PRESET
                 FillFormulaRanges();
+#endif
                 break;
             case NumberFormatId.Format15:
                 RenderTableBody();
@@ -76,11 +79,14 @@ internal partial class SheetRecordWriter {
                 ProcessThirdPass();
                 break;
             case NumberFormatId.Format21:
-                BuildFinalPass();
+                ApplyCompactStyles();
                 break;
             }
         } else {
+            // the custom style's first step is held nowhere (ApplyRowLabelStyles may be it, but its compact test is held nowhere)
+#if MELLARIO_UNSETTLED_PIVOTCUSTOMSTYLE
             ApplyCustomStyle();
+#endif
             // Returning here skips both ReconcileBorders calls below, so an initialised context with no
             // custom style writes nothing to either grid.
             if (context.Value() == null) {

@@ -221,8 +221,8 @@ internal partial class SheetRecordWriter
             }
         }
 
-        WriteBottomBlocks(StyleFactory.CreateEnabled(workbook));
-        WriteCornerBlocks(StyleFactory.CreateEnabled(workbook));
+        WriteFirstColumn(StyleFactory.CreateEnabled(workbook));
+        WriteLastHeaderCell(StyleFactory.CreateEnabled(workbook));
         WriteRowLabels(StyleFactory.CreateFourteenCharStyle(workbook), null, null);
 
         CellFormat7 spanFormat = StyleFactory.CreateFiveCharStyle(workbook);
@@ -231,6 +231,9 @@ internal partial class SheetRecordWriter
         firstColumn = context.AnchorBottom - context.BaseColumn;
         int firstRow = context.AnchorRight - context.BaseIndex;
 
+        // the border line styles of the corner and of the first and second header levels are held nowhere (ImageLayer has no
+        // Corner, FirstLevel or SecondLevel)
+#if MELLARIO_UNSETTLED_TABLE5HEADERLINES
         CellFormat7 cornerFormat = StyleFactory.CreateTextCellStyle(workbook, ImageLayer.Corner);
         CellFormat7 firstLevelFormat = StyleFactory.CreateTextCellStyle(workbook, ImageLayer.FirstLevel);
         CellFormat7 secondLevelFormat = StyleFactory.CreateTextCellStyle(workbook, ImageLayer.SecondLevel);
@@ -254,6 +257,7 @@ internal partial class SheetRecordWriter
                     WriteRowSpan(secondLevelFormat, 2, column, true);
             }
         }
+#endif
 
         DrawColumnBorders(StyleFactory.CreateSevenCharStyle(workbook));
         DrawRangeBorders(StyleFactory.CreateSeventeenCharStyle(workbook));

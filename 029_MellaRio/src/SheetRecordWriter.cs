@@ -159,6 +159,8 @@ internal partial class SheetRecordWriter
 
 		// A step of 1 drops to 0 only when the table is unlocked, not in Outline form, and has no
 		// value fields.
+		// the workbook's pivot layout adby (compact, outline or tabular) is held nowhere
+#if MELLARIO_UNSETTLED_WORKBOOK_PIVOTLAYOUT
 		if (!this.context.IsLocked2()
 			&& this.context.Book.rob.Document().adby() != Session.Outline
 			&& this.indexStep == 1
@@ -166,6 +168,7 @@ internal partial class SheetRecordWriter
 		{
 			this.indexStep = 0;
 		}
+#endif
 	}
 
 	internal void EmitAnnotation(CellFormat7 format)

@@ -52,6 +52,8 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 		{
 		}
 
+		// called by nothing built; XlsPivotTable.Parse (the BIFF pivot view records) is held nowhere
+#if MELLARIO_PIVOTTABLES_PARSE_UNUSED
 		public int Parse(IList data, int iPos)
 		{
 			BiffRecordRaw record = null;
@@ -76,7 +78,10 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
 			return iPos;
 		}
+#endif
 
+        // called by nothing built; XlsPivotTable.Serialize (the BIFF pivot view records) is held nowhere
+#if MELLARIO_PIVOTTABLES_SERIALIZE_UNUSED
         [CLSCompliant(false)]
 		internal void Serialize(RecordArrayList records)
 		{
@@ -93,6 +98,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 				i++;
 			}
 		}
+#endif
 
         internal void AddTable(XlsPivotTable pivot)
         {
@@ -107,6 +113,8 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             return pivot;
         }
 
+        // called by nothing built; XlsPivotTable.Clone is held nowhere
+#if MELLARIO_PIVOTTABLES_CLONE_UNUSED
         public PivotTablesCollection Clone(XlsWorksheet worksheet, Dictionary<string, string> hashWorksheetNames)
         {
             PivotTablesCollection pivots = new PivotTablesCollection((ExcelObjectFactory)(object)worksheet.AppImplementation, worksheet);
@@ -123,7 +131,10 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
             return pivots;
         }
+#endif
 
+        // called by nothing built (Remove, RemoveByIndex and RemovePivotCache only call each other); XlsPivotTable.SubstitudeCache is held nowhere
+#if MELLARIO_PIVOTTABLES_REMOVE_UNUSED
         public void Remove(string name)
         {
             int num = 0;
@@ -161,6 +172,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             book.RemovePivotCache(pivot.CacheIndex);
             pivot.SubstitudeCache();
         }
+#endif
 
         internal void ClearTables()
         {
