@@ -136,6 +136,8 @@ internal partial class Allocator : System.Collections.IEnumerable
 		return -1;
 	}
 
+	// called by nothing built; the sheet's pivot table list has no list of its tables' areas (roc())
+#if MELLARIO_COLLECTENTRIES_UNUSED
 	internal System.Collections.ArrayList CollectEntries() 
 	{
 		System.Collections.ArrayList list = new System.Collections.ArrayList();
@@ -168,6 +170,7 @@ internal partial class Allocator : System.Collections.IEnumerable
 			return list;
 		return null;
 	}
+#endif
 	#endregion
 }
 #endregion

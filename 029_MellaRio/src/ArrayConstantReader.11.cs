@@ -270,9 +270,9 @@ internal partial struct ArrayConstantReader
                     {
                         continue;
                     }
-                    // Points with a secondary handler mark that data exists, but their value never
-                    // moves the bounds.
-                    if (point != null && point.GetSecondaryHandler())
+                    // Text points (the flag the point builder sets for string values) mark that data
+                    // exists, but their value never moves the bounds.
+                    if (point != null && point.GetIsLocked())
                     {
                         found = true;
                         continue;

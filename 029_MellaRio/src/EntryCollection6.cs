@@ -27,6 +27,8 @@ internal class EntryCollection6
         get { return (ExternalLinkUpdater)entries[index]; }
     }
 
+    // called by nothing built (GetOrAdd, GetOrAddWithMode); ValidationType has no External/Dde/Ole/AddIn kind, Phase no Dde/Ole/AddIn
+#if MELLARIO_EXTERNALLINKS_UNUSED
     public int GetOrAdd(string address, string[] subAddresses)
     {
         Hyperlink3 link = new Hyperlink3();
@@ -90,6 +92,7 @@ internal class EntryCollection6
         owner.Names.AddEntry(link);
         return entries.Add(updater);
     }
+#endif
 
     internal int Append(ExternalLinkUpdater updater)
     {

@@ -23,6 +23,8 @@ internal class ExternalLinkUpdater
 		return link;
 	}
 
+	// called by nothing built (GetFormula, SetFormula, UpdateLinks, IsResolved); they use EntryCollection6.Owner as a method and the sheet list's Links/References/Records, none joined
+#if MELLARIO_EXTERNALLINKS_UNUSED
 	[SpecialName]
 	public string GetFormula()
 	{
@@ -161,4 +163,5 @@ internal class ExternalLinkUpdater
 		}
 		return false;
 	}
+#endif
 }

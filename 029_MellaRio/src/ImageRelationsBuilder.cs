@@ -198,7 +198,7 @@ internal class ImageRelationsBuilder
 
     private bool ContainsName(string name)
     {
-        ArrayList defNames = this.Source.Workbook.PartList.Names;
+        ArrayList defNames = this.Source.Workbook.Pictures.Batch;
         int num = defNames.Count;
         int i = 0;
 

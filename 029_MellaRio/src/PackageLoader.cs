@@ -63,7 +63,7 @@ internal class PackageLoader
 
         _workbook.adae.ScanFiles();
 
-        _workbook.Sheets().rio().pgm(_workbook.Sheets().rgg());
+        _workbook.Sheets().rio().LoadFrom(_workbook.Sheets().rgg());
         _workbook.Sheets().rft().ouo(true);
 
         ResetSheetCollections();
@@ -189,7 +189,7 @@ internal class PackageLoader
             Worksheet2 sheet = _workbook.Sheets().rgm(i);
 
             if (sheet.jwh() != null && sheet.jwh().Count > 0)
-                sheet.jwh().rpb();
+                sheet.jwh().CommitAll();
         }
     }
 

@@ -192,7 +192,7 @@ internal class PackageWriter5
 				num++;
 				num2++;
 			}
-			else if (sheet.PrintMode() == BoundSheetType.Chart && (EnumTextConverter2.IsSuccessResult(sheet.Children().GetItem(0)) || sheet.Pictures != null))
+			else if (sheet.PrintMode() == BoundSheetType.Chart && (EnumTextConverter2.AllItemsSucceeded(sheet.Children().ajws(0)) || sheet.Pictures != null))
 			{
 				PackageWriter4 item2 = new PackageWriter4(this, sheet, num, num3);
 				this.Parts.Add(item2);

@@ -21,11 +21,11 @@ internal class PageList
         format.Rules().viv(this.workbook.rid().vja(), this.workbook.rid().vjw());
         format.Rules().vjc(this.workbook.rid().vjp());
         format.Rules().vig.fqf(this.workbook.rid().vig);
-        format.amij(RecordKind4.Format);
+        format.amij(RecordKind4.FillPattern);
         format.PatternKind(FillPattern3.Solid);
-        // The record kind is set twice: the solid pattern is applied under the format kind, then
-        // the kind switches to formula result before the result kind and value are stored.
-        format.amij(RecordKind4.FormulaResult);
+        // Two properties are marked, as the record copier marks them: the fill pattern before the
+        // solid pattern is set, then the fill colour before the fill properties are stored.
+        format.amij(RecordKind4.FillColor);
         format.FillProps.SetColor(FormulaErrorKind.Name, (int) resultKind);
         format.FillProps.fqf(value);
         return format;

@@ -408,6 +408,8 @@ internal class CellFormatRecords : CollectionBase
 		}
 	}
 
+	// called by nothing built; the sheet list has no named-style list to register the named formats in (GetNamedStyles())
+#if MELLARIO_DEFAULTFORMATS_UNUSED
 	internal void BuildRecords()
 	{
 		for (int i = 0; i < 5; i++)
@@ -496,4 +498,5 @@ internal class CellFormatRecords : CollectionBase
 			}
 		}
 	}
+#endif
 }

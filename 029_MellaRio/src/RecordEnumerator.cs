@@ -17,6 +17,8 @@ internal class RecordEnumerator
 		this.table = workbook;
 	}
 
+	// called by nothing built (Workbook2.IsCompatible, itself unused); the workbook options keep no storage flag (UsesStorage())
+#if MELLARIO_RECORDENUMERATOR_UNUSED
 	internal bool HasMoreRecords
 	{
 		get
@@ -53,6 +55,7 @@ internal class RecordEnumerator
 			return false;
 		}
 	}
+#endif
 
 	internal bool IsEmptyRecord
 	{
@@ -67,6 +70,8 @@ internal class RecordEnumerator
 	{
 	}
 
+	// called by nothing built; the workbook options keep no storage or modified flag, the sheet list no embedded items
+#if MELLARIO_RECORDENUMERATOR_UNUSED
 	internal void ResetRecords()
 	{
 		this.table.Document().SetUsesStorage(false);
@@ -90,4 +95,5 @@ internal class RecordEnumerator
 			sheet.Merges().Clear();
 		}
 	}
+#endif
 }

@@ -66,6 +66,8 @@ internal partial class ShapeCollection : CollectionBase
 		}
 	}
 
+	// called by nothing built (ClearReferences and the ReleaseSegments only it calls); the sheet list releases no references (RemoveReference()), the chart no options (ApplyOptions())
+#if MELLARIO_CLEARREFERENCES_UNUSED
 	internal void ClearReferences()
 	{
 		foreach (DrawingObject item in this)
@@ -139,6 +141,7 @@ internal partial class ShapeCollection : CollectionBase
 			}
 		}
 	}
+#endif
 
 	internal ChartWriter Writer
 	{

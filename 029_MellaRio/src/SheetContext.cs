@@ -1520,6 +1520,8 @@ FontInfo2 entry,
         else
             this.AddReferencedEntry(entry, output);
     }
+    // called by nothing built; the shape list has no row-order completion (CompleteRowOrder())
+#if MELLARIO_BUILDROWORDER_UNUSED
     internal void
 BuildRowOrder(System.Collections.ArrayList output)
     {
@@ -1533,6 +1535,7 @@ BuildRowOrder(System.Collections.ArrayList output)
         if (shapes != null)
             shapes.CompleteRowOrder();
     }
+#endif
     internal void AddRootEntry(
 FontInfo2 entry,
         System.Collections.ArrayList output)

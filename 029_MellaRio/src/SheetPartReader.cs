@@ -489,7 +489,7 @@ internal class SheetPartReader
             AttributeValue columnInfo = worksheet.Context().FormatTable().GetOrAddEntry((byte)column);
             if (hasWidth && customWidth)
             {
-                worksheet.Context().SetColumnWidth(column, (int)(width * workbook.Context.Workbook().ColumnWidthScale()));
+                worksheet.Context().SetColumnWidthFromPixels(column, (int)(width * workbook.Context.Sheets().rif()));
             }
 
             if (styleIndex == -1)

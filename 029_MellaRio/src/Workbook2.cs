@@ -907,6 +907,8 @@ internal partial class Workbook2
         }
     }
 
+    // called by nothing built; the workbook options keep no storage flag (UsesStorage())
+#if MELLARIO_RECORDENUMERATOR_UNUSED
     internal bool IsCompatible
     {
         get
@@ -915,6 +917,7 @@ internal partial class Workbook2
             return enumerator.HasMoreRecords;
         }
     }
+#endif
 
     public string FilePath()
     {

@@ -61,6 +61,8 @@ namespace MellaRio.Core.Spreadsheet
 
         #endregion
 
+        // called by nothing built; XlsWorksheet has no per-sheet reset (aac())
+#if MELLARIO_RESETWORKSHEETS_UNUSED
         internal void ResetWorksheets()
         {
             for (int i = 0, count = mWorksheets.Count; i < count; i++)
@@ -69,6 +71,7 @@ namespace MellaRio.Core.Spreadsheet
                 sheet.aac();
             }
         }
+#endif
         
         public void UpdateXFIndexes(int maxCount)
         {

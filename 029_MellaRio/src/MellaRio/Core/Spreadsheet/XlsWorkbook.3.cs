@@ -23,6 +23,8 @@ namespace MellaRio.Core.Spreadsheet {
 
         #region Clipboard
 
+        // called by nothing built (only by CopyToClipboard(), itself unused); the application context has no range clipboard
+#if MELLARIO_CLIPBOARD_UNUSED
         protected internal void CopyToClipboard(
             XlsWorksheet sheet)
         {
@@ -32,6 +34,7 @@ namespace MellaRio.Core.Spreadsheet {
             IWorksheet source = sheet == null ? Worksheets[0] : sheet;
             AppImplementation.GetRangeClipboard(source).CopyToClipboard();
         }
+#endif
 
 		protected internal void Paste()
         {

@@ -74,7 +74,7 @@ namespace MellaRio.Core.Spreadsheet
             foreach (var name in this.fNames)
             {
                 XlsName xlsName = (XlsName)name;
-                xlsName.bavz();
+                xlsName.Dispose();
             }
             this.fNames.Clear();
         }

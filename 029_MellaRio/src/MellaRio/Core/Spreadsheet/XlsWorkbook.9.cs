@@ -22,6 +22,8 @@ namespace MellaRio.Core.Spreadsheet
 		}
 #endif
 
+        // called by nothing built; the application context has no range clipboard (the clipboard writers are out of the build)
+#if MELLARIO_CLIPBOARD_UNUSED
         /// <summary>
 		/// Pass all the Workbook content to the clipboard buffer so it can be used for cut/copy paste operations
         /// </summary>
@@ -29,6 +31,7 @@ namespace MellaRio.Core.Spreadsheet
 		{
 			this.CopyToClipboard(null);
 		}
+#endif
 
         /// <summary>
         /// Activates the workbook it turns the workbook into the active workbook within the application.
@@ -83,10 +86,13 @@ namespace MellaRio.Core.Spreadsheet
 			this.Close(false);
 		}
 
+		// called by nothing built; the application context makes no template-markers processor (IMarkersDesigner has no implementation)
+#if MELLARIO_MARKERSDESIGNER_UNUSED
 		public IMarkersDesigner CreateTemplateMarkersProcessor()
 		{
 			return AppImplementation.CreateTemplateMarkersProcessor(this);
 		}
+#endif
 
 		public void MarkAsFinal()
 		{
