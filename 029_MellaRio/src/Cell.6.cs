@@ -28,7 +28,7 @@ internal partial class Cell
         // instead.
         CompareResult = workbook.Formats().Register(format);
         // When neighbour syncing is off, only this cell's style is registered.
-        if (!workbook.Settings().Options().SyncNeighbourBorders())
+        if (!workbook.Workbook().Options().SyncNeighbourBorders())
         {
             return;
         }
@@ -276,7 +276,7 @@ internal partial class Cell
         if (format.HasRightBorder())
         {
             // The option is read once and shared by the four edge blocks below.
-            syncNeighbours = workbook.Settings().Options().SyncNeighbourBorders();
+            syncNeighbours = workbook.Workbook().Options().SyncNeighbourBorders();
             // The edge is compared with the existing style, so an unchanged edge neither rewrites
             // the cell nor touches the neighbour. A changed edge always goes into the combined
             // style, even when syncing is off.

@@ -116,7 +116,7 @@ internal partial class CellFormat7
       return;
     this.SetMerged(false);
     this.workbook.rhv().FindOrAppendValue(this);
-    this.workbook.rgs().vic(this);
+    this.workbook.GetSharedStrings().Append(this);
   }
 
   internal string GetText() => this.text;

@@ -279,7 +279,7 @@ internal partial class CellStyleReader
                 RangeSegmenter segmenter = layout.Target.GetProps();
                 if (text != null && text != "")
                 {
-                    segmenter.Range().vit(text);
+                    segmenter.Range().SetName(text);
                 }
                 if (!reader.IsEmptyElement)
                 {

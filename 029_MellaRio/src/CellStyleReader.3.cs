@@ -73,12 +73,12 @@ internal partial class CellStyleReader
 				for (int k = 0; k < formulaWriter.Entries.Count; k++)
 				{
 					ValidationPrompt prompt = (ValidationPrompt)formulaWriter.Entries[k];
-					if (prompt.Rule == null || !string.IsNullOrEmpty(prompt.Rule.Value) || prompt.Rule.wjn() || shape.Mode() != ShapeKind.Chart)
+					if (prompt.Rule == null || !string.IsNullOrEmpty(prompt.Rule.Value) || (string.IsNullOrEmpty(prompt.Rule.Title) && string.IsNullOrEmpty(prompt.Rule.Subtitle) && string.IsNullOrEmpty(prompt.Rule.Notes)) || shape.Mode() != ShapeKind.Chart)
 					{
 						continue;
 					}
-					bool isLiteral = prompt.Rule.wjp() != null && prompt.Rule.wjp() == RecordTableEnumerator.b("", 1);
-					string text = workbook.adai.ayoy.ayot(prompt.Rule.wju(), isLiteral);
+					bool isLiteral = prompt.Rule.Title != null && prompt.Rule.Title == RecordTableEnumerator.b("", 1);
+					string text = workbook.adai.ayoy.ayot(prompt.Rule.Comment, isLiteral);
 					if (text == null)
 					{
 						text = RecordTableEnumerator.b("", 1);

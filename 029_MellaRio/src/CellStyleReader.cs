@@ -179,7 +179,7 @@ internal partial class CellStyleReader
 		{
 			ReadPartElements(element, layout);
 		}
-		else if (layout.Mode() != ShapeKind.Picture && layout.AnchorKind == FunctionCode.Inline && layout.alignment == CellErrorValue.None)
+		else if (layout.Mode() != ShapeKind.Picture && layout.AnchorKind == (FunctionCode)188 && layout.alignment == CellErrorValue.None)
 		{
 			if (layout.Mode() == ShapeKind.Group)
 			{

@@ -176,7 +176,7 @@ internal partial class ColorParser
                                     // otherwise the palette's own colours take precedence.
                                     if (this.palette.Host() == null)
                                     {
-                                        tint = NamedColors2.alws(number);
+                                        tint = new PaletteColorProvider(new ColorPalette2()).GetColor(number);
                                     }
                                     else
                                     {

@@ -7,6 +7,7 @@ internal class ColumnBounds
     internal ushort height;
     internal Worksheet2 host;
 
+#if MELLARIO_COLUMNBOUNDS_UNUSED // called by nothing built (its constructor's callers ShapeFormat2.2, LayerState, LordeTo.3, BiffSheetReader.2 are out); the chart size in pixels it reads (PageSetup().GetLeft/GetRight; the twin LayoutCursor.Measure takes it from SheetContext.StyledCell) is held nowhere on Worksheet2/PageSetup2
     internal ColumnBounds(Worksheet2 host, int height, bool update)
     {
         this.host = host;
@@ -36,6 +37,7 @@ internal class ColumnBounds
         }
         this.height = (ushort)(height * 20);
     }
+#endif
 
     internal void CopyFrom(ColumnBounds source)
     {

@@ -26,9 +26,9 @@ internal class ExtendedStyle : XlsStyle
         get { return new BordersCollection(Borders); }
     }
 
-    public ExcelFont FontView
+    public XlsFontStyle FontView
     {
         // Like BordersView, each read builds a new ExcelFont around the current style font.
-        get { return new ExcelFont(Font); }
+        get { return new XlsFontStyle(Font); }
     }
 }

@@ -182,7 +182,7 @@ internal partial class FontInfo2
 			}
 			else
 			{
-				fontName = context.rgl().Document().xkn();
+				fontName = context.rgl().Document().Title();
 				heightTwips = context.rgl().Document().xjh();
 			}
 			sheet = context;

@@ -183,6 +183,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         #endregion
 
+#if MELLARIO_XLSWORKSHEETCONDITIONALFORMATS_UNUSED // called by nothing built; XlsConditionalFormats (Gaps/ConditionalFormats.MR23.cs) has no RemoveByColumn, RemoveRow, SerializeDataToList or update_range
         internal void ApplyFlags(bool[] hiddenColumns)
         {
             List<XlsConditionalFormats> items = InnerList;
@@ -235,5 +236,6 @@ namespace MellaRio.Core.Spreadsheet.Collections
                 this[i].update_range(firstRow, firstColumn, source, row, dest);
             }
         }
+#endif
     }
 }
