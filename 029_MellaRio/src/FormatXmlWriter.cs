@@ -70,11 +70,7 @@ internal class FormatXmlWriter
 			WriteNamedValue("srgbClr", "a", "000000");
 		}
 		WriteNamedValue("srgbClr", "a", workbook.Document().UseCompatibility() ? "1" : "0");
-<<<<<<< 029_MellaRio/src/FormatXmlWriter.cs
-		WriteNamedValue("transparency", "c5", SpreadsheetHelpers.FormatInt(workbook.Document().GetLevel()));
-=======
 		WriteNamedValue("transparency", "c5", SpreadsheetHelpers.FormatInt(workbook.Document().Padding()));
->>>>>>> /tmp/w/t13/MR431/f/029_MellaRio/src/FormatXmlWriter.cs
 		if (worksheet.IsVerticalText())
 		{
 			WriteNamedValue("smooth", "c5", "1");
