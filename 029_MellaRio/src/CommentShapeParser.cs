@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal class CommentShapeParser : ShapeParserBase
+internal class CommentShapeParser : LineStyleLookup
 {
     public override XlsShape ParseShapeType(XmlReader reader, ShapeCollectionBase shapes)
     {
@@ -21,10 +21,10 @@ internal class CommentShapeParser : ShapeParserBase
             throw new ArgumentNullException(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
         }
         reader.Skip();
-        XlsComment comment = shapes.AppImplementation.NewComment(shapes);
+        XlsComment comment = ((AppHost)shapes.AppImplementation).CreateComment(shapes);
         return comment;
     }
-    protected override void ParseTextBoxPart(XmlReader reader, TextBoxShapeBase textBoxShape)
+    protected override void ParseShapeContents(XmlReader reader, TextBoxShapeBase textBoxShape)
     {
         if (reader.NodeType != XmlNodeType.Element)
         {
@@ -33,19 +33,19 @@ internal class CommentShapeParser : ShapeParserBase
         }
         XlsComment comment = textBoxShape as XlsComment;
         string text = reader.LocalName;
-        if (text == "row")
+        if (text == "Row")
         {
             comment.Row = reader.ReadElementContentAsInt() + 1;
             return;
         }
-        if (text == "column")
+        if (text == "Column")
         {
             comment.Column = reader.ReadElementContentAsInt() + 1;
             return;
         }
         reader.Skip();
     }
-    protected override void ParseCommentMetaData(TextBoxShapeBase textBoxShape, Dictionary<string, string> metaData)
+    protected void ParseCommentMetaData(TextBoxShapeBase textBoxShape, Dictionary<string, string> metaData)
     {
         XlsComment comment = textBoxShape as XlsComment;
         this.ParseCommentMetaData(comment, metaData);
@@ -69,9 +69,9 @@ internal class CommentShapeParser : ShapeParserBase
         }
         comment.IsVisible = isVisible;
     }
-    protected override void BeginParse(TextBoxShapeBase textBoxShape)
+    protected override void DoWithAddingShape(TextBoxShapeBase textBoxShape)
     {
-        base.BeginParse(textBoxShape);
+        base.DoWithAddingShape(textBoxShape);
         XlsWorksheet worksheet = (XlsWorksheet)textBoxShape.Worksheet;
         worksheet.InnerComments.Add(textBoxShape as ICommentShape);
     }

@@ -337,7 +337,10 @@ internal class WorksheetXmlParser
                                 target.pun().Border().aoko(seriesStyle.FillColor);
                                 target.pun().Border().aoko(seriesStyle.Layout);
                                 target.pun().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
+                                // the ODS axis line weight (twin XmlSheetReader: axis SetWeight) has no setter taking it on ChartElementFormat in any file
+#if MELLARIO_UNSETTLED_ODS_AXISWEIGHT
                                 target.pun().sbf(seriesStyle.Policy);
+#endif
                                 if (seriesStyle.Notes != null)
                                 {
                                     target.pun().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
@@ -348,7 +351,10 @@ internal class WorksheetXmlParser
                                 target.puo().Border().aoko(seriesStyle.FillColor);
                                 target.puo().Border().aoko(seriesStyle.Layout);
                                 target.puo().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
+                                // the ODS axis line weight (twin XmlSheetReader: axis SetWeight) has no setter taking it on ChartElementFormat in any file
+#if MELLARIO_UNSETTLED_ODS_AXISWEIGHT
                                 target.puo().sbf(seriesStyle.Policy);
+#endif
                                 if (seriesStyle.Notes != null)
                                 {
                                     target.puo().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
@@ -359,7 +365,10 @@ internal class WorksheetXmlParser
                                 target.puq().Border().aoko(seriesStyle.FillColor);
                                 target.puq().Border().aoko(seriesStyle.Layout);
                                 target.puq().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
+                                // the ODS axis line weight (twin XmlSheetReader: axis SetWeight) has no setter taking it on ChartElementFormat in any file
+#if MELLARIO_UNSETTLED_ODS_AXISWEIGHT
                                 target.puq().sbf(seriesStyle.Policy);
+#endif
                                 if (seriesStyle.Notes != null)
                                 {
                                     target.puq().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
@@ -370,7 +379,10 @@ internal class WorksheetXmlParser
                                 target.pup().Border().aoko(seriesStyle.FillColor);
                                 target.pup().Border().aoko(seriesStyle.Layout);
                                 target.pup().Glow().BuildRecords().vjc(seriesStyle.ActiveSession.vjp());
+                                // the ODS axis line weight (twin XmlSheetReader: axis SetWeight) has no setter taking it on ChartElementFormat in any file
+#if MELLARIO_UNSETTLED_ODS_AXISWEIGHT
                                 target.pup().sbf(seriesStyle.Policy);
+#endif
                                 if (seriesStyle.Notes != null)
                                 {
                                     target.pup().Glow().aicc(this.NormalizeAngleValue(seriesStyle.Notes));
@@ -468,7 +480,10 @@ internal class WorksheetXmlParser
                         {
                             cell.MergeRegion().SetKindInternal(cellStyle.DisplayMode);
                         }
+                        // the ODS data-label appearance (twin XmlSheetReader: SetFieldValue) has no setter on CellFormat3 in any file
+#if MELLARIO_UNSETTLED_ODS_LABELAPPEARANCE
                         cell.MergeRegion().abnj(cellStyle.Appearance);
+#endif
                         if (cellStyle.IsReadOnly)
                         {
                             cell.MergeRegion().SetHoveredRaw(true);

@@ -260,7 +260,10 @@ internal partial class WorksheetXmlReader
 			throw new XmlException();
 		}
 		string val = reader.Value;
+		// the package reader's aixd(string) is held in no file; read only for "font" under an "arrayDates" element in the workbook part's "sheetPr" case, which no workbook part carries
+#if MELLARIO_UNSETTLED_ARRAYDATES
 		aprt.DataHolder.aixd(val);
+#endif
 	}
 
 	private void SetCellValue(WorksheetXmlWriter5.CellType cellType, string value, XlsCellRecordCollection cells, int row, int column, int xfIndex)

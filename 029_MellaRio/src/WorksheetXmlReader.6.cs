@@ -163,7 +163,7 @@ internal partial class WorksheetXmlReader
 			else if(localName == RecordTableEnumerator.b("", 16))
 				ReadIgnoredErrors(reader, worksheet);
 			else if(localName == RecordTableEnumerator.b("", 16))
-				ReadSheetRelationPart(reader, worksheet, RecordTableEnumerator.b("", 16));
+				ReadSheetProtection(reader, worksheet, RecordTableEnumerator.b("", 16));
 			else if(localName == RecordTableEnumerator.b("", 16))
 				ReadAllowEditRanges(reader, worksheet);
 			else if(localName == RecordTableEnumerator.b("", 16))

@@ -144,7 +144,7 @@ internal partial class WorksheetXmlReader
 		}
 		this.workbook = workbook;
 		formulaUtility = new MellaRio.Core.Spreadsheet.FormulaUtil(this.workbook.AppImplementation, this.workbook, System.Globalization.NumberFormatInfo.InvariantInfo, ',', ';');
-		shapeParsers.Add(202, new GroupShapeParser());
+		shapeParsers.Add(202, new CommentShapeParser());
 		shapeParsers.Add(201, new DispatchingShapeParser());
 		shapeParsers.Add(75, new PictureShapeParser());
 	}
@@ -234,6 +234,8 @@ internal partial class WorksheetXmlReader
 		writer.Flush();
 	}
 
+	// called by nothing built; the worksheet part writer's tbi(XlsWorksheet) is held in no file
+#if MELLARIO_FLUSHWORKSHEETS_UNUSED
 	public void FlushWorksheets()
 	{
 		System.Collections.Generic.IEnumerator<MellaRio.Core.IWorksheet> enumerator = ((MellaRio.Collections.WorksheetsCollection)workbook.Worksheets).GetEnumerator();
@@ -253,6 +255,7 @@ internal partial class WorksheetXmlReader
 			}
 		}
 	}
+#endif
 
 	public void ApplyRecordOffsets(System.Collections.Generic.Dictionary<int, int> recordOffsets)
 	{
@@ -319,7 +322,10 @@ internal partial class WorksheetXmlReader
 		{
 			refersTo = reader.Value;
 		}
+		// the external name's store on the package reader (aiwn(name, refersTo)) is held in no file; read only under a "cellXfs_2" element, which no workbook part carries
+#if MELLARIO_UNSETTLED_EXTERNALNAME
 		workbook.DataHolder.aiwn(name, refersTo);
+#endif
 		reader.MoveToElement();
 		reader.Skip();
 	}

@@ -152,7 +152,7 @@ internal partial class WorksheetXmlReader2
                 else if (reader.LocalName == RecordTableEnumerator.ToSmallString("", 1))
                     style.Hidden = reader.Value == RecordTableEnumerator.ToSmallString("", 1);
                 else if (reader.LocalName == RecordTableEnumerator.ToSmallString("", 1))
-                    style.Depth = EnumTextConverter2.LookupFunctionId(reader.Value);
+                    style.Depth = (int)EnumTextConverter2.LookupFunctionId(reader.Value);
                 else if (reader.LocalName == RecordTableEnumerator.ToSmallString("", 1))
                 {
                     if (reader.Value == RecordTableEnumerator.ToSmallString("", 1) || reader.Value == RecordTableEnumerator.ToSmallString("", 1))

@@ -307,7 +307,7 @@ internal partial class WorksheetXmlReader2
             }
             if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
             {
-                entry.VerticalAlign = EnumTextConverter2.ParseEnumValue(reader.ReadElementString());
+                entry.VerticalAlign = EnumTextConverter2.ParseInt(reader.ReadElementString());
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
             {

@@ -346,7 +346,7 @@ internal partial class WorksheetXmlReader2
 		{
 			relationships.pva(false);
 		}
-		if (!needsFlush && (relationships.puf() == FunctionId.Blank || relationships.puf() == FunctionId.Custom))
+		if (!needsFlush && (relationships.puf() == FunctionId.Pie3D || relationships.puf() == FunctionId.Custom))
 		{
 			relationships.pva(0);
 		}

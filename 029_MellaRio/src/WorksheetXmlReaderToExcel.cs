@@ -103,7 +103,7 @@ internal partial class WorksheetXmlReader {
     {
         DataValidationRecord record = dataValidation.DVRecord;
         Ptg[] ptgs = record.Formula1;
-        record.set_ImeMode(record.DataType == CellDataType.User && ptgs != null && record.Formula2 == null && ptgs.Length == 1 && ptgs[0].TokenCode == FormulaToken.tStringConstant);
+        record.IgnoreBlanks = record.DataType == CellDataType.User && ptgs != null && record.Formula2 == null && ptgs.Length == 1 && ptgs[0].TokenCode == FormulaToken.tStringConstant;
     }
 
     /// <summary>

@@ -190,7 +190,7 @@ internal partial class WorksheetXmlWriter
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(this.worksheet.Direction()));
         }
-        if (this.worksheet.Children().GetItem(0).IsSelected())
+        if (this.worksheet.Children().ajws(0).IsZoomToFit())
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num));
         }

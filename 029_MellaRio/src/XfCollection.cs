@@ -113,6 +113,8 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		return copy.GetInternalIndex();
 	}
 
+// called by nothing built (no built file makes an XfCollection); MergeRecord needs XlsExtendedFormat.GetExtFormats, whose workbook list is XfRecordCollection
+#if MELLARIO_XFCOLLECTION_MERGE_UNUSED
 	public Dictionary<int, int> MergeWorkbookStyles(IList<XlsExtendedFormat> formats, out Dictionary<int, int> fontIndexes)
 	{
 		int num = 0;
@@ -151,6 +153,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		Dictionary<int, int> inXF = MergeFormats(formats);
 		return MergeRecords(formats, inFonts, inXF);
 	}
+#endif
 
 	public void CollectIndexes(Dictionary<int, object> usedStyles, IList<XlsExtendedFormat> xfRecords, int index)
 	{
@@ -370,6 +373,8 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		m_uniqueFormats.Add(format, format);
 	}
 
+// called by nothing built (no built file makes an XfCollection); MergeRecord needs XlsExtendedFormat.GetExtFormats, whose workbook list is XfRecordCollection
+#if MELLARIO_XFCOLLECTION_MERGE_UNUSED
 	private Dictionary<int, int> MergeRecords(IList<XlsExtendedFormat> formats, Dictionary<int, int> fontIndexes, Dictionary<int, int> formatIndexes)
 	{
 		if (formats == null)
@@ -435,6 +440,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		copy = Intern(copy);
 		indexes.Add(oldIndex, copy.GetInternalIndex());
 	}
+#endif
 
 	private Dictionary<int, int> MergeFonts(IList<XlsExtendedFormat> formats)
 	{

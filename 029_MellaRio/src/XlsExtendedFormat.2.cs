@@ -709,10 +709,13 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		}
 	}
 
+// called only by XfCollection.MergeRecord, which nothing built reaches; the workbook holds no XfCollection (its XF list is XfRecordCollection)
+#if MELLARIO_XFCOLLECTION_MERGE_UNUSED
 	protected internal XfCollection GetExtFormats()
 	{
 		return workbook.InnerExtFormats;
 	}
+#endif
 
 	OColor IInternalAddtionalFormat.BottomBorderColor => (GetIncludeBorder() ? this : GetParentFormat()).GetBottomBorderOColor();
 
@@ -971,6 +974,8 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		xfRecord.CopyFrom(format.xfRecord);
 	}
 
+// called by nothing built (ApplyStyle(XlsExtendedFormat) -> CopyXf -> CloneOrSelf); the workbook's XF list holds ExtendedFormat2, not this rendering
+#if MELLARIO_XLSEXTFORMAT_APPLYSTYLE_UNUSED
 	public XlsExtendedFormat CopyXf()
 	{
 		return CloneOrSelf(true);
@@ -1045,6 +1050,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		}
 		return result;
 	}
+#endif
 
 	internal void SyncRecordFields()
 	{
