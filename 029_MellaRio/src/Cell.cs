@@ -321,7 +321,7 @@ internal partial class Cell
 	}
 #endif
 
-	internal void WriteWithErrors(bool ignoreErrors, FormatOptions options)
+	internal void WriteWithErrors(bool ignoreErrors, CustomFunctionHandler options)
 	{
 		int num = 5;
 		if (!IsRecord())

@@ -254,14 +254,14 @@ internal class CellEntry
 		{
 			if(cellFormula == null)
 				return 0;
-			return cellFormula.GetLength();
+			return cellFormula.Column;
 		}
 	}
 	public bool IsFormulaChanged
 	{
 		get
 		{
-			return !(cellFormula.GetCurrentState() == cellFormula.GetSavedState());
+			return !(cellFormula.FirstRow == cellFormula.FirstColumn);
 		}
 	}
 	public string FormulaText
@@ -832,7 +832,7 @@ internal class CellEntry
 				return true;
 
 			if(cellFormula != null)
-				return cellFormula.HasValue();
+				return cellFormula.IsShared;
 
 			return false;
 		}

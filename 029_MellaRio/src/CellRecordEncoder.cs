@@ -97,6 +97,8 @@ internal partial class CellRecordEncoder
 		this.tokenParts = new ArrayList();
 	}
 
+	// called by nothing built (no file constructs CellRecordEncoder; only its static TryParseCellAddress is used); its argument-kind dispatcher EncodeFormula is held nowhere
+#if MELLARIO_CELLRECORDENCODER_UNUSED
 	internal byte[] Serialize(FormulaNode2 A_0, OperandKind A_1, ParseOptions A_2, bool A_3)
 	{
 		int num = this.ComputeSize(A_0, A_1, A_2, false);
@@ -217,6 +219,7 @@ internal partial class CellRecordEncoder
 		}
 		return num3;
 	}
+#endif
 
 	internal int WriteTo(FormulaNode2 A_0, byte[] A_1, int A_2)
 	{

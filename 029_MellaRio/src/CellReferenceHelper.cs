@@ -179,6 +179,8 @@ internal class CellReferenceHelper
         }
 #endif
 
+        // called by nothing built; the formula token bytes xtx() of a defined-name model that the built NameRecord (the BIFF record, Ptg[] Formula) does not hold
+#if MELLARIO_FORMATNAMEREFERENCE_UNUSED
         public static string FormatNameReference(NameRecord name, Workbook2 workbook)
         {
             RecordSerializer formatter = new RecordSerializer(workbook.Sheets());
@@ -188,6 +190,7 @@ internal class CellReferenceHelper
             }
             return null;
         }
+#endif
 
         /// <summary>
         /// Converts the A1 style references of a formula to R1C1 style,

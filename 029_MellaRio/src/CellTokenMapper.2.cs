@@ -94,6 +94,8 @@ internal partial class CellTokenMapper
 		}
 	}
 
+	// called by nothing built; the sheet's selection list juu() and its ExportRecords are held by no built SheetContext/CellRecordList2 (their users are out)
+#if MELLARIO_JOINAREASEQUENCE_UNUSED
 	internal static string JoinAreaSequence(SheetContext context)
 	{
 		CellRecordList2 records = context.juu();
@@ -116,6 +118,7 @@ internal partial class CellTokenMapper
 
 		return stringBuilder.ToString();
 	}
+#endif
 
 	internal static string FormatAreaCore(CellRange7 range)
 	{

@@ -352,6 +352,8 @@ internal partial class CellTokenMapper
         return name;
     }
 
+    // called by nothing built; the metric-units flag xho() of the workbook options is held by no built WorkbookOptions2 member
+#if MELLARIO_GETPARTNAME_UNUSED
     internal static string GetPartName(Workbook3 book)
     {
         if (book.BookModel().xho())
@@ -360,6 +362,7 @@ internal partial class CellTokenMapper
         }
         return "Unit_Inch";
     }
+#endif
 
     internal static string GetKindName(UnderlineStyle style)
     {

@@ -103,7 +103,7 @@ internal class ErrorValuePtg : Ptg
     {
         string errorText;
         if (!dicErrorString.TryGetValue((int)_errorCode, out errorText))
-            return SharedResourceStrings.ERROR;
+            return ERR_NA;
         else
             return errorText;
     }

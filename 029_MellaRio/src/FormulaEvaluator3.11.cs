@@ -492,7 +492,10 @@ internal partial class FormulaEvaluator3 {
                     case 126: return EvaluateThreeArguments(node, cell);
                     case 127: return EvaluateMedian(node, cell);
                     case 128: return EvaluateMedian(node, cell);
+                    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one (EvaluateFunction2, FormulaEvaluator3.7)
+#if MELLARIO_UNSETTLED_PIVOTDATA
                     case 129: return EvaluateFunction2(node, cell);
+#endif
                     case 130: return GeometricMean(node, cell);
                     case 131: return EvaluateFunction3(node, cell);
                     case 132: return ComputeExponentialTrend(node, cell);
@@ -729,7 +732,7 @@ internal partial class FormulaEvaluator3 {
         CollectFormulaText(node, cell, arguments, texts, records);
         parameters.Add(texts);
         parameters.Add(records);
-        object result = Listener.CallFunction(node.Name(), arguments, parameters);
+        object result = Listener.Format(node.Name(), arguments, parameters);
         if (result == null) {
             return result;
         }

@@ -111,6 +111,8 @@ internal partial class FormulaEvaluator3 {
         return array;
     }
 
+    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one
+#if MELLARIO_UNSETTLED_PIVOTDATA
     private object EvaluateFunction2(DocumentNode A_0, Cell A_1)
     {
         object obj = EvaluateToken((DocumentNode)A_0.Children()[0], A_1);
@@ -146,6 +148,7 @@ internal partial class FormulaEvaluator3 {
         CellAnchor anchor = (CellAnchor)obj2;
         return anchor.Sheet.Colors2().roc(anchor.Range.abqk, anchor.Range.abqm, obj.ToString(), exp_);
     }
+#endif
 
     private object ReadRowValues(DocumentNode A_0, Worksheet2 A_1, Cell A_2, int A_3, int A_4, int A_5, int A_6, bool A_7)
     {

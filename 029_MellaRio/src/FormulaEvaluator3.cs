@@ -9,7 +9,7 @@ internal partial class FormulaEvaluator3
 	private ArrayList CachedBlocks;
 	private Hashtable valueCache;
 	private int[] ColumnLimits;
-	private FormatOptions Listener;
+	private CustomFunctionHandler Listener;
 	private int CurrentIndex;
 	internal Workbook2 Context;
 	private bool IsDirty;
@@ -25,7 +25,7 @@ internal partial class FormulaEvaluator3
 		Offset = context.Document().xjj();
 	}
 
-	internal void Attach( bool useCache , FormatOptions listener )
+	internal void Attach( bool useCache , CustomFunctionHandler listener )
 	{
 		UseCache = useCache;
 		Listener = listener;

@@ -36,6 +36,8 @@ internal partial class FormulaEvaluator7
         return ValueEscaper.EscapeValue(value);
     }
 
+    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one
+#if MELLARIO_UNSETTLED_PIVOTDATA
     private object CallMember(DocumentNode node, Cell cell)
     {
         object name = ResolveValue((DocumentNode)node.Children()[0], cell);
@@ -76,4 +78,5 @@ internal partial class FormulaEvaluator7
         CellAnchor anchor = (CellAnchor)target;
         return anchor.Sheet.Colors2().roc(anchor.Range.abqk, anchor.Range.abqm, name.ToString(), arguments);
     }
+#endif
 }

@@ -278,7 +278,10 @@ internal partial class FormulaEvaluator7
                     case 126: return EvaluateThreeValues(node, cell);
                     case 127: return EvaluateFunction(node, cell);
                     case 128: return EvaluateMedian(node, cell);
+                    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one (CallMember, FormulaEvaluator7.12)
+#if MELLARIO_UNSETTLED_PIVOTDATA
                     case 129: return CallMember(node, cell);
+#endif
                     case 130: return EvaluateGeometricMean(node, cell);
                     case 131: return EvaluateFunction(node, cell);
                     case 132: return EvaluateLogTransform(node, cell);
@@ -523,7 +526,7 @@ internal partial class FormulaEvaluator7
         CollectArguments(node, cell, arguments, references, records);
         context.Add(references);
         context.Add(records);
-        object result = currentFilter.InvokeFunction(node.Name(), arguments, context);
+        object result = currentFilter.Format(node.Name(), arguments, context);
 
         if (result == null)
         {

@@ -13,7 +13,7 @@ internal partial class FormulaEvaluator7 {
   private Hashtable valueCache;
   private ArrayList pendingStack;
   private int[] columnCounts;
-  private FormatOptions currentFilter = null;
+  private CustomFunctionHandler currentFilter = null;
   private int cachedCount;
   internal Workbook2 Context = null;
   private bool IsRecalculating = false;
@@ -31,7 +31,7 @@ internal partial class FormulaEvaluator7 {
     this.RandomSource = new Random();
   }
 
-  internal void Configure(bool keepCache, FormatOptions filter) {
+  internal void Configure(bool keepCache, CustomFunctionHandler filter) {
     this.currentFilter = filter;
     this.KeepCache = keepCache;
   }

@@ -205,6 +205,8 @@ internal partial class FormulaExpression : IRecordProperties
 		return max;
 	}
 
+	// called by nothing built (no file constructs FormulaExpression; IRecordProperties.ExpandValues has no built caller); the token expander ExpandTokens is held nowhere in this class (FormulaBuilder.ExpandArrayValues is its twin)
+#if MELLARIO_FORMULAEXPRESSION_VALUES_UNUSED
 	public ArrayList ExpandValues(bool byColumns, bool numeric, ref int count)
 	{
 		bool flag = false;
@@ -223,6 +225,7 @@ internal partial class FormulaExpression : IRecordProperties
 		count = 1;
 		return CreateValueList(false, numeric, ref flag);
 	}
+#endif
 
 	private void AddExternalValues(ArrayList list, bool numeric, int startRow, int startColumn, int rowCount, int columnCount, int referenceIndex, int blockIndex)
 	{
@@ -276,6 +279,8 @@ internal partial class FormulaExpression : IRecordProperties
 		}
 	}
 
+	// called by nothing built (no file constructs FormulaExpression; IRecordProperties.GetDisplayText has no built caller); the value reader CreateValueList is held nowhere in this class (FormulaBuilder.ReadValues is its twin)
+#if MELLARIO_FORMULAEXPRESSION_VALUES_UNUSED
 	public string GetDisplayText()
 	{
 		bool failed = false;
@@ -295,6 +300,7 @@ internal partial class FormulaExpression : IRecordProperties
 		}
 		return "";
 	}
+#endif
 
 #if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell style as the cell format SheetShape (out, reached by nothing built); called by no file
 	public Fragment CreateAndAddValue(ArrayList list, SheetDataWriter writer, int row, int column, bool numeric)

@@ -596,9 +596,9 @@ internal partial class FormulaWriter
 							}
 						}
 					}
-					if (token.Rule.Border != null && token.Rule.Border.IsEmpty())
+					if (token.Rule.Border != null && token.Rule.Border.IsSystem())
 					{
-						token.Rule.ApplyFrom(A_0.Range().formatData);
+						token.Rule.Border = A_0.Range().formatData;
 					}
 					token.Rule.CopyFrom(this.CurrentFormatting, 1.0);
 					font = new FontInfo2(A_1, null, true);

@@ -18,7 +18,10 @@ internal interface IRecordProperties
 
   string Title();
 
+  // called by no built file; FormulaExpression.2 cannot read its values (CreateValueList held nowhere)
+#if MELLARIO_FORMULAEXPRESSION_VALUES_UNUSED
   string GetDisplayText();
+#endif
 
   int Index();
 
@@ -51,7 +54,10 @@ internal interface IRecordProperties
 
   void CopyWithRemap(IRecordProperties source, int sheetIndex, CopyOptions options);
 
+  // called by no built file; FormulaExpression.2 cannot expand its tokens (ExpandTokens held nowhere)
+#if MELLARIO_FORMULAEXPRESSION_VALUES_UNUSED
   ArrayList ExpandValues(bool byColumns, bool numeric, ref int count);
+#endif
 
   // SegmentCollection2.RenderItems: resolve the tokens to values (FormulaExpression.Refresh).
   void Dispose();

@@ -92,8 +92,8 @@ internal class SharedAreaPtg : RelativeRefPtg
     public override string ToString(MellaRio.Core.Spreadsheet.FormulaUtil util, int row,
         int column, bool isStartExcelR1C1, System.Globalization.NumberFormatInfo numberFormat, bool isMccs)
     {
-        return FormulaConsts.TableStyleStart + MellaRio.Core.Spreadsheet.CellKeyHelper.GetCellName(Column
-            + 1, Row + 1) + FormulaConsts.TableStyleEnd;
+        return MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + MellaRio.Core.Spreadsheet.CellKeyHelper.GetCellName(Column
+            + 1, Row + 1) + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13);
     }
 
     public override byte[] ToByteArray(MellaRio.ExcelVersion version)

@@ -145,7 +145,7 @@ internal class StorageProxy2
             }
         }
     }
-    internal void StoreItem(bool enabled, FormatOptions options)
+    internal void StoreItem(bool enabled, CustomFunctionHandler options)
     {
         if (workbook.IsPendingState())
         {

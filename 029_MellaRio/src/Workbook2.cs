@@ -689,15 +689,15 @@ internal partial class Workbook2
 
     public void Recalculate()
     {
-        RecalculateSheets(false, (FormatOptions)null);
+        RecalculateSheets(false, (CustomFunctionHandler)null);
     }
 
     public void RecalculateForced(bool ignoreErrors)
     {
-        RecalculateSheets(ignoreErrors, (FormatOptions)null);
+        RecalculateSheets(ignoreErrors, (CustomFunctionHandler)null);
     }
 
-    internal void RecalculateSheets(bool ignoreErrors, FormatOptions formatOptions)
+    internal void RecalculateSheets(bool ignoreErrors, CustomFunctionHandler formatOptions)
     {
         WriteCells();
         if (calculated)

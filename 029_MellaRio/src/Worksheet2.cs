@@ -1496,7 +1496,7 @@ internal partial class Worksheet2
     /// <summary>
     /// Recalculates the formulas of this sheet.
     /// </summary>
-    public void Calculate(bool allSheets, bool ignoreErrors, FormatOptions options)
+    public void Calculate(bool allSheets, bool ignoreErrors, CustomFunctionHandler options)
     {
         for (int sheetIndex = 0; sheetIndex < workbook.Count; sheetIndex++)
         {

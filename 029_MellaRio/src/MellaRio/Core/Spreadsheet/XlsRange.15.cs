@@ -112,6 +112,8 @@ namespace MellaRio.Core.Spreadsheet
         }
         #endregion
         #region Public Methods
+        // called by nothing built; the range clipboard AppHost.tex(sheet) is held nowhere (the clipboard handlers ClipboardHandler/ClipboardWorkbook are out)
+#if MELLARIO_COPYTOCLIPBOARD_UNUSED
         /// <summary>
         /// Copies the range to the clipboard.
         /// </summary>
@@ -119,6 +121,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             AppImplementation.tex(worksheet).__nd4735e3a265e16eee03f5971(this);
         }
+#endif
 
         /// <summary>
         /// Add <see cref="LineStyleType.Thin"/> border around the range.
