@@ -153,6 +153,7 @@ internal partial class BrushFactory : BrushHost {
     }
 
     internal void SetSolidColor(Color color) {
+        automaticColor = color;
         if (fillType == TextAlign.Solid) {
             ForeColor = color;
         }

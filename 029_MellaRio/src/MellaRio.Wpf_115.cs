@@ -750,7 +750,7 @@ internal partial class ImageRecordFactory
         style.HorizontalAlign = Map(segments.Kind());
         style.VerticalAlign = Map(segments.Alignment());
         style.WrapMode = Map(segments.Mode());
-        style.SetPosition(segments.Position);
+        style.Level = segments.Position;
         if (!segments.HasSegments)
             return;
 

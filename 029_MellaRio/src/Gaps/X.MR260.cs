@@ -36,6 +36,7 @@ internal partial class BrushFactory
     void BrushHost.SetForeColor(Color value)
     {
         ForeColor = value;
+        hasOwnColor = true;
     }
 
     void BrushHost.SetBackColor(Color value)
