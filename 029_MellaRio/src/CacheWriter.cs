@@ -407,6 +407,8 @@ internal class CacheWriter
 		if (worksheet.CurrentRecordList() != null)
 		{
 			RecordList8 recordList = worksheet.CurrentRecordList();
+			// the table feature records (OffsetWriter, the FeatHdr11 header; PairWriter2.akkt(index, region), the Feature11 record) are held nowhere with a layout; tables are on no job path
+#if MELLARIO_UNSETTLED_TABLE_FEATURE_RECORDS
 			if (recordList.Count > 0)
 			{
 				OffsetWriter offsetWriter = new OffsetWriter();
@@ -429,6 +431,7 @@ internal class CacheWriter
 					formulaRecordWriter.WriteTo(writer);
 				}
 			}
+#endif
 		}
 		if (worksheet.CurrentFormat() != null)
 		{

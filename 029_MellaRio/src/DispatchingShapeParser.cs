@@ -15,9 +15,15 @@ internal class DispatchingShapeParser : ShapeParser
     static DispatchingShapeParser()
     {
         _parsers = new Dictionary<string, ShapeParser>();
+        // LegacyShapeParser (the text box control's parser) is held nowhere; form controls are on no job path
+#if MELLARIO_UNSETTLED_FORM_CONTROL_PARSERS
         _parsers.Add("TextBox", new LegacyShapeParser());
+#endif
         _parsers.Add("Label", new RadioButtonShapeParser());
+        // ChartShapeParser (the toggle button control's parser) is held nowhere; form controls are on no job path
+#if MELLARIO_UNSETTLED_FORM_CONTROL_PARSERS
         _parsers.Add("ToggleButton", new ChartShapeParser());
+#endif
     }
 
     public override XlsShape ParseShapeType(XmlReader metaReader, ShapeCollectionBase parentShapes)
@@ -73,10 +79,13 @@ internal class DispatchingShapeParser : ShapeParser
         if (shapeType == null || !_parsers.TryGetValue(shapeType, out shapeParser))
             return false;
 
+        // UtilityMethods.baju(string) (the shape's type reference to the shape type's key) and baju(Stream) are held nowhere; form controls are on no job path
+#if MELLARIO_UNSETTLED_FORM_CONTROL_SHAPETYPE
         name = UtilityMethods.baju(name);
         var isPresent = _shapeTypes[name];
         isPresent.Position = 0;
         UtilityMethods.baju(isPresent);
+#endif
         shape = shapeParser.ParseShapeType(reader, shape.ParentShapes);
         readerCopy.Position = 0;
         reader = UtilityMethods.CreateReader(readerCopy);

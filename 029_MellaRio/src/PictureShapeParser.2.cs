@@ -55,7 +55,10 @@ internal class PictureShapeParser : ShapeParser
 			}
 		}
 		xlsBitmapShape = (XlsBitmapShape)shape.Clone(shape.Parent, null, null, false);
+		// SetParentShape (bcg: the picture's link to the shape type it was made from) is held nowhere; form controls are on no job path
+#if MELLARIO_UNSETTLED_FORM_CONTROL_PICTURE
 		xlsBitmapShape.bcg(shape);
+#endif
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("", 6)))
 		{
 			if (reader.Value == RecordTableEnumerator.b("", 6))
@@ -71,7 +74,10 @@ internal class PictureShapeParser : ShapeParser
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("", 6)))
 		{
 			attributeValue = reader.Value;
+			// ChartShapeParser.ApplyShapeAttribute (spr4171) is held nowhere; form controls are on no job path
+#if MELLARIO_UNSETTLED_FORM_CONTROL_PICTURE
 			spr4171.__n5feceb66ffc86f38d952786c(attributeValue, xlsBitmapShape);
+#endif
 		}
 		if (text != null && text != "")
 		{

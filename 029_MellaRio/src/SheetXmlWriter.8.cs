@@ -107,7 +107,10 @@ internal partial class SheetXmlWriter
         for (int index = 0; index < count; index++)
         {
             CellRef item = part.Items.GetAt(index);
+            // SheetContext.GetRowCursor (the cursor the legend entry index is set on) is held nowhere; this chart writer is the .xlsb save's, on no job path
+#if MELLARIO_UNSETTLED_CHART_ROW_CURSOR
             chartModel.GetRowCursor().SetRow(index);
+#endif
             bool sameItem = IsSameRankedItem(part.ResolveDisplay(), item.FindCurrent());
             if (!item.Finished && sameItem)
             {

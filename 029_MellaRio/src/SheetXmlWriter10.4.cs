@@ -185,12 +185,15 @@ internal partial class SheetXmlWriter10
         }
         writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));
         writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));
+        // SheetContext.IsOptionSet/GetOptionValue (a chart option written as true/false) are held nowhere; the ODS save is on no job path
+#if MELLARIO_UNSETTLED_ODS_CHART_OPTION
         if (sheet.IsOptionSet())
         {
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));
             bool optionValue = sheet.GetOptionValue();
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, optionValue.ToString().ToLower());
         }
+#endif
         writer.WriteEndElement();
     }
 }

@@ -268,6 +268,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
         }
 
+        // the label as the chart readers fill it (ChartParser.4 ReadTrendLineName: c:trendlineLbl)
+        internal XlsChartTextArea GetLabel()
+        {
+            return (XlsChartTextArea)DataLabel;
+        }
+
         internal int SeriesIndex
         {
             get { return m_seriesIndex; }

@@ -632,6 +632,22 @@ namespace MellaRio.Core.Spreadsheet.Charts
         // the manual layout modes of the xlsx (c:layoutTarget inner, c:hMode/c:wMode not edge, c:xMode/c:yMode factor)
         public bool InnerLayoutTarget { get; set; }
 
+        // the CrtLayout12 record (0x089D) of the block as read, kept among the other records: the xlsx writer takes the
+        // place of a legend that is not docked from it (MS-XLS 2.4.66: autolayouttype, bits 1-4 of the byte at 16, after
+        // the 12-byte FrtHeader and the 4-byte checksum); null where none was read
+        internal RawBiffRecord LegendRecord
+        {
+            get
+            {
+                foreach (BiffRecordRaw record in m_otherRecords)
+                {
+                    if (record.RecordCode == 0x089D)
+                        return record as RawBiffRecord;
+                }
+                return null;
+            }
+        }
+
         public bool IsHMode { get; set; }
 
         public bool IsWMode { get; set; }
