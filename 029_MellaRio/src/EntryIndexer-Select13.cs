@@ -168,7 +168,7 @@ internal partial class EntryIndexer : IDisposable
             Output.OverlayView().SetRight(Sheet.OverlayNode().GetRight());
         }
 
-        Output.SetCollapsed(Sheet.OverlayNode().GetIsCollapsed());
+        Output.IsReadOnly(Sheet.OverlayNode().GetIsCollapsed());
         // When rendering a collapsed overlay that is not both auto-sized and fixed, the offset
         // rectangle replaces any position written above, so this block must stay after the raw
         // copy.

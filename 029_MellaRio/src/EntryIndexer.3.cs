@@ -77,7 +77,7 @@ internal partial class EntryIndexer : IDisposable {
         }
 
         if (entry.IsOverflowing) {
-            item.HasErrorBars(entry.IsOverflowing);
+            item.IsDirty(entry.IsOverflowing);
         }
         bool hasArray = false;
         ArrayList values = entry.Formula().ReadValues(true, HasContent, ref hasArray);
@@ -195,7 +195,7 @@ internal partial class EntryIndexer : IDisposable {
                     numbered.SetScaleFactor((double)(index + 1));
                 }
                 if (ShapeCollection2.IsAutoShapeType(entry.ValueKind())) {
-                    Output.CategoryAxis().SetInterval(1d);
+                    Output.HorizontalBarView().SetWidth(1d);
                 }
             }
         }
@@ -303,7 +303,7 @@ internal partial class EntryIndexer : IDisposable {
         if (entry.PeekSecondaryFormulaSettings() != null) {
             WriteCellFormat(entry.SecondaryFormulaSettings, item.BorderFormatRef());
         }
-        item.SetIsFilled(entry.IsFilled);
+        item.HasShadow(entry.IsFilled);
         item.IsHidden(entry.IsVerticalText);
         if (entry.IsVerticalText) {
             WriteBorder(entry.ProtectionValue, item.LineFormatRef());

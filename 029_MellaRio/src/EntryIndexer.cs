@@ -309,7 +309,7 @@ internal partial class EntryIndexer : IDisposable
             this.Output = this.TableOutput;
         }
         this.Output.SetTitle(SpreadsheetUtilities.GetDefaultSheetName());
-        this.Output.SetChartType(this.Sheet.Shapes.Owner().Parent().Workbook().Document().ViewMode());
+        this.Output.RendererHost(this.Sheet.Shapes.Sheet.Records().Workbook().Document().Settings());
         this.FillDocumentInfo();
         this.Rebuild();
         this.WriteCollection();
@@ -335,7 +335,10 @@ internal partial class EntryIndexer : IDisposable
         }
         this.FillColorPalette(this.Sheet.Parent().Workbook());
         this.Output.SetChartType(Formatter.ToColorCode(this.Sheet.Kind()));
+        // The chart's flags byte (SheetContext.Flags): neither output holds chart flags nor does any renderer read them.
+#if MELLARIO_UNSETTLED_CHART_FLAGS
         this.Output.SetFlags(this.Sheet.Flags);
+#endif
         this.WriteRootInfo();
         this.WriteItemProperties();
         this.WriteContent();
@@ -382,11 +385,17 @@ internal partial class EntryIndexer : IDisposable
             return;
         }
         this.Output.SetChartType(this.Sheet.GapWidth);
+        // The chart's perspective (SheetContext.Perspective): neither output holds a perspective nor does any renderer read one.
+#if MELLARIO_UNSETTLED_CHART_PERSPECTIVE
         this.Output.SetHeight(this.Sheet.RowHeight());
+#endif
         this.Output.IsGridVisible(this.Sheet.Elevation);
-        this.Output.SetFlags(this.Sheet.Rotation);
+        this.Output.SetRotation(this.Sheet.Rotation);
         this.Output.IsDirty(this.Sheet.IsDirty());
+        // The right-angle-axes flag: no output slot takes it (OffsetX is the pie-of-pie bar size the layout computes) and no renderer reads one.
+#if MELLARIO_UNSETTLED_CHART_RIGHT_ANGLE_AXES
         this.Output.OffsetX(this.Sheet.ColumnOffset());
+#endif
         this.Output.SetVisible(this.Sheet.DepthPercent);
         this.Output.set_BorderWidth((int)this.Sheet.HeightPercent);
         if (this.Sheet.PeekControlHost() != null)
@@ -395,7 +404,7 @@ internal partial class EntryIndexer : IDisposable
         }
         if (this.Sheet.PeekPanel() != null)
         {
-            this.WriteBand(this.Sheet.Panel, this.Output.HeaderBandView());
+            this.WriteGroupStyle(this.Sheet.Panel, this.Output.GetAxisHost());
         }
         if (this.Sheet.PeekSecondaryPanel() != null)
         {
@@ -405,9 +414,9 @@ internal partial class EntryIndexer : IDisposable
         {
             this.WriteGroupStyle(this.Sheet.Panel, this.Output.BodyBandView());
         }
-        if (this.Sheet.Footer() != null)
+        if (this.Sheet.PeekPanel() != null)
         {
-            this.WriteBand(this.Sheet.FooterStyle(), this.Output.FooterBandView());
+            this.WriteGroupStyle(this.Sheet.Panel, this.Output.FooterBandView());
         }
         else if (this.Sheet.PeekPanel() != null)
         {

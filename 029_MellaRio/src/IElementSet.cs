@@ -2,7 +2,7 @@
 /// No index range is declared; each implementer decides what an out-of-range index returns or
 /// throws.
 /// </summary>
-internal interface IElementSet
+internal partial interface IElementSet
 {
     ElementBase GetItem(int index);
 }

@@ -34,7 +34,7 @@ internal partial interface ITextLayout : IDisposable {
 /// Named value holder that can be locked; GetChild allows nesting, so walking children must stop on
 /// a null child.
 /// </summary>
-internal interface IValueHolder {
+internal partial interface IValueHolder {
     object GetValue();
 
     void SetValue(object value);

@@ -5,7 +5,7 @@ using System.Drawing;
 /// Text element of a chart. Font and colour come from the source when it is a ShapeLayout or
 /// CaptionLabel, otherwise from the owning chart.
 /// </summary>
-internal class TextCell : ElementBase
+internal partial class TextCell : ElementBase
 {
 	private object source;
 	private bool visible;

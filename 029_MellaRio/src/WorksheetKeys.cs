@@ -688,7 +688,7 @@ internal interface CountSourceBase
     int GetCount(string name, bool ignoreCase);
 }
 
-internal interface ControlBase : IDisposable
+internal partial interface ControlBase : IDisposable
 {
     Font Font { get; set; }
 
