@@ -90,7 +90,7 @@ internal partial class Allocator : IEnumerable
 
     private void Initialize()
     {
-        Context().rgl().adaz();
+        Context().rgl().DiscardChanges();
         ranges = new TokenCollection();
         SharedFormatTable = new EntryList8();
         NameTable = new RangeCollection2();

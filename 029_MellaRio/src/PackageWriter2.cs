@@ -31,7 +31,7 @@ internal class PackageWriter2
 
     internal void WritePackage()
     {
-        m_workbook.Sheets().Formulas().BeginUpdate();
+        m_workbook.Sheets().rfp().Flush();
         Prepare();
         try
         {
@@ -57,7 +57,7 @@ internal class PackageWriter2
             WriteEmbeddedStorage();
             WriteProperties();
             m_archive.Finish();
-            m_workbook.Sheets().Formulas().EndUpdate();
+            m_workbook.Sheets().rfp().Reset();
         }
         finally
         {
@@ -789,7 +789,7 @@ internal class PackageWriter2
     {
         string path = RecordTableEnumerator.b("", 4);
         XmlTextWriter writer = XmlHelper.CreatePackageXmlWriter(path, m_archive);
-        ContentXmlWriter contentWriter = new ContentXmlWriter(m_package);
+        WorkbookPartWriter contentWriter = new WorkbookPartWriter(m_package);
         contentWriter.WriteDocument(writer);
         writer.Flush();
     }

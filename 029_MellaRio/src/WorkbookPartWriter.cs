@@ -23,7 +23,7 @@ internal class WorkbookPartWriter
         }
         else
         {
-            writer.WriteAttributeString("", EnumTextConverter2.TrailingText);
+            writer.WriteAttributeString("", EnumTextConverter2.akpl);
         }
         writer.WriteAttributeString("", "", null, "");
         this.WriteCodeNames(writer);
@@ -45,7 +45,7 @@ internal class WorkbookPartWriter
 
     private void WriteWorkbookProperties(XmlTextWriter writer)
     {
-        if (this.workbook.Document().WritesProperties())
+        if (this.workbook.Document().HasValue())
         {
             writer.WriteStartElement("activeSheetPr");
             if (this.workbook.Document().IsDate1904())
@@ -58,7 +58,7 @@ internal class WorkbookPartWriter
                 str = "";
             }
             writer.WriteAttributeString("val", str);
-            writer.WriteAttributeString("val", ValueConverter2.IntegerToPaddedString((int) this.workbook.Document().DefaultThemeVersion()));
+            writer.WriteAttributeString("val", ValueConverter2.IntegerToPaddedString((int) this.workbook.Document().ParsedValue()));
             writer.WriteEndElement();
         }
     }
@@ -128,7 +128,7 @@ internal class WorkbookPartWriter
         {
             writer.WriteAttributeString("DefaultInternalHorizontalGridlines", "0");
         }
-        if ((this.workbook.Document().CalculationMode() == CalcMode.Manual) && !this.workbook.Document().IsCalcOnSave())
+        if ((this.workbook.Document().CalculationMode() == CalcMode.Manual) && !this.workbook.Document().xiq())
         {
             writer.WriteAttributeString("DefaultHorizontalGridlines", "0");
             writer.WriteAttributeString("DefaultVerticalGridlines", "0");
@@ -174,9 +174,9 @@ internal class WorkbookPartWriter
 
     private string GetSheetId(ref int num1, Worksheet2 sheet)
     {
-        if ((sheet.Pictures != null) && ((sheet.Pictures.Relations.Items.Count > 0) || (sheet.Pictures.Id != null)))
+        if ((sheet.Pictures != null) && ((sheet.Pictures.ValueCache.Values.Count > 0) || (sheet.Pictures.Label != null)))
         {
-            return sheet.Pictures.Id;
+            return sheet.Pictures.Label;
         }
         num1 = this.NextFreeSheetId(num1);
         return EnumTextConverter2.ToInvariantString(num1);
@@ -197,7 +197,7 @@ internal class WorkbookPartWriter
         {
             foreach (Worksheet2 sheet in this.workbook.Sheets())
             {
-                if ((sheet.Pictures == null) || (sheet.Pictures.Id != EnumTextConverter2.ToInvariantString(num1)))
+                if ((sheet.Pictures == null) || (sheet.Pictures.Label != EnumTextConverter2.ToInvariantString(num1)))
                 {
                     continue;
                 }
@@ -211,11 +211,11 @@ internal class WorkbookPartWriter
     {
         writer.WriteStartElement("panes");
         writer.WriteStartElement("pane");
-        if (this.workbook.Document().IsWindowHidden())
+        if (this.workbook.Document().IsBatch())
         {
             writer.WriteAttributeString("", "");
         }
-        if (this.workbook.Document().IsWindowMinimized())
+        if (this.workbook.Document().IsLoading())
         {
             writer.WriteAttributeString("columnVisible", "True");
         }
@@ -231,32 +231,32 @@ internal class WorkbookPartWriter
         {
             writer.WriteAttributeString("allcolVisible", "True");
         }
-        writer.WriteAttributeString("YSplit", EnumTextConverter2.ToInvariantString(this.workbook.Document().HorizontalPosition()));
-        writer.WriteAttributeString("XSplit", EnumTextConverter2.ToInvariantString(this.workbook.Document().VerticalPosition()));
-        writer.WriteAttributeString("TopRow", EnumTextConverter2.ToInvariantString(this.workbook.Document().WindowWidth()));
-        writer.WriteAttributeString("LeftCol", EnumTextConverter2.ToInvariantString(this.workbook.Document().WindowHeight()));
+        writer.WriteAttributeString("YSplit", EnumTextConverter2.ToInvariantString(this.workbook.Document().HeightTwips()));
+        writer.WriteAttributeString("XSplit", EnumTextConverter2.ToInvariantString(this.workbook.Document().SpacingTwips()));
+        writer.WriteAttributeString("TopRow", EnumTextConverter2.ToInvariantString(this.workbook.Document().OffsetTwips()));
+        writer.WriteAttributeString("LeftCol", EnumTextConverter2.ToInvariantString(this.workbook.Document().MarginTwips()));
         if (this.workbook.Document().TabRatio() != 600)
         {
             writer.WriteAttributeString("zoomScale", EnumTextConverter2.ToInvariantString(this.workbook.Document().TabRatio()));
         }
-        if (this.workbook.Sheets().ActiveSheetIndex() != 0)
+        if (this.workbook.Sheets().GetFirstVisibleTab() != 0)
         {
             for (int num1 = 0; num1 < this.packageWriter.Parts.Count; num1++)
             {
                 PackageWriter4 part = (PackageWriter4) this.packageWriter.Parts[num1];
-                if (part.Workbook.Count() == this.workbook.Sheets().ActiveSheetIndex())
+                if (part.Workbook.Count() == this.workbook.Sheets().GetFirstVisibleTab())
                 {
                     writer.WriteAttributeString("activeRow", EnumTextConverter2.ToInvariantString(part.SheetIndex - 1));
                     break;
                 }
             }
         }
-        if (this.workbook.Sheets().FirstVisibleSheetIndex() >= 0)
+        if (this.workbook.Sheets().GetActiveSheetIndex() >= 0)
         {
             for (int num2 = 0; num2 < this.packageWriter.Parts.Count; num2++)
             {
                 PackageWriter4 part = (PackageWriter4) this.packageWriter.Parts[num2];
-                if (part.Workbook.Count() == this.workbook.Sheets().FirstVisibleSheetIndex())
+                if (part.Workbook.Count() == this.workbook.Sheets().GetActiveSheetIndex())
                 {
                     writer.WriteAttributeString("activeCell", EnumTextConverter2.ToInvariantString(part.SheetIndex - 1));
                 }
@@ -310,7 +310,7 @@ internal class WorkbookPartWriter
 
     private void WriteCodeNames(XmlTextWriter writer)
     {
-        CodeNameSet codeNames = this.workbook.Document().CodeNames();
+        CodeNameSet codeNames = this.workbook.Document().PeekInfo();
         if (codeNames != null)
         {
             writer.WriteStartElement("pageSetup");
@@ -345,18 +345,18 @@ internal class WorkbookPartWriter
 
     private void WriteOptions(XmlTextWriter writer)
     {
-        if (this.workbook.Sheets().IsPrimaryEnabled() || this.workbook.Sheets().IsSecondaryEnabled())
+        if (this.workbook.Sheets().ProtectsStructure() || this.workbook.Sheets().ProtectsWindows())
         {
             writer.WriteStartElement("dataValidations");
-            if (this.workbook.Sheets().ItemCount() != 0)
+            if (this.workbook.Sheets().PasswordHash() != 0)
             {
-                writer.WriteAttributeString("count", ValueConverter2.IntegerToTrimmedString((int) this.workbook.Sheets().ItemCount()));
+                writer.WriteAttributeString("count", ValueConverter2.IntegerToTrimmedString((int) this.workbook.Sheets().PasswordHash()));
             }
-            if (this.workbook.Sheets().IsPrimaryEnabled())
+            if (this.workbook.Sheets().ProtectsStructure())
             {
                 writer.WriteAttributeString("triggerConditions", "FIRST");
             }
-            if (this.workbook.Sheets().IsSecondaryEnabled())
+            if (this.workbook.Sheets().ProtectsWindows())
             {
                 writer.WriteAttributeString("", "");
             }
@@ -367,7 +367,7 @@ internal class WorkbookPartWriter
     private void WriteFilterSettings(XmlTextWriter writer)
     {
         string attributeValue = null;
-        string str = this.workbook.Sheets().ReferencePath();
+        string str = this.workbook.Sheets().CodeName();
         string suffixText = null;
         string secondText = null;
         string thirdText = null;
@@ -380,7 +380,7 @@ internal class WorkbookPartWriter
             thirdText = updater.ThirdText;
         }
         writer.WriteStartElement("autoFilter");
-        if (this.workbook.Document().UsesCompatibilityMode())
+        if (this.workbook.Document().IsDate1904())
         {
             writer.WriteAttributeString("", "");
         }
@@ -396,11 +396,11 @@ internal class WorkbookPartWriter
         {
             writer.WriteAttributeString("schemaRef", suffixText);
         }
-        if (this.workbook.Sheets().IsProtected())
+        if (this.workbook.Document().CreateBackup())
         {
             writer.WriteAttributeString("", "");
         }
-        if (this.workbook.Sheets().IsStructureLocked())
+        if (this.workbook.Document().UseCompatibility())
         {
             writer.WriteAttributeString("", "");
         }
@@ -417,7 +417,7 @@ internal class WorkbookPartWriter
 
     private void WriteNames(XmlTextWriter xmlTextWriter)
     {
-        NameCollection names = this.workbook.Sheets().Names();
+        NameCollection names = this.workbook.Sheets().Hyperlinks();
         if (this.packageWriter.HasNonEmptyContent())
         {
             xmlTextWriter.WriteStartElement("mergedCells");
@@ -429,7 +429,7 @@ internal class WorkbookPartWriter
                 {
                     continue;
                 }
-                if ((entry.Kind() == RecordKind2.Local) || (entry.Kind() == RecordKind2.Default) || (entry.Kind() == RecordKind2.Global))
+                if ((entry.Kind() == RecordKind2.Internal) || (entry.Kind() == RecordKind2.Url) || (entry.Kind() == RecordKind2.File))
                 {
                     string text1 = (string) this.packageWriter.ShapeNames[entry];
                     xmlTextWriter.WriteStartElement("mergeCell");
@@ -464,7 +464,7 @@ internal class WorkbookPartWriter
     private void WriteDefinedNames(XmlTextWriter writer)
     {
         writer.WriteStartElement("hyperlinks");
-        foreach (CellRecord item in this.workbook.Sheets().Cells())
+        foreach (CellRecord item in this.workbook.Sheets().GetNamedRanges())
         {
             if (item.Alignment == TextDirection.LeftToRight)
             {
@@ -480,7 +480,7 @@ internal class WorkbookPartWriter
             {
                 str3 = "";
             }
-            if ((item.Alignment == TextDirection.Context) && str3.StartsWith("#"))
+            if ((item.Alignment == TextDirection.Custom) && str3.StartsWith("#"))
             {
                 continue;
             }
@@ -512,7 +512,7 @@ internal class WorkbookPartWriter
             }
             if (item.Owner != null)
             {
-                this.WriteNameEntry(writer, name, sheetIndex, str3, item.IsHidden, item.Owner.Comment, item.Owner.Description, item.Note());
+                this.WriteNameEntry(writer, name, sheetIndex, str3, item.IsHidden, item.Owner.Alias, item.Owner.Description, item.Note());
             }
             else
             {
