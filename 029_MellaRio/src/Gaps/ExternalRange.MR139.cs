@@ -124,6 +124,16 @@ internal class ExternalRange : IXLSRange, ICombinedRange
         throw ReadOnlyRange();
     }
 
+    public void AutoFitColumns()
+    {
+        throw ReadOnlyRange();
+    }
+
+    public void AutoFitRows()
+    {
+        throw ReadOnlyRange();
+    }
+
     public bool BooleanValue
     {
         get { return false; }

@@ -74,6 +74,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
         public void BorderAround(LineStyleType lineStyle, ExcelColors borderColor) { Each(r => r.BorderAround(lineStyle, borderColor)); }
         public void BorderInside(LineStyleType lineStyle, ExcelColors borderColor) { Each(r => r.BorderInside(lineStyle, borderColor)); }
         public void Merge() { Each(r => r.Merge()); }
+        public void AutoFitColumns() { Each(r => r.AutoFitColumns()); }
+        public void AutoFitRows() { Each(r => r.AutoFitRows()); }
 
         // The union: these ranges and the other one.
         public IXLSRange Merge(IXLSRange range)

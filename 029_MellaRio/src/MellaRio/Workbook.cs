@@ -47,6 +47,7 @@ namespace MellaRio
         public ExcelVersion Version
         {
             get { return excelWorkbook.Version; }
+            set { excelWorkbook.Version = value; }
         }
 
         // Starts over with an empty workbook of that many sheets.

@@ -16,6 +16,8 @@ namespace MellaRio.Core
         void BorderInside(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors borderColor);
         MellaRio.Core.IXLSRange Merge(MellaRio.Core.IXLSRange range);
         void Merge();
+        void AutoFitColumns();
+        void AutoFitRows();
         bool BooleanValue { get; set; }
         MellaRio.Core.IBorders Borders { get; }
         System.Nullable<MellaRio.BuiltInStyles> BuiltInStyle { get; set; }
