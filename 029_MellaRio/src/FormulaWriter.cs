@@ -162,10 +162,12 @@ internal partial class FormulaWriter
 		{
 			A_1.SetRotation(this.SortIndex);
 		}
+#if MELLARIO_UNSETTLED_TEXT_ROTATIONBASE // .xlsx load path (chart text): what TextBlock2.RotationBase is (the object whose presence steps the rotation down) is held nowhere
 		else if (A_1.RotationBase != null)
 		{
 			A_1.SetRotation(A_1.GetRotation() - 1);
 		}
+#endif
 		if (!this.ShowHeader)
 		{
 			A_1.SetTrailingStyle(this.HorizontalAlign());

@@ -187,8 +187,10 @@ internal partial class SpreadsheetPackageWriter
       CopyEntries(RecordTableEnumerator.b("",17));
       CopyEntries(RecordTableEnumerator.b("",17));
 
+#if MELLARIO_UNSETTLED_OPTIONS_HASCONTENT // .xlsx save path: the options flag that lets this source part be copied (WorkbookOptions2.HasContent; xht() in the out twins OoxmlPackageWriter/PackageWriter.2) is held nowhere
       if (workbook.Document().HasContent())
          CopyEntries(RecordTableEnumerator.b("",17));
+#endif
 
       CopyEntries(RecordTableEnumerator.b("",17));
 

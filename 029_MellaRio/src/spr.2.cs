@@ -65,8 +65,10 @@ internal class FrameBuilder : PacketBase
         i += 6;
         if (record.IsReadOnly())
         {
+#if MELLARIO_UNSETTLED_PIVOTCACHE_GETINDEX // .xls save path (pivot cache field record, calculated field): which cache value PivotCache2.GetIndex() writes at offset 6 is held nowhere; the slot stays 0
             System.Array.Copy(BitConverter.GetBytes((ushort)record.GetOwner().GetIndex()), 0,
                    this.data, i, 2);
+#endif
         }
         else
         {
