@@ -612,7 +612,10 @@ internal partial class WorksheetReader
             sheetIndex++;
             reader.Skip();
         }
+        // The sheet list's Activate(active sheet) is held nowhere (twin SheetDataReader.ReadSheets ends without it; ReadWorksheet sets the active tab at its end); .xlsx load path
+#if MELLARIO_UNSETTLED_XLSX_SHEET_ACTIVATE
         this.recordIndex.Context.GetWorkbook().GetSheetList().Activate(this.recordIndex.Context.GetWorkbook().GetActiveSheet());
+#endif
         reader.ReadEndElement();
     }
     #endregion
@@ -796,7 +799,10 @@ internal partial class WorksheetReader
             }
             reader.Read();
         }
+        // SetUpdating on the linked-book list is held nowhere (twin SheetDataReader.ReadDefinedNames ends without it; PackageLoader compiles the names later with rft().ouo(true)); .xlsx load path
+#if MELLARIO_UNSETTLED_XLSX_NAMES_UPDATING
         workbook.GetNames().SetUpdating(false);
+#endif
         reader.ReadEndElement();
     }
 

@@ -1307,7 +1307,10 @@ internal class WorksheetReader3
             reader.Skip();
             return null;
         }
+        // WorkbookContext.EnsureInitialized is held nowhere (no twin reader of styles calls a set-up before reading a font or colour); .xlsx load path (styles)
+#if MELLARIO_UNSETTLED_STYLES_ENSUREINITIALIZED
         index.Context.Sheets().EnsureInitialized();
+#endif
         reader.Read();
         CellStyle8 font = new CellStyle8();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -1462,7 +1465,10 @@ internal class WorksheetReader3
 
     internal static ColorValue2 ReadGradientStop(XmlTextReader reader, RecordIndex index)
     {
+        // WorkbookContext.EnsureInitialized is held nowhere (no twin reader of styles calls a set-up before reading a font or colour); .xlsx load path (styles)
+#if MELLARIO_UNSETTLED_STYLES_ENSUREINITIALIZED
         index.Context.Sheets().EnsureInitialized();
+#endif
         ColorValue2 color = new ColorValue2(false);
         string indexed = reader.GetAttribute(RecordTableEnumerator.b("", 6));
         string rgb = reader.GetAttribute(RecordTableEnumerator.b("", 6));

@@ -240,7 +240,7 @@ internal partial class WorksheetReader6
             if (xmlReader.NodeType == XmlNodeType.Element)
             {
                 if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
-                    ReadCellRange(xmlReader, section);
+                    ReadFilterColumn(xmlReader, section);
                 else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
                     ReadRecord(xmlReader, section.Drawings);
                 else

@@ -181,7 +181,10 @@ internal partial class WorksheetXmlReader
 		writer.WriteEndElement();
 		writer.Flush();
 		stream.Position = 0L;
+		// UtilityMethods.baju(Stream) is held nowhere (DispatchingShapeParser's use is under MELLARIO_UNSETTLED_FORM_CONTROL_SHAPETYPE); its result is unused; .xlsx load path
+#if MELLARIO_UNSETTLED_UTILITY_BAJU_STREAM
 		UtilityMethods.baju(stream);
+#endif
 
 		WorksheetPartWriter dataHolder = worksheet.DataHolder;
 		WorkbookDataHolder context = dataHolder.GetContext();
