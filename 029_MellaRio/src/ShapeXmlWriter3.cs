@@ -161,8 +161,11 @@ internal abstract partial class ShapeXmlWriter3
                 writer.WriteAttributeString(XmlAttrColor2, FormatColor(fill.Fill.ForeColor));
                 break;
             case GradientColorType.Preset:
+                // .xlsx save path (VML fill of a form control): the preset fill's type value and preset-name attribute are held in no file
+#if MELLARIO_UNSETTLED_VML_PRESET_GRADIENT
                 writer.WriteAttributeString(XmlAttrType, XmlTagGradientPlus);
                 writer.WriteAttributeString(XmlAttrPresetName, GetPresetGradientType(fill.Fill.PresetGradientType));
+#endif
                 break;
         }
 
@@ -417,7 +420,10 @@ internal abstract partial class ShapeXmlWriter3
     protected string GetPatternType(GradientPatternType type)
     {
         string s = type.ToString();
+        // .xlsx save path (VML pattern fill title): the value whose name length fixes the prefix cut is held in no file
+#if MELLARIO_UNSETTLED_VML_PATTERN_PREFIX
         s = s.Remove(0, LightDown.ToString().Length - 1);
+#endif
         s = s.Replace('_', ' ');
         return s.Trim();
     }

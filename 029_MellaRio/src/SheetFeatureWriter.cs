@@ -28,8 +28,8 @@ internal class SheetFeatureWriter
             return;
 
         ValueMap values = null;
-        if (m_worksheet.Pictures != null && m_worksheet.Pictures.avsd.Values.Count > 0)
-            values = m_worksheet.Pictures.avsd;
+        if (m_worksheet.Pictures != null && m_worksheet.Pictures.ValueCache.Values.Count > 0)
+            values = m_worksheet.Pictures.ValueCache;
 
         writer.WriteStartElement(RecordTableEnumerator.b("", 15));
         sheetWriter.WriteRows2(writer);
@@ -37,24 +37,28 @@ internal class SheetFeatureWriter
 
         if (values != null)
         {
+            // the store key of the extension written ahead of the sparkline groups: the sheet reader (ExcelStyleReader) keeps
+            // only the three below, so none is held for it
+#if MELLARIO_UNSETTLED_SHEET_EXT_HEADER
             object header = values.GetValue(ContentKind.HeaderXml);
             if (header != null)
                 writer.WriteRaw((string)header);
+#endif
         }
 
         WriteConditions(writer);
 
         if (values != null)
         {
-            object content = values.GetValue(ContentKind.DrawingXml);
+            object content = values.GetValue(ContentKind.Drawing);
             if (content != null)
                 WriteDrawingXml(writer, (string)content);
 
-            content = values.GetValue(ContentKind.InnerXml);
+            content = values.GetValue(ContentKind.LegacyDrawing);
             if (content != null)
                 writer.WriteRaw((string)content);
 
-            content = values.GetValue(ContentKind.FooterXml);
+            content = values.GetValue(ContentKind.Picture);
             if (content != null)
                 writer.WriteRaw((string)content);
         }
@@ -76,7 +80,7 @@ internal class SheetFeatureWriter
             if (attribute == null)
                 continue;
 
-            foreach (FilePathInfo path in m_worksheet.Pictures.avsj)
+            foreach (FilePathInfo path in m_worksheet.Pictures.Records)
             {
                 if (path.FullName == attribute.Value)
                     attribute.Value = path.Drive;
@@ -87,8 +91,8 @@ internal class SheetFeatureWriter
 
     private bool HasContent()
     {
-        m_worksheet.Conditions().rjd();
-        if (m_worksheet.Pictures != null && m_worksheet.Pictures.avsd.Values.Count > 0)
+        m_worksheet.Conditions().RemoveEmptyElements();
+        if (m_worksheet.Pictures != null && m_worksheet.Pictures.ValueCache.Values.Count > 0)
             return true;
         if (m_worksheet.Conditions().Count > 0)
             return true;
@@ -168,8 +172,8 @@ internal class SheetFeatureWriter
     private void WriteShape(XmlTextWriter writer, DrawingShape shape)
     {
         writer.WriteStartElement(RecordTableEnumerator.b("", 19));
-        writer.WriteElementString(RecordTableEnumerator.b("", 19), shape.Name());
-        writer.WriteElementString(RecordTableEnumerator.b("", 19), FormatDetector.FormatCellAddress(shape.Top(), shape.Left()));
+        writer.WriteElementString(RecordTableEnumerator.b("", 19), shape.Name);
+        writer.WriteElementString(RecordTableEnumerator.b("", 19), FormatDetector.FormatCellAddress(shape.Top, shape.Left));
         writer.WriteEndElement();
     }
 
@@ -236,22 +240,22 @@ internal class SheetFeatureWriter
 
     private void WriteConditionAttributes(XmlTextWriter writer, SheetContext2 group)
     {
-        if (group.GetLayout() == LookupOutcome.Custom)
+        if (group.GetLayout() == LookupOutcome.MatchedAll)
             writer.WriteAttributeString(RecordTableEnumerator.b("", 3), EnumTextConverter2.ToInvariantString(group.GetScale()));
 
-        if (group.GetDefaultLayout() == LookupOutcome.Custom)
+        if (group.GetDefaultLayout() == LookupOutcome.MatchedAll)
             writer.WriteAttributeString(RecordTableEnumerator.b("", 3), EnumTextConverter2.ToInvariantString(group.GetOffset()));
 
         if (group.GetMode() == 0 && group.GetMargin() != 0.75)
             writer.WriteAttributeString(RecordTableEnumerator.b("", 3), EnumTextConverter2.ToInvariantString(group.GetMargin()));
 
         if (group.GetMode() != 0)
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 3), EnumTextConverter2.ModeToName(group.GetMode()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 3), EnumTextConverter2.DescribeOutcome(group.GetMode()));
 
         if (group.RangeText() != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", 3), RecordTableEnumerator.b("", 3));
 
-        if (group.GetOptions() != AlignKind.Default)
+        if (group.GetOptions() != AlignKind.Kind0)
             writer.WriteAttributeString(RecordTableEnumerator.b("", 3), EnumTextConverter2.ToDisplayText(group.GetOptions()));
 
         if (group.GetMode() == 0 && group.GetHasGradient())

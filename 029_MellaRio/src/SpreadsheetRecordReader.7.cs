@@ -10,7 +10,10 @@ internal partial class SpreadsheetRecordReader
 		part.SetIsFixedCore(recordData[2] == 2);
 		if (part.GetIsFixedCore())
 			return;
+		// chart read into SheetContext (.xls charts drawn to PDF/image): the settings' raw-units flag is held in no file; the scaled branch runs
+#if MELLARIO_UNSETTLED_RAW_UNITS
 		if (!Workbook.GetSettings().IsRawUnits())
+#endif
 		{
 			part.StartIndex = (int)(part.GetBottom() / 4000f * blockIndex * 72f / Styles.GetHorizontalDpi() - BitConverter.ToInt32(recordData, 12));
 			part.EndIndex = (int)(part.GetRight() / 4000f * endOffset * 72f / Styles.GetVerticalDpi() - BitConverter.ToInt32(recordData, 16));

@@ -41,12 +41,17 @@ internal partial class SpreadsheetRecordReader
             return;
         }
 
+        // chart read into SheetContext (.xls charts drawn to PDF/image): the five kind refiners (MELLARIO_UNSETTLED_CHART_KIND_REFINE below) are held in no file (their
+        // twins BiffSheetReader.9 WriteShadowFormat/WriteCellFormat/WriteFontFlags/WriteNumberFormat/WriteFillFormat, out, work on
+        // ChartFormat/CellRecord2/TokenKind3, and the FunctionId names here do not pin the chart kinds), so the kinds stay as read
         FunctionId kind = options.Kind();
         // Kinds ordered after Box are control kinds; only Flags and Default act here, and any
         // other kind past Box writes nothing.
         if (kind > FunctionId.Box) {
             if (kind == FunctionId.Flags) {
+#if MELLARIO_UNSETTLED_CHART_KIND_REFINE
                 WriteFlagRecords(options);
+#endif
             }
             else if (kind == FunctionId.Default) {
                 // Default is not written directly: it is replaced by a concrete kind from the view
@@ -70,20 +75,28 @@ internal partial class SpreadsheetRecordReader
             case FunctionId.Median:
             case FunctionId.Mode:
             case FunctionId.CountNumbers:
+#if MELLARIO_UNSETTLED_CHART_KIND_REFINE
                 WriteDataRecords(options);
+#endif
                 break;
             case FunctionId.Terminate:
+#if MELLARIO_UNSETTLED_CHART_KIND_REFINE
                 WriteEndRecords(options);
+#endif
                 break;
             case FunctionId.Frame:
             case FunctionId.Outline:
             case FunctionId.Box:
+#if MELLARIO_UNSETTLED_CHART_KIND_REFINE
                 WriteBorderRecords(options);
+#endif
                 break;
             case FunctionId.Label:
             case FunctionId.Caption:
             case FunctionId.Title:
+#if MELLARIO_UNSETTLED_CHART_KIND_REFINE
                 WriteTextRecords(options);
+#endif
                 break;
         }
     }

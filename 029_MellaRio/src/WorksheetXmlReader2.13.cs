@@ -113,6 +113,8 @@ internal partial class WorksheetXmlReader2
 				if (text != null)
 				{
 					format.Unit(EnumTextConverter2.ParseChartAxisKind(text));
+					// .xlsx chart read into SheetContext (charts drawn to PDF/image): the chart's Controls list, whose first item this hides, is held in no file
+#if MELLARIO_UNSETTLED_CHART_CONTROLS
 					if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)
 						&& EnumTextConverter2.IsBasicToken(this.relationships.GetFunctionId())
 						&& format.Kind() == RowHeightMode.Auto
@@ -120,6 +122,7 @@ internal partial class WorksheetXmlReader2
 					{
 						this.relationships.Controls.GetItem(0).SetVisible(false);
 					}
+#endif
 				}
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5) && !reader.IsEmptyElement)

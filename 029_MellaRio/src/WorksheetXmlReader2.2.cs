@@ -147,7 +147,10 @@ internal partial class WorksheetXmlReader2
 	{
 		int key = 15;
 		reader.Read();
+		// .xlsx chart read into SheetContext (charts drawn to PDF/image): the axis group with its has-series-axis flag is held in no file
+#if MELLARIO_UNSETTLED_SERIES_AXIS_FLAG
 		relationships.GetAxisGroup().SetHasSeriesAxis(false);
+#endif
 		while (reader.NodeType != XmlNodeType.EndElement)
 		{
 			reader.MoveToContent();
@@ -227,12 +230,19 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
 			{
+#if MELLARIO_UNSETTLED_SERIES_AXIS_FLAG
 				relationships.GetAxisGroup().SetHasSeriesAxis(true);
+#endif
 				ReadElement(reader, RecordTableEnumerator.GetString("", key));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key) && !reader.IsEmptyElement)
 			{
+				// the plot area's shape-properties format (a CellFormat3) is held in no file: its element is skipped
+#if MELLARIO_UNSETTLED_PLOT_AREA_FORMAT
 				ReadSheetProperties(reader, relationships.GetPlotArea().GetFormat());
+#else
+				reader.Skip();
+#endif
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
 			{

@@ -158,7 +158,12 @@ internal partial class WorksheetXmlReader2
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {
+        // .xlsx chart read into SheetContext (charts drawn to PDF/image): the chart group's format this element fills is held in no file: it is skipped
+#if MELLARIO_UNSETTLED_GROUP_NESTED_FORMAT
         ReadNestedContent(reader, entry.CurrentRecord().aieu());
+#else
+        reader.Skip();
+#endif
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {

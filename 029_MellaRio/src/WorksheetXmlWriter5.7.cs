@@ -153,7 +153,10 @@ internal partial class WorksheetXmlWriter5
             }
             else if (shape.ChildShapes != null && shape.ChildShapes.Count > 0)
             {
+                // .xlsx save path: the group-shape writer (a group read with no preserved streams) is held in no file
+#if MELLARIO_UNSETTLED_GROUP_SHAPE_WRITER
                 new GroupShapeWriter().Serialize(xmlWriter, shape, sstWriter, sstWriter.GetShapeRelations());
+#endif
             }
         }
 

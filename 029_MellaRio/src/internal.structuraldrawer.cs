@@ -20,7 +20,10 @@ internal partial struct ChartLayout3
         {
             if (view.GetLegendWidth() < 0)
             {
+                // chart drawing (PDF/image): the value axis's bool GetBounds is held in no file (here its result goes unused)
+#if MELLARIO_UNSETTLED_VALUE_AXIS_BOUNDS
                 view.GetTitleBox().GetBounds();
+#endif
                 continue;
             }
             int lastIndex = series.Count - 1;
@@ -34,7 +37,12 @@ internal partial struct ChartLayout3
                 // Only the first series and the last series are compared here, never the ones in
                 // between.
                 bool crossed = ComputeCrossings(last, first, d, out crossings);
+                // the value axis's bool GetBounds choosing the crossing bands is held in no file: the overlap bands below are drawn
+#if MELLARIO_UNSETTLED_VALUE_AXIS_BOUNDS
                 if (view.GetTitleBox().GetBounds())
+#else
+                if (false)
+#endif
                 {
                     if (crossed)
                     {

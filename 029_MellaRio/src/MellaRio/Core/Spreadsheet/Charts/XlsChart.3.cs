@@ -247,9 +247,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             {
                 SerializeWindowTwo(records);
 
+                // .xls save path (chart sheet): the two record groups written after WINDOW2 are held in no file and nothing pins them
+#if MELLARIO_UNSETTLED_CHARTSHEET_TAIL_RECORDS
                 SerializeChartTextAreas(records);
 
                 SerializeDefaultRecords(records);
+#endif
             }
 
             SerializeMacrosSupport(records);

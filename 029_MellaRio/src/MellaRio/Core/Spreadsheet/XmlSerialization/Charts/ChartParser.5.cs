@@ -263,7 +263,10 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             }
 
             XlsChartSeries series = chart.Series;
+            // .xlsx load path: the series step over the read series-index -> axis-id map is held in no file and nothing pins it
+#if MELLARIO_UNSETTLED_SERIES_AXIS_MAP
             series.ShrinkDataTable(dicSeriesIndexes);
+#endif
         }
 
         private void ReadAxes(XmlReader reader, XlsChart chart, RelationsCollection relations,
