@@ -487,8 +487,8 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        // The whole canvas bounds are invalidated once all drawing is done, so the surface
-        // repaints in one pass.
-        preview.CanvasHost().Surface().Invalidate(preview.CanvasHost().Bounds);
+        // The canvas border is drawn once all drawing is done, so it lies over the parts (the out
+        // twin LayoutSolver.2 Render ends the same way, with its text area's line drawing its bounds).
+        preview.CanvasHost().Line.DrawRectangle(preview.CanvasHost().Bounds);
     }
 }

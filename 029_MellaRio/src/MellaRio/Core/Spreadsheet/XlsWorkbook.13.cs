@@ -181,8 +181,11 @@ namespace MellaRio.Core.Spreadsheet
 
         private IWorkbookSerializator GetSerializator(ExcelVersion version, SerializationContext context)
         {
+            // on the save path: the step run before saving when the extern sheet has more entries than one EXTERNSHEET record holds (1370) is held nowhere
+#if MELLARIO_UNSETTLED_EXPANDSTYLES
             if (externSheet.EntryCount() > 1370)
                 ExpandStyles();
+#endif
 
             switch (version)
             {
