@@ -655,7 +655,7 @@ internal class SheetRecordReader3
             return;
         }
         CellFormat7 format = _context.rhv().yqz(formatIndex);
-        _context.rgs().vie(format);
+        _context.GetSharedStrings().Add(format);
         format.SetText(name);
     }
 

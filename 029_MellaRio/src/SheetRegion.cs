@@ -276,6 +276,8 @@ internal class SheetRegion
 		return Scale() == 1;
 	}
 
+	// called by nothing built; the InsertRow it calls needs the row-list step tvw, held by no CellRunList member
+#if MELLARIO_TABLEHEADERROW_UNUSED
 	public void ApplyUnitScale(bool value)
 	{
 		if ((Scale() == 1) == value)
@@ -309,6 +311,7 @@ internal class SheetRegion
 			SetScale(0);
 		}
 	}
+#endif
 
 	internal void ShiftUp()
 	{
@@ -327,6 +330,8 @@ internal class SheetRegion
 		EnsureFormulas().SetAddress(FormatDetector.FormatCellAddress(FirstRow(), FirstColumn()) + RecordTableEnumerator.b("", 4) + FormatDetector.FormatCellAddress(endRow, LastColumn()));
 	}
 
+	// called by nothing built but ApplyUnitScale (itself called by nothing); the sheet row-list step tvw is held by no CellRunList member
+#if MELLARIO_TABLEHEADERROW_UNUSED
 	internal void InsertRow()
 	{
 		Allocator sheet = Book().Owner().jvi();
@@ -334,6 +339,7 @@ internal class SheetRegion
 		firstRow++;
 		EnsureFormulas().SetAddress(null);
 	}
+#endif
 
 	public bool IsCollapsed()
 	{

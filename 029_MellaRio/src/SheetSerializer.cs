@@ -329,8 +329,8 @@ internal class SheetSerializer
         WriteNameTable(writer, nameIndex);
         WriteNotes(writer, nameIndex);
 
-        WindowRecord window = new WindowRecord(Session.Biff8);
-        window.WriteTo(writer);
+        PrefixRecord recalcId = new PrefixRecord(new RecordContext());
+        recalcId.WriteTo(writer);
 
         if (context.Drawings() != null && context.Drawings().EnsureStore().Count != 0)
         {

@@ -194,12 +194,12 @@ internal partial class SheetXmlWriter
         {
             XmlTextWriter target = writer;
             string name = RecordTableEnumerator.b("{386.$&",11);
-            string value = item.IsInherited() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11);
+            string value = item.IsLockedResolved() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11);
             WriteValueElement(target, name, value);
 
             WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), item.EnabledEffective() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11));
             WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), item.RequiredEffective() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11));
-            WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), item.HiddenEffective() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11));
+            WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), item.IsHoveredResolved() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11));
             WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), item.FrozenEffective() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11));
         }
         else if (writeFlags)
@@ -212,7 +212,7 @@ internal partial class SheetXmlWriter
             {
                 WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), RecordTableEnumerator.b("{386.$&",11));
             }
-            if (item.HiddenEffective())
+            if (item.IsHoveredResolved())
             {
                 WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), RecordTableEnumerator.b("{386.$&",11));
             }

@@ -228,7 +228,10 @@ internal partial class SheetXmlWriter10
 		}
 		finally
 		{
+			// the one-flag SheetContext setter ptd(bool) this reset calls is held by no member
+#if MELLARIO_UNSETTLED_CHARTBACKGROUNDFLAG
 			sheet.ptd(false);
+#endif
 		}
 		writer.WriteEndElement();
 	}

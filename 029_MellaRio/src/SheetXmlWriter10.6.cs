@@ -7,11 +7,14 @@ internal partial class SheetXmlWriter10
 	private void WriteSeriesData()
 	{
 		writer.WriteStartElement("v:group");
+		// the group shape id (GetShapeId) is held by no file
+#if MELLARIO_UNSETTLED_CHARTSHAPEID
 		string text = GetShapeId(sheet);
 		if (text != null)
 		{
 			writer.WriteAttributeString("", "         id", null, text);
 		}
+#endif
 		if (sheet.pul() != null || sheet.pum() != null)
 		{
 			WriteLayoutBounds();
@@ -160,6 +163,8 @@ internal partial class SheetXmlWriter10
 		writer.WriteAttributeString("", "     title", null, string.Empty);
 		writer.WriteAttributeString("", "         style", null, string.Empty);
 		writer.WriteAttributeString("", "         style", null, (string)attributeValues[definedNameKey]);
+		// the picture fill source (CellEntry aroi, GetImageSource) is held by no file
+#if MELLARIO_UNSETTLED_CHARTIMAGESOURCE
 		if (sheet.puh().Count > 0)
 		{
 			string text = sheet.puh().aicp(0).aroi();
@@ -171,6 +176,7 @@ internal partial class SheetXmlWriter10
 				writer.WriteEndElement();
 			}
 		}
+#endif
 		writer.WriteEndElement();
 	}
 
@@ -200,6 +206,8 @@ internal partial class SheetXmlWriter10
 		{
 			writer.WriteAttributeString("", "", null, "");
 			writer.WriteAttributeString("", "         style", null, (string)attributeValues[definedNameKey]);
+			// the picture fill source (CellEntry aroi, GetImageSource) is held by no file
+#if MELLARIO_UNSETTLED_CHARTIMAGESOURCE
 			if (sheet.puh().Count > 0)
 			{
 				string text = sheet.puh().aicp(0).aroi();
@@ -211,6 +219,7 @@ internal partial class SheetXmlWriter10
 					writer.WriteEndElement();
 				}
 			}
+#endif
 		}
 		else if (format.Kind() == RowHeightMode.Gradient)
 		{

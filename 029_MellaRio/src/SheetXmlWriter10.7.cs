@@ -34,10 +34,13 @@ internal partial class SheetXmlWriter10
     private void WriteCellWithKey(CellEntry cell, string key)
     {
         this.writer.WriteStartElement(RecordTableEnumerator.b("", 13));
+        // the chart-part text encoder EncodeText is held by no file
+#if MELLARIO_UNSETTLED_CHARTTEXTENCODE
         if (cell.Formula() != null)
         {
             this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, this.EncodeText(cell.Formula()));
         }
+#endif
 
         if (!this.IsTextKind(this.currentChar) || !this.IsNumericKind(cell.CurrentRecord().Kind()))
         {
@@ -52,26 +55,35 @@ internal partial class SheetXmlWriter10
             }
         }
 
+        // the chart-part text encoder EncodeText is held by no file
+#if MELLARIO_UNSETTLED_CHARTTEXTENCODE
         if (cell.CellTextValue != null && cell.CellTextValue != "")
         {
             this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, this.EncodeText(cell.CellTextValue));
         }
+#endif
 
+        // the chart settings the wrap test reads (SheetContext.GetSettings) are held by no member
+#if MELLARIO_UNSETTLED_CHARTWRAPSETTINGS
         if (cell.IsWrapped && this.sheet.GetSettings() != null && this.sheet.GetSettings().IsEnabled())
         {
             this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, RecordTableEnumerator.b("", 13));
         }
+#endif
 
         this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, (string)this.attributeValues[key]);
 
         if (this.IsBooleanKind(cell.CurrentRecord().Kind()) || this.IsErrorKind(cell.CurrentRecord().Kind()))
         {
+            // the chart-part text encoder EncodeText is held by no file
+#if MELLARIO_UNSETTLED_CHARTTEXTENCODE
             if (cell.LowerBoundFormula() != null)
             {
                 this.writer.WriteStartElement(RecordTableEnumerator.b("", 13));
                 this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, this.EncodeText(cell.LowerBoundFormula()));
                 this.writer.WriteEndElement();
             }
+#endif
         }
 
         if (cell.StyleList() != null && cell.StyleList().Count > 0)

@@ -73,7 +73,10 @@ internal partial class SpreadsheetXmlExporter : IDisposable
         Writer.WriteEndElement();
         WriteEvaluationWarning(Writer);
         Writer.WriteStartElement(ElementNames.BodyElement);
+        // the sheet-body writer (WriteWorksheetBody: table, rows, cells, pictures) is held by no file
+#if MELLARIO_UNSETTLED_HTMLSHEETBODY
         WriteWorksheetBody(worksheet, outputDirectory, options, xmlWriter);
+#endif
         Writer.WriteEndElement();
         CloseElement();
     }
@@ -224,8 +227,11 @@ internal partial class SpreadsheetXmlExporter : IDisposable
     {
         Writer.WriteStartElement(ElementNames.StyleElement);
         Writer.WriteAttributeString(AttributeNames.IndexAttribute, RecordTableEnumerator.b("", 10));
+        // the CSS builder (BuildStyleSheet) is held by no file
+#if MELLARIO_UNSETTLED_HTMLSTYLESHEET
         string css = BuildStyleSheet(worksheet, options);
         Writer.WriteString(css);
+#endif
         CloseElement();
     }
 
@@ -911,7 +917,10 @@ internal partial class SpreadsheetXmlExporter : IDisposable
                 WriteDocumentStart();
                 WriteStyleSheet(worksheet, options, xmlWriter);
                 Writer.WriteStartElement(ElementNames.BodyElement);
+                // the sheet-body writer (WriteWorksheetBody: table, rows, cells, pictures) is held by no file
+#if MELLARIO_UNSETTLED_HTMLSHEETBODY
                 WriteWorksheetBody(worksheet, outputDirectory, options, xmlWriter);
+#endif
                 Writer.WriteEndElement();
                 CloseElement();
                 stream.Close();

@@ -80,10 +80,13 @@ internal partial class SpreadsheetXmlWriter
 		SheetXmlWriter3 filterWriter = new SheetXmlWriter3(this.exporter, writer);
 		foreach (RecordCursor cursor in this.exporter.Formulas)
 		{
+			// the style cursor's record (RecordCursor.Record, GetFilter) is held by no member
+#if MELLARIO_UNSETTLED_CURSORRECORD
 			if (cursor.Record.GetFilter() != null)
 			{
 				filterWriter.WriteFilter(cursor);
 			}
+#endif
 		}
 
 		if (this.exporter.Workbook.GetSheets() != null && this.exporter.Workbook.GetSheets().Count > 0)

@@ -1,6 +1,6 @@
-internal class StringRecord4 : BiffRecord
+internal class SheetNameRecord : BiffRecord
 {
-	internal StringRecord4(string text)
+	internal SheetNameRecord(string text)
 	{
 		recordId = 632;
 		payload = new byte[4 + text.Length * 2];

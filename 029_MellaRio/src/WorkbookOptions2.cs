@@ -167,10 +167,13 @@ internal partial class WorkbookOptions2
 		formatContext.IsEnabled(P_0);
 	}
 
+	// called by nothing built; the workbook's protection kind (WorkbookContext rin) is held by no member
+#if MELLARIO_BOOKPROTECTIONKIND_UNUSED
 	internal BookData BookData()
 	{
 		return workbook.Sheets().rin();
 	}
+#endif
 
 	public bool IsRecalcPending()
 	{

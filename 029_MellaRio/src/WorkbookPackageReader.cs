@@ -350,7 +350,10 @@ internal class WorkbookPackageReader
             }
             else
             {
+                // the sheet-list step by sheet name for a part that is neither a worksheet nor a chart sheet (rfj(string)) is held by no member
+#if MELLARIO_UNSETTLED_SHEETBYNAME
                 Model.Context.Sheets().rfj(item.Schema.SheetName());
+#endif
             }
         }
     }

@@ -35,7 +35,7 @@ internal partial class WorkbookWriter {
         tBOF.WriteTo(stream);
         CellEntry2 tWorksheetBase = parts.Workbook.Rows().mkf(0);
         string tName = tWorksheetBase.Label;
-        NamePacket tSheet = new NamePacket(tName);
+        SheetNameRecord tSheet = new SheetNameRecord(tName);
         tSheet.WriteTo(stream);
         BiffRecord tEOF = new BiffRecord(631);
         tEOF.WriteTo(stream);

@@ -350,8 +350,11 @@ internal partial class Worksheet2
             }
         }
         name = newName;
+        // the two workbook steps after a sheet rename (WorkbookContext rfs, riz) are held by no member
+#if MELLARIO_UNSETTLED_RENAMEREFRESH
         workbook.rfs();
         workbook.riz();
+#endif
     }
 
     /// <summary>
