@@ -736,7 +736,7 @@ internal class WorkbookPartReader
                 }
                 else if (name == "")
                 {
-                    this.ReadConditionMap(format.Rules());
+                    this.ReadFont(format.Rules());
                 }
                 else if (name == "")
                 {

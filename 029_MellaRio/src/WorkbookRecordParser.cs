@@ -779,7 +779,7 @@ internal class WorkbookRecordParser
             field.extension = new SheetSpan(field);
             field.extension.Flags = BitConverter.ToInt16(data, offset + 2);
             int itemIndex = BitConverter.ToUInt16(data, offset + 4);
-            sheet.Sorting().Add(itemIndex);
+            sheet.Sorting().RemoveById(itemIndex);
         }
     }
 
