@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Record that holds two bytes for every entry of a cell collection
 /// </summary>
-internal class RecordEncoder2 : PacketBase
+internal partial class RecordEncoder2 : PacketBase
 {
     /// <summary>
     /// Constructor

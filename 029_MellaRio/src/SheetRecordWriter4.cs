@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SheetRecordWriter4 : BiffRecord
+internal partial class SheetRecordWriter4 : BiffRecord
 {
   private ArrayList properties;
 

@@ -711,10 +711,7 @@ internal class SpreadsheetHelpers
 
     public static object[] SerializeState(Workbook2 A_0)
     {
-        // the workbook context's pre-save step rgo() (also called by the .xls writer SpreadsheetWriter2) is held nowhere; ODS save path only
-#if MELLARIO_UNSETTLED_CONTEXT_RGO
         A_0.Sheets().rgo();
-#endif
 
         object[] value = new object[3];
         value[0] = A_0.Sheets().rht();
