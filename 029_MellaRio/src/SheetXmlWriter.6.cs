@@ -102,10 +102,13 @@ internal partial class SheetXmlWriter
         value = EnumTextConverter2.OptionKindToString(format.LineType());
         WriteValueElement(writer, RecordTableEnumerator.b("", 11), value);
         string unit = EnumTextConverter2.ChartAxisKindToString(format.Unit());
+        // chart .xlsx save path: the shown/hidden state of the chart's first control (aifv), which the reader's twin sets under the same symbol, is held in no file
+#if MELLARIO_UNSETTLED_CHART_CONTROLS
         if (EnumTextConverter2.IsBasicToken(chartModel.puf()) && format.Kind() == 0 && chartModel.prp.Count > 0 && !chartModel.prp.krn(0).aifv())
         {
             unit = RecordTableEnumerator.b("", 11);
         }
+#endif
         WriteValueElement(writer, RecordTableEnumerator.b("", 11), unit);
         WriteExtensionLink(writer, format.EffectShadow());
         if (!IsSameRankedItem(chartModel.pum().ResolveDisplay(), format.Glow().aiby()) || format.Glow().aicg() != 0)

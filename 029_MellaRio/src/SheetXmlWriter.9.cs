@@ -180,7 +180,7 @@ internal partial class SheetXmlWriter
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), italicText);
             }
 
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ErrorCategoryToString(font.UnderlineKind()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToKeyword(font.UnderlineKind()));
 
             if (font.IsStrikeout())
             {

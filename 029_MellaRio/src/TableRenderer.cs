@@ -1265,7 +1265,7 @@ internal class TableRenderer
     }
     bool skipAlignment = !isList && CurrentCell.Format() == (ItemKind)8 && (CurrentCell.Colors() == (ValueKind8)1 || CurrentCell.Colors() == (ValueKind8)4);
     if (!skipAlignment && CurrentCell.Parent() != null && CurrentCell.Parent().VerticalAlignment() == (ItemKind)3)
-      RichTextLayout2.nsa(Cells);
+      RichTextLayout.SplitByPattern(Cells);
     if (IsPreview)
     {
       foreach (Segment2 run in Cells)
@@ -1417,7 +1417,7 @@ internal class TableRenderer
       CellContent content = (CellContent)CurrentCell.attributes[key];
       if (content == null)
         continue;
-      if (content is SheetObjectRenderer && (int)TextMeasurer.Document().jvg().adbz() == 0)
+      if (content is SheetObjectRenderer && TextMeasurer.Document().jvg().IsLegacyFormat())
         continue;
       ShapeGroup group = content.CreateShapes(area, Scale, CurrentCell.Style());
       if (group == null)

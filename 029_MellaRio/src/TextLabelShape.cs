@@ -28,7 +28,10 @@ class TextLabelShape : ShapeRenderer4
         int alpha = (int) (255.0 * outline.Opacity());
         int offset = (int) (outline.Angle() - outline.Margin());
         // Fill info is refreshed before the fill brush is built from it below.
+        // shape drawing path (PDF/image): no fill type (ShapeFormat3.Fill, BrushFactory2) holds a refresh of its fill info
+#if MELLARIO_UNSETTLED_TEXTLABEL_FILL_REFRESH
         base.Shape.getSelectionHandler().GetFillInfo().Refresh();
+#endif
 
         TextEffectRenderer renderer = new TextEffectRenderer();
         renderer.DrawLine(base.Shape.getSelectionHandler().OutlineColor, base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
