@@ -276,7 +276,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.fUserInfo = new BuiltInDocumentProperties((ExcelObjectFactory)this.ReservedHandle, this);
 			this.fUserInfo[BuiltInPropertyType.Author].Text = Environment.UserName;
 			this.mNameRecords = new List<global::NameRecord>();
-			this.mFormats = new ForwardingHandler(this.AppImplementation as ExcelObjectFactory, this);
+			this.mFormats = new DefinedNameCollection(this.AppImplementation, this);
 			this.mRecords = new List<BoundSheet2>();
 			this.mCellValueWriters = new List<IRefreshable>();
 			this.mExtendedFormats = new List<ExtendedFormatRecord>();
