@@ -1,5 +1,10 @@
 // Plain stand-in for Aspose.Words, Aspose.Slides and Aspose.Cells: the members 038_ZalviTraor and 046_PDFpagesDLL call; loading refuses, no licence is granted.
+// Aspose.Words.Document is a small working replacement for plain text only (041_wordtohtml1: a .txt file saved as .html
+// or .txt by the target's extension); other formats refuse as before.
 using System;
+using System.IO;
+using System.Net;
+using System.Text;
 
 namespace Aspose.Words
 {
@@ -23,9 +28,41 @@ namespace Aspose.Words
 
     public class Document
     {
+        private readonly string[] lines;
+
         public Document(string fileName)
         {
-            throw Unavailable.Library("Aspose.Words");
+            if (!IsText(fileName))
+            {
+                throw Unavailable.Library("Aspose.Words");
+            }
+            lines = File.ReadAllLines(fileName);
+        }
+
+        /// <summary>Saves in the format the file name's extension gives: .html/.htm as a page with one paragraph a line, .txt as text.</summary>
+        public void Save(string fileName)
+        {
+            string extension = Path.GetExtension(fileName).ToLowerInvariant();
+            if (extension == ".txt")
+            {
+                File.WriteAllLines(fileName, lines);
+                return;
+            }
+            if (extension != ".html" && extension != ".htm")
+            {
+                throw Unavailable.Library("Aspose.Words " + extension + " writer");
+            }
+            StringBuilder html = new StringBuilder("<html><body>\n");
+            foreach (string line in lines)
+            {
+                html.Append("<p>").Append(WebUtility.HtmlEncode(line)).Append("</p>\n");
+            }
+            File.WriteAllText(fileName, html.Append("</body></html>\n").ToString());
+        }
+
+        private static bool IsText(string fileName)
+        {
+            return string.Equals(Path.GetExtension(fileName), ".txt", StringComparison.OrdinalIgnoreCase);
         }
 
         public BuiltInDocumentProperties BuiltInDocumentProperties { get; private set; }
