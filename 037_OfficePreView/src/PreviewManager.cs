@@ -8,6 +8,7 @@ using System.Text;
 using WelriTec;
 using Spire.Presentation;
 using Math = System.Math;
+using FileFormat = Spire.Presentation.FileFormat;
 
 namespace OfficePreView
 {
