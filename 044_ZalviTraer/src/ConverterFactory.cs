@@ -37,15 +37,9 @@ namespace ZalviTraer
 				case format_htm:
 				case format_html:
 					return new HTMLConverter();
-#if MELLARIO // ExcelConverter is written over MellaRio's PDF converter, which does not compile yet
 				case format_xls:
 				case format_xlsx:
 					return new ExcelConverter();
-#else
-				case format_xls:
-				case format_xlsx:
-					throw new NotSupportedException(fi.Name + ": the Excel converter needs MellaRio, which is not built");
-#endif
 				case format_txt:					
 					return new TextConverter();
 				case format_jpg:

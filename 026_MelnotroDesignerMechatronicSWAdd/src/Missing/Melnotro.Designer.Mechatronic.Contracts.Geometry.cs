@@ -157,7 +157,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public override List<BoardPoint> GetPoints() => Points.ToList();
 
-        public override void Reverse() => Points = Points.Reverse().ToArray();
+        // Enumerable's Reverse: with System.Memory referenced (through MellaRio's LanvoDex), C# 14 binds an array's
+        // .Reverse() to the in-place Span one, which returns nothing.
+        public override void Reverse() => Points = Enumerable.Reverse(Points).ToArray();
 
         public override GeometricShape Clone() => new PolylineShape { Points = (BoardPoint[])Points.Clone(), Preprocessed = Preprocessed };
 
@@ -411,7 +413,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
             var start = StartPoint;
             StartPoint = EndPoint;
             EndPoint = start;
-            ControlPoints = ControlPoints.Reverse().ToArray();
+            ControlPoints = Enumerable.Reverse(ControlPoints).ToArray();
         }
     }
 
@@ -454,7 +456,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         {
             foreach (var shape in Shapes)
                 shape.Reverse();
-            Shapes = Shapes.Reverse().ToArray();
+            Shapes = Enumerable.Reverse(Shapes).ToArray();
         }
 
         public override GeometricShape Clone()

@@ -17,7 +17,7 @@ namespace MellaRio.Core.Spreadsheet
         #region Insert and delete rows and columns
 
         // Rows and columns are 1-based; a new row or column takes the format of the one before it.
-        internal void InsertRow(int index)
+        public void InsertRow(int index)
         {
             InsertRow(index, 1, InsertOptionsType.FormatAsBefore);
         }
@@ -132,7 +132,7 @@ namespace MellaRio.Core.Spreadsheet
             InsertColumn(index, 1, InsertOptionsType.FormatAsBefore);
         }
 
-        internal void InsertColumn(int index, int count)
+        public void InsertColumn(int index, int count)
         {
             InsertColumn(index, count, InsertOptionsType.FormatAsBefore);
         }

@@ -1018,11 +1018,6 @@ namespace WelriTec
 				case FileFormat.Dotm:
 				case FileFormat.Dotm2010:
 				case FileFormat.Dotm2013:
-					if (m_encryptionPassword != null)
-					{
-						// The package writers' encrypting save (EncryptionSession, Encryptor) stands in no folder yet.
-						throw new NotSupportedException("Saving an encrypted package is not supported yet.");
-					}
 					m_saveFormat = fileFormat;
 					m_isMacroEnabled = fileFormat == FileFormat.Docm || fileFormat == FileFormat.Docm2010 || fileFormat == FileFormat.Docm2013
 						|| fileFormat == FileFormat.Dotm || fileFormat == FileFormat.Dotm2010 || fileFormat == FileFormat.Dotm2013;

@@ -10,9 +10,7 @@ using Melnotro.Designer.Mechatronic.Core;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.SWRoutingLib;
 using System.Linq;
-#if MELLARIO
 using MellaRio;
-#endif
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 {
@@ -113,7 +111,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                 // workbook is written beside the empty temp file that GetTempFileName creates.
                 if (filename == null)
                     filename = Path.GetTempFileName() + XlsxExtenstionSuffix;
-#if MELLARIO
                 Workbook workbook = new Workbook();
                 Worksheet sheet = workbook.ActiveSheet;
                 // Eleven columns, one for each header cell written below.
@@ -235,10 +232,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 
                 workbook.SaveToFile(filename, ExcelVersion.Version2016);
                 return filename;
-#else
-                // MellaRio (the spreadsheet library) is not in the build yet: define MELLARIO and reference it to write the .xlsx.
-                throw new NotSupportedException("The .xlsx wire list needs MellaRio, which is not in the build yet.");
-#endif
             }
         }
 
