@@ -126,8 +126,8 @@ internal class DocumentPagePanel
         //
         //Create cursors.
         //
-        arrowCursor = new Cursor(new MemoryStream(ImageResources.ArrowCursor()));
-        handCursor = new Cursor(new MemoryStream(ImageResources.HyperlinksHandCursor()));
+        arrowCursor = new Cursor(new MemoryStream(ImageResources.ArrowCursor));
+        handCursor = new Cursor(new MemoryStream(ImageResources.HyperlinksHandCursor));
     }
 
     /// <summary>
@@ -139,7 +139,7 @@ internal class DocumentPagePanel
         double max = 0;
         for (int i = 0; i < mPages.Count; i++)
         {
-            RectangleF rect = mPages[i].PageBounds();
+            RectangleF rect = mPages[i].PageBounds;
             max = Math.Max(rect.Width, max);
         }
         // The shadow width is added so the widest page's shadow is still inside the scrollable
@@ -161,14 +161,14 @@ internal class DocumentPagePanel
         {
             //calculate the page location, it is the real client location on client area
             // when update scrollbar.
-            RectangleF loc = new RectangleF(0, currentHeight, mPages[index].BoundsWidth(), mPages[index].BoundsHeight());
+            RectangleF loc = new RectangleF(0, currentHeight, mPages[index].BoundsWidth, mPages[index].BoundsHeight);
 
             //update the next page location, the page layout is flow layout, so we should calculate every time.
-            currentHeight = currentHeight + (mPages[index].PageBounds().Height + PageTopMargin);
+            currentHeight = currentHeight + (mPages[index].PageBounds.Height + PageTopMargin);
 
             // The new bounds are stored only after the next top has been computed from the old
             // bounds' height.
-            mPages[index].PageBounds(loc);
+            mPages[index].PageBounds = loc;
         }
     }
 
@@ -188,8 +188,8 @@ internal class DocumentPagePanel
             {
                 // Each page's hit range starts a margin above its top, so the gap between two
                 // pages counts as belonging to the lower page.
-                double top = (mPages[page_num].PageBounds().Top - YLeftMargin) * this.zoom;
-                double bottom = mPages[page_num].PageBounds().Bottom * this.zoom;
+                double top = (mPages[page_num].PageBounds.Top - YLeftMargin) * this.zoom;
+                double bottom = mPages[page_num].PageBounds.Bottom * this.zoom;
                 if (y >= top && y <= bottom) return page_num;
             }
         }
@@ -213,8 +213,8 @@ internal class DocumentPagePanel
             {
                 // Top and bottom are truncated to whole pixels. The test also extends the range
                 // upward by a scaled margin.
-                int top = (int)((mPages[pageNumber].PageBounds().Top - PageTopMargin) * scale);
-                int bottom = (int)(mPages[pageNumber].PageBounds().Bottom * scale);
+                int top = (int)((mPages[pageNumber].PageBounds.Top - PageTopMargin) * scale);
+                int bottom = (int)(mPages[pageNumber].PageBounds.Bottom * scale);
                 if (y >= top - YLeftMargin * scale && y <= bottom) return pageNumber;
             }
         }
@@ -229,8 +229,8 @@ internal class DocumentPagePanel
         {
             for (pageNumber = 0; pageNumber < mPages.Count; pageNumber++)
             {
-                float top = (float)(mPages[pageNumber].PageBounds().Top - YLeftMargin) * this.zoom;
-                float bottom = (float)(mPages[pageNumber].PageBounds().Bottom * this.zoom);
+                float top = (float)(mPages[pageNumber].PageBounds.Top - YLeftMargin) * this.zoom;
+                float bottom = (float)(mPages[pageNumber].PageBounds.Bottom * this.zoom);
                 if (y >= top && y <= bottom) return pageNumber;
             }
         }
@@ -263,14 +263,14 @@ internal class DocumentPagePanel
         int height = clientRect.Height;
 
         //Then we declare a floating point to get the page Location
-        RectangleF pageLoc = PageItems[firstPage].PageBounds();
+        RectangleF pageLoc = PageItems[firstPage].PageBounds;
         int startPageTop = (int)(pageLoc.Top * zoom);
         // How far the first visible page's top lies above the viewport top, adjusted by the
         // margin. It is added back so the height left below the first page is not underestimated.
         int offset = (int)(x + PageTopMargin - startPageTop);
 
         //the Remaining Space maybe Scroll range in some zoom mode.
-        height = (int)(height - PageItems[firstPage].BoundsHeight() * zoom + offset);
+        height = (int)(height - PageItems[firstPage].BoundsHeight * zoom + offset);
         int sum = 0;
 
         //next page index
@@ -282,7 +282,7 @@ internal class DocumentPagePanel
         for (; nextIndex <= PageItems.Count - 1; nextIndex++)
         {
             list.Add(nextIndex);
-            sum += (int)(PageItems[nextIndex].BoundsHeight() * zoom + PageTopMargin * zoom);
+            sum += (int)(PageItems[nextIndex].BoundsHeight * zoom + PageTopMargin * zoom);
             // Once the stacked heights exceed the remaining space, one more page is added as a
             // buffer against rounding at the bottom edge.
             if (sum > height)
@@ -297,7 +297,7 @@ internal class DocumentPagePanel
         for (int previousIndex = firstPage - 1; previousIndex >= 0; previousIndex--)
         {
             list.Add(previousIndex);
-            sum += (int)(PageItems[previousIndex].BoundsHeight() * zoom + PageTopMargin * zoom);
+            sum += (int)(PageItems[previousIndex].BoundsHeight * zoom + PageTopMargin * zoom);
             if (sum > height)
             {
                 if (previousIndex - 1 >= 0)
@@ -336,9 +336,9 @@ internal class DocumentPagePanel
         UpdateControlsVisible(visiblePages);
         foreach (int pagenumber in visiblePages)
         {
-            mPages[pagenumber].ViewWidth((double)TotalWidth);
-            DrawText(mPages[pagenumber].PageRegions(), pagenumber, horizontalOffset);
-            DrawRectangle(mPages[pagenumber].PageLayers(), pagenumber, horizontalOffset);
+            mPages[pagenumber].ViewWidth = (double)TotalWidth;
+            DrawText(mPages[pagenumber].PageRegions, pagenumber, horizontalOffset);
+            DrawRectangle(mPages[pagenumber].PageLayers, pagenumber, horizontalOffset);
             // The last argument is true only for the first page in the document.
             mPages[pagenumber].RenderPage(e.Graphics, scale, ischanged, (float)totalWidth, pagenumber == 0);
         }
@@ -359,7 +359,7 @@ internal class DocumentPagePanel
         contentWidth = GetMaximumContentWidth() * zoom;
         // The content height runs to the last page's bottom plus one margin, then is zoomed. This
         // needs at least one page.
-        contentHeight = (mPages[mPages.Count - 1].PageBounds().Bottom + PageTopMargin) * zoom;
+        contentHeight = (mPages[mPages.Count - 1].PageBounds.Bottom + PageTopMargin) * zoom;
         HorizontalPosition = (int)contentWidth;
         CurrentPage = (int)contentHeight;
         totalWidth = (int)contentWidth;
@@ -384,7 +384,7 @@ internal class DocumentPagePanel
             return;
         }
         // The page's horizontal offset is refreshed before its link controls are placed.
-        mPages[i].HorizontalOffset();
+        _ = mPages[i].HorizontalOffset;
         for (int index = 0; index < list.Count; index++)
         {
             foreach (KeyValuePair<string, RectangleF> pair in list[index])
@@ -401,13 +401,13 @@ internal class DocumentPagePanel
                 // link must shift by half the spare width. For example, client width 1000 and a
                 // page 600 wide at zoom 1.25 give (1000 - 750) / 2 = 125. A page wider than the
                 // client area gets no padding.
-                if (Viewer.ClientSize.Width - PageItems[i].PageBounds().Width * zoom < 0f)
+                if (Viewer.ClientSize.Width - PageItems[i].PageBounds.Width * zoom < 0f)
                     padding = 0;
                 else
-                    padding = (Viewer.ClientSize.Width - PageItems[i].PageBounds().Width * zoom) / 2f;
+                    padding = (Viewer.ClientSize.Width - PageItems[i].PageBounds.Width * zoom) / 2f;
 
                 // set the final top offset
-                float top = PageItems[i].PageBounds().Top * zoom - verticalScroll;
+                float top = PageItems[i].PageBounds.Top * zoom - verticalScroll;
 
                 //Get the control first
                 Control[] ctl = Viewer.Controls.Find(name, true);
@@ -416,7 +416,7 @@ internal class DocumentPagePanel
                 {
                     // The button carries a transparent image so the page shows through and only
                     // the cursor marks the link.
-                    HyperlinkButton btn = new HyperlinkButton(ImageResources.Transparent());
+                    HyperlinkButton btn = new HyperlinkButton(ImageResources.Transparent);
                     Viewer.Controls.Add(btn);
                     btn.Click += new EventHandler(OnHyperlinkClick);
                     // The source rectangles are in points, and 4/3 turns them into pixels at 96
@@ -484,7 +484,7 @@ internal class DocumentPagePanel
         Graphics g = Graphics.FromImage(newImage);
         RectangleF location = new RectangleF(new PointF(x, y), new SizeF(width, height));
         RectangleF positon = new RectangleF(new PointF(sourceX, sourceY), new SizeF(sourceWidth, sourceHeight));
-        g.DrawImage(img, location, positon, GraphicsUnit.Pixel);
+        g.DrawImage(img, location, positon, System.Drawing.GraphicsUnit.Pixel);
         return newImage;
     }
 
@@ -499,7 +499,7 @@ internal class DocumentPagePanel
         {
             return;
         }
-        mPages[i].HorizontalOffset();
+        _ = mPages[i].HorizontalOffset;
         for (int index = 0; index < list.Count; index++)
         {
             foreach (KeyValuePair<string, BookmarkTarget> pair in list[index])
@@ -511,13 +511,13 @@ internal class DocumentPagePanel
 
                 //Center the page when it fits into the visible area.
                 float padding;
-                if (Viewer.ClientSize.Width - PageItems[i].PageBounds().Width * zoom < 0f)
+                if (Viewer.ClientSize.Width - PageItems[i].PageBounds.Width * zoom < 0f)
                     padding = 0;
                 else
-                    padding = (Viewer.ClientSize.Width - PageItems[i].PageBounds().Width * zoom) / 2f;
+                    padding = (Viewer.ClientSize.Width - PageItems[i].PageBounds.Width * zoom) / 2f;
 
                 // set the final top offset
-                float top = PageItems[i].PageBounds().Top * zoom - verticalScroll;
+                float top = PageItems[i].PageBounds.Top * zoom - verticalScroll;
 
                 //Get the control first
                 Control[] ctl = Viewer.Controls.Find(name, true);
@@ -529,7 +529,7 @@ internal class DocumentPagePanel
                     // exists is still repositioned below.
                     if (pair.Value.DestinationBounds().IsEmpty) continue;
 
-                    ImagePanel btn = new ImagePanel(ImageResources.Transparent());
+                    ImagePanel btn = new ImagePanel(ImageResources.Transparent);
                     btn.Top = (int)((bounds.Y * 4 / 3) * zoom + top);
                     btn.Left = (int)((bounds.X * 4 / 3) * zoom - paddingWidth + padding);
                     btn.Width = (int)((bounds.Width * 4 / 3) * zoom);
@@ -538,8 +538,8 @@ internal class DocumentPagePanel
                     // Alpha 25 gives the bookmark area a faint white tint over the page.
                     btn.BackColor = Color.FromArgb(25, 255, 255, 255);
 
-                    btn.SetCurrentIndex(pair.Value.DestinationPage());
-                    btn.SetOrigin(new PointF(pair.Value.DestinationBounds().X, pair.Value.DestinationBounds().Y));
+                    btn.CurrentIndex = pair.Value.DestinationPage();
+                    btn.Origin = new PointF(pair.Value.DestinationBounds().X, pair.Value.DestinationBounds().Y);
 
                     btn.Name = name;
                     btn.BringToFront();
@@ -562,16 +562,16 @@ internal class DocumentPagePanel
 
     private void OnBookmarkClick(object sender, EventArgs e)
     {
-        int pageNo = ((ImagePanel)sender).CurrentIndex();
-        PointF origin = ((ImagePanel)sender).Origin();
+        int pageNo = ((ImagePanel)sender).CurrentIndex;
+        PointF origin = ((ImagePanel)sender).Origin;
         Dimension pointX = Dimension.FromPoints((double)origin.X);
-        PointF tmpPoint = new PointF((float)pointX.ToPixels(), (float)Dimension.FromPoints((double)((ImagePanel)sender).Origin().Y).ToPixels());
+        PointF tmpPoint = new PointF((float)pointX.ToPixels(), (float)Dimension.FromPoints((double)((ImagePanel)sender).Origin.Y).ToPixels());
         // The stored destination page is 1-based, hence pageNo - 1. The destination point is
         // converted from points to pixels, offset by the target page's top and then zoomed, so it
         // is a position in scrolled content.
-        PointF pointOnScreen = new PointF(tmpPoint.X * zoom, (PageItems[pageNo - 1].PageBounds().Top + tmpPoint.Y) * zoom);
+        PointF pointOnScreen = new PointF(tmpPoint.X * zoom, (PageItems[pageNo - 1].PageBounds.Top + tmpPoint.Y) * zoom);
         PointHolder holder = new PointHolder();
-        holder.SetPoint(pointOnScreen);
+        holder.Point = pointOnScreen;
         OnViewChanged(holder);
     }
 
@@ -586,9 +586,9 @@ internal class DocumentPagePanel
         Dimension pointX = Dimension.FromPoints((double)relative.X);
         PointF tmpPoint = new PointF((float)(pointX.ToPixels()), (float)(Dimension.FromPoints((double)relative.Y).ToPixels()));
         // indexPage is 1-based, like the bookmark destination page; passing 0 would index -1.
-        PointF pointOnScreen = new PointF(tmpPoint.X * zoom, (PageItems[indexPage - 1].PageBounds().Top + tmpPoint.Y) * zoom);
+        PointF pointOnScreen = new PointF(tmpPoint.X * zoom, (PageItems[indexPage - 1].PageBounds.Top + tmpPoint.Y) * zoom);
         PointHolder holder = new PointHolder();
-        holder.SetPoint(pointOnScreen);
+        holder.Point = pointOnScreen;
         OnViewChanged(holder);
     }
     #endregion

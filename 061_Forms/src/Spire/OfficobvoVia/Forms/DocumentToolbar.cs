@@ -117,7 +117,7 @@ namespace Spire.OfficobvoVia.Forms
         void GoToFirstPage(object sender, EventArgs e)
         {
             // Runs on EnabledChanged rather than on click.
-            this.btnGoToFirstPage.Image = this.btnGoToFirstPage.Enabled ? (Image)ImageResources.GoToFirstPageEnabled() : (Image)ImageResources.GoToFirstPageDisabled();
+            this.btnGoToFirstPage.Image = this.btnGoToFirstPage.Enabled ? (Image)ImageResources.GoToFirstPageEnabled : (Image)ImageResources.GoToFirstPageDisabled;
         }
         /// <summary>
         /// On the specific Document toolbar button clicked, the document's last page will be shown.
@@ -131,7 +131,7 @@ namespace Spire.OfficobvoVia.Forms
         /// </summary>
         void GoToLastPage(object sender, EventArgs e)
         {
-            this.btnGoToLastPage.Image = this.btnGoToLastPage.Enabled ? (Image)ImageResources.GoToLastPageEnabled() : (Image)ImageResources.GoToLastPageDisabled();
+            this.btnGoToLastPage.Image = this.btnGoToLastPage.Enabled ? (Image)ImageResources.GoToLastPageEnabled : (Image)ImageResources.GoToLastPageDisabled;
         }
         /// <summary>
         /// On the specific Document toolbar button clicked, the document's next page will be shown.
@@ -145,8 +145,8 @@ namespace Spire.OfficobvoVia.Forms
         /// </summary>
         void GoToNextPage(object sender, EventArgs e)
         {
-            this.btnGoToNextPage.Image = this.btnGoToNextPage.Enabled ? (Image)ImageResources.GoToNextPageEnabled()
-                : (Image)ImageResources.GoToNextPageDisabled();
+            this.btnGoToNextPage.Image = this.btnGoToNextPage.Enabled ? (Image)ImageResources.GoToNextPageEnabled
+                : (Image)ImageResources.GoToNextPageDisabled;
         }
         /// <summary>
         /// On the specific Document toolbar button clicked, the document's previous page will be shown.
@@ -160,8 +160,8 @@ namespace Spire.OfficobvoVia.Forms
         /// </summary>
         void GoToPreviousPage(object sender, EventArgs e)
         {
-            this.btnGoToPreviousPage.Image = this.btnGoToPreviousPage.Enabled ? (Image)ImageResources.GoToPreviousPageEnabled()
-                : (Image)ImageResources.GoToPreviousPageDisabled();
+            this.btnGoToPreviousPage.Image = this.btnGoToPreviousPage.Enabled ? (Image)ImageResources.GoToPreviousPageEnabled
+                : (Image)ImageResources.GoToPreviousPageDisabled;
         }
         /// <summary>
         /// On the specific Document toolbar button clicked, the Print form will be showed. And customers can print this document with customed printsetting and printdocument
@@ -750,8 +750,8 @@ namespace Spire.OfficobvoVia.Forms
                 return;
             ActiveView.EnableHandTools = !ActiveView.EnableHandTools;
             // The icon reflects the state just set: the enabled image while the hand tool is on.
-            this.btnHandTool.Image = (Image)(ActiveView.EnableHandTools ? ImageResources.HandCursorEnabled() :
-                ImageResources.HandCursorDisabled());
+            this.btnHandTool.Image = (Image)(ActiveView.EnableHandTools ? ImageResources.HandCursorEnabled :
+                ImageResources.HandCursorDisabled);
         }
 
         private void InitializeComponent()
@@ -822,7 +822,7 @@ namespace Spire.OfficobvoVia.Forms
             // OpenButton
             // 
             this.OpenButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.OpenButton.Image = ImageResources.OpenDocument();
+            this.OpenButton.Image = ImageResources.OpenDocument;
             this.OpenButton.ImageTransparentColor = Color.Magenta;
             this.OpenButton.Margin = new Padding(15, 0, 3, 0);
             this.OpenButton.Name = "btnOpen";
@@ -833,7 +833,7 @@ namespace Spire.OfficobvoVia.Forms
             // SaveButton
             // 
             this.SaveButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.SaveButton.Image = ImageResources.Save();
+            this.SaveButton.Image = ImageResources.Save;
             this.SaveButton.ImageTransparentColor = Color.Magenta;
             this.SaveButton.Margin = new Padding(3, 0, 3, 0);
             this.SaveButton.Name = "btnSave";
@@ -851,7 +851,7 @@ namespace Spire.OfficobvoVia.Forms
             // PrintButton
             // 
             this.PrintButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.PrintButton.Image = ImageResources.PrintDocument();
+            this.PrintButton.Image = ImageResources.PrintDocument;
             this.PrintButton.ImageTransparentColor = Color.Magenta;
             this.PrintButton.Margin = new Padding(3, 0, 3, 0);
             this.PrintButton.Name = "btnPrint";
@@ -869,7 +869,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnGoToFirstPage
             // 
             this.btnGoToFirstPage.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnGoToFirstPage.Image = ImageResources.GoToFirstPageEnabled();
+            this.btnGoToFirstPage.Image = ImageResources.GoToFirstPageEnabled;
             this.btnGoToFirstPage.ImageTransparentColor = Color.Magenta;
             this.btnGoToFirstPage.Margin = new Padding(3, 0, 3, 0);
             this.btnGoToFirstPage.Name = "btnGoToFirstPage";
@@ -880,7 +880,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnGoToPreviousPage
             // 
             this.btnGoToPreviousPage.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnGoToPreviousPage.Image = ImageResources.GoToPreviousPageEnabled();
+            this.btnGoToPreviousPage.Image = ImageResources.GoToPreviousPageEnabled;
             this.btnGoToPreviousPage.ImageTransparentColor = Color.Magenta;
             this.btnGoToPreviousPage.Margin = new Padding(3, 0, 3, 0);
             this.btnGoToPreviousPage.Name = "btnGoToPreviousPage";
@@ -925,7 +925,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnGoToNextPage
             // 
             this.btnGoToNextPage.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnGoToNextPage.Image = ImageResources.GoToNextPageEnabled();
+            this.btnGoToNextPage.Image = ImageResources.GoToNextPageEnabled;
             this.btnGoToNextPage.ImageTransparentColor = Color.Magenta;
             this.btnGoToNextPage.Margin = new Padding(3, 0, 3, 0);
             this.btnGoToNextPage.Name = "btnGoToNextPage";
@@ -936,7 +936,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnGoToLastPage
             // 
             this.btnGoToLastPage.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnGoToLastPage.Image = ImageResources.GoToLastPageEnabled();
+            this.btnGoToLastPage.Image = ImageResources.GoToLastPageEnabled;
             this.btnGoToLastPage.ImageTransparentColor = Color.Magenta;
             this.btnGoToLastPage.Margin = new Padding(3, 0, 3, 0);
             this.btnGoToLastPage.Name = "btnGoToLastPage";
@@ -954,7 +954,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnZoomIn
             // 
             this.btnZoomIn.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnZoomIn.Image = ImageResources.ZoomIn();
+            this.btnZoomIn.Image = ImageResources.ZoomIn;
             this.btnZoomIn.ImageTransparentColor = Color.Magenta;
             this.btnZoomIn.Margin = new Padding(3, 0, 3, 0);
             this.btnZoomIn.Name = "btnZoomIn";
@@ -965,7 +965,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnZoomOut
             // 
             this.btnZoomOut.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnZoomOut.Image = ImageResources.ZoomOut();
+            this.btnZoomOut.Image = ImageResources.ZoomOut;
             this.btnZoomOut.ImageTransparentColor = Color.Magenta;
             this.btnZoomOut.Margin = new Padding(3, 0, 3, 0);
             this.btnZoomOut.Name = "btnZoomOut";
@@ -999,7 +999,7 @@ namespace Spire.OfficobvoVia.Forms
             // btnFitWidth
             // 
             this.btnFitWidth.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnFitWidth.Image = ImageResources.FitWindow();
+            this.btnFitWidth.Image = ImageResources.FitWindow;
             this.btnFitWidth.ImageTransparentColor = Color.Magenta;
             this.btnFitWidth.Margin = new Padding(3, 0, 3, 0);
             this.btnFitWidth.Name = "btnFitWidth";
@@ -1011,7 +1011,7 @@ namespace Spire.OfficobvoVia.Forms
             // 
             this.btnFitPage.AutoSize = false;
             this.btnFitPage.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnFitPage.Image = ImageResources.FitPage();
+            this.btnFitPage.Image = ImageResources.FitPage;
             this.btnFitPage.ImageTransparentColor = Color.Magenta;
             this.btnFitPage.Margin = new Padding(3, 0, 3, 0);
             this.btnFitPage.Name = "btnFitPage";
@@ -1030,7 +1030,7 @@ namespace Spire.OfficobvoVia.Forms
             // 
             this.btnHandTool.AutoSize = false;
             this.btnHandTool.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.btnHandTool.Image = ImageResources.HandCursorEnabled();
+            this.btnHandTool.Image = ImageResources.HandCursorEnabled;
             this.btnHandTool.ImageTransparentColor = Color.Magenta;
             this.btnHandTool.Margin = new Padding(3, 0, 3, 0);
             this.btnHandTool.Name = "btnHandTool";

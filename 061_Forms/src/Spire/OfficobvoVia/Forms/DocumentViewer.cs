@@ -430,8 +430,8 @@ namespace Spire.OfficobvoVia.Forms
             InitializeComponent();
             BackColor = Color.FromArgb(255, 229, 229, 229);
             //cursor
-            handCursor = new Cursor(new MemoryStream(ImageResources.HandCursor()));
-            grabCursor = new Cursor(new MemoryStream(ImageResources.DragHandCursor()));
+            handCursor = new Cursor(new MemoryStream(ImageResources.HandCursor));
+            grabCursor = new Cursor(new MemoryStream(ImageResources.DragHandCursor));
 
             DoubleBuffered = true; // Reduce flickering
             AutoScroll = false;
@@ -503,7 +503,7 @@ namespace Spire.OfficobvoVia.Forms
             }
             // Scrolls so that the page's top edge, scaled by the panel zoom, becomes the vertical
             // offset.
-            RectangleF bounds = Pages[pageNumber - 1].PageBounds();
+            RectangleF bounds = Pages[pageNumber - 1].PageBounds;
             double offset = bounds.Top * pagePanel.zoom;
             pagePanel.SetVerticalScroll((int)offset);
             this.SetScrollValue(ScrollBarType.Vertical, (int)offset);
@@ -1004,7 +1004,7 @@ namespace Spire.OfficobvoVia.Forms
                 {
                     throw new IndexOutOfRangeException("Page index is out of the range of the pages in the document");
                 }
-                return Pages[pageNumber - 1].PageImage();
+                return Pages[pageNumber - 1].PageImage;
             }
             if (String.IsNullOrEmpty(filePath))
             {
@@ -1057,7 +1057,7 @@ namespace Spire.OfficobvoVia.Forms
                 List<Image> images = new List<Image>(end);
                 for (int index = start; index < end; index++)
                 {
-                    images.Add(Pages[index].PageImage());
+                    images.Add(Pages[index].PageImage);
                 }
                 return images.ToArray();
             }
@@ -1127,18 +1127,18 @@ namespace Spire.OfficobvoVia.Forms
                 return;
             }
             PageRenderer page = Pages[printPageIndex];
-            Image image = page.PageImage();
-            float width = (float)page.PageWidth();
-            float height = (float)page.PageHeight();
+            Image image = page.PageImage;
+            float width = (float)page.PageWidth;
+            float height = (float)page.PageHeight;
             printPageWidth = e.PageSettings.Bounds.Width;
             printPageHeight = e.PageSettings.Bounds.Height;
             float printWidth = ConvertToInches(width, 96f) * 100f;
             float printHeight = ConvertToInches(height, 96f) * 100f;
             float left = (printPageWidth - printWidth) / 2f;
             float top = (printPageHeight - printHeight) / 2f;
-            // Disposing e.Graphics inside the handler ends its use here. The printing system still
-            // owns the object for the page.
-            using (Graphics graphics = e.Graphics)
+            // e.Graphics belongs to the printing system, which still uses it after this handler
+            // (Mono draws the sheet from it), so it is not disposed here.
+            Graphics graphics = e.Graphics;
             {
                 GraphicsState state = graphics.Save();
                 graphics.TranslateTransform(left, top);
@@ -1159,7 +1159,7 @@ namespace Spire.OfficobvoVia.Forms
             {
                 PageRenderer page = Pages[printPageIndex];
                 PaperSize paperSize = e.PageSettings.PaperSize;
-                if (page.PageWidth() > page.PageHeight() && paperSize.Width < paperSize.Height)
+                if (page.PageWidth > page.PageHeight && paperSize.Width < paperSize.Height)
                 {
                     e.PageSettings.Landscape = true;
                 }
@@ -1276,8 +1276,8 @@ namespace Spire.OfficobvoVia.Forms
                     horizontal = 1;
                 }
                 ScrollPosition current = new ScrollPosition();
-                current.os(vertical);
-                current.ot(horizontal);
+                current.SetWidth(vertical);
+                current.SetHeight(horizontal);
                 position = current;
                 lastVerticalValue = vertical;
                 lastHorizontalValue = horizontal;
@@ -1293,8 +1293,8 @@ namespace Spire.OfficobvoVia.Forms
         private void OnScrollUpdated()
         {
             ScrollPosition position = new ScrollPosition();
-            position.os(1);
-            position.ot(1);
+            position.SetWidth(1);
+            position.SetHeight(1);
 
             if (!this.TryGetScrollChange(ref position))
             {
@@ -1306,8 +1306,8 @@ namespace Spire.OfficobvoVia.Forms
             }
             // The horizontal field of the position struct is used as the vertical offset here. It
             // is the field set through ot, which holds the vertical value from TryGetScrollChange.
-            int page = pagePanel.FindLastVisiblePage(position.ot()) + 1;
-            pagePanel.SetVerticalScroll(position.ot());
+            int page = pagePanel.FindLastVisiblePage(position.GetHeight()) + 1;
+            pagePanel.SetVerticalScroll(position.GetHeight());
             // A pending zoom forces a repaint even when the current page did not change. The flag
             // is cleared once it is used.
             if (page != currentPage || zoomRequested)
@@ -1321,8 +1321,8 @@ namespace Spire.OfficobvoVia.Forms
                 PageNumberChanged(this, null);
             }
             UpdateNavigationButtons();
-            int y = position.ot();
-            int x = position.os();
+            int y = position.GetHeight();
+            int x = position.GetWidth();
             scrollPosition = new Point(x, y);
         }
 
@@ -1420,7 +1420,7 @@ namespace Spire.OfficobvoVia.Forms
                             int page = CurrentPageNumber;
                             if (message == WmVScroll)
                             {
-                                RectangleF bounds = Pages[page - 1].PageBounds();
+                                RectangleF bounds = Pages[page - 1].PageBounds;
                                 info.hv -= (int)(bounds.Height * zoomFactor); // Previous Page
                             }
                             else
@@ -1434,7 +1434,7 @@ namespace Spire.OfficobvoVia.Forms
                             int page = CurrentPageNumber;
                             if (message == WmVScroll)
                             {
-                                RectangleF bounds = Pages[page - 1].PageBounds();
+                                RectangleF bounds = Pages[page - 1].PageBounds;
                                 info.hv += (int)(bounds.Height * zoomFactor); //Next Page
                             }
                             else
@@ -1733,7 +1733,7 @@ namespace Spire.OfficobvoVia.Forms
                 int count = pagePanel.PageItems.Count;
                 if (count > 0)
                 {
-                    RectangleF bounds = pagePanel.PageItems[count - 1].PageBounds();
+                    RectangleF bounds = pagePanel.PageItems[count - 1].PageBounds;
                     int bottom = (int)(bounds.Bottom * zoomFactor + pageMargin);
                     this.SetScrollRange(ScrollBarType.Vertical, 0, bottom);
                     this.SetScrollValue(ScrollBarType.Vertical, verticalPosition);
@@ -1761,7 +1761,7 @@ namespace Spire.OfficobvoVia.Forms
                 {
                     return;
                 }
-                RectangleF bounds = pagePanel.PageItems[count - 1].PageBounds();
+                RectangleF bounds = pagePanel.PageItems[count - 1].PageBounds;
                 int bottom = (int)(bounds.Bottom * newZoom + pageMargin);
                 this.SetScrollRange(ScrollBarType.Vertical, 0, bottom);
                 float position = verticalPosition * newZoom / oldZoom;
@@ -1921,8 +1921,8 @@ namespace Spire.OfficobvoVia.Forms
         {
             int page = PageIndex;
             PageRenderer renderer = pagePanel.PageItems[page - 1];
-            double widthRatio = this.Size.Width / (float)renderer.BoundsWidth();
-            double heightRatio = this.Size.Height / (float)renderer.BoundsHeight();
+            double widthRatio = this.Size.Width / (float)renderer.BoundsWidth;
+            double heightRatio = this.Size.Height / (float)renderer.BoundsHeight;
             if (widthRatio < 0)
             {
                 widthRatio = 1;
@@ -1981,8 +1981,8 @@ namespace Spire.OfficobvoVia.Forms
             }
             int page = PageIndex;
             PageRenderer renderer = pagePanel.PageItems[page - 1];
-            float widthRatio = this.Size.Width / (float)renderer.BoundsWidth();
-            float heightRatio = this.Size.Height / (float)renderer.BoundsHeight();
+            float widthRatio = this.Size.Width / (float)renderer.BoundsWidth;
+            float heightRatio = this.Size.Height / (float)renderer.BoundsHeight;
             if (widthRatio < 0)
             {
                 widthRatio = 1;
@@ -2627,7 +2627,7 @@ namespace Spire.OfficobvoVia.Forms
 
         private void OnPanelViewChanged(object sender, PointHolder holder)
         {
-            this.ScrollToPosition(holder.Point().X, holder.Point().Y);
+            this.ScrollToPosition(holder.Point.X, holder.Point.Y);
         }
         private delegate void LoadAction();
 
@@ -2844,8 +2844,8 @@ namespace Spire.OfficobvoVia.Forms
                 {
                     PdfPageData pageData = data.ac()[index];
                     PageRenderer renderer = new PageRenderer();
-                    renderer.BoundsWidth((float)pageData.__n6b86b273ff34fce19d6b804e());
-                    renderer.BoundsHeight((float)pageData.__n535fa30d7e25dd8a49f15367());
+                    renderer.BoundsWidth = (float)pageData.__n6b86b273ff34fce19d6b804e();
+                    renderer.BoundsHeight = (float)pageData.__n535fa30d7e25dd8a49f15367();
                     renderers.Add(renderer);
                 }
                 this.SetPages(renderers.ToArray());
@@ -2854,7 +2854,7 @@ namespace Spire.OfficobvoVia.Forms
             // the end.
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageLayers(data.aa());
+                pagePanel.PageItems[page - 1].PageRegions = data.aa();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, sizes[page - 1], true, FileType.PDF);
             }
             if (page == CurrentPageNumber)
@@ -2903,15 +2903,15 @@ namespace Spire.OfficobvoVia.Forms
                 for (int index = 0; index < data.z().Length; index++)
                 {
                     PageRenderer renderer = new PageRenderer();
-                    renderer.BoundsWidth((float)image.Width);
-                    renderer.BoundsHeight((float)image.Height);
+                    renderer.BoundsWidth = (float)image.Width;
+                    renderer.BoundsHeight = (float)image.Height;
                     renderers.Add(renderer);
                 }
                 this.SetPages(renderers.ToArray());
             }
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageLayers(data.aa());
+                pagePanel.PageItems[page - 1].PageRegions = data.aa();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, new SizeF(image.Width, image.Height), true, FileType.Ppt);
             }
             if (page == CurrentPageNumber)
@@ -2955,15 +2955,15 @@ namespace Spire.OfficobvoVia.Forms
                 for (int index = 0; index < data.__ne7f6c011776e8db7cd330b54().Count; index++)
                 {
                     PageRenderer renderer = new PageRenderer();
-                    renderer.BoundsWidth((float)image.Width);
-                    renderer.BoundsHeight((float)image.Height);
+                    renderer.BoundsWidth = (float)image.Width;
+                    renderer.BoundsHeight = (float)image.Height;
                     renderers.Add(renderer);
                 }
                 this.SetPages(renderers.ToArray());
             }
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageLayers(data.__nd4735e3a265e16eee03f5971());
+                pagePanel.PageItems[page - 1].PageRegions = data.__nd4735e3a265e16eee03f5971();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, sizes[page - 1], true, FileType.Excel);
             }
             if (page == CurrentPageNumber)
@@ -3007,18 +3007,18 @@ namespace Spire.OfficobvoVia.Forms
                 for (int index = 0; index < total; index++)
                 {
                     PageRenderer renderer = new PageRenderer();
-                    Dimension width = Dimension.pp((double)sizes[index].Width);
-                    renderer.BoundsWidth((float)width.pp());
-                    Dimension height = Dimension.pp((double)sizes[index].Height);
-                    renderer.BoundsHeight((float)height.pp());
+                    Dimension width = Dimension.FromPoints((double)sizes[index].Width);
+                    renderer.BoundsWidth = (float)width.ToPixels();
+                    Dimension height = Dimension.FromPoints((double)sizes[index].Height);
+                    renderer.BoundsHeight = (float)height.ToPixels();
                     renderers.Add(renderer);
                 }
                 this.SetPages(renderers.ToArray());
             }
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageLayers(data.__n5feceb66ffc86f38d952786c());
-                pagePanel.PageItems[page - 1].PageLayers(data.__nd4735e3a265e16eee03f5971());
+                pagePanel.PageItems[page - 1].PageLayers = data.__n5feceb66ffc86f38d952786c();
+                pagePanel.PageItems[page - 1].PageRegions = data.__nd4735e3a265e16eee03f5971();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, sizes[page - 1], true, FileType.Word);
             }
             if (page == CurrentPageNumber)
@@ -3052,13 +3052,13 @@ namespace Spire.OfficobvoVia.Forms
             pagePanel.ViewChanged += new StatusEventHandler(this.OnPanelViewChanged);
             pagePanel.PageItems.AddRange(pages);
             pagePanel.UpdateLayout();
-            pagePanel.lc(this);
+            pagePanel.Viewer = this;
             int count = pagePanel.PageItems.Count;
             if (count > 0)
             {
                 isContinuousMode = false;
                 scrollPosition = new Point(0, 1);
-                RectangleF bounds = pagePanel.PageItems[count - 1].PageBounds();
+                RectangleF bounds = pagePanel.PageItems[count - 1].PageBounds;
                 int bottom = (int)(bounds.Bottom * zoomFactor + pageMargin);
                 this.SetScrollRange(ScrollBarType.Vertical, 0, bottom);
                 UpdateScrollBars();

@@ -1,0 +1,106 @@
+// The Excel page front of 061 held by no folder, written from its callers in DocumentViewer: InitializeForFileType gives
+// the workbook a page handler (WorkbookEventHandler), LoadWorkbookPages asks it for its page count and pages
+// (ExcelPageData: width and height), has it write each page's image to a stream and hands each page's data
+// (ExcelDocumentData) back to it to raise the handler; ShowExcelPage reads that data. Written over MellaRio's public
+// front: a page is a worksheet, drawn by Worksheet.ToImage over its used range (MellaRio's paged sheet export is not
+// public). MellaRio's public Workbook holds no licence, so the licence the viewer hands it is not kept.
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Runtime.CompilerServices;
+using MellaRio;
+using MellaRio.Core.Converter.Exporting.EMF;
+using Spire.License;
+
+namespace Spire.OfficobvoVia.Forms
+{
+    internal delegate void WorkbookEventHandler(object sender, ExcelDocumentData data);
+
+    /// <summary>One page of a workbook: its width and height in pixels.</summary>
+    internal class ExcelPageData
+    {
+        public double __n8527a891e224136950ff32ca;
+        public double __ne629fa6598d732768f7c726b;
+    }
+
+    /// <summary>One rendered page of a workbook: its index, all page sizes, its image, its areas, the page count and the pages.</summary>
+    internal class ExcelDocumentData
+    {
+        private int index;
+        private int count;
+        private SizeF[] sizes;
+        private Image image;
+        private List<Dictionary<string, PageBoundsData>> bounds;
+        private List<Dictionary<string, RectangleF>> regions;
+        private List<ExcelPageData> pages;
+
+        internal void __n5feceb66ffc86f38d952786c(int value) { index = value; }
+        internal void __n5feceb66ffc86f38d952786c(SizeF[] value) { sizes = value; }
+        internal void __n5feceb66ffc86f38d952786c(Image value) { image = value; }
+        internal void __n5feceb66ffc86f38d952786c(List<Dictionary<string, PageBoundsData>> value) { bounds = value; }
+        internal void __n5feceb66ffc86f38d952786c(List<Dictionary<string, RectangleF>> value) { regions = value; }
+        internal void __n5feceb66ffc86f38d952786c(List<ExcelPageData> value) { pages = value; }
+        internal void __n6b86b273ff34fce19d6b804e(int value) { count = value; }
+
+        internal int __n4b227777d4dd1fc61c6f884f() { return index; }
+        internal List<ExcelPageData> __ne7f6c011776e8db7cd330b54() { return pages; }
+        internal Image __n6b86b273ff34fce19d6b804e() { return image; }
+        internal SizeF[] __n4e07408562bedb8b60ce05c1() { return sizes; }
+        internal List<Dictionary<string, RectangleF>> __nd4735e3a265e16eee03f5971() { return regions; }
+    }
+
+    internal static class WorkbookCalls
+    {
+        private static readonly ConditionalWeakTable<Workbook, List<WorkbookEventHandler>> handlers = new ConditionalWeakTable<Workbook, List<WorkbookEventHandler>>();
+
+        /// <summary>Adds a handler called for each page the viewer hands back (__n5feceb66ffc86f38d952786c(ExcelDocumentData)).</summary>
+        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, WorkbookEventHandler handler)
+        {
+            handlers.GetOrCreateValue(workbook).Add(handler);
+        }
+
+        /// <summary>Calls the workbook's page handlers with a rendered page.</summary>
+        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, ExcelDocumentData data)
+        {
+            foreach (WorkbookEventHandler handler in handlers.GetOrCreateValue(workbook).ToArray())
+                handler(workbook, data);
+        }
+
+        /// <summary>The number of pages: one a worksheet.</summary>
+        internal static int __n6b86b273ff34fce19d6b804e(this Workbook workbook)
+        {
+            return workbook.Worksheets.Count;
+        }
+
+        /// <summary>The pages, each worksheet drawn over its used range.</summary>
+        internal static List<ExcelPageData> __n4b227777d4dd1fc61c6f884f(this Workbook workbook)
+        {
+            List<ExcelPageData> pages = new List<ExcelPageData>();
+            foreach (Worksheet sheet in workbook.Worksheets)
+            {
+                ExcelPageData page = new ExcelPageData();
+                using (Image image = sheet.ToImage(0, 0, 0, 0))
+                {
+                    page.__n8527a891e224136950ff32ca = image.Width;
+                    page.__ne629fa6598d732768f7c726b = image.Height;
+                }
+                pages.Add(page);
+            }
+            return pages;
+        }
+
+        /// <summary>Writes the image of the page at index to the stream (PNG) and rewinds the stream.</summary>
+        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, int index, Stream stream, ConverterSetting setting)
+        {
+            workbook.ConverterSetting = setting;
+            workbook.Worksheets[index].ToImage(0, 0, 0, 0).Save(stream, ImageFormat.Png);
+            stream.Position = 0;
+        }
+
+        /// <summary>MellaRio's public workbook has no licence entry point: the licence is not kept.</summary>
+        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, InternalLicense license)
+        {
+        }
+    }
+}
