@@ -5,13 +5,15 @@ using ExcelDataReader;
 using Spire.DataExport.XLS;
 using Xunit;
 
-// The workbook is read back with ExcelDataReader (a BIFF8 reader from NuGet).
+// The workbook is read back with ExcelDataReader (an .xls reader from NuGet).
 public class XlsExportTests
 {
     private static IExcelDataReader Save(DataTable table)
     {
         var stream = new MemoryStream();
         new CellExport { DataTable = table, SheetName = "Items" }.SaveToStream(stream);
+        // An .xls file is an OLE compound file (its signature first), the workbook stream inside.
+        Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, new ArraySegment<byte>(stream.ToArray(), 0, 4));
         stream.Position = 0;
         return ExcelReaderFactory.CreateBinaryReader(stream);
     }

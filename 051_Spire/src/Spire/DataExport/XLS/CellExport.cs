@@ -1,8 +1,8 @@
 // Excel export component (no folder holds it), written over the BIFF8 record layouts of
 // XLSLibCore (FileVersion, FontRecord, SheetEntry, CellRange, NumberCell, SharedStringCell,
 // BoolErrCell, WindowSettings): a workbook stream of one sheet, a caption row and one row per
-// data row. The stream is written without the OLE compound-file container (its writers need the
-// Windows structured-storage API).
+// data row. The stream goes into an OLE compound file as its "Workbook" stream through the served
+// OpenMcdf (the part's own container writers need the Windows structured-storage API).
 using System;
 using System.Collections;
 using System.Data;
@@ -133,7 +133,8 @@ namespace Spire.DataExport.XLS
 			byte[] position = BitConverter.GetBytes((int)globals.Length);
 			globals.Position = sheetEntry;
 			globals.Write(position, 0, 4);
-			globals.WriteTo(output);
+			MemoryStream workbook = new MemoryStream();
+			globals.WriteTo(workbook);
 
 			MemoryStream sheetStream = new MemoryStream();
 			WriteRecord(sheetStream, 0x0809, Bytes(Version(0x0010)));
@@ -147,7 +148,14 @@ namespace Spire.DataExport.XLS
 			window.GridLineColor = 0x40;
 			WriteRecord(sheetStream, 0x023E, Bytes(window));
 			WriteRecord(sheetStream, 0x000A, new byte[0]);
-			sheetStream.WriteTo(output);
+			sheetStream.WriteTo(workbook);
+			MemoryStream container = new MemoryStream();
+			using (OpenMcdf.RootStorage root = OpenMcdf.RootStorage.Create(container, OpenMcdf.Version.V3, OpenMcdf.StorageModeFlags.LeaveOpen))
+			using (Stream entry = root.CreateStream("Workbook"))
+			{
+				workbook.WriteTo(entry);
+			}
+			container.WriteTo(output);
 			output.Flush();
 			output = null;
 			cells = null;
