@@ -114,6 +114,8 @@ internal partial class DocumentPaginator : IDisposable
 						IntPtr ptrToDC = g.GetHdc();
 						RectangleF rec = new RectangleF(0, 0, WidthPX, HeightPX);
 						img = new Metafile(ms, ptrToDC, rec, MetafileFrameUnit.Pixel, EmfType.EmfPlusDual);
+						// Let go the device context before the Graphics is disposed (Windows' Graphics does so itself; Mono refuses with ObjectBusy).
+						g.ReleaseHdc(ptrToDC);
 					}
 				}
 				break;

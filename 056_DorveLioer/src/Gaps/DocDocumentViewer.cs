@@ -2,6 +2,7 @@
 // (VirtualizingPagePanel: the parent whose HorizontalScroll it follows; Page: IsWriteWarning) and after its WPF sibling
 // 057 DocDocumentViewer (the same jobs: load, pages, go to page, zoom, print, close, the licence check and the evaluation
 // mark). The pages are the library's own page images (WelriTec.Document.SaveToImages), laid out by VirtualizingPagePanel.
+// Find text is in DocDocumentViewer.Find.cs.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -19,7 +20,7 @@ namespace Spire.DorveLioer.Forms
     /// Represents a control used to view word document.
     /// </summary>
     [LicenseProvider(typeof(Spire.License.LicenseProvider))]
-    public class DocDocumentViewer : Panel
+    public partial class DocDocumentViewer : Panel
     {
         private const LicenseType UnlicensedType = (LicenseType)0;
         private const LicenseType EvaluationType = (LicenseType)1;
@@ -164,6 +165,8 @@ namespace Spire.DorveLioer.Forms
             isTriaLimited = true;
             isWarnShown = false;
             CheckLicense();
+            m_searchStringStruct = new SearchStringStruct();
+            document.RegisterPageGenerated(new PageGeneratedHandler(OnPageGenerated));
             Image[] images = document.SaveToImages(ImageType.Bitmap);
             pagesView = new VirtualizingPagePanel();
             pagesView.GotoPagePosition += new GotoPageHandler(OnGotoPage);

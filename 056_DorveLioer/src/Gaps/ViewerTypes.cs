@@ -1,5 +1,7 @@
-// Small viewer types of 056 held by no folder, written from their callers (VirtualizingPagePanel, Page).
+// Small viewer types of 056 held by no folder, written from their callers (VirtualizingPagePanel, Page; the search bars:
+// FoundCharEventHandler and the find result, shaped as their twins in 057 Gaps/ViewerTypes.cs and 061 PageRange.cs).
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
@@ -22,6 +24,25 @@ namespace Spire.DorveLioer.Forms
     /// VirtualizingPagePanel.GotoPagePosition: asks the viewer to scroll to a point of the page panel.
     /// </summary>
     internal delegate void GotoPageHandler(object sender, GotoPageEventArgs args);
+
+    internal delegate void FoundCharEventHandler(object sender, EventArgs args);
+
+    /// <summary>
+    /// The result of DocDocumentViewer.FindChar: the searched text, its case option and every match (1-based page, bounds
+    /// in points).
+    /// </summary>
+    public struct SearchStringStruct
+    {
+        public string FindChar;
+        public bool IgnoreCase;
+        public List<StringPosition> StringPosition;
+    }
+
+    public struct StringPosition
+    {
+        public int PageNum;
+        public RectangleF Bounds;
+    }
 
     /// <summary>
     /// The transparent label VirtualizingPagePanel.AddHyperLinks lays over a hyperlink; LinkData is the link's address,

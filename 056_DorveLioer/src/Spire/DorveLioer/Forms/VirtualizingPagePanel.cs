@@ -500,8 +500,8 @@ namespace Spire.DorveLioer.Forms
             Label label = new Label();
             label.BackColor = Color.FromArgb(80, 255, 255, 0);
             label.Name = name;
-            label.Top = (int)(border.Y * 4f / 3f * m_zoomFactor) + (int)(border.Height / 2.0f);
-            label.Left = (int)((border.X * 4f / 3f * m_zoomFactor) + strTop);
+            label.Top = (int)(border.Y * 4f / 3f * m_zoomFactor) + (int)strTop;
+            label.Left = (int)(border.X * 4f / 3f * m_zoomFactor);
             label.Width = (int)(border.Width * 4f / 3f * m_zoomFactor);
             label.Height = (int)(border.Height * 4f / 3f * m_zoomFactor);
             this.Controls.Add(label);
