@@ -61,7 +61,10 @@ public class ServiceTests
     {
         using var host = new ServiceHost(withLoops: true);
         host.CreateClient();
-        ServiceHost.WriteAvailabilityWorkbook(Path.Combine(host.Folder("AvailabilityAndReliabilityReport"), "dropped.xlsx"), 21);
+        // Written beside the folder and moved in, so the loops never see a half-written file.
+        var written = Path.Combine(host.Folder("AvailabilityAndReliabilityReport"), "..", "dropped.xlsx");
+        ServiceHost.WriteAvailabilityWorkbook(written, 21);
+        File.Move(written, Path.Combine(host.Folder("AvailabilityAndReliabilityReport"), "dropped.xlsx"));
 
         var file = await host.WaitForFileAsync("dropped.xlsx", f => f.ProcessStatus == FileProcessStatus.Completed);
 
