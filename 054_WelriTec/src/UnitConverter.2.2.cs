@@ -329,7 +329,8 @@ internal partial class UnitConverter : IDisposable
 		g.TransformPoints(CoordinateSpace.Device, CoordinateSpace.Page, points);
 
 		g.EndContainer(container);
-		double dpi = points[0].X;
+		// libgdiplus lacks GdipTransformPointsI (the point stays 1,1); one inch, page to device, is the graphics' DpiX.
+		double dpi = g.DpiX;
 
 		m_factors = new double[7]
 		{

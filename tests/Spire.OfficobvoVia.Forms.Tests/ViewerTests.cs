@@ -39,7 +39,7 @@ namespace Spire.OfficobvoVia.Forms.Tests
                 Assert.Equal(3, control.PageCount);
                 Assert.Equal(1, control.CurrentPageNumber);
                 Assert.Equal(3, viewer.RenderPages(1, 3).Length);
-                // Under libgdiplus WelriTec's page images are 8 x 11 pixels: only a large zoom makes the pages outgrow the view.
+                // A large zoom makes the pages outgrow the view.
                 viewer.ZoomTo(2000);
                 control.GoToPage(2);
                 Assert.Equal(2, control.CurrentPageNumber);

@@ -23,11 +23,11 @@ namespace WelriTec.Tests
         [Fact]
         public void OneLineDocumentSavesToOnePageImage()
         {
-            // The image's pixel size is not checked: under Mono, libgdiplus lacks GdipTransformPoints, so the unit converter
-            // reads a resolution of 1 dpi and the page comes out 8 x 11 pixels.
             Image[] pages = OneLine().SaveToImages(ImageType.Bitmap);
             Assert.Single(pages);
             Assert.NotNull(pages[0]);
+            // A Letter page, 612 x 792 points, at the unit converter's 96 dpi.
+            Assert.Equal(new Size(816, 1056), pages[0].Size);
         }
     }
 }
