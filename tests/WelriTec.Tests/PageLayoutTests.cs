@@ -28,6 +28,13 @@ namespace WelriTec.Tests
             Assert.NotNull(pages[0]);
             // A Letter page, 612 x 792 points, at the unit converter's 96 dpi.
             Assert.Equal(new Size(816, 1056), pages[0].Size);
+            // The line's text is drawn: dark pixels at the top left of the body (libgdiplus puts text at the point values in pixels).
+            Bitmap page = (Bitmap)pages[0];
+            bool dark = false;
+            for (int y = 60; y < 120 && !dark; y++)
+                for (int x = 100; x < 140 && !dark; x++)
+                    dark = page.GetPixel(x, y).GetBrightness() < 0.5f;
+            Assert.True(dark);
         }
     }
 }

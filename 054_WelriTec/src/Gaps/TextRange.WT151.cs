@@ -7,7 +7,7 @@ using System.Drawing;
 
 namespace WelriTec.Fields
 {
-	public partial class TextRange : ITextWidget, ISizeProvider
+	public partial class TextRange : ITextWidget, ISizeProvider, LayoutElement2
 	{
 		/// <summary>
 		/// Size of the run's text in its font (the renderer's run measuring).
@@ -42,6 +42,17 @@ namespace WelriTec.Fields
 		void ITextWidget.Draw(FontResolver context, LayoutElement element, string text)
 		{
 			context.RenderTextRange(this, element, text);
+		}
+
+		// A run laid out whole (not cut into TextSegment pieces) draws its text on its own block, as a piece draws its part
+		// (TextSegment.2 Render -> Draw); RenderTextRange takes either owner. DocumentObject's steps draw nothing.
+		void LayoutElement2.RenderBackground(FontResolver layouter, LayoutBlock block)
+		{
+			((ITextWidget)this).Draw(layouter, block, Text);
+		}
+
+		void LayoutElement2.RenderDecorations(FontResolver layouter, LayoutBlock block)
+		{
 		}
 
 		// The count of characters that fit within width (the renderer's FitTextToWidth; wrap is its fitAllText).
