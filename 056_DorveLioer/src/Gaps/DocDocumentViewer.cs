@@ -174,13 +174,14 @@ namespace Spire.DorveLioer.Forms
             {
                 Page page = new Page();
                 Image image = images[i];
-                // page size in points from the image's pixels and resolution
-                SizeF pageSize = new SizeF(image.Width * 72f / image.HorizontalResolution, image.Height * 72f / image.VerticalResolution);
-                page.Initialize(image, pageSize, true);
-                page.HyperLinks = new List<Dictionary<string, RectangleF>>();
-                page.Bookmarkhyperlink = new List<Dictionary<string, BookmarkHyperlink>>();
                 using (Graphics g = Graphics.FromImage(image))
                 {
+                    // page size in points from the image's pixels and resolution (the drawing surface's: libgdiplus gives a
+                    // new bitmap no resolution of its own)
+                    SizeF pageSize = new SizeF(image.Width * 72f / g.DpiX, image.Height * 72f / g.DpiY);
+                    page.Initialize(image, pageSize, true);
+                    page.HyperLinks = new List<Dictionary<string, RectangleF>>();
+                    page.Bookmarkhyperlink = new List<Dictionary<string, BookmarkHyperlink>>();
                     page.WriteWarningString(g);
                 }
                 pagesView.Pages.Add(page);
