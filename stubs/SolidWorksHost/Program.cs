@@ -1,6 +1,7 @@
 // Example for the stand-in SolidWorks host: it does the host's part for the 026 add-in. It creates the add-in,
 // connects it to the stand-in application, runs each command with no document and then on a board assembly,
-// reaches the add-in's services (board outline and holes export, outline preview, multiboard), and disconnects. Start: xvfb-run -a mono SolidWorksHost.exe
+// reaches the add-in's services (board outline and holes export, outline and hole preview, Bend/Unbend on a rigid-flex
+// board, multiboard), and disconnects. Start: xvfb-run -a mono SolidWorksHost.exe
 using System;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
@@ -65,6 +66,30 @@ namespace SolidWorksHost
                 NewDesignData = new BoardDesignData { BoardOutline = outline, BoardThickness = 16000 }
             }, null, new DesignChangeItem { ChangeType = DataChangeType.Outline }, null);
             Console.WriteLine("Outline change preview: " + preview?.GetType().Name + ", body of " + host.Bodies.Last().Edges.Count + " edges shown in " + string.Join(", ", host.Bodies.Last().ShownIn));
+
+            var hole = new BoardHole { Designator = "H9", Location = new BoardPoint(500000, 250000), Diameter = 30000 };
+            try
+            {
+                services.Resolve<IBoardIndicationService>().CreateIndicationItemForObject(new IndicationContext
+                {
+                    CurrentDesignData = new SwBoardDesignData(new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, BoardOutlinePart = (SolidWorks.Interop.sldworks.PartDoc)part.Proxy },
+                        new BoardComponentType[0], new BoardHole[0], new BoardCutout[0], new BoardArea[0], services.Resolve<IErrorHandlingService>()),
+                    NewDesignData = new BoardDesignData { BoardThickness = 16000 }
+                }, hole, new DesignChangeItem { ChangeType = DataChangeType.Add, NewObject = hole }, null);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Added hole preview: body of depth " + host.Bodies.Last().Depth + " m made, stops at " + e.GetBaseException().GetType().Name + " (" + e.GetBaseException().Message + ")");
+            }
+
+            // The board made rigid-flex (a board sketch and two bends): Bend/Unbend flattens it, a second run bends it again.
+            StandInBoardPart.AddRigidFlexBends(host, part, "Bend1", "Bend2");
+            var bend = (SolidWorks.Interop.sldworks.Feature)((System.Collections.Generic.List<StandIn>)part.Doc.Tag).Last().Proxy;
+            for (int run = 1; run <= 2; run++)
+            {
+                host.RunAddinCommand("Bend/Unbend");
+                Console.WriteLine("Bend/Unbend on the rigid-flex board: bends " + (bend.IsSuppressed() ? "suppressed (flat)" : "active (bent)"));
+            }
 
             var designService = services.Resolve<ISwBoardDesignService>();
             var cache = new ServerSettingsLazyCache(services.Resolve<IServerSettingselneTra>(), services.Resolve<IServerConnectionService>(), services.Resolve<IErrorHandlingService>(), false);

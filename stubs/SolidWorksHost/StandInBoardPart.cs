@@ -98,6 +98,23 @@ namespace SolidWorksHost
             AddFeature(part, wizard);
         }
 
+        /// <summary>
+        /// Makes the part a rigid-flex board of the first kind (RF10): a board sketch marked with the add-in's
+        /// multi-region outline attribute, then a sheet metal bend ("SM3dBend") per name, which the host suppresses.
+        /// </summary>
+        public static void AddRigidFlexBends(StandInSolidWorks host, StandInDocument part, params string[] bendNames)
+        {
+            var boardSketch = Feature(host, "Board Sketch", "ProfileFeature", null);
+            var attribute = host.CreateAttribute("MelnotroMechatronic_MultiRegionBoardOutlineSketchFeature", "MultiRegionBoardOutline");
+            AddSubFeature(boardSketch, Feature(host, "MultiRegionBoardOutline", "Attribute", null).On("GetSpecificFeature", a => attribute.Proxy));
+            AddFeature(part, boardSketch);
+            foreach (var name in bendNames)
+            {
+                var bend = Feature(host, name, "SM3dBend", null);
+                AddFeature(part, bend.On("Select", a => part.SelectFeature(bend, (bool)a[0])));
+            }
+        }
+
         /// <summary>Adds a feature at the end of the part's feature tree (kept in the document's Tag).</summary>
         private static void AddFeature(StandInDocument part, StandIn feature)
         {
@@ -123,7 +140,8 @@ namespace SolidWorksHost
                 .On("GetNextFeature", a => null)
                 .On("GetNextSubFeature", a => null)
                 .On("GetSpecificFeature", a => null)
-                .On("IsSuppressed", a => false);
+                .On("GetNameForSelection", a => { a[0] = "BODYFEATURE"; return name; })
+                .On("IsSuppressed", a => feature.Values.TryGetValue("Suppressed", out var suppressed) && (bool)suppressed);
         }
 
         /// <summary>Adds a sub-feature under the feature, after the ones it has.</summary>

@@ -59,7 +59,7 @@ namespace SolidWorksHost
         public List<StandInBody> Bodies { get; } = new List<StandInBody>();
 
         /// <summary>
-        /// The host's modeler as plain records: a line is its start and end once trimmed, a sheet is the curves it
+        /// The host's modeler as plain records: a line is its start and end once trimmed, an arc its start and end, a sheet is the curves it
         /// is bounded by on a plane, an extruded body is that sheet with the depth. No solid is computed.
         /// </summary>
         private StandIn CreateModeler()
@@ -67,6 +67,7 @@ namespace SolidWorksHost
             return StandIn.Create("Modeler", typeof(Modeler))
                 .On("CreateLine", a => StandIn.Create("Line", typeof(Curve))
                     .On("CreateTrimmedCurve2", x => StandIn.Create("TrimmedLine", typeof(Curve)).Set("Ends", x.Cast<double>().ToArray()).Proxy).Proxy)
+                .On("CreateArc", a => StandIn.Create("Arc", typeof(Curve)).Set("Ends", ((double[])a[3]).Concat((double[])a[4]).ToArray()).Proxy)
                 .On("CreatePlanarSurface2", a => StandIn.Create("PlanarSurface", typeof(Surface))
                     .On("CreateTrimmedSheet4", x => new StandInBody(((double[])a[0])[2], ((object[])x[0]).Select(c => (double[])StandIn.Of(c).Values["Ends"]).ToList()).Body.Proxy).Proxy)
                 .On("CreateExtrudedBody", a =>
@@ -278,13 +279,15 @@ namespace SolidWorksHost
 
     /// <summary>
     /// A document kept by the stand-in host: a part or an assembly with its path, custom properties (the document's
-    /// own, as the host keeps them) and, for an assembly, its components. Selection and edit target are remembered.
+    /// own, as the host keeps them) and, for an assembly, its components. Selection (components, features), edit target
+    /// and the suppression of selected features are remembered.
     /// </summary>
     public sealed class StandInDocument
     {
         private readonly StandIn extension;
         private readonly StandIn properties;
         private object selected;
+        private readonly List<StandIn> selectedFeatures = new List<StandIn>();
         private object editTarget;
 
         public StandInDocument(string path, int type)
@@ -303,8 +306,8 @@ namespace SolidWorksHost
             var configuration = StandIn.Create("Default", typeof(Configuration)).Set("Name", "Default");
             var selectionManager = StandIn.Create("SelectionManager", typeof(SelectionMgr))
                 .On("GetSelectedObject6", a => (int)a[0] == 1 ? selected : null)
-                .On("GetSelectedObjectCount2", a => selected == null ? 0 : 1)
-                .On("GetSelectedObjectCount", a => selected == null ? 0 : 1);
+                .On("GetSelectedObjectCount2", a => (selected == null ? 0 : 1) + selectedFeatures.Count)
+                .On("GetSelectedObjectCount", a => (selected == null ? 0 : 1) + selectedFeatures.Count);
             Doc.On("GetPathName", a => Path)
                 .On("GetTitle", a => Title)
                 .On("GetType", a => Type)
@@ -313,8 +316,10 @@ namespace SolidWorksHost
                 .On("get_SelectionManager", a => selectionManager.Proxy)
                 .On("GetComponents", a => Components.Select(c => c.Proxy).ToArray())
                 .On("GetActiveConfiguration", a => configuration.Proxy)
-                .On("ClearSelection2", a => { selected = null; return null; })
-                .On("ClearSelection", a => { selected = null; return null; })
+                .On("ClearSelection2", a => { selected = null; selectedFeatures.Clear(); return null; })
+                .On("ClearSelection", a => { selected = null; selectedFeatures.Clear(); return null; })
+                .On("EditSuppress2", a => Suppress(true))
+                .On("EditUnsuppress2", a => Suppress(false))
                 .On("EditPart", a => { editTarget = selected; return null; })
                 .On("EditAssembly", a => { editTarget = null; return null; })
                 .On("GetEditTargetComponent", a => editTarget)
@@ -350,8 +355,26 @@ namespace SolidWorksHost
             return component;
         }
 
+        /// <summary>Adds a feature of the part to the selection (or makes it the selection); suppression acts on these.</summary>
+        public bool SelectFeature(StandIn feature, bool append)
+        {
+            if (!append)
+                selectedFeatures.Clear();
+            selectedFeatures.Add(feature);
+            return true;
+        }
+
+        private bool Suppress(bool suppress)
+        {
+            selectedFeatures.ForEach(f => f.Values["Suppressed"] = suppress);
+            return selectedFeatures.Count > 0;
+        }
+
         private bool Select(string name, bool append)
         {
+            var feature = (Doc.Tag as List<StandIn>)?.FirstOrDefault(f => f.Name == name);
+            if (feature != null)
+                return SelectFeature(feature, append);
             var component = Components.FirstOrDefault(c => c.SelectByIdString == name || c.Name == name);
             SelectedName = name;
             selected = component?.Proxy;
@@ -437,7 +460,7 @@ namespace SolidWorksHost
             Z = z;
             Edges = edges;
             Body = StandIn.Create("Body", typeof(Body2))
-                .On("ApplyTransform", a => true)
+                .On("ApplyTransform", a => { Transform = (double[])StandIn.Of(a[0])?.Values["ArrayData"]; return true; })
                 .On("Display3", a => { ShownIn.Add(StandIn.Of(a[0])?.Name); return 0; })
                 .On("Hide", a => ShownIn.Remove(StandIn.Of(a[0])?.Name));
             Body.Tag = this;
@@ -448,6 +471,9 @@ namespace SolidWorksHost
         public double Z { get; }
 
         public double Depth { get; set; }
+
+        /// <summary>The array data of the transform last applied to the body (rotation, translation, scale), or null.</summary>
+        public double[] Transform { get; private set; }
 
         public List<double[]> Edges { get; }
 

@@ -261,6 +261,59 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Tests
         }
 
         [Fact]
+        public void A_hole_preview_builds_its_body_through_the_board_and_stops_at_the_copper_layers_read_by_the_Document_Manager()
+        {
+            var board = OpenBoard();
+            var context = new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, BoardOutlinePart = (SolidWorks.Interop.sldworks.PartDoc)board.Components[0].Model.Proxy };
+            var current = new SwBoardDesignData(context, new BoardComponentType[0], new BoardHole[0], new BoardCutout[0], new BoardArea[0], fixture.Resolve<IErrorHandlingService>());
+            var hole = new BoardHole { Designator = "H1", Location = new BoardPoint(100000, 200000), Diameter = 30000 };
+            int before = fixture.Host.Bodies.Count;
+
+            var error = Assert.ThrowsAny<TypeInitializationException>(() => fixture.Resolve<IBoardIndicationService>().CreateIndicationItemForObject(
+                new IndicationContext { CurrentDesignData = current, NewDesignData = new BoardDesignData { BoardThickness = 16000 } }, hole,
+                new DesignChangeItem { ChangeType = DataChangeType.Add, NewObject = hole }, null));
+
+            Assert.EndsWith("SolidDocManager", error.TypeName);
+            var body = Assert.Single(fixture.Host.Bodies.Skip(before));
+            Assert.Equal(-0.0784, body.Z, 9);
+            Assert.Equal(0.16, body.Depth, 9);
+            Assert.Single(body.Edges);
+        }
+
+        [Fact]
+        public void BendUnbend_on_a_rigid_flex_board_flattens_it_and_a_second_run_bends_it_again()
+        {
+            var board = OpenBoard();
+            var part = board.Components[0].Model;
+            StandInBoardPart.AddRigidFlexBends(fixture.Host, part, "Bend1", "Bend2");
+            var bends = ((List<StandIn>)part.Doc.Tag).Skip(1).Select(f => (SolidWorks.Interop.sldworks.Feature)f.Proxy).ToList();
+
+            Assert.Empty(fixture.Run("Bend/Unbend").Item1);
+            Assert.All(bends, b => Assert.True(b.IsSuppressed()));
+
+            fixture.Run("Bend/Unbend");
+            Assert.All(bends, b => Assert.False(b.IsSuppressed()));
+        }
+
+        [Fact]
+        public void The_preview_mode_shows_a_rigid_flex_board_unbent_and_bends_it_again_at_its_end()
+        {
+            var board = OpenBoard();
+            var part = board.Components[0].Model;
+            StandInBoardPart.AddRigidFlexBends(fixture.Host, part, "Bend1");
+            var bend = (SolidWorks.Interop.sldworks.Feature)((List<StandIn>)part.Doc.Tag)[1].Proxy;
+            var context = new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, BoardOutlinePart = (SolidWorks.Interop.sldworks.PartDoc)part.Proxy };
+            var indication = new IndicationContext { CurrentDesignData = new SwBoardDesignData(context, new BoardComponentType[0], new BoardHole[0], new BoardCutout[0], new BoardArea[0], fixture.Resolve<IErrorHandlingService>()) };
+            var service = (SwBoardIndicationService)fixture.Resolve<IBoardIndicationService>();
+
+            service.BeginPreviewMode(indication);
+            Assert.True(bend.IsSuppressed());
+
+            service.EndPreviewMode(indication);
+            Assert.False(bend.IsSuppressed());
+        }
+
+        [Fact]
         public void A_setting_is_kept_in_the_settings_file_and_announced()
         {
             var settings = fixture.Resolve<ISwSettingselneTra>();
