@@ -40,10 +40,10 @@ namespace SolidWorks.Interop.swconst
 
     public enum swComponentSuppressionState_e
     {
-        swComponentFullyLightweight,
-        swComponentFullyResolved,
-        swComponentLightweight,
-        swComponentSuppressed
+        swComponentFullyLightweight = 4,
+        swComponentFullyResolved = 2,
+        swComponentLightweight = 1,
+        swComponentSuppressed = 0
     }
 
     public enum swConnectionPointType_e
@@ -75,7 +75,7 @@ namespace SolidWorks.Interop.swconst
         ELLIPSE_TYPE,
         LINE_TYPE,
         SPCURVE_TYPE,
-        swCURVE_LINE
+        swCURVE_LINE = LINE_TYPE
     }
 
     public enum swCustomInfoType_e

@@ -115,6 +115,60 @@ namespace SolidWorksHost
             }
         }
 
+        /// <summary>
+        /// Makes the part a rigid-flex board of regions side by side, as the add-in builds it: a board sketch (marked with
+        /// the multi-region outline attribute) of the outer outline and a split line at each inner border, a sketch region
+        /// per region, and an extrusion "RFRegion_name" per region whose selected contour is its sketch region and whose
+        /// sketch is derived from the board sketch. Region i spans xs[i]..xs[i + 1] (metres) over the height.
+        /// </summary>
+        public static void AddRigidFlexRegions(StandInSolidWorks host, StandInDocument part, double height, double thickness, string[] names, double[] xs)
+        {
+            var face = StandIn.Create("Face", typeof(Face2)).Proxy;
+            var regions = names.Select((n, i) =>
+            {
+                var loop = Loop(true, Polygon(new[] { xs[i], 0 }, new[] { xs[i + 1], 0 }, new[] { xs[i + 1], height }, new[] { xs[i], height }), null).On("GetFace", a => face);
+                return StandIn.Create("SketchRegion " + n, typeof(SketchRegion)).On("GetFirstLoop", a => loop.Proxy).Proxy;
+            }).ToArray();
+            var outline = xs.Select(x => new[] { x, 0 }).Concat(Enumerable.Reverse(xs).Select(x => new[] { x, height })).ToArray();
+            var contours = new List<object> { Contour(Polygon(outline), new object[0]) };
+            contours.AddRange(xs.Skip(1).Take(names.Length - 1).Select(x => Contour(new[] { LineEdge(new[] { x, 0 }, new[] { x, height }, null, null).Proxy }, new object[0])));
+            var sketch = StandIn.Create("Board Sketch", typeof(Sketch)).Set("Name", "Board Sketch")
+                .On("GetSketchContours", a => contours.ToArray()).On("GetSketchRegions", a => regions);
+            var boardSketch = Feature(host, "Board Sketch", "ProfileFeature", null).On("GetSpecificFeature2", a => sketch.Proxy).On("GetSpecificFeature", a => sketch.Proxy);
+            var attribute = host.CreateAttribute("MelnotroMechatronic_MultiRegionBoardOutlineSketchFeature", "MultiRegionBoardOutline");
+            AddSubFeature(boardSketch, Feature(host, "MultiRegionBoardOutline", "Attribute", null).On("GetSpecificFeature", a => attribute.Proxy));
+            AddFeature(part, boardSketch);
+            for (int i = 0; i < names.Length; i++)
+            {
+                var contour = new[] { regions[i] };
+                var extrusion = Feature(host, "RFRegion_" + names[i], "Extrusion", StandIn.Create("ExtrudeFeatureData2", typeof(ExtrudeFeatureData2))
+                    .Set("FromOffsetReverse", false).Set("FromOffsetDistance", 0.0).On("GetDepth", a => thickness).Set("Contours", contour).Proxy)
+                    .On("GetMaterialPropertyValues2", a => new[] { 0.0, 0.5, 0.0, 1, 1, 0.5, 0.4, 0, 0 });
+                AddSubFeature(extrusion, Feature(host, "Sketch" + (i + 1), "ProfileFeature", null)
+                    .On("GetParents", a => new[] { boardSketch.Proxy }).On("GetSpecificFeature", a => sketch.Proxy).On("GetSpecificFeature2", a => sketch.Proxy));
+                AddFeature(part, extrusion);
+            }
+        }
+
+        /// <summary>The line edges of a closed polygon, joined at their vertices.</summary>
+        private static object[] Polygon(params double[][] corners)
+        {
+            var vertices = corners.Select(c => StandIn.Create("Vertex", typeof(Vertex)).On("GetPoint", a => new[] { c[0], c[1], 0.0 })).ToArray();
+            var edges = corners.Select((c, i) => LineEdge(c, corners[(i + 1) % corners.Length], vertices[i], vertices[(i + 1) % corners.Length]).Proxy).ToArray();
+            for (int i = 0; i < corners.Length; i++)
+            {
+                var atVertex = new[] { edges[(i + corners.Length - 1) % corners.Length], edges[i] };
+                vertices[i].On("GetEdges", a => atVertex);
+            }
+            return edges;
+        }
+
+        private static StandIn LineEdge(double[] start, double[] end, StandIn startVertex, StandIn endVertex)
+        {
+            var curve = StandIn.Create("Line", typeof(Curve)).On("IsLine", a => true).On("IsCircle", a => false);
+            return Edge(curve, swCurveTypes_e.LINE_TYPE, start, end, startVertex, endVertex).On("EdgeInFaceSense", a => true);
+        }
+
         /// <summary>Adds a feature at the end of the part's feature tree (kept in the document's Tag).</summary>
         private static void AddFeature(StandInDocument part, StandIn feature)
         {

@@ -435,6 +435,7 @@ namespace SolidWorksHost
                 .On("get_Transform2", a => StandIn.Create("MathTransform", typeof(MathTransform))
                     .Set("ArrayData", new[] { 1.0, 0, 0, 0, 1, 0, 0, 0, 1, Offset[0], Offset[1], Offset[2], 1, 0, 0, 0 }).Proxy)
                 .On("GetSuppression", a => 2)
+                .On("GetSuppression2", a => 2)
                 .On("IsFixed", a => false);
         }
 

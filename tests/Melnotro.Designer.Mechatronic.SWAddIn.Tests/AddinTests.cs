@@ -314,6 +314,50 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Tests
         }
 
         [Fact]
+        public void The_outline_of_a_rigid_flex_board_of_two_regions_is_exported_without_its_split_line()
+        {
+            var board = OpenBoard();
+            var part = board.Components[0].Model;
+            StandInBoardPart.AddRigidFlexRegions(fixture.Host, part, 0.05, 0.0016, new[] { "Rigid1", "Flex1" }, new[] { 0.0, 0.06, 0.1 });
+            var context = new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, BoardOutlinePart = (SolidWorks.Interop.sldworks.PartDoc)part.Proxy };
+            context.MultiRegionContext.Initialize(null);
+
+            var outline = Design.RigidFlex.RegionsExporter.GetMultiRegionBoardOutline(context, out var splitLines, out var regions, out var zRange, true);
+
+            Assert.True(context.MultiRegionContext.IsRF10Board);
+            Assert.Equal(new[] { "Rigid1", "Flex1" }, regions.Keys.Select(r => r.Name));
+            var splitLine = Assert.Single(splitLines);
+            Assert.Equal(new[] { "Rigid1", "Flex1" }, new[] { splitLine.LeftRegionName, splitLine.RightRegionName });
+            Assert.Equal(16000, zRange.Thickness);
+            Assert.Equal(new[] { "0,0", "600000,0", "1000000,0", "1000000,500000", "600000,500000", "0,500000" }, outline.Shapes.Select(s => s.GetStartPoint().X + "," + s.GetStartPoint().Y));
+        }
+
+        [Fact]
+        public void The_outline_of_a_rigid_flex_board_of_two_region_parts_joins_the_regions()
+        {
+            var board = new StandInDocument("RF20Board.SLDASM", StandInSolidWorks.DocAssembly);
+            var rigidAssembly = new StandInDocument("RigidAssembly_Rigid1.SLDASM", StandInSolidWorks.DocAssembly);
+            var rigid = new StandInDocument("Rigid_Rigid1.SLDPRT", StandInSolidWorks.DocPart);
+            var flex = new StandInDocument("Flex_Flex1.SLDPRT", StandInSolidWorks.DocPart);
+            rigidAssembly.Properties["Region Components Assembly"] = rigid.Properties["Region Components Assembly"] = "Rigid1";
+            flex.Properties["Region Components Assembly"] = "Flex1";
+            StandInBoardPart.AddRigidFlexRegions(fixture.Host, rigid, 0.05, 0.0016, new[] { "Rigid1" }, new[] { 0.0, 0.06 });
+            StandInBoardPart.AddRigidFlexRegions(fixture.Host, flex, 0.05, 0.0002, new[] { "Flex1" }, new[] { 0.06, 0.1 });
+            rigidAssembly.AddComponent(rigid);
+            board.AddComponent(rigidAssembly);
+            board.AddComponent(flex);
+            fixture.Host.Open(board);
+            var context = new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy };
+
+            var regions = SwToPcbExporter.GetRegionsInfoRF20(context).ToDictionary(r => r.BoardRegion, r => r.Extrusion);
+            var outline = SwToPcbExporter.GetMultiRegionBoardOutlineRF20(context, null, regions);
+
+            Assert.True(context.MultiRegionContext.IsRF20Board);
+            Assert.Equal(new[] { "Flex1", "Rigid1" }, regions.Keys.Select(r => r.Name));
+            Assert.Equal(new[] { "1000000,0", "1000000,500000", "0,500000", "0,0", "1000000,0" }, ((PolylineShape)Assert.Single(outline.Shapes)).Points.Select(p => p.X + "," + p.Y));
+        }
+
+        [Fact]
         public void A_setting_is_kept_in_the_settings_file_and_announced()
         {
             var settings = fixture.Resolve<ISwSettingselneTra>();
