@@ -1,6 +1,6 @@
 // Plain stand-in for Aspose.Words, Aspose.Slides and Aspose.Cells: the members 038_ZalviTraor and 046_PDFpagesDLL call; loading refuses, no licence is granted.
 // Aspose.Words.Document is a small working replacement for plain text only (041_wordtohtml1: a .txt file saved as .html
-// or .txt by the target's extension); other formats refuse as before.
+// by the target's extension); other formats refuse as before.
 using System;
 using System.IO;
 using System.Net;
@@ -39,15 +39,10 @@ namespace Aspose.Words
             lines = File.ReadAllLines(fileName);
         }
 
-        /// <summary>Saves in the format the file name's extension gives: .html/.htm as a page with one paragraph a line, .txt as text.</summary>
+        /// <summary>Saves in the format the file name's extension gives: .html/.htm as a page with one paragraph a line.</summary>
         public void Save(string fileName)
         {
             string extension = Path.GetExtension(fileName).ToLowerInvariant();
-            if (extension == ".txt")
-            {
-                File.WriteAllLines(fileName, lines);
-                return;
-            }
             if (extension != ".html" && extension != ".htm")
             {
                 throw Unavailable.Library("Aspose.Words " + extension + " writer");
