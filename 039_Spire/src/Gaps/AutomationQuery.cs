@@ -9,7 +9,7 @@ using System.Linq.Expressions;
 /// <summary>
 /// A query over a provider: enumerating it hands its expression to the provider.
 /// </summary>
-internal class Query<T> : IOrderedQueryable<T>
+internal class Query<T> : IQueryable<T>
 {
 	private readonly IQueryProvider provider;
 
@@ -17,24 +17,12 @@ internal class Query<T> : IOrderedQueryable<T>
 
 	public Query(IQueryProvider provider)
 	{
-		if (provider == null)
-		{
-			throw new ArgumentNullException("provider");
-		}
 		this.provider = provider;
 		expression = Expression.Constant(this);
 	}
 
 	public Query(IQueryProvider provider, Expression expression)
 	{
-		if (provider == null)
-		{
-			throw new ArgumentNullException("provider");
-		}
-		if (expression == null)
-		{
-			throw new ArgumentNullException("expression");
-		}
 		this.provider = provider;
 		this.expression = expression;
 	}
@@ -61,7 +49,7 @@ internal class Query<T> : IOrderedQueryable<T>
 
 	IEnumerator IEnumerable.GetEnumerator()
 	{
-		return ((IEnumerable)provider.Execute(expression)).GetEnumerator();
+		return GetEnumerator();
 	}
 }
 
