@@ -2,7 +2,7 @@ using System;
 
 using System.Xml;
 
-#if WELRITEC_UNREACHED_SPRREADER // the paragraph copier of the sprῪ reader family (DocumentTraverser, VbaProjectReader: out): named by no built file (WT261)
+#if WELRITEC_UNREACHED_SPRREADER // the paragraph copier of the sprῪ reader family (DocumentTraverser, VbaProjectReader: out): named by no built file
 internal class ParagraphCopier
 {
     private ParagraphCopier() { }
@@ -238,7 +238,7 @@ internal partial class CompoundFileHeader
     }
 }
 
-#if WELRITEC_FIELDBUILDER_UNUSED // FieldBuilder (field helpers over IDocument): named by no built file (WT313 S31)
+#if WELRITEC_FIELDBUILDER_UNUSED // FieldBuilder (field helpers over IDocument): named by no built file
 internal class FieldBuilder
 {
     private FieldBuilder() { }

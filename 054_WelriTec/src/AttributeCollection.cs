@@ -18,7 +18,7 @@ internal class AttributeCollection : IEnumerable
 		}
 	}
 
-#if ATTRIBUTECOLLECTION_CLONEFORDOCUMENT_UNUSED // AttributeCollection is named by nothing; AttributeValue4.SetDocument is held nowhere and its twin FootnoteSeparatorCollection.cs:28 (out) names it ams (WT343 S33)
+#if ATTRIBUTECOLLECTION_CLONEFORDOCUMENT_UNUSED // AttributeCollection is named by nothing; AttributeValue4.SetDocument is held nowhere and its twin FootnoteSeparatorCollection.cs:28 (out) names it ams
 	internal AttributeCollection CloneForDocument(Document A_0)
 	{
 		AttributeCollection clone = (AttributeCollection)MemberwiseClone();

@@ -23,7 +23,7 @@ internal abstract class BinaryCodec
 
 	internal static readonly int[] ColorTable;
 
-#if BINARYCODEC_RECORD_UNUSED // the record half (constructors, GetValue/GetSource, Load*/Write*) is reached by nothing built: its one subclass OleLinkHeader is on the built record base BinaryIoHelper (the same statements: ComputeSize/CreateBlock, LoadFromBytesAt, CopyToBuffer, WriteTo), over OleFieldBase and DataProvider, declared nowhere; the static helpers stay (WT329 S32)
+#if BINARYCODEC_RECORD_UNUSED // the record half (constructors, GetValue/GetSource, Load*/Write*) is reached by nothing built: its one subclass OleLinkHeader is on the built record base BinaryIoHelper (the same statements: ComputeSize/CreateBlock, LoadFromBytesAt, CopyToBuffer, WriteTo), over OleFieldBase and DataProvider, declared nowhere; the static helpers stay
 	internal BinaryCodec()
 	{
 	}

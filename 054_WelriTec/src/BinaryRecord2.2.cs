@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential), CLSCompliant(false)]
 internal abstract class BinaryRecord2
 {
-#if BINARYRECORD2_INSTANCE_UNUSED // the record half (constructors, Size over the data source, Write/Read/Flush) is reached by nothing built: nothing derives from BinaryRecord2 (built callers use its static helpers only); its source type BinaryRecord (BinaryRecord.3) goes out with it and BufferHelper is declared nowhere (WT329 S32)
+#if BINARYRECORD2_INSTANCE_UNUSED // the record half (constructors, Size over the data source, Write/Read/Flush) is reached by nothing built: nothing derives from BinaryRecord2 (built callers use its static helpers only); its source type BinaryRecord (BinaryRecord.3) goes out with it and BufferHelper is declared nowhere
     // 构造函数
     internal BinaryRecord2() { }
     internal BinaryRecord2(byte[] data) { this.Write(data); }

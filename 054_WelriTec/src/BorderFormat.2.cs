@@ -18,7 +18,7 @@ internal class BorderFormat
         this.RightSide = new BorderRenderer();
     }
 
-#if WELRITEC_BORDERFORMAT_WRITEBORDERS_UNUSED // called by nothing built; its writer MarkupWriter2 is constructed only by files not built (WT327 S32)
+#if WELRITEC_BORDERFORMAT_WRITEBORDERS_UNUSED // called by nothing built; its writer MarkupWriter2 is constructed only by files not built
     internal void WriteBorders(MarkupWriter2 writer)
     {
         this.TopSide.WriteBorderValues(writer, BookmarkStart.b("‮", 7));

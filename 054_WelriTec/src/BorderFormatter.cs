@@ -10,7 +10,7 @@ internal class BorderFormatter
     internal Border border;
     internal bool isCollapsed;
 
-#if WELRITEC_UNUSED_BORDERWRITER // WriteBorders: called by no file; its writer (pwl = attribute) is not the built 055 ContentWriter2 (a WordML revision writer over sprḕ, out), the name stands for an XML writer declared nowhere (WT240 S28)
+#if WELRITEC_UNUSED_BORDERWRITER // WriteBorders: called by no file; its writer (pwl = attribute) is not the built 055 ContentWriter2 (a WordML revision writer over sprḕ, out), the name stands for an XML writer declared nowhere
     internal void WriteBorders(ContentWriter2 writer, string name)
     {
         writer.pwl(string.Format(BookmarkStart.b("", 17), name), topSpec);

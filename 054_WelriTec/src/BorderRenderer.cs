@@ -3,7 +3,7 @@ using WelriTec.Formatting;
 
 internal class BorderRenderer
 {
-#if WELRITEC_BORDERRENDERER_WRITEBORDERVALUES_UNUSED // called only by BorderFormat.WriteBorders (under #if, called by nothing built); its writer MarkupWriter2 is constructed only by files not built (WT327 S32)
+#if WELRITEC_BORDERRENDERER_WRITEBORDERVALUES_UNUSED // called only by BorderFormat.WriteBorders (under #if, called by nothing built); its writer MarkupWriter2 is constructed only by files not built
 	internal void WriteBorderValues(MarkupWriter2 writer, string prefix)
 	{
 		int @int = 4;

@@ -5,7 +5,7 @@ using WelriTec.Fields.Shape;
 
 internal partial class CharacterCodes
 {
-#if WELRITEC_DASHSPEC_UNUSED // BuildDashSpec/FormatDashSpec: their callers ShapeWriter and ShapeMarkupWriter are out; TextRecord2.dgu is declared nowhere and settled by no twin (WT342 S33)
+#if WELRITEC_DASHSPEC_UNUSED // BuildDashSpec/FormatDashSpec: their callers ShapeWriter and ShapeMarkupWriter are out; TextRecord2.dgu is declared nowhere and settled by no twin
 	internal static TextRecord2 BuildDashSpec(ShapeBase shape, int id)
 	{
 		TextRecord2 record = new TextRecord2();
@@ -161,7 +161,7 @@ internal partial class CharacterCodes
 		return LineDashing.Solid;
 	}
 
-#if WELRITEC_CHARACTERCODES_DASHATTRIBUTES_UNUSED // called only by ShapeAttributeMapper (out); DocumentContext4 is declared nowhere (its twin DocEnumConverter.3.2 ApplyArrowHeads, out, names DocumentContext3, declared nowhere too) (WT326 S32)
+#if WELRITEC_CHARACTERCODES_DASHATTRIBUTES_UNUSED // called only by ShapeAttributeMapper (out); DocumentContext4 is declared nowhere (its twin DocEnumConverter.3.2 ApplyArrowHeads, out, names DocumentContext3, declared nowhere too)
 	internal static void ApplyDashAttributes(DocumentContext4 context, string name, ShapeAttributes properties, bool isStart)
 	{
 		TextPair pair = (TextPair)context.wwg().dgi(DocumentFormatHelper.SanitizeIdentifier(name), null, false, false);

@@ -579,7 +579,7 @@ internal class CharacterFormatWriter {
 		});
 	}
 
-#if CHARACTERFORMATWRITER_RESOLVEATTRVALUE_UNUSED // named by nothing; AttrValue is held nowhere (WT343 S33)
+#if CHARACTERFORMATWRITER_RESOLVEATTRVALUE_UNUSED // named by nothing; AttrValue is held nowhere
 	private static object ResolveAttrValue(object flag, IRunAttrSource source, int index) {
 		return AttrValue.pxr((bool)flag).pxr(source, index);
 	}

@@ -250,7 +250,7 @@ internal class CharacterSprmHelper
         }
     }
 
-#if WELRITEC_DOC_WRITER_UNUSED // the .doc save of a list level's character properties: called only by ListStyleWriter.SaveLevelProperties (under the same #if), reached only from the out .doc writer (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // the .doc save of a list level's character properties: called only by ListStyleWriter.SaveLevelProperties (under the same #if), reached only from the out .doc writer
     /// <summary>
     /// Writes the format's character properties back into props. Entries already in props win, so a
     /// record is copied only when props has no entry with the same raw value.

@@ -113,7 +113,7 @@ class LayoutHelper
     {
     }
 
-#if WELRITEC_CONVERTTHRIFT_BINDLAYOUT_UNUSED // empty; called only by DocumentFormatter (out), whose SectionWriter2 is the layout node of decompiled_1.cs (out), not the section writer SectionWriter2.cs (out: repeat of SectionConverter) (WT257 S29)
+#if WELRITEC_CONVERTTHRIFT_BINDLAYOUT_UNUSED // empty; called only by DocumentFormatter (out), whose SectionWriter2 is the layout node of decompiled_1.cs (out), not the section writer SectionWriter2.cs (out: repeat of SectionConverter)
     internal static void BindLayout(DocumentContext4 context, SectionWriter2 writer)
     {
     }

@@ -32,7 +32,7 @@ internal class CultureHelper
         return manifestResourceStream;
     }
 
-#if CULTUREHELPER_OPENSTREAM_UNUSED // named by nothing; its URL test FontNameHelper.ᜎ is held nowhere (twins SpireSrc.cs:111 PathUtil.IsUrl, 055 RuntimeHelper.cs:34 UrlHelper.IsUrl, neither declared) (WT343 S33)
+#if CULTUREHELPER_OPENSTREAM_UNUSED // named by nothing; its URL test FontNameHelper.ᜎ is held nowhere (twins SpireSrc.cs:111 PathUtil.IsUrl, 055 RuntimeHelper.cs:34 UrlHelper.IsUrl, neither declared)
     public static Stream OpenStream(string location)
     {
         if (FontNameHelper.ᜎ(location))

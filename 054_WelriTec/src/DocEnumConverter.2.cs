@@ -5,7 +5,7 @@ using WelriTec.Documents;
 
 internal partial class DocEnumConverter
 	{
-#if WELRITEC_UNCALLED_ENUM_NAMES // FormatConnectorCode: called by no built file (only the out ShapeWriter5); its SegmentType is a line-dash kind (Solid, Dot, PresetSysDash...), not the path segment kind the SegmentType alias names (WT321 S32)
+#if WELRITEC_UNCALLED_ENUM_NAMES // FormatConnectorCode: called by no built file (only the out ShapeWriter5); its SegmentType is a line-dash kind (Solid, Dot, PresetSysDash...), not the path segment kind the SegmentType alias names
 		internal static string FormatConnectorCode(SegmentType segmentType)
 		{
 			switch (segmentType)
@@ -49,7 +49,7 @@ internal partial class DocEnumConverter
 		}
 #endif
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // FormatAnchorKind/ParseAnchorKind: called by no built file (DocxPackageWriter.24 has its own); AnchorKind here has no Auto/Before/After (WT321 S32)
+#if WELRITEC_UNCALLED_ENUM_NAMES // FormatAnchorKind/ParseAnchorKind: called by no built file (DocxPackageWriter.24 has its own); AnchorKind here has no Auto/Before/After
 		internal static string FormatAnchorKind(AnchorKind anchorKind)
 		{
 			switch (anchorKind)
@@ -272,7 +272,7 @@ internal partial class DocEnumConverter
 			}
 		}
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // CreateLineDashPattern/BuildDashPattern: called by no built file (only the out ShapeWriter.3, ShapeWriter3.2); the dash-pattern entry they fill (SetName..SetLast) is not the built BorderSpec (WT321 S32)
+#if WELRITEC_UNCALLED_ENUM_NAMES // CreateLineDashPattern/BuildDashPattern: called by no built file (only the out ShapeWriter.3, ShapeWriter3.2); the dash-pattern entry they fill (SetName..SetLast) is not the built BorderSpec
 		internal static BorderSpec CreateLineDashPattern(WelriTec.Fields.Shape.ShapeBase shapeBase, int id)
 		{
 			BorderSpec l = new BorderSpec();

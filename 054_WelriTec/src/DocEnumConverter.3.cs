@@ -5,7 +5,7 @@ using WelriTec;
 
 internal partial class DocEnumConverter
 {
-#if WELRITEC_UNCALLED_ENUM_NAMES // GetLineDashing..GetBorderStyleName: called by no file (ApplyBorderStyle over the reader-rendering DocumentWriter) (WT261)
+#if WELRITEC_UNCALLED_ENUM_NAMES // GetLineDashing..GetBorderStyleName: called by no file (ApplyBorderStyle over the reader-rendering DocumentWriter)
     internal static WelriTec.LineDashing GetLineDashing(string name, BorderSpec spec)
     {
         string key;
@@ -279,7 +279,7 @@ internal partial class DocEnumConverter
         return WelriTec.FootnoteRestartRule.DoNotRestart;
     }
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // GetCodeName/ParseCode: called by no file; AlignmentKind3 declared nowhere (WT261)
+#if WELRITEC_UNCALLED_ENUM_NAMES // GetCodeName/ParseCode: called by no file; AlignmentKind3 declared nowhere
     internal static string GetCodeName(AlignmentKind3 kind)
     {
         return (string)CollectionUtil.GetValueOrDefault(CodeNames, kind, "");

@@ -396,7 +396,7 @@ internal partial class DocEnumConverter
 		return (ShapeVerticalAlignment)CollectionUtil.uhi(LookupTable15, value, ShapeVerticalAlignment.Top);
 	}
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // PositionKindToName/ParsePositionKind: called by no file; JustificationKind declared nowhere (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // PositionKindToName/ParsePositionKind: called by no file; JustificationKind declared nowhere
 	internal static string PositionKindToName(JustificationKind kind)
 	{
 		return CollectionUtil.uhi(LookupTable18, kind, "") as string;

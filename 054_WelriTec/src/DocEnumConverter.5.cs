@@ -38,7 +38,7 @@ internal partial class DocEnumConverter {
 		};
 	}
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // ParseCellVerticalAlignment/CellVerticalAlignmentToString: called by no built file (the caller 055 TablePropertyReader is out); WelriTec.Fields.Shape.CellVerticalAlignment is declared nowhere (WT321 S32)
+#if WELRITEC_UNCALLED_ENUM_NAMES // ParseCellVerticalAlignment/CellVerticalAlignmentToString: called by no built file (the caller 055 TablePropertyReader is out); WelriTec.Fields.Shape.CellVerticalAlignment is declared nowhere
 	internal static WelriTec.Fields.Shape.CellVerticalAlignment ParseCellVerticalAlignment(string value) {
 		if ((value = value.ToLower()) != null) {
 			if (value == "z")
@@ -80,7 +80,7 @@ internal partial class DocEnumConverter {
 		return "";
 	}
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // ToLabelString: called by no file; AnchorKind2 is declared nowhere (WT321 S32)
+#if WELRITEC_UNCALLED_ENUM_NAMES // ToLabelString: called by no file; AnchorKind2 is declared nowhere
 	internal static string ToLabelString(AnchorKind2 value) {
 		switch (value) {
 			case (AnchorKind2)0:

@@ -296,7 +296,7 @@ internal partial class DocEnumConverter
 		return (string)LookupTable04[type] ?? "Normal";
 	}
 
-#if WELRITEC_STYLENAME_UNUSED // StyleName: its one caller RtfExporter.23 is out; the istd warning ReportWarning is declared nowhere and settled by no twin (055 DocEnumMapper.7 SetName: another meaning) (WT342 S33)
+#if WELRITEC_STYLENAME_UNUSED // StyleName: its one caller RtfExporter.23 is out; the istd warning ReportWarning is declared nowhere and settled by no twin (055 DocEnumMapper.7 SetName: another meaning)
 	internal static string StyleName(S::Style style)
 	{
 		if (style == null)
@@ -335,7 +335,7 @@ internal partial class DocEnumConverter
 		return (string)CollectionUtil.GetValueOrDefault(LookupTable05, name, name);
 	}
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // IndexToName/NameToIndex: called by no file; no reachable enum LookupKey, ValueConverter2 has no ConvertIndex (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // IndexToName/NameToIndex: called by no file; no reachable enum LookupKey, ValueConverter2 has no ConvertIndex
 	internal static string IndexToName(int index)
 	{
 		string text = (string)CollectionUtil.GetValueOrDefault(IndexToNameMap, (LookupKey)index, "");

@@ -46,7 +46,7 @@ internal partial class DocEnumConverter
 			"landscape", PageOrientation.Landscape
 		}, LookupTable19, LookupTable20);
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // the JustificationKind tables: read only by PositionKindToName/ParsePositionKind, under #if (called by no file); JustificationKind declared nowhere (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // the JustificationKind tables: read only by PositionKindToName/ParsePositionKind, under #if (called by no file); JustificationKind declared nowhere
 		CollectionUtil.uhh(new object[]
 		{
 			"", JustificationKind.Right,
@@ -70,7 +70,7 @@ internal partial class DocEnumConverter
 			"Variable", FontPitch.Variable
 		}, FontPitchByName, FontPitchNames);
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // the AlignmentKind3 tables: read only by DocEnumConverter.3 GetCodeName/ParseCode, under #if (called by no file); AlignmentKind3 declared nowhere (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // the AlignmentKind3 tables: read only by DocEnumConverter.3 GetCodeName/ParseCode, under #if (called by no file); AlignmentKind3 declared nowhere
 		CollectionUtil.uhh(new object[]
 		{
 			"", AlignmentKind3.None,
@@ -97,7 +97,7 @@ internal partial class DocEnumConverter
 			"subscript", SubSuperScript.SubScript
 		}, LookupTable07, LookupTable08);
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // the LookupKey tables: read only by IndexToName/NameToIndex, under #if (called by no file); no reachable enum LookupKey (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // the LookupKey tables: read only by IndexToName/NameToIndex, under #if (called by no file); no reachable enum LookupKey
 		CollectionUtil.uhh(new object[]
 		{
 			"", LookupKey.CharacterFormat,
@@ -149,7 +149,7 @@ internal partial class DocEnumConverter
 			"", OutlineLevel.Level9
 		}, LookupTable23, LookupTable24);
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // the ColorValue tables: read only by ParseKind/FormatKind, under #if (called by no file); no reachable enum ColorValue (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // the ColorValue tables: read only by ParseKind/FormatKind, under #if (called by no file); no reachable enum ColorValue
 		CollectionUtil.uhh(new object[]
 		{
 			"", ColorValue.None,

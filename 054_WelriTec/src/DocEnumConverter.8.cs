@@ -295,7 +295,7 @@ internal partial class DocEnumConverter
 		return WelriTec.BookmarkStart.b("ƨưư", 1);
 	}
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // ParseKind/FormatKind: called by no file; no reachable enum ColorValue (None/Rgb/Theme/System) (WT267)
+#if WELRITEC_UNCALLED_ENUM_NAMES // ParseKind/FormatKind: called by no file; no reachable enum ColorValue (None/Rgb/Theme/System)
 	internal static ColorValue ParseKind(string value)
 	{
 		return (ColorValue)CollectionUtil.uhi(StringToKind, value, WelriTec.ShapeVerticalAlignment.None);

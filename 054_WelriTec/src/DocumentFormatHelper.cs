@@ -28,7 +28,7 @@ internal class DocumentFormatHelper {
         return field.Type == WelriTec.FieldType.FieldIndex ||
             field.Type == WelriTec.FieldType.FieldTOC;
     }
-#if WELRITEC_DOCUMENTFORMATHELPER_BOOKMARKSTART_UNUSED // HasBookmarkStart: named by no built file (its callers TableReader, RtfSectionHandler are out); NodeCursor is declared nowhere (WT321 S32)
+#if WELRITEC_DOCUMENTFORMATHELPER_BOOKMARKSTART_UNUSED // HasBookmarkStart: named by no built file (its callers TableReader, RtfSectionHandler are out); NodeCursor is declared nowhere
     internal static bool HasBookmarkStart(NodeCursor cursor) {
         return (cursor.GetName() == WelriTec.BookmarkStart.b("",1)) ||
             (cursor.GetName() == WelriTec.BookmarkStart.b("",1)) ||
@@ -681,7 +681,7 @@ internal class DocumentFormatHelper {
         }
         return shading;
     }
-#if WELRITEC_DOCUMENTFORMATHELPER_ARROW_UNUSED // BuildArrowStyle/CreateArrowInfo: named by no built file (the twin DocumentFormatHelper.2 is out); ArrowInfo and ToArrowName are declared nowhere (WT321 S32)
+#if WELRITEC_DOCUMENTFORMATHELPER_ARROW_UNUSED // BuildArrowStyle/CreateArrowInfo: named by no built file (the twin DocumentFormatHelper.2 is out); ArrowInfo and ToArrowName are declared nowhere
     internal static ArrowInfo BuildArrowStyle(ShapeAttributes properties, WelriTec.Fields.Shape.ArrowType arrowType, bool isStart) {
         WelriTec.StrokeArrowLength length = WelriTec.StrokeArrowLength.Medium;
         if (properties.HasValue(isStart ? 467 : 469)) {
@@ -849,7 +849,7 @@ internal class DocumentFormatHelper {
     internal static string FormatSinglePoints(object value) {
         return string.Format(WelriTec.BookmarkStart.b("",18), InvariantConverter.FormatDoubleInvariant((float)value));
     }
-#if WELRITEC_DOCUMENTFORMATHELPER_LENGTHATTRIBUTE_UNUSED // ApplyLengthAttribute: named by no built file; CharacterNode is declared nowhere (WT321 S32)
+#if WELRITEC_DOCUMENTFORMATHELPER_LENGTHATTRIBUTE_UNUSED // ApplyLengthAttribute: named by no built file; CharacterNode is declared nowhere
     internal static void ApplyLengthAttribute(string text, CharacterNode node, WelriTec.Formatting.CharacterFormat format, int attributeKey) {
         if (text.EndsWith(WelriTec.BookmarkStart.b("",10))) {
             node.SetScaleValue(InvariantConverter.ParseDoubleOrZero(text.Replace(WelriTec.BookmarkStart.b("",10), "")));
@@ -1063,7 +1063,7 @@ internal class DocumentFormatHelper {
         int value = (byte)(max - difference * fraction);
         return InvariantConverter.ToHexString(value);
     }
-#if WELRITEC_DOCUMENTFORMATHELPER_RUNATTRIBUTE_UNUSED // ResolveRunAttribute(OrDefault): named by no built file (the twin 055 MeasurementHelper is out); OnOffState is the on/off enum, not the resolver class its twin names (RunAttributeResolver, declared nowhere) (WT321 S32)
+#if WELRITEC_DOCUMENTFORMATHELPER_RUNATTRIBUTE_UNUSED // ResolveRunAttribute(OrDefault): named by no built file (the twin 055 MeasurementHelper is out); OnOffState is the on/off enum, not the resolver class its twin names (RunAttributeResolver, declared nowhere)
     internal static string ResolveRunAttribute(bool defaultValue, WelriTec.Documents.IRunAttrSource source, int attributeKey, string trueText) {
         return ResolveRunAttributeOrDefault(defaultValue, source, attributeKey, trueText, null);
     }

@@ -10,7 +10,7 @@ internal class DocumentOptions2
 
 	private string author = "";
 
-#if DOCUMENTOPTIONS2_FORMATVERSION_UNUSED // read and set only by the out ElementCollection.2 (GroupByIndex); its FormatVersion (Standard/Hidden, and EnumConverter's Legacy/Current, out) is not the built FormatVersion (Value0-Value8) and is declared nowhere (WT343 S33)
+#if DOCUMENTOPTIONS2_FORMATVERSION_UNUSED // read and set only by the out ElementCollection.2 (GroupByIndex); its FormatVersion (Standard/Hidden, and EnumConverter's Legacy/Current, out) is not the built FormatVersion (Value0-Value8) and is declared nowhere
 	private FormatVersion formatVersion = FormatVersion.Standard;
 #endif
 

@@ -160,7 +160,7 @@ internal partial class DocumentPaginator : IDisposable
         resolver.DrawSectionBorders(GetSection() as Section, Pages[pageIndex].GetLayoutItems().GetItem(0).GetBounds());
     }
 
-#if WELRITEC_PAGINATOR_PS_FRAGMENTS // the PDF converters' page-fragment piece (twin DocumentLayouter.2 CollectPageSlices, called by the Doc-to-PDF converters, which are out); named by nothing built; its GraphicsCanvas/GraphicsContext/PageFragment are LanvoDex's internal PS view layer (WT173 S26)
+#if WELRITEC_PAGINATOR_PS_FRAGMENTS // the PDF converters' page-fragment piece (twin DocumentLayouter.2 CollectPageSlices, called by the Doc-to-PDF converters, which are out); named by nothing built; its GraphicsCanvas/GraphicsContext/PageFragment are LanvoDex's internal PS view layer
     internal PageFragment[] RenderFragments(int startIndex, int pageCount)
     {
         if (Pages.Count < startIndex)

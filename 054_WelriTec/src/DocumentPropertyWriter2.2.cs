@@ -189,7 +189,7 @@ internal class DocumentPropertyWriter2
 		}
 	}
 
-#if WELRITEC_WRITELINKTARGETS_UNUSED // WriteLinkTargets: called by no built file; its DocumentSettings (HyperlinkInfo.cs) is out (WT319 S32)
+#if WELRITEC_WRITELINKTARGETS_UNUSED // WriteLinkTargets: called by no built file; its DocumentSettings (HyperlinkInfo.cs) is out
 	internal static void WriteLinkTargets(DocumentSettings settings, Utf8RtfWriter writer, string target)
 	{
 		if (StringHelper.nns(settings.languageTag))

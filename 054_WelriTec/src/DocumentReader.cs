@@ -42,7 +42,7 @@ internal partial class DocumentReader : ContentReaderBase
     {
         base.jht();
     }
-#if WELRITEC_DOCUMENTREADER_ISSUPPORTED_UNUSED // named by no file; its message RTFHelper.NotSupportedError is written nowhere (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_ISSUPPORTED_UNUSED // named by no file; its message RTFHelper.NotSupportedError is written nowhere
     internal virtual bool IsSupported
     {
         get { throw new InvalidOperationException(RTFHelper.NotSupportedError); }
@@ -51,7 +51,7 @@ internal partial class DocumentReader : ContentReaderBase
     #endregion
 
     #region Parse Values
-#if WELRITEC_DOCUMENTREADER_READTEXT_UNUSED // named by no file; the attribute name RTFHelper.Text is written nowhere (a hidden string in the twin DocFieldReader) (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_READTEXT_UNUSED // named by no file; the attribute name RTFHelper.Text is written nowhere (a hidden string in the twin DocFieldReader)
     internal string ReadText()
     {
         return jhm(RTFHelper.Text, (string)null);
@@ -110,7 +110,7 @@ internal partial class DocumentReader : ContentReaderBase
         return defaultValue;
     }
 
-#if WELRITEC_DOCUMENTREADER_SYMBOL_BORDER_SHADING_UNUSED // ParseSymbol, ParseBorderValue, ReadShadowBorder, ReadShadingProperties: named only by the out docx readers (ParagraphFormatReader.2 and others, through AttributeReader jji/jjj); RTFHelper Symbol/Brsp/BrdrWidth/BrdrTbl/BrdrSz, AttributeParser and ShadingInfo adly/adlx are settled by no twin (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_SYMBOL_BORDER_SHADING_UNUSED // ParseSymbol, ParseBorderValue, ReadShadowBorder, ReadShadingProperties: named only by the out docx readers (ParagraphFormatReader.2 and others, through AttributeReader jji/jjj); RTFHelper Symbol/Brsp/BrdrWidth/BrdrTbl/BrdrSz, AttributeParser and ShadingInfo adly/adlx are settled by no twin
     internal char ParseSymbol(CharacterFormat charFormat)
     {
         char c = '\xF0FF';
@@ -430,7 +430,7 @@ internal partial class DocumentReader : ContentReaderBase
         }
     }
 
-#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere
     internal int ReadLeftMargin()
     {
         return RoundOff(ParseMeasure(ReadValue(), NMLUnit.HalfPoints));
@@ -489,7 +489,7 @@ internal partial class DocumentReader : ContentReaderBase
         }
         return false;
     }
-#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere
     private static double ConvertMeasure(double value, NMLUnit unitType, NMLUnit targetUnit)
     {
         double scaleFactor = value;
@@ -607,7 +607,7 @@ internal partial class DocumentReader : ContentReaderBase
         set { _fieldDepth = value; }
     }
 
-#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // ReadLeftMargin/ReadRightMargin(Raw), ParseMeasure, ConvertMeasure: named only by the out docx readers (through AttributeReader jjz); the message RTFHelper.DefaultUnitTypeError is written nowhere
     internal int ReadLeftMarginRaw()
     {
         return RoundOff(ParseMeasure(jhn(), NMLUnit.HalfPoints));

@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Interface;
 
-#if WELRITEC_UNREACHED_SETTINGSUPDATER // the settings-part import of the DocumentWriter reader: named by no built file (WT261)
+#if WELRITEC_UNREACHED_SETTINGSUPDATER // the settings-part import of the DocumentWriter reader: named by no built file
 internal class DocumentSettingsUpdater
 {
     private DocumentSettingsUpdater()

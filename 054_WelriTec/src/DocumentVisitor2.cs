@@ -333,7 +333,7 @@ abstract partial class DocumentVisitor2
 	{
 		return VisitResult.Continue;
 	}
-#if WELRITEC_COMMENTCONTAINER_UNUSED // CommentContainer is declared in no file (session 30 WT292); nothing built calls these hooks
+#if WELRITEC_COMMENTCONTAINER_UNUSED // CommentContainer is declared in no file; nothing built calls these hooks
 	/// <summary>
 	/// Visit the comment container end.
 	/// </summary>
@@ -441,7 +441,7 @@ abstract partial class DocumentVisitor2
 		return VisitResult.Continue;
 	}
 
-#if WELRITEC_DOCUMENTVISITOR2_ELEMENT_UNUSED // called and overridden by nothing built; DocumentElement3 is declared nowhere (the twin DocumentVisitor.cs VisitNode names Node, declared nowhere too) (WT326 S32)
+#if WELRITEC_DOCUMENTVISITOR2_ELEMENT_UNUSED // called and overridden by nothing built; DocumentElement3 is declared nowhere (the twin DocumentVisitor.cs VisitNode names Node, declared nowhere too)
 	/// <summary>
 	/// Visit a document element.
 	/// </summary>

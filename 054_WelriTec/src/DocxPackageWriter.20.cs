@@ -218,7 +218,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     }
 #endif
 
-#if WELRITEC_DOCXPACKAGEWRITER20_SEQUENCEFIELD_COPY // WriteSequenceField/WriteSequenceInstruction: repeat of DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField, which is built (WT170 S26)
+#if WELRITEC_DOCXPACKAGEWRITER20_SEQUENCEFIELD_COPY // WriteSequenceField/WriteSequenceInstruction: repeat of DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField, which is built
     private void WriteSequenceField(WelriTec.Fields.SequenceField field)
     {
         this.writer.aezr(WelriTec.BookmarkStart.b("", 0), WelriTec.BookmarkStart.b("", 0), this.tagNames[WelriTec.BookmarkStart.b("", 0)]);

@@ -204,7 +204,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
     }
 
-#if WELRITEC_DOCXPACKAGEWRITER_24_ANCHORKIND_COPY // text anchor name again (as FormatVerticalAlignment2 above, plus Distribute) over an anchor type no file declares (AnchorKind is spacing widths/angles); called by no file (WT208 S27)
+#if WELRITEC_DOCXPACKAGEWRITER_24_ANCHORKIND_COPY // text anchor name again (as FormatVerticalAlignment2 above, plus Distribute) over an anchor type no file declares (AnchorKind is spacing widths/angles); called by no file
     private string FormatAnchorKind(AnchorKind kind) {
         int key = 14;
         switch (kind) {

@@ -316,7 +316,7 @@ internal partial class DocxPackageWriter : IDisposable
         return marker;
     }
 
-#if WELRITEC_DOCXPACKAGEWRITER28_READATTRIBUTE_UNNAMED // over a node finder no file declares (XmlChildFinder; 055 DocxWriter.6 names it XmlNodeLookup); called by no file (WT270 S30)
+#if WELRITEC_DOCXPACKAGEWRITER28_READATTRIBUTE_UNNAMED // over a node finder no file declares (XmlChildFinder; 055 DocxWriter.6 names it XmlNodeLookup); called by no file
     void ReadAttributeValue(XmlNode node)
     {
         XmlNode child = XmlChildFinder.FindChild(node, BookmarkStart.b("", 9));

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal partial class DocxPackageWriter: System.IDisposable
 {
-#if WELRITEC_DOCXPACKAGEWRITER33_GRADIENT_NODE // DrawingML gradient fill writer (flip, stops, lin, path/fillToRect, tileRect; twin DocumentFieldWriter.34 WriteTimingNode) over a node type declared nowhere, called by nothing (WT200 S27)
+#if WELRITEC_DOCXPACKAGEWRITER33_GRADIENT_NODE // DrawingML gradient fill writer (flip, stops, lin, path/fillToRect, tileRect; twin DocumentFieldWriter.34 WriteTimingNode) over a node type declared nowhere, called by nothing
 	private void WriteNode(DocumentNode node)
 	{
 		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0), tagNames[WelriTec.BookmarkStart.b("", 1)]);

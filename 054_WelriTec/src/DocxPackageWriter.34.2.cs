@@ -10,7 +10,7 @@ using WelriTec.Fields;
 #pragma warning disable CS0169
 
 partial class DocxPackageWriter : IDisposable {
-#if WELRITEC_DOCXPACKAGEWRITER342_GRADIENT_UNNAMED // the DrawingML gradient fill writer (stops, linear/path shade, tile rect, flip) over ContentNode2 (not reachable here), NumberingInfo and ShapeKind3.Shape/Circle, names no built file declares; called by no file (WT270 S30)
+#if WELRITEC_DOCXPACKAGEWRITER342_GRADIENT_UNNAMED // the DrawingML gradient fill writer (stops, linear/path shade, tile rect, flip) over ContentNode2 (not reachable here), NumberingInfo and ShapeKind3.Shape/Circle, names no built file declares; called by no file
 	private void ExportContent(ContentNode2 content) {
 		writer.aexu(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)]);
 		if (content.ysm() != 0) {

@@ -8,7 +8,7 @@ using WelriTec.Fields.OMath;
 
 internal partial class DocxPackageWriter : IDisposable {
 
-#if WELRITEC_DOCXPACKAGEWRITER_36_2_COPY // repeats of the built .36.3 (line/wrap style names, WriteTextWrapping, WriteBorders/WriteBorder); only FormatBorderStyle below is built (WT200 S27)
+#if WELRITEC_DOCXPACKAGEWRITER_36_2_COPY // repeats of the built .36.3 (line/wrap style names, WriteTextWrapping, WriteBorders/WriteBorder); only FormatBorderStyle below is built
 	private string FormatTextBoxLineStyle(TextBoxLineStyle lineStyle)
 	{
 		switch (lineStyle)

@@ -343,7 +343,7 @@ internal partial class DocxPackageWriter : IDisposable
         return name;
     }
 
-#if WELRITEC_DOCXPACKAGEWRITER_45_2_CELLSTYLE_COPY // repeat of the built .47.3 WriteRunProperties (the table style cell format writer, same steps), which the calls above use (WT208 S27)
+#if WELRITEC_DOCXPACKAGEWRITER_45_2_CELLSTYLE_COPY // repeat of the built .47.3 WriteRunProperties (the table style cell format writer, same steps), which the calls above use
     private void WriteListStyle(CellFormatSettings settings)
     {
         this.writer.aexu(WelriTec.BookmarkStart.b("", 5), this.namespaceMap[WelriTec.BookmarkStart.b("", 5)]);

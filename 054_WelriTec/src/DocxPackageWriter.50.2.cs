@@ -3,7 +3,7 @@ using WelriTec;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-#if WELRITEC_DOCXPACKAGEWRITER502_STYLEKEY_UNNAMED // the character effect key over AlignmentKind2 (AllSmallCaps/DoubleStrike/Emboss/Engrave), a type no file declares (the other files name AlignmentKind2 for Horizontal/Vertical); called by no file (WT270 S30)
+#if WELRITEC_DOCXPACKAGEWRITER502_STYLEKEY_UNNAMED // the character effect key over AlignmentKind2 (AllSmallCaps/DoubleStrike/Emboss/Engrave), a type no file declares (the other files name AlignmentKind2 for Horizontal/Vertical); called by no file
     string GetStyleKey(AlignmentKind2 kind)
     {
         switch (kind)

@@ -109,7 +109,7 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteCharacterProperties(format.FormatRevision.Attributes as CharacterFormat);
 		writer.aexs();
 	}
-#if WELRITEC_DPW532_WRITECHARACTERFORMAT // name clash with the built run-properties writer WriteCharacterFormat (.49.3); this rPr-with-locale helper is called by no built piece (WT53 S22)
+#if WELRITEC_DPW532_WRITECHARACTERFORMAT // name clash with the built run-properties writer WriteCharacterFormat (.49.3); this rPr-with-locale helper is called by no built piece
 	private void WriteCharacterFormat(CharacterFormat format)
 	{
 		WriteEmptyRevision(BookmarkStart.b("", 16));

@@ -12,7 +12,7 @@ using WelriTec.Interface;
 internal partial class DocxPackageWriter : IDisposable
 {
 
-#if WELRITEC_DOCXPACKAGEWRITER_61_3_STYLEFONTSIZE_COPY // repeat of the built .60.2 GetStyleFontSize (same body) (WT200 S27)
+#if WELRITEC_DOCXPACKAGEWRITER_61_3_STYLEFONTSIZE_COPY // repeat of the built .60.2 GetStyleFontSize (same body)
     private float GetStyleFontSize(Document m_document, short keyFontsize)
     {
         Style style;
@@ -105,7 +105,7 @@ internal partial class DocxPackageWriter : IDisposable
         return ret;
     }
 
-#if WELRITEC_DOCXPACKAGEWRITER_61_3_REPEATS // MapToControlChar..NextSequenceNumber, NormalizeNewlines, AddToContainerCollection: repeats of the built .62 MapControlChar/FormatCount/ReplaceSpecialTokens/FormatPageNumber/NextOrdinal/NextPosition/NormalizeLineBreaks/AddToCollection, reached only by out .26.3/.27.3/.32.3/.38.3/.42.3/.59.3 (WT210 S27)
+#if WELRITEC_DOCXPACKAGEWRITER_61_3_REPEATS // MapToControlChar..NextSequenceNumber, NormalizeNewlines, AddToContainerCollection: repeats of the built .62 MapControlChar/FormatCount/ReplaceSpecialTokens/FormatPageNumber/NextOrdinal/NextPosition/NormalizeLineBreaks/AddToCollection, reached only by out .26.3/.27.3/.32.3/.38.3/.42.3/.59.3
     private char MapToControlChar(int character)
     {
         switch (character)

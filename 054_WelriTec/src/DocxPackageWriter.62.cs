@@ -194,7 +194,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
     private int NextPosition() {
         return tableCounter = tableCounter + 1;
     }
-#if WELRITEC_DOCXPACKAGEWRITER_62_REPEATS // NextRevision, FindContainer, IsFloatingContent: repeats of .61.3 NextSequenceCount/GetOwnerContainer/IsInNonBodyContainer (same bodies), which the built callers name; NextRevision reached only by out .34 (WT210 S27)
+#if WELRITEC_DOCXPACKAGEWRITER_62_REPEATS // NextRevision, FindContainer, IsFloatingContent: repeats of .61.3 NextSequenceCount/GetOwnerContainer/IsInNonBodyContainer (same bodies), which the built callers name; NextRevision reached only by out .34
     private int NextRevision() {
         return nextListId = nextListId + 1;
     }

@@ -2,7 +2,7 @@ using System;
 
 internal class DrawingState
 {
-#if WELRITEC_DRAWINGSTATE_OWNER_UNUSED // named by nothing built; DrawingObject is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_DRAWINGSTATE_OWNER_UNUSED // named by nothing built; DrawingObject is declared nowhere and settled by no twin
     internal DrawingObject Owner;
 #endif
     internal int Flags;

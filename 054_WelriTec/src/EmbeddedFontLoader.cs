@@ -66,7 +66,7 @@ internal class EmbeddedFontLoader
 		return null;
 	}
 
-#if WELRITEC_EMBEDDEDFONTLOADER_RESOURCE_UNUSED // GetResource/LoadResource: named by no file; FontResource2 is a LanvoDex internal type and FontDecoder a hashed name no named twin settles (WT321 S32)
+#if WELRITEC_EMBEDDEDFONTLOADER_RESOURCE_UNUSED // GetResource/LoadResource: named by no file; FontResource2 is a LanvoDex internal type and FontDecoder a hashed name no named twin settles
 	internal FontResource2 GetResource()
 	{
 		if (!resourceLoaded)

@@ -16,7 +16,7 @@ internal class EntityContextException : Exception
     internal EntityContextException(string s) : base(s)
     {
     }
-#if WELRITEC_ENTITYCONTEXTEXCEPTION_ENTITY_UNUSED // named by nothing built; Entity is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ENTITYCONTEXTEXCEPTION_ENTITY_UNUSED // named by nothing built; Entity is declared nowhere and settled by no twin
     internal EntityContextException(string s, Entity z) : base(s)
     {
         // A null entity leaves the context null, which GetEntityContext then returns.

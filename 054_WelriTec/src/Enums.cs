@@ -827,7 +827,7 @@ internal enum CharacterCode2 : int {
     Code181 = 181,
     Code182 = 182,
     // The path commands under the names ShapePathCodec and CharacterCodes call them: MS-ODRAW MSOPATHINFO types and, from 0xA0,
-    // escapes, as PathCodec packs them (the same values as WelriTec.Fields.Shape.PathType) (WT12 S20)
+    // escapes, as PathCodec packs them (the same values as WelriTec.Fields.Shape.PathType)
     LineTo = Code0,
     CurveTo = Code1,
     MoveTo = Code2,
@@ -1304,7 +1304,7 @@ internal enum RecordKind2 : int {
     Kind586 = 586,
     Kind587 = 587,
     Kind639 = 639,
-    // The Office drawing record types RecordFactory.2 creates records for: MS-ODRAW OfficeArt recType (as Gaps/MSOFBT.WT1.cs) (WT12 S20)
+    // The Office drawing record types RecordFactory.2 creates records for: MS-ODRAW OfficeArt recType (as Gaps/MSOFBT.WT1.cs)
     DggContainer = 0xF000,
     BStoreContainer = 0xF001,
     DgContainer = 0xF002,

@@ -14,7 +14,7 @@ internal class FieldCode2
     private readonly int offset;
     private readonly string keyword;
 
-#if WELRITEC_FIELDCODE2_READER_UNUSED // named by nothing built; WordReader is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_FIELDCODE2_READER_UNUSED // named by nothing built; WordReader is declared nowhere and settled by no twin
     internal FieldCode2(WordReader reader)
     {
         index = -1;

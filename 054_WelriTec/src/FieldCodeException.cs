@@ -16,7 +16,7 @@ internal class FieldCodeException : Exception
 	{
 	}
 
-#if WELRITEC_FIELDCODEEXCEPTION_DETAIL_UNUSED // called by nothing built; ErrorDetailSource is declared nowhere (the same constructor of the twins PatternException and EntityContextException names ErrorInfo and Entity, declared nowhere too) (WT326 S32)
+#if WELRITEC_FIELDCODEEXCEPTION_DETAIL_UNUSED // called by nothing built; ErrorDetailSource is declared nowhere (the same constructor of the twins PatternException and EntityContextException names ErrorInfo and Entity, declared nowhere too)
 	public FieldCodeException(string message, ErrorDetailSource operational) : base(message)
 	{
 		if (operational != null)

@@ -1,6 +1,6 @@
 internal class FieldData
 {
-#if WELRITEC_FIELDDATA_PROPERTIES_UNUSED // named by nothing built (a second rendering of ImportRecord); sprᲺ is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_FIELDDATA_PROPERTIES_UNUSED // named by nothing built (a second rendering of ImportRecord); sprᲺ is declared nowhere and settled by no twin
 	internal sprᲺ Properties;
 #endif
 	internal string Text1;

@@ -10,7 +10,7 @@ internal class FixedCommandEntry
 
 	internal int Position;
 
-#if WELRITEC_FIXEDCOMMANDENTRY_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out) (WT322 S32)
+#if WELRITEC_FIXEDCOMMANDENTRY_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out)
 	internal MapType Mapping;
 #endif
 

@@ -10,7 +10,7 @@ internal class FixedMapEntry
     internal int EndOffset;
     internal int Length;
     internal int Depth;
-#if WELRITEC_FIXEDMAPENTRY_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out) (WT322 S32)
+#if WELRITEC_FIXEDMAPENTRY_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out)
     /// <summary>
     /// MapKind and CommandKind come from the converter's own enums.
     /// </summary>

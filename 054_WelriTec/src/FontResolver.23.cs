@@ -119,7 +119,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return 0;
 	}
 
-#if WELRITEC_FONTRESOLVER23_BORDERDOMINANCE_UNUSED // the four border-dominance tests: named by nothing (nor their twins in DocumentPainter, ParagraphLayouter.25, FontResolver.24.2/.22.3); their provider FontResolver.CellBorderProvider is declared nowhere (WT321 S32)
+#if WELRITEC_FONTRESOLVER23_BORDERDOMINANCE_UNUSED // the four border-dominance tests: named by nothing (nor their twins in DocumentPainter, ParagraphLayouter.25, FontResolver.24.2/.22.3); their provider FontResolver.CellBorderProvider is declared nowhere
 	/// <summary>
 	/// Decides which of two touching borders wins: a missing side is compared through the
 	/// provider's default width. Left/top use a strict less-than and right/bottom use

@@ -154,7 +154,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return false;
 	}
 
-#if WELRITEC_FONTRESOLVER32_FILLPARAGRAPHENTRY_UNUSED // FillParagraphEntry: called by nothing, nor its twins ParagraphLayouter.37 ApplyOutlineLevel, FontResolver.35 FillOutlineEntry (WT339 S33)
+#if WELRITEC_FONTRESOLVER32_FILLPARAGRAPHENTRY_UNUSED // FillParagraphEntry: called by nothing, nor its twins ParagraphLayouter.37 ApplyOutlineLevel, FontResolver.35 FillOutlineEntry
 	internal void FillParagraphEntry(Paragraph pp, BookmarkEntry2 refSavedObj)
 	{
 		if (refSavedObj.GetTarget() == null)
@@ -235,7 +235,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return lastDrawnTextIndex;
 	}
 
-#if WELRITEC_FONTRESOLVER32_FITTEXTSEGMENT_UNUSED // FitTextSegment: called by nothing (FitTextToWidth calls FindWrapIndex, Gaps/FontResolver.WT159.cs); WouldOverflowLine is declared nowhere (WT339 S33)
+#if WELRITEC_FONTRESOLVER32_FITTEXTSEGMENT_UNUSED // FitTextSegment: called by nothing (FitTextToWidth calls FindWrapIndex, Gaps/FontResolver.WT159.cs); WouldOverflowLine is declared nowhere
 	/// <summary>
 	/// Gets the index of the last character of the segment that fits in the given width.
 	/// </summary>

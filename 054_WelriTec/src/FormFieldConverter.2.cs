@@ -32,7 +32,7 @@ internal class FormFieldConverter
 
     #region Methods
 
-#if FORMFIELDCONVERTER_2_UNUSED_FFDATA // ApplySettings/ExtractSettings: named by nothing built; their FieldSpan is the .doc form-field data (FFDATA: name, help, macros, drop-down items...), not the built FieldSpan struct (FieldSpan.cs: a field with its start/end ranges) (WT167 S26)
+#if FORMFIELDCONVERTER_2_UNUSED_FFDATA // ApplySettings/ExtractSettings: named by nothing built; their FieldSpan is the .doc form-field data (FFDATA: name, help, macros, drop-down items...), not the built FieldSpan struct (FieldSpan.cs: a field with its start/end ranges)
     public static void ApplySettings(FormField ff, FieldSpan data)
     {
         ff.Name = data.ign();

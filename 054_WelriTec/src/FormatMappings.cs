@@ -34,7 +34,7 @@ internal class FormatMappings
 	}
 	#endregion
 
-#if FORMATMAPPINGS_ENTRYKIND_UNUSED // ParseKind/FormatKind are named only by ListStyleReader.2, which is out of the build (WT335 S32)
+#if FORMATMAPPINGS_ENTRYKIND_UNUSED // ParseKind/FormatKind are named only by ListStyleReader.2, which is out of the build
 	#region EntryKind
 	private static Hashtable entryKindMapping;
 	private static Hashtable entryKindMappingReverse;

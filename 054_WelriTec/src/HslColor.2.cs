@@ -49,7 +49,7 @@ internal class HslColor {
             this.saturation = 0.0;
         }
     }
-#if WELRITEC_HSLCOLOR_ARGB_UNUSED // nothing built calls ToCustomColor (the callers use ToColor); ArgbColor has no (r, g, b) factory and its twin HslColor.cs:126 names spr䎛.ᜀ, held nowhere (WT341 S33)
+#if WELRITEC_HSLCOLOR_ARGB_UNUSED // nothing built calls ToCustomColor (the callers use ToColor); ArgbColor has no (r, g, b) factory and its twin HslColor.cs:126 names spr䎛.ᜀ, held nowhere
     internal ArgbColor ToCustomColor()
     {
         double red;

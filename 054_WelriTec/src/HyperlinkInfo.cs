@@ -247,7 +247,7 @@ internal class ResourceEntry
 	private byte[] payload = ArrayComparer.ddh;
 }
 
-#if WELRITEC_ENTRYCOLLECTION2_UNUSED // EntryCollection2 (a list of CollectionItem, inaccessible here): named by no built file (WT313 S31)
+#if WELRITEC_ENTRYCOLLECTION2_UNUSED // EntryCollection2 (a list of CollectionItem, inaccessible here): named by no built file
 [DefaultMember("Item")]
 internal class EntryCollection2 : IEnumerable
 {

@@ -3,7 +3,7 @@
 /// </summary>
 internal interface IBodyOwner
 {
-#if WELRITEC_IBODYOWNER_BODY_UNUSED // implemented and called by nothing built; Interface19 is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_IBODYOWNER_BODY_UNUSED // implemented and called by nothing built; Interface19 is declared nowhere and settled by no twin
 	Interface19 Body { get; }
 #endif
 

@@ -8,7 +8,7 @@ internal interface ICellBoundsData
 
 	int Index { get; set; }
 
-#if WELRITEC_ICELLBOUNDSDATA_ATTACH_UNUSED // implemented and called by nothing built; BoundsBox is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ICELLBOUNDSDATA_ATTACH_UNUSED // implemented and called by nothing built; BoundsBox is declared nowhere and settled by no twin
 	/// <summary>
 	/// Attaches these bounds to a box supplied by the caller.
 	/// </summary>

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Xml;
 
-#if WELRITEC_FORMATOWNER_UNUSED // ICharacterFormatOwner: its base sprプ and source sprぢ are declared nowhere; nothing built implements or names it (the WelriTec.3.cs copy is under #if too) (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // ICharacterFormatOwner: its base sprプ and source sprぢ are declared nowhere; nothing built implements or names it (the WelriTec.3.cs copy is under #if too)
 /// <summary>
 /// Adds paragraph, document and character-format access to the base contract. ReadCharacterFormat
 /// and WriteCharacterFormat are the read and write pair for this owner's own format.
@@ -34,7 +34,7 @@ internal interface IValueHolder
 	void WriteValue(int value);
 }
 
-#if WELRITEC_FORMATOWNER_UNUSED // IStyleManager: over sprヱ, declared nowhere; nothing built implements or names it (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // IStyleManager: over sprヱ, declared nowhere; nothing built implements or names it
 /// <summary>
 /// Style lookup and naming. Styles can be found either by a pair of ints or by a key.
 /// </summary>
@@ -120,7 +120,7 @@ internal interface IIndexedReader
 	object ReadIndexed(int index);
 }
 
-#if WELRITEC_FORMATOWNER_UNUSED // IShapeContainer: over IShapeRegistry, declared nowhere; nothing built implements or names it (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // IShapeContainer: over IShapeRegistry, declared nowhere; nothing built implements or names it
 /// <summary>
 /// Shapes and OLE objects are registered by string name. ContainsShape lets a caller check a name
 /// before fetching by it.
@@ -166,7 +166,7 @@ internal interface IShapeContainer
 }
 #endif
 
-#if WELRITEC_FORMATOWNER_UNUSED // IEncodingProvider: over sprㆈ, declared nowhere; nothing built implements or names it (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // IEncodingProvider: over sprㆈ, declared nowhere; nothing built implements or names it
 /// <summary>
 /// Turns ints, byte arrays and strings into text, and exposes the name, label, options and flags of
 /// the encoding in use.
@@ -214,7 +214,7 @@ internal interface IPropertyStore
 	bool HasProperty(int key);
 }
 
-#if WELRITEC_FORMATOWNER_UNUSED // IStyleFormatting (over sprづ/sprて/sprで, declared nowhere; nothing built implements or names it) and ProcessingMode Mode0..Mode2, a placeholder repeat of the built Enums.cs ProcessingMode (None/Read/Write...), whose members no file names (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // IStyleFormatting (over sprづ/sprて/sprで, declared nowhere; nothing built implements or names it) and ProcessingMode Mode0..Mode2, a placeholder repeat of the built Enums.cs ProcessingMode (None/Read/Write...), whose members no file names
 /// <summary>
 /// A style that also carries paragraph, character, table and list formatting.
 /// </summary>
@@ -320,7 +320,7 @@ internal enum SwitchState : int
 	On = 1,
 }
 
-#if WELRITEC_FORMATOWNER_UNUSED // ScopeKind Scope0..Scope2: placeholder repeat of src/ScopeKind.cs (Value0..Value2), whose members the built OoxmlSaveOptions names; that one is built (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // ScopeKind Scope0..Scope2: placeholder repeat of src/ScopeKind.cs (Value0..Value2), whose members the built OoxmlSaveOptions names; that one is built
 internal enum ScopeKind : int
 {
 	Scope0 = 0,
@@ -329,7 +329,7 @@ internal enum ScopeKind : int
 }
 #endif
 
-#if WELRITEC_FORMATOWNER_UNUSED // IFieldUpdater: over sprゕ/sprゑ, declared nowhere; nothing built implements or names it (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // IFieldUpdater: over sprゕ/sprゑ, declared nowhere; nothing built implements or names it
 internal interface IFieldUpdater
 {
 	void UpdateFields(sprゕ context, sprゑ[] items);
@@ -1050,7 +1050,7 @@ internal interface ITransactionalStore
 	void CommitTransaction();
 }
 
-#if WELRITEC_FORMATOWNER_UNUSED // ITextComposer (over RowBuffer) and IFontFactory (over spr䢼/spr䎠), declared nowhere; nothing built implements or names them (WT169 S26)
+#if WELRITEC_FORMATOWNER_UNUSED // ITextComposer (over RowBuffer) and IFontFactory (over spr䢼/spr䎠), declared nowhere; nothing built implements or names them
 internal interface ITextComposer
 {
 	/// <summary>

@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal interface IConverterOptions
 {
-#if WELRITEC_ICONVERTEROPTIONS_KIND_UNUSED // implemented and called by nothing built; kz is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ICONVERTEROPTIONS_KIND_UNUSED // implemented and called by nothing built; kz is declared nowhere and settled by no twin
 	[System.Runtime.CompilerServices.SpecialName]
 	kz GetKind();
 	[System.Runtime.CompilerServices.SpecialName]

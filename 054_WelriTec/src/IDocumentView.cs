@@ -6,7 +6,7 @@ internal interface IDocumentView
 {
     WelriTec.Document GetDocument();
 
-#if WELRITEC_IDOCUMENTVIEW_GETSETTINGS_UNUSED // implemented and called by nothing built; DrawingXmlWriter2 is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_IDOCUMENTVIEW_GETSETTINGS_UNUSED // implemented and called by nothing built; DrawingXmlWriter2 is declared nowhere and settled by no twin
     DrawingXmlWriter2 GetSettings();
 #endif
 

@@ -7,7 +7,7 @@ internal interface IEntryDefinition
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
 	String GetName();
-#if WELRITEC_IENTRYDEFINITION_CONTENT_UNUSED // implemented and called by nothing built (named only by IEntry, itself named by nothing); lg is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_IENTRYDEFINITION_CONTENT_UNUSED // implemented and called by nothing built (named only by IEntry, itself named by nothing); lg is declared nowhere and settled by no twin
 	[System.Runtime.CompilerServices.SpecialName]
 	lg GetContent();
 #endif

@@ -35,7 +35,7 @@ internal interface IRowFormatData
 
 	RowFormat.TablePositioning Positioning { get; }
 
-#if WELRITEC_IROWFORMATDATA_BORDERS_UNUSED // implemented by nothing and read by nothing built (named only by ICellCollectionOwner, itself named by nothing); sprㅃ is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_IROWFORMATDATA_BORDERS_UNUSED // implemented by nothing and read by nothing built (named only by ICellCollectionOwner, itself named by nothing); sprㅃ is declared nowhere and settled by no twin
 	sprㅃ Borders { get; set; }
 #endif
 

@@ -17,7 +17,7 @@ internal interface IShapeStyle {
     System.Drawing.PointF GetOrigin(object shape);
     int GetCount(object shape);
     object Create(global::ShapeObject shape, IShapeMeasurer measurer);
-#if WELRITEC_ISHAPESTYLE_BUILD_UNUSED // implemented and called by nothing built; CompositeShape is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ISHAPESTYLE_BUILD_UNUSED // implemented and called by nothing built; CompositeShape is declared nowhere and settled by no twin
     CompositeShape Build(object shape, System.Drawing.SizeF size, float width, System.Drawing.Color color);
 #endif
     bool IsSupported(global::ShapeObject shape);

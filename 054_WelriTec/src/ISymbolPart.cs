@@ -5,7 +5,7 @@ internal interface ISymbolPart
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
 	int GetLength();
-#if WELRITEC_ISYMBOLPART_WRITE_UNUSED // implemented and called by nothing built; fy is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ISYMBOLPART_WRITE_UNUSED // implemented and called by nothing built; fy is declared nowhere and settled by no twin
 	void Write(fy target);
 #endif
 }

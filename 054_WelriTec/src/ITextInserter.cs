@@ -1,6 +1,6 @@
 internal interface ITextInserter
 {
-#if WELRITEC_ITEXTINSERTER_BODY_UNUSED // implemented and called by nothing built; WelriTec.Interface.IBody is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ITEXTINSERTER_BODY_UNUSED // implemented and called by nothing built; WelriTec.Interface.IBody is declared nowhere and settled by no twin
     void InsertText(WelriTec.Interface.IBody body, string text, int start, int count);
 #endif
 

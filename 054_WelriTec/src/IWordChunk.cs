@@ -6,7 +6,7 @@ using System;
 [CLSCompliant(false)]
 internal interface IWordChunk
 {
-#if WELRITEC_IWORDCHUNK_ISEMPTY_UNUSED // called by nothing built; its implementer DocumentChunkReader holds no such test and no twin says what it tests (WT326 S32)
+#if WELRITEC_IWORDCHUNK_ISEMPTY_UNUSED // called by nothing built; its implementer DocumentChunkReader holds no such test and no twin says what it tests
     bool IsEmpty();
 #endif
     IParentNode Owner();

@@ -18,7 +18,7 @@ internal class ImageHeader
         return this.flags > 0;
     }
 
-#if WELRITEC_IMAGEHEADER_READ_UNUSED // named by nothing built; BigEndianReader is LanvoDex-internal and WelriTec holds no copy (WT322 S32)
+#if WELRITEC_IMAGEHEADER_READ_UNUSED // named by nothing built; BigEndianReader is LanvoDex-internal and WelriTec holds no copy
     public static ImageHeader Read(BigEndianReader reader)
     {
         ImageHeader header = new ImageHeader();

@@ -8,7 +8,7 @@ internal sealed class ImageInfoReader : ImageReader
 	{
 	}
 
-#if WELRITEC_IMAGEINFOREADER_GETIMAGEINFO_UNUSED // named by nothing built; ImageInfo is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_IMAGEINFOREADER_GETIMAGEINFO_UNUSED // named by nothing built; ImageInfo is declared nowhere and settled by no twin
 	public ImageInfo GetImageInfo()
 	{
 		return null;

@@ -1,6 +1,6 @@
 internal class ImportRecord
 {
-#if WELRITEC_IMPORTRECORD_DATA_UNUSED // named by nothing built (a second rendering of FieldData); sprᲹ is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_IMPORTRECORD_DATA_UNUSED // named by nothing built (a second rendering of FieldData); sprᲹ is declared nowhere and settled by no twin
 	internal sprᲹ Data;
 #endif
 

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices.ComTypes;
 
 internal delegate void ChangedEventHandler(object sender, PageDescriptor e);
 
-#if WELRITEC_INTERFACES2_ATTRIBUTEWRITER_COPY // IAttributeWriter: the same declaration stands in ICharacterFormatOwner.cs, which is built (WT2 S18)
+#if WELRITEC_INTERFACES2_ATTRIBUTEWRITER_COPY // IAttributeWriter: the same declaration stands in ICharacterFormatOwner.cs, which is built
 internal interface IAttributeWriter {
     void WriteAttribute(WelriTec.Formatting.FormatBase attributes, int key, object value);
 }
@@ -15,7 +15,7 @@ internal interface IContentProvider {
     FormatBase2 Format { get; }
 }
 
-#if WELRITEC_INTERFACES2_BINARYSERIALIZABLE_COPY // IBinarySerializable: the same one-method interface stands in InternalInterfaces.cs (WriteTo), which its implementers use (WT222 S28)
+#if WELRITEC_INTERFACES2_BINARYSERIALIZABLE_COPY // IBinarySerializable: the same one-method interface stands in InternalInterfaces.cs (WriteTo), which its implementers use
 internal interface IBinarySerializable {
     void Write(BinaryWriter writer);
 }
@@ -25,7 +25,7 @@ internal interface IIndexedValueProvider {
     object GetValue(int index);
 }
 
-#if WELRITEC_IREPORTWRITER_UNUSED // IReportWriter: named only by RecordReader.cs and ShapePropertyList.cs (out); SignatureSettings is in no namespace it imports (WT321 S32)
+#if WELRITEC_IREPORTWRITER_UNUSED // IReportWriter: named only by RecordReader.cs and ShapePropertyList.cs (out); SignatureSettings is in no namespace it imports
 internal interface IReportWriter {
     void WriteReport(Mapping mapping, SignatureSettings settings, string text);
     void WriteReport(Mapping mapping, SignatureSettings settings, string text, object state);

@@ -14,7 +14,7 @@ internal interface IFlagged
 	IFlagged Chain();
 }
 
-#if WELRITEC_IVALUESOURCE_UNUSED // IValueSource: named only by TextLayouter.cs (out); ValueWrapper is declared nowhere (WT321 S32)
+#if WELRITEC_IVALUESOURCE_UNUSED // IValueSource: named only by TextLayouter.cs (out); ValueWrapper is declared nowhere
 internal interface IValueSource
 {
 	ValueWrapper Value { get; }
@@ -129,7 +129,7 @@ internal interface IContentFormatter
 }
 #endif
 
-#if WELRITEC_IFLOATINGITEM_UNUSED // IFloatingItem: named only by FrameLayout.4 (out); its LayoutContext and FloatingContainer types are declared nowhere (WT321 S32)
+#if WELRITEC_IFLOATINGITEM_UNUSED // IFloatingItem: named only by FrameLayout.4 (out); its LayoutContext and FloatingContainer types are declared nowhere
 internal interface IFloatingItem
 {
 	LayoutContext Shape { get; }

@@ -8,7 +8,7 @@ internal class KeyMap
 
   internal int targetIndex;
 
-#if WELRITEC_KEYMAP_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out) (WT322 S32)
+#if WELRITEC_KEYMAP_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out)
   internal WelriTec.Documents.Converters.MapType mapType;
 #endif
 

@@ -6,7 +6,7 @@ internal class LatentStyleSettings {
         return copy;
     }
 
-#if WELRITEC_LATENTSTYLESETTINGS_MATCHES_UNUSED // called by nothing built; its getters ᜆ/ᜂ/ᜀ/ᜃ of the latent style are hashed names no named twin settles (WT326 S32)
+#if WELRITEC_LATENTSTYLESETTINGS_MATCHES_UNUSED // called by nothing built; its getters ᜆ/ᜂ/ᜀ/ᜃ of the latent style are hashed names no named twin settles
     internal bool MatchesStyle(sprᨛ style) {
         return style.ᜆ() == GetIsCustom()
             && style.ᜂ() == GetIsPrimary()

@@ -51,7 +51,7 @@ internal partial class LayoutContainer2 : IPairAccessor
 
    private bool isKeepTogether;
 
-#if WELRITEC_LAYOUTITEM2_CHILDREN // the child list of the LayoutItem rendering (055 LayoutItem2, out: reached by nothing built); nothing built fills or reads it (WT226 S28)
+#if WELRITEC_LAYOUTITEM2_CHILDREN // the child list of the LayoutItem rendering (055 LayoutItem2, out: reached by nothing built); nothing built fills or reads it
    private List<LayoutItem2> children;
 #endif
 

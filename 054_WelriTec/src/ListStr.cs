@@ -30,7 +30,7 @@ abstract class LayoutConstants
     }
 }
 
-#if WELRITEC_UNNAMED_CLASSES // BookmarkCollection: named by no file (WT261)
+#if WELRITEC_UNNAMED_CLASSES // BookmarkCollection: named by no file
 class BookmarkCollection : IEnumerable 
 {
     //fields:

@@ -36,7 +36,7 @@ internal class ListStyleTracker
 		return this.customStyleIds;
 	}
 
-#if LISTSTYLETRACKER_SAVELEVEL_UNUSED // SaveLevel/RestoreLevel/SaveListId are named by nothing; the provider has no argument-less id calls (WT335 S32)
+#if LISTSTYLETRACKER_SAVELEVEL_UNUSED // SaveLevel/RestoreLevel/SaveListId are named by nothing; the provider has no argument-less id calls
 	/// <summary>
 	/// Takes a fresh id from the provider, keeps it for RestoreLevel, and restarts at level 0.
 	/// </summary>

@@ -45,7 +45,7 @@ internal class ListStyleWriter
 		}
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by the out .doc driver DocExporter (DocumentExporter.5.2) (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by the out .doc driver DocExporter (DocumentExporter.5.2)
 	public static void CopyListStyleLevels(ListStyle listStyle, ListContext context, IParentNode parent)
 	{
 		int i = 0;
@@ -185,7 +185,7 @@ internal class ListStyleWriter
 		SprmWriter.WriteParagraphFormat(savedLevel.ParagraphProps, level.ParagraphFormat);
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by CopyListStyleLevels and SaveOverrideLevels (under the same #if) (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by CopyListStyleLevels and SaveOverrideLevels (under the same #if)
 	internal static void SaveLevelProperties(ListLevel level, ListLevel2 savedLevel, IParentNode parent, int levelIndex)
 	{
 		savedLevel.NumberFormat = level.PatternType;
@@ -336,7 +336,7 @@ internal class ListStyleWriter
 		}
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by ListIdProvider.loy (under the same #if) (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by ListIdProvider.loy (under the same #if)
 	internal static void SaveOverrideLevels(OverrideEntry entry, ListOverrideInfo overrideInfo, IParentNode parent)
 	{
 		overrideInfo.Identifier = entry.Identifier;

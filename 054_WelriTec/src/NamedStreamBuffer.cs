@@ -2,7 +2,7 @@ using System.IO;
 
 internal class NamedStreamBuffer : StreamBuffer
 {
-#if WELRITEC_NAMEDSTREAMBUFFER_HELPERS_UNUSED // named by nothing built; StreamHelpers is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_NAMEDSTREAMBUFFER_HELPERS_UNUSED // named by nothing built; StreamHelpers is declared nowhere and settled by no twin
 	/// <summary>
 	/// Takes the content from obh and the name from obb.
 	/// </summary>

@@ -5,7 +5,7 @@ internal class NullSafe {
     private NullSafe() {
     }
     // Methods
-#if NULLSAFE_WRAP_UNUSED // named by nothing; DictionaryAdapter is held nowhere (its repeats ValueHelper.WrapDictionary/NullableWrapper.Wrap, out, name DictionaryWrapper/DictionaryAdapter, also held nowhere) (WT343 S33)
+#if NULLSAFE_WRAP_UNUSED // named by nothing; DictionaryAdapter is held nowhere (its repeats ValueHelper.WrapDictionary/NullableWrapper.Wrap, out, name DictionaryWrapper/DictionaryAdapter, also held nowhere)
     public static IDictionaryView Wrap(IDictionary dictionary) {
         return new DictionaryAdapter(dictionary);
     }

@@ -4,7 +4,7 @@ using System.IO;
 using WelriTec;
 using WelriTec.Formatting;
 
-#if WELRITEC_UNNAMED_CLASSES // ScopeTracker (over DocumentContext10): named by no file (WT261)
+#if WELRITEC_UNNAMED_CLASSES // ScopeTracker (over DocumentContext10): named by no file
 internal class ScopeTracker {
     internal ScopeTracker (DocumentContext10 A_0) {
         context = A_0;
@@ -115,7 +115,7 @@ internal class DefaultRecord : RecordBase {
     }
 }
 
-#if WELRITEC_FIELDRECORD_LIST // a counted list of FieldRecord entries (read/written at an fc/lcb pair); nothing built names it (its namers ArchiveEncryptor.cs and EncryptedPackageWriter.cs are out and call Records/Write, which it lacks) (WT41 S21)
+#if WELRITEC_FIELDRECORD_LIST // a counted list of FieldRecord entries (read/written at an fc/lcb pair); nothing built names it (its namers ArchiveEncryptor.cs and EncryptedPackageWriter.cs are out and call Records/Write, which it lacks)
 internal class RecordCollection : IEnumerable {
     internal void ReadRecords (BinaryReader A_0, IntPairRecord2 A_1) {
         if (A_1.afff == 0) {

@@ -100,7 +100,7 @@ internal partial class PageLayoutCalculator : IDisposable
         return GetContainer(block.Children().FirstItem());
     }
 
-#if WELRITEC_REMOVEFOOTNOTE_UNUSED // called only by the out FloatingObjectLayouter.5 (LayoutFootnotes); no built layouter takes a footnote back (WT344 S33)
+#if WELRITEC_REMOVEFOOTNOTE_UNUSED // called only by the out FloatingObjectLayouter.5 (LayoutFootnotes); no built layouter takes a footnote back
     internal void RemoveFootnote(LayoutBlock block)
     {
         for (int i = 0; i < FirstPageHeaders.Count; i++)

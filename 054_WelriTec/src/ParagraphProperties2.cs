@@ -983,7 +983,7 @@ internal class ParagraphProperties2
 		  {
 			  return Sprms.GetCursor();
 		  }
-#if WELRITEC_DOC_WRITER_UNUSED // set only by the out .doc writer (ChunkWriter.WriteRowEnd/WriteChunk); PropertyCollection.SetCursor is under the same #if (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // set only by the out .doc writer (ChunkWriter.WriteRowEnd/WriteChunk); PropertyCollection.SetCursor is under the same #if
 		  set
 		  {
 			  Sprms.SetCursor(value);

@@ -44,7 +44,7 @@ internal class PartDescriptorList : IEnumerable
 		descriptors.Clear();
 	}
 
-#if PARTDESCRIPTORLIST_CLONE_UNUSED // PartDescriptorList is named by nothing; PartDescriptor.ᜀ() is named by no twin (WT343 S33)
+#if PARTDESCRIPTORLIST_CLONE_UNUSED // PartDescriptorList is named by nothing; PartDescriptor.ᜀ() is named by no twin
 	public PartDescriptorList Clone()
 	{
 		PartDescriptorList obj = new PartDescriptorList();

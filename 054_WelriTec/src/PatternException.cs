@@ -21,7 +21,7 @@ internal class PatternException : Exception
 	{
 	}
 
-#if WELRITEC_PATTERNEXCEPTION_ERRORINFO_UNUSED // named by nothing built; ErrorInfo is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_PATTERNEXCEPTION_ERRORINFO_UNUSED // named by nothing built; ErrorInfo is declared nowhere and settled by no twin
 	public PatternException(string message, ErrorInfo instance) : base(message)
 	{
 		if (instance != null)

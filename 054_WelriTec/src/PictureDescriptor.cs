@@ -149,7 +149,7 @@ internal partial class PictureDescriptor
 		return 360.0 + normalized;
 	}
 
-#if PICTUREDESCRIPTOR_FROMSHAPE_UNUSED // the constructor from a shape: named by nothing (the built writers use the empty one); its PicfSubType values have no source (WT331 S32)
+#if PICTUREDESCRIPTOR_FROMSHAPE_UNUSED // the constructor from a shape: named by nothing (the built writers use the empty one); its PicfSubType values have no source
 	internal PictureDescriptor(ShapeBase shape)
 		: this()
 	{
@@ -271,7 +271,7 @@ internal partial class PictureDescriptor
 		writer.Write((short)propertyCount);
 	}
 
-#if PICTUREDESCRIPTOR_APPLYTO_UNUSED // ApplyTo: named only by SubDocumentWriter (out of the build) (WT331 S32)
+#if PICTUREDESCRIPTOR_APPLYTO_UNUSED // ApplyTo: named only by SubDocumentWriter (out of the build)
 	internal void ApplyTo(ShapeBase shape)
 	{
 		SizeF sizeF = GetRotatedSize(new SizeF(goalWidth, goalHeight), shape.Rotation);

@@ -396,7 +396,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         return new TableLayout(this);
     }
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by the ParagraphProperties2.Outline setter, which only the out .doc writer (ChunkWriter) sets (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by the ParagraphProperties2.Outline setter, which only the out .doc writer (ChunkWriter) sets
     internal void SetCursor(TableLayout cursor)
     {
         cursor.WriteSprms(this);

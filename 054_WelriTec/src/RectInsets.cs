@@ -71,7 +71,7 @@ internal class RectInsets
 		return RectangleF.FromLTRB((float)leftEdge, (float)topEdge, (float)rightEdge, (float)bottomEdge);
 	}
 
-#if RECTINSETS_IMAGE_UNUSED // reached by nothing built; RasterImage is LanvoDex-internal (WT345 S33)
+#if RECTINSETS_IMAGE_UNUSED // reached by nothing built; RasterImage is LanvoDex-internal
 	public RasterImage CropImage(byte[] imageData)
 	{
 		using RasterImage image = new RasterImage(imageData);
@@ -91,7 +91,7 @@ internal class RectInsets
 		return insets?.IsZero() ?? true;
 	}
 
-#if RECTINSETS_IMAGE_UNUSED // reached by nothing built; GuidProvider is declared nowhere (WT345 S33)
+#if RECTINSETS_IMAGE_UNUSED // reached by nothing built; GuidProvider is declared nowhere
 	public static int ComputeHashCode(byte[] data, RectInsets insets)
 	{
 		Guid guid = GuidProvider.ComputeGuid(data);

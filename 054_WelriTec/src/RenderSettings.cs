@@ -7,7 +7,7 @@ using System.Drawing.Text;
 /// </summary>
 internal class RenderSettings
 {
-#if WELRITEC_RENDERSETTINGS_BUILDRENDEROPTIONS_UNUSED // named by nothing built; spr䢈 is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_RENDERSETTINGS_BUILDRENDEROPTIONS_UNUSED // named by nothing built; spr䢈 is declared nowhere and settled by no twin
     /// <summary>
     /// Each call builds a new spr䢈 and passes every setting to it, null ones included. The ᜀ
     /// overload is picked by argument type, so these six types must stay distinct.

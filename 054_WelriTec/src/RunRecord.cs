@@ -8,7 +8,7 @@ internal class RunRecord
 
 	internal int Length;
 
-#if WELRITEC_RUNRECORD_FONT_UNUSED // named by nothing built; FontInfo3 is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_RUNRECORD_FONT_UNUSED // named by nothing built; FontInfo3 is declared nowhere and settled by no twin
 	internal FontInfo3 Font;
 #endif
 

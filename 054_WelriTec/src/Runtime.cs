@@ -98,7 +98,7 @@ internal enum KeyCode2
     /// </summary>
     Key61725 = 61725,
     Key61730 = 61730,
-    // The record types RecordReader and SubtitleRecord name (MS-ODRAW OfficeArt recType: BSE 0xF007, blips 0xF018 + MSOBLIPTYPE) (WT12 S20)
+    // The record types RecordReader and SubtitleRecord name (MS-ODRAW OfficeArt recType: BSE 0xF007, blips 0xF018 + MSOBLIPTYPE)
     BlipStoreEntry = Key61447,
     BlipEmf = Key61466,
     BlipWmf = Key61467,
@@ -173,7 +173,7 @@ internal enum ZoomLevel {
     Level3,
     Level4,
 }
-#if WELRITEC_UNNAMED_CLASSES // IRequestResolver: named by no file; its ResolveRequest is declared nowhere (WT272)
+#if WELRITEC_UNNAMED_CLASSES // IRequestResolver: named by no file; its ResolveRequest is declared nowhere
 internal interface IRequestResolver {
     NameHolder Resolve(ResolveRequest request);
 }
@@ -907,7 +907,7 @@ internal enum AnchorFlags {
     Flag2 = 2,
     Flag1 = 1,
 }
-#if WELRITEC_UNNAMED_CLASSES // IMergeable: named by no file; its base IDeepCopyable is declared nowhere (WT272)
+#if WELRITEC_UNNAMED_CLASSES // IMergeable: named by no file; its base IDeepCopyable is declared nowhere
 /// <summary>
 /// IMergeable also requires IDeepCopyable, so every implementer must provide both contracts.
 /// </summary>

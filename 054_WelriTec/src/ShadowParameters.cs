@@ -48,7 +48,7 @@ internal abstract class ShadowParameters
 		return offsetsY[index];
 	}
 
-#if WELRITEC_SHADOWPARAMETERS_GETCOLOR_UNUSED // named by nothing built; spr䎛 is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_SHADOWPARAMETERS_GETCOLOR_UNUSED // named by nothing built; spr䎛 is declared nowhere and settled by no twin
 	/// <summary>
 	/// The cast assumes every entry in colors is an spr䎛.
 	/// </summary>

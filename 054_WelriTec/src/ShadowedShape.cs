@@ -20,7 +20,7 @@ internal class ShadowedShape {
         borderLeft = new BorderFormatter();
     }
 
-#if WELRITEC_UNUSED_BORDERWRITER // WriteBorders: called by no file; its writer ElementWriter3 is declared nowhere, and the BorderFormatter half it calls (WriteBorders) stands under the same #if (WT242 S28)
+#if WELRITEC_UNUSED_BORDERWRITER // WriteBorders: called by no file; its writer ElementWriter3 is declared nowhere, and the BorderFormatter half it calls (WriteBorders) stands under the same #if
     internal void WriteBorders(ElementWriter3 writer) {
         borderTop.WriteBorderValues(writer, "w:top");
         borderRight.WriteBorderValues(writer, "w:left");

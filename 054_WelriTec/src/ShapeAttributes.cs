@@ -1045,7 +1045,7 @@ internal class ShapeAttributes : FormatBase
                 return 0;
             case 4163:
                 return 0;
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // DrawingML 3-D/text/effect defaults whose value types (sprガ, sprキ, sprギ, sprく, sprグ, sprゲ, sprこ, sprぐ, sprけ, sprげ, sprケ) are declared nowhere; no built file reads these keys, only files out of the build set them (DrawingShapeReader) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // DrawingML 3-D/text/effect defaults whose value types (sprガ, sprキ, sprギ, sprく, sprグ, sprゲ, sprこ, sprぐ, sprけ, sprげ, sprケ) are declared nowhere; no built file reads these keys, only files out of the build set them (DrawingShapeReader)
             case 4164:
                 return sprガ.const_0;
 #endif
@@ -1065,7 +1065,7 @@ internal class ShapeAttributes : FormatBase
                 return new sprぎ(this, 4170);
             case 4171:
                 return 0;
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it)
             case 4172:
                 return sprキ.const_0;
             case 4173:
@@ -1081,7 +1081,7 @@ internal class ShapeAttributes : FormatBase
                 return 0;
             case 4178:
                 return new sprぎ(this, 4178);
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it)
             case 4179:
                 return new sprく();
 #endif
@@ -1089,7 +1089,7 @@ internal class ShapeAttributes : FormatBase
                 return 6500;
             case 4181:
                 return 1000000;
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it)
             case 4182:
                 return sprグ.const_0;
             case 4183:
@@ -1169,7 +1169,7 @@ internal class ShapeAttributes : FormatBase
                 return new sprぎ(this, 6010);
             case 6011:
                 return ShapeType.NonPrimitive;
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it)
             case 6012:
                 return new List<sprこ>();
 #endif
@@ -1183,7 +1183,7 @@ internal class ShapeAttributes : FormatBase
                 return false;
             case 6018:
                 return string.Empty;
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it)
             case 6020:
                 return new sprぐ();
             case 6021:
@@ -1231,7 +1231,7 @@ internal class ShapeAttributes : FormatBase
                 return new sprぎ(this, 6052);
             case 6053:
                 return new sprぎ(this, 6053);
-#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it) (WT330 S32)
+#if WELRITEC_SHAPEATTRIBUTES_DRAWINGML3D_UNUSED // value type declared nowhere; no built file reads the key (DrawingShapeReader, out, sets it)
             case 6054:
                 return sprケ.const_19;
 #endif

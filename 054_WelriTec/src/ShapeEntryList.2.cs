@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using WelriTec.Collections;
 
-#if WELRITEC_SHAPEENTRYLIST2_SHAPEENTRYLIST_UNUSED // the Escher shape-property list (SortedIntegerList over PropertyReader2/StoredRecord, as the out ShapePropertyList.cs/.2 and 055 PropertyList2); its one built namer PropertySet.2 means the OLE property list of PropertyEntry (ShapeEntryList.cs, built); StringList below is built (WT257 S29)
+#if WELRITEC_SHAPEENTRYLIST2_SHAPEENTRYLIST_UNUSED // the Escher shape-property list (SortedIntegerList over PropertyReader2/StoredRecord, as the out ShapePropertyList.cs/.2 and 055 PropertyList2); its one built namer PropertySet.2 means the OLE property list of PropertyEntry (ShapeEntryList.cs, built); StringList below is built
 internal class ShapeEntryList : WelriTec.Fields.Shape.SortedIntegerList
 {
     internal void AddEntry(PropertyReader2 entry)

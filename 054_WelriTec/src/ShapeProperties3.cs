@@ -96,7 +96,7 @@ internal class ShapeProperties3
 	/// </summary>
 	internal bool IsVisible;
 
-#if WELRITEC_SHAPEPROPERTIES3_CTOR_UNUSED // nothing built makes a ShapeProperties3 (its one namer, ShapeFieldWriter2, is out and reads a Default it lacks); which of the seven ShapeLayout renderings Layout means no twin settles (the built ShapeLayout.2 is made from a shape) (WT341 S33)
+#if WELRITEC_SHAPEPROPERTIES3_CTOR_UNUSED // nothing built makes a ShapeProperties3 (its one namer, ShapeFieldWriter2, is out and reads a Default it lacks); which of the seven ShapeLayout renderings Layout means no twin settles (the built ShapeLayout.2 is made from a shape)
 	/// <summary>
 	/// Only Layout is created here; every string field starts null and every number at zero.
 	/// </summary>

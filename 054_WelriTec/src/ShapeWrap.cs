@@ -19,7 +19,7 @@ internal class ShapeWrap
 		}
 	}
 
-#if WELRITEC_SHAPEWRAP_POINTS_UNUSED // named by nothing built; PageContent is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_SHAPEWRAP_POINTS_UNUSED // named by nothing built; PageContent is declared nowhere and settled by no twin
 	internal PageContent Points
 	{
 		get

@@ -43,7 +43,7 @@ internal partial class ShapeZOrderWriter
 
 	internal Hashtable Bookmarks = new Hashtable();
 
-#if SHAPEZORDERWRITER_RELATIONSHIPS_UNUSED // named by nothing (WT335 S32)
+#if SHAPEZORDERWRITER_RELATIONSHIPS_UNUSED // named by nothing
 	internal ObjectList Relationships = new ObjectList();
 #endif
 

@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using WelriTec;
 using Separator = WelriTec.Utilities.Text.Separator;
 
-#if WELRITEC_UNUSED_SECTIONTABLE // SectionTable: the 0xFFFF/Int32-count list of sprᱎ records over adm (both declared nowhere), a repeat of spr.cs RecordEntryList; the type is named by no file (WT240 S28)
+#if WELRITEC_UNUSED_SECTIONTABLE // SectionTable: the 0xFFFF/Int32-count list of sprᱎ records over adm (both declared nowhere), a repeat of spr.cs RecordEntryList; the type is named by no file
 internal class SectionTable : IEnumerable
 {
     internal void Read(BinaryReader reader, adm location)

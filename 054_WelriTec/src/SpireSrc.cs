@@ -1,4 +1,4 @@
-// SectionWriter3: the diagram writer of the VML shape writer ShapeSerializer.5 (keys 1280-1341: editAs, the diagram element and its relation table), on Utf8RtfWriter (WT286)
+// SectionWriter3: the diagram writer of the VML shape writer ShapeSerializer.5 (keys 1280-1341: editAs, the diagram element and its relation table), on Utf8RtfWriter
 internal class SectionWriter3 {
     private Utf8RtfWriter writer;
     private IPicturePartContext model;
@@ -90,7 +90,7 @@ internal class SectionWriter3 {
 }
 
 
-#if WELRITEC_ENVIRONMENTHELPER_UNUSED // a second copy of the built CultureHelper (CultureHelper.cs: the same members in the same order, GetEmbeddedResource = OpenEmbeddedResource); its callers ShapeLookup and Utilities call CultureHelper (WT329 S32)
+#if WELRITEC_ENVIRONMENTHELPER_UNUSED // a second copy of the built CultureHelper (CultureHelper.cs: the same members in the same order, GetEmbeddedResource = OpenEmbeddedResource); its callers ShapeLookup and Utilities call CultureHelper
 internal class EnvironmentHelper {
     private static readonly System.Globalization.CultureInfo originalCulture;
     private static readonly System.Globalization.CultureInfo defaultCulture;

@@ -3,7 +3,7 @@ using System.Globalization;
 
 internal partial class StringHelper
 {
-#if WELRITEC_STRINGHELPER2_CTOR_COPY // the private constructor again: built in StringHelper.cs (WT283 S30)
+#if WELRITEC_STRINGHELPER2_CTOR_COPY // the private constructor again: built in StringHelper.cs
 	private StringHelper()
 	{
 	}

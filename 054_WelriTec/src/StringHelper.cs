@@ -54,7 +54,7 @@ internal partial class StringHelper
 		return value;
 	}
 
-#if STRINGHELPER_BREAKS_UNUSED // named by nothing; tt (the class of the break characters) is declared in no file (WT331 S32)
+#if STRINGHELPER_BREAKS_UNUSED // named by nothing; tt (the class of the break characters) is declared in no file
 	internal static string ReplaceBreaksWithNewLine(string value)
 	{
 		System.Text.StringBuilder obj = new System.Text.StringBuilder(value);

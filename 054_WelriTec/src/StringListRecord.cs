@@ -10,7 +10,7 @@ internal class StringListRecord : BinaryRecordBase
 		this.strings = strings;
 	}
 
-#if WELRITEC_STRINGLISTRECORD_BLOCK_UNUSED // called by nothing built (NameTable.2 reads the stream whole; OdsoPropertyParser, out, reads by position and length); FileBlockInfo is declared nowhere (the twin StringTableRecord.Read names CountedFlag, declared nowhere too) (WT326 S32)
+#if WELRITEC_STRINGLISTRECORD_BLOCK_UNUSED // called by nothing built (NameTable.2 reads the stream whole; OdsoPropertyParser, out, reads by position and length); FileBlockInfo is declared nowhere (the twin StringTableRecord.Read names CountedFlag, declared nowhere too)
 	internal static void ReadFrom(BinaryReader reader, FileBlockInfo block, StringCollection strings)
 	{
 		ReadFrom(reader, block.ldp, block.ᜁ, strings);

@@ -101,7 +101,7 @@ internal class StyleProperties
 		}
 	}
 
-#if WELRITEC_STYLEPROPERTIES_CTOR_UNUSED // its one caller StylesXmlWriter is out; the message host Cjk is declared nowhere (WT342 S33)
+#if WELRITEC_STYLEPROPERTIES_CTOR_UNUSED // its one caller StylesXmlWriter is out; the message host Cjk is declared nowhere
 	/// <summary>
 	/// Constructor
 	/// </summary>

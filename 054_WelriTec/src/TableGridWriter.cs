@@ -39,7 +39,7 @@ internal class TableGridWriter
         writer.ᜐ();
     }
 
-#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader and the revision sync: their callers (RowBuilder, RowFormatter) are out; GridWidthInfo, GridEquality and CellAttributes are declared nowhere, ShapeAttributeReader is out (WT258 S29)
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader and the revision sync: their callers (RowBuilder, RowFormatter) are out; GridWidthInfo, GridEquality and CellAttributes are declared nowhere, ShapeAttributeReader is out
     internal static void ReadGridColumns(ShapeAttributeReader reader, RowFormat format)
     {
         int stringKey = 2;
@@ -140,7 +140,7 @@ internal class TableGridWriter
         ApplyCellWidths(row, true, setWidth, usePercentage, totalWidth);
     }
 
-#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // GridWidthInfo is declared nowhere (WT258 S29)
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // GridWidthInfo is declared nowhere
     private static void ApplyGridInfo(RowFormat format, GridWidthInfo info)
     {
         format.SetAttr(5104, info.acnk());
@@ -253,7 +253,7 @@ internal class TableGridWriter
         }
     }
 
-#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader (WT258 S29)
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader
     private static void ReadRevisedGrid(ShapeAttributeReader reader, RowFormat format)
     {
         int stringKey = 1;

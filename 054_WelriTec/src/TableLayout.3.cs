@@ -367,7 +367,7 @@ internal class TableLayout
 	{
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // the .doc table sprms (TAP) writer: called only by PropertyCollection.SetCursor, whose one caller (the ParagraphProperties2.Outline setter) is set only by the out .doc writer (ChunkWriter) (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // the .doc table sprms (TAP) writer: called only by PropertyCollection.SetCursor, whose one caller (the ParagraphProperties2.Outline setter) is set only by the out .doc writer (ChunkWriter)
 	internal void WriteSprms(SprmCollection A_0)
 	{
 		A_0.__n5feceb66ffc86f38d952786c(38402, new byte[2] { 108, 0 });
@@ -691,7 +691,7 @@ internal class TableLayout
 		}
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // sprmTDefTable writer: called only by WriteSprms (under the same #if) (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // sprmTDefTable writer: called only by WriteSprms (under the same #if)
 	internal void WriteBounds(SprmCollection A_0)
 	{
 		byte[] array = null;
@@ -837,7 +837,7 @@ internal class TableLayout
 		A_0.__n5feceb66ffc86f38d952786c(A_1, array);
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by WriteBounds (under the same #if); its TC border accessors sig/sii/siq/sib are settled by no twin (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by WriteBounds (under the same #if); its TC border accessors sig/sii/siq/sib are settled by no twin
 	private void NormalizeCellBorders(int A_0)
 	{
 		if (cells[A_0].sig().phv() == 255 && cells[A_0].sig().phx() == 255)

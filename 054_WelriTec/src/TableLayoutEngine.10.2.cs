@@ -7,7 +7,7 @@ using WelriTec.Formatting;
 
 internal partial class TableLayoutEngine : LayoutBase
 {
-#if WELRITEC_TABLELAYOUTENGINE10_2_CONTENTWIDTH // named by no built file; the built width pass is EnsureTableWidth (.13.2: ComputeTableLayoutWidth/ApplyTableLayoutWidth over TableLayout2); another copy stands in out FloatingTableLayout.13 (WT226 S28)
+#if WELRITEC_TABLELAYOUTENGINE10_2_CONTENTWIDTH // named by no built file; the built width pass is EnsureTableWidth (.13.2: ComputeTableLayoutWidth/ApplyTableLayoutWidth over TableLayout2); another copy stands in out FloatingTableLayout.13
 	private float ComputeTableWidth(Table table, float availableWidth)
 	{
 		float a = table.TableFormat.Paddings.Left;

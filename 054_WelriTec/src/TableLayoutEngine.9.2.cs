@@ -88,7 +88,7 @@ internal partial class TableLayoutEngine : LayoutBase
         return area.Height;
     }
 
-#if WELRITEC_TABLELAYOUTENGINE9_2_CELLBOUNDS // named by no built file: GetCellBounds, HasWrappedFloatingContent (WT233 S28)
+#if WELRITEC_TABLELAYOUTENGINE9_2_CELLBOUNDS // named by no built file: GetCellBounds, HasWrappedFloatingContent
     private RectangleF GetCellBounds(int row, int column)
     {
         CellLayout cell = ((IIndexable)GetCellGrid().GetCell(row, column)).Indexer() as CellLayout;
@@ -179,7 +179,7 @@ internal partial class TableLayoutEngine : LayoutBase
         return offsets;
     }
 
-#if WELRITEC_TABLELAYOUTENGINE9_2_SPANS // named by no built file: the column-span pass over the offsets (ApplyCellSpans and its helpers); other renderings stand in out TableLayoutEngine.8.4/.12 (WT233 S28)
+#if WELRITEC_TABLELAYOUTENGINE9_2_SPANS // named by no built file: the column-span pass over the offsets (ApplyCellSpans and its helpers); other renderings stand in out TableLayoutEngine.8.4/.12
     private void ApplyColumnSpan(ArrayList offsets, float left, TableCell cell)
     {
         left = (float)Math.Round((double)left);

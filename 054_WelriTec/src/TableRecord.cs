@@ -1,6 +1,6 @@
 internal class TableRecord
 {
-#if WELRITEC_TABLERECORD_READ_UNUSED // named by nothing built; BigEndianReader is LanvoDex-internal and WelriTec holds no copy (WT322 S32)
+#if WELRITEC_TABLERECORD_READ_UNUSED // named by nothing built; BigEndianReader is LanvoDex-internal and WelriTec holds no copy
 	public static TableRecord Read(BigEndianReader reader)
 	{
 		return new TableRecord

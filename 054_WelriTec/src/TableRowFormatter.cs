@@ -1,4 +1,4 @@
-#if WELRITEC_UNNAMED_CLASSES // TableRowFormatter: named by no file (WT261)
+#if WELRITEC_UNNAMED_CLASSES // TableRowFormatter: named by no file
 internal class TableRowFormatter {
     private TableRowFormatter() {
     }
@@ -351,7 +351,7 @@ internal class ObjectList {
         count--;
     }
 }
-#if WELRITEC_NAMEPATH_UNUSED // NamePath (a label/path entry over ArgumentDefinition): named by no built file; ArgumentDefinition.cs, named only here, is out (WT313 S31)
+#if WELRITEC_NAMEPATH_UNUSED // NamePath (a label/path entry over ArgumentDefinition): named by no built file; ArgumentDefinition.cs, named only here, is out
 internal class NamePath {
     internal string Label;
     internal ArgumentDefinition Parent;

@@ -8,7 +8,7 @@ internal class TempFileManager
     private readonly string directory;
     private readonly ArrayList tempFiles = new ArrayList();
 
-#if WELRITEC_TEMPFILEMANAGER_REQUEST_UNUSED // named by nothing built; ResolveRequest is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_TEMPFILEMANAGER_REQUEST_UNUSED // named by nothing built; ResolveRequest is declared nowhere and settled by no twin
     internal TempFileManager(ResolveRequest request) => this.directory = request.aabh.fko();
 #endif
 

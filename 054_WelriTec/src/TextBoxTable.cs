@@ -53,7 +53,7 @@ internal partial class TextBoxTable : Table, IParagraphBase
 		this.textBox = textBox;
 	}
 
-#if WELRITEC_TEXTBOXTABLE_LAYOUT_UNUSED // no file constructs a TextBoxTable, so these overrides run for nothing built; their layout-data setters (ft, TextBox.aay) are declared nowhere and settled by no twin (WT340 S33)
+#if WELRITEC_TEXTBOXTABLE_LAYOUT_UNUSED // no file constructs a TextBoxTable, so these overrides run for nothing built; their layout-data setters (ft, TextBox.aay) are declared nowhere and settled by no twin
 	/// <summary>
 	/// Creates the layout info.
 	/// </summary>

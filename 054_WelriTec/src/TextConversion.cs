@@ -54,7 +54,7 @@ internal class TextConversion
         return text;
     }
 
-#if TEXTCONVERSION_SPECIALSPACES_UNUSED // named by nothing (ReplaceVariantSpaces is the called one) (WT331 S32)
+#if TEXTCONVERSION_SPECIALSPACES_UNUSED // named by nothing (ReplaceVariantSpaces is the called one)
     internal static string ReplaceSpecialSpaces(string text)
     {
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(text);
@@ -64,7 +64,7 @@ internal class TextConversion
     }
 #endif
 
-#if TEXTCONVERSION_REPLACEVARIANTSPACES_UNUSED // called only by out files (ContextProvider.cs, WelriTec.Base.cs); FieldKeys is held nowhere (WT347 S33)
+#if TEXTCONVERSION_REPLACEVARIANTSPACES_UNUSED // called only by out files (ContextProvider.cs, WelriTec.Base.cs); FieldKeys is held nowhere
     internal static string ReplaceVariantSpaces(string text)
     {
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(text);

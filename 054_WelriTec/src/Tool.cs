@@ -56,7 +56,7 @@ class PathNode
     }
 }
 
-#if WELRITEC_TOOL_PATHDATA_UNUSED // PathData again (over BezierPoints, declared nowhere): PathData.cs holds the other copy; named by no built file (WT313 S31)
+#if WELRITEC_TOOL_PATHDATA_UNUSED // PathData again (over BezierPoints, declared nowhere): PathData.cs holds the other copy; named by no built file
 /// <summary>
 /// Segments and flags of a path.
 /// </summary>

@@ -40,7 +40,7 @@ internal abstract class NamedStream : Stream
 		}
 	}
 }
-#if WELRITEC_13_UNUSED_VISITOR // DocumentVisitor (the .doc chunk visitor over ChunkReaderBase/ChunkBase, declared nowhere), ElementHolderBase, ElementHolder: nothing built derives from, makes or names them; the classes deriving from a DocumentVisitor (RouteBuilder, SceneVisitor, ...) are out and mean other visitors (WT167 S26)
+#if WELRITEC_13_UNUSED_VISITOR // DocumentVisitor (the .doc chunk visitor over ChunkReaderBase/ChunkBase, declared nowhere), ElementHolderBase, ElementHolder: nothing built derives from, makes or names them; the classes deriving from a DocumentVisitor (RouteBuilder, SceneVisitor, ...) are out and mean other visitors
 [CLSCompliant(false)]
 internal abstract class DocumentVisitor
 {

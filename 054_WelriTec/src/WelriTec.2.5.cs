@@ -15,7 +15,7 @@ internal class PartReference : ContentItem {
     }
 }
 #endif
-#if WELRITEC_CALLOUTSHAPEWRITER_COPY // a second rendering of 055 CalloutWriter (built; ShapeElementWriter makes it): the same callout properties 832-895 written as one element; nothing names it (WT12 S20)
+#if WELRITEC_CALLOUTSHAPEWRITER_COPY // a second rendering of 055 CalloutWriter (built; ShapeElementWriter makes it): the same callout properties 832-895 written as one element; nothing names it
 internal class CalloutShapeWriter {
     private AttributeWriter writer;
     private int changedCount;
@@ -118,7 +118,7 @@ internal class CalloutShapeWriter {
     }
 }
 #endif
-#if WELRITEC_PACKAGEBASE_COPY // package base over FieldRecord parts, PartCollection and UniqueNameRegistry relationships: abstract, no subclass in any folder, named only by UniqueNameRegistry.cs (out); the built package part is ResourceFile (ResourceFile.global.cs) (WT41 S21)
+#if WELRITEC_PACKAGEBASE_COPY // package base over FieldRecord parts, PartCollection and UniqueNameRegistry relationships: abstract, no subclass in any folder, named only by UniqueNameRegistry.cs (out); the built package part is ResourceFile (ResourceFile.global.cs)
 internal abstract class PackageBase {
     private const string PathSeparator = "/";
     private const string ParentPrefix = "../";

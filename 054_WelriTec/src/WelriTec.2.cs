@@ -1,11 +1,11 @@
-#if WELRITEC_UNNAMED_ENUM_COPIES // ToggleState Zero/One: placeholder repeat of Runtime.cs ToggleState (State0/State1), which is built (WT270 S30)
+#if WELRITEC_UNNAMED_ENUM_COPIES // ToggleState Zero/One: placeholder repeat of Runtime.cs ToggleState (State0/State1), which is built
 internal enum ToggleState
 {
 	Zero,
 	One
 }
 #endif
-#if WELRITEC_UNNAMED_ENUM_COPIES // ColorMode Zero..Three: the note-separator kind of NoteSeparator.cs (out: named by no built file); Enums.cs ColorMode (the picture colour mode) is built (WT306 S31)
+#if WELRITEC_UNNAMED_ENUM_COPIES // ColorMode Zero..Three: the note-separator kind of NoteSeparator.cs (out: named by no built file); Enums.cs ColorMode (the picture colour mode) is built
 internal enum ColorMode
 {
 	Zero,
@@ -14,7 +14,7 @@ internal enum ColorMode
 	Three
 }
 #endif
-#if WELRITEC_UNNAMED_ENUM_COPIES // SwitchState and ZoomLevel: placeholder repeats of ICharacterFormatOwner.cs SwitchState (Off/On) and Runtime.cs ZoomLevel (Level0..Level4; AttributeConverter2 casts up to 4), which are built (WT270 S30)
+#if WELRITEC_UNNAMED_ENUM_COPIES // SwitchState and ZoomLevel: placeholder repeats of ICharacterFormatOwner.cs SwitchState (Off/On) and Runtime.cs ZoomLevel (Level0..Level4; AttributeConverter2 casts up to 4), which are built
 internal enum SwitchState
 {
 	Zero,
@@ -52,7 +52,7 @@ internal enum ErrorCode
 	Four,
 	Five
 }
-#if WELRITEC_UNNAMED_ENUM_COPIES // PriorityLevel Zero..Four: placeholder repeat of ICharacterFormatOwner.cs PriorityLevel (Priority0 = 1 ...), which is built (WT270 S30)
+#if WELRITEC_UNNAMED_ENUM_COPIES // PriorityLevel Zero..Four: placeholder repeat of ICharacterFormatOwner.cs PriorityLevel (Priority0 = 1 ...), which is built
 internal enum PriorityLevel
 {
 	Zero,
@@ -80,7 +80,7 @@ internal enum DisplayMode
 	Two,
 	Three
 }
-#if WELRITEC_UNNAMED_ENUM_COPIES // ViewMode Zero..Three: placeholder repeat of Enums.cs ViewMode (None/Print/Outline/Master/Normal/Web), which is built; no member named by any file (WT270 S30)
+#if WELRITEC_UNNAMED_ENUM_COPIES // ViewMode Zero..Three: placeholder repeat of Enums.cs ViewMode (None/Print/Outline/Master/Normal/Web), which is built; no member named by any file
 internal enum ViewMode
 {
 	Zero,
@@ -227,7 +227,7 @@ internal enum ThemeStyle
 	Two,
 	Three
 }
-#if WELRITEC_UNNAMED_ENUM_COPIES // BorderStyle2 Zero..Three: placeholder repeat of Runtime.cs BorderStyle2 (Style0..Style5); no built file names it (ShapeImporter.8's gradient stops are BorderStyle4) (WT306 S31)
+#if WELRITEC_UNNAMED_ENUM_COPIES // BorderStyle2 Zero..Three: placeholder repeat of Runtime.cs BorderStyle2 (Style0..Style5); no built file names it (ShapeImporter.8's gradient stops are BorderStyle4)
 internal enum BorderStyle2
 {
 	Zero,
@@ -241,7 +241,7 @@ internal enum CursorMode
 	Zero,
 	One
 }
-#if WELRITEC_UNNAMED_ENUM_COPIES // StatusCode: placeholder repeat of global.cs StatusCode; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_ENUM_COPIES // StatusCode: placeholder repeat of global.cs StatusCode; no file names its members
 internal enum StatusCode
 {
 	Zero,

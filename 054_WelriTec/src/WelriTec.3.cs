@@ -1,6 +1,6 @@
 using System;
 
-#if WELRITEC_3_ELEMENTOPTIONS_UNUSED // IElementOptions (Option1..36 flags over IPairedBody) and IElementHost.Options: implemented and read by nothing built (IElementHost is named only by the interfaces ICellCollectionOwner and IRowCollection, which nothing built names or implements) (WT329 S32)
+#if WELRITEC_3_ELEMENTOPTIONS_UNUSED // IElementOptions (Option1..36 flags over IPairedBody) and IElementHost.Options: implemented and read by nothing built (IElementHost is named only by the interfaces ICellCollectionOwner and IRowCollection, which nothing built names or implements)
 internal interface IElementOptions : IDisposable, IPairedBody
 {
     bool Option1 { get; set; }
@@ -92,7 +92,7 @@ internal interface IInvokable
 {
     void Invoke();
 }
-#if WELRITEC_3_UNUSED_INTERFACES // IItemHandler .. IRangeCollection: interfaces over placeholder types declared nowhere (Class692, sprㅫ, Class1053, Enum289, ...); nothing built implements or names them. IImageSource here is another rendering of the built Interfaces.2 IImageSource (WT165 S26)
+#if WELRITEC_3_UNUSED_INTERFACES // IItemHandler .. IRangeCollection: interfaces over placeholder types declared nowhere (Class692, sprㅫ, Class1053, Enum289, ...); nothing built implements or names them. IImageSource here is another rendering of the built Interfaces.2 IImageSource
 internal interface IItemHandler
 {
     void OnBegin(Class692 item);
@@ -411,7 +411,7 @@ internal interface IRangeCollection : System.Collections.IEnumerable
     bool IsComplete { get; }
 }
 #endif
-#if WELRITEC_3_ITEXTCONTENT_UNUSED // nothing built implements or names it (its namers InlineItemLayouter.2/.3 and WelriTec/ParagraphLayout.cs are out); its base Interface10 is declared nowhere (WT289 S30)
+#if WELRITEC_3_ITEXTCONTENT_UNUSED // nothing built implements or names it (its namers InlineItemLayouter.2/.3 and WelriTec/ParagraphLayout.cs are out); its base Interface10 is declared nowhere
 internal interface ITextContent : ILayoutElement, IElementHost, ITextSource, Interface10
 {
     string Content { get; set; }
@@ -433,7 +433,7 @@ internal interface IShapeHandler
 
     System.Collections.Hashtable Map { get; }
 }
-#if WELRITEC_3_IMATHPARSER_UNUSED // nothing built implements or names it; its OfficeMath is declared nowhere (WT165 S26)
+#if WELRITEC_3_IMATHPARSER_UNUSED // nothing built implements or names it; its OfficeMath is declared nowhere
 internal interface IMathParser
 {
     WelriTec.Fields.OMath.OfficeMath Parse(byte[] data, WelriTec.FileFormat format);
@@ -469,7 +469,7 @@ internal interface IOrderedShape
 {
     long Order { get; set; }
 }
-#if WELRITEC_IPAGESOURCE_UNUSED // the page source of the GridItem line renderer DocumentRenderer.cs (out); nothing built implements or names it, and its PathBuilder is the out PathBuilder.cs (EnterNode) (WT107 S24)
+#if WELRITEC_IPAGESOURCE_UNUSED // the page source of the GridItem line renderer DocumentRenderer.cs (out); nothing built implements or names it, and its PathBuilder is the out PathBuilder.cs (EnterNode)
 internal interface IPageSource
 {
     void BeginPage(System.Drawing.SizeF size, PathBuilder path);
@@ -513,7 +513,7 @@ internal interface IPageSource
     bool IsClipped { get; }
 }
 #endif
-#if WELRITEC_3_PAGEVISITOR_UNUSED // IStyleScope, ILayoutScopeFactory, IPageVisitor: page-model visitors over placeholder types (spr䟑, spr䟙, Class743, LayoutShape); nothing built implements or names them (WT165 S26)
+#if WELRITEC_3_PAGEVISITOR_UNUSED // IStyleScope, ILayoutScopeFactory, IPageVisitor: page-model visitors over placeholder types (spr䟑, spr䟙, Class743, LayoutShape); nothing built implements or names them
 internal interface IStyleScope
 {
     spr䟑 GetStyle();
@@ -567,7 +567,7 @@ internal interface ILayoutElement
 {
     string GetName();
 }
-#if WELRITEC_3_FORMATOWNER_OLEOBJECT_COPY // ICharacterFormatOwner and IOleObject are built under these names in ICharacterFormatOwner.cs and Interfaces.2.cs (IOleObject implemented by DocOleObject); these are other renderings that nothing built needs (WT165 S26)
+#if WELRITEC_3_FORMATOWNER_OLEOBJECT_COPY // ICharacterFormatOwner and IOleObject are built under these names in ICharacterFormatOwner.cs and Interfaces.2.cs (IOleObject implemented by DocOleObject); these are other renderings that nothing built needs
 internal interface ICharacterFormatOwner
 {
     WelriTec.Formatting.CharacterFormat GetCharacterFormat();
@@ -637,7 +637,7 @@ internal interface IEmbeddedData
 
     byte[] Data { get; set; }
 }
-#if WELRITEC_3_IINDEXEDTABLE_UNUSED // nothing built implements or names it; its Class1607 is declared nowhere (WT165 S26)
+#if WELRITEC_3_IINDEXEDTABLE_UNUSED // nothing built implements or names it; its Class1607 is declared nowhere
 internal interface IIndexedTable
 {
     Class1607 GetItem(int index);
@@ -649,7 +649,7 @@ internal interface IBinaryRecord
 {
     void Write(System.IO.BinaryWriter writer);
 
-#if WELRITEC_IBINARYRECORD_NAME_UNUSED // implemented by no class (FlagRecord, ControlKey, ShapeFrame and the out records write only) and read by nothing built (WT322 S32)
+#if WELRITEC_IBINARYRECORD_NAME_UNUSED // implemented by no class (FlagRecord, ControlKey, ShapeFrame and the out records write only) and read by nothing built
     string Name { get; }
 #endif
 }
@@ -657,7 +657,7 @@ internal interface IShapeSource
 {
     System.Drawing.RectangleF Bounds { get; }
 }
-#if WELRITEC_3_SHAPELAYOUTER_UNUSED // IShapeLayouter: nothing built implements or names it; IShapeMeasurer: the same declaration stands in Runtime.cs, which is built (WT165 S26)
+#if WELRITEC_3_SHAPELAYOUTER_UNUSED // IShapeLayouter: nothing built implements or names it; IShapeMeasurer: the same declaration stands in Runtime.cs, which is built
 internal interface IShapeLayouter
 {
     float Scale { get; set; }
@@ -875,7 +875,7 @@ internal struct TextMetric
 
     public byte CharSet;
 }
-#if WELRITEC_3_ITEMPAIR_UNUSED // nothing built names it; its Class1480/Class1481 are declared nowhere (WT165 S26)
+#if WELRITEC_3_ITEMPAIR_UNUSED // nothing built names it; its Class1480/Class1481 are declared nowhere
 internal struct ItemPair
 {
     public Class1480 First;
@@ -894,7 +894,7 @@ internal struct NativeBuffer
 
     internal int Count;
 }
-#if WELRITEC_3_FIELDRANGE_COPY // FieldRange is built in FieldResultCollector.cs (Start/End FieldPosition, as FieldSpan and the collector use it) (WT165 S26)
+#if WELRITEC_3_FIELDRANGE_COPY // FieldRange is built in FieldResultCollector.cs (Start/End FieldPosition, as FieldSpan and the collector use it)
 internal struct FieldRange
 {
     public WelriTec.Fields.Field Field;
@@ -911,13 +911,13 @@ internal struct FontEntry
 
     public float Size;
 
-    public Measure2 Style; // Enum265: the line-kind enum of the same struct's rendering TextFragment (Style) (WT289 S30)
+    public Measure2 Style; // Enum265: the line-kind enum of the same struct's rendering TextFragment (Style)
 }
 internal interface IGraphicsFactory
 {
     System.Drawing.Graphics Create(DefaultLayout layout, System.IO.MemoryStream stream);
 }
-#if WELRITEC_3_ILISTCONTAINER_UNUSED // nothing built implements or names it; its lb/kx/md are declared nowhere (WT165 S26)
+#if WELRITEC_3_ILISTCONTAINER_UNUSED // nothing built implements or names it; its lb/kx/md are declared nowhere
 internal interface IListContainer
 {
     lb Owner { get; }
@@ -941,7 +941,7 @@ internal interface IStructuralNode
 
     IStructuralNode GetParent();
 }
-#if WELRITEC_3_LEVELKIND_COPY // LevelKind is built in ICharacterFormatOwner.cs (the level enum the built files use) (WT165 S26)
+#if WELRITEC_3_LEVELKIND_COPY // LevelKind is built in ICharacterFormatOwner.cs (the level enum the built files use)
 internal enum LevelKind : int
 {
     Value0 = 0,

@@ -22,7 +22,7 @@ using System.Runtime.CompilerServices;
         void RemoveItem(int index);
         void Clear();
     }
-#if WELRITEC_UNNAMED_CLASSES // IStreamProvider: named by no file; its SourceDescriptor is declared nowhere (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // IStreamProvider: named by no file; its SourceDescriptor is declared nowhere
     /// <summary>
     /// Opens a stream for the given source. The returned Stream is handed to the caller.
     /// </summary>
@@ -47,7 +47,7 @@ using System.Runtime.CompilerServices;
         void RemoveItem2(int index);
         void Clear2();
     }
-#if WELRITEC_UNNAMED_CLASSES // Orientation: repeat of Runtime.cs Orientation; named by no file as a type (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Orientation: repeat of Runtime.cs Orientation; named by no file as a type
     /// <summary>
     /// Default shares the value 1 with Horizontal, so Enum.ToString and Enum.Parse round trips
     /// cannot tell the two names apart.
@@ -728,7 +728,7 @@ using System.Runtime.CompilerServices;
         Stage5 = 5,
         Stage6 = 6
     }
-#if WELRITEC_UNNAMED_CLASSES // Step: repeat of global.cs Step; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Step: repeat of global.cs Step; no file names its members
     /// <summary>
     /// There is no Step0 and no Step29. default(Step) is 0, which has no name.
     /// </summary>
@@ -822,7 +822,7 @@ using System.Runtime.CompilerServices;
         Layer8 = 8,
         Layer14 = 14
     }
-#if WELRITEC_UNNAMED_CLASSES // Channel: repeat of global.cs Channel; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Channel: repeat of global.cs Channel; no file names its members
     enum Channel
     {
         Channel0 = 0,
@@ -833,7 +833,7 @@ using System.Runtime.CompilerServices;
         Channel5 = 5
     }
 #endif
-#if WELRITEC_UNNAMED_CLASSES // Toggle: repeat of global.cs Toggle (Off/On) (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Toggle: repeat of global.cs Toggle (Off/On)
     enum Toggle
     {
         Off = 0,
@@ -913,7 +913,7 @@ using System.Runtime.CompilerServices;
         Success = 1,
         Failure = 2
     }
-#if WELRITEC_UNNAMED_CLASSES // StatusChangedHandler: named by no file; its StatusChangedEventArgs is declared nowhere (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // StatusChangedHandler: named by no file; its StatusChangedEventArgs is declared nowhere
     /// <summary>
     /// Handler for status changes. It receives the sender and a StatusChangedEventArgs.
     /// </summary>
@@ -931,7 +931,7 @@ using System.Runtime.CompilerServices;
         Option5 = 5,
         Option6 = 6
     }
-#if WELRITEC_UNNAMED_CLASSES // Direction: repeat of ICharacterFormatOwner.cs Direction; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Direction: repeat of ICharacterFormatOwner.cs Direction; no file names its members
     enum Direction
     {
         Forward = 0,
@@ -947,7 +947,7 @@ using System.Runtime.CompilerServices;
         [SpecialName]
         StateKind State();
     }
-#if WELRITEC_UNNAMED_CLASSES // StateKind: repeat of ICharacterFormatOwner.cs StateKind; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // StateKind: repeat of ICharacterFormatOwner.cs StateKind; no file names its members
     enum StateKind
     {
         None = 0,
@@ -973,7 +973,7 @@ using System.Runtime.CompilerServices;
         Category5 = 5
     }
     // Was "Shape": nothing names its members; the name hid the namespace WelriTec.Fields.Shape (PrId, TextOrientation, PathType, ...)
-    // from global-namespace callers that import WelriTec.Fields (WT12 S20).
+    // from global-namespace callers that import WelriTec.Fields.
     enum ShapeVariant
     {
         Shape0 = 0,
@@ -981,14 +981,14 @@ using System.Runtime.CompilerServices;
         Shape2 = 2,
         Shape3 = 3
     }
-#if WELRITEC_UNNAMED_CLASSES // Switch: repeat of global.cs Switch; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Switch: repeat of global.cs Switch; no file names its members
     enum Switch
     {
         No = 0,
         Yes = 1
     }
 #endif
-#if WELRITEC_UNNAMED_CLASSES // IResolver: repeat of global.cs IResolver; its LookupRequest/LookupResult are declared nowhere (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // IResolver: repeat of global.cs IResolver; its LookupRequest/LookupResult are declared nowhere
     /// <summary>
     /// Has the same shape as ILookupResolver but a different method name, so one class can
     /// implement both with separate behaviour.
@@ -1050,7 +1050,7 @@ using System.Runtime.CompilerServices;
     /// an empty set both print as "0".
     /// </summary>
     [Flags]
-#if WELRITEC_UNNAMED_CLASSES // Capabilities: repeat of global.cs Capabilities; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Capabilities: repeat of global.cs Capabilities; no file names its members
     enum Capabilities
     {
         Bit0 = 1,
@@ -1068,13 +1068,13 @@ using System.Runtime.CompilerServices;
         Bit14 = 16384
     }
 #endif
-#if WELRITEC_UNNAMED_CLASSES // ILookupResolver: named by no file; its LookupRequest/LookupResult are declared nowhere (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // ILookupResolver: named by no file; its LookupRequest/LookupResult are declared nowhere
     interface ILookupResolver
     {
         LookupResult Lookup(LookupRequest request);
     }
 #endif
-#if WELRITEC_UNNAMED_CLASSES // ILogSink: named by no file; its LogCategory is declared nowhere (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // ILogSink: named by no file; its LogCategory is declared nowhere
     /// <summary>
     /// Two overloads exist: the second adds one argument object alongside the message.
     /// </summary>
@@ -1144,7 +1144,7 @@ using System.Runtime.CompilerServices;
         Style3 = 3,
         Style4 = 4
     }
-#if WELRITEC_UNNAMED_CLASSES // ResourceEntry: repeat of the built class ResourceEntry (HyperlinkInfo.cs) (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // ResourceEntry: repeat of the built class ResourceEntry (HyperlinkInfo.cs)
     /// <summary>
     /// This is a value type, so assigning it copies all three fields. In default(ResourceEntry),
     /// Name and Location are null and Priority is 0.
@@ -1182,7 +1182,7 @@ using System.Runtime.CompilerServices;
     /// true only when all of its bits are present, and the two composites overlap on 512.
     /// </summary>
     [Flags]
-#if WELRITEC_UNNAMED_CLASSES // Features: repeat of global.cs Features; no file names its members (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Features: repeat of global.cs Features; no file names its members
     enum Features
     {
         None = 0,

@@ -386,7 +386,7 @@ internal class BorderSet
 
 	internal BorderFormat RightBorder = new BorderFormat();
 }
-#if WELRITEC_UNUSED_ADAPTER // DocumentPropertyAdapter: a repeat of ShapeDataAdapter (spr.cs: the 4104 name / 4102 data accessors over a property store) under scrambled member names; its IPropertyStore is another interface (the int-keyed store GetProperty/SetProperty...), its store sprᵤ is declared nowhere; named by no file (WT176 S26)
+#if WELRITEC_UNUSED_ADAPTER // DocumentPropertyAdapter: a repeat of ShapeDataAdapter (spr.cs: the 4104 name / 4102 data accessors over a property store) under scrambled member names; its IPropertyStore is another interface (the int-keyed store GetProperty/SetProperty...), its store sprᵤ is declared nowhere; named by no file
 internal class DocumentPropertyAdapter : IPropertyStore
 {
 	private readonly sprᵤ store;

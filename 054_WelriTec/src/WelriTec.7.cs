@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
-#if WELRITEC_WELRITEC7_SHAPEEXPORTER_ODT // ShapeExporter: the ODT writer's picture-property writer (draw:image attributes through the writer's XML writer, images stored through its context); named by no built file; out with the ODT writer group (WT23 S20)
+#if WELRITEC_WELRITEC7_SHAPEEXPORTER_ODT // ShapeExporter: the ODT writer's picture-property writer (draw:image attributes through the writer's XML writer, images stored through its context); named by no built file; out with the ODT writer group
 internal class ShapeExporter {
     private readonly BookmarkWriter writer;
     private readonly WelriTec.Fields.Shape.ShapeBase shape;
@@ -161,7 +161,7 @@ internal class ShapeExporter {
 }
 #endif
 
-#if WELRITEC_WELRITEC7_COMPRESSEDSTREAM_COPY // CompressedStream: repeat of the built CompressionStream (CompressionStream.2.cs: the same (level, output) constructor and WriteBlock = WriteChunk(buffer, count, flush) over a deflater); named by no built file; its deflater DeflateStreamWriter is declared nowhere (the built copy writes through System.IO.Compression.DeflateStream, WT1 S18g) (WT326 S32)
+#if WELRITEC_WELRITEC7_COMPRESSEDSTREAM_COPY // CompressedStream: repeat of the built CompressionStream (CompressionStream.2.cs: the same (level, output) constructor and WriteBlock = WriteChunk(buffer, count, flush) over a deflater); named by no built file; its deflater DeflateStreamWriter is declared nowhere (the built copy writes through System.IO.Compression.DeflateStream)
 internal class CompressedStream : System.IO.Stream {
     private readonly DeflateStreamWriter deflater;
 
@@ -212,7 +212,7 @@ internal class CompressedStream : System.IO.Stream {
 }
 #endif
 
-#if WELRITEC_WELRITEC7_DIFATTABLE_COPY // DifatTable: a rendering of BlockChain (the DIFAT: 109 header slots, then the DIFAT sector chain; ExpandTo = PrepareBlocks) with the header and the compound file under swapped names; named only by SectorTable.cs (out), the rendering of CompoundSectorTable (WT211 S27)
+#if WELRITEC_WELRITEC7_DIFATTABLE_COPY // DifatTable: a rendering of BlockChain (the DIFAT: 109 header slots, then the DIFAT sector chain; ExpandTo = PrepareBlocks) with the header and the compound file under swapped names; named only by SectorTable.cs (out), the rendering of CompoundSectorTable
 internal class DifatTable {
     public const int DifatHeaderCount = 109;
 
@@ -410,7 +410,7 @@ internal class DifatTable {
 }
 #endif
 
-#if WELRITEC_WELRITEC7_SIZEDRECORD_COPY // SizedRecord: another rendering of SizedRecord.cs (the Record2 complex-property record with Read/Write/Size that MarkerRecord, RawRecord, HyperlinkRecord override); its base RecordBase is the .doc index table, not this record (WT1 S18f)
+#if WELRITEC_WELRITEC7_SIZEDRECORD_COPY // SizedRecord: another rendering of SizedRecord.cs (the Record2 complex-property record with Read/Write/Size that MarkerRecord, RawRecord, HyperlinkRecord override); its base RecordBase is the .doc index table, not this record
 internal abstract class SizedRecord : RecordBase {
     private int due;
 

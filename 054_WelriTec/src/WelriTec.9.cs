@@ -264,7 +264,7 @@ internal partial class FormatHelper
 		};
 	}
 }
-#if WELRITEC_DATATABLEROWSENUMERATOR_UNUSED // DataTableRowsEnumerator (mail-merge rows over a DataTable/DataRow): named by no built file (WT313 S31)
+#if WELRITEC_DATATABLEROWSENUMERATOR_UNUSED // DataTableRowsEnumerator (mail-merge rows over a DataTable/DataRow): named by no built file
 internal partial class DataTableRowsEnumerator : IRowsEnumerator
 {
 	private DataTable table;

@@ -11,7 +11,7 @@ using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.IO;
 
 
-#if WELRITEC_HIT_DOCUMENTLAYOUTER_UNUSED // the metafile export-job half of DocumentLayouter (over LayoutBase2, declared nowhere); its other halves DocumentLayouter*.cs are out; named only by IHasSource.cs, out (WT313 S31)
+#if WELRITEC_HIT_DOCUMENTLAYOUTER_UNUSED // the metafile export-job half of DocumentLayouter (over LayoutBase2, declared nowhere); its other halves DocumentLayouter*.cs are out; named only by IHasSource.cs, out
 internal partial class DocumentLayouter : LayoutBase2, IDisposable
 {
 	internal class ExportJob : LayoutBase2
@@ -228,7 +228,7 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
 }
 #endif
 
-#if WELRITEC_HIT_PAGELAYOUTCACHE_UNUSED // the page-rendered event data again (page sizes, image, hotspot and bounds maps, page list): a repeat of Gaps/PageDescriptor.WT170 (twin DocumentLayouter.2.3 ItemEventArgs); named only by NotifyHandler.cs (out); its page list type BlockList is declared nowhere (WT326 S32)
+#if WELRITEC_HIT_PAGELAYOUTCACHE_UNUSED // the page-rendered event data again (page sizes, image, hotspot and bounds maps, page list): a repeat of Gaps/PageDescriptor.WT170 (twin DocumentLayouter.2.3 ItemEventArgs); named only by NotifyHandler.cs (out); its page list type BlockList is declared nowhere
 internal class PageLayoutCache
 {
 	private int lineCount;

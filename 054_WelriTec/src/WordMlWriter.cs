@@ -255,7 +255,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         return VisitorAction.Continue;
     }
 
-#if WELRITEC_COMMENTCONTAINER_UNUSED // CommentContainer is declared in no file (session 30 WT292); nothing built calls these hooks
+#if WELRITEC_COMMENTCONTAINER_UNUSED // CommentContainer is declared in no file; nothing built calls these hooks
     [EditorBrowsable(EditorBrowsableState.Never)]
     public override VisitorAction VisitElement(CommentContainer element)
     {

@@ -188,7 +188,7 @@ class HexConverter
 		return (num << 16) | num2;
 	}
 
-#if HEXCONVERTER_ENCODEBYTES_UNUSED // named by nothing; spr4632 is held nowhere and the twins differ (WelriTec.9.cs:241 Base64Lines.WrapBase64, 055 FormatConverter.cs:210 sprᩚ.ᜀ(data, "X2")) (WT343 S33)
+#if HEXCONVERTER_ENCODEBYTES_UNUSED // named by nothing; spr4632 is held nowhere and the twins differ (WelriTec.9.cs:241 Base64Lines.WrapBase64, 055 FormatConverter.cs:210 sprᩚ.ᜀ(data, "X2"))
 	internal static string EncodeBytes(byte[] A_0)
 	{
 		return spr4632.__n6b86b273ff34fce19d6b804e(A_0, Spire.CompoundFile.Doc.ClipboardData.b("⁔", 0));
@@ -209,7 +209,7 @@ class HexConverter
 		return DoubleParser.__n4a44dc15364204a80fe80e90(A_0.Substring(num + 1));
 	}
 }
-#if WELRITEC_ZZZ_TEXTRECORD_UNUSED // TextRecord (a text field over BinaryFieldBase, declared nowhere): named by no built file (WT313 S31)
+#if WELRITEC_ZZZ_TEXTRECORD_UNUSED // TextRecord (a text field over BinaryFieldBase, declared nowhere): named by no built file
 class TextRecord : BinaryFieldBase
 {
 	private string text;

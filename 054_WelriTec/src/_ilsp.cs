@@ -1,6 +1,6 @@
 using System;
 
-#if WELRITEC_ILSP_KEYEDMAP_UNUSED // KeyedMap<TKey,TValue>: sorted keyed map named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_KEYEDMAP_UNUSED // KeyedMap<TKey,TValue>: sorted keyed map named by no built file
 internal class KeyedMap<TKey, TValue> : SortedArrayDictionary<TKey, TValue> where TKey : System.IComparable
 {
  public KeyedMap()
@@ -15,7 +15,7 @@ internal class EquationSdtProperties : WelriTec.Documents.SdtControlProperties
   return WelriTec.Documents.SdtType.Equation;
  }
 }
-#if WELRITEC_ILSP_CELLFORMATLIST_UNUSED // CellFormatList: cell-format list host named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_CELLFORMATLIST_UNUSED // CellFormatList: cell-format list host named by no built file
 internal class CellFormatList : SynchronizedListHost, ICellFormatList
 {
  public WelriTec.Formatting.CellFormat this[int index]
@@ -61,7 +61,7 @@ internal class CellFormatList : SynchronizedListHost, ICellFormatList
  }
 }
 #endif
-#if WELRITEC_ILSP_FORMATITEMLIST_UNUSED // FormatItemList: format list host named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_FORMATITEMLIST_UNUSED // FormatItemList: format list host named by no built file
 internal class FormatItemList : SynchronizedListHost
 {
  public CellProperties this[int index]
@@ -73,7 +73,7 @@ internal class FormatItemList : SynchronizedListHost
  }
 }
 #endif
-#if WELRITEC_ILSP_DEFAULTKEYEDTABLE_UNUSED // DefaultKeyedTable: keyed table named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_DEFAULTKEYEDTABLE_UNUSED // DefaultKeyedTable: keyed table named by no built file
 internal partial class DefaultKeyedTable : KeyedTableBase
 {
  public DefaultKeyedTable() : this(true)
@@ -81,7 +81,7 @@ internal partial class DefaultKeyedTable : KeyedTableBase
  }
 }
 #endif
-#if WELRITEC_ILSP_FOOTNOTECHUNKWRITER_UNUSED // FootnoteChunkWriter: .doc footnote subdocument writer named by no built file (the built footnote path does not construct it) (WT2 S18e)
+#if WELRITEC_ILSP_FOOTNOTECHUNKWRITER_UNUSED // FootnoteChunkWriter: .doc footnote subdocument writer named by no built file (the built footnote path does not construct it)
 [System.CLSCompliantAttribute(false)]
 internal class FootnoteChunkWriter : SubdocumentWriter
 {
@@ -109,7 +109,7 @@ internal class FootnoteChunkWriter : SubdocumentWriter
  }
 }
 #endif
-#if WELRITEC_ILSP_DOCSAVEWRITERS_UNUSED // HeaderFooterWriter/EndnoteWriter/TextBoxWriter/HeaderTextBoxWriter: .doc save subdocument writers over a global SubdocumentWriter no folder holds; WordDocumentWriter.GetSubdocument builds the 055 SubdocumentWriters.cs family over SubdocumentWriter2, so nothing built names these (WT91 S23)
+#if WELRITEC_ILSP_DOCSAVEWRITERS_UNUSED // HeaderFooterWriter/EndnoteWriter/TextBoxWriter/HeaderTextBoxWriter: .doc save subdocument writers over a global SubdocumentWriter no folder holds; WordDocumentWriter.GetSubdocument builds the 055 SubdocumentWriters.cs family over SubdocumentWriter2, so nothing built names these
 [System.CLSCompliantAttribute(false)]
 internal partial class HeaderFooterWriter : SubdocumentWriter
 {
@@ -170,7 +170,7 @@ internal partial class HeaderFooterWriter : SubdocumentWriter
   this.m_headerIndex = 7;
  }
 }
-#if WELRITEC_ILSP_ANNOTATIONWRITER_UNUSED // AnnotationWriter: .doc comment subdocument writer named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_ANNOTATIONWRITER_UNUSED // AnnotationWriter: .doc comment subdocument writer named by no built file
 [System.CLSCompliantAttribute(false)]
 internal class AnnotationWriter : SubdocumentWriter
 {
@@ -327,7 +327,7 @@ internal class HeaderTextBoxWriter : TextBoxWriter
  }
 }
 #endif
-#if WELRITEC_ILSP_CUSTOMXMLPART_UNUSED // CustomXmlPart: repeat of the custom XML node BookmarkSource (element name, namespace, prefix, properties, markup level, children; VisitSpan/LeaveSpan), the one built (WT102 S24); its fields, properties class and marker interface stand nowhere (WT253 S29)
+#if WELRITEC_ILSP_CUSTOMXMLPART_UNUSED // CustomXmlPart: repeat of the custom XML node BookmarkSource (element name, namespace, prefix, properties, markup level, children; VisitSpan/LeaveSpan), the one built; its fields, properties class and marker interface stand nowhere
 internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, WelriTec.Interface.IDocumentObject
 {
  public CustomXmlPart(WelriTec.Document document, WelriTec.Documents.Markup.MarkupLevel level) : base(document, document)
@@ -432,7 +432,7 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
  }
 }
 #endif
-#if WELRITEC_ILSP_STYLELINKLIST_UNUSED // StyleLinkList: style link list host named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_STYLELINKLIST_UNUSED // StyleLinkList: style link list host named by no built file
 internal class StyleLinkList : SynchronizedListHost
 {
  internal void ResolveLinks(StyleNameMap nameMap)
@@ -572,7 +572,7 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
   }
  }
 }
-#if WELRITEC_ILSP_SUBDOCUMENTPARAGRAPH_UNUSED // SubDocumentParagraph: paragraph-base subdocument item named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_SUBDOCUMENTPARAGRAPH_UNUSED // SubDocumentParagraph: paragraph-base subdocument item named by no built file
 internal partial class SubDocumentParagraph : WelriTec.Fields.ParagraphBase, WelriTec.Interface.IDocumentObject
 {
  internal SubDocumentParagraph(WelriTec.Document document, string text) : base(document)
@@ -603,7 +603,7 @@ internal partial class SubDocumentParagraph : WelriTec.Fields.ParagraphBase, Wel
  }
 }
 #endif
-#if WELRITEC_ILSP_SHOWOPTIONS_UNUSED // ShowOptions: keyed option table named by no built file (WT2 S18e)
+#if WELRITEC_ILSP_SHOWOPTIONS_UNUSED // ShowOptions: keyed option table named by no built file
 internal partial class ShowOptions : KeyedTableBase
 {
  public ShowOptions() : this(true)

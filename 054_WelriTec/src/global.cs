@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
-#if WELRITEC_UNNAMED_CLASSES // BufferInfo: named by no file (WT261)
+#if WELRITEC_UNNAMED_CLASSES // BufferInfo: named by no file
 /// <summary>
 /// Without an explicit StructLayout a struct is laid out sequentially, so the order of these fields
 /// fixes any marshaled layout. The uint fields are why the type is marked as not CLS-compliant.
@@ -1061,7 +1061,7 @@ internal interface IBounds {
 	[System.Runtime.CompilerServices.SpecialName]
 	RectangleF Bounds();
 }
-#if WELRITEC_UNNAMED_CLASSES // INativeView: repeat of the built IObjectEnumerator.cs (the property-set enumerator, same IID 0000013b); its ICookie is IStatStorage there (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // INativeView: repeat of the built IObjectEnumerator.cs (the property-set enumerator, same IID 0000013b); its ICookie is IStatStorage there
 /// <summary>
 /// Next, Skip, Reset and Clone follow the COM enumerator slot order, and native calls bind by slot,
 /// so the order must stay. item receives one ICookie, so each Next call yields at most one.
@@ -1098,7 +1098,7 @@ internal enum Stance2 : int {
 	Value5 = 5,
 	Value6 = 6,
 }
-#if WELRITEC_UNNAMED_CLASSES // IComparable2: named by no file (its base IDeepCopyable is declared nowhere) (WT272)
+#if WELRITEC_UNNAMED_CLASSES // IComparable2: named by no file (its base IDeepCopyable is declared nowhere)
 internal interface IComparable2 : IDeepCopyable {
 
 	IComparable2 Merge(IComparable2 other);
@@ -1148,7 +1148,7 @@ internal enum Align : int {
 internal enum Code2 : int {
 	Value1343 = 1343,
 }
-#if WELRITEC_UNNAMED_CLASSES // Spacing -1..29: no file names its members; the Spacing callers name is the struct in PathData.cs (Left/Top/Right/Bottom, the picture fill stretch rectangle) (WT283 S30)
+#if WELRITEC_UNNAMED_CLASSES // Spacing -1..29: no file names its members; the Spacing callers name is the struct in PathData.cs (Left/Top/Right/Bottom, the picture fill stretch rectangle)
 /// <summary>
 /// Minus1 sits below the 0 to 29 run, so a range check on this type must allow -1.
 /// </summary>
@@ -1186,7 +1186,7 @@ internal enum Spacing : int {
 	Value29 = 29,
 }
 #endif
-#if WELRITEC_UNNAMED_CLASSES // IRegion: named only by out files (BookmarkTextFitter, ParagraphFrameLayout, BodyLayoutPass, TableRowLayout); its LayoutContext2 is declared nowhere (WT272)
+#if WELRITEC_UNNAMED_CLASSES // IRegion: named only by out files (BookmarkTextFitter, ParagraphFrameLayout, BodyLayoutPass, TableRowLayout); its LayoutContext2 is declared nowhere
 internal interface IRegion {
 	[System.Runtime.CompilerServices.SpecialName]
 	FontResolver Resolver();

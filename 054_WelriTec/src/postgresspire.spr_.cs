@@ -61,7 +61,7 @@ internal class SettingsPartWriter
 		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatCharacterSpacing(settings.CharacterSpacingControl));
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.TwoLinesInOne);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.UseKinsokuLevel);
-#if WELRITEC_UNSETTLED_KINSOKU // DocumentPropertyWriter2.WriteLinkTargets takes the out DocumentSettings (languageTag/fontFamily) and is under #if (WT319); twins SettingsWriter.2:57 PropertyValueChecker.ᜀ, DocumentSettingsWriter:62 OptionWriter.wdn, none held; which SettingsModel text (NoLineBreaksBefore/After) each element takes is shown nowhere: the two optional kinsoku elements are not written
+#if WELRITEC_UNSETTLED_KINSOKU // DocumentPropertyWriter2.WriteLinkTargets takes the out DocumentSettings (languageTag/fontFamily) and is under #if; twins SettingsWriter.2:57 PropertyValueChecker.ᜀ, DocumentSettingsWriter:62 OptionWriter.wdn, none held; which SettingsModel text (NoLineBreaksBefore/After) each element takes is shown nowhere: the two optional kinsoku elements are not written
 		DocumentPropertyWriter2.WriteLinkTargets(settings, writer, EnumTextMappings.GetLocaleName((int)settings.KinsokuLanguage, false));
 #endif
 		host.WriteAttributes(document.FootnoteOptions, true);

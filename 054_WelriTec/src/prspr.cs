@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-#if WELRITEC_PRSPR_FONTTABLE_UNUSED // FontTable (the ascii/high-ansi font maps over FontDescriptor.2): named by no built file (the built FontTable names are members of other types); FontDescriptor.2.cs, named only here, is out (WT313 S31)
+#if WELRITEC_PRSPR_FONTTABLE_UNUSED // FontTable (the ascii/high-ansi font maps over FontDescriptor.2): named by no built file (the built FontTable names are members of other types); FontDescriptor.2.cs, named only here, is out
 internal class FontTable : OwnerHolder, IDisposable
 {
     private Dictionary<string, FontFamily> dfl;

@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-#if WELRITEC_UNREACHED_SPR2 // HeaderFooterEmitter (over DocumentContext2): named by no file (WT261)
+#if WELRITEC_UNREACHED_SPR2 // HeaderFooterEmitter (over DocumentContext2): named by no file
 internal sealed class HeaderFooterEmitter
 {
 	private readonly DocumentContext2 context;
@@ -51,7 +51,7 @@ internal sealed class HeaderFooterEmitter
 }
 #endif
 
-#if WELRITEC_UNREACHED_SPR2 // MarkupWriter2 (a text writer over the undeclared DocumentPart3 and jgy/jhh): constructed only by files not built (OleObjectImporter; FieldWriter.2 and TableWriter.3 take it from DocumentContext2); built files name it only as the parameter of BorderFormat.WriteBorders and BorderRenderer.WriteBorderValues, which nothing calls (WT327 S32)
+#if WELRITEC_UNREACHED_SPR2 // MarkupWriter2 (a text writer over the undeclared DocumentPart3 and jgy/jhh): constructed only by files not built (OleObjectImporter; FieldWriter.2 and TableWriter.3 take it from DocumentContext2); built files name it only as the parameter of BorderFormat.WriteBorders and BorderRenderer.WriteBorderValues, which nothing calls
 internal class MarkupWriter2 : WelriTec.ContentWriter
 {
 	internal MarkupWriter2(DocumentPart3 part, bool flag)
@@ -218,7 +218,7 @@ internal class PageMetrics
 	}
 }
 
-#if WELRITEC_UNREACHED_SPR2 // BorderSet2 (a border set over the undeclared BorderFactory): named by no file (WT261)
+#if WELRITEC_UNREACHED_SPR2 // BorderSet2 (a border set over the undeclared BorderFactory): named by no file
 internal class BorderSet2
 {
 	private BorderFactory top;
@@ -281,7 +281,7 @@ internal class BorderSet2
 }
 #endif
 
-#if WELRITEC_UNREACHED_SETTINGSUPDATER // called only by DocumentSettingsUpdater.UpdateDocumentSettings (#if above): named by no built file (WT261)
+#if WELRITEC_UNREACHED_SETTINGSUPDATER // called only by DocumentSettingsUpdater.UpdateDocumentSettings (#if above): named by no built file
 internal class DocumentBackgroundCleaner
 {
 

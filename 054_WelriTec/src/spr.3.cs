@@ -85,7 +85,7 @@ class QuotedValueParser
         plainText = string.Empty;
     }
 }
-#if WELRITEC_SPR3_SHAPELAYOUTBASE_UNUSED // abstract shape-layout base over ImageWriter entries (thw/thu/thv, members no built ImageWriter has); its subclasses ShapeLayoutBase.cs/.2/.3, CanvasShapeBuilder, ShapeRenderer.6, ShapeFactory2, DocumentBase are all out (WT107 S24)
+#if WELRITEC_SPR3_SHAPELAYOUTBASE_UNUSED // abstract shape-layout base over ImageWriter entries (thw/thu/thv, members no built ImageWriter has); its subclasses ShapeLayoutBase.cs/.2/.3, CanvasShapeBuilder, ShapeRenderer.6, ShapeFactory2, DocumentBase are all out
 internal abstract class ShapeLayoutBase
 {
     #region 属性
@@ -137,7 +137,7 @@ internal abstract class ShapeLayoutBase
     #endregion
 }
 #endif
-#if WELRITEC_INFINITELINE // InfiniteLine: a second rendering of Line2 (Line2.2.cs, built: slope/intercept line, CreateUnitStep, TryGetIntersection), named by nothing built (WT235 S28)
+#if WELRITEC_INFINITELINE // InfiniteLine: a second rendering of Line2 (Line2.2.cs, built: slope/intercept line, CreateUnitStep, TryGetIntersection), named by nothing built
 internal class InfiniteLine
 {
     private float slope = 0;
@@ -367,7 +367,7 @@ internal class InfiniteLine
     #endregion
 }
 #endif
-#if WELRITEC_SPR3_BEZIERMATH_UNUSED // BezierMath (arc/bezier helpers over ArcData, declared nowhere): named by no built file (WT313 S31)
+#if WELRITEC_SPR3_BEZIERMATH_UNUSED // BezierMath (arc/bezier helpers over ArcData, declared nowhere): named by no built file
 internal class BezierMath
 {
     #region 双方程

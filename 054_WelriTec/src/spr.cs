@@ -6,7 +6,7 @@ using WelriTec;
 using WelriTec.Documents;
 
 #region ShapeDataAdapter
-#if WELRITEC_UNUSED_ADAPTER // ShapeDataAdapter: the 4104 name / 4102 data accessors over a PropertyBag, the same as DocumentPropertyAdapter (WelriTec.5.cs, #if'd out too); its interface IBlobEntry is declared nowhere, PropertyBag has no GetValue/SetValue/Remove(int), ChainReader is declared nowhere; named by no file (WT178 S26)
+#if WELRITEC_UNUSED_ADAPTER // ShapeDataAdapter: the 4104 name / 4102 data accessors over a PropertyBag, the same as DocumentPropertyAdapter (WelriTec.5.cs, #if'd out too); its interface IBlobEntry is declared nowhere, PropertyBag has no GetValue/SetValue/Remove(int), ChainReader is declared nowhere; named by no file
 internal class ShapeDataAdapter : IBlobEntry
 {
     private readonly PropertyBag properties;
@@ -122,7 +122,7 @@ internal abstract class BlockStreamWriter
 #endregion
 
 #region UidBlipRecord
-#if WELRITEC_UNUSED_UIDBLIPRECORD // UidBlipRecord: the blip base of the EscherRecordBase island (MetafileBlip/BitmapBlip over EscherRecordBase, made only by ShapeRecordReader, all out); named by no built file: the .doc drawing path reads blips as BlipData/LinkedImage/BlipImageRecord (Gaps/X.WT59.cs) (WT188 S27)
+#if WELRITEC_UNUSED_UIDBLIPRECORD // UidBlipRecord: the blip base of the EscherRecordBase island (MetafileBlip/BitmapBlip over EscherRecordBase, made only by ShapeRecordReader, all out); named by no built file: the .doc drawing path reads blips as BlipData/LinkedImage/BlipImageRecord (Gaps/X.WT59.cs)
 /// <summary>
 /// Base class of blip records, which have a uid in common.
 /// </summary>
@@ -278,7 +278,7 @@ internal class OfficeMathParagraph : MathObjectBase
 #endregion
 
 #region RecordEntryList
-#if WELRITEC_UNUSED_RECORDENTRYLIST // RecordEntryList: the 0xFFFF/Int32-count list of reader-built records (Write(writer, index)), a repeat of SectionTable (Spire.cs); its element is no built RecordEntry (the 054 RecordEntry.cs ByteBlock has neither member; the shape is StructuredTagRecord's, out), its StreamRange is DataSection; named by no file (WT239 S28)
+#if WELRITEC_UNUSED_RECORDENTRYLIST // RecordEntryList: the 0xFFFF/Int32-count list of reader-built records (Write(writer, index)), a repeat of SectionTable (Spire.cs); its element is no built RecordEntry (the 054 RecordEntry.cs ByteBlock has neither member; the shape is StructuredTagRecord's, out), its StreamRange is DataSection; named by no file
 internal class RecordEntryList : IEnumerable
 {
     private readonly ArrayList entries = new ArrayList();

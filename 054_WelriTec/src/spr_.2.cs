@@ -5,7 +5,7 @@ internal struct spr㒳
 {
 	internal WelriTec.Formatting.ParagraphFormat Paragraph;
 
-#if WELRITEC_SPR_2_PROPERTIES_UNUSED // named by nothing built; spr㑎 is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_SPR_2_PROPERTIES_UNUSED // named by nothing built; spr㑎 is declared nowhere and settled by no twin
 	internal spr㑎 Properties;
 #endif
 

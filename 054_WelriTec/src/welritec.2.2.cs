@@ -20,7 +20,7 @@ internal class NamedEntry
     }
 }
 
-#if WELRITEC_RTF_READER_OTHER_RENDERING // BookmarkWalker: document-settings handler of the RTF reader rendering RtfDocumentReader.cs (out), the only file that names it; it calls members the built reader does not have (CurrentToken, TargetDocument) (WT2 S18)
+#if WELRITEC_RTF_READER_OTHER_RENDERING // BookmarkWalker: document-settings handler of the RTF reader rendering RtfDocumentReader.cs (out), the only file that names it; it calls members the built reader does not have (CurrentToken, TargetDocument)
 internal class BookmarkWalker
 {
     private BookmarkWalker()

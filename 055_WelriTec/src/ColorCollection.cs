@@ -14,7 +14,7 @@ internal class ColorCollection
 		InitializeDefaults();
 	}
 
-#if WELRITEC_COLORCOLLECTION_BYTESOURCE_UNUSED // named by nothing built; ByteSource is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_COLORCOLLECTION_BYTESOURCE_UNUSED // named by nothing built; ByteSource is declared nowhere and settled by no twin
 	/// <summary>
 	/// Create colors using remaining bytes from array.
 	/// </summary>

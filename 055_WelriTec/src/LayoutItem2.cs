@@ -142,7 +142,7 @@ internal abstract class LayoutItem2
 		Placer.SetBounds(bounds);
 	}
 
-#if WELRITEC_LAYOUTITEM_FACTORY // called by nothing; they make the LayoutItem rendering's layouters (ParagraphLayoutElement, ItemLayoutElement, ContentLayout), out or declared nowhere (WT95 S24)
+#if WELRITEC_LAYOUTITEM_FACTORY // called by nothing; they make the LayoutItem rendering's layouters (ParagraphLayoutElement, ItemLayoutElement, ContentLayout), out or declared nowhere
 	public static LayoutItem2 Create(LayoutContext element, ElementHost host, float width)
 	{
 		ParagraphElement paragraphElement = element as ParagraphElement;

@@ -16,7 +16,7 @@ internal class RowEntryList : ArrayList
         cellCount = 1;
     }
 
-#if WELRITEC_ROWENTRYLIST_INDEXER_UNUSED // named by nothing built; RowEntry is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_ROWENTRYLIST_INDEXER_UNUSED // named by nothing built; RowEntry is declared nowhere and settled by no twin
     public new RowEntry this[int index]
     {
         get { return (RowEntry)base[index]; }

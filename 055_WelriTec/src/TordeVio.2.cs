@@ -19,7 +19,7 @@ internal class ColorItem
     {
     }
 }
-#if WELRITEC_TORDEVIO_ODSOSETTINGS_UNUSED // OdsoSettings (mail-merge data source settings) and MergePropertiesWriter: named by no built file (OdsoSettings only by 055 MailMergeDataWriter.cs, not built); their field-map/recipient collections and DateFormatter stand nowhere (WT253 S29)
+#if WELRITEC_TORDEVIO_ODSOSETTINGS_UNUSED // OdsoSettings (mail-merge data source settings) and MergePropertiesWriter: named by no built file (OdsoSettings only by 055 MailMergeDataWriter.cs, not built); their field-map/recipient collections and DateFormatter stand nowhere
 internal class OdsoSettings
 {
     private char delimiter;

@@ -214,7 +214,7 @@ internal partial class ElementList : IDisposable
 }
 #endif
 
-#if WELRITEC_UNNAMED_CLASSES // SignatureTransform: named by no file (WT261)
+#if WELRITEC_UNNAMED_CLASSES // SignatureTransform: named by no file
 internal class SignatureTransform
 {
 	private const string C14nAlgorithm = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";

@@ -1,4 +1,4 @@
-#if WELRITEC_UNCALLED_TABLEBUILDER // the table reader over the reader-rendering DocumentWriter: BuildTable/FormatRows called by no file outside it (WT261)
+#if WELRITEC_UNCALLED_TABLEBUILDER // the table reader over the reader-rendering DocumentWriter: BuildTable/FormatRows called by no file outside it
 internal class TableBuilder {
 	private TableBuilder()
 	{

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT189, for FieldValueWriter, the attribute writer over ArchiveStreamWriter as its twins
+// Written from its callers (FieldValueWriter, the attribute writer over ArchiveStreamWriter as its twins
 // AttributeSink and WelriTec.ContentWriter): start an element, an attribute on it, end it, and the empty element of a true flag,
 // under the names FieldValueWriter calls (its twin WelriTec.ContentWriter calls the same four jha / jhf / jhb / jhg).
 internal partial class ArchiveStreamWriter

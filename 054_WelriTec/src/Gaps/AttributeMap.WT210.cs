@@ -1,4 +1,4 @@
-// Session 27 WT210. Written from its callers (PropertyList, ShapeZOrderWriter, CodeNameTables, BinarySerializer, RecordState;
+// Written from its callers (PropertyList, ShapeZOrderWriter, CodeNameTables, BinarySerializer, RecordState;
 // ListStr as BookmarkTable): the sorted keyed table with a (bool) constructor that
 // no folder declares. The built fragments CaseInsensitiveSortedList/KeyedSortedList/SortedItemList/SortedIndexList/
 // OrdinalSortedList (054, 055) held only its default constructor `: this(true)`; twins KindCatalog/ImageEncoder construct

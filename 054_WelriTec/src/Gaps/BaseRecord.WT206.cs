@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT206, for CompoundStorage2 and EmbeddedStream; the LanvoDex class of this name is
+// Written from its callers (CompoundStorage2 and EmbeddedStream; the LanvoDex class of this name is
 // internal to LanvoDex): the data stream of one stream entry of a compound file (Spire.CompoundFile.Doc.CompoundFile2).
 // Its data are held in a cache stream read from the file when it is opened (CompoundFile2.OpenEntryStream); Flush writes the
 // cache back into the file's sectors (CompoundFile2.SetEntryStream). EmbeddedStream, the large-stream form, drops the cache

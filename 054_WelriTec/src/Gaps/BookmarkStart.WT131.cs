@@ -1,4 +1,4 @@
-// Written from its callers for WT131 (session 25): the ColumnFirst/ColumnLast setters the docx readers use
+// Written from its callers: the ColumnFirst/ColumnLast setters the docx readers use
 // (DocxReader.10.2 ReadBookmarkStart, w:colFirst/w:colLast), kept as the "first,last" string under key 243 that the getters split.
 namespace WelriTec
 {

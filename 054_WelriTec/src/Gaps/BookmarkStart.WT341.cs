@@ -1,4 +1,4 @@
-// Written from its caller (WT341 S33): the number-keyed form of the hidden-string host that RectL.ToString passes its
+// Written from its caller: the number-keyed form of the hidden-string host that RectL.ToString passes its
 // format by (BookmarkStart.b(key, flag)). The call stays as it is and, like the other number-keyed hosts
 // (Gaps/WTextBox.WT327.cs), it gives an empty text.
 namespace WelriTec

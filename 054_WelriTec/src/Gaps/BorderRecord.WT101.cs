@@ -1,4 +1,4 @@
-// Written from its caller (SectionCodec.ReadBorder, the .doc section page borders) for WT101.
+// Written from its caller (SectionCodec.ReadBorder, the .doc section page borders).
 internal partial class BorderRecord
 {
 	/// <summary>

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT271, for the docx picture reader DocxXmlReader.2 ReadPicture, a:ln's scheme colour;
+// Written from its callers (the docx picture reader DocxXmlReader.2 ReadPicture, a:ln's scheme colour;
 // its out renderings TextBoxParser.29, WordXmlImporter.26, DocxXmlParser set it the same way): the theme colour name of the
 // outer borders, kept on each side as Border.ColorShemeName, as Color is.
 using WelriTec.Formatting;

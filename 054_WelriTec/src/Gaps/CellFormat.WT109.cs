@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.16 FinishTableRow, .21 CopyCellFormat; the docx readers' cell autofit) for WT109 (session 24).
+// Written from its callers (RtfDocumentReader.16 FinishTableRow, .21 CopyCellFormat; the docx readers' cell autofit).
 namespace WelriTec.Formatting
 {
 	public partial class CellFormat

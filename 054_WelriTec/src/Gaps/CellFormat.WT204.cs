@@ -1,5 +1,5 @@
 // Written from its callers (DocumentReader.ParseCellWidth; its twins NmlAttributeReader(.2).ReadCellWidth and DocFieldReader.ApplyPreferredWidth set it,
-// TableWriter.WriteCellFormat and DocumentFieldWriter.14 read it) for WT204 (session 27).
+// TableWriter.WriteCellFormat and DocumentFieldWriter.14 read it).
 using System;
 
 namespace WelriTec.Formatting

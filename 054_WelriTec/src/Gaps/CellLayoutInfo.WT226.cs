@@ -1,5 +1,5 @@
-// Written from its callers (TableLayoutEngine.10.2 LayoutRowCells sets the cell's content left: cell left plus margin and padding)
-// for WT226 (session 28): the setter beside GetContentLeft (Gaps/CellLayoutInfo.WT40.cs).
+// Written from its callers (TableLayoutEngine.10.2 LayoutRowCells sets the cell's content left: cell left plus margin and padding):
+// the setter beside GetContentLeft.
 internal partial class CellLayoutInfo
 {
 	internal void SetContentLeft(float value)

@@ -1,4 +1,4 @@
-// Written from its callers: the content origin (left, top) of a table cell's layout data, which the picture, text and border layouters read (WT40 S21).
+// Written from its callers: the content origin (left, top) of a table cell's layout data, which the picture, text and border layouters read.
 internal partial class CellLayoutInfo
 {
 	private float contentLeft;

@@ -1,5 +1,5 @@
 // Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord; the twin 055 RtfDocumentReader.15
-// names it the same) for WT132: which character set the following run's characters are read in (the RTF \loch, \hich
+// names it the same): which character set the following run's characters are read in (the RTF \loch, \hich
 // and \dbch words). No format code fixes the numbers: fresh distinct values.
 namespace WelriTec.Converters
 {

@@ -1,4 +1,4 @@
-// Written from its callers (session 32 WT336, for CharacterFormatAdapter.GetTextScale and its value cache; the layout renderings
+// Written from its callers (CharacterFormatAdapter.GetTextScale and its value cache; the layout renderings
 // TextMeasurer.2 / DocumentPainter.20 test it against 1 and > 0 and multiply measured widths by it): the horizontal character
 // scaling as a ratio, TextScale (w:w, percent, default 100) over 100. No twin states the division; no TextScaleEx is held elsewhere.
 namespace WelriTec.Formatting

@@ -26,14 +26,14 @@ internal partial class ChildItemList : List<LayoutBlock>
         this.calculator = calculator;
     }
 
-    // A page's list (header/footer/body and the note stacks of PageLayoutCalculator): no owner block (WT99 S24).
+    // A page's list (header/footer/body and the note stacks of PageLayoutCalculator): no owner block.
     internal ChildItemList(PageLayoutCalculator calculator)
     {
         this.calculator = calculator;
     }
 
     // Adds a block with the owner as its parent and the page as its page (the paginator's and page renderer's add;
-    // twin LayoutNodeCollection.ius of the LayoutNode rendering, WT99 S24).
+    // twin LayoutNodeCollection.ius of the LayoutNode rendering).
     internal void AddNode(LayoutBlock block)
     {
         if (this.owner != null)

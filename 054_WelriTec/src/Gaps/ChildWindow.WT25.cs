@@ -1,2 +1,2 @@
-// The name the column balancer and section layouter give CollectionSlice (WelriTec.5.cs): ChildWindow.cs was the same class (WT25 S20).
+// The name the column balancer and section layouter give CollectionSlice (WelriTec.5.cs): ChildWindow.cs was the same class.
 global using ChildWindow = global::CollectionSlice;

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT201, for EncryptedStreamWriter.CreateEncryptionInfo, which sets it, and 055
+// Written from its callers (EncryptedStreamWriter.CreateEncryptionInfo, which sets it, and 055
 // EncryptionInfo, which reads and writes it as its Payload): the EncryptionHeader structure of standard and CryptoAPI
 // encryption (MS-OFFCRYPTO 2.3.2), stored after its 32-bit size: flags, extra size, algorithm id, hash algorithm id,
 // key size in bits, provider type, two reserved words and the provider name (UTF-16, null-terminated).
@@ -49,7 +49,7 @@ internal class CipherParameters
 		keySize = value;
 	}
 
-	// The key size in bits (session 28 WT227, for the RC4 CryptoAPI readers DocumentEncryptor and CryptoProvider).
+	// The key size in bits (the RC4 CryptoAPI readers DocumentEncryptor and CryptoProvider).
 	internal int GetKeySize()
 	{
 		return keySize;

@@ -1,4 +1,4 @@
-// Written from its callers (055 LayoutItem2.InitializeLayoutWithFlag, ColumnBalancer.7.3 RelayoutSections) for WT106 (session 24): the area made
+// Written from its callers (055 LayoutItem2.InitializeLayoutWithFlag, ColumnBalancer.7.3 RelayoutSections): the area made
 // with the cell flag of 055 LayoutArea.2, and the client height under the name the column balancer reads it by.
 using System.Drawing;
 

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT274, for the property-set reader PropertyValue.2 GetClipboardValue and the
+// Written from its callers (the property-set reader PropertyValue.2 GetClipboardValue and the
 // property-type tests in CompoundDocumentFile and Gaps/DocumentProperty): the
 // clipboard value of a property set ([MS-OLEPS] 2.11 ClipboardData: Size, Format, Data). The callers named it
 // ClipboardData, which is also the name of the hidden-string helper in this namespace; its other renderings, ClipboardData2

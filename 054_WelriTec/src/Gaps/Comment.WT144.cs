@@ -1,5 +1,5 @@
 // Written from its callers (DocxReader.4.3 ReadCommentReplies, Core.CommentySaveing WriteCommentsExtendedPart/WriteReplies,
-// BodyTableReader) for WT144: the done state and the replies of a comment, as the comments-extended part
+// BodyTableReader): the done state and the replies of a comment, as the comments-extended part
 // (w15:commentEx done, paraIdParent) holds them.
 using System.Collections.Generic;
 

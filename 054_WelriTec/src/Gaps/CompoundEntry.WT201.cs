@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT201, for the compound file Spire.CompoundFile.Doc.CompoundFile2, its directory
+// Written from its callers (the compound file Spire.CompoundFile.Doc.CompoundFile2, its directory
 // CompoundEntryList and IItemsHolder): one 128-byte directory entry of a compound file (MS-CFB 2.6): name, object type,
 // colour, sibling and child ids, class id, state bits, creation and modification times, start sector and stream size.
 // The object type is DirEntryType (MS-CFB 2.6.1 values; a nested EntryType of the same values stood here, WT206).
@@ -80,7 +80,7 @@ internal class CompoundEntry
 		index = value;
 	}
 
-	// CompoundStorage2's names (session 27 WT206): the entry's index in the directory, its name, object type and tree links.
+	// CompoundStorage2's names: the entry's index in the directory, its name, object type and tree links.
 	internal int Id
 	{
 		get { return index; }

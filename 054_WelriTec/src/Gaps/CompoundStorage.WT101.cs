@@ -1,4 +1,4 @@
-// Written from its caller (DocumentEncryptor, the .doc decryptor) for WT101: the streams of the file by name. The WordDocument,
+// Written from its caller (DocumentEncryptor, the .doc decryptor): the streams of the file by name. The WordDocument,
 // table and Data streams are the ones the .doc reader holds (due/duf/dug), so a stream decrypted in place or put in
 // place here is the one the reader goes on with.
 using System.IO;

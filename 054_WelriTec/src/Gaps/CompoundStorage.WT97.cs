@@ -1,4 +1,4 @@
-// Written from its callers (WT97: CompoundStorage's reading and writing of the compound file a .doc is stored in) and [MS-CFB]:
+// Written from its callers (CompoundStorage's reading and writing of the compound file a .doc is stored in) and [MS-CFB]:
 // the sector allocation tables (FAT, mini FAT), the directory entry table, the sector/offset arithmetic of version 3 files
 // (512-byte sectors, 64-byte mini sectors), and the header and directory entry members under the names CompoundStorage calls.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT201, for the IPathStore callers EncryptedStreamWriter and CompoundStorage2.CopyFrom,
+// Written from its callers (the IPathStore callers EncryptedStreamWriter and CompoundStorage2.CopyFrom,
 // and the IItemsHolder callers, RecreateStorageTree): the IPathStore and IItemsHolder names of the storage's own members
 // (Enter = OpenStorage, Create = CreateStorage, Exists = ContainsChild, Names = StreamNames, Folders = StorageNames,
 // Path = Name, Entry = GetEntry; Remove deletes the child stream or storage of that name).

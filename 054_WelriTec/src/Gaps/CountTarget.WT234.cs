@@ -1,4 +1,4 @@
-// Written from its callers (session 28 WT234, for the WordML writers ParagraphFormatWriter.2 and Utf8RtfWriter and the numbering-text
+// Written from its callers (the WordML writers ParagraphFormatWriter.2 and Utf8RtfWriter and the numbering-text
 // encoder HtmlColorCodec): the paragraph's numbering revision, kept in the paragraph format under key 1125 as the binary paragraph
 // readers fill it ([MS-DOC] sprmPFNumRMIns, and sprmPNumRM's NumRM: fNumRM, author, date, rgbxchNums, rgnfc, PNBR, xst).
 using System;

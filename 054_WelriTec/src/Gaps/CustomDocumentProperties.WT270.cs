@@ -1,4 +1,4 @@
-// Written from its callers (WT270 S30): the document property writers DocumentPropertyWriter2.2 (WordML; also
+// Written from its callers: the document property writers DocumentPropertyWriter2.2 (WordML; also
 // DocumentPropertyWriter.2, DocumentInfoWriter, DocumentPropertyWriter2) walk the custom properties by position, in the order
 // they were added (as FormatBase reads its property table by index).
 namespace WelriTec

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT201, for EncryptedStreamWriter.WriteDataSpaces, the docx Encrypt path): the
+// Written from its callers (EncryptedStreamWriter.WriteDataSpaces, the docx Encrypt path): the
 // \x06DataSpaces structures of an encrypted package (MS-OFFCRYPTO 2.1.5-2.1.9). The renderings of the writer
 // (DocumentEncryptor.3, EncryptionHandler, AesStreamEncryptor, ArchiveEncryptor) give them other names; these follow the
 // built caller where its name is free (DataSpaceMap = the data space definition, its list of transform names;
@@ -43,7 +43,7 @@ internal class DataSpaceMap
 		return 4 + bytes.Length + padding;
 	}
 
-	// Read side (session 28 WT223, for the decryptors DocumentDecryptor.3 and EncryptionHandler): MS-OFFCRYPTO 2.1.7.
+	// Read side (the decryptors DocumentDecryptor.3 and EncryptionHandler): MS-OFFCRYPTO 2.1.7.
 	internal DataSpaceMap()
 	{
 	}
@@ -99,7 +99,7 @@ internal class EntryDirectory
 		}
 	}
 
-	// Read side (session 28 WT223): the DataSpaceMap stream, MS-OFFCRYPTO 2.1.6.
+	// Read side: the DataSpaceMap stream, MS-OFFCRYPTO 2.1.6.
 	internal EntryDirectory()
 	{
 	}
@@ -147,7 +147,7 @@ internal class DataSpaceMapEntry
 		body.WriteTo(stream);
 	}
 
-	// Read side (session 28 WT223): MS-OFFCRYPTO 2.1.6.1.
+	// Read side: MS-OFFCRYPTO 2.1.6.1.
 	internal DataSpaceMapEntry()
 	{
 	}
@@ -268,7 +268,7 @@ internal class TransformInfoHeader
 		cipherUtil.WriteInt32(stream, writerVersion);
 	}
 
-	// Read side (session 28 WT223): MS-OFFCRYPTO 2.1.8.
+	// Read side: MS-OFFCRYPTO 2.1.8.
 	internal TransformInfoHeader()
 	{
 	}

@@ -1,4 +1,4 @@
-// Written from its caller (WT347 S33, EmbeddedFontLoader.RegisterFont: a font the document keeps as Embedded OpenType is turned
+// Written from its caller (EmbeddedFontLoader.RegisterFont: a font the document keeps as Embedded OpenType is turned
 // into the font file PrivateFontCollection loads, null when there is none; DataUtility is held in no folder and no twin names
 // the call) after the Embedded OpenType format (the W3C EOT submission), as the out LanvoDex rendering EotFontReader.cs reads it:
 // EOTSize, FontDataSize, Version (1.0, 2.1, 2.2), Flags, the fixed header to MagicNumber 0x504C, the four names (each after

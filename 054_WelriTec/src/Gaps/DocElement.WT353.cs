@@ -1,4 +1,4 @@
-// Written from its callers (WT353 S33): the layout data of the containers the paginator lays out and of the paragraph items, and
+// Written from its callers: the layout data of the containers the paginator lays out and of the paragraph items, and
 // the layout's leaf-widget interface DocElement on the paragraph items (PictureLayouter.2/.4/.5/.9 and TableLayoutEngine.14.2 cast
 // a paragraph item to it and measure it; ITextRenderer extends it).
 // DocElement's members are the item's measuring and drawing steps under hashed names: the out rendering ShapeItem.cs implements

@@ -1,5 +1,5 @@
 // Written from its callers (DocxPackageWriter.27 ProcessOleObject, DocxPackageWriter.28 CreateEmbeddedStream, OleObjectData
-// CopyNativeStorage) for WT150: the compound file holding the object's storage, and the storage renames its copy takes.
+// CopyNativeStorage): the compound file holding the object's storage, and the storage renames its copy takes.
 using System.Collections.Generic;
 using System.IO;
 

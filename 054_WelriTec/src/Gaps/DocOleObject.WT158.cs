@@ -1,5 +1,5 @@
 // Written from its callers (DocxPackageWriter.27 ProcessOleObject, DocxPackageWriter.28 CreateEmbeddedStream /
-// FindClassIdForObject) for WT158: the compound file holding the object's storage. An object read from a .doc has its storage
+// FindClassIdForObject): the compound file holding the object's storage. An object read from a .doc has its storage
 // in the document's ObjectPool (kept as read: its root holds the objects' storages); an object read from a package part has
 // its streams at the root of that part (OleStream), copied into a storage of the name CreateEmbeddedStream opens, as
 // OleObjectData.CopyNativeStorage copies them, the storage taking the part's class id (which FindClassIdForObject reads);

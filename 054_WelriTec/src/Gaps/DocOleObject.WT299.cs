@@ -1,5 +1,5 @@
 // Written from its callers (ShapeObject.HasTextBody, WordMlWriter IsInlineOleControl; the out renderings WordMlWriter.2/.3 read
-// the same) for WT299 (session 31): the object of an OLE control (the twins' GetOleControl, 055 DocumentShape.HasOleObject).
+// the same): the object of an OLE control (the twins' GetOleControl, 055 DocumentShape.HasOleObject).
 // The callers only test it for null, and no reader sets it (the control importers OleShapeImporter/.2 and the .doc
 // DocBinaryReader.ReadActiveXControl, all out, keep no control object), so it stays null: the WordML writer writes an inline
 // control with its VML shape.

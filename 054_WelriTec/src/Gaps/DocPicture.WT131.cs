@@ -1,4 +1,4 @@
-// Written from its callers for WT131 (session 25): the drawing properties by key that the docx picture reader
+// Written from its callers: the drawing properties by key that the docx picture reader
 // (DocxXmlReader.2: line width 459, line on 508, line colour 448) sets on a picture, kept as ShapeBase keeps a shape's.
 namespace WelriTec.Fields
 {

@@ -1,4 +1,4 @@
-// Written from its callers (WT270 S30): the docx VML picture writers DocxPackageWriter.35.3 (contrast 264, brightness 265, the
+// Written from its callers: the docx VML picture writers DocxPackageWriter.35.3 (contrast 264, brightness 265, the
 // line keys of WriteLineProperties; twin DocxPackageWriter.35.2 reads ShapePr.GetAttr) and DocxPackageWriter.35.2
 // (ExportShapeProperties) read a picture's drawing property by key as ShapeBase does (ShapeBase.GetShapeAttr); the docx
 // writer DocxPackageWriter.31.3 (WriteDocxProperties) writes back the picture's kept docx property parts (no built reader

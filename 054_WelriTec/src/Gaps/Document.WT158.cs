@@ -1,5 +1,5 @@
 // Written from its callers (ShapeImporter.10 ImportShape, WelriTec.Base.spire_5 ImportShape; in the twin ShapeSerializer.7 the
-// same document call, there hashed, also stands where ImportBackground sets Document.Background) for WT158: the shape a
+// same document call, there hashed, also stands where ImportBackground sets Document.Background): the shape a
 // background element was read as becomes the document's background.
 using WelriTec.Fields.Shape;
 

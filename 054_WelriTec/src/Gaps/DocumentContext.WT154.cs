@@ -1,5 +1,5 @@
 // Written from its callers (the VML shape importers ShapeImporter.2/.3/.4/.7/.10) and its implementer (DocumentPartImporter,
-// whose explicit members name it) for WT154: the context the shape importers read through (the document, the attribute
+// whose explicit members name it): the context the shape importers read through (the document, the attribute
 // reader, images and links by relation id, the shapes and shape types read so far, the text box reader). The members'
 // order and meaning are those of the out-of-build implementer DocumentImportHandler (GetFieldReader, LoadOleObject,
 // GetImageBytes, ResolveLink, ContainsItem, RegisterShape, SetShape, GetShape, Complete, ReadShape, SetShapeAttributes,

@@ -1,4 +1,4 @@
-// Written from its callers (session 25 WT129, for WebSettings.Helper / FindSection, WebSection.Helper and DocxReader.2 Apply): the list of
+// Written from its callers (WebSettings.Helper / FindSection, WebSection.Helper and DocxReader.2 Apply): the list of
 // HTML divisions (WebSection) of the web settings, or the divisions nested in one division; the document's own list kind.
 using WelriTec;
 using WelriTec.Collections;

@@ -1,4 +1,4 @@
-// Written from its callers (session 26 WT145, for the WordML writer WordMlWriter: the last section writes the
+// Written from its callers (the WordML writer WordMlWriter: the last section writes the
 // document's section properties, and TextUtilities' walk up from a paragraph's last owners).
 namespace WelriTec
 {

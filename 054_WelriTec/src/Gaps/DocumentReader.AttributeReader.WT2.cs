@@ -25,7 +25,7 @@ internal partial class DocumentReader
 		return this.ReadBool();
 	}
 
-#if WELRITEC_DOCUMENTREADER_SYMBOL_BORDER_SHADING_UNUSED // jji/jjj: called by no built file (their callers ParagraphFormatReader.2 and the other docx readers are out); the members they name are under the same #if in DocumentReader.cs (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_SYMBOL_BORDER_SHADING_UNUSED // jji/jjj: called by no built file (their callers ParagraphFormatReader.2 and the other docx readers are out); the members they name are under the same #if in DocumentReader.cs
 	internal Border jji(Border A_0)
 	{
 		return this.ReadShadowBorder(A_0);
@@ -37,7 +37,7 @@ internal partial class DocumentReader
 	}
 #endif
 
-#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // jjz: called by no built file (its callers, the docx readers, are out); ReadRightMarginRaw is under the same #if in DocumentReader.cs (WT342 S33)
+#if WELRITEC_DOCUMENTREADER_MEASURE_UNUSED // jjz: called by no built file (its callers, the docx readers, are out); ReadRightMarginRaw is under the same #if in DocumentReader.cs
 	internal int jjz()
 	{
 		return this.ReadRightMarginRaw();

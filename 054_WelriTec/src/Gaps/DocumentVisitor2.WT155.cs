@@ -1,5 +1,5 @@
 // Written from its callers (WelriTec.Fields.SubDocument.Accept; the out renderings _ilsp SubDocumentParagraph and 055
-// SubDocumentParagraph call it too) for WT155 (session 26): the visit of a subdocument reference, a leaf.
+// SubDocumentParagraph call it too): the visit of a subdocument reference, a leaf.
 abstract partial class DocumentVisitor2
 {
 	/// <summary>

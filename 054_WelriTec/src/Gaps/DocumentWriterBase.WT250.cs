@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT250, for the .doc reader): the text import's floating picture (the shape chunk whose
+// Written from its callers (the .doc reader): the text import's floating picture (the shape chunk whose
 // shape DocumentChunkReader.ReadShape reads into a PictureComponent), and the picture bullets it keeps for the list levels.
 using System.Drawing;
 

@@ -1,4 +1,4 @@
-// Written from its callers (session 24 WT114, for the docx reader's content-control reader WordXmlReader.11): the on/off
+// Written from its callers (the docx reader's content-control reader WordXmlReader.11): the on/off
 // attribute read of a check box's default state, taken from the twin reader WordDocumentReader.2 (out of the build; DocxReader.25 holds
 // the same pair as HasAttributeValue/TryGetAttribute, with its strings lost).
 using System.Xml;

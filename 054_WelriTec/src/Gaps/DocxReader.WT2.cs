@@ -1,10 +1,10 @@
 // Members of the docx reader (DocxReader) its pieces use and its field block (DocxReader.26) lacks, taken from the
 // reader's twin block in WordXmlReader.20 (same order of fields and constructor), in the method form the pieces call.
 // All of them stood in DocxReader.26 under other names (twin declaration order) and are joined there; callers renamed:
-// hasContent = formatRevisionEnabled (WT216 S27); InFormatRevision = inHeaderFooter (the w:sectPrChange flag);
+// hasContent = formatRevisionEnabled; InFormatRevision = inHeaderFooter (the w:sectPrChange flag);
 // fieldActive = fieldBegun; hasThemeFonts/hasEmbeddedFlag/hasSectionCount = HasPendingNode/IsCompatibilityMode/
 // HasHeaderFooterSection; Comments()/CommentIndex()/CommentStack() = CommentsById/CommentsByName/OpenComments;
-// FieldIndexes() = Counters; NestedFieldData() = NestedEntries (WT217 S27).
+// FieldIndexes() = Counters; NestedFieldData() = NestedEntries.
 
 internal partial class DocxReader
 {

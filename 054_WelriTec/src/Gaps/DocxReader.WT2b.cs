@@ -24,7 +24,7 @@ internal partial class DocxReader
 {
 	// The reading state its pieces use stands in DocxReader.26: the w:sectPrChange flag is inHeaderFooter (set by
 	// DocxReader.21; a gap inHeading here was set by nothing), the relationship targets found and the external
-	// relationship flags are NameList and FieldFlags (as this file's rels reader fills them) (WT217 S27).
+	// relationship flags are NameList and FieldFlags (as this file's rels reader fills them).
 
 	// from WordXmlReader.16.cs
 	private void ReadToElement(XmlReader reader, string localName, Stack<string> elementStack)
@@ -1003,7 +1003,7 @@ internal partial class DocxReader
         }
     }
 
-#if WELRITEC_GAP_READTABLEWRAP // repeat of TextBoxParser.13 ReadTextWrapping(XmlReader, Table), which DocxReader.6.3 now names (WT216 S27)
+#if WELRITEC_GAP_READTABLEWRAP // repeat of TextBoxParser.13 ReadTextWrapping(XmlReader, Table), which DocxReader.6.3 now names
 	// from WordXmlReader.5.3.cs
     private void ReadTableWrap( XmlReader reader, Table table )
     {

@@ -18,7 +18,7 @@ namespace WelriTec.Collections
 		}
 
 		/// <summary>
-		/// An empty entry list owned by <paramref name="doc" /> (session 32 WT336: the form-field attribute renderings
+		/// An empty entry list owned by <paramref name="doc" /> (the form-field attribute renderings
 		/// FormFieldAttributes/.2/.3 and FormFieldProperties pass a new document, the RTF reader RtfDocumentReader.15 the one it reads).
 		/// </summary>
 		internal DropDownCollection(Document doc)

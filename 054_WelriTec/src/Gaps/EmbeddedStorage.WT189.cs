@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT189, for the compound-file writer CompoundStorage.BuildEntries and the digest
+// Written from its callers (the compound-file writer CompoundStorage.BuildEntries and the digest
 // ContentHasher.2): the class id of a storage, written into its directory entry.
 using System;
 

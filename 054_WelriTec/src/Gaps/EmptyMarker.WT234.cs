@@ -1,4 +1,4 @@
-// Written from its callers (session 28 WT234, for the WordML paragraph writer ParagraphFormatWriter.2): the text-direction name of the
+// Written from its callers (the WordML paragraph writer ParagraphFormatWriter.2): the text-direction name of the
 // WordML enum converter, as its twin sprᬺ (spr_.28.cs, out) has it; EmptyMarker is the built rendering of that converter.
 internal partial class EmptyMarker
 {

@@ -22,7 +22,7 @@ internal class EndnoteSource : FootnoteReader
         this.Subdocument = WordSubdocument.Endnote;
     }
 
-    // The endnote story is split at the endnote positions (LineCursor), not the footnote ones (WT78).
+    // The endnote story is split at the endnote positions (LineCursor), not the footnote ones.
     protected override void CreateFootnoteTable()
     {
         this.PieceDescriptors = new LineCursor(this.Context.GetPieceTable());

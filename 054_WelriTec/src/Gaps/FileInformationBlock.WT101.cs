@@ -1,4 +1,4 @@
-// Written from its caller (DocumentEncryptor.TransformDocumentStreams, the .doc decryptor) for WT101: the FibBase values the
+// Written from its caller (DocumentEncryptor.TransformDocumentStreams, the .doc decryptor): the FibBase values the
 // decryptor reads ([MS-DOC] 2.5.2).
 internal partial class FileInformationBlock
 {

@@ -1,4 +1,4 @@
-// Written from its callers (WT96: WordBinaryDocument.ReadSummaryData/WriteSummaryData) and [MS-DOC]: the block the .doc writer
+// Written from its callers (WordBinaryDocument.ReadSummaryData/WriteSummaryData) and [MS-DOC]: the block the .doc writer
 // is handed as the document's macro commands (DocExporter: writer.SetRawBytes(document.MacroCommands); WordDocumentWriter.SetRawBytes
 // stores it as WordBinaryDocument.SummaryData) is the customization block Tcg (marker 0xFF, then PlfMcd/PlfAcd/PlfKme/TcgSttbf..., as
 // DocumentTablesReader reads it), which stands at fcCmds/lcbCmds: pair 24 of FibRgFcLcb97 (FrameRecord.Slot24).

@@ -1,4 +1,4 @@
-// Written from its callers for WT157 (session 26): ShapeLayout.2 (BuildFillTransform/ApplyTile: the size of the picture a
+// Written from its callers: ShapeLayout.2 (BuildFillTransform/ApplyTile: the size of the picture a
 // fill maps onto the shape) and BorderCache.2 (LoadResourceBytes: a 1x1 picture at 96 dpi the art-border images are read
 // into). The twins name the same type FillImage (ShapeTransformer.2) and ImageBrushSource (GradientBrushBuilder, BorderCache,
 // ImageFillMapper); no folder holds it. Only the members the built callers use: the pixel size and Create.

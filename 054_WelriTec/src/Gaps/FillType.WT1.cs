@@ -15,6 +15,6 @@ namespace WelriTec.Fields.Shape
 		ShadeScale = 7,
 		ShadeTitle = 8,
 		Background = 9,
-		ShadeUnscale = 10 // the VML unscaled gradient (fill type gradientUnscaled); not an MSOFILLTYPE value: fresh (WT112 S24)
+		ShadeUnscale = 10 // the VML unscaled gradient (fill type gradientUnscaled); not an MSOFILLTYPE value: fresh
 	}
 }

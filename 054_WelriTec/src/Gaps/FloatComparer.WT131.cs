@@ -1,4 +1,4 @@
-// Written from its callers for WT131 (session 25): FloatComparer.Round(value, digits), the rounding the readers and
+// Written from its callers: FloatComparer.Round(value, digits), the rounding the readers and
 // writers call (DocxXmlReader.2 picture line widths, TabSerializer tab positions, section distances).
 using System;
 

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT184, for FontResolver.33's line numbers): the baseline share of a line's height.
+// Written from its callers (FontResolver.33's line numbers): the baseline share of a line's height.
 // The twin LayoutElement.8 calls Ratio() LineSpacingFactor() where LayoutBlock.8 multiplies the line height by Ratio();
 // FontResolver.33 multiplies the same GetLineHeight() by it under the same IsActive() test as LayoutBlock.8.
 internal partial struct FontMetrics

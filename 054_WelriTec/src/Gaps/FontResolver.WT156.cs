@@ -1,4 +1,4 @@
-// Written from its callers (WT156 S26): TextSegment.2 SplitToWidth sets the line measurer's WrapText from this (it named it
+// Written from its callers: TextSegment.2 SplitToWidth sets the line measurer's WrapText from this (it named it
 // UsesCompactLayout). The renderer's other renderings declare it, called by nothing else: FontResolver.34.2 IsInTableCell,
 // FontResolver.36 IsParagraphInCell, DocumentPainter.24 and ParagraphLayouter.38 IsInTableCell (all out with their pieces).
 using WelriTec.Documents;

@@ -1,4 +1,4 @@
-// Written from its callers (WT324 S32): two border helpers of the page renderer that the built halves call and no built
+// Written from its callers: two border helpers of the page renderer that the built halves call and no built
 // file holds. DrawBorderLine with a colour: FontResolver.20 draws a paragraph border's shadow with it (Color.Black, one
 // line width further out); the other renderings call it DrawColoredBorderLine (FontResolver.18.3, FontResolver.20.2,
 // DocumentPainter.15): the border's pen in that colour; a cleared border, and a border of no style marked as given none,

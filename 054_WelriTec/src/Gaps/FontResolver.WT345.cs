@@ -1,4 +1,4 @@
-// Written from its caller (WT345 S33): FontResolver.9 RenderTextRange calls elx(range, ref text, true) where its twins call
+// Written from its caller: FontResolver.9 RenderTextRange calls elx(range, ref text, true) where its twins call
 // GetSpacingCount (FontResolver.9.2), CountSpacingChars (FontResolver.6.3), InsertSpacingAndCount (ParagraphLayouter.11).
 // Copied from FontResolver.29.2 GetSpacingCount/IsFullWidthRun/IsDoubleByteChar/IsWhitespaceChar (out: its own rendering of
 // the renderer); only the measuring names differ: GetUsePsConversion, GetTextRangeFont, MeasureText/MeasureFormattedText and

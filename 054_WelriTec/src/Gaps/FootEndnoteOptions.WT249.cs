@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT249, for FootnoteFormatter): a section's options are set in its section format
+// Written from its callers (FootnoteFormatter): a section's options are set in its section format
 // under their full keys (as IsDefault and GetOptionValue read them), the others on these options themselves.
 namespace WelriTec
 {

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT272, for the WordML writer WordMlWriter.WriteFormFieldData, which writes the bytes as
+// Written from its callers (the WordML writer WordMlWriter.WriteFormFieldData, which writes the bytes as
 // binary data; its twin WordMlWriter.2 names the member GetFormFieldData): the FFDATA builder,
 // the form-field data as a .doc file keeps it in the Data stream - NilPICFAndBinData (lcb, cbHeader 0x44, 62 ignored bytes)
 // around FFData ([MS-DOC] 2.9.78: version 0xFFFFFFFF, FFDataBits, cch, hps, xstzName, xstzTextDef or wDef, xstzTextFormat,

@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT249, for FootnoteFormatter, the WordML footnote/endnote options writer
+// Written from its callers (FootnoteFormatter, the WordML footnote/endnote options writer
 // WordMlWriter calls): an option as set on the format itself, or null when it is not set (nothing inherited, no default).
 namespace WelriTec.Formatting
 {

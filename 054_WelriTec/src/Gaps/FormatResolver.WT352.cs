@@ -1,4 +1,4 @@
-// Written for WT352 (S33) from its caller ShapeImporter.4 WriteShapeOptions (the picture of a VML fill, stored on the shape as
+// Written from its caller ShapeImporter.4 WriteShapeOptions (the picture of a VML fill, stored on the shape as
 // property 4111) and the same statement in its renderings: ImageHolder.NormalizeImageBytes (ShapeAttributeMapper.2:60, also
 // ImageHolder.SetRawBytes), ColorModeResolver.Resolve (ShapeImporter2.3:63) and 055 ImageStreamHelper.ConvertImageBytes (its
 // Data setter). ImageHolder and ImageStreamHelper are out (LanvoDex image internals), ColorModeResolver is held nowhere.
@@ -6,7 +6,7 @@
 // bytes of any other format are converted to PNG (here with System.Drawing; the format found by the built ImageHelper).
 // Left out: the twins' orientation step for the kept formats (055 ImageFormatDetector.HasOrientation/ApplyOrientation,
 // ImageHolder ImageIo.CheckHeaderBytes/LoadImageAs/LoadBlankStreamBytes): the two renderings do not agree and ImageHolder's
-// is garbled (WT351), so a kept image keeps its bytes unrotated.
+// is garbled, so a kept image keeps its bytes unrotated.
 using System.Drawing;
 using System.IO;
 using ImageFormat = WelriTec.Documents.ImageFormat;

@@ -1,4 +1,4 @@
-// Written from its callers (session 28 WT234, for the WordML paragraph writer ParagraphFormatWriter.2): the frame's values by the keys
+// Written from its callers (the WordML paragraph writer ParagraphFormatWriter.2): the frame's values by the keys
 // the binary paragraph readers fill (ParagraphSprmReader, SprmParagraphReader, ParagraphSprmProcessor: sprmPDxaWidth 17, sprmPWHeightAbs
 // 6 with its rule 7, sprmPDxaFromText 9, sprmPDyaFromText 16, sprmPWr 18, sprmPPc 11/12, sprmPDcs 20 (fdct) and 21 (lines)).
 namespace WelriTec.Formatting

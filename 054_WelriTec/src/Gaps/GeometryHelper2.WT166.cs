@@ -1,4 +1,4 @@
-// Written from its callers for WT166 (session 26): Line2.2 (AreEqual: two coordinates within a small tolerance) and PolygonPath,
+// Written from its callers: Line2.2 (AreEqual: two coordinates within a small tolerance) and PolygonPath,
 // Polygon, PointPolygon, WrapPolygon (IsClockwise: the sign of the polygon's area; the last three called it under the names
 // sprℱ/GeometryMath2/spr⃯, declared nowhere). No WelriTec class holds them; the tolerance and the area test are those of the
 // LanvoDex class of this name, which is internal.

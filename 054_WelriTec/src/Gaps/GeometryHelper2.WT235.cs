@@ -1,4 +1,4 @@
-// Written from its callers for WT235 (session 28): 055 Segment2 (the segment over Line2: its length and end-point tests,
+// Written from its callers: 055 Segment2 (the segment over Line2: its length and end-point tests,
 // called there PointMath.ᜁ / PointMath.ᜀ on two points) and CurveSampler (the quadratic term, PointMath.__n5feceb..(t)).
 // PointMath is this class under another name; the bodies are those of the LanvoDex class of this name, which is internal.
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (WT343 S33): the digest GuidHelper.GuidFromBytesRange (BloodSaber.cs) turns into a Guid, the key
+// Written from its callers: the digest GuidHelper.GuidFromBytesRange (BloodSaber.cs) turns into a Guid, the key
 // under which identical bytes are found again (EmbeddedObjectExporter.AddImage's image parts, ShapeWriter2.3.AddBlip's blip
 // store entries, DocumentImporterBase.InternEmbeddedData). A Guid takes 16 bytes: the MD5 digest of the range, as the
 // picture-part key ImageHash.Compute (Gaps/X.WT73.cs) is the MD5 digest of the picture's bytes.

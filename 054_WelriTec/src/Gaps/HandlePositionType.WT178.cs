@@ -1,4 +1,4 @@
-// Written from its callers for WT178 (S26): the kind of a shape adjust-handle position, which HandlePosition (WelriTec.5.cs) and
+// Written from its callers: the kind of a shape adjust-handle position, which HandlePosition (WelriTec.5.cs) and
 // ShapeGeometry.5 name; declared nowhere, nor under another name (DimensionValue's DimensionKind is the same kind under other member
 // names, declared nowhere too). Codes map through HandlePosition (0/1/2 fixed, 3..132 formula, else adjust from 256), not through the
 // values, so the values are fresh.

@@ -22,7 +22,7 @@ internal class HeaderTextBocydaRel : TextBoxReader
     }
 
     // The header text-box story has its own cursor (ImageCursor, over PlcfHdrtxbxTxt); the text-box reader's positions
-    // are replaced before the first box is read (WT78).
+    // are replaced before the first box is read.
     protected override void Reset()
     {
         base.Reset();

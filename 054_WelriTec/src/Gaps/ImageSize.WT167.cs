@@ -1,4 +1,4 @@
-// Written from its callers for WT167 (session 26): ShapeWriter.3 (the picture's pixel size the crop fractions are taken of),
+// Written from its callers: ShapeWriter.3 (the picture's pixel size the crop fractions are taken of),
 // Interfaces.2 IImageSource.Size, ShapeProperties2.2 CropSize and WelriTec.3 IPictureData.ImageInfo. No folder holds it
 // (LanvoDex's ImageSize is internal and has other members). Only the members the built callers use.
 namespace WelriTec.Fields.Shape

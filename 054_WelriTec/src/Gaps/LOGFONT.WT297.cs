@@ -1,4 +1,4 @@
-// Written from its callers (WT297 S31: FontFactory.ToLogFont/GetCharSet, the font's character set for the docx and .doc font
+// Written from its callers (FontFactory.ToLogFont/GetCharSet, the font's character set for the docx and .doc font
 // tables): the Win32 LOGFONT structure that System.Drawing's Font.ToLogFont fills, in its documented field order and sizes (the
 // callers read lfCharSet; the marshaller needs the whole layout).
 using System.Runtime.InteropServices;

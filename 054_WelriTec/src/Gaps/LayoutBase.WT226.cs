@@ -1,5 +1,5 @@
 // Written from its callers (TableLayoutEngine.10.2 ArrangeCellBounds; its twins TableLayoutEngine.12.3 and FloatingTableLayout.10 call it
-// Layout(bounds, paddings)) for WT226 (session 28): the layout area made for the bounds with the given paddings, as the out 055
+// Layout(bounds, paddings)): the layout area made for the bounds with the given paddings, as the out 055
 // LayoutItem2.InitializeLayoutWithPadding / LayoutElement.2.InitBoxWithPadding make it (the owner's paddings set, the area inset by them).
 using System.Drawing;
 using WelriTec.Formatting;

@@ -1,4 +1,4 @@
-// Written from its callers for WT256 (session 29): the layout area of a child layouter, as the column balancer reads it from the
+// Written from its callers: the layout area of a child layouter, as the column balancer reads it from the
 // layouter it placed (ColumnBalancer.5.3 SplitElement: element.Area(); the twin ColumnBalancer.5.2 reads it as item.eip() and
 // takes its client area, hva).
 internal abstract partial class LayoutBase

@@ -1,4 +1,4 @@
-// Names the layouters give the laid-out element's owner, children and bounds (each forwards to the method LayoutBlock.cs declares; LayoutElement is LayoutBlock, WT19 S20).
+// Names the layouters give the laid-out element's owner, children and bounds (each forwards to the method LayoutBlock.cs declares; LayoutElement is LayoutBlock).
 internal partial class LayoutBlock
 {
 	internal ChildItemList GetChildren()

@@ -1,4 +1,4 @@
-// Names the table row loop and column balancer give the laid-out element's children and bounds setter (forwarders; LayoutElement is LayoutBlock, WT19 S20).
+// Names the table row loop and column balancer give the laid-out element's children and bounds setter (forwarders; LayoutElement is LayoutBlock).
 internal partial class LayoutBlock
 {
 	internal ChildItemList slk()
@@ -12,7 +12,7 @@ internal partial class LayoutBlock
 	}
 
 	// LayoutEngine and PageLayoutCalculator.2 read and lower the element height through a get/set pair
-	// (LayoutElement's height field stands at the place of LayoutBlock's trailingSpace, WT19 S20).
+	// (LayoutElement's height field stands at the place of LayoutBlock's trailingSpace).
 	internal float GetHeight()
 	{
 		return TrailingSpace;

@@ -1,4 +1,4 @@
-// Written from its callers (session 25 WT130, for the table width model: TableLayoutEngine.14.2 ComputeCellWidths,
+// Written from its callers (the table width model: TableLayoutEngine.14.2 ComputeCellWidths,
 // which makes one per grid column of a row and measures it, and the layout row LayoutCellCollection (CellCollection.cs),
 // which adds, fits and scales them). The callers named it Cell, the name of Cell.cs (an element of the out RTF tree ElementBase2); the
 // out renderings of the width model name it CellRange (TableLayoutGrid.cs), LayoutCell (TableLayoutGrid.2.cs) and Cell

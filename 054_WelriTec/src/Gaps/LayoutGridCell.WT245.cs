@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT245, for the table width model TableLayout2: GetColumnBoundaries, SpanWidth and
+// Written from its callers (the table width model TableLayout2: GetColumnBoundaries, SpanWidth and
 // ApplyRow read it, and the layout row LayoutCellCollection (CellCollection.cs GetRoundedWidth) sums it). The value is
 // the one SetScale stores: TableLayoutEngine.14.2 gives a percentage cell its scale there, TableLayout2.ResolveRows
 // the width of the grid columns the cell spans.

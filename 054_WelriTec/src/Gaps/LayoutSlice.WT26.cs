@@ -1,2 +1,2 @@
-// The name the table layouter and column balancer give CollectionSlice (WelriTec.5.cs): LayoutSlice.cs was the same class (WT26 S20).
+// The name the table layouter and column balancer give CollectionSlice (WelriTec.5.cs): LayoutSlice.cs was the same class.
 global using LayoutSlice = global::CollectionSlice;

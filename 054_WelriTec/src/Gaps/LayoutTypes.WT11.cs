@@ -204,7 +204,7 @@ internal partial class ColumnBalancer
 {
 	/// <summary>
 	/// The block the column balancer builds (ColumnBalancer.19 Layout returns it; .10.3, .11.2 read its owner and children):
-	/// the element the layouter pass builds (eie), as the twin pieces read it (WT27 S20).
+	/// the element the layouter pass builds (eie), as the twin pieces read it.
 	/// </summary>
 	protected LayoutBlock PageBounds
 	{

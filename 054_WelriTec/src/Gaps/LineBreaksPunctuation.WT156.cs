@@ -1,4 +1,4 @@
-// Written from its callers (WT156 S26): how a punctuation mark breaks a line, as PunctuationRules.GetLineBreakPunctuation
+// Written from its callers: how a punctuation mark breaks a line, as PunctuationRules.GetLineBreakPunctuation
 // classifies it (opening marks LineBreaksAfter, closing marks LineBreaksBefore, others None) and the line measurer
 // (TextMeasurer.LayoutLine) and PunctuationRules.FindLineBreakIndex read it. No file stores it: fresh values.
 namespace WelriTec

@@ -1,5 +1,5 @@
 // Written from its callers (src/ShapeObject.cs Line/IsLineVisible/LineWidth/LineColor, 055 DocumentShape GetLineFormat/IsStroked/
-// GetStrokeWeight/GetStrokeColor) for WT142 (session 26): the shape's line (stroke) over the shape's drawing properties.
+// GetStrokeWeight/GetStrokeColor): the shape's line (stroke) over the shape's drawing properties.
 using System.Drawing;
 using WelriTec.Fields.Shape;
 

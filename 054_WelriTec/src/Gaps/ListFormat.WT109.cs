@@ -1,4 +1,4 @@
-// Written from its callers (the RTF readers' \pnlvlcont handling, RtfDocumentReader.15:310) for WT109 (session 24).
+// Written from its callers (the RTF readers' \pnlvlcont handling, RtfDocumentReader.15:310).
 using WelriTec.Documents;
 
 namespace WelriTec.Formatting

@@ -1,5 +1,5 @@
 // Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, the old-style bullet and
-// numbered paragraph words) for WT132: the paragraph goes into a new list of nine usual bullet or number levels.
+// numbered paragraph words): the paragraph goes into a new list of nine usual bullet or number levels.
 using WelriTec.Documents;
 
 namespace WelriTec.Formatting

@@ -77,7 +77,7 @@ internal class ListIdProvider
 		return (short)overrides.Count;
 	}
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by the out .doc writer's ListStyleTracker (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by the out .doc writer's ListStyleTracker
 	/// <summary>
 	/// As loz, and the LFO takes the overridden levels of the document's list override named by the format.
 	/// </summary>

@@ -1,4 +1,4 @@
-// Written from its callers for WT137 (session 25): the anchor child-element table the docx picture anchor reader
+// Written from its callers: the anchor child-element table the docx picture anchor reader
 // ReadPictureAnchor (TextBoxParser.32, a DocxReader half) fills on first use and looks element names up in.
 using System.Collections.Generic;
 

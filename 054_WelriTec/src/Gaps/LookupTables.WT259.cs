@@ -1,4 +1,4 @@
-// Written from its caller for WT259 (session 29): the custom-property value-type table the docx custom properties reader
+// Written from its caller: the custom-property value-type table the docx custom properties reader
 // ReadPropertyValue (TextBoxParser.38, a DocxReader half) fills on first use and looks the vt: element names up in.
 using System.Collections.Generic;
 

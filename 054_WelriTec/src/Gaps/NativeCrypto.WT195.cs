@@ -1,5 +1,5 @@
 // Written from its callers (CryptoProvider, the RC4 CryptoAPI key and verifier of an encrypted .doc, [MS-OFFCRYPTO] 2.3.5;
-// DocumentEncryptor, which names it NativeCryptoApi) for WT195: the CryptoAPI functions of advapi32 they call (Windows only).
+// DocumentEncryptor, which names it NativeCryptoApi): the CryptoAPI functions of advapi32 they call (Windows only).
 using System;
 using System.Runtime.InteropServices;
 

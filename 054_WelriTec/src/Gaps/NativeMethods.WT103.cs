@@ -1,4 +1,4 @@
-// Written from its callers (WT103: CompoundFileStream's constructors, CreateFile and CreateInMemory): the structured storage entry
+// Written from its callers (CompoundFileStream's constructors, CreateFile and CreateInMemory): the structured storage entry
 // points of ole32.dll (public Windows SDK: StgOpenStorage, StgCreateDocfile, CreateILockBytesOnHGlobal, StgOpenStorageOnILockBytes,
 // StgCreateDocfileOnILockBytes), over the COM declarations IStructuredStorage (IStorage) and IRawByteStore (ILockBytes).
 // ole32 is Windows only: under Mono these calls throw DllNotFoundException/EntryPointNotFoundException.

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT290: FormatHandler's abstract Format, for this docx options rendering, which like
+// Written from its callers (FormatHandler's abstract Format, for this docx options rendering, which like
 // WordFormatSaveOptions and WordMLFormatSaveOptions stood over the undeclared base spr㐃 = FormatHandler): the format, over
 // the accessors this rendering gives (SetFileFormat accepts the docx family only).
 using WelriTec;

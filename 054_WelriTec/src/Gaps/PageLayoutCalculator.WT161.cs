@@ -1,4 +1,4 @@
-// Written from its callers (session 26 WT161, for the paginator DocumentPaginator.7 ApplyNoteOptions; twin PageLayouter.8, out):
+// Written from its callers (the paginator DocumentPaginator.7 ApplyNoteOptions; twin PageLayouter.8, out):
 // the page's running endnote number, the page counter held next to the footnote number (Distance, Gaps/X.WT51 SetFootnoteNumber).
 internal partial class PageLayoutCalculator
 {

@@ -1,5 +1,5 @@
 // Written from its callers (SectionCodec, the .doc section reader and writer; also read by RtfExporter.7, the layout and the
-// docx writers) for WT101: the document grid, right-to-left page, line between columns and page border scope of a section.
+// docx writers): the document grid, right-to-left page, line between columns and page border scope of a section.
 using WelriTec.Documents;
 
 namespace WelriTec

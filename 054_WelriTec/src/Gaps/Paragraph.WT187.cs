@@ -1,5 +1,5 @@
 // Written from its callers (LayoutBlock.8 ComputeLineOffset; twins LayoutNode.6, LayoutItem.7, BookmarkTextFitter.2, which read it
-// after IsInCell) for WT187: the table cell the paragraph stands in, null outside a cell.
+// after IsInCell): the table cell the paragraph stands in, null outside a cell.
 namespace WelriTec.Documents
 {
 	public partial class Paragraph

@@ -1,4 +1,4 @@
-// Written from its callers for WT131 (session 25): the keyed string attributes of a paragraph item that
+// Written from its callers: the keyed string attributes of a paragraph item that
 // WelriTec/BookmarkStart.cs reads and writes (GetAttrString/SetAttrString for the name, key 227; AttrCollection.GetString
 // for the "first,last" table columns, key 243).
 using System.Collections.Generic;

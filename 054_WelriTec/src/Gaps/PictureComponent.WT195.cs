@@ -1,4 +1,4 @@
-// Written from its callers (DocumentChunkReader.CreatePicture/ApplyPictureFormat, the .doc reader's shape chunk) for WT195: the
+// Written from its callers (DocumentChunkReader.CreatePicture/ApplyPictureFormat, the .doc reader's shape chunk): the
 // picture component a picture shape is read into. The callers named it ShapeInfo, the name of the built VML shape-attribute
 // bag (ShapeInfo.cs), so it stands under a name of its own. Its layout (ComponentBase.Owner) is the PictureFormat the .doc
 // writer takes (ChunkWriter.AssignShapeId tells a picture layout by it; ShapeRecordBuilder.ApplyPictureOptions writes it).

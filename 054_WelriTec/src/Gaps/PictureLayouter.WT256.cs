@@ -1,4 +1,4 @@
-// Written from its callers for WT256 (session 29): members of PictureLayouter that only its out constructor piece
+// Written from its callers: members of PictureLayouter that only its out constructor piece
 // PictureLayouter.cs declares (the built constructor is in Gaps/X.WT85.cs).
 // MarkerPattern: the pattern PictureLayouter.7 (CanFitTextRange) tests trimmed text against before taking the paragraph's
 // right padding off its width (PictureLayouter.cs splitPattern; twin DocumentLayoutHelper udd).

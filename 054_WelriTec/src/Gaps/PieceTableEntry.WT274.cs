@@ -1,4 +1,4 @@
-// Written from its caller (session 30 WT274, for WordBinaryDocument's one-piece table of a new text stream) and [MS-DOC] Pcd:
+// Written from its caller (WordBinaryDocument's one-piece table of a new text stream) and [MS-DOC] Pcd:
 // the flag the caller sets is fNoParaLast, bit 0 of the flags word (the twin 055 WordBinaryReader sets the same descriptor's
 // NoParagraphEnd).
 

@@ -1,4 +1,4 @@
-// Written from its callers (BinarySectionFormat, SectionCodec: the text columns of a .doc section) for WT101. The columns
+// Written from its callers (BinarySectionFormat, SectionCodec: the text columns of a .doc section). The columns
 // stand in the section's property list as [MS-DOC] sprmSCcolumns (20491, the number of columns less one),
 // sprmSDxaColWidth (61955) and sprmSDxaColSpacing (61956) (operand: the column index, then twips as a ushort) and
 // sprmSFEvenlySpaced (12293).

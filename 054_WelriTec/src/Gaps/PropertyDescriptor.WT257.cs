@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT257, for the OLE property-set reader/writer PropertySet.2): one entry of a property
+// Written from its callers (the OLE property-set reader/writer PropertySet.2): one entry of a property
 // set section's table, the property identifier and the offset of its value from the section start (MS-OLEPS 2.20
 // PropertyIdentifierAndOffset: two 32-bit little-endian integers).
 using System.IO;

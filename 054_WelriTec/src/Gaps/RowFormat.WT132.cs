@@ -1,4 +1,4 @@
-// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, \trftsWidth and \trwWidth) for WT132:
+// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, \trftsWidth and \trwWidth):
 // the table's preferred width kind and value over TablePreferredWidthInfo, as its twin ListFormatter.16 sets them
 // (WidthType and FtsWidth carry the same codes: 0 none, 1 auto, 2 percent, 3 twips/points).
 namespace WelriTec.Formatting

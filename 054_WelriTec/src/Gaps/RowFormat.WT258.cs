@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT258, for the WordML table-grid writer TableGridWriter.WriteTableColumns; the
+// Written from its callers (the WordML table-grid writer TableGridWriter.WriteTableColumns; the
 // renderings TableGridSerializer, 055 TableFormatWriter and RtfTableGridHelper name it too): the row/table format as
 // revised, the format the tracked change (FormatRevision) holds; the format itself when it carries no change, as the
 // callers read it on every table and fill it on every cell whether or not a change is tracked.

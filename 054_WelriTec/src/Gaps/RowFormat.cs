@@ -21,7 +21,7 @@ namespace WelriTec.Formatting
 		internal const int HorizontalAlignmentKey = 4010;
 		internal const int IsBreakAcrossPagesKey = 4360;
 		internal const int BackColorKey = 108;
-		// The row shading's texture beside its back color (the RTF and docx row readers copy it under HasValue(110)) (WT98 S24).
+		// The row shading's texture beside its back color (the RTF and docx row readers copy it under HasValue(110)).
 		internal const int TextureStyleKey = 110;
 
 		internal const int PositioningKey = 120;
@@ -41,7 +41,7 @@ namespace WelriTec.Formatting
 		internal const int PreferredWidthKey = 4230;
 
 		// A table style's band sizes (w:tblStyleColBandSize, w:tblStyleRowBandSize), the keys the 054 table style writers
-		// read them under (DocxPackageWriter.47.3/.46.2, DocumentExporter.50: 4500 row, 4510 column) (WT208 S27).
+		// read them under (DocxPackageWriter.47.3/.46.2, DocumentExporter.50: 4500 row, 4510 column).
 		internal const int ColumnBandSizeKey = 4510;
 
 		internal const int RowBandSizeKey = 4500;

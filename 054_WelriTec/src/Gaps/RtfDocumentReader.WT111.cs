@@ -1,5 +1,5 @@
 // Written from its callers (RtfDocumentReader.9 BuildField: case 1 BuildEmbeddedField = table of contents, case 8 AppendHyperlink,
-// case 9 AppendComplexField = merge field) for WT111 (session 24), after the out twins ListFormatter.10 (WriteFieldBlock,
+// case 9 AppendComplexField = merge field) for WT111, after the out twins ListFormatter.10 (WriteFieldBlock,
 // CollectFieldChildren, AppendHyperlinkField, AppendMergeField, ExtractFieldArgument)
 // and RtfReader.11, over the reader's own names (GetCurrentParagraph, currentContext, currentPicture, GetFormattingString;
 // the twin's link colour/underline state wht/whp is the reader's text colour wit and underline flag wip, as ApplyCharacterFormat reads them).

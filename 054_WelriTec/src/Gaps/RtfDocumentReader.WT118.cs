@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.3 ParseTokens, group end) for WT118 (session 25): the group-end handler,
+// Written from its callers (RtfDocumentReader.3 ParseTokens, group end): the group-end handler,
 // translated from the out twin RtfReader.5 RunStateMachine through the member map of the two group-start routines
 // (RtfReader.4 BeginGroup <-> RtfDocumentReader.4 PushParagraphState) and of the two field blocks (RtfReader.2 <-> RtfDocumentReader.2).
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written from its callers (the control-word step RtfImporter.14 ApplyControlWord, built as a half of RtfDocumentReader) for WT127.
+// Written from its callers (the control-word step RtfImporter.14 ApplyControlWord, built as a half of RtfDocumentReader).
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;

@@ -24,7 +24,7 @@ namespace WelriTec.Documents
 			get { return (ParagraphItemCollection)ChildObjects; }
 		}
 
-		// Paragraph items, as in a paragraph: the writers and the docx reader take them as a ParagraphItemCollection (WT208 S27).
+		// Paragraph items, as in a paragraph: the writers and the docx reader take them as a ParagraphItemCollection.
 		protected override DocumentObjectCollection CreateChildObjects()
 		{
 			return new ParagraphItemCollection(this);

@@ -1,5 +1,5 @@
 // Written from its callers (SectionCodec, the .doc section reader and writer; also read by the docx and WordML section
-// writers) for WT101: form protection, the kept binary section properties and adding a text column.
+// writers): form protection, the kept binary section properties and adding a text column.
 namespace WelriTec
 {
 	public partial class Section

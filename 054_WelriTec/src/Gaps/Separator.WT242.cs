@@ -1,4 +1,4 @@
-// Written from its callers (Spire.cs WordTokenizer.NextToken/ClassifySeparator, alias WelriTec.Utilities.Text.Separator) for WT242 (session 28).
+// Written from its callers (Spire.cs WordTokenizer.NextToken/ClassifySeparator, alias WelriTec.Utilities.Text.Separator).
 namespace WelriTec.Utilities.Text
 {
     internal enum Separator

@@ -1,5 +1,5 @@
 // Written from its callers (the readers make it for FieldSequence codes: RtfDocumentReader.8, DocumentConverter.8, RtfImporter.8;
-// the writers write CaptionName, TextFormat and NumberFormat: DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField) for WT170:
+// the writers write CaptionName, TextFormat and NumberFormat: DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField):
 // a SEQ field.
 using WelriTec.Documents;
 

@@ -1,4 +1,4 @@
-// Written from its callers (src/ShapeObject.cs OleData/BackColor) for WT142 (session 26): the value of a drawing property as set
+// Written from its callers (src/ShapeObject.cs OleData/BackColor): the value of a drawing property as set
 // on the shape itself, else null (the one-argument read beside the two-argument write of that name; DrawingShape.GetProperty).
 namespace WelriTec.Fields.Shape
 {

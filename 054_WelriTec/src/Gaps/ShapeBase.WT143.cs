@@ -1,4 +1,4 @@
-// Written from its callers (session 26 WT143, for the picture paragraph item PictureParagraph and its rendering
+// Written from its callers (the picture paragraph item PictureParagraph and its rendering
 // XmlParagraphItem2): the shape drawing step of a laid-out item, as the page renderer draws the shapes of its blocks
 // (FontResolver.RenderShape: inline and square/tight shapes; behind/in-front shapes are drawn by the page pass).
 namespace WelriTec.Fields.Shape

@@ -1,5 +1,5 @@
 // Written from its callers (WordMlWriter.VisitShapeObject/LeaveShapeObject/LeaveShapeGroup; ShapeHandler, ShapeSerializer.3/.4
-// on a ShapeBase) for WT155 (session 26).
+// on a ShapeBase).
 using WelriTec.Collections;
 
 namespace WelriTec.Fields.Shape

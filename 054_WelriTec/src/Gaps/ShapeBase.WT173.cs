@@ -1,5 +1,5 @@
 // Written from its callers (DocumentPaginator.3 DetachShapeTextboxes; twins DocumentLayouter.2/.3.3 ExtractEmbeddedTextboxes,
-// PageLayouter.3) for WT173 (session 26).
+// PageLayouter.3).
 namespace WelriTec.Fields.Shape
 {
 	public abstract partial class ShapeBase

@@ -1,5 +1,5 @@
 // Written from its callers (ShapeZOrderWriter.AssignInlineZOrder; the out shape record writers ShapeAttributeDecoder and
-// ShapeWriter2.3 read it too) for WT185 (session 27): whether the shape is pseudo-inline, the diagram boolean of drawing key
+// ShapeWriter2.3 read it too): whether the shape is pseudo-inline, the diagram boolean of drawing key
 // 1343 (MS-ODRAW Diagram Boolean Properties 0x053F; AttributeFlagMap gives key 1343 the bit 1, the bit the writers set for a
 // pseudo-inline shape). The default of the key is false (ShapeAttributes).
 namespace WelriTec.Fields.Shape

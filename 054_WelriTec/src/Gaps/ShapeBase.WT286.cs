@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT286, for the WordML VML shape writer ShapeSerializer.5 and its renderings
+// Written from its callers (the WordML VML shape writer ShapeSerializer.5 and its renderings
 // ShapeSerializer.2/.3, the .doc shape writers ShapeFieldWriter2/ShapeWriter4/WatermarkWriter, the FSPA writer ShapeLayout.4):
 // drawing properties of the shape under the keys its readers set. The ink data and the ink-annotation flag are keys 1792 and
 // 1855 (MS-ODRAW pInkData and fInkAnnotation, read and written so by the Escher codec ShapeWriter2.3); the next shape of a

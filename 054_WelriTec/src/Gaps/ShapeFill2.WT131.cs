@@ -1,4 +1,4 @@
-// Written from its callers for WT131 (session 25): the picture fill's stretch rectangle, tiled flag and tile rectangle that the
+// Written from its callers: the picture fill's stretch rectangle, tiled flag and tile rectangle that the
 // three renderings of the docx shape-fill routine (DocxReader.5, TextBoxParser.21, Gaps/DocxReader.WT2b) set from a picture's
 // image data, and that DocxPackageWriter.32 WriteFillStretch reads back as a:stretch/a:fillRect (Left/Top/Right/Bottom).
 // The tile is the FillTile record (a:tile scale/offset/alignment/flip; WT148 S26), as ShapeLayout.2 ApplyTile reads it.

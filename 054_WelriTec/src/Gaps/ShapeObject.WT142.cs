@@ -1,4 +1,4 @@
-// Written from its callers (src/ShapeObject.cs: its lazy format accessors, OleType, ConnectorKind) for WT142 (session 26): the
+// Written from its callers (src/ShapeObject.cs: its lazy format accessors, OleType, ConnectorKind): the
 // fields the accessors fill, the shape-kind tests and the connector style, as the twin 055 DrawingShape/DocumentShape have them.
 using WelriTec.Fields.Shape;
 

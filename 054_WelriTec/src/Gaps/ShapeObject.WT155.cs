@@ -1,5 +1,5 @@
 // Written from its callers (WordMlWriter.VisitShapeObject/LeaveShapeObject, which write the shape's children inside its text box
-// content element; TextConverter and TextFinder, which read a shape's text from InternerTextbox.Body) for WT155 (session 26).
+// content element; TextConverter and TextFinder, which read a shape's text from InternerTextbox.Body).
 internal partial class ShapeObject
 {
 	/// <summary>

@@ -1,4 +1,4 @@
-// Written from its callers for WT157 (session 26): ShapeLayout.2 BuildFillTransformCore (twins ShapeTransformer.2,
+// Written from its callers: ShapeLayout.2 BuildFillTransformCore (twins ShapeTransformer.2,
 // ImageFillMapper, FillBrushFactory, GradientBrushBuilder, ShapeRenderer.3 read the same two members): whether the fill
 // turns with the shape, and the box a rectangle covers once turned by the shape's rotation.
 using System;

@@ -1,6 +1,6 @@
 // Written from its callers (WordMlWriter.cs VisitShapeObject/LeaveShapeObject/WriteShapeHyperlink/IsInlineOleControl; the out
-// renderings WordMlWriter.2/.3, ShapeAttributeDecoder, ShapeWriter2.3, ShapeWriter4 and WatermarkWriter read the same) for WT160
-// (session 26): the parts of the shape's hyperlink (MS-ODRAW pihlShape, 898: the readers keep address and location joined in
+// renderings WordMlWriter.2/.3, ShapeAttributeDecoder, ShapeWriter2.3, ShapeWriter4 and WatermarkWriter read the same):
+// the parts of the shape's hyperlink (MS-ODRAW pihlShape, 898: the readers keep address and location joined in
 // HRef and the target frame beside it) and the kind tests the WordML writer makes.
 using WelriTec.Fields.Shape;
 

@@ -1,5 +1,5 @@
 // Written from its callers (ShapeGeometry.5 GetTextRectangle/GetInterpolatedRectangle, which read the shape's text-box
-// rectangles and first adjust handle as properties) for WT199 (session 27): the adjust handles, key 341, are the EdgeFlags
+// rectangles and first adjust handle as properties): the adjust handles, key 341, are the EdgeFlags
 // records the VML importer (ShapeImporter.6) stores; the text-box rectangles, key 343, the StoreGroup records.
 internal partial class ShapeObject
 {

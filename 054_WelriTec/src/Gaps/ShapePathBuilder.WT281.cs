@@ -1,5 +1,5 @@
 // Written from its callers (RtfExporter.13 WriteGuideArray; the out twins DocumentTextExporter2.9 WriteShapeFlags and
-// ShapePathBuilder.2 EncodePathSegment) for WT281: the MS-ODRAW MSOPATHINFO value of one path segment (pSegmentInfo,
+// ShapePathBuilder.2 EncodePathSegment): the MS-ODRAW MSOPATHINFO value of one path segment (pSegmentInfo,
 // property 326). Every rendering of ShapePathBuilder is out; this holds only the member the built RTF writer calls.
 internal partial class ShapePathBuilder
 {

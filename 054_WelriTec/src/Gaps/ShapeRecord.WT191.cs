@@ -1,4 +1,4 @@
-// Written from its callers for WT191 (ShapeRecordBuilder.ApplyTextBoxDefaults, as its twins ShapeContainer2/055 ShapeContainer clear
+// Written from its callers (ShapeRecordBuilder.ApplyTextBoxDefaults, as its twins ShapeContainer2/055 ShapeContainer clear
 // IsOleShape/SetOleShape): flag bit 4 of the sp record, fOleShape of [MS-ODRAW] OfficeArtFSP.
 internal partial class ShapeRecord
 {

@@ -1,5 +1,5 @@
-// Written from its callers (ShapeGeometry.5 BuildGeometry and its path setters, the geometry of a VML/Escher shape) for WT203
-// (session 27): the shape path holder they fill (the shape, its text rectangle, path segments and points, outer size), under
+// Written from its callers (ShapeGeometry.5 BuildGeometry and its path setters, the geometry of a VML/Escher shape):
+// the shape path holder they fill (the shape, its text rectangle, path segments and points, outer size), under
 // the names of its rendering ShapeRenderer.5 (out: the full shape renderer, constructed by no built file), whose twin path
 // builder ShapePathBuilder2 calls these same members. Delete this file if ShapeRenderer.5.cs is brought back.
 using System.Drawing;

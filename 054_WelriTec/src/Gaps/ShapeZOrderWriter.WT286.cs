@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT286, for the WordML writer WordMlWriter and its VML shape writer ShapeSerializer.5;
+// Written from its callers (the WordML writer WordMlWriter and its VML shape writer ShapeSerializer.5;
 // the .doc writers WatermarkWriter/ShapeWriter4/ShapeFieldWriter2 look shapes up the same way): the shapes of the document by
 // their Id, where the text-box link (ShapeBase.TextboxNextShapeId) finds the next box of a chain, and the Ids of the boxes a
 // chain continues into (the linked text boxes, whose text the first box of the chain holds). Both are taken from the

@@ -1,4 +1,4 @@
-// Written from its caller (WT347 S33, for the WordML writer WordMlWriter: the w:wordDocument attributes in WriteDocument, the
+// Written from its caller (the WordML writer WordMlWriter: the w:wordDocument attributes in WriteDocument, the
 // namespace declarations in WriteNamespaces and the element names in QualifyName; its out rendering WordMlWriter.2.cs:161/188/
 // 192/732 names them HasOleControls, NamespaceIndexes and SchemaLocations of the export context's namespace settings): the flag
 // for ActiveX controls in the document and the tables of custom XML namespaces (namespace URI to prefix index, namespace URI to

@@ -1,4 +1,4 @@
-// Written from its callers (WT343 S33): the constructor SortedArrayDictionary(dictionary) chains to (SortedArrayDictionary_1.cs,
+// Written from its callers: the constructor SortedArrayDictionary(dictionary) chains to (SortedArrayDictionary_1.cs,
 // called by SortedStore(dictionary)): a dictionary holding the pairs of the given one, its keys sorted by the given comparer
 // (null: the default comparer, as the (keyComparer) constructor does), its capacity the given one's count.
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT206, for CompoundStorage2.CreateStorage/OpenStorage): the IPathStore view of a
+// Written from its callers (CompoundStorage2.CreateStorage/OpenStorage): the IPathStore view of a
 // child storage of a compound file. Disposing the view (CompoundStorage2.CopyFrom's using) leaves the storage in the tree.
 internal class StorageAdapter : IPathStore
 {

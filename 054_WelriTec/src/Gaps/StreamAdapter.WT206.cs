@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT206, for CompoundStorage2.CreateStream/GetStream; the LanvoDex classes of this name
+// Written from its callers (CompoundStorage2.CreateStream/GetStream; the LanvoDex classes of this name
 // are internal to LanvoDex): the NamedStream (IPathStore's stream) over a data stream of a compound file, named after its
 // entry. Disposing the view leaves the data stream in its storage; Flush writes it into the file.
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT252, for WordMlWriter.WriteLatentStyles; its renderings WordMlWriter.2/.3 and the
+// Written from its callers (WordMlWriter.WriteLatentStyles; its renderings WordMlWriter.2/.3 and the
 // out latent-style readers StyleReader/StylesReader.2/StylesPartReader.2 name the same): the latent-style settings of the
 // styles (default locked state, count, the exceptions), as LatentStyleSettings holds them.
 namespace WelriTec.Collections

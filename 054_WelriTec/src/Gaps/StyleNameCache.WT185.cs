@@ -1,5 +1,5 @@
 // Written from its callers (EmbeddedObjectExporter's three constructors: new StyleNameCache(document.Styles), as its out
-// rendering DocumentImageExporter.cs names it) for WT185 (session 27): the style name tables of the WordML writer, filled
+// rendering DocumentImageExporter.cs names it): the style name tables of the WordML writer, filled
 // with one AddStyle per style of the document (names by istd and by style id, aliases by istd).
 using System.Collections;
 using WelriTec.Collections;

@@ -1,4 +1,4 @@
-// Written from its callers (session 25 WT126, for the docx writer's grid-span routines DocxPackageWriter.12.3
+// Written from its callers (the docx writer's grid-span routines DocxPackageWriter.12.3
 // CalculateCellSpan and DocxPackageWriter.13.2 CalculateGridSpan, the out renderings DocumentFieldWriter.12,
 // DocumentExporter.13 and 055 DocxWriter.2, RowFormatSprmCodec, RowFormatConverter and the table grid helper 055
 // TableGridLayout; and, without argument, for the table layout's percentage cells, TableLayoutEngine.14.2 and its

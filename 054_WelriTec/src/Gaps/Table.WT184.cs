@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT184, for TextBoxTable.CreateLayoutInfo, which calls base.CreateLayoutInfo and then
+// Written from its callers (TextBoxTable.CreateLayoutInfo, which calls base.CreateLayoutInfo and then
 // sets the text box flags on the table's layout data through aec, and for the layouters that read a table's layout data by
 // GetLayoutInfo()): the table's layout data, rows stacked one under another, as Section's (Gaps/Section.cs) and the cell's
 // (CellLayout: base Vertical); a row lays its cells out side by side (TableRow: Horizontal).

@@ -1,4 +1,4 @@
-// Written from its caller (WT328 S32): the cell records of the .doc row descriptor TableLayout (TableLayout.3), which no
+// Written from its caller: the cell records of the .doc row descriptor TableLayout (TableLayout.3), which no
 // built file declares. TableCell2 is a TC80 of sprmTDefTable (54792, [MS-DOC] 2.9.322: tcgrf, wWidth, brcTop, brcLeft,
 // brcBottom, brcRight, 20 bytes, TableLayout.cellRecordSize) with the cell's border colours of sprmTCellBrcTopColor..
 // RightColor (0xD61A-0xD61D, 54810-54813, named so in Gaps/SprmCode.cs). TableLayout.ReadCellAttributes hands the four colour

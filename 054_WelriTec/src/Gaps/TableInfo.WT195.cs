@@ -1,4 +1,4 @@
-// Written from its callers (DocumentChunkReader.CreateTextBox/ApplyTextBoxFormat, the .doc reader's shape chunk) for WT195: the
+// Written from its callers (DocumentChunkReader.CreateTextBox/ApplyTextBoxFormat, the .doc reader's shape chunk): the
 // text-box component a text-box shape is read into (the chunk walker's rendering, ChunkWalker.cs, names it TableInfo too) and
 // its layout (ComponentBase.Owner), the text-box counterpart of PictureFormat: outline, fill, text id and inner margins as the
 // shape's properties give them ([MS-ODRAW] lineWidth 459, lineStyle 461, lineDashing 462, WrapText 133, fillColor 385,

@@ -1,4 +1,4 @@
-// Written from its callers (session 25 WT126, for the built TableLayoutEngine pieces .2.3, .3.2, .4.2, .6.2, .11.2,
+// Written from its callers (the built TableLayoutEngine pieces .2.3, .3.2, .4.2, .6.2, .11.2,
 // .13.2 and .20;
 // the twins TableLayoutEngine.22/.12.4 read the same as sek()/sen(), TableCellLayout.11 as GetPositionOptions() /
 // GetIndentCorrection(), TableLayouter as GetFirstRowCellWidth()): the layout state of the table being laid out and the

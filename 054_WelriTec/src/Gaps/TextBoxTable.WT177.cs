@@ -1,4 +1,4 @@
-// Written from its callers (WT177): the IParagraphBase members TextBoxTable declares (OwnerParagraph does), taken, like
+// Written from its callers: the IParagraphBase members TextBoxTable declares (OwnerParagraph does), taken, like
 // OwnerParagraph, from the text box the table stands for (ParagraphBase's StyleName/ApplyStyle).
 using WelriTec.Interface;
 

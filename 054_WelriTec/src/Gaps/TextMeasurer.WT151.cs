@@ -1,4 +1,4 @@
-// Written from its callers (WT151 S26): the laid-out lines of a measured text, as TextMeasurer.cs builds them (LayoutLines,
+// Written from its callers: the laid-out lines of a measured text, as TextMeasurer.cs builds them (LayoutLines,
 // LayoutLine, AppendLine, CompleteLayout, AddFragment) and TextSegment.2.SplitToWidth reads them. The code names it
 // LineLayout, a name the built 055 LineLayout.cs (the polygon edge scanner) holds at the top level, so it stands in
 // TextMeasurer, where the measurer's own references find it first.

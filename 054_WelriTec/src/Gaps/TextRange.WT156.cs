@@ -1,4 +1,4 @@
-// Written from its callers (WT156 S26): the line measurer TextMeasurer.MeasureWidth (and the renderer's renderings FontResolver.29.2,
+// Written from its callers: the line measurer TextMeasurer.MeasureWidth (and the renderer's renderings FontResolver.29.2,
 // DocumentPainter.20, ParagraphLayouter.30, CharacterInfo, out) ask the run whether single-byte and double-byte characters
 // are balanced in width: the document's compatibility option (w:balanceSingleByteDoubleByteWidth; the readers keep its
 // inverse, DontBlnSbDbWid, as the binary Dop's fDontBlnSbDbWid).

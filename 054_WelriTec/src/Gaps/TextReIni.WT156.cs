@@ -1,4 +1,4 @@
-// Written from its callers (WT156 S26): TextMeasurer.cs builds its three word-break patterns (chineseRegex, graphicRegex,
+// Written from its callers: TextMeasurer.cs builds its three word-break patterns (chineseRegex, graphicRegex,
 // greekRegex; NeedsWordBreak tests them in turn) from these. The hidden strings are the ones its twin TextMeasurer.2 (out)
 // builds the same three patterns from (_specialPattern1-3, IsSpecialText), kept exactly.
 internal static class TextReIni

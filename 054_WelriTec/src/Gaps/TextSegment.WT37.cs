@@ -6,7 +6,7 @@ internal partial class TextSegment
 		return Layout;
 	}
 
-	// Before the children are drawn a text piece draws its text: its own Render (TextSegment.2) over the page renderer (WT105 S24).
+	// Before the children are drawn a text piece draws its text: its own Render (TextSegment.2) over the page renderer.
 	void LayoutElement2.RenderBackground(FontResolver layouter, LayoutBlock block)
 	{
 		Render(layouter, block);

@@ -1,4 +1,4 @@
-// Written from its callers: the punctuation marks compressed in a split text piece, which the renderers hand to the run drawing (TextFrameDrawingInfo.Items) to cut the text at them; as FieldWrapper keeps them (WT45 S21).
+// Written from its callers: the punctuation marks compressed in a split text piece, which the renderers hand to the run drawing (TextFrameDrawingInfo.Items) to cut the text at them; as FieldWrapper keeps them.
 using System.Collections.Generic;
 
 internal partial class TextSegment

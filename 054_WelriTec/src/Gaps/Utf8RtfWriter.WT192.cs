@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT192, for WordMlWriter, whose XML writer is this WordML writer as in its third
+// Written from its callers (WordMlWriter, whose XML writer is this WordML writer as in its third
 // rendering WordMlWriter.3 (sprↇ)): the document start, the inner XML writer (namespace map, raw text), close, the typed
 // attributes, the binary data and the element of named values, under the names WordMlWriter calls; each does the work of
 // the inner XmlContentWriter (Writer) or of FieldValueWriter.

@@ -1,4 +1,4 @@
-// Written from its callers for WT166 (session 26): the NumberFormatter members and the InvariantConverter one (DocumentFormatHelper)
+// Written from its callers: the NumberFormatter members and the InvariantConverter one (DocumentFormatHelper)
 // this class lacked, mapped by their places in FormatHelper.cs/FormatHelper.2.cs (out, renderings of this class); ToName from
 // EmbeddedObjectExporter.AddPart (the part index as text).
 internal partial class ValueConverter2

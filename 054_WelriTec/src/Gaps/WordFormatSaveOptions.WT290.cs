@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT290, for FormatHandler.CreateFor, whose Docx/Docm/Dotx/Dotm case builds this class):
+// Written from its callers (FormatHandler.CreateFor, whose Docx/Docm/Dotx/Dotm case builds this class):
 // the format of the docx handler, over the accessors this rendering gives (set_FileFormat accepts the docx family only).
 using WelriTec;
 

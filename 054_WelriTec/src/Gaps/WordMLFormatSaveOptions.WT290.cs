@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT290, for FormatHandler.CreateFor, whose WordML case builds this class, and the WordML
+// Written from its callers (FormatHandler.CreateFor, whose WordML case builds this class, and the WordML
 // writer WordMlWriter, whose export context reads the format through FormatHandler.Format): the format of the WordML handler,
 // over the accessors this rendering gives (get_FileFormat always WordML; set_FileFormat rejects any other format).
 using WelriTec;

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT290, for the WordML writer WordMlWriter): WriteDocument writes the styles part
+// Written from its callers (the WordML writer WordMlWriter): WriteDocument writes the styles part
 // between the lists and the OLE data (WriteStyles in both twins WordMlWriter.2/.3, ᜄ() in this rendering); the element
 // writers it runs are this rendering's WriteLatentStyles and WriteStyle, which nothing else calls.
 using WelriTec;

@@ -1,4 +1,4 @@
-// Written from its callers (WT97: WordStyleRecord, the .doc style record that CompoundDocumentFile.LoadStyles reads) and [MS-DOC]
+// Written from its callers (WordStyleRecord, the .doc style record that CompoundDocumentFile.LoadStyles reads) and [MS-DOC]
 // 2.9.260 Stdf (StdfBase and StdfPost2000): the fixed part of a style, RecordBuffer. Which field each accessor reads or writes is
 // that of the twin rendering StyleRecord.cs (out), whose accessors have the same order and carry the field names (StyleId,
 // IsScratch, IsInvalidHeight, HasUpe, IsMassCopy, StyleType, BaseStyleIndex, UpxEndOffset, UpxCount, NextStyleIndex,

@@ -1,4 +1,4 @@
-// Written from its callers (session 24 WT110): the accessor names of the layouters' wrap region (the Spire.CompoundFile.Doc.ShapeRegion
+// Written from its callers: the accessor names of the layouters' wrap region (the Spire.CompoundFile.Doc.ShapeRegion
 // rendering: PictureLayouter.2/.4/.10, ColumnBalancer.2.3/.3.3/.7.3/.9.3/.19) on WrapShape, the page's floating wrap item they hand on.
 using System.Collections.Generic;
 using System.Drawing;

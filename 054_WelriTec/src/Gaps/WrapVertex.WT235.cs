@@ -1,4 +1,4 @@
-// Written from its callers for WT235 (S28): Polygon.cs names the vertex `we` and reads/sets its point and kind by
+// Written from its callers: Polygon.cs names the vertex `we` and reads/sets its point and kind by
 // ᜁ()/ᜀ(PointF) and ᜃ()/ᜀ(VertexType) (as the 055 Polygon rendering does on its Vertex), 055 LineLayout reads the point
 // by GetPoint(); the vertex class is WrapVertex.
 global using we = WrapVertex;

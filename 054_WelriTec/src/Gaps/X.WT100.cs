@@ -1,4 +1,4 @@
-// Written from its callers (WT100: WordBinaryDocument.ReadPropertyBlob/WritePropertyBlob, ReadCharacterFormatData/WriteCharacterFormatData,
+// Written from its callers (WordBinaryDocument.ReadPropertyBlob/WritePropertyBlob, ReadCharacterFormatData/WriteCharacterFormatData,
 // ReadDrawingGroup, WriteFootnotes/WriteEndnotes) and [MS-DOC]: two FibRgFcLcb97 pairs kept as read, the proofing state and the note
 // options of the Dop record ContextSource, and the note options the note table is handed before it is saved.
 

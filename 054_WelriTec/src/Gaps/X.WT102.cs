@@ -1,4 +1,4 @@
-// Written from its callers (WT102 S24, for DocumentNodeHelper and BookmarkSource): the markup-level marker a custom XML node carries.
+// Written from its callers (DocumentNodeHelper and BookmarkSource): the markup-level marker a custom XML node carries.
 using WelriTec.Documents.Markup;
 
 /// <summary>

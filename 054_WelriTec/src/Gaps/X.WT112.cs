@@ -1,4 +1,4 @@
-// Written from its callers for WT112 (S24): ColorConverter2 is the VML colour parser ColorParser2 (ParseColor = ryo(string));
+// Written from its callers: ColorConverter2 is the VML colour parser ColorParser2 (ParseColor = ryo(string));
 // ryo(Color) is its FormatColor, hvm the named-colour table ColorNameTable (ColorForName / NameForColor), as in the twin
 // ColorStringConverter (out). EnumConverter2 callers were renamed to 055 ShapeEnumConverter, the VML enum converter; below are the
 // members it calls that no file declares: DictionaryHelper.AddMappings (= FillMap), LookupTables.FillTypeNames, and its enums, valued

@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.14 line break with the pending \lbr clear; twin ListFormatter.15:133) for WT127.
+// Written from its callers (RtfDocumentReader.14 line break with the pending \lbr clear; twin ListFormatter.15:133).
 
 namespace WelriTec.Documents
 {

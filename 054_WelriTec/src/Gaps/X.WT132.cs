@@ -1,4 +1,4 @@
-// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, \flddirty) for WT132:
+// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, \flddirty):
 // the setter of the field group's dirty flag DocElement2.IsDirty reads (Gaps/RtfFieldGroup.WT9.cs).
 internal partial class DocElement2
 {

@@ -1,4 +1,4 @@
-// Written from its callers (WT136): the getters of the section's column-balance state (the paginator's column area,
+// Written from its callers: the getters of the section's column-balance state (the paginator's column area,
 // Gaps/DocumentPaginator.WT136 after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
 // names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.2.3/.8.3,
 // PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62. Also Document.UsePsConversion and Section.LayoutPageSetup, which the paginator sets.

@@ -1,4 +1,4 @@
-// Written from its callers (WT138: CompoundDocumentFile.ReadDocumentProperties and Close, the .doc load): the file as a COM
+// Written from its callers (CompoundDocumentFile.ReadDocumentProperties and Close, the .doc load): the file as a COM
 // structured storage for the native property-set path, the ole32 entry point that opens its property sets (public Windows SDK:
 // StgCreatePropSetStg), and the reader's Close. ole32 is Windows only: elsewhere the native path throws and the reader falls back
 // to its own property-stream parser (ReadPropertiesFromStreams).

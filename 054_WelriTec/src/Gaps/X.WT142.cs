@@ -1,4 +1,4 @@
-// Written from their callers (src/ShapeObject.cs Shadow/Anchor/OleData, which only make them) for WT142 (session 26): the views
+// Written from their callers (src/ShapeObject.cs Shadow/Anchor/OleData, which only make them): the views
 // the shape hands out over its own drawing properties. No built file calls a member of them yet.
 using WelriTec.Fields.Shape;
 

@@ -1,4 +1,4 @@
-// Written from its callers (session 26 WT143, for PictureParagraph's style-relation cloning CloneStyleRelations/
+// Written from its callers (PictureParagraph's style-relation cloning CloneStyleRelations/
 // CloneStyleObject/ClonePart/CloneRelations and Gaps/DocxReader.WT2b's LoadRelationships): the names they give the
 // package tree of Document.DocxPackage. DocxPart is the package folder PartContainer (Parts: its sub-folders, Files():
 // its parts, Relations/GetItems(): its links), PackagePart a kept part (StreamHolder), BookmarkItem a link (LabeledStream:

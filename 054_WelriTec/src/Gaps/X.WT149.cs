@@ -1,8 +1,8 @@
-// Written from its callers (DocumentVisitor2, spr.2, AttributeValue4 and the model's AcceptStart/AcceptEnd) for WT149 (session 26):
+// Written from its callers (DocumentVisitor2, spr.2, AttributeValue4 and the model's AcceptStart/AcceptEnd):
 // the model visitor's walk answer has one type; DocumentVisitor2 names it VisitResult, the model and its visitors VisitorAction.
 global using VisitResult = WelriTec.VisitorAction;
 
-// Written from its caller (WordMlWriter, the WordML writer's save through a z-order context) for WT149 (session 26); the
+// Written from its caller (WordMlWriter, the WordML writer's save through a z-order context) for WT149; the
 // plain rendering WordMlWriter.2 (out) names them IWriterFactory.Write(ShapeZOrderer) and WriterResult; no folder holds either.
 /// <summary>
 /// A writer that saves the document of a z-order context (its document, output stream and save options).

@@ -1,5 +1,5 @@
 // Written from its callers (DocumentObject.Accept, the model walk the WordML writer starts with Body.Accept/HeaderFooter.Accept,
-// and DocumentVisitor2's Visit*/Leave* pairs WordMlWriter overrides) for WT152 (session 26): each model node tells the visitor
+// and DocumentVisitor2's Visit*/Leave* pairs WordMlWriter overrides): each model node tells the visitor
 // which node it is. Leaves with a Visit* only answer it on start; a comment mark answers Visit on its start mark, Leave on its
 // end mark (WordMlWriter writes a whole annotation element in each); a comment or footnote walks the items of its own text body
 // between its start and its end (WordMlWriter opens the annotation/footnote element in Visit and closes it in Leave).

@@ -1,4 +1,4 @@
-// Written from its callers (WT162: the .doc text import SubdocumentWriters.ConvertDocument, WriteViewAndSettings and WriteComments):
+// Written from its callers (the .doc text import SubdocumentWriters.ConvertDocument, WriteViewAndSettings and WriteComments):
 // whether the lists use picture bullets, the flag the reader hands on at the end of the load, the document variables of the file's
 // StwUser ([MS-DOC] 2.9.294), a fresh bookmark tag for a comment that has none, and the file's digital signatures (CompoundDocumentFile.Signatures,
 // Document.DigitalSignatures; the signature readers DigitalSignatureLoader/SignatureReader are out, so none are read yet).

@@ -1,4 +1,4 @@
-// Written from its callers for WT194 (session 27): the VML shape importer's adjust-handle record (ShapeImporter.6
+// Written from its callers: the VML shape importer's adjust-handle record (ShapeImporter.6
 // ReadShapeGeometry, key 341) is EdgeFlags, as the importer's rendering ShapeAttributeMapper.4 builds it; its position
 // pair holds two handle positions (kind + offset), the values ShapeImporter.7.ParseTypedValue makes: DimensionValue, which
 // EdgeFlags names CellOptions (ShapeAttributeMapper.4 builds them as CellOptions(HandleType, offset); ShapeImporter2 as

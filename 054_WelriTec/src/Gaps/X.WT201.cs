@@ -1,4 +1,4 @@
-// Session 27 WT201. The stream an IPathStore creates or opens (CreateStream/GetStream: EncryptedStreamWriter, CompoundFile2,
+// The stream an IPathStore creates or opens (CreateStream/GetStream: EncryptedStreamWriter, CompoundFile2,
 // DocumentDecryptor.3, EncryptionHandler) is CompoundStream to those callers and NamedStream to the storage that makes it
 // (CompoundStorage2.CreateStream/GetStream): one class. The storage itself is IPathStore (CompoundFile2.Root()/RootStorage(),
 // IPackage.Root()), which CompoundStorage2 and IPackageWriter named Storage: they now name IPathStore.

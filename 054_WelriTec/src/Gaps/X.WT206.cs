@@ -1,4 +1,4 @@
-// Written from its callers (session 27 WT206, for the compound file Spire.CompoundFile.Doc.CompoundFile2 and its storage
+// Written from its callers (the compound file Spire.CompoundFile.Doc.CompoundFile2 and its storage
 // CompoundStorage2): the storage tree's rebuild on every child (IItemsHolder, the CompoundEntry twin of IContainerHost),
 // the storage's Flush before CompoundFile2 writes its directory, and the header's parameterless exception.
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its callers (WT208 S27): the docx table style writers (DocxPackageWriter.47.3 WriteTableProperties /
+// Written from its callers: the docx table style writers (DocxPackageWriter.47.3 WriteTableProperties /
 // WriteParagraphProperties / WriteCellProperties, called by the style writer .45.2) read a table style's table and row
 // format (RowFormat) for w:tblPr / w:trPr; the style reader (DocxReader.19 ReadTableFormat / ReadTextProperties) fills them.
 // Twins: DocumentXmlWriter.66 WriteRowProperties (IsHeader, IsHidden, IsBreakAcrossPages), 055 Styles (shading keys 108/111/110),
@@ -57,7 +57,7 @@ namespace WelriTec
 
 // The field's text case switch (\* Upper, Lower, FirstCap, Caps) and its converted-to-text flag, read on any field by the
 // docx field writer (DocxPackageWriter.17.3 WriteField2, twin .18.2; DocumentExporter.32): they stand here once for all fields
-// (MergeField, TextFormField and SequenceField had each their own copy, now dropped) (WT208 S27).
+// (MergeField, TextFormField and SequenceField had each their own copy, now dropped).
 namespace WelriTec.Fields
 {
 	public partial class Field
@@ -78,7 +78,7 @@ namespace WelriTec.Fields
 }
 
 // The paragraph's remove-when-empty flag, read by the docx paragraph writer (DocxPackageWriter.16.2 WriteParagraph; twins
-// .15, DocumentExporter.17, DocumentFieldWriter.16): an empty paragraph so marked is not written. No file sets it (WT208 S27).
+// .15, DocumentExporter.17, DocumentFieldWriter.16): an empty paragraph so marked is not written. No file sets it.
 namespace WelriTec.Documents
 {
 	public partial class Paragraph
@@ -88,7 +88,7 @@ namespace WelriTec.Documents
 }
 
 // The items of an inline content control are paragraph items (SDTInlineContent.Items; its callers DocxPackageWriter.30/.9.2,
-// DocxReader.14.3, TextConverter take them as a ParagraphItemCollection) (WT208 S27).
+// DocxReader.14.3, TextConverter take them as a ParagraphItemCollection).
 namespace WelriTec.Collections
 {
 	public partial class ParagraphItemCollection

@@ -1,4 +1,4 @@
-// Written from its callers for WT213: the VBA project of a macro-enabled document as read (VbaProjectReader.ReadVbaProject,
+// Written from its callers: the VBA project of a macro-enabled document as read (VbaProjectReader.ReadVbaProject,
 // the storage tree of the decompressed vbaProject.bin: CompoundStorage.Root(), as the twins VbaStorageReader/WordMlDocumentReader
 // set it); DocumentSerializer.2 tests it for null.
 namespace WelriTec

@@ -1,4 +1,4 @@
-// Written from its callers (session 28 WT223, for the docx password decryptors DocumentDecryptor.3 (standard) and
+// Written from its callers (the docx password decryptors DocumentDecryptor.3 (standard) and
 // EncryptionHandler (agile), which DocxReader.27.DecryptIfEncrypted runs).
 // Properties.Resources.ClipboardData: the standard decryptor's stream/storage names and messages stand as this resource
 // string, a hidden-string helper of the same kind as ClipboardData.b/GetString; like them it gives an empty string.

@@ -1,4 +1,4 @@
-// Written from its callers (session 28 WT227, for 055 PictureEscherData, the .doc inline picture record (PICF + shape container
+// Written from its callers (055 PictureEscherData, the .doc inline picture record (PICF + shape container
 // in the Data stream) that DocumentChunkReader.CreateTextRun / DocumentReaderHost.CreateChunkStream make): the blip interface
 // it implements explicitly, and the blip store entry its blip type, tag, size and reference count are read from.
 using System.Drawing;

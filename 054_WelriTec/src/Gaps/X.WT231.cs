@@ -1,4 +1,4 @@
-// Written from its callers (session 28 WT231, for the .doc reader): the loaded picture's data record as the picture record the
+// Written from its callers (the .doc reader): the loaded picture's data record as the picture record the
 // .doc writers take (IPictureShape: ImageStreamWriter.WriteShape, ChunkWriter.SaveImage), the PICF's shown size, and the text
 // import's inline picture (the chunk loop's picture mark: DocumentChunkReader.CreateTextRun, DocPicture.PictureShape).
 using System.Drawing;

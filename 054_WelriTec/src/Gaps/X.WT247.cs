@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT247, for the .doc writers' picture and texture fills: ShapeRecordBuilder
+// Written from its callers (the .doc writers' picture and texture fills: ShapeRecordBuilder
 // ApplyBackgroundPicture; its renderings ShapeContainer.3/.5, PictureShape3, 055 ShapeContainer): the back colour of a
 // picture or texture fill (fillBackColor, [MS-ODRAW] 0x0183), written only when it is not white.
 using System.Drawing;

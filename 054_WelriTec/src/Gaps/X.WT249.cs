@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT249, for RowFormatProperties and RowFormatRevisionWriter, the WordML row and
+// Written from its callers (RowFormatProperties and RowFormatRevisionWriter, the WordML row and
 // table properties WordMlWriter writes): the floating table's horizontal anchor as the origin EnumStringMaps names, the
 // table look's flags and their short hex text, and the template argument of the row writer (its callers pass the default).
 using System.Globalization;

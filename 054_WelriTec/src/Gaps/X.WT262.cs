@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT262, for the table-grid sync TableGridWriter.ApplyRowDefaults and the WordML
+// Written from its callers (the table-grid sync TableGridWriter.ApplyRowDefaults and the WordML
 // row-revision writer RowFormatRevisionWriter): TableRow.CompleteRow, the end of a row the readers build (DocxReader.8.2;
 // its twins DocumentConverter and DocumentBuilder.2 call it row.CompleteRow / row.UpdateCellWidths, which the grid
 // helpers TableGridSerializer and RtfTableGridHelper name UpdateCellWidths(row) = TableGridWriter.ApplyRowDefaults);

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT274, for the .doc load SubdocumentWriters.WriteDocumentOptions, which handed the
+// Written from its callers (the .doc load SubdocumentWriters.WriteDocumentOptions, which handed the
 // binary Dop record to the settings model's DOP) and [MS-DOC] Dop: the copy of the Dop fields the built code reads from the
 // settings model (the page layout reads MirrorMargins, the docx settings writer the hyphenation, form-shading, book-fold,
 // font-embedding and protection-enforcement options). The settings names and bits follow the out twin Dop readers

@@ -1,4 +1,4 @@
-// Written from its callers (session 30 WT275): the fill of a picture, for the writers that read it as picture.Fill
+// Written from its callers: the fill of a picture, for the writers that read it as picture.Fill
 // (WordMlWriter 809, the page background's fill colour; DocxPackageWriter.32 WriteFillStretch, a:stretch/a:fillRect; twins
 // WordMlWriter.2/.3, DocxPackageWriter.32.3/.33.2, DocumentExporter.35). The fill object is the built ShapeFill2, which reads
 // and writes its keys (fillType 384, fillColor 385, fillBackColor 387, the picture 4111 ...) on the drawing properties of its

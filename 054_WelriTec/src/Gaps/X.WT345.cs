@@ -1,4 +1,4 @@
-// Written from their callers (WT345 S33): members the built renderer (FontResolver) reads that nothing in any rendering sets,
+// Written from their callers: members the built renderer (FontResolver) reads that nothing in any rendering sets,
 // kept as plain values with their type's default, and the hidden-string constant of the justified-line drawer.
 using System.Drawing;
 

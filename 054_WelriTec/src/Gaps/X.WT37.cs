@@ -1,4 +1,4 @@
-// Names the other renderings give the layout data of a node and its four-side spacing (WT37 S21): one class each, joined by alias.
+// Names the other renderings give the layout data of a node and its four-side spacing: one class each, joined by alias.
 global using BoxSpacing = LayoutContainer2;
 global using LayoutInfo = LayoutContainer2;
 // CellBorderState (CellLayout.2's base; the row and cell data ParagraphLayouter.14/.24/.36, LayoutBlock.4 and

@@ -1,4 +1,4 @@
-// Aliases and types written from their callers (WT43): shape path coordinates and vertex pairs, under the names the other renderings use.
+// Aliases and types written from their callers: shape path coordinates and vertex pairs, under the names the other renderings use.
 // CoordinateValue = Coordinate: a path/vertex coordinate, a number plus the flag that it refers to a formula/adjust value (MS-ODRAW MSOPATHINFO/POINT; VML "@n"/"#n").
 global using CoordinateValue = Coordinate;
 // PathPoint = AttributePair: the vertex of a shape path (pVertices, property 325), stored by PathParser/PathDataParser and read back as one array type.

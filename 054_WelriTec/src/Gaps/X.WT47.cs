@@ -12,7 +12,7 @@ internal abstract partial class DocumentChunkReader
 	}
 }
 
-#if WELRITEC_DOC_WRITER_UNUSED // ChunkWriter and IDocumentEditor are out with the unreached .doc writer family (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // ChunkWriter and IDocumentEditor are out with the unreached .doc writer family
 // IDocumentEditor's Insert names for the members ChunkWriter writes them by (same signatures; InsertPicture's two ints are
 // passed on in the order the callers give them: height, width, as SavePicture takes them).
 internal abstract partial class ChunkWriter
@@ -87,7 +87,7 @@ internal abstract partial class ChunkWriter
 }
 #endif
 
-#if WELRITEC_DOC_WRITER_UNUSED // called only by ChunkWriter.AppendCharProperties (out with the .doc writer family) (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // called only by ChunkWriter.AppendCharProperties (out with the .doc writer family)
 // The character properties a writer saves at a run's end: a copy of the target's sprms (the CHPX grpprl, MS-DOC 2.9.36), so that
 // clearing the target for the next run leaves the saved run as it was.
 internal partial class CellFormat3

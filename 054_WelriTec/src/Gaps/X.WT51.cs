@@ -1,4 +1,4 @@
-// Written from its callers (WT51 S22): PageLayoutCalculator's node lists (item 0 header, 1 footer, 2.. body columns; FirstPageHeaders/
+// Written from its callers: PageLayoutCalculator's node lists (item 0 header, 1 footer, 2.. body columns; FirstPageHeaders/
 // FirstPageFooters the two note stacks), counters and page bounds under the names the paginator, FontResolver and the cj/ck renderings
 // call them by (forwarders), and the LayoutNode state they read (bounds names, clip state, label, deferred flag).
 using WelriTec;

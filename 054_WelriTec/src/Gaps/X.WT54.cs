@@ -1,4 +1,4 @@
-// Written from its callers (WT54): aliases joining the names shape callers use to the types that hold them, and the fields the shape classes use but their files do not declare.
+// Written from its callers: aliases joining the names shape callers use to the types that hold them, and the fields the shape classes use but their files do not declare.
 // TextBoxWrapMode = WelriTec.WrapMode: the text box's wrapText (MS-ODRAW property 133, MSOWRAPMODE: square 0, by points 1, none 2, ...), as spr.3 casts property 133 and the .doc reader stores it.
 global using TextBoxWrapMode = WelriTec.WrapMode;
 // TextWrapMode = WelriTec.WrapMode: the same wrapText (property 133) under the name other renderings use (ShapeFormatWriter sets attribute 133 with it, DocxPackageWriter.24 writes "none"/"square" from it).

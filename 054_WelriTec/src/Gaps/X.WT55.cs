@@ -1,4 +1,4 @@
-// Written from its callers (WT55 S22): the page calculator state the paragraph drawing and the table and picture layouters read
+// Written from its callers: the page calculator state the paragraph drawing and the table and picture layouters read
 // (the LayoutNode state written here first went out with the LayoutNode rendering, S24).
 using System;
 using WelriTec;

@@ -1,4 +1,4 @@
-// Written from its callers (WT58): the DocxPackageWriter table of embedded OLE objects (.27 WriteOleObject).
+// Written from its callers: the DocxPackageWriter table of embedded OLE objects (.27 WriteOleObject).
 using System.Collections.Generic;
 
 internal partial class DocxPackageWriter

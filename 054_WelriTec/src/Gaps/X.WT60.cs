@@ -1,4 +1,4 @@
-// Written from its callers (WT60): joins of the layout data interfaces (the item's layout data, its four-side spacings).
+// Written from its callers: joins of the layout data interfaces (the item's layout data, its four-side spacings).
 
 // The layout data under the name TabStopLayout, FlagState and SpacingAdjuster extend and the layouters cast Identity()/hk to
 // (the twin TabStopLayout.2 extends ChildLayoutBase, the same class).
@@ -8,7 +8,7 @@ global using BlockSpacing = LayoutContainer2;
 global using SpacingMetrics = BorderSpacing;
 
 // ShapeObject2 draws itself in its laid-out node (its own RenderBackground/RenderDecorations, the owner's drawing steps
-// LayoutNode.2 Render calls, WT105 S24); it re-lists the item interfaces DocumentObject implements so those take the place
+// LayoutNode.2 Render calls); it re-lists the item interfaces DocumentObject implements so those take the place
 // of DocumentObject's empty ones.
 internal partial class ShapeObject2 : IHasIdentity, LayoutElement2
 {

@@ -1,4 +1,4 @@
-// Written from its callers (WT62): the section's layout data (page count and column-balance state) and the paginator's visitor joins.
+// Written from its callers: the section's layout data (page count and column-balance state) and the paginator's visitor joins.
 using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;

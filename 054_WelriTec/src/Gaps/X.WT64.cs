@@ -1,4 +1,4 @@
-// Written from its callers (WT64): the .doc bin-table navigator ChunkReader (RangeCursorBase and the *Cursor classes, DocumentReaderHost,
+// Written from its callers: the .doc bin-table navigator ChunkReader (RangeCursorBase and the *Cursor classes, DocumentReaderHost,
 // CompoundDocumentFile, ChunkWriter), the FKP pages it hands out and the PlcBte page tables ([MS-DOC] PlcBteChpx, PlcBtePapx, ChpxFkp, PapxFkp).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written from its callers (WT67): the subdocument tables the .doc story readers (AnnotationReader, FootnoteReader, EndnoteSource) ask the bin-table navigator for.
+// Written from its callers: the subdocument tables the .doc story readers (AnnotationReader, FootnoteReader, EndnoteSource) ask the bin-table navigator for.
 using System;
 
 internal partial class ChunkReader

@@ -1,4 +1,4 @@
-// Written from its callers (WT69): ContentTable, the .doc header story table ([MS-DOC] PlcfHdd, an array of CPs) that WordBinaryDocument reads/writes and HeaderCursor/IndexTable index.
+// Written from its callers: ContentTable, the .doc header story table ([MS-DOC] PlcfHdd, an array of CPs) that WordBinaryDocument reads/writes and HeaderCursor/IndexTable index.
 using System;
 using System.IO;
 

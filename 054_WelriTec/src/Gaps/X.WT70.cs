@@ -1,4 +1,4 @@
-// Written from its callers (WT70): PlcTable, the .doc PLC base of ResourceTable ([MS-DOC] PLC: n+1 CPs, then n data elements), AnnotationItem ([MS-DOC] ATRDPre10), ResourceTable's fields and FootnoteTable's read from the FIB slots.
+// Written from its callers: PlcTable, the .doc PLC base of ResourceTable ([MS-DOC] PLC: n+1 CPs, then n data elements), AnnotationItem ([MS-DOC] ATRDPre10), ResourceTable's fields and FootnoteTable's read from the FIB slots.
 using System;
 using System.Collections.Generic;
 using System.IO;

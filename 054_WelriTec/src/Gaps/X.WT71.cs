@@ -1,4 +1,4 @@
-// Written from its callers (WT71): the paragraph layout data's border room, its position on the page and its break flags under the names the layouters read them by.
+// Written from its callers: the paragraph layout data's border room, its position on the page and its break flags under the names the layouters read them by.
 
 internal partial class ParagraphLayoutInfo
 {

@@ -1,4 +1,4 @@
-// Written from its callers (WT72): the layout mode name the layout data classes take and a hashed flag of the layout data.
+// Written from its callers: the layout mode name the layout data classes take and a hashed flag of the layout data.
 
 // The direction a layout container places its children under the name TabStopLayout, FlagState and SpacingAdjuster pass
 // to the layout data's constructor (LayoutContainer2(ChildrenLayoutDirection)) and BodyLayoutPass.11 switches on

@@ -1,4 +1,4 @@
-// Written from its callers (WT75 S23): the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), the picture-part context EmbeddedObjectExporter implements, and a break's clear type and carriage-return flag (set by the readers, written by the savers).
+// Written from its callers: the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), the picture-part context EmbeddedObjectExporter implements, and a break's clear type and carriage-return flag (set by the readers, written by the savers).
 using System.Collections;
 
 namespace WelriTec.Documents

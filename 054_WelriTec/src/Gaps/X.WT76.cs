@@ -1,4 +1,4 @@
-// Written from its callers (WT76): the paragraph layout data made on first use, the paragraph helpers it reads (section start, previous section, effective and list formats), its split and pending page-break state, the content control body and the list label text.
+// Written from its callers: the paragraph layout data made on first use, the paragraph helpers it reads (section start, previous section, effective and list formats), its split and pending page-break state, the content control body and the list label text.
 
 using WelriTec.Documents;
 using WelriTec.Formatting;

@@ -1,4 +1,4 @@
-// Written from its callers (WT78): HeaderFooterPart, the header/footer story reader of the .doc import (the SubdocumentReader
+// Written from its callers: HeaderFooterPart, the header/footer story reader of the .doc import (the SubdocumentReader
 // rendering that CompoundDocumentFile.OpenSubdocument, DocumentChunkReader and SubdocumentWriters name; src/HeaderFooterPart.cs
 // is the ChunkBase rendering of it and is out of the build).
 using System;
@@ -54,7 +54,7 @@ internal class HeaderFooterPart : SubdocumentReader
 }
 
 /// <summary>
-/// Written from its callers (WT78): the base of the style-sheet nodes of the XML style reader (TextBase and its subclasses,
+/// Written from its callers: the base of the style-sheet nodes of the XML style reader (TextBase and its subclasses,
 /// LabelSet, TextRecord2, SectionHeaderFooter, LayoutBox) that NodeCollection keeps and finds by name.
 /// </summary>
 internal abstract class ContainerNode
@@ -74,7 +74,7 @@ internal abstract class ContainerNode
 }
 
 /// <summary>
-/// Written from its callers (WT78): the variant view (IVariantValue) of a property-set entry, over its value, type, name and id.
+/// Written from its callers: the variant view (IVariantValue) of a property-set entry, over its value, type, name and id.
 /// </summary>
 internal partial class PropertyValue
 {
@@ -102,7 +102,7 @@ internal partial class PropertyValue
 namespace WelriTec.Fields
 {
     /// <summary>
-    /// Written from its callers (WT78): the text body a picture carries (a .doc picture whose shape has a text box shares
+    /// Written from its callers: the text body a picture carries (a .doc picture whose shape has a text box shares
     /// that box's body; the .doc export writes it after the picture).
     /// </summary>
     public partial class DocPicture
@@ -118,7 +118,7 @@ namespace WelriTec.Fields
 }
 
 /// <summary>
-/// Written from its caller (WT78, TextBoxReader) after its neighbours ImageCursor/LineCursor: cursor for the main text-box
+/// Written from its caller (TextBoxReader) after its neighbours ImageCursor/LineCursor: cursor for the main text-box
 /// story (after the main, footnote, header, comment and endnote stories), split at the text-box positions of PlcftxbxTxt.
 /// </summary>
 [CLSCompliant(false)]

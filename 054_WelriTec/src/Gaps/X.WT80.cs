@@ -1,4 +1,4 @@
-// Written from its callers (WT80) and [MS-DOC]: the .doc Dop record ContextSource, the section descriptor SectionDescriptor and ChunkReader.pef (section Sepx), the piece descriptor PieceTableEntry, the PICF enums PicfType/PicfSubType.
+// Written from its callers and [MS-DOC]: the .doc Dop record ContextSource, the section descriptor SectionDescriptor and ChunkReader.pef (section Sepx), the piece descriptor PieceTableEntry, the PICF enums PicfType/PicfSubType.
 using System.IO;
 
 /// <summary>

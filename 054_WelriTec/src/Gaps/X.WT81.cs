@@ -1,4 +1,4 @@
-// Written from its callers (WT81): the name the custom XML node's level goes by, and the author/date base of the tracked-change records.
+// Written from its callers: the name the custom XML node's level goes by, and the author/date base of the tracked-change records.
 // A custom XML node's level (Inline/Block/Row/Cell; the out DocumentBuilder.3 tests (CustomXmlContainer)1 for inline, MarkupLevel.Inline = 1).
 global using CustomXmlContainer = WelriTec.Documents.Markup.MarkupLevel;
 

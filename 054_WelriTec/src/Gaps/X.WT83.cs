@@ -1,4 +1,4 @@
-// Written from its callers (WT83): the .doc load's FIB read (onj/olz), oup and the proofing PLC slots (osk/ooj/osl/osn), FloatingShapeLayout under ShapeObject2's names, the Clx block kinds, the table/Data stream readers (dux/duw), the file's standard fonts and proofing data (psz..ptc, psy), Document.awo/awj and the import flags, NFibEnum.
+// Written from its callers: the .doc load's FIB read (onj/olz), oup and the proofing PLC slots (osk/ooj/osl/osn), FloatingShapeLayout under ShapeObject2's names, the Clx block kinds, the table/Data stream readers (dux/duw), the file's standard fonts and proofing data (psz..ptc, psy), Document.awo/awj and the import flags, NFibEnum.
 using System.IO;
 
 internal partial class FileInformationBlock

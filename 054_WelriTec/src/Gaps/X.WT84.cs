@@ -1,4 +1,4 @@
-// Written from its callers (WT84: the .doc writer WordDocumentWriter.cs, ChunkWriter, WordBinaryDocument.BuildTables) and [MS-DOC]: the write side of the bin-table navigator ChunkReader (ChpxFkp/PapxFkp pages and section Sepx, each 512-aligned), the PapxFkp page serialiser, the FIB text bounds and the Sed setters.
+// Written from its callers (the .doc writer WordDocumentWriter.cs, ChunkWriter, WordBinaryDocument.BuildTables) and [MS-DOC]: the write side of the bin-table navigator ChunkReader (ChpxFkp/PapxFkp pages and section Sepx, each 512-aligned), the PapxFkp page serialiser, the FIB text bounds and the Sed setters.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its callers (WT86): the .doc font table SttbfFfn as WordBinaryDocument (ReadStringTable, BuildStringTable, WriteStringTable)
+// Written from its callers: the .doc font table SttbfFfn as WordBinaryDocument (ReadStringTable, BuildStringTable, WriteStringTable)
 // and CompoundDocumentFile.LoadStyles use it: an STTB of FFN records (StringRecord) ([MS-DOC] 2.2.4 STTB, 2.9.266 SttbfFfn, 2.9.88 FFN);
 // the embedded font programs of a font as FontInfo, FontInformation and the .doc font table (FontTableSerializer) keep them.
 using System;

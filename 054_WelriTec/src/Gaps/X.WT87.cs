@@ -1,4 +1,4 @@
-// Written from its callers (WT87): the write side of the variant view of a property-set entry (DocumentProperty.FillValue, the .doc property writer).
+// Written from its callers: the write side of the variant view of a property-set entry (DocumentProperty.FillValue, the .doc property writer).
 using System.Runtime.InteropServices;
 
 internal partial interface IVariantValue

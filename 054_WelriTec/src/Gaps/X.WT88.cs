@@ -1,4 +1,4 @@
-// Written from its callers (WT88): the fixed part of a .doc font record (FFN, [MS-DOC] 2.9.88) that StringRecord keeps as its
+// Written from its callers: the fixed part of a .doc font record (FFN, [MS-DOC] 2.9.88) that StringRecord keeps as its
 // header, and the block read/write members OleEmbeddedObject.2 overrides and BinaryIoHelper.ComputeSize calls on a ByteBlock.
 using System;
 

@@ -2,7 +2,7 @@
 // members they call on their bases and on the FIB.
 using System;
 
-#if WELRITEC_DOC_WRITER_UNUSED // parts and FIB setters called only by 055 SubdocumentWriters.cs, out with the unreached .doc writer family (WT348 S33)
+#if WELRITEC_DOC_WRITER_UNUSED // parts and FIB setters called only by 055 SubdocumentWriters.cs, out with the unreached .doc writer family
 internal abstract partial class SubdocumentWriter2
 {
 	// Called when a new note/comment story starts; only the note and comment writers record a start position.

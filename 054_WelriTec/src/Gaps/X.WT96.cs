@@ -1,4 +1,4 @@
-// Written from its callers (WT96: the .doc save subdocument writers of 055 SubdocumentWriters.cs, ChunkWriterBase.InitializeLayout and
+// Written from its callers (the .doc save subdocument writers of 055 SubdocumentWriters.cs, ChunkWriterBase.InitializeLayout and
 // TextBoxWriter/PictureAwareWriter.WriteTextBoxRecord) and [MS-DOC]: the sections the writer has closed (the count the header story
 // table PlcfHdd is sized by) and the setters of the text-box story record FTXBXS (2.9.88) the text-box writers fill; and, for the
 // shape writers of ChunkWriter (SaveShape, UpdateTextBoxShape), the shape-id renumbering of a drawing container of the .doc record

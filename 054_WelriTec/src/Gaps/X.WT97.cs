@@ -1,4 +1,4 @@
-// Written from its callers (WT97): the file-level chunk source interface DocumentChunk (WelriTec.13.cs's DocumentVisitor; CompoundDocumentFile implements it); the open password the .doc text import
+// Written from its callers: the file-level chunk source interface DocumentChunk (WelriTec.13.cs's DocumentVisitor; CompoundDocumentFile implements it); the open password the .doc text import
 // (SubdocumentWriters.WriteFontTable) hands the file reader; the Macros and ObjectPool storages and the macro commands (Tcg) the import keeps
 // on the document (SubdocumentWriters.WriteViewAndSettings) for the .doc save (DocExporter: SetMainStream, SetRawBytes, SetDataStream), with
 // the associated strings (DocumentExporter.6.3: SignatureBytes, WordDocumentWriter's name for WordBinaryDocument.CharacterFormatData).

@@ -1,4 +1,4 @@
-// Written from its callers (session 26 WT145, for the WordML writer WordMlWriter): OLE data, the custom data block and a
+// Written from its callers (the WordML writer WordMlWriter): OLE data, the custom data block and a
 // form field's data as base64 text (WriteBinaryData in its plain rendering WordMlWriter.2), and a boolean attribute (as
 // WelriTec/ContentWriter.cs WriteBoolValue: footnote suppressed numbering, list level legal flag, field dirty/locked).
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT257, for the VML callout writer CalloutWriter in the 055 file holding FormatConstants):
+// Written from its callers (the VML callout writer CalloutWriter in the 055 file holding FormatConstants):
 // an attribute written only when its value has text (as 055 MarkupWriter.WriteNonEmpty and WelriTec/ContentWriter.cs
 // WriteStringValue: the callout options that differ from their defaults).
 

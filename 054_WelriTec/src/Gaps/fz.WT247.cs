@@ -1,4 +1,4 @@
-// Written from its callers (session 29 WT247, for the .doc picture header PictureDescriptor: the PICF's brcTop80, brcLeft80,
+// Written from its callers (the .doc picture header PictureDescriptor: the PICF's brcTop80, brcLeft80,
 // brcBottom80 and brcRight80, [MS-DOC] 2.9.158 PICF and 2.9.16 Brc80): a picture border read from and written to the
 // record, over the built border record (BorderRecord) and the sprm border converters (SprmWriter.ReadBorder/WriteBorder).
 using System;

@@ -21,7 +21,7 @@ namespace WelriTec
             get;
         }
 
-#if WELRITEC_ITABLESTYLEHOST_FORMATS_UNUSED // implemented only by DocTableStyle and TableStyleDefinition, both out, and called by nothing built; CharacterFormat2 and BorderFormat3 are declared nowhere (WT322 S32)
+#if WELRITEC_ITABLESTYLEHOST_FORMATS_UNUSED // implemented only by DocTableStyle and TableStyleDefinition, both out, and called by nothing built; CharacterFormat2 and BorderFormat3 are declared nowhere
         [SpecialName]
         CharacterFormat2 GetListFormat();
 #endif

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 namespace WelriTec
 {
-#if WELRITEC_ITEMCOLLECTION_UNUSED // WelriTec.ItemCollection: named by no built file (the global ItemCollection names in the out files are other classes); its items' Dispose is held by no DocumentItem (IHasIdentity) (WT347 S33)
+#if WELRITEC_ITEMCOLLECTION_UNUSED // WelriTec.ItemCollection: named by no built file (the global ItemCollection names in the out files are other classes); its items' Dispose is held by no DocumentItem (IHasIdentity)
 	internal class ItemCollection : IDisposable
 
 	{

@@ -43,7 +43,7 @@ namespace WelriTec
 
         void StartField(CharacterFormat A_0, FieldType A_1);
 
-#if WELRITEC_TEXTOUTPUT_EMBEDDEDOBJECT_UNUSED // implemented and called by nothing built; EmbeddedObjectInfo is declared nowhere and settled by no twin (WT322 S32)
+#if WELRITEC_TEXTOUTPUT_EMBEDDEDOBJECT_UNUSED // implemented and called by nothing built; EmbeddedObjectInfo is declared nowhere and settled by no twin
         void WriteEmbeddedObject(CharacterFormat A_0, EmbeddedObjectInfo A_1);
 #endif
 

@@ -11,7 +11,7 @@ namespace WelriTec.Fields
     /// Represents a shape group in a document.
     /// </summary>
     public partial class GroupedShapeObject : ParagraphBase
-#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // FieldSource: the leaf-widget interface of a layout rendering that is not built (declared nowhere); its Measure is below (WT319 S32)
+#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // FieldSource: the leaf-widget interface of a layout rendering that is not built (declared nowhere); its Measure is below
         , FieldSource
 #endif
     {
@@ -320,7 +320,7 @@ namespace WelriTec.Fields
 
         #endregion
 
-#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // drawing, measuring and text-box flattening over the unbuilt layout rendering (IDrawable, LayoutContext, LayoutedWidget, FieldSource) and the undeclared BAS_Ver2: nothing built constructs GroupedShapeObject (ColumnBalancer.4.3 only tests for it) (WT319 S32)
+#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // drawing, measuring and text-box flattening over the unbuilt layout rendering (IDrawable, LayoutContext, LayoutedWidget, FieldSource) and the undeclared BAS_Ver2: nothing built constructs GroupedShapeObject (ColumnBalancer.4.3 only tests for it)
         #region Implementation
         void IDrawable.Draw(LayoutContext dc, LayoutedWidget ltWidget)
         {

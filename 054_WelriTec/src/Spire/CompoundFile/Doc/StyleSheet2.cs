@@ -290,7 +290,7 @@ namespace Spire.CompoundFile.Doc
             return result;
         }
 
-#if WELRITEC_STYLESHEET2_COPYFROM_UNUSED // CopyFrom(StyleSheet2): called by no file; FormatSource and ParagraphProperties2.mkd are declared nowhere, BitWriter is LanvoDex-internal (WT342 S33)
+#if WELRITEC_STYLESHEET2_COPYFROM_UNUSED // CopyFrom(StyleSheet2): called by no file; FormatSource and ParagraphProperties2.mkd are declared nowhere, BitWriter is LanvoDex-internal
         internal void CopyFrom(StyleSheet2 A_0)
         {
             for (int i = 0; i < 15; i++)

@@ -40,7 +40,7 @@ namespace WelriTec.Documents.Convertors
         Property = 4, 
         Root = 5,
         // The names DirectoryEntry (Dir, File) and DirectoryEntry2 (UserStorage, UserStream) give storage and stream (MS-CFB object
-        // types 1 and 2) (WT12 S20)
+        // types 1 and 2)
         UserStorage = Storage,
         UserStream = Stream,
         Dir = Storage,
@@ -230,7 +230,7 @@ namespace WelriTec.Documents.Convertors
     }
 }
 
-// PrId: every caller names it WelriTec.Fields.Shape.PrId (Shape.PrId), none names it in WelriTec.Documents.Convertors (WT12 S20).
+// PrId: every caller names it WelriTec.Fields.Shape.PrId (Shape.PrId), none names it in WelriTec.Documents.Convertors.
 namespace WelriTec.Fields.Shape
 {
     internal enum PrId

@@ -3,7 +3,7 @@ using WelriTec.Collections;
 
 namespace WelriTec.Documents.Convertors
 {
-#if WELRITEC_SAVEOUTPUTPARAMETERS_UNUSED // named by no built file (its makers ISaveParametersProvider/OdtDocumentWriter are 055 files outside the build; the constructor is internal); bh.ᜁ is an argument check no twin settles (055's copy calls RunTextHelper.ᜁ, also held nowhere) (WT347 S33)
+#if WELRITEC_SAVEOUTPUTPARAMETERS_UNUSED // named by no built file (its makers ISaveParametersProvider/OdtDocumentWriter are 055 files outside the build; the constructor is internal); bh.ᜁ is an argument check no twin settles (055's copy calls RunTextHelper.ᜁ, also held nowhere)
     /// <summary>
     /// Represents save output parameters object.
     /// </summary>
