@@ -1304,7 +1304,7 @@ internal enum RecordKind2 : int {
     Kind586 = 586,
     Kind587 = 587,
     Kind639 = 639,
-    // The Office drawing record types RecordFactory.2 creates records for: MS-ODRAW OfficeArt recType (as Gaps/MSOFBT.WT1.cs)
+    // The Office drawing record types RecordFactory.2 creates records for: MS-ODRAW OfficeArt recType (as the MSOFBT enum)
     DggContainer = 0xF000,
     BStoreContainer = 0xF001,
     DgContainer = 0xF002,

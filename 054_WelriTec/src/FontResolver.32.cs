@@ -235,7 +235,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return lastDrawnTextIndex;
 	}
 
-#if WELRITEC_FONTRESOLVER32_FITTEXTSEGMENT_UNUSED // FitTextSegment: called by nothing (FitTextToWidth calls FindWrapIndex, Gaps/FontResolver.WT159.cs); WouldOverflowLine is declared nowhere
+#if WELRITEC_FONTRESOLVER32_FITTEXTSEGMENT_UNUSED // FitTextSegment: called by nothing (FitTextToWidth calls FindWrapIndex); WouldOverflowLine is declared nowhere
 	/// <summary>
 	/// Gets the index of the last character of the segment that fits in the given width.
 	/// </summary>

@@ -12,7 +12,7 @@ internal interface IPackageWriter : IDisposable
 {
     IPathStore RootStorage();
 
-#if WELRITEC_IPACKAGEWRITER_BODY_UNUSED // implemented and called by nothing built (Gaps/X.WT201 names it only in a comment); IPackageIndex is declared nowhere and settled by no twin
+#if WELRITEC_IPACKAGEWRITER_BODY_UNUSED // implemented and called by nothing built; IPackageIndex is declared nowhere and settled by no twin
     IPackageIndex Body();
 #endif
 

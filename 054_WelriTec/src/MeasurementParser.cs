@@ -129,7 +129,7 @@ internal class MeasurementParser {
 			vStringIntegerDictionary.Add("cm", 5);
 			vStringIntegerDictionary.Add("in", 3);
 			vStringIntegerDictionary.Add("pc", 4);
-			vStringIntegerDictionary.Add("pt", 2); // keys 2/5 were swapped (1cm read as 1pt): pt is the key returning the value as is, cm the converted one, as twins MeasureValue.2/Measure.cs
+			vStringIntegerDictionary.Add("pt", 2); // pt is the key returning the value as is, cm the converted one, as twins MeasureValue.2/Measure.cs
 			AlignmentLookup.UnitTable = vStringIntegerDictionary;
 		}
 

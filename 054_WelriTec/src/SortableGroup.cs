@@ -2,7 +2,7 @@ using System;
 internal class SortableGroup : IComparable
 {
 	private int order;
-#if WELRITEC_SORTABLEGROUP_ITEMS_UNUSED // read by nothing built (its one user NodeGroup is out); GeometryHelper3 is declared nowhere since its LanvoDex copy went out, and the twin SortableGroup.2 names FitContext, declared nowhere too
+#if WELRITEC_SORTABLEGROUP_ITEMS_UNUSED // read by nothing built (its one user NodeGroup is out); GeometryHelper3 is declared nowhere (its LanvoDex copy is out), and the twin SortableGroup.2 names FitContext, declared nowhere too
 	private GeometryHelper3[] items;
 #endif
 	public int CompareTo(object obj)

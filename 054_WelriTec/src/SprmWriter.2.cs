@@ -33,7 +33,7 @@ internal partial class SprmWriter
 
         // A short-form record has no line width or space, so those two border values keep whatever
         // they held before this call.
-#if WELRITEC_UNSETTLED_ISSHORTFORM // BorderRecord.IsShortForm held nowhere; the built BorderRecord (Gaps/BorderRecord.WT7.cs) holds width and space in both its forms
+#if WELRITEC_UNSETTLED_ISSHORTFORM // BorderRecord.IsShortForm held nowhere; the built BorderRecord holds width and space in both its forms
         if (borderFormat.IsShortForm())
             return;
 #endif

@@ -1,4 +1,4 @@
-#if WELRITEC_PARTREFERENCE_COPY // the package link (a part stream and its name) member for member LabeledStream (built); the name is aliased (Gaps/RenamedTypes.WT3.cs)
+#if WELRITEC_PARTREFERENCE_COPY // the package link (a part stream and its name) member for member LabeledStream (built); the name is a global alias of it
 internal class PartReference : ContentItem {
     public PartReference(ZipEntry entry) : base(entry.ContentStream()) {
         isc = entry.Name();

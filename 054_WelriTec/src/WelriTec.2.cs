@@ -302,7 +302,7 @@ internal enum ProxyKind
 	Three,
 	Four
 }
-// renamed copy (members Zero..Five, which no file names) of Spire.Compression.CompressionLevel, built from 029_MellaRio; the global callers reach that one through the alias in Gaps/RenamedTypes.WT3.cs
+// renamed copy (members Zero..Five, which no file names) of Spire.Compression.CompressionLevel, built from 029_MellaRio; the global callers reach that one through a global alias
 #if WELRITEC_COMPRESSIONLEVEL_COPY
 internal enum CompressionLevel
 {

@@ -228,7 +228,7 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
 }
 #endif
 
-#if WELRITEC_HIT_PAGELAYOUTCACHE_UNUSED // the page-rendered event data again (page sizes, image, hotspot and bounds maps, page list): a repeat of Gaps/PageDescriptor.WT170 (twin DocumentLayouter.2.3 ItemEventArgs); named only by NotifyHandler.cs (out); its page list type BlockList is declared nowhere
+#if WELRITEC_HIT_PAGELAYOUTCACHE_UNUSED // the page-rendered event data again (page sizes, image, hotspot and bounds maps, page list): a repeat of PageDescriptor (twin DocumentLayouter.2.3 ItemEventArgs); named only by NotifyHandler.cs (out); its page list type BlockList is declared nowhere
 internal class PageLayoutCache
 {
 	private int lineCount;

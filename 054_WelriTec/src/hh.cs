@@ -347,7 +347,7 @@ internal partial class FormattingSprmHandler : ISprmHandler
     }
 }
 
-#if WELRITEC_SIZEDITEMLIST_PLEX // the .doc PLC (n+1 CPs, then n items of itemSize bytes) again, over RecordWriterBase, declared nowhere: the built PLC base is RecordBase (Gaps/RecordBase.WT1.cs; DefaultRecord, EntryCollection); SizedItemList/IntegerItemList/ObjectItemList are named only by TripleRecordReader and TxidRecordList, out
+#if WELRITEC_SIZEDITEMLIST_PLEX // the .doc PLC (n+1 CPs, then n items of itemSize bytes) again, over RecordWriterBase, declared nowhere: the built PLC base is RecordBase (DefaultRecord, EntryCollection); SizedItemList/IntegerItemList/ObjectItemList are named only by TripleRecordReader and TxidRecordList, out
 internal class SizedItemList : RecordWriterBase, IRecordParser
 {
     private const int OffsetSize = 4;

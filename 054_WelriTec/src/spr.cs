@@ -122,7 +122,7 @@ internal abstract class BlockStreamWriter
 #endregion
 
 #region UidBlipRecord
-#if WELRITEC_UNUSED_UIDBLIPRECORD // UidBlipRecord: the blip base of the EscherRecordBase island (MetafileBlip/BitmapBlip over EscherRecordBase, made only by ShapeRecordReader, all out); named by no built file: the .doc drawing path reads blips as BlipData/LinkedImage/BlipImageRecord (Gaps/X.WT59.cs)
+#if WELRITEC_UNUSED_UIDBLIPRECORD // UidBlipRecord: the blip base of the EscherRecordBase island (MetafileBlip/BitmapBlip over EscherRecordBase, made only by ShapeRecordReader, all out); named by no built file: the .doc drawing path reads blips as BlipData/LinkedImage/BlipImageRecord
 /// <summary>
 /// Base class of blip records, which have a uid in common.
 /// </summary>

@@ -1,6 +1,6 @@
 // Written from its caller: the number-keyed form of the hidden-string host that RectL.ToString passes its
 // format by (BookmarkStart.b(key, flag)). The call stays as it is and, like the other number-keyed hosts
-// (Gaps/WTextBox.WT327.cs), it gives an empty text.
+// (WTextBox, xsi), it gives an empty text.
 namespace WelriTec
 {
 	public partial class BookmarkStart

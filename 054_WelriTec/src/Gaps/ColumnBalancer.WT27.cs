@@ -31,7 +31,7 @@ internal partial class ColumnBalancer
 
 	/// <summary>
 	/// The window over Document the next pass starts from (CreateLayoutArea and SplitElement make it): the rest of the
-	/// pass, LayoutBase.eic (Gaps/X.WT85.cs).
+	/// pass, LayoutBase.eic.
 	/// </summary>
 	private ChildWindow childArea
 	{
@@ -41,7 +41,7 @@ internal partial class ColumnBalancer
 
 	/// <summary>
 	/// The layout state of the pass (Layout, BalanceColumns, SplitElement, DispatchLayoutState ... set it; .5.3 called it state, .7.3/.11.2 layoutState):
-	/// LayoutBase.eib (Gaps/X.WT85.cs).
+	/// LayoutBase.eib.
 	/// </summary>
 	protected LayoutState eip
 	{

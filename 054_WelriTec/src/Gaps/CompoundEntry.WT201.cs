@@ -1,7 +1,7 @@
 // Written from its callers (the compound file Spire.CompoundFile.Doc.CompoundFile2, its directory
 // CompoundEntryList and IItemsHolder): one 128-byte directory entry of a compound file (MS-CFB 2.6): name, object type,
 // colour, sibling and child ids, class id, state bits, creation and modification times, start sector and stream size.
-// The object type is DirEntryType (MS-CFB 2.6.1 values; a nested EntryType of the same values stood here, WT206).
+// The object type is DirEntryType (MS-CFB 2.6.1 values).
 // Besides, the sector the writer last reached in the entry's chain (CachedSector) and its end offset (CachedExtent).
 using System;
 using System.IO;

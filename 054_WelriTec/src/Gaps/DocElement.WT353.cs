@@ -85,7 +85,7 @@ namespace WelriTec.Fields
 	public partial class TextRange : DocElement
 	{
 		/// <summary>
-		/// A text run measures as its text in its font (Gaps/TextRange.WT151.cs Measure).
+		/// A text run measures as its text in its font (TextRange.Measure).
 		/// </summary>
 		SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
 		{

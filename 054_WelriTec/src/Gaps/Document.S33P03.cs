@@ -1,4 +1,4 @@
-// Written from its callers (S33P03): 004 PrintHelper.PrintWord reads Document.PageCount (the page count it returns) and
+// Written from its callers: 004 PrintHelper.PrintWord reads Document.PageCount (the page count it returns) and
 // Document.PrintDocument (a System.Drawing.Printing.PrintDocument it gives a printer name, a document name and a copy count
 // and prints); 037 PreviewManager reads PageCount too. The pages are the ones the built paginator lays out
 // (DocumentPaginator.Initialize, as the page-image exporter uses it), measured on bitmap pages as the paginator's own

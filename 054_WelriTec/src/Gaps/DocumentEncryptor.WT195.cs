@@ -1,6 +1,6 @@
 // Written from its caller (WordDocumentWriter.SetFlag, the .doc save with a password): the save side of the .doc RC4
-// encryption ([MS-DOC] 2.2.6.2, [MS-OFFCRYPTO] 2.3.6) over the writer's own table, WordDocument and Data streams. The caller
-// named it DocumentStreamWriter, the name the .doc reader's decryptor had before it was pointed at DocumentEncryptor;
+// encryption ([MS-DOC] 2.2.6.2, [MS-OFFCRYPTO] 2.3.6) over the writer's own table, WordDocument and Data streams. The
+// caller's DocumentStreamWriter is DocumentEncryptor, the .doc decryptor;
 // the header, key and cipher are DocumentEncryptor's (WriteEncryptionHeader, TransformStream).
 using System.IO;
 

@@ -1,4 +1,4 @@
-// DocxPackageWriter half written from its callers (.9.2 permissions, .34.2/.5.2/.6.2 and .33/.4 part images, .30 field marks): the permission id table, lazy accessors over fields the built pieces declare (the header/footer registration .39.2 calls is .41.2's, built since session 25 WT124).
+// DocxPackageWriter half written from its callers (.9.2 permissions, .34.2/.5.2/.6.2 and .33/.4 part images, .30 field marks): the permission id table, lazy accessors over fields the built pieces declare (the header/footer registration .39.2 calls is .41.2's, which is built).
 using System.Collections.Generic;
 using WelriTec;
 using WelriTec.Fields;

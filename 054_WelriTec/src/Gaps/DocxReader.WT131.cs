@@ -1,7 +1,7 @@
-// Written from its callers: the member the docx picture reader DocxXmlReader.2 (a DocxReader half
-// since WT131) calls that no built file holds, after its twin in the other renderings: IsExpectedElement (WordXmlImporter.31
+// Written from its callers: the member the docx picture reader DocxXmlReader.2 (a DocxReader
+// half) calls that no built file holds, after its twin in the other renderings: IsExpectedElement (WordXmlImporter.31
 // HasMatchingAttribute). TryReadParagraphItem, ReadChromaKey (DocxParser.4) and ImportPicture (DocxParser.2.2) are the
-// originals, DocxReader halves since WT153.
+// originals, built as DocxReader halves.
 using System.IO;
 using System.Xml;
 using WelriTec;

@@ -2,7 +2,7 @@
 // Copied from FontResolver.36 (out: its own rendering of the renderer): FindTrailingBreak = FindSpaceBoundary (the length of the
 // next space-ended piece, the loop of twin FontResolver.35 MeasureWrappedWidth), FindWrapIndex = WrapLine (same 9 arguments, as
 // FontResolver.35 calls it). Only the measurer's type and names differ: ISizeProvider.MeasureText (FontResolver.32's measurer) for
-// the hashed measure call, HasWideCharacter (X.WT52) for IsSingleByteText (the same test: a character beyond Latin-1).
+// the hashed measure call, HasWideCharacter for IsSingleByteText (the same test: a character beyond Latin-1).
 using System;
 using System.Drawing;
 

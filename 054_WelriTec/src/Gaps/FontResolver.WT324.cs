@@ -4,7 +4,7 @@
 // DocumentPainter.15): the border's pen in that colour; a cleared border, and a border of no style marked as given none,
 // draws nothing. DrawBorders: FontResolver.12 draws a picture's four borders round its box with it, as the twins
 // DrawRectangleBorders (FontResolver.18.3, FontResolver.9.3), DrawBordersInRect (FontResolver.20.2) and DrawBordersForRect
-// (DocumentPainter.15) do. Both draw on the page Graphics as DrawBorderLine (Gaps/FontResolver.WT1.cs).
+// (DocumentPainter.15) do. Both draw on the page Graphics as DrawBorderLine does.
 using System.Drawing;
 using WelriTec.Documents;
 using WelriTec.Formatting;

@@ -1,7 +1,7 @@
 // Written from its callers: the digest GuidHelper.GuidFromBytesRange (BloodSaber.cs) turns into a Guid, the key
 // under which identical bytes are found again (EmbeddedObjectExporter.AddImage's image parts, ShapeWriter2.3.AddBlip's blip
 // store entries, DocumentImporterBase.InternEmbeddedData). A Guid takes 16 bytes: the MD5 digest of the range, as the
-// picture-part key ImageHash.Compute (Gaps/X.WT73.cs) is the MD5 digest of the picture's bytes.
+// picture-part key ImageHash.Compute is the MD5 digest of the picture's bytes.
 using System.Security.Cryptography;
 
 internal class GuidEncoder

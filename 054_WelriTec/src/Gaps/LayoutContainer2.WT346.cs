@@ -1,4 +1,4 @@
-// Written from its caller (under the lead note on flags read and set by nothing): the layout data's flag the footer
+// Written from its caller: the layout data's flag the footer
 // bounds test reads first (LayoutBlock.5 ComputeFooterRegion: a child whose owner's layout data lacks it does not widen the
 // footer). Its renderings name it IsLaidOut (LayoutBlock.5 first commit), IsLayoutVisible (LayoutElement.5), IsVisible
 // (ContentLayouter.5, LayoutNode.5.2), IsInHeaderFooter (FrameLayout.5), IsAbsolutePositioned (055 LayoutBox.2), HasPosition

@@ -4,7 +4,7 @@
 // ContainerItem where DocumentLayoutHelper (the twin of FloatingLayoutChecker.4) and ChildWindow name it TextSegment.
 global using ContainerItem = TextSegment;
 // The text widget a TextSegment is cut from (Text, Draw(context, element, text), Fit, metrics): FloatingLayoutChecker and
-// PictureLayouter name it LayoutOwner (TextSegment.2 and DocumentLayoutHelper named it DocumentNode, now ITextWidget).
+// PictureLayouter name it LayoutOwner (TextSegment.2 and DocumentLayoutHelper name it ITextWidget).
 global using LayoutOwner = ITextWidget;
 // The laid-out item a LayoutNode holds (LayoutNode(IHasIdentity), GetItem()): FloatingLayoutChecker and BodyLayouter
 // name it DocumentItem.

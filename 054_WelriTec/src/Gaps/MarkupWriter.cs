@@ -128,7 +128,7 @@ internal partial class XmlContentWriter
 	internal void aeyt(string prefix, string ns) { writer.WriteAttributeString("xmlns", prefix, "http://www.w3.org/2000/xmlns/", ns); }
 	internal void WriteStartDocument() { StartDocument(); }
 	// The names WordMlWriter.cs uses (its plain rendering WordMlWriter.2.cs: WriteStartDocument, WriteStartElement,
-	// WriteAttribute(name, int / string), WriteEndElement, Close); its WriteAttributeString calls are renamed at the call sites.
+	// WriteAttribute(name, int / string), WriteEndElement, Close); its attribute writes are WriteAttributeString calls at the call sites.
 	internal void ᜀ() { WriteStartDocument(); }
 	internal void ᜊ(string localName) { WriteStartElement(localName); }
 	internal void ᜀ(string localName, int value) { WriteIntAttribute(localName, value); }

@@ -1,5 +1,5 @@
 // Written from its callers (the field-code writers WordMlWriter and DocxPackageWriter.29.3): the
-// merge field's date format (\@) and number format (\#) switches, written after \b and \f (the text case (\*) is Field.TextFormat, Gaps/X.WT208).
+// merge field's date format (\@) and number format (\#) switches, written after \b and \f (the text case (\*) is Field.TextFormat).
 using WelriTec.Documents;
 
 namespace WelriTec.Fields

@@ -2,11 +2,11 @@
 // Page, VirtualizingPagePanel), written over the page pipeline the library holds under other names: Document.PrescanDocument
 // is the page-image export with the hidden-text option (DocumentImageExporter.ExportWithHiddenFlag, which lays the document
 // out and renders its pages: DocumentPaginator.RenderPagesToImages); each rendered page reaches Document.PageRendered as a
-// PageDescriptor (Gaps/Document.WT170.cs, Gaps/PageDescriptor.WT170.cs), which RegisterPageGenerated hands on as a
+// PageDescriptor, which RegisterPageGenerated hands on as a
 // PageDataSet (twins of the descriptor: DocumentLayouter.2.3 ItemEventArgs, PageLayouter.2 RenderJob). The link areas are the
-// page's url/path bounds (FontResolver GetFloatingBounds, Gaps/X.WT52.cs) and the bookmark links its BookmarkEntry2 list;
+// page's url/path bounds (FontResolver.GetFloatingBounds) and the bookmark links its BookmarkEntry2 list;
 // BookmarkTarget's names stand in the same statements as 056's BookmarkHyperlink (VirtualizingPagePanel.AddBookmark).
-// PageList (the laid-out pages FindChar walks) gives its count only: the walk of a page's elements is not written (S33P04).
+// PageList (the laid-out pages FindChar walks) gives its count only: the walk of a page's elements is not written.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

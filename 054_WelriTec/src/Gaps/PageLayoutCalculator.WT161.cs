@@ -1,5 +1,5 @@
 // Written from its callers (the paginator DocumentPaginator.7 ApplyNoteOptions; twin PageLayouter.8, out):
-// the page's running endnote number, the page counter held next to the footnote number (Distance, Gaps/X.WT51 SetFootnoteNumber).
+// the page's running endnote number, the page counter held next to the footnote number (Distance, SetFootnoteNumber).
 internal partial class PageLayoutCalculator
 {
 	internal void SetEndnoteNumber(int value)

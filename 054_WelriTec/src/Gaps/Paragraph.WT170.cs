@@ -1,5 +1,5 @@
-// Written from its callers (DocumentPaginator.4 RemoveTemporaryIfFields; twins DocumentLayouter.3/.4.3, PageLayouter.4) for
-// WT170: true for a paragraph an IF field put in for its result, to be taken out after the layout.
+// Written from its callers (DocumentPaginator.4 RemoveTemporaryIfFields; twins DocumentLayouter.3/.4.3, PageLayouter.4):
+// true for a paragraph an IF field put in for its result, to be taken out after the layout.
 namespace WelriTec.Documents
 {
 	public partial class Paragraph

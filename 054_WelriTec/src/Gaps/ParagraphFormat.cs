@@ -411,7 +411,7 @@ namespace WelriTec.Formatting
 		}
 
 		/// <summary>
-		/// The frame's vertical position in twips (FrameY): the layouters divide it by 20 (LayoutBase.WT260, twins 055
+		/// The frame's vertical position in twips (FrameY): the layouters divide it by 20 (LayoutBase's frame placement, twins 055
 		/// LayoutItem2/LayoutElement.2) and the RTF writer writes it as the posy twips value.
 		/// </summary>
 		internal float FrameYEx

@@ -1,4 +1,4 @@
-// Written from its caller (Gaps/Comment.cs Items, for WT215 S27): a list of paragraph items that belong to other
+// Written from its caller (Comment.Items): a list of paragraph items that belong to other
 // paragraphs, the commented range of a comment, which the docx and .doc readers fill and the writers read.
 namespace WelriTec.Collections
 {

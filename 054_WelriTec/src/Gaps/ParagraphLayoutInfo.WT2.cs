@@ -7,7 +7,7 @@ using WelriTec.Formatting;
 internal partial class ParagraphLayoutInfo
 {
 	// Margins (outer spacing: left indent, spacing before (top) and after (bottom), in points) and Paddings are the
-	// layout data's own (LayoutContainer2.WT37.cs).
+	// layout data's own (LayoutContainer2).
 
 	internal float FirstLineIndent { get; set; }
 

@@ -1,5 +1,5 @@
-// Written from its callers (DocumentEncryptor: the RC4 encryption of a .doc, [MS-DOC] 2.2.6.2 and [MS-OFFCRYPTO] 2.3.6) for
-// WT101: the RC4 stream cipher. The key (a 16-byte MD5 digest) sets the state; each call goes on with the same key stream.
+// Written from its callers (DocumentEncryptor: the RC4 encryption of a .doc, [MS-DOC] 2.2.6.2 and [MS-OFFCRYPTO] 2.3.6):
+// the RC4 stream cipher. The key (a 16-byte MD5 digest) sets the state; each call goes on with the same key stream.
 internal class Rc4Cipher
 {
 	private readonly byte[] state = new byte[256];

@@ -1,5 +1,5 @@
 // Written from its callers (RtfDocumentReader.9 BuildField: case 1 BuildEmbeddedField = table of contents, case 8 AppendHyperlink,
-// case 9 AppendComplexField = merge field) for WT111, after the out twins ListFormatter.10 (WriteFieldBlock,
+// case 9 AppendComplexField = merge field), after the out twins ListFormatter.10 (WriteFieldBlock,
 // CollectFieldChildren, AppendHyperlinkField, AppendMergeField, ExtractFieldArgument)
 // and RtfReader.11, over the reader's own names (GetCurrentParagraph, currentContext, currentPicture, GetFormattingString;
 // the twin's link colour/underline state wht/whp is the reader's text colour wit and underline flag wip, as ApplyCharacterFormat reads them).
@@ -213,8 +213,8 @@ internal partial class RtfDocumentReader
 /// <summary>
 /// The paragraph format a field group starts in (BuildEmbeddedField copies it to the table-of-contents paragraphs). The out
 /// rendering's field start (ListFormatter.16, \field) sets it; no built piece of RtfDocumentReader starts a field group yet,
-/// so it stays null (CopyParagraphFormat then copies nothing). Same names as the out Gaps/ListFormatter.WT9.cs (drop one
-/// of the two if that file comes in).
+/// so it stays null (CopyParagraphFormat then copies nothing). Same names as the out ListFormatter field block (drop one
+/// of the two if that block comes into the build).
 /// </summary>
 internal partial class DocElement2
 {

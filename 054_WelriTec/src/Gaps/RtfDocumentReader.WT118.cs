@@ -634,7 +634,7 @@ internal partial class RtfDocumentReader
 
 /// <summary>
 /// The field group's \datafield text (RtfDocumentReader group end) and its copy (the twin RtfReader.5 takes the next
-/// group from it). Same names as the out Gaps/ListFormatter.WT9.cs (Clone, rawText): drop one of the two if that file comes in.
+/// group from it). Same names as the out ListFormatter field block's DocElement2 (Clone, rawText): drop one of the two if that block comes into the build.
 /// </summary>
 internal partial class DocElement2
 {

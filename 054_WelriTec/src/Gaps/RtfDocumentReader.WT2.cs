@@ -1,5 +1,5 @@
 // The RTF reader's state types its built pieces use and no folder declares: character state, page state, tab stops (its field group
-// and row paddings stand in Gaps/RtfFieldGroup.WT9.cs).
+// and row paddings are DocElement2 and CellContext).
 using System.Collections.Generic;
 using System.Drawing;
 using WelriTec;

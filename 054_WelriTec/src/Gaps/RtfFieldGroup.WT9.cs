@@ -1,4 +1,4 @@
-// The RTF reader's field group and row-padding types (moved here from Gaps/RtfDocumentReader.WT2.cs, written there from the
+// The RTF reader's field group and row-padding types (written from the
 // reader's callers): both renderings of the reader (RtfDocumentReader, ListFormatter) gather fields and row paddings in them.
 using System.Collections.Generic;
 using WelriTec;

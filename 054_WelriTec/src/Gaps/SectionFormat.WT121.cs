@@ -1,8 +1,8 @@
 // Written from its callers (the docx section readers TextBoxParser.52/.55/.56, DocxReader.12/.21,
-// Gaps/DocxReader.WT2b and WordposDocument): the section values they set, under the keys the binary section reader
+// DocxReader's written half and WordposDocument): the section values they set, under the keys the binary section reader
 // (SectionPropertyHandler) stores the same sprms at. The TextBoxParser rendering sets most of them through overloaded
 // hashed names; its twins WordposDocument (columns, margins, page size), DocxReader.12 (element switch) and
-// CharacterFormatReader.53 (notes, page numbering, line numbering, grid) give the readable names its callers now use.
+// CharacterFormatReader.53 (notes, page numbering, line numbering, grid) give the readable names its callers use.
 using System;
 using WelriTec;
 using WelriTec.Documents;

@@ -1,7 +1,7 @@
 // Written from its callers (the docx writer DocxPackageWriter.10 WriteTable, which calls it before
 // w:tblGrid (WriteTable2 writes TableGrid when the reader kept no _ColumnWidths) and the spans (CalculateCellSpan reads
 // TableGrid); the out renderings DocumentXmlWriter.13.3 ("Add gridCol for OpenXml") and the .doc builder DocumentBuilder.2
-// EndTable name it UpdateTableGrid; no folder holds its body). Built as the RTF reader's Table.CompleteTable (Gaps/X.WT118.cs):
+// EndTable name it UpdateTableGrid; no folder holds its body). Built as the RTF reader's Table.CompleteTable:
 // the grid edges are the right edges of the cells of every row. The plainest choice at each open point: (1) a table whose
 // grid the docx reader kept (_ColumnWidths, what WriteTable2 writes as w:tblGrid) keeps its TableGrid, so the spans line up
 // with the grid written; (2) every row's cells count (not the first row only), a row starting at its GridBeforeWidth when

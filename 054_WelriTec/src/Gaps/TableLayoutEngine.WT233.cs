@@ -1,12 +1,12 @@
 // Written from its callers for the table layouter's header-row repeat (TableLayoutEngine.5.2 LayoutTableRows2,
 // LayoutRowParagraphs), its row split (.4.2 LayoutTableRows) and vertical merges (.7.2 ApplyVerticalMerge): the fields the 055
 // rendering TableLayout names rowsPending, firstIndex, startRow, lastRowIndex and LayoutCache (qbg, qbh, qbj are its endRow,
-// allowAutoFit, heightsLocked, Gaps/TableLayoutEngine.WT126.cs).
+// allowAutoFit, heightsLocked).
 internal partial class TableLayoutEngine
 {
 	/// <summary>
 	/// Header rows of a continued table are still to be laid out again at the top of the new area (055 TableLayout.rowsPending;
-	/// the continuation constructor sets it, Gaps/TableLayoutEngine.WT359.cs).
+	/// the continuation constructor sets it).
 	/// </summary>
 	private bool qaq;
 

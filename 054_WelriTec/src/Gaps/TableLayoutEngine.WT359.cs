@@ -1,4 +1,4 @@
-// Written from its caller, the layouter factory LayoutBase.ejl (Gaps/X.WT85.cs): the layouter of the rest of a table split over pages (the 055 rendering's TableLayout(CellSequence, LayoutOptions)).
+// Written from its caller, the layouter factory LayoutBase.ejl: the layouter of the rest of a table split over pages (the 055 rendering's TableLayout(CellSequence, LayoutOptions)).
 internal partial class TableLayoutEngine
 {
 	// Lays the table out again from the split state: the header rows are repeated first, then the rows go on from the

@@ -1,5 +1,5 @@
 // Written from its caller (TextBoxFormatConverter.ReadShapeProperties, the .doc text box reader; twin 055 TextBoxConverter
-// ReadFormatExtended, which names it ReadShapeProperties) for WT278 S30: the text box fill read back from its shape
+// ReadFormatExtended, which names it ReadShapeProperties): the text box fill read back from its shape
 // container, the reverse of ShapeRecordBuilder.ApplyBackground (ApplyTextBoxFormat), over the container's fill getters
 // HasBackgroundFill, GetBackgroundType, GetBackgroundFillType, GetFillColor, GetGradientShadingStyle/Variant, GetLinkedImage.
 namespace WelriTec.Formatting

@@ -1,5 +1,5 @@
-// Written from its callers (PropertyFormatter FormatStyleReference, FormatHashtableIds) for WT175, moved here by WT209
-// with UnitConverter2.cs out: ConvertValue, an MS-ODRAW EMU length (line width, text insets 129-132) in whole points, as
+// Written from its callers (PropertyFormatter FormatStyleReference, FormatHashtableIds); it stands here as
+// UnitConverter2.cs is out: ConvertValue, an MS-ODRAW EMU length (line width, text insets 129-132) in whole points, as
 // the twins do (ValueFormatter UnitConverter.ToPointsInt, DocumentValueCodec UnitConverter.EmuToPoints) before FormatIntValue appends
 // the point unit.
 internal partial class UnitConverter

@@ -1,6 +1,6 @@
 // Written from its callers: ColorConverter2 is the VML colour parser ColorParser2 (ParseColor = ryo(string));
 // ryo(Color) is its FormatColor, hvm the named-colour table ColorNameTable (ColorForName / NameForColor), as in the twin
-// ColorStringConverter (out). EnumConverter2 callers were renamed to 055 ShapeEnumConverter, the VML enum converter; below are the
+// ColorStringConverter (out). the EnumConverter2 calls name 055 ShapeEnumConverter, the VML enum converter; below are the
 // members it calls that no file declares: DictionaryHelper.AddMappings (= FillMap), LookupTables.FillTypeNames, and its enums, valued
 // by [MS-ODRAW] (the Office drawing property values the .doc shape records carry) where the spec fixes them, else fresh.
 global using ColorConverter2 = ColorParser2;

@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.17 PopTableStack lines 340/361: Table.CompleteTable; RtfDocumentReader.5:201 font-table end: Document.AddStyle(BuiltinStyle); RtfDocumentReader.19/WT118 group shapes: GroupShape.NumLevel).
+// Written from its callers (RtfDocumentReader.17 PopTableStack lines 340/361: Table.CompleteTable; RtfDocumentReader.5:201 font-table end: Document.AddStyle(BuiltinStyle); RtfDocumentReader.19 group shapes: GroupShape.NumLevel).
 using System.Collections.Generic;
 
 namespace WelriTec

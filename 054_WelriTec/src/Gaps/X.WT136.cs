@@ -1,7 +1,7 @@
 // Written from its callers: the getters of the section's column-balance state (the paginator's column area,
-// Gaps/DocumentPaginator.WT136 after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
+// written after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
 // names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.2.3/.8.3,
-// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62. Also Document.UsePsConversion and Section.LayoutPageSetup, which the paginator sets.
+// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in another LayoutContainer2 half. Also Document.UsePsConversion and Section.LayoutPageSetup, which the paginator sets.
 internal partial class LayoutContainer2
 {
 	// The columns were laid out again (twin Section.ReLayout).
@@ -19,7 +19,7 @@ internal partial class LayoutContainer2
 
 // The page's node list (item 0 header, 1 footer, 2.. body columns) under the name the column balancer and the picture
 // layouter read it by (ColumnBalancer.19/.2.3/.4.3, PictureLayouter.10; twin DocumentLayouter.5.2 adds the body columns to it),
-// as Gaps/X.WT51 lhn()/GetNodes()/HeaderFooterNodes().
+// as lhn()/GetNodes()/HeaderFooterNodes().
 internal partial class PageLayoutCalculator
 {
 	internal ChildItemList vkc()

@@ -1,9 +1,9 @@
 // Written from its callers (PictureParagraph's style-relation cloning CloneStyleRelations/
-// CloneStyleObject/ClonePart/CloneRelations and Gaps/DocxReader.WT2b's LoadRelationships): the names they give the
+// CloneStyleObject/ClonePart/CloneRelations and DocxReader.LoadRelationships): the names they give the
 // package tree of Document.DocxPackage. DocxPart is the package folder PartContainer (Parts: its sub-folders, Files():
 // its parts, Relations/GetItems(): its links), PackagePart a kept part (StreamHolder), BookmarkItem a link (LabeledStream:
 // Data its stream, Id its label, the key its folder keeps it under); OpcPackage.GetPart finds a folder by path.
-// PictureParagraph's drawing interface IPictureHolder is the block layouters' item interface (Gaps/PictureParagraph.WT13).
+// PictureParagraph's drawing interface IPictureHolder is the block layouters' item interface.
 global using DocxPart = PartContainer;
 global using PackagePart = StreamHolder;
 global using BookmarkItem = LabeledStream;

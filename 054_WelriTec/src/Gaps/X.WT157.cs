@@ -1,4 +1,4 @@
-// Aliases for WT157, as Gaps/X.WT43.cs names the shape-path pairs: one type under the names other renderings use.
+// Aliases, as PathPoint and AdjustmentItem name the shape-path pairs: one type under the names other renderings use.
 // PathPoint2 = AttributePair: the vertex / wrap-polygon point (x then y) the VML and RTF shape readers build from two parsed
 // coordinates (ShapeImporter.3/.6/.8, SpecFormatter) and the writers print (RtfExporter.13, DocxPackageWriter.24); declared nowhere.
 global using PathPoint2 = AttributePair;

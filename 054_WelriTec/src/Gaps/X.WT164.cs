@@ -1,4 +1,4 @@
-// Aliases for WT164, as Gaps/X.WT43.cs and X.WT157.cs name the shape-path pairs: one type under the names other renderings use.
+// Aliases, as PathPoint and PathPoint2 name the shape-path pairs: one type under the names other renderings use.
 // CoordinatePair = AttributePair: the vertex / path point (x then y) BookmarkNameParser builds from parsed coordinates and
 // DocumentValueCodec/PropertyFormatter print; the alias is reached before the inaccessible LanvoDex class of that name.
 global using CoordinatePair = AttributePair;

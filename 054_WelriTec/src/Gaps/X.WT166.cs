@@ -1,4 +1,4 @@
-// Aliases for WT166, as Gaps/X.WT164.cs: one WelriTec class under the name its callers use, reached before the
+// Aliases, as CoordinatePair: one WelriTec class under the name its callers use, reached before the
 // inaccessible LanvoDex class of that name.
 // NumberFormatter = ValueConverter2: FormatHelper.cs (out: its name is the built list-pattern FormatHelper of WelriTec.9.cs) renders
 // the same number/date text class; DocumentValueCodec and EmbeddedObjectExporter call it.

@@ -1,8 +1,8 @@
 // Written from its callers: the paragraph split of the docx writer (DocxPackageWriter.38.2, twin
 // DocumentExporter.41/.42) and the field-mark copy of DocxPackageWriter.30 take over a format's base format after its values
 // (CopyFormatFrom; twins FontResolver.6.3 and spr_.2.6 write ImportContainer then ApplyBase(source.BaseFormat)), and give a
-// moved field its offset in the new paragraph from the end of the item before it (StartPos/EndPos; TextRange kept StartPos,
-// now on every paragraph item as the text search reads it on breaks too); the WordML border writers (Utf8RtfWriter,
+// moved field its offset in the new paragraph from the end of the item before it (StartPos/EndPos; StartPos stands
+// on every paragraph item, as the text search reads it on breaks too); the WordML border writers (Utf8RtfWriter,
 // 055 ContentWriter2) write the border's frame flag (the fFrame bit of the binary Brc, BorderRecord). The WordML enum
 // converter EmptyMarker (rendering of spr_.28 sprᬺ) names the conditional table style parts TableStyleOverrideType.
 global using TableStyleOverrideType = WelriTec.Documents.ConditionalFormattingCode;

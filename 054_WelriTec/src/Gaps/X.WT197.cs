@@ -1,5 +1,5 @@
 // The storage item (a sorted list of named streams and sub-storages with a class id) is EmbeddedStorage
-// (see X.WT189.cs); the digest over one (ContentHasher) takes it as HashNode.
+// (also aliased IPackageItem and ClassIdentifier); the digest over one (ContentHasher) takes it as HashNode.
 global using HashNode = EmbeddedStorage;
 // The global CompoundFile2 of internal.gen.cs was a third copy of CompoundStorage (under #if); the name is the
 // Spire.CompoundFile.Doc compound file for the files that call it without the using.

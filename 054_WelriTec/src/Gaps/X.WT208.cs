@@ -56,8 +56,8 @@ namespace WelriTec
 }
 
 // The field's text case switch (\* Upper, Lower, FirstCap, Caps) and its converted-to-text flag, read on any field by the
-// docx field writer (DocxPackageWriter.17.3 WriteField2, twin .18.2; DocumentExporter.32): they stand here once for all fields
-// (MergeField, TextFormField and SequenceField had each their own copy, now dropped).
+// docx field writer (DocxPackageWriter.17.3 WriteField2, twin .18.2; DocumentExporter.32): they stand here once for all fields,
+// MergeField, TextFormField and SequenceField included.
 namespace WelriTec.Fields
 {
 	public partial class Field

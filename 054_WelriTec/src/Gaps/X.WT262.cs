@@ -2,7 +2,7 @@
 // row-revision writer RowFormatRevisionWriter): TableRow.CompleteRow, the end of a row the readers build (DocxReader.8.2;
 // its twins DocumentConverter and DocumentBuilder.2 call it row.CompleteRow / row.UpdateCellWidths, which the grid
 // helpers TableGridSerializer and RtfTableGridHelper name UpdateCellWidths(row) = TableGridWriter.ApplyRowDefaults);
-// TableCell.SetCellWidth (width and its unit); CellFormat.RevisedPr (as RowFormat.RevisedPr, Gaps/RowFormat.WT258.cs);
+// TableCell.SetCellWidth (width and its unit); CellFormat.RevisedPr (as RowFormat.RevisedPr);
 // WordAttrCollection.AcceptFormatRevision: the format takes the values the tracked change holds and keeps no change, as
 // the callers read it (RowFormatRevisionWriter writes as the change the keys accepting alters; RunFormatWriter.4 writes
 // the accepted format as the properties and the format itself inside the change element).

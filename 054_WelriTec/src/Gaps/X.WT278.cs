@@ -1,4 +1,4 @@
-// Written from its callers (WelriTec.ShapeObject2 InitXDLSHolder / Attach, for WT278 S30; the shape renderings ShapeItem,
+// Written from its callers (WelriTec.ShapeObject2 InitXDLSHolder / Attach; the shape renderings ShapeItem,
 // ShapeParagraph.4/.5, 055 ShapeElement/ShapeElement.2/ShapeParagraph/ShapeParagraph.2/ShapeItem make the same calls):
 // the XDLS holder of a serializable part, the child elements its InitXDLSHolder registers by tag name, and the hook
 // that puts a paragraph item into a paragraph at an index.

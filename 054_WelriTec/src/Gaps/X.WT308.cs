@@ -1,5 +1,5 @@
-// Written from their caller (Gaps/RtfDocumentReader.WT308.cs SplitRangeIntoParagraphs, the field-result split of the RTF reader)
-// for WT308, as the reader's twin renderings of that split call them (054 RtfReader.11, ListFormatter.10,
+// Written from their caller (RtfDocumentReader.SplitRangeIntoParagraphs, the field-result split of the RTF reader)
+// as the reader's twin renderings of that split call them (054 RtfReader.11, ListFormatter.10,
 // DocumentConverter.10).
 
 namespace WelriTec.Documents

@@ -1,4 +1,4 @@
-// Written from its callers: the list type of PageLayoutCalculator's three floating-item lists (behind, anchored, front; DrawPage order). Its entry is the given PictureRecord (picture, laid-out node, image mode, z-order, header/footer flag; WT205 S27: the BorderItem class written here was a repeat of it, field for field; twins FloatingItemGroup/PictureList).
+// Written from its callers: the list type of PageLayoutCalculator's three floating-item lists (behind, anchored, front; DrawPage order). Its entry is the given PictureRecord (picture, laid-out node, image mode, z-order, header/footer flag; twins FloatingItemGroup/PictureList).
 using System;
 using System.Collections.Generic;
 using WelriTec.Fields;

@@ -153,7 +153,7 @@ internal partial class PageLayoutCalculator
 		return SectionSource;
 	}
 
-	// The line-number counter and the section it counts in (as WT34's etf/ᜇ).
+	// The line-number counter and the section it counts in (etf/ᜇ to the line-number drawing _spr_.cs).
 	internal int GetLineNumber()
 	{
 		return PageCount;

@@ -60,7 +60,7 @@ internal partial class FontResolver
 	}
 
 	/// <summary>
-	/// The page Graphics, under the name the drawing pieces and LayoutNode.2 read it by (GetCanvas of FontResolver.WT1).
+	/// The page Graphics, under the name the drawing pieces and LayoutNode.2 read it by (as FontResolver.GetCanvas).
 	/// </summary>
 	internal Graphics GetGraphics()
 	{

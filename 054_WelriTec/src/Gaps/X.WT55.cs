@@ -1,5 +1,4 @@
-// Written from its callers: the page calculator state the paragraph drawing and the table and picture layouters read
-// (the LayoutNode state written here first went out with the LayoutNode rendering, S24).
+// Written from its callers: the page calculator state the paragraph drawing and the table and picture layouters read.
 using System;
 using WelriTec;
 using WelriTec.Documents;

@@ -1,4 +1,4 @@
-// Written from its callers (FontResolver.8/.32, DocumentPaginator, the layouters and writers): gaps of session 22 WT57 (page link entry, paragraph/table layout state, layout data of a layouter's owner).
+// Written from its callers (FontResolver.8/.32, DocumentPaginator, the layouters and writers): the page link entry, the paragraph/table layout state and the layout data of a layouter's owner.
 using System.Drawing;
 
 /// <summary>

@@ -50,7 +50,7 @@ internal class RevisionBase
 		set { dateTime = value; }
 	}
 
-	// The other names the readers and writers call them by (were RevisionInfo2's, session 25 WT125).
+	// The other names the readers and writers call them by (those of the out rendering RevisionInfo2).
 	internal string nun() { return author; }
 
 	internal string nvi() { return author; }

@@ -16,7 +16,7 @@ internal partial class ColumnBalancer
 	/// The overflow flag under the name LayoutRemainingItems (.4.3) and ListParagraphLayout.2 set it by from the child
 	/// layouter's (ejj): the out rendering ColumnBalancer.5.2 LayoutRemainingBody writes the same statement eik = item.eiv(), the
 	/// 055 ParagraphLayoutElement.OnNotFitted Finished = item.IsFinished (the balancer's names are the table layouter's moved on
-	/// by 14 letters: eip/eiq/eiw/eix = eib/eic/eii/eij), LayoutBase.IsOverflowing (it was joined to the rest eic).
+	/// by 14 letters: eip/eiq/eiw/eix = eib/eic/eii/eij), LayoutBase.IsOverflowing.
 	/// </summary>
 	protected bool eiy
 	{
@@ -29,7 +29,7 @@ internal abstract partial class LayoutBase
 {
 	/// <summary>
 	/// Whether the child layouter's pass ended NotFitted with an item taller than the area, as the column balancer reads it
-	/// (.4.3 ejj; the table layouter's eiv, Gaps/LayoutBase.WT233.cs).
+	/// (.4.3 ejj; the table layouter's eiv).
 	/// </summary>
 	internal bool ejj()
 	{

@@ -1,5 +1,5 @@
 // The XML reader wrapper's members under the names the part readers use (PartReader is this class: DocumentStreamReader.2, PackageArchive).
-// PartReader callers name each member 21 letters before the jh names of XmlReaderAdapter.WT2.cs (jgq LocalName = jhl,
+// PartReader callers name each member 21 letters before the jh names the ContentReaderBase callers use (jgq LocalName = jhl,
 // jgr GetAttribute = jhm, jgs Value = jhn, jgt IntValue = jho, jgy next child / skip = jht, jha MoveToElement = jhv,
 // jhb next attribute = jhw, jhc ReadString = jhx, jhd ReadInt = jhy; jhf the element's outer XML, as PackageArchive writes it).
 global using PartReader = XmlReaderAdapter;

@@ -1,4 +1,4 @@
-// Written from its callers (ShapeAttributes: GetDefComposite/GetDefValue make one per colour key 4170, 4178, 4200, 6010, 6015, 6040, 6042, 6050-6053; GetFullKey, OnChange, CloneRelationsTo) for WT267 S29.
+// Written from its callers (ShapeAttributes: GetDefComposite/GetDefValue make one per colour key 4170, 4178, 4200, 6010, 6015, 6040, 6042, 6050-6053; GetFullKey, OnChange, CloneRelationsTo).
 using WelriTec.Formatting;
 
 /// <summary>
