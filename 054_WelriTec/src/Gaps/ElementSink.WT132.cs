@@ -1,5 +1,5 @@
-// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, words \fftype .. \ffres of {\*\formfield})
-// (the first six members are those of the ElementSink half in the out ListFormatter field block, whose twin step ListFormatter.16 calls them too).
+// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, words \fftype .. \ffres of {\*\formfield}).
+// The first six members are those of the ElementSink half in the out ListFormatter field block, whose twin step ListFormatter.16 calls them too.
 using WelriTec.Collections;
 
 internal partial class ElementSink
