@@ -4,7 +4,7 @@
 // ContainerItem where DocumentLayoutHelper (the twin of FloatingLayoutChecker.4) and ChildWindow name it TextSegment.
 global using ContainerItem = TextSegment;
 // The text widget a TextSegment is cut from (Text, Draw(context, element, text), Fit, metrics): FloatingLayoutChecker and
-// PictureLayouter name it LayoutOwner (TextSegment.2 and DocumentLayoutHelper named it DocumentNode, now ITextWidget).
+// PictureLayouter name it LayoutOwner (TextSegment.2 and DocumentLayoutHelper name it ITextWidget).
 global using LayoutOwner = ITextWidget;
 // The laid-out item a LayoutNode holds (LayoutNode(IHasIdentity), GetItem()): FloatingLayoutChecker and BodyLayouter
 // name it DocumentItem.
@@ -204,7 +204,7 @@ internal partial class ColumnBalancer
 {
 	/// <summary>
 	/// The block the column balancer builds (ColumnBalancer.19 Layout returns it; .10.3, .11.2 read its owner and children):
-	/// the element the layouter pass builds (eie), as the twin pieces read it (WT27 S20).
+	/// the element the layouter pass builds (eie), as the twin pieces read it.
 	/// </summary>
 	protected LayoutBlock PageBounds
 	{

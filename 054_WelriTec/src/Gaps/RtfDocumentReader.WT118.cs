@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.3 ParseTokens, group end) for WT118 (session 25): the group-end handler,
+// Written from its callers (RtfDocumentReader.3 ParseTokens, group end): the group-end handler,
 // translated from the out twin RtfReader.5 RunStateMachine through the member map of the two group-start routines
 // (RtfReader.4 BeginGroup <-> RtfDocumentReader.4 PushParagraphState) and of the two field blocks (RtfReader.2 <-> RtfDocumentReader.2).
 using System.Collections.Generic;
@@ -634,7 +634,7 @@ internal partial class RtfDocumentReader
 
 /// <summary>
 /// The field group's \datafield text (RtfDocumentReader group end) and its copy (the twin RtfReader.5 takes the next
-/// group from it). Same names as the out Gaps/ListFormatter.WT9.cs (Clone, rawText): drop one of the two if that file comes in.
+/// group from it). Same names as the out ListFormatter field block's DocElement2 (Clone, rawText): drop one of the two if that block comes into the build.
 /// </summary>
 internal partial class DocElement2
 {

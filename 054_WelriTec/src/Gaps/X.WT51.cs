@@ -1,4 +1,4 @@
-// Written from its callers (WT51 S22): PageLayoutCalculator's node lists (item 0 header, 1 footer, 2.. body columns; FirstPageHeaders/
+// Written from its callers: PageLayoutCalculator's node lists (item 0 header, 1 footer, 2.. body columns; FirstPageHeaders/
 // FirstPageFooters the two note stacks), counters and page bounds under the names the paginator, FontResolver and the cj/ck renderings
 // call them by (forwarders), and the LayoutNode state they read (bounds names, clip state, label, deferred flag).
 using WelriTec;
@@ -153,7 +153,7 @@ internal partial class PageLayoutCalculator
 		return SectionSource;
 	}
 
-	// The line-number counter and the section it counts in (as WT34's etf/ᜇ).
+	// The line-number counter and the section it counts in (etf/ᜇ to the line-number drawing _spr_.cs).
 	internal int GetLineNumber()
 	{
 		return PageCount;

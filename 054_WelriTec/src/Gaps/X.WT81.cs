@@ -1,4 +1,4 @@
-// Written from its callers (WT81): the name the custom XML node's level goes by, and the author/date base of the tracked-change records.
+// Written from its callers: the name the custom XML node's level goes by, and the author/date base of the tracked-change records.
 // A custom XML node's level (Inline/Block/Row/Cell; the out DocumentBuilder.3 tests (CustomXmlContainer)1 for inline, MarkupLevel.Inline = 1).
 global using CustomXmlContainer = WelriTec.Documents.Markup.MarkupLevel;
 
@@ -50,7 +50,7 @@ internal class RevisionBase
 		set { dateTime = value; }
 	}
 
-	// The other names the readers and writers call them by (were RevisionInfo2's, session 25 WT125).
+	// The other names the readers and writers call them by (those of the out rendering RevisionInfo2).
 	internal string nun() { return author; }
 
 	internal string nvi() { return author; }
