@@ -2,7 +2,7 @@ using System;
 
 namespace c
 {
-	class ClientState
+	public class ClientState
 	{
 		public static AppDomain domain = null;
 		

@@ -2,7 +2,7 @@ using System;
 
 namespace c
 {
-	class ServerState
+	public class ServerState
 	{
 		public static AppDomain domain = null;
 		
