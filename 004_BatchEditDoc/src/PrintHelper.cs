@@ -5,7 +5,7 @@ using LanvoDex;
 using System;
 namespace BatchEditDoc
 {
-    class PrintHelper
+    public class PrintHelper
     {
         /// <summary>  
         /// 打印本地文件  
