@@ -78,15 +78,15 @@ namespace GalbeTra
         }
 
         /// <summary>
-        /// An empty name means console-only logging. The stored name stays unmigrated, so later
-        /// renames and Filename use the name as given.
+        /// An empty name means console-only logging. The stored name is the path of the open file
+        /// (the name moved into "log"), so later renames and Filename use that file.
         /// </summary>
         private void setFile(string filename)
         {
             logFilename = filename;
             if (filename.Length > 0)
             {
-                filename = Utils.MigrateFile(filename, "log");
+                filename = logFilename = Utils.MigrateFile(filename, "log");
                 try
                 {
                     logfile = new StreamWriter(filename, false);
@@ -99,7 +99,7 @@ namespace GalbeTra
                     {
                         // Falls back to a sibling file ending ".01"; if that also fails, logging
                         // goes to the console only.
-                        logfile = new StreamWriter(filename + ".01", false);
+                        logfile = new StreamWriter(logFilename = filename + ".01", false);
                         writeLine("Exception caught while trying to open " + filename + ": " + ex.Message);
                     }
                     catch

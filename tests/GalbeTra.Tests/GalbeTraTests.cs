@@ -63,6 +63,20 @@ namespace GalbeTra.Tests
         }
 
         [Fact]
+        public void RenameFileMovesTheOpenLogAndKeepsWritingToIt()
+        {
+            Logger.SetFile("game.log");
+            Logger.WriteLine("before");
+            Logger.RenameFile("renamed.log");
+            Logger.WriteLine("after");
+            Logger.Off();
+            string text = File.ReadAllText("renamed.log");
+            Assert.Contains("] before", text);
+            Assert.Contains("] after", text);
+            Assert.False(File.Exists(Path.Combine("log", "game.log")));
+        }
+
+        [Fact]
         public void MigrateFileMovesTheFileIntoTheFolder()
         {
             File.WriteAllText("data.txt", "x");
