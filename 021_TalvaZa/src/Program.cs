@@ -98,7 +98,7 @@ namespace TalvaZa
             // The file name is built from the id and the extension enum name. For example, fileId
             // 7 with extnId 1 gives "7.png" inside the temp folder.
             var path = Path.Combine(tempFolder, string.Format("{0}.{1}", fileId, (SuportedFileExtns)extnId));
-            LastDecodeResult = Decode(barcodeTypes, path, top, left, width, height, pageNo, 0, false);
+            LastDecodeResult = Decode(barcodeTypes, path, left, top, width, height, pageNo, 0, false);
             // The same text also goes to result.txt, overwriting the result from the previous
             // call.
             File.WriteAllText(Path.Combine(tempFolder, "result.txt"), LastDecodeResult);
