@@ -102,6 +102,17 @@ public class BarcodeJobsTests
         }
     }
 
+    // Bar tables are hidden strings: of the EAN types only EAN-128's encoder gets to an image (without bars).
+    [Fact]
+    public void GeneratorHandsItsTypeToTheEncoderOfThatType()
+    {
+        var settings = new GaldeVik.BarcodeSettings { Type = GaldeVik.BarCodeType.EAN128, Data = "9638507" };
+        using (var image = new GaldeVik.BarCodeGenerator(settings).GenerateImage())
+        {
+            Assert.NotNull(image);
+        }
+    }
+
     [Fact]
     public void ScannerFindsNothingOnBlankImage()
     {

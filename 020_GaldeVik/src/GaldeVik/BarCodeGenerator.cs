@@ -60,19 +60,19 @@ namespace GaldeVik
                     return CodeValue.Code128;
 
                 case BarCodeType.EAN8:
-                    return CodeValue.EAN8;
+                    return CodeValue.Ean8;
 
                 case BarCodeType.EAN13:
-                    return CodeValue.EAN13;
+                    return CodeValue.Ean13;
 
                 case BarCodeType.EAN128:
-                    return CodeValue.EAN128;
+                    return CodeValue.Ean128;
 
                 case BarCodeType.EAN14:
-                    return CodeValue.EAN14;
+                    return CodeValue.Ean14;
 
                 case BarCodeType.QRCode:
-                    return CodeValue.QRCode;
+                    return CodeValue.QrCode;
             }
             return CodeValue.Codabar;
         }

@@ -129,11 +129,6 @@ public enum CodeValue
     SupplementCode6,
     SupplementCode7,
     Code25,
-    EAN8,
-    EAN13,
-    EAN128,
-    EAN14,
-    QRCode,
     DataBarExpanded,
     Char8
 }
