@@ -145,6 +145,7 @@ public class ExportTests
         int count = int.Parse(entries[1].Split(' ')[1]);
         for (int i = 1; i < count; i++)
         {
+            Assert.Matches("^[0-9]{10} 00000 n $", entries[2 + i]);
             int offset = int.Parse(entries[2 + i].Split(' ')[0]);
             Assert.StartsWith(i + " 0 obj", pdf.Substring(offset));
         }

@@ -177,7 +177,7 @@ namespace Spire.DataExport.PDF
             Write(Format("xref\n0 {0}\n0000000000 65535 f \n", objectCount + 1));
             foreach (object offset in objectOffsets)
             {
-                Write(Format("{0} 1 n \n", (int)offset));
+                Write(Format("{0:D10} 00000 n \n", (int)offset));
             }
 
             return xrefPosition;
