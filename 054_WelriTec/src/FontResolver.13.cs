@@ -51,7 +51,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     }
     private Image ApplyPictureEffects(WelriTec.Fields.DocPicture picture, float width, float height)
     {
-        var image = picture.Image;
+        // A copy: RenderPicture disposes the image made here once drawn, and the picture keeps its own for the next page.
+        var image = (Image)picture.Image.Clone();
         var text = image.PixelFormat.ToString().ToLowerInvariant();
         var horizontalResolution = image.HorizontalResolution;
         if (image is System.Drawing.Imaging.Metafile)

@@ -96,12 +96,25 @@ namespace WelriTec.Tests
         [Fact]
         public void PictureDocumentRendersOnePage()
         {
+            Bitmap red = new Bitmap(24, 12);
+            using (Graphics graphics = Graphics.FromImage(red))
+                graphics.Clear(Color.Red);
             Document doc = new Document();
             Section section = doc.AddSection();
             section.AddParagraph().AppendText("Text.");
-            section.AddParagraph().AppendPicture(new Bitmap(8, 8));
+            section.AddParagraph().AppendPicture(red);
             Assert.Equal(1, doc.PageCount);
-            Assert.Single(doc.SaveToImages(ImageType.Bitmap));
+            // The picture is drawn at its place and size: from the left margin (72 points, 96 pixels) on the second line (from
+            // 87 points, 116 pixels), 18 x 9 points (24 x 12 pixels); a second rendering draws it again.
+            for (int pass = 0; pass < 2; pass++)
+            {
+                Image[] pages = doc.SaveToImages(ImageType.Bitmap);
+                Assert.Single(pages);
+                Bitmap page = (Bitmap)pages[0];
+                Func<int, int, bool> isRed = (x, y) => page.GetPixel(x, y).R > 200 && page.GetPixel(x, y).G < 50;
+                Assert.True(isRed(97, 117) && isRed(118, 126));
+                Assert.False(isRed(94, 121) || isRed(122, 121) || isRed(107, 114) || isRed(107, 130));
+            }
         }
 
         [Fact]

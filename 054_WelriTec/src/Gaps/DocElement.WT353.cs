@@ -93,7 +93,7 @@ namespace WelriTec.Fields
 		}
 	}
 
-	public partial class DocPicture : DocElement
+	public partial class DocPicture : DocElement, LayoutElement2
 	{
 		/// <summary>
 		/// A picture measures as its size on the page (the renderer's GetPictureSize, as the table layouter measures a picture:
@@ -102,6 +102,17 @@ namespace WelriTec.Fields
 		SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
 		{
 			return painter.GetPictureSize(this);
+		}
+
+		// A picture laid out on a page draws itself on its block, as a shape does (ShapeObject2: engine.RenderShape) and as a
+		// hyperlink draws its picture (FontResolver.10); RenderPicture2 leaves pictures behind or in front of the text alone.
+		void LayoutElement2.RenderBackground(FontResolver painter, LayoutBlock block)
+		{
+			painter.RenderPicture2(this, block, true);
+		}
+
+		void LayoutElement2.RenderDecorations(FontResolver painter, LayoutBlock block)
+		{
 		}
 	}
 }

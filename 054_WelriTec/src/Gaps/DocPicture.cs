@@ -339,14 +339,16 @@ namespace WelriTec.Fields
 		internal bool IsHeaderPicture { get; set; }
 
 		/// <summary>
-		/// Size of the image in pixels (empty when there is no image).
+		/// Size of the image in points at its resolution (empty when there is no image), as the renderer sizes the picture by it
+		/// (GetPictureSize, with the scales above) and the writers take it to EMUs (12700 a point).
 		/// </summary>
-		internal Size Size
+		internal SizeF Size
 		{
-			get { return Image != null ? Image.Size : Size.Empty; }
+			get { return Image != null ? new SizeF(Image.Width * 72f / ImageDpiX, Image.Height * 72f / ImageDpiY) : SizeF.Empty; }
 		}
 
-		internal float AlphaModFix { get; set; }
+		// Opacity in percent (alphaModFix as read; the renderer fades a picture below 100): opaque when the file gives none.
+		internal float AlphaModFix { get; set; } = 100f;
 
 		/// <summary>
 		/// Extra room around the picture for its effects (shadow, glow), in points.
