@@ -2,9 +2,11 @@
 // menu: the types and members 049 uses, on WPF's own Window, menus, tab and text controls.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://infragistics.com/Ribbon", "Infragistics.Windows.Ribbon")]
@@ -17,17 +19,17 @@ namespace Infragistics.Windows.Ribbon
 {
 	public class XamRibbonWindow : Window { }
 
+	/// <summary>Shows its ribbon above its content, both in the window's tree.</summary>
 	[ContentProperty("Content")]
-	public class RibbonWindowContentHost : ContentControl
+	public class RibbonWindowContentHost : HeaderedContentControl
 	{
-		public XamRibbon Ribbon { get; set; }
+		public XamRibbon Ribbon { get { return (XamRibbon)Header; } set { Header = value; } }
 	}
 
-	[ContentProperty("Tabs")]
-	public class XamRibbon : Control
+	/// <summary>Shows its application menu above its tabs.</summary>
+	public class XamRibbon : HeaderedItemsControl
 	{
-		public ApplicationMenu2010 ApplicationMenu2010 { get; set; }
-		public List<RibbonTabItem> Tabs { get; } = new List<RibbonTabItem>();
+		public ApplicationMenu2010 ApplicationMenu2010 { get { return (ApplicationMenu2010)Header; } set { Header = value; } }
 	}
 
 	public class ApplicationMenu2010 : ItemsControl
@@ -35,7 +37,21 @@ namespace Infragistics.Windows.Ribbon
 		public bool IsOpen { get; set; }
 	}
 
-	public class ApplicationMenu2010Item : ContentControl { }
+	/// <summary>An item of the application menu: its header, its content, and the command a click on it runs
+	/// (a click a control in its content takes runs only that control).</summary>
+	public class ApplicationMenu2010Item : HeaderedContentControl
+	{
+		public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(ApplicationMenu2010Item));
+
+		public ICommand Command { get { return (ICommand)GetValue(CommandProperty); } set { SetValue(CommandProperty, value); } }
+
+		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonUp(e);
+			if (!e.Handled && Command != null && Command.CanExecute(null)) Command.Execute(null);
+		}
+	}
+
 	public class RibbonTabItem : ItemsControl { }
 
 	public class RibbonGroup : ItemsControl
@@ -78,7 +94,26 @@ namespace Infragistics.Windows.DockManager
 	}
 
 	public class SplitPane : ItemsControl { }
-	public class TabGroupPane : TabControl { }
+
+	/// <summary>Shows each ContentPane on a PaneTabItem whose header template gets the pane as its data, and tells
+	/// the DocumentContentHost above it which pane becomes the active document.</summary>
+	public class TabGroupPane : TabControl
+	{
+		protected override DependencyObject GetContainerForItemOverride() { return new PaneTabItem(); }
+
+		protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+		{
+			base.PrepareContainerForItemOverride(element, item);
+			((PaneTabItem)element).Header = item;
+		}
+
+		protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+		{
+			base.OnSelectionChanged(e);
+			RaiseEvent(new RoutedPropertyChangedEventArgs<ContentPane>(e.RemovedItems.OfType<ContentPane>().FirstOrDefault(), SelectedItem as ContentPane, DocumentContentHost.ActiveDocumentChangedEvent));
+		}
+	}
+
 	public class PaneTabItem : TabItem { }
 
 	public class ContentPane : ContentControl

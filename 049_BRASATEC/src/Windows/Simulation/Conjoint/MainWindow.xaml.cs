@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
@@ -81,6 +82,23 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         private void MainWindow_OnLoaded(object sender, RoutedEventArgs e)
         {
             bool bIsInDesignMode = DesignerProperties.GetIsInDesignMode(this);
+
+            // One scenario pane in the document area for each scenario of the project, kept as
+            // scenarios are added or removed and when an opened project replaces them.
+            var oP = this.DataContext as ProjectViewModel;
+            if (bIsInDesignMode || oP == null)
+            {
+                return;
+            }
+            NotifyCollectionChangedEventHandler oSyncPanes = delegate
+            {
+                foreach (var oPane in _dynamicTab.Items.OfType<ContentPane>().Where(p => !oP.Scenarios.Contains(p.DataContext as ScenarioViewModel)).ToList())
+                    _dynamicTab.Items.Remove(oPane);
+                foreach (var oVM in oP.Scenarios.Where(s => !_dynamicTab.Items.OfType<ContentPane>().Any(p => p.DataContext == s)).ToList())
+                    _dynamicTab.Items.Add(new ContentPane { DataContext = oVM, Content = new ScenarioView() });
+            };
+            oP.Scenarios.CollectionChanged += oSyncPanes;
+            oSyncPanes(null, null);
         }
 
         

@@ -113,6 +113,9 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 
 		public ObservableCollection<UtilityRunSummaryInfo> UtilityRunSummaries { get; private set; }
 
+		/// <summary>The recently used .sim files, newest first, as the Open item of the application menu lists them.</summary>
+		public RecentProjectInfo[] RecentProjects { get { return MostRecentProjectManager.RecentProjects; } }
+
 		/// <summary>True when the project or one of its scenarios has changed since it was opened or saved.</summary>
 		public bool IsDirty
 		{
@@ -235,6 +238,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 			if (!File.Exists(filename))
 			{
 				MostRecentProjectManager.RemoveRecentProject(filename);
+				RaisePropertyChanged("RecentProjects");
 				if (showerrors)
 				{
 					MessageBox.Show(string.Format("The file '{0}' does not exist.", filename), SimulatorApp.MessageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Information);
@@ -248,6 +252,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 				DataSource = ProjectDataSource.SimPackageFile;
 				SetProject(archive, filename);
 				MostRecentProjectManager.AddRecentProject(filename);
+				RaisePropertyChanged("RecentProjects");
 				return true;
 			}
 			catch (Exception ex)
@@ -283,6 +288,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 			IsDirty = false;
 			foreach (var s in Scenarios) s.IsDirty = false;
 			MostRecentProjectManager.AddRecentProject(filename);
+			RaisePropertyChanged("RecentProjects");
 		}
 
 		/// <summary>Lists the exercise's utility runs with their type and respondent count.</summary>
