@@ -113,15 +113,15 @@ namespace obdazoidad.Tests
             f.escribe_registro("url_servidor_web_actualizaciones", $"http://127.0.0.1:{port}", true);
             PublishVersion(NewerVersion());
             var title = s.Main.Text;
+            var context = SynchronizationContext.Current;
             try
             {
-                // On Windows the UI thread's wait for the download (Task.WaitAll) pumps the window messages; Mono's does
-                // not, so the check runs on its own thread while this one pumps the window messages.
-                bool? result = null;
-                var check = new Thread(() => result = new actualizacion_sistema().procesa());
-                check.Start();
-                for (int i = 0; i < 600 && check.IsAlive; i++) { Application.DoEvents(); Thread.Sleep(50); }
-                Assert.False(result);                                                  // the program ends so the updater can run
+                // The check runs as main() runs it: on the thread of the windows, under the Windows Forms synchronization
+                // context. A download that never ends has its wait interrupted after 30 s.
+                var ui = Thread.CurrentThread;
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                using (new System.Threading.Timer(_ => ui.Interrupt(), null, 30000, Timeout.Infinite))
+                    Assert.False(new actualizacion_sistema().procesa());               // the program ends so the updater can run
                 var started = Path.Combine(work, "started.txt");
                 for (int i = 0; i < 100 && !File.Exists(started); i++) Thread.Sleep(100);
                 Assert.Equal(new[] { "/obdazoidad/update.zip" }, requested.ToArray());
@@ -135,6 +135,7 @@ namespace obdazoidad.Tests
             }
             finally
             {
+                SynchronizationContext.SetSynchronizationContext(context);
                 PublishVersion("1.0.0.0");
                 web.Stop();
                 s.Main.Text = title;

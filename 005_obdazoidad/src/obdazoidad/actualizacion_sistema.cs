@@ -67,7 +67,7 @@ namespace obdazoidad
                 }
                 Application.DoEvents();
                 Task regresa33 = descarga_nueva_version(Globales.var_detalle_sistema.Trim());
-                Task.WaitAll(regresa33);
+                while (regresa33.Wait(100) == false) Application.DoEvents();
                 Application.DoEvents();
                 if (finalizo_descarga == -1)
                 {
