@@ -219,6 +219,9 @@ namespace obdazoidad
                     obj_timer_sesion.Start();
                 }
 
+                // Checks every five minutes for a newer version and then asks the user to restart.
+                mensaje_actualizacion.inicia_proceso(this, 300000, Screen.PrimaryScreen.Bounds.Height, obdazoidad.Properties.Resources.icono.ToBitmap());
+
                 // In module mode the constructor hands over to the module runner and skips normal
                 // interactive use.
                 if (Globales.ejecuta_modulo)
