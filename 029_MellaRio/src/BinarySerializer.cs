@@ -4,7 +4,7 @@ using System.IO;
 
 internal class BinarySerializer
 {
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over SheetRow, the text store of the shape CellStyle9 (out, project file); called by no file
+#if MELLARIO_CELLSTYLE9_SHAPE // over SheetRow, the text store of the shape CellStyle9 (out, project file); called by no file
 	/// <summary>
 	/// Reads a flag byte, a string, then, if bit 0 is set, a run count and 4-byte runs (start,
 	/// style index).

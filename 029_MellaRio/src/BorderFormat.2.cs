@@ -21,7 +21,7 @@ internal class ShapeBorderSet
 
     internal bool IsCompact;
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the shape border set to/from the cell format SheetShape (out, reached by nothing built); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // the shape border set to/from the cell format SheetShape (out, reached by nothing built); called by no file
     private void ApplyEdge(TextStyle2 edge, ShapeBorderEdge format)
     {
         if (edge.FontName != null && edge.FontName.Length > 0)

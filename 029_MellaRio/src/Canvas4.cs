@@ -30,7 +30,7 @@ internal class Canvas4 : CollectionBase
         return shape;
     }
 
-#if MELLARIO_DIAGRAMSHAPE_DRAW // session 24 MR102: draws through DiagramShape.Draw (see DiagramShape.cs); Canvas4 is constructed by no file.
+#if MELLARIO_DIAGRAMSHAPE_DRAW // draws through DiagramShape.Draw (see DiagramShape.cs); Canvas4 is constructed by no file.
     public void AttachAll(Canvas context)
     {
         IEnumerator enumerator = this.InnerList.GetEnumerator();

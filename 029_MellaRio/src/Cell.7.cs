@@ -181,7 +181,7 @@ internal partial class Cell
         if (!attribute.IsHandleValid()) return state == 15;
         return attribute.GetHandle() == state;
     }
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
     internal void WriteValue(IRangeFormatter value, FormulaEvaluationCell formula, bool copyContext)
     {
         if (value == null || value.__n4e07408562bedb8b60ce05c1())

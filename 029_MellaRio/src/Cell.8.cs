@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 internal partial class Cell {
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
     private IRangeFormatter ParseFormula(FormulaEvaluationCell A_0, bool A_1)
     {
         FormulaParser6 parser;

@@ -70,7 +70,7 @@ internal partial class Cell
 		}
 	}
 
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
 	internal void SaveAndRender(bool isDirty, FormatOptions options, bool isEnabled)
 	{
 		FormulaEvaluationCell formula = new FormulaEvaluationCell(context.Document());

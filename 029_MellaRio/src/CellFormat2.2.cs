@@ -20,7 +20,7 @@ internal partial class ShapeBorderEdge
 		this.kind = kind;
 	}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the edge colour through its owner ShapeBorders.Shape, the cell format SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // the edge colour through its owner ShapeBorders.Shape, the cell format SheetShape (out, reached by nothing built)
 	public System.Drawing.Color Color()
 	{
 			if (this.ColorValue.IsRelative())
@@ -93,7 +93,7 @@ internal partial class ShapeBorderEdge
 			return this.pattern;
 	}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: marks the change on its owner, the cell format SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // marks the change on its owner, the cell format SheetShape (out, reached by nothing built)
 	public void Pattern(ImageLayer value)
 	{
 			this.pattern = value;
@@ -138,7 +138,7 @@ internal partial class ShapeBorderEdge
 		this.pattern = pattern;
 	}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the workbook of its owner, the cell format SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // reads the workbook of its owner, the cell format SheetShape (out, reached by nothing built)
 	internal void CopyFrom(ShapeBorderEdge other)
 	{
 		if (other.ColorValue().Mode == (ColorMode)3 && other.record.Shape.Drawing() != this.record.Shape.Drawing())

@@ -548,7 +548,7 @@ internal class CellProperties
         return parent;
     }
 
-#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: the axis title of this B rendering of ChartElementFormat (twin LinkedSeries/DataLabels, which build ChartLabel); its title class ShapeFormat2.2.cs is out (a repeat of ChartLabel, mtasm.cs) and no file calls these
+#if MELLARIO_AXIS_TITLE_UNUSED // the axis title of this B rendering of ChartElementFormat (twin LinkedSeries/DataLabels, which build ChartLabel); its title class ShapeFormat2.2.cs is out (a repeat of ChartLabel, mtasm.cs) and no file calls these
     public void SetParent(LegendPosition newParent)
     {
         if (parent != newParent)
@@ -589,7 +589,7 @@ internal class CellProperties
         return isCommentHidden;
     }
 
-#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: the axis title switch (twin ChartElementFormat.IsEnabled(bool)); title class out as above, no file calls it
+#if MELLARIO_AXIS_TITLE_UNUSED // the axis title switch (twin ChartElementFormat.IsEnabled(bool)); title class out as above, no file calls it
     public void SetCommentHidden(bool hidden)
     {
         switch (hidden)
@@ -718,7 +718,7 @@ internal class CellProperties
         isMerged = merged;
     }
 
-#if MELLARIO_AXIS_TITLE_UNUSED // session 32 MR292: copies the axis title through Comment() (out above); no file calls it
+#if MELLARIO_AXIS_TITLE_UNUSED // copies the axis title through Comment() (out above); no file calls it
     internal void CopyFrom(CellProperties source, CopyOptions options)
     {
         kind = source.kind;

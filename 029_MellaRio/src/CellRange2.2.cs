@@ -317,7 +317,7 @@ internal class CellRange2
       this.worksheet.ApplyGridFormat(this.FirstRow, this.FirstColumn, this.RowCount, this.ColumnCount);
    }
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: applies the cell format SheetShape (out, reached by nothing built); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // applies the cell format SheetShape (out, reached by nothing built); called by no file
    public void ApplyStyle(SheetShape style, FeatureFlags flags)
    {
       if (style.Drawing() == null)

@@ -324,7 +324,7 @@ internal class CellRange3
 		return MatchesKey(other.key);
 	}
 
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
 	public bool Matches(CellRange3 other, FormulaEvaluationCell cell)
 	{
 		if (firstRow != other.firstRow)
@@ -389,7 +389,7 @@ internal class CellRange3
 		return key.SheetIndex == address.SheetIndex;
 	}
 
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
 	internal bool MatchesKeyWith(CellAddress address, FormulaEvaluationCell cell)
 	{
 		if (ReferenceEquals(key, address))

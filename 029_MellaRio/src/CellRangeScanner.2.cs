@@ -1,7 +1,7 @@
 using System.Collections;
 
 internal partial class CellRangeScanner {
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
     internal ArrayList FindCells(Node condition, bool useBaseBounds, FormulaEvaluationCell context) {
         var matches = new ArrayList();
         var bounds = default(RangeBounds);

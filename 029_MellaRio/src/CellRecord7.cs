@@ -284,7 +284,7 @@ internal class CellRecord7
 		m_title = value;
 	}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the property list of the cell format SheetShape (out, reached by nothing built); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // the property list of the cell format SheetShape (out, reached by nothing built); called by no file
 	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 GetRecordList(SheetShape shape)
 	{
 		if (shape == null)

@@ -215,7 +215,7 @@ class CellRefCodec
     }
 }
 
-#if MELLARIO_EXTERNBOOK_UNUSED // session 33 MR309: an external-book wrapper over WorkbookHost (declared nowhere, no twin); built by no file (new DefinedName(bool) in SheetReader.2 is another class)
+#if MELLARIO_EXTERNBOOK_UNUSED // an external-book wrapper over WorkbookHost (declared nowhere, no twin); built by no file (new DefinedName(bool) in SheetReader.2 is another class)
 class DefinedName
 {
     private WorkbookHost _book;
@@ -376,7 +376,7 @@ class DefinedName
 }
 #endif
 
-#if MELLARIO_DRAWINGCOLLECTION_UNUSED // session 33 MR309: a per-book list of CellFormat7 over the default font; named and built by no other file
+#if MELLARIO_DRAWINGCOLLECTION_UNUSED // a per-book list of CellFormat7 over the default font; named and built by no other file
 class DrawingObjectCollection
 {
     #region Attributes

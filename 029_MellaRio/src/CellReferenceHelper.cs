@@ -115,7 +115,7 @@ internal class CellReferenceHelper
             return formatter.DecodeRecord(cell);
         }
 
-#if MELLARIO_CFRULE2_UNUSED // session 30 MR250: the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file
+#if MELLARIO_CFRULE2_UNUSED // the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file
         public static string[] GetFormulaOperands(FormulaRecord2 record)
         {
             record.RecomputeParsed();
@@ -148,7 +148,7 @@ internal class CellReferenceHelper
         }
 #endif
 
-#if MELLARIO_VALIDATION_UNUSED // session 33 MR314: over the data validation RangeValue (out with NodeCollection) - called by no file
+#if MELLARIO_VALIDATION_UNUSED // over the data validation RangeValue (out with NodeCollection) - called by no file
         public static string[] GetOperandPair(RangeValue value, SheetContext context)
         {
             int row = 0;

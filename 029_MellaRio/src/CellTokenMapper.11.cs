@@ -200,7 +200,7 @@ internal partial class CellTokenMapper {
     internal static bool IsSuccess(TokenKind3 kind) {
         return true;
     }
-#if MELLARIO_SHEETMODEL_UNUSED // session 33 MR312: the chart-group list ContentList of the chart SheetModel (out; ContentList/ChartFormat out with it), reached by nothing built; no file calls it
+#if MELLARIO_SHEETMODEL_UNUSED // the chart-group list ContentList of the chart SheetModel (out; ContentList/ChartFormat out with it), reached by nothing built; no file calls it
     /// <summary>
     /// Indicates if an operator stack is completed.
     /// </summary>

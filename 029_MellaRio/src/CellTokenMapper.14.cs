@@ -4,7 +4,7 @@ using System.Text;
 
 internal partial class CellTokenMapper
 {
-#if MELLARIO_CELLTOKENMAPPER14_UNUSED // session 33 MR310: text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
+#if MELLARIO_CELLTOKENMAPPER14_UNUSED // text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
     internal static TextMode2 ParseTextMode(string value)
     {
         if (value == null)
@@ -79,7 +79,7 @@ internal partial class CellTokenMapper
         throw new RecordException(ErrorCode.InvalidValue, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3));
     }
 
-#if MELLARIO_CELLTOKENMAPPER14_UNUSED // session 33 MR310: text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
+#if MELLARIO_CELLTOKENMAPPER14_UNUSED // text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
     internal static string GetAlignmentLabel(AlignmentStyle style)
     {
         switch (style)
@@ -367,7 +367,7 @@ internal partial class CellTokenMapper
         return CellKind3.None;
     }
 
-#if MELLARIO_CELLTOKENMAPPER14_UNUSED // session 33 MR310: text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
+#if MELLARIO_CELLTOKENMAPPER14_UNUSED // text-mode / alignment / axis-kind converters called by no built file (only the out SheetReader3.12/.13, or none); TextMode2, AlignmentStyle, AxisKind2 are declared nowhere
     internal static string GetBorderLabel(AxisKind2 kind)
     {
         switch (kind)

@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 internal partial class CellTokenMapper
 {
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over the shape CellStyle9 (out, project file); called only by the out WorkbookNames.cs
+#if MELLARIO_CELLSTYLE9_SHAPE // over the shape CellStyle9 (out, project file); called only by the out WorkbookNames.cs
     internal static bool ShouldSkipRecord(CellStyle9 record)
     {
         Element3 element;
@@ -49,7 +49,7 @@ internal partial class CellTokenMapper
     }
 #endif
 
-#if MELLARIO_LISTBOX_UNUSED // session 33 MR314: the list box selection kind RepeatMode2 (declared nowhere); called only by the out WorksheetXmlReader2.15 (ParseMode4) and SheetXmlWriter7.2 (ToDisplayName), over the out list box FormulaRecord4 of Collections/
+#if MELLARIO_LISTBOX_UNUSED // the list box selection kind RepeatMode2 (declared nowhere); called only by the out WorksheetXmlReader2.15 (ParseMode4) and SheetXmlWriter7.2 (ToDisplayName), over the out list box FormulaRecord4 of Collections/
     internal static string ToDisplayName(RepeatMode2 mode)
     {
         switch (mode)

@@ -324,7 +324,7 @@ internal partial class CellTokenMapper
 		return CellErrorValue.Nil;
 	}
 
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over the shape CellStyle9 (out, project file: constructed by no built file); called by no built file
+#if MELLARIO_CELLSTYLE9_SHAPE // over the shape CellStyle9 (out, project file: constructed by no built file); called by no built file
 	internal static bool IsValidRecord(CellStyle9 style)
 	{
 		if (style.Source() == RecordKind.Value8)

@@ -93,7 +93,7 @@ internal partial class CellTokenMapper
         }
         throw new RecordException(ErrorCode.AmsUnknownValue, string.Empty);
     }
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over the shape CellStyle9 (out, project file: constructed by no built file); called by no built file
+#if MELLARIO_CELLSTYLE9_SHAPE // over the shape CellStyle9 (out, project file: constructed by no built file); called by no built file
     internal static string BuildRecordKey(CellStyle9 A_0)
     {
         Alignment5 value = A_0.Mode();
@@ -118,7 +118,7 @@ internal partial class CellTokenMapper
         return stringBuilder.ToString();
     }
 #endif
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: compares the cell format SheetShape (out, reached by nothing built); called by no file (the built twin over CellFormat7 is EnumTextConverter2.5)
+#if MELLARIO_SHEETSHAPE_UNUSED // compares the cell format SheetShape (out, reached by nothing built); called by no file (the built twin over CellFormat7 is EnumTextConverter2.5)
     internal static bool AreStylesEqual(SheetShape A_0, SheetShape A_1)
     {
         if (A_0.Placement() == A_1.Placement())

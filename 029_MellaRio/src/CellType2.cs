@@ -4,8 +4,8 @@ internal enum CellType2
     Type1,
     Type2,
     Type3,
-    // The cell value kinds Cell3.ValueType()/ComputeValueType() return, named as the callers name them (session 19,
-    // MR1). The code gives them no values and no writer stores them (they are compared by name only), so they take
+    // The cell value kinds Cell3.ValueType()/ComputeValueType() return, named as the callers name them. The code
+    // gives them no values and no writer stores them (they are compared by name only), so they take
     // numbers of our own from 1000. Bool, Text and Empty are the names SheetDataWriter.2's switch over ValueType()
     // gives to Boolean, String and Blank; Numeric is the kind WorksheetXmlWriter.2 gives a negative number.
     Blank = 1000,

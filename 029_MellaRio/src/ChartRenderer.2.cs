@@ -8,7 +8,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 internal partial struct ChartRenderer
 {
 #if MELLARIO_SHEETPREVIEW_ENGINE
-    // Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):
+    // Out of the build with the SheetPreview chart-preview engine (MellaRio.csproj group "SheetPreview chart-preview engine"):
     // ComputeTrendlines(SheetPreview) and the column/bar trendline painters, which take the SheetPreview from series.GetChart().
     // No built file calls them (the built trendline painter is TrendlineRenderer.cs, over DataSeries3). The struct and the
     // members below stay: PointGeometry.cs names ChartRenderer.

@@ -20,7 +20,7 @@ internal enum ConnectorKind : int
     Value5 = Kind5,
     Value6 = Kind6,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
-    // session 33 MR311: the names StyleFormat's makers pass are the kinds its switches read (ChartItem's switches name the same 17
+    // The names StyleFormat's makers pass are the kinds its switches read (ChartItem's switches name the same 17
     // kinds in the same order): ChartFormat's gradient/texture/pattern/picture are its 12-15 (ChartOptions.cs:224-239 makes its
     // four items with 12-15), CellProperties' three lists its three kinds (ChartElementFormat's Format/Reflection/SoftEdge items),
     // SheetCell's ShapeProperties/EventBinding its CellFont/SheetCell (CellEntry's ChangeHandler 16 / DependencyHandler 8)

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System;
 
-#if MELLARIO_FORMATPARTBASE_TOKENS // session 28 MR200: the FormatPartBase rendering of the built LocaleCultureParser, named only by the out NumberFormatParser.cs; FormatSection below is built.
+#if MELLARIO_FORMATPARTBASE_TOKENS // the FormatPartBase rendering of the built LocaleCultureParser, named only by the out NumberFormatParser.cs; FormatSection below is built.
 /// <summary>
 /// National language ({NLT}) token formatter.
 /// </summary>

@@ -87,7 +87,7 @@ internal class DiagramShape : ElementBase
 
 	public Worksheet2 Sheet;
 
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: the source shape CellStyle9 (out, project file); set only by the out ShapeRenderer4.2.cs
+#if MELLARIO_CELLSTYLE9_SHAPE // the source shape CellStyle9 (out, project file); set only by the out ShapeRenderer4.2.cs
 	public CellStyle9 Tag;
 #endif
 
@@ -473,7 +473,7 @@ internal class DiagramShape : ElementBase
 		return frame;
 	}
 
-#if MELLARIO_DIAGRAMSHAPE_DRAW // session 24 MR102: no built file constructs a DiagramShape (its maker ShapeRenderer4.2.cs is out, and Canvas4 is constructed by nothing); Draw is called only by itself, Render and Canvas4.AttachAll. Its painter "Painter" (hashed members) stands in no file; the drawn model is Shape/CellPainter.cs.
+#if MELLARIO_DIAGRAMSHAPE_DRAW // no built file constructs a DiagramShape (its maker ShapeRenderer4.2.cs is out, and Canvas4 is constructed by nothing); Draw is called only by itself, Render and Canvas4.AttachAll. Its painter "Painter" (hashed members) stands in no file; the drawn model is Shape/CellPainter.cs.
 	/// <summary>
 	/// Rebuilds the frame if it is stale, optionally moves the shape by its frame offset, then
 	/// paints it with the routine chosen by Kind and, for kind 30, by Tool. Kinds with no case
@@ -1188,7 +1188,7 @@ internal class DiagramShape : ElementBase
 		renderContext = value;
 	}
 
-#if MELLARIO_DIAGRAMSHAPE_DRAW // session 24 MR102: Render paints through Draw (above).
+#if MELLARIO_DIAGRAMSHAPE_DRAW // Render paints through Draw (above).
 	/// <summary>
 	/// Draws with the stored context, offset step included, only when IsRenderable allows. The
 	/// context must be set first.

@@ -3,7 +3,7 @@ internal class DrawingElement : DrawingBase
 	private PointList parent;
 
 #if MELLARIO_SHEETPREVIEW_ENGINE
-	// Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):
+	// Out of the build with the SheetPreview chart-preview engine (MellaRio.csproj group "SheetPreview chart-preview engine"):
 	// the SheetPreview host, the three constructors over it and GetHost. No file constructs a DrawingElement and nothing built
 	// calls GetHost; SheetPreview is declared only in the engine (SheetPreview.cs). The rest of the class stays.
 	private SheetPreview host;

@@ -54,7 +54,7 @@ internal class ElementDescriptor
 		return result;
 	}
 
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over SheetRow, the text store of the shape CellStyle9 (out, project file); called only by the out ShapeXmlWriter4.cs
+#if MELLARIO_CELLSTYLE9_SHAPE // over SheetRow, the text store of the shape CellStyle9 (out, project file); called only by the out ShapeXmlWriter4.cs
 	internal static ElementDescriptor Create(SheetRow A_0, Workbook3 A_1)
 	{
 		ElementDescriptor result = new ElementDescriptor();
@@ -72,7 +72,7 @@ internal class ElementDescriptor
 	}
 #endif
 
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over PageNode, a shape CellStyle9 subclass (out, project file); called only by the out ShapeXmlWriter4.cs
+#if MELLARIO_CELLSTYLE9_SHAPE // over PageNode, a shape CellStyle9 subclass (out, project file); called only by the out ShapeXmlWriter4.cs
 	internal static ElementDescriptor Create(PageNode A_0, Workbook3 A_1)
 	{
 		// Delegates to the attribute-set factory, then marks the result deferred when a formula is

@@ -31,7 +31,7 @@ internal partial class ErrorValue : ArrayBase
 
     public override void AppendTo(System.Text.StringBuilder builder, ParseContext context)
     {
-        // NameUtil (the sheet-name writer of a 3-D error's sheet range) is held nowhere; this ParseContext text form is reached only by the ExprNode tree (out, MR203)
+        // NameUtil (the sheet-name writer of a 3-D error's sheet range) is held nowhere; this ParseContext text form is reached only by the ExprNode tree (out)
 #if MELLARIO_UNSETTLED_NAMEUTIL
         if (sheetRange != null)
         {

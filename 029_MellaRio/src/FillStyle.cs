@@ -220,7 +220,7 @@ internal class FillStyle
         }
         return EdgeMode.Linear;
     }
-#if MELLARIO_FILLSTYLE_UNUSED // session 28 MR206: GetHitZone is named by no other file
+#if MELLARIO_FILLSTYLE_UNUSED // GetHitZone is named by no other file
     /// <summary>
     /// Only circle and rectangle boxes map to a zone. The corner tests run before the center test,
     /// and the first match wins.
@@ -619,7 +619,7 @@ internal class FillStyle
             }
         }
     }
-#if MELLARIO_FILLSTYLE_UNUSED // session 28 MR206: ApplyOneColor/ApplyTwoColors are named by no other file
+#if MELLARIO_FILLSTYLE_UNUSED // ApplyOneColor/ApplyTwoColors are named by no other file
     public void ApplyOneColor(Color color, double ratio, ColorMode2 style, int variant)
     {
         this.ApplyColors(FrameKind.OneColor, color, ratio, color, style, variant);
@@ -790,7 +790,7 @@ internal class FillStyle
             }
         }
     }
-#if MELLARIO_FILLSTYLE_UNUSED // session 28 MR206: ApplyColors is called only by ApplyOneColor/ApplyTwoColors (under #if above)
+#if MELLARIO_FILLSTYLE_UNUSED // ApplyColors is called only by ApplyOneColor/ApplyTwoColors (under #if above)
     /// <summary>
     /// Builds stops from plain colors. In one-color mode the second stop is the first color run
     /// through Blend with ratio, so ratio 0 gives black, 0.5 the same color and 1 white.

@@ -19,7 +19,7 @@ internal class FlagPair
         return false;
     }
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: to/from the cell format SheetShape (out, reached by nothing built); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // to/from the cell format SheetShape (out, reached by nothing built); called by no file
     internal void WriteTo(SheetShape shape)
     {
         shape.IsEditable(this.isEnabled);

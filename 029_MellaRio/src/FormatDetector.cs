@@ -679,7 +679,7 @@ internal partial class FormatDetector
 		}
 	}
 
-#if MELLARIO_COLORFLATTENER // session 28 MR198: named by nothing built; ColorFlattener.cs is out (see the project file).
+#if MELLARIO_COLORFLATTENER // named by nothing built; ColorFlattener.cs is out (see the project file).
 	public static Color[] GetThemeColors(Workbook2 workbook)
 	{
 		return ColorFlattener.ToColorArray(workbook);

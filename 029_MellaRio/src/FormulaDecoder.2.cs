@@ -10,8 +10,8 @@ using System.Text;
 internal partial class FormulaDecoder
 {
     #region Fields
-    // One field set (session 27 MR164): FormulaDecoder.5.cs's output/workbook/endPosition/position/isEnabled; this half's names
-    // for them are in Gaps/FormulaDecoder.MR164.cs.
+    // One field set: FormulaDecoder.5.cs's output/workbook/endPosition/position/isEnabled; this half's names
+    // for them are forwarded in a FormulaDecoder partial among the gap files.
 #if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
     System.Text.StringBuilder formulaBuilder;
     WorkbookContext nameTable;

@@ -302,7 +302,7 @@ internal partial class FormulaExpression : IRecordProperties
 	}
 #endif
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell style as the cell format SheetShape (out, reached by nothing built); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // reads the cell style as the cell format SheetShape (out, reached by nothing built); called by no file
 	public Fragment CreateAndAddValue(ArrayList list, SheetDataWriter writer, int row, int column, bool numeric)
 	{
 		SheetShape shape = null;

@@ -16,7 +16,7 @@ internal class FormulaRecord3 : PacketBase
 	}
 
 #if MELLARIO_HFPICTURE_B
-	// Out (MR168): the drawing group PivotCacheBuffer (a Workbook2 repeat of the built ChunkSet) is out; no built file calls
+	// Out: the drawing group PivotCacheBuffer (a Workbook2 repeat of the built ChunkSet) is out; no built file calls
 	// this (the built HFPicture writer is FragmentedFrame.ConfigureFragments(WorkbookContext, ChunkSet)).
 	internal void InitializeFormulas(Workbook2 workbook, PivotCacheBuffer buffer)
 	{

@@ -332,7 +332,7 @@ internal static double ParseInvariantDouble(string A_0)
 return double.Parse(A_0, CultureInfo.InvariantCulture);
 }
 
-#if MELLARIO_HELPER_UNUSED // session 32 MR290: called by no file (the border-style label the built writers use is SpreadsheetHelpers.GetModeLabel(ImageLayer))
+#if MELLARIO_HELPER_UNUSED // called by no file (the border-style label the built writers use is SpreadsheetHelpers.GetModeLabel(ImageLayer))
 internal static string ErrorValueToText(BitField A_0)
 {
 switch (A_0)
@@ -662,7 +662,7 @@ return A_0.Substring(2);
 return A_0;
 }
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the number formats of the cell format SheetShape (out, reached by nothing built) in CellRecordCollection (out); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // the number formats of the cell format SheetShape (out, reached by nothing built) in CellRecordCollection (out); called by no file
 public static object[] SerializeSheetData(Workbook3 A_0)
 {
 A_0.GetRecordTable().Refresh();
@@ -713,7 +713,7 @@ return result;
 }
 #endif
 
-#if MELLARIO_CFRULE2_UNUSED // session 30 MR250: the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file
+#if MELLARIO_CFRULE2_UNUSED // the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file
 public static string[] BuildCellFormulaPair(FormulaRecord2 A_0)
 {
 A_0.RecomputeParsed();
@@ -741,7 +741,7 @@ return result;
 }
 #endif
 
-#if MELLARIO_VALIDATION_UNUSED // session 33 MR314: over the data validation RangeValue (out with NodeCollection) - called by no file
+#if MELLARIO_VALIDATION_UNUSED // over the data validation RangeValue (out with NodeCollection) - called by no file
 public static string[] BuildRangeFormulaPair(RangeValue A_0, SheetContext A_1)
 {
 int row=0;
@@ -785,7 +785,7 @@ public static int GetParsedIndex(CellRecord A_0)
 return A_0.Index();
 }
 
-#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path
 public static CellRange7 ResolveCellRecord(Cell3 A_0, out bool A_1, out bool A_2)
 {
 A_2 = A_1 = false;
@@ -808,7 +808,7 @@ return cell.Data().GetRange();
 #endif
 
 #if AUTOFILTER_B
-// Out (MR49): B twin of SpreadsheetHelpers.GetValueAndFlags over CellRangeStyle (the B autofilter, out); no caller.
+// Out: B twin of SpreadsheetHelpers.GetValueAndFlags over CellRangeStyle (the B autofilter, out); no caller.
 public static CellRange7 ResolveRecordEntry(CellRangeStyle A_0, out bool A_1, out bool A_2)
 {
 A_1= !(A_0.Address == null);
@@ -818,7 +818,7 @@ return A_0.Bounds;
 #endif
 
 #if AUTOFILTER_B
-// Out (MR34): B twin of SpreadsheetHelpers.GetNestedItemInfo over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
+// Out: B twin of SpreadsheetHelpers.GetNestedItemInfo over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 public static void ReadRecordFlags(CellRangeStyle A_0, int A_1, out bool A_2, out bool A_3, out int A_4)
 {
 SheetCellState state=null;
@@ -844,7 +844,7 @@ A_4=span.GetLength();
 #endif
 
 #if AUTOFILTER_B
-// Out (MR34): B twin of CellRangeState/StyleEntry2 reading (SpreadsheetHelpers.cs:880-900) over the chart-sheet CellRangeStyle; its column class is now A's StyleEntry2; no caller.
+// Out: B twin of CellRangeState/StyleEntry2 reading (SpreadsheetHelpers.cs:880-900) over the chart-sheet CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 public static void ReadRecordValues(CellRangeStyle A_0, int A_1, out ValueKind2 A_2, out object A_3, out bool A_4, out ValueKind2 A_5, out object A_6)
 {
 A_2=A_5=ValueKind2.Kind6;
@@ -872,7 +872,7 @@ A_4=format.IsVisible();
 }
 #endif
 
-#if MELLARIO_HELPER_UNUSED // session 32 MR290: called by no file
+#if MELLARIO_HELPER_UNUSED // called by no file
 public static int[] FindMatchingIndexes(Worksheet2 A_0)
 {
 bool found=false;
@@ -1152,7 +1152,7 @@ public static string FormatTwoDecimals(double A_0)
 return ((int)((A_0 + 0.005) * 100.0) / 100.0).ToString();
 }
 
-#if MELLARIO_HELPER_UNUSED // session 32 MR290: called only by out WorksheetXmlWriter.2 (its drawing shape, not the built shared-formula record SharedFormulaRecord2; twin SpreadsheetHelpers.FormatVersionNumber(StyledCell))
+#if MELLARIO_HELPER_UNUSED // called only by out WorksheetXmlWriter.2 (its drawing shape, not the built shared-formula record SharedFormulaRecord2; twin SpreadsheetHelpers.FormatVersionNumber(StyledCell))
 public static string FormatVersionString(SharedFormulaRecord2 A_0)
 {
 int major=A_0.GetMetrics().GetMajor();
@@ -1223,7 +1223,7 @@ return "";
 return "";
 }
 
-#if MELLARIO_HELPER_UNUSED // session 32 MR290: called by no file (twins SpreadsheetHelpers.ParseSectionKind/ParseAlignment)
+#if MELLARIO_HELPER_UNUSED // called by no file (twins SpreadsheetHelpers.ParseSectionKind/ParseAlignment)
 public static CellFieldKind ParseOperatorSymbol(string A_0)
 {
 if (A_0 == null)

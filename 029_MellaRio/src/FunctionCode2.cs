@@ -67,7 +67,7 @@ internal enum FunctionCode2
     Code59 = 59,
     Code60 = 60,
     Code61 = 61,
-    // Session 23 (MR75): the callers' names. FunctionCodeConverter.Parse maps its name table's index n to
+    // The callers' names. FunctionCodeConverter.Parse maps its name table's index n to
     // Function n (0..60) and 61 to Unknown (SheetRegion's (FunctionCode2)61 = a name not in the table).
     Function0 = 0,
     Function1 = 1,

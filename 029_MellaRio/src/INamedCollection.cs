@@ -3,7 +3,7 @@
 internal interface INamedCollection
 {
     // Property getters and setters for various objects
-    // Member names as the callers (SheetRangeWriter) call them: GetNames, GetValue, Read (session 19, MR1).
+    // Member names as the callers (SheetRangeWriter) call them: GetNames, GetValue, Read.
     [System.Runtime.CompilerServices.SpecialName]
     string[] GetNames();
 

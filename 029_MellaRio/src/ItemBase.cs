@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal partial interface ItemBase : IDisposable
 {
-#if MELLARIO_TRENDLINE_UNUSED // session 32 MR287: no built file reads or sets these through ItemBase, and its implementers DrawingItem and PageView hold them under other names that no twin settles
+#if MELLARIO_TRENDLINE_UNUSED // no built file reads or sets these through ItemBase, and its implementers DrawingItem and PageView hold them under other names that no twin settles
     BorderWriter Writer { get; }
     IItemCollection Items { get; }
     double Width { get; set; }

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 internal class LayerState
 {
-#if MELLARIO_LAYOUTWRITER_UNUSED // session 32 MR292: never set or read by any file; LayoutWriter.cs (its type, built by nothing) is out
+#if MELLARIO_LAYOUTWRITER_UNUSED // never set or read by any file; LayoutWriter.cs (its type, built by nothing) is out
     internal LayoutWriter ParentLayer;
 #endif
 

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 internal partial struct LayoutHelper
 {
 #if MELLARIO_SHEETPREVIEW_ENGINE
-    // Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):
+    // Out of the build with the SheetPreview chart-preview engine (MellaRio.csproj group "SheetPreview chart-preview engine"):
     // every member here works on SheetPreview or its axes (PlaceWithRotation, DrawPolygonSet, IsBlankRegion and their private
     // helpers) and only LabelLayout.25.cs, in the engine, calls them. The struct itself stays: CellRecordWriter4*.cs, PrintLayout.cs
     // and LayoutPlanner call other LayoutHelper members (zoz, MeasureText, GetPaperSize, ArrangeShape, ...) that no file declares.

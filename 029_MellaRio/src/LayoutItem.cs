@@ -36,7 +36,7 @@ internal partial class LayoutItem : ElementBase {
     public bool renderAsSheet;
     public bool isEdited;
     public Worksheet2 renderer;
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: a shape CellStyle9 (out, project file); read and set by no file
+#if MELLARIO_CELLSTYLE9_SHAPE // a shape CellStyle9 (out, project file); read and set by no file
     public CellStyle9 cellStyle;
 #endif
     /// <summary>
@@ -418,7 +418,7 @@ internal partial class LayoutItem : ElementBase {
         return layoutBounds;
     }
 
-#if MELLARIO_LAYOUTITEM_PAINT // session 24 MR102: LayoutItem is constructed by no built file and Paint is called only by itself; its painter ElementRenderer2.cs is out (project file).
+#if MELLARIO_LAYOUTITEM_PAINT // LayoutItem is constructed by no built file and Paint is called only by itself; its painter ElementRenderer2.cs is out (project file).
     /// <summary>
     /// Paints this element onto renderContext. Draw bounds are computed first if they are not
     /// ready. With adjustOffsets set, the offsets are then shifted so the draw bounds start at the
@@ -913,7 +913,7 @@ internal partial class LayoutItem : ElementBase {
         context = value;
     }
 
-#if MELLARIO_LAYOUTITEM_PAINT // session 24 MR102: Refresh repaints through Paint (above).
+#if MELLARIO_LAYOUTITEM_PAINT // Refresh repaints through Paint (above).
     /// <summary>
     /// Repaints through the stored context with offset adjustment on. Each refresh therefore shifts
     /// the offsets again.

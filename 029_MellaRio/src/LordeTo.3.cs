@@ -288,7 +288,7 @@ internal class Cursor2
 }
 
 #if AUTOFILTER_B
-// Out (MR49): the B autofilter's custom-filter matcher over SheetCellState; named only by IntegerRecord (out, named by no file)
+// Out: the B autofilter's custom-filter matcher over SheetCellState; named only by IntegerRecord (out, named by no file)
 // and by the B readers (SheetReader3.4, SheetRecordReader.2, out). A keeps this content in StyleEntry2's CriteriaCollection.
 /// <summary>
 /// Checks whether the fill of a cell matches a row style.
@@ -453,7 +453,7 @@ internal class CellBorderMatcher
 #endif
 
 #if MELLARIO_RANGEIMAGE_A
-// Out (MR261): the A sparkline image job over RangeImage; made only by RangeImageExporter (out). The built job is ExportJob.
+// Out: the A sparkline image job over RangeImage; made only by RangeImageExporter (out). The built job is ExportJob.
 /// <summary>
 /// Exports a chart with the renderer matching its kind.
 /// </summary>

@@ -73,7 +73,7 @@ internal class MetafileCodec
 		return array;
 	}
 }
-#if MELLARIO_EXPRNODE_TREE // OperatorNode, ChildNode: the ExprNode calc tree over ParseContext, reached by nothing built (MR203)
+#if MELLARIO_EXPRNODE_TREE // OperatorNode, ChildNode: the ExprNode calc tree over ParseContext, reached by nothing built
 internal abstract class OperatorNode : PairNode
 {
 	private Expression leftChild;

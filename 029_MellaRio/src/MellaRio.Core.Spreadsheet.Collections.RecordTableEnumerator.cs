@@ -4,8 +4,8 @@ using System.Text;
 
 internal partial class FormulaDecoder3
 {
-	// Out (session 27 MR169): this rendering over WorkbookContext repeats the built FormulaDecoder3.5 (over Workbook2): its
-	// fields (names forwarded in Gaps/FormulaDecoder3.MR2.cs; sheetSource = currentCell), BuildOffsetMap, Reset = ResetState,
+	// Out: this rendering over WorkbookContext repeats the built FormulaDecoder3.5 (over Workbook2): its
+	// fields (names forwarded in a FormulaDecoder3 partial among the gap files; sheetSource = currentCell), BuildOffsetMap, Reset = ResetState,
 	// IsInitialized = IsMapBuilt and the constructor. Only AppendSheetName (the defined-name token) has no twin there.
 #if FORMULADECODER3_WORKBOOKCONTEXT
 	private int formulaVersion;
@@ -78,7 +78,7 @@ internal partial class FormulaDecoder3
 		sb.Append(record.Text());
 	}
 
-	// Out (session 27 MR169): repeats of FormulaDecoder3.5 DecodeRecord (Cell3 = Cell) and DecodeRecordAt.
+	// Out: repeats of FormulaDecoder3.5 DecodeRecord (Cell3 = Cell) and DecodeRecordAt.
 #if FORMULADECODER3_WORKBOOKCONTEXT
 	internal string DecodeFormula(Cell cell)
 	{

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class SheetXmlWriter9
 {
-#if MELLARIO_SHEETMODEL_UNUSED // session 33 MR312: the series list of the chart SheetModel (SheetCell, out with it), reached by nothing built; no file calls it
+#if MELLARIO_SHEETMODEL_UNUSED // the series list of the chart SheetModel (SheetCell, out with it), reached by nothing built; no file calls it
     private static string JoinRecordTexts(Worksheet2 worksheet) {
         StringBuilder builder = new StringBuilder();
         string sequenceArrayDelimiter = "";

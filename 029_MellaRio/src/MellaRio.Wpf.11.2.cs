@@ -255,7 +255,7 @@ class StringCellRecord2 : PacketBase
 
 
 #if SORTSTATE_B
-		// Out (MR49): the SORTDATA record of the B sort state (GridSorter's condition FormulaReference, out); StringCellRecord2 is
+		// Out: the SORTDATA record of the B sort state (GridSorter's condition FormulaReference, out); StringCellRecord2 is
 		// named by no built file (its writer WorksheetRecordWriter.cs is out).
 		/// <summary>
 		/// Fills the array with associated data.
@@ -325,7 +325,7 @@ class PrefixRecord : PacketBase
 		}
 
 	}
-#if MELLARIO_SHEETMODEL_UNUSED // session 33 MR312: the chart-group flags record over ChartFormat (out with the chart SheetModel); no file constructs it
+#if MELLARIO_SHEETMODEL_UNUSED // the chart-group flags record over ChartFormat (out with the chart SheetModel); no file constructs it
 class SheetFlagsRecord : PacketBase
 	{
 		internal SheetFlagsRecord(ChartFormat A_0)

@@ -207,7 +207,7 @@ internal enum CellType3
 /// array index.
 /// </summary>
 // The drawing object type (the OBJ record's object type codes: 0 group, 1 line, ... 11 check box, 18 list box, 25 note);
-// members named as the callers name them (session 18, MR2e). EditBox = 13 from the file-format spec.
+// members named as the callers name them. EditBox = 13 from the file-format spec.
 internal enum ShapeKind
 {
     Group = 0,
@@ -234,13 +234,13 @@ internal enum ShapeKind
     Kind24 = 24,
     Kind30 = 30,
     Kind29 = 29,
-    // Names callers use (session 18, MR2f): SharedString passes ComboBox and PacketWriter writes it as DropDown;
+    // Names callers use: SharedString passes ComboBox and PacketWriter writes it as DropDown;
     // DataItem passes INLINESHAPES and is the OptionButton class; ParagraphFormat passes AutoShape as (ShapeKind)30.
     ComboBox = 20,
     INLINESHAPES = 12,
     AutoShape = 30,
     // The embedded OLE object (EmbeddedObject): the table's 24, which every switch over the kinds (ShapeCollection,
-    // and ErrorCode6 in Shape.cs's paint switch) lists between ComboBox 20 and Comment 25 (session 19, MR1).
+    // and ErrorCode6 in Shape.cs's paint switch) lists between ComboBox 20 and Comment 25.
     OleObject = 24,
     // Constructors' names whose class the code reads and copies under one kind: SheetRecord3 (6, the TextBox case),
     // CodedRecord (9, the Polygon case), StyledCell (5, the Chart case), ShapeWrapper (25, the Comment case).
@@ -803,7 +803,7 @@ internal interface IColorStyle
         Kind5 = 5,
         Kind6 = 6,
         Kind7 = 7,
-        // Session 23 (MR75): the callers' names. No cast, table or file meets these numbers: fresh values.
+        // The callers' names. No cast, table or file meets these numbers: values of our own.
         Function = 8,
         Reference = 9,
         Expression = 10,
@@ -1693,7 +1693,7 @@ internal enum RenderFlags : int
     }
 
 // StateKind placeholder (State0..State2, named by no caller) left out: its callers name line-end kinds (None, Triangle,
-// Stealth, Diamond, Oval, Open), the table ArrowHead above; StateKind is an alias of ArrowHead (Gaps/ShapeStyle2.MR3.cs).
+// Stealth, Diamond, Oval, Open), the table ArrowHead above; StateKind is a global alias of ArrowHead.
 #if MELLARIO_WPF32_STATEKIND_PLACEHOLDER
 internal enum StateKind : int
 {

@@ -252,7 +252,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
     }
 }
 
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
 internal partial class BinaryFormula : PatternMatcher {
     public BinaryFormula(Node node, FormulaEvaluationCell cell, OperandKind kind) : base(cell, CreateOperands(node.LeftChild(), node.RightChild(), cell, kind)) {
         operandKind = kind;

@@ -260,7 +260,7 @@ internal abstract class EncryptedRecordBase : RawDataRecord, ICloneable
 }
 #endif
 
-#if MELLARIO_FORMATPARTBASE_TOKENS // session 28 MR200: the FormatPartBase renderings of YearToken, MinuteToken and MilliSecondToken, named only by the out NumberFormatParser.cs.
+#if MELLARIO_FORMATPARTBASE_TOKENS // the FormatPartBase renderings of YearToken, MinuteToken and MilliSecondToken, named only by the out NumberFormatParser.cs.
 internal class YearFormatPart : FormatPartBase
 {
     // Fields

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-#if MELLARIO_CONNECTREQUEST_UNUSED // session 33 MR312: the record 2175 writer over the pivot connection CellValue5 (out); made only by the out SessionWriter, by no built file
+#if MELLARIO_CONNECTREQUEST_UNUSED // the record 2175 writer over the pivot connection CellValue5 (out); made only by the out SessionWriter, by no built file
 internal class ConnectRequestPacket : PacketBase
 {
   internal ConnectRequestPacket()

@@ -174,7 +174,7 @@ class GraphicsTextMeasurer: IPainter
     }
 }
 #endif
-#if MELLARIO_EXPRNODE_TREE // OwnershipLink: named by nothing built, over the ExprNode tree (MR203)
+#if MELLARIO_EXPRNODE_TREE // OwnershipLink: named by nothing built, over the ExprNode tree
 class OwnershipLink
 {
     private Expression owner;
@@ -208,7 +208,7 @@ class DirtyTracker
 }
 // NameRecordCollection left out: another rendering of the defined-name list NamedRangeCollection (NamedRangeCollection.cs,
 // the one WorkbookContext holds) over Workbook2 and NameRecord; NameRecordCollection is an alias of NamedRangeCollection
-// (Gaps/NamedRangeCollection.MR3.cs).
+// (a global alias).
 #if MELLARIO_NAMERECORDCOLLECTION_COPY
 partial class NameRecordCollection: System.Collections.CollectionBase
 {

@@ -140,7 +140,7 @@ internal partial class ParseContext
         evaluating[source] = true;
     }
 
-#if MELLARIO_EXPRNODE_TREE // DateToNumber: named by nothing built, a DoubleConstant of the ExprNode tree (MR203)
+#if MELLARIO_EXPRNODE_TREE // DateToNumber: named by nothing built, a DoubleConstant of the ExprNode tree
     // Serial day number of a date (1900 or 1904 date system).
     internal DoubleConstant DateToNumber(DateTime date)
     {

@@ -124,7 +124,7 @@ internal class LayoutRect
     public int PixelHeightTruncated { get { return UnitConverter2.PixelsToTwips((double)Height, DpiY); } }
 }
 
-#if MELLARIO_CACHEERROR_UNUSED // session 32 MR290: the three exceptions repeat ReaderStateException, ReaderLimitException and ReaderValueException (same Guids, same constructors) and are named by no file
+#if MELLARIO_CACHEERROR_UNUSED // the three exceptions repeat ReaderStateException, ReaderLimitException and ReaderValueException (same Guids, same constructors) and are named by no file
 [Guid("ebc25cf6-9120-4283-b972-0e5520d0000B")]
 internal class CacheException : CacheErrorBase
 {
@@ -176,7 +176,7 @@ internal class CacheAccessException : CacheErrorBase
 }
 #endif
 
-#if MELLARIO_DATACURSOR_UNUSED // session 32 MR290: the two data-import cursors are named by no built file (DataTableCursor only by out SheetDataWriter.5, whose RecordFiller and DataRecordBase are declared nowhere)
+#if MELLARIO_DATACURSOR_UNUSED // the two data-import cursors are named by no built file (DataTableCursor only by out SheetDataWriter.5, whose RecordFiller and DataRecordBase are declared nowhere)
 internal class ArgumentCursor : DataRecordBase
 {
     internal string[] names;

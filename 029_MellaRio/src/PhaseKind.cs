@@ -12,7 +12,7 @@ internal enum PhaseKind
 	Value6,
 	Value7,
 	Value8,
-	// Session 23 (MR75): the callers' names. The comparison operators of a conditional format or data
+	// The callers' names. The comparison operators of a conditional format or data
 	// validation take the numbers of the code's own tables (FormulaCell3.LoadFromBytes / CodeConverter
 	// ByteToPalette-PaletteToInt / ContentTypeCatalog / SegmentWriter.EncodeKind: file code 0 -> 6, 1 -> 0,
 	// 2 -> 7, 3 -> 1, 4 -> 8, 5 -> 2, 6 -> 4, 7 -> 3, 8 -> 5, with 0 and 7 the two-value operators); the Drf_

@@ -1137,7 +1137,7 @@ internal class PieChart : IDisposable
   return new RectangleF(point, size);
  }
 
-#if MELLARIO_PIECHART_HITTEST // session 28 MR206: HitTest is named by no other file; FindFrontSliceIndex is called only by it
+#if MELLARIO_PIECHART_HITTEST // HitTest is named by no other file; FindFrontSliceIndex is called only by it
  /// <summary>
  /// 点测试
  /// </summary>

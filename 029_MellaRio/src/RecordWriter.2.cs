@@ -1,7 +1,7 @@
 internal class RecordWriter: BiffRecord{
   private System.Collections.ArrayList records;
   internal RecordWriter(){recordId=507;}
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: writes the cell format SheetShape (out, reached by nothing built); called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // writes the cell format SheetShape (out, reached by nothing built); called by no file
   internal void WriteRecords(SheetShape shape,bool setHeaderFlag,Workbook3 workbook){
     FontFormat font;
     LineFormat line;
@@ -99,7 +99,7 @@ internal class RecordWriter: BiffRecord{
     WriteCellValue(a,14,color,64,workbook);
     return a;
   }
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: its one caller RecordWriter.WriteRecords (the writer of the cell format SheetShape, out) is under #if
+#if MELLARIO_SHEETSHAPE_UNUSED // its one caller RecordWriter.WriteRecords (the writer of the cell format SheetShape, out) is under #if
   private byte[]BuildRecord(int code,LineFormat line)
   {
     int key=6;
@@ -168,7 +168,7 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)b,0,(System.Array)a,6,b.Length);
     return a;
   }
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell format SheetShape (out, reached by nothing built); its one caller WriteRecords is under #if
+#if MELLARIO_SHEETSHAPE_UNUSED // reads the cell format SheetShape (out, reached by nothing built); its one caller WriteRecords is under #if
   private byte[]BuildRecord(int code,BorderEdge edge,ShapeBorderEdge format,SheetShape shape,bool useDefault,Workbook3 workbook)
   {
     int pattern;

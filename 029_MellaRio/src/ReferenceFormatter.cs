@@ -4,7 +4,7 @@ using System.Text;
 #pragma warning restore
 internal partial class ReferenceFormatter
 {
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
     public static void AppendRange(CellAddress A_0, StringBuilder A_1)
     {
         A_1.Append(CellRefParser.ikj);
@@ -258,7 +258,7 @@ internal partial class ReferenceFormatter
         }
         return num == A_0.Length;
     }
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
     public static string ReplaceNewLines(string A_0)
     {
         return A_0.Replace(CellRefParser.ikj, CellRefParser.ikj + CellRefParser.ikj);

@@ -40,7 +40,7 @@ internal class CellList : CollectionBase
         InnerList.RemoveRange(index, count);
     }
 
-#if MELLARIO_CELLLIST_B // session 29 MR219: B series-list members over the B series Cell2 (text, defaults, formula parsing); SheetCell has none of their members, and nothing built calls them
+#if MELLARIO_CELLLIST_B // B series-list members over the B series Cell2 (text, defaults, formula parsing); SheetCell has none of their members, and nothing built calls them
     public string ActiveText()
     {
         foreach (SheetCell cell in this)
@@ -198,7 +198,7 @@ internal class CellList : CollectionBase
         InnerList.Add(cell);
     }
 
-#if MELLARIO_CELLLIST_B // session 29 MR219: as above
+#if MELLARIO_CELLLIST_B // as above
     internal void WriteRowValues(int index, string value)
     {
         if (index >= Count)
@@ -471,7 +471,7 @@ internal class CellList : CollectionBase
         return result;
     }
 
-#if MELLARIO_CELLLIST_B // session 29 MR219: as above
+#if MELLARIO_CELLLIST_B // as above
     internal void RegisterListener(ShapeFormat format, RangeFormat rangeFormat)
     {
         foreach (SheetCell item in this)

@@ -3,7 +3,7 @@ using System.Collections;
 
 internal class SegmentCollection2 : CollectionBase
 {
-#if MELLARIO_SEGMENTCOLLECTION2_INSTANCE // session 28 MR201: the collection itself is named by nothing built (its only holder SheetRecordWriter.27 is out); the static Is*Kind tests below are used.
+#if MELLARIO_SEGMENTCOLLECTION2_INSTANCE // the collection itself is named by nothing built (its only holder SheetRecordWriter.27 is out); the static Is*Kind tests below are used.
     private Worksheet2 _context;
 
     internal SegmentCollection2(Worksheet2 context)

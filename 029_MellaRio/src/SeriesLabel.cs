@@ -10,7 +10,7 @@ internal partial class TextStyle2
 	internal ImageLayer Bounds;
 #endif
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell format SheetShape (out, reached by nothing built); its one caller ShapeBorderSet.FromContext is under #if
+#if MELLARIO_SHEETSHAPE_UNUSED // reads the cell format SheetShape (out, reached by nothing built); its one caller ShapeBorderSet.FromContext is under #if
 	internal static TextStyle2 FromItem(SheetShape shape, BorderEdge edge)
 	{
 		TextStyle2 label = new TextStyle2();

@@ -37,7 +37,7 @@ internal partial class ShapeCollection2 : CollectionBase
 		return node;
 	}
 
-#if MELLARIO_SHAPENODE_DRAW // session 24 MR102: draws through ShapeNode.Draw (see ShapeNode.cs); no file calls ApplyToAll.
+#if MELLARIO_SHAPENODE_DRAW // draws through ShapeNode.Draw (see ShapeNode.cs); no file calls ApplyToAll.
 	/// <summary>
 	/// Renders every node in list order with the flag false.
 	/// </summary>

@@ -36,7 +36,7 @@ internal class ShapeFormat4
 		{
 			return ((Animator)owner).muj().prl().ajue();
 		}
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: the shape CellStyle9 owner case (out, project file; StyleFormat, the one built maker, passes itself)
+#if MELLARIO_CELLSTYLE9_SHAPE // the shape CellStyle9 owner case (out, project file; StyleFormat, the one built maker, passes itself)
 		CellStyle9 style = owner as CellStyle9;
 		if (style != null)
 		{

@@ -91,11 +91,11 @@ internal partial class ShapeNode : ConverterContext
 
     public bool Linked;
 
-#if MELLARIO_SHAPENODE_DRAW // session 33 MR309: read only by Draw (under the same #if below), set by no file; its chart type SheetModel (Worksheet2.2.cs) is out
+#if MELLARIO_SHAPENODE_DRAW // read only by Draw (under the same #if below), set by no file; its chart type SheetModel (Worksheet2.2.cs) is out
     public SheetModel Exporter;
 #endif
 
-#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: a shape CellStyle9 (out, project file); read and set by no file
+#if MELLARIO_CELLSTYLE9_SHAPE // a shape CellStyle9 (out, project file); read and set by no file
     public CellStyle9 BorderSettings;
 #endif
 
@@ -373,7 +373,7 @@ internal partial class ShapeNode : ConverterContext
         set { context = value; }
     }
 
-#if MELLARIO_SHAPENODE_DRAW // session 24 MR102: Draw is called only by itself, Repaint and ShapeCollection2.ApplyToAll, which no file calls; its painter half CellPainter.2.cs is out (project file). Drawing objects are drawn as Shape (ShapeConverter, CellPainter.cs).
+#if MELLARIO_SHAPENODE_DRAW // Draw is called only by itself, Repaint and ShapeCollection2.ApplyToAll, which no file calls; its painter half CellPainter.2.cs is out (project file). Drawing objects are drawn as Shape (ShapeConverter, CellPainter.cs).
     /// <summary>
     /// Paints the shape by its kind. Auto shapes are then handled by their Command, and anything
     /// left over is painted as a text box if it has label runs. Bounds are made current first,
@@ -1121,7 +1121,7 @@ internal partial class ShapeNode : ConverterContext
         }
     }
 
-#if MELLARIO_SHAPENODE_DRAW // session 24 MR102: Repaint paints through Draw (above).
+#if MELLARIO_SHAPENODE_DRAW // Repaint paints through Draw (above).
     /// <summary>
     /// Draws on the stored Context and applies the offset, so every Repaint moves X and Y again by
     /// the current gap. Context must be set before this is called.

@@ -477,7 +477,7 @@ internal partial class ShapeRenderer6
         return path;
     }
 
-#if MELLARIO_DIAGRAMSHAPE_DRAW // session 30 MR242: paints a DiagramShape, a model no built file constructs (DiagramShape.cs and its renderers are out, project file)
+#if MELLARIO_DIAGRAMSHAPE_DRAW // paints a DiagramShape, a model no built file constructs (DiagramShape.cs and its renderers are out, project file)
     internal void Render(Canvas context, DiagramShape shape, global::System.Drawing.RectangleF bounds)
     {
         context.SetSmoothingMode(SmoothingMode.HighQuality);

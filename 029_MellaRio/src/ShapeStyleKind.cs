@@ -68,7 +68,7 @@ internal enum ShapeStyleKind : int
     Triangle = 50,
     VerticalFar = 51,
     VerticalNear = 52,
-    // the text directions OrientedShape tests against HorizontalAlign (session 36 MR405): no number of theirs reaches a
+    // the text directions OrientedShape tests against HorizontalAlign: no number of theirs reaches a
     // file either; fresh values after the others
     EastAsianVertical = 53,
     Vertical = 54,

@@ -325,7 +325,7 @@ internal class StyleEntry2 {
     }
 
 #if AUTOFILTER_B
-    // Out (MR34): A's criterion (Binding) has no Flag; nothing built calls this.
+    // Out: A's criterion (Binding) has no Flag; nothing built calls this.
     /// <summary>
     /// True only for a Custom filter with exactly one NotEqual criterion whose Flag is set. Every
     /// other case returns false.

@@ -1781,7 +1781,7 @@ CollectEntries(System.Collections.ArrayList output)
             second.DataLabels().SetIndex(display.Index());
         }
     }
-#if MELLARIO_RESOLVESOURCES_UNUSED // session 36 MR401: called by no file; the workbook-side ResolveSource(string) it passes format strings and labels through is declared nowhere
+#if MELLARIO_RESOLVESOURCES_UNUSED // called by no file; the workbook-side ResolveSource(string) it passes format strings and labels through is declared nowhere
     internal void ResolveSources()
     {
         foreach (ChartElementFormat format in new ChartElementFormat[] { defaultFormat, numberFormat, SecondaryNumberFormat, textFormat, SecondaryDefaultFormat })

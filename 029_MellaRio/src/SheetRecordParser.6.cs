@@ -4,7 +4,7 @@ using System.Text;
 
 internal partial class SheetRecordParser
 {
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the DXF reader into the cell format SheetShape (out, reached by nothing built); RecordParser4.DecodeRecord (RecordParser4.7) is its built twin over CellFormat7
+#if MELLARIO_SHEETSHAPE_UNUSED // the DXF reader into the cell format SheetShape (out, reached by nothing built); RecordParser4.DecodeRecord (RecordParser4.7) is its built twin over CellFormat7
     internal static int ParseRecord(byte[] data, int offset, SheetShape shape)
     {
         Workbook2 workbook = shape.Drawing;
@@ -276,7 +276,7 @@ internal partial class SheetRecordParser
         return nXStringResult;
     }
 
-#if SHEETRECORDPARSER_B // instance record readers of the B .xls sheet reader (its other files are out of the build, session 21 MR41); ParseRecord above is built for FormulaRecord2
+#if SHEETRECORDPARSER_B // instance record readers of the B .xls sheet reader (its other files are out of the build); ParseRecord above is built for FormulaRecord2
     private byte[] ReadPayload2(BinaryStreamReader reader)
     {
         ReadPayload(reader);

@@ -96,7 +96,7 @@ internal class SheetValueHelpers
 		}
 	}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: returns the cell format SheetShape (out, reached by nothing built); its one caller FormulaExpression.CreateAndAddValue is under #if
+#if MELLARIO_SHEETSHAPE_UNUSED // returns the cell format SheetShape (out, reached by nothing built); its one caller FormulaExpression.CreateAndAddValue is under #if
 	internal static SheetShape ResolveAddress(SheetDataWriter writer, int row, int column)
 	{
 		int index = writer.GetCellStore().FindTrackIndex(row);

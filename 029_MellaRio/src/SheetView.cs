@@ -29,7 +29,7 @@ internal class SheetView
     private int rowStep;
     private int colStep;
 #if MELLARIO_SHAPE_RECORDS_B
-    // Out with CellGeometry (session 22, MR50; MellaRio.csproj block "session 22 MR50"): no built file calls these.
+    // Out with CellGeometry (MellaRio.csproj group "Sheet engine B: the drawing-shape records"): no built file calls these.
     private CellGeometry filter;
 #endif
     private bool isEnabled;

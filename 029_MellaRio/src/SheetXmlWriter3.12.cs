@@ -54,7 +54,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
         }
 		#endregion
 
-		// Out (session 27 MR164): the worksheet part's WriteDocument of this rendering (over WorkbookModel, which no file holds;
+		// Out: the worksheet part's WriteDocument of this rendering (over WorkbookModel, which no file holds;
 		// nothing builds SheetXmlWriter3 over it). It repeats the built worksheet writer SheetXmlWriter9.WriteDocument, and its name
 		// clashed with SheetXmlWriter3.cs's WriteDocument, the one SpreadsheetWriter calls on its SheetExporter writer.
 #if SHEETXMLWRITER3_WORKSHEET_DOCUMENT

@@ -5,7 +5,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial class SheetXmlWriter3
 {
-	// Out (session 27 MR169): halves of the worksheet part writer over WorkbookModel; their only caller is SheetXmlWriter3.12's
+	// Out: halves of the worksheet part writer over WorkbookModel; their only caller is SheetXmlWriter3.12's
 	// WriteDocument (.4-.12 are out, nothing builds that writer); the built rendering writes the worksheet with SheetXmlWriter9.
 #if SHEETXMLWRITER3_WORKSHEET_DOCUMENT
 	private void WriteRawStyleEntries(XmlTextWriter writer)
@@ -80,7 +80,7 @@ internal partial class SheetXmlWriter3
 		writer.WriteEndElement();
 	}
 
-	// Out (session 27 MR169): halves of the worksheet part writer over WorkbookModel; their only caller is SheetXmlWriter3.12's
+	// Out: halves of the worksheet part writer over WorkbookModel; their only caller is SheetXmlWriter3.12's
 	// WriteDocument (.4-.12 are out, nothing builds that writer); the built rendering writes the worksheet with SheetXmlWriter9.
 #if SHEETXMLWRITER3_WORKSHEET_DOCUMENT
 	private void WriteStyleElements(XmlTextWriter writer)

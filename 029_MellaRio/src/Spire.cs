@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-#if MELLARIO_COUNTHEADER_UNUSED // session 36 MR401: made only by SheetBinaryWriter.cs (out, a rendering of ProjectWriter); the column-break list it counts (arfe()) is held by no built class
+#if MELLARIO_COUNTHEADER_UNUSED // made only by SheetBinaryWriter.cs (out, a rendering of ProjectWriter); the column-break list it counts (arfe()) is held by no built class
 internal class CountHeader : RecordBase2
 {
     // 构造函数

@@ -1279,7 +1279,7 @@ internal class SpreadsheetHelpers
         return i + "," + A_0.FindIndex();
     }
 
-#if MELLARIO_HELPER_UNUSED // session 35 MR371: called by no file; switches on eight Flag0..Flag7 values the protection-flags class ProtectionFlags does not have (no enum of those names anywhere)
+#if MELLARIO_HELPER_UNUSED // called by no file; switches on eight Flag0..Flag7 values the protection-flags class ProtectionFlags does not have (no enum of those names anywhere)
     public static string GetCategoryMessage(ProtectionFlags A_0)
     {
         switch (A_0)

@@ -5,13 +5,13 @@ using System;
 internal partial class StyleEntry
 {
 	internal int Index;
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the CF extension payload (RecordPayload, declared nowhere), set only by FromCell (under #if)
+#if MELLARIO_SHEETSHAPE_UNUSED // the CF extension payload (RecordPayload, declared nowhere), set only by FromCell (under #if)
 	internal RecordPayload Payload;
 #endif
 	internal LineFormat Key;
 
 	#region Static
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell format SheetShape (out, reached by nothing built); its one caller RecordWriter.WriteRecords is under #if
+#if MELLARIO_SHEETSHAPE_UNUSED // reads the cell format SheetShape (out, reached by nothing built); its one caller RecordWriter.WriteRecords is under #if
 	internal static StyleEntry FromCell(SheetShape xf)
 	{
 		StyleEntry cfExt = new StyleEntry();
@@ -28,7 +28,7 @@ internal partial class StyleEntry
 	}
 #endif
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: compares the payload above; called by no file
+#if MELLARIO_SHEETSHAPE_UNUSED // compares the payload above; called by no file
 	internal static bool IsSameEntry(StyleEntry first, StyleEntry second)
 	{
 		if(first == null && second == null)

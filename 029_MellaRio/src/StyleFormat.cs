@@ -10,7 +10,7 @@ internal class StyleFormat {
     internal ConnectorKind TargetKind;
     private ShapeFormat4 fill;
     private BorderFormat3 border;
-#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // session 33 MR311: the outline, shadow and protection parts (ChartItem's ChartFillFormat, SheetPropertiesAdapter, FrameFormat2; their renderings over StyleFormat stand in no file) are made and read only by members no built file calls; built callers use the constructors, CopyFrom and CopyAll
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // the outline, shadow and protection parts (ChartItem's ChartFillFormat, SheetPropertiesAdapter, FrameFormat2; their renderings over StyleFormat stand in no file) are made and read only by members no built file calls; built callers use the constructors, CopyFrom and CopyAll
     private OutlineFormat outline;
     private ShadowFormat shadow;
     private ProtectionFormat protection;
@@ -138,7 +138,7 @@ internal class StyleFormat {
             }
         }
     }
-#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // session 33 MR311: called by no built file (HasOutline needs the outline part above)
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // called by no built file (HasOutline needs the outline part above)
     internal void ApplyToTarget() {
         // Mirror of LoadFromTarget for the same three kinds; other kinds are ignored.
         if (TargetKind == ConnectorKind.Layer) {
@@ -359,7 +359,7 @@ internal class StyleFormat {
             }
         }
     }
-#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // session 33 MR311: called by no built file (the outline, shadow and protection parts above)
+#if MELLARIO_STYLEFORMAT_OUTLINE_UNUSED // called by no built file (the outline, shadow and protection parts above)
     /// <summary>
     /// Reading this creates the outline part if needed.
     /// </summary>

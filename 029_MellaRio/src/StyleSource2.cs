@@ -132,7 +132,7 @@ internal class StyleSource2
         }
     }
 
-#if MELLARIO_LINE_ARROWS // session 28 MR206: the head/tail arrow properties are named by no other file
+#if MELLARIO_LINE_ARROWS // the head/tail arrow properties are named by no other file
     internal AlignmentKind7 HeadArrowType
     {
         get

@@ -843,7 +843,7 @@ internal partial class ValueConverter2
         return -1;
     }
 
-#if MELLARIO_CFRULE_UNUSED // session 33 MR310: writes the rule into FormulaCell.2.cs (out: a repeat of the conditional-format rule FormulaCell3) - called by no file
+#if MELLARIO_CFRULE_UNUSED // writes the rule into FormulaCell.2.cs (out: a repeat of the conditional-format rule FormulaCell3) - called by no file
     internal static void WriteCell(byte[] data, int ruleType, int template, int textOperator, FormulaCell rule)
     {
         switch (ruleType)

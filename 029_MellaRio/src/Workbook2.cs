@@ -801,7 +801,7 @@ internal partial class Workbook2
         }
     }
 
-#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path
     internal void ValidateCells(bool markDirty, FormatOptions formatOptions)
     {
         FormulaEvaluationCell formulaCell = new FormulaEvaluationCell(this);

@@ -17,7 +17,7 @@ internal partial class WorkbookContext
     private NameCollection hyperlinks = new NameCollection();
     private CellFormat7 pageLayout;
     private CompoundDocument2 compoundDocument;
-#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs, out) repeats CellFormulaCodec (rhn()); no built file calls it
+#if MELLARIO_FORMULACODEC_UNUSED // FormulaCodec's instance half (mellario.wpf.2.2.cs, out) repeats CellFormulaCodec (rhn()); no built file calls it
     private FormulaCodec formulaCodec;
 #endif
     private bool projectRemoved;

@@ -3,10 +3,10 @@
 // part writers (WorksheetPartWriter) and the xml writer (WorksheetXmlWriter5) take the archive, the writer and
 // reader, the relations of the workbook part, the content types and the part counters from it. Serialize
 // writes the parts through those writers (styles, sheets, shared strings, workbook, application properties,
-// relations, content types) into a zip archive and saves it. Session 20 (MR7), from the same callers: the part
+// relations, content types) into a zip archive and saves it. From the same callers: the part
 // helpers (SplitPath, ResolveEntry, ReadRelationBytes, ReadImage, GetContentTypeByPath, RegisterContentType,
 // SaveRelations, GetNextPivotTablePath, RegisterChart), the media parts (GetImageContentType, AddImageFormat, AddImage) and the
-// kept extLst (AddExtensionData). Session 20 (MR14): the media part of a picture store entry (GetImagePath/GetImageName) and
+// kept extLst (AddExtensionData); the media part of a picture store entry (GetImagePath/GetImageName) and
 // the external link part of an external workbook (GetExternBookPath).
 using System;
 using System.Collections.Generic;

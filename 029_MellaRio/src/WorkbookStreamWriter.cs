@@ -5,7 +5,7 @@ using System.IO;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-#if MELLARIO_WORKBOOKSTREAMWRITER_COPY // session 28 MR187: a second rendering of PropertySetWriter (over StreamIndex = RecordIndex3, ListItem = RecordTableSerializer), named by no built file.
+#if MELLARIO_WORKBOOKSTREAMWRITER_COPY // a second rendering of PropertySetWriter (over StreamIndex = RecordIndex3, ListItem = RecordTableSerializer), named by no built file.
 internal class WorkbookStreamWriter
 {
 	private CoreProperties coreProperties;
@@ -250,7 +250,7 @@ internal class CellFormatRecord3 : BiffRecord
 		recordId = 137;
 	}
 
-#if MELLARIO_WSVIEW_B // session 28 MR198: the sheet-view record over the B-engine sheet (SheetContext as a sheet); named by nothing built.
+#if MELLARIO_WSVIEW_B // the sheet-view record over the B-engine sheet (SheetContext as a sheet); named by nothing built.
 	internal void WriteCellFlags(SheetContext context)
 	{
 		payload = new byte[30];

@@ -216,7 +216,7 @@ internal enum ValueKind
     Kind3,
     Kind4,
     Kind5,
-    // Session 23 (MR75): the callers' names. PackedRecord keeps None/Number/String/Error/Boolean in the 3 low bits
+    // The callers' names. PackedRecord keeps None/Number/String/Error/Boolean in the 3 low bits
     // of an entry byte (in memory only), so they must lie in 0..7: 0..4 here. Nothing fixes the others and no
     // number of theirs reaches a file: fresh values.
     None = 0,
@@ -1127,7 +1127,7 @@ internal enum ValueKind3
     AutomaticMaximum = AutoMax,
     AutomaticMax = AutoMax,
     AutoMaximum = AutoMax,
-    // the conditional-format rule types: FormulaCell.2 numbers them as its twin FormulaCell3 numbers RecordKind (the file rule type 1/2 read as 0/1, the formula builder 5..16, as RecordKind takes them since MR75); ValueConverter2.3 and RecordWriter4.3 name them
+    // the conditional-format rule types: FormulaCell.2 numbers them as its twin FormulaCell3 numbers RecordKind (the file rule type 1/2 read as 0/1, the formula builder 5..16, as RecordKind takes them); ValueConverter2.3 and RecordWriter4.3 name them
     CellIs = 0,
     CellValue = 0,
     Expression = 1,
@@ -1329,7 +1329,7 @@ internal enum RecordKind
     Record15,
     Record16,
     Record17,
-    // Session 23 (MR75): the callers' names; the enum holds several lists, numbers are distinct only within one.
+    // The callers' names; the enum holds several lists, numbers are distinct only within one.
     // EnumTextConverter2.ParseRecordKind/FormatRecordKind: Kind n = Record n (18 entries).
     Kind0 = Record0,
     Kind1 = Record1,
@@ -1701,7 +1701,7 @@ internal enum ChangeFlag : uint
     Width = Bit11
 }
 
-#if MELLARIO_ITEMRECORD_FILLINFO // session 27 MR180: named only by the out ItemRecord.cs
+#if MELLARIO_ITEMRECORD_FILLINFO // named only by the out ItemRecord.cs
 internal enum FillInfo
 {
     Info0,

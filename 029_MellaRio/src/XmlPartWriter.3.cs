@@ -49,7 +49,7 @@ internal partial class XmlPartWriter : PacketBase
 		package.Flush();
 	}
 
-#if MELLARIO_STYLEPART_UNUSED // session 33 MR312: writes the styles part through StyleXmlWriter (out: named by nothing else); no file calls this
+#if MELLARIO_STYLEPART_UNUSED // writes the styles part through StyleXmlWriter (out: named by nothing else); no file calls this
 	internal void WritePackage(EvaluationContext context)
 	{
 		MemoryStream memoryStream = new MemoryStream();

@@ -132,7 +132,7 @@ partial class EntryCollection7 : System.Collections.CollectionBase {
 
   public SheetWriter this[int A_0] {get {return ((SheetWriter)(InnerList[A_0]));} }
 
-#if MELLARIO_CFRULE2_UNUSED // session 30 MR250: the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file; RecordList declares no aydt
+#if MELLARIO_CFRULE2_UNUSED // the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file; RecordList declares no aydt
   internal bool AnyChildMatches(){
     bool a = false;
     for(int b = 0; b < Count; b++){

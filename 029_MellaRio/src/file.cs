@@ -6,7 +6,7 @@ using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
 internal partial class CellStyle9 {
-#if MELLARIO_CELLSTYLE9_RENDERER // session 24 MR102: the SaveImage overloads and Bounds2 are called by no file; their renderer ShapeRenderer4.2.cs (over DiagramShape) is out (project file).
+#if MELLARIO_CELLSTYLE9_RENDERER // the SaveImage overloads and Bounds2 are called by no file; their renderer ShapeRenderer4.2.cs (over DiagramShape) is out (project file).
   public void SaveImage(Stream stream, ImageFormat format) {
     // The render settings choose between the two renderers; every SaveImage overload and Bounds2
     // must check the same setting so that exports and bounds stay consistent.

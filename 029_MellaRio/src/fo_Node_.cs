@@ -303,7 +303,7 @@ internal abstract class Node : ScopedNodeBase
                 return false;
         }
     }
-#if MELLARIO_EXPRNODE_TREE // FromCode, FromSymbol: named by nothing built; their operator/parenthesis tokens were bound to the ExprNode tree (MR203)
+#if MELLARIO_EXPRNODE_TREE // FromCode, FromSymbol: named by nothing built; their operator/parenthesis tokens were bound to the ExprNode tree
 
     /// <summary>
     /// Unknown codes return null, so callers must check the result.

@@ -653,7 +653,7 @@ internal enum ErrorCode6
     Error29 = 29,
     // The drawing-object kind Shape holds (the values of ShapeKind's table, the OBJ record's object-type codes); names
     // as Shape.cs's paint switch lists them in ascending order (OleObject between ComboBox 20 and Comment 25 is 24),
-    // the rest as ShapeKind names the same values. EditBox = 13 from the file-format spec. (session 19, MR1)
+    // the rest as ShapeKind names the same values. EditBox = 13 from the file-format spec.
     None = -1,
     Group = 0,
     Line = 1,

@@ -169,7 +169,7 @@ internal partial class FormulaCodec
 		return stringBuilder.ToString();
 	}
 
-#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path
 	internal void WriteFormulaValue(Cell3 cell, string formula, byte kind, bool keepName)
 	{
 		int start = 1;
@@ -214,7 +214,7 @@ internal partial class FormulaCodec
 		throw new RecordException(ErrorCode.InvalidFormula, RecordTableEnumerator.b("", 8) + cell.GetText() + RecordTableEnumerator.b("", 8));
 	}
 
-#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path
 	internal void SetArrayFormula(Cell3 cell, string formula, int rowCount, int columnCount)
 	{
 		if (formula[0] != '=')
@@ -247,7 +247,7 @@ internal partial class FormulaCodec
 		return parser.ParseFormula(formula, start);
 	}
 
-#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path
 	internal void SetSharedFormula(Cell3 cell, string formula, int rowCount, int columnCount)
 	{
 		if (formula[0] != '=')

@@ -1,4 +1,4 @@
-// Written from its callers for MR107 (session 24): the public conditional formats of a range, made by the application
+// Written from its callers: the public conditional formats of a range, made by the application
 // object (XlsRange.5 ConditionalFormats calls Create((ICombinedRange)range); ExcelObjectFactory overrides
 // CreateConditionalFormatsImpl).
 using MellaRio.Core;

@@ -1,4 +1,4 @@
-// Written from its callers for MR116 (session 25): XlsWorkbook.12 CreateFont(Font) (a workbook font over a native
+// Written from its callers: XlsWorkbook.12 CreateFont(Font) (a workbook font over a native
 // font, the reverse of XlsFont.GenerateNativeFont) and the XML-open constructor of XlsWorkbook.5 (the version a
 // workbook takes when its file names none: the one the application's Add/Open give new workbooks).
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Written from its callers for MR117 (XlsRange.Comment of a range of several cells): the comment of such a range,
+// Written from its callers (XlsRange.Comment of a range of several cells): the comment of such a range,
 // read over the comments of its cells, as RTFStringArray is the rich text over its cells. The author is the one all
 // the cells' comments share (null when a cell has none or they differ); row and column are the range's first cell.
 using MellaRio.Core;

@@ -1,4 +1,4 @@
-// Written from its callers for MR271 (RadioButtonShapeParser.ParseShapeType, the VML reader of an option button; the
+// Written from its callers (RadioButtonShapeParser.ParseShapeType, the VML reader of an option button; the
 // out rendering RadioButtonShapeParser.2 names it CreateRadioButton): a new option button of a shape collection, as
 // CreateComment makes a comment (ExcelObjectFactory may make more of it).
 internal partial class AppHost

@@ -1,4 +1,4 @@
-// Written from its callers for MR99 (session 24): the application object's events of the .xls load that XlsWorkbook raises
+// Written from its callers: the application object's events of the .xls load that XlsWorkbook raises
 // (XlsWorkbook.8 PromptForPassword and ParseSheetRecords, XlsWorkbook.7 the retry loop of a wrong password). With no
 // handler the password requests answer false (the load stops with the workbook's own exception). XlsWorkbook.Activate
 // makes a workbook the application's active one.

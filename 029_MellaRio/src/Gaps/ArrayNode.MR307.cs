@@ -1,4 +1,4 @@
-// Written from their uses (session 33, MR307): the field half of the fraction section writer ArrayNode (src/ArrayNode.cs), held by
+// Written from their uses: the field half of the fraction section writer ArrayNode (src/ArrayNode.cs), held by
 // no folder. ParseFormat sets each field and Format/Register read them; the types are those assigned in ParseFormat. The twin
 // rendering NumberFormatParser.2.cs (out) names them at the same statements: igr = WholePart (:193/198), igs = WholeOnlyPart
 // (:441/446/451), igt = NumeratorPart (:290/294), igu = DenominatorPart (:419/423), igv = Indexes (:431-434), igw = WholeFlags

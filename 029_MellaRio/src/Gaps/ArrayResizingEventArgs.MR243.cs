@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR243): the hidden-string host FormulaEvaluator7.EvaluateYearFraction names for its
+// Written from its callers: the hidden-string host FormulaEvaluator7.EvaluateYearFraction names for its
 // argument-count message (the same message as its twin FormulaEvaluator3.YearFrac). Like the other hosts it returns its argument.
 namespace MellaRio.Core.Spreadsheet.Formula.Implementation
 {

@@ -1,4 +1,4 @@
-// Written from its callers (session 29, MR220): the chart data label (MS-XLS AttachedLabel/DataLabExtContents, ECMA-376
+// Written from its callers: the chart data label (MS-XLS AttachedLabel/DataLabExtContents, ECMA-376
 // c:dLbls/c:dLbl), a text layer (LayerState) owned by a series (SheetCell.Comments), a data point (SeriesPoint.ytt/yts)
 // or a trend line (CellRecord.arje). Declared nowhere under this name; its other rendering is CellFormat3 (over
 // ViewNode/SheetContext, owners CellEntry/TabState, written by SheetXmlWriter.5 line for line as SheetXmlWriter2.4
@@ -6,7 +6,7 @@
 // AttachedLabel bits the readers set: legend key, value, category name, series name, percent, bubble size.
 // Callers: SheetXmlWriter2.3/.4/.7/.8 (the chart part writer), ElementDescriptor, LayoutWriter, SheetCell, SeriesPoint.
 // Not written: the font inheritance from the series label (CellFormat3.BuildNode; LayerState.BuildContent serves),
-// the flag setter abku(BorderEdge2, bool) (its type is declared nowhere). The position (MR225) is RecordKind3, the label
+// the flag setter abku(BorderEdge2, bool) (its type is declared nowhere). The position is RecordKind3, the label
 // position of the twin CellFormat3 (CellTokenMapper.ToDisplayName = EnumTextConverter2.ParseToken), the separator HorizontalAlignment2.
 using System.Collections;
 

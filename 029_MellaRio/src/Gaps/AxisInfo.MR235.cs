@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR235): the chart area's default text (MS-XLS the DefaultText/Text pair the chart
+// Written from its callers: the chart area's default text (MS-XLS the DefaultText/Text pair the chart
 // writes first, ECMA-376 c:chartSpace/c:txPr), a LayerState the chart (SheetModel) makes and returns as Filter() (A code
 // prw()). Declared nowhere under this name; its members are LayerState's (plz() = IsEnabled(), as ShapeFormat2.2 reads it;
 // __n19581e27de7ced00ff1ce50b() = BuildContent(), as ShapeFormat2.2 copies it; pmr() = ResolveContent(), as

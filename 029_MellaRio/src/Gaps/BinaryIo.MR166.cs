@@ -1,4 +1,4 @@
-// Written from its callers for MR166 (LordeTo.cs: BinaryPayload.Load/Save and RecordHeader.Read/Write, the legacy
+// Written from its callers (LordeTo.cs: BinaryPayload.Load/Save and RecordHeader.Read/Write, the legacy
 // encryption info blocks; NamedEntryList and RecordTable4, which name the same four atql/atqm): the stream helpers they
 // name BinaryIo, which are StreamBinaryHelper's. A string is written as
 // WriteString(stream, value) writes it (a character count, UTF-16 text ending in a null, padded to four bytes), and read

@@ -1,4 +1,4 @@
-// Written from its callers (session 32, MR286): the format of a chart group's up bars or down bars (MS-XLS DropBar with its
+// Written from its callers: the format of a chart group's up bars or down bars (MS-XLS DropBar with its
 // LineFormat and AreaFormat), the pair ChartFormat.GetPosition()/GetSize() makes on demand and SheetCell.Decoration()/
 // Underline() return: an area (Animator) and a line (StyleSource2) bound back to it. Declared nowhere under this name. Its
 // twin in the other chart rendering is WorkbookPartHost (ChartOptions.LeftBorder()/RightBorder()): ChartItem reads its

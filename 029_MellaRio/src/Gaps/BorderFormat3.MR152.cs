@@ -1,5 +1,5 @@
 // Written from its callers (ChartItem, ColorParser scene3d reader, RecordXmlWriter.WriteScene3D, MellaRio.cs
-// SheetPropertiesAdapter) for MR152: the 3-D scene (ECMA-376 a:scene3d) a ChartItem owns next to its StyleContext
+// SheetPropertiesAdapter): the 3-D scene (ECMA-376 a:scene3d) a ChartItem owns next to its StyleContext
 // (the shape's sp3d): the camera (TimeoutSettings: kind, fov, zoom, rotation), the light rig (FormatSet: rig kind,
 // direction, rotation) and the optional backdrop (SeriesFormat: anchor, normal, up vectors). Camera and light rig are
 // built on first use, as ColorParser and RecordXmlWriter always read them; the backdrop only when ColorParser reads one.

@@ -1,4 +1,4 @@
-// Written from its twin for MR416: the table styles Dark9, Dark10 and Dark11 that NamedItemCollection3.CreateByKind asks
+// Written from its twin: the table styles Dark9, Dark10 and Dark11 that NamedItemCollection3.CreateByKind asks
 // BorderLayoutFactory for (nkb, nkc, nkd) and no BorderLayoutFactory half holds. ObjectNameCollection.CreateByKind, the
 // twin switch over the same 60 styles, builds them with AnimationPresetFactory.BuildPresetEight, BuildPresetNine
 // (AnimationPresetFactory.7.cs) and BuildDefaultStyles (.8.cs); its Dark8, BuildPresetSeven, matches the built

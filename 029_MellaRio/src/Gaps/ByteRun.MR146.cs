@@ -1,5 +1,5 @@
 // Written from its callers (EntryTable.cs, which reads it, and TextMeasurer.LookupAdvance, which looks a glyph's advance up
-// in it) for MR146: one device record of the font's hdmx table (TrueType spec): the pixel size it is for, the largest
+// in it): one device record of the font's hdmx table (TrueType spec): the pixel size it is for, the largest
 // advance, and one advance width per glyph.
 internal struct ByteRun
 {

@@ -1,5 +1,5 @@
-// ByteTableReader (sorted int-keyed table) under the names the FontRegistry rendering calls it by (session 32 MR285);
-// each is the member its twin statement in the XlsWorkbookLoader rendering calls (see Gaps/RenamedTypes.MR285.cs).
+// ByteTableReader (sorted int-keyed table) under the names the FontRegistry rendering calls it by;
+// each is the member its twin statement in the XlsWorkbookLoader rendering calls (see the global aliases of the FontRegistry rendering).
 internal partial class ByteTableReader
 {
     // FontRegistry.BuildGlyphTable table.abbs(code, glyph) = XlsWorkbookLoader.ReadIndexTable table.abeh(code, glyph)

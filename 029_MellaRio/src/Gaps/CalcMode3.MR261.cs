@@ -1,4 +1,4 @@
-// Written from its callers for MR261: the sign class of a sparkline's values, SortHelpers.ClassifyRecords' result
+// Written from its callers: the sign class of a sparkline's values, SortHelpers.ClassifyRecords' result
 // ((CalcMode3)-1 mixed signs, 1 none negative, 0 all negative). The three renderers name the classes differently; which name is
 // which follows their bodies: the zero axis is drawn only for the mixed class (ChartRenderer3:218 Mixed, TrendChartRenderer:273
 // Decreasing), and the class whose bars start at the smallest value and are drawn flipped upwards is "none negative"

@@ -1,4 +1,4 @@
-// Written from its callers for MR120 (SpreadsheetFunctions.SymbolTable and GetCellNames): the two tables of a sheet
+// Written from its callers (SpreadsheetFunctions.SymbolTable and GetCellNames): the two tables of a sheet
 // group's calculation that the calc engine keeps per group when its sheets are registered (else it keeps its own).
 using System.Collections;
 

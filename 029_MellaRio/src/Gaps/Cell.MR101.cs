@@ -1,4 +1,4 @@
-// Written from its callers (session 24 MR101, for the range, cell, formula and sheet writers that knew the cell as Cell3, the
+// Written from its callers (for the range, cell, formula and sheet writers that knew the cell as Cell3, the
 // second rendering of Cell, now out): the names that rendering gives to Cell's members. Each forwards to the member whose
 // body is the twin's (Cell3.N.cs <-> Cell.N.cs, the B value holder ResourceEntry being Entry2).
 using System;

@@ -1,6 +1,6 @@
 // Written from its callers: the sheet's table (list object; ECMA-376 Part 1 CT_Table, .xls Feat11/List12 per MS-XLS),
 // the items of RecordCollection4 (SheetContext.jtp()), read by WorksheetReader.2/SheetRecordParser.5, written by SheetXmlWriter5.2
-// (those B files are out of the build); its autofilter and sort state are A's CellRangeState and ScreenModel (MR49).
+// (those B files are out of the build); its autofilter and sort state are A's CellRangeState and ScreenModel.
 using System.Collections;
 
 internal partial class CellContext

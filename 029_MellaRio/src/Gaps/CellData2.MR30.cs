@@ -3,7 +3,7 @@
 // xlsx/html writers read it (0 web or mail address, 1 file, 2 place in the workbook: SheetPartWriter.2, WorksheetXmlWriter.2).
 internal class CellData2
 {
-#if MELLARIO_HYPERLINKLIST_UNUSED // session 33 MR312: the owner list HyperlinkCollection (CellRangeCollection.2.cs, out: reached by nothing built)
+#if MELLARIO_HYPERLINKLIST_UNUSED // the owner list HyperlinkCollection (CellRangeCollection.2.cs, out: reached by nothing built)
     private HyperlinkCollection owner;
 #endif
     private CellRange7 range;
@@ -19,7 +19,7 @@ internal class CellData2
     {
     }
 
-#if MELLARIO_HYPERLINKLIST_UNUSED // session 33 MR312: called only by HyperlinkCollection (out, as above)
+#if MELLARIO_HYPERLINKLIST_UNUSED // called only by HyperlinkCollection (out, as above)
     internal CellData2(HyperlinkCollection owner, CellRange7 range)
     {
         this.owner = owner;

@@ -1,4 +1,4 @@
-// Written from its callers for MR182 (FeatureState.HasFlag/SetFlag/GetFieldValue, ShapeXmlWriter2, DrawingObject.Bind,
+// Written from its callers (FeatureState.HasFlag/SetFlag/GetFieldValue, ShapeXmlWriter2, DrawingObject.Bind,
 // CellStyle9.MarkChanged and their twins): the DrawingML change flags of a shape. A set flag means the model changed that
 // part, so the raw XML kept from the file (FeatureState.Context) is not written back for it. The values are the cases of
 // FeatureState.GetFieldValue, matched to the names by the reader that fills each WorkbookOptions field (CellStyleReader.2,

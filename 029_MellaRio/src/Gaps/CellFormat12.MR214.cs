@@ -1,4 +1,4 @@
-// Written from its callers (session 29, MR214): the chart data format, the holder of one series', point's or chart group's
+// Written from its callers: the chart data format, the holder of one series', point's or chart group's
 // formats (MS-XLS 2.4.74 DataFormat and the records after it: LineFormat, AreaFormat, MarkerFormat, PieFormat, SerFmt,
 // Chart3DBarShape). The A chart code named it CellRecord2, a second meaning of the cell record CellRecord2
 // (MellaRio.Wpf.18.cs); the B rendering (ShapeFormat.2.cs, out) names it CellFormat12. Callers: SheetCell (the series),

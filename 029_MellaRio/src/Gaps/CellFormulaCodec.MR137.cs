@@ -1,5 +1,5 @@
-// Written from its callers for MR137. Rest of CellFormulaCodec (src/CellFormulaCodec.cs): the one name (kkk) its callers
-// give to more of its members, told apart by their arguments (as FormulaCodec's khs, Gaps/FormulaCodec.MR1.cs, for the
+// Written from its callers. Rest of CellFormulaCodec (src/CellFormulaCodec.cs): the one name (kkk) its callers
+// give to more of its members, told apart by their arguments (as FormulaCodec's khs, in a FormulaCodec partial, for the
 // twin in src/mellario.wpf.2.2.cs); each forwards to the member that does the work.
 internal partial class CellFormulaCodec
 {

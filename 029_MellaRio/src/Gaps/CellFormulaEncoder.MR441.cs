@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-// MR441 S36: CellFormulaEncoder.GetArgumentKinds, the per-node token pass WriteNode calls, held nowhere in this class; written as
+// CellFormulaEncoder.GetArgumentKinds, the per-node token pass WriteNode calls, held nowhere in this class; written as
 // its twin RecordEncoder.EncodeRecord (RecordEncoder.2.cs) over this class's own halves: EncodeTextValue = EncodeValue,
 // EncodeFormulaValue = WriteCellValue, WriteCellRecord = BuildOperandTypes (functions through RecordDefinition.FindRecordByName),
 // Chunks/PendingSize = parts/count, DefaultText = ErrorMessage.

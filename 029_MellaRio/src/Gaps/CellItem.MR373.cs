@@ -1,5 +1,5 @@
 // The trendline list of a CellItem, as the chart writer EntryIndexer.7 (WriteRecordTable) fills it: ChartSeriesGroup hands
-// out its EntryCollection3 under this name, ChartSeries2 its DrawingItemCollection as ValueItemsRef() (MR373, session 35).
+// out its EntryCollection3 under this name, ChartSeries2 its DrawingItemCollection as ValueItemsRef().
 internal partial interface CellItem
 {
 	IItemCollection EntriesRef();

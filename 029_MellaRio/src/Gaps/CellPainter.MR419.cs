@@ -1,4 +1,4 @@
-// Written from its callers for MR419 (Shape.cs's preset kind switch, the Plus and Heart kinds): each builds the
+// Written from its callers (Shape.cs's preset kind switch, the Plus and Heart kinds): each builds the
 // shape's renderer and draws it, as the other CellPainter.DrawXxx of the switch do. No folder holds a plus or heart
 // renderer, so both are written here (PlusShape, HeartShape) over ShapeRenderer4.
 internal partial struct CellPainter {

@@ -1,4 +1,4 @@
-// Written from its callers for MR126 (Worksheet2, CellFinder, WorkbookWriter, WorksheetReader7/8, SheetXmlWriter6): the
+// Written from its callers (Worksheet2, CellFinder, WorkbookWriter, WorksheetReader7/8, SheetXmlWriter6): the
 // entry (CellEntry2) at an index of the collection (yu.t5p.cs), its indexer.
 internal partial class CellRangeCollection2
 {

@@ -1,4 +1,4 @@
-// Written from its caller for MR135 (session 25): Workbook2.MergeSheets gives an external name of a linked book the
+// Written from its caller: Workbook2.MergeSheets gives an external name of a linked book the
 // formula of the same-named defined name in the re-read book; the text is encoded to tokens the way a defined name
 // encodes its own (CellRecord.Formula2/UpdateFormula: name context, reference operands) and becomes the name's data.
 internal partial class CellRecord3

@@ -1,4 +1,4 @@
-// Written from its callers for MR362 (session 35).
+// Written from its callers .
 // IsAdvise/IsPreferPicture: the DDE/OLE item bits the .xlsx external-link writer SheetWriter2 tests (advise 2, picture 4,
 // the bits SetAdvise/SetPreferPicture set; its twin StyleXmlWriter2 writes ole + advise for a DDE item, advise + picture
 // for an OLE item).

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 MR159, for CellRangeScanner and PivotCache2): the owner the record-block list
+// Written from its callers (for CellRangeScanner and PivotCache2): the owner the record-block list
 // is made for (the pivot view's constructor passes itself, the pivot cache's constructors theirs), the view flag
 // CellRangeScanner keeps in it (ExpandedState: RecordParser2 reads it from the .xlsb view record, the writers test it)
 // and Load, by which the cache stream reader (SheetRecordReader2) adds an SXAddl block (rt 2148) after its headers.

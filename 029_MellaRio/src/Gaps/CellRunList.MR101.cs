@@ -1,6 +1,6 @@
-// Written from its callers (session 24 MR101, for the range, search and sheet writers that reach the row list through
+// Written from its callers (for the range, search and sheet writers that reach the row list through
 // Allocator.GetCellStore(), the name SheetDataWriter gave Cells()): the names they give CellRunList's members, each a
-// forwarder to the member with the same body (as Gaps/CellRunList2.MR97.cs, the same list written after this one).
+// forwarder to the member with the same body (as for CellRunList2, the same list).
 internal partial class CellRunList
 {
     internal Track ttd(int row, bool existingOnly, bool shiftCursor)

@@ -1,4 +1,4 @@
-// Written from its callers (session 29, MR231): the chart error bar of a series (MS-XLS SerAuxErrBar, ECMA-376 c:errBars),
+// Written from its callers: the chart error bar of a series (MS-XLS SerAuxErrBar, ECMA-376 c:errBars),
 // the line format (StyleSource2) a SheetCell holds twice, x (PrimaryStyle) and y (SecondaryStyle). Declared nowhere under
 // this name; its other rendering is CellFormulaSettings (over ElementRecord, owner CellEntry, written by SheetXmlWriter.7
 // WriteDataPoint line for line as SheetXmlWriter2.6 WriteFillRecord writes this one), whose members these follow.
@@ -8,7 +8,7 @@
 // PlusValues, aokl/aoke(IRecordProperties) = MinusValues, aoke() = Elements, aokk() = Owner); the copy keeps the
 // name SheetCell.CopyFrom calls, aokb(CellSource).
 // Kind is CellKind2 as its callers name it (Custom, Fixed, Percentage, StandardDeviation, StandardError: no such members
-// there); Direction is ErrorBarSide (the callers' ValueKind11, Gaps/ErrorBarSide.MR233.cs).
+// there); Direction is ErrorBarSide (the callers' ValueKind11, written among the gap files).
 internal class CellSource : StyleSource2
 {
     private SheetCell owner;

@@ -1,4 +1,4 @@
-// Written from its callers for MR142 (session 26): RowCollector.ReorderSegments and ReverseSegments take from it the
+// Written from its callers: RowCollector.ReorderSegments and ReverseSegments take from it the
 // embedding level of every character of a line (GetLevels), then reorder and mirror by those levels themselves. The
 // levels are resolved by the Unicode Bidirectional Algorithm (UAX #9: explicit embeddings and overrides X1-X10, weak
 // types W1-W7, neutrals N1-N2, implicit levels I1-I2, and the line rule L1); a paragraph level of -1 is found from

@@ -1,4 +1,4 @@
-// Written from its callers for MR121 (011 Form1: Worksheet.Charts.Add(ExcelChartType), DataRange,
+// Written from its callers (011 Form1: Worksheet.Charts.Add(ExcelChartType), DataRange,
 // SeriesDataFromRange, ChartTitle, ChartTitleArea, Series[i], HasDataTable; WorksheetChartsCollection,
 // SheetShapeCollection.CreateShape, the drawing writer's shape map): the public chart placed on a worksheet, a chart
 // shape (position from XlsShape: TopRow, LeftColumn, ...) whose chart members are those of the chart it holds.

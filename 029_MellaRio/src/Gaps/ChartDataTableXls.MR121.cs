@@ -1,4 +1,4 @@
-// Written from its callers for MR121 (XlsChart: the chart's data table, read from the chart substream at its DAT
+// Written from its callers (XlsChart: the chart's data table, read from the chart substream at its DAT
 // record, written back, cloned; ChartDataTable, the public class over it; the xlsx chart reader and writers,
 // ChartParser.ParseChartDataTable and the c:dTable writers): the data table shown under a chart's plot area. Its
 // flags are those of the MS-XLS DAT record (2.4.74: fHasBordHorz, fHasBordVert, fHasBordOutline, fShowSeriesKey);

@@ -1,6 +1,6 @@
-// Written from its caller for MR373 (session 35): ChartAxesGroup reads the plot area of a .xls chart and gives it the place
+// Written from its caller: ChartAxesGroup reads the plot area of a .xls chart and gives it the place
 // and size of the CHARTPOS record that precedes it (MS-XLS Pos: x, y, dx, dy in 1/4000 of the chart area) with the x and y
-// modes set, as the legend holds its own (XlsChartSeries.MR31: X, Y, Width, Height, IsXMode, IsYMode).
+// modes set, as the legend holds its own (XlsChartLegend: X, Y, Width, Height, IsXMode, IsYMode).
 namespace MellaRio.Charts
 {
     public partial class ChartPlotArea

@@ -1,6 +1,6 @@
 using System;
 
-// Written from its caller (session 35 MR360): OLESIZE (222), the range of the workbook shown when it is embedded in another
+// Written from its caller: OLESIZE (222), the range of the workbook shown when it is embedded in another
 // document, which SheetSerializer.WriteSheetRecords writes when the workbook holds one (WorkbookContext.RangeBounds(), set by
 // the .xlsb reader with rfz). Body: 2 reserved bytes, first and last row (2 bytes each), first and last column (1 byte each);
 // RangeBounds keeps the rows in FirstX/LastX and the columns in FirstY/LastY (as BinaryCodec.ReadRegion reads them).

@@ -1,4 +1,4 @@
-// Written from its caller (session 35, MR371): PieChartRenderer.DrawPieSlices shrinks the pie radius by
+// Written from its caller: PieChartRenderer.DrawPieSlices shrinks the pie radius by
 // (1 + GetGapWidth() / 100) so the most exploded slice still fits, as the pie twins AngleSectorFinder
 // (MaxExplosion) and PieChartRenderer.2.2 (GetMaxExplosion) do; a point's explosion is its GetCachedHeight(),
 // the value DrawPieSlices offsets each label by.

@@ -1,4 +1,4 @@
-// Written from its callers for MR129 (session 25): the names ChartShapeWriter (XlsChartShapeSerializator.cs1.cs)
+// Written from its callers: the names ChartShapeWriter (XlsChartShapeSerializator.cs1.cs)
 // writes a worksheet chart's drawing anchor with. Each name that stands for one name by its uses takes the
 // SpreadsheetML drawing name (ECMA-376 Part 1, 20.5.2.33 twoCellAnchor and its editAs, 20.5.2.16 graphicFrame's macro,
 // 20.5.2.3 clientData, 20.5.2.25/20.5.2.6 nvGraphicFramePr/cNvGraphicFramePr, the c:chart reference with its r:id

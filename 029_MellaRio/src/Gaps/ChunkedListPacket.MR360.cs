@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-// Written from its caller (session 35 MR360): EXTERNSHEET (23), the workbook's reference table (WorkbookContext.rgr(), XTI
+// Written from its caller: EXTERNSHEET (23), the workbook's reference table (WorkbookContext.rgr(), XTI
 // entries of linked book, first sheet and last sheet) as SheetSerializer.WriteNameTable writes it after the SUPBOOK and
 // EXTERNNAME records: the entry count, then 6 bytes per entry. A body longer than 8224 bytes runs on into CONTINUE (60)
 // packets (PacketChunk).

@@ -1,4 +1,4 @@
-// Written from its callers for MR414 (XlsChartsCollection.chart_NameChanged): a collection that keeps its items by name
+// Written from its callers (XlsChartsCollection.chart_NameChanged): a collection that keeps its items by name
 // moves a renamed item from its old name (XlsEventArgs.oldValue) to its new one (newValue).
 using System.Collections.Generic;
 

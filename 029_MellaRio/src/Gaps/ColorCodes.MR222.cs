@@ -1,4 +1,4 @@
-// Written from its callers (session 29 MR222: CellFormat2.Load/Build, DrawingObject.Context2/Drawing, ModelSerializer.WriteFillProperties,
+// Written from its callers (CellFormat2.Load/Build, DrawingObject.Context2/Drawing, ModelSerializer.WriteFillProperties,
 // TrackCodec, WorkbookEncryption, DocumentProtection): the fill style property set of a drawing shape or chart frame (MS-ODRAW 2.3.7, property ids
 // 0x0180-0x01BF in the shape's PropertySet2) read and written by meaning, with the preset tables the fill refers to. The
 // hashed names are one name each for several properties, told apart by their arguments (as PropertySet2's axqi/axqh); the

@@ -7,6 +7,6 @@ internal static class ColorIndexTable
 
 	internal static Dictionary<string, int> NameIndex;
 
-	// The built-in style names ColorIndexRecord.SetStringValue (the STYLE record of SheetSerializer) looks up (session 35 MR360).
+	// The built-in style names ColorIndexRecord.SetStringValue (the STYLE record of SheetSerializer) looks up.
 	internal static Dictionary<string, int> azod;
 }

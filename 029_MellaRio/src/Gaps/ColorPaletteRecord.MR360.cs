@@ -1,6 +1,6 @@
 using System;
 
-// Written from its caller (session 35 MR360): the sheet zoom record SCL (160) that CacheWriter.WriteRecords writes when the
+// Written from its caller: the sheet zoom record SCL (160) that CacheWriter.WriteRecords writes when the
 // zoom (Worksheet2.Direction()) is not the default 100. The zoom is stored as the fraction zoom/100, which
 // BiffSheetReader reads back as numerator * 100 / denominator.
 internal class ColorPaletteRecord : PacketBase

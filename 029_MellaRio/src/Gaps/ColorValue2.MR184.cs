@@ -1,4 +1,4 @@
-// Written from its callers (session 28, MR184): the other names under which callers reach ColorValue2's members, joined by
+// Written from its callers: the other names under which callers reach ColorValue2's members, joined by
 // signature and twins.
 internal partial class ColorValue2
 {

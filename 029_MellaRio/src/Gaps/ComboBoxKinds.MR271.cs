@@ -1,4 +1,4 @@
-// Written from its callers for MR271 (ComboBoxShapeSerializer writes the drop style of a combo box by name): the
+// Written from its callers (ComboBoxShapeSerializer writes the drop style of a combo box by name): the
 // drop-down styles of a combo box, [MS-XLS] LbsDropData wStyle; the one value the callers name takes its value there
 // (0, a combo drop-down).
 internal static class ComboBoxKinds

@@ -1,4 +1,4 @@
-// Written from its callers for MR268 (ComboBoxObject, the .xls list-box/drop-down data sub-record ftLbsData that
+// Written from its callers (ComboBoxObject, the .xls list-box/drop-down data sub-record ftLbsData that
 // ObjRecord2.CreateSubRecord builds): the fields its properties, ParseBits, GetStoreSize and WriteBody read and write,
 // typed as its twins hold them (ComboBoxObjRecord.cs m_data/m_listItemCount/m_formulas/m_dropDownLineCount/m_flags/
 // m_selectionValue/m_listSource/m_selectedItems/m_isShortForm/m_objectType/s_defaultData). hasSelection is set when the

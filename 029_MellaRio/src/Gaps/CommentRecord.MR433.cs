@@ -1,4 +1,4 @@
-// Written from its caller for MR433 (session 36): the NAME record (0x18) SheetSerializer.WriteNotes writes for each defined
+// Written from its caller: the NAME record (0x18) SheetSerializer.WriteNotes writes for each defined
 // name of the workbook (WorkbookContext.GetNamedRanges()), the reverse of CellRecord.Parse, which the .xls reader
 // (SheetRecordReader3.ApplyName) reads it with: option flags, shortcut key, name length, formula length, sheet index and
 // the four text lengths, then the name (a built-in name as its one-byte kind), the formula and the four texts.

@@ -1,4 +1,4 @@
-// Written from its callers for MR123 (SheetShapeCollection.CreateShape makes one for an OBJ of type check box and
+// Written from its callers (SheetShapeCollection.CreateShape makes one for an OBJ of type check box and
 // adds it to the sheet's check boxes; XlsShape.ResizeBehave keeps form controls from sizing with their cells;
 // WorksheetPartWriter writes a control-properties part for each; ShapeSerializerMap picks its VML writer): the check
 // box form control of a sheet, a text-holding shape (its text alignment and lock are TextBoxShapeBase's).

@@ -1,4 +1,4 @@
-// Written from its callers and its twin (session 32, MR299): the condition of a number-format section ("[>100]", or the
+// Written from its callers and its twin: the condition of a number-format section ("[>100]", or the
 // implied >=0/<0 and >0/<0/=0 of a two- or three-section format), held by no folder. FormulaParser5 builds it from the
 // section's comparison operator and number (FormulaParser5.cs:474, 545-580); PiecewiseFunction picks the first section
 // whose condition the value meets (PiecewiseFunction.cs:135). The body as the other rendering's Criterion

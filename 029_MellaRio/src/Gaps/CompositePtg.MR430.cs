@@ -1,4 +1,4 @@
-// Interface held by no folder (MR430, session 36): a formula token that carries tokens of its own, which the formula text
+// Interface held by no folder: a formula token that carries tokens of its own, which the formula text
 // builder (FormulaUtil.FlattenTokens, before ToFormulaString) puts in front of it, as it drops the control tokens (goto, if,
 // semicolon attributes, memory-function tokens). Its one member (apys) gives those inner tokens. No built token class
 // carries inner tokens, so none implements it yet.

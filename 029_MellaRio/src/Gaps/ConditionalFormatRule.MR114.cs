@@ -1,4 +1,4 @@
-// Written from its callers for MR114 (session 24): the public IConditionalFormat over a sheet's rule (ConditionalFormats.MR107
+// Written from its callers: the public IConditionalFormat over a sheet's rule (ConditionalFormats
 // hands the rules out as IConditionalFormat; FormatResolver.2 and ConditionalFormatApplier read them so). Members whose name and
 // type the rule already has (FormatType, Operator, Priority, font flags, FillPattern, border styles, Is*FormatPresent) implement
 // the interface as they stand; the rest forward to the rule's colours (known colour / RGB of the same OColor) and formulas.

@@ -1,7 +1,7 @@
-// Written from its callers for MR434 (session 36): the colour scale of a conditional format rule (cfRule colorScale), which the
+// Written from its callers: the colour scale of a conditional format rule (cfRule colorScale), which the
 // xlsx reader (WorksheetXmlReader.23 ReadRuleContent -> ReadColorScale: cfvo points, then one colour per point) fills and the
 // xlsx writer (XLS.FormatSerialization SerializeColorScale) writes, both through ColorScale.Wrapped, as the rule's IconSet
-// (ConditionalFormatRule.MR114) stands over its IconSetRule. The built files hold no IColorScale list (ColorScale2.2.cs and
+// (ConditionalFormatRule) stands over its IconSetRule. The built files hold no IColorScale list (ColorScale2.2.cs and
 // ConditionalColorScale.cs, out, wrap one held nowhere), so ColorScaleRule is that list: the points in order, minimum first.
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Written from its callers for MR107 (session 24): the public conditional formats of a range (IXLSRange.ConditionalFormats,
+// Written from its callers: the public conditional formats of a range (IXLSRange.ConditionalFormats,
 // made by AppHost.Create(ICombinedRange) for XlsRange.ConditionalFormats, read by FormatResolver.2.ApplyFormats and
 // SheetConditionalFormats/ConditionalFormatsCollection.AddCondition). It stands over the sheet's conditionalFormatting
 // entry whose areas hold the range's rectangles (XlsWorksheetConditionalFormats.Find, as XlsRange.HasConditionFormats);

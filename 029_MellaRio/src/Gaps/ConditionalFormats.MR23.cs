@@ -292,7 +292,7 @@ namespace MellaRio.Core.Spreadsheet
             get { return m_top10; }
         }
 
-        // The rule's data bar (cfRule dataBar), which WorksheetXmlReader.23 reads into (Gaps/IconCriteria2.MR349.cs).
+        // The rule's data bar (cfRule dataBar), which WorksheetXmlReader.23 reads into (IconCriteria2).
         internal IconCriteria2 InnerDataBar
         {
             get { return m_dataBar; }

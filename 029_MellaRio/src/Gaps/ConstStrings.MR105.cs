@@ -1,4 +1,4 @@
-// Written from its callers for MR105 (session 24): the names the fills and borders readers of the xlsx styles part
+// Written from its callers: the names the fills and borders readers of the xlsx styles part
 // (WorksheetXmlReader.19) compare with (ECMA-376 Part 1, 18.8.32 patternFill, 18.8.4 border, 18.8.24 gradientFill).
 // Fill/BackGround are the pattern fill's fgColor/bgColor as the styles writer (WorksheetXmlWriter5.13) writes them;
 // IllegalCharsSheet is the name ParseLineStyle checks its border element against. Also the cell formula type

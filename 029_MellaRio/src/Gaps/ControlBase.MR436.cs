@@ -1,4 +1,4 @@
-// Written from its caller (session 36 MR436, EntryIndexer WriteSummary, the chart's data table): the setters of the two
+// Written from its caller (EntryIndexer WriteSummary, the chart's data table): the setters of the two
 // flags of the data-table box that the interface did not name, held by both implementers beside the other two (CaptionLabel
 // visible/underlined, CellStyle11 shown/underlined; the order visible, italic (Locked), wrapped, underlined in both).
 internal partial interface ControlBase

@@ -1,4 +1,4 @@
-// Written from its callers for MR141 (ZipEntry.cs writing and checking entry data, EntrySource.cs counting the bytes of a
+// Written from its callers (ZipEntry.cs writing and checking entry data, EntrySource.cs counting the bytes of a
 // part it compresses): the CRC-32 of a zip entry (ISO 3309 / the zip file format's APPNOTE: polynomial 0xEDB88320,
 // reflected, value inverted before and after), carried on from the running value given (0 to start), over count bytes of
 // buffer from offset. (The instance checksum of Crc32.cs is another, most-significant-bit-first checksum.)

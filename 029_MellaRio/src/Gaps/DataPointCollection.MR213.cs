@@ -1,4 +1,4 @@
-// Written from its callers (session 29 MR213): the other names under which GradientFill's stop list is read and filled
+// Written from its callers: the other names under which GradientFill's stop list is read and filled
 // (GradientFill, TrackCodec, the .xls and .xlsx gradient readers and writers): GetItem, GetAt, Get and ampd(index) are the
 // indexer, Add and ampd(stop) are Append (FillStyle's copy of the list, StyleCollection3, read its stops by the indexer).
 internal partial class DataPointCollection

@@ -1,4 +1,4 @@
-// Written from its caller for MR413 (session 36): the conditional-format record (LordeTo.2 ParseStructure) reads its
+// Written from its caller: the conditional-format record (LordeTo.2 ParseStructure) reads its
 // 8-byte cell range address as a TAddr (first row, last row, first column, last column, two bytes each), the layout
 // WriteAddr writes and RawDataRecord.ReadAddress reads from a record's own data.
 namespace MellaRio.Core.Parser.Biff_Records

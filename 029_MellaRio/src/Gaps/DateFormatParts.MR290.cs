@@ -1,4 +1,4 @@
-// Written from their uses (session 32, MR290): the field halves of four partial date/time number-format parts whose other half
+// Written from their uses: the field halves of four partial date/time number-format parts whose other half
 // is held by no folder; each field is set by the part's constructor and read by its formatting method, the type as assigned
 // there. ElapsedTimeFormat's two fields as its twin DurationFormat.cs:5-6 (out) declares them (minDigits there, minWidth here).
 internal partial class AmPmToken

@@ -1,4 +1,4 @@
-// Written from its callers (session 27 MR163, for WorkbookContext.rgy()/DifferentialFormats()): the workbook's differential
+// Written from its callers (for WorkbookContext.rgy()/DifferentialFormats()): the workbook's differential
 // formats (DXF), the list conditional formats (dxfId: WorksheetReader6.11, RecordParser), pivot formats (SxDXF, record 244:
 // WorkbookRecordParser -> SheetCursor.Locate, SheetRecordWriter.EmitAnnotation, SheetCursor.Next), table style elements
 // (SheetRegion) and colour filters (CellStyle10) index; the .xlsx styles reader (WorksheetReader3.ReadDxfs) and the .xlsb

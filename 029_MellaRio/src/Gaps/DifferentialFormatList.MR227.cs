@@ -1,4 +1,4 @@
-// Written from its callers (session 29 MR227, for ItemCursor and CellRecord7): adpg is the find-or-add of a differential
+// Written from its callers (for ItemCursor and CellRecord7): adpg is the find-or-add of a differential
 // format, its index returned (adrw), as the twins SheetCursor.Locate and SheetRegion's copy call it.
 internal partial class DifferentialFormatList
 {

@@ -1,4 +1,4 @@
-// Written from its callers (session 31 MR266, for PointGeometry.DrawRotatedShape, which turns a rotated shape about the
+// Written from its callers (for PointGeometry.DrawRotatedShape, which turns a rotated shape about the
 // middle of the exporter's surface when the object being exported is itself a shape); the out twin
 // ElementRenderer2.PaintBorderedFrame reads the same three values as height, width and currentItem.
 internal partial class EmfExporter

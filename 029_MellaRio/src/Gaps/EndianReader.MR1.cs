@@ -1,5 +1,5 @@
 // Rest of EndianReader (src/RecordMetadata.cs), the big-endian reader the font-file code (the font table readers;
-// SpreadsheetStyleLoader and GlyphSubsetWriter too, out since session 29 as repeats) reads with: the names those callers give its members (afjp..afju follow
+// SpreadsheetStyleLoader and GlyphSubsetWriter too, out as repeats) reads with: the names those callers give its members (afjp..afju follow
 // its declaration order: BaseStream, ReadInt, ReadUInt, ReadShort, ReadUShort, ReadByte) and their readable names.
 using System.IO;
 

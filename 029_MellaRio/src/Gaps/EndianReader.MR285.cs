@@ -1,5 +1,5 @@
-// EndianReader under the name the FontRegistry rendering calls it by (session 32 MR285; BinaryStreamReader2 is EndianReader,
-// see Gaps/BinaryStreamReader2.MR285.cs): Source() = BaseStream() (FontRegistry.SeekTable reader.Source().Position =
+// EndianReader under the name the FontRegistry rendering calls it by (BinaryStreamReader2 is EndianReader,
+// a global alias): Source() = BaseStream() (FontRegistry.SeekTable reader.Source().Position =
 // table.Length; twin XlsWorkbookLoader.SeekToStream mPackage.BaseStream().Position = entry.Revision).
 using System.IO;
 

@@ -1,4 +1,4 @@
-// Written from its callers (session 29 MR216): the keyed lookup of EntryCollection5's TaggedValue half, which StyleSource2.Alpha,
+// Written from its callers: the keyed lookup of EntryCollection5's TaggedValue half, which StyleSource2.Alpha,
 // CellStyle4.RawPriority and CellStyleSettings.RawScale call to update an entry in place (the twin of BindingCollection.Find,
 // which ElementRecord, PresetShadowFormat and CellFormat10 call on the same keys).
 

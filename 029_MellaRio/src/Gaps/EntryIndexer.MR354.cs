@@ -1,4 +1,4 @@
-// Written from its callers (session 35 MR354, for the chart title the renderer takes from the one series' name: EntryIndexer
+// Written from its callers (for the chart title the renderer takes from the one series' name: EntryIndexer
 // FillDocumentInfo and EntryIndexer.6 WriteCell): the name of a series (CellEntry.CellValue(): the text, or the tokens of its
 // formula) as text, read as WriteRecord (EntryIndexer.3) reads it for the series item, each value formatted by
 // ResolveCellText(CellValue2); null when the series has no name or its formula gives no value.

@@ -1,4 +1,4 @@
-// Written from its callers (session 36 MR436, the chart-to-image renderer EntryIndexer), as its second rendering
+// Written from its callers (the chart-to-image renderer EntryIndexer), as its second rendering
 // CellRecordWriter (CellRecordWriter.5.cs, out of the build) does the same steps over the other chart model:
 // WriteSummary (twin WriteShapes): the chart's data table (SheetContext.NodeState, shown when IsSelected) to the output's
 //   data-table box (ControlBase: ChartView's CaptionLabel, PagePreview's CellStyle11); the shown flag is the one the

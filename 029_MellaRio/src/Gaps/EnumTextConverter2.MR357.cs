@@ -1,4 +1,4 @@
-// Written from its callers for MR357, as no rendering of the converter (EnumTextConverter2.N, CellTokenMapper.N) holds them:
+// Written from its callers, as no rendering of the converter (EnumTextConverter2.N, CellTokenMapper.N) holds them:
 // - the cell alignment of the styles part's <alignment> element, which ChannelState keeps as text (WorksheetReader3
 //   ReadAlignment reads it, WorksheetXmlWriter2 WriteAlignment writes it back) and converts on CellFormat7 (WriteTo / Read):
 //   the horizontal attribute (ChannelState.Label, written under RecordKind4.HorizontalAlignment) on CellFormat7's

@@ -1,4 +1,4 @@
-// Written from its callers for MR425: the font underline text the workbook writer (WorksheetXmlWriter2.WriteFont and the
+// Written from its callers: the font underline text the workbook writer (WorksheetXmlWriter2.WriteFont and the
 // differential font) writes for an underline kind, the reverse of ParseKindOf (the same five texts, read in the same order).
 using MellaRio.Core.Spreadsheet.Collections;
 

@@ -1,5 +1,5 @@
-// Written from its caller for MR437 (ShapeXmlWriter2.WriteGeometry: the prst attribute of a drawing shape's a:prstGeom):
-// the DrawingML name of a preset geometry code, the reverse of ResolveRecordType (EnumTextConverter2.MR431) over the same
+// Written from its caller (ShapeXmlWriter2.WriteGeometry: the prst attribute of a drawing shape's a:prstGeom):
+// the DrawingML name of a preset geometry code, the reverse of ResolveRecordType (another partial) over the same
 // list; 188, "no preset", and any code outside the list have no name (null).
 internal partial class EnumTextConverter2
 {

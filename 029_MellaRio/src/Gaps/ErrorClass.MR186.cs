@@ -1,4 +1,4 @@
-// Written from its callers (session 28, MR186) for FormulaParser2.2 (State) and FormulaReferenceHelper.ErrorClassToText: the
+// Written from its callers for FormulaParser2.2 (State) and FormulaReferenceHelper.ErrorClassToText: the
 // category of a number format as the OpenDocument number-style writer sorts it. Numbers from the twin parser FormulaParser2.cs
 // (out), whose State takes the same cases under names: 0 currency ('$'), 1 number ('#', '0', '.', '?'), 2 date ('d', 'm', 'y'),
 // 3 time ('h', 'm' by ':', 's'), 5 text ('@'), 6 percent ('%'), 7 none yet (the start value, not written by ErrorClassToText);
@@ -22,7 +22,7 @@ internal enum ErrorClass
     const_5 = Kind5,
     const_6 = Kind6,
     const_7 = Kind7,
-    // (MR191) names of the twin parser FormulaParser2.cs, set at the same cases as FormulaParser2.2's const_N; WorksheetXmlWriter.2
+    // names of the twin parser FormulaParser2.cs, set at the same cases as FormulaParser2.2's const_N; WorksheetXmlWriter.2
     // (out) reads them under these names
     Number = Kind1,
     Date = Kind2,

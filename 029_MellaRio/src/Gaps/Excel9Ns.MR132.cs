@@ -1,8 +1,8 @@
-// Written from its callers for MR132 (ChartXmlWriter.9: the series part of a chart, c:ser and its children): only the names
+// Written from its callers (ChartXmlWriter.9: the series part of a chart, c:ser and its children): only the names
 // whose name and use match an ECMA-376 Part 1 DrawingML chart element name (ser, idx, invertIfNegative, tx, dPt, explosion,
 // smooth, cat, xVal, yVal) and the same literal in the same place of the twin writer ChartSeriesXmlWriter.10.
 // ErrorBarDirectionX/Y, SerieClosing, SerieSerName, AnalyticsExcel9v1Order, AnalyticsExcel9v1V, True/False and Excel2007Ns
-// stand for other values in that twin than their names say: left out here (MR374 adds them below from the part reader).
+// stand for other values in that twin than their names say: they are set below, from the part's reader.
 internal static class Excel9Ns
 {
     internal const string AnalyticsExcel9v1Serie = "ser";
@@ -15,7 +15,7 @@ internal static class Excel9Ns
     internal const string SerieCatLab = "cat";
     internal const string SerieXValues = "xVal";
     internal const string SerieYValues = "yVal";
-    // MR374: by the part's reader and the ECMA-376 names: ChartParser.3 compares errDir with "x" (else y); ChartParser.12 reads a
+    // Set by the part's reader and the ECMA-376 names: ChartParser.3 compares errDir with "x" (else y); ChartParser.12 reads a
     // series' Bubbles from bubbleSize and Values from val; ser/order, tx/v; boolean values 1/0 as the twin writes them.
     internal const string ErrorBarDirectionX = "x";
     internal const string ErrorBarDirectionY = "y";

@@ -1,5 +1,5 @@
-// Written from its callers for MR137: the messages CellFormulaCodec joins around a formula that fails to parse. A message
-// holder held by no folder: its text is unknown, so "" like the holder's other fields (Gaps/RecordFields.MR15.cs) and
+// Written from its callers: the messages CellFormulaCodec joins around a formula that fails to parse. A message
+// holder held by no folder: its text is unknown, so "" like the holder's other fields (another partial) and
 // like the emptied hidden strings the twin (src/mellario.wpf.2.2.cs) passes in the same places.
 internal static partial class ExceptionMessages
 {

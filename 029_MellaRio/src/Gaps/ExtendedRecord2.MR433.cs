@@ -1,4 +1,4 @@
-// Written from its caller for MR433 (session 36): the NAMECMT record (0x894) SheetSerializer.WriteNotes writes after the
+// Written from its caller: the NAMECMT record (0x894) SheetSerializer.WriteNotes writes after the
 // NAME record of a defined name that has a comment (CellRecord.Note()): the future-record header (record type, no
 // flags, eight reserved bytes), the name and comment lengths, then the name and the comment, each a flag byte (0 one byte
 // a character, 1 two bytes) and its characters.

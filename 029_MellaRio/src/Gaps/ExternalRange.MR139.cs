@@ -1,4 +1,4 @@
-// Class held by no folder, written from its callers for MR139: the range a 3-D reference token returns when its
+// Class held by no folder, written from its callers: the range a 3-D reference token returns when its
 // sheet reference points into another workbook (Area3DPtg, Reference3dToken.GetRange: the external sheet and the
 // 1-based bounds; Area3dToken and Ref3dPtg, out, name it too), the chart series readers and writers (ChartParser.13/.14
 // set, ChartXmlWriter.10 and ChartSeriesXmlWriter.11 read the kind of cached data the series holds: IsNumReference/

@@ -1,4 +1,4 @@
-// Written from its callers for MR105 (session 24): the element and attribute names the styles, shared strings and
+// Written from its callers: the element and attribute names the styles, shared strings and
 // defined names readers of WorksheetXmlReader.4 compare with. Each is the name the xlsx writer WorksheetXmlWriter5
 // writes (ECMA-376 Part 1, 18.8 styles, 18.4 shared strings, 18.2 workbook); reader is the readers' argument name.
 namespace MellaRio.Core.Parsing

@@ -1,4 +1,4 @@
-// Rest of FileEntry (src/FileEntry.cs), written from its callers for MR416: the entries of a NamedEntryList (the
+// Rest of FileEntry (src/FileEntry.cs), written from its callers: the entries of a NamedEntryList (the
 // encryption data-space map of RecordTable4, PackageEncryptor.WriteKeyData makes one as new FileEntry(0, name)) are a
 // reference kind and a name, read from and written to the stream as NamedEntryList reads and writes its own count and
 // name (BinaryIo: a four-byte integer, then the length-prefixed UTF-16 string).

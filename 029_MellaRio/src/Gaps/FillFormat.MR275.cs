@@ -1,4 +1,4 @@
-// Written from its callers for MR275 (TextBoxXmlParser reads a text box's style references into it; LineShapeWriter,
+// Written from its callers (TextBoxXmlParser reads a text box's style references into it; LineShapeWriter,
 // TextBoxShapeWriter and ChartTextAreaWriter.WriteFillProperties write them back; XlsLineShape and XlsTextBoxShape keep
 // them by element name): one reference of a shape's style (ECMA-376 Part 1, 20.1.4.2 lnRef/fillRef/effectRef/fontRef):
 // its element name, its idx (a number or, for fontRef, major/minor) and the colour it names. Members as the twins fix

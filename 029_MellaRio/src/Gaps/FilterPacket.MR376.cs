@@ -1,4 +1,4 @@
-// Written from its caller (session 35 MR376: ChildrenRecord.WriteChildren, the AUTOFILTER12 record 2174 that CellWriter
+// Written from its caller (ChildrenRecord.WriteChildren, the AUTOFILTER12 record 2174 that CellWriter
 // writes for a value-list filter): the child record 2175 (continued future record) that follows AUTOFILTER12, one per
 // filter value, one for the blanks entry and one per date group item. The layout is the one the readers of record 2175
 // take back (RecordParser4.8.ReadStyle, SheetRecordParser.7): a 12-byte future-record header, then at 12 the value type

@@ -1,4 +1,4 @@
-// Written from its callers (MR404): FlagSet is the option set of the row and column fit (Worksheet2 builds it and passes
+// Written from its callers: FlagSet is the option set of the row and column fit (Worksheet2 builds it and passes
 // it to SheetPainter.RenderSheet and TextLayout4.RenderSheet/RenderSheetOnImage; null there means no options). What each
 // option does is read off those two fitters:
 //  Underline() - hidden rows and columns are left as they are (skipped by both fitters);

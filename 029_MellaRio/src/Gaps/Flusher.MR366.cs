@@ -1,4 +1,4 @@
-// Written from its caller (SpreadsheetRecordWriter.WriteChartDetails, a data format's pie explosion) for MR366: the chart
+// Written from its caller (SpreadsheetRecordWriter.WriteChartDetails, a data format's pie explosion): the chart
 // PIEFORMAT record (0x100B), the slice distance from the centre in % of the radius (ZoomState level), which the chart reader
 // reads back into ViewState2.GetZoom() (Resources1436.bin.cs, record 4107).
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR236), for the chart, comment and sheet-shape code that names the font
+// Written from its callers, for the chart, comment and sheet-shape code that names the font
 // FontFormat: src/FontFormat.cs (out) is a second rendering of FontInfo2 (the same fields, flag bits, change mask and
 // BIFF FONT reader; owner Workbook2 where FontInfo2 holds the sheet list WorkbookContext, ColorSpec = ColorValue2), and
 // the workbook font list fge() that both read holds FontInfo2, so FontFormat is FontInfo2. The callers use

@@ -1,4 +1,4 @@
-// FontRegistry under the name its measuring callers use (session 32 MR285): FontRegistry.aoci(fontName, style, false)
+// FontRegistry under the name its measuring callers use: FontRegistry.aoci(fontName, style, false)
 // (ImageUtil.GetFont/MeasureString/MeasureChar, TextHelpers.2, TextMetrics.MeasureTextSize) is the font lookup with the
 // default-font fallback. Twin: TextMetrics.MeasureTextSize opens like TextLayout2.MeasureStringWidth (dpi 96, the same
 // pixel size) and fetches the font there with XlsWorkbookLoader.LoadSheetByName(fontName, style, false), whose body is

@@ -1,4 +1,4 @@
-// Written from its callers for MR142 (session 26): RowCollector.ReorderSegments and ReverseSegments shape each run of
+// Written from its callers: RowCollector.ReorderSegments and ReverseSegments shape each run of
 // Hebrew and Arabic characters (U+0590..U+06FF) in logical order before reordering it, writing the shaped run at the
 // write offset of the same array and advancing by the count returned (a lam-alef pair becomes one ligature, so a run
 // can shape to fewer characters). The forms are those of the Unicode Arabic Presentation Forms blocks (isolated,

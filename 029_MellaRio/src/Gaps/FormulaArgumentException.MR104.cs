@@ -1,5 +1,5 @@
-// Written from its callers (XlsWorkbook.3/.4: a reference to an external book past the book list, and six more)
-// for MR104: the exception without a message of its own (ArgumentException's).
+// Written from its callers (XlsWorkbook.3/.4: a reference to an external book past the book list, and six more):
+// the exception without a message of its own (ArgumentException's).
 using System;
 
 internal partial class FormulaArgumentException

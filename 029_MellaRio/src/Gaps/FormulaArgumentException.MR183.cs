@@ -1,5 +1,5 @@
 // Written from its callers (FormulaParser7.ThrowParseError, FormulaTokenizer.RaiseError: the parse error with the formula text
-// and the position) for MR183: the message laid out by the class's own MessageFormat ("{0}. Formula: {1}, Position: {2}").
+// and the position): the message laid out by the class's own MessageFormat ("{0}. Formula: {1}, Position: {2}").
 using System;
 
 internal partial class FormulaArgumentException

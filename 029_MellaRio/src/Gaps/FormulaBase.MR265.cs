@@ -1,4 +1,4 @@
-// Written from its callers (session 31 MR265, for the chart series list RecordList5.ParseRows): the (out book, out sheet)
+// Written from its callers (for the chart series list RecordList5.ParseRows): the (out book, out sheet)
 // reader of a formula's 3-D reference, which the callers reach through FormulaBase under its first name (__n5feceb..., the
 // name of the interface's overloads). FormulaBuilder declares it as GetBounds (so implements it), ParsedFormula, with the
 // same statements, as GetPosition.

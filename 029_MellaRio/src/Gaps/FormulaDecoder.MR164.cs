@@ -1,4 +1,4 @@
-// Rest of FormulaDecoder, written from its callers (session 27 MR164, for FormulaDecoder.cs/.2.cs and TextEncoder): the names under
+// Rest of FormulaDecoder, written from its callers (for FormulaDecoder.cs/.2.cs and TextEncoder): the names under
 // which the WorkbookContext half (constructor, token loop ParseFormulaAt, AppendPoolString) uses the one field set of
 // FormulaDecoder.5.cs.
 using System.Text;

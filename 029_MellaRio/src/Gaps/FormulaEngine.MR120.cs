@@ -1,4 +1,4 @@
-// Written from its callers for MR120 (IWorksheet.FormulaEngine, XlsRange.EnvalutedValue, MultiSheetRange, FormulaSheet,
+// Written from its callers (IWorksheet.FormulaEngine, XlsRange.EnvalutedValue, MultiSheetRange, FormulaSheet,
 // XlsWorksheet.InitializeFormulaEngine, the SpreadsheetFunctions halves; CalcWorkbook.cs, out, makes one the same way):
 // a sheet's formula engine. The calculation itself is the built calc engine SpreadsheetFunctions, which the engine
 // holds as its Calculator (the other renderings name it Context, cew, cdc); the engine's statics are its statics.

@@ -1,11 +1,11 @@
-// Written from its callers (session 29 MR213): GradientFill's painter over the cell format SheetShape, the twin of
+// Written from its callers: GradientFill's painter over the cell format SheetShape, the twin of
 // DrawGradient over CellFormat7, for the drawing property list RecordCollection3.ApplyTo (it called FillStyle.Paint, the
 // same routine in the second rendering FillStyle.cs; SheetShape takes the shading style as ColorMode2, the same values).
 using System;
 
 internal partial class GradientFill
 {
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: paints the cell format SheetShape (out, reached by nothing built); its one caller RecordCollection3.ApplyTo(SheetShape) is under #if
+#if MELLARIO_SHEETSHAPE_UNUSED // paints the cell format SheetShape (out, reached by nothing built); its one caller RecordCollection3.ApplyTo(SheetShape) is under #if
     internal void DrawGradient(SheetShape shape, Workbook2 workbook)
     {
         ColorValue2 first;

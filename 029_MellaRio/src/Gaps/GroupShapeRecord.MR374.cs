@@ -1,4 +1,4 @@
-// Written for MR374 from GroupShapeRecord.cs, the only part of the class: the group's bounds (MS-ODRAW OfficeArtFSPGR xLeft,
+// Written from GroupShapeRecord.cs, the only part of the class: the group's bounds (MS-ODRAW OfficeArtFSPGR xLeft,
 // yTop, xRight, yBottom), which its properties and both WriteContent overloads read and write; no part declares them.
 internal partial class GroupShapeRecord
 {

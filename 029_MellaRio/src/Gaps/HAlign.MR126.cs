@@ -1,4 +1,4 @@
-// Written from its callers for MR126 (PageSetup2 and RecordParser read and write it as the MS-XLS SETUP iErrors code,
+// Written from its callers (PageSetup2 and RecordParser read and write it as the MS-XLS SETUP iErrors code,
 // 0 displayed, 1 blank, 2 dashes, 3 #N/A, by explicit switches; EnumTextConverter2.Parse/FormatAnchorMode turn it to and
 // from the xlsx printErrors text under the numbered names General/Left/Center/Right): how cell errors print. Values: the
 // xlsx readers and writers take (HAlign)2 = Center as the default, which is Displayed (ECMA-376 ST_PrintError default),

@@ -1,5 +1,5 @@
-// Written from its caller for MR423 (session 36): TableRenderer.DrawHatchFill fills a cell's pattern with it. The page
-// drawing model (Gaps/X.MR50.cs: ColorBrush, DashedPen; ColoredSegment for gradients) had no hatch brush; the one named
+// Written from its caller: TableRenderer.DrawHatchFill fills a cell's pattern with it. The page
+// drawing model (ColorBrush, DashedPen; ColoredSegment for gradients) has no other hatch brush; the one named
 // HatchBrush2 in LanvoDex is internal to that library. As System.Drawing's HatchBrush: the hatch style, the colour of the
 // hatch lines, then the colour behind them.
 using System.Drawing;

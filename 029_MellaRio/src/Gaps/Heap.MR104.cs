@@ -1,5 +1,5 @@
-// Written from its callers (XlsWorkbook.HeapHandle, XlsWorkbook.6 on close) for MR104: the workbook's heap for the
-// cell rows' byte stores. Those stores are managed (UnitConverter.CreateDataProvider, Gaps/X.MR8.cs: the handle is
+// Written from its callers (XlsWorkbook.HeapHandle, XlsWorkbook.6 on close): the workbook's heap for the
+// cell rows' byte stores. Those stores are managed (UnitConverter.CreateDataProvider, among the gap files: the handle is
 // not needed), so the heap is a handle of its own per workbook, a GCHandle over an owner object, freed on destroy;
 // the arguments (flags, initial and maximum size as the Win32 HeapCreate takes them) size nothing here.
 using System;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 /// <summary>
-/// Written for MR419 (CellPainter.DrawHeart): a heart filling the box, two lobes meeting in a notch at the middle of
+/// Written (CellPainter.DrawHeart): a heart filling the box, two lobes meeting in a notch at the middle of
 /// the top edge a quarter of the height down, and the point at the middle of the bottom edge. It takes no stored value.
 /// </summary>
 internal class HeartShape : ShapeRenderer4

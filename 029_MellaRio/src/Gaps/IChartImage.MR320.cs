@@ -3,7 +3,7 @@
 // (image, index, tiled flag, the tile offsets/scales/alignment/flip, then the stretch mode, its four insets and zoom),
 // so each member forwards to the ImageFillStyle member of that place. The tile alignment, flip and stretch mode come as
 // ImageFillStyle's own types, from the Formatter conversions of the fill's tile/stretch info (ToSmoothKind, ToRenderKind,
-// ToHintKind over PageLayout3.Alignment/Fill and CellFormat4.Fill; MR411).
+// ToHintKind over PageLayout3.Alignment/Fill and CellFormat4.Fill).
 using System.Drawing;
 
 internal interface IChartImage

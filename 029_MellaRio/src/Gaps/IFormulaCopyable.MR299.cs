@@ -1,4 +1,4 @@
-// Written from its implementers (session 32, MR299): the interface of the reference tokens that give a 3-D copy of themselves
+// Written from its implementers: the interface of the reference tokens that give a 3-D copy of themselves
 // for a sheet index (AreaPtg.2 ConvertTo3dPtg, RelativeRefPtg CreateSimplePtg; the other renderings AreaPtg.cs ToArea3dPtg and
 // CellReferencePtg.cs CreateRefPtg, both out), held by no folder. The built area token named it ArrayValuePtg at the same place
 // in its class header as RelativeRefPtg and the twin AreaPtg.cs name IFormulaCopyable. Its one caller (the parser's

@@ -1,8 +1,8 @@
-// Interface held by no folder (session 32, MR286): a chart series' trendline list as the series hand it out
+// Interface held by no folder: a chart series' trendline list as the series hand it out
 // (ChartSeries2.ValueItemsRef(), ChartSeriesGroup.EntriesRef()) and as a trendline names its list (
 // DrawingItem.OwnerCollection, PageView.ExposeWorksheet()); implemented by DrawingItemCollection (ChartSeries2's list)
 // and EntryCollection3 (ChartSeriesGroup's list). The two lists name their own members apart (Series/GetSourceView(),
-// AddItem/Add); MR373 (session 35) declares the two the chart writer EntryIndexer.7 calls through it, under
+// AddItem/Add); another partial declares the two the chart writer EntryIndexer.7 calls through it, under
 // EntryCollection3's names (DrawingItemCollection maps Add to its AddItem).
 internal interface IItemCollection
 {

@@ -1,4 +1,4 @@
-// Written from its callers (session 35 MR354, the chart-to-image renderer EntryIndexer): two setters of IRecordReader getters.
+// Written from its callers (the chart-to-image renderer EntryIndexer): two setters of IRecordReader getters.
 // SetVisible: the flag IsEnabled() reads (ChartView autoFit, PagePreview isEnabled); the renderer sets it from the chart in
 // FillDocumentInfo and clears it on an embedded chart's output in RenderChildren, where the second rendering of this
 // renderer (CellRecordWriter.cs, out) calls SetEnabled on its output at both places.

@@ -1,4 +1,4 @@
-// Written from its callers (session 36 MR402, the chart-to-image renderer EntryIndexer FillDocumentInfo): the 3-D view
+// Written from its callers (the chart-to-image renderer EntryIndexer FillDocumentInfo): the 3-D view
 // setters of the output. The renderer names the output's setters by overload group (SetChartType, SetHeight,
 // IsGridVisible, SetFlags, IsDirty, OffsetX, SetVisible, set_BorderWidth), as its second rendering (CellRecordWriter.cs,
 // out) does (Configure, SetPerspective, SetTilt, SetView, SetVisible, SetSize, SetEnabled, SetLineWidth); both pass the

@@ -1,4 +1,4 @@
-// Written from its callers (session 36 MR436, the chart-to-image renderer EntryIndexer): three more members of the output,
+// Written from its callers (the chart-to-image renderer EntryIndexer): three more members of the output,
 // each held by both implementers under their own names.
 // IsReadOnly(bool): the setter of IsReadOnly(), the plot area's inner-layout flag (Select13 WriteItemProperties sets it from
 //   the plot area's IsCollapsed; the layouts test it beside OverlayView().IsEnabled(), ArrayConstantReader.7). PagePreview

@@ -1,6 +1,6 @@
-// Written from its caller (session 36 MR436, EntryIndexer Reset, the category labels): the setter of IsEmpty(), the blank
+// Written from its caller (EntryIndexer Reset, the category labels): the setter of IsEmpty(), the blank
 // flag of a category node, which both node classes hold (ModelNode IsEnabled(bool), TreeNode3 IsStandard; see
-// IValueHolder.MR322). The second rendering (CellRecordWriter.5 CollectGroups, out) sets it on each category entry from
+// the other IValueHolder partials). The second rendering (CellRecordWriter.5 CollectGroups, out) sets it on each category entry from
 // the value's blank flag.
 internal partial interface IValueHolder
 {

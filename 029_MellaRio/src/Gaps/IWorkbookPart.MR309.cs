@@ -1,4 +1,4 @@
-// Written from its implementers and caller (session 33, MR309): the legend style base that IRecordReader.GetLegendStyleBase
+// Written from its implementers and caller: the legend style base that IRecordReader.GetLegendStyleBase
 // returns, held by no folder. Its implementers are PagePreview's BrushPenHolder and ChartView's StrokeHolder (the outline
 // LineFormat/ElementStyle as a BorderWriter, the fill BrushFactory as a BrushHost); EntryIndexer.7 WriteContainerStyle reads
 // both through it. The band interface ISessionHost has the same two parts under other names (Writer/Context), but the view

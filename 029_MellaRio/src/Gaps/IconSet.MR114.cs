@@ -1,4 +1,4 @@
-// Written from its callers for MR114 (session 24): the public icon set of a conditional format (IConditionalFormat.IconSet,
+// Written from its callers: the public icon set of a conditional format (IConditionalFormat.IconSet,
 // ConditionalFormatRule.IconSet), standing over an IIconSet as DataBar/ColorScale stand over theirs; the xlsx reader
 // (WorksheetXmlReader.23 ReadRuleContent) and writer (XLS.FormatSerialization) reach the inner set through Wrapped.
 using MellaRio.Core;

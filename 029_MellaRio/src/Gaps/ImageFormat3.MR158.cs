@@ -1,4 +1,4 @@
-// Written from its callers (session 27 MR158, for ChartElementFormat.Mode, ShapeAnchorRecord.WriteObjectAnchor and
+// Written from its callers (for ChartElementFormat.Mode, ShapeAnchorRecord.WriteObjectAnchor and
 // Formatter.ToMaskKind): the axis mode a chart axis holds, which turns and mirrors the label anchor ShapeAnchorRecord
 // writes. Value0 to Value3 are the four codes ToMaskKind maps from ResultKind2's; nothing fixes the numbers of the other
 // names, so they take fresh values after them.

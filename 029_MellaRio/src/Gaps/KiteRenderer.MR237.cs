@@ -1,4 +1,4 @@
-// Written from its callers (MR237): the irregularSeal1 (explosion) renderer of a ShapeStyle5 that PointGeometry.RenderShapeCf
+// Written from its callers: the irregularSeal1 (explosion) renderer of a ShapeStyle5 that PointGeometry.RenderShapeCf
 // constructs; the 24 vertices are those of its twins StarShape5 (over Shape) and StarShape2.2 (over DiagramShape).
 using System.Drawing;
 using System.Drawing.Drawing2D;

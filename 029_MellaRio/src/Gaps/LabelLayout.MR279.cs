@@ -1,4 +1,4 @@
-// Written from its callers for MR279 (session 31): LabelLayout.19 ComputeLayoutRows and the bar halves BarChartRenderer.8 take
+// Written from its callers: LabelLayout.19 ComputeLayoutRows and the bar halves BarChartRenderer.8 take
 // the base scale of a bar that is neither stacked nor percent-stacked from here. Declared nowhere in the ChartView rendering; the
 // PagePreview rendering holds the same statements as BarChartLayout.ComputeOverlapRatio (BarChartLayout.21), called at the same
 // places by BarChartLayout.19 (RulerTopHost/EffectiveMinimum/ToLog/PageListHost/SegmentAt/Points/GetSample here

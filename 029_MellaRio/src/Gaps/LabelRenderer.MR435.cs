@@ -1,4 +1,4 @@
-// Written for MR435 (session 36) from its twin AxisGridPainter.12 MeasureCellSize (the same measure over AxisScale3/PageRenderer2,
+// Written from its twin AxisGridPainter.12 MeasureCellSize (the same measure over AxisScale3/PageRenderer2,
 // out of the build; LabelRenderer2.12 CalculateAutoSize is its 3-D rendering): the auto-fit size of an axis's tick labels, as
 // the chart layouts (ArrayConstantReader.2, Spire.Data.Wpf, ChartPainter) call it before they place the plot area. It widens the
 // label interval (Copies) and turns automatic labels to 45 or 90 degrees until the labels fit their slots, stores the largest

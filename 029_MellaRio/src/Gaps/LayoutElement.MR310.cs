@@ -1,5 +1,5 @@
 // The page preview's legend LayoutElement under the IPropertyHolder names, as its chart twin ShapeLayout gives them
-// (Gaps/ShapeLayout.MR2.cs): the visibility and mode setters, and its one IElementSet getter (Frame; ShapeLayout's Elements).
+// (a ShapeLayout partial): the visibility and mode setters, and its one IElementSet getter (Frame; ShapeLayout's Elements).
 internal partial class LayoutElement
 {
     void IPropertyHolder.SetVisible(bool visible)

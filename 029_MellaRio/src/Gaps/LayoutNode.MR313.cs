@@ -1,4 +1,4 @@
-// IWorkbookObject.GetBrushHost on LayoutNode (MR313): the chart writer asks each point for its brush host through the
+// IWorkbookObject.GetBrushHost on LayoutNode: the chart writer asks each point for its brush host through the
 // interface (EntryIndexer-Select13 WriteNode/WriteNodeAtLevel). LayoutNode holds it as GetChildLayout(): its getter pairs
 // follow ShapeElement's slot by slot (PageSetup/GetBrushHost = GetChildLayoutField/GetChildLayout, then the BorderWriter
 // GetController and IStreamReader GetEventRouter pairs that both name alike).

@@ -1,4 +1,4 @@
-// Written from its callers for MR271 (RadioButtonShapeParser derives from it, DispatchingShapeParser hands it the VML
+// Written from its callers (RadioButtonShapeParser derives from it, DispatchingShapeParser hands it the VML
 // form control shapes, PictureShapeParser reads the boolean elements of a ClientData with it; the out renderings
 // CheckBoxShapeReader and CommentShapeParser, as ShapeParserBase, derive from it too): the base of the VML parsers of
 // the text-holding shapes. A parser makes its shape in ParseShapeType; ParseShape then hands each child element of the

@@ -1,4 +1,4 @@
-// Rest of Margins (src/Margins.cs), written from its callers for MR242 (session 30): the hashed names PointGeometry
+// Rest of Margins (src/Margins.cs), written from its callers: the hashed names PointGeometry
 // and DialShape use for the left and top text margins (added to the label box's X and Y, as ContentArranger does
 // with GetLeft and GetTop).
 

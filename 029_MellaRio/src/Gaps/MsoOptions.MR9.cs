@@ -1,6 +1,6 @@
 // Written from its callers: the drawing format's shape property ids (MS-ODRAW 2.3 property set, OfficeArtFOPTE opid) that the
 // callers name. ChartGelFrameRecord fills in ids 384 to 412 (the fill properties) and sets both opacities to 65535; CellStyle9
-// writes 191, 385 and 448 by number. Not named yet (no sure id): GradientColorType. XlsShape's line option list (MR379)
+// writes 191, 385 and 448 by number. Not named yet (no sure id): GradientColorType. XlsShape's line option list
 // names lineType (ContainLinePattern: a pattern or texture line), lineFillBlip (LinePattern) and lineEndCapStyle
 // (ContainRoundDot: the round cap of a round-dot dash).
 internal enum MsoOptions

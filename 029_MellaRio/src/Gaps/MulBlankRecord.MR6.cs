@@ -1,5 +1,5 @@
 // Rest of MulBlankRecord (src/MulBlankRecord.cs): the container-record members of BiffRecord4 under the names the class
-// gives them (column bounds, item size, cell type, set/split/expand), as Gaps/MulRkRecord.MR4.cs does for MulRkRecord.
+// gives them (column bounds, item size, cell type, set/split/expand), as a MulRkRecord partial does for MulRkRecord.
 using System;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;

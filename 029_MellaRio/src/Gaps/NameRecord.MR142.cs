@@ -1,4 +1,4 @@
-// Written from its callers for MR142 (session 26): the built-in name strings NameRecord.PredefinedNames lists by
+// Written from its callers: the built-in name strings NameRecord.PredefinedNames lists by
 // their MS-XLS 2.5.114 index (Lbl.fBuiltin: the name is one character holding the index). The values are those of
 // the twin record's table DefinedNameRecord2.BuiltinNames, index for index (the placeholder names do not match
 // their meanings: EXT_ADV_FILTER is index 7, Print_Titles); the last two are hidden strings there as well.

@@ -1,4 +1,4 @@
-// Written from their uses (session 33, MR307): the field half of the partial class NumberSectionFormatter (src/NumberSectionFormatter.cs),
+// Written from their uses: the field half of the partial class NumberSectionFormatter (src/NumberSectionFormatter.cs),
 // held by no folder (NumberSectionFormatter.2.cs is another class merged by name). ParseFormat sets both (NumberSectionFormatter.cs:430
 // chunkGroups = writer.ChunkGroups, :482 sectionFormatter = new ScientificFormatter(...)); Format, FormatValue, Register and the
 // SectionFormatter property read them. The twin NumberPatternFormatter (MellaRio.Wpf.7.2.cs, out) uses them as adft and adfs.

@@ -1,6 +1,6 @@
-// Written from its callers for MR414: the message XlsChart.2 gives an index out of range when it reads a chart's text
+// Written from its callers: the message XlsChart.2 gives an index out of range when it reads a chart's text
 // records. A message holder held by no folder: its text is unknown, so "" like the other holders' fields
-// (Gaps/ExceptionMessages.MR137.cs).
+// (ExceptionMessages).
 internal static class OfficeKnownException
 {
     internal const string CommonErrorMessage = "";

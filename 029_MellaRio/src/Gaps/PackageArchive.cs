@@ -29,7 +29,7 @@ internal class PackageArchive : IEnumerable
 		return faw(stream);
 	}
 
-	// The names the callers of the RecordTable6 rendering use (alias in RenamedTypes.MR2.cs).
+	// The names the callers of the RecordTable6 rendering use (RecordTable6 is a global alias of PackageArchive).
 	internal static PackageArchive fdk(Stream stream)
 	{
 		return faw(stream);

@@ -1,4 +1,4 @@
-// Written from its callers (PageLayoutBuilder.Configure and its row-break split) for MR118: two page-setup values of the
+// Written from its callers (PageLayoutBuilder.Configure and its row-break split): two page-setup values of the
 // PDF page layout that no file reads, writes or sets (no MS-XLS or ECMA-376 page-setup field carries them), so they keep
 // their defaults: the layout starts at the first row, and a span between manual breaks gets no extra height.
 internal partial class PageSetup2

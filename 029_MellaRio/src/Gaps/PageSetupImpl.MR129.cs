@@ -1,4 +1,4 @@
-// Written from its callers for MR129 (session 25): the page setup of the sheet group (XlsWorksheetCollection's
+// Written from its callers: the page setup of the sheet group (XlsWorksheetCollection's
 // IWorksheet.PageSetup, made with the application and the group): each setting set is set on the page setup of every
 // sheet of the group; read, it is the sheets' common value, or the type's default when they differ or the group is
 // empty (as the group's own DisplayPageBreaks / GridLinesVisible read theirs).

@@ -1,4 +1,4 @@
-// Written from its callers (session 35 MR360): the size FormulaRecordWriter (the table's List12 record, 2167) counts for
+// Written from its callers: the size FormulaRecordWriter (the table's List12 record, 2167) counts for
 // each of its three formatting blocks before RecordWriter4.WriteValue writes them, so both agree: the 4-byte block
 // length, the FlagRecordWriter's bytes, then for the extension entries 8 header bytes and FilterRecord.ComputeSize; an
 // empty block takes 6 bytes. The table feature record CacheWriter.WriteRecords makes under this name (akkt(index,

@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR238): the date members CellValueEvaluator calls on the state a formula is
+// Written from its callers: the date members CellValueEvaluator calls on the state a formula is
 // evaluated in (ParseNumber/ParseDate/FromDateTime make a date serial, ReadDates turns a serial back into a date) and the
 // text-pattern cache TextValue.CompilePattern asks for; the twin FormulaHelpers/TextCriteria ask the same of
 // FormulaEvaluationCell (CreateDateValue, FromSerialNumber, LookupOrCreate). The date system is the context's own 1904 flag.

@@ -1,4 +1,4 @@
-// Written from its callers (session 31 MR273, for FormulaBase.Text on ParsedFormula): the printable formula text, which
+// Written from its callers (for FormulaBase.Text on ParsedFormula): the printable formula text, which
 // ParsedFormula declares as FormulaText with the same statements as FormulaBuilder.GetFormulaText (FormulaBase.Text there).
 internal partial class ParsedFormula
 {

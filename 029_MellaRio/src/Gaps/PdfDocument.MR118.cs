@@ -1,4 +1,4 @@
-// Written from its callers (PageImageExporter.ApplyLabelTexts, the link areas ImageRenderer puts on a page) for MR118: the
+// Written from its callers (PageImageExporter.ApplyLabelTexts, the link areas ImageRenderer puts on a page): the
 // internal links of the workbook-to-PDF canvas. Each link area drawn on a page becomes a named run; once every page is
 // drawn the exporter names where each run leads (Anchors: page index and point, PDF space from the page bottom) and the
 // canvas writes the runs as link annotations through LanvoDex's public API (PdfActionAnnotation running a PdfGoToAction).

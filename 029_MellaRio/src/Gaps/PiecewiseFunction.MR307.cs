@@ -1,4 +1,4 @@
-// Written from their uses (session 33, MR307): the field half of the partial class PiecewiseFunction (the conditional section
+// Written from their uses: the field half of the partial class PiecewiseFunction (the conditional section
 // chooser, src/PiecewiseFunction.cs), held by no folder. The constructor sets the three fields from its arguments (types as
 // there); the B twin TextSink.cs:4-6 (out) declares them in this order as cells, rules, fallback.
 internal partial class PiecewiseFunction

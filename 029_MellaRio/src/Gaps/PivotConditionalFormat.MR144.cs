@@ -1,4 +1,4 @@
-// Written from its callers for MR144 (PivotTableReader.ReadConditionalFormats/ReadConditionalFormat read it, PivotTableWriter
+// Written from its callers (PivotTableReader.ReadConditionalFormats/ReadConditionalFormat read it, PivotTableWriter
 // WriteConditionalFormats/WriteConditionalFormat write it): a conditionalFormat of a pivot table definition (priority, scope,
 // type, the pivotAreas node kept as read, the extLst settings) and the table's list of them.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written from its callers (WorksheetPartWriter, SpreadsheetPartWriter) for MR122: whether the report filter was
+// Written from its callers (WorksheetPartWriter, SpreadsheetPartWriter): whether the report filter was
 // added to the pivot table since it was read (the writers then move its field to the page axis). The readers
 // make the filters of a file's page fields, which are not new.
 namespace MellaRio.Core.Spreadsheet.PivotTables

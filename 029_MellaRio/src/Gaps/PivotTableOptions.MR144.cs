@@ -1,4 +1,4 @@
-// Written from its callers for MR144 (PivotTableReader.ReadPivotTable sets them, PivotTableWriter.WritePivotTable writes them):
+// Written from its callers (PivotTableReader.ReadPivotTable sets them, PivotTableWriter.WritePivotTable writes them):
 // the pivotTableDefinition flags, captions, versions and data position that no built class holds (the ones IPivotTableOptions
 // or PivotTableOptions' own members hold are read and written there). A flag starts at the value the writer leaves out (its
 // default), the data position at -1 (none: the writer tests >= 0), the source and table names empty (the writer reads Length).

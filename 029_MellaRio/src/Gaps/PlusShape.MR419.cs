@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 /// <summary>
-/// Written for MR419 (CellPainter.DrawPlus): a plus sign whose four arms are cut from the corners of the box by the
+/// Written (CellPainter.DrawPlus): a plus sign whose four arms are cut from the corners of the box by the
 /// same inset, a share of the shorter side (the first stored value over 21600, 0.25 by default).
 /// </summary>
 internal class PlusShape : ShapeRenderer4

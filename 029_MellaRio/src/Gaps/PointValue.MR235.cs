@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR235): the chart's plot area (MS-XLS PlotArea/Frame with its CrtLayout12A inner
+// Written from its callers: the chart's plot area (MS-XLS PlotArea/Frame with its CrtLayout12A inner
 // layout, ECMA-376 c:plotArea/c:layout), a LayerState the chart (SheetModel) makes and returns as PlotArea (A code prv()).
 // Declared nowhere under this name. Callers: Worksheet2.2 (SheetModel), LayoutWriter.WriteCellLayout (built),
 // SheetXmlWriter2_4, BiffSheetReader.3/.5/.6, SheetRecordWriter.27 (yqk). The outer position and size are LayerState's;

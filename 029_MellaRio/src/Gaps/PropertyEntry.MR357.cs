@@ -1,4 +1,4 @@
-// Written from its callers for MR357: the identifier and name accessors of a property-set entry (MS-OLEPS property
+// Written from its callers: the identifier and name accessors of a property-set entry (MS-OLEPS property
 // identifier and its dictionary name) that PropertyEntry.cs's own vector test, comparer and writer (GetId, SetId) and
 // the section reader and writer PropertySet.cs call; the fields behind IPropertyData.Id and IPropertyData.Name.
 internal partial class PropertyEntry

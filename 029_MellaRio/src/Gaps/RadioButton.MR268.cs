@@ -1,4 +1,4 @@
-// Written from its callers for MR268 (RadioButtonShapeParser reads the VML ClientData of an option button into it;
+// Written from its callers (RadioButtonShapeParser reads the VML ClientData of an option button into it;
 // RadioButtonWriter writes it back; ShapeSerializerMap picks that writer for it; XlsShape.ResizeBehave keeps form
 // controls from sizing with their cells; the sheet's OptionButtonCollection holds it as an IRadioButton): the option
 // button form control of a sheet, a text-holding shape like the check box (CommentShape), its text alignment and lock

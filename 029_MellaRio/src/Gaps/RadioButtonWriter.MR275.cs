@@ -1,4 +1,4 @@
-// Written from its callers for MR275 (RadioButtonWriter's VML writer of an option button; the out twin
+// Written from its callers (RadioButtonWriter's VML writer of an option button; the out twin
 // TextBoxShapeXmlWriter has a placeholder in place of every one of these names): the VML element, attribute and value
 // names each of them stands for by its one use (ECMA-376 Part 4: 19.1.2.19 v:shape fillcolor/filled/strokeweight/alt,
 // 19.1.2.21 v:stroke joinstyle, 19.1.2.14 v:path shadowok/strokeok/fillok and o:extrusionok/o:connecttype,

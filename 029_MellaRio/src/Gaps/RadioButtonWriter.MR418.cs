@@ -1,4 +1,4 @@
-// Written from its callers for MR418 (RadioButtonWriter, the names MR275 left out): each is fixed by its one place in
+// Written from its callers (RadioButtonWriter, the names its other partial leaves out): each is fixed by its one place in
 // the option button's VML (ECMA-376 Part 4, 19.1.2.19 v:shape): with no line the shape is written stroked="f", as with
 // no fill it is written filled="f" (STRING_SOLID_FILL/STRING_CONST_NO_FILL); the line colour goes to strokecolor and
 // the line weight is a length in points ("1pt", strokeweight); the text box's div carries a left text alignment and

@@ -1,4 +1,4 @@
-// Written from its callers (session 24 MR100, for the sheet's cell store Allocator, the sort ScreenModel, the page renderer
+// Written from its callers (for the sheet's cell store Allocator, the sort ScreenModel, the page renderer
 // ImageRenderer, the .xls writer CacheWriter and reader RecordParser4, the picture link of DrawingObject and the .xlsx reader
 // WorksheetReader6): the sheet's hyperlink list (RangeCollection.cs) under the hashed names these callers give its members.
 internal partial class RangeCollection

@@ -1,4 +1,4 @@
-// Written from its callers for MR117 (XlsRange: m_rtfString, CreateRichTextString, RichText, Text, Dispose): the rich
+// Written from its callers (XlsRange: m_rtfString, CreateRichTextString, RichText, Text, Dispose): the rich
 // text of a range. IRTFWrapper is the range's hold on it; RangeRichTextString is the text of one cell, read from the
 // cell's entry of the shared string table and written back to the cell on each change (or once at EndUpdate);
 // RTFStringArray is the text of a range of several cells (as CellRichText is over the ranges of several sheets):

@@ -1,4 +1,4 @@
-// Written from its callers for MR261: one point of the in-cell sparkline renderers (TrendChartRenderer, ChartRenderer3,
+// Written from its callers: one point of the in-cell sparkline renderers (TrendChartRenderer, ChartRenderer3,
 // BarChartRenderer2 build a list of them: Position is the x of the point or bar, Score its value from the cell).
 internal class Rank
 {

@@ -1,4 +1,4 @@
-// Written from its callers for MR358: the drawing record (MSODRAWING, tag 236) of the .xls save path (SpreadsheetWriter2 ->
+// Written from its callers: the drawing record (MSODRAWING, tag 236) of the .xls save path (SpreadsheetWriter2 ->
 // CacheWriter.WriteRecords -> ResourceTreeWriter: the drawing head with the first shape, one record per shape, per drop-down
 // arrow and per text box header, and the drawing's pending data in pieces of 8224 bytes; FragmentedFrame.ConfigureTiming: the
 // whole header/footer drawing as the payload of its record 2150). The bytes come from the drawing's own writers, which

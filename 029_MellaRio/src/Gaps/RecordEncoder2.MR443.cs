@@ -1,6 +1,6 @@
 using System;
 
-// Written from its caller (session 36 MR443): SheetSerializer.WriteExtendedFormats writes one DXF record (0x88D) for each
+// Written from its caller: SheetSerializer.WriteExtendedFormats writes one DXF record (0x88D) for each
 // format after the XF records. The record is the future-record header its siblings write (InfoPacket, 0x890: the record
 // id in the first two of twelve bytes) and then the XF property list the .xlsb DXF writer SheetRecordWriter4 builds from
 // the same format, with the two reserved bytes the .xls property block puts before the property count.

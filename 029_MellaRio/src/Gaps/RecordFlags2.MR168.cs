@@ -1,4 +1,4 @@
-// Rest of RecordFlags2 (src/RecordFlags2.cs, the pivot rule SXRULE, record 240), written from its callers for MR168: the
+// Rest of RecordFlags2 (src/RecordFlags2.cs, the pivot rule SXRULE, record 240), written from its callers: the
 // hashed names the rule readers (EmbeddedChartLoader, RecordParser2, SheetXmlReader.6/.7, PackageLoader, WorkbookPackageReader)
 // and writers (PropertyRecord4, SheetRecordWriter.16) give its fields. They follow RecordFlags2.cs's declaration order
 // (aluv kind, aluw index, alux flags, aluy options, aluz items, alva mode, alvb group, alvc slot, alvd state, alve changed),

@@ -1,4 +1,4 @@
-// Written from its callers for MR126 (PageSectionStack.AddCell, TableRenderer.DrawPageContent; the twin PrintLayout.AddCells
+// Written from its callers (PageSectionStack.AddCell, TableRenderer.DrawPageContent; the twin PrintLayout.AddCells
 // asks RowCollector the same over SplitSegment runs): a right-to-left text put in display order, over the PDF path's runs
 // (Segment2). The reordering itself is RowCollector's (levels, shaping of the Arabic runs, mirrored brackets); its pieces,
 // one character each in display order, take the font and limit of the run they come from.

@@ -1,5 +1,5 @@
 // Rest of RecordParser4's sheet reader (Reader.cs ParseRecords), written from the writers of the same records
-// (session 35, MR391).
+//.
 using System;
 
 internal partial class RecordParser4

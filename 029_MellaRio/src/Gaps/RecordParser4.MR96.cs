@@ -1,4 +1,4 @@
-// Rest of RecordParser4 (the .xls workbook reader), written from its callers for the .xls load (session 24, MR96).
+// Rest of RecordParser4 (the .xls workbook reader), written from its callers for the .xls load.
 using System;
 
 internal partial class RecordParser4

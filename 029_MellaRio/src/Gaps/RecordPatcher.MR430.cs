@@ -1,4 +1,4 @@
-// Written from its caller for MR430 (session 36): SerializerDispatch.WriteValue hands the .xls token form of an external
+// Written from its caller: SerializerDispatch.WriteValue hands the .xls token form of an external
 // link's formulas (Workbook2.MergeSheets) to RecordPatcher.ParseRecords, as it hands the 2007 form to RecordScanner.ReadRecords.
 // The same walk as ReadRecords: every 3-D cell or area reference into the linked book (the reference's book is sheetIndex)
 // stores the current values of the source sheet's cells in the link's cached sheet values. Token sizes and operand offsets

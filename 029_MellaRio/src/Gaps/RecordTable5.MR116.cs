@@ -1,4 +1,4 @@
-// Written from its callers for MR116 (session 25): XlsWorkbookLoader.ReadIndexTable walks the segments of the font's
+// Written from its callers: XlsWorkbookLoader.ReadIndexTable walks the segments of the font's
 // format 4 character map (ISO/IEC 14496-22 cmap: segCountX2, endCode[], startCode[]) as RecordTable5 read them.
 internal partial class RecordTable5
 {

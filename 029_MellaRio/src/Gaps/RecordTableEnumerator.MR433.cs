@@ -1,4 +1,4 @@
-// Hidden-string host, MR433 (session 36): the indexed table of hidden texts the FORMAT record's Text getter
+// Hidden-string host: the indexed table of hidden texts the FORMAT record's Text getter
 // (StringRecord6.2) reads as replacestring[1]; like the other number-only forms its entries are empty texts (no decoding).
 namespace MellaRio.Core.Spreadsheet.Collections
 {

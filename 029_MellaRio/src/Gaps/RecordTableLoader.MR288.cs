@@ -1,4 +1,4 @@
-// Written from its callers (session 32 MR288): the fields of RecordTableLoader (the CFF top-dictionary probe of the
+// Written from its callers: the fields of RecordTableLoader (the CFF top-dictionary probe of the
 // XlsWorkbookLoader font rendering), declared in no file. Types from the constructor's own statements: recordReader =
 // new RecordStream(reader), recordTable = recordReader.CreateCursor() (a RecordChunk: one INDEX), cursor = new
 // RecordCodeTable(...); the twin SheetReader4 (m_wsReader, m_BOFStart, m_records) held them at the same statements.

@@ -1,4 +1,4 @@
-// Written from its caller for MR413 (session 36): the (string, IWorkbook) constructor (LordeTo.2) chains to a (string)
+// Written from its caller: the (string, IWorkbook) constructor (LordeTo.2) chains to a (string)
 // form. As its area twin AreaErrPtg(string, IWorkbook), the text goes to the base reference token and the token code
 // becomes the first #REF! error code.
 using MellaRio.Core.Parser.Biff_Records.Formula;

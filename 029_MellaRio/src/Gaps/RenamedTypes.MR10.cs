@@ -1,13 +1,13 @@
-// Type names the callers use for code lists held under another name (session 20, MR10).
+// Type names the callers use for code lists held under another name.
 // TokenKind3 = TokenKind: one code list (chart types by number Kind0..Kind72, conditional-format, label and control kinds);
 // the declaration carries the name most callers use (FormulaRecord2 names it global::TokenKind).
 global using TokenKind3 = global::TokenKind;
 // NumberFormatId = FunctionId: the same kind of list (number format kinds, subtotal functions, Value0..Value72 by number).
 global using NumberFormatId = global::FunctionId;
-// PeriodKind, CellFont = FontSizeIndex: the dynamic auto-filter type (see Gaps/FontSizeIndex.MR10.cs).
+// PeriodKind, CellFont = FontSizeIndex: the dynamic auto-filter type (see the FontSizeIndex gap file).
 global using PeriodKind = global::FontSizeIndex;
 global using CellFont = global::FontSizeIndex;
-// ChartXmlHelper = ChartTextAreaWriter: the chart XML helpers (see Gaps/ChartTextAreaWriter.MR10.cs).
+// ChartXmlHelper = ChartTextAreaWriter: the chart XML helpers (see the ChartTextAreaWriter gap file).
 global using ChartXmlHelper = global::ChartTextAreaWriter;
 // TokenKind4 = TokenKind: CellTokenMapper.ParseTokenKind4 returns the list (operators, option kinds, ...).
 global using TokenKind4 = global::TokenKind;

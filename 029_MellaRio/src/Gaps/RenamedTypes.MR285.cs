@@ -1,4 +1,4 @@
-// Written from its callers (session 32 MR285): another name under which the font-subset code names a type that stands once.
+// Written from its callers: another name under which the font-subset code names a type that stands once.
 // The sorted int-keyed table (old -> new glyph ids, char code -> glyph) of the FontRegistry rendering (FontRegistry,
 // TextMetrics, CompressedStringTable, WorkbookWriter.2, RecordTable4.2) is ByteTableReader, which the twin rendering
 // (XlsWorkbookLoader, TextMeasurer, LzwStringTable, RecordStreamWriter2, RecordTable5) holds at the same statements:

@@ -1,6 +1,6 @@
-// Written from its callers (session 32 MR288; goes in with the session 32 MR288 csproj block, which puts the repeats
+// Written from its callers (goes in with the csproj block, which puts the repeats
 // out): more types of the FontRegistry font rendering that stand in the XlsWorkbookLoader rendering under other names, by
-// the twin statements (continues Gaps/RenamedTypes.MR285.cs and Gaps/BinaryStreamReader2.MR285.cs).
+// the twin statements (as the other aliases of the FontRegistry rendering, BinaryStreamReader2 = EndianReader among them).
 // The table directory entry FileHeader2 is PackageHeader: the same fields in the same order (Signature, Version = checksum,
 // Length = PackageHeader.Revision = offset, Checksum = PackageHeader.Length = length), Write and ComputeChecksum;
 // FontRegistry.ReadTable/WriteTable/CopyTable = XlsWorkbookLoader.ReadStreamBytes/StoreStream/CopyStreamToBuffer,

@@ -1,7 +1,7 @@
-// Type names the code calls under another name (session 19 MR2): the TABID record (MS-XLS 0x013D, the sheet id
+// Type names the code calls under another name: the TABID record (MS-XLS 0x013D, the sheet id
 // array RecordFactory makes for 317) is WordArrayRecord ([RecordType(TBIFFRecord.TabId)], ushort values).
 global using TabIdRecord = global::WordArrayRecord;
-// Session 19 MR2b: record classes RecordFactory names under another name; each joined by the record number it is made for
+// Record classes RecordFactory names under another name; each joined by the record number it is made for
 // (MS-XLS 2.3) and the [RecordType] of the built class. PROTECT (0x0012, 18; read as TBIFFRecord.Protect by XlsWorkbook/XlsChart):
 global using IAxisRecordWriter = global::ProtectRecord;
 // HORIZONTALPAGEBREAKS (0x001B, 27):

@@ -1,3 +1,3 @@
-// Type names of the xlsx save path joined to the classes that hold them (session 20, MR7).
+// Type names of the xlsx save path joined to the classes that hold them.
 // CollectionBase2: the shapes of a sheet (XlsWorksheetBase.InnerShapes, IWorksheet.Shapes cast by XlsShape), XlsShapesCollection.
 global using CollectionBase2 = global::MellaRio.Core.Spreadsheet.Collections.XlsShapesCollection;

@@ -1,4 +1,4 @@
-// Joins of drawing/shape type names the callers use to the project's own types (session 20, MR9).
+// Joins of drawing/shape type names the callers use to the project's own types.
 // ShapeKind5 = the drawing format's shape type table CellErrorValue (MS-ODRAW MSOSPT codes 0-202, the 2049-2076 block, 4095 Nil):
 // CellTokenMapper maps the preset geometry names to it, CellStyle9.Style2 reads it from the shape header with Enum.IsDefined.
 global using ShapeKind5 = global::CellErrorValue;

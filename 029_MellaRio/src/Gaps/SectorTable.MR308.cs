@@ -1,4 +1,4 @@
-// Written from its callers (session 33 MR308): the allocation table (FAT) of the compound file CompoundDocument2
+// Written from its callers: the allocation table (FAT) of the compound file CompoundDocument2
 // (src/MellaRio/Core/Spreadsheet/MellaRio.Wpf.cs: new SectorTable(stream, header), ReadSectors, WriteSectors, Count, GetAt,
 // and used as the UIntList of the main stream's sector chains). src/SectorTable.cs under the same name is another class (the
 // DIFAT of the out EmbeddingArchive rendering, over CompoundHeader/IdAllocator held nowhere) and is out. The bodies follow the

@@ -1,4 +1,4 @@
-// Written from its callers (session 29, MR218): the chart data point, one point of a series (SheetCell) with its own data
+// Written from its callers: the chart data point, one point of a series (SheetCell) with its own data
 // format (MS-XLS 2.4.74 DataFormat with xi = the point index yso, and the records after it, held by CellFormat12). The A
 // chart code named it Region2, a second meaning of the cell range Region2 (Region2.cs); the B rendering
 // (SheetXmlWriter2.3.2/.9.2, out) names it CellRecord2, a third meaning of that name, so it stands here under its own name.
@@ -6,7 +6,7 @@
 // (Region targets: yta, yth, yti, ytf, ytg, the same members as the series' SetMerged/IsShrunk, ChartElement,
 // ChartElementOrNull, FontBase, FontOrNull), the chart part writer SheetXmlWriter2 (.2 data points, .3/.4 data labels),
 // the marker format ShapeFormat (Interior.cs) and the .xls reader BiffSheetReader.8 (out: yta(data format)).
-// Added in session 29 (MR220), as the other rendering's TabState (Adapter/CurrentAdapter, ItemCount, FindAppearance): the
+// As the other rendering's TabState (Adapter/CurrentAdapter, ItemCount, FindAppearance): the
 // data label yts()/ytt() (SheetXmlWriter2.3/.4; the .xls reader BiffSheetReader.8, out), the explosion RowSpan() and the
 // marker format without creating it, ResolvedCellFormat() (SheetXmlWriter2.2). Not written: IsSkipped() (no member of
 // the data format CellFormat12 tells which flag it reads).

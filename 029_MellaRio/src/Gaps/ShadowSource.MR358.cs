@@ -1,4 +1,4 @@
-// Written from its callers for MR358: the WordArt text effect of a drawing object (DrawingObject.CreateFormatter), read from
+// Written from its callers: the WordArt text effect of a drawing object (DrawingObject.CreateFormatter), read from
 // the shape's properties (get_Context().Primary(), the MS-ODRAW geometry text properties): the text gtextUNICODE (49344, as
 // DrawingObject.HasName reads it), the font gtextFont (49349), the size gtextSize (195, 16.16 fixed point, in points), the
 // spacing gtextSpacing (196, 16.16, 1 is normal), italic the fItalic bit of the geometry text flags (255), and the preset the

@@ -17,13 +17,13 @@ internal partial class ShapeBorderEdge
 
 	internal ColorValue2 FillColor => ColorValue;
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: CopyFrom is under #if with SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // CopyFrom is under #if with SheetShape (out, reached by nothing built)
 	internal void aybs(ShapeBorderEdge other) => CopyFrom(other);
 #endif
 
 	internal ImageLayer GetLineStyle() => Pattern();
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: Pattern(ImageLayer) is under #if with SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // Pattern(ImageLayer) is under #if with SheetShape (out, reached by nothing built)
 	internal void SetLineStyle(ImageLayer value) => Pattern(value);
 #endif
 }

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal class ShapeBorders
 {
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the owner, the cell format SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // the owner, the cell format SheetShape (out, reached by nothing built)
 	private SheetShape shape;
 #endif
 
@@ -24,7 +24,7 @@ internal class ShapeBorders
 
 	private ShapeBorderEdge edge64;
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: made by and for the cell format SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // made by and for the cell format SheetShape (out, reached by nothing built)
 	internal ShapeBorders(SheetShape shape)
 	{
 		this.shape = shape;
@@ -84,7 +84,7 @@ internal class ShapeBorders
 	}
 
 	// the one diagonal line style, on both diagonals (SheetShape's part 6 sets their one colour with it)
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: over the edge setters under #if with SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // over the edge setters under #if with SheetShape (out, reached by nothing built)
 	internal void ypk(ImageLayer pattern)
 	{
 		diagonalDown.Pattern(pattern);
@@ -103,7 +103,7 @@ internal class ShapeBorders
 	}
 
 	// copies every edge of another style's borders (SheetShape's copy)
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: SheetShape's copy (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // SheetShape's copy (out, reached by nothing built)
 	internal void ypm(ShapeBorders other)
 	{
 		left.CopyFrom(other.left);
@@ -150,7 +150,7 @@ internal class ShapeBorders
 	}
 
 	// one line style and colour on the four outer edges
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: over the edge setters under #if with SheetShape (out, reached by nothing built)
+#if MELLARIO_SHEETSHAPE_UNUSED // over the edge setters under #if with SheetShape (out, reached by nothing built)
 	internal void SetBorder(ImageLayer pattern, Color color)
 	{
 		foreach (ShapeBorderEdge edge in new ShapeBorderEdge[] { left, right, top, bottom })

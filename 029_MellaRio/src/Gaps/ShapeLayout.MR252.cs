@@ -1,4 +1,4 @@
-// Written from its callers for MR252: the legend's simple-layout flag that the chart layouts set from
+// Written from its callers: the legend's simple-layout flag that the chart layouts set from
 // SheetLayout2.IsSimpleFormula (AxisScaleSolver.2, ChartLabelLayout) and read to list one group's points.
 internal partial class ShapeLayout
 {

@@ -1,4 +1,4 @@
-// Written from its callers for MR128 (ShapeXmlWriter3.GetLineWidthType/GetLineType, which look the VML stroke names up
+// Written from its callers (ShapeXmlWriter3.GetLineWidthType/GetLineType, which look the VML stroke names up
 // by value; the out twin ShapeXmlWriter.2 names the same tables DashStyles/LineStyles on the VML shape parser base):
 // the VML names of a line's dash and compound style, ECMA-376 Part 4, 19.1.2.21 stroke (ST_StrokeDashStyle, in the
 // order of the MS-ODRAW MSOLINEDASHING values ShapeDashLineStyleType holds; ST_StrokeLineStyle, as ShapeLineStyleType).

@@ -1,4 +1,4 @@
-// Written from its callers for MR271 (PictureShapeParser reads the x:Anchor of a picture's ClientData with it, as
+// Written from its callers (PictureShapeParser reads the x:Anchor of a picture's ClientData with it, as
 // LineStyleLookup does for the form controls): the anchor of a VML shape, ECMA-376 Part 4 x:Anchor - left column,
 // offset, top row, offset, right column, offset, bottom row, offset (0-based cells, offsets in pixels) - read back
 // as ShapeXmlWriter3.GetRange writes it, each offset through XlsShape.ConvertOffsetToUnits, the inverse of the

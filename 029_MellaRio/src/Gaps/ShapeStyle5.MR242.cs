@@ -1,4 +1,4 @@
-// Rest of ShapeStyle5 (src/ShapeStyle5.cs), written from its callers for MR242 (session 30): the text margins the
+// Rest of ShapeStyle5 (src/ShapeStyle5.cs), written from its callers: the text margins the
 // converter sets (ImageRecordFactory.FillStyle: SetMargins) and the label renderers read (GetMargins; twin Shape's
 // insets, ShapeRenderer4.DrawLabel), and the hashed names the preset renderers and PointGeometry use for
 // ShapeStyle5's own members.

@@ -1,4 +1,4 @@
-// Written from its caller for MR428 (ShapeXmlReader.ReadBorder, which ReadShapeProperties calls for the a:ln of a chart
+// Written from its caller (ShapeXmlReader.ReadBorder, which ReadShapeProperties calls for the a:ln of a chart
 // element's c:spPr on the .xlsx chart load): the DrawingML line (DrawingML a:ln) read into the chart line
 // format, the settings ChartTextAreaWriter's a:ln writer (il7.file_0.d.cs) writes back: the width (w, EMU, 12700 a point)
 // as CustomLineWeight, the compound type (cmpd), no line (a:noFill: pattern None), the colour and alpha of an a:solidFill

@@ -1,5 +1,5 @@
 // Written from its callers (TextBoxShapeWriter, LineShapeWriter, the out twins LineShapeWriter.2 and
-// BitmapShapeXmlWriter.2) for MR122: the editAs attribute of a shape's twoCellAnchor, from how the shape follows the
+// BitmapShapeXmlWriter.2): the editAs attribute of a shape's twoCellAnchor, from how the shape follows the
 // cells it stands on (ECMA-376 Part 1, 20.5.3.2 ST_EditAs: twoCell moves and sizes with the cells, oneCell moves
 // only, absolute does neither).
 using MellaRio;

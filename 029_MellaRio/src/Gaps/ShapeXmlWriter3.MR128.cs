@@ -1,4 +1,4 @@
-// Written from its callers for MR128 (ShapeXmlWriter3's VML writers of a form control's client data, fill and stroke;
+// Written from its callers (ShapeXmlWriter3's VML writers of a form control's client data, fill and stroke;
 // the out twin ShapeXmlWriter.2 has a placeholder in place of every one of these names): the VML element, attribute
 // and value names each of them stands for by its one use (ECMA-376 Part 4, 19.1.2.5 fill, 19.1.2.21 stroke,
 // 19.2.2.16 o:fill, 19.2.2.39 x:ClientData and its Anchor/MoveWithCells/SizeWithCells; o:relid/o:title in the office

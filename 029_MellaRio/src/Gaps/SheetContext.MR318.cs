@@ -42,6 +42,6 @@ internal partial class SheetContext
     internal System.Drawing.Color jsy() { return Worksheet.TabColor(); }
 
     // Image export under the group shape renderer's name (the chart saved as an EMF and drawn as a picture), as
-    // SaveToImage/ToImage/SaveTo (Gaps/X.MR51.cs).
+    // SaveToImage/ToImage/SaveTo (another SheetContext partial).
     internal void Save(System.IO.Stream stream, System.Drawing.Imaging.ImageFormat format) { SaveToStream(stream, format); }
 }

@@ -1,4 +1,4 @@
-// Written from its callers (session 24 MR98, for the cell, formula, control and sheet part writers that take the sheet as a
+// Written from its callers (for the cell, formula, control and sheet part writers that take the sheet as a
 // SheetContext; the built SheetContext is the chart, so they get its worksheet): the sheet's index and name under the names
 // they give them. juy() and GetSheetIndex() are one member: the form-control formula setters ContentNode2.ApplyText and
 // FormulaRecord4 call StreamFormatRouter.Route(book, GetMetrics().juy(), ...) and the name-table lookup where their twin

@@ -1,4 +1,4 @@
-// Rest of SheetRecord (src/SheetRecord.cs, a pivot cache field), written from its callers (session 27, MR163) for the .xls
+// Rest of SheetRecord (src/SheetRecord.cs, a pivot cache field), written from its callers for the .xls
 // cache reader SheetRecordReader2 (record 199, SXFDB), the SXFDB writer FrameBuilder (spr.2), the .xlsx cache reader
 // PivotCacheDefinitionReader, the date grouping CellRangeScanner.8 and the pivot writers CellBlock/SheetRecordWriter.25.
 // The values stand in SheetRecord.cs's own fields, which nothing else sets: the SXFDB words in the order the class declares

@@ -1,5 +1,5 @@
 // Rest of SheetRecord (src/SheetRecord.cs, a pivot cache field: the SXFDB record and its items, group, formula and type),
-// written from its callers for the .xls load (session 24, MR96): the names the cache reader SheetRecordReader2 and the cache
+// written from its callers for the .xls load: the names the cache reader SheetRecordReader2 and the cache
 // writers (FrameBuilder, SheetRecord.WriteTo) give to its fields.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Written from its caller (MR365): the cells a pivot format rule covers. WriteRow (SheetRecordWriter.14) styles each
+// Written from its caller: the cells a pivot format rule covers. WriteRow (SheetRecordWriter.14) styles each
 // {row, column} pair it gets for the rule; TraceOutline (SheetRecordWriter.16) collects those pairs from the rule's filters
 // (RecordFlags2.items, the SXFILT list it splits by axis) and the rule's own flags.
 using System.Collections;

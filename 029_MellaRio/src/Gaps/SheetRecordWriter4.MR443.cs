@@ -1,4 +1,4 @@
-// Session 36 MR443: the property list this DXF writer builds (flags, reserved, count, XF properties) read by the .xls
+// The property list this DXF writer builds (flags, reserved, count, XF properties) read by the .xls
 // DXF record (RecordEncoder2.EncodeRecords), which carries the same properties.
 internal partial class SheetRecordWriter4
 {

@@ -1,4 +1,4 @@
-// Written from its caller for MR135 (session 25): Workbook2.MergeSheets (refresh of the external links) re-reads a
+// Written from its caller: Workbook2.MergeSheets (refresh of the external links) re-reads a
 // linked book and maps the link's old sheet positions to the book's present ones (old index -> new index); the
 // references (XTI) to that linked book then point at the same sheets by their new positions. Sheet numbers the map
 // does not hold (the whole-book 0xFFFE, a sheet no longer there) stay as they are.

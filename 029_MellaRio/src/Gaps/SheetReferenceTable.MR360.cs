@@ -1,6 +1,6 @@
 using System.Collections;
 
-// Written from its caller (session 35 MR360): the entries in reference-index order, as SheetSerializer hands them to the
+// Written from its caller: the entries in reference-index order, as SheetSerializer hands them to the
 // EXTERNSHEET record (ChunkedListPacket.Entries).
 internal partial class SheetReferenceTable
 {

@@ -1,4 +1,4 @@
-// Written from their callers for MR123 (SparklineCollection makes one per row or column of a data range;
+// Written from their callers (SparklineCollection makes one per row or column of a data range;
 // WorksheetXmlReader.8 reads one from an x14:sparkline element and SparklineGroupsWriter writes it back; the reader
 // hands a group's sparklines over as ISparklines): a sparkline, the data it draws and the cell it is drawn in.
 using MellaRio.Core.Spreadsheet;

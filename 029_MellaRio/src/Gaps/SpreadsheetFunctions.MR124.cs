@@ -1,4 +1,4 @@
-// Written from its callers for MR124 (the SpreadsheetFunctions constructor calls RegisterHandlers): the engine's function
+// Written from its callers (the SpreadsheetFunctions constructor calls RegisterHandlers): the engine's function
 // table, name -> handler, in the order and under the hidden names of the twins' tables (FormulaEvaluator2.23.cs,
 // FormulaEvaluator.22.2.cs, both out); each handler is the SpreadsheetFunctions method doing the twin handler's work.
 using System.Collections;

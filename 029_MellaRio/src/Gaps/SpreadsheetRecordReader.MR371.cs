@@ -1,4 +1,4 @@
-// Written from its caller (session 35, MR371): Resources1436.bin's ReadRecord (the chart data-format reader) steps
+// Written from its caller: Resources1436.bin's ReadRecord (the chart data-format reader) steps
 // over the whole BEGIN/END block of a point index 0xFFFE as its twin BiffSheetReader.ParseRecord does with ReadRecords:
 // BEGIN (4147) and END (4148) are counted until the depth is back to 0, any other record is skipped by its length.
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its caller for MR437 (Resources1436.bin.cs ReadRecord, the chart reader's data format block): the
+// Written from its caller (Resources1436.bin.cs ReadRecord, the chart reader's data format block): the
 // MARKERFORMAT (0x1009) reader of a series' or point's marker, the reverse of ColorRecord.WriteFillColor (the writer's
 // record: fill RGB at 0 and index at 12, line RGB at 4 and index at 14, marker type at 8, flags at 10: 1 automatic,
 // 16 no line, 32 no fill, size in twips at 16), in the order the twin reader BiffSheetReader.9 ApplyBorderFormat reads

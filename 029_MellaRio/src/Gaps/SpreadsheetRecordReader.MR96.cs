@@ -1,5 +1,5 @@
 // Rest of SpreadsheetRecordReader (the .xls chart-sheet record reader), written from its callers for the .xls load
-// (session 24, MR96).
+//.
 using System;
 
 internal partial class SpreadsheetRecordReader

@@ -1,7 +1,7 @@
 // Written from its callers (ShapeSerializerMap, the fallback writer for a shape type it has no writer for;
 // XmlShapeCollectionParser.Static CreateUnknownObject, which keeps the v:shapetype node of a VML object type it
 // does not know and registers it in the worksheet writer's shape writers, WorksheetXmlWriter5.GetWriters()) for
-// MR113: a VML shape writer that writes back the XML it was given. Deserialize (the shape type) writes the kept
+// A VML shape writer that writes back the XML it was given. Deserialize (the shape type) writes the kept
 // node; Serialize writes the shape's own kept node (XlsShape.XmlDataStream). A null stream writes nothing.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its caller for MR423 (session 36): TextLayout.Render measures the text of one character, given by its
+// Written from its caller: TextLayout.Render measures the text of one character, given by its
 // code point (0x25B2), to get the line height of its font.
 internal static class StringProvider
 {

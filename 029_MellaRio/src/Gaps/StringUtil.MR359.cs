@@ -1,4 +1,4 @@
-// Written from its callers (session 35 MR359): the constants StringUtil.ComputeFontMetrics, MeasureTextWidth and
+// Written from its callers: the constants StringUtil.ComputeFontMetrics, MeasureTextWidth and
 // MeasureSampleTextWidth read, with the values their twin TextHelpers.cs (the WorkbookContext rendering, out) passes in
 // the same places: an empty message for the zero-size font error, "0" as the measured sample, an empty fallback font
 // name, and the seven family names of the known-width table.

@@ -1,6 +1,6 @@
-// Written from its caller for MR412 (FormulaEvaluator3.13.cs: the function names EvaluateAddMonths tells apart, where the
+// Written from its caller (FormulaEvaluator3.13.cs: the function names EvaluateAddMonths tells apart, where the
 // twin FormulaEvaluator7.15 EvaluateEdate passes hidden strings): a number-keyed lookup of hidden strings whose table is in
-// no folder (the referenced PDF library's Strings is internal to it); not written, it returns "" (as spr3167.MR145).
+// no folder (the referenced PDF library's Strings is internal to it); not written, it returns "" (as spr3167).
 internal static class Strings
 {
 	internal static string DapperInj_MorghulHillside(int key)

@@ -1,4 +1,4 @@
-// Written from its callers for MR423 (session 36): one element of a table style (the TableStyle's StyleCollection2; the
+// Written from its callers: one element of a table style (the TableStyle's StyleCollection2; the
 // .xls reader StyleRecordParser.ReadTableStyleElement fills it from TABLESTYLEELEMENT: element type, stripe size and the
 // differential format index). StyleCollection2.2 named it CellStyle5, which is the chart fill's margins and colour holder
 // (constructor over ChartFillFormat). The out ItemCursor (element of CellList2, the out table-style rendering) is the

@@ -1,4 +1,4 @@
-// Written from its twin for MR323: the pivot table styles Medium23 to Medium28 and Dark1, Dark3, Dark17 to Dark28 that
+// Written from its twin: the pivot table styles Medium23 to Medium28 and Dark1, Dark3, Dark17 to Dark28 that
 // NamedItemCollection3.CreateByCode asks TableStyleFactory for and no TableStyleFactory half holds. ObjectNameCollection
 // .CreateByCategory, the twin switch over the same 85 styles, builds them with ChartStyleFactory (the NamedStyle over
 // WorkbookContext of the table styles that TableStyle over Workbook2 renders; the built pairs, e.g. CreateBandedRowStyle and

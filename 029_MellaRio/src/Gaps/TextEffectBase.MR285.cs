@@ -1,4 +1,4 @@
-// Written from its callers (session 32 MR285): the base of the text-effect painters, declared nowhere (the out twin
+// Written from its callers: the base of the text-effect painters, declared nowhere (the out twin
 // TextEffectLayer names it TextBase, also declared nowhere). TextEffectRenderer holds OutlinedTextStyle, TextPainter,
 // TextPathRenderer, OutlinedTextRenderer, TextPathPainter and ShadowedTextRenderer in its PrimaryEffect, ShadowLayer,
 // MaskLayer and GlowLayer fields and draws and measures through them (TextEffectRenderer.DrawText/MeasureText; reached from

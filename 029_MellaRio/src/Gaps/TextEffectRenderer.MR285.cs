@@ -1,4 +1,4 @@
-// Written from its declaration (session 32 MR285): TextEffectRenderer declares that it implements IGraphicsCanvas
+// Written from its declaration: TextEffectRenderer declares that it implements IGraphicsCanvas
 // (generated_0.cs), whose members stand in the class under other names. Each is the only class member of its shape once
 // the members named alike (DrawLine, DrawLineBrush, SetClip, the two drawing DrawText) are set aside: the out twin
 // TextEffectLayer has the same members in the same order. Nothing calls through the interface yet.

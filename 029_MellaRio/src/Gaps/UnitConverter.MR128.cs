@@ -1,4 +1,4 @@
-// Written from its callers for MR128 (ShapeXmlWriter3.WriteLinePattern/WritePatternFill and XlsPicturesCollection.Add,
+// Written from its callers (ShapeXmlWriter3.WriteLinePattern/WritePatternFill and XlsPicturesCollection.Add,
 // which called it by the hashed name tex; the out twin ShapeXmlWriter.2 names it LoadImage): the image held in a
 // stream (a picture added from a file or stream, the pattern bitmap built from the shape fill resources).
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Written from its callers for MR147: the names the pivot field (PivotField2.optionSet, CellRangeScanner.ApplyKind), its .xls
+// Written from its callers: the names the pivot field (PivotField2.optionSet, CellRangeScanner.ApplyKind), its .xls
 // reader (WorkbookRecordParser) and the SXVDEX writer (RecordWriter.cs) use for the SXVDEX record (MS-XLS 2.4.280), over the
 // fields of UnitInfo in FormatInfo3.cs.
 internal partial class UnitInfo

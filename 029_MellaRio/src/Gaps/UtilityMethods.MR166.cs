@@ -1,4 +1,4 @@
-// Written from its callers for MR166 (ShapeXmlSerializer.WriteShapeListAttribute and WriteJoinedAttribute, the VML
+// Written from its callers (ShapeXmlSerializer.WriteShapeListAttribute and WriteJoinedAttribute, the VML
 // shape writers of the .xlsx save): the style entries a shape collects (FillStyleEntries, "name:value" items) joined
 // into one attribute value with the separator the caller passes. (The callers named it baju, a name UtilityMethods'
 // other callers give to unrelated routines.)

@@ -1,4 +1,4 @@
-// Written from its callers for MR323 (WorksheetXmlReader.12 and .14, the drawing readers of the .xlsx load): the
+// Written from its callers (WorksheetXmlReader.12 and .14, the drawing readers of the .xlsx load): the
 // writer and reader of a picture's kept sub-nodes, and a shape id read back from its escaped form.
 using System.IO;
 using System.Text;

@@ -1,4 +1,4 @@
-// Written from its caller for MR419 (RecordTableWriter.ProcessCellRecord): a new cell record of the given type placed
+// Written from its caller (RecordTableWriter.ProcessCellRecord): a new cell record of the given type placed
 // at the cell (row and column 0-based, as the row storage keeps them), as XlsWorksheet.CreateCellRecord makes one.
 using MellaRio.Core.Parser.Biff_Records;
 

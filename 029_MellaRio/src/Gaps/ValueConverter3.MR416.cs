@@ -1,4 +1,4 @@
-// Written from its callers for MR416: NamedItemCollection3.Content turns the default table style between its built-in
+// Written from its callers: NamedItemCollection3.Content turns the default table style between its built-in
 // kind and its name. The names are the kinds' own names, as the table part reader and writer use them
 // (TableReader/TableXmlReader Enum.Parse, TableXmlWriter ToString); a name that is no built-in style gives Custom, which
 // the setter keeps as text (its twin ObjectNameCollection.SetText does the same with FunctionCodeConverter.Parse's Unknown).

@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR243): one group of ValueIndex (the pivot top/bottom-N grouping): the value the
+// Written from its callers: one group of ValueIndex (the pivot top/bottom-N grouping): the value the
 // group stands for (tuv, a double or an ErrorValue) and the source indices that carry it (tuw), added as they come.
 using System.Collections;
 

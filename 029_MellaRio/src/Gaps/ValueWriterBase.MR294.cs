@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Text;
 
-// Written from its users (session 32 MR294, from MR291's draft): the base of the number-format section writers of the A rendering
+// Written from its users: the base of the number-format section writers of the A rendering
 // (CellFormatWriter, GeneralNumberFormat, PiecewiseFunction, ScaledNumberWriter, DateTimeFormatter; made by FormulaParser5.CreateWriter
 // and kept as IPtgFactory there, cast to by Cell.4.cs:246 and MellaRio.Wpf.33.cs:150). Members and bodies follow the B rendering's
 // base CellValueWriter (CellValueWriter.cs, out), named as the A callers call them: the IPtgFactory members Parser (the section

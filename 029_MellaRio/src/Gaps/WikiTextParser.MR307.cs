@@ -1,6 +1,6 @@
 using System;
 
-// Written from their uses (session 33, MR307): the field half of the date/time section writer WikiTextParser (src/WikiTextParser.cs),
+// Written from their uses: the field half of the date/time section writer WikiTextParser (src/WikiTextParser.cs),
 // held by no folder; the B twin TextSegmentParser.cs (out) lost the same fields (offsets, segments, toleranceMs, threshold). ParseFormat
 // sets each one (types as assigned there: WikiTextParser.cs:84-88, 180, 325-331, 379-427) and Format, GetColumnIndexes,
 // IsElapsedSpan and UsesSerialDates read them.

@@ -1,4 +1,4 @@
-// Written from its callers (session 25 MR119) for the converter ZalviTraer (013, SetDocumentInformation): the workbook's
+// Written from its callers for the converter ZalviTraer (013, SetDocumentInformation): the workbook's
 // built-in document properties (author, title, company ...), those of the XlsWorkbook under it.
 using MellaRio.Core;
 

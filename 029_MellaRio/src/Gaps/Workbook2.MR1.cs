@@ -74,7 +74,7 @@ internal partial class Workbook2
 
     // The sheet list's formula codec (WorkbookContext.GetFormulaCodec(): SetSharedFormula, MatchesCellToken,
     // ReadDimensions, ParseCellFormula), which those callers reach as rew().
-#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
+#if MELLARIO_FORMULACODEC_UNUSED // FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
     internal FormulaCodec rew()
     {
         return sheets.GetFormulaCodec();

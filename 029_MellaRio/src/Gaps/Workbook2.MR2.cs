@@ -20,7 +20,7 @@ internal partial class Workbook2
     }
 
     // The workbook under the name the callers that see it as Workbook3's inner part give it: the workbook itself
-    // (Workbook3 is this class under another name, see Gaps/Workbook2.MR1.cs).
+    // (Workbook3 is this class under another name, a global alias).
     internal Workbook2 rdq()
     {
         return this;

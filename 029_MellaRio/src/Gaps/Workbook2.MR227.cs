@@ -1,6 +1,6 @@
-// Written from its callers (session 29 MR227, for the table style elements ItemCursor and the table column CellRecord7):
+// Written from its callers (for the table style elements ItemCursor and the table column CellRecord7):
 // the workbook's differential formats (DXF) under the name they give them: the sheet list's list (WorkbookContext.rgy(),
-// Gaps/WorkbookContext.MR163.cs) the styles readers fill and the table region SheetRegion and cursor SheetCursor index,
+// in a WorkbookContext partial) the styles readers fill and the table region SheetRegion and cursor SheetCursor index,
 // the twins of CellRecord7 and EntryCursor.
 internal partial class Workbook2
 {

@@ -10,7 +10,7 @@ internal partial class Workbook2
         return sheets.GetExternSheets();
     }
 
-    // The sheet at an index (WorkbookContext.rgm(index), as fev() = rgl() in Gaps/Workbook2.MR1.cs): ReferenceCollection
+    // The sheet at an index (WorkbookContext.rgm(index), as fev() = rgl() in another Workbook2 partial): ReferenceCollection
     // takes the sheet names of the self link from it, for each index below Count.
     internal Worksheet2 few(int index)
     {

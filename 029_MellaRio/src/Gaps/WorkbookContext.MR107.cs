@@ -1,4 +1,4 @@
-// Written from its callers for MR107 (session 24): the workbook's two drawing groups (MS-XLS MsoDrawingGroup), each a
+// Written from its callers: the workbook's two drawing groups (MS-XLS MsoDrawingGroup), each a
 // ChunkSet. riq() is the group of the sheets' shapes (Worksheet2.Sorting, RecordReader, SpreadsheetWriter2, ImageRenderer.6,
 // CellStyleReader.7), made on first use; rir() reads it without making it (SpreadsheetWriter2.prepareShapes). ris() is
 // the group of the header/footer pictures (PageSetup2, RecordParser4.12), kind HeaderFooter as

@@ -1,4 +1,4 @@
-// Written from its callers for MR135 (session 25): the workbook's document properties (the compound file's two property
+// Written from its callers: the workbook's document properties (the compound file's two property
 // sets). ria() is the built-in properties (PropertyRegistry: SheetReader, WorksheetXmlWriter3, SpreadsheetWriter2,
 // Workbook2.Styles), made on first use; rhz() reads it without making it (SpreadsheetWriter2 save/restoreState).
 // ric()/GetCustomProperties() is the custom properties (DefinedNameCollection2: ElementReader, WorksheetWriter,

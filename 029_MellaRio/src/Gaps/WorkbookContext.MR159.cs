@@ -1,4 +1,4 @@
-// Written from its caller (session 27 MR159, for PivotCache2.ResolveSource): the table (SheetRegion) a pivot cache source
+// Written from its caller (for PivotCache2.ResolveSource): the table (SheetRegion) a pivot cache source
 // names, looked up by name in each sheet's region list (RecordList8.FindByName, names compared without case), or null.
 internal partial class WorkbookContext
 {

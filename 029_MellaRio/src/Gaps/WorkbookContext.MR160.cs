@@ -1,4 +1,4 @@
-// Written from its callers (session 27 MR160, for the workbook readers and the .xls workbook writer): the workbook
+// Written from its callers (for the workbook readers and the .xls workbook writer): the workbook
 // protection the sheet list keeps. The .xlsx reader (WorksheetReader.ReadWorkbookProtection: workbookPassword,
 // lockStructure, lockWindows), the .xlsb reader (SheetLoader, MS-XLSB BrtBookProtection) and the .xls reader
 // (RecordParser4: PASSWORD, PROTECT, WINDOWPROTECT) set it; SheetSerializer writes the three BIFF records back.

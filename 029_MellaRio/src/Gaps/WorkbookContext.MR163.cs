@@ -1,4 +1,4 @@
-// Written from its callers (session 27 MR163): the workbook's differential formats (DXF), made on first use. rgy() is the
+// Written from its callers: the workbook's differential formats (DXF), made on first use. rgy() is the
 // name the sheet cursor, pivot writer, colour filter, table region, conditional-format and .xlsb styles readers call it by,
 // DifferentialFormats() the .xlsx styles reader's and the .xlsb conditional-format reader's. A list of its own: the
 // callers index it by dxfId/SxDXF, not by XF index, so it is not the cell formats rhv().

@@ -165,7 +165,7 @@ internal partial class WorkbookContext
         get { return namedRanges; }
     }
 
-#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
+#if MELLARIO_FORMULACODEC_UNUSED // FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
     internal FormulaCodec FormulaCodec
     {
         get { return formulaCodec; }

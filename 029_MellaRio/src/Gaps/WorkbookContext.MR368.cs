@@ -1,4 +1,4 @@
-// Rest of WorkbookContext (src/WorkbookContext.cs), from its callers (session 35 MR368): the calcPr attributes the
+// Rest of WorkbookContext (src/WorkbookContext.cs), from its callers: the calcPr attributes the
 // workbook part reader (WorksheetReader: calcId, fullCalcOnLoad) hands the sheet list, kept in the workbook options
 // (GetSettings()) where the workbook part writer reads them back (CalcId(), IsFullCalcOnLoad()); the font of a rich-text
 // run of the .xlsb reader; a new sheet by name for the .xlsb workbook reader.

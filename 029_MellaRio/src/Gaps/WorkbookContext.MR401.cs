@@ -1,4 +1,4 @@
-// Written from its callers for MR401 (session 36): the workbook's VBA project as a stream of its own, for the writers
+// Written from its callers: the workbook's VBA project as a stream of its own, for the writers
 // that put it into another file format than the one it came in.
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;

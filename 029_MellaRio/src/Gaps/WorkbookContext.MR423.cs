@@ -1,4 +1,4 @@
-// Written from its caller for MR423 (session 36): SpreadsheetWriter2.prepareShapes keeps a copy of the sheets' drawing
+// Written from its caller: SpreadsheetWriter2.prepareShapes keeps a copy of the sheets' drawing
 // group (riq()) when there was one before the save (rir() != null); at the end of the save it puts that copy's blocks back,
 // or, when there was none, drops the group the save made (rfo((ChunkSet) null)) so rir() reads null again as before.
 internal partial class WorkbookContext

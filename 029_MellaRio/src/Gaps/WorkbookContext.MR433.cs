@@ -1,4 +1,4 @@
-// Written from its callers for MR433 (session 36).
+// Written from its callers .
 internal partial class WorkbookContext
 {
     // The table styles as they stand, without making them (rix() makes them on first use), as rhz()/ria() and rib()/ric()

@@ -1,4 +1,4 @@
-// Written from its caller (session 36 MR438): PackageWriter5.Initialize renumbers the sheets before it builds the sheet
+// Written from its caller: PackageWriter5.Initialize renumbers the sheets before it builds the sheet
 // parts, which find a sheet by its position (Worksheet2.Count()); the same renumbering Workbook2's save step does.
 internal partial class WorkbookContext
 {

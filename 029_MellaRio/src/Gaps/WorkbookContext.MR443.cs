@@ -1,4 +1,4 @@
-// Written from its callers (session 36 MR443): the .xls writer SpreadsheetWriter2 runs two pre-save steps on the context
+// Written from its callers: the .xls writer SpreadsheetWriter2 runs two pre-save steps on the context
 // before it counts the sheets, as the .xlsx writers do (PackageWriter5.Initialize renumbers the sheets through
 // UpdateIndexes, PackageWriter2.Prepare writes the pending formulas back with Workbook2.WriteCells); SerializeState (.ods)
 // runs the second. Which of the two names is which is taken from declaration order (rgn next to the sheet look-ups rgm).

@@ -1,4 +1,4 @@
-// Written from its callers for MR105 (session 24): the load side of WorkbookDataHolder, the xlsx package a workbook is
+// Written from its callers: the load side of WorkbookDataHolder, the xlsx package a workbook is
 // read from. XlsWorkbook.6 (LoadOpenXml) makes it on the input stream and password and has it read the workbook (aiwn,
 // which hands back the theme colours the workbook keeps in bapx); XlsWorkbook.10 takes the kept package stream (aiwl) to
 // reload the file for the page exporter. The parts are read over the existing part readers of WorksheetXmlReader:

@@ -1,4 +1,4 @@
-// Written from its callers (ShapeXmlWriter.WriteNVShapePr) for MR122: the last drawing object id written (the id
+// Written from its callers (ShapeXmlWriter.WriteNVShapePr): the last drawing object id written (the id
 // attribute of a shape's cNvPr); the writer takes the next one and stores it back, so ids stay unique across the
 // drawing parts of the package (ECMA-376 Part 1, 20.1.2.2.8).
 internal partial class WorkbookDataHolder

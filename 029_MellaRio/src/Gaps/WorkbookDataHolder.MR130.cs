@@ -1,4 +1,4 @@
-// Written from its callers for MR130 (WorksheetPartWriter.WriteListObject relates the sheet part to the part this returns):
+// Written from its callers (WorksheetPartWriter.WriteListObject relates the sheet part to the part this returns):
 // a sheet table written by TableXmlWriter to the next table part not in the archive yet (xl/tables/tableN.xml, as
 // GetNextPivotTablePath names pivot table parts), registered under the table content type; returns the part name.
 using MellaRio.Core;

@@ -1,4 +1,4 @@
-// Written from its caller for MR141 (WorksheetXmlWriter5.SerializeCustomProperty, the part of a sheet's custom
+// Written from its caller (WorksheetXmlWriter5.SerializeCustomProperty, the part of a sheet's custom
 // property): a new part named from the start of its name, the next free number of the counter the caller keeps and its
 // extension, put into the archive with an empty stream (the caller writes the property value into it), registered under
 // the content type given and related from the relations given; returns the relation id.

@@ -4,7 +4,7 @@ using System;
 
 internal partial class WorkbookOptions2
 {
-	// The 1904 date system flag (Gaps/WorkbookOptions2.MR2.cs), which the evaluators pass as the date-window argument of
+	// The 1904 date system flag (in another WorkbookOptions2 partial), which the evaluators pass as the date-window argument of
 	// the value converters (FormatCellText, ToNumericArray, ParseNumericText, ToSerialDate).
 	internal bool ConversionFlag()
 	{

@@ -1,4 +1,4 @@
-// Rest of WorkbookOptions2 (src/WorkbookOptions2.cs), from its callers (session 35 MR368): the calcPr calcId and
+// Rest of WorkbookOptions2 (src/WorkbookOptions2.cs), from its callers: the calcPr calcId and
 // fullCalcOnLoad attributes read from the workbook part (WorkbookContext.SetCalculationId / SetFullCalculationOnLoad)
 // and written back by the workbook part writer (WorkbookPartWriter: CalcId(), IsFullCalcOnLoad()).
 internal partial class WorkbookOptions2

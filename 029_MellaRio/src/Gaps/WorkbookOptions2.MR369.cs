@@ -1,4 +1,4 @@
-// Rest of WorkbookOptions2 (src/WorkbookOptions2.cs), written from its callers (session 35 MR369).
+// Rest of WorkbookOptions2 (src/WorkbookOptions2.cs), written from its callers.
 using System;
 
 internal partial class WorkbookOptions2

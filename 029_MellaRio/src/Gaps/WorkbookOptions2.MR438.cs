@@ -1,4 +1,4 @@
-// Written from its callers (session 36 MR438): whether the digital signatures of the package the workbook was read from
+// Written from its callers: whether the digital signatures of the package the workbook was read from
 // are kept on .xlsx save. PackageWriter2.CopySourceParts copies the source's signature parts only when it is on
 // (HasSignatures()); PackageWriter5 keeps the source's content types and package relationships whole when it is on
 // (IsStrict(): CollectLinkEntries, UpdateLinkPaths) and otherwise leaves out those of the signature types. Off by default:
@@ -20,7 +20,7 @@ internal partial class WorkbookOptions2
 
 // The calcPr, workbookPr getters the workbook part writer (WorkbookPartWriter, as its twin SheetXmlWriter6.8 reads
 // UsesDefaultCalcId/IsPrecisionReduced/CreateBackup) asks for, over the fields the workbook part reader sets
-// (Gaps/WorkbookOptions2.MR368.cs: calcId; Gaps/WorkbookOptions2.MR319.cs: fullPrecision, backupFile).
+// (calcId, fullPrecision and backupFile, in the other WorkbookOptions2 partials).
 internal partial class WorkbookOptions2
 {
 	// No calcId was read: the writer writes its own.

@@ -1,6 +1,6 @@
-// Written from its callers (session 24 MR101, for the range and formula writers that reach the sheet through
+// Written from its callers (for the range and formula writers that reach the sheet through
 // Allocator.GetOptions(), the name SheetDataWriter gave it): the sheet's index and name under the names those callers
-// give them, as SheetContext.MR98 gives them for the chart's sheet.
+// give them, as a SheetContext partial gives them for the chart's sheet.
 internal partial class Worksheet2
 {
     internal int juy()

@@ -1,4 +1,4 @@
-// Written from its caller for MR373 (session 35): PackageLoader.ReadWorksheetXml hands the sheet reader the package's
+// Written from its caller: PackageLoader.ReadWorksheetXml hands the sheet reader the package's
 // shared-string reader (RowReader) before ReadElements; WorksheetReader6.8 reads inline-string cells through it
 // (extensionReader.ReadSharedStrings) and skips them while it is unset.
 internal partial class WorksheetReader6

@@ -1,4 +1,4 @@
-// Written from its callers for MR424 (session 36): the styles reader's dxfs (WorksheetReader3.ReadDxfs) and the
+// Written from its callers: the styles reader's dxfs (WorksheetReader3.ReadDxfs) and the
 // conditional-format reader's rule style (WorksheetReader6.11) read a dxf element with ReadTableDefinition and put its
 // parts on a new CellFormat7. The parts go on as WorksheetReader3.ApplyXf/ApplyFill/ApplyBorder put a cell xf's on:
 // font (only the properties the dxf names, CellStyle8.ExportTo), number format, fill, border, alignment, protection;

@@ -1,4 +1,4 @@
-// Written from its callers for MR130 (TableXmlReader reads the table's style info and totals attributes, TableXmlWriter.2
+// Written from its callers (TableXmlReader reads the table's style info and totals attributes, TableXmlWriter.2
 // writes them): the table's show-* style flags and header/totals getters over the fields WorksheetTable.2 holds; and
 // from UpdateRange (rows or columns inserted into or removed from the sheet; option = rows, as in the twin
 // XlsListObject.UpdateLocation): the table's place moves or grows/shrinks with them. Only the range changes: the

@@ -1,4 +1,4 @@
-// Written from its callers for MR105 (session 24): the rest of WorksheetXmlReader the styles and defined names readers
+// Written from its callers: the rest of WorksheetXmlReader the styles and defined names readers
 // (WorksheetXmlReader.4) and the VML drawing reader (.14) use: the shape parsers by type (aprv), the differential formats read with the styles part (apsd, the reader's cellStyles list)
 // and one definedName element as name, formula text and scope (ECMA-376 Part 1, 18.2.5).
 using System.Text;

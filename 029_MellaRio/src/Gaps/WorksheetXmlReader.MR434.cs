@@ -1,4 +1,4 @@
-// Written from its caller for MR434 (session 36): one <comment> of a worksheet's comments part, which
+// Written from its caller: one <comment> of a worksheet's comments part, which
 // WorksheetXmlReader.ReadExtendedFormat (the commentList loop, authors already read) hands over. The writer
 // WorksheetXmlWriter5.WriteComment gives its shape: ref = the cell name, authorId = the index into the authors,
 // text = the rich string (plain <t> or <r> runs). The comment itself was made by the VML drawing before this part is

@@ -1,4 +1,4 @@
-// Written from its callers (XlsWorkbook.IsRightToLeft, XlsWorkbook.UpdateStringIndexes) for MR104: the workbook's
+// Written from its callers (XlsWorkbook.IsRightToLeft, XlsWorkbook.UpdateStringIndexes): the workbook's
 // sheets shown right to left (setting it sets every sheet; it reads true when there are sheets and all of them
 // are), and the shared-string renumbering handed to every sheet.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written from its callers for MR133 (session 25): a worksheet taken out of the workbook (XlsWorksheet.Remove, which
+// Written from its callers: a worksheet taken out of the workbook (XlsWorksheet.Remove, which
 // the sheet group XlsWorksheetCollection calls on each of its sheets). The sheets after it move up one place
 // (Index), its tab leaves the workbook's tab sheets (Objects), the names local to it go and those of the sheets
 // after it follow their sheet (the NAME record's 1-based itab), and the active sheet, when it was the one removed,

@@ -1,4 +1,4 @@
-// Written from its callers (session 24 MR100, for the PDF page renderer ImageRenderer): members its callers name that no
+// Written from its callers (for the PDF page renderer ImageRenderer): members its callers name that no
 // built file holds.
 
 // The layout of one cell on a page (CellRange4.cs): ImageRenderer.4 (BuildCellLayout) hands it the sheet hyperlink whose

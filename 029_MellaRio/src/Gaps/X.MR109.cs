@@ -1,4 +1,4 @@
-// Written from its callers for MR109 (session 24). XmlSaveType: XlsWorkbook.11 WriteXml/WriteXmlFile/WriteXmlStream,
+// Written from its callers. XmlSaveType: XlsWorkbook.11 WriteXml/WriteXmlFile/WriteXmlStream,
 // XmlWriterRegistry (the writer registered per format) and WriterRegistry name it; XmlOpenType: the XlsWorkbook
 // constructor over an XmlReader (XlsWorkbook.5) tests it. Each names one format only, MSExcel (the Excel 2003 XML
 // spreadsheet); no file stores the value, so it is a fresh one.

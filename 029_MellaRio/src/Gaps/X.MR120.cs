@@ -1,4 +1,4 @@
-// Written from their callers for MR120 (RadioButtonShapeParser, SheetShapeCollection and ShapeCollection.2, which add
+// Written from their callers (RadioButtonShapeParser, SheetShapeCollection and ShapeCollection.2, which add
 // each option button read to the sheet's option buttons; XlsShape.SerializeShape, which settles the groups before a
 // group's shapes are written; the option-button writers, which write firstButton): an option button as the sheet's
 // collection knows it, and that collection; the delegate of SpreadsheetFunctions' change listeners.

@@ -1,4 +1,4 @@
-// Written from its callers for MR125 (the chart xlsx readers ChartParser/.3/.5/.13/.14/.15 and ShapeXmlReader, the spPr
+// Written from its callers (the chart xlsx readers ChartParser/.3/.5/.13/.14/.15 and ShapeXmlReader, the spPr
 // writers ChartTextAreaWriter.3, ChartXmlWriter.11 and ChartSeriesXmlWriter.12, ChartAxisReader, ChartSerieFormatAdapter,
 // and program 011's DataLabels.FrameFormat.Fill.Texture): the rich fill (solid, pattern, gradient, texture or picture) of a
 // chart element that has a line and an area format, an a:*Fill of its c:spPr. It is the built shape fill XlsShapeFill,
@@ -55,7 +55,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
     }
 }
 
-// Written from its caller for MR125 (XlsChart.9 Clone: the copy gets its own record groups): each group's records are
+// Written from its caller (XlsChart.9 Clone: the copy gets its own record groups): each group's records are
 // cloned (ArrayCloner.CloneBiffRecordList), under the same keys.
 internal static class TypedSortedListExCloner
 {
@@ -70,7 +70,7 @@ internal static class TypedSortedListExCloner
     }
 }
 
-// Written from its caller for MR125 (ChartXmlWriter.10, the chart's range reference writer): a number-keyed table of
+// Written from its caller (ChartXmlWriter.10, the chart's range reference writer): a number-keyed table of
 // hidden strings, as spr3814's lookups; not written, each entry is "" (the caller reads entries 2 to 30).
 internal static class Common_Lib_Encoder
 {

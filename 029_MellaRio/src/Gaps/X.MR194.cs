@@ -1,4 +1,4 @@
-// Written from its callers (session 28, MR194): names of the picture fill's second rendering (DocumentProtection, the texture
+// Written from its callers: names of the picture fill's second rendering (DocumentProtection, the texture
 // part of CellFormat9; twin WorkbookEncryption of CellFormat2) joined to the built types its twin uses.
 // The picture format kind (CellFormat4.Fill): DocumentProtection, CellFormat9 and CellTokenMapper.18 (ToDisplayString/
 // ParseVisibilityState, twin EnumTextConverter2.ToText/ParseAlignmentMode2) name it FormulaKind.

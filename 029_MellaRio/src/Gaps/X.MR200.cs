@@ -1,4 +1,4 @@
-// Written from its callers (session 28, MR200): the number-format tokens FormatParser3 lists and NumberFormat2 handles by
+// Written from its callers: the number-format tokens FormatParser3 lists and NumberFormat2 handles by
 // type that no file holds. Which token each name is follows from the parser list (the FormatPart tokens stand in TokenType
 // order: hour 7, Hour24 8, Minute 9, MinuteTotal 10, then 11 and 12; digits '0' 18, then 19 and 20, percent 21, decimal
 // point 22, then 23) and from NumberFormat2's use: DatePart is the quoted-string token (the one TokenType no other parser

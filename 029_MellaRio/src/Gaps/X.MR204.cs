@@ -1,4 +1,4 @@
-// Written from its callers (session 28, MR204): the two kinds the chart marker format (the Interior ShapeFormat in
+// Written from its callers: the two kinds the chart marker format (the Interior ShapeFormat in
 // MellaRio.Core.Spreadsheet.Interior.cs: Kind/ScaleLevel = marker style/size 2..72, FillType/LineType) and the chart line
 // format name but no file holds.
 // AlignmentKind5 is the marker style: the BIFF MARKERFORMAT writer (BorderRecord3.WriteMarkerType) fixes the symbol names to

@@ -1,4 +1,4 @@
-// Written from its callers (session 29 MR213): the names under which the other rendering of the cell format extension list
+// Written from its callers: the names under which the other rendering of the cell format extension list
 // (RecordCollection3 in MellaRio.Core.Spreadsheet.Collections, Collections/CellFormatRecord2.cs, and its writer SizeEncoder)
 // names EntryCollection5's entry and key: DrawingNode is Entry (mqz its Key, mra its Value), FieldId is ChartType3.
 global using DrawingNode = global::Entry;

@@ -1,4 +1,4 @@
-// Written from their callers (session 29, MR214).
+// Written from their callers.
 // ColorType: the colour kind of a line format, StyleSource2.LineColorType (StyleSource2 keeps it in its flag bits: 1 None,
 // 2 Solid, 3 Fill, anything else Automatic; the values follow those codes) and the marker format's fill (Interior.cs
 // ShapeFormat, which names two kinds no code fixes: Transparent, LinearGradient; fresh values, so StyleSource2 stores

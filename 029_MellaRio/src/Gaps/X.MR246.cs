@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR246): hidden-string hosts the chart, style and sheet readers name and nothing declares.
+// Written from its callers: hidden-string hosts the chart, style and sheet readers name and nothing declares.
 // Like the other hosts (RecordTableEnumerator.b, spr4076.rzg), a form that passes text returns it, a form that passes
 // only a number or a code returns an empty text.
 

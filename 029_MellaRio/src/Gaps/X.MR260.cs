@@ -273,7 +273,7 @@ internal partial class GradientBrushBuilder2
         set { Direction = value; }
     }
 
-    // MR310: the interface's one gradient shape, write-only (EntryIndexer.7 sets Linear/Rectangle/Path): FillType.
+    // The interface's one gradient shape, write-only (EntryIndexer.7 sets Linear/Rectangle/Path): FillType.
     FillKind BrushBuilderBase.Side
     {
         set { FillType = value; }

@@ -1,4 +1,4 @@
-// Written from its callers (MR276): the IDisplayItem members the two chart text formats leave out, forwarded to what each
+// Written from its callers: the IDisplayItem members the two chart text formats leave out, forwarded to what each
 // holds under its own name. The interface, TextStyle and ItemTextFormat declare the same run of members (font, colour,
 // caption, one bool, width, depth, enabled, auto-rotation); the bool in the fourth place is the number-format source link
 // (ItemTextFormat.IsAutoText, TextStyle.IsActive/SetActive: MellaRio.Wpf.3 clears it when it sets a fixed format text,

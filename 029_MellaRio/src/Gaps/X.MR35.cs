@@ -1,4 +1,4 @@
-// Joins written from their callers (MR35): names under which the built classes are called elsewhere.
+// Joins written from their callers: names under which the built classes are called elsewhere.
 // ArrayTable: the internal pivot cache (constructor (collection, kind, references, page items, retain, id, sheet),
 // fields in the same order, the list ReferenceCollection/NodeCollection2 keeps) is the built PivotCache2.
 global using ArrayTable = PivotCache2;

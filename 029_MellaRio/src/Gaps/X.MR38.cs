@@ -1,4 +1,4 @@
-// Written from its callers (MR38): the load options of Workbook2, the arrowhead-length code, the code list of
+// Written from its callers: the load options of Workbook2, the arrowhead-length code, the code list of
 // CellTokenMapper.ChartTypeToString, the package load state, and the library's formula/file exception under the name the callers give it.
 // FormulaException3 is the library's exception carrying an ErrorCode and a message: RecordException (same
 // constructor, caught by FormulaEvaluator.6 and Cell3.7).

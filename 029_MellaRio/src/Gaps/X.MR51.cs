@@ -472,7 +472,7 @@ internal partial class Workbook2
 
     internal Worksheet2 rgm(int index) { return sheets.rgm(index); }
 
-#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
+#if MELLARIO_FORMULACODEC_UNUSED // FormulaCodec's instance half (mellario.wpf.2.2.cs) is out, a repeat of CellFormulaCodec; called by no built file
     internal FormulaCodec GetFormulaCodec() { return sheets.GetFormulaCodec(); }
 #endif
 

@@ -1,4 +1,4 @@
-// Written from its callers (MR54): the ElementStyle2 fill settings of a ShapeNode (as for its twins LayoutItem and ShapeStyle5) and ShapeNode's drawing-object kind.
+// Written from its callers: the ElementStyle2 fill settings of a ShapeNode (as for its twins LayoutItem and ShapeStyle5) and ShapeNode's drawing-object kind.
 internal partial class ElementStyle2
 {
 #if MELLARIO_SHAPENODE // ShapeNode is out: nothing built constructs it

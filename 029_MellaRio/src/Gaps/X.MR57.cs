@@ -1,4 +1,4 @@
-// Rest of SheetContext (session 22 MR57): the short names its callers give to the 3-D floor/wall getters and the flat-walls flag.
+// Rest of SheetContext: the short names its callers give to the 3-D floor/wall getters and the flat-walls flag.
 
 // The chart model. Its getters are named in declaration order; GapWidth is pvf and Rotation/Elevation pvt/pvv, so the
 // twelve floor/wall getters declared between them (ControlHost .. EnsuredPanel) and IsFormOption are pvg .. pvs.

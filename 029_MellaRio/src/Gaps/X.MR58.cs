@@ -1,4 +1,4 @@
-// Rest of XlsChart (session 22 MR58): the static chart-type tables, filled from their uses and ECMA-376 / MS-XLS chart groups.
+// Rest of XlsChart: the static chart-type tables, filled from their uses and ECMA-376 / MS-XLS chart groups.
 namespace MellaRio.Core.Spreadsheet.Charts
 {
     public partial class XlsChart
@@ -126,7 +126,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 ExcelChartType.ConeBarStacked, ExcelChartType.PyramidStacked, ExcelChartType.PyramidBarStacked
             };
 
-            // (MR63) series types that can share a chart with other types or go on the secondary axis (XlsChartSerie
+            // series types that can share a chart with other types or go on the secondary axis (XlsChartSerie
             // ApplyChartType, UsePrimaryAxis): the 2-D groups; a 3-D scene (Chart3d: 3-D, cylinder/cone/pyramid, surface),
             // a stock chart (its own group formats) and a pie drawn in 3-D take the whole chart
             BarChartTypes = new ExcelChartType[]

@@ -1,6 +1,6 @@
 // Written from its callers: the page layout builder (PageLayoutBuilder.cs) builds CellRange5 from a RangeBounds and from
 // four bounds, as the left-out CellRange5.cs's constructors do (rows in firstColumn/lastColumn, columns in firstRow/lastRow,
-// see Gaps/CellRange5.MR2.cs), and filters its pages by ConverterSetting.PrintingPage (PrintingPageType).
+// see the other CellRange5 partial), and filters its pages by ConverterSetting.PrintingPage (PrintingPageType).
 internal partial struct CellRange5
 {
     public CellRange5(RangeBounds bounds)

@@ -1,6 +1,6 @@
 // Written from its callers: IDocumentSession, the title/label text box the chart-to-image renderer (EntryIndexer) fills
 // (StrokeContext on a ChartView, RotatedTextBox on a PagePreview), and the IRecordReader members ChartView and
-// PagePreview hold under other names or as properties, forwarded explicitly (as Gaps/X.MR88.cs).
+// PagePreview hold under other names or as properties, forwarded explicitly (as in the other IRecordReader partial).
 
 internal interface IDocumentSession
 {

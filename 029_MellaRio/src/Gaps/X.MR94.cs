@@ -1,5 +1,5 @@
-// Written from its callers (session 24 MR94, for the chart text and cell readers/writers and the sheet views): names the
-// callers give to members of the sheet list WorkbookContext (Gaps/WorkbookContext.MR1.cs) under another name.
+// Written from its callers (for the chart text and cell readers/writers and the sheet views): names the
+// callers give to members of the sheet list WorkbookContext (another WorkbookContext partial) under another name.
 internal partial class WorkbookContext
 {
     // The font at a FONT record index (the list rht() the readers fill; rid() is the one at 0): every call takes the font

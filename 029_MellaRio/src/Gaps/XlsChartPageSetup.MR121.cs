@@ -1,4 +1,4 @@
-// Written from its callers for MR121 (XlsChart: the chart sheet's page setup made with the chart, read from the
+// Written from its callers (XlsChart: the chart sheet's page setup made with the chart, read from the
 // chart substream at its HEADER record, written back, cloned; the xlsx chart writers' pageSetup): a chart sheet's
 // page setup, the page setup every sheet has (XlsPageSetupBase) with nothing of its own. A clone shares the
 // setup's records with its source until either changes them (no deep copy exists for XlsPageSetupBase).

@@ -1,4 +1,4 @@
-// Written from its callers for MR121 (SheetShapeCollection.CreateShape makes the chart shape of an OBJ of type chart
+// Written from its callers (SheetShapeCollection.CreateShape makes the chart shape of an OBJ of type chart
 // read from a sheet's drawing records, through MellaRio.Chart): the chart shape read from its drawing container, its
 // chart made as for a new one.
 using MellaRio;

@@ -1,4 +1,4 @@
-// Written from its callers for MR121 (XlsChart: the walls and the floor every new chart gets, their Walls/Floor
+// Written from its callers (XlsChart: the walls and the floor every new chart gets, their Walls/Floor
 // properties and SerializeWalls/SerializeFloor; the xlsx chart reader ReadWallOrFloor and the writers'
 // WriteWallOrFloor): a 3-D chart's walls or floor, a frame format (line, area, shadow, 3-D format) with the
 // thickness of ECMA-376 c:thickness (-1: none given, not written) and whether its c:spPr is written. Its records

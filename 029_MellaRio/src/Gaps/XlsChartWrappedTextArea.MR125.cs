@@ -1,4 +1,4 @@
-// Written from its callers for MR125 (XlsChart.ParseChartRecords: a ChartWrapper record whose inner record is a Text
+// Written from its callers (XlsChart.ParseChartRecords: a ChartWrapper record whose inner record is a Text
 // record starts a text area): a chart text area (ATTACHEDLABEL) read from records wrapped in FrtWrapper records
 // (MS-XLS 2.4.130, a non-FRT record carried as an FRT one). The block is read with its records unwrapped, from the
 // Text record to the End that closes it, as XlsChartTextArea reads a plain one; it is written back unwrapped, in the

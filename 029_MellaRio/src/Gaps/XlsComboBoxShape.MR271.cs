@@ -1,4 +1,4 @@
-// Written from its callers for MR271 (ComboBoxCollection.AddComboBox makes one through the sheet's Shapes, places it by
+// Written from its callers (ComboBoxCollection.AddComboBox makes one through the sheet's Shapes, places it by
 // its client anchor and hands it out as an IComboBoxShape; ComboBoxShapeSerializer writes its VML control and client
 // data; ShapeSerializerMap picks that writer for it; XlsShape.ResizeBehave keeps form controls from sizing with their
 // cells): the drop-down (combo box) form control of a sheet. Its list behaviour is [MS-XLS] FtLbsData's (lct as

@@ -1,4 +1,4 @@
-// Written from its callers for MR141: the cached cell values of a sheet of an external workbook (xlsx externalLink
+// Written from its callers: the cached cell values of a sheet of an external workbook (xlsx externalLink
 // sheetData). The link reader reads its rows through the cell readers of a worksheet (WorksheetXmlReader.28
 // ReadExternSheets -> ReadAttributeMap/ReadRow over IInternalWorksheet; WorksheetXmlReader.20 stores a cell with no
 // value as an empty number for such a sheet), the link writer writes them back (WorksheetXmlWriter5.9

@@ -1,5 +1,5 @@
 // Written from its callers (XlsPageSetupBase's header/footer image properties, the VML picture reader
-// PictureShapeParser.2) for MR104: the picture of a header/footer position, kept as the picture shape bearing the
+// PictureShapeParser.2): the picture of a header/footer position, kept as the picture shape bearing the
 // position's name; a null picture removes the shape.
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Shapes;

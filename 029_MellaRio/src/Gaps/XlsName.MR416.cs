@@ -1,4 +1,4 @@
-// Rest of XlsName (src/MellaRio/Core/Spreadsheet/XlsName.cs), written from its callers for MR416: the name collections
+// Rest of XlsName (src/MellaRio/Core/Spreadsheet/XlsName.cs), written from its callers: the name collections
 // (NameRangeCollection2.ConvertFullRowColumnNames, from XlsWorkbook's Version setter) bring the name's formula to the
 // new version's sheet size. The whole-row/whole-column areas of the formula are moved to the other size by
 // AreaPtg.ClampToSheet, the step FormulaRecord.ConvertTokens and Formula.SetTokenSizes take for each area token.

@@ -1,4 +1,4 @@
-// Written from its callers for MR142 (session 26): the converter (ZalviTraer.GetPrintTitleRows) reads a sheet's print
+// Written from its callers: the converter (ZalviTraer.GetPrintTitleRows) reads a sheet's print
 // title rows as text ("$1:$3"). They are the row part of the sheet's own built-in name Print_Titles (MS-XLS 2.5.114,
 // built-in name 7 of NameRecord.PredefinedNames), whose formula names the title columns first when both are set
 // ("Sheet1!$A:$B,Sheet1!$1:$3"), split as SheetDataReader splits it; null when the sheet has no title rows.

@@ -1,4 +1,4 @@
-// Written from its callers for MR99 (session 24): the sheet's background picture, the BITMAP record (MS-XLS 2.4.19) that
+// Written from its callers: the sheet's background picture, the BITMAP record (MS-XLS 2.4.19) that
 // XlsPageSetupBase reads (ParseRecord), writes (Serialize, FillStream), sizes and hands out as BackgoundImage.
 namespace MellaRio.Core.Spreadsheet
 {

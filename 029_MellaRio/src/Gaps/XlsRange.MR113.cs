@@ -1,5 +1,5 @@
 // Written from its callers (XlsRange.10 SetFormula3 / WriteFormulaRecord(array), WorksheetXmlReader.29
-// SetArrayFormula) for MR113: an array formula placed on the sheet the way the .xls reader leaves it in the cell
+// SetArrayFormula): an array formula placed on the sheet the way the .xls reader leaves it in the cell
 // table (CellBlock2.InitializeTable keeps the ARRAY record in the row storage right after the FORMULA record of the
 // array's first cell; CellBlock2.GetArrayRecord finds it through that cell's single tExp token). Every cell of the
 // array gets a FORMULA record holding one tExp token to the first cell; the first cell's row storage gets the

@@ -1,4 +1,4 @@
-// Written from its callers for MR117: a cell range read from the next cell record of a BIFF reader
+// Written from its callers: a cell range read from the next cell record of a BIFF reader
 // (XlsRange(application, parent, reader)), and the formula cell's name bindings made again (XlsRange.Refresh).
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;

@@ -1,5 +1,5 @@
 // Written from its callers (XlsWorkbook.4: GetSheetByReference(int), UpdateFormula(IXLSRange, IXLSRange)) for
-// MR104: the sheet an EXTERNSHEET reference names in this workbook, and the formulas of every sheet pointed from a
+// The sheet an EXTERNSHEET reference names in this workbook, and the formulas of every sheet pointed from a
 // moved area at its new place (each sheet's UpdateFormula, given the sheet's own reference index).
 using System;
 using System.Drawing;

@@ -1,6 +1,6 @@
-// Written from its callers for MR105 (session 24): the theme colours of a workbook read from an xlsx package
+// Written from its callers: the theme colours of a workbook read from an xlsx package
 // (XlsWorkbook.6 LoadOpenXml fills them through WorkbookDataHolder.aiwn; XlsWorkbook.2 GetPaletteColor2 gives a theme
-// colour by its index for OColor). XlsWorkbook's own files are MR104's; this half only adds the field.
+// colour by its index for OColor). This half only adds the field.
 using System.Collections.Generic;
 using System.Drawing;
 

@@ -1,4 +1,4 @@
-// Written from its callers for MR116 (session 25): XlsWorkbook.3 GetSheetNameByReference (the name of a sheet of this
+// Written from its callers: XlsWorkbook.3 GetSheetNameByReference (the name of a sheet of this
 // workbook an EXTERNSHEET entry points at), the file-load constructor of XlsWorkbook.5 (the chart sheets list) and
 // StyleCollection.2 (how many times each format index was registered: index -> count).
 using System.Collections.Generic;

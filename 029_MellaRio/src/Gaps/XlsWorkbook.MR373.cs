@@ -1,4 +1,4 @@
-// Written from its caller for MR373 (session 35): OColor.ToDrawingColor (MellaRio/OColor.cs) looks a theme colour up in
+// Written from its caller: OColor.ToDrawingColor (MellaRio/OColor.cs) looks a theme colour up in
 // the row of base colours of the workbook's default colour table, whose tinted variants are DefaultColorSets (one row per
 // base colour, one column per DefaultTints value). Like those two tables (XlsWorkbook.cs), it is held by no copy and stays
 // unset.

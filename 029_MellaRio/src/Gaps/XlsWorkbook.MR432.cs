@@ -1,4 +1,4 @@
-// Written from its caller for MR432 (session 36): WriteStorageEntries copies the entries of the file the workbook was
+// Written from its caller: WriteStorageEntries copies the entries of the file the workbook was
 // read from into the new compound file, its sub-storages through CopyNamedStreams and the streams of its root here.
 // A stream the new file already holds (the workbook stream and the pivot cache streams are written before, the
 // property streams are replaced after) is not copied over it.

@@ -1,4 +1,4 @@
-// Written from its callers for MR112 (session 24): XlsShape.ComputeTopOrBottomCoordinate (RowHeightHelper, the
+// Written from its callers: XlsShape.ComputeTopOrBottomCoordinate (RowHeightHelper, the
 // pixel height of the rows above a row while the book loads), XlsRange.HasExternalFormula (IsExternalFormula: the
 // cell's formula refers to a sheet of another book) and the xlsx sheet-view readers BorderReader/WorksheetReader4
 // (Selections: the sheet's SELECTION records as read), XlsWorksheetCollection.ShowRow/ShowColumn (a row or

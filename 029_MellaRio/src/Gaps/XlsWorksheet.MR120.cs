@@ -1,4 +1,4 @@
-// Written from its callers for MR120 (TextBoxShapeWriter.WriteTextField, which wants a text box's linked cell shown
+// Written from its callers (TextBoxShapeWriter.WriteTextField, which wants a text box's linked cell shown
 // calculated; SpreadsheetFunctions, which reads and writes the cells of the sheets registered with it as IFormulaEngine):
 // the sheet's formula engine, set up as CalcWorkbook (out) sets up its sheets', and the cell access the engine uses.
 using MellaRio.Calculation;

@@ -1,4 +1,4 @@
-// Written from its callers for the workbook-to-PDF converter (013 ZalviTraer, session 25 MR127): whether the sheet
+// Written from its callers for the workbook-to-PDF converter (013 ZalviTraer): whether the sheet
 // holds any merged area (ZalviTraer.DrawMergedCells returns early without) and whether it holds no cell at all
 // (ZalviTraer.Convert draws only the pictures of such a sheet).
 namespace MellaRio.Core.Spreadsheet

@@ -1,4 +1,4 @@
-// Written from its callers for MR128 (XlsWorksheet.CheckBoxes, which hands out the sheet's check boxes; the out
+// Written from its callers (XlsWorksheet.CheckBoxes, which hands out the sheet's check boxes; the out
 // .xls shape factories WorksheetShapeFactory/ShapeCollection.2 and the out VML reader CheckBoxShapeReader add each
 // check box read to TypedCheckBoxes): the sheet's check boxes, made when first asked for, as TypedOleObjects and
 // TypedOptionButtons are.

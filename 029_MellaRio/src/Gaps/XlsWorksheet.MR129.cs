@@ -1,4 +1,4 @@
-// Written from its callers for MR129 (session 25): the sheet group XlsWorksheetCollection sets and reads the same
+// Written from its callers: the sheet group XlsWorksheetCollection sets and reads the same
 // members on each sheet of the group (rows and columns 1-based, as the sheet's other cell members take them): cell
 // values of one kind (SetValue/SetNumber/SetBoolean/SetText/SetError/SetBlank), the values cleared with the formats
 // kept (ClearData), a stored cell (CheckExistence), a column shown (IsColumnVisible, as GetColumnWidthPixels reads

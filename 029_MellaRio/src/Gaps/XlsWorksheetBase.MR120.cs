@@ -1,4 +1,4 @@
-// Written from its callers for MR120 (RadioButtonShapeParser, SheetShapeCollection, ShapeCollection.2, XlsShape's
+// Written from its callers (RadioButtonShapeParser, SheetShapeCollection, ShapeCollection.2, XlsShape's
 // group writer, XlsWorksheet.RadioButtons): the sheet's option buttons, made when first asked for.
 using MellaRio.Core.Spreadsheet.Collections;
 

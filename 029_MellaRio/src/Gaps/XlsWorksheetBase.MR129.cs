@@ -1,4 +1,4 @@
-// Written from its callers for MR129 (session 25): the sheet group XlsWorksheetCollection selects the tab of a sheet
+// Written from its callers: the sheet group XlsWorksheetCollection selects the tab of a sheet
 // added to the group and unselects those it lets go (OnWorksheetInserted, OnWorksheetRemoving, UnselectAll); the
 // selection is the IsSelected flag of the worksheet (XlsWorksheet) or chart sheet (XlsChart).
 using MellaRio.Core.Spreadsheet.Charts;

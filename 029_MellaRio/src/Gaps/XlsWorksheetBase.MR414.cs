@@ -1,4 +1,4 @@
-// Written from its callers for MR414: the workbook's chart list keeps its charts by name (XlsChartsCollection.hash) and
+// Written from its callers: the workbook's chart list keeps its charts by name (XlsChartsCollection.hash) and
 // listens to each chart's renames; the sheet's Name setter raises this with the old and the new name.
 namespace MellaRio.Core.Spreadsheet
 {

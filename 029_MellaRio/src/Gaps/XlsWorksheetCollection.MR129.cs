@@ -1,4 +1,4 @@
-// Written from its callers for MR129 (session 25): the sheet group's cell and used range (GetCaculateValue,
+// Written from its callers: the sheet group's cell and used range (GetCaculateValue,
 // IWorksheet.AllocatedRange) as multi-sheet ranges over every sheet of the group, as the group's Range makes them.
 using MellaRio.Core;
 

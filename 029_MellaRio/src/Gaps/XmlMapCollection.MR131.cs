@@ -1,4 +1,4 @@
-// Written from its callers (session 25 MR131, for Workbook2.AddChart, RecordXmlReader, SheetXmlWriter11, SpreadsheetWriter2
+// Written from its callers (for Workbook2.AddChart, RecordXmlReader, SheetXmlWriter11, SpreadsheetWriter2
 // and PackageWriter2): the workbook's XML maps (the xmlMaps part: its raw schema elements, the maps' ConditionalFormatInfo
 // records, two root attributes), held by WorkbookContext under the four names its callers give it (GetFilters,
 // GetConditionalFormats, rhy, Elements). SheetXmlWriter11/PackageWriter2/DataWriter name its type ElementNode, a name the

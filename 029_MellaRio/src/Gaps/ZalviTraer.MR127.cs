@@ -1,6 +1,6 @@
-// Written from its callers for the workbook-to-PDF converter (013 ZalviTraer, session 25 MR127), after its twin the
+// Written from its callers for the workbook-to-PDF converter (013 ZalviTraer), after its twin the
 // sheet-to-image renderer WorksheetImageRenderer (SheetImageRenderer.2.cs DrawSheet, DrawDoubleBorder/DrawOuterLine,
-// DrawSingleLine; Gaps/X.MR79.cs ForEachMergedRange): the page of one block of cells (RenderSheet), the print range of a
+// DrawSingleLine; WorksheetImageRenderer.ForEachMergedRange): the page of one block of cells (RenderSheet), the print range of a
 // sheet fitted to a page (ConvertSheet, RenderSheet), the single, slanted and outer double border lines (DrawBorderSegment,
 // DrawCellBorder) and the handler DrawMergedCells calls for each merged area.
 using System.Drawing;

@@ -60,7 +60,7 @@ internal partial class ZipEntry
 		m_dateModified = value;
 	}
 
-	// The names the callers of the ArchiveEntry rendering use (alias in RenamedTypes.MR2.cs).
+	// The names the callers of the ArchiveEntry rendering use (ArchiveEntry is a global alias of ZipEntry).
 	internal string fjn()
 	{
 		return Name;

@@ -1,4 +1,4 @@
-// Written from its caller for MR141 (EntrySource.CreateCompressor): the deflate compressor of a zip entry written through
+// Written from its caller (EntrySource.CreateCompressor): the deflate compressor of a zip entry written through
 // an EntrySource, over the stream given, which it leaves open (EntrySource.TakeBuffer closes the compressor and hands the
 // stream on), as the zip archive's own compressor (ZipArchive.CreateDeflateStream). The archive's levels (0-9) map to
 // System.IO.Compression's: none, fastest up to BelowNormal, optimal above.

@@ -1,5 +1,5 @@
-// Written from its caller for MR165 (CellStyleReader.7.cs: the element and attribute names of the sheet part it reads): a
-// number-keyed lookup of hidden strings whose table is in no folder; not written, it returns "" (as spr3167.MR145).
+// Written from its caller (CellStyleReader.7.cs: the element and attribute names of the sheet part it reads): a
+// number-keyed lookup of hidden strings whose table is in no folder; not written, it returns "" (as spr3167).
 internal static class spr5433
 {
 	internal static string b(int index, int key)

@@ -530,7 +530,7 @@ namespace MellaRio.Core.Spreadsheet
             SpreadsheetFunctions.ArgumentSeparator(argumentsSeparator);
             this.FormulaUtil.SetSeparators(argumentsSeparator, arrayRowsSeparator);
         }
-#if MELLARIO_HFENGINE // session 25 MR116: no header/footer engine (IHFEngine/HFEngine) stands in any folder under any name; nothing calls this.
+#if MELLARIO_HFENGINE // no header/footer engine (IHFEngine/HFEngine) stands in any folder under any name; nothing calls this.
         /// <summary>
         /// Creates new <see cref="IHFEngine"/> object for current workbook.
         /// </summary>

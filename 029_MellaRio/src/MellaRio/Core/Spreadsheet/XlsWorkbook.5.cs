@@ -178,7 +178,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.LoadFromStream(A_2, null, A_4, A_3);
 		}
 
-#if MELLARIO_XMLREADER_UNUSED // session 33 MR312: the SpreadsheetML (XmlOpenType.MSExcel) load over BorderReader (out); no file calls this constructor (AppHost and Workbook make XlsWorkbook from files and streams only)
+#if MELLARIO_XMLREADER_UNUSED // the SpreadsheetML (XmlOpenType.MSExcel) load over BorderReader (out); no file calls this constructor (AppHost and Workbook make XlsWorkbook from files and streams only)
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, XmlReader A_2, XmlOpenType A_3) : base(A_0, A_1)
 		{
 			this.ContainsMacros = true;

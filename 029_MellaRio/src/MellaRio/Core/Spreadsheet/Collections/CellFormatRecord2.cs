@@ -337,7 +337,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 		}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: to the cell format SheetShape (out, reached by nothing built); its one caller SheetRecordParser.2 is out
+#if MELLARIO_SHEETSHAPE_UNUSED // to the cell format SheetShape (out, reached by nothing built); its one caller SheetRecordParser.2 is out
 		internal bool ApplyTo(SheetShape shape)
 		{
 			bool result = false;

@@ -182,7 +182,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
         #region Option writing helpers
 
-#if MELLARIO_OPTIONCONTAINER_UNUSED // session 33 MR309: the option writers over IOptionContainer (declared nowhere) call only each other; built code writes options through WriteOption(OptionTable, ...) below
+#if MELLARIO_OPTIONCONTAINER_UNUSED // the option writers over IOptionContainer (declared nowhere) call only each other; built code writes options through WriteOption(OptionTable, ...) below
         [CLSCompliant(false)]
         internal static void WriteOption(IOptionContainer container, MsoOptions id, byte[] value)
         {
