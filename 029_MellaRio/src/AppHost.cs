@@ -2,8 +2,8 @@
 // XlsObject is made with), and the base of ExcelObjectFactory, whose overrides make the public front objects
 // (MellaRio.Worksheet, CellRange, ChartSerie, ...) and call back here for the workbooks. Written from its callers:
 // ExcelObjectFactory (the Create members it overrides or calls as base.X), the casts (AppHost)context in the
-// collections, and IApplicationContext. The Create members whose result types no folder holds yet (XlsFont,
-// conditional formats) are still to be written.
+// collections, and IApplicationContext. The Create members whose result types no folder holds (XlsFont,
+// conditional formats) are not written.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 // The scroller of a page renderer (PageRenderer2.Scroller); named CellStyle6 in this file like the unrelated
-// differential cell style (CellStyle6.cs), renamed apart.
+// differential cell style (CellStyle6.cs), so it bears a name of its own.
 internal partial class PageScroller : IScroller
 {
     private PageRenderer2 sheet;

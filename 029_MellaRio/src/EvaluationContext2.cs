@@ -1,7 +1,7 @@
 // Class held by no folder: one cell of a sheet (the cell a formula is evaluated in, and the cell the row and
 // sheet tables hand out), written from its callers (RangeWriter, RangeSelection, the record readers, the
-// FormulaEvaluator3 functions). Members so far: the cell's place, value, formula and format as the callers
-// name them; the obfuscated members (lll(), llt(), lmb(), ...) are still to be written from their calls.
+// FormulaEvaluator3 functions). Members: the cell's place, value, formula and format as the callers
+// name them; the obfuscated members (lll(), llt(), lmb(), ...) are not written.
 using System;
 using System.Globalization;
 

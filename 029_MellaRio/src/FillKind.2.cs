@@ -1,6 +1,6 @@
 internal enum FillKind : int
 {
-    // Names from the callers (Phase0..Phase5 had none); values from the numeric casts of
+    // Names from the callers (Phase0..Phase5 are not theirs); values from the numeric casts of
     // RecordXmlWriter.WriteChartFormat (1 no fill, 2 solid, 3 gradient, 4 picture, 5 pattern).
     Automatic = 0,
 

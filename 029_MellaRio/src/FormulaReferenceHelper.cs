@@ -818,7 +818,7 @@ return A_0.Bounds;
 #endif
 
 #if AUTOFILTER_B
-// Out: B twin of SpreadsheetHelpers.GetNestedItemInfo over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
+// Out: B twin of SpreadsheetHelpers.GetNestedItemInfo over CellRangeStyle; its column class is A's StyleEntry2; no caller.
 public static void ReadRecordFlags(CellRangeStyle A_0, int A_1, out bool A_2, out bool A_3, out int A_4)
 {
 SheetCellState state=null;
@@ -844,7 +844,7 @@ A_4=span.GetLength();
 #endif
 
 #if AUTOFILTER_B
-// Out: B twin of CellRangeState/StyleEntry2 reading (SpreadsheetHelpers.cs:880-900) over the chart-sheet CellRangeStyle; its column class is now A's StyleEntry2; no caller.
+// Out: B twin of CellRangeState/StyleEntry2 reading (SpreadsheetHelpers.cs:880-900) over the chart-sheet CellRangeStyle; its column class is A's StyleEntry2; no caller.
 public static void ReadRecordValues(CellRangeStyle A_0, int A_1, out ValueKind2 A_2, out object A_3, out bool A_4, out ValueKind2 A_5, out object A_6)
 {
 A_2=A_5=ValueKind2.Kind6;

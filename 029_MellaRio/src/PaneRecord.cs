@@ -1,7 +1,7 @@
 using System;
 
 // The chart PIE record (0x1019: angle of the first slice, doughnut hole %, flags), which the chart writer writes for the pie
-// and doughnut groups; renamed from PaneRecord, the name the global record of MellaRio.Wpf.11.2.cs holds.
+// and doughnut groups; named PieFormatRecord, as the name PaneRecord belongs to the global record of MellaRio.Wpf.11.2.cs.
 internal class PieFormatRecord : PacketBase
 {
     internal PieFormatRecord(ChartOptions options)

@@ -1,5 +1,5 @@
 using System;
-// Renamed in place: the view record 141 PackageWriter writes between 139 and 140; the global name PaneRecord2 is
+// The view record 141 PackageWriter writes between 139 and 140, named SheetPaneRecord, as the global name PaneRecord2 is
 // held by the PANE record of PaneRecord2.2.cs.
 internal class SheetPaneRecord : BiffRecord {
     internal SheetPaneRecord() {

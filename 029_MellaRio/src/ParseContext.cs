@@ -2,7 +2,7 @@
 // the cell being evaluated and the cells entered on the way, reference style, caches of evaluated names),
 // written from its callers (Cell3, ExprNode, IndexedReference, Reference3D, ReferenceFormula,
 // FormulaEvaluator5). A copy made with new ParseContext(context) shares the caches.
-// Members so far: those with readable names; the obfuscated ones (fls, flt, fmd(), ...) are still to be written.
+// Members: those with readable names; the obfuscated ones (fls, flt, fmd(), ...) are not written.
 using System;
 using System.Collections;
 using System.Collections.Generic;

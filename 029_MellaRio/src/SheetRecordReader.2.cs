@@ -265,7 +265,7 @@ internal partial class SheetRecordReader
 	}
 
 #if AUTOFILTER_B
-	// Out: B twin of RecordParser2.ReadFilterColumn over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
+	// Out: B twin of RecordParser2.ReadFilterColumn over CellRangeStyle; its column class is A's StyleEntry2; no caller.
 	private void ReadFilterColumn(CellRangeStyle style)
 	{
 		data = packageWriter.ReadPrefixedBytes(stream);

@@ -1,6 +1,6 @@
 // Class held by no folder: the sheets and shared tables of a Workbook2, written from its callers
-// (Workbook2 and the record readers and writers). Members so far: those Workbook2 calls; the members
-// the other callers use (rgr(), rix(), GetStyles(), ...) are still to be written from their calls.
+// (Workbook2 and the record readers and writers). Members: those Workbook2 calls; the members
+// the other callers use (rgr(), rix(), GetStyles(), ...) are not written.
 using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet;

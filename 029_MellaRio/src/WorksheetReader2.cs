@@ -39,7 +39,7 @@ internal class WorksheetReader2
         WorkbookPartReader workbookPartReader = new WorkbookPartReader(this.context, true);
         workbookPartReader.ReadTypedElement(this.reader);
       }
-#if MELLARIO_UNSETTLED_WORKBOOKPARTS // SpreadsheetXmlReader.cs / XmlRecordReader.cs (the WorkbookContext2 readers) are out; built in they add 22 errors
+#if MELLARIO_UNSETTLED_WORKBOOKPARTS // SpreadsheetXmlReader.cs / XmlRecordReader.cs (the WorkbookContext2 readers) are out, so these branches do not compile
       else if (localName == RecordTableEnumerator.DecodeString("", 12))
       {
         SpreadsheetXmlReader spreadsheetXmlReader = new SpreadsheetXmlReader(this.context);

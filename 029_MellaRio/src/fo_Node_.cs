@@ -303,7 +303,7 @@ internal abstract class Node : ScopedNodeBase
                 return false;
         }
     }
-#if MELLARIO_EXPRNODE_TREE // FromCode, FromSymbol: named by nothing built; their operator/parenthesis tokens were bound to the ExprNode tree
+#if MELLARIO_EXPRNODE_TREE // FromCode, FromSymbol: named by nothing built; their operator/parenthesis tokens are bound to the ExprNode tree
 
     /// <summary>
     /// Unknown codes return null, so callers must check the result.

@@ -521,8 +521,8 @@ internal interface IRecordConsumer
     void Consume(System.Collections.Generic.IList<MellaRio.Core.Parser.Biff_Records.IRecordStorage> records);
 }
 
-// the accessors as the properties its implementers (ChartFormatSnapshot, ChartSerieFormatAdapter) declare; IsAutoFormat was
-// implemented and read by none
+// the accessors as the properties its implementers (ChartFormatSnapshot, ChartSerieFormatAdapter) declare; IsAutoFormat,
+// which no implementer holds and no caller reads, is left out
 internal interface IChartFormat2
 {
     bool HasBorder { get; }

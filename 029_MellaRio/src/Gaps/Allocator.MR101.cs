@@ -1,5 +1,5 @@
-// Written from its callers (for the range, cell, formula and sheet writers that knew this cell store as
-// SheetDataWriter, the second rendering of Allocator, now out): the names that rendering gives to Allocator's members.
+// Written from its callers (for the range, cell, formula and sheet writers that name this cell store
+// SheetDataWriter, the second rendering of Allocator, which is out): the names that rendering gives to Allocator's members.
 // Each forwards to the member whose body is the twin's (SheetDataWriter.N.cs <-> Allocator.N+1.cs); where a name says
 // another thing than the body, the body decides: NotifyInsertion removes a row (twin DeleteAt), PropagateShift and
 // PropagateInsertAt insert rows (twins RemoveRows/RemoveRow, which publish a positive row shift).

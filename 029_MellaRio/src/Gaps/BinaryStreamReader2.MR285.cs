@@ -1,4 +1,4 @@
-// Written from its callers (goes in with src/BinaryStreamReader2.cs out as a repeat): types of the
+// Written from its callers (src/BinaryStreamReader2.cs is out as a repeat): types of the
 // FontRegistry font rendering that stand in the XlsWorkbookLoader rendering under other names, by the twin statements.
 // The big-endian reader BinaryStreamReader2 is EndianReader: the same members in the same order (Source = BaseStream,
 // ReadInt, ReadUInt, ReadShort, ReadUShort, ReadByte, ReadBytes, ReadChars); XlsWorkbookLoader reads with EndianReader

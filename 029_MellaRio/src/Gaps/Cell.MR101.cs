@@ -1,5 +1,5 @@
-// Written from its callers (for the range, cell, formula and sheet writers that knew the cell as Cell3, the
-// second rendering of Cell, now out): the names that rendering gives to Cell's members. Each forwards to the member whose
+// Written from its callers (for the range, cell, formula and sheet writers that name the cell Cell3, the
+// second rendering of Cell, which is out): the names that rendering gives to Cell's members. Each forwards to the member whose
 // body is the twin's (Cell3.N.cs <-> Cell.N.cs, the B value holder ResourceEntry being Entry2).
 using System;
 

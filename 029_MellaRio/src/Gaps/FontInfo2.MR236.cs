@@ -10,7 +10,7 @@ internal partial class FontInfo2
 {
   // FontFormat.IsChangeFlagSet/MarkChanged over the NodeFlag names: each NodeFlag case of FontFormat's switches is the
   // RecordKind4 case of FontInfo2's that tests or sets the same bit of the change mask; the flags FontFormat did not
-  // list test false and mark no bit (Value0 is in neither switch) but still notify the owner, as before.
+  // list test false and mark no bit (Value0 is in neither switch) but still notify the owner.
   internal bool IsChangeFlagSet(NodeFlag flag) => this.ShouldNotify(FontKind(flag));
 
   internal void MarkChanged(NodeFlag flag) => this.RaiseChange(FontKind(flag));

@@ -1,6 +1,6 @@
 // Written from its callers (EnumTextConverter2.19 ParseColumnKind/ToLabel, StyleContext, ChartItem.ResetShadow,
 // RecordXmlWriter, MellaRio.cs SheetPropertiesAdapter.Style): the preset material of a 3-D shape (ECMA-376
-// ST_PresetMaterialType, 15 kinds), which StyleContext (the shape's 3-D properties) holds. The class once of this name
+// ST_PresetMaterialType, 15 kinds), which StyleContext (the shape's 3-D properties) holds. The other class of this name
 // (FormulaToken4.cs, a copy of FormulaToken5) is out. Values are the ParseColumnKind table order (0-14), which is the
 // ECMA-376 names' alphabetical order; RecordXmlWriter leaves 14 (warmMatte, the ECMA-376 default) unwritten, and that
 // is the Default a new StyleContext and ChartItem.ResetShadow set.

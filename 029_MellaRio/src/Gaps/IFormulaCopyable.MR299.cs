@@ -3,7 +3,7 @@
 // CellReferencePtg.cs CreateRefPtg, both out), held by no folder. The built area token named it ArrayValuePtg at the same place
 // in its class header as RelativeRefPtg and the twin AreaPtg.cs name IFormulaCopyable. Its one caller (the parser's
 // "(ptg as IFormulaCopyable).ConvertTo3D(sheetReference)", FormulaParser.cs:1028 / FormulaParser.3.cs:1311) names the
-// member; both implementers now carry it under that name.
+// member; both implementers carry it under that name.
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
 internal interface IFormulaCopyable

@@ -1,7 +1,7 @@
 // Names the package readers and writers use for the zip archive and its entries: one class each (PackageArchive over ZipArchive, ZipEntry).
 // The zip archive reader under the name of its other rendering (RecordTable6.cs held only its enumerator; out).
 global using RecordTable6 = global::PackageArchive;
-// The zip entry under the name of its other rendering (ArchiveEntry.cs/.2.cs were header-writing fragments; out).
+// The zip entry under the name of its other rendering (ArchiveEntry.cs/.2.cs are header-writing fragments; out).
 global using ArchiveEntry = global::ZipEntry;
 // The package writer's compression level and ZIP64 option under the names of the other rendering (TrendType2.cs, a
 // copy of the ZIP64 option with placeholder member names, is out).

@@ -1,5 +1,5 @@
-// Written from its callers (goes in with the csproj block, which puts the repeats
-// out): more types of the FontRegistry font rendering that stand in the XlsWorkbookLoader rendering under other names, by
+// Written from its callers (the repeats they stand for are out, see the project file): more types of the
+// FontRegistry font rendering that stand in the XlsWorkbookLoader rendering under other names, by
 // the twin statements (as the other aliases of the FontRegistry rendering, BinaryStreamReader2 = EndianReader among them).
 // The table directory entry FileHeader2 is PackageHeader: the same fields in the same order (Signature, Version = checksum,
 // Length = PackageHeader.Revision = offset, Checksum = PackageHeader.Length = length), Write and ComputeChecksum;
@@ -17,7 +17,7 @@ global using LookupSubtable = global::ByteRun;
 // BuildWorksheet new RecordTableLoader(mPackage).HasCurrent(), statement by statement (ReadBOF = SkipHeader, m_wsReader =
 // recordReader, m_BOFStart = recordTable, RecordTableReader.ReadTable = TokenStreamParser.ReadRecords, m_records = cursor).
 global using SheetReader4 = global::RecordTableLoader;
-// The 'hhea' and 'maxp' table readers (goes in with HeaderRecord.2.cs and FormatRecord.2.cs out as repeats): FontRegistry
+// The 'hhea' and 'maxp' table readers (HeaderRecord.2.cs and FormatRecord.2.cs are out as repeats): FontRegistry
 // header = new FontHeadTable(reader) / format = new MaxProfileTable(reader) = XlsWorkbookLoader.CreateLayout/CreateStyles
 // mFont = new FixedRecord(mPackage) / mFormat = new CellStyleTable(mPackage); the same fields in the same order (FontHeadTable
 // left..flags = FixedRecord Value1..Value16: CreateMetrics header.left/top/right/rowCount/Atan2(horizontalAlignment, lastRow) =
@@ -25,7 +25,7 @@ global using SheetReader4 = global::RecordTableLoader;
 // format.Version/header.flags = glyphCount = WriteWorkbook mFormat.Length/mFont.Value16 = faceIndex), ToStream = ToMemoryStream.
 global using FontHeadTable = global::FixedRecord;
 global using MaxProfileTable = global::CellStyleTable;
-// The 'post' table reader (goes in with CompressedStringTable.cs out as a repeat): FontRegistry stringTable = new
+// The 'post' table reader (CompressedStringTable.cs is out as a repeat): FontRegistry stringTable = new
 // CompressedStringTable(reader) = XlsWorkbookLoader mStyle = new LzwStringTable(mPackage); the same fields, reads, writes and
 // Remap in the same order (Version..NameIndices/Names = ContentType..Indices/Strings); SaveSubset stringTable.Read(glyphs) =
 // WriteWorkbook mStyle.Load(exportFontInfo), aobp/stringTable.SerializeToStream() = mTable/mStyle.SerializeToStream().

@@ -447,7 +447,7 @@ internal partial class LogarithmicAxis
     }
 }
 
-// More of the axis setters and targets, proven from the first commit's reverse copy PageRenderer.ApplyFormat/ApplyBarFormat
+// More of the axis setters and targets, proven from the reverse copy PageRenderer.ApplyFormat/ApplyBarFormat
 // (IsFilled <- ShowGridlines(), ColumnCount <- Copies(), Frame/SecondFrame/ThirdFrame <- the ValueRange getters 0/1/2), from
 // the setters' own statements (the first ValueRange setter clears bool 4, the writer's FrameVisible flag, which the interface
 // names BlackAndWhite: the hashed copier ArrayConstantReader.22 WriteRow, AxisScaleSolver.20 CopyProperties with the interface
@@ -604,7 +604,7 @@ internal partial class LogarithmicAxis
 }
 
 // The data table the writer fills (Select13 WriteContent: the sheet's BinaryPart): the one IPropertyHolder each implementer
-// holds, the same part the first commit's PageRenderer sizes from ChartView.GetChartBorder() / PagePreview.ToolbarHost().
+// holds, the same part PageRenderer sizes from ChartView.GetChartBorder() / PagePreview.ToolbarHost().
 internal partial interface IRecordReader
 {
     IPropertyHolder DataTableView();
@@ -626,7 +626,7 @@ internal partial class PagePreview
     }
 }
 
-// The axis scaling the writer sets: the first commit's scaling writer SheetXmlWriter.6 WriteNode writes IsLocked as the
+// The axis scaling the writer sets: the scaling writer SheetXmlWriter.6 WriteNode writes IsLocked as the
 // orientation and BlurRadius as the log base when IsHidden; the renderers take log10 of the limits when bool 1
 // (IsUpdating/IsAutoScaled) is set, reverse on bool 2 (FitToPage(), AxisScaleSolver.9 atMaximum) and log-transform double
 // 0 as the crossing value (ArrayConstantReader.7: Minimum); double 1 is LogarithmicAxis's log base (Zoom() returns it).

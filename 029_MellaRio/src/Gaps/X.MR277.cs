@@ -1,5 +1,5 @@
 // Written from its callers (Select13 WriteElement): the axis writer's two tick-kind setters. Both implementers
-// hold two PaneKind setters in the same first-commit order (ChartLayout Fill/LowerFillMode, LogarithmicAxis
+// hold two PaneKind setters in the same order (ChartLayout Fill/LowerFillMode, LogarithmicAxis
 // TickAlignment/TickPosition, the major and the minor tick mark); the writer sets them in that order from the element's
 // fill and line types.
 internal partial interface CellWriter2

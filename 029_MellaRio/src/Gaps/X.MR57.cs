@@ -24,7 +24,7 @@ internal partial class SheetContext
 }
 
 // The worksheet part writer (A): its sheet (set from PackageWriter4.Workbook by the constructor in SheetXmlWriter9.cs). The
-// field was declared in SheetXmlWriter9.10.cs, the B chart-part writer of the same class name (out of the build).
+// field is declared in SheetXmlWriter9.10.cs, the B chart-part writer of the same class name (out of the build).
 internal partial class SheetXmlWriter9
 {
     private Worksheet2 worksheet;

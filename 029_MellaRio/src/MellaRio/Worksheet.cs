@@ -1,8 +1,7 @@
 // Class held by no folder: the public worksheet the programs use, over the internal XlsWorksheet.
-// Written so far: the two constructors ExcelObjectFactory calls (a new sheet, or a sheet read from a BIFF
+// Written: the two constructors ExcelObjectFactory calls (a new sheet, or a sheet read from a BIFF
 // stream); Range[...], InsertDataTable and AllocatedRange come from XlsWorksheet; ToImage draws through the
-// sheet renderer; Charts is the sheet's WorksheetChartsCollection (the chart classes under it are still being
-// written: see the log).
+// sheet renderer; Charts is the sheet's WorksheetChartsCollection.
 using System.Collections.Generic;
 using System.Drawing;
 using MellaRio.Core;

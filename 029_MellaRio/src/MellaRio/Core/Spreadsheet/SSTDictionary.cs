@@ -1,7 +1,7 @@
 // Class held by no folder: the shared string table of a workbook (strings and rich strings of the text cells,
 // each with a count of the cells using it), written from its callers (XlsWorkbook makes it; the ranges, the
-// record readers and the copy code add, count and drop entries by index). Members so far: those with readable
-// names; the obfuscated ones (__ne629.., fsc()) are still to be written.
+// record readers and the copy code add, count and drop entries by index). Members: those with readable
+// names; the obfuscated ones (__ne629.., fsc()) are not written.
 using System.Collections.Generic;
 
 namespace MellaRio.Core.Spreadsheet

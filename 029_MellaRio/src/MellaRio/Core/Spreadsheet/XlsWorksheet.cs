@@ -1,10 +1,10 @@
 // Class held by no folder: the worksheet of the spreadsheet object model (MellaRio.Worksheet derives from it;
-// ExcelObjectFactory makes it with the two constructors below). Written so far: the constructors, the
+// ExcelObjectFactory makes it with the two constructors below). Written: the constructors, the
 // page setup, protection defaults, default sizes (name and position are XlsWorksheetBase's), and the BIFF substream
 // read and written as its records, the cell table (CellRecords, new cell records, cell formats, the used range,
 // the cell values), the cell objects (Range, InnerGetCell), InsertDataTable, InsertArray, column widths, row heights
 // and autofit, the sheet as the cell storages see it (IInternalWorksheet), and in XlsWorksheet.2.cs the sheet as
-// IWorksheet (the BIFF sheet view is read into WindowTwo and Pane). Still to be written from the callers: comments, shapes and
+// IWorksheet (the BIFF sheet view is read into WindowTwo and Pane). Not written: comments, shapes and
 // the other object collections, and the formulas' sheet-reference marking and renumbering over the cells.
 using System;
 using System.Collections;

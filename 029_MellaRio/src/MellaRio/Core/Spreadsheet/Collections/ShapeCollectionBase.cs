@@ -1,6 +1,6 @@
 // Class held by no folder: the shapes of one sheet (the collection an XlsShape belongs to), written from its
 // callers (XlsShape adds and removes itself, the drawing readers and writers walk it, XlsWorkbook numbers the
-// shape ids per collection). Members so far: those with readable names.
+// shape ids per collection). Members: those with readable names.
 using System.Collections.Generic;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Shapes;
