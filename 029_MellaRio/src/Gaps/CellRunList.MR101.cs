@@ -1,5 +1,5 @@
 // Written from its callers (for the range, search and sheet writers that reach the row list through
-// Allocator.GetCellStore(), the name SheetDataWriter gave Cells()): the names they give CellRunList's members, each a
+// Allocator.GetCellStore(), the name SheetDataWriter gives Cells()): the names they give CellRunList's members, each a
 // forwarder to the member with the same body (as for CellRunList2, the same list).
 internal partial class CellRunList
 {

@@ -7,7 +7,7 @@
 // EnumTextConverter2.ParseTokenKind lists them in imk order 1..9, then none (Preset5, the kind ShapeStyle7.Kind shows with
 // no fill and no line), picture and automatic; ShapeStyle7.UpdateAutoKind hands out the same codes in the automatic
 // order (diamond, square, triangle, X, star, circle, plus, dow-jones, std-dev). (ColorRecord.ApplyKind writes the names
-// FontWeight gave fresh values, which no marker code of the model reaches.)
+// FontWeight gives fresh values, which no marker code of the model reaches.)
 using System;
 
 internal partial class SpreadsheetRecordReader

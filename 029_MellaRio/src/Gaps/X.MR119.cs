@@ -1,5 +1,5 @@
 // Written from its callers for the converter ZalviTraer (013): the event type of ZalviTraer.SheetAfterDrawn.
-// The name its callers gave it, SheetFinishedEventHandler, is held by 050's licence helper / hidden-string host class.
+// The name its callers give it, SheetFinishedEventHandler, is held by 050's licence helper / hidden-string host class.
 using System;
 using System.Collections.Generic;
 
