@@ -2,7 +2,7 @@
 // the cell being evaluated and the cells entered on the way, reference style, caches of evaluated names),
 // written from its callers (Cell3, ExprNode, IndexedReference, Reference3D, ReferenceFormula,
 // FormulaEvaluator5). A copy made with new ParseContext(context) shares the caches.
-// Members so far: those with readable names; the obfuscated ones (fls, flt, fmd(), ...) are still to be written.
+// Members: those with readable names; the obfuscated ones (fls, flt, fmd(), ...) are not written.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -140,7 +140,7 @@ internal partial class ParseContext
         evaluating[source] = true;
     }
 
-#if MELLARIO_EXPRNODE_TREE // DateToNumber: named by nothing built, a DoubleConstant of the ExprNode tree (MR203)
+#if MELLARIO_EXPRNODE_TREE // DateToNumber: named by nothing built, a DoubleConstant of the ExprNode tree
     // Serial day number of a date (1900 or 1904 date system).
     internal DoubleConstant DateToNumber(DateTime date)
     {

@@ -1,6 +1,6 @@
 // Class held by no folder: the sheets and shared tables of a Workbook2, written from its callers
-// (Workbook2 and the record readers and writers). Members so far: those Workbook2 calls; the members
-// the other callers use (rgr(), rix(), GetStyles(), ...) are still to be written from their calls.
+// (Workbook2 and the record readers and writers). Members: those Workbook2 calls; the members
+// the other callers use (rgr(), rix(), GetStyles(), ...) are not written.
 using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet;
@@ -17,7 +17,7 @@ internal partial class WorkbookContext
     private NameCollection hyperlinks = new NameCollection();
     private CellFormat7 pageLayout;
     private CompoundDocument2 compoundDocument;
-#if MELLARIO_FORMULACODEC_UNUSED // session 35 MR358: FormulaCodec's instance half (mellario.wpf.2.2.cs, out) repeats CellFormulaCodec (rhn()); no built file calls it
+#if MELLARIO_FORMULACODEC_UNUSED // FormulaCodec's instance half (mellario.wpf.2.2.cs, out) repeats CellFormulaCodec (rhn()); no built file calls it
     private FormulaCodec formulaCodec;
 #endif
     private bool projectRemoved;

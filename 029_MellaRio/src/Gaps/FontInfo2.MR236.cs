@@ -1,4 +1,4 @@
-// Written from its callers (session 30, MR236), for the chart, comment and sheet-shape code that names the font
+// Written from its callers, for the chart, comment and sheet-shape code that names the font
 // FontFormat: src/FontFormat.cs (out) is a second rendering of FontInfo2 (the same fields, flag bits, change mask and
 // BIFF FONT reader; owner Workbook2 where FontInfo2 holds the sheet list WorkbookContext, ColorSpec = ColorValue2), and
 // the workbook font list fge() that both read holds FontInfo2, so FontFormat is FontInfo2. The callers use
@@ -10,7 +10,7 @@ internal partial class FontInfo2
 {
   // FontFormat.IsChangeFlagSet/MarkChanged over the NodeFlag names: each NodeFlag case of FontFormat's switches is the
   // RecordKind4 case of FontInfo2's that tests or sets the same bit of the change mask; the flags FontFormat did not
-  // list test false and mark no bit (Value0 is in neither switch) but still notify the owner, as before.
+  // list test false and mark no bit (Value0 is in neither switch) but still notify the owner.
   internal bool IsChangeFlagSet(NodeFlag flag) => this.ShouldNotify(FontKind(flag));
 
   internal void MarkChanged(NodeFlag flag) => this.RaiseChange(FontKind(flag));

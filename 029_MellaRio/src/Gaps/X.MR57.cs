@@ -1,4 +1,4 @@
-// Rest of SheetContext (session 22 MR57): the short names its callers give to the 3-D floor/wall getters and the flat-walls flag.
+// Rest of SheetContext: the short names its callers give to the 3-D floor/wall getters and the flat-walls flag.
 
 // The chart model. Its getters are named in declaration order; GapWidth is pvf and Rotation/Elevation pvt/pvv, so the
 // twelve floor/wall getters declared between them (ControlHost .. EnsuredPanel) and IsFormOption are pvg .. pvs.
@@ -24,7 +24,7 @@ internal partial class SheetContext
 }
 
 // The worksheet part writer (A): its sheet (set from PackageWriter4.Workbook by the constructor in SheetXmlWriter9.cs). The
-// field was declared in SheetXmlWriter9.10.cs, the B chart-part writer of the same class name (out of the build).
+// field is declared in SheetXmlWriter9.10.cs, the B chart-part writer of the same class name (out of the build).
 internal partial class SheetXmlWriter9
 {
     private Worksheet2 worksheet;
