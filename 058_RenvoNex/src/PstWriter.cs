@@ -451,7 +451,7 @@ internal class PstWriter : IDisposable
 
     /// <summary>
     /// Writes the folder's property node under the parent folder, then its three table nodes. The
-    /// new node's id is stored back as PidTagMid last, because it only exists after AddLink.
+    /// new node's id is stored back last, because it only exists after AddLink.
     /// </summary>
     public void SaveFolder(LongKeyDictionary properties, OutlookFolder folder)
     {
@@ -485,7 +485,7 @@ internal class PstWriter : IDisposable
             this.SetSubfolderFlag(folder.Nid, folder.Properties, 1);
         }
 
-        properties.Put(ConstantTable.PidTagMid, new PropertyValue(ConstantTable.PidTagMid, BitConverter.GetBytes(folderNode.Id())));
+        properties.Put(ConstantTable.ytn, new PropertyValue(ConstantTable.ytn, BitConverter.GetBytes(folderNode.Id())));
     }
 
     /// <summary>
@@ -948,7 +948,7 @@ internal class PstWriter : IDisposable
 
     /// <summary>
     /// Works on a copy so the caller's message is not changed. The returned dictionary carries the
-    /// new node id as PidTagMid.
+    /// new node id.
     /// </summary>
     public LongKeyDictionary CreateMessage(OutlookMessage2 message, OutlookFolder folder)
     {
@@ -1025,7 +1025,7 @@ internal class PstWriter : IDisposable
 
         var messageNode = this.PstFile.AddLink(stream, ErrorCode2.NormalMessage, folder.Nid, journalKey);
 
-        copy.SaveEntry(new PropertyValue(ConstantTable.PidTagMid, BitConverter.GetBytes(messageNode.Id())));
+        copy.SaveEntry(new PropertyValue(ConstantTable.ytn, BitConverter.GetBytes(messageNode.Id())));
 
         return copy.GetEntries();
     }
@@ -1132,8 +1132,8 @@ internal class PstWriter : IDisposable
 
         var layout = PstFile.CreateReferenceAt(writer.OpenStream(), journal.Id(), ErrorCode2.Attachment);
 
-        // The attachment's own dictionary receives the new subnode id as PidTagMid.
-        attachment.SaveEntry(new PropertyValue(ConstantTable.PidTagMid, BitConverter.GetBytes(layout.Header.Id())));
+        // The attachment's own dictionary receives the new subnode id.
+        attachment.SaveEntry(new PropertyValue(ConstantTable.ytn, BitConverter.GetBytes(layout.Header.Id())));
 
         return layout;
     }

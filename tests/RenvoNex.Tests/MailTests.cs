@@ -89,6 +89,20 @@ namespace RenvoNex.Tests
                 Assert.Equal(group.ItemCount, group.EnumerateOutlookItem().Count());
             }
         }
+
+        [Fact]
+        public void OutlookFileAddsAFolderAndAMessage()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pst");
+            File.Copy("/tmp/renvonex-pst/package/example/testdata/enron.pst", path);
+            var item = new RenvoNex.Outlook.OutlookMessage();
+            item.LoadMailMessage(Server.Build("added item"));
+            using (var pst = new RenvoNex.Outlook.OutlookFile(path))
+                pst.GetRootFolder().AddFolder("added").AddItem(item);
+            using (var pst = new RenvoNex.Outlook.OutlookFile(path))
+                Assert.Equal("added item", pst.GetRootFolder().GetSubFolder("added").EnumerateOutlookItem().Single().Subject);
+            File.Delete(path);
+        }
     }
 
     public class MailServerTests

@@ -108,7 +108,6 @@ internal sealed partial class ConstantTable
     internal const long PidTagContentUnreadCount = ContentUnreadCount;
     internal const long Subfolders = 0x360A000BL;
     internal const long PidTagSubfolders = Subfolders;
-    internal const long PidTagMid = 0x674A0014L;
     internal const long OutboxEntryId = 0x35E20102L;
     internal const long DeletedItemsEntryId = 0x35E30102L;
     internal const long SentItemsEntryId = 0x35E40102L;
