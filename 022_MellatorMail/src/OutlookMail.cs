@@ -115,6 +115,7 @@ namespace Mellator.Mail
             mailItem.CC = string.Join(",", RecipientsCC.Keys);
             mailItem.BCC = string.Join(",", RecipientsBCC.Keys);
             mailItem.Importance = Importance;
+            mailItem.ReadReceiptRequested = !string.IsNullOrEmpty(ReturnReceiptTo);
             mailItem.Subject = Subject;
 
             string signatureHtml = string.Empty;

@@ -25,6 +25,8 @@ namespace Mellator.Mail
                 throw new Exception("The 'From' address must be set when sending an email via SMTP.");
 
             msg.From = From;
+            if (!string.IsNullOrEmpty(ReturnReceiptTo))
+                msg.Headers.Add("Disposition-Notification-To", ReturnReceiptTo);
 
             if (Recipients.Count + RecipientsCC.Count + RecipientsBCC.Count == 0)
                 throw new Exception("There must be at least one To, CC, or BCC recipient when sending via SMTP.");

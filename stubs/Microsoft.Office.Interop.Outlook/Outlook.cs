@@ -83,6 +83,7 @@ namespace Microsoft.Office.Interop.Outlook
         public string CC { get; set; }
         public string BCC { get; set; }
         public OlImportance Importance { get; set; } = OlImportance.olImportanceNormal;
+        public bool ReadReceiptRequested { get; set; }
         public string Subject { get; set; }
         public string HTMLBody { get; set; }
         public string Body { get; set; }

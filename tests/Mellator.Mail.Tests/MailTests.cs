@@ -127,6 +127,18 @@ namespace Mellator.Mail.Tests
         }
 
         [Fact]
+        public void ReturnReceiptToAsksSmtpAndOutlookForAReceipt()
+        {
+            string subject = "Receipt " + Guid.NewGuid().ToString("N");
+            Run("CLIENTTYPE=SMTP", SmtpServer, SmtpPort, "FROM=sender@example.com", "TO=anna@example.com", "SUBJECT=" + subject, "RETURNRECEIPTTO=receipts@example.com");
+            Assert.Contains("Disposition-Notification-To: receipts@example.com", Assert.Single(Delivered(subject)));
+
+            Outlook.Application.SentItems.Clear();
+            Run("CLIENTTYPE=outlook", "HIDDEN=yes", "TO=anna@example.com", "RETURNRECEIPTTO=receipts@example.com");
+            Assert.True(Assert.Single(Outlook.Application.SentItems).ReadReceiptRequested);
+        }
+
+        [Fact]
         public void MapiRunHandsTheMailToSimpleMapi()
         {
             Write("a.txt", "x");

@@ -19,6 +19,7 @@ namespace Mellator.Mail
         public MailRecipients RecipientsCC { get; set; } = new MailRecipients();
         public MailRecipients RecipientsBCC { get; set; } = new MailRecipients();
         public MailAddress From { get; set; }
+        public string ReturnReceiptTo { get; set; }
         public MailPriority Priority { get; set; }
         public string GetPriority
         {

@@ -727,6 +727,8 @@ namespace Mellator.Mail {
           mail.From = new MailAddress(jv.From);
         }
 
+        mail.ReturnReceiptTo = jv.ReturnReceiptTo;
+
         foreach (var to in jv.To) {
           var mailAddress = new MailAddress(to.Address, to.DisplayName);
           mail.Recipients.Add(mailAddress);
