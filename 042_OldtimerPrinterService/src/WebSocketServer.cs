@@ -103,7 +103,9 @@ namespace OldtimerPrinterService
                                     switch (message.resourceType)
                                     {
                                         case "pdf":
-                                            var data = StreamUtility.ToByteArray(WebRequest.Create(message.pdfUrl).GetResponse().GetResponseStream());
+                                            byte[] data;
+                                            using (var pdfResponse = WebRequest.Create(message.pdfUrl).GetResponse())
+                                                data = StreamUtility.ToByteArray(pdfResponse.GetResponseStream());
                                             var pdf = new PdfDocument();
                                             pdf.LoadFromBytes(data);
                                             document = pdf.PrintDocument;
@@ -116,7 +118,9 @@ namespace OldtimerPrinterService
                                             document.DocumentName = "PDF";
                                             document.PrinterSettings.PrinterName = message.printer;
                                             document.DefaultPageSettings.PaperSource = PrinterUtility.PaperSourceByName(message.printer, message.paperTray);
-                                            var image = Image.FromStream(WebRequest.Create(message.pdfUrl).GetResponse().GetResponseStream());
+                                            Image image;
+                                            using (var imageResponse = WebRequest.Create(message.pdfUrl).GetResponse())
+                                                image = Image.FromStream(new MemoryStream(StreamUtility.ToByteArray(imageResponse.GetResponseStream())));
                                             if (image.Width > image.Height)
                                             {
                                                 document.DefaultPageSettings.Landscape = true;

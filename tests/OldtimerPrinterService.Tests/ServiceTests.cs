@@ -126,8 +126,9 @@ namespace OldtimerPrinterService.Tests
             Assert.Equal("Der Drucker existiert nicht.", response.message);
         }
 
+        // Three prints in one run, downloads with a Content-Length: each download gives its connection back (two per host by default).
         [Fact]
-        public void PrintOfAnImageGoesToTheLocalPdfPrinter()
+        public void ThreePrintsOfAnImageGoToTheLocalPdfPrinter()
         {
             // The CUPS PDF printer of 042_OldtimerPrinterService/cups-pdf-printer.sh: the first printer with a paper tray.
             var printer = LocalPrinters().FirstOrDefault(p => new PrinterSettings { PrinterName = p }.PaperSources.Count > 0);
@@ -144,27 +145,31 @@ namespace OldtimerPrinterService.Tests
             {
                 http.Prefixes.Add(url);
                 http.Start();
-                http.GetContextAsync().ContinueWith(t =>
+                for (int n = 0; n < 3; n++)
                 {
-                    using (var image = new Bitmap(200, 100))
-                    using (var g = Graphics.FromImage(image))
+                    http.GetContextAsync().ContinueWith(t =>
                     {
-                        g.Clear(Color.Red);
-                        image.Save(t.Result.Response.OutputStream, ImageFormat.Png);
-                    }
-                    t.Result.Response.Close();
-                });
+                        using (var image = new Bitmap(200, 100))
+                        using (var g = Graphics.FromImage(image))
+                        using (var png = new MemoryStream())
+                        {
+                            g.Clear(Color.Red);
+                            image.Save(png, ImageFormat.Png);
+                            t.Result.Response.Close(png.ToArray(), true);
+                        }
+                    });
 
-                var response = service.Ask("{\"messageEvent\":\"print\",\"printer\":\"" + printer + "\",\"paperTray\":\"" + tray
-                    + "\",\"resourceType\":\"image\",\"pdfUrl\":\"" + url + "red.png\"}");
+                    var response = service.Ask("{\"messageEvent\":\"print\",\"printer\":\"" + printer + "\",\"paperTray\":\"" + tray
+                        + "\",\"resourceType\":\"image\",\"pdfUrl\":\"" + url + "red.png\"}");
 
-                Assert.Equal(ResponseMessage.SUCCESS_STATE, response.state);
+                    Assert.Equal(ResponseMessage.SUCCESS_STATE, response.state);
+                }
             }
-            for (int i = 0; i < 300 && (!Directory.Exists(output) || Directory.GetFiles(output).Length == before); i++)
+            for (int i = 0; i < 300 && (!Directory.Exists(output) || Directory.GetFiles(output).Length < before + 3); i++)
             {
                 Thread.Sleep(100);
             }
-            Assert.Equal(before + 1, Directory.GetFiles(output).Length);
+            Assert.Equal(before + 3, Directory.GetFiles(output).Length);
         }
     }
 }
