@@ -2,7 +2,9 @@
    it looks through the top-level windows of the display for one whose title is the given name and
    returns its id, or 0 when there is none. The class name is not used (the program passes NULL).
    GetScrollInfo, SetScrollInfo, ShowScrollBar (061_Forms' viewer): each window's scroll-bar state (range, page,
-   position) is kept in memory, as Windows keeps a window's standard scroll bars; no bar is drawn. */
+   position) is kept in memory, as Windows keeps a window's standard scroll bars; no bar is drawn.
+   SetWindowLong (044_ZalviTraer): each window's values (style and others, by index) are kept in memory and the
+   previous one is returned, as Windows does; the X window is not changed. */
 #include <X11/Xlib.h>
 #include <stdlib.h>
 #include <string.h>
@@ -78,4 +80,17 @@ int ShowScrollBar(void *hwnd, int bar, int show)
 {
     (void)hwnd; (void)bar; (void)show;
     return 1;
+}
+
+typedef struct Long { void *hwnd; int index; long value; struct Long *next; } Long;
+static Long *longs;
+
+long SetWindowLong(void *hwnd, int index, int value)
+{
+    Long *l = longs;
+    while (l && (l->hwnd != hwnd || l->index != index)) l = l->next;
+    if (!l) { l = calloc(1, sizeof(Long)); l->hwnd = hwnd; l->index = index; l->next = longs; longs = l; }
+    long previous = l->value;
+    l->value = value;
+    return previous;
 }
