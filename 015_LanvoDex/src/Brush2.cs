@@ -33,7 +33,7 @@ internal abstract class Brush2
     #endregion
 
     #region Static Factory Functions
-#if LANVODEX_015_UNNAMED_COPIES // CreateDefault: no built caller; the solid brush of this brush family (ColorBrush) and ArgbColor.Default are held nowhere (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // CreateDefault: no built caller; the solid brush of this brush family (ColorBrush) and ArgbColor.Default are held nowhere
     public static Brush2 CreateDefault()
     {
         return new ColorBrush(ArgbColor.Default);

@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
 internal class ChartAxis
-#if LANVODEX_015_CHART_TITLE // the axis title: its type ChartDocument is held nowhere, no built reader stores DmlChartAxisAttr.Title and nothing built reads it through ITitleSettings (its one user, 015 ChartTitleLayout, is not built) (S19 LX1c)
+#if LANVODEX_015_CHART_TITLE // the axis title: its type ChartDocument is held nowhere, no built reader stores DmlChartAxisAttr.Title and nothing built reads it through ITitleSettings (its one user, 015 ChartTitleLayout, is not built)
     : ITitleSettings
 #endif
 {
@@ -372,7 +372,7 @@ internal class ChartAxis
         }
     }
 
-#if LANVODEX_015_CHART_TITLE // the axis title: its type ChartDocument is held nowhere, no built reader stores DmlChartAxisAttr.Title and nothing built reads it through ITitleSettings (its one user, 015 ChartTitleLayout, is not built) (S19 LX1c)
+#if LANVODEX_015_CHART_TITLE // the axis title: its type ChartDocument is held nowhere, no built reader stores DmlChartAxisAttr.Title and nothing built reads it through ITitleSettings (its one user, 015 ChartTitleLayout, is not built)
     public void ApplyNamedActions()
     {
         if (ChartHost != null && ChartHost.GetTitleText() == null)

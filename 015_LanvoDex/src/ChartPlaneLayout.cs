@@ -85,7 +85,7 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 		VertAxisLabelGap = VertAxisTickLength + secondaryLength * (VerticalAxisRenderer.LabelOffset / 200f);
 	}
 
-#if LANVODEX_CHART_PLANE_MESSAGES // its hidden message names helpers held nowhere (Resources.GetString and a three-argument FromBase64String); kept as written; the class is reached by nothing built (S20)
+#if LANVODEX_CHART_PLANE_MESSAGES // its hidden message names helpers held nowhere (Resources.GetString and a three-argument FromBase64String); kept as written; the class is reached by nothing built
 	static ChartPlaneLayout()
 	{
 		try

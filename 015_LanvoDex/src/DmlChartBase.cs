@@ -95,7 +95,7 @@ internal abstract class DmlChartBase
         return maxPointCount;
     }
 
-#if LANVODEX_015_CHART_FACTORY // the series renderer made by 015 ChartFactory.cs (listed in no project file, its renderers out); DrawPlane/RenderSeries/Draw, its only callers, are called by no built file (LegendLayout's call is under #if) (S19 LX8c)
+#if LANVODEX_015_CHART_FACTORY // the series renderer made by 015 ChartFactory.cs (listed in no project file, its renderers out); DrawPlane/RenderSeries/Draw, its only callers, are called by no built file (LegendLayout's call is under #if)
     private ChartSeriesBuilder GetSeriesBuilder()
     {
         if (seriesBuilder == null)
@@ -167,7 +167,7 @@ internal abstract class DmlChartBase
         }
     }
 
-#if LANVODEX_015_CHART_FACTORY // the series renderer made by 015 ChartFactory.cs (listed in no project file, its renderers out); DrawPlane/RenderSeries/Draw, its only callers, are called by no built file (LegendLayout's call is under #if) (S19 LX8c)
+#if LANVODEX_015_CHART_FACTORY // the series renderer made by 015 ChartFactory.cs (listed in no project file, its renderers out); DrawPlane/RenderSeries/Draw, its only callers, are called by no built file (LegendLayout's call is under #if)
     internal void DrawPlane(IPlaneLayout layout, ChartRenderContext context)
     {
         GetSeriesBuilder().DrawPlane(layout, context);

@@ -186,7 +186,7 @@ internal partial class EmbeddedImage : PathElement2
 		dispatcher.Visit(this);
 	}
 
-#if LANVODEX_015_UNNAMED_COPIES // AcceptWithContext/RenderMetafile: called by no compiled file (its callers 015 PageRenderer3 and MetafileRecordRenderer are not built); the metafile converter MetadorraRener and the visitor helper ImageSetup are out or held nowhere (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // AcceptWithContext/RenderMetafile: called by no compiled file (its callers 015 PageRenderer3 and MetafileRecordRenderer are not built); the metafile converter MetadorraRener and the visitor helper ImageSetup are out or held nowhere
 	internal EmbeddedImage AcceptWithContext(Dispatcher dispatcher, MetadorraRener converter)
 	{
 		FileFormat fileFormat = GetFormat();

@@ -1,4 +1,4 @@
-#if LANVODEX_015_UNNAMED_COPIES // JpegSource: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // JpegSource: named by no compiled file, on types or members held nowhere
 internal abstract class JpegSource {
 private byte[] buffer;
 private int bytesInBuffer;
@@ -154,7 +154,7 @@ return min;
 public ArrayStatistics() {
 }
 }
-#if LANVODEX_015_UNNAMED_COPIES // CompositeNode (a node list visited through ElementVisitor, on NodeContext held nowhere): its one built namer, 062 VisitNode (Accept(Visitor)), means 062 CompositeNode.cs, which is built (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // CompositeNode (a node list visited through ElementVisitor, on NodeContext held nowhere): its one built namer, 062 VisitNode (Accept(Visitor)), means 062 CompositeNode.cs, which is built
 internal abstract class CompositeNode : System.Collections.IEnumerable, System.Collections.IEnumerator {
 private System.Collections.IEnumerator enumerator;
 private NodeContext context;
@@ -217,7 +217,7 @@ writer.Write(new byte[6]);
 public CodeRecord() {
 }
 }
-#if LANVODEX_015_UNNAMED_COPIES // ObjectRecord: named by no built file; its payload type RecordPayload is held nowhere (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // ObjectRecord: named by no built file; its payload type RecordPayload is held nowhere
 internal class ObjectRecord : BinaryRecord {
 private ushort objectType;
 public RecordPayload GetPayload() {
@@ -300,7 +300,7 @@ return sign < 0 ? -result : result;
 public FixedMath() {
 }
 }
-#if LANVODEX_015_UNNAMED_COPIES // Operation: named by no compiled file (no subclass, no user); on OperationTarget held nowhere (S19 LX1b)
+#if LANVODEX_015_UNNAMED_COPIES // Operation: named by no compiled file (no subclass, no user); on OperationTarget held nowhere
 internal abstract class Operation {
 public abstract void Apply(OperationTarget target);
 public abstract Operation Copy();
@@ -308,7 +308,7 @@ protected Operation() {
 }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // ContentElement (content node resolved through its parents): named by no compiled file in this sense, on NodeBase/IResolvable held nowhere; the compiled ContentElement is 015 InternalTypes.cs's path-element interface (S19 LX1)
+#if LANVODEX_015_UNNAMED_COPIES // ContentElement (content node resolved through its parents): named by no compiled file in this sense, on NodeBase/IResolvable held nowhere; the compiled ContentElement is 015 InternalTypes.cs's path-element interface
 internal abstract class ContentElement : NodeBase, IResolvable {
 private ContentNode2 content;
 public ContentNode2 GetContent() {
@@ -334,7 +334,7 @@ protected ContentElement() {
 }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // Bar3DChartGroup: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // Bar3DChartGroup: named by no compiled file, on types or members held nowhere
 internal class Bar3DChartGroup : DmlChartBase, IChartModel {
 internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType() {
 return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Bar3DChart;

@@ -224,7 +224,7 @@ internal class JpegScanDecoder:ScanDecoderBase
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // FontCache2: a group cache over IComparableItem (held nowhere); its one compiled user, 015 SessionAdapter (new FontCache2(loader) as ResourceCacheBase), means the run-metrics cache of 015 FontCache2.cs (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // FontCache2: a group cache over IComparableItem (held nowhere); its one compiled user, 015 SessionAdapter (new FontCache2(loader) as ResourceCacheBase), means the run-metrics cache of 015 FontCache2.cs
 internal class FontCache2
 {
    private List<List<object>>groups;

@@ -49,7 +49,7 @@ internal class ResourceKeys
 	{
 	}
 }
-#if LANVODEX_015_UNNAMED_COPIES // GammaCurve: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // GammaCurve: named by no compiled file, on types held nowhere
 internal class GammaCurve : FunctionBase
 {
 	public float Gamma;
@@ -567,7 +567,7 @@ internal class ParseException : FontException2
 	{
 	}
 }
-#if LANVODEX_015_UNNAMED_COPIES // ContentWriter2: a CFF writer named by no compiled file (the CFF reader family is out) (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ContentWriter2: a CFF writer named by no compiled file (the CFF reader family is out)
 internal class ContentWriter2
 {
 	private BigEndianWriter4 writer;

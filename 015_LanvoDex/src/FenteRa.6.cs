@@ -26,7 +26,7 @@ internal class Int32Pair
     }
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // StreamStorage: named by no compiled file; its key comparer sprᨌ is held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // StreamStorage: named by no compiled file; its key comparer sprᨌ is held nowhere
 internal class StreamStorage : System.Collections.SortedList
 {
     public StreamStorage() : this(System.Guid.Empty)

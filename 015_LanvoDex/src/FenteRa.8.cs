@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using MediaMatrix = System.Windows.Media.Matrix;
 
-#if LANVODEX_015_UNNAMED_COPIES // ISeekableSource: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ISeekableSource: named by no compiled file, on types held nowhere
 /// <summary>
 /// Check CanSeek before calling Seek. The encryptor is passed in, so positioning can take account
 /// of encrypted content.
@@ -98,7 +98,7 @@ internal struct ColorRecord
 
     public int Index;
 
-#if LANVODEX_015_UNNAMED_COPIES // ColorRecord.Color: its type bzk is held nowhere and no built file reads the field (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // ColorRecord.Color: its type bzk is held nowhere and no built file reads the field
     public bzk Color;
 #endif
     #endregion
@@ -129,7 +129,7 @@ internal struct BoundingBox64
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IDrawingSurface: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_015_UNNAMED_COPIES // IDrawingSurface: named by no compiled file; on types or members held nowhere
 internal interface IDrawingSurface : spr᪺, global::System.IDisposable
 {
     #region 属性
@@ -157,14 +157,14 @@ internal interface IErrorLogger
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // BolCallback: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // BolCallback: named by no compiled file, on types held nowhere
 /// <summary>
 /// Called with a Flag value; the handler returns nothing, so results must go through shared state.
 /// </summary>
 internal delegate void BolCallback(Flag flag);
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IPackageParts: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IPackageParts: named by no compiled file, on types held nowhere
 internal interface IPackageParts
 {
     #region 属性
@@ -180,7 +180,7 @@ internal interface IPackageParts
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // ICharacterFallback: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ICharacterFallback: named by no compiled file, on types held nowhere
 internal interface ICharacterFallback
 {
     #region 属性
@@ -229,7 +229,7 @@ internal interface ICharacterFallback
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IRenderStep: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IRenderStep: named by no compiled file, on types held nowhere
 internal interface IRenderStep
 {
     #region 方法
@@ -241,7 +241,7 @@ internal interface IRenderStep
 #endif
 
 // A header + MWT_DATA pair (015's copy of 062 Records.cs MwtEntry / 015 MwtRecord); renamed from GlyphEntry, a name held by 062 Records.cs's glyph entry.
-#if LANVODEX_015_UNNAMED_COPIES // MwtHeaderEntry: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // MwtHeaderEntry: named by no compiled file, on types held nowhere
 internal struct MwtHeaderEntry
 {
     #region 字段
@@ -253,7 +253,7 @@ internal struct MwtHeaderEntry
 }
 #endif
 
-#if LANVODEX_015_TEXTANCHOR_COPY // S18 LXC3: the one built user (015 TextElement3) means 015 ITextAnchor.cs (AnchoringType/Index/Offset methods)
+#if LANVODEX_015_TEXTANCHOR_COPY // the one built user (015 TextElement3) means 015 ITextAnchor.cs (AnchoringType/Index/Offset methods)
 internal interface ITextAnchor
 {
     #region 属性
@@ -300,7 +300,7 @@ internal struct FixedBuffers
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // ProgressHandler: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ProgressHandler: named by no compiled file, on types held nowhere
 internal delegate void ProgressHandler(CounterDelta delta, sprᶀ state);
 #endif
 
@@ -341,7 +341,7 @@ internal interface IOleClientSite
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // BitmapInfo2: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // BitmapInfo2: named by no compiled file, on types held nowhere
 internal struct BitmapInfo2
 {
     #region Fields
@@ -435,7 +435,7 @@ internal struct LocalizedText
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IVisitor: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // IVisitor: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out
 internal interface IVisitor
 {
     #region 方法
@@ -460,7 +460,7 @@ internal struct PointRecord
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IFactory: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IFactory: named by no compiled file, on types held nowhere
 internal interface IFactory
 {
     #region 方法
@@ -471,7 +471,7 @@ internal interface IFactory
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IBufferSink: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IBufferSink: named by no compiled file, on types held nowhere
 internal interface IBufferSink
 {
     #region 方法
@@ -484,7 +484,7 @@ internal interface IBufferSink
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IRecordFormatter: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IRecordFormatter: named by no compiled file, on types held nowhere
 internal interface IRecordFormatter
 {
     #region 方法
@@ -504,7 +504,7 @@ internal interface IRecordFormatter
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // OutputRecord: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // OutputRecord: named by no compiled file, on types held nowhere
 internal struct OutputRecord
 {
     #region 字段
@@ -621,7 +621,7 @@ internal interface IRecordReader
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IFontSource: named by no compiled file (its namers in 024 LanvoDex.9.cs are under #if); on types held nowhere (ky, fo) (S19 LX1b)
+#if LANVODEX_015_UNNAMED_COPIES // IFontSource: named by no compiled file (its namers in 024 LanvoDex.9.cs are under #if); on types held nowhere (ky, fo)
 internal interface IFontSource
 {
     #region 属性
@@ -685,7 +685,7 @@ internal interface IWarningSink
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out
 internal interface IElementVisitor2
 {
     #region 方法
@@ -729,11 +729,11 @@ internal struct NativeRecord
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // ImageLoadedHandler: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ImageLoadedHandler: named by no compiled file, on types held nowhere
 internal delegate void ImageLoadedHandler(object sender, FontChangeArgs e);
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // BrushStyleRecord: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // BrushStyleRecord: named by no compiled file, on types held nowhere
 /// <summary>
 /// Style, color and hatch fields in the order of a GDI LOGBRUSH. Hatch matters only for hatched
 /// styles.
@@ -752,11 +752,11 @@ internal struct BrushStyleRecord
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // PairHandler: named by no compiled file (its one user, protected.cs, is under #if), on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // PairHandler: named by no compiled file (its one user, protected.cs, is under #if), on types held nowhere
 internal delegate void PairHandler(aaf sender, Flag flag);
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IStepper: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IStepper: named by no compiled file, on types held nowhere
 /// <summary>
 /// Call Reset before the first Advance. Current has meaning only while Advance returns true.
 /// </summary>
@@ -832,7 +832,7 @@ internal interface INameSetter
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IPathSet: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IPathSet: named by no compiled file, on types held nowhere
 internal interface IPathSet
 {
     #region 成员
@@ -886,7 +886,7 @@ internal interface IMatcher<T>
     #endregion
 }
 
-#if LANVODEX_015_LAYOUTSPAN_COPY // S18 LXC: built users (ParagraphLayout2, LineLayoutBuilder, LayoutSpanContainer) mean 015 ILayoutSpan.cs
+#if LANVODEX_015_LAYOUTSPAN_COPY // built users (ParagraphLayout2, LineLayoutBuilder, LayoutSpanContainer) mean 015 ILayoutSpan.cs
 internal interface ILayoutSpan
 {
     #region 属性
@@ -1018,7 +1018,7 @@ internal interface IComRequester
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IRowWriter: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IRowWriter: named by no compiled file, on types held nowhere
 internal interface IRowWriter
 {
     #region 方法
@@ -1041,7 +1041,7 @@ internal interface IRowWriter
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IMatrixTransform: named by no compiled file (its namers, 015 IDrawingSurface above and 024 V.cs, are under #if); on types held nowhere (spr᪺, spr᷾, zd) (S19 LX1b)
+#if LANVODEX_015_UNNAMED_COPIES // IMatrixTransform: named by no compiled file (its namers, 015 IDrawingSurface above and 024 V.cs, are under #if); on types held nowhere (spr᪺, spr᷾, zd)
 internal interface IMatrixTransform : spr᪺
 {
     #region 方法
@@ -1111,14 +1111,14 @@ internal struct MetricsRecord
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IResourceResolver: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IResourceResolver: named by no compiled file, on types held nowhere
 internal interface IResourceResolver
 {
     sprᲯ Resolve(sprᣖ key);
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // IHandleProvider: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IHandleProvider: named by no compiled file, on types held nowhere
 internal interface IHandleProvider
 {
     #region 方法
@@ -1151,7 +1151,7 @@ internal struct Box4
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IFontFamilyInfo: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IFontFamilyInfo: named by no compiled file, on types held nowhere
 internal interface IFontFamilyInfo
 {
     #region 属性
@@ -1188,14 +1188,14 @@ internal interface IRange
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderer2: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderer2: named by no compiled file, on types held nowhere
 /// <summary>
 /// The width is passed by ref, so a renderer can report the advance it used back to the caller.
 /// </summary>
 internal delegate LanvoDex.General.Render.Font.Type3FontGraphics GlyphRenderer2(sprỶ glyph, PdfDictionary2 resources, MediaMatrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // TypeThreeFontRecord: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // TypeThreeFontRecord: named by no compiled file, on types held nowhere
 internal struct TypeThreeFontRecord
 {
     #region 字段

@@ -389,7 +389,7 @@ internal partial class Type1FontData {
 
 	private int flags;
 
-#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it
 	private FontDictionary dictionary;
 #endif
 
@@ -407,7 +407,7 @@ internal partial class Type1FontData {
 		legacyEncoding = new NamedActionTable2();
 		transformMatrix = new NumericArrayHolder();
 		hintTable = new CoefficientSet();
-#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it
 		dictionary = new FontDictionary();
 #endif
 		privateDict = new PrivateDictionary();
@@ -500,7 +500,7 @@ internal partial class Type1FontData {
 		flags = value;
 	}
 
-#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it
 	public FontDictionary GetDictionary() {
 		return dictionary;
 	}
@@ -534,7 +534,7 @@ internal partial class Type1FontData {
 		streamSource = value;
 	}
 }
-#if LANVODEX_015_UNNAMED_COPIES // AsciiTextWriter: named by no compiled file, on members held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // AsciiTextWriter: named by no compiled file, on members held nowhere
 internal class AsciiTextWriter : SourcedNode, IByteWriter {
 	private string text;
 

@@ -16,7 +16,7 @@ internal class GraphicsState
 
 	private int dashPhase;
 
-#if LANVODEX_015_UNNAMED_COPIES // pattern: typed with PatternResource, the current transparency ExtGState resource that 015 GraphicsStateManager.2 (not built) keeps here; no built file reads or sets it, and no built class is that resource (024 PatternResource.2, a /Pattern stream, is out) (S19 LX4c)
+#if LANVODEX_015_UNNAMED_COPIES // pattern: typed with PatternResource, the current transparency ExtGState resource that 015 GraphicsStateManager.2 (not built) keeps here; no built file reads or sets it, and no built class is that resource (024 PatternResource.2, a /Pattern stream, is out)
 	private PatternResource pattern;
 #endif
 
@@ -201,7 +201,7 @@ internal class GraphicsState
 		}
 	}
 
-#if LANVODEX_015_UNNAMED_COPIES // Pattern: typed with PatternResource, the current transparency ExtGState resource that 015 GraphicsStateManager.2 (not built) keeps here; no built file reads or sets it, and no built class is that resource (024 PatternResource.2, a /Pattern stream, is out) (S19 LX4c)
+#if LANVODEX_015_UNNAMED_COPIES // Pattern: typed with PatternResource, the current transparency ExtGState resource that 015 GraphicsStateManager.2 (not built) keeps here; no built file reads or sets it, and no built class is that resource (024 PatternResource.2, a /Pattern stream, is out)
 	internal PatternResource Pattern
 	{
 		get

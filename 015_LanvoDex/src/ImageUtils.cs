@@ -1064,7 +1064,7 @@ internal class ImageUtils
         return output;
     }
 
-#if LANVODEX_015_UNNAMED_COPIES // TryParsePath (is a path-data string a straight line): no built caller; its tokenizer DashArrayConverter is held nowhere (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // TryParsePath (is a path-data string a straight line): no built caller; its tokenizer DashArrayConverter is held nowhere
     internal static bool TryParsePath(string data)
     {
         data = data.Trim();

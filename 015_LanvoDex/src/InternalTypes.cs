@@ -47,7 +47,7 @@ internal struct Dimension
     public uint Color;
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // PostTable: named by no compiled file (the PostTable of the uncompiled font readers is the TrueType post table, a class); its state RenderState (062) is out (S19 LX6d)
+#if LANVODEX_015_UNNAMED_COPIES // PostTable: named by no compiled file (the PostTable of the uncompiled font readers is the TrueType post table, a class); its state RenderState (062) is out
 internal delegate void PostTable(RenderState state, BoundingBox2 bounds);
 #endif
 
@@ -59,7 +59,7 @@ internal struct IntBounds
     internal int Bottom;
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IConverter (the text-run converter; Convert(NamedValueBase) on a type held nowhere): named by no built file, its one other namer (024 FileRecord.cs ThemeColorFill) is under #if (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // IConverter (the text-run converter; Convert(NamedValueBase) on a type held nowhere): named by no built file, its one other namer (024 FileRecord.cs ThemeColorFill) is under #if
 internal interface IConverter
 {
     ITextRun Convert(NamePair2 name);
@@ -128,7 +128,7 @@ internal struct TextMetric
     public byte CharSet;
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // PathRegion: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_015_UNNAMED_COPIES // PathRegion: named by no compiled file; on types or members held nowhere
 internal interface PathRegion : IDrawable
 {
     float Top { get; }
@@ -157,7 +157,7 @@ internal interface IBar3DChart : IChartAxisPair
     ChartAxis GetAxisIdZ { get; }
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // ContextBase: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // ContextBase: named by no compiled file, on types held nowhere
 internal interface ContextBase
 {
     IFlagSource GetFlagSource();
@@ -197,7 +197,7 @@ internal interface IRecordSink
     bool AutoFlush { set; }
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IImageSource: named by no other compiled file; its ColorRgb source is out (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // IImageSource: named by no other compiled file; its ColorRgb source is out
 internal interface IImageSource
 {
     ColorRgb Source { get; }
@@ -326,7 +326,7 @@ internal struct MiterLimitRecord
 
 internal interface IRenderable
 {
-#if LANVODEX_015_UNNAMED_COPIES // CreateAcceptor: no file implements or calls it; the 062 view-layer entities implement IRenderable as a marker (S19 LX5b)
+#if LANVODEX_015_UNNAMED_COPIES // CreateAcceptor: no file implements or calls it; the 062 view-layer entities implement IRenderable as a marker
     IAcceptor CreateAcceptor();
 #endif
 }
@@ -358,7 +358,7 @@ internal interface ActionContext
 #if LANVODEX_015_DUPLICATE_COPIES
 // Out: IStringResolver as its compiled users name it is 015 IStringResolver.cs (a formula text mapped to its
 // IMeasureProvider: 015 EntryTable's Resolver().Resolve(name), implemented by 015 CommandParser); this string-to-string
-// rendering's one implementer, 015 PrefixFilter, is not compiled (S19 LX1).
+// rendering's one implementer, 015 PrefixFilter, is not compiled.
 internal interface IStringResolver
 {
     string Resolve(string value);
@@ -411,7 +411,7 @@ internal interface ElementTemplate
     void Store(object key, object value);
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // WindowDescriptor: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // WindowDescriptor: named by no compiled file, on types held nowhere
 internal struct WindowDescriptor
 {
     public int Size;
@@ -447,7 +447,7 @@ internal struct PolyPolyline16Record
     public PackedPoint[] Points;
 }
 
-#if LANVODEX_HTML_DOM_GROUP // INodeFactory: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // INodeFactory: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface INodeFactory
 {
     IElementCursor CreateCursor(DomNode2 node, int filter, ElementState state, bool expand);
@@ -455,7 +455,7 @@ internal interface INodeFactory
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // LayerBase: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_015_UNNAMED_COPIES // LayerBase: named by no compiled file; on types or members held nowhere
 internal interface LayerBase
 {
     LanvoDex.General.Render.ViewLayer.LayerType LayerType { get; }
@@ -464,7 +464,7 @@ internal interface LayerBase
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderCallback: named by no compiled file; its GlyphRenderOptions is out with the closed group FontTables2/GlyphRenderOptions/VisitNodeFunc (LanvoDex.D.props, S19 LX1)
+#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderCallback: named by no compiled file; its GlyphRenderOptions is out with the closed group FontTables2/GlyphRenderOptions/VisitNodeFunc (LanvoDex.D.props)
 internal delegate void GlyphRenderCallback(GlyphRenderOptions options);
 #endif
 
@@ -484,7 +484,7 @@ internal interface FontParserBase
 
 internal delegate void Handler2(string value);
 
-#if LANVODEX_015_UNNAMED_COPIES // ClipSource (on RenderContext2, held nowhere): named only by 015 ParseContext.Owner, and ParseContext is named by no built file and out (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // ClipSource (on RenderContext2, held nowhere): named only by 015 ParseContext.Owner, and ParseContext is named by no built file and out
 internal interface ClipSource : RenderContext2
 {
     void SetClip(int left, int top, int right, int bottom);

@@ -31,7 +31,7 @@ internal partial class LegendLayout
 
     private float maxEntryWidth;
 
-#if LANVODEX_015_LEGEND_NODE // built by 015 ChartLayout2/ChartLayout (not built) from the chart-space node ContainerElement (015 ContainerElement.cs on TreeNode2/ChartSettings, not built); nothing built constructs LegendLayout (S19 LX8)
+#if LANVODEX_015_LEGEND_NODE // built by 015 ChartLayout2/ChartLayout (not built) from the chart-space node ContainerElement (015 ContainerElement.cs on TreeNode2/ChartSettings, not built); nothing built constructs LegendLayout
     internal LegendLayout(ContainerElement container, ChartRenderContext renderContext, RectangleF area)
     {
         this.rows = new ArrayList();
@@ -223,7 +223,7 @@ internal partial class LegendLayout
         this.AddEntry(entry, text, marker);
     }
 
-#if LANVODEX_015_LEGEND_NODE // built by 015 ChartLayout2/ChartLayout (not built) from the chart-space node ContainerElement (015 ContainerElement.cs on TreeNode2/ChartSettings, not built); nothing built constructs LegendLayout (S19 LX8)
+#if LANVODEX_015_LEGEND_NODE // built by 015 ChartLayout2/ChartLayout (not built) from the chart-space node ContainerElement (015 ContainerElement.cs on TreeNode2/ChartSettings, not built); nothing built constructs LegendLayout
     /// <summary>
     /// The order matters: labels are placed after legendBounds, so markers are sized first, and the
     /// background needs the final MaxEntryWidth and ContentHeight, so it comes after the rows are
@@ -338,7 +338,7 @@ internal partial class LegendLayout
         return new SizeF(label.Location().X + label.Frame().Width + this.lineHeight, height + this.lineHeight / 2f);
     }
 
-#if LANVODEX_015_LEGEND_NODE // built by 015 ChartLayout2/ChartLayout (not built) from the chart-space node ContainerElement (015 ContainerElement.cs on TreeNode2/ChartSettings, not built); nothing built constructs LegendLayout (S19 LX8)
+#if LANVODEX_015_LEGEND_NODE // built by 015 ChartLayout2/ChartLayout (not built) from the chart-space node ContainerElement (015 ContainerElement.cs on TreeNode2/ChartSettings, not built); nothing built constructs LegendLayout
     /// <summary>
     /// The marker takes 60% of the line height, with a 40% inset. For example, a line height of 10
     /// gives a 6 x 6 box at (4, 4).

@@ -1780,7 +1780,7 @@ internal partial class MatrixHelper
 		return m_stmOutput;
 	}
 
-#if LANVODEX_015_UNNAMED_COPIES // ParsePathData: called by no file (the 015 PathDataParser2 copies call their own ParsePathData); its path-data reader DashArrayParser is held nowhere (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // ParsePathData: called by no file (the 015 PathDataParser2 copies call their own ParsePathData); its path-data reader DashArrayParser is held nowhere
 	internal static bool ParsePathData(string value)
 	{
 		value = value.Trim();

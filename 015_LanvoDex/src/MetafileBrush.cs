@@ -84,7 +84,7 @@ internal class MetafileBrush : IGdiObject
         return MfGdiObjectType.Brush;
     }
 
-    // The GDI object handle is the brush's object-table index (S18 LXD5).
+    // The GDI object handle is the brush's object-table index.
     int IGdiObject.Handle() => brushIndex;
 
     void IGdiObject.SetHandle(int handle) => brushIndex = handle;

@@ -15,7 +15,7 @@ uao = uat ().__n4b227777d4dd1fc61c6f884f ().__n5feceb66ffc86f38d952786c(this);
 }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // RectangleBox (a bounds box on IDrawable, held nowhere, whose Accept(ElementVisitor2) does nothing): named by no compiled file; it was the only compiled namer of 024 ElementVisitor2.cs, out (S19 LX3b)
+#if LANVODEX_015_UNNAMED_COPIES // RectangleBox (a bounds box on IDrawable, held nowhere, whose Accept(ElementVisitor2) does nothing): named by no compiled file; it was the only compiled namer of 024 ElementVisitor2.cs, out
 internal class RectangleBox : IDrawable {
 internal System.Drawing.RectangleF bounds;
 internal int state;
@@ -339,7 +339,7 @@ return name;
 }
 }
 #endif
-#if LANVODEX_HTML_DOM_GROUP // SumExpression: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // SumExpression: out with the HTML DOM group (named by nothing the public front reaches)
 internal class SumExpression : BinaryExpression {
 
 public SumExpression (ValueExpression left, ValueExpression right) : base(left, right) {
@@ -354,7 +354,7 @@ public override string ToString () {
 }
 }
 #endif
-#if LANVODEX_CSS_WORD_GROUP // ColumnNameFormatter: the alphabetic CSS counter formatter of 015 CounterFormatter.cs (AlphabetSource naming), out with the counter-style model and the CSS engine group (S17 LXC5)
+#if LANVODEX_CSS_WORD_GROUP // ColumnNameFormatter: the alphabetic CSS counter formatter of 015 CounterFormatter.cs (AlphabetSource naming), out with the counter-style model and the CSS engine group
 internal class ColumnNameFormatter : CounterFormatter  {
 public ColumnNameFormatter (AlphabetSource isr) : base(isr){   }
 public override string FormatNumber (int u)  

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-#if LANVODEX_015_UNNAMED_COPIES // ColoredPoint3D: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // ColoredPoint3D: named by no compiled file, on types held nowhere
 internal class ColoredPoint3D : RgbColor, IColorMath
 {
     #region fds

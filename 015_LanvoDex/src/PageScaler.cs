@@ -155,7 +155,7 @@ internal class PageScaler : Dispatcher
         }
         element.SetLocation(this.ScalePoint(element.GetLocation()));
     }
-#if LANVODEX_015_UNNAMED_COPIES // Visit(TextElement2): the element-tree text shape on ShapeBase (015 TextElement2.cs) is not built; the built class of that name (015 TextElement2.3, a Word text frame) is another class with no Accept, so nothing dispatches here (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // Visit(TextElement2): the element-tree text shape on ShapeBase (015 TextElement2.cs) is not built; the built class of that name (015 TextElement2.3, a Word text frame) is another class with no Accept, so nothing dispatches here
     public override void Visit(TextElement2 element)
     {
         if (this.MarkVisited(element))
@@ -176,7 +176,7 @@ internal class PageScaler : Dispatcher
         // The corner radius scales with the rectangle so the rounding keeps its proportion.
         element.Radius = element.Radius * this.GetScale();
     }
-#if LANVODEX_015_UNNAMED_COPIES // Visit(TextBlock): the element-tree text block on ShapeBase (015 TextBlock.cs) is not built; the built class of that name (062 TextBlock, a caption in a pixel rectangle) is another class with no Accept, so nothing dispatches here (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // Visit(TextBlock): the element-tree text block on ShapeBase (015 TextBlock.cs) is not built; the built class of that name (062 TextBlock, a caption in a pixel rectangle) is another class with no Accept, so nothing dispatches here
     public override void Visit(TextBlock element)
     {
         if (this.MarkVisited(element))

@@ -3,7 +3,7 @@ internal class ParsingOptions
     #region Variables
 
     static ParsingOptions instance;
-#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer() (S19 LX2b)
+#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer()
     static TokenReader2 tokenizer;
 #endif
     internal enum ParsingStrictness
@@ -20,7 +20,7 @@ internal class ParsingOptions
     static ParsingOptions()
     {
         instance = new ParsingOptions();
-#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer() (S19 LX2b)
+#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer()
         tokenizer = new TokenReader2();
 #endif
     }
@@ -49,7 +49,7 @@ internal class ParsingOptions
         strictness = value;
     }
 
-#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer() (S19 LX2b)
+#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer()
     public TokenReader2 Tokenizer()
     {
         return tokenizer;

@@ -108,7 +108,7 @@ internal class PathHelper
 		return global::System.Text.RegularExpressions.Regex.IsMatch(text, pattern);
 	}
 
-#if LANVODEX_015_UNNAMED_COPIES // ConvertHebrew: called by no compiled file (its caller, the 015 copy of PdfPageBase.7, is not built; 062's has no Hebrew step); the character converter LanvoDex.HebrewConvert is held nowhere (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // ConvertHebrew: called by no compiled file (its caller, the 015 copy of PdfPageBase.7, is not built; 062's has no Hebrew step); the character converter LanvoDex.HebrewConvert is held nowhere
 	public static string ConvertHebrew(string text)
 	{
 		global::System.Text.StringBuilder builder = new global::System.Text.StringBuilder();

@@ -51,7 +51,7 @@ internal partial class PdfContentWriter : PdfWriter2
         WriteOperatorText(item.OperatorName);
     }
 
-#if LANVODEX_015_UNNAMED_COPIES // WriteToken(PatternResource): writes a dash token (text, then the d operator); called by no built file, and no built class is that token (024 PatternResource.2, a /Pattern stream, is out) (S19 LX4c)
+#if LANVODEX_015_UNNAMED_COPIES // WriteToken(PatternResource): writes a dash token (text, then the d operator); called by no built file, and no built class is that token (024 PatternResource.2, a /Pattern stream, is out)
     public void WriteToken(PatternResource token)
     {
         stream.AppendString(token.ToString());

@@ -277,7 +277,7 @@ internal abstract class ResourceResolverBase
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // ResourceCache: named by no compiled file; GetParentFolder and PageResourceValue are held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ResourceCache: named by no compiled file; GetParentFolder and PageResourceValue are held nowhere
 internal sealed partial class ResourceCache
 {
     private static ResourceCache instance;

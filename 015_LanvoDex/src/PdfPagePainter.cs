@@ -243,7 +243,7 @@ internal class PdfPagePainter : Dispatcher
 			}
 		}
 		PopTextClip(text);
-#if LANVODEX_FONT_TEXT_STATE // the font's text-state restore is held by no folder (ScaledFont has no TextState; 024's other rendering names it too); nothing in Visit changes the font's state (S20)
+#if LANVODEX_FONT_TEXT_STATE // the font's text-state restore is held by no folder (ScaledFont has no TextState; 024's other rendering names it too); nothing in Visit changes the font's state
 		text.Page().TextState().Restore();
 #endif
 	}

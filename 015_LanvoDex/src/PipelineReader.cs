@@ -133,7 +133,7 @@ internal class Strings
 	}
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // ElementNode3: named by no compiled file, on types held nowhere (S18 LXB2)
+#if LANVODEX_015_UNNAMED_COPIES // ElementNode3: named by no compiled file, on types held nowhere
 internal class ElementNode3 : ElementNodeBase
 {
 	public override void Accept(ActionHandler handler)

@@ -11,7 +11,7 @@ abstract class RecordBase
         return Kind == 0;
     }
 
-#if LANVODEX_015_UNNAMED_COPIES // WriteTo(ByteWriter)/ReadFrom(BinaryReaderSource): called in this form or overridden by no compiled file (062 ShapeInfoRecord calls instance ReadFrom(BinaryReader)/WriteTo(BinaryWriter), another record base's members); the short write qih and the entry readers ShortEntryReader/LongEntryReader are held nowhere (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // WriteTo(ByteWriter)/ReadFrom(BinaryReaderSource): called in this form or overridden by no compiled file (062 ShapeInfoRecord calls instance ReadFrom(BinaryReader)/WriteTo(BinaryWriter), another record base's members); the short write qih and the entry readers ShortEntryReader/LongEntryReader are held nowhere
     public virtual void WriteTo(ByteWriter writer)
     {
         writer.qih(Kind);

@@ -143,7 +143,7 @@ internal class RectangleGeometry2
 		return value * value;
 	}
 
-#if LANVODEX_015_UNNAMED_COPIES // SumValues: called by no file; it sums the arc lengths of the quadratic 015 BezierSegment2.cs, which is not built (the built BezierSegment2 is 024 FilteredStreamWriter's cubic segment, without ArcLength) (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // SumValues: called by no file; it sums the arc lengths of the quadratic 015 BezierSegment2.cs, which is not built (the built BezierSegment2 is 024 FilteredStreamWriter's cubic segment, without ArcLength)
 	public static float SumValues(BezierSegment2[] segments)
 	{
 		float sum = 0f;

@@ -30,7 +30,7 @@ internal class ResourceLoader : StreamProcessor
 					OperandWriter operandWriter = new OperandWriter(input);
 					SearchableTable table = new SearchableTable();
 					operandWriter.WriteOperands(table);
-#if LANVODEX_STREAM_COPIER // StreamCopier, which fills the counters from the table, is held by no folder; its result (output) is not read (S20)
+#if LANVODEX_STREAM_COPIER // StreamCopier, which fills the counters from the table, is held by no folder; its result (output) is not read
 					new StreamCopier().Copy(output, table);
 #endif
 				}

@@ -13,7 +13,7 @@ internal partial class ShapeRegion : DrawableElement
 
  private PointF[] corners;
 
-#if LANVODEX_015_SHAPEREGION_GROUP // the region's group: set only by 015 GroupNode.AddNode; GroupNode.cs (and its one maker 015 PageIndex2) is not built, so the slot stays null and TryCreateFrame (called by no file) never frames (S19 LX9)
+#if LANVODEX_015_SHAPEREGION_GROUP // the region's group: set only by 015 GroupNode.AddNode; GroupNode.cs (and its one maker 015 PageIndex2) is not built, so the slot stays null and TryCreateFrame (called by no file) never frames
  private GroupNode canvas;
 #endif
 
@@ -183,7 +183,7 @@ internal partial class ShapeRegion : DrawableElement
   return boxList;
  }
 
-#if LANVODEX_015_SHAPEREGION_GROUP // Intersect: the group's split of a region by an overlapping child, called only by 015 GroupNode.SubtractRegion; GroupNode.cs is not built, so nothing built reaches it (S19 LX11)
+#if LANVODEX_015_SHAPEREGION_GROUP // Intersect: the group's split of a region by an overlapping child, called only by 015 GroupNode.SubtractRegion; GroupNode.cs is not built, so nothing built reaches it
  internal static SegmentList Intersect(ShapeRegion A_0, ShapeRegion A_1)
  {
   SegmentList segmentList = null;
@@ -487,7 +487,7 @@ internal partial class ShapeRegion : DrawableElement
   return empty;
  }
 
-#if LANVODEX_015_SHAPEREGION_GROUP // the overlap subtraction of Intersect (see there); it calls SubtractSingleCrossing, held nowhere (S19 LX11)
+#if LANVODEX_015_SHAPEREGION_GROUP // the overlap subtraction of Intersect (see there); it calls SubtractSingleCrossing, held nowhere
  private static SegmentList SubtractOverlap(ShapeRegion A_0, ShapeRegion A_1)
  {
   SegmentList result;

@@ -276,7 +276,7 @@ internal partial class XpsBoundsVisitor : Dispatcher
         UpdateMaxX(marker.GetLocation());
     }
 
-#if LANVODEX_015_UNNAMED_COPIES // Visit(TextElement2): the element-tree text shape on ShapeBase (015 TextElement2.cs) is not built; the built class of that name (015 TextElement2.3, a Word text frame) is another class with no Accept, so nothing dispatches here (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // Visit(TextElement2): the element-tree text shape on ShapeBase (015 TextElement2.cs) is not built; the built class of that name (015 TextElement2.3, a Word text frame) is another class with no Accept, so nothing dispatches here
     public override void Visit(TextElement2 element)
     {
         elementCount++;
@@ -292,7 +292,7 @@ internal partial class XpsBoundsVisitor : Dispatcher
         UpdateMaxX(shape.Radius);
     }
 
-#if LANVODEX_015_UNNAMED_COPIES // Visit(TextBlock): the element-tree text block on ShapeBase (015 TextBlock.cs) is not built; the built class of that name (062 TextBlock, a caption in a pixel rectangle) is another class with no Accept, so nothing dispatches here (S19 LX9)
+#if LANVODEX_015_UNNAMED_COPIES // Visit(TextBlock): the element-tree text block on ShapeBase (015 TextBlock.cs) is not built; the built class of that name (062 TextBlock, a caption in a pixel rectangle) is another class with no Accept, so nothing dispatches here
     public override void Visit(TextBlock block)
     {
         elementCount++;

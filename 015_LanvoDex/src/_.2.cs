@@ -5,7 +5,7 @@ using System.Xml;
 using LanvoDex.Actions;
 using ThemeColor = LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor;
 
-#if LANVODEX_015_UNNAMED_COPIES // LuminanceMultiplier: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // LuminanceMultiplier: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal class LuminanceMultiplier : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -22,7 +22,7 @@ internal class LuminanceMultiplier : ColorFilter
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // BrightnessShift: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // BrightnessShift: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal class BrightnessShift : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -67,7 +67,7 @@ internal partial class ThemeColorFill : FillBase
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // HueOffset: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // HueOffset: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal class HueOffset : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -84,7 +84,7 @@ internal class HueOffset : ColorFilter
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // SpaceLayoutSpan: named by no compiled file; the space span over 062 LayoutSpan, a copy of the built SpaceSpan over LayoutSpanContainer (S18 LXC2)
+#if LANVODEX_015_UNNAMED_COPIES // SpaceLayoutSpan: named by no compiled file; the space span over 062 LayoutSpan, a copy of the built SpaceSpan over LayoutSpanContainer
 internal class SpaceLayoutSpan : LayoutSpan
 {
     public override LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType()
@@ -152,7 +152,7 @@ internal class PagedTextXmpSchema : LanvoDex.Xmp.XmpSchema
     }
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // LayoutLine: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // LayoutLine: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal partial class LayoutLine : LayoutContainer
 {
     internal LayoutLine()
@@ -300,7 +300,7 @@ internal partial class LayoutLine : LayoutContainer
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // ChannelScaler: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ChannelScaler: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal class ChannelScaler : ColorFilter
 {
     public ChannelScaler()
@@ -334,7 +334,7 @@ internal class ChannelScaler : ColorFilter
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // HueFilter: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // HueFilter: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal class HueFilter : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -351,7 +351,7 @@ internal class HueFilter : ColorFilter
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // SaturationMultiplier: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // SaturationMultiplier: named by no compiled file; its base class as built lacks the members it overrides and uses
 internal class SaturationMultiplier : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)

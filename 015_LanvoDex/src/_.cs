@@ -1,4 +1,4 @@
-#if LANVODEX_HTML_DOM_GROUP // IGlyphEncoder: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IGlyphEncoder: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface IGlyphEncoder
 {
     DomBuilder Encode(DomNode node, int index, IGlyphReader reader, bool flag);
@@ -17,10 +17,10 @@ internal struct TableRecord
     public long Offset;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // ItemCallback: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ItemCallback: named by no compiled file, on types or members held nowhere
 internal delegate void ItemCallback(IEvent evt);
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // PairCallback: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // PairCallback: named by no compiled file, on types or members held nowhere
 internal delegate void PairCallback(IEventSource source, IEvent evt);
 #endif
 #if LANVODEX_015_DUPLICATE_COPIES
@@ -35,7 +35,7 @@ internal struct UShortPair
     public ushort Second;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IElementHandle: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IElementHandle: named by no compiled file, on types or members held nowhere
 internal interface IElementHandle
 {
     bool IsActive { get; }
@@ -60,7 +60,7 @@ internal struct NativeBufferInfo
     public int Stride;
     public System.IntPtr Bits;
 }
-#if LANVODEX_015_UNNAMED_COPIES // PageLocation: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // PageLocation: named by no compiled file, on types or members held nowhere
 internal struct PageLocation
 {
     public int PageIndex;
@@ -68,14 +68,14 @@ internal struct PageLocation
     public RectangleValue Bounds;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IEntryResolver: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IEntryResolver: named by no compiled file, on types or members held nowhere
 internal interface IEntryResolver
 {
     EntryInfo ResolveEntry(string name, string value);
     System.Collections.ArrayList ResolveEntries();
 }
 #endif
-#if LANVODEX_015_DUPLICATE_COPIES // IGdiObject: a second declaration of 062 Interfaces.cs IGdiObject (ObjectType, Index as properties); no implementer has an Index and all declare ObjectType() as a method (S18 LXD4)
+#if LANVODEX_015_DUPLICATE_COPIES // IGdiObject: a second declaration of 062 Interfaces.cs IGdiObject (ObjectType, Index as properties); no implementer has an Index and all declare ObjectType() as a method
 internal interface IGdiObject
 {
     LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
@@ -90,7 +90,7 @@ internal struct ShortPair
     public short High;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // BlitParameters: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // BlitParameters: named by no compiled file, on types or members held nowhere
 internal struct BlitParameters
 {
     public BitmapSurface Target;
@@ -112,7 +112,7 @@ internal struct BlitParameters
     public int Mode;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IColorNode: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IColorNode: named by no compiled file, on types or members held nowhere
 internal interface IColorNode : INode
 {
     System.Collections.ArrayList Children { get; set; }
@@ -120,7 +120,7 @@ internal interface IColorNode : INode
     IColorNode Clone();
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // GlyphTable2 (entries GlyphRange), IByteSource (on IAttributedValue): named by no compiled file (the one namer of IByteSource, 024 LanvoDex.9.cs ByteWriteCallback, is named by none either); types held nowhere (S19 LX1b)
+#if LANVODEX_015_UNNAMED_COPIES // GlyphTable2 (entries GlyphRange), IByteSource (on IAttributedValue): named by no compiled file (the one namer of IByteSource, 024 LanvoDex.9.cs ByteWriteCallback, is named by none either); types held nowhere
 internal struct GlyphTable2
 {
     public ushort Version;
@@ -135,7 +135,7 @@ internal interface IByteSource : IAttributedValue
 }
 #endif
 internal delegate void StringCallback(string text);
-#if LANVODEX_015_UNNAMED_COPIES // IEntryLoader: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IEntryLoader: named by no compiled file, on types or members held nowhere
 internal interface IEntryLoader
 {
     FileEntry Load(IXpsObjectSource source);
@@ -161,10 +161,10 @@ internal interface IByteWriter
 {
     void OnNotify(object content);
 }
-#if LANVODEX_015_UNNAMED_COPIES // ImageOperationSelector: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ImageOperationSelector: named by no compiled file, on types or members held nowhere
 internal delegate int ImageOperationSelector(ImageOperation operation);
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // ImageOperationHandler: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ImageOperationHandler: named by no compiled file, on types or members held nowhere
 internal delegate void ImageOperationHandler(ImageOperation operation);
 #endif
 internal interface ITextStyle
@@ -173,7 +173,7 @@ internal interface ITextStyle
     float Size { get; }
     System.Collections.Generic.IList<TextRun> Runs { get; }
 }
-#if LANVODEX_HTML_DOM_GROUP // IGlyphReader: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IGlyphReader: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface IGlyphReader
 {
     short ReadGlyph(DomNode node);
@@ -330,7 +330,7 @@ internal class FilePathSpecification : LanvoDex.General.PdfFileSpecificationBase
         Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), new PdfString(str));
     }
 }
-#if LANVODEX_015_UNNAMED_COPIES // SaturationFilter: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // SaturationFilter: named by no compiled file, on types or members held nowhere
 internal class SaturationFilter : AdjustmentFilterBase
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -346,7 +346,7 @@ internal class SaturationFilter : AdjustmentFilterBase
     }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // HueRotateFilter: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // HueRotateFilter: named by no compiled file, on types or members held nowhere
 internal class HueRotateFilter : ColorFilterBase
 {
     public AngleValue Angle { get; set; }
@@ -363,7 +363,7 @@ internal class HueRotateFilter : ColorFilterBase
     }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // GrayscaleFilter: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // GrayscaleFilter: named by no compiled file, on types or members held nowhere
 internal class GrayscaleFilter : ColorFilterBase
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -378,7 +378,7 @@ internal class GrayscaleFilter : ColorFilterBase
     }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // OpacityFilter2: named by no compiled file, on types or members held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // OpacityFilter2: named by no compiled file, on types or members held nowhere
 internal class OpacityFilter2 : AdjustmentFilterBase
 {
     public override ArgbColor Apply(ArgbColor color)

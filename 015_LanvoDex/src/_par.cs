@@ -1,4 +1,4 @@
-#if LANVODEX_HTML_DOM_GROUP // PrefixedName: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // PrefixedName: out with the HTML DOM group (named by nothing the public front reaches)
 internal class PrefixedName {
     private string localName;
 

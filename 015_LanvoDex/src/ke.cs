@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-#if LANVODEX_015_UNNAMED_COPIES // ListRecord: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ListRecord: named by no compiled file, on types held nowhere
 internal class ListRecord : BinaryRecord
 {
     private short _flags;

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 using LanvoDex.Xmp;
 
-#if LANVODEX_015_UNNAMED_COPIES // DefaultNode, WordSpanKindProvider: named by no compiled file, on bases held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // DefaultNode, WordSpanKindProvider: named by no compiled file, on bases held nowhere
 internal class DefaultNode : sprᴌ
 {
     public override sprᡬ Create()
@@ -361,7 +361,7 @@ internal partial class PageTextElement : sprḩ, IEnumerable, IEnumerator
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // AlternateNode: named by no compiled file, on a base held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // AlternateNode: named by no compiled file, on a base held nowhere
 internal class AlternateNode : sprᴌ
 {
     public override sprᡬ Create()
@@ -371,7 +371,7 @@ internal class AlternateNode : sprᴌ
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // StringPairSetting: named by no compiled file, its fields held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // StringPairSetting: named by no compiled file, its fields held nowhere
 internal partial class StringPairSetting : hs
 {
     public string GetFirstValue()

@@ -1,4 +1,4 @@
-#if LANVODEX_015_UNNAMED_COPIES // IBufferModeHandler: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IBufferModeHandler: named by no compiled file, on types held nowhere
 internal interface IBufferModeHandler
 {
 	void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
@@ -42,7 +42,7 @@ internal struct UShortTriple
 	public ushort Green;
 	public ushort Blue;
 }
-#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields
 internal delegate void ActionHandler(GlyphRenderState state);
 #endif
 internal struct ExtendedHeaderInfo
@@ -64,7 +64,7 @@ internal struct PageRecord
 	public int Index;
 	public long Offset;
 }
-#if LANVODEX_015_UNNAMED_COPIES // IEntryCollector: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IEntryCollector: named by no compiled file, on types held nowhere
 internal interface IEntryCollector
 {
 	void Collect(TextureBrush2 brush, DocumentTree tree, System.Collections.ArrayList entries);
@@ -87,7 +87,7 @@ internal struct SingleRefHolder
 {
 	public BoundsHelper Value;
 }
-#if LANVODEX_015_UNNAMED_COPIES // IStateVisitor: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IStateVisitor: named by no compiled file, on types held nowhere
 internal interface IStateVisitor
 {
 	void Visit(spr2130 state);
@@ -114,7 +114,7 @@ internal interface IProviderAccessor
 {
 	ISegmentStyle Provider { get; }
 }
-#if LANVODEX_015_UNNAMED_COPIES // PositionRecord: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // PositionRecord: named by no compiled file, on types held nowhere
 internal struct PositionRecord
 {
 	public int X;
@@ -122,16 +122,16 @@ internal struct PositionRecord
 	public spr1189 Extent;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IPageSource (GetPage): a third interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one (S17 LXC5)
+#if LANVODEX_015_UNNAMED_COPIES // IPageSource (GetPage): a third interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one
 internal interface IPageSource
 {
 	spr3732 GetPage();
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields
 internal delegate int IntCallback(GlyphRenderState state);
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // ResourceTable: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ResourceTable: named by no compiled file, on types held nowhere
 internal struct ResourceTable
 {
 	public BoundsHelper Owner;
@@ -147,7 +147,7 @@ internal interface IInterpolator
 {
 	double Interpolate(double value, double start, double end);
 }
-#if LANVODEX_015_UNNAMED_COPIES // IGlyphMapper: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IGlyphMapper: named by no compiled file, on types held nowhere
 internal interface IGlyphMapper
 {
 	spr2692 Map(XmlElementReader reader);
@@ -157,7 +157,7 @@ internal interface ILinkResolver
 {
 	FunctionBase Resolve(string name);
 }
-#if LANVODEX_015_UNNAMED_COPIES // IDrawingSink: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IDrawingSink: named by no compiled file, on types held nowhere
 internal interface IDrawingSink
 {
 	void Draw(FontEncodingMap map, int index);
@@ -170,7 +170,7 @@ internal interface IErrorMapper
 {
 	object Map(int code, System.Exception exception);
 }
-#if LANVODEX_015_UNNAMED_COPIES // IRecordConverter: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IRecordConverter: named by no compiled file, on types held nowhere
 internal interface IRecordConverter
 {
 	ComposedResult Convert(StreamSource source);
@@ -224,14 +224,14 @@ internal struct DeviceInfoBlock
 	public short Extra7;
 	public short Extra8;
 }
-#if LANVODEX_015_UNNAMED_COPIES // IFontResolver: named by no compiled file (062 InternalInterfaces.2 ILayoutFactory, its one other namer, is under #if), on types held nowhere (PaintBase) (S19 LX2c)
+#if LANVODEX_015_UNNAMED_COPIES // IFontResolver: named by no compiled file (062 InternalInterfaces.2 ILayoutFactory, its one other namer, is under #if), on types held nowhere (PaintBase)
 internal interface IFontResolver
 {
 	PaintBase ResolveFont(XmlElementReader reader);
 	PaintBase ResolveFallbackFont(XmlElementReader reader);
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // RasterState: named by no compiled file, on types held nowhere (S18 LXD4)
+#if LANVODEX_015_UNNAMED_COPIES // RasterState: named by no compiled file, on types held nowhere
 internal struct RasterState
 {
 	public BoundsHelper Brush;
@@ -284,13 +284,13 @@ internal struct GradientStop2
 	public PointConverter StartColor;
 	public PointConverter EndColor;
 }
-#if LANVODEX_015_UNNAMED_COPIES // IContentSource: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IContentSource: named by no compiled file, on types held nowhere
 internal interface IContentSource
 {
 	Painter GetPainter();
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields
 internal delegate int ResultCallback(GlyphRenderState state, spr1780 result);
 #endif
 internal interface IDualProperty
@@ -298,7 +298,7 @@ internal interface IDualProperty
 	int FirstValue { get; set; }
 	int SecondValue { get; set; }
 }
-#if LANVODEX_015_UNNAMED_COPIES // IParameterResolver: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IParameterResolver: named by no compiled file, on types held nowhere
 internal interface IParameterResolver
 {
 	spr702 Resolve(XmlElementReader reader);
@@ -335,7 +335,7 @@ internal interface IComStreamLocator
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
     int GetZoneMappings([System.Runtime.InteropServices.In] uint zone, out System.Runtime.InteropServices.ComTypes.IEnumString mappings, [System.Runtime.InteropServices.In] uint flags);
 }
-#if LANVODEX_015_UNNAMED_COPIES // IElementResolver: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IElementResolver: named by no compiled file, on types held nowhere
 internal interface IElementResolver
 {
 	Painter Resolve(XmlElementReader reader);
@@ -345,17 +345,17 @@ internal struct SingleValueHolder
 {
 	public BoundsHelper Value;
 }
-#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields
 internal delegate int CharBufferCallback(GlyphRenderState state, ulong length, char[] buffer);
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IHostProvider2: named by no compiled file (its one user in spire.pdf.wpf.cs is under #if), on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IHostProvider2: named by no compiled file (its one user in spire.pdf.wpf.cs is under #if), on types held nowhere
 internal interface IHostProvider2
 {
 	spr1347 GetHost();
 	IValueProvider GetProvider();
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IResettable: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IResettable: named by no compiled file, on types held nowhere
 internal interface IResettable
 {
 	void Reset(spr1979 state);
@@ -435,7 +435,7 @@ internal interface IFlagged2
 	void SetEnabledName(string name);
 	void SetActiveName(string name);
 }
-#if LANVODEX_015_UNNAMED_COPIES // IPathResolver: named by no compiled file, on types held nowhere (spr417) (S19 LX2c)
+#if LANVODEX_015_UNNAMED_COPIES // IPathResolver: named by no compiled file, on types held nowhere (spr417)
 internal interface IPathResolver
 {
 	spr417 Resolve(string path);
@@ -449,7 +449,7 @@ internal struct TextPositionInfo
 	public float Y;
 	public EmfTextRecord Text;
 }
-#if LANVODEX_015_UNNAMED_COPIES // IResourceHost: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IResourceHost: named by no compiled file, on types held nowhere
 internal interface IResourceHost
 {
 	IProviderAccessor[] Provider { get; }
@@ -470,7 +470,7 @@ internal struct BitmapHeader
 	public int ColorsUsed;
 	public int ColorsImportant;
 }
-#if LANVODEX_015_UNNAMED_COPIES // IFileHandler: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IFileHandler: named by no compiled file, on types held nowhere
 internal interface IFileHandler
 {
 	spr2004 Open(FontEncodingMap map);
@@ -489,14 +489,14 @@ internal interface INamedProvider : IProviderAccessor
 {
 	string Name { get; }
 }
-#if LANVODEX_015_UNNAMED_COPIES // IndexedEntry: named by no compiled file (015 EmfRecordPlayer.2.2, its one namer, is not built), on types held nowhere (spr911) (S19 LX2c)
+#if LANVODEX_015_UNNAMED_COPIES // IndexedEntry: named by no compiled file (015 EmfRecordPlayer.2.2, its one namer, is not built), on types held nowhere (spr911)
 internal struct IndexedEntry
 {
 	public int Index;
 	public spr911 Entry;
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // IBoxProvider: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // IBoxProvider: named by no compiled file, on types held nowhere
 internal interface IBoxProvider
 {
 	spr3101 Box { get; }
@@ -543,7 +543,7 @@ internal interface IStackHolder
 	System.Collections.Stack Stack { get; set; }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // RelativeFileSpecification: a file specification kind named by no compiled file, on fields held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // RelativeFileSpecification: a file specification kind named by no compiled file, on fields held nowhere
 internal partial class RelativeFileSpecification : LanvoDex.General.PdfFileSpecificationBase
 {
 	public RelativeFileSpecification(string fileName) : base(fileName)
@@ -599,7 +599,7 @@ internal class StackSwapper : OperandConverter, IStackOperation
 	{
 	}
 }
-#if LANVODEX_015_UNNAMED_COPIES // AbsoluteFileSpecification: copy of 062 PdfFileSpecificationForPath (file name + PdfFilePathType), named by no compiled file (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // AbsoluteFileSpecification: copy of 062 PdfFileSpecificationForPath (file name + PdfFilePathType), named by no compiled file
 internal partial class AbsoluteFileSpecification : LanvoDex.General.PdfFileSpecificationBase
 {
 	public AbsoluteFileSpecification(string fileName, LanvoDex.Actions.PdfFilePathType pathType) : base(fileName)
@@ -645,7 +645,7 @@ internal partial class AbsoluteFileSpecification : LanvoDex.General.PdfFileSpeci
 	}
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // ObjectListRecord: a second copy on spr2862 (held nowhere) whose users (015 ObjectTable.3, FenteRa.16) are not built; the built copy is 062 src/ObjectListRecord.cs on ArrayRecord (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // ObjectListRecord: a second copy on spr2862 (held nowhere) whose users (015 ObjectTable.3, FenteRa.16) are not built; the built copy is 062 src/ObjectListRecord.cs on ArrayRecord
 internal partial class ObjectListRecord : spr2862
 {
 	internal ObjectListRecord(long size) : base(size)
@@ -689,7 +689,7 @@ internal partial class ObjectListRecord : spr2862
 	}
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // SimpleRecord: record named by no compiled file, on hashed members held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // SimpleRecord: record named by no compiled file, on hashed members held nowhere
 internal class SimpleRecord : RecordContainer
 {
 	protected override RecordBase2 __na4ecdd704d258aa841bb3f9a()
@@ -769,7 +769,7 @@ internal partial class HeaderedRecord : RecordBase2
 	}
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // PaddedShortRecord: named by no compiled file, on types held nowhere (S18 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // PaddedShortRecord: named by no compiled file, on types held nowhere
 internal partial class PaddedShortRecord : RecordBase2
 {
 	internal short Value
@@ -799,7 +799,7 @@ internal partial class PaddedShortRecord : RecordBase2
 	}
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // CountedListRecord: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_015_UNNAMED_COPIES // CountedListRecord: named by no compiled file, on types held nowhere
 internal partial class CountedListRecord : RecordBase2
 {
 	public spr862 Items

@@ -7,7 +7,7 @@ using LanvoDex.Actions;
 
 internal partial class sprḊ
     {
-#if LANVODEX_015_UNNAMED_COPIES // MeasureGlyphWidth: called by no file (a copy of 015 PathDataParser.14.MeasureGlyphWidth); its style with the font name/size fields ᜁ/ᜄ (TextStyle) and sprḊ.FontScale are held nowhere (S19 LX10)
+#if LANVODEX_015_UNNAMED_COPIES // MeasureGlyphWidth: called by no file (a copy of 015 PathDataParser.14.MeasureGlyphWidth); its style with the font name/size fields ᜁ/ᜄ (TextStyle) and sprḊ.FontScale are held nowhere
         private static float MeasureGlyphWidth(char ch, TextStyle style)
         {
             try

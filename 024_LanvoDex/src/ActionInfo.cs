@@ -116,7 +116,7 @@ internal class ActionInfo
         this.target = target;
     }
 
-#if LANVODEX_024_UNNAMED_DECLS // ActionInfo(string, IPropertyValue): its one caller 024 AnchorFrameProperties is not built; IPropertyValue is held nowhere (S19 LX3c)
+#if LANVODEX_024_UNNAMED_DECLS // ActionInfo(string, IPropertyValue): its one caller 024 AnchorFrameProperties is not built; IPropertyValue is held nowhere
     internal ActionInfo(string target, IPropertyValue property)
     {
         int num = 19;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-#if LANVODEX_024_UNNAMED_DECLS // AnnotationPainter (this part: the SVG path command enum, path segment, coordinate entry and a static constructor setting fields its other parts hold): no compiled file names AnnotationPainter, and its other parts are not built (S19 LX3)
+#if LANVODEX_024_UNNAMED_DECLS // AnnotationPainter (this part: the SVG path command enum, path segment, coordinate entry and a static constructor setting fields its other parts hold): no compiled file names AnnotationPainter, and its other parts are not built
 internal partial class AnnotationPainter
 {
     internal enum PathCommand
@@ -79,7 +79,7 @@ internal partial class AnnotationPainter
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // LineStyle (an annotation width/colour): its built namers (015 PenSettings.Transform, OutlineStyle2, the line ends) mean the pen line style of 015 LineStyle.cs (S19 LX2b)
+#if LANVODEX_024_UNNAMED_DECLS // LineStyle (an annotation width/colour): its built namers (015 PenSettings.Transform, OutlineStyle2, the line ends) mean the pen line style of 015 LineStyle.cs
 internal class LineStyle
 {
     internal float Width = 1f;

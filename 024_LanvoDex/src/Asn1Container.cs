@@ -18,7 +18,7 @@ internal sealed class Asn1Container
             return mObj;
         }
     }
-#if LANVODEX_024_UNNAMED_DECLS // Asn1Container(Asn1Element): its one caller 024 CertificateSequence is not built; the element reader Asn1Reader is held nowhere (S19 LX3c)
+#if LANVODEX_024_UNNAMED_DECLS // Asn1Container(Asn1Element): its one caller 024 CertificateSequence is not built; the element reader Asn1Reader is held nowhere
     /// <summary>
     /// Tag 1 wraps the element in a reader, while tags 0 and 2 become a one-byte Null element. Any
     /// other tag leaves Content null.

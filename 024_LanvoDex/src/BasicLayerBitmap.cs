@@ -171,7 +171,7 @@ internal abstract class TextStateBase : IChainNode
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // StrokeShapeBase: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_DECLS // StrokeShapeBase: named by no compiled file; on types or members held nowhere
 /// <summary>
 /// Builds a filled region on one side of a line through (verticalX, horizontalY) with coefficients
 /// slope and intercept. The path goes into canvas and, if asked, into a clip element's commands.
@@ -312,7 +312,7 @@ internal class StrokeShapeBase
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ColorValue4 (a System.Drawing colour as ILevelState: channels, SetLevel = alpha, Clone): named by no compiled file since 024 PatternBrush/GraphicsConverter are out; with it 024 ILevelState.cs, named only here (S19 LX3b)
+#if LANVODEX_024_UNNAMED_DECLS // ColorValue4 (a System.Drawing colour as ILevelState: channels, SetLevel = alpha, Clone): named by no compiled file since 024 PatternBrush/GraphicsConverter are out; with it 024 ILevelState.cs, named only here
 internal class ColorValue4 : ILevelState
 {
     private System.Drawing.Color colorValue;

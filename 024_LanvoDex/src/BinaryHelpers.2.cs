@@ -9,7 +9,7 @@ internal partial class BinaryHelpers
         return (short) (value + ((short) ((data[offset + 1] & 0xff) << 8)));
     }
 
-#if LANVODEX_024_UNNAMED_DECLS // WriteFormatted: called by no file; the outside TIFF library copy's formatted write (fprintf) over its Latin-1 encoder, which the build holds nowhere (062 TextEncoding is another helper) (S19 LX3c)
+#if LANVODEX_024_UNNAMED_DECLS // WriteFormatted: called by no file; the outside TIFF library copy's formatted write (fprintf) over its Latin-1 encoder, which the build holds nowhere (062 TextEncoding is another helper)
     internal static void WriteFormatted(Stream stream, string format, params object[] args)
     {
         string s = string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);

@@ -237,7 +237,7 @@ internal class CodePointConverter
         return sb.ToString();
     }
 
-#if LANVODEX_024_UNNAMED_DECLS // ToCodePoints: called by no file; its string check NameUtils and code-point list CodePointList are held nowhere (S19 LX3c)
+#if LANVODEX_024_UNNAMED_DECLS // ToCodePoints: called by no file; its string check NameUtils and code-point list CodePointList are held nowhere
     public static int[] ToCodePoints(String text)
     {
         String s = text;

@@ -132,7 +132,7 @@ internal class ItemList : RecordBase2 {
 }
 
 #endif
-#if LANVODEX_HTML_DOM_GROUP // NodeSet: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // NodeSet: out with the HTML DOM group (named by nothing the public front reaches)
 internal class NodeSet : WriteEntries {
     public override void __n5feceb66ffc86f38d952786c() {
         Container2 container = (Container2)flg;
@@ -162,7 +162,7 @@ internal class NodeSet : WriteEntries {
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // LabeledShape: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_DECLS // LabeledShape: named by no compiled file; on types or members held nowhere
 internal class LabeledShape : ElementBase {
     private ArgbColor alignment;
     private bool visible;
@@ -307,7 +307,7 @@ internal class GlyphRangeEncoder : FontBase {
 }
 #endif
 
-#if LANVODEX_024_COLOR_COPY // ScaleTransform2: a colour effect (scales one channel of a colour through MatrixBuilder, held nowhere) on ColorTransform; named by no compiled file (the compiled ScaleTransform2 names are PdfGraphicsAdapter/renderer methods) (S19 LX3b)
+#if LANVODEX_024_COLOR_COPY // ScaleTransform2: a colour effect (scales one channel of a colour through MatrixBuilder, held nowhere) on ColorTransform; named by no compiled file (the compiled ScaleTransform2 names are PdfGraphicsAdapter/renderer methods)
 internal class ScaleTransform2 : ColorTransform {
     public override ArgbColor __n4e07408562bedb8b60ce05c1(ArgbColor A_0) {
         MatrixBuilder obj = new MatrixBuilder(A_0);

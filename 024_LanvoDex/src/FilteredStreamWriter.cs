@@ -65,7 +65,7 @@ internal class LabelProvider : KeyedItem
     }
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // PageStreamAdapter: the font-program view (hidden flag, data length) over a TrueTypeFont held nowhere; named by no compiled file (only comments name it: 024 PairLoader, Gaps/A/IEncoding.cs) (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // PageStreamAdapter: the font-program view (hidden flag, data length) over a TrueTypeFont held nowhere; named by no compiled file (only comments name it: 024 PairLoader, Gaps/A/IEncoding.cs)
 internal class PageStreamAdapter : PropertyHolderBase
 {
     private TrueTypeFont font;
@@ -88,7 +88,7 @@ internal class PageStreamAdapter : PropertyHolderBase
     }
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // ActionHelper: a copy of 015 WordDoc_.cs EmptyChecks (IsZeroSize/HasContent under other names), named by no compiled file (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // ActionHelper: a copy of 015 WordDoc_.cs EmptyChecks (IsZeroSize/HasContent under other names), named by no compiled file
 internal class ActionHelper
 {
     public static bool IsEmptyAction(IPageSource source)

@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers;
 using LanvoDex.Graphics;
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ITransformer: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // ITransformer: named by no compiled file, on types held nowhere
 /// <summary>
 /// A transformer reads from an XmlReaderBase and either writes straight to an ElementWriter3 or
 /// returns the parsed value as a DmlEffect.
@@ -23,7 +23,7 @@ internal interface IMessageSink2
     void Write(string message);
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IResolver3: named by no compiled file; it was the only namer of XmlReaderBase, Destination (a shape frame on FontSet) and FontSet, which are out (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IResolver3: named by no compiled file; it was the only namer of XmlReaderBase, Destination (a shape frame on FontSet) and FontSet, which are out
 internal interface IResolver3
 {
     Destination Resolve(XmlReaderBase reader);
@@ -72,7 +72,7 @@ internal interface IPositioned
 /// Most bounds methods come in two forms, one in local coordinates and one taking a Matrix, so
 /// callers can ask for the box after a transform without changing the stored transform.
 /// </summary>
-#if LANVODEX_024_UNNAMED_INTERFACES // IBoundedShape: named by no compiled file (only a comment in 024 Subsample.cs names it); it was the one namer of 024 source.cs ClipRegion (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IBoundedShape: named by no compiled file (only a comment in 024 Subsample.cs names it); it was the one namer of 024 source.cs ClipRegion
 internal interface IBoundedShape
 {
     RectangleF Bounds();
@@ -120,7 +120,7 @@ internal interface ITextRun
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IStyledNode: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IStyledNode: named by no compiled file, on types held nowhere
 internal interface IStyledNode : ContentStream4
 {
     GlyphEntryList Entries();
@@ -128,7 +128,7 @@ internal interface IStyledNode : ContentStream4
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IConverterFactory: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IConverterFactory: named by no compiled file, on types held nowhere
 internal interface IConverterFactory
 {
     ActionWriter Create(XmlReaderBase reader);
@@ -189,14 +189,14 @@ internal interface IStringMapper
     string Map(string value);
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IVisitorTarget (Accept(VisitorNode), a type held nowhere): named only by 024 Subsample.cs IAcceptor2, which nothing names and is under #if too (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IVisitorTarget (Accept(VisitorNode), a type held nowhere): named only by 024 Subsample.cs IAcceptor2, which nothing names and is under #if too
 internal interface IVisitorTarget
 {
     void Accept(VisitorNode node);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ICharMetrics: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // ICharMetrics: named by no compiled file, on types held nowhere
 internal interface ICharMetrics
 {
     char Character();
@@ -222,7 +222,7 @@ internal interface IPageVisitor
     void VisitPage(ActionNode node);
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IMetricsProvider: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IMetricsProvider: named by no compiled file, on types held nowhere
 /// <summary>
 /// Apart from the arithmetic helpers, SetScale and SetRotation are the only members that change
 /// state, so Scale() and Rotation() can differ between calls.
@@ -277,7 +277,7 @@ internal interface IFontContext
 }
 #endif
 
-#if LANVODEX_024_PARAGRAPH_FORMAT_COPY // ITextLayout (LineSpacing/Indent/Padding/margins): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C (S18 LXC3)
+#if LANVODEX_024_PARAGRAPH_FORMAT_COPY // ITextLayout (LineSpacing/Indent/Padding/margins): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C
 internal interface ITextLayout
 {
     TextAlignment Alignment();
@@ -296,7 +296,7 @@ internal interface INodeCollection
     INodeCollection Clone();
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IScalarValue: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IScalarValue: named by no compiled file, on types held nowhere
 internal interface IScalarValue
 {
     double Value();
@@ -308,7 +308,7 @@ internal interface IScalarValue
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IExtendedSurface: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IExtendedSurface: named by no compiled file, on types held nowhere
 /// <summary>
 /// Has two Fill overloads, one for a width-by-height rectangle and one for a single run of a given
 /// length that starts at x, y.
@@ -320,7 +320,7 @@ internal interface IExtendedSurface : DocumentContext4
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IFactoryPair: named by no compiled file; its parameter, the 062 chart data model's ChartDataSource, is out (S19 LX7b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IFactoryPair: named by no compiled file; its parameter, the 062 chart data model's ChartDataSource, is out
 internal interface IFactoryPair
 {
     ArgbColor CreateFirst(ChartDataSource source);
@@ -328,7 +328,7 @@ internal interface IFactoryPair
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentContext: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentContext: named by no compiled file, on types held nowhere
 internal interface IDocumentContext
 {
     StreamHandle Document();

@@ -59,7 +59,7 @@ internal struct BitmapInfoHeader
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // PlacedValue: named by no compiled file; on a type held nowhere (ClipState) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // PlacedValue: named by no compiled file; on a type held nowhere (ClipState)
 internal struct PlacedValue
 {
     public int X;
@@ -68,7 +68,7 @@ internal struct PlacedValue
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IMatrix: named by no compiled file; on a base held nowhere (IMatrixBase) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // IMatrix: named by no compiled file; on a base held nowhere (IMatrixBase)
 internal interface IMatrix : IMatrixBase
 {
     float ScaleX();
@@ -161,7 +161,7 @@ internal struct TextureInfo
     public uint Checksum;
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ITextState: named by no compiled file; on a type held nowhere (FontProgram3) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // ITextState: named by no compiled file; on a type held nowhere (FontProgram3)
 internal interface ITextState : IChainNode
 {
     double CharacterSpacing();
@@ -208,7 +208,7 @@ internal interface ITextState : IChainNode
 }
 #endif
 
-#if LANVODEX_024_DUPLICATE_COPIES // IConverter (AxisDefinition Convert(XmlStreamReader)): a second interface under the name of 015 InternalTypes.cs IConverter; nothing compiled implements it or calls this member (S19 LX3)
+#if LANVODEX_024_DUPLICATE_COPIES // IConverter (AxisDefinition Convert(XmlStreamReader)): a second interface under the name of 015 InternalTypes.cs IConverter; nothing compiled implements it or calls this member
 internal interface IConverter
 {
     AxisDefinition Convert(XmlStreamReader reader);

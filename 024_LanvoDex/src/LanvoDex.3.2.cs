@@ -96,7 +96,7 @@ internal class IfOperator : OperatorBase, IStackConsumer
 	}
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // JpegInputSource: part of the embedded JPEG library copy (JPEG goes through the BitMiracle.LibJpeg.NET package), named by no compiled file (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // JpegInputSource: part of the embedded JPEG library copy (JPEG goes through the BitMiracle.LibJpeg.NET package), named by no compiled file
 internal partial class JpegInputSource : InputSource
 {
 	public JpegInputSource(CellValue handler)
@@ -390,7 +390,7 @@ internal partial class BorderSpec2 : RecordBase
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // EntryCollection: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // EntryCollection: a drawing record named by no compiled file, on members held nowhere
 internal partial class EntryCollection : RecordBase
 {
 	internal ArrayList Items()

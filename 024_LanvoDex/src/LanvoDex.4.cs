@@ -139,7 +139,7 @@ internal class StringHelper
     }
 }
 
-#if LANVODEX_HTML_DOM_GROUP // VisitableElement: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // VisitableElement: out with the HTML DOM group (named by nothing the public front reaches)
 internal class VisitableElement : NodeList
 {
     public override void Apply(MessageProcessor processor)
@@ -503,7 +503,7 @@ internal class KeyValueList
     }
 }
 
-#if LANVODEX_HTML_DOM_GROUP // DocumentFragmentNode: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // DocumentFragmentNode: out with the HTML DOM group (named by nothing the public front reaches)
 internal class DocumentFragmentNode : DomNode
 {
     protected internal DocumentFragmentNode(DomDocument document)

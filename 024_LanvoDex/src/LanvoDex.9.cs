@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ILayoutMetrics (Ascent/Descent/LineGap): a second interface under the name of 062 InternalInterfaces.cs ILayoutMetrics; nothing compiled implements or calls either (S18 LXC4)
+#if LANVODEX_024_UNNAMED_INTERFACES // ILayoutMetrics (Ascent/Descent/LineGap): a second interface under the name of 062 InternalInterfaces.cs ILayoutMetrics; nothing compiled implements or calls either
 internal interface ILayoutMetrics
 {
 [System.Runtime.CompilerServices.SpecialName] double Ascent();
@@ -29,13 +29,13 @@ public ushort Row; public ushort Column; public uint Offset;
 }
 [System.CLSCompliant(false)] internal struct PixelBlock {
 public ushort Value1; public ushort Value2; public ushort Value3; public ushort Value4; public ushort Value5; public ushort Value6; public ushort Value7; public ushort Value8; }
-#if LANVODEX_024_UNNAMED_INTERFACES // IShapeEffect: a DML shape effect; its one namer (024 PoweredGraphics.ShapeEffectsRenderingManager) is out, and its PdfAnnotation is held nowhere in this sense (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // IShapeEffect: a DML shape effect; its one namer (024 PoweredGraphics.ShapeEffectsRenderingManager) is out, and its PdfAnnotation is held nowhere in this sense
 internal interface IShapeEffect { PdfAnnotation Apply(PdfAnnotation annotation);
 [System.Runtime.CompilerServices.SpecialName] bool IsEnabled();
 [System.Runtime.CompilerServices.SpecialName]LanvoDex.General.Paper.Drawing.Rendering.Dml.ShapeEffects.DmlShapeEffectType EffectType(); }
 #endif
 internal delegate int ValueComparer(int first, int second, object state);
-#if LANVODEX_024_UNNAMED_INTERFACES // CharacterHandler: named by no compiled file; its target IRenderTarget (015, an XML element loader on ElementFactoryBase, held nowhere) is out (S19 LX9)
+#if LANVODEX_024_UNNAMED_INTERFACES // CharacterHandler: named by no compiled file; its target IRenderTarget (015, an XML element loader on ElementFactoryBase, held nowhere) is out
 internal delegate int CharacterHandler(IRenderTarget target, uint code, CurvePoint point);
 #endif
 #if LANVODEX_CSS_WORD_GROUP
@@ -45,14 +45,14 @@ internal delegate int CharacterHandler(IRenderTarget target, uint code, CurvePoi
 #endif
 internal interface IUndoStack { void Restore(Stack<object> stack); }
 internal delegate void PositionChangedHandler(short kind, long oldPosition, long newPosition);
-#if LANVODEX_024_UNNAMED_INTERFACES // ViewportState: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // ViewportState: named by no compiled file; on types or members held nowhere
 internal struct ViewportState {
 public BoundingBox3 Origin; public int Index; public ClipPath Owner; }
 #endif
 internal interface IFlaggable { [System.Runtime.CompilerServices.SpecialName] bool IsLocked(); void Lock(object owner); }
 internal struct Dimensions16 { public ushort Width; public ushort Height; }
 internal interface IChildProvider { ElementItem[] GetChildren(); }
-#if LANVODEX_024_UNNAMED_INTERFACES // IPositionedElement: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IPositionedElement: named by no compiled file; on types or members held nowhere
 internal interface IPositionedElement
 {
 [System.Runtime.CompilerServices.SpecialName] PointF Location();
@@ -66,7 +66,7 @@ ColorBrush GetBounds();
 }
 #endif
 internal interface ILayoutProvider { IListTransformer GetTransformer(); ITextLayout GetStyle(); }
-#if LANVODEX_024_UNNAMED_INTERFACES // DeviceContextState: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // DeviceContextState: named by no compiled file; on types or members held nowhere
 internal struct DeviceContextState {
 public uint Size; public ColorModel Model; public byte Flags; public ByteTable10 Colors; public uint Width; public uint Height; public int OriginX;
 public int OriginY; public int MapMode; public uint BackgroundColor; public int BackgroundMode; public int FillMode; public uint TextColor; public uint TextAlign; public uint StretchMode; public BoundingBox3 Brush; public int ViewportX; public int ViewportY; public uint ArcDirection;
@@ -94,7 +94,7 @@ internal struct IndexedPointer { public int Count; public IntPtr Pointer; }
 [System.CLSCompliant(false)] internal struct SizePair { public uint First; public uint Second; }
 internal interface INamedItem : IDocumentPart {
 [System.Runtime.CompilerServices.SpecialName] string Name(); }
-#if LANVODEX_024_UNNAMED_INTERFACES // IPageSource (Source): another interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one (S17 LXC5)
+#if LANVODEX_024_UNNAMED_INTERFACES // IPageSource (Source): another interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one
 internal interface IPageSource { [System.Runtime.CompilerServices.SpecialName] FontHandle Source(); }
 #endif
 internal interface IRenderContext
@@ -102,11 +102,11 @@ internal interface IRenderContext
 [System.Runtime.CompilerServices.SpecialName] IPathBuilder Surface();
 [System.Runtime.CompilerServices.SpecialName] ActionValue Stroke();
 [System.Runtime.CompilerServices.SpecialName] ActionValue Clip();
-#if LANVODEX_024_UNNAMED_DECLS // IRenderContext.Transform(): no compiled file calls or implements it; its type EmfFont is held nowhere (S19 LX3c)
+#if LANVODEX_024_UNNAMED_DECLS // IRenderContext.Transform(): no compiled file calls or implements it; its type EmfFont is held nowhere
 [System.Runtime.CompilerServices.SpecialName] EmfFont Transform();
 #endif
 }
-#if LANVODEX_024_UNNAMED_INTERFACES // GlyphPlacement: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // GlyphPlacement: named by no compiled file; on types or members held nowhere
 internal struct GlyphPlacement
 {
 public EmfPointConverter Converter;
@@ -115,7 +115,7 @@ public float X;
 public float Y;
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // IElementSink (Append(Declaration2 list), a type held nowhere): named by no compiled file (its alias IElementContainer had no compiled user and is dropped) (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IElementSink (Append(Declaration2 list), a type held nowhere): named by no compiled file (its alias IElementContainer had no compiled user and is dropped)
 internal interface IElementSink { void Append(IList<Declaration2> declarations); }
 #endif
 internal struct Triplet16 { public ushort Red; public ushort Green; public ushort Blue; }
@@ -132,11 +132,11 @@ public int Bottom;
 public int Extra;
 public uint Flags;
 }
-#if LANVODEX_024_DUPLICATE_COPIES // IPageVisitor (Visit(AffineMatrix3)): a second interface under the name of 024 Interfaces.cs IPageVisitor (VisitPage(ActionNode)), which the compiled DOM event code and LineStyle2 use; nothing compiled implements or calls this one (S19 LX3)
+#if LANVODEX_024_DUPLICATE_COPIES // IPageVisitor (Visit(AffineMatrix3)): a second interface under the name of 024 Interfaces.cs IPageVisitor (VisitPage(ActionNode)), which the compiled DOM event code and LineStyle2 use; nothing compiled implements or calls this one
 internal interface IPageVisitor { void Visit(AffineMatrix3 matrix); }
 #endif
 internal delegate LanvoDex.General.Render.Font.Type3FontGraphics Type3GlyphFactory(PdfObject glyph, PdfDictionary resources, Matrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
-#if LANVODEX_024_UNNAMED_INTERFACES // ILengthConverter: named by no compiled file; on a type held nowhere (IMeasure) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // ILengthConverter: named by no compiled file; on a type held nowhere (IMeasure)
 internal interface ILengthConverter { IMeasure Convert(float value); }
 #endif
 internal interface IValueProvider { object GetValue(int code, Exception error); }
@@ -148,14 +148,14 @@ internal interface IDocumentPart {
 [System.Runtime.CompilerServices.SpecialName] IRenderContext Part(); }
 internal interface IPageTree { [System.Runtime.CompilerServices.SpecialName] AffineMatrix3 Root(); [System.Runtime.CompilerServices.SpecialName] GraphicsPath3 Path(); }
 internal delegate int ByteStreamCallback(ulong length, char[] buffer);
-#if LANVODEX_024_UNNAMED_INTERFACES // IChartSeries: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IChartSeries: named by no compiled file; on types or members held nowhere
 internal interface IChartSeries : IChartBase { [System.Runtime.CompilerServices.SpecialName] IChartAxis Axis();
 [System.Runtime.CompilerServices.SpecialName] double[] Values(); }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // EventNotifier: named by no compiled file; on a type held nowhere (ChangeArgs) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // EventNotifier: named by no compiled file; on a type held nowhere (ChangeArgs)
 internal delegate void EventNotifier(object sender, ChangeArgs args);
 #endif
-#if LANVODEX_024_DUPLICATE_COPIES // IConverter (Convert/Reverse(ChartSpec)): a second interface under the name of 015 InternalTypes.cs IConverter, on types held nowhere (IConvertedResult, ChartSpec, IReversedResult); nothing compiled implements it (S19 LX3)
+#if LANVODEX_024_DUPLICATE_COPIES // IConverter (Convert/Reverse(ChartSpec)): a second interface under the name of 015 InternalTypes.cs IConverter, on types held nowhere (IConvertedResult, ChartSpec, IReversedResult); nothing compiled implements it
 internal interface IConverter { IConvertedResult Convert(ChartSpec spec); IReversedResult Reverse(ChartSpec spec); }
 #endif
 internal interface IShapeGeometry
@@ -176,18 +176,18 @@ int PointCount(int index);
 [System.Runtime.CompilerServices.SpecialName] int SegmentCount();
 int Intersect(int first, int second);
 }
-#if LANVODEX_024_UNNAMED_INTERFACES // ITextLayout (DrawText/SetLeading/SetAnchor): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C (S18 LXC3)
+#if LANVODEX_024_UNNAMED_INTERFACES // ITextLayout (DrawText/SetLeading/SetAnchor): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C
 internal interface ITextLayout { void DrawText(IPaintContext context, ScaleBase scale, double x, double y, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment alignment); void DrawTextClipped(IPaintContext context, ScaleBase scale, double x, double y, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment alignment, bool clip); void SetLeading(double leading); void SetIndent(double indent); void SetAnchor(LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAnchoringType anchor); }
 #endif
 internal struct Flags32 { public uint Value; }
-#if LANVODEX_024_UNNAMED_INTERFACES // Point2i: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // Point2i: named by no compiled file; on types or members held nowhere
 internal struct Point2i
 {
 public int X;
 public int Y;
 }
 #endif
-#if LANVODEX_024_DUPLICATE_COPIES // IntPair: the pair First/Second a second time, as the compiled 015 _.cs IntPair (S19 LX3)
+#if LANVODEX_024_DUPLICATE_COPIES // IntPair: the pair First/Second a second time, as the compiled 015 _.cs IntPair
 [ComVisibleAttribute(true)] internal struct IntPair {
  [MarshalAs(UnmanagedType.I4)] public int First; [MarshalAs(UnmanagedType.I4)] public int Second; }
 #endif
@@ -202,12 +202,12 @@ internal interface IDocumentHandle
 [System.Runtime.CompilerServices.SpecialName] void SetDocument(LanvoDex.PdfDocumentBase document);
 void Seek(long position);
 }
-#if LANVODEX_024_UNNAMED_INTERFACES // RecordHandler: named by no compiled file (the compiled RecordHandler names are MetafileContext methods); on a type held nowhere (IRecord) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // RecordHandler: named by no compiled file (the compiled RecordHandler names are MetafileContext methods); on a type held nowhere (IRecord)
 internal delegate void RecordHandler(IRecord record, CurvePoint point);
 #endif
 internal interface IListTransformer { ArrayList Transform(ArrayList items, ListContext context); }
 internal interface IStringTransformer { string Transform(string text); }
-#if LANVODEX_024_UNNAMED_INTERFACES // FormatEntry: named by no compiled file; on a type held nowhere (StorageMedium) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // FormatEntry: named by no compiled file; on a type held nowhere (StorageMedium)
 [System.CLSCompliant(false)] internal struct FormatEntry {
  [MarshalAs(UnmanagedType.U4)] public uint FormatId; [MarshalAs(UnmanagedType.LPWStr)] public string DeviceName; [MarshalAs(UnmanagedType.Struct)] public System.Runtime.InteropServices.ComTypes.STGMEDIUM Medium;
  [MarshalAs(UnmanagedType.U4)] public uint AspectFlags; [MarshalAs(UnmanagedType.U4)] public uint Lindex; [MarshalAs(UnmanagedType.LPWStr)] public string TargetName; [MarshalAs(UnmanagedType.U4)] public uint Advise;
@@ -217,7 +217,7 @@ internal interface IStringTransformer { string Transform(string text); }
 internal interface IIndexedPosition { [System.Runtime.CompilerServices.SpecialName] int Row();
 [System.Runtime.CompilerServices.SpecialName]void SetRow(int row); [System.Runtime.CompilerServices.SpecialName] int Column();
 [System.Runtime.CompilerServices.SpecialName]void SetColumn(int column); }
-#if LANVODEX_024_UNNAMED_INTERFACES // IGeometryContext: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IGeometryContext: named by no compiled file; on types or members held nowhere
 internal interface IGeometryContext
 {
 [System.Runtime.CompilerServices.SpecialName] bool IsReady();
@@ -269,10 +269,10 @@ internal interface ITextLayoutOptions
 [System.Runtime.CompilerServices.SpecialName] ScaleBase Size();
 [System.Runtime.CompilerServices.SpecialName] ScaleBase Box();
 }
-#if LANVODEX_024_UNNAMED_INTERFACES // ByteWriteCallback: named by no compiled file; its IByteSource is under #if in 015 _.cs (S19 LX1b)
+#if LANVODEX_024_UNNAMED_INTERFACES // ByteWriteCallback: named by no compiled file; its IByteSource is under #if in 015 _.cs
 internal delegate int ByteWriteCallback(IByteSource source, ulong length, char[] buffer);
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // IViewport: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IViewport: named by no compiled file; on types or members held nowhere
 internal interface IViewport
 {
 [System.Runtime.CompilerServices.SpecialName] double Width();
@@ -284,10 +284,10 @@ void SetHeight(double height);
 }
 #endif
 internal struct Rectangle4 { public int Left; public int Top; public int Right; public int Bottom; }
-#if LANVODEX_024_UNNAMED_INTERFACES // IClipRegion: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IClipRegion: named by no compiled file; on types or members held nowhere
 internal interface IClipRegion : IClipBase { void Add(int left, int top, int right, int bottom); void Add(int x, int y, int radius); }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // IShapeConverter: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IShapeConverter: named by no compiled file; on types or members held nowhere
 internal interface IShapeConverter { ActionValue Convert(ChartLayoutInfo info); ActionValue ConvertBack(ChartLayoutInfo info); }
 #endif
 // A second interface under the name of the compiled 015 _.cs IResourceProvider (Fonts/Images/Colors); nothing compiled calls its
@@ -317,7 +317,7 @@ internal struct Word8 { public ushort Word1; public ushort Word2; public ushort 
 uint reserved); [MethodImplAttribute(MethodImplOptions.PreserveSig)]
 [return: MarshalAs(UnmanagedType.I4)] int SetZoneMapping(uint zone, [In, MarshalAs(UnmanagedType.LPWStr)] string pattern, uint flags); [MethodImplAttribute(MethodImplOptions.PreserveSig)]
 [return: MarshalAs(UnmanagedType.I4)] int GetZoneMappings([In] uint zone, out System.Runtime.InteropServices.ComTypes.IEnumString mappings, [In] uint flags); }
-#if LANVODEX_HTML_DOM_GROUP // IDisposableResource: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IDisposableResource: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface IDisposableResource : System.IDisposable
 {
 [System.Runtime.CompilerServices.SpecialName] DomNode Node();
@@ -333,36 +333,36 @@ DomNode Flush();
 DomNode Close();
 }
 #endif
-#if LANVODEX_HTML_DOM_GROUP // IResourceFactory: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IResourceFactory: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface IResourceFactory { IStreamResult Create(DomNode node, int mode, StreamOptions options, bool readOnly); IDisposableResource Open(DomNode node, int mode, StreamOptions options, bool readOnly); }
 #endif
 internal struct Margins3 {
 public int Left; public int Top; public int Right; public int Bottom; public BoundingBox3 Style; }
-#if LANVODEX_024_UNNAMED_INTERFACES // IValidator: named by no compiled file; on a type held nowhere (IValidationRule) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // IValidator: named by no compiled file; on a type held nowhere (IValidationRule)
 internal interface IValidator { bool Validate(IValidationRule rule); }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // ICloneablePoint: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // ICloneablePoint: named by no compiled file; on types or members held nowhere
 internal interface ICloneablePoint : System.ICloneable { [System.Runtime.CompilerServices.SpecialName] ContentPart2 Location(); ICloneablePoint Copy(); void Translate(double dx, double dy); }
 #endif
 internal struct SegmentEntry { public ISegmentSource Source; public IntPtr Handle; }
-#if LANVODEX_024_UNNAMED_INTERFACES // IBrushProvider (brush, font, colour, pattern sources; three of their types held nowhere): named by no compiled file (its alias IActionCollection had no compiled user and is dropped) (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IBrushProvider (brush, font, colour, pattern sources; three of their types held nowhere): named by no compiled file (its alias IActionCollection had no compiled user and is dropped)
 internal interface IBrushProvider {
 [System.Runtime.CompilerServices.SpecialName] IBrushSource Brush();
 [System.Runtime.CompilerServices.SpecialName] IFontSource Font();
 [System.Runtime.CompilerServices.SpecialName] ColorSpec Color();
 [System.Runtime.CompilerServices.SpecialName] IPatternSource Pattern(); }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // ITextProvider: named by no compiled file; on a type held nowhere (IFontStyle) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // ITextProvider: named by no compiled file; on a type held nowhere (IFontStyle)
 internal interface ITextProvider { IFontStyle GetStyle(); }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // IFontFamily: named by no compiled file; on a type held nowhere (DataSeriesValue) (S19 LX3)
+#if LANVODEX_024_UNNAMED_INTERFACES // IFontFamily: named by no compiled file; on a type held nowhere (DataSeriesValue)
 internal interface IFontFamily : IFontSource { DataSeriesValue GetValue(string name); }
 #endif
 internal struct LabelMetrics {
 internal string Text; internal string Format; internal double Angle; internal SizeF Size; internal System.Drawing.RectangleF Bounds;
 }
 internal delegate void ActionCallback();
-#if LANVODEX_024_UNNAMED_INTERFACES // IPlotOptions: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IPlotOptions: named by no compiled file; on types or members held nowhere
 internal interface IPlotOptions
 {
 [System.Runtime.CompilerServices.SpecialName] ActionTarget Axis();

@@ -1,4 +1,4 @@
-#if LANVODEX_024_UNNAMED_DECLS // ActionName: a table of predefined PDF names (hidden strings) on a name base PdfNameBase held nowhere; no compiled file names the class (the compiled ActionName members are string fields and properties of other classes) (S19 LX3)
+#if LANVODEX_024_UNNAMED_DECLS // ActionName: a table of predefined PDF names (hidden strings) on a name base PdfNameBase held nowhere; no compiled file names the class (the compiled ActionName members are string fields and properties of other classes)
 internal class ActionName : PdfNameBase {
     public static ActionName PredefinedAction01 = new ActionName(LanvoDex.Actions.PdfNamedAction.DecodeString("ᜟᜥᜡᜣᜥ", 17));
     public static ActionName PredefinedAction02 = new ActionName(LanvoDex.Actions.PdfNamedAction.DecodeString("ᜟᜥᜡᜣᜦ", 17));

@@ -3,7 +3,7 @@ using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Fonts.EmbeddedOpenType.LzComp;
 
-#if LANVODEX_024_UNNAMED_DECLS // LzCodec: the EOT LZCOMP decompressor a second time (as 015 ArrayUtil / 024 LzCompDecompressor), named by no compiled file; on types held nowhere (CodeTableBuilder, DataTransform) (S19 LX3)
+#if LANVODEX_024_UNNAMED_DECLS // LzCodec: the EOT LZCOMP decompressor a second time (as 015 ArrayUtil / 024 LzCompDecompressor), named by no compiled file; on types held nowhere (CodeTableBuilder, DataTransform)
 class LzCodec
 {
     public static byte[] Decompress(byte[] input)

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Xml;
 using LanvoDex.Actions;
 
-#if LANVODEX_024_UNNAMED_INTERFACES // PairLoader: the key/value and size-defaults markup loader (LoadPairs, Parse into SizeDefaults over ConfigNode), named by no compiled file; the ConfigNode it builds is a private nested class elsewhere (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // PairLoader: the key/value and size-defaults markup loader (LoadPairs, Parse into SizeDefaults over ConfigNode), named by no compiled file; the ConfigNode it builds is a private nested class elsewhere
 internal static class PairLoader
 {
     public static void LoadPairs(ref Hashtable values, string text)
@@ -273,7 +273,7 @@ internal class HexRange
 	}
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // RuleSet: a kerning-like rule list over RangeFilter, named by no compiled file (024 CssFactory, not built, names a CSS RuleSet of another sense) (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // RuleSet: a kerning-like rule list over RangeFilter, named by no compiled file (024 CssFactory, not built, names a CSS RuleSet of another sense)
 internal class RuleSet
 {
 	internal RangeFilter[] rules;
@@ -545,7 +545,7 @@ internal class ObjectDescriptor : KeyedItem
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // SizedDataSource: the font-program length view (IEncoding, as 024 PageStreamAdapter), named by no compiled file; its DataProvider accessor __n349c41201b62db851192665c is held nowhere (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // SizedDataSource: the font-program length view (IEncoding, as 024 PageStreamAdapter), named by no compiled file; its DataProvider accessor __n349c41201b62db851192665c is held nowhere
 internal class SizedDataSource : IEncoding
 {
 	protected DataProvider provider;

@@ -257,7 +257,7 @@ internal class PaperImage : TreeNode
         visitor.Visit(this);
     }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // Render/Rasterize: called by no compiled file; the metafile converter they take (RenderPage(image, host) -> LayoutElement2, a page-tree player; the built PageRenderer4 is 062's render layer) and NodeVisitorHelper are held nowhere, as for the 015 twin EmbeddedImage.AcceptWithContext/RenderMetafile (S19 LX4d)
+#if LANVODEX_024_UNNAMED_INTERFACES // Render/Rasterize: called by no compiled file; the metafile converter they take (RenderPage(image, host) -> LayoutElement2, a page-tree player; the built PageRenderer4 is 062's render layer) and NodeVisitorHelper are held nowhere, as for the 015 twin EmbeddedImage.AcceptWithContext/RenderMetafile
     internal PaperImage Render(ExportState state, PageRenderer4 renderer)
     {
         switch (this.Format)

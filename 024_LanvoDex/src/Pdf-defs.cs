@@ -151,7 +151,7 @@ internal class DpiRect
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ChunkCodec: the TrueType push-instruction reader/writer, named only by 024 PackedStreamWriter.cs, which is not built; its reader steps back through BigEndianReader.get_BaseStream(), a stream the built BigEndianReader does not hand out (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // ChunkCodec: the TrueType push-instruction reader/writer, named only by 024 PackedStreamWriter.cs, which is not built; its reader steps back through BigEndianReader.get_BaseStream(), a stream the built BigEndianReader does not hand out
 internal class ChunkCodec
 {
 	private const short NpushB = 64;
@@ -273,7 +273,7 @@ internal abstract class Record2
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // Section2: a numbered table section (position, level, ActionVisitor resources) written through BigEndianWriter(Stream), which the built in-memory BigEndianWriter(int) is not; named by no compiled file (015 FenteRa.8 IElementVisitor2's Section2 is a document section, under #if) (S19 LX4c)
+#if LANVODEX_024_UNNAMED_INTERFACES // Section2: a numbered table section (position, level, ActionVisitor resources) written through BigEndianWriter(Stream), which the built in-memory BigEndianWriter(int) is not; named by no compiled file (015 FenteRa.8 IElementVisitor2's Section2 is a document section, under #if)
 internal abstract class Section2
 {
 	private readonly ActionVisitor resources;
@@ -375,7 +375,7 @@ internal class ListMatcher : Matcher
 }
 #endif
 
-#if LANVODEX_HTML_DOM_GROUP // EntityReferenceNode: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // EntityReferenceNode: out with the HTML DOM group (named by nothing the public front reaches)
 internal class EntityReferenceNode : Node3
 {
 	private string entityName;

@@ -31,7 +31,7 @@ internal class PdfEntry : ActionInfo
 	{
 	}
 
-#if LANVODEX_024_UNNAMED_INTERFACES // no compiled caller (its callers CellFormat/DocumentPartSet/HighlightColorItem/HtmlElement are outside the build); the base ctor ActionInfo(string, IPropertyValue) is under #if (S19 LX4d)
+#if LANVODEX_024_UNNAMED_INTERFACES // no compiled caller (its callers CellFormat/DocumentPartSet/HighlightColorItem/HtmlElement are outside the build); the base ctor ActionInfo(string, IPropertyValue) is under #if
 	internal PdfEntry(string name, PropertyBase value)
 		: base(name, value)
 	{

@@ -78,7 +78,7 @@ internal class PdfToImageConverter {
 	}
 
 	private void ConvertPagesIncrementally(PdfDocumentBase document, Stream output, int startPage, int endPage) {
-#if LANVODEX_XPS_PAGE_TREE // the page-tree XPS mode (UsePsMode off) needs the 015-tree player result as a 024 page tree and a page-tree XPS serializer, held by no folder; the default mode (ConvertDirect) writes XPS (S20)
+#if LANVODEX_XPS_PAGE_TREE // the page-tree XPS mode (UsePsMode off) needs the 015-tree player result as a 024 page tree and a page-tree XPS serializer, held by no folder; the default mode (ConvertDirect) writes XPS
 		int count = document.Pages.Count;
 		sprᵼ info = CreateDocumentInfo(document.DocumentInformation);
 		sprᵿ writer = CreateWriter(info);
@@ -144,7 +144,7 @@ internal class PdfToImageConverter {
 	}
 
 	private void ConvertPagesInMemory(PdfDocumentBase document, Stream output, int startPage, int endPage) {
-#if LANVODEX_XPS_PAGE_TREE // the page-tree XPS mode (UsePsMode off) needs the 015-tree player result as a 024 page tree and a page-tree XPS serializer, held by no folder; the default mode (ConvertDirect) writes XPS (S20)
+#if LANVODEX_XPS_PAGE_TREE // the page-tree XPS mode (UsePsMode off) needs the 015-tree player result as a 024 page tree and a page-tree XPS serializer, held by no folder; the default mode (ConvertDirect) writes XPS
 		int count = document.Pages.Count;
 		sprᵼ info = CreateDocumentInfo(document.DocumentInformation);
 		sprᵿ writer = CreateWriter(info);

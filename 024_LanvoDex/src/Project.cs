@@ -103,7 +103,7 @@ internal class Vector2 : Geometry
 	private NodeCollection basis;
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // Interval: a lower/upper pair on Bounds4, held nowhere; named by no compiled file (024 Subsample.cs Interval, its other copy, is under #if too) (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // Interval: a lower/upper pair on Bounds4, held nowhere; named by no compiled file (024 Subsample.cs Interval, its other copy, is under #if too)
 internal class Interval : Bounds4
 {
 	public Interval(double lower, double upper)
@@ -387,7 +387,7 @@ internal class RecordBlock
 	internal byte[] Payload;
 	internal byte[] Trailer;
 }
-#if LANVODEX_024_UNNAMED_INTERFACES // TableDirectory: an sfnt table directory reader (tag, counts, TableEntry3 entries), named by no compiled file (015 FontFileParser reads through its own nested TableDirectory); its entry type TableEntry3 is held nowhere (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // TableDirectory: an sfnt table directory reader (tag, counts, TableEntry3 entries), named by no compiled file (015 FontFileParser reads through its own nested TableDirectory); its entry type TableEntry3 is held nowhere
 internal class TableDirectory
 {
 	internal void ReadFile(System.IO.Stream stream)
@@ -438,7 +438,7 @@ internal class TableDirectory
 	internal TableEntry3[] Entries;
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // SegmentHeader: a head-table reader (version, revision, magic, units per em, dates, bounds) on FourCC, held nowhere; named by no compiled file (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // SegmentHeader: a head-table reader (version, revision, magic, units per em, dates, bounds) on FourCC, held nowhere; named by no compiled file
 internal class SegmentHeader
 {
 	internal void ReadBody(System.IO.Stream stream)
@@ -491,7 +491,7 @@ internal class SegmentHeader
 	private BigEndianUInt16 dataFormat;
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // NodeFactory: named by no compiled file, on types held nowhere (NodeFactoryBase, Node4) (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // NodeFactory: named by no compiled file, on types held nowhere (NodeFactoryBase, Node4)
 internal class NodeFactory : NodeFactoryBase
 {
 	public IMessageSink2 CreateNode()

@@ -1,4 +1,4 @@
-#if LANVODEX_024_UNNAMED_INTERFACES // FontTableSet: named by no compiled file, on types held nowhere (FontMaxpTable, FontOffsetTable) (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // FontTableSet: named by no compiled file, on types held nowhere (FontMaxpTable, FontOffsetTable)
 internal class FontTableSet
 {
 	public LanvoDex.General.Paper.Font.Rendering.Renderers.Version1.FD_Glyph_Format GlyphFormat;

@@ -70,7 +70,7 @@ internal interface IObserverRegistry
     void Unsubscribe(IMessageSink sink);
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IDistanceMeasure: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IDistanceMeasure: named by no compiled file, on types held nowhere
 internal interface IDistanceMeasure
 {
     /// <summary>
@@ -80,7 +80,7 @@ internal interface IDistanceMeasure
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IDataSeries: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IDataSeries: named by no compiled file, on types held nowhere
 internal interface IDataSeries : DisposableBase
 {
     IBitmapLayer Owner { get; }
@@ -91,7 +91,7 @@ internal interface IDataSeries : DisposableBase
 
 internal delegate void ProgressChangedHandler(object sender, ProgressEventArgs args);
 
-#if LANVODEX_024_UNNAMED_DECLS // ItemComparer(ItemRecord2): named by no compiled file (its namers 024 RenderState2, 062 RecordHeader.4 are not built; 062 Delegates.cs's copy is under #if); ItemRecord2 held nowhere (S19 LX4c)
+#if LANVODEX_024_UNNAMED_DECLS // ItemComparer(ItemRecord2): named by no compiled file (its namers 024 RenderState2, 062 RecordHeader.4 are not built; 062 Delegates.cs's copy is under #if); ItemRecord2 held nowhere
 internal delegate int ItemComparer(ItemRecord2 item);
 #endif
 
@@ -163,7 +163,7 @@ internal interface IElementBuilder
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IBinder: the DrawingML effect reader (into the effect set ShapeEffectCollection, or one IShapeEffect), named by no compiled file (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // IBinder: the DrawingML effect reader (into the effect set ShapeEffectCollection, or one IShapeEffect), named by no compiled file
 internal interface IBinder
 {
     void Read(ShapeEffectCollection effects, XmlStreamReader reader);
@@ -211,7 +211,7 @@ internal struct FixedBlock
     public byte[] Buffer16;
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // CellEntry: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // CellEntry: named by no compiled file, on types held nowhere
 internal struct CellEntry
 {
     public int Row;
@@ -287,7 +287,7 @@ internal interface IWarningSink
 }
 #endif
 
-#if LANVODEX_HTML_DOM_GROUP // IDomEvent: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IDomEvent: out with the HTML DOM group (named by nothing the public front reaches)
 /// <summary>
 /// InitEvent takes the event type plus bubbling and cancel flags; StopPropagation and
 /// PreventDefault act on the event after that.
@@ -319,7 +319,7 @@ internal interface IDomEvent
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentNode2: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentNode2: named by no compiled file, on types held nowhere
 internal interface IDocumentNode2 : FontProgram3
 {
     IDocumentOwner OwnerDocument { get; }
@@ -335,7 +335,7 @@ internal interface IEvaluator
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IMergeableWriter: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // IMergeableWriter: named by no compiled file, on types held nowhere
 /// <summary>
 /// Clone and Merge both return or take the same interface, so merged writers can be combined again.
 /// </summary>
@@ -568,7 +568,7 @@ internal interface IByteBuffer
     byte[] Data { get; }
 }
 
-#if LANVODEX_HTML_DOM_GROUP // IDrawingStyle: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IDrawingStyle: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface IDrawingStyle
 {
     ActionDictionary Source { get; }
@@ -600,7 +600,7 @@ internal interface IDocumentStream
     LanvoDex.PdfDocumentBase Document { get; set; }
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // SelectionChangedHandler: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // SelectionChangedHandler: named by no compiled file, on types held nowhere
 internal delegate void SelectionChangedHandler(ISelectionSource source, ComparedItem item);
 #endif
 
@@ -674,14 +674,14 @@ internal struct ResourceDirectory
     public OpenTypeHeader[] Entries;
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IAcceptor2 (Accept(IVisitorTarget)): named by no compiled file; with 024 Interfaces.cs IVisitorTarget, the one type it names (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IAcceptor2 (Accept(IVisitorTarget)): named by no compiled file; with 024 Interfaces.cs IVisitorTarget, the one type it names
 internal interface IAcceptor2
 {
     void Accept(IVisitorTarget target);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ComDataRecord: named by no compiled file, on types held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // ComDataRecord: named by no compiled file, on types held nowhere
 /// <summary>
 /// Record exchanged with COM; field order and the MarshalAs types define the native layout, so
 /// fields must not be reordered, added or removed.

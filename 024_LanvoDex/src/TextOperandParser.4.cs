@@ -6,7 +6,7 @@ using LanvoDex.General.Render.Font;
 
 internal partial class TextOperandParser
 {
-#if LANVODEX_024_UNNAMED_DECLS // LayoutText: called by no compiled file; its TextLayoutContext (a renderer with GetGraphicsState) is held nowhere in this sense (the built name is the text-token context of 015 PlainTextToken) (S19 LX4b)
+#if LANVODEX_024_UNNAMED_DECLS // LayoutText: called by no compiled file; its TextLayoutContext (a renderer with GetGraphicsState) is held nowhere in this sense (the built name is the text-token context of 015 PlainTextToken)
     public void LayoutText(TextLayoutContext context, string text, double fontSize, out double width, out double height, out Vector4[] metrics, out bool fontFlag)
     {
         Font font = null;

@@ -44,14 +44,14 @@ internal interface IGlyphMetrics
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IResourceLocator: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IResourceLocator: named by no compiled file; on types held nowhere
 internal interface IResourceLocator
 {
     spr5639 Resolve(string path);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ImageBlock: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // ImageBlock: named by no compiled file; on types held nowhere
 /// <summary>
 /// Offset together with Payload lets several blocks point into one shared byte array instead of
 /// each holding its own copy.
@@ -66,14 +66,14 @@ internal struct ImageBlock
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IJpegBufferModeSink: named by no compiled file; on the JPEG copy's namespace, which is out (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IJpegBufferModeSink: named by no compiled file; on the JPEG copy's namespace, which is out
 internal interface IJpegBufferModeSink
 {
     void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IElementCollection: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IElementCollection: named by no compiled file; on types held nowhere
 internal interface IElementCollection : IEnumerable<spr3899>
 {
     void Add(spr3899 item);
@@ -84,7 +84,7 @@ internal interface IElementCollection : IEnumerable<spr3899>
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ICopyableDisposable: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // ICopyableDisposable: named by no compiled file; on types held nowhere
 /// <summary>
 /// Copy and Detach both return a new instance, and because the type is IDisposable the caller owns
 /// and must dispose whatever is returned.
@@ -122,21 +122,21 @@ internal class UShortPair : LookupKey
 }
 
 // Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the page-tree font sense.
-#if LANVODEX_024_UNNAMED_DECLS // PageFontResolver: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593) (S19 LX4c)
+#if LANVODEX_024_UNNAMED_DECLS // PageFontResolver: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593)
 internal interface PageFontResolver
 {
     IFontFace Resolve(PageTreeNode node, BinaryStateReader reader);
 }
 #endif
 
-#if LANVODEX_HTML_DOM_GROUP // IOperationHandler: out with the HTML DOM group (named by nothing the public front reaches; session 16)
+#if LANVODEX_HTML_DOM_GROUP // IOperationHandler: out with the HTML DOM group (named by nothing the public front reaches)
 internal interface IOperationHandler
 {
     void Handle(LanvoDex.General.Paper.Dom.OperationType operation, string name, object value, ElementCursor start, ElementCursor end);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // GlyphBitmapInfo: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // GlyphBitmapInfo: named by no compiled file; on types held nowhere
 /// <summary>
 /// The extra fields after Color describe a clip box and an offset, and Key is kept with them so a
 /// rendered glyph bitmap can be matched to its cache entry.
@@ -208,7 +208,7 @@ internal struct UIntPair
     public uint High;
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // INamedElement: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // INamedElement: named by no compiled file; on types held nowhere
 internal interface INamedElement : spr3846
 {
     string Name { get; }
@@ -228,7 +228,7 @@ internal struct PackedHeader
     public uint Length;
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentPage (Container: IMeasureCalculator, start/end colours, a FontObject region): named by no compiled file; it was the one namer of 024 IMeasureCalculator.cs, out (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentPage (Container: IMeasureCalculator, start/end colours, a FontObject region): named by no compiled file; it was the one namer of 024 IMeasureCalculator.cs, out
 internal interface IDocumentPage
 {
     IMeasureCalculator Container { get; }
@@ -248,7 +248,7 @@ internal interface IStackHolder
     void SetUndoStack(Stack stack);
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // MetafileRecord: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // MetafileRecord: named by no compiled file; on types held nowhere
 internal struct MetafileRecord
 {
     public spr10018 Type;
@@ -262,7 +262,7 @@ internal interface ICommandSink
     void Dispatch(Pen2 pen);
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // IMatrixTransform: a glyph-measure interface under the name of the compiled matrix interface (015 FenteRa.8.cs), which every compiled caller means; no compiled file uses its members; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IMatrixTransform: a glyph-measure interface under the name of the compiled matrix interface (015 FenteRa.8.cs), which every compiled caller means; no compiled file uses its members; on types held nowhere
 internal interface IMatrixTransform
 {
     bool IsActive { get; }
@@ -303,7 +303,7 @@ internal interface IMatrixTransform
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ReadBufferCallback: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // ReadBufferCallback: named by no compiled file; on types held nowhere
 /// <summary>
 /// The count is unsigned 64-bit, so callers must check it fits in the char buffer before copying,
 /// because an array cannot be larger than int range.
@@ -317,7 +317,7 @@ internal delegate int ReadBufferCallback(ElementArgs args, ulong count, char[] b
 /// </summary>
 internal delegate void SwapShortsCallback(ref short first, ref short second);
 
-#if LANVODEX_024_UNNAMED_DECLS // IHostUiHandler: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IHostUiHandler: named by no compiled file; on types held nowhere
 /// <summary>
 /// Slots in this COM interface are bound by declaration order, not by name, so members must never
 /// be reordered, inserted or removed or calls will land on the wrong vtable entry.
@@ -377,7 +377,7 @@ internal interface IHostUiHandler
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // GlyphBitmapRecord: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // GlyphBitmapRecord: named by no compiled file; on types held nowhere
 /// <summary>
 /// Carries the same leading fields in the same order as GlyphBitmapInfo, without its clip
 /// rectangle, offset and key fields, so a change to the shared fields must be made in both structs.
@@ -434,14 +434,14 @@ internal interface IRenderSink : IDrawingBase
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IFontSourceProvider: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593) (S19 LX4c)
+#if LANVODEX_024_UNNAMED_DECLS // IFontSourceProvider: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593)
 internal interface IFontSourceProvider
 {
     PageFontResolver GetResolver(NamedObject name);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IPathResolver: the COM URL-zone security manager under the name of the compiled path resolver (015 protected.cs), which the compiled callers mean; nothing compiled uses it (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IPathResolver: the COM URL-zone security manager under the name of the compiled path resolver (015 protected.cs), which the compiled callers mean; nothing compiled uses it
 /// <summary>
 /// Native callers reach these methods by vtable slot, so the declaration order here is part of the
 /// binary contract and has to stay fixed.
@@ -490,7 +490,7 @@ internal interface IPathResolver
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ViewportRecord: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // ViewportRecord: named by no compiled file; on types held nowhere
 internal struct ViewportRecord
 {
     public int Left;
@@ -505,7 +505,7 @@ internal struct ViewportRecord
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // StreamCallback: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // StreamCallback: named by no compiled file; on types held nowhere
 internal delegate int StreamCallback(ElementArgs args, spr7610 source);
 #endif
 
@@ -554,7 +554,7 @@ internal interface INamedScalar
     float Tag { get; }
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // IOutlineSource: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IOutlineSource: named by no compiled file; on types held nowhere
 internal interface IOutlineSource
 {
     spr5312 GetOutline();
@@ -778,7 +778,7 @@ internal struct PixelStateRecord
     public byte Reserved;
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // INode: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593) (S19 LX4c)
+#if LANVODEX_024_UNNAMED_DECLS // INode: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593)
 internal interface INode
 {
     spr5235 Descriptor { get; set; }
@@ -789,22 +789,22 @@ internal interface INode
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ItemPredicate: named by no compiled file; on a type held nowhere (spr1995) (S19 LX4b)
+#if LANVODEX_024_UNNAMED_DECLS // ItemPredicate: named by no compiled file; on a type held nowhere (spr1995)
 internal delegate int ItemPredicate(spr1995 item);
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IContentConverter: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IContentConverter: named by no compiled file; on types held nowhere
 internal interface IContentConverter
 {
     spr3011 Convert(IDrawingBase drawing);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ItemHandler: named by no compiled file (015 ListenerList/IItemListener, its namers, are not built); on types held nowhere (S19 LX4b)
+#if LANVODEX_024_UNNAMED_DECLS // ItemHandler: named by no compiled file (015 ListenerList/IItemListener, its namers, are not built); on types held nowhere
 internal delegate void ItemHandler(spr1995 item, belsarel339 state);
 #endif
 
-#if LANVODEX_024_DUPLICATE_COPIES // BitmapHeader: the bitmap info header a third time (no Planes, a Reserved in its place); 015 protected.cs holds the built copy in the BITMAPINFOHEADER field order (S18 LXD)
+#if LANVODEX_024_DUPLICATE_COPIES // BitmapHeader: the bitmap info header a third time (no Planes, a Reserved in its place); 015 protected.cs holds the built copy in the BITMAPINFOHEADER field order
 /// <summary>
 /// The field order and widths follow a bitmap info header, so any block copied or marshalled into
 /// this struct depends on them staying in this sequence.
@@ -843,14 +843,14 @@ internal struct BitmapHeader
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IDistanceCalculator: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IDistanceCalculator: named by no compiled file; on types held nowhere
 internal interface IDistanceCalculator
 {
     double Distance(spr8333 first, spr8333 second);
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // BufferWriteCallback: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // BufferWriteCallback: named by no compiled file; on types held nowhere
 /// <summary>
 /// The buffer and the count are passed separately, so only the first count bytes are meant to be
 /// written, not necessarily the whole array.
@@ -858,7 +858,7 @@ internal interface IDistanceCalculator
 internal delegate void BufferWriteCallback(ElementArgs args, byte[] buffer, ulong count);
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ICollectionVisitor: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // ICollectionVisitor: named by no compiled file; on types held nowhere
 internal interface ICollectionVisitor
 {
     void Visit(BrushPaint paint, spr4180 context, ArrayList items);
@@ -870,7 +870,7 @@ internal struct OffsetHolder
     public int Value;
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // IDataObjectAdapter: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IDataObjectAdapter: named by no compiled file; on types held nowhere
 /// <summary>
 /// Methods here have no PreserveSig, so any failing HRESULT from the native object is raised as an
 /// exception; callers must be ready for that on every call, including Close and Update.
@@ -924,7 +924,7 @@ internal interface IDataObjectAdapter
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // TableBlock: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // TableBlock: named by no compiled file; on types held nowhere
 /// <summary>
 /// nfonts is stored apart from the fonts array, so the two can disagree; readers should bound their
 /// loops by the array length as well.
@@ -939,7 +939,7 @@ internal struct TableBlock
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // IContentProvider: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // IContentProvider: named by no compiled file; on types held nowhere
 internal interface IContentProvider
 {
     spr3846[] Items { get; }
@@ -1013,7 +1013,7 @@ internal static class AttributeNames
     public const string WritingModeName = "writing-mode";
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // ICommandHandler: named by no compiled file; on types held nowhere (S18 LXA)
+#if LANVODEX_024_UNNAMED_DECLS // ICommandHandler: named by no compiled file; on types held nowhere
 internal interface ICommandHandler
 {
     void Handle(ActionHolder render);

@@ -256,7 +256,7 @@ internal partial class PageContentWriter
 	}
 }
 #endif
-#if LANVODEX_024_UNNAMED_DECLS // SerializableStringList: named by no compiled file; writes through a type held nowhere (PdfNumberFormat) (S19 LX3)
+#if LANVODEX_024_UNNAMED_DECLS // SerializableStringList: named by no compiled file; writes through a type held nowhere (PdfNumberFormat)
 internal class SerializableStringList : StringCollection
 {
 	internal void WriteTo(PdfNumberFormat writer)
@@ -271,7 +271,7 @@ internal class SerializableStringList : StringCollection
 	}
 }
 #endif
-#if LANVODEX_024_UNNAMED_DECLS // NamedValue (font-style name/value pairs): its users 015 HatchBrushPattern and 024 BitmapRasterizer are out; the built NamedValue is 015 NamedValue.cs (PointValue, ElementScaler) (S19 LX2b)
+#if LANVODEX_024_UNNAMED_DECLS // NamedValue (font-style name/value pairs): its users 015 HatchBrushPattern and 024 BitmapRasterizer are out; the built NamedValue is 015 NamedValue.cs (PointValue, ElementScaler)
 internal class NamedValue
 {
 	private string name;
@@ -394,7 +394,7 @@ internal struct TableCell
 		flags = value;
 	}
 }
-#if LANVODEX_024_UNNAMED_DECLS // CcittCompressionFilter: one of the PdfStreamFilter encoders (a closed group: only PdfStreamFilter.Create names them and nothing calls Create; the group is out, LanvoDex.D.props) (S19 LX3b)
+#if LANVODEX_024_UNNAMED_DECLS // CcittCompressionFilter: one of the PdfStreamFilter encoders (a closed group: only PdfStreamFilter.Create names them and nothing calls Create; the group is out, LanvoDex.D.props)
 internal class CcittCompressionFilter : PdfStreamFilter
 {
 	private LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfImageCompressionCore compression;

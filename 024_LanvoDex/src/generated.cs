@@ -184,7 +184,7 @@ internal abstract class ByteWriter2
     public abstract void Finish();
 }
 
-#if LANVODEX_024_UNNAMED_DECLS // TargetByteWriter: named by no compiled file; on a type held nowhere (OutputBuffer2) (S19 LX3)
+#if LANVODEX_024_UNNAMED_DECLS // TargetByteWriter: named by no compiled file; on a type held nowhere (OutputBuffer2)
 internal class TargetByteWriter : ByteWriter2
 {
     private OutputBuffer2 target;

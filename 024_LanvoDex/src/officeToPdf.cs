@@ -8,7 +8,7 @@ using System.Text;
 using LanvoDex.Actions;
 using LanvoDex.Graphics;
 
-#if LANVODEX_024_UNNAMED_INTERFACES // GraphicsState5: a pen description (name, width, colour as text), named by no compiled file; its colour formatter PdfRGBColor.awuj is held nowhere (S19 LX4)
+#if LANVODEX_024_UNNAMED_INTERFACES // GraphicsState5: a pen description (name, width, colour as text), named by no compiled file; its colour formatter PdfRGBColor.awuj is held nowhere
 internal class GraphicsState5
 {
     private float width;

@@ -238,7 +238,7 @@ internal class PageRun : Block
 }
 #endif
 
-// Out (S19 LX4b): a text-layout element on ParentNode2/Span2/ElementProperty (held nowhere), named by no built file; the name ElementNode
+// Out: a text-layout element on ParentNode2/Span2/ElementProperty (held nowhere), named by no built file; the name ElementNode
 // in the built 015 OutlineStyle2 (ArrowStyle: ApplyTo(pen), Clone) is the arrow line-end style 015 ElementNode.cs, built in its place.
 #if LANVODEX_024_UNNAMED_DECLS
 internal class ElementNode : ElementBase

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Text.RegularExpressions;
 
-#if LANVODEX_024_UNNAMED_INTERFACES // PackedRecord: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // PackedRecord: a drawing record named by no compiled file, on members held nowhere
 internal class PackedRecord : RecordBase {
 	internal short Kind { get; set; }
 
@@ -35,7 +35,7 @@ internal class PackedRecord : RecordBase {
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // EntryList2: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // EntryList2: a drawing record named by no compiled file, on members held nowhere
 internal class EntryList2 : RecordBase {
 	public ArrayList Entries { get; }
 
@@ -98,7 +98,7 @@ internal class OptionalPayload : RecordBase {
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // CountedValue: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // CountedValue: a drawing record named by no compiled file, on members held nowhere
 internal partial class CountedValue : RecordBase {
 	internal short Count { get; set; }
 
@@ -126,7 +126,7 @@ internal partial class CountedValue : RecordBase {
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // RecordHeader2: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // RecordHeader2: a drawing record named by no compiled file, on members held nowhere
 internal partial class RecordHeader2 : RecordBase {
 	internal int Size { get; set; }
 
@@ -176,7 +176,7 @@ internal class LocatedText : PathElement2 {
 	}
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ClipRegion: named by no compiled file (its namers 024 IBoundedShape and 062 LayoutSlot are under #if); its base BoundedShape means a region-clip base (region, OnChanged, Bounds, GetRegion) held nowhere (S19 LX4d)
+#if LANVODEX_024_UNNAMED_INTERFACES // ClipRegion: named by no compiled file (its namers 024 IBoundedShape and 062 LayoutSlot are under #if); its base BoundedShape means a region-clip base (region, OnChanged, Bounds, GetRegion) held nowhere
 internal partial class ClipRegion : BoundedShape {
 	public ClipRegion(RectangleF bounds)
 		: base(bounds) {
@@ -245,7 +245,7 @@ internal partial class ClipRegion : BoundedShape {
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // RectScaleTransform: colour filter named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // RectScaleTransform: colour filter named by no compiled file; on types or members held nowhere
 internal class RectScaleTransform : ColorFilter {
 	public RectScaleTransform()
 		: base() {
@@ -275,7 +275,7 @@ internal class RectScaleTransform : ColorFilter {
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ShapeScaleTransform: colour filter named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_024_UNNAMED_INTERFACES // ShapeScaleTransform: colour filter named by no compiled file; on types or members held nowhere
 internal class ShapeScaleTransform : ColorFilter {
 	public override AlignmentMode Apply(AlignmentMode color) {
 		PositionCursor cursor = new PositionCursor(color);

@@ -5,7 +5,7 @@ using System.Drawing;
 internal class ChartContext2 {
 
     #region Члены
-#if LANVODEX_062_CHART_SPACE // the chart-space node sprᰧ (062 ChartModel.cs = 015 ContainerElement) is in no built folder; set only by the constructor below (S19 LX7c)
+#if LANVODEX_062_CHART_SPACE // the chart-space node sprᰧ (062 ChartModel.cs = 015 ContainerElement) is in no built folder; set only by the constructor below
     private readonly sprᰧ model;
 #endif
     private readonly sprᬽ styleResolver;
@@ -16,7 +16,7 @@ internal class ChartContext2 {
     #endregion
 
     #region Конструктор
-#if LANVODEX_062_CHART_SPACE // nothing built constructs ChartContext2 (its creators 062 ChartModel.cs, 015 ContainerElement.cs are not built); it needs the chart-space node sprᰧ (in no built folder), the chart style resolver sprᬽ (held by no folder) and a page size RenderContext3 does not hold (S19 LX7c)
+#if LANVODEX_062_CHART_SPACE // nothing built constructs ChartContext2 (its creators 062 ChartModel.cs, 015 ContainerElement.cs are not built); it needs the chart-space node sprᰧ (in no built folder), the chart style resolver sprᬽ (held by no folder) and a page size RenderContext3 does not hold
     internal ChartContext2(sprᰧ model, RenderContext3 source) {
         this.model = model;
         styleResolver = new sprᬽ(this);
@@ -44,7 +44,7 @@ internal class ChartContext2 {
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal SizeF PlotSize() { return plotSize; }
-#if LANVODEX_062_CHART_SPACE // Model()/SeriesCount(): called by no built file; the chart-space node sprᰧ is in no built folder (S19 LX7c)
+#if LANVODEX_062_CHART_SPACE // Model()/SeriesCount(): called by no built file; the chart-space node sprᰧ is in no built folder
     [System.Runtime.CompilerServices.SpecialName]
     internal sprᰧ Model() { return model; }
     [System.Runtime.CompilerServices.SpecialName]

@@ -40,7 +40,7 @@ internal abstract class ChartValue : IComparable
         return Value().CompareTo(((ChartValue)other).Value());
     }
 
-#if LANVODEX_062_CHART_RENDERERS // the value's label shape for the 062 chart renderers (062 PlacedShape); no built caller, the 062 renderer copy is out (LanvoDex.D.props) (S19 LX7)
+#if LANVODEX_062_CHART_RENDERERS // the value's label shape for the 062 chart renderers (062 PlacedShape); no built caller, the 062 renderer copy is out (LanvoDex.D.props)
     internal PlacedShape CreateElement(float width, spr᳨ font, SeriesStyle style, ChartContext2 context)
     {
         spr᷐ document = TextLayoutHelper.CreateFromLines(GetLabelLines());
@@ -49,7 +49,7 @@ internal abstract class ChartValue : IComparable
     }
 #endif
 
-#if LANVODEX_062_CHART_RENDERERS // GetLabelLines: the label lines of CreateElement above, its one caller (no override is built: 062 MultiLevelLabels is not); its truncator sprᾫ is 062 ChartTextHelper.TruncateLabel, not built (S19 LX5d)
+#if LANVODEX_062_CHART_RENDERERS // GetLabelLines: the label lines of CreateElement above, its one caller (no override is built: 062 MultiLevelLabels is not); its truncator sprᾫ is 062 ChartTextHelper.TruncateLabel, not built
     protected virtual string[] GetLabelLines()
     {
         int spaceIndex = Text().IndexOf(' ');

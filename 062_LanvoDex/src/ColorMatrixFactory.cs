@@ -56,7 +56,7 @@ internal class ColorMatrixFactory {
         return new ColorMatrixData(array);
     }
 
-    // CreateOpacityMatrix(alpha): the alpha-scaling matrix of the fuller (out) 024 ColorMatrixFactory copy; called by 024 ImageEditor (S17 X_LXD).
+    // CreateOpacityMatrix(alpha): the alpha-scaling matrix of the fuller (out) 024 ColorMatrixFactory copy; called by 024 ImageEditor.
     internal static ColorMatrixData CreateOpacityMatrix(int alpha)
     {
         float[][] array = new float[][]

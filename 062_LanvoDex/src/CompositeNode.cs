@@ -3,7 +3,7 @@ using System.Collections;
 internal abstract class CompositeNode : VisitableStyle
 {
     private ArrayList children = new ArrayList();
-#if LANVODEX_062_3D_SHAPES // the node's 3D transform (sprṽ: the Transform3D 062 PathConverter clones from State(); neither is built) (S19 LX1c)
+#if LANVODEX_062_3D_SHAPES // the node's 3D transform (sprṽ: the Transform3D 062 PathConverter clones from State(); neither is built)
     private sprṽ state;
 #endif
 
@@ -49,7 +49,7 @@ internal abstract class CompositeNode : VisitableStyle
         }
     }
 
-#if LANVODEX_062_3D_SHAPES // the node's 3D transform (sprṽ: the Transform3D 062 PathConverter clones from State(); neither is built) (S19 LX1c)
+#if LANVODEX_062_3D_SHAPES // the node's 3D transform (sprṽ: the Transform3D 062 PathConverter clones from State(); neither is built)
     public sprṽ State
     {
         get

@@ -13,7 +13,7 @@ internal interface IPaintSink
 	void Paint(IHierarchy hierarchy);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IGlyphProvider: named only by ServiceRegistry's options slot, itself out (no compiled caller); on types held nowhere (DocumentContext2) (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IGlyphProvider: named only by ServiceRegistry's options slot, itself out (no compiled caller); on types held nowhere (DocumentContext2)
 internal interface IGlyphProvider
 {
 	IDrawTarget GetGlyph(DocumentContext2 context);
@@ -60,7 +60,7 @@ internal interface IClonableSegment : IDisposableStream, ICloneable, IDisposable
 	IClonableSegment Previous();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IStyleHost: named by no compiled file; on types held nowhere (StyleItems) (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IStyleHost: named by no compiled file; on types held nowhere (StyleItems)
 internal interface IStyleHost
 {
 	StyleItems GetItems { get; }
@@ -75,7 +75,7 @@ internal interface IResolver2
 	PathFill2 Resolve(ResourceKey key);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IPenFactory: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IPenFactory: named by no compiled file; on types held nowhere
 internal interface IPenFactory
 {
 	PenInfo Create(RenderOptions options);
@@ -83,7 +83,7 @@ internal interface IPenFactory
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IDistanceMetric: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IDistanceMetric: named by no compiled file; on types held nowhere
 internal interface IDistanceMetric
 {
 	double Distance(VectorPoint first, VectorPoint second);
@@ -127,7 +127,7 @@ internal interface IErrorFactory
 	object CreateError(int code, Exception innerException);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IBlobLoader: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IBlobLoader: named by no compiled file; on types held nowhere
 internal interface IBlobLoader
 {
 	LoadedBlob Load(ResourceKey key);
@@ -177,7 +177,7 @@ internal interface IBlend
 
 internal interface IProviderSource
 {
-#if LANVODEX_062_UNNAMED_DECLS // Provide: no compiled file implements or calls it; its LoadedBlob is held nowhere (ChartElement keeps the owner only) (S19 LX5b)
+#if LANVODEX_062_UNNAMED_DECLS // Provide: no compiled file implements or calls it; its LoadedBlob is held nowhere (ChartElement keeps the owner only)
 	LoadedBlob Provide();
 #endif
 }
@@ -221,14 +221,14 @@ internal interface IFontFace
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IObjectSink: named by no compiled file (its one implementer, 062 Type1FontLoader, is not built); InternalInterfaces.cs held the name a second time (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IObjectSink: named by no compiled file (its one implementer, 062 Type1FontLoader, is not built); InternalInterfaces.cs held the name a second time
 internal interface IObjectSink
 {
 	void Accept(object item);
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IImagePaint: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IImagePaint: named by no compiled file; on types held nowhere
 internal interface IImagePaint : IPaintStyle
 {
 	IBitmapSource Palette { get; }
@@ -300,7 +300,7 @@ internal interface ITableWriter
 }
 
 // The shape a preset-geometry path is built against (062 PathBuilder/PathFill2 and the path commands ArcShape, AnchoredPoint,
-// FlagApplier) that 062 ShapeScaler implements (as IScalableShape): its callers read the getters as methods (S18 LXD5).
+// FlagApplier) that 062 ShapeScaler implements (as IScalableShape): its callers read the getters as methods.
 internal interface IShapeNode
 {
 	PointF Location();
@@ -317,7 +317,7 @@ internal interface IShapeNode
 	PsBrush Draw(ShapeFill fill, PsPath shape);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ISourceProvider: named by no compiled file; on types held nowhere (SourceData) (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // ISourceProvider: named by no compiled file; on types held nowhere (SourceData)
 internal interface ISourceProvider
 {
 	SourceData Source();
@@ -330,7 +330,7 @@ internal interface IEffectFinder
 }
 
 // The metafile GDI object (brush, pen, font, palette, region): its implementers (062 RegionObject, FontObject, PaletteObject,
-// GdiBrushObject; 015 MetafileBrush; 024 GdiPenObject) and 062 ObjectTable2/RenderContext use ObjectType() and Handle() as methods (S18 LXD4).
+// GdiBrushObject; 015 MetafileBrush; 024 GdiPenObject) and 062 ObjectTable2/RenderContext use ObjectType() and Handle() as methods.
 internal interface IGdiObject
 {
 	LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType();
@@ -345,7 +345,7 @@ internal interface IByteProperty : IRenderable
 	IByteProperty Clone();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IElementSink: named by no compiled file (the compiled IElementSink is 024 LanvoDex.9.cs's); on types held nowhere (RenderElement) (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IElementSink: named by no compiled file (the compiled IElementSink is 024 LanvoDex.9.cs's); on types held nowhere (RenderElement)
 internal interface IElementSink
 {
 	void Accept(RenderElement element);
@@ -358,14 +358,14 @@ internal interface IFontDataFinder
 	FontSource Find(FontLocator[] locators, FindCriteria criteria);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IIndexedPaint: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IIndexedPaint: named by no compiled file; on types held nowhere
 internal interface IIndexedPaint : IPaintStyle
 {
 	int[] Indices { get; }
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IColorModelSource: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IColorModelSource: named by no compiled file; on types held nowhere
 internal interface IColorModelSource
 {
 	ColorModel Model { get; }
@@ -381,7 +381,7 @@ internal interface IPathGeometry : IRenderable
 	/// The six floats are two control points then the end point.
 	/// </summary>
 	void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3);
-#if LANVODEX_062_UNNAMED_DECLS // IPathGeometry.AddLine/AddEllipse: no compiled file calls it; the PS path 062 PathBuilder (the one compiled implementer besides the GDI+ RecordLayerB) has none (S19 LX6c)
+#if LANVODEX_062_UNNAMED_DECLS // IPathGeometry.AddLine/AddEllipse: no compiled file calls it; the PS path 062 PathBuilder (the one compiled implementer besides the GDI+ RecordLayerB) has none
 	void AddLine(float x1, float y1, float x2, float y2);
 #endif
 	void AddRectangle(float x, float y, float width, float height);
@@ -405,7 +405,7 @@ internal interface IPathGeometry : IRenderable
 	/// for the same point.
 	/// </summary>
 	LanvoDex.General.Render.ViewLayer.Entities.FillMode FillMode { get; set; }
-#if LANVODEX_062_UNNAMED_DECLS // IPathGeometry.GetBounds/Contains: no compiled file calls it; the PS path 062 PathBuilder (the one compiled implementer besides the GDI+ RecordLayerB) has none; PathBounds is held nowhere (S19 LX6c)
+#if LANVODEX_062_UNNAMED_DECLS // IPathGeometry.GetBounds/Contains: no compiled file calls it; the PS path 062 PathBuilder (the one compiled implementer besides the GDI+ RecordLayerB) has none; PathBounds is held nowhere
 	PathBounds GetBounds();
 	bool Contains(float x, float y);
 #endif
@@ -420,7 +420,7 @@ internal interface IDmlEffect
 	void ApplyTo(PathShape shape, IColorMapper mapper);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ILayoutSource: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // ILayoutSource: named by no compiled file; on types held nowhere
 internal interface ILayoutSource
 {
 	FormLayout GetLayout();
@@ -472,21 +472,21 @@ internal interface IColorMapper
 	IColorMapper Clone();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IStyleHostSource: named by no compiled file; its IStyleHost is under #if above (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IStyleHostSource: named by no compiled file; its IStyleHost is under #if above
 internal interface IStyleHostSource
 {
 	IStyleHost GetItems { get; }
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IErrorReporterSource: named by no compiled file; its ErrorReporter is out (LanvoDex.D.props, S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IErrorReporterSource: named by no compiled file; its ErrorReporter is out (LanvoDex.D.props)
 internal interface IErrorReporterSource
 {
 	ErrorReporter Items();
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IFileLocator: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IFileLocator: named by no compiled file; on types held nowhere
 internal interface IFileLocator
 {
 	LocatedFile Locate(string name, string directory);
@@ -494,7 +494,7 @@ internal interface IFileLocator
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IJpegDecoder: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IJpegDecoder: named by no compiled file; on types held nowhere
 /// <summary>
 /// The buffer mode is set before Decode runs; data is indexed in three levels.
 /// </summary>

@@ -1,11 +1,11 @@
 using System.Drawing.Drawing2D;
 using LanvoDex.General.Render.Font;
 
-#if LANVODEX_062_UNNAMED_DECLS // SampleCallback: named by no compiled file; its FontRecord is out (LanvoDex.D.props, S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // SampleCallback: named by no compiled file; its FontRecord is out (LanvoDex.D.props)
 internal delegate int SampleCallback(FontRecord record);
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // FontContext (Type 3 glyph callback): named by no compiled file; the name goes to 015 FontContext.cs, the byte holder the built Type 1 parse nodes (015 SourcedNode and subclasses) take (S19 LX10)
+#if LANVODEX_062_UNNAMED_DECLS // FontContext (Type 3 glyph callback): named by no compiled file; the name goes to 015 FontContext.cs, the byte holder the built Type 1 parse nodes (015 SourcedNode and subclasses) take
 internal delegate Type3FontGraphics FontContext(PdfObject glyph, PdfDictionary resources, Matrix matrix, Type3FontGraphics graphics);
 #endif
 

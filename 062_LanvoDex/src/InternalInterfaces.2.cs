@@ -47,7 +47,7 @@ internal interface IErrorReporter
 
 internal delegate void PageNodeHandler(PageNode node);
 
-// Out: compiled code builds 015 protected.cs IFontResolver; this Resolve(RunProperties) sense was 062 CachedFontResolver's, which is built on the 015 name of the same interface, ResourceCacheBase.GetMetrics (S18 LXC4).
+// Out: compiled code builds 015 protected.cs IFontResolver; this Resolve(RunProperties) sense was 062 CachedFontResolver's, which is built on the 015 name of the same interface, ResourceCacheBase.GetMetrics.
 #if LANVODEX_062_DUPLICATE_COPIES
 internal interface IFontResolver
 {
@@ -66,7 +66,7 @@ internal interface ISizedElement : IMeasurable
     void Resize(double value);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IObjectWriter: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_062_UNNAMED_DECLS // IObjectWriter: named by no compiled file; on types or members held nowhere
 internal interface IObjectWriter
 {
     void WriteObject(NodeContext context, ContainerNode node);
@@ -92,7 +92,7 @@ internal interface BrilaLioWriter
     void WriteBytes(byte[] value);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // INamedItemSource: named by no compiled file; with 024 IItemSource and ItemRecord (out) a closed group whose child record RecordItem is held nowhere (S19 LX3c)
+#if LANVODEX_062_UNNAMED_DECLS // INamedItemSource: named by no compiled file; with 024 IItemSource and ItemRecord (out) a closed group whose child record RecordItem is held nowhere
 internal interface INamedItemSource : IItemSource
 {
     string GetOwner();
@@ -118,7 +118,7 @@ internal interface IFontFinder
     void Split(string name, out string family, out string style);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IPageContentWriter: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_062_UNNAMED_DECLS // IPageContentWriter: named by no compiled file; on types or members held nowhere
 /// <summary>
 /// Extends IDisposable; release it with Dispose or a using block once writing ends.
 /// </summary>
@@ -277,7 +277,7 @@ internal interface ITextLayout
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IImageCommand: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_062_UNNAMED_DECLS // IImageCommand: named by no compiled file; on types or members held nowhere
 internal interface IImageCommand
 {
     void Execute(ImageState state, ChartElement element, ImageBounds bounds);
@@ -319,7 +319,7 @@ internal interface IBlockFormat
     IMeasureSource TopBorder { get; }
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ILayoutFactory: named by no compiled file; on types held nowhere (LineBuilder) (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // ILayoutFactory: named by no compiled file; on types held nowhere (LineBuilder)
 internal interface ILayoutFactory
 {
     ConversionOptions List();

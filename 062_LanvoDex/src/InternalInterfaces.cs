@@ -55,7 +55,7 @@ internal interface IPrimarySource
 	LayoutInfo GetLayout();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ContentElement: the document model's visitor hook (ApplyVisitor(DocumentBuilder)), implemented only by 062 ContentBlock/Paragraph/TextStyle, which are out (LanvoDex.D.props); the compiled ContentElement is 015 InternalTypes.cs's path element (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // ContentElement: the document model's visitor hook (ApplyVisitor(DocumentBuilder)), implemented only by 062 ContentBlock/Paragraph/TextStyle, which are out (LanvoDex.D.props); the compiled ContentElement is 015 InternalTypes.cs's path element
 internal interface ContentElement
 {
 	void ApplyVisitor(DocumentBuilder builder);
@@ -85,7 +85,7 @@ internal interface ITextToken
 	bool IsWhitespace();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IJpegOutput: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IJpegOutput: named by no compiled file; on types held nowhere
 internal interface IJpegOutput
 {
 	void WriteItem(JpegSegment segment);
@@ -96,7 +96,7 @@ internal interface IJpegOutput
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IObjectSink: named by no compiled file; Interfaces.cs held the name a second time (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // IObjectSink: named by no compiled file; Interfaces.cs held the name a second time
 internal interface IObjectSink
 {
 	void Process(object value);
@@ -122,7 +122,7 @@ internal interface PdfObject
 
 internal interface ColorSource
 {
-#if LANVODEX_062_UNNAMED_DECLS // GetItems: no compiled file implements ColorSource or calls it; its run type ColorStop is held nowhere (S19 LX5d)
+#if LANVODEX_062_UNNAMED_DECLS // GetItems: no compiled file implements ColorSource or calls it; its run type ColorStop is held nowhere
 	ColorStop[] GetItems();
 #endif
 
@@ -134,7 +134,7 @@ internal interface IChangeListener
 	void OnChanged(object sender, string name);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // AnnotationList: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // AnnotationList: named by no compiled file; on types held nowhere
 internal interface AnnotationList
 {
 	ParsedAnnotation ParseAction(ActionNode node);
@@ -167,7 +167,7 @@ internal interface AttributeBag
 	void SetValue(object key, object value);
 }
 
-#if LANVODEX_062_DUPLICATE_COPIES // ReaderContext: 015 InternalTypes.cs ActionContext (Data, ThemeResolver) under a second name; its compiled users reach only Outline (= Data) and Fill (= ThemeResolver); alias in Gaps/E/RenamedTypes.E.cs (S19 LX1b)
+#if LANVODEX_062_DUPLICATE_COPIES // ReaderContext: 015 InternalTypes.cs ActionContext (Data, ThemeResolver) under a second name; its compiled users reach only Outline (= Data) and Fill (= ThemeResolver); alias in Gaps/E/RenamedTypes.E.cs
 internal interface ReaderContext
 {
 	ReaderStyle get_Style();
@@ -223,7 +223,7 @@ internal interface FilterSettings : IClonableSegment
 	AffineMatrix2 MultiplyMatrix(AffineMatrix2 matrix);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IPartResolver: named by no compiled file; its IPartProvider (IPartProvider.cs, out) returns PartInfo, held nowhere (S19 LX5b)
+#if LANVODEX_062_UNNAMED_DECLS // IPartResolver: named by no compiled file; its IPartProvider (IPartProvider.cs, out) returns PartInfo, held nowhere
 internal interface IPartResolver
 {
 	IPartProvider GetProvider(string name);
@@ -261,14 +261,14 @@ internal interface ChartItem
 	void Reset();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IActionHandler: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // IActionHandler: named by no compiled file; on types held nowhere
 internal interface IActionHandler
 {
 	ResolvedAction ResolveAction(ActionNode node);
 }
 #endif
 
-#if LANVODEX_062_DUPLICATE_COPIES // ConversionOptions: 024 IDocumentLoader.cs (the same seven members in the same order) under a second name; alias in Gaps/E/RenamedTypes.E.cs (S19 LX1b)
+#if LANVODEX_062_DUPLICATE_COPIES // ConversionOptions: 024 IDocumentLoader.cs (the same seven members in the same order) under a second name; alias in Gaps/E/RenamedTypes.E.cs
 internal interface ConversionOptions
 {
 	void SetBaseUri(string uri);
@@ -307,7 +307,7 @@ internal interface EffectStyle
 	void Dispatch(PsTextureBrush fill, ChartElement element, ArrayList items);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ElementWriter: named by no compiled file; on types held nowhere (S18 LXD)
+#if LANVODEX_062_UNNAMED_DECLS // ElementWriter: named by no compiled file; on types held nowhere
 internal interface ElementWriter : DocumentContext2
 {
 	void Write(MovablePoint point);
@@ -336,7 +336,7 @@ internal interface IPositionTracker
 	void SetSecond(int value);
 }
 
-// Base DocumentContext2 dropped: held nowhere as an interface; the one implementer, BoundsAdapter, supplies only these two members (S19 LX5c).
+// Base DocumentContext2 dropped: held nowhere as an interface; the one implementer, BoundsAdapter, supplies only these two members.
 internal interface GlyphTag
 {
 	void SetBounds(int left, int top, int right, int bottom);
@@ -380,7 +380,7 @@ internal interface IOpacity : IRenderable
 	void Render(IPathGeometry path, float x, float y);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // DocumentBuilder: the document model's builder, implemented by no file; on types held nowhere (ListElement, TableElement, ShapeElement, PdfDocumentWriter) (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // DocumentBuilder: the document model's builder, implemented by no file; on types held nowhere (ListElement, TableElement, ShapeElement, PdfDocumentWriter)
 internal interface DocumentBuilder
 {
 	void Visit(TextStyle style);

@@ -114,7 +114,7 @@ internal class FileStreamSource : StreamSource
     }
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // PostScriptDataWriter: the CFF/Type 1 charstring interpreter on CacheBase (out with it and ForwardingNode, LanvoDex.D.props); made by no compiled file (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // PostScriptDataWriter: the CFF/Type 1 charstring interpreter on CacheBase (out with it and ForwardingNode, LanvoDex.D.props); made by no compiled file
 internal class PostScriptDataWriter : CacheBase
 {
     protected override void ExecuteObject(CharStringReader reader)
@@ -200,7 +200,7 @@ internal class PageBoxDrawer
         writer.WriteAttribute(PdfNamedAction.DecryptString("", key), PdfNamedAction.DecryptString("", key));
     }
 
-#if LANVODEX_062_PAGEBOX_SIZE // WritePageSize and its one caller DrawBox: called by no compiled file (062 FixedPageWriter, the XPS page writer, is not built); the paper-size namer PaperSizeHelper is held nowhere (015 PaperSizes keys its names by hidden strings) (S19 LX5d)
+#if LANVODEX_062_PAGEBOX_SIZE // WritePageSize and its one caller DrawBox: called by no compiled file (062 FixedPageWriter, the XPS page writer, is not built); the paper-size namer PaperSizeHelper is held nowhere (015 PaperSizes keys its names by hidden strings)
     private static void WritePageSize(XmlStreamWriter writer, SizeF size)
     {
         int key = 1;

@@ -5,7 +5,7 @@ public long Second ;
 public long Third ;
 public long Fourth ;
 }
-#if LANVODEX_062_UNNAMED_DECLS // PairComparer: named by no compiled file; its pair sprᰬ is held nowhere (S19 LX5b)
+#if LANVODEX_062_UNNAMED_DECLS // PairComparer: named by no compiled file; its pair sprᰬ is held nowhere
 /// <summary>
 /// Orders pairs by the second field, then by the first.
 /// </summary>

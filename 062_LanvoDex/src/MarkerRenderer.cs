@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 /// </summary>
 internal class MarkerRenderer
 {
-#if LANVODEX_062_CHART_RENDERERS // DrawMarkers: no built caller (015 ShapeFactory2 calls CreateFilledMarker); its append target CurrentState().dfg() is held nowhere on ChartSeriesElement (S19 LX7b)
+#if LANVODEX_062_CHART_RENDERERS // DrawMarkers: no built caller (015 ShapeFactory2 calls CreateFilledMarker); its append target CurrentState().dfg() is held nowhere on ChartSeriesElement
 	internal static void DrawMarkers(System.Drawing.PointF point, sprṯ marker, int index, ChartContext2 context)
 	{
 		// A point off the plot area yields no shape at all, so clipped points leave no stray

@@ -144,7 +144,7 @@ internal abstract  class MetafilePlayerBase
                 this.SetWindowExtent(scaler.Scale(this.WindowExtent));
             }
 
-            // The record players' names (062 BoundsCalculator2 WMF, EmfRecordProcessor EMF ScaleWindowExt/ScaleViewportExt) of the two extent scalings above (S18 LXD5).
+            // The record players' names (062 BoundsCalculator2 WMF, EmfRecordProcessor EMF ScaleWindowExt/ScaleViewportExt) of the two extent scalings above.
             public void ScaleWindowExtent(SizeScaler scaler) => this.SetWindowOriginFromRect(scaler);
 
             public void ScaleViewportExtent(SizeScaler scaler) => this.SetViewportOriginFromRect(scaler);

@@ -252,7 +252,7 @@ internal partial class PdfArray : PdfObject, IEnumerable, IModifiable
         MarkDirty();
     }
 
-#if LANVODEX_062_UNNAMED_DECLS // Reorder: called by no compiled file; reads page-collection reorder counters (app, ReorderMode, ReorderLimit, AlternateReorderLimit) that no compiled file holds or sets (S19 LX6)
+#if LANVODEX_062_UNNAMED_DECLS // Reorder: called by no compiled file; reads page-collection reorder counters (app, ReorderMode, ReorderLimit, AlternateReorderLimit) that no compiled file holds or sets
     /// <summary>
     /// Reorders the items by the given order
     /// </summary>

@@ -13,7 +13,7 @@ internal abstract class ChildElement
     }
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // SolidColorFill: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_062_UNNAMED_DECLS // SolidColorFill: named by no compiled file; on types or members held nowhere
 internal class SolidColorFill : ChildElement
 {
     private readonly ArgbColor color;

@@ -159,7 +159,7 @@ internal class PdfTokenReader
 		return new ZipEntryEnumerator(stream);
 	}
 
-#if LANVODEX_062_UNNAMED_DECLS // ReadNumber: the OLE compound-file sniff, called by no compiled file; its CompoundFile group is out (LanvoDex.D.props, S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // ReadNumber: the OLE compound-file sniff, called by no compiled file; its CompoundFile group is out (LanvoDex.D.props)
 	public CompoundFile ReadNumber()
 	{
 		Reset();

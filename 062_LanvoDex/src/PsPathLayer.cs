@@ -6,7 +6,7 @@ internal class PsPathLayer : IArcBuilder
 
     private PsBrush brush;
 
-#if LANVODEX_062_UNNAMED_DECLS // painter: read or written by nothing; its type sprỸ is held nowhere (S19 LX6d)
+#if LANVODEX_062_UNNAMED_DECLS // painter: read or written by nothing; its type sprỸ is held nowhere
     private sprỸ painter;
 #endif
 

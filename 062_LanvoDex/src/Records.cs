@@ -14,7 +14,7 @@ internal struct BoundsRecord
 	public uint Flags;
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // GlyphTable2: named by no compiled file (the built GlyphTable2 is 015 _.cs's); on NativeTable held nowhere (S19 LX6)
+#if LANVODEX_062_UNNAMED_DECLS // GlyphTable2: named by no compiled file (the built GlyphTable2 is 015 _.cs's); on NativeTable held nowhere
 internal struct GlyphTable2
 {
 	public int Version;
@@ -66,7 +66,7 @@ internal struct UShortRecord8
 	public ushort H;
 }
 
-// Out: a copy of 024 V.cs's UIntPair (the same two uints as Low/High); no compiled file reads its fields (S19 LX6).
+// Out: a copy of 024 V.cs's UIntPair (the same two uints as Low/High); no compiled file reads its fields.
 #if LANVODEX_062_DUPLICATE_COPIES
 [CLSCompliant(false)]
 internal struct UIntPair
@@ -184,7 +184,7 @@ internal struct FontDescriptorRecord
 	public uint Reserved;
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // IndexedPair: named by no compiled file; on types or members held nowhere (S18 LXD4)
+#if LANVODEX_062_UNNAMED_DECLS // IndexedPair: named by no compiled file; on types or members held nowhere
 internal struct IndexedPair
 {
 	public int First;
@@ -241,7 +241,7 @@ internal struct NativeTextMetric
 	public short Orientation;
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // TableHandlePair: named only by the GlyphTable2 above; on NativeTable held nowhere (S19 LX6)
+#if LANVODEX_062_UNNAMED_DECLS // TableHandlePair: named only by the GlyphTable2 above; on NativeTable held nowhere
 internal struct TableHandlePair
 {
 	public NativeTable First;
@@ -393,7 +393,7 @@ internal struct RectangleHolder
 	public IntRectangle Inner;
 }
 
-// Out: the pair First/Second a second time, as the compiled 015 _.cs IntPair (S19 LX6).
+// Out: the pair First/Second a second time, as the compiled 015 _.cs IntPair.
 #if LANVODEX_062_DUPLICATE_COPIES
 internal struct IntPair
 {

@@ -7,7 +7,7 @@ using System.IO;
 
 // The view-layer canvas interface these forwarders named (062 InternalInterfaces.2.cs IPageContentWriter, member for member
 // this class, under the name of 015's IRenderTarget, another interface) is out, named by no compiled file; the change-handler
-// pair it extends, IDisposableStream, is kept (S19 LX6).
+// pair it extends, IDisposableStream, is kept.
 internal abstract class RenderLayer : IDisposableStream
 {
     private FilterSettings filter;

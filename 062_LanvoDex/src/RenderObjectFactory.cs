@@ -206,7 +206,7 @@ internal class RenderObjectFactory {
         }
     }
 
-#if LANVODEX_062_UNNAMED_DECLS // the palette-image and index-list makers: called by no compiled file; their types (IPaletteImage/PaletteImage, IIndexList/IndexList) stand nowhere (S19 LX6b)
+#if LANVODEX_062_UNNAMED_DECLS // the palette-image and index-list makers: called by no compiled file; their types (IPaletteImage/PaletteImage, IIndexList/IndexList) stand nowhere
     public static IPaletteImage LayoutGlyphs(LayerType layerType, Bitmap bitmap, double[] values) {
         IBitmapSource image = LayoutGlyphs(layerType, bitmap, false);
         LayerType lT = layerType;

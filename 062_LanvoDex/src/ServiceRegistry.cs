@@ -54,7 +54,7 @@ internal partial class ServiceRegistry : IServiceRegistry
         resolver = value;
     }
 
-#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere
     public sprἌ Parser()
     {
         if (parser == null)
@@ -89,7 +89,7 @@ internal partial class ServiceRegistry : IServiceRegistry
         catalog = value;
     }
 
-#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere
     public IGlyphProvider Options()
     {
         if (options == null)
@@ -111,7 +111,7 @@ internal partial class ServiceRegistry : IServiceRegistry
 
     private sprᜲ resolver;
 
-#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere
     private sprἌ parser;
 
     private IGlyphProvider options;

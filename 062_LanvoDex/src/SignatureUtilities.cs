@@ -202,7 +202,7 @@ internal class SignatureUtilities {
             return true;
         }
 
-#if LANVODEX_062_UNNAMED_DECLS // IPayloadCodec declares no SupportsVerification; nothing calls it through the interface (S19 LX6b)
+#if LANVODEX_062_UNNAMED_DECLS // IPayloadCodec declares no SupportsVerification; nothing calls it through the interface
         bool IPayloadCodec.SupportsVerification() {
             return this.SupportsVerification();
         }
@@ -451,7 +451,7 @@ internal class SignatureUtilities {
             return null;
         }
 
-#if LANVODEX_062_UNNAMED_DECLS // IPayloadCodec declares no LeadCertificate; nothing calls it through the interface (S19 LX6b)
+#if LANVODEX_062_UNNAMED_DECLS // IPayloadCodec declares no LeadCertificate; nothing calls it through the interface
         System.Security.Cryptography.X509Certificates.X509Certificate IPayloadCodec.LeadCertificate() {
             return this.LeadCertificate();
         }

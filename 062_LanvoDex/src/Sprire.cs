@@ -368,7 +368,7 @@ class ByteBuffer3
 	}
 }
 
-// ResourceHolder: a font-resource holder on ResourceProvider (held nowhere); named by no compiled file (062 InternalInterfaces.2 names it under #if) (S19 LX6c).
+// ResourceHolder: a font-resource holder on ResourceProvider (held nowhere); named by no compiled file (062 InternalInterfaces.2 names it under #if).
 #if LANVODEX_062_UNNAMED_DECLS
 class ResourceHolder : ResourceProvider
 {

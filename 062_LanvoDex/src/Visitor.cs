@@ -19,7 +19,7 @@ internal class Visitor
     {
     }
 
-#if LANVODEX_062_UNNAMED_DECLS // Visit(RotatedNode): RotatedNode is held nowhere and no compiled file calls it (S19 LX6c)
+#if LANVODEX_062_UNNAMED_DECLS // Visit(RotatedNode): RotatedNode is held nowhere and no compiled file calls it
     public virtual void Visit(RotatedNode actionInfo)
     {
     }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-#if LANVODEX_062_UNNAMED_DECLS // ListStyleDefinition, UnicodeNormalizer: named by no compiled file (S19 LX6b)
+#if LANVODEX_062_UNNAMED_DECLS // ListStyleDefinition, UnicodeNormalizer: named by no compiled file
 internal class ListStyleDefinition
 {
     private LanvoDex.General.Paper.Word.ToFlowDoucment.Format.ListType listType;
@@ -197,7 +197,7 @@ internal class PdfLinkDestination : Asn1Element
         data = child.GetChild(2).GetContentBytes();
     }
 }
-#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on BrilaLioWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.A.cs) (S19 LX6b)
+#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on BrilaLioWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.A.cs)
 internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
 {
     private Stream stream;

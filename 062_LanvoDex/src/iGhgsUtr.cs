@@ -62,7 +62,7 @@ internal class MetafilePlaybackState {
 		Position = point;
 	}
 }
-#if LANVODEX_062_UNNAMED_LAYOUTSLOT // LayoutSlot: named by no other compiled file (the saved-state stack 062 ObjectStack.cs that held it is out); calls clip.CloneClip(), which no ClipRegion has (S19 LX4d)
+#if LANVODEX_062_UNNAMED_LAYOUTSLOT // LayoutSlot: named by no other compiled file (the saved-state stack 062 ObjectStack.cs that held it is out); calls clip.CloneClip(), which no ClipRegion has
 internal class LayoutSlot {
 	private readonly ClipRegion parent;
 
@@ -236,7 +236,7 @@ internal class PageMargins {
 		return hash;
 	}
 }
-#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (Gaps/L/RenamedTypes.L.cs) (S19 LX8b)
+#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (Gaps/L/RenamedTypes.L.cs)
 internal class ShapeContainer2 {
 	private RunProperties pictureFrame;
 
@@ -296,7 +296,7 @@ internal abstract class HierarchyResourceHolder {
 	protected HierarchyResourceHolder() {
 	}
 }
-#if LANVODEX_062_UNNAMED_DECLS // AbsoluteOperation: named by no compiled file; the guide formula's abs step is built as 015 AbsoluteValueConverter (IScaleConverter.Convert), and IUnaryOperation is held nowhere (S19 LX5c)
+#if LANVODEX_062_UNNAMED_DECLS // AbsoluteOperation: named by no compiled file; the guide formula's abs step is built as 015 AbsoluteValueConverter (IScaleConverter.Convert), and IUnaryOperation is held nowhere
 internal class AbsoluteOperation : IUnaryOperation {
 	public double Apply(double value) {
 		if (!(value < 0.0)) {

@@ -105,7 +105,7 @@ internal class PaddedRecord
 		return h;
 	}
 
-#if LANVODEX_062_UNNAMED_DECLS // PaddedRecord.WriteTo: called by no file (PaddedRecord is named by no other built file); its big-endian writer sprṮ is held nowhere under that name (S19 LX10)
+#if LANVODEX_062_UNNAMED_DECLS // PaddedRecord.WriteTo: called by no file (PaddedRecord is named by no other built file); its big-endian writer sprṮ is held nowhere under that name
 	internal void WriteTo(sprṮ writer, int size)
 	{
 		if (size < PaddedLength(Data.Length))

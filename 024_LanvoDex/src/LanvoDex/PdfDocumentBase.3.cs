@@ -115,7 +115,7 @@ namespace LanvoDex
             return image;
         }
 
-#if LANVODEX_024_UNNAMED_DECLS // CloneRenderedPage: named by nothing built; calls a first-page hook (OnFirstPageRender) held by no folder (S19 LX3c)
+#if LANVODEX_024_UNNAMED_DECLS // CloneRenderedPage: named by nothing built; calls a first-page hook (OnFirstPageRender) held by no folder
         internal Image CloneRenderedPage(int index)
         {
             if (index == 0)

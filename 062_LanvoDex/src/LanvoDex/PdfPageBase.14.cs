@@ -158,7 +158,7 @@ namespace LanvoDex
 			return result;
 		}
 
-#if LANVODEX_062_UNNAMED_DECLS // LoadFromRTF: called by no file; PdfImage.FromRtf (RTF to metafile) is held nowhere; the renderer it would stand on, 062 RtfImageRenderer.RenderToImage (height <= 0: content height) with FormattedRichTextBox, is not built (42 errors: NativeMethods2, WindowsLogFont, CharRange, NativeRegionData, GdiNative.SendMessage/GetDeviceCaps) (S19 LX10)
+#if LANVODEX_062_UNNAMED_DECLS // LoadFromRTF: called by no file; PdfImage.FromRtf (RTF to metafile) is held nowhere; the renderer it would stand on, 062 RtfImageRenderer.RenderToImage (height <= 0: content height) with FormattedRichTextBox, is not built (42 errors: NativeMethods2, WindowsLogFont, CharRange, NativeRegionData, GdiNative.SendMessage/GetDeviceCaps)
 		public void LoadFromRTF(string rtf, float width, bool IsSplitLine)
 		{
 			PdfMetafile obj = (PdfMetafile)PdfImage.FromRtf(rtf, width, PdfImageType.Metafile);

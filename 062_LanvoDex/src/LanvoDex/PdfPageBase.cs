@@ -21,7 +21,7 @@ namespace LanvoDex
         private PdfDictionaryObject pageDictionary;
 
         private PdfResources pageTree;
-#if LANVODEX_062_UNNAMED_DECLS // PdfPageNode: held nowhere; nothing reads this field (S19 LX5)
+#if LANVODEX_062_UNNAMED_DECLS // PdfPageNode: held nowhere; nothing reads this field
         private PdfPageNode pageNode;
 #endif
         private PdfPageLayerCollection layers;

@@ -87,7 +87,7 @@ global using PageElementList = global::ElementCollection3;
 // ContentNode2 in 024 ElementEnumerator.2/ItemSequence/ShapeGroup and for the image element in
 // 015 LineList; 024 ShapeGroup in LanvoDex.44.8.15.2041.cs is a third compiled copy of the box.)
 global using ElementGroup = global::ElementBox;
-// 024 ShapeGroup (LanvoDex.44.8.15.2041.cs, under #if LANVODEX_024_SHAPEGROUP_COPY there): the same box; 024 ShapeItem2.Subdivide names it (S18 LXC6).
+// 024 ShapeGroup (LanvoDex.44.8.15.2041.cs, under #if LANVODEX_024_SHAPEGROUP_COPY there): the same box; 024 ShapeItem2.Subdivide names it.
 global using ShapeGroup = global::ElementBox;
 // The region merger of the element group (runs of a flow matched into boxes, conflicts split;
 // same members in the same order): 015 RegionMerger (kept) and 015 RegionLayout.
@@ -171,34 +171,34 @@ global using HtmlExportOptionsBase = global::HtmlDocumentBase;
 global using XhtmlExportOptions = global::XhtmlDocument;
 global using HtmlOptions = global::Html5ListStyleNames;
 // The text flow's empty cell (the placeholder element 015 spr.block9.cs ListCursor.Initialize puts in a cell, that 015 TextFlow
-// skips with `is EmptyCell`): 015 EmptyElement.cs, "a layout element that occupies no space and has no content", named by no other file (S17 LXC4).
+// skips with `is EmptyCell`): 015 EmptyElement.cs, "a layout element that occupies no space and has no content", named by no other file.
 global using EmptyCell = global::EmptyElement;
 // MarkerProperties: the marker of a chart point's options (015 ParseState2.GetOrCreateStyle; symbol, size 2..72 with
-// auto = 7) is the data point's chart marker 062 DmlChartMarkerParser; the 015 MarkerProperties copies stay out (S18 LXC).
+// auto = 7) is the data point's chart marker 062 DmlChartMarkerParser; the 015 MarkerProperties copies stay out.
 global using MarkerProperties = global::DmlChartMarkerParser;
 // The width source of one line-breaking pass under the names the two line-breaker interfaces give it (062 IListTransform,
-// 024 IListTransformer): WidthProvider (Gaps/C), the one 015 LineLayoutBuilder and AxisEdgeLayout use (S18 LXC2).
+// 024 IListTransformer): WidthProvider (Gaps/C), the one 015 LineLayoutBuilder and AxisEdgeLayout use.
 global using ListContext = global::WidthProvider;
 global using ListRange = global::WidthProvider;
 // The DrawingML text body properties (anchor, insets, rotation, wrap, vertical type, overflow) that 015 ChartDocument2.SetStyle,
-// ElementContainer.GetFactory, ChartPartReader and DmlTextReader.ApplyTextProperties (bodyPr) call CellStyle: 062 TextBodyProperties (S18 LXC2).
+// ElementContainer.GetFactory, ChartPartReader and DmlTextReader.ApplyTextProperties (bodyPr) call CellStyle: 062 TextBodyProperties.
 global using CellStyle = global::TextBodyProperties;
 // StyleParser: the child item of a property-tree node as 024 ElementContainer2 names it (new StyleParser(name, label) /
-// new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem (S18 LXC3).
+// new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem.
 global using StyleParser = global::NamedActionItem;
 // FormatOwner: the paragraph format a 062 ColorSource paragraph returns from GetOwner (alignment, indents, line spacing, space
-// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C) (S18 LXC3).
+// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C).
 global using FormatOwner = global::ITextLayout;
 // DmlParagraphProperties: the DrawingML paragraph properties 062 TextFormatAdapter reads (alignment, first-line indent, margins,
-// line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it (S18 LXC4).
+// line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it.
 global using DmlParagraphProperties = global::ParagraphSettings;
 // IPenResolver: the type 062 ShapeContext gives its PenResolver field and CreateLine() (the run fill/outline colour resolver
-// 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements (S18 LXC4).
+// 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements.
 global using IPenResolver = global::IColorResolver;
 // sprồ: the type of 062 RunProperties.EastAsianFont (a run's East Asian typeface, beside LatinFont = DefaultChartSettings, SymbolFont =
-// DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in (S18 LXC4).
+// DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in.
 global using sprồ = global::EastAsianFontInfo;
 // sprᷧ: the DrawingML fill as 062 RunProperties.Fill, SeriesStyle.Border, ShapeStyle.ResolveBrush, TextRunFactory.Build and
 // EmptyShapeFill name it = 015 EffectBase (Apply(IColorScheme), Clone(), CreateFor(ChartElementLayout) as PenResolver reads a run's fill),
-// the fill the built 015 readers StyleResolver3/TextLayoutHelper/SpanNode take; 062 FillProvider.cs, its copy, is out (S19 LX8b).
+// the fill the built 015 readers StyleResolver3/TextLayoutHelper/SpanNode take; 062 FillProvider.cs, its copy, is out.
 global using sprᷧ = global::EffectBase;

@@ -98,27 +98,27 @@ global using sprẸ = global::Dispatcher;
 // ImageFileHelper, TileMetrics: 015's second names (BitmapWrapper, EmbeddedImage, ImageThumbnail, MetafileImage, PenObject, StretchDibExtractor, TextMeasurer, MetafilePlayer2; IVisitorFactory) of the image file format helper 062 ImageFormatHelper and its result 062 ImageBounds; 015 ImageFileHelper.cs and TileMetrics.cs, the same classes under other member names, are out (LanvoDex.D.props; the called names are forwarded in Gaps/D/ImageFormatHelper.D.cs).
 global using ImageFileHelper = global::ImageFormatHelper;
 global using TileMetrics = global::ImageBounds;
-// ImageFrame: 024's name (SvgExporter.2 BuildPattern Width()/Height(), PaperImage.Decoder; both take ImageFormatHelper.LoadImageBytesDetected) of the image bounds-and-resolution result 062 ImageBounds; 024 ImageFrame.cs is out (LanvoDex.D.props) (S17 LXD7).
+// ImageFrame: 024's name (SvgExporter.2 BuildPattern Width()/Height(), PaperImage.Decoder; both take ImageFormatHelper.LoadImageBytesDetected) of the image bounds-and-resolution result 062 ImageBounds; 024 ImageFrame.cs is out (LanvoDex.D.props).
 global using ImageFrame = global::ImageBounds;
-// ColorTransformMatrix: 062's name (iGhgsUtr GrayscaleEffect.GetMatrix, LuminanceEffectRenderer.CreateMatrix: the result of 062 ColorMatrixFactory.GetGrayscaleMatrix/CreateToneMatrix, ColorMatrixData) of the 5x5 colour matrix 015 ColorMatrix2 (S17 LXD7).
+// ColorTransformMatrix: 062's name (iGhgsUtr GrayscaleEffect.GetMatrix, LuminanceEffectRenderer.CreateMatrix: the result of 062 ColorMatrixFactory.GetGrayscaleMatrix/CreateToneMatrix, ColorMatrixData) of the 5x5 colour matrix 015 ColorMatrix2.
 global using ColorTransformMatrix = global::ColorMatrix2;
-// ColorMatrix3: the second name (062 ShapeStyle2.Transform/AppendTransform, PdfPolyGonStyledPen; 015 Layer2.Target, BitmapWrapper, ToneCurveFactory) of the 5x5 colour matrix 015 ColorMatrix2; 015 ColorMatrix3.cs, the same class, is out (LanvoDex.D.props) (S17 X_LXD).
+// ColorMatrix3: the second name (062 ShapeStyle2.Transform/AppendTransform, PdfPolyGonStyledPen; 015 Layer2.Target, BitmapWrapper, ToneCurveFactory) of the 5x5 colour matrix 015 ColorMatrix2; 015 ColorMatrix3.cs, the same class, is out (LanvoDex.D.props).
 global using ColorMatrix3 = global::ColorMatrix2;
-// ImageAdjustment: 024's name (BitmapImage.2 ApplyAdjustment/CreateImageAttributes, ImageEditor.RenderState, ReferenceRewriter) of the image attribute layer 015 Layer2 (threshold Opacity, colour maps Elements, colour matrix Target/MergeTarget, colour key Handler), the class 015 BitmapWrapper uses at the same steps; its scrambled member calls renamed to Layer2's (S17 X_LXD).
+// ImageAdjustment: 024's name (BitmapImage.2 ApplyAdjustment/CreateImageAttributes, ImageEditor.RenderState, ReferenceRewriter) of the image attribute layer 015 Layer2 (threshold Opacity, colour maps Elements, colour matrix Target/MergeTarget, colour key Handler), the class 015 BitmapWrapper uses at the same steps; its scrambled member calls renamed to Layer2's.
 global using ImageAdjustment = global::Layer2;
-// ColorKeyMask: 024's name (BitmapImage.2 colour key, PaperImage.FormatInfo, ReferenceRewriter) of the colour key range 062 ColorRange (Lower/Upper bounds, Contains), which Layer2.Handler holds (S17 X_LXD).
+// ColorKeyMask: 024's name (BitmapImage.2 colour key, PaperImage.FormatInfo, ReferenceRewriter) of the colour key range 062 ColorRange (Lower/Upper bounds, Contains), which Layer2.Handler holds.
 global using ColorKeyMask = global::ColorRange;
-// ColorKeyRange: 015's name (RasterImage.ToImageData/ApplyMask/SetColorKey: Contains(r, g, b), Contains(color), GetLowColor/GetHighColor; Layer.Owner) of the same colour key range 062 ColorRange; GetLowColor/GetHighColor = Lower/Upper (ColorRange.cs) (S18 LXD4).
+// ColorKeyRange: 015's name (RasterImage.ToImageData/ApplyMask/SetColorKey: Contains(r, g, b), Contains(color), GetLowColor/GetHighColor; Layer.Owner) of the same colour key range 062 ColorRange; GetLowColor/GetHighColor = Lower/Upper (ColorRange.cs).
 global using ColorKeyRange = global::ColorRange;
-// IMetafileObject: 062 GdiBrushObject's name (ObjectType(), Handle()) of the metafile GDI object interface IGdiObject (062 Interfaces.cs) (S18 LXD4).
+// IMetafileObject: 062 GdiBrushObject's name (ObjectType(), Handle()) of the metafile GDI object interface IGdiObject (062 Interfaces.cs).
 global using IMetafileObject = global::IGdiObject;
 // MetafileRecordNames: the metafile record/raster-operation name table the players and EMF+ readers call (015 MetafileContext,
 // MetafileRecordBuilder, MetafilePlayer2: GetEmfPlusRecordName, GetWmfRecordName, GetTernaryRasterOperationName) is 015
-// MetafileRecordNameLookup; 015 MetafileRecordNames.cs is the same table with every method named GetName (out, D.props) (S18 LXD4).
+// MetafileRecordNameLookup; 015 MetafileRecordNames.cs is the same table with every method named GetName (out, D.props).
 global using MetafileRecordNames = global::MetafileRecordNameLookup;
-// sprᵦ: 062 ItemCollection2's scrambled name (Add/FindStart/FindEnd/Merge over vertical ranges: new sprᵦ(position, 1f), Top, Intersects, Union) of the vertical range 062 VerticalSpan (ctor (top, height), Top, Height, Intersects, static Union) (S17 X_LXD).
+// sprᵦ: 062 ItemCollection2's scrambled name (Add/FindStart/FindEnd/Merge over vertical ranges: new sprᵦ(position, 1f), Top, Intersects, Union) of the vertical range 062 VerticalSpan (ctor (top, height), Top, Height, Intersects, static Union).
 global using sprᵦ = global::VerticalSpan;
-// LayerHeader: 015 Layer's name (Header, CombineHeaders; RasterImage passes ColorMatrixFactory matrices, IsIdentity, the 5x5 indexer) of the 5x5 colour matrix 015 ColorMatrix2; its Combine is ColorMatrix2.Multiply (call renamed) (S17 X_LXD).
+// LayerHeader: 015 Layer's name (Header, CombineHeaders; RasterImage passes ColorMatrixFactory matrices, IsIdentity, the 5x5 indexer) of the 5x5 colour matrix 015 ColorMatrix2; its Combine is ColorMatrix2.Multiply (call renamed).
 global using LayerHeader = global::ColorMatrix2;
 // spr᷹: the 062 view layer's scrambled name (PsPathLayer's IArcBuilder.ArcTo(spr᷹, x, y) where 062 Interfaces.cs IArcBuilder takes IPathGeometry; PathBuffer's pending paths; CanvasRenderer's stroke/fill/clip overrides, the scrambled rendering of RenderLayer's PathGeometry ones; GraphicsStateLayer) of the view-layer path interface 062 IPathGeometry.
 global using spr᷹ = global::IPathGeometry;

@@ -5,7 +5,7 @@
 global using AffineMatrix3 = global::TransformMatrix;
 global using AlignmentMode = global::ArgbColor;
 global using ArcGeometry2 = global::ArcGeometry;
-// ArrayHelper, FloatArrayHelper: the callers' names (015 IntList, 024 IntList2.2 binary search; 015 ArrayUtil empty result) of the array helper 024 ArrayHelpers (EmptyBytes, BinarySearchInt/Float/Byte); 015 ArrayUtil is the LZ decompressor, not this class (S19 LX3).
+// ArrayHelper, FloatArrayHelper: the callers' names (015 IntList, 024 IntList2.2 binary search; 015 ArrayUtil empty result) of the array helper 024 ArrayHelpers (EmptyBytes, BinarySearchInt/Float/Byte); 015 ArrayUtil is the LZ decompressor, not this class.
 global using ArrayHelper = global::ArrayHelpers;
 global using FloatArrayHelper = global::ArrayHelpers;
 global using AxisInfo = global::ChartAxis;
@@ -18,7 +18,7 @@ global using BinaryFieldIO = global::BinaryHelpers;
 global using BinaryFontReader = global::BigEndianReader2;
 global using BinaryReaderSource = global::BigEndianReader2;
 global using BinaryStream = global::BigEndianReader;
-// BitmapFactory (S19 LX3): its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (Gaps/G/RenamedTypes.G.cs).
+// BitmapFactory: its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (Gaps/G/RenamedTypes.G.cs).
 global using BitmapFactory = global::ImageFormatHelper;
 global using Block2 = global::LayoutElement;
 global using BoxCommand = global::BoundsRecord;
@@ -26,18 +26,18 @@ global using BrilaLioPrimitive = global::PdfObject;
 global using BrilaLioStream = global::BrilaLioWriter;
 global using BrushObject = global::GdiBrushObject;
 global using BrushRecord = global::Brush2;
-// BrushStyle = ShapeRenderContext dropped (S19 LX4b): no built file names BrushStyle as a type (its users 015 ElementFactory.3, TransformedShape, DmlTextPropertiesWriter, StyledElementWrapper are not built); 024 ShapeRenderContext.cs (a chart-area shape builder on types held nowhere) is out.
+// BrushStyle = ShapeRenderContext dropped: no built file names BrushStyle as a type (its users 015 ElementFactory.3, TransformedShape, DmlTextPropertiesWriter, StyledElementWrapper are not built); 024 ShapeRenderContext.cs (a chart-area shape builder on types held nowhere) is out.
 // ByteImage = Glyph dropped (LXB, s16): its users (015 StreamHeader2/GenericRegionDecoder, the JBIG2 copy) are under #if; the 062 Glyph class is out (alias of GlyphPage, RenamedTypes.B.cs).
 global using ByteReader2 = global::BigEndianReader2;
 global using CMapMapping = global::CharacterMap;
 global using CategoryLabel = global::ChartLabel;
 global using CharTypeNative = global::NativeKernel;
 global using CharacterMaps = global::SymbolTables;
-// ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane dropped (S19 LX7b): no built file names them; the 062 chart data model they name is out (LanvoDex.D.props).
+// ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane dropped: no built file names them; the 062 chart data model they name is out (LanvoDex.D.props).
 global using ChartMath = global::TextLayoutHelper;
 global using ChartSeriesLayout = global::ChartReferences;
 global using ClipNode = global::PathBuilder4; // the path figure (ClipNode.FromRectangle); 015 PathSegment3.cs, a copy of it on the wrong base, is out (LanvoDex.D.props).
-global using CodeMap = global::IntKeyedSortedList; // the cmap subtable's sorted code-to-glyph map (062 spr.cs MappingBlock/TaggedBlock; its 015 copy TableRecord2 names IntKeyedSortedList) (S19 LX2c)
+global using CodeMap = global::IntKeyedSortedList; // the cmap subtable's sorted code-to-glyph map (062 spr.cs MappingBlock/TaggedBlock; its 015 copy TableRecord2 names IntKeyedSortedList)
 global using Color2 = global::ArgbColor;
 global using ColorComponents = global::HslColor;
 global using ColorData = global::ColorValue;
@@ -68,14 +68,14 @@ global using DrawingPen = global::PenSettings;
 global using Element4 = global::ElementNode;
 global using ElementBase2 = global::LayoutElement;
 global using ElementItem = global::ContentItem;
-// ElementPainter (S19 LX3): its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.D.props); the alias is dropped.
+// ElementPainter: its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.D.props); the alias is dropped.
 global using ElementSorter = global::ListUtil;
 global using FlagStore2 = global::FlagSet;
 global using FontFaceInfo = global::FontKey;
 global using FontHandle = global::PdfName;
 global using FontNameUtility = global::PathHelper;
 global using FontReader = global::FontFileReader;
-// GdiObject: 062 ObjectTable2's name (Add/indexer/GetObject over every metafile object: RenderContext casts it to GdiBrushObject/GdiPenObject/FontObject) of the metafile GDI object interface IGdiObject, not the region object alone (S18 LXD4).
+// GdiObject: 062 ObjectTable2's name (Add/indexer/GetObject over every metafile object: RenderContext casts it to GdiBrushObject/GdiPenObject/FontObject) of the metafile GDI object interface IGdiObject, not the region object alone.
 global using GdiObject = global::IGdiObject;
 global using GdiPoint = global::NativePoint;
 // GlyphIdMap (062 GlyphLoader: Count/GetKey(i)/GetValue(i)/GetValueByKey/Add: the subset glyph-id map, old id -> new id) is
@@ -94,7 +94,7 @@ global using IEventListener = global::IPageVisitor;
 global using IFontHost = global::LanvoDex.General.Render.Font.TrueTypeFont.IFont;
 global using IItemCollection2 = global::IColorScheme;
 global using IOperator = global::IStackConsumer;
-// IPageElement = ChildNode dropped: every user is the ShapeGroup copy under #if LANVODEX_024_SHAPEGROUP_COPY (024 LanvoDex.44.8.15.2041.cs); 015 ChildNode.cs is out (S19 LX1b).
+// IPageElement = ChildNode dropped: every user is the ShapeGroup copy under #if LANVODEX_024_SHAPEGROUP_COPY (024 LanvoDex.44.8.15.2041.cs); 015 ChildNode.cs is out.
 global using IPaintStyle = global::TransformMatrix2;
 global using IStackOperation = global::IStackConsumer;
 global using IStackOperator = global::IStackVisitor;
@@ -150,10 +150,10 @@ global using spr᪑ = global::PdfWriter;
 global using sprᬸ = global::ElementNode;
 global using sprᯆ = global::XmlHelper;
 global using sprᵬ = global::UniscribeInterop;
-// sprṀ: 062 WidgetEventArgs' widget; its maker (062 LanvoDex.Asp.10 WriteDocument) passes the document's PdfWriter (S19 LX1b).
+// sprṀ: 062 WidgetEventArgs' widget; its maker (062 LanvoDex.Asp.10 WriteDocument) passes the document's PdfWriter.
 global using sprṀ = global::PdfWriter;
 global using sprṫ = global::ColorFilter;
-// sprṯ: every built user (062 MarkerRenderer: marker.Symbol/Size/Properties) means the data point's chart marker 062 DmlChartMarkerParser, not the colour (the RgbColor sense is only the unbuilt 024 colour filters and PsRenderLayer.2) (S17 LXD7).
+// sprṯ: every built user (062 MarkerRenderer: marker.Symbol/Size/Properties) means the data point's chart marker 062 DmlChartMarkerParser, not the colour (the RgbColor sense is only the unbuilt 024 colour filters and PsRenderLayer.2).
 global using sprṯ = global::DmlChartMarkerParser;
 global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
@@ -163,14 +163,14 @@ global using sprệ = global::PdfArray;
 // Reader/PdfDocument.cs, which is not built.
 global using sprᾖ = global::BarChart2;
 // sprᾘ is the general helper 062 CommonHelper (its users call IsNotNullOrEmpty, ToHexString(bytes, offset, count, reverse), CopyStream,
-// AddSize: all CommonHelper's; 015 NameComparer is a name comparer none of them uses) (S17 LXA).
+// AddSize: all CommonHelper's; 015 NameComparer is a name comparer none of them uses).
 global using sprᾘ = global::CommonHelper;
 global using sprᾪ = global::BigEndianReader;
 global using sprᾶ = global::RangeEntry;
 global using spr⃖ = global::ArgbColor;
 global using tzp = global::CssToken;
 global using zkq = global::IntValue;
-// ᜁ = Offset dropped (S19 LX4b): no built file names ᜁ as a type; 024 Offset.cs (a hue-offset colour effect) is out.
+// ᜁ = Offset dropped: no built file names ᜁ as a type; 024 Offset.cs (a hue-offset colour effect) is out.
 global using ᜂ = global::Metrics;
 global using ᜋ = global::LanvoDex.HtmlConverter.Qt.Size;
 global using CssTokenReader = global::CssToken;

@@ -77,7 +77,7 @@ namespace LanvoDex.Annotations
         #endregion
 
         #region Methods
-#if LANVODEX_015_UNNAMED_COPIES // SetTitleText: called by no file; the file specification it builds from the text (PdfFileSpec(string)) is held nowhere (S19 LX10)
+#if LANVODEX_015_UNNAMED_COPIES // SetTitleText: called by no file; the file specification it builds from the text (PdfFileSpec(string)) is held nowhere
         /// <summary>
         /// Used to set the content of the popup which will show up once clicked on the text markup annotation
         /// </summary>

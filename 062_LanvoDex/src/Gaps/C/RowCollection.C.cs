@@ -57,7 +57,7 @@ internal partial class RowCollection
     }
 
     // The names 015 TextFlowLayout.AppendAll and RegionMerger (through RunSequence) use: the count of
-    // the row's elements, the element at a flat index and its location (S18 LXC).
+    // the row's elements, the element at a flat index and its location.
     internal int vrf()
     {
         return FlatCount();

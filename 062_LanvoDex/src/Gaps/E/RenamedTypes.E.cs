@@ -6,17 +6,17 @@ global using ReaderContext = global::ActionContext;
 // same order (base uri, reset, text, bytes, xml, image, font).
 global using ConversionOptions = global::IDocumentLoader;
 // BrushBase: 015's name (EmfPlusRecordReader2.ReadBlendData, ShapeFill, GradientBrush2, 024 LinearGradientBrush2) for the gradient
-// brush base 062 PsGradientBrush (Stops of MeasuredValue colour/position, Positions, Offsets); 015 BrushBase.cs is out (S19 LX1c).
+// brush base 062 PsGradientBrush (Stops of MeasuredValue colour/position, Positions, Offsets); 015 BrushBase.cs is out.
 global using BrushBase = global::PsGradientBrush;
 // PsLinearGradientBrush: 015's name (EmfPlusRecordReader2, ShapeFill, FillPathBatch, PageScaler, XpsBoundsVisitor) for the linear
-// gradient on that base, 024 LinearGradientBrush2 (bounds, colours, angle); 062 PsLinearGradientBrush.cs is out (S19 LX1c).
+// gradient on that base, 024 LinearGradientBrush2 (bounds, colours, angle); 062 PsLinearGradientBrush.cs is out.
 global using PsLinearGradientBrush = global::LinearGradientBrush2;
 // StyleBinding: 015 ParagraphSettings.Style's name for the reader context 015 StyleContext (its twin 015 StyleBinding.2.cs holds
 // the same three fields: the document loader (IResourceLoader, = IDocumentLoader), the parent theme context (ParentContext2, held
 // nowhere; = IThemeResolver) and the warning receiver defaulting to the shared one; its interface IElementSource = ActionContext).
-// StyleBinding.2.cs, IElementSource.cs and IResourceLoader.cs are out (S19 LX1c).
+// StyleBinding.2.cs, IElementSource.cs and IResourceLoader.cs are out.
 global using StyleBinding = global::StyleContext;
 // GdiPlaceholderObject: 062 ObjectTable2.AddPlaceholder's name for the placeholder GDI object of the stock slots 18/19 (DC_BRUSH,
 // DC_PEN), 062 CurrentObject (MfGdiObjectType.Current, which RenderContext.CreateGdiObject skips); 015 ItemRegistry.2 makes the
-// same object at the same step (its DefaultRecord renamed to CurrentObject) (S19 LX1c).
+// same object at the same step (its DefaultRecord renamed to CurrentObject).
 global using GdiPlaceholderObject = global::CurrentObject;

@@ -24,9 +24,9 @@ global using sprṥ = global::PbeCipher;
 global using SignerText = global::TextHolder;
 // ShapeStyle2: 062's copy (ShapeStyle2.cs, out) of the image attribute layer 015 Layer2, member for member (Opacity/IsOpacityValid/
 // ResetOpacity, the colour maps Items = Elements (BlendLayer = NodePair), the colour matrix Transform = Target, AppendTransform =
-// MergeTarget, the colour key Brush = Handler); its compiled namers (062 ImageExporter.Image, PdfPolyGonStyledPen, iGhgsUtr) (S19 LX6c).
+// MergeTarget, the colour key Brush = Handler); its compiled namers (062 ImageExporter.Image, PdfPolyGonStyledPen, iGhgsUtr).
 global using ShapeStyle2 = global::Layer2;
 // SegmentRing: 062's copy (SegmentRing.cs, out) of the DrawingML list style 015 NodeChain: nine paragraph levels (ParagraphSettings,
 // Indent = level) over a default one, each bound to the one before; GetSlot = GetNode, Slot0..Slot8 = Head..NinthNode, Sentinel;
-// its compiled namers (062 RecordRegistry, RunProperties, iGhgsUtr ShapeContainer2, ChartLabelsReader) (S19 LX6c).
+// its compiled namers (062 RecordRegistry, RunProperties, iGhgsUtr ShapeContainer2, ChartLabelsReader).
 global using SegmentRing = global::NodeChain;

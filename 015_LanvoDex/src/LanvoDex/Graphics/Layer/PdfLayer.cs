@@ -77,7 +77,7 @@ namespace LanvoDex.Graphics.Layer
         #endregion
 
         #region Interfaces' Methods
-#if LANVODEX_015_UNNAMED_COPIES // CreateGraphics: called by no file; its layer canvas 015 PdfContentLayer (on PdfFileWriter, PdfMatrix, LayerVisibilityGroup) and ResourceRegistry.ResolveName are not built: more than small mends (S19 LX10)
+#if LANVODEX_015_UNNAMED_COPIES // CreateGraphics: called by no file; its layer canvas 015 PdfContentLayer (on PdfFileWriter, PdfMatrix, LayerVisibilityGroup) and ResourceRegistry.ResolveName are not built: more than small mends
         /// <summary>
         /// Creates a graphics whose contents are tagged with the layer.
         /// </summary>

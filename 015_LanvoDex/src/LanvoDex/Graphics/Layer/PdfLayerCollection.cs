@@ -119,7 +119,7 @@ namespace LanvoDex.Graphics.Layer
             return layer;
         }
 
-#if LANVODEX_015_UNNAMED_COPIES // RemoveLayer(layer|name, withContent): called by no file; the content remover it calls (PageLayerLinker = 015 LayerResourceExtractor) stands on the 015 writer family (ContentStreamWriter3, PdfResourceType, PdfFileWriter forms), not built: more than small mends (S19 LX10)
+#if LANVODEX_015_UNNAMED_COPIES // RemoveLayer(layer|name, withContent): called by no file; the content remover it calls (PageLayerLinker = 015 LayerResourceExtractor) stands on the 015 writer family (ContentStreamWriter3, PdfResourceType, PdfFileWriter forms), not built: more than small mends
         /// <summary>
         /// Removes the specified layer.
         /// </summary>

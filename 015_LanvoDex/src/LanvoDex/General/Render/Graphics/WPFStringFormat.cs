@@ -106,7 +106,7 @@ namespace LanvoDex.General.Render.Graphics
         float[] firstValues;
         float[] secondValues;
         int[] indices;
-#if LANVODEX_015_WPF_CANVAS // the state stack of the WPF canvas 015 PdfGraphicsCanvas.cs, which is not built; GraphicsStateTracker is out with it (S19 LX1c)
+#if LANVODEX_015_WPF_CANVAS // the state stack of the WPF canvas 015 PdfGraphicsCanvas.cs, which is not built; GraphicsStateTracker is out with it
         internal GraphicsStateTracker nativeState;
 #endif
         internal WPFGraphicsState()
