@@ -1,7 +1,7 @@
 using System.Collections;
 
 // The Type 1 char strings of a font (glyph name lookup and the char string entries); 062 Type1FontData
-// names this class CharsetTable. (It was named CrossReferenceTable here, the name of the xref parser.)
+// names this class CharsetTable. (The name CrossReferenceTable belongs to the xref parser.)
 
 internal partial class CharsetTable
 {

@@ -435,7 +435,7 @@ internal struct LocalizedText
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IVisitor: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out
+#if LANVODEX_015_UNNAMED_COPIES // IVisitor: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file, as 024 Annotation.2.cs is out; 024 IVisitor2.cs is out
 internal interface IVisitor
 {
     #region 方法
@@ -685,7 +685,7 @@ internal interface IWarningSink
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out
+#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file, as 024 Annotation.2.cs is out; 024 IVisitor2.cs is out
 internal interface IElementVisitor2
 {
     #region 方法

@@ -15,7 +15,7 @@ uao = uat ().__n4b227777d4dd1fc61c6f884f ().__n5feceb66ffc86f38d952786c(this);
 }
 }
 #endif
-#if LANVODEX_015_UNNAMED_COPIES // RectangleBox (a bounds box on IDrawable, held nowhere, whose Accept(ElementVisitor2) does nothing): named by no compiled file; it was the only compiled namer of 024 ElementVisitor2.cs, out
+#if LANVODEX_015_UNNAMED_COPIES // RectangleBox (a bounds box on IDrawable, held nowhere, whose Accept(ElementVisitor2) does nothing): named by no compiled file; it is the only namer of 024 ElementVisitor2.cs, out
 internal class RectangleBox : IDrawable {
 internal System.Drawing.RectangleF bounds;
 internal int state;
@@ -320,7 +320,7 @@ return base.ToString3();
 }
 #endif
 
-// IdentifierLookup: the name lookup of the ValueExpression family again (015 NameMatchEvaluator.cs, built); no compiled file names it.
+// IdentifierLookup: a copy of the name lookup of the ValueExpression family (015 NameMatchEvaluator.cs, built); no compiled file names it.
 #if LANVODEX_015_OTF_IDENTIFIERLOOKUP_COPY
 internal class IdentifierLookup : Expression {
 private string name;

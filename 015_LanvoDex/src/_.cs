@@ -210,7 +210,7 @@ internal interface IResourceExporter
     string ExportName(byte[] data, string name);
 }
 // The session resources of the shape text layout as its one implementer 015 SessionAdapter and its readers (ItemSet, ContentSource) name them:
-// the font cache, the document loader (images) and the run colour converter (S18 LXC6; were Fonts/Images/Colors, called by nothing).
+// the font cache, the document loader (images) and the run colour converter.
 internal interface IResourceProvider
 {
     ResourceCacheBase GetLoader();

@@ -312,7 +312,7 @@ internal class StrokeShapeBase
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_DECLS // ColorValue4 (a System.Drawing colour as ILevelState: channels, SetLevel = alpha, Clone): named by no compiled file since 024 PatternBrush/GraphicsConverter are out; with it 024 ILevelState.cs, named only here
+#if LANVODEX_024_UNNAMED_DECLS // ColorValue4 (a System.Drawing colour as ILevelState: channels, SetLevel = alpha, Clone): named by no compiled file, as 024 PatternBrush/GraphicsConverter are out; with it 024 ILevelState.cs, named only here
 internal class ColorValue4 : ILevelState
 {
     private System.Drawing.Color colorValue;

@@ -23,7 +23,7 @@ internal interface IMessageSink2
     void Write(string message);
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IResolver3: named by no compiled file; it was the only namer of XmlReaderBase, Destination (a shape frame on FontSet) and FontSet, which are out
+#if LANVODEX_024_UNNAMED_INTERFACES // IResolver3: named by no compiled file; it is the only namer of XmlReaderBase, Destination (a shape frame on FontSet) and FontSet, which are out
 internal interface IResolver3
 {
     Destination Resolve(XmlReaderBase reader);
@@ -72,7 +72,7 @@ internal interface IPositioned
 /// Most bounds methods come in two forms, one in local coordinates and one taking a Matrix, so
 /// callers can ask for the box after a transform without changing the stored transform.
 /// </summary>
-#if LANVODEX_024_UNNAMED_INTERFACES // IBoundedShape: named by no compiled file (only a comment in 024 Subsample.cs names it); it was the one namer of 024 source.cs ClipRegion
+#if LANVODEX_024_UNNAMED_INTERFACES // IBoundedShape: named by no compiled file (only a comment in 024 Subsample.cs names it); it is the one namer of 024 source.cs ClipRegion
 internal interface IBoundedShape
 {
     RectangleF Bounds();

@@ -115,7 +115,7 @@ public float X;
 public float Y;
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // IElementSink (Append(Declaration2 list), a type held nowhere): named by no compiled file (its alias IElementContainer had no compiled user and is dropped)
+#if LANVODEX_024_UNNAMED_INTERFACES // IElementSink (Append(Declaration2 list), a type held nowhere): named by no compiled file (RenamedTypes holds no alias IElementContainer)
 internal interface IElementSink { void Append(IList<Declaration2> declarations); }
 #endif
 internal struct Triplet16 { public ushort Red; public ushort Green; public ushort Blue; }
@@ -345,7 +345,7 @@ internal interface IValidator { bool Validate(IValidationRule rule); }
 internal interface ICloneablePoint : System.ICloneable { [System.Runtime.CompilerServices.SpecialName] ContentPart2 Location(); ICloneablePoint Copy(); void Translate(double dx, double dy); }
 #endif
 internal struct SegmentEntry { public ISegmentSource Source; public IntPtr Handle; }
-#if LANVODEX_024_UNNAMED_INTERFACES // IBrushProvider (brush, font, colour, pattern sources; three of their types held nowhere): named by no compiled file (its alias IActionCollection had no compiled user and is dropped)
+#if LANVODEX_024_UNNAMED_INTERFACES // IBrushProvider (brush, font, colour, pattern sources; three of their types held nowhere): named by no compiled file (RenamedTypes holds no alias IActionCollection)
 internal interface IBrushProvider {
 [System.Runtime.CompilerServices.SpecialName] IBrushSource Brush();
 [System.Runtime.CompilerServices.SpecialName] IFontSource Font();

@@ -67,7 +67,7 @@ internal class VolumeProperty : CssPropertyBase<spr1351>
 }
 #endif
 // Out: second copies (on a CssPropertyBase<T>/EnumProperty<T> base held by no folder) of the properties compiled in 024 SplitSql.cs
-// on TypedProperty<T>/KeywordProperty<T> (the readable copies on the compiled base; see A.log).
+// on TypedProperty<T>/KeywordProperty<T> (the readable copies on the compiled base).
 #if LANVODEX_024_PECHKIN_PROPERTY_COPIES
 internal class TransitionDelayProperty : CssPropertyBase<spr769>
 {

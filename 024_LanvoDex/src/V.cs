@@ -228,7 +228,7 @@ internal struct PackedHeader
     public uint Length;
 }
 
-#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentPage (Container: IMeasureCalculator, start/end colours, a FontObject region): named by no compiled file; it was the one namer of 024 IMeasureCalculator.cs, out
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentPage (Container: IMeasureCalculator, start/end colours, a FontObject region): named by no compiled file; it is the one namer of 024 IMeasureCalculator.cs, out
 internal interface IDocumentPage
 {
     IMeasureCalculator Container { get; }
@@ -511,7 +511,7 @@ internal delegate int StreamCallback(ElementArgs args, spr7610 source);
 
 // 024's naming of the font-face interface (Profile/Ascender/Descender/Cmap/Matrix/Bbox/GetOutline/Encodings/Units/MeasureText);
 // the compiled faces (062 PageFontBase, OpenTypeFont, XGraphics' SubsetFont) implement 062 Interfaces.cs's IFontFace (Name/Ascent/
-// Descent/Metrics/Encoding/Glyphs/GetGlyph/GlyphNames/Charset/Measure), the copy kept; the two were declared twice (CS0101).
+// Descent/Metrics/Encoding/Glyphs/GetGlyph/GlyphNames/Charset/Measure), the copy kept; both at once would declare the interface twice (CS0101).
 #if LANVODEX_024_IFONTFACE_COPY
 internal interface IFontFace
 {

@@ -1,4 +1,4 @@
-// Base sprỆ dropped: an interface held nowhere, which no built file names; Bounds2 is the stem (min, max) pair DrawingContext.AddText reads.
+// No base sprỆ: an interface held nowhere, which no built file names; Bounds2 is the stem (min, max) pair DrawingContext.AddText reads.
 internal class Bounds2
 {
     private double min;

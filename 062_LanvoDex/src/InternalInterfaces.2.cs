@@ -47,7 +47,7 @@ internal interface IErrorReporter
 
 internal delegate void PageNodeHandler(PageNode node);
 
-// Out: compiled code builds 015 protected.cs IFontResolver; this Resolve(RunProperties) sense was 062 CachedFontResolver's, which is built on the 015 name of the same interface, ResourceCacheBase.GetMetrics.
+// Out: compiled code builds 015 protected.cs IFontResolver; this Resolve(RunProperties) sense is 062 CachedFontResolver's, which is built on the 015 name of the same interface, ResourceCacheBase.GetMetrics.
 #if LANVODEX_062_DUPLICATE_COPIES
 internal interface IFontResolver
 {

@@ -336,7 +336,7 @@ internal interface IPositionTracker
 	void SetSecond(int value);
 }
 
-// Base DocumentContext2 dropped: held nowhere as an interface; the one implementer, BoundsAdapter, supplies only these two members.
+// No base DocumentContext2: held nowhere as an interface; the one implementer, BoundsAdapter, supplies only these two members.
 internal interface GlyphTag
 {
 	void SetBounds(int left, int top, int right, int bottom);

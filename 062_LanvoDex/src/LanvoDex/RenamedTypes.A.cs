@@ -62,8 +62,8 @@ global using ResourceValue = global::FontResolver;
 global using BinaryInput = global::BigEndianReader2;
 // 015's BigEndianReader3 (CMapSubtable.2, CharacterMap, EncodedTable, GlyphData, TiffDecoder, ImageFileHelper, FontWriter, ...)
 // is the same big-endian stream reader as 062 BigEndianReader2 (same fields and bodies; 015 names ReadBigEndianUInt16 etc.
-// = ReadUInt16 etc., forwarders in Gaps/A/BigEndianReader3Names.cs). 062's compiled class of that name was a JBIG2 bit
-// helper (Jbig2Document/PlaneBitmap), now Jbig2BitOps.
+// = ReadUInt16 etc., forwarders in Gaps/A/BigEndianReader3Names.cs). 062's other class of that name, a JBIG2 bit
+// helper (Jbig2Document/PlaneBitmap), is named Jbig2BitOps.
 global using BigEndianReader3 = global::BigEndianReader2;
 // 024's LicenseResolver (PdfDocumentBase: GetLicenseType(License) in CheckLicense, the InternalLicense test in WriteWarning)
 // is 062's LicenseValidator (GetLicenseType(License), IsLicenseValid(InternalLicense); 015 holds three more copies). It reads
@@ -121,8 +121,8 @@ global using InflateInputStream = global::InflateStream;
 global using Margin2 = global::Spacing2;
 // The callers' Utilities (062 GlyphLoader ByteToBits/IsOdd, ImageElement, ChartSeriesValues, DataExporterBase, ContentRecord,
 // ScaledFont, 024 ActionWriter2: IsSameText, IsNotNullOrEmpty, ReadAllStreamBytes, GetResourceBytes, CopyStream, ...) is the
-// general helper 062 CommonHelper, which declares those members; the compiled class of that name was 024 Utilities.cs's
-// drawing helpers, which nothing calls (renamed DrawingUtilities). 024 names in Gaps/A/CommonHelper.A.cs.
+// general helper 062 CommonHelper, which declares those members; the other class of that name, 024 Utilities.cs's
+// drawing helpers, which nothing calls, is named DrawingUtilities. 024 names in Gaps/A/CommonHelper.A.cs.
 global using Utilities = global::CommonHelper;
 // The color spaces' cache interface BrilaLioCache (062 PdfLabColorSpace/PdfCalGrayColorSpace cast `this` to it, call
 // GetInternals()/SetInternals(primitive) and hand it to PdfNewDocument.Cache.Search) is the internals holder the color spaces
@@ -172,7 +172,7 @@ global using FontInstance = global::PdfFont2;
 global using FontLocator = global::NamedItem;
 // 062 FontBase's FontFace (PrimaryFont/SecondaryFont: `new FontFace(FontName())`, the IFont slot IFontFace names Ascent/Descent:
 // CultureNameTable) is the localized name table CultureNameTable, which 015's copy DocumentFont builds at the same spot
-// (`new CultureNameTable(Name())`); the compiled class of that name was 024 FontFace.cs, a copy of FontBase itself (out, A.props).
+// (`new CultureNameTable(Name())`); the other class of that name is 024 FontFace.cs, a copy of FontBase itself (out, A.props).
 global using FontFace = global::CultureNameTable;
 // 062's PageFontBase (the font face ContentInterpreter interprets glyphs for) is 015's DocumentFont slot for slot; 062 PageFontBase.cs,
 // OpenTypeFont.cs (= 015 ReadOnlyFont) and their program-size views are out (A.props).
@@ -185,7 +185,7 @@ global using IGlyphSequence = System.Collections.IEnumerable;
 // Table() (nominal width, scale), SubroutineIndex = Block(), SubroutineInfo = Position() (bias), Resources = Sink() (private dict values).
 global using PageStateSource = global::TableBuildContext;
 // 062's font-face interface IFontFace (Interfaces.cs, under #if there) is 015's face interface ITextRun slot for slot (Gaps/A/ITextRun.cs);
-// its implementers were the 062 copies of the 015 faces (PageFontBase, OpenTypeFont, XGraphics FontBase2/SubsetFont, all out) and its
+// its implementers are the 062 copies of the 015 faces (PageFontBase, OpenTypeFont, XGraphics FontBase2/SubsetFont, all out) and its
 // callers receive 015 faces (ObjectFactory2 makes OpenTypeFace). TrueTypeRenderFont and spr᜴ (RenamedTypes.cs) name ITextRun directly.
 global using IFontFace = global::ITextRun;
 // The sfnt readers' ParserSettings (015 FontTable/NameTable3/NameTableReader: Instance()/Current, Strictness vs ParsingStrictness.Tolerant,
@@ -198,7 +198,7 @@ global using ParserSettings = global::ParsingOptions;
 global using OrderedMap = System.Collections.SortedList;
 // 024's FontDataReader2 in its callers' sense (024 PdfStreamObject: ctor(Stream), GetStream(), ReadBytes(n) over an sfnt file; 024 Form1
 // DataCodec.Decode: ReadByte/ReadInt16 of TrueType PUSHB/PUSHW operands, big-endian) is the big-endian font reader 062 BigEndianReader2;
-// the compiled class of that name, 024 FontDataReader2.2.cs, was a debug painter of layout blocks nothing calls (out, A.props).
+// the other class of that name, 024 FontDataReader2.2.cs, is a debug painter of layout blocks nothing calls (out, A.props).
 global using FontDataReader2 = global::BigEndianReader2;
 // 024's FontProgram is 015 PdfFont2 slot for slot (char map, per-font-dict runs and current run, pending callbacks, base/font/family names,
 // primary/secondary name tables, style, glyph by key, FindFont = glyph index by name, LoadFont = the glyph's charstring run, GlyphIdType,

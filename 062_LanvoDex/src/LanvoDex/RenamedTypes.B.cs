@@ -90,7 +90,7 @@ global using PdfDictionary2 = global::PdfDictionary;
 // seven names of the /Name entry of a text annotation.
 global using PdfTextAnnotationIcon = global::LanvoDex.Annotations.PdfPopupIcon;
 // The PDF boolean: 015 PdfActionState (Enabled, Status, Index; ctor(bool)) is PdfBoolean (Value; the parser builds
-// PdfBoolean, so the gradient /Extend and layer /Visible reads through `as PdfActionState` were null). The 015 copy in
+// PdfBoolean, so the gradient /Extend and layer /Visible reads through `as PdfActionState` would be null). The 015 copy in
 // PdfPrintControlHelper.cs stays out (#if); Enabled is forwarded in Gaps/B/PdfBoolean.cs.
 global using PdfActionState = global::PdfBoolean;
 // The second parameter of the render font factory (015 PDFFontViewer.CreateFont(dict, options); Type3Font casts it to
@@ -107,12 +107,12 @@ global using SortedListWithDefaults = global::SortedNameList;
 // LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
 // ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.13 DrawGlyph). 015's WPF twin is FontResources.
 global using spr᩵ = global::Type3GlyphFactory;
-// The CSS engine aliases below name classes that went out with the CSS engine group (LanvoDex.C.props, LXC4): off with it.
+// The CSS engine aliases below name classes that are out with the CSS engine group (LanvoDex.C.props): off with it.
 #if LANVODEX_CSS_ENGINE
 // The CSS keyword converter registry: 015 CssEnumRegistry is 015 CssConverterRegistry (the same static GetConverter<T>,
 // ParseEnum, FormatEnum over a lazily built type -> converter table holding the same entries; its CssEnumMapper<T> /
 // IObjectConverter are the IEnumConverter<T> / ICssConverter of the compiled converters). CssEnumRegistry.cs is out
-// (LanvoDex.B.props); callers' GetHandler<T>/ToText/ToCssString/GetName/ᜈ were mended to GetConverter<T>/Format.
+// (LanvoDex.B.props); callers' GetHandler<T>/ToText/ToCssString/GetName/ᜈ are mended to GetConverter<T>/Format.
 global using CssEnumRegistry = global::CssConverterRegistry;
 // CSS keyword strings: the readable converters name the one table Keywords, CssKeywords (Orientation/OverflowWrap/
 // TextCombineHorizontalType parsers) or CssConstant (VoiceBalanceConverter); written once in Gaps/B/Keywords.cs.
@@ -127,13 +127,13 @@ global using ActionFilterBase = global::AttributeSequence;
 global using SortedIntObjectList = global::IntKeyedSortedList;
 // The parameterless TrueType parser the font caches build (015 FontCache3, ObjectTableWriter, TextElement4: new TrueTypeFontReader(),
 // Load(source, name), ReadFonts(source), SaveSubsetWithNames(...)) is 015 TrueTypeFontReader.cs = 024 TrueTypeFontParser (compiled;
-// ReadFonts = ReadFontEntries). The compiled 015 TrueTypeFontReader.2.cs under that name was a copy of 062 TrueTypeFont2 (out).
+// ReadFonts = ReadFontEntries). 015 TrueTypeFontReader.2.cs under that name is a copy of 062 TrueTypeFont2 (out).
 global using TrueTypeFontReader = global::TrueTypeFontParser;
 // The dictionary save-event arguments: 015 PayloadEventArgs (ctor(IStreamSource writer), Payload()) is 062 ResourceEventArgs
 // (ctor(sprỘ writer), Resource()): every raiser (015 PdfDictionary BeginSave/EndSave, 062 ContentStream, Pdf3DStream) builds
 // ResourceEventArgs, so 015 InternalTypes' ChangeHandler(sender, PayloadEventArgs) takes it; no compiled handler reads Payload().
 global using PayloadEventArgs = global::ResourceEventArgs;
-// HeaderedRecord (= 015 CompositeRecord, the 0xF122 property table) dropped (S17 second pass): its one user 015 TaggedObjectList
+// No alias HeaderedRecord (= 015 CompositeRecord, the 0xF122 property table): its one user 015 TaggedObjectList
 // is out with ListContainer and CompositeRecord (LanvoDex.B.props); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
 // The parsed content operations list: 015 OperatorCollection (Texts.cs: same List<ContentOperation>, Add, GetEnumerator;
 // its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
@@ -164,7 +164,7 @@ global using FontCore = global::PdfFont2;
 // SelectPreferred = PickPreferred, AddEntry/AddAlias/GetValue/SetData/RefreshEntries = RegisterFontObject/RegisterFontAlias/
 // GetFontTag/RegisterFontData/EmitFontResources; its Document4 = FontInfo, CacheEntry = FontResource, ActionCacheBase = FontFactory).
 global using NamedActionCache = global::PdfFontCache;
-// 015 FontCache3 (FontCache3.cs, out in LanvoDex.B.props) is the same font cache again: fields aliases/entries/syncRoot/default
+// 015 FontCache3 (FontCache3.cs, out in LanvoDex.B.props) is another copy of the font cache: fields aliases/entries/syncRoot/default
 // name/sources/fonts/name map and ReplaceFonts/GetFonts/LoadDefaultFonts/ResolveFont/GetDefaultFont/FindAnyFont in the order of
 // SetFonts/GetFonts/ResetFonts/LookupFont/ResolveDefaultFont/FindFirstFont; the metafile image and the text layers carry it.
 global using FontCache3 = global::PdfFontCache;
@@ -183,7 +183,7 @@ global using StringsResource = global::SR;
 // The hint-range entry of a glyph outline: 062 TokenRuleCollection/IRangeMapper name it Entry2, 015 IRangeChecker and the path hint collection
 // (015 ElementCollection.cs, a copy of TokenRuleCollection, out in LanvoDex.B.props) CurveItem (Gaps/B/CurveItem.cs).
 global using Entry2 = global::CurveItem;
-// One glyph outline element model (LanvoDex.B.props, third pass): 062's names for the 015 elements its copy DrawingContext and
+// One glyph outline element model (LanvoDex.B.props): 062's names for the 015 elements its copy DrawingContext and
 // 062 Glyph's outline walks use: the element interface, its store, move (MovablePoint, DrawingContext.AddMarker), curve
 // (BezierSink, AddCurve), and the close element (015 PathDrawer.AddMarker builds LineSegment4 where DrawingContext.AddText
 // builds SegmentPoint; 062 Glyph's walks test the same element as ControlPoint).
@@ -203,7 +203,7 @@ global using Glyph = global::GlyphPage;
 global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;
 // 062 Frame's extent (new RecordEntry(), = MatchCriteria.BuildEntry(), Load/Level/Offset/Save) is the drawing record header
 // 062 RecordHeader; 015 StreamHeader2's RecordEntry under the name is an AttributeRecord copy, not built.
-// (S17 second pass: 062 Frame.cs is out, LanvoDex.B.props; the alias is kept for the name.)
+// (062 Frame.cs is out, LanvoDex.B.props; the alias stays for the name.)
 global using RecordEntry = global::RecordHeader;
 // PathFigure2: the 062 name of the path figure 015 PathBuilder4 (062 PathFigure2.cs, the same class in the 062 element tree, is out).
 global using PathFigure2 = global::PathBuilder4;

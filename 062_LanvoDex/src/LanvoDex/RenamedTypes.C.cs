@@ -24,7 +24,7 @@ global using ChartLegendLayout = global::LegendLayout;
 global using SourceLocation = global::SourceRef;
 global using TokenLocation = global::SourceRef;
 // The CSS token (raw text, kind, place; decoded value, normalized text; CreateEmpty; same fields and
-// members in the same order): 015 CssToken (kept: it holds its own strings; S19 LX9) and 015 Token
+// members in the same order): 015 CssToken (kept: it holds its own strings) and 015 Token
 // (its resource strings are held nowhere). (024's CssTokenPatterns.2 and DeclarationParser.2 also use
 // the name CssToken for the token matcher: aqtb/ForType(TokenType).)
 global using Token = global::CssToken;
@@ -75,7 +75,7 @@ global using CompositeTextRun = global::TextRunSequence;
 global using ScriptGroup = global::TextRunSequence;
 global using ScriptRun = global::TextRunSequence;
 // Also 015 ScriptedRun and 015 TextLine.9 (the element group files name the sequence TextLine; 024
-// ItemSequence's `as TextLine` means the word element, as before).
+// ItemSequence's `as TextLine` means the word element).
 global using ScriptedRun = global::TextRunSequence;
 global using TextLine = global::TextRunSequence;
 // The element group's sorted buffer of item cursors (same members in the same order): 015
@@ -100,21 +100,21 @@ global using LineList = global::ElementGroup3;
 // The CSS parser's unexpected-token exception (the token it could not use): 015
 // UnexpectedTokenException (kept) and 015 CssUnexpectedTokenException.
 global using CssUnexpectedTokenException = global::UnexpectedTokenException;
-// The list group again: 015 ParagraphElement (RenderTo/AddElement/SetElements/AverageSpacing/
+// Another copy of the list group: 015 ParagraphElement (RenderTo/AddElement/SetElements/AverageSpacing/
 // GetGaps/GetVerticalGaps/IndexOf/ComputedHeight/Alignment = ElementGroup3's Render/Add/SetItems/
 // Reset3/GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment; the same merge of
 // a run into a line at the same overlap threshold).
 global using ParagraphElement = global::ElementGroup3;
 // The CSS token under a third name: ~40 015 and ~30 024 CSS files (TokenReader source,
 // IList<TokenReader> values; TokenReader.Empty()/CreateEmpty()) name the token TokenReader. The 024
-// tokenizer that stood under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
+// tokenizer under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
 // 024 token-list scanner new TokenReader(token, values) is 015 DeclarationValues.
 global using TokenReader = global::CssToken;
-// The element box again: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
+// Another copy of the element box: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
 // GraphicsElement derives from it).
 global using ElementEnumerator = global::ElementBox;
-// (S18 LXC6: the LayoutBuilder = PageLayoutBuilder alias dropped: 015 LayoutState's new LayoutBuilder(session).Setup/Build
-// is the 015 LayoutBuilder.cs shape-text builder, now built; 015 PageBuilder (out) names PageLayoutBuilder directly.)
+// (no alias LayoutBuilder = PageLayoutBuilder: 015 LayoutState's new LayoutBuilder(session).Setup/Build
+// is the 015 LayoutBuilder.cs shape-text builder, built; 015 PageBuilder (out) names PageLayoutBuilder directly.)
 // The CSS token under a fourth name: the 024 property and shorthand copies (Pechkin, FontParser.3,
 // FontVariant, ObjectPositionValue, ... : XProperty(CssTerm token, IList<CssTerm> tokens)) name the
 // token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name
@@ -136,7 +136,7 @@ global using IPageWriter = global::IFlowWriter;
 global using FontFactory3 = global::PdfFontCache;
 // The crop margins of a page-tree image (024 PaperImage's attributes/Parent2; SvgExporter.2 crops the bitmap to
 // attributes.Intersect(bounds) where 062 HtmlWriter.2, the same code over the 062 image, uses CropMargins.ApplyTo, the call
-// now renamed) are 062 CropMargins under a 024 name held nowhere.
+// renamed) are 062 CropMargins under a 024 name held nowhere.
 global using ImageAttributes2 = global::CropMargins;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere

@@ -70,7 +70,7 @@ global using LayerRenderState = global::GraphicsStateProxy;
 global using GraphicsStateWrapper = global::GraphicsStateProxy;
 // SizedLayout: 015 PlotLayout.2's name (new SizedLayout(chartRect.Size, inner) for pie and doughnut charts) of the pie chart plane 015 ChartAreaLayout (ctor (SizeF, bool), IPlaneLayout, PlaneType Pie).
 global using SizedLayout = global::ChartAreaLayout;
-// sprᯩ: the 062 name (casts of path/figure/node elements added to layers and groups; ElementList4 and LayoutRectangle derive from it overriding Accept(sprẸ)) of the content element base 062 ContentNode, now the 015 element base PathElement2 (below); 024 spr_.48.cs, an unrelated polar chart plane of that name, is out (LanvoDex.D.props).
+// sprᯩ: the 062 name (casts of path/figure/node elements added to layers and groups; ElementList4 and LayoutRectangle derive from it overriding Accept(sprẸ)) of the content element base 062 ContentNode, = the 015 element base PathElement2 (below); 024 spr_.48.cs, an unrelated polar chart plane of that name, is out (LanvoDex.D.props).
 global using sprᯩ = global::PathElement2;
 // ShapePath: the 062 renderers' and 015 chart layout's name (new ShapePath(), FromLine, FromRect2, Options/Style pairs) of the path geometry 015 PathGeometry2; 015 ShapePath.cs, the same class as properties, is out (LanvoDex.D.props).
 global using ShapePath = global::PathGeometry2;

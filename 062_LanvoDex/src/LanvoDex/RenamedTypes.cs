@@ -26,14 +26,14 @@ global using BrilaLioPrimitive = global::PdfObject;
 global using BrilaLioStream = global::BrilaLioWriter;
 global using BrushObject = global::GdiBrushObject;
 global using BrushRecord = global::Brush2;
-// BrushStyle = ShapeRenderContext dropped: no built file names BrushStyle as a type (its users 015 ElementFactory.3, TransformedShape, DmlTextPropertiesWriter, StyledElementWrapper are not built); 024 ShapeRenderContext.cs (a chart-area shape builder on types held nowhere) is out.
-// ByteImage = Glyph dropped (LXB, s16): its users (015 StreamHeader2/GenericRegionDecoder, the JBIG2 copy) are under #if; the 062 Glyph class is out (alias of GlyphPage, RenamedTypes.B.cs).
+// No alias BrushStyle = ShapeRenderContext: no built file names BrushStyle as a type (its users 015 ElementFactory.3, TransformedShape, DmlTextPropertiesWriter, StyledElementWrapper are not built); 024 ShapeRenderContext.cs (a chart-area shape builder on types held nowhere) is out.
+// No alias ByteImage = Glyph: its users (015 StreamHeader2/GenericRegionDecoder, the JBIG2 copy) are under #if; the 062 Glyph class is out (alias of GlyphPage, RenamedTypes.B.cs).
 global using ByteReader2 = global::BigEndianReader2;
 global using CMapMapping = global::CharacterMap;
 global using CategoryLabel = global::ChartLabel;
 global using CharTypeNative = global::NativeKernel;
 global using CharacterMaps = global::SymbolTables;
-// ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane dropped: no built file names them; the 062 chart data model they name is out (LanvoDex.D.props).
+// No aliases ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane: no built file names them; the 062 chart data model they name is out (LanvoDex.D.props).
 global using ChartMath = global::TextLayoutHelper;
 global using ChartSeriesLayout = global::ChartReferences;
 global using ClipNode = global::PathBuilder4; // the path figure (ClipNode.FromRectangle); 015 PathSegment3.cs, a copy of it on the wrong base, is out (LanvoDex.D.props).
@@ -68,7 +68,7 @@ global using DrawingPen = global::PenSettings;
 global using Element4 = global::ElementNode;
 global using ElementBase2 = global::LayoutElement;
 global using ElementItem = global::ContentItem;
-// ElementPainter: its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.D.props); the alias is dropped.
+// ElementPainter: its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.D.props); so no alias ElementPainter.
 global using ElementSorter = global::ListUtil;
 global using FlagStore2 = global::FlagSet;
 global using FontFaceInfo = global::FontKey;
@@ -94,7 +94,7 @@ global using IEventListener = global::IPageVisitor;
 global using IFontHost = global::LanvoDex.General.Render.Font.TrueTypeFont.IFont;
 global using IItemCollection2 = global::IColorScheme;
 global using IOperator = global::IStackConsumer;
-// IPageElement = ChildNode dropped: every user is the ShapeGroup copy under #if LANVODEX_024_SHAPEGROUP_COPY (024 LanvoDex.44.8.15.2041.cs); 015 ChildNode.cs is out.
+// No alias IPageElement = ChildNode: every user is the ShapeGroup copy under #if LANVODEX_024_SHAPEGROUP_COPY (024 LanvoDex.44.8.15.2041.cs); 015 ChildNode.cs is out.
 global using IPaintStyle = global::TransformMatrix2;
 global using IStackOperation = global::IStackConsumer;
 global using IStackOperator = global::IStackVisitor;
@@ -159,7 +159,7 @@ global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
 global using sprệ = global::PdfArray;
 // sprᾖ: every compiled user is chart code casting the chart group to the bar chart group (062 LanvoDex.Asp.2.cs ErrorBarRenderer:
-// series list, gap width, bar direction), the bar chart group 015 BarChart2 (LXD's built copy); the cross-table sense is only 015
+// series list, gap width, bar direction), the bar chart group 015 BarChart2 (the built copy); the cross-table sense is only 015
 // Reader/PdfDocument.cs, which is not built.
 global using sprᾖ = global::BarChart2;
 // sprᾘ is the general helper 062 CommonHelper (its users call IsNotNullOrEmpty, ToHexString(bytes, offset, count, reverse), CopyStream,
@@ -170,7 +170,7 @@ global using sprᾶ = global::RangeEntry;
 global using spr⃖ = global::ArgbColor;
 global using tzp = global::CssToken;
 global using zkq = global::IntValue;
-// ᜁ = Offset dropped: no built file names ᜁ as a type; 024 Offset.cs (a hue-offset colour effect) is out.
+// No alias ᜁ = Offset: no built file names ᜁ as a type; 024 Offset.cs (a hue-offset colour effect) is out.
 global using ᜂ = global::Metrics;
 global using ᜋ = global::LanvoDex.HtmlConverter.Qt.Size;
 global using CssTokenReader = global::CssToken;

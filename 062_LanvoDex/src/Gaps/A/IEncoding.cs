@@ -1,4 +1,4 @@
-// The font face's program-data view (IFontFace.Metrics: PageFontBase/OpenTypeFont's StreamLengthSource/ListCountSource (now out, = 015
+// The font face's program-data view (IFontFace.Metrics: PageFontBase/OpenTypeFont's StreamLengthSource/ListCountSource (out, = 015
 // StreamLengthReader/EncodingProvider),
 // XGraphics FontBase2's metrics): the size of the embedded font program. 024 renders the same view as PropertyHolderBase
 // (PageStreamAdapter/SizedDataSource: Length of the font's data). Written from its implementers; no folder holds it.

@@ -1,5 +1,5 @@
 // Written from its callers (PdfDocument, PdfDocumentBase merge/split, the booklet creator, the
-// section and annotation code): the document made in this session, as opposed to one loaded from
+// section and annotation code): the document made in memory, as opposed to one loaded from
 // a file. Its pages stand in its sections; the catalog points at them and the cross table writes
 // the whole document.
 using System;

@@ -1,6 +1,6 @@
 // Written from its callers (PdfDocument.Pages, PdfDocumentBase.Pages, PdfSection, the cross table,
 // the viewers and converters): the pages of a document. The pages read from a loaded file come
-// from its page tree (PdfPageWidget, cached by dictionary); the pages made in this session stand
+// from its page tree (PdfPageWidget, cached by dictionary); the pages made in memory stand
 // in the document's sections (PdfNewPage) and follow them.
 using System;
 using System.Collections;

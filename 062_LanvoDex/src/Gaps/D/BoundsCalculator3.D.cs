@@ -1,4 +1,4 @@
-// The 062 member name (BoundsVisitor, now an alias of BoundsCalculator3) that compiled callers use on the element-tree bounds visitor.
+// The 062 member name (BoundsVisitor, an alias of BoundsCalculator3) that compiled callers use on the element-tree bounds visitor.
 using System.Drawing;
 
 internal partial class BoundsCalculator3

@@ -1,4 +1,4 @@
-// The 062 member names (DocumentNode, now an alias of ChartSeriesElement) that compiled callers use on the element group with clip, transform and settings, each onto the 015 member that holds the same field.
+// The 062 member names (DocumentNode, an alias of ChartSeriesElement) that compiled callers use on the element group with clip, transform and settings, each onto the 015 member that holds the same field.
 internal partial class ChartSeriesElement
 {
     // ExtentCalculator/RecordScaler: the group's settings (062 DocumentNode.settings = Format).

@@ -1,4 +1,4 @@
-// The 015 member names (CubicBezier3, now an alias of CubicBezier) that compiled callers use on the cubic Bezier segment, each onto the 062 member that holds the same point.
+// The 015 member names (CubicBezier3, an alias of CubicBezier) that compiled callers use on the cubic Bezier segment, each onto the 062 member that holds the same point.
 using System.Drawing;
 
 internal partial struct CubicBezier

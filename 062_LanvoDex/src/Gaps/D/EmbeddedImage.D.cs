@@ -1,4 +1,4 @@
-// The 062 member names (ImageElement, now an alias of EmbeddedImage) that compiled callers use on the image element, each onto the 015 accessor pair of the same field.
+// The 062 member names (ImageElement, an alias of EmbeddedImage) that compiled callers use on the image element, each onto the 015 accessor pair of the same field.
 using System.Drawing;
 
 internal partial class EmbeddedImage

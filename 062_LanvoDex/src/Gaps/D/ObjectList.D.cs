@@ -1,4 +1,4 @@
-// The 062 member name (ElementList4, now an alias of ObjectList) that compiled callers use on the bezier-quad list element.
+// The 062 member name (ElementList4, an alias of ObjectList) that compiled callers use on the bezier-quad list element.
 using System.Collections;
 
 internal partial class ObjectList

@@ -1,4 +1,4 @@
-// The 062 member names (PathShape, now an alias of PathGeometry2) that compiled callers use on the path geometry, each onto the 015 member that does the same.
+// The 062 member names (PathShape, an alias of PathGeometry2) that compiled callers use on the path geometry, each onto the 015 member that does the same.
 internal partial class PathGeometry2
 {
     // PageRenderer5/spr_.2 set and ExtentCalculator reads the shape's owner transform as a property: the geometry's effect transform.

@@ -22,7 +22,7 @@ internal partial class PenSettings
 
     public void SetDashArray(float[] value) { CompoundArray = value; }
 
-    // The 062 pen's names (PsPen, now an alias of PenSettings: 062 Graphics, RenderContext, PageRenderer5.CopyBrush, ShapeScaler), each onto the PenSettings member of the same job.
+    // The 062 pen's names (PsPen, an alias of PenSettings: 062 Graphics, RenderContext, PageRenderer5.CopyBrush, ShapeScaler), each onto the PenSettings member of the same job.
     public System.Drawing.Color BaseColor
     {
         get { return Tint; }

@@ -1,4 +1,4 @@
-// The tile count and tile index of the region (062 LayoutRectangle Depth/Index, now RectRegion) that ChartSeriesElement (= DocumentNode) reads and sets while a group spans several tiles.
+// The tile count and tile index of the region (062 LayoutRectangle Depth/Index, an alias of RectRegion) that ChartSeriesElement (= DocumentNode) reads and sets while a group spans several tiles.
 internal partial class RectRegion
 {
     // How many tiles of the drawn region the group covers (0 until first counted).

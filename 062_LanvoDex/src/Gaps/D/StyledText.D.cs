@@ -8,7 +8,7 @@
 internal partial class StyledText
 {
     // The text render mode (Tr) split into its fill and stroke parts by the renderer (024 fillAdjust / clipPending;
-    // 024's other copy of the run, TextRun4, holds them as Enabled / IsOutlined); 062's copy had neither.
+    // 024's other copy of the run, TextRun4, holds them as Enabled / IsOutlined); 062's copy has neither.
     private bool fillText;
     private bool clipPending;
     private int textRenderMode;

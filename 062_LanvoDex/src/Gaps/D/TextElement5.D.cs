@@ -1,4 +1,4 @@
-// The 062 scrambled member names (the 062 text element, now 015 TextElement5) that compiled callers use, each onto the 015 setter of the same field.
+// The 062 scrambled member names (the 062 text element, = 015 TextElement5) that compiled callers use, each onto the 015 setter of the same field.
 using System.Drawing;
 
 internal partial class TextElement5

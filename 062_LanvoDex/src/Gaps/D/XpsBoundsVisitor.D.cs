@@ -1,4 +1,4 @@
-// The 062 member names (ExtentCalculator, now an alias of XpsBoundsVisitor) that compiled callers use on the element-tree extent visitor.
+// The 062 member names (ExtentCalculator, an alias of XpsBoundsVisitor) that compiled callers use on the element-tree extent visitor.
 internal partial class XpsBoundsVisitor
 {
     // RecordScaler.GetExtentScale: walk a group and measure it.

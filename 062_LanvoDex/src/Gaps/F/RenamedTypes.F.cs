@@ -1,4 +1,4 @@
-// Type-name joins of session 19 LX2 (global using aliases).
+// Type-name joins (global using aliases).
 // WPFStringFormatFlags: the flags of WPFStringFormat.FormatFlags (FitBlackBox, NoWrap, LineLimit, NoClip, MeasureTrailingSpaces), the GDI+ string format flags .NET serves as System.Drawing.StringFormatFlags.
 global using WPFStringFormatFlags = global::System.Drawing.StringFormatFlags;
 // SolidPaintBrush: the 015 copy of the solid brush of one ArgbColor (base(PsBrushType.Solid), the colour, "is the colour empty" override) that 062 names SolidBrush2; 015 SolidPaintBrush.cs is out.

@@ -1,4 +1,4 @@
-// Session 19 LX5 type-name joins (global using aliases).
+// Type-name joins (global using aliases).
 // sprᾜ: CanvasLayer's name (new CanvasLayer(layerType) wraps new sprᾜ(layerType) as its inner FilterSettings) of the view layer's text
 // state 062 TextStateLayer (ViewLayer2, FilterSettings; ctor(LayerType); the only class holding the text-state fields).
 global using sprᾜ = global::TextStateLayer;

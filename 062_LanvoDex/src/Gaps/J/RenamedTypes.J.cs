@@ -1,4 +1,4 @@
-// Type-name joins of session 19 LX6 (global using aliases), each onto the compiled copy of the same class.
+// Type-name joins (global using aliases), each onto the compiled copy of the same class.
 // ScaleTransformer: 062's copy (ScaleTransformer.cs, on its own bases ScaledColorTransform/PathTransformBase, both out) of the
 // DrawingML tint step 015 GammaTransform (the same linear-light blend toward white, ctor(ScaledValue), CreateInstance); its
 // callers 062 SchemeColorTable (= 015 ThemeColorPalette.CreateLighterColor) and PathFill2 (= 015 RenderNode's lighten modes).
