@@ -566,7 +566,7 @@ internal enum PageLayout {
     Option0 = 0,
     Option1 = 1,
     Option2 = 2,
-    // TextDecoding's names (session 14, DOUBTFUL: no copy numbers them; 0 stays the cleared state SessionState.Clear sets).
+    // TextDecoding's names (assumed: no copy numbers them; 0 stays the cleared state SessionState.Clear sets).
     Base64 = Option1,
     EightBit = Option2,
     Iso2022Jp = Option3,
@@ -720,7 +720,7 @@ internal enum StatusCode2 {
     DateTimeArray = Option4160,
     GuidArray = Option4168,
     BinaryArray = Option4354,
-    // The same MAPI types under the names PropertyReaderFactory and its readers use (the other rendering's; session 14).
+    // The same MAPI types under the names PropertyReaderFactory and its readers use (the other rendering's).
     Integer16 = Option2,
     Integer32 = Option3,
     Floating32 = Option4,

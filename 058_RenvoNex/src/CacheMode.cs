@@ -8,7 +8,7 @@ internal enum CacheMode
     Mode4 = 4,
     Mode2 = 2,
     Mode3 = 3,
-    // TextDecoding.DetectLineEnding's names (session 14, DOUBTFUL: no copy numbers them; None 0 stays the start state).
+    // TextDecoding.DetectLineEnding's names (assumed: no copy numbers them; None 0 stays the start state).
     Binary = Mode1,
     ContainsCr = Mode2,
     Text = Mode3,

@@ -590,7 +590,7 @@ internal static class CodePageTables
 			8388609u, 
 			75497473u
 		};
-		// Both byte tables were read from the embedded resource RenvoNex.Resources.unicode ("02"/"01"), which no folder
+		// Both byte tables belong in the embedded resource RenvoNex.Resources.unicode ("02"/"01"), which no folder
 		// holds; they are built at run time from the tables above and the framework's encoders (Gaps/R1/CodePageClassBuilder).
 		SecondaryCodeBytes = CodePageClassBuilder.BuildSecondaryCodeBytes(CharacterFlagTable, CodePageTable);
 		PrimaryCodeBytes = CodePageClassBuilder.BuildPrimaryCodeBytes(CodePageTable);

@@ -8,7 +8,7 @@ internal enum AccessFlags2
 	Value0 = 0,
 	Value1 = 1,
 	Value2 = 2,
-	// Names of TextDecoding's flags (session 14, DOUBTFUL: no copy or cast numbers them; the low bits in TextDecoding's order of use).
+	// Names of TextDecoding's flags (assumed: no copy or cast numbers them; the low bits in TextDecoding's order of use).
 	AllowRawBytes = Value1,
 	KeepControlChars = Value2,
 	DecodeEncodedWords = Value4,

@@ -192,7 +192,7 @@ internal enum RecurrenceFlags
     Value4 = 4,
 }
 
-// The text-node kind: IO/RunType.cs (now compiled) is the same enum (same values in the same order); alias
+// The text-node kind: IO/RunType.cs (compiled) is the same enum (same values in the same order); alias
 // ProtectionMask = RunType in RenamedTypes.R2.cs. This copy is kept out.
 #if RENVONEX_RUNTYPE_COPY
 /// <summary>

@@ -13,7 +13,7 @@ internal class Pop3ResponseReader
                 continue;
             }
             // The tagged reply is returned when it is OK and thrown otherwise (OK is 0, as ImapFetchParser's
-            // `Kind() != 0` failure tests read it; the test here was the other way round, throwing on OK).
+            // `Kind() != 0` failure tests read it).
             if (responses[i].Kind() == ServiceOperation.Ok)
             {
                 return responses[i];

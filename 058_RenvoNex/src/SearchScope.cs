@@ -47,6 +47,6 @@ internal enum SearchScope
     hld = 37,
     hle = 38,
     hlf = 38,
-    // EncodingDescriptor(name, encoding)'s scope (session 14, DOUBTFUL: no copy names it; the zero value, as an unset field).
+    // EncodingDescriptor(name, encoding)'s scope (assumed: no copy names it; the zero value, as an unset field).
     Default = hjs,
 }

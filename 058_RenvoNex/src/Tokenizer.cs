@@ -947,8 +947,8 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				{
 					if (Grammar.IsInSet(stack[closeIndexes[j]], node.CloseBoundary))
 					{
-						// Once is enough: an element whose boundary holds two of the closing
-						// elements was listed twice and popped twice.
+						// Once is enough: listed on each match, an element whose boundary holds two
+						// of the closing elements would be popped twice.
 						closeIndexes[count++] = i;
 						formatting = formatting || node.ContentKind == NodeContentKind.Formatting;
 						break;

@@ -1,7 +1,7 @@
 // Exchange directory (global address list) search entry, in no copy; written from its compiled caller only: ContactItem's
 // constructor from a directory entry reads these ten getters. The search readers that fill it (DirectoryContactSearch.6,
 // DavConditionBuilder.8, ExchangeWebDavClient.7: cmd=galfind, fields dn fn ln an tl ph cp dp of cy em) are outside the build
-// and name its fields differently (see R1.log session 12b), so no setter is written until one of them goes in.
+// and name its fields differently, so no setter is written while they stay out.
 internal class Contact2
 {
     private string firstName;

@@ -4,7 +4,7 @@
 // the ItemCollection4.cs copy), attachment rows EntryReferences (embedded message = Source(), embedded object storage =
 // Target()). The compiled EntryCollection is another class under the same name (spr.cs's Collection<MailMessage2>) and no
 // copy holds the pst model's, so the plain Collection<EntryReference> is named here; MessageModel.cs (R2) takes the same
-// type (CROSS_R session 10).
+// type.
 internal sealed partial class MessageModel
 {
     internal int GetCodePage()

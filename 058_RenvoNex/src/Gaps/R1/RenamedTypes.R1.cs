@@ -32,7 +32,7 @@ global using VTimeZoneRecord = TimeZoneDefinition;
 // The iCalendar VTIMEZONE wrapper: TimeOfDayValue (Essentials.cs), RenvoNex.3.cs and TimeZoneCache name TimeZoneComponent2
 // TimeZoneDefinition2 (TimeZoneDefinition2.cs, left out in RenvoNex.csproj, is its copy: ctor from the VTIMEZONE component
 // (CalendarDocument = TimeZoneComponent), Id = GetTZId, Default = Instance, GetUtcOffset, SetOffset = UpdateOffset, HasDaylightTime).
-// Free since TimeZoneDefinition2.2.cs (a copy of TimeZoneDefinition) is left out.
+// Free, as TimeZoneDefinition2.2.cs (a copy of TimeZoneDefinition) is left out.
 global using TimeZoneDefinition2 = TimeZoneComponent2;
 // The appointment view of a .msg item: OutlookMessage2.CreateMessageImpl, OutlookAppointment (r0.cs) and MeetingRequestConverter
 // name AppointmentItem AppointmentAdapter (the twin OutlookMessage.2.cs creates AppointmentItem(this) at the same message-class
@@ -103,7 +103,7 @@ global using BaseFolderId = ItemBaseType;
 // and MailboxTypeType (Gaps/R1). Nothing else names either.
 global using AttendeeType = RenvoNex.Implementation.Webservice.Reference.EmailAddressKeyType;
 global using FolderKind = RenvoNex.Implementation.Webservice.Reference.MailboxTypeType;
-// Contact model (session 12; choice in R1.log): ContactAdapter = ContactItem (OutlookMessage2.CreateMessageImpl and OutlookContact make
+// Contact model: ContactAdapter = ContactItem (OutlookMessage2.CreateMessageImpl and OutlookContact make
 // it from an OutlookMessage2, as AppointmentAdapter = AppointmentItem); ContactItem's own section names for the sections of the
 // compiled rendering: NameSection = ContactName (ContactName.2.cs), PersonalSection = VCardContact2 (its fields by tag are exactly
 // the personal list), DateSection = ContactDates; its property bag PropertyBag2 = LongKeyDictionary (tag -> property value, the
@@ -131,7 +131,7 @@ global using PostItem = ConversationItem;
 global using ExchangeItem = ExchangeTask;
 global using Message2 = EmbeddedMessage;
 global using MeetingCancellationItem = MeetingCancellationMessage;
-// Session 14, EWS proxy: BaseEntity = ItemIdBase (BaseItemIdType): OccurrenceItemId (OccurrenceItemIdType), the left-out
+// EWS proxy: BaseEntity = ItemIdBase (BaseItemIdType): OccurrenceItemId (OccurrenceItemIdType), the left-out
 // RootItemReference (RootItemIdType) derive from it and ItemOperationRequest/ItemChange3 hold item ids as BaseEntity, as
 // ExportItemsRequest holds them as ItemIdBase. FolderIdChoice = FolderTarget (TargetFolderIdType): ItemReference3 and
 // ItemShapeType are the same UserConfigurationNameType (a Name attribute over the target folder id) over the two names, and the

@@ -4,8 +4,8 @@ using System.Text;
 
 /// <summary>
 /// The RTF -> HTML converter of ParserOptions (an RTF body read back as HTML). The project's own BytecodeCompiler.cs (the
-/// full converter, about 360 errors) stays out of the build; this is the plainest form its callers allow (session 14,
-/// DOUBTFUL): the RTF's text, as the compiled RTF -> text converter UrlRequestWriter reads it from the same BlockDecoder,
+/// full converter, far from building) stays out of the build; this is the plainest form its callers allow
+/// (assumed): the RTF's text, as the compiled RTF -> text converter UrlRequestWriter reads it from the same BlockDecoder,
 /// is written through the HtmlWriter's output as a minimal document - html/head/body, the text escaped, a br for each line
 /// break. Formatting, tables and pictures are not carried over. Runs step by step (Process), so a decoder fed through a
 /// converter stream gets its input as it comes.

@@ -1,7 +1,7 @@
 // Output-chain sink of the HTML/RTF/text converters: a step asks the next one whether it still
 // holds output, flushes it at the end and resets it between documents. Member names are the ones
 // the HtmlWriter/MsoHtmlReader/HtmlRtfConverter implementations use.
-// Session 11: this is IFlushable (Interfaces.cs), the converter chain's restart interface under the other rendering's name
+// This is IFlushable (Interfaces.cs), the converter chain's restart interface under the other rendering's name
 // (WordMarkupConverter implements only CharBufferSink and registers itself through SourceNode.SetListener(IFlushable); same
 // three members, HasPendingOutput = CanReset): alias CharBufferSink = IFlushable (RenamedTypes.R2.cs), this copy kept out.
 #if RENVONEX_SINK_COPY

@@ -17,7 +17,7 @@ internal static partial class CharClassifier
         return (char)(ch + (char)0x0020);
     }
 
-    // BufferState's plain-text run tests (session 14, DOUBTFUL: no copy names the masks; its twin TokenReader calls them
+    // BufferState's plain-text run tests (assumed: no copy names the masks; its twin TokenReader calls them
     // IsLetter/StartsWord, declared nowhere). ltl: a character that stays inside a text run - any printable class (not
     // control 2, whitespace 4, no-break space 2048, nor the buffer-end sentinel), the existing printable mask. ltx: the
     // test before the whitespace branch whose run loop goes on while the no-break-space flag holds: that same flag.

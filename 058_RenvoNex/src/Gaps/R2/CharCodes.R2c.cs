@@ -2,10 +2,10 @@ using System.Globalization;
 
 /// <summary>
 /// The RTF reader's script-kind helpers (BlockDecoder: \fcharset, \cpg, \lang and the associated-font choice; written
-/// from BlockDecoder's calls, session 14; no copy holds them - the twin StreamDecoder calls its own coded CharTable2).
+/// from BlockDecoder's calls; no copy holds them - the twin StreamDecoder calls its own coded CharTable2).
 /// A kind is a byte BlockDecoder keeps per font and compares only with these helpers and three fixed values it names
 /// itself: 9 = the default charset, 10 = the symbol charset, and "above 20" = a complex-script kind (the associated font
-/// \af, the current script byte). DOUBTFUL, and the only numbers here that are mine: the other kinds (0 Western, 1 Mac,
+/// \af, the current script byte). Assumed, and the only numbers here not read from the code: the other kinds (0 Western, 1 Mac,
 /// 2 Greek, 3 Turkish, 4 Vietnamese, 5 Baltic, 6 Cyrillic, 7 Central European, 8 OEM, 11 Japanese, 12 Korean,
 /// 13 Simplified Chinese, 14 Traditional Chinese, 15 Johab, 21 Hebrew, 22 Arabic, 23 Thai); they live only inside one
 /// reader and are never stored. The charset and code page values are the RTF specification's (\fcharset N, Windows code

@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// ParserOptions' RTF -> HTML reader for auto-detect without a usable block stream ("defers the choice to a fallback
-/// reader"). No copy holds it; plainest form its callers allow (session 14, DOUBTFUL): with no block stream to report the
+/// reader"). No copy holds it; plainest form its callers allow (assumed): with no block stream to report the
 /// encapsulation, the RTF is read as plain RTF - the options' own ParseStream with RtfEncapsulation.None (the
 /// BytecodeCompiler path, the options' header/footer channel included), built on the first step.
 /// </summary>

@@ -22,7 +22,7 @@
 /// (between the monospace 28 and 31, the comment both readers skip), Html 54 (between Hr 53 and I 55), Meta 71 (after the
 /// List 70, before 73 = no-wrap). No number is new. Id 1 is the root (the Tokenizer's stack bottom), 7 the unknown tag (ids
 /// up to 7 are not elements to the readers). Grammar.TagIdOf is the one place the mapping is made.
-/// DOUBTFUL (lead's note, session 14): the placements taken from the alphabetical order (Col 29, Html 54, Meta 71, and the
+/// Assumed: the placements taken from the alphabetical order (Col 29, Html 54, Meta 71, and the
 /// choice between two alike entries: Img 58 not 57, Td 103 not 106, B 14 not 96, U 111 not 60, Strike 95 not 89/33, Font 42
 /// not 16) are inferred, not read from any table; tags with no ContentType2 name (p, title, script, h1..h6, ...) have no
 /// entry and come as the unknown tag 7.

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The HTML -> HTML converter of ParserOptions.ParseStream (the HTML source read back as HTML) and of StreamChannel (its
 /// header/footer text written into the document being produced). No copy holds it (the twin HeaderFooterWriter's
-/// HtmlTokenizer neither); written from its callers in the plainest form (lead's decision, session 14): the tokens of the
+/// HtmlTokenizer neither); written from its callers in the plainest form: the tokens of the
 /// source (BufferedReader, or the Tokenizer over it) are passed through to the HTML writer DecoderContext - start tags with
 /// their attributes, end tags, text. Tags and attributes without a known name (DecoderContext can only write named ids)
 /// are left out, their text is kept. The argument after the source and writer says the text goes into a document another

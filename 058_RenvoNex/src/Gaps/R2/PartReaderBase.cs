@@ -29,7 +29,7 @@ internal abstract class PartReaderBase
 
 	internal abstract void WriteAll(bool value);
 
-	// The tag the callback is asked about (session 14; from SegmentWriter's calls and its left-out twin MarkupWriter, which
+	// The tag the callback is asked about (from SegmentWriter's calls and its left-out twin MarkupWriter, which
 	// calls the same coded names on a base no copy holds): its id, whether it is an end tag, the caller's flag, and its
 	// pending attributes (count and the tag part they make).
 	private ContentType2 tagId;

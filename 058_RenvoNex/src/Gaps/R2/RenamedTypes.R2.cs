@@ -75,8 +75,8 @@ global using CategoryItem = ContentDisposition;
 // with ByDayValue where the other has RecurrenceDay (same (day, ordinal) and (code list, 0) constructors, day constants,
 // day code for WKST); RecurrenceRuleProperty/WeekDayList/RecurrenceRuleCodec use it under that name.
 global using ByDayValue = RecurrenceDay;
-// (MeetingResponse = WeekOfMonth, the week-of-month name of RecurrenceRuleBase/RecurrenceDayRule/SystemTime/OutlookRecurrenceCodec,
-// is dropped: all of those are out now, and the name is the web-service MeetingResponse element's class in ItemBag.)
+// (No alias MeetingResponse = WeekOfMonth, the week-of-month name of RecurrenceRuleBase/RecurrenceDayRule/SystemTime/OutlookRecurrenceCodec:
+// all of those are out, and the name is the web-service MeetingResponse element's class in ItemBag.)
 // The escaping text writer base: the kept converter rendering (ParserOptions, ReaderBuilder(2), TextFormatWriter,
 // ExtractionOptions_StreamCopier) names HtmlEscapingWriter (base of the compiled EncodingStreamWriter.2 and CharStreamWriter)
 // MarkupWriterBase; MarkupWriterBase.cs is the same class in the other rendering and stays out (RenvoNex.R2.props).
@@ -264,13 +264,13 @@ global using CalendarType = RenvoNex.Implementation.IO.Common.MetaContainerType;
 // lhg WriteSpan (text), lhh WriteWord (spaces), lhi WriteByte (tabs), lhj MarkDirty, lhk TrimStack, lhl EmitRange, lho
 // GetLocation, lhq EndBuild, lhr BuildPair, lhu Top, lhv Last, lhw/lht Dirty, lhy Engine, lhe EmitInstruction/EmitWithByte/
 // LookupCached/ResolveTarget/ResolveString, lhg GetSymbolByName/GetSymbol/FetchEntry, lhm ReadSymbol). CodeEmitter.cs is kept
-// (the only body) and now runs on the NodeTable rendering (NodeTable, Cursor, SortedSegmentTable, SlotFlags, FlagSet,
+// (the only body) and runs on the NodeTable rendering (NodeTable, Cursor, SortedSegmentTable, SlotFlags, FlagSet,
 // ValueEntry, SlotTable, TableRowRef, Packet, ChannelWriter).
 global using BaseCodec = CodeEmitter;
 // The text-run kind of the converters' character runs (TextCursor.Payload): FlagMask.cs (placeholder names Mask1..Mask11, out)
 // is RunTextType member for member (same values in the same order).
 global using FlagMask = RenvoNex.Implementation.IO.RunTextType;
-// The CSS parser's mode (inline style attribute / style sheet): Anchor.cs (out) = IO/Html StyleParseType (R1's proposal, 04:50).
+// The CSS parser's mode (inline style attribute / style sheet): Anchor.cs (out) = IO/Html StyleParseType.
 global using Anchor = RenvoNex.Implementation.IO.Html.StyleParseType;
 // The converters' text-node kind (no node / marker / buffer text run / one stored code point): ProtectionMask (Enums.cs, under #if)
 // = IO/RunType (Invalid 0, Special 0x40000000, Normal 0x80000000, Literal 0xC0000000), member for member.
@@ -310,7 +310,7 @@ global using AttributeInfo = AttributePart;
 // RtfMessageWriter has IsTextEncapsulated/IsHtmlEncapsulated, and "every mode other than Append goes straight to an HTML
 // writer" is RtfMessageWriter's `encapsulation != Html`. Append = Html, ParseMode = Text (ParserOptions mended).
 global using RetryPolicy2 = RenvoNex.Implementation.IO.Rtf.RtfEncapsulation;
-// The named-property reader family PropertyReaderFactory hands out (session 14): the compiled base and binary reader are in
+// The named-property reader family PropertyReaderFactory hands out: the compiled base and binary reader are in
 // namespace RenvoNex; VariableMultiValueReader (multi-valued strings/binaries, one indexed stream per value) is ChunkReader,
 // the same NamedPropertyReader subclass under its other rendering's name.
 global using NamedPropertyReader = RenvoNex.NamedPropertyReader;

@@ -40,7 +40,7 @@ internal partial class ServerConnection
 		private ServerConnection connection;
 
 		/// <summary>
-		/// Starts the connect BeginConnect returns at once (session 14, DOUBTFUL: no copy holds it; plainest form): the
+		/// Starts the connect BeginConnect returns at once (assumed: no copy holds it; plainest form): the
 		/// connection's own synchronous connect (MailConnection.Connect, the SMTP session - the kinds that have their own
 		/// asynchronous connect override BeginConnect) runs on a pool thread; the request then completes with null, or
 		/// with the exception the connect threw.

@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// HTML -> RTF output walker of TextReaderBuilder (the document tree TokenStreamReader builds from the HTML tokens, walked
 /// like HtmlWriter walks it for HTML output). No copy holds it (nor the RTF writer its twin would use); written from its
-/// callers in the plainest form (lead's decision, session 14): the tree's text goes out as plain RTF (PlainRtfWriter) -
+/// callers in the plainest form: the tree's text goes out as plain RTF (PlainRtfWriter) -
 /// the text chunks HtmlWriter writes in ShouldEnter (text, spaces, no-break spaces, tabs, line breaks) and a paragraph end
 /// where HtmlWriter closes a block (OnNodeEntered) or opens one after loose text (ShouldDescend); formatting (fonts, bold,
 /// lists, tables) is not carried over. The document is finished when the walk ends. Constructor arguments besides the

@@ -1,7 +1,7 @@
 /// <summary>
 /// The tag part SegmentWriter reports to its callback (a complete name, or a complete name with attributes): the
 /// (major, minor) pair of Codec's tag part enums, as AttributeInfo (AttributePart) is for an attribute. Its left-out twin
-/// MarkupWriter calls it TagPart; no copy declares it. Written from those constructions (session 14).
+/// MarkupWriter calls it TagPart; no copy declares it. Written from those constructions.
 /// </summary>
 internal struct TagInfo
 {

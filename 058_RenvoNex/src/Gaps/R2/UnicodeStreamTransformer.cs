@@ -4,7 +4,7 @@ using System.Text;
 
 /// <summary>
 /// Text -> RTF converter of RtfTextConverter.TransformUnicodeToAscii (CopyStream after WithInputEncoding; the caller reads
-/// the result as ASCII). No copy holds it; written from that caller in the plainest form (lead's decision, session 14): the
+/// the result as ASCII). No copy holds it; written from that caller in the plainest form: the
 /// whole input is read in its input encoding (UTF-8 when none is set) and written as one plain RTF document
 /// (PlainRtfWriter: escapes, \uN for non-ASCII, \par per line break). Its twin ReaderBuilder.2 (text reader + tokenizer +
 /// pump) would keep formatting runs; plain text has none.

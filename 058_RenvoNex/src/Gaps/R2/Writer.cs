@@ -1,9 +1,9 @@
 /// <summary>
 /// StreamChannel's writer of its leading/trailing text into RTF output (the RTF byte writer EncodingStreamWriter2 =
 /// TextEncodingWriter; the HTML side is Parser). No copy holds it (the twin HeaderFooterWriter's HtmlWriter neither);
-/// written from StreamChannel's calls in the plainest form (lead's decision, session 14): ith(text)/itg(text) take the
+/// written from StreamChannel's calls in the plainest form: ith(text)/itg(text) take the
 /// leading and trailing text, ith() writes the leading text and ith(bool) the trailing one, each as plain RTF text runs
-/// ending in \par (PlainRtfWriter.ToRtfText), each at most once. DOUBTFUL: itg() (called whenever the channel is attached
+/// ending in \par (PlainRtfWriter.ToRtfText), each at most once. Assumed: itg() (called whenever the channel is attached
 /// to a writer) and itg(int)/ith(int) (the channel's timeout/limit slots) have no evident work in this form: itg() writes
 /// nothing, the numbers are kept and not used.
 /// </summary>
