@@ -1,4 +1,4 @@
-<%-- Example page for 063's WebForms viewer (issue 33): shows PdfViewer; ?file=name.pdf loads a PDF of this folder. --%>
+<%-- Example page for 063's WebForms viewer: shows PdfViewer; ?file=name.pdf loads a PDF of this folder. --%>
 <%@ Page Language="C#" %>
 <%@ Register Assembly="Spire.PdfViewer.Asp" Namespace="Spire.PdfViewer.Asp" TagPrefix="spire" %>
 <script runat="server">

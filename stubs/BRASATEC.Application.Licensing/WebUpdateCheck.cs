@@ -1,4 +1,4 @@
-// Stand-in for the vendor's update web service, which the simulator asks at start whether a newer
+// Stand-in for the vendor's update web service, which the simulator asks at startup whether a newer
 // version exists: no service is reachable here, so it reports no update information. Comparing
 // version numbers is real.
 using System;

@@ -15,7 +15,7 @@ public class ReaderTests
 {
     static ReaderTests()
     {
-        // As the service does at start: ExcelDataReader needs the code-page encodings.
+        // As the service does at startup: ExcelDataReader needs the code-page encodings.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
     }
 

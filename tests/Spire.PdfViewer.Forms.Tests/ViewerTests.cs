@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Spire.PdfViewer.Forms.Tests
 {
-    // Only what runs without a LanvoDex document: opening one stops in LanvoDex's start (issue 6), and the
+    // Only what runs without a LanvoDex document: opening one stops in LanvoDex's start, and the
     // half-made document's finalizer would end the test process.
     public class ViewerTests
     {

@@ -26,7 +26,7 @@ public class FormulaTests
     [Fact]
     public void ParenthesesAroundOneOperandKeepTheOperand()
     {
-        // An operand alone in parentheses was dropped from the formula.
+        // An operand alone in parentheses stays in the formula.
         ExpressionError error;
         Delegate formula = Sample.CompileFormula(true, "(Price) * 2", out error);
 
@@ -53,7 +53,7 @@ public class FormulaTests
     [Fact]
     public void OperatorWithoutOperandReturnsItsError()
     {
-        // The failed part was kept and built on, so the compile threw NullReferenceException.
+        // The failed part is not built on (that makes the compile throw NullReferenceException).
         ExpressionError error;
         Assert.Null(Sample.CompileFormula(true, "Price * * 2", out error));
         Assert.Equal(ExpressionError.ExceptionRaised, error);
@@ -73,7 +73,7 @@ public class FormulaTests
     [Fact]
     public void LeadingSignIsNotDroppedFromTheFormula()
     {
-        // The sign before the first operand was cut off, so -2 * Price gave +5.
+        // The sign before the first operand stays (cut off, -2 * Price gives +5).
         ExpressionError error;
         Delegate formula = Sample.CompileFormula(true, "-2 * Price", out error);
         Assert.True(formula == null ? error != ExpressionError.None : (double)formula.DynamicInvoke(Sample) == -5.0);

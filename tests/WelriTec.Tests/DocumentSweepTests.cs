@@ -12,7 +12,7 @@ using Xunit;
 
 namespace WelriTec.Tests
 {
-    // Jobs of issue 8 that run end to end and had no test yet.
+    // Jobs that run end to end, one test each.
     public class DocumentSweepTests
     {
         static Document GroupTemplate(string prefix)

@@ -1454,7 +1454,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
 namespace Melnotro.Designer.Mechatronic.Contracts
 {
-    /// <summary>Names of the platform, product and feature the shared UI shows; the host sets them at start.</summary>
+    /// <summary>Names of the platform, product and feature the shared UI shows; the host sets them at startup.</summary>
     public static class PlatformStrings
     {
         public static string PlatformName { get; set; } = "";

@@ -1,4 +1,4 @@
-// Missing part of the program (Melnotro.Designer.Mechatronic.Core): the core services the add-in resolves at start,
+// Missing part of the program (Melnotro.Designer.Mechatronic.Core): the core services the add-in resolves at startup,
 // written from the add-in's callers.
 using SolidWorks.Interop.sldworks;
 using LinearAlgebra.Matricies;
