@@ -55,7 +55,7 @@ internal class RenderMetrics
 
     public long Anchor = long.MinValue;
 }
-#if LANVODEX_024_FONT_KIND_COPY // LabelProvider: a font-format kind on 024's key base KeyedItem (now 015 NamedItem, RenamedTypes.A.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
+#if LANVODEX_024_FONT_KIND_COPY // LabelProvider: a font-format kind on 024's key base KeyedItem (= 015 NamedItem, RenamedTypes.A.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
 internal class LabelProvider : KeyedItem
 {
     [SpecialName]
@@ -65,7 +65,7 @@ internal class LabelProvider : KeyedItem
     }
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // PageStreamAdapter: the font-program view (hidden flag, data length) over a TrueTypeFont held nowhere; named by no compiled file (only comments name it: 024 PairLoader, Gaps/A/IEncoding.cs) (S19 LX3b)
+#if LANVODEX_024_UNNAMED_INTERFACES // PageStreamAdapter: the font-program view (hidden flag, data length) over a TrueTypeFont held nowhere; named by no compiled file (only comments name it: 024 PairLoader, Gaps/A/IEncoding.cs)
 internal class PageStreamAdapter : PropertyHolderBase
 {
     private TrueTypeFont font;
@@ -88,7 +88,7 @@ internal class PageStreamAdapter : PropertyHolderBase
     }
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // ActionHelper: a copy of 015 WordDoc_.cs EmptyChecks (IsZeroSize/HasContent under other names), named by no compiled file (S17 LXB)
+#if LANVODEX_024_UNNAMED_INTERFACES // ActionHelper: a copy of 015 WordDoc_.cs EmptyChecks (IsZeroSize/HasContent under other names), named by no compiled file
 internal class ActionHelper
 {
     public static bool IsEmptyAction(IPageSource source)

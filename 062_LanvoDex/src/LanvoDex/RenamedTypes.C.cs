@@ -24,7 +24,7 @@ global using ChartLegendLayout = global::LegendLayout;
 global using SourceLocation = global::SourceRef;
 global using TokenLocation = global::SourceRef;
 // The CSS token (raw text, kind, place; decoded value, normalized text; CreateEmpty; same fields and
-// members in the same order): 015 CssToken (kept: it holds its own strings; S19 LX9) and 015 Token
+// members in the same order): 015 CssToken (kept: it holds its own strings) and 015 Token
 // (its resource strings are held nowhere). (024's CssTokenPatterns.2 and DeclarationParser.2 also use
 // the name CssToken for the token matcher: aqtb/ForType(TokenType).)
 global using Token = global::CssToken;
@@ -75,7 +75,7 @@ global using CompositeTextRun = global::TextRunSequence;
 global using ScriptGroup = global::TextRunSequence;
 global using ScriptRun = global::TextRunSequence;
 // Also 015 ScriptedRun and 015 TextLine.9 (the element group files name the sequence TextLine; 024
-// ItemSequence's `as TextLine` means the word element, as before).
+// ItemSequence's `as TextLine` means the word element).
 global using ScriptedRun = global::TextRunSequence;
 global using TextLine = global::TextRunSequence;
 // The element group's sorted buffer of item cursors (same members in the same order): 015
@@ -87,7 +87,7 @@ global using PageElementList = global::ElementCollection3;
 // ContentNode2 in 024 ElementEnumerator.2/ItemSequence/ShapeGroup and for the image element in
 // 015 LineList; 024 ShapeGroup in LanvoDex.44.8.15.2041.cs is a third compiled copy of the box.)
 global using ElementGroup = global::ElementBox;
-// 024 ShapeGroup (LanvoDex.44.8.15.2041.cs, under #if LANVODEX_024_SHAPEGROUP_COPY there): the same box; 024 ShapeItem2.Subdivide names it (S18 LXC6).
+// 024 ShapeGroup (LanvoDex.44.8.15.2041.cs, under #if LANVODEX_024_SHAPEGROUP_COPY there): the same box; 024 ShapeItem2.Subdivide names it.
 global using ShapeGroup = global::ElementBox;
 // The region merger of the element group (runs of a flow matched into boxes, conflicts split;
 // same members in the same order): 015 RegionMerger (kept) and 015 RegionLayout.
@@ -100,21 +100,21 @@ global using LineList = global::ElementGroup3;
 // The CSS parser's unexpected-token exception (the token it could not use): 015
 // UnexpectedTokenException (kept) and 015 CssUnexpectedTokenException.
 global using CssUnexpectedTokenException = global::UnexpectedTokenException;
-// The list group again: 015 ParagraphElement (RenderTo/AddElement/SetElements/AverageSpacing/
+// Another copy of the list group: 015 ParagraphElement (RenderTo/AddElement/SetElements/AverageSpacing/
 // GetGaps/GetVerticalGaps/IndexOf/ComputedHeight/Alignment = ElementGroup3's Render/Add/SetItems/
 // Reset3/GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment; the same merge of
 // a run into a line at the same overlap threshold).
 global using ParagraphElement = global::ElementGroup3;
 // The CSS token under a third name: ~40 015 and ~30 024 CSS files (TokenReader source,
 // IList<TokenReader> values; TokenReader.Empty()/CreateEmpty()) name the token TokenReader. The 024
-// tokenizer that stood under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
+// tokenizer under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
 // 024 token-list scanner new TokenReader(token, values) is 015 DeclarationValues.
 global using TokenReader = global::CssToken;
-// The element box again: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
+// Another copy of the element box: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
 // GraphicsElement derives from it).
 global using ElementEnumerator = global::ElementBox;
-// (S18 LXC6: the LayoutBuilder = PageLayoutBuilder alias dropped: 015 LayoutState's new LayoutBuilder(session).Setup/Build
-// is the 015 LayoutBuilder.cs shape-text builder, now built; 015 PageBuilder (out) names PageLayoutBuilder directly.)
+// (no alias LayoutBuilder = PageLayoutBuilder: 015 LayoutState's new LayoutBuilder(session).Setup/Build
+// is the 015 LayoutBuilder.cs shape-text builder, built; 015 PageBuilder (out) names PageLayoutBuilder directly.)
 // The CSS token under a fourth name: the 024 property and shorthand copies (Pechkin, FontParser.3,
 // FontVariant, ObjectPositionValue, ... : XProperty(CssTerm token, IList<CssTerm> tokens)) name the
 // token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name
@@ -136,7 +136,7 @@ global using IPageWriter = global::IFlowWriter;
 global using FontFactory3 = global::PdfFontCache;
 // The crop margins of a page-tree image (024 PaperImage's attributes/Parent2; SvgExporter.2 crops the bitmap to
 // attributes.Intersect(bounds) where 062 HtmlWriter.2, the same code over the 062 image, uses CropMargins.ApplyTo, the call
-// now renamed) are 062 CropMargins under a 024 name held nowhere.
+// renamed) are 062 CropMargins under a 024 name held nowhere.
 global using ImageAttributes2 = global::CropMargins;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
@@ -171,34 +171,34 @@ global using HtmlExportOptionsBase = global::HtmlDocumentBase;
 global using XhtmlExportOptions = global::XhtmlDocument;
 global using HtmlOptions = global::Html5ListStyleNames;
 // The text flow's empty cell (the placeholder element 015 spr.block9.cs ListCursor.Initialize puts in a cell, that 015 TextFlow
-// skips with `is EmptyCell`): 015 EmptyElement.cs, "a layout element that occupies no space and has no content", named by no other file (S17 LXC4).
+// skips with `is EmptyCell`): 015 EmptyElement.cs, "a layout element that occupies no space and has no content", named by no other file.
 global using EmptyCell = global::EmptyElement;
 // MarkerProperties: the marker of a chart point's options (015 ParseState2.GetOrCreateStyle; symbol, size 2..72 with
-// auto = 7) is the data point's chart marker 062 DmlChartMarkerParser; the 015 MarkerProperties copies stay out (S18 LXC).
+// auto = 7) is the data point's chart marker 062 DmlChartMarkerParser; the 015 MarkerProperties copies stay out.
 global using MarkerProperties = global::DmlChartMarkerParser;
 // The width source of one line-breaking pass under the names the two line-breaker interfaces give it (062 IListTransform,
-// 024 IListTransformer): WidthProvider (Gaps/C), the one 015 LineLayoutBuilder and AxisEdgeLayout use (S18 LXC2).
+// 024 IListTransformer): WidthProvider (Gaps/C), the one 015 LineLayoutBuilder and AxisEdgeLayout use.
 global using ListContext = global::WidthProvider;
 global using ListRange = global::WidthProvider;
 // The DrawingML text body properties (anchor, insets, rotation, wrap, vertical type, overflow) that 015 ChartDocument2.SetStyle,
-// ElementContainer.GetFactory, ChartPartReader and DmlTextReader.ApplyTextProperties (bodyPr) call CellStyle: 062 TextBodyProperties (S18 LXC2).
+// ElementContainer.GetFactory, ChartPartReader and DmlTextReader.ApplyTextProperties (bodyPr) call CellStyle: 062 TextBodyProperties.
 global using CellStyle = global::TextBodyProperties;
 // StyleParser: the child item of a property-tree node as 024 ElementContainer2 names it (new StyleParser(name, label) /
-// new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem (S18 LXC3).
+// new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem.
 global using StyleParser = global::NamedActionItem;
 // FormatOwner: the paragraph format a 062 ColorSource paragraph returns from GetOwner (alignment, indents, line spacing, space
-// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C) (S18 LXC3).
+// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C).
 global using FormatOwner = global::ITextLayout;
 // DmlParagraphProperties: the DrawingML paragraph properties 062 TextFormatAdapter reads (alignment, first-line indent, margins,
-// line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it (S18 LXC4).
+// line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it.
 global using DmlParagraphProperties = global::ParagraphSettings;
 // IPenResolver: the type 062 ShapeContext gives its PenResolver field and CreateLine() (the run fill/outline colour resolver
-// 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements (S18 LXC4).
+// 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements.
 global using IPenResolver = global::IColorResolver;
 // sprồ: the type of 062 RunProperties.EastAsianFont (a run's East Asian typeface, beside LatinFont = DefaultChartSettings, SymbolFont =
-// DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in (S18 LXC4).
+// DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in.
 global using sprồ = global::EastAsianFontInfo;
 // sprᷧ: the DrawingML fill as 062 RunProperties.Fill, SeriesStyle.Border, ShapeStyle.ResolveBrush, TextRunFactory.Build and
 // EmptyShapeFill name it = 015 EffectBase (Apply(IColorScheme), Clone(), CreateFor(ChartElementLayout) as PenResolver reads a run's fill),
-// the fill the built 015 readers StyleResolver3/TextLayoutHelper/SpanNode take; 062 FillProvider.cs, its copy, is out (S19 LX8b).
+// the fill the built 015 readers StyleResolver3/TextLayoutHelper/SpanNode take; 062 FillProvider.cs, its copy, is out.
 global using sprᷧ = global::EffectBase;
