@@ -40,7 +40,7 @@ internal partial class LayoutBlock : IDisposable
 		}
 		TextRange textRange = null;
 		FontMetrics metrics = default(FontMetrics);
-		object owner = block.Owner;
+		object owner = block.Owner();
 		if (owner is TextRange || owner is TextSegment)
 		{
 			if (owner is TextRange)
@@ -261,7 +261,7 @@ internal partial class LayoutBlock : IDisposable
 				continue;
 			}
 			lineHeight = Math.Max(lineHeight, (double)child.Bounds().Height);
-			object owner = child.Owner;
+			object owner = child.Owner();
 			if (owner is TextRunBase || owner is TextSegment)
 			{
 				TextRunBase run = null;

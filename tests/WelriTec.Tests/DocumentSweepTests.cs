@@ -115,6 +115,24 @@ namespace WelriTec.Tests
                 Assert.True(isRed(97, 117) && isRed(118, 126));
                 Assert.False(isRed(94, 121) || isRed(122, 121) || isRed(107, 114) || isRed(107, 130));
             }
+            // A picture taller than the text (48 x 48 pixels, 36 points) sits in its own line, from the line's top (87 points, 116
+            // pixels) down to the baseline of the text after it, clear of the line before; the next line starts under it (the red
+            // picture from 164 pixels).
+            Bitmap blue = new Bitmap(48, 48);
+            using (Graphics graphics = Graphics.FromImage(blue))
+                graphics.Clear(Color.Blue);
+            Document tall = new Document();
+            Section tallSection = tall.AddSection();
+            tallSection.AddParagraph().AppendText("Text.");
+            Paragraph line = tallSection.AddParagraph();
+            line.AppendPicture(blue);
+            line.AppendText("After.");
+            tallSection.AddParagraph().AppendPicture(red);
+            Bitmap tallPage = (Bitmap)tall.SaveToImages(ImageType.Bitmap)[0];
+            Func<int, int, bool> isBlue = (x, y) => tallPage.GetPixel(x, y).B > 200 && tallPage.GetPixel(x, y).R < 50;
+            Func<int, int, bool> isRedUnder = (x, y) => tallPage.GetPixel(x, y).R > 200 && tallPage.GetPixel(x, y).B < 50;
+            Assert.True(isBlue(97, 117) && isBlue(142, 162) && isRedUnder(97, 166) && isRedUnder(118, 175));
+            Assert.False(isBlue(120, 114) || isBlue(120, 165) || isRedUnder(97, 162));
         }
 
         [Fact]

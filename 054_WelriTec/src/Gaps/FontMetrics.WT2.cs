@@ -3,7 +3,9 @@
 internal partial struct FontMetrics
 {
 	// LayoutElement.6 sets the height with Height(x) where LayoutBlock.6 calls LineHeight(x): content taller than 1.2 font
-	// heights (GetFontHeight() in LayoutBlock.6) overrides the height. LayoutBlock.8's Symbol branch sets the symbol width with
+	// heights (GetFontHeight() in LayoutBlock.6) takes the ascent's place as the reserve, which Ratio() (the baseline share)
+	// and Capacity() read, and the line height LayoutBlock.8 reads is that content plus the descent (Capacity()): the
+	// content's bottom sits on the baseline, inside the line. LayoutBlock.8's Symbol branch sets the symbol width with
 	// Height(x) where the twin LayoutNode.8 calls the setter the run metrics producers set the height with first.
 	internal double Height()
 	{
@@ -17,7 +19,8 @@ internal partial struct FontMetrics
 
 	internal void LineHeight(double A_0)
 	{
-		height = A_0;
+		reserve = A_0;
+		height = Capacity();
 	}
 
 	internal double GetFontHeight()
