@@ -114,11 +114,11 @@ internal partial class LayoutBlock : IDisposable
 	internal bool EndsWithBreak()
 	{
 		LayoutBlock last = Children().ItemAt(Children().Count - 1);
-		object owner = last.Owner;
+		object owner = last.Owner();
 		while (last != null && last.Children().Count > 0)
 		{
 			last = last.Children().ItemAt(last.Children().Count - 1);
-			owner = last.Owner;
+			owner = last.Owner();
 		}
 		if (owner is Break)
 		{
