@@ -805,6 +805,8 @@ namespace ActualizadorDB
             }
             else if (!int.TryParse(valueSel.ToString(), out contrato)) return;
             this.Cursor = Cursors.WaitCursor;
+            btnIniciarActLocal.Enabled = false;
+            button1.Enabled = false;
             richBoxSpOk.AppendText($"\n=== INICIO EJECUCIÓN SCRIPTS - CONTRATO {contrato} ===\n");
             richBoxSpErrores.AppendText($"\n=== ERRORES - CONTRATO {contrato} ===\n");
 
@@ -893,6 +895,8 @@ namespace ActualizadorDB
             }
 
             richBoxSpOk.AppendText($"\n=== FIN EJECUCIÓN - CONTRATO {contrato} ===\n");
+            btnIniciarActLocal.Enabled = true;
+            button1.Enabled = true;
             this.Cursor = Cursors.Default;
         }
 
@@ -938,6 +942,7 @@ BEGIN CREATE TABLE dbo.LogErroresScripts (Id INT IDENTITY(1,1) PRIMARY KEY, Fech
             // list.
             _empresasContrato.Clear();
             _sqlFiles.Clear();
+            ActualizarVisorArchivos();
             richBoxSpOk.Clear();
             richBoxSpErrores.Clear();
         }
@@ -1408,24 +1413,29 @@ BEGIN CREATE TABLE dbo.LogErroresScripts (Id INT IDENTITY(1,1) PRIMARY KEY, Fech
 
                 // Guardar PDF417 en archivo temporal
                 string path = TempFileHelper.SaveTempFile(registro.Pdf417, name, ext);
-                
-                // Subir a S3
-                bool ok = await Peldarex.Aws.AgregarArchivo.AgregarAsync(bucketRegion, bucket, keyPrefix, path);
-                // A failed upload returns null, and the caller counts it as an error.
-                if (!ok)
+                string url;
+                try
                 {
-                    RichBoxAws.AppendText($" upload a S3 falló para {name}\n");
-                    return null;
-                }
+                    // Subir a S3
+                    bool ok = await Peldarex.Aws.AgregarArchivo.AgregarAsync(bucketRegion, bucket, keyPrefix, path);
+                    // A failed upload returns null, and the caller counts it as an error.
+                    if (!ok)
+                    {
+                        RichBoxAws.AppendText($" upload a S3 falló para {name}\n");
+                        return null;
+                    }
 
-                // Generar URL
-                string objectKey = keyPrefix + name + ext;
-                // The link is requested with an expiry ten years from the local current time.
-                string url = Peldarex.Aws.GenerarLink.Generar(bucketRegion, bucket, objectKey, DateTime.Now.AddYears(10));
-                
-                // Limpiar archivo temporal
-                if (File.Exists(path))
-                    File.Delete(path);
+                    // Generar URL
+                    string objectKey = keyPrefix + name + ext;
+                    // The link is requested with an expiry ten years from the local current time.
+                    url = Peldarex.Aws.GenerarLink.Generar(bucketRegion, bucket, objectKey, DateTime.Now.AddYears(10));
+                }
+                finally
+                {
+                    // Limpiar archivo temporal
+                    if (File.Exists(path))
+                        File.Delete(path);
+                }
 
                 if (string.IsNullOrEmpty(url))
                 {
