@@ -40,10 +40,10 @@ namespace ActualizadorDB
 
         private void LookUp_Load(object sender, EventArgs e)
         {
+            SqlConnection sql = new SqlConnection();
             try
             {
                 // Conexion a BD
-                SqlConnection sql = new SqlConnection();
                 SqlDataAdapter adap = new SqlDataAdapter();
                 DataSet dts = new DataSet();
                 SqlCommand scd = new SqlCommand();
@@ -75,6 +75,10 @@ namespace ActualizadorDB
             {
                 MessageBox.Show(ex.Message);
 
+            }
+            finally
+            {
+                sql.Dispose();
             }
 
 
@@ -125,6 +129,10 @@ namespace ActualizadorDB
                 if (dgvcontratos != null && dgvcontratos.CurrentRow != null)
                 {
                     DataGridViewRow dgvr = dgvcontratos.Rows[dgvcontratos.CurrentRow.Index];
+                    if (e.KeyCode == Keys.Return)
+                    {
+                        contratos = (int)dgvr.Cells[0].Value;
+                    }
                     this.Close();
                 }
             }
@@ -133,6 +141,10 @@ namespace ActualizadorDB
         private void dgvcontratos_KeyPress(object sender, KeyPressEventArgs e)
         {
 
+            if (dgvcontratos.CurrentCell == null)
+            {
+                return;
+            }
             DataGridViewRow dgvr = dgvcontratos.CurrentRow;
             int col = dgvcontratos.CurrentCell.ColumnIndex;
 
@@ -224,6 +236,10 @@ namespace ActualizadorDB
             {                
                 MessageBox.Show(ex.Message);
 
+            }
+            finally
+            {
+                sql.Dispose();
             }
         }
 
