@@ -82,7 +82,7 @@ namespace AL2PDF
             catch(Exception)
             { 
                 // file is locked by another process, save it under a different name
-                as_file_pdf = as_file_pdf.Replace(".pdf", "_new.pdf");
+                as_file_pdf = Path.Combine(Path.GetDirectoryName(as_file_pdf), Path.GetFileNameWithoutExtension(as_file_pdf) + "_new" + Path.GetExtension(as_file_pdf));
                 pdfDocument.SaveToFile(as_file_pdf, FileFormat.PDF);
                 // Returns false even though a copy was saved, so the status file reports "failed".
                 return false;
@@ -171,9 +171,9 @@ namespace AL2PDF
         private static int Tenth_MM_ToPoint(int ai_input)
         {
             var con = new PdfUnitConvertor();
-            // Integer division drops the remainder before conversion, for example 157 tenths
-            // becomes 15 mm, which is about 42.5 pt and is truncated to 42.
-            var mm = ai_input / 10;
+            // The point value is truncated to a whole number, for example 157 tenths is
+            // 15.7 mm, which is about 44.5 pt and becomes 44.
+            var mm = ai_input / 10f;
             var n = con.ConvertUnits((float)mm, PdfGraphicsUnit.Millimeter, PdfGraphicsUnit.Point);
             return (int)n;
         }
