@@ -177,6 +177,7 @@ namespace BatchEditDoc
                 // The title is drawn over the background image, 200 units from the top-left corner
                 // of the page.
                 e.Graphics.DrawString(title, titleFont, System.Drawing.Brushes.Black, 200, 200);
+                titleFont.Dispose();
                 e.HasMorePages = false;
                 img.Dispose();
             };
