@@ -86,19 +86,25 @@ public partial class denegar_permisos_usuario : RadForm
                 list_usuarios_disp.Items.Clear();
             }
 
-            DataTable tabla_usuarios = funciones_publicas.libcon1_a_datatable(cls_conexion, var_sql, true);
-            if (tabla_usuarios.Rows.Count > 0)
+            try
             {
-                for (int i = 0; i < tabla_usuarios.Rows.Count; i++)
+                DataTable tabla_usuarios = funciones_publicas.libcon1_a_datatable(cls_conexion, var_sql, true);
+                if (tabla_usuarios.Rows.Count > 0)
                 {
-                    RadListDataItem rdi_item = new RadListDataItem();
-                    rdi_item.Value = tabla_usuarios.Rows[i]["id"].ToString().Trim();
-                    rdi_item.Text = tabla_usuarios.Rows[i]["usuario"].ToString().Trim();
+                    for (int i = 0; i < tabla_usuarios.Rows.Count; i++)
+                    {
+                        RadListDataItem rdi_item = new RadListDataItem();
+                        rdi_item.Value = tabla_usuarios.Rows[i]["id"].ToString().Trim();
+                        rdi_item.Text = tabla_usuarios.Rows[i]["usuario"].ToString().Trim();
 
-                    list_usuarios_disp.Items.Add(rdi_item);
+                        list_usuarios_disp.Items.Add(rdi_item);
+                    }
                 }
             }
-            cls_conexion.Close();
+            finally
+            {
+                cls_conexion.Close();
+            }
         }
     }
 
