@@ -72,6 +72,8 @@ public partial class concede_permisos_usuario : RadForm
         string text = "";
         text = ((var_id_usuarios_activos_consulta != "") ? ("where usuarios.id not in (" + var_id_usuarios_activos_consulta.Trim() + ") and usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()) : ("where usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()));
         SqlConnection cnn = funciones_publicas.abre_sql(false, "", "");
+        try
+        {
         string sentencia = "SET DATEFORMAT dmy use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " select usuarios.id as id, ltrim(rtrim(usuarios.usuario)) as usuario, usuarios.clave as clave, usuarios.id_tema as id_tema, usuarios.id_empresa as id_empresa from usuarios " + text + " order by usuarios.usuario ";
         if (list_usuarios_disp.Items.Count > 0)
         {
@@ -88,7 +90,11 @@ public partial class concede_permisos_usuario : RadForm
                 list_usuarios_disp.Items.Add(x);
             }
         }
-        cnn.Close();
+        }
+        finally
+        {
+            cnn.Close();
+        }
     }
 
     private void evento_shown(object sender, EventArgs e)
