@@ -330,11 +330,11 @@ class consulta_cuenta_contable_por_codigo
 
                     this.Detalle_ultimo_nivel = tabla_con.Rows[0]["descripcion"].ToString().Trim();
                     // Because of the left join, det_moneda, cotizacion and local are DBNull when
-                    // no currency matches, and the Convert calls on those columns then throw.
+                    // no currency matches, and those outputs then keep their empty defaults.
                     this.Cod_moneda = Convert.ToInt32(tabla_con.Rows[0]["moneda"]);
                     this.Det_moneda = tabla_con.Rows[0]["det_moneda"].ToString().Trim();
-                    this.Cotizacion = Convert.ToDecimal(tabla_con.Rows[0]["cotizacion"]);
-                    this.Moneda_local = Convert.ToBoolean(tabla_con.Rows[0]["local"]);
+                    this.Cotizacion = tabla_con.Rows[0]["cotizacion"] == DBNull.Value ? 0 : Convert.ToDecimal(tabla_con.Rows[0]["cotizacion"]);
+                    this.Moneda_local = tabla_con.Rows[0]["local"] == DBNull.Value ? false : Convert.ToBoolean(tabla_con.Rows[0]["local"]);
                     this.Asientos_paralelos_empresa_local = Convert.ToBoolean(tabla_con.Rows[0]["empresa_local_asiento_paralelo"]);
                     this.Asientos_paralelos_cod_empresa_remota = Convert.ToInt32(tabla_con.Rows[0]["empresa_destino_asiento_paralelo"]);
                     this.Asientos_paralelos_tipo_asiento = tabla_con.Rows[0]["asientos_paralelos_tipo"].ToString().Trim();
