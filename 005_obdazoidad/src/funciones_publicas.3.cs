@@ -98,7 +98,9 @@ public partial class funciones_publicas
 
         // Each time a node is formatted, its text font is set from the same name, size and style
         // given here, so node text uses this font rather than only the control's Font property.
-        obj_RadTReeView.NodeFormatting += (sender, e) => evento_obj_RadTReeView_NodeFormatting(sender, e, new Font(par_nombre_fte, par_tamaño_fte, par_estilo_fte));        
+        Font obj_fuente_nodos = new Font(par_nombre_fte, par_tamaño_fte, par_estilo_fte);
+        obj_RadTReeView.NodeFormatting += (sender, e) => evento_obj_RadTReeView_NodeFormatting(sender, e, obj_fuente_nodos);
+        obj_RadTReeView.Disposed += (sender, e) => obj_fuente_nodos.Dispose();
 
         return obj_RadTReeView;
     }
@@ -147,7 +149,7 @@ public partial class funciones_publicas
 
     public RadMultiColumnComboBoxElement crea_rad_MultiColumnComboBoxElement(RadMultiColumnComboBox par_rad_multicolumn_cbo, string par_name, SizingMode par_SizingMode)
     {
-        RadMultiColumnComboBoxElement obj_Rad_MultiColumnComboBoxElement = new RadMultiColumnComboBoxElement();
+        RadMultiColumnComboBoxElement obj_Rad_MultiColumnComboBoxElement = par_rad_multicolumn_cbo.MultiColumnComboBoxElement;
         obj_Rad_MultiColumnComboBoxElement.Name = par_name;
         obj_Rad_MultiColumnComboBoxElement.DropDownSizingMode = par_SizingMode;        
         obj_Rad_MultiColumnComboBoxElement.EditorControl.MasterTemplate.AutoGenerateColumns = false;
