@@ -105,14 +105,19 @@ public partial class funciones_publicas
             accede_barra_de_estado(0, 100, 100, 0, "ENVIANDO EMAIL...");
             Application.DoEvents();
             // envio el email
-            o_servidor_smtp.Send(o_mensaje);
+            try
+            {
+                o_servidor_smtp.Send(o_mensaje);
+            }
+            finally
+            {
+                // elimino los adjuntos
+                o_mensaje.Attachments.Dispose();
 
-            // elimino los adjuntos
-            o_mensaje.Attachments.Dispose();
-
-            // elimino los objetos...
-            o_mensaje.Dispose();
-            o_servidor_smtp.Dispose();
+                // elimino los objetos...
+                o_mensaje.Dispose();
+                o_servidor_smtp.Dispose();
+            }
 
             accede_barra_de_estado(0, 0, 0,0, "");
             return true;
@@ -435,7 +440,7 @@ public partial class funciones_publicas
         intag = multiplicacion + suma_impar;
 
         //for para sacar el codigo verificador
-        for (int simi = 1; simi <= 8; simi++)
+        for (int simi = 1; simi <= 9; simi++)
         {
             int si = intag + simi;
             if ((si % 10) == 0)
@@ -803,7 +808,7 @@ public partial class funciones_publicas
     {
         string[] cuenta_palabras_cadena = par_cadena.Split(' ');
 
-        for (int i = 0; i < cuenta_palabras_cadena.Length; i++)
+        for (int i = 0; i < cuenta_palabras_cadena.Length - 1; i++)
         {
 
             if (cuenta_palabras_cadena[i].ToString().Trim() == par_palabra_buscar.Trim())
@@ -852,7 +857,14 @@ public partial class funciones_publicas
         SqlDataReader sql_command = par_sql_command.ExecuteReader();
         accede_barra_de_estado(0, 5, 3, 3, "");
         // cargo la tabla con el resultado
-        o_datatable_return.Load(sql_command);
+        try
+        {
+            o_datatable_return.Load(sql_command);
+        }
+        finally
+        {
+            sql_command.Close();
+        }
         accede_barra_de_estado(0, 5, 4, 4, "");
         sql_command.Close();
         accede_barra_de_estado(0, 5, 5, 5, "");
