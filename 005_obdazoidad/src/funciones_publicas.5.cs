@@ -83,7 +83,7 @@ public partial class funciones_publicas
         else if (value < 2000000) numero = "UN MILLON " + toText(value % 1000000);
         else if (value < 1000000000000)
         {
-            numero = toText(System.Math.Truncate(value / 1000000)) + " MILLONES ";
+            numero = toText(System.Math.Truncate(value / 1000000)) + " MILLONES";
             if ((value - System.Math.Truncate(value / 1000000) * 1000000) > 0) numero = numero + " " + toText(value - System.Math.Truncate(value / 1000000) * 1000000);
         }
         else if (value == 1000000000000) numero = "UN BILLON";
@@ -137,6 +137,7 @@ public partial class funciones_publicas
         int dcpares = 0;
         int dcimpares = 0;
         int dvgenera = 0;
+        par_codigo = par_codigo.Trim();
         int maximo = par_codigo.Trim().Length - 1;
         // Codes shorter than 13 characters after trimming are returned trimmed, with no check.
         if (maximo < 12)
@@ -342,7 +343,12 @@ public partial class funciones_publicas
             // at returns a 1-based position, so adding the delimiter length and subtracting 1
             // gives the zero-based index just after the delimiter. Example: in "x[ab]y" with "["
             // and "]", at gives 2, so nPosDelim is 2; "]" is found at 4 and "ab" is returned.
-            int nPosDelim = at(psCadenaInicio, psCadena, nBeginOccurence) + psCadenaInicio.Length - 1;
+            int nPosInicio = at(psCadenaInicio, psCadena, nBeginOccurence);
+            if (nPosInicio == 0)
+            {
+                return "";
+            }
+            int nPosDelim = nPosInicio + psCadenaInicio.Length - 1;
             int pnPosFinal2 = psCadena.IndexOf(psCadenaFin, nPosDelim + 1);
             if (pnPosFinal2 > nPosDelim)
             {
@@ -611,14 +617,14 @@ public partial class funciones_publicas
         {
             if (par_fecha != string.Empty)
             {
-                psAño = par_funciones.Next(System.Convert.ToInt32(par_fecha.Substring(6, 4)) - 1, System.Convert.ToInt32(par_fecha.Substring(6, 4)) + 1);
+                psAño = par_funciones.Next(System.Convert.ToInt32(par_fecha.Substring(6, 4)) - 1, System.Convert.ToInt32(par_fecha.Substring(6, 4)) + 2);
             }
             else
             {
                 psAño = par_funciones.Next(1940, System.DateTime.Now.Year - 18);
             }
 
-            psMes = par_funciones.Next(1, 12);
+            psMes = par_funciones.Next(1, 13);
             if (((psAño % 2) == 0) & psMes == 2)
             {
                 psDia = par_funciones.Next(1, 29);
@@ -638,7 +644,7 @@ public partial class funciones_publicas
                 case 8:
                 case 10:
                 case 12:
-                    psDia = par_funciones.Next(1, 31);
+                    psDia = par_funciones.Next(1, 32);
                     break;
             }
 
@@ -648,7 +654,7 @@ public partial class funciones_publicas
                 case 6:
                 case 9:
                 case 11:
-                    psDia = par_funciones.Next(1, 30);
+                    psDia = par_funciones.Next(1, 31);
                     break;
             }
 
@@ -671,11 +677,12 @@ public partial class funciones_publicas
     /// </summary>
     public void arma_datos_drop_downlist(RadDropDownList par_obj_dropdownlist, string par_campo_codigo, string par_campo_detalle, string par_texto, string par_consulta, DataTable par_datatable, System.Drawing.Image par_imagen = null, string par_campo_adicional_almacenar = "")
     {
+        SqlConnection psConexion = null;
         try
         {
             if (par_datatable == null)
             {
-                SqlConnection psConexion = abre_sql(false, "", "");
+                psConexion = abre_sql(false, "", "");
                 System.Data.DataTable tabla = libcon1_a_datatable(psConexion, par_consulta, true);
                 if (tabla.Rows.Count > 0)
                 {
@@ -734,6 +741,10 @@ public partial class funciones_publicas
         }
         catch (System.Exception ex)
         {
+            if (psConexion != null)
+            {
+                psConexion.Close();
+            }
             mensaje_error(ex.Message, "");
         }
     }
@@ -974,7 +985,9 @@ public partial class funciones_publicas
             }
 
             MemoryStream memstr = new MemoryStream(bytesArr);
-            Image img = Image.FromStream(memstr);
+            Image imgStream = Image.FromStream(memstr);
+            Image img = new Bitmap(imgStream);
+            imgStream.Dispose();
             memstr.Dispose();
             return img;
         }
