@@ -218,6 +218,8 @@ public partial class funciones_publicas
 				SqlConnection conexion = abre_sql(false, "", "");
 				SqlCommand cmd = new SqlCommand(par_consulta, conexion);
 				SqlDataReader registro = cmd.ExecuteReader();
+				try
+				{
 				// An empty query result leaves the list uncleared, so it keeps its previous items.
 				if (registro.HasRows)
 				{
@@ -241,8 +243,12 @@ public partial class funciones_publicas
 				catch
 				{
 				}
-				registro.Close();
-				conexion.Close();
+				}
+				finally
+				{
+					registro.Close();
+					conexion.Close();
+				}
 			}
 			else
 			{
@@ -381,6 +387,7 @@ public partial class funciones_publicas
 		writer.AddResource(new ResXDataNode(par_key, par_valor));
 		// Nothing reaches the disk until Generate runs.
 		writer.Generate();
+		writer.Close();
 	 }
 	#endregion
 	#region radgridview
