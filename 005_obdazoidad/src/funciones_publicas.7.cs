@@ -113,6 +113,7 @@ public partial class funciones_publicas
             if (rk != null)
             {
                 key = rk.GetValue(par_key, "", RegistryValueOptions.None).ToString().Trim();
+                rk.Close();
             }
 
             return key;
@@ -135,6 +136,7 @@ public partial class funciones_publicas
             if (rk != null)
             {
                 key = (string[])rk.GetValue(par_key.Trim());
+                rk.Close();
             }
 
             return key;
@@ -160,6 +162,7 @@ public partial class funciones_publicas
             }
 
             string dato = rk.GetValue(key, "", RegistryValueOptions.None).ToString().Trim();
+            rk.Close();
 
             if (par_sobre_escribe == false)
             {
@@ -167,12 +170,14 @@ public partial class funciones_publicas
                 {
                     RegistryKey obj_rk = Registry.CurrentUser.OpenSubKey(key_busqueda, true);
                     obj_rk.SetValue(key, valor, RegistryValueKind.String);
+                    obj_rk.Close();
                 }
             }
             else
             {
                 RegistryKey obj_rk = Registry.CurrentUser.OpenSubKey(key_busqueda, true);
                 obj_rk.SetValue(key, valor, RegistryValueKind.String);
+                obj_rk.Close();
             }
         }
         catch (Exception e)
@@ -194,12 +199,14 @@ public partial class funciones_publicas
                 rk = Registry.CurrentUser.CreateSubKey(key_busqueda);
             }
 
+            rk.Close();
             String[] dato = lee_registro_matriz(key);
 
             if (dato == null)
             {
                 RegistryKey obj_rk = Registry.CurrentUser.OpenSubKey(key_busqueda, true);
                 obj_rk.SetValue(key, valor, RegistryValueKind.MultiString);
+                obj_rk.Close();
             }
             else
             {
@@ -207,6 +214,7 @@ public partial class funciones_publicas
                 {
                     RegistryKey obj_rk = Registry.CurrentUser.OpenSubKey(key_busqueda, true);
                     obj_rk.SetValue(key, valor, RegistryValueKind.MultiString);
+                    obj_rk.Close();
                 }
             }
         }
@@ -274,7 +282,7 @@ public partial class funciones_publicas
             {
                 j = j + 1;
                 if (j >= 3) { break; }
-                acum_largo = 0;
+                acum_largo = (cadena_dividida[i].Trim()).Length + 1;
                 retorno[j] = retorno[j] + (cadena_dividida[i].Trim()) + " ";
             }
             i = i + 1;
@@ -628,9 +636,10 @@ public partial class funciones_publicas
     //---------------------
     public Int32 actualiza_configuracion_sistema(string par_det_sistema, string par_campo, string par_valor)
     {
+        SqlConnection coneccion_sql = null;
         try
         {
-            SqlConnection coneccion_sql = abre_sql(false, "", "");
+            coneccion_sql = abre_sql(false, "", "");
             SqlCommand command_sql = crea_command(coneccion_sql);
 
             string nombre_base = lee_registro("base_configuracion");
@@ -677,6 +686,7 @@ public partial class funciones_publicas
         }
         catch
         {
+            if (coneccion_sql != null) { coneccion_sql.Close(); }
             return -1;
         }
     }
@@ -759,6 +769,7 @@ public partial class funciones_publicas
     //**************************  FECHA NTP  *********************************************************************************************
     public DateTime obtiene_fecha_hora_servidor_ntp()
     {
+        Socket socket = null;
         try
         {
             var ntpData = new byte[48];
@@ -766,7 +777,7 @@ public partial class funciones_publicas
 
             IPAddress[] addresses = Dns.GetHostEntry("1.ar.pool.ntp.org").AddressList; //todos los ip del servidor pool
             var ipEndPoint = new IPEndPoint(addresses[0], 123); // se conecta al primero y usa el puerto 123 UDP para NTP
-            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
             socket.ReceiveTimeout = 10000;
             socket.SendTimeout = 10000;
@@ -798,6 +809,7 @@ public partial class funciones_publicas
         }
         catch (Exception)
         {
+            if (socket != null) { socket.Close(); }
             return new DateTime(1900, 1, 1, 0, 0, 0);
         }
 
@@ -954,7 +966,7 @@ public partial class funciones_publicas
             }
         }
 
-        return (par_array.Length);
+        return (par_array.Length - 1);
     }
 
 
