@@ -226,9 +226,9 @@ public partial class funciones_publicas
 	public string elimina_caracter_final_cadena(string par_cadena, int par_cant_car_eliminar = 1)
 	{
 		string str = "";
-		// The length comes from the trimmed text but the cut is taken from the original, so "abc
-		// " gives "ab". A count larger than the trimmed length throws.
-		str = (!(par_cadena.Trim() != "") ? "" : par_cadena.Substring(0, par_cadena.Trim().Length - par_cant_car_eliminar));
+		// The cut is taken from the text without trailing spaces, so "abc " gives "ab". A count
+		// larger than that length throws.
+		str = (!(par_cadena.Trim() != "") ? "" : par_cadena.TrimEnd().Substring(0, par_cadena.TrimEnd().Length - par_cant_car_eliminar));
 		return str;
 	}
 
@@ -253,9 +253,9 @@ public partial class funciones_publicas
 					// Black shows through the gap and below the shorter image.
 					graphic.Clear(Color.Black);
 					graphic.DrawImage(par_image1, 0, 0);
-					// The second image is drawn at the first image's width and height, while the
-					// canvas width uses both original widths.
-					graphic.DrawImage(par_image2, par_image1.Width + par_space, 0, par_image1.Width, par_image1.Height);
+					// The second image is drawn at its own width and height, matching the canvas
+					// width that uses both original widths.
+					graphic.DrawImage(par_image2, par_image1.Width + par_space, 0, par_image2.Width, par_image2.Height);
 				}
 				bitmap = bitmap_resultado;
 			}
@@ -501,36 +501,40 @@ public partial class funciones_publicas
        int num;
         try
         {
-            SqlConnection sqlConnection = this.abre_sql(false, "", "");
-            string var_nombre_basedatos = this.lee_registro("base_configuracion");
-            // The database name comes from the registry; the row is filtered by the current
-            // company.
-            string str = string.Concat("SET DATEFORMAT dmy use ", var_nombre_basedatos.Trim(), " select * from configuracion where id_empresa = ", Globales.var_id_empresa.ToString().Trim());
-            SqlDataReader sqlDataReader = this.libcon1(sqlConnection, str);
-            if (sqlDataReader.HasRows)
+            using (SqlConnection sqlConnection = this.abre_sql(false, "", ""))
             {
-                if (Globales.obj_datatable_configuracion.Rows.Count == 0)
+                string var_nombre_basedatos = this.lee_registro("base_configuracion");
+                // The database name comes from the registry; the row is filtered by the current
+                // company.
+                string str = string.Concat("SET DATEFORMAT dmy use ", var_nombre_basedatos.Trim(), " select * from configuracion where id_empresa = ", Globales.var_id_empresa.ToString().Trim());
+                using (SqlDataReader sqlDataReader = this.libcon1(sqlConnection, str))
                 {
-                    // The single row must exist before values are assigned to Rows[0].
-                    Globales.obj_datatable_configuracion.Rows.Add(Array.Empty<object>());
-                }
-                sqlDataReader.Read();
-                for (int i = 0; i < sqlDataReader.FieldCount; i++)
-                {
-                    string nombre_campo = sqlDataReader.GetName(i).ToString().Trim();
-                    if (nombre_campo != "id_empresa")
+                    if (sqlDataReader.HasRows)
                     {
-                        object value = sqlDataReader[i];
-                        // Columns.Add throws if the global table already has the column, so a
-                        // second load into the same table returns -1. Only the first row read is
-                        // copied, and id_empresa is skipped.
-                        Globales.obj_datatable_configuracion.Columns.Add(nombre_campo, sqlDataReader.GetFieldType(i));
-                        Globales.obj_datatable_configuracion.Rows[0][nombre_campo] = value;
+                        if (Globales.obj_datatable_configuracion.Rows.Count == 0)
+                        {
+                            // The single row must exist before values are assigned to Rows[0].
+                            Globales.obj_datatable_configuracion.Rows.Add(Array.Empty<object>());
+                        }
+                        sqlDataReader.Read();
+                        for (int i = 0; i < sqlDataReader.FieldCount; i++)
+                        {
+                            string nombre_campo = sqlDataReader.GetName(i).ToString().Trim();
+                            if (nombre_campo != "id_empresa")
+                            {
+                                object value = sqlDataReader[i];
+                                // Columns.Add throws if the global table already has the column, so a
+                                // second load into the same table returns -1. Only the first row read is
+                                // copied, and id_empresa is skipped.
+                                Globales.obj_datatable_configuracion.Columns.Add(nombre_campo, sqlDataReader.GetFieldType(i));
+                                Globales.obj_datatable_configuracion.Rows[0][nombre_campo] = value;
+                            }
+                        }
                     }
+                    sqlDataReader.Close();
                 }
+                sqlConnection.Close();
             }
-            sqlDataReader.Close();
-            sqlConnection.Close();
             num = 1;
         }
         catch (Exception)
@@ -807,6 +811,7 @@ public partial class funciones_publicas
     {
         // Expects the sender to be the message box form; it is raised on the shared RadMessageBox
         // instance.
+        ((System.Windows.Forms.Form)sender).Shown -= new System.EventHandler(RadMessageBox_Instance_Shown);
         RadMessageBoxForm radMessageBoxForm = sender as RadMessageBoxForm;
         ((System.Windows.Forms.Form)radMessageBoxForm).TopMost = true;
         ((System.Windows.Forms.Form)radMessageBoxForm).StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
