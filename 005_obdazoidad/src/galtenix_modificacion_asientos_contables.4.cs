@@ -314,11 +314,11 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
             return false;
         }
 
-        // On a credit over the limit, focus goes to the debit field, not the credit field.
+        // On a credit over the limit, focus goes to the credit field.
         if (Convert.ToDecimal(txt_credito.Text.Trim()) > 9999999999.99m)
         {
             funciones_publicas.mensaje_informacion("EL campo crédito no puede superar los 9.999.999.999", "");
-            txt_debito.Focus();
+            txt_credito.Focus();
             return false;
         }
 
@@ -410,12 +410,12 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
             return false;
         }
 
-        // As in the main check, focus goes to the debit field even though the credit is the one
+        // As in the main check, focus goes to the credit field when the credit is the one
         // over the limit.
         if (Convert.ToDecimal(txt_credito_local.Text.Trim()) > 9999999999.99m)
         {
             funciones_publicas.mensaje_informacion("EL campo crédito no puede superar los 9.999.999.999", "");
-            txt_debito_local.Focus();
+            txt_credito_local.Focus();
             return false;
         }
 
