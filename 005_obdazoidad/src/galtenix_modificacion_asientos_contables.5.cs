@@ -103,7 +103,7 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
                 if (var_numero_asiento == -1)
                 {
                     funciones_publicas.mensaje_error("Error, El número de asiento principal retornó cero, no se ha guardado la información del mismo", "");
-                    SqlTran.Rollback();
+                    if (sql_command.Transaction != null) sql_command.Transaction.Rollback();
                     if (var_sql_command == null)
                     {
                         sql_command.Dispose();
@@ -114,7 +114,7 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
                 if (var_numero_asiento == -2)
                 {
                     funciones_publicas.mensaje_error("Error, El tipo de asiento principal retornó cero, no se ha guardado la información del mismo", "");
-                    SqlTran.Rollback();
+                    if (sql_command.Transaction != null) sql_command.Transaction.Rollback();
                     if (var_sql_command == null)
                     {
                         sql_command.Dispose();
