@@ -152,6 +152,10 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		}
 		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + valor.ToString().Trim() + " and asientos.tipo_asiento = " + num.ToString().Trim() + " and month(asientos.fecha_asiento) = " + month.ToString().Trim() + text;
 		funciones_publicas.libins1(par_sql_command, cadena_conexion);
+		if (par_id_grupo_comprobantes.Trim() == string.Empty)
+		{
+			par_id_grupo_comprobantes = "0";
+		}
 		for (int i = 0; i < par_obj_datatable_asientos_principal.Rows.Count; i++)
 		{
 			int valor4 = Convert.ToInt32(par_obj_datatable_asientos_principal.Rows[i]["id_movimiento"]);
@@ -181,6 +185,10 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		}
 		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + valor.Trim() + " and asientos.tipo_asiento = " + valor5.Trim() + " and month(asientos.fecha_asiento) = " + valor3.Trim() + text;
 		funciones_publicas.libins1(par_sql_command, cadena_conexion);
+		if (par_id_grupo_comprobantes.Trim() == string.Empty)
+		{
+			par_id_grupo_comprobantes = "0";
+		}
 		for (int i = 0; i < par_obj_datatable_asientos_local.Rows.Count; i++)
 		{
 			string valor6 = par_obj_datatable_asientos_local.Rows[i]["id_movimiento"].ToString().Trim();
@@ -212,6 +220,10 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		}
 		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + valor + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + valor2.Trim() + " and asientos.tipo_asiento = " + valor6.Trim() + " and month(asientos.fecha_asiento) = " + valor4.Trim() + text;
 		funciones_publicas.libins1(par_sql_command, cadena_conexion);
+		if (par_id_grupo_comprobantes.Trim() == string.Empty)
+		{
+			par_id_grupo_comprobantes = "0";
+		}
 		for (int i = 0; i < par_obj_datatable_asientos_remoto.Rows.Count; i++)
 		{
 			string valor7 = par_obj_datatable_asientos_remoto.Rows[i]["id_movimiento"].ToString().Trim();
