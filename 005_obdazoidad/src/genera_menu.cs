@@ -341,11 +341,13 @@ public class genera_menu : RadForm
             // turned back on.
             if (text3.Trim() == string.Empty)
             {
+                ingresa_texto_menu.Dispose();
                 habilita_dehabilita_botones(part_estado: true);
                 return;
             }
             selectedNode.Text = text3.Trim();
             selectedNode.Tag = ingresa_texto_menu.get_modulo.Trim() + ";" + ingresa_texto_menu.get_no_mostrar_si.Trim();
+            ingresa_texto_menu.Dispose();
             selectedNode.Selected = false;
             habilita_dehabilita_botones(part_estado: true);
         }
@@ -385,6 +387,7 @@ public class genera_menu : RadForm
             // A blank text cancels the add.
             if (text.Trim() == string.Empty)
             {
+                ingresa_texto_menu.Dispose();
                 habilita_dehabilita_botones(part_estado: true);
                 return;
             }
@@ -394,6 +397,7 @@ public class genera_menu : RadForm
                 Tag = ingresa_texto_menu.get_modulo.Trim() + ";" + ingresa_texto_menu.get_no_mostrar_si.Trim()
             };
             selectedNode.Nodes.Add(value);
+            ingresa_texto_menu.Dispose();
             habilita_dehabilita_botones(part_estado: true);
         }
         catch (System.Exception ex)
