@@ -491,9 +491,22 @@ public class ingreso_sistema : Telerik.WinControls.UI.RadForm
         cmd_usuario.Parameters.Add("@usuario", SqlDbType.VarChar, 60).Value = funciones_publicas.espacios(var_usuario, 60);
         cmd_usuario.Parameters.Add("@clave", SqlDbType.VarChar, 20).Value = funciones_publicas.espacios(this.txt_clave.Text, 20);
         DataTable dt_usuario = new DataTable();
-        using (SqlDataAdapter da_usuario = new SqlDataAdapter(cmd_usuario))
+        try
         {
-            da_usuario.Fill(dt_usuario);
+            using (SqlDataAdapter da_usuario = new SqlDataAdapter(cmd_usuario))
+            {
+                da_usuario.Fill(dt_usuario);
+            }
+        }
+        catch (Exception error)
+        {
+            objsqlconnectionusuarios.Close();
+            this.funciones_publicas.mensaje_error(error.Message, "");
+            return;
+        }
+        finally
+        {
+            cmd_usuario.Dispose();
         }
         if (dt_usuario.Rows.Count == 0)
         {
