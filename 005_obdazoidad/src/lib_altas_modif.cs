@@ -281,8 +281,8 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
         if (var_matriz_campos[par_nro_elemento, 11] != null) { if (var_matriz_campos[par_nro_elemento, 11] != "") { var_valor_original = var_matriz_campos[par_nro_elemento, 11].Trim(); } }
 
         obj_rad_fecha[par_nro_elemento] = funciones_publicas.crea_Rad_DateTime_Picker(var_nombre_texto, var_tabindex, 100, 24, var_arriba, 190, var_valor_original, "Arial", 10, FontStyle.Regular, true);
-        obj_rad_fecha[par_nro_elemento].MinDate = DateTime.ParseExact(var_dtp_min_date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
-        obj_rad_fecha[par_nro_elemento].MaxDate = DateTime.ParseExact(var_dtp_max_date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+        if (var_dtp_min_date != "") { obj_rad_fecha[par_nro_elemento].MinDate = DateTime.ParseExact(var_dtp_min_date, "dd/MM/yyyy", CultureInfo.InvariantCulture); }
+        if (var_dtp_max_date != "") { obj_rad_fecha[par_nro_elemento].MaxDate = DateTime.ParseExact(var_dtp_max_date, "dd/MM/yyyy", CultureInfo.InvariantCulture); }
 
         string var_funcion_ejecutar_al_seleccionar = var_matriz_campos[par_nro_elemento, 23].Trim();
         if (var_funcion_ejecutar_al_seleccionar != string.Empty) {
@@ -320,8 +320,8 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
         if (var_matriz_campos[par_nro_elemento, 11] != null) { if (var_matriz_campos[par_nro_elemento, 11] != "") { var_valor_original = var_matriz_campos[par_nro_elemento, 11].Trim(); } }
 
         obj_rad_fecha[par_nro_elemento] = funciones_publicas.crea_Rad_DateTime_Picker(var_nombre_texto, var_tabindex, 150, 24, var_arriba, 190, var_valor_original, "Arial", 10, FontStyle.Regular, false);
-        obj_rad_fecha[par_nro_elemento].MinDate = DateTime.ParseExact(var_dtp_min_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-        obj_rad_fecha[par_nro_elemento].MaxDate = DateTime.ParseExact(var_dtp_max_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+        if (var_dtp_min_date != "") { obj_rad_fecha[par_nro_elemento].MinDate = DateTime.ParseExact(var_dtp_min_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture); }
+        if (var_dtp_max_date != "") { obj_rad_fecha[par_nro_elemento].MaxDate = DateTime.ParseExact(var_dtp_max_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture); }
 
         string var_funcion_ejecutar_al_seleccionar = var_matriz_campos[par_nro_elemento, 23].Trim();
         if (var_funcion_ejecutar_al_seleccionar != string.Empty) {
@@ -505,6 +505,11 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
             if (sender is RadTextBox)
             {
                 Telerik.WinControls.UI.RadTextBox obj_text = (RadTextBox)sender;
+                obj_func.Invoke(ve, new object[] { var_operacion, var_id_modificar });
+            }
+
+            if (sender is RadSpinEditor || sender is RadDateTimePicker)
+            {
                 obj_func.Invoke(ve, new object[] { var_operacion, var_id_modificar });
             }
         }
@@ -738,11 +743,11 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
                                             var_valor_minimo = Convert.ToDecimal(var_matriz_campos[a, 7]);
                                             var_valor_maximo = Convert.ToDecimal(var_matriz_campos[a, 8]);
 
-                                            decimal var_valor_final = Convert.ToDecimal(obj_rad_mask_textbox[a].Text);
+                                            decimal var_valor_final = obj_rad_spin_editor[a].Value;
                                             if (var_valor_final < var_valor_minimo || var_valor_final > var_valor_maximo)
                                             {
                                                 funciones_publicas.mensaje_informacion("El campo " + var_campo_validar + " no puede ser menor que " + var_valor_minimo.ToString() + " ni mayor que " + var_valor_maximo.ToString(), "");
-                                                obj_rad_mask_textbox[a].Focus();
+                                                obj_rad_spin_editor[a].Focus();
                                                 return false;
                                             }
 
@@ -837,7 +842,7 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
                     var_campos_query += var_matriz_campos[a, 2] + ", ";
                 }
 
-                var_valores_query += var_valores[a] + ", ";
+                var_valores_query += valor_control_guardar(a) + ", ";
             }
 
             if (var_matriz_campos[a, 17].ToUpper().Trim() == "V") {
@@ -938,7 +943,7 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
                                 if (var_matriz_campos[a, 10].ToUpper().Trim() == "") { var_hacer_update_campos += var_matriz_campos[a, 2].Trim() + " = '" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_textbox[a].Text.Trim()) + "', "; }
                                 else { var_hacer_update_campos += var_matriz_campos[a, 2].Trim() + " = '" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_mask_textbox[a].Text.Trim()) + "', "; }
                             }
-                            if (var_matriz_campos[a, 6].ToUpper().Trim() == "I" || var_matriz_campos[a, 6].ToUpper().Trim() == "F") { var_hacer_update_campos += var_matriz_campos[a, 2].Trim() + " = " + decimal.Parse(obj_rad_mask_textbox[a].Text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + ", "; }
+                            if (var_matriz_campos[a, 6].ToUpper().Trim() == "I" || var_matriz_campos[a, 6].ToUpper().Trim() == "F") { var_hacer_update_campos += var_matriz_campos[a, 2].Trim() + " = " + obj_rad_spin_editor[a].Value.ToString(CultureInfo.InvariantCulture) + ", "; }
                             if (var_matriz_campos[a, 6].ToUpper().Trim() == "D") { var_hacer_update_campos += var_matriz_campos[a, 2].Trim() + " = '" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_fecha[a].Text.Trim()) + "', "; }
                             if (var_matriz_campos[a, 6].ToUpper().Trim() == "T") { var_hacer_update_campos += var_matriz_campos[a, 2].Trim() + " = '" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_fecha[a].Text.Trim()) + "', "; }
                         }
@@ -987,6 +992,18 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
             conn.Close();
             funciones_publicas.mensaje_error(ex.Message.Trim(), "Error al modificar los datos");
         }
+    }
+
+    private string valor_control_guardar(int a)
+    {
+        //los campos sin validador toman el valor directamente desde su control
+        if (var_matriz_campos[a, 18].ToUpper().Trim() == "S" || var_matriz_campos[a, 4].ToUpper().Trim() == "B") { return var_valores[a]; }
+        if (obj_rad_textbox[a] != null) { return "'" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_textbox[a].Text.Trim()) + "'"; }
+        if (obj_rad_mask_textbox[a] != null) { return "'" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_mask_textbox[a].Text.Trim()) + "'"; }
+        if (obj_rad_spin_editor[a] != null) { return obj_rad_spin_editor[a].Value.ToString(CultureInfo.InvariantCulture); }
+        if (obj_rad_fecha[a] != null && obj_rad_fecha[a].Text.Trim() != string.Empty) { return "'" + funciones_publicas.reemplaza_caracteres_especiales_sql(obj_rad_fecha[a].Text.Trim()) + "'"; }
+        if (obj_rad_dropdownlist[a] != null && obj_rad_dropdownlist[a].SelectedValue != null) { return obj_rad_dropdownlist[a].SelectedValue.ToString(); }
+        return var_valores[a];
     }
 
     void limpia_datos()
