@@ -430,8 +430,9 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			// Creando columnas en grilla
 			obj_grilla_resultados.MasterTemplate.Columns.Add(obj_GridViewTextBoxColumn[par_nro_elemento]);
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
+			funciones_publicas.mensaje_error(e.Message.Trim(), "");
 			
 		}
 	}
@@ -471,8 +472,9 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 				obj_grilla_resultados.MasterTemplate.Columns.Add(obj_GridViewMaskBoxColumn[par_nro_elemento]);
 			}
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
+			funciones_publicas.mensaje_error(e.Message.Trim(), "");
 			
 		}
 	}
@@ -499,8 +501,9 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			obj_GridViewMaskBoxColumn[par_nro_elemento].ReadOnly = true;
 			obj_grilla_resultados.MasterTemplate.Columns.Add(obj_GridViewMaskBoxColumn[par_nro_elemento]);
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
+			funciones_publicas.mensaje_error(e.Message.Trim(), "");
 			
 		}
 	}
@@ -523,8 +526,9 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			obj_GridViewCheckBoxColumn[par_nro_elemento].ReadOnly = true;
 			obj_grilla_resultados.MasterTemplate.Columns.Add(obj_GridViewCheckBoxColumn[par_nro_elemento]);
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
+			funciones_publicas.mensaje_error(e.Message.Trim(), "");
 			
 		}
 	}
@@ -788,7 +792,10 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 	        // Creando objeto de fecha
 	        obj_rad_fecha[par_nro_elemento] = funciones_publicas.crea_Rad_DateTime_Picker(nombre_control, var_tabindex, 100, 24, var_arriba, 190, "", "Arial", 10, FontStyle.Regular, true);
 	        obj_rad_fecha[par_nro_elemento].MinDate = var_fecha_minima;
-	        obj_rad_fecha[par_nro_elemento].MaxDate = var_fecha_maxima;
+	        if (var_fecha_maxima != new DateTime())
+	        {
+	            obj_rad_fecha[par_nro_elemento].MaxDate = var_fecha_maxima;
+	        }
 	        
 	        // Si llego funcion a ejecutar, la configuramos
 	        string funcion_a_ejecutar_al_seleccionar = var_matriz_campos[par_nro_elemento, 23].Trim();
@@ -867,7 +874,10 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 	        // Creando objeto de fecha
 	        obj_rad_fecha[par_nro_elemento] = funciones_publicas.crea_Rad_DateTime_Picker(nombre_control, var_tabindex, 150, 24, var_arriba, 190, "", "Arial", 10, FontStyle.Regular, false);
 	        obj_rad_fecha[par_nro_elemento].MinDate = var_fecha_minima;
-	        obj_rad_fecha[par_nro_elemento].MaxDate = var_fecha_maxima;
+	        if (var_fecha_maxima != new DateTime())
+	        {
+	            obj_rad_fecha[par_nro_elemento].MaxDate = var_fecha_maxima;
+	        }
 	        
 	        // Si llego funcion a ejecutar, la configuramos
 	        string funcion_a_ejecutar_al_seleccionar = var_matriz_campos[par_nro_elemento, 23].Trim();
@@ -975,7 +985,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			// Item deshabilitado
 			nro_indice_radio_buttons = nro_indice_radio_buttons + 1;
 			var_tabindex = var_tabindex + 1;
-			nombre_control = "obj_rad_radio_button_" + var_matriz_campos[nro_indice_radio_buttons, 2].Trim();
+			nombre_control = "obj_rad_radio_button_" + var_matriz_campos[par_nro_elemento, 2].Trim();
 	        obj_rad_radio_button[nro_indice_radio_buttons] = funciones_publicas.crea_rad_radiobutton(nombre_control, var_tabindex, 80, 24, 0, 10, "Deshab.", "Arial", 10, FontStyle.Bold, System.Drawing.ContentAlignment.MiddleLeft);
 	        obj_rad_radio_button[nro_indice_radio_buttons].BackColor = Color.Transparent;
 	        obj_rad_radio_button[nro_indice_radio_buttons].CheckState = CheckState.Checked;
@@ -984,7 +994,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			// Item Si
 			nro_indice_radio_buttons = nro_indice_radio_buttons + 1;
 			var_tabindex = var_tabindex + 1;
-			nombre_control = "obj_rad_radio_button_" + var_matriz_campos[nro_indice_radio_buttons, 2].Trim();
+			nombre_control = "obj_rad_radio_button_" + var_matriz_campos[par_nro_elemento, 2].Trim();
 	        obj_rad_radio_button[nro_indice_radio_buttons] = funciones_publicas.crea_rad_radiobutton(nombre_control, var_tabindex, 50, 24, 0, 90, "Si", "Arial", 10, FontStyle.Bold, System.Drawing.ContentAlignment.MiddleLeft);
 	        obj_rad_radio_button[nro_indice_radio_buttons].BackColor = Color.Transparent;
 			obj_rad_groupbox[par_nro_elemento].Controls.Add(obj_rad_radio_button[nro_indice_radio_buttons]);
@@ -992,7 +1002,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			// Item No
 			nro_indice_radio_buttons = nro_indice_radio_buttons + 1;
 			var_tabindex = var_tabindex + 1;
-			nombre_control = "obj_rad_radio_button_" + var_matriz_campos[nro_indice_radio_buttons, 2].Trim();
+			nombre_control = "obj_rad_radio_button_" + var_matriz_campos[par_nro_elemento, 2].Trim();
 	        obj_rad_radio_button[nro_indice_radio_buttons] = funciones_publicas.crea_rad_radiobutton(nombre_control, var_tabindex, 50, 24, 0, 150, "No", "Arial", 10, FontStyle.Bold, System.Drawing.ContentAlignment.MiddleLeft);
 	        obj_rad_radio_button[nro_indice_radio_buttons].BackColor = Color.Transparent;
 			obj_rad_groupbox[par_nro_elemento].Controls.Add(obj_rad_radio_button[nro_indice_radio_buttons]);
@@ -1156,7 +1166,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 						{
 							if (v_funcion_leer == string.Empty)
 							{
-								w = w + v_base + ".." + v_tabla + "." + var_matriz_campos[var_recorre_elemento_matriz, 2].Trim() + " = '" + obj_rad_mask_textbox[var_recorre_elemento_matriz].Text.Trim().Replace("'", "''") + "%' and ";
+								w = w + v_base + ".." + v_tabla + "." + var_matriz_campos[var_recorre_elemento_matriz, 2].Trim() + " = '" + obj_rad_mask_textbox[var_recorre_elemento_matriz].Text.Trim().Replace("'", "''") + "' and ";
 							}
 							else
 							{
@@ -1243,7 +1253,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 				w = "where " + w;
 				
 				// Le aniadimos al where el filtro ADICIONALque pudiera haber llegado
-				if (var_filtro_adicional.Trim() != string.Empty)
+				if (var_filtro_adicional.Trim() != string.Empty && var_titulo_filtro_adicional.Trim() == string.Empty)
 				{
 					w = w + " and " + var_filtro_adicional;
 				}
@@ -1269,7 +1279,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			}
 			else
 			{
-				if (var_titulo_filtro_adicional.Trim() != string.Empty)
+				if (var_filtro_adicional.Trim() != string.Empty && var_titulo_filtro_adicional.Trim() == string.Empty)
 				{
 					w = "where " + var_filtro_adicional;
 				}
@@ -1284,7 +1294,7 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 							w = "where " + var_filtro_adicional;
 						}
 					}
-					if (var_filtro_adicional != string.Empty)
+					else if (var_filtro_adicional != string.Empty)
 					{
 						w = "where " + var_filtro_adicional;
 					}
@@ -1401,8 +1411,14 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 					sql = sql + " where " + var_base_clave.Trim() + ".." + var_tabla_clave.Trim() + "." + var_campo_clave.Trim() + " in ( " + var_id_select + ")";
 					SqlConnection conexion1;
 					conexion1 = funciones_publicas.abre_sql(false, "", "");
-					datatable_resultado = funciones_publicas.libcon1_a_datatable(conexion1, sql, true);
-					conexion1.Close();
+					try
+					{
+						datatable_resultado = funciones_publicas.libcon1_a_datatable(conexion1, sql, true);
+					}
+					finally
+					{
+						conexion1.Close();
+					}
 					items_seleccionados = var_id_select;
 					// Hace el close en formulario al exit
 					if (var_clase_punto_funcion_ejecutar == string.Empty)
