@@ -59,10 +59,16 @@ class menu
         "order by permisos.nivel, permisos.indice_0, permisos.indice_1, permisos.indice_2, permisos.indice_3, permisos.indice_4, permisos.indice_5 ";
 
         DataTable dt_permisos;
-        dt_permisos = this.funciones_publicas.abre_sql_consulta_a_datatable_cierra_sql(var_consulta);
-        // The query helper opens and closes its own connection. This call only closes the
-        // connection opened at line 116.
-        cn_sql.Close();
+        try
+        {
+            dt_permisos = this.funciones_publicas.abre_sql_consulta_a_datatable_cierra_sql(var_consulta);
+        }
+        finally
+        {
+            // The query helper opens and closes its own connection. This call only closes the
+            // connection opened at line 116.
+            cn_sql.Close();
+        }
 
         String var_nombre;
         int var_indice_0;
@@ -207,11 +213,17 @@ class menu
                                         {
                                             if (var_parametro2.ToLower().Trim() == "true" || var_parametro2.ToLower().Trim() == "false")
                                             {
-                                                subproceso_crea_menu(var_nivel, var_indice_1, var_indice_2, var_indice_3, var_indice_4, var_indice_5, var_nombre, var_texto_menu, var_ventana_a_ejecutar);
+                                                if (System.Convert.ToBoolean(funciones_publicas.lee_configuracion_sistema(var_parametro1)) == System.Convert.ToBoolean(var_parametro2))
+                                                {
+                                                    subproceso_crea_menu(var_nivel, var_indice_1, var_indice_2, var_indice_3, var_indice_4, var_indice_5, var_nombre, var_texto_menu, var_ventana_a_ejecutar);
+                                                }
                                             }
                                             else
                                             {
-                                                subproceso_crea_menu(var_nivel, var_indice_1, var_indice_2, var_indice_3, var_indice_4, var_indice_5, var_nombre, var_texto_menu, var_ventana_a_ejecutar);
+                                                if (System.Convert.ToInt32(funciones_publicas.lee_configuracion_sistema(var_parametro1)) == System.Convert.ToInt32(var_parametro2))
+                                                {
+                                                    subproceso_crea_menu(var_nivel, var_indice_1, var_indice_2, var_indice_3, var_indice_4, var_indice_5, var_nombre, var_texto_menu, var_ventana_a_ejecutar);
+                                                }
                                             }
                                         }
                                     }
@@ -276,9 +288,11 @@ class menu
                     obj_rad_menu_item[2, par_indice_1, par_indice_2, 0, 0, 0].Click += (Object sender, EventArgs e) => menu_item_click(sender, e, this.obj_menu_principal, par_ejecutar);
                 }
                 // The parent slot is filled only if the parent itself passed the permission and
-                // condition checks. Otherwise the slot is null, the Add call throws, and the error
-                // is caught and shown, so the child is not added.
-                obj_rad_menu_item[1, par_indice_1, 0, 0, 0, 0].Items.Add(obj_rad_menu_item[2, par_indice_1, par_indice_2, 0, 0, 0]);
+                // condition checks. Otherwise the slot is null and the child is not added.
+                if (obj_rad_menu_item[1, par_indice_1, 0, 0, 0, 0] != null)
+                {
+                    obj_rad_menu_item[1, par_indice_1, 0, 0, 0, 0].Items.Add(obj_rad_menu_item[2, par_indice_1, par_indice_2, 0, 0, 0]);
+                }
             }
 
             if (par_nivel == 3)
@@ -288,7 +302,10 @@ class menu
                 {
                     obj_rad_menu_item[3, par_indice_1, par_indice_2, par_indice_3, 0, 0].Click += (Object sender, EventArgs e) => menu_item_click(sender, e, this.obj_menu_principal, par_ejecutar);
                 }
-                obj_rad_menu_item[2, par_indice_1, par_indice_2, 0, 0, 0].Items.Add(obj_rad_menu_item[3, par_indice_1, par_indice_2, par_indice_3, 0, 0]);
+                if (obj_rad_menu_item[2, par_indice_1, par_indice_2, 0, 0, 0] != null)
+                {
+                    obj_rad_menu_item[2, par_indice_1, par_indice_2, 0, 0, 0].Items.Add(obj_rad_menu_item[3, par_indice_1, par_indice_2, par_indice_3, 0, 0]);
+                }
             }
 
             if (par_nivel == 4)
@@ -298,7 +315,10 @@ class menu
                 {
                     obj_rad_menu_item[4, par_indice_1, par_indice_2, par_indice_3, par_indice_4, 0].Click += (Object sender, EventArgs e) => menu_item_click(sender, e, this.obj_menu_principal, par_ejecutar);
                 }
-                obj_rad_menu_item[3, par_indice_1, par_indice_2, par_indice_3, 0, 0].Items.Add(obj_rad_menu_item[4, par_indice_1, par_indice_2, par_indice_3, par_indice_4, 0]);
+                if (obj_rad_menu_item[3, par_indice_1, par_indice_2, par_indice_3, 0, 0] != null)
+                {
+                    obj_rad_menu_item[3, par_indice_1, par_indice_2, par_indice_3, 0, 0].Items.Add(obj_rad_menu_item[4, par_indice_1, par_indice_2, par_indice_3, par_indice_4, 0]);
+                }
             }
 
             if (par_nivel == 5)
@@ -308,7 +328,10 @@ class menu
                 {
                     obj_rad_menu_item[5, par_indice_1, par_indice_2, par_indice_3, par_indice_4, par_indice_5].Click += (Object sender, EventArgs e) => menu_item_click(sender, e, this.obj_menu_principal, par_ejecutar);
                 }
-                obj_rad_menu_item[4, par_indice_1, par_indice_2, par_indice_3, par_indice_4, 0].Items.Add(obj_rad_menu_item[5, par_indice_1, par_indice_2, par_indice_3, par_indice_4, par_indice_5]);
+                if (obj_rad_menu_item[4, par_indice_1, par_indice_2, par_indice_3, par_indice_4, 0] != null)
+                {
+                    obj_rad_menu_item[4, par_indice_1, par_indice_2, par_indice_3, par_indice_4, 0].Items.Add(obj_rad_menu_item[5, par_indice_1, par_indice_2, par_indice_3, par_indice_4, par_indice_5]);
+                }
             }
         }
         catch (Exception ex)
@@ -351,13 +374,12 @@ class menu
 
                 MethodInfo myMethod = myType.GetMethod(par_ejecutar);
                 // Exceptions thrown inside the action come back wrapped in a
-                // TargetInvocationException, so ex.Message describes the wrapper, not the original
-                // error.
+                // TargetInvocationException, so the inner exception is the one reported.
                 myMethod.Invoke(myObject, new object[] { var_rad_form });
             }
             catch (Exception ex)
             {
-                this.funciones_publicas.mensaje_error(ex.Message, "");
+                this.funciones_publicas.mensaje_error((ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex).Message, "");
                 // The menu is re-enabled on failure too, so it does not stay locked after an
                 // action that failed.
                 if (var_deshabilita_menu_al_seleccionar == true)
