@@ -84,7 +84,7 @@ class npoi_excel
 
          // LastCellNum is one past the last cell index, so it equals the column count. For
          // example, cells A to D give 4 columns named A, B, C and D.
-         int cellCount = headerRow.LastCellNum;
+         int cellCount = headerRow == null ? 0 : headerRow.LastCellNum;
 
          DataTable dt  = new DataTable();
 
@@ -100,12 +100,15 @@ class npoi_excel
 
                 // Reading stops at the first row with no cell in column A. Rows after a gap are
                 // ignored.
-                if (row.GetCell(0) == null) break;
+                if (row == null || row.GetCell(0) == null) break;
+
+                // Each row writes up to its own LastCellNum, so columns are added when a row is
+                // wider than row 0.
+                for (int j = dt.Columns.Count; j < row.LastCellNum; j++)
+                    dt.Columns.Add(Convert.ToChar(((int)'A') + j).ToString());
 
                 DataRow dataRow = dt.NewRow();
 
-                // Each row writes up to its own LastCellNum, so no row may be wider than row 0, or
-                // the column index is out of range.
                 for (int j = 0; j < row.LastCellNum; j++)
                 {
                     ICell cell = row.GetCell(j);
@@ -164,6 +167,9 @@ class npoi_excel
                                }
                      
                               if (row.GetCell(0) == null) break;
+
+                              for (int j = dt.Columns.Count; j < row.LastCellNum; j++)
+                                  dt.Columns.Add(Convert.ToChar(((int)'A') + j).ToString());
                      
                                System.Data.DataRow dataRow = dt.NewRow();
                      
@@ -199,12 +205,13 @@ class npoi_excel
      /// </summary>
      public int DataTableToExcel(String par_ruta_y_nombre_archivo_excel, DataTable par_DataTable, String par_sheetName, bool par_crea_titulos_campos )
         {
+         FileStream fs = null;
          try {
          
 		int i = 0;
          ISheet libro_NPOI = null;
          // FileMode.Create overwrites an existing file at this path.
-         FileStream fs = new FileStream(par_ruta_y_nombre_archivo_excel, FileMode.Create, FileAccess.Write);
+         fs = new FileStream(par_ruta_y_nombre_archivo_excel, FileMode.Create, FileAccess.Write);
          XSSFWorkbook workbook2007 = new XSSFWorkbook();
 
            if ( workbook2007 != null )
@@ -259,10 +266,10 @@ class npoi_excel
             IRow row1 = libro_NPOI.CreateRow(i);
             for (int j = 0; j < par_DataTable.Columns.Count; j++)
             {
+                  if (par_DataTable.Rows[ii][j] is DBNull) continue;
                   if( par_DataTable.Columns[j].DataType == System.Type.GetType("System.Int32") )
                     {
-                        // A DBNull value in an Int32, Int64, decimal, DateTime or Boolean column
-                        // makes Convert throw, and the method returns -1.
+                        // A DBNull value in any column is skipped above and leaves the cell empty.
                         row1.CreateCell(j).SetCellValue(Convert.ToInt32 ( par_DataTable.Rows[ii][j] ) );
                          row1.Cells[j].CellStyle = headerStyle3;
                     }
@@ -318,6 +325,7 @@ class npoi_excel
                 }
         catch (Exception e)
          {
+          if (fs != null) fs.Close();
           System.Console.WriteLine("Exception: " + e.Message );
           return(-1);
          }
