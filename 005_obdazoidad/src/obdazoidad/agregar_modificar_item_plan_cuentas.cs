@@ -245,7 +245,7 @@ namespace obdazoidad
                 }
             }
 
-            if (var_nivel == 4)
+            if (var_nivel == 4 || (var_nivel == 3 && var_tipo_proceso == 1))
             {
                 // Index 0 is the "Seleccione una moneda" prompt, so SelectedIndex > 0 means a real
                 // currency was picked. The same rule applies to the remote company list below.
@@ -419,9 +419,9 @@ namespace obdazoidad
             {
                 txt_numero_cuenta_padre.Text = var_numero_cuenta_recibido.Trim();
                 txt_numero_cuenta.Value = Codigo;
-                // Only the first "-" separated part of the stored detail is put back into the text
-                // box.
-                txt_detalle.Text = funciones_publicas.getwordnum(Detalle.Trim(), 1, "-").Trim();
+                // The text after the first "-" of the node text is put back into the text box, so
+                // a description that itself holds a "-" stays whole.
+                txt_detalle.Text = Detalle.Trim().Substring(Detalle.Trim().IndexOf("-") + 1).Trim();
                 drop_moneda.SelectedValue = Moneda;
                 chk_ajustable.Checked = Ajustable;
 
