@@ -824,6 +824,18 @@ namespace obdazoidad
                     int par_par_empresa_destino_asientos_paralelos = frm.Asientos_paralelos_cod_empresa_remota;
                     string par_par_tipo_asiento = frm.Asientos_paralelos_tipo_asiento;
 
+                    //Se verifica que el codigo no exista ya para el nivel de la cuenta modificada
+                    if (par_par_codigo != par_codigo)
+                    {
+                        string par_valor_nodo = buscar_nodo_por_valor(par_par_codigo, par_nodo.Parent == null ? tree_plan_cuentas.Nodes : par_nodo.Parent.Nodes);
+                        if (par_valor_nodo != string.Empty)
+                        {
+                            funciones_publicas.mensaje_informacion("El código de cuenta ingresado existe para " + par_valor_nodo, "");
+                            habilita_dehabilita_botones(true);
+                            return;
+                        }
+                    }
+
                     //Se guardan los datos en el nodo
                     string par_par_tag = par_par_codigo.ToString().Trim() + "," + par_par_moneda.ToString().Trim() + "," + par_par_empresa_local_asientos_paralelos.ToString().Trim() + "," + par_par_empresa_destino_asientos_paralelos.ToString().Trim() + "," + par_par_tipo_asiento.ToString().Trim() + "," + par_par_ajustable.ToString();
 
@@ -943,6 +955,7 @@ namespace obdazoidad
                             // break only leaves the loop it is in; outer levels keep going. A
                             // failed insert still leaves the count short of the total, which
                             // selects the restore branch.
+                            var_cont_nodos_proc--;
                             break;
                         }
 
@@ -955,6 +968,7 @@ namespace obdazoidad
                             par_ejecutado = guarda_treeview_nivel_1(sql_cmd, par_index_0, par_index_1, par_tag_0, par_tag_1, par_texto_1);
                             if (par_ejecutado == -1)
                             {
+                                var_cont_nodos_proc--;
                                 break;
                             }
 
@@ -967,6 +981,7 @@ namespace obdazoidad
                                 par_ejecutado = guarda_treeview_nivel_2(sql_cmd, par_index_0, par_index_1, par_index_2, par_tag_0, par_tag_1, par_tag_2, par_texto_2);
                                 if (par_ejecutado == -1)
                                 {
+                                    var_cont_nodos_proc--;
                                     break;
                                 }
 
@@ -979,6 +994,7 @@ namespace obdazoidad
                                     par_ejecutado = guarda_treeview_nivel_3(sql_cmd, par_index_0, par_index_1, par_index_2, par_index_3, par_tag_0, par_tag_1, par_tag_2, par_tag_3, par_texto_3);
                                     if (par_ejecutado == -1)
                                     {
+                                        var_cont_nodos_proc--;
                                         break;
                                     }
 
@@ -991,6 +1007,7 @@ namespace obdazoidad
                                         par_ejecutado = guarda_treeview_nivel_4(sql_cmd, par_index_0, par_index_1, par_index_2, par_index_3, par_index_4, par_tag_0, par_tag_1, par_tag_2, par_tag_3, par_tag_4, par_texto_4);
                                         if (par_ejecutado == -1)
                                         {
+                                            var_cont_nodos_proc--;
                                             break;
                                         }
                                     }
@@ -1088,7 +1105,7 @@ namespace obdazoidad
             bool par_ajustable = Convert.ToBoolean(funciones_publicas.getwordnum(par_tag_0.Trim(), 5, ","));
 
             // The description is the text after the first "-". Example: "12 - CAJA" gives "CAJA".
-            string par_detalle = funciones_publicas.getwordnum(par_texto.Trim(), 1, "-").Trim();
+            string par_detalle = par_texto.Trim().Substring(par_texto.Trim().IndexOf("-") + 1).Trim();
             // Also advances var_cont_nodos_proc. It runs before the insert, so the count tracks
             // nodes visited, not rows written.
             muestra_estado_guardado(par_codigo.ToString().Trim() + " - " + par_detalle.Trim());
@@ -1128,7 +1145,7 @@ namespace obdazoidad
             string par_tipo_asiento = funciones_publicas.getwordnum(par_tag_1.Trim(), 4, ",").ToString().Trim();
             bool par_ajustable = Convert.ToBoolean(funciones_publicas.getwordnum(par_tag_1.Trim(), 5, ","));
 
-            string par_detalle = funciones_publicas.getwordnum(par_texto.Trim(), 1, "-").Trim();
+            string par_detalle = par_texto.Trim().Substring(par_texto.Trim().IndexOf("-") + 1).Trim();
             muestra_estado_guardado(par_codigo_0.ToString().Trim() + "." + par_codigo.ToString().Trim() + " - " + par_detalle.Trim());
 
             string strsql = "use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() +
@@ -1166,7 +1183,7 @@ namespace obdazoidad
             string par_tipo_asiento = funciones_publicas.getwordnum(par_tag_2.Trim(), 4, ",").ToString().Trim();
             bool par_ajustable = Convert.ToBoolean(funciones_publicas.getwordnum(par_tag_2.Trim(), 5, ","));
 
-            string par_detalle = funciones_publicas.getwordnum(par_texto.Trim(), 1, "-").Trim();
+            string par_detalle = par_texto.Trim().Substring(par_texto.Trim().IndexOf("-") + 1).Trim();
             muestra_estado_guardado(par_codigo_0.ToString().Trim() + "." + par_codigo_1.ToString().Trim() + "." + par_codigo.ToString().Trim() + " - " + par_detalle.Trim());
 
             string strsql = "use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() +
@@ -1205,7 +1222,7 @@ namespace obdazoidad
             string par_tipo_asiento = funciones_publicas.getwordnum(par_tag_3.Trim(), 4, ",").ToString().Trim();
             bool par_ajustable = Convert.ToBoolean(funciones_publicas.getwordnum(par_tag_3.Trim(), 5, ","));
 
-            string par_detalle = funciones_publicas.getwordnum(par_texto.Trim(), 1, "-").Trim();
+            string par_detalle = par_texto.Trim().Substring(par_texto.Trim().IndexOf("-") + 1).Trim();
             muestra_estado_guardado(par_codigo_0.ToString().Trim() + "." + par_codigo_1.ToString().Trim() + "." + par_codigo_2.ToString().Trim() + "." + par_codigo.ToString().Trim() + " - " + par_detalle.Trim());
 
             string strsql = "use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() +
@@ -1246,7 +1263,7 @@ namespace obdazoidad
             string par_tipo_asiento = funciones_publicas.getwordnum(par_tag_4.Trim(), 4, ",").ToString().Trim();
             bool par_ajustable = Convert.ToBoolean(funciones_publicas.getwordnum(par_tag_4.Trim(), 5, ","));
 
-            string par_detalle = funciones_publicas.getwordnum(par_texto.Trim(), 1, "-").Trim();
+            string par_detalle = par_texto.Trim().Substring(par_texto.Trim().IndexOf("-") + 1).Trim();
             muestra_estado_guardado(par_codigo_0.ToString().Trim() + "." + par_codigo_1.ToString().Trim() + "." + par_codigo_2.ToString().Trim() + "." + par_codigo_3.ToString().Trim() + "." + par_codigo.ToString().Trim() + " - " + par_detalle.Trim());
 
             string strsql = "use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() +
