@@ -207,7 +207,7 @@ namespace obdazoidad
         {
             string var_sql = "use " + this.funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() +
                 " select coeficientes_inflacion.* from coeficientes_inflacion where empresa = " + Globales.var_id_empresa.ToString().Trim() + 
-                " and id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim();
+                " and id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " order by mes";
 
             //OBTENGO LOS COEFICIENTES GUARDADOS DEL EJERCICIO
             DataTable obj_datatable = this.funciones_publicas.abre_sql_consulta_a_datatable_cierra_sql(var_sql);
