@@ -494,24 +494,34 @@ namespace obdazoidad
                     string numero_asiento = drop_numero_asiento.SelectedValue.ToString().Trim();
                     string mes_asiento = drop_mes_asiento.SelectedValue.ToString().Trim();
 
-                    // The relation lookup says whether parallel local or remote entries exist. A
-                    // number of 0 or less means there is none.
-                    DataTable datatable_relaciones = consulta_asientos_contables_clase.relacion(conexion, null, numero_asiento, tipo_asiento, mes_asiento);
+                    datatable_asiento_paralelo_local = new DataTable();
+                    datatable_asiento_paralelo_remoto = new DataTable();
 
-                    if (var_consulta_asientos_paralelos == true)
+                    try
                     {
-                        if (datatable_relaciones.Rows.Count > 0)
-                        {
-                            if (Convert.ToInt32(datatable_relaciones.Rows[0]["numero_asiento_paralelo_local"]) > 0)
-                            {
-                                datatable_asiento_paralelo_local = consulta_asientos_contables_clase.paralelo_local(conexion, null, datatable_relaciones);
-                            }
+                        // The relation lookup says whether parallel local or remote entries exist. A
+                        // number of 0 or less means there is none.
+                        DataTable datatable_relaciones = consulta_asientos_contables_clase.relacion(conexion, null, numero_asiento, tipo_asiento, mes_asiento);
 
-                            if (Convert.ToInt32(datatable_relaciones.Rows[0]["numero_asiento_paralelo_remoto"]) > 0)
+                        if (var_consulta_asientos_paralelos == true)
+                        {
+                            if (datatable_relaciones.Rows.Count > 0)
                             {
-                                datatable_asiento_paralelo_remoto = consulta_asientos_contables_clase.paralelo_remoto(conexion, null, datatable_relaciones);
+                                if (Convert.ToInt32(datatable_relaciones.Rows[0]["numero_asiento_paralelo_local"]) > 0)
+                                {
+                                    datatable_asiento_paralelo_local = consulta_asientos_contables_clase.paralelo_local(conexion, null, datatable_relaciones);
+                                }
+
+                                if (Convert.ToInt32(datatable_relaciones.Rows[0]["numero_asiento_paralelo_remoto"]) > 0)
+                                {
+                                    datatable_asiento_paralelo_remoto = consulta_asientos_contables_clase.paralelo_remoto(conexion, null, datatable_relaciones);
+                                }
                             }
                         }
+                    }
+                    finally
+                    {
+                        conexion.Close();
                     }
 
                     if (var_clase_punto_funcion_ejecutar.Trim() != string.Empty)
