@@ -39,10 +39,19 @@ namespace obdazoidad
 
         public void consultar(string par_nro_subcuenta, string par_empresa, SqlConnection par_coneccion_sql)
         {
-            // Convert.ToInt32 runs before the length checks, so a non-numeric code throws
-            // FormatException and a null code gives 0. A zero or negative code clears all three
+            // The numeric check runs before the length checks, so a non-numeric code gives an
+            // error message and a null code gives 0. A zero or negative code clears all three
             // outputs with no error message, which is why "0000" never reaches the lookup.
-            if (Convert.ToInt32(par_nro_subcuenta) <= 0)
+            int nro_subcuenta = 0;
+            if (par_nro_subcuenta != null && !int.TryParse(par_nro_subcuenta, out nro_subcuenta))
+            {
+                Detalle = "";
+                Detalle_ultimo_nivel = "";
+                Error = "El Código de subcuenta ingresado no es válido";
+                return;
+            }
+
+            if (nro_subcuenta <= 0)
             {
                 Detalle = "";
                 Detalle_ultimo_nivel = "";
@@ -138,13 +147,13 @@ namespace obdazoidad
                 // levels may come from any row. Example: "Activo - Corriente - Caja - Caja chica".
                 Detalle = myda.Rows[0]["descripcion"].ToString().Trim() + " - " + myda_1.Rows[0]["descripcion"].ToString().Trim() + " - " + myda_2.Rows[0]["descripcion"].ToString().Trim() + " - " + myda_3.Rows[0]["descripcion"].ToString().Trim();
                 Detalle_ultimo_nivel = myda_3.Rows[0]["descripcion"].ToString().Trim();
+                Error = "";
             }
             else
             {
                 Detalle = "";
                 Detalle_ultimo_nivel = "";
-                // Error is set only on failure. A successful lookup leaves any earlier error
-                // message in place.
+                // Error is set on failure and cleared on a successful lookup.
                 Error = "No se encontraron subcuentas contables con el código ingresado";
             }
 
