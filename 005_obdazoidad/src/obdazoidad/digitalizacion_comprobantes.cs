@@ -296,15 +296,16 @@ namespace obdazoidad
             if (par_con_mes)
             {
                 int par_mes = Convert.ToInt32(drop_mes_asiento.SelectedValue);
-                // The year always comes from the end date of the fiscal year, so a fiscal year
-                // spanning two calendar years places every chosen month in that ending year.
-                int dias_maximos = funciones_publicas.retorna_cantidad_dias_maximos(par_mes, Globales.var_fecha_fin_ejercicio.Year);
+                // The year comes from the end date of the fiscal year; months after the ending
+                // month belong to the previous calendar year when the fiscal year spans two.
+                int anio_consulta = par_mes > Globales.var_fecha_fin_ejercicio.Month ? Globales.var_fecha_fin_ejercicio.Year - 1 : Globales.var_fecha_fin_ejercicio.Year;
+                int dias_maximos = funciones_publicas.retorna_cantidad_dias_maximos(par_mes, anio_consulta);
                 // Dates are built as day/month/year text and depend on the "SET DATEFORMAT dmy"
                 // prefix added to the query below. With month 2 and a fiscal year ending in 2024,
                 // retorna_cantidad_dias_maximos is expected to give the last day, producing a
                 // range from "01/2/2024 00:00:00" to "29/2/2024 23:59:59".
-                string fecha_ini_consulta = "01/" + par_mes.ToString().Trim() + "/" + Globales.var_fecha_fin_ejercicio.Year.ToString().Trim() + " 00:00:00";
-                string fecha_fin_consulta = dias_maximos.ToString().Trim() + "/" + par_mes.ToString().Trim() + "/" + Globales.var_fecha_fin_ejercicio.Year.ToString().Trim() + " 23:59:59";
+                string fecha_ini_consulta = "01/" + par_mes.ToString().Trim() + "/" + anio_consulta.ToString().Trim() + " 00:00:00";
+                string fecha_fin_consulta = dias_maximos.ToString().Trim() + "/" + par_mes.ToString().Trim() + "/" + anio_consulta.ToString().Trim() + " 23:59:59";
 
                 where_complemento = "where asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() 
                     + " and asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() 
@@ -484,8 +485,7 @@ namespace obdazoidad
             }
             catch (Exception ex)
             {
-                // On failure the error is shown and null is returned. Callers that then read
-                // Rows.Count are not guarded against that null.
+                // On failure the error is shown and null is returned.
                 funciones_publicas.mensaje_error(ex.Message.Trim(), "");
                 return null;
             }
@@ -524,7 +524,7 @@ namespace obdazoidad
             // viewer. The row count decides below whether the upload runs an insert or an update.
             DataTable datatable_consulta = consulta_comprobante_digitalizado(conexion_datos_adicionales, false, false);
 
-            if (datatable_consulta.Rows.Count > 0)
+            if (datatable_consulta != null && datatable_consulta.Rows.Count > 0)
             {
                 // Replacing asks for confirmation; declining closes the connection without
                 // touching the stored PDF.
@@ -595,7 +595,7 @@ namespace obdazoidad
 
             // The choice between insert and update uses the row count read before the file dialog
             // opened, so it reflects the state at that moment.
-            if (datatable_consulta.Rows.Count == 0)
+            if (datatable_consulta != null && datatable_consulta.Rows.Count == 0)
             {
                 insert_comprobante = "use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad")?.ToString()
                     + " insert into comprobantes_digitalizados ( id_empresa, id_ejercicio, numero_asiento, mes_asiento, tipo_asiento, digitalizado ) values ( "
@@ -649,8 +649,8 @@ namespace obdazoidad
             DataTable datatable_consulta = consulta_comprobante_digitalizado(conexion_datos_adicionales, false, false);
 
             // A row whose PDF column is null makes the lookup return null rather than an empty
-            // table, so it reaches this count check as null.
-            if (datatable_consulta.Rows.Count == 0)
+            // table, so it is checked for null along with the count.
+            if (datatable_consulta == null || datatable_consulta.Rows.Count == 0)
             {
                 funciones_publicas.mensaje_informacion("El asiento seleccionado no tiene adjunta ninguna digitalización para poder borrar", "");
                 conexion_datos_adicionales.Close();
@@ -712,7 +712,7 @@ namespace obdazoidad
             // previsualiza_pdfs for display in its own modal window.
             DataTable datatable_consulta = consulta_comprobante_digitalizado(conexion_datos_adicionales, false, false);
 
-            if (datatable_consulta.Rows.Count == 0)
+            if (datatable_consulta == null || datatable_consulta.Rows.Count == 0)
             {
                 funciones_publicas.mensaje_informacion("El asiento seleccionado no tiene adjunta ninguna digitalización para poder previsualizar", "");
                 conexion_datos_adicionales.Close();
