@@ -694,12 +694,15 @@ namespace obdazoidad
         /// </summary>
         public void sumas_y_saldos_anual(RadForm par_radform_mdi, int par_numero_cuenta_desde, string par_detalle_cuenta_desde, int par_numero_cuenta_hasta, string par_detalle_cuenta_hasta, int par_codigo_moneda, string par_detalle_moneda)
         {
+            Telerik.WinControls.UI.RadForm thisEx = null;
+            SqlConnection sqlconnection = null;
+
             try
             {
                 // Needs the form "selecciona_cuenta_moneda" to be open and to contain
                 // obj_RadProgressBar. The form is disabled while processing and enabled again
                 // before each return that follows.
-                Telerik.WinControls.UI.RadForm thisEx = Application.OpenForms["selecciona_cuenta_moneda"] as Telerik.WinControls.UI.RadForm;
+                thisEx = Application.OpenForms["selecciona_cuenta_moneda"] as Telerik.WinControls.UI.RadForm;
                 Telerik.WinControls.UI.RadProgressBar reg = Application.OpenForms["selecciona_cuenta_moneda"].Controls["obj_RadProgressBar"] as Telerik.WinControls.UI.RadProgressBar;
 
                 int var_moneda = par_codigo_moneda;
@@ -754,7 +757,7 @@ namespace obdazoidad
                 "codigo_3, " +
                 "codigo_4 ";
 
-                SqlConnection sqlconnection = funciones_publicas.abre_sql(false, "", "");
+                sqlconnection = funciones_publicas.abre_sql(false, "", "");
 
                 DataTable datatable_pantalla = funciones_publicas.libcon1_a_datatable(sqlconnection, consulta_sql_cuentas, true);
 
@@ -880,6 +883,16 @@ namespace obdazoidad
             }
             catch (Exception ex)
             {
+                if (sqlconnection != null)
+                {
+                    sqlconnection.Close();
+                }
+
+                if (thisEx != null)
+                {
+                    (thisEx as Control).Enabled = true;
+                }
+
                 funciones_publicas.mensaje_error(ex.Message, "");
             }
         }
