@@ -39,6 +39,7 @@ namespace obdazoidad
         {
             // se debe concatenar con un espacio al lado una variable de configuracion desde  027_actualizaciones - configuracion
             SqlConnection obj_sql = funciones_publicas.abre_sql(false, "", "");
+            if (obj_sql != null) obj_sql.Close();
             string var_sql_busca_empresa_configuracion = "use " + funciones_publicas.lee_registro("base_configuracion").ToString().Trim() + " select configuracion.* from configuracion ";
 
             DataTable obj_datatable = funciones_publicas.abre_sql_consulta_a_datatable_cierra_sql(var_sql_busca_empresa_configuracion);
