@@ -214,11 +214,12 @@ namespace obdazoidad {
             // designer silently turns this method into a no-op for that field.
             string nombre_control = ((RadSpinEditor)sender).Name.Trim();
 
-            // These three main-line fields are cleared whatever the sender is, even when the
-            // lookup is for the local or remote field.
-            txt_detalle_cuenta.Text = "";
-            txt_detalle_moneda.Text = "";
-            txt_tipo_cambio.Value = 0.00M;
+            // These three main-line fields are cleared only when the lookup is for the main field.
+            if(nombre_control == "txt_numero_cuenta") {
+                txt_detalle_cuenta.Text = "";
+                txt_detalle_moneda.Text = "";
+                txt_tipo_cambio.Value = 0.00M;
+            }
             string codigo_cuenta = "";
             string codigo_empresa = Globales.var_id_empresa.ToString().Trim();
 
@@ -374,9 +375,10 @@ namespace obdazoidad {
                 // The five description levels are joined with " - ". The result can be long, which
                 // is why it is also set as the field tooltip.
                 string detalle = obj_cuenta.Detalle_0.Trim() + " - " + obj_cuenta.Detalle_1.Trim() + " - " + obj_cuenta.Detalle_2.Trim() + " - " + obj_cuenta.Detalle_3.Trim() + " - " + obj_cuenta.Detalle_4.Trim();
-                // This is set before the branch checks which button was clicked, so var_cod_moneda
-                // is overwritten even when the local or remote field is the one chosen.
-                var_cod_moneda = obj_cuenta.Cod_moneda;
+                // var_cod_moneda is only set when the main field is the one chosen.
+                if(nombre_control == "cmd_buscar_cuenta") {
+                    var_cod_moneda = obj_cuenta.Cod_moneda;
+                }
                 string det_moneda = obj_cuenta.Det_moneda.Trim();
                 decimal cotizacion = obj_cuenta.Cotizacion;
 
@@ -472,10 +474,15 @@ namespace obdazoidad {
         }
 
         /***************************************************/
+        private RadToolTip obj_tooltip_detalle_cuenta;
+
         //funcion para anexar un tooltip al label del detalle de cuenta
         private void mouse_move_en_lbl_detalle_cuenta(object sender, MouseEventArgs e) {
-            // A new tooltip is shown on every mouse move, for three seconds each time.
-            RadToolTip obj_tooltip = new RadToolTip();
+            // The same tooltip is shown on every mouse move, for three seconds each time.
+            if(obj_tooltip_detalle_cuenta == null) {
+                obj_tooltip_detalle_cuenta = new RadToolTip();
+            }
+            RadToolTip obj_tooltip = obj_tooltip_detalle_cuenta;
             obj_tooltip.Show(txt_detalle_cuenta.Text.Trim(), 3000);
         }
 
