@@ -23,7 +23,7 @@ namespace obdazoidad
             // Positions and tab indexes are assigned in creation order from the running counters
             // var_arriba and var_tab_index. Inserting or moving a control here shifts the tab
             // order of everything created after it.
-            this.page_asientos = this.funciones_publicas.crea_rad_pageview("page_asientos", this.var_tab_index++, this.Width - 10, 630, this.Top, this.Left, "Arial", 10, FontStyle.Bold);
+            this.page_asientos = this.funciones_publicas.crea_rad_pageview("page_asientos", this.var_tab_index++, this.Width - 10, 630, 0, 0, "Arial", 10, FontStyle.Bold);
             this.subpagina_asiento_principal = this.funciones_publicas.crea_rad_pageview_page("subpagina_asiento_principal", this.var_tab_index++, "Asiento");
             this.page_asientos.Controls.Add(this.subpagina_asiento_principal);
             this.Controls.Add(this.page_asientos);
