@@ -38,6 +38,8 @@ namespace obdazoidad
 
         readonly System.Windows.Forms.Timer obj_timer_sesion = new System.Windows.Forms.Timer();
 
+        private bool bool_cierre_sistema = false;
+
         private System.ComponentModel.IContainer components = null;
 
         public main()
@@ -167,6 +169,10 @@ namespace obdazoidad
                 // Loads the system configuration into the global table. The session interval read
                 // below comes from it, so this must run first.
                 asigna_configuracion_sistemas();
+                if (bool_cierre_sistema)
+                {
+                    return;
+                }
 
                 
                 // The stored timestamp is checked before this session writes its own, so the check
@@ -175,6 +181,10 @@ namespace obdazoidad
                 if (Globales.var_controla_sesiones)
                 {
                     consulta_sesion_usuario();
+                    if (bool_cierre_sistema)
+                    {
+                        return;
+                    }
                     obj_timer_Tick_sesion(null, null);
                 }
 
@@ -293,6 +303,7 @@ namespace obdazoidad
             if (result == -1)
             {
                 funciones_publicas.mensaje_informacion("Error en la asignacion de informacion en la configuracion del sistema de obdazoidad", "");
+                bool_cierre_sistema = true;
                 funciones_publicas.proceso_de_cierre(this);
                 return;
             }
@@ -358,6 +369,7 @@ namespace obdazoidad
             if (fecha_hora_actual >= limite_inferior && fecha_hora_actual <= limite_superior)
             {
                 funciones_publicas.mensaje_informacion("El usuario " + Globales.var_det_usuario.Trim() + " se encuentra logueado en otra terminal", "");
+                bool_cierre_sistema = true;
                 funciones_publicas.proceso_de_cierre(this);
             }
         }
