@@ -225,6 +225,7 @@ namespace obdazoidad
                     txt_detalle_sub_cuenta_hasta.Text = "";
                 }
             }
+            consulta_cuentas_contables.Dispose();
         }
         
         //****//
