@@ -64,45 +64,56 @@ public class permisos : Telerik.WinControls.UI.RadForm
 
         SqlConnection sql_con = funciones_publicas.abre_sql(false, "", "");
 
-        if (dt_xmenu.Rows.Count > 0)
+        try
         {
-            barra_progreso.Minimum = 0;
-            barra_progreso.Maximum = dt_xmenu.Rows.Count;
-
-            for (int i = 0; i < dt_xmenu.Rows.Count; i++)
+            if (dt_xmenu.Rows.Count > 0)
             {
-                Application.DoEvents();
-                barra_progreso.Value1 = i;
-                barra_progreso.Text = "Cargando datos...";
-                Application.DoEvents();
+                barra_progreso.Minimum = 0;
+                barra_progreso.Maximum = dt_xmenu.Rows.Count;
 
-                int nivel = Convert.ToInt32(dt_xmenu.Rows[i]["nivel"].ToString());
-                int indice_0 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_0"]);
-                int indice_1 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_1"]);
-                int indice_2 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_2"]);
-                int indice_3 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_3"]);
-                int indice_4 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_4"]);
-                int indice_5 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_5"]);
+                for (int i = 0; i < dt_xmenu.Rows.Count; i++)
+                {
+                    Application.DoEvents();
+                    barra_progreso.Value1 = i;
+                    barra_progreso.Text = "Cargando datos...";
+                    Application.DoEvents();
 
-                RadTreeNode_new rad_nodo = new RadTreeNode_new();
+                    int nivel = Convert.ToInt32(dt_xmenu.Rows[i]["nivel"].ToString());
+                    int indice_0 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_0"]);
+                    int indice_1 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_1"]);
+                    int indice_2 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_2"]);
+                    int indice_3 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_3"]);
+                    int indice_4 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_4"]);
+                    int indice_5 = Convert.ToInt32(dt_xmenu.Rows[i]["indice_5"]);
 
-                string desc_menu = dt_xmenu.Rows[i]["texto"].ToString().Trim();
+                    RadTreeNode_new rad_nodo = new RadTreeNode_new();
 
-                rad_nodo.Text = desc_menu;
-                rad_nodo.desc_menu = desc_menu;
-                rad_nodo.Expanded = true;
-                carga_permisos(sql_con, indice_0, indice_1, indice_2, indice_3, indice_4, indice_5, nivel, rad_nodo); //Aqui coloca el título al menú o submenú texto del menu
+                    string desc_menu = dt_xmenu.Rows[i]["texto"].ToString().Trim();
 
-                if (nivel == 0) tree_menu.Nodes.Add(rad_nodo);
-                if (nivel == 1) tree_menu.Nodes[indice_0].Nodes.Add(rad_nodo);
-                if (nivel == 2) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes.Add(rad_nodo);
-                if (nivel == 3) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes.Add(rad_nodo);
-                if (nivel == 4) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes[indice_3].Nodes.Add(rad_nodo);
-                if (nivel == 5) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes[indice_3].Nodes[indice_4].Nodes.Add(rad_nodo);
+                    rad_nodo.Text = desc_menu;
+                    rad_nodo.desc_menu = desc_menu;
+                    rad_nodo.Expanded = true;
+                    carga_permisos(sql_con, indice_0, indice_1, indice_2, indice_3, indice_4, indice_5, nivel, rad_nodo); //Aqui coloca el título al menú o submenú texto del menu
+
+                    if (nivel == 0) tree_menu.Nodes.Add(rad_nodo);
+                    if (nivel == 1) tree_menu.Nodes[indice_0].Nodes.Add(rad_nodo);
+                    if (nivel == 2) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes.Add(rad_nodo);
+                    if (nivel == 3) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes.Add(rad_nodo);
+                    if (nivel == 4) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes[indice_3].Nodes.Add(rad_nodo);
+                    if (nivel == 5) tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes[indice_3].Nodes[indice_4].Nodes.Add(rad_nodo);
+                }
             }
         }
-
-        sql_con.Close();
+        catch
+        {
+            // A menu that failed to load is not offered for saving; only the window can be closed.
+            this.FormElement.TitleBar.CloseButton.Enabled = true;
+            throw;
+        }
+        finally
+        {
+            sql_con.Close();
+        }
 
         Application.DoEvents();
         barra_progreso.Value1 = 0;
@@ -764,7 +775,7 @@ public class permisos : Telerik.WinControls.UI.RadForm
             funciones_publicas.mensaje_error(error.Message.Trim(), "");
             sql_transaccion.Rollback();
             sql_con.Close();
-            habilita_dehabilita_botones(true);
+            habilita_deshabilita_objs(true);
         }
     }
 
@@ -1049,48 +1060,60 @@ public class permisos : Telerik.WinControls.UI.RadForm
 
         SqlConnection con = funciones_publicas.abre_sql(false, "", "");
 
-        string par_query_usuarios =
-        "SET DATEFORMAT dmy use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " " +
-        "select usuarios.* from usuarios where usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim() + "";
-        DataTable dt_usuarios = funciones_publicas.libcon1_a_datatable(con, par_query_usuarios,true);
-
-        //Ciclo usuarios
-        for (int u = 0; u < dt_usuarios.Rows.Count; u++)
+        try
         {
-            barra_progreso.Minimum = 0;
-            barra_progreso.Text = "";
-            barra_progreso.Maximum = dt_xmenu.Rows.Count;
+            string par_query_usuarios =
+            "SET DATEFORMAT dmy use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " " +
+            "select usuarios.* from usuarios where usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim() + "";
+            DataTable dt_usuarios = funciones_publicas.libcon1_a_datatable(con, par_query_usuarios,true);
 
-            //ciclo para los menu de xmenu
-            for (int m = 0; m < dt_xmenu.Rows.Count; m++)
+            //Ciclo usuarios
+            for (int u = 0; u < dt_usuarios.Rows.Count; u++)
             {
-                Application.DoEvents();
-                barra_progreso.Value1 = m;
-                barra_progreso.Text = "Consultando permisos usuario " + dt_usuarios.Rows[u]["usuario"].ToString().Trim();
-                Application.DoEvents();
+                barra_progreso.Minimum = 0;
+                barra_progreso.Text = "";
+                barra_progreso.Maximum = dt_xmenu.Rows.Count;
 
-                string par_query_permisos =
-                    "SET DATEFORMAT dmy " +
-                    "use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " " +
-                    "select permisos.* from permisos where " +
-                    "permisos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and " +
-                    "permisos.id_usuario = " + dt_usuarios.Rows[u]["id"].ToString().Trim() + " and " +
-                    "permisos.indice_0 = " + dt_xmenu.Rows[m]["indice_0"].ToString().Trim() + " and " +
-                    "permisos.indice_1 = " + dt_xmenu.Rows[m]["indice_1"].ToString().Trim() + " and " +
-                    "permisos.indice_2 = " + dt_xmenu.Rows[m]["indice_2"].ToString().Trim() + " and " +
-                    "permisos.indice_3 = " + dt_xmenu.Rows[m]["indice_3"].ToString().Trim() + " and " +
-                    "permisos.indice_4 = " + dt_xmenu.Rows[m]["indice_4"].ToString().Trim() + " and " +
-                    "permisos.indice_5 = " + dt_xmenu.Rows[m]["indice_5"].ToString().Trim() + "";
-                DataTable dt_permisos = funciones_publicas.libcon1_a_datatable(con, par_query_permisos, true);
-
-                if (dt_permisos.Rows.Count > 0)
+                //ciclo para los menu de xmenu
+                for (int m = 0; m < dt_xmenu.Rows.Count; m++)
                 {
-                    dt_informe.Rows.Add(1, Globales.var_detalle_sistema.Trim(), Convert.ToInt32(dt_usuarios.Rows[u]["id"]), dt_usuarios.Rows[u]["usuario"].ToString().Trim(), dt_xmenu.Rows[m]["ejecutar"].ToString().Trim());
+                    Application.DoEvents();
+                    barra_progreso.Value1 = m;
+                    barra_progreso.Text = "Consultando permisos usuario " + dt_usuarios.Rows[u]["usuario"].ToString().Trim();
+                    Application.DoEvents();
+
+                    string par_query_permisos =
+                        "SET DATEFORMAT dmy " +
+                        "use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " " +
+                        "select permisos.* from permisos where " +
+                        "permisos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and " +
+                        "permisos.id_usuario = " + dt_usuarios.Rows[u]["id"].ToString().Trim() + " and " +
+                        "permisos.indice_0 = " + dt_xmenu.Rows[m]["indice_0"].ToString().Trim() + " and " +
+                        "permisos.indice_1 = " + dt_xmenu.Rows[m]["indice_1"].ToString().Trim() + " and " +
+                        "permisos.indice_2 = " + dt_xmenu.Rows[m]["indice_2"].ToString().Trim() + " and " +
+                        "permisos.indice_3 = " + dt_xmenu.Rows[m]["indice_3"].ToString().Trim() + " and " +
+                        "permisos.indice_4 = " + dt_xmenu.Rows[m]["indice_4"].ToString().Trim() + " and " +
+                        "permisos.indice_5 = " + dt_xmenu.Rows[m]["indice_5"].ToString().Trim() + "";
+                    DataTable dt_permisos = funciones_publicas.libcon1_a_datatable(con, par_query_permisos, true);
+
+                    if (dt_permisos.Rows.Count > 0)
+                    {
+                        dt_informe.Rows.Add(1, Globales.var_detalle_sistema.Trim(), Convert.ToInt32(dt_usuarios.Rows[u]["id"]), dt_usuarios.Rows[u]["usuario"].ToString().Trim(), dt_xmenu.Rows[m]["ejecutar"].ToString().Trim());
+                    }
                 }
             }
-        }
 
-        con.Close();
+            con.Close();
+        }
+        catch (Exception error)
+        {
+            con.Close();
+            funciones_publicas.mensaje_error(error.Message.Trim(), "");
+            barra_progreso.Value1 = 0;
+            barra_progreso.Text = "";
+            habilita_dehabilita_botones(true);
+            return;
+        }
         dt_informe.AcceptChanges();
 
         barra_progreso.Value1 = 0;
