@@ -166,13 +166,18 @@ namespace obdazoidad
                            +" where usuarios.id = @id_usuario";
 
           SqlConnection SQLc = this.funciones_publicas.abre_sql(false, "",""); 
-          SqlCommand command = this.funciones_publicas.crea_command(SQLc);
-          command.Parameters.AddWithValue("@id_tema", var_id_tema);
-          command.Parameters.AddWithValue("@id_usuario", Globales.var_id_usuario.ToString().Trim());
-          this.funciones_publicas.libins1(command,var_sql);
-          // The connection closes only on success. If libins1 throws, the catch shows the message
-          // and the connection is not closed here.
-          SQLc.Close(); 
+          try
+          {
+            SqlCommand command = this.funciones_publicas.crea_command(SQLc);
+            command.Parameters.AddWithValue("@id_tema", var_id_tema);
+            command.Parameters.AddWithValue("@id_usuario", Globales.var_id_usuario.ToString().Trim());
+            this.funciones_publicas.libins1(command,var_sql);
+          }
+          finally
+          {
+            // The connection closes whether or not libins1 throws; the catch shows any message.
+            SQLc.Close(); 
+          }
 
           this.funciones_publicas.mensaje_informacion("El tema ha sido modificado con éxito", "");  
           // Closing happens only after the update succeeds. An exception leaves the form open so
