@@ -75,9 +75,9 @@ namespace obdazoidad {
             // parallel table. Both the lookup and the insert below use it.
             Int32 ret = Convert.ToInt32(obj_datatable_asientos_principal.Rows[var_index_modificar]["id_movimiento"]);
             if (tipo_asiento_paralelo == 1) { // modifica asiento paralelo local
-                // An empty local table gets a new mirrored row. Otherwise the row with the same
-                // id_movimiento is updated in place.
-                if (obj_datatable_asientos_local.Rows.Count > 0) { // si existe un asiento local lo modifico, sino lo creo
+                // A local table with no row for this id_movimiento gets a new mirrored row.
+                // Otherwise the row with the same id_movimiento is updated in place.
+                if (obj_datatable_asientos_local.Select("id_movimiento = " + ret).Length > 0) { // si existe un asiento local lo modifico, sino lo creo
                     for (int i = 0; i < obj_datatable_asientos_local.Rows.Count; i++) {
                         if (Convert.ToInt32(obj_datatable_asientos_local.Rows[i]["id_movimiento"]) == ret) {
                             obj_datatable_asientos_local.Rows[i]["numero_cuenta"] = txt_numero_cuenta.Value;
@@ -129,7 +129,7 @@ namespace obdazoidad {
             // Remote mirroring follows the same rules as the local branch, using
             // obj_datatable_asientos_remoto.
             if (tipo_asiento_paralelo == 2) { // modifica asiento paralelo remoto
-                if (obj_datatable_asientos_remoto.Rows.Count > 0) { // si existe un asiento remoto lo modifico, sino lo creo
+                if (obj_datatable_asientos_remoto.Select("id_movimiento = " + ret).Length > 0) { // si existe un asiento remoto lo modifico, sino lo creo
                     for (int i = 0; i < obj_datatable_asientos_remoto.Rows.Count; i++) {
                         if (Convert.ToInt32(obj_datatable_asientos_remoto.Rows[i]["id_movimiento"]) == ret) {
                             obj_datatable_asientos_remoto.Rows[i]["numero_cuenta"] = txt_numero_cuenta.Value;
