@@ -47,8 +47,7 @@ namespace direct_print_configurator
             Topmost = true;
             Activate();
             Focus();
-            IntPtr hWnd = new WindowInteropHelper(this).Handle;
-            SetForegroundWindow(hWnd);
+            Loaded += (_, _) => SetForegroundWindow(new WindowInteropHelper(this).Handle);
         }
 
         private void Save()
