@@ -45,8 +45,11 @@ namespace direct_print_configurator
             Topmost = true;
             Activate();
             Focus();
-            IntPtr hWnd = new WindowInteropHelper(this).Handle;
-            SetForegroundWindow(hWnd);
+            Loaded += (s, e) =>
+            {
+                IntPtr hWnd = new WindowInteropHelper(this).Handle;
+                SetForegroundWindow(hWnd);
+            };
         }
 
         private void LoadConfig()
@@ -85,6 +88,11 @@ namespace direct_print_configurator
             catch (Exception ex)
             {
                 MessageBox.Show("Error loading config: " + ex.Message);
+            }
+            finally
+            {
+                configJson?.Dispose();
+                configJson = null;
             }
         }
 
