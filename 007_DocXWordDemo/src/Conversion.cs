@@ -33,6 +33,7 @@ namespace DocX_WordDemo
             {
                 // Example: prefix "Result\ToImage" and page 2 give "Result\ToImage-2.png".
                 images[i].Save(String.Format("{0}-{1}.png", outputFileName, i), ImageFormat.Png);
+                images[i].Dispose();
             }
         }
 
