@@ -24,7 +24,7 @@ namespace Debbuger
 		internal static bool SendGetData(ref string TextToSend)
         {
             ServicePointManager.Expect100Continue = true;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             HttpWebRequest httpWebRequest = null;
 
@@ -101,6 +101,8 @@ namespace Debbuger
                 result_text = result_text + str;
                 count = streamWebResponse.Read(read, 0, Count);
             }
+            streamWebResponse.Close();
+            httpWebResponse.Close();
 
             TextToSend = result_text;
             if (status == "OK")
