@@ -64,6 +64,7 @@ namespace Debbuger
                 }
                 catch
                 {
+                    Client.Close();
                     continue;
                 }
                 break;
@@ -117,8 +118,8 @@ namespace Debbuger
         }
 
         /// <summary>
-        /// Errors during shutdown are swallowed. When Shutdown throws, Client is not set to null
-        /// and still refers to the old socket.
+        /// Errors during shutdown are swallowed. The socket is closed and Client is set to null
+        /// even when Shutdown throws.
         /// </summary>
         public static void CloseSocket()
         {
@@ -127,11 +128,14 @@ namespace Debbuger
                 try
                 {
                     Client.Shutdown(SocketShutdown.Both);
-                    Client.Close();
-                    Client = null;
                 }
                 catch
                 {
+                }
+                finally
+                {
+                    Client.Close();
+                    Client = null;
                     
                 }
             }
@@ -192,6 +196,21 @@ namespace Debbuger
         internal static int GetCountFromUTF(string Text)
         {
             return Encoding.UTF8.GetBytes(Text).Count();
+        }
+
+        private static int ReceiveExact(Byte[] buffer, int count)
+        {
+            int received = 0;
+            while (received < count)
+            {
+                int n = Client.Receive(buffer, received, count - received, SocketFlags.None);
+                if (n == 0)
+                {
+                    break;
+                }
+                received += n;
+            }
+            return received;
         }
 
         /// <summary>
@@ -259,6 +278,7 @@ namespace Debbuger
                     ErrorText = "Не удалось отправить запрос на сервер, попробуйте еще раз!";
                     // After a failed send the connection is rebuilt so that the next call can
                     // succeed, but the current request is still reported as failed.
+                    CloseSocket();
                     CreateSocket();
                     return false;
                 }
@@ -266,6 +286,7 @@ namespace Debbuger
             else
             {
                 ErrorText = "Не удалось отправить запрос на сервер, попробуйте еще раз!";
+                CloseSocket();
                 CreateSocket();
                 return false;
             }
@@ -274,8 +295,8 @@ namespace Debbuger
 
         /// <summary>
         /// Reads one reply: a 4-byte text length header, then that many bytes of UTF-8 text.
-        /// Receive may return fewer bytes than asked for, and those short reads are not retried, so
-        /// a partly arrived reply decodes only its received part.
+        /// Short reads are repeated until the full header and text have arrived or the connection
+        /// closes.
         /// </summary>
         internal static bool cReceive(ref string Text, ref string ErrorText)
         {
@@ -288,7 +309,7 @@ namespace Debbuger
             //receive message size
             try
             {
-                Length = Client.Receive(bb, 4, SocketFlags.None);
+                Length = ReceiveExact(bb, 4);
             }
             catch
             {
@@ -321,7 +342,7 @@ namespace Debbuger
             Texts = "";
             try
             {
-                Length = Client.Receive(bb, IntTexts, SocketFlags.None); //получили строку для чтения
+                Length = ReceiveExact(bb, IntTexts); //получили строку для чтения
             }
             catch
             {
@@ -534,7 +555,7 @@ namespace Debbuger
             //receive message size
             try
             {
-                Length = Client.Receive(bb, 12, SocketFlags.None);
+                Length = ReceiveExact(bb, 12);
             }
             catch
             {
@@ -571,7 +592,7 @@ namespace Debbuger
             Texts = "";
             try
             {
-                Length = Client.Receive(bb, IntTexts, SocketFlags.None); //получили строку для чтения
+                Length = ReceiveExact(bb, IntTexts); //получили строку для чтения
             }
             catch
             {
@@ -659,7 +680,7 @@ namespace Debbuger
             if (ProverkaSocketa() == false)
             {
                 ErrorText = "Данные не дошли";
-                // Only this overload reconnects after a read timeout, so that a late reply from
+                // This overload reconnects after a read timeout, so that a late reply from
                 // the old connection cannot be read as the answer to a new request.
                 ConnectWithSocket();
                 return false;
@@ -685,6 +706,7 @@ namespace Debbuger
             if (ProverkaSocketa() == false)
             {
                 ErrorText = "Данные не дошли";
+                ConnectWithSocket();
                 return false;
             }
             // An empty GetArr picks the single-reply protocol. A non-empty one picks the
@@ -719,6 +741,7 @@ namespace Debbuger
             if (ProverkaSocketa() == false)
             {
                 ErrorText = "Данные не дошли";
+                ConnectWithSocket();
                 return false;
             }
             if (GetDataFromServer(ref TextToSend, ref ErrorText) == false)
