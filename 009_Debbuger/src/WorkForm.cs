@@ -195,9 +195,10 @@ namespace Debbuger
                         // iwidthP is 20 + 7 = 27. A grid 227 wide gives ddelta = 100, and the
                         // columns come out at 180 and 130.
                         int ddelta = 0;
-                        if (ctrl.Width > iwidthP & ikol > 0)
+                        int layoutWidth = Convert.ToInt32(r["WightElement"]);
+                        if (layoutWidth > iwidthP & ikol > 0)
                         {
-                            ddelta = (ctrl.Width - iwidthP) / ikol;
+                            ddelta = (layoutWidth - iwidthP) / ikol;
                         }
 
                         Int32 OnTime = 0;
@@ -434,7 +435,7 @@ namespace Debbuger
                 if ((e.KeyCode == Keys.Down)) return;
             }
 
-            if (sender.ToString() == "Debbuger.MyDataGrid")
+            if (sender is MyDataGrid)
             {
 
                 MyDataGrid dg1 = sender as MyDataGrid;
@@ -1151,7 +1152,9 @@ namespace Debbuger
                                     try
                                     {
                                         byte[] imageBytes = System.Convert.FromBase64String(imageString);
+                                        System.Drawing.Image oldImage = ((PictureBox)ctrl).Image;
                                         ((PictureBox)ctrl).Image = byteArrayToImage(imageBytes);
+                                        if (oldImage != null) oldImage.Dispose();
                                     }
                                     catch
                                     {
