@@ -101,6 +101,7 @@ namespace Debbuger
             {
                 MessageBox.Show(Answer);
                 CloseApplication();
+                System.Windows.Forms.Application.Exit();
                 return;
             }
         }
