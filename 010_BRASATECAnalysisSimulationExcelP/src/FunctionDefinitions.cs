@@ -15,6 +15,8 @@ namespace BRASATEC.Analysis.Simulation.ExcelPlugin
         private static bool[] currentmask = null;
         private static object[,] currentattmodel = null;
         private static double[,] currentcodedoptions = null;
+        private static double[,] currentoptions = null;
+        private static bool currentnoneoption = false;
         private static int currentrespcount = -1;
         private static Object sharelock = new Object();
 
@@ -22,8 +24,8 @@ namespace BRASATEC.Analysis.Simulation.ExcelPlugin
         public static object RFC(string id, double[,] cells, double[,] options, double[,] codedoptions,
             double[,] includes, object[,] attmodel, bool noneoption, int respcount)
         {
-            // Always true, so any detected change in mask, respondent count, attribute model or
-            // coded options forces a rebuild of the simulator.
+            // Always true, so any detected change in mask, respondent count, attribute model,
+            // options, none setting or coded options forces a rebuild of the simulator.
             const bool refesh = true;
 
             try
@@ -36,8 +38,8 @@ namespace BRASATEC.Analysis.Simulation.ExcelPlugin
 
                 var include = new bool[includes.ColumnCount()];
                 // Only the first row of includes is read; a nonzero value means the product takes
-                // part. Loop bound is Length, so a multi-row range overruns the first-row buffer.
-                for (var i = 0; i < includes.Length; i++) include[i] = includes[0, i] != 0;
+                // part.
+                for (var i = 0; i < include.Length; i++) include[i] = includes[0, i] != 0;
 
                 // Check if new mask
                 if (currentmask == null || !include.CompareTo(currentmask))
@@ -66,6 +68,14 @@ namespace BRASATEC.Analysis.Simulation.ExcelPlugin
                 if (currentcodedoptions == null || !codedoptions.CompareTo(currentcodedoptions))
                 {
                     currentcodedoptions = codedoptions.Copy();
+                    initrfc |= refesh;
+                }
+
+                // Check if new options or none setting
+                if (currentoptions == null || !options.CompareTo(currentoptions) || noneoption != currentnoneoption)
+                {
+                    currentoptions = options.Copy();
+                    currentnoneoption = noneoption;
                     initrfc |= refesh;
                 }
 
@@ -130,6 +140,7 @@ namespace BRASATEC.Analysis.Simulation.ExcelPlugin
             {
                 // Errors come back as the cell's text instead of propagating into the spreadsheet
                 // host.
+                rfc = null;
                 return ex.Message;
             }
         }
