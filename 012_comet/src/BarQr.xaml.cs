@@ -67,6 +67,7 @@ namespace comet
             ColorModeCbBox.SelectionChanged += ColorModeCbBoxChanged;
             NameTypeCbBox.SelectionChanged += NameTypeCbBoxChanged;
             ScanModeCbBox.SelectionChanged += ScanModeCbBoxChanged;
+            PrefixTextBox.TextChanged += PrefixTextBoxChanged;
 
             isCanDo = true;
 
@@ -199,6 +200,15 @@ namespace comet
             CameraHelp.SetRecogBarQrCode(selectCamIndex, CfgHandle.BarQrCodeType);
         }
 
+        private void PrefixTextBoxChanged(object sender, TextChangedEventArgs e)
+        {
+            if (!isCanDo)
+            {
+                return;
+            }
+            CfgHandle.BarQrParmObj.Prefix = PrefixTextBox.Text;
+        }
+
         private void QrCodeRd_Checked(object sender, RoutedEventArgs e)
         {
             if (!isCanDo)
@@ -240,7 +250,7 @@ namespace comet
                     QrCodeRd.IsChecked = true;
                     QrCodeRd_Checked(null, null);
                 }
-                PrefixTextBox.Text = CfgHandle.DocumentParmObj.Prefix;
+                PrefixTextBox.Text = CfgHandle.BarQrParmObj.Prefix;
                 CameraHelp.SetDeleteBlackEdge(false);
             }
             catch (Exception)
