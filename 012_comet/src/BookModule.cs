@@ -96,6 +96,7 @@ namespace comet {
             this.NameTypeCbBox.SelectedIndex = CfgHandle.BookParmObj.NameType;
             this.PrefixTextBox.Text = CfgHandle.BookParmObj.Prefix;
             this.ZhanPingCbBox.SelectedIndex = CfgHandle.BookParmObj.ZpMode;
+            this.LanguageCbBox.SelectedIndex = CfgHandle.DocumentParmObj.Language - 1;
 
             this.CutTypeCbBox.SelectionChanged += CutTypeCbBoxChanged;
             this.FormatCbBox.SelectionChanged += FormatCbBoxChanged;
@@ -105,6 +106,7 @@ namespace comet {
             this.ScanModeCbBox.SelectionChanged += ScanModeCbBoxChanged;
             this.LanguageCbBox.SelectionChanged += LanguageCbBoxChanged;
             this.ZhanPingCbBox.SelectionChanged += ZhanPingCbBoxChanged;
+            this.PrefixTextBox.TextChanged += PrefixTextBoxChanged;
 
             // Handlers stay inert until this flag is set; every handler checks it first.
             this.isCanDo = true;
@@ -164,9 +166,10 @@ namespace comet {
                 this.PageModeCbBox.IsEnabled = false;
             }
 
-            // PDF defaults to merged pages. Setting SelectedIndex here raises
-            // PageModeCbBoxChanged, which stores the page type and shows the photo panel.
-            if (CfgHandle.BookParmObj.Format == FormatPdf) {
+            // Choosing PDF in the list defaults to merged pages; a call with a null sender keeps
+            // the stored page type. Setting SelectedIndex here raises PageModeCbBoxChanged, which
+            // stores the page type and shows the photo panel.
+            if (CfgHandle.BookParmObj.Format == FormatPdf && sender != null) {
                 this.PageModeCbBox.SelectedIndex = 1;
             }
 
@@ -248,6 +251,10 @@ namespace comet {
             // The stored language is the combo position plus one, so the first item is stored as
             // 1.
             CfgHandle.DocumentParmObj.Language = this.LanguageCbBox.SelectedIndex + 1;
+        }
+        private void PrefixTextBoxChanged(object sender, TextChangedEventArgs e) {
+            if (!this.isCanDo) return;
+            CfgHandle.BookParmObj.Prefix = this.PrefixTextBox.Text;
         }
         /// <summary>
         /// With flattening off, colour and format are sent again because the flattening and colour
@@ -507,8 +514,9 @@ namespace comet {
                     int ret = PdfHelp.pdf_start(sourceFile);
                     if (ret != PdfSucc) {
                         MsgDialog dialog = new MsgDialog();
-                        dialog.TipsIndex = TipIndexNoImage;
+                        dialog.TipsIndex = TipIndexExportFailed;
                         dialog.ShowDialog();
+                        return "";
                     }
                     // Selected captures are added in list order, which sets the page order of the
                     // PDF.
@@ -522,7 +530,7 @@ namespace comet {
                     ret = PdfHelp.pdf_end();
                     if (ret != PdfSucc) {
                         MsgDialog dialog = new MsgDialog();
-                        dialog.TipsIndex = TipIndexNoImage;
+                        dialog.TipsIndex = TipIndexExportFailed;
                         dialog.ShowDialog();
                         return newFileFullPath;
                     }
