@@ -734,7 +734,7 @@ namespace comet
                         if (height > max)
                         {
                             max = height;
-                            dIndex = i;
+                            dIndex = WIN.ResolutionCbBox.Items.Count - 1;
                         }
 
                     }
@@ -827,12 +827,12 @@ namespace comet
 
                 if (pVideoStreamCallback == null)
                 {
-                    // The callbacks are registered only while their field is still null. Later
-                    // opens reuse the first registration, and the stream callback stays bound to
-                    // the camera id that was selected on that first open.
+                    // The callback delegates are created only while their field is still null.
+                    // The stream and multi-cut callbacks are registered again on every open for
+                    // the selected camera id.
                     pVideoStreamCallback = WIN.Pro_VideoStreamCallback;
-                    SetVideoStreamCallback(index, pVideoStreamCallback);
                 }
+                SetVideoStreamCallback(index, pVideoStreamCallback);
 
                 if (pStillShootCallback == null)
                 {
@@ -843,8 +843,8 @@ namespace comet
                 if (pMultiCutPhotoCallback == null)
                 {
                     pMultiCutPhotoCallback = WIN.Pro_MultiCutCallback;
-                    SetMultiCutCallback(index, pMultiCutPhotoCallback);
                 }
+                SetMultiCutCallback(index, pMultiCutPhotoCallback);
 
 
                 //展屏回调测试
@@ -1420,11 +1420,11 @@ namespace comet
             }
             catch (Exception)
             {
-                MainCamObj.OpenStatus = false;
-                int index = WIN.DevNameCbBox.SelectedIndex;
+                SlaveCamObj.OpenStatus = false;
+                int index = 1;
                 CloseDevice(index);
-                MainCamObj.OpenStatus = false;
-                WIN.CameraPreview.Source = null;
+                SlaveCamObj.OpenStatus = false;
+                WIN.CameraPreview2.Source = null;
                 GC.Collect();
                 return false;
             }
