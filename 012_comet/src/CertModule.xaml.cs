@@ -287,12 +287,12 @@ namespace comet
 
             if (CameraHelp.IsExistIdCardModule() == 0)
             {
-                // Unlike the other caption checks, this one has no format 3 test inside the first
-                // branch, so format 3 with naming type 2 shows "Shoot_Id" here.
+                // As in the other caption checks, format 3 with naming type 2 shows "FSendId" in
+                // the first branch.
                 if (CombineCheckBox.IsChecked == false && CfgHandle.pLangusge == 0 &&
                     (CfgHandle.CertParmObj.Format == 2 || CfgHandle.CertParmObj.NameType == 2))
                 {
-                    winMain.bt_shoot.SetResourceReference(ContentControl.ContentProperty, "Shoot_Id");
+                    winMain.bt_shoot.SetResourceReference(ContentControl.ContentProperty, CfgHandle.CertParmObj.Format == 3 ? "FSendId" : "Shoot_Id");
                 }
                 else if (CombineCheckBox.IsChecked == false && CfgHandle.pLangusge == 0 &&
                     CfgHandle.CertParmObj.Format == 3)
