@@ -302,8 +302,8 @@ namespace comet
                 //存储格式
                 BarQrParmObj.Format = 4;
 
-                BookParmObj.ScanMode = 0;
-                BookParmObj.ColorMode = 0;
+                BarQrParmObj.ScanMode = 0;
+                BarQrParmObj.ColorMode = 0;
 
                 // 命名规则 0 - 手动，1 - 自动
                 BarQrParmObj.NameType = 0;
@@ -2423,9 +2423,13 @@ namespace comet
                 // ".jpg", and the new path becomes "a\" + namestr + ".jpg".
                 string tmpfilejpg = filepath.Substring(filepath.Length - 4, 4);
                 newpath = filedir + namestr + tmpfilejpg;
+                if (newpath == filepath)
+                {
+                    return newpath;
+                }
                 // An existing file with the target name is deleted first, because FileInfo.MoveTo
                 // refuses to overwrite.
-                if (File.Exists(newpath))  //如果文件存在
+                if (File.Exists(newpath) && !string.Equals(newpath, filepath, StringComparison.OrdinalIgnoreCase))  //如果文件存在
                 {
                     File.Delete(newpath);   //则删除文件
                 }
@@ -2504,9 +2508,8 @@ namespace comet
                     }
 
                     #region//在WIN32上转成缩略图存进bitmapSource里
-                    System.IO.Stream stream = System.IO.File.Open(fileName, System.IO.FileMode.Open);
+                    System.IO.Stream stream = new System.IO.MemoryStream(System.IO.File.ReadAllBytes(fileName));
                     System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
-                    stream.Close();
 
                     //计算缩放比
                     double widthRatio = (double)width / (double)image.Width;
@@ -2567,6 +2570,7 @@ namespace comet
                     //释放资源
                     image.Dispose();
                     outBmp.Dispose();
+                    stream.Close();
                     #endregion
                 }
             }
@@ -2689,7 +2693,7 @@ namespace comet
             // Every character in the escaped set is replaced with an underscore, so the length of
             // the string is kept.
             s = System.Text.RegularExpressions.Regex.Replace
-            (s, "[" + Regex.Escape("/|\\,~`!@#$%^&*()-_|=/“‘':;?<>{}][" + "]*"), "_");
+            (s, "[" + Regex.Escape("/|\\,~`!@#$%^&*()_|=/“‘':;?<>{}[") + "\\]\\-]", "_");
             return s;
         }
 
