@@ -49,6 +49,7 @@ namespace comet
             }
             NameTypeCbBox.SelectedIndex = CfgHandle.DocumentParmObj.NameType;
             PrefixTextBox.Text = CfgHandle.DocumentParmObj.Prefix;
+            LanguageCbBox.SelectedIndex = CfgHandle.DocumentParmObj.Language - 1;
             CutTypeCbBox.SelectionChanged += new SelectionChangedEventHandler(CutTypeCbBoxChanged);
             FormatCbBox.SelectionChanged += new SelectionChangedEventHandler(FormatCbBoxChanged);
             PageModeCbBox.SelectionChanged += new SelectionChangedEventHandler(PageModeCbBoxChanged);
@@ -131,9 +132,10 @@ namespace comet
                 }
                 PageModeCbBox.IsEnabled = false;
             }
-            // PDF defaults to page mode 1 (multi-page). Because isCanDo is already true, this also
+            // Choosing PDF in the list defaults to page mode 1 (multi-page); a call with a null
+            // sender keeps the stored page type. Because isCanDo is already true, this also
             // runs PageModeCbBoxChanged and shows the photo panel.
-            if (CfgHandle.DocumentParmObj.Format == (int)ScanFormat.PDF_File)
+            if (CfgHandle.DocumentParmObj.Format == (int)ScanFormat.PDF_File && sender != null)
             {
                 PageModeCbBox.SelectedIndex = 1;
             }
@@ -248,8 +250,8 @@ namespace comet
         public void ModuleChangeEvent()
         {
             // Calls every handler directly with null arguments so the stored config is pushed to
-            // the camera in one go. The handlers never read sender or e, so the nulls are
-            // harmless. The order matters: FormatCbBoxChanged can set PageModeCbBox.SelectedIndex,
+            // the camera in one go. Only FormatCbBoxChanged reads sender; a null sender keeps the
+            // stored page type for PDF. The order matters: FormatCbBoxChanged can set PageModeCbBox.SelectedIndex,
             // and PageModeCbBoxChanged then reads the adjusted page type.
             try
             {
@@ -272,8 +274,8 @@ namespace comet
                 {
                     CheckBox_Unchecked(null, null);
                 }
-                // Restored last; the TextChanged handler stores nothing, so the config keeps the
-                // prefix and this box is read directly when paths are built.
+                // Restored last; the TextChanged handler stores edits in the config, and this box
+                // is read directly when paths are built.
                 PrefixTextBox.Text = CfgHandle.DocumentParmObj.Prefix;
             }
             catch (Exception ex)
@@ -335,7 +337,7 @@ namespace comet
                 }
                 // Timestamp name, for example 20240105031522 for 03:15:22. Two captures within the
                 // same second get the same name.
-                string date = DateTime.Now.ToString("yyyyMMddhhmmss");
+                string date = DateTime.Now.ToString("yyyyMMddHHmmss");
                 if (CfgHandle.DocumentParmObj.Format == (int)ScanFormat.JPG_OCR_File || CfgHandle.DocumentParmObj.Format == (int)ScanFormat.PDF_TextSearchable_File ||
                 CfgHandle.DocumentParmObj.Format == (int)ScanFormat.Word_File || CfgHandle.DocumentParmObj.Format == (int)ScanFormat.Excel_File)
                 {
@@ -359,6 +361,12 @@ namespace comet
                 }
                 else if (CfgHandle.DocumentParmObj.NameType == (int)ScanFileType.FileTime)
                 {
+                    if (CfgHandle.DocumentParmObj.Format == (int)ScanFormat.PDF_File)
+                    {
+                        int index = wnd.DevNameCbBox.SelectedIndex;
+                        CameraHelp.SetFormatType(index, (int)ScanFormat.PDF_File);
+                        CameraHelp.SetFormatType(1, (int)ScanFormat.PDF_File);
+                    }
                     filePath = CfgHandle.FolderPath + "\\" + date + exName;
                 }
                 // Multi-page PDF and TIFF captures go to the temp folder as single pages. The
@@ -424,7 +432,7 @@ namespace comet
             {
                 exName = ".jpg";
             }
-            string date = DateTime.Now.ToString("yyyyMMddhhmmss");
+            string date = DateTime.Now.ToString("yyyyMMddHHmmss");
             filePath = CfgHandle.FolderPath + "\\" + date + exName;
             if (CfgHandle.DocumentParmObj.NameType == (int)ScanFileType.FileIndex && CfgHandle.DocumentParmObj.PageType == 0)
             {
@@ -500,7 +508,7 @@ namespace comet
             }
             else if (CfgHandle.DocumentParmObj.NameType == (int)ScanFileType.FileTime)
             {
-                string date = DateTime.Now.ToString("yyyyMMddhhmmss");
+                string date = DateTime.Now.ToString("yyyyMMddHHmmss");
                 savePath = CfgHandle.FolderPath + "\\" + date + exName;
             }
             return savePath;
@@ -573,8 +581,9 @@ namespace comet
                     if (result != 0)
                     {
                         MsgDialog _msgDialog = new MsgDialog();
-                        _msgDialog.TipsIndex = 11;
+                        _msgDialog.TipsIndex = 12;
                         _msgDialog.ShowDialog();
+                        return "";
                     }
                     // pdf_start, pdf_addPage and pdf_end must run in this order for one document.
                     // pdf_addPage results are not checked.
@@ -592,7 +601,7 @@ namespace comet
                     {
 
                         MsgDialog _msgDialog = new MsgDialog();
-                        _msgDialog.TipsIndex = 11;
+                        _msgDialog.TipsIndex = 12;
                         _msgDialog.ShowDialog();
                     }
                 }
@@ -665,7 +674,9 @@ namespace comet
 
         private void PrefixTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-
+            if (!isCanDo)
+                return;
+            CfgHandle.DocumentParmObj.Prefix = PrefixTextBox.Text;
         }
     }
 }
