@@ -236,9 +236,9 @@ namespace comet
             // boxes are filled but the panel is never shown here.
             if (CfgHandle.pLangusge == 0)
             {
-                // The panel is placed 242 units above the main window's rendered height and
+                // The panel is placed 242 units above the main window's bottom edge and
                 // aligned with its left edge.
-                WIN.iIdInfoWindow.Top = WIN.ActualHeight - 242;
+                WIN.iIdInfoWindow.Top = WIN.Top + WIN.ActualHeight - 242;
                 WIN.iIdInfoWindow.Left = WIN.Left;
                 WIN.iIdInfoWindow.Owner = WIN;
                 WIN.iIdInfoWindow.Show();
@@ -370,7 +370,7 @@ namespace comet
                         // Each template is copied from the program's Model folder only if the
                         // destination does not exist yet. After that, rows are added to the
                         // existing copy. If the source template is missing, File.Copy throws and
-                        // the catch below swallows the error.
+                        // the catch below shows tips 22.
                         var srcIdInfoModel = System.Windows.Forms.Application.StartupPath + "\\Model\\证件信息模板.xlsx";
                         desExcelPath = CfgHandle.FolderPath + "证件信息模板.xlsx";
                         if (!File.Exists(desExcelPath))
@@ -481,6 +481,8 @@ namespace comet
             }
             catch (Exception)
             {
+                comet.Msgbox.MsgDialog dlg = new comet.Msgbox.MsgDialog { TipsIndex = 22 };
+                dlg.ShowDialog();
             }
             // The panel is shown after the save, so a slow Excel write delays it. It appears only
             // for the online and offline formats, even when the reader was polled because of the
@@ -489,7 +491,7 @@ namespace comet
             {
                 if (CfgHandle.CertParmObj.Format == (int)FormatEnum.离线 || CfgHandle.CertParmObj.Format == (int)FormatEnum.在线)
                 {
-                    WIN.iIdInfoWindow.Top = WIN.ActualHeight - 242;
+                    WIN.iIdInfoWindow.Top = WIN.Top + WIN.ActualHeight - 242;
                     WIN.iIdInfoWindow.Left = WIN.Left;
                     WIN.iIdInfoWindow.Owner = WIN;
                     WIN.iIdInfoWindow.Show();
