@@ -389,6 +389,8 @@ namespace comet
 
             CameraHelp.SetZhanPinParams(false, 0, 0, 0, 0, 0, 0);
             CameraHelp.SetRecogBarQrCode(iDevNameCbBoxIndex, 0);
+            if (CfgHandle.pVideoSetWindowHaveRun)
+                tool_ctl.mSetWindow.JoinCamGroupBox.IsEnabled = false;
             CfgHandle.ManuaMarkInitRefresh(this);
             this.Focus();
 
