@@ -43,6 +43,9 @@ namespace comet
                 // Refuse the switch when the second camera is already open in its own window and
                 // the user picks the second device, because the same device would then be opened
                 // twice.
+                DevNameCbBox.SelectionChanged -= DevNameCbBox_SelectionChanged;
+                DevNameCbBox.SelectedIndex = CameraHelp.OpenCamID;
+                DevNameCbBox.SelectionChanged += DevNameCbBox_SelectionChanged;
                 new MsgDialog() { TipsIndex = 15 }.ShowDialog();
                 return;
             }
@@ -149,8 +152,8 @@ namespace comet
                 }
                 EndPosition = e.GetPosition(CameraPreview2);   //获取鼠标移动的位置
 
-                // The offset is measured from StartPosition, so StartPosition must be reset to the
-                // current point on each move, or the overlay speeds up the further the mouse goes.
+                // The point is taken relative to CameraPreview2, which moves with the overlay, so
+                // the offset from the press point is the move since the last update.
                 double offsetX = EndPosition.X - StartPosition.X;
                 double offsetY = EndPosition.Y - StartPosition.Y;
                 CameraHelp.pSlaveVideoShowObj.StartX += offsetX;
@@ -279,11 +282,10 @@ namespace comet
         {
             if (PreviewImgList.SelectedItems.Count > 0)
             {
-                // SelectedItem always returns the first selected entry, so with several items
-                // selected the same file is opened once per selected item.
+                // Each selected entry is opened in turn.
                 for (int i = 0; i < PreviewImgList.SelectedItems.Count; i++)
                 {
-                    PreviewItem m = (PreviewItem)PreviewImgList.SelectedItem;
+                    PreviewItem m = (PreviewItem)PreviewImgList.SelectedItems[i];
                     string path = m.FilePath;
                     if (File.Exists(path))
                     {
@@ -578,9 +580,10 @@ namespace comet
                     string full_name = aaa + text + suffixStr;
                     System.IO.FileInfo finfo = new System.IO.FileInfo(path);
                     // MoveTo throws if the target already exists. The catch then hides the editor
-                    // and leaves the file and list text as they were. The item's FilePath is not
-                    // changed here.
+                    // and leaves the file and list text as they were. The item's FilePath is
+                    // updated once the move succeeds.
                     finfo.MoveTo(full_name);
+                    m.FilePath = full_name;
                     //更新显示的文本
                     TextBlock ItemTextBlock = FindFirstVisualChild2<TextBlock>(item, "ItemTextBlock");
                     ItemTextBlock.Text = text + suffixStr;
@@ -694,13 +697,17 @@ namespace comet
 
             if (CfgHandle.pOtherSetWindowHaveRun == true)
             {
-                // An empty DPI box falls back to 150. Non-numeric text makes Convert.ToInt32
-                // throw, and nothing catches that here.
+                // An empty DPI box falls back to 150. Non-numeric text keeps the previous
+                // DpiValue.
                 if (iOtherSetWindow.DpiTexBox.Text == "")
                 {
                     iOtherSetWindow.DpiTexBox.Text = "150";
                 }
-                CfgHandle.DpiValue = Convert.ToInt32(iOtherSetWindow.DpiTexBox.Text);
+                int dpiValue;
+                if (int.TryParse(iOtherSetWindow.DpiTexBox.Text, out dpiValue))
+                {
+                    CfgHandle.DpiValue = dpiValue;
+                }
             }
             CameraHelp.SetDpi(DevNameCbBox.SelectedIndex, CfgHandle.DpiType, CfgHandle.DpiValue, CfgHandle.DpiValue);//分辨率类型，包含整数类型150dpi标准（1），按实际尺寸（2），整数分辨率最高档
             //加入手动矫正的定位区域
