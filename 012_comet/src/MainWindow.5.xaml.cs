@@ -121,6 +121,7 @@ namespace comet
                 var item2 = (ListBoxItem)PhotoList.ItemContainerGenerator.ContainerFromItem(PhotoList.Items[curpos]);
                 TextBlock indicator2 = FindFirstVisualChild2<TextBlock>(item2, "txt_order");
                 indicator2.Text = Convert.ToString(curpos);
+                ((PreviewItem)PhotoList.Items[curpos]).Order = Convert.ToString(curpos);
 
                 PreviewItem destitem = (PreviewItem)PhotoList.Items[destpos];
                 // Removing the upper item shifts the clicked item down by one index. Inserting at
@@ -171,6 +172,7 @@ namespace comet
                 var item2 = (ListBoxItem)PhotoList.ItemContainerGenerator.ContainerFromItem(PhotoList.Items[curpos]);
                 TextBlock indicator2 = FindFirstVisualChild2<TextBlock>(item2, "txt_order");
                 indicator2.Text = Convert.ToString(destpos + 1);
+                ((PreviewItem)PhotoList.Items[curpos]).Order = Convert.ToString(destpos + 1);
 
                 PreviewItem destitem = (PreviewItem)PhotoList.Items[destpos];
                 destitem.Order = Convert.ToString(destpos);
@@ -437,6 +439,7 @@ namespace comet
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
         private void PrintPDF(string filepath)
@@ -448,7 +451,7 @@ namespace comet
                 pdfDocument.LoadFromFile(filepath);
                 printDialog.Document = pdfDocument.PrintDocument;
                 StandardPrintController printController = new StandardPrintController();
-                printDocument.PrintController = printController;
+                pdfDocument.PrintDocument.PrintController = printController;
                 if (printDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     pdfDocument.PrintDocument.Print();
@@ -456,6 +459,7 @@ namespace comet
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }
