@@ -156,7 +156,7 @@ namespace comet
 					{
 						return;
 					}
-					checkCount = 0;
+					checkCount = 1;
 					DispatcherTimer iCheckTimer = new DispatcherTimer();
 					// The rescan runs 500 ms after insertion, not immediately. It is a one-shot
 					// timer that stops itself before rescanning.
@@ -216,6 +216,7 @@ namespace comet
 			{
 				// Reads up to 64 bytes into a reused buffer. Only the leading bytes are compared,
 				// and each pattern below is tested independently.
+				Array.Clear(rbuf, 0, rbuf.Length);
 				UsartHelp.mSerialPort.Read(rbuf, 0, 64);
 
 				//逆时针旋转
