@@ -13,6 +13,7 @@ namespace comet
     public class VideoSetWindow : Window, IComponentConnector
     {
         private bool isCanDo;
+        private static VideoSetWindow activeWindow;
         private MainWindow mWin;
         internal TextBlock SetWindowTitle;
         internal Image closebt;
@@ -117,8 +118,9 @@ namespace comet
         private delegate void VideoParamsChangeDelegate();
         public int Pro_VideoParamsCallback()
         {
-            //参数修改了
-            this.Dispatcher.BeginInvoke(new VideoParamsChangeDelegate(VideoParamsPro));
+            //参数修改了（交给当前打开的窗口处理）
+            VideoSetWindow win = activeWindow ?? this;
+            win.Dispatcher.BeginInvoke(new VideoParamsChangeDelegate(win.VideoParamsPro));
             return 0;
         }
 
@@ -154,7 +156,10 @@ namespace comet
             if (iRet == 0)
             {
                 CameraHelp.MainCamObj.Exposure = pVal;
+                bool canDo = isCanDo;
+                isCanDo = false;
                 SliderExp.Value = CameraHelp.MainCamObj.Exposure;
+                isCanDo = canDo;
                 LableExp.Content = Convert.ToString(CameraHelp.MainCamObj.Exposure);
 
                 if (pAuto == 0 || pAuto == 2)
@@ -229,6 +234,8 @@ namespace comet
                 this.Resources.MergedDictionaries.Add(dict);
             }
 
+
+            activeWindow = this;
 
             //绑定回调（避免重复绑定的方法：如果句柄为空再绑定回调）
             if (CameraHelp.pVideoParamCallback == null)
@@ -379,7 +386,11 @@ namespace comet
             CameraHelp.ResetVideoDefaultParam(pVIdx);
             SliderBright.Value = CameraHelp.MainCamObj.Bright;
             SliderContrast.Value = CameraHelp.MainCamObj.Contrast;
+            bool canDo = isCanDo;
+            isCanDo = false;
             SliderExp.Value = CameraHelp.MainCamObj.Exposure;
+            isCanDo = canDo;
+            LableExp.Content = Convert.ToString(CameraHelp.MainCamObj.Exposure);
 
             if (CameraHelp.MainCamObj.IsAutoExp == 0)
             {
