@@ -95,7 +95,10 @@ namespace comet {
             if (DpiTexBox.Text == "") {
                 DpiTexBox.Text = "300";
             }
-            CfgHandle.DpiValue = Convert.ToInt32(DpiTexBox.Text);
+            int dpiValue;
+            if (int.TryParse(DpiTexBox.Text, out dpiValue)) {
+                CfgHandle.DpiValue = dpiValue;
+            }
             Close();
 
 
@@ -195,7 +198,10 @@ namespace comet {
                 if (NumberTexBox.Text == "") {
                     NumberTexBox.Text = CfgHandle.SuffixSupplyZero(CfgHandle.FileNumber, 4);
                 }
-                CfgHandle.FileNumber = Convert.ToInt32(NumberTexBox.Text);
+                int fileNumber;
+                if (int.TryParse(NumberTexBox.Text, out fileNumber)) {
+                    CfgHandle.FileNumber = fileNumber;
+                }
 
 
                 // An empty watermark text is replaced with the default text rather than saved as
@@ -429,6 +435,7 @@ namespace comet {
         /// text, and on every edit, and each time it pushes the watermark to the main window.
         /// </summary>
         private void txtMarkContent_TextChanged(object sender, TextChangedEventArgs e) {
+            CfgHandle.WaterMarkObj.MarkContent = txtMarkContent.Text;
             MainWindow win1 = (MainWindow) this.Owner;
             CfgHandle.SetMarkValue(win1);
         }
