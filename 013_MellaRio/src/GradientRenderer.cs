@@ -84,11 +84,11 @@ internal class GradientRenderer
 
 			case GradientStyleType.Diagonl_Up:
 			case GradientStyleType.Diagonl_Down:
-				// Math.Tanh of the height/width ratio is taken as the rotation angle in radians.
-				// Example: a 100x50 cell gives ratio 0.5 and tanh(0.5) ≈ 0.462 rad, about 26.5
-				// degrees after conversion. A zero width makes the ratio infinite and tanh returns
-				// 1.
-				double angle = Math.Tanh((double)(bounds.Height / bounds.Width));
+				// Math.Atan of the height/width ratio is taken as the rotation angle in radians.
+				// Example: a 100x50 cell gives ratio 0.5 and atan(0.5) ≈ 0.464 rad, about 26.6
+				// degrees after conversion. A zero width makes the ratio infinite and atan returns
+				// pi/2.
+				double angle = Math.Atan((double)(bounds.Height / bounds.Width));
 				double cos = Math.Cos(angle);
 				double sin = Math.Sin(angle);
 				// Size of the rectangle that, once rotated by the angle, still covers the whole
@@ -313,6 +313,7 @@ internal class GradientRenderer
 			System.Runtime.InteropServices.Marshal.StructureToPtr(chargeRnag, buffer, false);
 			res = SendMessage(Handle, EM_FORMATRANGE, lpar, buffer);
 			System.Runtime.InteropServices.Marshal.FreeCoTaskMem(buffer);
+			SendMessage(Handle, EM_FORMATRANGE, IntPtr.Zero, IntPtr.Zero);
 			graphics.ReleaseHdc(pt);
 			// The result is the index of the first character that did not fit.
 			return res.ToInt32();
@@ -402,9 +403,12 @@ internal class GradientRenderer
 			// This function is called after each EMF record is read.
 			private bool OnRecord(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
 			{
-				// Records without data are skipped and enumeration continues.
+				// Records without data are played as they are and enumeration continues.
 				if (data == IntPtr.Zero)
+				{
+					from.PlayRecord(recordType, flags, 0, null);
 					return true;
+				}
 
 				byte[] allData = new byte[dataSize];
 				Marshal.Copy(data, allData, 0, dataSize);
