@@ -22,9 +22,8 @@ namespace MellaRio.Converter
             foreach (CellRange cell in range)
             {
                 IBorders borders = cell.Style.Borders;
-                if (borders[BordersLineType.EdgeTop].LineStyle != LineStyleType.None
-                    || borders[BordersLineType.EdgeRight].LineStyle != LineStyleType.None
-                    || borders[BordersLineType.EdgeBottom].LineStyle != LineStyleType.None)
+                if (borders[BordersLineType.DiagonalDown].LineStyle != LineStyleType.None
+                    || borders[BordersLineType.DiagonalUp].LineStyle != LineStyleType.None)
                     return true;
             }
             return false;
@@ -122,7 +121,7 @@ namespace MellaRio.Converter
                 {
                     // Step back one row so the loop re-reads the row that overflowed, and that row
                     // becomes the first row of the next page.
-                    if (currentRowHeights >= rowHeight)
+                    if (row != pageEndRows[pageEndRows.Count - 1] + (pageEndRows.Count == 1 ? 0 : 1))
                         row--;
                     pageEnds = true;
                 }
