@@ -31,10 +31,11 @@ namespace MellaRio.Converter
                 using (Bitmap bitmap = new Bitmap(1, 1))
                 {
                     Graphics graphics = Graphics.FromImage(bitmap);
-                    Font nativeFont = font.GenerateNativeFont();
+                    Font generatedFont = font.GenerateNativeFont();
                     // Rebuilds the font from family, size and style only, so just those three
                     // affect the measurement.
-                    nativeFont = new Font(nativeFont.FontFamily, nativeFont.Size, nativeFont.Style);
+                    Font nativeFont = new Font(generatedFont.FontFamily, generatedFont.Size, generatedFont.Style);
+                    generatedFont.Dispose();
                     float totalWidth = 0f;
                     int letterCount = 26;
 
@@ -55,6 +56,8 @@ namespace MellaRio.Converter
                     // rounds to 8.
                     averageCharWidth = totalWidth / (2 * letterCount);
                     averageCharWidth = (float)Math.Round(averageCharWidth, MidpointRounding.AwayFromZero);
+                    nativeFont.Dispose();
+                    graphics.Dispose();
                 }
             }
             return averageCharWidth * charCount;
@@ -285,6 +288,7 @@ namespace MellaRio.Converter
             corners[3] = new PointF(size.Width, 0f);
             matrix.Rotate(angle);
             matrix.TransformPoints(corners);
+            matrix.Dispose();
             return corners;
         }
 
