@@ -82,7 +82,7 @@ internal class RtfMetafileRenderer
                 // The angle comes from the height-to-width ratio and is in radians until it is
                 // converted to degrees below for RotateTransform. A zero width makes the ratio
                 // infinite or NaN.
-                double angle = Math.Tanh((double)(bounds.Height / bounds.Width));
+                double angle = Math.Atan((double)(bounds.Height / bounds.Width));
                 double cos = Math.Cos(angle);
                 double sin = Math.Sin(angle);
                 // The rotated rectangle is sized to the bounding box of the cell after rotation.
@@ -260,6 +260,7 @@ internal class RtfMetafileRenderer
             // The returned value is passed back to the caller unchanged.
             IntPtr result = SendMessage(this.Handle, EmFormatRange, render, buffer);
             Marshal.FreeCoTaskMem(buffer);
+            SendMessage(this.Handle, EmFormatRange, IntPtr.Zero, IntPtr.Zero);
             // The HDC has to be released before the Graphics is used or disposed.
             graphics.ReleaseHdc(hdc);
             return result.ToInt32();
@@ -340,7 +341,7 @@ internal class RtfMetafileRenderer
 
             private bool CopyRecord(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
             {
-                // Records with no data pointer are skipped entirely. Returning true on every
+                // Records with no data pointer are played without data. Returning true on every
                 // record keeps the enumeration going to the end.
                 if (data != IntPtr.Zero)
                 {
@@ -361,6 +362,10 @@ internal class RtfMetafileRenderer
                     {
                         source.PlayRecord(recordType, flags, dataSize, buffer);
                     }
+                }
+                else
+                {
+                    source.PlayRecord(recordType, flags, 0, null);
                 }
                 return true;
             }
