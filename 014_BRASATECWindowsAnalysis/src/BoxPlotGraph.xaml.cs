@@ -101,8 +101,8 @@ namespace BRASATEC.Windows.Analysis
 
         /// <summary>
         /// Draws the value axis ticks and one horizontal box plot per dictionary entry. Only a
-        /// non-empty Dictionary&lt;string, BoxPlotInfo&gt; is drawn; any other value returns
-        /// without touching the canvases.
+        /// non-empty Dictionary&lt;string, BoxPlotInfo&gt; is drawn; an empty one clears the
+        /// canvases, and any other value returns without touching them.
         /// </summary>
         private void Render(object datacontext)
         {
@@ -157,6 +157,10 @@ namespace BRASATEC.Windows.Analysis
                     // on the axis ends.
                     min = Floor(min, scaleStep);
                     max = Ceiling(max, scaleStep);
+                    if (max <= min)
+                    {
+                        max = min + scaleStep;
+                    }
 
                     var scaleOffset = Convert.ToInt32((max - min) / scaleStep);
 
@@ -335,6 +339,11 @@ namespace BRASATEC.Windows.Analysis
 
                         yAxis += colHeight;
                     }
+                }
+                else
+                {
+                    xaxis.Children.Clear();
+                    grapharea.Children.Clear();
                 }
             }
         }
