@@ -46,6 +46,7 @@ internal class AnimationProperty : ShorthandProperty
 		// Records the last part matched; each token kind is accepted only while this is at or
 		// before its own slot, so out-of-order parts throw.
 		var state = State.Undefined;
+		var hasDuration = false;
 		foreach (var value in model)
 		{
 			switch (value.ᜅ())
@@ -71,16 +72,25 @@ internal class AnimationProperty : ShorthandProperty
 				case TokenType.ValueMs:
 					switch (state)
 					{
-						// A time value is the duration unless it follows a timing function, then
-						// it is the delay; a time after a duration with no timing between throws.
+						// The first time value is the duration; a later one after a timing function
+						// is the delay; a time after a duration with no timing between throws.
 						case State.Undefined:
 						case State.Name:
 							subkeywords.Add(new DurationValue(ᜊ(), new[] { value }));
+							hasDuration = true;
 							state = State.Duration;
 							break;
 						case State.TimingFunction:
-							subkeywords.Add(new DelayValue(ᜊ(), new[] { value }));
-							state = State.Delay;
+							if (hasDuration)
+							{
+								subkeywords.Add(new DelayValue(ᜊ(), new[] { value }));
+								state = State.Delay;
+							}
+							else
+							{
+								subkeywords.Add(new DurationValue(ᜊ(), new[] { value }));
+								hasDuration = true;
+							}
 							break;
 						default:
 							throw new CssParseException(value);
