@@ -34,12 +34,16 @@
                             }));
                         break;
                     // A position keyword always pairs with the token right after it, and the index
-                    // skips past that token. If the keyword is the last token, indexing past the
-                    // end of the list throws.
+                    // skips past that token. If the keyword is the last token, parsing aborts,
+                    // naming the keyword.
                     case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLeft:
                     case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordRight:
                     case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAbove:
                     case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordBelow:
+                        if (index + 1 >= tokens.Count)
+                        {
+                            throw new CssUnexpectedTokenException(token);
+                        }
                         items.Add(new TextEmphasisPositionProperty(GetOwner(), new[]
                         {
                             token,
