@@ -42,6 +42,11 @@ internal class BackgroundProperty2 : MultiValueProperty
                 case TokenType.KeywordAbove:
                     // A position keyword takes the following token as well. The pre-increment
                     // moves index past that token, so the loop does not read it again.
+                    if (index + 1 >= tokens.Count)
+                    {
+                        throw new UnexpectedTokenException(token);
+                    }
+
                     result.Add(new TextEmphasisPositionProperty(Reader(), new Token[] { token, tokens[++index] }));
                     break;
                 case TokenType.String:
