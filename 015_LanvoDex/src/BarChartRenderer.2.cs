@@ -85,8 +85,9 @@ internal class BarChartRenderer : ChartGroupBase
 			{
 				DataValue xy = ser.XValues.GetPoint( i );
 				DataValue y = ser.Values.GetPoint( i );
-				// Unlike the side-by-side path, this has no null check on the point values.
-				PointF val = plane.MapTo2d( xy.Value, y.Value );
+				// A missing X or Y value leaves the stack where the previous series ended, giving a
+				// zero-length segment.
+				PointF val = ( xy != null && y != null ) ? plane.MapTo2d( xy.Value, y.Value ) : prevVal[ i ];
 				// Each segment starts where the previous series ended at the same category, so the
 				// series order sets the stacking order.
 				RenderBar( 1, 0, i, prevVal[ i ], val, ser, chartContext );
@@ -137,7 +138,7 @@ internal class BarChartRenderer : ChartGroupBase
 		// Columns are centred on the category point. Horizontal bars grow from the base X toward
 		// the value.
 		float left = this.BarDirection == BarDirection.Column ? val.X - groupWidth / 2f : basePt.X;
-		float top = this.BarDirection == BarDirection.Bar ? val.Y + groupWidth / 2f - barWidth : basePt.Y;
+		float top = this.BarDirection == BarDirection.Bar ? val.Y + groupWidth / 2f - barWidth : val.Y;
 		float x = this.BarDirection == BarDirection.Column ? left + offset : left;
 		float y = this.BarDirection == BarDirection.Bar ? top - offset : top;
 		// A value below the base gives a negative width or height here.
