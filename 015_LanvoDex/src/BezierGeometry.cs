@@ -176,7 +176,10 @@ internal abstract class BezierGeometry : IRunMeasurer
             if (v1 < -RelativeEpsilon * v0)
             {
                 t[found++] = t1;
-                i++;
+                if (t1 == parameters[i + 1])
+                {
+                    i++;
+                }
                 continue;
             }
 
@@ -448,15 +451,14 @@ internal abstract class BezierGeometry : IRunMeasurer
     }
 
     /// <summary>
-    /// The result is relative to origin and not translated back. Using Abs folds every quadrant
-    /// into the first, so the start angle is taken in 0..90°. When dx is 0, Atan of ±∞ or NaN
-    /// follows.
+    /// The result is relative to origin and not translated back. The start angle is taken with
+    /// Atan2 over the full circle.
     /// </summary>
     internal static PointF RotatePoint(PointF point, PointF origin, float angle)
     {
-        double dx = Math.Abs(point.X - origin.X);
-        double dy = Math.Abs(point.Y - origin.Y);
-        double current = Math.Atan(dy / dx) * 180d / Math.PI;
+        double dx = point.X - origin.X;
+        double dy = point.Y - origin.Y;
+        double current = Math.Atan2(dy, dx) * 180d / Math.PI;
         double distance = Math.Sqrt(Math.Pow(Convert.ToDouble(point.X - origin.X), 2d) + Math.Pow(Convert.ToDouble(point.Y - origin.Y), 2d));
         double rotatedX = distance * Math.Cos((current + angle) * Math.PI / 180d);
         double rotatedY = distance * Math.Sin((current + angle) * Math.PI / 180d);
