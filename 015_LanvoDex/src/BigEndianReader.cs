@@ -70,7 +70,7 @@ internal class BigEndianReader : System.IDisposable
     public void ReadInto(int count, byte[] buffer, int offset)
     {
         int read = stream.Read(buffer, offset, count);
-        if ((read == -1))
+        if ((read < count))
         {
             throw new System.IO.EndOfStreamException();
         }
@@ -137,7 +137,7 @@ internal class BigEndianReader : System.IDisposable
         float value = 0;
         value = ReadInt16();
         value = (value + (ReadUInt16()
-                    / 65536));
+                    / 65536f));
         return value;
     }
     
