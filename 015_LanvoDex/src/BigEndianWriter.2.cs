@@ -132,17 +132,17 @@ internal class BigEndianWriter : System.IDisposable
 	{
 		WriteInt16((short)value);
 		// The fractional part is scaled by 65536, so 1.5 writes 0x0001 then 0x8000. Four bytes are
-		// written although the method reports 2.
+		// written and reported.
 		WriteInt16((short)((value - (short)value) * 65536f));
-		return 2;
+		return 4;
 	}
 
 	public int WriteFixedPoint16(double value)
 	{
 		// The value is scaled by 16384 and rounded, so 0.5 becomes 0x2000. Two bytes are written
-		// although the method reports 1.
+		// and reported.
 		WriteInt16((short)System.Math.Round(value * 16384.0));
-		return 1;
+		return 2;
 	}
 
 	internal int WriteMacDate(System.DateTime date)
