@@ -146,7 +146,7 @@ using System.Text;
 		{
 			Write((short)value);
 			Write((short)((value - (short)value) * 65536f));
-			return 2;
+			return 4;
 		}
 
 		public int Write(double value)
@@ -154,7 +154,7 @@ using System.Text;
 			// Writes 2.14 fixed point by scaling by 16384. For example, 0.5 becomes 8192, which is
 			// 0x2000.
 			Write((short)Math.Round(value * 16384.0));
-			return 1;
+			return 2;
 		}
 
 		/// <summary>
