@@ -33,13 +33,14 @@ internal class BitReader3
 
 	internal int ReadBit()
 	{
+		int start = BytePosition;
 		short value = ReadByte();
 		short mask = (short)(1 << bitIndex);
 		int result = (value & mask) >> bitIndex;
 		bitIndex--;
 		if (bitIndex != -1)
 		{
-			SkipBytes(-1);
+			SkipBytes(start - BytePosition);
 		}
 		else
 		{
