@@ -151,8 +151,8 @@ internal partial class BlockDecoder
         dataOffset += 6;
       }
       offset += stride;
-      // Here padding is used as given, not scaled like in the other decoders.
-      dataOffset += padding;
+      // Each 6-byte block covers 4 pixels, so padding in pixels is scaled to bytes as in the other decoders.
+      dataOffset += padding * 6 / 4;
     }
     while (--height != 0);
   }
