@@ -284,7 +284,7 @@ internal class CartesianAxisLayout : ChartPlaneLayout
 			// The pivot is the corner nearest the axis, so the label turns about its end at the
 			// tick.
 			float pivotX = (axis.HasLowLabels() ? (pointF2.X + label.GetBounds().Width) : pointF2.X);
-			float pivotY = (axis.HasLowLabels() ? (pointF2.Y + label.GetBounds().Height) : pointF2.Y);
+			float pivotY = (axis.HasLowLabels() ? pointF2.Y : (pointF2.Y + label.GetBounds().Height));
 			container.SetTransform(new RotationTransform());
 			container.GetTransform().RotateAt(-45f, new PointF(pivotX, pivotY));
 		}
