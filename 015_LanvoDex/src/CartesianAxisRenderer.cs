@@ -123,8 +123,8 @@ internal class CartesianAxisRenderer : sprỲ
 		get
 		{
 			// Ticks are counted as intervals, so there is one fewer interval than labels; with one
-			// label the float division gives infinity.
-			return this.ᜤ() / (float)(this.oll.jvk().Length - 1);
+			// label the count is held at one so the spacing stays finite.
+			return this.ᜤ() / (float)Math.Max(this.oll.jvk().Length - 1, 1);
 		}
 	}
 
