@@ -352,7 +352,7 @@ internal class CartesianChartPlane : ChartPlane
 		{
 			// The pivot is the corner nearest the axis, so the label swings away from the plot.
 			float pivotX = axis.IsNearSide() ? (position.X + text.GetBounds().Width) : position.X;
-			float pivotY = axis.IsNearSide() ? (position.Y + text.GetBounds().Height) : position.Y;
+			float pivotY = axis.IsNearSide() ? position.Y : (position.Y + text.GetBounds().Height);
 			builder.SetTransform(new ShapeTransform());
 			builder.GetTransform().RotateAt(-45f, new PointF(pivotX, pivotY));
 		}
