@@ -458,7 +458,7 @@ internal class CartesianChartPlane : spr᪽
 			// The pivot is the label corner nearest the axis, so the text turns about the tick
 			// point.
 			float rotation_x = axis.ᜮ() ? result.X + text.ᜁ().Width : result.X;
-			float rotation_y = axis.ᜮ() ? result.Y + text.ᜁ().Height : result.Y;
+			float rotation_y = axis.ᜮ() ? result.Y : result.Y + text.ᜁ().Height;
 
 			model.ᜀ( new sprᰨ() );
 			model.ᜀ().ᜀ( -45f, new PointF( rotation_x, rotation_y ) );
