@@ -495,7 +495,7 @@ internal class CartesianChartPlane : ChartPlane
             // The rotation pivots on that same corner, so the tilted text stays attached to its
             // tick.
             float pivotX = axis.IsLabelOnLowSide() ? position.X + text.GetBounds().Width : position.X;
-            float pivotY = axis.IsLabelOnLowSide() ? position.Y + text.GetBounds().Height : position.Y;
+            float pivotY = axis.IsLabelOnLowSide() ? position.Y : position.Y + text.GetBounds().Height;
 
             style.SetTransform(new TextTransform());
             // Negative angle tilts the text upward to the right in drawing coordinates.
