@@ -396,7 +396,7 @@ internal class CartesianChartPlane : DmlChartAxisRendererBase
         if (!isCategory && IsLabelRotated)
         {
             float pivotX = axis.IsLabelLow ? position.X + label.Bounds.Width : position.X;
-            float pivotY = axis.IsLabelLow ? position.Y + label.Bounds.Height : position.Y;
+            float pivotY = axis.IsLabelLow ? position.Y : position.Y + label.Bounds.Height;
             group.Transform = new TransformMatrix();
             group.Transform.RotateTransformAt(-45f, new PointF(pivotX, pivotY));
         }
