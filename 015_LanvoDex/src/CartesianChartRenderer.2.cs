@@ -262,7 +262,7 @@ internal partial class CartesianChartRenderer:ChartPlaneRenderer
             // The rotation pivot is the label corner closest to the axis. That keeps the -45
             // degree tilt attached to its tick.
             float pivotX=axis.IsLabelPositionLow()?position.X+label.GetBounds().Width:position.X;
-            float pivotY=axis.IsLabelPositionLow()?position.Y+label.GetBounds().Height:position.Y;
+            float pivotY=axis.IsLabelPositionLow()?position.Y:position.Y+label.GetBounds().Height;
             style.SetTransform(new TransformMatrix());
             style.GetTransform().RotateAt(-45, new PointF(pivotX, pivotY));
         }
