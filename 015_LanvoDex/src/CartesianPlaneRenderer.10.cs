@@ -333,7 +333,7 @@ internal class CartesianPlaneRenderer : DmlRenderer
             // The pivot is the corner that touches the tick, so the label turns around its anchor
             // point.
             float rotationX = axis.GetIsTickLabelLow() ? position.X + label.GetBounds().Width : position.X;
-            float rotationY = axis.GetIsTickLabelLow() ? position.Y + label.GetBounds().Height : position.Y;
+            float rotationY = axis.GetIsTickLabelLow() ? position.Y : position.Y + label.GetBounds().Height;
             shapeBuilder.SetTransform(new TextTransform());
             shapeBuilder.GetTransform().RotateAt(-45f, new PointF(rotationX, rotationY));
         }
