@@ -298,7 +298,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRenderer
         {
             ChartValueBase value = yAxis.DataPoints()[I];
             PointF B = MapPoint(xAxis.CrossingValue(), value.GetValue());
-            float num1 = yAxis.Position() == AxisPosition.Left ? B.X - labelOffset : B.X + labelOffset;
+            float num1 = yAxis.Position() == AxisPosition.Left ? B.X - tickLength : B.X + tickLength;
             PointF E = new PointF(num1, B.Y);
             DrawLine(E, B, yAxis.ShapeFormat());
             if (I % YLabelStep() != 0)
