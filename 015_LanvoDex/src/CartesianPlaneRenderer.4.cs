@@ -288,7 +288,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneBase
 		if (!isYAxis && RotateXLabels())
 		{
 			float pivotX = (axis.ᜮ() ? (a2.X + a.ᜁ().Width) : a2.X);
-			float pivotY = (axis.ᜮ() ? (a2.Y + a.ᜁ().Height) : a2.Y);
+			float pivotY = (axis.ᜮ() ? a2.Y : (a2.Y + a.ᜁ().Height));
 			layout.ᜀ(new TextFormat());
 			layout.ᜀ().ᜀ(-45f, new System.Drawing.PointF(pivotX, pivotY));
 		}
