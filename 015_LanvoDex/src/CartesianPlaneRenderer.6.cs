@@ -270,7 +270,7 @@ protected override void DrawSeriesLabel(ChartSeriesItem item,bool isHorizontal)
   if(!isHorizontal&&AreLabelsRotated())
    {
    float pivotX=axis.ᜮ()?newLoc.X+label.ᜁ().Width:newLoc.X;
-    float pivotY=axis.ᜮ()?newLoc.Y+label.ᜁ().Height:newLoc.Y;
+    float pivotY=axis.ᜮ()?newLoc.Y:newLoc.Y+label.ᜁ().Height;
       builder.ᜀ(new sprᰩ());
       // Rotates the label by -45 degrees about its corner nearest the axis. That corner depends on
       // which side ᜮ() puts the labels.
