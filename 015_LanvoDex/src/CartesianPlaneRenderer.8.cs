@@ -91,9 +91,9 @@ internal partial class CartesianPlaneRenderer : sprḼ
 
 	private float VerticalTickSpacing()
 	{
-		// Divides the axis length by the number of gaps between labels. A single label makes the
-		// divisor zero.
-		return (float)(this.ᜤ() / ((float)this.kij.gno().Length - 1f));
+		// Divides the axis length by the number of gaps between labels. At least one gap is
+		// assumed.
+		return (float)(this.ᜤ() / sly.Math.Max((float)this.kij.gno().Length - 1f, 1f));
 	}
 
 	private int VerticalLabelInterval()
@@ -104,7 +104,7 @@ internal partial class CartesianPlaneRenderer : sprḼ
 
 	private float HorizontalTickSpacing()
 	{
-		return (float)(this.ᜢ() / ((float)this.kic.gno().Length - 1f));
+		return (float)(this.ᜢ() / sly.Math.Max((float)this.kic.gno().Length - 1f, 1f));
 	}
 
 	private int HorizontalLabelInterval()
