@@ -364,7 +364,7 @@ internal partial class CartesianPlot : ChartPlotBase
         if (!isVertical && AreCategoryLabelsRotated())
         {
             float px = axis.IsLowSideLabel() ? location.X + text.GetBounds().Width : location.X;
-            float py = axis.IsLowSideLabel() ? location.Y + text.GetBounds().Height : location.Y;
+            float py = axis.IsLowSideLabel() ? location.Y : location.Y + text.GetBounds().Height;
             shape.SetTransform(new ChartTransform());
             shape.GetTransform().RotateAt(-45, new System.Drawing.PointF(px, py));
         }
