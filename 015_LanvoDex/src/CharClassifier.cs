@@ -243,9 +243,9 @@ internal partial class CharClassifier
                 // consonant, which is added as an offset.
                 if (sIndex % TrailingCount == 0)
                 {
-                    if ((tIndex = second - TrailingBase) >= 0)
+                    if ((tIndex = second - TrailingBase) > 0)
                     {
-                        if (tIndex <= TrailingCount)
+                        if (tIndex < TrailingCount)
                         {
                             return first + tIndex;
                         }
