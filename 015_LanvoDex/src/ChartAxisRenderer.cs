@@ -334,7 +334,7 @@ internal class ChartAxisRenderer : AxisRendererBase
             // The pivot is the label corner nearest the axis, so the label turns away from the
             // plot.
             float pivotX = axis.IsDefaultSide() ? position.X + label.GetBounds().Width : position.X;
-            float pivotY = axis.IsDefaultSide() ? position.Y + label.GetBounds().Height : position.Y;
+            float pivotY = axis.IsDefaultSide() ? position.Y : position.Y + label.GetBounds().Height;
 
             // The rotation is put on a new group transform so the translation already set on the
             // label shape is not changed.
