@@ -439,10 +439,10 @@ internal class ChartPlaneLayout : spr᪽
 		shape.ᜁ((sprὓ)label.ᜀ());
 		if (!onSecondAxis && FirstAxisLabelsRotated())
 		{
-			// The pivot is the label's top corner nearest the tick, so the turned text still
+			// The pivot is the label's corner nearest the tick, so the turned text still
 			// points at its category.
 			float pivotX = axis.ᜮ() ? position.X + label.ᜁ().Width : position.X;
-			float pivotY = axis.ᜮ() ? position.Y + label.ᜁ().Height : position.Y;
+			float pivotY = axis.ᜮ() ? position.Y : position.Y + label.ᜁ().Height;
 			shape.ᜀ(new sprᰨ());
 			shape.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
 		}
