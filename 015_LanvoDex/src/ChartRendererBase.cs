@@ -111,11 +111,11 @@ internal abstract class ChartRendererBase
 	{
 		DmlChartType type = chart.ChartType;
 
-		if ( type == DmlChartType.AreaChart
-				&& type == DmlChartType.Area3DChart
-				&& type == DmlChartType.LineChart
-				&& type == DmlChartType.Line3DChart
-				&& type == DmlChartType.StockChart )
+		if ( type != DmlChartType.AreaChart
+				&& type != DmlChartType.Area3DChart
+				&& type != DmlChartType.LineChart
+				&& type != DmlChartType.Line3DChart
+				&& type != DmlChartType.StockChart )
 		{
 			return;
 		}
@@ -127,9 +127,9 @@ internal abstract class ChartRendererBase
 	{
 		DmlChartType type = chart.ChartType;
 
-		if ( type == DmlChartType.LineChart
-				&& type == DmlChartType.Line3DChart
-				&& type == DmlChartType.StockChart )
+		if ( type != DmlChartType.LineChart
+				&& type != DmlChartType.Line3DChart
+				&& type != DmlChartType.StockChart )
 		{
 			return;
 		}
@@ -239,7 +239,7 @@ internal abstract class ChartRendererBase
 		highSeries.Values.SetData( new NumericValueFormat( first.Values.Data.FormatCode, false ) );
 
 		lowSeries = new ChartSeries();
-		lowSeries.Categories.SetData( new NumericValueFormat( first.Values.Data.FormatCode, false ) );
+		lowSeries.Categories.SetData( new NumericValueFormat( first.Categories.Data.FormatCode, false ) );
 		lowSeries.Values.SetData( new NumericValueFormat( first.Values.Data.FormatCode, false ) );
 
 		foreach ( ChartSeries series in chart.Series )
