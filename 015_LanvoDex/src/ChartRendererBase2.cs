@@ -113,11 +113,11 @@ internal abstract class ChartRendererBase2
 
     protected void RenderDropLines(CartesianChartRenderer renderer, ChartRenderContext context)
     {
-        if (chart.__n5feceb66ffc86f38d952786c() == DmlChartType.AreaChart
-            && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Area3DChart
-            && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.LineChart
-            && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Line3DChart
-            && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.StockChart)
+        if (chart.__n5feceb66ffc86f38d952786c() != DmlChartType.AreaChart
+            && chart.__n5feceb66ffc86f38d952786c() != DmlChartType.Area3DChart
+            && chart.__n5feceb66ffc86f38d952786c() != DmlChartType.LineChart
+            && chart.__n5feceb66ffc86f38d952786c() != DmlChartType.Line3DChart
+            && chart.__n5feceb66ffc86f38d952786c() != DmlChartType.StockChart)
         {
             return;
         }
@@ -126,9 +126,9 @@ internal abstract class ChartRendererBase2
 
     protected void RenderLineMarkers(CartesianChartRenderer renderer, ChartRenderContext context)
     {
-        if (chart.__n5feceb66ffc86f38d952786c() == DmlChartType.LineChart
-            && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Line3DChart
-            && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.StockChart)
+        if (chart.__n5feceb66ffc86f38d952786c() != DmlChartType.LineChart
+            && chart.__n5feceb66ffc86f38d952786c() != DmlChartType.Line3DChart
+            && chart.__n5feceb66ffc86f38d952786c() != DmlChartType.StockChart)
         {
             return;
         }
@@ -238,7 +238,7 @@ internal abstract class ChartRendererBase2
         lowSeries.abmk().adru(new AxisValue(firstSeries.abmk().adrt().uwc(), false));
         lowSeries.abml().adru(new AxisValue(firstSeries.abml().adrt().uwc(), false));
         highSeries = new SeriesData();
-        highSeries.abmk().adru(new AxisValue(firstSeries.abml().adrt().uwc(), false));
+        highSeries.abmk().adru(new AxisValue(firstSeries.abmk().adrt().uwc(), false));
         highSeries.abml().adru(new AxisValue(firstSeries.abml().adrt().uwc(), false));
         foreach (SeriesData series in chart.GetSeriesList())
         {
@@ -260,12 +260,12 @@ internal abstract class ChartRendererBase2
                     continue;
                 }
                 ChartPointGroup highCurrent = highSeries.abml().adru(index);
-                if (highCurrent == null || highCurrent.__n5feceb66ffc86f38d952786c() > value.__n5feceb66ffc86f38d952786c())
+                if (highCurrent == null || highCurrent.__n5feceb66ffc86f38d952786c() < value.__n5feceb66ffc86f38d952786c())
                 {
                     highSeries.abml().adrt().uvz(value);
                 }
                 ChartPointGroup lowCurrent = lowSeries.abml().adru(index);
-                if (lowCurrent == null || lowCurrent.__n5feceb66ffc86f38d952786c() < value.__n5feceb66ffc86f38d952786c())
+                if (lowCurrent == null || lowCurrent.__n5feceb66ffc86f38d952786c() > value.__n5feceb66ffc86f38d952786c())
                 {
                     lowSeries.abml().adrt().uvz(value);
                 }
