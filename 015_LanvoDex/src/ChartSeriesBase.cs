@@ -177,10 +177,14 @@ internal abstract class ChartSeriesBase : IProvider
 	}
 
 	/// <summary>
-	/// Unlike the line variant this has no null check on the color array.
+	/// Like the line variant this returns null when there is no color array.
 	/// </summary>
 	internal virtual IItemCollection2 GetSeriesColor(int A_0)
 	{
+		if (Options().adpa().abkd() == null)
+		{
+			return null;
+		}
 		int num = A_0 % Options().adpa().abkd().Length;
 		LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor obj = Options().adpa().abkd()[num];
 		return context.DataSet().__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(obj);
@@ -188,6 +192,10 @@ internal abstract class ChartSeriesBase : IProvider
 
 	internal virtual IChainable GetSeriesPattern(int A_0)
 	{
+		if (Options().adpa().abke() == null)
+		{
+			return null;
+		}
 		int num = A_0 % Options().adpa().abke().Length;
 		return Options().adpa().abke()[num];
 	}
