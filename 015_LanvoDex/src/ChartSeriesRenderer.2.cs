@@ -53,8 +53,8 @@ internal class ChartSeriesRenderer
                 DataValue xValue = series.XValues.GetValue(j);
                 DataValue yValue = series.YValues.GetValue(j);
 
-                // A point is skipped only when both values are missing.
-                if (xValue == null && yValue == null)
+                // A point is skipped when either value is missing.
+                if (xValue == null || yValue == null)
                     continue;
 
                 if (series.PrimaryErrorBars != null)
