@@ -7,6 +7,8 @@ internal class CmapFormat4 : CmapSubtable
     
     private ushort[] glyphIds;
     
+    private long glyphIdsStart;
+    
     public CmapFormat4(ushort platformId, ushort encodingId) : 
             base(platformId, encodingId)
     {
@@ -32,8 +34,9 @@ internal class CmapFormat4 : CmapSubtable
             segments[i].EntryCount = reader.ReadUInt16();
             segments[i].IdDelta = reader.ReadInt16();
             segments[i].IdRangeOffset = reader.ReadUInt16();
-            long segmentStart = (reader.Position + segments[i].IdRangeOffset);
-            long segmentEnd = (reader.Position 
+            long segmentStart = (reader.Position - 2 + segments[i].IdRangeOffset);
+            segments[i].DataStart = segmentStart;
+            long segmentEnd = (reader.Position - 2 
                         + segments[i].IdRangeOffset + segments[i].EntryCount);
             if ((segmentStart < start))
             {
@@ -46,6 +49,7 @@ internal class CmapFormat4 : CmapSubtable
         }
         glyphIds = new ushort[(end - start) 
             + 1];
+        glyphIdsStart = start;
         reader.Seek(start);
         for (long i = 0; (i < glyphIds.Length); i++)
         {
@@ -72,7 +76,7 @@ internal class CmapFormat4 : CmapSubtable
         {
             if ((lowByte < (segment.FirstCode + segment.EntryCount)))
             {
-                int glyphIdIndex = (segment.FirstCode + lowByte);
+                int glyphIdIndex = ((int)((segment.DataStart - glyphIdsStart) / 2) + (lowByte - segment.FirstCode));
                 if (((glyphIds == null) 
                             || (glyphIdIndex >= glyphIds.Length)))
                 {
@@ -98,5 +102,7 @@ internal class CmapFormat4 : CmapSubtable
         public short IdDelta;
         
         public ushort IdRangeOffset;
+        
+        public long DataStart;
     }
 }
