@@ -65,7 +65,6 @@ internal class CmapTableBuilder
     {
         // table type
         WriteShort(6);
-        this.lengthOfTheNewTABPart /= 4;
         // table size
         WriteShort(this.lengthOfTheNewTABPart);
         // language
