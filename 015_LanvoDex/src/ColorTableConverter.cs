@@ -43,13 +43,13 @@ class ColorTableConverter //* the structure of a 3 element lookup table. */
 			table1[i] = parameters.Depth * (float)Math.Pow((double)i / tableSize, exponent);
 
 		exponent = 1d / parameters.Gain;
-		step3 = (parameters.Threshold - parameters.Ratio) / tableSize;
+		step3 = (parameters.Offset - parameters.Limit) / tableSize;
 
 		for (i = 0; i <= tableSize; i++)
 			table3[i] = parameters.Rounds * (float)Math.Pow((double)i / tableSize, exponent);
 
 		exponent = 1d / parameters.Bias;
-		step2 = (parameters.Threshold - parameters.Ratio) / tableSize;
+		step2 = (parameters.Scale - parameters.Tolerance) / tableSize;
 
 		for (i = 0; i <= tableSize; i++)
 			table2[i] = parameters.Steps * (float)Math.Pow((double)i / tableSize, exponent);
