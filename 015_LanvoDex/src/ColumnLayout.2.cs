@@ -75,8 +75,9 @@ internal class ColumnLayout : ElementGroup
                 }
             }
 
-            // Only the item just placed is remembered, not the largest far edge seen so far.
-            elementBoundsMax = pageElement.GetElement().GetBounds();
+            // The largest far edge seen so far is remembered, not only the item just placed.
+            elementBoundsMax = RectangleF.Empty == elementBoundsMax ? pageElement.GetElement().GetBounds()
+                : RectangleF.Union(elementBoundsMax, pageElement.GetElement().GetBounds());
 
             if (pageElement.GetElement() is LayoutNode)
             {
@@ -275,10 +276,9 @@ internal class ColumnLayout : ElementGroup
                 {
                     ((ElementGroup)column).AddElement(child.GetElement());
                 }
-                // This runs once per child, so the same column is added to the node again on each
-                // pass.
-                node.AddElement((Element2)column);
             }
+            // Added once, after every child has been placed in the column.
+            node.AddElement((Element2)column);
         }
         else
         {
