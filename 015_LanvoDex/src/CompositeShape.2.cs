@@ -270,9 +270,9 @@ class CompositeShape : IGeometryProvider
 				RectangleF rectangleF = this.children[i].Bounds;
 				if (!empty.IsEmpty)
 				{
-					// Inflate grows the rectangle by the child's size on every side rather than
-					// forming a union, so the result is not the children's combined bounds.
-					empty.Inflate(rectangleF.Width, rectangleF.Height);
+					// Union forms the smallest rectangle holding both, giving the children's
+					// combined bounds.
+					empty = RectangleF.Union(empty, rectangleF);
 				}
 				else
 				{
@@ -304,9 +304,11 @@ class CompositeShape : IGeometryProvider
 	public virtual GraphicsPath GetTranslatedPath(float x, float y)
 	{
 		GraphicsPath graphicsPath = this.Path;
-		Matrix matrix = new Matrix();
-		matrix.Translate(x, y);
-		graphicsPath.Transform(matrix);
+		using (Matrix matrix = new Matrix())
+		{
+			matrix.Translate(x, y);
+			graphicsPath.Transform(matrix);
+		}
 		return graphicsPath;
 	}
 
@@ -342,7 +344,7 @@ class CompositeShape : IGeometryProvider
 				RectangleF rectangleF = this.children[i].Extents;
 				if (!empty.IsEmpty)
 				{
-					empty.Inflate(rectangleF.Width, rectangleF.Height);
+					empty = RectangleF.Union(empty, rectangleF);
 				}
 				else
 				{
