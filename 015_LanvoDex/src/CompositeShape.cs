@@ -239,10 +239,9 @@ internal class CompositeShape : IPathProvider
             for (int i = 0; i < items.Length; i++)
             {
                 RectangleF bbox = items[i].Bounds;
-                // Later boxes are merged with Inflate, which grows the current box by each box's
-                // width and height on every side rather than taking a union.
+                // Later boxes are merged by taking the union with the current box.
                 if (!rect.IsEmpty)
-                    rect.Inflate(bbox.Width, bbox.Height);
+                    rect = RectangleF.Union(rect, bbox);
                 else
                     rect = bbox;
             }
@@ -273,6 +272,7 @@ internal class CompositeShape : IPathProvider
         Matrix mtx = new Matrix();
         mtx.Translate(dx, dy);
         pth.Transform(mtx);
+        mtx.Dispose();
         return pth;
     }
 
@@ -302,7 +302,7 @@ internal class CompositeShape : IPathProvider
             {
                 RectangleF bbox = items[i].ContentBounds;
                 if (!rect.IsEmpty)
-                    rect.Inflate(bbox.Width, bbox.Height);
+                    rect = RectangleF.Union(rect, bbox);
                 else
                     rect = bbox;
             }
