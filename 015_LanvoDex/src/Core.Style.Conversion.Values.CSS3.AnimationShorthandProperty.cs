@@ -62,15 +62,15 @@ internal class AnimationShorthandProperty : PropertyBase
                 case TokenType.ValueS:
                 case TokenType.ValueMs:
 
-                    // A time right after the name, or first, is the duration; a time after a
-                    // timing function is the delay. A second time straight after the duration
-                    // throws, so "1s 2s" fails while "1s ease 2s" gives duration 1s, delay 2s.
+                    // A time right after the name, or first, is the duration; a time after the
+                    // duration or a timing function is the delay. So "1s 2s" and "1s ease 2s"
+                    // both give duration 1s, delay 2s.
                     if (state == State.Undefined || state == State.Name)
                     {
                         propertyValues.Add(new AnimationDurationProperty(GetDestinationType(), new TokenReader[] { propertyToken }));
                         state = State.Duration;
                     }
-                    else if (state == State.TimingFunction)
+                    else if (state == State.Duration || state == State.TimingFunction)
                     {
                         propertyValues.Add(new AnimationDelayProperty(GetDestinationType(), new TokenReader[] { propertyToken }));
                         state = State.Delay;
