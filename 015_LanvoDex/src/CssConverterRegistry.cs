@@ -11,6 +11,8 @@ internal sealed class CssConverterRegistry
     /// </summary>
     private static System.Collections.Generic.Dictionary<System.Type, ICssConverter> converters;
 
+    private static readonly object convertersLock = new object();
+
     /// <summary>
     /// Finds the converter registered for T0 and casts it to the typed interface. A type with no
     /// entry throws KeyNotFoundException from the dictionary indexer. An entry whose converter does
@@ -48,19 +50,19 @@ internal sealed class CssConverterRegistry
 
     /// <summary>
     /// Builds the table lazily on first call and returns the same instance on every later call.
-    /// There is no lock here. If two threads make the first call together, each can build its own
-    /// table, and one may also see the other's table before it is filled. Callers that rely on one
-    /// shared table need the first call to happen on a single thread.
+    /// The check and the build run under a lock, so threads that make the first call together
+    /// share one table and never see it before it is filled.
     /// </summary>
     private static System.Collections.Generic.Dictionary<System.Type, ICssConverter>
     GetConverters()
     {
         // The null test is the only guard against rebuilding, so nothing may set the field back to
         // null once it is built.
+        lock (convertersLock)
         if (converters == null)
         {
-            // The field is assigned before the entries are added. Another thread that reads it
-            // during this time can see a table that is only partly filled.
+            // The field is assigned before the entries are added. Other threads wait on the lock
+            // until the table is filled.
             converters = (
                 new System.Collections.Generic.Dictionary<
                     System.Type, ICssConverter>()
