@@ -13,6 +13,7 @@ internal sealed class CssEnumRegistry
 	/// there.
 	/// </summary>
 	private static Dictionary<Type, EnumHandlerBase> handlers;
+	private static readonly object handlersLock = new object();
 	/// <summary>
 	/// The key is typeof(T), so T must be registered in Handlers or the indexer throws
 	/// KeyNotFoundException. The cast goes through object because EnumHandlerBase has no
@@ -40,9 +41,8 @@ internal sealed class CssEnumRegistry
 		return CssEnumRegistry.GetHandler<T>().Format(value);
 	}
 	/// <summary>
-	/// Lazily builds the full table on the first call. The null check is not synchronized. Two
-	/// threads arriving at once can each build a table, and a reader can see the field already set
-	/// while entries are still being added and miss a type. Later calls always return the same
+	/// Lazily builds the full table on the first call, under a lock, so no caller can see the
+	/// table while entries are still being added. Later calls always return the same
 	/// dictionary.
 	/// </summary>
 	private static Dictionary<Type, EnumHandlerBase> Handlers
@@ -51,6 +51,8 @@ internal sealed class CssEnumRegistry
 		{
 			// The table is built only while the field is null. Once assigned it is never replaced
 			// or cleared.
+			lock (CssEnumRegistry.handlersLock)
+			{
 			if (CssEnumRegistry.handlers == null)
 			{
 				// The field is assigned before the entries are added. If any Add below throws, the
@@ -198,6 +200,7 @@ internal sealed class CssEnumRegistry
 				CssEnumRegistry.handlers.Add(typeof(Resize), new ResizeConverter());
 			}
 			return CssEnumRegistry.handlers;
+			}
 		}
 	}
 }
