@@ -10,6 +10,7 @@ internal sealed class CssEnumRegistry
     /// shares one converter instance.
     /// </summary>
     private static Dictionary<Type, IObjectConverter> converters;
+    private static readonly object convertersLock = new object();
     /// <summary>
     /// The type T must be a key in the table, or the indexer throws KeyNotFoundException. The
     /// converter stored for T must be a CssEnumMapper&lt;T&gt;, or the cast throws
@@ -50,6 +51,8 @@ internal sealed class CssEnumRegistry
         {
 	// Only the first call does the registration work. Every later call returns the table that
 	// already exists.
+	lock (convertersLock)
+	{
 	if (converters == null)
 	{
 		// Each type may be added only once. A second Add for the same type throws
@@ -193,6 +196,7 @@ internal sealed class CssEnumRegistry
 		converters.Add(typeof(TargetName), (IObjectConverter)new TargetNameCodec());
 		converters.Add(typeof(ImeMode), (IObjectConverter)new ImeModeConverter());
 		converters.Add(typeof(Resize), (IObjectConverter)new ResizeConverter());
+	}
 	}
 	return converters;
 }
