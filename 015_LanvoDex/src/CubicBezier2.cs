@@ -43,6 +43,46 @@ internal class CubicBezier2 : BezierGeometry
             range[0] = p3;
             range[1] = p0;
         }
+        float a = p3 - 3f * p2 + 3f * p1 - p0;
+        float b = 2f * (p2 - 2f * p1 + p0);
+        float c = p1 - p0;
+        float[] roots = new float[2];
+        int count = 0;
+        if (a == 0f)
+        {
+            if (b != 0f)
+            {
+                roots[count++] = -c / b;
+            }
+        }
+        else
+        {
+            float disc = b * b - 4f * a * c;
+            if (disc >= 0f)
+            {
+                float sq = (float)Math.Sqrt(disc);
+                roots[count++] = (-b + sq) / (2f * a);
+                roots[count++] = (-b - sq) / (2f * a);
+            }
+        }
+        for (int i = 0; i < count; i++)
+        {
+            float t = roots[i];
+            if (t > 0f && t < 1f)
+            {
+                float u = 1f - t;
+                float v = u * u * u * p0 + 3f * u * u * t * p1 + 3f * u * t * t * p2 + t * t * t * p3;
+                range[0] = Math.Min(range[0], v);
+                range[1] = Math.Max(range[1], v);
+            }
+        }
+    }
+
+    private static float Distance(PointF from, PointF to)
+    {
+        float dx = to.X - from.X;
+        float dy = to.Y - from.Y;
+        return (float)Math.Sqrt(dx * dx + dy * dy);
     }
 
     public CubicBezier2()
@@ -282,6 +322,11 @@ internal class CubicBezier2 : BezierGeometry
         {
             return (polygon + chord) / 2f;
         }
-        return 0f;
+        CubicBezier2 left = new CubicBezier2();
+        CubicBezier2 right = new CubicBezier2();
+        Split(left, right);
+        float leftLength = left.ComputeLength(Distance(left.Start, left.Control1), Distance(left.Control2, left.End), threshold);
+        float rightLength = right.ComputeLength(Distance(right.Start, right.Control1), Distance(right.Control2, right.End), threshold);
+        return leftLength + rightLength;
     }
 }
