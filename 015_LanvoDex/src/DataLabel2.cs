@@ -432,7 +432,7 @@ internal class DataLabel2
         // push the label away from the pie on the side it lies. At exactly 0, 180 or 360 there is
         // no X offset, and at exactly 90 or 270 there is no Y offset. For example, midAngle 0
         // gives angle 90, which shifts right by half the width and not at all vertically.
-        float angle = midAngle + 90;
+        float angle = (midAngle + 90) % 360;
         float offsetX = 0, offsetY = 0;
         if (angle > 0 && angle < 180)
         {
