@@ -53,7 +53,7 @@ internal class DocumentRecord : BinaryRecord
 				if (element == null)
 				{
 					group = item.Content() as RecordGroup;
-					if (group == null)
+					if (group == null || group.Children().Count == 0)
 					{
 						continue;
 					}
