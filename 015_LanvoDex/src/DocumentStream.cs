@@ -101,10 +101,11 @@ internal class DocumentStream : IDocumentWriter
 	/// <summary>
 	/// Scales a page so its longer side is at most 1584 while keeping the aspect ratio, and stores
 	/// the factor in scale. Example: 3168 x 2000 becomes 1584 x 1000 with scale 0.5. Pages within
-	/// the limit keep scale unchanged.
+	/// the limit get scale 1.
 	/// </summary>
 	private void FitToMaximumSize(ref float width, ref float height)
 	{
+		scale = 1f;
 		if (height > 1584f || width > 1584f)
 		{
 			if (width > height)
