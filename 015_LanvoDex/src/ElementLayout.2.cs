@@ -417,9 +417,8 @@ internal class ElementLayout
 				bool canMerge = false;
 				if (item.GetElement() is BlockCollection && neighbor.GetElement() is BlockCollection)
 				{
-					// merged takes the result of the last attempt, so an earlier success can be
-					// overwritten by a later false.
-					merged = TryMergeRows(item, neighbor, blocks);
+					// merged keeps an earlier success even when a later attempt fails.
+					merged |= TryMergeRows(item, neighbor, blocks);
 				}
 				else if (!(item.GetElement() is BlockCollection) && !(neighbor.GetElement() is BlockCollection) && !blocks.IsHorizontal())
 				{
@@ -427,7 +426,7 @@ internal class ElementLayout
 				}
 				if (canMerge)
 				{
-					merged = MergeIntoContainer(item, neighbor);
+					merged |= MergeIntoContainer(item, neighbor);
 				}
 			}
 		}
@@ -564,7 +563,7 @@ internal class ElementLayout
 	}
 
 	/// <summary>
-	/// Tests every later cell against the leftmost one only, not against each neighbouring pair.
+	/// Tests every later cell against the cell before it in left order.
 	/// </summary>
 	private static bool HasHorizontalOverlap(BlockCollection blocks)
 	{
@@ -583,6 +582,7 @@ internal class ElementLayout
 				result = true;
 				break;
 			}
+			first = item;
 		}
 		return result;
 	}
@@ -613,6 +613,10 @@ internal class ElementLayout
 				item.SetElement(container);
 				container.SetParent(parent);
 				result = true;
+			}
+			else
+			{
+				return result;
 			}
 		}
 		else
