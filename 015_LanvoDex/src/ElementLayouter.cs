@@ -257,11 +257,11 @@ internal partial class ElementLayouter
                 bool keep;
                 if (vertical)
                 {
-                    keep = !GeometryComparer.ajmw(candidate.get_Item(), location.get_Item());
+                    keep = GeometryComparer.ajmw(candidate.get_Item(), location.get_Item());
                 }
                 else
                 {
-                    keep = !GeometryComparer.ajmx(candidate.get_Item(), location.get_Item());
+                    keep = GeometryComparer.ajmx(candidate.get_Item(), location.get_Item());
                 }
                 if (keep)
                 {
