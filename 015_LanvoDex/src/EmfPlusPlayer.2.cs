@@ -25,7 +25,10 @@ internal class EmfPlusPlayer : IDisposable
 
     public void Dispose()
     {
-        this.baseStream.Dispose();
+        if (this.baseStream != null)
+        {
+            this.baseStream.Dispose();
+        }
         GC.Collect();
     }
 
@@ -111,7 +114,7 @@ internal class EmfPlusPlayer : IDisposable
 
             // Fewer than 8 bytes left cannot hold a record header, so the rest of the payload is
             // ignored.
-            if (this.baseStream.Position + 8 > this.baseStream.Length)
+            if (this.baseStream.Position + 8 > this.endPosition)
             {
                 return;
             }
