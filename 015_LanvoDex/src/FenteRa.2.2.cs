@@ -261,7 +261,7 @@ internal abstract class ChartGroupBase
 		highSeries.Categories().SetCache(new FillFormat(first.Categories().Cache().FormatCode(), false));
 		highSeries.Values().SetCache(new FillFormat(first.Values().Cache().FormatCode(), false));
 		lowSeries = new ChartSeries();
-		lowSeries.Categories().SetCache(new FillFormat(first.Values().Cache().FormatCode(), false));
+		lowSeries.Categories().SetCache(new FillFormat(first.Categories().Cache().FormatCode(), false));
 		lowSeries.Values().SetCache(new FillFormat(first.Values().Cache().FormatCode(), false));
 		IEnumerator enumerator = chart.Series().GetEnumerator();
 		try
