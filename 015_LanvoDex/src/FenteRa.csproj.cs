@@ -92,6 +92,8 @@ internal partial class GlyphSubsetter
         this._glyphsBeingRead.Add(glyphOffset);
         try
         {
+            if (this.alqd.GetValues().aold(glyphOffset + 1) == this.alqd.GetValues().aold(glyphOffset))
+                return;
             this._fontFile.BaseStream().Position = glyphTable.ahex + this.alqd.GetValues().aold(glyphOffset);
             short contourCount = this._fontFile.ReadBigEndianInt16();
             this._fontFile.BaseStream().Position -= 2L;
@@ -130,8 +132,8 @@ internal partial class GlyphSubsetter
             }
             else
             {
-                argument1 = this._fontFile.ReadUInt8();
-                argument2 = this._fontFile.ReadUInt8();
+                argument1 = unchecked((sbyte)this._fontFile.ReadUInt8());
+                argument2 = unchecked((sbyte)this._fontFile.ReadUInt8());
             }
 
             if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
@@ -156,6 +158,8 @@ internal partial class GlyphSubsetter
             long position = this._fontFile.BaseStream().Position;
             this.ReadGlyph(glyphIndex, glyphTable, glyph, matrix);
             this._fontFile.BaseStream().Position = position;
+            if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
+                matrix.ahbe((float)-argument1, (float)-argument2);
         }
         while ((flags & GlyphFlags.MoreComponents) != 0);
 
@@ -234,7 +238,7 @@ internal partial class GlyphSubsetter
     {
         short value = this._fontFile.ReadBigEndianInt16();
         int num = value >> 14;
-        float fraction = (value & 16383) / 16383;
+        float fraction = (value & 16383) / 16384f;
         return (float)num + fraction;
     }
 
