@@ -157,6 +157,8 @@ namespace FenteRa
             sprᷫ templateXObject = new sprᷫ();
             bool previousState = sprⅻ.ᜀ();
             sprⅻ.ᜀ(true);
+            try
+            {
             sprᮢ container = A_0;
             // If the first child is a group, only that group's children are searched for pictures.
             // Other top-level children are ignored.
@@ -181,7 +183,11 @@ namespace FenteRa
                 }
                 ((sprᤵ)templateXObject).ᜀ((je)new anc(image));
             }
-            sprⅻ.ᜀ(previousState);
+            }
+            finally
+            {
+                sprⅻ.ᜀ(previousState);
+            }
             return templateXObject;
         }
         private static ImageFormat ToImageFormat(ᜂ A_0)
