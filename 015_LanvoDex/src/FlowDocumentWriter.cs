@@ -566,7 +566,7 @@ internal class FlowDocumentWriter : IGraphicsContext
             bool absorbed = false;
             for (var j = 0; j < merged.Count; j++)
             {
-                BoundsGroup other = groups[j] as BoundsGroup;
+                BoundsGroup other = merged[j] as BoundsGroup;
                 RectangleF intersection = other.Bounds;
                 intersection.Intersect(group.Bounds);
                 if (!intersection.IsEmpty)
