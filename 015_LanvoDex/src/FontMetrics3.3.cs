@@ -42,7 +42,7 @@ internal class FontMetrics3 : FontMetricsBase, IShapeState
             return 0.0;
         }
         int glyphIndex = this.cmap.GetGlyphIndex(character);
-        HmtxTable.HorizontalMetric metric = this.font.Opacity().Metrics()[glyphIndex];
+        HmtxTable.HorizontalMetric metric = this.font.Opacity().Metrics()[Math.Min(glyphIndex, this.font.Opacity().Metrics().Count() - 1)];
         // Advance width is in font units, so dividing by units per em gives a fraction of the em,
         // e.g. 1229 / 2048 = 0.6.
         return ((double) metric.advanceWidth) / ((double) this.font.Fill().GetUnitsPerEm());
@@ -235,7 +235,7 @@ internal class FontMetrics3 : FontMetricsBase, IShapeState
     {
         if (this.font.Dash() != null)
         {
-            this.font.Dash().SetAscender((short) value);
+            this.font.Dash().SetDescender((short) value);
         }
     }
 
