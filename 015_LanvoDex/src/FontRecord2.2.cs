@@ -103,7 +103,7 @@ internal class FontRecord2 : RecordBase {
 		{63744, 64255, 7, 32},
 		{194560, 195103, 7, 32},
 		{64256, 64335, 7, 64},
-		{64336, 65023, 7, 64},
+		{64336, 65023, 7, 128},
 		{65056, 65071, 8, 1},
 		{65040, 65055, 8, 2},
 		{65072, 65103, 8, 2},
@@ -343,6 +343,7 @@ internal class FontRecord2 : RecordBase {
 	public static FontRecord2 Create() {
 		FontRecord2 record=new FontRecord2();
 		record.Size=400;
+		record.Payload=new byte[24];
 		return record;
 	}
 
@@ -397,11 +398,7 @@ internal class FontRecord2 : RecordBase {
 
 		BinaryHelper.hme(writer, (short)(num3));
 		Panose.__nf747870ae666c39b589f5778(writer);
-		// The first eight payload bytes are forced to 1 on every write, overwriting whatever was
-		// set from font data or by MarkUnicodeRanges; payload must hold at least eight bytes.
-		for(int i=0;i<8;i++) {
-			Payload[i]=1;
-		}
+		// The payload is written as set from font data or by MarkUnicodeRanges.
 		writer.Write(Payload);
 		writer.Write(Encoding.Unicode.GetBytes((FamilyName+'\0')));
 		if(!string.IsNullOrEmpty(AlternateName)) {
