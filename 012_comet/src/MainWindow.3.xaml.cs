@@ -80,7 +80,7 @@ namespace comet
             CameraHelp.SetZhanPinParams(false, 0, 0, 0, 0, 0, 0);
             if (CfgHandle.pVideoSetWindowHaveRun == true)
             {
-                tool_ctl.mSetWindow.JoinCamGroupBox.IsEnabled = true;
+                tool_ctl.mSetWindow.JoinCamGroupBox.IsEnabled = false;
             }
             CfgHandle.ManuaMarkInitRefresh(this);
             this.Focus();
