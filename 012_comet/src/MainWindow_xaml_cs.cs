@@ -604,12 +604,16 @@ namespace comet
             if (CfgHandle.pOtherSetWindowHaveRun)
             {
                 // An empty DPI box is filled with the default before it is parsed. A value that is
-                // not a number will throw here.
+                // not a number keeps the previous DpiValue.
                 if (iOtherSetWindow.DpiTexBox.Text == "")
                 {
                     iOtherSetWindow.DpiTexBox.Text = PublicConstDefines.DEFAULT_DPIVALUE.ToString();
                 }
-                CfgHandle.DpiValue = Convert.ToInt32(iOtherSetWindow.DpiTexBox.Text);
+                int dpiValue;
+                if (int.TryParse(iOtherSetWindow.DpiTexBox.Text, out dpiValue))
+                {
+                    CfgHandle.DpiValue = dpiValue;
+                }
             }
             CameraHelp.SetDpi(DevNameCbBox.SelectedIndex, CfgHandle.DpiType, CfgHandle.DpiValue, CfgHandle.DpiValue);
 
