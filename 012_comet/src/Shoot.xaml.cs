@@ -227,6 +227,7 @@ namespace comet
             {
                 return;
             }
+            CfgHandle.ShootParmObj.Prefix = PrefixTextBox.Text;
         }
     }
 }
