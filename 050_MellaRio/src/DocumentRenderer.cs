@@ -293,9 +293,10 @@ internal class DocumentRenderer
 
             private bool OnRecord(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
             {
-                // A record with no data is skipped rather than played.
+                // A record with no data is played without data.
                 if (data == IntPtr.Zero)
                 {
+                    source.PlayRecord(recordType, flags, 0, null);
                     return true;
                 }
                 // PlayRecord takes a managed array, so the unmanaged record data is copied first.
@@ -349,6 +350,7 @@ internal class DocumentRenderer
             Marshal.StructureToPtr(formatRange, lParam, false);
             result = SendMessage(Handle, EmFormatRange, wParam, lParam);
             Marshal.FreeCoTaskMem(lParam);
+            SendMessage(Handle, EmFormatRange, IntPtr.Zero, IntPtr.Zero);
             graphics.ReleaseHdc(hdc);
             return result.ToInt32();
         }
