@@ -104,7 +104,7 @@ class GradientPainter
             case GradientStyleType.DiagonalUp:
 
                 //计算旋转角度
-                angle = Math.Tanh(boundRect.Height / boundRect.Width);
+                angle = Math.Atan(boundRect.Height / boundRect.Width);
                 double cos = Math.Cos(angle);
                 double sin = Math.Sin(angle);
 
@@ -369,6 +369,7 @@ class GradientPainter
             // caller unchanged.
             res = SendMessage(this.Handle, 1081, wpar, lpar);
             Marshal.FreeCoTaskMem(lpar);
+            SendMessage(this.Handle, 1081, IntPtr.Zero, IntPtr.Zero);
             // The HDC must be released before the Graphics is used or disposed again.
             graphics.ReleaseHdc(grap);
             return (int)res;
@@ -403,8 +404,7 @@ class GradientPainter
             private bool OnRecord(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
             {
                 byte[] dataArray = null;
-                // Records without a data pointer are skipped entirely rather than replayed with an
-                // empty payload.
+                // Records without a data pointer are replayed with an empty payload.
                 if (data != IntPtr.Zero)
                 {
                     dataArray = new byte[dataSize];
@@ -426,6 +426,10 @@ class GradientPainter
                     {
                         source.PlayRecord(recordType, flags, dataSize, dataArray);
                     }
+                }
+                else
+                {
+                    source.PlayRecord(recordType, flags, 0, dataArray);
                 }
                 // Returning true keeps the enumeration going, so one filtered record never stops
                 // the rest of the metafile from being replayed.
