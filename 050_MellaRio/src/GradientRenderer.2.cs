@@ -88,10 +88,10 @@ internal class GradientRenderer
                 break;
             case GradientStyleType.DiagonalUp:
             case GradientStyleType.DiagonalDown:
-                // The angle is Math.Tanh of the height-to-width ratio, in radians. For a 100 x 50
-                // cell, tanh(0.5) is about 0.462 rad (26.5°), so cos is about 0.895 and sin about
-                // 0.446.
-                double angle = Math.Tanh((double)(bounds.Height / bounds.Width));
+                // The angle is Math.Atan of the height-to-width ratio, in radians. For a 100 x 50
+                // cell, atan(0.5) is about 0.464 rad (26.6°), so cos is about 0.894 and sin about
+                // 0.447.
+                double angle = Math.Atan((double)(bounds.Height / bounds.Width));
                 double cos = Math.Cos(angle);
                 double sin = Math.Sin(angle);
                 // These are the extents of the cell after rotating by that angle. For 100 x 50
@@ -288,6 +288,7 @@ internal class GradientRenderer
                 // The message has already read the struct copy, so the buffer can be freed as soon
                 // as SendMessage returns.
                 Marshal.FreeCoTaskMem(lpar);
+                SendMessage(Handle, EM_FORMATRANGE, IntPtr.Zero, IntPtr.Zero);
             }
             finally
             {
@@ -384,7 +385,7 @@ internal class GradientRenderer
 
             private bool EnumerateRecord(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
             {
-                // Records without data are not replayed at all.
+                // Records without data are replayed without data.
                 if (data != IntPtr.Zero)
                 {
                     byte[] bytes = new byte[dataSize];
@@ -401,6 +402,10 @@ internal class GradientRenderer
                     {
                         _source.PlayRecord(recordType, flags, dataSize, bytes);
                     }
+                }
+                else
+                {
+                    _source.PlayRecord(recordType, flags, 0, null);
                 }
                 // Returning true keeps enumeration going through every record.
                 return true;
