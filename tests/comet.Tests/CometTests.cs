@@ -19,6 +19,12 @@ namespace comet.Tests
         }
 
         [Fact]
+        public void RenamedCaptureNamesGetUnderscoresForSpecialCharacters()
+        {
+            Assert.Equal("Doc_01_x_y_z", CfgHandle.ReplaceSpecialCode("Doc:01?x]y-z"));
+        }
+
+        [Fact]
         public void CardRowsExportedToCsvAreReadBackWithTheLastRowLast()
         {
             string file = Path.GetTempFileName();
