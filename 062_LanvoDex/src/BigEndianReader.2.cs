@@ -93,11 +93,11 @@ internal partial class BigEndianReader : IDisposable
         ReadBytesInto(count, buffer, 0);
         return buffer;
     }
-    /// <summary>Reads between zero and length number of bytes and places it in buf.</summary>
+    /// <summary>Reads count bytes into buffer at offset; a short read throws.</summary>
     public void ReadBytesInto(int count, byte[] buffer, int offset)
     {
         int read = stream.Read(buffer, offset, count);
-        if (read == -1)
+        if (read < count)
         {
             throw new EndOfStreamException();
         }
