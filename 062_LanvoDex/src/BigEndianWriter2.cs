@@ -184,14 +184,14 @@ internal partial class BigEndianWriter2 : IDisposable
         // 0x0001 followed by 0x8000.
         WriteInt16((short)value);
         WriteInt16((short)((value - (float)(short)value) * 65536f));
-        return 2;
+        return 4;
     }
 
     public int WriteF2Dot14(double value)
     {
         // Scales by 2^14 and rounds, so 1.5 becomes 24576, written as 60 00.
         WriteInt16((short)Math.Round(value * 16384.0));
-        return 1;
+        return 2;
     }
 
     /// <summary>Writes the specified time.</summary>
