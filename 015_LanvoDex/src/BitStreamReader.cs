@@ -37,12 +37,13 @@ internal class BitStreamReader
 
     internal int ReadBit()
     {
+        int start = Position;
         short val = ReadByte();
         short mask = (short)(1 << bitIndex);
         int valBit = (val & mask) >> bitIndex--;
         if (bitIndex != -1)
         {
-            Skip(-1);
+            Skip(start - Position);
         }
         else
         {
