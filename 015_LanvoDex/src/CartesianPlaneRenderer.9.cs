@@ -108,12 +108,12 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
     }
 
     /// <summary>
-    /// The tick count minus one gives the number of gaps between ticks. A single tick label makes
-    /// the divisor zero.
+    /// The tick count minus one gives the number of gaps between ticks. A single tick label counts
+    /// as one gap, so the spacing stays finite.
     /// </summary>
     private float GetContentVertAxisLabelsOffsetFactor()
     {
-        return ContentHeight() / (VerticalAxisRenderer.LabelValues.Length - 1);
+        return ContentHeight() / Math.Max(VerticalAxisRenderer.LabelValues.Length - 1, 1);
     }
 
     private int GetTickLblSkipVertAxis()
@@ -123,7 +123,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     private float GetContentHorzAxisLabelsOffsetFactor()
     {
-        return ContentWidth() / (HorizontalAxisRenderer.LabelValues.Length - 1);
+        return ContentWidth() / Math.Max(HorizontalAxisRenderer.LabelValues.Length - 1, 1);
     }
 
     private int GetTickLblSkipHorzAxis()
@@ -367,7 +367,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
             // The pivot is the corner that touches the tick, so the label turns about the point
             // where it meets the axis.
             float pivotX = axis.IsLabelPlacementOutside ? location.X + text.GetBounds().Width : location.X;
-            float pivotY = axis.IsLabelPlacementOutside ? location.Y + text.GetBounds().Height : location.Y;
+            float pivotY = axis.IsLabelPlacementOutside ? location.Y : location.Y + text.GetBounds().Height;
             builder.SetParent(new TransformMatrix());
             // The rotation is on the wrapper shape, not on the text, so the translation above is
             // kept and the turn is applied around the pivot in page coordinates.
