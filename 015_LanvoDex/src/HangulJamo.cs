@@ -189,7 +189,7 @@ internal partial class HangulJamo
 			return -1;
 		}
 		int trailIndex = A_1 - TBase;
-		if (0 > trailIndex || trailIndex > TCount)
+		if (0 >= trailIndex || trailIndex >= TCount)
 		{
 			return -1;
 		}
