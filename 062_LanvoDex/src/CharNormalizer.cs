@@ -124,7 +124,7 @@ internal partial class CharNormalizer
         if (0 > s || s >= SCount || s % TCount != 0)
             return -1;
         var t = second - TBase;
-        if (0 > t || t > TCount)
+        if (0 >= t || t >= TCount)
             return -1;
         return first + t;
     }
