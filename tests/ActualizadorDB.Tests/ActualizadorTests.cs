@@ -95,6 +95,32 @@ namespace ActualizadorDB.Tests
             Assert.Equal(7, lookUp.contratos);
         }
 
+        [Fact]
+        public void ReturnOnARowPicksItsContract()
+        {
+            var lookUp = new LookUp();
+            lookUp.Show();
+            var grid = (DataGridView)lookUp.Controls.Find("dgvcontratos", true)[0];
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            int id = (int)grid.Rows[0].Cells[0].Value;
+            Invoke(lookUp, "dgvcontratos_KeyDown", grid, new KeyEventArgs(Keys.Return));
+            Assert.Equal(id, lookUp.contratos);
+        }
+
+        [Fact]
+        public void TypingInAnEmptyFilteredGridIsIgnored()
+        {
+            var lookUp = new LookUp();
+            lookUp.Show();
+            var grid = (DataGridView)lookUp.Controls.Find("dgvcontratos", true)[0];
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            Invoke(lookUp, "dgvcontratos_KeyPress", grid, new KeyPressEventArgs('x'));
+            Invoke(lookUp, "txtBuscar_KeyPress", lookUp.txtBuscar, new KeyPressEventArgs('\r'));
+            Assert.Empty(Rows(grid));
+            Invoke(lookUp, "dgvcontratos_KeyPress", grid, new KeyPressEventArgs('n'));
+            Assert.False(lookUp.Pn_Buscar.Visible);
+        }
+
         static System.Collections.Generic.IEnumerable<DataGridViewRow> Rows(DataGridView grid) =>
             grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow);
 
