@@ -129,6 +129,14 @@ namespace Debbuger.Tests
         }
 
         [Fact]
+        public void GridColumnsShareTheSpareLayoutWidth()
+        {
+            var style = Find<MyDataGrid>(Open("Inventory"), "Grid1").TableStyles[0];
+            // Layout width 276, columns "25" and "10" (raised to 15): (276 - (12 + 7)) / 2 = 128 each.
+            Assert.Equal(new[] { 50 + 128, 30 + 128 }, style.GridColumnStyles.Cast<DataGridColumnStyle>().Select(c => c.Width));
+        }
+
+        [Fact]
         public void WrongPasswordIsRefused()
         {
             HttpClient.HTTPPassword = "bad";
