@@ -52,6 +52,16 @@ namespace BRASATEC.Analysis.Simulation.ExcelPlugin.Tests
 		}
 
 		[Fact]
+		public void IncludeRangeOfSeveralRowsUsesTheFirstRow()
+		{
+			var options = new double[,] { { 1, 1 }, { 2, 2 }, { 3, 3 } };
+			var coded = new double[,] { { 1, 0, -1, 0 }, { 0, 1, 0, 0 }, { -1, -1, 1, 0 }, { 0, 0, 0, 1 } };
+			var includes = new double[,] { { 1, 1, 1, 1 }, { 0, 0, 0, 0 } };
+			var shares = Shares(FunctionDefinitions.RFC("r1", new double[,] { { 1.0, 0.5, 0.0, 0.2 } }, options, coded, includes, AttModel(), true, 1), 4);
+			Assert.Equal(1.0, shares.Sum(), 9);
+		}
+
+		[Fact]
 		public void WrongCellBlockGivesErrorText()
 		{
 			var result = FunctionDefinitions.RFC("r1", new double[,] { { 1, 0 }, { 0, 1 } }, new double[,] { { 1, 1 } },
