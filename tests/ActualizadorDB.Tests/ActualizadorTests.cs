@@ -171,6 +171,19 @@ namespace ActualizadorDB.Tests
         }
 
         [Fact]
+        public void AFailedUploadLeavesNoTemporaryImage()
+        {
+            s.LogIn();
+            s.Get<CheckBox>("chkTop10").Checked = false;
+            var temp = new[] { "33_1045.png", "39_5001.png", "46_78.png" }.Select(n => Path.Combine(Path.GetTempPath(), n)).ToArray();
+            foreach (var f in temp) File.Delete(f);
+            Directory.Delete(Path.Combine(s.Data, "s3", "prixusescritorio"));
+            s.Call("btnIniciarAws_Click", s.Form, EventArgs.Empty);
+            s.Until(() => s.Get<RichTextBox>("RichBoxAws").Text.Contains("=== FIN ACTUALIZACION AWS"));
+            Assert.DoesNotContain(temp, File.Exists);
+        }
+
+        [Fact]
         public void UploadsThePdf417ImagesAndWritesTheirLinksBack()
         {
             s.LogIn();
