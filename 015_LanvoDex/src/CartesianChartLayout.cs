@@ -275,10 +275,10 @@ internal class CartesianChartLayout : ChartPlaneBase {
     	var rotation = new PdfLayer();
     	rotation.AddChild(size.GetElement());
     	if (!isValueAxis && AreCategoryLabelsRotated()) {
-    		// The pivot is the label corner nearest the axis: bottom-right for high labels,
-    		// top-left otherwise.
+    		// The pivot is the label corner nearest the axis: top-right for high labels,
+    		// bottom-left otherwise.
     		var pivotX = axis.IsLabelPositionHigh() ? location.X + size.GetBounds().Width : location.X;
-    		var pivotY = axis.IsLabelPositionHigh() ? location.Y + size.GetBounds().Height : location.Y;
+    		var pivotY = axis.IsLabelPositionHigh() ? location.Y : location.Y + size.GetBounds().Height;
     		rotation.SetTransform(new ShapeTransform());
     		rotation.GetTransform().RotateAt(-45f, new PointF(pivotX, pivotY));
     	}
