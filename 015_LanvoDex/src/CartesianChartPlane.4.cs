@@ -411,7 +411,7 @@ internal class CartesianChartPlane : ChartPlane
 			}
 			else
 			{
-				// Rotated low labels end at the tick, so the pivot at their right/bottom corner
+				// Rotated low labels end at the tick, so the pivot at their right/top corner
 				// stays on the tick.
 				left += this.GetXCategoryOffset() - label.GetBounds().Width;
 			}
@@ -434,7 +434,7 @@ internal class CartesianChartPlane : ChartPlane
 				pivotX = position.X;
 			}
 			float pivotY;
-			if (axis.IsLabelLow())
+			if (!axis.IsLabelLow())
 			{
 				pivotY = position.Y + label.GetBounds().Height;
 			}
