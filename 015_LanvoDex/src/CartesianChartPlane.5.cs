@@ -474,7 +474,7 @@ internal partial class CartesianChartPlane : sprḫ
             }
 
             float pivotY;
-            if (!axis.ᜮ())
+            if (axis.ᜮ())
             {
                 pivotY = position.Y;
             }
