@@ -274,7 +274,7 @@ internal partial class CartesianChartPlane : sprḯ
 				// Rotation pivots on the label corner nearest the axis so the text swings away
 				// from the plot.
 				float pivotX = (axis.ᜮ() ? (position.X + label.ᜁ().Width) : position.X);
-				float pivotY = (axis.ᜮ() ? (position.Y + label.ᜁ().Height) : position.Y);
+				float pivotY = (axis.ᜮ() ? position.Y : (position.Y + label.ᜁ().Height));
 				group.ᜀ(new RotationTransform());
 				// Negative 45 degrees turns the text counter-clockwise so it rises from the axis.
 				group.ᜀ().ᜀ(-45f, new System.Drawing.PointF(pivotX, pivotY));
