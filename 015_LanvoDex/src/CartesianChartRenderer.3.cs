@@ -378,8 +378,8 @@ internal class CartesianChartRenderer : ChartRendererBase
                 ? location.X + fieldText.zkc().Width
                 : location.X;
             float ry = axis.lwu()
-                ? location.Y + fieldText.zkc().Height
-                : location.Y;
+                ? location.Y
+                : location.Y + fieldText.zkc().Height;
             text.SetTarget(new TransformMatrix());
             text.GetTarget().xul(-45f,new PointF(rx, ry));
         }
