@@ -394,7 +394,7 @@ internal class CartesianChartRenderer : PlaneRenderer
             // The pivot is the label corner nearest the axis, so after the −45° turn the text
             // reaches away from the axis from that point.
             float pivotX = axis.HasLowLabels ? location.X + label.Bounds.Width : location.X;
-            float pivotY = axis.HasLowLabels ? location.Y + label.Bounds.Height : location.Y;
+            float pivotY = axis.HasLowLabels ? location.Y : location.Y + label.Bounds.Height;
 
             group.Transform = new TransformMatrix();
             group.Transform.RotateAt(-45f, new PointF(pivotX, pivotY));
