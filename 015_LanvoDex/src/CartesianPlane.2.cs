@@ -299,7 +299,7 @@ internal partial class CartesianPlane : spr᫅
         if (!is_vertical && IsXLabelRotated())
         {
             float out_x = axis.ᜮ() ? left_bottom.X + text_box.ᜁ().Width : left_bottom.X;
-            float out_y = axis.ᜮ() ? left_bottom.Y + text_box.ᜁ().Height : left_bottom.Y;
+            float out_y = axis.ᜮ() ? left_bottom.Y : left_bottom.Y + text_box.ᜁ().Height;
 
             text_out_path.ᜀ(new sprᰰ());
             // Turns the text by -45 degrees about the corner that lies next to the tick.
