@@ -466,7 +466,7 @@ internal class CartesianPlane : ChartPlane
         TextShape shape = new TextShape();
         shape.Add(layout.Command());
 
-        // The pivot is the label's bottom-right corner on the near side and its top-left corner
+        // The pivot is the label's top-right corner on the near side and its bottom-left corner
         // otherwise. The rotation happens after the translation, so the pivot is in page
         // coordinates.
         if (!isVertical && AreHorizontalLabelsRotated)
@@ -475,8 +475,8 @@ internal class CartesianPlane : ChartPlane
                 ? location.X + layout.Bounds().Width
                 : location.X;
             float pivotY = axis.LabelsOnNearSide()
-                ? location.Y + layout.Bounds().Height
-                : location.Y;
+                ? location.Y
+                : location.Y + layout.Bounds().Height;
 
             shape.SetRotation(new RotationOptions());
             shape.Rotation().RotateAt(-45f, new PointF(pivotX, pivotY));
