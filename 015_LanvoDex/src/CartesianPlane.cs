@@ -380,7 +380,7 @@ internal partial class CartesianPlane : ChartPlane
 				pivotX = position.X;
 			}
 			float pivotY;
-			if (axis.IsTickLabelLow())
+			if (!axis.IsTickLabelLow())
 			{
 				pivotY = position.Y + label.GetBounds().Height;
 			}
