@@ -420,7 +420,7 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 				pivotX = location.X;
 			}
 			float pivotY;
-			if (axis.ᜮ())
+			if (!axis.ᜮ())
 			{
 				pivotY = location.Y + layout.ᜁ().Height;
 			}
