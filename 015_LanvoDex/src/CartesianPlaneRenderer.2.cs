@@ -398,7 +398,7 @@ internal class CartesianPlaneRenderer : ChartPlane
 		if (!isValueAxis && CategoryLabelsRotated)
 		{
 			float num11 = chartAxis.ShouldOffsetLabels ? (pointF2.X + chartLabel.GetBounds().Width) : pointF2.X;
-			float num13 = chartAxis.ShouldOffsetLabels ? (pointF2.Y + chartLabel.GetBounds().Height) : pointF2.Y;
+			float num13 = chartAxis.ShouldOffsetLabels ? pointF2.Y : (pointF2.Y + chartLabel.GetBounds().Height);
 			contentStream.SetTransform(new TransformMatrix2());
 			contentStream.GetTransform().RotateAt(-45f, new PointF(num11, num13));
 		}
