@@ -367,7 +367,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRenderer
                 maxX = labelPt.X;
 
             float maxY;
-            if (axis.AreLabelsInside())
+            if (!axis.AreLabelsInside())
                 maxY = labelPt.Y + labelContainer.Bounds().Height;
             else
                 maxY = labelPt.Y;
