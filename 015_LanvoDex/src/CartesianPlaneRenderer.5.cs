@@ -407,9 +407,9 @@ partial class CartesianPlaneRenderer : sprḶ
 		if (!isOrdinate && this.CategoryLabelsOverflow)
 		{
 			float x = axField.ᜮ() ? labelTextPoint.X + tickLabelSpan.ᜁ().Width : labelTextPoint.X;
-			float y = axField.ᜮ() ? labelTextPoint.Y + tickLabelSpan.ᜁ().Height : labelTextPoint.Y;
+			float y = axField.ᜮ() ? labelTextPoint.Y : labelTextPoint.Y + tickLabelSpan.ᜁ().Height;
 			span.ᜀ(new RotateTransform());
-			// Rotation pivot: the bottom-right corner when ᜮ() is set, otherwise the top-left,
+			// Rotation pivot: the top-right corner when ᜮ() is set, otherwise the bottom-left,
 			// matching the anchoring above.
 			span.ᜀ().ᜀ(-45f, new PointF(x, y));
 		}
