@@ -432,7 +432,7 @@ internal class CartesianPlaneRenderer : ChartRenderer
         if (!isValueLabel && NeedScale)
         {
             float pivotX = axis.LabelsOnLowSide ? labelPos.X + label.Bounds.Width : labelPos.X;
-            float pivotY = axis.LabelsOnLowSide ? labelPos.Y + label.Bounds.Height : labelPos.Y;
+            float pivotY = axis.LabelsOnLowSide ? labelPos.Y : labelPos.Y + label.Bounds.Height;
             builder.Transform = new TransformMatrix();
             builder.Transform.RotateAt(-45f, new PointF(pivotX, pivotY));
         }
