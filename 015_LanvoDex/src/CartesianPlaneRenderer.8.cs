@@ -343,7 +343,7 @@ internal partial class CartesianPlaneRenderer : sprḼ
 			// Rotation pivots on the label corner nearest the axis, so the tilted text stays
 			// anchored to its tick.
 			float pivotX = axis.ᜮ() ? position.X + layout.ᜁ().Width : position.X;
-			float pivotY = axis.ᜮ() ? position.Y + layout.ᜁ().Height : position.Y;
+			float pivotY = axis.ᜮ() ? position.Y : position.Y + layout.ᜁ().Height;
 			text.ᜀ(new RotationTransform());
 			text.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
 		}
