@@ -421,8 +421,8 @@ internal class CartesianPlaneRenderer : ChartPlaneLayout
         element.Add((PathElement2)label.GetElement());
 
         // Rotation is applied to the wrapper element around a corner of the label. Outside
-        // placement pivots on the bottom-right corner, so the text runs up-left, ending under its
-        // tick. Inside placement pivots on the top-left corner.
+        // placement pivots on the top-right corner, so the text runs down-left, ending under its
+        // tick. Inside placement pivots on the bottom-left corner.
         if (!isVertical && this.AreHorizontalLabelsRotated)
         {
             float pivotX = axis.IsLabelPlacementOutside()
@@ -430,8 +430,8 @@ internal class CartesianPlaneRenderer : ChartPlaneLayout
                 : position.X;
 
             float pivotY = axis.IsLabelPlacementOutside()
-                ? position.Y + label.GetBounds().Height
-                : position.Y;
+                ? position.Y
+                : position.Y + label.GetBounds().Height;
 
             element.Data(new TransformMatrix());
             element.Effect().RotateAt(-45f, new PointF(pivotX, pivotY));
