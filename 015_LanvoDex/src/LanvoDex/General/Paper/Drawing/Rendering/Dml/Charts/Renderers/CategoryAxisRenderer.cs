@@ -320,10 +320,10 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 
             if (!vertical && LabelsRotated)
             {
-                // The rotation pivot is the corner nearest the axis: bottom-right for low labels,
-                // top-left otherwise.
+                // The rotation pivot is the corner nearest the axis: top-right for low labels,
+                // bottom-left otherwise.
                 float centerX = axis.IsLabelLow() ? location.X + label.GetBounds().Width : location.X;
-                float centerY = axis.IsLabelLow() ? location.Y + label.GetBounds().Height : location.Y;
+                float centerY = axis.IsLabelLow() ? location.Y : location.Y + label.GetBounds().Height;
 
                 command.SetTransform(new RotateTransform());
                 command.GetTransform().RotateAt(-45f, new PointF(centerX, centerY));
