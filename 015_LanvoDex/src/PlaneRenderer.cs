@@ -269,7 +269,7 @@ internal class PlaneRenderer : ChartRendererBase {
         figure.AddChild(text.Figure());
         if (!isYAxis && XLabelsRotated) {
             float pivotX = axis.NeedsLabelGap() ? position.X + text.Bounds().Width : position.X;
-            float pivotY = axis.NeedsLabelGap() ? position.Y + text.Bounds().Height : position.Y;
+            float pivotY = axis.NeedsLabelGap() ? position.Y : position.Y + text.Bounds().Height;
             // A fresh transform keeps the rotation apart from the translation already applied to
             // the text.
             figure.SetTransform(new TransformMatrix());
