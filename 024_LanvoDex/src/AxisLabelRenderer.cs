@@ -355,10 +355,10 @@ internal partial class AxisLabelRenderer : ChartElementRenderer
 
         if (!isValueLabel && AreCategoryLabelsRotated())
         {
-            // The pivot is the corner next to the axis: top-left normally, bottom-right when szm()
+            // The pivot is the corner next to the axis: bottom-left normally, top-right when szm()
             // is set. This keeps the -45 degree turn from crossing the axis line.
             float pivotX = plane.szm() ? location.X + layout.ajgg().Width : location.X;
-            float pivotY = plane.szm() ? location.Y + layout.ajgg().Height : location.Y;
+            float pivotY = plane.szm() ? location.Y : location.Y + layout.ajgg().Height;
             item.afed(new LabelPlacement());
             item.__nd4735e3a265e16eee03f5971().ahkv(-45f, new PointF(pivotX, pivotY));
         }
