@@ -367,7 +367,7 @@ internal class CartesianAxisLayout : ChartRendererBase
 			// The rotation pivot is the label corner nearest the axis, so the turned text stays
 			// attached to its tick.
 			float pivotX = axis.ᜮ() ? position.X + label.ᜁ().Width : position.X;
-			float pivotY = axis.ᜮ() ? position.Y + label.ᜁ().Height : position.Y;
+			float pivotY = axis.ᜮ() ? position.Y : position.Y + label.ᜁ().Height;
 			group.ᜀ(new ẻ());
 			group.ᜀ().ᜀ(-45f, new System.Drawing.PointF(pivotX, pivotY));
 		}
