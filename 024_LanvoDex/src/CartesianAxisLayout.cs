@@ -396,7 +396,7 @@ internal partial class CartesianAxisLayout : ChartPlaneRendererBase
 			// The pivot is the label corner nearest the axis line, so the label turns about the
 			// point it marks.
 			float pivotX = axis.spo() ? position.X + layout.aivz().Width : position.X;
-            float pivotY = axis.spo() ? position.Y + layout.aivz().Height : position.Y;
+            float pivotY = axis.spo() ? position.Y : position.Y + layout.aivz().Height;
 			result.aeuz( new ShapeOutline() );
 			result.__nd4735e3a265e16eee03f5971().ahbo( -45f, new PointF( pivotX, pivotY ) );
 		}
