@@ -421,12 +421,12 @@ internal class CartesianAxisRenderer : ChartRendererBase2
             }
             else
             {
-                // The rotation pivot is the label corner nearest the axis: top-left normally,
-                // bottom-right when tsj() is set.
+                // The rotation pivot is the label corner nearest the axis: bottom-left normally,
+                // top-right when tsj() is set.
                 num4 = point2.X + metric.alsi().Width;
             }
             float num3;
-            if (!plot.tsj())
+            if (plot.tsj())
             {
                 num3 = point2.Y;
             }
