@@ -275,7 +275,7 @@ internal class CartesianAxisRenderer : ChartRendererBase
 		if (!isVerticalAxis && RotateHorizontalLabels)
 		{
 			float centerX = axis.IsLabelLow() ? location.X + textBox.GetBounds().Width : location.X;
-			float centerY = axis.IsLabelLow() ? location.Y + textBox.GetBounds().Height : location.Y;
+			float centerY = axis.IsLabelLow() ? location.Y : location.Y + textBox.GetBounds().Height;
 			builder.SetTransform(new RotationTransform());
 			// A turn of 45 degrees about the anchored corner, so the text runs diagonally away
 			// from the axis.
