@@ -416,13 +416,13 @@ internal partial class CartesianAxisRenderer : ChartElementRenderer
 				pivotX += label.ᜁ().Width;
 			}
 			float pivotY = pointF.Y;
-			if (axis.ᜮ())
+			if (!axis.ᜮ())
 			{
 				pivotY += label.ᜁ().Height;
 			}
 			labelGroup.ᜀ(new ẻ());
-			// Turns the label by -45 degrees about its bottom-right corner when ᜮ() holds,
-			// otherwise about its top-left corner, so the end near the tick stays put.
+			// Turns the label by -45 degrees about its top-right corner when ᜮ() holds,
+			// otherwise about its bottom-left corner, so the end near the tick stays put.
 			labelGroup.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
 		}
 		jxk.ᜄ().ᜁ((DrawableElement)labelGroup);
