@@ -299,7 +299,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 			else
 			{
 				// Rotated low-side labels end at the tick, so the rotation pivot sits at their
-				// lower right corner.
+				// upper right corner.
 				left += axis.IsLabelAtLowSide() ? HorizontalHalfStep() - label.GetBounds().Width : HorizontalHalfStep();
 			}
 		}
@@ -312,7 +312,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 			// The pivot is the label corner nearest the axis, so rotation keeps that corner fixed
 			// at the tick.
 			float pivotX = axis.IsLabelAtLowSide() ? location.X + label.GetBounds().Width : location.X;
-			float pivotY = axis.IsLabelAtLowSide() ? location.Y + label.GetBounds().Height : location.Y;
+			float pivotY = axis.IsLabelAtLowSide() ? location.Y : location.Y + label.GetBounds().Height;
 			group.SetTransform(new ShapeTransform());
 			group.GetTransform().RotateAt(-45f, new PointF(pivotX, pivotY));
 		}
