@@ -278,7 +278,7 @@ internal partial class CartesianChartPlane : ChartPlane {
 		chartLabel.SetContent((IChartElement)label.GetShape());
 		if (!onVerticalAxis && AreHorizontalLabelsRotated()) {
 			float pivotX = axis.LabelsAtLowSide() ? position.X + label.GetBounds().Width : position.X;
-			float pivotY = axis.LabelsAtLowSide() ? position.Y + label.GetBounds().Height : position.Y;
+			float pivotY = axis.LabelsAtLowSide() ? position.Y : position.Y + label.GetBounds().Height;
 			chartLabel.SetTextStyle(new ChartTextStyle());
 			// Turns the label by 45 degrees about that corner, so the text slopes away from the
 			// axis.
