@@ -310,7 +310,7 @@ internal class CartesianChartPlane : ChartPlaneBase {
       ElementList elements = new ElementList();
       elements.Add(label.GetContent());
       // The label turns by -45 degrees around the corner that touches the axis. That is the
-      // bottom-right corner for a bottom axis and the top-left corner otherwise.
+      // top-right corner for a bottom axis and the bottom-left corner otherwise.
       if (!onVerticalAxis && this.AreLabelsRotated()) {
          float pivotX;
          if (axis.IsBottomOrLeft()) {
@@ -321,7 +321,7 @@ internal class CartesianChartPlane : ChartPlaneBase {
             pivotX = location.X;
          }
          float pivotY;
-         if (!axis.IsBottomOrLeft()) {
+         if (axis.IsBottomOrLeft()) {
             pivotY = location.Y;
          }
          else {
