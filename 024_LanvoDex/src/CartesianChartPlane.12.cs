@@ -342,7 +342,7 @@ internal partial class CartesianChartPlane : ChartPlaneBase
         // The pivot is the corner nearest the tick, so the label turns about the point it is tied
         // to.
         float pivotX = axis.ᜮ() ? position.X + layout.ᜁ().Width : position.X;
-        float pivotY = axis.ᜮ() ? position.Y + layout.ᜁ().Height : position.Y;
+        float pivotY = axis.ᜮ() ? position.Y : position.Y + layout.ᜁ().Height;
         group.ᜀ(new TextRotation());
         group.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
       }
