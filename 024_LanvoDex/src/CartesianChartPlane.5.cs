@@ -296,10 +296,10 @@ internal partial class CartesianChartPlane : ChartPlane
 		shape.AddChild(textBlock.GetElement());
 		if (!vertical && AreXLabelsRotated())
 		{
-			// The pivot is the bottom-right corner for low-side labels and the top-left corner
+			// The pivot is the top-right corner for low-side labels and the bottom-left corner
 			// otherwise. Rotating by −45 degrees tilts the label up from that point.
 			float num4 = (axis.IsLabelOnLowSide() ? (point.X + textBlock.GetBounds().Width) : point.X);
-			float num5 = (axis.IsLabelOnLowSide() ? (point.Y + textBlock.GetBounds().Height) : point.Y);
+			float num5 = (axis.IsLabelOnLowSide() ? point.Y : (point.Y + textBlock.GetBounds().Height));
 			shape.SetTransform(new DrawingTransform());
 			shape.GetTransform().RotateAt(-45f, new PointF(num4, num5));
 		}
