@@ -332,10 +332,10 @@ internal partial class CartesianChartPlane : ChartPlaneBase
         textShape.AddShape(labelShape.Shape());
         if (!isYAxis && XLabelsRotated)
         {
-            // The pivot is the corner nearest the tick: bottom-right for low labels, top-left
+            // The pivot is the corner nearest the tick: top-right for low labels, bottom-left
             // otherwise. Turning -45 degrees about it keeps that corner fixed.
             float pivotX = axis.IsLabelsLow() ? labelPoint.X + labelShape.Bounds().Width : labelPoint.X;
-            float pivotY = axis.IsLabelsLow() ? labelPoint.Y + labelShape.Bounds().Height : labelPoint.Y;
+            float pivotY = axis.IsLabelsLow() ? labelPoint.Y : labelPoint.Y + labelShape.Bounds().Height;
             textShape.SetBodyProperties(new TextBodyProperties());
             textShape.BodyProperties().RotateAt(-45f, new System.Drawing.PointF(pivotX, pivotY));
         }
