@@ -457,7 +457,7 @@ internal class CartesianChartPlane : ChartPlaneBase
             // The pivot is the label corner nearest the axis, so the -45 degree turn keeps that
             // corner at its tick.
             float pivotX = axis.tkr() ? location.X + label.akzj().Width : location.X;
-            float pivotY = axis.tkr() ? location.Y + label.akzj().Height : location.Y;
+            float pivotY = axis.tkr() ? location.Y : location.Y + label.akzj().Height;
             node.Accept(new LineStyle());
             node.Parent().ajas(-45f, new PointF(pivotX, pivotY));
         }
