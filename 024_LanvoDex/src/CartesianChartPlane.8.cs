@@ -349,7 +349,7 @@ internal class CartesianChartPlane : CartesianPlaneBase
 			float pivotX = (axis.HasFlippedLabels() ? (position.X + layout.GetBounds().Width) : position.X);
 			float y = position.Y;
 			float y2 = y + layout.GetBounds().Height;
-			float pivotY = (axis.HasFlippedLabels() ? y2 : y);
+			float pivotY = (axis.HasFlippedLabels() ? y : y2);
 			shape.SetFormat(new ShapeFormat());
 
 			shape.GetTransform().RotateAt(-45f, new System.Drawing.PointF(pivotX, pivotY));
