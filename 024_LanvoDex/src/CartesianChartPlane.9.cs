@@ -294,10 +294,10 @@ internal class CartesianChartPlane : pw
         group.ᜁ((RenderItem)layout.ᜀ());
         if (!isYAxis && this.IsXLabelRotated())
         {
-            // Pivot is the corner nearest the axis line: bottom-right when the flag is set,
-            // top-left otherwise.
+            // Pivot is the corner nearest the axis line: top-right when the flag is set,
+            // bottom-left otherwise.
             float pivotX = axis.ᜮ() ? position.X + layout.ᜁ().Width : position.X;
-            float pivotY = axis.ᜮ() ? position.Y + layout.ᜁ().Height : position.Y;
+            float pivotY = axis.ᜮ() ? position.Y : position.Y + layout.ᜁ().Height;
             group.ᜀ(new ColorPaint());
             group.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
         }
