@@ -280,7 +280,7 @@ internal class CartesianChartRenderer : ChartRendererBase2
 		text.Element().Offset().Translate(position.X, position.Y);
 		ShapeBuilder shape = new ShapeBuilder();
 		shape.Add(text.Element());
-		// The rotation is −45 degrees about the label's top-left corner, or its bottom-right
+		// The rotation is −45 degrees about the label's bottom-left corner, or its top-right
 		// corner on the opposite side. This keeps the end nearest the axis at the tick.
 		if (!isYAxis && XLabelsRotated())
 		{
@@ -290,7 +290,7 @@ internal class CartesianChartRenderer : ChartRendererBase2
 				pivotX += text.Bounds().Width;
 			}
 			float pivotY = position.Y;
-			if (axis.IsOpposite())
+			if (!axis.IsOpposite())
 			{
 				pivotY += text.Bounds().Height;
 			}
