@@ -386,7 +386,7 @@ internal class CartesianPlane : ChartPlane
                 x3 = pointf3.X;
             }
             float y3;
-            if (axis.IsLabelLow())
+            if (!axis.IsLabelLow())
             {
                 y3 = pointf3.Y + label.Bounds().Height;
             }
