@@ -245,7 +245,7 @@ internal partial class CartesianPlane : PlaneRenderer {
             // The pivot is the label corner nearest the axis, which keeps that end on the tick
             // after the -45 degree turn.
             float pivotX = axis.szu() ? position.X + text.ajsd().Width : position.X;
-            float pivotY = axis.szu() ? position.Y + text.ajsd().Height : position.Y;
+            float pivotY = axis.szu() ? position.Y : position.Y + text.ajsd().Height;
             label.afle(new PointTransform());
             label.__nd4735e3a265e16eee03f5971().ahuy(-45f, new PointF(pivotX, pivotY));
         }
