@@ -303,7 +303,7 @@ internal class CartesianPlane : ChartPlane {
             // The pivot is the label corner nearest the tick, so the rotation keeps that corner
             // fixed at the tick.
             var pivotX = axis.IsLabelLow() ? position.X + label.GetBounds().Width : position.X;
-            var pivotY = axis.IsLabelLow() ? position.Y + label.GetBounds().Height : position.Y;
+            var pivotY = axis.IsLabelLow() ? position.Y : position.Y + label.GetBounds().Height;
             group.SetTransform(new TransformMatrix());
             group.GetTransform().RotateAt(-45f, new System.Drawing.PointF(pivotX, pivotY));
         }
