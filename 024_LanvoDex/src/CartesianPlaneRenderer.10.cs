@@ -321,7 +321,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRendererBase
         {
             // The pivot is the corner nearest the axis, the same end used for anchoring above.
             float pivotX = axis.ᜮ() ? position.X + shape.ᜁ().Width : position.X;
-            float pivotY = axis.ᜮ() ? position.Y + shape.ᜁ().Height : position.Y;
+            float pivotY = axis.ᜮ() ? position.Y : position.Y + shape.ᜁ().Height;
             group.ᜀ(new ShapeOutline());
             group.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
         }
