@@ -381,7 +381,7 @@ internal class CartesianPlaneRenderer : PlaneRenderBase
             // The pivot is the label corner that sits next to the axis. The text turns by -45
             // degrees round that corner, so its end stays at the tick.
             float pivotX = axis.LabelsAtNearSide ? position.X + text.Bounds.Width : position.X;
-            float pivotY = axis.LabelsAtNearSide ? position.Y + text.Bounds.Height : position.Y;
+            float pivotY = axis.LabelsAtNearSide ? position.Y : position.Y + text.Bounds.Height;
             labelElement.Placement = new LabelPlacement();
             labelElement.Transform.RotateAt(-45f, new PointF(pivotX, pivotY));
         }
