@@ -347,10 +347,10 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 		group.iec((IChartElement)layout.alrx());
 		if (!forNAxis && GAxisLabelsRotated())
 		{
-			// Rotates about the corner next to the axis line: the bottom-right corner when the
-			// labels lie above the axis and the top-left corner when they lie below.
+			// Rotates about the corner next to the axis line: the top-right corner when the
+			// labels lie below the axis and the bottom-left corner when they lie above.
 			float pivotX = axis.trz() ? position.X + layout.alry().Width : position.X;
-			float pivotY = axis.trz() ? position.Y + layout.alry().Height : position.Y;
+			float pivotY = axis.trz() ? position.Y : position.Y + layout.alry().Height;
 			group.ahev(new LineStyle());
 			group.__nd4735e3a265e16eee03f5971().ajsd(-45f, new PointF(pivotX, pivotY));
 		}
