@@ -358,7 +358,7 @@ internal partial class CartesianPlaneRenderer : arc
         {
 
             float pivotX = axis.ᜮ() ? position.X + text.ᜁ().Width : position.X;
-            float pivotY = axis.ᜮ() ? position.Y + text.ᜁ().Height : position.Y;
+            float pivotY = axis.ᜮ() ? position.Y : position.Y + text.ᜁ().Height;
 
             group.ᜀ(new axg());
             group.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
