@@ -394,8 +394,8 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
                 ? position.X + textBlock.GetBounds().Width
                 : position.X;
             float pivotY = axis.HasOppositeLabels()
-                ? position.Y + textBlock.GetBounds().Height
-                : position.Y;
+                ? position.Y
+                : position.Y + textBlock.GetBounds().Height;
 
             chartLabel.SetPosition(new LabelPosition());
             // Turns the label by -45 degrees around its anchor corner, so it slants away from the
