@@ -446,7 +446,7 @@ internal partial class CartesianPlaneRenderer : ChartRendererBase
             // The -45 degree turn pivots on the label corner nearest the axis, so rotated text
             // hangs off that point.
             float pivotX = axis.tbo() ? position.X + layout.ajua().Width : position.X;
-            float pivotY = axis.tbo() ? position.Y + layout.ajua().Height : position.Y;
+            float pivotY = axis.tbo() ? position.Y : position.Y + layout.ajua().Height;
 
             shape.afnb(new LabelLayout());
             shape.__nd4735e3a265e16eee03f5971().ahws(-45f, new PointF(pivotX, pivotY));
