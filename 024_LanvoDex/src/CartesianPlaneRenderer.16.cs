@@ -286,12 +286,12 @@ internal partial class CartesianPlaneRenderer : ChartPlaneBase
 		FrameResult frame = new FrameResult();
 		frame.icp((DrawableElement)measured.ajhc());
 		// Rotated horizontal titles turn -45 degrees around the corner that touches the axis. That
-		// corner is bottom-right when tas is set and top-left otherwise. This matches the overhang
+		// corner is top-right when tas is set and bottom-left otherwise. This matches the overhang
 		// worked out in GetLabelOverhang.
 		if (!isVerticalAxis && AreHorizontalLabelsRotated())
 		{
 			float pivotX = axis.tas() ? position.X + measured.ajhd().Width : position.X;
-			float pivotY = axis.tas() ? position.Y + measured.ajhd().Height : position.Y;
+			float pivotY = axis.tas() ? position.Y : position.Y + measured.ajhd().Height;
 			frame.affd(new LabelLayout());
 			frame.__nd4735e3a265e16eee03f5971().ahls(-45f, new System.Drawing.PointF(pivotX, pivotY));
 		}
