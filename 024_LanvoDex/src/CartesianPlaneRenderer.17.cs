@@ -374,10 +374,10 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 
 		if (!vertical && this.AreHorizontalLabelsRotated)
 		{
-			// The pivot is the label corner nearest the axis: bottom right when labels are at the
-			// low side, top left otherwise. This keeps that corner fixed at -45 degrees.
+			// The pivot is the label corner nearest the axis: top right when labels are at the
+			// low side, bottom left otherwise. This keeps that corner fixed at -45 degrees.
 			float pivotX = axis.HasLabelsAtLow() ? position.X + layout.GetBounds().Width : position.X;
-			float pivotY = axis.HasLabelsAtLow() ? position.Y + layout.GetBounds().Height : position.Y;
+			float pivotY = axis.HasLabelsAtLow() ? position.Y : position.Y + layout.GetBounds().Height;
 			node.SetTransform(new TransformMatrix());
 			node.TransformMatrix().RotateAt(-45f, new PointF(pivotX, pivotY));
 		}
