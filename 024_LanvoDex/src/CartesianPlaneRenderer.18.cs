@@ -402,7 +402,7 @@ internal class CartesianPlaneRenderer : ChartPlane
                 l = p.X;
             }
             float t = default(float);
-            if ((d.soz()))
+            if (!(d.soz()))
             {
                 t = p.Y + e.aiwe().Height;
             }
