@@ -333,12 +333,12 @@ internal class CartesianPlaneRenderer : ChartRendererBase
         ElementGroup2 group = new ElementGroup2();
         group.Add(label.Shape);
 
-        // The pivot is the corner that touches the axis: the bottom-right corner when the axis is
-        // on the opposite side, the top-left corner otherwise.
+        // The pivot is the corner that touches the axis: the top-right corner when the axis is
+        // on the opposite side, the bottom-left corner otherwise.
         if (!isSecondary && PrimaryLabelsRotated)
         {
             float pivotX = axis.IsOnOppositeSide ? position.X + label.Bounds.Width : position.X;
-            float pivotY = axis.IsOnOppositeSide ? position.Y + label.Bounds.Height : position.Y;
+            float pivotY = axis.IsOnOppositeSide ? position.Y : position.Y + label.Bounds.Height;
 
             group.Transform = new AffineMatrix();
             // Turns the label by -45 degrees about the pivot.
