@@ -267,7 +267,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
             // The pivot is the label corner nearest the axis, so turning by -45 degrees swings the
             // text away from the axis line.
             float pivotX = axis.spx() ? position.X + label.aiwz().Width : position.X;
-            float pivotY = axis.spx() ? position.Y + label.aiwz().Height : position.Y;
+            float pivotY = axis.spx() ? position.Y : position.Y + label.aiwz().Height;
             shape.aevt(new LabelOffset());
             shape.__nd4735e3a265e16eee03f5971().ahck(-45f, new System.Drawing.PointF(pivotX, pivotY));
         }
