@@ -411,7 +411,7 @@ internal partial class CartesianPlaneRenderer : PlaneRendererBase {
 		ContentStream2 stream = new ContentStream2();
 		stream.hxz((ContentElement)label.aiwj());
 		// Rotation is -45 degrees about the label corner that touches the axis: the top-right
-		// corner when sql() is set, otherwise the top-left.
+		// corner when sql() is set, otherwise the bottom-left.
 		if (!isVertical && AreHorizontalLabelsRotated())
 		{
 			float num = point.X;
@@ -420,7 +420,7 @@ internal partial class CartesianPlaneRenderer : PlaneRendererBase {
 				num += label.aiwk().Width;
 			}
 			float num2 = point.Y;
-			if (axis.sql())
+			if (!axis.sql())
 			{
 				num2 += label.aiwk().Height;
 			}
