@@ -292,7 +292,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 			// The slant pivots on the label corner next to the tick, so the text swings away from
 			// the axis instead of across it.
 			float x = (obj.ᜮ() ? (location.X + textBox.ᜁ().Width) : location.X);
-			float y = (obj.ᜮ() ? (location.Y + textBox.ᜁ().Height) : location.Y);
+			float y = (obj.ᜮ() ? location.Y : (location.Y + textBox.ᜁ().Height));
 			group.ᜀ(new ColorModel());
 			// Turns the label 45 degrees counter-clockwise about that corner.
 			group.ᜀ().ᜀ(-45f, new PointF(x, y));
