@@ -244,7 +244,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 		if (!isVertical && LabelsOverlap())
 		{
 			float pivotX = (axis.LabelsAtLowEnd() ? _pos.X + txtRen.Bounds().Width : _pos.X);
-			float pivotY = (axis.LabelsAtLowEnd() ? _pos.Y + txtRen.Bounds().Height : _pos.Y);
+			float pivotY = (axis.LabelsAtLowEnd() ? _pos.Y : _pos.Y + txtRen.Bounds().Height);
 			// A fresh matrix is set on the group so that the rotation applies around the pivot in
 			// page coordinates. The label's own translation is kept on the inner shape.
 			group.SetTransform(new TransformMatrix());
