@@ -464,7 +464,7 @@ internal partial class CartesianPlaneRenderer : sprᴚ
         {
             // The pivot for the -45 degree rotation is the label corner nearest the axis.
             float mp1 = temp.ᜮ ? ps.X + tfi.ᜁ.Width : ps.X;
-            float mp2 = temp.ᜮ ? ps.Y + tfi.ᜁ.Height : ps.Y;
+            float mp2 = temp.ᜮ ? ps.Y : ps.Y + tfi.ᜁ.Height;
             sep.ᜀ(new sprẽ());
             sep.ᜀ().ᜀ(-45, new PointF(mp1, mp2));
         }
