@@ -343,13 +343,13 @@ internal class CartesianPlaneRenderer : BaseChartPlane {
                 pivotX = location.X;
             }
             float pivotY;
-            if (axis.ᜮ()) {
+            if (!axis.ᜮ()) {
                 pivotY = location.Y + text.ᜁ().Height;
             } else {
                 pivotY = location.Y;
             }
-            // The pivot is the anchor corner. With the flag set it is the far bottom corner, so
-            // the text swings toward the tick.
+            // The pivot is the anchor corner. With the flag set it is the top-right corner, so
+            // the text swings away from the axis.
             group.ᜀ(new RotateTransform());
             group.ᜀ().ᜀ(-45f, new System.Drawing.PointF(pivotX, pivotY));
         }
