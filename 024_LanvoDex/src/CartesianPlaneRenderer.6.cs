@@ -407,11 +407,11 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRendererBase
 		group.__nd6d824abba4afde81129c71d(label.dos());
 
 		// Rotated labels turn by -45 degrees around the corner nearest the axis line: the
-		// bottom-right corner for outside labels, the top-left corner otherwise.
+		// top-right corner for outside labels, the bottom-left corner otherwise.
 		if (!isSecondary && ArePrimaryLabelsRotated())
 		{
 			float pivotX = axis.IsLabelOutside() ? position.X + label.dot().Width : position.X;
-			float pivotY = axis.IsLabelOutside() ? position.Y + label.dot().Height : position.Y;
+			float pivotY = axis.IsLabelOutside() ? position.Y : position.Y + label.dot().Height;
 
 			group.dhh(new TransformMatrix());
 			group.__nd4735e3a265e16eee03f5971().ykp(-45f, new PointF(pivotX, pivotY));
