@@ -343,7 +343,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 			// The pivot is the label corner nearest the axis, so the label stays attached to its
 			// tick after the -45 degree turn.
 			float pivotX = axis.ᜮ() ? position.X + label.ᜁ().Width : position.X;
-			float pivotY = axis.ᜮ() ? position.Y + label.ᜁ().Height : position.Y;
+			float pivotY = axis.ᜮ() ? position.Y : position.Y + label.ᜁ().Height;
 			group.ᜀ(new RenderStyle());
 			group.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
 		}
