@@ -402,10 +402,10 @@ internal class CartesianPlaneRenderer :
         ((IEntityList)group).Add((AppearanceReference)text.Entity);
         if (!isVertical && RotateXLabels)
         {
-            // The text is pivoted at its top-left or bottom-right corner, so the tilted label
+            // The text is pivoted at its bottom-left or top-right corner, so the tilted label
             // stays anchored at the tick on its side of the axis.
             float pivotX = axis.LabelsLow ? location.X + text.Bounds.Width : location.X;
-            float pivotY = axis.LabelsLow ? location.Y + text.Bounds.Height : location.Y;
+            float pivotY = axis.LabelsLow ? location.Y : location.Y + text.Bounds.Height;
             group.SetTransform(new EntityTransform());
             group.Transform.RotateAt(-45f, new PointF(pivotX, pivotY));
         }
