@@ -484,12 +484,12 @@ internal class CartesianPlaneRenderer :
 		ShapeElement shape = new ShapeElement();
 		shape.AddElement((RenderElement)layout.Element);
 
-		// The rotation turns the label about the corner nearest the axis: bottom-right when labels
-		// sit at the start, otherwise top-left.
+		// The rotation turns the label about the corner nearest the axis: top-right when labels
+		// sit at the start, otherwise bottom-left.
 		if (!vertical && HorizontalLabelsRotated)
 		{
 			float pivotX = axis.LabelsAtStart ? p.X + layout.Bounds.Width : p.X;
-			float pivotY = axis.LabelsAtStart ? p.Y + layout.Bounds.Height : p.Y;
+			float pivotY = axis.LabelsAtStart ? p.Y : p.Y + layout.Bounds.Height;
 			shape.Transform = new ElementTransform();
 			shape.Transform.Rotate(-45f, new PointF(pivotX, pivotY));
 		}
