@@ -323,7 +323,7 @@ internal class CartesianPlaneRenderer2 : DmlChartPlaneRenderer
             // The rotation pivot is the same corner that was anchored to the tick, so the label
             // swings around its tick point.
             float pivotX = axis.IsLabelPositionFlipped ? location.X + label.Bounds.Width : location.X;
-            float pivotY = axis.IsLabelPositionFlipped ? location.Y + label.Bounds.Height : location.Y;
+            float pivotY = axis.IsLabelPositionFlipped ? location.Y : location.Y + label.Bounds.Height;
             group.Transform = new RenderTransform();
             group.Transform.RotateAt(-45f, new PointF(pivotX, pivotY));
         }
