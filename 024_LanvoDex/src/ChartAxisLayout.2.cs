@@ -312,7 +312,7 @@ internal class ChartAxisLayout : ChartPlaneBase
             // The pivot is the corner nearest the axis, so the -45 degree turn keeps that corner
             // in place.
             float pivotX = axis.IsLabelLow ? position.X + text.Bounds.Width : position.X;
-            float pivotY = axis.IsLabelLow ? position.Y + text.Bounds.Height : position.Y;
+            float pivotY = axis.IsLabelLow ? position.Y : position.Y + text.Bounds.Height;
             group.ApplyOffset(new LabelOffset());
             group.Transform.RotateAt(-45f, new PointF(pivotX, pivotY));
         }
