@@ -482,7 +482,7 @@ internal partial class ChartPlaneRenderer : ChartRendererBase
 				x = pointF2.X;
 			}
 			float y;
-			if (pos.suw())
+			if (!pos.suw())
 			{
 				y = pointF2.Y + layout.ajbi().Height;
 			}
