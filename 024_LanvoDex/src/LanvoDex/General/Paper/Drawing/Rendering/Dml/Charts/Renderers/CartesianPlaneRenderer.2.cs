@@ -382,7 +382,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
                 // The rotation pivot is the corner nearest the axis line, so the turned text keeps
                 // touching its tick.
                 float pivotX = axis.tmh() ? location.X + text.albe().Width : location.X;
-                float pivotY = axis.tmh() ? location.Y + text.albe().Height : location.Y;
+                float pivotY = axis.tmh() ? location.Y : location.Y + text.albe().Height;
 
                 label.agqu(new PointOffset());
                 label.__nd4735e3a265e16eee03f5971().ajcl(-45f, new PointF(pivotX, pivotY));
