@@ -437,7 +437,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 				// The pivot is the anchored corner, so the label turns by -45 degrees around the
 				// point nearest its tick.
 				float pivotX = axis.ᜮ() ? (pointF2.X + shapeBounds.ᜁ().Width) : pointF2.X;
-				float pivotY = axis.ᜮ() ? (pointF2.Y + shapeBounds.ᜁ().Height) : pointF2.Y;
+				float pivotY = axis.ᜮ() ? pointF2.Y : (pointF2.Y + shapeBounds.ᜁ().Height);
 				spr᪼.ᜀ(new TextRotation());
 				spr᪼.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
 			}
