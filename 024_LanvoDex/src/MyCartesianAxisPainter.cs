@@ -321,10 +321,10 @@ internal class MyCartesianAxisPainter : ChartPlaneRenderer {
 		ShapeDrawing drawing = new ShapeDrawing();
 		drawing.Add(visual.Shape());
 		if(!vertical && this.AreHorizontalLabelsRotated) {
-			// The pivot is the label corner nearest the axis (bottom-right on the near side,
-			// top-left otherwise), so the text turns about the point that touches the tick.
+			// The pivot is the label corner nearest the axis (top-right on the near side,
+			// bottom-left otherwise), so the text turns about the point that touches the tick.
 			float pivotX = axis.IsNearSide() ? location.X + visual.Bounds().Width : location.X;
-			float pivotY = axis.IsNearSide() ? location.Y + visual.Bounds().Height : location.Y;
+			float pivotY = axis.IsNearSide() ? location.Y : location.Y + visual.Bounds().Height;
 			drawing.SetTransform(new RotationTransform());
 			drawing.Transform().Rotate(-45f, new PointF(pivotX, pivotY));
 		}
