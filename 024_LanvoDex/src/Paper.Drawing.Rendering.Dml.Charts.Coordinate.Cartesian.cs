@@ -351,7 +351,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 		{
 			// The pivot is the corner nearest the tick, so the label turns around that point.
 			float pivotX = axis.LabelsAtLowSide() ? (location.X + layout.GetBounds().Width) : location.X;
-			float pivotY = axis.LabelsAtLowSide() ? (location.Y + layout.GetBounds().Height) : location.Y;
+			float pivotY = axis.LabelsAtLowSide() ? location.Y : (location.Y + layout.GetBounds().Height);
 			// A fresh transform on the group keeps the rotation separate from the translation
 			// already set on the shape.
 			group.SetTransform(new ShapeTransform());
