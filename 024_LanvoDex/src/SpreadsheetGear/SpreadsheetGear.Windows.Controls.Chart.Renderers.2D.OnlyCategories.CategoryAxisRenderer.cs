@@ -651,7 +651,7 @@ namespace SpreadsheetGear
 			if (!isY_Axis && AreXLabelsRotated)
 			{
 				float pivotX = axis.HasLowLabelPosition() ? location.X + textFrame.GetBounds().Width : location.X;
-				float pivotY = axis.HasLowLabelPosition() ? location.Y + textFrame.GetBounds().Height : location.Y;
+				float pivotY = axis.HasLowLabelPosition() ? location.Y : location.Y + textFrame.GetBounds().Height;
 				group.SetTransform(new ShapeTransform());
 				group.GetTransform().RotateAt(-45f, new PointF(pivotX, pivotY));
 			}
