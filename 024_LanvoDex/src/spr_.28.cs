@@ -322,7 +322,7 @@ internal class sprᷗ : spr⃛
 			// The pivot is the label corner nearest the axis, so the rotated text stays attached
 			// to its tick.
 			float pivotX = axis.ᜮ() ? location.X + text.ᜁ().Width : location.X;
-			float pivotY = axis.ᜮ() ? location.Y + text.ᜁ().Height : location.Y;
+			float pivotY = axis.ᜮ() ? location.Y : location.Y + text.ᜁ().Height;
 			group.ᜀ(new atu());
 			group.ᜀ().ᜀ(-45f, new System.Drawing.PointF(pivotX, pivotY));
 		}
