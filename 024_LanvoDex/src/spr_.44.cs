@@ -406,7 +406,7 @@ internal class spr᯦ : sprᵣ
                 pivotX = position.X;
             }
             float pivotY;
-            if (axis.ᜮ())
+            if (!axis.ᜮ())
             {
                 pivotY = position.Y + text.ᜁ().Height;
             }
