@@ -344,7 +344,7 @@ internal partial class sprᯧ
 				pivotX = location.X + label.ᜁ().Width;
 			}
 			float pivotY;
-			if (!axis.ᜮ())
+			if (axis.ᜮ())
 			{
 				pivotY = location.Y;
 			}
