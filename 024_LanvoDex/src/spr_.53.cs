@@ -238,7 +238,7 @@ internal partial class spr᭫ : aol {
 		if (!isVerticalAxis && AreHorizontalLabelsRotated())
 		{
 			float x = axis.ᜮ() ? location.X + label.ᜁ().Width : location.X;
-			float y = axis.ᜮ() ? location.Y + label.ᜁ().Height : location.Y;
+			float y = axis.ᜮ() ? location.Y : location.Y + label.ᜁ().Height;
 			group.ᜀ(new sprⲕ());
 			// Rotation is about the label corner nearest the axis, so the tilted text stays
 			// anchored at its tick.
