@@ -315,10 +315,10 @@ internal partial class sprᤷ : sprᡖ {
         var group = new sprᲕ();
         group.ᜁ((sprᣅ) label.ᜀ());
         if (!isVertical && HorizontalLabelsOverlap()) {
-            // Pivot is the label's bottom-right corner when ᜮ() is set and its top-left corner
+            // Pivot is the label's top-right corner when ᜮ() is set and its bottom-left corner
             // otherwise. The group turns by -45 degrees about it.
             var pivotX = axis.ᜮ() ? position.X + label.ᜁ().Width : position.X;
-            var pivotY = axis.ᜮ() ? position.Y + label.ᜁ().Height : position.Y;
+            var pivotY = axis.ᜮ() ? position.Y : position.Y + label.ᜁ().Height;
             group.ᜀ(new xo());
             group.ᜀ().ᜀ(-45f, new PointF(
                 pivotX,
