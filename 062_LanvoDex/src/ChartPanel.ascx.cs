@@ -317,7 +317,7 @@ internal class CartesianPlane : sprὸ
         if (!verticalAxis && HorizontalLabelsRotated)
         {
             float pivotX = axis.ᜮ() ? location.X + label.ᜁ().Width : location.X;
-            float pivotY = axis.ᜮ() ? location.Y + label.ᜁ().Height : location.Y;
+            float pivotY = axis.ᜮ() ? location.Y : location.Y + label.ᜁ().Height;
             group.ᜀ(new spr៦());
             group.ᜀ().ᜀ(-45f, new PointF(pivotX, pivotY));
         }
