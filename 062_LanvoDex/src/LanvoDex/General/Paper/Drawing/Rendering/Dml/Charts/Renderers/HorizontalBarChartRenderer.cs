@@ -313,10 +313,10 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 
 			if (!isYAxis && IsXAxisLabelsOverlapping)
 			{
-				// Rotates about the label corner nearest the axis: the bottom-right corner for
-				// low-side labels and the top-left corner otherwise.
+				// Rotates about the label corner nearest the axis: the top-right corner for
+				// low-side labels and the bottom-left corner otherwise.
 				float rotationX = axis.LabelsOnLowSide ? location.X + text.Bounds.Width : location.X;
-				float rotationY = axis.LabelsOnLowSide ? location.Y + text.Bounds.Height : location.Y;
+				float rotationY = axis.LabelsOnLowSide ? location.Y : location.Y + text.Bounds.Height;
 
 				group.Transform = new TransformMatrix();
 				group.Transform.RotateAt(-45f, new PointF(rotationX, rotationY));
