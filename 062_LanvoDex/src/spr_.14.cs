@@ -473,8 +473,8 @@ internal class sprᬁ : sprὸ
                 ? drawingLocation.X + label.ᜁ().Width
                 : drawingLocation.X;
             float pivotY = axis.ᜮ()
-                ? drawingLocation.Y + label.ᜁ().Height
-                : drawingLocation.Y;
+                ? drawingLocation.Y
+                : drawingLocation.Y + label.ᜁ().Height;
 
             group.ᜀ(new spr៦());
             // The group is turned by −45 degrees around the pivot, not around the label centre.
