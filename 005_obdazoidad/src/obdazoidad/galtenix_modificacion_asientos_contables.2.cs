@@ -91,7 +91,7 @@ namespace obdazoidad
 			if (Convert.ToDecimal(txt_credito_remoto.Text.Trim()) > 9999999999.99M)
 			{
                 funciones_publicas.mensaje_informacion("EL campo crédito no puede superar los 9.999.999.999", "");
-				txt_debito_remoto.Focus();
+				txt_credito_remoto.Focus();
 				return false;
 			}
 	        
