@@ -117,6 +117,24 @@ namespace obdazoidad.Tests
         }
 
         [Fact]
+        public void AccountWhoseCurrencyIsNotInTheCurrencyTableIsStillFound()
+        {
+            const string Where = " where empresa = 1 and id_ejercicio = 2 and codigo_0 = 4 and codigo_1 = 1 and codigo_2 = 1 and codigo_3 = 1 and codigo_4 = 2";
+            s.Query("use obdazoidad_empresa_1 update plan_cuentas set moneda = 9" + Where);
+            try
+            {
+                var c = new consulta_cuenta_contable_por_codigo();
+                c.consultar("41112", "1", null);
+                Assert.Equal("", c.Error);
+                Assert.Equal("VENTAS MAYORISTAS | 9 0 False", c.Detalle_ultimo_nivel + " | " + c.Cod_moneda + " " + c.Cotizacion + " " + c.Moneda_local);
+            }
+            finally
+            {
+                s.Query("use obdazoidad_empresa_1 update plan_cuentas set moneda = 1" + Where);
+            }
+        }
+
+        [Fact]
         public void AccountAndSubaccountCodesAreCheckedBeforeTheyAreLookedUp()
         {
             var c = new consulta_cuenta_contable_por_codigo();
