@@ -413,7 +413,7 @@ internal partial class LabelLayout
     // Adding 90 to the slice's mid angle lets the tests below pick which side of the anchor the
     // label hangs on; for a mid angle of 0 the direction is 90, so offsetX pushes the label right
     // by half its width and offsetY stays zero.
-    float direction = this.angle + 90f;
+    float direction = (this.angle + 90f) % 360f;
     float offsetX = 0.0f;
     float offsetY = 0.0f;
     // Exactly 0 and 180 leave offsetX at zero, so labels straight above or below the pie stay
@@ -423,7 +423,7 @@ internal partial class LabelLayout
     else if (direction > 180f && direction < 360f)
       offsetX = -this.labelBounds.Width / 2f;
     // Exactly 90 and 270 leave offsetY at zero, so labels at the far left or right stay vertically
-    // centred; mid angles past 270 give directions above 360 and fall into no band.
+    // centred.
     if (direction >= 0f && direction < 90f || direction > 270f && direction <= 360f)
       offsetY = -this.labelBounds.Height / 2f;
     else if (direction > 90f && direction < 270f)
