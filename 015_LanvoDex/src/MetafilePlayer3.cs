@@ -119,7 +119,7 @@ internal class MetafilePlayer3 : IDisposable
 
 			// At least 8 bytes must remain to read a record header. A truncated tail ends playback
 			// quietly instead of failing partway through a header read.
-			if( this.metafileStream.Position + 8 > this.metafileStream.Length )
+			if( this.metafileStream.Position + 8 > this.metafileEnd )
 			{
 				return;
 			}
