@@ -65,6 +65,10 @@ internal class GlyphLoader
 		}
 		try
 		{
+			if (this.inputLocations.GetSamples()[glyphIndex + 1] == this.inputLocations.GetSamples()[glyphIndex])
+			{
+				return;
+			}
 			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples()[glyphIndex];
 			short contourCount = this.reader.ReadInt16();
 			this.reader.BaseStream.Position -= 2L;
@@ -108,8 +112,8 @@ internal class GlyphLoader
 			}
 			else
 			{
-				argument1 = (short)this.reader.ReadByteValue();
-				argument2 = (short)this.reader.ReadByteValue();
+				argument1 = unchecked((sbyte)this.reader.ReadByteValue());
+				argument2 = unchecked((sbyte)this.reader.ReadByteValue());
 			}
 			if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveAScale) != (GlyphLoader.GlyphFlags)0)
 			{
@@ -134,6 +138,10 @@ internal class GlyphLoader
 			long position = this.reader.BaseStream.Position;
 			this.ReadGlyph(componentIndex, glyfTable, rasterizer, matrix);
 			this.reader.BaseStream.Position = position;
+			if ((glyphFlags & GlyphLoader.GlyphFlags.ArgsAreXYValues) != (GlyphLoader.GlyphFlags)0)
+			{
+				matrix.Translate((float)-argument1, (float)-argument2);
+			}
 		}
 		while ((glyphFlags & GlyphLoader.GlyphFlags.MoreComponents) != (GlyphLoader.GlyphFlags)0);
 		if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveInstructions) != (GlyphLoader.GlyphFlags)0)
@@ -228,7 +236,7 @@ internal class GlyphLoader
 	{
 		short num = this.reader.ReadInt16();
 		float num2 = (float)(num >> 14);
-		float num3 = (float)(num & 16383) / 16383f;
+		float num3 = (float)(num & 16383) / 16384f;
 		return num2 + num3;
 	}
 
