@@ -135,6 +135,8 @@ class TextFlowLayout : ContentNode2
         TextFlowLayout layout = new TextFlowLayout();
         bool allowEdit = ElementFlow.GetLayoutEnabled();
         ElementFlow.SetLayoutEnabled(true);
+        try
+        {
         PathElementGroup container = shape;
         // When the first child is a series element, pictures are read from that series and not
         // from the shape itself.
@@ -158,7 +160,11 @@ class TextFlowLayout : ContentNode2
             }
             layout.Add(new LayoutItem2(image));
         }
-        ElementFlow.SetLayoutEnabled(allowEdit);
+        }
+        finally
+        {
+            ElementFlow.SetLayoutEnabled(allowEdit);
+        }
         return layout;
     }
 
