@@ -63,7 +63,7 @@ internal class FontMetricsProvider : CostModel
             if (cmapSubtable != null)
             {
                 glyphId = cmapSubtable.GetGlyphIndex(character);
-                glyphMetrix = font.Border.Metrics().Get(glyphId);
+                glyphMetrix = font.Border.Metrics().Get(Math.Min(glyphId, font.Border.Metrics().Count() - 1));
 
                 // Divides by the value that UnitsPerEm also returns, so the result is in ems. For
                 // example, an advance of 1024 in a 2048-unit font gives 0.5.
