@@ -126,12 +126,12 @@ internal abstract partial class ChartSeriesBuilder
 
     protected void RenderConnectorLines(CartesianPlaneRenderer pChart, ChartRenderContext pRenderer)
     {
-        // Skip drawing only when every comparison matches.
-        if (chart.GetChartType() == DmlChartType.AreaChart
-            && chart.GetChartType() == DmlChartType.Area3DChart
-            && chart.GetChartType() == DmlChartType.LineChart
-            && chart.GetChartType() == DmlChartType.Line3DChart
-            && chart.GetChartType() == DmlChartType.StockChart)
+        // Drop lines are drawn only for area, line and stock charts.
+        if (chart.GetChartType() != DmlChartType.AreaChart
+            && chart.GetChartType() != DmlChartType.Area3DChart
+            && chart.GetChartType() != DmlChartType.LineChart
+            && chart.GetChartType() != DmlChartType.Line3DChart
+            && chart.GetChartType() != DmlChartType.StockChart)
         {
             return;
         }
@@ -140,9 +140,9 @@ internal abstract partial class ChartSeriesBuilder
 
     protected void RenderDropLines(CartesianPlaneRenderer pChart, ChartRenderContext pRenderer)
     {
-        if (chart.GetChartType() == DmlChartType.LineChart
-            && chart.GetChartType() == DmlChartType.Line3DChart
-            && chart.GetChartType() == DmlChartType.StockChart)
+        if (chart.GetChartType() != DmlChartType.LineChart
+            && chart.GetChartType() != DmlChartType.Line3DChart
+            && chart.GetChartType() != DmlChartType.StockChart)
         {
             return;
         }
@@ -262,7 +262,7 @@ internal abstract partial class ChartSeriesBuilder
         upperSeries.GetBubbleSizes().SetSeries(new ChartValueSeries(firstData.GetBubbleSizes().GetSeries().ValueType, false));
 
         lowerSeries = new DataPoint();
-        lowerSeries.GetLabels().SetSeries(new ChartValueSeries(firstData.GetBubbleSizes().GetSeries().ValueType, false));
+        lowerSeries.GetLabels().SetSeries(new ChartValueSeries(firstData.GetLabels().GetSeries().ValueType, false));
         lowerSeries.GetBubbleSizes().SetSeries(new ChartValueSeries(firstData.GetBubbleSizes().GetSeries().ValueType, false));
 
         foreach (DataPoint item in chart.GetSeriesList())
