@@ -174,6 +174,11 @@ internal abstract class ShapeStyleBase : IProviderSource
 
     internal virtual IColorScheme GetAltColor(int index)
     {
+        if (this.Theme().SeriesRef.Colors() == null)
+        {
+            return null;
+        }
+
         int position = index % this.Theme().SeriesRef.Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().SeriesRef.Colors()[position];
 
@@ -182,6 +187,11 @@ internal abstract class ShapeStyleBase : IProviderSource
 
     internal virtual ColorModifier GetAltShade(int index)
     {
+        if (this.Theme().SeriesRef.Styles() == null)
+        {
+            return null;
+        }
+
         int position = index % this.Theme().SeriesRef.Styles().Length;
         return this.Theme().SeriesRef.Styles()[position];
     }
