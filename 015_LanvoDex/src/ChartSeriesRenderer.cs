@@ -39,7 +39,7 @@ internal class ChartSeriesRenderer
 			{
 				DataPoint2 x = series.GetLabels().aoaf(index);
 				DataPoint2 y = series.GetBubbleSizes().aoaf(index);
-				if (x == null && y == null)
+				if (x == null || y == null)
 				{
 					continue;
 				}
