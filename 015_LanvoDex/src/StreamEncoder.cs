@@ -72,7 +72,6 @@ internal class StreamEncoder
     internal void WriteSymbolTable()
     {
         addToStream((byte)6);
-        RegisterMappingLength /= 4;
         addToStream((short)RegisterMappingLength);
         addToStream((short)0);
         addToStream((short)startcharacter);
