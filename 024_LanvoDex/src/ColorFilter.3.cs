@@ -132,7 +132,7 @@ class ColorFilter
 		float cos = (float)Math.Cos(angle);
 		float sin = (float)Math.Sin(angle);
 		float m00 = 0.213f + cos * 0.787f - sin * 0.213f;
-		float m10 = 0.213f - cos * 0.212f + sin * 0.143f;
+		float m10 = 0.213f - cos * 0.213f + sin * 0.143f;
 		float m20 = 0.213f - cos * 0.213f - sin * 0.787f;
 		float m01 = 0.715f - cos * 0.715f - sin * 0.715f;
 		float m11 = 0.715f + cos * 0.285f + sin * 0.14f;
