@@ -232,9 +232,7 @@ internal abstract class ChartRendererBase
         openSeries.GetCategories().SetReference(new ChartValueReference(first.GetCategories().GetData().GetFormula(), false));
         openSeries.GetValues().SetReference(new ChartValueReference(first.GetValues().GetData().GetFormula(), false));
         closeSeries = new ChartSeries();
-        // The close series takes its category reference from the first series' value formula,
-        // unlike the open series.
-        closeSeries.GetCategories().SetReference(new ChartValueReference(first.GetValues().GetData().GetFormula(), false));
+        closeSeries.GetCategories().SetReference(new ChartValueReference(first.GetCategories().GetData().GetFormula(), false));
         closeSeries.GetValues().SetReference(new ChartValueReference(first.GetValues().GetData().GetFormula(), false));
         foreach (ChartSeries series in chart.GetSeries())
         {
