@@ -252,12 +252,11 @@ null)
     {
         ChartSeries series = (ChartSeries) chart.SeriesList()[0];
         highValues = new ChartSeries();
-        // Format codes are copied from the first series; the low series takes its X format from
-        // that series' Y values.
+        // Format codes are copied from the first series.
         highValues.XValues().SetValues(new ChartValue(series.XValues().Values().FormatCode(), false));
         highValues.YValues().SetValues(new ChartValue(series.YValues().Values().FormatCode(), false));
         lowValues = new ChartSeries();
-        lowValues.XValues().SetValues(new ChartValue(series.YValues().Values().FormatCode(), false));
+        lowValues.XValues().SetValues(new ChartValue(series.XValues().Values().FormatCode(), false));
         lowValues.YValues().SetValues(new ChartValue(series.YValues().Values().FormatCode(), false));
         foreach (object obj in chart.SeriesList())
         {
