@@ -220,9 +220,7 @@ internal abstract class ChartRendererBase
 		highSeries.aptz().asmq(new DataValue(firstSeries.aptz().asmq().agus(), false));
 		highSeries.apua().asmq(new DataValue(firstSeries.apua().asmq().agus(), false));
 		lowSeries = new ChartSeries();
-		// The low series takes its category settings from the first series' values, unlike the
-		// high series.
-		lowSeries.aptz().asmq(new DataValue(firstSeries.apua().asmq().agus(), false));
+		lowSeries.aptz().asmq(new DataValue(firstSeries.aptz().asmq().agus(), false));
 		lowSeries.apua().asmq(new DataValue(firstSeries.apua().asmq().agus(), false));
 		foreach (ChartSeries item in chart.ina())
 		{
