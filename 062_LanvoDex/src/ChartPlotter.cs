@@ -88,20 +88,20 @@ abstract class ChartPlotter
   }
 
   protected void DrawFilled(ChartPlane plane, ChartContext2 context) {
-    if (chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.AreaChart
-        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Area3DChart
-        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
-        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
-        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
+    if (chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.AreaChart
+        && chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Area3DChart
+        && chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
+        && chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
+        && chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
       return;
     }
     this.DrawConnectorLines(plane, context, true);
   }
 
   protected void DrawLinear(ChartPlane plane, ChartContext2 context) {
-    if (chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
-        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
-        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
+    if (chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
+        && chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
+        && chartGroup.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
       return;
     }
     this.DrawConnectorLines(plane, context, false);
@@ -212,7 +212,7 @@ abstract class ChartPlotter
 
     categorySeries = new ChartModel();
 
-    categorySeries.PrimarySeries().SetValues(new ChartSeriesValues(b0.SecondarySeries().Values().ValueType(), false));
+    categorySeries.PrimarySeries().SetValues(new ChartSeriesValues(b0.PrimarySeries().Values().ValueType(), false));
 
     categorySeries.SecondarySeries().SetValues(new ChartSeriesValues(b0.SecondarySeries().Values().ValueType(), false));
 
