@@ -38,13 +38,13 @@ internal class ColorConverter
 			redTable[i] = profile.obr * (float)Math.Pow((float)i / (float)tableSize, exponent);
 		}
 		exponent = 1.0 / (double)profile.obz;
-		blueStep = (profile.obo - profile.obu) / (float)tableSize;
+		blueStep = (profile.obq - profile.obw) / (float)tableSize;
 		for (i = 0; i <= tableSize; i++)
 		{
 			blueTable[i] = profile.obt * (float)Math.Pow((float)i / (float)tableSize, exponent);
 		}
 		exponent = 1.0 / (double)profile.oby;
-		greenStep = (profile.obo - profile.obu) / (float)tableSize;
+		greenStep = (profile.obp - profile.obv) / (float)tableSize;
 		for (i = 0; i <= tableSize; i++)
 		{
 			greenTable[i] = profile.obs * (float)Math.Pow((float)i / (float)tableSize, exponent);
