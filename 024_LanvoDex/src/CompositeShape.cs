@@ -263,15 +263,14 @@ internal class CompositeShape : IGlyphSource
 	{
 		get
 		{
-			// The bounds are grown by each child's width and height, starting from the first
-			// non-empty child rather than taking a union.
+			// The bounds are the union of the children's bounds.
 			RectangleF bounds = default(RectangleF);
 			for (int i = 0; i < Children.Length; i++)
 			{
 				RectangleF childBounds = Children[i].Bounds;
 				if (!bounds.IsEmpty)
 				{
-					bounds.Inflate(childBounds.Width, childBounds.Height);
+					bounds = RectangleF.Union(bounds, childBounds);
 				}
 				else
 				{
@@ -302,6 +301,7 @@ internal class CompositeShape : IGlyphSource
 		Matrix matrix = new Matrix();
 		matrix.Translate(x, y);
 		graphicsPath.Transform(matrix);
+		matrix.Dispose();
 		return graphicsPath;
 	}
 
@@ -339,7 +339,7 @@ internal class CompositeShape : IGlyphSource
 				RectangleF childBounds = Children[i].ChildBounds;
 				if (!bounds.IsEmpty)
 				{
-					bounds.Inflate(childBounds.Width, childBounds.Height);
+					bounds = RectangleF.Union(bounds, childBounds);
 				}
 				else
 				{
