@@ -72,10 +72,28 @@ internal class BezierCurve : ArcFactory
 			b - 2f * a,
 			c - b + a
 		};
-		int count = -1;
+		float[] roots = new float[2];
+		int count = 0;
+		if (coefficients[2] == 0f)
+		{
+			if (coefficients[1] != 0f)
+			{
+				roots[count++] = -coefficients[0] / coefficients[1];
+			}
+		}
+		else
+		{
+			float disc = coefficients[1] * coefficients[1] - 4f * coefficients[2] * coefficients[0];
+			if (disc >= 0f)
+			{
+				float sq = (float)Math.Sqrt(disc);
+				roots[count++] = (-coefficients[1] + sq) / (2f * coefficients[2]);
+				roots[count++] = (-coefficients[1] - sq) / (2f * coefficients[2]);
+			}
+		}
 		for (int index = 0; index < count; index++)
 		{
-			float t = coefficients[index];
+			float t = roots[index];
 			if (t > 0f && t < 1f)
 			{
 				float value = (1f - t) * (1f - t) * (1f - t) * p0 + 3f * t * (1f - t) * (1f - t) * p1 + 3f * t * t * (1f - t) * p2 + t * t * t * p3;
@@ -89,6 +107,13 @@ internal class BezierCurve : ArcFactory
 				}
 			}
 		}
+	}
+
+	private static float Distance(PointF from, PointF to)
+	{
+		float dx = to.X - from.X;
+		float dy = to.Y - from.Y;
+		return (float)Math.Sqrt(dx * dx + dy * dy);
 	}
 
 	public virtual float MinX()
@@ -297,6 +322,11 @@ internal class BezierCurve : ArcFactory
 		{
 			return (polygon + chord) / 2f;
 		}
-		return 0f;
+		BezierCurve left = new BezierCurve();
+		BezierCurve right = new BezierCurve();
+		Split(left, right);
+		float leftLength = left.EstimateLength(Distance(left.StartPoint, left.ControlPoint1), Distance(left.ControlPoint2, left.EndPoint), limit);
+		float rightLength = right.EstimateLength(Distance(right.StartPoint, right.ControlPoint1), Distance(right.ControlPoint2, right.EndPoint), limit);
+		return leftLength + rightLength;
 	}
 }
