@@ -259,6 +259,7 @@ internal class CmapSubtable {
 internal class HighByteMappingSubtable : CmapSubtable {
 	private SubHeader[] subHeaders;
 	private ushort[] glyphIndexArray;
+	private long glyphIndexArrayStart;
 	private int[] subHeaderKeys = new int[256];
 	public HighByteMappingSubtable(ushort A_0, ushort A_1) : base(A_0, A_1)
 	{
@@ -283,8 +284,9 @@ internal class HighByteMappingSubtable : CmapSubtable {
 			this.subHeaders[j].EntryCount = A_0.ReadUInt16BigEndian();
 			this.subHeaders[j].IdDelta = A_0.ReadInt16();
 			this.subHeaders[j].IdRangeOffset = A_0.ReadUInt16BigEndian();
-			long rangeStart = A_0.Position + (long)this.subHeaders[j].IdRangeOffset;
-			long rangeEnd = A_0.Position + (long)this.subHeaders[j].IdRangeOffset + (long)this.subHeaders[j].EntryCount;
+			long rangeStart = A_0.Position - 2L + (long)this.subHeaders[j].IdRangeOffset;
+			this.subHeaders[j].DataStart = rangeStart;
+			long rangeEnd = A_0.Position - 2L + (long)this.subHeaders[j].IdRangeOffset + (long)this.subHeaders[j].EntryCount;
 			if (rangeStart < start)
 			{
 				start = rangeStart;
@@ -299,6 +301,7 @@ internal class HighByteMappingSubtable : CmapSubtable {
 			throw new EndOfStreamException();
 		}
 		this.glyphIndexArray = new ushort[end - start + 1L];
+		this.glyphIndexArrayStart = start;
 		A_0.SeekTo(start);
 		for (long k = 0L; k < (long)this.glyphIndexArray.Length; k += 1L)
 		{
@@ -325,7 +328,7 @@ internal class HighByteMappingSubtable : CmapSubtable {
 		{
 			return 0;
 		}
-		int arrayIndex = subHeader.FirstCode + lowByte;
+		int arrayIndex = (int)((subHeader.DataStart - this.glyphIndexArrayStart) / 2L) + (lowByte - subHeader.FirstCode);
 		if (arrayIndex >= this.glyphIndexArray.Length)
 		{
 			return 0;
@@ -344,6 +347,7 @@ internal class HighByteMappingSubtable : CmapSubtable {
 		public ushort EntryCount;
 		public short IdDelta;
 		public ushort IdRangeOffset;
+		public long DataStart;
 	}
 }
 internal abstract class CompositeElement : eg {
