@@ -5,6 +5,7 @@ internal class GlyphIndexMap : CharacterMap
 {
   private CodeRange[] ranges;
   private ushort[] glyphIds;
+  private long glyphIdsStart;
   private int[] subHeaderKeys = new int[256];
 
   public GlyphIndexMap(ushort platformId, ushort encodingId)
@@ -31,14 +32,16 @@ internal class GlyphIndexMap : CharacterMap
       this.ranges[index].CodeCount = stream.ixf();
       this.ranges[index].Delta = stream.ixb();
       this.ranges[index].GlyphOffset = stream.ixf();
-      long start = stream.iwq() + (long) this.ranges[index].GlyphOffset;
-      long end = stream.iwq() + (long) this.ranges[index].GlyphOffset + (long) this.ranges[index].CodeCount;
+      long start = stream.iwq() - 2L + (long) this.ranges[index].GlyphOffset;
+      this.ranges[index].DataStart = start;
+      long end = stream.iwq() - 2L + (long) this.ranges[index].GlyphOffset + (long) this.ranges[index].CodeCount;
       if (start < minOffset)
         minOffset = start;
       if (end > maxOffset)
         maxOffset = end;
     }
     this.glyphIds = new ushort[maxOffset - minOffset + 1L];
+    this.glyphIdsStart = minOffset;
     stream.iwt(minOffset);
     for (long index = 0; index < (long) this.glyphIds.Length; ++index)
       this.glyphIds[index] = stream.ixf();
@@ -56,7 +59,7 @@ internal class GlyphIndexMap : CharacterMap
     CodeRange range = this.ranges[rangeIndex];
     if ((int) lowByte < (int) range.FirstCode || (int) lowByte >= (int) range.FirstCode + (int) range.CodeCount)
       return 0;
-    int glyphIndex = (int) range.FirstCode + (int) lowByte;
+    int glyphIndex = (int) ((range.DataStart - this.glyphIdsStart) / 2L) + ((int) lowByte - (int) range.FirstCode);
     if (this.glyphIds == null || glyphIndex >= this.glyphIds.Length)
       return 0;
     int glyph = (int) this.glyphIds[glyphIndex];
@@ -71,5 +74,6 @@ internal class GlyphIndexMap : CharacterMap
     public ushort CodeCount;
     public short Delta;
     public ushort GlyphOffset;
+    public long DataStart;
   }
 }
