@@ -2,6 +2,7 @@ internal class CmapSubtable : HorizontalMetric
 {
     private CmapSubtable.Segment[] segments;
     private ushort[] glyphIds;
+    private long glyphIdsStart;
     private int[] subHeaderKeys = new int[256];
 
     public CmapSubtable(ushort first, ushort second) : base(first, second)
@@ -44,8 +45,9 @@ internal class CmapSubtable : HorizontalMetric
             segments[segmentIndex].IdDelta = reader.ReadInt16();
             segments[segmentIndex].IdRangeOffset = reader.ReadUInt16();
 
-            start = reader.Position + segments[segmentIndex].IdRangeOffset;
-            end = reader.Position + segments[segmentIndex].IdRangeOffset + segments[segmentIndex].StartCode;
+            start = reader.Position - 2 + segments[segmentIndex].IdRangeOffset;
+            segments[segmentIndex].DataStart = start;
+            end = reader.Position - 2 + segments[segmentIndex].IdRangeOffset + segments[segmentIndex].StartCode;
             if (minOffset > start)
                 minOffset = start;
 
@@ -54,6 +56,7 @@ internal class CmapSubtable : HorizontalMetric
         }
 
         glyphIds = new ushort[maxOffset - minOffset + 1];
+        glyphIdsStart = minOffset;
 
         reader.Seek(minOffset);
 
@@ -71,6 +74,7 @@ internal class CmapSubtable : HorizontalMetric
         int segmentIndex;
         byte low;
         Segment segment;
+        int index;
 
         bytes = System.BitConverter.GetBytes((short)character);
 
@@ -88,10 +92,11 @@ internal class CmapSubtable : HorizontalMetric
         if (low < segment.EndCode || low >= segment.EndCode + segment.StartCode)
             return 0;
 
-        if (segment.EndCode + low >= glyphIds.Length)
+        index = (int)((segment.DataStart - glyphIdsStart) / 2) + (low - segment.EndCode);
+        if (index >= glyphIds.Length)
             return 0;
 
-        glyphId = glyphIds[segment.EndCode + low];
+        glyphId = glyphIds[index];
         if (glyphId != 0)
             glyphId += segment.IdDelta;
 
@@ -108,5 +113,7 @@ internal class CmapSubtable : HorizontalMetric
         public short IdDelta;
 
         public ushort IdRangeOffset;
+
+        public long DataStart;
     }
 }
