@@ -60,7 +60,6 @@ internal class CmapTableBuilder
     internal void WriteGlyphIndexes()
     {
         this.WriteShort((short)6);
-        this.subtableLength /= 4;
         this.WriteShort((short)this.subtableLength);
         this.WriteShort((short)0);
         this.WriteShort((short)this.firstCode);
