@@ -45,7 +45,6 @@ internal class FontTableWriter
 	internal void WriteGlyphIndexes()
 	{
 		this.WriteShort(6);
-		this.tableLength /= 4;
 		this.WriteShort((short)this.tableLength);
 		this.WriteShort(0);
 		this.WriteShort((short)this.firstCode);
