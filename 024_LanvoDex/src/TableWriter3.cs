@@ -48,8 +48,6 @@ internal class TableWriter3 {
     internal void WriteIndexTable()
     {
         writeInt16(6);
-        // Divides the field in place, so a second call to this method writes a smaller value.
-        calcLoca_size /= 4;
         // The cast keeps only the low 16 bits of the value.
         writeInt16((short)calcLoca_size);
         writeInt16(0);
