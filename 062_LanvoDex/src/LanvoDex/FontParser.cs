@@ -62,9 +62,6 @@ namespace LanvoDex
 		internal void WriteFormat6()
 		{
 			WriteShort(6);
-			// This changes tableLength in place, so calling this method a second time would divide
-			// it again.
-			tableLength /= 4;
 			WriteShort((short)tableLength);
 			WriteShort(0);
 			WriteShort((short)firstCode);
