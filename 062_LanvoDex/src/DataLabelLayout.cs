@@ -412,7 +412,7 @@ internal class DataLabelLayout
         // Turning the mid-angle by 90 degrees makes 0..360 bands map to screen sides: for 0 <
         // direction < 180 the label moves right by half its width, for 180..360 it moves left, and
         // exactly 0 or 180 adds no horizontal shift.
-        float direction = angle + 90f;
+        float direction = (angle + 90f) % 360f;
         float offsetX = 0f, offsetY = 0f;
         if (direction > 0 && direction < 180) {
             offsetX = labelBounds.Width/2;
