@@ -331,7 +331,7 @@ partial class DataLabelLayout {
 		RectangleF outerBounds = new RectangleF(bounds.X - GetGap(), bounds.Y - GetGap(), bounds.Width + 2f * GetGap(), bounds.Height + 2f * GetGap());
 		ArcGeometry2 arc = new ArcGeometry2(outerBounds, 0d, angle);
 		PointF arcPoint = arc.aimd();
-		float direction = angle + 90f;
+		float direction = (angle + 90f) % 360f;
 		float offsetX = 0f;
 		float offsetY = 0f;
 		// Direction is the angle turned a quarter turn. Labels on the right half shift right by
