@@ -420,7 +420,7 @@ internal partial class DataLabel
         // The slice's mid-angle plus 90 decides which side of the point the label is pushed to.
         // For example, with angle 0 the label angle is 90, so the label is pushed right by half
         // its width and gets no vertical shift.
-        float labelAngle = angle + 90f;
+        float labelAngle = (angle + 90f) % 360f;
         float offsetX = 0f;
         float offsetY = 0f;
 
@@ -431,8 +431,7 @@ internal partial class DataLabel
         else if (labelAngle > 180f && labelAngle < 360f)
             offsetX = -labelRect.Width / 2f;
 
-        // Exactly 90 and 270 leave offsetY at zero. Angles past 360 match none of these ranges and
-        // get no offset.
+        // Exactly 90 and 270 leave offsetY at zero.
         if ((labelAngle >= 0f && labelAngle < 90f) || (labelAngle > 270f && labelAngle <= 360f))
             offsetY = -labelRect.Height / 2f;
         else if (labelAngle > 90f && labelAngle < 270f)
