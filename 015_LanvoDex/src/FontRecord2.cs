@@ -98,7 +98,7 @@ internal class FontRecord2 : SerializableBase
 		{ 63744, 64255, 7, 32 },
 		{ 194560, 195103, 7, 32 },
 		{ 64256, 64335, 7, 64 },
-		{ 64336, 65023, 7, 64 },
+		{ 64336, 65023, 7, 128 },
 		{ 65056, 65071, 8, 1 },
 		{ 65040, 65055, 8, 2 },
 		{ 65072, 65103, 8, 2 },
@@ -368,6 +368,7 @@ internal class FontRecord2 : SerializableBase
 		FontRecord2 fontRecord = new FontRecord2();
 		// Default size is 400 and is written as a 16-bit value.
 		fontRecord.Size = 400;
+		fontRecord.Payload = new byte[24];
 		return fontRecord;
 	}
 
@@ -426,13 +427,7 @@ internal class FontRecord2 : SerializableBase
 		}
 		BinaryHelper.WriteByteFromShort(binaryWriter, (short)value);
 		Metrics.Write(A_0);
-		// The first eight Payload bytes are overwritten with 1 on every write, which changes the
-		// stored Payload itself, so range bits set by EncodeName in those bytes are lost after a
-		// write. A Payload shorter than 8 bytes throws here.
-		for (int i = 0; i < 8; i++)
-		{
-			Payload[i] = 1;
-		}
+		// The payload is written as set from font data or by EncodeName.
 		A_0.Write(Payload);
 		A_0.Write(System.Text.Encoding.Unicode.GetBytes(FaceName + '\0'));
 		if (StyleName != null && StyleName != "")
