@@ -97,7 +97,7 @@ internal class FontRecord2 : RecordBase2
 		new int[] { 63744, 64255, 7, 32 },
 		new int[] { 194560, 195103, 7, 32 },
 		new int[] { 64256, 64335, 7, 64 },
-		new int[] { 64336, 65023, 7, 64 },
+		new int[] { 64336, 65023, 7, 128 },
 		new int[] { 65056, 65071, 8, 1 },
 		new int[] { 65040, 65055, 8, 2 },
 		new int[] { 65072, 65103, 8, 2 },
@@ -357,6 +357,7 @@ internal class FontRecord2 : RecordBase2
 		FontRecord2 record = new FontRecord2();
 		// 400 is used as the default weight; the parameterless constructor leaves weight at 0.
 		record.SetWeight(400);
+		record.SetUnicodeRanges(new byte[24]);
 		return record;
 	}
 
@@ -424,13 +425,7 @@ internal class FontRecord2 : RecordBase2
 		ByteUtils.WriteByte(writer, (short)styleMarker);
 		GetFlags().Write(writer);
 
-		// The first eight range bytes are set to 1 on every write, so those bits set by
-		// MarkUnicodeRanges are not kept; this also throws if the ranges are null or shorter than
-		// eight bytes.
-		for (int i = 0; i < 8; i++)
-		{
-			GetUnicodeRanges()[i] = 1;
-		}
+		// The ranges are written as set from font data or by MarkUnicodeRanges.
 
 		writer.Write(GetUnicodeRanges());
 		writer.Write(Encoding.Unicode.GetBytes(string.Concat(GetFaceName(), '\0')));
