@@ -72,11 +72,12 @@ internal class FlowDocumentWriter : IGraphicsContext
     /// <summary>
     /// Caps the longer page side at 1584 and scales the shorter side by the same ratio, keeping the
     /// aspect. For a 2000 x 1000 page, scale becomes 0.792 and the page becomes 1584 x 792. Pages
-    /// within the cap leave scale untouched. The scale field is shared by every later coordinate
+    /// within the cap get scale 1. The scale field is shared by every later coordinate
     /// conversion in this writer.
     /// </summary>
     private void ScaleToFit(ref float width, ref float height)
     {
+        scale = 1f;
         if (height > 1584f || width > 1584f)
         {
             if (width > height)
