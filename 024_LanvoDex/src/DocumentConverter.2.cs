@@ -150,6 +150,7 @@ internal class DocumentConverter : IFormatWriter
     /// </summary>
     private void AdjustPageSize(ref float width, ref float height)
     {
+        scale = 1;
         if ((width > height && width > 1584F))
         {
             float ratio = height / width;
