@@ -138,11 +138,11 @@ internal class FlowDocumentConverter : DocumentWriterBase
     /// <summary>
     /// Pages with a side over 1584 points are shrunk to fit 1584 while keeping the aspect ratio.
     /// The factor is stored in scale and applied later to margins, frames, fonts and images.
-    /// Example: 3168 x 2000 becomes 1584 x 1000 with scale 0.5. Scale is never reset to 1, so a
-    /// later page that fits keeps the last oversized page's factor.
+    /// Example: 3168 x 2000 becomes 1584 x 1000 with scale 0.5. A page that fits gets scale 1.
     /// </summary>
     private void ScaleToFit(ref float width, ref float height)
     {
+        this.scale = 1.0f;
         if (height > 1584f || width > 1584f)
         {
             if (width > height)
