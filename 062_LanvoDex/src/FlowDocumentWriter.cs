@@ -65,11 +65,11 @@ internal class FlowDocumentWriter : IFlowWriter
     /// <summary>
     /// Fits a page into 1584 units along its longer side and keeps its shape. For example, 2000 by
     /// 1000 becomes 1584 by 792 with a scale of 0.792. The scale is kept and applied to every later
-    /// coordinate. A page that already fits leaves the scale unchanged from the last page that was
-    /// reduced.
+    /// coordinate. A page that already fits gets a scale of 1.
     /// </summary>
     private void ClampPageSize(ref float A_0, ref float A_1)
     {
+        this.scale = 1.0f;
         if (A_0 > A_1)
         {
             if (A_0 > 1584)
