@@ -359,7 +359,7 @@ internal class ElementLayout
 				bool canJoin = false;
 				if (wrapper.GetItem() is PageBlock && candidate.GetItem() is PageBlock)
 				{
-					merged = TryMergeTables(wrapper, candidate, block);
+					merged |= TryMergeTables(wrapper, candidate, block);
 				}
 				else if (!(wrapper.GetItem() is PageBlock) && !(candidate.GetItem() is PageBlock) && !block.IsHorizontal())
 				{
@@ -367,7 +367,7 @@ internal class ElementLayout
 				}
 				if (canJoin)
 				{
-					merged = JoinIntoRow(wrapper, candidate);
+					merged |= JoinIntoRow(wrapper, candidate);
 				}
 			}
 		}
@@ -499,8 +499,7 @@ internal class ElementLayout
 		ElementWrapper first = null;
 		foreach (ElementWrapper column in sorted)
 		{
-			// The first column seen is kept as the reference. Every later column is compared only
-			// against that leftmost column.
+			// Every later column is compared against the column before it in left order.
 			if (ElementWrapper.AreSame(first, null))
 			{
 				first = column;
@@ -511,6 +510,7 @@ internal class ElementLayout
 				overlapping = true;
 				break;
 			}
+			first = column;
 		}
 		return overlapping;
 	}
@@ -542,6 +542,10 @@ internal class ElementLayout
 				first.SetItem(row);
 				row.SetParent(parent);
 				joined = true;
+			}
+			else
+			{
+				return joined;
 			}
 		}
 		if (row.Add(second.GetItem()))
