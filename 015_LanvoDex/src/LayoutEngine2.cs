@@ -428,9 +428,8 @@ private static bool MergeNeighbourLists(PageLayoutBuilder root, ElementCollectio
 			}
 			if (cell.Item is PageLayoutBuilder && neighbour.Item is PageLayoutBuilder)
 			{
-				// Each result overwrites the previous one, so the returned flag reflects the last
-				// attempt made for each neighbour.
-				changed = MergeBuilders(cell, neighbour, root);
+				// changed keeps an earlier success even when a later attempt fails.
+				changed |= MergeBuilders(cell, neighbour, root);
 				continue;
 			}
 			// Mixed builder and plain pairs are never joined, and a flipped root joins only
@@ -442,7 +441,7 @@ private static bool MergeNeighbourLists(PageLayoutBuilder root, ElementCollectio
 			bool can_join = GeometryComparer.AreStacked(cell.Item, neighbour.Item) || CanJoinLists(cell.Item, neighbour.Item);
 			if (can_join)
 			{
-				changed = JoinIntoList(cell, neighbour);
+				changed |= JoinIntoList(cell, neighbour);
 			}
 		}
 	}
@@ -591,12 +590,13 @@ private static bool HasCollidingColumns(PageLayoutBuilder builder)
 			first = column;
 			continue;
 		}
-		// Every later column is checked only against the leftmost one.
+		// Every later column is checked against the column before it in left order.
 		if (GeometryComparer.IsSameColumn(first.Item, column.Item))
 		{
 			colliding = true;
 			break;
 		}
+		first = column;
 	}
 	return colliding;
 }
@@ -621,13 +621,17 @@ private static bool JoinIntoList(ItemLocation first, ItemLocation second)
 	{
 		list = new ElementList3();
 		LayoutElement parent = first.Item.Parent();
-		// The first item moves into a new list only if the list accepts it; otherwise the list
-		// stays detached and only the second add can report a change.
+		// The first item moves into a new list only if the list accepts it; otherwise nothing is
+		// joined.
 		if (list.Add(first.Item))
 		{
 			first.Item = list;
 			list.Parent(parent);
 			changed = true;
+		}
+		else
+		{
+			return changed;
 		}
 	}
 	if (list.Add(second.Item))
