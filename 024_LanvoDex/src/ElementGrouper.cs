@@ -456,9 +456,8 @@ internal class ElementGrouper
 				bool canGroup = false;
 				if (item.GetElement() is ContainerElement && neighbor.GetElement() is ContainerElement)
 				{
-					// merged is overwritten and not OR-ed, so the result reflects only the last
-					// neighbour that was tried.
-					merged = TryMergeContainers(item, neighbor, container);
+					// merged keeps an earlier success even when a later attempt fails.
+					merged |= TryMergeContainers(item, neighbor, container);
 				}
 				else if (!(item.GetElement() is ContainerElement) && !(neighbor.GetElement() is ContainerElement) && !container.IsHorizontal())
 				{
@@ -466,7 +465,7 @@ internal class ElementGrouper
 				}
 				if (canGroup)
 				{
-					merged = GroupItems(item, neighbor);
+					merged |= GroupItems(item, neighbor);
 				}
 			}
 		}
@@ -593,7 +592,7 @@ internal class ElementGrouper
 	}
 
 	/// <summary>
-	/// Compares every later item only with the leftmost one, not with each pair.
+	/// Compares every later item with the item before it in left order.
 	/// </summary>
 	private static bool HasOverlaps(ContainerElement container)
 	{
@@ -610,6 +609,7 @@ internal class ElementGrouper
 				overlapping = true;
 				break;
 			}
+			first = item;
 		}
 		return overlapping;
 	}
@@ -639,6 +639,10 @@ internal class ElementGrouper
 				first.SetElement(group);
 				group.SetParent(parent);
 				grouped = true;
+			}
+			else
+			{
+				return grouped;
 			}
 		}
 		if (group.Add(second.GetElement()))
