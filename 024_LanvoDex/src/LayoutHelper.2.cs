@@ -309,7 +309,7 @@ internal class LayoutHelper
                 {
                     // Two collections are merged as columns here. similar stays false, so
                     // GroupCells below is not reached for this pair.
-                    changed = MergeColumns(cell, neighbour, elements);
+                    changed |= MergeColumns(cell, neighbour, elements);
                 }
                 else if (!(cell.nel() is ElementCollection) && !(neighbour.nel() is ElementCollection) && !elements.kqw())
                 {
@@ -317,7 +317,7 @@ internal class LayoutHelper
                     similar = ElementComparer.anjo(cell.nel(), neighbour.nel()) || AreSimilar(cell.nel(), neighbour.nel());
                 }
                 if (!similar) continue;
-                changed = GroupCells(cell, neighbour);
+                changed |= GroupCells(cell, neighbour);
             }
         }
         return changed;
@@ -437,7 +437,11 @@ internal class LayoutHelper
                 previous = current;
                 continue;
             }
-            if (!ElementComparer.anjm(previous.nel(), current.nel())) continue;
+            if (!ElementComparer.anjm(previous.nel(), current.nel()))
+            {
+                previous = current;
+                continue;
+            }
             overlapping = true;
             break;
         }
@@ -471,6 +475,10 @@ internal class LayoutHelper
                 first.nem(group);
                 group.kpa(originalRoot);
                 changed = true;
+            }
+            else
+            {
+                return changed;
             }
         }
         if (group.Add(second.nel()))
