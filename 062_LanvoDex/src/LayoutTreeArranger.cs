@@ -260,7 +260,7 @@ internal class LayoutTreeArranger {
                 // only in a grid that is not valid, and are joined outright when they overlap
                 // vertically.
                 if (item.Element() is LayoutGrid && neighbour.Element() is LayoutGrid) {
-                    merged = TryMergeGrids(item, neighbour, grid);
+                    merged |= TryMergeGrids(item, neighbour, grid);
                 } else if (!(item.Element() is LayoutGrid) && !(neighbour.Element() is LayoutGrid) && !grid.AllValid()) {
                     if (LayoutGeometry.HasVerticalOverlap(item.Element(), neighbour.Element()))
                         canMerge = true;
@@ -268,7 +268,7 @@ internal class LayoutTreeArranger {
                         canMerge = CanMerge(item.Element(), neighbour.Element());
                 }
                 if (canMerge)
-                    merged = MergeIntoList(item, neighbour);
+                    merged |= MergeIntoList(item, neighbour);
             }
         }
         return merged;
@@ -378,8 +378,11 @@ internal class LayoutTreeArranger {
                 first = item;
                 continue;
             }
-            // Every later column is tested only against the leftmost column.
-            if (!LayoutGeometry.HasHorizontalOverlap(first.Element(), item.Element())) continue;
+            // Every later column is tested against the column before it in left order.
+            if (!LayoutGeometry.HasHorizontalOverlap(first.Element(), item.Element())) {
+                first = item;
+                continue;
+            }
             overlapping = true;
             break;
         }
@@ -406,6 +409,8 @@ internal class LayoutTreeArranger {
                 target.SetElement(list);
                 list.Parent(parent);
                 merged = true;
+            } else {
+                return merged;
             }
         }
         // The source is removed only if the list accepted it.
