@@ -492,7 +492,7 @@ internal class PageElementLayout
     }
 
     /// <summary>
-    /// Every element is compared only against the leftmost one, not against each of its neighbours.
+    /// Every element is compared against the element before it in left order.
     /// </summary>
     private static bool HasOverlaps(FlowPageLayout layout)
     {
@@ -510,6 +510,7 @@ internal class PageElementLayout
                 result = true;
                 break;
             }
+            first = current;
         }
         return result;
     }
@@ -534,13 +535,17 @@ internal class PageElementLayout
         {
             block = new TextBlock();
             FlowElement parent = first.Element().Parent();
-            // The first element is wrapped only if the new block accepts it. Either way the second
-            // element is added to the block, and it is detached only if it was accepted.
+            // The first element is wrapped only if the new block accepts it; otherwise nothing is
+            // merged.
             if (block.AddElement(first.Element()))
             {
                 first.SetElement((FlowElement)block);
                 block.SetParent(parent);
                 result = true;
+            }
+            else
+            {
+                return result;
             }
         }
         if (block.AddElement(second.Element()))
