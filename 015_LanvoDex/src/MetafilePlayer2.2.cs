@@ -84,7 +84,7 @@ internal class MetafilePlayer2 : IDisposable
             {
                 return;
             }
-            if (stream.Position + 8L > stream.Length)
+            if (stream.Position + 8L > endPosition)
             {
                 return;
             }
