@@ -157,7 +157,7 @@ internal class EmfPlusPlayer : IDisposable
 			{
 				return;
 			}
-			if (this.m_baseStream.Position + 8L > this.m_baseStream.Length)
+			if (this.m_baseStream.Position + 8L > this.m_endOfEmfDataPosition)
 			{
 				return;
 			}
