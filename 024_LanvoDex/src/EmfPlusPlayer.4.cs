@@ -166,7 +166,7 @@ internal class EmfPlusPlayer : IDisposable
                 return;
             }
 
-            if (_recordReadStream.Position + 8L > _recordReadStream.Length)
+            if (_recordReadStream.Position + 8L > _recordDataEnd)
             {
                 return;
             }
