@@ -61,7 +61,7 @@ internal class EmfPlusRecordPlayer2 : IDisposable
 			{
 				return;
 			}
-			if (stream.Position + 8 > stream.Length)
+			if (stream.Position + 8 > endPosition)
 			{
 				return;
 			}
