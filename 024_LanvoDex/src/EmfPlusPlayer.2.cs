@@ -34,7 +34,10 @@ internal class EmfPlusPlayer : IDisposable
 
     public void Dispose()
     {
-        this.stream.Dispose();
+        if (this.stream != null)
+        {
+            this.stream.Dispose();
+        }
         GC.Collect();
     }
 
@@ -94,7 +97,7 @@ internal class EmfPlusPlayer : IDisposable
 
             // If there are not at least 8 bytes left, it is a truncated
             // record
-            if (this.stream.Position + 8 > this.stream.Length)
+            if (this.stream.Position + 8 > this.recordEnd)
             {
                 return;
             }
