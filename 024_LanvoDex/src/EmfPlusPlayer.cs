@@ -29,7 +29,10 @@ internal class EmfPlusPlayer : IDisposable
 
     public void Dispose()
     {
-        stream.Dispose();
+        if (stream != null)
+        {
+            stream.Dispose();
+        }
         GC.Collect();
     }
 
@@ -81,7 +84,7 @@ internal class EmfPlusPlayer : IDisposable
             {
                 return;
             }
-            if (stream.Position + 8L > stream.Length)
+            if (stream.Position + 8L > endPosition)
             {
                 return;
             }
