@@ -27,7 +27,8 @@ internal class EmfPlusRecordReader : IDisposable
     /// </summary>
     public void Dispose()
     {
-      this.stream.Dispose();
+      if (this.stream != null)
+        this.stream.Dispose();
       GC.Collect();
     }
 
@@ -61,8 +62,8 @@ internal class EmfPlusRecordReader : IDisposable
         if (this.context.GetTextTracker().IsComplete() && stopWhenComplete)
           return;
         // A record header needs 8 bytes. Stopping here avoids reading a partial header at the tail
-        // of the stream.
-        if (this.stream.Position + 8L > this.stream.Length)
+        // of the payload.
+        if (this.stream.Position + 8L > (long) this.endPosition)
           return;
         this.Cursor().ReadHeader();
         // A record smaller than its own 8-byte header is treated as the end of usable data.
