@@ -31,7 +31,10 @@ internal class spr᪶ : IDisposable
 
     public void Dispose()
     {
-        this.stream.Dispose();
+        if (this.stream != null)
+        {
+            this.stream.Dispose();
+        }
         GC.Collect();
     }
 
@@ -104,7 +107,7 @@ internal class spr᪶ : IDisposable
             {
                 return;
             }
-            if (this.stream.Position + 8L > this.stream.Length)
+            if (this.stream.Position + 8L > this.commentEnd)
             {
                 return;
             }
