@@ -225,7 +225,7 @@ internal abstract class ChartPlot
         lowerBounds.PrimaryData().SetValues(new DataValueList(first.PrimaryData().GetValues().ValueType(), false));
         lowerBounds.SecondaryData().SetValues(new DataValueList(first.SecondaryData().GetValues().ValueType(), false));
         upperBounds = new ChartSeries();
-        upperBounds.PrimaryData().SetValues(new DataValueList(first.SecondaryData().GetValues().ValueType(), false));
+        upperBounds.PrimaryData().SetValues(new DataValueList(first.PrimaryData().GetValues().ValueType(), false));
         upperBounds.SecondaryData().SetValues(new DataValueList(first.SecondaryData().GetValues().ValueType(), false));
 
         foreach (ChartSeries series in model.Series())
