@@ -65,6 +65,10 @@ partial class GlyphParser
         }
         try
         {
+            if (this.locationTable.adsk()[glyphIndex + 1] == this.locationTable.adsk()[glyphIndex])
+            {
+                return;
+            }
             this.reader.yji().Position = glyphEntry.ahcg + this.locationTable.adsk()[glyphIndex];
             short contourCount = this.reader.yjm();
             this.reader.yji().Position -= 2L;
@@ -106,8 +110,8 @@ partial class GlyphParser
             }
             else
             {
-                argument1 = this.reader.yjq();
-                argument2 = this.reader.yjq();
+                argument1 = unchecked((sbyte)this.reader.yjq());
+                argument2 = unchecked((sbyte)this.reader.yjq());
             }
             if ((glyphFlags & GlyphFlags.ArgsAreXYValues) == GlyphFlags.ArgsAreXYValues)
             {
@@ -132,6 +136,10 @@ partial class GlyphParser
             long position = this.reader.yji().Position;
             this.ReadGlyph(componentIndex, glyphEntry, builder, transform);
             this.reader.yji().Position = position;
+            if ((glyphFlags & GlyphFlags.ArgsAreXYValues) == GlyphFlags.ArgsAreXYValues)
+            {
+                transform.agyn((float)-argument1, (float)-argument2);
+            }
         }
         while ((glyphFlags & GlyphFlags.MoreComponents) != 0);
         if ((glyphFlags & GlyphFlags.WeHaveInstructions) != 0)
@@ -228,7 +236,7 @@ partial class GlyphParser
     {
         short value = this.reader.yjm();
         int integerPart = value >> 14;
-        float fraction = (float)(value & 16383) / 16383f;
+        float fraction = (float)(value & 16383) / 16384f;
         return (float)(integerPart + fraction);
     }
     private void LoadLocations(EntryRecord locationEntry)
