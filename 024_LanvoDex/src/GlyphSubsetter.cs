@@ -68,6 +68,10 @@ internal partial class GlyphSubsetter {
         }
 
         try {
+            if (sourceLocations.Cells.GetOffset(glyphIndex + 1) == sourceLocations.Cells.GetOffset(glyphIndex)) {
+                return;
+            }
+
             reader.BaseStream().Position = glyphTable.Offset + sourceLocations.Cells.GetOffset(glyphIndex);
             short contourCount = reader.ReadInt16();
             reader.BaseStream().Position -= 2L;
@@ -99,8 +103,8 @@ internal partial class GlyphSubsetter {
             short dx;
             short dy;
             if ((glyphFlags & GlyphFlags.Arg1And2AreWords) == 0) {
-                dx = reader.ReadSByte();
-                dy = reader.ReadSByte();
+                dx = unchecked((sbyte)reader.ReadSByte());
+                dy = unchecked((sbyte)reader.ReadSByte());
             } else {
                 dx = reader.ReadInt16();
                 dy = reader.ReadInt16();
@@ -127,6 +131,9 @@ internal partial class GlyphSubsetter {
             long position = reader.BaseStream().Position;
             ReadGlyph(glyphIndex, glyphTable, builder, matrix);
             reader.BaseStream().Position = position;
+            if ((glyphFlags & GlyphFlags.ArgsAreXYValues) != 0) {
+                matrix.Translate(-dx, -dy);
+            }
         } while ((glyphFlags & GlyphFlags.MoreComponents) != 0);
 
         if ((glyphFlags & GlyphFlags.WeHaveInstructions) != 0)
@@ -213,7 +220,7 @@ internal partial class GlyphSubsetter {
     private float ReadF2Dot14() {
         short value = reader.ReadInt16();
         int integerPart = (int)(value >> 14);
-        float fraction = (float)(value & 16383) / 16383f;
+        float fraction = (float)(value & 16383) / 16384f;
         return integerPart + fraction;
     }
 
