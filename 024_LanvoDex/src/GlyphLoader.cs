@@ -88,6 +88,10 @@ internal partial class GlyphLoader
         activeGlyphs[glyphIndex] = true;
         try
         {
+            if (aqpn.Rows().atqc(glyphIndex + 1) == aqpn.Rows().atqc(glyphIndex))
+            {
+                return;
+            }
             reader.abrm().Position = glyfRecord.Offset + aqpn.Rows().atqc(glyphIndex);
             short contourCount = reader.abrq();
             reader.abrm().Position -= 2L;
@@ -135,8 +139,8 @@ internal partial class GlyphLoader
             }
             else
             {
-                dx = reader.abru();
-                dy = reader.abru();
+                dx = unchecked((sbyte)reader.abru());
+                dy = unchecked((sbyte)reader.abru());
             }
 
             if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
@@ -164,6 +168,10 @@ internal partial class GlyphLoader
             long position = reader.abrm().Position;
             ReadGlyph(componentIndex, glyfRecord, run, transform);
             reader.abrm().Position = position;
+            if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
+            {
+                transform.alhe((float)-dx, (float)-dy);
+            }
         }
         while ((flags & GlyphFlags.MoreComponents) != 0);
 
