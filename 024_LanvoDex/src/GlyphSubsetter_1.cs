@@ -119,6 +119,10 @@ internal partial class GlyphSubsetter
 		glyphsInProgress.Add(index, index);
 		try
 		{
+			if (apwr.agya().asxj(index + 1) == apwr.agya().asxj(index))
+			{
+				return;
+			}
 			reader.aayk().Position = glyfRecord.aksc + apwr.agya().asxj(index);
 			short num = reader.aayo();
 			reader.aayk().Position -= 2L;
@@ -166,8 +170,8 @@ internal partial class GlyphSubsetter
 			}
 			else
 			{
-				argX = reader.aays();
-				argY = reader.aays();
+				argX = unchecked((sbyte)reader.aays());
+				argY = unchecked((sbyte)reader.aays());
 			}
 			if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
 			{
@@ -192,6 +196,10 @@ internal partial class GlyphSubsetter
 			long position = reader.aayk().Position;
 			ReadGlyph(glyphIndex, glyfRecord, glyph, transform);
 			reader.aayk().Position = position;
+			if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
+			{
+				transform.akoj(-argX, -argY);
+			}
 		}
 		while ((flags & GlyphFlags.MoreComponents) != 0);
 		if ((flags & GlyphFlags.WeHaveInstructions) != 0)
