@@ -93,6 +93,11 @@ sealed partial class GlyphSubsetter
 			return;
 		}
 
+		if (sourceLoca.GetOffsets().GetOffset(glyphId + 1) == sourceLoca.GetOffsets().GetOffset(glyphId))
+		{
+			return;
+		}
+
 		reader.GetStream().Position = glyfEntry.Offset+sourceLoca.GetOffsets().GetOffset(glyphId);
 		short contourCount = reader.ReadInt16();
 		reader.GetStream().Position -= 2;
@@ -146,8 +151,8 @@ sealed partial class GlyphSubsetter
 			}
 			else
 			{
-				argument1 = reader.ReadSByte();
-				argument2 = reader.ReadSByte();
+				argument1 = unchecked((sbyte)reader.ReadSByte());
+				argument2 = unchecked((sbyte)reader.ReadSByte());
 			}
 
 			if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
@@ -179,6 +184,11 @@ sealed partial class GlyphSubsetter
 			ReadGlyph(glyphIndex, glyfEntry, outline, matrix);
 
 			reader.GetStream().Position = position;
+
+			if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
+			{
+				matrix.Translate(-argument1, -argument2);
+			}
 
 		}
 		while ((flags & GlyphFlags.MoreComponents) != 0);
@@ -316,7 +326,7 @@ sealed partial class GlyphSubsetter
 		short value = reader.ReadInt16();
 		int integerPart = value >> 14;
 
-		float fraction = (value & 0x3fff) / 0x3fff;
+		float fraction = (value & 0x3fff) / 16384f;
 
 		return integerPart + fraction;
 	}
