@@ -67,6 +67,10 @@ internal partial class TrueTypeGlyphSubsetter
         this.glyphsInProgress[glyphIndex] = true;
         try
         {
+            if (this.aqqr.ahsj().atrf(glyphIndex + 1) == this.aqqr.ahsj().atrf(glyphIndex))
+            {
+                return;
+            }
             this.reader.absr().Position = glyphEntry.Offset + this.aqqr.ahsj().atrf(glyphIndex);
             short contourCount = this.reader.absv();
             this.reader.absr().Position -= 2;
@@ -111,8 +115,8 @@ internal partial class TrueTypeGlyphSubsetter
             }
             else
             {
-                argument1 = this.reader.absz();
-                argument2 = this.reader.absz();
+                argument1 = unchecked((sbyte)this.reader.absz());
+                argument2 = unchecked((sbyte)this.reader.absz());
             }
             if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
             {
@@ -143,6 +147,10 @@ internal partial class TrueTypeGlyphSubsetter
             long position = this.reader.absr().Position;
             this.ReadGlyph(glyphIndex, glyphEntry, generator, matrix);
             this.reader.absr().Position = position;
+            if ((flags & GlyphFlags.ArgsAreXYValues) != 0)
+            {
+                matrix.aliq((float)-argument1, (float)-argument2);
+            }
 
             if ((flags & GlyphFlags.MoreComponents) == 0)
             {
@@ -246,7 +254,7 @@ internal partial class TrueTypeGlyphSubsetter
     }
     private float ReadF2Dot14()
     {
-        const float divisor = 16383;
+        const float divisor = 16384;
         short value = this.reader.absv();
         int integerPart = (value >> 14);
         float fraction = ((float)(value & 16383)) / divisor;
