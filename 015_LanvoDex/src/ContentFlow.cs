@@ -136,6 +136,8 @@ internal class ContentFlow : SpanFlow
         ContentFlow flow = new ContentFlow();
         bool strict = ElementStorage.Strict();
         ElementStorage.Strict(true);
+        try
+        {
         ElementList list = content;
         if (list.Count() > 0 && list.ItemAt(0) is ElementGroup)
         {
@@ -156,7 +158,11 @@ internal class ContentFlow : SpanFlow
             }
             flow.Add(new ImageElement(image));
         }
-        ElementStorage.Strict(strict);
+        }
+        finally
+        {
+            ElementStorage.Strict(strict);
+        }
         return flow;
     }
 
