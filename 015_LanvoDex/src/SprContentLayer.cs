@@ -163,6 +163,8 @@ internal class SprContentLayer : SprLayoutBlock
 		SprContentLayer layer = new SprContentLayer();
 		bool previousMode = SprLayoutHelper.GetPreciseMode();
 		SprLayoutHelper.SetPreciseMode(true);
+		try
+		{
 		SprRange range = document;
 		// When the first child is a group, only that group's children are scanned. Images that are
 		// siblings of the group are then never reached.
@@ -187,7 +189,11 @@ internal class SprContentLayer : SprLayoutBlock
 			}
 			layer.AddElement(new SprImageBlock(image));
 		}
-		SprLayoutHelper.SetPreciseMode(previousMode);
+		}
+		finally
+		{
+			SprLayoutHelper.SetPreciseMode(previousMode);
+		}
 		return layer;
 	}
 
