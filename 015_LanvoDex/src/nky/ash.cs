@@ -177,6 +177,8 @@ namespace nky
             sprᷪ rulSection = new sprᷪ();
             bool lem = sprⅻ.ᜀ();
             sprⅻ.ᜀ(true);
+            try
+            {
             sprᮤ obj = doc;
             // When the document starts with a drawing group, only that group's images are taken
             // and anything after the group is ignored.
@@ -200,7 +202,11 @@ namespace nky
                 }
                 num++;
             }
-            sprⅻ.ᜀ(lem);
+            }
+            finally
+            {
+                sprⅻ.ᜀ(lem);
+            }
             return rulSection;
         }
 
