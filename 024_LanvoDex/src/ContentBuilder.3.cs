@@ -153,6 +153,8 @@ internal class ContentBuilder : ElementContainer
         ContentBuilder builder = new ContentBuilder();
         bool mode = TextLayout.GetMode();
         TextLayout.SetMode(true);
+        try
+        {
         ContentGroup group = content;
         if (group.GetCount() > 0 && group.GetChild(0) is ElementList)
         {
@@ -172,7 +174,11 @@ internal class ContentBuilder : ElementContainer
             }
             ((ElementContainer)builder).Add((LayoutElement)new ImageFragment(image));
         }
-        TextLayout.SetMode(mode);
+        }
+        finally
+        {
+            TextLayout.SetMode(mode);
+        }
         return builder;
     }
     private static ImageFormat ToImageFormat(ImageTypeCore type)
