@@ -130,6 +130,8 @@ internal partial class ContentConverter : ElementGroup
         ContentConverter converter = new ContentConverter();
         bool suspended = ElementStore.IsSuspended();
         ElementStore.SetSuspended(true);
+        try
+        {
         ElementContainer container = context;
         if (container.ChildCount() > 0 && container.ChildAt(0) is ShapeGroup)
         {
@@ -153,7 +155,11 @@ internal partial class ContentConverter : ElementGroup
             }
         }
 
-        ElementStore.SetSuspended(suspended);
+        }
+        finally
+        {
+            ElementStore.SetSuspended(suspended);
+        }
         return converter;
     }
 
