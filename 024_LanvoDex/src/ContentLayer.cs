@@ -98,6 +98,8 @@ internal class ContentLayer : sprᬹ
 		ContentLayer layer = new ContentLayer();
 		bool num = sprṚ.ᜀ();
 		sprṚ.ᜀ(true);
+		try
+		{
 		sprឈ container = A_0;
 		// A leading group is unwrapped one level, and only that group's children are scanned.
 		if (container.ᜊ() > 0 && container.ᜀ(0) is sprᵿ)
@@ -119,7 +121,11 @@ internal class ContentLayer : sprᬹ
 			}
 			layer.ᜀ(new sprẝ(image));
 		}
-		sprṚ.ᜀ(num);
+		}
+		finally
+		{
+			sprṚ.ᜀ(num);
+		}
 		return layer;
 	}
 
