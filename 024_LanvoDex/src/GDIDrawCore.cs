@@ -103,6 +103,8 @@ internal partial class GDIDrawCore : TriangleShapeCoreSupportCore
 		GDIDrawCore gDIDrawCore = new GDIDrawCore();
 		bool fallbackOption = SRGType.GetFallbackOption();
 		SRGType.SetFallbackOption(true);
+		try
+		{
 		ShapeCoreCollection shapeAry = shapeGroup;
 		// When the first shape is a group, only that group's children are scanned and the other
 		// top-level shapes are ignored.
@@ -126,7 +128,11 @@ internal partial class GDIDrawCore : TriangleShapeCoreSupportCore
 			}
 			gDIDrawCore.Append(new DistortableImageCore(imageShape));
 		}
-		SRGType.SetFallbackOption(fallbackOption);
+		}
+		finally
+		{
+			SRGType.SetFallbackOption(fallbackOption);
+		}
 		return gDIDrawCore;
 	}
 
