@@ -189,6 +189,8 @@ namespace LanvoDex.General.Paper
 
             bool cRE = sprᜰ.ᜀ();
             sprᜰ.ᜀ(true);
+            try
+            {
 
             sprἝ blocks = page;
 
@@ -214,7 +216,11 @@ namespace LanvoDex.General.Paper
                 section.ᜀ(new sprខ(img));
             }
 
-            sprᜰ.ᜀ(cRE);
+            }
+            finally
+            {
+                sprᜰ.ᜀ(cRE);
+            }
 
             return section;
         }
