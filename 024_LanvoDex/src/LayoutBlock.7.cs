@@ -105,6 +105,8 @@ internal partial class LayoutBlock : spr᭭
 		LayoutBlock block = new LayoutBlock();
 		bool previous = sprỄ.ᜀ();
 		sprỄ.ᜀ(true);
+		try
+		{
 		ElementCollection collection = document;
 		// A single leading group is unwrapped so its children are scanned instead of the top
 		// level.
@@ -125,7 +127,11 @@ internal partial class LayoutBlock : spr᭭
 				block.ᜀ(new sprἈ(image));
 			}
 		}
-		sprỄ.ᜀ(previous);
+		}
+		finally
+		{
+			sprỄ.ᜀ(previous);
+		}
 		return block;
 	}
 
