@@ -137,6 +137,8 @@ internal partial class PageLayout : LayoutBase
         PageLayout layout = new PageLayout();
         bool wasLenient = LayoutMath.IsLenient();
         LayoutMath.SetLenient(true);
+        try
+        {
         FontRef container = A_0;
         if (container.GetCount() > 0 && container.GetItem(0) is ContentGroup)
         {
@@ -155,7 +157,11 @@ internal partial class PageLayout : LayoutBase
             }
             layout.AddElement(new ImageElement(image));
         }
-        LayoutMath.SetLenient(wasLenient);
+        }
+        finally
+        {
+            LayoutMath.SetLenient(wasLenient);
+        }
         return layout;
     }
 
