@@ -209,6 +209,8 @@ internal class PageRenderer : ElementGroup
 		PageRenderer renderer = new PageRenderer();
 		bool flag = ElementStore.GetTracking();
 		ElementStore.SetTracking(true);
+		try
+		{
 		ElementContainer container = document;
 		// When the page's first child is a group state, images are taken from inside that group
 		// instead of from the page's top level.
@@ -236,7 +238,11 @@ internal class PageRenderer : ElementGroup
 			}
 			num++;
 		}
-		ElementStore.SetTracking(flag);
+		}
+		finally
+		{
+			ElementStore.SetTracking(flag);
+		}
 		return renderer;
 	}
 
