@@ -190,6 +190,8 @@ internal partial class ParagraphLayout : ElementGroup
         ParagraphLayout result = new ParagraphLayout();
         bool bOld = ElementStore.IsBatchMode();
         ElementStore.SetBatchMode(true);
+        try
+        {
         ContainerNode2 child = page as ContainerNode2;
         // When the page's first child is a graphics state, images are read from inside it instead
         // of the page itself.
@@ -210,7 +212,11 @@ internal partial class ParagraphLayout : ElementGroup
             }
             result.Add(new LayoutElement(imageCore));
         }
-        ElementStore.SetBatchMode(bOld);
+        }
+        finally
+        {
+            ElementStore.SetBatchMode(bOld);
+        }
         return result;
     }
 
