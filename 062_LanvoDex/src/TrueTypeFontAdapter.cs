@@ -45,10 +45,9 @@ internal class TrueTypeFontAdapter : QuoteModelBase
         if (0 != unicode
             && null != cgim)
         {
-            // The glyph id indexes Metrics directly. Past the long metrics count this throws
-            // rather than falling back as MeasureGlyph does.
+            // Glyph ids past the long metrics count share the last advance width.
             int glyphId = cgim.GetGlyphId(unicode);
-            HorizontalMetricsTable.HorizontalMetric blok = this.ttfFont.GetHorizontalMetricsTable().Metrics[glyphId];
+            HorizontalMetricsTable.HorizontalMetric blok = this.ttfFont.GetHorizontalMetricsTable().Metrics[Math.Min(glyphId, this.ttfFont.GetHorizontalMetricsTable().Metrics.Count - 1)];
             // The result is in em units; an advance of 500 at 1000 units per em gives 0.5.
             width = (double)blok.AdvanceWidth / (double)this.ttfFont.GetFontHeader().UnitsPerEm();
         }
