@@ -13,6 +13,7 @@ internal partial class AnimationParser : CompositeProperty {
         }
 
         AnimationParser.State state = AnimationParser.State.Undefined;
+        bool hasDuration = false;
 
         foreach (CssToken token in tokens) {
             switch (token.Type) {
@@ -36,11 +37,17 @@ internal partial class AnimationParser : CompositeProperty {
                         case AnimationParser.State.Name:
                             declarations.Add(new AnimationDurationProperty(GetOwner(), new CssToken[] { token }));
                             state = AnimationParser.State.Duration;
+                            hasDuration = true;
                             break;
 
                         case AnimationParser.State.TimingFunction:
-                            declarations.Add(new DelayType(GetOwner(), new CssToken[] { token }));
-                            state = AnimationParser.State.Delay;
+                            if (hasDuration) {
+                                declarations.Add(new DelayType(GetOwner(), new CssToken[] { token }));
+                                state = AnimationParser.State.Delay;
+                            } else {
+                                declarations.Add(new AnimationDurationProperty(GetOwner(), new CssToken[] { token }));
+                                hasDuration = true;
+                            }
                             break;
 
                         default:
