@@ -28,6 +28,7 @@ partial class AnimationParser : MultiValueProperty
         }
 
         var state = State.Undefined;
+        var hasDuration = false;
         foreach (var token in values)
         {
             switch (token.Kind)
@@ -37,10 +38,19 @@ partial class AnimationParser : MultiValueProperty
                     if (state == State.Undefined || state == State.Name) {
                         previousValueRelatedParams.Add(new AnimationDurationProperty(this.Reader(), new Token[] { token }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction) {
-                        previousValueRelatedParams.Add(new AnimationDelayProperty(this.Reader(), new Token[] { token }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            previousValueRelatedParams.Add(new AnimationDelayProperty(this.Reader(), new Token[] { token }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            previousValueRelatedParams.Add(new AnimationDurationProperty(this.Reader(), new Token[] { token }));
+                            hasDuration = true;
+                        }
                     }
                     else {
                         throw new UnexpectedTokenException(token);
