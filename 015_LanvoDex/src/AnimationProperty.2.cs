@@ -38,6 +38,7 @@ internal class AnimationProperty : sprᤤ
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
         IEnumerator<TokenReader> enumerator = values.GetEnumerator();
 
         try
@@ -77,11 +78,17 @@ internal class AnimationProperty : sprᤤ
                         {
                             maps.Add(new sprἡ(ᜊ(), new TokenReader[] { value }));
                             state = State.Duration;
+                            hasDuration = true;
                         }
-                        else if (state == State.TimingFunction)
+                        else if (state == State.TimingFunction && hasDuration)
                         {
                             maps.Add(new bfc(ᜊ(), new TokenReader[] { value }));
                             state = State.Delay;
+                        }
+                        else if (state == State.TimingFunction)
+                        {
+                            maps.Add(new sprἡ(ᜊ(), new TokenReader[] { value }));
+                            hasDuration = true;
                         }
                         else
                         {
