@@ -33,6 +33,7 @@ internal class AnimationShorthandProperty : PropertyBase
         // Undefined means no token has been accepted yet, so the first identifier is taken as the
         // animation name.
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (TokenReader propertyToken in tokenList)
         {
@@ -69,11 +70,20 @@ internal class AnimationShorthandProperty : PropertyBase
                     {
                         propertyValues.Add(new AnimationDurationProperty(GetDestinationType(), new TokenReader[] { propertyToken }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.Duration || state == State.TimingFunction)
                     {
-                        propertyValues.Add(new AnimationDelayProperty(GetDestinationType(), new TokenReader[] { propertyToken }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            propertyValues.Add(new AnimationDelayProperty(GetDestinationType(), new TokenReader[] { propertyToken }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            propertyValues.Add(new AnimationDurationProperty(GetDestinationType(), new TokenReader[] { propertyToken }));
+                            hasDuration = true;
+                        }
                     }
                     else
                         throw new ParseException(propertyToken);
