@@ -26,6 +26,7 @@ internal partial class AnimationDeclarationParser : ShorthandProperty
 		// Token types not handled by the switch below leave this state unchanged and are skipped
 		// without error.
 		AnimationDeclarationParser.State state = AnimationDeclarationParser.State.Undefined;
+		bool hasDuration = false;
 		using (IEnumerator<CssToken> enumerator = composedValues.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -60,8 +61,8 @@ internal partial class AnimationDeclarationParser : ShorthandProperty
 						break;
 					case TokenType.ValueMs:
 					case TokenType.ValueS:
-						// A time before any timing function is the duration. "fade 2s 1s" throws
-						// at "1s", because a delay is accepted only right after a timing function.
+						// The first time is the duration. "fade 2s 1s" throws at "1s", because a
+						// delay is accepted only right after a timing function.
 						if (AnimationDeclarationParser.State.Undefined == state
 							|| AnimationDeclarationParser.State.Name == state)
 						{
@@ -70,14 +71,23 @@ internal partial class AnimationDeclarationParser : ShorthandProperty
 								current
 							}));
 							state = AnimationDeclarationParser.State.Duration;
+							hasDuration = true;
 						}
-						else if (AnimationDeclarationParser.State.TimingFunction == state)
+						else if (AnimationDeclarationParser.State.TimingFunction == state && hasDuration)
 						{
 							boxes.Add(new AnimationDelayValue(izg(), new CssToken[]
 							{
 								current
 							}));
 							state = AnimationDeclarationParser.State.Delay;
+						}
+						else if (AnimationDeclarationParser.State.TimingFunction == state)
+						{
+							boxes.Add(new AnimationDurationProperty(izg(), new CssToken[]
+							{
+								current
+							}));
+							hasDuration = true;
 						}
 						else
 						{
