@@ -17,6 +17,7 @@ internal class AnimationListParser : ShorthandPropertyBase
             throw new CssParseException(GetSourceValue());
 
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (ComponentValue unit in current)
         {
@@ -46,10 +47,19 @@ internal class AnimationListParser : ShorthandPropertyBase
 				        case State.Name:
 					        resultList.Add(new AnimationDurationValue(GetSourceValue(), new ComponentValue[] { unit }));
 					        state = State.Duration;
+					        hasDuration = true;
 					        break;
 				        case State.TimingFunction:
-					        resultList.Add(new AnimationDelayValue(GetSourceValue(), new ComponentValue[] { unit }));
-					        state = State.Delay;
+					        if (hasDuration)
+					        {
+					        	resultList.Add(new AnimationDelayValue(GetSourceValue(), new ComponentValue[] { unit }));
+					        	state = State.Delay;
+					        }
+					        else
+					        {
+					        	resultList.Add(new AnimationDurationValue(GetSourceValue(), new ComponentValue[] { unit }));
+					        	hasDuration = true;
+					        }
 					        break;
 				        default:
 					        throw new CssParseException(unit);
