@@ -38,6 +38,7 @@ internal partial class AnimationListParser : ListParserBase
         }
 
         State position = State.Undefined;
+        bool hasDuration = false;
         foreach (CssTokenStream term in terms)
         {
             TokenType tp = term.GetTokenType();
@@ -49,11 +50,20 @@ internal partial class AnimationListParser : ListParserBase
                     {
                         realTermList.Add(new AnimationDurationProperty(GetTokenStream(), new CssTokenStream[] { term }));
                         position = State.Duration;
+                        hasDuration = true;
                     }
                     else if (State.TimingFunction == position)
                     {
-                        realTermList.Add(new AnimationDelayValue(GetTokenStream(), new CssTokenStream[] { term }));
-                        position = State.Delay;
+                        if (hasDuration)
+                        {
+                            realTermList.Add(new AnimationDelayValue(GetTokenStream(), new CssTokenStream[] { term }));
+                            position = State.Delay;
+                        }
+                        else
+                        {
+                            realTermList.Add(new AnimationDurationProperty(GetTokenStream(), new CssTokenStream[] { term }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
