@@ -50,6 +50,7 @@ internal class AnimationParser : CssPropertyParser
 		}
 
 		State state = State.Undefined;
+		bool hasDuration = false;
 		ComponentValue temp;
 
 		#region Eval
@@ -78,11 +79,17 @@ internal class AnimationParser : CssPropertyParser
 					{
 						state = State.Duration;
 						result.Add(new AnimationDurationItem(GetValue(), new ComponentValue[] { temp }));
+						hasDuration = true;
 					}
-					else if (state == State.TimingFunction)
+					else if (state == State.TimingFunction && hasDuration)
 					{
 						result.Add(new AnimationDelayItem(GetValue(), new ComponentValue[] { temp }));
 						state = State.Delay;
+					}
+					else if (state == State.TimingFunction)
+					{
+						result.Add(new AnimationDurationItem(GetValue(), new ComponentValue[] { temp }));
+						hasDuration = true;
 					}
 					else
 					{
