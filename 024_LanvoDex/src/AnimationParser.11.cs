@@ -21,6 +21,7 @@ internal partial class AnimationParser : ListPropertyParser
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (var item in errors)
         {
@@ -53,11 +54,20 @@ internal partial class AnimationParser : ListPropertyParser
                     {
                         list.Add(new DurationComponent(GetModel(), new[] { item }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        list.Add(new DelayComponent(GetModel(), new[] { item }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            list.Add(new DelayComponent(GetModel(), new[] { item }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            list.Add(new DurationComponent(GetModel(), new[] { item }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
