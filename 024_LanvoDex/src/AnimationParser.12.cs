@@ -32,6 +32,7 @@ internal class AnimationParser: ComponentPropertyBase
 			throw new CssParseException(ini());
 		}
 		State state = State.Undefined;
+		bool hasDuration = false;
 		foreach (CssTerm term in terms)
 		{
 			TokenType tokenType = term.wiq();
@@ -60,11 +61,20 @@ internal class AnimationParser: ComponentPropertyBase
 				{
 					items.Add(new DurationItem(ini(), new CssTerm[] { term }));
 					state = State.Duration;
+					hasDuration = true;
 				}
 				else if (state == State.TimingFunction)
 				{
-					items.Add(new DelayItem(ini(), new CssTerm[] { term }));
-					state = State.Delay;
+					if (hasDuration)
+					{
+						items.Add(new DelayItem(ini(), new CssTerm[] { term }));
+						state = State.Delay;
+					}
+					else
+					{
+						items.Add(new DurationItem(ini(), new CssTerm[] { term }));
+						hasDuration = true;
+					}
 				}
 				else
 				{
