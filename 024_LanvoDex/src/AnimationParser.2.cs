@@ -15,6 +15,7 @@ internal partial class AnimationParser : CssListProperty {
 			throw new TokenException(GetValue());
 		}
 		State state = State.Undefined;
+		bool hasDuration = false;
 		foreach (ComponentValue2 token in values) {
 			TokenType type = token.GetTokenType();
 			switch (type) {
@@ -90,9 +91,15 @@ internal partial class AnimationParser : CssListProperty {
 						if (state == State.Undefined || state == State.Name) {
 							result.Add(new AnimationDurationProperty(GetValue(), new ComponentValue2[] { token }));
 							state = State.Duration;
+							hasDuration = true;
 						} else if (state == State.TimingFunction) {
-							result.Add(new DelayDeclaration(GetValue(), new ComponentValue2[] { token }));
-							state = State.Delay;
+							if (hasDuration) {
+								result.Add(new DelayDeclaration(GetValue(), new ComponentValue2[] { token }));
+								state = State.Delay;
+							} else {
+								result.Add(new AnimationDurationProperty(GetValue(), new ComponentValue2[] { token }));
+								hasDuration = true;
+							}
 						} else {
 							throw new TokenException(token);
 						}
