@@ -22,6 +22,7 @@ internal partial class AnimationParser : AnimationParserBase
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (CssTerm token in data)
         {
             TokenType type = token.GetTokenType();
@@ -53,10 +54,19 @@ internal partial class AnimationParser : AnimationParserBase
                         case State.Name:
                             result.Add(new AnimationDurationProperty(GetToken(), new[] { token }));
                             state = State.Duration;
+                            hasDuration = true;
                             break;
                         case State.TimingFunction:
-                            result.Add(new DelayItem(GetToken(), new[] { token }));
-                            state = State.Delay;
+                            if (hasDuration)
+                            {
+                                result.Add(new DelayItem(GetToken(), new[] { token }));
+                                state = State.Delay;
+                            }
+                            else
+                            {
+                                result.Add(new AnimationDurationProperty(GetToken(), new[] { token }));
+                                hasDuration = true;
+                            }
                             break;
                         default:
                             throw new CssParseException(token);
