@@ -18,6 +18,7 @@ internal partial class AnimationParser : CssListPropertyBase
         }
 
         var state = AnimationParser.State.Undefined;
+        var hasDuration = false;
 
         foreach (var token in terms)
         {
@@ -50,11 +51,17 @@ internal partial class AnimationParser : CssListPropertyBase
                     {
                         declarations.Add(new AnimationDurationDeclaration(this.GetSourceText(), new[] { token }));
                         state = AnimationParser.State.Duration;
+                        hasDuration = true;
                     }
-                    else if (state == AnimationParser.State.TimingFunction)
+                    else if (state == AnimationParser.State.TimingFunction && hasDuration)
                     {
                         declarations.Add(new AnimationDelayDeclaration(this.GetSourceText(), new[] { token }));
                         state = AnimationParser.State.Delay;
+                    }
+                    else if (state == AnimationParser.State.TimingFunction)
+                    {
+                        declarations.Add(new AnimationDurationDeclaration(this.GetSourceText(), new[] { token }));
+                        hasDuration = true;
                     }
                     else
                     {
