@@ -21,6 +21,7 @@ internal class AnimationParser : CssPropertyParser
             throw new ParseException2(GetInitialTerm());
 
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (var token in tokens)
         {
@@ -49,11 +50,20 @@ internal class AnimationParser : CssPropertyParser
                     {
                         properties.Add(new AnimationDurationProperty(GetInitialTerm(), new CssTerm[] { token }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        properties.Add(new AnimationDelayProperty(GetInitialTerm(), new CssTerm[] { token }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            properties.Add(new AnimationDelayProperty(GetInitialTerm(), new CssTerm[] { token }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            properties.Add(new AnimationDurationProperty(GetInitialTerm(), new CssTerm[] { token }));
+                            hasDuration = true;
+                        }
                     }
                     else
                         throw new ParseException2(token);
