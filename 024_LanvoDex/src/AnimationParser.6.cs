@@ -18,6 +18,7 @@ internal partial class AnimationParser : PropertyListBuilder
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (CssTerm term in terms)
         {
             TokenType tokenType = term.GetTokenType();
@@ -47,11 +48,20 @@ internal partial class AnimationParser : PropertyListBuilder
                     {
                         result.Add(new AnimationDurationProperty(GetTerm(), new CssTerm[] { term }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        result.Add(new DelayItem(GetTerm(), new CssTerm[] { term }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            result.Add(new DelayItem(GetTerm(), new CssTerm[] { term }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            result.Add(new AnimationDurationProperty(GetTerm(), new CssTerm[] { term }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
