@@ -26,6 +26,7 @@ internal partial class AnimationParser : CssShorthandProperty
         }
 
         State previous = State.Undefined;
+        bool hasDuration = false;
 
         foreach (var parameter in tokens)
         {
@@ -57,11 +58,20 @@ internal partial class AnimationParser : CssShorthandProperty
                         {
                             declarations.Add(new AnimationDurationProperty(OriginatedFrom, new CssValue[] { parameter }));
                             previous = State.Duration;
+                            hasDuration = true;
                         }
                         else if (previous == State.TimingFunction)
                         {
-                            declarations.Add(new AnimationDelayProperty(OriginatedFrom, new CssValue[] { parameter }));
-                            previous = State.Delay;
+                            if (hasDuration)
+                            {
+                                declarations.Add(new AnimationDelayProperty(OriginatedFrom, new CssValue[] { parameter }));
+                                previous = State.Delay;
+                            }
+                            else
+                            {
+                                declarations.Add(new AnimationDurationProperty(OriginatedFrom, new CssValue[] { parameter }));
+                                hasDuration = true;
+                            }
                         }
                         else
                         {
