@@ -8,6 +8,7 @@ internal partial class AnimationParser : MultiValueProperty {
     protected override DeclarationList ParseTokens(IList<ComponentValue> tokens, DeclarationList declarations) {
         if (declarations.__n4b227777d4dd1fc61c6f884f() == 0) throw new CssParseException(irk());
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (ComponentValue token in tokens) {
             var kind = token.wvd();
             switch (kind) {
@@ -28,10 +29,16 @@ internal partial class AnimationParser : MultiValueProperty {
                         case State.Name:
                             declarations.Add(new AnimationDurationValue(irk(), new[] { token }));
                             state = State.Duration;
+                            hasDuration = true;
                             break;
                         case State.TimingFunction:
-                            declarations.Add(new AnimationDelayValue(irk(), new[] { token }));
-                            state = State.Delay;
+                            if (hasDuration) {
+                                declarations.Add(new AnimationDelayValue(irk(), new[] { token }));
+                                state = State.Delay;
+                            } else {
+                                declarations.Add(new AnimationDurationValue(irk(), new[] { token }));
+                                hasDuration = true;
+                            }
                             break;
                         default: throw new CssParseException(token);
                     }
