@@ -13,6 +13,7 @@ internal class AnimationParser : CssPropertyBase {
         }
 
         State currentState = State.Undefined;
+        bool hasDuration = false;
 
         foreach (var value in values) {
             var tokenKind = value.GetTokenType();
@@ -35,11 +36,17 @@ internal class AnimationParser : CssPropertyBase {
                     if (currentState == State.Undefined || currentState == State.Name) {
                         result.Add(new AnimationDurationProperty(GetOrigin(), new ComponentValue[] { value }));
                         currentState = State.Duration;
+                        hasDuration = true;
                         break;
                     }
                     if (currentState == State.TimingFunction) {
-                        result.Add(new AnimationDelayItem(GetOrigin(), new ComponentValue[] { value }));
-                        currentState = State.Delay;
+                        if (hasDuration) {
+                            result.Add(new AnimationDelayItem(GetOrigin(), new ComponentValue[] { value }));
+                            currentState = State.Delay;
+                        } else {
+                            result.Add(new AnimationDurationProperty(GetOrigin(), new ComponentValue[] { value }));
+                            hasDuration = true;
+                        }
                         break;
                     }
                     throw new CssSyntaxException(value);
