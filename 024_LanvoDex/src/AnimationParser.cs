@@ -22,6 +22,7 @@ internal partial class AnimationParser : AnimationPropertyBase
         }
 
         var state = State.Undefined;
+        var hasDuration = false;
 
         foreach (var token in tokens)
         {
@@ -59,12 +60,21 @@ internal partial class AnimationParser : AnimationPropertyBase
                                 {
                                     properties.Add(new DurationProperty(GetNameToken(), new[] { token }));
                                     state = State.Duration;
+                                    hasDuration = true;
                                 }
                                 break;
                             case State.TimingFunction:
                                 {
-                                    properties.Add(new AnimationDelayProperty(GetNameToken(), new[] { token }));
-                                    state = State.Delay;
+                                    if (hasDuration)
+                                    {
+                                        properties.Add(new AnimationDelayProperty(GetNameToken(), new[] { token }));
+                                        state = State.Delay;
+                                    }
+                                    else
+                                    {
+                                        properties.Add(new DurationProperty(GetNameToken(), new[] { token }));
+                                        hasDuration = true;
+                                    }
                                 }
                                 break;
                             default:
