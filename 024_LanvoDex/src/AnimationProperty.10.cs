@@ -22,6 +22,7 @@ partial class AnimationProperty
         }
 
         var state = State.Undefined;
+        var hasDuration = false;
 
         foreach (var term in terms)
         {
@@ -46,12 +47,21 @@ partial class AnimationProperty
                     {
                         parts.Add(new DurationAnimationPart(ikh(), new CssTerm[] { term }));
                         state = State.Duration;
+                        hasDuration = true;
                         continue;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        parts.Add(new DelayAnimationPart(ikh(), new CssTerm[] { term }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            parts.Add(new DelayAnimationPart(ikh(), new CssTerm[] { term }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            parts.Add(new DurationAnimationPart(ikh(), new CssTerm[] { term }));
+                            hasDuration = true;
+                        }
                         continue;
                     }
 
