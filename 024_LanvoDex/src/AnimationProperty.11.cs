@@ -28,6 +28,7 @@ internal class AnimationProperty : ListPropertyHandler {
 		// earlier states, which enforces the order name, duration, timing, delay, iteration count,
 		// direction, fill mode.
 		State state = State.Undefined;
+		bool hasDuration = false;
 		foreach (ComponentValue value in values) {
 			TokenType type = value.GetTokenType();
 			switch (type) {
@@ -57,11 +58,17 @@ internal class AnimationProperty : ListPropertyHandler {
 				case State.Name: {
 					animations.Add(new AnimationDurationProperty(GetToken(), new ComponentValue[] { value }));
 					state = State.Duration;
+					hasDuration = true;
 					break;
 				}
 				case State.TimingFunction: {
-					animations.Add(new AnimationDelayValue(GetToken(), new ComponentValue[] { value }));
-					state = State.Delay;
+					if (hasDuration) {
+						animations.Add(new AnimationDelayValue(GetToken(), new ComponentValue[] { value }));
+						state = State.Delay;
+					} else {
+						animations.Add(new AnimationDurationProperty(GetToken(), new ComponentValue[] { value }));
+						hasDuration = true;
+					}
 					break;
 				}
 				default: {
