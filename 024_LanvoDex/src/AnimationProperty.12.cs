@@ -31,6 +31,7 @@ internal class AnimationProperty : ShorthandPropertyBase
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (CssToken token in tokens)
         {
@@ -59,11 +60,20 @@ internal class AnimationProperty : ShorthandPropertyBase
                     {
                         animations.Add(new AnimationDurationProperty(GetOrigin(), new CssToken[] { token }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        animations.Add(new AnimationDelayProperty(GetOrigin(), new CssToken[] { token }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            animations.Add(new AnimationDelayProperty(GetOrigin(), new CssToken[] { token }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            animations.Add(new AnimationDurationProperty(GetOrigin(), new CssToken[] { token }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
