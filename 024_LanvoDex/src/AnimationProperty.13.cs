@@ -21,6 +21,7 @@ internal partial class AnimationProperty : PropertyBuilderBase
             throw new CssParseException(this.FromValue);
         }
         currentState = State.Undefined;
+        bool hasDuration = false;
         foreach (CssTerm token in values)
         {
             switch (token.Type)
@@ -49,6 +50,7 @@ internal partial class AnimationProperty : PropertyBuilderBase
                     {
                         properties.Add(new AnimationDurationProperty(this.FromValue, new CssTerm[] { token }));
                         currentState = State.Duration;
+                        hasDuration = true;
                     }
                     else
                     {
@@ -56,8 +58,16 @@ internal partial class AnimationProperty : PropertyBuilderBase
                         {
                             throw new CssParseException(token);
                         }
-                        properties.Add(new AnimationDelayProperty(this.FromValue, new CssTerm[] { token }));
-                        currentState = State.Delay;
+                        if (hasDuration)
+                        {
+                            properties.Add(new AnimationDelayProperty(this.FromValue, new CssTerm[] { token }));
+                            currentState = State.Delay;
+                        }
+                        else
+                        {
+                            properties.Add(new AnimationDurationProperty(this.FromValue, new CssTerm[] { token }));
+                            hasDuration = true;
+                        }
                     }
                     break;
 
