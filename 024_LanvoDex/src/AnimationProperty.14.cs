@@ -41,6 +41,7 @@ internal partial class AnimationProperty : CssPropertyBase
         // The state records the last component read. A token is accepted only when its component
         // may follow that state, so components must keep the shorthand's order.
         var state = State.Undefined;
+        var hasDuration = false;
         foreach (var token in tokens)
         {
             switch (token.GetTokenType())
@@ -53,11 +54,20 @@ internal partial class AnimationProperty : CssPropertyBase
                     {
                         current.Add(new DurationValue(GetKey(), new [] { token }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        current.Add(new DelayValue(GetKey(), new [] { token }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            current.Add(new DelayValue(GetKey(), new [] { token }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            current.Add(new DurationValue(GetKey(), new [] { token }));
+                            hasDuration = true;
+                        }
                     }
                     else
                         throw new CssParseException(token);
