@@ -23,6 +23,7 @@ internal partial class AnimationProperty : CssListProperty
 		// State records the last component read; each case accepts a token only from earlier
 		// states, so components out of order throw.
 		State state = State.Undefined;
+		bool hasDuration = false;
 
 		using (var enumerator = tokens.GetEnumerator()) {
 
@@ -55,10 +56,16 @@ internal partial class AnimationProperty : CssListProperty
 					if (state == State.Undefined || State.Name == state) {
 						values.Add(new DurationDeclaration(this.jez(), new CssToken[] { token }));
 						state = State.Duration;
+						hasDuration = true;
 					}
 					else if (State.Duration == state || State.TimingFunction == state) {
-						values.Add(new DelayDeclaration(this.jez(), new CssToken[] { token }));
-						state = State.Delay;
+						if (hasDuration) {
+							values.Add(new DelayDeclaration(this.jez(), new CssToken[] { token }));
+							state = State.Delay;
+						} else {
+							values.Add(new DurationDeclaration(this.jez(), new CssToken[] { token }));
+							hasDuration = true;
+						}
 					}
 					else {
 						throw new CssParseException2(token);
