@@ -8,6 +8,7 @@ internal partial class AnimationProperty : CssPropertyParser {
     protected override ComponentValueList ParseAnimations(IList<ComponentValue> values, ComponentValueList result) {
         if (result.GetCount() == 0) throw new InvalidValueException(GetPropertyToken());
         State state = State.Undefined;
+        bool hasDuration = false;
         var token = default(ComponentValue);
         var enumerator = values.GetEnumerator();
         TokenType tokenType;
@@ -54,11 +55,17 @@ internal partial class AnimationProperty : CssPropertyParser {
                             case State.Name: {
                                 result.Add(new AnimationDurationProperty(GetPropertyToken(), new[] { token }));
                                 state = State.Duration;
+                                hasDuration = true;
                                 continue;
                             }
                             case State.TimingFunction: {
-                                result.Add(new DelayValue(GetPropertyToken(), new[] { token }));
-                                state = State.Delay;
+                                if (hasDuration) {
+                                    result.Add(new DelayValue(GetPropertyToken(), new[] { token }));
+                                    state = State.Delay;
+                                } else {
+                                    result.Add(new AnimationDurationProperty(GetPropertyToken(), new[] { token }));
+                                    hasDuration = true;
+                                }
                                 continue;
                             }
                             default:
