@@ -31,6 +31,7 @@ internal partial class AnimationProperty : CssPropertyBase
 		}
 
 		var valueState = State.Undefined;
+		var hasDuration = false;
 		using (var enumerator = terms.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -122,11 +123,20 @@ internal partial class AnimationProperty : CssPropertyBase
 						{
 							specifiedValues.Add(new AnimationDurationNode(this.isr(), new[] { temp }));
 							valueState = State.Duration;
+							hasDuration = true;
 						}
 						else if (valueState == State.TimingFunction)
 						{
-							specifiedValues.Add(new AnimationDelayNode(this.isr(), new[] { temp }));
-							valueState = State.Delay;
+							if (hasDuration)
+							{
+								specifiedValues.Add(new AnimationDelayNode(this.isr(), new[] { temp }));
+								valueState = State.Delay;
+							}
+							else
+							{
+								specifiedValues.Add(new AnimationDurationNode(this.isr(), new[] { temp }));
+								hasDuration = true;
+							}
 						}
 						else
 						{
