@@ -14,6 +14,7 @@ internal partial class AnimationProperty : AnimationPropertyBase
     if (A_1.__n4b227777d4dd1fc61c6f884f() == 0)
       throw new CssParseException(iru());
     State state = State.Undefined;
+    bool hasDuration = false;
     foreach (ComponentValue token in A_0)
     {
       switch (token.wtq())
@@ -39,11 +40,20 @@ internal partial class AnimationProperty : AnimationPropertyBase
           {
             A_1.Add(new DurationComponent(iru(), new ComponentValue[] { token }));
             state = State.Duration;
+            hasDuration = true;
           }
           else if (state == State.TimingFunction)
           {
-            A_1.Add(new DelayComponent(iru(), new ComponentValue[] { token }));
-            state = State.Delay;
+            if (hasDuration)
+            {
+                A_1.Add(new DelayComponent(iru(), new ComponentValue[] { token }));
+                state = State.Delay;
+            }
+            else
+            {
+                A_1.Add(new DurationComponent(iru(), new ComponentValue[] { token }));
+                hasDuration = true;
+            }
           }
           else
             throw new CssParseException(token);
