@@ -11,6 +11,7 @@ internal partial class AnimationProperty : CssPropertyBase {
         }
 
         AnimationProperty.State state = AnimationProperty.State.Undefined;
+        bool hasDuration = false;
         LanvoDex.General.Paper.Css.Parser.TokenType type = default;
         foreach (CssToken token in tokens) {
             type = token.GetTokenType();
@@ -33,9 +34,13 @@ internal partial class AnimationProperty : CssPropertyBase {
                     if (state == AnimationProperty.State.Undefined || state == AnimationProperty.State.Name) {
                         declarations.Add(new AnimationDurationProperty(GetNameToken(), new CssToken[]{token}));
                         state = AnimationProperty.State.Duration;
-                    } else if (state == AnimationProperty.State.TimingFunction) {
+                        hasDuration = true;
+                    } else if (state == AnimationProperty.State.TimingFunction && hasDuration) {
                         declarations.Add(new AnimationDelayProperty(GetNameToken(), new CssToken[]{token}));
                         state = AnimationProperty.State.Delay;
+                    } else if (state == AnimationProperty.State.TimingFunction) {
+                        declarations.Add(new AnimationDurationProperty(GetNameToken(), new CssToken[]{token}));
+                        hasDuration = true;
                     } else {
                         throw new CssParseException(token);
                     }
