@@ -18,6 +18,7 @@ partial class AnimationProperty : ListProperty
 			throw new CssParseException(ine());
 
 		State curState = State.Undefined;
+		bool hasDuration = false;
 		foreach (ComponentValue term in terms)
 		{
 			switch (term.wpa())
@@ -46,11 +47,20 @@ partial class AnimationProperty : ListProperty
 				{
 					animations.Add(new DurationItem(ine(), new ComponentValue[] { term }));
 					curState = State.Duration;
+					hasDuration = true;
 				}
 				else if (curState == State.TimingFunction)
 				{
-					animations.Add(new DelayItem(ine(), new ComponentValue[] { term }));
-					curState = State.Delay;
+					if (hasDuration)
+					{
+						animations.Add(new DelayItem(ine(), new ComponentValue[] { term }));
+						curState = State.Delay;
+					}
+					else
+					{
+						animations.Add(new DurationItem(ine(), new ComponentValue[] { term }));
+						hasDuration = true;
+					}
 				}
 				else
 				{
