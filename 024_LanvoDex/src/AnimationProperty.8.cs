@@ -17,6 +17,7 @@ internal partial class AnimationProperty : MultiValueProperty
 		if (items.__n6b86b273ff34fce19d6b804e() == 0)
 			throw new CssParseException(imv());
 		State state = State.Undefined;
+		bool hasDuration = false;
 		foreach (CssTerm term in terms)
 		{
 			TokenType type = term.wjk();
@@ -44,11 +45,20 @@ internal partial class AnimationProperty : MultiValueProperty
 					{
 						items.Add(new AnimationDurationItem(imv(), values));
 						state = State.Duration;
+						hasDuration = true;
 					}
 					else if (state == State.Duration || state == State.TimingFunction)
 					{
-						items.Add(new AnimationDelayItem(imv(), values));
-						state = State.Delay;
+						if (hasDuration)
+						{
+							items.Add(new AnimationDelayItem(imv(), values));
+							state = State.Delay;
+						}
+						else
+						{
+							items.Add(new AnimationDurationItem(imv(), values));
+							hasDuration = true;
+						}
 					}
 					else
 						throw new CssParseException(term);
