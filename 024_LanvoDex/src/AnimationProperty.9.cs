@@ -30,6 +30,7 @@ internal partial class AnimationProperty : FontPropertyBase
         // An empty list passed in throws before any term is read.
         if (nullValue.GetCount() == 0) throw new CssParseException(PropertyType);
         State states = State.Undefined;
+        bool hasDuration = false;
         foreach (CssTerm valueNode in values)
         {
             TokenType tokenType = valueNode.GetTokenType();
@@ -53,19 +54,28 @@ internal partial class AnimationProperty : FontPropertyBase
                     break;
                 case TokenType.ValueS:
                 case TokenType.ValueMs:
-                    // A time before any other part is the duration. After a duration or timing
-                    // function it is the delay, so "ease 2s" gives a delay of 2s, not a duration.
+                    // The first time is the duration. After a duration or timing function a later
+                    // time is the delay, so "ease 2s" gives a duration of 2s.
                     // For "2s 1s 3s", the third time throws.
                     if (State.Undefined == states || State.Name == states)
                     {
                         nullValue.Add(new AnimationDurationProperty(PropertyType, new CssTerm[] { valueNode }));
                         states = State.Duration;
+                        hasDuration = true;
                     }
                     else
                     {
                         if (State.Duration != states && State.TimingFunction != states) throw new CssParseException(valueNode);
-                        nullValue.Add(new AnimationDelayProperty(PropertyType, new CssTerm[] { valueNode }));
-                        states = State.Delay;
+                        if (hasDuration)
+                        {
+                            nullValue.Add(new AnimationDelayProperty(PropertyType, new CssTerm[] { valueNode }));
+                            states = State.Delay;
+                        }
+                        else
+                        {
+                            nullValue.Add(new AnimationDurationProperty(PropertyType, new CssTerm[] { valueNode }));
+                            hasDuration = true;
+                        }
                     }
                     break;
                 case TokenType.KeywordLinear:
