@@ -21,6 +21,7 @@ internal partial class AnimationProperty : CssMultiPartProperty
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (var value in values)
         {
@@ -32,11 +33,20 @@ internal partial class AnimationProperty : CssMultiPartProperty
                     {
                         props.Add(new AnimationDurationProperty(GetErrorTerm(), new CssTerm[] { value }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (State.TimingFunction == state)
                     {
-                        props.Add(new DelayValue(GetErrorTerm(), new CssTerm[] { value }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            props.Add(new DelayValue(GetErrorTerm(), new CssTerm[] { value }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            props.Add(new AnimationDurationProperty(GetErrorTerm(), new CssTerm[] { value }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
