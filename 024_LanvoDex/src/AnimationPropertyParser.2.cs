@@ -22,6 +22,7 @@ internal partial class AnimationPropertyParser: ShorthandPropertyBase
         }
 
         State currentState = State.Undefined;
+        bool hasDuration = false;
 
         foreach (var pToken in pValue)
         {
@@ -32,6 +33,15 @@ internal partial class AnimationPropertyParser: ShorthandPropertyBase
                     {
                         currentState = State.Duration;
                         pParts.Add(new DurationPropertyValue(GetToken(), new[] { pToken }));
+                        hasDuration = true;
+
+                        continue;
+                    }
+
+                    if (currentState == State.TimingFunction && !hasDuration)
+                    {
+                        pParts.Add(new DurationPropertyValue(GetToken(), new[] { pToken }));
+                        hasDuration = true;
 
                         continue;
                     }
