@@ -17,6 +17,7 @@ internal partial class AnimationPropertyParser : ShorthandProperty
         }
 
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (CssValue3 token in values)
         {
             TokenType type = token.GetTokenType();
@@ -43,11 +44,20 @@ internal partial class AnimationPropertyParser : ShorthandProperty
                     {
                         properties.Add(new AnimationDurationProperty(GetPropertyToken(), new CssValue3[] { token }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        properties.Add(new DelayDeclaration(GetPropertyToken(), new CssValue3[] { token }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            properties.Add(new DelayDeclaration(GetPropertyToken(), new CssValue3[] { token }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            properties.Add(new AnimationDurationProperty(GetPropertyToken(), new CssValue3[] { token }));
+                            hasDuration = true;
+                        }
                     }
                     else throw new CssParseException(token);
                     break;
