@@ -22,6 +22,7 @@ internal class AnimationShorthand : ShorthandProperty
 		}
 
 		State state = State.Undefined;
+		bool hasDuration = false;
 		foreach (CssToken2 item in values)
 		{
 			TokenType valueType = item.GetTokenType();
@@ -35,11 +36,20 @@ internal class AnimationShorthand : ShorthandProperty
 					{
 						declarations.Add(new AnimationDurationDeclaration(this.GetPropertyNameToken(), new[] { item }));
 						state = State.Duration;
+						hasDuration = true;
 					}
 					else if (State.TimingFunction == state)
 					{
-						declarations.Add(new AnimationDelayProperty(this.GetPropertyNameToken(), new[] { item }));
-						state = State.Delay;
+						if (hasDuration)
+						{
+							declarations.Add(new AnimationDelayProperty(this.GetPropertyNameToken(), new[] { item }));
+							state = State.Delay;
+						}
+						else
+						{
+							declarations.Add(new AnimationDurationDeclaration(this.GetPropertyNameToken(), new[] { item }));
+							hasDuration = true;
+						}
 					}
 					else
 					{
