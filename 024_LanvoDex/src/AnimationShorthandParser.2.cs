@@ -19,6 +19,7 @@ internal partial class AnimationShorthandParser : CssShorthandProperty
         if (result.__n4b227777d4dd1fc61c6f884f() == 0) throw new CssParseException(itj());
 
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (var t in tokens)
         {
             switch (t.xmi())
@@ -40,11 +41,20 @@ internal partial class AnimationShorthandParser : CssShorthandProperty
                     {
                         result.Add(new AnimationDurationItem(itj(), new CssToken[] { t }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (State.TimingFunction == state)
                     {
-                        result.Add(new AnimationDelayItem(itj(), new CssToken[] { t }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            result.Add(new AnimationDelayItem(itj(), new CssToken[] { t }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            result.Add(new AnimationDurationItem(itj(), new CssToken[] { t }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
