@@ -21,6 +21,7 @@ partial class AnimationShorthandParser
 		}
 
 		State state = State.Undefined;
+		bool hasDuration = false;
 
 		foreach (CssValue item in values)
 		{
@@ -54,11 +55,20 @@ partial class AnimationShorthandParser
 						case State.Name:
 							items.Add(new AnimationDurationItem(ivs(), new CssValue[] { item }));
 							state = State.Duration;
+							hasDuration = true;
 							break;
 
 						case State.TimingFunction:
-							items.Add(new AnimationDelayItem(ivs(), new CssValue[] { item }));
-							state = State.Delay;
+							if (hasDuration)
+							{
+								items.Add(new AnimationDelayItem(ivs(), new CssValue[] { item }));
+								state = State.Delay;
+							}
+							else
+							{
+								items.Add(new AnimationDurationItem(ivs(), new CssValue[] { item }));
+								hasDuration = true;
+							}
 							break;
 
 						default:
