@@ -18,6 +18,7 @@ internal partial class AnimationShorthandParser : ShorthandPropertyBase
 			throw new CssParseException(GetNameToken());
 		}
 		State state = State.Undefined;
+		bool hasDuration = false;
 		using (IEnumerator<ComponentValue2> enumerator = components.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -49,6 +50,7 @@ internal partial class AnimationShorthandParser : ShorthandPropertyBase
 					{
 						declarations.Add(new AnimationDurationParser(GetNameToken(), new ComponentValue2[1] { component }));
 						state = State.Duration;
+						hasDuration = true;
 					}
 					else
 					{
@@ -56,8 +58,16 @@ internal partial class AnimationShorthandParser : ShorthandPropertyBase
 						{
 							throw new CssParseException(component);
 						}
-						declarations.Add(new DelayValue(GetNameToken(), new ComponentValue2[1] { component }));
-						state = State.Delay;
+						if (hasDuration)
+						{
+							declarations.Add(new DelayValue(GetNameToken(), new ComponentValue2[1] { component }));
+							state = State.Delay;
+						}
+						else
+						{
+							declarations.Add(new AnimationDurationParser(GetNameToken(), new ComponentValue2[1] { component }));
+							hasDuration = true;
+						}
 					}
 					break;
 				case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLinear:
