@@ -19,6 +19,7 @@ internal partial class AnimationShorthandParser : ShorthandParserBase
 		// State holds the last setting filled. Each token must belong to a later setting, so the
 		// order is fixed and no setting can appear twice.
 		State state = State.Undefined;
+		bool hasDuration = false;
 		using (System.Collections.Generic.IEnumerator<ComponentValue> enumerator = tokens.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -48,18 +49,27 @@ internal partial class AnimationShorthandParser : ShorthandParserBase
 					break;
 				case LanvoDex.General.Paper.Css.Parser.TokenType.ValueS:
 				case LanvoDex.General.Paper.Css.Parser.TokenType.ValueMs:
-					// A time before any timing curve is the duration, and one right after the
-					// curve is the delay. So "fade 2s 1s" throws, because a delay needs a curve
-					// between it and the duration.
+					// The first time is the duration, and a later one right after the curve is
+					// the delay. So "fade 2s 1s" throws, because a delay needs a curve between it
+					// and the duration.
 					if (state == State.Undefined || state == State.Name)
 					{
 						declarations.Add(new DurationProperty(imq(), new ComponentValue[] { token }));
 						state = State.Duration;
+						hasDuration = true;
 					}
 					else if (state == State.TimingFunction)
 					{
-						declarations.Add(new DelayProperty(imq(), new ComponentValue[] { token }));
-						state = State.Delay;
+						if (hasDuration)
+						{
+							declarations.Add(new DelayProperty(imq(), new ComponentValue[] { token }));
+							state = State.Delay;
+						}
+						else
+						{
+							declarations.Add(new DurationProperty(imq(), new ComponentValue[] { token }));
+							hasDuration = true;
+						}
 					}
 					else
 					{
