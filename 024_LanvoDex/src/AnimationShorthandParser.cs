@@ -19,6 +19,7 @@ internal partial class AnimationShorthandParser : CssShorthandBase
             throw new CssParseException(GetInheritTerm());
 
         State state = State.Undefined;
+        bool hasDuration = false;
 
         foreach (CssTerm term in items)
         {
@@ -49,10 +50,19 @@ internal partial class AnimationShorthandParser : CssShorthandBase
                         case State.Name:
                             computedValues.Add(new AnimationDurationProperty(GetInheritTerm(), new CssTerm[] { term }));
                             state = State.Duration;
+                            hasDuration = true;
                             break;
                         case State.TimingFunction:
-                            computedValues.Add(new AnimationDelayExpression(GetInheritTerm(), new CssTerm[] { term }));
-                            state = State.Delay;
+                            if (hasDuration)
+                            {
+                                computedValues.Add(new AnimationDelayExpression(GetInheritTerm(), new CssTerm[] { term }));
+                                state = State.Delay;
+                            }
+                            else
+                            {
+                                computedValues.Add(new AnimationDurationProperty(GetInheritTerm(), new CssTerm[] { term }));
+                                hasDuration = true;
+                            }
                             break;
                         default:
                             throw new CssParseException(term);
