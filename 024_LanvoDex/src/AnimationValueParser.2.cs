@@ -17,6 +17,7 @@ internal partial class AnimationValueParser : ShorthandProperty {
         }
 
         AnimationValueParser.State state = AnimationValueParser.State.Undefined;
+        bool hasDuration = false;
         foreach (CssTerm term in terms) {
             switch (term.xuk()) {
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
@@ -40,10 +41,16 @@ internal partial class AnimationValueParser : ShorthandProperty {
                         case AnimationValueParser.State.Name:
                             items.Add(new AnimationDurationProperty(itt(), new CssTerm[] { term }));
                             state = AnimationValueParser.State.Duration;
+                            hasDuration = true;
                             continue;
                         case AnimationValueParser.State.TimingFunction:
-                            items.Add(new AnimationDelay(itt(), new CssTerm[] { term }));
-                            state = AnimationValueParser.State.Delay;
+                            if (hasDuration) {
+                                items.Add(new AnimationDelay(itt(), new CssTerm[] { term }));
+                                state = AnimationValueParser.State.Delay;
+                            } else {
+                                items.Add(new AnimationDurationProperty(itt(), new CssTerm[] { term }));
+                                hasDuration = true;
+                            }
                             continue;
                     }
 
