@@ -23,6 +23,7 @@ internal partial class AnimationValueParser : MultiValueCssProperty
             throw new CssParseException(GetSourceToken());
         }
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (CssValue2 value in values)
         {
             switch (value.GetTokenType())
@@ -50,11 +51,20 @@ internal partial class AnimationValueParser : MultiValueCssProperty
                     {
                         entity.Add(new TransitionDuration(GetSourceToken(), new CssValue2[] { value }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        entity.Add(new TransitionDelay(GetSourceToken(), new CssValue2[] { value }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            entity.Add(new TransitionDelay(GetSourceToken(), new CssValue2[] { value }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            entity.Add(new TransitionDuration(GetSourceToken(), new CssValue2[] { value }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
