@@ -21,6 +21,7 @@ partial class AnimationValueParser : AnimationParserBase
             throw new UnexpectedTokenException(OwnerBox);
         }
         State state = State.Undefined;
+        bool hasDuration = false;
         foreach (CssTerm c in components)
         {
             TokenType token = c.TokenType;
@@ -49,11 +50,20 @@ partial class AnimationValueParser : AnimationParserBase
                     {
                         results.Add(new AnimationDurationItem(OwnerBox, new CssTerm[] { c }));
                         state = State.Duration;
+                        hasDuration = true;
                     }
                     else if (state == State.TimingFunction)
                     {
-                        results.Add(new AnimationDelayItem(OwnerBox, new CssTerm[] { c }));
-                        state = State.Delay;
+                        if (hasDuration)
+                        {
+                            results.Add(new AnimationDelayItem(OwnerBox, new CssTerm[] { c }));
+                            state = State.Delay;
+                        }
+                        else
+                        {
+                            results.Add(new AnimationDurationItem(OwnerBox, new CssTerm[] { c }));
+                            hasDuration = true;
+                        }
                     }
                     else
                     {
