@@ -24,6 +24,7 @@ internal partial class AnimationValueParser : RuleBlock
             throw new ParseException2(this.GetPropertyToken());
         }
         state = AnimationValueParser.State.Undefined;
+        bool hasDuration = false;
         enumerator = tokens.GetEnumerator();
         try
         {
@@ -56,10 +57,19 @@ internal partial class AnimationValueParser : RuleBlock
                         case AnimationValueParser.State.Name:
                             values.Add(new AnimationDurationItem(this.GetPropertyToken(), new CssToken[] { token }));
                             state = AnimationValueParser.State.Duration;
+                            hasDuration = true;
                             break;
                         case AnimationValueParser.State.TimingFunction:
-                            values.Add(new AnimationDelayProperty(this.GetPropertyToken(), new CssToken[] { token }));
-                            state = AnimationValueParser.State.Delay;
+                            if (hasDuration)
+                            {
+                                values.Add(new AnimationDelayProperty(this.GetPropertyToken(), new CssToken[] { token }));
+                                state = AnimationValueParser.State.Delay;
+                            }
+                            else
+                            {
+                                values.Add(new AnimationDurationItem(this.GetPropertyToken(), new CssToken[] { token }));
+                                hasDuration = true;
+                            }
                             break;
                         default:
                             throw new ParseException2(token);
