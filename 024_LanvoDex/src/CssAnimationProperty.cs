@@ -22,6 +22,7 @@ internal partial class CssAnimationProperty : CssListProperty
         }
 
         var state = State.Undefined;
+        var hasDuration = false;
         TokenReader current;
         TokenType type;
 
@@ -59,10 +60,19 @@ internal partial class CssAnimationProperty : CssListProperty
                             case State.Name:
                                 properties.Add(new AnimationDurationItem(ipi(), new TokenReader[] { current }));
                                 state = State.Duration;
+                                hasDuration = true;
                                 break;
                             case State.TimingFunction:
-                                properties.Add(new AnimationDelayItem(ipi(), new TokenReader[] { current }));
-                                state = State.Delay;
+                                if (hasDuration)
+                                {
+                                    properties.Add(new AnimationDelayItem(ipi(), new TokenReader[] { current }));
+                                    state = State.Delay;
+                                }
+                                else
+                                {
+                                    properties.Add(new AnimationDurationItem(ipi(), new TokenReader[] { current }));
+                                    hasDuration = true;
+                                }
                                 break;
                             default:
                                 throw new CssParseException(current);
