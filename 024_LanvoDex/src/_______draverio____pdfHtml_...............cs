@@ -20,6 +20,7 @@ internal partial class AnimationProperty : ListProperty
 			throw new CssParseException(GetTerm());
 		}
 		State state = State.Undefined;
+		bool hasDuration = false;
 		IEnumerator<CssTerm> enumerator = terms.GetEnumerator();
 		try
 		{
@@ -60,14 +61,23 @@ internal partial class AnimationProperty : ListProperty
 							term
 						}));
 						state = State.Duration;
+						hasDuration = true;
 					}
-					else if (State.TimingFunction == state)
+					else if (State.TimingFunction == state && hasDuration)
 					{
 						items.Add(new AnimationDelayItem(GetTerm(), new CssTerm[1]
 						{
 							term
 						}));
 						state = State.Delay;
+					}
+					else if (State.TimingFunction == state)
+					{
+						items.Add(new AnimationDurationItem(GetTerm(), new CssTerm[1]
+						{
+							term
+						}));
+						hasDuration = true;
 					}
 					else
 					{
