@@ -46,6 +46,10 @@ internal class BasePropertyParserBackground : hb
                 case TokenType.KeywordRight:
                 case TokenType.KeywordBelow:
                 case TokenType.KeywordAbove:
+                    if (index + 1 >= tokens.Count)
+                    {
+                        throw new bgp(token);
+                    }
                     values.Add(new spr᭑(ᜊ(), new TokenReader[] { token, tokens[++index] }));
                     break;
                 default:
