@@ -43,6 +43,10 @@ internal class TextEmphasisProperty : ShorthandProperty
                 case TokenType.KeywordAbove:
                 case TokenType.KeywordBelow:
                     {
+                        if (i + 1 >= values.Count)
+                        {
+                            throw new CssParseException(value);
+                        }
                         ret.Add(new TextEmphasisPositionProperty(GetSourceToken(), new TokenReader[] { value, values[++i] }));
                         i++;
                         continue;
