@@ -40,7 +40,11 @@ class BackgroundParser : ShorthandPropertyBase
                 case TokenType.KeywordBelow:
                 case TokenType.KeywordAbove:
                     // A position keyword always consumes the token that follows it as its partner,
-                    // and the loop index skips that token.
+                    // and the loop index skips that token. As the last token it is rejected.
+                    if (i + 1 >= values.Count)
+                    {
+                        throw new CssParseException(value);
+                    }
                     declarations.Add(new PositionPairValue(ilz(), new ComponentValue2[] { value, values[++i] }));
                     break;
                 case TokenType.String:
