@@ -35,8 +35,10 @@ internal class BackgroundParser : ListPropertyBase {
 				declarations.Add(new TextEmphasisStyleProperty(GetNameToken(), new TokenReader[] { token }));
 			} else if (type == TokenType.KeywordAbove || type == TokenType.KeywordBelow || type == TokenType.KeywordLeft || type == TokenType.KeywordRight) {
 				// A side keyword consumes the token after it as well, so both go into one query.
-				// When a side keyword is the last token, tokens[++index] reads past the end of the
-				// list.
+				// A side keyword as the last token is rejected.
+				if (index + 1 >= tokens.Count) {
+					throw new CssParseException(token);
+				}
 				declarations.Add(new StyleQuery(GetNameToken(), new TokenReader[] { token, tokens[++index] }));
 			} else {
 				throw new CssParseException(token);
