@@ -44,8 +44,11 @@ internal class BackgroundValue : CssListProperty
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordBelow:
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAbove:
                     // A position keyword also takes the token after it, and index is advanced past
-                    // that token. If the keyword is the last value, the index lookup runs past the
-                    // end of the list and throws.
+                    // that token. If the keyword is the last value, parsing aborts, naming the
+                    // keyword.
+                    if (index + 1 >= values.Count) {
+                        throw new TokenException(value);
+                    }
                     components.Add(new PositionComponent(jai(), new ComponentValue2[] {value, values[index = index + 1]}));
                     break;
                 default:
