@@ -129,8 +129,11 @@ internal class BarChartRenderer : ChartRendererBase
                 DataPoint xValue = currentBSource.abrx().adwf(i);
                 DataPoint yValue = currentBSource.abry().adwf(i);
 
-                PointF transColPoint =
-                    g.__n4b227777d4dd1fc61c6f884f(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c());
+                // A point missing either its X or Y value leaves the stack where the previous
+                // series ended, giving a segment with no extent.
+                PointF transColPoint = xValue != null && yValue != null
+                    ? g.__n4b227777d4dd1fc61c6f884f(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c())
+                    : originalPoints[i];
 
                 // Passing 1 and 0 makes the bar span the full slot with no offset. Its base is the
                 // top of the previous series at the same index.
