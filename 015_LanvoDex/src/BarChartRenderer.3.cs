@@ -52,9 +52,9 @@ internal class BarChartRenderer : ChartRendererBase {
                     ChartValueBase f = c.aljr.anww(d);
 
                     PointF g =
-                        A_0.__nd59eced1ded07f84c145592f(
+                        e != null && f != null ? A_0.__nd59eced1ded07f84c145592f(
                                                         e.__n5feceb66ffc86f38d952786c(),
-                                                        f.__n5feceb66ffc86f38d952786c());
+                                                        f.__n5feceb66ffc86f38d952786c()) : a[d];
 
                     this.DrawBar(1, 0, d, a[d], g, c, A_1);
                     a[d] = g;
