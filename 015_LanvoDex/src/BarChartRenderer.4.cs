@@ -78,7 +78,7 @@ internal class BarChartRenderer : ChartRenderer
 			{
 				AxisScale category = series.ᜎ().ᜀ(i);
 				AxisScale value = series.ᜌ().ᜀ(i);
-				PointF valuePoint = layout.ᜌ(category.ᜀ(), value.ᜀ());
+				PointF valuePoint = category != null && value != null ? layout.ᜌ(category.ᜀ(), value.ᜀ()) : basePoints[i];
 				this.DrawBar(1, 0, i, basePoints[i], valuePoint, series, context);
 				basePoints[i] = valuePoint;
 			}
