@@ -66,7 +66,7 @@ internal partial class BarChartRenderer2 : ChartSeriesBuilder
             {
                 DataPoint2 label = series.GetLabels().aoaf(pointIndex);
                 DataPoint2 size = series.GetBubbleSizes().aoaf(pointIndex);
-                PointF point = plane.ToPoint(label.__n5feceb66ffc86f38d952786c(), size.__n5feceb66ffc86f38d952786c());
+                PointF point = label != null && size != null ? plane.ToPoint(label.__n5feceb66ffc86f38d952786c(), size.__n5feceb66ffc86f38d952786c()) : pointfArray[pointIndex];
                 this.AddBar(1, 0, pointIndex, pointfArray[pointIndex], point, series, context);
                 pointfArray[pointIndex] = point;
             }
