@@ -73,7 +73,7 @@ internal partial class BarChartSeriesRenderer : ChartRendererBase2
 				ChartPointGroup category = series.abmk().adru(pointIndex);
 				ChartPointGroup value = series.abml().adru(pointIndex);
 
-				System.Drawing.PointF top = plane.ToPoint(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c());
+				System.Drawing.PointF top = category != null && value != null ? plane.ToPoint(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c()) : baselines[pointIndex];
 
 				DrawBar(1, 0, pointIndex, baselines[pointIndex], top, series, context);
 
