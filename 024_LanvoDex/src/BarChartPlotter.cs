@@ -78,7 +78,7 @@ internal partial class BarChartPlotter : ChartPlotter
             {
                 ChartValueBase prevCatAge = sd.xlr().aevp(index);
                 ChartValueBase curCatAge = sd.xls().aevp(index);
-                System.Drawing.PointF st = area.__nb7a56873cd771f2c446d369b(prevCatAge.__n5feceb66ffc86f38d952786c(), curCatAge.__n5feceb66ffc86f38d952786c());
+                System.Drawing.PointF st = prevCatAge != null && curCatAge != null ? area.__nb7a56873cd771f2c446d369b(prevCatAge.__n5feceb66ffc86f38d952786c(), curCatAge.__n5feceb66ffc86f38d952786c()) : times[index];
                 PointF lt = st;
                 PlotBar(1, 0, index, times[index], lt, sd, model);
                 times[index] = lt;
