@@ -65,7 +65,7 @@ internal partial class BarChartRenderer : ChartRendererBase
             {
                 ChartSeriesItem category = series.aehg().agnf(pointIndex);
                 ChartSeriesItem value = series.aehh().agnf(pointIndex);
-                PointF end = renderer.__n7902699be42c8a8e46fbbb45(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c());
+                PointF end = category != null && value != null ? renderer.__n7902699be42c8a8e46fbbb45(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c()) : baselines[pointIndex];
                 RenderBar(1, 0, pointIndex, baselines[pointIndex], end, series, area);
                 baselines[pointIndex] = end;
             }
