@@ -74,7 +74,7 @@ internal class BarChartRenderer : SeriesRendererBase
             {
                 var vX = set.GetXValues().GetAt(idx);
                 var vY = set.GetYValues().GetAt(idx);
-                PointF end = renderer.GetPoint(vX.GetValue(), vY.GetValue());
+                PointF end = vX != null && vY != null ? renderer.GetPoint(vX.GetValue(), vY.GetValue()) : lastPos[idx];
                 draw_single_bar(1, 0, idx, lastPos[idx], end, set, parentStory);
                 lastPos[idx] = end;
             }
@@ -123,7 +123,7 @@ internal class BarChartRenderer : SeriesRendererBase
 
         barY = (Direction == BarDirection.Bar) ?
             (end.Y + barWidth / 2f - zerolinePosOffset - barOffset) :
-            (start.Y);
+            (end.Y);
 
         float barWidth2 = (Direction == BarDirection.Column) ?
             zerolinePosOffset :
