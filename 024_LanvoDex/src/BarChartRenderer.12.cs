@@ -57,7 +57,7 @@ partial class BarChartRenderer : ChartRendererBase
             {
                 DataPoint xPoint = series.GetXValues().GetPoint(pointIndex);
                 DataPoint yPoint = series.GetYValues().GetPoint(pointIndex);
-                PointF end = geometry.ToPoint(xPoint.GetValue(), yPoint.GetValue());
+                PointF end = xPoint != null && yPoint != null ? geometry.ToPoint(xPoint.GetValue(), yPoint.GetValue()) : starts[pointIndex];
                 DrawBar(1, 0, pointIndex, starts[pointIndex], end, series, plane);
                 starts[pointIndex] = end;
             }
