@@ -77,7 +77,7 @@ internal partial class BarChartRenderer : ChartRendererBase
             {
                 DataPoint categoryPoint = series.adnq().afsv(i);
                 DataPoint valuePoint = series.adnr().afsv(i);
-                PointF end = canvas.__n7902699be42c8a8e46fbbb45(categoryPoint.__n5feceb66ffc86f38d952786c(), valuePoint.__n5feceb66ffc86f38d952786c());
+                PointF end = categoryPoint != null && valuePoint != null ? canvas.__n7902699be42c8a8e46fbbb45(categoryPoint.__n5feceb66ffc86f38d952786c(), valuePoint.__n5feceb66ffc86f38d952786c()) : basePoints[i];
                 DrawBar(1, 0, i, basePoints[i], end, series, paint);
                 basePoints[i] = end;
             }
