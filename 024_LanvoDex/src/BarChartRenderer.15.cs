@@ -72,7 +72,7 @@ internal partial class BarChartRenderer : ChartRendererBase
 			{
 				DataPoint xValue = item.GetXValues().GetPoint(i);
 				DataPoint value = item.GetValues().GetPoint(i);
-				PointF pointF = plotArea.NewPointF(xValue.GetValue(), value.GetValue());
+				PointF pointF = xValue != null && value != null ? plotArea.NewPointF(xValue.GetValue(), value.GetValue()) : array[i];
 				// Count 1 and column 0 put every series in the same slot, so the series stack
 				// instead of sitting side by side.
 				RenderDatapointBar(1, 0, i, array[i], pointF, item, options);
