@@ -75,7 +75,7 @@ internal partial class BarChartRenderer : ChartRendererBase
                 {
                     AxisLabel category = current.GetCategoryValues().GetAt(pointIndex);
                     AxisLabel value = current.GetValues().GetAt(pointIndex);
-                    PointF end = axis.ToPoint(category.GetValue(), value.GetValue());
+                    PointF end = category != null && value != null ? axis.ToPoint(category.GetValue(), value.GetValue()) : baseline[pointIndex];
                     this.DrawBar(1, 0, pointIndex, baseline[pointIndex], end, current, context);
                     baseline[pointIndex] = end;
                     pointIndex++;
