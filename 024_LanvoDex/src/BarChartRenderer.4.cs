@@ -70,7 +70,7 @@ internal partial class BarChartRenderer : ChartRendererBase
             {
                 ChartSeriesPoint category = series.aoti().arkq(i);
                 ChartSeriesPoint value = series.aotj().arkq(i);
-                PointF valuePoint = axis.__n7a61b53701befdae0eeeffae(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c());
+                PointF valuePoint = category != null && value != null ? axis.__n7a61b53701befdae0eeeffae(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c()) : basePoints[i];
                 this.DrawBar(1, 0, i, basePoints[i], valuePoint, series, context);
                 basePoints[i] = valuePoint;
             }
