@@ -63,7 +63,7 @@ class BarChartRenderer : LabelRendererBase
             {
                 ChartElement2 xData = current.XValues().ItemAt(j);
                 ChartElement2 yData = current.YValues().ItemAt(j);
-                PointF to = plane.ToPoint(xData.Value(), yData.Value());
+                PointF to = xData != null && yData != null ? plane.ToPoint(xData.Value(), yData.Value()) : pointArray[j];
                 this.AddBar(1, 0, j, pointArray[j], to, current, chartContext);
                 pointArray[j] = to;
             }
