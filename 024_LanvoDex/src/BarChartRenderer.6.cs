@@ -55,7 +55,7 @@ internal partial class BarChartRenderer : ChartSeriesBase
 			{
 				AxisLabel category = dataSet.aoce().aqqr(i);
 				AxisLabel value = dataSet.aocf().aqqr(i);
-				System.Drawing.PointF point = A_0.__n86e50149658661312a9e0b35(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c());
+				System.Drawing.PointF point = category != null && value != null ? A_0.__n86e50149658661312a9e0b35(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c()) : baselines[i];
 				this.DrawBar(1, 0, i, baselines[i], point, dataSet, A_1);
 				baselines[i] = point;
 			}
