@@ -88,7 +88,7 @@ internal class BarChartRenderer : ChartRendererBase
                 AxisLabel xValue = serie.alyf().aokv(i);
                 AxisLabel yValue = serie.alyg().aokv(i);
 
-                PointF pt2 = pRenderer.__n86e50149658661312a9e0b35(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c());
+                PointF pt2 = xValue != null && yValue != null ? pRenderer.__n86e50149658661312a9e0b35(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c()) : origin[i];
 
                 this.DrawBarRectangle(1, 0, i, origin[i], pt2, serie, pRenderingInfo);
                 origin[i] = pt2;
