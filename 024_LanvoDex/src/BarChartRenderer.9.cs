@@ -53,7 +53,7 @@ internal partial class BarChartRenderer : SeriesRendererBase {
       {
         ChartDataPoint xPoint = series.GetXValues().GetPoint(pointIndex);
         ChartDataPoint yPoint = series.GetYValues().GetPoint(pointIndex);
-        System.Drawing.PointF endPoint = plane.Origin(xPoint.GetValue(), yPoint.GetValue());
+        System.Drawing.PointF endPoint = xPoint != null && yPoint != null ? plane.Origin(xPoint.GetValue(), yPoint.GetValue()) : baseline[pointIndex];
         this.DrawBar(1, 0, pointIndex, baseline[pointIndex], endPoint, series, chartContext);
         baseline[pointIndex] = endPoint;
       }
