@@ -76,9 +76,8 @@ internal class BarSeriesRenderer : ChartRendererBase
             {
                 DataValues xValue = series.abrm().advu(pointIndex);
                 DataValues yValue = series.abrn().advu(pointIndex);
-                // Unlike the clustered path, a missing value is not replaced here, so both values
-                // must be present.
-                System.Drawing.PointF end = canvas.__n4b227777d4dd1fc61c6f884f(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c());
+                // A missing value leaves the stack where the previous series ended.
+                System.Drawing.PointF end = xValue != null && yValue != null ? canvas.__n4b227777d4dd1fc61c6f884f(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c()) : baselines[pointIndex];
                 // Stacked bars are drawn as the only series in a one-slot group, each starting
                 // where the previous series ended for this point.
                 this.DrawBar(1, 0, pointIndex, baselines[pointIndex], end, series, options);
