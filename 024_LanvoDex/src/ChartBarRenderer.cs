@@ -72,7 +72,7 @@ internal partial class ChartBarRenderer : ChartElementBase
 			{
 				DataValue xValue = series.abss().adxf(pointIndex);
 				DataValue yValue = series.abst().adxf(pointIndex);
-				System.Drawing.PointF point = layer.__n4ec9599fc203d176a301536c(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c());
+				System.Drawing.PointF point = xValue != null && yValue != null ? layer.__n4ec9599fc203d176a301536c(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c()) : baselines[pointIndex];
 				System.Drawing.PointF barEnd = point;
 				DrawBar(1, 0, pointIndex, baselines[pointIndex], barEnd, series, state);
 				baselines[pointIndex] = point;
