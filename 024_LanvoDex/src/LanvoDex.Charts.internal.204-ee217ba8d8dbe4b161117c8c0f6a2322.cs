@@ -63,7 +63,7 @@ internal partial class BarChartRenderer : ChartRendererBase
 			{
 				ISeriesValues xValue = series.GetXValues().GetItem(pointIndex);
 				ISeriesValues yValue = series.GetYValues().GetItem(pointIndex);
-				PointF end = mapper.MapPoint(xValue.GetValue(), yValue.GetValue());
+				PointF end = xValue != null && yValue != null ? mapper.MapPoint(xValue.GetValue(), yValue.GetValue()) : basePoints[pointIndex];
 				DrawBar(1, 0, pointIndex, basePoints[pointIndex], end, series, surface);
 				basePoints[pointIndex] = end;
 			}
