@@ -80,9 +80,8 @@ internal class BarChartRenderer : ChartPlotter
 			{
 				ChartValue x = series.PrimarySeries().ᜀ(c);
 				ChartValue y = series.SecondarySeries().ᜀ(c);
-				// Unlike the clustered path there is no null check here, so every point must have
-				// both values.
-				System.Drawing.PointF end = A_0.PointAt(x.Value(), y.Value());
+				// A missing value leaves the stack where the previous series ended.
+				System.Drawing.PointF end = x != null && y != null ? A_0.PointAt(x.Value(), y.Value()) : baseline[c];
 				this.DrawBar(1, 0, c, baseline[c], end, series, A_1);
 				// The next series starts where this one ended, which makes the bars stack.
 				baseline[c] = end;
