@@ -64,7 +64,7 @@ internal class BigEndianReader : IDisposable {
 	public void ReadInto(int A_0, byte[] A_1, int A_2)
 	{
 		int num = this.stream.Read(A_1, A_2, A_0);
-		if (num == -1)
+		if (num < A_0)
 		{
 			throw new EndOfStreamException();
 		}
