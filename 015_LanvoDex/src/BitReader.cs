@@ -33,13 +33,14 @@ internal class BitReader
 
 	internal int ReadBit()
 	{
+		int start = position;
 		short value = ReadByte();
 		short mask = (short)(1 << bitIndex);
 		int result = (value & mask) >> bitIndex;
 		bitIndex--;
 		if (bitIndex != -1)
 		{
-			Skip(-1);
+			Skip(start - position);
 		}
 		else
 		{
