@@ -143,7 +143,10 @@ internal abstract class BezierMath : GeometryBase
 			if (highValue < -RelativeEpsilon * lowValue)
 			{
 				roots[found++] = highT;
-				i++;
+				if (highT == parameters[i + 1])
+				{
+					i++;
+				}
 				continue;
 			}
 			float tolerance = RelativeEpsilon * (highValue - lowValue);
@@ -466,9 +469,9 @@ internal abstract class BezierMath : GeometryBase
 	/// </summary>
 	internal static PointF RotatePoint(PointF point, PointF center, float angle)
 	{
-		double num = Math.Abs(point.X - center.X);
-		double num2 = Math.Abs(point.Y - center.Y);
-		double num3 = Math.Atan(num2 / num) * 180.0 / 3.1415926535897931;
+		double num = point.X - center.X;
+		double num2 = point.Y - center.Y;
+		double num3 = Math.Atan2(num2, num) * 180.0 / 3.1415926535897931;
 		double num4 = Math.Sqrt(Math.Pow(Convert.ToDouble(point.X - center.X), 2.0) + Math.Pow(Convert.ToDouble(point.Y - center.Y), 2.0));
 		double value = num4 * Math.Cos((num3 + (double)angle) * 3.1415926535897931 / 180.0);
 		double value2 = num4 * Math.Sin((num3 + (double)angle) * 3.1415926535897931 / 180.0);
