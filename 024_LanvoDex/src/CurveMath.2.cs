@@ -193,7 +193,10 @@ internal abstract class CurveMath : CurveBase
                 roots[rootCount++] = highPosition;
                 // The high end is the root and is also the start of the next interval. Skipping
                 // that interval keeps the same root from being reported twice.
-                i++;
+                if (highPosition == positions[i + 1])
+                {
+                    i++;
+                }
                 continue;
             }
 
@@ -548,13 +551,12 @@ internal abstract class CurveMath : CurveBase
         double dbX;
         double dbY;
 
-        // Absolute offsets put the start angle in [0, 90] degrees whatever quadrant the point is
-        // in.
-        dbX = Math.Abs(center.X - point.X);
+        // Atan2 takes the start angle over the full circle.
+        dbX = point.X - center.X;
 
-        dbY = Math.Abs(center.Y - point.Y);
+        dbY = point.Y - center.Y;
 
-        double dbAlpha = Math.Atan(dbY / dbX) * 180 / Math.PI;
+        double dbAlpha = Math.Atan2(dbY, dbX) * 180 / Math.PI;
 
         double dbR = Math.Sqrt(Math.Pow(Convert.ToDouble(center.X - point.X), 2) + Math.Pow(Convert.ToDouble(center.Y - point.Y), 2));
 
