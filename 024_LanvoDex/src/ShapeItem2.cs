@@ -143,7 +143,10 @@ internal abstract class ShapeItem2 : Shape2
             if (high < -RelativeTolerance * low)
             {
                 outperam[found++] = highPos;
-                i++;
+                if (highPos == positions[i + 1])
+                {
+                    i++;
+                }
                 continue;
             }
 
@@ -375,9 +378,9 @@ internal abstract class ShapeItem2 : Shape2
     /// <returns></returns>
     internal static PointF PointAtAngle(PointF p1, PointF p2, float angle)
     {
-        double oldangle = Math.Abs(p1.X - p2.X);
-        double a = Math.Abs(p1.Y - p2.Y);
-        double anglechange = Math.Atan(a / oldangle) * 180 / Math.PI;
+        double oldangle = p1.X - p2.X;
+        double a = p1.Y - p2.Y;
+        double anglechange = Math.Atan2(a, oldangle) * 180 / Math.PI;
         double length = Math.Sqrt(Math.Pow(System.Convert.ToDouble(p1.X - p2.X), 2) + Math.Pow(System.Convert.ToDouble(p1.Y - p2.Y), 2));
         double pochangx = length * Math.Cos((anglechange+angle)* Math.PI / 180);
         double pochange = length * Math.Sin((anglechange+angle) * Math.PI / 180);
