@@ -160,7 +160,7 @@ internal partial class PixelRowDecoder {
     sourceIndex += 6;
    }
    pixelIndex += pixelPadding;
-   sourceIndex += sourcePadding;
+   sourceIndex += sourcePadding * 6 / 4;
   } while ((height = height - 1) != 0);
  }
  /// <summary>
