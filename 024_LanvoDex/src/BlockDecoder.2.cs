@@ -306,7 +306,7 @@ internal partial class BlockDecoder
 				dataOffset += 6;
 			}
 			offset += skip;
-			dataOffset += dataSkip;
+			dataOffset += dataSkip * 6 / 4;
 		}
 		while (--height != 0);
 	}
