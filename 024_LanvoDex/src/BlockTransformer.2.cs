@@ -288,7 +288,7 @@ internal partial class BlockTransformer
             }
 
             destIndex += destSkew;
-            sourceIndex += sourceSkew;
+            sourceIndex += sourceSkew * 6 / 4;
         } while (--height != 0);
     }
 
