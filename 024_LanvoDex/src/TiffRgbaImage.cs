@@ -221,7 +221,7 @@ internal partial class TiffRgbaImage
             }
 
             offset += toSkew;
-            bufferOffset += fromSkew;
+            bufferOffset += fromSkew * 6 / 4;
         }
         while (--height != 0);
     }
