@@ -152,7 +152,7 @@ internal partial class spr᷿ {
                 dataOffset += 6;
             }
             offset += toSkew;
-            dataOffset += fromSkew;
+            dataOffset += fromSkew * 6 / 4;
         } while (--height != 0);
     }
     /// <summary>
