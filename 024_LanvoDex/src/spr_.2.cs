@@ -222,9 +222,9 @@ internal partial class sprḁ
                 destOffset += remainder;
                 sourceOffset += 6;
             }
-            // sourceSkip is used here as raw bytes, unlike the other variants, which scale it.
+            // Each 6-byte block covers 4 pixels, so sourceSkip is scaled to bytes as in the other variants.
             destOffset += destSkip;
-            sourceOffset += sourceSkip;
+            sourceOffset += sourceSkip * 6 / 4;
         }
         while (--height != 0);
     }
