@@ -292,7 +292,7 @@ private static void DecodeBlockColumns(PixelDecoder decoder, int[] raster, int o
             position += 6;
         }
         offset += toSkew;
-        position += fromSkew;
+        position += fromSkew * 6 / 4;
     } while (--height != 0);
 }
 /// <summary>
