@@ -78,7 +78,7 @@ internal class CartesianAxisLayout : ChartPlaneLayout
 	private float GetYStep()
 	{
 		// The major scales mark the ends of steps, so n scales give n - 1 steps.
-		return GetPlotHeight() / (yAxis.GetMajorScales().Length - 1);
+		return GetPlotHeight() / Math.Max(yAxis.GetMajorScales().Length - 1, 1);
 	}
 
 	private int GetYLabelInterval()
@@ -88,7 +88,7 @@ internal class CartesianAxisLayout : ChartPlaneLayout
 
 	private float GetXStep()
 	{
-		return GetPlotWidth() / (xAxis.GetMajorScales().Length - 1);
+		return GetPlotWidth() / Math.Max(xAxis.GetMajorScales().Length - 1, 1);
 	}
 
 	private int GetXLabelInterval()
