@@ -85,9 +85,8 @@ internal class CartesianChartLayout : ChartPlaneBase {
     }
 
     private float ValueTickSpacing() {
-    	// Needs at least two major items; with one, the divisor is zero and the spacing is
-    	// infinite.
-    	return PlotHeight() / (valueAxis.GetMajorItems().Length - 1);
+    	// Fewer than two keep the divisor at one.
+    	return PlotHeight() / Math.Max(valueAxis.GetMajorItems().Length - 1, 1);
     }
 
     private int ValueLabelInterval() {
@@ -95,7 +94,7 @@ internal class CartesianChartLayout : ChartPlaneBase {
     }
 
     private float CategoryTickSpacing() {
-    	return PlotWidth() / (categoryAxis.GetMajorItems().Length - 1);
+    	return PlotWidth() / Math.Max(categoryAxis.GetMajorItems().Length - 1, 1);
     }
 
     private int CategoryLabelInterval() {
