@@ -128,7 +128,7 @@ internal class CartesianChartPlane : ChartPlane
 	{
 		get
 		{
-			return GetPlotHeight() / (float)(verticalAxis.GetMajorLabels().Length - 1);
+			return GetPlotHeight() / (float)Math.Max(verticalAxis.GetMajorLabels().Length - 1, 1);
 		}
 	}
 
@@ -144,7 +144,7 @@ internal class CartesianChartPlane : ChartPlane
 	{
 		get
 		{
-			return GetPlotWidth() / (float)(horizontalAxis.GetMajorLabels().Length - 1);
+			return GetPlotWidth() / (float)Math.Max(horizontalAxis.GetMajorLabels().Length - 1, 1);
 		}
 	}
 
