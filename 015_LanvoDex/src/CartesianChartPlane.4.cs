@@ -99,8 +99,8 @@ internal class CartesianChartPlane : ChartPlane
 
 	private float GetYTickSpacing()
 	{
-		// Needs at least two ticks. A single tick makes the divisor zero.
-		return this.GetPlotHeight() / (this.yAxis.GetTicks().Length - 1);
+		// Fewer than two keep the divisor at one.
+		return this.GetPlotHeight() / Math.Max(this.yAxis.GetTicks().Length - 1, 1);
 	}
 
 	private int GetYLabelInterval()
@@ -110,7 +110,7 @@ internal class CartesianChartPlane : ChartPlane
 
 	private float GetXTickSpacing()
 	{
-		return this.GetPlotWidth() / (this.xAxis.GetTicks().Length - 1);
+		return this.GetPlotWidth() / Math.Max(this.xAxis.GetTicks().Length - 1, 1);
 	}
 
 	private int GetXLabelInterval()
