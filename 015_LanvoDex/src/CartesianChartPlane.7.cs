@@ -166,8 +166,8 @@ internal class CartesianChartPlane : ChartPlane
         get
         {
             // Labels sit on both ends, so n labels give n - 1 gaps. A plot 300 high with 4 labels
-            // gives 100 per category. A single label divides by zero.
-            return GetPlotHeight() / (verticalAxis.GetMajorLabels().Length - 1);
+            // gives 100 per category. Fewer than two keep the divisor at one.
+            return GetPlotHeight() / Math.Max(verticalAxis.GetMajorLabels().Length - 1, 1);
         }
     }
 
@@ -189,9 +189,9 @@ internal class CartesianChartPlane : ChartPlane
     {
         get
         {
-            // A plot 300 wide with 4 labels gives 100 per category. A single label divides by
-            // zero.
-            return GetPlotWidth() / (horizontalAxis.GetMajorLabels().Length - 1);
+            // A plot 300 wide with 4 labels gives 100 per category. Fewer than two keep the divisor
+            // at one.
+            return GetPlotWidth() / Math.Max(horizontalAxis.GetMajorLabels().Length - 1, 1);
         }
     }
 
