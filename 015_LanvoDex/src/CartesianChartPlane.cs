@@ -146,7 +146,7 @@ internal class CartesianChartPlane : DmlChartAxisRendererBase
     {
         get
         {
-            return PlotHeight / (categoryAxis.MajorPoints.Length - 1);
+            return PlotHeight / Math.Max(categoryAxis.MajorPoints.Length - 1, 1);
         }
     }
 
@@ -162,7 +162,7 @@ internal class CartesianChartPlane : DmlChartAxisRendererBase
     {
         get
         {
-            return PlotWidth / (valueAxis.MajorPoints.Length - 1);
+            return PlotWidth / Math.Max(valueAxis.MajorPoints.Length - 1, 1);
         }
     }
 
