@@ -77,12 +77,12 @@ internal partial class CartesianChartRenderer:ChartPlaneRenderer
         return AreLabelsRotated()?GetRotatedHeight(HorizontalLabelSize()):HorizontalLabelSize().Height;
     }
     /// <summary>
-    /// N major ticks mark N-1 gaps. Example: 5 ticks over 200 px are 50 px apart. With fewer than
-    /// two ticks the divisor is zero or negative.
+    /// N major ticks mark N-1 gaps. Example: 5 ticks over 200 px are 50 px apart. Fewer than two
+    /// keep the divisor at one.
     /// </summary>
     float VerticalTickSpacing()
     {
-        return PlotHeight()/(verticalAxis.GetMajorTicks().Length-1);
+        return PlotHeight()/ Math.Max(verticalAxis.GetMajorTicks().Length - 1, 1);
     }
     int VerticalLabelInterval()
     {
@@ -90,7 +90,7 @@ internal partial class CartesianChartRenderer:ChartPlaneRenderer
     }
     float HorizontalTickSpacing()
     {
-        return PlotWidth()/(horizontalAxis.GetMajorTicks().Length-1);
+        return PlotWidth()/ Math.Max(horizontalAxis.GetMajorTicks().Length - 1, 1);
     }
     int HorizontalLabelInterval()
     {
