@@ -128,9 +128,8 @@ internal class CartesianChartRenderer : PlaneRenderer
     /// </summary>
     private float VerticalStepSize
     {
-        // Needs at least two major points. With one point the divisor is zero and the step becomes
-        // infinite.
-        get { return PlotHeight / (vertAxis.MajorPoints.Length - 1); }
+        // Fewer than two keep the divisor at one.
+        get { return PlotHeight / Math.Max(vertAxis.MajorPoints.Length - 1, 1); }
     }
 
     private int VerticalLabelInterval
@@ -144,7 +143,7 @@ internal class CartesianChartRenderer : PlaneRenderer
     private float HorizontalStepSize
     {
         // Same rule as the vertical step: at least two major points are needed for a finite width.
-        get { return PlotWidth / (horizAxis.MajorPoints.Length - 1); }
+        get { return PlotWidth / Math.Max(horizAxis.MajorPoints.Length - 1, 1); }
     }
 
     private int HorizontalLabelInterval
