@@ -137,7 +137,7 @@ internal class CartesianPlane : ChartPlane
     /// </summary>
     private float VerticalLabelSpacing
     {
-        get { return PlotHeight() / (_verticalAxis.Labels().Length - 1); }
+        get { return PlotHeight() / Math.Max(_verticalAxis.Labels().Length - 1, 1); }
     }
 
     private int VerticalLabelInterval
@@ -150,7 +150,7 @@ internal class CartesianPlane : ChartPlane
     /// </summary>
     private float HorizontalLabelSpacing
     {
-        get { return PlotWidth() / (_horizontalAxis.Labels().Length - 1); }
+        get { return PlotWidth() / Math.Max(_horizontalAxis.Labels().Length - 1, 1); }
     }
 
     private int HorizontalLabelInterval
