@@ -109,8 +109,8 @@ internal partial class CartesianPlane : ChartPlane
 
 	private float VerticalStep
 	{
-		// A tick list with n items has n - 1 gaps. A single tick would divide by zero.
-		get { return GetPlotHeight() / (verticalAxis.GetMajorTickItems().Length - 1); }
+		// A tick list with n items has n - 1 gaps. Fewer than two keep the divisor at one.
+		get { return GetPlotHeight() / Math.Max(verticalAxis.GetMajorTickItems().Length - 1, 1); }
 	}
 
 	private int VerticalLabelInterval
@@ -120,7 +120,7 @@ internal partial class CartesianPlane : ChartPlane
 
 	private float HorizontalStep
 	{
-		get { return GetPlotWidth() / (horizontalAxis.GetMajorTickItems().Length - 1); }
+		get { return GetPlotWidth() / Math.Max(horizontalAxis.GetMajorTickItems().Length - 1, 1); }
 	}
 
 	private int HorizontalLabelInterval
