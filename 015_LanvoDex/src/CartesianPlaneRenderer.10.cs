@@ -91,12 +91,11 @@ internal class CartesianPlaneRenderer : DmlRenderer
     }
 
     /// <summary>
-    /// Spacing between neighbouring value entries. With one entry the divisor is zero and the float
-    /// result is infinite or NaN.
+    /// Spacing between neighbouring value entries. Fewer than two keep the divisor at one.
     /// </summary>
     private float GetValueInterval()
     {
-        return GetPlotAreaHeight() / (mYAxis.GetCategoriesAndLabels().Length - 1);
+        return GetPlotAreaHeight() / Math.Max(mYAxis.GetCategoriesAndLabels().Length - 1, 1);
     }
 
     private int GetYTickLabelInterval()
@@ -107,8 +106,8 @@ internal class CartesianPlaneRenderer : DmlRenderer
     private float GetCategoryInterval()
     {
         // Spacing between neighbouring category entries, e.g. width 300 with 4 entries gives 100.
-        // A single entry divides by zero.
-        return GetPlotAreaWidth() / (mXAxis.GetCategoriesAndLabels().Length - 1);
+        // Fewer than two keep the divisor at one.
+        return GetPlotAreaWidth() / Math.Max(mXAxis.GetCategoriesAndLabels().Length - 1, 1);
     }
 
     private int GetXTickLabelInterval()
