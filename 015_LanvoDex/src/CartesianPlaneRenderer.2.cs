@@ -125,9 +125,8 @@ internal class CartesianPlaneRenderer : ChartPlane
 	{
 		get
 		{
-			// Divides by the point count minus one, so a single point divides by zero and gives an
-			// infinite interval.
-			return GetPlotHeight() / (ValueAxis.SeriesPoints.Length - 1);
+			// Fewer than two keep the divisor at one.
+			return GetPlotHeight() / Math.Max(ValueAxis.SeriesPoints.Length - 1, 1);
 		}
 	}
 
@@ -143,7 +142,7 @@ internal class CartesianPlaneRenderer : ChartPlane
 	{
 		get
 		{
-			return GetPlotWidth() / (CategoryAxis.SeriesPoints.Length - 1);
+			return GetPlotWidth() / Math.Max(CategoryAxis.SeriesPoints.Length - 1, 1);
 		}
 	}
 
