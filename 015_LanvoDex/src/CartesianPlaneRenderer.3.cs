@@ -98,9 +98,8 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRenderer
 
     private float YTickSpacing()
     {
-        // Divides by the gap count. A single data point divides by zero, and the spacing turns
-        // infinite under float rules.
-        return PlotHeight() / (yAxis.DataPoints().Length - 1);
+        // Divides by the gap count. Fewer than two keep the divisor at one.
+        return PlotHeight() / Math.Max(yAxis.DataPoints().Length - 1, 1);
     }
 
     private int YLabelStep()
@@ -110,7 +109,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRenderer
 
     private float XTickSpacing()
     {
-        return PlotWidth() / (xAxis.DataPoints().Length - 1);
+        return PlotWidth() / Math.Max(xAxis.DataPoints().Length - 1, 1);
     }
 
     private int XLabelStep()
