@@ -131,7 +131,7 @@ internal class CartesianPlaneRenderer : ChartRenderer
         get
         {
             // n ticks bound n − 1 intervals, so at least two ticks are needed for a finite unit.
-            return PlotHeight / (_primaryValueAxis.Ticks.Length - 1);
+            return PlotHeight / Math.Max(_primaryValueAxis.Ticks.Length - 1, 1);
         }
     }
     private int valueTickLabelSkip
@@ -145,7 +145,7 @@ internal class CartesianPlaneRenderer : ChartRenderer
     {
         get
         {
-            return PlotWidth / (_primaryCategoryAxis.Ticks.Length - 1);
+            return PlotWidth / Math.Max(_primaryCategoryAxis.Ticks.Length - 1, 1);
         }
     }
     private int categoryTickLabelSkip
