@@ -128,9 +128,9 @@ internal class CartesianPlaneRenderer : ChartPlaneLayout
     {
         get
         {
-            // Spacing between adjacent labels across the content height. With a single label value
-            // the divisor is zero.
-            return this.ContentHeight() / (verticalAxis.LabelValues().Length - 1);
+            // Spacing between adjacent labels across the content height. Fewer than two keep the
+            // divisor at one.
+            return this.ContentHeight() / Math.Max(verticalAxis.LabelValues().Length - 1, 1);
         }
     }
 
@@ -146,9 +146,9 @@ internal class CartesianPlaneRenderer : ChartPlaneLayout
     {
         get
         {
-            // Spacing between adjacent labels across the content width. With a single label value
-            // the divisor is zero.
-            return this.ContentWidth() / (horizontalAxis.LabelValues().Length - 1);
+            // Spacing between adjacent labels across the content width. Fewer than two keep the
+            // divisor at one.
+            return this.ContentWidth() / Math.Max(horizontalAxis.LabelValues().Length - 1, 1);
         }
     }
 
