@@ -91,7 +91,7 @@ internal partial class CartesianPlot : ChartPlotBase
 
     private float GetValueTickSpacing()
     {
-        return GetPlotHeight() / (verticalAxis.GetMajorTicks().Length - 1);
+        return GetPlotHeight() / System.Math.Max(verticalAxis.GetMajorTicks().Length - 1, 1);
     }
 
     private int GetValueLabelInterval()
@@ -101,7 +101,7 @@ internal partial class CartesianPlot : ChartPlotBase
 
     private float GetCategoryTickSpacing()
     {
-        return GetPlotWidth() / (horizontalAxis.GetMajorTicks().Length - 1);
+        return GetPlotWidth() / System.Math.Max(horizontalAxis.GetMajorTicks().Length - 1, 1);
     }
 
     private int GetCategoryLabelInterval()
