@@ -88,14 +88,14 @@ internal class ChartAxisRenderer : AxisRendererBase
     }
 
     /// <summary>
-    /// Major items mark both ends of the axis, so n items give n - 1 steps; a single item divides
-    /// by zero.
+    /// Major items mark both ends of the axis, so n items give n - 1 steps. Fewer than two keep the
+    /// divisor at one.
     /// </summary>
-    private float VerticalCategoryStep { get { return GetPlotHeight() / (verticalAxis.GetMajorItems().Length - 1); } }
+    private float VerticalCategoryStep { get { return GetPlotHeight() / Math.Max(verticalAxis.GetMajorItems().Length - 1, 1); } }
 
     private int VerticalLabelInterval { get { return IndexCalculator.GetLabelInterval(VerticalCategoryStep, verticalAxis.GetNumberFormat(), renderContext); } }
 
-    private float HorizontalCategoryStep { get { return GetPlotWidth() / (horizontalAxis.GetMajorItems().Length - 1); } }
+    private float HorizontalCategoryStep { get { return GetPlotWidth() / Math.Max(horizontalAxis.GetMajorItems().Length - 1, 1); } }
 
     private int HorizontalLabelInterval { get { return IndexCalculator.GetLabelInterval(HorizontalCategoryStep, horizontalAxis.GetNumberFormat(), renderContext); } }
 
