@@ -100,9 +100,8 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 
         private float YStep
         {
-            // The step divides by the category count minus one, so a single category gives
-            // division by zero.
-            get { return GetContentHeight() / (mY.GetCategories().Length - 1); }
+            // Fewer than two keep the divisor at one.
+            get { return GetContentHeight() / Math.Max(mY.GetCategories().Length - 1, 1); }
         }
 
         private int YLabelInterval
@@ -112,7 +111,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 
         private float XStep
         {
-            get { return GetContentWidth() / (mX.GetCategories().Length - 1); }
+            get { return GetContentWidth() / Math.Max(mX.GetCategories().Length - 1, 1); }
         }
 
         private int XLabelInterval
