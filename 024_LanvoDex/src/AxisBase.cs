@@ -974,7 +974,7 @@ internal class AxisBase : ChartPlaneBase
         {
             // ValueStep divides by the major tick count, while ValueTickSpacing uses the scale's
             // tick count; the two can differ.
-            return this.GetPlotHeight() / (this.valueAxis.GetScale().GetMajorTicks().Length - 1);
+            return this.GetPlotHeight() / System.Math.Max(this.valueAxis.GetScale().GetMajorTicks().Length - 1, 1);
         }
     }
 
@@ -999,7 +999,7 @@ internal class AxisBase : ChartPlaneBase
     /// </summary>
     protected float GetCategoryWidth()
     {
-        return this.GetPlotWidth() / (this.categoryAxis.GetScale().GetMajorTicks().Length - 1);
+        return this.GetPlotWidth() / System.Math.Max(this.categoryAxis.GetScale().GetMajorTicks().Length - 1, 1);
     }
 
     private float CategoryTickSpacing
