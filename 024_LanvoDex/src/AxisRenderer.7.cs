@@ -743,8 +743,8 @@ internal class AxisRenderer : ChartPlaneRenderer
 
     private float VerticalItemStep
     {
-        // One major point gives a zero divisor and an infinite step.
-        get { return PlotHeight() / (yAxis.Scale().MajorPoints().Length - 1); }
+        // Fewer than two keep the divisor at one.
+        get { return PlotHeight() / Math.Max(yAxis.Scale().MajorPoints().Length - 1, 1); }
     }
 
     private float VerticalTickStep
@@ -759,7 +759,7 @@ internal class AxisRenderer : ChartPlaneRenderer
 
     protected float GetItemStep()
     {
-        return PlotWidth() / (xAxis.Scale().MajorPoints().Length - 1);
+        return PlotWidth() / Math.Max(xAxis.Scale().MajorPoints().Length - 1, 1);
     }
 
     private float HorizontalTickStep
