@@ -643,9 +643,9 @@ internal class CartesianAxisRenderer : ChartPlane
 
     private float GetVerticalSegmentWidth()
     {
-        // Segment width is the plot length over the gaps between major labels. A single label
-        // gives a zero divisor.
-        return GetPlotHeight() / (verticalAxis.GetScale().GetMajorLabels().Length - 1);
+        // Segment width is the plot length over the gaps between major labels. Fewer than two keep
+        // the divisor at one.
+        return GetPlotHeight() / Math.Max(verticalAxis.GetScale().GetMajorLabels().Length - 1, 1);
     }
 
     private float GetVerticalTickSpacing()
@@ -660,7 +660,7 @@ internal class CartesianAxisRenderer : ChartPlane
 
     protected float GetSegmentWidth()
     {
-        return GetPlotWidth() / (horizontalAxis.GetScale().GetMajorLabels().Length - 1);
+        return GetPlotWidth() / Math.Max(horizontalAxis.GetScale().GetMajorLabels().Length - 1, 1);
     }
 
     private float GetHorizontalTickSpacing()
