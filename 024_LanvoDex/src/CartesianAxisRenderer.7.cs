@@ -74,14 +74,13 @@ internal class CartesianAxisRenderer : ChartRendererBase
 	}
 
 	/// <summary>
-	/// Spacing between neighbouring labels. It needs at least two labels, because with one the
-	/// divisor is zero.
+	/// Spacing between neighbouring labels. Fewer than two keep the divisor at one.
 	/// </summary>
-	private float VerticalStep { get { return GetPlotHeight() / (VerticalAxis.GetLabels().Length - 1); } }
+	private float VerticalStep { get { return GetPlotHeight() / Math.Max(VerticalAxis.GetLabels().Length - 1, 1); } }
 
 	private int VerticalLabelInterval { get { return LabelCalculator.GetInterval(VerticalStep, VerticalAxis.GetTextProperties(), Context); } }
 
-	private float HorizontalStep { get { return GetPlotWidth() / (HorizontalAxis.GetLabels().Length - 1); } }
+	private float HorizontalStep { get { return GetPlotWidth() / Math.Max(HorizontalAxis.GetLabels().Length - 1, 1); } }
 
 	private int HorizontalLabelInterval { get { return LabelCalculator.GetInterval(HorizontalStep, HorizontalAxis.GetTextProperties(), Context); } }
 
