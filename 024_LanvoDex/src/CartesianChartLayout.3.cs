@@ -96,9 +96,8 @@ internal class CartesianChartLayout : ChartPlaneBase
 
 	private float VerticalTickSpacing()
 	{
-		// Spacing between major ticks; a single major value divides by zero, giving infinity in
-		// float arithmetic.
-		return PlotHeight() / (axisY.GetMajorValues().Length - 1);
+		// Spacing between major ticks. Fewer than two keep the divisor at one.
+		return PlotHeight() / Math.Max(axisY.GetMajorValues().Length - 1, 1);
 	}
 
 	private int VerticalLabelInterval()
@@ -108,7 +107,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 
 	private float HorizontalTickSpacing()
 	{
-		return PlotWidth() / (axisX.GetMajorValues().Length - 1);
+		return PlotWidth() / Math.Max(axisX.GetMajorValues().Length - 1, 1);
 	}
 
 	private int HorizontalLabelInterval()
