@@ -712,8 +712,8 @@ return this.GetYLabelSize().Width;
 }
 private float GetYStepHeight()
 {
-// Item count minus one gives the number of gaps. A scale with a single item divides by zero.
-return GetPlotHeight()/(yAxis.GetScale().GetItems().Length-1);
+// Item count minus one gives the number of gaps. Fewer than two keep the divisor at one.
+return GetPlotHeight()/ Math.Max(yAxis.GetScale().GetItems().Length - 1, 1);
 }
 private float GetYDivisionHeight()
 {
@@ -725,7 +725,7 @@ return ChartHelper.CalculateLabelInterval(GetYDivisionHeight(),yAxis.GetTextProp
 }
 protected float GetXStepWidth()
 {
-return GetPlotWidth()/(xAxis.GetScale().GetItems().Length-1);
+return GetPlotWidth()/ Math.Max(xAxis.GetScale().GetItems().Length - 1, 1);
 }
 private float GetXDivisionWidth()
 {
