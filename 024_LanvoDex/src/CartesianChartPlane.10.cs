@@ -78,7 +78,7 @@ internal partial class CartesianChartPlane : ChartPlane {
 	/// height.
 	/// </summary>
 	private float GetVerticalStep() {
-		return GetPlotHeight() / (verticalAxis.GetMajorTicks().Length - 1);
+		return GetPlotHeight() / System.Math.Max(verticalAxis.GetMajorTicks().Length - 1, 1);
 	}
 
 	private int GetVerticalLabelInterval() {
@@ -89,7 +89,7 @@ internal partial class CartesianChartPlane : ChartPlane {
 	/// Same rule as the vertical step: n ticks make n - 1 gaps across the plot width.
 	/// </summary>
 	private float GetHorizontalStep() {
-		return GetPlotWidth() / (horizontalAxis.GetMajorTicks().Length - 1);
+		return GetPlotWidth() / System.Math.Max(horizontalAxis.GetMajorTicks().Length - 1, 1);
 	}
 
 	private int GetHorizontalLabelInterval() {
