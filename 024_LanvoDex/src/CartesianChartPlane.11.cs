@@ -76,15 +76,14 @@ internal class CartesianChartPlane : ChartPlaneBase {
       return this.AreLabelsRotated() ? GetRotatedExtent(this.GetHorizontalLabelSize()) : this.GetHorizontalLabelSize().Height;
    }
    private float GetVerticalSpacing() { 
-      // This takes at least two major items. With one item it divides by zero, and the float
-      // result is infinity.
-      return this.GetPlotHeight() / (this.verticalAxis.GetMajorItems().Length - 1);
+      // Fewer than two keep the divisor at one.
+      return this.GetPlotHeight() / Math.Max(this.verticalAxis.GetMajorItems().Length - 1, 1);
    }
    private Int32 GetVerticalLabelInterval() { 
       return NumericHelper.GetLabelInterval(this.GetVerticalSpacing(), this.verticalAxis.GetTextProperties(), this.context);
    }
    private float GetHorizontalSpacing() { 
-      return this.GetPlotWidth() / (this.horizontalAxis.GetMajorItems().Length - 1);
+      return this.GetPlotWidth() / Math.Max(this.horizontalAxis.GetMajorItems().Length - 1, 1);
    }
    private Int32 GetHorizontalLabelInterval() { 
       return NumericHelper.GetLabelInterval(this.GetHorizontalSpacing(), this.horizontalAxis.GetTextProperties(), this.context);
