@@ -686,8 +686,8 @@ internal class CartesianChartPlane : ChartPlaneBase
     {
         get
         {
-            // Needs at least two major ticks. One tick divides by zero.
-            return PlotHeight() / (YAxis.Scale.MajorTicks.Length - 1);
+            // Fewer than two keep the divisor at one.
+            return PlotHeight() / Math.Max(YAxis.Scale.MajorTicks.Length - 1, 1);
         }
     }
 
@@ -709,7 +709,7 @@ internal class CartesianChartPlane : ChartPlaneBase
 
     protected float GetStepX()
     {
-        return PlotWidth() / (XAxis.Scale.MajorTicks.Length - 1);
+        return PlotWidth() / Math.Max(XAxis.Scale.MajorTicks.Length - 1, 1);
     }
 
     private float XCategoryStep
