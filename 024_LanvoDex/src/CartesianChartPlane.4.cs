@@ -766,7 +766,7 @@ internal class CartesianChartPlane : ChartPlaneBase
 
     private float YTickSpacing
     {
-        get { return this.PlotHeight / (this.YAxis.Scale.MajorTicks.Length - 1); }
+        get { return this.PlotHeight / Math.Max(this.YAxis.Scale.MajorTicks.Length - 1, 1); }
     }
 
     private float YPointSpacing
@@ -781,7 +781,7 @@ internal class CartesianChartPlane : ChartPlaneBase
 
     protected float XTickSpacing
     {
-        get { return this.PlotWidth / (this.XAxis.Scale.MajorTicks.Length - 1); }
+        get { return this.PlotWidth / Math.Max(this.XAxis.Scale.MajorTicks.Length - 1, 1); }
     }
 
     private float XPointSpacing
