@@ -72,8 +72,8 @@ internal partial class CartesianChartPlane : ChartPlane
 
 	private float GetYTickSpacing()
 	{
-		// With n major ticks there are n − 1 gaps, so a single tick divides by zero.
-		return GetPlotHeight() / (yAxis.GetMajorTicks().Length - 1);
+		// Fewer than two keep the divisor at one.
+		return GetPlotHeight() / Math.Max(yAxis.GetMajorTicks().Length - 1, 1);
 	}
 
 	private int GetYLabelInterval()
@@ -83,7 +83,7 @@ internal partial class CartesianChartPlane : ChartPlane
 
 	private float GetXTickSpacing()
 	{
-		return GetPlotWidth() / (xAxis.GetMajorTicks().Length - 1);
+		return GetPlotWidth() / Math.Max(xAxis.GetMajorTicks().Length - 1, 1);
 	}
 
 	private int GetXLabelInterval()
