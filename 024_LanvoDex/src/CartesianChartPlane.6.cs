@@ -79,7 +79,7 @@ internal partial class CartesianChartPlane : ChartPlaneBase
     }
     private float YLabelSpacing
     {
-        get { return PlotHeight() / (YAxis.Labels().Length - 1); }
+        get { return PlotHeight() / System.Math.Max(YAxis.Labels().Length - 1, 1); }
     }
     private int YLabelStep
     {
@@ -87,7 +87,7 @@ internal partial class CartesianChartPlane : ChartPlaneBase
     }
     private float XLabelSpacing
     {
-        get { return PlotWidth() / (XAxis.Labels().Length - 1); }
+        get { return PlotWidth() / System.Math.Max(XAxis.Labels().Length - 1, 1); }
     }
     private int XLabelStep
     {
