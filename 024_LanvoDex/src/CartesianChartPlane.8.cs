@@ -93,7 +93,7 @@ internal class CartesianChartPlane : CartesianPlaneBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private float GetYTickSpacing()
 	{
-		return GetPlotHeight() / (yAxis.GetMajorPoints().Length - 1);
+		return GetPlotHeight() / System.Math.Max(yAxis.GetMajorPoints().Length - 1, 1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -105,7 +105,7 @@ internal class CartesianChartPlane : CartesianPlaneBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private float GetXTickSpacing()
 	{
-		return GetPlotWidth() / (xAxis.GetMajorPoints().Length - 1);
+		return GetPlotWidth() / System.Math.Max(xAxis.GetMajorPoints().Length - 1, 1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
