@@ -668,7 +668,7 @@ internal class CartesianChartPlane : ChartPlaneBase
     private float VerticalStep()
     {
         // Divides by one less than the value count, since n values span n-1 intervals.
-        return this.PlaneHeight() / (this.VerticalAxis.Scale().MajorValues().Length - 1);
+        return this.PlaneHeight() / System.Math.Max(this.VerticalAxis.Scale().MajorValues().Length - 1, 1);
     }
     private float VerticalCategoryStep()
     {
@@ -680,7 +680,7 @@ internal class CartesianChartPlane : ChartPlaneBase
     }
     protected float MajorStep()
     {
-        return this.PlaneWidth() / (this.HorizontalAxis.Scale().MajorValues().Length - 1);
+        return this.PlaneWidth() / System.Math.Max(this.HorizontalAxis.Scale().MajorValues().Length - 1, 1);
     }
     private float HorizontalCategoryStep()
     {
