@@ -891,9 +891,8 @@ internal class CartesianChartRenderer : ChartRendererBase
 
 	private float VerticalValueStep
 	{
-		// Major values minus one gives the number of gaps. A scale with a single major value gives
-		// a zero divisor.
-		get { return PlanarHeight / (VerticalAxis.GetScale().GetMajorValues().Length - 1); }
+		// Major values minus one gives the number of gaps. Fewer than two keep the divisor at one.
+		get { return PlanarHeight / Math.Max(VerticalAxis.GetScale().GetMajorValues().Length - 1, 1); }
 	}
 
 	private float VerticalCategoryStep
@@ -908,7 +907,7 @@ internal class CartesianChartRenderer : ChartRendererBase
 
 	protected float GetValueStep()
 	{
-		return PlanarWidth / (HorizontalAxis.GetScale().GetMajorValues().Length - 1);
+		return PlanarWidth / Math.Max(HorizontalAxis.GetScale().GetMajorValues().Length - 1, 1);
 	}
 
 	private float HorizontalCategoryStep
