@@ -79,9 +79,8 @@ internal class CartesianChartRenderer : ChartRendererBase2
 
 	private float YTickSpacing()
 	{
-		// Spacing between major ticks, assuming at least two major items; with one the divisor is
-		// zero.
-		return PlotHeight() / (float)(YAxis.MajorItems().Length - 1);
+		// Spacing between major ticks. Fewer than two keep the divisor at one.
+		return PlotHeight() / (float)Math.Max(YAxis.MajorItems().Length - 1, 1);
 	}
 
 	private int YLabelInterval()
@@ -91,7 +90,7 @@ internal class CartesianChartRenderer : ChartRendererBase2
 
 	private float XTickSpacing()
 	{
-		return PlotWidth() / (float)(XAxis.MajorItems().Length - 1);
+		return PlotWidth() / (float)Math.Max(XAxis.MajorItems().Length - 1, 1);
 	}
 
 	private int XLabelInterval()
