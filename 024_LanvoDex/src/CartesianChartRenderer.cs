@@ -711,9 +711,8 @@ internal partial class CartesianChartRenderer : ChartRendererBase
 	{
 		get
 		{
-			// Spacing between adjacent major labels; fewer than two labels divides by zero or a
-			// negative count.
-			return PlotHeight() / (verticalAxis.Scale().MajorLabels().Length - 1);
+			// Spacing between adjacent major labels. Fewer than two keep the divisor at one.
+			return PlotHeight() / Math.Max(verticalAxis.Scale().MajorLabels().Length - 1, 1);
 		}
 	}
 
@@ -735,7 +734,7 @@ internal partial class CartesianChartRenderer : ChartRendererBase
 
 	protected float GetXInterval()
 	{
-		return PlotWidth() / (horizontalAxis.Scale().MajorLabels().Length - 1);
+		return PlotWidth() / Math.Max(horizontalAxis.Scale().MajorLabels().Length - 1, 1);
 	}
 
 	private float HorizontalTickSpacing
