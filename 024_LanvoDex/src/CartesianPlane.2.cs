@@ -691,7 +691,7 @@ internal class CartesianPlane : ChartPlaneBase
     protected float GetPrimarySpacing()
     {
         // Needs at least two major labels, because the plot width is split into Length - 1 gaps.
-        return this.PlotWidth / (this.XAxis.Scaling.MajorLabels.Length - 1);
+        return this.PlotWidth / Math.Max(this.XAxis.Scaling.MajorLabels.Length - 1, 1);
     }
 
     #region Properties
@@ -802,7 +802,7 @@ internal class CartesianPlane : ChartPlaneBase
     {
         get
         {
-            return this.PlotHeight / (this.YAxis.Scaling.MajorLabels.Length - 1);
+            return this.PlotHeight / Math.Max(this.YAxis.Scaling.MajorLabels.Length - 1, 1);
         }
     }
     /// <summary>
