@@ -722,9 +722,8 @@ internal class CartesianPlane : PlaneRenderer
 	{
 		get
 		{
-			// Needs at least two major ticks; with one the divisor is zero and the float result is
-			// infinite.
-			return ContentHeight / (secondaryAxis.Format.MajorTicks.Length - 1);
+			// Fewer than two keep the divisor at one.
+			return ContentHeight / Math.Max(secondaryAxis.Format.MajorTicks.Length - 1, 1);
 		}
 	}
 
@@ -748,7 +747,7 @@ internal class CartesianPlane : PlaneRenderer
 	{
 		get
 		{
-			return ContentWidth / (primaryAxis.Format.MajorTicks.Length - 1);
+			return ContentWidth / Math.Max(primaryAxis.Format.MajorTicks.Length - 1, 1);
 		}
 	}
 
