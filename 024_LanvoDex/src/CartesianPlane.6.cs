@@ -66,9 +66,8 @@ internal class CartesianPlane : ChartPlane {
     }
 
     private float YStep() {
-        // Assumes at least two major ticks; with a single tick the divisor is zero and the step is
-        // infinite.
-        return PlotHeight() / (yAxis.GetMajorTicks().Length - 1);
+        // Fewer than two keep the divisor at one.
+        return PlotHeight() / System.Math.Max(yAxis.GetMajorTicks().Length - 1, 1);
     }
 
     private int YLabelInterval() {
@@ -76,7 +75,7 @@ internal class CartesianPlane : ChartPlane {
     }
 
     private float XStep() {
-        return PlotWidth() / (xAxis.GetMajorTicks().Length - 1);
+        return PlotWidth() / System.Math.Max(xAxis.GetMajorTicks().Length - 1, 1);
     }
 
     private int XLabelInterval() {
