@@ -125,7 +125,7 @@ internal class CartesianPlaneRenderer : PlaneRenderBase
     /// </summary>
     private float VerticalStep
     {
-        get { return PlotHeight / (VerticalAxis.MajorValues.Length - 1); }
+        get { return PlotHeight / Math.Max(VerticalAxis.MajorValues.Length - 1, 1); }
     }
 
     private int VerticalLabelInterval
@@ -135,7 +135,7 @@ internal class CartesianPlaneRenderer : PlaneRenderBase
 
     private float HorizontalStep
     {
-        get { return PlotWidth / (HorizontalAxis.MajorValues.Length - 1); }
+        get { return PlotWidth / Math.Max(HorizontalAxis.MajorValues.Length - 1, 1); }
     }
 
     private int HorizontalLabelInterval
