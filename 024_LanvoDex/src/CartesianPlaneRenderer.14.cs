@@ -122,8 +122,8 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
     {
         get
         {
-            // A span of n labels has n - 1 gaps. With a single label this divides by zero.
-            return GetPlotHeight() / (verticalAxis.GetMajorLabels().Length - 1);
+            // A span of n labels has n - 1 gaps. Fewer than two keep the divisor at one.
+            return GetPlotHeight() / Math.Max(verticalAxis.GetMajorLabels().Length - 1, 1);
         }
     }
 
@@ -139,7 +139,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
     {
         get
         {
-            return GetPlotWidth() / (horizontalAxis.GetMajorLabels().Length - 1);
+            return GetPlotWidth() / Math.Max(horizontalAxis.GetMajorLabels().Length - 1, 1);
         }
     }
 
