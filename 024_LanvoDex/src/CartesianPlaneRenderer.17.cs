@@ -133,8 +133,8 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 	{
 		get
 		{
-			// A single major label makes the divisor zero, so the step becomes infinite or NaN.
-			return this.GetPlotHeight() / (this.YAxis.GetMajorLabels().Length - 1);
+			// Fewer than two keep the divisor at one.
+			return this.GetPlotHeight() / Math.Max(this.YAxis.GetMajorLabels().Length - 1, 1);
 		}
 	}
 
@@ -150,7 +150,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 	{
 		get
 		{
-			return this.GetPlotWidth() / (this.XAxis.GetMajorLabels().Length - 1);
+			return this.GetPlotWidth() / Math.Max(this.XAxis.GetMajorLabels().Length - 1, 1);
 		}
 	}
 
