@@ -101,7 +101,7 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 
     private float SecondaryInterval
     {
-        get { return PlotHeight / (SecondaryAxis.MajorTicks.Length - 1); }
+        get { return PlotHeight / Math.Max(SecondaryAxis.MajorTicks.Length - 1, 1); }
     }
 
     private int SecondaryLabelStep
@@ -111,7 +111,7 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 
     private float PrimaryInterval
     {
-        get { return PlotWidth / (PrimaryAxis.MajorTicks.Length - 1); }
+        get { return PlotWidth / Math.Max(PrimaryAxis.MajorTicks.Length - 1, 1); }
     }
 
     private int PrimaryLabelStep
