@@ -65,8 +65,8 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 	}
 	private float YSpacing()
 	{
-		// Needs at least two major ticks; with a single tick the divisor is zero.
-		return PlotHeight() / (yAxis.MajorTicks().Length - 1);
+		// Fewer than two keep the divisor at one.
+		return PlotHeight() / Math.Max(yAxis.MajorTicks().Length - 1, 1);
 	}
 	private int YLabelInterval()
 	{
@@ -74,7 +74,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 	}
 	private float XSpacing()
 	{
-		return PlotWidth() / (xAxis.MajorTicks().Length - 1);
+		return PlotWidth() / Math.Max(xAxis.MajorTicks().Length - 1, 1);
 	}
 	private int XLabelInterval()
 	{
