@@ -739,7 +739,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 
     private float YStep
     {
-        get { return PlotHeight / (YAxis.TextStyle.GetPoints().Length - 1); }
+        get { return PlotHeight / Math.Max(YAxis.TextStyle.GetPoints().Length - 1, 1); }
     }
 
     private float YSlotHeight
@@ -754,7 +754,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 
     protected float GetPrimaryStep()
     {
-        return PlotWidth / (XAxis.TextStyle.GetPoints().Length - 1);
+        return PlotWidth / Math.Max(XAxis.TextStyle.GetPoints().Length - 1, 1);
     }
 
     private float XSlotWidth
