@@ -885,7 +885,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 
 	private float GetVerticalTickSpacing()
 	{
-		return GetPlotHeight() / (VerticalAxis.GetScale().GetMajorTicks().Length - 1);
+		return GetPlotHeight() / Math.Max(VerticalAxis.GetScale().GetMajorTicks().Length - 1, 1);
 	}
 
 	private float GetVerticalPointSpacing()
@@ -900,7 +900,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 
 	protected float GetAxisStep()
 	{
-		return GetPlotWidth() / (HorizontalAxis.GetScale().GetMajorTicks().Length - 1);
+		return GetPlotWidth() / Math.Max(HorizontalAxis.GetScale().GetMajorTicks().Length - 1, 1);
 	}
 
 	private float GetHorizontalPointSpacing()
