@@ -116,9 +116,9 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRendererBase
 
 	private float GetSecondaryTickSpacing()
 	{
-		// Spacing between adjacent sorted ticks along the full plot length. A single tick makes
-		// the divisor zero.
-		return ftu() / (fth.SortedTicks().Length - 1);
+		// Spacing between adjacent sorted ticks along the full plot length. Fewer than two keep the
+		// divisor at one.
+		return ftu() / Math.Max(fth.SortedTicks().Length - 1, 1);
 	}
 
 	private int GetSecondaryLabelInterval()
@@ -128,7 +128,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneRendererBase
 
 	private float GetPrimaryTickSpacing()
 	{
-		return ftt() / (fta.SortedTicks().Length - 1);
+		return ftt() / Math.Max(fta.SortedTicks().Length - 1, 1);
 	}
 
 	private int GetPrimaryLabelInterval()
