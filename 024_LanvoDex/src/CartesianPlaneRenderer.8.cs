@@ -140,8 +140,8 @@ internal class CartesianPlaneRenderer :
     {
         get
         {
-            // Assumes at least two major ticks. With a single tick the divisor is zero.
-            return PlaneHeight / (yAxis.MajorTicks.Length - 1);
+            // Fewer than two keep the divisor at one.
+            return PlaneHeight / System.Math.Max(yAxis.MajorTicks.Length - 1, 1);
         }
     }
 
@@ -157,7 +157,7 @@ internal class CartesianPlaneRenderer :
     {
         get
         {
-            return PlaneWidth / (xAxis.MajorTicks.Length - 1);
+            return PlaneWidth / System.Math.Max(xAxis.MajorTicks.Length - 1, 1);
         }
     }
 
