@@ -195,7 +195,7 @@ internal class CartesianPlaneRenderer :
 		get
 		{
 			// n major ticks bound n - 1 gaps. Example: 5 ticks over a height of 200 are 50 apart.
-			return MetersHeight / (VerticalAxis.MajorTickMarks.Length - 1);
+			return MetersHeight / Math.Max(VerticalAxis.MajorTickMarks.Length - 1, 1);
 		}
 	}
 
@@ -218,7 +218,7 @@ internal class CartesianPlaneRenderer :
 		get
 		{
 			// n major ticks bound n - 1 gaps across the plot width.
-			return MetersWidth / (HorizontalAxis.MajorTickMarks.Length - 1);
+			return MetersWidth / Math.Max(HorizontalAxis.MajorTickMarks.Length - 1, 1);
 		}
 	}
 
