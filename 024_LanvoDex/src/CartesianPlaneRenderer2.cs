@@ -96,7 +96,7 @@ internal class CartesianPlaneRenderer2 : DmlChartPlaneRenderer
 
     private float verticalAxisCategoryStep
     {
-        get { return PlotHeight / (verticalAxis.Categories.Length - 1); }
+        get { return PlotHeight / Math.Max(verticalAxis.Categories.Length - 1, 1); }
     }
 
     private int verticalAxisLabelSkipCount
@@ -106,7 +106,7 @@ internal class CartesianPlaneRenderer2 : DmlChartPlaneRenderer
 
     private float horizontalAxisCategoryStep
     {
-        get { return PlotWidth / (horizontalAxis.Categories.Length - 1); }
+        get { return PlotWidth / Math.Max(horizontalAxis.Categories.Length - 1, 1); }
     }
 
     private int horizontalAxisLabelSkipCount
