@@ -99,9 +99,9 @@ internal class ChartAxisLayout : ChartPlaneBase
 
     private float YLabelSpacing
     {
-        // Spacing between adjacent labels across the drawable height; a single label makes the
-        // divisor zero.
-        get { return DrawableHeight / (YAxis.GetLabels().Length - 1); }
+        // Spacing between adjacent labels across the drawable height. Fewer than two keep the
+        // divisor at one.
+        get { return DrawableHeight / Math.Max(YAxis.GetLabels().Length - 1, 1); }
     }
 
     private int YLabelStep
@@ -112,7 +112,7 @@ internal class ChartAxisLayout : ChartPlaneBase
     private float XLabelSpacing
     {
         // Same as YLabelSpacing, across the drawable width.
-        get { return DrawableWidth / (XAxis.GetLabels().Length - 1); }
+        get { return DrawableWidth / Math.Max(XAxis.GetLabels().Length - 1, 1); }
     }
 
     private int XLabelStep
