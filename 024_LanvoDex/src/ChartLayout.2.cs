@@ -745,9 +745,9 @@ internal class ChartLayout : BasePlane
 	{
 		get
 		{
-			// A count of major items minus one gives the number of intervals; fewer than two items
-			// gives a zero or negative divisor.
-			return PlotHeight() / (ValueAxis.Scale().MajorItems().Length - 1);
+			// A count of major items minus one gives the number of intervals. Fewer than two keep
+			// the divisor at one.
+			return PlotHeight() / Math.Max(ValueAxis.Scale().MajorItems().Length - 1, 1);
 		}
 	}
 
@@ -771,7 +771,7 @@ internal class ChartLayout : BasePlane
 	{
 		get
 		{
-			return PlotWidth() / (CategoryAxis.Scale().MajorItems().Length - 1);
+			return PlotWidth() / Math.Max(CategoryAxis.Scale().MajorItems().Length - 1, 1);
 		}
 	}
 
