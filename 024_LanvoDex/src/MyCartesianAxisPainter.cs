@@ -104,8 +104,8 @@ internal class MyCartesianAxisPainter : ChartPlaneRenderer {
 
 	private float VerticalStep {
 		get {
-			// Assumes at least two labels; with one the divisor is zero and the step is infinite.
-			return this.PlaneHeight() / (this.verticalAxis.Labels().Length - 1);
+			// Fewer than two keep the divisor at one.
+			return this.PlaneHeight() / Math.Max(this.verticalAxis.Labels().Length - 1, 1);
 		}
 	}
 
@@ -117,7 +117,7 @@ internal class MyCartesianAxisPainter : ChartPlaneRenderer {
 
 	private float HorizontalStep {
 		get {
-			return this.PlaneWidth() / (this.horizontalAxis.Labels().Length - 1);
+			return this.PlaneWidth() / Math.Max(this.horizontalAxis.Labels().Length - 1, 1);
 		}
 	}
 
