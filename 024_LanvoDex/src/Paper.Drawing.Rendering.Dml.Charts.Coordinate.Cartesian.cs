@@ -119,9 +119,8 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 	{
 		get
 		{
-			// Spacing is taken between the first and last label, so a single label divides by
-			// zero.
-			return this.GetPlotHeight() / (this.verticalAxis.Labels.Length - 1);
+			// Fewer than two keep the divisor at one.
+			return this.GetPlotHeight() / Math.Max(this.verticalAxis.Labels.Length - 1, 1);
 		}
 	}
 
@@ -137,7 +136,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 	{
 		get
 		{
-			return this.GetPlotWidth() / (this.horizontalAxis.Labels.Length - 1);
+			return this.GetPlotWidth() / Math.Max(this.horizontalAxis.Labels.Length - 1, 1);
 		}
 	}
 
