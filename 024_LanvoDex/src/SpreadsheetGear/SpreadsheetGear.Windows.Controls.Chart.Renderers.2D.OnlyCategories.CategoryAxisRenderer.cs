@@ -157,7 +157,7 @@ namespace SpreadsheetGear
 		/// </summary>
 		private float YLabelSpacing
 		{
-			get { return GetPlotHeight() / (yAxis.GetLabels().Length - 1); }
+			get { return GetPlotHeight() / Math.Max(yAxis.GetLabels().Length - 1, 1); }
 		}
 
 		/// <summary>
@@ -173,7 +173,7 @@ namespace SpreadsheetGear
 		/// </summary>
 		private float XLabelSpacing
 		{
-			get { return GetPlotWidth() / (xAxis.GetLabels().Length - 1); }
+			get { return GetPlotWidth() / Math.Max(xAxis.GetLabels().Length - 1, 1); }
 		}
 
 		/// <summary>
