@@ -67,6 +67,7 @@ internal partial struct ChartLayout3
                             canvas.FillPath(brush, path);
                         }
                         canvas.DrawPath(pen, path);
+                        path.Dispose();
 
                         edge = (PointF[])lastSeries[d];
                         source = crossings[0].Y >= edge[0].Y ? (PointF[])first[d] : edge;
@@ -81,6 +82,7 @@ internal partial struct ChartLayout3
                             canvas.FillPath(brush, nextPath);
                         }
                         canvas.DrawPath(pen, nextPath);
+                        nextPath.Dispose();
                     }
                 }
                 else if (SegmentsOverlap(last, first, d))
@@ -104,6 +106,7 @@ internal partial struct ChartLayout3
                             canvas.FillPath(brush, path);
                         }
                         canvas.DrawPath(pen, path);
+                        path.Dispose();
                     }
                 }
             }
@@ -143,6 +146,7 @@ internal partial struct ChartLayout3
                     canvas.FillPath(brush, path);
                 }
                 canvas.DrawPath(pen, path);
+                path.Dispose();
             }
         }
 
@@ -196,6 +200,7 @@ internal partial struct ChartLayout3
                     canvas.FillPath(brush, path);
                 }
                 canvas.DrawPath(pen, path);
+                path.Dispose();
             }
         }
     }
