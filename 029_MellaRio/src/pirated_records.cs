@@ -43,9 +43,15 @@ internal class RawBiffRecord : RawDataRecord, ICloneable
         m_iCode = reader.ReadInt16();
         m_iLength = reader.ReadInt16();
         Data = new byte[m_iLength];
-        // The return value of Read is not checked, so a short stream leaves the tail of Data as
-        // zeros.
-        reader.BaseStream.Read(Data, 0, m_iLength);
+        // Read is repeated until the data is filled or the stream ends.
+        int read = 0;
+        while (read < m_iLength)
+        {
+            int n = reader.BaseStream.Read(Data, read, m_iLength - read);
+            if (n <= 0)
+                break;
+            read += n;
+        }
         DataSize = m_iLength;
     }
     public RawBiffRecord(int A_0)
@@ -316,8 +322,9 @@ internal class ExternNameRecord : RawDataRecord
         //write fixed size array
         WriteUInt16(m_iLength, (ushort)m_optFlags);
         m_iLength += 2;
-        // The two reserved words are written as zero here, not the values read by Parse.
-        WriteInt32(m_iLength, 0);//unknowShort1, unknownShort2
+        // The two reserved words are written back with the values read by Parse.
+        WriteUInt16(m_iLength, unknowShort1);
+        WriteUInt16(m_iLength + 2, unknownShort2);
         m_iLength += 4;
         //name
         m_iLength += WriteByteLengthString(m_iLength, m_name);
