@@ -144,9 +144,16 @@ internal class PositionedStream : EntryStream, IEntryStream
         // from the archive at the tracked position.
         if (GetStream() != null)
             readen = base.Read(bytes, offset, count);
-        else
+        else if (offset == 0)
             readen = this.GetArchive().ReadData(GetEntry(), this.position,
                 bytes, count);
+        else
+        {
+            byte [] temp = new byte [count];
+            readen = this.GetArchive().ReadData(GetEntry(), this.position,
+                temp, count);
+            Buffer.BlockCopy(temp, 0, bytes, offset, readen);
+        }
         // The position advances by the bytes actually read, not by count, so a short read leaves
         // it at the true end.
         this.position += readen;
