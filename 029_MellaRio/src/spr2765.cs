@@ -50,17 +50,21 @@ internal class OutlinedText : TextEffectBase
 
 	public override Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format)
 	{
-		var graphicsPath = new GraphicsPath();
-		graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
-		this.DrawPath(context, graphicsPath);
+		using (var graphicsPath = new GraphicsPath())
+		{
+			graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
+			this.DrawPath(context, graphicsPath);
+		}
 		return true;
 	}
 
 	public override Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format)
 	{
-		var graphicsPath = new GraphicsPath();
-		graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
-		this.DrawPath(context, graphicsPath);
+		using (var graphicsPath = new GraphicsPath())
+		{
+			graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
+			this.DrawPath(context, graphicsPath);
+		}
 		return true;
 	}
 
@@ -70,9 +74,11 @@ internal class OutlinedText : TextEffectBase
 		// which builds up a thick, solid outline; a width of zero or less draws no outline.
 		for (var i = 1; i <= this.OutlineWidth; i++)
 		{
-			var pen = new Pen(this.OutlineColor, (Single)i);
-			pen.LineJoin = LineJoin.Round;
-			context.DrawPath(pen, graphicsPath);
+			using (var pen = new Pen(this.OutlineColor, (Single)i))
+			{
+				pen.LineJoin = LineJoin.Round;
+				context.DrawPath(pen, graphicsPath);
+			}
 		}
 		// Without FillOnce the fill repeats OutlineWidth times, and so does not happen at all when
 		// the width is zero or less.
@@ -99,8 +105,10 @@ internal class OutlinedText : TextEffectBase
 		}
 		else
 		{
-			var solidBrush = new SolidBrush(this.FillColor);
-			context.FillPath(solidBrush, graphicsPath);
+			using (var solidBrush = new SolidBrush(this.FillColor))
+			{
+				context.FillPath(solidBrush, graphicsPath);
+			}
 		}
 	}
 
@@ -110,46 +118,50 @@ internal class OutlinedText : TextEffectBase
 	/// </summary>
 	public override Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format, ref Single width, ref Single height)
 	{
-		var graphicsPath = new GraphicsPath();
-		graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
-		width = (Single)origin.X;
-		height = (Single)origin.Y;
-		var single = 0f;
-		var single2 = 0f;
-		if (GraphicsPathHelper.GetPathMinOffset(context, graphicsPath, ref width, ref height))
+		using (var graphicsPath = new GraphicsPath())
 		{
-			if (!GraphicsPathHelper.ConvertToDeviceUnits(context, (Single)this.OutlineWidth, 0f, ref single, ref single2))
+			graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
+			width = (Single)origin.X;
+			height = (Single)origin.Y;
+			var single = 0f;
+			var single2 = 0f;
+			if (GraphicsPathHelper.GetPathMinOffset(context, graphicsPath, ref width, ref height))
 			{
-				return false;
+				if (!GraphicsPathHelper.ConvertToDeviceUnits(context, (Single)this.OutlineWidth, 0f, ref single, ref single2))
+				{
+					return false;
+				}
+				// Only the first converted value is used, and it is added to both dimensions.
+				width = width + single;
+				height = height + single;
+				return true;
 			}
-			// Only the first converted value is used, and it is added to both dimensions.
-			width = width + single;
-			height = height + single;
-			return true;
+			return false;
 		}
-		return false;
 	}
 
 	public override Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format, ref Single width, ref Single height)
 	{
-		var graphicsPath = new GraphicsPath();
-		graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
-		// This overload starts from the layout size rather than the origin.
-		width = layout.Width;
-		height = layout.Height;
-		var single = 0f;
-		var single2 = 0f;
-		if (GraphicsPathHelper.GetPathMinOffset(context, graphicsPath, ref width, ref height))
+		using (var graphicsPath = new GraphicsPath())
 		{
-			if (!GraphicsPathHelper.ConvertToDeviceUnits(context, (Single)this.OutlineWidth, 0f, ref single, ref single2))
+			graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
+			// This overload starts from the layout size rather than the origin.
+			width = layout.Width;
+			height = layout.Height;
+			var single = 0f;
+			var single2 = 0f;
+			if (GraphicsPathHelper.GetPathMinOffset(context, graphicsPath, ref width, ref height))
 			{
-				return false;
+				if (!GraphicsPathHelper.ConvertToDeviceUnits(context, (Single)this.OutlineWidth, 0f, ref single, ref single2))
+				{
+					return false;
+				}
+				width = width + single;
+				height = height + single;
+				return true;
 			}
-			width = width + single;
-			height = height + single;
-			return true;
+			return false;
 		}
-		return false;
 	}
 }
 
