@@ -83,6 +83,8 @@ namespace GalbeTra
         /// </summary>
         private void setFile(string filename)
         {
+            if (logfile != null)
+                logfile.Close();
             logFilename = filename;
             if (filename.Length > 0)
             {
@@ -116,8 +118,10 @@ namespace GalbeTra
 
         private void renameFile(string filename)
         {
+            // Does nothing when no file is open, for example after Off or with an empty name.
+            if (logfile == null)
+                return;
             flush();
-            // Throws when no file is open, for example after Off or with an empty name.
             logfile.Close();
             try
             {
@@ -160,10 +164,12 @@ namespace GalbeTra
         }
 
         /// <summary>
-        /// Drops the writer without closing or flushing it, so later lines go only to the console.
+        /// Closes the writer, so later lines go only to the console.
         /// </summary>
         private void off()
         {
+            if (logfile != null)
+                logfile.Close();
             logfile = null;
         }
         #endregion
