@@ -18,7 +18,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyGasChromatographyAnalysis;
 public class ReporquasaVoionService : ReporquasaVoionServiceBase
 {
     private static Regex _dateRegex =
-        new("[0-9]{1,2}\\/[0-9]{1,2}\\/[0-9]{4} [0-1][0-9]:[0-5][0-9]:[0-5][0-9]");
+        new("[0-9]{1,2}\\/[0-9]{1,2}\\/[0-9]{4} (?:[0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]");
 
     private readonly DailyGasChromatographyAnalysisReportConfigurations _dailyGasChromatographyAnalysisReportConfigurations;
     private readonly IMessageQueueClient<DailyGasChromatographyAnalysisReport> _messageQueueClient;
@@ -27,8 +27,8 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private readonly IWordReader _wordReader;
     private const string datePattern = "d/M/yyyy hh:mm:ss";
     /// <summary>
-    /// Instance state that persists between lines and between files, so a new file starts in
-    /// whatever stream the previous file ended in until a stream heading is seen.
+    /// Instance state that persists between lines of one file; it is reset at the start of each
+    /// read, so a new file starts in the default section until a stream heading is seen.
     /// </summary>
     private Section currentSection;
 
@@ -114,6 +114,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             return report;
         }
 
+        currentSection = default;
         var text = await _wordReader.ReadAsync(stream);
         var lines = text.Split('\n');
         var index = 0;
