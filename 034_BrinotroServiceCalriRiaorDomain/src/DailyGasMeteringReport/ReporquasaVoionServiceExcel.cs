@@ -233,10 +233,10 @@ public class ReporquasaVoionServiceExcel : ReporquasaVoionServiceBase
     }
 
     /// <summary>
-    /// Matches d/m/yyyy or m/d/yyyy with a time. The hour must start with 0 or 1, so "7/3/2024
-    /// 08:00:00" matches but a time with an hour of 20 or later does not.
+    /// Matches d/m/yyyy or m/d/yyyy with a time. The hour is two digits from 00 to 23, so "7/3/2024
+    /// 08:00:00" and "7/3/2024 21:00:00" both match.
     /// </summary>
-    private static Regex _dateRegex = new Regex("[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} [0-1][0-9]:[0-5][0-9]:[0-5][0-9]");
+    private static Regex _dateRegex = new Regex("[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} (?:[0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]");
 
     /// <summary>
     /// Returns the matched text as-is. It is not parsed into a date, so the report carries the
