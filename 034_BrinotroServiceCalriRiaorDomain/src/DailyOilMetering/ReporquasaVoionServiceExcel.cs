@@ -18,10 +18,9 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyOilMetering;
 public class ReporquasaVoionServiceExcel : ReporquasaVoionServiceBase
 {
     /// <summary>
-    /// Matches a date and time such as 3/14/2024 09:05:00; the hour's first digit must be 0 or 1,
-    /// so a time from 20:00 onwards is never matched.
+    /// Matches a date and time such as 3/14/2024 09:05:00; the hour is two digits from 00 to 23.
     /// </summary>
-    private static Regex _dateRegex = new Regex(@"[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} [0-1][0-9]:[0-5][0-9]:[0-5][0-9]");
+    private static Regex _dateRegex = new Regex(@"[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} (?:[0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]");
 
     private readonly DailyOilMeteringReportConfigurations _dailyOilMeteringReportConfigurations;
 
