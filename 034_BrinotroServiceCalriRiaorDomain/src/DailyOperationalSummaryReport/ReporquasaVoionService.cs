@@ -62,8 +62,8 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyOperationalSummaryReport
         private readonly IMessageQueueClient<DailyOperationalSummaryReport> _messageQueueClient;
         private readonly ExchangeConfigurations _exchangeConfigurations;
         /// <summary>
-        /// Holds state between rows, and between files if the instance is reused; a vessel
-        /// subsection matching the last file's would add no new vessel.
+        /// Holds state between rows, and between files if the instance is reused; a report with
+        /// no vessel yet always gets a new one.
         /// </summary>
         private string _lastVesselSection = string.Empty;
 
@@ -180,12 +180,12 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyOperationalSummaryReport
             };
 
         /// <summary>
-        /// A new vessel starts only when the subsection text changes; e.g. rows under "Vessel 1"
+        /// A new vessel starts when the subsection text changes or none exists yet; e.g. rows under "Vessel 1"
         /// share one item, then "Vessel 2" adds a second.
         /// </summary>
         private Vessel GetCurrentVessel(string subSection, DailyOperationalSummaryReport dailyOperationalSummaryReport)
         {
-            if (subSection != _lastVesselSection)
+            if (subSection != _lastVesselSection || !dailyOperationalSummaryReport.Logistics.Vessels.Any())
             {
                 dailyOperationalSummaryReport.Logistics.Vessels.Add(new Vessel());
             }
