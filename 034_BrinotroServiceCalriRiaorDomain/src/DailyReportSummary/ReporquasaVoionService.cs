@@ -413,7 +413,8 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                         report.CumulativeTotalsMass_Station = GetSanitizedString(currentRow, colIndex + 3);
                         break;
                     }
-                    else if (currentRow[colIndex].Text.Equals("Energy", StringComparison.OrdinalIgnoreCase))
+                    else if (currentRow[colIndex].Text.Equals("Energy", StringComparison.OrdinalIgnoreCase) &&
+                        currentRow.Last().Text.Equals("GJ", StringComparison.OrdinalIgnoreCase))
                     {
                         report.CumulativeTotalsEnergy_4601_GJ = GetSanitizedString(currentRow, colIndex + 1);
                         report.CumulativeTotalsEnergy_4602_GJ = GetSanitizedString(currentRow, colIndex + 2);
@@ -577,8 +578,11 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                 // are never read.
                 if (totalCompositionCalculationSection)
                 {
-                    // The unit cell is read directly, so these rows need at least one cell after
-                    // the label.
+                    // The unit cell is read directly, so a cell with nothing after it is skipped.
+                    if (colIndex + 1 >= currentRow.Count)
+                    {
+                        continue;
+                    }
                     if (currentRow[colIndex].Text.Equals("C1 - C4", StringComparison.OrdinalIgnoreCase) &&
                         currentRow[colIndex + 1].Text.Equals("Tonne", StringComparison.OrdinalIgnoreCase))
                     {
