@@ -53,8 +53,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
         private List<TextBlock> HeaderRow { get; set; } = [];
         /// <summary>
         /// Collects header blocks for the TotalCompositionCalculation section across several rows.
-        /// Nothing in this class clears it, so blocks keep adding up for as long as the instance
-        /// lives.
+        /// It is cleared at the start of each file.
         /// </summary>
         private List<TextBlock> Header2Row { get; set; } = [];
 
@@ -94,7 +93,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
         {
             try
             {
-                DailyReportSummaryReport report = await ReadDailyReportSummaryReportAsync(stream, filePath);
+                DailyReportSummaryReport report = await ReadDailyReportSummaryReportAsync(stream, filePath, cancellationToken);
 
                 // The hash is taken before the workspace file id is set on the report, so the id
                 // is not part of the content hash.
@@ -167,6 +166,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
 
             bool isTextFile = false;
             TextAnnotationResult? textAnnotationResult = null;
+            Header2Row.Clear();
 
             int totalPageCount = _pDFReader.GetPageCount(stream);
             for (int i = 0; i < totalPageCount; i++)
@@ -211,7 +211,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
             {
                 var row = rows[r];
 
-                for (int c = 0; c < row.Count; c++)
+                if (row.Count > 0)
                 {
                     // Must run before the switch. A title row switches the section and becomes the
                     // HeaderRow, and it is then also passed to the section parser as a data row.
@@ -666,7 +666,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
                             report.CumulativeTotalsMass_4602 = GetResult(row, column2);
                             report.CumulativeTotalsMass_Station = GetResult(row, column3);
                         }
-                        else if (wholeRowText.Contains("Energy", StringComparison.OrdinalIgnoreCase))
+                        else if (wholeRowText.Contains("Energy", StringComparison.OrdinalIgnoreCase) && row.Last().Text.Equals("GJ", StringComparison.OrdinalIgnoreCase))
                         {
                             report.CumulativeTotalsEnergy_4601_GJ = GetResult(row, column1);
                             report.CumulativeTotalsEnergy_4602_GJ = GetResult(row, column2);
@@ -844,10 +844,13 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
             {
                 if (wholeRowText.Contains("Station", StringComparison.OrdinalIgnoreCase))
                 {
-                    // Adds null when no block contains "Station" in its own text, such as when the
-                    // word is only formed across blocks. Later header lookups would then throw on
-                    // that null entry, and the exception is logged for each row.
-                    Header2Row.Add(row.Where(x => x.Text.Contains("Station", StringComparison.OrdinalIgnoreCase)).FirstOrDefault());
+                    // Adds nothing when no block contains "Station" in its own text, such as when
+                    // the word is only formed across blocks.
+                    var stationBlock = row.Where(x => x.Text.Contains("Station", StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                    if (stationBlock is not null)
+                    {
+                        Header2Row.Add(stationBlock);
+                    }
                     return;
                 }
 
