@@ -123,9 +123,9 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
         private Task<List<DataFile>> GetDataFilesAsync()
         {
             var now = DateTimeOffset.UtcNow;
-            // Adding the expiry moves it into the future, so any non-pending file with a start
-            // time before now + JobExpiryInSeconds is picked up again.
-            var expiry = now.AddSeconds(_processDataFileBackgroundServiceConfigurations.JobExpiryInSeconds);
+            // Subtracting the expiry moves it into the past, so a non-pending file is picked up
+            // again only once its start time is older than now - JobExpiryInSeconds.
+            var expiry = now.AddSeconds(-_processDataFileBackgroundServiceConfigurations.JobExpiryInSeconds);
             return _unitOfWork.DataFileRepository.Get()
                 .Where(dataFile => dataFile.Section == ReportSection)
                 .Where(dataFile => dataFile.ProcessStatus != FileProcessStatus.Completed)
