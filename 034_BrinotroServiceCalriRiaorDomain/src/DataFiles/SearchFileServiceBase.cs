@@ -120,7 +120,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
                     folder,
                     searchedResult: searchedResult,
                     folderBase: folderBase,
-                    isBackupFolder: false);
+                    isBackupFolder: isBackupFolder);
             }
 
             searchedResult.SearchedFiles.AddRange(this.GetSearchedFiles(folderPath, isBackupFolder: isBackupFolder));
