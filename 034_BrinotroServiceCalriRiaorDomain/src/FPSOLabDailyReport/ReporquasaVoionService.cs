@@ -22,8 +22,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
 
 
     /// <summary>
-    /// Instance state that survives across rows, sheets and files, so a tank section seen in one
-    /// sheet affects how the next sheet starts.
+    /// Instance state that survives across rows of one sheet; it is cleared when each sheet starts.
     /// </summary>
     private string _lastSection = string.Empty;
 
@@ -74,7 +73,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
 
     /// <summary>
     /// Each sheet starts with empty section names, so section state from earlier sheets does not
-    /// carry into it, apart from _lastSection.
+    /// carry into it.
     /// </summary>
     public async Task<ICollection<FPSOLabDailyReportDetail>> ReadFPSOLabDailyReportAsync(Stream stream)
     {
@@ -82,6 +81,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         var fpsoLabDailyReports = new List<FPSOLabDailyReportDetail>();
         for (int i = 0; i < dataSet.Tables.Count; i++)
         {
+            _lastSection = string.Empty;
             var dataTable = dataSet.Tables[i];
             string primarySection = string.Empty;
             string subSection = string.Empty;
@@ -154,6 +154,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             #region To reduce redundant data
                 dailyReport.FPSOLabDailyReportDetails = await ReadFPSOLabDailyReportAsync(stream);
                 ICollection<FPSOLabDailyReportDetail> recordsToRemove = new List<FPSOLabDailyReportDetail>();
+                ICollection<ReportTrace> tracesToUpsert = new List<ReportTrace>();
                 foreach (var dailyFPSOLabReport in dailyReport.FPSOLabDailyReportDetails)
                 {
                     // The hash is computed after the receiving-tank filter, so changes to tanks
@@ -169,9 +170,8 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                         continue;
                     }
 
-                    // The trace is marked Completed before publishing. If publishing later fails,
-                    // the next run sees the same hash and skips the sheet.
-                    await _reportTraceService.UpsertReportTraceAsync(new()
+                    // The trace is marked Completed only after publishing succeeds.
+                    tracesToUpsert.Add(new()
                     {
                         ReportType = nameof(FPSOLabDailyReport),
                         MessageIdentifier = dailyFPSOLabReport.MessageIdentifier,
@@ -196,6 +196,10 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             if (dailyReport.FPSOLabDailyReportDetails.Count > 0)
             {
                 await _messageQueueClient.PublishAsync(dailyReport, _exchangeConfigurations.ExchangeName, nameof(FPSOLabDailyReport), cancellationToken);
+                foreach (var reportTrace in tracesToUpsert)
+                {
+                    await _reportTraceService.UpsertReportTraceAsync(reportTrace);
+                }
             }
 
             return null;
