@@ -347,18 +347,17 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                 currentWell = a0;
             }
 
-            // The skip check runs before the section-end check. A "4.2 Monthly Reservoir
-            // Production" row with an empty column 1 is therefore skipped instead of stopping the
-            // scan.
-            if (dataTable.Rows[i][1].ToString().Equals("Sub-Total", StringComparison.OrdinalIgnoreCase) || string.IsNullOrWhiteSpace(dataTable.Rows[i][1].ToString()))
-            {
-                continue;
-            }
-
             // Reading stops at the monthly section, so only the block above it is parsed.
             if (dataTable.Rows[i][0].ToString().Equals("4.2 Monthly Reservoir Production", StringComparison.OrdinalIgnoreCase))
             {
                 break;
+            }
+
+            // The section-end check runs before the skip check. A "4.2 Monthly Reservoir
+            // Production" row with an empty column 1 therefore still stops the scan.
+            if (dataTable.Rows[i][1].ToString().Equals("Sub-Total", StringComparison.OrdinalIgnoreCase) || string.IsNullOrWhiteSpace(dataTable.Rows[i][1].ToString()))
+            {
+                continue;
             }
 
             // Columns 1 to 12 are read by fixed position. A shifted layout would mislabel values,
@@ -485,7 +484,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             "LA-1" or "LA1" => "LA-1",
             "LA-2" or "LA2" or "LA-2RD" or "LA2RD" => "LA-2RD",
             "LA-3" or "LA3" => "LA-3",
-            "LA4ST1" or "LA-4ST1" => "LA-4ST1",
+            "LA4" or "LA-4" or "LA4ST1" or "LA-4ST1" => "LA-4ST1",
             "BU1ST1" or "BU-1ST1" => "BU-1ST1",
             "BU-2" or "BU2" => "BU-2",
             "BU-3" or "BU3" => "BU-3",
