@@ -63,7 +63,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     {
         try
         {
-            var report = await ReadPIMSAndMETReportAsync(stream, filePath);
+            var report = await ReadPIMSAndMETReportAsync(stream, filePath, cancellationToken);
             // The hash comes from the report before publishing, so the trace holds the content
             // that was actually sent.
             var hashedMessage = _reportTraceService.GenerateHashContent(report);
@@ -107,7 +107,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         };
         // The date is the file name with the marker removed and trimmed, e.g. "PIMS & MET
         // 01-02.pdf" gives "01-02".
-        report.Date = Path.GetFileNameWithoutExtension(filePath).Replace("PIMS & MET", string.Empty).Trim();
+        report.Date = Path.GetFileNameWithoutExtension(filePath).Replace("PIMS & MET", string.Empty, StringComparison.OrdinalIgnoreCase).Trim();
 
         var isTextFile = false;
         TextAnnotationResult? textAnnotationResult = null;
@@ -199,9 +199,9 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             else if (row[0].Text.Trim().Contains("Lean Glyco", StringComparison.OrdinalIgnoreCase))
             {
                 // The diesel value is the cell right after the "Diesel Tank" label in the "Lean
-                // Glyco" row; if the label is the last cell this indexes past the row.
+                // Glyco" row; if the label is the last cell no value is read.
                 var foundItemIndex = row.FirstOrDefault(x => x.Text.Trim().Contains("Diesel Tank", StringComparison.OrdinalIgnoreCase));
-                if (foundItemIndex != null)
+                if (foundItemIndex != null && row.IndexOf(foundItemIndex) + 1 < row.Count)
                 {
                     var dieselTankLevel = row[row.IndexOf(foundItemIndex) + 1];
                     // The "Ltr" unit is stripped first, because otherwise the value fails the
@@ -237,10 +237,14 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                 if (isTextFile)
                 {
                     // Text PDFs can have label-only rows in between; rows are skipped until one
-                    // ends in a number. If none remains, this runs past the end of rows.
+                    // ends in a number. If none remains, reading stops.
                     while (!decimal.TryParse(row.Last().Text, out _))
                     {
-                        row = rows[++i];
+                        if (++i >= rows.Count)
+                        {
+                            return report;
+                        }
+                        row = rows[i];
                     }
                 }
 
