@@ -83,6 +83,8 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private QAQCDailyProductionReport? ReadQAQCDailyProductionReportData(DataTable dataTable)
     {
         var result = new QAQCDailyProductionReport();
+        isCurrentDayData = false;
+        dateValue = string.Empty;
 
         for (var ctr = 0; ctr < dataTable.Rows.Count; ctr++)
         {
