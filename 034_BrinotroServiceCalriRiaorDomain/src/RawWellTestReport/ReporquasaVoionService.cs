@@ -86,7 +86,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.RawWellTestReport
         {
             try
             {
-                var report = await this.ReadRawWellTestReportAsync(stream, filePath);
+                var report = await this.ReadRawWellTestReportAsync(stream, filePath, cancellationToken);
                 // The hash is taken from the report before it is published.
                 byte[] hashedMessage = this._reportTraceService.GenerateHashContent(report);
                 await this._messageQueueClient.PublishAsync(report, this._exchangeConfigurations.ExchangeName, "RawWellTestReport", cancellationToken);
@@ -216,7 +216,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.RawWellTestReport
             // Each retry turns the page a further 90 degrees, so at most four orientations are
             // tried. After the third retry the layout is used as it stands, even if the first
             // header is still not TIME.
-            if (retryCount < 3 && columns[0].Text != ExpectedColumns.ElementAt(0))
+            if (retryCount < 3 && !columns[0].Text.Equals(ExpectedColumns.ElementAt(0), StringComparison.OrdinalIgnoreCase))
             {
                 this._visionHelper.Rotate(textAnnotationResult, 90);
                 return this.ProcessExtractionResult(textAnnotationResult, retryCount + 1);
