@@ -67,7 +67,7 @@ public class ReportTraceService : IReportTraceService
     {
         UnicodeEncoding ByteConverter = new UnicodeEncoding();
         byte[] dataToHash = ByteConverter.GetBytes(JsonSerializer.Serialize(data));
-        SHA256 hashValue = SHA256.Create();
+        using SHA256 hashValue = SHA256.Create();
         byte[] hashedData = hashValue.ComputeHash(dataToHash);
         return hashedData;
     }
