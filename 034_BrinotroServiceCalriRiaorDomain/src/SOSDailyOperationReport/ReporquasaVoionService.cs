@@ -123,6 +123,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.SOSDailyOperationReport
                 // Unchanged days are collected here and removed after the loop, because removing
                 // from the collection while enumerating it would throw.
                 ICollection<SOSDailyOperationReportDetail> recordsToRemove = new List<SOSDailyOperationReportDetail>();
+                ICollection<ReportTrace> tracesToUpsert = new List<ReportTrace>();
                 dailyOperationReport.FilePath = filePath;
 
                 _logger.LogInformation("Done Extract Report {Report}", JsonSerializer.Serialize(dailyOperationReport));
@@ -142,10 +143,9 @@ namespace Brinotro.Service.CalriRiaor.Domain.SOSDailyOperationReport
                     }
                     else
                     {
-                        // The trace is written as Completed before PublishAsync runs. If
-                        // publishing then fails, a rerun sees a matching hash and skips those
-                        // days.
-                        await _reportTraceService.UpsertReportTraceAsync(new ReportTrace()
+                        // The trace is written as Completed only after PublishAsync succeeds, so
+                        // a failed publish leaves these days to be sent again on a rerun.
+                        tracesToUpsert.Add(new ReportTrace()
                         {
                             ReportType = nameof(SOSDailyOperationReport),
                             MessageIdentifier = dailyOperationalSummaryReport.MessageIdentifier!,
@@ -166,6 +166,10 @@ namespace Brinotro.Service.CalriRiaor.Domain.SOSDailyOperationReport
                 if (dailyOperationReport.SOSDailyOperationReportDetails.Count > 0)
                 {
                     await _messageQueueClient.PublishAsync(dailyOperationReport, _exchangeConfigurations.ExchangeName, typeof(SOSDailyOperationReport).Name, cancellationToken);
+                    foreach (var trace in tracesToUpsert)
+                    {
+                        await _reportTraceService.UpsertReportTraceAsync(trace);
+                    }
                 }
             }
             catch (Exception ex)
