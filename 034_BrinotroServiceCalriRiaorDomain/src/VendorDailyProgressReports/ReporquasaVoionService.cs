@@ -79,6 +79,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             vendorDailyProgressReport.FilePath = filePath;
 
             ICollection<VendorDailyProgressReportDetail> recordsToRemove = new List<VendorDailyProgressReportDetail>();
+            ICollection<ReportTrace> tracesToUpsert = new List<ReportTrace>();
             // Serializing is done only to log the result at debug level.
             var result = JsonSerializer.Serialize(vendorDailyProgressReport);
             _logger.LogDebug("VendorDailyProgressReport ExtractionResult={result}", result);
@@ -99,9 +100,9 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                 }
                 else
                 {
-                    // Unlike the word-document flow, the trace is written before publishing, so a
-                    // failed publish still records the new hash and later runs skip that sheet.
-                    await _reportTraceService.UpsertReportTraceAsync(new ReportTrace()
+                    // The trace is written only after publishing succeeds, so a failed publish
+                    // leaves the sheet to be published again on a later run.
+                    tracesToUpsert.Add(new ReportTrace()
                     {
                         ReportType = "VendorDailyProgressReport",
                         MessageIdentifier = messageIdentifier,
@@ -123,6 +124,10 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
             if (vendorDailyProgressReport.VendorDailyProgressReportDetails.Count > 0)
             {
                 await _messageQueueClient.PublishAsync(vendorDailyProgressReport, _exchangeConfigurations.ExchangeName, "VendorDailyProgressReport", cancellationToken);
+                foreach (var reportTrace in tracesToUpsert)
+                {
+                    await _reportTraceService.UpsertReportTraceAsync(reportTrace);
+                }
             }
         }
         catch (Exception e)
@@ -136,7 +141,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
 
     /// <summary>
     /// Only sheets whose cell at row 1, column 1 contains the report title are kept; a sheet with
-    /// fewer than two rows or columns throws and fails the whole file.
+    /// fewer than two rows or columns is skipped.
     /// </summary>
     public async Task<VendorDailyProgressReport> ReadVendorDailyProgressReportAsync(Stream stream)
     {
@@ -151,7 +156,8 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
 
             var vendorDailyProgressReportDetail = new VendorDailyProgressReportDetail();
             vendorDailyProgressReportDetail.TabName = table.TableName;
-            if (table.Rows[1][1].ToString().Contains("VENDOR DAILY PROGRESS REPORT"))
+            if (table.Rows.Count > 1 && table.Columns.Count > 1
+                && table.Rows[1][1].ToString().Contains("VENDOR DAILY PROGRESS REPORT"))
             {
                 for (var i = 0; i < table.Rows.Count; i++)
                 {
