@@ -134,12 +134,15 @@ public class VisionHelper : IVisionHelper
             {
                 var increment = (2 - integerPart) * 10;
 
-                // The shifted copy keeps only Text, X1 and X2; Y and Confidence are left unset.
+                // The shifted copy keeps Text, X2, Y1, Y2 and Confidence; only X1 moves.
                 return new TextBlock()
                 {
                     Text = block.Text,
                     X1 = block.X1 - increment,
                     X2 = block.X2,
+                    Y1 = block.Y1,
+                    Y2 = block.Y2,
+                    Confidence = block.Confidence,
                 };
             }
         }
