@@ -115,9 +115,12 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                         // Every "DB" is removed from the sheet name, so "HL1DB" gives well name
                         // "HL1".
                         string wellName = table.TableName.Trim().Replace("DB", "");
-                        // An unlisted well name yields null, which reaches CalculateProperties and
-                        // then the detail list.
+                        // An unlisted well name yields null; such rows are skipped.
                         var report = GetWellTestReportType(wellName);
+                        if (report == null)
+                        {
+                            continue;
+                        }
                         _excelReportHelper.CalculateProperties(table, j, report);
                         wellTestReport.WellTestReportDetails.Add(report);
                     }
