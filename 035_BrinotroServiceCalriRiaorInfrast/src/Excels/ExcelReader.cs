@@ -63,12 +63,11 @@ public class ExcelReaderClosedXML : IExcelReader
 
         foreach (var cell in range.Cells())
         {
-            // Blank cells inside the used range are set to 0 before reading, so the DBNull branch
-            // of GetCellValue is seldom reached and blank header cells are named "0" instead of
-            // ColumnN.
+            // Blank cells inside the used range are cleared before reading, so they reach the
+            // DBNull branch of GetCellValue and blank header cells are named ColumnN.
             if (cell.Value.ToString() == "")
             {
-                cell.Value = 0;
+                cell.Clear(XLClearOptions.Contents);
             }
         }
 
