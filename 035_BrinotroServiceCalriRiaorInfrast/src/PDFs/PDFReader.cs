@@ -92,6 +92,7 @@ public class PDFReader : BRILALIOReader
                                         }
                                         else if (data is System.Drawing.Bitmap bitmap)
                                         {
+                                            using (bitmap)
                                             using (var ms = new MemoryStream())
                                             {
                                                 // The bitmap is re-encoded as BMP so the recognition
@@ -202,6 +203,7 @@ public class PDFReader : BRILALIOReader
                                         // The stream is left positioned at its end; callers must
                                         // rewind it before reading.
                                         image.Save(xStreamResult, System.Drawing.Imaging.ImageFormat.Bmp);
+                                        image.Dispose();
                                         return Task.FromResult(xStreamResult);
                                     }
                                 }
@@ -270,6 +272,7 @@ public class PDFReader : BRILALIOReader
                                     }
                                     else if (data is System.Drawing.Bitmap bitmap)
                                     {
+                                        using (bitmap)
                                         using (var ms = new MemoryStream())
                                         {
                                             bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
