@@ -16,9 +16,9 @@ namespace OfficePreView
         {
             if (!RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
             {
-                if (args.Length > 0)
+                if (args.Length > 0 && !Console.IsInputRedirected)
                 {
-                    for (int i = 0; i < 1000; i++)
+                    for (int i = 0; i < 1000 && Console.KeyAvailable; i++)
                     {
                         Console.ReadLine();
                     }
