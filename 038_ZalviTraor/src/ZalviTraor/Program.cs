@@ -84,9 +84,8 @@ namespace ZalviTraor
                     if (extension.Equals(".pdf"))//输入的文档是PDF文档
                     {
                         AsposeLicense.SetPdfLicense();//Aspose要先设置授权    
-                        // PDF output is taken by this first branch, so it is handled by PDFToDoc
-                        // or SpireTransPDF.
-                        if (outputExtension.Equals(".doc") || outputExtension.Equals(".docx") || outputExtension.Equals(".pdf"))
+                        // PDF output is handled by the ShrinkImages branch below.
+                        if (outputExtension.Equals(".doc") || outputExtension.Equals(".docx"))
                         {
                             if (zmYS)
                                 PDFToDoc.Convert(inputFile, input_password, outputFile, nStart, nEnd);
