@@ -51,7 +51,7 @@ namespace Aspose.Pdf
         Delete,
     }
 
-    public class Document
+    public class Document : IDisposable
     {
         private readonly PageCollection pages = new PageCollection();
 
@@ -97,6 +97,10 @@ namespace Aspose.Pdf
         public void Save(string outputFileName, SaveOptions options)
         {
             throw Unavailable.Library("Aspose.Pdf");
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -20,14 +20,16 @@ namespace ZalviTraor
             try
             {
                 string folderName = output.Replace(System.IO.Path.GetExtension(output), "");//从一个文件名中获取它的文件夹名称
-                Document pdfInline = new Document();//创建Document对象，它接受pdf的一个新的实例；
-                // The whole PDF content comes from the XML. The lookups below cast by id and throw
-                // if an id holds another type, which makes the method return -1.
-                pdfInline.BindXml(input);
-                Page page = (Page)pdfInline.GetObjectById("369_31");
-                TextSegment ts1 = (TextSegment)pdfInline.GetObjectById("376_8");
-                TextSegment ts9 = (TextSegment)pdfInline.GetObjectById("376_44");
-                pdfInline.Save(output);
+                using (Document pdfInline = new Document())//创建Document对象，它接受pdf的一个新的实例；
+                {
+                    // The whole PDF content comes from the XML. The lookups below cast by id and throw
+                    // if an id holds another type, which makes the method return -1.
+                    pdfInline.BindXml(input);
+                    Page page = (Page)pdfInline.GetObjectById("369_31");
+                    TextSegment ts1 = (TextSegment)pdfInline.GetObjectById("376_8");
+                    TextSegment ts9 = (TextSegment)pdfInline.GetObjectById("376_44");
+                    pdfInline.Save(output);
+                }
             }
             catch (Exception ex1)
             {
