@@ -47,6 +47,7 @@ namespace nUy5fRKxmsCtL9Qaqj
 			// A missing file or a file with no sections gives null and -1.
 			if(length==0)
 			{
+				Marshal.FreeCoTaskMem(buffer);
 				sectionNames=null;
 				return -1;
 			}
@@ -69,6 +70,7 @@ namespace nUy5fRKxmsCtL9Qaqj
 				Marshal.FreeCoTaskMem(buffer);
 				sectionNames.AddRange(text.Substring(0, text.Length - 1).Split(new char[]{'\0'}));
 			}
+			else Marshal.FreeCoTaskMem(buffer);
 			return sectionNames;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)] public static int ReadSectionPairs(string section,out string[] keys,out string[] values,string filePath)
@@ -137,7 +139,7 @@ namespace nUy5fRKxmsCtL9Qaqj
 			for (int i = 0; i < lines.Count; i++)
 			{
 				string[] parts = lines[i].ToString().Split('=');
-				if (parts.Length == 2) keys[i] = parts[0].Trim();
+				if (parts.Length >= 2) keys[i] = parts[0].Trim();
 				else if (parts.Length == 1) keys[i] = parts[0].Trim();
                 else if (parts.Length == 0) keys[i] = "";
 			}
@@ -160,7 +162,7 @@ namespace nUy5fRKxmsCtL9Qaqj
 			for (int i = 0; i < lines.Count; i++)
 			{
 				string[] parts = lines[i].Split('=');
-				if (parts.Length == 2||parts.Length == 1) result.Add(parts[0].Trim());
+				if (parts.Length >= 2||parts.Length == 1) result.Add(parts[0].Trim());
 				else if (parts.Length == 0) result.Add(string.Empty);
 			}
 			return result;
