@@ -132,7 +132,7 @@ internal abstract partial class CollectionViewBase : ICollectionViewAdv, IUnboun
 
         get
         {
-            if (flags == CollectionViewFlags.NeedsRefresh)
+            if ((flags & CollectionViewFlags.NeedsRefresh) == CollectionViewFlags.NeedsRefresh)
             {
                 RebuildRecords();
             }
@@ -345,7 +345,7 @@ internal abstract partial class CollectionViewBase : ICollectionViewAdv, IUnboun
     {
         bool handled = true;
 
-        if (managerType == typeof(CollectionChangedEventManager))
+        if (managerType == typeof(PropertyChangingEventManager))
         {
             this.HandlePropertyChanging(sender, e, ref handled);
         }
