@@ -192,10 +192,12 @@ internal abstract partial class CollectionViewBase : ICollectionViewAdv, IUnboun
                         if (newIndex > -1 && newIndex < this.Records.Count)
                             this.Records.Insert(newIndex, newEntry);
                         else
+                        {
                             this.Records.Add(newEntry);
+                            newIndex = this.Records.Count - 1;
+                        }
 
                         this.OnSourceCollectionChanged2(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newEntry.Data, newIndex));
-                        // This reads Records[newIndex] even after the append branch above.
                         RecordEntry insertedEntry = this.Records[newIndex];
                         insertedEntry.IsExpanded = isExpanded;
                     }
