@@ -127,7 +127,7 @@ internal abstract partial class CollectionViewBase : ICollectionViewAdv, IUnboun
 		{
 			currentPosition = GetRootIfGrouped().GetRowIndex(currentItem);
 			// A row index beyond the display list counts as not found.
-			if (currentPosition > EnsureRootGroup().DisplayElements.Count)
+			if (currentPosition >= EnsureRootGroup().DisplayElements.Count)
 			{
 				currentPosition = -1;
 			}
