@@ -37,7 +37,7 @@ internal abstract partial class CollectionViewBase : ICollectionViewAdv, IUnboun
                 SummaryRecordEntry summaryRecordEntry = Records().TableSummaries[num];
                 foreach (ISummaryColumnDescriptor summaryColumn in row.SummaryColumns)
                 {
-                    if (summaryColumn.Name == string.Empty || summaryColumn.MappingName == string.Empty)
+                    if (summaryColumn.Name == string.Empty || summaryColumn.MappingName == string.Empty || summaryColumn.MappingName != propertyName)
                     {
                         continue;
                     }
@@ -140,8 +140,8 @@ internal abstract partial class CollectionViewBase : ICollectionViewAdv, IUnboun
                 SummaryRecordEntry summaryRecordEntry = groupEntry.SummaryRecords()[num];
                 foreach (ISummaryColumnDescriptor summaryColumn in row.SummaryColumns)
                 {
-                    // Unlike the table update, which visits every named column, only the summary
-                    // columns mapped to the changed property are adjusted for a group.
+                    // As in the table update, only the summary columns mapped to the changed
+                    // property are adjusted for a group.
                     if (summaryColumn.Name != string.Empty && summaryColumn.MappingName != string.Empty && summaryColumn.MappingName == propertyName)
                     {
                         AggregateState aggregateState = summaryRecordEntry.SummaryValues.FirstOrDefault((AggregateState state) => state.Name == summaryColumn.Name);
