@@ -127,9 +127,10 @@ internal class FilteredSortedGroupView : CollectionViewBase, IToggleable
             if (this.SortDescriptions.Count == 0)
             {
                 // With no sort descriptions, entries are filled from the unsorted source records,
-                // and the method returns without visiting the remaining groups.
+                // and the loop moves on to the remaining groups.
                 groupsManager.FillEntries(groupsManager.SourceRecords(), this.Filter);
-                return;
+                this.EnsureRootGroup().c(item);
+                continue;
             }
             if (groupsManager.SourceRecords() != null)
             {
@@ -285,7 +286,8 @@ internal class FilteredSortedGroupView : CollectionViewBase, IToggleable
             this.ProcessGroups(this.EnsureRootGroup().Groups);
             this.EnsureRootGroup().w();
             IScopedResource scope = this.EnsureRootGroup();
-            scope.Exit();
+            if (this.SortDescriptions.Count > 0)
+                scope.Exit();
         }
     }
 
@@ -317,7 +319,7 @@ internal class FilteredSortedGroupView : CollectionViewBase, IToggleable
                     continue;
                 Func<string, object, object> getValue = valueExpression.Compile();
                 object value = getValue.DynamicInvoke(filterQueryBuilder.MappingName, enumerator.Current);
-                valueType = value.GetType();
+                valueType = value != null ? value.GetType() : null;
             }
             System.Linq.Expressions.Expression expression = null;
             for (int index1 = 0; index1 < filterQueryBuilder.Filters.Count; index1++)
