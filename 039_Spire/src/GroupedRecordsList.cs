@@ -202,14 +202,13 @@ internal class GroupedRecordsList : IRecordsList
     }
     /// <summary>
     /// Runs after the inner collection changes. It keeps the property-change listeners in step with
-    /// the rows, then forwards the same event arguments to subscribers. Replace and Reset only
-    /// forward the event; they do not add or remove any listeners.
+    /// the rows, then forwards the same event arguments to subscribers. Reset only forwards the
+    /// event; it does not add or remove any listeners.
     /// </summary>
     protected virtual void OnRecordsChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        switch (e.Action)
+        if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
         {
-            case NotifyCollectionChangedAction.Add:
                 PropertyDescriptorCollection propertyDescriptorCollection = this.View.GetItemPropertyDescriptors();
                 foreach (object oitem in e.NewItems)
                 {
@@ -226,8 +225,9 @@ internal class GroupedRecordsList : IRecordsList
                     }
                     this.RegisterPropertyChangeListener(recordEntry);
                 }
-                break;
-            case NotifyCollectionChangedAction.Remove:
+        }
+        if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
+        {
                 foreach (object oitem in e.OldItems)
                 {
                     RecordEntry item = (RecordEntry)oitem;
@@ -255,9 +255,6 @@ internal class GroupedRecordsList : IRecordsList
                     }
                     this.UnRegisterPropertyChangeListener(item);
                 }
-                break;
-            default:
-                break;
         }
         // The handler is copied to a local first, so a concurrent unsubscribe cannot null it
         // between the check and the call.
@@ -282,7 +279,7 @@ internal class GroupedRecordsList : IRecordsList
         INotifyPropertyChanging nc = record.Data as INotifyPropertyChanging;
         if (nc != null)
         {
-            CollectionChangedEventManager.AddListener(nc, this.View, string.Empty);
+            PropertyChangingEventManager.AddListener(nc, (IWeakEventListener)this.View, string.Empty);
         }
     }
     private void UnRegisterPropertyChangeListener(RecordEntry record)
@@ -290,7 +287,7 @@ internal class GroupedRecordsList : IRecordsList
         INotifyPropertyChanging nc = record.Data as INotifyPropertyChanging;
         if (nc != null)
         {
-            CollectionChangedEventManager.RemoveListener(nc, (IWeakEventListener)this.View, String.Empty);
+            PropertyChangingEventManager.RemoveListener(nc, (IWeakEventListener)this.View, String.Empty);
         }
         INotifyPropertyChanged npc = record.Data as INotifyPropertyChanged;
         if (npc != null)
