@@ -61,17 +61,17 @@ internal class NodeNavigator
           if (recordEntry.IsExpanded)
           {
             bool found = false;
-            // Once the current view is matched, the loop breaks on that same entry, so nodeEntry
-            // ends up as the current child view and not the one after it.
+            // Once the current view is matched, the loop breaks on the entry after it, so nodeEntry
+            // ends up as the child view that follows the current one.
             foreach (KeyValuePair<string, ChildView> pair in recordEntry.ChildViews)
             {
-              if (pair.Value == childView)
-                found = true;
               if (found)
               {
                 nodeEntry = pair.Value;
                 break;
               }
+              if (pair.Value == childView)
+                found = true;
             }
           }
         }
@@ -106,7 +106,7 @@ internal class NodeNavigator
       }
       else if (group.ak() == 0)
       {
-        nodeEntry = this.GetNextGroupNode(group.Parent);
+        nodeEntry = this.GetNextGroupNode(group);
       }
       else
       {
