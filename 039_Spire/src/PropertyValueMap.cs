@@ -165,9 +165,28 @@ class PropertyValueMap<T> : IDisposable, IEditItemState
 
 			PropertyDescriptor child = collection.Find(prop.Name, true);
 			object childObj = child.GetValue(target);
-			this.SetPropertyValues((T)childObj, TypeDescriptor.GetProperties(childObj), (Dictionary<string, object>)value);
+			this.SetChildValues(childObj, TypeDescriptor.GetProperties(childObj), (Dictionary<string, object>)value);
 		}
 
+	}
+
+	private void SetChildValues(object target, PropertyDescriptorCollection collection, Dictionary<string, object> propertyMap)
+	{
+		foreach (PropertyDescriptor prop in collection)
+		{
+			if (!propertyMap.ContainsKey(prop.Name))
+				continue;
+
+			object value = propertyMap[prop.Name];
+			if (!(value is IDictionary))
+			{
+				prop.SetValue(target, value);
+				continue;
+			}
+
+			object childObj = prop.GetValue(target);
+			this.SetChildValues(childObj, TypeDescriptor.GetProperties(childObj), (Dictionary<string, object>)value);
+		}
 	}
 
 	void SetPropertyValues(T target, IEnumerable<string> properties)
@@ -199,7 +218,7 @@ class PropertyValueMap<T> : IDisposable, IEditItemState
 		{
 			foreach (PropertyDescriptor prop in this.propertyCollection)
 			{
-				if (PropertyValueHelper.IsPersistableProperty(prop))
+				if (prop.IsReadOnly || PropertyValueHelper.IsPersistableProperty(prop))
 					continue;
 
 				if (HasPropertyChanged(prop.GetValue(target), this[prop.Name], PropertyValueHelper.IsNullableType(prop.PropertyType)))
@@ -212,7 +231,7 @@ class PropertyValueMap<T> : IDisposable, IEditItemState
 		foreach (var name in this.properties)
 		{
 			referencedProp = this.propertyCollection.GetPropertyDescriptor(name);
-			if (referencedProp != null && PropertyValueHelper.IsPersistableProperty(referencedProp))
+			if (referencedProp != null && (referencedProp.IsReadOnly || PropertyValueHelper.IsPersistableProperty(referencedProp)))
 				continue;
 
 			currentValue = this.helper.GetComparableValue(target, name);
