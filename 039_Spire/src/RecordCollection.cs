@@ -26,6 +26,12 @@ internal class RecordCollection : IRecordEntryList
         // The tracker wraps the same collection instance, so it must be created after it and see
         // every change made through this class.
         _internalList = new EntryTracker<RecordEntry>(_collection);
+        _collection.CollectionChanged += (sender, e) =>
+        {
+            var _handler = this._listenersCollectionChanged;
+            if (_handler != null)
+                _handler(this, e);
+        };
     }
 
     public void Dispose()
