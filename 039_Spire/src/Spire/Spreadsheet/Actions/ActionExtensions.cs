@@ -272,9 +272,8 @@ namespace Spire.Spreadsheet.Actions
                     IStyle cellstyle = currentWorksheet[rangeName].Style;
                     if (cellstyle != null)
                     {
-                        // WrapText is only ever set to true here, so despite the name this never
-                        // turns wrapping off.
-                        cellstyle.WrapText = true;
+                        // WrapText is flipped from each range's current style value.
+                        cellstyle.WrapText = !cellstyle.WrapText;
                     }
                 }
             }
@@ -288,7 +287,7 @@ namespace Spire.Spreadsheet.Actions
                     IStyle cellXf = currentWorksheet[cellName].Style;
                     if (cellXf != null)
                     {
-                        cellXf.WrapText = true;
+                        cellXf.WrapText = !cellXf.WrapText;
                     }
                 }
             }
