@@ -61,6 +61,7 @@ namespace Spire.Spreadsheet.Cells
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
