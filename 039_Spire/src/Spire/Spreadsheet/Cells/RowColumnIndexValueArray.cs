@@ -406,6 +406,7 @@ namespace Spire.Spreadsheet.Cells
             for (int row = area.Top; row <= area.Bottom; row++)
             {
                 if (row >= Rows.Count) return;
+                if (row < 0) continue;
 
                 columns = Rows[row];
                 if (columns == null) continue;
@@ -413,6 +414,7 @@ namespace Spire.Spreadsheet.Cells
                 for (int column = area.Left; column <= area.Right; column++)
                 {
                     if (column >= columns.Values.Count) break;
+                    if (column < 0) continue;
 
                     index = new RowColumnIndex(row, column);
                     action(index, columns.Values[column]);
