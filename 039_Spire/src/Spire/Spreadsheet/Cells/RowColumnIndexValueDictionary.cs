@@ -13,7 +13,7 @@ namespace Spire.Spreadsheet.Cells
         #region Fields
 
         /// <summary>
-        /// Changed only by the indexer setter, AddCell and the remove methods. Clear and the shift
+        /// Changed only by the indexer setter, AddCell, the remove methods and Clear. The shift
         /// and transfer methods leave it as it is.
         /// </summary>
         int count;      //Total cells count
@@ -59,6 +59,7 @@ namespace Spire.Spreadsheet.Cells
         public void Clear()
         {
             Rows.Clear();
+            count = 0;
         }
 
         public virtual void NotifyAndClear()
