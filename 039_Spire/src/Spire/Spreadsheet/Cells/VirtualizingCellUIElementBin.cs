@@ -58,11 +58,11 @@ namespace Spire.Spreadsheet.Cells
                     UIElement ui = weakReference.Target as UIElement;
                     if (ui != null)
                     {
-                        // Elements stay queued after removal, so the queues still hold their
-                        // references.
+                        // Elements are dequeued below once removed from the frame.
                         kvp.Key.Children.Remove(ui);
                     }
                 }
+                childColl.Clear();
             }
         }
     }
