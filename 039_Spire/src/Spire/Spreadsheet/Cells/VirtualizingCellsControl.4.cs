@@ -189,6 +189,11 @@ namespace Spire.Spreadsheet.Cells
 									continue;
 								}
 								this.ArrangeSpanRow(j, lastRow, visibleCombinedCellBackgroundInfo, renderCellInfo);
+								if (stamped)
+								{
+									visibleCombinedCellBackgroundInfo = null;
+									continue;
+								}
 							}
 							Brush brush = this.CreateBackgroundBrush(renderCellInfo2, true);
 							// A cell with no brush opens no run, but it still becomes the
