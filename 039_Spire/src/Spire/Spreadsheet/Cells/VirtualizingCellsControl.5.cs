@@ -403,7 +403,7 @@ namespace Spire.Spreadsheet.Cells
 					// Overlapping cells are stamped with drawCount so their exact bounds and
 					// clipping are set once per pass; later cells of the same overlap still get
 					// their elements arranged in the inner frame.
-					if (overlappingCellInfo.eax != drawCount || !overlappingCellInfo.IsAmbiguousSection)
+					if (overlappingCellInfo.eax != drawCount && !overlappingCellInfo.IsAmbiguousSection)
 					{
 						overlappingCellInfo.eax = drawCount;
 						arrangeArgs.VisibleoverlappingCellInfo = overlappingCellInfo;
