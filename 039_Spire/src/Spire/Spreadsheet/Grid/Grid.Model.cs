@@ -227,9 +227,9 @@ namespace Spire.Spreadsheet.Grid
                 {
                     count++;
                     var grid = record;
-                    // ChildViews is replaced on every pass of the loop, so only views added by
-                    // AddChildCollecionView later in the same pass stay in this new dictionary.
-                    grid.ChildViews = new Dictionary<string, ChildView>();
+                    // ChildViews is replaced on the first pass of the loop only, so views added by
+                    // AddChildCollecionView in every pass stay in this new dictionary.
+                    if (count == 1) grid.ChildViews = new Dictionary<string, ChildView>();
                     var grid1 = new SpreadDataChildTableModel(relation);
                     grid1.ParentRecord = grid;
                     ((SpreadDataTableModel)grid1).TableProperties = new SpreadDataTableProperties();
@@ -266,7 +266,7 @@ namespace Spire.Spreadsheet.Grid
                 {
                     count++;
                     var grid = record;
-                    grid.ChildViews = new Dictionary<string, ChildView>();
+                    if (count == 1) grid.ChildViews = new Dictionary<string, ChildView>();
                     var grid1 = new SpreadDataChildTableModel(relation);
                     grid1.ParentRecord = grid;
                     ((SpreadDataTableModel)grid1).TableProperties = new SpreadDataTableProperties();
