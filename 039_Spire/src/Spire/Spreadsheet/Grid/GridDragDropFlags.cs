@@ -26,6 +26,6 @@ namespace Spire.Spreadsheet.Grid
 		/// </summary>
 		CheckRangeDim = 0x100,
 		Move = 0x2000,
-		Copy = 0x2000
+		Copy = 0x4000
 	}
 }
