@@ -63,7 +63,7 @@ namespace Spire.Spreadsheet.Grid
                 // minus salvage. A fractional life never matches, so this branch is skipped.
                 if (current != life)
                 {
-                    depreciation = (cost - total) * rate;
+                    depreciation = Math.Max(0.0, Math.Min((cost - total) * rate, cost - salvage - total));
                 }
                 else
                 {
@@ -106,13 +106,13 @@ namespace Spire.Spreadsheet.Grid
             {
                 return this.ErrorMessages[this.AltResultIndex];
             }
-            if (count >= 4)
+            if (count >= 4 && !double.TryParse(parts[3], NumberStyles.Any, null, out futureValue))
             {
-                double.TryParse(parts[3], NumberStyles.Any, null, out futureValue);
+                return this.ErrorMessages[this.AltResultIndex];
             }
-            if (count == 5)
+            if (count == 5 && !double.TryParse(parts[4], NumberStyles.Any, null, out type))
             {
-                double.TryParse(parts[4], NumberStyles.Any, null, out type);
+                return this.ErrorMessages[this.AltResultIndex];
             }
             // Type is reduced to 0 or 1 by its magnitude: 0.5 or less gives 0, anything larger
             // gives 1.
@@ -317,8 +317,12 @@ namespace Spire.Spreadsheet.Grid
                 index++;
             }
             parts = this.ExpandRangeReferences2(datesText);
-            // The dates array is sized by the number of amounts. More dates than amounts would
-            // index past its end. With fewer dates, the missing entries stay 0.
+            // The dates array is sized by the number of amounts. More dates than amounts give the
+            // error message. With fewer dates, the missing entries stay 0.
+            if (parts.GetLength(0) > count)
+            {
+                return this.ErrorMessages[this.AltResultIndex];
+            }
             double[] dates = new double[count];
             index = 0;
             foreach (string item in parts)
