@@ -75,14 +75,16 @@ namespace Spire.Spreadsheet.Grid
             string[] expstr = argsexp.Split(ArgumentSeparator2);
             //参数个数
             int argscount = expstr.GetLength(0);//参数个数
-            // Only an argument count below 2 is rejected. An unparsable rate is not reported; it
-            // leaves the rate at 0, which makes the result the plain sum of the values.
+            // An argument count below 2 is rejected, and so is a rate that does not parse.
             if (argscount < 2)
             {
                 return ErrorMessages[ArgumentCountIndex];
             }
 
-            double.TryParse(EvaluateFormulaText(expstr[0]), NumberStyles.Any, null, out m);
+            if (!double.TryParse(EvaluateFormulaText(expstr[0]), NumberStyles.Any, null, out m))
+            {
+                return ErrorMessages[AltResultIndex];
+            }
             for (p1 = 1; p1 < argscount; p1++)
             {
                 p2 = expstr[p1];
@@ -220,9 +222,8 @@ namespace Spire.Spreadsheet.Grid
         }
 
         /// <summary>
-        /// Present value from rate, period count, payment, optional future value and timing. Unlike
-        /// the functions around it, an unparsable optional argument is not reported; it counts as
-        /// 0.
+        /// Present value from rate, period count, payment, optional future value and timing. An
+        /// unparsable optional argument returns the error entry.
         /// </summary>
         public string ComputeSolvedRate(string argsexp)
         {
@@ -252,13 +253,13 @@ namespace Spire.Spreadsheet.Grid
             {
                 return ErrorMessages[AltResultIndex];
             }
-            if (argscount >= 4)
+            if (argscount >= 4 && !double.TryParse(j[3], NumberStyles.Any, null, out f))
             {
-                double.TryParse(j[3], NumberStyles.Any, null, out f);
+                return ErrorMessages[AltResultIndex];
             }
-            if (argscount == 5)
+            if (argscount == 5 && !double.TryParse(j[4], NumberStyles.Any, null, out g))
             {
-                double.TryParse(j[4], NumberStyles.Any, null, out g);
+                return ErrorMessages[AltResultIndex];
             }
             g = Math.Abs(g) > 0.5 ? 1 : 0;
 
