@@ -139,10 +139,18 @@ namespace Spire.Spreadsheet.Grid
 				{
 					if (isColumns)
 					{
+						if (!isInsert && column >= startIndex && column <= endIndex)
+						{
+							continue;
+						}
 						column += column < startIndex ? 0 : delta;
 					}
 					else
 					{
+						if (!isInsert && row >= startIndex && row <= endIndex)
+						{
+							continue;
+						}
 						row += row < startIndex ? 0 : delta;
 					}
 				}
