@@ -120,7 +120,7 @@ namespace Spire.Spreadsheet.Grid
         /// <returns>GridRangeInfoList.</returns>
         public GridRangeInfoList GetSelectedColumnRanges(bool btRows, bool currentCell)
         {
-            GridRangeInfoList ranges = m_model.SelectedRanges.Ranges(btRows ? GridRangeInfoType.Table : GridRangeInfoType.Cells);
+            GridRangeInfoList ranges = m_model.SelectedRanges.GetRangesOfType(btRows ? GridRangeInfoType.Cols : GridRangeInfoType.Rows);
 
             if (ranges.Count == 0 && currentCell)
             {
