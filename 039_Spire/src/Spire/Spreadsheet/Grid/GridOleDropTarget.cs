@@ -52,8 +52,10 @@ namespace Spire.Spreadsheet.Grid
         #region Overrides
         protected override void ActivateDropTarget(bool value)
         {
-            if (value && grid.OleDragDropEventsTarget == this)
+            if (!value && grid.OleDragDropEventsTarget == this)
                 grid.OleDragDropEventsTarget = null;
+            else if (value && grid.OleDragDropEventsTarget == null)
+                grid.OleDragDropEventsTarget = this;
             base.ActivateDropTarget(value);
         }
         #endregion
@@ -312,7 +314,7 @@ namespace Spire.Spreadsheet.Grid
             point = new Point(point.X, e.GetPosition(grid).Y);
             UpdateDropRange(point, true, true);
 
-            if (this.lastRowIndex == int.MaxValue && dropEffects != DragDropEffects.None)
+            if (this.lastRowIndex >= 2147483646 && e.Effects != DragDropEffects.None)
                 e.Effects = DragDropEffects.None;
         }
 
