@@ -19,7 +19,7 @@ namespace Spire.Spreadsheet.Grid
 		Action = 0x100,
 		ResizedCells = 0x200,
 		FindText = 0x400,
-		SynchronizeRecord = 0x400,
+		SynchronizeRecord = 0x800,
 		Any = 0xFFF
 	}
 }
