@@ -18,7 +18,7 @@ namespace Spire.Spreadsheet.Grid
 				if (result == null)
 				{
 					result = new GridStyleInfo();
-					this.styles.Add(row, result);
+					this.styles[row] = result;
 				}
 				return result;
 			}
