@@ -146,7 +146,15 @@ namespace Spire.Spreadsheet.Grid
                     }
                     else if (node.ChildNodes != null && row_index < node.ChildNodes.Count)
                     {
-                        ExpandNodeRows(node.ChildNodes[row_index]);
+                        GridTreeNode child = node.ChildNodes[row_index];
+                        UnhookChildNodes(child);
+                        ExpandNodeRows(child);
+
+                        if (SelectedNodes.Contains(child))
+                        {
+                            SelectedNodes.Remove(child);
+                        }
+
                         node.ChildNodes.RemoveAt(row_index);
                     }
                 }
@@ -184,14 +192,19 @@ namespace Spire.Spreadsheet.Grid
 
                 foreach (object item in e.OldItems)
                 {
-                    GridTreeNode tree_node = GetNodeByRowIndex(last_row_index + 1);
+                    GridTreeNode tree_node = RootNodes[row_index];
+
+                    if (item is INotifyPropertyChanged)
+                    {
+                        UnhookPropertyChanged((INotifyPropertyChanged)item);
+                    }
 
                     if (tree_node != null && SelectedNodes.Contains(tree_node))
                     {
                         SelectedNodes.Remove(tree_node);
                     }
 
-                    UnhookChildNodes(Nodes[last_row_index]);
+                    UnhookChildNodes(tree_node);
                     // Every pass removes at OldStartingIndex, because each removal shifts the next
                     // old item into that position.
                     RootNodes.RemoveAt(row_index);
@@ -245,6 +258,11 @@ namespace Spire.Spreadsheet.Grid
                     // expansion keeps the grid's row list in line with the child list while it
                     // changes, and the collapse then removes the rows again.
                     ExpandNodeRows(treeNode);
+                    foreach (GridTreeNode child in treeNode.ChildNodes)
+                    {
+                        UnhookChildNodes(child);
+                        UnhookPropertyChanged(child.Item as INotifyPropertyChanged);
+                    }
                     treeNode.ChildNodes.Clear();
                     CollapseNodeRows(treeNode);
                     break;
@@ -361,6 +379,10 @@ namespace Spire.Spreadsheet.Grid
                     row_index = GetRowIndex(item);
 
                     treeNode = GetNodeByRowIndex(row_index);
+                    if (treeNode == null)
+                    {
+                        return;
+                    }
                     ExpandNodeRows(treeNode);
 
                     treeNode.HasChildNodes = false;
