@@ -375,16 +375,15 @@ namespace Spire.Spreadsheet.Grid
                         }
                         else
                         {
-                            // The result of each position overwrites the previous one, so the last
-                            // compared child pair decides, not the first difference. Two null
-                            // child values leave res as it was.
-                            for (int i = 0; i < x.ChildNodes.Count; i++)
+                            // The first child pair that differs decides. Two null child values
+                            // leave res as it was.
+                            for (int i = 0; i < x.ChildNodes.Count && res == 0; i++)
                             {
-                                // When x has more children than y, x sorts first (-1), whatever
-                                // the earlier child values gave.
+                                // When x has more children than y and the earlier child values are
+                                // equal, x sorts after y (1).
                                 if (i == y.ChildNodes.Count)
                                 {
-                                    res = -1;
+                                    res = 1;
                                     break;
                                 }
 
@@ -409,11 +408,13 @@ namespace Spire.Spreadsheet.Grid
                             }
 
                             // While still tied, each pair of children is compared recursively
-                            // under the same state. Each recursive call applies the direction
-                            // itself, and then the outer call flips the result again.
+                            // under the same state. The direction applied by each recursive call
+                            // is undone here, since the outer call applies it once.
                             for (int i = 0; i < x.ChildNodes.Count && res == 0; i++)
                             {
                                 res = CompareNodes(x.ChildNodes[i], y.ChildNodes[i], curState);
+                                if (curState.Direction == ListSortDirection.Descending)
+                                    res = -res;
                             }
                         }
                     }
