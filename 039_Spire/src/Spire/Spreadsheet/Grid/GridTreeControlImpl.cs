@@ -99,7 +99,7 @@ namespace Spire.Spreadsheet.Grid
 			#endregion
 			// This only runs after the event above. Even if the property check did not rebuild the
 			// columns, they are still built once while none exist.
-			if (Columns.Count == 0 && ItemPropertyType != null && pendingNodes.Count > 0)
+			if (Columns.Count == 0 && ItemPropertyType != null && pendingNodes != null && pendingNodes.Count > 0)
 				r();
 			RebuildTree(true, false);
 		}
@@ -141,7 +141,7 @@ namespace Spire.Spreadsheet.Grid
 			{
 				if (PercentSizingBehavior == PercentSizingBehaviorOption.FixedToZoomLevel)
 				{
-					if (ParentTreeControl.AutosizingNodeColumnOption == AutosizingNodeColumnOptionEnum.NodeColumnSizedForNumberOfNodesDisplayed)
+					if (ParentTreeControl != null && ParentTreeControl.AutosizingNodeColumnOption == AutosizingNodeColumnOptionEnum.NodeColumnSizedForNumberOfNodesDisplayed)
 						Columns[0].Width = MeasureNodeColumnWidth(Nodes.Count);
 					else
 						Columns[0].Width = MeasureNodeColumnWidth(autoSizeLevel);
