@@ -23,7 +23,7 @@ namespace Spire.Spreadsheet.Grid
 
             // A click in the node column is ignored when there is at most one root, since there is
             // nothing to reorder.
-            if (e.ColumnIndex < ColumnOffset && RootNodes.Count <= 1)
+            if (e.ColumnIndex <= ColumnOffset && RootNodes.Count <= 1)
             {
                 return;
             }
