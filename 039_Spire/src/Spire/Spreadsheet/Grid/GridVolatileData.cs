@@ -426,6 +426,7 @@ namespace Spire.Spreadsheet.Grid
 								}
 							}
 
+							cachedCellCount -= iPair.Value.CellReferences.Count;
 							iPair.Value.CellReferences.Clear();
 							iPair.Value.CellReferences = null;
 						}
@@ -558,6 +559,7 @@ namespace Spire.Spreadsheet.Grid
 					if (emptyRow == null)
 					{
 						columnPair.Value.Target = null;
+						cachedCellCount--;
 					}
 					else
 					{
