@@ -364,7 +364,10 @@ namespace Spire.Spreadsheet.Grid
 			while (i < CurrentCellUIElement.ListBoxPart.Items.Count)
 			{
 				var item = (HoverListBoxItem)CurrentCellUIElement.ListBoxPart.ItemContainerGenerator.ContainerFromIndex(i);
-				item.IsHighlighted = false;
+				if (item != null)
+				{
+					item.IsHighlighted = false;
+				}
 				i++;
 			}
 			var selitem = (HoverListBoxItem)CurrentCellUIElement.ListBoxPart.ItemContainerGenerator.ContainerFromIndex(index);
