@@ -50,14 +50,15 @@ namespace Spire.Spreadsheet.Grid
 			if (cellValue != null && cellValue.ToString().Length > 0)
 			{
 				// An empty or null cellValue gives 0, so it is shown as a zero amount.
-				double num = Convert.ToDouble(cellValue.ToString());
+				double num = 0.0;
+				double.TryParse(cellValue.ToString(), out num);
 				value = Convert.ToDecimal(num);
 			}
-			string valueText = value.ToString();
 			// The style's own number format is used when it has one, else the one from q(false).
 			NumberFormatInfo numberFormatInfo = ((!style.HasNumberFormat) ? style.q(false).NumberFormat : style.NumberFormat);
-			// The value is written with the current culture but read back with the chosen format,
-			// so if their separators differ the parse can fail and an empty string is shown.
+			string valueText = value.ToString(numberFormatInfo);
+			// The value is written and read back with the chosen format; if the parse fails an
+			// empty string is shown.
 			if (!decimal.TryParse(valueText, NumberStyles.Currency, numberFormatInfo, out value))
 			{
 				return string.Empty;
