@@ -265,7 +265,7 @@ namespace Spire.Spreadsheet.Grid
 
         internal override string GetElementText(ContentControl renderer)
         {
-            return CurrentStyle.CellValue.ToString();
+            return CurrentStyle.CellValue != null ? CurrentStyle.CellValue.ToString() : string.Empty;
         }
 
         protected override void OnTextInput(TextCompositionEventArgs e)
