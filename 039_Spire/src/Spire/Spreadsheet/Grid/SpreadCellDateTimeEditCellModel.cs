@@ -53,7 +53,7 @@ namespace Spire.Spreadsheet.Grid
 					System.Globalization.CultureInfo numberCulture = style.q(true);
 					System.DateTime parsed = default(System.DateTime);
 					double num = default(double);
-					bool flag5 = System.DateTime.TryParse(cellText, numberCulture.NumberFormat, System.Globalization.DateTimeStyles.None, out parsed);
+					bool flag5 = System.DateTime.TryParse(cellText, numberCulture, System.Globalization.DateTimeStyles.None, out parsed);
 					if (flag5)
 					{
 						text3 = FormatDateTime(parsed, style.SprDateEditor, style.SprDateEditor.DateTimePattern, culture);
