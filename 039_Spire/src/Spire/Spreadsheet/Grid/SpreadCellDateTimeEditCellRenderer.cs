@@ -293,10 +293,10 @@ namespace Spire.Spreadsheet.Grid
             if (CurrentCellUIElement != null)
             {
                 // Replaces the editor text with the typed characters only when the selection spans
-                // exactly one less than the full text length; otherwise the typed text goes
+                // the full text length; otherwise the typed text goes
                 // wherever the editor already puts it. The caret then lands after the typed
                 // characters.
-                if (((SprDateEditor)CurrentCellUIElement).SelectionLength == ((SprDateEditor)CurrentCellUIElement).Text.Length - 1)
+                if (((SprDateEditor)CurrentCellUIElement).SelectionLength == ((SprDateEditor)CurrentCellUIElement).Text.Length)
                 {
                     ((SprDateEditor)CurrentCellUIElement).Text = e.Text;
                 }
