@@ -119,9 +119,12 @@ namespace Spire.Spreadsheet.Grid
             var value = GetEditValue(style);
             if ((value != null) && (value.ToString() != string.Empty))
             {
-                // On a failed parse TryParse sets result to 0, so text such as "abc" yields 0
-                // rather than double.MinValue.
-                double.TryParse(value.ToString(), out result);
+                // On a failed parse TryParse sets result to 0, so the marker is put back and text
+                // such as "abc" yields double.MinValue.
+                if (!double.TryParse(value.ToString(), out result))
+                {
+                    result = double.MinValue;
+                }
             }
 
             return result;
@@ -235,13 +238,13 @@ namespace Spire.Spreadsheet.Grid
             cellUI.MinValidation = doubleEditStyle.HasMinValidation ? doubleEditStyle.MinValidation : cellUI.MinValidation;
             cellUI.MaxValidation = doubleEditStyle.HasMaxValidation ? doubleEditStyle.MaxValidation : cellUI.MaxValidation;
 
-            // Min and max values are copied only when no validation mode is set on the control.
-            if (cellUI.MinValidation == MinValidation.None)
+            // Min and max values are copied only when a validation mode is set on the control.
+            if (cellUI.MinValidation != MinValidation.None)
             {
                 cellUI.MinValue = doubleEditStyle.HasMinValue ? doubleEditStyle.MinValue : cellUI.MinValue;
             }
 
-            if (cellUI.MaxValidation == MaxValidation.None)
+            if (cellUI.MaxValidation != MaxValidation.None)
             {
                 cellUI.MaxValue = doubleEditStyle.HasMaxValue ? doubleEditStyle.MaxValue : cellUI.MaxValue;
             }
@@ -299,10 +302,10 @@ namespace Spire.Spreadsheet.Grid
             CurrentCell.ScrollInView();
             CurrentCell.BeginEdit(true);
 
-            // Replaces the whole text with the typed character when, after BeginEdit, all but one
-            // character is selected. In any other selection state the editor handles the typed
+            // Replaces the whole text with the typed character when, after BeginEdit, all of the
+            // text is selected. In any other selection state the editor handles the typed
             // character itself.
-            if ((CurrentCellUIElement != null) && (CurrentCellUIElement.SelectionLength == CurrentCellUIElement.Text.Length - 1))
+            if ((CurrentCellUIElement != null) && (CurrentCellUIElement.SelectionLength == CurrentCellUIElement.Text.Length))
             {
                 CurrentCellUIElement.Text = e.Text;
             }
