@@ -99,7 +99,7 @@ namespace Spire.Spreadsheet.Grid {
 				object value = base.ControlValue;
 				SpreadCellGridListControlDropDown dropDown = CurrentCellUIElement;
 
-				if (value != DBNull.Value && dropDown != null)
+				if (value != null && value != DBNull.Value && dropDown != null)
 				{
 					if (dropDown.GridListControlPart.Model.ValueMember != string.Empty)
 					{
@@ -221,9 +221,9 @@ namespace Spire.Spreadsheet.Grid {
 						args.Handled = true;
 						return false;
 					case Key.Up:
-						// Up does not move when the first row is current or when drop-down headers
+						// Up does not move when the first row is current and drop-down headers
 						// are shown.
-						if (gm.CurrentIndex != 0 && !CurrentStyle.ShowDropDownHeaders)
+						if (gm.CurrentIndex != 0 || !CurrentStyle.ShowDropDownHeaders)
 							gm.MoveUp();
 						args.Handled = true;
 						return false;
