@@ -434,7 +434,7 @@ namespace Spire.Spreadsheet.Grid
                 return;
             }
 
-            if (this.CurrentCellUIElement.SelectionLength == this.CurrentCellUIElement.Text.Length - 1)
+            if (this.CurrentCellUIElement.SelectionLength == this.CurrentCellUIElement.Text.Length)
             {
                 this.CurrentCellUIElement.Text = e.Text;
             }
