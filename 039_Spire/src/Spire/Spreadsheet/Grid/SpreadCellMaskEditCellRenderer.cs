@@ -329,10 +329,10 @@ namespace Spire.Spreadsheet.Grid
             this.CurrentCell.OnConfirmChanges();
             CurrentCell.OnEnterEdit(true);
 
-            // When all but one character is selected after entering edit mode, the typed text
+            // When all of the text is selected after entering edit mode, the typed text
             // replaces the whole content, so the first keystroke starts a new value.
             if (this.CurrentCellUIElement != null
-                && ((MaskedTextBox)CurrentCellUIElement).SelectionLength == ((MaskedTextBox)CurrentCellUIElement).Text.Length - 1)
+                && ((MaskedTextBox)CurrentCellUIElement).SelectionLength == ((MaskedTextBox)CurrentCellUIElement).Text.Length)
             {
                 ((MaskedTextBox)this.CurrentCellUIElement).Text = e.Text;
             }
@@ -369,7 +369,7 @@ namespace Spire.Spreadsheet.Grid
                 // loaded at refresh, if that meets the minimum. Otherwise the cell is cleared.
                 if (!CurrentStyle.MaskEdit.HasMinLength)
                     CurrentStyle.ModelStyle.CellValue = ControlValue;
-                else if (ControlValue.ToString().Length >= CurrentStyle.MaskEdit.MinLength)
+                else if (ControlValue != null && ControlValue.ToString().Length >= CurrentStyle.MaskEdit.MinLength)
                     CurrentStyle.ModelStyle.CellValue = ControlValue;
                 else if (ControlValue != null && ControlValue.ToString() != string.Empty)
                 {
