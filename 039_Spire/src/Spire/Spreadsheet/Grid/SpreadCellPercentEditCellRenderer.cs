@@ -109,7 +109,10 @@ namespace Spire.Spreadsheet.Grid
             object cellValue = GetCellValue(style);
             if (cellValue != null && cellValue.ToString() != string.Empty)
 			{
-				double.TryParse(cellValue.ToString(),out parsedAmount);
+				if (!double.TryParse(cellValue.ToString(),out parsedAmount))
+				{
+					parsedAmount = double.MinValue;
+				}
 			}
             return parsedAmount;
 		}
@@ -257,7 +260,7 @@ namespace Spire.Spreadsheet.Grid
 				return;
 			}
 
-			if (CurrentCellUIElement.SelectionLength != CurrentCellUIElement.Text.Length - 1)
+			if (CurrentCellUIElement.SelectionLength != CurrentCellUIElement.Text.Length)
 			{
 				return;
 			}
