@@ -8,10 +8,10 @@ namespace Spire.Spreadsheet.Grid {
 		public SpreadDataColumnStyle( GridStyleInfoStore store ):base( store )
 		{
 		}
-		public SpreadDataColumnStyle(StyleResolverBase model):base(model,new GridStyleInfoStore())	{}
+		public SpreadDataColumnStyle(StyleResolverBase model):base(model,new SpreadDataColumnStyleInfoStore())	{}
 		public SpreadDataColumnStyle(StyleResolverBase model, GridStyleInfoStore store):base(model,store)	{}
-		public SpreadDataColumnStyle():base(new GridStyleInfoStore())	{}
-		public SpreadDataColumnStyle(SpreadDataColumnStyle source):base((GridStyleInfoStore)source.Store)	{}
+		public SpreadDataColumnStyle():base(new SpreadDataColumnStyleInfoStore())	{}
+		public SpreadDataColumnStyle(SpreadDataColumnStyle source):base(source.CellIdentity != null ? (StyleResolverBase)source.CellIdentity.Model : null,(GridStyleInfoStore)source.Store.Clone())	{}
 
 		#region Properties
 		public SpreadDataColumnStyleInfoStore Store 
