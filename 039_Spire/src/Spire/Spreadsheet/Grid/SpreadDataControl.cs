@@ -23,7 +23,6 @@ internal partial class SpreadDataControl : ContentControl, IDisposable
     if (!groupDropAreaVisible)
     {
       loadCompleted = true;
-      return;
     }
     Model.ColumnAutoSizer.IsSpreadDataControlLoaded = true;
     Model.ColumnAutoSizer.d();
