@@ -126,7 +126,10 @@ namespace Spire.Spreadsheet.Grid
 					else
 					{
 						GridControlBase control = Model.Views.First();
-						((FrameworkElement)control.Parent).SizeChanged -= MainControlSizeChanged;
+						if (control.Parent != null)
+						{
+							((FrameworkElement)control.Parent).SizeChanged -= MainControlSizeChanged;
+						}
 						if (Parent != null)
 						{
 							DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty(ScrollViewer.ComputedVerticalScrollBarVisibilityProperty, typeof(ScrollViewer));
