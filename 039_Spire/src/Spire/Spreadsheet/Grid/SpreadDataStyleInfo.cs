@@ -12,7 +12,7 @@ namespace Spire.Spreadsheet.Grid {
 		public SpreadDataStyleInfo(StyleResolverBase model):base(model,new GridStyleInfoStore())	{}
 		public SpreadDataStyleInfo(StyleResolverBase model, GridStyleInfoStore store):base(model,store)	{}
 		public SpreadDataStyleInfo():base(new GridStyleInfoStore())	{}
-		public SpreadDataStyleInfo(SpreadDataStyleInfo source):base(source.Store)	{}
+		public SpreadDataStyleInfo(SpreadDataStyleInfo source):base(source.CellIdentity != null ? (StyleResolverBase)source.CellIdentity.Model : null,(GridStyleInfoStore)source.Store.Clone())	{}
 		
 		[System.ComponentModel.Browsable(false),
 		System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden),
