@@ -347,8 +347,8 @@ namespace Spire.Spreadsheet.Grid
         /// <summary>
         /// With typeFilter false, a new case-sensitive And predicate is added. With typeFilter
         /// true, the first predicate matching filterValue is removed; a null value matches
-        /// predicates HasNoFilterValue accepts. A non-null filterValue is compared with == on
-        /// object, so only the same instance matches, not an equal boxed value.
+        /// predicates HasNoFilterValue accepts. A non-null filterValue is compared with
+        /// object.Equals, so an equal boxed value also matches.
         /// </summary>
         internal void UpdateFilterPredicate(SpreadDataVisibleColumn column, object filterValue, bool typeFilter, Spire.Linq.FilterType filterType, bool recordFilter)
         {
@@ -372,7 +372,7 @@ namespace Spire.Spreadsheet.Grid
                     }
                     else
                     {
-                        filterPredicate = column.Filters.Where(x => x.FilterValue == filterValue).FirstOrDefault();
+                        filterPredicate = column.Filters.Where(x => object.Equals(x.FilterValue, filterValue)).FirstOrDefault();
                     }
                 }
                 fea = new GridFilterEventArgs(column, filterPredicate);
