@@ -14,8 +14,8 @@ namespace Spire.Spreadsheet.Grid
     {
         public bool IsInSourceListChanged
         {
-            get { return isColumnSizing; }
-            internal set { isColumnSizing = value; }
+            get;
+            internal set;
         }
 
         /// <summary>
