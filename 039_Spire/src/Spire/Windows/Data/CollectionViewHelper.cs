@@ -20,16 +20,17 @@ namespace Spire.Windows.Data
 
             if (type == null)
             {
-                // Without an explicit type, the first item's runtime type decides the element type
+                // Without an explicit type, the first non-null item's runtime type decides the element type
                 // of the whole copy, so later items of another type must be assignable to it.
                 var enumerator = enumerable.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
+                    if (enumerator.Current == null) { continue; }
                     type = enumerator.Current.GetType();
                     break;
                 }
 
-                // Only an empty source reaches here; an XmlElement is then flattened into its node
+                // Only a source with no non-null item reaches here; an XmlElement is then flattened into its node
                 // chain instead of its children.
                 if (type == null)
                 {
