@@ -43,7 +43,7 @@ internal class StyleResolver : StyleResolverBase
 		// Null, unlike an empty array, means there is no parent resolver or it returned nothing.
 		if (parentStyles == null)
 		{
-			return null;
+			parentStyles = new IStyleNode[0];
 		}
 		// One slot beyond the parent count leaves room for the cell's own value. When every parent
 		// and the own style match, the array is returned without copying.
