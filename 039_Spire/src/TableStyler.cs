@@ -344,7 +344,7 @@ class TableStyler
                 break;
             case TableBuiltInStyles.TableStyleMedium5:
                 borderStyle = TableBorderStyle.TopBottom;
-                borderColor = Color.FromArgb(255, 146, 205, 220);
+                borderColor = Color.FromArgb(255, 177, 160, 199);
                 break;
             case TableBuiltInStyles.TableStyleMedium6:
                 borderStyle = TableBorderStyle.TopBottom;
@@ -718,7 +718,7 @@ class TableStyler
                 isStripedStyle = false;
                 break;
             case TableBuiltInStyles.TableStyleLight18:
-                foreColor = Color.FromArgb(255, 255, 241, 222);
+                foreColor = Color.FromArgb(255, 235, 241, 222);
                 backColor = Colors.Transparent;
                 isStripedStyle = false;
                 break;
@@ -771,7 +771,7 @@ class TableStyler
                 isStripedStyle = false;
                 break;
             case TableBuiltInStyles.TableStyleMedium7:
-                foreColor = Color.FromArgb(255, 53, 233, 217);
+                foreColor = Color.FromArgb(255, 253, 233, 217);
                 backColor = Colors.Transparent;
                 isStripedStyle = false;
                 break;
@@ -835,7 +835,7 @@ class TableStyler
                 isStripedStyle = false;
                 break;
             case TableBuiltInStyles.TableStyleMedium23:
-                foreColor = Color.FromArgb(255, 184, 201, 228);
+                foreColor = Color.FromArgb(255, 184, 204, 228);
                 backColor = Color.FromArgb(255, 220, 230, 241);
                 isStripedStyle = false;
                 break;
