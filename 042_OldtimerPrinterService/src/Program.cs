@@ -24,12 +24,12 @@ namespace OldtimerPrinterService
                     }
                 }
 
-                if (!found)
+                if (found && new ServiceController(services[0].ServiceName).Status == ServiceControllerStatus.Stopped)
                 {
                     var controller = new ServiceController(services[0].ServiceName);
                     controller.Start();
                 }
-                else
+                else if (found)
                 {
                     var controller = new ServiceController(services[0].ServiceName);
                     if (controller.Status != ServiceControllerStatus.Stopped)
