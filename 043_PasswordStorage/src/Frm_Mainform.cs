@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Linq;
 using System.IO;
+using System.Security.Cryptography;
 using MellaRio;
 using System.Data;
 using System.Linq;
@@ -59,7 +60,7 @@ namespace PasswordStorage
             {
                 return "";
             }
-            string CodingStr = new string(baseChar.OrderBy(o => Guid.NewGuid()).ToArray().Take(length).ToArray());
+            string CodingStr = PickRandom(baseChar, length);
 
             return CodingStr;
         }
@@ -99,9 +100,24 @@ namespace PasswordStorage
             {
                 return "";
             }
-            string CodingStr = new string(baseChar.OrderBy(o => Guid.NewGuid()).ToArray().Take(length).ToArray());
+            string CodingStr = PickRandom(baseChar, length);
 
             return CodingStr;
+        }
+
+        private static string PickRandom(string pool, int length)
+        {
+            char[] result = new char[length];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+            {
+                byte[] buf = new byte[4];
+                for (int i = 0; i < length; i++)
+                {
+                    rng.GetBytes(buf);
+                    result[i] = pool[(int)(BitConverter.ToUInt32(buf, 0) % (uint)pool.Length)];
+                }
+            }
+            return new string(result);
         }
 
         private void btnCreate_Click(object sender, EventArgs e)
@@ -121,6 +137,7 @@ namespace PasswordStorage
                 if (string.IsNullOrEmpty(strU))
                 {
                     MessageBox.Show("生成失败，请至少勾选一个用户条件");
+                    dgvHistory.Rows.RemoveAt(index);
                     return;
                 }
                 txtUsers.Text = strU;
@@ -133,6 +150,7 @@ namespace PasswordStorage
                 if (string.IsNullOrEmpty(strPW))
                 {
                     MessageBox.Show("生成失败，请至少勾选一个密码条件");
+                    dgvHistory.Rows.RemoveAt(index);
                     return;
                 }
                 txtPasswords.Text = strPW;
@@ -141,9 +159,8 @@ namespace PasswordStorage
             if (cbSave.Checked)
             {
                 Write();
+                SaveToExcel("ExportDataToExcel.xlsx");
             }
-
-            SaveToExcel("ExportDataToExcel.xlsx");
         }
         //账号 滑动条值改变时
         private void trackBar1_Scroll(object sender, EventArgs e)
@@ -165,9 +182,10 @@ namespace PasswordStorage
             {
                 //写入列数
                 writer.Write(dgvHistory.Columns.Count);
+                int rowCount = dgvHistory.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow);
                 //写入行数
-                writer.Write(dgvHistory.Rows.Count);
-                for (int i = 0; i < dgvHistory.Rows.Count; i++)
+                writer.Write(rowCount);
+                for (int i = 0; i < rowCount; i++)
                 {
                     for (int j = 0; j < dgvHistory.Columns.Count; j++)
                     {
@@ -234,7 +252,7 @@ namespace PasswordStorage
             //判断是否点击的是删除按钮
             if (dgvHistory.Columns[e.ColumnIndex].Name == "del")
             {
-                if (MessageBox.Show("确定删除该行数据？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
+                if (!dgvHistory.Rows[e.RowIndex].IsNewRow && MessageBox.Show("确定删除该行数据？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
                 {
                     dgvHistory.Rows.RemoveAt(e.RowIndex);
                 }
@@ -262,8 +280,16 @@ namespace PasswordStorage
         private void btnSave_Click(object sender, EventArgs e)
         {
             //数据保存到二进制文件 及xlsx
-            Write();
-            SaveToExcel("ExportDataToExcel.xlsx");
+            try
+            {
+                Write();
+                SaveToExcel("ExportDataToExcel.xlsx");
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("保存失败，请确定当前目录权限能正常创建文件（可以尝试用管理员权限打开 或者 把程序放C盘以外的盘符）", "提示");
+                return;
+            }
             //是否写入成功
             if (File.Exists(Application.StartupPath + "\\mygrid.bin"))
             {
@@ -314,7 +340,7 @@ namespace PasswordStorage
             //实例化一个Workbook的对象
             Workbook wk = new Workbook();
             //指定版本
-            wk.Version = ExcelVersion.Version97to2003;
+            wk.Version = ExcelVersion.Version2007;
             //启用名为"Sheet1"的worksheet（工作表）
             Worksheet sheet = wk.Worksheets[0];
 
@@ -324,7 +350,7 @@ namespace PasswordStorage
             sheet.AllocatedRange.AutoFitRows();
             sheet.AllocatedRange.AutoFitColumns();
 
-            wk.SaveToFile(File, ExcelVersion.Version97to2003);
+            wk.SaveToFile(File, ExcelVersion.Version2007);
         }
 
         private void btnSaveExcel_Click(object sender, EventArgs e)
