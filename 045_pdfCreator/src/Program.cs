@@ -92,9 +92,8 @@ namespace pdfCreator
                 {
                     Environment.Exit(18);
                 }
-                // The child's exit code is not checked and not passed on, so this process exits
-                // with 0 whatever the conversion did.
-                RunExternalExe(converterFilename, "\""+filename+"\"", false);
+                // The child's exit code is passed on as this process's exit code.
+                Environment.Exit(RunAndGetExitCode(converterFilename, "\""+filename+"\""));
                 return ;
             }
             else
@@ -130,6 +129,18 @@ namespace pdfCreator
                 {
                     NativeMethods.FreeLibrary(dll);
                 }
+            }
+        }
+
+        private static int RunAndGetExitCode(string filename, string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(filename, arguments);
+            info.CreateNoWindow = true;
+            info.UseShellExecute = false;
+            using (Process child = Process.Start(info))
+            {
+                child.WaitForExit();
+                return child.ExitCode;
             }
         }
 
@@ -199,8 +210,12 @@ namespace pdfCreator
             fs = System.IO.File.OpenRead(fileName);
             System.IO.BinaryReader sr = new System.IO.BinaryReader(fs);
 
-            // Throws EndOfStreamException for a file shorter than four bytes, before any exit code
-            // is set.
+            // A file shorter than four bytes is treated as an unknown type.
+            if (fs.Length < 4)
+            {
+                fs.Close();
+                return printerFileType.pftUnknown;
+            }
             UInt32 readValue = sr.ReadUInt32();
             fs.Close();
 
