@@ -35,8 +35,8 @@ namespace PDFpagesDLL
 
             // The type is taken from the last four characters only, which is why Word and
             // PowerPoint are matched as "docx" and "pptx" without the dot. A path shorter than
-            // four characters throws here, before any reader runs.
-            String postfix = FilePath.Substring(FilePath.Length - 4, 4).ToLower();
+            // four characters matches no type, so the method returns "0".
+            String postfix = FilePath.Length < 4 ? "" : FilePath.Substring(FilePath.Length - 4, 4).ToLower();
 
             Int32 iOutPage=0;
 
@@ -151,13 +151,14 @@ namespace PDFpagesDLL
         
         private Int32 GetDOCpagesMS(String filepath)
         {
+            Microsoft.Office.Interop.Word.Application oWD = null;
             try
             {
-                Microsoft.Office.Interop.Word.Application oWD = new Microsoft.Office.Interop.Word.ApplicationClass(); //启动word实例
+                oWD = new Microsoft.Office.Interop.Word.ApplicationClass(); //启动word实例
                 Microsoft.Office.Interop.Word.Document oDoc;
                 object oMissing = System.Reflection.Missing.Value;//创建一个空对象用于存储空值
                 // This starts a separate Word instance. If an exception is thrown before Quit, the
-                // catch returns 0 without closing that instance.
+                // catch quits that instance and returns 0.
                 oWD.Visible = true;
                 object CacheFilePath = filepath;        //打开本地已存在的word文件路径CacheFilePath,object类型能够存储所有类型的数据
                 oDoc = oWD.Documents.Open(ref CacheFilePath, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
@@ -177,6 +178,18 @@ namespace PDFpagesDLL
             }
             catch
             {
+                if (oWD != null)
+                {
+                    try
+                    {
+                        object doNotSave = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
+                        object missing = System.Reflection.Missing.Value;
+                        oWD.Quit(ref doNotSave, ref missing, ref missing);
+                    }
+                    catch
+                    {
+                    }
+                }
                 return 0;
 
             }
@@ -230,9 +243,10 @@ namespace PDFpagesDLL
         
         private Int32 GetPPTpagesMS(String filepath)
         {
+            PptApp.Application App = null;
             try
             {
-                PptApp.Application App = new PptApp.Application();
+                App = new PptApp.Application();
 
                 // The three flags open the file read-only, keep it titled, and show no window.
                 PptApp.Presentation objPresSet = App.Presentations.Open(filepath, Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoFalse);
@@ -245,6 +259,16 @@ namespace PDFpagesDLL
             }
             catch
             {
+                if (App != null)
+                {
+                    try
+                    {
+                        App.Quit();
+                    }
+                    catch
+                    {
+                    }
+                }
                 return 0;
 
             }
