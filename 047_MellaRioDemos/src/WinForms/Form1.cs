@@ -1655,6 +1655,7 @@ namespace MellaRio.Demos.WinForms
             List<string> Versions = new List<string>();//Support VS2017 , VS2019
             foreach (string n in projectPath)
             {
+                iPos = -1;
                 if (n.EndsWith("-VS2005.csproj"))
                 {
                     selectV2005 = n;
@@ -1701,12 +1702,23 @@ namespace MellaRio.Demos.WinForms
 
                 // The tag is the seven characters at the suffix position. For example,
                 // "C:\D\Demo-VS2010.csproj" yields "-VS2010".
-                string strTag = n.Substring(iPos, "-VS2005".Length);
-                Versions.Add(strTag);
+                if (iPos >= 0)
+                {
+                    string strTag = n.Substring(iPos, "-VS2005".Length);
+                    Versions.Add(strTag);
+                }
             }
-            // This replaces the static suffix list with the tags of this demo's projects. Later
-            // calls to GetNodeName and StartProcess strip only these suffixes.
-            IDEVersions = Versions.ToArray();
+            // This adds the tags of this demo's projects to the static suffix list that
+            // GetNodeName and StartProcess strip.
+            List<string> mergedVersions = new List<string>(IDEVersions);
+            foreach (string tag in Versions)
+            {
+                if (!mergedVersions.Contains(tag))
+                {
+                    mergedVersions.Add(tag);
+                }
+            }
+            IDEVersions = mergedVersions.ToArray();
             
 
             string VSInstallPath = string.Empty;
@@ -1890,7 +1902,11 @@ namespace MellaRio.Demos.WinForms
                 // Selecting a folder shows the first demo beneath it.
                 TreeNode node = GetFirstChildrenNode(e.Node);
                 this.lblSampleName.Text = node.Text;
-                this.LoadSampleDocument(node, SearchCategory(node));
+                DemoCategory category = SearchCategory(node);
+                if (category != null)
+                {
+                    this.LoadSampleDocument(node, category);
+                }
             }
         }
 
@@ -2033,7 +2049,7 @@ namespace MellaRio.Demos.WinForms
                     if (string.IsNullOrEmpty(helpSource))
                     {
                         helpSource = Path.Combine(baseDir, @".\..\Help");
-                        string[] chms = Directory.GetFiles(helpSource, "*.chm");
+                        string[] chms = Directory.Exists(helpSource) ? Directory.GetFiles(helpSource, "*.chm") : null;
                         if (chms != null && chms.Length > 0)
                         {
                             helpSource = new FileInfo(chms[0]).FullName;
@@ -2096,6 +2112,7 @@ namespace MellaRio.Demos.WinForms
                 this.lklview.Left = this.lklview.Left + width;
                 this.linkViewVB.Left = this.linkViewVB.Left + width;
                 string strLocation = ConfigurationManager.AppSettings["DefaultSelected"];
+                TreeNode defaultNode = this.treeView1.Nodes[0];
                 if (strLocation != null && strLocation.Length > 0)
                 {
                     // DefaultSelected is a slash-separated list of node texts starting below the
@@ -2124,10 +2141,10 @@ namespace MellaRio.Demos.WinForms
                     }
                     if (selectedNode != null)
                     {
-                        this.treeView1.SelectedNode = selectedNode;
+                        defaultNode = selectedNode;
                     }
                 }
-                this.treeView1.SelectedNode = this.treeView1.Nodes[0];
+                this.treeView1.SelectedNode = defaultNode;
                 this.Activate();
             }
         }
