@@ -48,9 +48,9 @@ namespace PrideNex.ClientApi
         /// <param name="makeFriendlyErrors">Wether or not to create friendly error messages in responses (True) or return raw web request responses (False).</param>
         public ApiClientBase(string baseServerUri, string accessToken, string baseEndpoint, bool makeFriendlyErrors)
         {
-            if (string.IsNullOrEmpty(baseServerUri)) throw new ArgumentNullException("ApiClients cannot be initialized without a valid base server Uri.", "baseServerUri");
-            if (string.IsNullOrEmpty(accessToken)) throw new ArgumentNullException("ApiClients cannot be initialized without a valid access token.", "accessToken");
-            if (string.IsNullOrEmpty(baseEndpoint)) throw new ArgumentNullException("ApiClients cannot be initialized without a valid base endpoint.", "baseEndpoint");
+            if (string.IsNullOrEmpty(baseServerUri)) throw new ArgumentNullException("baseServerUri", "ApiClients cannot be initialized without a valid base server Uri.");
+            if (string.IsNullOrEmpty(accessToken)) throw new ArgumentNullException("accessToken", "ApiClients cannot be initialized without a valid access token.");
+            if (string.IsNullOrEmpty(baseEndpoint)) throw new ArgumentNullException("baseEndpoint", "ApiClients cannot be initialized without a valid base endpoint.");
             
             // trim end slash off base url in case one is passed in
             BaseServerUri = baseServerUri.TrimEnd('/');
@@ -254,8 +254,15 @@ namespace PrideNex.ClientApi
                 {
                     string message = null;
                     // The error body is read before a message is chosen. The ?. covers a body that
-                    // deserialises to null.
-                    var errorModel = await response.Content.ReadAsAsync<ErrorMessageModel>().ConfigureAwait(false);
+                    // deserialises to null or cannot be read as an error model.
+                    ErrorMessageModel errorModel = null;
+                    try
+                    {
+                        errorModel = await response.Content.ReadAsAsync<ErrorMessageModel>().ConfigureAwait(false);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     var additionalErrorDetails = errorModel?.Message;
 
                     // These statuses are reported as the server being unreachable, and the
