@@ -44,7 +44,8 @@ namespace PrideNex.ClientApi
         {
             // Scopes are compared as plain strings. Null matches only null, and the same scopes in
             // another order count as different.
-            if (clientAccessToken == null || clientAccessToken.IsExpired || clientAccessToken.Scope != scope)
+            var token = clientAccessToken;
+            if (token == null || token.IsExpired || token.Scope != scope)
             {
                 var tokenClient = new OAuth2Client(new Uri(OpenIdConfigurationManager.TokenEndpoint),
                     OpenIdConfigurationManager.ClientCredentialsClientId, OpenIdConfigurationManager.ClientCredentialsClientSecret,
@@ -61,7 +62,7 @@ namespace PrideNex.ClientApi
 
                 // ExpiresAt is counted from when the response arrived, so it falls slightly after
                 // the server's own expiry. ExpiresIn 3600 received at 10:00:05 gives 11:00:05.
-                clientAccessToken = new ClientAccessToken
+                clientAccessToken = token = new ClientAccessToken
                 {
                     AccessToken = response.AccessToken,
                     ExpiresAt = DateTime.UtcNow.AddSeconds(response.ExpiresIn),
@@ -69,7 +70,7 @@ namespace PrideNex.ClientApi
                 };
             }
 
-            return clientAccessToken;
+            return token;
         }
 
         /// <summary>
@@ -79,7 +80,8 @@ namespace PrideNex.ClientApi
         /// <returns>Client access token.</returns>
         public ClientAccessToken Token(string scope = null)
         {
-            if (clientAccessToken == null || clientAccessToken.IsExpired || clientAccessToken.Scope != scope)
+            var token = clientAccessToken;
+            if (token == null || token.IsExpired || token.Scope != scope)
             {
                 var tokenClient = new OAuth2Client(new Uri(OpenIdConfigurationManager.TokenEndpoint),
                     OpenIdConfigurationManager.ClientCredentialsClientId, OpenIdConfigurationManager.ClientCredentialsClientSecret,
@@ -95,7 +97,7 @@ namespace PrideNex.ClientApi
                     throw new PrideNexException(string.Format("Get Client Access Token failed. Reason: {0}", response.Error ?? response.HttpErrorReason));
                 }
 
-                clientAccessToken = new ClientAccessToken
+                clientAccessToken = token = new ClientAccessToken
                 {
                     AccessToken = response.AccessToken,
                     ExpiresAt = DateTime.UtcNow.AddSeconds(response.ExpiresIn),
@@ -103,7 +105,7 @@ namespace PrideNex.ClientApi
                 };
             }
 
-            return clientAccessToken;
+            return token;
         }
     }
 }
