@@ -140,9 +140,11 @@ namespace BRASATEC.Analysis.Simulation.Conjoint
                                 double[] price = null;
                                 string[] descr = null;
                                 exinfo.ConditionalPriceInfo.GetTable(i, out priceidx, out attidx, out attlvl, out price, out descr);
-                                // Shared tables keep whatever enabled and missings state AddTable
-                                // gives them; only local tables copy those flags explicitly.
+                                // Shared tables copy their enabled and missings flags the same way
+                                // local tables do.
                                 exparams.ConditionalPriceInfo.AddTable(priceidx, attidx, attlvl, price, descr);
+                                exparams.ConditionalPriceInfo.SetTableEnabled(exparams.ConditionalPriceInfo.TableCount - 1, exinfo.ConditionalPriceInfo.IsTableEnabled(i));
+                                exparams.ConditionalPriceInfo.SetMissingsIncluded(exparams.ConditionalPriceInfo.TableCount - 1, exinfo.ConditionalPriceInfo.IsMissingsIncluded(i));
                             }
                         }
 
@@ -223,6 +225,8 @@ namespace BRASATEC.Analysis.Simulation.Conjoint
                         exparams.ShareSoPSettings = exinfo.ShareSoPSettings;
                         exparams.ShareExponent = exinfo.ShareExponent;
                         exparams.ShowRFCAttributeCorrelatedErrorWarning = exinfo.ShowRFCAttributeCorrelatedErrorWarning;
+                        exparams.ShowErrorForProhibitions = exinfo.ShowErrorForProhibitions;
+                        exparams.ExcludeProhibitionsFromSearch = exinfo.ExcludeProhibitionsFromSearch;
 
                         explist.Add(exparams);
                     }
