@@ -272,8 +272,7 @@ namespace BRASATEC.Windows.Simulation
             public static explicit operator ApplicationSettings_v1_0_1(ApplicationSettings_v1_0_0 oOldSettings)
             {
                 // Fields are carried over one by one, and FormStateManager becomes
-                // WindowStateManager. The old culture is not carried over, so upgraded settings
-                // take the current system culture.
+                // WindowStateManager. The old culture is carried over as well.
                 return new ApplicationSettings_v1_0_1
                 {
                     MostRecentlyUsed = oOldSettings.MostRecentlyUsed,
@@ -283,7 +282,7 @@ namespace BRASATEC.Windows.Simulation
                     ShowGettingStarted = oOldSettings.ShowGettingStarted,
                     AdditionalSettings = oOldSettings.AdditionalSettings,
                     DefaultNewProjectDirectory = oOldSettings.DefaultNewProjectDirectory,
-                    CurrentCulture = CultureInfo.CurrentCulture
+                    CurrentCulture = oOldSettings.CurrentCulture
                 };
             }
         }
