@@ -37,7 +37,8 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         /// </summary>
         public void AttachOwner(XamDataChart chart)
         {
-            if (this.ownerchart != null)
+            bool hadOwner = this.ownerchart != null;
+            if (hadOwner)
             {
                 // Releases the previous chart first, so series built for it are not tracked
                 // alongside those of the new one.
@@ -49,16 +50,22 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             dataBinding.Source = this.ownerchart;
 
             this.SetBinding(DataContextProperty, dataBinding);
+            if (hadOwner)
+            {
+                this.GenerateSeries();
+            }
         }
 
         /// <summary>
-        /// Clears the series map and the DataContext binding; the owner field itself keeps its
-        /// value, and the chart's own Series and Axes are left as they are.
+        /// Clears the owner field, the series map, the shared axis fields and the DataContext
+        /// binding; the chart's own Series and Axes are left as they are.
         /// </summary>
         public void DetachOwner(XamDataChart owner)
         {
-            owner = null;
+            this.ownerchart = null;
             this.dicSeries.Clear();
+            this.categoryaxis = null;
+            this.valueaxis = null;
             this.ClearValue(FrameworkElement.DataContextProperty);
         }
 
@@ -96,6 +103,10 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         /// </summary>
         void SeriesBinderInfo_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (this.ownerchart == null)
+            {
+                return;
+            }
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -256,6 +267,11 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         /// </summary>
         void GenerateSeries()
         {
+            this.dicSeries.Clear();
+            if (this.ownerchart == null)
+            {
+                return;
+            }
             ownerchart.Series.Clear();
             ownerchart.Axes.Clear();
             this.categoryaxis = null;
