@@ -133,7 +133,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 // The expander state key includes exercise, utility run and table position, so
                 // reordering or removing tables shifts which saved state a table gets. A missing
                 // setting defaults to expanded.
-                vm.IsExpanded = ApplicationSettingsHelper.Get(exerciselabel + "." + utilityrun + "." + SettingsBasePrefix + ".PricingTable" + i, "True") == "True";
+                vm.IsExpanded = ApplicationSettingsHelper.Get(exerciselabel + "." + utilityrun + "." + SettingsBasePrefix + ".PricingTable" + PricingTables.Count, "True") == "True";
                 vm.PricingTableName = uniquelabelmanager.Uniqueify(attinfo.GetAttributeLabel(priceattidx), true);
                 vm.UseMissingLevels = cpinfo.IsMissingsIncluded(i);
                 // Dirtiness only accumulates here: a table turning clean never clears the window's
@@ -277,6 +277,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                     for (int idx = 0; idx < tablevm.ConditionalPriceRows.Count(); idx += levelcount)
                     {
                         List<BindableDynamicDictionary> group = tablevm.ConditionalPriceRows.Skip(idx).Take(levelcount).ToList();
+                        startrow = idx;
 
                         bool isrowempty = false;
                         foreach (var row in group)
