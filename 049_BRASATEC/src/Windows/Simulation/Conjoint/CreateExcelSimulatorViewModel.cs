@@ -119,7 +119,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             CreateCommand = new BasicCommand(Create, CanCreate);
             CancelCommand = new BasicCommand(CancelWindow);
 
-            Success = true;
+            Success = false;
             this.projectvm = projectvm;
 
             UtilityRuns = new ObservableCollection<SelectableItem>();
