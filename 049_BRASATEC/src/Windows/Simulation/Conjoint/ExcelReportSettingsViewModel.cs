@@ -154,8 +154,8 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         }
 
         /// <summary>
-        /// Checks run in order, so only the first failing rule sets ErrorText. ErrorText is never
-        /// cleared when the rules pass, so an old message can stay on screen.
+        /// Checks run in order, so only the first failing rule sets ErrorText. ErrorText is
+        /// cleared when the rules pass.
         /// </summary>
         bool CanCloseWindowSave(object parameter)
         {
@@ -171,6 +171,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             }
             else
             {
+                ErrorText = string.Empty;
                 // Always true here, because the first branch already ruled out the case with
                 // nothing checked.
                 return SelectedScenarios.Any(x => x.IsChecked);
