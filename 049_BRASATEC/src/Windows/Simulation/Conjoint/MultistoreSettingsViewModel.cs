@@ -410,6 +410,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                     bool ignore = false;
                     foreach (var item in bdd.GetDynamicMemberNames())
                     {
+                        ignore = false;
                         if (item == AggregateVisitProbability)
                         {
                             if (!bdd.ContainsKey(item) || bdd[item] == null || bdd[item].ToString() == "0")
@@ -577,6 +578,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 bool ignore = false;
                 foreach (var item in bdd.GetDynamicMemberNames())
                 {
+                    ignore = false;
                     if (item == AggregateVisitProbability)
                     {
                         if (!bdd.ContainsKey(item) || bdd[item] == null || bdd[item].ToString() == "0")
@@ -610,9 +612,9 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 
             rv.StoreAvailability = new bool[rv.StoreLabels.Length][];
 
-            // Product keys are the raw option labels, while Create falls back to "Product n" for
-            // blank labels; a product whose label was blank is then read as not carried.
-            var productlabels = (from v in scenariovm.Options select v["LABEL@INTERNAL"].ToString()).ToList();
+            // Product keys are the option labels, with the same "Product n" fallback as Create for
+            // blank labels.
+            var productlabels = scenariovm.Options.Select((v, i) => { var s = v["LABEL@INTERNAL"] as string; return string.IsNullOrEmpty(s) ? string.Format("Product {0}", i + 1) : s; }).ToList();
 
             int scount = 0;
             for (int o = 0; o < GranularStoreInfo.Count; o++)
