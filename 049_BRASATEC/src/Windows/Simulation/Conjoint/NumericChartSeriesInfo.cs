@@ -35,7 +35,8 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         /// </summary>
         public void AttachOwner(XamDataChart chart)
         {
-            if (ownerchart != null)
+            bool hadowner = ownerchart != null;
+            if (hadowner)
             {
                 DetachOwner(ownerchart);
             }
@@ -43,14 +44,18 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             ownerchart = chart;
 
             SetBinding(DataContextProperty, new Binding("DataContext") { Source = ownerchart });
+            if (hadowner)
+            {
+                GenerateSeries();
+            }
         }
 
 
         public void DetachOwner(XamDataChart owner)
         {
-            owner = null;
             dicSeries.Clear();
             this.ClearValue(DataContextProperty);
+            ownerchart = null;
         }
 
         const string SourcePropertyName = "Source";
@@ -75,6 +80,10 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         /// </summary>
         void SeriesBinderInfo_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (ownerchart == null)
+            {
+                return;
+            }
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -114,8 +123,8 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 
         private void AddSeries(NumericChartSeries chartseries)
         {
-            // Only Line produces a series; for any other type a null is added to the chart and
-            // recorded in the map.
+            // Only Line produces a series; for any other type nothing is added to the chart and
+            // a null is recorded in the map.
             var seriestype = (ChartType)chartseries.GetType().GetProperty("Type").GetValue(chartseries, null);
             var serieslabel = (string)chartseries.GetType().GetProperty("SeriesLabel").GetValue(chartseries, null);
             Infragistics.Controls.Charts.Series newseries = null;
@@ -163,7 +172,10 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 UpdateSeriesProperties(newseries, seriestype, chartseries, false);
             }
 
-            ownerchart.Series.Add(newseries);
+            if (newseries != null)
+            {
+                ownerchart.Series.Add(newseries);
+            }
             dicSeries[chartseries] = newseries;
         }
 
@@ -173,6 +185,11 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         /// </summary>
         private void GenerateSeries()
         {
+            dicSeries.Clear();
+            if (ownerchart == null)
+            {
+                return;
+            }
             ownerchart.Series.Clear();
             ownerchart.Axes.Clear();
             xaxis = null;
