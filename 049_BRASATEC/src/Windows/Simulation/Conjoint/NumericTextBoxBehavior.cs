@@ -155,9 +155,11 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             string decimalSeparator = this.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             string negativeSign = this.CurrentCulture.NumberFormat.NegativeSign;
 
-            // A lone decimal separator, or a negative sign followed by one, is accepted as the
-            // start of a number even though it does not parse yet.
-            if ((input == decimalSeparator) || (AllowNegative && input == negativeSign + decimalSeparator))
+            // Where allowed, a lone decimal separator, a lone negative sign, or a negative sign
+            // followed by a decimal separator is accepted as the start of a number even though it
+            // does not parse yet.
+            if ((AllowDecimal && ((input == decimalSeparator) || (AllowNegative && input == negativeSign + decimalSeparator)))
+                || (AllowNegative && input == negativeSign))
             {
                 return true;
             }
