@@ -93,7 +93,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 
         #region flattening
         /// <summary>
-        /// A subscriber is hooked on the collection once and also directly on each current row.
+        /// A subscriber is hooked on the collection once; each current row forwards through OnValueChanged.
         /// </summary>
         public event DictionaryValueChangedEventHandler DictionaryValueChanged
         {
@@ -103,7 +103,10 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                     this.valuechanged += value;
 
                 foreach (var item in this.Items)
-                    item.ValueChanged += value;
+                {
+                    item.ValueChanged -= OnValueChanged;
+                    item.ValueChanged += OnValueChanged;
+                }
             }
             remove
             {
@@ -114,15 +117,26 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         }
 
         /// <summary>
-        /// Rows added later only forward through OnValueChanged; removals do not unhook them.
+        /// Rows forward through OnValueChanged while they are in the collection.
         /// </summary>
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            if ((e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace) && e.OldItems != null)
+                foreach (var item in e.OldItems.Cast<ProhibitionRowItem>())
+                    item.ValueChanged -= OnValueChanged;
+
+            if ((e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace) && e.NewItems != null)
                 foreach (var item in e.NewItems.Cast<ProhibitionRowItem>())
                     item.ValueChanged += new DictionaryValueChangedEventHandler(OnValueChanged);
 
             base.OnCollectionChanged(e);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var item in this.Items)
+                item.ValueChanged -= OnValueChanged;
+            base.ClearItems();
         }
 
         private void OnValueChanged(object sender, DictionaryValueChangedEventArgs e)
