@@ -258,7 +258,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             {
                 Prohibitions[lastprohibitionindex + 1].IsLast = false;
                 Prohibitions[lastprohibitionindex + 1].IsFirst = true;
-                if (lastprohibitionindex + 1 == Prohibitions.Count - 1 || Prohibitions[lastprohibitionindex + 2].GroupColor == null || !Prohibitions[lastprohibitionindex + 2].GroupColor.Equals(Prohibitions[lastprohibitionindex + 1].GroupColor))
+                if (lastprohibitionindex + 1 == Prohibitions.Count - 1 || Prohibitions[lastprohibitionindex + 2].GroupColor == null || !Prohibitions[lastprohibitionindex + 2].IsLast)
                 {
                     Prohibitions[lastprohibitionindex + 1].GroupColor = null;
                     Prohibitions[lastprohibitionindex + 1].IsLast = false;
@@ -510,7 +510,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 return "[All levels]";
 
             bool isConditionalPrice = ExerciseInfo.LocalConditionalPriceInfo.EnabledPriceAttributes.IndexOf(a => a == attidx) != -1;
-            int conditionalCBCTableIndex = ExerciseInfo.LocalConditionalPriceInfo.EnabledPriceAttributes.IndexOf(a => a == attidx);
+            int conditionalCBCTableIndex = ExerciseInfo.LocalConditionalPriceInfo.PriceAttributes.IndexOf(a => a == attidx);
             if (isConditionalPrice && conditionalCBCTableIndex != -1) {
                 var pricingAtts = ExerciseInfo.LocalConditionalPriceInfo.PriceAttributes.ToList();
 
