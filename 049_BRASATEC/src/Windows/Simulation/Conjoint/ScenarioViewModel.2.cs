@@ -256,7 +256,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 
                     if (bCheckForExtrapolation)
                     {
-                        for (int j = 0; j < AttributeInfo.AttributeCount; j++)
+                        for (int j = 0; j < AttributeInfo.AttributeCount && j < option.Variables.Length; j++)
                         {
                             // The empty check comes first, so IsExtrapolated is never asked about
                             // a missing level.
@@ -452,6 +452,11 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                         ((IDisposable)utilities).Dispose();
                     }
                 }
+            }
+            else
+            {
+                IsSimulating = false;
+                RaisePropertyChanged("HasWarningsOrErrors");
             }
             RaisePropertyChanged("Scenarios");
             RaisePropertyChanged("SelectedScenario");
