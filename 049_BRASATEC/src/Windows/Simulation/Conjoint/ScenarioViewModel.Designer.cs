@@ -55,7 +55,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                             labels_list.Add(nfvname);
                             shares_list.Add(ns);
                             stderrs_list.Add(nsstderr);
-                            removetheseindices.AddRange(idxs);
+                            removetheseindices.AddRange(idxs.Except(removetheseindices).ToList());
                         }
                     }
                 }
@@ -104,7 +104,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 throw new Exception("The specified product is not a netted product");
             string[] products = scenario.Settings.NettedShareVariables[nettedvariable];
             int[] productidx = optionlabels.IndicesOf(x => products.Contains(x)).ToArray();
-            labels = products;
+            labels = productidx.Select(i => optionlabels.ElementAt(i)).ToArray();
             shares =
                 shareinfo.Shares
                 .Where((d, i) => productidx.Contains(i))
