@@ -731,7 +731,8 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 			if (string.IsNullOrEmpty(vm.Settings.WeightingVariable))
 			{
 				// Select the "none" option where it's the first one.
-				vm.WeightOptions[0].IsChecked = true;
+				if (vm.WeightOptions.Count > 0)
+					vm.WeightOptions[0].IsChecked = true;
 			}
 			else
 			{
