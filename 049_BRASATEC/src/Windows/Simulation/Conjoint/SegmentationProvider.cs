@@ -28,14 +28,14 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         {
             get 
             {
-                int count = 1;
+                int count = 0;
                 foreach (var v in segmentoptions)
                 {
                     int checkcount = v.SubCategories.Count(c => c.IsChecked == true);
                     // An option with nothing checked is skipped, so it does not multiply the count
                     // by zero.
                     if (checkcount != 0)
-                        count *= checkcount;
+                        count = Math.Max(count, 1) * checkcount;
                 }
 
                 return count+2;
