@@ -33,12 +33,14 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         {
             XamDataGrid theGrid = (XamDataGrid)sender;
 
-            // Gives the grid an active record and cell when it has none. Assumes the first record
-            // is a DataRecord.
+            // Gives the grid an active record and cell when it has none. The cell is set only when
+            // the first record is a DataRecord.
             if (theGrid.ActiveRecord == null && theGrid.Records.Count > 0)
             {
                 theGrid.ActiveRecord = theGrid.Records[0];
-                theGrid.ActiveCell = (theGrid.Records[0] as DataRecord).Cells[0];
+                DataRecord firstDataRecord = theGrid.Records[0] as DataRecord;
+                if (firstDataRecord != null)
+                    theGrid.ActiveCell = firstDataRecord.Cells[0];
             }
 
             SelectionType prevSelType = theGrid.FieldLayoutSettings.SelectionTypeRecord;
