@@ -128,15 +128,15 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         }
 
         /// <summary>
-        /// The initializer sets SelectedMode after the constructor, so a loaded mode other than
-        /// Standard marks the model dirty at once.
+        /// The initializer sets the mode field after the constructor, so a loaded mode does not
+        /// mark the model dirty.
         /// </summary>
         public static SensitivitySettingsViewModel Create(SearchEngineSettings.SensitivitySettings settings, bool isreadonly)
         {
             return new SensitivitySettingsViewModel()
             {
                 isreadonly = isreadonly,
-                SelectedMode = settings.SensitivityMethod
+                selectedmode = settings.SensitivityMethod
             };
         }
 
