@@ -175,7 +175,7 @@ internal class FontData : ICloneable
 
         try
         {
-            System.Drawing.FontFamily family = new System.Drawing.FontFamily(this.GetFontName());
+            using (System.Drawing.FontFamily family = new System.Drawing.FontFamily(this.GetFontName()))
             // Only a plain Regular request is remapped; a family with only a bold face, for
             // example, gets Bold so the Font constructor below does not fail on an unavailable
             // style.
