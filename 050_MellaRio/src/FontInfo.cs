@@ -238,20 +238,25 @@ internal class FontInfo : ICloneable
 		catch (Exception)
 		{
 		}
+		finally
+		{
+			if (fontFamily != null)
+				fontFamily.Dispose();
+		}
 
 		byte? charset = this.GetCharSet();
 		if (charset.HasValue)
 		{
 			string fontFamilyName = this.GetFontName();
 			float fontSize = this.GetSize();
-			// The stored style is used here, not the adjusted fontStyle, so the underline and
-			// fallback face chosen above are not applied.
-			FontStyle fStyle = this.GetStyle();
+			// The adjusted fontStyle is used here, so the underline and fallback face chosen
+			// above are applied.
+			FontStyle fStyle = fontStyle;
 			GraphicsUnit graphicsUnit = GraphicsUnit.Point;
 			return new Font(fontFamilyName, fontSize, fStyle, graphicsUnit, charset.Value);
 		}
 
 		return new Font(this.GetFontName(), this.GetSize(),
-			this.GetStyle(), GraphicsUnit.Point);
+			fontStyle, GraphicsUnit.Point);
 	}
 }
