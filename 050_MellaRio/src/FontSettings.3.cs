@@ -151,7 +151,7 @@ internal class FontSettings : ICloneable
         {
             // An unknown family name throws here; the catch keeps the requested style and leaves
             // the failure to the Font constructor below.
-            FontFamily family = new FontFamily(GetName());
+            using (FontFamily family = new FontFamily(GetName()))
             // Falls back only from plain Regular. With underline added the style is no longer
             // Regular, so the check is skipped.
             if (style == FontStyle.Regular && !family.IsStyleAvailable(FontStyle.Regular))
