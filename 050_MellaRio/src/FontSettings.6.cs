@@ -204,6 +204,11 @@ internal class FontSettings : ICloneable
         catch (Exception)
         {
         }
+        finally
+        {
+            if (family != null)
+                family.Dispose();
+        }
 
         charSetValue = GetCharSet();
 
