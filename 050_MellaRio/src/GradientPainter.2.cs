@@ -403,6 +403,7 @@ internal class GradientPainter
             // index of the first character that did not fit. With the huge bounds, that is
             // normally the text length.
             result = SendMessage(this.Handle, EM_FORMATRANGE, wParam, lParam);
+            SendMessage(this.Handle, EM_FORMATRANGE, IntPtr.Zero, IntPtr.Zero);
             Marshal.FreeCoTaskMem(lParam);
             // The HDC must be released before the Graphics object is used or disposed again.
             graphics.ReleaseHdc(hdc);
@@ -482,8 +483,8 @@ internal class GradientPainter
 
             private bool PlayRecord(EmfPlusRecordType recordType, int flags, int dataSize, IntPtr data, PlayRecordCallback callbackData)
             {
-                // Records whose data pointer is null are skipped entirely. True is always returned
-                // so that enumeration continues to the end.
+                // Records whose data pointer is null are replayed without data. True is always
+                // returned so that enumeration continues to the end.
                 if (data != IntPtr.Zero)
                 {
                     byte[] buffer = new byte[dataSize];
@@ -507,6 +508,10 @@ internal class GradientPainter
                     {
                         this.source.PlayRecord(recordType, flags, dataSize, buffer);
                     }
+                }
+                else
+                {
+                    this.source.PlayRecord(recordType, flags, 0, null);
                 }
                 return true;
             }
