@@ -230,7 +230,7 @@ internal class FontSettings : ICloneable
 		{
 			// Any failure to resolve the family (for example, a name not installed) is swallowed,
 			// and the requested style is kept unchanged for the Font constructor below.
-			FontFamily family = new FontFamily(Name);
+			using (FontFamily family = new FontFamily(Name))
 			// Only a plain request is remapped: a typeface with no Regular face falls back to the
 			// first of Bold, Italic or Bold|Italic it offers. Any other requested style is passed
 			// through as is.
