@@ -293,7 +293,7 @@ class FontDescriptor : System.ICloneable
         // and the requested style is kept unchanged.
         try
         {
-            System.Drawing.FontFamily family = new System.Drawing.FontFamily(FontName);
+            using (System.Drawing.FontFamily family = new System.Drawing.FontFamily(FontName))
             // Only an unstyled request is remapped: a family with no Regular face would make the
             // Font constructor throw, so the first face it does offer is used, trying Bold, then
             // Italic, then Bold|Italic.
