@@ -80,8 +80,10 @@ internal class EntryListRecord : Record
 
 			if( (sudTmp.Code & 0x8000) != 0)
 			{
-				// Unlike the stream overload, no separator char is inserted between texts here;
-				// output matches only if ByteLength values account for that.
+				// As in the stream overload, a separator char is inserted between texts here;
+				// ByteLength values are expected to account for that.
+				if(sb.Length > 0)
+					sb.Append((char)0);
 				sb.Append(sudTmp.Text);
 				cbSud += (int)sudTmp.ByteLength;
 			}
