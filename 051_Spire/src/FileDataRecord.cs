@@ -72,17 +72,28 @@ class FileDataRecord : RecordBase
 		int nRecordLength = GetDataLength();
 		
 		// The record type is 0xF018 plus the content type, so type 2 gives 0xF01A.
-		CellBinaryUtils.WriteCellRecord((ushort)(0xF018 + m_nStatus), GetCode(), GetOptions(), nRecordLength, writer);
+		CellBinaryUtils.WriteCellRecord((ushort)(0xF018 + m_nStatus), GetCode(), GetOptions(), nRecordLength + 17, writer);
 
 		// The 17 bytes written after the header are always zero.
 		byte[] editID = new byte[17];
 
 		writer.__n5feceb66ffc86f38d952786c(editID, 17);
 		
-		// This path assumes the stream was given, and the seek skips the 14 bytes dropped for type
-		// 7.
-		m_tmpStream.Seek(nStartDataOffset, SeekOrigin.Begin);
-		writer.__n5feceb66ffc86f38d952786c(m_tmpStream, m_tmpStream.Length - m_tmpStream.Position);
+		// The stream is used when it holds data, else the file at the URI; the seek skips the 14
+		// bytes dropped for type 7.
+		if (m_tmpStream != null && m_tmpStream.Length > 0)
+		{
+			m_tmpStream.Seek(nStartDataOffset, SeekOrigin.Begin);
+			writer.__n5feceb66ffc86f38d952786c(m_tmpStream, m_tmpStream.Length - m_tmpStream.Position);
+		}
+		else
+		{
+			using (FileStream fStream = CellBinaryUtils.IsWebContext() ? CellBinaryUtils.GetFileStreamFromUrl(this.m_sUri) : new FileStream(this.m_sUri, FileMode.Open))
+			{
+				fStream.Seek(nStartDataOffset, SeekOrigin.Begin);
+				writer.__n5feceb66ffc86f38d952786c(fStream, fStream.Length - fStream.Position);
+			}
+		}
 	}
 	
 	
@@ -112,15 +123,21 @@ class FileDataRecord : RecordBase
 		}
 
 		int nRecordLength = GetDataLength();
-		// The record length here counts the 17 zero bytes, unlike the stream overload.
+		// The record length here counts the 17 zero bytes, as in the stream overload.
 		CellBinaryUtils.WriteCellRecord((ushort)(0xF018 + m_nStatus), GetCode(), GetOptions(), nRecordLength + 17, data, ref offset);
 		Array.Clear(data, offset, 17);
 		offset += 17;
 
-		// When a stream was given, its data is not copied into the buffer; only the header and
-		// zero bytes are written.
+		// When a stream was given, its data is copied into the buffer after the header and
+		// zero bytes.
 		if (m_tmpStream != null && m_tmpStream.Length > 0)
+		{
+			m_tmpStream.Seek(nStartDataOffset, SeekOrigin.Begin);
+			int nCopied;
+			while ((nCopied = m_tmpStream.Read(data, offset, (int)(m_tmpStream.Length - m_tmpStream.Position))) > 0)
+				offset += nCopied;
 			return;
+		}
 
 		int nRead;
 		if (!CellBinaryUtils.IsWebContext())
