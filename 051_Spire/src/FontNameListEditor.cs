@@ -9,8 +9,11 @@ internal class FontNameListEditor : Spire.DataExport.PropEditors.ListComponentEd
     m_listBox.Sorted = true;
     // Clearing first stops a repeated call from adding every font name twice.
     m_listBox.Items.Clear();
-    FontFamily[] families = new InstalledFontCollection().Families;
-    foreach (FontFamily fontFamily in families)
-      m_listBox.Items.Add((object) fontFamily.Name);
+    using (InstalledFontCollection fontCollection = new InstalledFontCollection())
+    {
+      FontFamily[] families = fontCollection.Families;
+      foreach (FontFamily fontFamily in families)
+        m_listBox.Items.Add((object) fontFamily.Name);
+    }
   }
 }
