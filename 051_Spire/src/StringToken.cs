@@ -93,9 +93,9 @@ internal class StringToken : FormulaTokenBase
     /// <param name="value">Represents Ptg value.</param>
     public override void SetFromObjs(object[] value)
     {
-        // Only the text is set; _unicode keeps its old value, while Serialize always writes
-        // Unicode.
+        // The text is set and marked Unicode, since Serialize always writes Unicode.
         _strvalue = (string)value[0];
+        _unicode = true;
     }
 
     /// <summary>
