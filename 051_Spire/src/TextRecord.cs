@@ -30,9 +30,19 @@ internal partial class TextRecord : BiffRecord
         // width.
         int width = GetKind();
         width++;
-        byte[] bytes = new byte[length * width];
+        byte[] bytes = new byte[length * Math.Max(width, 2)];
         // Text starts right after the 5-byte packed header.
-        Array.Copy(Data, 5, bytes, 0, bytes.Length);
+        if (width == 1)
+        {
+            for (int i = 0; i < length; i++)
+            {
+                bytes[i * 2] = Data[5 + i];
+            }
+        }
+        else
+        {
+            Array.Copy(Data, 5, bytes, 0, bytes.Length);
+        }
         return Encoding.Unicode.GetString(bytes);
     }
 
