@@ -57,6 +57,7 @@ namespace Spire.Designer
 		}
 
 		protected override void Dispose(bool disposing) {
+			SetSourceControl(null);
 			if (oldParent != null) {
                 oldParent.SizeChanged -= OnTargetSizeChanged;
 			}
