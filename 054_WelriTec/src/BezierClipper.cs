@@ -490,7 +490,7 @@ internal class BezierClipper
 			count++;
 			parameters[count - 1] = t;
 			float lineParameter = LineParameter(t, lineStart, lineEnd, curve, horizontal);
-			bool inside = lineParameter > 0f || lineParameter < 1f;
+			bool inside = lineParameter > 0f && lineParameter < 1f;
 			if (count == 1)
 			{
 				firstInside = inside;
