@@ -49,8 +49,9 @@ internal class BezierMath
 		double length = 0;
 
 		PointF current = PointOnCurve(curve, 0);
-		for (float t = 0.1F; t <= 1; t += 0.1F)
+		for (int i = 1; i <= 10; i++)
 		{
+			float t = i / 10F;
 			PointF old = current;
 
 			current = PointOnCurve(curve, t);
