@@ -26,7 +26,16 @@ internal class BinaryBlob : OfficeArtRecord
             throw new System.IO.InvalidDataException();
         }
         data = new byte[length];
-        stream.Read(this.data, 0, length);
+        int offset = 0;
+        while (offset < length)
+        {
+            int read = stream.Read(this.data, offset, length - offset);
+            if (read <= 0)
+            {
+                throw new System.IO.EndOfStreamException();
+            }
+            offset += read;
+        }
     }
 
     protected override void WriteBody(System.IO.Stream stream)
