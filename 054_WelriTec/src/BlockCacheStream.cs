@@ -26,7 +26,12 @@ internal class BlockCacheStream : DeferredStream, IStreamProvider
         }
         else
         {
-            num = this.GetProvider().achk(this.__n5feceb66ffc86f38d952786c(), this.aanx, buffer, count);
+            byte[] target = (offset == 0) ? buffer : new byte[count];
+            num = this.GetProvider().achk(this.__n5feceb66ffc86f38d952786c(), this.aanx, target, count);
+            if (offset != 0 && num > 0)
+            {
+                System.Buffer.BlockCopy(target, 0, buffer, offset, num);
+            }
         }
         // Advances by the bytes actually returned, which is zero at the end.
         this.aanx += num;
