@@ -3,7 +3,7 @@ using System.Drawing;
 
 using WelriTec.Documents;
 
-internal class BodyLayoutPass : LayoutBase2
+internal partial class BodyLayoutPass : LayoutBase2
 {
     static BodyLayoutPass()
     {
