@@ -166,24 +166,28 @@ internal partial class BodyLayoutPass : LayoutBase2
 				for (int index = MeasureService().eij().lhn().Count - 1; index > 1; index--)
 				{
 					LayoutNode node = MeasureService().eij().lhn().iuu(index);
-					if (wrapSection != FindSection(node, ref wrapOwner))
+					IHasIdentity nodeOwner = null;
+					if (wrapSection != FindSection(node, ref nodeOwner))
 					{
 						break;
 					}
 					cell = MeasureService().eij().lhj(node.itw(), (IHasIdentity)wrapSection);
 					// Collection stops at the first node that is not narrower than its enclosing
-					// cell. Clearing wrapOwner then cancels the relayout, even though the nodes
-					// gathered so far are still removed.
+					// cell. Clearing wrapOwner then cancels the relayout, and the nodes gathered
+					// so far stay in place.
 					if (cell.Bounds().IsEmpty || !(node.itw().Width < cell.Bounds().Width))
 					{
 						wrapOwner = null;
 						break;
 					}
+					wrapOwner = nodeOwner;
 					wrapped.Add(node);
 					wrapBounds = node.itw();
 				}
 				int wrappedCount = wrapped.Count;
-				if (wrappedCount > 0)
+				bool relayout = wrapOwner != null && !wrapBounds.IsEmpty && wrappedCount <= wrapSection.Columns.Count
+					&& wrappedCount < MeasureService().elz().__n5feceb66ffc86f38d952786c().GetColumnIndex();
+				if (wrappedCount > 0 && relayout)
 				{
 					foreach (LayoutNode node in wrapped)
 					{
@@ -192,7 +196,7 @@ internal partial class BodyLayoutPass : LayoutBase2
 				}
 				// The column index can only be stepped back by as many columns as the section has,
 				// so a larger wrapped count is skipped.
-				if (wrapOwner != null && !wrapBounds.IsEmpty && wrappedCount <= wrapSection.Columns.Count)
+				if (relayout)
 				{
 					((IHasIdentity)wrapSection).Identity().__n785f3ec7eb32f30b90cd0fcf(true);
 					LayoutContext2 context = oxc.__nd4735e3a265e16eee03f5971();
