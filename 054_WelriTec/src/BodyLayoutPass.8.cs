@@ -209,8 +209,8 @@ internal partial class BodyLayoutPass : LayoutBase2
             else
             {
                 // Any child that is not a frame paragraph has its floating regions released from
-                // the current page, whatever A_1 is.
-                ReleaseFloatingRegions(item, true);
+                // the same page as chosen by A_1.
+                ReleaseFloatingRegions(item, A_1);
             }
         }
     }
