@@ -358,14 +358,14 @@ internal partial class BodyLayoutPass : LayoutBase2
         if (FloatComparer.Compare(fontHeight, gridHeight, 0.3f) > 0)
         {
             float remainder = fontHeight % linePitch;
-            return fontHeight + (linePitch - remainder);
+            return remainder == 0f ? fontHeight : fontHeight + (linePitch - remainder);
         }
         // Content taller than one pitch but not taller than the spaced height is rounded up to
         // whole pitches, but never below the spaced grid height.
         if (FloatComparer.Compare(fontHeight, linePitch, 0.3f) > 0)
         {
             float remainder = fontHeight % linePitch;
-            return Math.Max(fontHeight + (linePitch - remainder), gridHeight);
+            return Math.Max(remainder == 0f ? fontHeight : fontHeight + (linePitch - remainder), gridHeight);
         }
         // Content that fits in one pitch takes the spaced grid height, or a single pitch when the
         // factor is below one.
