@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal class BodyLayouter : LayoutBase
+internal partial class BodyLayouter : LayoutBase
 {
 	public override LayoutNode LayoutFromRegion(RectangleF area)
 	{
@@ -116,7 +116,8 @@ internal class BodyLayouter : LayoutBase
 				for (int index = jfc().csn().hmg().Count - 1; index > 1; index--)
 				{
 					LayoutNode node = jfc().csn().hmg()[index];
-					if (section != FindFirstSection(node, ref firstItem))
+					DocumentItem nodeItem = null;
+					if (section != FindFirstSection(node, ref nodeItem))
 					{
 						break;
 					}
@@ -127,17 +128,24 @@ internal class BodyLayouter : LayoutBase
 						firstItem = null;
 						break;
 					}
+					firstItem = nodeItem;
 					by.Add(node);
 					lastBounds = node.gbu();
 				}
 				int movedCount = by.Count;
-				foreach (LayoutNode node in by)
+				bool relayout = firstItem != null && !lastBounds.IsEmpty && movedCount <= section.Columns.Count
+					&& movedCount <= jev.__nd4735e3a265e16eee03f5971().eel();
+				if (relayout)
 				{
-					jfc().csn().hmg().Remove(node);
+					foreach (LayoutNode node in by)
+					{
+						jfc().csn().hmg().Remove(node);
+					}
 				}
 				// Relayout runs only when a start item was found and no more nodes were moved than
-				// the section has columns; the column counters are rewound by the same count.
-				if (firstItem != null && !lastBounds.IsEmpty && movedCount <= section.Columns.Count)
+				// the section has columns or the column index; the column counters are rewound by
+				// the same count.
+				if (relayout)
 				{
 					// ReLayout is set before laying out again so that the second pass skips this
 					// block and cannot loop.
