@@ -263,7 +263,7 @@ internal class BodyLayouter : LayoutBase
             // characters at 0.5 add 5 to the width.
             if (textRange.CharacterFormat.CharacterSpacing != 0f)
             {
-                float spacing = textRange.Text.Length * textRange.CharacterFormat.CharacterSpacing;
+                float spacing = text.Length * textRange.CharacterFormat.CharacterSpacing;
                 size = new System.Drawing.SizeF(size.Width + spacing, size.Height);
             }
         }
