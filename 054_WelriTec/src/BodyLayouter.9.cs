@@ -87,6 +87,7 @@ internal class BodyLayouter : LayoutBase
 				// stays alive.
 				if (candidate != null && jfc().cvk(font) < jfc().cvk(candidate))
 				{
+					if (font != null) font.Dispose();
 					font = candidate;
 				}
 				else if (candidate != null)
@@ -109,6 +110,7 @@ internal class BodyLayouter : LayoutBase
 				Font bulletFont = jfc().cvh(listParagraph.ListFormat.CurrentListLevel.CharacterFormat);
 				if (font != null && jfc().cvk(font) < jfc().cvk(bulletFont))
 				{
+					font.Dispose();
 					font = bulletFont;
 				}
 				else if (bulletFont != null)
@@ -150,7 +152,8 @@ internal class BodyLayouter : LayoutBase
 				{
 					lineCount++;
 				}
-				// This early return skips the font disposal below.
+				// This early return disposes of the font itself, as the disposal below is skipped.
+				if (font != null) font.Dispose();
 				return linePitch * lineCount;
 			}
 		}
@@ -322,7 +325,7 @@ internal class BodyLayouter : LayoutBase
 		for (int i = 0; i < jfr.gba().Count; i++)
 		{
 			object item = jfr.gba()[i].gbv();
-			if (!(item is BookmarkStart) && !(item is BookmarkEnd) && !(item is FieldMark))
+			if (!(item is BookmarkStart) && !(item is BookmarkEnd) && !(item is FieldMark) && !(item is Paragraph))
 			{
 				if (!(item is TextRange) || (item as TextRange).Text.Trim() != string.Empty)
 				{
