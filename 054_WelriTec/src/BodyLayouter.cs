@@ -2,7 +2,7 @@ using WelriTec;
 using WelriTec.Fields;
 using WelriTec.Documents;
 
-class BodyLayouter : LayoutBase
+partial class BodyLayouter : LayoutBase
 {
  protected ElementList Elements => jeq as ElementList;
 
