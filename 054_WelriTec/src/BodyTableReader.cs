@@ -290,10 +290,12 @@ internal class BodyTableReader : ContentParserBase
                 }
             case ElementType.const_23:
                 {
-                    // Id and name are reset because they are instance fields shared by every
-                    // bookmark read. A start with no id element creates no bookmark.
+                    // Id, name and column bounds are reset because they are instance fields shared
+                    // by every bookmark read. A start with no id element creates no bookmark.
                     bookmarkId = null;
                     bookmarkName = string.Empty;
+                    bookmarkColumnFirst = null;
+                    bookmarkColumnLast = null;
                     result = method_3().method_6(length, ReadBookmarkInfo);
                     if (bookmarkId.HasValue)
                     {
@@ -305,8 +307,8 @@ internal class BodyTableReader : ContentParserBase
                             method_1().method_15()[bookmarkId.Value] = bookmarkName;
                         }
                         // Column bounds apply only when both were read and neither is negative.
-                        // These fields are not reset per bookmark, so bounds from an earlier
-                        // bookmark can still be set.
+                        // These fields are reset per bookmark, so only this bookmark's bounds
+                        // apply.
                         if (bookmarkColumnFirst.HasValue && bookmarkColumnLast.HasValue && bookmarkColumnFirst.Value >= 0 && bookmarkColumnLast.Value >= 0)
                         {
                             bookmarkStart.ColumnFirst = bookmarkColumnFirst.Value;
@@ -639,6 +641,10 @@ internal class BodyTableReader : ContentParserBase
                     // then the end mark. The field is pushed before the nested read, so runs read
                     // inside it land between separator and end.
                     Field field = new Field(method_5());
+                    hyperlinkAddress = "";
+                    hyperlinkBookmark = "";
+                    hyperlinkScreenTip = "";
+                    hyperlinkTargetFrame = "";
                     field.Type = FieldType.FieldHyperlink;
                     Hyperlink hyperlink = new Hyperlink(field);
                     (method_1().method_28() as DocumentBase).ChildObjects.Add(field);
@@ -1319,10 +1325,10 @@ internal class BodyTableReader : ContentParserBase
             case DirectionKind.Zero:
                 {
                     // The field result is read into the current paragraph. The mark appended after
-                    // it is an end mark, but it is stored as the field's Separator.
+                    // it is an end mark, and it is stored as the field's End.
                     result = method_3().method_10(length, ApplyRunElement, method_1().method_28() as Paragraph, null);
                     FieldMark fieldMark = new FieldMark(method_5(), FieldMarkType.FieldEnd);
-                    simpleField.Separator = fieldMark;
+                    simpleField.End = fieldMark;
                     method_1().method_17(fieldMark);
                     break;
                 }
@@ -1767,6 +1773,7 @@ internal class BodyTableReader : ContentParserBase
             textRange.SetOwner(currentObject);
             (currentObject as Paragraph).method_25(textRange);
             method_1().method_29(currentObject);
+            splitAfterTable = false;
         }
         result = ResultCodes.int_2;
         switch ((MathFormatKind)elementId)
@@ -1824,7 +1831,7 @@ internal class BodyTableReader : ContentParserBase
                     if (body != null)
                     {
                         WelriTec.Table item = body.AddTable();
-                        // Set before the table is read, so every later text element in this reader
+                        // Set before the table is read, so the next text element in this reader
                         // starts a new paragraph.
                         splitAfterTable = true;
                         result = method_3().method_9(length, ApplyTableElement, item);
