@@ -18,12 +18,25 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
         return GetVerticalPositionCore(picture, offset, false);
     }
 
+    private static WelriTec.TableCell FindOwnerCell(WelriTec.DocumentObject owner)
+    {
+        while (owner != null && !(owner is WelriTec.TableCell))
+        {
+            owner = owner.Owner;
+        }
+
+        return owner as WelriTec.TableCell;
+    }
+
     private double GetVerticalPositionCore(WelriTec.Fields.DocPicture picture, double offset, bool centerOnOffset)
     {
         double position = 0d;
         // Margin and Page origins are measured from the cell top, not from the page, because the
         // picture lies in a table cell.
-        double cellTop = ((picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).hi as CellLayout).pfr();
+        WelriTec.TableCell ownerCell = picture.OwnerParagraph != null
+            ? picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell
+            : FindOwnerCell(picture.Owner);
+        double cellTop = (ownerCell.hi as CellLayout).pfr();
         WelriTec.Documents.VerticalOrigin origin = picture.VerticalOrigin;
         switch (origin)
         {
@@ -79,6 +92,10 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
                 // When centring on the offset, the clamp goes to half an offset above the cell
                 // top, matching the shift taken off floating pictures below.
                 position = centerOnOffset ? cellTop - offset / 2d : cellTop;
+            }
+            else if (centerOnOffset)
+            {
+                position -= offset / 2d;
             }
 
             return position;
@@ -299,8 +316,10 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
             return;
         }
 
-        // The first item is taken as a FieldResult here, before its type is checked further down.
-        WelriTec.Fields.TextRange tr = (items[0] as FieldResult).mmo() as WelriTec.Fields.TextRange;
+        // The first item is a FieldResult or a TextRange, as checked further down.
+        WelriTec.Fields.TextRange tr = items[0] is FieldResult
+            ? (items[0] as FieldResult).mmo() as WelriTec.Fields.TextRange
+            : items[0] as WelriTec.Fields.TextRange;
         if (tr == null || tr.hi == null)
         {
             return;
@@ -357,7 +376,7 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
         // punctuation mark at or after it belongs to the second part.
         int lastMatchIndex = tr.Text.LastIndexOf(secondText);
         // Marks are scanned in list order, and the first one not before the split point decides
-        // the cut. If every mark lies before it, nothing is moved.
+        // the cut. If every mark lies before it, all stay with the first part.
         for (int i = 0; i < info.ewd().Count; i++)
         {
             if (lastMatchIndex > info.ewd()[i].ewq())
@@ -377,11 +396,12 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
 
             (items[1] as FieldResult).mmp().AddRange(moved);
             System.Collections.Generic.List<PunctuationMark> kept = new System.Collections.Generic.List<PunctuationMark>();
-            // The first part keeps the marks before index i. The count is the total minus the
-            // moved ones, taken from the run's compressed punctuation list.
-            kept.AddRange(tr.CompressedPunctuations.GetRange(0, info.ewd().Count - moved.Count));
+            // The first part keeps the marks before index i.
+            kept.AddRange(info.ewd().GetRange(0, info.ewd().Count - moved.Count));
             (items[0] as FieldResult).mmp().AddRange(kept);
             return;
         }
+
+        (items[0] as FieldResult).mmp().AddRange(info.ewd());
     }
 }
