@@ -7,7 +7,7 @@ using WelriTec.Documents;
 /// <summary>
 /// Adjusts the free layout rectangle for floats, table cell padding and saved layout state.
 /// </summary>
-internal class BookmarkLayoutChecker : LayoutBase2
+internal partial class BookmarkLayoutChecker : LayoutBase2
 {
     #region Methods
 
@@ -100,8 +100,8 @@ internal class BookmarkLayoutChecker : LayoutBase2
                 // the float instead of being narrowed.
                 if(owner!=null&&(owner as WelriTec.Documents.Paragraph).Format.HorizontalAlignment!=HorizontalAlignment.Left&&bounds.X<floating.X&&bounds.X+size.Width>floating.X)
                 {
+                    bounds.Height-=floating.Bottom-bounds.Y;
                     bounds.Y=floating.Bottom;
-                    bounds.Height-=floating.Height;
                     UpdateClientArea(bounds);
                 }
                 else if(bounds.X>=floating.X&&bounds.X<floating.Right)
@@ -144,8 +144,13 @@ internal class BookmarkLayoutChecker : LayoutBase2
                         bounds.Width=PageMetrics.GetClientBounds().Right-floating.Right-indent;
                         if(bounds.Width<16f)
                         {
+                            bounds.Height-=floating.Bottom-bounds.Y;
                             bounds.Y=floating.Bottom;
-                            bounds.Height-=floating.Height;
+                            UpdateClientArea(bounds);
+                        }
+                        else
+                        {
+                            bounds.X=floating.Right;
                             UpdateClientArea(bounds);
                         }
                     }
@@ -156,14 +161,14 @@ internal class BookmarkLayoutChecker : LayoutBase2
                 }
                 else if(bounds.X>floating.X&&bounds.X>floating.Right)
                 {
-                    bounds.Width=PageMetrics.GetPageBounds().Width;
+                    bounds.Width=PageMetrics.GetClientBounds().Right-bounds.X-indent;
                     UpdateClientArea(bounds);
                 }
             }
             else if(overlaps&&wrapStyle==WelriTec.Documents.TextWrappingStyle.TopAndBottom)
             {
+                bounds.Height-=floating.Bottom-bounds.Y;
                 bounds.Y=floating.Bottom;
-                bounds.Height-=floating.Height;
                 UpdateClientArea(bounds);
             }
         }
