@@ -55,12 +55,11 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
 			float bodyHeight = 0f;
 			bool singleColumn = true;
 			float pictureWidth = picture.Width * picture.WidthScale / 100f;
-			// Height is scaled by WidthScale too, not HeightScale, so both dimensions follow the
-			// same factor.
-			float pictureHeight = picture.Height * picture.WidthScale / 100f;
+			// Height is scaled by HeightScale, so each dimension follows its own factor.
+			float pictureHeight = picture.Height * picture.HeightScale / 100f;
 			if (element.Bounds().__neb1e33e8a81b697b75855af6())
 			{
-				pictureWidth = picture.Height * picture.WidthScale / 100f;
+				pictureWidth = picture.Height * picture.HeightScale / 100f;
 				pictureHeight = picture.Width * picture.WidthScale / 100f;
 			}
 			if (picture.Owner != null)
