@@ -61,6 +61,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				format.SetMeasurableCharacterRanges(ranges);
 				regions = ᜐ().MeasureCharacterRanges(chunk, font, new Rectangle(0, 0, int.MaxValue, int.MaxValue), format);
 				chunkBounds = regions[0].GetBounds(ᜐ());
+				regions[0].Dispose();
 				// When the measured height is within 0.005 of the font size it is replaced by the
 				// value from ᜅ, so a bare em height is not used as the line height.
 				if (t.ᜀ((double)chunkBounds.Height, (double)font.Size, 0.005) == 0)
@@ -93,8 +94,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		{
 			total.Height = (float)ᜅ(font);
 		}
-		// Only the last region array is still held here; earlier chunk regions are overwritten
-		// without being disposed.
+		// Only the last region array is still held here; earlier chunk regions are disposed
+		// inside the loop.
 		if (regions != null)
 		{
 			regions[0].Dispose();
