@@ -50,15 +50,14 @@ internal partial class BookmarkTextFitter : LayoutBase2
 
             float pageWidth = 0f, pageHeight = 0f, clientWidth = 0f, bodyHeight = 0f;
             bool singleColumn = true;
-            // Both scaled dimensions use WidthScale, so HeightScale never affects the alignment
-            // math below.
+            // Each scaled dimension uses its own scale factor for the alignment math below.
             float scaledWidth = picture.Width * picture.WidthScale / 100f;
-            float scaledHeight = picture.Height * picture.WidthScale / 100f;
+            float scaledHeight = picture.Height * picture.HeightScale / 100f;
             // Same quarter-turn exchange as the outer box, applied here to the scaled size used
             // for alignment.
             if (item.Identity().__neb1e33e8a81b697b75855af6())
             {
-                scaledWidth = picture.Height * picture.WidthScale / 100f;
+                scaledWidth = picture.Height * picture.HeightScale / 100f;
                 scaledHeight = picture.Width * picture.WidthScale / 100f;
             }
 
