@@ -314,9 +314,12 @@ internal partial class BookmarkTextFitter : LayoutBase2
         {
             index++;
         }
-        // If no marker falls at or after the split, none are assigned.
+        // If no marker falls at or after the split, all go to the first fragment.
         if (index >= markers.Count)
+        {
+            (elements[0] as FieldWrapper).GetMarkerList().AddRange(markers);
             return;
+        }
 
         List<MarkerState> secondMarkers = new List<MarkerState>();
         secondMarkers.AddRange(markers.GetRange(index, markers.Count - index));
@@ -331,7 +334,7 @@ internal partial class BookmarkTextFitter : LayoutBase2
 
         List<MarkerState> firstMarkers = new List<MarkerState>();
         // The first fragment takes as many entries as the markers not moved to the second.
-        firstMarkers.AddRange(textRange.CompressedPunctuations.GetRange(0, markers.Count - secondMarkers.Count));
+        firstMarkers.AddRange(markers.GetRange(0, markers.Count - secondMarkers.Count));
         (elements[0] as FieldWrapper).GetMarkerList().AddRange(firstMarkers);
     }
     #endregion
