@@ -97,6 +97,10 @@ internal partial class BookmarkTextFitter : LayoutBase2 {
 			{
 				num++;
 			}
+			if (num == text.Length)
+			{
+				return;
+			}
 			parts = new DocElement[2]
 			{
 				new FieldWrapper((ITextRenderer)textRange, text.Substring(0, text.Length - num)),
