@@ -125,8 +125,8 @@ internal class BookmarkTextFitter : LayoutBase2
                     && rect.X < floating.X
                     && rect.X + size.Width > floating.X)
                 {
+                    rect.Height -= floating.Bottom - rect.Y;
                     rect.Y = floating.Bottom;
-                    rect.Height -= floating.Height;
                     oxx(rect);
                 }
                 else if (rect.X >= floating.X && rect.X < floating.Right)
@@ -139,11 +139,11 @@ internal class BookmarkTextFitter : LayoutBase2
                         rect.Width = oxb.tmv().Right - floating.Right - indent;
                         if (rect.Width < 16f)
                         {
-                            // Y is set before the height is reduced, so the subtraction uses the
-                            // new Y and reduces the height by zero.
+                            // The height is reduced by the distance moved before Y is set to the
+                            // bottom of the float.
+                            rect.Height -= floating.Bottom - rect.Y;
                             rect.Y = floating.Bottom;
                             rect.Width = oxb.tmu().Width;
-                            rect.Height -= floating.Bottom - rect.Y;
                             oxx(rect);
                         }
                         else
@@ -167,11 +167,16 @@ internal class BookmarkTextFitter : LayoutBase2
                     {
                         rect.Width = oxb.tmv().Right - floating.Right - indent;
                         // When neither side leaves 16 points, the line moves below the float. If
-                        // the right side fits, the width is changed but oxx is not called.
+                        // the right side fits, the line moves to the right of the float.
                         if (rect.Width < 16f)
                         {
+                            rect.Height -= floating.Bottom - rect.Y;
                             rect.Y = floating.Bottom;
-                            rect.Height -= floating.Height;
+                            oxx(rect);
+                        }
+                        else
+                        {
+                            rect.X = floating.Right;
                             oxx(rect);
                         }
                     }
@@ -182,7 +187,7 @@ internal class BookmarkTextFitter : LayoutBase2
                 }
                 else if (rect.X > floating.X && rect.X > floating.Right)
                 {
-                    rect.Width = oxb.tmu().Width;
+                    rect.Width = oxb.tmv().Right - rect.X - indent;
                     oxx(rect);
                 }
                 else if (rect.X > floating.X && rect.X < floating.Right)
@@ -196,8 +201,8 @@ internal class BookmarkTextFitter : LayoutBase2
             {
                 // Top-and-bottom wrapping never places text beside the float, so the line always
                 // drops below it.
+                rect.Height -= floating.Bottom - rect.Y;
                 rect.Y = floating.Bottom;
-                rect.Height -= floating.Height;
                 oxx(rect);
             }
         }
