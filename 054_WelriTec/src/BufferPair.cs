@@ -104,9 +104,12 @@ internal class BufferPair : IDisposable
 			return false;
 		}
 
-		// Makes the entry found for toValue part of the filled range and leaves the shift to the
-		// entries after it.
-		stop++;
+		// Makes the entry found for toValue part of the filled range when it equals toValue and
+		// leaves the shift to the entries after it.
+		List<int> list = usePrimary ? primaryPositions : secondaryPositions;
+		if( list[stop] == toValue ) {
+			stop++;
+		}
 		FillRange( fromValue, start, stop, usePrimary );
 		ShiftFrom( stop, shift, usePrimary );
 		return true;
