@@ -84,7 +84,7 @@ internal class GroupNodeEnumerator : IEnumerator<NodeEntry>
     public void Reset()
     {
         // Reset restarts at the first child group even if it is empty, unlike the constructor.
-        this._current = this.GetSource().Groups[0];
+        this._current = this.GetSource().ak() != 0 ? this.GetSource().Groups[0] : null;
         this._nextRecord = null;
     }
 
