@@ -23,11 +23,11 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private readonly IReportTraceService _reportTraceService;
     private readonly IWordReader _wordReader;
     /// <summary>
-    /// The hour field only accepts 00 to 19, and the pattern has no anchors, so a date embedded
+    /// The hour field accepts 00 to 23, and the pattern has no anchors, so a date embedded
     /// anywhere in a line is found. Only the first matching line sets the report date, because the
     /// caller assigns it with ??=.
     /// </summary>
-    private static Regex _dateRegex = new(@"[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} [0-1][0-9]:[0-5][0-9]:[0-5][0-9]");
+    private static Regex _dateRegex = new(@"[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} (?:[0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]");
     /// <summary>
     /// This format string is not used in the code shown here.
     /// </summary>
