@@ -437,7 +437,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     /// Matches a day/month/year date followed by a two-digit time with seconds. Single-digit day
     /// and month are accepted.
     /// </summary>
-    private static Regex _dateRegex = new Regex(@"[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} [0-1][0-9]:[0-5][0-9]:[0-5][0-9]");
+    private static Regex _dateRegex = new Regex(@"[0-9]{1,2}/[0-9]{1,2}/[0-9]{4} (?:[0-1][0-9]|2[0-3]):[0-5][0-9]:[0-5][0-9]");
     const string datePattern = "d/M/yyyy hh:mm:ss";
 
     /// <summary>
