@@ -46,13 +46,13 @@ public class ReaderTests
     }
 
     [Fact]
-    public async Task ExcelReaderClosedXML_NamesColumnsFromTheFirstRow_AndFillsBlanksWithZero()
+    public async Task ExcelReaderClosedXML_NamesColumnsFromTheFirstRow_AndLeavesBlanksEmpty()
     {
         var table = (await new ExcelReaderClosedXML().ReadAsync(Workbook())).Tables["Data"]!;
 
         Assert.Equal(["Name", "Total", "Total_1"], table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName));
         Assert.Equal("Name", table.Rows[0][0]);
-        Assert.Equal(0.0, table.Rows[1][1]);
+        Assert.Equal(DBNull.Value, table.Rows[1][1]);
         Assert.Equal(12.5, table.Rows[1][2]);
     }
 
