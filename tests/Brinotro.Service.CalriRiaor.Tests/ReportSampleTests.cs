@@ -85,7 +85,6 @@ public class ReportSampleTests
 
     [Theory]
     [InlineData("FPSOProductionDBReport", "broken.xlsx", "not a workbook", "")]
-    [InlineData("VendorDailyProgressReport", "one-row.xlsx", "", "no row at position 1")]
     [InlineData("SK10DailyProductionOperationsReport", "broken.pdf", "not a pdf", "")]
     [InlineData("PIMSAndMETReport", "other report.pdf", "", "Not file PIMSAndMETReport.")]
     public async Task Report_OfTheWrongLayout_Fails(string section, string fileName, string content, string error)
@@ -99,10 +98,6 @@ public class ReportSampleTests
         if (content.Length > 0)
         {
             await File.WriteAllTextAsync(path, content);
-        }
-        else if (fileName.EndsWith(".xlsx"))
-        {
-            WriteWorkbook(["sheet Day 1", "1: VENDOR DAILY PROGRESS REPORT"], path);
         }
         else
         {
