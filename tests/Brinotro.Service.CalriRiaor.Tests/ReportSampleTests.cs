@@ -114,6 +114,28 @@ public class ReportSampleTests
         Assert.Null(await channel.BasicGetAsync(queue, true));
     }
 
+    [Fact]
+    public async Task DailyOperationalSummary_TwoFilesWithAVessel_InOneRun_BothComplete()
+    {
+        using var host = new ServiceHost();
+        var client = host.CreateClient();
+        foreach (var name in new[] { "first.xlsx", "second.xlsx" })
+        {
+            WriteWorkbook(["sheet Summary", "1: Daily Operational Summary", "3@2: Logistics", "4@2: Vessel 1", "5@3: Name | | | Sea Horse"],
+                Path.Combine(host.Folder("DailyOperationalSummaryReport"), name));
+        }
+
+        await client.PostAsync("/CalriRiaor-api/api/DailyOperationalSummaryReport/Search", null);
+        await host.WaitForFileAsync("second.xlsx", f => f.ProcessStatus == FileProcessStatus.Pending);
+        await client.PostAsync("/CalriRiaor-api/api/DailyOperationalSummaryReport/ProcessAll", null);
+
+        foreach (var name in new[] { "first.xlsx", "second.xlsx" })
+        {
+            var file = await host.WaitForFileAsync(name, f => f.ProcessStatus is FileProcessStatus.Completed or FileProcessStatus.Failed);
+            Assert.True(file.ProcessStatus == FileProcessStatus.Completed, file.ErrorMessage);
+        }
+    }
+
     /// <summary>
     /// The text of a Word sample as WelriTec's GetText would give it (WelriTec's .doc load stops at a hidden
     /// string, README): a Word sample holds the document's text lines.
