@@ -248,6 +248,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 return false;
             }
 
+            ErrorText = string.Empty;
             return true;
         }
 
