@@ -112,6 +112,18 @@ namespace BRASATEC.Windows.Simulation.Tests
 		}
 
 		[Fact]
+		public void ProductsInTwoNettedGroupsAreRemovedOnce()
+		{
+			var scenario = new ConjointScenario { Options = new[] { "1", "2", "3" }.Select(p => new ScenarioOption { Label = "P" + p, Variables = new[] { "Alpha", p } }).ToArray() };
+			scenario.Settings.SimulationMethod = SimulationMethod.FirstChoice;
+			scenario.Settings.NettedShareVariables.Add("A", new[] { "P1", "P2" });
+			scenario.Settings.NettedShareVariables.Add("B", new[] { "P2", "P3" });
+			var result = ScenarioAnalysis.Run(scenario, project.UtilityManager.GetRun(0), 1, project, new SingleSegmentProvider(), null, CultureInfo.InvariantCulture, null);
+			ScenarioViewModel.GetSegmentResults(scenario, project.AttributeInfo, new[] { "P1", "P2", "P3" }, false, result, "Total", out string[] labels, out double[] shares, out double[] stderrs);
+			Assert.Equal(new[] { "A", "B" }, labels);
+		}
+
+		[Fact]
 		public void UnknownLevelFailsWithTheProductNamed()
 		{
 			var result = Run(SimulationMethod.FirstChoice, true, new[] { "Gamma", "1" });
