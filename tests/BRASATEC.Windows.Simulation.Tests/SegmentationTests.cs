@@ -44,5 +44,15 @@ namespace BRASATEC.Windows.Simulation.Tests
 			demographics.SetRespondent("r3", new Dictionary<string, string> { { "Region", "1" }, { "Age", "1" } });
 			Assert.Equal(new[] { true, false, false, true }, provider.GetRespSegments("r3"));
 		}
+
+		[Fact]
+		public void NothingCheckedGivesTotalAndOtherOnly()
+		{
+			var demographics = BasicDemographicProvider.CreateNew(new[] { Variable("Region", "North", "South") });
+			demographics.SetRespondent("r1", new Dictionary<string, string> { { "Region", "1" } });
+			var provider = new SegmentationProvider(demographics, new[] { Option("Region", "North", "South") });
+			Assert.Equal(new[] { "Total", "Other" }, provider.SegmentLabels);
+			Assert.Equal(new[] { true, true }, provider.GetRespSegments("r1"));
+		}
 	}
 }
