@@ -1,4 +1,4 @@
-// Written from its caller (Program.Main's PDF-to-PDF shrink branch, which the .pdf branch before it always takes): pages rendered over LanvoDex, shrunk to 1/nRate, pixels lighter than the white threshold made white, and put back into a new PDF.
+// Written from its caller (Program.Main's PDF-to-PDF shrink branch): pages rendered over LanvoDex, shrunk to 1/nRate, pixels lighter than the white threshold made white, and put back into a new PDF.
 using LanvoDex;
 using LanvoDex.Graphics;
 using System;
