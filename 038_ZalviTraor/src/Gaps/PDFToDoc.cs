@@ -1,4 +1,4 @@
-// Written from its caller (Program.Main, Aspose path to .doc/.docx/.pdf): the page range to Word is PdfPageSplitter.ExtractPages, the part's own converter under another name.
+// Written from its caller (Program.Main, Aspose path to .doc/.docx): the page range to Word is PdfPageSplitter.ExtractPages, the part's own converter under another name.
 namespace ZalviTraor
 {
     class PDFToDoc
