@@ -77,6 +77,15 @@ namespace GalbeTra.Tests
         }
 
         [Fact]
+        public void RenameFileAfterOffDoesNothing()
+        {
+            Logger.SetFile("quiet.log");
+            Logger.Off();
+            Logger.RenameFile("moved.log");
+            Assert.False(File.Exists("moved.log"));
+        }
+
+        [Fact]
         public void MigrateFileMovesTheFileIntoTheFolder()
         {
             File.WriteAllText("data.txt", "x");
