@@ -74,6 +74,12 @@ namespace PDFpagesDLL.Tests
         }
 
         [Fact]
+        public void PathShorterThanAnExtensionAnswersZero()
+        {
+            Assert.Equal("0", new PagesInfo().GetFilePages("a", AccessWord, ""));
+        }
+
+        [Fact]
         public void MissingFileAnswersZero()
         {
             Assert.Equal("0", new PagesInfo().GetFilePages(Path.Combine(dir, "none.pdf"), AccessWord, ""));
