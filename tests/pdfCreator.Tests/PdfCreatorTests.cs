@@ -58,6 +58,15 @@ namespace pdfCreator.Tests
         }
 
         [Fact]
+        public void EmptySpoolFileGoesToThePostScriptBranch()
+        {
+            var spool = Path.Combine(dir, "job.spl");
+            File.WriteAllText(spool, "");
+
+            Assert.Equal(IntPtr.Size == 8 ? 18 : 19, Run(spool));
+        }
+
+        [Fact]
         public void PostScriptInA64BitProcessNeedsThe32BitCopy()
         {
             // Neither ZIP nor %PDF: the PS-to-PDF branch; a 64-bit process hands it to pdfCreator32.exe, absent here.
