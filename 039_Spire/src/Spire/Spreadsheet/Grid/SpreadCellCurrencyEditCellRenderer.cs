@@ -254,7 +254,7 @@ namespace Spire.Spreadsheet.Grid
             CurrentCell.ShowEdit(true);
             if (CurrentCellUIElement != null)
             {
-                if (((TextBox)CurrentCellUIElement).SelectionLength == ((TextBox)CurrentCellUIElement).Text.Length - 1)
+                if (((TextBox)CurrentCellUIElement).SelectionLength == ((TextBox)CurrentCellUIElement).Text.Length)
                 {
                     ((TextBox)CurrentCellUIElement).Text = e.Text;
                 }
