@@ -99,15 +99,17 @@ namespace Spire.Spreadsheet.Grid
         private decimal ConvertStringToDecimal(GridRenderStyleInfo style)
         {
             // decimal.MinValue is the "no value" sentinel that callers test for. An empty or null
-            // bind value returns it unchanged. A failed TryParse sets the out value to 0, so
-            // unparseable text yields 0, not the sentinel.
+            // bind value returns it unchanged, and so does unparseable text.
             decimal decima=decimal.MinValue;
             object value = GetCurrentBindValue(style);
             if(value!=null && value.ToString()!=string.Empty)
             {
                 // This overload uses NumberStyles.Number and the current culture, not the cell's
                 // NumberFormat. Text with a currency symbol, such as "$1.50", fails here.
-                decimal.TryParse(value.ToString(), out decima);
+                if (!decimal.TryParse(value.ToString(), out decima))
+                {
+                    decima = decimal.MinValue;
+                }
             }
             return decima;
         }
