@@ -149,7 +149,10 @@ namespace Spire.Spreadsheet.Grid
             object obj = GetResultDisplayElementFromStyle(style);
             if (obj != null && obj.ToString() != string.Empty)
             {
-                double.TryParse(obj.ToString(), out result);
+                if (!double.TryParse(obj.ToString(), out result))
+                {
+                    result = double.MinValue;
+                }
             }
             return result;
         }
