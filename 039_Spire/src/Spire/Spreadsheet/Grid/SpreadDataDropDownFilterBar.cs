@@ -221,7 +221,10 @@ namespace Spire.Spreadsheet.Grid
                     if (listBox.ItemContainerGenerator.Status != GeneratorStatus.NotStarted)
                     {
                         HoverListBoxItem item = (HoverListBoxItem)listBox.ItemContainerGenerator.ContainerFromIndex(i);
-                        item.IsHighlighted = false;
+                        if (item != null)
+                        {
+                            item.IsHighlighted = false;
+                        }
                     }
                 }
             }
