@@ -219,7 +219,7 @@ namespace Spire.Spreadsheet.Grid
 				return ValueConverter.FormatValue((object)num2, typeof(double), style.Format, formulaCulture, formulaCulture.NumberFormat);
 			}
 			DateTime dateTime;
-			if (gridFormulaTag.Text != null && DateTime.TryParse(gridFormulaTag.Text, formulaCulture.NumberFormat, DateTimeStyles.None, out dateTime) && !string.IsNullOrEmpty(style.Format))
+			if (gridFormulaTag.Text != null && DateTime.TryParse(gridFormulaTag.Text, formulaCulture, DateTimeStyles.None, out dateTime) && !string.IsNullOrEmpty(style.Format))
 			{
 				if (!gridFormulaTag.Text.Contains("/"))
 				{
@@ -338,7 +338,7 @@ namespace Spire.Spreadsheet.Grid
 				return ValueConverter.FormatValue(num2, typeof(double), style.Format, formulaCulture, formulaCulture.NumberFormat);
 			}
 			DateTime dateTime;
-			if (formulaTag.Text != null && DateTime.TryParse(formulaTag.Text, formulaCulture.NumberFormat, DateTimeStyles.None, out dateTime))
+			if (formulaTag.Text != null && DateTime.TryParse(formulaTag.Text, formulaCulture, DateTimeStyles.None, out dateTime))
 			{
 				if (SpreadCellFormulaModel.IsEmptyOrNull(style.Format))
 				{
