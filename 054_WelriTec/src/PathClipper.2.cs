@@ -530,7 +530,7 @@ internal class PathClipper
             // Ratio 0 is the line's start and 1 its end, measured along x for a horizontal line
             // and along y otherwise.
             float ratio = LineRatio(t, lineStart, lineEnd, curve, horizontal);
-            bool inside = ratio > 0f || ratio < 1f;
+            bool inside = ratio > 0f && ratio < 1f;
             if (found == 1)
             {
                 firstInside = inside;
