@@ -591,7 +591,7 @@ internal class CurveClipper {
             count++;
             parameters[count - 1] = parameter;
             position = GetLineParameter(parameter, start, end, curve, horizontal);
-            inside = position > 0f || position < 1f;
+            inside = position > 0f && position < 1f;
 
             if (count == 1) {
                 firstInside = inside;
