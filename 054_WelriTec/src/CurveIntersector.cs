@@ -438,7 +438,7 @@ internal class CurveIntersector
             count++;
             parameters[count - 1] = t;
             float position = GetLinePosition(t, start, end, polynomial, horizontal);
-            bool withinRange = position > 0f || position < 1f;
+            bool withinRange = position > 0f && position < 1f;
             if (count == 1)
             {
                 firstWithinRange = withinRange;
