@@ -334,7 +334,7 @@ class CurveClipper {
 			count++;
 			parameters[count - 1] = parameter;
 			float vertical_alpha = RayParameter(parameter, rayStart, rayEnd, coefficients, horizontal);
-			bool onRay = vertical_alpha > 0 || vertical_alpha < 1;
+			bool onRay = vertical_alpha > 0 && vertical_alpha < 1;
 			if (count == 1)
 				onAlpha = onRay;
 			else
