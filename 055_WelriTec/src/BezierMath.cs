@@ -43,10 +43,9 @@ internal class BezierMath
    	
    		PointF l_ptPre = PointAt(curve, 0);
    		PointF l_pt;
-   		// Float steps accumulate rounding, so the last sample may land just over 1 and be skipped,
-   		// leaving nine chords.
-   		for(float l_fPos = 0.1f; l_fPos <= 1; l_fPos += 0.1f)
+   		for(int l_i = 1; l_i <= 10; l_i++)
    		{
+        	float l_fPos = l_i / 10f;
         	l_pt = PointAt(curve, l_fPos);
 
         	l_dbLen += Math.Sqrt(Math.Pow(l_ptPre.X - l_pt.X, 2) + Math.Pow(l_ptPre.Y - l_pt.Y, 2));
