@@ -202,13 +202,12 @@ internal class BezierMath
 	{
 		double length = 0.0;
 		PointF current = PointAt(curve, 0f);
-		float t = 0.1f;
-		while (t <= 1f)
+		for (int i = 1; i <= 10; i++)
 		{
+			float t = i / 10f;
 			PointF previous = current;
 			current = PointAt(curve, t);
 			length += Math.Sqrt(Math.Pow(previous.X - current.X, 2.0) + Math.Pow(previous.Y - current.Y, 2.0));
-			t += 0.1f;
 		}
 		return length;
 	}
