@@ -26,7 +26,12 @@ internal class EmbeddedStream : BaseRecord, IItemsHolder
         }
         else
         {
-            result = Storage.ReadEntryData(Entry, _position, buffer, count);
+            byte[] target = (offset == 0) ? buffer : new byte[count];
+            result = Storage.ReadEntryData(Entry, _position, target, count);
+            if (offset != 0 && result > 0)
+            {
+                System.Buffer.BlockCopy(target, 0, buffer, offset, result);
+            }
         }
         _position += result;
         return result;
