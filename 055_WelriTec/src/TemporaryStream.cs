@@ -26,7 +26,12 @@ internal class TemporaryStream : CompoundStream, IStorageEntry
 		}
 		else
 		{
-			read = base.GetCompoundFile().ReadData(base.GetEntry(), this.position, A_0, A_2);
+			byte[] target = (A_1 == 0) ? A_0 : new byte[A_2];
+			read = base.GetCompoundFile().ReadData(base.GetEntry(), this.position, target, A_2);
+			if (A_1 != 0 && read > 0)
+			{
+				System.Buffer.BlockCopy(target, 0, A_0, A_1, read);
+			}
 		}
 		this.position += (long)read;
 		return read;
