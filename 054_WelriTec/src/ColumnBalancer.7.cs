@@ -208,9 +208,8 @@ internal partial class ColumnBalancer : LayoutBase2
         {
             if (!(item.itk() is Paragraph) || !(item.itk() as Paragraph).Format.IsFrame)
             {
-                // Non-frame items are scanned for floating objects on the current page, whatever
-                // the flag is.
-                ProcessFloatingObjects(item, true);
+                // Non-frame items are scanned for floating objects on the page the flag chooses.
+                ProcessFloatingObjects(item, A_1);
                 continue;
             }
 
