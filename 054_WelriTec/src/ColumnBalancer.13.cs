@@ -363,12 +363,12 @@ internal partial class ColumnBalancer : LayoutBase2
                         float scaledPitch = linePitch * multiple;
                         // Comparisons use a 0.3-pt tolerance. A line taller than the scaled pitch
                         // is rounded up to the next pitch multiple: a 20-pt line with an 18-pt
-                        // pitch gives 20 + (18 − 2) = 36. When the line lands exactly on a
-                        // multiple, a whole extra pitch is still added.
+                        // pitch gives 20 + (18 − 2) = 36. A line exactly on a multiple keeps
+                        // its height.
                         if (FloatComparer.taldaren(fontLineHeight, scaledPitch, 0.3f) > 0)
                         {
                             float remainder = fontLineHeight % linePitch;
-                            return fontLineHeight + (linePitch - remainder);
+                            return remainder == 0f ? fontLineHeight : fontLineHeight + (linePitch - remainder);
                         }
                         // A line that fits within the scaled pitch but exceeds one pitch is still
                         // rounded up to the next multiple, and is never less than the scaled
@@ -376,7 +376,7 @@ internal partial class ColumnBalancer : LayoutBase2
                         if (FloatComparer.taldaren(fontLineHeight, linePitch, 0.3f) > 0)
                         {
                             float remainder = fontLineHeight % linePitch;
-                            return Math.Max(fontLineHeight + (linePitch - remainder), scaledPitch);
+                            return Math.Max(remainder == 0f ? fontLineHeight : fontLineHeight + (linePitch - remainder), scaledPitch);
                         }
                         // A line within one pitch takes the scaled pitch, and never less than a
                         // single pitch.
