@@ -70,25 +70,29 @@ internal partial class ColumnBalancer : LayoutBase
                 for (int index = eje().GetActiveItem().vkc().Count - 1; index > 1; index--)
                 {
                     LayoutBlock floatingBlock = eje().GetActiveItem().vkc()[index];
-                    if (section != FindOwningSection(floatingBlock, ref resumeItem))
+                    LayoutElement2 blockItem = null;
+                    if (section != FindOwningSection(floatingBlock, ref blockItem))
                     {
                         break;
                     }
                     region = eje().GetActiveItem().FindTopLayoutItem(floatingBlock.Bounds(), (LayoutElement2)section);
                     RectangleF blockRegionBounds = region.GetBounds();
                     // A block that does not fit narrower than its region clears resumeItem, which
-                    // cancels the relayout below even if earlier blocks were collected.
+                    // cancels the relayout below, and the blocks collected so far stay in place.
                     if (blockRegionBounds.IsEmpty || !(floatingBlock.Bounds().Width < region.GetBounds().Width))
                     {
                         resumeItem = null;
                         break;
                     }
+                    resumeItem = blockItem;
                     pushedBlocks.Add(floatingBlock);
                     resumeBounds = floatingBlock.Bounds();
                 }
 
                 int pushedCount = pushedBlocks.Count;
-                if (pushedCount > 0)
+                bool relayout = resumeItem != null && !resumeBounds.IsEmpty && pushedCount <= section.Columns.Count
+                    && pushedCount <= (eix as SectionLayouter).Self.ItemIndex;
+                if (pushedCount > 0 && relayout)
                 {
                     foreach (LayoutBlock pushedBlock in pushedBlocks)
                     {
@@ -99,7 +103,7 @@ internal partial class ColumnBalancer : LayoutBase
                 // Relayout runs only when a resume point exists and no more blocks were pulled
                 // than the section has columns, so the index rewinds below stay within the column
                 // list.
-                if (resumeItem != null && !resumeBounds.IsEmpty && pushedCount <= section.Columns.Count)
+                if (relayout)
                 {
                     section.ReLayout = true;
                     SectionLayouter sectionLayouter = (eix as SectionLayouter).Self;
