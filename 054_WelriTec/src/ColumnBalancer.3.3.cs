@@ -214,11 +214,11 @@ internal partial class ColumnBalancer : LayoutBase {
             {
                 result = eiq().MeasureString(str, textRange.CharacterFormat.Font, null);
             }
-            // Extra spacing is added once per character of Text. Text of length 4 with spacing 1.5
-            // adds 6 to the width. The count comes from Text even when TextToSplit was measured.
+            // Extra spacing is added once per character measured. Text of length 4 with spacing 1.5
+            // adds 6 to the width.
             if (textRange.CharacterFormat.CharacterSpacing != 0f)
             {
-                result = new System.Drawing.SizeF(result.Width + (float)(textRange.Text.Length * textRange.CharacterFormat.CharacterSpacing), result.Height);
+                result = new System.Drawing.SizeF(result.Width + (float)(str.Length * textRange.CharacterFormat.CharacterSpacing), result.Height);
             }
         }
         else if (value.GetOwner() is TextSegment segment)
