@@ -212,9 +212,8 @@ internal class ColumnBalancer : LayoutBase
             }
             if (textRange.CharacterFormat.CharacterSpacing != 0)
             {
-                // Spacing is added once per character of Text, even when TextToSplit was the
-                // string measured.
-                float toadd = textRange.Text.Length * textRange.CharacterFormat.CharacterSpacing;
+                // Spacing is added once per character of the string measured.
+                float toadd = toappend.Length * textRange.CharacterFormat.CharacterSpacing;
                 s = new SizeF(s.Width + toadd, s.Height);
             }
         }
