@@ -234,9 +234,9 @@ internal class FrameLayoutEngine : TableLayoutBase
 
             if (textRange.CharacterFormat.CharacterSpacing != 0f)
             {
-                // The extra width comes from Text.Length, even when the measured string came from
-                // TextToSplit or the segment. For example, 5 characters with spacing 2 add 10.
-                float extraWidth = textRange.Text.Length * textRange.CharacterFormat.CharacterSpacing;
+                // The extra width comes from the measured string's length. For example, 5
+                // characters with spacing 2 add 10.
+                float extraWidth = text.Length * textRange.CharacterFormat.CharacterSpacing;
                 size = new SizeF(size.Width + extraWidth, size.Height);
             }
         }
