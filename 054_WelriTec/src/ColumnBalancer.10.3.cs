@@ -85,10 +85,10 @@ internal partial class ColumnBalancer : LayoutBase
           continue;
         }
         candidateFont = eiq().GetFont(range);
-        // The taller font wins and the shorter one is disposed, so only one font stays live. The
-        // replaced font is not disposed here.
+        // The taller font wins and the shorter one is disposed, so only one font stays live.
         if (candidateFont != null && eiq().GetLineHeight(font) < eiq().GetLineHeight(candidateFont))
         {
+          if (font != null) font.Dispose();
           font = candidateFont;
         }
         else if (candidateFont != null)
@@ -112,6 +112,7 @@ internal partial class ColumnBalancer : LayoutBase
           listFont = eiq().GetFont(ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat);
           if (font != null && eiq().GetLineHeight(font) < eiq().GetLineHeight(listFont))
           {
+            font.Dispose();
             font = listFont;
           }
           else if (listFont != null)
