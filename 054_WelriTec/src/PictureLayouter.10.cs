@@ -38,9 +38,7 @@ internal partial class PictureLayouter : LayoutBase
 			float bodyHeight = 0f;
 			bool singleColumn = true;
 			float pictureWidth = picture.Width * picture.WidthScale / 100f;
-			// The height is scaled by WidthScale as well, so the vertical placement math assumes
-			// both scales match.
-			float pictureHeight = picture.Height * picture.WidthScale / 100f;
+			float pictureHeight = picture.Height * picture.HeightScale / 100f;
 
 			if (picture.Owner != null)
 			{
