@@ -61,14 +61,14 @@ internal partial class InlineItemLayouter : BlockLayouter
             float clientWidth = 0f;
             float clientHeight = 0f;
             bool singleColumn = true;
-            // Both scaled sizes use WidthScale, including the height. With Width 200, Height 100
-            // and WidthScale 50 they come to 100 and 50. Alignment below uses these scaled sizes,
+            // Each scaled size uses its own scale. With Width 200, Height 100 and both scales 50
+            // they come to 100 and 50. Alignment below uses these scaled sizes,
             // while the clamping later uses the unscaled size.
             float scaledWidth = picture.Width * picture.WidthScale / 100f;
-            float scaledHeight = picture.Height * picture.WidthScale / 100f;
+            float scaledHeight = picture.Height * picture.HeightScale / 100f;
             if (element.imethod_0().imethod_82())
             {
-                scaledWidth = picture.Height * picture.WidthScale / 100f;
+                scaledWidth = picture.Height * picture.HeightScale / 100f;
                 scaledHeight = picture.Width * picture.WidthScale / 100f;
             }
             // Walks up the owner chain to the section that holds the page setup. The walk stops
