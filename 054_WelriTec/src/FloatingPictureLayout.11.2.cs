@@ -37,7 +37,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
 			float bodyBottom = 0f;
 			bool singleColumn = true;
 			float pictureWidth = picture.Width * picture.WidthScale / 100f;
-			float pictureHeight = picture.Height * picture.WidthScale / 100f;
+			float pictureHeight = picture.Height * picture.HeightScale / 100f;
 			if (picture.Owner != null)
 			{
 				DocumentObject owner = picture.Owner;
