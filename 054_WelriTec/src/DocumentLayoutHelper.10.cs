@@ -46,10 +46,10 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			isPicture = true;
 			picture = item as DocPicture;
 			useAlignment = true;
-			// Both dimensions are scaled by WidthScale. For example, a 200 by 100 picture at 50
+			// Each dimension is scaled by its own scale. For example, a 200 by 100 picture at 50
 			// percent gives 100 by 50.
 			pictureWidth = picture.Width * picture.WidthScale / 100f;
-			pictureHeight = picture.Height * picture.WidthScale / 100f;
+			pictureHeight = picture.Height * picture.HeightScale / 100f;
 
 			if (picture.Owner != null)
 			{
