@@ -54,10 +54,10 @@ internal partial class FloatingPictureLayout : LayoutBase2
 			float clientHeight = 0f;
 			bool singleColumn = true;
 			float pictureWidth = picture.Width * picture.WidthScale / 100f;
-			float pictureHeight = picture.Height * picture.WidthScale / 100f;
+			float pictureHeight = picture.Height * picture.HeightScale / 100f;
 			if (item.__n6b86b273ff34fce19d6b804e().__n624b60c58c9d8bfb6ff1886c())
 			{
-				pictureWidth = picture.Height * picture.WidthScale / 100f;
+				pictureWidth = picture.Height * picture.HeightScale / 100f;
 				pictureHeight = picture.Width * picture.WidthScale / 100f;
 			}
 
