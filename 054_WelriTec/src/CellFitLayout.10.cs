@@ -42,7 +42,7 @@ internal partial class CellFitLayout : TableLayoutBase
             bool singleColumn = true;
 
             float pictureWidth = picture.Width * picture.WidthScale / 100;
-            float pictureHeight = picture.Height * picture.WidthScale / 100;
+            float pictureHeight = picture.Height * picture.HeightScale / 100;
 
             if (picture.Owner != null)
             {
