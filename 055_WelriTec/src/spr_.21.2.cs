@@ -36,9 +36,7 @@ internal partial class sprᷯ : sprℾ
 			picture = (object)entity as WelriTec.Fields.DocPicture;
 			singleColumn = true;
 			pictureWidth = picture.Width * picture.WidthScale / 100f;
-			// Height is scaled by WidthScale, not HeightScale, so a picture with unequal scales
-			// gets a vertical size taken from the horizontal scale.
-			pictureHeight = picture.Height * picture.WidthScale / 100f;
+			pictureHeight = picture.Height * picture.HeightScale / 100f;
 
 			if (picture.Owner != null)
 			{
