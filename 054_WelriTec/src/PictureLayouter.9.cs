@@ -90,8 +90,8 @@ internal partial class PictureLayouter : LayoutBase
 			{
 				if (wrapStyle == TextWrappingStyle.TopAndBottom)
 				{
+					bounds.Height = bounds.Height - (obstacle.Bottom - bounds.Y);
 					bounds.Y = obstacle.Bottom;
-					bounds.Height = bounds.Height - obstacle.Height;
 					ejq(bounds);
 				}
 				continue;
@@ -129,8 +129,8 @@ internal partial class PictureLayouter : LayoutBase
 			// below the obstacle instead of being split around it.
 			if (notLeftAligned && bounds.X < obstacle.X && bounds.X + size.Width > obstacle.X)
 			{
+				bounds.Height = bounds.Height - (obstacle.Bottom - bounds.Y);
 				bounds.Y = obstacle.Bottom;
-				bounds.Height = bounds.Height - obstacle.Height;
 				ejq(bounds);
 			}
 			else if (bounds.X >= obstacle.X && bounds.X < obstacle.Right)
@@ -144,9 +144,9 @@ internal partial class PictureLayouter : LayoutBase
 					bounds.Width = LayoutGeometry.hvp().Right - obstacle.Right - indent;
 					if (bounds.Width < 16f)
 					{
+						bounds.Height = bounds.Height - (obstacle.Bottom - bounds.Y);
 						bounds.Y = obstacle.Bottom;
 						bounds.Width = LayoutGeometry.hvo().Width;
-						bounds.Height = bounds.Height - (obstacle.Bottom - bounds.Y);
 						ejq(bounds);
 					}
 					else
@@ -171,8 +171,13 @@ internal partial class PictureLayouter : LayoutBase
 					bounds.Width = LayoutGeometry.hvp().Right - obstacle.Right - indent;
 					if (bounds.Width < 16f)
 					{
+						bounds.Height = bounds.Height - (obstacle.Bottom - bounds.Y);
 						bounds.Y = obstacle.Bottom;
-						bounds.Height = bounds.Height - obstacle.Height;
+						ejq(bounds);
+					}
+					else
+					{
+						bounds.X = obstacle.Right;
 						ejq(bounds);
 					}
 				}
@@ -183,7 +188,7 @@ internal partial class PictureLayouter : LayoutBase
 			}
 			else if (bounds.X > obstacle.X && bounds.X > obstacle.Right)
 			{
-				bounds.Width = LayoutGeometry.hvo().Width;
+				bounds.Width = LayoutGeometry.hvp().Right - bounds.X - indent;
 				ejq(bounds);
 			}
 			else if (bounds.X > obstacle.X && bounds.X < obstacle.Right)
