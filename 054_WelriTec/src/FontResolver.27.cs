@@ -45,6 +45,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 format.SetMeasurableCharacterRanges(new CharacterRange[] { new CharacterRange(0, chunk.Length) });
                 regions = eml().MeasureCharacterRanges(chunk, font, layoutRect, format);
                 chunkBounds = regions[0].GetBounds(eml());
+                regions[0].Dispose();
                 if (FloatComparer.cnf(chunkBounds.Height, font.Size, 0.005) == 0)
                     chunkBounds.Height = (float)GetFontLineSpacing(font);
 
