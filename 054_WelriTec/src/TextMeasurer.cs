@@ -129,6 +129,7 @@ internal partial class TextMeasurer
                 textRect.Width += 2f * bounds.X;
                 if (lastPart)
                     break;
+                region[0].Dispose();
                 pos += textString.Length;
                 lens -= textString.Length;
             }
