@@ -302,7 +302,7 @@ internal partial class HtmlImporter : FormatterBase, IDisposable
                 for (int k = 0; k < cellCount; k++)
                 {
                     TableCell current = table.Rows[i].Cells[k];
-                    if (current.Width == 0 || (current.Width == 3f && ColumnWidths.Count < k))
+                    if (current.Width == 0 || (current.Width == 3f && k < ColumnWidths.Count))
                     {
                         // A cell with content in a single-row table keeps the placeholder width
                         // and is handed to DistributeCellWidths with the rest of mergedColumns.
