@@ -99,7 +99,7 @@ internal partial class HtmlImporter : ConverterBase, System.IDisposable
                     float width = table.Rows[row].Cells[column].Width;
                     // Only cells without a usable width are filled: zero, or the 3-point
                     // placeholder when the column lies past the known widths.
-                    if (width == 0.0 || (width == 3f && this.ColumnWidths.Count < column))
+                    if (width == 0.0 || (width == 3f && column < this.ColumnWidths.Count))
                     {
                         WelriTec.TableCell cell = table.Rows[row].Cells[column];
                         // Despite its name, CellHasText returns true only for a cell with no text,
