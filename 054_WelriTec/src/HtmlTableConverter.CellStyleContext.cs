@@ -79,7 +79,7 @@ internal partial class HtmlTableConverter : ConverterBase, IDisposable {
                     TableCell tableCell = table.Rows[rowIndex].Cells[column];
                     // Widths of 0 and 3 both mean "not yet sized". 3 is the placeholder given to
                     // filler columns and blank cells.
-                    bool flag5 = tableCell.Width == 0f || (tableCell.Width == 3f && ColumnWidths.Count < column);
+                    bool flag5 = tableCell.Width == 0f || (tableCell.Width == 3f && column < ColumnWidths.Count);
                     if (flag5) {
                         // A blank cell only keeps the placeholder width when its row is the
                         // table's only row. In any other case it takes the full column width.
