@@ -262,7 +262,7 @@ internal partial class sprឺ : spr᠒, IDisposable
                     TableCell cell = row.Cells[cellIndex];
                     // Widths of 0 are unset; 3f is the placeholder used throughout for an unknown
                     // width.
-                    if (cell.Width == 0 || (cell.Width == 3f && ColumnWidths.Count < cellIndex))
+                    if (cell.Width == 0 || (cell.Width == 3f && cellIndex < ColumnWidths.Count))
                     {
                         // An empty-width cell in a one-row table keeps the placeholder and is
                         // listed for later handling instead of taking the merged width.
