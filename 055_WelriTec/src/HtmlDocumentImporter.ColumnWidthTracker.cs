@@ -102,7 +102,7 @@ internal partial class HtmlDocumentImporter
                 {
                     TableCell cell = table.Rows[rowPosition].Cells[column];
                     // A width of 0 means the cell has not been sized yet.
-                    if (cell.Width == 0f || (cell.Width == 3f && ColumnWidths.Count < column))
+                    if (cell.Width == 0f || (cell.Width == 3f && column < ColumnWidths.Count))
                     {
                         // An empty cell in a table of only one row is kept at width 3 and listed,
                         // so its width can be handed to the other cells.
