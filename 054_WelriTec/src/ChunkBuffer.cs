@@ -99,9 +99,12 @@ internal class ChunkBuffer : IDisposable
         {
             return false;
         }
-        // The entry found for end is also filled, so the bound becomes exclusive for FillRange and
-        // ShiftFrom.
-        endIndex++;
+        // The entry found for end is also filled when it equals end, so the bound becomes
+        // exclusive for FillRange and ShiftFrom.
+        if ((usePrimary ? this.primaryOffsets : this.secondaryOffsets)[endIndex] == end)
+        {
+            endIndex++;
+        }
         this.FillRange(start, num, endIndex, usePrimary);
         this.ShiftFrom(endIndex, delta, usePrimary);
         return true;
