@@ -168,7 +168,10 @@ internal class IndexTable : IDisposable
 		{
 			if (last != int.MaxValue)
 			{
-				last++;
+				if ((useValues ? valueOffsets : keyOffsets)[last] == end)
+				{
+					last++;
+				}
 				FillRange(start, first, last, useValues);
 				SubtractFrom(last, delta, useValues);
 				return true;
