@@ -67,27 +67,32 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                     // or at a box not narrower than the wrap rectangle.
                     for (int i = csn().nrt().scm().Count - 1; i > 1; i--) {
                         LayoutBox3 box = csn().nrt().scm()[i];
-                        if ((object)section1 != (object)FindSectionOf(box, ref nextItem)) {
+                        LayoutItem boxItem = null;
+                        if ((object)section1 != (object)FindSectionOf(box, ref boxItem)) {
                             break;
                         }
                         wrapInfo = csn().nrt().scl(box.Bounds(), (LayoutItem)section1);
                         if (wrapInfo.sgz().IsEmpty || !(box.Bounds().Width < wrapInfo.sgz().Width)) {
-                            // Clearing the next item cancels the relayout below.
+                            // Clearing the next item cancels the relayout below, and the boxes
+                            // collected so far stay in place.
                             nextItem = null;
                             break;
                         }
+                        nextItem = boxItem;
                         boxes.Add(box);
                         rectangleF = box.Bounds();
                     }
                     int num = boxes.Count;
-                    if (num > 0) {
+                    bool relayout = nextItem != null && !rectangleF.IsEmpty && num <= section1.Columns.Count
+                        && num < csn().nvi().__n5feceb66ffc86f38d952786c().nro();
+                    if (num > 0 && relayout) {
                         foreach (LayoutBox3 box in boxes) {
                             csn().nrt().scm().cxl(box);
                         }
                     }
                     // Relayout only runs if no more boxes were collected than the section has
                     // columns, because the column index is stepped back by that count.
-                    if (nextItem != null && !rectangleF.IsEmpty && num <= section1.Columns.Count) {
+                    if (relayout) {
                         section1.ReLayout = true;
                         cse.__nd4735e3a265e16eee03f5971().iip(cse.__nd4735e3a265e16eee03f5971().iiz() - num);
                         csn().nvi().__n5feceb66ffc86f38d952786c().nrp(csn().nvi().__n5feceb66ffc86f38d952786c().nro() - num);
