@@ -173,11 +173,12 @@ internal class ColumnBalancer : LayoutBase2
 
                 // Gathers trailing items of the same section that would also sit beside the
                 // floating content. The first item that does not fit clears firstOwner, which
-                // cancels the pull-back below.
+                // cancels the pull-back below, and the items gathered so far stay in place.
                 for (int index = owl().ehu().lgt().Count - 1; index > 1; index--)
                 {
+                    LayoutItem2 itemOwner = null;
                     LayoutItem item = owl().ehu().lgt().iue(index);
-                    if (section != ResolveSection(item, ref firstOwner))
+                    if (section != ResolveSection(item, ref itemOwner))
                     {
                         break;
                     }
@@ -189,6 +190,7 @@ internal class ColumnBalancer : LayoutBase2
                         break;
                     }
 
+                    firstOwner = itemOwner;
                     movedItems.Add(item);
                     firstBounds = item.itg();
                 }
@@ -196,14 +198,19 @@ internal class ColumnBalancer : LayoutBase2
                 // The count is taken before removal because the column counters are wound back by
                 // this same number.
                 int movedCount = movedItems.Count;
-                foreach (LayoutItem item in movedItems)
+                bool pullBack = firstOwner != null && !firstBounds.IsEmpty && movedCount <= section.Columns.Count
+                    && movedCount < owl().elk().__n5feceb66ffc86f38d952786c().ColumnIndex;
+                if (pullBack)
                 {
-                    owl().ehu().lgt().iud(item);
+                    foreach (LayoutItem item in movedItems)
+                    {
+                        owl().ehu().lgt().iud(item);
+                    }
                 }
 
                 // Items are pulled back only when there are no more of them than the section has
-                // columns, so ColumnIndex cannot drop below 1 in the normal case.
-                if (firstOwner != null && !firstBounds.IsEmpty && movedCount <= section.Columns.Count)
+                // columns and ColumnIndex stays at 1 or more.
+                if (pullBack)
                 {
                     ((LayoutItem2)section).__n6b86b273ff34fce19d6b804e().__n6f4b6612125fb3a0daecd279(true);
                     PageLayoutItem pageItem = currentTableCell.__nd4735e3a265e16eee03f5971();
