@@ -40,30 +40,37 @@ internal partial class ColumnBalancer : LayoutBase {
 				int index = eiq().hyv().vjn().Count - 1;
 				while (index > 1) {
 					LayoutElement element = eiq().hyv().vjn()[index];
+					IIndexable elementBreaker = null;
 					// Walks back over earlier laid-out elements only while they belong to the same
 					// section. Index 0 and 1 are never visited.
-					if ((object)section != (object)FindOwningSection(element, ref columnBreaker)) {
+					if ((object)section != (object)FindOwningSection(element, ref elementBreaker)) {
 						break;
 					}
 					geometry = eiq().hyv().vjr(element.sli(), (IIndexable)section);
 					RectangleF elementBounds = geometry.Bounds();
 					// Stops at the first element that already fits its geometry and clears the
-					// breaker, so no re-layout is started.
+					// breaker, so no re-layout is started and the elements stay in place.
 					if (elementBounds.IsEmpty || !(element.sli().Width < geometry.Bounds().Width)) {
 						columnBreaker = null;
 						break;
 					}
+					columnBreaker = elementBreaker;
 					list.Add(element);
 					rect = element.sli();
 					index--;
 				}
 				int count = list.Count;
-				foreach (LayoutElement item in list) {
-					eiq().hyv().vjn().Remove(item);
+				bool relayout = columnBreaker != null && !rect.IsEmpty && count <= section.Columns.Count
+					&& count <= eij.__nd4735e3a265e16eee03f5971().lqv();
+				if (relayout) {
+					foreach (LayoutElement item in list) {
+						eiq().hyv().vjn().Remove(item);
+					}
 				}
 				// Re-layout is only done when the number of removed columns is no more than the
-				// section has, so the column counters cannot go below zero.
-				if (columnBreaker != null && !rect.IsEmpty && count <= section.Columns.Count) {
+				// section has and than the current column index, so the column counters cannot go
+				// below zero.
+				if (relayout) {
 					// ReLayout stops this section from being widened or balanced again and so ends
 					// the recursion through eix.
 					section.ReLayout = true;
