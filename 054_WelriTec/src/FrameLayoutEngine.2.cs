@@ -53,29 +53,33 @@ internal partial class FrameLayoutEngine : TableLayoutBase
                 while (index > 1)
                 {
                     LayoutElement element = ctm().lei().ogt()[index];
-                    // Stops at the first element that belongs to a different section. The owner it
-                    // resolves becomes the item layout restarts from.
-                    if (section != ResolveSection(element, ref owner))
+                    LayoutItem2 elementOwner = null;
+                    // Stops at the first element that belongs to a different section. The owner of
+                    // the last element taken back becomes the item layout restarts from.
+                    if (section != ResolveSection(element, ref elementOwner))
                     {
                         break;
                     }
                     region = ctm().lei().ogs(element.cwu(), (LayoutItem2)section);
                     RectangleF elementBounds = region.Bounds();
                     // A piece that already spans its region's full width ends the walk. Clearing
-                    // the owner then cancels the relayout, though the pieces collected so far are
-                    // still removed.
+                    // the owner then cancels the relayout, and the pieces collected so far stay in
+                    // place.
                     if (elementBounds.IsEmpty || !(element.cwu().Width < region.Bounds().Width))
                     {
                         owner = null;
                         break;
                     }
+                    owner = elementOwner;
                     collected.Add(element);
                     lastBounds = element.cwu();
                     index--;
                 }
 
                 int count = collected.Count;
-                if (count > 0)
+                bool relayout = owner != null && !lastBounds.IsEmpty && count <= section.Columns.Count
+                    && count <= ctd.__nd4735e3a265e16eee03f5971().hbo();
+                if (count > 0 && relayout)
                 {
                     foreach (LayoutElement element in collected)
                     {
@@ -83,10 +87,9 @@ internal partial class FrameLayoutEngine : TableLayoutBase
                     }
                 }
 
-                // Relayout happens only when the walk stopped at an element from another section
-                // and kept its owner. It also requires no more pieces to be taken back than the
-                // section has columns.
-                if (owner != null && !lastBounds.IsEmpty && count <= section.Columns.Count)
+                // Relayout happens only when the walk kept an owner. It also requires no more pieces
+                // to be taken back than the section has columns or the current column index.
+                if (relayout)
                 {
                     // Setting ReLayout makes every entry test here fail for this section, so
                     // balancing runs at most once per section.
