@@ -179,26 +179,29 @@ internal partial class FloatingObjectLayouter : LayoutBase2
                 while (noOfAddedParagraphs > 1)
                 {
                     LayoutItem boundsAnchorInfo = MeasureService().LayoutCache().Items().ItemAt(noOfAddedParagraphs);
-                    if (section != GetFirstSection(boundsAnchorInfo, ref nearestBodyObject2))
+                    DocumentElement2 itemBodyObject = null;
+                    if (section != GetFirstSection(boundsAnchorInfo, ref itemBodyObject))
                     {
                         break;
                     }
                     floatingItem = MeasureService().LayoutCache().GetFloatingItem(boundsAnchorInfo.Box(), section);
                     // If an earlier item has no wider floating item, the resume point is cleared,
-                    // so nothing restarts. The items collected so far are still removed from the
-                    // cache.
+                    // so nothing restarts and the items collected so far stay in the cache.
                     if (floatingItem.Bounds().IsEmpty || !(boundsAnchorInfo.Box().Width < floatingItem.Bounds().Width))
                     {
                         nearestBodyObject2 = null;
                         break;
                     }
+                    nearestBodyObject2 = itemBodyObject;
                     verticalPosParagraphHeights2.Add(boundsAnchorInfo);
                     newLayoutBounds = boundsAnchorInfo.Box();
                     noOfAddedParagraphs--;
                 }
 
                 int noOfVerticalPosParagraphHeights = verticalPosParagraphHeights2.Count;
-                if (noOfVerticalPosParagraphHeights > 0)
+                bool restart = nearestBodyObject2 != null && !newLayoutBounds.IsEmpty && noOfVerticalPosParagraphHeights <= section.Columns.Count
+                    && noOfVerticalPosParagraphHeights <= CurrentPage.Self().PageIndex();
+                if (noOfVerticalPosParagraphHeights > 0 && restart)
                 {
                     foreach (LayoutItem item in verticalPosParagraphHeights2)
                     {
@@ -207,8 +210,8 @@ internal partial class FloatingObjectLayouter : LayoutBase2
                 }
 
                 // The restart happens only when no more items were walked back than the section
-                // has columns.
-                if (nearestBodyObject2 != null && !newLayoutBounds.IsEmpty && noOfVerticalPosParagraphHeights <= section.Columns.Count)
+                // has columns or the page index.
+                if (restart)
                 {
                     ((DocumentElement2)section).LayoutInfo().SetColumnsMerged(true);
                     LayoutPage page = CurrentPage.Self();
