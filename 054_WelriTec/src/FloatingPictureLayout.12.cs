@@ -356,13 +356,14 @@ partial class FloatingPictureLayout : LayoutBase2
                 }
                 (runs[1] as TextFragment).GetCompressedPositions().AddRange(tail);
                 List<MatchPosition> head = new List<MatchPosition>();
-                // The head is the count of positions left after the tail is taken, read from the
-                // start of CompressedPunctuations. Example: 5 positions with a 2-item tail give a
-                // 3-item head.
-                head.AddRange(range.CompressedPunctuations.GetRange(0, (range.LayoutInfo as CellRunList).GetPositions().Count - tail.Count));
+                // The head is the positions left before the tail. Example: 5 positions with a
+                // 2-item tail give a 3-item head.
+                head.AddRange((range.LayoutInfo as CellRunList).GetPositions().GetRange(0, (range.LayoutInfo as CellRunList).GetPositions().Count - tail.Count));
                 (runs[0] as TextFragment).GetCompressedPositions().AddRange(head);
                 return;
             }
         }
+        // No position at or after the split point: all belong to the first run.
+        (runs[0] as TextFragment).GetCompressedPositions().AddRange((range.LayoutInfo as CellRunList).GetPositions());
     }
 }
