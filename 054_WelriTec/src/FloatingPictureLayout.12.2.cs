@@ -306,12 +306,13 @@ internal partial class FloatingPictureLayout : TableLayoutBase
                 (parts[1] as TextPiece).wvj().AddRange(list);
                 List<LayoutItem2> list2 = new List<LayoutItem2>();
                 // The first part gets the leading markers, as many as stayed before the split.
-                // They are read from CompressedPunctuations and keep their positions, since the
-                // first part starts where the run starts.
-                list2.AddRange(textRange.CompressedPunctuations.GetRange(0, container.Children.Count - list.Count));
+                // They keep their positions, since the first part starts where the run starts.
+                list2.AddRange(container.Children.GetRange(0, container.Children.Count - list.Count));
                 (parts[0] as TextPiece).wvj().AddRange(list2);
                 return;
             }
         }
+        // No marker at or after the split point: all belong to the first part.
+        (parts[0] as TextPiece).wvj().AddRange(container.Children);
     }
 }
