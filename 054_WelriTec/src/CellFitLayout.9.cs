@@ -52,8 +52,8 @@ bool overlaps=(src1.Y>=frame.Y&&src1.Y<frame.Bottom)||(src1.Y+src2.Height>=frame
 TextWrappingStyle style=FrameLayoutEngine.hyj[bz];
 if(!overlaps||style==TextWrappingStyle.Inline||style==TextWrappingStyle.TopAndBottom||style==TextWrappingStyle.InFrontOfText||style==TextWrappingStyle.Behind){
 if(overlaps&&style==TextWrappingStyle.TopAndBottom){
+src1.Height=src1.Height-(frame.Bottom-src1.Y);
 src1.Y=frame.Bottom;
-src1.Height=src1.Height-frame.Height;
 cty(src1);
 }
 continue;
@@ -76,8 +76,8 @@ yk=yk<0f?System.Math.Abs(yk):0f;
 }
 Paragraph para=p as Paragraph;
 if(para!=null&&para.Format.HorizontalAlignment!=HorizontalAlignment.Left&&src1.X<frame.X&&src1.X+src2.Width>frame.X){
+src1.Height=src1.Height-(frame.Bottom-src1.Y);
 src1.Y=frame.Bottom;
-src1.Height=src1.Height-frame.Height;
 cty(src1);
 continue;
 }
@@ -86,9 +86,9 @@ src1.Width=src1.Width-(frame.Right-src1.X)-yk;
 if(src1.Width<16f){
 src1.Width=ctc.snh().Right-frame.Right-yk;
 if(src1.Width<16f){
+src1.Height=src1.Height-(frame.Bottom-src1.Y);
 src1.Y=frame.Bottom;
 src1.Width=ctc.sng().Width;
-src1.Height=src1.Height-(frame.Bottom-src1.Y);
 cty(src1);
 }
 else{
@@ -107,8 +107,12 @@ src1.Width=frame.X-src1.X-yk;
 if(src1.Width<16f){
 src1.Width=ctc.snh().Right-frame.Right-yk;
 if(src1.Width<16f){
+src1.Height=src1.Height-(frame.Bottom-src1.Y);
 src1.Y=frame.Bottom;
-src1.Height=src1.Height-frame.Height;
+cty(src1);
+}
+else{
+src1.X=frame.Right;
 cty(src1);
 }
 }
@@ -118,7 +122,7 @@ cty(src1);
 continue;
 }
 if(src1.X>frame.X&&src1.X>frame.Right){
-src1.Width=ctc.sng().Width;
+src1.Width=ctc.snh().Right-src1.X-yk;
 cty(src1);
 }
 else if(src1.X>frame.X&&src1.X<frame.Right){
