@@ -111,8 +111,8 @@ internal partial class FloatingLayoutChecker : LayoutBase
 					&& bounds.X < BodyLayouter.jft[i].X
 					&& bounds.X + size.Width > BodyLayouter.jft[i].X)
 				{
+					bounds.Height -= BodyLayouter.jft[i].Bottom - bounds.Y;
 					bounds.Y = BodyLayouter.jft[i].Bottom;
-					bounds.Height -= BodyLayouter.jft[i].Height;
 					jfm(bounds);
 					continue;
 				}
@@ -126,11 +126,10 @@ internal partial class FloatingLayoutChecker : LayoutBase
 						bounds.Width = PageMetrics.mad().Right - BodyLayouter.jft[i].Right - indentOffset;
 						if (bounds.Width < 16f)
 						{
+							// The height shrinks by the distance moved down to the shape's bottom.
+							bounds.Height -= BodyLayouter.jft[i].Bottom - bounds.Y;
 							bounds.Y = BodyLayouter.jft[i].Bottom;
 							bounds.Width = PageMetrics.mac().Width;
-							// bounds.Y was just set to the shape's bottom, so this subtracts zero
-							// and the height is left as it was.
-							bounds.Height -= BodyLayouter.jft[i].Bottom - bounds.Y;
 							jfm(bounds);
 							continue;
 						}
@@ -149,12 +148,14 @@ internal partial class FloatingLayoutChecker : LayoutBase
 						bounds.Width = PageMetrics.mad().Right - BodyLayouter.jft[i].Right - indentOffset;
 						if (bounds.Width < 16f)
 						{
+							bounds.Height -= BodyLayouter.jft[i].Bottom - bounds.Y;
 							bounds.Y = BodyLayouter.jft[i].Bottom;
-							bounds.Height -= BodyLayouter.jft[i].Height;
 							jfm(bounds);
+							continue;
 						}
-						// The width taken from the page's right side is kept but X stays
-						// unchanged, and jfm is not called unless the line drops below the shape.
+						// The line takes the room right of the shape.
+						bounds.X = BodyLayouter.jft[i].Right;
+						jfm(bounds);
 						continue;
 					}
 					jfm(bounds);
@@ -162,7 +163,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 				}
 				if (bounds.X > BodyLayouter.jft[i].X && bounds.X > BodyLayouter.jft[i].Right)
 				{
-					bounds.Width = PageMetrics.mac().Width;
+					bounds.Width = PageMetrics.mad().Right - bounds.X - indentOffset;
 					jfm(bounds);
 					continue;
 				}
@@ -176,8 +177,8 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			}
 			if (overlaps && BodyLayouter.jfu[i] == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
 			{
+				bounds.Height -= BodyLayouter.jft[i].Bottom - bounds.Y;
 				bounds.Y = BodyLayouter.jft[i].Bottom;
-				bounds.Height -= BodyLayouter.jft[i].Height;
 				jfm(bounds);
 			}
 		}
