@@ -91,8 +91,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 // styles leave it where it is.
                 if (overlaps && wrapping == TextWrappingStyle.TopAndBottom)
                 {
+                    bounds.Height = bounds.Height - (floating.Bottom - bounds.Y);
                     bounds.Y = floating.Bottom;
-                    bounds.Height = bounds.Height - floating.Height;
                     this.ejc(bounds);
                 }
                 continue;
@@ -128,8 +128,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 && bounds.X < floating.X
                 && bounds.X + size.Width > floating.X)
             {
+                bounds.Height = bounds.Height - (floating.Bottom - bounds.Y);
                 bounds.Y = floating.Bottom;
-                bounds.Height = bounds.Height - floating.Height;
                 this.ejc(bounds);
                 continue;
             }
@@ -167,26 +167,31 @@ internal partial class DocumentLayoutHelper : LayoutBase
             {
                 bounds.Width = floating.X - bounds.X - indent;
                 // When the width left of the float is too small, the width right of the float is
-                // tried. X is not moved to the float's right edge here.
+                // tried, from the float's right edge.
                 if (bounds.Width < 16f)
                 {
                     bounds.Width = this.LayoutMetrics.hvb().Right - floating.Right - indent;
                     if (bounds.Width < 16f)
                     {
+                        bounds.Height = bounds.Height - (floating.Bottom - bounds.Y);
                         bounds.Y = floating.Bottom;
-                        bounds.Height = bounds.Height - floating.Height;
-                        this.ejc(bounds);
                     }
+                    else
+                    {
+                        bounds.X = floating.Right;
+                    }
+                    this.ejc(bounds);
                     continue;
                 }
                 this.ejc(bounds);
                 continue;
             }
 
-            // The line lies wholly right of the float, so it gets the full area width back.
+            // The line lies wholly right of the float, so it gets the width up to the client
+            // area's right edge, less the indent.
             if (bounds.X > floating.X && bounds.X > floating.Right)
             {
-                bounds.Width = this.LayoutMetrics.hva().Width;
+                bounds.Width = this.LayoutMetrics.hvb().Right - bounds.X - indent;
                 this.ejc(bounds);
             }
         }
