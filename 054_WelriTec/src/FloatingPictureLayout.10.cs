@@ -97,8 +97,8 @@ internal class FloatingPictureLayout : LayoutBase2
                 // the other non-wrapping styles leave the rectangle untouched.
                 if (overlaps && wrapStyle == TextWrappingStyle.TopAndBottom)
                 {
+                    rect.Height = rect.Height - (frame.Bottom - rect.Y);
                     rect.Y = frame.Bottom;
-                    rect.Height = rect.Height - frame.Height;
                     owx(rect);
                 }
                 continue;
@@ -135,8 +135,8 @@ internal class FloatingPictureLayout : LayoutBase2
                 rect.X < frame.X &&
                 rect.X + size.Width > frame.X)
             {
+                rect.Height = rect.Height - (frame.Bottom - rect.Y);
                 rect.Y = frame.Bottom;
-                rect.Height = rect.Height - frame.Height;
                 owx(rect);
                 continue;
             }
@@ -180,10 +180,14 @@ internal class FloatingPictureLayout : LayoutBase2
                 rect.Width = LayoutHelper.tlv().Right - frame.Right - leftMargin;
                 if (rect.Width < 16f)
                 {
+                    rect.Height = rect.Height - (frame.Bottom - rect.Y);
                     rect.Y = frame.Bottom;
-                    rect.Height = rect.Height - frame.Height;
-                    owx(rect);
                 }
+                else
+                {
+                    rect.X = frame.Right;
+                }
+                owx(rect);
                 continue;
             }
 
@@ -193,7 +197,7 @@ internal class FloatingPictureLayout : LayoutBase2
                 // is.
                 if (rect.X > frame.Right)
                 {
-                    rect.Width = LayoutHelper.tlu().Width;
+                    rect.Width = LayoutHelper.tlv().Right - rect.X - leftMargin;
                     owx(rect);
                 }
                 else if (rect.X < frame.Right)
