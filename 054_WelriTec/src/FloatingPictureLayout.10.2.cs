@@ -84,11 +84,11 @@ internal class FloatingPictureLayout : TableLayoutBase
 				|| style == WelriTec.Documents.TextWrappingStyle.Behind)
 			{
 				// Top-and-bottom wrapping pushes the line below the object and shrinks the
-				// remaining height by the object's full height.
+				// remaining height by the distance moved down.
 				if (overlaps && style == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
 				{
+					A_2.Height = A_2.Height - (wrapRect.Bottom - A_2.Y);
 					A_2.Y = wrapRect.Bottom;
-					A_2.Height = A_2.Height - wrapRect.Height;
 					UpdateBounds(A_2);
 				}
 				continue;
@@ -124,8 +124,8 @@ internal class FloatingPictureLayout : TableLayoutBase
 				&& ownerParagraph.Format.HorizontalAlignment != WelriTec.Documents.HorizontalAlignment.Left
 				&& A_2.X < wrapRect.X && A_2.X + A_1.Width > wrapRect.X)
 			{
+				A_2.Height = A_2.Height - (wrapRect.Bottom - A_2.Y);
 				A_2.Y = wrapRect.Bottom;
-				A_2.Height = A_2.Height - wrapRect.Height;
 				UpdateBounds(A_2);
 				continue;
 			}
@@ -143,11 +143,10 @@ internal class FloatingPictureLayout : TableLayoutBase
 					A_2.Width = layoutArea.GetClientArea().Right - wrapRect.Right - indent;
 					if (A_2.Width < 16f)
 					{
+						// The height shrinks by the distance moved down to the object's bottom.
+						A_2.Height = A_2.Height - (wrapRect.Bottom - A_2.Y);
 						A_2.Y = wrapRect.Bottom;
 						A_2.Width = layoutArea.GetPageBounds().Width;
-						// Y was already set to the object's bottom, so this subtracts zero and the
-						// height is left unchanged.
-						A_2.Height = A_2.Height - (wrapRect.Bottom - A_2.Y);
 						UpdateBounds(A_2);
 					}
 					else
@@ -173,8 +172,13 @@ internal class FloatingPictureLayout : TableLayoutBase
 					A_2.Width = layoutArea.GetClientArea().Right - wrapRect.Right - indent;
 					if (A_2.Width < 16f)
 					{
+						A_2.Height = A_2.Height - (wrapRect.Bottom - A_2.Y);
 						A_2.Y = wrapRect.Bottom;
-						A_2.Height = A_2.Height - wrapRect.Height;
+						UpdateBounds(A_2);
+					}
+					else
+					{
+						A_2.X = wrapRect.Right;
 						UpdateBounds(A_2);
 					}
 				}
@@ -185,10 +189,11 @@ internal class FloatingPictureLayout : TableLayoutBase
 				continue;
 			}
 
-			// A line lying entirely right of the object is given the full page width.
+			// A line lying entirely right of the object is given the width up to the client area's
+			// right edge, less the indent.
 			if (A_2.X > wrapRect.X && A_2.X > wrapRect.Right)
 			{
-				A_2.Width = layoutArea.GetPageBounds().Width;
+				A_2.Width = layoutArea.GetClientArea().Right - A_2.X - indent;
 				UpdateBounds(A_2);
 			}
 		}
