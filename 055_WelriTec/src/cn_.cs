@@ -61,11 +61,11 @@ internal partial class sprᷞ : sprℬ {
 			if (!overlaps || wrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline || wrappingStyle == WelriTec.Documents.TextWrappingStyle.TopAndBottom || wrappingStyle == WelriTec.Documents.TextWrappingStyle.InFrontOfText || wrappingStyle == WelriTec.Documents.TextWrappingStyle.Behind)
 			{
 				// A top-and-bottom object moves the region below it, and the height lost is the
-				// object's height.
+				// distance moved down.
 				if (overlaps && wrappingStyle == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
 				{
+					bounds.Height -= wrapArea.Bottom - bounds.Y;
 					bounds.Y = wrapArea.Bottom;
-					bounds.Height -= wrapArea.Height;
 					base.ᜃ(bounds);
 				}
 				continue;
@@ -99,8 +99,8 @@ internal partial class sprᷞ : sprℬ {
 			// object rather than being split around it.
 			if (ownerParagraph != null && ownerParagraph.Format.HorizontalAlignment != WelriTec.Documents.HorizontalAlignment.Left && bounds.X < wrapArea.X && bounds.X + size.Width > wrapArea.X)
 			{
+				bounds.Height -= wrapArea.Bottom - bounds.Y;
 				bounds.Y = wrapArea.Bottom;
-				bounds.Height -= wrapArea.Height;
 				base.ᜃ(bounds);
 				continue;
 			}
@@ -116,9 +116,9 @@ internal partial class sprᷞ : sprℬ {
 					bounds.Width = ekc.ᜆ().Right - wrapArea.Right - indent;
 					if (bounds.Width < 16f)
 					{
+						bounds.Height -= wrapArea.Bottom - bounds.Y;
 						bounds.Y = wrapArea.Bottom;
 						bounds.Width = ekc.ᜈ().Width;
-						bounds.Height -= wrapArea.Bottom - bounds.Y;
 						base.ᜃ(bounds);
 						continue;
 					}
@@ -137,10 +137,14 @@ internal partial class sprᷞ : sprℬ {
 					bounds.Width = ekc.ᜆ().Right - wrapArea.Right - indent;
 					if (bounds.Width < 16f)
 					{
+						bounds.Height -= wrapArea.Bottom - bounds.Y;
 						bounds.Y = wrapArea.Bottom;
-						bounds.Height -= wrapArea.Height;
-						base.ᜃ(bounds);
 					}
+					else
+					{
+						bounds.X = wrapArea.Right;
+					}
+					base.ᜃ(bounds);
 					continue;
 				}
 				base.ᜃ(bounds);
@@ -148,7 +152,7 @@ internal partial class sprᷞ : sprℬ {
 			}
 			if (bounds.X > wrapArea.X && bounds.X > wrapArea.Right)
 			{
-				bounds.Width = ekc.ᜈ().Width;
+				bounds.Width = ekc.ᜆ().Right - bounds.X - indent;
 				base.ᜃ(bounds);
 				continue;
 			}
