@@ -109,8 +109,8 @@ internal partial class sprᷯ : sprℾ
 			TextWrappingStyle wrapping = fg.emt[index];
 			if (wrapping == TextWrappingStyle.TopAndBottom)
 			{
+				A_2.Height -= frame.Bottom - A_2.Y;
 				A_2.Y = frame.Bottom;
-				A_2.Height -= frame.Height;
 				base.ᜃ(A_2);
 				continue;
 			}
@@ -149,8 +149,8 @@ internal partial class sprᷯ : sprℾ
 			if (owner is Paragraph && (owner as Paragraph).Format.HorizontalAlignment != HorizontalAlignment.Left
 				&& A_2.X < frame.X && A_2.X + A_1.Width > frame.X)
 			{
+				A_2.Height -= frame.Bottom - A_2.Y;
 				A_2.Y = frame.Bottom;
-				A_2.Height -= frame.Height;
 				base.ᜃ(A_2);
 				continue;
 			}
@@ -167,11 +167,10 @@ internal partial class sprᷯ : sprℾ
 					A_2.Width = emb.ᜆ().Right - frame.Right - indent;
 					if (A_2.Width < 16f)
 					{
+						// The height shrinks by the distance moved down to the frame's bottom.
+						A_2.Height -= frame.Bottom - A_2.Y;
 						A_2.Y = frame.Bottom;
 						A_2.Width = emb.ᜈ().Width;
-						// Y was set to frame.Bottom just above, so this subtracts zero and the
-						// height stays unchanged.
-						A_2.Height -= frame.Bottom - A_2.Y;
 						base.ᜃ(A_2);
 					}
 					else
@@ -198,8 +197,13 @@ internal partial class sprᷯ : sprℾ
 					A_2.Width = emb.ᜆ().Right - frame.Right - indent;
 					if (A_2.Width < 16f)
 					{
+						A_2.Height -= frame.Bottom - A_2.Y;
 						A_2.Y = frame.Bottom;
-						A_2.Height -= frame.Height;
+						base.ᜃ(A_2);
+					}
+					else
+					{
+						A_2.X = frame.Right;
 						base.ᜃ(A_2);
 					}
 				}
@@ -210,11 +214,11 @@ internal partial class sprᷯ : sprℾ
 				continue;
 			}
 
-			// A line wholly to the right of the frame gets back the full width returned by
-			// emb.ᜈ().
+			// A line wholly to the right of the frame gets the width up to the right edge of the
+			// area returned by emb.ᜆ(), less the indent.
 			if (A_2.X > frame.X && A_2.X > frame.Right)
 			{
-				A_2.Width = emb.ᜈ().Width;
+				A_2.Width = emb.ᜆ().Right - A_2.X - indent;
 				base.ᜃ(A_2);
 			}
 		}
