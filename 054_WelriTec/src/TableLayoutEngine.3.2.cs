@@ -184,8 +184,8 @@ internal partial class TableLayoutEngine : LayoutBase
 				{
 					if (overlaps && wrapping == TextWrappingStyle.TopAndBottom)
 					{
+						bounds.Height -= obstacle.Bottom - bounds.Y;
 						bounds.Y = obstacle.Bottom;
-						bounds.Height -= obstacle.Height;
 						ApplyCellSpacingInset(ref bounds);
 						ejc(bounds);
 					}
@@ -223,8 +223,8 @@ internal partial class TableLayoutEngine : LayoutBase
 					&& bounds.Right - obstacle.Right < bounds.Width
 					&& (bounds.Y >= obstacle.Y || bottom >= obstacle.Y))
 				{
+					bounds.Height -= obstacle.Bottom - bounds.Y;
 					bounds.Y = obstacle.Bottom;
-					bounds.Height -= obstacle.Height;
 					ApplyCellSpacingInset(ref bounds);
 					ejc(bounds);
 				}
@@ -236,8 +236,14 @@ internal partial class TableLayoutEngine : LayoutBase
 						bounds.Width = LayoutMetrics.hvb().Right - obstacle.Right;
 						if (bounds.Width < 16)
 						{
+							bounds.Height -= obstacle.Bottom - bounds.Y;
 							bounds.Y = obstacle.Bottom;
-							bounds.Height -= obstacle.Height;
+							ApplyCellSpacingInset(ref bounds);
+							ejc(bounds);
+						}
+						else
+						{
+							bounds.X = obstacle.Right;
 							ApplyCellSpacingInset(ref bounds);
 							ejc(bounds);
 						}
@@ -250,7 +256,7 @@ internal partial class TableLayoutEngine : LayoutBase
 				}
 				else if (bounds.X > obstacle.X && bounds.X > obstacle.Right)
 				{
-					bounds.Width = LayoutMetrics.hva().Width;
+					bounds.Width = LayoutMetrics.hvb().Right - bounds.X;
 					ApplyCellSpacingInset(ref bounds);
 					ejc(bounds);
 				}
