@@ -86,6 +86,7 @@ internal class FrameLayoutEngine : TableLayoutBase
 				// that only one font is left open at the end.
 				if (rangeFont != null && ctm().lhm(font) < ctm().lhm(rangeFont))
 				{
+					if (font != null) font.Dispose();
 					font = rangeFont;
 				}
 				else if (rangeFont != null)
@@ -106,6 +107,7 @@ internal class FrameLayoutEngine : TableLayoutBase
 				Font listFont = ctm().lhi(ownParagraph.ListFormat.CurrentListLevel.CharacterFormat);
 				if (font != null && ctm().lhm(font) < ctm().lhm(listFont))
 				{
+					font.Dispose();
 					font = listFont;
 				}
 				else if (listFont != null)
