@@ -178,7 +178,10 @@ internal class SolverDataReader : IDisposable
 		{
 			return false;
 		}
-		endIndex++;
+		if ((useSecond ? _secondPositions : _firstPositions)[endIndex] == end)
+		{
+			endIndex++;
+		}
 
 		FillRange(start, startIndex, endIndex, useSecond);
 		ShiftFrom(endIndex, length, useSecond);
