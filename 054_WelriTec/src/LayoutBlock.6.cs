@@ -251,8 +251,11 @@ internal partial class LayoutBlock : IDisposable
                                 // Rounds the height up to the next multiple of the grid pitch;
                                 // with a pitch of 18 and a required height of 40, 40 % 18 is 4, so
                                 // 14 is added and the line becomes 54. A height already on the
-                                // grid still gains one whole pitch.
-                                required += linePitch - required % linePitch;
+                                // grid stays as it is.
+                                if (required % linePitch != 0f)
+                                {
+                                    required += linePitch - required % linePitch;
+                                }
                                 bounds = new RectangleF(bounds.Location, new SizeF(bounds.Width, required));
                             }
                         }
@@ -276,7 +279,10 @@ internal partial class LayoutBlock : IDisposable
                             }
                             if (required - current > 0.01)
                             {
-                                required += linePitch - required % linePitch;
+                                if (required % linePitch != 0f)
+                                {
+                                    required += linePitch - required % linePitch;
+                                }
                                 bounds = new RectangleF(bounds.Location, new SizeF(bounds.Width, required));
                             }
                         }
