@@ -240,7 +240,10 @@ internal partial class LayoutElement
                         {
                             // Rounds up to the next multiple of the pitch. For example, 20 with
                             // pitch 15.6 becomes 20 + (15.6 - 4.4) = 31.2.
-                            requiredHeight += gridPitch - requiredHeight % gridPitch;
+                            if (requiredHeight % gridPitch != 0f)
+                            {
+                                requiredHeight += gridPitch - requiredHeight % gridPitch;
+                            }
                             dno = new RectangleF(dno.Location, new SizeF(dno.Width, requiredHeight));
                         }
                     }
@@ -260,7 +263,10 @@ internal partial class LayoutElement
                     float newHeight = metrics.TotalHeight() > dno.Height ? requiredHeight : dno.Height;
                     if (newHeight - currentHeight > 0.01)
                     {
-                        newHeight += gridPitch - newHeight % gridPitch;
+                        if (newHeight % gridPitch != 0f)
+                        {
+                            newHeight += gridPitch - newHeight % gridPitch;
+                        }
                         dno = new RectangleF(dno.Location, new SizeF(dno.Width, newHeight));
                     }
                 }
