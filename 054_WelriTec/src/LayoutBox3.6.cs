@@ -195,7 +195,10 @@ internal partial class LayoutBox3 : IDisposable
                                 // Rounds the height up to the next multiple of the grid pitch. For
                                 // example, a height of 20 with a pitch of 18 gives 20 + (18 - 2) =
                                 // 36.
-                                newHeight += gridPitch - newHeight % gridPitch;
+                                if (newHeight % gridPitch != 0f)
+                                {
+                                    newHeight += gridPitch - newHeight % gridPitch;
+                                }
                                 bounds = new RectangleF(bounds.Location, new SizeF(bounds.Width, newHeight));
                             }
                         }
@@ -217,7 +220,10 @@ internal partial class LayoutBox3 : IDisposable
                                 newHeight = bounds.Height;
                             if (newHeight - oldHeight > 0.01)
                             {
-                                newHeight += gridPitch - newHeight % gridPitch;
+                                if (newHeight % gridPitch != 0f)
+                                {
+                                    newHeight += gridPitch - newHeight % gridPitch;
+                                }
                                 bounds = new RectangleF(bounds.Location, new SizeF(bounds.Width, newHeight));
                             }
                         }
