@@ -217,8 +217,8 @@ internal partial class FloatingTableLayout : LayoutBase
             {
                 if (overlaps && style == TextWrappingStyle.TopAndBottom)
                 {
+                    bounds.Height -= wrap.Bottom - bounds.Y;
                     bounds.Y = wrap.Bottom;
-                    bounds.Height -= wrap.Height;
                     InflateByCellSpacing(ref bounds);
                     SetClientArea(bounds);
                 }
@@ -253,8 +253,8 @@ internal partial class FloatingTableLayout : LayoutBase
             if (bounds.Right - wrap.Left > 0f && bounds.Right - wrap.Right < bounds.Width
                 && (bounds.Y >= wrap.Y || bounds.Y + size.Height >= wrap.Y))
             {
+                bounds.Height -= wrap.Bottom - bounds.Y;
                 bounds.Y = wrap.Bottom;
-                bounds.Height -= wrap.Height;
                 InflateByCellSpacing(ref bounds);
                 SetClientArea(bounds);
                 continue;
@@ -269,8 +269,8 @@ internal partial class FloatingTableLayout : LayoutBase
                     bounds.Width = PageMetrics.GetPageBounds().Right - wrap.Right;
                     if (bounds.Width < 16f)
                     {
+                        bounds.Height -= wrap.Bottom - bounds.Y;
                         bounds.Y = wrap.Bottom;
-                        bounds.Height -= wrap.Height;
                         InflateByCellSpacing(ref bounds);
                         SetClientArea(bounds);
                     }

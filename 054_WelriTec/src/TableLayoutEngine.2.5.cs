@@ -237,8 +237,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
             {
                 if (overlaps && wrappingStyle == TextWrappingStyle.TopAndBottom)
                 {
+                    newRect.Height = newRect.Height - (area.Bottom - newRect.Y);
                     newRect.Y = area.Bottom;
-                    newRect.Height = newRect.Height - area.Height;
                     InflateForCellSpacing(ref newRect);
                     SetCurrentBounds(newRect);
                 }
@@ -277,8 +277,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
 
             if (newRect.Right - area.Left > 0 && newRect.Right - area.Right < newRect.Width && (newRect.Y >= area.Y || tableBottom >= area.Y))
             {
+                newRect.Height = newRect.Height - (area.Bottom - newRect.Y);
                 newRect.Y = area.Bottom;
-                newRect.Height = newRect.Height - area.Height;
                 InflateForCellSpacing(ref newRect);
                 SetCurrentBounds(newRect);
                 continue;
@@ -294,8 +294,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
                     newRect.Width = ColumnBounds.GetClientBounds().Right - area.Right;
                     if (newRect.Width < 16f)
                     {
+                        newRect.Height = newRect.Height - (area.Bottom - newRect.Y);
                         newRect.Y = area.Bottom;
-                        newRect.Height = newRect.Height - area.Height;
                         InflateForCellSpacing(ref newRect);
                         SetCurrentBounds(newRect);
                     }

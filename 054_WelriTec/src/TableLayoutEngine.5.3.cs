@@ -50,8 +50,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
 			// the region's height.
 			if (wrapStyle == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
 			{
+				bounds.Height = bounds.Height - (region.Bottom - bounds.Y);
 				bounds.Y = region.Bottom;
-				bounds.Height = bounds.Height - region.Height;
 				ApplyCellSpacing(ref bounds);
 				SetLayoutBounds(bounds);
 				continue;
@@ -66,8 +66,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
 			{
 				if (bounds.Width - region.Right < table.LayoutWidth)
 				{
+					bounds.Height = bounds.Height - (region.Bottom - bounds.Y);
 					bounds.Y = region.Bottom;
-					bounds.Height = bounds.Height - region.Height;
 				}
 				else
 				{
@@ -100,8 +100,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
 				&& bounds.Right - region.Right < bounds.Width
 				&& (bounds.Y >= region.Y || bounds.Y + size.Height >= region.Y))
 			{
+				bounds.Height = bounds.Height - (region.Bottom - bounds.Y);
 				bounds.Y = region.Bottom;
-				bounds.Height = bounds.Height - region.Height;
 				ApplyCellSpacing(ref bounds);
 				SetLayoutBounds(bounds);
 				continue;
@@ -114,8 +114,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
 					bounds.Width = PageGeometry.ResolvedBounds().Right - region.Right;
 					if (bounds.Width < 16f)
 					{
+						bounds.Height = bounds.Height - (region.Bottom - bounds.Y);
 						bounds.Y = region.Bottom;
-						bounds.Height = bounds.Height - region.Height;
 						ApplyCellSpacing(ref bounds);
 						SetLayoutBounds(bounds);
 					}

@@ -36,8 +36,8 @@ internal partial class TableLayoutEngine : LayoutBase2
 				// row drops below the obstacle instead of being squeezed beside it.
 				if (bounds.Width - obstacleBounds.Right < m_table.LayoutWidth)
 				{
+					bounds.Height = bounds.Height - (obstacleBounds.Bottom - bounds.Y);
 					bounds.Y = obstacleBounds.Bottom;
-					bounds.Height = bounds.Height - obstacleBounds.Height;
 					ExpandForCellSpacing(ref bounds);
 					CommitBounds(bounds);
 					return;
@@ -100,8 +100,8 @@ internal partial class TableLayoutEngine : LayoutBase2
 					{
 						return;
 					}
+					bounds.Height = bounds.Height - (obstacleBounds.Bottom - bounds.Y);
 					bounds.Y = obstacleBounds.Bottom;
-					bounds.Height = bounds.Height - obstacleBounds.Height;
 				}
 				ExpandForCellSpacing(ref bounds);
 				CommitBounds(bounds);
@@ -117,8 +117,8 @@ internal partial class TableLayoutEngine : LayoutBase2
 		}
 		if (overlaps && wrappingStyle == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
 		{
+			bounds.Height = bounds.Height - (obstacleBounds.Bottom - bounds.Y);
 			bounds.Y = obstacleBounds.Bottom;
-			bounds.Height = bounds.Height - obstacleBounds.Height;
 			ExpandForCellSpacing(ref bounds);
 			CommitBounds(bounds);
 		}

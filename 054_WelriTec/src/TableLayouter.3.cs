@@ -45,8 +45,8 @@ internal partial class TableLayouter:LayoutBase
                             // object instead of moving beside it.
                             if (A_1.Width - A_3.Right < rkk.LayoutWidth)
                             {
+                                A_1.Height = A_1.Height - (A_3.Bottom - A_1.Y);
                                 A_1.Y = A_3.Bottom;
-                                A_1.Height = A_1.Height - A_3.Height;
                                 ApplyCellSpacing(ref A_1);
                                 pau(A_1);
                             }
@@ -136,8 +136,8 @@ internal partial class TableLayouter:LayoutBase
                                 A_1.Width = LayoutContext.tpt().Right - A_3.Right;
                                 if (A_1.Width < 16)
                                 {
+                                    A_1.Height = A_1.Height - (A_3.Bottom - A_1.Y);
                                     A_1.Y = A_3.Bottom;
-                                    A_1.Height = A_1.Height - A_3.Height;
                                     ApplyCellSpacing(ref A_1);
                                     pau(A_1);
                                 }
@@ -178,8 +178,8 @@ internal partial class TableLayouter:LayoutBase
                 {
                     if (A_4 == TextWrappingStyle.TopAndBottom)
                     {
+                        A_1.Height = A_1.Height - (A_3.Bottom - A_1.Y);
                         A_1.Y = A_3.Bottom;
-                        A_1.Height = A_1.Height - A_3.Height;
                         ApplyCellSpacing(ref A_1);
                         pau(A_1);
                     }

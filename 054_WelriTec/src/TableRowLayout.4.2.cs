@@ -23,8 +23,8 @@ internal partial class TableRowLayout : LayoutBase2
 			// object. Inline, InFrontOfText and Behind leave it in place.
 			if (overlaps && wrappingStyle == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
 			{
+				bounds.Height = bounds.Height - (floatingBounds.Bottom - bounds.Y);
 				bounds.Y = floatingBounds.Bottom;
-				bounds.Height = bounds.Height - floatingBounds.Height;
 				ApplyCellSpacing(ref bounds);
 				UpdateBounds(bounds);
 			}
@@ -34,8 +34,8 @@ internal partial class TableRowLayout : LayoutBase2
 		{
 			if (bounds.Width - floatingBounds.Right < table.LayoutWidth)
 			{
+				bounds.Height = bounds.Height - (floatingBounds.Bottom - bounds.Y);
 				bounds.Y = floatingBounds.Bottom;
-				bounds.Height = bounds.Height - floatingBounds.Height;
 				ApplyCellSpacing(ref bounds);
 				UpdateBounds(bounds);
 				return;
@@ -69,7 +69,7 @@ internal partial class TableRowLayout : LayoutBase2
 		if (bounds.Right - floatingBounds.Left > 0f && bounds.Right - floatingBounds.Right < bounds.Width && (bounds.Y >= floatingBounds.Y || bounds.Y + size.Height >= floatingBounds.Y))
 		{
 			float bottom = floatingBounds.Bottom;
-			float height = bounds.Height - floatingBounds.Height;
+			float height = bounds.Height - (floatingBounds.Bottom - bounds.Y);
 			// The row drops below the floating object only when height stays positive within
 			// 0.005. Otherwise Y is kept, so Height can never become zero or negative.
 			if (FloatComparer.Compare((double)height, 0d, 0.005) > 0)
@@ -92,10 +92,13 @@ internal partial class TableRowLayout : LayoutBase2
 				bounds.Width = PageMetrics.GetClientBounds().Right - floatingBounds.Right;
 				if (!(bounds.Width < 16f))
 				{
-					return;
+					bounds.X = floatingBounds.Right;
 				}
-				bounds.Y = floatingBounds.Bottom;
-				bounds.Height = bounds.Height - floatingBounds.Height;
+				else
+				{
+					bounds.Height = bounds.Height - (floatingBounds.Bottom - bounds.Y);
+					bounds.Y = floatingBounds.Bottom;
+				}
 			}
 			ApplyCellSpacing(ref bounds);
 			UpdateBounds(bounds);
@@ -103,7 +106,7 @@ internal partial class TableRowLayout : LayoutBase2
 		}
 		if (bounds.X > floatingBounds.X && bounds.X > floatingBounds.Right)
 		{
-			bounds.Width = PageMetrics.GetBounds().Width;
+			bounds.Width = PageMetrics.GetClientBounds().Right - bounds.X;
 			ApplyCellSpacing(ref bounds);
 			UpdateBounds(bounds);
 		}

@@ -34,8 +34,8 @@ internal partial class TableRowLayout : LayoutBase2
 		{
 			if (wrapping == TextWrappingStyle.TopAndBottom)
 			{
+				rect.Height = rect.Height - (shapeBounds.Bottom - rect.Y);
 				rect.Y = shapeBounds.Bottom;
-				rect.Height = rect.Height - shapeBounds.Height;
 				ApplyCellSpacing(ref rect);
 				OffsetControl(rect);
 			}
@@ -45,8 +45,8 @@ internal partial class TableRowLayout : LayoutBase2
 		{
 			if (rect.Width - shapeBounds.Right < grid.LayoutWidth)
 			{
+				rect.Height = rect.Height - (shapeBounds.Bottom - rect.Y);
 				rect.Y = shapeBounds.Bottom;
-				rect.Height = rect.Height - shapeBounds.Height;
 				ApplyCellSpacing(ref rect);
 				OffsetControl(rect);
 				return;
@@ -121,8 +121,8 @@ internal partial class TableRowLayout : LayoutBase2
 				rect.Width = PageGeometry.GetBounds().Right - shapeBounds.Right;
 				if (rect.Width < 16f)
 				{
+					rect.Height = rect.Height - (shapeBounds.Bottom - rect.Y);
 					rect.Y = shapeBounds.Bottom;
-					rect.Height = rect.Height - shapeBounds.Height;
 					ApplyCellSpacing(ref rect);
 					OffsetControl(rect);
 				}

@@ -157,8 +157,8 @@ internal partial class TableCellLayout
             TextWrappingStyle style = ColumnBalancer.textWrappingStyles[i];
             if (style == TextWrappingStyle.TopAndBottom)
             {
+                rect.Height -= wrapRect.Bottom - rect.Y;
                 rect.Y = wrapRect.Bottom;
-                rect.Height -= wrapRect.Height;
                 this.ApplyCellSpacingInset(ref rect);
                 this.AdjustClientRectangle(rect);
                 continue;
@@ -203,8 +203,8 @@ internal partial class TableCellLayout
                 && rect.Right - wrapRect.Right < rect.Width
                 && (rect.Y >= wrapRect.Y || rect.Y + size.Height >= wrapRect.Y))
             {
+                rect.Height -= wrapRect.Bottom - rect.Y;
                 rect.Y = wrapRect.Bottom;
-                rect.Height -= wrapRect.Height;
                 this.ApplyCellSpacingInset(ref rect);
                 this.AdjustClientRectangle(rect);
                 continue;
@@ -226,8 +226,8 @@ internal partial class TableCellLayout
                     rect.Width = this.LayoutGeometry.GetClientBounds().Right - wrapRect.Right;
                     if (rect.Width < 16f)
                     {
+                        rect.Height -= wrapRect.Bottom - rect.Y;
                         rect.Y = wrapRect.Bottom;
-                        rect.Height -= wrapRect.Height;
                         this.ApplyCellSpacingInset(ref rect);
                         this.AdjustClientRectangle(rect);
                     }

@@ -245,8 +245,8 @@ internal partial class TableLayout : LayoutBase
                 }
                 else if (size.Right - sibling.Left > 0 && size.Right - sibling.Right < size.Width)
                 {
+                    size.Height -= sibling.Bottom - size.Y;
                     size.Y = sibling.Bottom;
-                    size.Height -= sibling.Height;
                     ApplyCellSpacing(ref size);
                     base.LayoutText(size);
                 }
@@ -267,8 +267,8 @@ internal partial class TableLayout : LayoutBase
                         size.Width = ColumnLayout.GetAvailableBounds().Right - sibling.Right;
                         if (size.Width < 16)
                         {
+                            size.Height -= sibling.Bottom - size.Y;
                             size.Y = sibling.Bottom;
-                            size.Height -= sibling.Height;
                             ApplyCellSpacing(ref size);
                             base.LayoutText(size);
                         }
@@ -286,8 +286,8 @@ internal partial class TableLayout : LayoutBase
             // Top-and-bottom wrapping always pushes the table below the shape.
             if (overlaps && style == TextWrappingStyle.TopAndBottom)
             {
+                size.Height -= sibling.Bottom - size.Y;
                 size.Y = sibling.Bottom;
-                size.Height -= sibling.Height;
                 ApplyCellSpacing(ref size);
                 base.LayoutText(size);
             }
