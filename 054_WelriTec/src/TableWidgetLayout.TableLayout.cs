@@ -189,9 +189,9 @@ internal partial class TableCellLayout
                     }
                     else
                     {
+                        rect.Height -= wrapRect.Bottom - rect.Y;
                         rect.Y = wrapRect.Bottom;
                         rect.Width = this.LayoutGeometry.GetContentBounds().Width;
-                        rect.Height -= wrapRect.Bottom - rect.Y;
                     }
                 }
                 this.ApplyCellSpacingInset(ref rect);
@@ -228,16 +228,20 @@ internal partial class TableCellLayout
                     {
                         rect.Height -= wrapRect.Bottom - rect.Y;
                         rect.Y = wrapRect.Bottom;
-                        this.ApplyCellSpacingInset(ref rect);
-                        this.AdjustClientRectangle(rect);
                     }
+                    else
+                    {
+                        rect.X = wrapRect.Right;
+                    }
+                    this.ApplyCellSpacingInset(ref rect);
+                    this.AdjustClientRectangle(rect);
                 }
                 continue;
             }
 
             if (rect.X > wrapRect.X && rect.X > wrapRect.Right)
             {
-                rect.Width = this.LayoutGeometry.GetContentBounds().Width;
+                rect.Width = this.LayoutGeometry.GetClientBounds().Right - rect.X;
                 this.ApplyCellSpacingInset(ref rect);
                 this.AdjustClientRectangle(rect);
             }
