@@ -253,10 +253,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
                 float remainingWidth = newRect.Width - (area.Right - newRect.X);
                 if (remainingWidth < 16f && this.ClientArea.Right - area.Right < newRect.Width)
                 {
-                    newRect.Y = area.Bottom;
-                    // newRect.Y already equals area.Bottom at this point, so the subtraction is
-                    // zero and the height is unchanged.
                     newRect.Height = newRect.Height - (area.Bottom - newRect.Y);
+                    newRect.Y = area.Bottom;
                     InflateForCellSpacing(ref newRect);
                     SetCurrentBounds(newRect);
                     continue;
@@ -296,9 +294,13 @@ internal partial class TableLayoutEngine : TableLayoutBase
                     {
                         newRect.Height = newRect.Height - (area.Bottom - newRect.Y);
                         newRect.Y = area.Bottom;
-                        InflateForCellSpacing(ref newRect);
-                        SetCurrentBounds(newRect);
                     }
+                    else
+                    {
+                        newRect.X = area.Right;
+                    }
+                    InflateForCellSpacing(ref newRect);
+                    SetCurrentBounds(newRect);
                     continue;
                 }
                 InflateForCellSpacing(ref newRect);
@@ -308,7 +310,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 
             if (newRect.X > area.X && newRect.X > area.Right)
             {
-                newRect.Width = ColumnBounds.GetBounds().Width;
+                newRect.Width = ColumnBounds.GetClientBounds().Right - newRect.X;
                 InflateForCellSpacing(ref newRect);
                 SetCurrentBounds(newRect);
             }
