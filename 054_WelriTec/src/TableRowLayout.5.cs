@@ -60,8 +60,8 @@ internal partial class TableRowLayout : LayoutBase2
 				float rightSpace = clipBounds.Right - shapeBounds.Right;
 				if (rightSpace < rect.Width)
 				{
-					rect.Y = shapeBounds.Bottom;
 					rect.Height = rect.Height - (shapeBounds.Bottom - rect.Y);
+					rect.Y = shapeBounds.Bottom;
 					ApplyCellSpacing(ref rect);
 					OffsetControl(rect);
 					return;
@@ -98,9 +98,9 @@ internal partial class TableRowLayout : LayoutBase2
 		if (rect.Right - shapeBounds.Left > 0f && rect.Right - shapeBounds.Right < rect.Width && (rect.Y >= shapeBounds.Y || rect.Y + size.Height >= shapeBounds.Y))
 		{
 			float bottom = shapeBounds.Bottom;
-			float height = rect.Height - shapeBounds.Height;
+			float height = rect.Height - (bottom - rect.Y);
 			// The row moves down only if some height (above the 0.005 tolerance) remains after
-			// subtracting the shape's height. Otherwise only the spacing and offset are applied.
+			// subtracting the distance moved down. Otherwise only the spacing and offset are applied.
 			if (FloatComparer.Compare((double)height, 0d, 0.005) > 0)
 			{
 				rect.Y = bottom;
@@ -123,9 +123,13 @@ internal partial class TableRowLayout : LayoutBase2
 				{
 					rect.Height = rect.Height - (shapeBounds.Bottom - rect.Y);
 					rect.Y = shapeBounds.Bottom;
-					ApplyCellSpacing(ref rect);
-					OffsetControl(rect);
 				}
+				else
+				{
+					rect.X = shapeBounds.Right;
+				}
+				ApplyCellSpacing(ref rect);
+				OffsetControl(rect);
 				return;
 			}
 			ApplyCellSpacing(ref rect);
@@ -134,7 +138,7 @@ internal partial class TableRowLayout : LayoutBase2
 		}
 		if (rect.X > shapeBounds.X && rect.X > shapeBounds.Right)
 		{
-			rect.Width = PageGeometry.GetClientBounds().Width;
+			rect.Width = PageGeometry.GetBounds().Right - rect.X;
 			ApplyCellSpacing(ref rect);
 			OffsetControl(rect);
 			return;
