@@ -237,9 +237,9 @@ internal partial class FloatingTableLayout : LayoutBase
                     bounds.Width = PageMetrics.GetPageBounds().Right - wrap.Right;
                     if (bounds.Width < 16f)
                     {
+                        bounds.Height -= wrap.Bottom - bounds.Y;
                         bounds.Y = wrap.Bottom;
                         bounds.Width = PageMetrics.GetContentBounds().Width;
-                        bounds.Height -= wrap.Bottom - bounds.Y;
                         InflateByCellSpacing(ref bounds);
                         SetClientArea(bounds);
                         continue;
@@ -271,20 +271,24 @@ internal partial class FloatingTableLayout : LayoutBase
                     {
                         bounds.Height -= wrap.Bottom - bounds.Y;
                         bounds.Y = wrap.Bottom;
-                        InflateByCellSpacing(ref bounds);
-                        SetClientArea(bounds);
                     }
+                    else
+                    {
+                        bounds.X = wrap.Right;
+                    }
+                    InflateByCellSpacing(ref bounds);
+                    SetClientArea(bounds);
                     continue;
                 }
                 InflateByCellSpacing(ref bounds);
                 SetClientArea(bounds);
                 continue;
             }
-            // The table lies wholly to the right of the object, so it is reset to the full content
-            // width.
+            // The table lies wholly to the right of the object, so it gets the width up to the
+            // page's right edge.
             if (bounds.X > wrap.X && bounds.X > wrap.Right)
             {
-                bounds.Width = PageMetrics.GetContentBounds().Width;
+                bounds.Width = PageMetrics.GetPageBounds().Right - bounds.X;
                 InflateByCellSpacing(ref bounds);
                 SetClientArea(bounds);
                 continue;
