@@ -74,10 +74,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
 					float remaining = bounds.Width - (region.Right - bounds.X);
 					if (remaining < 16f && containerBounds.Right - region.Right < bounds.Width)
 					{
-						bounds.Y = region.Bottom;
-						// bounds.Y has already been set to region.Bottom here, so the subtracted
-						// amount is zero and the height is left unchanged.
 						bounds.Height = bounds.Height - (region.Bottom - bounds.Y);
+						bounds.Y = region.Bottom;
 					}
 					else if (table.TableFormat.HorizontalAlignment != WelriTec.Documents.RowAlignment.Center)
 					{
@@ -119,6 +117,12 @@ internal partial class TableLayoutEngine : TableLayoutBase
 						ApplyCellSpacing(ref bounds);
 						SetLayoutBounds(bounds);
 					}
+					else
+					{
+						bounds.X = region.Right;
+						ApplyCellSpacing(ref bounds);
+						SetLayoutBounds(bounds);
+					}
 				}
 				else
 				{
@@ -129,7 +133,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 			}
 			if (bounds.X > region.X && bounds.X > region.Right)
 			{
-				bounds.Width = PageGeometry.ContentBounds().Width;
+				bounds.Width = PageGeometry.ResolvedBounds().Right - bounds.X;
 				ApplyCellSpacing(ref bounds);
 				SetLayoutBounds(bounds);
 				continue;
