@@ -63,10 +63,8 @@ internal partial class TableLayouter:LayoutBase
                                     // cannot hold the full width, the row drops below the object.
                                     if (f2 < A_1.Width)
                                     {//move to next line
-                                        A_1.Y = A_3.Bottom;
-                                        // A_1.Y was set to A_3.Bottom just above, so this
-                                        // subtraction is zero and the height is left unchanged.
                                         A_1.Height = A_1.Height - (A_3.Bottom - A_1.Y);
+                                        A_1.Y = A_3.Bottom;
                                         ApplyCellSpacing(ref A_1);
                                         pau(A_1);
                                     }
@@ -113,7 +111,7 @@ internal partial class TableLayouter:LayoutBase
                             // FloatComparer tolerance of 0.005 stops a near-zero height from being
                             // applied.
                             float y = A_3.Bottom;
-                            float f = A_1.Height - A_3.Height;
+                            float f = A_1.Height - (y - A_1.Y);
                             if (FloatComparer.cnl(f, 0, 0.005) > 0)
                             {
                                 A_1.Y = y;
@@ -129,8 +127,8 @@ internal partial class TableLayouter:LayoutBase
                             A_1.Width = A_3.X - A_1.X;
                             // If the left gap is under 16 points, the space to the right of the
                             // object is tried instead. If that is also under 16 points, the row
-                            // drops below the object. If the right side is wide enough, the width
-                            // is changed but the position is not moved and pau is not called.
+                            // drops below the object. If the right side is wide enough, the row
+                            // moves to the object's right edge.
                             if (A_1.Width < 16)
                             {
                                 A_1.Width = LayoutContext.tpt().Right - A_3.Right;
@@ -138,9 +136,13 @@ internal partial class TableLayouter:LayoutBase
                                 {
                                     A_1.Height = A_1.Height - (A_3.Bottom - A_1.Y);
                                     A_1.Y = A_3.Bottom;
-                                    ApplyCellSpacing(ref A_1);
-                                    pau(A_1);
                                 }
+                                else
+                                {
+                                    A_1.X = A_3.Right;
+                                }
+                                ApplyCellSpacing(ref A_1);
+                                pau(A_1);
                             }
                             else
                             {
@@ -151,8 +153,8 @@ internal partial class TableLayouter:LayoutBase
                         else if (A_1.X > A_3.X && A_1.X > A_3.Right)
                         {
                             // The rectangle lies wholly to the right of the object, so it takes
-                            // the full width from LayoutContext.tps().
-                            A_1.Width = LayoutContext.tps().Width;
+                            // the width up to the right edge of LayoutContext.tpt().
+                            A_1.Width = LayoutContext.tpt().Right - A_1.X;
                             ApplyCellSpacing(ref A_1);
                             pau(A_1);
                         }
