@@ -47,10 +47,8 @@ internal partial class TableLayoutEngine : LayoutBase2
 				// obstacle, the row also moves below it.
 				if (remainingWidth < 16f && m_clientBounds.Right - obstacleBounds.Right < bounds.Width)
 				{
-					bounds.Y = obstacleBounds.Bottom;
-					// bounds.Y was just set to the obstacle bottom, so this subtracts zero and
-					// leaves the height unchanged.
 					bounds.Height = bounds.Height - (obstacleBounds.Bottom - bounds.Y);
+					bounds.Y = obstacleBounds.Bottom;
 					ExpandForCellSpacing(ref bounds);
 					CommitBounds(bounds);
 					return;
@@ -76,7 +74,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 				&& (bounds.Y >= obstacleBounds.Y || bounds.Y + itemSize.Height >= obstacleBounds.Y))
 			{
 				float bottom = obstacleBounds.Bottom;
-				float remainingHeight = bounds.Height - obstacleBounds.Height;
+				float remainingHeight = bounds.Height - (bottom - bounds.Y);
 				// Only moves the row down when some height, beyond the 0.005 tolerance, remains
 				// after the obstacle.
 				if (FloatComparer.Compare(remainingHeight, 0d, 0.005) > 0)
@@ -92,16 +90,19 @@ internal partial class TableLayoutEngine : LayoutBase2
 			{
 				bounds.Width = obstacleBounds.X - bounds.X;
 				// A gap under 16pt left of the obstacle is too narrow; the row tries the space
-				// right of it and returns unchanged when that is at least 16pt wide.
+				// right of it and moves there when that is at least 16pt wide.
 				if (bounds.Width < 16f)
 				{
 					bounds.Width = LayoutHelper.GetBounds().Right - obstacleBounds.Right;
 					if (!(bounds.Width < 16f))
 					{
-						return;
+						bounds.X = obstacleBounds.Right;
 					}
-					bounds.Height = bounds.Height - (obstacleBounds.Bottom - bounds.Y);
-					bounds.Y = obstacleBounds.Bottom;
+					else
+					{
+						bounds.Height = bounds.Height - (obstacleBounds.Bottom - bounds.Y);
+						bounds.Y = obstacleBounds.Bottom;
+					}
 				}
 				ExpandForCellSpacing(ref bounds);
 				CommitBounds(bounds);
@@ -109,7 +110,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 			}
 			if (bounds.X > obstacleBounds.X && bounds.X > obstacleBounds.Right)
 			{
-				bounds.Width = LayoutHelper.GetClientBounds().Width;
+				bounds.Width = LayoutHelper.GetBounds().Right - bounds.X;
 				ExpandForCellSpacing(ref bounds);
 				CommitBounds(bounds);
 			}
