@@ -263,20 +263,24 @@ internal partial class TableLayout : LayoutBase
                     else
                     {
                         // If the space to the right of the shape is also under 16 points, the
-                        // table drops below the shape; otherwise no layout is made here.
+                        // table drops below the shape; otherwise it moves right of the shape.
                         size.Width = ColumnLayout.GetAvailableBounds().Right - sibling.Right;
                         if (size.Width < 16)
                         {
                             size.Height -= sibling.Bottom - size.Y;
                             size.Y = sibling.Bottom;
-                            ApplyCellSpacing(ref size);
-                            base.LayoutText(size);
                         }
+                        else
+                        {
+                            size.X = sibling.Right;
+                        }
+                        ApplyCellSpacing(ref size);
+                        base.LayoutText(size);
                     }
                 }
                 else if (size.X > sibling.X && size.X > sibling.Right)
                 {
-                    size.Width = ColumnLayout.GetClientBounds().Width;
+                    size.Width = ColumnLayout.GetAvailableBounds().Right - size.X;
                     ApplyCellSpacing(ref size);
                     base.LayoutText(size);
                 }
