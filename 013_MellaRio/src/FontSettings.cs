@@ -15,7 +15,7 @@ internal class FontSettings : ICloneable
 		}
 		try
 		{
-			FontFamily fontFamily = new FontFamily(this.FontName);
+			using (FontFamily fontFamily = new FontFamily(this.FontName))
 			if (style == FontStyle.Regular && !fontFamily.IsStyleAvailable(FontStyle.Regular))
 			{
 				if (fontFamily.IsStyleAvailable(FontStyle.Bold))
