@@ -87,7 +87,7 @@ internal class FontSettings : ICloneable {
     if (Underline != MellaRio.FontUnderlineType.None)
       fontStyle |= FontStyle.Underline;
     try {
-      FontFamily family = new FontFamily(FontName);
+      using (FontFamily family = new FontFamily(FontName))
       if (fontStyle == FontStyle.Regular && !family.IsStyleAvailable(FontStyle.Regular)) {
         // fall back to a style the family provides
         if (family.IsStyleAvailable(FontStyle.Bold)) {
