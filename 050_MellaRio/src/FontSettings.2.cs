@@ -88,7 +88,7 @@ internal class FontSettings : ICloneable
 
         try
         {
-            FontFamily family = new FontFamily(this.FontName);
+            using (FontFamily family = new FontFamily(this.FontName))
             if (fontStyle == FontStyle.Regular && !family.IsStyleAvailable(FontStyle.Regular))
             {
                 if (family.IsStyleAvailable(FontStyle.Bold))
