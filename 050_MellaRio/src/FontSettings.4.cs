@@ -165,7 +165,7 @@ internal class FontSettings : ICloneable
         }
         try
         {
-            family = new FontFamily(this.FontName());
+            using (family = new FontFamily(this.FontName()))
             if (style == FontStyle.Regular && !family.IsStyleAvailable(FontStyle.Regular))
             {
                 if (family.IsStyleAvailable(FontStyle.Bold))
