@@ -150,7 +150,7 @@ internal class FontSettings : ICloneable
 		}
 		try
 		{
-			FontFamily fontFamily = new FontFamily(FontName);
+			using (FontFamily fontFamily = new FontFamily(FontName))
 			if (fontStyle == FontStyle.Regular && !fontFamily.IsStyleAvailable(FontStyle.Regular))
 			{
 				if (fontFamily.IsStyleAvailable(FontStyle.Bold))
