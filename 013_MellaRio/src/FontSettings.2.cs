@@ -49,7 +49,7 @@ internal class FontSettings : ICloneable
 
         try
         {
-            FontFamily fontFamily = new FontFamily(FontName);
+            using (FontFamily fontFamily = new FontFamily(FontName))
 
             //FontFamily.Families includes some fonts that cannot be loaded, so we check for the availability of the styles
             if (style == FontStyle.Regular && !fontFamily.IsStyleAvailable(FontStyle.Regular))
