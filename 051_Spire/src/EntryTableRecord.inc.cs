@@ -82,6 +82,10 @@ internal class EntryTableRecord : RecordBase
                 offset += 4;
                 if ((record.GetRecordType() & 32768) != 0)
                 {
+                    if (builder.Length > 0)
+                    {
+                        builder.Append('\0');
+                    }
                     builder.Append(record.GetText());
                     num += (int) record.GetDataSize();
                 }
