@@ -94,4 +94,17 @@ public class FormDesignerTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void DisposedMirrorNoLongerFollowsItsSource()
+    {
+        using (var source = new Panel())
+        {
+            var mirror = new ParentAppearanceMirror();
+            mirror.SetSourceControl(source);
+            mirror.Dispose();
+            source.BackColor = Color.Red;
+            Assert.NotEqual(Color.Red, mirror.BackColor);
+        }
+    }
 }
