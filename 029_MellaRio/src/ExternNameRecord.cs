@@ -255,9 +255,9 @@ internal partial class ExternNameRecord : BiffRecordBase3
         m_iLength = 0;
         this.__n5feceb66ffc86f38d952786c(m_iLength, (ushort)flags);
         m_iLength += 2;
-        // Four zero bytes fill the reserved word and sheet index, so the values read in ParseData
-        // are not written back in this layout.
-        dsp(m_iLength, 0);
+        // The reserved word and sheet index are written back with the values read in ParseData.
+        this.__n5feceb66ffc86f38d952786c(m_iLength, reserved);
+        this.__n5feceb66ffc86f38d952786c(m_iLength + 2, sheetIndex);
         m_iLength += 4;
         m_iLength += this.__n5feceb66ffc86f38d952786c(m_iLength, name);
 
