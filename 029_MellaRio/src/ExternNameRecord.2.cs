@@ -212,7 +212,8 @@ internal partial class ExternNameRecord : BiffRecordBase2
 		this.m_iLength = 0;
 		this.__n5feceb66ffc86f38d952786c(this.m_iLength, (ushort)this.evj);
 		this.m_iLength += 2;
-		this.erk(this.m_iLength, 0);
+		this.__n5feceb66ffc86f38d952786c(this.m_iLength, this.evk);
+		this.__n5feceb66ffc86f38d952786c(this.m_iLength + 2, this.evl);
 		this.m_iLength += 4;
 		this.m_iLength += this.__n5feceb66ffc86f38d952786c(this.m_iLength, this.evm);
 		if (this.evo != null && this.evo.Length > 0)
