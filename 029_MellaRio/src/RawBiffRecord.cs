@@ -25,7 +25,14 @@ internal partial class RawBiffRecord : BiffRecordBase2, ICloneable
 		m_iCode = reader.ReadInt16();
 		m_iLength = reader.ReadInt16();
 		eqs = new byte[m_iLength];
-		reader.BaseStream.Read(eqs, 0, m_iLength);
+		int read = 0;
+		while (read < m_iLength)
+		{
+			int n = reader.BaseStream.Read(eqs, read, m_iLength - read);
+			if (n <= 0)
+				break;
+			read += n;
+		}
 		length = m_iLength;
 	}
 
