@@ -52,9 +52,15 @@ internal class RawRecord : BiffRecordBase3, ICloneable
         m_iCode = reader.ReadInt16();
         m_iLength = reader.ReadInt16();
         drx = new byte[m_iLength];
-        // The result of Read is not checked, so a truncated stream leaves the tail of drx as zeros
-        // while itemSize still reports the declared length.
-        reader.BaseStream.Read(drx, 0, m_iLength);
+        // Read is repeated until the data is filled or the stream ends.
+        int read = 0;
+        while (read < m_iLength)
+        {
+            int n = reader.BaseStream.Read(drx, read, m_iLength - read);
+            if (n <= 0)
+                break;
+            read += n;
+        }
         itemSize = m_iLength;
     }
 
