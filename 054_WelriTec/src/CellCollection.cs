@@ -248,7 +248,13 @@ internal class LayoutCellCollection : IDisposable
     /// </summary>
     public void ScaleWidths(float targetWidth)
     {
-        float factor = targetWidth / GetWidth();
+        float current = GetWidth();
+        if (current == 0)
+        {
+            return;
+        }
+
+        float factor = targetWidth / current;
         foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             kvp.Value.SetWidth(kvp.Value.GetWidth() * factor);
