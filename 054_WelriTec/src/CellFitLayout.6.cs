@@ -212,9 +212,9 @@ internal partial class CellFitLayout : TableLayoutBase
             || (GetHost() is TextSegment
                 && (GetHost() as TextSegment).sbf() != null
                 && (GetHost() as TextSegment).sbf().Length == 1);
-        // This dereferences textRange, which is null when the host is a TextSegment whose sbh() is
-        // not a TextRange.
-        if (singleCharacter && textRange.OwnerParagraph != null)
+        // textRange is null when the host is a TextSegment whose sbh() is not a TextRange, and
+        // then this check is skipped.
+        if (singleCharacter && textRange != null && textRange.OwnerParagraph != null)
         {
             if (textRange.OwnerParagraph.IsInCell)
             {
