@@ -216,6 +216,8 @@ internal partial class CellFitLayout : TableLayoutBase
         else if (GetHost() is TextSegment && (GetHost() as TextSegment).sbh() is WelriTec.Fields.TextRange)
             textRange = (GetHost() as TextSegment).sbh() as WelriTec.Fields.TextRange;
 
+        if (textRange == null)
+            return false;
         WelriTec.Documents.Paragraph paragraph = textRange.OwnerParagraph != null ? textRange.OwnerParagraph : textRange.OwnerEmptyParagraph;
         if (paragraph == null || !(paragraph.Owner is WelriTec.TableCell))
             return false;
