@@ -392,7 +392,7 @@ internal class CellLayout : CellBorderState
         }
         // The last column takes the table's outer right border whenever the cell itself draws
         // none.
-        if (column >= lastColumn)
+        if (column >= lastColumn || nextColumn > lastColumn)
         {
             if (cellBorders.Right.BorderType != WelriTec.Documents.BorderStyle.None)
             {
@@ -478,7 +478,7 @@ internal class CellLayout : CellBorderState
         // edge meets the first row that is not a continuation. A row too short to have this column
         // stops the search.
         int nextRow = this.GetNextUnmergedRowIndex(column, row, lastRow);
-        if (row >= lastRow)
+        if (row >= lastRow || nextRow == row)
         {
             if (cellBorders.Bottom.BorderType != WelriTec.Documents.BorderStyle.None)
             {
@@ -567,7 +567,8 @@ internal class CellLayout : CellBorderState
         int column = this.MapColumnIndex(this.cell, this.ColumnIndex, row);
         if (column > 0)
         {
-            if (this.cell.OwnerRow.OwnerTable.Rows[row].Cells[column - 1].CellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Continue)
+            if (this.cell.OwnerRow.OwnerTable.Rows[row].Cells[column - 1].CellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Continue
+                && this.cell.OwnerRow.OwnerTable.Rows[row].Cells[column].CellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Continue)
             {
                 for (int index = column - 1; index >= 0; index--)
                 {
@@ -637,7 +638,7 @@ internal class CellLayout : CellBorderState
     }
 
     /// <summary>
-    /// Returns column itself when every later cell continues the merge, which the caller reads as
+    /// Returns lastColumn + 1 when every later cell continues the merge, which the caller reads as
     /// "no neighbour on the right".
     /// </summary>
     private int GetNextUnmergedCellIndex(int column, int lastColumn)
@@ -651,7 +652,7 @@ internal class CellLayout : CellBorderState
             }
             index++;
         }
-        return column;
+        return lastColumn + 1;
     }
 
     /// <summary>
