@@ -397,7 +397,7 @@ internal class CellLayout : LayoutInfo
             }
             return width;
         }
-        if (cellIndex >= lastCellIndex)
+        if (cellIndex >= lastCellIndex || mergeEnd > lastCellIndex)
         {
             if (borders.Right.BorderType != BorderStyle.None)
             {
@@ -585,7 +585,8 @@ internal class CellLayout : LayoutInfo
         {
             return m_cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[index];
         }
-        if (m_cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[index - 1].CellFormat.HorizontalMerge == CellMerge.Continue)
+        if (m_cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[index - 1].CellFormat.HorizontalMerge == CellMerge.Continue
+            && m_cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[index].CellFormat.HorizontalMerge == CellMerge.Continue)
         {
             for (int i = index - 1; i >= 0; i--)
             {
@@ -663,7 +664,7 @@ internal class CellLayout : LayoutInfo
 
     /// <summary>
     /// Returns the first index after cellIndex that is not a Continue. If all following cells
-    /// continue the merge, it returns cellIndex itself.
+    /// continue the merge, it returns lastCellIndex + 1.
     /// </summary>
     private int GetHorizontalMergeEnd(int cellIndex, int lastCellIndex)
     {
@@ -674,7 +675,7 @@ internal class CellLayout : LayoutInfo
                 return i;
             }
         }
-        return cellIndex;
+        return lastCellIndex + 1;
     }
 
     /// <summary>
