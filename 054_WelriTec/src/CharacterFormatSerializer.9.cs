@@ -238,10 +238,10 @@ internal partial class CharacterFormatSerializer
             if (offset == width)
             {
                 // When the offset equals the full width of the other row, there is no next cell,
-                // so the last index is returned instead of one past it.
+                // so the index one past the last cell is returned.
                 if (i == cellCount - 1)
                 {
-                    return i;
+                    return cellCount;
                 }
                 return i + 1;
             }
@@ -250,8 +250,8 @@ internal partial class CharacterFormatSerializer
                 return i;
             }
         }
-        // Reached only when the offset lies beyond the other row's total width, and falls back to
-        // the first cell.
-        return 0;
+        // Reached only when the offset lies beyond the other row's total width, and returns the
+        // index one past the last cell.
+        return cellCount;
     }
 }
