@@ -135,8 +135,8 @@ internal class CharacterFormatWriter : PropertyCodecBase, IAttributeReader
             WordAttrCollection clone = Format.Clone() as WordAttrCollection;
             clone.SetOwner(TargetDocument.OwnerBase);
             clone.ApplyAttributes(Format.FormatRevision.GetOldFormat());
-            currentFormat = clone;
-            Format = Format.FormatRevision.GetOldFormat();
+            currentFormat = Format;
+            Format = clone;
         }
 
         CharacterFormat characterFormat = Format as CharacterFormat;
@@ -851,7 +851,7 @@ internal class CharacterFormatWriter : PropertyCodecBase, IAttributeReader
 
     /// <summary>
     /// Reads a 16-bit flag word followed by a 32-bit id. Bit 0 is vertical, bit 1 is combined, bits
-    /// 8 to 10 hold the bracket through mask 1280, and bit 12 is vertical-compressed.
+    /// 8 to 10 hold the bracket through mask 1792, and bit 12 is vertical-compressed.
     /// </summary>
     private void ReadEastAsianLayout(BinaryReader reader)
     {
@@ -859,7 +859,7 @@ internal class CharacterFormatWriter : PropertyCodecBase, IAttributeReader
         int flags = reader.ReadUInt16();
         layout.IsVertical = (flags & 1) != 0;
         layout.IsCombined = (flags & 2) != 0;
-        layout.Bracket = (BracketType)((flags & 1280) >> 8);
+        layout.Bracket = (BracketType)((flags & 1792) >> 8);
         layout.IsVerticalCompressed = (flags & 4096) != 0;
         layout.Id = reader.ReadInt32();
         Format.SetAttr(780, layout);
