@@ -154,8 +154,8 @@ internal class CharacterPropertyReader : ContentParserBase
 		}
 		case RunPropertyKind.const_14:
 			// The centimetre value is converted to twips and rounded to a whole number before
-			// being stored as a float.
-			characterFormat.SetAttr(150, (float)UnitConverter.RoundToLong((float)method_3().method_19() * UnitConverter.TwipsPerCentimeter));
+			// being stored in points.
+			characterFormat.SetAttr(150, (float)UnitConverter.RoundToLong((float)method_3().method_19() * UnitConverter.TwipsPerCentimeter) * UnitConverter.PointsPerTwip);
 			break;
 		case RunPropertyKind.const_15:
 			characterFormat.SetAttr(300, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
@@ -255,14 +255,14 @@ internal class CharacterPropertyReader : ContentParserBase
 			break;
 		}
 		case RunPropertyKind.const_33:
-			// Both this case and the next one set IsDeleteRevision before the revision data is
+			// Both this case and the next one set the revision flag before the revision data is
 			// read.
 			characterFormat.IsDeleteRevision = true;
 			result = ReadEditRevision(length, out var editRevision, EditRevisionType.Deletion);
 			characterFormat.DeleteRevision = editRevision;
 			break;
 		case RunPropertyKind.const_34:
-			characterFormat.IsDeleteRevision = true;
+			characterFormat.IsInsertRevision = true;
 			result = ReadEditRevision(length, out editRevision, EditRevisionType.Insertion);
 			characterFormat.InsertRevision = editRevision;
 			break;
@@ -356,6 +356,7 @@ internal class CharacterPropertyReader : ContentParserBase
 			// record are used.
 			characterFormat.FormatRevision = new sprぶ(characterFormat2, revisionAuthor, DateFormatter.smethod_4(revisionDate));
 			result = ApplyFormat(length, characterFormat2, null);
+			set_CharacterFormat(characterFormat);
 			break;
 		default:
 			result = ResultCodes.int_3;
@@ -442,19 +443,19 @@ internal class CharacterPropertyReader : ContentParserBase
 			result = ResultCodes.int_3;
 			break;
 		}
-		// Tint and shade are applied only together with a theme colour index from the same call.
+		// Tint and shade are applied on their own, since each arrives in a separate call.
 		if (num != -1)
 		{
 			characterFormat.TextThemeColor.method_1(UnitConverter.SchemeColorName(num));
-			if (num3 != -1)
-			{
-				// The byte is written as two uppercase hex digits, for example 191 becomes "BF".
-				characterFormat.TextThemeColor.method_3(num3.ToString("X2"));
-			}
-			if (num2 != -1)
-			{
-				characterFormat.TextThemeColor.method_5(num2.ToString("X2"));
-			}
+		}
+		if (num3 != -1)
+		{
+			// The byte is written as two uppercase hex digits, for example 191 becomes "BF".
+			characterFormat.TextThemeColor.method_3(num3.ToString("X2"));
+		}
+		if (num2 != -1)
+		{
+			characterFormat.TextThemeColor.method_5(num2.ToString("X2"));
 		}
 		return result;
 	}
