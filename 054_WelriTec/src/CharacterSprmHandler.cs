@@ -848,9 +848,8 @@ internal class CharacterSprmHandler : spr㑕, spr㑪
 	}
 
 	/// <summary>
-	/// Layout: bit 0, bit 1, bits 8 and 10 (mask 0x500) shifted down into the sprヺ field, bit 12,
-	/// then an Int32. Only bits 8 and 10 are read back, so a field value of 2 (0x200) comes back as
-	/// 0, while 5 (0x500) survives.
+	/// Layout: bit 0, bit 1, bits 8 to 10 (mask 0x700) shifted down into the sprヺ field, bit 12,
+	/// then an Int32. Bits 8 to 10 are read back, so field values 0 to 7 survive the round trip.
 	/// </summary>
 	private void ReadFormatFlags(BinaryReader reader)
 	{
@@ -858,7 +857,7 @@ internal class CharacterSprmHandler : spr㑕, spr㑪
 		int bits = reader.ReadUInt16();
 		flags.method_1((bits & 1) != 0);
 		flags.method_3((bits & 2) != 0);
-		flags.method_5((sprヺ)((bits & 0x500) >> 8));
+		flags.method_5((sprヺ)((bits & 0x700) >> 8));
 		flags.method_7((bits & 0x1000) != 0);
 		flags.method_9(reader.ReadInt32());
 		wordAttrCollection_0.SetAttr(780, flags);
