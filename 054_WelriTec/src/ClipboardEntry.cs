@@ -94,9 +94,9 @@ class ClipboardEntry
 
     private void WriteUnicodeString(string value, BinaryWriter writer)
     {
-		// Unicode length is written in characters, terminator included, e.g. "ab" writes 3 then 6
+		// Unicode length is written in bytes, terminator included, e.g. "ab" writes 6 then 6
 		// bytes; the reader treats that count as bytes.
-		writer.Write(GetCharCount(value));
+		writer.Write(GetUnicodeByteCount(value));
 		WriteUnicodeBytes(value, writer);
 	}
 
