@@ -17,7 +17,7 @@ internal class Code93AlternateCheckDigits : ICheckDigitCalculator
         {
             string a = this.ComputeCheckDigit(this.code, true);
             // The second check is taken over the data plus the first check's text. An escape
-            // result therefore adds three characters, and each gets its own weight.
+            // result counts as a single symbol with a single weight.
             string b = this.ComputeCheckDigit(this.code + a, false);
             return string.Concat(a, b);
         }
@@ -27,7 +27,7 @@ internal class Code93AlternateCheckDigits : ICheckDigitCalculator
     private string ComputeCheckDigit(string data, bool isFirst)
     {
         int num = isFirst ? 20 : 15;
-        int[] array = new int[data.Length];
+        int[] array = new int[CountSymbols(data)];
         // The weight is the 1-based position from the right, wrapped into 1..num (20 for the first
         // check, 15 for the second).
         for (int i = array.Length - 1; i >= 0; i--)
@@ -47,10 +47,17 @@ internal class Code93AlternateCheckDigits : ICheckDigitCalculator
             array[i] = num2;
         }
         int num3 = 0;
+        int p = 0;
         for (int j = 0; j < array.Length; j++)
         {
             int num4 = 0;
-            char c = data[j];
+            char c = data[p];
+            if (IsEscapeAt(data, p))
+            {
+                num4 = "$%/+".IndexOf(data[p + 1]) + 43;
+                p += 2;
+            }
+            p++;
             if ("0123456789".IndexOf(c.ToString(), StringComparison.Ordinal) > -1)
             {
                 num4 = "0123456789".IndexOf(c);
@@ -97,6 +104,21 @@ internal class Code93AlternateCheckDigits : ICheckDigitCalculator
             default:
                 throw new CheckDigitException("Invalid character in codeCheck for code93.");
         }
+    }
+
+    private static bool IsEscapeAt(string data, int p)
+    {
+        return p + 2 < data.Length && data[p] == '(' && data[p + 2] == ')' && "$%/+".IndexOf(data[p + 1]) > -1;
+    }
+
+    private static int CountSymbols(string data)
+    {
+        int n = 0;
+        for (int p = 0; p < data.Length; p += IsEscapeAt(data, p) ? 3 : 1)
+        {
+            n++;
+        }
+        return n;
     }
 
 }
