@@ -65,7 +65,7 @@ internal class Code93CheckDigits : ICheckDigitCalculator
                     throw new CheckDigitException("Invalid character in codeCheck for code93.");
                 }
                 // This needs at least three characters left after '('.
-                string text = str.Substring(0, 3);
+                string text = str.Length >= 3 ? str.Substring(0, 3) : str;
                 int value = 0;
                 if (text == "($)")
                 {
