@@ -63,9 +63,9 @@ internal partial class ColumnBalancer : LayoutBase
     if (DocumentLayout.slk().Count <= 0)
       return;
     TabLayout tabLayout = DocumentLayout.slk()[DocumentLayout.slk().Count - 1].skh().Indexer() as TabLayout;
-    // Left and Right tabs leave the bounds untouched, so only Centered and Decimal shift the
+    // Left tabs leave the bounds untouched, so only Centered, Right and Decimal shift the
     // content below.
-    if (tabLayout == null || htm == null || tabLayout.GetJustification() == Spire.Layouting.TabJustification.Left || tabLayout.GetJustification() == Spire.Layouting.TabJustification.Right)
+    if (tabLayout == null || htm == null || tabLayout.GetJustification() == Spire.Layouting.TabJustification.Left)
       return;
     RectangleF bounds = htm.sli();
     float offset = (float) tabLayout.GetNextTabPosition((double) bounds.X, (WelriTec.Documents.Paragraph) null);
