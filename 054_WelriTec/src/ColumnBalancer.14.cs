@@ -302,11 +302,11 @@ internal class ColumnBalancer : LayoutBase2
                 {
                     continue;
                 }
-                if (!(layoutItem.itl().iue(i).itk() is WelriTec.Fields.TextRange))
+                if (!(layoutItem.itl().iue(j).itk() is WelriTec.Fields.TextRange))
                 {
                     return false;
                 }
-                if ((layoutItem.itl().iue(i).itk() as WelriTec.Fields.TextRange).Text.Trim() != string.Empty)
+                if ((layoutItem.itl().iue(j).itk() as WelriTec.Fields.TextRange).Text.Trim() != string.Empty)
                 {
                     return false;
                 }
