@@ -15,7 +15,7 @@ internal partial class ColumnBalancer : LayoutBase2
 		{
 			return;
 		}
-		if (context.ku() == AlignmentMode.Left || context.ku() == AlignmentMode.Right)
+		if (context.ku() == AlignmentMode.Left)
 		{
 			return;
 		}
