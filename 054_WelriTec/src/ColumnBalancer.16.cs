@@ -48,7 +48,7 @@ internal partial class ColumnBalancer
             // straight to the walk-back loop.
             if (currentTbl.TableFormat != null && !currentTbl.TableFormat.WrapTextAround)
             {
-                int startPosition = 0;
+                int startPosition = item.GetChildItems().GetItem(index).GetChildItems().Count;
                 int startRow = startPosition;
                 AdjustKeepFollowRows(currentTbl, ref startPosition);
                 if (startPosition != 0 && startRow > startPosition)
@@ -61,10 +61,10 @@ internal partial class ColumnBalancer
                 {
                     // Keep-with-next is decided by the previous sibling. If it does not keep with
                     // next, everything after it moves and the walk stops here.
-                    formatter = item.GetChildItems().GetItem(item.GetChildItems().Count - 1).GetEntity().GetLayoutInfo() as BaseDocumentFormatter;
+                    formatter = item.GetChildItems().GetItem(index - 1).GetEntity().GetLayoutInfo() as BaseDocumentFormatter;
                     if (formatter != null && !formatter.IsKeepWithNext())
                     {
-                        SplitRowsAcrossPage(bounds, item, item.GetChildItems().Count - 1, lastIndex);
+                        SplitRowsAcrossPage(bounds, item, index - 1, lastIndex);
                         return entity;
                     }
 
@@ -129,7 +129,7 @@ internal partial class ColumnBalancer
                     // first child, so a table that already starts the area is not pushed on
                     // endlessly.
                     if (keepRowCount != 0 && rowCount > keepRowCount
-                        && (GetOwnerLayout().GetParentItem().GetItems().Count > 2 || previousIndex > 0))
+                        && ((GetOwnerLayout().GetParentItem() != null && GetOwnerLayout().GetParentItem().GetItems().Count > 2) || previousIndex > 0))
                     {
                         SplitTableAtRow(bounds, item, previousItem, previousIndex, lastIndex, rowCount, keepRowCount);
                         return splitContent;
