@@ -72,7 +72,11 @@ continue;
 Font rangeFont=eiq().rqn(textRange);
 // The taller font is kept and the other is disposed, so only one font is held at a time.
 if(rangeFont!=null&&eiq().rqw(font)<eiq().rqw(rangeFont))
+{
+if(font!=null)
+font.Dispose();
 font=rangeFont;
+}
 else if(rangeFont!=null)
 rangeFont.Dispose();
 maxHeight=System.Math.Max(maxHeight,element.slk()[index].sli().Height);
@@ -89,7 +93,10 @@ if(listParagraph!=null
 {
 Font listFont=eiq().rqr(listParagraph.ListFormat.CurrentListLevel.CharacterFormat);
 if(font!=null&&eiq().rqw(font)<eiq().rqw(listFont))
+{
+font.Dispose();
 font=listFont;
+}
 else if(listFont!=null)
 listFont.Dispose();
 }
@@ -120,10 +127,10 @@ return lineHeight;
 Section section=paragraph.cat();
 if(section==null||section.PageSetup.PitchType==GridPitchType.NoGrid||section.PageSetup.PitchType==GridPitchType.SnapToChars)
 return lineHeight;
-float height=fontHeight;
+float height=lineHeight;
 float pitch=section.PageSetup.LinePitch;
 // The height is rounded up to a whole number of grid pitches; e.g. height 20 with pitch 18 gives 2
-// lines = 36, while 36 gives exactly 2. fontHeight is only set under the Multiple rule.
+// lines = 36, while 36 gives exactly 2.
 float remainder=height%pitch;
 int lines=(int)(height/pitch);
 if(remainder!=0f)
