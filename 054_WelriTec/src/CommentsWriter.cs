@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using WelriTec;
 using WelriTec.Collections;
 using WelriTec.Documents;
@@ -35,7 +36,7 @@ internal class CommentsWriter : WriterBase
 			}
 			if (comment.Format.DateTime != DateTime.MinValue)
 			{
-				Writer.method_78(5, comment.Format.DateTime.ToString());
+				Writer.method_78(5, comment.Format.DateTime.ToString(CultureInfo.InvariantCulture));
 			}
 			string value = "";
 			// Only the text ranges of the first paragraph are collected. Other paragraphs and
