@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 internal class ConnectorFactory
@@ -56,7 +57,7 @@ internal class ConnectorFactory
         // Count is the number of whole steps in the length plus two, so the zigzag reaches or
         // passes the end point. Length 10 with step 4 gives 4 points. A negative length yields at
         // most 2.
-        int count = (int)(length / step) + 2;
+        int count = Math.Max(1, (int)(length / step) + 2);
         float[] coords = new float[count * 2];
         coords[0] = origin.X;
         coords[1] = origin.Y;
@@ -109,7 +110,7 @@ internal class ConnectorFactory
         float length = GetLength(start, end, horizontal);
         float span = length + amplitude * 2f;
         // There are two vertices per unit of span. A span of 20 gives 41 points.
-        int count = (int)(span * 2f) + 1;
+        int count = Math.Max(1, (int)(span * 2f) + 1);
         float[] coords = new float[count * 2];
         coords[0] = origin.X;
         coords[1] = origin.Y;
