@@ -79,7 +79,8 @@ internal partial class ContentLayouter : IDisposable
     {
         // The first range is handled together with the field here, so the loop below starts at
         // index 1 and does not compress it twice.
-        if (field != null && field.GetCompressedPunctuations().Count > 0)
+        bool fieldFirst = field != null && field.GetCompressedPunctuations().Count > 0;
+        if (fieldFirst)
         {
             RemoveAdjacentMarks(field.GetCompressedPunctuations(), field.GetText().Length);
             if (ranges.Count > 0)
@@ -90,7 +91,7 @@ internal partial class ContentLayouter : IDisposable
             }
         }
 
-        int start = field != null && field.GetCompressedPunctuations().Count > 0 ? 1 : 0;
+        int start = fieldFirst ? 1 : 0;
         for (int i = start; i < ranges.Count; i++)
         {
             ranges[i].CompressPunctuation(renderer, true);
@@ -192,8 +193,9 @@ internal partial class ContentLayouter : IDisposable
             if (i == 0 && marks[i].GetIndex() != 0
                 && PunctuationRules.IsOpening(marks[i].GetCharacter()))
             {
-                DetachMark(marks[i]);
-                marks.RemoveAt(i);
+                PunctuationMark detached = marks[i];
+                DetachMark(detached);
+                marks.Remove(detached);
                 i--;
                 continue;
             }
@@ -202,8 +204,9 @@ internal partial class ContentLayouter : IDisposable
             if (i == marks.Count - 1 && marks[i].GetIndex() != textLength - 1
                 && PunctuationRules.IsClosing(marks[i].GetCharacter()))
             {
-                DetachMark(marks[i]);
-                marks.RemoveAt(i);
+                PunctuationMark detached = marks[i];
+                DetachMark(detached);
+                marks.Remove(detached);
                 i--;
                 continue;
             }
@@ -212,8 +215,9 @@ internal partial class ContentLayouter : IDisposable
             if (i > 0 && PunctuationRules.IsOpening(marks[i].GetCharacter())
                 && marks[i - 1].GetIndex() + 1 != marks[i].GetIndex())
             {
-                DetachMark(marks[i]);
-                marks.RemoveAt(i);
+                PunctuationMark detached = marks[i];
+                DetachMark(detached);
+                marks.Remove(detached);
                 i--;
                 continue;
             }
@@ -222,8 +226,9 @@ internal partial class ContentLayouter : IDisposable
             if (i < marks.Count - 1 && PunctuationRules.IsClosing(marks[i].GetCharacter())
                 && marks[i].GetIndex() + 1 != marks[i + 1].GetIndex())
             {
-                DetachMark(marks[i]);
-                marks.RemoveAt(i);
+                PunctuationMark detached = marks[i];
+                DetachMark(detached);
+                marks.Remove(detached);
                 i--;
             }
         }
