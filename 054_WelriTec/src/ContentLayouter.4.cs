@@ -266,7 +266,7 @@ internal partial class ContentLayouter : IDisposable
 		{
 			pageBounds = new RectangleF(pageBounds.X, pageBounds.Y, width, pageBounds.Height);
 		}
-		else if (pageBounds.Height > availableHeight && availableWidth == 0f)
+		else if (pageBounds.Height > height && availableWidth == 0f)
 		{
 			pageBounds = new RectangleF(pageBounds.X, pageBounds.Y, pageBounds.Width, height);
 		}
@@ -278,7 +278,7 @@ internal partial class ContentLayouter : IDisposable
 			for (int num3 = num - 1; num3 >= 0; num3--)
 			{
 				ContentLayouter sibling = ᜈ().ᜀ(num3);
-				if ((sibling == null || ShouldSkip(sibling)) && sibling.dpj() is ParagraphBase)
+				if (sibling != null && ShouldSkip(sibling) && sibling.dpj() is ParagraphBase)
 				{
 					num2 += sibling.dpg().Width;
 				}
