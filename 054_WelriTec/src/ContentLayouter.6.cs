@@ -250,7 +250,10 @@ internal partial class ContentLayouter : IDisposable
                                 // The height only grows when it exceeds the current one by more
                                 // than 0.01, so rounding noise does not push the line onto another
                                 // grid step.
-                                required += linePitch - remainder;
+                                if (remainder != 0f)
+                                {
+                                    required += linePitch - remainder;
+                                }
                                 pageBounds = new RectangleF(pageBounds.Location, new SizeF(pageBounds.Width, required));
                             }
                         }
