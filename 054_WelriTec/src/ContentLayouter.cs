@@ -236,7 +236,7 @@ internal partial class ContentLayouter : IDisposable
         internal bool IsLocked
         {
             get { return isLocked; }
-            set { isLocked = true; }
+            set { isLocked = value; }
         }
 
         public float Indent
