@@ -23,8 +23,8 @@ internal class ContourTracer
             float width  = instance.imageWidth;
             float height = instance.imageHeight;
             // The traced points are in pixel units. They are scaled to the bounds size and then
-            // moved to its origin, and only when the sizes differ and neither is zero or empty.
-            if (bounds.Width != width || bounds.Height != height)
+            // moved to its origin, and only when the sizes or origin differ and neither is zero or empty.
+            if (bounds.Width != width || bounds.Height != height || bounds.X != 0 || bounds.Y != 0)
             {
                 if (width != 0 && height != 0 && bounds != RectangleF.Empty)
                 {
@@ -74,7 +74,7 @@ internal class ContourTracer
             PointPolygon polygon = new PointPolygon();
             int segmentEnd = h;
 
-            bool open = true;
+            bool open = false;
 
             // Rows are walked bottom to top, adding the right edge of each row. A row with no set
             // pixel closes the current polygon, and its left edges are appended in ascending row
