@@ -99,11 +99,11 @@ class ConvertBRepToOpenGLVisitor : IPropertySource {
 		// b starts at 0.25 so the first sample at c = 0 is always emitted; afterwards a point is
 		// kept when d exceeds 0.005 or when a quarter of the parameter range has passed since the
 		// last kept point.
-		for (float b = 0.25f, c = 0; c <= 1; c += a) {
+		for (float b = 0.25f, c = 0; c <= 1; c = (c < 1 && c + a > 1) ? 1 : c + a) {
 			double d = GeometryHelper.aawi(A_0.__n5ef6fdf32513aa7cd11f72be(), c);
 			b += a;
-			// The c == 1 test only holds when repeated float addition lands exactly on 1, so the
-			// end point is not guaranteed to be emitted.
+			// The last step is clamped so c lands exactly on 1, so the c == 1 test always
+			// emits the end point.
 			if (d > 0.005 || b >= 0.25f || c == 1) {
 				PointF e = GeometryHelper.aawj(A_0.__n5ef6fdf32513aa7cd11f72be(), c);
 				Vertex3 p = new Vertex3(e.X, e.Y, -metrics.yrd());
