@@ -353,6 +353,8 @@ internal partial class CssBorderParser : IDisposable, ITextInserter
 				IsSealed = this.IsSealed,
 				IsMerged = this.IsMerged,
 				IsInherited = this.IsInherited,
+				isFontSizeDefault = this.isFontSizeDefault,
+				isUntouched = this.isUntouched,
 				Borders = Borders
 			};
 		}
