@@ -113,7 +113,7 @@ internal partial class CssBorderParser : IDisposable, ITextInserter
                             attribute.Value = attribute.Value.Substring(0, attribute.Value.IndexOf("%"));
                         }
 
-                        table.PreferredTableWidth.method_76(Convert.ToSingle(attribute.Value.Replace("%", string.Empty)));
+                        table.PreferredTableWidth.method_76(Convert.ToSingle(attribute.Value.Replace("%", string.Empty), CultureInfo.InvariantCulture));
                         table.TableFormat.IsAutoResized = false;
                         // A percentage width in a nested table gives enclosing tables a 100% width
                         // if they have none.
