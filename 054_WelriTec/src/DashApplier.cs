@@ -212,7 +212,8 @@ internal class DashApplier : spr䟒
 			{
 				VectorLine line = new VectorLine(previous, current);
 				System.Drawing.PointF[] found = new System.Drawing.PointF[1];
-				int direction = Math.Sign(current.X - previous.X) * Math.Sign(current.Y - previous.Y);
+				int direction = Math.Sign(current.X - previous.X);
+				direction = ((direction == 0) ? Math.Sign(current.Y - previous.Y) : direction);
 				line.method_7(current, -direction * (float)(segmentEnd - distance), found);
 				result.Add(found[0]);
 			}
