@@ -175,9 +175,8 @@ internal class DashedStrokeSplitter : spr䟒
                 built = spr䞼.ᜀ(built);
                 built.ᜀ(brush);
             }
-            // The result is read from the context again rather than taken from the value adjusted
-            // above.
-            result = this.context.method_7();
+            // The result is the value adjusted above.
+            result = built;
         }
         catch (Exception)
         {
@@ -417,6 +416,7 @@ internal class DashedStrokeSplitter : spr䟒
     private spr䟡 OffsetPoints(spr䟡 polyline, int count, float distance)
     {
         bool closed = this.context.method_16();
+        bool wasClosed = closed;
         // When the first and last points coincide, the duplicate is dropped and the chain is
         // treated as closed.
         if (spr㾆.ᜀ((PointF)polyline.ᜁ()[0], (PointF)polyline.ᜁ()[count - 1]))
@@ -426,8 +426,9 @@ internal class DashedStrokeSplitter : spr䟒
         }
         System.Collections.ArrayList lines = new System.Collections.ArrayList(count);
         this.AddOffsetLines(polyline, lines, count, distance);
-        spr䟡 result = new spr䟡(this.IntersectOffsetLines(polyline, (VectorLine[])lines.ToArray(typeof(VectorLine)), distance, count));
         this.context.method_17(closed);
+        spr䟡 result = new spr䟡(this.IntersectOffsetLines(polyline, (VectorLine[])lines.ToArray(typeof(VectorLine)), distance, count));
+        this.context.method_17(wasClosed);
         return result;
     }
 
