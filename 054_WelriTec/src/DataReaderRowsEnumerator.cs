@@ -56,7 +56,13 @@ class DataReaderRowsEnumerator : WelriTec.Reporting.IRowsEnumerator
 
     string WelriTec.Reporting.IRowsEnumerator.TableName
     {
-        get { return _reader.GetSchemaTable().TableName; }
+        get
+        {
+            DataTable schema = _reader.GetSchemaTable();
+            if (schema != null && schema.Rows.Count > 0 && schema.Columns.Contains("BaseTableName"))
+                return schema.Rows[0]["BaseTableName"].ToString();
+            return string.Empty;
+        }
     }
 
     bool WelriTec.Reporting.IRowsEnumerator.IsEnd
