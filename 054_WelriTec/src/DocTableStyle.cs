@@ -153,7 +153,7 @@ partial class DocTableStyle : Style, ITableStyleHost {
 
     /// <summary>
     /// Paragraph formatting is rebuilt and reparented to the clone. Cell, row and table formats are
-    /// parented to this style. Conditional entries are copied only when they are cloneable, and the
+    /// parented to the clone. Conditional entries are copied only when they are cloneable, and the
     /// first one for each key is kept.
     /// </summary>
     override protected object CloneImpl() {
@@ -164,13 +164,13 @@ partial class DocTableStyle : Style, ITableStyleHost {
         result.m_ParaPr.apa(result);
         result.pik = new TableCellFormat(this.Document);
         result.pik.ImportContainer(this.TableCellProperties());
-        result.pik.apa(this);
+        result.pik.apa(result);
         result.pil = new TableRowFormat(this.Document);
         result.pil.ImportContainer(this.TableRowProperties());
-        result.pil.apa(this);
+        result.pil.apa(result);
         result.pim = new TableFormatSettings(this.Document);
         result.pim.ImportContainer(this.TableProperties());
-        result.pim.apa(this);
+        result.pim.apa(result);
         if (this.pin != null && this.pin.Count > 0) {
             foreach (var i in this.pin) {
                 var value = i.Value as ICloneable;
