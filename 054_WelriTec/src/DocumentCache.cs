@@ -313,6 +313,11 @@ internal class DocumentCache
             result = FindOrCreate(data, false);
         }
 
+        if (image != null)
+        {
+            image.Dispose();
+        }
+
         return result;
     }
 }
