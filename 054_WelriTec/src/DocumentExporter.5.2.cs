@@ -387,6 +387,8 @@ internal sealed partial class DocExporter
                             && document.Styles.FixedIndex14StyleName != null
                             && document.Styles.FixedIndex14StyleName != string.Empty)
                         {
+                            // The next pass handles this same style again, now at slot 14.
+                            i--;
                             continue;
                         }
 
