@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -471,11 +472,11 @@ internal class DocumentFormatWriter
 		{
 			writer.method_78(0, author);
 		}
-		// DateTime.MinValue marks an unset date. Other dates are written with ToString, so the
-		// text follows the current culture.
+		// DateTime.MinValue marks an unset date. Other dates are written with ToString using the
+		// invariant culture, so the text is the same on every machine.
 		if (date != DateTime.MinValue)
 		{
-			writer.method_78(1, date.ToString());
+			writer.method_78(1, date.ToString(CultureInfo.InvariantCulture));
 		}
 		if (!string.IsNullOrEmpty(id))
 		{
@@ -731,7 +732,7 @@ internal class DocumentFormatWriter
 		}
 		if (document.Endnotes != null)
 		{
-			using FootnoteWriter endnoteWriter = new FootnoteWriter(this, ref document, 10);
+			using FootnoteWriter endnoteWriter = new FootnoteWriter(this, ref document, 11);
 			endnoteWriter.WriteByte(11);
 			endnoteWriter.WriteFootnotes(document.Endnotes);
 		}
