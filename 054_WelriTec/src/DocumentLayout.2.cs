@@ -355,7 +355,8 @@ internal partial class DocumentLayout : IDisposable
                     result = item;
                     // An identity matrix reads the scans in page coordinates. The first match
                     // wins.
-                    result.SetVisibleRects(region.GetRegionScans(new Matrix()));
+                    using (Matrix identity = new Matrix())
+                        result.SetVisibleRects(region.GetRegionScans(identity));
                     break;
                 }
             }
