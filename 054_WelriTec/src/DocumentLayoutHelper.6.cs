@@ -183,9 +183,9 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             || (GetOwner() is TextSegment
                 && (GetOwner() as TextSegment).Text != null
                 && (GetOwner() as TextSegment).Text.Length == 1)) {
-            // This relies on textRange being non-null here. A one-character segment whose source
-            // is not a TextRange fails at this point.
-            if (textRange.OwnerParagraph != null) {
+            // A one-character segment whose source is not a TextRange has no textRange and is
+            // skipped at this point.
+            if (textRange != null && textRange.OwnerParagraph != null) {
                 if (textRange.OwnerParagraph.IsInCell) {
                     objectWidth = eiq().GetAvailableHeight((WelriTec.DocumentObject)textRange);
                     if (size.Width > objectWidth) {
