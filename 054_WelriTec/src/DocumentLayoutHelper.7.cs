@@ -257,6 +257,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
         else if (this.GetOwner() is TextSegment && (this.GetOwner() as TextSegment).Source is TextRange)
             text = (this.GetOwner() as TextSegment).Source as TextRange;
 
+        if (text == null)
+            return false;
+
         // Text that is not owned by a paragraph falls back to its empty-paragraph owner.
         if (text.OwnerParagraph != null)
             paragraph = text.OwnerParagraph;
