@@ -47,7 +47,7 @@ internal partial class DocumentLayouter : IHasSource, System.IDisposable
 
             // When the same paragraph is reached again, the previous table-of-contents page entry
             // is dropped so only one entry remains per paragraph.
-            if (ReferenceEquals(paragraph, lastParagraph))
+            if (isHeading && ReferenceEquals(paragraph, lastParagraph) && nsc().Count > 0)
                 nsc().RemoveAt(nsc().Count - 1);
         }
 
