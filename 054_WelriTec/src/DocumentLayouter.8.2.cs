@@ -331,7 +331,7 @@ internal partial class DocumentLayouter : IHasSource, IDisposable
             // If the picture would run past the bottom of the page, it is moved up so its bottom
             // meets the page edge. If it starts above the page or is taller than the page, its top
             // is set to 0.
-            if (bounds.Y + height > pageHeight)
+            if (bounds.Y + height > pageHeight && height <= pageHeight)
             {
                 child.Bounds = new RectangleF(bounds.X, pageHeight - height, bounds.Width, bounds.Height);
             }
@@ -363,12 +363,12 @@ internal partial class DocumentLayouter : IHasSource, IDisposable
                     table.TableFormat.WrapTextAround = false;
                 }
             }
-            // This branch checks the parent's container, but the cast is on the child. A child
-            // that is not a picture makes the cast null.
+            // This branch checks the parent's container and casts the child. A child that is not a
+            // picture gives null and is left as it is.
             if (box.Container is DocPicture)
             {
                 DocPicture floatingPicture = child.Container as DocPicture;
-                if (floatingPicture.TextWrappingStyle != TextWrappingStyle.Inline)
+                if (floatingPicture != null && floatingPicture.TextWrappingStyle != TextWrappingStyle.Inline)
                 {
                     // Non-inline pictures inside a picture box are forced to square wrapping.
                     floatingPicture.TextWrappingStyle = TextWrappingStyle.Square;
