@@ -90,7 +90,7 @@ internal partial class DocumentLayouter : LayoutBase, IDisposable
             // If the picture's bottom would pass the page height, it is pulled up so its bottom
             // sits on the page edge. Example: page height 842, height 200, Y 700 gives a new Y of
             // 642.
-            if (box.Y + height > CurrentPage().GetPageSetup().PageSize.Height)
+            if (box.Y + height > CurrentPage().GetPageSetup().PageSize.Height && height <= CurrentPage().GetPageSetup().PageSize.Height)
             {
                 child.Box(new RectangleF(child.Box().X, CurrentPage().GetPageSetup().PageSize.Height - height, child.Box().Width, child.Box().Height));
             }
@@ -128,7 +128,7 @@ internal partial class DocumentLayouter : LayoutBase, IDisposable
                 if (parent.Owner() is DocPicture)
                 {
                     DocPicture docPicture = child.Owner() as DocPicture;
-                    if (docPicture.TextWrappingStyle != TextWrappingStyle.Inline)
+                    if (docPicture != null && docPicture.TextWrappingStyle != TextWrappingStyle.Inline)
                     {
                         docPicture.TextWrappingStyle = TextWrappingStyle.Square;
                     }
