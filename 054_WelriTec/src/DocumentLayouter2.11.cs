@@ -94,6 +94,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase
 
             foreach (LayoutBox3 child in childrenToLayout)
             {
+                ApplyTextWrapping(child, true);
                 ApplyFootnoteLayout(child, true);
                 crz.Children.cxl(child);
             }
