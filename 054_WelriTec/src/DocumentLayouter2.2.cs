@@ -111,7 +111,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                 }
             }
         }
-        if (crz.Children().Count > 0) {
+        if (crz != null && crz.Children().Count > 0) {
             Section section2 = crz.Container() is Section ? crz.Container() as Section : (crz.Container() is LayoutContainer ? (crz.Container() as LayoutContainer).oyz() as Section : null);
             if (section2 != null && section2.Columns.Count > 1 && !section2.ReLayout && !section2.IsColumnsBreak && section2.NextSibling is Section && (section2.NextSibling as Section).BreakCode == SectionBreakType.NoBreak) {
                 DocumentObject documentObject = crz.Children()[crz.Children().Count - 1].Container() as DocumentObject;
