@@ -26,8 +26,8 @@ internal class DocumentLoader
 
 	/// <summary>
 	/// A value of -1 marks a table as absent from the file, and ReadTables skips every table still
-	/// at -1. The dictionary is never reset, so offsets found in one load remain for the next load
-	/// on the same instance.
+	/// at -1. ReadTableOffsets resets every entry to -1 before reading, so offsets found in one load
+	/// do not remain for the next load on the same instance.
 	/// </summary>
 	private Dictionary<string, long> tableSeeks = new Dictionary<string, long>
 	{
@@ -93,9 +93,9 @@ internal class DocumentLoader
 			writer.WriteDocument(ref document);
 			binaryStream.method_71();
 			binaryStream.method_126();
-			// OpenOrCreate does not truncate the file. When the existing file is longer than the
-			// new data, its trailing bytes remain after the written content.
-			using (FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+			// Create truncates an existing file, so no bytes of earlier content remain after the
+			// written content.
+			using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
 			{
 				fileStream.Write(binaryStream.method_120(), 0, (int)binaryStream.method_119());
 				fileStream.Flush();
@@ -144,10 +144,11 @@ internal class DocumentLoader
 		binaryStream.method_29(document);
 		docReader = new DocReader(binaryStream, document, true);
 		// Every step inside reports a status code, and anything other than ResultCodes.int_2
-		// aborts the load. The stream is then left open and document.bool_2 stays set, because the
-		// throw skips both of the following lines.
+		// aborts the load. The stream is then closed and document.bool_2 cleared before the throw.
 		if (ResultCodes.int_2 != ReadTables())
 		{
+			binaryStream.Close();
+			document.bool_2 = false;
 			throw new Exception("Read Stream Error");
 		}
 		binaryStream.Close();
@@ -159,6 +160,10 @@ internal class DocumentLoader
 	{
 		tableKinds = new List<byte>();
 		tableOffsets = new List<long>();
+		foreach (string key in new List<string>(tableSeeks.Keys))
+		{
+			tableSeeks[key] = -1L;
+		}
 		int num2 = ResultCodes.int_2;
 		byte b = binaryStream.method_94();
 		// The count is a single byte, so a file can list at most 255 tables. If the count is zero,
@@ -305,8 +310,10 @@ internal class DocumentLoader
 		{
 			noteBuilder.IsFootnote = true;
 			num = binaryStream.method_89(tableSeeks["nFootnoteTableSeek"]);
-			// The seek status assigned just above is overwritten here without being checked. Only
-			// the result of processing the notes decides whether loading continues.
+			if (num != ResultCodes.int_2)
+			{
+				return num;
+			}
 			num = noteBuilder.ProcessNotes();
 			if (num != ResultCodes.int_2)
 			{
@@ -317,6 +324,10 @@ internal class DocumentLoader
 		{
 			noteBuilder.IsFootnote = false;
 			num = binaryStream.method_89(tableSeeks["nEndnoteTableSeek"]);
+			if (num != ResultCodes.int_2)
+			{
+				return num;
+			}
 			num = noteBuilder.ProcessNotes();
 			if (num != ResultCodes.int_2)
 			{
