@@ -87,7 +87,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 							{
 								Canvas.TranslateTransform(0f, 0f);
 								Canvas.RotateTransform(rotationAngle);
-								Canvas.TranslateTransform(0f, blockSize.Height);
+								Canvas.TranslateTransform(-blockSize.Height, 0f);
 							}
 							else
 							{
@@ -109,7 +109,6 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 							if (layout.ZoomFactor != 1f && layout.ZoomFactor > 0f)
 							{
 								GraphicsState zoomState = Canvas.Save();
-								Canvas.TranslateTransform(point.X, point.Y);
 								Canvas.ScaleTransform(layout.ZoomFactor, 1f);
 								Canvas.DrawString(charText, charFont, brush, 0f, 0f, format);
 								Canvas.Restore(zoomState);
@@ -127,7 +126,6 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 							if (layout.ZoomFactor != 1f && layout.ZoomFactor > 0f)
 							{
 								GraphicsState zoomState = Canvas.Save();
-								Canvas.TranslateTransform(point.X, point.Y);
 								Canvas.ScaleTransform(layout.ZoomFactor, 1f);
 								Canvas.DrawString(charText, charFont, brush, 0f, 0f, format);
 								Canvas.Restore(zoomState);
@@ -204,6 +202,10 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 						}
 						Canvas.Restore(state);
 					}
+					if (charFont != font)
+					{
+						charFont.Dispose();
+					}
 					// Advances by the measured width, plus Scale when it is set. The extra gap is
 					// painted with the fill run so an underline spans it. For example, a width of
 					// 6 and a Scale of 2 move x by 8.
@@ -251,7 +253,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 						{
 							Canvas.TranslateTransform(0f, 0f);
 							Canvas.RotateTransform(rotationAngle);
-							Canvas.TranslateTransform(0f, blockSize.Height);
+							Canvas.TranslateTransform(-blockSize.Height, 0f);
 						}
 						else
 						{
@@ -270,7 +272,6 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 						if (layout.ZoomFactor != 1f && layout.ZoomFactor > 0f)
 						{
 							GraphicsState zoomState = Canvas.Save();
-							Canvas.TranslateTransform(point.X, point.Y);
 							Canvas.ScaleTransform(layout.ZoomFactor, 1f);
 							Canvas.DrawString(text, textFont, brush, 0f, 0f, format);
 							Canvas.Restore(zoomState);
@@ -288,7 +289,6 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
 						if (layout.ZoomFactor != 1f && layout.ZoomFactor > 0f)
 						{
 							GraphicsState zoomState = Canvas.Save();
-							Canvas.TranslateTransform(point.X, point.Y);
 							Canvas.ScaleTransform(layout.ZoomFactor, 1f);
 							Canvas.DrawString(text, textFont, brush, 0f, 0f, format);
 							Canvas.Restore(zoomState);
