@@ -70,7 +70,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 }
                 else if (!table.TableFormat.Paddings.IsEmpty)
                 {
-                    rightPadding = table.TableFormat.Paddings.PaddingWidth;
+                    rightPadding = table.TableFormat.Paddings.Right;
                 }
                 else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault)
                 {
