@@ -182,11 +182,13 @@
 
             if (pictureMark.IsWashout)
             {
-                bitmap = CreateWashedOutBitmap(bitmap, .5f, bounds);
+                using (Bitmap source = bitmap)
+                    bitmap = CreateWashedOutBitmap(source, .5f, bounds);
                 Canvas.DrawImage(bitmap, bounds);
             }
             else
                 Canvas.DrawImage(bitmap, bounds);
+            bitmap.Dispose();
 
         }
 
@@ -223,6 +225,7 @@
                 //draws image with our property object
                 g.DrawImage(srcImg, new Rectangle(0, 0, srcImg.Width + 1, srcImg.Height + 1), 0, 0, srcImg.Width + 1, srcImg.Height + 1, GraphicsUnit.Pixel, imgAttributes);
             }
+            imgAttributes.Dispose();
             return resultImg;
         }
         #endregion
@@ -255,6 +258,7 @@
                 p2 = new PointF(tbxBounds.Left, tbxBounds.Bottom);
                 Canvas.DrawLine(textPen, p1, p2);
             }
+            textPen.Dispose();
         }
         #endregion
     }
