@@ -19,10 +19,10 @@ internal partial class DocumentPainter : DocumentLayouter, System.IDisposable {
         System.Drawing.PointF p4 = new System.Drawing.PointF(rect.X, rect.Y + rect.Height);
         // The angle is passed to Math.Cos and Math.Sin as radians, so a value of 90 is not a
         // quarter turn; only the exact values 0 and ±360 skip the rotation.
-        System.Drawing.PointF rotatedP1 = RotatePoint(p1, center, (double)rotation);
-        System.Drawing.PointF rotatedP2 = RotatePoint(p2, center, (double)rotation);
-        System.Drawing.PointF rotatedP3 = RotatePoint(p3, center, (double)rotation);
-        System.Drawing.PointF rotatedP4 = RotatePoint(p4, center, (double)rotation);
+        System.Drawing.PointF rotatedP1 = RotatePoint(p1, center, rotation);
+        System.Drawing.PointF rotatedP2 = RotatePoint(p2, center, rotation);
+        System.Drawing.PointF rotatedP3 = RotatePoint(p3, center, rotation);
+        System.Drawing.PointF rotatedP4 = RotatePoint(p4, center, rotation);
         // The bounding box comes from the extremes of all four turned corners; for a 2x2 square
         // turned by pi/4 radians, width and height become about 2.83.
         float minX = System.Math.Min(rotatedP1.X, System.Math.Min(rotatedP2.X, System.Math.Min(rotatedP3.X, rotatedP4.X)));
@@ -34,11 +34,9 @@ internal partial class DocumentPainter : DocumentLayouter, System.IDisposable {
 
     private System.Drawing.PointF RotatePoint(System.Drawing.PointF p1, System.Drawing.PointF center, float angle)
     {
-        // Both coordinates use the negated angle, but the y line adds the sine term where a
-        // standard rotation subtracts it and uses x-offset times cosine, so the result depends on
-        // this exact formula.
+        // Both coordinates use the negated angle in the standard rotation formula.
         float x = (float)((p1.X - center.X) * System.Math.Cos((double)(-angle)) - (p1.Y - center.Y) * System.Math.Sin((double)(-angle))) + center.X;
-        float y = (float)((p1.X - center.X) * System.Math.Cos((double)(-angle)) + (p1.Y - center.Y) * System.Math.Sin((double)(-angle))) + center.Y;
+        float y = (float)((p1.X - center.X) * System.Math.Sin((double)(-angle)) + (p1.Y - center.Y) * System.Math.Cos((double)(-angle))) + center.Y;
         return new System.Drawing.PointF(x, y);
     }
 
