@@ -40,10 +40,10 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
         if (paragraph.IsInCell)
         {
             WelriTec.TableCell tableCell = paragraph.Owner as WelriTec.TableCell;
-            WelriTec.TableRow ownerRow = tableCell.OwnerRow;
-            WelriTec.Table ownerTable = ownerRow.OwnerTable;
             if (tableCell != null)
             {
+                WelriTec.TableRow ownerRow = tableCell.OwnerRow;
+                WelriTec.Table ownerTable = ownerRow.OwnerTable;
                 float left = tableCell.Bounds.Left;
                 float layoutWidth = tableCell.LayoutWidth;
                 float padding = 0f;
@@ -62,7 +62,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                     }
                     else if (!ownerTable.TableFormat.Paddings.IsEmpty)
                     {
-                        padding = ownerTable.TableFormat.Paddings.PaddingWidth;
+                        padding = ownerTable.TableFormat.Paddings.Right;
                     }
                     else if (ownerRow.RowFormat.Paddings.IsDefault && ownerTable.TableFormat.Paddings.IsDefault)
                     {
