@@ -147,18 +147,22 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 {
                     centerStart = index;
                     canStartCenter = false;
-                    TabStopLayout previousTab = A_0.Children[index - 1].Owner.GetLayoutInfo() as TabStopLayout;
+                    TabStopLayout previousTab = index >= 1 ? A_0.Children[index - 1].Owner.GetLayoutInfo() as TabStopLayout : null;
                     int ownerIndex = FindTabOwnerIndex(A_0, centerStart);
                     // A centred run is centred on the stop by comparing half its width with the
                     // gap. For example, a gap of 100 and a run of 60 give a half width of 30, so
                     // the tab width and the shift are both 70.
                     float halfWidth = (A_0.Children[ownerIndex].Bounds.Right - A_0.Children[centerStart].Bounds.X) / 2f;
-                    float tabWidth = previousTab.currentStop.ekk() - A_0.Children[centerStart].Bounds.X;
-                    if (halfWidth < tabWidth)
+                    float tabWidth = previousTab == null ? 0f : previousTab.currentStop.ekk() - A_0.Children[centerStart].Bounds.X;
+                    if (previousTab != null && halfWidth < tabWidth)
                     {
                         offset = tabWidth - halfWidth;
                         LayoutBlock tabBlock = A_0.Children[centerStart - 1];
                         tabBlock.Bounds = new System.Drawing.RectangleF(tabBlock.Bounds.X, tabBlock.Bounds.Y, offset, tabBlock.Bounds.Height);
+                    }
+                    else
+                    {
+                        offset = 0f;
                     }
                 }
             }
