@@ -233,6 +233,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable {
             }
             // separator is reset for each range, so it is taken from the range that matched.
             separator = 0;
+            hasDigit = false;
             char[] chars = range.Text.ToCharArray();
             int position = 0;
             while (position < chars.Length) {
