@@ -218,7 +218,10 @@ internal sealed class DocumentRenderer
 		if (linkNode != null)
 		{
 			pathBuilder.PopNode();
-			pageSource.imethod_16();
+			if (linkNode.ᜀ() != null)
+			{
+				pageSource.imethod_16();
+			}
 			linksEnabled = true;
 		}
 	}
