@@ -17,6 +17,7 @@ internal class DocumentSettingsHolder : OwnerHolder
 
 	public DocumentSettingsHolder(Document A_0) : base(A_0, A_0)
 	{
+		this.document = A_0;
 	}
 
 	internal Document Document
