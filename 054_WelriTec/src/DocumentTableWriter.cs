@@ -156,7 +156,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 		// offset and length in fib come from the stream position, so this order sets where each
 		// table ends up in the file.
 		WriteTextRecords(fib, mainLimit, headerLimit);
-		WriteParagraphRecords(fib, mainLimit);
+		WriteParagraphRecords(fib, mainLimit, headerLimit);
 		WriteCharacterRecords(fib);
 	}
 
@@ -189,8 +189,8 @@ internal class DocumentTableWriter : BinaryIoHelper
 	{
 		CharacterPropertyList record;
 		// A TextBox subdocument reads from the main paragraph records and every other value reads
-		// from the header records. GetRecordAt returns null for an index out of range, and pvs is
-		// then called on that null.
+		// from the header records. GetRecordAt returns null for an index out of range or a missing
+		// list, and 0 is then returned.
 		if (subdocument == WordSubdocument.TextBox)
 		{
 			record = GetRecordAt(MainParagraphRecords(), index);
@@ -198,6 +198,10 @@ internal class DocumentTableWriter : BinaryIoHelper
 		else
 		{
 			record = GetRecordAt(HeaderParagraphRecords(), index);
+		}
+		if (record == null)
+		{
+			return 0;
 		}
 		return record.pvs();
 	}
@@ -310,7 +314,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 		}
 	}
 
-	private void WriteParagraphRecords(FileInformationBlock fib, int limit)
+	private void WriteParagraphRecords(FileInformationBlock fib, int limit, int headerLimit)
 	{
 		if (MainParagraphRecords() != null)
 		{
@@ -321,7 +325,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 		if (HeaderParagraphRecords() != null)
 		{
 			fib.osb((int)stream.Position);
-			WriteParagraphList(HeaderParagraphRecords(), limit);
+			WriteParagraphList(HeaderParagraphRecords(), headerLimit);
 			fib.ome((int)(stream.Position - fib.osq()));
 		}
 	}
@@ -385,8 +389,8 @@ internal class DocumentTableWriter : BinaryIoHelper
 
 	private CharacterPropertyList GetRecordAt(SortedItemList<int, CharacterPropertyList> list, int index)
 	{
-		// Returns null instead of throwing for an index outside 0..Count-1.
-		if (index <= list.Count - 1 && index >= 0)
+		// Returns null instead of throwing for a missing list or an index outside 0..Count-1.
+		if (list != null && index <= list.Count - 1 && index >= 0)
 		{
 			return list.Values[index];
 		}
