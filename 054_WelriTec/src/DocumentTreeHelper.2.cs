@@ -390,7 +390,7 @@ internal class DocumentTreeHelper
             {
                 // The first nested paragraph found settles the result, and no later child is
                 // checked.
-                return (child as Paragraph).HasContent();
+                return !(child as Paragraph).HasContent();
             }
             child = child.NextNonMarkupElementLimited;
         }
