@@ -49,7 +49,7 @@ parent=parent.ParentObject;}
 else if(parent.DocumentObjectType==WelriTec.Documents.DocumentObjectType.TableCell&&kind==CustomXmlContainer.Row){
 range.Clear();
 range.Add(((WelriTec.TableCell)(object)parent).OwnerRow);
-parent=((WelriTec.TableCell)(object)parent).OwnerRow;}
+parent=((WelriTec.DocumentObject)range[0]).ParentObject;}
 WelriTec.DocumentObject element=(object)node as WelriTec.DocumentObject;
 // Wraps only when the element's type matches the parent it would be inserted into; otherwise the
 // content stays where it is.
