@@ -193,7 +193,7 @@ internal class DocumentWriter2 : BinaryHelper
 	{
 		stream = target;
 		WriteCharacterTables(header, mainEnd, headerEnd);
-		WritePageTables(header, mainEnd);
+		WritePageTables(header, mainEnd, headerEnd);
 		WriteSectionTables(header);
 	}
 
@@ -237,6 +237,10 @@ internal class DocumentWriter2 : BinaryHelper
 		else
 		{
 			page = GetPageAt(HeaderPages, index);
+		}
+		if (page == null)
+		{
+			return 0;
 		}
 		return page.pwh();
 	}
@@ -349,7 +353,7 @@ internal class DocumentWriter2 : BinaryHelper
 		}
 	}
 
-	private void WritePageTables(CacheHeader header, int end)
+	private void WritePageTables(CacheHeader header, int end, int headerEnd)
 	{
 		if (MainPages != null)
 		{
@@ -360,7 +364,7 @@ internal class DocumentWriter2 : BinaryHelper
 		if (HeaderPages != null)
 		{
 			header.osq((int)stream.Position);
-			WritePages(HeaderPages, end);
+			WritePages(HeaderPages, headerEnd);
 			header.omt((int)(stream.Position - header.otf()));
 		}
 	}
@@ -426,7 +430,7 @@ internal class DocumentWriter2 : BinaryHelper
 
 	private PageRecord GetPageAt(SortedItemList<int, PageRecord> pages, int index)
 	{
-		if (index < 0)
+		if (index < 0 || pages == null)
 		{
 			return null;
 		}
