@@ -172,7 +172,7 @@ internal partial class DocumentXmlWriter
 	/// Maps this cell's horizontal start to a cell index in another row by summing widths, so
 	/// merged cells are matched by position, not by index. Example: widths 100,50 before the cell
 	/// give offset 150; in a row of 150,100 that is index 1. A row whose widths never reach the
-	/// offset gives 0.
+	/// offset gives the row's cell count.
 	/// </summary>
 	private int FindGridColumn(WelriTec.TableCell cell, int cellIndex, int rowIndex)
 	{
@@ -187,13 +187,9 @@ internal partial class DocumentXmlWriter
 		{
 			width += row.Cells[i].Width;
 			// Exact float equality: an offset that lands on a cell edge starts at the next cell,
-			// except past the last cell, which keeps the last index.
+			// and past the last cell that gives the row's cell count.
 			if (offset == width)
 			{
-				if (i == row.Cells.Count - 1)
-				{
-					return i;
-				}
 				return i + 1;
 			}
 			if (offset < width)
@@ -201,6 +197,6 @@ internal partial class DocumentXmlWriter
 				return i;
 			}
 		}
-		return 0;
+		return row.Cells.Count;
 	}
 }
