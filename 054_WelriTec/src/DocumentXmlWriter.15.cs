@@ -245,12 +245,11 @@ internal partial class DocumentXmlWriter
     /// Finds the index of the cell in row rowIndex that starts at the same horizontal offset as the
     /// given column, by summing cell widths. For example, widths 20 and 30 before the column give
     /// offset 50. A lower row with widths 20, 30 and 40 reaches 50 at index 1 and returns 2. A
-    /// lower row with widths 60 and 40 passes 50 inside index 0 and returns 0. Returns 0 when no
-    /// cell reaches the offset.
+    /// lower row with widths 60 and 40 passes 50 inside index 0 and returns 0. Returns the cell
+    /// count of that row when no cell reaches the offset.
     /// </summary>
     private int GetRowSplitCount(Word.TableCell cell, int column, int rowIndex)
     {
-        int result = 0;
         float width = 0;
         float offset = 0;
         int index = 0;
@@ -265,10 +264,6 @@ internal partial class DocumentXmlWriter
             // widths summing to exactly the same value in both rows.
             if (offset == width)
             {
-                if (index == cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells.Count - 1)
-                {
-                    return index;
-                }
                 return index + 1;
             }
             if (offset < width)
@@ -276,6 +271,6 @@ internal partial class DocumentXmlWriter
                 return index;
             }
         }
-        return result;
+        return index;
     }
 }
