@@ -206,11 +206,10 @@ internal partial class DocumentXmlWriter2
 	/// Returns the index of the cell in the given row that covers this cell's left edge. For
 	/// example, own widths 100,50 and cellIndex 1 give offset 100. Against widths 60,40,50 the
 	/// running total hits 100 at index 1, so index 2 is returned. Widths are compared with exact
-	/// float equality. An offset past the row's total width returns 0.
+	/// float equality. An offset past the row's total width returns the row's cell count.
 	/// </summary>
 	private int FindColumnIndexByWidth(WelriTec.TableCell cell, int cellIndex, int rowIndex)
 	{
-		int result = 0;
 		float offset = 0f;
 		for (int i = 0; i < cellIndex; i++)
 		{
@@ -223,19 +222,15 @@ internal partial class DocumentXmlWriter2
 			width += row.Cells[j].Width;
 			if (offset == width)
 			{
-				// On an exact boundary the cell starting there is wanted, except after the last
-				// cell, where that cell is kept.
-				if (j != row.Cells.Count - 1)
-				{
-					return j + 1;
-				}
-				return j;
+				// On an exact boundary the cell starting there is wanted; after the last cell that
+				// gives the row's cell count.
+				return j + 1;
 			}
 			if (offset < width)
 			{
 				return j;
 			}
 		}
-		return result;
+		return row.Cells.Count;
 	}
 }
