@@ -40,10 +40,11 @@ internal partial class DocumentXmlWriter
             if (paraItemCollection[i] is BookmarkEnd)
             {
                 // Assumes each BookmarkEnd follows its BookmarkStart in this paragraph; an end
-                // without a start throws KeyNotFoundException, and a duplicate start name throws
+                // without a start is skipped, and a duplicate start name throws
                 // on Add above.
-                int[] indexArray = bookmarkStartDir[(paraItemCollection[i] as BookmarkEnd).Name];
-                indexArray[1] = i;
+                int[] indexArray;
+                if (bookmarkStartDir.TryGetValue((paraItemCollection[i] as BookmarkEnd).Name, out indexArray))
+                    indexArray[1] = i;
             }
 
             //Get the comment's start and end index in the paragraphItemCollection
