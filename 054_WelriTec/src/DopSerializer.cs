@@ -353,8 +353,8 @@ internal class DopSerializer
 			settings.bool_55 = (bits & 8) != 0;
 			settings.bool_60 = (bits & 0x10) != 0;
 			bool secondFlag = (bits & 0x20) != 0;
-			// bool_1 is true only when both bit 0x2 and bit 0x20 are set. The writer emits only
-			// 0x2 for it, so bit 0x20 is not restored on write.
+			// bool_1 is true only when both bit 0x2 and bit 0x20 are set. The writer emits both
+			// bits for it.
 			settings.bool_1 = firstFlag && secondFlag;
 			settings.bool_57 = (bits & 0x80) != 0;
 			settings.bool_58 = (bits & 0x100) != 0;
@@ -498,11 +498,11 @@ internal class DopSerializer
 		flags |= (settings.bool_65 ? 8 : 0);
 		flags |= (settings.bool_35 ? 16 : 0);
 		flags |= ((settings.enum277_0 == CompatibilityMode.const_1) ? 32 : 0);
-		flags |= (settings.bool_37 ? 512 : 0);
+		flags |= (settings.bool_36 ? 512 : 0);
 		flags |= (settings.bool_0 ? 1024 : 0);
 		flags |= (settings.method_6() ? 2048 : 0);
 		flags |= (settings.bool_66 ? 4096 : 0);
-		flags |= (settings.bool_36 ? 16384 : 0);
+		flags |= (settings.bool_37 ? 16384 : 0);
 		flags |= (settings.bool_7 ? 32768 : 0);
 		writer.Write((ushort)flags);
 		CompatibilityOptions compatibilityOptions = settings.method_10();
@@ -529,7 +529,7 @@ internal class DopSerializer
 		{
 			writer.Write((short)1);
 		}
-		writer.Write(int.Parse(document.BuiltinDocumentProperties.TotalEditingTime.Minutes.ToString()));
+		writer.Write((int)document.BuiltinDocumentProperties.TotalEditingTime.TotalMinutes);
 		writer.Write(document.BuiltinDocumentProperties.WordCount);
 		writer.Write(document.BuiltinDocumentProperties.CharCount);
 		writer.Write((short)1);
@@ -734,7 +734,7 @@ internal class DopSerializer
 		writer.Write((uint)settings.int_26);
 		flags = 0;
 		flags = 0 | ((document.ProtectionType == ProtectionType.AllowOnlyReading) ? 1 : 0);
-		flags |= (settings.bool_1 ? 2 : 0);
+		flags |= (settings.bool_1 ? 34 : 0);
 		flags |= (settings.bool_2 ? 4 : 0);
 		flags |= (settings.bool_55 ? 8 : 0);
 		flags |= (settings.bool_60 ? 16 : 0);
