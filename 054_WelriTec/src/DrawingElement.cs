@@ -175,19 +175,19 @@ internal class DrawingElement : ElementBase
 		case "AlternateContent":
 		{
 			// Only the first child is examined: it returns a shape or null either way, so later
-			// Choice or Fallback children are never reached.
+			// Choice children are never reached.
 			foreach (XmlNode childNode in node.ChildNodes)
 			{
 				XmlNodeList xmlNodeList = null;
 				if (childNode.LocalName == "Choice")
 				{
 					// A Choice carrying an a14 Requires attribute is used directly; otherwise an
-					// mc Fallback nested inside that Choice is used.
+					// mc Fallback sibling of that Choice is used.
 					if (HasAttribute("a14", "Requires", childNode))
 					{
 						xmlNodeList = childNode.ChildNodes;
 					}
-					else if (FindChild("mc", "Fallback", childNode, out var fallback))
+					else if (FindChild("mc", "Fallback", node, out var fallback))
 					{
 						xmlNodeList = fallback.ChildNodes;
 					}
