@@ -248,7 +248,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 		{
 			if (class121_0.method_93() == 0)
 			{
-				stringBuilder_0.Append("<a:rot> ");
+				stringBuilder_0.Append("<a:rot>");
 				result = ReadRotation();
 				stringBuilder_0.Append("</a:rot>");
 			}
@@ -597,33 +597,33 @@ internal partial class DrawingXmlWriter : BaseWriter
 			{
 			case 0:
 				// Appending goes straight into the local buffer without trimming. Each attribute
-				// therefore leaves its own bracket behind, and another bracket is added after the
+				// therefore leaves no bracket behind, and a single bracket is added after the
 				// loop.
-				stringBuilder.Append(" algn=\"" + UnitConverter.AnchorPositionName(class121_0.method_93()) + "\">");
+				stringBuilder.Append(" algn=\"" + UnitConverter.AnchorPositionName(class121_0.method_93()) + "\"");
 				break;
 			case 1:
-				stringBuilder.Append(" blurRad=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" blurRad=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 2:
-				stringBuilder.Append(" dir=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" dir=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 3:
-				stringBuilder.Append(" dist=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" dist=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 4:
-				stringBuilder.Append(" kx=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" kx=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 5:
-				stringBuilder.Append(" ky=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" ky=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 6:
-				stringBuilder.Append(" sx=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" sx=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 7:
-				stringBuilder.Append(" sy=\"" + class121_0.method_99().ToString() + "\">");
+				stringBuilder.Append(" sy=\"" + class121_0.method_99().ToString() + "\"");
 				break;
 			case 8:
-				stringBuilder.Append(" rotWithShape=\"" + (class121_0.method_95() ? 1 : 0) + "\">");
+				stringBuilder.Append(" rotWithShape=\"" + (class121_0.method_95() ? 1 : 0) + "\"");
 				break;
 			}
 		}
@@ -771,9 +771,8 @@ internal partial class DrawingXmlWriter : BaseWriter
 	}
 
 	/// <summary>
-	/// Tags 0 and 1 both produce a rad attribute. Tag 1 carries a boolean written as 1 or 0, and
-	/// because TrimTrailingBracket runs first, a later tag adds a second rad attribute rather than
-	/// replacing the first.
+	/// Tag 0 produces a rad attribute and tag 1 a grow attribute. Tag 1 carries a boolean written
+	/// as 1 or 0.
 	/// </summary>
 	internal int ReadBlur()
 	{
@@ -791,7 +790,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 			{
 			case 1:
 				TrimTrailingBracket();
-				stringBuilder_0.Append(" rad=\"" + (class121_0.method_95() ? 1 : 0) + "\">");
+				stringBuilder_0.Append(" grow=\"" + (class121_0.method_95() ? 1 : 0) + "\">");
 				break;
 			case 0:
 				TrimTrailingBracket();
