@@ -1052,18 +1052,16 @@ internal partial class DrawingXmlWriter : BaseWriter
 		case 1:
 		{
 			string alignment = UnitConverter.VerticalAlignmentName(class121_0.method_93());
-			stringBuilder_0.Append("<align>");
+			stringBuilder_0.Append("<wp:align>");
 			stringBuilder_0.Append(alignment);
-			stringBuilder_0.Append("</align>");
+			stringBuilder_0.Append("</wp:align>");
 			break;
 		}
 		case 2:
 		{
 			long offset = class121_0.method_99();
 			stringBuilder_0.Append("<wp:posOffsetEmu>");
-			// Written as a double via StringBuilder.Append, so the text follows the current
-			// culture's number format and may include a fraction.
-			stringBuilder_0.Append((double)offset * UnitConverter.HundredthsOfDegreePerRevolution);
+			stringBuilder_0.Append(((long)((double)offset * UnitConverter.HundredthsOfDegreePerRevolution)).ToString());
 			stringBuilder_0.Append("</wp:posOffsetEmu>");
 			break;
 		}
@@ -1071,7 +1069,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 			stringBuilder_0.Append("<wp:pctPosVOffset>");
 			// The vertical percentage offset is written as read, while the horizontal one below is
 			// scaled.
-			stringBuilder_0.Append(class121_0.method_100());
+			stringBuilder_0.Append(((long)class121_0.method_100()).ToString());
 			stringBuilder_0.Append("</wp:pctPosVOffset>");
 			break;
 		case 4:
@@ -1103,22 +1101,22 @@ internal partial class DrawingXmlWriter : BaseWriter
 		case 1:
 		{
 			string alignment = UnitConverter.HorizontalAlignmentName(class121_0.method_93());
-			stringBuilder_0.Append("<align>");
+			stringBuilder_0.Append("<wp:align>");
 			stringBuilder_0.Append(alignment);
-			stringBuilder_0.Append("</align>");
+			stringBuilder_0.Append("</wp:align>");
 			break;
 		}
 		case 2:
 		{
 			long offset = class121_0.method_99();
 			stringBuilder_0.Append("<wp:posOffsetEmu>");
-			stringBuilder_0.Append((double)offset * UnitConverter.HundredthsOfDegreePerRevolution);
+			stringBuilder_0.Append(((long)((double)offset * UnitConverter.HundredthsOfDegreePerRevolution)).ToString());
 			stringBuilder_0.Append("</wp:posOffsetEmu>");
 			break;
 		}
 		case 3:
 			stringBuilder_0.Append("<wp:pctPosHOffset>");
-			stringBuilder_0.Append(class121_0.method_100() * UnitConverter.HundredthsOfDegreePerRevolution);
+			stringBuilder_0.Append(((long)(class121_0.method_100() * UnitConverter.HundredthsOfDegreePerRevolution)).ToString());
 			stringBuilder_0.Append("</wp:pctPosHOffset>");
 			break;
 		case 4:
