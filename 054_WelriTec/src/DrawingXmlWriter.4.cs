@@ -17,7 +17,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 			// UnitConverter.HundredthsOfDegreePerRevolution before output, while types 2 and 3 are
 			// written as read. Any other type returns Unhandled so that ReadRecords skips its
 			// payload instead of failing.
-			long x = (long)((double)this.buffer.ReadSingle() * UnitConverter.HundredthsOfDegreePerRevolution);
+			long x = (long)((double)this.buffer.ReadInt32() * UnitConverter.HundredthsOfDegreePerRevolution);
 			this.builder.Append(" x=\"" + x.ToString() + "\"");
 			break;
 		}
