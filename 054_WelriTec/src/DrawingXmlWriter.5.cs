@@ -590,6 +590,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 		class121_0.method_138(0);
 		ColorElementWriter.smethod_1(ref class121_0, element);
 		class121_0.method_139();
+		class121_0.method_139();
 	}
 
 	/// <summary>
@@ -885,7 +886,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 					{
 						if (localName == "zoom")
 						{
-							class121_0.method_49(1, int.Parse(attribute.Value));
+							class121_0.method_49(2, int.Parse(attribute.Value));
 						}
 					}
 					else
