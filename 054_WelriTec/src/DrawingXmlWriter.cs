@@ -342,7 +342,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 			if (recordType == 1)
 			{
 				// The stored fraction is scaled by 1000. For example, 0.5 is written as 500.
-				builder.Append("<wp14:pctWidth>" + (stream.ReadDouble() * 1000.0).ToString() + "</wp14:pctWidth>");
+				builder.Append("<wp14:pctWidth>" + ((int)System.Math.Round(stream.ReadDouble() * 1000.0)).ToString(System.Globalization.CultureInfo.InvariantCulture) + "</wp14:pctWidth>");
 			}
 		}
 		else
@@ -362,7 +362,7 @@ internal partial class DrawingXmlWriter : BaseWriter
 		{
 			if (recordType == 1)
 			{
-				builder.Append("<wp14:pctHeight>" + (stream.ReadDouble() * 1000.0).ToString() + "</wp14:pctHeight>");
+				builder.Append("<wp14:pctHeight>" + ((int)System.Math.Round(stream.ReadDouble() * 1000.0)).ToString(System.Globalization.CultureInfo.InvariantCulture) + "</wp14:pctHeight>");
 			}
 		}
 		else
@@ -983,9 +983,8 @@ internal partial class DrawingXmlWriter : BaseWriter
 			{
 				byte mode = stream.ReadByte();
 				TrimTrailingBracket();
-				// bwMode is written here as the raw byte number. The group shape form maps the
-				// byte to a name.
-				builder.Append(" bwMode=\"" + mode.ToString() + "\">");
+				// bwMode maps the byte to a name, as in the group shape form.
+				builder.Append(" bwMode=\"" + UnitConverter.ColorModeName(mode) + "\">");
 			}
 		}
 		while (stream.GetPosition() < end)
