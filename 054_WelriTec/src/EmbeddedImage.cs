@@ -58,9 +58,11 @@ internal class EmbeddedImage
     {
         if (imageBytes != null)
         {
-            var hmac = new HMACSHA1();
-            hmac.Key = HashKey;
-            return hmac.ComputeHash(imageBytes);
+            using (var hmac = new HMACSHA1())
+            {
+                hmac.Key = HashKey;
+                return hmac.ComputeHash(imageBytes);
+            }
         }
         return null;
     }
@@ -129,6 +131,10 @@ internal class EmbeddedImage
 
     internal bool IsStandardFormat()
     {
+        if (Format == null)
+        {
+            return false;
+        }
         return Format.Equals(ImageFormat.Png)
             || Format.Equals(ImageFormat.Bmp)
             || Format.Equals(ImageFormat.MemoryBmp)
