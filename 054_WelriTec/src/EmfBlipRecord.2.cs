@@ -145,9 +145,9 @@ internal partial class EmfBlipRecord : EscherRecord
 		}
 		byte[] array = new byte[num];
 		stream.Read(array, 0, num);
-		// Only the Deflate method is passed to Images.Add as compressed; any other byte is taken
-		// as uncompressed data.
-		if (compressionMethod == CompressionMethod.msocompressionDeflate)
+		// Only the Deflate and Zip methods are passed to Images.Add as compressed; any other byte
+		// is taken as uncompressed data.
+		if (compressionMethod == CompressionMethod.msocompressionDeflate || compressionMethod == CompressionMethod.msocompressionZip)
 		{
 			this.image = this.document.Images.Add(array, true);
 		}
