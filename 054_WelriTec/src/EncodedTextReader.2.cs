@@ -143,8 +143,9 @@ internal class EncodedTextReader: IDisposable {
 		// Next char
 		int next;
 		
-		// Loop till a closing brace or the end
-		while ((next = reader.Read()) > -1) {
+		// Loop till a closing brace or the end; a value left over from an earlier read comes first
+		while ((next = pendingChar ?? reader.Read()) > -1) {
+			pendingChar = null;
 			// Closing brace ends the run and is returned by the next read
 			if (next == 125) {
 				// 125 is '}'. Storing it in pendingChar makes the next ReadChar or PeekChar return
@@ -184,8 +185,8 @@ internal class EncodedTextReader: IDisposable {
     {
         get
         {
-            // Only the underlying reader is checked here; pendingChar is not.
-            return reader.Peek() == -1;
+            // Both pendingChar and the underlying reader are checked here.
+            return !pendingChar.HasValue && reader.Peek() == -1;
         }
     }
 }
