@@ -33,7 +33,7 @@ class EncodedTextReader : IDisposable
     </summary> */
     public Boolean EndOfStream
     {
-        get { return this.reader.Peek() == -1; }
+        get { return this.pushedBack == null && this.reader.Peek() == -1; }
     }
 
     /* <summary>
@@ -140,8 +140,9 @@ class EncodedTextReader : IDisposable
         Int32 ch = default(Int32);
 
         StringBuilder builder = new StringBuilder();
-        while ((ch = this.reader.Read()) > -1)
+        while ((ch = this.pushedBack ?? this.reader.Read()) > -1)
         {
+            this.pushedBack = null;
             if (ch == '}')
             {
                 // The brace is not added to the result; the next ReadChar or PeekChar returns it.
