@@ -194,7 +194,10 @@ internal class EntryCollection
         var image = EmbeddedImage.CreateImage(data);
         EmbeddedImage entry;
         // CreateImage is used only to choose between the metafile path and the bitmap path.
-        if (image is System.Drawing.Imaging.Metafile)
+        bool isMetafile = image is System.Drawing.Imaging.Metafile;
+        if (image is IDisposable)
+            ((IDisposable)image).Dispose();
+        if (isMetafile)
         {
             entry = FindOrAddByHash(data, false);
         }
