@@ -233,7 +233,7 @@ internal class EnumNameMapper
 
   internal static string FormatWrapPolygonType(Choice394 wrapPolygonType)
   {
-    return (string) EnumMapHelper.GetValue(EnumNameMapper.wrapPolygonTypeNames, (object) wrapPolygonType, (object) string.Empty);
+    return (string) EnumMapHelper.GetValue(EnumNameMapper.wrapPolygonTypeNames, (object) (Choice398) wrapPolygonType, (object) string.Empty);
   }
 
   /// <summary>
@@ -856,7 +856,7 @@ internal class EnumNameMapper
       (object) "sr-Cyrl-CS", (object) WelriTec.LocaleIDs.sr_Cyrl_CS,
       (object) "sr-Latn-BA", (object) WelriTec.LocaleIDs.sr_Latn_BA,
       (object) "sr-Latn-CS", (object) WelriTec.LocaleIDs.sr_Latn_CS,
-      (object) "st-ZA", (object) WelriTec.LocaleIDs.af_ZA,
+      (object) "st-ZA", (object) WelriTec.LocaleIDs.st_ZA,
       (object) "sv-FI", (object) WelriTec.LocaleIDs.sv_FI,
       (object) "sv-SE", (object) WelriTec.LocaleIDs.sv_SE,
       (object) "sw-KE", (object) WelriTec.LocaleIDs.sw_KE,
