@@ -64,7 +64,7 @@ internal class EnumTextMaps
 
     internal static string FormatContentKindCode(ConnectorSetting value)
     {
-        return (string)CollectionUtil.GetValue(textByFieldCode, value, string.Empty);
+        return (string)CollectionUtil.GetValue(textByFieldCode, (FieldCode)value, string.Empty);
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ internal class EnumTextMaps
 
     internal static string FormatItemKindAsText(AnchorKind value)
     {
-        return (string)CollectionUtil.GetValue(textByFlowKind, value, string.Empty);
+        return (string)CollectionUtil.GetValue(textByFlowKind, (ColorValue)value, string.Empty);
     }
 
     /// <summary>
