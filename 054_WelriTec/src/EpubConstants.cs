@@ -8,7 +8,7 @@ internal class EpubConstants
     {
     }
 
-    internal const string ContainerPartName = "META-INF\\container.xml";
+    internal const string ContainerPartName = "META-INF/container.xml";
 
     internal const string OebpsFolder = "OEBPS/";
 
