@@ -82,7 +82,7 @@ internal class ExtrusionLayer : LayerBase
             // face.
             Point3D start = (Point3D)((IElementList)front).GetItem(i).Clone();
             Point3D end = (Point3D)((IElement)start).Clone();
-            end.OffsetZ(settings.GetExtrusion());
+            end.OffsetZ(settings.GetDepth() + settings.GetExtrusion());
             ((IElementList)edge).Add((IElement)start);
             ((IElementList)edge).Add((IElement)end);
             ((IElementList)shapes).Add((IElement)edge);
@@ -130,7 +130,7 @@ internal class ExtrusionLayer : LayerBase
                 ((IElementList)(ShapeGroup)((IElementList)shapes).GetItem(((IElementList)shapes).GetCount() - 1)).Add((IElement)point);
                 sinceLast = 0f;
             }
-            t += step;
+            t = (t < 1f && t + step > 1f) ? 1f : t + step;
         }
         base.AnimateWave(timeline);
     }
