@@ -163,9 +163,9 @@ internal class FieldCode : BinaryHelper
         obj.IsNested = this.IsNested;
         obj.IsPlaceholder = this.IsPlaceholder;
         obj.RawType = this.RawType;
-        // FieldKind is copied last and overwrites the flag bits set above; the reserved bits and
-        // Next are not copied.
+        // FieldKind is copied last and overwrites the flag bits set above; Next is not copied.
         obj.FieldKind = this.FieldKind;
+        obj.reserved = this.reserved;
 
         return obj;
     }
