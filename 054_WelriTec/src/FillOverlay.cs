@@ -75,8 +75,8 @@ class FillOverlay : EffectBase
 
 	internal override void WriteXml(ref XmlWriter writer)
 	{
-		// The element name written here is softEdge, not a fill overlay name.
-		writer.WriteStartElement("a", "softEdge", UnitConverter.GetNamespaceUri("a"));
+		// The element name written here is fillOverlay.
+		writer.WriteStartElement("a", "fillOverlay", UnitConverter.GetNamespaceUri("a"));
 		if (Blend != null)
 		{
 			writer.WriteAttributeString("blend", Blend.string_0);
