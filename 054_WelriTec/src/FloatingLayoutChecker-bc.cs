@@ -147,8 +147,8 @@ internal partial class FloatingLayoutChecker : LayoutBase
             || (this.Owner is ContainerItem && ((ContainerItem)this.Owner).ige() != null && ((ContainerItem)this.Owner).ige().Length == 1))
         {
             // textRange can be null for a container whose single-character text is not a
-            // TextRange, so this dereference assumes a TextRange was found.
-            if (textRange.OwnerParagraph != null)
+            // TextRange, so it is checked before use.
+            if (textRange != null && textRange.OwnerParagraph != null)
             {
                 if (textRange.OwnerParagraph.IsInCell)
                 {
