@@ -190,14 +190,14 @@ internal partial class FloatingLayoutChecker : LayoutBase
 	private void LayoutElement(ElementLayoutItem element, float limit)
 	{
 		ElementLayoutItem[] parts = null;
-		// An empty run marker uses itself as both parts. Because the second part is non-null, it
-		// always ends as Splitted with itself as the remainder.
+		// An empty run marker uses itself as the first part and has no second part, so it leaves
+		// no remainder.
 		if (GetLayoutItem() is EmptyRunMarker)
 		{
 			parts = new ElementLayoutItem[]
 			{
 				element,
-				element
+				null
 			};
 		}
 		else
