@@ -253,6 +253,10 @@ internal partial class FloatingLayoutChecker : LayoutBase
         {
             textRange = (Owner as ContainerItem).GetInnerItem() as TextRange;
         }
+        if (textRange == null)
+        {
+            return false;
+        }
         // A range without an owner paragraph falls back to its empty-paragraph owner.
         Paragraph paragraph = textRange.OwnerParagraph != null ? textRange.OwnerParagraph : textRange.OwnerEmptyParagraph;
         if (paragraph == null)
