@@ -72,7 +72,7 @@ partial class FloatingLayoutChecker : LayoutBase {
 				Paragraph ownerParagraph = p.vwg();
 				// Pictures laid out inside a cell take their position from the cell rather than
 				// from the page origins below.
-				if (ownerParagraph.IsInCell && p.LayoutInCell && !(ownerParagraph.Owner.Owner.Owner as Table).IsSDTTable) {
+				if (ownerParagraph != null && ownerParagraph.IsInCell && p.LayoutInCell && !(ownerParagraph.Owner.Owner.Owner as Table).IsSDTTable) {
 					y = ComputeVerticalPosition(p);
 					x = ComputeHorizontalPosition(p);
 				} else {
@@ -91,7 +91,7 @@ partial class FloatingLayoutChecker : LayoutBase {
 									break;
 								case ShapeVerticalAlignment.Bottom:
 								case ShapeVerticalAlignment.Outside:
-									y = contentHeight - picHeight - ((BoxSpacing)jfa()).__n5feceb66ffc86f38d952786c().fyw();
+									y = topMargin + contentHeight - picHeight - ((BoxSpacing)jfa()).__n5feceb66ffc86f38d952786c().fyw();
 									break;
 							}
 							break;
