@@ -17,7 +17,7 @@ internal partial class FloatingObjectLayouter : LayoutBase2
             return;
         }
 
-        if (tabs.Justification() == ItemKind.Left || tabs.Justification() == ItemKind.Right)
+        if (tabs.Justification() == ItemKind.Left)
         {
             return;
         }
@@ -169,7 +169,7 @@ internal partial class FloatingObjectLayouter : LayoutBase2
                     }
                     else
                     {
-                        DocumentElement2 remainder = new ContentMarker((PositionedObject)table, fittedRows + 1);
+                        DocumentElement2 remainder = new ContentMarker((PositionedObject)table, fittedRows);
                         CommitElement(remainder);
                     }
 
