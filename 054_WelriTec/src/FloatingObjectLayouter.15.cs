@@ -30,7 +30,7 @@ internal partial class FloatingObjectLayouter : LayoutBase2
             Table table = element as Table;
             if (table.TableFormat != null && !table.TableFormat.WrapTextAround)
             {
-                int rowCount = 0;
+                int rowCount = container.Children().GetLast().Children().Count;
                 int totalRowCount = rowCount;
                 ExcludeKeptRows(table, ref rowCount);
                 if (rowCount != 0 && totalRowCount > rowCount)
