@@ -45,6 +45,6 @@ internal partial class FloatingObjectLayouter : LayoutBase2
 	}
     private RectangleF MeasureParagraphBounds(FloatingItem floatingItem, RectangleF bounds, RectangleF clientBounds, float offset)
 	{
-		return this.MeasureParagraphBounds(floatingItem, bounds, clientBounds, null, false, 0f);
+		return this.MeasureParagraphBounds(floatingItem, bounds, clientBounds, null, false, offset);
 	}
 }
