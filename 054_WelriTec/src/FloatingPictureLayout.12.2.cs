@@ -278,10 +278,11 @@ internal partial class FloatingPictureLayout : TableLayoutBase
             (parts[1] as TextPiece).wvj().AddRange((((parts[1] as TextPiece).wvi() as TextRange).ft as LayoutContainer2).Children);
             return;
         }
-        // If the second part has no text there is no split point, so neither part receives
-        // markers.
+        // If the second part has no text there is no split point, so every marker of the run
+        // belongs to the first part.
         if (string.IsNullOrEmpty(nextText))
         {
+            (parts[0] as TextPiece).wvj().AddRange(container.Children);
             return;
         }
         // The offset of the second part's text inside the whole run marks the split point. Markers
