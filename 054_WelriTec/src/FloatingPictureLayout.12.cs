@@ -13,10 +13,23 @@ partial class FloatingPictureLayout : LayoutBase2
     {
         return CalculateVerticalPosition(picture, lineWidth, false);
     }
+    private static Paragraph FindOwnerParagraph(DocPicture picture)
+    {
+        if (picture.OwnerParagraph != null)
+        {
+            return picture.OwnerParagraph;
+        }
+        DocumentObject owner = picture.Owner;
+        while (owner != null && !(owner is Paragraph))
+        {
+            owner = owner.Owner;
+        }
+        return owner as Paragraph;
+    }
     double CalculateVerticalPosition(DocPicture picture, double lineWidth, bool adjustForLine)
     {
         double position = 0;
-        double cellTop = ((picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo as CellContext).GetTop();
+        double cellTop = ((FindOwnerParagraph(picture).OwnerTextBody as TableCell).LayoutInfo as CellContext).GetTop();
         VerticalOrigin origin = picture.VerticalOrigin;
         switch (origin)
         {
@@ -95,7 +108,7 @@ partial class FloatingPictureLayout : LayoutBase2
     double CalculateHorizontalPosition(DocPicture picture, double lineWidth, bool adjustForLine)
     {
         double position = 0;
-        TableCell cell = picture.OwnerParagraph.OwnerTextBody as TableCell;
+        TableCell cell = FindOwnerParagraph(picture).OwnerTextBody as TableCell;
         CellMetrics metrics = cell.LayoutInfo;
         double cellWidth = cell.LayoutWidth;
         // cellLeft is the cell's outer left edge, before the left padding. Margin and Column
