@@ -65,6 +65,10 @@ internal partial class FloatingPictureLayout : TableLayoutBase
             Rule.CurrentBox.Children.RemoveAt(Rule.CurrentBox.Children.Count - 1);
             Rule.CurrentBox.FitWidthToChildren();
             Rule.ElementIndex--;
+            if (Rule.CurrentBox.Children.Count <= 0)
+            {
+                return;
+            }
             lastEle = Rule.CurrentBox.Children.GetLast();
         }
 
