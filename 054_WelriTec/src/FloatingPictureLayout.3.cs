@@ -36,7 +36,7 @@ internal partial class FloatingPictureLayout : LayoutBase2
 		}
 		LayoutItem item;
 		// When the fragment's text is empty, the line's last item is used instead.
-		if (string.IsNullOrEmpty((this.ovx.itk() as TextFragment).mkt()))
+		if (this.ovx.itk() is TextFragment && string.IsNullOrEmpty((this.ovx.itk() as TextFragment).mkt()))
 		{
 			item = this.Context().owm().itl().iua();
 		}
@@ -54,6 +54,10 @@ internal partial class FloatingPictureLayout : LayoutBase2
 				this.Context().owm().iss();
 				ColumnBalancer balancer = this.Context();
 				balancer.oxk(balancer.oxj() - 1);
+				if (this.Context().owm().itl().Count <= 0)
+				{
+					return;
+				}
 				item = this.Context().owm().itl().iua();
 			}
 			bool isInline = (item.itk() is DocPicture && (item.itk() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline)
@@ -113,6 +117,10 @@ internal partial class FloatingPictureLayout : LayoutBase2
 			while (count < text.Length && (CharClassifier.esu(text[text.Length - count]) || char.IsDigit(text[text.Length - count])))
 			{
 				count++;
+			}
+			if (count == text.Length)
+			{
+				count = 0;
 			}
 			parts = new DocumentElement2[]
 			{
