@@ -184,7 +184,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
 		if ((textRange != null && textRange.Text.Length == 1)
 			|| (Owner is TextPiece && (Owner as TextPiece).wvg() != null && (Owner as TextPiece).wvg().Length == 1))
 		{
-			if (textRange.OwnerParagraph != null)
+			if (textRange != null && textRange.OwnerParagraph != null)
 			{
 				if (textRange.OwnerParagraph.IsInCell)
 				{
