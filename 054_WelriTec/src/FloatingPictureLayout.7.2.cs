@@ -4,7 +4,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
 
-internal partial class FloatingPictureLayout : TableLayoutBase
+internal partial class FloatingPictureLayout
 {
   private bool CanFitWithinBounds(System.Drawing.SizeF size)
   {
