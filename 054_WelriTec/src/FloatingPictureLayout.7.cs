@@ -327,8 +327,8 @@ internal partial class FloatingPictureLayout : LayoutBase2
 				availableHeight = availableHeight - headerHeight - footerHeight;
 			}
 
-			// cell is dereferenced here even when the cast earlier produced null.
-			float horizontalPadding = (float)((LayoutItem2)cell).__n6b86b273ff34fce19d6b804e().__neb1e33e8a81b697b75855af6().ipa() + (float)((LayoutItem2)cell).__n6b86b273ff34fce19d6b804e().__neb1e33e8a81b697b75855af6().ipf();
+			// Horizontal padding comes from the cell, and is zero when no cell was found.
+			float horizontalPadding = cell == null ? 0f : (float)((LayoutItem2)cell).__n6b86b273ff34fce19d6b804e().__neb1e33e8a81b697b75855af6().ipa() + (float)((LayoutItem2)cell).__n6b86b273ff34fce19d6b804e().__neb1e33e8a81b697b75855af6().ipf();
 			bool heightFits = false;
 			bool widthFits = false;
 			// Height passes if it fits the area, or fits once the cell padding is added. It also
