@@ -1,4 +1,4 @@
-internal class FloatingTableLayout : LayoutBase {
+internal partial class FloatingTableLayout : LayoutBase {
     private CellBoundsResult BuildCellBounds(bool applyHorizontalMerge, int rowIndex, int cellIndex) {
         System.Drawing.RectangleF pageBounds = PageMetrics.mad();
         float offset = 0f;
