@@ -188,9 +188,9 @@ internal partial class FloatingTableLayout : LayoutBase
                     case RowAlignment.Right:
                         {
                             // Right alignment makes the row's right edge line up with the client
-                            // area's right edge, and the table's right offset is also applied.
+                            // area's right edge.
                             float offset = clientBounds.Right - rowNode.GetBounds().Right;
-                            float shift = clientBounds.Right - tableBounds.Right + offset;
+                            float shift = offset;
                             rowNode.Move((double)shift, 0d, true);
                             break;
                         }
