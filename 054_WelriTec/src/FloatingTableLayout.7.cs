@@ -12,11 +12,11 @@ internal partial class FloatingTableLayout : LayoutBase
             return;
         }
         // Only a node whose first child's child at the last position is a table is trimmed.
-        if (!(node.gba()[0].gba()[node.gba().Count - 1].gbv() is Table))
+        if (!(node.gba()[0].gba()[node.gba()[0].gba().Count - 1].gbv() is Table))
         {
             return;
         }
-        LayoutNode tableNode = node.gba()[0].gba()[node.gba().Count - 1];
+        LayoutNode tableNode = node.gba()[0].gba()[node.gba()[0].gba().Count - 1];
         RectangleF tableBounds = tableNode.gbu();
         // Nothing is trimmed unless the table reaches or passes the bottom of the node.
         if (!(tableBounds.Bottom >= node.gbu().Bottom))
@@ -39,6 +39,7 @@ internal partial class FloatingTableLayout : LayoutBase
                     // The cell is removed without advancing j, so the next cell moves into this
                     // index and the loop condition is rechecked against the shorter list.
                     rowNode.gba().RemoveAt(j);
+                    j--;
                     continue;
                 }
                 (rowNode.gba()[j].gbv().__n6b86b273ff34fce19d6b804e() as TableCell.g).rq(true);
