@@ -94,9 +94,12 @@ internal partial class FloatingTableLayout : LayoutBase
     {
         CellLayout cellLayout = ((DocumentItem)kvr().__n5feceb66ffc86f38d952786c(rowIndex, cellIndex)).__n6b86b273ff34fce19d6b804e() as CellLayout;
         RectangleF bounds = default(RectangleF);
-        // The cell left is offset by two values taken from cell layout parts; the later null check
-        // on cellLayout comes after this dereference.
-        bounds.X = (float)(cellLayout.tf() - cellLayout.__n6b86b273ff34fce19d6b804e().fyu() - cellLayout.__n5feceb66ffc86f38d952786c().fyu());
+        // The cell left is offset by two values taken from cell layout parts when a cell layout
+        // is present.
+        if (cellLayout != null)
+        {
+            bounds.X = (float)(cellLayout.tf() - cellLayout.__n6b86b273ff34fce19d6b804e().fyu() - cellLayout.__n5feceb66ffc86f38d952786c().fyu());
+        }
         bool flag = cellLayout != null && cellLayout.st();
         bounds.Width = BuildCellBounds(flag, rowIndex, cellIndex).mac().Width;
         LayoutNode node = new LayoutNode((DocumentItem)kvr().__n5feceb66ffc86f38d952786c(rowIndex, cellIndex));
