@@ -203,7 +203,6 @@ internal partial class FontResolver : PageLayouter, IDisposable
 							else
 							{
 								GraphicsState scaleState = g.Save();
-								g.TranslateTransform(origin.X, origin.Y);
 								g.ScaleTransform(context.HorizontalScale, 1f);
 								g.DrawString(charText, charFont, brush, 0f, 0f, format);
 								g.Restore(scaleState);
@@ -221,7 +220,6 @@ internal partial class FontResolver : PageLayouter, IDisposable
 							else
 							{
 								GraphicsState scaleState = g.Save();
-								g.TranslateTransform(origin.X, origin.Y);
 								g.ScaleTransform(context.HorizontalScale, 1f);
 								g.DrawString(charText, charFont, brush, 0f, 0f, format);
 								g.Restore(scaleState);
@@ -375,7 +373,6 @@ internal partial class FontResolver : PageLayouter, IDisposable
 						else
 						{
 							GraphicsState scaleState = g.Save();
-							g.TranslateTransform(origin.X, origin.Y);
 							g.ScaleTransform(context.HorizontalScale, 1f);
 							g.DrawString(text, font, brush, 0f, 0f, format);
 							g.Restore(scaleState);
@@ -393,7 +390,6 @@ internal partial class FontResolver : PageLayouter, IDisposable
 						else
 						{
 							GraphicsState scaleState = g.Save();
-							g.TranslateTransform(origin.X, origin.Y);
 							g.ScaleTransform(context.HorizontalScale, 1f);
 							g.DrawString(text, font, brush, 0f, 0f, format);
 							g.Restore(scaleState);
