@@ -105,7 +105,7 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
 					}
 					else if (!ownerTable.TableFormat.Paddings.IsEmpty)
 					{
-						padding = ownerTable.TableFormat.Paddings.PaddingWidth;
+						padding = ownerTable.TableFormat.Paddings.Right;
 					}
 					else if (ownerRow.RowFormat.Paddings.IsDefault && ownerTable.TableFormat.Paddings.IsDefault)
 					{
@@ -133,7 +133,7 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
 			}
 			float contentBottom = this.ComputeContentBottom(item);
 			// The top is pulled up to the content bottom unless it already sits there, or sits
-			// exactly one top margin below it. The 0.005 tolerance absorbs float error.
+			// exactly one top margin above it. The 0.005 tolerance absorbs float error.
 			if (FloatComparer.cnw(contentBottom, layoutArea.Top, 0.005f) != 0 && FloatComparer.cnw((float)(layoutArea.Top + margins.Top()), contentBottom, 0.005f) != 0)
 			{
 				float num6 = layoutArea.Y - contentBottom;
