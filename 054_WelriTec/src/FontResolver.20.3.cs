@@ -38,39 +38,40 @@ internal partial class FontResolver : PageLayouter, IDisposable
 			case TextureStyle.TextureDarkHorizontal:
 				// HatchBrush takes the line colour first, so the hatch lines are drawn in
 				// BackColor over a foreColor ground.
-				elw().FillRectangle(new HatchBrush(HatchStyle.Horizontal, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.DarkHorizontal, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDarkVertical:
-				elw().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.DarkVertical, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDarkDiagonalDown:
-				elw().FillRectangle(new HatchBrush(HatchStyle.DarkDownwardDiagonal, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.DarkDownwardDiagonal, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDarkDiagonalUp:
-				elw().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.DarkUpwardDiagonal, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDarkCross:
+				using (HatchBrush brush = new HatchBrush(HatchStyle.Cross, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDarkDiagonalCross:
-				elw().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.DiagonalCross, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureHorizontal:
-				elw().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.LightHorizontal, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureVertical:
-				elw().FillRectangle(new HatchBrush(HatchStyle.LightVertical, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.LightVertical, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDiagonalDown:
-				elw().FillRectangle(new HatchBrush(HatchStyle.LightDownwardDiagonal, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.LightDownwardDiagonal, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDiagonalUp:
-				elw().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.LightUpwardDiagonal, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureCross:
-				elw().FillRectangle(new HatchBrush(HatchStyle.Cross, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.Cross, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 			case TextureStyle.TextureDiagonalCross:
-				elw().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, BackColor, foreColor), CellBounds);
+				using (HatchBrush brush = new HatchBrush(HatchStyle.DiagonalCross, BackColor, foreColor)) elw().FillRectangle(brush, CellBounds);
 				break;
 		}
 	}
