@@ -23,39 +23,40 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
     switch(textureStyle)
     {
       case WelriTec.TextureStyle.TextureDarkHorizontal:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.Horizontal, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkHorizontal, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDarkVertical:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkVertical, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDarkDiagonalDown:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDarkDiagonalUp:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDarkCross:
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.Cross, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDarkDiagonalCross:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureHorizontal:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightHorizontal, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureVertical:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.LightVertical, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightVertical, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDiagonalDown:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.LightDownwardDiagonal, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightDownwardDiagonal, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDiagonalUp:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureCross:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.Cross, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.Cross, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
       case WelriTec.TextureStyle.TextureDiagonalCross:
-        this.eml().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor), bounds);
+        using(HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor)) this.eml().FillRectangle(hatchBrush, bounds);
         return;
     }
   }
