@@ -46,39 +46,40 @@ partial class FontResolver : DocumentLayouter, System.IDisposable
         switch (textureStyle)
         {
             case TextureStyle.TextureDarkHorizontal:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Horizontal, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkHorizontal, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDarkVertical:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkVertical, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkVertical, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDarkDiagonalDown:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkDownwardDiagonal, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkDownwardDiagonal, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDarkDiagonalUp:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkUpwardDiagonal, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkUpwardDiagonal, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDarkCross:
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Cross, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDarkDiagonalCross:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DiagonalCross, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DiagonalCross, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureHorizontal:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightHorizontal, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightHorizontal, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureVertical:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightVertical, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightVertical, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDiagonalDown:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDiagonalUp:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightUpwardDiagonal, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightUpwardDiagonal, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureCross:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Cross, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Cross, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
             case TextureStyle.TextureDiagonalCross:
-                enb().FillRectangle(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DiagonalCross, foreColor, backColor), bounds);
+                using (System.Drawing.Drawing2D.HatchBrush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.DiagonalCross, foreColor, backColor)) enb().FillRectangle(brush, bounds);
                 return;
         }
     }
