@@ -320,7 +320,8 @@ internal partial class FontResolver : PageLayouter, System.IDisposable
             // background.
             graph.Clear(Color.White);
             graph.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-            graph.DrawString(textWmk.Text, f, new SolidBrush(tw.Color), 0f, 0f);
+            using (SolidBrush textBrush = new SolidBrush(tw.Color))
+                graph.DrawString(textWmk.Text, f, textBrush, 0f, 0f);
         }
 
         if (tw.Semitransparent)
@@ -338,7 +339,9 @@ internal partial class FontResolver : PageLayouter, System.IDisposable
                     System.Drawing.Imaging.ColorMatrixFlag.Default,
                     System.Drawing.Imaging.ColorAdjustType.Bitmap);
                 tmpGraphics.DrawImage(bmp, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imgAttr);
+                imgAttr.Dispose();
             }
+            bmp.Dispose();
             bmp = tmp;
         }
 
@@ -382,6 +385,7 @@ internal partial class FontResolver : PageLayouter, System.IDisposable
             GetWorkingFileGraphics().DrawImage(bmp, placement);
         }
         bmp.Dispose();
+        f.Dispose();
     }
     #endregion Internal Methods
 }
