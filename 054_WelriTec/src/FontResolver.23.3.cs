@@ -111,8 +111,10 @@ internal partial class FontResolver : PageLayouter, IDisposable {
         using (Bitmap bitmap = new Bitmap(1, 1)) {
             using (Graphics graphics = Graphics.FromImage(bitmap)) {
                 // The loop ends only once a measurement exceeds maxWidth, so it relies on text
-                // width growing with font size; empty text that measures zero wide would never
-                // stop it.
+                // width growing with font size; empty or blank text keeps the starting size.
+                if (string.IsNullOrWhiteSpace(watermark.Text)) {
+                    return fittingSize;
+                }
                 while (textWidth <= maxWidth) {
                     using (Font font = new Font(watermark.FontName, fontSize)) {
                         SizeF size = graphics.MeasureString(watermark.Text, font);
@@ -157,13 +159,21 @@ internal partial class FontResolver : PageLayouter, IDisposable {
 
         if (watermark.IsWashout) {
             // Washout passes 0.5 to ApplyColorMatrix to fade the image before drawing.
+            Bitmap original = image;
             image = ApplyColorMatrix(image, 0.5f, bounds);
+            if (!ReferenceEquals(image, original)) {
+                original.Dispose();
+            }
         }
 
-        if (UsePsCoversion()) {
-            elf().hfb(image, bounds);
-        } else {
-            elw().DrawImage(image, bounds);
+        try {
+            if (UsePsCoversion()) {
+                elf().hfb(image, bounds);
+            } else {
+                elw().DrawImage(image, bounds);
+            }
+        } finally {
+            image.Dispose();
         }
     }
 }
