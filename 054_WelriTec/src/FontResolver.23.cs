@@ -25,8 +25,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		int index = cell.GetCellIndex();
 		Table ownerTable = cell.OwnerRow.OwnerTable;
 		TableRow lastRow = ownerTable.Rows.LastItem as TableRow;
-		// Rows whose cell is unmerged are skipped rather than ending the scan, so only a merged
-		// cell sitting in the last row yields true.
+		// A row whose cell is unmerged ends the scan, so only a merge continuing into the last
+		// row yields true.
 		for (int i = rowIndex + 1; i < ownerTable.Rows.Count; i++)
 		{
 			TableRow row = ownerTable.Rows[i];
@@ -38,7 +38,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			TableCell rowCell = row.Cells[index];
 			if (rowCell.CellFormat.VerticalMerge == CellMerge.None)
 			{
-				continue;
+				return false;
 			}
 			if (row == lastRow)
 			{
@@ -327,6 +327,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				height = (int)textSize.Height;
 			}
 		}
+		if (width <= 0 || height <= 0)
+		{
+			font.Dispose();
+			return;
+		}
 		// Text is rasterised onto white, so the watermark covers what lies under its box rather
 		// than blending with it.
 		Bitmap image = new Bitmap(width, height);
@@ -334,8 +339,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		{
 			graphics.Clear(Color.White);
 			graphics.SmoothingMode = SmoothingMode.HighQuality;
-			graphics.DrawString(watermark.Text, font, new SolidBrush(watermark.Color), 0f, 0f);
+			using (SolidBrush textBrush = new SolidBrush(watermark.Color))
+			{
+				graphics.DrawString(watermark.Text, font, textBrush, 0f, 0f);
+			}
 		}
+		font.Dispose();
 		if (watermark.Semitransparent)
 		{
 			Bitmap fadedImage = new Bitmap(width, height);
@@ -346,12 +355,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				// Halves the alpha channel; over the white background this fades the text toward
 				// white.
 				colorMatrix.Matrix33 = 0.5f;
-				ImageAttributes imageAttributes = new ImageAttributes();
-				imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-				fadedGraphics.DrawImage(image, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imageAttributes);
+				using (ImageAttributes imageAttributes = new ImageAttributes())
+				{
+					imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+					fadedGraphics.DrawImage(image, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imageAttributes);
+				}
 			}
-			// The unfaded bitmap is replaced without being disposed; only the final image is
-			// disposed below.
+			// The unfaded bitmap is disposed once replaced; the final image is disposed below.
+			image.Dispose();
 			image = fadedImage;
 		}
 		if (watermark.Layout != WatermarkLayout.Diagonal)
