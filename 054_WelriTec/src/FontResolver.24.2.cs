@@ -320,9 +320,13 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
             textHeight = (int)measureGraphics.MeasureString(watermark.Text, font).Height;
          }
       }
+      if (textWidth <= 0 || textHeight <= 0)
+      {
+         font.Dispose();
+         return;
+      }
 
-      // Sized to the measured text, which is truncated to whole pixels; an empty text can give a
-      // zero width or height, and Bitmap rejects a zero dimension.
+      // Sized to the measured text, which is truncated to whole pixels.
       Bitmap bitmap = new Bitmap(textWidth, textHeight);
       using (Graphics textGraphics = Graphics.FromImage(bitmap))
       {
@@ -330,8 +334,12 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
          // the text wherever it lands.
          textGraphics.Clear(Color.White);
          textGraphics.SmoothingMode = SmoothingMode.HighQuality;
-         textGraphics.DrawString(watermark.Text, font, new SolidBrush(watermark.Color), 0f, 0f);
+         using (SolidBrush textBrush = new SolidBrush(watermark.Color))
+         {
+            textGraphics.DrawString(watermark.Text, font, textBrush, 0f, 0f);
+         }
       }
+      font.Dispose();
 
       if (watermark.Semitransparent)
       {
@@ -343,12 +351,15 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
             // Matrix33 scales alpha, so every pixel of the text bitmap, white ground included, is
             // drawn at half opacity onto a white surface.
             colorMatrix.Matrix33 = 0.5f;
-            ImageAttributes attributes = new ImageAttributes();
-            attributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-            translucentGraphics.DrawImage(bitmap, new Rectangle(0, 0, textWidth, textHeight), 0, 0, textWidth, textHeight, GraphicsUnit.Pixel, attributes);
+            using (ImageAttributes attributes = new ImageAttributes())
+            {
+               attributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+               translucentGraphics.DrawImage(bitmap, new Rectangle(0, 0, textWidth, textHeight), 0, 0, textWidth, textHeight, GraphicsUnit.Pixel, attributes);
+            }
          }
-         // The pre-translucent bitmap is replaced without being disposed; only the bitmap held at
-         // the end is disposed below.
+         // The pre-translucent bitmap is disposed and replaced; the bitmap held at the end is
+         // disposed below.
+         bitmap.Dispose();
          bitmap = translucent;
       }
 
