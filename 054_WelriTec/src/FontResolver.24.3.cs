@@ -478,9 +478,9 @@ internal partial class FontResolver : PageLayouter, IDisposable
                                     }
                                     else
                                     {
-                                        // This even branch uses topMargin, not 0. It is therefore
-                                        // not a plain mirror of the Inside case above.
-                                        bounds.Y = topMargin;
+                                        // This even branch uses the page top, the mirror of the
+                                        // Inside case above.
+                                        bounds.Y = 0f;
                                     }
                                     break;
                                 }
