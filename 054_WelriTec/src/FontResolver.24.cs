@@ -169,11 +169,15 @@ using (Graphics g = Graphics.FromImage(bmp))
 // 5 if even size 5 is too wide.
 while (height <= element)
 {
-System.Drawing.Font font = new System.Drawing.Font(watermark.FontName, size);
+using (System.Drawing.Font font = new System.Drawing.Font(watermark.FontName, size))
+{
 SizeF csize = g.MeasureString(watermark.Text, font);
 // Width is measured, not height, and cast to int, so the loop compares whole-pixel text width
 // against a twentieth of the shape width.
 height = (int)csize.Width;
+}
+if (height == 0)
+break;
 if (height <= element)
 {
 result = size;
@@ -220,7 +224,14 @@ bounds.Height = watermark.WordPicture.Height * (watermark.WordPicture.HeightScal
 bounds.Width = watermark.WordPicture.Width * (watermark.WordPicture.WidthScale / 100);
 // Washout replaces the copy with a faded one at 0.5; the stored picture is not changed.
 if (watermark.IsWashout)
-orig = CreateFadedBitmap(orig, 0.5f, bounds);
+{
+Bitmap faded = CreateFadedBitmap(orig, 0.5f, bounds);
+if (faded != orig)
+orig.Dispose();
+orig = faded;
+}
+try
+{
 // When PostScript conversion is on, only the PostScript renderer draws the image.
 if (GetUsePsConversion())
 {
@@ -228,5 +239,10 @@ GetPsRenderer().DrawImage(orig, bounds);
 return;
 }
 GetGraphics().DrawImage(orig, bounds);
+}
+finally
+{
+orig.Dispose();
+}
 }
 }
