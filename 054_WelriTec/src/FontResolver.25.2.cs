@@ -195,6 +195,7 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
 				{
 					Font font = new Font(watermark.FontName, fontSize);
 					SizeF sizeF = graphics.MeasureString(watermark.Text, font);
+					font.Dispose();
 					// The measured width is truncated to a whole number before comparing, so a
 					// size whose text overshoots the limit by less than one unit still counts as
 					// fitting.
