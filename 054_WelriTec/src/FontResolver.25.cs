@@ -309,10 +309,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                                         else
                                         {
                                             // On the Page origin, Outside with even depth uses
-                                            // marginTop rather than 0. This differs from Inside
-                                            // with odd depth and from the horizontal Outside,
-                                            // which use the page edge.
-                                            positionRectangle.Y = marginTop;
+                                            // the page edge at 0, like Inside with odd depth and
+                                            // the horizontal Outside.
+                                            positionRectangle.Y = 0;
                                         }
                                         break;
                                     case ShapeVerticalAlignment.Inside:
