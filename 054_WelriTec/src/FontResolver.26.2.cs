@@ -319,9 +319,9 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
 				case ShapeVerticalAlignment.Outside:
 					if (eir() % 2 != 1)
 					{
-						// Outside on a non-odd page uses topMargin here, not 0, so tables and the
-						// top margin still push it down.
-						bounds.Y = topMargin;
+						// Outside on a non-odd page goes to the page top edge at 0, like the other
+						// page-origin top placements.
+						bounds.Y = 0f;
 					}
 					else
 					{
