@@ -175,8 +175,8 @@ internal partial class FontResolver : PageLayouter, IDisposable
 					// Centering uses half the run width; e.g. a run of 40 in a 100 gap gives
 					// offset 100 - 20 = 80, then clamped to the right edge.
 					float halfWidth = (line.itl().iue(endIndex).itg().Right - line.itl().iue(centerStart).itg().X) / 2f;
-					float frameSpace = previous.km.evd() - line.itl().iue(centerStart).itg().X;
-					if (halfWidth < frameSpace)
+					float frameSpace = previous != null ? previous.km.evd() - line.itl().iue(centerStart).itg().X : 0f;
+					if (previous != null && halfWidth < frameSpace)
 					{
 						offset = frameSpace - halfWidth;
 						Section section = CurrentParagraph.adne();
