@@ -156,18 +156,19 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
                 {
                     start = index;
                     ready = false;
+                    offset = 0f;
                     if (index > 0)
                     {
-                        // This assumes the item before a centred run always has a TabLayout; the
-                        // dereference below relies on it.
+                        // The item before a centred run normally has a TabLayout; without one the
+                        // run is left where it is.
                         TabLayout previousTab = A_0.Children().ItemAt(index - 1).Owner().LayoutInfo() as TabLayout;
                         int lastIndex = GetLastItemIndex(A_0, start);
                         // A centred run is placed so its midpoint sits on the stop: the gap is the
                         // stop distance minus half the content width. For example, a stop 100
                         // points away with 60 points of content gives a 70-point gap.
                         float halfWidth = (A_0.Children().ItemAt(lastIndex).Box().Right - A_0.Children().ItemAt(start).Box().X) / 2f;
-                        float tabWidth = previousTab.ActiveStop.Position() - A_0.Children().ItemAt(start).Box().X;
-                        if (halfWidth < tabWidth)
+                        float tabWidth = previousTab != null ? previousTab.ActiveStop.Position() - A_0.Children().ItemAt(start).Box().X : 0f;
+                        if (previousTab != null && halfWidth < tabWidth)
                         {
                             offset = tabWidth - halfWidth;
                             Section section = CurrentParagraph.GetOwnerSection();
