@@ -158,9 +158,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 groupStart = index;
                 groupClosed = false;
-                // Unlike the first pass, this pass reads previousTab without a null check, so the
-                // item before a group is expected to carry a TabStopLayout.
-                if (index > 0)
+                shift = 0f;
+                // As in the first pass, a group is shifted only when the item before it carries a
+                // TabStopLayout.
+                if ((index > 0) && (node.Children().ItemAt(index - 1).Owner().GetLayoutInfo() is TabStopLayout))
                 {
                     TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().GetLayoutInfo() as TabStopLayout;
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
