@@ -127,6 +127,9 @@ internal partial class FontResolver : DocumentLayouter, IDisposable {
 			}
 			else {
 				shifted = this.ShiftItems(info, start, false, i, leftWidth, true);
+				if (i > 0) {
+					start = i + 1;
+				}
 			}
 			if (i == 0) {
 				shifted = this.ShiftItems(info, start, false, i, leftWidth, true);
@@ -264,11 +267,17 @@ internal partial class FontResolver : DocumentLayouter, IDisposable {
 		bool found = false;
 		int itemIndex = this.FindDecimalItem(info, index, end, ref sum,
 			ref decimalChar, ref found);
-		TextRange range = info.Children().ItemAt(itemIndex).Owner() as TextRange;
+		LayoutItem decimalItem = info.Children().ItemAt(itemIndex);
+		TextRange range = decimalItem.Owner() as TextRange;
+		string text = range != null ? range.Text : null;
+		if (decimalItem.Owner() is FieldResult) {
+			range = (decimalItem.Owner() as FieldResult).ResultElement() as TextRange;
+			text = (decimalItem.Owner() as FieldResult).ResultText();
+		}
 		if (range == null || !found) {
 			return sum;
 		}
-		string[] splits = range.Text.Split(new char[] { (char)decimalChar });
+		string[] splits = text.Split(new char[] { (char)decimalChar });
 		SizeF size = this.MeasureRunSize(range, splits[0]);
 		sum += size.Width;
 		return sum;
