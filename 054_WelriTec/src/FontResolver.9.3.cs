@@ -486,7 +486,7 @@ internal partial class FontResolver : PageLayouter, IDisposable
     /// </summary>
     private Image StretchImage(Image image, RectangleF target)
     {
-        if (target == RectangleF.Empty)
+        if (target == RectangleF.Empty || (int)target.Width <= 0 || (int)target.Height <= 0)
         {
             return null;
         }
