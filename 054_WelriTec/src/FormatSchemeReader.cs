@@ -294,7 +294,7 @@ internal class FormatSchemeReader : ContentParserBase
 		}
 		if (solidFill.GetColor().GetTransforms().Count > 0)
 		{
-			foreach (ValueTransform transform in solidFill.GetColor().GetTransforms())
+			foreach (ColorTransform transform in solidFill.GetColor().GetTransforms())
 			{
 				WriteColorTransform(writer, transform, ns);
 			}
@@ -345,7 +345,7 @@ internal class FormatSchemeReader : ContentParserBase
 				{
 					writer.WriteStartElement("a", "schemeClr", ns);
 					writer.WriteAttributeString("val", "phClr");
-					foreach (ValueTransform transform in stop.GetColor().GetTransforms())
+					foreach (ColorTransform transform in stop.GetColor().GetTransforms())
 					{
 						WriteColorTransform(writer, transform, ns);
 					}
