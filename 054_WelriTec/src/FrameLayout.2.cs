@@ -77,11 +77,11 @@ internal partial class FrameLayout : IDisposable
       return;
     // When the segment ends in an opening mark and the range does not start full-width, the
     // segment's last mark is dropped.
-    if (!string.IsNullOrEmpty(segment.Text()) && PunctuationHelper.IsOpening(segment.Text()[segment.Text().Length - 1]) && !PunctuationHelper.IsFullWidth(range.Text[0]) && segment.Punctuations().Count > 0)
+    if (!string.IsNullOrEmpty(segment.Text()) && PunctuationHelper.IsOpening(segment.Text()[segment.Text().Length - 1]) && range.Text.Length > 0 && !PunctuationHelper.IsFullWidth(range.Text[0]) && segment.Punctuations().Count > 0)
       segment.Punctuations().RemoveAt(segment.Punctuations().Count - 1);
     // The range's leading closing mark is dropped only when the segment does not itself end in a
     // closing mark.
-    if (string.IsNullOrEmpty(segment.Text()) || PunctuationHelper.IsClosing(segment.Text()[segment.Text().Length - 1]) || !PunctuationHelper.IsClosing(range.Text[0]))
+    if (string.IsNullOrEmpty(segment.Text()) || PunctuationHelper.IsClosing(segment.Text()[segment.Text().Length - 1]) || range.Text.Length == 0 || !PunctuationHelper.IsClosing(range.Text[0]))
       return;
     ContentContainer container = range.LayoutInfo as ContentContainer;
     if (container.Punctuations().Count <= 0)
@@ -125,30 +125,33 @@ internal partial class FrameLayout : IDisposable
       // A closing mark is kept as the first item only when it sits at position 0.
       if (index == 0 && items[index].Position() != 0 && PunctuationHelper.IsClosing(items[index].Character()))
       {
-        this.RemoveItem(items[index]);
-        items.RemoveAt(index);
+        this.RemoveItemAt(items, index);
         // Stepping the index back makes the item that moved into this slot get checked too.
         --index;
       }
       else if (index == items.Count - 1 && items[index].Position() != length - 1 && PunctuationHelper.IsOpening(items[index].Character()))
       {
-        this.RemoveItem(items[index]);
-        items.RemoveAt(index);
+        this.RemoveItemAt(items, index);
         --index;
       }
       else if (index > 0 && PunctuationHelper.IsClosing(items[index].Character()) && items[index - 1].Position() + 1 != items[index].Position())
       {
-        this.RemoveItem(items[index]);
-        items.RemoveAt(index);
+        this.RemoveItemAt(items, index);
         --index;
       }
       else if (index < items.Count - 1 && PunctuationHelper.IsOpening(items[index].Character()) && items[index].Position() + 1 != items[index + 1].Position())
       {
-        this.RemoveItem(items[index]);
-        items.RemoveAt(index);
+        this.RemoveItemAt(items, index);
         --index;
       }
     }
+  }
+
+  private void RemoveItemAt(List<ColumnSpec> items, int index)
+  {
+    ColumnSpec item = items[index];
+    this.RemoveItem(item);
+    items.Remove(item);
   }
 
   private void RemoveItem(ColumnSpec item)
