@@ -37,7 +37,7 @@ internal class GraphicFrameLocks : ElementBase
 		// The emptiness check runs before the namespace declaration is appended, so a lock set
 		// with no attributes becomes a self-closing element.
 		bool flag = string.IsNullOrEmpty(stringBuilder.ToString());
-		stringBuilder.Append("xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"");
+		stringBuilder.Append(" xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"");
 		stringBuilder_0.Append("<").Append(elementName);
 		if (flag)
 		{
