@@ -132,9 +132,9 @@ internal class GridRow : LayoutNode
         {
             return null;
         }
-        // The loop runs only while the current track has a previous track, so a first track with
-        // none returns null at once.
-        for (GridTrack track = FirstChildTrack(); track != null && track.PreviousTrack() != null; track = track.PreviousTrack())
+        // PreviousTrack (method_1) steps to the following track, as in GridTrack.ComputeOffset, so
+        // the loop walks every track from the first.
+        for (GridTrack track = FirstChildTrack(); track != null; track = track.PreviousTrack())
         {
             offset -= track.OwnerContainer().method_25();
             if (offset < 0)
