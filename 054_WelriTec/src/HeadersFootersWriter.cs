@@ -140,7 +140,7 @@ internal class HeadersFootersWriter : WriterBase
 			{
 				for (int i = 0; i < headerFooter.ChildObjects.Count; i++)
 				{
-					DocumentObject documentObject = headerFooter.ChildObjects[0];
+					DocumentObject documentObject = headerFooter.ChildObjects[i];
 					if (documentObject is StructureDocumentTag)
 					{
 						Paragraph item = new Paragraph(Document);
