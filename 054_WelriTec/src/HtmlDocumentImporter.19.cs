@@ -29,8 +29,8 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
             TableCell cell = tableRow.AddCell(true);
             cell.CellFormat.Borders.BorderType = BorderStyle.None;
             // Count - 2 is the previous row, so this assumes the empty row is already last in the
-            // table and is not the first.
-            int span = table.Rows[table.Rows.Count - 2].Cells.Count;
+            // table; a first row has no previous row and takes a span of 1.
+            int span = table.Rows.Count > 1 ? table.Rows[table.Rows.Count - 2].Cells.Count : 1;
 
             if (span > 1)
             {
