@@ -214,15 +214,15 @@ internal partial class HtmlImporter : ConverterBase, System.IDisposable
                             {
                                 return false;
                             }
-                            // Breaks and comment or field marks do not count as content, but a
-                            // later other item can still change the result.
+                            // Breaks and comment or field marks do not count as content; any
+                            // other item does.
                             if (paragraphBase.DocumentObjectType == DocumentObjectType.Break || paragraphBase.DocumentObjectType == DocumentObjectType.CommentMark || paragraphBase.DocumentObjectType == DocumentObjectType.FieldMark)
                             {
                                 result = true;
                             }
                             else
                             {
-                                result = false;
+                                return false;
                             }
                         }
                     }
