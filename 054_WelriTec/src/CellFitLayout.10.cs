@@ -108,7 +108,7 @@ internal partial class CellFitLayout : TableLayoutBase
                 Paragraph paragraph = picture.adx();
                 // Pictures laid out in a cell of a non-SDT table are positioned relative to the
                 // cell, and the page margins are not used.
-                if (paragraph.IsInCell && picture.LayoutInCell && !(paragraph.Owner.Owner.Owner as Table).IsSDTTable)
+                if (paragraph != null && paragraph.IsInCell && picture.LayoutInCell && !(paragraph.Owner.Owner.Owner as Table).IsSDTTable)
                 {
                     Y = GetVerticalPosition(picture);
                     X = GetHorizontalPosition(picture);
