@@ -230,9 +230,9 @@ internal partial class PictureLayouter : LayoutBase
                 && (Host() as TextSegment).hrw() != null
                 && (Host() as TextSegment).hrw().Length == 1);
 
-        // This condition also reads textRange, so a segment whose hrx is not a TextRange would
-        // reach this point with textRange null.
-        if (isSingleCharacter && textRange.OwnerParagraph != null)
+        // textRange is null when the host is a TextSegment whose hrx is not a TextRange, and
+        // then this check is skipped.
+        if (isSingleCharacter && textRange != null && textRange.OwnerParagraph != null)
         {
             if (textRange.OwnerParagraph.IsInCell)
             {
