@@ -234,6 +234,9 @@ internal partial class PictureLayouter : LayoutBase
             textRange = (Host() as TextSegment).Source as WelriTec.Fields.TextRange;
         }
 
+        if( textRange == null ) {
+            return false;
+        }
         WelriTec.Documents.Paragraph paragraph = textRange.OwnerParagraph != null
             ? textRange.OwnerParagraph
             : textRange.OwnerEmptyParagraph;
