@@ -106,6 +106,7 @@ internal class ColumnBalancer : LayoutBase
                         {
                             loc.X = eip().hvb().X;
                             loc.Y = tableRec.Bottom;
+                            rect.Height = rect.Height - (tableRec.Bottom - rect.Y);
                             rect.Width = tableBounds.Width - (eip().hvb().X - tableBounds.Location.X);
                         }
                     }
@@ -244,9 +245,8 @@ internal class ColumnBalancer : LayoutBase
             }
             if (fieldTxtRange.CharacterFormat.CharacterSpacing != 0)
             {
-                // The spacing is counted from the source range's full text, not from this
-                // segment's text.
-                float toadd = fieldTxtRange.Text.Length * fieldTxtRange.CharacterFormat.CharacterSpacing;
+                // The spacing is counted from this segment's text.
+                float toadd = segment.Text().Length * fieldTxtRange.CharacterFormat.CharacterSpacing;
                 s = new SizeF(s.Width + toadd, s.Height);
             }
         }
