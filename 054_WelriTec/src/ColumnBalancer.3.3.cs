@@ -106,6 +106,7 @@ internal partial class ColumnBalancer : LayoutBase {
                     {
                         location.X = GetContainer().GetClientBounds().X;
                         location.Y = region.GetBounds().Bottom;
+                        rectangleF4.Height = rectangleF4.Height - (region.GetBounds().Bottom - rectangleF4.Y);
                         rectangleF4.Width = area.Width - (GetContainer().GetClientBounds().X - area.X);
                     }
                 }
@@ -249,9 +250,8 @@ internal partial class ColumnBalancer : LayoutBase {
             }
             if (ownerRange.CharacterFormat.CharacterSpacing != 0f)
             {
-                // For a segment the spacing is counted over the whole owner range's Text, not only
-                // over the segment's own text.
-                result = new System.Drawing.SizeF(result.Width + (float)(ownerRange.Text.Length * ownerRange.CharacterFormat.CharacterSpacing), result.Height);
+                // For a segment the spacing is counted over the segment's own text.
+                result = new System.Drawing.SizeF(result.Width + (float)(segment.GetText().Length * ownerRange.CharacterFormat.CharacterSpacing), result.Height);
             }
         }
         else
