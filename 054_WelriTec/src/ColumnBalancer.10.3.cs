@@ -159,11 +159,10 @@ internal partial class ColumnBalancer : LayoutBase
       return height;
     }
     pitch = section.PageSetup.LinePitch;
-    // Grid snapping uses the font line height, not the spacing-adjusted height. It rounds up to a
-    // whole number of pitches: 21 over a pitch of 15.6 gives 2 lines, or 31.2. For non-Multiple
-    // rules lineHeight stays 0, so the result is 0.
-    remainder = lineHeight % pitch;
-    lineCount = ((int)(lineHeight / pitch));
+    // Grid snapping rounds the spacing-adjusted height up to a whole number of pitches: 21 over a
+    // pitch of 15.6 gives 2 lines, or 31.2.
+    remainder = height % pitch;
+    lineCount = ((int)(height / pitch));
     if (remainder != 0)
     {
       lineCount++;
