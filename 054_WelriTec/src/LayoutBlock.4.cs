@@ -254,7 +254,7 @@ internal partial class LayoutBlock : IDisposable
         {
             bounds = new RectangleF(bounds.X, bounds.Y, width, bounds.Height);
         }
-        else if (bounds.Height > maxHeight && maxWidth == 0f)
+        else if (bounds.Height > height && maxWidth == 0f)
         {
             bounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, height);
         }
@@ -266,7 +266,7 @@ internal partial class LayoutBlock : IDisposable
             for (int childIdx = i - 1; childIdx >= 0; childIdx--)
             {
                 LayoutBlock previous = Children().ItemAt(childIdx);
-                if ((previous == null || IsTextWrapObject(previous)) && previous.Owner() is ParagraphBase)
+                if (previous != null && IsTextWrapObject(previous) && previous.Owner() is ParagraphBase)
                 {
                     currWidth = currWidth + previous.Bounds().Width;
                 }
