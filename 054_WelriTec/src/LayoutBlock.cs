@@ -249,7 +249,7 @@ internal partial class LayoutBlock : IDisposable
     internal bool IsMeasured
     {
         get { return isMeasured; }
-        set { isMeasured = true; }
+        set { isMeasured = value; }
     }
 
     public float LineSpacing
