@@ -180,7 +180,7 @@ class CurveClipper {
 		return segment;
 	}
 	private static BezierSegment SplitAtIntersection(BezierSegment segment, BezierSegment other, System.Collections.ArrayList result, bool forward, PathStyle intersection) {
-		float parameter = float.MinValue;
+		float parameter = (forward) ? float.MinValue : float.MaxValue;
 		int index = 0;
 		for (int r = 0; r < intersection.Widths.Length; r++) {
 			// Forward picks the largest parameter on the first segment, so the cut is made at its
