@@ -344,7 +344,7 @@ internal class CurveClipper {
 
     private static Segment SplitAtIntersection(Segment segment, Segment other, System.Collections.ArrayList result, bool reverse, PathData intersection) {
         Segment[] firstParts;
-        float best = float.MinValue;
+        float best = reverse ? float.MinValue : float.MaxValue;
         int bestIndex = 0;
         int index;
         Segment[] secondParts;
