@@ -129,8 +129,8 @@ internal partial class ColumnBalancer : LayoutBase
     }
 
     /// <summary>
-    /// Only centered, decimal and other non-left, non-right stops move the block here; left and
-    /// right stops return before any shift.
+    /// Only centered, right, decimal and other non-left stops move the block here; left stops
+    /// return before any shift.
     /// </summary>
     private void AlignTabStop()
     {
@@ -140,8 +140,7 @@ internal partial class ColumnBalancer : LayoutBase
         TabStopLayout tabLayout = this.PageBounds.Children()[this.PageBounds.Children().Count - 1].Owner().GetLayoutInfo() as TabStopLayout;
         if (tabLayout == null || this.CurrentBlock == null)
             return;
-        if (tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Left ||
-            tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Right)
+        if (tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Left)
             return;
      
         RectangleF bounds = this.CurrentBlock.Bounds();
