@@ -111,7 +111,8 @@ internal partial class PageLayoutCalculator : IDisposable
                     result = r;
                     // The identity matrix leaves the scan rectangles in the region's own
                     // coordinates, clipped to bounds.
-                    result.Rectangles = region.GetRegionScans(new Matrix());
+                    using (Matrix identity = new Matrix())
+                        result.Rectangles = region.GetRegionScans(identity);
                     return result;
                 }
             }
