@@ -164,7 +164,7 @@ internal partial class DocumentPaginator : IDisposable
 					GetParagraphIndices().Add(temp, GetActiveItem().GetPageNumber() + 1);
 			}
 
-			if (temp == currentParagraph)
+			if (result && temp == currentParagraph && GetLineIndices().Count > 0)
 				GetLineIndices().RemoveAt(GetLineIndices().Count - 1);
 		}
 
