@@ -91,7 +91,7 @@ internal partial class DocumentPaginator : System.IDisposable
 			// A picture is 200 high at a HeightScale of 50, so it draws 100 high. If that runs
 			// past the page bottom, its top moves up so the bottom edge lines up with the page
 			// height.
-			if (_r.Y + _imageheight > GetActiveItem().lif().PageSize.Height)
+			if (_r.Y + _imageheight > GetActiveItem().lif().PageSize.Height && _imageheight <= GetActiveItem().lif().PageSize.Height)
 			{
 				_child.Bounds(new RectangleF(_child.Bounds().X, GetActiveItem().lif().PageSize.Height - _imageheight, _child.Bounds().Width, _child.Bounds().Height));
 			}
@@ -127,7 +127,7 @@ internal partial class DocumentPaginator : System.IDisposable
 			if (A_0.Owner() is DocPicture)
 			{
 				DocPicture _pic = _child.Owner() as DocPicture;
-				if (_pic.TextWrappingStyle != TextWrappingStyle.Inline)
+				if (_pic != null && _pic.TextWrappingStyle != TextWrappingStyle.Inline)
 				{
 					_pic.TextWrappingStyle = TextWrappingStyle.Square;
 				}
