@@ -62,10 +62,10 @@ partial class FontResolver : DocumentPaginator, IDisposable
         if (paragraph.IsInCell)
         {
             WelriTec.TableCell cell = paragraph.Owner as WelriTec.TableCell;
-            WelriTec.TableRow row = cell.OwnerRow;
-            WelriTec.Table table = row.OwnerTable;
             if (cell != null)
             {
+                WelriTec.TableRow row = cell.OwnerRow;
+                WelriTec.Table table = row.OwnerTable;
                 float cellLeft = cell.Bounds.Left;
                 float cellWidth = cell.LayoutWidth;
                 float rightPadding = 0.0f;
@@ -92,7 +92,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
                 }
                 else if (!table.TableFormat.Paddings.IsEmpty)
                 {
-                    rightPadding = table.TableFormat.Paddings.PaddingWidth;
+                    rightPadding = table.TableFormat.Paddings.Right;
                 }
                 else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault)
                 {
