@@ -117,7 +117,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 							{
 								eml().TranslateTransform(0f, 0f);
 								eml().RotateTransform(rotateAngle);
-								eml().TranslateTransform(0f, pageSize.Height);
+								eml().TranslateTransform(-pageSize.Height, 0f);
 							}
 							else
 							{
@@ -156,7 +156,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						if (scaled)
 						{
 							GraphicsState scaleState = eml().Save();
-							eml().TranslateTransform(stringPos.X, stringPos.Y);
+							if (!atOrigin)
+							{
+								eml().TranslateTransform(stringPos.X, stringPos.Y);
+							}
 							eml().ScaleTransform(paragraphInfo.ese, 1f);
 							eml().DrawString(drawString, drawFont, sb, 0f, 0f, stringFormat);
 							eml().Restore(scaleState);
@@ -225,6 +228,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 						eml().Restore(state);
 					}
+					if (drawFont != font)
+					{
+						drawFont.Dispose();
+					}
 
 					// The pen advances by the unscaled-case measured width. With small capitals
 					// that is the lower-case width, which keeps the line length the same.
@@ -278,7 +285,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						{
 							eml().TranslateTransform(0f, 0f);
 							eml().RotateTransform(rotateAngle);
-							eml().TranslateTransform(0f, pageSize.Height);
+							eml().TranslateTransform(-pageSize.Height, 0f);
 						}
 						else
 						{
@@ -312,7 +319,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 					if (scaled)
 					{
 						GraphicsState scaleState = eml().Save();
-						eml().TranslateTransform(textPos.X, textPos.Y);
+						if (!atOrigin)
+						{
+							eml().TranslateTransform(textPos.X, textPos.Y);
+						}
 						eml().ScaleTransform(paragraphInfo.ese, 1f);
 						eml().DrawString(str, font, sb, 0f, 0f, stringFormat);
 						eml().Restore(scaleState);
