@@ -28,6 +28,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		{
 			graphics.DrawImage(image, new Rectangle(0, 0, image.Width + 1, image.Height + 1), 0, 0, image.Width + 1, image.Height + 1, GraphicsUnit.Pixel, imageAttributes);
 		}
+		imageAttributes.Dispose();
 		return result;
 	}
 
@@ -57,6 +58,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				end = new PointF(box.Left, box.Bottom);
 				this.eml().DrawLine(pen, start, end);
 			}
+			pen.Dispose();
 			return;
 		}
 		start = new PointF(box.X, box.Y);
@@ -80,6 +82,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			end = new PointF(box.Left, box.Bottom);
 			this.GetPsRenderer().DrawLine(pen, start, end);
 		}
+		pen.Dispose();
 	}
 
 	internal SizeF GetPictureSize(DocPicture picture)
