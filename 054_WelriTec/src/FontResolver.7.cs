@@ -299,6 +299,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // The separator character is reset for each run, so its value comes from the run where
             // the scan stopped.
             separatorChar = 0;
+            hasDigit = false;
             char[] chars = range.Text.ToCharArray();
             for (int j = 0; j < chars.Length; j++)
             {
@@ -309,8 +310,6 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
             }
 
-            // Once set, hasDigit is never cleared. So after a run with a digit, every later run
-            // goes through ReadNumberToken.
             if (hasDigit)
             {
                 isNumber = ReadNumberToken(chars, ref separatorChar);
@@ -356,6 +355,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 continue;
             }
             separatorChar = 0;
+            hasDigit = false;
 
             IHasIdentity item;
             if (node.Owner() is TextRange)
