@@ -48,9 +48,11 @@ internal partial class ImageData
 	{
 		if (imageBytes != null)
 		{
-			HMACSHA1 hMACSHA = new HMACSHA1();
-			hMACSHA.Key = HashKey;
-			return hMACSHA.ComputeHash(imageBytes);
+			using (HMACSHA1 hMACSHA = new HMACSHA1())
+			{
+				hMACSHA.Key = HashKey;
+				return hMACSHA.ComputeHash(imageBytes);
+			}
 		}
 		return null;
 	}
