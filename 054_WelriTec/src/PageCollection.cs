@@ -180,8 +180,13 @@ internal partial class ImageCollection
         // metafile-only matching) and the raw-bytes path.
         Image image = ImageData.TryDecodeImage(data);
         ImageData result = null;
+        bool isMetafile = image is Metafile;
+        if (image != null)
+        {
+            image.Dispose();
+        }
 
-        if (image is Metafile)
+        if (isMetafile)
         {
             result = GetOrCreate(data, false);
         }
