@@ -998,7 +998,7 @@ internal class EnumStringMaps
 			BookmarkStart.b("", 2),
 			LocaleIDs.sr_Latn_CS,
 			BookmarkStart.b("", 2),
-			LocaleIDs.af_ZA,
+			LocaleIDs.st_ZA,
 			BookmarkStart.b("", 2),
 			LocaleIDs.sv_FI,
 			BookmarkStart.b("", 2),

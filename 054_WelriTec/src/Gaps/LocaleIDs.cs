@@ -221,6 +221,7 @@ namespace WelriTec
 		sr_Cyrl_CS = 3098,
 		sr_Latn_BA = 6170,
 		sr_Latn_CS = 2074,
+		st_ZA = 1072,
 		sv_FI = 2077,
 		sv_SE = 1053,
 		sw_KE = 1089,
