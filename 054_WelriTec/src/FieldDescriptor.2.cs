@@ -140,7 +140,7 @@ internal class FieldDescriptor : RecordBase3
     internal FieldDescriptor Copy()
     {
         // Kind is set last and overwrites the flag byte, so the result depends only on Kind.
-        // IsLocked, the reserved bits and the parent are not copied.
+        // IsLocked and the parent are not copied.
         FieldDescriptor copy = new FieldDescriptor();
         copy.HasSeparator(HasSeparator());
         copy.IsNested(IsNested());
@@ -148,6 +148,7 @@ internal class FieldDescriptor : RecordBase3
         copy.IsResultEdited(IsResultEdited());
         copy.CharCode(CharCode());
         copy.Kind(Kind());
+        copy.reservedBits = reservedBits;
         return copy;
     }
 
