@@ -107,7 +107,7 @@ internal partial class PictureLayouter : LayoutBase
 				Paragraph anchorParagraph = picture.GetAnchorParagraph();
 				// This reads three owners up from the paragraph, so a paragraph in a cell must sit
 				// in a row inside a table.
-				if (anchorParagraph.IsInCell && picture.LayoutInCell && !(anchorParagraph.Owner.Owner.Owner as Table).IsSDTTable)
+				if (anchorParagraph != null && anchorParagraph.IsInCell && picture.LayoutInCell && !(anchorParagraph.Owner.Owner.Owner as Table).IsSDTTable)
 				{
 					y = this.ComputeVerticalPosition(picture);
 					x = this.ComputeHorizontalPosition(picture);
@@ -132,9 +132,7 @@ internal partial class PictureLayouter : LayoutBase
 									break;
 								case ShapeVerticalAlignment.Bottom:
 								case ShapeVerticalAlignment.Outside:
-									// Bottom is measured from the body height alone, without the
-									// top margin.
-									y = bodyHeight - pictureHeight - this.ejc().Primary().udg();
+									y = topMargin + bodyHeight - pictureHeight - this.ejc().Primary().udg();
 									break;
 							}
 							break;
@@ -162,8 +160,6 @@ internal partial class PictureLayouter : LayoutBase
 							break;
 
 						case VerticalOrigin.Paragraph:
-							// anchorParagraph has already been dereferenced above, so a null
-							// paragraph never reaches this branch.
 							if (anchorParagraph == null)
 							{
 								y = this.LayoutGeometry.hvo().Y + picture.VerticalPosition;
