@@ -68,10 +68,10 @@ internal partial class FloatingLayoutChecker : LayoutBase
 				continue;
 			}
 			// A shape counts as overlapping when either the top or the bottom edge of the line
-			// falls inside its vertical span; a taller line that straddles a shorter shape matches
-			// neither test.
+			// falls inside its vertical span, or when a taller line straddles a shorter shape.
 			bool overlaps = (bounds.Y >= BodyLayouter.jft[i].Y && bounds.Y < BodyLayouter.jft[i].Bottom)
-				|| (bounds.Y + size.Height >= BodyLayouter.jft[i].Y && bounds.Y + size.Height < BodyLayouter.jft[i].Bottom);
+				|| (bounds.Y + size.Height >= BodyLayouter.jft[i].Y && bounds.Y + size.Height < BodyLayouter.jft[i].Bottom)
+				|| (bounds.Y < BodyLayouter.jft[i].Y && bounds.Y + size.Height >= BodyLayouter.jft[i].Bottom);
 			// Only side-wrapping styles narrow the line here; top-and-bottom is handled below, and
 			// in-front, behind and the default style never change the bounds.
 			if (overlaps
