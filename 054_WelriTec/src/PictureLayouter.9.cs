@@ -71,10 +71,11 @@ internal partial class PictureLayouter : LayoutBase
 			}
 
 			// The line counts as overlapping when its top or bottom edge falls inside the
-			// obstacle's vertical span; the bottom edge is taken from size.Height, not
-			// bounds.Height.
+			// obstacle's vertical span, or when a taller line straddles it; the bottom edge is
+			// taken from size.Height, not bounds.Height.
 			bool overlaps = (bounds.Y >= obstacle.Y && bounds.Y < obstacle.Bottom)
-				|| (bounds.Y + size.Height >= obstacle.Y && bounds.Y + size.Height < obstacle.Bottom);
+				|| (bounds.Y + size.Height >= obstacle.Y && bounds.Y + size.Height < obstacle.Bottom)
+				|| (bounds.Y < obstacle.Y && bounds.Y + size.Height >= obstacle.Bottom);
 			if (!overlaps)
 			{
 				continue;
