@@ -97,7 +97,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
 				// With LayoutInCell and a non-SDT table, the position is taken relative to the
 				// cell rather than the page. The cast expects the anchor's owner chain to be cell,
 				// row, table.
-				if (anchorParagraph.IsInCell && picture.LayoutInCell && !(anchorParagraph.Owner.Owner.Owner as Table).IsSDTTable)
+				if (anchorParagraph != null && anchorParagraph.IsInCell && picture.LayoutInCell && !(anchorParagraph.Owner.Owner.Owner as Table).IsSDTTable)
 				{
 					y = CalculateVerticalPosition(picture) + picture.EffectExtentTop;
 					x = CalculateHorizontalPosition(picture) + picture.EffectExtentLeft;
@@ -323,10 +323,10 @@ internal partial class FloatingPictureLayout : TableLayoutBase
 						switch (picture.HorizontalAlignment)
 						{
 						case ShapeHorizontalAlignment.Left:
-							x = 0d;
+							x = rightMarginLeft;
 							break;
 						case ShapeHorizontalAlignment.Center:
-							x = (rightMargin - pictureWidth) / 2f;
+							x = rightMarginLeft + (rightMargin - pictureWidth) / 2f;
 							break;
 						case ShapeHorizontalAlignment.Right:
 							x = rightMarginLeft - pictureWidth;
