@@ -15,7 +15,7 @@ internal partial class PictureLayouter : LayoutBase
     private double ComputeVerticalPosition(DocPicture picture)
     {
         double position = 0;
-        double cellTop = ((picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo as CellLayoutInfo).GetContentTop();
+        double cellTop = ((picture.GetAnchorParagraph().OwnerTextBody as TableCell).LayoutInfo as CellLayoutInfo).GetContentTop();
 
         switch (picture.VerticalOrigin)
         {
@@ -61,10 +61,10 @@ internal partial class PictureLayouter : LayoutBase
     private double ComputeHorizontalPosition(DocPicture picture)
     {
         double position = 0;
-        LayoutContainer2 cellLayout = (picture.OwnerParagraph.OwnerTextBody as TableCell).aec;
+        LayoutContainer2 cellLayout = (picture.GetAnchorParagraph().OwnerTextBody as TableCell).aec;
 
         double availableWidth = GetPainter().GetAvailableHeight(picture) + cellLayout.Primary().GetLeft() + cellLayout.Primary().GetRight();
-        double cellLeft = ((picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo as CellLayoutInfo).GetContentLeft() - cellLayout.Primary().GetLeft();
+        double cellLeft = ((picture.GetAnchorParagraph().OwnerTextBody as TableCell).LayoutInfo as CellLayoutInfo).GetContentLeft() - cellLayout.Primary().GetLeft();
 
         switch (picture.HorizontalOrigin)
         {
