@@ -179,7 +179,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                 case RowAlignment.Right:
                                     RectangleF rightBounds = qaw.GetBounds();
                                     float rightOffset = qbl.Right - rightBounds.Right;
-                                    float rightShift = qbl.Right - qbk.Right + rightOffset;
+                                    float rightShift = rightOffset;
                                     qaw.Move((double)rightShift, 0d, true);
                                     break;
                             }
