@@ -20,11 +20,11 @@ internal partial class TableLayoutEngine : LayoutBase
                 return;
             }
         }
-        if (!(rowLayout.GetChildren()[0].GetChildren()[rowLayout.GetChildren().Count - 1].GetEntity() is Table))
+        if (!(rowLayout.GetChildren()[0].GetChildren()[rowLayout.GetChildren()[0].GetChildren().Count - 1].GetEntity() is Table))
         {
             return;
         }
-        LayoutElement nestedTable = rowLayout.GetChildren()[0].GetChildren()[rowLayout.GetChildren().Count - 1];
+        LayoutElement nestedTable = rowLayout.GetChildren()[0].GetChildren()[rowLayout.GetChildren()[0].GetChildren().Count - 1];
         if (!(nestedTable.GetBounds().Bottom >= rowLayout.GetBounds().Bottom))
         {
             return;
@@ -43,6 +43,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 if (column.GetBounds().Top >= rowLayout.GetBounds().Bottom)
                 {
                     column.GetChildren().RemoveAt(j);
+                    j--;
                 }
                 else
                 {
