@@ -94,7 +94,10 @@ internal partial class TableLayoutEngine : LayoutBase
         CellLayout cell = ((IIndexable)GetCellGrid().GetCell(row, column)).Indexer() as CellLayout;
         RectangleF bounds = default(RectangleF);
         // The cell bounds start outside the padding and left border, not at the content edge.
-        bounds.X = (float)(cell.GetLeft() - cell.GetLeftPadding().GetWidth() - cell.GetLeftBorder().GetWidth());
+        if (cell != null)
+        {
+            bounds.X = (float)(cell.GetLeft() - cell.GetLeftPadding().GetWidth() - cell.GetLeftBorder().GetWidth());
+        }
         bool merged = cell != null && cell.IsVerticallyMerged();
         // A vertically merged cell takes its width from the merged rectangle.
         bounds.Width = GetCellRectangle(merged, row, column).GetSize().Width;
