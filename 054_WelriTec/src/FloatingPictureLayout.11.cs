@@ -423,10 +423,10 @@ internal partial class FloatingPictureLayout : LayoutBase2
 							switch (picture.HorizontalAlignment)
 							{
 								case ShapeHorizontalAlignment.Left:
-									rotatedX = x = 0d;
+									rotatedX = x = rightAreaLeft;
 									break;
 								case ShapeHorizontalAlignment.Center:
-									x = (marginRight - pictureWidth) / 2f;
+									x = rightAreaLeft + (marginRight - pictureWidth) / 2f;
 									rotatedX = x + widthDelta / 2f;
 									break;
 								case ShapeHorizontalAlignment.Right:
