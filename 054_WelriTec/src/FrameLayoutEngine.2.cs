@@ -111,6 +111,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
                     csv = global::LayoutState.Unknown;
                     csy = null;
                     ctt(lastBounds);
+                    return;
                 }
             }
         }
