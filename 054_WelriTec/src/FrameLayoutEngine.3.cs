@@ -260,7 +260,7 @@ internal class FrameLayoutEngine : TableLayoutBase
 
             if (textRange.CharacterFormat.CharacterSpacing != 0f)
             {
-                float extraWidth = textRange.Text.Length * textRange.CharacterFormat.CharacterSpacing;
+                float extraWidth = segment.sbf().Length * textRange.CharacterFormat.CharacterSpacing;
                 size = new SizeF(size.Width + extraWidth, size.Height);
             }
         }
