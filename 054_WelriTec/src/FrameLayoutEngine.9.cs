@@ -325,8 +325,8 @@ internal class FrameLayoutEngine : TableLayoutBase
 
 	internal bool IsFlowingParagraph(Paragraph paragraph)
 	{
-		bool isOutsideCell = !paragraph.IsInCell;
-		// isOutsideCell is read before this null check, so a null paragraph never reaches it.
+		bool isOutsideCell = paragraph != null && !paragraph.IsInCell;
+		// isOutsideCell is read before this null check, so it tests for null itself.
 		if (paragraph == null || !paragraph.Format.IsFrame)
 		{
 			return false;
