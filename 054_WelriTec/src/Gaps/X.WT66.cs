@@ -128,39 +128,40 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		switch (textureStyle)
 		{
 		case TextureStyle.TextureDarkHorizontal:
-			eml().FillRectangle(new HatchBrush(HatchStyle.Horizontal, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.DarkHorizontal, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDarkVertical:
-			eml().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.DarkVertical, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDarkDiagonalDown:
-			eml().FillRectangle(new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDarkDiagonalUp:
-			eml().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDarkCross:
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Cross, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDarkDiagonalCross:
-			eml().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureHorizontal:
-			eml().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.LightHorizontal, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureVertical:
-			eml().FillRectangle(new HatchBrush(HatchStyle.LightVertical, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.LightVertical, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDiagonalDown:
-			eml().FillRectangle(new HatchBrush(HatchStyle.LightDownwardDiagonal, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.LightDownwardDiagonal, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDiagonalUp:
-			eml().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureCross:
-			eml().FillRectangle(new HatchBrush(HatchStyle.Cross, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Cross, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		case TextureStyle.TextureDiagonalCross:
-			eml().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor), r);
+			using (HatchBrush brush = new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor)) eml().FillRectangle(brush, r);
 			break;
 		}
 	}
