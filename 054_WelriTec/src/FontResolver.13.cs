@@ -30,7 +30,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     }
     private Image RenderToBounds(Image image, RectangleF bounds)
     {
-        if (bounds == RectangleF.Empty)
+        if (bounds == RectangleF.Empty || (int)bounds.Width <= 0 || (int)bounds.Height <= 0)
         {
             return null;
         }
