@@ -138,6 +138,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             else
             {
                 arranged = ArrangeTabRuns(line, start, false, i, offset, true);
+                if (i > 0)
+                {
+                    start = i + 1;
+                }
             }
 
             if (i == 0)
@@ -270,12 +274,19 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         int separatorChar = 0;
         bool found = false;
         int index = ScanRunText(line, start, end, ref width, ref separatorChar, ref found);
-        TextRange range = line.Children().ItemAt(index).Owner() as TextRange;
+        LayoutBlock node = line.Children().ItemAt(index);
+        TextRange range = node.Owner() as TextRange;
+        string text = range != null ? range.Text : null;
+        if (node.Owner() is TextSegment)
+        {
+            range = (node.Owner() as TextSegment).GetSourceItem() as TextRange;
+            text = (node.Owner() as TextSegment).GetText();
+        }
         if (range == null || !found)
         {
             return width;
         }
-        string[] parts = range.Text.Split(new char[] { (char)separatorChar });
+        string[] parts = text.Split(new char[] { (char)separatorChar });
         SizeF size = MeasureText(range, parts[0]);
         width += size.Width;
         return width;
