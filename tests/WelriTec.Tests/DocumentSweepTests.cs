@@ -153,6 +153,16 @@ namespace WelriTec.Tests
         }
 
         [Fact]
+        public void EmptyTextWatermarkDocumentRendersOnePage()
+        {
+            Document doc = new Document();
+            doc.AddSection().AddParagraph().AppendText("Text.");
+            doc.Watermark = new TextWatermark();
+            Image[] pages = doc.SaveToImages(ImageType.Bitmap);
+            Assert.Single(pages);
+        }
+
+        [Fact]
         public void LoadingADamagedDocxFailsWithTheArchiveError()
         {
             MemoryStream damaged = new MemoryStream(new byte[] { 0x50, 0x4b, 3, 4, 1, 2, 3, 4, 5, 6, 7 });
