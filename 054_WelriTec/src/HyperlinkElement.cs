@@ -1,3 +1,4 @@
+using System.Security;
 using System.Xml;
 
 /// <summary>
@@ -86,8 +87,7 @@ internal class HyperlinkElement : ElementBase
 			}
 		}
 		stream.method_90(end);
-		// A relationship read from binary gives only "" or the bare "rId", never the stored value,
-		// because Serialize writes no tag 0.
+		// A relationship read from binary keeps the stored value, or "" when it is empty.
 		if (hasRelationship)
 		{
 			if (relationship == string.Empty)
@@ -95,7 +95,7 @@ internal class HyperlinkElement : ElementBase
 				RelationshipId = "";
 				return;
 			}
-			RelationshipId = "rId";
+			RelationshipId = relationship;
 		}
 	}
 
@@ -104,11 +104,11 @@ internal class HyperlinkElement : ElementBase
 		stringBuilder_0.Append("<").Append(tagName);
 		// All attributes are always written, even empty ones, so a missing attribute comes back as
 		// an empty value.
-		stringBuilder_0.Append(" r:id=\"").Append(RelationshipId).Append("\"");
-		stringBuilder_0.Append(" invalidUrl=\"").Append(InvalidUrl).Append("\"");
-		stringBuilder_0.Append(" action=\"").Append(Action).Append("\"");
-		stringBuilder_0.Append(" tgtFrame=\"").Append(TargetFrame).Append("\"");
-		stringBuilder_0.Append(" tooltip=\"").Append(Tooltip).Append("\"");
+		stringBuilder_0.Append(" r:id=\"").Append(SecurityElement.Escape(RelationshipId)).Append("\"");
+		stringBuilder_0.Append(" invalidUrl=\"").Append(SecurityElement.Escape(InvalidUrl)).Append("\"");
+		stringBuilder_0.Append(" action=\"").Append(SecurityElement.Escape(Action)).Append("\"");
+		stringBuilder_0.Append(" tgtFrame=\"").Append(SecurityElement.Escape(TargetFrame)).Append("\"");
+		stringBuilder_0.Append(" tooltip=\"").Append(SecurityElement.Escape(Tooltip)).Append("\"");
 		// bool.ToString gives "True" or "False", so it is lowered to the XML forms "true" and
 		// "false".
 		stringBuilder_0.Append(" history=\"").Append(History.ToString().ToLowerInvariant()).Append("\"");
@@ -169,6 +169,10 @@ internal class HyperlinkElement : ElementBase
 	internal override byte[] Serialize()
 	{
 		class121_0.method_54(UnitConverter.ElementBeginMarker);
+		if (RelationshipId != null)
+		{
+			class121_0.method_79(0, RelationshipId);
+		}
 		class121_0.method_79(1, InvalidUrl);
 		class121_0.method_79(2, Action);
 		class121_0.method_79(3, TargetFrame);
