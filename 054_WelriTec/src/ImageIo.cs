@@ -121,9 +121,11 @@ internal class ImageIo
 
         result.SetResolution(source.HorizontalResolution, source.VerticalResolution);
 
-        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(result);
-        g.Clear(System.Drawing.Color.White);
-        g.DrawImage(source, 0, 0);
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(result))
+        {
+            g.Clear(System.Drawing.Color.White);
+            g.DrawImage(source, 0, 0);
+        }
 
         return result;
     }
@@ -224,7 +226,7 @@ internal class ImageIo
     /// <returns></returns>
     public static ImageData2 LoadImageFile(string path)
     {
-        using (System.IO.FileStream a = new System.IO.FileStream(path, System.IO.FileMode.Open))
+        using (System.IO.FileStream a = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             return LoadImageStream(a);
     }
 
