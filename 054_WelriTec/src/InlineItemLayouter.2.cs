@@ -263,8 +263,8 @@ internal partial class InlineItemLayouter : BlockLayouter
             }
             forceFit = method_67(ref area, ref size);
             // Under these border conditions the host text is turned into a single tab. This needs
-            // hostRange, so it relies on a text host inside a frame.
-            if ((interface16_0 as CellBorders).method_3() || (interface16_0 as CellBorders).method_6())
+            // hostRange, so it applies only to a text host inside a frame.
+            if (hostRange != null && ((interface16_0 as CellBorders).method_3() || (interface16_0 as CellBorders).method_6()))
             {
                 hostRange.Text = "\t";
             }
