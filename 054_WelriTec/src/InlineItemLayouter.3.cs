@@ -149,9 +149,9 @@ internal partial class InlineItemLayouter : BlockLayouter
 						float num5 = ((paragraph.Format.FirstLineIndent < 0f) ? paragraph.Format.FirstLineIndent : 0f);
 						TableCell tableCell = textRange.Owner.Owner as TableCell;
 						float num6 = (tableCell.CellFormat.SamePaddingsAsTable ? tableCell.OwnerRow.OwnerTable.TableFormat.Paddings.PaddingWidth : tableCell.CellFormat.Paddings.PaddingWidth);
-						// A negative first-line indent widens the usable cell width, so it is
-						// added after the padding is taken off.
-						cellWidth = tableCell.LayoutWidth - num6 + num5;
+						// A negative first-line indent widens the usable cell width, so its
+						// magnitude is added after the padding is taken off.
+						cellWidth = tableCell.LayoutWidth - num6 - num5;
 						int num7 = 0;
 						TextRange textRange3 = method_54(textRange, ref num7);
 						// When the current text has no space, earlier space-free runs form one
@@ -301,7 +301,7 @@ internal partial class InlineItemLayouter : BlockLayouter
 							num12 += num13;
 							// Reclaiming succeeds only if the enlarged space covers the next word.
 							// flag4 then tightens the overflow tolerance to -0.05.
-							if (num11 >= num13)
+							if (num11 >= num12)
 							{
 								rectangleF.X -= justifyExtra;
 								float_2 = num11;
