@@ -130,9 +130,9 @@ internal partial class InlineItemLayouter : BlockLayouter
                 bool inCell = false;
                 Paragraph paragraph = picture.method_153();
                 // The cell path applies only when the anchor paragraph is in a cell, LayoutInCell
-                // is set and the table three owners up is not an SDT table. It relies on
-                // method_153() returning a paragraph and on that owner chain reaching a Table.
-                if (paragraph.IsInCell && picture.LayoutInCell && !((paragraph.Owner.Owner.Owner as Table).IsSDTTable))
+                // is set and the table three owners up is not an SDT table. When method_153()
+                // returns a paragraph, it relies on that owner chain reaching a Table.
+                if (paragraph != null && paragraph.IsInCell && picture.LayoutInCell && !((paragraph.Owner.Owner.Owner as Table).IsSDTTable))
                 {
                     inCell = true;
                     // Inside a cell, the method_94 to method_97 helpers give the cell-relative
@@ -614,19 +614,19 @@ internal partial class InlineItemLayouter : BlockLayouter
                             switch (picture.HorizontalAlignment)
                             {
                                 case ShapeHorizontalAlignment.Left:
-                                    // Left alignment in the right margin area puts the shape at 0,
-                                    // not at the start of the margin area.
-                                    x = 0f;
-                                    rotatedX = 0.0;
+                                    // Left alignment in the right margin area puts the shape at
+                                    // the start of the margin area.
+                                    x = (double) rightAreaX;
+                                    rotatedX = (double) rightAreaX;
                                     break;
                                 case ShapeHorizontalAlignment.Center:
-                                    // Centering in the right margin area measures from 0, without
-                                    // adding rightAreaX.
-                                    x = (double) ((rightMargin - scaledWidth) / 2.0);
+                                    // Centering in the right margin area measures from the start
+                                    // of the margin area, adding rightAreaX.
+                                    x = (double) (rightAreaX + (rightMargin - scaledWidth) / 2.0);
                                     rotatedX = (double) (x + (double) rotationOffsetX / 2.0);
                                     break;
                                 case ShapeHorizontalAlignment.Right:
-                                    x = (double) (rightAreaX - scaledWidth);
+                                    x = (double) (rightAreaX + rightMargin - scaledWidth);
                                     rotatedX = (double) (x + (double) rotationOffsetX);
                                     break;
                             }
