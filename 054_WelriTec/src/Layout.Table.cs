@@ -354,7 +354,7 @@ internal partial class TableRowLayout : LayoutBase2
                         case RowAlignment.Right:
                             {
                                 float offset = clipBounds.Right - rowNode.GetBounds().Right;
-                                float shift = clipBounds.Right - bounds.Right + offset;
+                                float shift = offset;
                                 rowNode.ShiftLayout((double)shift, 0d, true);
                                 break;
                             }
@@ -364,10 +364,10 @@ internal partial class TableRowLayout : LayoutBase2
         }
 
         // A pending break, or an owner that requires a page break, ends the page after this row.
-        // Layout resumes two rows on and the row node is released.
+        // Layout resumes at the next row and the row node is released.
         if (rowNode.IsBreakPending() || rowNode.GetOwner().Identity().RequiresPageBreak())
         {
-            nextPosition = new LayoutPosition(ParentControl(), SelectedIndex() + 2);
+            nextPosition = new LayoutPosition(ParentControl(), SelectedIndex() + 1);
             state = LayoutState.Split;
             ReleaseNode(rowNode);
             RemoveFootnotesRecursive(rowNode);
