@@ -284,6 +284,8 @@ internal class LayoutArea : ILayoutArea
 					// of the pending run, so every block laid out since the run began is redone on
 					// the next area.
 					current = pendingRanges[0];
+					pendingRanges.Clear();
+					pendingBlocks.Clear();
 				}
 				continue;
 			}
