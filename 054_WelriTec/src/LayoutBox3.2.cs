@@ -72,7 +72,9 @@ internal partial class LayoutBox3 : IDisposable
 
     private void CompressPunctuation(List<TextRange> Items, TextPiece Piece, TextMeasurer2 aHandler)
     {
-        if (Piece != null && Piece.GetPunctuationMarks().Count > 0)
+        bool pieceHandled = Piece != null && Piece.GetPunctuationMarks().Count > 0;
+
+        if (pieceHandled)
         {
             CollapseSequentialMarks(Piece.GetPunctuationMarks(), Piece.GetText().Length);
 
@@ -85,7 +87,7 @@ internal partial class LayoutBox3 : IDisposable
         }
 
         // the first range is already handled together with the piece
-        int start = (Piece != null && Piece.GetPunctuationMarks().Count > 0) ? 1 : 0;
+        int start = pieceHandled ? 1 : 0;
 
         for (int s = start; s < Items.Count; s++)
         {
@@ -100,8 +102,8 @@ internal partial class LayoutBox3 : IDisposable
     }
 
     /// <summary>
-    /// Handles the joint between a piece and the range that follows it. Range.Text[0] assumes the
-    /// range text is non-empty.
+    /// Handles the joint between a piece and the range that follows it. An empty range text changes
+    /// no marks.
     /// </summary>
     private void TrimEdgePunctuation(TextPiece Piece, TextRange Range)
     {
@@ -114,6 +116,7 @@ internal partial class LayoutBox3 : IDisposable
         // with punctuation.
         if (!string.IsNullOrEmpty(Piece.GetText()) &&
             PunctuationRules.IsClosingPunctuation(Piece.GetText()[Piece.GetText().Length - 1]) &&
+            Range.Text.Length > 0 &&
             !PunctuationRules.IsPunctuation(Range.Text[0]) &&
             Piece.GetPunctuationMarks().Count > 0)
         {
@@ -128,7 +131,8 @@ internal partial class LayoutBox3 : IDisposable
             return;
         }
 
-        if (PunctuationRules.IsOpeningPunctuation(Range.Text[0]) &&
+        if (Range.Text.Length > 0 &&
+            PunctuationRules.IsOpeningPunctuation(Range.Text[0]) &&
             (Range.LayoutInfo as LayoutContainer2).Children.Count > 0)
         {
             (Range.LayoutInfo as LayoutContainer2).Children.RemoveAt(0);
@@ -177,10 +181,12 @@ internal partial class LayoutBox3 : IDisposable
     private void CollapseSequentialMarks(List<LayoutItem2> List, int TextLength)
     {
         // A lone mark survives only when it is the last character of the text. This entry is
-        // removed from its owner but stays in the list.
+        // removed from its owner and from the list.
         if (List.Count == 1 && List[0].GetIndex() != TextLength - 1)
         {
-            RemovePunctuationEntry(List[0]);
+            LayoutItem2 lone = List[0];
+            RemovePunctuationEntry(lone);
+            List.Remove(lone);
             return;
         }
 
@@ -195,8 +201,9 @@ internal partial class LayoutBox3 : IDisposable
             if (u == 0 && List[u].GetIndex() != 0 &&
                 PunctuationRules.IsOpeningPunctuation(List[u].GetChar()))
             {
-                RemovePunctuationEntry(List[u]);
+                LayoutItem2 mark = List[u];
                 List.RemoveAt(u);
+                RemovePunctuationEntry(mark);
                 u--;
                 continue;
             }
@@ -205,8 +212,9 @@ internal partial class LayoutBox3 : IDisposable
             if (u == List.Count - 1 && List[u].GetIndex() != TextLength - 1 &&
                 PunctuationRules.IsClosingPunctuation(List[u].GetChar()))
             {
-                RemovePunctuationEntry(List[u]);
+                LayoutItem2 mark = List[u];
                 List.RemoveAt(u);
+                RemovePunctuationEntry(mark);
                 u--;
                 continue;
             }
@@ -216,8 +224,9 @@ internal partial class LayoutBox3 : IDisposable
             if (u > 0 && PunctuationRules.IsOpeningPunctuation(List[u].GetChar()) &&
                 List[u - 1].GetIndex() + 1 != List[u].GetIndex())
             {
-                RemovePunctuationEntry(List[u]);
+                LayoutItem2 mark = List[u];
                 List.RemoveAt(u);
+                RemovePunctuationEntry(mark);
                 u--;
                 continue;
             }
@@ -227,8 +236,9 @@ internal partial class LayoutBox3 : IDisposable
             if (u < List.Count - 1 && PunctuationRules.IsClosingPunctuation(List[u].GetChar()) &&
                 List[u].GetIndex() + 1 != List[u + 1].GetIndex())
             {
-                RemovePunctuationEntry(List[u]);
+                LayoutItem2 mark = List[u];
                 List.RemoveAt(u);
+                RemovePunctuationEntry(mark);
                 u--;
             }
         }
