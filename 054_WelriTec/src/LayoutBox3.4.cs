@@ -271,7 +271,7 @@ internal partial class LayoutBox3 : IDisposable
         {
             bounds = new RectangleF(bounds.X, bounds.Y, width, bounds.Height);
         }
-        else if (bounds.Height > availableHeight && availableWidth == 0f)
+        else if (bounds.Height > height && availableWidth == 0f)
         {
             bounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, height);
         }
