@@ -60,6 +60,7 @@ using SpireParagraph = WelriTec.Documents.Paragraph;
 	 // Bottom starts at zero rather than at the box's own bottom, so only measured children decide
 	 // it.
 	 float bottom = 0f;
+	 bool anyMeasured = false;
 	 int index = 0;
 	 int count = this.Children().Count;
 	 while (index < count)
@@ -94,6 +95,7 @@ using SpireParagraph = WelriTec.Documents.Paragraph;
 		 } //if
 		 if (measure)
 		 {
+			 anyMeasured = true;
 			 RectangleF childBounds = child.Bounds();
 			 // Only children starting at or below this box's top may lower the top, so frames
 			 // placed above the box never pull it upward.
@@ -107,7 +109,7 @@ using SpireParagraph = WelriTec.Documents.Paragraph;
 		 } //if
 		 index = index + 1;
 	 }
-	 if (this.bounds.Bottom != bottom)
+	 if (anyMeasured && this.bounds.Bottom != bottom)
 	 {
 		 this.bounds.Height = bottom - top;
 	 }
