@@ -206,7 +206,7 @@ internal partial class LayoutBox3:IDisposable
 
     internal void IsLayouted(bool value)
     {
-        isLayouted = true;
+        isLayouted = value;
     }
     public float LeftIndent()
     {
