@@ -97,7 +97,7 @@ internal partial class LayoutElement : IDisposable
         }
         // A closing mark ending the field text is released unless the run also begins with
         // punctuation.
-        if (!string.IsNullOrEmpty(ln.Text()) && LineBreakRules.IsClosingMark(ln.Text()[ln.Text().Length - 1]) && !LineBreakRules.IsPunctuation(tr.Text[0]) && ln.PunctuationMarks().Count > 0)
+        if (!string.IsNullOrEmpty(ln.Text()) && LineBreakRules.IsClosingMark(ln.Text()[ln.Text().Length - 1]) && tr.Text.Length > 0 && !LineBreakRules.IsPunctuation(tr.Text[0]) && ln.PunctuationMarks().Count > 0)
         {
             ln.PunctuationMarks().RemoveAt(ln.PunctuationMarks().Count - 1);
         }
@@ -107,7 +107,7 @@ internal partial class LayoutElement : IDisposable
         }
         // An opening mark starting the run is released unless the field already ends with an
         // opening mark.
-        if (LineBreakRules.IsOpeningMark(ln.Text()[ln.Text().Length - 1]) || !LineBreakRules.IsOpeningMark(tr.Text[0]))
+        if (tr.Text.Length == 0 || LineBreakRules.IsOpeningMark(ln.Text()[ln.Text().Length - 1]) || !LineBreakRules.IsOpeningMark(tr.Text[0]))
         {
             return;
         }
@@ -157,7 +157,9 @@ internal partial class LayoutElement : IDisposable
         // at the run edge.
         if (list.Count == 1 && list[0].Position() != length - 1)
         {
-            RemoveRunEntry(list[0]);
+            PunctuationMark mark = list[0];
+            list.RemoveAt(0);
+            RemoveRunEntry(mark);
             return;
         }
         if (list.Count <= 1)
@@ -170,8 +172,9 @@ internal partial class LayoutElement : IDisposable
             // directly follow the previous mark.
             if (i == 0 && list[i].Position() != 0 && LineBreakRules.IsOpeningMark(list[i].Character()))
             {
-                RemoveRunEntry(list[i]);
+                PunctuationMark mark = list[i];
                 list.RemoveAt(i);
+                RemoveRunEntry(mark);
                 // Step back after removal so the entry shifted into slot i is examined too.
                 i--;
                 continue;
@@ -180,8 +183,9 @@ internal partial class LayoutElement : IDisposable
             // directly followed by the next mark.
             if (i == list.Count - 1 && list[i].Position() != length - 1 && LineBreakRules.IsClosingMark(list[i].Character()))
             {
-                RemoveRunEntry(list[i]);
+                PunctuationMark mark = list[i];
                 list.RemoveAt(i);
+                RemoveRunEntry(mark);
                 i--;
                 continue;
             }
@@ -189,16 +193,18 @@ internal partial class LayoutElement : IDisposable
             // 4.
             if (i > 0 && LineBreakRules.IsOpeningMark(list[i].Character()) && list[i - 1].Position() + 1 != list[i].Position())
             {
-                RemoveRunEntry(list[i]);
+                PunctuationMark mark = list[i];
                 list.RemoveAt(i);
+                RemoveRunEntry(mark);
                 i--;
                 continue;
             }
             // Closing marks stay only when the next mark sits at the following position.
             if (i < list.Count - 1 && LineBreakRules.IsClosingMark(list[i].Character()) && list[i].Position() + 1 != list[i + 1].Position())
             {
-                RemoveRunEntry(list[i]);
+                PunctuationMark mark = list[i];
                 list.RemoveAt(i);
+                RemoveRunEntry(mark);
                 i--;
             }
         }
