@@ -354,7 +354,7 @@ internal partial class LayoutElement : IDisposable
                            bounds
                               .Height);
         }
-        else if(bounds.Height > outerHeight && outerWidth == 0)
+        else if(bounds.Height > height && outerWidth == 0)
         {
             bounds = new
                 RectangleF(bounds.X,
@@ -372,9 +372,9 @@ internal partial class LayoutElement : IDisposable
             for(int j = i - 1; j >= 0; j--)
             {
                 LayoutElement previous = Children()[j];
-                // Left as written, a null previous child would throw at Owner(). The sum takes
+                // A null previous child is skipped. The sum takes
                 // only the widths of earlier wrap-excluded paragraph items.
-                if((previous == null || IsWrapExcluded(previous)) &&
+                if((previous != null && IsWrapExcluded(previous)) &&
                    previous.Owner() is ParagraphBase)
                 {
                     widthSum += previous.Bounds().Width;
