@@ -48,8 +48,9 @@ internal partial class LayoutElement : IDisposable
     {
         float minTextRectTop = this.bounds.Y;
         // The bottom starts at zero rather than the current bottom, so the block can shrink to its
-        // children; with no included child the height becomes minus the top.
+        // children; with no included child the height is kept.
         float maxTextRectBottom = 0f;
+        bool measured = false;
         int i = 0;
         int count = this.Children().Count;
         Paragraph owner;
@@ -93,12 +94,13 @@ internal partial class LayoutElement : IDisposable
                 }
                 RectangleF childBounds3 = childDoc.Bounds();
                 maxTextRectBottom = Math.Max(childBounds3.Bottom, maxTextRectBottom);
+                measured = true;
             }
             i++;
         }
 
         // Height is rewritten only when the bottom changes; the top itself is never moved here.
-        if (this.bounds.Bottom != maxTextRectBottom)
+        if (measured && this.bounds.Bottom != maxTextRectBottom)
         {
             this.bounds.Height = maxTextRectBottom - minTextRectTop;
         }
