@@ -83,9 +83,9 @@ internal partial class LayoutEngine : IDisposable
     /// <returns>Text area bounds.</returns>
     protected internal RectangleF GetTextAreaWithHeaderFor(PageSetup setup)
     {
-        // The margins and mirroring come from this instance's page setup and section, while the
-        // top, bottom, header distance and page size come from the argument.
-        MarginsF margins = pageSetup.Margins;
+        // The mirroring comes from this instance's section, while the margins, top, bottom,
+        // header distance and page size come from the argument.
+        MarginsF margins = setup.Margins;
         bool mirrored = SectionIndex() % 2 == 1 && section.Document.Settings.MirrorMargins;
 
         float left = mirrored
