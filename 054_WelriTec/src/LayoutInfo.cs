@@ -254,8 +254,9 @@ internal class LayoutInfo : sprẃ
             {
                 pageBox.ᜫ().ᜮ().ᜃ(element);
                 context.ᜀ(out frameBounds, out area, ref frameIndex, ref pending, true);
-                // The new frame gets the same 12-point offset, but its height is left unreduced.
+                // The new frame gets the same 12-point offset, and its height is reduced to match.
                 area.Y += 12f;
+                area.Height -= 12f;
                 body = layout.ᜦ() as IIndexedCollection;
                 layout = BlockLayout.ᜀ((IRenderSurface)body, (sprẃ)this, area.Width);
                 element = layout.ᜀ(area);
