@@ -201,9 +201,10 @@ internal partial class LayoutItem : IDisposable
             if (index == 0 && marks[index].ewq() != 0
                 && TextPunctuation.IsOpeningPunctuation(marks[index].ews()))
             {
-                DetachMark(marks[index]);
-                marks.RemoveAt(index);
-                // RemoveAt shifts the later marks down, so stepping the index back re-examines the
+                PunctuationMark detached = marks[index];
+                DetachMark(detached);
+                marks.Remove(detached);
+                // The removal shifts the later marks down, so stepping the index back re-examines the
                 // mark that now sits at this position.
                 index--;
                 continue;
@@ -214,8 +215,9 @@ internal partial class LayoutItem : IDisposable
             if (index == marks.Count - 1 && marks[index].ewq() != textLength - 1
                 && TextPunctuation.IsClosingPunctuation(marks[index].ews()))
             {
-                DetachMark(marks[index]);
-                marks.RemoveAt(index);
+                PunctuationMark detached = marks[index];
+                DetachMark(detached);
+                marks.Remove(detached);
                 index--;
                 continue;
             }
@@ -223,8 +225,9 @@ internal partial class LayoutItem : IDisposable
             if (index > 0 && TextPunctuation.IsOpeningPunctuation(marks[index].ews())
                 && marks[index - 1].ewq() + 1 != marks[index].ewq())
             {
-                DetachMark(marks[index]);
-                marks.RemoveAt(index);
+                PunctuationMark detached = marks[index];
+                DetachMark(detached);
+                marks.Remove(detached);
                 index--;
                 continue;
             }
@@ -232,8 +235,9 @@ internal partial class LayoutItem : IDisposable
             if (index < marks.Count - 1 && TextPunctuation.IsClosingPunctuation(marks[index].ews())
                 && marks[index].ewq() + 1 != marks[index + 1].ewq())
             {
-                DetachMark(marks[index]);
-                marks.RemoveAt(index);
+                PunctuationMark detached = marks[index];
+                DetachMark(detached);
+                marks.Remove(detached);
                 index--;
             }
         }
