@@ -277,10 +277,10 @@ internal partial class LayoutItem : IDisposable {
             LayoutItem child = Children().ivk(i);
             float consumeWidth = 0;
             // The width of earlier floating ParagraphBase siblings is summed into consumeWidth. A
-            // null sibling also reaches the Owner() call.
+            // null sibling is skipped.
             for (int k = i - 1; k >= 0; k--)
             {
-                if (Children().ivk(k) != null && !IsFloatingContent(Children().ivk(k)))
+                if (Children().ivk(k) == null || !IsFloatingContent(Children().ivk(k)))
                     continue;
                 if (!(Children().ivk(k).Owner() is WelriTec.Fields.ParagraphBase))
                     continue;
@@ -362,8 +362,8 @@ internal partial class LayoutItem : IDisposable {
         this.MinimumY(DP0.Y);
 
         RectangleF DP1 = this.Children().ivk(this.currentIndex).Box();
-        // minimumX is built from the child's Y, not its X, plus the anchor's erp value, and is
-        // then pushed to every child.
+        // minimumX is built from the child's Y plus the anchor's ascent (erp), and is then pushed
+        // to every child.
         this.minimumX = DP1.Y + (float)(this.anchor).erp();
 
         foreach (LayoutItem it in this.Children())
