@@ -150,7 +150,7 @@ internal partial class LayoutNode : IDisposable
             {
                 (((DocumentBase)A_0).ᜀ as DocumentContainer).cfe().RemoveAt((((DocumentBase)A_0).ᜀ as DocumentContainer).cfe().Count - 1);
             }
-            else if (CharRules.ᜂ(A_0.Text[A_0.TextLength - 1]) && A_1.CompressedPunctuations.Count == 0)
+            else if (A_0.TextLength > 0 && CharRules.ᜂ(A_0.Text[A_0.TextLength - 1]) && A_1.CompressedPunctuations.Count == 0)
             {
                 (((DocumentBase)A_0).ᜀ as DocumentContainer).cfe().RemoveAt((((DocumentBase)A_0).ᜀ as DocumentContainer).cfe().Count - 1);
             }
@@ -187,7 +187,9 @@ internal partial class LayoutNode : IDisposable
         {
             if (A_0[0].ᜂ() != A_1 - 1)
             {
-                this.RemoveSegment(A_0[0]);
+                Segment segment = A_0[0];
+                this.RemoveSegment(segment);
+                A_0.Remove(segment);
                 return;
             }
         }
@@ -202,9 +204,10 @@ internal partial class LayoutNode : IDisposable
         {
             if (i == 0 && A_0[i].ᜂ() != 0 && CharRules.ᜁ(A_0[i].ᜁ()))
             {
-                this.RemoveSegment(A_0[i]);
-                A_0.RemoveAt(i);
-                // Stepping back after RemoveAt keeps the index on the element that slid into this
+                Segment segment = A_0[i];
+                this.RemoveSegment(segment);
+                A_0.Remove(segment);
+                // Stepping back after the removal keeps the index on the element that slid into this
                 // slot, so none is skipped.
                 i--;
                 continue;
@@ -214,8 +217,9 @@ internal partial class LayoutNode : IDisposable
             // 1 does not count.
             if (i == A_0.Count - 1 && A_0[i].ᜂ() != A_1 - 1 && CharRules.ᜀ(A_0[i].ᜁ()))
             {
-                this.RemoveSegment(A_0[i]);
-                A_0.RemoveAt(i);
+                Segment segment = A_0[i];
+                this.RemoveSegment(segment);
+                A_0.Remove(segment);
                 i--;
                 continue;
             }
@@ -224,8 +228,9 @@ internal partial class LayoutNode : IDisposable
             // CharRules.ᜁ matches it.
             if (i > 0 && CharRules.ᜁ(A_0[i].ᜁ()) && A_0[i - 1].ᜂ() + 1 != A_0[i].ᜂ())
             {
-                this.RemoveSegment(A_0[i]);
-                A_0.RemoveAt(i);
+                Segment segment = A_0[i];
+                this.RemoveSegment(segment);
+                A_0.Remove(segment);
                 i--;
                 continue;
             }
@@ -234,8 +239,9 @@ internal partial class LayoutNode : IDisposable
             // CharRules.ᜀ decides.
             if (i < A_0.Count - 1 && CharRules.ᜀ(A_0[i].ᜁ()) && A_0[i].ᜂ() + 1 != A_0[i + 1].ᜂ())
             {
-                this.RemoveSegment(A_0[i]);
-                A_0.RemoveAt(i);
+                Segment segment = A_0[i];
+                this.RemoveSegment(segment);
+                A_0.Remove(segment);
                 i--;
             }
         }
