@@ -54,6 +54,7 @@ internal partial class LayoutNode : IDisposable
         // Bottom starts at 0, not at the current bottom, so the frame can shrink to fit its
         // children.
         float bottom = 0f;
+        bool measured = false;
         for (int i = 0; i < GetChildren().Count; i++)
         {
             LayoutNode child = GetChildren().GetItem(i);
@@ -101,8 +102,9 @@ internal partial class LayoutNode : IDisposable
             }
             RectangleF confinementRectangle = child.GetBounds();
             bottom = Math.Max(confinementRectangle.Bottom, bottom);
+            measured = true;
         }
-        if (bounds.Bottom != bottom)
+        if (measured && bounds.Bottom != bottom)
         {
             bounds.Height = bottom - y;
         }
