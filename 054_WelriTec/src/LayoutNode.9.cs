@@ -295,7 +295,7 @@ internal partial class LayoutNode : IDisposable
 		internal bool IsMarked
 		{
 			get { return isMarked; }
-			set { isMarked = true; }
+			set { isMarked = value; }
 		}
 
 		public float Margin
