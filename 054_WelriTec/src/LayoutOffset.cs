@@ -38,11 +38,10 @@ using System;
 		public int CompareTo(object obj)
 		{
 			LayoutOffset other = (LayoutOffset)obj;
-			// Equal offsets, or a ready other entry, give -1 in both directions, so the order is
-			// not symmetric and sorts may be inconsistent.
-			if (OffsetY() == other.OffsetY() || other.IsReady())
+			// A ready entry sorts after one that is not ready; otherwise entries are ordered by OffsetY.
+			if (IsReady() != other.IsReady())
 			{
-				return -1;
+				return other.IsReady() ? -1 : 1;
 			}
 			return OffsetY().CompareTo(other.OffsetY());
 		}
