@@ -217,7 +217,7 @@ internal class Line2
 		{
 			return false;
 		}
-		if (first.Slope == second.Slope)
+		if (!first.IsVertical && !second.IsVertical && first.Slope == second.Slope)
 		{
 			return false;
 		}
