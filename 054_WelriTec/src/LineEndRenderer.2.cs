@@ -230,11 +230,15 @@ internal class LineEndRenderer : ElementVisitor
 			endLength = lineEndStyle.StartLineEnd.Length;
 		}
 		PointF direction = new PointF(point.X - neighbour.X, point.Y - neighbour.Y);
-		float cos = -direction.Y / (float)Math.Sqrt((double)(direction.X * direction.X + direction.Y * direction.Y));
-		float angle = (float)AngleMath.ToDegrees(Math.Acos((double)cos));
-		if (direction.X < 0f)
+		float angle = 0f;
+		if (direction.X != 0f || direction.Y != 0f)
 		{
-			angle = 360f - angle;
+			float cos = -direction.Y / (float)Math.Sqrt((double)(direction.X * direction.X + direction.Y * direction.Y));
+			angle = (float)AngleMath.ToDegrees(Math.Acos((double)cos));
+			if (direction.X < 0f)
+			{
+				angle = 360f - angle;
+			}
 		}
 		AddLineEndShape(point, angle, endWidth, endLength);
 	}
