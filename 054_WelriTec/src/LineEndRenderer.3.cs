@@ -302,7 +302,7 @@ internal partial class LineEndRenderer : ShapeVisitor
         System.Drawing.PointF direction = new System.Drawing.PointF(lineEnd.X - offsetEnd.X, lineEnd.Y - offsetEnd.Y);
         Single dy = -direction.Y;
         Single temp = dy / (Single)System.Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
-        Single angle = (Single)sprἣ.ᜃ(System.Math.Acos(temp));
+        Single angle = (direction.X != 0f || direction.Y != 0f) ? (Single)sprἣ.ᜃ(System.Math.Acos(temp)) : 0f;
         if (direction.X < 0f)
         {
             angle = 360f - angle;
