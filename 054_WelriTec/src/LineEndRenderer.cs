@@ -289,13 +289,17 @@ internal class LineEndRenderer : NodeVisitor
         }
 
         PointF direction = new PointF(tip.X - next.X, tip.Y - next.Y);
-        // Unlike the polyline case, there is no zero-length guard here. If the control point
-        // equals the end point, this gives NaN.
-        float cosine = -direction.Y / (float)Math.Sqrt((double)((float)(direction.X * direction.X) + (float)(direction.Y * direction.Y)));
-        float angle = (float)AngleHelper.ToDegrees(Math.Acos((double)cosine));
-        if (direction.X < 0f)
+        // As in the polyline case, if the control point equals the end point, the angle stays at
+        // zero.
+        float angle = 0f;
+        if (direction.X != 0f || direction.Y != 0f)
         {
-            angle = 360f - angle;
+            float cosine = -direction.Y / (float)Math.Sqrt((double)((float)(direction.X * direction.X) + (float)(direction.Y * direction.Y)));
+            angle = (float)AngleHelper.ToDegrees(Math.Acos((double)cosine));
+            if (direction.X < 0f)
+            {
+                angle = 360f - angle;
+            }
         }
         AddLineEnd(tip, angle, width, length);
     }
