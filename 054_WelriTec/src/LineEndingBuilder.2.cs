@@ -274,12 +274,16 @@ internal class LineEndingBuilder : DocumentVisitor
 			psLineEndSize2 = lineFormat.__n7902699be42c8a8e46fbbb45().__n4e07408562bedb8b60ce05c1();
 		}
 		PointF pointF3 = new PointF(pointF.X - pointF2.X, pointF.Y - pointF2.Y);
-		float num3 = 0f - pointF3.Y;
-		float num4 = num3 / (float)Math.Sqrt(pointF3.X * pointF3.X + pointF3.Y * pointF3.Y);
-		float num2 = (float)MathHelper.__n4b227777d4dd1fc61c6f884f(Math.Acos(num4));
-		if (pointF3.X < 0f)
+		float num2 = 0f;
+		if (pointF3.X != 0f || pointF3.Y != 0f)
 		{
-			num2 = 360f - num2;
+			float num3 = 0f - pointF3.Y;
+			float num4 = num3 / (float)Math.Sqrt(pointF3.X * pointF3.X + pointF3.Y * pointF3.Y);
+			num2 = (float)MathHelper.__n4b227777d4dd1fc61c6f884f(Math.Acos(num4));
+			if (pointF3.X < 0f)
+			{
+				num2 = 360f - num2;
+			}
 		}
 		AddEndShape(pointF, num2, psLineEndSize, psLineEndSize2);
 	}
