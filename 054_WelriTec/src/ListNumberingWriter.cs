@@ -50,8 +50,8 @@ internal class ListNumberingWriter : WriterBase
 			int length = text.Length;
 			while (index < length)
 			{
-				// A "%" followed by a digit is a level placeholder; it is written as this level's
-				// number, not the digit, and the extra index++ below skips the digit so "%1."
+				// A "%" followed by a digit is a level placeholder; it is written as that digit, the
+				// referenced level, and the extra index++ below skips the digit so "%1."
 				// yields placeholder, then ".".
 				if ('%' == text[index] && index + 1 < length && '0' <= text[index + 1] && text[index + 1] <= '9')
 				{
@@ -59,7 +59,7 @@ internal class ListNumberingWriter : WriterBase
 					{
 						using (new WriteScope(ref Writer, 11, 0))
 						{
-							Writer.method_54((byte)listLevel.LevelNumber);
+							Writer.method_54((byte)(text[index + 1] - '0'));
 						}
 						index++;
 					}
