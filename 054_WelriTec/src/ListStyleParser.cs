@@ -118,6 +118,7 @@ internal class ListStyleParser : ContentParserBase
 			// reused when this record lacks one.
 			overrideLevel = null;
 			overrideLevelNumber = -1;
+			overrideStartAt = -1;
 			result = RecordReader.ReadChildren(length, ParseListLevelOverride);
 			ListOverrideStyle overrideStyle = null;
 			// An override id seen before reuses its existing style, so several level records with
@@ -143,8 +144,8 @@ internal class ListStyleParser : ContentParserBase
 			OverrideLevelFormat overrideLevelFormat = new OverrideLevelFormat(Document);
 			overrideLevelFormat.OverrideFormatting = true;
 			overrideStyle.GetOverrideLevels().SetLevel(overrideLevelNumber, overrideLevelFormat);
-			// overrideStartAt is never reset here, so a start value read once carries over to
-			// later override levels.
+			// overrideStartAt is cleared per level, so only a start value read for this level
+			// applies.
 			if (overrideStartAt > -1)
 			{
 				overrideLevelFormat.StartAt = overrideStartAt;
@@ -208,6 +209,8 @@ internal class ListStyleParser : ContentParserBase
 			ListStyle listStyle = new ListStyle(Document);
 			// listId defaults to 0 when the style has no ListId record.
 			listId = 0;
+			styleLink = string.Empty;
+			levelCount = 0;
 			result = RecordReader.ReadChildren(length, ParseListStyleProperties, listStyle);
 			if (!string.IsNullOrEmpty(styleLink))
 			{
@@ -473,16 +476,15 @@ internal class ListStyleParser : ContentParserBase
 				patternFromExtended = true;
 				if (result == ResultCodes.Unhandled)
 				{
-					Reader.Skip((int)length);
+					Reader.Skip((int)childLength);
 					result = ResultCodes.Success;
 				}
 				else if (result != ResultCodes.Success)
 				{
 					break;
 				}
-				// The step uses the parent length, not childLength, plus five bytes for the tag
-				// and the 32-bit length.
-				offset += length + 5L;
+				// The step uses childLength plus five bytes for the tag and the 32-bit length.
+				offset += childLength + 5L;
 			}
 			break;
 		}
