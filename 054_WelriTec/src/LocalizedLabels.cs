@@ -32,20 +32,21 @@ internal class LocalizedLabels
 
     /// <summary>
     /// Returns the comment label for the key from sprㇱ.smethod_13(), or DefaultComment when that
-    /// key has no entry. The match is exact and case-sensitive, because Hashtable compares string
-    /// keys with string equality. For example, "de-AT" finds "Kommentar", while "de-at" finds
-    /// nothing and gets the English text. No step trims a region to reach the neutral entry, so
-    /// "nl-NL" misses even though "nl" is listed.
+    /// key has no entry or an empty one. The match is exact and case-sensitive, because Hashtable
+    /// compares string keys with string equality. For example, "de-AT" finds "Kommentar", while
+    /// "de-at" finds nothing and gets the English text. No step trims a region to reach the
+    /// neutral entry, so "nl-NL" misses even though "nl" is listed.
     /// </summary>
     internal static string GetComment()
     {
         // The Hashtable indexer returns null when the key is absent, and casting null to string
-        // keeps it null. The ?? therefore swaps in the English constant only for keys that have no
-        // entry at all. A key that is present returns its stored string as it is, without any
-        // further check. A null key makes the indexer throw ArgumentNullException. A stored value
-        // that is not a string would make the cast throw InvalidCastException, so every entry must
-        // be a string.
-        return (string)LocalizedLabels.commentLabels[sprㇱ.smethod_13()] ?? LocalizedLabels.DefaultComment;
+        // keeps it null. The English constant is therefore swapped in for keys that have no entry
+        // at all and for entries that hold an empty string. Any other key that is present returns
+        // its stored string as it is. A null key makes the indexer throw ArgumentNullException. A
+        // stored value that is not a string would make the cast throw InvalidCastException, so
+        // every entry must be a string.
+        string label = (string)LocalizedLabels.commentLabels[sprㇱ.smethod_13()];
+        return string.IsNullOrEmpty(label) ? LocalizedLabels.DefaultComment : label;
     }
 
     /// <summary>
@@ -54,7 +55,8 @@ internal class LocalizedLabels
     /// </summary>
     internal static string GetDeleted()
     {
-        return (string)LocalizedLabels.deletedLabels[sprㇱ.smethod_13()] ?? LocalizedLabels.DefaultDeleted;
+        string label = (string)LocalizedLabels.deletedLabels[sprㇱ.smethod_13()];
+        return string.IsNullOrEmpty(label) ? LocalizedLabels.DefaultDeleted : label;
     }
 
     /// <summary>
@@ -63,7 +65,8 @@ internal class LocalizedLabels
     /// </summary>
     internal static string GetFormatted()
     {
-        return (string)LocalizedLabels.formattedLabels[sprㇱ.smethod_13()] ?? LocalizedLabels.DefaultFormatted;
+        string label = (string)LocalizedLabels.formattedLabels[sprㇱ.smethod_13()];
+        return string.IsNullOrEmpty(label) ? LocalizedLabels.DefaultFormatted : label;
     }
 
     /// <summary>
@@ -72,7 +75,8 @@ internal class LocalizedLabels
     /// </summary>
     internal static string GetObject()
     {
-        return (string)LocalizedLabels.objectLabels[sprㇱ.smethod_13()] ?? LocalizedLabels.DefaultObject;
+        string label = (string)LocalizedLabels.objectLabels[sprㇱ.smethod_13()];
+        return string.IsNullOrEmpty(label) ? LocalizedLabels.DefaultObject : label;
     }
 
     /// <summary>
