@@ -43,7 +43,7 @@ internal class MathGroupCollector
 
     /// <summary>
     /// Groups are written in sorted order. Each earlier group shifts later positions by its size
-    /// minus one, because it replaces one element with count items.
+    /// minus one when the original is removed, because it replaces one element with count items.
     /// </summary>
     internal void WriteGroups(bool removeOriginal)
     {
@@ -55,15 +55,15 @@ internal class MathGroupCollector
             int count = group.lmu().Length;
             if (removeOriginal)
             {
-                ((IPathContainer)this.source).__n6b86b273ff34fce19d6b804e(group.__n5feceb66ffc86f38d952786c());
+                ((IPathContainer)this.source).__n6b86b273ff34fce19d6b804e(group.__n5feceb66ffc86f38d952786c() + offset);
             }
             for (int itemIndex = 0; itemIndex < count; itemIndex++)
             {
-                ((IPathContainer)this.source).__n5feceb66ffc86f38d952786c(group.__n5feceb66ffc86f38d952786c() + offset, (IPathShape)group.lmu()[itemIndex]);
+                ((IPathContainer)this.source).__n5feceb66ffc86f38d952786c(group.__n5feceb66ffc86f38d952786c() + offset + itemIndex, (IPathShape)group.lmu()[itemIndex]);
             }
             // Example: a group of 3 inserted at position 4 makes a later group at 10 land at 12.
-            // This assumes the original is removed; without removal the shift is one too small.
-            offset += count - 1;
+            // This applies when the original is removed; without removal the shift is the full count.
+            offset += removeOriginal ? count - 1 : count;
         }
     }
 
