@@ -65,6 +65,6 @@ internal class MathRun : RunElement
 
 	private string WrapMathXml(string content)
 	{
-		return "<mc:AlternateContent xmlns:mc=\"http://schemas.openxmlformats.org/markup-compatibility/2006\" xmlns: m =\"http://schemas.openxmlformats.org/officeDocument/2006/math\">< mc:Choice xmlns:a14 =\"http://schemas.microsoft.com/office/drawing/2010/main\" Requires=\"a14\"><a14:m>" + content + "</a14:m></mc:Choice><mc:Fallback></mc:Fallback></mc:AlternateContent>";
+		return "<mc:AlternateContent xmlns:mc=\"http://schemas.openxmlformats.org/markup-compatibility/2006\" xmlns:m=\"http://schemas.openxmlformats.org/officeDocument/2006/math\"><mc:Choice xmlns:a14=\"http://schemas.microsoft.com/office/drawing/2010/main\" Requires=\"a14\"><a14:m>" + content + "</a14:m></mc:Choice><mc:Fallback></mc:Fallback></mc:AlternateContent>";
 	}
 }
