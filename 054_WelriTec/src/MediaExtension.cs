@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using WelriTec;
 
@@ -61,14 +62,13 @@ internal class MediaExtension : ElementBase
 		value = ((XmlElement)node).GetAttribute("st");
 		if (!string.IsNullOrEmpty(value))
 		{
-			// double.Parse follows the current culture, so a comma decimal culture can misread
-			// "1.5".
-			StartTime = double.Parse(value);
+			// Values are parsed with the invariant culture so "1.5" reads the same everywhere.
+			StartTime = double.Parse(value, CultureInfo.InvariantCulture);
 		}
 		value = ((XmlElement)node).GetAttribute("end");
 		if (!string.IsNullOrEmpty(value))
 		{
-			EndTime = double.Parse(value);
+			EndTime = double.Parse(value, CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -114,10 +114,23 @@ internal class MediaExtension : ElementBase
 		{
 			stringBuilder_0.Append("<p:ext").Append(" uri=\"").Append(Uri)
 				.Append("\">");
-			// The trim times are not written back into the XML output.
+			// The trim times are written back as a "p14:trim" child when set.
 			stringBuilder_0.Append("<p14:media").Append(" xmlns:p14=\"http://schemas.microsoft.com/office/powerpoint/2010/main\"").Append(" r:embed=\"")
 				.Append(Media.Embed)
 				.Append("\">");
+			if (StartTime != 0 || EndTime != 0)
+			{
+				stringBuilder_0.Append("<p14:trim");
+				if (StartTime != 0)
+				{
+					stringBuilder_0.Append(" st=\"").Append(StartTime.ToString(CultureInfo.InvariantCulture)).Append("\"");
+				}
+				if (EndTime != 0)
+				{
+					stringBuilder_0.Append(" end=\"").Append(EndTime.ToString(CultureInfo.InvariantCulture)).Append("\"");
+				}
+				stringBuilder_0.Append("/>");
+			}
 			stringBuilder_0.Append("</p14:media>");
 			stringBuilder_0.Append("</p:ext>");
 		}
