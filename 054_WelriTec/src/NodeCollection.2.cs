@@ -36,6 +36,11 @@ internal class NodeCollection
     internal DirectoryEntry Find(string name)
     {
         DirectoryEntry root = GetChild(this[0], this[0].ChildId);
+        if (root == null)
+        {
+            return null;
+        }
+
         return FindInTree(root, name);
     }
 
