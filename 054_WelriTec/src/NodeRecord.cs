@@ -63,7 +63,9 @@ internal class NodeRecord {
   for (int index = 0, count = other.entries.Count; index < count; index++) {
    NamePart source = (NamePart)other.entries[index];
    NamePart target = GetOrAddEntry(source.Scope, source.Value, source.Separator, false);
-   target.Source = source.Source;
+   if (target != null) {
+    target.Source = source.Source;
+   }
   }
  }
 
