@@ -1640,7 +1640,7 @@ internal class OfficeMathImporter : ContentParserBase
         // Only element 31 (a column) is accepted.
         if (elementType == 31)
         {
-            result = this.method_3().method_10(length, new ParagraphElementHandler<MathObject>(this.ApplyMatrixColumnProperties), mathObject, characterFormat);
+            result = this.ApplyMatrixColumnProperties(elementType, length, mathObject, characterFormat);
         }
         else
         {
@@ -1661,7 +1661,7 @@ internal class OfficeMathImporter : ContentParserBase
         {
             MathMatrixRowCollection columns = ((MathMatrixObject)mathObject).method_70();
             MathFrameObject column = new MathFrameObject();
-            result = this.method_3().method_10(length, new ParagraphElementHandler<MathObject>(this.ApplyMatrixColumnProperties), mathObject, characterFormat);
+            result = this.method_3().method_9(length, new ElementCallback<MathObject>(this.ApplyColumnAttributes), mathObject);
             column.method_2(this.columnJustification);
             // Adds the column columnCount times. For example, a count of 3 adds three columns with
             // the same justification.
@@ -3194,7 +3194,7 @@ internal class OfficeMathImporter : ContentParserBase
                     return this.GetCharacterReader().ApplyRevisionProperty(elementType, length);
                 }
         }
-        return this.GetCharacterReader().ApplyRevisionProperty(elementType, length);
+        return ResultCodes.int_2;
     }
     #endregion
 
