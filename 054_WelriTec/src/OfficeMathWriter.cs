@@ -355,8 +355,7 @@ internal class OfficeMathWriter : WriterBase
 		}
 	}
 	/// <summary>
-	/// Each flag sits in its own numbered scope; scope 38 is opened twice here, for the cover flag
-	/// and the footer flag, so a reader sees two scopes with that id.
+	/// Each flag sits in its own numbered scope.
 	/// </summary>
 	internal void WriteRadicalParts(OfficeMath officeMath)
 	{
@@ -385,7 +384,7 @@ internal class OfficeMathWriter : WriterBase
 		{
             this.WriteExcludeFlag(borderBox.method_66());
 		}
-		using (new WriteScope(ref Writer, 38))
+		using (new WriteScope(ref Writer, 40))
 		{
             this.WriteFooterFlag(borderBox.method_70());
 		}
