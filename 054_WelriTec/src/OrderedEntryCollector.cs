@@ -41,8 +41,9 @@ internal class OrderedEntryCollector
     }
 
     /// <summary>
-    /// Entries go in sorted order, and offset grows by count - 1 per entry. So with entries at 2
-    /// and 5 and three replacements each, the second set starts at 7.
+    /// Entries go in sorted order, and offset grows by count - 1 per entry when the originals
+    /// are removed, by count otherwise. So with entries at 2 and 5 and three replacements each,
+    /// the second set starts at 7.
     /// </summary>
     internal void Flush(bool removeOriginals)
     {
@@ -53,15 +54,15 @@ internal class OrderedEntryCollector
             int count = entry.method_2().Length;
             if (removeOriginals)
             {
-                owner.ᜃ(entry.method_0());
+                owner.ᜃ(entry.method_0() + offset);
             }
 
             for (int i = 0; i < count; i++)
             {
-                owner.ᜀ(entry.method_0() + offset, entry.method_2()[i]);
+                owner.ᜀ(entry.method_0() + offset + i, entry.method_2()[i]);
             }
 
-            offset += count - 1;
+            offset += removeOriginals ? count - 1 : count;
         }
     }
 
