@@ -109,7 +109,7 @@ internal class OutlineBuilder : ShapeVisitor
         float width;
         if (shape.GetStroke().GetWidth() == 0f)
         {
-            // A zero stroke width is treated as 0.75 when offsetting the inner edge.
+            // A zero stroke width is treated as 0.75 when offsetting the inner and outer edges.
             width = 0.75f;
         }
         else
@@ -131,7 +131,7 @@ internal class OutlineBuilder : ShapeVisitor
         }
         // An unfilled stroke becomes a ring: the inner edge plus the outer edge at plus half the
         // width.
-        return JoinOutlines(shape.GetStroke().GetWidth(), copy, inner);
+        return JoinOutlines(width, copy, inner);
     }
 
     private static IRenderPass JoinOutlines(float width, IRenderPass stroked, IRenderPass inner)
