@@ -132,7 +132,7 @@ internal class PackedIndexBlock
 
     private void ReadEntries()
     {
-        if (_dataArray.Length > _dataLength + (_width + 1) * 2)
+        if (_dataArray.Length >= _dataLength + (_width + 1) * 2 + _width)
         {
             // Entry bytes start right after the values: with width 2 and no data the offset is 6,
             // giving bytes 6 and 7.
