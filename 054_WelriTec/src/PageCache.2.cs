@@ -332,6 +332,7 @@ internal class PageCache : PageCacheBase
             ReadIds(A_0, A_1.oro(), A_1.ord());
             if (slotCount <= 0)
             {
+                ranges = new BookmarkRange();
                 return;
             }
             ranges = new BookmarkRange(A_0.BaseStream, slotCount, A_1.osg(), A_1.ond(), A_1.orl(), A_1.otj());
