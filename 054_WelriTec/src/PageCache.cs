@@ -165,6 +165,7 @@ internal class PageCache
 			this.Insert(basePicture);
 		}
 
+		hmac.Clear();
 		imageBuffer = null;
 		// Every hit or insert raises the reference count by one, so a new entry starts at 1.
 		basePicture.ᜂ(basePicture.ᜇ() + 1);
@@ -223,6 +224,7 @@ internal class PageCache
 				basePicture.ᜁ(bufferLen);
 		}
 
+		hmac.Clear();
 		imageBuffer = null;
 		basePicture.ᜂ(basePicture.ᜇ() + 1);
 		// The flag is set on matches too, so an entry first added through FindByContent is marked
@@ -248,6 +250,8 @@ internal class PageCache
 			newPic = GetOrStore(imageBuffer, false);
 		else
 			newPic = FindByContent(imageBuffer);
+		if (oriImage != null)
+			oriImage.Dispose();
 		return newPic;
 	}
 
