@@ -124,6 +124,7 @@ internal partial class ImageCollection
             Add(found);
         }
 
+        hmac.Clear();
         // Offset grows by one for every request, including the first, so it counts how many places
         // share this image.
         found.SetRevision(found.GetRevision() + 1);
@@ -168,6 +169,7 @@ internal partial class ImageCollection
             }
         }
 
+        hmac.Clear();
         found.SetRevision(found.GetRevision() + 1);
         // Set even on an existing match, so the entry stays out of GetOrCreateByHash lookups.
         found.SetStored(true);
