@@ -136,6 +136,10 @@ internal partial class PageLayout2 : IDisposable
             // The field code is split on spaces and the second token is the bookmark name, so a
             // code with fewer than two tokens cannot be resolved here.
             string[] alf = mark.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (alf.Length < 2)
+            {
+                continue;
+            }
             string name = alf[1];
             // A bookmark not found in the renderer's table shows page 1.
             int pageNuber = 1;
