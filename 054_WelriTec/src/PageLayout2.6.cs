@@ -7,7 +7,7 @@ internal partial class PageLayout2 : IDisposable
 {
     protected internal RectangleF GetBodyBounds(PageSetup setup)
     {
-        MarginsF margins = pageSetup.Margins;
+        MarginsF margins = setup.Margins;
         float left;
         // Odd section indexes swap the left and right margins only when the document mirrors
         // margins.
