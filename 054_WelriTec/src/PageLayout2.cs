@@ -7,7 +7,7 @@ using WelriTec.Interface;
 using Color = System.Drawing.Color;
 using WelriTec.Documents.Rendering;
 
-internal class PageLayout2 : IDisposable {
+internal partial class PageLayout2 : IDisposable {
 
     private ElementList frames;
 
