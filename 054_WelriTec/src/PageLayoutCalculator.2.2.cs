@@ -83,9 +83,9 @@ internal partial class PageLayoutCalculator : IDisposable
 				{
 					continue;
 				}
-				// Framed content skips locked regions; with inCell also set this leaves no region
+				// Framed content outside a cell skips locked regions; framed cell content keeps them
 				// for the third case below to match.
-				if (inFrame && visibleRegion.IsLocked)
+				if (inFrame && !inCell && visibleRegion.IsLocked)
 				{
 					continue;
 				}
@@ -112,7 +112,10 @@ internal partial class PageLayoutCalculator : IDisposable
 				// Replaces the region's rectangles with the scans of its clip intersected with
 				// A_0, so the returned layout describes only the overlap; the identity matrix
 				// keeps the scans in page coordinates.
-				result.Rectangles = clipRegion.GetRegionScans(new System.Drawing.Drawing2D.Matrix());
+				using (System.Drawing.Drawing2D.Matrix identity = new System.Drawing.Drawing2D.Matrix())
+				{
+					result.Rectangles = clipRegion.GetRegionScans(identity);
+				}
 				break;
 			}
 		}
