@@ -111,7 +111,7 @@ internal partial class PageLayoutCalculator : IDisposable {
                 {
                     continue;
                 }
-                item_info.Label = (realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle);
+                item_info.Label = (realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.EffectiveLayout.PageNumberStyle);
             }
         }
     }
@@ -140,7 +140,11 @@ internal partial class PageLayoutCalculator : IDisposable {
             string bookMk = (realStyleRefField as Field).Code;
             string[] numArray = bookMk.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             // The field code needs at least two space-separated tokens, and the second is taken as
-            // the bookmark name. A shorter code throws here.
+            // the bookmark name. A shorter code is skipped.
+            if (numArray.Length < 2)
+            {
+                continue;
+            }
             bookMk = numArray[1];
             // A bookmark that is not found in the paginator falls back to page 1.
             int pageNo = 1;
@@ -163,7 +167,7 @@ internal partial class PageLayoutCalculator : IDisposable {
                 // is by reference.
                 if (realStyleRefField == para)
                 {
-                    itemInfo.Label = (realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle);
+                    itemInfo.Label = (realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.EffectiveLayout.PageNumberStyle);
                 }
             }
         }
