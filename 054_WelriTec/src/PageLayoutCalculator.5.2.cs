@@ -8,7 +8,7 @@ internal partial class PageLayoutCalculator : IDisposable
     protected internal RectangleF GetBodyRectangleFromTop(PageSetup setup)
     {
         // A margin of -0.05f is treated as unset and read as 0 in every rectangle below.
-        MarginsF margins = pageSetup.Margins;
+        MarginsF margins = setup.Margins;
         float left;
         // On odd pages (SectionIndex % 2 == 1) with the document setting MirrorMargins on, left and right margins
         // trade places, so the body's left edge comes from the right margin.
