@@ -76,7 +76,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				{
 					continue;
 				}
-				item.Label(field2.ᜀ(pageNumber.ToString(), field2.FormattingString, SectionSource().PageSetup.PageNumberStyle));
+				item.Label(field2.ᜀ(pageNumber.ToString(), field2.FormattingString, ((SectionSource() != null) ? SectionSource().PageSetup : pageSetup).PageNumberStyle));
 			}
 		}
 	}
@@ -98,7 +98,12 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			// Takes the second space-separated token of the field code as the bookmark name; a
 			// page of 1 is used when the renderer has no entry for it.
-			string s = field2.ᜦ().Trim().Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1];
+			string[] tokens = field2.ᜦ().Trim().Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (tokens.Length < 2)
+			{
+				continue;
+			}
+			string s = tokens[1];
 			int num = 1;
 			if (renderer.byu.ContainsKey(s))
 			{
@@ -109,7 +114,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				IField field3 = (((item.Owner() is TextSegment) ? (((TextSegment)item.Owner()).GetSourceItem() as IField) : null) ?? (item.Owner() as IField));
 				if (field == field3)
 				{
-					item.Label(field2.ᜀ(num.ToString(), field2.FormattingString, SectionSource().PageSetup.PageNumberStyle));
+					item.Label(field2.ᜀ(num.ToString(), field2.FormattingString, ((SectionSource() != null) ? SectionSource().PageSetup : pageSetup).PageNumberStyle));
 				}
 			}
 		}
