@@ -12,7 +12,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	#region Methods
 	protected internal RectangleF CalculateHeaderBounds(PageSetup description)
 	{
-		MarginsF Margins = pageSetup.Margins;
+		MarginsF Margins = description.Margins;
 		float left = 0;
 		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
