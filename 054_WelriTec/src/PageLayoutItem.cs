@@ -208,6 +208,8 @@ internal class PageLayoutItem: LayoutElement {
 					layouter.__n6b86b273ff34fce19d6b804e(item);
 					if (pendingElements.Count > 0)
 						current = pendingElements[0];
+					pendingElements.Clear();
+					pendingItems.Clear();
 					continue;
 				}
 				// On a retry the queued items are committed in order, oldest first; the queue
@@ -271,6 +273,7 @@ internal class PageLayoutItem: LayoutElement {
 					RectangleF pageRect;
 					layouter.__n5feceb66ffc86f38d952786c(out pageRect, out area, ref pageState, ref isPending, true);
 					area.Y += 12f;
+					area.Height -= 12f;
 					textBody = builder.owh() as BodyElement;
 					builder = LayoutBase2.ows((LayoutItem2)textBody, this, area.Width);
 					item = builder.ows(area);
