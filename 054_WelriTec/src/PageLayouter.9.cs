@@ -87,8 +87,9 @@ internal partial class PageLayouter : LayoutBase, IDisposable
 			{
 				RectangleF current = child.itg();
 				// Moves the picture up so its bottom sits on the page bottom. For example, a page
-				// height of 792 and a scaled height of 100 give Y = 692.
-				child.irv(new RectangleF(current.X, RootBlock().lhl().PageSize.Height - height, current.Width, current.Height));
+				// height of 792 and a scaled height of 100 give Y = 692. A picture taller than the
+				// page is pinned to Y = 0.
+				child.irv(new RectangleF(current.X, Math.Max(0f, RootBlock().lhl().PageSize.Height - height), current.Width, current.Height));
 				continue;
 			}
 			RectangleF position = child.itg();
