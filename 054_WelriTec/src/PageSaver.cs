@@ -45,11 +45,17 @@ internal class PageSaver
                 if (request.HasStream() == true)
                 {
                     StreamHandle streamHandle = request.OpenStream();
-                    Stream stream = streamHandle.get_Stream();
-                    pageContext.stream_0 = stream;
-                    result = resolver.Lookup(pageContext);
-                    // Closes the caller's stream only when LeaveStreamOpen is false.
-                    streamHandle.CloseStream();
+                    try
+                    {
+                        Stream stream = streamHandle.get_Stream();
+                        pageContext.stream_0 = stream;
+                        result = resolver.Lookup(pageContext);
+                    }
+                    finally
+                    {
+                        // Closes the caller's stream only when LeaveStreamOpen is false.
+                        streamHandle.CloseStream();
+                    }
                 }
                 else
                 {
