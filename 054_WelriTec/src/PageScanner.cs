@@ -299,10 +299,9 @@ class PageScanner
 		int start = match.Index;
 		int end = start + match.Length;
 		TextSelectionList selections;
-		// A match covering the whole joined text only selects paragraphs whose length equals the
-		// match length. With texts "ab" and "cd" matched as "abcd", neither length equals 4, so
-		// nothing is selected and null is returned.
-		if (start == 0 && end == text.Length)
+		// A match covering the whole text of a single collected paragraph selects that paragraph
+		// whole; with more paragraphs the match is split by CreateSelections.
+		if (start == 0 && end == text.Length && paragraphs.Count == 1)
 		{
 			selections = new TextSelectionList();
 			foreach (Paragraph item in paragraphs)
@@ -367,10 +366,10 @@ class PageScanner
 				selections = new TextSelectionList();
 				start = index - prevLength;
 			}
-			// The upper bound is one past the joined length. With texts "ab" and "cd" and a match
+			// The upper bound is the joined length. With texts "ab" and "cd" and a match
 			// over "bc", index 1 and end 3: paragraph one gives start 1 and selection (1,2), and
 			// paragraph two gives end 1 and selection (0,1).
-			if (prevLength <= matchEnd && matchEnd <= totalLength + 1)
+			if (prevLength <= matchEnd && matchEnd <= totalLength)
 			{
 				end = matchEnd - prevLength;
 			}
