@@ -33,13 +33,13 @@ class ParagraphLayoutHandler : FloatingBoundsStore {
                 rect.X += paraInfo.pdw();
                 rect.Width -= paraInfo.pdw();
             }
-            if (paraInfo.pdr() < 0) {
+            if (paraInfo != null && paraInfo.pdr() < 0) {
                 rect.X += paraInfo.pfb();
                 rect.Width -= paraInfo.pfb();
             }
             // Any pdr other than -1 shifts by pdw plus pfb outside cells. A negative pdr other
             // than -1 therefore also passes the two steps above, so those shifts add up.
-            if (paraInfo.pdr() != -1) {
+            if (paraInfo != null && paraInfo.pdr() != -1) {
                 if (flag && !(A_0.pam() is CellAnchor)) {
                     rect.X += paraInfo.pdw() + paraInfo.pfb();
                     rect.Width -= paraInfo.pdw() + paraInfo.pfb();
@@ -59,7 +59,7 @@ class ParagraphLayoutHandler : FloatingBoundsStore {
                 // line.
                 if (count > 1 && count != (A_0.pam() as CellAnchor).__n4e07408562bedb8b60ce05c1()) {
                     DocumentObject dc = para.WidgetCollection[count - 1 - (A_0.pam() as CellAnchor).__n4e07408562bedb8b60ce05c1()];
-                    if (dc is Break) {
+                    if (dc is Break && paraInfo != null) {
                         if ((dc as Break).BreakType == WelriTec.Documents.BreakType.LineBreak
                             || (dc as Break).BreakType == WelriTec.Documents.BreakType.ColumnBreak) {
 
@@ -498,7 +498,7 @@ class ParagraphLayoutHandler : FloatingBoundsStore {
             }
         }
 
-        if ((this.ozz as LayoutSettings).gog()) {
+        if ((this.ozz as LayoutSettings).gog() && paragraph != null) {
             RegisterOutlineParagraph(paragraph);
         }
     }
