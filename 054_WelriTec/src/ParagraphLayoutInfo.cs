@@ -148,7 +148,8 @@ internal partial class ParagraphLayoutInfo : cj, System.IDisposable
 			{
 				first = index;
 				startRun = false;
-				if (index > 0)
+				offset = 0f;
+				if (index > 0 && line.ᜈ().ᜀ(index - 1).dpy().ᜁ() is sprᾭ)
 				{
 					sprᾭ centerTab = line.ᜈ().ᜀ(index - 1).dpy().ᜁ() as sprᾭ;
 					int last = ᜀ(line, first);
