@@ -198,6 +198,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       // and left and right borders of 1 + 4 each, the image width becomes 90.
       bounds = new RectangleF(bounds.X + left, bounds.Y + top, bounds.Width - left - right, bounds.Height - top - bottom);
       imageBounds = new RectangleF(imageBounds.X + left, imageBounds.Y + top, imageBounds.Width - left - right, imageBounds.Height - top - bottom);
+      bounds.Width = bounds.Width < 1f ? 1f : bounds.Width;
+      bounds.Height = bounds.Height < 1f ? 1f : bounds.Height;
     }
 
     if (applyEffects)
@@ -241,7 +243,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
           this.ᜐ().TranslateTransform(0f, 0f);
           this.ᜐ().RotateTransform(secondAngle);
-          this.ᜐ().TranslateTransform(0f, this.PageSize.Height);
+          this.ᜐ().TranslateTransform(-this.PageSize.Height, 0f);
         }
         GraphicsState innerState = this.ᜐ().Save();
         if (firstAngle == 270f && secondAngle == 0f)
