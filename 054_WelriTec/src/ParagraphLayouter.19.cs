@@ -110,7 +110,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 							{
 								graphics.TranslateTransform(0f, 0f);
 								graphics.RotateTransform(frameAngle);
-								graphics.TranslateTransform(0f, PageSize.Height);
+								graphics.TranslateTransform(-PageSize.Height, 0f);
 							}
 							else
 							{
@@ -274,7 +274,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 						{
 							graphics.TranslateTransform(0f, 0f);
 							graphics.RotateTransform(frameAngle);
-							graphics.TranslateTransform(0f, PageSize.Height);
+							graphics.TranslateTransform(-PageSize.Height, 0f);
 						}
 						else
 						{
