@@ -129,7 +129,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     }
                     else if (!table.TableFormat.Paddings.IsEmpty)
                     {
-                        rightPadding = table.TableFormat.Paddings.PaddingWidth;
+                        rightPadding = table.TableFormat.Paddings.Right;
                     }
                     else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault)
                     {
@@ -439,7 +439,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             // When a paragraph in a group draws no bottom border, the horizontal "between" border
             // separates it from the following bordered paragraph.
             if (!bottomDrawn
-                && paragraph.NextSibling is Paragraph
+                && next is Paragraph
                 && nextBorders != null
                 && !nextBorders.NoBorderEx
                 && horizontal.BorderType != BorderStyle.None)
