@@ -30,39 +30,39 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             case TextureStyle.TextureDarkHorizontal:
                 // In each hatch brush, foreColor draws the pattern lines and backColor fills the
                 // gaps between them.
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.Horizontal, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Horizontal, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDarkVertical:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkVertical, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDarkDiagonalDown:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDarkDiagonalUp:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDarkCross:
                 return;
             case TextureStyle.TextureDarkDiagonalCross:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureHorizontal:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightHorizontal, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureVertical:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.LightVertical, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightVertical, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDiagonalDown:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.LightDownwardDiagonal, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightDownwardDiagonal, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDiagonalUp:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureCross:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.Cross, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Cross, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
             case TextureStyle.TextureDiagonalCross:
-                GetGraphics().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor), bounds);
+                using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, foreColor, backColor)) GetGraphics().FillRectangle(hatchBrush, bounds);
                 return;
         }
     }
