@@ -34,9 +34,12 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 				return false ;
 			}
 			TableCell nextCell = row.Cells [ cellIndex ] ;
-			// Rows in between are not checked for merge state; only the last row's cell decides
-			// the result.
-			if ( nextCell.CellFormat.VerticalMerge != CellMerge.None && row == lastRow )
+			// A cell below that does not continue the merge ends it before the last row.
+			if ( nextCell.CellFormat.VerticalMerge != CellMerge.Continue )
+			{
+				return false ;
+			}
+			if ( row == lastRow )
 			{
 				return true ;
 			}
@@ -321,7 +324,7 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 		int textWidth = 0 ;
 		int textHeight = 0 ;
 		// A 1x1 bitmap gives only a Graphics for measuring. Truncating to int can give 0 for empty
-		// text, which makes the Bitmap constructor throw.
+		// text; then nothing is drawn.
 		using ( Bitmap probe = new Bitmap ( 1 , 1 ) )
 		{
 			using ( Graphics graphics = Graphics.FromImage ( probe ) )
@@ -330,6 +333,11 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 				textHeight = ( int ) graphics.MeasureString ( watermark.Text , font ) . Height ;
 			}
 		}
+		if ( textWidth <= 0 || textHeight <= 0 )
+		{
+			font.Dispose ( ) ;
+			return ;
+		}
 		Bitmap image = new Bitmap ( textWidth , textHeight ) ;
 		using ( Graphics graphics = Graphics.FromImage ( image ) )
 		{
@@ -337,8 +345,12 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 			// glyphs, covers the content below it.
 			graphics.Clear ( Color.White ) ;
 			graphics.SmoothingMode = SmoothingMode.HighQuality ;
-			graphics.DrawString ( watermark.Text , font , new SolidBrush ( watermark.Color ) , 0f , 0f ) ;
+			using ( SolidBrush brush = new SolidBrush ( watermark.Color ) )
+			{
+				graphics.DrawString ( watermark.Text , font , brush , 0f , 0f ) ;
+			}
 		}
+		font.Dispose ( ) ;
 		if ( watermark.Semitransparent )
 		{
 			Bitmap faded = new Bitmap ( textWidth , textHeight ) ;
@@ -352,6 +364,7 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 				ImageAttributes attributes = new ImageAttributes ( ) ;
 				attributes.SetColorMatrix ( matrix , ColorMatrixFlag.Default , ColorAdjustType.Bitmap ) ;
 				graphics.DrawImage ( image , new Rectangle ( 0 , 0 , textWidth , textHeight ) , 0 , 0 , textWidth , textHeight , GraphicsUnit.Pixel , attributes ) ;
+				attributes.Dispose ( ) ;
 			}
 			image.Dispose ( ) ;
 			image = faded ;
