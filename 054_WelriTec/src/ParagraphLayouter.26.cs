@@ -48,7 +48,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     }
                     else if (pageSetup.PageBorderIncludeFooter)
                     {
-                        num8 = (layout.Height < pageSetup.Margins.Top ? pageSetup.Margins.Top : layout.Bottom) + num3;
+                        num8 = (layout.Bottom < pageSetup.Margins.Top ? pageSetup.Margins.Top : layout.Bottom) + num3;
                     }
                     else
                     {
@@ -173,6 +173,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 {
                     Font font = new Font(textWatermark.FontName, num4);
                     SizeF sizeF = graphics.MeasureString(textWatermark.Text, font);
+                    font.Dispose();
                     // Truncating the measurement to whole units lets a string that overshoots by
                     // less than one unit still count as fitting.
                     num3 = (int)sizeF.Width;
@@ -240,7 +241,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
             // Washout is applied after the final size is known, because ApplyColorMatrix receives
             // the target rectangle.
-            bitmap = ApplyColorMatrix(bitmap, 0.5f, rectangleF);
+            Bitmap washed = ApplyColorMatrix(bitmap, 0.5f, rectangleF);
+            if (washed != bitmap)
+            {
+                bitmap.Dispose();
+            }
+
+            bitmap = washed;
         }
 
         if (UseAlternateCanvas())
@@ -251,5 +258,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
             GetGraphics().DrawImage(bitmap, rectangleF);
         }
+
+        bitmap.Dispose();
     }
 }
