@@ -316,8 +316,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 			case ShapeVerticalAlignment.Outside:
 				if (TopBound() % 2 != 1)
 				{
-					// This Outside branch uses topMargin rather than 0, unlike the Page Top case.
-					bounds.Y = topMargin;
+					// This Outside branch uses 0, like the Page Top case.
+					bounds.Y = 0f;
 				}
 				else
 				{
