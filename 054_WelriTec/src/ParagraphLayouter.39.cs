@@ -38,9 +38,10 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable {
     /// </summary>
     private System.Drawing.PointF RotatePoint(System.Drawing.PointF point, System.Drawing.PointF origin, double angle) {
 
+        angle = angle * Math.PI / 180;
         float x = (float)((point.X - origin.X) * Math.Cos(-angle) - (point.Y - origin.Y) * Math.Sin(-angle)) + origin.X;
 
-        float y = (float)((point.X - origin.X) * Math.Cos(-angle) + (point.Y - origin.Y) * Math.Sin(-angle)) + origin.Y;
+        float y = (float)((point.X - origin.X) * Math.Sin(-angle) + (point.Y - origin.Y) * Math.Cos(-angle)) + origin.Y;
 
         return new System.Drawing.PointF(x, y);
     }
