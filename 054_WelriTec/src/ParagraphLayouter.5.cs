@@ -76,8 +76,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		if (paragraph.IsInCell)
 		{
 			TableCell cell = paragraph.Owner as TableCell;
-			TableRow row = cell.OwnerRow;
-			Table table = row.OwnerTable;
+			TableRow row = cell != null ? cell.OwnerRow : null;
+			Table table = row != null ? row.OwnerTable : null;
 			if (cell != null)
 			{
 				float cellLeft = cell.Bounds.Left;
@@ -105,9 +105,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				}
 				else if (!table.TableFormat.Paddings.IsEmpty)
 				{
-					// The table-level fallback uses PaddingWidth, while the cell and row levels
-					// use their Right padding.
-					padding = table.TableFormat.Paddings.PaddingWidth;
+					padding = table.TableFormat.Paddings.Right;
 				}
 				else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault)
 				{
@@ -240,7 +238,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 						isLastInGroup = false;
 					}
 				}
-				if (!isLastInGroup && (!format.IsContextualSpacing || paragraph.ParaStyle.Name != next.ParaStyle.Name))
+				if (!isLastInGroup && (!format.IsContextualSpacing || next.ParaStyle == null || paragraph.ParaStyle.Name != next.ParaStyle.Name))
 				{
 					bounds.Height = bounds.Height + (format.AfterSpacing + (float)lineSpacing.SpaceAfter());
 				}
@@ -250,7 +248,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				Color nextBackColor = next.Format.BackColor;
 				// An ARGB value of -1 counts as no shading.
 				bool nextShaded = (!nextBackColor.IsEmpty && nextBackColor.ToArgb() != -1) || (nextBackColor.IsEmpty && next.ParaStyle != null && !next.ParaStyle.ParagraphFormat.BackColor.IsEmpty);
-				if (nextShaded && (!format.IsContextualSpacing || paragraph.ParaStyle.Name != next.ParaStyle.Name))
+				if (nextShaded && (!format.IsContextualSpacing || next.ParaStyle == null || paragraph.ParaStyle.Name != next.ParaStyle.Name))
 				{
 					bounds.Height = bounds.Height + (format.AfterSpacing + (float)lineSpacing.SpaceAfter());
 				}
