@@ -177,8 +177,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             }
         }
 
-        // The centred pass reuses the offset left from the right pass; it is only set afresh when
-        // a centred run finds room.
+        // Each centred run starts with no offset; it is only set afresh when a centred run finds
+        // room.
         bool pendingCenter = true;
         int centerStart = 0;
 
@@ -193,14 +193,15 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             {
                 centerStart = i;
                 pendingCenter = false;
-                if (i > 0)
+                offset = 0f;
+                if (i > 0 && block.Children().GetItem(i - 1).Owner().GetLayoutInfo() is TabLayoutInfo)
                 {
                     TabLayoutInfo previousTabs = block.Children().GetItem(i - 1).Owner().GetLayoutInfo() as TabLayoutInfo;
                     int lastIndex = FindParagraphIndex(block, centerStart);
                     // Centre tabs place the middle of the text on the stop, so only half the run
                     // width counts against the room.
                     float halfWidth = (block.Children().GetItem(lastIndex).Bounds().Right - block.Children().GetItem(centerStart).Bounds().X) / 2f;
-                    // Assumes the child before a centred run is a tab; its stop position defines
+                    // The child before the run is a tab here; its stop position defines
                     // the room.
                     float available = previousTabs.currentTab.GetPosition() - block.Children().GetItem(centerStart).Bounds().X;
 
