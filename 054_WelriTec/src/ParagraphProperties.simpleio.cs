@@ -52,7 +52,9 @@ internal partial class ParagraphProperties
             spacingFlags = BinaryIoHelper.ReadUInt32(stream);
             // Thirty bytes are skipped and their content dropped; Serialize writes zeros there.
             byte[] reserved = new byte[30];
-            stream.Read(reserved, 0, reserved.Length);
+            int reservedRead = 0, chunk;
+            while (reservedRead < reserved.Length && (chunk = stream.Read(reserved, reservedRead, reserved.Length - reservedRead)) > 0)
+                reservedRead += chunk;
             lineSpacing = BinaryIoHelper.ReadUInt32(stream);
 
             lineRule = BinaryIoHelper.ReadUInt16(stream);
