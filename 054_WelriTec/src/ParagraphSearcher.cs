@@ -319,14 +319,14 @@ internal class ParagraphSearcher
         int matchStart = match.Index;
         int matchEnd = matchStart + match.Length;
         SelectionList selections;
-        // When the match covers the whole joined text, only listed paragraphs whose own text is as
-        // long as the match are selected, each in full.
+        // When the match covers the whole joined text, every non-empty listed paragraph is
+        // selected in full.
         if ((matchStart == 0) && (matchEnd == text.Length))
         {
             selections = new SelectionList();
             foreach (Paragraph cached in this.paragraphs)
             {
-                if (match.Length == cached.Text.Length)
+                if (cached.Text.Length > 0)
                 {
                     selections.Add(new TextSelection(cached, 0, cached.Text.Length));
                 }
@@ -392,7 +392,7 @@ internal class ParagraphSearcher
                 ses = new SelectionList();
                 start = matchStart - paragraphStart;
             }
-            if ((paragraphStart <= matchEnd) && (matchEnd <= (paragraphEnd + 1)))
+            if ((paragraphStart <= matchEnd) && (matchEnd <= paragraphEnd))
             {
                 end = matchEnd - paragraphStart;
             }
