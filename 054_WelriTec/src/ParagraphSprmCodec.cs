@@ -504,12 +504,12 @@ internal class ParagraphSprmCodec : DocumentWriterBase, IAttributeReader
 
 	void AddToAttribute(int key)
 	{
-		int val = this.dkw.ReadInt16();
+		float val = (float)(this.dkw.ReadInt16() / 20f);
 		// Nest records add to the indent that is already there instead of replacing it. A negative
 		// total is clamped to 0.
-		int current = (int)this.dkv.dbz(key);
-		int sum = current + val;
-		this.dkv.SetAttr(key, sum < 0 ? 0 : sum);
+		float current = Convert.ToSingle(this.dkv.dbz(key));
+		float sum = current + val;
+		this.dkv.SetAttr(key, sum < 0 ? 0f : sum);
 	}
 
 	#region Generator only
