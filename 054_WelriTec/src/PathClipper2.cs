@@ -23,9 +23,10 @@ internal class PathClipper2
 		ArrayList result = current;
 		for (int i = 1; i < paths.Count; i++)
 		{
+			result = new ArrayList();
 			for (int j = 0; j < current.Count; j++)
 			{
-				result = ClipPair((spr䟡)current[j], (spr䟡)paths[i]);
+				result.AddRange(ClipPair((spr䟡)current[j], (spr䟡)paths[i]));
 			}
 			current = result;
 		}
