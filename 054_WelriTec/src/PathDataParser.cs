@@ -212,7 +212,7 @@ internal class PathDataParser
 
         bool isOdd = StringHelper.IsOdd(m_refCount);
 
-        if ( m_isNonCoordinatePath )
+        if ( m_isNonCoordinatePath && !( strValue.Length > 0 && strValue[ 0 ] == '@' ) )
         {
             // Values alternate x, y within a segment, so an odd index is a y value; the count
             // restarts at zero with each segment.
@@ -225,7 +225,7 @@ internal class PathDataParser
                 newValue = new Coordinate(newValue.GetLevel() + m_curXOffset);
             }
         }
-        else
+        else if ( !m_isNonCoordinatePath )
         {
             if ( isOdd )
             {
