@@ -67,13 +67,14 @@ internal class PathDrawer : ShapeVisitor
 		offset.Translate(0f, 0f, model.Elevation() + model.Depth());
 		((IShapeList)back).Add(offset);
 		((IShapeList)scene).Add((IShapeNode)back);
-		// Each side edge joins a front point to the same point pushed Depth along z.
+		// Each side edge joins a front point to the same point on the back copy, Elevation + Depth
+		// along z.
 		for (int i = 0; i < ((IShapeList)front).Count(); i++)
 		{
 			ShapeGroup2 edge = new ShapeGroup2();
 			PathPoint start = (PathPoint)((IShapeList)front).Get(i).Clone();
 			PathPoint end = (PathPoint)((IShapeNode)start).Clone();
-			end.OffsetZ(model.Depth());
+			end.OffsetZ(model.Elevation() + model.Depth());
 			((IShapeList)edge).Add((IShapeNode)start);
 			((IShapeList)edge).Add((IShapeNode)end);
 			((IShapeList)scene).Add((IShapeNode)edge);
@@ -102,8 +103,8 @@ internal class PathDrawer : ShapeVisitor
 		}
 		float distance = 0.25f;
 		float position = 0f;
-		// Accumulated float steps may skip exactly 1, so the endpoint is not guaranteed to be
-		// sampled.
+		// Accumulated float steps may skip exactly 1, so the last step is clamped to 1 to sample
+		// the endpoint.
 		while (position <= 1f)
 		{
 			double curvature = GeometryMath.Curvature(curve.Points(), position);
@@ -118,7 +119,7 @@ internal class PathDrawer : ShapeVisitor
 				((IShapeList)(ShapeGroup2)((IShapeList)scene).Get(((IShapeList)scene).Count() - 1)).Add((IShapeNode)point);
 				distance = 0f;
 			}
-			position += step;
+			position = (position < 1f && position + step > 1f) ? 1f : position + step;
 		}
 		base.VisitArcSource(curve);
 	}
