@@ -240,7 +240,6 @@ internal abstract class PathEntry
 				if (!inside)
 				{
 					standalone = true;
-					break;
 				}
 			}
 			if (standalone)
