@@ -53,15 +53,15 @@ internal class PathGrouper
 			int count = item.GetItems().Length;
 			if (replace)
 			{
-				((IContentGroup)context).RemoveAt(item.GetRank());
+				((IContentGroup)context).RemoveAt(item.GetRank() + offset);
 			}
 			for (int j = 0; j < count; j++)
 			{
-				((IContentGroup)context).Insert(item.GetRank() + offset, (ShapeElement)item.GetItems()[j]);
+				((IContentGroup)context).Insert(item.GetRank() + offset + j, (ShapeElement)item.GetItems()[j]);
 			}
-			// Each group adds count items where one stood, so later positions shift by count - 1.
-			// For example, 3 parts shift later groups by 2.
-			offset += count - 1;
+			// When replacing, each group adds count items where one stood, so later positions shift by count - 1;
+			// otherwise they shift by count. For example, 3 replacing parts shift later groups by 2.
+			offset += replace ? count - 1 : count;
 		}
 	}
 
