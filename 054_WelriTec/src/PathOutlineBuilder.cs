@@ -190,9 +190,9 @@ internal class PathOutlineBuilder : NodeVisitor
 		ArrayList arrayList = new ArrayList();
 		int count = this.polygon.Count();
 		int num;
-		// Only interior points are compared with their predecessor; the first and last are handled
-		// by the wrap-around check below.
-		for (num = 1; num < count - 1; num++)
+		// Every point after the first is compared with its predecessor; the first and last are also
+		// compared by the wrap-around check below.
+		for (num = 1; num < count; num++)
 		{
 			if (GeometryHelper2.__n5feceb66ffc86f38d952786c(this.polygon.nnu(num - 1).vkv(), this.polygon.nnu(num).vkv()))
 			{
