@@ -690,12 +690,12 @@ internal class PdfExportState
     }
 
     /// <summary>
-    /// Always returns ផ, whatever SetHeaderAlignment stored.
+    /// Returns the value stored by SetHeaderAlignment, ផ by default.
     /// </summary>
     [SpecialName]
     internal spr䎛 HeaderAlignment()
     {
-        return spr䎛.ផ;
+        return headerAlignment;
     }
 
     [SpecialName]
@@ -834,12 +834,12 @@ internal class PdfExportState
     }
 
     /// <summary>
-    /// Reads the comment-export flag, not the value given to SetPaginationSkipped.
+    /// Returns the value given to SetPaginationSkipped.
     /// </summary>
     [SpecialName]
     internal bool PaginationSkipped()
     {
-        return ExportComments();
+        return paginationSkipped;
     }
 
     [SpecialName]
