@@ -76,7 +76,7 @@ internal class Picture2 : DrawingElement
                     this.PictureProps.ReadBinary(class121_1);
                     break;
                 case 3:
-                    this.Style = new ShapeStyle("p:");
+                    this.Style = new ShapeStyle("pic:style");
                     this.Style.ReadFrom(class121_1);
                     break;
                 // Tag 4 is skipped whole without being stored.
