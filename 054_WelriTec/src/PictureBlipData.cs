@@ -75,6 +75,7 @@ internal class PictureBlipData : PictureData
 
 	protected override void __n5feceb66ffc86f38d952786c(BinaryWriter writer)
 	{
+		__n5feceb66ffc86f38d952786c();
 		jxp(writer);
 		writer.Write((byte)compression);
 		if (jxn() == FormatType.Dib)
