@@ -27,10 +27,10 @@ internal class PictureFactory
 		}
 		float num = factory.imageWidth;
 		float num2 = factory.imageHeight;
-		// Scales only when the sizes differ and neither image side is zero, so there is no
+		// Transforms only when the size or position differs and neither image side is zero, so there is no
 		// division by zero. For example, a 100x50 image in a 200x100 rect is scaled by 2 on both
 		// axes, then moved to (X, Y).
-		if ((A_1.Width != num || A_1.Height != num2) && num != 0f && num2 != 0f && A_1 != RectangleF.Empty)
+		if ((A_1.Width != num || A_1.Height != num2 || A_1.X != 0f || A_1.Y != 0f) && num != 0f && num2 != 0f && A_1 != RectangleF.Empty)
 		{
 			TransformMatrix matrix = new TransformMatrix();
 			matrix.Scale(A_1.Width / num, A_1.Height / num2);
@@ -78,7 +78,7 @@ internal class PictureFactory
 		// edges are added bottom to top. Left edges are added afterwards top to bottom, which
 		// closes the ring.
 		int end = A_2;
-		bool inside = true;
+		bool inside = false;
 		for (int num = A_2 - 1; num >= 0; num--)
 		{
 			if (rightEdges[num] == -1)
