@@ -207,6 +207,10 @@ internal class PictureProperties : EscherRecord
 
             switch (propId)
             {
+                case 447:
+                    if (m_lockFlags != 0xffffffff)
+                        propValue = m_lockFlags;
+                    break;
                 case 911:
                     if (m_pictureIndex != 0xffffffff)
                         propValue = m_pictureIndex;
@@ -226,6 +230,10 @@ internal class PictureProperties : EscherRecord
                 case 959:
                     if (m_shapeFlags != 0xffffffff)
                         propValue = m_shapeFlags;
+                    break;
+                case 1343:
+                    if (m_groupFlags != 0xffffffff)
+                        propValue = m_groupFlags;
                     break;
             }
 
