@@ -247,7 +247,7 @@ internal partial class PictureRenderingLayout : ParagraphLayoutBase, IDisposable
 		}
 		// The scale is also derived from the resolution change; 96 dpi rendered at 192 dpi gives
 		// 2.0, rounded to one decimal.
-		if (scale == 1f && horizontalResolution != image.HorizontalResolution)
+		if (scale == 1f && image != null && horizontalResolution != image.HorizontalResolution)
 		{
 			scale = (float)System.Math.Round((float)((float)image.HorizontalResolution / horizontalResolution), 1);
 		}
@@ -345,6 +345,10 @@ internal partial class PictureRenderingLayout : ParagraphLayoutBase, IDisposable
 					keyedGraphics.DrawImage(image, new Rectangle(0, 0, keyedBitmap.Width, keyedBitmap.Height), 0, 0, keyedBitmap.Width, keyedBitmap.Height, GraphicsUnit.Pixel, keyAttributes);
 					keyAttributes.Dispose();
 				}
+				if (image != picture.Image)
+				{
+					image.Dispose();
+				}
 				image = keyedBitmap;
 			}
 			catch (OutOfMemoryException)
@@ -371,6 +375,10 @@ internal partial class PictureRenderingLayout : ParagraphLayoutBase, IDisposable
 					alphaGraphics.DrawImage(image, new Rectangle(0, 0, alphaBitmap.Width, alphaBitmap.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, alphaAttributes);
 				}
 				alphaAttributes.Dispose();
+				if (image != picture.Image)
+				{
+					image.Dispose();
+				}
 				image = alphaBitmap;
 			}
 			catch (OutOfMemoryException)
@@ -530,6 +538,10 @@ internal partial class PictureRenderingLayout : ParagraphLayoutBase, IDisposable
 					adjustGraphics.DrawImage(image, new Rectangle(0, 0, adjustedBitmap.Width, adjustedBitmap.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, adjustAttributes);
 				}
 				adjustAttributes.Dispose();
+				if (image != picture.Image)
+				{
+					image.Dispose();
+				}
 				image = adjustedBitmap;
 			}
 			catch (OutOfMemoryException)
