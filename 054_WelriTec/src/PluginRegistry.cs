@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Reflection;
 
-[DefaultMember("Item")]
 internal class PluginRegistry : IEnumerable
 {
 	private readonly IDictionary plugins;
