@@ -13,7 +13,7 @@ internal class PolygonBoolean {
             return new PolygonSet(first);
         }
         if (second.GetCount() == 0) {
-            return new PolygonSet(first);
+            return first == null ? new PolygonSet() : new PolygonSet(first);
         }
         if (first == null) {
             return new PolygonSet(second);
