@@ -10,7 +10,7 @@ class PolygonClipper
         // set.
         if (first == null && second == null) return new ContourSet();
         if (second == null) return new ContourSet(first);
-        if (second.Count() == 0) return new ContourSet(first);
+        if (second.Count() == 0) return first == null ? new ContourSet() : new ContourSet(first);
         if (first == null) return new ContourSet(second);
         if (first.Count() == 0) return new ContourSet(second);
 
@@ -222,12 +222,12 @@ class PolygonClipper
         bool fromFirst;
         int firstIndex = first.StartIndex();
         int secondIndex = second.StartIndex();
-        // When the first contour has intersection vertices, the trace starts on the second one;
-        // with none on either, it starts on the contour whose start point has the smaller X, or on
-        // a tie the smaller Y.
+        // When the first contour has intersection vertices, the trace starts on the second one,
+        // unless the second one's start point lies inside the first; with none on either, it starts
+        // on the contour whose start point has the smaller X, or on a tie the smaller Y.
         if (first.HasVertexOfType(VertexType.Intersection))
         {
-            fromFirst = false;
+            fromFirst = first.Contains(second.GetVertex(secondIndex).GetPoint());
         }
         else if (second.HasVertexOfType(VertexType.Intersection))
         {
