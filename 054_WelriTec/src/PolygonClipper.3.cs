@@ -253,11 +253,11 @@ internal class PolygonClipper
         int clipIndex = clip.GetExtremeIndex();
         bool useSubject;
 
-        // Any intersection on the subject makes the walk start on the clip; with no intersections
-        // the vertex at the smaller X wins, and Y breaks a tie.
-        if (subject.HasVertexType(VertexType.Intersection)) {
+        // An intersection at the subject's extreme vertex makes the walk start on the clip, and the
+        // reverse; otherwise the vertex at the smaller X wins, and Y breaks a tie.
+        if (subject.GetVertex(subjectIndex).GetVertexType() == VertexType.Intersection) {
             useSubject = false;
-        } else if (clip.HasVertexType(VertexType.Intersection)) {
+        } else if (clip.GetVertex(clipIndex).GetVertexType() == VertexType.Intersection) {
             useSubject = true;
         } else {
             PointF subjectPoint = subject.GetVertex(subjectIndex).GetPoint();
