@@ -12,7 +12,7 @@ internal class PolygonClipper {
         if (second == null) {
             return new ChainResult(first);
         }
-        if (second.GetCount() == 0) {
+        if (second.GetCount() == 0 && first != null) {
             return new ChainResult(first);
         }
         if (first == null) {
