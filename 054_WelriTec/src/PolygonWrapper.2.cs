@@ -138,15 +138,23 @@ internal class PolygonWrapper
     {
         // When self is true, the clip's current vertex is tested against the subject edge, and the
         // point is stored on the subject's list for that edge. When self is false, the roles swap.
-        // The starting vertex of the edge is also marked as an intersection so the trace switches
-        // polygons there.
+        // The touching vertex of the other polygon is also marked as an intersection so the trace
+        // switches polygons there.
         if (!segment.Contains(self ? context.GetClipPoint() : context.GetSubjectPoint()))
         {
             return false;
         }
 
-        IntersectionNode node = self ? context.GetSubject().GetNode(index) : context.GetClip().GetNode(index);
-        node.SetVertexType(VertexType.Intersection);
+        Polygon other = self ? context.GetClip() : context.GetSubject();
+        PointF touch = self ? context.GetClipPoint() : context.GetSubjectPoint();
+        for (int k = 0; k < other.GetCount(); k++)
+        {
+            if (other.GetNode(k).GetPoint() == touch)
+            {
+                other.GetNode(k).SetVertexType(VertexType.Intersection);
+                break;
+            }
+        }
 
         ArrayList intersections = self ? context.GetSubjectIntersections(index) : context.GetClipIntersections(index);
         AddIntersection(intersections,
