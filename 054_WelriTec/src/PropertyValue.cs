@@ -84,6 +84,11 @@ internal class PropertyValue : PropertyBase, IComparable
 			// Each element is given the remaining size less the 4-byte count. Only string elements
 			// use the size, as an upper bound.
 			items[i] = ReadSingleValue(itemType, stream, size - 4);
+			// 16-bit vector elements are packed with no per-element padding.
+			if (itemType == PropertyType.Int16)
+			{
+				stream.Position -= 2L;
+			}
 		}
 		return items;
 	}
@@ -262,7 +267,7 @@ internal class PropertyValue : PropertyBase, IComparable
 			// would have been. Packed value 0 with a non-null Value is taken as the name
 			// dictionary, and Value must then be a Dictionary<int, string>.
 			stream.Position -= 4L;
-			size += WriteDictionary(stream, (Dictionary<int, string>)Value);
+			size = WriteDictionary(stream, (Dictionary<int, string>)Value);
 		}
 		// Pads the total size so the next property starts aligned. The caller gets the padded
 		// length.
