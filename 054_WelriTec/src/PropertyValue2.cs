@@ -102,6 +102,11 @@ internal class PropertyValue2 : IVariant, IComparable
             // Each element gets the property size less the 4-byte count, because the vector's
             // count has already been consumed.
             array[i] = Parse(specificType, reader, size - SmallPropertySize);
+            // 16-bit vector elements are packed with no per-element padding.
+            if (specificType == PropertyType.Int16)
+            {
+                reader.Position -= 2;
+            }
         }
         return array;
     }
@@ -248,7 +253,7 @@ internal class PropertyValue2 : IVariant, IComparable
                 value = BinaryStreamCodec.ReadUnicodeString(reader, size - SmallPropertySize);
                 break;
             case PropertyType.UInt32:
-                value = (uint)BinaryStreamCodec.ReadShort(reader, sizeBuffer);
+                value = unchecked((uint)BinaryStreamCodec.ReadInt(reader, sizeBuffer));
                 break;
             case PropertyType.Empty:
             case PropertyType.Null:
