@@ -71,7 +71,7 @@ internal partial class RTFWriter : RtfWriterBase, IDisposable
 			}
 			else
 			{
-				builder.Append(ControlWordPrefix + "trleft-" + (rowFormat.OwnerRow.OwnerTable.TableFormat.Paddings.Left * 20f).ToString());
+				builder.Append(ControlWordPrefix + "trleft-" + ((int)Math.Round((double)(rowFormat.OwnerRow.OwnerTable.TableFormat.Paddings.Left * 20f))).ToString());
 			}
 			if (ownerRow != null && ownerRow.OwnerTable != null && ownerRow.OwnerTable.TableStyleName != null)
 			{
@@ -251,27 +251,27 @@ internal partial class RTFWriter : RtfWriterBase, IDisposable
 	}
 
 	/// <summary>
-	/// A distance is written only when it is non-zero. Values are points * 20 and are written as
-	/// float text, so they can contain a decimal part.
+	/// A distance is written only when it is non-zero. Values are points * 20, rounded to whole
+	/// twips.
 	/// </summary>
 	private RtfBuilder BuildTableDistances(RowFormat.TablePositioning tablePositioning)
 	{
 		RtfBuilder builder = new RtfBuilder();
 		if (tablePositioning.DistanceFromLeft != 0f)
 		{
-			builder.Append(ControlWordPrefix + "tdfrmtxtLeft" + (tablePositioning.DistanceFromLeft * 20f).ToString());
+			builder.Append(ControlWordPrefix + "tdfrmtxtLeft" + ((int)Math.Round((double)(tablePositioning.DistanceFromLeft * 20f))).ToString());
 		}
 		if (tablePositioning.DistanceFromTop != 0f)
 		{
-			builder.Append(ControlWordPrefix + "tdfrmtxtTop" + (tablePositioning.DistanceFromTop * 20f).ToString());
+			builder.Append(ControlWordPrefix + "tdfrmtxtTop" + ((int)Math.Round((double)(tablePositioning.DistanceFromTop * 20f))).ToString());
 		}
 		if (tablePositioning.DistanceFromRight != 0f)
 		{
-			builder.Append(ControlWordPrefix + "tdfrmtxtRight" + (tablePositioning.DistanceFromRight * 20f).ToString());
+			builder.Append(ControlWordPrefix + "tdfrmtxtRight" + ((int)Math.Round((double)(tablePositioning.DistanceFromRight * 20f))).ToString());
 		}
 		if (tablePositioning.DistanceFromBottom != 0f)
 		{
-			builder.Append(ControlWordPrefix + "tdfrmtxtBottom" + (tablePositioning.DistanceFromBottom * 20f).ToString());
+			builder.Append(ControlWordPrefix + "tdfrmtxtBottom" + ((int)Math.Round((double)(tablePositioning.DistanceFromBottom * 20f))).ToString());
 		}
 		return builder;
 	}
@@ -285,7 +285,7 @@ internal partial class RTFWriter : RtfWriterBase, IDisposable
 		switch (position)
 		{
 		case HorizontalPosition.None:
-			return ControlWordPrefix + "tposx" + (offset * 20f).ToString();
+			return ControlWordPrefix + "tposx" + ((int)Math.Round((double)(offset * 20f))).ToString();
 		case HorizontalPosition.Left:
 			return ControlWordPrefix + "tposxl";
 		case HorizontalPosition.Center:
@@ -297,7 +297,7 @@ internal partial class RTFWriter : RtfWriterBase, IDisposable
 		case HorizontalPosition.Outside:
 			return ControlWordPrefix + "tposxo";
 		default:
-			return ControlWordPrefix + "tposx" + (offset * 20f).ToString();
+			return ControlWordPrefix + "tposx" + ((int)Math.Round((double)(offset * 20f))).ToString();
 		}
 	}
 
@@ -321,7 +321,7 @@ internal partial class RTFWriter : RtfWriterBase, IDisposable
 		switch (position)
 		{
 		default:
-			return ControlWordPrefix + "tposy" + (offset * 20f).ToString();
+			return ControlWordPrefix + "tposy" + ((int)Math.Round((double)(offset * 20f))).ToString();
 		case VerticalPosition.Top:
 			return ControlWordPrefix + "tposyt";
 		case VerticalPosition.Center:
