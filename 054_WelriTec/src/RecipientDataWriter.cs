@@ -83,7 +83,7 @@ internal class RecipientDataWriter
         propSource.Write(writer);
 
         MergeDataEntry propActiveRecord = new MergeDataEntry();
-        propActiveRecord.DataType = MailMergeDataType.TextFile;
+        propActiveRecord.DataType = MailMergeDataType.None;
         propActiveRecord.TextIndex = 0xfff3;
         if (hasQuery)
         {
