@@ -174,9 +174,9 @@ class Reflection2 : EffectBase
 		}
 		if (RotateWithShape.HasValue)
 		{
-			// bool.ToString gives "True" or "False", capitalised. ReadXml parses this value
+			// XmlConvert.ToString gives "true" or "false", lowercase. ReadXml parses this value
 			// through vmethod_0, not bool.Parse.
-			writer.WriteAttributeString("rotWithShape", RotateWithShape.Value.ToString());
+			writer.WriteAttributeString("rotWithShape", XmlConvert.ToString(RotateWithShape.Value));
 		}
 		if (FadeDirection.HasValue)
 		{
