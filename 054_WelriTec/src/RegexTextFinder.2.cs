@@ -324,14 +324,14 @@ internal class RegexTextFinder
                 int matchStart = match.Index;
                 int matchEnd = matchStart + match.Length;
                 SelectionCollection results;
-                // When the match covers the whole joined text, only paragraphs whose text is
-                // exactly the match length are selected, each as a whole.
+                // When the match covers the whole joined text, every non-empty paragraph is
+                // selected as a whole; an empty match selects the empty paragraphs.
                 if (matchStart == 0 && matchEnd == text.Length)
                 {
                     results = new SelectionCollection();
                     foreach (Paragraph item in this.paragraphs)
                     {
-                        if (match.Length == item.Text.Length)
+                        if (match.Length == item.Text.Length || item.Text.Length > 0)
                         {
                             results.Add(new TextSelection(item, 0, item.Text.Length));
                         }
@@ -403,7 +403,7 @@ internal class RegexTextFinder
                     results = new SelectionCollection();
                     startOffset = matchStart - paragraphStart;
                 }
-                if (paragraphStart <= matchEnd && matchEnd <= paragraphEnd + 1)
+                if (paragraphStart <= matchEnd && matchEnd <= paragraphEnd)
                 {
                     endOffset = matchEnd - paragraphStart;
                 }
