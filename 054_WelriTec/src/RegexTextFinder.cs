@@ -329,15 +329,14 @@ internal class RegexTextFinder
         int start = match.Index;
         int end = start + match.Length;
         TextSelectionList onlyRuns;
-        // When the match covers the entire joined text, only paragraphs whose own text length
-        // equals the match length are selected, so with several non-empty paragraphs this usually
-        // selects nothing.
+        // When the match covers the entire joined text, every non-empty paragraph is selected
+        // whole (every paragraph when the match is empty).
         if (start == 0 && end == input.Length)
         {
             onlyRuns = new TextSelectionList();
             foreach (Paragraph current in paragraphs)
             {
-                if (match.Length == current.Text.Length)
+                if (match.Length == 0 || current.Text.Length > 0)
                 {
                     TextSelection item = new TextSelection(current, 0, current.Text.Length);
                     onlyRuns.Add(item);
@@ -406,9 +405,8 @@ internal class RegexTextFinder
                 selections = new TextSelectionList();
                 from = index - textStart;
             }
-            // The upper bound is length + 1, so a match ending one past this paragraph's text can
-            // still be treated as ending here.
-            if (textStart <= matchEnd && matchEnd <= length + 1)
+            // A match is treated as ending here only when it ends within this paragraph's text.
+            if (textStart <= matchEnd && matchEnd <= length)
             {
                 to = matchEnd - textStart;
             }
