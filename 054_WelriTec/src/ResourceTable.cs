@@ -83,11 +83,15 @@ internal partial class ResourceTable : PlcTable
 		internal void Load(System.IO.BinaryReader reader, FileInformationBlock fib)
 		{
 			ReadKeys(reader, fib.GetBookmarkNamesOffset(), fib.GetBookmarkNamesSize());
-			// With no keys the table stays unset, which leaves Save and Add without a table to
-			// work on for tables loaded from a file that has no spans.
+			// With no keys the table starts empty, so Save and Add still have a table to work on
+			// for tables loaded from a file that has no spans.
 			if (m_keyCount > 0)
 			{
 				m_table = new ListLevelTable(reader.BaseStream, m_keyCount, fib.GetBookmarkStartsOffset(), fib.GetBookmarkStartsSize(), fib.GetBookmarkEndsOffset(), fib.GetBookmarkEndsSize());
+			}
+			else
+			{
+				m_table = new ListLevelTable();
 			}
 		}
 		internal void Add(int key, Extent extent)
