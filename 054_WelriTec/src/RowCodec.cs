@@ -116,9 +116,9 @@ class RowCodec
         flags |= format.TextWrap ? 0 : 8192;
 
         writer.Write((short)flags);
-        // Width goes out as twips for every unit, so 72 becomes 1440; values above 1638.35
-        // overflow the short.
-        writer.Write((short)(format.CellWidth * 20f));
+        // Width goes out as fiftieths for kind 2 and as twips for every other unit, so 72 becomes
+        // 1440; larger values overflow the short.
+        writer.Write((short)(format.CellWidth * ((int)format.WidthUnit == 2 ? 50f : 20f)));
         WriteBorder(format, FirstBorderKey, writer);
         WriteBorder(format, SecondBorderKey, writer);
         WriteBorder(format, ThirdBorderKey, writer);
