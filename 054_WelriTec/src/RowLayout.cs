@@ -295,6 +295,10 @@ internal class RowLayout:IDisposable
 	{
 		// Ratio of target to current width. A 200-wide row scaled to 300 multiplies each cell by
 		// 1.5.
+		if (TotalWidth == 0f)
+		{
+			return;
+		}
 		float num = width / TotalWidth;
 		foreach (KeyValuePair<int, Cell> item in cells)
 		{
