@@ -93,6 +93,7 @@ internal class RowSprmWriter : DocumentWriterBase, IAttributeReader, ISprmAttrib
 	{
 		dkv = rowFormat;
 		savedRowFormat = rowFormat;
+		leftIndent = 0;
 		CurrentRowFormat().SetAttr(4140, TableOptionFlag.Default);
 	}
 
@@ -772,7 +773,7 @@ internal class RowSprmWriter : DocumentWriterBase, IAttributeReader, ISprmAttrib
 		WriteRowAlignment(false);
 		if (CurrentRowFormat().jfs(4020) && !dly())
 		{
-			dkx.hxm(SprmOpcode.TDxaGapHalf, (int)((CurrentRowFormat().Paddings.Left + CurrentRowFormat().Paddings.Right) / 2f));
+			dkx.hxm(SprmOpcode.TDxaGapHalf, (int)((CurrentRowFormat().Paddings.Left + CurrentRowFormat().Paddings.Right) * 20f / 2f));
 		}
 		WriteCantSplit();
 		dli(SprmOpcode.TTableHeader, 4040);
