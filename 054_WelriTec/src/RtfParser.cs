@@ -672,6 +672,7 @@ internal partial class RtfParser : ElementBase2
         beu = null;
         method_73(token, new RtfParseState(this));
         bex = method_31().method_21();
+        beu = null;
         header.method_17(true);
         break;
       }
