@@ -151,7 +151,7 @@ internal class RtfToken2
 		}
 		if (tokenType == sprゴ.const_4)
 		{
-			return "Text:" + GetLongNumber();
+			return "Text:" + GetText();
 		}
 		return tokenType.ToString() + ":" + GetText() + " " + GetLongNumber();
 	}
