@@ -132,24 +132,24 @@ internal class RtfTokenizer
 				default:
 					token.SetTokenType(sprゴ.const_3);
 					token.SetText(((char)num).ToString());
-					// A quote escape takes up to two following letters or digits and parses them
-					// as hexadecimal, e.g. "4f" gives 79.
+					// A quote escape takes up to two following hexadecimal digits and parses them,
+					// e.g. "4f" gives 79; with no digit the number is 0.
 					if (token.GetText() == "'")
 					{
 						StringBuilder stringBuilder = new StringBuilder();
 						char c = (char)reader.Peek();
-						if (char.IsLetter(c) || char.IsDigit(c))
+						if (Uri.IsHexDigit(c))
 						{
 							stringBuilder.Append((char)reader.Read());
 						}
 						c = (char)reader.Peek();
-						if (char.IsLetter(c) || char.IsDigit(c))
+						if (Uri.IsHexDigit(c))
 						{
 							stringBuilder.Append((char)reader.Read());
 						}
 						token.SetHasNumber(true);
 						token.SetHexText(Convert.ToString(stringBuilder)!.ToLower());
-						token.SetNumber(Convert.ToInt32(token.GetHexText(), 16));
+						token.SetNumber((stringBuilder.Length > 0) ? Convert.ToInt32(token.GetHexText(), 16) : 0);
 						if (token.GetNumber() == 0)
 						{
 							token.SetNumber(0);
