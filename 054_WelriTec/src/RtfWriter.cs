@@ -130,9 +130,9 @@ internal partial class RtfWriter : RtfWriterBase, IDisposable
             if (divObject != null)
             {
                 result.method_3(ControlWordPrefix + "ipgp" + (divisions.Count + 1).ToString());
-                // This dereferences paragraph without a null check, so this branch expects a
-                // non-null paragraph whenever the format carries a division id.
-                divObject.method_12(paragraph.IsInCell);
+                // A null paragraph, such as for a style format, is treated as not being
+                // inside a table cell when the format carries a division id.
+                divObject.method_12(paragraph != null && paragraph.IsInCell);
                 divisions.Add(divObject);
             }
         }
