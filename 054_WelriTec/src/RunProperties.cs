@@ -420,6 +420,10 @@ internal class RunProperties : ElementBase
 				SymbolFont = new FontElement();
 				SymbolFont.ReadXml(childNode);
 				break;
+			case "highlight":
+				Highlight = new HighlightElement();
+				Highlight.ReadXml(childNode);
+				break;
 			}
 		}
 	}
