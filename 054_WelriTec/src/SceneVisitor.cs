@@ -103,11 +103,15 @@ internal class SceneVisitor : DocumentVisitor {
 		// Starting at 0.25 forces a point at t = 0. After that, a point is kept where the
 		// deviation is high or at least 0.25 in t has passed since the last one.
 		float sinceLast = 0.25f;
-		for (float t = 0f; t <= 1f; t += increment) {
+		for (float t = 0f; t < 1f + increment; t += increment) {
+			if (t > 1f) {
+				t = 1f;
+			}
+
 			double deviation = SpiralMath.GetDeviation(geometry.GetPoints(), t);
 			sinceLast += increment;
-			// Repeated float additions seldom reach exactly 1, so the end point is not guaranteed
-			// a step.
+			// Repeated float additions seldom reach exactly 1, so the last pass is clamped to 1
+			// and the end point always gets a step.
 			if (deviation > 0.005 || sinceLast >= 0.25f || t == 1f) {
 				System.Drawing.PointF point = SpiralMath.PointAt(geometry.GetPoints(), t);
 				TransformStep step = new TransformStep(point.X, point.Y, -this.viewState.GetOffset());
