@@ -431,8 +431,8 @@ internal class SectionCodec {
 			{
 				column = section.Columns[i];
 				ColumnSprm columnSprm = format.Accessor().AddColumn();
-				columnSprm.SetSpacing((ushort)Math.Round((double)(column.Width * 20f)));
-				columnSprm.SetWidth((ushort)Math.Round((double)(column.Space * 20f)));
+				columnSprm.SetWidth((ushort)Math.Round((double)(column.Width * 20f)));
+				columnSprm.SetSpacing((ushort)Math.Round((double)(column.Space * 20f)));
 			}
 			// The equal-width flag is cleared only for two or more columns; a single column leaves
 			// it as it is.
