@@ -614,9 +614,10 @@ internal class SectionConverter : PropertyMapperBase, ISprmHandler
                         WelriTec.Documents.Converters.BinaryDoc.SprmCode.SWall:
                         gxj.ReadByte();
                         break;
-                    // This case consumes no operand bytes.
+                    // The one-byte operand is read and discarded.
                     case
                         WelriTec.Documents.Converters.BinaryDoc.SprmCode.SGprfIhdt:
+                        gxj.ReadByte();
                         break;
                     case
                         WelriTec.Documents.Converters.BinaryDoc.SprmCode.SPropRMark:
