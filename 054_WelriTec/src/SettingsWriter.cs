@@ -212,48 +212,35 @@ internal class SettingsWriter : WriterBase
 			flags = 0;
 			flags = 0 | DocumentFormatWriter.ShiftFlag(0, options.method_131());
 			Writer.method_77(6, flags);
-            // uri is not reset between the options below, so once one option sets it, later
-            // options also carry it.
+            // Each option below sets its own uri and value.
             string uri = "";
             string value = "";
 			if (options.method_2().ContainsKey(Step.const_64))
 			{
 				string name = "overrideTableStyleFontSizeAndJustification";
-				if (options.method_0(Step.const_64))
-				{
-					uri = "http://schemas.microsoft.com/office/word";
-				}
-				value = "1";
+				uri = "http://schemas.microsoft.com/office/word";
+				value = options.method_0(Step.const_64) ? "1" : "0";
 				WriteCompatOption(name, uri, value);
 			}
 			if (options.method_2().ContainsKey(Step.const_65))
 			{
 				string name = "enableOpenTypeFeatures";
-				if (options.method_0(Step.const_65))
-				{
-					uri = "http://schemas.microsoft.com/office/word";
-				}
-				value = "1";
+				uri = "http://schemas.microsoft.com/office/word";
+				value = options.method_0(Step.const_65) ? "1" : "0";
 				WriteCompatOption(name, uri, value);
 			}
 			if (options.method_2().ContainsKey(Step.const_66))
 			{
 				string name = "doNotFlipMirrorIndents";
-				if (options.method_0(Step.const_66))
-				{
-					uri = "http://schemas.microsoft.com/office/word";
-				}
-				value = "1";
+				uri = "http://schemas.microsoft.com/office/word";
+				value = options.method_0(Step.const_66) ? "1" : "0";
 				WriteCompatOption(name, uri, value);
 			}
 			if (options.method_2().ContainsKey(Step.const_67))
 			{
 				string name = "differentiateMultirowTableHeader";
-				if (options.method_0(Step.const_67))
-				{
-					uri = "http://schemas.microsoft.com/office/word";
-				}
-				value = "1";
+				uri = "http://schemas.microsoft.com/office/word";
+				value = options.method_0(Step.const_67) ? "1" : "0";
 				WriteCompatOption(name, uri, value);
 			}
 			// Mode 11 is the default and is not written; any other value is written as its decimal
