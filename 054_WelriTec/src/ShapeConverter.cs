@@ -193,6 +193,10 @@ internal partial class ShapeConverter
 					shapeNode.method_43().method_43(shapeObject.ShapePr);
 				}
 				ApplyShapeStyle(shapeObject, shapeNode);
+				if (shapeNode != null)
+				{
+					ApplyShapeMargins(shapeObject, shapeNode);
+				}
 			}
 		}
 	}
