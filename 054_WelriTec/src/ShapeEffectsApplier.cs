@@ -237,6 +237,9 @@ internal class ShapeEffectsApplier
 
 	private RectangleF GetFallbackBounds()
 	{
+		if (wrapKind == ZoomKind.Value4)
+			return bounds;
+
 		PathCanvas content = GetContentCanvas();
 		return new BoundsCalculator().GetBounds(content);
 	}
