@@ -39,10 +39,10 @@ internal class ShapeExtentCalculator
 			rectangleF = GetContentBounds(A_1);
 			PointF[] corners = GeometryUtil.ToPoints(GetLocalBounds(A_0));
 			Rotate(A_0, corners);
-			// A group with no measurable content falls back to its own local box, unrotated.
+			// A group with no measurable content falls back to its own local box, rotated.
 			if (rectangleF == RectangleF.Empty)
 			{
-				rectangleF = GetLocalBounds(A_0);
+				return corners;
 			}
 			else
 			{
