@@ -181,21 +181,20 @@ internal class ShapeGeometry : ElementBase
 	{
 		foreach (XmlNode child in element.ChildNodes)
 		{
-			// A site is added for every child, including non-cxn nodes, which leaves an empty site
-			// in the list.
+			// A site is added only for cxn children; other nodes are skipped.
 			ConnectionSite connection = new ConnectionSite();
 			if (child.LocalName == "cxn")
 			{
 				connection.ReadXml(child);
+				this.Connections.Add(connection);
 			}
-			this.Connections.Add(connection);
 		}
 	}
 
 	private void ReadPathList(XmlElement element)
 	{
-		// The foreach casts each child to XmlElement, so non-element nodes such as comments throw.
-		foreach (XmlElement pathElement in element.ChildNodes)
+		// Only element children are visited, so non-element nodes such as comments are skipped.
+		foreach (XmlElement pathElement in element.ChildNodes.OfType<XmlElement>())
 		{
 			if (pathElement.LocalName == "path")
 			{
@@ -239,7 +238,7 @@ internal class ShapeGeometry : ElementBase
 					}
 				}
 				path.list_0 = new System.Collections.Generic.List<SerializableNode>();
-				foreach (XmlElement commandElement in pathElement.ChildNodes)
+				foreach (XmlElement commandElement in pathElement.ChildNodes.OfType<XmlElement>())
 				{
 					SerializableNode command = null;
 					string commandName = commandElement.LocalName;
