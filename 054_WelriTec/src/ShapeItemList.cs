@@ -116,7 +116,7 @@ class ShapeItemList : SortedIntegerList
 		int group = id & -64;
 		// Maps an id in any listed group onto the 448 range, so e.g. 1350 in group 1344 gives key
 		// 454.
-		int key = id + (group - 448);
+		int key = id - (group - 448);
 		if (key == 454)
 		{
 			return new PairItem(id, value);
