@@ -146,7 +146,7 @@ internal class ShapeLayoutEngine
     private spr䟎 CreateTextGroup(RenderContext context, object layout)
     {
         ShapeObject shape = context.method_28();
-        Color background = shape.Filled ? shape.FillColor : Color.Empty;
+        Color background = (!shape.Filled || shape.Fill.FillType != 0) ? Color.Empty : shape.FillColor;
         return this.textLayouter.ᜀ(layout, new SizeF(this.textLayouter.ᜁ(), this.textLayouter.ᜀ()), this.textBounds.Height - this.textBounds.Y + context.method_37(), background);
     }
 
