@@ -346,6 +346,14 @@ internal class ShapePosition : EscherRecord
 
             switch (idWithFlags)
             {
+                case ShapeIdPropertyId:
+                    if (this.shapeId != UInt32.MaxValue)
+                    {
+                        value = this.shapeId;
+                    }
+
+                    break;
+
                 case LeftPropertyId:
                     if (this.left != UInt32.MaxValue)
                     {
@@ -382,6 +390,14 @@ internal class ShapePosition : EscherRecord
                     if (this.flags != UInt32.MaxValue)
                     {
                         value = this.flags;
+                    }
+
+                    break;
+
+                case HeightPropertyId:
+                    if (this.height != UInt32.MaxValue)
+                    {
+                        value = this.height;
                     }
 
                     break;
