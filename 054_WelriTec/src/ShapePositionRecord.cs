@@ -234,6 +234,18 @@ internal class ShapePositionRecord : kf
 
             switch (usOpid)
             {
+                case 447:
+                    if (shapeId != uint.MaxValue)
+                    {
+                        value = shapeId;
+                    }
+                    break;
+                case 1343:
+                    if (layoutFlags != uint.MaxValue)
+                    {
+                        value = layoutFlags;
+                    }
+                    break;
                 case 911:
                     if (horizontalPosition != uint.MaxValue)
                     {
