@@ -52,9 +52,9 @@ internal class ShapeProperties : ElementBase
                     }
                 case "scene3d":
                     {
-                        // The same "a:scend3d" name is also used in Deserialize, so both load
+                        // The same "a:scene3d" name is also used in Deserialize, so both load
                         // paths give Scene3D the same name.
-                        this.Scene3D = new Scene3D("a:scend3d");
+                        this.Scene3D = new Scene3D("a:scene3d");
                         this.Scene3D.ReadXml(xmlNode);
                         break;
                     }
@@ -150,7 +150,7 @@ internal class ShapeProperties : ElementBase
                     this.Fill.ReadBinary(class121_1);
                     break;
                 case 3:
-                    this.Scene3D = new Scene3D("a:scend3d");
+                    this.Scene3D = new Scene3D("a:scene3d");
                     this.Scene3D.ReadBinary(class121_1);
                     break;
             }
