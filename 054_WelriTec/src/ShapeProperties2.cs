@@ -192,8 +192,8 @@ internal class ShapeProperties2:ElementBase
 		// An effect element is always emitted: with no EffectList an empty effectLst is written.
 		if (EffectList != null)
 		{
-			// Appends the container's content name rather than a full WriteXml result.
-			Builder.Append(EffectList.GetContentName());
+			// Appends the container's full WriteXml result.
+			AppendChild(EffectList,null);
 		}
 		else
 		{
