@@ -50,7 +50,7 @@ internal class ShapePropertyList : WelriTec.Fields.Shape.SortedIntegerList {
 	private static IKeyedEntry CreateComplexEntry(int A_0, int A_1, ReadContext A_2) {
 		int group = A_0 & -64;
 		// Maps an id in another listed group onto the 448 group, e.g. 1350 becomes 454.
-		int key = A_0 + (group - 448);
+		int key = A_0 - (group - 448);
 		if (key == 454) {
 			return new StringEntry(A_0, A_1);
 		}
