@@ -225,6 +225,18 @@ internal partial class ShapePropertyRecord : EscherRecord
 						value = bjb;
 					}
 					break;
+				case 447:
+					if (o != uint.MaxValue)
+					{
+						value = o;
+					}
+					break;
+				case 1343:
+					if (p != uint.MaxValue)
+					{
+						value = p;
+					}
+					break;
 			}
 			BinaryHelper.a(bjc, id, ref writeOffset);
 			BinaryHelper.a(bjc, value, ref writeOffset);
