@@ -64,6 +64,7 @@ internal partial class ShapeRenderer
 		this.options = source.options;
 		this.shape = source.GetShape();
 		this.primaryGeometry = source.primaryGeometry;
+		this.secondaryGeometry = source.secondaryGeometry;
 		this.outerSize = source.outerSize;
 		this.innerSize = source.innerSize;
 		this.context = new RenderContext();
