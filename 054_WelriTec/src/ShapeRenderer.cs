@@ -7,6 +7,8 @@ internal class ShapeRenderer
 
 	private readonly spr䟎 renderData;
 
+	private spr䟚 placeholderShape;
+
 	public ShapeRenderer(ShapeBase shape)
 	{
 		if (shape == null)
@@ -63,12 +65,15 @@ internal class ShapeRenderer
 		System.Drawing.SizeF size = GetSize();
 		// When the bounds are empty and renderData holds nothing, a 32 by 32 placeholder at the
 		// origin is added so the output still has content.
-		if (size == System.Drawing.SizeF.Empty && renderData.ᜏ() == 0)
+		if (size == System.Drawing.SizeF.Empty && (placeholderShape != null || renderData.ᜏ() == 0))
 		{
-			spr䟚 emptyShape = new spr䟚(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(32f, 32f), spr㾒.ᜂ());
-			renderData.ᜀ(emptyShape);
+			if (placeholderShape == null)
+			{
+				placeholderShape = new spr䟚(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(32f, 32f), spr㾒.ᜂ());
+				renderData.ᜀ(placeholderShape);
+			}
 			// The saved size then comes from the placeholder instead of the empty bounds.
-			size = emptyShape.ᜄ();
+			size = placeholderShape.ᜄ();
 		}
 		ShapeImageWriter.smethod_0(renderData, size, stream, sprノ.const_2, options);
 	}
