@@ -256,13 +256,13 @@ internal class ShapeTransformer
 
 	private void ApplyTile(ref RectangleF fillRect, FillTile tile, FillImage image, RectangleF bounds)
 	{
-		// Percentages are applied to the image size. The fields read here are named OffsetX and
-		// OffsetY, and ScaleX and ScaleY are added as shifts.
-		fillRect.Width = (float)image.GetWidth() * tile.OffsetX / 100f;
-		fillRect.Height = (float)image.GetHeight() * tile.OffsetY / 100f;
+		// Percentages are applied to the image size. The fields read here are named ScaleX and
+		// ScaleY, and OffsetX and OffsetY are added as shifts.
+		fillRect.Width = (float)image.GetWidth() * tile.ScaleX / 100f;
+		fillRect.Height = (float)image.GetHeight() * tile.ScaleY / 100f;
 		this.AlignRect(ref fillRect, bounds, tile.Alignment);
-		fillRect.X += tile.ScaleX;
-		fillRect.Y += tile.ScaleY;
+		fillRect.X += tile.OffsetX;
+		fillRect.Y += tile.OffsetY;
 	}
 
 	/// <summary>
