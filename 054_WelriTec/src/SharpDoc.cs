@@ -316,8 +316,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         break;
                 }
                 break;
-            // Page origin measures from the top of the page at 0 and ignores margins, except
-            // Outside on an even ᜭ(), which uses top.
+            // Page origin measures from the top of the page at 0 and ignores margins.
             case VerticalOrigin.Page:
                 switch (picture.VerticalAlignment)
                 {
@@ -349,7 +348,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     case ShapeVerticalAlignment.Outside:
                         if (ᜭ() % 2 != 1)
                         {
-                            bounds.Y = top;
+                            bounds.Y = 0f;
                         }
                         else
                         {
