@@ -83,9 +83,12 @@ class SoftEdge : EffectBase
 		// Record type 9.
 		class121_0.method_138(9);
 		class121_0.method_54(UnitConverter.ElementBeginMarker);
-		// Radius.Value throws when Radius is null. A value outside the int range is truncated by
+		// Radius is written only when set. A value outside the int range is truncated by
 		// the cast.
-		vmethod_20(0, new int?((int)Radius.Value));
+		if (Radius.HasValue)
+		{
+			vmethod_20(0, new int?((int)Radius.Value));
+		}
 		class121_0.method_54(UnitConverter.ElementEndMarker);
 		class121_0.method_139();
 		return class121_0.method_121();
