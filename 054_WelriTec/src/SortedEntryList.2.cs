@@ -73,7 +73,7 @@ internal class SortedEntryList : SortedIntegerList
 		int group = id & -64;
 		// Maps an id in any listed block to its offset from block 448, e.g. id 1350 in block 1344
 		// gives 454.
-		int key = id + (group - 448);
+		int key = id - (group - 448);
 		if (key == 454)
 		{
 			return new ValueEntry(id, value);
