@@ -39,7 +39,7 @@ internal partial class BodyLayoutPass : LayoutBase2
 			WelriTec.Table table = item as WelriTec.Table;
 			if (table.TableFormat != null && !table.TableFormat.WrapTextAround)
 			{
-				int keptRows = 0;
+				int keptRows = node.GetChildren().LastItem().GetChildren().Count;
 				int rowCount = keptRows;
 				TrimTrailingRows(table, ref keptRows);
 				if (keptRows != 0 && rowCount > keptRows)
@@ -118,7 +118,7 @@ internal partial class BodyLayoutPass : LayoutBase2
 					// Moving part of a table is allowed only when the body area holds more than
 					// two items or the table is not the first child.
 					if (keptCount != 0 && childCount > keptCount
-						&& (GetPageLayout().GetBodyArea().GetItems().Count > 2 || previousIndex > 0))
+						&& ((GetPageLayout().GetBodyArea() != null && GetPageLayout().GetBodyArea().GetItems().Count > 2) || previousIndex > 0))
 					{
 						SplitRowRange(bounds, node, previousNode, previousIndex, originalIndex, childCount, keptCount);
 						return ResumePosition;
@@ -315,7 +315,8 @@ internal partial class BodyLayoutPass : LayoutBase2
 			}
 		}
 		// Outside a table cell the content always counts as first.
-		return !(LayoutContext.GetModel() is WelriTec.TableCell);
+		return !(LayoutContext.GetModel() is WelriTec.TableCell
+			|| (LayoutContext.GetModel() is ParagraphHolder && (LayoutContext.GetModel() as ParagraphHolder).GetOwner() is WelriTec.TableCell));
 	}
 
 	private bool ShouldKeepWithNext()
