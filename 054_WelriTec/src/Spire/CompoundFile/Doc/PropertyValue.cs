@@ -146,6 +146,11 @@ namespace Spire.CompoundFile.Doc
             {
                 // The remaining size passed to each element excludes the 4-byte count.
                 result[i] = Deserialize(type, stream, size - 4);
+                // 16-bit vector elements are packed with no per-element padding.
+                if (type == PropertyType.Int16)
+                {
+                    stream.Position -= 2;
+                }
             }
 
             return result;
@@ -201,7 +206,7 @@ namespace Spire.CompoundFile.Doc
                     break;
 
                 case PropertyType.UInt32:
-                    result = (uint)BinaryStreamHelper.ReadInt16(stream, buffer);
+                    result = (uint)BinaryStreamHelper.ReadInt32(stream, buffer);
                     break;
 
                 case PropertyType.Double:
@@ -361,6 +366,7 @@ namespace Spire.CompoundFile.Doc
                 // For identifier 0 with data, the type word just written is overwritten: the table
                 // starts with its entry count where the type word was.
                 stream.Position -= 4;
+                size -= 4;
                 // The table is written as [count] then, for each entry, [key] [ANSI name].
                 size += Serialize(stream, (Dictionary<int, string>)Data);
             }
@@ -542,7 +548,7 @@ namespace Spire.CompoundFile.Doc
         public int CompareTo(object obj)
         {
             PropertyValue other = (PropertyValue)obj;
-            return RawValue - other.RawValue;
+            return RawValue.CompareTo(other.RawValue);
         }
 
         #endregion
