@@ -18,7 +18,12 @@ internal class StreamBuffer : IDisposable
 		// Rewinds before copying so the full content is taken regardless of the caller's position;
 		// the source is left at wherever Read stops.
 		stream.Position = 0L;
-		stream.Read(array, 0, (int)stream.Length);
+		int offset = 0;
+		int read;
+		while (offset < array.Length && (read = stream.Read(array, offset, array.Length - offset)) > 0)
+		{
+			offset += read;
+		}
 		this.baseStream = new MemoryStream(array);
 		array = null;
 	}
