@@ -295,13 +295,13 @@ internal class StringCodec2
 
     internal static void WriteCodePageString(System.IO.BinaryWriter writer, string text, int codePage, bool writeLength)
     {
+        byte[] bytes = Encoding.GetEncoding(codePage).GetBytes(text);
         if (writeLength)
         {
-            // The written length counts text characters plus the terminator, which matches the
-            // byte count only for single-byte code pages.
-            writer.Write((short) (text.Length + 1));
+            // The written length counts encoded text bytes plus the terminator.
+            writer.Write((short) (bytes.Length + 1));
         }
-        writer.Write(Encoding.GetEncoding(codePage).GetBytes(text));
+        writer.Write(bytes);
         writer.Write((byte) 0);
     }
 
