@@ -111,6 +111,7 @@ internal class ImageHelper
         Graphics graphics = Graphics.FromImage(bitmap);
         graphics.Clear(Color.White);
         graphics.DrawImage(source, 0, 0);
+        graphics.Dispose();
         return bitmap;
     }
 
@@ -200,7 +201,7 @@ internal class ImageHelper
 
     public static PageGeometry2 LoadMetafileFromPath(string fileName)
     {
-        FileStream stream = new FileStream(fileName, FileMode.Open);
+        FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
         try
         {
             return ReadMetafileFromStream(stream);
