@@ -55,7 +55,7 @@ internal partial class PictureLayouter : LayoutBase
             }
 
             MeasureTabRegion(ref area, ref size);
-            if ((eix as SectionLayouter).HasOverflow || (eix as SectionLayouter).IsFloating)
+            if (element is TextRange && ((eix as SectionLayouter).HasOverflow || (eix as SectionLayouter).IsFloating))
             {
                 (element as TextRange).Text = ClipboardData.b("", 3);
             }
