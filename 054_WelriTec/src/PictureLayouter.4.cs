@@ -91,7 +91,7 @@ internal partial class PictureLayouter : LayoutBase {
 			} else {
 				padding = cell.CellFormat.Paddings.PaddingWidth;
 			}
-			cellWidth = cell.LayoutWidth - padding + firstLineIndent;
+			cellWidth = cell.LayoutWidth - padding - firstLineIndent;
 			TextRange previous = range.PreviousSibling as TextRange;
 			if (previous != null && !text.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))) {
 				float usedWidth = size.Width;
