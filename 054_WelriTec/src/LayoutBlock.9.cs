@@ -827,6 +827,7 @@ internal class LayoutBlock : IDisposable
     {
         float minTop = bounds.Y;
         float maxBottom = 0f;
+        bool measured = false;
         int count = Children().Count;
         for (int i = 0; i < count; i++)
         {
@@ -850,9 +851,10 @@ internal class LayoutBlock : IDisposable
                     minTop = Math.Min(child.Bounds().Y, minTop);
                 }
                 maxBottom = Math.Max(child.Bounds().Bottom, maxBottom);
+                measured = true;
             }
         }
-        if (bounds.Bottom != maxBottom)
+        if (measured && bounds.Bottom != maxBottom)
         {
             bounds.Height = maxBottom - minTop;
         }
