@@ -48,6 +48,7 @@ internal partial class ContentLayouter : IDisposable
         // The bottom starts at zero rather than the current bottom, so the extent can shrink to
         // fit the children.
         float num2 = 0f;
+        bool measured = false;
         int i = 0;
         int count = this.GetChildren().Count;
         Paragraph paragraph = null;
@@ -91,10 +92,11 @@ internal partial class ContentLayouter : IDisposable
                     num = Math.Min(childObject.GetBounds().Y, num);
                 }
                 num2 = Math.Max(childObject.GetBounds().Bottom, num2);
+                measured = true;
             }
             i++;
         }
-        if (this.pageBounds.Bottom != num2)
+        if (measured && this.pageBounds.Bottom != num2)
         {
             this.pageBounds.Height = (num2 - num);
         }
