@@ -52,8 +52,9 @@ internal partial class FrameLayout : System.IDisposable
     {
         float top = bounds.Y;
         // Bottom starts at zero rather than the current bottom, so the area shrinks to the lowest
-        // included frame; with no frames the height becomes the negative of the top.
+        // included frame; with no frames the height is kept.
         float bottom = 0f;
+        bool measured = false;
         int count = Children().Count;
         for (int i = 0; i < count; i++)
         {
@@ -101,9 +102,10 @@ internal partial class FrameLayout : System.IDisposable
             }
             RectangleF bottomFrame = child.Frame();
             bottom = Math.Max(bottomFrame.Bottom, bottom);
+            measured = true;
         }
 
-        if (bounds.Bottom != bottom)
+        if (measured && bounds.Bottom != bottom)
         {
             bounds.Height = bottom - top;
         }
