@@ -43,12 +43,13 @@ internal partial class LayoutNode : IDisposable
 
 	/// <summary>
 	/// Unlike the header and footer, bottom starts at 0, so the height comes only from included
-	/// children; with none, Height becomes -Y.
+	/// children; with none, Height is kept.
 	/// </summary>
 	public void UpdateFrameBounds()
 	{
 		float top = bounds.Y;
 		float bottom = 0f;
+		bool measured = false;
 		int count = iub().Count;
 		for (int i = 0; i < count; i++)
 		{
@@ -88,9 +89,10 @@ internal partial class LayoutNode : IDisposable
 			}
 			RectangleF bottomBounds = child.itw();
 			bottom = Math.Max(bottomBounds.Bottom, bottom);
+			measured = true;
 		}
 		// bounds.Y is not moved here, so a lower top only changes Height.
-		if (bounds.Bottom != bottom)
+		if (measured && bounds.Bottom != bottom)
 		{
 			bounds.Height = bottom - top;
 		}
