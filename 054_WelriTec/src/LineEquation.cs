@@ -202,7 +202,7 @@ internal class LineEquation
 		{
 			return false;
 		}
-		if (first.Slope == second.Slope)
+		if (!first.IsVertical && !second.IsVertical && first.Slope == second.Slope)
 		{
 			return false;
 		}
