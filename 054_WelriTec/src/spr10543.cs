@@ -199,11 +199,16 @@ internal class spr10543 : IPropertySource {
         }
 
         System.Drawing.PointF by = new System.Drawing.PointF(dc.X - @do.X, dc.Y - @do.Y);
-        float dc_ = -by.Y;
-        float @do_ = dc_ / (float)System.Math.Sqrt((by.X * by.X) + (by.Y * by.Y));
-        float id = (float)AngleConverter.__n4b227777d4dd1fc61c6f884f(System.Math.Acos(@do_));
-        if (by.X < 0)
-            id = 360 - id;
+        float id;
+        if (by.X == 0 && by.Y == 0)
+            id = 0;
+        else {
+            float dc_ = -by.Y;
+            float @do_ = dc_ / (float)System.Math.Sqrt((by.X * by.X) + (by.Y * by.Y));
+            id = (float)AngleConverter.__n4b227777d4dd1fc61c6f884f(System.Math.Acos(@do_));
+            if (by.X < 0)
+                id = 360 - id;
+        }
 
         this.AddDecoration(dc, id, e, p);
     }
