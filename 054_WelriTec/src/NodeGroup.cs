@@ -51,7 +51,7 @@ internal class NodeGroup
 			{
 				for (int j = 0; j < num2; j++)
 				{
-					((BrushSettings)shape).__n454f63ac30c8322997ef025e(group.Order() + num, (IShapeElement)group.__n5feceb66ffc86f38d952786c()[j]);
+					((BrushSettings)shape).__n454f63ac30c8322997ef025e(group.Order() + num + j, (IShapeElement)group.__n5feceb66ffc86f38d952786c()[j]);
 				}
 			}
 			else
