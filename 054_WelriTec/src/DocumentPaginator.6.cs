@@ -219,7 +219,8 @@ internal partial class DocumentPaginator : IDisposable
 		else if (field.Type == FieldType.FieldPageRef)
 		{
 			string fieldCode = (field as Field).Code.Trim();
-			string bookmarkName = fieldCode.Split(new char[] { ' ' })[1];
+			string[] codeParts = fieldCode.Split(new char[] { ' ' });
+			string bookmarkName = codeParts.Length > 1 ? codeParts[1] : string.Empty;
 			if (!bookmarkName.ToLower().StartsWith("placeholder_prefix"))
 			{
 				if (GetDocument().DocLayoter.bookmarkIndices.ContainsKey(bookmarkName))
