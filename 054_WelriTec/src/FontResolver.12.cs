@@ -312,6 +312,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             float bottom = borders.Bottom.LineWidth + borders.Bottom.Space;
             bounds = new RectangleF(bounds.X + left, bounds.Y + top, bounds.Width - left - right, bounds.Height - top - bottom);
             layoutBounds = new RectangleF(layoutBounds.X + left, layoutBounds.Y + top, layoutBounds.Width - left - right, layoutBounds.Height - top - bottom);
+            bounds.Width = bounds.Width < 1f ? 1f : bounds.Width;
+            bounds.Height = bounds.Height < 1f ? 1f : bounds.Height;
         }
 
         if (applyEffects)
@@ -354,7 +356,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     GetCanvas().TranslateTransform(0f, 0f);
                     GetCanvas().RotateTransform(textAngle);
-                    GetCanvas().TranslateTransform(0f, pageSize.Height);
+                    GetCanvas().TranslateTransform(-pageSize.Height, 0f);
                 }
 
                 GraphicsState innerState = GetCanvas().Save();
