@@ -25,8 +25,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		int index = cell.GetCellIndex();
 		Table ownerTable = cell.OwnerRow.OwnerTable;
 		TableRow lastRow = ownerTable.Rows.LastItem as TableRow;
-		// A row whose cell is unmerged ends the scan, so only a merge continuing into the last
-		// row yields true.
+		// A row whose cell does not continue the merge ends the scan, so only a merge continuing
+		// into the last row yields true.
 		for (int i = rowIndex + 1; i < ownerTable.Rows.Count; i++)
 		{
 			TableRow row = ownerTable.Rows[i];
@@ -36,7 +36,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				return false;
 			}
 			TableCell rowCell = row.Cells[index];
-			if (rowCell.CellFormat.VerticalMerge == CellMerge.None)
+			if (rowCell.CellFormat.VerticalMerge != CellMerge.Continue)
 			{
 				return false;
 			}
