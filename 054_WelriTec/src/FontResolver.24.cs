@@ -26,10 +26,9 @@ DrawBorderLine(pageSetup.Borders.Left, new PointF(headerBounds.X - leftSpace, he
 }
 else if (pageSetup.PageBorderIncludeFooter)
 {
-// With only the footer included, a header shorter than the top margin starts the border at the
-// margin, otherwise below the header; this test uses Height while the no-header-no-footer branch
-// uses Bottom.
-if (headerBounds.Height < pageSetup.Margins.Top)
+// With only the footer included, a header ending above the top margin starts the border at the
+// margin, otherwise below the header.
+if (headerBounds.Bottom < pageSetup.Margins.Top)
 top = pageSetup.Margins.Top;
 else
 top = headerBounds.Bottom;
@@ -62,7 +61,7 @@ DrawBorderLine(pageSetup.Borders.Right, new PointF(pageSetup.ClientWidth + heade
 }
 else if (pageSetup.PageBorderIncludeFooter)
 {
-if (headerBounds.Height < pageSetup.Margins.Top)
+if (headerBounds.Bottom < pageSetup.Margins.Top)
 top = pageSetup.Margins.Top;
 else
 top = headerBounds.Bottom;
@@ -87,7 +86,7 @@ DrawBorderLine(pageSetup.Borders.Top, new PointF(headerBounds.X - leftSpace, hea
 }
 else if (pageSetup.PageBorderIncludeFooter)
 {
-if (headerBounds.Height < pageSetup.Margins.Top)
+if (headerBounds.Bottom < pageSetup.Margins.Top)
 top = pageSetup.Margins.Top;
 else
 top = headerBounds.Bottom;
