@@ -244,7 +244,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
                     }
                 }
                 if (!drawBottomBorder
-                    && (!format.IsContextualSpacing || paragraph.ParaStyle.Name != nextParagraph.ParaStyle.Name))
+                    && (!format.IsContextualSpacing || nextParagraph.ParaStyle == null || paragraph.ParaStyle.Name != nextParagraph.ParaStyle.Name))
                 {
                     b.Height = b.Height + (format.AfterSpacing + (float)metrics.ipx());
                 }
@@ -263,7 +263,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
                     shaded = nextParagraph.ParaStyle != null && !nextParagraph.ParaStyle.ParagraphFormat.BackColor.IsEmpty;
                 }
                 if (shaded
-                    && (!format.IsContextualSpacing || paragraph.ParaStyle.Name != nextParagraph.ParaStyle.Name))
+                    && (!format.IsContextualSpacing || nextParagraph.ParaStyle == null || paragraph.ParaStyle.Name != nextParagraph.ParaStyle.Name))
                 {
                     b.Height = b.Height + (format.AfterSpacing + (float)metrics.ipx());
                 }
