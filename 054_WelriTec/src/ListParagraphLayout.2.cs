@@ -21,12 +21,12 @@ internal class ListParagraphLayout : ColumnBalancer
                 bounds.X += info.IndentOffset;
                 bounds.Width -= info.IndentOffset;
             }
-            if (info.ListLevelNumber < 0)
+            if (info != null && info.ListLevelNumber < 0)
             {
                 bounds.X += info.FirstLineIndent;
                 bounds.Width -= info.FirstLineIndent;
             }
-            if (info.ListLevelNumber != -1)
+            if (info != null && info.ListLevelNumber != -1)
             {
                 if (!hasIndent)
                 {
@@ -49,7 +49,7 @@ internal class ListParagraphLayout : ColumnBalancer
                     if (count > 1 && count != window.Count2)
                     {
                         WelriTec.Break lastBreak = paragraph.WidgetCollection[count - 1 - window.Count2] as WelriTec.Break;
-                        if (lastBreak != null
+                        if (lastBreak != null && info != null
                             && (lastBreak.BreakType == WelriTec.Documents.BreakType.PageBreak
                                 || lastBreak.BreakType == WelriTec.Documents.BreakType.ColumnBreak))
                         {
@@ -372,7 +372,7 @@ internal class ListParagraphLayout : ColumnBalancer
     {
         ejc();
         WelriTec.Documents.Paragraph paragraph = GetParagraph();
-        if ((eix as SectionLayouter).HasOverflow)
+        if ((eix as SectionLayouter).HasOverflow && paragraph != null)
         {
             NotifyOutlineParagraph(paragraph);
         }
