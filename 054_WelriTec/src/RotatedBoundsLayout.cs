@@ -66,6 +66,7 @@ internal class RotatedBoundsLayout : ck, IDisposable
 
 	private PointF RotatePoint(PointF point, PointF center, float angle)
 	{
+		angle = (float)(angle * Math.PI / 180);
 		float x = (float)((point.X - center.X) * Math.Cos(-angle) - (point.Y - center.Y) * Math.Sin(-angle)) + center.X;
 		float y = (float)((point.X - center.X) * Math.Sin(-angle) + (point.Y - center.Y) * Math.Cos(-angle)) + center.Y;
 
