@@ -350,27 +350,29 @@ internal class PathClipper
             // known holds the parameters on the second curve; for each, solve the x equation of
             // the first curve to get the matching parameter on the first.
             float t = known.Get(i);
-            // Solves firstQuad.X*s^2 + firstLinear.X*s + firstConstant.X = second.X(t) for s, with
-            // every term negated; only the x coordinate is used here, so one t can add zero, one
-            // or two entries.
+            // Solves firstQuad.X*s^2 + firstLinear.X*s + firstConstant.X = second.X(t) for s, and
+            // likewise for y, with every term negated; the candidate closest to the second curve's
+            // point at t is kept, so each t adds exactly one entry.
             double[] roots = new Polynomial(-firstQuad.X, -firstLinear.X, (-firstConstant.X + secondConstant.X + secondLinear.X * t + secondQuad.X * t * t)).Roots();
-            for (int j = 0; j < roots.Length; j++)
+            double[] yRoots = new Polynomial(-firstQuad.Y, -firstLinear.Y, (-firstConstant.Y + secondConstant.Y + secondLinear.Y * t + secondQuad.Y * t * t)).Roots();
+            float best = 0f;
+            double bestError = double.MaxValue;
+            for (int j = 0; j < roots.Length + yRoots.Length; j++)
             {
-                float root = (float)roots[j];
+                float root = (float)(j < roots.Length ? roots[j] : yRoots[j - roots.Length]);
                 // Roots outside 0..1 lie on the extended parabola, not on the segment, so they are
-                // dropped.
-                if (root < 0f)
+                // limited to it.
+                root = Math.Min(1f, Math.Max(0f, root));
+                double dx = firstQuad.X * root * root + firstLinear.X * root + firstConstant.X - (secondQuad.X * t * t + secondLinear.X * t + secondConstant.X);
+                double dy = firstQuad.Y * root * root + firstLinear.Y * root + firstConstant.Y - (secondQuad.Y * t * t + secondLinear.Y * t + secondConstant.Y);
+                double error = dx * dx + dy * dy;
+                if (error < bestError)
                 {
-                    continue;
+                    bestError = error;
+                    best = root;
                 }
-
-                if (root > 1f)
-                {
-                    continue;
-                }
-
-                matches.Add(root);
             }
+            matches.Add(best);
         }
     }
     private static void FindIntersectionRatios(BezierCurve first, BezierCurve second, ArrayList points, ParameterList ratios)
