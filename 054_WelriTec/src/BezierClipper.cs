@@ -339,15 +339,23 @@ internal class BezierClipper
 		{
 			float t = secondParameters.Get(i);
 			double[] roots = new Polynomial(-pointF.X, -pointF2.X, -pointF3.X + pointF6.X + pointF5.X * t + pointF4.X * t * t).GetRoots();
-			for (int j = 0; j < roots.Length; j++)
+			double[] yRoots = new Polynomial(-pointF.Y, -pointF2.Y, -pointF3.Y + pointF6.Y + pointF5.Y * t + pointF4.Y * t * t).GetRoots();
+			// Of the x and y roots, limited to 0..1, the one whose point is closest to the second
+			// curve's point at t is kept, so each t adds exactly one parameter.
+			float best = 0f;
+			double bestError = double.MaxValue;
+			for (int j = 0; j < roots.Length + yRoots.Length; j++)
 			{
-				float root = (float)roots[j];
-				if (root >= 0f && root <= 1f)
+				float root = Math.Min(1f, Math.Max(0f, (float)(j < roots.Length ? roots[j] : yRoots[j - roots.Length])));
+				double dx = pointF.X * root * root + pointF2.X * root + pointF3.X - (pointF4.X * t * t + pointF5.X * t + pointF6.X);
+				double dy = pointF.Y * root * root + pointF2.Y * root + pointF3.Y - (pointF4.Y * t * t + pointF5.Y * t + pointF6.Y);
+				if (dx * dx + dy * dy < bestError)
 				{
-					firstParameters.Add(root);
-					break;
+					bestError = dx * dx + dy * dy;
+					best = root;
 				}
 			}
+			firstParameters.Add(best);
 		}
 	}
 
