@@ -77,9 +77,8 @@ internal class ExtrudeVisitor : RenderVisitor
             PathSegment side = new PathSegment();
             Vertex3 front = (Vertex3) ((IRenderList) last).GetItem(index).Clone();
             Vertex3 back = (Vertex3) ((IRenderItem) front).Clone();
-            // Each side edge spans only Thickness from the front vertex, not the full
-            // front-to-back distance.
-            back.OffsetZ(this.trailData.Thickness());
+            // Each side edge spans the full front-to-back distance, Depth + Thickness.
+            back.OffsetZ(this.trailData.Depth() + this.trailData.Thickness());
             ((IRenderList) side).Add((IRenderItem) front);
             ((IRenderList) side).Add((IRenderItem) back);
             ((IRenderList) this.paths).Add((IRenderItem) side);
@@ -119,7 +118,7 @@ internal class ExtrudeVisitor : RenderVisitor
             double bend = Geometry.Bend(line.Points(), position);
             sinceLast += step;
             // A point is kept at a sharp bend, after a quarter of the curve without one, or at the
-            // exact end. Because floats accumulate, position may step past 1 without equalling it.
+            // exact end. The last step is clamped to 1 so the end is sampled.
             if (bend > 0.005 || sinceLast >= 0.25f || position == 1f)
             {
                 System.Drawing.PointF point = Geometry.PointAt(line.Points(), position);
@@ -127,7 +126,7 @@ internal class ExtrudeVisitor : RenderVisitor
                 ((IRenderList) (PathSegment) ((IRenderList) this.paths).GetItem(((IRenderList) this.paths).Count() - 1)).Add((IRenderItem) vertex);
                 sinceLast = 0f;
             }
-            position += step;
+            position = (position < 1f && position + step > 1f) ? 1f : position + step;
         }
         base.Animate(line);
     }
