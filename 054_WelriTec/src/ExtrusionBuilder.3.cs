@@ -74,7 +74,7 @@ internal class ExtrusionBuilder : ShapeVisitor
 			ShapeElement edge = new ShapeElement();
 			Point3D frontPoint = (Point3D)((IElementList)frontElement).GetItem(i).Clone();
 			Point3D backPoint = (Point3D)((IElement)frontPoint).Clone();
-			backPoint.OffsetZ(parameters.ExtrusionDepth);
+			backPoint.OffsetZ(parameters.FrontDepth + parameters.ExtrusionDepth);
 			((IElementList)edge).Add((IElement)frontPoint);
 			((IElementList)edge).Add((IElement)backPoint);
 			pathList.Add((IElement)edge);
@@ -102,7 +102,7 @@ internal class ExtrusionBuilder : ShapeVisitor
 			step = 0.05f;
 		}
 		float distance = 0.25f;
-		for (float t = 0f; t <= 1f; t += step)
+		for (float t = 0f; t <= 1f; t = (t < 1f && t + step > 1f) ? 1f : t + step)
 		{
 			double curvature = GeometryHelper.GetCurvature(curve.Bezier, t);
 			distance += step;
