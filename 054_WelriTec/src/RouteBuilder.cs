@@ -196,8 +196,9 @@ internal class RouteBuilder : DocumentVisitor
 		}
 		ArrayList duplicates = new ArrayList();
 		int count = this.points.rqh();
-		// Only interior points are checked, so the first and last points always survive this pass.
-		for (int i = 1; i < count - 1; i++)
+		// Every point after the first is checked against its predecessor; the first and last are
+		// also compared by the closing check below.
+		for (int i = 1; i < count; i++)
 		{
 			if (GeometryHelper2.__n5feceb66ffc86f38d952786c(this.points.rqg(i - 1).yol(), this.points.rqg(i).yol()))
 			{
