@@ -173,7 +173,7 @@ internal class PolygonBuilder : ShapeVisitor
 		}
 		ArrayList duplicates = new ArrayList();
 		int count = polygon.Count;
-		for (int i = 1; i < count - 1; i++)
+		for (int i = 1; i < count; i++)
 		{
 			if (GeometryMath2.PointsEqual(polygon.GetPoint(i - 1).GetLocation(), polygon.GetPoint(i).GetLocation()))
 			{
