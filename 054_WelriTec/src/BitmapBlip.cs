@@ -75,6 +75,7 @@ internal class BitmapBlip : UidBlipRecord
 
 	protected override void WriteBody(BinaryWriter writer)
 	{
+		data = ImageData;
 		WriteUids(writer);
 		writer.Write((byte)texture);
 		if (BlipType == BlipImageType.Bmp)
