@@ -60,6 +60,7 @@ internal class TextureBlip : sprᣞ
 
     override protected void ᜀ(System.IO.BinaryWriter writer)
     {
+        this.ᜀ();
         this.ᜁ(writer);
 
         writer.Write((byte)this.m_presetTexture);
