@@ -79,6 +79,7 @@ internal class BlipImageRecord : BlipRecord
 
 	protected override void WriteData(BinaryWriter writer)
 	{
+		GetImageData();
 		WriteHeader(writer);
 		writer.Write((byte)texture);
 
