@@ -42,6 +42,7 @@ internal partial class PresetTextureBlip : BlipRecordBase
 
     protected override void WriteFields(BinaryWriter writer)
     {
+        this.ImageBytes();
         this.jbs(writer);
         writer.Write((byte)this.yqy);
 
