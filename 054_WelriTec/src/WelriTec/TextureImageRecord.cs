@@ -53,6 +53,7 @@ namespace WelriTec
 
         protected override void WritePayload(BinaryWriter writer)
         {
+            this.ImageBytes();
             this.WriteHeader(writer);
             writer.Write((byte)this.texture);
             if (this.GetBlipType() == BlipImageType.Bmp)
