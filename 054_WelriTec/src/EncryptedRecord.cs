@@ -40,6 +40,7 @@ internal class EncryptedRecord : RecordValue
 	}
 	protected override void WriteData(BinaryWriter A_0)
 	{
+		this.Data();
 		this.WriteHeader(A_0);
 		A_0.Write((byte)this.algorithm);
 		if (base.GetColorDepth() == ColorDepth.Dib)
