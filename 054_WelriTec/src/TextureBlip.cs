@@ -88,6 +88,7 @@ internal class TextureBlip : BlipRecord
 
     protected override void WriteData(BinaryWriter writer)
     {
+        this.GetImageBytes();
         this.WriteHeader(writer);
 
         writer.Write((byte)this.presetTexture);
