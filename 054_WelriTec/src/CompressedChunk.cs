@@ -39,6 +39,7 @@ internal partial class CompressedChunk: GuidKeyedRecord
 
 	protected override void WriteData(BinaryWriter writer)
 	{
+		juu = Data;
 		this.Write(writer);
 		writer.Write((byte)juv);
 		if (Type != Codec.Dib)
