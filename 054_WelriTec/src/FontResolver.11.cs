@@ -254,6 +254,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						imageAttributes.Dispose();
 					}
 
+					if (image != shape.ImageData.Image)
+					{
+						image.Dispose();
+					}
 					image = keyedBitmap;
 				}
 				catch (OutOfMemoryException)
@@ -409,6 +413,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 					}
 
 					imageAttributes2.Dispose();
+					if (image != shape.ImageData.Image)
+					{
+						image.Dispose();
+					}
 					image = adjustedBitmap;
 				}
 				catch (OutOfMemoryException)
