@@ -15,7 +15,7 @@ internal class PathClipper
         if ((subject == null) && (clip == null))
             return new PolygonSet();
 
-        if ((clip == null) || (clip.VertexCount() == 0))
+        if ((clip == null) || (clip.VertexCount() == 0 && subject != null))
             return new PolygonSet(subject);
         if ((subject == null) || (subject.VertexCount() == 0))
             return new PolygonSet(clip);
