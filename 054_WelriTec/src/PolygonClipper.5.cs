@@ -20,7 +20,7 @@ internal class PolygonClipper
             return new PolygonSet(first);
         }
 
-        if (second.nok() == 0)
+        if (second.nok() == 0 && first != null)
         {
             return new PolygonSet(first);
         }
