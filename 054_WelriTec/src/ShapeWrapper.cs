@@ -18,7 +18,7 @@ internal static ClipResult CombineShapes(PolygonPath first, PolygonPath second) 
     if (second == null) {
         return new ClipResult(first);
     }
-    if (second.Count == 0) {
+    if (second.Count == 0 && first != null) {
         return new ClipResult(first);
     }
     if (first == null) {
