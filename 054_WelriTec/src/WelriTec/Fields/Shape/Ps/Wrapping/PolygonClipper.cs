@@ -16,7 +16,7 @@ namespace WelriTec.Fields.Shape.Ps.Wrapping
 			{
 				return new ClipPolygonSet(self);
 			}
-			if (otherShape.VertexCount() == 0)
+			if (otherShape.VertexCount() == 0 && self != null)
 			{
 				return new ClipPolygonSet(self);
 			}
