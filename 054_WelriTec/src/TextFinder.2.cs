@@ -199,12 +199,12 @@ return null;}
 int start = match.Index;
 int end = start + match.Length;
 TextSelectionList selections = null;
-// When the match covers the whole joined text, only paragraphs whose own length equals the match
-// length are selected. With two or more non-empty paragraphs, none qualify and the result is null.
+// When the match covers the whole joined text, every non-empty paragraph is selected whole (every
+// paragraph when the match is empty).
 if (start == 0 && end == text.Length) {
 selections = new TextSelectionList();
 foreach (Paragraph item in paragraphs) {
-if (match.Length == item.Text.Length) {
+if (match.Length == 0 || item.Text.Length > 0) {
 selections.Add(new TextSelection(item, 0, item.Text.Length));}}}
 else {
 selections = CreateSelections(paragraphs, match);}
@@ -244,7 +244,7 @@ paragraphEnd = text.Length;
 if (matchStart >= paragraphStart && matchStart <= paragraphEnd) {
 selections = new TextSelectionList();
 start = matchStart - paragraphStart;}
-if (matchEnd >= paragraphStart && matchEnd <= paragraphEnd + 1) {
+if (matchEnd >= paragraphStart && matchEnd <= paragraphEnd) {
 end = matchEnd - paragraphStart;}
 if (start != -1 && end != -1) {
 selections.Add(new TextSelection(paragraph, start, end));
