@@ -147,6 +147,11 @@ internal partial class PropertyValue : IVariantValue, IComparable
             // Each element receives the same remaining length, not a share of it, so string
             // elements are bounded by the whole entry.
             arrayPropData[col] = GetValue(type, stream, length - 4);
+            // 16-bit vector elements are packed with no per-element padding.
+            if (type == PropertyType.Int16)
+            {
+                stream.Position -= 2;
+            }
         }	//for each thing to read
 
         return arrayPropData;
@@ -227,9 +232,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
                 value = StreamHelper.ReadUnicodeString(stream, length - 4);
                 break;
             case PropertyType.UInt32:
-                // This reads two bytes for a four-byte type and leaves the stream two bytes short
-                // of the next entry.
-                value = (uint)StreamHelper.ReadInt16(stream, data);
+                value = (uint)StreamHelper.ReadInt32(stream, data);
                 break;
             case PropertyType.Int:
                 value = StreamHelper.ReadInt32(stream, data);
@@ -348,7 +351,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
             {
                 //the dictionary is written without a type marker
                 stream.Position -= 4;
-                length += this.Write(stream, (Dictionary<int, string>)this.Data);
+                length = this.Write(stream, (Dictionary<int, string>)this.Data);
             }
         }
         else
@@ -579,8 +582,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
     {
         PropertyValue p = (PropertyValue)obj;
 
-        // Subtracting identifiers orders entries ascending; identifiers far apart in sign could
-        // overflow the difference. A null or non-PropertyValue argument throws.
-        return RawCount - p.RawCount;
+        // Identifiers are ordered ascending. A null or non-PropertyValue argument throws.
+        return RawCount.CompareTo(p.RawCount);
     }  // CompareTo
 }	//PropertyValue
