@@ -805,7 +805,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 		_cellSprms.SetCells(Cells);
 		WriteJustification(false);
 		if (Row.HasAttrValue(4020) && !SkipFormatRevision())
-			Writer.WriteSprmShort(SprmCode.TDxaGapHalf, (int)((Row.Paddings.Left + Row.Paddings.Right) / 2f));
+			Writer.WriteSprmShort(SprmCode.TDxaGapHalf, (int)((Row.Paddings.Left + Row.Paddings.Right) * 20f / 2f));
 
 		WriteCantSplit();
 		WriteBoolAttr(SprmCode.TTableHeader, 4040);
