@@ -837,7 +837,7 @@ internal class TableRowWriter : PropertyMapperBase, ISprmHandler, ISprmSetter
     // The gap-half is written from the average of left and right padding, and only when left
     // padding is set and gym() is false.
     if (Row.uyt(4020) && !gym())
-      gxk.msv(SprmCode.TDxaGapHalf, (int)((Row.Paddings.Left + Row.Paddings.Right) / 2f));
+      gxk.msv(SprmCode.TDxaGapHalf, (int)((Row.Paddings.Left + Row.Paddings.Right) * 20f / 2f));
 
     WriteCantSplit90();
     gxw(SprmCode.TTableHeader, 4040);
