@@ -282,6 +282,10 @@ internal class ShapeConverter
                 bkms.Format().CopyAttrsTo(shape.ShapePr);
             }
             ShapeConverter.ApplyShapeStyle(shape, bkms);
+            if (bkms != null)
+            {
+                ShapeConverter.ApplyShapeMargins(shape, bkms);
+            }
         }
 
         #endregion
