@@ -67,7 +67,7 @@ internal class ShapePropertyCollection : IntKeyedList
     private static EscherProperty CreateLineProperty(int id, int value)
     {
         int group = id & -64;
-        int normalizedId = id + (group - 448);
+        int normalizedId = id - (group - 448);
         if (normalizedId == 454)
         {
             return new StringEscherProperty(id, value);
