@@ -76,9 +76,8 @@ internal class BinarySerializer : AttributeMap
     private static Record2 CreateGroupedRecord(int code, int value)
     {
         int group = code & -64;
-        // For group 448 the key equals the code; for other groups it is shifted upward, so 454 and
-        // 463 can only be matched from group 448.
-        int key = code + (group - 448);
+        // Each group is mapped onto the 448 group's codes, e.g. code 1350 in group 1344 gives 454.
+        int key = code - (group - 448);
         if (key == 454)
         {
             return new BinaryRecord(code, value);
