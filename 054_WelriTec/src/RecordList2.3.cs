@@ -65,7 +65,7 @@ internal class RecordList2 : IndexedValueStore
 	private static CountedRecordBase CreateGroupedRecord(int op, int val, ConverterOptions font)
 	{
 		int group = op & ~0x3F;
-		int key = op + (group - 448);
+		int key = op - (group - 448);
 		if (key == 454)
 		{
 			return new StringRecord(op, val);
