@@ -73,9 +73,8 @@ internal class sprᩦ : sprᴆ
 	private static bu CreateGroupedProperty(int id, int value)
 	{
 		int num = id & ~0x3F;
-		// Maps each group onto the 448 group's ids, e.g. id 1350 in group 1344 gives 454 + 448 =
-		// 1798, not 454.
-		int num2 = id + (num - 448);
+		// Maps each group onto the 448 group's ids, e.g. id 1350 in group 1344 gives 454.
+		int num2 = id - (num - 448);
 		switch (num2)
 		{
 		case 454:
