@@ -88,7 +88,7 @@ internal class EntryList : SortedIntegerList
     private static IEntry CreateGroupedEntry(int id, int value, IEntryContext context)
     {
         int kind = id & -64;
-        int normalized = id + (kind - 448);
+        int normalized = id - (kind - 448);
         if (normalized == 454)
         {
             return new TextRecord(id, value);
