@@ -82,6 +82,7 @@ internal class ShapeRenderContext
 		parent = source.parent;
 		shapeObject = source.ShapeObject;
 		geometry = source.geometry;
+		groupGeometry = source.groupGeometry;
 		originalSize = source.originalSize;
 		scaledSize = source.scaledSize;
 		renderer = new ShapeRenderer();
