@@ -4,6 +4,8 @@ internal class ShapeRenderer
 
 	private readonly GroupNode group;
 
+	private PictureNode placeholder;
+
 	public ShapeRenderer(WelriTec.Fields.Shape.ShapeBase shape)
 	{
 		if (shape == null)
@@ -54,10 +56,13 @@ internal class ShapeRenderer
 		}
 		DrawingContext context = new DrawingContext();
 		System.Drawing.SizeF sizeF = Size();
-		if (sizeF == System.Drawing.SizeF.Empty && ((ElementContainer)group).__n85daaf6f7055cd5736287fae() == 0)
+		if (sizeF == System.Drawing.SizeF.Empty && (placeholder != null || ((ElementContainer)group).__n85daaf6f7055cd5736287fae() == 0))
 		{
-			PictureNode placeholder = new PictureNode(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(32f, 32f), LongMath.__nd4735e3a265e16eee03f5971());
-			((ElementContainer)group).__n454f63ac30c8322997ef025e((IPathItem)placeholder);
+			if (placeholder == null)
+			{
+				placeholder = new PictureNode(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(32f, 32f), LongMath.__nd4735e3a265e16eee03f5971());
+				((ElementContainer)group).__n454f63ac30c8322997ef025e((IPathItem)placeholder);
+			}
 			sizeF = placeholder.__ne5b861a6d8a966dfca7e7341();
 		}
 		ShapeImageExporter.ixk(group, sizeF, stream, ImageFormat.Png, context);
