@@ -4,6 +4,8 @@ internal class ShapeView
 
 		private readonly IElementVisitor rootNode;
 
+		private IPictureElement placeholder;
+
 		public ShapeView(WelriTec.Fields.Shape.ShapeBase shape)
 		{
 			int stringId = 9;
@@ -61,10 +63,13 @@ internal class ShapeView
 			}
 			RenderState state = new RenderState();
 			System.Drawing.SizeF size = Size;
-			if (size == System.Drawing.SizeF.Empty && ((IGeometryNode)rootNode).__n4fc82b26aecb47d2868c4efb() == 0)
+			if (size == System.Drawing.SizeF.Empty && (placeholder != null || ((IGeometryNode)rootNode).__n4fc82b26aecb47d2868c4efb() == 0))
 			{
-				IPictureElement placeholder = new IPictureElement(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(32f, 32f), ArgumentValidator.__nd4735e3a265e16eee03f5971());
-				((IGeometryNode)rootNode).__n6b86b273ff34fce19d6b804e((Document2)placeholder);
+				if (placeholder == null)
+				{
+					placeholder = new IPictureElement(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(32f, 32f), ArgumentValidator.__nd4735e3a265e16eee03f5971());
+					((IGeometryNode)rootNode).__n6b86b273ff34fce19d6b804e((Document2)placeholder);
+				}
 				size = placeholder.__n4a44dc15364204a80fe80e90();
 			}
 			EmfExporter.xrw((Document2)rootNode, size, stream, WelriTec.Documents.ImageFormat.Emf, state);
