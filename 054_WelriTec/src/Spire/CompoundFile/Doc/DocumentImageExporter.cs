@@ -15,6 +15,8 @@ namespace Spire.CompoundFile.Doc
 
         private readonly RenderContext content;
 
+        private BorderSegment placeholder;
+
         /// <summary>
         /// Initialiseert een DocumentImageExporter instantie.
         /// </summary>
@@ -103,10 +105,13 @@ namespace Spire.CompoundFile.Doc
 
             ExportOptions ims = new ExportOptions();
             SizeF cs = PageSize;
-            if (cs == SizeF.Empty && ((IContentGroup)content).__n3346f2bbf6c34bd2dbe28bd1() == 0)
+            if (cs == SizeF.Empty && (placeholder != null || ((IContentGroup)content).__n3346f2bbf6c34bd2dbe28bd1() == 0))
             {
-                BorderSegment placeholder = new BorderSegment(new PointF(0f, 0f), new SizeF(32f, 32f), TextHelper.__nd4735e3a265e16eee03f5971());
-                ((IContentGroup)content).__nd6d824abba4afde81129c71d(placeholder);
+                if (placeholder == null)
+                {
+                    placeholder = new BorderSegment(new PointF(0f, 0f), new SizeF(32f, 32f), TextHelper.__nd4735e3a265e16eee03f5971());
+                    ((IContentGroup)content).__nd6d824abba4afde81129c71d(placeholder);
+                }
                 cs = placeholder.__n0fd42b3f73c448b34940b339();
             }
             ImageWriter.RenderImage(content, cs, stream, ImageType.Emf, ims);
