@@ -7,6 +7,7 @@ internal class ShapeExporter2
 {
     private IBounds bounds;
     private readonly CompositeShape composite;
+    private EmbeddedImageShape placeholder;
 
     /// <summary>
     /// Initialises <see cref="ShapeExporter2"/> instance
@@ -78,10 +79,13 @@ internal class ShapeExporter2
 
         var options = new ExportOptions3();
         SizeF shapeSize = ShapeSize();
-        if (shapeSize == SizeF.Empty && ((BrushSettings)composite).__n85daaf6f7055cd5736287fae() == 0)
+        if (shapeSize == SizeF.Empty && (placeholder != null || ((BrushSettings)composite).__n85daaf6f7055cd5736287fae() == 0))
         {
-            var placeholder = new EmbeddedImageShape(new PointF(0f, 0f), new SizeF(32f, 32f), FileHelper.__nd4735e3a265e16eee03f5971());
-            ((BrushSettings)composite).__n454f63ac30c8322997ef025e(placeholder);
+            if (placeholder == null)
+            {
+                placeholder = new EmbeddedImageShape(new PointF(0f, 0f), new SizeF(32f, 32f), FileHelper.__nd4735e3a265e16eee03f5971());
+                ((BrushSettings)composite).__n454f63ac30c8322997ef025e(placeholder);
+            }
             shapeSize = placeholder.__ne5b861a6d8a966dfca7e7341();
         }
 
