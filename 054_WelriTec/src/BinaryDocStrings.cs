@@ -342,9 +342,10 @@ internal class BinaryDocStrings
 	/// <param name="pascalStyle">Should it be a Pascal style string. ie. preceded by length</param>
 	static internal void WriteCodePageString(BinaryWriter writer, string value, int codePage, bool pascalStyle)
 	{
+		byte[] bytes = Encoding.GetEncoding(codePage).GetBytes(value);
 		if (pascalStyle)
-			writer.Write((short)(value.Length + 1));
-		writer.Write(Encoding.GetEncoding(codePage).GetBytes(value));
+			writer.Write((short)(bytes.Length + 1));
+		writer.Write(bytes);
 		writer.Write((byte)0); //ending null.
 	}
 
