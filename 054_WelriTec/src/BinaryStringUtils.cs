@@ -224,11 +224,12 @@ internal class BinaryStringUtils
 
 	internal static void WriteCodePageString(BinaryWriter writer, string str, int codePage, bool writeLength)
 	{
+		byte[] bytes = Encoding.GetEncoding(codePage).GetBytes(str);
 		if (writeLength)
 		{
-			writer.Write((short)(str.Length + 1));
+			writer.Write((short)(bytes.Length + 1));
 		}
-		writer.Write(Encoding.GetEncoding(codePage).GetBytes(str));
+		writer.Write(bytes);
 		writer.Write((byte)0);
 	}
 
