@@ -198,12 +198,13 @@ internal class BinaryTextCodec
 	}
 	internal static void WriteCountedString(BinaryWriter writer, string text, int codePage, bool writeLength)
 	{
-		short value = (short)(text.Length + 1);
+		byte[] bytes = Encoding.GetEncoding(codePage).GetBytes(text);
+		short value = (short)(bytes.Length + 1);
 		if (writeLength)
 		{
 			writer.Write(value);
 		}
-		writer.Write(Encoding.GetEncoding(codePage).GetBytes(text));
+		writer.Write(bytes);
 		writer.Write((byte)0);
 	}
 	internal static WelriTec.LocaleIDs ToLanguage(int code)
