@@ -221,11 +221,12 @@ internal class FormStringReader
 
 	internal static void WriteCodePageString(System.IO.BinaryWriter writer, string text, int codePage, bool writeLength)
 	{
+		byte[] bytes = Encoding.GetEncoding(codePage).GetBytes(text);
 		if (writeLength)
 		{
-			writer.Write((short)(text.Length + 1));
+			writer.Write((short)(bytes.Length + 1));
 		}
-		writer.Write(Encoding.GetEncoding(codePage).GetBytes(text));
+		writer.Write(bytes);
 		writer.Write((byte)0);
 	}
 
