@@ -225,11 +225,12 @@ internal class StringCodec
 
     internal static void WriteCodePageString(BinaryWriter writer, string text, int codePage, bool writeLength)
     {
+        byte[] bytes = Encoding.GetEncoding(codePage).GetBytes(text);
         if (writeLength)
         {
-            writer.Write((short)(text.Length + 1));
+            writer.Write((short)(bytes.Length + 1));
         }
-        writer.Write(Encoding.GetEncoding(codePage).GetBytes(text));
+        writer.Write(bytes);
         writer.Write((byte)0);
     }
 
