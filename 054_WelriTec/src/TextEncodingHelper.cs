@@ -218,11 +218,12 @@ internal class TextEncodingHelper
 
 		internal static void WriteCodePageString(System.IO.BinaryWriter writer, string text, int codePage, bool writeLength)
 		{
+			byte[] bytes = System.Text.Encoding.GetEncoding(codePage).GetBytes(text);
 			if (writeLength)
 			{
-				writer.Write((short)(text.Length + 1));
+				writer.Write((short)(bytes.Length + 1));
 			}
-			writer.Write(System.Text.Encoding.GetEncoding(codePage).GetBytes(text));
+			writer.Write(bytes);
 			writer.Write((byte)0);
 		}
 
