@@ -41,9 +41,9 @@ internal class KeyedPayload
     {
         // Lengths are cast to short, so the payload must stay within Int16 range to round-trip.
         writer.Write((short)payload.Length);
-        // The stored label size is one more than the character count, so a 5-character label is
+        // The stored label size is one more than the encoded byte count, so a 5-byte label is
         // written as 6.
-        writer.Write((short)(label.Length + 1));
+        writer.Write((short)(System.Text.Encoding.GetEncoding(nVersion).GetBytes(label).Length + 1));
         writer.Write(payload);
         StringCodec.WriteCodePageString(writer, label, nVersion, false);
     }
