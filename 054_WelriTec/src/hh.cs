@@ -248,7 +248,7 @@ internal class ExtendedStringRecord
     internal void WriteTo(BinaryWriter writer, int encoding)
     {
         writer.Write((short)rawData.Length);
-        writer.Write((short)(text.Length + 1));
+        writer.Write((short)(System.Text.Encoding.GetEncoding(encoding).GetBytes(text).Length + 1));
         writer.Write(rawData);
         BitFieldHelper.oqu(writer, text, encoding, false);
     }
