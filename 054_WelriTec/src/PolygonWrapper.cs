@@ -17,7 +17,7 @@ internal class PolygonWrapper
             return new ClipResult();
         if (clip == null)
             return new ClipResult(subject);
-        if (clip.Count == 0)
+        if (clip.Count == 0 && subject != null)
             return new ClipResult(subject);
         if (subject == null)
             return new ClipResult(clip);
@@ -262,11 +262,12 @@ internal class PolygonWrapper
     {
         bool IsFirst;
         int i0Index = first.IndexOfMinX, i1Index = second.IndexOfMinX;
-        // The walk starts on the outline that has no crossings, or on the one whose leftmost
-        // vertex is further left, with ties broken by the smaller Y.
+        // With crossings the walk starts on the second outline, unless its leftmost vertex lies
+        // inside the first; without them it starts on the outline whose leftmost vertex is further
+        // left, with ties broken by the smaller Y.
         if (first.HasVertexType(VertexType.Intersection))
         {
-            IsFirst = false;
+            IsFirst = first.ContainsPoint(second.GetVertex(i1Index).Point);
         }
         else if (second.HasVertexType(VertexType.Intersection))
         {
