@@ -153,9 +153,10 @@ internal class StyleImporter : ContentParserBase
 		int result = ResultCodes.int_2;
 		if (tag == 0)
 		{
-			// Per-entry state is reset here, but currentStyle and splitNames are not, so they can
-			// carry over from the previous entry if this one sets neither.
+			// Per-entry state is reset here, but currentStyle is not, so it can
+			// carry over from the previous entry if this one does not set it.
 			styleName = string.Empty;
+			splitNames = null;
 			styleId = null;
 			currentEntry = null;
 			WelriTec.Collections.StyleCollection styles = method_5().Styles;
