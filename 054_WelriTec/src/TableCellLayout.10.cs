@@ -326,7 +326,7 @@ internal partial class TableCellLayout : LayoutBase
             : gridIndex + targetTable.Rows[rowIndex].Cells[cellIndex].GridSpan;
         int startIndex = gridIndex - 1 < 0 ? 0 : gridIndex;
 
-        if (endIndex < grid.Count)
+        if (startIndex <= endIndex && endIndex < grid.Count)
         {
             width = (grid[endIndex] - grid[startIndex]) / 20f;
         }
