@@ -130,9 +130,9 @@ internal partial class TableCellLayout : LayoutBase
                             break;
                         case RowAlignment.Right:
                             // The row's right edge is moved to the client's right edge, measured
-                            // from the table's right edge.
+                            // from the row's own right edge.
                             float rightOffset = clientBounds.Right - rowBlock.Bounds().Right;
-                            float rightShift = clientBounds.Right - tableBounds.Right + rightOffset;
+                            float rightShift = rightOffset;
                             rowBlock.Shift((double)rightShift, 0d, true);
                             break;
                     }
