@@ -12,11 +12,11 @@ internal partial class TableCellLayout : LayoutBase
             return;
         }
         // Only a cell whose last child block is a nested table is trimmed here.
-        if (!(A_0.Children()[0].Children()[A_0.Children().Count - 1].Owner() is WelriTec.Table))
+        if (!(A_0.Children()[0].Children()[A_0.Children()[0].Children().Count - 1].Owner() is WelriTec.Table))
         {
             return;
         }
-        LayoutBlock fragment = A_0.Children()[0].Children()[A_0.Children().Count - 1];
+        LayoutBlock fragment = A_0.Children()[0].Children()[A_0.Children()[0].Children().Count - 1];
         System.Drawing.RectangleF rect = fragment.Bounds();
         // A nested table that ends above the cell bottom already fits, so nothing is clipped.
         if (rect.Bottom < A_0.Bounds().Bottom)
@@ -39,6 +39,7 @@ internal partial class TableCellLayout : LayoutBase
                 if (rc.Top >= A_0.Bounds().Bottom)
                 {
                     line.Children().RemoveAt(k);
+                    k--;
                 }
                 else
                 {
