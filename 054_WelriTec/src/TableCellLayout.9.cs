@@ -281,7 +281,7 @@ internal partial class TableCellLayout : LayoutBase
 
 	private void LayoutFittedCell(LayoutBase cellLayout)
 	{
-		if (!(rowBlock.Owner().GetLayoutInfo() as CellLayoutInfo).IsSplit())
+		if ((rowBlock.Owner().GetLayoutInfo() as CellLayoutInfo).IsSplit())
 		{
 			if (cellLayout.GetItem() is ChildWindow)
 				childWindows[currentCellIndex] = cellLayout.GetItem() as ChildWindow;
