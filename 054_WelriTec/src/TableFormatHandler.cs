@@ -944,8 +944,11 @@ internal class TableFormatHandler : ContentParserBase
 				// table's style is left as it is.
 				if (rowFormat.IsChangedFormat)
 				{
-					RowFormat revisionFormat = rowFormat.FormatRevision.method_0() as RowFormat;
-					revisionFormat.SetAttr(4006, styleName);
+					if (rowFormat.FormatRevision != null)
+					{
+						RowFormat revisionFormat = rowFormat.FormatRevision.method_0() as RowFormat;
+						revisionFormat.SetAttr(4006, styleName);
+					}
 				}
 				else
 				{
