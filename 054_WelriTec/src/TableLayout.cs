@@ -198,6 +198,7 @@ internal class TableLayout
                     && format.CellWidth == 0f)
                 {
                     model.ᜀ()[c] = xe.ᜁ(format, cell);
+                    gridIndex--;
                     continue;
                 }
 
@@ -698,7 +699,7 @@ internal class TableLayout
             {
                 return tableCell;
             }
-            current += (int)tableCell.CellFormat.CellWidth;
+            current += (int)(tableCell.CellFormat.CellWidth * 20f);
         }
         return null;
     }
