@@ -4,7 +4,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal class TableLayoutEngine : TableLayoutBase
+internal partial class TableLayoutEngine
 {
     private void AdjustVerticalMergeBorders()
     {
