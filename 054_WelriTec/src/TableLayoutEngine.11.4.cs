@@ -248,7 +248,7 @@ internal class TableLayoutEngine : TableLayoutBase
         }
         int left = 0;
         int right = 0;
-        if (_gridOffset > 0)
+        if (_gridOffset >= 0)
         {
             for (int i = 0; i < cellIndex; i++)
             {
