@@ -278,9 +278,9 @@ internal partial class TableLayoutEngine : LayoutBase
 
         double result = 0d;
         int gridStart = 0;
-        // A value of qat that is zero or less is used as the grid start, and is clamped to zero
-        // below. A positive value sums the spans of the earlier cells instead.
-        if (qat <= 0)
+        // A negative value of qat is used as the grid start, and is clamped to zero below. Otherwise
+        // the spans of the earlier cells are summed.
+        if (qat < 0)
         {
             gridStart = qat;
         }
@@ -351,7 +351,7 @@ internal partial class TableLayoutEngine : LayoutBase
         // As in GetColumnOffset, the start index is taken as gridStart whenever gridStart is not
         // negative.
         int from = gridStart - 1 < 0 ? 0 : gridStart;
-        if (gridEnd >= grid.Count)
+        if (from > gridEnd || gridEnd >= grid.Count)
         {
             return result;
         }
@@ -385,7 +385,7 @@ internal partial class TableLayoutEngine : LayoutBase
             LayoutElement previous = DocumentLayout.slk()[current - 1];
             bool previousIsHeader = (previous.skh() as TableRow).IsHeader;
             int column = FindColumnAtOffset(rowIndex, cellIndex, current - 1);
-            if (previous.slk().Count - 1 <= column)
+            if (previous.slk().Count <= column)
             {
                 return true;
             }
