@@ -119,8 +119,8 @@ internal partial class TableLayoutEngine : LayoutBase2
                 }
             }
         }
-        // A null cellItem reaches this point and is dereferenced here.
-        if (bounds.IsEmpty)
+        // A null cellItem keeps the empty bounds and gives a height of zero.
+        if (bounds.IsEmpty && cellItem != null)
         {
             bounds = cellItem.itg();
         }
@@ -131,7 +131,10 @@ internal partial class TableLayoutEngine : LayoutBase2
     {
         CellContext context = ((LayoutItem2)rhg().__n5feceb66ffc86f38d952786c(rowIndex, cellIndex)).__n6b86b273ff34fce19d6b804e() as CellContext;
         RectangleF bounds = new RectangleF();
-        bounds.X = (float)(context.pdu() - context.__ne29c9c180c6279b0b02abd6a().ipa() - context.__neb1e33e8a81b697b75855af6().ipa());
+        if (context != null)
+        {
+            bounds.X = (float)(context.pdu() - context.__ne29c9c180c6279b0b02abd6a().ipa() - context.__neb1e33e8a81b697b75855af6().ipa());
+        }
         bool flag = context != null && context.pdi();
         bounds.Width = GetCellBounds(flag, rowIndex, cellIndex).tlu().Width;
         LayoutItem item = new LayoutItem((LayoutItem2)rhg().__n5feceb66ffc86f38d952786c(rowIndex, cellIndex));
