@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal partial class TableLayoutEngine : TableLayoutBase
+internal partial class TableLayoutEngine : LayoutBase
 {
     private void ApplyCellMargins(LayoutBox3 box)
     {
