@@ -277,7 +277,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 
         double width = 0d;
         int gridIndex = 0;
-        if (GridStartIndex <= 0)
+        if (GridStartIndex < 0)
         {
             gridIndex = GridStartIndex;
         }
@@ -331,7 +331,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
             : gridIndex + table.Rows[rowIndex].Cells[cellIndex].GridSpanEx;
         int startIndex = gridIndex - 1 < 0 ? 0 : gridIndex;
 
-        if (endIndex >= grid.Count)
+        if (startIndex > endIndex || endIndex >= grid.Count)
         {
             return width;
         }
@@ -381,9 +381,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
             bool previousIsHeader = (previous.Container() as TableRow).IsHeader;
             int column = FindMatchingColumn(rowIndex, cellIndex, index - 1);
 
-            // An earlier row whose cell count minus one is no more than the matched column counts
-            // as a repeat at once.
-            if (previous.Children().Count - 1 <= column)
+            // An earlier row with no cell at the matched column counts as a repeat at once.
+            if (previous.Children().Count <= column)
             {
                 return true;
             }
