@@ -3,7 +3,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class TableLayoutEngine : LayoutBase2
+internal partial class TableLayoutEngine : LayoutBase
 {
 
     /// <summary>
