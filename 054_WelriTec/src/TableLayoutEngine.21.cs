@@ -1,4 +1,4 @@
-internal class TableLayoutEngine : TableLayoutBase {
+internal partial class TableLayoutEngine : TableLayoutBase {
     DocumentLayouter2 workspace;
     internal DocumentLayouter2 GetWorkspace() {
         return workspace;
@@ -53,7 +53,7 @@ internal class TableLayoutEngine : TableLayoutBase {
     public TableLayoutEngine(PositionedElement A_0, DataSource2 A_1) : base(A_0, A_1) {
     }
     internal TableLayoutEngine() : base(null, null) {
-        System.Drawing.Bitmap v = new System.Drawing.Bitmap(1, 1);
+        using (System.Drawing.Bitmap v = new System.Drawing.Bitmap(1, 1))
         {
             System.Drawing.Image v2;
             using (System.Drawing.Graphics v3 = System.Drawing.Graphics.FromImage(v)) {
