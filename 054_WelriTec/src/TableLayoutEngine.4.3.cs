@@ -106,6 +106,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
                 g.Rotate(xdh.TextBoxFormat.Rotation);
                 g.Translate(-@as.X, -@as.Y);
                 g.TransformPoints(s);
+                g.Dispose();
                 dc = s[0].X;
                 @do = s[0].Y;
                 id = s[0].X;
