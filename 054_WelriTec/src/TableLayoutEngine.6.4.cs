@@ -16,11 +16,11 @@ internal partial class TableLayoutEngine : TableLayoutBase
 		{
 			return;
 		}
-		if (!(col.cvr()[0].cvr()[col.cvr().Count - 1].cwv() is Table))
+		if (!(col.cvr()[0].cvr()[col.cvr()[0].cvr().Count - 1].cwv() is Table))
 		{
 			return;
 		}
-		LayoutElement tableColumn = col.cvr()[0].cvr()[col.cvr().Count - 1];
+		LayoutElement tableColumn = col.cvr()[0].cvr()[col.cvr()[0].cvr().Count - 1];
 		// Only acts when the nested table reaches or passes the cell's bottom.
 		if (!(tableColumn.cwu().Bottom >= col.cwu().Bottom))
 		{
@@ -40,6 +40,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 				if (columnToCorrect.cwu().Top >= col.cwu().Bottom)
 				{
 					columnToCorrect.cvr().RemoveAt(k);
+					k--;
 					continue;
 				}
 				(columnToCorrect.cvr()[k].cwv().__n6b86b273ff34fce19d6b804e() as TableCell.i).bja(true);
@@ -226,7 +227,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 
 	/// <summary>
 	/// Rebuilds the content of a finished merged cell for its final bounds. Vertical text swaps the
-	/// axes, and cell spacing widens the cell on both sides.
+	/// axes, and cell spacing widens the cell by twice the spacing to the left.
 	/// </summary>
 	private void NormalizeCellLayout(LayoutElement col)
 	{
