@@ -238,6 +238,10 @@ internal partial class TableLayoutEngine : LayoutBase2
 						// AtLeast height. For example, with cells of 30 and 40 and an AtLeast
 						// height of 35, the cap is 40.
 						mheight = Math.Max(mheight, tableHeight);
+						if (mheight == float.MinValue)
+						{
+							mheight = rowItem.GetBounds().Height;
+						}
 						if (FloatComparer.Compare(rowItem.GetBounds().Height, mheight, false) > 0)
 						{
 							for (int i = 0; i < cellRects.Length; i++)
@@ -306,7 +310,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 					case RowAlignment.Right:
 					{
 						float rowIndent = pageRect.Right - rowItem.GetBounds().Right;
-						float offset = pageRect.Right - layoutRect.Right + rowIndent;
+						float offset = rowIndent;
 						rowItem.Offset(offset, 0d, true);
 						break;
 					}
