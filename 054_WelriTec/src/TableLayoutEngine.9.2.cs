@@ -81,7 +81,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
         // When no row contributed, for example a non-cell element or a cell without rows, the
         // element's own height is used.
-        if (area.IsEmpty)
+        if (area.IsEmpty && element != null)
         {
             area = element.GetBounds();
         }
