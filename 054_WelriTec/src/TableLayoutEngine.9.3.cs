@@ -14,14 +14,14 @@ internal partial class TableLayoutEngine : TableLayoutBase
 			return;
 		}
 
-		// The child index is taken from the outer box's child count, so this assumes the first
-		// column holds at least as many children as the page box itself.
-		if (!(tableBox.Children()[0].Children()[tableBox.Children().Count - 1].Container() is WelriTec.Table))
+		// The child index is taken from the first column's own child count, so the column's last
+		// child is inspected.
+		if (!(tableBox.Children()[0].Children()[tableBox.Children()[0].Children().Count - 1].Container() is WelriTec.Table))
 		{
 			return;
 		}
 
-		LayoutBox3 lastBox = tableBox.Children()[0].Children()[tableBox.Children().Count - 1];
+		LayoutBox3 lastBox = tableBox.Children()[0].Children()[tableBox.Children()[0].Children().Count - 1];
 		System.Drawing.RectangleF rectangleF = lastBox.Bounds();
 
 		//table is split
@@ -41,11 +41,12 @@ internal partial class TableLayoutEngine : TableLayoutBase
 					break;
 				}
 
-				// Removing cell j while j still advances skips the cell that slides into slot j,
-				// so a fully hidden row may keep every other cell.
+				// After removing cell j the index steps back so the cell that slides into slot j
+				// is checked next.
 				if (rowBox.Bounds().Top >= tableBox.Bounds().Bottom)
 				{
 					rowBox.Children().cxg(j);
+					j--;
 					continue;
 				}
 
@@ -193,7 +194,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 						break;
 					}
 
-					if (boxIndex < 0 || boxIndex > crz.Children().Count || cellIndex > crz.Children()[boxIndex].Children().Count)
+					if (boxIndex < 0 || boxIndex >= crz.Children().Count || cellIndex >= crz.Children()[boxIndex].Children().Count)
 					{
 						return;
 					}
