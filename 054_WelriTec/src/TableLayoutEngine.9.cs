@@ -239,12 +239,12 @@ internal partial class TableLayoutEngine : LayoutBase2
         }
 
         // Only a nested table in the last child position is trimmed to the page bottom.
-        if (!(item.itl().iue(0).itl().iue(item.itl().Count - 1).itk() is Table))
+        if (!(item.itl().iue(0).itl().iue(item.itl().iue(0).itl().Count - 1).itk() is Table))
         {
             return;
         }
 
-        LayoutItem lastItem = item.itl().iue(0).itl().iue(item.itl().Count - 1);
+        LayoutItem lastItem = item.itl().iue(0).itl().iue(item.itl().iue(0).itl().Count - 1);
         if (!(lastItem.itg().Bottom >= item.itg().Bottom))
         {
             return;
@@ -266,6 +266,7 @@ internal partial class TableLayoutEngine : LayoutBase2
                 if (row.itg().Top >= item.itg().Bottom)
                 {
                     row.itl().iub(cellIndex);
+                    cellIndex--;
                 }
                 else
                 {
