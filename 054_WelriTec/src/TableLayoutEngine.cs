@@ -63,7 +63,8 @@ internal partial class TableLayoutEngine : LayoutBase2
 
         // Vertical positioning moved the top up, so the height grows by the same amount to keep
         // the original bottom edge; e.g. Y 200 moved to 150 with Height 300 gives Height 350.
-        if (originalY > bounds.Y)
+        if (originalY > bounds.Y
+            && (table.IsTextBox || position.VertRelationTo != WelriTec.VerticalRelation.Paragraph))
         {
             bounds.Height = bounds.Height + (originalY - bounds.Y);
         }
