@@ -517,6 +517,7 @@ internal class TableLayoutGrid : IDisposable
                             }
                             if (others.Count > 0)
                             {
+                                column.Width = target;
                                 float share = remainder / others.Count;
                                 for (int other = 0; other < others.Count; other++)
                                 {
@@ -1627,6 +1628,8 @@ internal class TableLayoutGrid : IDisposable
             {
                 LayoutCell cell = row.CellAt(cellIndex);
                 int start = cellIndex + offset;
+                if (start >= edgeCount)
+                    break;
                 int end = start;
                 float startEdge = (float)edges[start];
                 while (end < edgeCount
