@@ -380,7 +380,7 @@ internal partial class TableLayouter : LayoutBase {
 
     /// <summary>
     /// Same upward search as FindCellIndexAtX, but it takes height off the merge found. A result is
-    /// kept only when the compare returns more than 1; anything else zeroes the entry.
+    /// kept only when it is above zero by more than the 0.005 tolerance; anything else zeroes the entry.
     /// </summary>
     private void TrimOverflowingHeights(float x, float height) {
         for (int row = tableNode.GetChildren().Count - 1; row >= 0; row--) {
@@ -400,7 +400,7 @@ internal partial class TableLayouter : LayoutBase {
                     continue;
                 }
                 double remaining = mergedHeights[cell] - height;
-                mergedHeights[cell] = FloatComparer.Compare(remaining, 0d, 0.005) > 1 ? remaining : 0d;
+                mergedHeights[cell] = FloatComparer.Compare(remaining, 0d, 0.005) > 0 ? remaining : 0d;
                 return;
             }
             if (!info.IsMergeContinue()) {
@@ -418,8 +418,8 @@ internal partial class TableLayouter : LayoutBase {
         if (cellNode.GetEntity() is TableCell && (cellNode.GetEntity() as TableCell).OwnerRow.OwnerTable.TextBoxFormat != null) {
             return;
         }
-        if (cellNode.GetChildren().Get(0).GetChildren().Get(cellNode.GetChildren().Count - 1).GetEntity() is Table) {
-            LayoutNode nestedTable = cellNode.GetChildren().Get(0).GetChildren().Get(cellNode.GetChildren().Count - 1);
+        if (cellNode.GetChildren().Get(0).GetChildren().Get(cellNode.GetChildren().Get(0).GetChildren().Count - 1).GetEntity() is Table) {
+            LayoutNode nestedTable = cellNode.GetChildren().Get(0).GetChildren().Get(cellNode.GetChildren().Get(0).GetChildren().Count - 1);
             RectangleF nestedBounds = nestedTable.GetBounds();
             if (nestedBounds.Bottom >= cellNode.GetBounds().Bottom) {
                 for (int row = 0; row < nestedTable.GetChildren().Count; row++) {
@@ -433,6 +433,7 @@ internal partial class TableLayouter : LayoutBase {
                         RectangleF rowTopBounds = nestedRow.GetBounds();
                         if (rowTopBounds.Top >= cellNode.GetBounds().Bottom) {
                             nestedRow.GetChildren().RemoveAt(cell);
+                            cell--;
                         } else {
                             (nestedRow.GetChildren().Get(cell).GetEntity().GetLayoutInfo() as CellBox).SetOverflowed(true);
                             RectangleF outerBounds = cellNode.GetBounds();
