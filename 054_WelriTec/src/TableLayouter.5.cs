@@ -473,7 +473,7 @@ internal partial class TableLayouter : LayoutBase {
                   SizeF pageSize;
                   float clientWidth;
                   SizeF textSize;
-                  TableRow row = this.rkk.Rows[rowIndex];
+                  TableRow row = table.Rows[rowIndex];
                   int columnIndex = 0;
                   for (int cellIndex = 0, cellCount = row.Cells.Count; cellIndex < cellCount; cellIndex++) {
                      TableCell cell = row.Cells[cellIndex];
@@ -507,10 +507,10 @@ internal partial class TableLayouter : LayoutBase {
                                     string text = (item as TextRange).Text;
                                     if (this.pai().ehs()) {
                                        TextCacheKey cacheKey = this.pai().emg((item as TextRange).CharacterFormat);
-                                       this.pai().emd(text, cacheKey, null);
+                                       textSize = this.pai().emd(text, cacheKey, null);
                                     } else {
                                        Font font = this.pai().elz((item as TextRange).CharacterFormat);
-                                       this.pai().emm(text, font, null);
+                                       textSize = this.pai().emm(text, font, null);
                                     }
                                     pageSize = (item as TextRange).Document.Sections[0].PageSetup.PageSize;
                                     clientWidth = pageSize.Width - (item as TextRange).Document.Sections[0].PageSetup.Margins.Left - (item as TextRange).Document.Sections[0].PageSetup.Margins.Right;
