@@ -325,9 +325,8 @@ internal partial class TableLayouter : LayoutBase
     //Records the layout of a cell.
     private void RecordCellLayout(LayoutBase layouter)
     {
-        // An anchor is created only the first time the row is split, and later calls keep the
-        // existing one.
-        if (!(m_rowNode.GetOwner().GetLayoutInfo() as CellFormatting).IsSplit())
+        // When the row is split, an anchor is kept so the cell can continue on the next page.
+        if ((m_rowNode.GetOwner().GetLayoutInfo() as CellFormatting).IsSplit())
         {
             m_cellAnchors[m_cellIndex] = layouter.GetLayoutObject() is CellAnchor ? layouter.GetLayoutObject() as CellAnchor : new CellAnchor(layouter.GetSourceObject() as CellReference);
             (m_cellAnchors[m_cellIndex].GetLayoutInfo() as CellFormatting).SetSplit(true);
