@@ -67,6 +67,7 @@ internal partial class TableLayouter : LayoutBase {
         using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(image)) {
             metafile = new System.Drawing.Imaging.Metafile(new System.IO.MemoryStream(), graphics.GetHdc(), new System.Drawing.RectangleF(0f, 0f, 1f, 1f), System.Drawing.Imaging.MetafileFrameUnit.Pixel, System.Drawing.Imaging.EmfType.EmfPlusDual);
         }
+        image.Dispose();
         // The HDC from GetHdc is not released before the bitmap graphics is disposed.
         LayoutEventArgs eventArgs = new LayoutEventArgs(System.Drawing.Graphics.FromImage(metafile), System.Drawing.GraphicsUnit.Point, default(System.Drawing.SizeF));
         this.ownsEventArgs = true;
@@ -479,7 +480,7 @@ internal partial class TableLayouter : LayoutBase {
         }
         // Restores the lost height when the element moved up from its incoming top, so its bottom
         // edge does not rise with it; e.g. y = 100 moved to 80 adds 20 to Height.
-        if (y > bounds.Y) {
+        if (y > bounds.Y && (table.IsTextBox || tablePosition.VertRelationTo != WelriTec.VerticalRelation.Paragraph)) {
             bounds.Height = bounds.Height + (y - bounds.Y);
         }
         // Clamps a negative top to the page edge for wrapping elements only, shrinking the height
