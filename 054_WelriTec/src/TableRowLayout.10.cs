@@ -119,7 +119,7 @@ internal partial class TableRowLayout : LayoutBase2
         // With a shape present, the content height becomes the span of leaf nodes clipped to the
         // cell. If that span is zero or negative, the earlier height stays. If it is taller than
         // the cell, the cell height is used.
-        if (cell.HasShape)
+        if (cell != null && cell.HasShape)
         {
             float top = cellRectangle.Top;
             float bottom = cellRectangle.Top;
@@ -131,8 +131,8 @@ internal partial class TableRowLayout : LayoutBase2
                 : (height > 0f ? height : contentRectangle.Height);
         }
 
-        bool isHorizontal = cell.CellFormat.TextDirection == TextDirection.TopToBottom
-            || cell.CellFormat.TextDirection == TextDirection.TopToBottomRotated;
+        bool isHorizontal = cell == null || (cell.CellFormat.TextDirection == TextDirection.TopToBottom
+            || cell.CellFormat.TextDirection == TextDirection.TopToBottomRotated);
 
         VerticalAlignment vAlignment = contentLayout.pfb();
         switch (vAlignment)
@@ -161,7 +161,7 @@ internal partial class TableRowLayout : LayoutBase2
                 break;
         }
 
-        bool dontAlignWithShape = cell.DontVertAlignCellWithSp;
+        bool dontAlignWithShape = cell != null && cell.DontVertAlignCellWithSp;
         // The shift happens only when it is positive. When the cell has a shape and
         // DontVertAlignCellWithSp is set, no shift is made.
         if (targetHeight > 0f && (!dontAlignWithShape || !cell.HasShape))
