@@ -215,9 +215,8 @@ internal partial class TableRowLayout : LayoutBase2
     {
         CellLayout rowFormat = parentItem.Owner.GetLayoutInfo() as CellLayout;
 
-        // Only rows of fixed height keep a continuation iterator when a cell breaks.
-        // AdjustCellWidthAndHeight does the opposite and keeps one only for rows without a fixed
-        // height.
+        // Only rows of fixed height keep a continuation iterator when a cell breaks, as
+        // AdjustCellWidthAndHeight does.
         if (rowFormat.HasFixedHeight())
         {
             if (layout.GetElement() is ElementWrapper)
@@ -234,6 +233,8 @@ internal partial class TableRowLayout : LayoutBase2
 
         parentItem.Children.Add(childItem);
         parentItem.IsSplit = childItem.IsSplit;
+
+        rowFormat = childItem.Owner.GetLayoutInfo() as CellLayout;
 
         // The extent of a vertical merge start is its content height plus the bottom padding and
         // both margins. For example, 40 + 2 + 1 + 1 gives 44.
@@ -334,7 +335,7 @@ internal partial class TableRowLayout : LayoutBase2
         CellLayout rowFormat = parentItem.Owner.GetLayoutInfo() as CellLayout;
         WelriTec.TableCell cell = null;
 
-        if (!rowFormat.HasFixedHeight())
+        if (rowFormat.HasFixedHeight())
         {
             if (layout.GetElement() is ElementWrapper)
             {
