@@ -264,9 +264,9 @@ internal partial class TableRowLayout : LayoutBase2
 
     private void MeasureCellExtent(LayoutBase2 element)
     {
-        // Only when the table is not yet split is the remainder saved here; the split path keeps
-        // its own carried cells.
-        if (!(rowNode.GetSource().Identity() as CellLayout2).IsSplit())
+        // A split table keeps the unfinished remainder of this cell so the next page continues
+        // it.
+        if ((rowNode.GetSource().Identity() as CellLayout2).IsSplit())
         {
             pendingCells[hoverIndex] = element.GetContinuation() is ParagraphHolder
                 ? element.GetContinuation() as ParagraphHolder
