@@ -301,7 +301,7 @@ internal partial class TableRowLayout : LayoutBase2
 
         double width = 0d;
         int gridIndex = 0;
-        if (gridBefore > 0)
+        if (gridBefore >= 0)
         {
             for (int i = 0; i < cellNumber; i++)
             {
