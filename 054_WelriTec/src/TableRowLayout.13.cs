@@ -390,7 +390,7 @@ internal partial class TableRowLayout : LayoutBase2
             bool lastIsHeader = (lastRow.iua() as TableRow).IsHeader;
             int column = FindGridColumn(row, cell, currentRow - 1);
 
-            bool matches = lastRow.iub().Count - 1 <= column
+            bool matches = lastRow.iub().Count <= column
                 || (lastRow.iub().iuu(column).iua().Identity() as CellLayout2).peq();
             if (matches && isHeader == lastIsHeader)
             {
