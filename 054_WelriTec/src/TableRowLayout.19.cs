@@ -360,7 +360,7 @@ internal partial class TableRowLayout : LayoutBase2
 
         // Moving up must not raise the bottom edge, so height grows by the upward distance.
         // Example: original Y 300, new Y 250 adds 50.
-        if (originalY > bounds.Y)
+        if (originalY > bounds.Y && (ril || table.IsTextBox || position.VertRelationTo != VerticalRelation.Paragraph))
         {
             bounds.Height = bounds.Height + (originalY - bounds.Y);
         }
