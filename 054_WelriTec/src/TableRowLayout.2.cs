@@ -464,7 +464,7 @@ internal partial class TableRowLayout : LayoutBase2
 		}
 
 		// Moving up grows the height so the bottom edge does not move.
-		if (originalY > rect.Y)
+		if (originalY > rect.Y && (rhq || table.IsTextBox || position.VertRelationTo != VerticalRelation.Paragraph))
 		{
 			rect.Height = rect.Height + (originalY - rect.Y);
 		}
