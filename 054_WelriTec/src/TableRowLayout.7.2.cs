@@ -241,7 +241,7 @@ internal partial class TableRowLayout : LayoutBase2
                         double value = remainingHeights[cellIndex] - rowHeight;
                         // Values within 0.005 of zero count as zero, so rounding noise leaves no
                         // height owed.
-                        remainingHeights[cellIndex] = FloatComparer.Compare(value, 0d, 0.005) > 1 ? value : 0d;
+                        remainingHeights[cellIndex] = FloatComparer.Compare(value, 0d, 0.005) > 0 ? value : 0d;
                         return;
                     }
                     break;
@@ -272,7 +272,7 @@ internal partial class TableRowLayout : LayoutBase2
             }
         }
 
-        LayoutItem tableItem = cellItem.Children.GetItem(0).Children.GetItem(cellItem.Children.Count - 1);
+        LayoutItem tableItem = cellItem.Children.GetItem(0).Children.GetItem(cellItem.Children.GetItem(0).Children.Count - 1);
         if (!(tableItem.Owner is Table))
         {
             return;
@@ -299,6 +299,7 @@ internal partial class TableRowLayout : LayoutBase2
                 if (row.Box.Top >= cellItem.Box.Bottom)
                 {
                     row.Children.RemoveAt(childIndex);
+                    childIndex--;
                 }
                 else
                 {
