@@ -206,7 +206,7 @@ internal partial class TableRowLayout : LayoutBase2
                             // Differences within 0.005 of zero are treated as zero, so the stored
                             // remaining height never keeps a tiny positive residue or goes
                             // negative.
-                            rhh[cellIndex] = FloatComparer.cnf(remaining, 0d, 0.005) > 1 ? remaining : 0d;
+                            rhh[cellIndex] = FloatComparer.cnf(remaining, 0d, 0.005) > 0 ? remaining : 0d;
                             return;
                         }
                     }
@@ -230,12 +230,12 @@ internal partial class TableRowLayout : LayoutBase2
 
         // Only a table that is the last child of the cell's first child is trimmed, and only when
         // that table reaches the cell's bottom.
-        if (!(A_0.iub().iuu(0).iub().iuu(A_0.iub().Count - 1).iua() is Table))
+        if (!(A_0.iub().iuu(0).iub().iuu(A_0.iub().iuu(0).iub().Count - 1).iua() is Table))
         {
             return;
         }
 
-        LayoutNode nestedTable = A_0.iub().iuu(0).iub().iuu(A_0.iub().Count - 1);
+        LayoutNode nestedTable = A_0.iub().iuu(0).iub().iuu(A_0.iub().iuu(0).iub().Count - 1);
         RectangleF tableBounds = nestedTable.itw();
         if (!(tableBounds.Bottom >= A_0.itw().Bottom))
         {
@@ -258,6 +258,7 @@ internal partial class TableRowLayout : LayoutBase2
                 if (row.itw().Top >= A_0.itw().Bottom)
                 {
                     row.iub().iur(cellIndex);
+                    cellIndex--;
                 }
                 else
                 {
