@@ -88,9 +88,8 @@ internal partial class TableRowLayout : LayoutBase2
 		this.redoStack = new Stack();
 		this.stateStack = new Stack();
 		this.pendingStack = new Stack();
-		Bitmap bmp = new Bitmap(1, 1);
-
 		Image image;
+		using (Bitmap bmp = new Bitmap(1, 1))
 		using (Graphics graphics = Graphics.FromImage(bmp))
 		{
 			// The metafile is created against the 1x1 bitmap's device context, so the
