@@ -138,6 +138,7 @@ internal class TableRowSprmWriter : PropertyCodecBase, IAttributeHandler, ISprmS
 	{
 		dkc = rowFormat;
 		pendingRowFormat = rowFormat;
+		gridSpanCount = 0;
 		// Starts every row with option flags 1536. WriteTableOptions skips this value, so a row
 		// whose options never change costs no record.
 		CurrentRowFormat.SetAttr(4140, (object)(TableOptionFlags)1536);
@@ -271,7 +272,7 @@ internal class TableRowSprmWriter : PropertyCodecBase, IAttributeHandler, ISprmS
 			dlc((PropertyId2)54399, (object)cellFormat.Borders.Top);
 			dlc((PropertyId2)54912, (object)cellFormat.Borders.Bottom);
 			dlc((PropertyId2)54913, (object)cellFormat.Borders.Left);
-			dlc((PropertyId2)54914, (object)cellFormat.Borders.Top);
+			dlc((PropertyId2)54914, (object)cellFormat.Borders.Right);
 			dlc((PropertyId2)54915, (object)cellFormat.Borders.Horizontal);
 			dlc((PropertyId2)54916, (object)cellFormat.Borders.Vertical);
 			dlc((PropertyId2)54917, (object)cellFormat.Borders.DiagonalUp);
@@ -813,8 +814,8 @@ internal class TableRowSprmWriter : PropertyCodecBase, IAttributeHandler, ISprmS
 		if (CurrentRowFormat.jci(4020) && !dlf())
 		{
 			// The binary format has one padding value, so the average of left and right is
-			// written. With 5 and 7 points this is 6, truncated to an int.
-			dke.hwd((PropertyId2)38402, (int)((CurrentRowFormat.Paddings.Left + CurrentRowFormat.Paddings.Right) / 2f));
+			// written in twips. With 5 and 7 points this is 120, truncated to an int.
+			dke.hwd((PropertyId2)38402, (int)((CurrentRowFormat.Paddings.Left + CurrentRowFormat.Paddings.Right) * 20f / 2f));
 		}
 		WriteCantSplit();
 		dkp((PropertyId2)13316, 4040);
