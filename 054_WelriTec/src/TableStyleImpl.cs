@@ -89,13 +89,13 @@ internal partial class TableStyleImpl:Style,IStyle
         copy.m_ParaPr.aou(copy);
         copy.characterFormat = new CharacterFormat2(Document);
         copy.characterFormat.ImportContainer(CharacterFormatAccessor);
-        copy.characterFormat.aou(this);
+        copy.characterFormat.aou(copy);
         copy.borderFormat = new BorderFormat(Document);
         copy.borderFormat.ImportContainer(BorderFormatAccessor);
-        copy.borderFormat.aou(this);
+        copy.borderFormat.aou(copy);
         copy.shadingFormat = new BorderFormat3(Document);
         copy.shadingFormat.ImportContainer(ShadingFormatAccessor);
-        copy.shadingFormat.aou(this);
+        copy.shadingFormat.aou(copy);
         return copy;
     }
     /// <summary>
