@@ -31,8 +31,8 @@ internal class TextBody:ElementBase
 			// constructor.
 			throw new Exception("This Element Name Can't be Empty!");
 		}
-		// Passes ElementName without the prefix, so the tag is written without one.
-		return WriteXml(ElementName);
+		// Passes ElementName with its prefix, if one is set.
+		return WriteXml(string.IsNullOrEmpty(Prefix) ? ElementName : Prefix + ":" + ElementName);
 	}
 	internal override string WriteXml(string elementName)
 	{
