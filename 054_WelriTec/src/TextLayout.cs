@@ -171,7 +171,7 @@ internal class TextLayout
 		lineSegmentIndex = new int[lines.Length];
 		lineBounds = new RectangleF[lines.Length];
 		float top = 0;
-		float maxTop = float.MinValue;
+		float maxTop = lines.Length == 0 ? 0 : float.MinValue;
 
 		for (int i = 0; i < lines.Length; i++)
 		{
