@@ -250,6 +250,7 @@ internal class TextReplacer
 				{
 					WelriTec.Fields.Field field = item as WelriTec.Fields.Field;
 					if (field.Type == WelriTec.FieldType.FieldHyperlink
+						&& field.NextSibling != null
 						&& field.NextSibling.NextSibling is WelriTec.Fields.TextRange
 						&& (field.NextSibling.NextSibling as WelriTec.Fields.TextRange).Text == replacement)
 					{
