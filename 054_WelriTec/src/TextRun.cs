@@ -61,7 +61,7 @@ internal class TextRun : RunElement
 		if (!string.IsNullOrEmpty(this.Text))
 		{
 			this.builder.Append("<" + text + ":t>");
-			this.builder.Append(this.Text);
+			this.builder.Append(System.Security.SecurityElement.Escape(this.Text));
 			this.builder.Append("</" + text + ":t>");
 		}
 		this.builder.Append("</" + text + ":r>");
