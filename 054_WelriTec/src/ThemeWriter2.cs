@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using WelriTec;
 
 /// <summary>
@@ -472,23 +473,23 @@ internal class ThemeWriter2 : WriterBase
                 {
                     // The crop edges are scaled by 1000 and written as strings. For example, 0.25
                     // becomes "250". Only edges that are present are emitted. ToString uses the
-                    // current culture.
-                    string left = (blipFill.GetSourceRect().GetLeft().GetValue() * 1000d).ToString() ?? "";
+                    // invariant culture.
+                    string left = (blipFill.GetSourceRect().GetLeft().GetValue() * 1000d).ToString(CultureInfo.InvariantCulture) ?? "";
                     Writer.WriteStringAttribute(0, left);
                 }
                 if (blipFill.GetSourceRect().GetTop() != null)
                 {
-                    string top = (blipFill.GetSourceRect().GetTop().GetValue() * 1000d).ToString() ?? "";
+                    string top = (blipFill.GetSourceRect().GetTop().GetValue() * 1000d).ToString(CultureInfo.InvariantCulture) ?? "";
                     Writer.WriteStringAttribute(1, top);
                 }
                 if (blipFill.GetSourceRect().GetRight() != null)
                 {
-                    string right = (blipFill.GetSourceRect().GetRight().GetValue() * 1000d).ToString() ?? "";
+                    string right = (blipFill.GetSourceRect().GetRight().GetValue() * 1000d).ToString(CultureInfo.InvariantCulture) ?? "";
                     Writer.WriteStringAttribute(2, right);
                 }
                 if (blipFill.GetSourceRect().GetBottom() != null)
                 {
-                    string bottom = (blipFill.GetSourceRect().GetBottom().GetValue() * 1000d).ToString() ?? "";
+                    string bottom = (blipFill.GetSourceRect().GetBottom().GetValue() * 1000d).ToString(CultureInfo.InvariantCulture) ?? "";
                     Writer.WriteStringAttribute(3, bottom);
                 }
                 Writer.WriteByte(UnitConverter.ElementEndMarker);
@@ -572,8 +573,8 @@ internal class ThemeWriter2 : WriterBase
     }
 
     /// <summary>
-    /// Writes one picture effect using the type's element code. Several branches close the element
-    /// without writing ElementEndMarker after the attribute block. Effect types that are not listed
+    /// Writes one picture effect using the type's element code. Every attribute block is closed
+    /// with ElementEndMarker before the element ends. Effect types that are not listed
     /// write nothing.
     /// </summary>
     internal void WriteEffect(Effect effect)
@@ -584,6 +585,7 @@ internal class ThemeWriter2 : WriterBase
             Writer.BeginElement(21);
             Writer.WriteByte(UnitConverter.ElementBeginMarker);
             Writer.WriteIntAttribute(0, (int)alphaModFix.GetAmount().GetValue());
+            Writer.WriteByte(UnitConverter.ElementEndMarker);
             Writer.EndElement();
         }
         else if (effect is ColorChangeEffect)
@@ -623,6 +625,7 @@ internal class ThemeWriter2 : WriterBase
             Writer.WriteIntAttribute(0, (int)blur.GetRadius());
             Writer.WriteByte(1);
             Writer.WriteBool(blur.GetGrow());
+            Writer.WriteByte(UnitConverter.ElementEndMarker);
             Writer.EndElement();
         }
         else if (effect is LuminanceEffect)
@@ -641,6 +644,7 @@ internal class ThemeWriter2 : WriterBase
             Writer.BeginElement(23);
             Writer.WriteByte(UnitConverter.ElementBeginMarker);
             Writer.WriteIntAttribute(0, (int)biLevel.GetThreshold().GetValue());
+            Writer.WriteByte(UnitConverter.ElementEndMarker);
             Writer.EndElement();
         }
     }
@@ -712,7 +716,7 @@ internal class ThemeWriter2 : WriterBase
         Writer.WriteIntAttribute(3, (int)outline.GetWidth());
         Writer.WriteByte(UnitConverter.ElementEndMarker);
         // A null fill or dash still produces child elements 0 and 1. WriteCapStyle, which writes
-        // the dash, casts without a null check, so a null or non-preset dash throws there.
+        // the dash, writes a null or non-preset dash as solid.
         WriteChild<FillProperties>(0, outline.GetFill(), new WriteAction<FillProperties>(WriteFillProperties));
         WriteChild<LineDash>(1, outline.GetDash(), new WriteAction<LineDash>(WriteCapStyle));
         WriteChild<Outline>(2, outline, new WriteAction<Outline>(WriteTransform));
@@ -727,15 +731,15 @@ internal class ThemeWriter2 : WriterBase
     }
 
     /// <summary>
-    /// Despite the name, this writes the dash pattern. The lineDash must be a PresetLineDash or the
-    /// cast throws InvalidCastException. Solid and unknown values both map to 6.
+    /// Despite the name, this writes the dash pattern. A null or non-preset lineDash is written as
+    /// solid. Solid and unknown values both map to 6.
     /// </summary>
     internal void WriteCapStyle(LineDash lineDash)
     {
-        PresetLineDash presetDash = (PresetLineDash)lineDash;
+        PresetLineDash presetDash = lineDash as PresetLineDash;
         Writer.WriteByte(UnitConverter.ElementBeginMarker);
         byte b = 0;
-        switch (presetDash.GetPreset())
+        switch (presetDash != null ? presetDash.GetPreset() : PresetDash.Solid)
         {
             default:
                 b = 6;
