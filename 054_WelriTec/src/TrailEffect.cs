@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 internal partial class TrailEffect : ShapeVisitor
@@ -113,8 +114,10 @@ internal partial class TrailEffect : ShapeVisitor
 		// Starting at 0.25 makes the first pass meet the distance test, so t = 0 is always
 		// emitted.
 		float sinceLast = 0.25f;
-		for (float t = 0f; t <= 1f; t += step)
+		int count = (int)Math.Round(1f / step);
+		for (int n = 0; n <= count; n++)
 		{
+			float t = n == count ? 1f : n * step;
 			double bend = PathMath.ᜁ(curve.ᜀ(), t);
 			sinceLast += step;
 			// A point is kept where the curve bends sharply or once a quarter of t has passed
