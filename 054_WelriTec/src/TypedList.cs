@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Reflection;
 
-[DefaultMember("Item")]
 internal class TypedList : ArrayList
 {
 	/// <summary>
