@@ -3464,6 +3464,7 @@ internal partial class UnitConverter
 							}
 							else
 							{
+								i--;
 								stringBuilder.Append(" ");
 							}
 						}
@@ -4117,11 +4118,17 @@ internal partial class UnitConverter
 	internal static string SaveBase64ImageToTemp(string dataUri)
 	{
 		string text = GetTempDirectory();
-		MemoryStream stream = new MemoryStream(Convert.FromBase64String(dataUri.Substring(dataUri.IndexOf(",") + 1)));
-		Bitmap bitmap = new Bitmap(stream);
-		string arg = ParseImageExtension(dataUri, "data:image/", ";base64");
-		text = text + CurrentTimestampMillis() + "." + arg;
-		bitmap.Save(text);
+		using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(dataUri.Substring(dataUri.IndexOf(",") + 1))))
+		using (Bitmap bitmap = new Bitmap(stream))
+		{
+			string arg = ParseImageExtension(dataUri, "data:image/", ";base64");
+			if (arg.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+			{
+				arg = "png";
+			}
+			text = text + CurrentTimestampMillis() + "_" + Guid.NewGuid().ToString("N") + "." + arg;
+			bitmap.Save(text);
+		}
 		return text;
 	}
 
@@ -4195,9 +4202,11 @@ internal partial class UnitConverter
 				using (Stream stream = webClient.OpenRead(url))
 				{
 					string text = GetTempDirectory();
-					Bitmap bitmap = new Bitmap(stream);
-					text = text + CurrentTimestampMillis() + ".png";
-					bitmap.Save(text);
+					using (Bitmap bitmap = new Bitmap(stream))
+					{
+						text = text + CurrentTimestampMillis() + "_" + Guid.NewGuid().ToString("N") + ".png";
+						bitmap.Save(text);
+					}
 					result = text;
 				}
 			}
@@ -4613,7 +4622,7 @@ internal partial class UnitConverter
 
 	internal static long RoundToLong(double value)
 	{
-		return (long)(value + 0.5);
+		return (long)Math.Floor(value + 0.5);
 	}
 
 	internal static void ReadLineProperties(ref BinaryStream stream, XmlElement element)
@@ -4626,22 +4635,22 @@ internal partial class UnitConverter
 				if (xmlAttribute.LocalName == "algn")
 				{
 					stream.method_54(0);
-					stream.method_54(Convert.ToByte(xmlAttribute.Value));
+					stream.method_54((byte)(xmlAttribute.Value == "in" ? 1 : 0));
 				}
 				if (xmlAttribute.LocalName == "cap")
 				{
 					stream.method_54(1);
-					stream.method_54(Convert.ToByte(xmlAttribute.Value));
+					stream.method_54(UnitConverter.ParseLineCap(xmlAttribute.Value));
 				}
 				if (xmlAttribute.LocalName == "cmpd")
 				{
 					stream.method_54(2);
-					stream.method_54(Convert.ToByte(xmlAttribute.Value));
+					stream.method_54(UnitConverter.ParseCompoundLine(xmlAttribute.Value));
 				}
 				if (xmlAttribute.LocalName == "w")
 				{
 					stream.method_54(3);
-					stream.method_48((byte)Convert.ToInt32(xmlAttribute.Value));
+					stream.method_48(Convert.ToInt32(xmlAttribute.Value));
 				}
 			}
 			stream.method_54(Convert.ToByte(UnitConverter.ElementEndMarker));
@@ -5065,9 +5074,9 @@ internal partial class UnitConverter
 	internal static string DecodeBase64Utf8(string value)
 	{
 		string result = "";
-		byte[] bytes = Convert.FromBase64String(value);
 		try
 		{
+			byte[] bytes = Convert.FromBase64String(value);
 			result = Encoding.UTF8.GetString(bytes);
 		}
 		catch
@@ -5351,7 +5360,7 @@ internal partial class UnitConverter
 		case WelriTec.Documents.ListPatternType.DecimalEnclosedCircleChinese:
 			return NumberFormatType.const_15;
 		case WelriTec.Documents.ListPatternType.IdeographEnclosedCircle:
-			return NumberFormatType.const_9;
+			return NumberFormatType.const_32;
 		case WelriTec.Documents.ListPatternType.IdeographTraditional:
 			return NumberFormatType.const_34;
 		case WelriTec.Documents.ListPatternType.IdeographZodiac:
