@@ -27,8 +27,12 @@ internal class ValueElement : ElementBase
 	internal override string ToXml(string tagName)
 	{
 		stringBuilder_0.Append("<").Append(tagName);
-		// Value must be set first; an element read without "val" has a null Value here.
-		stringBuilder_0.Append(" val=\"").Append(Value.string_0).Append("\"/>");
+		// An element read without "val" has a null Value here; the attribute is then left out.
+		if (Value != null)
+		{
+			stringBuilder_0.Append(" val=\"").Append(Value.string_0).Append("\"");
+		}
+		stringBuilder_0.Append("/>");
 		return stringBuilder_0.ToString();
 	}
 
