@@ -29,7 +29,7 @@ internal class VariantEnumerator : ArrayList, IFormatEnumerator
         // unchanged.
         int step = (int)(count > 1 ? 1u : count);
         this.currentIndex += step;
-        if (this.currentIndex >= this.Count)
+        if (this.currentIndex < 0 || this.currentIndex >= this.Count)
         {
             return 0x80004005;
         }
