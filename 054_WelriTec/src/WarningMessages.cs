@@ -476,9 +476,9 @@ internal class WarningMessages
 
 	internal const string CommentAuthorContactUnsupported = "Contact information for authors of comments and revisions is not supported in the {0} file format.";
 
-	internal const string DocumentSettingUnsupportedFormat = "The '{0}' document setting is not supported by the {0} file format.";
+	internal const string DocumentSettingUnsupportedFormat = "The '{0}' document setting is not supported by the {1} file format.";
 
-	internal const string DocumentSettingNotSupportedBySpire = "WelriTec does not support the '{0}' document setting for the {0} file format.";
+	internal const string DocumentSettingNotSupportedBySpire = "WelriTec does not support the '{0}' document setting for the {1} file format.";
 
 	internal const string UnexpectedBreakIgnored = "Unexpected break, ignored.";
 
