@@ -176,7 +176,7 @@ class DataRowsEnumerator : IRowsEnumerator
 		{
 			return null;
 		}
-		PropertyInfo[] array = this.itemType.GetProperties();
+		PropertyInfo[] array = (this.itemType ?? this.GetCurrentItem().GetType()).GetProperties();
 		for (int i = 0; i < array.Length; i++)
 		{
 			PropertyInfo propertyInfo = array[i];
