@@ -823,6 +823,7 @@ internal class ContextFactory
 		// of a group.
 		if (path.PointCount <= 0)
 		{
+			path.Dispose();
 			return null;
 		}
 		// The outlines are bent between two guide curves only when the group has exactly one
@@ -836,6 +837,7 @@ internal class ContextFactory
 				try
 				{
 					DrawingElement warped = WarpPath(path, (BrushTransform)((ElementContainer)guides).__n5ef6fdf32513aa7cd11f72be(0), (BrushTransform)((ElementContainer)guides).__n5ef6fdf32513aa7cd11f72be(1), wordArt.Trim, fontSize, textSize);
+					path.Dispose();
 					return CreateGroup(warped, brushOperation, brush);
 				}
 				catch (RenderException)
@@ -844,6 +846,7 @@ internal class ContextFactory
 			}
 		}
 		DrawingElement element = WarpToRectangle(context, path, shapeSize);
+		path.Dispose();
 		return CreateGroup(element, brushOperation, brush);
 	}
 
@@ -902,6 +905,7 @@ internal class ContextFactory
 			string text = TextConversion.ReplaceVariantSpaces(wordArt.Text);
 			graphicsPath.AddString(text, font.FontFamily, style, fontSize, new PointF(0f, fontSize), stringFormat);
 			textSize = MeasureText(text, font, stringFormat);
+			stringFormat.Dispose();
 			return graphicsPath;
 		}
 		finally
@@ -917,7 +921,7 @@ internal class ContextFactory
 
 	private static int GetFontStyle(bool bold, bool italic, bool strikeThrough, bool underline)
 	{
-		// The bits match FontStyle: Bold = 1, Italic = 2, Underline = 4.
+		// The bits match FontStyle: Bold = 1, Italic = 2, Underline = 4, Strikeout = 8.
 		int style = 0;
 		if (bold)
 		{
@@ -930,6 +934,10 @@ internal class ContextFactory
 		if (underline)
 		{
 			style |= 4;
+		}
+		if (strikeThrough)
+		{
+			style |= 8;
 		}
 		return style;
 	}
