@@ -10,13 +10,13 @@ class AutoNumberStyle : EnumAttributeBase
     }
 
     /// <summary>
-    /// Whether the assignment happens depends on the name already stored in string_0, not on the
-    /// name argument. Every listed label is also a code in ToCode, so only a listed current value
-    /// is replaced.
+    /// Whether the assignment happens depends on the name argument, not on the name already
+    /// stored in string_0. Every listed label is also a code in ToCode, so only a listed name
+    /// is stored.
     /// </summary>
     internal void ApplyName(string name)
     {
-        switch (base.string_0)
+        switch (name)
         {
             case "alphaLcParenBoth":
             case "alphaLcParenR":
