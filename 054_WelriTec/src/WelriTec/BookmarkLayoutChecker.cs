@@ -48,7 +48,7 @@ namespace WelriTec
             // Bookmark markers at the end of the line have no content of their own. Each one is
             // dropped, the line width is recomputed and the counter goes down by one, until a real
             // item is last.
-            while (item.Owner() is BookmarkEnd || item.Owner() is BookmarkStart)
+            while ((item.Owner() is BookmarkEnd || item.Owner() is BookmarkStart) && GetHandler().oyh().Children().Count > 1)
             {
                 GetHandler().oyh().Children().ivh(GetHandler().oyh().Children().Count - 1);
                 GetHandler().oyh().ComputeTotalWidth();
