@@ -332,8 +332,12 @@ namespace WelriTec.Documents.Rendering {
                 // never transparent outside the glyphs.
                 textGraphics.Clear(Color.White);
                 textGraphics.SmoothingMode = SmoothingMode.HighQuality;
-                textGraphics.DrawString(textWatermark.Text, font, new SolidBrush(textWatermark.Color), 0f, 0f);
+                using (SolidBrush textBrush = new SolidBrush(textWatermark.Color)) {
+                    textGraphics.DrawString(textWatermark.Text, font, textBrush, 0f, 0f);
+                }
             }
+
+            font.Dispose();
 
             // Matrix33 scales the alpha channel, so redrawing through it halves the opacity of the
             // whole bitmap, white background included.
@@ -346,10 +350,12 @@ namespace WelriTec.Documents.Rendering {
                     ImageAttributes attributes = new ImageAttributes();
                     attributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
                     transparentGraphics.DrawImage(textBitMap, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, attributes);
+                    attributes.Dispose();
                 }
 
-                // The first text bitmap is replaced here without being disposed; only the bitmap
-                // in use at the end is disposed.
+                // The first text bitmap is disposed and replaced here; the bitmap in use at the
+                // end is disposed after drawing.
+                textBitMap.Dispose();
                 textBitMap = transparentBitMap;
             }
 
