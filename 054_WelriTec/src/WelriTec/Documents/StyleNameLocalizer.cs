@@ -333,8 +333,8 @@ namespace WelriTec.Documents
 			// Keys here are compared as literal text, so their spelling has to match the style
 			// name stored in a German document character for character; changing the letters of
 			// this key changes which stored name resolves to "Grid Table 6 Colorful".
-			styleNames.method_17("Gritternetztabelle 6 farbig", "Grid Table 6 Colorful");
-			styleNames.method_17("Gritternetztabelle 7 farbig", "Grid Table 7 Colorful");
+			styleNames.method_17("Gitternetztabelle 6 farbig", "Grid Table 6 Colorful");
+			styleNames.method_17("Gitternetztabelle 7 farbig", "Grid Table 7 Colorful");
 			// Keys in the accent variants keep their exact spacing and dash character, such as two
 			// spaces before the dash or an en dash rather than a hyphen. Tidying them into one
 			// form would stop names written in that form from resolving, even though the English
