@@ -111,11 +111,11 @@ namespace WelriTec.Fields
 			LayoutItem other = (LayoutItem)obj;
 			if (get_Top() == other.get_Top())
 			{
-				return -1;
+				return 0;
 			}
 			if (other.get_IsVisible())
 			{
-				return -1;
+				return get_Top().CompareTo(other.get_Top());
 			}
 			float value = get_Top();
 			return value.CompareTo(other.get_Top());
