@@ -131,7 +131,8 @@ internal partial class ParagraphLayout : ParagraphLayoutBase, IDisposable
 					{
 						centerStart = i;
 						newCenterSegment = false;
-						if (i > 0)
+						offset = 0f;
+						if (i > 0 && lineBox.Children.GetItem(i - 1).Element.GetLayoutInfo() is FrameLayoutContext)
 						{
 							FrameLayoutContext tabContext = lineBox.Children.GetItem(i - 1).Element.GetLayoutInfo() as FrameLayoutContext;
 							int centerEnd = FindSegmentEnd(lineBox, centerStart);
