@@ -78,7 +78,7 @@ namespace WelriTec
 		internal static CanvasGroup RenderShapeCropped(ShapeContext context, bool cropped)
 		{
 			Document document = context.GetShape().Document;
-			ShapeRenderer2 shapeRenderer = new ShapeRenderer2(null, null, document.CanvasCache, false, true);
+			ShapeRenderer2 shapeRenderer = new ShapeRenderer2(null, null, document.CanvasCache, false, cropped);
 			return shapeRenderer.Render(context);
 		}
 
@@ -568,9 +568,11 @@ namespace WelriTec
 					}
 					catch
 					{
-						Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WelriTec.Resources.picture_notfound.jpg");
-						array = new byte[manifestResourceStream.Length];
-						manifestResourceStream.Read(array, 0, array.Length);
+						using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WelriTec.Resources.picture_notfound.jpg"))
+						{
+							array = new byte[manifestResourceStream.Length];
+							manifestResourceStream.Read(array, 0, array.Length);
+						}
 					}
 				}
 				else
@@ -585,6 +587,7 @@ namespace WelriTec
 					if (!(image is Metafile))
 					{
 						byte[] array2 = CropBitmap(image, crop);
+						image.Dispose();
 						if (array2 != null)
 						{
 							array = array2;
@@ -694,6 +697,7 @@ namespace WelriTec
 						bitmap2.Save(memoryStream, imageFormat);
 						memoryStream.Flush();
 						bitmap2.Dispose();
+						image.Dispose();
 						return memoryStream.ToArray();
 					}
 				}
