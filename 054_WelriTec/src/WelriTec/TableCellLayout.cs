@@ -110,9 +110,9 @@ namespace WelriTec
                         else
                         {
                             bounds.Y += table.TableFormat.Positioning.VertPosition;
-                            // The offset is taken from the height as well, so the bottom edge
-                            // stays put.
-                            bounds.Height -= table.TableFormat.Positioning.VertPosition;
+                            // A downward offset is taken from the height as well, so the bottom
+                            // edge stays put; an upward one is given back further below.
+                            bounds.Height -= System.Math.Max(0f, table.TableFormat.Positioning.VertPosition);
                         }
                         break;
                 }
