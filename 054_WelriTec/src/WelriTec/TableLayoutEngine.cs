@@ -92,9 +92,10 @@ namespace WelriTec
                         else
                         {
                             gap.Y += positioning.VertPosition;
-                            // The area is shortened by the same offset so its bottom stays where
-                            // it was.
-                            gap.Height -= positioning.VertPosition;
+                            // A downward offset shortens the area by the same amount so its
+                            // bottom stays where it was; an upward one is given back below.
+                            if (positioning.VertPosition > 0f)
+                                gap.Height -= positioning.VertPosition;
                         }
                         break;
                 }
