@@ -196,14 +196,21 @@ using WelriTec;
             if (watermark.IsWashout)
             {
                 // A washout watermark is redrawn faded with a factor of 0.5 before drawing.
-                bitmap = ᜀ(bitmap, 0.5f, bounds);
+                Bitmap washed = ᜀ(bitmap, 0.5f, bounds);
+                if (!ReferenceEquals(washed, bitmap))
+                {
+                    bitmap.Dispose();
+                }
+                bitmap = washed;
             }
             if (byr())
             {
                 ᜍ().ᜀ((Image)bitmap, bounds);
+                bitmap.Dispose();
                 return;
             }
             ᜐ().DrawImage((Image)bitmap, bounds);
+            bitmap.Dispose();
         }
 
         #endregion
