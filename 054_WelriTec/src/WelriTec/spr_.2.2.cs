@@ -42,41 +42,41 @@ using WelriTec;
 			switch (textureStyle)
 			{
 				case TextureStyle.TextureDarkHorizontal:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.Horizontal, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkHorizontal, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureDarkVertical:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkVertical, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureDarkDiagonalDown:
-						ᜐ().FillRectangle(new HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkDownwardDiagonal, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkDownwardDiagonal, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureDarkDiagonalUp:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkUpwardDiagonal, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				// Dark and plain diagonal cross both use HatchStyle.DiagonalCross, so they render
 				// alike.
 				case TextureStyle.TextureDarkDiagonalCross:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 
 
 				case TextureStyle.TextureHorizontal:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightHorizontal, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureVertical:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightVertical, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightVertical, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureDiagonalDown:
-						ᜐ().FillRectangle(new HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureDiagonalUp:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightUpwardDiagonal, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureCross:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.Cross, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Cross, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 				case TextureStyle.TextureDiagonalCross:
-						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, cellbkColor, foreColor), rect);
+						using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, cellbkColor, foreColor)) ᜐ().FillRectangle(hatchBrush, rect);
 					break;
 			}
 		}
