@@ -21,27 +21,29 @@ internal class WordArtPathBuilder
         // The shape height is used as the font size.
         float height = sizeInPoints.Height;
         SizeF textSize;
-        GraphicsPath textPath = WordArtPathBuilder.CreateTextPath(wordArt, height, out textSize);
-        if (textPath.PointCount == 0)
+        using (GraphicsPath textPath = WordArtPathBuilder.CreateTextPath(wordArt, height, out textSize))
         {
-            return null;
-        }
-        if (((spr䟑)geometry).ᜏ() == 1 && wordArt.FitShape)
-        {
-            spr䟞 shapePath = (spr䟞)((spr䟑)geometry).ᜂ(0);
-            if (((spr䟑)shapePath).ᜏ() == 2)
+            if (textPath.PointCount == 0)
             {
-                try
+                return null;
+            }
+            if (((spr䟑)geometry).ᜏ() == 1 && wordArt.FitShape)
+            {
+                spr䟞 shapePath = (spr䟞)((spr䟑)geometry).ᜂ(0);
+                if (((spr䟑)shapePath).ᜏ() == 2)
                 {
-                    spr䟎 result = WordArtPathBuilder.CreateGroup(WordArtPathBuilder.WarpPath(textPath, (spr䟟)((spr䟑)shapePath).ᜂ(0), (spr䟟)((spr䟑)shapePath).ᜂ(1), wordArt.Trim, height, textSize), pen, brush);
-                    return result;
-                }
-                catch (PathBuildException)
-                {
+                    try
+                    {
+                        spr䟎 result = WordArtPathBuilder.CreateGroup(WordArtPathBuilder.WarpPath(textPath, (spr䟟)((spr䟑)shapePath).ᜂ(0), (spr䟟)((spr䟑)shapePath).ᜂ(1), wordArt.Trim, height, textSize), pen, brush);
+                        return result;
+                    }
+                    catch (PathBuildException)
+                    {
+                    }
                 }
             }
+            return WordArtPathBuilder.CreateGroup(WordArtPathBuilder.WarpToRectangle(context, textPath, sizeInPoints), pen, brush);
         }
-        return WordArtPathBuilder.CreateGroup(WordArtPathBuilder.WarpToRectangle(context, textPath, sizeInPoints), pen, brush);
     }
 
     private static spr䟞 WarpToRectangle(RenderContext context, GraphicsPath textPath, SizeF size)
@@ -99,6 +101,7 @@ internal class WordArtPathBuilder
             // fontSize.
             graphicsPath.AddString(text, font.FontFamily, fontStyle, fontSize, new PointF(0f, fontSize), format);
             measuredSize = WordArtPathBuilder.MeasureText(text, font, format);
+            format.Dispose();
             path = graphicsPath;
         }
         textSize = measuredSize;
@@ -119,6 +122,10 @@ internal class WordArtPathBuilder
         if (underline)
         {
             style |= 4;
+        }
+        if (strikeThrough)
+        {
+            style |= 8;
         }
         return style;
     }
