@@ -257,7 +257,7 @@ internal class WrapPolygonBuilder
 		PointF throughPoint = fromStart ? path.GetStartPoint() : path.GetSecondPoint();
 		LineEquation crossLine = LineEquation.CreateUnitLine(throughPoint, true);
 		PointF edgeStart = fromStart ? path.GetLastPoint() : path.GetEndPoint();
-		PointF edgeEnd = fromStart ? path.GetSecondPoint() : path.GetStartPoint();
+		PointF edgeEnd = fromStart ? path.GetEndPoint() : path.GetStartPoint();
 		LineEquation edgeLine = new LineEquation(edgeStart, edgeEnd);
 		PointF[] isec = new PointF[1]
 		{
