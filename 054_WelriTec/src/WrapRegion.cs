@@ -441,13 +441,13 @@ internal class WrapRegion
         {
             if (point2.Y == y)
             {
-                crossingIndex++;
+                crossingIndex = (crossingIndex + 1) % list.Count;
             }
             else
             {
                 if (forward)
                 {
-                    crossingIndex++;
+                    crossingIndex = (crossingIndex + 1) % list.Count;
                 }
                 list[crossingIndex % list.Count] = new Point(crossingX, y);
             }
@@ -525,8 +525,8 @@ internal class WrapRegion
                 {
                     if (direction < 0)
                     {
-                        Point item = new Point(0, extremes.MaxY);
-                        Point item2 = new Point(0, extremes.MinY);
+                        Point item = new Point(area.Left, extremes.MaxY);
+                        Point item2 = new Point(area.Left, extremes.MinY);
                         if (extremes.TopRightIndex < extremes.BottomRightIndex)
                         {
                             list.Insert(extremes.TopRightIndex, item2);
@@ -537,7 +537,7 @@ internal class WrapRegion
                         {
                             list.Insert(extremes.TopRightIndex, item2);
                             list.Insert(extremes.BottomRightIndex + 1, item);
-                            WrapRegion.RemoveBetween(list, extremes.BottomRightIndex + 1, extremes.TopRightIndex);
+                            WrapRegion.RemoveBetween(list, extremes.BottomRightIndex + 1, extremes.TopRightIndex + 1);
                         }
                     }
                     else if (direction > 0)
