@@ -336,6 +336,10 @@ class ZipDirectory : ZipSection
             {
                 offsets = new ZipOffsetTable(reader.BaseStream, indexCount, locator.Reserved82, locator.Reserved83, locator.Reserved84, locator.Reserved85);
             }
+            else
+            {
+                offsets = new ZipOffsetTable();
+            }
         }
         internal void AddLocation(int indexInList, ZipDirectory.EntryLocation partitionTuple)
         {
