@@ -312,7 +312,7 @@ using WelriTec.Fields;
 				case ShapeVerticalAlignment.Outside:
 					if (ᜭ() % 2 != 1)
 					{
-						A_1.Y = val;
+						A_1.Y = 0f;
 					}
 					else
 					{
