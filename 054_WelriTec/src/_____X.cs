@@ -378,9 +378,11 @@ internal class EmbeddedImage
     {
         if (imageBytes != null)
         {
-            HMACSHA1 hmac = new HMACSHA1();
-            hmac.Key = HmacKey;
-            return hmac.ComputeHash(imageBytes);
+            using (HMACSHA1 hmac = new HMACSHA1())
+            {
+                hmac.Key = HmacKey;
+                return hmac.ComputeHash(imageBytes);
+            }
         }
         return null;
     }
@@ -430,8 +432,7 @@ internal class EmbeddedImage
     {
         get
         {
-            // When decoding fails the format stays null and the Equals calls in IsSupportedFormat
-            // throw.
+            // When decoding fails the format stays null.
             if (format == null)
             {
                 ReadImageInfo(LoadImage(GetData()));
@@ -458,6 +459,10 @@ internal class EmbeddedImage
 
     internal bool IsSupportedFormat()
     {
+        if (Format == null)
+        {
+            return false;
+        }
         if (Format.Equals(ImageFormat.Png) || Format.Equals(ImageFormat.Bmp) || Format.Equals(ImageFormat.MemoryBmp))
         {
             return true;
