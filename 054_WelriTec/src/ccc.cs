@@ -153,6 +153,10 @@ internal class DocumentImage
     internal bool IsSupportedFormat()
     {
         // True only for in-memory bitmap, BMP, PNG and JPEG.
+        if (ImageFormat == null)
+        {
+            return false;
+        }
         if (!(ImageFormat.Equals(System.Drawing.Imaging.ImageFormat.MemoryBmp)) && !(ImageFormat.Equals(System.Drawing.Imaging.ImageFormat.Bmp)) && !(ImageFormat.Equals(System.Drawing.Imaging.ImageFormat.Png)))
         {
             return ImageFormat.Equals(System.Drawing.Imaging.ImageFormat.Jpeg);
