@@ -81,7 +81,7 @@ internal partial class spr᪼ : RendererBase, System.IDisposable
 				}
 				else if (!table.TableFormat.Paddings.IsEmpty)
 				{
-					rightPadding = table.TableFormat.Paddings.PaddingWidth;
+					rightPadding = table.TableFormat.Paddings.Right;
 				}
 				else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault)
 				{
