@@ -457,18 +457,25 @@ internal enum Rotation2 : int {
 [CLSCompliant(false)]
 internal interface INativeStream {
 
+	[PreserveSig]
 	int ReadAt(ulong offset,[MarshalAs(UnmanagedType.LPArray)] byte[] buffer,uint count,out uint read);
 
+	[PreserveSig]
 	int Write(ulong offset,[MarshalAs(UnmanagedType.LPArray)] byte[] buffer,uint count,out uint written);
 
+	[PreserveSig]
 	int Flush();
 
+	[PreserveSig]
 	int SetSize(ulong size);
 
+	[PreserveSig]
 	int LockRegion(ulong offset,ulong length,uint lockType);
 
+	[PreserveSig]
 	int WriteAt(ulong offset,ulong length,uint lockType);
 
+	[PreserveSig]
 	int Stat(out StorageStatistics statistics,uint flags);
 }
 internal enum Stage2 : int {
@@ -502,6 +509,7 @@ internal interface INativeItem {
 	/// statistics is a single struct passed by reference, so one call can hand back at most one
 	/// element. Callers loop while fetched is nonzero.
 	/// </summary>
+	[PreserveSig]
 	int Next(uint count,ref StorageStatistics statistics,ref uint fetched);
 
 	int Skip(uint count);
@@ -1068,6 +1076,7 @@ internal interface IBounds {
 /// </summary>
 [CLSCompliant(false)]
 [Guid("0000013b-0000-0000-c000-000000000046")]
+[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 internal interface INativeView {
 
 	void Next(uint count,out ICookie item,out uint fetched);
