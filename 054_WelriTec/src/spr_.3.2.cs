@@ -266,7 +266,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
             {
                 aligned = this.ᜀ(A_0, start, false, i, offset, true);
             }
-            if (i == 0)
+            if (i == A_0.ᜈ().Count - 1 && !aligned)
             {
                 aligned = this.ᜀ(A_0, start, false, i, offset, true);
             }
