@@ -296,7 +296,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 {
                     ᜐ().TranslateTransform(0, 0);
                     ᜐ().RotateTransform(s);
-                    ᜐ().TranslateTransform(0, ᜩ.Height);
+                    ᜐ().TranslateTransform(-ᜩ.Height, 0);
                 }
 
                 GraphicsState stateA = ᜐ().Save();
