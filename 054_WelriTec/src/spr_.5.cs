@@ -240,11 +240,11 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				wordSize = ᜀ(wordSize, word.Length, A_1.CharacterSpacing);
 			}
 			float wordWidth = wordSize.Width;
-			// For right-to-left text, X is moved by the word width before drawing and is moved
-			// back afterwards.
+			// For right-to-left text, X is moved left by the word width before drawing, so words and
+			// gaps run leftwards.
 			if (rightToLeft)
 			{
-				A_3.X = A_3.X + wordWidth;
+				A_3.X = A_3.X - wordWidth;
 			}
 			// The last left-to-right word is pushed so that it ends exactly at the line's right
 			// edge. This keeps the justified edge flush despite rounding in the per-gap widths.
@@ -309,7 +309,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			{
 				if (rightToLeft)
 				{
-					A_3.X = A_3.X + wordWidth - spaceWidth;
+					A_3.X = A_3.X - spaceWidth;
 				}
 				else
 				{
