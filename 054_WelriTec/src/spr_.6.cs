@@ -32,19 +32,19 @@ internal partial class spr᪼ : RendererBase, IDisposable
             break;
 
         case TextureStyle.TextureDarkHorizontal:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.Horizontal, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkHorizontal, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureDarkVertical:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkVertical, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureDarkDiagonalDown:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkDownwardDiagonal, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkDownwardDiagonal, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureDarkDiagonalUp:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DarkUpwardDiagonal, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         // TextureDarkCross paints nothing, and unlisted styles fall through the switch with no
@@ -53,31 +53,31 @@ internal partial class spr᪼ : RendererBase, IDisposable
             break;
 
         case TextureStyle.TextureDarkDiagonalCross:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureHorizontal:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightHorizontal, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureVertical:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightVertical, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightVertical, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureDiagonalDown:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightDownwardDiagonal, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightDownwardDiagonal, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureDiagonalUp:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LightUpwardDiagonal, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureCross:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.Cross, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Cross, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
 
         case TextureStyle.TextureDiagonalCross:
-            this.ᜐ().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, backColor, foreColor), bounds);
+            using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.DiagonalCross, backColor, foreColor)) { this.ᜐ().FillRectangle(hatchBrush, bounds); }
             break;
         }
     }
