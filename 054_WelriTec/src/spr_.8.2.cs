@@ -332,7 +332,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
             // beneath it, not only the glyphs.
             graphics2.Clear(Color.White);
             graphics2.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-            graphics2.DrawString(A_0.Text, font, new SolidBrush(A_0.Color), 0f, 0f);
+            using (SolidBrush brush = new SolidBrush(A_0.Color))
+            {
+                graphics2.DrawString(A_0.Text, font, brush, 0f, 0f);
+            }
         }
         if (A_0.Semitransparent)
         {
@@ -348,9 +351,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 ImageAttributes imageAttributes = new ImageAttributes();
                 imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
                 g.DrawImage(image, new Rectangle(0, 0, num2, num3), 0, 0, num2, num3, GraphicsUnit.Pixel, imageAttributes);
+                imageAttributes.Dispose();
             }
-            // The first bitmap is replaced here without being disposed; only the image drawn last
-            // is disposed below.
+            // The first bitmap is disposed and replaced here; the image drawn last is disposed
+            // below.
+            image.Dispose();
             image = image2;
         }
         if (A_0.Layout == WatermarkLayout.Diagonal)
@@ -391,5 +396,6 @@ internal partial class spr᪺ : RendererBase, IDisposable
             ᜐ().DrawImage(image, A_1);
         }
         image.Dispose();
+        font.Dispose();
     }
 }
