@@ -29,9 +29,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
 					float textTop;
 					if (includeFooter)
 					{
-						// With the footer included, the test uses the header height, not its
-						// bottom. Either way the top border never sits above the top margin.
-						textTop = A_1.Height < A_0.Margins.Top ? A_0.Margins.Top : A_1.Bottom;
+						// With the footer included, the test also uses the header bottom.
+						// Either way the top border never sits above the top margin.
+						textTop = A_1.Bottom < A_0.Margins.Top ? A_0.Margins.Top : A_1.Bottom;
 					}
 					else
 					{
@@ -140,6 +140,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
 						// The width is truncated to an integer, so a width of 40.9 against a limit
 						// of 40 still counts as fitting.
 						measuredWidth = (int)size.Width;
+						if (size.Width <= 0f)
+						{
+							break;
+						}
 					}
 					if (measuredWidth <= maxWidth)
 					{
