@@ -205,7 +205,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
         }
         GraphicsState state = ᜐ().Save();
         // Translating before scaling keeps the origin in place, so only the glyph widths stretch.
-        ᜐ().TranslateTransform(origin.X, origin.Y);
+        ᜐ().TranslateTransform(drawAtOrigin ? origin.X : 0f, drawAtOrigin ? origin.Y : 0f);
         ᜐ().ScaleTransform(scale, 1f);
         ᜐ().DrawString(text, font, brush, 0f, 0f, format);
         ᜐ().Restore(state);
