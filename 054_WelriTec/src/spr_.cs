@@ -65,13 +65,15 @@ internal partial class sprㅌ : spr䥫
 	}
 
 	/// <summary>
-	/// This constructor pushes a second empty group after the chained one, so drawing goes into a
-	/// group that is not linked to the page.
+	/// This constructor pushes a second empty group after the chained one, nested inside the
+	/// page group, so drawing goes into a group that is linked to the page.
 	/// </summary>
 	public sprㅌ(spr䦀 nativeObject)
 		: this(nativeObject, spr䥪.ᜂ((spr䥩)0))
 	{
-		groupStack.Push(new spr䟎());
+		spr䟎 innerGroup = new spr䟎();
+		GetCurrentGroup().ᜀ(innerGroup);
+		groupStack.Push(innerGroup);
 	}
 
 	public sprㅌ(spr䦀 nativeObject, spr䦧 transform)
@@ -120,14 +122,15 @@ internal partial class sprㅌ : spr䥫
 	}
 
 	/// <summary>
-	/// The layer group is popped and discarded rather than added to its parent. Its content is
-	/// handed on through the state call with the layer instead.
+	/// The layer group is popped and added to the group that is current after its scope is
+	/// popped, after the state call with the layer.
 	/// </summary>
 	public override void __n543915baa54dffac0441dd23(spr䦥 layer)
 	{
-		groupStack.Pop();
+		spr䟎 layerGroup = groupStack.Pop() as spr䟎;
 		base.__n9ba8e90e2376b82eff7294a5().ᜄ(layer);
 		PopGroupScope();
+		GetCurrentGroup().ᜀ(layerGroup);
 	}
 
 	public override void ConcatTransform(float m11, float m12, float m21, float m22, float dx, float dy)
@@ -135,8 +138,9 @@ internal partial class sprㅌ : spr䥫
 		spr䦧 current = base.__n9ba8e90e2376b82eff7294a5().__n956e6de7a9f35b6174829277();
 		// The new matrix is multiplied onto the current one with the default prepend order, so it
 		// applies before the existing transform.
-		var matrix = new Matrix(current.ᜈ(), current.ᜉ(), current.ᜊ(), current.ᜋ(), current.ᜌ(), current.ᜍ());
-		matrix.Multiply(new Matrix(m11, m12, m21, m22, dx, dy));
+		using var matrix = new Matrix(current.ᜈ(), current.ᜉ(), current.ᜊ(), current.ᜋ(), current.ᜌ(), current.ᜍ());
+		using var other = new Matrix(m11, m12, m21, m22, dx, dy);
+		matrix.Multiply(other);
 		var elements = matrix.Elements;
 		base.__n9ba8e90e2376b82eff7294a5().__n956e6de7a9f35b6174829277().ᜀ(elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
 	}
