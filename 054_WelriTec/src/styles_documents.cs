@@ -160,11 +160,11 @@ internal class ListStyleSerializer2
                             int istd = reader.ReadUInt16() & 4095;
                             // Entries whose index falls outside the style collection are skipped
                             // instead of failing the whole read.
-                            if (index < 0 || index >= styles.Count)
+                            if (index < 1 || index > styles.Count)
                             {
                                 continue;
                             }
-                            ListStyle listStyle = styles[index];
+                            ListStyle listStyle = styles[index - 1];
                             listStyle.ListStyleIstd = istd;
                         }
                         break;
