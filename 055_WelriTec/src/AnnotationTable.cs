@@ -287,6 +287,7 @@ internal class AnnotationTable: bg {
 
         internal void Read(BinaryReader reader, sprᡃ fib) {
             ReadTags(reader, fib.ᜉ(), fib.ᜇ());
+            ranges = new sprᴬ();
             if (count > 0) {
                 ranges = new sprᴬ(reader.BaseStream, count, fib.ឤ(), fib.kfl(), fib.kfm(), fib.kfn());
             }
