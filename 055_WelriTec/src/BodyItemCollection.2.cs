@@ -18,18 +18,18 @@ internal class BodyItemCollection : CollectionEx
     internal void CopyItemsTo(BodyItemCollection destination)
     {
         DocumentObject documentObject = null;
-        // Count is read again on every pass.
-        for (int i = 0, n = Count; ; i++, n = Count)
+        // Count is read once before the loop.
+        for (int i = 0, n = Count; ; i++)
         {
             if (i >= n)
             {
                 break;
             }
             documentObject = (InnerList[i] as DocumentObject).Clone();
-            // A null clone ends the copy, and later items stay uncopied.
+            // A null clone is skipped, and later items are still copied.
             if (documentObject == null)
             {
-                break;
+                continue;
             }
             destination.Items().Add(documentObject);
         }
