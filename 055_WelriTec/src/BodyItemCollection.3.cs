@@ -39,7 +39,7 @@ internal class BodyItemCollection : WelriTec.Collections.CollectionEx {
   foreach (WelriTec.DocumentObject d in ItemList()) {
    c = d;
    if ((c is WelriTec.Documents.Paragraph) || (c is WelriTec.Table))
-    return a;
+    return ItemList().IndexOf(c);
    a = ItemList().IndexOf(c);
   }
   return a;
