@@ -280,7 +280,7 @@ internal class BorderGridBuilder {
         }
 
         /// <summary>
-        /// Only for paragraphs: every row gets the leftmost left edge and the widest width, so
+        /// Only for paragraphs: every row gets the leftmost left edge and the rightmost right edge, so
         /// stacked paragraph borders line up. Each row here must have a next node.
         /// </summary>
         private void AlignParagraphEdges() {
@@ -290,15 +290,14 @@ internal class BorderGridBuilder {
                 LayoutNode node = this.head;
                 while (node != null) {
                     num = System.Math.Min(num, node.GetPosition().X);
-                    // The width is measured from the minimum found so far, not from this row's own
-                    // left edge.
-                    num2 = System.Math.Max(num2, node.GetNext().GetPosition().X - num);
+                    // The right edge is the rightmost one found in any row.
+                    num2 = System.Math.Max(num2, node.GetNext().GetPosition().X);
                     node = node.GetBelow();
                 }
                 LayoutNode node2 = this.head;
                 while (node2 != null) {
                     node2.SetPosition(new PointF(num, node2.GetPosition().Y));
-                    node2.GetNext().SetPosition(new PointF(num + num2, node2.GetPosition().Y));
+                    node2.GetNext().SetPosition(new PointF(num2, node2.GetPosition().Y));
                     node2 = node2.GetBelow();
                 }
             }
