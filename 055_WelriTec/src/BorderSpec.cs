@@ -117,11 +117,10 @@ internal class BorderSpec : IComparable
 	public int CompareTo(object obj)
 	{
 		BorderSpec obj2 = (BorderSpec)obj;
-		// Equal bottom widths return -1 rather than 0, so a.CompareTo(b) and b.CompareTo(a) can
-		// both be negative.
+		// Equal bottom widths compare as equal.
 		if (GetBottomWidth() == obj2.GetBottomWidth())
 		{
-			return -1;
+			return 0;
 		}
 		// A visible other instance always compares as greater, whatever the widths.
 		if (obj2.GetIsVisible())
