@@ -47,13 +47,12 @@ internal partial class DataBlock : DataStructure
 	/// Writes current object's data to the array.
 	/// </summary>
 	internal override int Write(byte[] data, int offset) {
-		// The written size is fixed at 8 while GetSize reports 6 plus the payload size, so a
-		// caller advancing by the return value and one using GetSize can disagree.
+		// The written size matches GetSize: 6 plus the payload size.
 		while(true) {
 			DataStructure.ᜀ(data, ref offset, ffp);
 			DataStructure.ᜀ(data, ref offset, ᜃ);
 			ᜄ.ᜀ(data, ref offset);
-			return 8;
+			return GetSize();
 		}
 	}
 	#endregion
