@@ -331,7 +331,7 @@ sealed internal partial class DocumentExporter
 					paragraph.ChildObjects.Remove(watermarkOwner.Watermark);
 				// Once any slot in this section has content, later temporary paragraphs are kept
 				// rather than removed.
-				if (items.Count > 0)
+				if (items.Count > (addedParagraph != null ? 1 : 0))
 					removeAddedParagraph = false;
 				if (removeAddedParagraph && addedParagraph != null)
 				{
