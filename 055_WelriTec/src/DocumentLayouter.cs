@@ -218,6 +218,8 @@ internal class DocumentLayouter : ILayoutElement {
                 if (list.Count > 0) {
                     k = list[0];
                 }
+                list.Clear();
+                list2.Clear();
                 continue;
             }
             // The loop runs count times and always takes index 0, so held-back results are
