@@ -97,8 +97,8 @@ internal class DocumentProperties
         version = ReadText(source, ref index);
         description = ReadText(source, ref index);
         caption = ReadText(source, ref index);
-        // Six unused strings precede the short name
-        for (int i = 0; i < 6; i++)
+        // Seven unused strings precede the short name
+        for (int i = 0; i < 7; i++)
         {
             SkipText(source, ref index);
         }
@@ -187,8 +187,8 @@ internal class DocumentProperties
         WriteText(memory_stream, version);
         WriteText(memory_stream, description);
         WriteText(memory_stream, caption);
-        // Seven empty strings: the six that Parse skips plus the one read before the short name's
-        // count. The eighteen-string layout must match Parse or the fields shift.
+        // Seven empty strings that Parse skips before the short name's count. The
+        // eighteen-string layout must match Parse or the fields shift.
         for (int i = 0; i < 7; i++)
         {
             EscherRecordBase.Write(memory_stream, (ushort)0);
