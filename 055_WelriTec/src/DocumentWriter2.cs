@@ -91,7 +91,7 @@ internal partial class DocumentWriter2 : WriterBase
 
         if (edn.ᝏ() != string.Empty)
         {
-            A_0.ᜀ(new StringProperty(edn.ᝏ));
+            A_0.ᜀ(new StringProperty(edn.ᝏ()));
         }
     }
 
@@ -228,21 +228,21 @@ internal partial class DocumentWriter2 : WriterBase
                 edn.EnforceDocProt = A_0.__ndaa8f60f065c43639695d66b().ᜃ();
             }
             edn.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = A_0.__ndaa8f60f065c43639695d66b().mge();
-        }
-        // The checks from here on use the same object as the guarded block above, but outside its
-        // null check.
-        if (A_0.__ndaa8f60f065c43639695d66b().ᜋ() != 1)
-        {
-            edn.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)A_0.__ndaa8f60f065c43639695d66b().ᜋ();
-        }
-        if (A_0.__ndaa8f60f065c43639695d66b().ᜄ() != 0)
-        {
-            edn.ViewSetup.ZoomType = (WelriTec.ZoomType)A_0.__ndaa8f60f065c43639695d66b().ᜄ();
-        }
-        // Both zero and 100 leave the zoom percentage at its default.
-        if (A_0.__ndaa8f60f065c43639695d66b().ᜅ() != 0 && A_0.__ndaa8f60f065c43639695d66b().ᜅ() != 100)
-        {
-            edn.ViewSetup.ᜀ((int)A_0.__ndaa8f60f065c43639695d66b().ᜅ());
+            // The checks from here on use the same object as the block above, inside its null
+            // check.
+            if (A_0.__ndaa8f60f065c43639695d66b().ᜋ() != 1)
+            {
+                edn.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)A_0.__ndaa8f60f065c43639695d66b().ᜋ();
+            }
+            if (A_0.__ndaa8f60f065c43639695d66b().ᜄ() != 0)
+            {
+                edn.ViewSetup.ZoomType = (WelriTec.ZoomType)A_0.__ndaa8f60f065c43639695d66b().ᜄ();
+            }
+            // Both zero and 100 leave the zoom percentage at its default.
+            if (A_0.__ndaa8f60f065c43639695d66b().ᜅ() != 0 && A_0.__ndaa8f60f065c43639695d66b().ᜅ() != 100)
+            {
+                edn.ViewSetup.ᜀ((int)A_0.__ndaa8f60f065c43639695d66b().ᜅ());
+            }
         }
 
         edn.StandardAsciiFont = A_0.ᜉ();
@@ -620,11 +620,11 @@ internal partial class DocumentWriter2 : WriterBase
                 // Starts before and ends after the range: split at both ends and attach the middle
                 // piece.
                 SplitLastTextRange(A_1, A_0.ᜯ(), a.Format.StartTextPos);
-                SplitLastTextRange(A_1, A_0.ᜯ(), a.Format.Position);
+                SplitLastTextRange(A_1, a.Format.StartTextPos, a.Format.Position);
                 a.Items.Add(A_1.LastItem.PreviousSibling as WelriTec.Fields.ParagraphBase);
             }
         }
-        else if (A_0.ᜯ() > a.Format.StartTextPos && A_0.gve() > a.Format.Position && A_0.ᜯ() < a.Format.Position)
+        else if (A_0.ᜯ() >= a.Format.StartTextPos && A_0.gve() > a.Format.Position && A_0.ᜯ() < a.Format.Position)
         {
             SplitLastTextRange(A_1, A_0.ᜯ(), a.Format.Position);
             a.Items.Add(A_1.LastItem.PreviousSibling as WelriTec.Fields.ParagraphBase);
