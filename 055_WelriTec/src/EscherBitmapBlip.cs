@@ -95,7 +95,16 @@ internal class EscherBitmapBlip : EscherRecordBase
 			throw new ArgumentOutOfRangeException("length");
 		}
 		array = new byte[size];
-		stream.Read(array, 0, array.Length);
+		int read = 0;
+		while (read < array.Length)
+		{
+			int count = stream.Read(array, read, array.Length - read);
+			if (count <= 0)
+			{
+				break;
+			}
+			read += count;
+		}
 		Data = new MemoryStream(array, 0, array.Length);
 		// The bitmap reads from Data, so Data stays open until ReleaseResources.
 		return new Bitmap(Data);
