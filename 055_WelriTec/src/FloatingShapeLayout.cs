@@ -185,11 +185,12 @@ internal class FloatingShapeLayout : StreamRecordBase
         WriteInt32(stream, this.top);
         WriteInt32(stream, this.right);
         WriteInt32(stream, this.bottom);
-        // Reverse of the mapping in ReadFrom. It changes the field itself, so after writing, this
-        // object reports InFrontOfText instead of Behind.
+        // Reverse of the mapping in ReadFrom. Only the written value changes; this object keeps
+        // reporting Behind.
+        int style = this.wrapStyle;
         if (this.WrapStyle == TextWrappingStyle.Behind && this.layoutInCell)
         {
-            this.WrapStyle = TextWrappingStyle.InFrontOfText;
+            style = (int)TextWrappingStyle.InFrontOfText;
         }
         int flags = 0;
         flags |= this.lockAnchor ? 1 : 0;
@@ -197,7 +198,7 @@ internal class FloatingShapeLayout : StreamRecordBase
         // 15 spills into the neighbouring bits.
         flags |= this.horizontalAnchor << 1;
         flags |= this.verticalAnchor << 3;
-        flags |= this.wrapStyle << 5;
+        flags |= style << 5;
         flags |= this.wrapType << 9;
         flags |= this.allowOverlap ? 8192 : 0;
         flags |= this.layoutInCell ? 16384 : 0;
