@@ -260,10 +260,11 @@ internal partial class StrokeOutliner : PathVisitor
         }
         var flatList = new System.Collections.ArrayList(length);
         this.BuildOffsetLines(path, flatList, length, scale);
+        // The closed flag is stored before the corners are computed, so ComputeCorners sees the
+        // flag for this polyline.
+        outlineState.SetClosed(isClosed);
         var geo = new ILineElement(this.ComputeCorners(path, (OffsetLine[])flatList.ToArray(typeof(OffsetLine)), scale, length));
-        // The closed flag is stored after the corners are computed, so ComputeCorners sees the
-        // flag as it was before this polyline.
-        outlineState.SetClosed(isClosed); return geo;
+        return geo;
     }
 
     private void BuildOffsetLines(ILineElement path, System.Collections.ArrayList flatList, int length, float scale)
