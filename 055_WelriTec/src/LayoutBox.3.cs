@@ -307,7 +307,7 @@ internal partial class LayoutBox : IDisposable
 				}
 				continue;
 			}
-			if (item.Element is ContentFrame)
+			if (item.Element is ContentFrame && item.Element is TextRange)
 			{
 				TextRange textRange = item.Element as TextRange;
 				string text = textRange.Text;
