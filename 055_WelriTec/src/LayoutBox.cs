@@ -213,7 +213,7 @@ internal partial class LayoutBox : System.IDisposable
         {
             bounds = new RectangleF(bounds.X, bounds.Y, A_0, bounds.Height);
         }
-        else if (bounds.Height > A_3 && A_2 == 0f)
+        else if (bounds.Height > A_1 && A_2 == 0f)
         {
             bounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, A_1);
         }
@@ -225,7 +225,7 @@ internal partial class LayoutBox : System.IDisposable
             // take room on the same line.
             for (int num2 = i - 1; num2 >= 0; num2--)
             {
-                if (Children[num2] != null && !ShouldSkipFloating(Children[num2]))
+                if (Children[num2] == null || !ShouldSkipFloating(Children[num2]))
                 {
                     continue;
                 }
