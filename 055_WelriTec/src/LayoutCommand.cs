@@ -115,6 +115,7 @@ class LayoutCommand : List<PageLine>
 	public void Offset(double x, double y, bool outersection, bool KeepFixed)
 	{
 		bounds = new RectangleF(new PointF((float)(bounds.X+x),(float)(bounds.Y+y)),bounds.Size);
+		cp = new PointF((float)(cp.X+x),(float)(cp.Y+y));
 		int i = 0;
 		int n = this.Count;
 		while(i < n)
