@@ -75,7 +75,8 @@ internal partial class LayoutElement : System.IDisposable
 
     private void ProcessTextBlockRanges(System.Collections.Generic.List<WelriTec.Fields.TextRange> ranges, FieldBox fieldBox, DrawingContext2 context)
     {
-        if (fieldBox != null && fieldBox.GetPunctuationMarks().Count > 0)
+        bool fieldBoxHadMarks = fieldBox != null && fieldBox.GetPunctuationMarks().Count > 0;
+        if (fieldBoxHadMarks)
         {
             RemoveSequentialPunctuation(fieldBox.GetPunctuationMarks(), fieldBox.GetText().Length);
 
@@ -89,7 +90,7 @@ internal partial class LayoutElement : System.IDisposable
 
         // When the field box has marks, range 0 was already calculated and trimmed against it
         // above, so the loop starts at 1 to avoid doing that twice.
-        int start = (fieldBox != null && fieldBox.GetPunctuationMarks().Count > 0) ? 1 : 0;
+        int start = fieldBoxHadMarks ? 1 : 0;
 
         for (int i = start; i < ranges.Count; i++)
         {
@@ -111,6 +112,7 @@ internal partial class LayoutElement : System.IDisposable
         // with punctuation.
         if (!string.IsNullOrEmpty(fieldBox.GetText())
             && CharacterClassifier.IsOpeningPunctuation(fieldBox.GetText()[fieldBox.GetText().Length - 1])
+            && range.Text.Length > 0
             && !CharacterClassifier.IsPunctuation(range.Text[0])
             && fieldBox.GetPunctuationMarks().Count > 0)
         {
@@ -121,6 +123,7 @@ internal partial class LayoutElement : System.IDisposable
         // closing mark.
         if (!string.IsNullOrEmpty(fieldBox.GetText())
             && !CharacterClassifier.IsClosingPunctuation(fieldBox.GetText()[fieldBox.GetText().Length - 1])
+            && range.Text.Length > 0
             && CharacterClassifier.IsClosingPunctuation(range.Text[0])
             && ((ChildContainer)((WelriTec.DocumentBase)range).LayoutContainer).GetPunctuationMarks().Count > 0)
         {
@@ -191,7 +194,7 @@ internal partial class LayoutElement : System.IDisposable
                 DetachPunctuationMark(marks[i]);
                 // Removing the mark changes which marks are neighbours, so later marks are checked
                 // against the shortened list.
-                marks.RemoveAt(i);
+                marks.Remove(mark);
                 // Step back so the mark that moves into slot i is not skipped.
                 i--;
             }
