@@ -128,6 +128,7 @@ internal class LayoutItemList : System.Collections.Generic.List<LayoutItem>
 		public void Offset(double offsetX, double offsetY, bool flag1, bool flag2)
 		{
 			bounds = new System.Drawing.RectangleF(new System.Drawing.PointF((float)(bounds.X + offsetX), (float)(bounds.Y + offsetY)), bounds.Size);
+			origin = new System.Drawing.PointF((float)(origin.X + offsetX), (float)(origin.Y + offsetY));
 			int count = Count;
 			for (int i = 0; i < count; i++)
 			{
