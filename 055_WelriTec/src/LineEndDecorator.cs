@@ -239,13 +239,17 @@ internal partial class LineEndDecorator : PathVisitor
             capLength = ᜏ.ᜀ().ᜀ();
         }
 
-        // Unlike DecorateLine, this step has no zero-length check before the square root.
+        // As in DecorateLine, a zero-length direction leaves the angle at 0.
         PointF direction = new PointF(tip.X - control.X, tip.Y - control.Y);
-        float cosine = -direction.Y / (float)Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
-        float angle = (float)MathUtil.ᜃ(Math.Acos(cosine));
-        if (direction.X < 0f)
+        float angle = 0f;
+        if (direction.X != 0f || direction.Y != 0f)
         {
-            angle = 360f - angle;
+            float cosine = -direction.Y / (float)Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
+            angle = (float)MathUtil.ᜃ(Math.Acos(cosine));
+            if (direction.X < 0f)
+            {
+                angle = 360f - angle;
+            }
         }
 
         DrawEnd(tip, angle, capWidth, capLength);
