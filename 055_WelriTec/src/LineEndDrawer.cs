@@ -160,7 +160,7 @@ internal partial class LineEndDrawer : ElementVisitor {
 
     /// <summary>
     /// Curves use the nearest control point as the tangent direction, and pull back only by one
-    /// line width. If the tip and its control point coincide, the cosine becomes NaN.
+    /// line width. If the tip and its control point coincide, the head is drawn unrotated.
     /// </summary>
     public override void ApplyToPath(BezierCommand command)
     {
@@ -218,12 +218,16 @@ internal partial class LineEndDrawer : ElementVisitor {
             endLength = lineFormat.GetStartArrow().GetLength();
         }
         PointF direction = new PointF(point.X - control.X, point.Y - control.Y);
-        float projection = -direction.Y;
-        float cosine = projection / (float)Math.Sqrt((double)(direction.X * direction.X + direction.Y * direction.Y));
-        float angle = (float)AngleConverter.RadiansToDegrees(Math.Acos((double)cosine));
-        if (direction.X < 0f)
+        float angle = 0f;
+        if (direction.X != 0f || direction.Y != 0f)
         {
-            angle = 360f - angle;
+            float projection = -direction.Y;
+            float cosine = projection / (float)Math.Sqrt((double)(direction.X * direction.X + direction.Y * direction.Y));
+            angle = (float)AngleConverter.RadiansToDegrees(Math.Acos((double)cosine));
+            if (direction.X < 0f)
+            {
+                angle = 360f - angle;
+            }
         }
         DrawLineEnd(point, angle, endWidth, endLength);
     }
