@@ -212,15 +212,19 @@ internal partial class LineEndPathBuilder : ElementVisitor
 			width = ᜏ.ᜃ().ᜂ();
 			length = ᜏ.ᜃ().ᜀ();
 		}
-		// Unlike the straight-segment case, a degenerate curve end gives a zero length here and
-		// the division yields NaN.
+		// As in the straight-segment case, a degenerate curve end with zero length leaves the
+		// angle at 0.
 		PointF direction = new PointF(pointF.X - pointF2.X, pointF.Y - pointF2.Y);
-		float num2 = -direction.Y;
-		float num3 = num2 / (float)Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
-		float angle = (float)MathUtil.ᜃ(Math.Acos(num3));
-		if (direction.X < 0f)
+		float angle = 0f;
+		if (direction.X != 0f || direction.Y != 0f)
 		{
-			angle = 360f - angle;
+			float num2 = -direction.Y;
+			float num3 = num2 / (float)Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
+			angle = (float)MathUtil.ᜃ(Math.Acos(num3));
+			if (direction.X < 0f)
+			{
+				angle = 360f - angle;
+			}
 		}
 		AddLineEnd(pointF, angle, width, length);
 	}
