@@ -144,8 +144,7 @@ internal partial class LineEndRenderer : BaseNode
 	}
 
 	/// <summary>
-	/// Unlike DrawLineEnd, this method has no zero-length guard. If tip equals next, the Acos
-	/// yields NaN.
+	/// As in DrawLineEnd, if tip equals next the direction has zero length and the angle is 0.
 	/// </summary>
 	public override void DrawPathEnds(AnimationContext path)
 	{
@@ -197,7 +196,7 @@ internal partial class LineEndRenderer : BaseNode
 		PsLineEndSize endWidth = GetEndWidth();
 		PsLineEndSize endLength = GetEndLength();
 		PointF direction = new PointF(tip.X - next.X, tip.Y - next.Y);
-		float cosine = -direction.Y / (float)System.Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
+		float cosine = (direction.X == 0f && direction.Y == 0f) ? 1f : -direction.Y / (float)System.Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
 		float angle = (float)MathUtil.ᜃ(System.Math.Acos(cosine));
 		if (direction.X < 0f)
 		{
