@@ -293,10 +293,14 @@ internal class LineLayout
 	private void ApplyRun(LineRun A_0)
 	{
 		int num = this.WrapIndex(A_0.OffsetX() + 1);
-		// Removing at the same index repeatedly drops OffsetY consecutive vertices after the run
-		// start.
+		// Removing at the same index repeatedly, wrapping to zero past the end, drops OffsetY
+		// consecutive vertices after the run start.
 		for (int num2 = 0; num2 < A_0.OffsetY(); num2++)
 		{
+			if (num >= this.polygon.Count())
+			{
+				num = 0;
+			}
 			this.polygon.RemoveAt(num);
 		}
 		PointF pointF3 = A_0.TopLeft();
