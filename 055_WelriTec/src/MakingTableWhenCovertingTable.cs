@@ -765,10 +765,10 @@ internal class CellBorder : IComparable
         CellBorder compareBorder = (CellBorder)obj;
         // The comparison orders borders by their bottom edge.
         if (GetBottom() == compareBorder.GetBottom())
-            return -1;
-        if (compareBorder.IsVisibleEdge())
-            return -1;
-        // Borders whose bottoms differ and whose compared border is not a visible edge fall back
+            return IsVisibleEdge().CompareTo(compareBorder.IsVisibleEdge());
+        if (compareBorder.IsVisibleEdge() != IsVisibleEdge())
+            return IsVisibleEdge() ? 1 : -1;
+        // Borders whose bottoms differ and that are both visible edges or both not fall back
         // to plain ordering by bottom.
         float bottom = GetBottom();
         return bottom.CompareTo(compareBorder.GetBottom());
