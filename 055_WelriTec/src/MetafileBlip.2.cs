@@ -82,8 +82,8 @@ internal class MetafileBlip : BlipBase
             boundsBottom = escher.Size.Height;
             // Pixels at 96 per inch become EMUs at 12700 per point and 72 points per inch, which
             // is 9525 per pixel: a width of 100 gives 952500.
-            sizeWidthEmu = escher.Size.Width * 12700 * 72 / 96;
-            sizeHeightEmu = escher.Size.Height * 12700 * 72 / 96;
+            sizeWidthEmu = (int)((long)escher.Size.Width * 12700 * 72 / 96);
+            sizeHeightEmu = (int)((long)escher.Size.Height * 12700 * 72 / 96);
         }
     }
 
