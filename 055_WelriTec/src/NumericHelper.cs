@@ -11,10 +11,7 @@ internal static class NumericHelper
 	internal static Stream CopyStream(Stream input)
 	{
 		Stream stream = new MemoryStream();
-		StreamReader reader = new StreamReader(input);
-		StreamWriter writer = new StreamWriter(stream);
-		writer.Write(reader.ReadToEnd());
-		writer.Flush();
+		input.CopyTo(stream);
 		// Rewinds the caller's stream after reading, so input must be seekable.
 		input.Position = 0L;
 		stream.Position = 0L;
