@@ -155,6 +155,9 @@ class OleProperty : IProperty, IComparable
 				// Every element gets the same length budget, minus the 4-byte count. It is not
 				// reduced as elements are consumed.
 				retArr[ index ] = ReadValue( nelementType, stream, length-4 );
+				// 16-bit vector elements are packed with no per-element padding.
+				if( nelementType == PropertyType.Int16 )
+					stream.Position -= 2;
 				index ++;
 			}
 			else
@@ -214,9 +217,8 @@ class OleProperty : IProperty, IComparable
 				val = StreamHelper.ReadInt32( stream, dword );
 				break;
 			case PropertyType.UInt32:
-				// Only 16 bits are read for UInt32, while WriteValue writes a full 32-bit value,
-				// so a value above 65535 does not survive a round trip.
-				val = (uint) StreamHelper.ReadInt16( stream, dword );
+				// A full 32-bit value is read for UInt32, matching what WriteValue writes.
+				val = (uint) StreamHelper.ReadInt32( stream, dword );
 				break;
 			case PropertyType.Double:
 				val = StreamHelper.ReadDouble( stream, dword );
@@ -367,7 +369,7 @@ class OleProperty : IProperty, IComparable
 		{
 			// the dictionary is stored without a type field
 			stream.Position -= 4;
-			num += WriteDictionary( stream, (Dictionary<int,string>) Value );
+			num = WriteDictionary( stream, (Dictionary<int,string>) Value );
 		}
 
 		/// Write padding bytes to align to 4 byte boundary
