@@ -17,8 +17,8 @@ internal class OptionsRecord2 : EscherRecord
         {
             if (cachedBlock == null)
             {
-                // Built once from the current table; a later SetProperties call does not replace
-                // this cached block.
+                // Built once from the current table; a later SetProperties call clears this cached
+                // block so it is rebuilt.
                 cachedBlock = new PropertyBlock(properties, 511);
             }
             return cachedBlock;
@@ -58,6 +58,7 @@ internal class OptionsRecord2 : EscherRecord
     internal void SetProperties(PropertyTable table)
     {
         properties = table;
+        cachedBlock = null;
     }
 
     internal OptionsRecord2(Document document) :
