@@ -112,7 +112,7 @@ internal class OutlineBuilder : ElementVisitor
 		}
 
 		float width;
-		// A zero stroke width falls back to 0.75 for the inset, e.g. an inner edge 0.375 inside.
+		// A zero stroke width falls back to 0.75 for both edges, e.g. an inner edge 0.375 inside.
 		if (shape.ᜀ().ᜀ() == 0f)
 		{
 			width = 0.75f;
@@ -135,7 +135,7 @@ internal class OutlineBuilder : ElementVisitor
 			return inner;
 		}
 
-		return CombineOutline(shape.ᜀ().ᜀ(), copy, inner);
+		return CombineOutline(width, copy, inner);
 	}
 
 	private static ShapeNode CombineOutline(float width, ShapeNode shape, ShapeNode inner)
