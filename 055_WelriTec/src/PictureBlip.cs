@@ -76,9 +76,9 @@ internal partial class PictureBlip : _Blip
 	protected override void ReadData(System.IO.Stream stream) {
 		base.ᜀ(stream);
 		stream.ReadByte();
-		// The record length minus 16 bytes of Uid and 1 marker byte gives the picture size; a
-		// declared length of 1000 leaves 983 bytes.
-		long declared = (long)this.bfe().ᜄ() - 16 - 1;
+		// The record length minus 16 bytes of Uid, 16 more when the second Uid is present, and 1
+		// marker byte gives the picture size; a declared length of 1000 with one Uid leaves 983 bytes.
+		long declared = (long)this.bfe().ᜄ() - 16 - (base.ᜄ() ? 16 : 0) - 1;
 		// Rejects negative or oversized lengths, and lengths past the end of a seekable stream,
 		// before allocating the buffer.
 		if(declared < 0 || declared > int.MaxValue || (stream.CanSeek && declared > stream.Length - stream.Position)) {
@@ -86,8 +86,15 @@ internal partial class PictureBlip : _Blip
 		}
 		int length = (int)declared;
 		byte[] opt = new byte[length];
-		// A short read leaves the tail of the buffer zeroed.
-		stream.Read(opt, 0, length);
+		// Reads until the buffer is full; a stream that ends early is rejected.
+		int total = 0;
+		while(total < length) {
+			int n = stream.Read(opt, total, length - total);
+			if(n <= 0) {
+				throw new InvalidDataException("Picture record is truncated.");
+			}
+			total += n;
+		}
 		// Raw bitmap data has no file header, so one is prepended before storing.
 		if(IsDib) {
 			opt = ToBitmapFile(opt);
