@@ -238,13 +238,13 @@ internal class PolygonClipper
         bool startWithFirst;
         int firstIndex = first.GetLeftmostIndex();
         int secondIndex = second.GetLeftmostIndex();
-        // When the first polygon has intersection vertices, tracing starts on the second polygon,
-        // and the reverse also holds. Only when neither has any does the leftmost vertex decide.
-        if (first.ContainsVertexType(VertexType.Intersection))
+        // When the first polygon's leftmost vertex is an intersection, tracing starts on the second
+        // polygon, and the reverse also holds. Only when neither is one does the leftmost vertex decide.
+        if (first.GetVertex(firstIndex).GetVertexType() == VertexType.Intersection)
         {
             startWithFirst = false;
         }
-        else if (second.ContainsVertexType(VertexType.Intersection))
+        else if (second.GetVertex(secondIndex).GetVertexType() == VertexType.Intersection)
         {
             startWithFirst = true;
         }
