@@ -24,7 +24,11 @@ internal class PositionTrackingStream : TrackedStreamBase, IPositionTracker {
             num = base.Read(buffer, offset, count);
         }
         else {
-            num = ᜅ().ᜀ(ᜈ(), position, buffer, count);
+            byte[] chunk = (offset == 0) ? buffer : new byte[count];
+            num = ᜅ().ᜀ(ᜈ(), position, chunk, count);
+            if (chunk != buffer && num > 0) {
+                System.Buffer.BlockCopy(chunk, 0, buffer, offset, num);
+            }
         }
 
         // Advance only by the bytes actually read, so a short or zero read leaves the position at
