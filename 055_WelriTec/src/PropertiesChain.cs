@@ -249,8 +249,8 @@ internal class PropertiesChain : IPropertyItem, IComparable
         {
             case PropertyType.UInt32:
                 {
-                    // Only two bytes are decoded for this kind, and its value is cast to uint.
-                    return (uint)WordDecoder.DecodeInt16(source, buffer);
+                    // Four bytes are decoded for this kind, and its value is cast to uint.
+                    return (uint)WordDecoder.DecodeInt32(source, buffer);
                 }
             case PropertyType.Bool:
                 {
@@ -655,9 +655,8 @@ internal class PropertiesChain : IPropertyItem, IComparable
     {
         // The argument must be a PropertiesChain; any other object throws InvalidCastException.
         PropertiesChain other = (PropertiesChain)obj;
-        // Identifiers are compared by subtraction, which can overflow for identifiers far apart in
-        // sign, such as flagged ones against large negatives.
-        return Id - other.Id;
+        // Identifiers are compared as signed integers.
+        return Id.CompareTo(other.Id);
     }
 
     #endregion
