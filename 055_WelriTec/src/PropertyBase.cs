@@ -586,9 +586,8 @@ internal class PropertyBase : PropertyTarget, IComparable
 	public int CompareTo(object obj)
 	{
 		PropertyBase prop = (PropertyBase)obj;
-		// Plain subtraction can overflow when the IDs have opposite signs and lie far apart, which
-		// would invert the sign of the result.
-		return Id - prop.Id;
+		// IDs are compared as signed integers, so IDs of opposite signs keep their order.
+		return Id.CompareTo(prop.Id);
 	}
 
 	#endregion
