@@ -150,9 +150,15 @@ class RangeRecord : RecordBase
     {
         this.StartPosition = RecordBase.ReadInt16(stream);
         this.EndPosition = RecordBase.ReadInt16(stream);
-        // ReadByte returns -1 at end of stream, and the cast turns that into 255 with no error.
-        this.Reserved = (byte)stream.ReadByte();
-        this.Flags = (byte)stream.ReadByte();
+        // ReadByte returns -1 at end of stream, which is reported as an error before any cast.
+        int reserved = stream.ReadByte();
+        int flags = stream.ReadByte();
+        if (reserved < 0 || flags < 0)
+        {
+            throw new EndOfStreamException();
+        }
+        this.Reserved = (byte)reserved;
+        this.Flags = (byte)flags;
     }
 
     internal void WriteTo(Stream stream)
