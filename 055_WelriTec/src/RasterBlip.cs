@@ -75,9 +75,9 @@ internal class RasterBlip : BlipBase
         byte[] picData;              //binary data;
         ReadData(stream);
         presetTexture = (PresetTexture)stream.ReadByte();
-        // The record size includes a 16-byte UID and the one preset texture byte read above; what
-        // is left is image data.
-        propSize = Property.Size - 16 - 1;
+        // The record size includes a 16-byte UID, a second 16-byte UID when present, and the one
+        // preset texture byte read above; what is left is image data.
+        propSize = Property.Size - 16 - (HasSecondaryUID ? 16 : 0) - 1;
         // The size is kept between zero and the bytes left in the stream, so a bad header cannot
         // ask for more than exists.
         long remaining = stream.Length - stream.Position;
@@ -86,7 +86,15 @@ internal class RasterBlip : BlipBase
         else if (propSize > remaining)
             propSize = (int)Math.Max(0L, remaining);
         picData = new byte[propSize];
-        stream.Read(picData, 0, propSize);
+        // Reads until the buffer is full, since one Read call may return fewer bytes.
+        int total = 0;
+        while (total < propSize)
+        {
+            int n = stream.Read(picData, total, propSize - total);
+            if (n <= 0)
+                break;
+            total += n;
+        }
         // A bare DIB has no BMP file header, so one is added before the bytes go to the image
         // collection.
         if (IsDib())
