@@ -120,7 +120,7 @@ internal class RecordHeader2 : sprᴘ
 		}
 		set
 		{
-			this.header.SecondByte = (byte)sprᴘ.ᜀ((int)this.header.SecondByte, 1, value);
+			this.header.SecondByte = (byte)sprᴘ.ᜀ((int)this.header.SecondByte, 2, value);
 		}
 	}
 
