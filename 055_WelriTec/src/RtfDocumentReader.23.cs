@@ -431,10 +431,10 @@ internal partial class RtfDocumentReader : IDisposable
             format.IsShadow = style.Caps;
         }
 
-        // This can only switch Hidden on. Hidden never goes back to false here.
+        // Checked against the target's current value, so Hidden is written only when it differs.
         if (style.Shadow != format.Hidden)
         {
-            format.Hidden = true;
+            format.Hidden = style.Shadow;
         }
 
         if (style.Script != SubSuperScript.None)
