@@ -118,7 +118,7 @@ internal partial class Shape3DBuilder : ShapeVisitor
 				((Polyline3D)container.ItemAt(container.Count() - 1)).Add((IRenderable)val2);
 				distance = 0f;
 			}
-			t += step;
+			t = (t < 1f && t + step > 1f) ? 1f : t + step;
 		}
 		base.AnimateSpiralGrowth(A_0);
 	}
