@@ -39,10 +39,10 @@ internal class ShapeBoundsCalculator
 			PointF[] shapePoints = GeometryHelper.ToPoints(GetShapeSize(cursor));
 			ApplyRotation(cursor, shapePoints);
 			RectangleF groupBounds;
-			// An empty node box falls back to the plain, unrotated shape size.
+			// An empty node box falls back to the rotated shape size.
 			if (nodeBounds == RectangleF.Empty)
 			{
-				groupBounds = GetShapeSize(cursor);
+				groupBounds = GeometryHelper.GetBounds(shapePoints);
 			}
 			else
 			{
@@ -84,8 +84,8 @@ internal class ShapeBoundsCalculator
 			leftWidth = (leftBorder.IsVisible() && !cursor.IsLeftSuppressed()) ? leftBorder.GetWidth() : 0f;
 			rightWidth = (rightBorder.IsVisible() && !cursor.IsRightSuppressed()) ? rightBorder.GetWidth() : 0f;
 		}
-		// Text box borders lie wholly outside the frame, while a line is centred on the edge, so
-		// only half widens it: a 2-point line moves each edge by 1.
+		// A text box's line or borders lie wholly outside the frame, while another shape's line is
+		// centred on the edge, so only half widens it: a 2-point line moves each edge by 1.
 		float factor = isTextBox ? 1f : 0.5f;
 		left -= leftWidth * factor;
 		top -= topWidth * factor;
