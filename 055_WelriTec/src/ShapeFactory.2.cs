@@ -67,7 +67,7 @@ internal class ShapeFactory
         Figure figure = new Figure();
         // The +2 adds the origin and one extra point, so the last vertex reaches or passes the end
         // point instead of stopping short.
-        int count = (int)(length / step) + 2;
+        int count = System.Math.Max((int)(length / step) + 2, 1);
         float[] points = new float[count * 2];
         points[0] = origin.X;
         points[1] = origin.Y;
@@ -133,7 +133,7 @@ internal class ShapeFactory
         float total = length + (float)(width * 2f);
         // Two points per unit of the extended length, plus the origin. With length 10 and size 2,
         // width is 5, total is 20, and count is 41.
-        int count = (int)(total * 2f) + 1;
+        int count = System.Math.Max((int)(total * 2f) + 1, 1);
         float[] points = new float[count * 2];
         points[0] = origin.X;
         points[1] = origin.Y;
