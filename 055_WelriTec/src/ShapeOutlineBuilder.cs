@@ -93,7 +93,7 @@ internal class ShapeOutlineBuilder : ShapeVisitor
 		outline.SetStroke(new ArcParams(ArgbColor.Black));
 		outline.Stroke().SetOpacity(1f);
 		bool filled = shape.Fill() != null || shape.IsFilled();
-		// A zero stroke width is treated as 0.75 for the inner offset.
+		// A zero stroke width is treated as 0.75 for both offsets.
 		float width = (shape.Stroke().Width() == 0f) ? 0.75f : shape.Stroke().Width();
 		// A filled shape with a zero-width stroke keeps its unoffset outline.
 		if (filled && shape.Stroke().Width() == 0f)
@@ -106,9 +106,9 @@ internal class ShapeOutlineBuilder : ShapeVisitor
 		{
 			return inner;
 		}
-		// Passes the raw width, so a zero-width unfilled stroke gets an outer offset of zero
-		// against an inner offset of -0.375.
-		return CombineOutline(shape.Stroke().Width(), outline, inner);
+		// Passes the same width as the inner offset, so a zero-width unfilled stroke gets an
+		// outer offset of 0.375 against an inner offset of -0.375.
+		return CombineOutline(width, outline, inner);
 	}
 
 	private static Shape2 CombineOutline(float width, Shape2 outline, Shape2 inner)
