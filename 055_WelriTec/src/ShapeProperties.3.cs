@@ -104,9 +104,9 @@ internal class ShapeProperties : EscherRecord {
             return;
         }
 
-        // Setting visible puts the field back to unset, so WriteProperty leaves it out and
-        // UpdateRawData keeps the stored value.
-        visibilityFlags = uint.MaxValue;
+        // Setting visible clears a hidden value to zero so it is written out; otherwise the field
+        // goes back to unset, so WriteProperty leaves it out and UpdateRawData keeps the stored value.
+        visibilityFlags = visibilityFlags == 2147483648u ? 0u : uint.MaxValue;
     }
 
     internal ShapeProperties()
@@ -198,8 +198,7 @@ internal class ShapeProperties : EscherRecord {
         int writeOffset = 0;
         int remaining = rawData.Length;
         // Reading and writing move together over the same buffer, so each entry overwrites only
-        // itself. Protection and layout are never replaced here, so changes to them are not
-        // written on this path.
+        // itself.
         while (remaining >= 6) {
             ushort id = BitConverter.ToUInt16(rawData, readOffset);
             readOffset += 2;
@@ -207,6 +206,18 @@ internal class ShapeProperties : EscherRecord {
             readOffset += 4;
             remaining -= 6;
             switch (id) {
+            case 447:
+                if (this.protection != uint.MaxValue) {
+                    value = this.protection;
+                }
+
+                break;
+            case 1343:
+                if (layout != uint.MaxValue) {
+                    value = layout;
+                }
+
+                break;
             case 911:
                 if (pictureId != uint.MaxValue) {
                     value = pictureId;
