@@ -175,7 +175,7 @@ internal class ShapeTable : BinaryStreamHelper
 	{
 		this.stream = stream;
 		this.SaveFormatEntries(block, mainLimit, headerLimit);
-		this.SavePieceEntries(block, mainLimit);
+		this.SavePieceEntries(block, mainLimit, headerLimit);
 		this.SaveStyleEntries(block);
 	}
 	internal int ComputeOffset(bool isHeader, int index)
@@ -326,7 +326,7 @@ internal class ShapeTable : BinaryStreamHelper
 			block.HeaderFormatLength = (int)(this.stream.Position - (long)block.HeaderFormatOffset);
 		}
 	}
-	private void SavePieceEntries(RecordBlock block, int limit)
+	private void SavePieceEntries(RecordBlock block, int limit, int headerLimit)
 	{
 		if (this.MainPieceEntries != null)
 		{
@@ -337,8 +337,7 @@ internal class ShapeTable : BinaryStreamHelper
 		if (this.HeaderPieceEntries != null)
 		{
 			block.HeaderPieceOffset = (int)this.stream.Position;
-			// The header piece table is closed with the same limit as the main table.
-			this.WritePieceEntries(this.HeaderPieceEntries, limit);
+			this.WritePieceEntries(this.HeaderPieceEntries, headerLimit);
 			block.HeaderPieceLength = (int)(this.stream.Position - (long)block.HeaderPieceOffset);
 		}
 	}
