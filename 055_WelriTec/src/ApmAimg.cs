@@ -460,6 +460,7 @@ internal class PageSetup2 : OwnerHolder
 	public PageSetup2(Document A_0)
 		: base(A_0, A_0)
 	{
+		sourceDocument = A_0;
 	}
 }
 internal sealed class MarkerValues
