@@ -39,8 +39,8 @@ internal class BodyItemCollection : CollectionEx
 	}
 
 	/// <summary>
-	/// For items [other, other, Paragraph] this returns 1, the index just before the first
-	/// paragraph or table; empty or leading-paragraph lists give 0.
+	/// For items [other, other, Paragraph] this returns 2, the index of the first paragraph or
+	/// table; empty or leading-paragraph lists give 0.
 	/// </summary>
 	internal int FindBoundaryIndex()
 	{
@@ -49,7 +49,7 @@ internal class BodyItemCollection : CollectionEx
 		{
 			if (documentObject is Paragraph || documentObject is Table)
 			{
-				return num;
+				return ItemList().IndexOf(documentObject);
 			}
 			num = ItemList().IndexOf(documentObject);
 		}
