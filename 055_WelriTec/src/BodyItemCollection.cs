@@ -50,7 +50,7 @@ internal class BodyItemCollection : CollectionEx
 		{
 			if (documentObject is Paragraph || documentObject is Table)
 			{
-				return result;
+				return ItemList().IndexOf(documentObject);
 			}
 			result = ItemList().IndexOf(documentObject);
 		}
