@@ -48,7 +48,7 @@ internal class BodyItemCollection : CollectionEx
         {
             if (documentObject is Paragraph || documentObject is Table)
             {
-                return num;
+                return ItemList().IndexOf(documentObject);
             }
             num = ItemList().IndexOf(documentObject);
         }
