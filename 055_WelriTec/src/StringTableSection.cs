@@ -345,6 +345,10 @@ internal class StringTableSection : SectionBase
             {
                 this.table = new OffsetTable(reader.BaseStream, this.keyCount, header.ឤ(), header.bbu(), header.bbv(), header.bbw());
             }
+            else
+            {
+                this.table = new OffsetTable();
+            }
         }
 
         internal void Add(int key, StringTableSection.OffsetEntry entry)
