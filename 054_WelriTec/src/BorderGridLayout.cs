@@ -277,16 +277,16 @@ internal class BorderGridLayout
 			return;
 		}
 		float minX = 2.1474836E+09f;
-		float width = -2.1474836E+09f;
+		float right = -2.1474836E+09f;
 		for (BorderNode node = this.headNode; node != null; node = node.Bottom)
 		{
 			minX = Math.Min(minX, node.Location.X);
-			width = Math.Max(width, node.Left.Location.X - minX);
+			right = Math.Max(right, node.Left.Location.X);
 		}
 		for (BorderNode node = this.headNode; node != null; node = node.Bottom)
 		{
 			node.Location = new PointF(minX, node.Location.Y);
-			node.Left.Location = new PointF(minX + width, node.Location.Y);
+			node.Left.Location = new PointF(right, node.Location.Y);
 		}
 	}
 
