@@ -326,19 +326,18 @@ internal class ShapeBorderLayout
         {
             // These start near ±int.MaxValue so the first node always replaces them.
             float left = 2.14748365E+09f;
-            float width = -2.14748365E+09f;
+            float right = -2.14748365E+09f;
             for (BorderNode node = this.headNode; node != null; node = node.exy())
             {
                 left = Math.Min(left, node.exm().X);
-                // The width is measured from the running minimum left. For example, rows spanning
-                // 10–90 and then 5–80 give left 5 and width max(80, 75) = 80, so every row then
-                // spans 5–85.
-                width = Math.Max(width, node.exw().exm().X - left);
+                // The right edge is the rightmost one of any row. For example, rows spanning 10–90
+                // and then 5–80 give left 5 and right 90, so every row then spans 5–90.
+                right = Math.Max(right, node.exw().exm().X);
             }
             for (BorderNode node = this.headNode; node != null; node = node.exy())
             {
                 node.exn(new PointF(left, node.exm().Y));
-                node.exw().exn(new PointF(left + width, node.exm().Y));
+                node.exw().exn(new PointF(right, node.exm().Y));
             }
         }
     }
