@@ -126,7 +126,7 @@ class PicturesDataInfo
     {
         get
         {
-            // If loading fails, the format stays null and IsBitmapFormat will throw.
+            // If loading fails, the format stays null.
             if (format == null)
                 this.CaptureInfo(this.GetImageFromArray(this.Content));
             return this.format;
@@ -160,6 +160,8 @@ class PicturesDataInfo
 
     internal bool IsBitmapFormat()
     {
+        if (this.Format == null)
+            return false;
         return this.Format.Equals(ImageFormat.Png)
             || this.Format.Equals(ImageFormat.Bmp)
             || this.Format.Equals(ImageFormat.MemoryBmp);
