@@ -105,7 +105,7 @@ internal partial class FontResolver : PageLayouter, System.IDisposable {
                         padding = row.RowFormat.Paddings.Right;
                     }
                     else if (!table.TableFormat.Paddings.IsEmpty) {
-                        padding = table.TableFormat.Paddings.PaddingWidth;
+                        padding = table.TableFormat.Paddings.Right;
                     }
                     else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault) {
                         padding = 5.4f;
