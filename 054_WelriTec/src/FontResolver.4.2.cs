@@ -86,7 +86,7 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
                 }
                 else if (!ownerTable.TableFormat.Paddings.IsEmpty)
                 {
-                    rightPadding = ownerTable.TableFormat.Paddings.PaddingWidth;
+                    rightPadding = ownerTable.TableFormat.Paddings.Right;
                 }
                 else if (ownerTableRow.RowFormat.Paddings.IsDefault && ownerTable.TableFormat.Paddings.IsDefault)
                 {
