@@ -76,7 +76,7 @@ internal partial class FontResolver : PageLayouter, System.IDisposable {
                 } else if (!ownerRow.RowFormat.Paddings.IsEmpty) {
                     rightPadding = ownerRow.RowFormat.Paddings.Right;
                 } else if (!ownerTable.TableFormat.Paddings.IsEmpty) {
-                    rightPadding = ownerTable.TableFormat.Paddings.PaddingWidth;
+                    rightPadding = ownerTable.TableFormat.Paddings.Right;
                 } else if (ownerRow.RowFormat.Paddings.IsDefault && ownerTable.TableFormat.Paddings.IsDefault) {
                     rightPadding = 5.4f;
                 }
