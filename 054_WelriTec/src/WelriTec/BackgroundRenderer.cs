@@ -116,7 +116,7 @@ namespace WelriTec
                         else if (!row.RowFormat.Paddings.IsEmpty)
                             rightPadding = row.RowFormat.Paddings.Right;
                         else if (!table.TableFormat.Paddings.IsEmpty)
-                            rightPadding = table.TableFormat.Paddings.PaddingWidth;
+                            rightPadding = table.TableFormat.Paddings.Right;
                         else if (row.RowFormat.Paddings.IsDefault && table.TableFormat.Paddings.IsDefault)
                             rightPadding = 5.4f;
 
