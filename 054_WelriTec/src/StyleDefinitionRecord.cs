@@ -91,7 +91,7 @@ internal class StyleDefinitionRecord
     this.description = StyleDefinitionRecord.ReadString(data, ref offset);
     this.comments = StyleDefinitionRecord.ReadString(data, ref offset);
     this.heading = StyleDefinitionRecord.ReadString(data, ref offset);
-    for (int i = 0; i < 6; i++)
+    for (int i = 0; i < 7; i++)
       StyleDefinitionRecord.SkipString(data, ref offset);
     ushort length = sprផ.ᜁ(data, offset);
     offset += 2;
