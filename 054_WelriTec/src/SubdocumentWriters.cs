@@ -354,18 +354,18 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 				this.mzz.ProtectionType = context.PropertyTable.Protection();
 			}
 			this.mzz.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = context.PropertyTable.FacingPages();
-		}
-		if (context.PropertyTable.ViewKind() != 1)
-		{
-			this.mzz.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)context.PropertyTable.ViewKind();
-		}
-		if (context.PropertyTable.ZoomType() != 0)
-		{
-			this.mzz.ViewSetup.ZoomType = (WelriTec.ZoomType)context.PropertyTable.ZoomType();
-		}
-		if (context.PropertyTable.ZoomPercent() != 0 && context.PropertyTable.ZoomPercent() != 100)
-		{
-			this.mzz.ViewSetup.SetZoomPercent((int)context.PropertyTable.ZoomPercent());
+			if (context.PropertyTable.ViewKind() != 1)
+			{
+				this.mzz.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)context.PropertyTable.ViewKind();
+			}
+			if (context.PropertyTable.ZoomType() != 0)
+			{
+				this.mzz.ViewSetup.ZoomType = (WelriTec.ZoomType)context.PropertyTable.ZoomType();
+			}
+			if (context.PropertyTable.ZoomPercent() != 0 && context.PropertyTable.ZoomPercent() != 100)
+			{
+				this.mzz.ViewSetup.SetZoomPercent((int)context.PropertyTable.ZoomPercent());
+			}
 		}
 		this.mzz.StandardAsciiFont = context.psz();
 		this.mzz.StandardFarEastFont = context.pta();
@@ -666,7 +666,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			comment.Items.Add(paragraph.LastItem);
 			return;
 		}
-		if (chunk.jtp() > comment.Format.StartTextPos && chunk.jtq() > comment.Format.Position && chunk.jtp() < comment.Format.Position)
+		if (chunk.jtp() >= comment.Format.StartTextPos && chunk.jtq() > comment.Format.Position && chunk.jtp() < comment.Format.Position)
 		{
 			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.Position);
 			comment.Items.Add(paragraph.LastItem.PreviousSibling as WelriTec.Fields.ParagraphBase);
@@ -675,7 +675,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		if (chunk.jtp() < comment.Format.StartTextPos && chunk.jtq() > comment.Format.Position)
 		{
 			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.StartTextPos);
-			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.Position);
+			this.AppendTextRange(paragraph, comment.Format.StartTextPos, comment.Format.Position);
 			comment.Items.Add(paragraph.LastItem.PreviousSibling as WelriTec.Fields.ParagraphBase);
 		}
 	}
