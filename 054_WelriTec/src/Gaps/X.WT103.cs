@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 [ComImport, Guid("0000000d-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), CLSCompliant(false)]
 internal interface IEnumStatHandle
 {
+	[PreserveSig]
 	int Next(uint count, ref StorageStat stat, ref uint fetched);
 
 	int Skip(uint count);
