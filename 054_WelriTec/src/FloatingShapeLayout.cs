@@ -354,16 +354,16 @@ internal partial class FloatingShapeLayout : BitHelper
         // Each field is shifted into its bit range without masking, so an out-of-range value
         // spills into the neighbouring bits.
         int flags = 0;
-        // This changes this object's wrap style as a side effect of writing, not just the written
-        // value.
+        // Only the written value changes; this object keeps reporting Behind.
+        int style = this.wrapStyle;
         if (this.GetWrapStyle() == TextWrappingStyle.Behind && this.behindText)
         {
-            this.SetWrapStyle(TextWrappingStyle.InFrontOfText);
+            style = (int)TextWrappingStyle.InFrontOfText;
         }
         flags |= this.isProtected ? 1 : 0;
         flags |= this.horizontalOrigin << 1;
         flags |= this.verticalOrigin << 3;
-        flags |= this.wrapStyle << 5;
+        flags |= style << 5;
         flags |= this.wrapType << 9;
         flags |= this.isLayoutLocked ? 0x2000 : 0;
         flags |= this.behindText ? 0x4000 : 0;
