@@ -304,8 +304,8 @@ internal partial class StrokeOutliner : ElementVisitor
         }
         System.Collections.ArrayList lines = new System.Collections.ArrayList(count);
         CollectOffsetLines(segment, lines, count, distance);
-        PathSegment result = new PathSegment(IntersectOffsetLines(segment, (GeometryBase[])lines.ToArray(typeof(GeometryBase)), distance, count));
         gft.ᜀ(closed);
+        PathSegment result = new PathSegment(IntersectOffsetLines(segment, (GeometryBase[])lines.ToArray(typeof(GeometryBase)), distance, count));
         return result;
     }
 
