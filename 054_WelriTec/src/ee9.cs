@@ -100,6 +100,7 @@ internal class LayoutLine : List<LayoutElement>
     public void Offset(double offsetX, double offsetY, bool firstFlag, bool secondFlag)
     {
         this.bounds = new RectangleF(new PointF((float)(this.bounds.X + offsetX), (float)(this.bounds.Y + offsetY)), this.bounds.Size);
+        this.origin = new PointF((float)(this.origin.X + offsetX), (float)(this.origin.Y + offsetY));
         for (int i = 0; i < this.Count; i++)
         {
             this[i].MoveWithin(offsetX, offsetY, firstFlag, secondFlag);
