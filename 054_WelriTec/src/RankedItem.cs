@@ -119,11 +119,11 @@ internal class RankedItem : System.IComparable
 		RankedItem other = (RankedItem)obj;
 		if (Score == other.Score)
 		{
-			return -1;
+			return 0;
 		}
 		if (other.IsVisible)
 		{
-			return -1;
+			return Score.CompareTo(other.Score);
 		}
 		return Score.CompareTo(other.Score);
 	}
