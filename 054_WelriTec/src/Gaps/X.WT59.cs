@@ -113,7 +113,7 @@ internal class LinkedImage : BlipData
 		Size size = imageData.GetSize();
 		bounds = new Rectangle(0, 0, size.Width, size.Height);
 		// Pixels at 96 per inch to EMUs (12700 per point, 72 points per inch).
-		sizeEmu = new Size(size.Width * 12700 * 72 / 96, size.Height * 12700 * 72 / 96);
+		sizeEmu = new Size((int)((long)size.Width * 12700 * 72 / 96), (int)((long)size.Height * 12700 * 72 / 96));
 	}
 
 	protected override void ReadBody(Stream stream)
