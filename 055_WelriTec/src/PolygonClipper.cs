@@ -235,22 +235,22 @@ internal class PolygonClipper
     }
 
     /// <summary>
-    /// When either outline already has crossings, the walk starts on the other one. Otherwise it
-    /// starts on the outline whose bottom-left vertex has the smaller X, with Y deciding when the X
-    /// values are equal.
+    /// When either outline's bottom-left vertex is a crossing, the walk starts on the other one.
+    /// Otherwise it starts on the outline whose bottom-left vertex has the smaller X, with Y deciding
+    /// when the X values are equal.
     /// </summary>
     private static bool ChooseUnionStart(Polygon first, Polygon second, int[] startIndex)
     {
         int firstIndex = first.BottomLeftIndex;
         int secondIndex = second.BottomLeftIndex;
         bool startInFirst;
-        if (first.HasVertexType(VertexType.Intersection))
+        if (first.ᜃ(firstIndex).ᜃ() == VertexType.Intersection)
         {
             // A start vertex of normal type on the outer boundary keeps the traversal from
             // beginning at a switch point.
             startInFirst = false;
         }
-        else if (second.HasVertexType(VertexType.Intersection))
+        else if (second.ᜃ(secondIndex).ᜃ() == VertexType.Intersection)
         {
             startInFirst = true;
         }
