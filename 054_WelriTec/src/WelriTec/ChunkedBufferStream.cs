@@ -26,7 +26,12 @@ namespace WelriTec
 
             if (tjo() == null)
             {
-                num = tjq().acgn(__n5feceb66ffc86f38d952786c(), aanc, buffer, count);
+                byte[] target = (offset == 0) ? buffer : new byte[count];
+                num = tjq().acgn(__n5feceb66ffc86f38d952786c(), aanc, target, count);
+                if (offset != 0 && num > 0)
+                {
+                    System.Buffer.BlockCopy(target, 0, buffer, offset, num);
+                }
             }
             else
             {
