@@ -157,7 +157,7 @@ internal class PropertyValue : PropertyDescriptor, IComparable
                 result = ReadVariant(stream, size - 4);
                 break;
             case PropertyType.UInt32:
-                result = (uint)StreamHelper.woi(stream, buffer);
+                result = (uint)StreamHelper.woj(stream, buffer);
                 break;
             case PropertyType.AsciiString:
                 result = StreamHelper.woj(stream, size - 4);
@@ -458,7 +458,7 @@ internal class PropertyValue : PropertyDescriptor, IComparable
     public int CompareTo(object obj)
     {
         PropertyValue other = (PropertyValue)obj;
-        return (get_Id() - other.get_Id());
+        return get_Id().CompareTo(other.get_Id());
     }
     #endregion
 }
