@@ -263,7 +263,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (source.wjm != format.Hidden)
 		{
-			format.Hidden = true;
+			format.Hidden = source.wjm;
 		}
 		if (source.wjn != SubSuperScript.None)
 		{
