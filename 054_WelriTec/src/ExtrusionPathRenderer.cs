@@ -114,7 +114,7 @@ internal class ExtrusionPathRenderer : PathRendererBase
                 ((IElementCollection) group).Add((IElement) point3D);
                 distance = 0f;
             }
-            t += step;
+            t = (t < 1f && t + step > 1f) ? 1f : t + step;
         }
         base.FlattenCurve(curve);
     }
