@@ -112,9 +112,8 @@ internal class ExtrudedPathVisitor : PathVisitor
         }
         // Starting at 0.25 forces the first sample at val 0 to be kept.
         float offset = 0.25f;
-        // Float accumulation may skip val==1 exactly, so the curve end point is not guaranteed to
-        // be emitted.
-        for (float val = 0; val <= 1; val += step)
+        // The last step is clamped to 1, so the curve end point is always emitted.
+        for (float val = 0; val <= 1; val = (val < 1f && val + step > 1f) ? 1f : val + step)
         {
             double bend = CurveMath2.Curvature(animation.Points(), val);
             offset += step;
