@@ -96,7 +96,7 @@ internal class RouteBuilder : DocumentVisitor
 		outline.__nf6e0a1e2ac41945a9aa7ff8a().__ne629fa6598d732768f7c726b(1f);
 		bool filled = context.__n3346f2bbf6c34bd2dbe28bd1() != null || context.__n9bdb2af6799204a299c60399();
 		float strokeWidth = context.__nf6e0a1e2ac41945a9aa7ff8a().__n535fa30d7e25dd8a49f15367();
-		// A zero stroke width falls back to 0.75 for the inward offset.
+		// A zero stroke width falls back to 0.75 for both offsets.
 		float width = (strokeWidth == 0f) ? 0.75f : strokeWidth;
 		// A filled shape with a zero-width stroke keeps the unoffset outline.
 		if (filled && context.__nf6e0a1e2ac41945a9aa7ff8a().__n535fa30d7e25dd8a49f15367() == 0f)
@@ -110,7 +110,7 @@ internal class RouteBuilder : DocumentVisitor
 			return inner;
 		}
 		// An unfilled stroke is built from the inner and outer offsets together.
-		return RouteBuilder.MergeOutline(context.__nf6e0a1e2ac41945a9aa7ff8a().__n535fa30d7e25dd8a49f15367(), outline, inner);
+		return RouteBuilder.MergeOutline(width, outline, inner);
 	}
 
 	private static FitContext MergeOutline(float width, FitContext outline, FitContext target)
