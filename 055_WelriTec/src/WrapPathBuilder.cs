@@ -91,7 +91,7 @@ internal class WrapPathBuilder : BaseNode
         if (filled)
             return inner;
 
-        return Combine(drawing.GetStroke().GetWidth(), copy, inner);
+        return Combine(width, copy, inner);
     }
 
     private static Drawing2 Combine(float width, Drawing2 source, Drawing2 inner)
