@@ -11,8 +11,8 @@ internal partial class TertiaryShapeOptions : EscherRecord
     [SpecialName]
     internal PropertyBlock Store()
     {
-        // The block is created once over propertyMap. A later SetProperties does not rebuild it,
-        // so the cached block may still wrap the old table.
+        // The block is created once over propertyMap; a later SetProperties clears it so it is
+        // rebuilt over the new table.
         if (cachedStore == null) {
             cachedStore = new PropertyBlock(propertyMap, 511);
         }
@@ -29,6 +29,7 @@ internal partial class TertiaryShapeOptions : EscherRecord
     internal void SetProperties(PropertyTable properties)
     {
         propertyMap = properties;
+        cachedStore = null;
     }
 
     [SpecialName]
