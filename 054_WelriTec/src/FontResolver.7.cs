@@ -127,7 +127,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 continue;
             }
 
-            // A line with a single node measures its offset and never shifts by it. On longer
+            // A line with a single node measures its offset and is shifted by it below. On longer
             // lines the first node is shifted with offset 0, which sets arranged, so the next node
             // measures the offset.
             if (arranged || line.Children().Count == 1)
@@ -144,7 +144,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
             }
 
-            if (i == 0)
+            if (i == line.Children().Count - 1 && !arranged)
             {
                 arranged = ArrangeTabRuns(line, start, false, i, offset, true);
             }
