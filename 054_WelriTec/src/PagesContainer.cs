@@ -285,7 +285,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         {
                             ᜐ().TranslateTransform(0f, 0f);
                             ᜐ().RotateTransform(flowAngle);
-                            ᜐ().TranslateTransform(0f, ᜩ.Height);
+                            ᜐ().TranslateTransform(-ᜩ.Height, 0f);
                         }
                         else
                         {
