@@ -21,12 +21,11 @@ internal partial class FontResolver : PageLayouter, IDisposable {
 
             float bodyTop;
             if (includeFooter) {
-                // With the footer included, a header shorter than the top margin puts the body
+                // With the footer included, a header ending above the top margin puts the body
                 // start at the margin; otherwise the header's bottom is used.
-                bodyTop = topBounds.Height < pageSetup.Margins.Top ? pageSetup.Margins.Top : topBounds.Bottom;
+                bodyTop = topBounds.Bottom < pageSetup.Margins.Top ? pageSetup.Margins.Top : topBounds.Bottom;
             } else {
-                // Without the footer, the header's bottom edge rather than its height is compared
-                // with the top margin.
+                // Without the footer, the header's bottom edge is compared with the top margin too.
                 bodyTop = topBounds.Bottom < pageSetup.Margins.Top ? pageSetup.Margins.Top : topBounds.Bottom;
             }
             // Including the header starts the border Space above the header; otherwise it starts
