@@ -21,9 +21,9 @@
             {
                 case PageBorderOffsetFrom.Text:
                     {
-                        // When the header is shorter than the top margin, the body starts at the
-                        // top margin. Otherwise it starts below the header.
-                        float bodyTop = headerBounds.Height < ps.Margins.Top ? ps.Margins.Top : headerBounds.Bottom;
+                        // When the header ends above the top margin, the body starts at the top
+                        // margin. Otherwise it starts below the header.
+                        float bodyTop = headerBounds.Bottom < ps.Margins.Top ? ps.Margins.Top : headerBounds.Bottom;
                         // With offset from text, the left and right border spaces are measured
                         // outward from the header's left edge and from the right edge of the
                         // client width.
