@@ -200,6 +200,10 @@ internal partial class FontResolver : DocumentLayouter, IDisposable
 					// size whose text overshoots the limit by less than one unit still counts as
 					// fitting.
 					textWidth = (float)((int)sizeF.Width);
+					if (textWidth == 0f)
+					{
+						break;
+					}
 					if (textWidth <= maxWidth)
 					{
 						fittingSize = fontSize;
