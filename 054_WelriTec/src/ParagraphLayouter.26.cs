@@ -177,6 +177,10 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     // Truncating the measurement to whole units lets a string that overshoots by
                     // less than one unit still count as fitting.
                     num3 = (int)sizeF.Width;
+                    if (num3 == 0f)
+                    {
+                        break;
+                    }
                     if (num3 <= num2)
                     {
                         num = num4;
