@@ -82,8 +82,9 @@ internal partial class TableLayoutEngine : LayoutBase
                     else
                     {
                         bounds.Y += positioning.VertPosition;
-                        // Height shrinks by the same offset so the bottom edge stays where it was.
-                        bounds.Height -= positioning.VertPosition;
+                        // Height shrinks by a downward offset so the bottom edge stays where it
+                        // was; an upward one is given back further below.
+                        bounds.Height -= System.Math.Max(0f, positioning.VertPosition);
                     }
                     break;
             }
