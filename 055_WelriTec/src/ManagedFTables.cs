@@ -105,8 +105,8 @@ internal partial class sprḮ : LayoutBase
                         bounds.Y += positioning.VertPosition;
                         // Height shrinks by the same amount Y moves down, so the bottom edge stays
                         // fixed; for example Y 100, height 500 and offset 20 give Y 120, height
-                        // 480.
-                        bounds.Height -= positioning.VertPosition;
+                        // 480. An upward offset is given back further below.
+                        bounds.Height -= System.Math.Max(0f, positioning.VertPosition);
                     }
                     break;
             }
