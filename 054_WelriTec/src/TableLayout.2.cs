@@ -221,6 +221,7 @@ internal class TableLayout
                 if (format.HorizontalMerge == CellMerge.Continue && format.WidthUnit == FtsWidth.Point && format.CellWidth == 0f)
                 {
                     entry.GridCellsCollection[cellIndex] = CellSlot.FromCell(format, cell);
+                    gridIndex--;
                     continue;
                 }
 
@@ -703,7 +704,7 @@ internal class TableLayout
             {
                 return cell;
             }
-            position += (int)cell.CellFormat.CellWidth;
+            position += (int)(cell.CellFormat.CellWidth * 20f);
         }
         return null;
     }
