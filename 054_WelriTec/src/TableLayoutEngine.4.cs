@@ -102,6 +102,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 			matrix.Rotate(this.rgn.TextBoxFormat.Rotation);
 			matrix.Translate(0f - pointF.X, 0f - pointF.Y);
 			matrix.TransformPoints(source);
+			matrix.Dispose();
 			// Min and max start from the first corner, so the result never depends on an arbitrary
 			// seed value.
 			float x = source[0].X;
