@@ -603,6 +603,7 @@ internal partial class TableLayouter : LayoutBase
             matrix.Rotate(curTable.TextBoxFormat.Rotation);
             matrix.Translate(-center.X, -center.Y);
             matrix.TransformPoints(corners);
+            matrix.Dispose();
             float minX = corners[0].X;
             float minY = corners[0].Y;
             float maxX = corners[0].X;
