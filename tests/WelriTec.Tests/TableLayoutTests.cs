@@ -160,5 +160,25 @@ namespace WelriTec.Tests
             Assert.Equal(150 + 1 + 10 * 2, texts.Count);
             Assert.Equal(texts.Count, new HashSet<string>(texts).Count);
         }
+
+        [Fact]
+        public void FixedLayoutTableBuiltInCodeLaysOut()
+        {
+            // A table built in code has no grid read from a file.
+            Document doc = new Document();
+            Table table = doc.AddSection().AddTable(true);
+            table.ResetCells(2, 3);
+            for (int r = 0; r < 2; r++)
+            {
+                for (int c = 0; c < 3; c++)
+                {
+                    table.Rows[r].Cells[c].AddParagraph().AppendText("C" + r + c);
+                }
+            }
+            table.TableFormat.LayoutType = LayoutType.Fixed;
+            Assert.Equal(1, doc.PageCount);
+            List<string> texts = LaidOutTexts(doc);
+            Assert.Equal(new[] { "C00", "C01", "C02", "C10", "C11", "C12" }, texts);
+        }
     }
 }
