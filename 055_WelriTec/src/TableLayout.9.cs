@@ -325,6 +325,10 @@ internal partial class TableLayout : LayoutBase
 			endIndex = gridIndex + ownerTable.Rows[rowIndex].Cells[columnIndex].GridSpan;
 		}
 		int startIndex = gridIndex - 1 < 0 ? 0 : gridIndex;
+		if (startIndex > endIndex)
+		{
+			return result;
+		}
 		if (endIndex >= grid.Count)
 		{
 			return result;
