@@ -170,7 +170,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 							float right = this.see.Right;
 							RectangleF contentBounds = this.sdp.cwu();
 							float offset = right - contentBounds.Right;
-							float x = this.see.Right - this.sed.Right + offset;
+							float x = offset;
 							this.sdp.cwj((double)x, 0.0, true);
 							break;
 						}
