@@ -255,7 +255,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 				&& FloatComparer.Compare(LayoutHelper.GetBounds().Height, LayoutHelper.GetClientBounds().Height, 0.005) != 0
 				&& !m_table.IsFrame)
 			{
-				(item.GetParentNode().Clone() as CellLayout).SetFitWidth(false);
+				cellLayout.SetFitWidth(false);
 				Status = LayoutStatus.Split;
 			}
 			else
