@@ -477,6 +477,10 @@ internal partial class TableLayouter:LayoutBase
                                 // The row height is clamped to the larger of the tallest finished
                                 // cell and the AtLeast minimum.
                                 maxHeightRow = Math.Max(maxHeightRow, recStartHeight);
+                                if (maxHeightRow == float.MinValue)
+                                {
+                                    maxHeightRow = rkc.iup().Height;
+                                }
                                 RectangleF recStartRow = rkc.iup();
                                 if (FloatComparer.cnl(recStartRow.Height, maxHeightRow, false) > 0)
                                 {
