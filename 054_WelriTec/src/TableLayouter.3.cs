@@ -647,7 +647,7 @@ internal partial class TableLayouter:LayoutBase
                                             break;
                                         case RowAlignment.Right:
                                             float endPoint5 = rkr.Right - rkc.iup().Right;
-                                            float endPoint6 = (rkr.Right - rkq.Right) + endPoint5;
+                                            float endPoint6 = endPoint5;
                                             rkc.ite(endPoint6, 0, true);
                                             break;
                                     }
@@ -662,7 +662,7 @@ internal partial class TableLayouter:LayoutBase
                                             break;
                                         case RowAlignment.Right:
                                             float endPoint5 = rkr.Right - rkc.iup().Right;
-                                            float endPoint6 = (rkr.Right - rkq.Right) + endPoint5;
+                                            float endPoint6 = endPoint5;
                                             rkc.ite(endPoint6, 0, true);
                                             break;
                                     }
