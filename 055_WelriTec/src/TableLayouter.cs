@@ -158,7 +158,7 @@ internal partial class TableLayouter : LayoutBase
                                 // The shift lines the row's right edge up with the page's right
                                 // edge after the grid space narrowed it.
                                 float offset = pageBounds.Right - ContentContainer.ᜐ().Right;
-                                float shift = pageBounds.Right - cellBounds.Right + offset;
+                                float shift = offset;
                                 ContentContainer.ᜀ((double)shift, 0d, true);
                                 break;
                             }
