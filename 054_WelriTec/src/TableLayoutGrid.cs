@@ -570,6 +570,7 @@ internal class TableLayoutGrid : IDisposable
                         }
                         else
                         {
+                            column.PosX = target;
                             float share = rest / receivers.Count;
                             for (int j = 0; j < receivers.Count; j++)
                             {
@@ -1712,6 +1713,10 @@ internal class TableLayoutGrid : IDisposable
             {
                 CellRange cell = row.GetCellAt(j);
                 int first = j + offset;
+                if (first >= boundaryCount)
+                {
+                    break;
+                }
                 int last = first;
                 float start = (float)boundaries[first];
                 // If no edge matches, last reaches the boundary count, and the span becomes
