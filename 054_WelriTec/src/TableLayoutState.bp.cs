@@ -110,8 +110,8 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
                 mergedColumns.Clear();
                 for (column = 0, columnCount = table.Rows[row].Cells.Count; column < columnCount; column++)
                 {
-                    if (table.Rows[row].Cells[column].Width == 0
-                        || (table.Rows[row].Cells[column].Width == 3 && column < ColumnWidths.Count))
+                    if ((table.Rows[row].Cells[column].Width == 0
+                        || table.Rows[row].Cells[column].Width == 3) && column < ColumnWidths.Count)
                     {
                         current = table.Rows[row].Cells[column];
                         // CellHasContent returns false once it finds content. So a cell stays at 3
