@@ -331,7 +331,7 @@ internal partial class BorderStyleParser : ConverterBase, IDisposable
 				for (int cIndex = 0; cIndex < cellCount; cIndex++)
 				{
 					TableCell cell = table.Rows[i_Row].Cells[cIndex];
-					if (cell.Width == 0 || (cell.Width == 3f && cIndex < ColumnWidths.Count))
+					if ((cell.Width == 0 || cell.Width == 3f) && cIndex < ColumnWidths.Count)
 					{
 						if (IsCellTextOnly(cell)
 							&& cell.OwnerRow.PreviousSibling == null
