@@ -12,11 +12,11 @@ internal partial class TableLayout : LayoutBase
 		{
 			return;
 		}
-		if (!(box.Children[0].Children[box.Children.Count - 1].Entity is WelriTec.Table))
+		if (!(box.Children[0].Children[box.Children[0].Children.Count - 1].Entity is WelriTec.Table))
 		{
 			return;
 		}
-		LayoutBox tableBox = box.Children[0].Children[box.Children.Count - 1];
+		LayoutBox tableBox = box.Children[0].Children[box.Children[0].Children.Count - 1];
 		if (!(tableBox.Bounds.Bottom >= box.Bounds.Bottom))
 		{
 			return;
@@ -33,6 +33,7 @@ internal partial class TableLayout : LayoutBase
 				if (rowBox.Bounds.Top >= box.Bounds.Bottom)
 				{
 					rowBox.Children.RemoveAt(j);
+					j--;
 					continue;
 				}
 				(rowBox.Children[j].Entity.LayoutInfo as TableCell.CellLayoutInfo).SetSplit(true);
