@@ -77,6 +77,7 @@ internal class TableRowWriter : PropertyMapperBase, ISprmHandler, ISprmSetter
   {
     gxi = rowFormat;
     currentRowFormat = rowFormat;
+    leftIndent = 0;
     // Rows start from the 2003 look. A TTlp sprm in the grpprl then overwrites it.
     Row.SetAttr(4140, TableStyleOptions.Default2003);
   }
@@ -90,7 +91,7 @@ internal class TableRowWriter : PropertyMapperBase, ISprmHandler, ISprmSetter
     row.Borders.Left.BorderType = BorderStyle.None;
     row.Borders.Left.IsChanged = false;
     row.Borders.Right.BorderType = BorderStyle.None;
-    row.Borders.Right.IsDefault = false;
+    row.Borders.Right.IsChanged = false;
     row.Borders.Horizontal.BorderType = BorderStyle.None;
     row.Borders.Horizontal.IsChanged = false;
     row.Borders.Vertical.BorderType = BorderStyle.None;
@@ -509,8 +510,8 @@ internal class TableRowWriter : PropertyMapperBase, ISprmHandler, ISprmSetter
           // Gap-half padding is applied only to Word97 files, and both sides get the same value.
           if (nFib == NFibEnum.Word97)
           {
-            Row.Paddings.Left = gapHalf;
-            Row.Paddings.Right = gapHalf;
+            Row.Paddings.Left = gapHalf / 20f;
+            Row.Paddings.Right = gapHalf / 20f;
           }
         }
         break;
