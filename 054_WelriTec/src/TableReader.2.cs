@@ -93,6 +93,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 	{
 		Format = rowFormat;
 		_rowFormat = rowFormat;
+		_indentFromLeft = 0;
 		Row.SetAttr(4140, TableStyleOptions.Default2003);
 	}
 
