@@ -95,15 +95,15 @@ partial class TableStyle2 : Style,IStyle
 
         cloneObject.characterFormat = new CharacterFormatProps(this.Document);
         cloneObject.characterFormat.ImportContainer(this.CharacterFormat);
-        cloneObject.characterFormat.SetOwner(this);
+        cloneObject.characterFormat.SetOwner(cloneObject);
 
         cloneObject.shadingFormat = new ShadingFormatProps(this.Document);
         cloneObject.shadingFormat.ImportContainer(this.ShadingFormat);
-        cloneObject.shadingFormat.SetOwner(this);
+        cloneObject.shadingFormat.SetOwner(cloneObject);
 
         cloneObject.borderFormat = new BorderFormatProps(this.Document);
         cloneObject.borderFormat.ImportContainer(this.BorderFormat);
-        cloneObject.borderFormat.SetOwner(this);
+        cloneObject.borderFormat.SetOwner(cloneObject);
 
         return cloneObject;
     }
