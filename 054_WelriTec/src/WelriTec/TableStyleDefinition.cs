@@ -172,13 +172,13 @@ namespace WelriTec
             
             obj.pfm = new CharacterFormat2(Document);
             obj.pfm.ImportContainer(GetListFormat());
-            obj.pfm.aou(this);
+            obj.pfm.aou(obj);
             obj.pfn = new BorderFormat(Document);
             obj.pfn.ImportContainer(GetShading());
-            obj.pfn.aou(this);
+            obj.pfn.aou(obj);
             obj.pfo = new BorderFormat3(Document);
             obj.pfo.ImportContainer(GetBorders());
-            obj.pfo.aou(this);
+            obj.pfo.aou(obj);
 
             if (pfp != null)
             {
