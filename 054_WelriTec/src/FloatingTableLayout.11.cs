@@ -239,7 +239,7 @@ internal partial class FloatingTableLayout : LayoutBase
 	private void LayoutFittedItem(LayoutBase worker)
 	{
 		CellLayout rowLayout = m_RowNode.GetWidget().GetLayoutInfo() as CellLayout;
-		if (!rowLayout.IsSplittable())
+		if (rowLayout.IsSplittable())
 		{
 			m_CellHolders[m_CurrentCell] = worker.GetSplitItem() is ParagraphHolder
 				? worker.GetSplitItem() as ParagraphHolder
