@@ -245,7 +245,7 @@ internal partial class TableLayoutEngine : TableLayoutBase {
 					if (format.IsMergeStart()) {
 						if (cellRowIndices[i] + rowIndexOffset == row) {
 							double remaining = remainingHeights[i] - height;
-							remainingHeights[i] = FloatComparer.Compare(remaining, 0.0, 0.005) > 1 ? remaining : 0.0;
+							remainingHeights[i] = FloatComparer.Compare(remaining, 0.0, 0.005) > 0 ? remaining : 0.0;
 							return;
 						}
 						break;
