@@ -263,7 +263,7 @@ internal class TextReplacer
                     field = item as Field;
                     if (field.Type == FieldType.FieldHyperlink)
                     {
-                        if (field.NextSibling.NextSibling is TextRange && (field.NextSibling.NextSibling as TextRange).Text == newValue)
+                        if (field.NextSibling != null && field.NextSibling.NextSibling is TextRange && (field.NextSibling.NextSibling as TextRange).Text == newValue)
                         {
                             field.Code = regex.Replace(field.Code, newValue);
                             field.FieldValue = regex.Replace(field.Value, newValue);
