@@ -43,7 +43,7 @@ internal class FieldRun : RunElement
 		if (!string.IsNullOrEmpty(this.Text))
 		{
 			this.builder.Append("<w:t>");
-			this.builder.Append(this.Text);
+			this.builder.Append(System.Security.SecurityElement.Escape(this.Text));
 			this.builder.Append("</w:t>");
 		}
 		// The closing tag is always w:fld, whatever tag name was passed in.
