@@ -627,6 +627,7 @@ internal class ImageHelper
         writer.Write((ushort) 0);
         writer.Write((ushort) 0);
         writer.Write((ushort) 0);
+        writer.Write(body);
         writer.Write((uint) 4);
         writer.Write((ushort) 0x127);
         writer.Write((ushort) 0xffff);
@@ -677,11 +678,11 @@ internal class ImageHelper
 
     /// <summary>
     /// The limit is 0x1400000 = 20,971,520 pixels. For example, 5000 x 5000 = 25,000,000 counts as
-    /// too large. The product is computed in int.
+    /// too large. The product is computed in long.
     /// </summary>
     public static bool IsImageTooLarge(int width, int height)
     {
-        return ((width * height) > 0x1400000);
+        return ((((long) width) * height) > 0x1400000);
     }
 
     /// <summary>
