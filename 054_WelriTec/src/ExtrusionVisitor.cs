@@ -126,7 +126,7 @@ internal class ExtrusionVisitor : PathVisitor
           .ᜀ((sprᰥ) vertex);
         r = 0.0f;
       }
-      num2 += num1;
+      num2 = (num2 < 1f && num2 + num1 > 1f) ? 1f : num2 + num1;
     }
     base.ᜀ(A_0);
   }
