@@ -140,7 +140,7 @@ internal class ExtrusionBuilder : DrawingVisitor
 		// Starting at 0.25 makes the point at t = 0 always emitted.
 		float sinceLastPoint = 0.25f;
 
-		for (float t = 0; t <= 1; t += step)
+		for (float t = 0; t <= 1; t = (t < 1 && t + step > 1) ? 1 : t + step)
 		{
 			double curvature = BezierMath.CurvatureAt(bezier.Curve(), t);
 			sinceLastPoint += step;
