@@ -30,7 +30,7 @@ internal class FormatEnumerator : System.Collections.ArrayList, IFormatEnumerato
             num = (int) count;
         }
         this.position += num;
-        if ((this.position < this.Count))
+        if ((this.position >= 0 && this.position < this.Count))
         {
             format = ((DataEntry) this[this.position]).Format();
             fetched = (uint) num;
