@@ -22,7 +22,7 @@ internal class EntryCursorList : ArrayList, IEntryList
         uint step = count > 1u ? 1u : count;
         int advance = (int)step;
         position += advance;
-        if (position < Count)
+        if (position >= 0 && position < Count)
         {
             handle = ((PageEntry)this[position]).GetHandle();
             fetched = (uint)advance;
