@@ -248,11 +248,11 @@ internal class ContourBuilder {
 		System.Drawing.PointF anchor = fromOuter ? ring.GetOuterStart() : ring.GetInnerStart();
 		Line2 cross = Line2.FromUnitStep(anchor, true);
 		System.Drawing.PointF lineStart = fromOuter ? ring.GetInnerEnd() : ring.GetOuterEnd();
-		System.Drawing.PointF lineEnd = fromOuter ? ring.GetInnerStart() : ring.GetOuterStart();
+		System.Drawing.PointF lineEnd = fromOuter ? ring.GetOuterEnd() : ring.GetOuterStart();
 		Line2 edge = new Line2(lineStart, lineEnd);
 		System.Drawing.PointF[] hit = new System.Drawing.PointF[] { System.Drawing.PointF.Empty };
-		// The inserted point is where the line through the anchor meets the line from the opposite
-		// side's end back to its start.
+		// The inserted point is where the line through the anchor meets the edge from the inner
+		// end to the outer end, or the line from the outer end back to the outer start.
 		Line2.IntersectInto(cross, edge, hit);
 		this.sequence.Insert(index, new AnchoredPoint(hit[0]));
 	}
