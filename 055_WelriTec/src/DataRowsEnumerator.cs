@@ -183,7 +183,7 @@ internal partial class DataRowsEnumerator : IRowsEnumerator
         if (GetCurrentItem() == null)
             return null;
 
-        PropertyInfo[] properties = itemType.GetProperties();
+        PropertyInfo[] properties = (itemType ?? GetCurrentItem().GetType()).GetProperties();
         for (int i = 0; i < properties.Length; i++)
         {
             PropertyInfo property = properties[i];
