@@ -120,10 +120,20 @@ internal class SlotRecord {
         flags = sprᶑ.ᜅ(stream);
         code = sprᶑ.ᜅ(stream);
         checksum = sprᶑ.ᜅ(stream);
-        // The return of Read is ignored, so a short read leaves the rest of the buffer with its
-        // old contents.
-        stream.Read(payload, 0, payload.Length);
-        stream.Read(extra, 0, extra.Length);
+        // Read is repeated until each buffer is full; a stream that ends first throws.
+        ReadFully(stream, payload);
+        ReadFully(stream, extra);
+    }
+
+    private static void ReadFully(Stream stream, byte[] buffer) {
+        int offset = 0;
+        while (offset < buffer.Length) {
+            int read = stream.Read(buffer, offset, buffer.Length - offset);
+            if (read <= 0) {
+                throw new EndOfStreamException();
+            }
+            offset += read;
+        }
     }
 
     internal void WriteTo(Stream stream) {
