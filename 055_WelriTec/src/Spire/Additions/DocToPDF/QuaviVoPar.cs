@@ -210,6 +210,8 @@ namespace Spire.Additions.DocToPDF
             else if (ᜆ() is spr᭘ && (ᜆ() as spr᭘).ᜂ() is TextRange)
                 textRange = (ᜆ() as spr᭘).ᜂ() as TextRange;
 
+            if (textRange == null)
+                return false;
             Paragraph paragraph = textRange.OwnerParagraph != null ? textRange.OwnerParagraph : textRange.OwnerEmptyParagraph;
             if (paragraph == null || !(paragraph.Owner is TableCell))
                 return false;
