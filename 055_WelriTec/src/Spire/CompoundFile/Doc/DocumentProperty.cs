@@ -150,7 +150,7 @@ namespace Spire.CompoundFile.Doc
                     break;
 
                 case PropertyType.UInt32:
-                    result = (uint)sprᾨ.ᜂ(stream, buffer);
+                    result = (uint)sprᾨ.ᜁ(stream, buffer);
                     break;
 
                 case PropertyType.Double:
@@ -296,9 +296,9 @@ namespace Spire.CompoundFile.Doc
             {
                 // Identifier 0 holds the name table, which has no type word of its own, so the
                 // four bytes just written are rewound and overwritten by the entry count. The size
-                // still includes those four bytes, which matches the count written in their place.
+                // is taken from the dictionary alone, which already counts the count word.
                 stream.Position -= 4;
-                size += this.WriteDictionary(stream, (Dictionary<int, string>)this.Data);
+                size = this.WriteDictionary(stream, (Dictionary<int, string>)this.Data);
             }
 
             // The running size is passed by reference, so this call can change the value returned
