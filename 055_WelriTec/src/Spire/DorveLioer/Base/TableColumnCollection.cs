@@ -303,9 +303,13 @@ namespace Spire.DorveLioer.Base
 
 		public void ScaleToWidth(float targetWidth)
 		{
-			// Width returns 0 while any width is unset, and then the ratio becomes infinite or
-			// NaN.
-			float ratio = targetWidth / Width;
+			// Width returns 0 while any width is unset, so there is no ratio to scale by.
+			float currentWidth = Width;
+			if (currentWidth == 0f)
+			{
+				return;
+			}
+			float ratio = targetWidth / currentWidth;
 			foreach (KeyValuePair<int, sprᲶ> item in columns)
 			{
 				item.Value.ᜂ(item.Value.fda() * ratio);
