@@ -103,12 +103,13 @@ namespace Spire.Layouting
         }
 
         /// <summary>
-        /// fed starts at float.MaxValue and takes the first row's width, so a positive fed means at
-        /// least one row has been added; an empty table therefore never reports equal widths.
+        /// fed starts at float.MaxValue and takes the first row's width, so a positive fed below
+        /// float.MaxValue means at least one row has been added; an empty table therefore never
+        /// reports equal widths.
         /// </summary>
         public bool ᜐ()
         {
-            return this.widthsEqual && this.fed > 0f;
+            return this.widthsEqual && this.fed > 0f && this.fed != float.MaxValue;
         }
 
         public bool ᜈ()
@@ -1647,7 +1648,12 @@ namespace Spire.Layouting
                     go wp = p.ᜄ(j);
                     int start = j + extraSpan;
                     int end = start;
-                    // start can reach count when spans push past the last edge, which throws.
+                    // start can reach count when spans push past the last edge; the remaining
+                    // cells of the row are then left as they are.
+                    if (start >= count)
+                    {
+                        break;
+                    }
                     float oldWidth = (float)arrayList[start];
 
                     while (end < count)
