@@ -36,12 +36,16 @@ internal class StringListRecord {
 	}
 
 	/// <summary>
-	/// Writes the header size that was read, but never the padding bytes skipped on load.
+	/// Writes the header size that was read, with zero bytes in place of the padding skipped on load.
 	/// </summary>
 	internal void Write(System.IO.Stream stream) {
 		util.WriteInt32(stream, headerSize);
 		int count = strings.Count;
 		util.WriteInt32(stream, count);
+		if (headerSize > DefaultHeaderSize)
+		{
+			stream.Write(new byte[headerSize - DefaultHeaderSize], 0, headerSize - DefaultHeaderSize);
+		}
 		for (int i = 0; i < count; i++)
 		{
 			string str = strings[i];
