@@ -198,7 +198,7 @@ internal class SubdocumentStore : BinaryStreamHelper
         TextChunk result = new TextChunk();
         // Looks at most two entries ahead. Near the end of the table the index can pass the last
         // entry, so the lookup must tolerate that.
-        for (int i = num + 1; i <= num + 2; i++)
+        for (int i = num + 1; i <= num + 2 && i < sortedItemList.Count; i++)
         {
             TextChunk value = sortedItemList.GetByIndex(i);
             if (value.ᜀ() == 21)
