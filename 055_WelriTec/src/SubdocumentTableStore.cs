@@ -336,9 +336,9 @@ internal class SubdocumentTableStore : sprᴘ
         if (HeaderParagraphTable() != null)
         {
             A_0.គ((int)stream.Position);
-            // The header paragraph table reuses the main closing position A_1, unlike the
-            // character tables, which take separate ones.
-            WriteParagraphTable(HeaderParagraphTable(), A_1);
+            // The header paragraph table takes the header part's own closing position, as the
+            // header section table does.
+            WriteParagraphTable(HeaderParagraphTable(), headerEndPosition);
             A_0.ᝐ((int)(stream.Position - A_0.ᝦ()));
         }
     }
