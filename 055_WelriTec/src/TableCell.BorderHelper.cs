@@ -173,6 +173,6 @@ internal partial class DocumentXmlWriter
                 return i;
         }
         // Reached when the offset lies beyond the row's total width.
-        return 0;
+        return cellCount;
     }
 }
