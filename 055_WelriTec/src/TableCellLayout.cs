@@ -259,13 +259,13 @@ internal class TableCellLayout : PageContainer {
         }
         float rowTop = this.cell.OwnerRow.RowFormat.Paddings.Top;
         float rowBottom = this.cell.OwnerRow.RowFormat.Paddings.Bottom;
-        // The left inner padding is clamped at zero when the border is wider than the padding. The
-        // right side is not clamped and can go negative.
+        // The left and right inner paddings are clamped at zero when the border is wider than the
+        // padding.
         this.ᜀ().ᜂ((((left - leftBorder) <= 0f) ? 0f : (left - leftBorder)));
         // A zero top or bottom falls back to the row padding, and to zero when that is not
         // positive either.
         this.ᜀ().ᜁ(((top > 0f) ? top : ((rowTop > 0f) ? rowTop : 0f)));
-        this.ᜀ().ᜃ((right - rightBorder));
+        this.ᜀ().ᜃ((((right - rightBorder) <= 0f) ? 0f : (right - rightBorder)));
         this.ᜀ().ᜀ(((bottom > 0f) ? bottom : ((rowBottom > 0f) ? rowBottom : 0f)));
         this.ŉ().ᜂ((spacing + leftBorder));
         this.ŉ().ᜁ((spacing + topBorder));
@@ -411,7 +411,8 @@ internal class TableCellLayout : PageContainer {
         }
         // The last cell, or a cell whose following cells all continue a merge, sits on the table's
         // outer right edge.
-        if ((index >= lastCellIndex)) {
+        if (((index >= lastCellIndex) 
+                    || (nextIndex == index))) {
             if ((cellBorders.Right.BorderType != WelriTec.Documents.BorderStyle.None)) {
                 width = (cellBorders.Right.LineWidth / 2f);
             }
