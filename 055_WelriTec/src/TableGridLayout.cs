@@ -78,6 +78,10 @@ internal class TableGridLayout
 				// Spans and fixed widths take the cell's own width, and the column index is left
 				// unmoved for percentage widths or an empty grid.
 				int width = ((cellFormat.TwipCellWidth != 0) ? cellFormat.TwipCellWidth : GetCellWidth(cell, tableWidth, table._ColumnWidths, ref column, lastColumn));
+				if (cellFormat.TwipCellWidth != 0)
+				{
+					column = lastColumn;
+				}
 				cellFormat.TwipCellWidth = width;
 				position += GetCellFormat(cell).TwipCellWidth;
 				positions.ᜁ(position, null);
