@@ -71,10 +71,10 @@ internal partial class TableLayout : LayoutBase
         else if ((tableBounds.X + layout.Width) > pageWidth)
             xPos = pageWidth - layout.Width;
 
-        // The bottom overflow test comes before the negative-Y test, so a table taller than the
-        // page ends up with a negative Y.
+        // The bottom overflow test comes before the negative-Y test; a table taller than the
+        // page is placed at zero.
         if ((tableBounds.Y + layout.Height) > pageHeight)
-            yPos = pageHeight - layout.Height;
+            yPos = Math.Max(0, pageHeight - layout.Height);
         else if (tableBounds.Y < 0)
             yPos = 0;
 
@@ -206,10 +206,11 @@ internal partial class TableLayout : LayoutBase
                 continue;
 
             float bottom = size.Y + availableSpace.Height;
-            // The overlap test checks only whether the top or bottom edge of the layout falls
-            // inside the shape's vertical span.
+            // The overlap test checks whether the top or bottom edge of the layout falls inside
+            // the shape's vertical span, or the layout spans the whole shape.
             bool overlaps = (size.Y >= sibling.Y && size.Y < sibling.Bottom)
-                || (bottom >= sibling.Y && bottom < sibling.Bottom);
+                || (bottom >= sibling.Y && bottom < sibling.Bottom)
+                || (size.Y < sibling.Y && bottom >= sibling.Bottom);
             TextWrappingStyle style = PageExclusions.WrappingStyles[ii];
 
             if (overlaps
