@@ -94,10 +94,10 @@ internal partial class TableLayout : LayoutBase
             }
             else if (frameHeightRule == FrameSizeRule.Exact)
             {
-                // For an exact rule the bottom is the frame height itself and not a coordinate, so
-                // the height becomes frameHeightEx minus containerBounds.Top. With a frame height
-                // of 100 and a top of 20, the height is 80.
-                bottom = (double)frameHeightEx;
+                // For an exact rule the bottom is the container top plus the frame height, so
+                // the height equals frameHeightEx. With a frame height
+                // of 100 and a top of 20, the height is 100.
+                bottom = (double)containerBounds.Top + (double)frameHeightEx;
             }
             size = new SizeF((float)(right - (double)containerBounds.Left), (float)(bottom - (double)containerBounds.Top));
         }
