@@ -54,8 +54,9 @@ internal partial class TableLayout : LayoutBase
                                 && !prevBorders.Right.IsDefault
                                 && (prevBorders.Right.BorderType == WelriTec.Documents.BorderStyle.None || prevBorders.Right.BorderType == WelriTec.Documents.BorderStyle.Cleared))
                             {
-                                // Only colour, width and spacing are copied; the neighbour's
-                                // border type is left unchanged.
+                                // Border type, colour, width and spacing are copied to the
+                                // neighbour.
+                                prevBorders.Right.BorderType = borders.Right.BorderType;
                                 prevBorders.Right.Color = borders.Right.Color;
                                 prevBorders.Right.LineWidth = borders.Right.LineWidth;
                                 prevBorders.Right.Space = borders.Right.Space;
