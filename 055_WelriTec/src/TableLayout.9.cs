@@ -359,7 +359,7 @@ internal partial class TableLayout : LayoutBase
 			LayoutBox previousRow = BodyLayout.ᜆ()[i - 1];
 			bool previousIsHeader = ((object)previousRow.ᜑ() as WelriTec.TableRow).IsHeader;
 			int column = FindGridColumn(rowIndex, columnIndex, i - 1);
-			if (previousRow.ᜆ().Count - 1 <= column)
+			if (previousRow.ᜆ().Count <= column)
 			{
 				return true;
 			}
