@@ -170,11 +170,11 @@ internal partial class TableLayouter : LayoutBase
             {
                 return;
             }
-            // The next part starts two rows on, skipping the row that follows, and only while at
-            // least two rows are still left.
-            if (get_CellIndex() < get_ParentContext().ᜃ() - 2)
+            // The next part starts at the row that follows, and only while at least one row is
+            // still left.
+            if (get_CellIndex() < get_ParentContext().ᜃ() - 1)
             {
-                bob = new CellSequence(get_ParentContext(), get_CellIndex() + 2);
+                bob = new CellSequence(get_ParentContext(), get_CellIndex() + 1);
             }
             boa = LayoutState.Splitted;
             ArrangeFloatingObjects(ContentContainer);
