@@ -107,6 +107,7 @@ internal class TableStyle2 : Style, IStyleFormats, IStyle {
         // The base clone would share these format objects with this style, so each one is rebuilt,
         // filled from this style's values and pointed at the clone.
         TableStyle2 clone = (TableStyle2)base.CloneImpl();
+        clone.conditionalFormats = new Dictionary<ConditionalFormattingCode, ConditionalFormatting>(conditionalFormats);
         clone.paragraph = new ParagraphFormat((IDocument)Document);
         clone.paragraph.ImportContainer(this.Paragraph());
         clone.paragraph.a(clone);
