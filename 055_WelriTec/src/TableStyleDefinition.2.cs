@@ -154,15 +154,15 @@ internal partial class TableStyleDefinition : WelriTec.Documents.Style,ITableSty
 
         obj.m_borderFormat = new BorderFormat(Document);
         obj.m_borderFormat.ImportContainer(this.BorderFormat());
-        obj.m_borderFormat.SetOwner(this);
+        obj.m_borderFormat.SetOwner(obj);
 
         obj.m_shadingFormat = new TableStyleShadingFormat(Document);
         obj.m_shadingFormat.ImportContainer(this.ShadingFormat());
-        obj.m_shadingFormat.SetOwner(this);
+        obj.m_shadingFormat.SetOwner(obj);
 
         obj.m_cellFormat = new TableStyleCellFormat(Document);
         obj.m_cellFormat.ImportContainer(this.CellFormat());
-        obj.m_cellFormat.SetOwner(this);
+        obj.m_cellFormat.SetOwner(obj);
 
         return obj;
     }
