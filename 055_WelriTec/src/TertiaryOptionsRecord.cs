@@ -622,11 +622,15 @@ internal partial class TertiaryOptionsRecord : EscherRecord2
 	{
 		TertiaryOptionsRecord obj = new TertiaryOptionsRecord(document);
 		EscherProperty key = null;
-		// The clone holds the same property objects as the source, so changing a property's value
-		// through one record is visible in the other.
+		// Simple properties are copied, so setting a value through one record does not change the
+		// other; other property objects are shared with the source.
 		foreach (EscherProperty value in properties.Values)
 		{
 			key = value;
+			if (value is SimpleProperty simpleProperty)
+			{
+				key = new SimpleProperty(simpleProperty.GetId(), valIsBlip: false, simpleProperty.GetValue());
+			}
 			obj.properties.AddProperty(key);
 		}
 		obj.document = document;
