@@ -108,11 +108,10 @@ internal class TextBoxFormatConverter
         if (value != uint.MaxValue)
             format.WrappingMode = (WelriTec.WrapMode)(int)value;
         value = container.GetUIntProperty(191);
-        // Passes only when bit 1 is set and bits 2 to 4 are clear, so 2 gives true while 3 (bit 0
-        // is ignored, giving 2) and 6 give false and true respectively. An absent value resets the
-        // flag to false instead of keeping the previous one.
+        // Passes when bit 1 is set, whatever the other bits, so 2, 3 and 6 all give true. An
+        // absent value resets the flag to false instead of keeping the previous one.
         if (value != uint.MaxValue)
-            format.IsFitShapeToText = (value & 31) >> 1 == 1;
+            format.IsFitShapeToText = (value & 2) == 2;
         else
             format.IsFitShapeToText = false;
         value = container.GetUIntProperty(136);
