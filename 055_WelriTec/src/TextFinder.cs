@@ -307,14 +307,14 @@ class TextFinder
 
             startMatchIndex = result.Index;
             endMatchIndex = startMatchIndex + result.Length;
-            // This branch handles a match that covers the whole joined text. Only paragraphs whose
-            // own length equals the match length get a full selection.
+            // This branch handles a match that covers the whole joined text. Every paragraph with
+            // text gets a full selection.
             if (startMatchIndex == 0 && endMatchIndex == txtcontent.Length)
             {
                 select = new SelectionList();
                 foreach (var spare in paragraphs)
                 {
-                    if (result.Length == spare.Text.Length)
+                    if (result.Length == spare.Text.Length || spare.Text.Length > 0)
                         select.Add(new TextSelection(spare, 0, spare.Text.Length));
                 }
             }
@@ -375,7 +375,7 @@ class TextFinder
                     selections = new SelectionList();
                     selStart = mstart - startIndex;
                 }
-                if (startIndex <= mend && mend <= endIndex + 1)
+                if (startIndex <= mend && mend <= endIndex)
                 {
                     selEnd = mend - startIndex;
                 }
