@@ -269,15 +269,14 @@ internal class TextMatcher
         int startIndex = resultMatch.Index;
         int endIndex = startIndex + resultMatch.Length;
         TextSelectionList resultSets;
-        // When the match covers all joined text, only paragraphs whose own length equals the match
-        // length are selected, so for two non-empty paragraphs the result is empty and null is
-        // returned.
+        // When the match covers all joined text, every non-empty paragraph is selected in full
+        // (all paragraphs when the match itself is empty).
         if (startIndex == 0 && endIndex == txt.Length)
         {
             resultSets = new TextSelectionList();
             foreach (Paragraph para in _pList)
             {
-                if (resultMatch.Length == para.Text.Length)
+                if (resultMatch.Length == para.Text.Length || para.Text.Length > 0)
                     resultSets.Add(new TextSelection(para, 0, para.Text.Length));
             }
         }
@@ -342,9 +341,9 @@ internal class TextMatcher
                 indexS = selectionStart - patternParaS;
             }
 
-            // The end may sit one past a paragraph's range, so indexE can exceed Text.Length by
-            // one; the checks below only use it when it is within the text.
-            if (patternParaS <= selectionEnd && selectionEnd <= patternParaE + 1)
+            // The end is taken only when it falls within the paragraph's range, so indexE never
+            // exceeds Text.Length.
+            if (patternParaS <= selectionEnd && selectionEnd <= patternParaE)
                 indexE = selectionEnd - patternParaS;
 
             if (indexS == -1 && indexE == -1)
