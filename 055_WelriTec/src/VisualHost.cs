@@ -17,6 +17,7 @@ class VisualHost : FrameworkElement {
         }
         catch
         {
+            throw;
         }
 	}
 	protected override Visual GetVisualChild(int index) {
