@@ -412,15 +412,14 @@ internal class SortableCellKey : IComparable
 	public int CompareTo(object A_0)
 	{
 		SortableCellKey obj = (SortableCellKey)A_0;
-		// Equal ends always sort this key first, and so does an ascending other key, so the order
-		// depends on which side is compared.
+		// Ascending keys sort after the others; keys with equal ends compare as equal.
+		if (GetAscending() != obj.GetAscending())
+		{
+			return GetAscending() ? 1 : -1;
+		}
 		if (GetEnd() == obj.GetEnd())
 		{
-			return -1;
-		}
-		if (obj.GetAscending())
-		{
-			return -1;
+			return 0;
 		}
 		return GetEnd().CompareTo(obj.GetEnd());
 	}
