@@ -209,7 +209,7 @@ partial class sprᷯ : sprℾ
             || (ᜆ() is spr᭘ && (ᜆ() as spr᭘).GetText() != null && (ᜆ() as spr᭘).GetText().Length == 1);
 
         float availableWidth;
-        if (isSingleCharacter && textRange.OwnerParagraph != null)
+        if (isSingleCharacter && textRange != null && textRange.OwnerParagraph != null)
         {
             if (textRange.OwnerParagraph.IsInCell)
             {
