@@ -218,6 +218,10 @@ internal partial class sprᷞ : sprℬ
         {
             textRange = (ᜅ() as spr᭑).Source as TextRange;
         }
+        if (textRange == null)
+        {
+            return false;
+        }
         Paragraph paragraph = textRange.OwnerParagraph != null ? textRange.OwnerParagraph : textRange.OwnerEmptyParagraph;
         if (paragraph == null || !(paragraph.Owner is TableCell))
         {
