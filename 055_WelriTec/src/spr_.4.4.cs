@@ -217,13 +217,13 @@ internal class sprᷞ : sprℬ
 	private void LayoutLine(sprᨰ line, float offset)
 	{
 		sprᨰ[] parts = null;
-		// Here the line is not split, so both parts hold the same line.
+		// Here the line is not split, so only the first part holds the line.
 		if (ekg() is sprᦕ)
 		{
 			parts = new sprᨰ[]
 			{
 				line,
-				line
+				null
 			};
 		}
 		else
