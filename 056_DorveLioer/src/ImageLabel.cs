@@ -41,5 +41,6 @@ internal class ImageLabel : Label
         this.Visible = false;
         Thread.Sleep(10);
         this.Visible = true;
+        base.OnLocationChanged(e);
     }
 }
