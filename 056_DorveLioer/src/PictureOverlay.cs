@@ -81,6 +81,7 @@ internal class PictureOverlay : Control
         this.Visible = false;
         Thread.Sleep(10);
         this.Visible = true;
+        base.OnLocationChanged(e);
     }
 
     /// <summary>
