@@ -100,6 +100,10 @@ namespace Spire.DorveLioer.Forms
         {
             get
             {
+                if (m_graphics != null)
+                    m_graphics.Dispose();
+                if (m_page != null)
+                    m_page.Dispose();
                 m_page = new System.Drawing.Bitmap(
                     (int)this.Width,
                     (int)this.Height);
@@ -165,6 +169,7 @@ namespace Spire.DorveLioer.Forms
                 // Centres the scaled page in the widest page's width: with PagesMaxWidth 800,
                 // Width 600 and zoom 1.0, the offset is 100; a page wider than the maximum gives a
                 // negative offset.
+                this.errorText = null;
                 float translateX = (float)(PagesMaxWidth - Width * zoomFactor) / 2;
                 {
 
@@ -174,15 +179,23 @@ namespace Spire.DorveLioer.Forms
                     Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                     // Saving the state lets the translate and scale apply to this page only, so
                     // later pages start from the caller's transform.
-                    System.Drawing.Drawing2D.GraphicsState gs = graphic.Save();
+                    System.Drawing.Drawing2D.GraphicsState gs = null;
+                    try
+                    {
+                        gs = graphic.Save();
 
-                    graphic.TranslateTransform((float)translateX, 0);
-                    graphic.ScaleTransform(zoomFactor, zoomFactor);
-                    // Only Bounds.Y is used; the horizontal position comes entirely from
-                    // translateX.
-                    graphic.DrawImage(m_page, 0, Bounds.Y);
-                    graphic.Restore(gs);
-                    Thread.CurrentThread.CurrentCulture = currentCultureInfo;
+                        graphic.TranslateTransform((float)translateX, 0);
+                        graphic.ScaleTransform(zoomFactor, zoomFactor);
+                        // Only Bounds.Y is used; the horizontal position comes entirely from
+                        // translateX.
+                        graphic.DrawImage(m_page, 0, Bounds.Y);
+                    }
+                    finally
+                    {
+                        if (gs != null)
+                            graphic.Restore(gs);
+                        Thread.CurrentThread.CurrentCulture = currentCultureInfo;
+                    }
                 }
             }
             catch (Exception ex)
@@ -190,8 +203,8 @@ namespace Spire.DorveLioer.Forms
                 Debug.WriteLine(ex.Message + "\n" + ex.StackTrace);
                 this.errorText = ex.StackTrace;
             }
-            // errorText stays set after the first failure, so every later Draw resets the caller's
-            // transform to a one-unit offset.
+            // errorText is set only when this Draw failed, in which case the caller's transform is
+            // reset to a one-unit offset.
             if (this.errorText != null)
             {
                 graphic.ResetTransform();
