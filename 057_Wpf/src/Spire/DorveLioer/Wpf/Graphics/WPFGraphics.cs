@@ -202,7 +202,8 @@ namespace Spire.DorveLioer.Wpf.Graphics
         /// <param name="name">Font family name</param>
         public WpfFontFamily(string name)
         {
-            // Only the wrapped family is set here; the name field is left unassigned.
+            // The given name is kept as the family name alongside the wrapped family.
+            familyName = name;
             NativeFamily = new System.Windows.Media.FontFamily(name);
         }
         /// <summary>
