@@ -75,7 +75,7 @@ internal class QuotedPrintableWriter : System.IO.TextWriter, IStreamInfo {
         if (pendingWhitespace == 32 || pendingWhitespace == 9) {
             // Holding back the space lets a fold replace it, so a line never ends in whitespace;
             // the word is placed on the current line only if it still fits within 76.
-            if (lineLength + value.Length <= Capacity) {
+            if (lineLength + 1 + value.Length <= Capacity) {
                 lineBreak[2] = pendingWhitespace;
                 stream.Write(lineBreak, 2, 1);
                 lineLength++;
