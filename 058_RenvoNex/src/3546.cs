@@ -214,12 +214,12 @@ internal class RecordReader : NodeResolver
             this.reader = reader;
             byte[] headerData = this.reader.ReadValue(key);
             RecordHeader header = new RecordHeader(headerData);
-            buffer = this.reader.ReadValue(header.Id());
             leafIndex = 0;
             leafIds = new List<uint>();
             // Leaf ids are collected depth-first, which keeps them in the same order as the tree,
             // so rows are returned in key order.
             CollectLeaves(header.Id(), (int)header.Level());
+            buffer = leafIds.Count > 0 ? this.reader.ReadValue(new PropertyTag(leafIds[0])) : new byte[0];
             offset = 0;
         }
 
