@@ -335,7 +335,7 @@ internal enum ItemPropertyPath {
     ContactsOfficeLocation,
     [System.Xml.Serialization.XmlEnumAttribute("contacts:PhoneNumbers")]
     ContactsPhoneNumbers,
-    [System.Xml.Serialization.XmlEnumAttribute("contacts:_postalAddresses")]
+    [System.Xml.Serialization.XmlEnumAttribute("contacts:PostalAddresses")]
     ContactsPostalAddresses,
     [System.Xml.Serialization.XmlEnumAttribute("contacts:PostalAddressIndex")]
     ContactsPostalAddressIndex,
@@ -403,7 +403,7 @@ internal enum ItemPropertyPath {
     ConversationGlobalItemClasses,
     [System.Xml.Serialization.XmlEnumAttribute("conversation:ImportanceType")]
     ConversationImportanceType,
-    [System.Xml.Serialization.XmlEnumAttribute("conversation:_globalImportanceType")]
+    [System.Xml.Serialization.XmlEnumAttribute("conversation:GlobalImportanceType")]
     ConversationGlobalImportanceType,
     [System.Xml.Serialization.XmlEnumAttribute("conversation:ItemIds")]
     ConversationItemIds,
