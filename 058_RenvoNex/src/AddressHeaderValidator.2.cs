@@ -177,6 +177,7 @@ internal static class AddressHeaderValidator
 					startOffset = 0;
 					position = -1;
 					index++;
+					startIndex++;
 				}
 
 				while (index < addressTokens.Count)
@@ -230,6 +231,7 @@ internal static class AddressHeaderValidator
 					else
 					{
 						index++;
+						continue;
 					}
 					index++;
 				}
