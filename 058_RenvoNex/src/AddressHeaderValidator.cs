@@ -291,7 +291,7 @@ static class AddressHeaderValidator
 
             if ((bracket = addressTokens[ti].Value.IndexOfAny(brackets, position)) < 0)
             {
-                if (position > 0 && position < addressTokens[first].Value.Length)
+                if (position > 0 && position <= addressTokens[first].Value.Length)
                 {
                     var rest = addressTokens[ti].Value.Substring(position, addressTokens[ti].Value.Length - position).Trim(_trimmableWhiteSpace);
                     if (!string.IsNullOrEmpty(rest))
@@ -483,6 +483,7 @@ static class AddressHeaderValidator
                     start = 0;
                     position = -1;
                     ti++;
+                    first++;
                 }
 
                 // - search the end of the group.
@@ -490,9 +491,8 @@ static class AddressHeaderValidator
                 {
                     if (WeekdayCode.Atom != addressTokens[ti].Type)
                     {
-                        // This steps over two tokens at a time when the current one is not an
-                        // Atom.
-                        ti += 2;
+                        // Tokens that are not Atoms are stepped over one at a time.
+                        ti++;
                         continue;
                     }
 
@@ -751,7 +751,7 @@ static class AddressHeaderValidator
             }
             if (at > 0)
             {
-                var text = routeTokens[ti].Value.Substring(at, at - start).Trim(_trimmableWhiteSpace);
+                var text = routeTokens[ti].Value.Substring(start, at - start).Trim(_trimmableWhiteSpace);
                 if (!string.IsNullOrEmpty(text))
                     domainTokens.Add(new AddressToken(WeekdayCode.Atom, text));
             }
