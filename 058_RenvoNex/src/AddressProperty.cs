@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// One card address; the seven parts keep the fixed ADR order: PO box, extended, street, locality,
@@ -261,16 +262,33 @@ internal sealed class AddressProperty
 			this.GetCountry()
 		};
 		property.SetEncodedValue(VCardProperty.JoinSemicolons(array));
-		// A TYPE parameter is written only when the flags lie in this range and FormatType has a
-		// name for them, so a combination like WORK|PREF can produce "TYPE=" with nothing after
-		// it.
+		// A TYPE parameter is written only when the flags lie in this range; a combination like
+		// WORK|PREF is written as a comma-separated list of its type names.
 		if (this.types > ResponseFlags.None && this.types <= ResponseFlags.INTL)
 		{
 			property.SetValues(new[]
 			{
-				string.Format("TYPE={0}", this.FormatType(this.types).Replace(" ", string.Empty))
+				string.Format("TYPE={0}", this.FormatTypeList(this.types).Replace(" ", string.Empty))
 			});
 		}
 		return property;
+	}
+
+	private string FormatTypeList(ResponseFlags value)
+	{
+		ResponseFlags[] flags = new[]
+		{
+			ResponseFlags.PREF, ResponseFlags.WORK, ResponseFlags.HOME, ResponseFlags.POSTAL,
+			ResponseFlags.DOM, ResponseFlags.INTL, ResponseFlags.PARCEL
+		};
+		List<string> names = new List<string>();
+		foreach (ResponseFlags flag in flags)
+		{
+			if ((value & flag) == flag)
+			{
+				names.Add(this.FormatType(flag));
+			}
+		}
+		return string.Join(",", names.ToArray());
 	}
 }
