@@ -30,11 +30,11 @@ internal sealed class AgentProperty
 				// restores CRLF line breaks and plain semicolons so the text can be parsed as a
 				// card.
 				string s = line.Value.Replace("\n", "\r\n").Replace("\\;", ";");
-				MemoryStream stream = new MemoryStream(Encoding.ASCII.GetBytes(s));
+				MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(s));
 				VCardDocument document;
 				try
 				{
-					document = VCardSerializer.Read(stream, Encoding.ASCII);
+					document = VCardSerializer.Read(stream, Encoding.UTF8);
 				}
 				finally
 				{
