@@ -33,10 +33,10 @@ internal sealed class AgentProperty
 		// Inline agent text carries bare newlines and escaped semicolons; restoring CRLF lets
 		// ReadStream split it into lines. This is the reverse of ToContentLine.
 		text = text.Replace("\n", "\r\n").Replace("\\;", ";");
-		MemoryStream memoryStream = new MemoryStream(Encoding.ASCII.GetBytes(text));
+		MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(text));
 		try
 		{
-			headers = VCardFile.ReadStream(memoryStream, Encoding.ASCII);
+			headers = VCardFile.ReadStream(memoryStream, Encoding.UTF8);
 		}
 		finally
 		{
