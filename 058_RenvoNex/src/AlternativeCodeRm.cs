@@ -10,9 +10,6 @@ internal class CalendarTextHelper
 	{
 		input = input.Replace("\r\n ", "");
 		input = input.Replace("\n ", "");
-		// Removes every remaining space, not only folding spaces, so spaces inside values such as
-		// summaries are lost too.
-		input = input.Replace(" ", "");
 		input = input.Replace("\r\n", "\n");
 		return input;
 	}	
@@ -39,7 +36,8 @@ internal class CalendarTextHelper
 
 	internal static DateTime ParseDateTime(string input)
 	{
-		// Dropping the UTC marker means the result is read as an unspecified local time.
+		// The UTC marker is noted before it is dropped so the result keeps its UTC kind.
+		bool isUtc = input.EndsWith("Z");
 		input = input.Replace("Z", "");
 		if (input.IndexOf("T") == -1)
 		{
@@ -60,7 +58,8 @@ internal class CalendarTextHelper
 				datetimePart.Substring(0, 4),
 				" ",
 				datetimePart.Substring(8, 6).Insert(4, ":").Insert(2, ":")),
-				CultureInfo.InvariantCulture);
+				CultureInfo.InvariantCulture,
+				isUtc ? DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal : DateTimeStyles.None);
 		}
 		catch (FormatException)
 		{
