@@ -147,7 +147,7 @@ internal class AppointmentFormatter
 	{
 		get
 		{
-			return plainText;
+			return !plainText;
 		}
 	}
 
