@@ -378,10 +378,10 @@ internal sealed class AppointmentItem : IAttachmentHost
 		// A data block that starts with this 12-byte signature carries a text UID; anything else
 		// is rendered as hex below.
 		byte[] signature = new byte[] { 118, 67, 97, 108, 45, 85, 105, 100, 1, 0, 0, 0 };
-		bool isVCalUid = true;
-		// The loop reads data[0..11] without checking dataLength, so a data block shorter than 12
-		// bytes makes this comparison throw IndexOutOfRangeException.
-		for (int i = 0; i < signature.Length; i++)
+		bool isVCalUid = dataLength >= signature.Length;
+		// A data block shorter than the signature cannot carry a text UID, so the comparison is
+		// skipped for it.
+		for (int i = 0; isVCalUid && i < signature.Length; i++)
 		{
 			if (data[i] != signature[i])
 			{
@@ -391,7 +391,7 @@ internal sealed class AppointmentItem : IAttachmentHost
 		}
 
 		if (isVCalUid)
-			return Encoding.UTF8.GetString(data, 13, dataLength - 13);
+			return Encoding.UTF8.GetString(data, signature.Length, dataLength - signature.Length);
 
 		// The hex form covers the whole identifier, header included, not only the data block; for
 		// example, a 56-byte identifier gives a 112-character UID.
@@ -449,9 +449,8 @@ internal sealed class AppointmentItem : IAttachmentHost
 
 	public void SaveToStream(Stream stream, SingleOption format)
 	{
-		// Text is always encoded as ASCII on this path, so characters outside ASCII are replaced
-		// during encoding.
-		WriteCalendar(stream, format, Encoding.ASCII);
+		// Text is always encoded as UTF-8 on this path, so characters outside ASCII are kept.
+		WriteCalendar(stream, format, Encoding.UTF8);
 	}
 
 	// The name MeetingRequestConverter writes the meeting request's calendar by; DefaultMode has one value, the one format
