@@ -126,13 +126,28 @@ internal class AsyncHelper
         else
         {
             DateTime now = DateTime.UtcNow;
-            Thread thread = new Thread(new ThreadStart(session.EnsureReady));
+            Exception readyError = null;
+            Thread thread = new Thread(new ThreadStart(() =>
+            {
+                try
+                {
+                    session.EnsureReady();
+                }
+                catch (Exception e)
+                {
+                    readyError = e;
+                }
+            }));
             thread.Start();
             bool flag2 = !thread.Join(timeout);
             if (flag2)
             {
                 thread.Abort();
                 throw new ImapTimeoutException(text);
+            }
+            if (readyError != null)
+            {
+                throw readyError;
             }
             // The time spent waiting for readiness is taken from the budget, so both steps
             // together share one timeout; 1000 ms with 300 used leaves 700 for the command.
@@ -159,12 +174,19 @@ internal class AsyncHelper
             if (flag5)
             {
                 thread2.Abort();
-                // Waits for the aborted thread to end so Results is read after the worker has
-                // stopped writing it; the partial responses go onto the exception.
-                thread2.Join();
+                // Waits a bounded time for the aborted thread to end so Results is read only after
+                // the worker has stopped writing it; the partial responses then go onto the exception.
+                bool stopped = thread2.Join(timeout);
                 ImapTimeoutException ex = new ImapTimeoutException(text);
-                ex.SetResponses(runner.Response.Results);
+                if (stopped)
+                {
+                    ex.SetResponses(runner.Response.Results);
+                }
                 throw ex;
+            }
+            if (runner.Error != null)
+            {
+                throw runner.Error;
             }
             result = runner.Response.Results;
         }
@@ -187,9 +209,18 @@ internal class AsyncHelper
 
         public void RunCommand()
         {
-            this.Response.Execute();
+            try
+            {
+                this.Response.Execute();
+            }
+            catch (Exception e)
+            {
+                this.Error = e;
+            }
         }
 
         public QueryCommand Response;
+
+        public Exception Error;
     }
 }
