@@ -299,20 +299,26 @@ internal class AsyncResult2<TResult> : AsyncResultBase
 
     private void RunTypedWork(IAsyncResult asyncResult)
     {
+        TResult value;
+
         try
         {
             // A result is stored only when the work returns normally; on failure the default
             // result remains and EndInvoke throws instead.
-            SetResult(ExecuteTypedWork(asyncResult), false);
+            value = ExecuteTypedWork(asyncResult);
         }
         catch (TargetInvocationException e)
         {
             Complete(e.InnerException, false);
+            return;
         }
         catch (Exception e)
         {
             Complete(e, false);
+            return;
         }
+
+        SetResult(value, false);
     }
 
     // Overridden by sub-classes to perform the actual work and return its result.
