@@ -74,8 +74,8 @@ internal static class AtomicOperations
         int previous;
         do
         {
-            previous = current & mask;
-            current = Interlocked.CompareExchange(ref location, previous & value, previous);
+            previous = current;
+            current = Interlocked.CompareExchange(ref location, (previous & mask) & value, previous);
         }
         while (previous != current);
         return current;
@@ -87,8 +87,8 @@ internal static class AtomicOperations
         int previous;
         do
         {
-            previous = current & mask;
-            current = Interlocked.CompareExchange(ref location, previous | value, previous);
+            previous = current;
+            current = Interlocked.CompareExchange(ref location, (previous & mask) | value, previous);
         }
         while (previous != current);
         return current;
@@ -100,8 +100,8 @@ internal static class AtomicOperations
         int previous;
         do
         {
-            previous = current & mask;
-            current = Interlocked.CompareExchange(ref location, previous ^ value, previous);
+            previous = current;
+            current = Interlocked.CompareExchange(ref location, (previous & mask) ^ value, previous);
         }
         while (previous != current);
         return current;
@@ -144,8 +144,8 @@ internal static class AtomicOperations
         int previous;
         do
         {
-            previous = current & mask;
-            current = Interlocked.CompareExchange(ref location, previous + addend, previous);
+            previous = current;
+            current = Interlocked.CompareExchange(ref location, (previous & mask) + addend, previous);
         }
         while (previous != current);
         return current;
