@@ -67,6 +67,7 @@ internal class AttachmentProperty : CalendarProperty
         // With an ENCODING parameter the text is inline data, not a link, so no Uri is built.
         if (GetParameter("ENCODING") != null)
         {
+            data = (sbyte[])(Array)Convert.FromBase64String(value);
             return;
         }
         // Relative or absolute text both parse; a malformed string makes the Uri constructor
