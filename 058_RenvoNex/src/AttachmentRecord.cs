@@ -35,7 +35,7 @@ internal sealed class AttachmentRecord
 		{
 			return Encoding.Unicode.GetString(Properties().EntryByKey(Constants.SubjectUnicode).Bytes());
 		}
-		if (Properties().ContainsKey(Constants.SubjectAnsiTag))
+		if (Properties().ContainsKey(Constants.SubjectAnsi))
 		{
 			return Encoding.ASCII.GetString(Properties().EntryByKey(Constants.SubjectAnsi).Bytes());
 		}
