@@ -46,7 +46,7 @@ internal partial class AuthenticatingSslStream : SslStream
     {
         try
         {
-            AuthenticateAsClient(targetHost, clientCertificates, SslProtocols.Default, false);
+            AuthenticateAsClient(targetHost, clientCertificates, SslProtocols.Tls12, false);
         }
         catch (Exception ex)
         {
