@@ -92,7 +92,7 @@ internal partial class Base64Decoder : EncoderBase
                 continue;
             }
 
-            if (quantumCount == 4 || flush)
+            if (quantumCount == 4 || (flush && quantumCount > 0))
             {
                 // A partial final quantum is padded with zero bits, so two characters (12 bits)
                 // produce one byte and three produce two.
