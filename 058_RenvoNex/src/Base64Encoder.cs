@@ -82,7 +82,7 @@ internal partial class Base64Encoder : TransformBase
                 }
                 // A group of n characters gives n - 1 bytes. Any bytes that do not fit stay
                 // pending for the next call.
-                pendingBytes = charCount - 1;
+                pendingBytes = Math.Max(0, charCount - 1);
                 byteIndex = 0;
                 while (pendingBytes > 0 && space > 0)
                 {
