@@ -239,6 +239,7 @@ internal class Base64Encoder2 : TransformBase
 		groupsInLine = 0;
 		byteCount = 0;
 		bitBuffer = 0L;
+		lineBreakPending = false;
 	}
 
 	private void EncodePending()
