@@ -220,15 +220,18 @@ internal  class BatchMailSender : IDisposable
 	public void StartWorkers()
 	{
 		// Clears the stop flag and the completed count so a new round can run. The posted count is
-		// only incremented here, and Flushed compares against it.
+		// set here before any worker is posted, and Flushed compares against it.
 		m_processingMessagesAfterFailure = false;
-		m_completedWorkItems = 0;
 		int threadPoolMaxThreads = m_threadPoolMaxThreads;
+		lock (m_parentWorkItemsObject)
+		{
+			m_completedWorkItems = 0;
+			m_postedWorkItems = threadPoolMaxThreads;
+		}
 		int postedWorkItems = 0;
 		while (postedWorkItems < threadPoolMaxThreads)
 		{
 			ThreadPool.QueueUserWorkItem(new WaitCallback(SendLoop));
-			Interlocked.Increment(ref m_postedWorkItems);
 			postedWorkItems++;
 		}
 	}
@@ -252,6 +255,7 @@ internal  class BatchMailSender : IDisposable
 		lock (m_failedMessages.GetSyncRoot())
 		{
 			m_failedMessages.Clear();
+			m_messageFailingReasons.Clear();
 		}
 		ResetCounters();
 	}
@@ -273,6 +277,7 @@ internal  class BatchMailSender : IDisposable
 
 		// The collections are swapped under the lock, so workers still running add to fresh ones.
 		// The exception carries the old messages and reasons, which are matched by index.
+		lock (m_parentWorkItemsObject)
 		lock (m_failedMessages.GetSyncRoot())
 		{
 			if (m_failedMessages.Count > 0)
@@ -338,7 +343,7 @@ internal  class BatchMailSender : IDisposable
 									message = m_messageImpl[0];
 									m_messageImpl.RemoveAt(0);
 								}
-								if (m_messageImpl.Count == 0)
+								if (message != null && m_messageImpl.Count == 0)
 								{
 									// The worker that empties the queue raises Drained. The
 									// handler itself runs later on a pool thread, not under this
@@ -369,6 +374,7 @@ internal  class BatchMailSender : IDisposable
 								Interlocked.Increment(ref m_failedMessagesCount);
 								// The message and its reason are added under the same lock, so
 								// their indexes stay aligned.
+								lock (m_parentWorkItemsObject)
 								lock (m_failedMessages.GetSyncRoot())
 								{
 									m_failedMessages.Add(message);
@@ -379,6 +385,7 @@ internal  class BatchMailSender : IDisposable
 							{
 								Interlocked.Decrement(ref m_messagesCurrentlyBeingProcessed);
 								Interlocked.Increment(ref m_failedMessagesCount);
+								lock (m_parentWorkItemsObject)
 								lock (m_failedMessages.GetSyncRoot())
 								{
 									m_failedMessages.Add(message);
