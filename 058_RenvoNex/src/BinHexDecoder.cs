@@ -42,7 +42,7 @@ internal class BinHexDecoder : TransformBase {
     /* 12 */ 11, /* 13 */ 12, /* 14 */ 127, /* 15 */ 127, 
     /* 16 */ 13, /* 17 */ 14, /* 18 */ 15, /* 19 */ 16, 
     /* 20 */ 17, /* 21 */ 18, /* 22 */ 19, /* 23 */ 127, 
-    /* 24 */ 20, /* 25 */ 21, /* 26 */ 22, /* 27 */ 127, 
+    /* 24 */ 20, /* 25 */ 21, /* 26 */ 127, /* 27 */ 127, 
     /* 28 */ 127, /* 29 */ 127, /* 30 */ 127, /* 31 */ 127, 
     /* 32 */ 22, /* 33 */ 23, /* 34 */ 24, /* 35 */ 25, 
     /* 36 */ 26, /* 37 */ 27, /* 38 */ 28, /* 39 */ 29, 
@@ -336,7 +336,8 @@ internal class BinHexDecoder : TransformBase {
 
         if (k < lineLength) {
           if (lineLength - k < BinHexHeader.Length || !TransformBase.frn(lineBuffer, k, BinHexHeader, BinHexHeader.Length)) {
-            throw new BinHexException("DecoderLineCorrupt");
+            lineLength = 0;
+            continue;
           }
 
           state = Crc16.CrcStage.LookingForColon;
