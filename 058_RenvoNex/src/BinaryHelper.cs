@@ -270,7 +270,7 @@ internal class BinaryHelper {
     public static bool TryParseInt32(string value, CultureInfo culture, out int result) {
         result = 0;
         double parsed;
-        if (double.TryParse(value, NumberStyles.Integer, culture, out parsed)) {
+        if (double.TryParse(value, NumberStyles.Integer, culture, out parsed) && parsed >= int.MinValue && parsed <= int.MaxValue) {
             result = (int) parsed;
             return true;
         }
