@@ -56,7 +56,10 @@ internal class BinaryPackageWriter : ResourceBase
 				encoder.Append(Message);
 			}
 		}
-		encoder.Append();
+		if (encoder != null)
+		{
+			encoder.Append();
+		}
 	}
 
 	private void OpenWriter(string text, CharStreamDecoder decoder)
