@@ -202,8 +202,8 @@ class BlockChain : Chunk
 				return UpdateBlock (nodeId, last.Descriptor.Stream, combined, file);
 			}
 		}
-		// Null when every block is already full.
-		return null;
+		// When every block is already full the data starts a new block.
+		return AppendBlock (nodeId, data, file);
 	}
 
 	/// <summary>
