@@ -54,7 +54,9 @@ internal class BlockReadStream : System.IO.Stream {
     #endregion
     #region Methods and constructors
     public override void Close() {
-        InnerStream.Close();
+        if (InnerStream != null) {
+            InnerStream.Close();
+        }
         InnerStream = null;
         Window = null;
     }
