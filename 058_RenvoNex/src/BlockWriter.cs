@@ -331,6 +331,7 @@ internal class BlockWriter : Block2
 			if (lastBlock != null && lastBlock.Data.Length + data.Length <= MaxBlockDataSize)
 			{
 				byte[] combined = ByteArrayHelper.qlj(lastBlock.Data, data);
+				this.TotalSize = this.TotalSize + (uint)data.Length;
 				return this.AppendBlock(nodeId, lastBlock.Header.BlockReference, combined, store);
 			}
 		}
