@@ -85,7 +85,7 @@ internal class BufferState : IDisposable {
 			return;
 		}
 
-		if(kind == TabRun) {
+		if(kind == TabRun || kind == OtherWhitespaceRun) {
 			// A quoting-level run is written only before the first content of a line, and only
 			// when the depth differs from the last one emitted.
 			if(PendingLength == 0 && LastTokenEnd != RunCount) {
@@ -100,7 +100,7 @@ internal class BufferState : IDisposable {
 			return;
 		}
 
-		if(kind == OtherWhitespaceRun) {
+		if(kind == SpaceRun) {
 			if(PendingLength == 0 && AtRunStart) {
 				// The first whitespace character after a soft break is consumed as the wrap's own
 				// space and not copied to the output.
