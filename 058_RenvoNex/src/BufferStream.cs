@@ -44,11 +44,7 @@ internal sealed partial class BufferStream : MessageWriter3
 	{ 
 		get 
 		{ 
-			// True only while unread characters remain, so it turns false at the end.
-			if (this.Position >= this.Length) 
-			{ 
-				return false; 
-			} 
+			// Reading is supported at every position, including the end of the text.
 			return true; 
 		} 
 	} 
@@ -182,10 +178,22 @@ internal sealed partial class BufferStream : MessageWriter3
 		{ 
 			throw new ArgumentException("(buffer.Size - offset) < count"); 
 		} 
-		// Bytes are decoded as ASCII and always appended at the end of the text, whatever the
-		// position. The position then moves forward by count.
-		this.builder.Append(this.encoding.GetString(buffer, offset, count)); 
-		this.position += count; 
+		// Each byte becomes one character of the same value, written at the position; writing
+		// past the end pads with '\0' and extends the text. The position then moves forward by count.
+		for (int i = 0; i < count; i++) 
+		{ 
+			char ch = (char) buffer[offset + i]; 
+			if (this.position < this.builder.Length) 
+			{ 
+				this.builder[this.position] = ch; 
+			} 
+			else 
+			{ 
+				this.builder.Length = this.position; 
+				this.builder.Append(ch); 
+			} 
+			this.position += 1; 
+		} 
 	} 
 	private Encoding encoding = Encoding.ASCII; 
 } 
