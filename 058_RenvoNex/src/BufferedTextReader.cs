@@ -72,7 +72,7 @@ internal partial class BufferedTextReader : TextScanner {
         int b = MaxCharCount(a);
         // Scales a by charCount / MaxCharCount(a) to land near the answer; the two loops below
         // correct the float rounding in either direction.
-        int c = (int)((float)(a * charCount) / (float)b);
+        int c = (int)((float)((long)a * charCount) / (float)b);
         for (; MaxCharCount(c) < charCount; c++) {
         }
         do {
@@ -115,7 +115,7 @@ internal partial class BufferedTextReader : TextScanner {
         if (MaxCharCount(c) >= chars.Length - charEnd) {
             c = BytesForChars(chars.Length - charEnd - 1);
         }
-        int e = decoder.GetChars(source, offset, c, chars, charEnd);
+        int e = decoder.GetChars(source, offset, c, chars, charEnd, final && c == end - offset);
         charEnd += e;
         chars[charEnd] = '\0';
         offset = offset + c;
@@ -179,7 +179,7 @@ internal partial class BufferedTextReader : TextScanner {
         // only when the prefix being reclaimed is at least the reserve, or when the buffer has
         // already reached its maximum size.
         if (chars.Length - (charEnd - charStart) >= charReserve + 1) {
-            if (charStart >= charReserve || chars.Length >= Position + (charReserve + 1)) {
+            if (charStart >= charReserve || chars.Length >= (long)Position + (charReserve + 1)) {
                 // Copies one more char than the live range so that the '\0' terminator at charEnd
                 // moves as well.
                 System.Buffer.BlockCopy((System.Array)chars, charStart * 2, (System.Array)chars, 0, (charEnd - charStart + 1) * 2);
@@ -188,14 +188,14 @@ internal partial class BufferedTextReader : TextScanner {
                 return true;
             }
         }
-        if (chars.Length >= Position + (charReserve + 1)) {
+        if (chars.Length >= (long)Position + (charReserve + 1)) {
             return false;
         }
         // Grows by doubling, capped at Position plus the reserve and at int.MaxValue; the
         // arithmetic is done in long so the doubling cannot overflow.
         a = chars.Length * 2;
-        if (a > Position + (charReserve + 1)) {
-            a = Position + (charReserve + 1);
+        if (a > (long)Position + (charReserve + 1)) {
+            a = (long)Position + (charReserve + 1);
         }
         if (a > 2147483647L) {
             a = 2147483647L;
@@ -292,7 +292,9 @@ internal partial class BufferedTextReader : TextScanner {
                 } else {
                     lastBlock = true;
                 }
-                a += DecodeBytes(bytes, ref byteStart, byteEnd, bytePosition + byteStart, lastBlock);
+                if (bytePosition + byteStart != 0 || byteEnd - byteStart >= 4 || lastBlock) {
+                    a += DecodeBytes(bytes, ref byteStart, byteEnd, bytePosition + byteStart, lastBlock);
+                }
                 continue;
             }
             if (segmentCount == 0) {
