@@ -83,7 +83,7 @@ internal class ByteQueue2
     {
         int total = 0;
         // Stops early when the queue runs empty, so the result can be less than count.
-        while (count != 0)
+        while (count != 0 && this.head != null)
         {
             int read = this.head.CopyTo(buffer, offset, count);
             offset += read;
