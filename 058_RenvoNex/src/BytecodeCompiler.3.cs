@@ -103,9 +103,9 @@ internal partial class BytecodeCompiler : CodeEmitter, System.IDisposable
                     this.Buffer.Skip();
                     TokenKind following = this.Operands.Primary();
                     this.Operands.Pop();
-                    // Same restore as at the end of the method, done here because the break on
-                    // this path leaves the switch early only in the symbol case; other paths fall
-                    // through to the shared anchor emission.
+                    // Same restore as at the end of the method, done here because this path
+                    // returns early and never reaches the shared anchor emission or the final
+                    // pop.
                     if (following == TokenKind.GroupEnd && this.Operands.Primary() != TokenKind.GroupEnd)
                     {
                         this.Operands.SetStrokeWidth(delay);
@@ -115,6 +115,7 @@ internal partial class BytecodeCompiler : CodeEmitter, System.IDisposable
                         this.Operands.SetLevel(level);
                         this.Operands.SetStrokeDash(font);
                     }
+                    return;
                 }
                 if (this.IsSkipping)
                 {
@@ -133,8 +134,7 @@ internal partial class BytecodeCompiler : CodeEmitter, System.IDisposable
                         this.TrimStack();
                     }
                 }
-                // Reached both after a successful link parse and after the fallback branches, so
-                // target holds whatever the last parse wrote.
+                // Reached only after a successful link parse, so target holds the link target.
                 target.TrimWhitespace();
                 this.EmitInstruction(ByteCategory.Anchor, false);
                 this.Top().WriteSegment(PriorityLevel.Normal, 46, target);
