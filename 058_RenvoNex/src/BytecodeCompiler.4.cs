@@ -260,15 +260,18 @@ internal partial class BytecodeCompiler : CodeEmitter, System.IDisposable {
             // Index -1 is read as font 0 only while font 0 has no segment yet; otherwise -1 is
             // left untouched.
             if (this.Operands.FontIndex() != -1 || this.Fonts[0].NameSegment.IsEmpty()) {
-                if (this.Fonts[this.Operands.FontIndex()].Name == null
-                        || this.Fonts[this.Operands.FontIndex()].Name.StartsWith("Wingdings", System.StringComparison.OrdinalIgnoreCase)
-                        || this.Fonts[this.Operands.FontIndex()].Name.Equals("Symbol", System.StringComparison.OrdinalIgnoreCase)) {
+                if (fontIndex == -1) {
+                    fontIndex = 0;
+                }
+                if (this.Fonts[fontIndex].Name == null
+                        || this.Fonts[fontIndex].Name.StartsWith("Wingdings", System.StringComparison.OrdinalIgnoreCase)
+                        || this.Fonts[fontIndex].Name.Equals("Symbol", System.StringComparison.OrdinalIgnoreCase)) {
                     fontIndex = -1;
                 } else {
-                    if (this.Fonts[this.Operands.FontIndex()].NameSegment.IsEmpty()) {
-                        this.ApplyFontSetting(this.Operands.FontIndex());
+                    if (this.Fonts[fontIndex].NameSegment.IsEmpty()) {
+                        this.ApplyFontSetting(fontIndex);
                     }
-                    this.Top().WriteSegment(PriorityLevel.Normal, 22, this.Fonts[this.Operands.FontIndex()].NameSegment);
+                    this.Top().WriteSegment(PriorityLevel.Normal, 22, this.Fonts[fontIndex].NameSegment);
                 }
             }
             if (this.Operands.FontSize() != BytecodeCompiler.DefaultSize) {
