@@ -185,9 +185,8 @@ internal partial class BytecodeCompiler : CodeEmitter, System.IDisposable {
         Operands.SetPrimaryCode(Source.CurrentPrimary());
         Operands.SetThirdFlag(Source.HasThirdFlag());
         Operands.SetSixthFlag(Source.HasSixthFlag());
-        // The first flag is passed to SetPrimary, so this call overwrites the state set during the
-        // walk.
-        Operands.SetPrimary(Source.HasFirstFlag());
+        // The first flag is copied into its own flag, leaving the state set during the walk.
+        Operands.SetFirstFlag(Source.HasFirstFlag());
         Operands.SetSecondFlag(Source.HasSecondFlag());
     }
 }
