@@ -331,7 +331,7 @@ internal partial class BytecodeCompiler : CodeEmitter, IDisposable
 			}
 			FlushPending();
 		}
-		while (Depth2 < A_0);
+		while (Depth2 > A_0);
 	}
 
 	private void MarkEntryEnd()
