@@ -140,6 +140,10 @@ internal class EncodedText
 		// The text is returned as-is only when decoding the stored bytes with the stored encoding
 		// gives the same text back; otherwise the bytes are decoded again with the reader's
 		// default encoding.
+		if (this.content == null)
+		{
+			return string.Empty;
+		}
 		if (this.encoding != null && this.encoding.GetString(this.content).Equals(this.toUTF16))
 		{ 
 			return this.toUTF16; 
@@ -489,7 +493,14 @@ internal class IntRangeCollection : CollectionBase
 	public int this[int index]
 	{
 		get { return (int)List[index];}
-		set { List[index] = value; }
+		set
+		{
+			if (canNegative ? (Math.Abs(value) < lowerlimit || Math.Abs(value) > upperlimit) : (value < lowerlimit || value > upperlimit))
+			{
+				throw new ArgumentOutOfRangeException("value");
+			}
+			List[index] = value;
+		}
 	}
 }
 
