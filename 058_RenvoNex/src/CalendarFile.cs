@@ -120,7 +120,7 @@ internal partial class CalendarFile {
 		text = text.Replace("\n\t", string.Empty);
 		// A CRLF right after '=' does not split, which keeps quoted-printable soft line breaks
 		// inside one line.
-		string[] lines = Regex.Split(text, "(?<!=)\r\n|\n");
+		string[] lines = Regex.Split(text, "(?<!=)\r\n|(?<!\r)\n");
 		PropertyList list = PropertyList.Parse(lines);
 		return (CalendarFile)ParseComponent(list);
 	}
