@@ -3,10 +3,10 @@ using System.Globalization;
 internal class CalendarParser
 {
     /// <summary>
-    /// Removes every space, not only fold markers, so values containing spaces lose them; result
+    /// Removes fold markers only, keeping spaces inside values; result
     /// uses bare "\n" endings.
     /// </summary>
-    internal static string UnfoldLines(string text) => text.Replace("\r\n ", "").Replace("\n ", "").Replace(" ", "")
+    internal static string UnfoldLines(string text) => text.Replace("\r\n ", "").Replace("\n ", "")
         .Replace("\r\n", "\n");
     internal static string ToWindowsLineEndings(string text) => text.Replace("\n", "\r\n");
     internal static string GetParameterValue(string[] parameters, string name)
@@ -19,6 +19,7 @@ internal class CalendarParser
     internal static DateTime ParseDateTime(string value)
     {
         string digits;
+        bool isUtc = value.EndsWith("Z");
         value = value.Replace("Z", "");
         if (value.IndexOf("T") == -1)
             value = string.Format("{0}{1}", value, "T000000");
@@ -26,10 +27,11 @@ internal class CalendarParser
         try
         {
             // Rebuilds "20240315T093000" as "03-15-2024 09:30:00" and parses it invariantly
-            // (month-day-year); "Z" is dropped, so UTC is not marked.
+            // (month-day-year); a trailing "Z" marks the result as UTC.
             return DateTime.Parse(string.Format("{0}{1}{2}{3}{4}", digits.Substring(4, 4).Insert(2, "-"), "-",
                                                 digits.Substring(0, 4), " ",
-                                                digits.Substring(8, 6).Insert(4, ":").Insert(2, ":")), CultureInfo.InvariantCulture);
+                                                digits.Substring(8, 6).Insert(4, ":").Insert(2, ":")), CultureInfo.InvariantCulture,
+                                                isUtc ? DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal : DateTimeStyles.None);
         }
         catch (FormatException)
         {
