@@ -134,9 +134,9 @@ internal sealed class CalendarPermission : CalendarPermissionBase
     [System.Runtime.CompilerServices.SpecialName]
     public ExchangeCalendarPermissionLevel GetPermissionLevel()
     {
-        // Reads the whole flags integer as a level code. Codes 0 to 11 are named, and anything
-        // else counts as Custom.
-        return this.LevelFromInt(this.permissionFlags);
+        // Reads the flags integer as a level code, leaving out read-access bits 0x400 and 0x800.
+        // Codes 0 to 11 are named, and anything else counts as Custom.
+        return this.LevelFromInt(this.permissionFlags & ~0xC00);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
