@@ -185,7 +185,7 @@ internal class Channel2 : System.IO.Stream {
         if (!isExpired) {
             DateTime now = DateTime.UtcNow;
             TimeSpan difference = now.Subtract(createdAt);
-            isExpired = 0 < TimeSpan.Compare(idleTimeout, difference);
+            isExpired = 0 < TimeSpan.Compare(difference, idleTimeout);
         }
     }
     /// <summary>
@@ -329,7 +329,7 @@ internal class Channel2 : System.IO.Stream {
             NetworkStream networkStream = innerStream as NetworkStream;
             if (networkStream != null)
                 networkStream.Close(timeout);
-            else
+            else if (innerStream != null)
                 innerStream.Close();
             if (tmpGlobalSocket != null)
                 tmpGlobalSocket.Close(timeout);
