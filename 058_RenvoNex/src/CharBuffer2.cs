@@ -49,7 +49,7 @@ internal class CharBuffer2 : BufferedReaderBase, ContainerReference, IDisposable
 
     public void SetValue(string name)
     {
-        if (this.name != name)
+        if (this.name != name || (name != null && (buff == null || new string(buff, 0, position) != name)))
         {
             this.name = name;
             buff = new char[name.Length + 1];
@@ -148,7 +148,7 @@ internal class CharBuffer2 : BufferedReaderBase, ContainerReference, IDisposable
         if (i > 65535)
         {
             count = Encode(2);
-            if (count > 0)
+            if (count >= 2)
             {
                 buff[position] = CharClass.GetHighSurrogate(i);
                 buff[position + 1] = CharClass.GetLowSurrogate(i);
