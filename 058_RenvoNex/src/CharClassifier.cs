@@ -269,10 +269,10 @@ internal static class CharClassifier
 
     public static bool IsSurrogateRange2(char ch)
     {
-        // True only for 0xDC00 to 0xDDFF.
+        // True only for 0xDC00 to 0xDFFF.
         if (ch >= 0xDC00)
         {
-            return ch < 0xDE00;
+            return ch < 0xE000;
         }
         return false;
     }
