@@ -310,6 +310,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		this.flushed = false;
 		this.charCount = 0;
 		this.lineStart = 0;
+		this.encoder.Reset();
 		this.byteQueue.Clear();
 		if (this.byteSink == null && this.canTruncate)
 		{
@@ -415,9 +416,11 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 			// free, so the copy fits.
 			if (count <= this.reserve)
 			{
-				if (this.charCount == this.charBuffer.Length)
+				if (this.charCount + count > this.charBuffer.Length)
 				{
-					return;
+					this.EncodeChars(this.charBuffer, 0, this.charCount, false);
+					this.charCount = 0;
+					this.lineStart = 0;
 				}
 				System.Buffer.BlockCopy(chars, index * 2, this.charBuffer, this.charCount * 2, count * 2);
 				this.charCount += count;
