@@ -428,9 +428,9 @@ internal class ChunkDecoder
 				int byteIndex = chunkStart + chunkOffset;
 				int available = chunks[chunkIndex].OwnerId - chunkOffset;
 				Decoder decoder = GetDecoder();
-				// The modulo wraps to chunk 0 when the index runs past the array, so chunks[index]
-				// never goes out of range.
-				bool flush = IsBoundary((chunkIndex + 1) % chunks.Length);
+				// IsBoundary returns true at the range limit before reading chunks[index], so the
+				// next index never goes out of range.
+				bool flush = IsBoundary(chunkIndex + 1);
 				decoder.Convert(rawInput, byteIndex, available, chars, written, remaining, flush, out int bytesUsed, out int charsUsed, out bool completed);
 				written += charsUsed;
 				remaining -= charsUsed;
@@ -624,8 +624,8 @@ internal class ChunkDecoder
 	/// </summary>
 	private void EmitTokens(ConnectionOptions2 sink, bool noBreakAsSpaces)
 	{
-		int pos = 0;
-		char c = '\0';
+		int pos = charStart;
+		char c = charCount != 0 ? chars[pos] : '\0';
 		while (true)
 		{
 			if (charCount == 0)
