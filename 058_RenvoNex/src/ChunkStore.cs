@@ -70,7 +70,7 @@ internal partial class ChunkStore : TextScanner, ITextSink, IDisposable
 	public void SetText(string value)
 	{
 		// Equal text keeps the current buffer, but isDirty is still cleared.
-		if (this.initialText != value)
+		if (this.initialText != value || (value != null && (this.buffer == null || new string(this.buffer, 0, this.length) != value)))
 		{
 			this.initialText = value;
 			this.buffer = new char[value.Length + 1];
@@ -178,7 +178,7 @@ internal partial class ChunkStore : TextScanner, ITextSink, IDisposable
 		{
 			int size = this.Reserve(2);
 
-			if (size > 0)
+			if (size > 1)
 			{
 				this.buffer[this.length] = CharClassifier.GetHighSurrogate(value);
 				this.buffer[this.length + 1] = CharClassifier.GetLowSurrogate(value);
