@@ -199,7 +199,7 @@ internal class ChunkedBuffer
 		int total = 0;
 		// The loop stops early when the chunks run out, so the value returned can be less than
 		// count.
-		while (count != 0)
+		while (count != 0 && head != null)
 		{
 			int read = head.Read(buffer, position, count);
 			position += read;
