@@ -74,7 +74,7 @@ internal class ChunkedTextBuffer
 	public int Read(char[] buffer, int offset, int count)
 	{
 		int total = 0;
-		while (count != 0)
+		while (count != 0 && this.head != null)
 		{
 			int read = this.head.CopyTo(buffer, offset, count);
 			offset += read;
