@@ -549,8 +549,8 @@ internal abstract class CodeEmitter : RtfConversionStep
 		if (index == Slots.Length)
 		{
 			// Capacity doubles while below 2048, then jumps straight to 4096: 16, 32, 64 and so on
-			// up to 2048, then 4096. When already at 4096, the size stays at 4096.
-			int size = ((2048 > Slots.Length) ? (Slots.Length * 2) : 4096);
+			// up to 2048, then 4096. From 4096 on, the size keeps doubling.
+			int size = ((2048 > Slots.Length) ? (Slots.Length * 2) : Math.Max(4096, Slots.Length * 2));
 			Slot[] destinationArray = new Slot[size];
 			Array.Copy(Slots, 0, destinationArray, 0, Depth);
 			Slots = destinationArray;
