@@ -343,9 +343,11 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
         else
         {
             current.CopyDataFrom(value);
-            // Assumes Entries already holds tag whenever target does; unlike WriteText, it makes
-            // no ContainsKey check first.
-            this.Entries.GetEntry(tag).CopyDataFrom(value);
+            // Keeps Entries in step with target, adding the entry here if it was missing.
+            if (this.Entries.ContainsKey(tag))
+                this.Entries.GetEntry(tag).CopyDataFrom(value);
+            else
+                this.Entries.Put(tag, new PropertyValue(tag, value));
         }
 
         PropertyValue existing = owner.GetEntries().GetEntry(tag);
