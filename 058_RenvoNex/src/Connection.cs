@@ -206,9 +206,9 @@ internal class Connection : System.IO.Stream {
 		if (active) {
 			System.DateTime now = DateTime.UtcNow;
 			System.TimeSpan elapsed = now.Subtract(this.createdAt);
-			// The flag is set while elapsed time is below the timeout. With a 30 s timeout and 10
-			// s since creation, Compare returns 1, so the flag becomes true.
-			this.idleFlag = 0 < System.TimeSpan.Compare(this.idleTimeout, elapsed);
+			// The flag is set once elapsed time exceeds the timeout. With a 30 s timeout and 10
+			// s since creation, Compare returns -1, so the flag stays false.
+			this.idleFlag = 0 < System.TimeSpan.Compare(elapsed, this.idleTimeout);
 		}
 	}
 	internal void ApplyIdleTimeout() {
@@ -392,7 +392,7 @@ internal class Connection : System.IO.Stream {
 				// plainly.
 				networkStream.Close(timeout);
 			}
-			else {
+			else if (this.innerStream != null) {
 				this.innerStream.Close();
 			}
 			if (socket != null) {
