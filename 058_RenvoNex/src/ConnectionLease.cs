@@ -5,10 +5,10 @@ internal class ConnectionLease : Channel2 {
     internal ConnectionLease(CacheEntry entry, TimeSpan timeout, bool useTimeout) : base(entry, timeout, useTimeout) {
     }
     /// <summary>
-    /// Clears the pool entry and resets isDetached to false.
+    /// Clears the pool entry and sets isDetached to true.
     /// </summary>
     internal void Detach() {
         poolEntry = null;
-        isDetached = false;
+        isDetached = true;
     }
 }
