@@ -82,6 +82,13 @@ internal sealed class ContactCard
 			obj.Content(formattedName);
 			properties.__n5feceb66ffc86f38d952786c("FN", obj);
 		}
+		if (!string.IsNullOrEmpty(nickname))
+		{
+			ContentLine obj = new ContentLine();
+			obj.Name("NICKNAME");
+			obj.Content(nickname);
+			properties.__n5feceb66ffc86f38d952786c("NICKNAME", obj);
+		}
 		// DateTime.MinValue stands for "no birthday", so BDAY is not written in that case.
 		if (birthday != DateTime.MinValue)
 		{
