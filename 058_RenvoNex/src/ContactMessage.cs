@@ -147,12 +147,12 @@ internal sealed class ContactMessage : IAttachmentHost
             {
                 string agent = properties.GetHeader("AGENT").Content;
                 // Line feeds in the embedded vCard become CRLF and escaped semicolons are
-                // unescaped, so it can be parsed again as a separate ASCII vCard.
+                // unescaped, so it can be parsed again as a separate UTF-8 vCard.
                 agent = agent.Replace("\n", "\r\n").Replace("\\;", ";");
                 VCardHeaderList agentProperties;
-                using (MemoryStream stream = new MemoryStream(Encoding.ASCII.GetBytes(agent)))
+                using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(agent)))
                 {
-                    agentProperties = VCardFile.ReadStream(stream, Encoding.ASCII);
+                    agentProperties = VCardFile.ReadStream(stream, Encoding.UTF8);
                 }
 
                 if (agentProperties.Contains("FN"))
@@ -555,7 +555,7 @@ internal sealed class ContactMessage : IAttachmentHost
             {
                 record.Body = new BodyPart();
                 record.Body.BodyType1 = BodyFormat.Text;
-                record.Body.Value = this.Personal.Notes;
+                record.Body.Value = this.Note;
             }
             record.SpouseName = this.Personal.SpouseName;
         }
@@ -738,7 +738,7 @@ internal sealed class ContactMessage : IAttachmentHost
                 xmlTextWriter.WriteElementString("fileas", "urn:schemas:contacts:", this.Name.FileAs);
                 xmlTextWriter.WriteElementString("initials", "urn:schemas:contacts:", this.Name.Title);
                 xmlTextWriter.WriteElementString("nickname", "urn:schemas:contacts:", this.Name.Nickname);
-                xmlTextWriter.WriteElementString("namesuffix", "urn:schemas:contacts:", this.Name.Prefix);
+                xmlTextWriter.WriteElementString("namesuffix", "urn:schemas:contacts:", this.Name.Suffix);
             }
 
             if (this.Addresses != null)
