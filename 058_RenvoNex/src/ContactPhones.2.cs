@@ -260,7 +260,7 @@ internal sealed class ContactPhones
                 // WorkPhone and PrimaryPhone. When several lines share a type, the last one wins.
                 foreach (string aType in theTypesOfPhone)
                 {
-                    switch (aType.ToUpper())
+                    switch (aType.ToUpperInvariant())
                     {
                         case "WORK":
                             WorkPhone = aTelPro.Value;
@@ -324,7 +324,7 @@ internal sealed class ContactPhones
 
                 foreach (string aType in theTypesOfPhone)
                 {
-                    switch (aType.ToUpper())
+                    switch (aType.ToUpperInvariant())
                     {
                         case "ASSISTANT":
                             AssistantPhone = aTelPro.Value;
@@ -378,8 +378,6 @@ internal sealed class ContactPhones
     {
         get
         {
-            // Pager is not part of this check, so a contact whose only number is a pager still
-            // counts as having no phones, and HomePhone can then return the placeholder.
             return
                 (workPhone == null || workPhone.Trim() == string.Empty) &&
                 (callbackPhone == null || callbackPhone.Trim() == string.Empty) &&
@@ -395,7 +393,8 @@ internal sealed class ContactPhones
                 (ttyTddPhone == null || ttyTddPhone.Trim() == string.Empty) &&
                 (companyPhone == null || companyPhone.Trim() == string.Empty) &&
                 (telexPhone == null || telexPhone.Trim() == string.Empty) &&
-                (isdnPhone == null || isdnPhone.Trim() == string.Empty);
+                (isdnPhone == null || isdnPhone.Trim() == string.Empty) &&
+                (pagerPhone == null || pagerPhone.Trim() == string.Empty);
         }
     }
 
