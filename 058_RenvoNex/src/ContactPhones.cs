@@ -265,9 +265,9 @@ internal sealed class ContactPhones
 				// ignored.
 				foreach (string type in types)
 				{
-					// ToUpper uses the current culture, so the match on these ASCII names can
-					// depend on the machine's culture.
-					switch (type.ToUpper())
+					// ToUpperInvariant ignores the current culture, so the match on these ASCII
+					// names does not depend on the machine's culture.
+					switch (type.ToUpperInvariant())
 					{
 					case "WORK":
 						this.SetWorkPhone(line.Content);
@@ -295,7 +295,7 @@ internal sealed class ContactPhones
 					// field; a later line overwrites an earlier one.
 					case "VOICE":
 					case "VIDEO":
-					case "BBC":
+					case "BBS":
 					case "MODEM":
 						this.SetVoicePhone(line.Content);
 						break;
@@ -331,7 +331,7 @@ internal sealed class ContactPhones
 				}
 				foreach (string type in types)
 				{
-					switch (type.ToUpper())
+					switch (type.ToUpperInvariant())
 					{
 					case "ASSISTANT":
 						this.SetAssistantPhone(line.Content);
@@ -377,9 +377,7 @@ internal sealed class ContactPhones
 
 	public bool AllPhonesEmpty()
 	{
-		// The pager number is not part of this test, so an entry holding only a pager number still
-		// counts as empty.
-		return IsBlank(this.workPhone) && IsBlank(this.callbackPhone) && IsBlank(this.resolvedPhone) && IsBlank(this.preferredPhone) && IsBlank(this.mainPhone) && IsBlank(this.cellPhone) && IsBlank(this.radioPhone) && IsBlank(this.carPhone) && IsBlank(this.voicePhone) && IsBlank(this.assistantPhone) && IsBlank(this.homePhone) && IsBlank(this.ttyPhone) && IsBlank(this.companyPhone) && IsBlank(this.telexPhone) && IsBlank(this.isdnPhone);
+		return IsBlank(this.workPhone) && IsBlank(this.callbackPhone) && IsBlank(this.resolvedPhone) && IsBlank(this.preferredPhone) && IsBlank(this.mainPhone) && IsBlank(this.cellPhone) && IsBlank(this.radioPhone) && IsBlank(this.carPhone) && IsBlank(this.voicePhone) && IsBlank(this.assistantPhone) && IsBlank(this.homePhone) && IsBlank(this.ttyPhone) && IsBlank(this.companyPhone) && IsBlank(this.telexPhone) && IsBlank(this.isdnPhone) && IsBlank(this.pagerPhone);
 	}
 
 	private static bool IsBlank(string value)
@@ -442,7 +440,7 @@ internal sealed class ContactPhones
 
 	public string GetResolvedPhone()
 	{
-		// The label stands in for the home number only when no number other than the pager is set,
+		// The label stands in for the home number only when no number is set,
 		// the entry is enabled and it is marked primary; otherwise the stored value, which may be
 		// null, is returned.
 		if (this.AllPhonesEmpty() && this.IsEnabled() && this.IsPrimary())
