@@ -255,8 +255,9 @@ internal class ContentLine : ICloneable
             }
 
             // With no CHARSET parameter, the charset is inferred from the raw text. Any char above
-            // 127 selects defaultCharset, otherwise ASCII is used. Example: "Müller" gets
-            // defaultCharset and "Smith" gets ASCII.
+            // 127 selects defaultCharset, otherwise ASCII is used unless the value is quoted-printable
+            // or base64, which gets defaultCharset. Example: "Müller" gets defaultCharset and
+            // "Smith" gets ASCII.
             if (prop.m_Charset == null)
             {
                 if (prop.m_StringValue != null)
@@ -272,7 +273,7 @@ internal class ContentLine : ICloneable
 
                     if (prop.m_Charset == null)
                     {
-                        prop.Charset = Encoding.ASCII;
+                        prop.Charset = (prop.TransferEncoding == ContentTransferEncoding.QuotedPrintable || prop.TransferEncoding == ContentTransferEncoding.Base64) ? defaultCharset : Encoding.ASCII;
                     }
                 }
                 else
@@ -492,9 +493,8 @@ internal class ContentLine : ICloneable
         }
 
         // Trailing empty items are dropped. Example: {"a", null, ""} becomes "a" instead of "a;;".
-        // A last item that itself ends in ";" is escaped as "\;", yet its final ";" is still
-        // removed.
-        return Regex.Replace(val.ToString(), ";+$", "");
+        // A last item that itself ends in ";" is escaped as "\;", and that escaped ";" is kept.
+        return Regex.Replace(val.ToString(), "(?<!\\\\);+$", "");
     }
 
     internal static string JoinCommas(string[] parameters)
@@ -523,7 +523,7 @@ internal class ContentLine : ICloneable
         }
 
         // Trailing commas are trimmed the same way as in JoinSemicolons.
-        return Regex.Replace(val.ToString(), ",+$", "");
+        return Regex.Replace(val.ToString(), "(?<!\\\\),+$", "");
     }
 
     /// <summary>
