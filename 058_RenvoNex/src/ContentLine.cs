@@ -244,9 +244,9 @@ internal class ContentLine : ICloneable
                     }
                 }
 
-                // When no charset is given, the default encoding is used only if the value holds a
-                // non-ASCII character; otherwise ASCII is assumed, which ToString then omits from
-                // the output.
+                // When no charset is given, the default encoding is used if the value holds a
+                // non-ASCII character or is quoted-printable or base64; otherwise ASCII is assumed,
+                // which ToString then omits from the output.
                 if (newHeaderParameter.charSet == null)
                 {
                     if (newHeaderParameter.value != null)
@@ -261,7 +261,7 @@ internal class ContentLine : ICloneable
                         }
                         if (newHeaderParameter.charSet == null)
                         {
-                            newHeaderParameter.CharacterEncoding = Encoding.ASCII;
+                            newHeaderParameter.CharacterEncoding = (newHeaderParameter.EncodingKind == ValueEncoding.QuotedPrintable || newHeaderParameter.EncodingKind == ValueEncoding.Base64) ? defaultEncoding : Encoding.ASCII;
                         }
                     }
                     else
@@ -485,7 +485,7 @@ internal class ContentLine : ICloneable
             // Trailing empty or null entries would leave a run of separators at the end; they are
             // trimmed, so {"a", null, null} gives "a". Empty entries in the middle keep their
             // separators, so {"a", null, "b"} gives "a;;b".
-            return Regex.Replace(builder.ToString(), ";+$", "");
+            return Regex.Replace(builder.ToString(), "(?<!\\\\);+$", "");
         }
         return string.Empty;
     }
@@ -527,7 +527,7 @@ internal class ContentLine : ICloneable
             }
             // As in JoinSemicolons, trailing separators from empty entries are trimmed: {"a", "",
             // ""} gives "a".
-            return Regex.Replace(builder.ToString(), ",+$", "");
+            return Regex.Replace(builder.ToString(), "(?<!\\\\),+$", "");
         }
         return string.Empty;
     }
