@@ -88,21 +88,11 @@ internal partial class BytecodeCompiler : BaseCodec, System.IDisposable {
                         }
                     }
                     encoder.Clear();
-                    closed = Tokens.Timer;
-                    // This inner pop is followed by the unconditional pop after the switch, so two
-                    // stack levels are removed on this path.
-                    Tokens.Pop();
-                    if (closed == ItemStatus.Text && Tokens.Timer != ItemStatus.Text) {
-                        Tokens.Delay = delay;
-                        Tokens.Index = index;
-                        Tokens.Gain = gain;
-                        Tokens.Elapsed = elapsed;
-                        Tokens.Pitch = pitch;
-                        Tokens.Volume = volume;
-                    }
+                    // Leaves the switch; the pop after the switch removes this group's level.
+                    break;
                 }
-                // Reached both when the first Parse succeeds and after the fallbacks; link is then
-                // whatever the last Parse produced, or default if none set it.
+                // Reached only when the first Parse succeeds; link is then the target it
+                // produced.
                 if (Finished) {
                     ReadStyleRun();
                 } else {
