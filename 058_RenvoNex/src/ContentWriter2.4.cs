@@ -224,17 +224,18 @@ BytecodeCompiler.DisplayState[] grown;
         // only when that entry still needs loading.
         if ((this.Tokens.Volume != -1) || this.Fonts[0].Descriptor.RequiresLoad())
         {
-          if ((this.Fonts[(int) this.Tokens.Volume].FamilyName == null) || this.Fonts[(int) this.Tokens.Volume].FamilyName.StartsWith("Wingdings", StringComparison.OrdinalIgnoreCase) || this.Fonts[(int) this.Tokens.Volume].FamilyName.Equals("Symbol", StringComparison.OrdinalIgnoreCase))
+          int slot = (this.Tokens.Volume == -1) ? 0 : (int) this.Tokens.Volume;
+          if ((this.Fonts[slot].FamilyName == null) || this.Fonts[slot].FamilyName.StartsWith("Wingdings", StringComparison.OrdinalIgnoreCase) || this.Fonts[slot].FamilyName.Equals("Symbol", StringComparison.OrdinalIgnoreCase))
           {
             fontIndex = -1;
           }
           else
           {
-            if ((this.Fonts[(int) this.Tokens.Volume].Descriptor.RequiresLoad()))
+            if ((this.Fonts[slot].Descriptor.RequiresLoad()))
             {
-              this.Dispatch((ushort) this.Tokens.Volume);
+              this.Dispatch((ushort) slot);
             }
-            this.GetOutput().WriteStream(ScanMode.Default, 22, this.Fonts[(int) this.Tokens.Volume].Descriptor);
+            this.GetOutput().WriteStream(ScanMode.Default, 22, this.Fonts[slot].Descriptor);
           }
         }
         if ((this.Tokens.Pitch != BaseLevel))
