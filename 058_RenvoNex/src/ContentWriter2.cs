@@ -301,7 +301,7 @@ Emit(true);
 }
 CloseFrame();
 }
-while (ElementCount < A_0);
+while (ElementCount > A_0);
 }
 
 private void MarkLastSegment()
