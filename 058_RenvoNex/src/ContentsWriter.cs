@@ -20,9 +20,9 @@ internal class ContentsWriter : ContentWriterBase
         using (MemoryStream memoryStream = new MemoryStream())
         {
             document.Save(memoryStream);
-            // GetBuffer returns the internal buffer, which may be longer than the bytes written
-            // and have trailing zero padding.
-            return memoryStream.GetBuffer();
+            // ToArray returns only the bytes written, without the internal buffer's
+            // trailing zero padding.
+            return memoryStream.ToArray();
         }
     }
 
