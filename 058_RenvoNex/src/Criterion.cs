@@ -108,7 +108,7 @@ internal sealed class Criterion : IEquatable<Criterion>, IXmlSerializable
     /// </summary>
     public bool Equals(Criterion other)
     {
-        return this.queryString.Equals(other.queryString);
+        return other != null && this.queryString.Equals(other.queryString);
     }
     #endregion
 
@@ -224,7 +224,7 @@ internal sealed class Criterion : IEquatable<Criterion>, IXmlSerializable
         bool isKeyWord = false;
         bool isCompleted = false;
         queryString = queryString.Trim();
-        if (!queryString.StartsWith("(") || !queryString.EndsWith(")"))
+        if (!IsEnclosed(queryString))
         {
             queryString = String.Format("({0})", queryString);
         }
@@ -299,6 +299,21 @@ internal sealed class Criterion : IEquatable<Criterion>, IXmlSerializable
     #endregion
 
     #region private method
+
+    private static bool IsEnclosed(string text)
+    {
+        if (!text.StartsWith("(") || !text.EndsWith(")")) return false;
+        int depth = 0;
+        bool quoted = false;
+        for (int i = 0; i < text.Length - 1; i++)
+        {
+            char c = text[i];
+            if (c == '\'') quoted = !quoted;
+            else if (!quoted && c == '(') depth++;
+            else if (!quoted && c == ')' && --depth == 0) return false;
+        }
+        return true;
+    }
     
     /// <summary>
     /// Each unquoted '(' opens a child Key, and each ')' writes the collected condition onto it and
@@ -454,6 +469,14 @@ internal sealed class Criterion : IEquatable<Criterion>, IXmlSerializable
 
         if (xmlQuery.Attributes["Name"] == null)
         {
+            if (xmlQuery.FirstChild != null)
+            {
+                string inner = FormatToQuery(xmlQuery.FirstChild).Trim();
+                if (inner.Length > 0)
+                {
+                    return String.Format("({0}) ", inner);
+                }
+            }
             return formatQuery;
         }
 
