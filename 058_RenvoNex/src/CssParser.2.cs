@@ -1001,9 +1001,9 @@ internal class CssParser : IDisposable
 			return ch;
 		}
 		int nameStart = position;
-		// A class name must start like an identifier, while an id may start with any name
-		// character, including a digit.
-		if ((isClass && IsNameStart(ch, flags, position)) || IsNameChar(ch, flags, position))
+		// A class name must start like an identifier (a name start or '-'), while an id may start
+		// with any name character, including a digit.
+		if (isClass ? IsNameStart(ch, flags, position) || ch == '-' : IsNameChar(ch, flags, position))
 		{
 			int length;
 			ch = ReadName(ch, ref flags, ref position, out length);
