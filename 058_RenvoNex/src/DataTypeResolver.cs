@@ -37,6 +37,7 @@ internal class DataTypeResolver
             case "ui1":
                 return AlertKind.Int16;
             case "ui2":
+            case "i4":
             case "int":
                 return AlertKind.Int32;
             case "ui4":
