@@ -46,7 +46,7 @@ internal abstract class DateProperty : CalendarProperty2
     if (ObjectComparer.IsNotEqual(this.GetValue(), null) && this.GetValue() is DateTimeValue) {
       ((DateTimeValue) this.GetValue()).SetUtc(isUtc);
     }
-    this.GetParameters().Add(this.GetParameter("TZID"));
+    this.GetParameters().Remove(this.GetParameter("TZID"));
   }
 
   public DateProperty(string name, OptionList parameters)
@@ -106,8 +106,7 @@ internal abstract class DateProperty : CalendarProperty2
     if (ObjectComparer.IsNotEqual(this.GetValue(), null)) {
       ((DateTimeValue) this.GetValue()).SetTimeZone(timeZone);
     }
-    new TimeZoneNameProperty2(timeZone.GetId());
-    this.GetParameters().AddOrReplace(this.GetParameter("TZID"));
+    this.GetParameters().AddOrReplace(new TimeZoneNameProperty2(timeZone.GetId()));
   }
 
   internal override CalendarProperty2 Clone()
