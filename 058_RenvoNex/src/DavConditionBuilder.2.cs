@@ -287,10 +287,10 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
         try
         {
             // This branch marks the item read with flags value 96 instead of removing it. The
-            // response is closed here, and closed again in finally.
+            // response is closed in finally.
             if (unSet)
             {
-                HttpWebRequest request = CreateMethodRequest("PROPPATCH", messageUri);
+                HttpWebRequest request = CreateMethodRequest("PROPPATCH", uri);
                 request.ContentType = "text/xml";
                 System.IO.StreamWriter stream = new StreamWriter(request.GetRequestStream());
                 stream.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
@@ -299,7 +299,6 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
                             "</D:propertyupdate>");
                 stream.Close();
                 response = (HttpWebResponse)request.GetResponse();
-                response.Close();
             }
             else
             {
