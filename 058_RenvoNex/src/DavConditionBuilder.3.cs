@@ -236,7 +236,7 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
                 // Consecutive %XX escapes are collected into one buffer so that a multi-byte UTF-8
                 // character decodes as a whole. For example, "%C3%A9" gives bytes C3 A9 and
                 // decodes to one character, not two.
-                while (i + 2 < len && c == '%')
+                while (i + 2 < len && c == '%' && Uri.IsHexDigit(str[i + 1]) && Uri.IsHexDigit(str[i + 2]))
                 {
                     bytes[byteCount++] = (byte)Convert.ToInt32(str.Substring(i + 1, 2), 16);
                     i += 3;
