@@ -289,7 +289,7 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
 			string text = array[i];
 			if (!string.IsNullOrEmpty(text))
 			{
-				if (text[0] == '_')
+				if (Regex.IsMatch(text, "^_x[0-9A-Fa-f]+_$"))
 				{
 					// The substring drops the leading "_x" and the trailing "_", leaving only the
 					// hex digits; the value has to fit in a ushort.
