@@ -221,7 +221,7 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
             request = this.CreateMethodRequest("MOVE", sourceUrl);
             // The destination URL is encoded before it is added as a header, because raw URLs may
             // contain characters that are not valid in a header.
-            request.Headers.Add("ResultType", destination);
+            request.Headers.Add("Destination", destination);
             // Overwrite takes "T" or "F". Allow-rename takes a lowercase "t" or "f".
             request.Headers.Add("Overwrite", overwrite ? "T" : "F");
             request.Headers.Add("Allow-rename", allowRename ? "t" : "f");
@@ -318,9 +318,8 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
             }
             if (sendContentLength)
             {
-                // The byte count comes from textEncoding, while the StreamWriter below uses its
-                // own default encoding. The two agree only when both encode the body the same way.
-                currentRequest.ContentLength = textEncoding.GetByteCount(body);
+                // The byte count is taken in UTF-8, the encoding the StreamWriter below writes.
+                currentRequest.ContentLength = System.Text.Encoding.UTF8.GetByteCount(body);
             }
             writer = new System.IO.StreamWriter(currentRequest.GetRequestStream());
             writer.Write(body);
