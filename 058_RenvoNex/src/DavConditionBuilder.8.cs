@@ -48,9 +48,9 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
 
             string baseUriString = sb.ToString();
 
-            // The entry is appended to the query without escaping, so characters such as '&' or
-            // '#' change the query string.
-            kzn = CreateMethodRequest("GET", string.Format("{0}DN={1}", baseUriString, unresolvedEntry));
+            // The entry is escaped before it is appended, so characters such as '&' or
+            // '#' stay part of the DN value.
+            kzn = CreateMethodRequest("GET", string.Format("{0}DN={1}", baseUriString, Uri.EscapeDataString(unresolvedEntry)));
 
             using (HttpWebResponse response = (HttpWebResponse)kzn.GetResponse())
             using (XmlTextReader r = new XmlTextReader(response.GetResponseStream()))
