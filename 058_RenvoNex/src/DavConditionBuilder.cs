@@ -139,11 +139,12 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
     public override void SetServerUrl(string value)
     {
         serverUrl = value;
+        settings = null;
     }
     public override TextPropertyBase GetSettings()
     {
-        // Settings are loaded lazily on first use and then cached. SetServerUrl does not clear
-        // this cache, so a later URL change keeps the old settings.
+        // Settings are loaded lazily on first use and then cached. SetServerUrl clears
+        // this cache, so the settings are reloaded after a URL change.
         return this.settings ?? (this.settings = LoadSettings());
     }
     
@@ -245,13 +246,14 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
 
         currentRequest.ContentType = "text/xml";
         currentRequest.Headers.Add("Translate", "F");
-        // ContentLength is counted with textEncoding, but the StreamWriter below writes with its
-        // own default encoding. When the two disagree on a non-ASCII query, the declared length no
-        // longer matches the bytes sent.
-        currentRequest.ContentLength = textEncoding.GetByteCount(query);
-        StreamWriter writer = new StreamWriter(currentRequest.GetRequestStream());
-        writer.Write(query);
-        writer.Close();
+        // The query declares utf-8, so it is sent as UTF-8, and those same bytes give both the
+        // declared ContentLength and the request body.
+        byte[] body = Encoding.UTF8.GetBytes(query);
+        currentRequest.ContentLength = body.Length;
+        using (Stream requestStream = currentRequest.GetRequestStream())
+        {
+            requestStream.Write(body, 0, body.Length);
+        }
         webResponse = (HttpWebResponse)currentRequest.GetResponse();
         Stream responseStream = webResponse.GetResponseStream();
 
@@ -294,12 +296,12 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
         requestStream.Write(requestBuffer, 0, requestBuffer.Length);
         requestStream.Close();
 
-        HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-        // The version comes only from the MS-WebStorage response header, so the result is null
-        // when the server omits it. The response here is never closed, which holds the connection
-        // until it is collected.
-        return response.Headers["MS-WebStorage"];
+        using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+        {
+            // The version comes only from the MS-WebStorage response header, so the result is null
+            // when the server omits it. The response is closed once the header is read.
+            return response.Headers["MS-WebStorage"];
+        }
     }
     public override TextPropertyBase GetFolderProperties(string folderUri)
     {
@@ -508,22 +510,23 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
         {
             // Begin is followed at once by End, so the call blocks just like GetResponse.
             IAsyncResult asyncResult = request.BeginGetResponse(null, null);
-            HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult);
-            Stream resStream = response.GetResponseStream();
-
-            byte[] buf = new byte[1024];
-
-            asyncResult = resStream.BeginRead(buf, 0, buf.Length, null, null);
-            int pos = resStream.EndRead(asyncResult);
-            // Copies in 1 KB chunks until a read returns 0, which marks the end of the stream. The
-            // response object itself is never closed; only its stream is.
-            while (pos > 0)
+            using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult))
+            using (Stream resStream = response.GetResponseStream())
             {
-                fileStream.Write(buf, 0, pos);
+                byte[] buf = new byte[1024];
+
                 asyncResult = resStream.BeginRead(buf, 0, buf.Length, null, null);
-                pos = resStream.EndRead(asyncResult);
+                int pos = resStream.EndRead(asyncResult);
+                // Copies in 1 KB chunks until a read returns 0, which marks the end of the stream. The
+                // response and its stream are both closed when this block ends.
+                while (pos > 0)
+                {
+                    fileStream.Write(buf, 0, pos);
+                    asyncResult = resStream.BeginRead(buf, 0, buf.Length, null, null);
+                    pos = resStream.EndRead(asyncResult);
+                }
+                resStream.Close();
             }
-            resStream.Close();
         }
 
     
