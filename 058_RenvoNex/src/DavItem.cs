@@ -166,7 +166,7 @@ internal class DavItem
         visibleCount = new PropertyDefinition("visiblecount", "DAV:");
         sensitivity = new PropertyDefinition("sensitivity", "http://schemas.microsoft.com/exchange/");
         contacts = new PropertyDefinition("contacts", "http://schemas.microsoft.com/mapi/");
-        keywords = new PropertyDefinition("keywords", "urn:schemas-microsoft-com:office:office");
+        keywords = new PropertyDefinition("Keywords", "urn:schemas-microsoft-com:office:office");
         mileage = new PropertyDefinition("mileage", "http://schemas.microsoft.com/exchange/");
 
         billingInformation = new PropertyDefinition("billinginformation", "urn:schemas:contacts:");
