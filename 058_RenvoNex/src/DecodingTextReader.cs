@@ -108,7 +108,7 @@ class DecodingTextReader : BufferedReaderBase
         int probeChars = GetMaxCharCount(probe);
         // This is a linear estimate from one sample point. The two loops below correct it upward
         // and then downward, so the result sits exactly on the boundary.
-        int estimate = (int)((float)(probe * charCount) / (float)probeChars);
+        int estimate = (int)((float)((long)probe * charCount) / (float)probeChars);
         while (GetMaxCharCount(estimate) < charCount)
             estimate++;
         do
@@ -158,7 +158,7 @@ class DecodingTextReader : BufferedReaderBase
         // written after the last char.
         if (GetMaxCharCount(count) >= m_chars.Length - m_last)
             count = GetMaxByteCount(m_chars.Length - m_last - 1);
-        int charCount = m_decoder.GetChars(bytes, offset, count, m_chars, m_last);
+        int charCount = m_decoder.GetChars(bytes, offset, count, m_chars, m_last, endOfInput && count == end - offset);
         m_last += charCount;
         m_chars[m_last] = '\0';
         offset += count;
@@ -224,6 +224,8 @@ class DecodingTextReader : BufferedReaderBase
         memory = null;
         m_sourceBuffer = null;
         m_preamble = null;
+        if (m_restartSource != null)
+            m_restartSource.Release();
         m_restartSource = null;
         base.ReleaseResources();
     }
@@ -355,7 +357,8 @@ class DecodingTextReader : BufferedReaderBase
                 }
                 else
                     m_endOfInput = true;
-                total += DecodeBytes(memory, ref m_byteStart, m_byteEnd, m_byteBase + m_byteStart, m_endOfInput);
+                if (m_byteBase + m_byteStart != 0 || m_byteEnd - m_byteStart >= 4 || m_endOfInput)
+                    total += DecodeBytes(memory, ref m_byteStart, m_byteEnd, m_byteBase + m_byteStart, m_endOfInput);
                 continue;
             }
             else
@@ -548,6 +551,6 @@ class DecodingTextReader : BufferedReaderBase
 
     public void SetEncodingDetected(bool value)
     {
-        m_encodingDetected = false;
+        m_encodingDetected = value;
     }
 }
