@@ -55,6 +55,18 @@ internal class DelegateSettings : ItemResponseBase2
         }
     }
 
+    public DeliverMeetingRequestsType DeliverMeetingRequests
+    {
+        get
+        {
+            return this.deliverMeetingRequestsField;
+        }
+        set
+        {
+            this.deliverMeetingRequestsField = value;
+        }
+    }
+
     public DeliverMeetingRequestsType GetDeliverMeetingRequests()
     {
         return this.deliverMeetingRequestsField;
