@@ -175,7 +175,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
         {
             // Folders with this name are skipped, matched without regard to case. Every other
             // top-level folder is restored under the server root.
-            if (!folder.Name.Equals("IsDeleted items", StringComparison.OrdinalIgnoreCase))
+            if (!folder.Name.Equals("Deleted Items", StringComparison.OrdinalIgnoreCase))
                 this.RestoreFolderByName(pst, folder, this.RootFolder().Describe(), type);
         }
     }
@@ -409,7 +409,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
             "</D:propfind>\n";
 
         //encoding content
-        request.ContentLength = this.encoding.GetByteCount(requestBody);
+        request.ContentLength = Encoding.UTF8.GetByteCount(requestBody);
         using (System.IO.StreamWriter writer = new System.IO.StreamWriter(request.GetRequestStream()))
         {
             writer.Write(requestBody);
