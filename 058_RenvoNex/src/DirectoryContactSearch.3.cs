@@ -23,12 +23,13 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
             this.request.ContentType = "text/xml";
             // Depth 0 asks only for properties of the resource itself, not its children.
             this.request.Headers.Add("Depth", "0");
-            // ContentLength must match the bytes the StreamWriter sends, so it is counted with the
-            // encoding field.
-            this.request.ContentLength = this.encoding.GetByteCount(sRequestBody);
-            StreamWriter sw = new StreamWriter(this.request.GetRequestStream());
-            sw.Write(sRequestBody);
-            sw.Close();
+            // ContentLength must match the bytes the StreamWriter sends, so it is counted as UTF-8,
+            // the StreamWriter's default.
+            this.request.ContentLength = Encoding.UTF8.GetByteCount(sRequestBody);
+            using (StreamWriter sw = new StreamWriter(this.request.GetRequestStream()))
+            {
+                sw.Write(sRequestBody);
+            }
 
             response = (HttpWebResponse)this.request.GetResponse();
             messageItems = ParseProperties(response.GetResponseStream());
@@ -158,7 +159,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
             {
                 continue;
             }
-            else if (s[0] == '_')
+            else if (System.Text.RegularExpressions.Regex.IsMatch(s, @"^_x[0-9A-Fa-f]{4}_$"))
             {
                 // Strips the leading "_x" and the trailing "_" to leave the four hex digits, which
                 // parse to one UTF-16 code unit.
