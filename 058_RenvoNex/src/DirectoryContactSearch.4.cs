@@ -110,12 +110,11 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
 	private HttpWebRequest CreateRequest(string url)
 	{
 		var request = (HttpWebRequest)WebRequest.Create(url);
-		// These settings are copied from fields whose names don't match the property set; each
-		// line is kept as written.
-		request.SendChunked = usePipelining;
-		request.AllowWriteStreamBuffering = preAuthenticate;
-		request.PreAuthenticate = keepAlive;
-		request.KeepAlive = allowAutoRedirect;
+		// These settings are copied from the fields that match each property.
+		request.Pipelined = usePipelining;
+		request.PreAuthenticate = preAuthenticate;
+		request.KeepAlive = keepAlive;
+		request.AllowAutoRedirect = allowAutoRedirect;
 		request.Timeout = timeout;
 		if (cookies != null)
 		{
@@ -170,10 +169,9 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
 		mStream = null;
 		var _doc = new XmlDocument();
 		_doc.XmlResolver = null;
-		// The check parses the unrewritten text, so a reply with such names throws here even
-		// though the rewritten stream would parse; no document is kept and only the rewritten
+		// The check parses the rewritten text; no document is kept and only the rewritten
 		// bytes are returned.
-		_doc.LoadXml(xml);
+		_doc.LoadXml(xml1);
 		return result;
 	}
 
@@ -204,7 +202,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
 		_webRequest.Headers.Add("Depth", "infinity");
 		// The length must be the encoded byte count of the exact body written below; both use the
 		// same literal.
-		_webRequest.ContentLength = encoding.GetByteCount("<?xml version=\"1.0\" ?>\n<D:propfind xmlns:D=\"DAV:\">\n<D:allprop/>\n</D:propfind>\n");
+		_webRequest.ContentLength = Encoding.UTF8.GetByteCount("<?xml version=\"1.0\" ?>\n<D:propfind xmlns:D=\"DAV:\">\n<D:allprop/>\n</D:propfind>\n");
 		using (var writer = new StreamWriter(_webRequest.GetRequestStream()))
 		{
 			writer.Write("<?xml version=\"1.0\" ?>\n<D:propfind xmlns:D=\"DAV:\">\n<D:allprop/>\n</D:propfind>\n");
