@@ -48,7 +48,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
         string request = queryString.ToString();
 
         // Append the display name to the request as a query string parameter and send it.
-        this.webRequest = this.CreateRequestWithMethod("GET", string.Format("{0}DN={1}", request, displayName));
+        this.webRequest = this.CreateRequestWithMethod("GET", string.Format("{0}DN={1}", request, Uri.EscapeDataString(displayName)));
 
         // Disposing the response also closes its stream, so the reader below must finish inside
         // this block.
