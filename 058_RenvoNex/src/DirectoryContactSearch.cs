@@ -166,7 +166,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
     }
 
     /// <summary>
-    /// Get or sets the character encoding used to measure request bodies.
+    /// Get or sets the character encoding.
     /// </summary>
     public Encoding Encoding
     {
@@ -208,9 +208,9 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
     public override void SetRootFolder(string value)
     {
         // Assigned as given, without the HTML encoding the constructors apply. The cached root
-        // folder in results is not reset, so RootFolder keeps returning the folder loaded before
-        // the change.
+        // folder in results is reset, so RootFolder loads the folder again for the new URI.
         mailboxUri = value;
+        results = null;
     }
 
     /// <summary>
@@ -220,8 +220,8 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
     {
         get
         {
-            // Loaded lazily on first access and cached; later reads return the same instance, even
-            // after SetRootFolder changes the URI.
+            // Loaded lazily on first access and cached; later reads return the same instance until
+            // SetRootFolder changes the URI.
             return results ?? (results = LoadRootFolder());
         }
     }
@@ -349,10 +349,9 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
 
             m_Request.ContentType = "text/xml";
             m_Request.Headers.Add("Translate", "F");
-            // ContentLength is counted with the configured encoding, but StreamWriter writes UTF-8
-            // by default. The two match only while Encoding stays UTF-8; for any other encoding
-            // the declared length can differ from the bytes sent.
-            m_Request.ContentLength = encoding.GetByteCount(strBuf);
+            // ContentLength is counted as UTF-8, which is what StreamWriter writes by default, so
+            // the declared length matches the bytes sent.
+            m_Request.ContentLength = Encoding.UTF8.GetByteCount(strBuf);
 
             StreamWriter sw = new StreamWriter(m_Request.GetRequestStream());
 
@@ -412,11 +411,12 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
         stream.Write(buffer, 0, buffer.Length);
         stream.Close();
 
-        HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-        // Only the MS-WebStorage header is read. The response is not closed here, and null is
-        // returned when the server omits the header.
-        return response.Headers["MS-WebStorage"];
+        using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+        {
+            // Only the MS-WebStorage header is read. The response is closed here, and null is
+            // returned when the server omits the header.
+            return response.Headers["MS-WebStorage"];
+        }
     }
 
     /// <summary>
@@ -690,6 +690,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
     {
         HttpWebRequest request = null;
         FileStream fileStream = null;
+        HttpWebResponse response = null;
 
         if (messageUri == null)
         {
@@ -723,7 +724,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
             // The Begin/End pairs are called back to back, so each call blocks just as the
             // synchronous form would.
             IAsyncResult result = request.BeginGetResponse(null, null);
-            HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(result);
+            response = (HttpWebResponse)request.EndGetResponse(result);
 
             Stream responseStream = response.GetResponseStream();
 
@@ -740,13 +741,17 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient
                 read = responseStream.EndRead(result);
             }
 
-            // The response stream is closed only on success; the finally block disposes only the
-            // file.
+            // The response stream is closed here on success; the finally block closes the response
+            // and disposes the file.
             responseStream.Close();
 
         }
         finally
         {
+            if (response != null)
+            {
+                response.Close();
+            }
             if (fileStream != null)
             {
                 ((IDisposable)fileStream).Dispose();
