@@ -6,7 +6,7 @@ internal class DispatcherService : CommandBase
 
     internal override string WriteCommand(SaslSessionClient session, string argument)
     {
-        string result = "REST";
+        string result = "RSET";
         // This only queues the command and CRLF; this class parses no reply.
         session.GetWriteBuffer().xiz(ProtocolRegistry.RsetCommand);
         session.GetWriteBuffer().xiz(ProtocolRegistry.CrLfBytes);
