@@ -36,10 +36,9 @@ internal class DocumentPropertySet : PropertyCollectionBase {
                 empty = name;
             }
             property = base[empty];
-            // The definition search uses the name as passed, not the translated one, so an alias
-            // such as "Creation Date" finds no definition and is never auto-created; only
-            // canonical names are.
-            if (property == null && (definition = FindDefinition(name)) != null) {
+            // The definition search uses the translated name, so an alias such as "Creation Date"
+            // finds the same definition as its canonical name and is auto-created like it.
+            if (property == null && (definition = FindDefinition(empty)) != null) {
                 // Adding here changes the collection from inside a getter, so reading a property
                 // once leaves it stored afterwards.
                 property = Add(definition.Group, definition.Id, definition.Name, definition.DefaultValue(), false);
