@@ -200,8 +200,8 @@ internal partial class DocumentStyleApplier : RtfParserBase, IDisposable
 		CurrentCell.IsEnabled = Properties.IsInTable;
 
 		// Both CellRows and Pairs are indexed with values taken from Properties, so Flags and Mode
-		// have to lie within those arrays.
-		if (CellRows[CurrentCell.Flags].Pairs[CurrentCell.Mode].Delay != 1)
+		// have to lie within those arrays unless Flags is -1.
+		if (CurrentCell.Flags != -1 && CellRows[CurrentCell.Flags].Pairs[CurrentCell.Mode].Delay != 1)
 		{
 			PropertyContainer().SetProperty(PropertyPrecedence.Normal, 43, new PropertyValue((byte)7, (int)CellRows[CurrentCell.Flags].Pairs[CurrentCell.Mode].Delay));
 		}
