@@ -14,9 +14,9 @@
             // While iyr is set, this writes the baseline font and kerning, stores them in iys and
             // iyt, then clears iyr so it runs only once.
             if (iyr) {
-                fontIndex = izo.FontSize;
-                if (izo.FontSize != -1 || iyx[0].sut.kkq()) {
-                    string fontName = iyx[(int)izo.FontSize].sus;
+                fontIndex = izo.FontSize == -1 && iyx[0].sut.kkq() ? (short)0 : izo.FontSize;
+                if (fontIndex != -1) {
+                    string fontName = iyx[(int)fontIndex].sus;
                     // An unnamed, Wingdings or Symbol font keeps index -1, so no font property is
                     // written for it.
                     if (fontName == null
@@ -25,11 +25,11 @@
                         fontIndex = -1;
                     }
                     else {
-                        if (iyx[(int)izo.FontSize].sut.kkq()) {
-                            ResolveFont(izo.FontSize);
+                        if (iyx[(int)fontIndex].sut.kkq()) {
+                            ResolveFont(fontIndex);
                         }
                         node = this.iwp();
-                        node.hyk(PropertyPrecedence.Normal, 22, iyx[(int)izo.FontSize].sut);
+                        node.hyk(PropertyPrecedence.Normal, 22, iyx[(int)fontIndex].sut);
                     }
                 }
                 if (izo.Kerning != iye) {
