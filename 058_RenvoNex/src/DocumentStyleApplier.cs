@@ -98,6 +98,8 @@ internal partial class DocumentStyleApplier : RtfParserBase , System.IDisposable
                             // Marking the image as closed stops the picture branch from opening a
                             // second image node with the placeholder source for the same picture.
                             this.IsClosed = true;
+                            this.TextBuffer.Reset();
+                            break;
                         }
                         else if (RtfHelper.TryParseSymbol(ref this.TextBuffer, out textMapping, out symbol, out symbolCode))
                         {
@@ -125,6 +127,7 @@ internal partial class DocumentStyleApplier : RtfParserBase , System.IDisposable
                             this.Properties.Kerning = kerning;
                             this.Properties.FontSize = fontSize;
                         }
+                        return;
                     }
                     if (this.Dirty)
                     {
