@@ -112,9 +112,9 @@ internal class DualZoneDateTime : ICloneable
         comparison = DualZoneDateTime._greaterThanDate;
         if (DualZoneDateTime._greaterThanDate == null)
         {
-            comparison = (DualZoneDateTime._greaterThanDate = new DualZoneDateTime.DateTimeComparison<DateTime, DateTime, bool>(DualZoneDateTime.IsLater));
+            comparison = (DualZoneDateTime._greaterThanDate = new DualZoneDateTime.DateTimeComparison<DateTime, DateTime, bool>(DualZoneDateTime.IsEarlier));
         }
-        // Operands are passed swapped, so IsLater(right, left) tests left > right against the
+        // Operands are passed swapped, so IsEarlier(right, left) tests left > right against the
         // field that matches right's kind.
         return DualZoneDateTime.Compare(right, left, comparison);
     }
@@ -125,10 +125,10 @@ internal class DualZoneDateTime : ICloneable
         comparison = DualZoneDateTime._lessThanOrEqualDate;
         if (DualZoneDateTime._lessThanOrEqualDate == null)
         {
-            comparison = (DualZoneDateTime._lessThanOrEqualDate = new DualZoneDateTime.DateTimeComparison<DateTime, DateTime, bool>(DualZoneDateTime.IsAfter));
+            comparison = (DualZoneDateTime._lessThanOrEqualDate = new DualZoneDateTime.DateTimeComparison<DateTime, DateTime, bool>(DualZoneDateTime.IsNotAfter));
         }
-        // IsAfter(left, right) tests left > right, so this returns the opposite of its name; for
-        // instance, equal instants give false.
+        // IsNotAfter(left, right) tests left <= right; for
+        // instance, equal instants give true.
         return DualZoneDateTime.Compare(left, right, comparison);
     }
 
@@ -138,10 +138,10 @@ internal class DualZoneDateTime : ICloneable
         comparison = DualZoneDateTime._greaterThanOrEqualDate;
         if (DualZoneDateTime._greaterThanOrEqualDate == null)
         {
-            comparison = (DualZoneDateTime._greaterThanOrEqualDate = new DualZoneDateTime.DateTimeComparison<DateTime, DateTime, bool>(DualZoneDateTime.IsBefore));
+            comparison = (DualZoneDateTime._greaterThanOrEqualDate = new DualZoneDateTime.DateTimeComparison<DateTime, DateTime, bool>(DualZoneDateTime.IsNotAfter));
         }
-        // Operands are passed swapped, so IsBefore(right, left) tests right < left, which is the
-        // same strict test as GreaterThanDate; equal instants give false.
+        // Operands are passed swapped, so IsNotAfter(right, left) tests right <= left, which is
+        // the inclusive form of GreaterThanDate; equal instants give true.
         return DualZoneDateTime.Compare(right, left, comparison);
     }
 
@@ -189,6 +189,11 @@ internal class DualZoneDateTime : ICloneable
     private static bool IsBefore(DateTime first, DateTime second)
     {
         return second > first;
+    }
+
+    private static bool IsNotAfter(DateTime first, DateTime second)
+    {
+        return first <= second;
     }
 
     /// <summary>
