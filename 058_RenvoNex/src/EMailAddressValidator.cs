@@ -168,8 +168,8 @@ internal sealed class EmailAddressValidator
     }
 
     /// <summary>
-    /// Parses the host as a literal IP address first and falls back to DNS, taking only the first
-    /// address returned. Port 0x19 is 25, the SMTP port.
+    /// Parses the host as a literal IP address first and falls back to DNS, taking the first IPv4
+    /// address returned, or the first address if there is none. Port 0x19 is 25, the SMTP port.
     /// </summary>
     private IPEndPoint GetEndPoint(string host)
     {
@@ -180,7 +180,8 @@ internal sealed class EmailAddressValidator
         }
         catch (FormatException)
         {
-            address = Dns.GetHostEntry(host).AddressList[0];
+            IPAddress[] list = Dns.GetHostEntry(host).AddressList;
+            address = Array.Find(list, a => a.AddressFamily == AddressFamily.InterNetwork) ?? list[0];
         }
         return new IPEndPoint(address, 0x19);
     }
@@ -336,9 +337,9 @@ internal sealed class EmailAddressValidator
         {
             if (EMailAddressValidationType.SyntaxAndDomain != validationType)
             {
-                // Passes null servers, so unless a handler supplies a result this yields the "No
-                // available mail servers" error.
-                result = this.CheckMailServer(address, mailAddress, null);
+                // Passes the configured servers; with none set, unless a handler supplies a result
+                // this yields the "No available mail servers" error.
+                result = this.CheckMailServer(address, mailAddress, this.mailServers);
             }
         }
     }
