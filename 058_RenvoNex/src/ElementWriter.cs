@@ -215,6 +215,8 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         WrapLimit = 0;
         Wrapped = false;
         IsValid = true;
+        NeedsNewline = false;
+        LineBreakWritten = false;
     }
 
     public void ClearTag()
