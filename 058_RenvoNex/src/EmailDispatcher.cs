@@ -193,9 +193,9 @@ internal class EmailDispatcher : IDisposable
     ///  Get the count of connections that are still free.
     public int GetAvailableSlots()
     {
-        // The result counts finished workers, not busy ones. Before StartWorkers runs it equals
-        // the full limit, and it drops to zero once every worker has ended.
-        return this.maximumConnectionsCount - this.finishedWorkerCount;
+        // The result subtracts the workers that have started but not yet finished from the
+        // limit, so it equals the full limit before StartWorkers runs and once every worker ends.
+        return this.maximumConnectionsCount - (this.startedWorkerCount - this.finishedWorkerCount);
     }
 
     public int GetSentCount()
@@ -289,17 +289,19 @@ internal class EmailDispatcher : IDisposable
     ///  Start the worker threads that send the emails.
     public void StartWorkers()
     {
-        // finishedWorkerCount is cleared here, but startedWorkerCount keeps rising, so calling
-        // StartWorkers twice without Reset leaves the idle check comparing against every worker
-        // ever started.
-        this.stopPoolWorking = false;
-        this.finishedWorkerCount = 0;
+        // Both counters are set here before any worker is queued, so the idle check compares
+        // against the workers of this batch only.
         int count = this.maximumConnectionsCount;
+        lock (this.syncRoot)
+        {
+            this.stopPoolWorking = false;
+            this.finishedWorkerCount = 0;
+            this.startedWorkerCount = count;
+        }
 
         for (int i = 0; i < count; i++)
         {
             ThreadPool.QueueUserWorkItem(new WaitCallback(this.ProcessQueue));
-            Interlocked.Increment(ref this.startedWorkerCount);
         }
     }
 
@@ -325,6 +327,7 @@ internal class EmailDispatcher : IDisposable
         lock (this.poolExceptionMessages.LockObject())
         {
             this.poolExceptionMessages.Clear();
+            this.sendErrorMessages.Clear();
         }
 
         this.Reset();
@@ -340,6 +343,7 @@ internal class EmailDispatcher : IDisposable
     ///  Throw when at least one message failed, handing over the failed messages and their errors.
     internal void ThrowIfFailed()
     {
+        lock (this.syncRoot)
         lock (this.poolExceptionMessages.LockObject())
         {
             if (this.poolExceptionMessages.Count > 0)
@@ -390,11 +394,9 @@ internal class EmailDispatcher : IDisposable
                                     this.poolNormalMessages.RemoveAt(0);
                                 }
 
-                                // This check runs on every pass that takes the lock, so the
-                                // drained handlers can be queued more than once: by the worker
-                                // that empties the queue and again by each worker that later finds
-                                // it empty.
-                                if (this.poolNormalMessages.Count == 0)
+                                // Only the worker that takes the last message queues the drained
+                                // handlers, so they run once for each emptied queue.
+                                if (messageForSend != null && this.poolNormalMessages.Count == 0)
                                 {
                                     this.RaiseDrained();
                                 }
@@ -430,8 +432,10 @@ internal class EmailDispatcher : IDisposable
                                 Interlocked.Decrement(ref this.sendingCount);
                                 Interlocked.Increment(ref this.failedCount);
 
-                                // The error list is guarded by the failed queue's lock, the same
-                                // lock ThrowIfFailed takes when it swaps both lists out together.
+                                // The error list is guarded by syncRoot and the failed queue's
+                                // lock, the same locks ThrowIfFailed takes when it swaps both
+                                // lists out together.
+                                lock (this.syncRoot)
                                 lock (this.poolExceptionMessages.LockObject())
                                 {
                                     this.poolExceptionMessages.Add(messageForSend);
@@ -473,9 +477,8 @@ internal class EmailDispatcher : IDisposable
 
         lock (this.syncRoot)
         {
-            // The comparison runs under syncRoot, but startedWorkerCount is raised by StartWorkers
-            // outside that lock, so a worker that ends early can raise the idle event before every
-            // worker has been started.
+            // The comparison runs under syncRoot, and StartWorkers sets startedWorkerCount under
+            // the same lock before any worker is queued.
             if (this.finishedWorkerCount >= this.startedWorkerCount)
             {
                 this.RaiseIdle();
