@@ -328,7 +328,7 @@ internal class EmailHtmlFormatter:HtmlFormatterBase
             else
             {
                 // Without a body tag, the header text goes before the HTML.
-                message.HtmlBody = header.Append(message.HtmlBody).ToString();
+                message.HtmlBody = header.Append(html).ToString();
             }
         }
         else
