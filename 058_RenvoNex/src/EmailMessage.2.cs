@@ -130,19 +130,24 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
             }
             // If converting the MAPI data fails for any reason, the message is rebuilt from its
             // MIME content instead, so a MSG file is still produced.
-            try
+            using (MemoryStream buffer = new MemoryStream())
             {
-                OutlookMessage message = mapiProvider.ToMailMessage();
-                // In ASCII mode a message with the attachment flag is converted; in Unicode mode
-                // it is the message without the flag that is converted.
-                if (message.HasAttachmentFlag())
-                    message.ConvertToAscii().Save(stream);
-                else
-                    message.Save(stream);
-            }
-            catch (Exception)
-            {
-                OutlookMessage.FromMessageImplFormat(this, OutlookMessageFormat.ASCII).Save(stream);
+                try
+                {
+                    OutlookMessage message = mapiProvider.ToMailMessage();
+                    // In ASCII mode a message with the attachment flag is converted; in Unicode mode
+                    // it is the message without the flag that is converted.
+                    if (message.HasAttachmentFlag())
+                        message.ConvertToAscii().Save(buffer);
+                    else
+                        message.Save(buffer);
+                }
+                catch (Exception)
+                {
+                    buffer.SetLength(0);
+                    OutlookMessage.FromMessageImplFormat(this, OutlookMessageFormat.ASCII).Save(buffer);
+                }
+                buffer.WriteTo(stream);
             }
             return;
         }
@@ -407,8 +412,8 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
     }
 
     /// <summary>
-    /// Encrypts the serialized message for one certificate; the output part is still labelled
-    /// signed-data.
+    /// Encrypts the serialized message for one certificate; the output part is labelled
+    /// enveloped-data.
     /// </summary>
     public virtual EmailMessage Sign(X509Certificate2 certificate)
     {
@@ -422,7 +427,7 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
         MailMessageWrapper ret = new MailMessageWrapper();
         ret.AssignEnvelope(Envelope);
         ret.Recipients = new AlternateViewCollection();
-        MimePart3 sview = new MimePart3(new MemoryStream(retData), "application/pkcs7-mime; smime-type=signed-data;name=smime.p7m");
+        MimePart3 sview = new MimePart3(new MemoryStream(retData), "application/pkcs7-mime; smime-type=enveloped-data;name=smime.p7m");
         ret.Recipients.Add(sview);
         return ret;
     }
@@ -440,7 +445,7 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
         MailMessageWrapper ret = new MailMessageWrapper();
         ret.AssignEnvelope(Envelope);
         ret.Recipients = new AlternateViewCollection();
-        MimePart3 sview = new MimePart3(new MemoryStream(retData), "application/pkcs7-mime; smime-type=signed-data;name=smime.p7m");
+        MimePart3 sview = new MimePart3(new MemoryStream(retData), "application/pkcs7-mime; smime-type=enveloped-data;name=smime.p7m");
         ret.Recipients.Add(sview);
         return ret;
     }
