@@ -129,10 +129,11 @@ internal partial class EmailMessage
                     break;
                 case 5:
                     MimeBodyPart textPart = parts[index] as MimeBodyPart;
-                    // The disposition header must equal "Attachment" exactly, so the comparison is
-                    // case-sensitive. A text/plain part that has a Name in its content type also
+                    // The disposition type must be "Attachment", compared without regard to case.
+                    // A text/plain part that has a Name in its content type also
                     // becomes an attachment rather than body text.
-                    bool isAttachment = parts[index].HeaderCollection().wxh("Content-Disposition") && parts[index].HeaderCollection()["Content-Disposition"] == "Attachment";
+                    CategoryItem textDisposition = parts[index].HeaderCollection().wxg("Content-Disposition") as CategoryItem;
+                    bool isAttachment = textDisposition != null && string.Equals(textDisposition.eoh(), "Attachment", System.StringComparison.OrdinalIgnoreCase);
                     if (isAttachment || !string.IsNullOrEmpty(parts[index].ContentType().Name))
                     {
                         GetAttachments().Add(new MimePart(textPart).CreateAttachment());
@@ -356,6 +357,10 @@ internal partial class EmailMessage
                         }
                         catch
                         {
+                        }
+                        finally
+                        {
+                            part.RewindContent();
                         }
 
                         if (subject != null && !string.IsNullOrEmpty(subject.GetText()))
