@@ -136,10 +136,10 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
             string contentType = this.Envelope.Headers()["Content-Type"];
             string disposition = this.Envelope.Headers()["Content-Disposition"];
             // Both headers must be present and the disposition must contain "Attachment"
-            // (case-sensitive) before a PKCS#7 attachment is used as the body.
+            // (in any case) before a PKCS#7 attachment is used as the body.
             if (contentType != null && disposition != null
                 && (contentType.IndexOf("application/x-pkcs7-mime") != -1 || contentType.IndexOf("application/pkcs7-mime") != -1)
-                && disposition.IndexOf("Attachment") != -1)
+                && disposition.IndexOf("Attachment", StringComparison.OrdinalIgnoreCase) != -1)
             {
                 foreach (Attachment attachment in this.GetAttachments())
                 {
@@ -190,7 +190,7 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
                     part.Flush();
                     // Embedded message parts are switched to 8bit transfer encoding before being
                     // added.
-                    if (part.Part().ContentType().MediaType == "messageImpl/rfc822")
+                    if (part.Part().ContentType().MediaType == "message/rfc822")
                     {
                         part.Part().SetTransferEncoding(TransferEncoding.EightBit);
                     }
@@ -294,7 +294,7 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
                         continue;
                     }
                     part.Flush();
-                    if (part.Part().ContentType().MediaType == "messageImpl/rfc822")
+                    if (part.Part().ContentType().MediaType == "message/rfc822")
                     {
                         part.Part().SetTransferEncoding(TransferEncoding.EightBit);
                     }
