@@ -132,15 +132,20 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
             preserveTnef = true;
         }
 
-        MimeReader reader2 = new MimeReader(strm);
-        TaldarenContent entity = reader2.ParseEntity();
-        msg = new EmailMessage(entity, preserveTnef, true);
-
-        // Sets the shared flag again after parsing. If ParseEntity or the constructor throws, this
-        // line is never reached and the flag stays cleared.
-        if (!Startup.initialized)
+        try
         {
-            Startup.initialized = true;
+            MimeReader reader2 = new MimeReader(strm);
+            TaldarenContent entity = reader2.ParseEntity();
+            msg = new EmailMessage(entity, preserveTnef, true);
+        }
+        finally
+        {
+            // Sets the shared flag again after parsing, also when ParseEntity or the constructor
+            // throws.
+            if (!Startup.initialized)
+            {
+                Startup.initialized = true;
+            }
         }
         return msg;
     }
