@@ -331,7 +331,7 @@ internal class EmailUtilities
     {
         double temp;
         return double.TryParse(value,
-            System.Globalization.NumberStyles.None,
+            System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
             System.Globalization.CultureInfo.InvariantCulture,
             out temp);
     }
@@ -412,9 +412,8 @@ internal class EmailUtilities
     {
         value = 0;
         double result;            
-        // Parsed as double and then truncated, so integer text outside int range still returns
-        // true with an undefined cast result.
-        if (double.TryParse(text, System.Globalization.NumberStyles.Integer, culture, out result))
+        // Parsed as double and then truncated; integer text outside int range returns false.
+        if (double.TryParse(text, System.Globalization.NumberStyles.Integer, culture, out result) && result >= int.MinValue && result <= int.MaxValue)
         {
             value = (int)result;
             return true;
