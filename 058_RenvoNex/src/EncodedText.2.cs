@@ -94,8 +94,13 @@ internal class EncodedText
 
     public override string ToString()
     {
-        // The text comes back only when decoding the raw bytes with the assigned encoding gives
-        // the same string; otherwise the bytes are decoded with the default encoding.
+        // Without raw bytes the text (or an empty string) comes back. Otherwise the text comes back
+        // only when decoding the raw bytes with the assigned encoding gives the same string;
+        // otherwise the bytes are decoded with the default encoding.
+        if (this.rawBytes == null)
+        {
+            return this.text ?? string.Empty;
+        }
         if ((this.encoding != null) && this.encoding.GetString(this.rawBytes).Equals(this.text))
         {
             return this.text;
