@@ -78,6 +78,8 @@ class EncodedText
     {
         // Returns the stored text only when decoding the bytes with the set encoding reproduces it
         // exactly; otherwise the bytes are read with the parser default.
+        if (bytes == null)
+            return string.Empty;
         if (encoding != null && encoding.GetString(bytes).Equals(text))
             return text;
         return MimeParser.DefaultEncoding().GetString(bytes);
