@@ -356,7 +356,7 @@ internal class EncodedWordDecoder : EncoderBase
 							this.inputBuffer[this.pendingCount++] = current;
 							// A charset name longer than 47 bytes is not treated as an encoded
 							// word. Everything collected so far is emitted as plain text.
-							if (this.pendingCount - 2 > 47)
+							if (this.pendingCount - 2 > 47 && current != (byte)'?')
 							{
 								this.phase = DecodePhase.PlainText;
 							}
