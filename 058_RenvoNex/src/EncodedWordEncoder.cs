@@ -291,6 +291,7 @@ internal partial class EncodedWordEncoder : EncoderBase {
 
 	internal sealed override void ResetState() {
 		this.atStart = true;
+		this.flushedCount = 0;
 	}
 
 	internal bool IsDbcsCodePage {
