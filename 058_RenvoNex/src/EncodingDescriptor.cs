@@ -33,12 +33,10 @@ internal class EncodingDescriptor
 		{
 			return this.encoding;
 		}
-		// The encoding is resolved again here but the result is not kept, so this still returns
-		// the stored field.
+		// The encoding is resolved again here from the name, and that result is returned.
 		if (!string.IsNullOrEmpty(charsetName))
 		{
-			CharsetResolver.GetEncoding(charsetName);
-			return this.encoding;
+			return CharsetResolver.GetEncoding(charsetName);
 		}
 		// With no name at all, DefaultEncoding is used and charsetName is set to its charset name.
 		Encoding result = EncodingDescriptor.DefaultEncoding;
