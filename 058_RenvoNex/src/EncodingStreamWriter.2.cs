@@ -293,6 +293,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         this.isFinished = false;
         this.charCount = 0;
         this.lineStart = 0;
+        this.encoder.Reset();
         this.byteBuffer.Clear();
         if (this.descriptor == null && this.canRewind)
         {
@@ -354,11 +355,15 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
                 this.EncodeChars(chars, index, count, false);
                 return;
             }
-            if (this.charCount == this.charBuffer.Length)
-                return;
-            // Offsets are doubled because BlockCopy counts bytes and a char is 2 bytes. The count
-            // ≤ 256 check above guarantees the copy fits, since charCount stays at or below 4096 −
-            // 256 between calls.
+            if (this.charCount + count > this.charBuffer.Length)
+            {
+                this.EncodeChars(this.charBuffer, 0, this.charCount, false);
+                this.charCount = 0;
+                this.lineStart = 0;
+            }
+            // Offsets are doubled because BlockCopy counts bytes and a char is 2 bytes. The copy
+            // always fits, since the buffer is encoded and emptied first when it lacks room for
+            // count characters.
             Buffer.BlockCopy(chars, index * 2, this.charBuffer, this.charCount * 2, count * 2);
             this.charCount += count;
             if (this.charCount > this.charBuffer.Length - this.reservedSpace)
