@@ -277,6 +277,7 @@ internal class EncodingStreamWriter : MarkupWriterBase, IBufferReader,
     this.flushRequested = false;
     this.charCount = 0;
     this.retainedCount = 0;
+    this.encoder.Reset();
     // Queued bytes are discarded. A rewindable stream is also cut back to its starting length,
     // which removes output already written.
     this.byteBuffer.Clear();
@@ -368,8 +369,12 @@ internal class EncodingStreamWriter : MarkupWriterBase, IBufferReader,
       // array directly.
       if (count <= this.bufferReserve)
       {
-        if (this.charCount == this.charBuffer.Length)
-          return;
+        if (this.charCount + count > this.charBuffer.Length)
+        {
+          this.EncodeAndWrite(this.charBuffer, 0, this.charCount, false);
+          this.charCount = 0;
+          this.retainedCount = 0;
+        }
         // BlockCopy works in bytes, so char offsets and counts are doubled.
         Buffer.BlockCopy(chars, index * 2, this.charBuffer, this.charCount * 2, count * 2);
         this.charCount += count;
