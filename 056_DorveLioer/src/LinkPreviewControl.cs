@@ -102,6 +102,7 @@ internal class LinkPreviewControl : Control
 		SetVisibleState(false);
 		Thread.Sleep(10);
 		SetVisibleState(true);
+		base.OnLocationChanged(e);
 		return;
 	}
 	//
