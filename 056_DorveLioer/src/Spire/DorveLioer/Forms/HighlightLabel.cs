@@ -32,6 +32,7 @@ namespace Spire.DorveLioer.Forms
             this.Visible = false;
             System.Threading.Thread.Sleep(10);
             this.Visible = true;
+            base.OnLocationChanged(e);
         }
     }
 }
