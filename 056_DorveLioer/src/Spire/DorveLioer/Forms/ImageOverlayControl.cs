@@ -57,6 +57,7 @@ namespace Spire.DorveLioer.Forms
             this.Visible = false;
             System.Threading.Thread.Sleep(10); 
             this.Visible = true;
+            base.OnLocationChanged(e);
         }
 
         protected override void OnPaint(PaintEventArgs e)
