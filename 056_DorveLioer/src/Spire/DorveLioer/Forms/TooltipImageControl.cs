@@ -82,6 +82,7 @@ namespace Spire.DorveLioer.Forms
             System.Threading.Thread.Sleep(10);
 
             ApplyVisibility(true);
+            base.OnLocationChanged(e);
         }
         /// <summary>
         /// to supporting transparent image
