@@ -68,6 +68,7 @@ class TooltipImageControl : Control
         this.SetVisibleState(false);
         System.Threading.Thread.Sleep(10);
         this.SetVisibleState(true);
+        base.OnLocationChanged(e);
         return;
     }
     protected override CreateParams CreateParams
