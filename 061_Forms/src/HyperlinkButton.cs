@@ -82,6 +82,7 @@ internal class HyperlinkButton : Control
 		SetVisible(value: false);
 		Thread.Sleep(10);
 		SetVisible(value: true);
+		base.OnLocationChanged(e);
 	}
 
 	protected override CreateParams CreateParams
