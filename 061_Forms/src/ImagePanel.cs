@@ -61,6 +61,7 @@ internal class ImagePanel : Control
         this.Visible = false;
         Thread.Sleep(10);
         this.Visible = true;
+        base.OnLocationChanged(e);
     }
     /// <summary>
     /// Draws the image at its natural size at the control's top-left corner; Origin and
