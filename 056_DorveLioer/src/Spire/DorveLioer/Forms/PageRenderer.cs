@@ -98,6 +98,10 @@ namespace Spire.DorveLioer.Forms
         {
             get
             {
+                if (RenderSurface != null)
+                    RenderSurface.Dispose();
+                if (image != null)
+                    image.Dispose();
                 image = new Bitmap((int)BoundsWidth, (int)BoundsHeight);
                 RenderSurface = Graphics.FromImage(image);
                 return RenderSurface;
