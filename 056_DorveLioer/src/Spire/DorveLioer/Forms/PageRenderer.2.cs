@@ -112,6 +112,10 @@ namespace Spire.DorveLioer.Forms
         {
             get
             {
+                if (pageGraphics != null)
+                    pageGraphics.Dispose();
+                if (listImage != null)
+                    listImage.Dispose();
                 listImage = new Bitmap((int)Width,(int)Height);
                 pageGraphics = Graphics.FromImage(listImage);
                 return pageGraphics;
