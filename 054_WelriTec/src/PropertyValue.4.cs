@@ -273,7 +273,7 @@ internal class PropertyValue : PropertyDescriptor, IComparable
         else if (value != null)
         {
             stream.Position -= 4;
-            size += WriteDictionary(stream, (Dictionary<int, string>)value);
+            size = WriteDictionary(stream, (Dictionary<int, string>)value);
         }
         StreamHelper.wok(stream, ref size);
         return size;
