@@ -89,7 +89,7 @@ class PropertyValue : IVariantValue, System.IComparable
 		switch(type)
 		{
 		case PropertyType.UInt32:
-			retval = (uint)StreamHelper.ile(stream, buf);
+			retval = (uint)StreamHelper.ilf(stream, buf);
 			break;
 		case PropertyType.ClipboardData:
 			retval = ReadClipboardData(stream, buf);
@@ -236,9 +236,9 @@ class PropertyValue : IVariantValue, System.IComparable
 				if (Value != null)
 				{
 					// Steps back over the type tag just written, so the dictionary's count
-					// overwrites it. The tag's 4 bytes still remain counted in written.
+					// overwrites it; the dictionary's size already counts that count word.
 					stream.Position -= 4;
-					written += WriteDictionary(stream, (Dictionary<int, string>) Value);
+					written = WriteDictionary(stream, (Dictionary<int, string>) Value);
 				}
 		StreamHelper.ilg(stream, ref written);
 		return(written);
