@@ -104,9 +104,7 @@ internal partial class PropertyEntry :
                 break;
 
             case Spire.CompoundFile.XLS.PropertyType.UInt32:
-                // Only two bytes are read for this type and widened to uint, with no padding
-                // skipped.
-                value = (uint)StreamBinaryHelper.ReadInt16(stream, buffer);
+                value = (uint)StreamBinaryHelper.ReadInt32(stream, buffer);
                 break;
 
             case Spire.CompoundFile.XLS.PropertyType.Int32:
@@ -248,10 +246,9 @@ internal partial class PropertyEntry :
         else
         {
             // The dictionary (identifier 0) has no type word, so the four bytes just written are
-            // rewound and overwritten; ret still counts them, so the returned size includes four
-            // bytes that were never kept.
+            // rewound and overwritten; the dictionary's size already counts the count word.
             stream.Position -= 4;
-            ret += this.WriteDictionary(stream, (Dictionary<int, string>)this.rawValue);
+            ret = this.WriteDictionary(stream, (Dictionary<int, string>)this.rawValue);
         }
 
         // Every value except an ANSI string is padded to the stream's alignment, and the padding
