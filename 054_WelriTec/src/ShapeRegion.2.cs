@@ -73,9 +73,14 @@ internal class ShapeRegion : IComparable
     public int CompareTo(object otherObj)
     {
         ShapeRegion other = (ShapeRegion)otherObj;
-        if (Top == other.Top || other.IsHidden)
+        // Hidden regions sort after the others; regions with equal tops compare as equal.
+        if (IsHidden != other.IsHidden)
         {
-            return -1;
+            return IsHidden ? 1 : -1;
+        }
+        if (Top == other.Top)
+        {
+            return 0;
         }
 
         return Top.CompareTo(other.Top);
