@@ -47,6 +47,8 @@ internal partial class RecordCollection2
         StreamHelper.atod(stream, headerSize);
         int count = records.Count;
         StreamHelper.atod(stream, count);
+        if (headerSize > DefaultHeaderSize)
+            stream.Write(new byte[headerSize - DefaultHeaderSize], 0, headerSize - DefaultHeaderSize);
         for (int i = 0; i < count; i++)
         {
             SheetRecord record = records[i];
