@@ -59,6 +59,8 @@ internal class ItemTable
 			m_binary.WriteInt32(stream, m_headerSize);
 			int count = m_entries.Count;
 			m_binary.WriteInt32(stream, count);
+			if (m_headerSize > DefaultHeaderSize)
+				stream.Write(new byte[m_headerSize - DefaultHeaderSize], 0, m_headerSize - DefaultHeaderSize);
 			for (int i = 0; i < count; i++)
 			{
 				NamedEntryGroup group = m_entries [i];
