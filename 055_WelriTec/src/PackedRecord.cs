@@ -77,8 +77,20 @@ internal class PackedRecord
         flags = BinaryStreamHelper.ReadUInt16(stream);
         width = BinaryStreamHelper.ReadUInt16(stream);
         height = BinaryStreamHelper.ReadUInt16(stream);
-        stream.Read(payload, 0, payload.Length);
-        stream.Read(trailer, 0, trailer.Length);
+        ReadFully(stream, payload);
+        ReadFully(stream, trailer);
+    }
+
+    private static void ReadFully(System.IO.Stream stream, byte[] buffer)
+    {
+        int offset = 0;
+        while (offset < buffer.Length)
+        {
+            int read = stream.Read(buffer, offset, buffer.Length - offset);
+            if (read <= 0)
+                throw new System.IO.EndOfStreamException();
+            offset += read;
+        }
     }
 
     internal void WriteTo(System.IO.Stream stream)
