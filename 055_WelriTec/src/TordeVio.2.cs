@@ -360,7 +360,7 @@ internal class SubdocumentReader : sprᶑ
         }
         int position = pieceTable.IndexOfValue(entity);
         Record next = new Record();
-        for (int i = position + 1; i <= position + 2; i++)
+        for (int i = position + 1; i <= position + 2 && i < pieceTable.Count; i++)
         {
             Record candidate = pieceTable.GetByIndex(i);
             if (candidate.ᜀ() == 21)
