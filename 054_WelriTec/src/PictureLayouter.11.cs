@@ -202,7 +202,7 @@ internal partial class PictureLayouter : LayoutBase
 
         if (ejc() is TabStopLayout)
         {
-            stringsplitresult = new ISplittable[] { element, element };
+            stringsplitresult = new ISplittable[] { element, null };
         }
         else
         {
