@@ -229,12 +229,12 @@ namespace ConversionForWPF
 			}
 			else
 			{
-				// In an unbreakable context nothing is split. The whole widget is committed and is
-				// also kept as the remainder, so the state ends as Splitted.
+				// In an unbreakable context nothing is split. The whole widget is committed and
+				// nothing is left as the remainder.
 				breakedParagraphItems = new ISplitWidget[]
 				{
 					widget,
-					widget
+					null
 				};
 			}
 
