@@ -196,9 +196,9 @@ internal partial class sprឺ : spr᠒, IDisposable
                     TableCell item = row.Cells[index];
                     if (item.CellFormat.VerticalMerge != CellMerge.Start)
                         continue;
-                    // Index of the start cell in its own row; the inserted continuation cells are
+                    // HTML column index of the start cell; the inserted continuation cells are
                     // placed by comparing this against HTMLColIndex in the rows below.
-                    int ed = item.GetCellIndex();
+                    int ed = item.HTMLColIndex;
                     int j2 = item.OwnerRow.GetRowIndex() + 1;
                     // One span is dequeued per vertically merged start cell, in row-then-cell
                     // order, so AddRowSpan must have been called in that same order or spans go to
@@ -262,7 +262,7 @@ internal partial class sprឺ : spr᠒, IDisposable
                     TableCell cell = row.Cells[cellIndex];
                     // Widths of 0 are unset; 3f is the placeholder used throughout for an unknown
                     // width.
-                    if (cell.Width == 0 || (cell.Width == 3f && cellIndex < ColumnWidths.Count))
+                    if ((cell.Width == 0 || cell.Width == 3f) && cellIndex < ColumnWidths.Count)
                     {
                         // An empty-width cell in a one-row table keeps the placeholder and is
                         // listed for later handling instead of taking the merged width.
