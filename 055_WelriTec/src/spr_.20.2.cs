@@ -18,9 +18,9 @@ internal partial class sprᷯ : sprℾ
 			return false;
 		}
 		TextRange next = textRange.NextSibling as TextRange;
-		if (next.Text.StartsWith(BookmarkStart.b("⤈", key))
+		if (next != null && (next.Text.StartsWith(BookmarkStart.b("⤈", key))
 			|| next.Text.StartsWith(BookmarkStart.b("✈", key))
-			|| next.Text.StartsWith(BookmarkStart.b("┈", key)))
+			|| next.Text.StartsWith(BookmarkStart.b("┈", key))))
 		{
 			return false;
 		}
@@ -36,7 +36,7 @@ internal partial class sprᷯ : sprℾ
 		{
 			return true;
 		}
-		if (!next.Text.StartsWith(""))
+		if (next == null || !next.Text.StartsWith(""))
 		{
 			return false;
 		}
