@@ -150,8 +150,8 @@ internal class StringTableSection : SectionBase
 
     /// <summary>
     /// Each record is an Int16 character count followed by that many UTF-16LE characters. Reading
-    /// stops at a zero count or when the position lands on offset + length. A length of zero or
-    /// less reads nothing.
+    /// stops when the position reaches offset + length; a zero count there ends the table, and a
+    /// zero count before it reads an empty string. A length of zero or less reads nothing.
     /// </summary>
     private void ReadStringTable(int offset, int length)
     {
@@ -160,20 +160,16 @@ internal class StringTableSection : SectionBase
             return;
         }
         this.bec.BaseStream.Position = (long)offset;
-        int num = this.bec.ReadInt16();
-        while (num != 0)
+        while (this.bec.BaseStream.Position < offset + length)
         {
+            int num = this.bec.ReadInt16();
+            if (num == 0 && this.bec.BaseStream.Position >= offset + length)
+            {
+                break;
+            }
             string text = Encoding.Unicode.GetString(this.bec.ReadBytes(num * 2));
             // Duplicate strings in the stream are stored once.
             this.GetOrAddString(text);
-            if (this.bec.BaseStream.Position != offset + length)
-            {
-                num = this.bec.ReadInt16();
-            }
-            else
-            {
-                num = 0;
-            }
         }
     }
 
