@@ -417,7 +417,7 @@ internal class CellLayout : CellProperties
             }
             return tableBorders.Vertical.LineWidth / 2f;
         }
-        if (index >= lastCellIndex)
+        if (index >= lastCellIndex || mergeEnd == index)
         {
             if (cellBorders.Right.BorderType != WelriTec.Documents.BorderStyle.None)
             {
