@@ -181,11 +181,11 @@ internal partial class TableLayoutEngine : TableLayoutBase
 			}
 			if (this.sdp.cwe())
 			{
-				// Resuming two rows ahead is only set when such a row exists; otherwise the
+				// Resuming at the next row is only set when such a row exists; otherwise the
 				// earlier resume point is kept.
-				if (this.sem() < this.sel().__n4e07408562bedb8b60ce05c1() - 2)
+				if (this.sem() < this.sel().__n4e07408562bedb8b60ce05c1() - 1)
 				{
-					this.csw = new RowLayoutInfo(this.sel(), this.sem() + 2);
+					this.csw = new RowLayoutInfo(this.sel(), this.sem() + 1);
 				}
 				this.csv = LayoutState.Splitted;
 				this.PlaceFloatingObjects(this.sdp);
