@@ -209,12 +209,12 @@ internal partial class TableLayoutEngine : TableLayoutBase
             }
         }
         // If layout is still pending, or the container reports this condition, the row is split.
-        // The resume index skips two rows, but only when at least two rows still follow.
+        // The resume index is the next row, set only when at least one row still follows.
         if (this.xcz.IsLayoutPending() || this.xcz.Container().__n6b86b273ff34fce19d6b804e().__n8527a891e224136950ff32ca())
         {
-            if (this.GetSelectedIndex() < this.GetHost().__n4e07408562bedb8b60ce05c1() - 2)
+            if (this.GetSelectedIndex() < this.GetHost().__n4e07408562bedb8b60ce05c1() - 1)
             {
-                this.crx = new SplitPoint(this.GetHost(), this.GetSelectedIndex() + 2);
+                this.crx = new SplitPoint(this.GetHost(), this.GetSelectedIndex() + 1);
             }
             this.crw = LayoutState.Splitted;
             this.ArrangeFloatingObjects(this.xcz);
