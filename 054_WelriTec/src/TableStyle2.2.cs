@@ -185,6 +185,7 @@ internal class TableStyle2 : WelriTec.Documents.Style, IStyleCore
         style.m_cellBorders.ImportContainer(GetTableBorders());
         style.m_cellBorders.aok(style);
 
+        style.m_conditions = new Dictionary<BorderStyle5, FormatRule>();
         if (m_conditions != null && m_conditions.Count > 0)
         {
             foreach (KeyValuePair<BorderStyle5, FormatRule> kp in m_conditions)
