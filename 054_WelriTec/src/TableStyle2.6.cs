@@ -147,6 +147,7 @@ internal class TableStyle2 : Style, IStyleFormats
     protected override object CloneImpl()
     {
         TableStyle2 style = (TableStyle2)base.CloneImpl();
+        style.dicConFormat = new Dictionary<ConditionalFormattingCode, ConditionalFormat>(dicConFormat);
 
         style.paraFormat = new ParagraphFormat(Document);
         style.paraFormat.ImportContainer(this.GetParagraphFormat());
