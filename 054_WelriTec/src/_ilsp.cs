@@ -532,6 +532,10 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
  protected override object CloneImpl()
  {
   var clone = (TableStyle2)base.CloneImpl();
+  if (this.m_conditionalStyles != null)
+  {
+   clone.m_conditionalStyles = new System.Collections.Generic.Dictionary<WelriTec.Documents.ConditionalFormattingCode, TableStyle2>(this.m_conditionalStyles);
+  }
   clone.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Document)this.Document);
   clone.m_ParaPr.ImportContainer(this.GetOwnParagraphFormat());
   ((WelriTec.OwnerHolder)clone.m_ParaPr).SetOwner(clone);
