@@ -87,15 +87,15 @@ internal class ConditionalTableStyle : Style, IStyle
 
 		style.charFormat = new IStyleFormat(this.Document);
 		style.charFormat.ImportContainer(this.GetBorders());
-		style.charFormat.adq(this);
+		style.charFormat.adq(style);
 
 		style.listFormat = new CellFormatSink(this.Document);
 		style.listFormat.ImportContainer(this.GetShading());
-		style.listFormat.adq(this);
+		style.listFormat.adq(style);
 
 		style.tabFormat = new IStyleProperty(this.Document);
 		style.tabFormat.ImportContainer(this.GetFrame());
-		style.tabFormat.adq(this);
+		style.tabFormat.adq(style);
 
 		return style;
 	}
