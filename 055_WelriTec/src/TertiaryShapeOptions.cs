@@ -380,8 +380,8 @@ internal partial class TertiaryShapeOptions : EscherRecord
     }
 
     /// <summary>
-    /// The same EscherProperty objects are added to the clone, so both tables refer to the same
-    /// property instances.
+    /// Simple properties are copied, so setting a value through one record does not change the
+    /// other; other property objects are shared with the source.
     /// </summary>
     internal override EscherRecord Clone()
     {
@@ -389,6 +389,9 @@ internal partial class TertiaryShapeOptions : EscherRecord
         using (IEnumerator<EscherProperty> enumerator = propertyMap.Values.GetEnumerator()) {
             while (enumerator.MoveNext()) {
                 EscherProperty property = enumerator.Current;
+                if (property is SimpleEscherProperty simpleProperty) {
+                    property = new SimpleEscherProperty(simpleProperty.GetId(), false, simpleProperty.GetValue());
+                }
                 clone.propertyMap.AddProperty(property);
             }
         }
