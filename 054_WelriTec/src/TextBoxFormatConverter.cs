@@ -148,9 +148,8 @@ internal class TextBoxFormatConverter
             num2 = builder.GetPropertyValue(191);
             if (num2 != uint.MaxValue)
             {
-                // True only when bits 1 to 4 of the value read 0001, so bit 0 is ignored: 0x02 and
-                // 0x03 give true, 0x06 gives false.
-                format.IsFitShapeToText = (num2 & 0x1F) >> 1 == 1;
+                // True when bit 1 is set, whatever the other bits: 0x02, 0x03 and 0x06 give true.
+                format.IsFitShapeToText = (num2 & 2) == 2;
             }
             else
             {
