@@ -104,7 +104,7 @@ internal class TextBoxFormatConverter
 		len = dps.GetPropertyValue(133);
 		if (len != uint.MaxValue) asctextbox.WrappingMode = (WrapMode)len;
 		len = dps.GetPropertyValue(191);
-		if (len != uint.MaxValue) asctextbox.IsFitShapeToText = (len & 0x1F) >> 1 == 1;
+		if (len != uint.MaxValue) asctextbox.IsFitShapeToText = (len & 2) == 2;
 		else asctextbox.IsFitShapeToText = false;
 		len = dps.GetPropertyValue(136);
 		if (len != uint.MaxValue) asctextbox.LayoutFlowAlt = (TextDirection)len;
