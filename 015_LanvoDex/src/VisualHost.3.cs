@@ -24,6 +24,7 @@ internal class VisualHost : FrameworkElement
         }
         catch
         {
+            throw;
         }
     }
 
