@@ -25,6 +25,7 @@ internal class VisualHost : FrameworkElement
         }
         catch
         {
+            throw;
         }
     }
 
