@@ -17,6 +17,7 @@ internal class VisualHost : FrameworkElement
         }
         catch (Exception)
         {
+            throw;
         }
     }
     protected override Visual GetVisualChild(int A_0)
