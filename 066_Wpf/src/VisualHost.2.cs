@@ -27,6 +27,7 @@ internal class VisualHost : FrameworkElement
         }
         catch
         {
+            throw;
         }
     }
 
