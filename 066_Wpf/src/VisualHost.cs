@@ -33,7 +33,7 @@ class VisualHost : FrameworkElement
     {
         //add visual
         try { _visuals.Add(v); }
-        catch { }            
+        catch { throw; }            
     }       
     #endregion
 
