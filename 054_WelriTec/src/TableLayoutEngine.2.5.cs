@@ -76,11 +76,11 @@ internal partial class TableLayoutEngine : TableLayoutBase
         {
             x = curPageWidth - format.Width;
         }
-        // The bottom clamp runs after the top clamp and wins. A format taller than the page ends
-        // with a negative y.
+        // The bottom clamp runs after the top clamp and wins. A format taller than the page is
+        // placed at zero.
         if (rect.Y + format.Height > curPageHeigth)
         {
-            y = curPageHeigth - format.Height;
+            y = Math.Max(0f, curPageHeigth - format.Height);
         }
         if (x != rect.X || y != rect.Y)
         {
@@ -225,9 +225,10 @@ internal partial class TableLayoutEngine : TableLayoutBase
             }
 
             float tableBottom = newRect.Y + colWidthAndSpaceWidth.Height;
-            // Only the top and bottom edges are tested, so a table that fully contains an area
-            // vertically does not count as overlapping here.
-            bool overlaps = (newRect.Y >= area.Y && newRect.Y < area.Bottom) || (tableBottom >= area.Y && tableBottom < area.Bottom);
+            // The top or bottom edge falling inside the area, or the table spanning the whole
+            // area vertically, counts as overlapping.
+            bool overlaps = (newRect.Y >= area.Y && newRect.Y < area.Bottom) || (tableBottom >= area.Y && tableBottom < area.Bottom)
+                || (newRect.Y < area.Y && tableBottom >= area.Bottom);
             TextWrappingStyle wrappingStyle = FrameLayoutEngine.LayoutAreaWrappingStyles[areaIndex];
             if (!overlaps
                 || wrappingStyle == TextWrappingStyle.Inline
