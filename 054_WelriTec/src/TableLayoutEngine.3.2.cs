@@ -49,13 +49,14 @@ internal partial class TableLayoutEngine : LayoutBase
 			SizeF pageSizeForHeight = eiq().GetActiveItem().vjz().PageSize;
 			float h = pageSizeForHeight.Height;
 			// A negative X snaps to 0, otherwise an overflowing right edge pulls the frame back;
-			// the page height check wins over a negative Y in the same way.
+			// the page height check wins over a negative Y in the same way, and a frame taller
+			// than the page is placed at zero.
 			if (bounds.X < 0)
 				x = 0;
 			else if (bounds.X + format.Width > w)
 				x = w - format.Width;
 			if (bounds.Y + format.Height > h)
-				y = h - format.Height;
+				y = Math.Max(0, h - format.Height);
 			else if (bounds.Y < 0)
 				y = 0;
 			// RectangleF.Empty signals that the frame already fits on the page, so callers must
@@ -172,7 +173,8 @@ internal partial class TableLayoutEngine : LayoutBase
 				// overlapping.
 				float bottom = bounds.Y + szPageSize.Height;
 				bool overlaps = (bounds.Y >= obstacle.Y && bounds.Y < obstacle.Bottom)
-					|| (bottom >= obstacle.Y && bottom < obstacle.Bottom);
+					|| (bottom >= obstacle.Y && bottom < obstacle.Bottom)
+					|| (bounds.Y < obstacle.Y && bottom >= obstacle.Bottom);
 				// Only square, tight and through-style wrapping push the frame sideways;
 				// top-and-bottom only pushes it down, and inline, behind and in-front objects
 				// never move it.
