@@ -63,11 +63,11 @@ internal partial class FloatingTableLayout : LayoutBase
         {
             x = width - format.Width;
         }
-        // A bottom overflow wins over a negative Y. A box taller than the page is placed with a
-        // negative Y so that its bottom meets the page edge.
+        // A bottom overflow wins over a negative Y. A box taller than the page is placed at
+        // zero.
         if (bounds.Y + format.Height > height)
         {
-            y = height - format.Height;
+            y = Math.Max(0f, height - format.Height);
         }
         else if (bounds.Y < 0f)
         {
@@ -209,7 +209,8 @@ internal partial class FloatingTableLayout : LayoutBase
             }
             TextWrappingStyle style = BodyLayouter.WrapStyles[index];
             bool overlaps = (bounds.Y >= wrap.Y && bounds.Y < wrap.Bottom)
-                || (bounds.Y + size.Height >= wrap.Y && bounds.Y + size.Height < wrap.Bottom);
+                || (bounds.Y + size.Height >= wrap.Y && bounds.Y + size.Height < wrap.Bottom)
+                || (bounds.Y < wrap.Y && bounds.Y + size.Height >= wrap.Bottom);
             // Inline, in-front and behind objects never narrow the table. A top-and-bottom object
             // that overlaps pushes it below the object.
             if (!overlaps || style == TextWrappingStyle.Inline || style == TextWrappingStyle.TopAndBottom
