@@ -143,10 +143,11 @@ internal partial class TableCellLayout
             }
 
             float bottom = rect.Y + size.Height;
-            // Overlap is tested by the top edge or the bottom edge falling inside the wrap rect; a
-            // table that fully spans a short picture matches neither test.
+            // Overlap is tested by the top edge or the bottom edge falling inside the wrap rect, or
+            // by the table spanning the whole wrap rect.
             bool overlaps = (rect.Y >= wrapRect.Y && rect.Y < wrapRect.Bottom)
-                || (bottom >= wrapRect.Y && bottom < wrapRect.Bottom);
+                || (bottom >= wrapRect.Y && bottom < wrapRect.Bottom)
+                || (rect.Y < wrapRect.Y && bottom >= wrapRect.Bottom);
             if (!overlaps)
             {
                 continue;
