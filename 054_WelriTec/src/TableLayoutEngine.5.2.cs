@@ -29,7 +29,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     bottom = Math.Max(content.Bottom + bottomSpacing, current.Bottom);
                     break;
                 case FrameSizeRule.Exact:
-                    bottom = frameHeight;
+                    bottom = current.Top + frameHeight;
                     break;
                 default:
                     bottom = 0;
