@@ -78,7 +78,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 				bottom = Math.Max(contentBounds.Bottom + bottomOffset, (double)bounds.Bottom);
 				break;
 			case FrameSizeRule.Exact:
-				bottom = frameHeight;
+				bottom = bounds.Top + frameHeight;
 				break;
 			}
 			size = new SizeF((float)(right - bounds.Left), (float)(bottom - bounds.Top));
