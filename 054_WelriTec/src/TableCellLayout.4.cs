@@ -28,7 +28,7 @@ internal partial class TableCellLayout : LayoutBase
 					bottom = Math.Max((double)rectangleF2.Bottom + offsetY, (double)rectangleF.Bottom);
 					break;
 				case FrameSizeRule.Exact:
-					bottom = heightEx;
+					bottom = (double)rectangleF.Top + heightEx;
 					break;
 				}
 				size = new SizeF((float)(right - (double)rectangleF.Left), (float)(bottom - (double)rectangleF.Top));
