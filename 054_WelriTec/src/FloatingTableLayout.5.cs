@@ -28,7 +28,7 @@ internal partial class FloatingTableLayout : LayoutBase
                     case FrameSizeRule.AtLeast:
                         break;
                     case FrameSizeRule.Exact:
-                        bottom = frameHeight;
+                        bottom = bounds.Top + frameHeight;
                         break;
                     default:
                         bottom = 0d;
