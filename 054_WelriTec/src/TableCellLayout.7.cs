@@ -91,6 +91,7 @@ internal partial class TableCellLayout : LayoutBase
                             && !previousBorders.Right.IsDefault
                             && (previousBorders.Right.BorderType == BorderStyle.None || previousBorders.Right.BorderType == BorderStyle.Cleared))
                         {
+                            previousBorders.Right.BorderType = borders.Right.BorderType;
                             previousBorders.Right.Color = borders.Right.Color;
                             previousBorders.Right.LineWidth = borders.Right.LineWidth;
                             previousBorders.Right.Space = borders.Right.Space;
