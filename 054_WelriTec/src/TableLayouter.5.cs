@@ -132,6 +132,7 @@ internal partial class TableLayouter : LayoutBase {
                      if (((!currentBorders.IsDefault || !currentBorders.NoBorder) && currentBorders.Right.IsDefault == false) && currentBorders.Right.BorderType != BorderStyle.None && currentBorders.Right.BorderType != BorderStyle.Cleared) {
                         if (previousBorders.Right.IsDefault == false) {
                            if (previousBorders.Right.BorderType == BorderStyle.None || previousBorders.Right.BorderType == BorderStyle.Cleared) {
+                              previousBorders.Right.BorderType = currentBorders.Right.BorderType;
                               previousBorders.Right.Color = currentBorders.Right.Color;
                               previousBorders.Right.LineWidth = currentBorders.Right.LineWidth;
                               previousBorders.Right.Space = currentBorders.Right.Space;
