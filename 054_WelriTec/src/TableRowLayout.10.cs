@@ -81,8 +81,8 @@ internal partial class TableRowLayout : LayoutBase2
             && previousBorders.Right.BorderType != BorderStyle.Cleared)
             return;
 
-        // Only colour, width and spacing are copied; the neighbour's BorderType is not changed
-        // here.
+        // BorderType, colour, width and spacing are copied to the neighbour.
+        previousBorders.Right.BorderType = currentBorders.Right.BorderType;
         previousBorders.Right.Color = currentBorders.Right.Color;
         previousBorders.Right.LineWidth = currentBorders.Right.LineWidth;
         previousBorders.Right.Space = currentBorders.Right.Space;
