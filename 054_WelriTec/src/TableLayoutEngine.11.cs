@@ -59,6 +59,7 @@ internal partial class TableLayoutEngine : LayoutBase2
                                 && (borderPrevious.Right.BorderType == WelriTec.Documents.BorderStyle.None
                                     || borderPrevious.Right.BorderType == WelriTec.Documents.BorderStyle.Cleared))
                             {
+                                borderPrevious.Right.BorderType = borderCurrent.Right.BorderType;
                                 borderPrevious.Right.Color = borderCurrent.Right.Color;
                                 borderPrevious.Right.LineWidth = borderCurrent.Right.LineWidth;
                                 borderPrevious.Right.Space = borderCurrent.Right.Space;
