@@ -41,8 +41,8 @@ internal partial class TableRowLayout : LayoutBase2
 							// The right border is carried over only when the removed cell has a
 							// real right border and the previous cell's right border is explicitly
 							// None or Cleared. The merged span then still shows the outer edge.
-							// Only colour, width and spacing are copied; the previous cell's
-							// border type is left unchanged.
+							// Border type, colour, width and spacing are copied to the previous
+							// cell.
 							if ((!currentBorders.IsDefault || !currentBorders.NoBorder)
 								&& !currentBorders.Right.IsDefault
 								&& currentBorders.Right.BorderType != BorderStyle.None
@@ -50,6 +50,7 @@ internal partial class TableRowLayout : LayoutBase2
 								&& !previousBorders.Right.IsDefault
 								&& (previousBorders.Right.BorderType == BorderStyle.None || previousBorders.Right.BorderType == BorderStyle.Cleared))
 							{
+								previousBorders.Right.BorderType = currentBorders.Right.BorderType;
 								previousBorders.Right.Color = currentBorders.Right.Color;
 								previousBorders.Right.LineWidth = currentBorders.Right.LineWidth;
 								previousBorders.Right.Space = currentBorders.Right.Space;
