@@ -51,8 +51,9 @@ internal partial class TableLayoutEngine
                                 && !previousBorders.Right.IsDefault
                                 && (previousBorders.Right.BorderType == default(BorderStyle) || previousBorders.Right.BorderType == BorderStyle.Cleared))
                             {
-                                // Only colour, width and spacing are copied; the neighbour's
-                                // border type is left as it is.
+                                // Border type, colour, width and spacing are copied to the
+                                // neighbour.
+                                previousBorders.Right.BorderType = currentBorders.Right.BorderType;
                                 previousBorders.Right.Color = currentBorders.Right.Color;
                                 previousBorders.Right.LineWidth = currentBorders.Right.LineWidth;
                                 previousBorders.Right.Space = currentBorders.Right.Space;
