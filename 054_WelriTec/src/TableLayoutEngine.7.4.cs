@@ -53,8 +53,8 @@ internal partial class TableLayoutEngine : TableLayoutBase
                                 && !target.Right.IsDefault
                                 && (target.Right.BorderType == BorderStyle.None || target.Right.BorderType == BorderStyle.Cleared))
                             {
-                                // Color, width and spacing are copied across, but the previous
-                                // cell's border type is not changed here.
+                                // Border type, color, width and spacing are copied across.
+                                target.Right.BorderType = source.Right.BorderType;
                                 target.Right.Color = source.Right.Color;
                                 target.Right.LineWidth = source.Right.LineWidth;
                                 target.Right.Space = source.Right.Space;
