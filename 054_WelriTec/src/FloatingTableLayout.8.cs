@@ -71,9 +71,8 @@ internal partial class FloatingTableLayout : LayoutBase
                             }
                             // The right border is carried to the previous cell only when this cell
                             // has a real, visible right border and the previous cell's right
-                            // border is explicitly set to None or Cleared. Only colour, width and
-                            // spacing are copied, so the previous cell's border type stays as it
-                            // was.
+                            // border is explicitly set to None or Cleared. Border type, colour,
+                            // width and spacing are copied.
                             if (!(currentBorders.IsDefault && currentBorders.NoBorder)
                                 && !currentBorders.Right.IsDefault
                                 && currentBorders.Right.BorderType != BorderStyle.None
@@ -81,6 +80,7 @@ internal partial class FloatingTableLayout : LayoutBase
                                 && !previousBorders.Right.IsDefault
                                 && (previousBorders.Right.BorderType == BorderStyle.None || previousBorders.Right.BorderType == BorderStyle.Cleared))
                             {
+                                previousBorders.Right.BorderType = currentBorders.Right.BorderType;
                                 previousBorders.Right.Color = currentBorders.Right.Color;
                                 previousBorders.Right.LineWidth = currentBorders.Right.LineWidth;
                                 previousBorders.Right.Space = currentBorders.Right.Space;
