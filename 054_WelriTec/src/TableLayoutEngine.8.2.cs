@@ -75,9 +75,8 @@ internal partial class TableLayoutEngine : LayoutBase
                             }
                             // The neighbour takes the removed cell's right border only when the
                             // removed cell has a visible, explicitly set right border and the
-                            // neighbour's explicitly set right border is None or Cleared. Only
-                            // color, width and spacing are copied; the neighbour's border type is
-                            // left as it is.
+                            // neighbour's explicitly set right border is None or Cleared. Border
+                            // type, color, width and spacing are copied.
                             if (!(currentBorders.IsDefault && currentBorders.NoBorder)
                                 && !currentBorders.Right.IsDefault
                                 && currentBorders.Right.BorderType != BorderStyle.None
@@ -85,6 +84,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                 && !previousBorders.Right.IsDefault
                                 && (previousBorders.Right.BorderType == BorderStyle.None || previousBorders.Right.BorderType == BorderStyle.Cleared))
                             {
+                                previousBorders.Right.BorderType = currentBorders.Right.BorderType;
                                 previousBorders.Right.Color = currentBorders.Right.Color;
                                 previousBorders.Right.LineWidth = currentBorders.Right.LineWidth;
                                 previousBorders.Right.Space = currentBorders.Right.Space;
