@@ -760,7 +760,7 @@ internal partial class TableLayouter : LayoutBase
             // Placement is blocked when a previous row with the same header state has too few
             // cells to reach this column, or has a fitted cell at that x position. The check walks
             // back toward the first row.
-            if ((prevRowContainer.ChildNodes().Count - 1 <= cellIndex || (prevRowContainer.ChildNodes().GetNode(cellIndex).GetOwner().GetLayoutInfo() as CellFormatting).IsFitted()) && (currentHeader == isHeader))
+            if ((prevRowContainer.ChildNodes().Count <= cellIndex || (prevRowContainer.ChildNodes().GetNode(cellIndex).GetOwner().GetLayoutInfo() as CellFormatting).IsFitted()) && (currentHeader == isHeader))
             {
                 return true;
             }
