@@ -251,9 +251,9 @@ internal partial class FloatingTableLayout : LayoutBase {
             LayoutNode previousRow = LayoutGeometry.gba()[current - 1];
             bool previousIsHeader = (previousRow.gbv() as WelriTec.TableRow).IsHeader;
             int column = FindColumnIndex(rowIndex, cellIndex, current - 1);
-            // When the matching column is at or past the last cell of the previous row, a header
-            // is treated as continuing above.
-            if (previousRow.gba().Count - 1 <= column) {
+            // When the matching column is past the last cell of the previous row, a header is
+            // treated as continuing above.
+            if (previousRow.gba().Count <= column) {
                 return true;
             }
             // A match counts only when both rows have the same header setting, so header rows and
