@@ -349,14 +349,14 @@ internal partial class TableCellLayout : LayoutBase
         int index = rowIndex;
         LayoutBlock rowLayout = PageBounds.Children[rowIndex];
         bool isHeader = (rowLayout.Owner as TableRow).IsHeader;
-        // Walks upward row by row. A row is treated as repeated when a row above has no cell past
+        // Walks upward row by row. A row is treated as repeated when a row above has no cell at
         // the matching position, or its matching cell is merged with the same header state.
         while (index > 0)
         {
             LayoutBlock previousRow = PageBounds.Children[index - 1];
             bool previousIsHeader = (previousRow.Owner as TableRow).IsHeader;
             int previousCellIndex = FindCellIndexAtX(rowIndex, cellIndex, index - 1);
-            if (previousRow.Children.Count - 1 <= previousCellIndex)
+            if (previousRow.Children.Count <= previousCellIndex)
             {
                 return true;
             }
