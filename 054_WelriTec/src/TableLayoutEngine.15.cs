@@ -348,9 +348,9 @@ internal partial class TableLayoutEngine : LayoutBase2
 			bool previousIsHeader = (previousRow.itk() as WelriTec.TableRow).IsHeader;
 			int column = FindColumnIndex(rowIndex, cellIndex, row - 1);
 
-			// When the earlier row has too few cells to reach past the matching column, the row
-			// counts as repeated.
-			if (previousRow.itl().Count - 1 <= column)
+			// When the earlier row has too few cells to reach the matching column, the row counts
+			// as repeated.
+			if (previousRow.itl().Count <= column)
 				return true;
 
 			// A cell above whose context reports pdq, in a row with the same header flag, also
