@@ -56,9 +56,9 @@ internal class QuotedPrintableWriter : TextWriter, IEncodedText
     {
         if (this.pendingWhitespace == 0x20 || this.pendingWhitespace == 9)
         {
-            // With the line at 70, a 5-character word fits (70+5 ≤ 76) and keeps its space; a
-            // 7-character word does not and folds instead.
-            if ((this.linePosition + value.Length) <= this.Offset())
+            // With the line at 70, a 5-character word fits (70+1+5 ≤ 76) and keeps its space; a
+            // 6-character word does not and folds instead.
+            if ((this.linePosition + 1 + value.Length) <= this.Offset())
             {
                 this.lineBreak[2] = this.pendingWhitespace;
                 this.stream.Write(this.lineBreak, 2, 1);
