@@ -58,9 +58,9 @@ internal class QuotedPrintableWriter : System.IO.TextWriter, ILineFolder
     {
         if (this.pendingWhitespace == 9 || this.pendingWhitespace == 32)
         {
-            // Folds when the pending whitespace plus the word would pass 76, for example 70 + 8 =
-            // 78. The new line begins with a tab, so its length is 1.
-            if (this.lineLength + value.Length > this.GetMaxLineLength())
+            // Folds when the pending whitespace plus the word would pass 76, for example 70 + 1 + 6 =
+            // 77. The new line begins with a tab, so its length is 1.
+            if (this.lineLength + 1 + value.Length > this.GetMaxLineLength())
             {
                 this.foldBuffer[2] = 9;
                 this.stream.Write(this.foldBuffer, 0, 3);
