@@ -243,13 +243,20 @@ internal sealed class VCardAddress
 			this.PostalCode,
 			this.Country
 		});
-		// Writes a TYPE parameter only for values in this range; a combined value inside it yields
-		// "TYPE=" with no name.
+		// Writes a TYPE parameter only for values in this range; a combined value inside it is
+		// written as a comma-separated list of its type names.
 		if (this.addressType > AddressType3.None && this.addressType <= AddressType3.INTL)
 		{
+			System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+			foreach (AddressType3 flag in new AddressType3[] { AddressType3.PREF, AddressType3.WORK, AddressType3.HOME,
+				AddressType3.POSTAL, AddressType3.DOM, AddressType3.INTL, AddressType3.PARCEL })
+			{
+				if ((this.addressType & flag) == flag)
+					names.Add(this.FormatTypeName(flag));
+			}
 			line.Parameters = new string[]
 			{
-				string.Format("TYPE={0}", this.FormatTypeName(this.addressType).Replace(" ", string.Empty))
+				string.Format("TYPE={0}", string.Join(",", names.ToArray()).Replace(" ", string.Empty))
 			};
 		}
 		return line;
