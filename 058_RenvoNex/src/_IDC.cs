@@ -397,10 +397,17 @@ internal sealed class VCardAddress
         adrProperty.Value = ContentLine.JoinSemicolons( values );
 
         // The TYPE parameter is added only when the flag value is between 1 and 64; a combined
-        // value in that range produces "TYPE=" with an empty name.
+        // value in that range is written as a comma-separated list of its type names.
         if( (int)this.m_type > 0 && (int)this.m_type <= 64 )
         {
-            adrProperty.Parameters = new string[]{ string.Format( "TYPE={0}", this.GetAddressTypeName( this.m_type ).Replace( " ", string.Empty ) ) };
+            System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+            foreach( VCardDeliveryAddressType flag in new VCardDeliveryAddressType[]{ VCardDeliveryAddressType.PREF, VCardDeliveryAddressType.WORK,
+                VCardDeliveryAddressType.HOME, VCardDeliveryAddressType.POSTAL, VCardDeliveryAddressType.DOM, VCardDeliveryAddressType.INTL, VCardDeliveryAddressType.PARCEL } )
+            {
+                if( (this.m_type & flag) == flag )
+                    names.Add( this.GetAddressTypeName( flag ) );
+            }
+            adrProperty.Parameters = new string[]{ string.Format( "TYPE={0}", string.Join( ",", names.ToArray() ).Replace( " ", string.Empty ) ) };
         }
 
         return adrProperty;
