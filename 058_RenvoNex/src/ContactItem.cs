@@ -165,13 +165,13 @@ internal sealed class ContactItem : IMailAddressInfo
             // semicolons. Restoring CRLF and plain ";" lets VCardSerializer parse it as a document
             // of its own. Example: "BEGIN:VCARD\nFN:A\\;B" becomes "BEGIN:VCARD\r\nFN:A;B".
             text = text.Replace("\n", "\r\n").Replace("\\;", ";");
-            MemoryStream memoryStream = new MemoryStream(Encoding.ASCII.GetBytes(text));
+            MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(text));
             try
             {
-                // The nested card is read as ASCII, so non-ASCII characters in it do not survive.
+                // The nested card is read as UTF-8, so non-ASCII characters in it survive.
                 // Only its FN and its first TEL are kept, as the assistant name and the assistant
                 // phone.
-                VCardDocument agent = VCardSerializer.Read(memoryStream, Encoding.ASCII);
+                VCardDocument agent = VCardSerializer.Read(memoryStream, Encoding.UTF8);
                 if (agent.Contains("FN"))
                 {
                     work.Assistant = agent.GetHeader("FN").GetEncodedValue();
@@ -786,13 +786,11 @@ internal sealed class ContactItem : IMailAddressInfo
                 imAddress.Value = GetPersonal().IMAddress;
                 contact.ImAddresses[0] = imAddress;
             }
-            // The check uses the item's body, but the text written is the notes from the personal
-            // section. For a vCard source the two are the same value.
             if (!string.IsNullOrEmpty(Body()))
             {
                 contact.Body = new BodyContent();
                 contact.Body.BodyType1 = BodyTypeType.Text;
-                contact.Body.Value = GetPersonal().Note;
+                contact.Body.Value = Body();
             }
             contact.SpouseName = GetPersonal().SpouseName;
         }
