@@ -5,15 +5,14 @@ class ICalendarUtil
 {
 
 	/// <summary>
-	/// Unfold the lines and remove spaces
+	/// Unfold the lines
 	/// </summary>
 	internal static string UnfoldLines(string text)
 	{
-		// Folded continuation lines start with a space, so line break plus space is removed first;
-		// after that every remaining space is dropped too, including spaces inside values.
+		// Folded continuation lines start with a space, so line break plus space is removed; spaces
+		// inside values are kept.
 		text = text.Replace("\r\n ", string.Empty);
 		text = text.Replace("\n ", string.Empty);
-		text = text.Replace(" ", string.Empty);
 		text = text.Replace("\r\n", "\n");
 		return text;
 	}
@@ -48,7 +47,8 @@ class ICalendarUtil
 	{
 		// Accepts "yyyyMMdd" or "yyyyMMddTHHmmss", optionally ending in Z. For "20240315T093000"
 		// the parsed text is "03-15-2024 09:30:00"; a date alone gets midnight. A trailing Z is
-		// dropped, so the result is not marked as UTC.
+		// noted before it is dropped, so the result is marked as UTC.
+		bool isUtc = text.EndsWith( "Z" );
 		text = text.Replace( "Z", string.Empty );
 
 		if( text.IndexOf( "T" ) == -1 )
@@ -64,7 +64,8 @@ class ICalendarUtil
 			// Input shorter than 14 digits throws ArgumentOutOfRangeException, which is not caught
 			// here.
 			result = DateTime.Parse( String.Format( "{0}{1}{2}{3}{4}",
-				digits.Substring( 4, 4 ).Insert( 2, "-" ), "-", digits.Substring( 0, 4 ), " ", digits.Substring( 8, 6 ).Insert( 4, ":" ).Insert( 2, ":" ) ), System.Globalization.CultureInfo.InvariantCulture );
+				digits.Substring( 4, 4 ).Insert( 2, "-" ), "-", digits.Substring( 0, 4 ), " ", digits.Substring( 8, 6 ).Insert( 4, ":" ).Insert( 2, ":" ) ), System.Globalization.CultureInfo.InvariantCulture,
+				isUtc ? System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal : System.Globalization.DateTimeStyles.None );
 		}
 		catch( FormatException )
 		{
