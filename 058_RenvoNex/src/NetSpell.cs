@@ -617,7 +617,7 @@ internal class AppointmentTextTemplate
     internal AppointmentTextTemplate(bool normal)
     {
         // normal = true selects the plain-text templates and false the HTML ones. CreatePlainText
-        // passes false and so yields HTML templates, and IsHtml returns normalText as it stands.
+        // passes false and so yields HTML templates.
         this.normalText = normal;
         this.texts = new StringDictionary();
         // Every key is added in both branches, so the getters never return null for these seven
@@ -745,7 +745,7 @@ internal class AppointmentTextTemplate
         }
     }
 
-    public bool IsHtml { get { return this.normalText; } }
+    public bool IsHtml { get { return !this.normalText; } }
 
     /// <summary>This is used to create mime based on normal email data</summary>
     public static AppointmentTextTemplate CreatePlainText()
