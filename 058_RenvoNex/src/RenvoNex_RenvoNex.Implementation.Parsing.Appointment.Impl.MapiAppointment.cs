@@ -212,8 +212,8 @@ internal sealed class MapiAppointment : IMessageSource
         // The payload is compared byte by byte against this fixed 12-byte signature to choose
         // between the text form and the hex form.
         byte[] vCalSignature = new byte[] { 118, 67, 97, 108, 45, 85, 105, 100, 1, 0, 0, 0 };
-        bool isVCalUid = true;
-        for (int i = 0; i < vCalSignature.Length; i++)
+        bool isVCalUid = dataLength >= vCalSignature.Length;
+        for (int i = 0; isVCalUid && i < vCalSignature.Length; i++)
         {
             if (data[i] != vCalSignature[i])
             {
@@ -223,9 +223,9 @@ internal sealed class MapiAppointment : IMessageSource
         }
         if (isVCalUid)
         {
-            // On a match, everything from offset 13 to the end of the payload is decoded as UTF-8
-            // and returned as the UID.
-            return System.Text.Encoding.UTF8.GetString(data, 13, dataLength - 13);
+            // On a match, everything after the signature to the end of the payload is decoded as
+            // UTF-8 and returned as the UID.
+            return System.Text.Encoding.UTF8.GetString(data, vCalSignature.Length, dataLength - vCalSignature.Length);
         }
         // Without a match, the whole id, header included, is written as lowercase hex at two
         // characters per byte. For example, a 56-byte id gives a 112-character UID.
@@ -272,9 +272,9 @@ internal sealed class MapiAppointment : IMessageSource
 
     public void SaveToStream(System.IO.Stream stream, RenvoNex.Implementation.Parsing.Appointment.AppointmentOutFormat format)
     {
-        // The public overloads always encode as ASCII, so characters outside ASCII cannot
-        // round-trip through them.
-        SaveToStream(stream, format, System.Text.Encoding.ASCII);
+        // The public overloads always encode as UTF-8, so characters outside ASCII round-trip
+        // through them.
+        SaveToStream(stream, format, System.Text.Encoding.UTF8);
     }
 
     internal void SaveToStream(System.IO.Stream stream, RenvoNex.Implementation.Parsing.Appointment.AppointmentOutFormat format, System.Text.Encoding encoding)
