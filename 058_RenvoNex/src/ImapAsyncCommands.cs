@@ -133,10 +133,25 @@ internal partial class ImapAsyncCommands
 		Thread thread;
 		if (timeout > 0)
 		{
-			thread = new Thread(connection.Flush);
+			Exception flushError = null;
+			thread = new Thread(() =>
+			{
+				try
+				{
+					connection.Flush();
+				}
+				catch (Exception e)
+				{
+					flushError = e;
+				}
+			});
 			thread.Start();
 			if (thread.Join(timeout))
 			{
+				if (flushError != null)
+				{
+					throw flushError;
+				}
 				int num = timeout;
 				TimeSpan timeSpan = DateTime.UtcNow - utcNow;
 				// Whatever the flush used comes off the remaining budget: 5000 ms minus a 1200 ms
@@ -170,14 +185,21 @@ internal partial class ImapAsyncCommands
 		thread2.Start();
 		if (thread2.Join(timeout))
 		{
+			if (worker.Error != null)
+			{
+				throw worker.Error;
+			}
 			return worker.Command.Messages;
 		}
 		thread2.Abort();
-		// Waits for the aborted thread to stop, so the replies attached to the exception are the
-		// ones collected up to that point.
-		thread2.Join();
+		// Waits a bounded time for the aborted thread to stop, so the replies attached to the
+		// exception are the ones collected up to that point.
+		bool stopped = thread2.Join(timeout);
 		ImapCommandException ex = new ImapCommandException(text);
-		ex.SetErrorItems(worker.Command.Messages);
+		if (stopped)
+		{
+			ex.SetErrorItems(worker.Command.Messages);
+		}
 		throw ex;
 	}
 
@@ -185,9 +207,18 @@ internal partial class ImapAsyncCommands
 	{
 		public MessageFetcher Command;
 
+		public Exception Error;
+
 		public void Run()
 		{
-			Command.Fetch();
+			try
+			{
+				Command.Fetch();
+			}
+			catch (Exception e)
+			{
+				Error = e;
+			}
 		}
 	}
 }
