@@ -46,18 +46,22 @@ internal class TypedAsyncResult<TResult> : AsyncResultBase {
     }
 
     /// <summary>
-    /// The typed result replaces the untyped path. ExecuteCore is never called here. If SetResult
-    /// throws because of a duplicate completion, Complete is called again and throws from this
-    /// method.
+    /// The typed result replaces the untyped path. ExecuteCore is never called here. Only a
+    /// failure of the work completes with an error; SetResult runs outside the catch, so a
+    /// throwing completion callback does not complete the operation a second time.
     /// </summary>
     private void RunTyped(IAsyncResult asyncResult) {
+        TResult value;
         try {
-            SetResult(ExecuteCoreTyped(asyncResult), false);
+            value = ExecuteCoreTyped(asyncResult);
         } catch (System.Reflection.TargetInvocationException invocationError) {
             Complete(invocationError.InnerException, false);
+            return;
         } catch (Exception otherError) {
             Complete(otherError, false);
+            return;
         }
+        SetResult(value, false);
     }
 
     protected virtual TResult ExecuteCoreTyped(IAsyncResult asyncResult) {
