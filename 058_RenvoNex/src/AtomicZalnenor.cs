@@ -71,8 +71,8 @@ internal static class AtomicZalnenor {
 		int current = location;
 		int expected;
 		do {
-			expected = current & mask;
-			current = Interlocked.CompareExchange(ref location, expected & value, expected);
+			expected = current;
+			current = Interlocked.CompareExchange(ref location, (expected & mask) & value, expected);
 		} while (expected != current);
 		return current;
 	}
@@ -81,8 +81,8 @@ internal static class AtomicZalnenor {
 		int current = location;
 		int expected;
 		do {
-			expected = current & mask;
-			current = Interlocked.CompareExchange(ref location, expected | value, expected);
+			expected = current;
+			current = Interlocked.CompareExchange(ref location, (expected & mask) | value, expected);
 		} while (expected != current);
 		return current;
 	}
@@ -91,8 +91,8 @@ internal static class AtomicZalnenor {
 		int current = location;
 		int expected;
 		do {
-			expected = current & mask;
-			current = Interlocked.CompareExchange(ref location, expected ^ value, expected);
+			expected = current;
+			current = Interlocked.CompareExchange(ref location, (expected & mask) ^ value, expected);
 		} while (expected != current);
 		return current;
 	}
@@ -134,8 +134,8 @@ internal static class AtomicZalnenor {
 		int current = location;
 		int expected;
 		do {
-			expected = current & mask;
-			current = Interlocked.CompareExchange(ref location, expected + value, expected);
+			expected = current;
+			current = Interlocked.CompareExchange(ref location, (expected & mask) + value, expected);
 		} while (expected != current);
 		return current;
 	}
