@@ -483,9 +483,9 @@ internal class Attachment2 : CalendarProperty
 	/// </summary>
 	protected internal override void SetValue(string value)
 	{
-		// When an ENCODING parameter is present, the text is not read as a Uri and the current
-		// value is left as it is.
+		// When an ENCODING parameter is present, the text is inline base64 data, not a Uri.
 		if(this.GetParameter("ENCODING") != null){
+			m_BinaryValue = (sbyte[])(Array)Convert.FromBase64String(value);
 			return;
 		}
 
