@@ -101,8 +101,7 @@ internal sealed class MessageProperties
                 return Encoding.Unicode.GetString(this.GetProperties().GetProperty(ConstantHolder.SubjectUnicodeTag).Data);
             }
 
-            // The presence check uses SubjectTag, but the value is read from SubjectAnsiTag.
-            if (this.GetProperties().ContainsKey((long)ConstantHolder.SubjectTag))
+            if (this.GetProperties().ContainsKey((long)ConstantHolder.SubjectAnsiTag))
             {
                 return Encoding.ASCII.GetString(this.GetProperties().GetProperty(ConstantHolder.SubjectAnsiTag).Data);
             }
