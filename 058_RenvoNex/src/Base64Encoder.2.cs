@@ -98,7 +98,7 @@ internal partial class Base64Encoder : Base64Transform {
 		            pbp <<= (4 - pbs) * 6;
 		        }
 
-		        pbr = pbs - 1;
+		        pbr = Math.Max(0, pbs - 1);
 		        pbq = 0;
 
 		        while (pbr > 0 && outputCount > 0)
