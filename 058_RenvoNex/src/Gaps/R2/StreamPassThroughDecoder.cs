@@ -245,6 +245,7 @@ internal class StreamPassThroughDecoder : EncoderBase
 		groupsInLine = 0;
 		byteCount = 0;
 		bitBuffer = 0L;
+		lineBreakPending = false;
 	}
 
 	private void EncodePending()
