@@ -302,16 +302,18 @@ internal class MailDispatcher : IDisposable
         // Start resets the stop flag and finished count but not the sent, failed or attempted
         // counters; those are reset only by Reset or the public constructors.
         this.quitThread = false;
-        this.finishedThreads = 0;
 
         // start threads.
         int count = this.threads;
+        lock (this.backgroundLock)
+        {
+            this.finishedThreads = 0;
+            this.runningThreads = count;
+        }
         for (int i = 0; i < count; i++)
         {
             // ask the thread pool to process background thread
             ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessQueue));
-            // increment the thread count
-            Interlocked.Increment(ref this.runningThreads);
         }
     }
 
@@ -341,6 +343,7 @@ internal class MailDispatcher : IDisposable
         lock (this.backupQueue.SyncRoot)
         {
             backupQueue.Clear();
+            failedList.Clear();
         }
         // reset all variables
         this.Clear();
@@ -368,6 +371,7 @@ internal class MailDispatcher : IDisposable
     {
         MessageCollection mailQueue;
         ArrayList failedList;
+        lock (this.backgroundLock)
         lock (this.backupQueue.SyncRoot)
         {
             // With failures present, they are swapped out under the lock and thrown as one
@@ -448,11 +452,11 @@ internal class MailDispatcher : IDisposable
                                     mail = this.messageQueue[0];
                                     this.messageQueue.RemoveAt(0);
                                 }
-                                // This runs under the queue lock right after the last message is
-                                // removed, so the drained event is queued once per emptying. The
+                                // Only the worker that removes the last message queues the
+                                // drained event, so it is queued once per emptying. The
                                 // handler itself runs later on a pool thread and may see messages
                                 // added after that.
-                                if (this.messageQueue.Count == 0)
+                                if (mail != null && this.messageQueue.Count == 0)
                                 {
                                     OnQueueEmptied();
                                 }
@@ -487,8 +491,9 @@ internal class MailDispatcher : IDisposable
                         {
                             Interlocked.Decrement(ref this.eventsTriggering);
                             Interlocked.Increment(ref this.failed);
-                            // Both lists are changed under the backup queue's lock, so
-                            // RaiseFailures sees a message and its error together or not at all.
+                            // Both lists are changed under the same locks RaiseFailures takes, so it
+                            // sees a message and its error together or not at all.
+                            lock (this.backgroundLock)
                             lock (this.backupQueue.SyncRoot)
                             {
                                 this.backupQueue.Add(mail);
@@ -499,6 +504,7 @@ internal class MailDispatcher : IDisposable
                         {
                             Interlocked.Decrement(ref this.eventsTriggering);
                             Interlocked.Increment(ref this.failed);
+                            lock (this.backgroundLock)
                             lock (this.backupQueue.SyncRoot)
                             {
                                 this.backupQueue.Add(mail);
