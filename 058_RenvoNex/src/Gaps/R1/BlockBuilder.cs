@@ -231,14 +231,14 @@ internal class BlockBuilder : IStorageRecord
     /// <summary>
     /// Appends data to the first block that still has room (as the twin BlockChain.WriteData): if it
     /// would pass 8176 bytes, that block is zero-padded to 8176 and the data starts a new block;
-    /// null when every block is full.
+    /// when every block is full the data starts a new block.
     /// </summary>
     public BlockHandle WriteData(NodeId nodeId, byte[] data, DataStore store)
     {
         DataBlock open = this.FindOpenBlock(store);
         if (open == null)
         {
-            return null;
+            return this.AppendBlock(nodeId, data, store);
         }
         if (open.Data.Length + data.Length > 0x1ff0)
         {
