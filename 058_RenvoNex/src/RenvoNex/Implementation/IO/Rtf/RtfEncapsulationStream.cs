@@ -67,7 +67,10 @@ namespace RenvoNex.Implementation.IO.Rtf
 
 		public override void Close()
 		{
-			this.BaseStream.Close();
+			if (this.BaseStream != null)
+			{
+				this.BaseStream.Close();
+			}
 			this.BaseStream = null;
 			this.Window = null;
 		}
