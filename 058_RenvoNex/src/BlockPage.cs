@@ -231,6 +231,7 @@ internal partial class BlockPage : IStorageRecord
             // The block is rewritten whole with the merged bytes; for 8000 existing bytes, 176
             // more still fit, 177 do not.
             byte[] merged = ByteUtil.Concat(availableBlock.Data, data);
+            this.DataSize(this.DataSize() + (uint) data.Length);
             return this.UpdateBlock(nodeId, availableBlock.Metadata.Owner(), merged, store);
         }
         return this.AppendBlock(nodeId, data, store);
