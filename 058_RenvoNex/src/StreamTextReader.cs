@@ -145,7 +145,7 @@ internal class StreamTextReader : TokenReaderBase
 			return charCount - 3;
 		}
 		int sample = charCount - 4;
-		int byteCount = (int)((float)(sample * charCount) / (float)GetMaxCharCount(sample));
+		int byteCount = (int)((float)((long)sample * charCount) / (float)GetMaxCharCount(sample));
 		while (GetMaxCharCount(byteCount) < charCount)
 		{
 			byteCount++;
@@ -202,7 +202,7 @@ internal class StreamTextReader : TokenReaderBase
 		{
 			count = GetByteCountForChars(charBuffer.Length - charEnd - 1);
 		}
-		int chars = decoder.GetChars(bytes, index, count, charBuffer, charEnd);
+		int chars = decoder.GetChars(bytes, index, count, charBuffer, charEnd, flush && count == end - index);
 		charEnd += chars;
 		charBuffer[charEnd] = '\0';
 		index += count;
@@ -284,7 +284,7 @@ internal class StreamTextReader : TokenReaderBase
 	{
 		if (charBuffer.Length - (charEnd - charStart) >= maxCharsPerRead + 1)
 		{
-			if (charStart >= maxCharsPerRead || charBuffer.Length >= PositionValue + (maxCharsPerRead + 1))
+			if (charStart >= maxCharsPerRead || charBuffer.Length >= (long)PositionValue + (maxCharsPerRead + 1))
 			{
 				// The copy length has + 1 so that the '\0' terminator at charEnd moves along with
 				// the chars.
@@ -294,14 +294,14 @@ internal class StreamTextReader : TokenReaderBase
 				return true;
 			}
 		}
-		if (charBuffer.Length >= PositionValue + (maxCharsPerRead + 1))
+		if (charBuffer.Length >= (long)PositionValue + (maxCharsPerRead + 1))
 		{
 			return false;
 		}
 		long size = charBuffer.Length * 2;
-		if (size > PositionValue + (maxCharsPerRead + 1))
+		if (size > (long)PositionValue + (maxCharsPerRead + 1))
 		{
-			size = PositionValue + (maxCharsPerRead + 1);
+			size = (long)PositionValue + (maxCharsPerRead + 1);
 		}
 		// The doubled size is a long so that doubling a large buffer cannot overflow; the result
 		// is then capped to what an array index can hold.
@@ -425,7 +425,10 @@ internal class StreamTextReader : TokenReaderBase
 					byteEnd += read;
 					refreshTarget.Refresh();
 				}
-				decoded += DecodeBytes(byteBuffer, ref bytePos, byteEnd, byteBufferOffset + bytePos, endOfStream);
+				if (byteBufferOffset + bytePos != 0 || byteEnd - bytePos >= 4 || endOfStream)
+				{
+					decoded += DecodeBytes(byteBuffer, ref bytePos, byteEnd, byteBufferOffset + bytePos, endOfStream);
+				}
 				continue;
 			}
 			if (blockLength != 0)
