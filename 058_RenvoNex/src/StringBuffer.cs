@@ -59,10 +59,6 @@ internal sealed partial class StringBuffer : StreamCopier2
     {
         get
         {
-            if (this.Position >= this.Length) 
-            {
-                return false;
-            }
             return true;
         }
     }
@@ -219,10 +215,21 @@ internal sealed partial class StringBuffer : StreamCopier2
             throw new ArgumentException("(buffer.Size - offset) < count");
         }
 
-        // Bytes are decoded as ASCII and always appended at the end of the text, whatever the
-        // current position.
-        this.m_Text.Append(this.m_Encoding.GetString(buffer, offset, count));
-        
-        this.m_Position += count;
+        // Each byte becomes one char of the same value, written at the current position; writing
+        // past the end pads with '\0' and extends the text.
+        for (int i = 0; i < count; i++)
+        {
+            char current = (char) buffer[offset + i];
+            if (this.m_Position < this.m_Text.Length)
+            {
+                this.m_Text[this.m_Position] = current;
+            }
+            else
+            {
+                this.m_Text.Length = this.m_Position;
+                this.m_Text.Append(current);
+            }
+            this.m_Position++;
+        }
     }
 }
