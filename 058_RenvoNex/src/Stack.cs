@@ -257,7 +257,7 @@ internal class SegmentedBuffer2
     /// </summary>
     public int Read(byte[] buffer, int offset, int count) {
         int total = 0;
-        while (count != 0) {
+        while (count != 0 && this.head != null) {
             int read = this.head.Read(buffer, offset, count);
             offset += read;
             count -= read;
