@@ -235,9 +235,9 @@ internal class EscapeDecoder
             {
                 Decoder decoder = GetDecoder();
                 // Whether to flush depends on the segment after this one, so a character split
-                // across adjacent plain segments is not cut; the modulo keeps the index in range
-                // when this is the last array entry.
-                bool flush = IsFlushSegment((segmentIndex + 1) % segments.Length);
+                // across adjacent plain segments is not cut; IsFlushSegment returns true at the
+                // range limit before reading segments[index].
+                bool flush = IsFlushSegment(segmentIndex + 1);
                 // Decodes the not yet consumed remainder of the current segment directly from the
                 // input.
                 decoder.Convert(input, segmentBase + segmentConsumed, segments[segmentIndex].Device - segmentConsumed, charBuffer, filled, space, flush, out bytesUsed, out charsUsed, out completed);
