@@ -94,6 +94,15 @@ internal sealed class VCard3 {
       properties.__n5feceb66ffc86f38d952786c("FN", property);
     }
 
+    if (!string.IsNullOrEmpty(nickname)) {
+      VCardProperty property;
+      property = new VCardProperty();
+      property.SetName("NICKNAME");
+      property.SetEncodedValue(nickname);
+
+      properties.__n5feceb66ffc86f38d952786c("NICKNAME", property);
+    }
+
     // DateTime.MinValue marks an unset birthday because that is the default for the field.
     if (birthday != DateTime.MinValue) {
       VCardProperty property;
