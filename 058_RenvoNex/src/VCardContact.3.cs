@@ -139,6 +139,13 @@ internal sealed class VCardContact
 			fullNameLine.Value = fullName;
 			properties.SetProperty("FN", fullNameLine);
 		}
+		if (!string.IsNullOrEmpty(nickname))
+		{
+			ContentLine nicknameLine = new ContentLine();
+			nicknameLine.Name = "NICKNAME";
+			nicknameLine.Value = nickname;
+			properties.SetProperty("NICKNAME", nicknameLine);
+		}
 		// DateTime.MinValue means no birthday; a set date is written without separators, e.g. 5
 		// March 1990 as "19900305".
 		if (birthday != DateTime.MinValue)
