@@ -280,7 +280,7 @@ internal sealed class VCardPhones
 				{
 					// A type listed twice sets the same field twice. An entry typed both WORK and
 					// HOME fills both fields with the same number. Unknown types are ignored.
-					switch (item.ToUpper())
+					switch (item.ToUpperInvariant())
 					{
 					case "WORK":
 						SetWorkPhone(property.GetEncodedValue());
@@ -306,9 +306,9 @@ internal sealed class VCardPhones
 					case "MSG":
 					case "VOICE":
 					case "VIDEO":
-					case "BBC":
+					case "BBS":
 					case "MODEM":
-						// MSG, VOICE, VIDEO, BBC and MODEM all feed the single voice field. When
+						// MSG, VOICE, VIDEO, BBS and MODEM all feed the single voice field. When
 						// several entries match, the last one read wins.
 						SetVoicePhone(property.GetEncodedValue());
 						break;
@@ -341,7 +341,7 @@ internal sealed class VCardPhones
 				}
 				foreach (string item2 in arrayList2)
 				{
-					switch (item2.ToUpper())
+					switch (item2.ToUpperInvariant())
 					{
 					case "TELEX":
 						SetTelexPhone(property2.GetEncodedValue());
@@ -450,7 +450,7 @@ internal sealed class VCardPhones
 		{
 			return false;
 		}
-		return (isdnPhone ?? string.Empty).Trim() == string.Empty;
+		return (isdnPhone ?? string.Empty).Trim() == string.Empty && (pagerPhone ?? string.Empty).Trim() == string.Empty;
 	}
 
 	public string GetLabel()
