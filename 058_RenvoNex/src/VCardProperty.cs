@@ -185,8 +185,8 @@ internal class VCardProperty : ICloneable
 				break;
 			}
 		}
-		// With no CHARSET parameter, any character above 0x7F selects defaultCharset. Otherwise
-		// ASCII is used, so ToString then writes no CHARSET.
+		// With no CHARSET parameter, any character above 0x7F or a quoted-printable or base64
+		// value selects defaultCharset. Otherwise ASCII is used, so ToString then writes no CHARSET.
 		if (result.charset == null)
 		{
 			if (result.value != null)
@@ -202,7 +202,7 @@ internal class VCardProperty : ICloneable
 					}
 				}
 				if (result.charset == null)
-					result.SetCharset(Encoding.ASCII);
+					result.SetCharset((result.GetTransferEncoding() == RetryPolicy3.QuotedPrintable || result.GetTransferEncoding() == RetryPolicy3.Base64) ? defaultCharset : Encoding.ASCII);
 			}
 			else
 			{
@@ -343,7 +343,7 @@ internal class VCardProperty : ICloneable
 				{
 					// Trailing empty items are dropped. For example, ["a", "", ""] gives "a", not
 					// "a;;".
-					return Regex.Replace(stringBuilder.ToString(), ";+$", "");
+					return Regex.Replace(stringBuilder.ToString(), "(?<!\\\\);+$", "");
 				}
 				stringBuilder.Append(";");
 				StringBuilder stringBuilder2 = stringBuilder;
@@ -368,7 +368,7 @@ internal class VCardProperty : ICloneable
 			while (true)
 			{
 				if (num >= items.Length)
-					return Regex.Replace(stringBuilder.ToString(), ",+$", "");
+					return Regex.Replace(stringBuilder.ToString(), "(?<!\\\\),+$", "");
 				stringBuilder.Append(",");
 				StringBuilder stringBuilder2 = stringBuilder;
 				string text2 = (items[num] == null) ? string.Empty : (items[num].Replace(",", "\\,"));
