@@ -80,7 +80,7 @@ internal class ContentWriterBase : INamed
         using (MemoryStream memoryStream = new MemoryStream())
         {
             document.Save(memoryStream);
-            return memoryStream.GetBuffer();
+            return memoryStream.ToArray();
         }
     }
 
