@@ -17,12 +17,10 @@ internal class StorageSerializer : NodeFactory
         Initialize(CreateMetadata(entry, entries, storage));
         StructuredStorageFile file = new StructuredStorageFile(storage);
         byte[] result;
-        // GetBuffer returns the stream's whole internal array, which can be longer than the saved
-        // data, so the result may carry trailing zero bytes.
         using (MemoryStream buffer = new MemoryStream())
         {
             file.Save(buffer);
-            result = buffer.GetBuffer();
+            result = buffer.ToArray();
         }
         return result;
     }
