@@ -985,7 +985,9 @@ internal class CssParser : IDisposable
 			return c;
 		}
 		int start = pos;
-		if (IsNameChar(c, flags, pos))
+		// A class name must start like an identifier (a name start or '-'), while an id may start
+		// with any name character, including a digit.
+		if (isClass ? IsNameStart(c, flags, pos) || c == '-' : IsNameChar(c, flags, pos))
 		{
 			int length;
 			c = ReadName(c, ref flags, ref pos, out length);
