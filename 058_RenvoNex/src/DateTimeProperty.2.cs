@@ -138,8 +138,7 @@ internal abstract class DateTimeProperty : CalendarProperty
             this.SetUtc(this.IsUtc());
             return;
         }
-        // A zone on a date-only value throws NotSupportedException; a null record accepts the zone
-        // and keeps it only in ZoneInfo.
+        // A zone on a date-only value throws NotSupportedException; a null record accepts the zone.
         if (this.GetValueRecord() != null && !(this.GetValueRecord() is DateTimeValue))
         {
             throw new System.NotSupportedException("TimeZone can not applicable");
@@ -148,8 +147,7 @@ internal abstract class DateTimeProperty : CalendarProperty
         {
             ((DateTimeValue)this.GetValueRecord()).SetTimeZone(value);
         }
-        new TimeZoneIdProperty(value.GetTZId());
-        base.GetParameters().AddWithDescendants(base.GetParameter("TZID"));
+        base.GetParameters().AddWithDescendants(new TimeZoneIdProperty(value.GetTZId()));
     }
     internal override CalendarProperty Clone()
     {
