@@ -37,8 +37,7 @@ internal abstract class TimeZoneProperty : CalendarProperty
             }
             this.dateValue.SetTimeZone(timeZone);
             this.GetParameters().Remove(this.GetParameter("TZID"));
-            new TimeZoneIdProperty(timeZone.GetTZId());
-            this.GetParameters().AddWithDescendants(this.GetParameter("TZID"));
+            this.GetParameters().AddWithDescendants(new TimeZoneIdProperty(timeZone.GetTZId()));
         }
     }
 
