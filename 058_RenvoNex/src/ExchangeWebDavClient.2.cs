@@ -268,9 +268,7 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
             HttpWebRequest request;
             if(markBeforeDelete==true)
             {
-                // This PROPPATCH uses messageUri as given, while the DELETE below uses the encoded
-                // uri.
-                request=this.CreateMethodRequest("PROPPATCH",messageUri);
+                request=this.CreateMethodRequest("PROPPATCH",uri);
                 request.ContentType="text/xml";
                 StreamWriter writer = new StreamWriter(request.GetRequestStream());
                 writer.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?><D:propertyupdate xmlns:ns0=\"urn:schemas:httpmail:\" xmlns:D=\"DAV:\"><D:set><D:prop><ns0:read ns0:flags=\"96\">1</ns0:read></D:prop></D:set></D:propertyupdate>");
