@@ -206,7 +206,7 @@ using RenvoNex.Implementation.Parsing.Outlook.Pst.Ndb.Structures;
 				// fails, the DELETE is never issued.
 				if (A_1)
 				{
-					HttpWebRequest httpWebRequest = this.CreateRequestWithMethod("PROPPATCH", A_0);
+					HttpWebRequest httpWebRequest = this.CreateRequestWithMethod("PROPPATCH", left);
 					httpWebRequest.ContentType = "text/xml";
 					StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
 					streamWriter.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?><D:propertyupdate xmlns:ns0=\"urn:schemas:httpmail:\" xmlns:D=\"DAV:\"><D:set><D:prop><ns0:read ns0:flags=\"96\">1</ns0:read></D:prop></D:set></D:propertyupdate>");
