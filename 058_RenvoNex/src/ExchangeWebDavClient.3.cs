@@ -201,7 +201,7 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
         {
 
             // The deleted items folder is left out of the export.
-            if (folder.Name.Equals("IsDeleted items", StringComparison.OrdinalIgnoreCase))
+            if (folder.Name.Equals("Deleted items", StringComparison.OrdinalIgnoreCase))
                 continue;
 
             this.EnsureFolderExists(pst, folder, this.GetRootFolder().GetFolderUri(), filter);
@@ -311,7 +311,7 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
 
             // A '%' needs two following characters; the test uses strict '<', so a final "%41" is
             // copied literally rather than decoded.
-            if ((i + 2) < length)
+            if ((i + 2) < length && Uri.IsHexDigit(str[i + 1]) && Uri.IsHexDigit(str[i + 2]))
             {
                 int result;
                 // Each escape takes three characters, so (length - i) / 3 bounds the bytes a run
@@ -325,11 +325,9 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
                 {
                     c = str[i];
 
-                    if (c != '%')
+                    if (c != '%' || !Uri.IsHexDigit(str[i + 1]) || !Uri.IsHexDigit(str[i + 2]))
                         break;
 
-                    // Throws FormatException when the two characters after '%' are not
-                    // hexadecimal.
                     result = Convert.ToInt32(str.Substring(i + 1, 2), 16);
                     bytes[j++] = (byte)result;
                     i += 3;
