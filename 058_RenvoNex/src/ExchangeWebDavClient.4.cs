@@ -227,9 +227,9 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
 			if (string.IsNullOrEmpty(part))
 				continue;
 
-			if (part[0] == '_')
+			if (Regex.IsMatch(part, "^_x[0-9A-Fa-f]+_$"))
 			{
-				// A part starting with '_' is an escape such as "_x0020_": the digits between "_x"
+				// A part of the form "_x..._" is an escape such as "_x0020_": the digits between "_x"
 				// and the last '_' are read as hex, giving 0x20, which is appended as a space.
 				// More than four hex digits overflow ushort and throw.
 				ushort code = ushort.Parse(part.Substring(2, part.Length - 3), NumberStyles.HexNumber);
