@@ -153,7 +153,7 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
 		try
 		{
 			request = CreateMethodRequest("MOVE", sourceUrl);
-			request.Headers.Add("ResultType", destination);
+			request.Headers.Add("Destination", destination);
 			request.Headers.Add("Depth", depth);
 			request.Timeout = timeout;
 			// WebDAV Overwrite takes T or F. Allow-rename is sent in lower case.
@@ -236,9 +236,8 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
 			}
 			if (sendContentLength)
 			{
-				// The length is counted with the client's encoding, so it must match the bytes the
-				// writer actually sends.
-				currentRequest.ContentLength = (long)encoding.GetByteCount(query);
+				// The length is counted in UTF-8, the encoding the writer below sends.
+				currentRequest.ContentLength = (long)System.Text.Encoding.UTF8.GetByteCount(query);
 			}
 			StreamWriter streamWriter = new StreamWriter(currentRequest.GetRequestStream());
 			streamWriter.Write(query);
