@@ -230,7 +230,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient {
         {
             webRequest = CreateRequestWithMethod("MOVE", urlSource);
 
-            webRequest.Headers.Add("ResultType", destination);
+            webRequest.Headers.Add("Destination", destination);
             webRequest.Headers.Add("Depth", depth);
 
             webRequest.Timeout = timeout;
@@ -318,7 +318,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient {
 
             if (useDefaultSettings)
             {
-                webRequest.ContentLength = encoding.GetByteCount(request);
+                webRequest.ContentLength = System.Text.Encoding.UTF8.GetByteCount(request);
             }
 
             StreamWriter req_writer = new StreamWriter(webRequest.GetRequestStream());
