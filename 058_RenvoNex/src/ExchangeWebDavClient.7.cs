@@ -22,8 +22,8 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase {
         builder.AppendFormat("/public/?cmd=galfind&");
         var baseUrl = builder.ToString();
 
-        // The entry goes into the query string as given, with no escaping.
-        kyt = CreateMethodRequest("GET", string.Format("{0}DN={1}", baseUrl, unresolvedEntry));
+        // The entry is escaped, so characters such as '&' or '#' stay part of the DN value.
+        kyt = CreateMethodRequest("GET", string.Format("{0}DN={1}", baseUrl, System.Uri.EscapeDataString(unresolvedEntry)));
         using (var response = (System.Net.HttpWebResponse)kyt.GetResponse()) {
             using (var reader = new System.Xml.XmlTextReader(response.GetResponseStream())) {
                 // Clearing the resolver stops DTDs or external entities in the server's reply from
