@@ -216,10 +216,8 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
             string xml = this.BuildSearchXml(string.Format("SELECT \"http://schemas.microsoft.com/mapi/proptag/x0e080003\" FROM SCOPE ('DEEP TRAVERSAL OF \"{0}\"') WHERE \"DAV:isfolder\" = true", uri), null, null);
             this.request.ContentType = "text/xml";
             this.request.Headers.Add("Translate", "F");
-            // The length is counted with this.encoding, but the StreamWriter below writes with its
-            // own default UTF-8. If Encoding is set to something else, the byte count and the
-            // bytes written can differ.
-            this.request.ContentLength = this.encoding.GetByteCount(xml);
+            // The length is counted in UTF-8, the encoding the StreamWriter below writes.
+            this.request.ContentLength = Encoding.UTF8.GetByteCount(xml);
             StreamWriter writer = new StreamWriter(this.request.GetRequestStream());
             writer.Write(xml);
             writer.Close();
