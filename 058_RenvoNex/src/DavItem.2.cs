@@ -120,7 +120,7 @@ internal class DavItem
         this.visibleCount = new DavProperty("visiblecount", "DAV:");
         this.sensitivity = new DavProperty("sensitivity", "http://schemas.microsoft.com/exchange/");
         this.contacts = new DavProperty("contacts", "http://schemas.microsoft.com/mapi/");
-        this.keywords = new DavProperty("keywords", "urn:schemas-microsoft-com:office:office");
+        this.keywords = new DavProperty("Keywords", "urn:schemas-microsoft-com:office:office");
         this.mileage = new DavProperty("mileage", "http://schemas.microsoft.com/exchange/");
         this.billingInformation = new DavProperty("billinginformation", "urn:schemas:contacts:");
         this.htmlDescription = new DavProperty("htmldescription", "urn:schemas:httpmail:");
