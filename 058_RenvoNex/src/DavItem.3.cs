@@ -59,7 +59,7 @@ internal class DavItem {
 
     private ExchangePropertyName sensitivity = new ExchangePropertyName("sensitivity","http://schemas.microsoft.com/exchange/"); 
     private ExchangePropertyName contacts = new ExchangePropertyName("contacts","http://schemas.microsoft.com/mapi/"); 
-    private ExchangePropertyName keywords = new ExchangePropertyName("keywords","urn:schemas-microsoft-com:office:office"); 
+    private ExchangePropertyName keywords = new ExchangePropertyName("Keywords","urn:schemas-microsoft-com:office:office"); 
     private ExchangePropertyName mileage = new ExchangePropertyName("mileage","http://schemas.microsoft.com/exchange/");
 
     private ExchangePropertyName billingInformation = new ExchangePropertyName("billinginformation","urn:schemas:contacts:");
