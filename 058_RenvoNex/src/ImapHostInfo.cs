@@ -798,7 +798,7 @@ internal sealed partial class ImapHostInfo : MailTransport2 {
         throw new System.NotSupportedException("The stream can not read");
     }
     /// <summary>
-    /// Restores every top-level PST folder recursively, except one named "IsDeleted items" in any
+    /// Restores every top-level PST folder recursively, except one named "Deleted items" in any
     /// case. The previously selected folder is reselected afterwards, also after a failure.
     /// </summary>
     public void RestorePst(PstFile pst, RenvoNex.Implementation.Parsing.Outlook.Pst.RestoreType restoreType) {
@@ -808,7 +808,7 @@ internal sealed partial class ImapHostInfo : MailTransport2 {
         RenvoNex.IMap.ImapFolder current = CurrentFolder();
         try {
             foreach (RenvoNex.Outlook.OutlookFolder folder in pst.GetRootFolder().GetSubFolders()) {
-                if (!folder.Name.Equals("IsDeleted items", System.StringComparison.OrdinalIgnoreCase)) {
+                if (!folder.Name.Equals("Deleted items", System.StringComparison.OrdinalIgnoreCase)) {
                     RestoreFolder(pst, folder, (RenvoNex.IMap.ImapFolder)null, restoreType);
                 }
             }
