@@ -46,7 +46,7 @@ internal sealed class ProtocolRegistry {
     (byte)0x4e, (byte)0x4f, (byte)0x4f, (byte)0x50
   };
   internal static byte[] RsetCommand = new byte[] {
-    (byte)0x52, (byte)0x45, (byte)0x53, (byte)0x45, (byte)0x54
+    (byte)0x52, (byte)0x53, (byte)0x45, (byte)0x54
   };
   internal static byte[] DeleCommand = new byte[] {
     (byte)0x44, (byte)0x45, (byte)0x4c, (byte)0x45
