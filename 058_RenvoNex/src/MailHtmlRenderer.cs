@@ -364,7 +364,7 @@ class MailHtmlRenderer : IStringSettings
             else
             {
                 // With no body tag, the block is placed in front of the whole HTML body.
-                A_0.SetDisplayName(stringBuilder.Append(A_0.HtmlBody()).ToString());
+                A_0.SetDisplayName(stringBuilder.Append(text3).ToString());
             }
         }
         else
