@@ -51,9 +51,9 @@ internal sealed class SmtpMailer
         return Regex.IsMatch(reply, "^(1|2|3)");
     }
     /// <summary>
-    /// Falls back to DNS when the server is not an IP literal, taking the first resolved address on
-    /// port 25. An empty address list throws, and TrySend records that as the error for this
-    /// server.
+    /// Falls back to DNS when the server is not an IP literal, taking the first IPv4 address, or the
+    /// first address if there is none, on port 25. An empty address list throws, and TrySend
+    /// records that as the error for this server.
     /// </summary>
     private IPEndPoint GetEndPoint(string server)
     {
@@ -66,7 +66,7 @@ internal sealed class SmtpMailer
         {
             IPHostEntry entry;
             entry = Dns.GetHostEntry(server);
-            address = entry.AddressList[0];
+            address = Array.Find(entry.AddressList, a => a.AddressFamily == AddressFamily.InterNetwork) ?? entry.AddressList[0];
         }
         return new IPEndPoint(address, 25);
     }
@@ -198,7 +198,7 @@ internal sealed class SmtpMailer
             return;
         if (result.GetStatus() != ErrorCode.success)
             return;
-        servers = null;
+        servers = mailServers;
         if (option == ThreeStateOption.Domain)
             return;
         result = VerifyOnServers(address, mailAddress, servers);
