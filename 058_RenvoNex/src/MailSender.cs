@@ -407,9 +407,9 @@ internal sealed class MailSender
 		{
 			return;
 		}
-		// Servers stay null here, so a Mailbox check reaches ValidateMailbox with no servers and
-		// gives ServerError unless a Sending handler handles it.
-		string[] servers = null;
+		// The configured servers are passed on; with none set, a Mailbox check gives ServerError
+		// unless a Sending handler handles it.
+		string[] servers = this.servers;
 		if (viewType == ViewType.Domain)
 		{
 			return;
