@@ -33,10 +33,8 @@ internal class MimeEncodingInfo {
          return encoding;
       }
       if (!string.IsNullOrEmpty(charsetName)) {
-         // The result of this call is discarded; the stored encoding, null on this path, is
-         // returned.
-         CodePageInfo.GetEncoding(charsetName);
-         return encoding;
+         // The encoding is resolved again here from the name, and that result is returned.
+         return CodePageInfo.GetEncoding(charsetName);
       }
       // With no charset name, the default encoding is used and its name is reported back through
       // charsetName.
