@@ -102,8 +102,8 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
             throw new ArgumentNullException("stream");
         }
         bool preserveEmbedded = false;
-        // Reinitialize clears Bootstrap.IsReady before parsing. The flag is set back to true only
-        // after the message is built, so an exception in between leaves it false.
+        // Reinitialize clears Bootstrap.IsReady before parsing. The flag is set back to true
+        // after the message is built, also when parsing or building throws.
         if ((options & NotifyFlags.Reinitialize) == NotifyFlags.Reinitialize)
         {
             Bootstrap.IsReady = false;
@@ -112,12 +112,19 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         {
             preserveEmbedded = true;
         }
-        MimeReader reader = new MimeReader(stream);
-        MimeEntity entity = reader.ReadEntity();
-        MailMessage2 message = new MailMessage2(entity, preserveEmbedded, true);
-        if (!Bootstrap.IsReady)
+        MailMessage2 message;
+        try
         {
-            Bootstrap.IsReady = true;
+            MimeReader reader = new MimeReader(stream);
+            MimeEntity entity = reader.ReadEntity();
+            message = new MailMessage2(entity, preserveEmbedded, true);
+        }
+        finally
+        {
+            if (!Bootstrap.IsReady)
+            {
+                Bootstrap.IsReady = true;
+            }
         }
         return message;
     }
