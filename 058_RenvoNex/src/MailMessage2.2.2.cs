@@ -108,14 +108,21 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
             preserveEmbedded = true;
         }
 
-        MimeParser parser = new MimeParser(stream);
-        MimeEntity entity = parser.ParseMessage();
-        MailMessage2 message = new MailMessage2(entity, preserveEmbedded, true);
-        // The flag is reset here regardless of what the caller asked for, so later loads run with
-        // features enabled.
-        if (!FeatureFlags.Enabled)
+        MailMessage2 message;
+        try
         {
-            FeatureFlags.Enabled = true;
+            MimeParser parser = new MimeParser(stream);
+            MimeEntity entity = parser.ParseMessage();
+            message = new MailMessage2(entity, preserveEmbedded, true);
+        }
+        finally
+        {
+            // The flag is reset here regardless of what the caller asked for, also when parsing
+            // throws, so later loads run with features enabled.
+            if (!FeatureFlags.Enabled)
+            {
+                FeatureFlags.Enabled = true;
+            }
         }
         return message;
     }
