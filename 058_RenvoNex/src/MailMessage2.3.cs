@@ -128,23 +128,28 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
                 OutlookMessage2.ParseMessageWithOptions(this, ResultOrder.Ansi).SaveTo(stream);
                 return;
             }
-            try
+            using (MemoryStream buffer = new MemoryStream())
             {
-                OutlookMessage2 outlookMessage = this.BodyStream.ToMailItem();
-                // An item that already lacks the Unicode flag is written as is. Otherwise CopyAll
-                // produces the copy that gets written.
-                if (!outlookMessage.HasUnicodeFlag())
+                try
                 {
-                    outlookMessage.SaveTo(stream);
+                    OutlookMessage2 outlookMessage = this.BodyStream.ToMailItem();
+                    // An item that already lacks the Unicode flag is written as is. Otherwise CopyAll
+                    // produces the copy that gets written.
+                    if (!outlookMessage.HasUnicodeFlag())
+                    {
+                        outlookMessage.SaveTo(buffer);
+                    }
+                    else
+                    {
+                        outlookMessage.CopyAll().SaveTo(buffer);
+                    }
                 }
-                else
+                catch (Exception)
                 {
-                    outlookMessage.CopyAll().SaveTo(stream);
+                    buffer.SetLength(0);
+                    OutlookMessage2.ParseMessageWithOptions(this, ResultOrder.Ansi).SaveTo(buffer);
                 }
-            }
-            catch (Exception)
-            {
-                OutlookMessage2.ParseMessageWithOptions(this, ResultOrder.Ansi).SaveTo(stream);
+                buffer.WriteTo(stream);
             }
             return;
         }
