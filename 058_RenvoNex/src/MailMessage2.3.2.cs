@@ -83,22 +83,27 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
                 OutlookMessage.FromSourceWithFormat(this, AttachmentKind.Ansi).Save(stream);
                 return;
             }
-            try
+            using (MemoryStream output = new MemoryStream())
             {
-                OutlookMessage buffer = encoder.ToMessage();
-                // A stored message without the Unicode flag is already in the ANSI form requested,
-                // so it is written unchanged; otherwise a converted copy is written.
-                if (!buffer.HasUnicodeFlag())
-                    buffer.Save(stream);
-                else
-                    buffer.CloneAndApply().Save(stream);
-            }
-            catch (Exception)
-            {
-                // If the stored Outlook data cannot be produced or written, the message is rebuilt
-                // from this instance's own content instead, so any exception here turns into a
-                // fallback rather than a failure.
-                OutlookMessage.FromSourceWithFormat(this, AttachmentKind.Ansi).Save(stream);
+                try
+                {
+                    OutlookMessage buffer = encoder.ToMessage();
+                    // A stored message without the Unicode flag is already in the ANSI form requested,
+                    // so it is written unchanged; otherwise a converted copy is written.
+                    if (!buffer.HasUnicodeFlag())
+                        buffer.Save(output);
+                    else
+                        buffer.CloneAndApply().Save(output);
+                }
+                catch (Exception)
+                {
+                    // If the stored Outlook data cannot be produced or written, the message is rebuilt
+                    // from this instance's own content instead, so any exception here turns into a
+                    // fallback rather than a failure.
+                    output.SetLength(0);
+                    OutlookMessage.FromSourceWithFormat(this, AttachmentKind.Ansi).Save(output);
+                }
+                output.WriteTo(stream);
             }
         }
         else if (format == MailMessageSaveType.GetMsgUnicode())
@@ -334,7 +339,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
         EmailMessage2 fixedMsg = new EmailMessage2();
         fixedMsg.SetBody(Body3);
         fixedMsg.ExtraHeaders = new DisposableCollection();
-        MimePart2 buffer = new MimePart2(new MemoryStream(encryptedData), "application/pkcs7-mime; smime-type=signed-data;name=smime.p7m");
+        MimePart2 buffer = new MimePart2(new MemoryStream(encryptedData), "application/pkcs7-mime; smime-type=enveloped-data;name=smime.p7m");
         fixedMsg.ExtraHeaders.Add(buffer);
         return fixedMsg;
     }
@@ -351,7 +356,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
         EmailMessage2 fixedMsg = new EmailMessage2();
         fixedMsg.SetBody(Body3);
         fixedMsg.ExtraHeaders = new DisposableCollection();
-        MimePart2 buffer = new MimePart2(new MemoryStream(encryptedData), "application/pkcs7-mime; smime-type=signed-data;name=smime.p7m");
+        MimePart2 buffer = new MimePart2(new MemoryStream(encryptedData), "application/pkcs7-mime; smime-type=enveloped-data;name=smime.p7m");
         fixedMsg.ExtraHeaders.Add(buffer);
         return fixedMsg;
     }
