@@ -87,11 +87,11 @@ internal partial class MailMessage2 {
                     }
                     break;
                 case "text/plain":
-                    // This check is case-sensitive and compares the whole header text to
-                    // "Attachment", so a value with parameters or in lower case falls through to
-                    // the name test below.
-                    if (parts[pos].GetHeaders().ContainsHeader("Content-Disposition")
-                        && parts[pos].GetHeaders()["Content-Disposition"] == "Attachment") {
+                    // The disposition type is compared to "Attachment" without regard to case;
+                    // any other part falls through to the name test below.
+                    ContentDisposition textDisposition = parts[pos].GetHeaders().GetFirstValue("Content-Disposition") as ContentDisposition;
+                    if (textDisposition != null
+                        && textDisposition.GetDispositionType().Equals("Attachment", StringComparison.OrdinalIgnoreCase)) {
                         Attachments().Add(new AttachmentPart(parts[pos] as BasePart).ToAttachment());
                     } else if (string.IsNullOrEmpty(parts[pos].GetContentType().Name)) {
                         ProcessPart(parts[pos] as BasePart, false, null);
@@ -240,6 +240,8 @@ internal partial class MailMessage2 {
                         // generated ATT name is kept.
                         subject = headers.GetFirstValue(HeaderNames.GetName(ErrorCode4.Subject)) as EncodedText;
                     } catch {
+                    } finally {
+                        part.ResetContentStream();
                     }
                     if (subject != null && !string.IsNullOrEmpty(subject.Text)) {
                         // A non-empty subject replaces the ATT name; ".eml" is still appended.
