@@ -187,7 +187,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 				{
 					if ((strContentType.IndexOf("application/x-pkcs7-mime") != -1) || (strContentType.IndexOf("application/pkcs7-mime") != -1))
 					{
-						if (strContentDisposition.IndexOf("Attachment") != -1)
+						if (strContentDisposition.IndexOf("Attachment", StringComparison.OrdinalIgnoreCase) != -1)
 						{
 							foreach (Attachment status in Attachments())
 							{
