@@ -129,9 +129,10 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 				}
 				case 5:
 				{
-					// The disposition match is case-sensitive, so "attachment" in lower case falls
-					// through to the name test.
-					if (owner[i].fbf().xy("Content-Disposition") && owner[i].fbf()["Content-Disposition"] == "Attachment")
+					// The disposition type is compared to "Attachment" without regard to case; any
+					// other part falls through to the name test.
+					ContentDisposition textDisposition = owner[i].fbf().xx("Content-Disposition") as ContentDisposition;
+					if (textDisposition != null && textDisposition.fqg().Equals("Attachment", StringComparison.OrdinalIgnoreCase))
 					{
 						Attachments().Add(new AttachmentPart(owner[i] as MimePart).ToAttachment());
 					}
@@ -329,6 +330,10 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 					}
 					catch
 					{
+					}
+					finally
+					{
+						part.Rewind();
 					}
 				}
 
