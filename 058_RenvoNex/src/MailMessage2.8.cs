@@ -93,7 +93,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 
 			if (contentType != null && disposition != null
 				&& (contentType.IndexOf("application/x-pkcs7-mime") != -1 || contentType.IndexOf("application/pkcs7-mime") != -1)
-				&& disposition.IndexOf("Attachment") != -1)
+				&& disposition.IndexOf("Attachment", StringComparison.OrdinalIgnoreCase) != -1)
 			{
 				foreach (Attachment attachment in Attachments)
 				{
@@ -147,7 +147,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 				part.Reset();
 				// Attached messages of this media type are set to 8-bit transfer encoding before
 				// being added.
-				if (part.Part.ContentType.MediaType == "messageImpl/rfc822")
+				if (part.Part.ContentType.MediaType == "message/rfc822")
 					part.Part.SetTransferEncoding(global::TransferEncoding.EightBit);
 
 				mixed.Parts.Add((MimeEntity3)part.Part);
@@ -250,7 +250,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 					if (part.ContentType.MediaType != "application/pkcs7-signature")
 					{
 						part.Reset();
-						if (part.Part.ContentType.MediaType == "messageImpl/rfc822")
+						if (part.Part.ContentType.MediaType == "message/rfc822")
 							part.Part.SetTransferEncoding(global::TransferEncoding.EightBit);
 
 						mixed.Parts.Add((MimeEntity3)part.Part);
