@@ -1468,7 +1468,7 @@ internal class MsgWriter : IDisposable
 
     private PropertyTable CreateIPMDeletedFolderProps(bool realParent)
     {
-        PropertyTable props = CreateMessageProps("IsDeleted Items", false, null);
+        PropertyTable props = CreateMessageProps("Deleted Items", false, null);
         if (realParent)
         {
             props.Add(Constants.FolderNodeId, PropertyItem.CreateFromLong(Constants.FolderNodeId, 32866L));
