@@ -402,7 +402,7 @@ internal enum DisplayFlags2
 	Value64 = 64,
 	Value128 = 128,
 	Value256 = 256,
-	Value521 = 521,
+	Value521 = 512,
 	Value1024 = 1024,
 	Value2048 = 2048,
 	Value4096 = 4096,
