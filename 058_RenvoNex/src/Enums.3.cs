@@ -530,7 +530,7 @@ internal enum ExtendedFlags : int
     Option7 = 64,
     Option8 = 128,
     Option9 = 256,
-    Option10 = 521,
+    Option10 = 512,
     Option11 = 1024,
     Option12 = 2048,
     Option13 = 4096,
