@@ -139,11 +139,10 @@ internal class ContactMessageConverter : MessageConverter
 		{
 			text = "<html><body></body></html>";
 		}
-		// The search starts at index 0, so a result of 0 (the text starts with "<body") is treated
-		// like "not found" and the fields are put in front of the whole body instead of after the
-		// tag.
+		// The search starts at index 0, so a result of 0 (the text starts with "<body") is a
+		// found tag and the fields are put after it.
 		num2 = text.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-		if (num2 <= 0)
+		if (num2 < 0)
 		{
 			// No usable body tag: the fields are prepended to the original HTML body, which may be
 			// null, in which case only the fields remain.
@@ -173,7 +172,7 @@ internal class ContactMessageConverter : MessageConverter
 			obj.WriteTo(A_1);
 			return;
 		}
-		// Eml is rejected here even though Mht and Emlx are written the same way.
+		// GetEml returns the Msg format, which cannot be written here.
 		if (A_2 == MessageFormat.GetEml())
 		{
 			throw new UnsupportedFormatException("Can not support saving to Msg format.");
