@@ -70,9 +70,12 @@ internal class ExchangePropertyName
 		this.namespaceUri=textReader.NamespaceURI;
 		this.innerXml=textReader.ReadInnerXml();
 		
-		// This restores only the local name. innerXml and namespaceUri are kept as parsed.
+		// This restores the local name and the inner XML. namespaceUri is kept as parsed.
 		if(replaced)
+		{
 			localName=localName.Replace("xxx0","0x");
+			innerXml=innerXml.Replace(":xxx0",":0x");
+		}
 	}
 	
 	//constructor with a qualified name and the inner xml
@@ -247,7 +250,7 @@ internal class ExchangePropertyName
 		KnownTags.Add(new QualifiedName("othermobile",ContactsNamespace),975044638L);
 		KnownTags.Add(new QualifiedName("organizationmainphone",ContactsNamespace),978780190L);
 		KnownTags.Add(new QualifiedName("o",ContactsNamespace),974520350L);
-		KnownTags.Add(new QualifiedName("computernetworkname",ContactsNamespace),974520350L);
+		KnownTags.Add(new QualifiedName("computernetworkname",ContactsNamespace),977862686L);
 		KnownTags.Add(new QualifiedName("mailingcountry",ContactsNamespace),975568926L);
 		KnownTags.Add(new QualifiedName("customerid",ContactsNamespace),977928222L);
 		KnownTags.Add(new QualifiedName("department",ContactsNamespace),974651422L);
