@@ -42,20 +42,22 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
             // Each Begin call is paired at once with its End call, so every step blocks the
             // calling thread and the transfer runs synchronously.
             asyncResult = request.BeginGetResponse(null, null);
-            HttpWebResponse initialResponse = (HttpWebResponse)request.EndGetResponse(asyncResult);
-            Stream responseStream = initialResponse.GetResponseStream();
-            byte[] buffer = new byte[1024];
-            asyncResult = responseStream.BeginRead(buffer, 0, buffer.Length, null, null);
-            int count = responseStream.EndRead(asyncResult);
-            // A read count of zero marks the end of the response body. Each pass writes only the
-            // bytes just read, never the whole 1024-byte buffer.
-            while (count > 0)
+            using (HttpWebResponse initialResponse = (HttpWebResponse)request.EndGetResponse(asyncResult))
+            using (Stream responseStream = initialResponse.GetResponseStream())
             {
-                fs.Write(buffer, 0, count);
+                byte[] buffer = new byte[1024];
                 asyncResult = responseStream.BeginRead(buffer, 0, buffer.Length, null, null);
-                count = responseStream.EndRead(asyncResult);
+                int count = responseStream.EndRead(asyncResult);
+                // A read count of zero marks the end of the response body. Each pass writes only the
+                // bytes just read, never the whole 1024-byte buffer.
+                while (count > 0)
+                {
+                    fs.Write(buffer, 0, count);
+                    asyncResult = responseStream.BeginRead(buffer, 0, buffer.Length, null, null);
+                    count = responseStream.EndRead(asyncResult);
+                }
+                responseStream.Close();
             }
-            responseStream.Close();
         }
         finally
         {
@@ -82,18 +84,20 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
         request= CreateMethodRequest("GET",uri);
         request.Headers.Add("Translate","f");
         result = request.BeginGetResponse(null,null);
-        HttpWebResponse response=(HttpWebResponse)request.EndGetResponse(result);
-        Stream rsStream = response.GetResponseStream();
-        byte[] buffer = new byte[1024];
-        result = rsStream.BeginRead(buffer, 0, buffer.Length, null, null);
-        count = rsStream.EndRead(result);
-        while (count > 0)
+        using (HttpWebResponse response=(HttpWebResponse)request.EndGetResponse(result))
+        using (Stream rsStream = response.GetResponseStream())
         {
-            stream.Write(buffer,0,count);
+            byte[] buffer = new byte[1024];
             result = rsStream.BeginRead(buffer, 0, buffer.Length, null, null);
             count = rsStream.EndRead(result);
+            while (count > 0)
+            {
+                stream.Write(buffer,0,count);
+                result = rsStream.BeginRead(buffer, 0, buffer.Length, null, null);
+                count = rsStream.EndRead(result);
+            }
+            rsStream.Close();
         }
-        rsStream.Close();
     }
 
     /// <summary>
