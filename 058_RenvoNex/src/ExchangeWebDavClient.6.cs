@@ -223,7 +223,7 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
         var document = new XmlDocument();
         // With no resolver, external DTDs and entities are never fetched while loading.
         document.XmlResolver = null;
-        document.LoadXml(xml);
+        document.LoadXml(normalizedXml);
         return result;
     }
 
