@@ -228,9 +228,10 @@ internal static class FlagPropertyCodec
 
     private static void RemovePropertyIfSet(OutlookMessage2 messageImpl, long id)
     {
-        // The value read here, not the id, is what gets passed on to RemoveProperty.
+        // ReadPropertyLong returns the tag mapped to the named id, or 1 when the id is not mapped;
+        // the mapped tag is what gets passed on to RemoveProperty.
         long num = messageImpl.ReadPropertyLong((EncodingCode)(int)id);
-        if (num == 1L)
+        if (num != 1L)
         {
             RemoveProperty(messageImpl, num);
         }
@@ -343,9 +344,9 @@ internal static class FlagPropertyCodec
             // surrogate pair may be split at the boundary.
             Buffer.BlockCopy(bytes, 0, array, 12, Math.Min(bytes.Length, 512));
         }
-        // The epoch is converted to UTC, so on a machine whose offset is not zero it is shifted.
-        // The reader does the same, which keeps the round trip consistent.
-        DateTime d = new DateTime(1601, 1, 1).ToUniversalTime();
+        // The epoch is 1601-01-01 UTC on every machine.
+        // The reader uses the same epoch, which keeps the round trip consistent.
+        DateTime d = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         if (options.StartDate != DateTime.MinValue)
         {
             // Stored as whole minutes since 1601-01-01, so seconds are dropped; 1601-01-02 00:00
@@ -405,7 +406,7 @@ internal static class FlagPropertyCodec
             int num2 = BitConverter.ToInt32(data, 524);
             if (num2 != 1525252320)
             {
-                DateTime dateTime = new DateTime(1601, 1, 1).ToUniversalTime();
+                DateTime dateTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 taskFlag.StartDate = dateTime.AddMinutes(num2).ToLocalTime();
             }
             else
@@ -418,7 +419,7 @@ internal static class FlagPropertyCodec
             int num2 = BitConverter.ToInt32(data, 528);
             if (num2 != 1525252320)
             {
-                DateTime dateTime = new DateTime(1601, 1, 1).ToUniversalTime();
+                DateTime dateTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 taskFlag.DueDate = dateTime.AddMinutes(num2).ToLocalTime();
             }
             else
@@ -431,7 +432,7 @@ internal static class FlagPropertyCodec
             int num2 = BitConverter.ToInt32(data, 532);
             if (num2 != 1525252320)
             {
-                DateTime dateTime = new DateTime(1601, 1, 1).ToUniversalTime();
+                DateTime dateTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 taskFlag.CompletedDate = dateTime.AddMinutes(num2).ToLocalTime();
             }
             else
