@@ -1,12 +1,13 @@
+using System;
 using RenvoNex.IMap;
 
 internal class FolderStatusReader
 {
     internal ImapFolder GetFolderStatus(MailConnection connection, string folderName, int timeout)
     {
-        // The folder name is wrapped in double quotes without escaping, so a name holding a quote
-        // breaks the argument.
-        string tag = WriteStatusCommand(connection, string.Format("\"{0}\" (MESSAGES RECENT UNSEEN UIDNEXT UIDVALIDITY)", (object)folderName));
+        // The folder name is wrapped in double quotes with quotes and backslashes escaped; a name
+        // holding a line break is refused.
+        string tag = WriteStatusCommand(connection, string.Format("\"{0}\" (MESSAGES RECENT UNSEEN UIDNEXT UIDVALIDITY)", (object)QuoteFolderName(folderName)));
         return ParseStatus(ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, tag, timeout), folderName);
     }
 
@@ -125,6 +126,19 @@ internal class FolderStatusReader
         }
         // When several untagged lines arrive, only the last one's values are returned.
         return folder;
+    }
+
+    private static string QuoteFolderName(string folderName)
+    {
+        if (folderName == null)
+        {
+            return folderName;
+        }
+        if (folderName.IndexOf('\r') >= 0 || folderName.IndexOf('\n') >= 0)
+        {
+            throw new ArgumentException("Folder name cannot contain line breaks.", "folderName");
+        }
+        return folderName.Replace("\\", "\\\\").Replace("\"", "\\\"");
     }
 
     private static string WriteStatusCommand(MailConnection connection, string arguments)
