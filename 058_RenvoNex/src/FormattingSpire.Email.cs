@@ -65,8 +65,13 @@ internal sealed class NetworkHelper
 					}
 				}
 			}
-			catch
+			catch (System.Exception error)
 			{
+				if (IsFatalException(error))
+				{
+					throw;
+				}
+				return new System.Net.IPAddress[0];
 			}
 			addresses = new System.Net.IPAddress[list.Count];
 			int index = 0;
