@@ -190,6 +190,11 @@ internal class Pop3Retriever
             Pop3Constants.Component06.Handle(session);
         }
 
+        if (parseError != null)
+        {
+            throw parseError;
+        }
+
         data.Close();
         return message;
     }
@@ -210,10 +215,14 @@ internal class Pop3Retriever
         // Read the server response and analyze it.
         int count = input.Read(buffer, 0, buffer.Length);
         // At least three bytes are needed to compare against "+OK"; a Read returning 0 at end of
-        // stream would loop here forever.
+        // stream ends the read with an error.
         while (count < 3)
         {
             int read = input.Read(buffer, count, buffer.Length - count);
+            if (read <= 0)
+            {
+                throw new Pop3Exception("Connection closed before the response was complete.");
+            }
             count += read;
         }
 
@@ -243,6 +252,10 @@ internal class Pop3Retriever
             {
                 count = input.Read(buffer, 0, buffer.Length);
                 position = 0;
+                if (count <= 0)
+                {
+                    throw new Pop3Exception("Connection closed before the response was complete.");
+                }
             }
             if (buffer[position] == 13)
             {
@@ -335,6 +348,10 @@ internal class Pop3Retriever
             output.Write(buffer, position, count - position - matched);
             count = input.Read(buffer, 0, buffer.Length);
             position = 0;
+            if (count <= 0)
+            {
+                throw new Pop3Exception("Connection closed before the message was complete.");
+            }
         }
 
         // Rewound so the parser reads the message from the beginning.
