@@ -64,12 +64,12 @@ internal class GeoField : CalendarProperty2
         // Text before the first ';' is the latitude and the rest is the longitude, so
         // "37.5;-122.25" gives 37.5 and -122.25. Without a ';' the Substring call throws
         // ArgumentOutOfRangeException.
-        lat = decimal.Parse(value.Substring(0, value.IndexOf(';')), System.Globalization.NumberStyles.Any);
-        lon = decimal.Parse(value.Substring(value.IndexOf(';') + 1), System.Globalization.NumberStyles.Any);
+        lat = decimal.Parse(value.Substring(0, value.IndexOf(';')), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+        lon = decimal.Parse(value.Substring(value.IndexOf(';') + 1), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
     }
     protected internal override string Value()
     {
-        // Uses the current culture, as parsing does, with ';' between latitude and longitude.
-        return Convert.ToString(this.Latitude) + ";" + Convert.ToString(this.Longitude);
+        // Uses the invariant culture, as parsing does, with ';' between latitude and longitude.
+        return Convert.ToString(this.Latitude, System.Globalization.CultureInfo.InvariantCulture) + ";" + Convert.ToString(this.Longitude, System.Globalization.CultureInfo.InvariantCulture);
     }
 }
