@@ -51,10 +51,10 @@ internal class GeoLocation : CalendarProperty {
     /// and -122.25. Text without ';' makes IndexOf return -1, and Substring then throws.
     /// </summary>
     protected internal override void ValueFromString(string s) {
-        latitude = decimal.Parse(s.Substring(0, s.IndexOf(';')), NumberStyles.Any);
-        longitude = decimal.Parse(s.Substring(s.IndexOf(';') + 1), NumberStyles.Any);
+        latitude = decimal.Parse(s.Substring(0, s.IndexOf(';')), NumberStyles.Any, CultureInfo.InvariantCulture);
+        longitude = decimal.Parse(s.Substring(s.IndexOf(';') + 1), NumberStyles.Any, CultureInfo.InvariantCulture);
     }
     protected internal override string ValueToString() {
-        return Convert.ToString(Latitude) + ";" + Convert.ToString(Longitude);
+        return Convert.ToString(Latitude, CultureInfo.InvariantCulture) + ";" + Convert.ToString(Longitude, CultureInfo.InvariantCulture);
     }
 }
