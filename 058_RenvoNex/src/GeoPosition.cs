@@ -36,11 +36,11 @@ internal sealed class GeoPosition
             if (expectedValue.Length > 0)
             {
                 // If TryParse fails, it sets the field to 0, so bad or missing parts never throw
-                // and read as 0.
-                float.TryParse(expectedValue[0], out this.latitude);
+                // and read as 0. The invariant culture reads '.' as the decimal point.
+                float.TryParse(expectedValue[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.latitude);
                 if (expectedValue.Length > 1)
                 {
-                    float.TryParse(expectedValue[1], out this.longitude);
+                    float.TryParse(expectedValue[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.longitude);
                 }
             }
         }
@@ -72,9 +72,9 @@ internal sealed class GeoPosition
     }
     internal ContentLine ToGeoProperty()
     {
-        // The values use the current culture's ToString and are joined in latitude;longitude
+        // The values use the invariant culture's ToString and are joined in latitude;longitude
         // order, the same order the constructor reads.
-        String[] coordinates = new String[]{this.latitude.ToString(), this.longitude.ToString()};
+        String[] coordinates = new String[]{this.latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), this.longitude.ToString(System.Globalization.CultureInfo.InvariantCulture)};
         ContentLine geoProperty = new ContentLine();
         geoProperty.Name("GEO");
         geoProperty.Content(ContentLine.JoinSemicolons(coordinates));
