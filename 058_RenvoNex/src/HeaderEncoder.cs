@@ -129,6 +129,7 @@ internal class HeaderEncoder : TransformBase
         {
             lineComplete = false;
             outputLength = 0;
+            outputPosition = 0;
             firstLine = true;
             switchToBase64 = false;
             hasLeadByte = false;
@@ -276,7 +277,7 @@ internal class HeaderEncoder : TransformBase
                 {
                     outputBuffer[outputLength++] = Base64Tables.frp[(triplet[0] >> 2) & 0x3F];
                     outputBuffer[outputLength++] = ((tripletCount < 2) ? Base64Tables.frp[(triplet[0] << 4) & 0x3F] : Base64Tables.frp[((triplet[0] << 4) | (triplet[1] >> 4)) & 0x3F]);
-                    outputBuffer[outputLength++] = ((tripletCount < 2) ? ((byte)61) : Base64Tables.frp[((triplet[1] << 2) | (triplet[2] >> 6)) & 0x3F]);
+                    outputBuffer[outputLength++] = ((tripletCount < 2) ? ((byte)61) : Base64Tables.frp[((triplet[1] << 2) | ((tripletCount < 3) ? 0 : (triplet[2] >> 6))) & 0x3F]);
                     outputBuffer[outputLength++] = ((tripletCount < 3) ? ((byte)61) : Base64Tables.frp[triplet[2] & 0x3F]);
                     tripletCount = 0;
                 }
