@@ -202,14 +202,17 @@ internal class HeaderList : IList
 
 	public void CopyTo(Array array, int index)
 	{
-		Array.Copy(this.items, 0, array, index, this.count);
+		Array.Copy(this.items ?? new VCardProperty[0], 0, array, index, this.count);
 	}
 
 	public IEnumerator GetEnumerator()
 	{
 		// Enumerates a snapshot, so the list can be changed while iterating.
 		VCardProperty[] array = new VCardProperty[this.count];
-		Array.Copy(this.items, array, this.count);
+		if (this.count > 0)
+		{
+			Array.Copy(this.items, array, this.count);
+		}
 		return array.GetEnumerator();
 	}
 
