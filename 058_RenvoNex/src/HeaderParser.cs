@@ -20,8 +20,7 @@ internal static class HeaderParser
 			return null;
 		}
 
-		// The name is lowercased before lookup, so the "ImportanceType" key can never match and
-		// that header is returned as a plain string.
+		// The name is lowercased before lookup, so every key in the map is lowercase.
 		string text = headerName.ToLower();
 		// The map is built lazily on first use and then shared by every call.
 		if (NameIdMaps.NameIdMap39 == null)
@@ -39,7 +38,7 @@ internal static class HeaderParser
 				{ "subject", 8 },
 				{ "priority", 9 },
 				{ "x-priority", 10 },
-				{ "ImportanceType", 11 },
+				{ "importance", 11 },
 				{ "sensitivity", 12 },
 				{ "date", 13 }
 			};
@@ -187,7 +186,7 @@ internal static class HeaderParser
 				{ "subject", 8 },
 				{ "priority", 9 },
 				{ "x-priority", 10 },
-				{ "ImportanceType", 11 },
+				{ "importance", 11 },
 				{ "sensitivity", 12 },
 				{ "date", 13 }
 			};
