@@ -833,7 +833,7 @@ internal class HeapOnNode
                 {
                     if (completed)
                     {
-                        if (_freeSpace > 2)
+                        if (_freeSpace >= 2)
                         {
                             if (HeapSize() % 2 == 0)
                             {
@@ -860,7 +860,7 @@ internal class HeapOnNode
                             _heapNode.PageMapOffset = (ushort)(HeapSize() + 1);
                         }
                     }
-                    else if (_heapNode.PageMapOffset % 2 != 0)
+                    else if (HeapSize() % 2 != 0)
                     {
                         // Only the page map offset changes for an uncompleted page; the pad byte
                         // makes the bytes written after the items match the new even offset.
