@@ -58,8 +58,8 @@ internal sealed class HostAddressCache
 				return addresses;
 			}
 			List<IPAddress> list = new List<IPAddress>();
-			// A failed lookup is swallowed, so an empty array is cached and the lookup is never
-			// retried.
+			// A failed lookup yields an empty array that is not cached, so a later call retries
+			// the lookup.
 			try
 			{
 				IPHostEntry hostEntry = Dns.GetHostByName(Dns.GetHostName());
@@ -85,8 +85,13 @@ internal sealed class HostAddressCache
 					}
 				}
 			}
-			catch
+			catch (Exception exception)
 			{
+				if (IsFatal(exception))
+				{
+					throw;
+				}
+				return new IPAddress[0];
 			}
 			addresses = new IPAddress[list.Count];
 			int index = 0;
