@@ -174,6 +174,7 @@ internal class HtmlDocumentReader : RtfParserBase, ByteSource, IDisposable
         preserveWhitespace = false;
         nestingDepth = 0;
         overlapLevel = 0;
+        styleCount = 0;
         if (styleIndexByKey != null)
         {
             styleIndexByKey.Clear();
