@@ -312,14 +312,15 @@ class HtmlMailRenderer : MailRendererBase
         }
 
         //To
+        // GetCc returns the To header and GetReplyToCollection the Cc header.
         if (message.GetCc() != null && message.GetCc().Count > 0)
         {
             headers.Append(string.Format(To, FormatAddressList(message.GetCc())));
         }
         //Cc
-        if (message.GetTo() != null && message.GetTo().Count > 0)
+        if (message.GetReplyToCollection() != null && message.GetReplyToCollection().Count > 0)
         {
-            headers.Append(string.Format(Cc, FormatAddressList(message.GetTo())));
+            headers.Append(string.Format(Cc, FormatAddressList(message.GetReplyToCollection())));
         }
 
         //Bcc
@@ -370,9 +371,9 @@ class HtmlMailRenderer : MailRendererBase
             //plain text view
             if (message.Preamble != null)
             {
-                headers.Append(message.GetEncoding() != null
+                headers.Append(HtmlEncoder.HtmlEncode(message.GetEncoding() != null
                                    ? TextCodec.DecodeWithEncoding(message.Preamble, message.GetEncoding())
-                                   : TextCodec.DecodeUnicode(message.Preamble));
+                                   : TextCodec.DecodeUnicode(message.Preamble)));
             }
             else if (message.BodyHtml != null)
             {
@@ -389,9 +390,7 @@ class HtmlMailRenderer : MailRendererBase
 
             #region 添加头信息
             int hstart = body.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-            // A match at index 0 counts as not found, so the headers are prepended to the
-            // unmodified HTML body instead.
-            if (hstart > 0)
+            if (hstart >= 0)
             {
                 StringBuilder newbody = new StringBuilder(1024);
                 // Finds the end of the opening body tag so the header div goes right after it. If
@@ -406,7 +405,7 @@ class HtmlMailRenderer : MailRendererBase
             }
             else
             {
-                message.SetHtmlBody(headers.Append(message.GetHtmlBody()).ToString());
+                message.SetHtmlBody(headers.Append(body).ToString());
             }
 
             #endregion
