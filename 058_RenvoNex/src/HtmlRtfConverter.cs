@@ -155,12 +155,13 @@ using System.Collections.Generic;
 			this.isSkippingContent = false;
 			this.openElementDepth = 0;
 			this.nestingOffset = 0;
-			// The rule index is cleared, but ruleSlots and ruleCount are kept, so rule numbers
-			// keep counting across resets.
+			// The rule index is cleared and ruleCount restarts at zero. The ruleSlots storage is
+			// kept and reused.
 			if (this.ruleIndex != null)
 			{
 				this.ruleIndex.Clear();
 			}
+			this.ruleCount = 0;
 			if (this.chunkStore != null)
 			{
 				this.chunkStore.Clear();
