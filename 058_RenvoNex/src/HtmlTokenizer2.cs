@@ -306,15 +306,15 @@ internal partial class HtmlTokenizer2 : ContentWriter3, IDisposable, ByteSource
                     ch = buffer[pos];
                     type = CharClass.jhl(ch);
                 }
-                if (CharClass.jhk(type) && (!lke || pos < lkr) && count < 6)
+                if (CharClass.jhk(type) && (!lke || pos < lkr) && count < 8)
                 {
                     code = 0;
                     length = 0;
                     return false;
                 }
-                // Decimal references are accepted without ';'. Zero, or six or more digits, stays
+                // Decimal references are accepted without ';'. Zero, or eight or more digits, stays
                 // a literal '&'.
-                if (value == 0 || count >= 6)
+                if (value == 0 || count >= 8)
                 {
                     code = 0;
                     length = 1;
