@@ -30,6 +30,11 @@ internal class HttpMailFolderNames : Folder
 
     public HttpMailFolderNames()
     {
+        CreateDefinitions();
+    }
+
+    private void CreateDefinitions()
+    {
         // All twelve definitions share one namespace; only the local name differs, and these names
         // are lowercase with no spaces.
         this.calendarField = new PropertyDefinition("calendar", "urn:schemas:httpmail:");
@@ -47,11 +52,12 @@ internal class HttpMailFolderNames : Folder
     }
 
     /// <summary>
-    /// This overload passes the name to the base and leaves every field null, so any folder-name
-    /// getter called on such an instance would dereference null.
+    /// This overload passes the name to the base and builds the same definitions as the
+    /// parameterless constructor.
     /// </summary>
     public HttpMailFolderNames(string name) : base(name)
     {
+        CreateDefinitions();
     }
 
     /// <summary>
@@ -76,7 +82,7 @@ internal class HttpMailFolderNames : Folder
     }
 
     /// <summary>
-    /// Each getter reads its name from the definition built in the parameterless constructor.
+    /// Each getter reads its name from the definition built in the constructor.
     /// </summary>
     public override string CalendarFolderName() => this.calendarField.GetInnerXml();
 
