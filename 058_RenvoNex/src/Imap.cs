@@ -356,9 +356,8 @@ internal class CloseCommandHandler
         string tag = session.GetCommandQueue().NextTag();
         session.SendBuffer.Write(tag);
         session.SendBuffer.Write((byte)' ');
-        // The command keyword comes from ExpungeKeyword rather than a CLOSE constant, while errors
-        // here are reported as CLOSE.
-        session.SendBuffer.Write(ImapKeywords.ExpungeKeyword);
+        // The command keyword is CLOSE, and errors here are reported as CLOSE.
+        session.SendBuffer.Write(ImapKeywords.CloseKeyword);
         session.SendBuffer.Write(ImapKeywords.CrlfBytes);
         return tag;
     }
