@@ -91,9 +91,7 @@ internal class ImapClient : ISmtpTransport
 			// stays as the run terminator. For "ä" the result is "&AOQ-".
 			builder.AppendFormat("&{0}", Encoding.ASCII.GetString(encoded).Replace('/', ',').Substring(1));
 			start = index;
-			// Skips the character at index without testing it, so the character right after an
-			// encoded run always goes into the next plain copy.
-			index++;
+			// The character at index is tested on the next pass like any other.
 		}
 		if (start < name.Length)
 		{
@@ -233,7 +231,7 @@ internal class ImapClient : ISmtpTransport
 	}
 	internal ServerResponse RenameFolder(string oldName, string newName)
 	{
-		return ImapCommandBytes.SharedServiceFifteen.crq(session, string.Format("{0} {1}", EncodeMailboxName(oldName), EncodeMailboxName(newName)), lxn);
+		return ImapCommandBytes.SharedServiceFifteen.crq(session, string.Format("\"{0}\" \"{1}\"", EncodeMailboxName(oldName), EncodeMailboxName(newName)), lxn);
 	}
 	internal ServerResponse CopyMessage(int sequenceNumber, string folder)
 	{
@@ -354,13 +352,12 @@ internal class ImapClient : ISmtpTransport
 	}
 	internal ServerResponse CopyMessages(int first, int last, string folder)
 	{
-		// This folder name is not quoted, unlike in CopyMessage, so a name with spaces is sent
-		// unquoted.
-		return ImapCommandBytes.SharedServiceSix.crq(session, string.Format("{0}:{1} {2}", first, last, EncodeMailboxName(folder)), lxn);
+		// This folder name is quoted, as in CopyMessage, so a name with spaces is sent intact.
+		return ImapCommandBytes.SharedServiceSix.crq(session, string.Format("{0}:{1} \"{2}\"", first, last, EncodeMailboxName(folder)), lxn);
 	}
 	internal ServerResponse CopyMessagesByUid(string firstUid, string lastUid, string folder)
 	{
-		return ImapCommandBytes.SharedServiceSix.crq(session, true, string.Format("{0}:{1} {2}", firstUid, lastUid, EncodeMailboxName(folder)), lxn);
+		return ImapCommandBytes.SharedServiceSix.crq(session, true, string.Format("{0}:{1} \"{2}\"", firstUid, lastUid, EncodeMailboxName(folder)), lxn);
 	}
 	internal ImapFolder FindFolder(string reference, string folder)
 	{
