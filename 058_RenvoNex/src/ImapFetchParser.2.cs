@@ -242,7 +242,8 @@ internal class ImapFetchParser
                 if (tokens.ReadStrings(3, parts) == 3)
                 {
                     int sequenceNumber = 0;
-                    if (!NumberParser.TryParse(parts[1], out sequenceNumber))
+                    if (!parts[2].Equals("FETCH", StringComparison.OrdinalIgnoreCase)
+                        || !NumberParser.TryParse(parts[1], out sequenceNumber))
                     {
                         continue;
                     }
@@ -1252,7 +1253,7 @@ internal class ImapFetchParser
 
     /// <summary>
     /// An empty part number fetches BODY[TEXT], which is the body of a single-part message. Only
-    /// the first response's literal is used, and the tagged completion is not waited for here. An
+    /// the first untagged literal is used, after the tagged completion has been read. An
     /// empty literal gives an empty stream.
     /// </summary>
     private static MemoryStream FetchPart(MailAuthSession session, int sequenceNumber, string partNumber,
@@ -1267,13 +1268,15 @@ internal class ImapFetchParser
         string command = string.Format(format, sequenceNumber, partNumber);
         string tag = SendFetchCommand(session, false, command);
         ServerResponse[] responses = ImapCommandBytes.ResponseReader.ReadResponses(session, tag, timeout);
+        responses = ReadUntilTagged(session, responses, tag);
+        string literal = GetFirstLiteral(responses, tag);
 
-        if (string.IsNullOrEmpty(responses[0].FirstLiteral))
+        if (string.IsNullOrEmpty(literal))
         {
             return new MemoryStream(new byte[0]);
         }
 
-        byte[] data = Encoding.ASCII.GetBytes(responses[0].FirstLiteral);
+        byte[] data = Encoding.ASCII.GetBytes(literal);
 
         // Only Base64 and quoted-printable are decoded. Any other encoding returns the bytes as
         // received.
