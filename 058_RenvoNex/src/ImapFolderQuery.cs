@@ -40,7 +40,7 @@ internal class ImapFolderQuery
 		string text = session.ReadBuffer().NextTicketNumber();
 		session.GetWriter().Write(text);
 		session.GetWriter().Write((byte)32);
-		session.GetWriter().Write(ImapCommandBytes.LoginKeyword);
+		session.GetWriter().Write("SELECT");
 		session.GetWriter().Write((byte)32);
 		// Unlike the status request, the name is written as given without quoting; only line
 		// breaks are rejected, and null skips that check.
