@@ -102,9 +102,12 @@ internal class ImapSession : SecureTransportBase
             // hierarchy separator.
             result.AppendFormat("&{0}", Encoding.ASCII.GetString(encoded).Replace('/', ',').Substring(1));
             start = index;
-            // This also steps past the character that ended the run without checking it. That
+            // This also steps past the character that ended the run when it is printable. That
             // character is still copied later, through the next flush or the tail append.
-            index++;
+            if (index < name.Length && name[index] >= ' ' && name[index] <= '~')
+            {
+                index++;
+            }
         }
 
         // Copies the trailing printable text after the last encoded run, or the whole name if
@@ -268,7 +271,7 @@ internal class ImapSession : SecureTransportBase
 
     internal ImapResponseLine RenameFolder(string oldName, string newName)
     {
-        return ImapKeywords.SearchHandler.Execute(this.connection, string.Format("{0} {1}", EncodeFolderName(oldName), EncodeFolderName(newName)), this.timeout);
+        return ImapKeywords.SearchHandler.Execute(this.connection, string.Format("\"{0}\" \"{1}\"", EncodeFolderName(oldName), EncodeFolderName(newName)), this.timeout);
     }
 
     internal ImapResponseLine CopyMessage(int sequenceNumber, string folderName)
@@ -315,7 +318,7 @@ internal class ImapSession : SecureTransportBase
 
     internal ImapResponseLine SelectFolderReadOnly(string folderName)
     {
-        return ImapKeywords.SelectCommandHandler.Execute(this.connection, EncodeFolderName(folderName), this.timeout);
+        return ImapKeywords.ExamineCommandHandler.Execute(this.connection, EncodeFolderName(folderName), this.timeout);
     }
 
     internal ImapMessageCollection GetAllMessages()
@@ -417,12 +420,12 @@ internal class ImapSession : SecureTransportBase
 
     internal ImapResponseLine CopyMessageRange(int first, int last, string folderName)
     {
-        return ImapKeywords.ExamineHandler.Execute(this.connection, string.Format("{0}:{1} {2}", first, last, EncodeFolderName(folderName)), this.timeout);
+        return ImapKeywords.ExamineHandler.Execute(this.connection, string.Format("{0}:{1} \"{2}\"", first, last, EncodeFolderName(folderName)), this.timeout);
     }
 
     internal ImapResponseLine CopyMessagesByUid(string firstUid, string lastUid, string folderName)
     {
-        return ImapKeywords.ExamineHandler.Execute(this.connection, true, string.Format("{0}:{1} {2}", firstUid, lastUid, EncodeFolderName(folderName)), this.timeout);
+        return ImapKeywords.ExamineHandler.Execute(this.connection, true, string.Format("{0}:{1} \"{2}\"", firstUid, lastUid, EncodeFolderName(folderName)), this.timeout);
     }
 
     internal ImapFolder FindFolderByNames(string reference, string folderName)
