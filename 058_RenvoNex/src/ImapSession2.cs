@@ -143,6 +143,9 @@ internal partial class ImapSession2 : NetworkRequest {
             entry = ((TimedOperation)connection).State as CredentialEntry;
         }
         lock (this) {
+            if (Connection != null && Connection != connection) {
+                Connection.Close();
+            }
             Connection = connection;
         }
         ((TimedOperation)connection).State = Server;
@@ -227,9 +230,10 @@ internal partial class ImapSession2 : NetworkRequest {
             }
             if (response.TagType() == CommandTagType.IdentifierTag && response.Status() == ImapStatusCode.Ok) {
                 authenticated = true;
+                break;
             }
-            // The loop keeps going after a success, so each later supported mechanism is also
-            // sent; the login fallback below then returns because authenticated is set.
+            // The loop stops after a success, and the login fallback below then returns because
+            // authenticated is set; after a failure each later supported mechanism is tried.
             attempted = true;
         }
         // attempted lets the fallback retry once if a mechanism was already tried.
