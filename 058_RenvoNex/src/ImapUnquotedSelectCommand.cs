@@ -6,7 +6,7 @@ internal class ImapUnquotedSelectCommand : ImapSelectCommand
 
         client.SendBuffer.sag(tag);
         client.SendBuffer.sag((byte)' ');
-        client.SendBuffer.sag(ImapKeywords.ExamineKeyword);
+        client.SendBuffer.sag(ImapKeywords.SelectKeyword);
         client.SendBuffer.sag((byte)' ');
         client.SendBuffer.sag(RemoveLineBreaks(folderName));
         client.SendBuffer.sag(ImapKeywords.CrlfBytes);
