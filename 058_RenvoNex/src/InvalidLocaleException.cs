@@ -27,6 +27,12 @@ internal class InvalidLocaleException : Exception
 		this.localeId = info.GetInt32("localeId");
 		this.cultureName = info.GetString("cultureName");
 	}
+	public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+	{
+		base.GetObjectData(info, context);
+		info.AddValue("localeId", this.localeId);
+		info.AddValue("cultureName", this.cultureName);
+	}
 	public InvalidLocaleException(string cultureName, string message) : base(message)
 	{
 		this.cultureName = cultureName;
