@@ -112,6 +112,11 @@ internal class IsoCalendarHelper
             weekOneStart = IsoCalendarHelper.StartOfIsoWeekOne(date.Year, weekStart);
         }
 
+        if (weekOneStart > date)
+        {
+            weekOneStart = IsoCalendarHelper.StartOfIsoWeekOne(date.Year - 1, weekStart);
+        }
+
         while (current >= weekOneStart)
         {
             count++;
