@@ -62,9 +62,9 @@ internal class ItemId : BaseItemId
 		{
 			throw new System.ArgumentException("Invalid item uri");
 		}
-		// Compares against the whole string, not the text after the separator, so an overlong
-		// length can still make Substring throw.
-		if (idLength >= uri.Length)
+		// Compares against the text after the separator, so the declared id length must fit
+		// within the remaining characters.
+		if (idLength > uri.Length - separator - 1)
 		{
 			throw new System.ArgumentException("Invalid item uri");
 		}
