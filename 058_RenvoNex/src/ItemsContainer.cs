@@ -11,7 +11,7 @@ internal class ItemsContainer
 {
 	private MessageItem[] itemsField;
 
-	[XmlElement("CalendarItem", typeof(CalendarItemEntry)), XmlElement("Contact", typeof(ContactRecord)), XmlElement("DistributionList", typeof(DistributionListItem)), XmlElement("Item", typeof(MessageItem)), XmlElement("message", typeof(DraftMailItem)), XmlElement("MeetingCancellation", typeof(MeetingCancellationItem)), XmlElement("MeetingMessage", typeof(MeetingMessageItem)), XmlElement("MeetingRequest", typeof(MeetingRequestItem)), XmlElement("MeetingResponse", typeof(MeetingResponseItem)), XmlElement("PostItem", typeof(ConversationItem)), XmlElement("Task", typeof(ExchangeTask))]
+	[XmlElement("CalendarItem", typeof(CalendarItemEntry)), XmlElement("Contact", typeof(ContactRecord)), XmlElement("DistributionList", typeof(DistributionListItem)), XmlElement("Item", typeof(MessageItem)), XmlElement("Message", typeof(DraftMailItem)), XmlElement("MeetingCancellation", typeof(MeetingCancellationItem)), XmlElement("MeetingMessage", typeof(MeetingMessageItem)), XmlElement("MeetingRequest", typeof(MeetingRequestItem)), XmlElement("MeetingResponse", typeof(MeetingResponseItem)), XmlElement("PostItem", typeof(ConversationItem)), XmlElement("Task", typeof(ExchangeTask))]
 	public MessageItem[] Items
 	{
 		get
