@@ -59,8 +59,8 @@ internal sealed class KeyClassInfo
 		{
 			throw new ArgumentNullException("properties");
 		}
-		// Only KEY is written back, as base64; CLASS is read but never written, and an empty key
-		// writes nothing.
+		// KEY is written back as base64 and CLASS as it was read; an empty value writes
+		// nothing.
 		if (!string.IsNullOrEmpty(this.key))
 		{
 			VCardProperty property = new VCardProperty();
@@ -68,6 +68,13 @@ internal sealed class KeyClassInfo
 			property.SetTransferEncoding(RetryPolicy3.Base64);
 			property.SetEncodedValue(this.key);
 			properties.SetHeader("KEY", property);
+		}
+		if (!string.IsNullOrEmpty(this.className))
+		{
+			VCardProperty classProperty = new VCardProperty();
+			classProperty.SetName("CLASS");
+			classProperty.SetEncodedValue(this.className);
+			properties.SetHeader("CLASS", classProperty);
 		}
 	}
 }
