@@ -27,9 +27,9 @@ internal partial class LimitedTextWriter : TextWriterBase {
         buffer.Append(text);
     }
     public void AppendChars(char[] chars, int offset, int count) {
-        // Trims to the space left; a full or overfull buffer gives zero or a negative count, and a
-        // negative count makes Append throw.
-        count = System.Math.Min(count, limit - buffer.Length);
+        // Trims to the space left; a full or overfull buffer gives a count of zero, so nothing
+        // is copied.
+        count = System.Math.Max(0, System.Math.Min(count, limit - buffer.Length));
         buffer.Append(chars, offset, count);
     }
     /// <summary>
