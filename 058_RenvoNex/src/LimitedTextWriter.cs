@@ -43,8 +43,8 @@ internal class LimitedTextWriter : IRefreshableStore
 	public void AppendChars(char[] chars, int start, int count)
 	{
 		// With limit 10 and length 7, a count of 5 becomes 3; if the buffer is already past the
-		// limit, the count goes negative and Append throws.
-		count = Math.Min(count, limit - buffer.Length);
+		// limit, the count becomes 0 and nothing is appended.
+		count = Math.Max(0, Math.Min(count, limit - buffer.Length));
 		buffer.Append(chars, start, count);
 	}
 	public void AppendNewLine()
