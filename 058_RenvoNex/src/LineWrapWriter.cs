@@ -59,6 +59,7 @@ internal partial class LineWrapWriter : IMimeSink
 
 	internal override void Close()
 	{
+		this.FlushBuffer(null);
 		this.stream.Write(LineWrapWriter.CRLF, 0, 2);
 		this.stream.Close();
 	}
@@ -79,7 +80,7 @@ internal partial class LineWrapWriter : IMimeSink
 
 	internal override IAsyncResult BeginFlush(AsyncCallback A_0, object A_1)
 	{
-		return this.BeginFlushAsync(RetryPolicy3.SevenBit, A_0, A_1);
+		return this.BeginFlushAsync(RetryPolicy3.EightBit, A_0, A_1);
 	}
 
 	internal override Stream EndFlush(IAsyncResult A_0)
