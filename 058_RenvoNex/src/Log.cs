@@ -27,6 +27,7 @@ internal class LineReadResult : AsyncOperationResult
         // already finished a reply.
         if (reader.Session != session || reader.State == ParseState.Done)
         {
+            responses = new ArrayList();
             Complete();
             return;
         }
