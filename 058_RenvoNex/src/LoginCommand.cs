@@ -13,7 +13,7 @@ internal class LoginCommand : AuthCommandBase
         tag = session.ReadBuffer().NextTag();
         session.Writer().Write(tag);
         session.Writer().Write((byte)' ');
-        session.Writer().Write(ImapCommandBytes.DeleteKeyword);
+        session.Writer().Write(ImapCommandBytes.LoginKeyword);
         session.Writer().Write((byte)' ');
         session.Writer().Write((byte)'"');
         session.Writer().Write(userName);
