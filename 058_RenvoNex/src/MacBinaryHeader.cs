@@ -72,7 +72,7 @@ internal class MacBinaryHeader
 		fileName = System.Text.Encoding.ASCII.GetString(bytes, 2, fileNameLength);
 		fileType = Crc16.ReadInt32BigEndian(bytes, 65);
 		creatorCode = Crc16.ReadInt32BigEndian(bytes, 69);
-		flags = bytes[73];
+		flags = (bytes[73] << 8) | bytes[101];
 		verticalPosition = Crc16.ReadUInt16BigEndian(bytes, 75);
 		horizontalPosition = Crc16.ReadUInt16BigEndian(bytes, 77);
 		isProtected = bytes[81] == 1;
