@@ -206,9 +206,9 @@ internal partial class MailConnection : ServerConnection
             ImapResponse greeting = MailTransport.CreateCommand(null).FetchFirst();
             if (greeting.Kind() != ServiceOperation.Ok)
             {
-                // A non-OK greeting containing PREAUTH past its first character means the server
+                // A non-OK greeting containing PREAUTH means the server
                 // already signed the user in; any other non-OK kind except None is tolerated.
-                if (greeting.Keyword() != null && greeting.Keyword().IndexOf("PREAUTH") > 0)
+                if (greeting.Keyword() != null && greeting.Keyword().IndexOf("PREAUTH") >= 0)
                 {
                     IsAuthenticated = true;
                 }
@@ -235,8 +235,7 @@ internal partial class MailConnection : ServerConnection
 
     /// <summary>
     /// endpoints[0] is reserved for the fallback; the loop tries every other mechanism the server
-    /// advertised. Later mechanisms are still tried after a success, since the loop does not stop
-    /// once IsAuthenticated is set.
+    /// advertised. The loop stops once IsAuthenticated is set.
     /// </summary>
     internal void Authenticate(CacheRequest target, Channel2 channel)
     {
@@ -283,6 +282,7 @@ internal partial class MailConnection : ServerConnection
             if (reply.Origin() == LoadStage.Tagged && reply.Kind() == ServiceOperation.Ok)
             {
                 IsAuthenticated = true;
+                break;
             }
             attempted = true;
         }
