@@ -84,7 +84,7 @@ static class MailHeaderFactory
                     }
                     return BodyPart2.Normal;
                 }
-            case "ImportanceType":
+            case "importance":
                 {
                     value = value.ToLower();
                     if (value == "high")
@@ -246,7 +246,7 @@ static class MailHeaderFactory
                     }
                     return BodyPart2.Normal;
                 }
-            case "ImportanceType":
+            case "importance":
                 {
                     content = content.ToLower();
                     if (content == "high")
