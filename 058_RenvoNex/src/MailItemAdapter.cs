@@ -88,7 +88,7 @@ internal class MailItemAdapter : FolderEntry
     {
         if (sourceItem.HasAttachmentsSpecified)
         {
-            return sourceItem.GetIsRecalled();
+            return sourceItem.GetHasAttachments();
         }
         return false;
     }
