@@ -15,7 +15,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
     /// </summary>
     private string ReadPlainText()
     {
-        string body = this.Body();
+        string body = this.Body;
         if (!string.IsNullOrEmpty(body))
         {
             return body;
@@ -69,7 +69,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 
     private string ReadHtmlContent()
     {
-        string body = HtmlBody();
+        string body = HtmlBody;
         if (!string.IsNullOrEmpty(body))
         {
             return body;
@@ -125,17 +125,17 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
         {
             // Iterates backwards so that RemoveAt does not shift the indices still to be visited.
             // For example, with 3 attachments, removing index 2 leaves 0 and 1 in place.
-            for (int index = copy.Attachments().Count - 1; index >= 0; index--)
+            for (int index = copy.Attachments.Count - 1; index >= 0; index--)
             {
-                if (!copy.Attachments()[index].Headers().Disposition().IsInline())
+                if (!copy.Attachments[index].Headers().Disposition().IsInline())
                 {
-                    copy.Attachments().RemoveAt(index);
+                    copy.Attachments.RemoveAt(index);
                 }
             }
         }
 
         // Always sets the MIME-Version header to "1.0", overwriting any existing value.
-        copy.OutlookHeaders()[AttributeKeys.GetKey(SearchScope.MimeVersion)] = "1.0";
+        copy.OutlookHeaders[AttributeKeys.GetKey(SearchScope.MimeVersion)] = "1.0";
         return copy;
     }
 
