@@ -266,10 +266,10 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
             case "text/plain":
                 SetBodyText(children[i] as MimePart, false, null);
                 break;
-            case "messageImpl/delivery-status":
+            case "message/delivery-status":
                 Attachments().Add(new AttachmentPart((MimePart)children[i]).ToAttachment());
                 break;
-            case "messageImpl/rfc822":
+            case "message/rfc822":
                 Attachments().Add(new AttachmentPart((MimePart)children[i]).ToAttachment());
                 break;
             }
