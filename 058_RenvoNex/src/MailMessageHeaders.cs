@@ -479,7 +479,16 @@ internal class MailMessageHeaders
 		// closed here instead; the stream is closed exactly once on each path.
 		if (streamResult.CompletedSynchronously)
 		{
-			writer.EndGetContentStream(streamResult).Close();
+			Exception ex = null;
+			try
+			{
+				writer.EndGetContentStream(streamResult).Close();
+			}
+			catch (Exception ex2)
+			{
+				ex = ex2;
+			}
+			asyncResult.InvokeCallback(ex);
 		}
 		return asyncResult;
 	}
@@ -647,6 +656,10 @@ internal class MailMessageHeaders
 		if (this.Bcc().Count < 1)
 		{
 			outlookHeaderCollection.Remove(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.Bcc));
+		}
+		if (this.ReplyTo().Count < 1)
+		{
+			outlookHeaderCollection.Remove(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.ReplyTo));
 		}
 		if (this.Sensitivity() == RenvoNex.Implementation.Messages.MailSensitivity.None)
 		{
