@@ -296,9 +296,9 @@ internal partial class MailPart : IMailItem
         };
 
         int slicePos = 0;
-        // Unfolds the value first, so that encoded words split across lines sit next to each
-        // other.
-        value = value.Replace("\r\n ", string.Empty);
+        // Unfolds the value first by removing each CRLF before a space; the space stays, and
+        // between two encoded words it is dropped below.
+        value = value.Replace("\r\n ", " ");
 
         while (slicePos < value.Length)
         {
