@@ -461,14 +461,18 @@ internal class MailSession : ClientBase
             {
                 throw new ProtocolException(response.ygk(), response.ygj(), true);
             }
-            // Any failure of the extended greeting here falls back to the older handshake,
-            // including failures raised later during STARTTLS or sign-in.
+            // Only "syntax error" and "not implemented" from the extended greeting fall back to the
+            // older handshake. Any other failure is rethrown.
             try
             {
                 SendEhlo();
             }
-            catch
+            catch (ProtocolException protocolError)
             {
+                if (protocolError.hav() != ReplyCode.SyntaxError && protocolError.hav() != ReplyCode.CommandNotImplemented)
+                {
+                    throw;
+                }
                 SendHelo();
             }
         }
@@ -492,8 +496,12 @@ internal class MailSession : ClientBase
                     }
                     state.SendEhlo();
                 }
-                catch (ProtocolException)
+                catch (ProtocolException protocolError)
                 {
+                    if (protocolError.hav() != ReplyCode.SyntaxError && protocolError.hav() != ReplyCode.CommandNotImplemented)
+                    {
+                        throw;
+                    }
                     state.SendHelo();
                 }
             }
