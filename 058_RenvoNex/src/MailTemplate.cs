@@ -24,7 +24,7 @@ internal sealed class MailTemplate
         }
         // FileMode.Open throws if the file does not exist. The stream is closed once the text has
         // been read.
-        using (FileStream fileStream = new FileStream(fileName, FileMode.Open))
+        using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
         {
             // With ASCII decoding, any byte above 0x7F comes through as '?', so the template file
             // must be plain ASCII to render unchanged.
