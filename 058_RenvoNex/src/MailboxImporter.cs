@@ -10,7 +10,10 @@ internal static class MailboxImporter
 	/// </summary>
 	public static PstFile LoadPstFile(string mboxFileName, string pstFileName)
 	{
-		return LoadFromStream(new FileStream(mboxFileName, FileMode.Open, FileAccess.Read), pstFileName);
+		using (FileStream mboxStream = new FileStream(mboxFileName, FileMode.Open, FileAccess.Read))
+		{
+			return LoadFromStream(mboxStream, pstFileName);
+		}
 	}
 
 	public static PstFile LoadFromStream(Stream mboxrdDataStream, string pstFileName)
