@@ -423,9 +423,9 @@ internal class MapiProperty
             case PtShort:
                 return this.ReadInt16().ToString();
             case PtLong:
-                // A PtLong value is read through ReadInt64, which reads all 8 bytes when there are
-                // at least 8, so byte 4 set by SetLongData lands in the high half.
-                return this.ReadInt64().ToString();
+                // A PtLong value is read through ReadInt32, so only bytes 0 to 3 count and byte 4
+                // set by SetLongData is ignored.
+                return this.ReadInt32().ToString();
             case PtBoolean:
                 return this.ReadBoolean().ToString();
             case PtI8:
