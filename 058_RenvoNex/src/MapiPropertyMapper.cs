@@ -58,6 +58,7 @@ internal class MapiPropertyMapper
             case "ui1":
                 return OutlookPropertyType.PT_SHORT;
             case "ui2":
+            case "i4":
             case "int":
                 return OutlookPropertyType.PT_LONG;
             case "ui4":
