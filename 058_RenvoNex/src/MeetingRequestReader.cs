@@ -63,9 +63,9 @@ internal class MeetingRequestReader : MimeConverter
         {
             message = new MailMessage2();
 
-            base.ConvertHeaders(message, outlookMessage);
+            ConvertHeaders(message, outlookMessage);
             base.InitFromMimesSenderAndReceiver(message, outlookMessage);
-            base.InitFromMimesSubjectAndBody(message, outlookMessage);
+            InitFromMimesSubjectAndBody(message, outlookMessage);
             base.ConvertAttachments(message, outlookMessage);
 
             // The calendar is written in UTF-8 when the message carries the Unicode flag,
@@ -103,6 +103,7 @@ internal class MeetingRequestReader : MimeConverter
 
     override protected void ConvertHeaders(MailMessage2 mailMessage, OutlookMessage outlookMessage)
     {
+        base.ConvertHeaders(mailMessage, outlookMessage);
         if (outlookMessage.GetSubject() != null)
         {
             mailMessage.Comments = outlookMessage.GetSubject();
@@ -157,7 +158,7 @@ internal class MeetingRequestReader : MimeConverter
 
         if (outlookMessage.GetOrganizer() != null)
         {
-            sb.Append(string.Format(__DsRes("Organizer"), UriHelper.Encode(outlookMessage.GetOrganizer())));
+            sb.Append(string.Format(__DsRes("Organizer"), WebUtility.HtmlEncode(outlookMessage.GetOrganizer())));
         }
         else
         {
@@ -166,7 +167,7 @@ internal class MeetingRequestReader : MimeConverter
 
         if (outlookMessage.GetSubject() != null)
         {
-            sb.Append(string.Format(__DsRes("Suject"), UriHelper.Encode(outlookMessage.GetSubject().ToString())));
+            sb.Append(string.Format(__DsRes("Suject"), WebUtility.HtmlEncode(outlookMessage.GetSubject().ToString())));
         }
         else
         {
@@ -214,8 +215,8 @@ internal class MeetingRequestReader : MimeConverter
         string body = mailMessage.HtmlBody;
         int bodyIndex = body.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
 
-        // A body tag at index 0, or no body tag, puts the summary ahead of the whole HTML text.
-        if (bodyIndex > 0)
+        // Without a body tag the summary goes ahead of the whole HTML text.
+        if (bodyIndex >= 0)
         {
             StringBuilder bf = new StringBuilder(1024);
             int tagEnd = body.IndexOf(">", bodyIndex);
