@@ -38,7 +38,10 @@ internal class MessageAdapter : ItemBase
         }
         else if (this.postItem != null)
         {
-            Properties.ozj(new MailAddress(this.postItem.nly().Item.GetEmailAddress(), this.postItem.nly().Item.GetName(), true));
+            if (this.postItem.nly() != null)
+            {
+                Properties.ozj(new MailAddress(this.postItem.nly().Item.GetEmailAddress(), this.postItem.nly().Item.GetName(), true));
+            }
             // Post items have no recipient arrays, so both collections always hold only the
             // fallback entry, or are empty when the fallback is null.
             Properties.ozl(BuildAddressCollection(this.postItem, null, this.postItem.GetItemClass()));
