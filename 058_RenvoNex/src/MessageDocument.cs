@@ -149,11 +149,11 @@ internal sealed partial class MessageDocument : RenvoNex.ResourceScope, IDisposa
             
             methodValue = methodItem.AsInt();
             
-            // Method value 5 opens the data storage as an embedded message; the root storage
-            // supplies its named properties.
+            // Method value 5 opens the data storage as an embedded message; the top-level
+            // named-property container supplies its named properties.
             if (methodValue == 5) {
                 message = null;
-                embedded = new MessageDocument(dataStorage, RootStorage, ChildOffset);
+                embedded = new MessageDocument(dataStorage, NamedStorage, ChildOffset);
                 try {
                     // The embedded reader is fully materialised before the finally block disposes
                     // it, so the model no longer needs the live storage.
