@@ -383,6 +383,7 @@ internal class MessageHeaders {
         // case.
         if(writeResult.CompletedSynchronously) {
             writer.EndGetContentStream(writeResult).Close();
+            result.Complete(null);
         }
         return result;
     }
@@ -500,7 +501,7 @@ internal class MessageHeaders {
             }
         }
         outlookHeaderCollection[HeaderNames.GetName(ErrorCode4.MimeVersion)] = "1.0";
-        // Reading Cc, Bcc and Authors creates and stores an empty collection when none exists, so
+        // Reading Cc, Bcc, Authors and To creates and stores an empty collection when none exists, so
         // these checks add an entry to the stored headers before the empty one is removed from the
         // copy.
         if(this.Cc.Count < 1) {
@@ -511,6 +512,9 @@ internal class MessageHeaders {
         }
         if(this.Authors.Count < 1) {
             outlookHeaderCollection.Remove(HeaderNames.GetName(ErrorCode4.Authors));
+        }
+        if(this.To.Count < 1) {
+            outlookHeaderCollection.Remove(HeaderNames.GetName(ErrorCode4.To));
         }
         if(this.Sensitivity == ExpandMode.Normal) {
             outlookHeaderCollection.Remove(HeaderNames.GetName(ErrorCode4.Sensitivity));
