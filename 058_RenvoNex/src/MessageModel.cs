@@ -80,7 +80,7 @@ internal sealed partial class MessageModel : IItemProvider
 
     public void SaveToFile(string strFilePath, DefaultOnly format)
     {
-        using (System.IO.FileStream fs = System.IO.File.OpenWrite(strFilePath))
+        using (System.IO.FileStream fs = System.IO.File.Open(strFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
         {
             this.SaveToStream(fs, format);
         }
