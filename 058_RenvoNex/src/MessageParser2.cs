@@ -284,8 +284,6 @@ internal sealed class MessageParser2 : MimeReaderBase
                             {
                                 message = "Boundary parameter can not in multipart content type.";
                                 errors.Add(new AttachmentInfo(AttachmentContent.InvalidHeader, lineNumber, message));
-                                // Without a boundary the part is still marked multipart, and the
-                                // nested parts are then read with a null boundary.
                                 break;
                             }
                             boundary = Encoding.ASCII.GetBytes(contentType.Boundary);
@@ -333,6 +331,13 @@ internal sealed class MessageParser2 : MimeReaderBase
             }
         }
 
+        if (isMultipart && boundary == null)
+        {
+            // A multipart part without a boundary gets 100 random bytes, as the message itself
+            // does, so the nested scan has a delimiter that no real line is likely to match.
+            boundary = new byte[100];
+            new Random().NextBytes(boundary);
+        }
         // A nested multipart part is scanned for its own boundary; any other part is scanned up to
         // the next delimiter of its parent.
         pgp(isMultipart ? boundary : expectedBoundary);
