@@ -108,9 +108,9 @@ internal sealed class MessageWriter2 : ContentWriterBase
 					stringStream.WriteByte(0);
 				}
 				crc = ByteUtil.Crc32(bytes);
-				// Bucket number is 4096 + ((crc XOR guidIndex*2) mod 31), so it lies in 4096 to
+				// Bucket number is 4096 + ((crc XOR (guidIndex*2 + 1)) mod 31), so it lies in 4096 to
 				// 4126.
-				streamId = 4096L + ((crc ^ (uint)(guidIndex << 1)) % 31);
+				streamId = 4096L + ((crc ^ (uint)(guidIndex << 1 | 1)) % 31);
 			}
 			else
 			{
