@@ -166,7 +166,7 @@ internal class MessageWriterBuilder : StreamCopyBase
                 inputEncoding = (Encoding)value;
                 break;
             case RenvoNex.Implementation.IO.ParameterNames.OutputEncoding:
-                outputEncoding = (Encoding)value;
+                OutputEncoding = (Encoding)value;
                 break;
         }
 
