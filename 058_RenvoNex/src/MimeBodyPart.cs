@@ -52,6 +52,10 @@ internal partial class MimeBodyPart: MailPart, IDisposable {
 			} else {
 				if (HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("7bit", StringComparison.OrdinalIgnoreCase)) {
 					return TransferEncoding.SevenBit;
+				} else if (HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("8bit", StringComparison.OrdinalIgnoreCase)) {
+					return TransferEncoding.EightBit;
+				} else if (HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("binary", StringComparison.OrdinalIgnoreCase)) {
+					return TransferEncoding.Binary;
 				} else {
 					return TransferEncoding.Unknown;
 				}
@@ -265,7 +269,7 @@ internal partial class MimeBodyPart: MailPart, IDisposable {
 	internal string GetContentText() {
 		// The whole content is read in one call and the position is then restored, so text access
 		// does not disturb a later send. Lengths above int range are cut by the cast.
-		int length = (int) contentStream.Length;
+		int length = (int) GetContentStream().Length;
 
 		if (length <= 0) {
 			return string.Empty;
@@ -275,6 +279,7 @@ internal partial class MimeBodyPart: MailPart, IDisposable {
 			}
 
 			long position = GetContentStream().Position;
+			GetContentStream().Position = 0;
 			byte[] data = new byte[length];
 			contentStream.Read(data, 0, length);
 			GetContentStream().Position = position;
@@ -351,7 +356,11 @@ internal partial class MimeBodyPart: MailPart, IDisposable {
 			// The whole content is buffered in memory before writing, so Length must be known and
 			// fit an int.
 			byte[] data = new byte[GetContentStream().Length];
-			int count = GetContentStream().Read(data, 0, (int) GetContentStream().Length);
+			int count = 0;
+			int read;
+			while (count < data.Length && (read = GetContentStream().Read(data, count, data.Length - count)) > 0) {
+				count += read;
+			}
 
 			if (!headersWritten) {
 				operation.WriteHeaders(HeaderCollection);
