@@ -317,6 +317,7 @@ internal class MimeBoundaryStream : BodyStream
 						lastSpace = index;
 					}
 					buffer.WriteStringRange(value, lineStart, lastSpace - lineStart);
+					buffer.WriteBytes(crLfBytes);
 					lineStart = lastSpace;
 				}
 				lastSpace = index;
