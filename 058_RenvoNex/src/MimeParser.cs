@@ -27,7 +27,7 @@ internal class MimeParser : IDisposable
 
         // A stream already read to its end is rewound, so a freshly written MemoryStream can be
         // passed without seeking.
-        if (stream.Position == stream.Length) {
+        if (stream.CanSeek && stream.Position == stream.Length) {
             stream.Seek(0, SeekOrigin.Begin);
         }
 
@@ -279,6 +279,9 @@ internal class MimeParser : IDisposable
                     // plus CRLF, so 8 bytes past the "`" line's start covers both lines.
                     offsets.Add(position + 8);
                 }
+                position += 3;
+                if (line == null)
+                    break;
             }
 
             // Every line is counted as its ASCII length plus 2, which assumes CRLF endings; e.g.
@@ -341,7 +344,7 @@ internal class MimeParser : IDisposable
         if (name == null)
             return ValueEncoding.Unknown;
 
-        switch (name.ToLower())
+        switch (name.ToLowerInvariant())
         {
             case "base64":
                 return ValueEncoding.Base64;
@@ -378,6 +381,7 @@ internal class MimeParser : IDisposable
         // the loop ends once a read returns 0.
         int count = 10240;
         Byte[] lineBreak = new Byte[2] { 13, 10 };
+        bool pendingFragment = false;
         MemoryStream result = new MemoryStream();
         do
         {
@@ -390,17 +394,20 @@ internal class MimeParser : IDisposable
                     result.Write(buffer, lineStart, index - lineStart);
                     result.Write(lineBreak, 0, 2);
                     lineStart = index + 1;
+                    pendingFragment = false;
                 }
             }
-            // A trailing fragment without a break still gets CRLF appended, so each buffer end is
-            // treated as a line end.
+            // A trailing fragment without a break is carried on to the next buffer; CRLF is
+            // appended only after the last fragment of the stream.
             if (lineStart < count)
             {
                 result.Write(buffer, lineStart, count - lineStart);
-                result.Write(lineBreak, 0, 2);
+                pendingFragment = true;
             }
         }
         while (count > 0);
+        if (pendingFragment)
+            result.Write(lineBreak, 0, 2);
 
         // The input stream is closed; the caller gets a new stream positioned at 0.
         stream.Close();
