@@ -363,6 +363,12 @@ internal sealed class MimePartParser : MultipartReader
 			}
 		}
 
+		if (boundaryNeedCheck && boundary == null)
+		{
+			boundary = new byte[100];
+			new Random().NextBytes(boundary);
+		}
+
 		// A non-multipart body runs until the parent's boundary; a multipart body runs until its
 		// own first delimiter.
 		this.ReadBody(boundaryNeedCheck ? boundary : expectedBoundary);
