@@ -41,9 +41,9 @@ internal class MimeReader : IDisposable
 		{
 			throw new NotSupportedException("Stream can not be read");
 		}
-		// A stream that has already been read to its end is rewound, so the whole message is
-		// parsed.
-		if (stream.Position == stream.Length)
+		// A seekable stream that has already been read to its end is rewound, so the whole message
+		// is parsed.
+		if (stream.CanSeek && stream.Position == stream.Length)
 		{
 			stream.Seek(0L, SeekOrigin.Begin);
 		}
@@ -325,6 +325,11 @@ internal class MimeReader : IDisposable
 					// end offset just past the "end" line.
 					list.Add(num + 8);
 				}
+				num += 3;
+				if (text2 == null)
+				{
+					break;
+				}
 			}
 			// Offsets assume ASCII text with two-byte CRLF line ends, which NormalizeLineEndings
 			// produced earlier; after a "`" line, text2 already holds the following line, so only
@@ -387,7 +392,7 @@ internal class MimeReader : IDisposable
 		{
 			// Matching ignores case, so "BASE64" and "base64" give the same result; names not in
 			// the table give Unknown.
-			string key = contentTransferString.ToLower();
+			string key = contentTransferString.ToLowerInvariant();
 			// The table is built once, on first use, and then shared.
 			if (AddressTypeLookup.wsu == null)
 			{
@@ -447,6 +452,7 @@ internal class MimeReader : IDisposable
 		byte[] array = new byte[10240];
 		int num = 10240;
 		byte[] buffer = new byte[2] { 13, 10 };
+		bool tail = false;
 		MemoryStream memoryStream = new MemoryStream();
 		// The loop ends when Read returns 0; the next read is limited to the count from the last
 		// read.
@@ -463,13 +469,18 @@ internal class MimeReader : IDisposable
 					memoryStream.Write(array, num3, num2 - num3);
 					memoryStream.Write(buffer, 0, 2);
 					num3 = num2 + 1;
+					tail = false;
 				}
 			}
 			if (num3 < num)
 			{
 				memoryStream.Write(array, num3, num - num3);
-				memoryStream.Write(buffer, 0, 2);
+				tail = true;
 			}
+		}
+		if (tail)
+		{
+			memoryStream.Write(buffer, 0, 2);
 		}
 		input.Close();
 		memoryStream.Seek(0L, SeekOrigin.Begin);
