@@ -32,7 +32,7 @@ class MimeReader : IDisposable
         }
         // A stream already read to its end is rewound so the message is parsed from its first
         // byte.
-        if (stream.Position == stream.Length)
+        if (stream.CanSeek && stream.Position == stream.Length)
         {
             stream.Seek(0, SeekOrigin.Begin);
         }
@@ -310,6 +310,12 @@ class MimeReader : IDisposable
                     // 1+2+3+2 = 8.
                     offsets.Add(position + 8L);
                 }
+                // The "`" line itself takes 3 bytes with its CRLF.
+                position += 3L;
+                if (line == null)
+                {
+                    break;
+                }
             }
             // Offsets count bytes with a 2-byte CRLF per line, which matches the output of
             // NormalizeLineEndings.
@@ -370,7 +376,7 @@ class MimeReader : IDisposable
         }
         string lowered;
         int index;
-        if ((lowered = name.ToLower()) != null)
+        if ((lowered = name.ToLowerInvariant()) != null)
         {
             // The map is built once and cached in the shared slot.
             Dictionary<string, int> dictionary = NameIdMaps.NameIdMap38;
@@ -441,6 +447,7 @@ class MimeReader : IDisposable
 				10
 			};
         MemoryStream output = new MemoryStream();
+        bool lineOpen = false;
         do
         {
             count = stream.Read(buffer, 0, count);
@@ -454,14 +461,19 @@ class MimeReader : IDisposable
                     output.Write(buffer, start, index - start);
                     output.Write(crlf, 0, 2);
                     start = index + 1;
+                    lineOpen = false;
                 }
             }
             if (start < count)
             {
                 output.Write(buffer, start, count - start);
-                output.Write(crlf, 0, 2);
+                lineOpen = true;
             }
         } while (count > 0);
+        if (lineOpen)
+        {
+            output.Write(crlf, 0, 2);
+        }
         // The input stream is closed. The caller gets a new stream rewound to its start.
         stream.Close();
         output.Seek(0L, System.IO.SeekOrigin.Begin);
