@@ -37,11 +37,13 @@ internal class MimeStreamReader : System.IDisposable {
         }
         // A stream that has already been read to its end is rewound, so the message is read from
         // the start.
-        if (stream.Position == stream.Length) {
+        if (stream.CanSeek && stream.Position == stream.Length) {
             stream.Seek(0, System.IO.SeekOrigin.Begin);
         }
         source = stream;
-        bufferLength = (int)System.Math.Min(source.Length, (long)bufferLength);
+        if (source.CanSeek) {
+            bufferLength = (int)System.Math.Min(source.Length, (long)bufferLength);
+        }
         buffer = new byte[bufferLength];
         bufferLength = source.Read(buffer, 0, bufferLength);
         // position starts at -1, so the first Advance loads byte 0 into current.
@@ -194,16 +196,25 @@ internal class MimeStreamReader : System.IDisposable {
                 if (matched) {
                     if (current != Dash) {
                         position = curPos;
+                        if (!IsEndOfStream) {
+                            current = buffer[curPos];
+                        }
                         return true;
                     }
                     Advance();
                     if (current == Dash) {
                         Advance();
                         position = curPos;
+                        if (!IsEndOfStream) {
+                            current = buffer[curPos];
+                        }
                         return false;
                     }
                 }
             }
+        }
+        if (IsEndOfStream) {
+            return false;
         }
         // Stepping back one byte and calling Advance reloads current from the buffer.
         position = curPos - 1;
@@ -295,13 +306,13 @@ internal class MimeStreamReader : System.IDisposable {
         segmentStart = 0;
         // At the end of the source, buffer becomes null and current becomes 0, and IsEndOfStream
         // turns true.
-        if (source.Position >= source.Length) {
+        bufferLength = source.CanSeek && source.Position >= source.Length ? 0 : source.Read(buffer, 0, bufferLength);
+        if (bufferLength < 1) {
             bufferLength = 0;
             buffer = null;
             current = 0;
             return;
         }
-        bufferLength = source.Read(buffer, 0, bufferLength);
         current = buffer[0];
     }
     private System.IO.Stream ReadToEnd() {
@@ -357,7 +368,7 @@ internal class MimeStreamReader : System.IDisposable {
             }
             return null;
         }
-        if (position - 1 > segmentStart) {
+        if (position > segmentStart) {
             pending.Write(buffer, segmentStart, position - segmentStart);
         }
         byte[] bytes = pending.ToArray();
