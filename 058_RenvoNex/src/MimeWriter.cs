@@ -82,7 +82,7 @@ internal class MimeWriter : BodyStream
 
 	internal override IAsyncResult BeginWrite(AsyncCallback callback, object state)
 	{
-		return this.BeginWriteMode(ValueEncoding.SevenBit, callback, state);
+		return this.BeginWriteMode(ValueEncoding.Unknown, callback, state);
 	}
 
 	internal override Stream EndWrite(IAsyncResult asyncResult)
