@@ -26,8 +26,8 @@ internal partial class MsgAttachment : RecordTableBase, IOutlookAttachment
     {
         int lcid = 0;
         Encoding encoding = Encoding.ASCII;
-        // A code page of zero keeps ASCII; a code page that cannot be resolved falls back to ASCII
-        // but is still kept as the current code page.
+        // A code page of zero keeps ASCII; a code page that cannot be resolved falls back to ASCII,
+        // which then becomes the current code page.
         if (codePage != 0)
         {
             try
@@ -38,6 +38,7 @@ internal partial class MsgAttachment : RecordTableBase, IOutlookAttachment
             catch
             {
                 encoding = Encoding.ASCII;
+                currentCodePage = encoding.CodePage;
             }
         }
 
@@ -84,6 +85,7 @@ internal partial class MsgAttachment : RecordTableBase, IOutlookAttachment
             catch
             {
                 encoding = Encoding.ASCII;
+                currentCodePage = encoding.CodePage;
             }
         }
 
@@ -414,8 +416,7 @@ internal partial class MsgAttachment : RecordTableBase, IOutlookAttachment
             case 30:
                 {
                     // 8-bit strings are decoded with the current code page; this throws if that
-                    // code page cannot be resolved, for example when the constructor fell back to
-                    // ASCII after GetEncoding failed.
+                    // code page cannot be resolved.
                     SaveText(namedProperties, propertyList, property.RawId(),
                         Encoding.GetEncoding(currentCodePage).GetString(property.Bytes()),
                         Encoding.GetEncoding(currentCodePage));
@@ -623,6 +624,10 @@ internal partial class MsgAttachment : RecordTableBase, IOutlookAttachment
 
     private void SetBaseProperties(string fileName, int index, int lcid, Encoding encoding, bool isRelated)
     {
+        if (fileName == null)
+        {
+            fileName = string.Format("ATT{0:D5}.bin", index + 1);
+        }
         Process(PropertyItem.CreateFromLong(Constants.AttachNumber, (long)index));
         Process(PropertyItem.CreateFromLong(Constants.Access, 2L));
         Process(PropertyItem.CreateFromLong(Constants.AccessLevel, 0L));
