@@ -18,8 +18,10 @@ internal sealed class MsgFileWriter
 	private const string StreamNameFormat = "__substg1.0_{0:X8}";
 	private const uint EndOfChain = 0xFFFFFFFE;
 	private const int MiniBlockSize = 64;
+	private readonly bool _ownsStream;
 	public MsgFileWriter(string filename) : this(File.Create(filename))
 	{
+		_ownsStream = true;
 	}
 	public MsgFileWriter(Stream stream)
 	{
@@ -131,6 +133,10 @@ internal sealed class MsgFileWriter
 		_stream.Position = 0;
 		_head.mci(new BinaryWriter(_stream, Encoding.Unicode));
 		_stream.Position = _stream.Length;
+		if (_ownsStream)
+		{
+			_stream.Close();
+		}
 	}
 	/// <summary>
 	/// Returns the first block of the chain, or the end-of-chain marker for an empty stream with
