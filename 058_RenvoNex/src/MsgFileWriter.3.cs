@@ -30,6 +30,7 @@ internal sealed class MsgFileWriter
     private readonly EntryList2 _Ssat;
     private readonly MemoryStream _ShortStream;
     private DirectoryEntry _RootEntry;
+    private readonly bool _OwnsStream;
 
     #endregion
 
@@ -41,6 +42,7 @@ internal sealed class MsgFileWriter
     /// <param name="filename">Full path to an Outlook msg file.</param>
     public MsgFileWriter(string filename) : this(File.Create(filename))
     {
+        _OwnsStream = true;
     }
 
     /// <summary>
@@ -185,6 +187,10 @@ internal sealed class MsgFileWriter
         _Stream.Position = 0L;
         _Header.WriteHeader(new BinaryWriter(_Stream, Encoding.Unicode));
         _Stream.Position = _Stream.Length;
+        if (_OwnsStream)
+        {
+            _Stream.Dispose();
+        }
     }
 
     #endregion
