@@ -25,6 +25,9 @@ internal sealed class MsgFileWriter {
     /// <summary>Compound file stream.</summary>
     private readonly System.IO.Stream output;
     
+    /// <summary>True when this writer opened the output itself and must close it.</summary>
+    private bool ownsOutput;
+    
     /// <summary>Compound file header.</summary>
     private readonly CompoundFileHeader header;
     
@@ -46,6 +49,7 @@ internal sealed class MsgFileWriter {
     /// <param name="filename">The path of file.</param>
     public MsgFileWriter(string filename) : 
             this(System.IO.File.Create(filename)) {
+        ownsOutput = true;
     }
     
     /// <summary>
@@ -204,6 +208,9 @@ internal sealed class MsgFileWriter {
         header.Write(new System.IO.BinaryWriter(output, System.Text.Encoding.Unicode));
         //move to end of file
         output.Position = output.Length;
+        if (ownsOutput) {
+            output.Dispose();
+        }
     }
     
     private uint AllocateSectors(System.IO.MemoryStream byteArray, bool value, out int sectorCount) {
