@@ -714,7 +714,7 @@ internal sealed class MsgPropertyRecord
                     // The stored ticks count from 1601-01-01, the file-time epoch, so they are
                     // rebuilt into a DateTime from that base.
                     DateTime baseTime = new DateTime(1601, 1, 1);
-                    DateTime processTime = baseTime.AddTicks((Int64)values[0]);
+                    DateTime processTime = baseTime.AddTicks((Int64)values[0]).ToLocalTime();
                     return PropertyItem.CreateFromDate((long)PropertyTag, processTime);
                 }
 
@@ -725,7 +725,7 @@ internal sealed class MsgPropertyRecord
                     string prefix = "__substg1.0_";
                     uint tag = PropertyTag;
                     return new PropertyItem(prefix + tag.ToString("X8"),
-                                    (long)PropertyTag, PropertyItem.DefaultTypeCode, Encoding.ASCII.GetBytes((string)values[0]));
+                                    (long)PropertyTag, PropertyItem.DefaultTypeCode, Encoding.Default.GetBytes((string)values[0]));
                 }
             case FieldKind.Unicode:
                 {
