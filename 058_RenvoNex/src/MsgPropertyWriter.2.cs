@@ -27,9 +27,9 @@ using System.Text;
 
       GetRecords().Add( GuidStreamId, new PropertyItem( GuidStreamId, keyGUIDsBytes ) );
       GetRecords().Add( EntryStreamId, new PropertyItem( EntryStreamId, entryStreamBytes ) );
-      // A missing string stream is replaced by a single zero byte, so AddString always has data to
+      // A missing string stream is replaced by an empty one, so AddString always has data to
       // append to.
-      GetRecords().Add( StringStreamId, stringStreamBytes == null ? new PropertyItem( StringStreamId, new byte[1] ) : new PropertyItem( StringStreamId, stringStreamBytes ) );
+      GetRecords().Add( StringStreamId, stringStreamBytes == null ? new PropertyItem( StringStreamId, new byte[0] ) : new PropertyItem( StringStreamId, stringStreamBytes ) );
 
       foreach ( MessagePart value in streams.Values ) {
         // Parts sharing a stream id are concatenated in the order the dictionary yields them.
