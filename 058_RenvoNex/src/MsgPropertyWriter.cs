@@ -118,7 +118,7 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
 
                 crc = ByteUtil.ComputeCrc(bytes);
                 // String names are bucketed by their CRC instead of the numeric id.
-                streamId = 4096L + ((long)crc ^ (guidIndex << 1)) % 31L;
+                streamId = 4096L + ((long)crc ^ ((guidIndex << 1) | 1)) % 31L;
             }
 
             // Low bit holds the name kind, upper bits the GUID index shifted left by one.
