@@ -115,7 +115,7 @@ internal sealed class MsgReader : IDisposable
 		// "__substg1.0_101F001F-".
 		string name = "__substg1.0_" + tag.ToString( "X8" ) + "-" ;
 
-		if( entry.Name().Length != 29 && !entry.Name().StartsWith( name ) )
+		if( entry.Name().Length != 29 || !entry.Name().StartsWith( name ) )
 			return false ;
 
 		MapiProperty orig = message.GetTransportHeaders().Find( tag ) ;
