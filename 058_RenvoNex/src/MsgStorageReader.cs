@@ -110,9 +110,9 @@ internal sealed class MsgStorageReader : ResourceScope, IDisposable
     {
         ThrowIfDisposed();
         AttachmentCollection4 attachments = new AttachmentCollection4();
-        // Attachment storages are looked up by index up to the header count; a missing index is
+        // Attachment storages are looked up by index up to the next attachment id; a missing index is
         // skipped, so gaps are tolerated.
-        for (int index = 0; index < attachmentCount; index++)
+        for (int index = 0; index < nextAttachmentId; index++)
         {
             StreamStorage attachmentStorage = root.GetStorage(MapiStreamNames.FormatAttachmentStreamName(index));
             if (attachmentStorage == null)
@@ -140,11 +140,11 @@ internal sealed class MsgStorageReader : ResourceScope, IDisposable
             }
             int attachMethod = methodLine.AsInt();
             // Method 5 holds an attached message: it is read recursively with the embedded header
-            // size and the outer root for named properties.
+            // size and the top-level named-property container.
             if (attachMethod == 5)
             {
                 Folder folder;
-                using (MsgStorageReader embeddedReader = new MsgStorageReader(objectStorage, root, embeddedMessageHeaderSize))
+                using (MsgStorageReader embeddedReader = new MsgStorageReader(objectStorage, namedPropertiesContainer, embeddedMessageHeaderSize))
                 {
                     folder = new Folder(embeddedReader.GetReader(), embeddedReader.GetRecipients(), embeddedReader.GetWriter());
                 }
@@ -156,6 +156,10 @@ internal sealed class MsgStorageReader : ResourceScope, IDisposable
                 foreach (string key in objectStorage.Keys)
                 {
                     MemoryStream stream = objectStorage.GetStream(key);
+                    if (stream == null)
+                    {
+                        continue;
+                    }
                     store.Entries.Add(key, stream.ToArray());
                 }
                 holder.SetContent(store);
@@ -168,7 +172,7 @@ internal sealed class MsgStorageReader : ResourceScope, IDisposable
     {
         ThrowIfDisposed();
         AttachmentCollection3 recipients = new AttachmentCollection3();
-        for (int index = 0; index < recipientCount; index++)
+        for (int index = 0; index < nextRecipientId; index++)
         {
             StreamStorage recipientStorage = root.GetStorage(MapiStreamNames.FormatRecipientStreamName(index));
             if (recipientStorage == null)
