@@ -598,7 +598,7 @@ internal class MsgWriter : IDisposable
             throw new InvalidOperationException("Impossible to find the full path.");
         }
         // A node that is its own parent is the root, so recursion stops there.
-        if (record.Header().Packed() == record.Trailer().Packed())
+        if (record.Trailer() != null && record.Header().Packed() == record.Trailer().Packed())
         {
             return displayName;
         }
@@ -687,10 +687,14 @@ internal class MsgWriter : IDisposable
                 byte[] entry = new byte[8];
                 Buffer.BlockCopy(entries, offset, entry, 0, entry.Length);
                 info.Load(entry);
-                // Guid indexes 1 and 2 both resolve to the fixed public-strings set, and index 0
-                // leaves the GUID from the previous property in place. Only indexes 3 and above
-                // read from the guid stream.
-                if (info.GuidIndex == 1 || info.GuidIndex == 2)
+                // Guid index 1 resolves to the fixed MAPI set and index 2 to the fixed
+                // public-strings set, and index 0 leaves the GUID from the previous property in
+                // place. Only indexes 3 and above read from the guid stream.
+                if (info.GuidIndex == 1)
+                {
+                    value = new Guid("00020328-0000-0000-C000-000000000046");
+                }
+                else if (info.GuidIndex == 2)
                 {
                     value = new Guid("00020329-0000-0000-C000-000000000046");
                 }
@@ -1071,7 +1075,6 @@ internal class MsgWriter : IDisposable
         {
             return 0;
         }
-        SerializedStreamBuilder builder = new SerializedStreamBuilder();
         TnefEncoder table = Storage.EnumerateTable(parent, ExtendedCodeKind.RecipientTable);
         if (table == null)
         {
@@ -1081,6 +1084,7 @@ internal class MsgWriter : IDisposable
         foreach (UIntPair item in table.EnumerateKeys())
         {
             string storageName = writer.GetRecipientStorageName(value);
+            SerializedStreamBuilder builder = new SerializedStreamBuilder();
             byte[] data = table.ReadBlockBytes(item.First());
             writer.WriteRecipientStorage(value);
             AttachmentEntry[] columns = table.GetLayout().GetColumns();
@@ -1189,6 +1193,8 @@ internal class MsgWriter : IDisposable
             case 4103:
             case 4116:
             case 4126:
+            case 4127:
+            case 4354:
             case 4160:
             case 4168:
                 return "__substg1.0_" + tag.ToString("X8");
