@@ -546,6 +546,7 @@ internal class MsoHtmlReader : RtfConversionStep, CharBufferSink, IDisposable
 				{
 					this.output.WriteChars(run.Buffer(), run.Offset(), run.Length(), this.charset);
 				}
+				continue;
 			}
 			TokenFlags kind = run.CurrentKind();
 			if (kind == TokenFlags.NewLine)
