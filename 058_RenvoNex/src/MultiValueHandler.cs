@@ -15,8 +15,8 @@ internal class MultiValueHandler : ItemWriterBase
 		ICollection values = property.AsList();
 		foreach (object value in values)
 		{
-			ItemWriterBase.WriteValue(valueData, value, PropertySizes.GetSize(property.get_PropertyType()));
+			ItemWriterBase.WriteValue(valueData, value, PropertySizes.GetSize(property.PropertyType));
 		}
-		storage.AddStream(StreamNames.PropertyStreamName(property.get_Key()), valueData);
+		storage.AddStream(StreamNames.PropertyStreamName(property.Key), valueData);
 	}
 }
