@@ -290,6 +290,10 @@ internal class MultipartReader : IDisposable
                         // On a match the position goes back before the line break, so the boundary
                         // is left to ReadBoundaryLine.
                         bufferOffset = savedOffset;
+                        if (!EndOfStream)
+                        {
+                            CurrentChar = buffer[savedOffset];
+                        }
                         return true;
                     }
                     AdvanceByte();
@@ -297,12 +301,20 @@ internal class MultipartReader : IDisposable
                     {
                         AdvanceByte();
                         bufferOffset = savedOffset;
+                        if (!EndOfStream)
+                        {
+                            CurrentChar = buffer[savedOffset];
+                        }
                         return false;
                     }
                 }
             }
         }
 
+        if (EndOfStream)
+        {
+            return false;
+        }
         // The offset is restored one byte back and advanced again, so CurrentChar is reloaded
         // after the lookahead. This holds only while no buffer refill happened.
         bufferOffset = savedOffset - 1;
