@@ -309,8 +309,10 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                     // can be written as jpegblip data.
                     case "image/bmp":
                         picture.Append("\\jpegblip\\hex ");
-                        System.Drawing.Image image = System.Drawing.Image.FromStream(imageStream);
-                        image.Save(converted, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        using (System.Drawing.Image image = System.Drawing.Image.FromStream(imageStream))
+                        {
+                            image.Save(converted, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        }
                         imageStream = converted;
                         // The position is reset so the read below starts at the first converted
                         // byte.
