@@ -16,6 +16,7 @@ internal sealed class NamedPropertyEntry : PropertyValue
 	private int isNamed;
 	private string propertyName;
 	private static readonly Hashtable nameTable;
+	private static volatile bool nameTableLoaded;
 	public string GetIdText()
 	{
 		return idText;
@@ -458,7 +459,7 @@ internal sealed class NamedPropertyEntry : PropertyValue
 		// Double-checked lazy fill: the outer test skips the lock once the table is loaded, and
 		// the inner test stops a second thread from adding the keys again, which would make
 		// Hashtable.Add throw on a duplicate.
-		if (nameTable.Count == 0)
+		if (!nameTableLoaded)
 		{
 			lock (nameTable.SyncRoot)
 			{
@@ -466,6 +467,7 @@ internal sealed class NamedPropertyEntry : PropertyValue
 				{
 					LoadNameTable();
 				}
+				nameTableLoaded = true;
 			}
 		}
 		// Numeric entries expect idText to be a hex string without a prefix. Example: "8005"
