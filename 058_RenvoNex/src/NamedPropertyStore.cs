@@ -23,8 +23,8 @@ internal sealed partial class NamedPropertyStore : CodePageStore {
         }
         GetEntries().Add(GuidStreamTag, new PropertyValue(GuidStreamTag, guidBytes));
         GetEntries().Add(EntryStreamTag, new PropertyValue(EntryStreamTag, entryData));
-        // A missing string stream is stored as a single zero byte rather than left empty.
-        GetEntries().Add(StringStreamTag, new PropertyValue(StringStreamTag, stringData != null ? stringData : new byte[1]));
+        // A missing string stream is stored empty.
+        GetEntries().Add(StringStreamTag, new PropertyValue(StringStreamTag, stringData != null ? stringData : new byte[0]));
         // Entries whose keys collide are appended to the same bucket stream instead of replacing
         // it.
         foreach (NamedPropertyEntry entry in entries.Values) {
@@ -136,6 +136,11 @@ internal sealed partial class NamedPropertyStore : CodePageStore {
         long id = property.Tag() >> 16;
         if (id < 32768L || id > 65534L) {
             throw new ArgumentException("property id can't be used for mapping");
+        }
+        if (!GetEntries().ContainsKey(EntryStreamTag)) {
+            GetEntries().Add(GuidStreamTag, new PropertyValue(GuidStreamTag, new byte[0]));
+            GetEntries().Add(EntryStreamTag, new PropertyValue(EntryStreamTag, new byte[0]));
+            GetEntries().Add(StringStreamTag, new PropertyValue(StringStreamTag, new byte[0]));
         }
         // Anything that is not a string is treated as numeric. It is unboxed as a long below, so
         // callers must pass a boxed long.
