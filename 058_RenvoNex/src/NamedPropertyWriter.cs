@@ -482,7 +482,7 @@ internal class NamedPropertyWriter
             {
                 // A match is either the same numeric id with kind 0, or kind 1 with the same name
                 // and a non-zero guid index.
-                if ((known.ale == field.ale && known.alg() == 0)
+                if ((known.ale == field.ale && known.alg() == 0 && this.guidStream.GetGuidById(known.ald - 3) == new Guid(field.ali().ToString()))
                     || (known.alg() == 1 && known.alf() == field.alf() && known.ald != 0))
                 {
                     long knownTag = ByteArrayHelper.qlj((ushort)(0x8000 + known.alc), (ushort)field.Type());
@@ -856,6 +856,7 @@ internal class NamedPropertyWriter
         // id, but in its bucket it stores the hash of the name, built on the next line.
         long num2 = propertyStream.WriteProperty((uint)namedPropertyIdentifier, 1, num1);
         byte[] bytes = propertyStream.BuildPropertyEntry(stringStream.ComputeStringHash(namedPropertyName), 1, num1, index);
+        num2 = ByteArrayHelper.qlj((ushort)(0x1000 + (stringStream.ComputeStringHash(namedPropertyName) ^ ((uint)(num1 << 1 | 1) & 0xFFFF)) % 251), (ushort)258);
         this.AppendBucketEntry(num2, bytes);
     }
 }
