@@ -105,7 +105,7 @@ internal sealed class NamedPropertyWriter2 : MessageWriterBase
                 for (int pad = 0; pad < 4 - nameBytes.Length % 4; pad++)
                     stringStream.WriteByte(0);
                 crc = ByteArrayHelper.Crc32(nameBytes);
-                streamId = 4096L + ((long)crc ^ guidIndex << 1) % 31L;
+                streamId = 4096L + ((long)crc ^ (guidIndex << 1 | 1)) % 31L;
             }
 
             // The low bit carries the named type and the upper bits the GUID index.
@@ -190,13 +190,13 @@ internal sealed class NamedPropertyWriter2 : MessageWriterBase
     {
         MemoryStream propertiesStream = new MemoryStream();
         storage.AddStream(StreamNames.PropertiesStreamName(), propertiesStream);
-        // Message header: eight reserved bytes, then attachment and recipient counts written twice
+        // Message header: eight reserved bytes, then recipient and attachment counts written twice
         // as next-id and count fields.
         propertiesStream.Write(new byte[8], 0, 8);
-        propertiesStream.Write(BitConverter.GetBytes(message.Attachments.Count), 0, 4);
         propertiesStream.Write(BitConverter.GetBytes(message.Recipients.Count), 0, 4);
         propertiesStream.Write(BitConverter.GetBytes(message.Attachments.Count), 0, 4);
         propertiesStream.Write(BitConverter.GetBytes(message.Recipients.Count), 0, 4);
+        propertiesStream.Write(BitConverter.GetBytes(message.Attachments.Count), 0, 4);
         // The top-level message header carries eight extra reserved bytes that embedded messages
         // omit.
         if (isTopLevel)
