@@ -60,8 +60,7 @@ internal class NamedValue
             return ProgressStage.DateTime;
         if (value is int)
             return ProgressStage.Integer;
-        // Both int and uint count as Integer, yet AsInt32 unboxes only int, so a uint value throws
-        // InvalidCastException.
+        // Both int and uint count as Integer, and AsInt32 accepts either.
         if (value is uint)
             return ProgressStage.Integer;
         if (value is double)
@@ -122,7 +121,8 @@ internal class NamedValue
 
     public int AsInt32()
     {
-        return (int)GetValue();
+        object current = GetValue();
+        return current is uint ? (int)(uint)current : (int)current;
     }
 
     public double AsDouble()
