@@ -376,6 +376,7 @@ internal class NodeRecord
         if (builder.BlockId > EntryCount - 1)
         {
             handle = CreateNode(null, data);
+            EntryCount = (ushort)(builder.BlockId + 1);
         }
         else
         {
@@ -744,7 +745,7 @@ internal class NodeRecord
                 // that byte is absorbed by moving the page map offset only.
                 if (pad)
                 {
-                    if (_freeSpace > 2)
+                    if (_freeSpace >= 2)
                     {
                         if (LastOffset() % 2u == 0u)
                         {
