@@ -143,11 +143,14 @@ internal abstract class NodeWalker : System.IDisposable
 
     internal void EnterNode(TreeCursor node)
     {
-        // Restarts at the given node. The stack array is kept for reuse and only depth is reset.
+        // Restarts at the given node. The stack array is kept for reuse; depth and the root frame's
+        // counts are reset.
         // The root itself is never marked with OnStackFlag because it is not pushed.
         depth = 0;
         current.Node = node;
         current.State = NodeState.New;
+        current.SavedCount = 0;
+        current.ChildCount = 0;
         root = node;
     }
 
@@ -458,6 +461,12 @@ internal abstract class NodeWalker : System.IDisposable
 
     private void LeaveNode()
     {
+        // A root that is left has no parent or sibling to move to, so the walk ends there.
+        if (depth == 0)
+        {
+            current.State = NodeState.Finished;
+            return;
+        }
         // The sibling must be read before Pop replaces current with the parent frame.
         TreeCursor previous = current.Node.GetPreviousSibling();
         Pop();
