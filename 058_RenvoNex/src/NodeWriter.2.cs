@@ -249,6 +249,7 @@ return properties[tag];
 /// <summary>
 /// Fixed-size values up to 4 bytes are stored inline, and 8-byte fixed values go to the heap.
 /// Variable values of 1000 bytes or less go to the heap, and larger ones go to a subnode.
+/// Object values always go to a subnode.
 /// </summary>
 private static HnidValueType ClassifyValue(int type, int length)
 {
@@ -267,6 +268,11 @@ case 20:
 case 64:
 case 72:
 return HnidValueType.Hid;
+}
+
+if (type == ObjectType)
+{
+return HnidValueType.NidSubnode;
 }
 
 if (length <= 1000)
