@@ -71,7 +71,7 @@ internal class OleObjectEmbedder : IDisplayName
 		try
 		{
 			compoundFile.SaveToStream(memoryStream);
-			result = memoryStream.GetBuffer();
+			result = memoryStream.ToArray();
 		}
 		finally
 		{
