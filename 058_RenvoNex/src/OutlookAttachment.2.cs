@@ -38,11 +38,11 @@ internal partial class OutlookAttachment : StringTableBase, IOutlookAttachment
         {
             try
             {
-                // The code page is cached before the lookup, so it stays cached even when
-                // GetEncoding throws and this call falls back to ASCII. Case 30 in Commit resolves
-                // it again from the cache.
-                this.codePageCache = codepage;
+                // The code page is cached only after the lookup succeeds, so a code page that
+                // GetEncoding rejects is never cached. Case 30 in Commit resolves it again from
+                // the cache.
                 encode = System.Text.Encoding.GetEncoding(codepage);
+                this.codePageCache = codepage;
             }
             catch
             {
@@ -583,6 +583,11 @@ internal partial class OutlookAttachment : StringTableBase, IOutlookAttachment
     private void BuildAttachment(string name, OutlookMessage msg, int renderingPosition,
         int unicodeFlag, Encoding encoding, bool isEmbeded)
     {
+        if (name == null)
+        {
+            name = string.Format("ATT{0:D5}.bin", renderingPosition + 1);
+        }
+
         this.BuildCommonProperties(name, renderingPosition, unicodeFlag, encoding, isEmbeded);
 
         // Attach method 5 is used here, in place of the file form's 1.
@@ -669,6 +674,13 @@ internal partial class OutlookAttachment : StringTableBase, IOutlookAttachment
     private void BuildCommonProperties(string filename, int dibRenderingPosition,
         int unicodeFlag, Encoding encoding, bool isEmbeded)
     {
+        // A null name gets a default built from the position plus one. Position 0 gives
+        // "ATT00001.bin".
+        if (filename == null)
+        {
+            filename = string.Format("ATT{0:D5}.bin", dibRenderingPosition + 1);
+        }
+
         this.Commit(MapiProperty.CreateFromLong(ConstantHolder.AttachNumber, (Int64)dibRenderingPosition));
         this.Commit(MapiProperty.CreateFromLong(ConstantHolder.Access, 2L));
         this.Commit(MapiProperty.CreateFromLong(ConstantHolder.AccessLevel, 0L));
@@ -694,12 +706,6 @@ internal partial class OutlookAttachment : StringTableBase, IOutlookAttachment
         this.Commit(MapiProperty.CreateFromLong(ConstantHolder.StoreSupportMask, supportMask));
 
         string extension = string.Empty;
-        // A null name gets a default built from the position plus one. Position 0 gives
-        // "ATT00001.bin".
-        if (filename == null)
-        {
-            filename = string.Format("ATT{0:D5}.bin", dibRenderingPosition + 1);
-        }
 
         // With no dot, the whole name counts as the extension, and no extension property is
         // written below.
