@@ -160,16 +160,16 @@ internal class OutlookEntryConverter : MimeConverter
         }
         plusHtml.Append(String.Format(GetEntryHtmlPropertyFormat("Contracts"), HtmlEncodeText(System.Convert.ToString(MimeConverter.GetDisplayNames(toMailAddress)))));
         if (entry.GetSubject() != null)
-            plusHtml.Append(String.Format(GetEntryHtmlPropertyFormat("Suject"), UriHelper.Escape(entry.GetSubject().ToString())));
+            plusHtml.Append(String.Format(GetEntryHtmlPropertyFormat("Suject"), HtmlEncodeText(entry.GetSubject().ToString())));
         else
             plusHtml.Append(String.Format(GetEntryHtmlPropertyFormat("Suject"), string.Empty));
         // The base class builds the body first, so the summary is inserted into its final HTML.
         base.PlusHtmlBody(msg, entry);
         string htmlBody = msg.HtmlBody;
-        // When "<body" is found after position 0, the summary is wrapped in a div just after that
+        // When "<body" is found, the summary is wrapped in a div just after that
         // tag's closing ">". Otherwise it is put in front of the whole body.
         int index = htmlBody.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-        if (index <= 0)
+        if (index < 0)
             msg.HtmlBody = plusHtml.Append(msg.HtmlBody).ToString();
         else
         {
