@@ -331,10 +331,11 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
             value = value.Trim().Trim(';');
             byte[] allBuffer = null;
             string[] result = value.Split(';');
+            int entryCount = 0;
 
             for (int i = 0; i < result.Length; i++)
             {
-                string toEntry = result[i];
+                string toEntry = result[i].Trim();
                 if (toEntry == string.Empty)
                     continue;
 
@@ -350,6 +351,7 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
                 }
 
                 allBuffer = ByteArrayHelper.Concat(allBuffer, PrependLength(entry));
+                entryCount++;
             }
 
             // If every part was empty, nothing is committed, so the existing reply-to properties
@@ -360,10 +362,10 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
             }
 
             // The header is two 4-byte integers from BitConverter, written before the entries: the
-            // number of split parts, then the byte length of all prefixed entries. Two addresses
+            // number of entries written, then the byte length of all prefixed entries. Two addresses
             // whose entries total 60 bytes give 02 00 00 00 3C 00 00 00 on a little-endian
             // machine.
-            byte[] replyRecipientEntries = ByteArrayHelper.Concat(BitConverter.GetBytes(result.Length), BitConverter.GetBytes(allBuffer.Length));
+            byte[] replyRecipientEntries = ByteArrayHelper.Concat(BitConverter.GetBytes(entryCount), BitConverter.GetBytes(allBuffer.Length));
             allBuffer = ByteArrayHelper.Concat(replyRecipientEntries, allBuffer);
 
             MapiProperty replyEntry = new MapiProperty(ConstantHolder.ReplyRecipientEntries, allBuffer);
