@@ -9,23 +9,25 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 {
 	internal static void SaveUnicodeCopy(string A_0)
 	{
-		OutlookMessage @object = OutlookMessage.LoadFromPath(A_0);
-		// Message, recipient and attachment properties are all re-serialized before the flag is
-		// set, so every level of the copy carries Unicode strings.
-		OutlookMessage.SerializeUnicodeProperties(@object.RecipientProperties(), @object.PropertyStore());
-		foreach (MapiRecipient current in @object.GetRecipients())
+		using (OutlookMessage @object = OutlookMessage.LoadFromPath(A_0))
 		{
-			OutlookMessage.SerializeUnicodeProperties(current.GetPropertyList(), current.GetPropertyHolder());
+			// Message, recipient and attachment properties are all re-serialized before the flag is
+			// set, so every level of the copy carries Unicode strings.
+			OutlookMessage.SerializeUnicodeProperties(@object.RecipientProperties(), @object.PropertyStore());
+			foreach (MapiRecipient current in @object.GetRecipients())
+			{
+				OutlookMessage.SerializeUnicodeProperties(current.GetPropertyList(), current.GetPropertyHolder());
+			}
+			foreach (MsgAttachment current2 in @object.GetAttachments())
+			{
+				OutlookMessage.SerializeUnicodeProperties(current2.GetNamedProperties(), current2.GetPropertyList());
+			}
+			// Setting the support mask to 265849 includes the 0x40000 bit, so HasUnicodeFlag returns
+			// true on the copy and string properties are written as type 31.
+			PropertyItem value = PropertyItem.CreateFromLong(Constants.StoreSupportMask, 265849L);
+			@object.PropertyStore().GetRecords().Set(Constants.StoreSupportMask, value);
+			@object.SaveToStream(A_0 + ".unicode.msg");
 		}
-		foreach (MsgAttachment current2 in @object.GetAttachments())
-		{
-			OutlookMessage.SerializeUnicodeProperties(current2.GetNamedProperties(), current2.GetPropertyList());
-		}
-		// Setting the support mask to 265849 includes the 0x40000 bit, so HasUnicodeFlag returns
-		// true on the copy and string properties are written as type 31.
-		PropertyItem value = PropertyItem.CreateFromLong(Constants.StoreSupportMask, 265849L);
-		@object.PropertyStore().GetRecords().Set(Constants.StoreSupportMask, value);
-		@object.SaveToStream(A_0 + ".unicode.msg");
 	}
 	public static OutlookMessage LoadFromStream(Stream stream)
 	{
@@ -123,9 +125,13 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 		}
 		Encoding encoding = Encoding.ASCII;
 		// The stored type follows the message's Unicode flag, not the caller's tag. For example,
-		// tag 0x0037001F on a non-Unicode message is written as 0x0037001E in ASCII.
+		// tag 0x0037001F on a non-Unicode message is written as 0x0037001E in the message code
+		// page, with UTF-8 written as code page 1252 as PropertyItem reads it.
 		if (!this.HasUnicodeFlag())
 		{
+			encoding = Encoding.GetEncoding(this.CodePage);
+			if (encoding == Encoding.UTF8)
+				encoding = Encoding.GetEncoding(1252);
 			A_0 = ((A_0 & 4294901760L) | 30L);
 		}
 		else
