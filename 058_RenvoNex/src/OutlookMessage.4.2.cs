@@ -432,15 +432,15 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
     internal override void
     Write(long value, long parent, long tag)
     {
-        // Only the low byte of value is kept; for example 0x1234 is written as 0x34 0 0 0.
+        // The low 32 bits of value are kept, low byte first; for example 0x1234 is written as 0x34 0x12 0 0.
         byte[] buffer = new byte[4];
         buffer[0] = (byte)(value & 0x000000FF);
 
-        buffer[1] = 0;
+        buffer[1] = (byte)((value >> 8) & 0x000000FF);
 
-        buffer[2] = 0;
+        buffer[2] = (byte)((value >> 16) & 0x000000FF);
 
-        buffer[3] = 0;
+        buffer[3] = (byte)((value >> 24) & 0x000000FF);
 
         MapiProperty property = new MapiProperty(tag,
                     MapiProperty.DefaultKind, buffer);
