@@ -291,12 +291,12 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 
     internal override void SetIntProperty(long value, long offset, long id)
     {
-        // Only the lowest byte of value is kept. For example, 0x1234 is stored as 34 00 00 00.
+        // The lowest four bytes of value are kept, lowest first. For example, 0x1234 is stored as 34 12 00 00.
         byte[] ret = new byte[4];
         ret[0] = (byte)(value & 0xFF);
-        ret[1] = 0x00;
-        ret[2] = 0x00;
-        ret[3] = 0x00;
+        ret[1] = (byte)((value >> 8) & 0xFF);
+        ret[2] = (byte)((value >> 16) & 0xFF);
+        ret[3] = (byte)((value >> 24) & 0xFF);
         PropertyItem b = new PropertyItem(id, PropertyItem.DefaultTypeCode, ret);
 
         records.__n5feceb66ffc86f38d952786c(id, b);
