@@ -162,7 +162,7 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
         else
         {
             // Only the ".eml" part is removed, so a file named "a.msg" keeps its name.
-            if ((A_0.ContentType().MediaType == "application/octet-stream") && A_0.GetFileName().EndsWith(".msg"))
+            if ((A_0.ContentType().MediaType == "application/octet-stream") && (A_0.GetFileName() != null) && A_0.GetFileName().EndsWith(".msg"))
             {
                 atNodeName = A_0.GetFileName().Replace(".eml", string.Empty);
             }
