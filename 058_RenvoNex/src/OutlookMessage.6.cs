@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using RenvoNex.Outlook;
@@ -34,8 +35,8 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
             {
                 PropertyItem sizeEntry = docInfo.GetRecords().EntryByKey(directoryId);
                 docInfo.GetRecords().Remove(directoryId);
-                // Size counts the encoded bytes plus one for the terminator.
-                sizeEntry.SetLongData((long)(nameBytes.Length + 1));
+                // Size counts the encoded bytes plus two for the Unicode terminator.
+                sizeEntry.SetLongData((long)(nameBytes.Length + 2));
                 sizeEntry.SetId(dirId);
                 docInfo.GetRecords().Set(dirId, sizeEntry);
                 childDirFolder.SetDataReference(nameBytes);
@@ -193,9 +194,8 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
                             break;
                         case AlertKind.Currency:
                             // Currency is stored scaled by 10000 as a 64-bit integer; "1.5"
-                            // becomes 15000. Parsing goes through float, so large values lose
-                            // precision.
-                            long currency = (long)(float.Parse(propertyValue) * 10000f);
+                            // becomes 15000.
+                            long currency = (long)(decimal.Parse(propertyValue, NumberStyles.Float | NumberStyles.AllowThousands) * 10000m);
                             propertyItem = new PropertyItem(propertyId, BitConverter.GetBytes(currency));
                             break;
                         case AlertKind.Int64:
