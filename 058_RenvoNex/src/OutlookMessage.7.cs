@@ -91,7 +91,7 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
         bool isCalendar = false;
 
         // An attached RFC 822 message becomes a nested message attachment rather than raw bytes.
-        if (part.ContentType().MediaType == "messageImpl/rfc822")
+        if (part.ContentType().MediaType == "message/rfc822")
         {
             MailMessage2 message = MailMessage2.ParseStream(part.ContentStream(), MessageFormat.Eml());
 
@@ -148,6 +148,7 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
             // A ".msg" octet-stream keeps its name; the ".eml" replace leaves such names unchanged
             // unless ".eml" appears inside them.
             if (part.ContentType().MediaType == "application/octet-stream"
+                && part.__n5feceb66ffc86f38d952786c() != null
                 && part.__n5feceb66ffc86f38d952786c().EndsWith(".msg"))
             {
                 fileName = part.__n5feceb66ffc86f38d952786c().Replace(".eml", string.Empty);
