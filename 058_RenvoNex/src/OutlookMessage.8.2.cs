@@ -150,6 +150,10 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
 		    {
 		        // A malformed or truncated entry stops parsing and returns the partial list rather
 		        // than failing.
+		        if (index != 0)
+		        {
+		            names = names.Substring(0, names.Length - 2);
+		        }
 		        return names;
 		    }
 		}
