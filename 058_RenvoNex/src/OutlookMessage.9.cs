@@ -243,8 +243,9 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 			case "image/gif":
 			case "image/bmp":
 				picture.Append("\\jpegblip\\hex ");
-				System.Drawing.Image image = System.Drawing.Image.FromStream(imageStream);
-				image.Save(converted, System.Drawing.Imaging.ImageFormat.Jpeg);
+				using (System.Drawing.Image image = System.Drawing.Image.FromStream(imageStream)) {
+					image.Save(converted, System.Drawing.Imaging.ImageFormat.Jpeg);
+				}
 				imageStream = converted;
 				// Rewind the converted stream so the whole JPEG is read back from its start.
 				imageStream.Position = 0L;
