@@ -508,26 +508,28 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 		// The template is built from an existing message with its attachments and recipients
 		// cleared. Text properties are then set to placeholder words, and the result is written
 		// next to the source under a new suffix.
-		OutlookMessage2 msg = OpenMessage(fileName);
-		msg.GetAttachmentList().Clear();
-		msg.GetRecipientList().Clear();
-		if (unicode) // Unicode
+		using (OutlookMessage2 msg = OpenMessage(fileName))
 		{
-			msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.SubjectW, "subject", Encoding.Unicode);
-			msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.ConversationTopicW, "subject", Encoding.Unicode);
-			msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.NormalizedSubjectW, "subject", Encoding.Unicode);
-			msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BodyW, "body", Encoding.Unicode);
-			msg.WriteStreamProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BinaryPlaceholder, new byte[] { 0 });
-			msg.SaveToStream(fileName + ".template.unicode.msg");
-		}
-		else // ASCII
-		{
-			msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.SubjectA, "subject");
-			msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.ConversationTopicA, "subject");
-			msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.NormalizedSubjectA, "subject");
-			msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BodyA, "body");
-			msg.WriteStreamProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BinaryPlaceholder, new byte[] { 0 });
-			msg.SaveToStream(fileName + ".template.msg");
+			msg.GetAttachmentList().Clear();
+			msg.GetRecipientList().Clear();
+			if (unicode) // Unicode
+			{
+				msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.SubjectW, "subject", Encoding.Unicode);
+				msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.ConversationTopicW, "subject", Encoding.Unicode);
+				msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.NormalizedSubjectW, "subject", Encoding.Unicode);
+				msg.WriteText(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BodyW, "body", Encoding.Unicode);
+				msg.WriteStreamProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BinaryPlaceholder, new byte[] { 0 });
+				msg.SaveToStream(fileName + ".template.unicode.msg");
+			}
+			else // ASCII
+			{
+				msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.SubjectA, "subject");
+				msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.ConversationTopicA, "subject");
+				msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.NormalizedSubjectA, "subject");
+				msg.WriteNamedProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BodyA, "body");
+				msg.WriteStreamProperty(msg.GetPropertySet(), msg.GetPropertyStore(), ConstantTable.BinaryPlaceholder, new byte[] { 0 });
+				msg.SaveToStream(fileName + ".template.msg");
+			}
 		}
 	}
 }
