@@ -16,26 +16,28 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 	{
 		// Message, recipient and attachment properties are each rewritten before the support mask
 		// is changed and the file is saved.
-		OutlookMessage2 message = OpenMessage( fileName );
-		WriteObjectProperties( message.GetPropertySet(), message.GetPropertyStore() );
-
-		foreach( OutlookRecipient recipient in message.GetRecipients() )
+		using( OutlookMessage2 message = OpenMessage( fileName ) )
 		{
-			WriteObjectProperties( recipient.GetPropertyTable(), recipient.GetNestedProperties() );
-		}
+			WriteObjectProperties( message.GetPropertySet(), message.GetPropertyStore() );
 
-		foreach( OutlookAttachment attachment in message.GetAttachments() )
-		{
-			WriteObjectProperties( attachment.GetNamedProperties(), attachment.GetRootStorage() );
-		}
+			foreach( OutlookRecipient recipient in message.GetRecipients() )
+			{
+				WriteObjectProperties( recipient.GetPropertyTable(), recipient.GetNestedProperties() );
+			}
 
-		// The written mask includes the Unicode bit, so after this HasUnicodeFlag returns true and
-		// later string writes go out as 0x1f.
-		PropertyValue supportMask = PropertyValue.CreateWithTag( ConstantTable.StoreSupportMask, 265849 );
-		message.GetPropertyStore().GetEntries().Set( ConstantTable.StoreSupportMask, supportMask );
-		// The result goes beside the source file; for "a.msg" it is "a.msg.unicode.msg", and an
-		// existing file of that name is overwritten.
-		message.SaveToStream( fileName + ".unicode.msg" );
+			foreach( OutlookAttachment attachment in message.GetAttachments() )
+			{
+				WriteObjectProperties( attachment.GetNamedProperties(), attachment.GetRootStorage() );
+			}
+
+			// The written mask includes the Unicode bit, so after this HasUnicodeFlag returns true and
+			// later string writes go out as 0x1f.
+			PropertyValue supportMask = PropertyValue.CreateWithTag( ConstantTable.StoreSupportMask, 265849 );
+			message.GetPropertyStore().GetEntries().Set( ConstantTable.StoreSupportMask, supportMask );
+			// The result goes beside the source file; for "a.msg" it is "a.msg.unicode.msg", and an
+			// existing file of that name is overwritten.
+			message.SaveToStream( fileName + ".unicode.msg" );
+		}
 	}
 
 	/// <summary>
@@ -195,7 +197,11 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 			}
 			else
 			{
-				enc = Encoding.ASCII;
+				// PropertyValue.ReadString reads 8-bit text of a UTF-8 message as code page 1252, so
+				// it is written the same way.
+				enc = Encoding.GetEncoding( CodePage );
+				if( enc == Encoding.UTF8 )
+					enc = Encoding.GetEncoding( 1252 );
 				tag = (tag & 0xFFFF0000) | 0x1e;
 			}
 		}
