@@ -203,12 +203,12 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
     internal override void WriteValue(long number, long type, long tag)
     {
-        // Only the low byte of number is kept, e.g. 300 is stored as 44, 0, 0, 0.
+        // The low four bytes of number are stored little-endian, e.g. 300 is stored as 44, 1, 0, 0.
         byte[] array = new byte[4];
         array[0] = (byte)(number & 255L);
-        array[1] = 0;
-        array[2] = 0;
-        array[3] = 0;
+        array[1] = (byte)((number >> 8) & 255L);
+        array[2] = (byte)((number >> 16) & 255L);
+        array[3] = (byte)((number >> 24) & 255L);
         PropertyValue value = new PropertyValue(tag, PropertyValue.DefaultKind, array);
         this.cachedStream.Set(tag, value);
     }
