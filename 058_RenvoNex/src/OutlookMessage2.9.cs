@@ -25,7 +25,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         string Body = (vevent.FindProperty("DESCRIPTION") != null) ? ((DescriptionProperty)vevent.FindProperty("DESCRIPTION")).GetValue() : string.Empty;
         // This undoes iCalendar text escaping for line breaks, commas and semicolons in the
         // description.
-        Body = Body.Replace(@"\N", "\r\n").Replace(@"\,", ",").Replace(@"\;", ";");
+        Body = Body.Replace(@"\N", "\r\n").Replace(@"\n", "\r\n").Replace(@"\,", ",").Replace(@"\;", ";");
         PropertyList receips = vevent.FindPropertyGroup("ATTENDEE");
         // Recipient properties
         string DisplayTo = string.Empty;
@@ -311,9 +311,9 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             split = name.Split('.');
             if (split.Length - 1 > 0)
             {
-                // The extension is the second dot-separated piece. For "photo.png" this is "png".
-                // For "a.b.png" it is "b".
-                fileExtension = split[1];
+                // The extension is the last dot-separated piece. For "photo.png" this is "png".
+                // For "a.b.png" it is "png".
+                fileExtension = split[split.Length - 1];
             }
             // The full content id, including the part after '@', is stored, not the trimmed name.
             attachment.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_ATTACH_CONTENT_ID + num, encoding.GetBytes(fileName)));
