@@ -179,6 +179,7 @@ internal sealed partial class OutlookMessage2 : IOutlookMessageImpl
             value = value.Trim().Trim(';');
 
             byte[] entry = null;
+            int count = 0;
             string[] tmpArray = value.Split(';');
 
             foreach (string sAddr in tmpArray)
@@ -188,16 +189,18 @@ internal sealed partial class OutlookMessage2 : IOutlookMessageImpl
 
                 // A known recipient's entry id is reused. Otherwise the piece must be a valid
                 // address and gets a new SMTP entry.
-                byte[] entryId = GetRecipientEntryId(sAddr);
+                string addr = sAddr.Trim();
+                byte[] entryId = GetRecipientEntryId(addr);
                 if (entryId == null)
                 {
-                    if (!RtfCompression.IsEmailAddress(sAddr.Trim()))
+                    if (!RtfCompression.IsEmailAddress(addr))
                         throw new ArgumentException("The reply to address is not in a recognized format.");
 
-                    entryId = RtfCompression.BuildPropertyBlock(sAddr, "SMTP");
+                    entryId = RtfCompression.BuildPropertyBlock(addr, "SMTP");
                 }
 
                 entry = ByteUtil.Concat(entry, PrefixWithLength(entryId));
+                count++;
             }
 
             // When every piece is empty, nothing is written and existing reply-to entries are
@@ -205,7 +208,7 @@ internal sealed partial class OutlookMessage2 : IOutlookMessageImpl
             if (entry == null || value == string.Empty)
                 return;
 
-            byte[] recipientEntryHeader = ByteUtil.Concat(BitConverter.GetBytes(tmpArray.Length), BitConverter.GetBytes(entry.Length));
+            byte[] recipientEntryHeader = ByteUtil.Concat(BitConverter.GetBytes(count), BitConverter.GetBytes(entry.Length));
             entry = ByteUtil.Concat(recipientEntryHeader, entry);
 
             PropertyValue replyToRecips = new PropertyValue(ConstantTable.PR_REPLY_RECIPIENT_ENTRIES, entry);
