@@ -32,9 +32,9 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
         var description = iCalendar.GetDescription();
         if (description != null)
             textBody = description.GetValue();
-        // This undoes iCalendar text escapes. Only the uppercase \N form is handled, so a
-        // lowercase \n stays as literal text.
-        textBody = textBody.Replace("\\N", "\r\n").Replace("\\,", ",").Replace("\\;", ";");
+        // This undoes iCalendar text escapes. Both the uppercase \N and the lowercase \n forms
+        // are handled.
+        textBody = textBody.Replace("\\N", "\r\n").Replace("\\n", "\r\n").Replace("\\,", ",").Replace("\\;", ";");
 
         AttendeeCollection attendees = iCalendar.FindProperties("ATTENDEE");
         string toEmails = string.Empty;
@@ -250,14 +250,13 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
             }
         }
 
-        // GetSender() is dereferenced here without the null check used in the calendar branch
-        // above.
-        OutlookMessage result = new OutlookMessage(orig.GetSender().Address, orig.GetCc().ToAddressString(), orig.GetMessageId(), orig.GetBody());
+        // GetSender() is checked for null here, as in the calendar branch above.
+        OutlookMessage result = new OutlookMessage((orig.GetSender() != null) ? orig.GetSender().Address : string.Empty, orig.GetCc().ToAddressString(), orig.GetMessageId(), orig.GetBody());
         result.SetBodyContent(TextCodec.DecodeUnicodeFallback(orig.GetHtmlBody()), OutlookContentType.Rtf);
-        // These times are committed on this instance, not on the returned result.
-        Commit(MapiProperty.CreateFromDateTime(ConstantHolder.PR_CREATION_TIME, orig.GetDate()));
-        Commit(MapiProperty.CreateFromDateTime(ConstantHolder.PR_LAST_MODIFICATION_TIME, orig.GetDate()));
-        Commit(MapiProperty.CreateFromDateTime(ConstantHolder.PR_MESSAGE_DELIVERY_TIME, orig.GetDate()));
+        // These times are committed on the returned result.
+        result.Commit(MapiProperty.CreateFromDateTime(ConstantHolder.PR_CREATION_TIME, orig.GetDate()));
+        result.Commit(MapiProperty.CreateFromDateTime(ConstantHolder.PR_LAST_MODIFICATION_TIME, orig.GetDate()));
+        result.Commit(MapiProperty.CreateFromDateTime(ConstantHolder.PR_MESSAGE_DELIVERY_TIME, orig.GetDate()));
         return result;
     }
 
@@ -325,9 +324,9 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
             string baseName = (at > 0) ? name.Substring(0, at) : name;
 
             parts = baseName.Split('.');
-            // This takes the second segment, not the last: "a.b.png" gives "b".
+            // This takes the last segment: "a.b.png" gives "png".
             if (parts.Length - 1 > 0)
-                extension = parts[1];
+                extension = parts[parts.Length - 1];
 
             attachment.Commit(MapiProperty.CreateFromBytes(ConstantHolder.PR_ATTACH_CONTENT_ID + offset, strEncod.GetBytes(name)));
             attachment.Commit(MapiProperty.CreateFromLongPair(924057603L, 4L, 0L));
