@@ -56,12 +56,12 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
                 data = property.Data();
             }
             // The size record in the stream store is moved to the new tag. Its length is the byte
-            // count plus one for the terminator.
+            // count plus two for the Unicode terminator.
             if (stream.GetStore().ContainsKey(key))
             {
                 MapiProperty entry = stream.GetStore().Get(key);
                 stream.GetStore().Remove(key);
-                entry.SetLongData((long)(data.Length + 1));
+                entry.SetLongData((long)(data.Length + 2));
                 entry.SetTag(newKey);
                 stream.GetStore().Set(newKey, entry);
                 property.SetRawData(data);
@@ -225,9 +225,8 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
                             break;
                         case (OutlookPropertyType)6:
                             // Currency is stored as a 64-bit count of ten-thousandths, so 1.5
-                            // becomes 15000. Parsing through float limits precision for large
-                            // amounts.
-                            long currency = (long)(float.Parse(value) * 10000f);
+                            // becomes 15000.
+                            long currency = (long)(decimal.Parse(value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands) * 10000m);
                             property = new MapiProperty(tag, BitConverter.GetBytes(currency));
                             break;
                         case OutlookPropertyType.PT_LONGLONG:
