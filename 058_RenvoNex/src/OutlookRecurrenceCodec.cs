@@ -99,12 +99,12 @@ internal static class OutlookRecurrenceCodec
             pattern.SetFirstDayOfWeek((DayOfWeek)reader.ReadUInt32());
             if (pattern is MonthlyRecurrencePattern && pattern.GetFrequency() == OutlookRecurrenceFrequency.Yearly)
             {
-                // For yearly nth patterns, two length-prefixed byte blocks are skipped so the
+                // For yearly nth patterns, two counted lists of four-byte dates are skipped so the
                 // start date field that follows can be reached.
                 int count = reader.ReadInt32();
-                reader.ReadBytes(count);
+                reader.ReadBytes(count * 4);
                 count = reader.ReadInt32();
-                reader.ReadBytes(count);
+                reader.ReadBytes(count * 4);
                 int startMinutes = reader.ReadInt32();
                 // This sentinel marks a missing start date; only a real start supplies the month
                 // of a yearly nth pattern.
@@ -324,9 +324,9 @@ internal static class OutlookRecurrenceCodec
             }
             else
             {
-                // Written when there is no start or end date; it is one more than the value the
-                // decoder treats as missing.
-                writer.Write(1525252320u);
+                // Written when there is no start or end date; it is the value the decoder treats
+                // as missing.
+                writer.Write(1525252319u);
             }
             if (end != DateTime.MinValue)
             {
@@ -334,13 +334,13 @@ internal static class OutlookRecurrenceCodec
             }
             else
             {
-                writer.Write(1525252320u);
+                writer.Write(1525252319u);
             }
             writer.Write(12294);
             writer.Write(12297);
             // The time-of-day fields take the minutes since midnight of the date part after local
             // conversion.
-            baseDate = new DateTime(start.Year, start.Month, start.Day, 0, 0, 0);
+            baseDate = start.ToLocalTime().Date;
             if (start != DateTime.MinValue)
             {
                 writer.Write((uint)(start.ToLocalTime() - baseDate).TotalMinutes);
@@ -349,7 +349,7 @@ internal static class OutlookRecurrenceCodec
             {
                 writer.Write(0u);
             }
-            baseDate = new DateTime(end.Year, end.Month, end.Day, 0, 0, 0);
+            baseDate = end.ToLocalTime().Date;
             if (end != DateTime.MinValue)
             {
                 writer.Write((uint)(end.ToLocalTime() - baseDate).TotalMinutes);
@@ -368,8 +368,8 @@ internal static class OutlookRecurrenceCodec
     }
 
     /// <summary>
-    /// Maps the ordinal of the first BYDAY entry to a week-of-month value; an ordinal of 5 means
-    /// the last week, and anything outside 1 to 5, including negatives, yields None.
+    /// Maps the ordinal of the first BYDAY entry to a week-of-month value; an ordinal of 5 or -1
+    /// means the last week, and anything else yields None.
     /// </summary>
     private static MeetingResponse GetWeekOfMonth(WeekDayCollection days)
     {
@@ -394,7 +394,7 @@ internal static class OutlookRecurrenceCodec
         {
             return MeetingResponse.Fourth;
         }
-        if (ordinal == 5)
+        if (ordinal == 5 || ordinal == -1)
         {
             return MeetingResponse.Last;
         }
