@@ -22,9 +22,8 @@ internal struct PackedColor {
 	}
 
 	internal PackedColor(float A_0, float A_1, float A_2, float A_3) {
-		// The fourth percentage is scaled to 0..7 but is ORed into the low bits, not shifted to
-		// bit 24 like the uint overload.
-		this.value = ((uint)(A_0 * 255f / 100f) << 16 | (uint)(A_1 * 255f / 100f) << 8 | (uint)(A_2 * 255f / 100f) | (uint)(A_3 * 7f / 100f));
+		// The fourth percentage is scaled to 0..7 and shifted to bit 24 like the uint overload.
+		this.value = ((uint)(A_0 * 255f / 100f) << 16 | (uint)(A_1 * 255f / 100f) << 8 | (uint)(A_2 * 255f / 100f) | (uint)(A_3 * 7f / 100f) << 24);
 	}
 
 	internal uint GetValue() {
