@@ -115,11 +115,11 @@ internal sealed class PageCache : IAttachmentHost
 
 	public void StartTime2(DateTime value)
 	{
-		// Rejects any start earlier than the current end time, so start must be at or after end
-		// here; duration is recomputed as end minus start and is zero or negative.
-		if (value < endTime)
+		// Once an end time is set, a start later than it is rejected; duration is recomputed as
+		// end minus start.
+		if (endTime != DateTime.MinValue && value > endTime)
 		{
-			throw new ArgumentException("The start time should be greater than the end time.");
+			throw new ArgumentException("The end time should be greater than the start time.");
 		}
 		startTime = value;
 		duration = EndTime2().Subtract(value);
@@ -132,11 +132,11 @@ internal sealed class PageCache : IAttachmentHost
 
 	public void EndTime2(DateTime value)
 	{
-		// Rejects any end later than the current start time; duration is recomputed from the new
+		// Rejects any end earlier than the current start time; duration is recomputed from the new
 		// end.
-		if (value > startTime)
+		if (value < startTime)
 		{
-			throw new ArgumentException("The start time should be greater than the end time.");
+			throw new ArgumentException("The end time should be greater than the start time.");
 		}
 		endTime = value;
 		duration = EndTime2().Subtract(StartTime2());
