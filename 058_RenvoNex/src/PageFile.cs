@@ -55,6 +55,7 @@ internal class PageFile : System.IDisposable
 		this._allocator = new PageFile.BlockAllocator(this);
 		this._blockIndex = new PageFile.PageIndex(this, ElementFlags.BlockTree);
 		this._nodeIndex = new PageFile.PageIndex(this, ElementFlags.NodeTree);
+		this.UpdateHeaderChecksums();
 	}
 
 	public PageFile(System.IO.Stream stream)
@@ -281,11 +282,19 @@ internal class PageFile : System.IDisposable
 		}
 		uint crc = ByteUtil.ComputeCrc(data);
 		this._writer.Write(data);
-		this._writer.Write(new byte[PageFile.GetPadding(data.Length)]);
+		this._writer.Write(new byte[PageFile.GetPadding((this._header.CurrentFormat() == EncryptionMode.Unicode) ? data.Length : (data.Length - 4))]);
 		this._writer.Write((ushort)data.Length);
 		this._writer.Write(ByteUtil.ComputeSignature(offset, block));
-		this._writer.Write(crc);
-		this.WriteOffset(block.Address());
+		if (this._header.CurrentFormat() != EncryptionMode.Unicode)
+		{
+			this.WriteOffset(block.Address());
+			this._writer.Write(crc);
+		}
+		else
+		{
+			this._writer.Write(crc);
+			this.WriteOffset(block.Address());
+		}
 		this._writer.Flush();
 	}
 
@@ -400,12 +409,13 @@ internal class PageFile : System.IDisposable
 	internal void SetNodeEntry(NodeId id, LocatorRecord record, bool add)
 	{
 		EntryRecord2 entry = this.FindEntry(id);
+		BlockReference previous = entry.Prev();
 		entry.Prev(record.Locator().Block());
 		this._nodeIndex.ReplaceItem(entry);
 		this._nodeIndex.CommitPending();
 		if (!add)
 		{
-			LocatorRecord old = this.FindRecord(entry.Prev());
+			LocatorRecord old = this.FindRecord(previous);
 			this._blockIndex.RemoveKey(old.Locator().Block().Address());
 		}
 		this._blockIndex.InsertItem(record);
@@ -518,8 +528,8 @@ internal class PageFile : System.IDisposable
 			parent = new BlockReference();
 		}
 		BlockEntry entry = this.AddRecord(data, kind);
-		// The id reported is one past the counter, which AddRecord has just incremented.
-		NodeId id = this.NextId(kind);
+		// The id reported is the counter, which AddRecord has just incremented.
+		NodeId id = this.CurrentId(kind);
 		return new StreamSet(id.Packed(), entry.Block().RawValue(), parent.RawValue(), this.FileFormat());
 	}
 
@@ -534,7 +544,7 @@ internal class PageFile : System.IDisposable
 			parent = new BlockReference();
 		}
 		this.IncrementCounter(kind);
-		NodeId id = this.NextId(kind);
+		NodeId id = this.CurrentId(kind);
 		return new StreamSet(id.Packed(), entry.Block().RawValue(), parent.RawValue(), this.FileFormat());
 	}
 
@@ -1667,7 +1677,10 @@ internal class PageFile : System.IDisposable
 						this._writer.Write((ulong)subnode);
 					}
 					this._writer.Write(record.Trailer().Packed());
-					this._writer.Write(0u);
+					if (this._file.FileFormat() == EncryptionMode.Unicode)
+					{
+						this._writer.Write(0u);
+					}
 					break;
 				}
 				case RecordKind.Block:
@@ -1685,7 +1698,10 @@ internal class PageFile : System.IDisposable
 					}
 					this._writer.Write(record.Counter());
 					this._writer.Write(record.Revision());
-					this._writer.Write(0u);
+					if (this._file.FileFormat() == EncryptionMode.Unicode)
+					{
+						this._writer.Write(0u);
+					}
 					break;
 				}
 				}
@@ -1727,8 +1743,16 @@ internal class PageFile : System.IDisposable
 			this._writer.Write((byte)page.Info().PageType());
 			this._writer.Write((byte)page.Info().PageType());
 			this._writer.Write(ByteUtil.ComputeSignature(offset, entry.Block().RawValue()));
-			this._writer.Write(ByteUtil.ComputeCrc(pageBytes));
-			this._file.WriteOffset(entry.Block().RawValue());
+			if (this._file.FileFormat() != EncryptionMode.Unicode)
+			{
+				this._file.WriteOffset(entry.Block().RawValue());
+				this._writer.Write(ByteUtil.ComputeCrc(pageBytes));
+			}
+			else
+			{
+				this._writer.Write(ByteUtil.ComputeCrc(pageBytes));
+				this._file.WriteOffset(entry.Block().RawValue());
+			}
 			this._writer.Flush();
 			return entry;
 		}
@@ -1740,7 +1764,14 @@ internal class PageFile : System.IDisposable
 			this._writer.Seek(offset, System.IO.SeekOrigin.Begin);
 			this._file.WriteBlockEntry(entry);
 			this._writer.Flush();
-			this._file._header.PropertyStore().Left(entry);
+			if (this._root.Info().PageType() != ElementFlags.NodeTree)
+			{
+				this._file._header.PropertyStore().Right(entry);
+			}
+			else
+			{
+				this._file._header.PropertyStore().Left(entry);
+			}
 		}
 
 		private bool IsFirstEntry(DirectoryEntryNode page, ulong key)
@@ -2023,18 +2054,17 @@ internal class PageFile : System.IDisposable
 			this._writer.Write(buffer);
 			ulong end = (ulong)this._writer.BaseStream.Position;
 			this._writer.BaseStream.Seek((long)this._file._header.GetCryptOffset(), System.IO.SeekOrigin.Begin);
-			this._writer.Write(end);
+			this._file.WriteOffset(end);
 			this._file._header.PropertyStore().Code(end);
 			this._writer.BaseStream.Seek((long)this._file._header.GetNodeOffset(), System.IO.SeekOrigin.Begin);
-			this._writer.Write(offset);
+			this._file.WritePosition(offset);
 			this._file._header.PropertyStore().Capacity((ulong)offset);
 			this._writer.BaseStream.Seek((long)this._file._header.GetAltBlockSize(), System.IO.SeekOrigin.Begin);
-			// A new region is counted as free except for its map pages. The value is then reset to
-			// 0 in memory and another field is zeroed.
+			// A new region is counted as free except for its map pages. Another field is then
+			// zeroed.
 			this._file._header.PropertyStore().Index((ulong)buffer.Length);
-			this._writer.Write(this._file._header.PropertyStore().Index());
+			this._file.WriteOffset(this._file._header.PropertyStore().Index());
 			this._writer.BaseStream.Seek((long)this._file._header.GetDataOffset(), System.IO.SeekOrigin.Begin);
-			this._file._header.PropertyStore().Index(0ul);
 			this._writer.Write(0);
 			this._writer.Flush();
 			return offset;
@@ -2136,6 +2166,10 @@ internal class PageFile : System.IDisposable
 		{
 			// The checksum covers only the data bytes, not the trailer. It must be recomputed on
 			// every write.
+			if (this._file._header.CurrentFormat() == EncryptionMode.Ansi)
+			{
+				data = ByteUtil.Concat(new byte[4], data);
+			}
 			info.Checksum(ByteUtil.ComputeCrc(data));
 			this._writer.BaseStream.Seek(offset, System.IO.SeekOrigin.Begin);
 			this._writer.Write(data);
@@ -2165,6 +2199,7 @@ internal class PageFile : System.IDisposable
 		private void WriteFreeSpace(ulong value)
 		{
 			this._writer.BaseStream.Seek((long)this._file._header.GetAltBlockSize(), System.IO.SeekOrigin.Begin);
+			this._file._header.PropertyStore().Index(value);
 			this._file.WriteOffset(value);
 			this._writer.Flush();
 		}
@@ -2187,8 +2222,16 @@ internal class PageFile : System.IDisposable
 			this._writer.Write((byte)type);
 			this._writer.Write((byte)type);
 			this._writer.Write((ushort)0);
-			this._writer.Write(crc);
-			this._file.WritePosition(offset);
+			if (this._file._header.CurrentFormat() != EncryptionMode.Unicode)
+			{
+				this._file.WritePosition(offset);
+				this._writer.Write(crc);
+			}
+			else
+			{
+				this._writer.Write(crc);
+				this._file.WritePosition(offset);
+			}
 		}
 
 		internal class AllocationResult
