@@ -234,6 +234,7 @@ internal class PagedStream : RandomAccessStream
 				this.streamPosition = (long)0;
 			}
 			this.overflowStream.SetLength(value - this.pageBuffer.CacheSize);
+			this.streamPosition = this.overflowStream.Position;
 		}
 		else {
 			this.pageBuffer.SetLength(value);
@@ -243,6 +244,7 @@ internal class PagedStream : RandomAccessStream
 			// Shrinking back under the cache empties the overflow but keeps the stream object for
 			// later reuse.
 			this.overflowStream.SetLength((long)0);
+			this.streamPosition = this.overflowStream.Position;
 		}
 	}
 
@@ -255,6 +257,9 @@ internal class PagedStream : RandomAccessStream
 			if (position > this.length) {
 				this.length = position;
 			}
+		}
+		else {
+			this.pageBuffer.SetLength((long)this.pageBuffer.CacheSize);
 		}
 		if (count == 0) {
 			return;
