@@ -76,6 +76,7 @@ internal class PagedStream:spr10979
                 overflowPosition=0;
                 }
             overflowStream.SetLength(value-pageTable.Capacity());
+            overflowPosition=overflowStream.Position;
             }
         else
             {
@@ -83,6 +84,7 @@ internal class PagedStream:spr10979
             if(overflowStream!=null)
                 {
                 overflowStream.SetLength(0);
+                overflowPosition=overflowStream.Position;
                 }
             }
         }
@@ -107,6 +109,7 @@ internal class PagedStream:spr10979
             }
         // Reaching this point means position >= Capacity(), so the overflow offset is never
         // negative.
+        pageTable.SetLength(pageTable.Capacity());
         if(overflowStream==null)
             {
             overflowStream=new MemoryStream();
