@@ -318,6 +318,7 @@ internal class PagedStream : CachingStreamBase
             if (this.overflow != null)
             {
                 this.overflow.SetLength(0);
+                this.overflowPosition = this.overflow.Position;
             }
 
             return;
@@ -334,6 +335,7 @@ internal class PagedStream : CachingStreamBase
         }
 
         this.overflow.SetLength(value - this.blockBuffer.Capacity);
+        this.overflowPosition = this.overflow.Position;
     }
 
     internal override void Write(long position, byte[] buffer, int offset, int count)
@@ -358,6 +360,9 @@ internal class PagedStream : CachingStreamBase
         {
             return;
         }
+
+        // Blocks must be full length so the overflow offset lines up with the logical position.
+        this.blockBuffer.SetLength(this.blockBuffer.Capacity);
 
         // The overflow stream is created lazily on the first write that reaches past capacity.
         if (this.overflow == null)
