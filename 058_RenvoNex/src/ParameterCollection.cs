@@ -113,8 +113,9 @@ internal class ParameterCollection : StringDictionary
 			{
 				throw new FormatException("Invalid character in header value.");
 			}
+			int nextSemicolon = value.IndexOf(';', index);
 			index = value.IndexOf('=', index);
-			if (index < 0)
+			if (index < 0 || (nextSemicolon >= 0 && nextSemicolon < index))
 			{
 				return;
 			}
