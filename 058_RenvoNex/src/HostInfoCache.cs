@@ -5,7 +5,7 @@ using System.Threading;
 
 /// <summary>
 /// Caches the local host's addresses and domain suffix for the life of the process; the address
-/// lookup runs at most once.
+/// lookup runs until it succeeds once.
 /// </summary>
 internal sealed class HostInfoCache
 {
@@ -88,11 +88,16 @@ internal sealed class HostInfoCache
 					}
 				}
 			}
-			catch
+			catch (Exception exception)
 			{
+				// A failed lookup yields an empty array that is not cached, so a later call
+				// retries the lookup.
+				if (IsFatal(exception))
+				{
+					throw;
+				}
+				return new IPAddress[0];
 			}
-			// If the lookup throws, this is an empty array, and it is cached too, so the lookup is
-			// never retried.
 			addresses = new IPAddress[list.Count];
 			int position = 0;
 			foreach (IPAddress address in list)
