@@ -128,30 +128,32 @@ internal sealed class MailSender
 	}
 
 	/// <summary>
-	/// Another thread may clear the handler between the null check and the call, since the field is
-	/// read twice.
+	/// The field is read once into a local, so another thread clearing it cannot affect the call.
 	/// </summary>
 	internal void OnResolved(ref MessageEventArgs e)
 	{
-		if (this.resolved != null)
+		ResponseEventHandler handler = this.resolved;
+		if (handler != null)
 		{
-			this.resolved(this, e);
+			handler(this, e);
 		}
 	}
 
 	internal void OnCompleted(ref MailEventArgs e)
 	{
-		if (this.completed != null)
+		ValidationEventHandler2 handler = this.completed;
+		if (handler != null)
 		{
-			this.completed(this, e);
+			handler(this, e);
 		}
 	}
 
 	internal void OnSending(ref AttachmentEventArgs e)
 	{
-		if (this.sending != null)
+		OpenedEventHandler handler = this.sending;
+		if (handler != null)
 		{
-			this.sending(this, e);
+			handler(this, e);
 		}
 	}
 
