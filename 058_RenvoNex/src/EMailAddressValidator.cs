@@ -112,25 +112,28 @@ internal sealed class EmailAddressValidator
 
     internal void RaiseSyntaxChecked(ref SyntaxCheckedEventArgs args)
     {
-        if (this.syntaxChecked != null)
+        SyntaxCheckedEventHandler handler = this.syntaxChecked;
+        if (handler != null)
         {
-            this.syntaxChecked(this, args);
+            handler(this, args);
         }
     }
 
     internal void RaiseDomainChecked(ref DomainCheckedEventArgs args)
     {
-        if (this.domainChecked != null)
+        DomainCheckedEventHandler handler = this.domainChecked;
+        if (handler != null)
         {
-            this.domainChecked(this, args);
+            handler(this, args);
         }
     }
 
     internal void RaiseMailServerChecked(ref MailServerCheckedEventArgs args)
     {
-        if (this.mailServerChecked != null)
+        MailServerCheckedEventHandler handler = this.mailServerChecked;
+        if (handler != null)
         {
-            this.mailServerChecked(this, args);
+            handler(this, args);
         }
     }
 
