@@ -31,7 +31,7 @@ internal sealed class MailTemplate {
 
         // FileMode.Open throws if the file does not exist. The text is read as ASCII, so bytes
         // above 127 do not survive unchanged.
-        using (FileStream stream = new FileStream(fileName, FileMode.Open))
+        using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
         using (StreamReader reader = new StreamReader(stream, Encoding.ASCII)) {
             templateText = reader.ReadToEnd();
         }
