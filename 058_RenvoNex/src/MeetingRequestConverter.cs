@@ -37,9 +37,9 @@ internal class MeetingRequestConverter : MessageConverter
       return base.Convert(outlookMessageImpl);
 
     MailMessage2 message = new MailMessage2();
-    base.ApplyHeaders(message, outlookMessageImpl);
+    ApplyHeaders(message, outlookMessageImpl);
     base.ApplyPlainBody(message, outlookMessageImpl);
-    base.ApplyHtmlBody(message, outlookMessageImpl);
+    ApplyHtmlBody(message, outlookMessageImpl);
     base.ApplyAttachments(message, outlookMessageImpl);
     // When no appointment comes back, the message is returned without the appointment attachment.
     AppointmentAdapter appointment = (AppointmentAdapter) outlookMessageImpl.CreateMessageImpl();
@@ -72,6 +72,7 @@ internal class MeetingRequestConverter : MessageConverter
 
   protected override void ApplyHeaders(MailMessage2 message, OutlookMessage2 outlookMessage)
   {
+    base.ApplyHeaders(message, outlookMessage);
     DateTime start = new DateTime();
     DateTime end = new DateTime();
     if (outlookMessage.Subject != null)
@@ -153,9 +154,9 @@ internal class MeetingRequestConverter : MessageConverter
     base.ApplyHtmlBody(message, outlookMessage);
     string html = message.HtmlBody();
     int startIndex = html.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-    // The summary goes just after the opening body tag; a body tag at index 0, or none at all,
-    // puts the summary in front of the whole HTML instead.
-    if (startIndex > 0)
+    // The summary goes just after the opening body tag; without a body tag it goes in front of
+    // the whole HTML instead.
+    if (startIndex >= 0)
     {
       StringBuilder stringBuilder = new StringBuilder(1024);
       int length = html.IndexOf(">", startIndex);
