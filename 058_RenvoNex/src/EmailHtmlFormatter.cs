@@ -314,9 +314,8 @@ internal class EmailHtmlFormatter:HtmlFormatterBase
             string html = InsertHeadContent(message.HtmlBody);
             int bodyIndex = 0;
             bodyIndex = html.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-            // A "<body" match at index 0 is handled by the branch that prepends the header.
-            // Otherwise the header goes right after the closing '>' of the body tag.
-            if (bodyIndex > 0)
+            // The header goes right after the closing '>' of the body tag.
+            if (bodyIndex >= 0)
             {
                 StringBuilder result = new StringBuilder(1024);
                 int tagEnd = html.IndexOf(">", bodyIndex);
