@@ -113,7 +113,7 @@ internal class ParsedMessage : ContentItem
                         dictionary.Add("from", 1);
                         dictionary.Add("to", 2);
                         dictionary.Add("cc", 3);
-                        dictionary.Add("messageImpl-id", 4);
+                        dictionary.Add("messageimpl-id", 4);
                         dictionary.Add("date", 5);
                         dictionary.Add("read", 6);
                         dictionary.Add("hasattachment", 7);
