@@ -348,6 +348,11 @@ internal sealed class MimeStructureValidator : MimeStreamReader
                     break;
             }
         }
+        if (multipartValidation && boundaryBytes == null)
+        {
+            boundaryBytes = new byte[100];
+            new Random().NextBytes(boundaryBytes);
+        }
         // A nested multipart part is read up to its own boundary; any other part is read up to the
         // enclosing one.
         ReadContent(multipartValidation ? boundaryBytes : expectedBoundary);
