@@ -320,9 +320,10 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
             byte[] allBytes = null;
             string[] replies = value.Split(';');
             string strReply;
+            int count = 0;
             for (int i = 0; i < replies.Length; i++)
             {
-                strReply = replies[i];
+                strReply = replies[i].Trim();
                 if (strReply != string.Empty)
                 {
                     // An entry id resolved for the text is preferred. Otherwise the text must be
@@ -341,6 +342,7 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
                     // again when read.
                     byte[] aBytes = AppendLengthPrefix(entryBytes);
                     allBytes = ByteUtil.Concat(allBytes, aBytes);
+                    count++;
                 }
             }
 
@@ -348,10 +350,10 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
             // existing reply-to stays as it was.
             if (allBytes != null && value != string.Empty)
             {
-                // The header is two 4-byte integers from BitConverter, the number of pieces from
-                // the split and the byte length of the joined entries. For example, two entries of
-                // 40 and 60 bytes give an 8-byte header followed by 100 bytes.
-                byte[] hBytes = ByteUtil.Concat(System.BitConverter.GetBytes(replies.Length), System.BitConverter.GetBytes(allBytes.Length));
+                // The header is two 4-byte integers from BitConverter, the number of entries built
+                // and the byte length of the joined entries. For example, two entries of 40 and 60
+                // bytes give an 8-byte header followed by 100 bytes.
+                byte[] hBytes = ByteUtil.Concat(System.BitConverter.GetBytes(count), System.BitConverter.GetBytes(allBytes.Length));
                 allBytes = ByteUtil.Concat(hBytes, allBytes);
                 PropertyItem propReplyTo = new PropertyItem(Constants.PidTagReplyRecipientEntries, allBytes);
                 Process(propReplyTo);
