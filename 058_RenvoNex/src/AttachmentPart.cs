@@ -70,7 +70,7 @@ internal class AttachmentPart : Attachment6, IMailItem, IBodyPart {
 			// Draft items become an embedded message named after the trimmed body text plus
 			// ".eml", replacing any content type read earlier.
 			if(atcmsg is DraftMailItem) {
-				cts = new RenvoNex.ContentType("messageImpl/rfc822");
+				cts = new RenvoNex.ContentType("message/rfc822");
 				if(atcmsg.GetSensitivity() != null && !string.IsNullOrEmpty(atcmsg.GetSensitivity().CharacterSet))
 					cts.CharSet = atcmsg.GetSensitivity().CharacterSet;
 				if(!string.IsNullOrEmpty(atcmsg.GetBody()))
