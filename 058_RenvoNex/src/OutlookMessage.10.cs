@@ -85,8 +85,6 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
                 len = 0;
                 while (len < end)
                 {
-                    if (len != 0)
-                        recstr += "; ";
                     size = BitConverter.ToInt32(rd, offset);
                     // A size outside 1..1000 is taken to mean two bytes of padding, so the size is
                     // read again two bytes later.
@@ -103,6 +101,8 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
                     string[] dest = subj.Split(new Char[] { (char)0x0 }, StringSplitOptions.RemoveEmptyEntries);
                     // When the name equals the address only one is shown; otherwise the result
                     // looks like "Ann <ann@x>".
+                    if (len != 0)
+                        recstr += "; ";
                     recstr += dest[0] == dest[2] ? dest[0] : string.Format("{0} <{1}>", dest[0], dest[2]);
                     offset += size;
                     len++;
