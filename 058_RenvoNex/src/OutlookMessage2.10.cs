@@ -82,8 +82,6 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         int count = BitConverter.ToInt32(data, 0);
         for (int index = 0; index < count; index++)
         {
-            if (index != 0)
-                result += "; ";
             try
             {
                 int length = BitConverter.ToInt32(data, offset);
@@ -102,6 +100,8 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                 string text = Encoding.Unicode.GetString(entry);
                 string[] parts = text.Split(new char[1], StringSplitOptions.RemoveEmptyEntries);
                 // The name is shown alone when parts 0 and 2 match, otherwise as "name <address>".
+                if (index != 0)
+                    result += "; ";
                 result += parts[0] == parts[2] ? parts[0] : string.Format("{0} <{1}>", parts[0], parts[2]);
                 offset += length;
             }
