@@ -169,9 +169,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 					case ContactKind2.Currency:
 					{
 						// Currency is stored as an integer scaled by 10000; "1.5" becomes 15000.
-						// It is parsed through float, so large or very precise amounts lose
-						// digits.
-						long value = (long)(float.Parse(text) * 10000f);
+						long value = (long)(decimal.Parse(text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands) * 10000m);
 						property = new PropertyValue(tag, BitConverter.GetBytes(value));
 						break;
 					}
