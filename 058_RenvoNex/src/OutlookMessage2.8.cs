@@ -154,7 +154,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         }
         else
         {
-            if (part.GetContentType().MediaType == "application/octet-stream" && part.GetName().EndsWith(".msg"))
+            if (part.GetContentType().MediaType == "application/octet-stream" && part.GetName() != null && part.GetName().EndsWith(".msg"))
             {
                 fileName = part.GetName().Replace(".eml", string.Empty);
             }
