@@ -33,26 +33,28 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
 
 	internal static void SaveWithRecipients(string fileName)
 	{
-		OutlookMessage message = OutlookMessage.FromString(fileName);
-		// Every storage level is rewritten: the message, then each recipient, then each
-		// attachment.
-		OutlookMessage.WriteStorageTree(message.GetTransportHeaders(), message.GetMapiProperties());
-
-		foreach (Recipient recipient in message.GetRecipients())
+		using (OutlookMessage message = OutlookMessage.FromString(fileName))
 		{
-			OutlookMessage.WriteStorageTree(recipient.PropertyStoreAccessor(), recipient.ExtendedProperties());
-		}
+			// Every storage level is rewritten: the message, then each recipient, then each
+			// attachment.
+			OutlookMessage.WriteStorageTree(message.GetTransportHeaders(), message.GetMapiProperties());
 
-		foreach (OutlookAttachment attachment in message.GetAttachments())
-		{
-			OutlookMessage.WriteStorageTree(attachment.GetAttachmentProperties(), attachment.GetProperties());
-		}
+			foreach (Recipient recipient in message.GetRecipients())
+			{
+				OutlookMessage.WriteStorageTree(recipient.PropertyStoreAccessor(), recipient.ExtendedProperties());
+			}
 
-		// The store support mask is set to a fixed value before saving; HasAttachmentFlag and the
-		// string writers read bit 0x40000 of this mask to choose the encoding.
-		MapiProperty supportMask = MapiProperty.CreateFromLong(ConstantHolder.StoreSupportMask, 265849);
-		message.GetMapiProperties().GetStore().Set(ConstantHolder.StoreSupportMask, supportMask);
-		message.SaveToStream(fileName + ".unicode.msg");
+			foreach (OutlookAttachment attachment in message.GetAttachments())
+			{
+				OutlookMessage.WriteStorageTree(attachment.GetAttachmentProperties(), attachment.GetProperties());
+			}
+
+			// The store support mask is set to a fixed value before saving; HasAttachmentFlag and the
+			// string writers read bit 0x40000 of this mask to choose the encoding.
+			MapiProperty supportMask = MapiProperty.CreateFromLong(ConstantHolder.StoreSupportMask, 265849);
+			message.GetMapiProperties().GetStore().Set(ConstantHolder.StoreSupportMask, supportMask);
+			message.SaveToStream(fileName + ".unicode.msg");
+		}
 	}
 
 	public static OutlookMessage FromStream(System.IO.Stream stream)
@@ -166,10 +168,13 @@ internal sealed partial class OutlookMessage : StringTableBase, IMessageComponen
 			throw new System.ArgumentException("Tag tye is not a string.");
 
 		// The store support mask decides the string width: without bit 0x40000 the value is
-		// written as an 8-bit ASCII string, with it as UTF-16.
+		// written as an 8-bit string in the message code page (UTF-8 as code page 1252, as it is
+		// read), with it as UTF-16.
 		if (!this.HasAttachmentFlag())
 		{
-			encoding = System.Text.Encoding.ASCII;
+			encoding = System.Text.Encoding.GetEncoding(CodePage);
+			if (encoding == System.Text.Encoding.UTF8)
+				encoding = System.Text.Encoding.GetEncoding(1252);
 			// The low 16 bits of the tag are replaced, so 0x0037001F becomes 0x0037001E here; the
 			// upper 16-bit property id is kept.
 			tag = (tag & 0xFFFF0000L) | 0x1E;
