@@ -254,10 +254,10 @@ internal sealed class GeoProperty
         {
             // A value that does not parse leaves the coordinate at 0, and a missing second part
             // leaves longitude at 0, so bad input never throws.
-            float.TryParse(texts[0], out this.latitude);
+            float.TryParse(texts[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.latitude);
             if (texts.Length > 1)
             {
-                float.TryParse(texts[1], out this.longitude);
+                float.TryParse(texts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.longitude);
             }
         }
     }
@@ -284,10 +284,8 @@ internal sealed class GeoProperty
 
     internal VCardProperty ToGeoProperty()
     {
-        // Float.ToString uses the current culture, so the decimal separator may be a comma, while
-        // parsing also follows the culture; text written under one culture may not read back under
-        // another.
-        string[] texts = new string[] { this.latitude.ToString(), this.longitude.ToString() };
+        // Writing and parsing use the invariant culture, so the decimal separator is always '.'.
+        string[] texts = new string[] { this.latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), this.longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         VCardProperty prop = new VCardProperty();
         prop.SetName("GEO");
         prop.SetEncodedValue(VCardProperty.JoinSemicolons(texts));
