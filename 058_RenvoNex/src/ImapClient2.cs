@@ -85,10 +85,10 @@ partial class ImapClient2 : SecureTransport
                 data = Encoding.UTF7.GetBytes(text.Substring(start, i - start));
                 ret.AppendFormat("&{0}", Encoding.ASCII.GetString(data).Replace('/', ',').Substring(1));
                 start = i;
+                // After a run, i already points past it, and that character is tested on the next
+                // pass like any other.
+                continue;
             }
-            // After a run, i already points past it and this step skips one more character. That
-            // character is not appended here, because the next flush or the final copy picks it up
-            // from start.
             i++;
         }
         if (start < text.Length)
@@ -241,7 +241,7 @@ partial class ImapClient2 : SecureTransport
 
 	internal ImapResponse RenameFolder(string refname, string mailbox)
 	{
-		return ReservedWordTables.SharedInstance15.SendCommand(qwh, String.Format("{0} {1}", ImapClient2.EncodeMailboxName(refname), ImapClient2.EncodeMailboxName(mailbox)), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance15.SendCommand(qwh, String.Format("\"{0}\" \"{1}\"", ImapClient2.EncodeMailboxName(refname), ImapClient2.EncodeMailboxName(mailbox)), timeoutMilliseconds);
 	}
 
 	internal ImapResponse SendIdCommand(int uid, string uidSet)
@@ -388,13 +388,13 @@ partial class ImapClient2 : SecureTransport
 	internal ImapResponse CopyRange(int fromUID, int toUID, string reqFlags)
 	{
 		string uidSet = String.Format("{0}:{1}", fromUID, toUID);
-		return ReservedWordTables.SharedInstance06.SendCommand(qwh, uidSet + " " + ImapClient2.EncodeMailboxName(reqFlags), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance06.SendCommand(qwh, uidSet + " \"" + ImapClient2.EncodeMailboxName(reqFlags) + "\"", timeoutMilliseconds);
 	}
 
 	internal ImapResponse CopyRangeByUid(string fromUID, string toUID, string reqFlags)
 	{
 		string uidSet = String.Format("{0}:{1}", fromUID, toUID);
-		return ReservedWordTables.SharedInstance06.SendCommand(qwh, true, uidSet + " " + ImapClient2.EncodeMailboxName(reqFlags), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance06.SendCommand(qwh, true, uidSet + " \"" + ImapClient2.EncodeMailboxName(reqFlags) + "\"", timeoutMilliseconds);
 	}
     
 	internal ImapFolder GetFolderByPath(string refname, string mailbox)
