@@ -427,6 +427,7 @@ internal class MailDispatcher : IDisposable
     {
         // this is main processing function .
         MailMessage2 mail = null;
+        int finishedNow = 0;
         try
         {
             try
@@ -533,12 +534,12 @@ internal class MailDispatcher : IDisposable
             // The count goes up even when cloning the session or disposing it throws, so
             // WaitForWorkers and the finish check cannot wait forever on a worker that failed
             // early.
-            Interlocked.Increment(ref this.finishedThreads);
+            finishedNow = Interlocked.Increment(ref this.finishedThreads);
         }
         lock (this.backgroundLock)
         {
             // only dispatch if it is the last thread to finish.
-            if (this.finishedThreads >= this.runningThreads)
+            if (finishedNow == this.runningThreads)
             {
                 OnProcessFinished();
             }
