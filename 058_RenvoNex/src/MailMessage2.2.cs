@@ -274,6 +274,10 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
             {
                 return false;
             }
+            finally
+            {
+                message.Dispose();
+            }
         }
         if (mediaType != "multipart/signed")
         {
