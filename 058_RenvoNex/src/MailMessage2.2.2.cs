@@ -290,6 +290,10 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
                 {
                     verified = false;
                 }
+                finally
+                {
+                    message.Dispose();
+                }
                 break;
             case "multipart/signed":
                 // A multipart/signed message with nothing after its headers has no parts to
