@@ -314,6 +314,10 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
             {
                 return false;
             }
+            finally
+            {
+                msg.Dispose();
+            }
         }
 
         if (mediaTypePkcs != "multipart/signed")
