@@ -113,20 +113,25 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
                 OutlookMessage.FromSourceWithFormat(this, AttachmentKind.Unicode).Save(stream);
                 return;
             }
-            try
+            using (MemoryStream output = new MemoryStream())
             {
-                OutlookMessage buffer = encoder.ToMessage();
-                // This is the mirror of the ANSI case: data already flagged Unicode is written as
-                // is, and anything else is copied before saving.
-                if (buffer.HasUnicodeFlag())
-                    buffer.Save(stream);
-                else
-                    buffer.CloneDeep().Save(stream);
-            }
-            catch (Exception)
-            {
-                // Same fallback as for ANSI MSG, but it builds a Unicode message.
-                OutlookMessage.FromSourceWithFormat(this, AttachmentKind.Unicode).Save(stream);
+                try
+                {
+                    OutlookMessage buffer = encoder.ToMessage();
+                    // This is the mirror of the ANSI case: data already flagged Unicode is written as
+                    // is, and anything else is copied before saving.
+                    if (buffer.HasUnicodeFlag())
+                        buffer.Save(output);
+                    else
+                        buffer.CloneDeep().Save(output);
+                }
+                catch (Exception)
+                {
+                    // Same fallback as for ANSI MSG, but it builds a Unicode message.
+                    output.SetLength(0);
+                    OutlookMessage.FromSourceWithFormat(this, AttachmentKind.Unicode).Save(output);
+                }
+                output.WriteTo(stream);
             }
         }
         else if (format == MailMessageSaveType.GetEmlx())
