@@ -161,23 +161,28 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
                 OutlookMessage2.ParseMessageWithOptions(this, ResultOrder.Unicode).SaveTo(stream);
                 return;
             }
-            try
+            using (MemoryStream buffer = new MemoryStream())
             {
-                OutlookMessage2 outlookMessage = this.BodyStream.ToMailItem();
-                // This is the reverse of the ANSI branch. An item that already has the Unicode
-                // flag is written directly, and any other item is deep-cloned first.
-                if (outlookMessage.HasUnicodeFlag())
+                try
                 {
-                    outlookMessage.SaveTo(stream);
+                    OutlookMessage2 outlookMessage = this.BodyStream.ToMailItem();
+                    // This is the reverse of the ANSI branch. An item that already has the Unicode
+                    // flag is written directly, and any other item is deep-cloned first.
+                    if (outlookMessage.HasUnicodeFlag())
+                    {
+                        outlookMessage.SaveTo(buffer);
+                    }
+                    else
+                    {
+                        outlookMessage.CloneDeep().SaveTo(buffer);
+                    }
                 }
-                else
+                catch (Exception)
                 {
-                    outlookMessage.CloneDeep().SaveTo(stream);
+                    buffer.SetLength(0);
+                    OutlookMessage2.ParseMessageWithOptions(this, ResultOrder.Unicode).SaveTo(buffer);
                 }
-            }
-            catch (Exception)
-            {
-                OutlookMessage2.ParseMessageWithOptions(this, ResultOrder.Unicode).SaveTo(stream);
+                buffer.WriteTo(stream);
             }
             return;
         }
