@@ -159,17 +159,22 @@ internal partial class EmailMessage : IDisposable, IMailItem, IAttachable, ISeri
                 OutlookMessage.FromMessageImplFormat(this, OutlookMessageFormat.Unicode).Save(stream);
                 return;
             }
-            try
+            using (MemoryStream buffer = new MemoryStream())
             {
-                OutlookMessage message = mapiProvider.ToMailMessage();
-                if (message.HasAttachmentFlag())
-                    message.Save(stream);
-                else
-                    message.ConvertToUnicode().Save(stream);
-            }
-            catch (Exception)
-            {
-                OutlookMessage.FromMessageImplFormat(this, OutlookMessageFormat.Unicode).Save(stream);
+                try
+                {
+                    OutlookMessage message = mapiProvider.ToMailMessage();
+                    if (message.HasAttachmentFlag())
+                        message.Save(buffer);
+                    else
+                        message.ConvertToUnicode().Save(buffer);
+                }
+                catch (Exception)
+                {
+                    buffer.SetLength(0);
+                    OutlookMessage.FromMessageImplFormat(this, OutlookMessageFormat.Unicode).Save(buffer);
+                }
+                buffer.WriteTo(stream);
             }
             return;
         }
