@@ -210,11 +210,12 @@ internal class ImapFetchParser
                         TokenEnumerator tokenizer = allTokens[i].Tokenize();
                         string[] tmp = new string[4];
                         // The first three tokens are "*", the sequence number and "FETCH"; tmp[1]
-                        // is the number. A non-numeric number skips the whole reply.
+                        // is the number. Another keyword, such as EXISTS or EXPUNGE, or a
+                        // non-numeric number skips the whole reply.
                         if (tokenizer.CopyTokens(3, tmp) == 3)
                         {
                             int number = 0;
-                            if (!NumberParser.TryParseInt(tmp[1], out number))
+                            if (!tmp[2].Equals("FETCH", StringComparison.OrdinalIgnoreCase) || !NumberParser.TryParseInt(tmp[1], out number))
                                 continue;
                             msg = new ImapMessage(number);
                         }
@@ -1029,8 +1030,9 @@ internal class ImapFetchParser
         long.TryParse(tokenizer.CurrentToken(), out size);
         curPart.SetSize(size);
 
-        // This compares against "messageImpl/rfc822".
-        if (curPart.GetContentType().MediaType.Equals("messageImpl/rfc822", StringComparison.OrdinalIgnoreCase))
+        // For message/rfc822, the nested envelope and body lists and the following token are
+        // skipped.
+        if (curPart.GetContentType().MediaType.Equals("message/rfc822", StringComparison.OrdinalIgnoreCase))
         {
             tokenizer.ScanToken();
             tokenizer.ScanToken();
@@ -1123,18 +1125,19 @@ internal class ImapFetchParser
         string s = string.Format(format, sequenceNumber, partNumber);
 
         string command = SendFetchCommand(connection, false, s);
-        // No PartialFetch here, so the body is taken from the first reply only; an empty reply
-        // array makes the index throw.
+        // The body is the first untagged reply, taken after the tagged completion has been read.
         ImapResponse[] bodyTokens = ReservedWordTables.SharedInstance14.ReadResponses(connection, command, fetchItems);
+        bodyTokens = PartialFetch(connection, bodyTokens, command);
+        string data = GetResponseData(bodyTokens, command);
 
-        if (string.IsNullOrEmpty(bodyTokens[0].Data()))
+        if (string.IsNullOrEmpty(data))
         {
             return new MemoryStream(new byte[0]);
         }
 
         // The raw text is turned into bytes as ASCII, which is lossless for Base64 and
         // quoted-printable. For other encodings, any non-ASCII characters become '?'.
-        byte[] stdin = Encoding.ASCII.GetBytes(bodyTokens[0].Data());
+        byte[] stdin = Encoding.ASCII.GetBytes(data);
 
         if (encoding != SyncState3.Base64 && encoding != SyncState3.QuotedPrintable)
         {
