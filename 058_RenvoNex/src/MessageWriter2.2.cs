@@ -607,7 +607,7 @@ internal abstract partial class MessageWriter2
         if (attachment.GetEmbeddedStorage().kqf())
         {
             // embedded message
-            contentType = "messageImpl/rfc822";
+            contentType = "message/rfc822";
 
             OutlookMessage embeddedMessage = OutlookMessage.Load(attachment.GetEmbeddedStorage());
             // The writer is picked by the embedded message's class, so nested items convert with
