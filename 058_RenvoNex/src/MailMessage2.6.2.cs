@@ -282,7 +282,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 		// attachments already held the base is "ATT00004".
 		string fileName = string.Format("ATT{0:D5}", Attachments2.Count + 1);
 
-		if (contentType.MediaType == null)
+		if (contentType == null || contentType.MediaType == null)
 		{
 			fileName += ".dat";
 			return fileName;
@@ -294,7 +294,7 @@ internal partial class MailMessage2 : IDisposable, IMailItem, IAttachmentHolder,
 		{
 			var ference = new Dictionary<string, int>(6);
 			ference.Add("application/octet-stream", 0);
-			ference.Add("messageImpl/rfc822", 1);
+			ference.Add("message/rfc822", 1);
 			ference.Add("text/plain", 2);
 			ference.Add("image/gif", 3);
 			ference.Add("image/png", 4);
