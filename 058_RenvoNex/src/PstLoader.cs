@@ -9,8 +9,10 @@ internal static class PstLoader
 {
 	public static PstFile OpenPstFile(string pstFile, string pstFileName)
 	{
-		// The file stream is handed on and not disposed here.
-		return ReadPstStream(new FileStream(pstFile, FileMode.Open, FileAccess.Read), pstFileName);
+		using (FileStream mboxStream = new FileStream(pstFile, FileMode.Open, FileAccess.Read))
+		{
+			return ReadPstStream(mboxStream, pstFileName);
+		}
 	}
 
 	public static PstFile ReadPstStream(Stream mboxrdDataStream, string pstFileName)
