@@ -132,9 +132,9 @@ internal sealed class JournalItem : IMessageSource
     }
     public void StartTime(DateTime value)
     {
-        if (value < endTime)
+        if (endTime != DateTime.MinValue && value > endTime)
         {
-            throw new ArgumentException("The start time should be greater than the end time.");
+            throw new ArgumentException("The end time should be greater than the start time.");
         }
 
         startTime = value;
@@ -148,14 +148,14 @@ internal sealed class JournalItem : IMessageSource
     }
     public void EndTime(DateTime value)
     {
-        if (value <= startTime)
+        if (value >= startTime)
         {
             endTime = value;
             duration = EndTime().Subtract(StartTime());
         }
         else
         {
-            throw new ArgumentException("The start time should be greater than the end time.");
+            throw new ArgumentException("The end time should be greater than the start time.");
         }
 
     }
@@ -244,9 +244,10 @@ internal static class MboxToPstConverter
 {
     public static PstFile ConvertMboxFile(string mboxFileName, string pstFileName)
     {
-        // The file stream opened here is handed to the stream overload, which passes it on to the
-        // reader.
-        return ConvertMboxStream(new FileStream(mboxFileName, FileMode.Open, FileAccess.Read), pstFileName);
+        using (FileStream mboxStream = new FileStream(mboxFileName, FileMode.Open, FileAccess.Read))
+        {
+            return ConvertMboxStream(mboxStream, pstFileName);
+        }
     }
     public static PstFile ConvertMboxStream(Stream mboxrdDataStream, string pstFileName)
     {
