@@ -247,7 +247,8 @@ internal class TableWriter
 
     /// <summary>
     /// Types 2, 3, 4, 10 and 11 are stored in the row, types 5, 6, 7, 20, 64 and 72 in the heap,
-    /// and other types in the heap up to 1000 bytes or in a sub-node above that.
+    /// type 13 (object) always in a sub-node, and other types in the heap up to 1000 bytes or in
+    /// a sub-node above that.
     /// </summary>
     private static ProcessPriority ClassifyType(int pt, int len)
     {
@@ -272,6 +273,9 @@ internal class TableWriter
 
             case 64:
                 return ProcessPriority.FixedSize;
+
+            case 13:
+                return ProcessPriority.SubNode;
 
             default:
                 // Example: a 1000-byte value goes to the heap, and a 1001-byte value gets its own
