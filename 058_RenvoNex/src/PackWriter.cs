@@ -285,6 +285,9 @@ internal class PackWriter
 			case 64:
 			case 72:
 				return ValueKind2.Fixed;
+			case 13:
+				// Object values always go into their own sub-node.
+				return ValueKind2.SubNode;
 			default:
 				// Values up to 1000 bytes stay on the heap; larger ones go into their own
 				// sub-node.
