@@ -147,6 +147,22 @@ namespace RenvoNex.Tests
         }
 
         [Fact]
+        public void FolderWithSpacesIsRenamedOverImap()
+        {
+            string id = Guid.NewGuid().ToString("N");
+            var imap = new ImapClient(Server.Host, Server.Imap, Server.User, Server.Password, ConnectionProtocols.None);
+            imap.Connect();
+            imap.Login();
+            imap.CreateFolder("old " + id);
+            imap.RenameFolder("old " + id, "new " + id);
+            var names = imap.GetFolderCollection().Select(f => f.Name).ToList();
+            imap.DeleteFolder(names.Contains("new " + id) ? "new " + id : "old " + id);
+            imap.Disconnect();
+            Assert.Contains("new " + id, names);
+            Assert.DoesNotContain("old " + id, names);
+        }
+
+        [Fact]
         public void SendToClosedPortFails()
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
