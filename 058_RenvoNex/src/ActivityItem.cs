@@ -111,15 +111,13 @@ internal sealed class ActivityItem : IMailAddressInfo
 
 	public void SetStartTime(DateTime value)
 	{
-		// This check rejects a start earlier than the current end, so only a start at or after the
-		// end is accepted.
-		if (value < endTime)
+		// Once an end time is set, a start later than it is rejected.
+		if (endTime != DateTime.MinValue && value > endTime)
 		{
-			throw new ArgumentException("The start time should be greater than the end time.");
+			throw new ArgumentException("The end time should be greater than the start time.");
 		}
 		startTime = value;
-		// Duration is recomputed from end minus start, so an accepted start after the end yields a
-		// negative span.
+		// Duration is recomputed from end minus start.
 		duration = GetEndTime().Subtract(value);
 	}
 
@@ -130,10 +128,10 @@ internal sealed class ActivityItem : IMailAddressInfo
 
 	public void SetEndTime(DateTime value)
 	{
-		// This check rejects an end later than the current start, mirroring the start setter.
-		if (value > startTime)
+		// This check rejects an end earlier than the current start, mirroring the start setter.
+		if (value < startTime)
 		{
-			throw new ArgumentException("The start time should be greater than the end time.");
+			throw new ArgumentException("The end time should be greater than the start time.");
 		}
 		endTime = value;
 		duration = GetEndTime().Subtract(GetStartTime());
