@@ -30,12 +30,17 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
         Stream responseStream = response.GetResponseStream();
         MemoryStream memStream = new MemoryStream();
 
-        while ((read = responseStream.Read(buffer, 0, buffer.Length)) > 0)
+        try
         {
-            memStream.Write(buffer, 0, read);
+            while ((read = responseStream.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                memStream.Write(buffer, 0, read);
+            }
         }
-
-        response.Close();
+        finally
+        {
+            response.Close();
+        }
         // Rewinds so the attachment is read from the first byte; the caller owns the returned
         // stream.
         memStream.Seek(0, SeekOrigin.Begin);
