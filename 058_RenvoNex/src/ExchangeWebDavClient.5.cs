@@ -107,7 +107,7 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
 			{
 				// DateTime.Parse uses the current culture and throws FormatException when the
 				// value is empty or unparsable.
-				DateTime date = DateTime.Parse(value);
+				DateTime date = DateTime.Parse(value).ToUniversalTime();
 				string dateValue = string.Format("CAST(\"{0}\" as 'dateTime')", date.ToString("yyyy-MM-ddTHH:mm:ssZ"));
 				switch (operatorName)
 				{
