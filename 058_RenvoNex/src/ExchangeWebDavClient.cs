@@ -133,11 +133,12 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
     public override void SetHost(string host)
     {
         this.mailboxUri = host;
+        this.rootFolder = null;
     }
 
     public override Folder GetRootFolder()
     {
-        // The root folder is loaded once on first use and then cached for the life of the client.
+        // The root folder is loaded once on first use and then cached until the host changes.
         return this.rootFolder ?? (this.rootFolder = this.LoadRootFolder());
     }
 
@@ -218,9 +219,10 @@ internal sealed partial class ExchangeWebDavClient : MailClientBase
             this.request.Headers.Add("Translate", "F");
             // The length is counted in UTF-8, the encoding the StreamWriter below writes.
             this.request.ContentLength = Encoding.UTF8.GetByteCount(xml);
-            StreamWriter writer = new StreamWriter(this.request.GetRequestStream());
-            writer.Write(xml);
-            writer.Close();
+            using (StreamWriter writer = new StreamWriter(this.request.GetRequestStream()))
+            {
+                writer.Write(xml);
+            }
             response = (HttpWebResponse)this.request.GetResponse();
             Stream stream = response.GetResponseStream();
             size = this.ReadTotalSize(stream);
