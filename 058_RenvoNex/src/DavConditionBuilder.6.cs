@@ -269,9 +269,9 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
         XmlDocument xmldoc = new XmlDocument();
         // With no resolver, external DTDs and entities are not fetched while loading.
         xmldoc.XmlResolver = null;
-        // LoadXml throws XmlException if the unmodified reply is not well-formed, so nothing is
+        // LoadXml throws XmlException if the rewritten reply is not well-formed, so nothing is
         // returned for a malformed reply.
-        xmldoc.LoadXml(txtContent);
+        xmldoc.LoadXml(strXMLContent);
         return memXMLStream;
     }
 
