@@ -77,9 +77,8 @@ internal sealed partial class DavConditionBuilder : ServiceClientBase
         if ((fieldKind >= 8) && (fieldKind <= 9))
         {
             // DateTime.Parse uses the current culture and throws FormatException on an empty or
-            // unparsable value. Its result is formatted with a literal Z suffix, and no UTC
-            // conversion is made.
-            date = System.DateTime.Parse(value);
+            // unparsable value. Its result is converted to UTC and formatted with a Z suffix.
+            date = System.DateTime.Parse(value).ToUniversalTime();
             dateLiteral = string.Format("CAST(\"{0}\" as 'dateTime')",
                 date.ToString("yyyy-MM-ddTHH:mm:ssZ"));
             switch (op)
