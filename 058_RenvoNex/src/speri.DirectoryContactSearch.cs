@@ -32,20 +32,21 @@ using RenvoNex.Implementation.Parsing.Outlook.Pst.Ndb.Structures;
 			httpWebRequest.Headers.Add("Translate", "f");
 			// Each Begin call is ended right away, so this blocks just like a synchronous call.
 			IAsyncResult asyncResult = httpWebRequest.BeginGetResponse(null, null);
-			HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.EndGetResponse(asyncResult);
-			Stream responseStream = httpWebResponse.GetResponseStream();
-			// The copy runs in 1024-byte chunks and stops on the first zero-length read. The
-			// caller's stream is left open and is not rewound.
-			byte[] array = new byte[1024];
-			asyncResult = responseStream.BeginRead(array, 0, array.Length, null, null);
-			int bytesRead = responseStream.EndRead(asyncResult);
-			while (bytesRead > 0)
-            {
-                A_1.Write(array, 0, bytesRead);
-                asyncResult = responseStream.BeginRead(array, 0, array.Length, null, null);
-                bytesRead = responseStream.EndRead(asyncResult);
-            }
-			responseStream.Close();
+			using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.EndGetResponse(asyncResult))
+			using (Stream responseStream = httpWebResponse.GetResponseStream())
+			{
+				// The copy runs in 1024-byte chunks and stops on the first zero-length read. The
+				// caller's stream is left open and is not rewound.
+				byte[] array = new byte[1024];
+				asyncResult = responseStream.BeginRead(array, 0, array.Length, null, null);
+				int bytesRead = responseStream.EndRead(asyncResult);
+				while (bytesRead > 0)
+				{
+					A_1.Write(array, 0, bytesRead);
+					asyncResult = responseStream.BeginRead(array, 0, array.Length, null, null);
+					bytesRead = responseStream.EndRead(asyncResult);
+				}
+			}
 		}
 		public void Query(string A_0, string A_1)
 		{
@@ -390,15 +391,21 @@ using RenvoNex.Implementation.Parsing.Outlook.Pst.Ndb.Structures;
 			Stream responseStream = httpWebResponse.GetResponseStream();
 			MemoryStream memoryStream = new MemoryStream();
             int num;
-			do
+			try
 			{
-				num = responseStream.Read(array, 0, array.Length);
-				// The final read returns 0 and writes nothing, so the buffer holds exactly the
-				// response body.
-				memoryStream.Write(array, 0, num);
+				do
+				{
+					num = responseStream.Read(array, 0, array.Length);
+					// The final read returns 0 and writes nothing, so the buffer holds exactly the
+					// response body.
+					memoryStream.Write(array, 0, num);
+				}
+				while (num >= 1);
 			}
-			while (num >= 1);
-			httpWebResponse.Close();
+			finally
+			{
+				httpWebResponse.Close();
+			}
 			// The stream is rewound so the MimePart reads from its start.
 			memoryStream.Seek(0L, SeekOrigin.Begin);
 			return new MimePart(memoryStream, name);
