@@ -86,13 +86,13 @@ static internal class RecurrenceBlobCodec
             {
                 // Number of exceptions
                 int exceptionCount = reader.ReadInt32();
-                // Each count is passed straight to ReadBytes as a byte count, so these bytes are
-                // skipped without being parsed.
-                reader.ReadBytes(exceptionCount);
+                // Each count is a number of four-byte dates, so these bytes are skipped without
+                // being parsed.
+                reader.ReadBytes(exceptionCount * 4);
 
                 // Number of modified or removed exceptions
                 exceptionCount = reader.ReadInt32();
-                reader.ReadBytes(exceptionCount);
+                reader.ReadBytes(exceptionCount * 4);
 
                 Int32 minutes = reader.ReadInt32();
                 DateTime startDt = new DateTime(1601, 1, 1);
@@ -154,7 +154,7 @@ static internal class RecurrenceBlobCodec
                 recurrenceEndDate = recurrenceRange.RRules.GetRule(0).GetUntilDate().AddDays(-1);
         }
 
-        // DateTime.MinValue makes the writer emit the 1525252320 placeholder in place of an end
+        // DateTime.MinValue makes the writer emit the 1525252319 placeholder in place of an end
         // date.
         if (recurrencePattern.EndType == RenvoNex.Outlook.OutlookRecurrenceEndType.NeverEnd)
             recurrenceEndDate = DateTime.MinValue;
@@ -339,7 +339,7 @@ static internal class RecurrenceBlobCodec
                 writer.Write((UInt32)minutes);
             }
             else
-                writer.Write(1525252320u);
+                writer.Write(1525252319u);
 
             if (A_2 != DateTime.MinValue)
             {
@@ -349,7 +349,7 @@ static internal class RecurrenceBlobCodec
                 writer.Write((UInt32)minutes);
             }
             else
-                writer.Write(1525252320u);
+                writer.Write(1525252319u);
 
             // Reader version 2
             writer.Write(12294);
@@ -359,7 +359,7 @@ static internal class RecurrenceBlobCodec
 
             // This stores the minutes after local midnight of the start date, so 09:30 local gives
             // 570. The midnight is built first, so it is built even when A_1 is MinValue.
-            start = new DateTime(A_1.Year, A_1.Month, A_1.Day, 0, 0, 0);
+            start = A_1.ToLocalTime().Date;
             if (A_1 != DateTime.MinValue)
             {
                 var minutes_timespan = (A_1.ToLocalTime() - start);
@@ -370,7 +370,7 @@ static internal class RecurrenceBlobCodec
             else
                 writer.Write(0u);
 
-            start = new DateTime(A_2.Year, A_2.Month, A_2.Day, 0, 0, 0);
+            start = A_2.ToLocalTime().Date;
             if (A_2 != DateTime.MinValue)
             {
                 var minutes_timespan = (A_2.ToLocalTime() - start);
@@ -408,6 +408,7 @@ static internal class RecurrenceBlobCodec
                 case 4:
                     return RenvoNex.Implementation.Parsing.Calendar.DayPosition.Fourth;
                 case 5:
+                case -1:
                     return RenvoNex.Implementation.Parsing.Calendar.DayPosition.Last;
             }
         }
