@@ -640,6 +640,7 @@ internal class ResponseParser
 		{
 			if (this.parser.currentCommand != command || this.parser.state == ResponseParser.ParseState.Closed)
 			{
+				this.responses = new System.Collections.ArrayList();
 				this.CompleteWithoutResult();
 				return;
 			}
