@@ -34,6 +34,7 @@ internal partial class ServerResponseReader
 		{
 			if ((object)this.owner.currentCommand != (object)command || this.owner.state == ServerResponseReader.ResponseState.Connected)
 			{
+				this.responses = new System.Collections.ArrayList();
 				this.Complete();
 				return;
 			}
