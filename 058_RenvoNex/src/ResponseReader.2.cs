@@ -424,6 +424,7 @@ internal class ResponseReader
         {
             if ((m_pop.m_response != response) || (m_pop.m_eState == ReadState.Complete))
             {
+                m_list = new ArrayList();
                 Complete();
                 return;
             }
