@@ -60,6 +60,19 @@ namespace RenvoNex.Tests
             Server.AssertSame(MailMessage.Load(path, format), "file " + format);
             File.Delete(path);
         }
+
+        [Fact]
+        public void ImportanceHeaderIsSavedToMsg()
+        {
+            string eml = "From: a@example.test\r\nTo: b@example.test\r\nSubject: s\r\nImportance: high\r\n\r\nbody\r\n";
+            var message = MailMessage.Load(new MemoryStream(Encoding.ASCII.GetBytes(eml)), MailMessageFormat.Eml);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".msg");
+            message.Save(path, MailMessageFormat.Msg);
+            var back = new RenvoNex.Outlook.OutlookMessage();
+            back.LoadFromFile(path);
+            Assert.Equal(RenvoNex.Outlook.OutlookImportance.High, back.Importance);
+            File.Delete(path);
+        }
     }
 
     public class OutlookFileTests
