@@ -16,5 +16,14 @@ namespace RenvoNex.Tests
             appointment.SaveAsiCalender(stream);
             Assert.Contains("LOCATION:Café Zürich", Encoding.UTF8.GetString(stream.ToArray()));
         }
+
+        [Fact]
+        public void JournalTakesStartThenLaterEnd()
+        {
+            var journal = new OutlookJournal();
+            journal.StartTime = new System.DateTime(2024, 3, 5, 9, 0, 0);
+            journal.EndTime = new System.DateTime(2024, 3, 5, 10, 30, 0);
+            Assert.Equal(System.TimeSpan.FromMinutes(90), journal.Duration);
+        }
     }
 }
