@@ -143,6 +143,8 @@ abstract class TreeWalker : IDisposable
         depth = 0;
         current.Node = node;
         current.State = VisitState.Ready;
+        current.Index = 0;
+        current.ChildCount = 0;
         root = node;
     }
     protected virtual bool ShouldEnter(TreeCursor node, int index)
@@ -423,6 +425,12 @@ abstract class TreeWalker : IDisposable
     }
     void MoveNext()
     {
+        // A root that is left has no parent or next node to move to, so the walk ends there.
+        if (depth == 0)
+        {
+            current.State = VisitState.Failed;
+            return;
+        }
         // The next node is read before Pop because Pop overwrites current with the parent frame.
         TreeCursor next = current.Node.NextSibling();
         Pop();
