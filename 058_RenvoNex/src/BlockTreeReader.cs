@@ -646,7 +646,7 @@ internal class BlockTreeReader
 						needsAlignmentByte = true;
 					}
 				}
-				else if (freeSpace > 2)
+				else if (freeSpace >= 2)
 				{
 					if (GetLastOffset() % 2 == 0)
 					{
