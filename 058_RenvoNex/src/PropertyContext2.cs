@@ -838,7 +838,7 @@ internal class PropertyContext2
                 // moved to an even offset.
                 if (fillPage)
                 {
-                    if (_freeSpace > 2)
+                    if (_freeSpace >= 2)
                     {
                         if (GetLastOffset() % 2 == 0)
                         {
