@@ -74,7 +74,7 @@ internal class LineWrappingWriter : AsyncOperationBase
 
     internal override IAsyncResult BeginWrite(AsyncCallback callback, object state)
     {
-        return BeginEncode(ContentTransferEncoding.SevenBit, callback, state);
+        return BeginEncode(ContentTransferEncoding.EightBit, callback, state);
     }
 
     internal override Stream EndWrite(IAsyncResult outerResult)
