@@ -127,8 +127,9 @@ internal class ReadOnlyStringDictionary : System.Collections.Specialized.StringD
 			string name = DateFormatter.itt(headerValue, ref startIndex, null);
 			if (string.IsNullOrEmpty(name))
 				throw new System.FormatException("Invalid character in header value.");
+			int nextSemicolon = headerValue.IndexOf(';', startIndex);
 			startIndex = headerValue.IndexOf('=', startIndex);
-			if ((startIndex < 0) || (++startIndex >= headerValue.Length))
+			if ((startIndex < 0) || (nextSemicolon >= 0 && nextSemicolon < startIndex) || (++startIndex >= headerValue.Length))
 				return;
 			if (!DateFormatter.itm(headerValue, ref startIndex, false))
 				throw new System.FormatException("Invalid character in header value.");
