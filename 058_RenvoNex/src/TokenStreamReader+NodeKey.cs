@@ -139,6 +139,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		awaitingEnd = false;
 		nestingDepth = 0;
 		stackOffset = 0;
+		ruleCount = 0;
 		if (ruleIndex != null)
 		{
 			ruleIndex.Clear();
