@@ -41,6 +41,13 @@ internal class InvalidLocaleException : Exception
         cultureName = info.GetString("cultureName");
     }
 
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+        base.GetObjectData(info, context);
+        info.AddValue("localeId", localeId);
+        info.AddValue("cultureName", cultureName);
+    }
+
     public InvalidLocaleException(string cultureName, string message)
         : base(message)
     {
