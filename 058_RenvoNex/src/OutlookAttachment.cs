@@ -22,14 +22,13 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         int flagCharSet = 0;
         Encoding charset = Encoding.ASCII;
         // An lcid of 0 leaves codePage untouched and the text as ASCII. A value that
-        // Encoding.GetEncoding rejects also falls back to ASCII, but codePage has already been set
-        // to it.
+        // Encoding.GetEncoding rejects also falls back to ASCII and leaves codePage untouched.
         if (lcid != 0)
         {
             try
             {
-                codePage = lcid;
                 charset = Encoding.GetEncoding(lcid);
+                codePage = lcid;
             }
             catch
             {
@@ -71,8 +70,8 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         {
             try
             {
-                codePage = document.CodePageValue;
                 charset = Encoding.GetEncoding(document.CodePageValue);
+                codePage = document.CodePageValue;
             }
             catch
             {
@@ -276,7 +275,7 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         if (filename == null)
             throw new ArgumentNullException("filename");
 
-        using (Stream file = File.OpenWrite(filename))
+        using (Stream file = File.Open(filename, FileMode.Create, FileAccess.Write))
             ((IOutlookAttachment)this).SaveToFile(file);
     }
 
@@ -462,6 +461,8 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
     private void SetAttachment(string filename, OutlookMessage2 document, int attachmentNumber, int stringFlags, Encoding charset, bool isInline)
     {
         EmbeddedMessage2 msg;
+        if (filename == null)
+            filename = string.Format("ATT{0:D5}.bin", attachmentNumber + 1);
         this.SetAttachment(filename, attachmentNumber, stringFlags, charset, isInline);
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_OBJECT_TYPE, 7L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_METHOD, 5L));
@@ -530,6 +531,10 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
 
     private void SetAttachment(string filename, int attachmentNumber, int stringFlags, Encoding charset, bool isInline)
     {
+        // A null name becomes "ATT" plus the attachment number plus one, padded to 5 digits. For
+        // example, number 0 gives "ATT00001.bin".
+        if (filename == null)
+            filename = string.Format("ATT{0:D5}.bin", attachmentNumber + 1);
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_NUM, (long)attachmentNumber));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ACCESS, 2L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ACCESS_LEVEL, 0L));
@@ -553,10 +558,6 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_STORE_SUPPORT_MASK, size));
 
         string extension = string.Empty;
-        // A null name becomes "ATT" plus the attachment number plus one, padded to 5 digits. For
-        // example, number 0 gives "ATT00001.bin".
-        if (filename == null)
-            filename = string.Format("ATT{0:D5}.bin", attachmentNumber + 1);
 
         string[] fileNameParts = filename.Split(new char[] { '.' });
         // The extension is the text after the last dot. A name with no dot gives the whole name as
