@@ -73,6 +73,19 @@ namespace RenvoNex.Tests
             Assert.Equal(RenvoNex.Outlook.OutlookImportance.High, back.Importance);
             File.Delete(path);
         }
+
+        [Fact]
+        public void LongBodyWithBareLineFeedsKeepsItsLines()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml");
+            string line = new string('x', 99);
+            File.WriteAllText(path, "From: sender@example.test\nTo: one@example.test\nSubject: long\nContent-Type: text/plain\n\n"
+                + string.Concat(Enumerable.Repeat(line + "\n", 200)));
+            string[] lines = MailMessage.Load(path, MailMessageFormat.Eml).BodyText.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            File.Delete(path);
+            Assert.Equal(200, lines.Length);
+            Assert.All(lines, l => Assert.Equal(line, l));
+        }
     }
 
     public class OutlookFileTests
