@@ -343,7 +343,7 @@ internal static class MessageFlagSerializer
 			// leaves half a character.
 			Buffer.BlockCopy(bytes, 0, array, 12, Math.Min(bytes.Length, 512));
 		}
-		DateTime baseTime = new DateTime(1601, 1, 1).ToUniversalTime();
+		DateTime baseTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		if (request.StartDate() != DateTime.MinValue)
 		{
 			// Dates are stored as whole minutes since 1601-01-01 UTC and truncated toward zero, so
@@ -404,7 +404,7 @@ internal static class MessageFlagSerializer
 			}
 			else
 			{
-				DateTime dateTime = new DateTime(1601, 1, 1).ToUniversalTime();
+				DateTime dateTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 				request.StartDate(dateTime.AddMinutes(num2).ToLocalTime());
 			}
 		}
@@ -417,7 +417,7 @@ internal static class MessageFlagSerializer
 			}
 			else
 			{
-				DateTime dateTime = new DateTime(1601, 1, 1).ToUniversalTime();
+				DateTime dateTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 				request.DueDate(dateTime.AddMinutes(num2).ToLocalTime());
 			}
 		}
@@ -434,7 +434,7 @@ internal static class MessageFlagSerializer
 				}
 				else
 				{
-					DateTime dateTime = new DateTime(1601, 1, 1).ToUniversalTime();
+					DateTime dateTime = new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 					request.CloseDate(dateTime.AddMinutes(num3).ToLocalTime());
 				}
 			}
