@@ -28,13 +28,13 @@ internal sealed class MsgPropertyStore : StringTableBase
         }
 
         // The three fixed streams must exist before SetProperty, AddGuid or AddString run, since
-        // those call Get on them directly. When no string data is given, the name stream holds a
-        // single zero byte.
+        // those call Get on them directly. When no string data is given, the name stream starts
+        // empty.
         this.GetStore().Add(0x20102L, new MapiProperty(0x20102L, bytes));
         // Stream with property entries
         this.GetStore().Add(0x30102L, new MapiProperty(0x30102L, entryData));
         // Stream with string names
-        this.GetStore().Add(0x40102L, stringData != null ? new MapiProperty(0x40102L, stringData) : new MapiProperty(0x40102L, new byte[1]));
+        this.GetStore().Add(0x40102L, stringData != null ? new MapiProperty(0x40102L, stringData) : new MapiProperty(0x40102L, new byte[0]));
 
         // Entry streams
         foreach (HeaderField propertyValue in namedProperties.Values)
