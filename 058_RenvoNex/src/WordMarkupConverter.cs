@@ -593,8 +593,8 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         while (enumerator.MoveNext())
         {
             TextCursor cursor = enumerator.View;
-            // A text piece is written, and then the payload switch below runs for every cursor. A
-            // cursor that is neither a line break nor a tab ends with more spaces.
+            // A text piece is written and the loop moves on; the payload switch below runs only for
+            // whitespace cursors. A cursor that is neither a line break nor a tab ends with spaces.
             if (!cursor.IsSmall())
             {
                 if (cursor.Payload() == FlagMask.Nbsp)
@@ -616,6 +616,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 {
                     writer.WriteChars(cursor.Buffer(), cursor.Offset(), cursor.Length(), format);
                 }
+                continue;
             }
             FlagMask kind = cursor.Payload();
             if (kind == FlagMask.NewLine)
