@@ -127,6 +127,7 @@ internal class EncodedWordEncoder : Base64Transform
 		{
 			this._bEOSChunckAdded = false;
 			this._offsetStored = 0;
+			this._postHandlerOffSet = 0;
 			this._bFirstLine = true;
 			this._bStayBase64 = false;
 			this._bHoldSelf = false;
