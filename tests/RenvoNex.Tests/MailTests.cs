@@ -117,6 +117,15 @@ namespace RenvoNex.Tests
         }
 
         [Fact]
+        public void OutlookMessageKeepsEachReplyToAddress()
+        {
+            var item = new RenvoNex.Outlook.OutlookMessage();
+            item.LoadMailMessage(Server.Build("reply to"));
+            item.ReplyTo = "first@example.test;;second@example.test";
+            Assert.Equal("first@example.test; second@example.test", item.ReplyTo);
+        }
+
+        [Fact]
         public void OutlookFileAddsAFolderAndAMessage()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pst");
