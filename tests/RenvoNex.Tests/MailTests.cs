@@ -126,6 +126,15 @@ namespace RenvoNex.Tests
         }
 
         [Fact]
+        public void OutlookMessageKeepsNonAsciiPlainBody()
+        {
+            var item = new RenvoNex.Outlook.OutlookMessage();
+            item.LoadMailMessage(Server.Build("plain body"), false);
+            item.SetBodyContent("Gr\u00fc\u00dfe", RenvoNex.Outlook.OutlookContentType.PlainText);
+            Assert.EndsWith("Gr\u00fc\u00dfe", item.Body);
+        }
+
+        [Fact]
         public void OutlookFileAddsAFolderAndAMessage()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pst");
