@@ -5,7 +5,7 @@ internal class UnquotedImapFolderReader : ImapFolderReader
 		string text = session.ReadBuffer().uev();
 		session.gze().xjt(text);
 		session.gze().xjt((byte)32);
-		session.gze().xjt(ImapCommandBytes.ExamineKeyword);
+		session.gze().xjt(ImapCommandBytes.SelectKeyword);
 		session.gze().xjt((byte)32);
 		session.gze().xjt(folderName);
 		session.gze().xjt(ImapCommandBytes.CrLfBytes);
