@@ -62,6 +62,7 @@ internal class VariantTypeInfo
             case "ui1":
                 return ContactKind2.Short;
             case "ui2":
+            case "i4":
             case "int":
                 return ContactKind2.Long;
             // "ui4" needs LongLong because values above the signed 32-bit maximum would not fit in
