@@ -462,7 +462,7 @@ class PropertyWriter
 			bool found = false;
 			foreach (NamedPropertyEntry entry in list)
 			{
-				if (entry.Id2 == msgProp2.Id2 && entry.GetIsNamed() == 0)
+				if (entry.Id2 == msgProp2.Id2 && entry.GetIsNamed() == 0 && guidTable.ResolveGuid(entry.TypeCode - 3) == msgProp2.GetPropertySetId())
 				{
 					// The new tag's high word is 32768 plus the index slot and its low word is the
 					// property's Id(). Example: slot 2 gives high word 0x8002.
@@ -864,6 +864,8 @@ class PropertyWriter
 		// The bucket record for a named entry stores the CRC32 of the UTF-16 name. The index entry
 		// itself stores the name's byte offset.
 		byte[] record = index.BuildEntryRecord(nameTable.ComputeNameHash(name), 1, guidIndex, position);
+		// The bucket is chosen from the name hash, not from the offset kept in the index entry.
+		tag = ByteUtil.Combine((ushort)(4096 + (nameTable.ComputeNameHash(name) ^ (uint)((guidIndex << 1) | 1) & 0xFFFF) % 251), (ushort)258);
 		AppendData(tag, record);
 	}
 }//end of class PropertyWriter
