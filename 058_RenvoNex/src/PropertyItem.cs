@@ -439,7 +439,7 @@ internal class PropertyItem
 		case Int16Kind:
 			return ReadInt16().ToString();
 		case FileTimeKind:
-			return ReadInt64().ToString();
+			return ReadInt32().ToString();
 		case BooleanKind:
 			return ReadBoolean().ToString();
 		case Int64Kind:
