@@ -533,6 +533,10 @@ internal class EscapeDecoder
                 while (CharClassifier.HasFlagTwo(CharClassifier.GetCharFlags(charBuffer[position])));
                 writer.WriteChars(charBuffer, start, position - start, fallback);
             }
+            else
+            {
+                position++;
+            }
             charOffset = position;
             charCount -= position - start;
         }
@@ -892,7 +896,7 @@ internal class EscapeDecoder
 
         public bool ReadTokenIf(bool condition)
         {
-            return owner.NextToken();
+            return condition && owner.NextToken();
         }
 
         public void Reset()
