@@ -704,8 +704,11 @@ internal class ChunkDecoder
 				while (CharClassifier.HasSpaceFlag(CharClassifier.GetCharFlags(c)));
 				sink.WriteChars(chars, start, pos - start, format);
 			}
-			// A '\0' matching no branch leaves pos unchanged, so charCount drops by zero at that
-			// point.
+			else
+			{
+				// A '\0' in the text is skipped without being written.
+				c = chars[++pos];
+			}
 			charStart = pos;
 			charCount -= pos - start;
 		}
