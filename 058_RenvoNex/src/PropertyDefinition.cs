@@ -60,6 +60,7 @@ internal class PropertyDefinition
         if (replaced)
         {
             this.localName = this.localName.Replace("xxx0", "0x");
+            this.innerXml = this.innerXml.Replace(":xxx0", ":0x");
         }
     }
     
@@ -234,9 +235,8 @@ internal class PropertyDefinition
         propertyTags.Add(new DavProperty("callbackphone", "urn:schemas:contacts:"), 973209630L);
         propertyTags.Add(new DavProperty("othermobile", "urn:schemas:contacts:"), 975044638L);
         propertyTags.Add(new DavProperty("organizationmainphone", "urn:schemas:contacts:"), 978780190L);
-        // "o" and "computernetworkname" map to the same tag, so both names write to one property.
         propertyTags.Add(new DavProperty("o", "urn:schemas:contacts:"), 974520350L);
-        propertyTags.Add(new DavProperty("computernetworkname", "urn:schemas:contacts:"), 974520350L);
+        propertyTags.Add(new DavProperty("computernetworkname", "urn:schemas:contacts:"), 977862686L);
         propertyTags.Add(new DavProperty("mailingcountry", "urn:schemas:contacts:"), 975568926L);
         propertyTags.Add(new DavProperty("customerid", "urn:schemas:contacts:"), 977928222L);
         propertyTags.Add(new DavProperty("department", "urn:schemas:contacts:"), 974651422L);
