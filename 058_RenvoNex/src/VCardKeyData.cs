@@ -57,7 +57,8 @@ internal sealed class VCardKeyData
 		{
 			throw new ArgumentNullException("properties");
 		}
-		// Null or empty keys write nothing; CLASS is read but never written back.
+		// KEY is written back as base64 and CLASS as it was read; a null or empty value writes
+		// nothing.
 		if (!string.IsNullOrEmpty(this.key))
 		{
 			ContentLine keyLine = new ContentLine();
@@ -65,6 +66,13 @@ internal sealed class VCardKeyData
 			keyLine.EncodingKind = ValueEncoding.Base64;
 			keyLine.Content = this.key;
 			properties.SetHeader("KEY", keyLine);
+		}
+		if (!string.IsNullOrEmpty(this.className))
+		{
+			ContentLine classLine = new ContentLine();
+			classLine.Name = "CLASS";
+			classLine.Content = this.className;
+			properties.SetHeader("CLASS", classLine);
 		}
 	}
 }
