@@ -45,8 +45,8 @@ internal sealed class MimeKeyInfo
     #region Internal methods....
 
     /// <summary>
-    /// Writes KEY as a Base64 entry and replaces any KEY already present; a null or empty key
-    /// leaves the document untouched.
+    /// Writes KEY as a Base64 entry and CLASS as it was read, replacing any already present; a
+    /// null or empty value writes nothing.
     /// </summary>
     internal void SaveTo(VCardDocument properties)
     {
@@ -59,6 +59,14 @@ internal sealed class MimeKeyInfo
             property.TransferEncoding = ContentTransferEncoding.Base64;
             property.Value = this.m_key;
             properties["KEY"] = property;
+        }
+
+        if (!string.IsNullOrEmpty(this.m_class))
+        {
+            ContentLine classProperty = new ContentLine();
+            classProperty.Name = "CLASS";
+            classProperty.Value = this.m_class;
+            properties["CLASS"] = classProperty;
         }
     }
 
