@@ -472,11 +472,13 @@ internal class EmailMessage
 
         var operation = new AsyncOperationResult(this, state, callback);
         // When the content stream is obtained synchronously the callback returns early, so the
-        // stream is closed here instead. The operation is returned without CompleteWithResult
-        // being called on this path.
+        // stream is closed and the operation completed here instead.
         IAsyncResult inner = stream.BeginGetContentStream(new AsyncCallback(this.OnSendCompleted), new AsyncSendState(stream, operation));
         if (inner.CompletedSynchronously)
+        {
             stream.EndGetContentStream(inner).Close();
+            operation.CompleteWithResult(null);
+        }
 
         return operation;
     }
@@ -632,6 +634,9 @@ internal class EmailMessage
 
         if (this.Bcc.Count < 1)
             result.Remove(AttributeKeys.GetKey(SearchScope.Bcc));
+
+        if (this.To.Count < 1)
+            result.Remove(AttributeKeys.GetKey(SearchScope.To));
 
         // The Sensitivity header is written only for a value other than None; a stored value that
         // is not an AnnotationCollection also reads back as None and is dropped.
