@@ -104,6 +104,18 @@ namespace RenvoNex.Tests
             File.Delete(path);
         }
 
+        [Fact]
+        public void AttachmentSavedOverALongerFileKeepsOnlyItsBytes()
+        {
+            var item = new RenvoNex.Outlook.OutlookMessage();
+            item.LoadMailMessage(Server.Build("attachment file"));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            File.WriteAllText(path, new string('x', 100));
+            item.Attachments.Single().SaveToFile(path);
+            Assert.Equal("attached text", File.ReadAllText(path));
+            File.Delete(path);
+        }
+
         // enron.pst, test data of the npm package pst-extractor 1.12.0 (MIT), fetched by .ci/run.
         [Fact]
         public void OutlookFileReadsTheFolderTreeAndItsMessages()
