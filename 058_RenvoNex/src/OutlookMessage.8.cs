@@ -28,8 +28,8 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 
 		string body = calendarEvent.Description() == null
             ? string.Empty : calendarEvent.Description().Value();
-		// Only the uppercase "\N" escape becomes a line break. A lowercase "\n" is left as it is.
-		body = body.Replace("\\N", "\r\n").Replace("\\,", ",").Replace("\\;", ";");
+		// Both the uppercase "\N" and the lowercase "\n" escapes become a line break.
+		body = body.Replace("\\N", "\r\n").Replace("\\n", "\r\n").Replace("\\,", ",").Replace("\\;", ";");
 
 		PropertyList attendees = calendarEvent.GetProperties("ATTENDEE");
 
@@ -320,9 +320,9 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 			int at = fileName.IndexOf("@");
 			string name = at > 0 ? fileName.Substring(0, at) : fileName;
 			parts = name.Split('.');
-			// The extension taken is the second dot segment. For "a.b.c" that is "b", not "c".
+			// The extension taken is the last dot segment. For "a.b.c" that is "c".
 			if (parts.Length - 1 > 0)
-				extension = parts[1];
+				extension = parts[parts.Length - 1];
 
 			attachment.Process(PropertyItem.CreateFromBytes(Constants.AttachContentId + typeOffset, encoding.GetBytes(fileName)));
 			attachment.Process(PropertyItem.CreateFromLongPair(924057603L, 4L, 0L));
