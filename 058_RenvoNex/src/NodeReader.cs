@@ -731,7 +731,7 @@ internal class NodeReader
                 {
                     // A fill write pads the block to the full size. An odd data end first gets one
                     // pad byte so the offset table starts on an even position.
-                    if (this.freeSpace > 2)
+                    if (this.freeSpace >= 2)
                     {
                         if ((this.DataEnd() % 2) != 0)
                         {
