@@ -114,9 +114,7 @@ internal class ContactExporter : MessageConverter
         cpos = bodyHtml.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
 
         var bodyHtmlEx = new StringBuilder(1024);
-        // The test is cpos > 0, not >= 0, so a body tag at index 0 also falls to the else branch
-        // and the fields are prepended instead.
-        if (cpos > 0)
+        if (cpos >= 0)
         {
             // tagEnd is the first '>' after "<body", so the field block goes just after the
             // opening tag, ahead of any existing content. If no '>' follows, tagEnd is -1, the
