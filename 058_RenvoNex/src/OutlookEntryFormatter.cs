@@ -176,9 +176,9 @@ class OutlookEntryFormatter : MessageWriter2
         string body = message.GetHtmlBody();
 
         int bodyIndex = body.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-        // The summary goes just after the opening body tag. A "<body" at index 0, or no body tag
-        // at all, makes the summary a plain prefix of the whole HTML instead.
-        if (bodyIndex > 0)
+        // The summary goes just after the opening body tag. No body tag makes the summary a plain
+        // prefix of the whole HTML instead.
+        if (bodyIndex >= 0)
         {
             StringBuilder html = new StringBuilder(1024);
             int tagEnd = body.IndexOf(">", bodyIndex);
