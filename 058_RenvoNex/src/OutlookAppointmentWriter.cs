@@ -200,9 +200,7 @@ internal class OutlookAppointmentWriter : MessageConverter
         base.ApplyBody(self, msg);
         string utf8Body = self.HtmlBody;
         int eidx = utf8Body.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
-        // Only a "<body" found after position 0 counts; at index 0 the summary is simply
-        // prepended.
-        if (eidx > 0)
+        if (eidx >= 0)
         {
             StringBuilder head = new StringBuilder(1024);
             int addIndex = utf8Body.IndexOf(">", eidx);
