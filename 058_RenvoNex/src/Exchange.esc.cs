@@ -163,7 +163,7 @@ internal sealed partial class DirectoryContactSearch : MailStoreClient {
             case internalDate:
             case sentDate:
 
-                DateTime date = DateTime.Parse(value);
+                DateTime date = DateTime.Parse(value).ToUniversalTime();
                 string valueEncoded = string.Format("CAST(\"{0}\" as 'dateTime')", date.ToString("yyyy-MM-ddTHH:mm:ssZ"));
 
                 switch (oper)
