@@ -30,9 +30,9 @@ internal class MeetingRequestConverter :
         if (A_0.GetMessageClass() == "IPM.Schedule.Meeting.Request")
         {
             outlookMessage = new EmailMessage();
-            base.ApplyMessageFields(outlookMessage, A_0);
+            this.ApplyMessageFields(outlookMessage, A_0);
             base.ApplyRecipients(outlookMessage, A_0);
-            base.ApplyBody(outlookMessage, A_0);
+            this.ApplyBody(outlookMessage, A_0);
             base.ApplyAttachments(outlookMessage, A_0);
             MapiAppointment appointmentObject;
             appointmentObject = ((MapiAppointment)A_0.GetMessageImpl());
@@ -63,6 +63,7 @@ internal class MeetingRequestConverter :
 
     protected override void ApplyMessageFields(EmailMessage A_0, OutlookMessage A_1)
     {
+        base.ApplyMessageFields(A_0, A_1);
         if (A_1.GetSubject() != null)
         {
             A_0.SetMessageId(A_1.GetSubject());
