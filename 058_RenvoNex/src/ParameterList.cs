@@ -38,7 +38,7 @@ internal class ParameterList
             icals.Add(copy.Clone());
         }
         if (deepCopy)
-            icals = new ArrayList();
+            icals = new ArrayList(icals);
     }
 
     /// <summary>
