@@ -114,9 +114,9 @@ internal sealed class Photo
 		{
 			return;
 		}
-		// Matching is case-insensitive through ToUpper. An unlisted name leaves format Unknown but
+		// Matching is case-insensitive through ToUpperInvariant. An unlisted name leaves format Unknown but
 		// keeps typeName.
-		switch (typeName.ToUpper())
+		switch (typeName.ToUpperInvariant())
 		{
 		case "GIF":
 			format = TextEncoding.Gif;
@@ -240,10 +240,10 @@ internal sealed class Photo
 	{
 		VCardProperty property = new VCardProperty();
 		property.SetName(version);
-		string value = $"TYPE={FormatName(format)}";
+		string value = FormatName(format);
 		if (!string.IsNullOrEmpty(value))
 		{
-			property.SetValues(new string[1] { value });
+			property.SetValues(new string[1] { $"TYPE={value}" });
 		}
 		// The reference kind is set before the value, matching the order the constructor reads
 		// them in.
@@ -255,9 +255,9 @@ internal sealed class Photo
 		else
 		{
 			// Inline data is marked Base64, and the bytes go back to text through the property's
-			// charset, so data must be set whenever Encoding is Inline.
+			// charset; inline data that is not set is written as empty content.
 			property.SetTransferEncoding(RetryPolicy3.Base64);
-			property.SetEncodedValue(property.GetCharset().GetString(data));
+			property.SetEncodedValue(property.GetCharset().GetString(data ?? new byte[0]));
 		}
 		return property;
 	}
