@@ -25,7 +25,7 @@ internal class PickupDirectoryTransport : SmtpTransport
             }
             catch
             {
-                if (attempts == 1)
+                if (attempts == 0)
                 {
                     throw;
                 }
