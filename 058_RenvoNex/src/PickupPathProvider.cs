@@ -7,7 +7,10 @@ internal sealed class PickupPathProvider {
         if (registryKey == null) {
             throw new ProtocolException("Unable to determine pickup directory. Please specify it manually.");
         }
-        string stringValue = (registryKey.GetValue("PathWWWRoot") as string);
+        string stringValue;
+        using (registryKey) {
+            stringValue = (registryKey.GetValue("PathWWWRoot") as string);
+        }
         if (stringValue == null || stringValue.Length == 0) {
             throw new ProtocolException("Unable to determine pickup directory. Please specify it manually.");
         }
