@@ -197,7 +197,10 @@ internal partial class Pop3Client : NetworkRequest
             // The greeting is read with no command sent, which keeps the reader in step before the
             // capability request.
             Pop3Response pop3Response = reader.StartCommand(null).ReadResponse();
-            pop3Response.IsSuccess();
+            if (!pop3Response.IsSuccess())
+            {
+                throw new Pop3Exception("Connection error:" + pop3Response.ResponseText());
+            }
         }
 
         // If the server returns no capability lines, the advertised methods are left as they were
@@ -359,7 +362,10 @@ internal partial class Pop3Client : NetworkRequest
             {
                 credential = mechanism.Authenticate(pop3Response.ResponseText(), null, this);
                 pop3Response = Pop3Protocol.AuthContinue.SendData(this, credential.Data);
-                pop3Response.IsSuccess();
+                if (!pop3Response.IsSuccess())
+                {
+                    return false;
+                }
             }
             return true;
         }
