@@ -7,7 +7,7 @@ using System.Threading;
 
 internal sealed partial class Pop3Client : TransportClient
 {
-	private const int DefaultPort = 143;
+	private const int DefaultPort = 110;
 
 	private bool m_isDisposed;
 
