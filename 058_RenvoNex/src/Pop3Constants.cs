@@ -93,7 +93,7 @@ internal sealed class Pop3Constants
 		PassVerb = new byte[4] { 80, 65, 83, 83 };
 		ApopVerb = new byte[4] { 65, 80, 79, 80 };
 		NoopVerb = new byte[4] { 78, 79, 79, 80 };
-		ResetVerb = new byte[5] { 82, 69, 83, 69, 84 };
+		ResetVerb = new byte[4] { 82, 83, 69, 84 };
 		DeleteVerb = new byte[4] { 68, 69, 76, 69 };
 		StatVerb = new byte[4] { 83, 84, 65, 84 };
 		ListVerb = new byte[4] { 76, 73, 83, 84 };
