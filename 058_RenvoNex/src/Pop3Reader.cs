@@ -232,7 +232,7 @@ internal class Pop3Reader
 
             while (bufferPos != this.receivedBytes)
             {
-                int num = this.reader.ParseBuffer(this.reader.buffer, bufferPos, this.receivedBytes - bufferPos, true);
+                int num = this.reader.ParseBuffer(this.reader.buffer, bufferPos, this.receivedBytes - bufferPos, !this.continueOnNoData);
 
                 for (int i = bufferPos; i < bufferPos + num; i++)
                 {
@@ -256,8 +256,14 @@ internal class Pop3Reader
                         return false;
                     }
                 }
+                else if (this.reader.readState == ReadState.ContinueFlag)
+                {
+                    this.messageContent.Add(new Pop3Response(this.reader.command.GetCommandString(), this.reader.statusCode, this.messageLine.ToString(0, this.messageLine.Length - 2)));
+                    this.messageLine = new System.Text.StringBuilder();
+                }
                 else if (this.reader.readState == ReadState.Done)
                 {
+                    this.messageContent.Add(new Pop3Response(this.reader.command.GetCommandString(), this.reader.statusCode, this.messageLine.ToString(0, this.messageLine.Length - 2)));
                     this.reader.stream.Unread(this.reader.buffer, bufferPos, this.receivedBytes - bufferPos);
                     this.InvokeCallback();
                     return false;
