@@ -18,13 +18,13 @@ internal class Pop3ResponseParser
 		Pop3MessageInfoCollection pop3MessageInfoCollection = new Pop3MessageInfoCollection();
 		if (responses[0].rny() != Pop3StatusCode.Ok)
 		{
-			return null;
+			return pop3MessageInfoCollection;
 		}
-		// Only a status line and a terminator means an empty listing, and null is returned rather
-		// than an empty collection.
+		// Only a status line and a terminator means an empty listing, and an empty collection is
+		// returned.
 		if (responses.Length <= 2)
 		{
-			return null;
+			return pop3MessageInfoCollection;
 		}
 		// The first reply is the status and the last the terminator, so only the lines between
 		// them are parsed.
