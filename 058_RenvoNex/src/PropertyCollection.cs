@@ -14,8 +14,8 @@ internal sealed class PropertyCollection : ItemCollection4
 		// A null or empty input yields an empty collection, never null.
 		if(A_0==null || A_0.Length==0)
 			return rdcl;
-		// Any exception ends the loop silently, so the result holds the readers added before the
-		// failing record.
+		// Any exception ends the loop and propagates to the caller, so no partial collection is
+		// returned.
 		try
 		{
 			foreach(DavResponse node in A_0)
@@ -27,6 +27,7 @@ internal sealed class PropertyCollection : ItemCollection4
 		}
 		catch
 		{
+			throw;
 		}
 		return rdcl;
 	}
