@@ -396,6 +396,7 @@ internal class PropertyContext2
         if (page.Index > Type - 1)
         {
             reference = CreateNodeFor(null, pageBytes);
+            Type++;
         }
         else
         {
@@ -437,6 +438,10 @@ internal class PropertyContext2
         if (writeToStream)
         {
             WritePage(_activePage, true);
+        }
+        else
+        {
+            WritePage(_activePage, false);
         }
 
         // Runs even when writeToStream is false, so the map page is always written out here.
