@@ -174,7 +174,7 @@ internal class PropertyDefinition
         }
         else if (valueType == 30 || valueType == 4126)
         {
-            property = new PropertyValue(tag, Encoding.ASCII.GetBytes(value));
+            property = new PropertyValue(tag, Encoding.Default.GetBytes(value));
         }
         else if (valueType == 64)
         {
