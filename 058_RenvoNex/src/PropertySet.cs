@@ -54,7 +54,7 @@ internal class PropertySet : StreamBackedEntry
 		bool zeroPadding = true;
 		for (int i = 0; i < 8; i++)
 		{
-			if (data[offset + i] != 0)
+			if (offset + i >= length || data[offset + i] != 0)
 				zeroPadding = false;
 		}
 		if (zeroPadding)
