@@ -170,10 +170,10 @@ internal class PropertyTable : IDictionary
     /// <value></value>
     object IDictionary.this[object key]
     {
-        // Reads and writes through this indexer go straight to the hashtable, so a key added here
-        // never enters savedKeys and is missing from Keys.
+        // Reads go straight to the hashtable; writes go through Add, so a key added here also
+        // enters savedKeys.
         get { return (PropertyItem)savedDictEntrys[key]; }
-        set { savedDictEntrys[key] = (PropertyItem)value; }
+        set { Add((long)key, (PropertyItem)value); }
     }
 
     /// <summary>
@@ -194,9 +194,8 @@ internal class PropertyTable : IDictionary
     /// <param name="value">The value.</param>
     public virtual void EntryByKey(long key, PropertyItem value)
     {
-        // Writes past the order list like the indexer does, so a new key set here is left out of
-        // Keys.
-        savedDictEntrys[key] = value;
+        // Goes through Add, so a new key set here also enters Keys.
+        Add(key, value);
     }
 
     /// <summary>
@@ -217,7 +216,7 @@ internal class PropertyTable : IDictionary
     public virtual int Count
     {
         // Counts hashtable entries, which can differ from the length of Keys after an Add that
-        // failed or after setting a new key through EntryByKey.
+        // failed.
         get { return savedDictEntrys.Count; }
     }
 
