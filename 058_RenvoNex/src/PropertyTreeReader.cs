@@ -287,6 +287,7 @@ internal class PropertyTreeReader : PstTableBase
 		private byte[] dataBeingProcessed;
 		private int idx;
 		private int idxOfDataBeingProcessed;
+		private int keySize;
 
 
 		public BlockStreamReader(HeapOnNode blockCore, NodeId heapId)
@@ -294,11 +295,14 @@ internal class PropertyTreeReader : PstTableBase
 			this.blockCore = blockCore;
 			var data = this.blockCore.ReadHeapItem(heapId);
 			var headerBO = new BlockTrailer(data);
-			this.dataBeingProcessed =
-				this.blockCore.ReadHeapItem(headerBO.Stamp);
+			this.keySize = headerBO.TagHigh;
 			this.idx = 0;
 			this.hnidAllocations = new List<uint>();
 			this.iterateBSearchBytes(headerBO.Stamp, (int)headerBO.Sequence);
+			this.dataBeingProcessed =
+				this.hnidAllocations.Count > 0
+					? this.blockCore.ReadHeapItem(new NodeId(this.hnidAllocations[0]))
+					: new byte[0];
 			this.idxOfDataBeingProcessed = 0;
 		}
 
@@ -358,10 +362,9 @@ internal class PropertyTreeReader : PstTableBase
 						var children = new List<uint>();
 
 						while 
-							(idx + 8 <= bSearchBytes.Length)
+							(idx + this.keySize + 4 <= bSearchBytes.Length)
 						{
-							var val = BitConverter.ToUInt64(bSearchBytes, idx);
-							var intermediateHid = (uint)(val & 0x00000000FFFF);
+							var intermediateHid = BitConverter.ToUInt32(bSearchBytes, idx + this.keySize);
 
 							if 
 								(currentLevel > 1)
@@ -374,7 +377,7 @@ internal class PropertyTreeReader : PstTableBase
 								this.hnidAllocations.Add(intermediateHid);
 							}
 
-							idx += 8;
+							idx += this.keySize + 4;
 						}
 
 						for 
