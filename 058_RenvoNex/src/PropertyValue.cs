@@ -512,9 +512,8 @@ internal partial class PropertyValue
 
             case 3:
                 {
-                    // Type 3 is read through ReadInt64. With 8 or more bytes of data this also
-                    // takes bytes 4 to 7 into the result.
-                    long int32Value = this.ReadInt64();
+                    // Type 3 is read through ReadInt32, so only bytes 0 to 3 form the result.
+                    long int32Value = this.ReadInt32();
                     return int32Value.ToString();
                 }
 
