@@ -29,7 +29,7 @@ internal class PstFile : IDisposable
 
   public bool IsReadOnly()
   {
-    return this.pstStore.IsWritable();
+    return !this.pstStore.IsWritable();
   }
 
   public LongKeyDictionary StoreProperties()
@@ -192,7 +192,7 @@ internal class PstFile : IDisposable
 
   public OutlookFolder GetOrCreateFolder(string name, MailboxRight folder)
   {
-    if (!this.IsReadOnly())
+    if (this.IsReadOnly())
       throw new InvalidOperationException("The PST is open for reading only.");
     if (this.pstStore.Options() == VisibilityLevel.Ansi)
       throw new NotImplementedException("The ANSI file version editing is not implemented.");
