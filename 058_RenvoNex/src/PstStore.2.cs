@@ -334,7 +334,7 @@ internal class PstStore : IDisposable
                     lines.Add(new ContentLine2(column.Tag, permissions, BitConverter.ToInt64(data, 0)));
                     break;
                 case 30:
-                    lines.Add(new ContentLine2(column.Tag, permissions, Encoding.ASCII.GetString(data)));
+                    lines.Add(new ContentLine2(column.Tag, permissions, Encoding.Default.GetString(data)));
                     break;
                 case 31:
                     lines.Add(new ContentLine2(column.Tag, permissions, Encoding.Unicode.GetString(data)));
@@ -1251,7 +1251,7 @@ internal class PstStore : IDisposable
                 {
                     return new ContentLine2(key, permissions, this.DecodeText(data, false));
                 }
-                return new ContentLine2(key, permissions, Encoding.ASCII.GetString(data));
+                return new ContentLine2(key, permissions, Encoding.Default.GetString(data));
             case 31:
                 if (key == 3604511L)
                 {
