@@ -45,6 +45,14 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 		{
 			throw new ArgumentNullException("comparsionOperator");
 		}
+		if (fieldName.IndexOf('\'') >= 0)
+		{
+			throw new ArgumentException("Field name must not contain an apostrophe", "fieldName");
+		}
+		if (value != null && value.IndexOf('\'') >= 0)
+		{
+			throw new ArgumentException("Value must not contain an apostrophe", "value");
+		}
 		this.query = string.Format("('{0}' {1} '{2}')", fieldName, comparisonOperator, value);
 	}
 
@@ -98,7 +106,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 
 	public bool Equals(QueryFilter other)
 	{
-		return this.query.Equals(other.query);
+		return other != null && this.query.Equals(other.query);
 	}
 
 	public override int GetHashCode()
@@ -152,6 +160,10 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 			}
 			if (quotes == 1)
 			{
+				if (text.Trim().Length != 0)
+				{
+					return false;
+				}
 				continue;
 			}
 			// Quotes 5, 9, 13 open a later condition; the text since the last condition, with
@@ -187,6 +199,10 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 			}
 		}
 		if (depth != 0)
+		{
+			return false;
+		}
+		if (text.Trim().Length != 0)
 		{
 			return false;
 		}
