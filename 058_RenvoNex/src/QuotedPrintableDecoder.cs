@@ -72,7 +72,10 @@ internal partial class QuotedPrintableDecoder : Base64Transform
 
         if (!awaitingInput)
         {
-            state = QPDecodeerState.Normal;
+            if (input != null)
+            {
+                state = QPDecodeerState.Normal;
+            }
             unprocessedGroupStart = inputOffset;
 
             // The bound keeps the pending literal run within the remaining output space.
