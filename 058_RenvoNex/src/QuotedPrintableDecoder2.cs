@@ -169,9 +169,8 @@ internal partial class QuotedPrintableDecoder2 : Base64Transform
 				// "=" is written as it stands.
 				if (b2 == 61 && this.lineCount >= 2)
 				{
-					byte b3 = Base64Transform.Tables.HexValues[(int)this.lineBuffer[this.lineReadPos++]];
-					byte b4 = Base64Transform.Tables.HexValues[(int)this.lineBuffer[this.lineReadPos++]];
-					this.lineCount -= 2;
+					byte b3 = Base64Transform.Tables.HexValues[(int)this.lineBuffer[this.lineReadPos]];
+					byte b4 = Base64Transform.Tables.HexValues[(int)this.lineBuffer[this.lineReadPos + 1]];
 					if (b3 == 255)
 					{
 						b2 = 61;
@@ -183,6 +182,8 @@ internal partial class QuotedPrintableDecoder2 : Base64Transform
 					else
 					{
 						b2 = (byte)(b3 << 4 | b4);
+						this.lineReadPos += 2;
+						this.lineCount -= 2;
 					}
 				}
 				else if (b2 == 95)
@@ -329,9 +330,9 @@ internal partial class QuotedPrintableDecoder2 : Base64Transform
 					break;
 				case QuotedPrintableDecoder2.State.Charset:
 					this.lineBuffer[this.lineCount++] = b;
-					// A charset name longer than 48 bytes ends the match; the buffered bytes go
+					// A charset name longer than 47 bytes ends the match; the buffered bytes go
 					// out as plain text.
-					if (this.lineCount - 2 <= 47)
+					if (this.lineCount - 2 <= 47 || b == 63)
 					{
 						if (!QuotedPrintableDecoder2.IsTokenChar(b))
 						{
