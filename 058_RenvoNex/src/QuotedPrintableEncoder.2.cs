@@ -18,6 +18,7 @@ internal partial class QuotedPrintableEncoder : TransformBase
         options.EndOffset = outputOffset;
         options.StartOffset = inputOffset;
         int end = inputOffset + inputCount;
+        bool carried = false;
 
         if (input != null)
         {
@@ -30,6 +31,7 @@ internal partial class QuotedPrintableEncoder : TransformBase
                     if (inputOffset >= end)
                     {
                         jvt = EncodeStep.FirstDigit;
+                        carried = true;
                         break;
                     }
                     jvs = input[inputOffset++];
@@ -57,7 +59,10 @@ internal partial class QuotedPrintableEncoder : TransformBase
             }
         }
 
-        jvt = EncodeStep.None;
+        if (!carried)
+        {
+            jvt = EncodeStep.None;
+        }
         int start = inputOffset;
 
         // The loop also stops once the scanned span would exceed the remaining output room, so
@@ -95,9 +100,12 @@ internal partial class QuotedPrintableEncoder : TransformBase
                         output[outputOffset++] = (byte)'=';
                         jvt = EncodeStep.SkipByte;
                     }
-                    // This assignment always overrides the SkipByte set just above, so an invalid
-                    // byte after '=' is carried into the next call as a pending first digit.
-                    jvt = EncodeStep.FirstDigit;
+                    // Otherwise the byte after '=' is carried into the next call as a pending
+                    // first digit.
+                    else
+                    {
+                        jvt = EncodeStep.FirstDigit;
+                    }
                 }
                 break;
             }
