@@ -98,8 +98,12 @@ internal class QuotedPrintableEncoder : EncoderBase
 						if (this.high != 13 && EncoderBase.ap.fqx[(int) this.high] > 15)
 						{
 							output[outputIndex++] = (byte) 61;
+							this.state = ConversationAction.SkipByte;
 						}
-						this.state = ConversationAction.FirstDigit;
+						else
+						{
+							this.state = ConversationAction.FirstDigit;
+						}
 					}
 					break;
 				}
