@@ -31,7 +31,9 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 			61,
 			13,
 			10,
-			32,
+			61,
+			50,
+			48,
 			13,
 			10
 		};
@@ -48,7 +50,9 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 			61,
 			13,
 			10,
-			9,
+			61,
+			48,
+			57,
 			13,
 			10
 		};
@@ -105,7 +109,9 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 			61,
 			13,
 			10,
-			32,
+			61,
+			50,
+			48,
 			13,
 			10
 		};
@@ -122,7 +128,9 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 			61,
 			13,
 			10,
-			9,
+			61,
+			48,
+			57,
 			13,
 			10
 		};
@@ -174,12 +182,13 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 	}
 
 	/// <summary>
-	/// MemberwiseClone would share pendingBytes with the source, so it is copied to keep the two
-	/// encoders' resumable output apart.
+	/// MemberwiseClone would share pendingBytes and scratchBuffer with the source, so both are
+	/// copied to keep the two encoders' resumable output apart.
 	/// </summary>
 	internal sealed override TransformBase Clone()
 	{
 		QuotedPrintableEncoder2 copy = base.MemberwiseClone() as QuotedPrintableEncoder2;
+		copy.scratchBuffer = this.scratchBuffer.Clone() as byte[];
 		if (this.pendingBytes != null)
 		{
 			copy.pendingBytes = this.pendingBytes.Clone() as byte[];
@@ -250,14 +259,17 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 				resumed = true;
 				break;
 			}
-			if (!resumed)
+			if (!resumed && (!flush || inputOffset < inputEnd || this.pendingBytes != null))
 			{
 				result.StartOffset = inputOffset - result.StartOffset;
 				result.EndOffset = outputOffset - result.EndOffset;
 				result.IsClosed = false;
 				return;
 			}
-			this.encodingState = SevenStateKind.Normal;
+			if (resumed)
+			{
+				this.encodingState = SevenStateKind.Normal;
+			}
 		}
 		while (inputOffset < inputEnd && outputOffset < outputEnd)
 		{
@@ -347,7 +359,6 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 					{
 						this.lineLength2 = 3;
 					}
-					continue;
 				}
 			}
 			else
@@ -355,8 +366,8 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 				output[outputOffset++] = value;
 				this.lineLength2++;
 			}
-			// The soft break is checked only after a literal byte, CR or whitespace; escapes
-			// handle the limit themselves through the 6- and 9-byte forms.
+			// The soft break is checked after a literal byte, CR, whitespace or escape; a line feed
+			// ends its line itself.
 			if (this.lineLength2 >= 75)
 			{
 				if (!this.WriteSoftBreak(output, ref outputOffset, outputEnd))
@@ -389,6 +400,7 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 				this.EncodeWhitespaceCarriageReturn(9, this.scratchBuffer, ref sentinelOffset, 1, output, ref outputOffset, outputEnd);
 				break;
 			}
+			this.encodingState = SevenStateKind.Normal;
 			// A non-empty final line gets a closing soft break; if no output room is left, it is
 			// deferred through the SoftBreak state to the next call.
 			if (this.lineLength2 > 0 || (this.pendingBytes != null && this.lineLength2 + this.pendingBytes.Length - this.pendingOffset > 0))
@@ -411,10 +423,10 @@ internal partial class QuotedPrintableEncoder2 : TransformBase
 
 	internal sealed override int __n5feceb66ffc86f38d952786c(int count)
 	{
-		// This is a worst-case size: every byte escaped to 3 bytes plus 2 bytes per 76-byte line.
-		// For example, count 10 gives 30 + (106 / 76) * 2 = 32.
-		int num = count * 3;
-		return num + (num + 76) / 76 * 2;
+		// This is a worst-case size: every byte taken as a 9-byte line feed escape plus a 3-byte
+		// soft break per 76-byte line. For example, count 10 gives 90 + (166 / 76) * 3 = 96.
+		int num = count * 9;
+		return num + (num + 76) / 76 * 3;
 	}
 
 	internal sealed override void __n5feceb66ffc86f38d952786c()
