@@ -48,9 +48,9 @@ internal class RecordStore {
         decimal b = array[i];
         uint num = System.BitConverter.ToUInt32((byte[])list[offset].GetEntries()[b], 0);
         // Values greater than the removed value are moved down by one so the numbering stays
-        // without gaps. If the key was not found, num2 stays -1 and every value is lowered. If the
+        // without gaps. If the key was not found, num2 stays -1 and no value is lowered. If the
         // key sits in more than one page, only the last value found is used.
-        if (num2 < num) {
+        if (num2 != -1 && num2 < num) {
           list[offset].GetEntries()[b] = System.BitConverter.GetBytes(num - 1u);
         }
       }
