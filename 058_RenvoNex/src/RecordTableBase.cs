@@ -347,9 +347,9 @@ item = new PropertyItem(key, null);
   else
    {
    item.SetData(data);
-   // Also updates the matching entry in this object's own records. This line expects that entry to
-   // exist when the table already had the key.
-   this.records.EntryByKey(key).SetData(data);
+   // Also updates the matching entry in this object's own records when they hold one.
+   if (this.records.ContainsKey(key))
+      this.records.EntryByKey(key).SetData(data);
    }
 PropertyItem sizeItem;
 if ((sizeItem = bag.GetRecords().EntryByKey(key)) == null)
