@@ -148,11 +148,26 @@ internal class RecurrenceParser {
             builder.ewd().ewm(new RelativeWeekday(0, System.DayOfWeek.Sunday));
         }
 
-        // Only "First" and "Last" set a position; any other occurrence value leaves every matching
-        // day selected.
+        // "First" to "Fourth" and "Last" set a position; any other occurrence value leaves every
+        // matching day selected.
         if (element.Attributes["DayOccurrence"].Value == "First")
         {
             builder.ewe().qyf(1);
+        }
+
+        if (element.Attributes["DayOccurrence"].Value == "Second")
+        {
+            builder.ewe().qyf(2);
+        }
+
+        if (element.Attributes["DayOccurrence"].Value == "Third")
+        {
+            builder.ewe().qyf(3);
+        }
+
+        if (element.Attributes["DayOccurrence"].Value == "Fourth")
+        {
+            builder.ewe().qyf(4);
         }
 
         if (element.Attributes["DayOccurrence"].Value == "Last")
