@@ -93,6 +93,7 @@ internal class RecurrenceRuleProperty : CalendarProperty
             case "MONTHLY":
                 CalendarRecurrence2 monthly = new CalendarRecurrence2();
                 result = monthly;
+                result.SetInterval(interval);
                 if (rule.ByMonthDay != null && rule.ByMonthDay.Count > 0)
                 {
                     // Only the first month day is used; further values are ignored.
@@ -118,8 +119,8 @@ internal class RecurrenceRuleProperty : CalendarProperty
             case "YEARLY":
                 CalendarRecurrence yearly = new CalendarRecurrence();
                 result = yearly;
-                // Only the yearly pattern takes the interval through SetInterval; monthly never
-                // receives it.
+                // The yearly pattern, like the monthly one, takes the interval through
+                // SetInterval.
                 result.SetInterval(interval);
                 if (rule.ByMonthDay != null && rule.ByMonthDay.Count > 0)
                 {
