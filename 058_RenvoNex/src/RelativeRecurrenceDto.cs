@@ -47,7 +47,7 @@ internal partial class RelativeRecurrenceDto : AbstractEntity {
 		{
 		    if (System.Enum.IsDefined(typeof(RenvoNex.Outlook.OutlookCalendarDay), GetDayName()))
 		    {
-		        System.Enum.Parse(typeof(RenvoNex.Outlook.OutlookCalendarDay), GetDayName(), true);
+		        builder.omm((RenvoNex.Outlook.OutlookCalendarDay)System.Enum.Parse(typeof(RenvoNex.Outlook.OutlookCalendarDay), GetDayName(), true));
 		    }
 		}
 
