@@ -133,6 +133,7 @@ internal class RecurrenceRule : CalendarProperty
                 break;
             case "MONTHLY":
                 outlookRecurrence = new RecurrenceDayRule();
+                outlookRecurrence.SetInterval(interval);
 
                 if (recur.GetFrequency().ByMonthDay != null && recur.GetFrequency().ByMonthDay.Count>0)
                     ((RecurrenceDayRule)outlookRecurrence).SetStartOffset((int)recur.GetFrequency().ByMonthDay[0]);
@@ -155,7 +156,7 @@ internal class RecurrenceRule : CalendarProperty
                 break;
 	        case "YEARLY":
 	            outlookRecurrence = new YearlyRecurrence();
-	            // Of the monthly and yearly patterns, only the yearly one receives the interval
+	            // As in the monthly branch, the yearly pattern receives the interval
 	            // here.
 	            outlookRecurrence.SetInterval(interval);
 
@@ -641,8 +642,8 @@ internal class ValueList : ArrayList
 		else{
 			value.SetTimeZone(m_TimeZone);
 		}
-		// The result compares the new index with 0, so it is false when the item lands at index 0.
-		return base.Add(value) > 0;
+		// The result is true when the item was stored at any index, including 0.
+		return base.Add(value) >= 0;
 	}
 
 	/// <summary>
@@ -653,7 +654,7 @@ internal class ValueList : ArrayList
 	{
 		// This overload stores the item as given and applies neither inline mode nor the time
 		// zone.
-		return base.Add((ListItem)value) > 0;
+		return base.Add((ListItem)value) >= 0;
 	}
 
 	#endregion
@@ -691,9 +692,14 @@ internal class ValueList : ArrayList
 
 		foreach(ListItem item in this){
 			current = item;
-			// An inline item is dropped, and the carried item continues in its place.
+			// An inline item is not joined. The carried item is emitted before it, and carrying
+			// starts again after it.
 			if(current.GetIsInline()){
-				current = previous;
+				if(previous != null){
+					retVal.AddItem(previous);
+				}
+				retVal.AddItem(current);
+				current = null;
 				changed = true;
 			}
 			else if(previous != null){
