@@ -94,26 +94,26 @@ internal class FolderInfo
         {
             throw new ArgumentNullException("value");
         }
-        // A folder without a parent folder id is rejected, because the href below is always built
+        // A folder without a folder id is rejected, because the href below is always built
         // from that id.
-        if (value.GetParentFolderId() == null)
+        if (value.GetFolderId() == null)
         {
             throw new ArgumentException();
         }
         // The fields are filled from differently named members: display name from the folder
         // class, hidden count from the child folder count, visible count from the total count,
-        // href from the parent folder id and parent name from the folder id.
+        // href from the folder id and parent name from the parent folder id.
         this.displayName = value.GetFolderClass();
         this.hiddenCount = value.GetChildFolderCount();
         this.visibleCount = value.GetTotalCount();
-        this.href = value.GetParentFolderId().GetKeyString();
-        // A missing folder id is allowed and gives an empty parent name instead of null.
-        if (value.GetFolderId() == null)
+        this.href = value.GetFolderId().GetKeyString();
+        // A missing parent folder id is allowed and gives an empty parent name instead of null.
+        if (value.GetParentFolderId() == null)
         {
             this.parentName = string.Empty;
             return;
         }
-        this.parentName = value.GetFolderId().GetKeyString();
+        this.parentName = value.GetParentFolderId().GetKeyString();
     }
 
     /// <summary>
