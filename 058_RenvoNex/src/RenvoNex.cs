@@ -201,9 +201,6 @@ internal abstract class RecurrenceRuleBase
 		{
 			rule.Count = recurrence.GetCount();
 		}
-		// This overwrites the caller's week start with Monday before it is read further down, so a
-		// monthly rule always emits Monday as its week start.
-		recurrence.SetWeekStart(OutlookCalendarDay.Monday);
 		// Only offsets from 1 to 31 become a month day; zero, negative or larger values add
 		// nothing.
 		if (recurrence.StartOffset > 0 && recurrence.StartOffset <= 31)
