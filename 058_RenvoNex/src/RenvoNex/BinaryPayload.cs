@@ -24,9 +24,20 @@ namespace RenvoNex
                 throw new InvalidDataException("Entry size is out of range.");
             }
             byte[] array = new byte[(int)size];
-            // A single Read call fills the buffer; a stream returning fewer bytes leaves the tail
-            // zeroed.
-            A_2.GetStream(A_1.StreamName()).Read(array, 0, (int)size);
+            // Read is repeated until the buffer is full, since one call may return fewer bytes. A
+            // stream that ends first gives only the bytes it holds.
+            var stream = A_2.GetStream(A_1.StreamName());
+            int offset = 0;
+            while (offset < (int)size)
+            {
+                int read = stream.Read(array, offset, (int)size - offset);
+                if (read <= 0)
+                {
+                    System.Array.Resize(ref array, offset);
+                    break;
+                }
+                offset += read;
+            }
             Load(array, A_0);
             array = null;
         }
