@@ -331,11 +331,11 @@ namespace RenvoNex.IMap
 		}
 
 		/// <summary>
-		/// This calls the blocking Disconnect on the impl and does not use the result argument.
+		/// This completes the asynchronous disconnect started by BeginDisconnect.
 		/// </summary>
 		public virtual void EndDisconnect(IAsyncResult result)
 		{
-			this.impl.Disconnect();
+			this.impl.EndDisconnect(result);
 		}
 
 		public virtual void EndMarkAsDeleted(IAsyncResult result)
