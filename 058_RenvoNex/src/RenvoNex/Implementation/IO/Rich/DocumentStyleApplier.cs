@@ -378,7 +378,7 @@ namespace RenvoNex.Implementation.IO.Rich
 			}
 
 			// Shallower nesting: cells and rows are closed and their metadata flushed on each
-			// pass. As written, the loop condition stays CellCount < target.
+			// pass, until CellCount comes down to target.
 			do
 			{
 				if (CurrentContainer().GetContainerType() == MetaContainerType.TableCell)
@@ -393,7 +393,7 @@ namespace RenvoNex.Implementation.IO.Rich
 
 				FlushRowMetadata();
 			}
-			while (this.CellCount < target);
+			while (this.CellCount > target);
 		}
 
 		private void CloseCell()
