@@ -8,9 +8,9 @@ namespace RenvoNex.Implementation.Parsing.Mime
 		{
 			this.curLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'0', (byte)'A', (byte)'=', 0x0d, 0x0a };
 			this.cur20 = new byte[] { (byte)'=', (byte)'2', (byte)'0', 0x0d, 0x0a };
-			this.curSpLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)' ', 0x0d, 0x0a };
+			this.curSpLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'2', (byte)'0', 0x0d, 0x0a };
 			this.cur09 = new byte[] { (byte)'=', (byte)'0', (byte)'9', 0x0d, 0x0a };
-			this.curTbLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'\t', 0x0d, 0x0a };
+			this.curTbLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'0', (byte)'9', 0x0d, 0x0a };
 			this.curNothingSp = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', 0x00, 0x00 };
 			this.curNothingLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'0', (byte)'D' };
 			this.curNothingNoLf = new byte[] { (byte)'=', 0x0d, 0x0a };
@@ -20,9 +20,9 @@ namespace RenvoNex.Implementation.Parsing.Mime
 		{
 			this.curLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'0', (byte)'A', (byte)'=', 0x0d, 0x0a };
 			this.cur20 = new byte[] { (byte)'=', (byte)'2', (byte)'0', 0x0d, 0x0a };
-			this.curSpLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)' ', 0x0d, 0x0a };
+			this.curSpLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'2', (byte)'0', 0x0d, 0x0a };
 			this.cur09 = new byte[] { (byte)'=', (byte)'0', (byte)'9', 0x0d, 0x0a };
-			this.curTbLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'\t', 0x0d, 0x0a };
+			this.curTbLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'0', (byte)'9', 0x0d, 0x0a };
 			this.curNothingSp = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', 0x00, 0x00 };
 			this.curNothingLf = new byte[] { (byte)'=', 0x0d, 0x0a, (byte)'=', (byte)'0', (byte)'D' };
 			this.curNothingNoLf = new byte[] { (byte)'=', 0x0d, 0x0a };
@@ -59,6 +59,7 @@ namespace RenvoNex.Implementation.Parsing.Mime
 		internal sealed override Base64Transform Clone()
 		{
 			QuotedPrintableEncoder qPEncoder = this.MemberwiseClone() as QuotedPrintableEncoder;
+			qPEncoder.curNothingSp = this.curNothingSp.Clone() as byte[];
 			if( this.cur != null )
 			{
 				qPEncoder.cur = this.cur.Clone() as byte[];
@@ -132,14 +133,15 @@ namespace RenvoNex.Implementation.Parsing.Mime
 						resumed = true;
 						break;
 				}
-				if( !resumed )
+				if( !resumed && ( !flush || sourcePos != limit || this.cur != null ) )
 				{
 					context.SetDepth( sourcePos - context.GetDepth() );
 					context.SetLimit( destPos - context.GetLimit() );
 					context.SetStrict( false );
 					return;
 				}
-				this.state = QPEncoderState.Normal;
+				if( resumed )
+					this.state = QPEncoderState.Normal;
 			}
 			
 			while( sourcePos < limit && destPos < destEnd )
@@ -215,6 +217,8 @@ namespace RenvoNex.Implementation.Parsing.Mime
 						this.currentColumn += 3;
 					else
 						this.currentColumn = 3;
+					if( this.currentColumn >= 75 && !this.WriteSoftBreak( dest, ref destPos, destEnd ) )
+						break;
 					continue;
 				}
 				
@@ -249,6 +253,7 @@ namespace RenvoNex.Implementation.Parsing.Mime
 						this.EncodeWhitespaceCr( (byte)'\t', this.curNothingSp, ref pos, 1, dest, ref destPos, destEnd );
 						break;
 				}
+				this.state = QPEncoderState.Normal;
 				// Output must not end mid-line; a closing soft break is added if any text is on
 				// the current line, now or after pending bytes drain. With no room left, FinalCrLf
 				// defers it to the next call.
@@ -270,10 +275,10 @@ namespace RenvoNex.Implementation.Parsing.Mime
 		
 		internal sealed override int GetEncodedSize( int byteCount )
 		{
-			int num = byteCount * 3;
-			// Worst case: each byte becomes 3 characters, plus 2 bytes of CRLF for every started
-			// block of 76. Example: 100 bytes gives 300 + (376/76)*2 = 300 + 8 = 308.
-			return num + ( num + 76 ) / 76 * 2;
+			int num = byteCount * 9;
+			// Worst case: a bare LF after a long line becomes 9 bytes, and no other byte, with any
+			// soft break it causes, takes more; 3 more bytes cover the closing soft break.
+			return num + 3;
 		}
 		
 		internal sealed override void Reset()
@@ -375,7 +380,7 @@ namespace RenvoNex.Implementation.Parsing.Mime
 			{
 				sourcePos++;
 				// Whitespace before CRLF becomes "=20" or "=09" then CRLF; if that would pass
-				// column 75, it is written as a soft break, the literal space or tab, then CRLF.
+				// column 75, it is written as a soft break, then the escape and CRLF.
 				if( this.currentColumn + 3 <= 75 )
 					this.cur = b == 32 ? this.cur20 : this.cur09;
 				else
