@@ -196,7 +196,7 @@ namespace RenvoNex.Implementation.Parsing.Outlook.Mapi
         TaskOwnership = 0x8129,
         TaskAcceptanceState = 0x812A,
         TaskFFixOffline = 0x812C,
-        TaskGlobalId = 0x85197,
+        TaskGlobalId = 0x8519,
 
         //Msg Properties
         Delegator = 0x8121
