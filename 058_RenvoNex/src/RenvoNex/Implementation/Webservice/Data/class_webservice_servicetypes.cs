@@ -238,7 +238,7 @@ namespace RenvoNex.Implementation.Webservice.Data {
         ConditionIsApprovalRequest,
 
         /// <remarks/>
-        [System.Xml.Serialization.XmlEnumAttribute("Condition: IsAutomaticForward")]
+        [System.Xml.Serialization.XmlEnumAttribute("Condition:IsAutomaticForward")]
         ConditionIsAutomaticForward,
 
         /// <remarks/>
