@@ -144,10 +144,12 @@ namespace RenvoNex
 				throw new ArgumentNullException("emailAddress");
 			}
 
-			// Only address and name are copied. User, Host and the encoded name stay null, and the
-			// name is decoded lazily from nothing.
+			// The address and name are copied, then User, Host and the encoded name are derived
+			// from them.
 			this.address = headerValue.EmailAddress;
 			this.displayName = headerValue.DisplayName;
+			SetUserAndHost(this.address);
+			SetDefaultEncoding(this.encoding);
 		}
 
 		private MailAddress()
