@@ -92,6 +92,7 @@ namespace RenvoNex
 		internal MailAddressCollection Duplicate()
 		{
 			MailAddressCollection retval = new MailAddressCollection();
+			retval.encoding = encoding;
 			for (int i = 0; i < Count; i++)
 				retval.Add(base[i].Clone());
 			return retval;
