@@ -377,7 +377,7 @@ namespace RenvoNex.MimeISO
 			zones.rmw(zone);
 			// Both changes are on Fridays: the last Friday of September ("-1FR") and the first
 			// Friday of May ("1FR"), at midnight.
-			zone = ZoneDataBuilder.CreateZoneWithDaylightRule("Egypt Standard Time", "20000928T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1FR;BYMONTH=9", "+0300", "+0200", "Standard Time", "20010426T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=1FR;BYMONTH=5", "+0200", "+0300", "Daylight Savings Time");
+			zone = ZoneDataBuilder.CreateZoneWithDaylightRule("Egypt Standard Time", "20000929T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1FR;BYMONTH=9", "+0300", "+0200", "Standard Time", "20010504T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=1FR;BYMONTH=5", "+0200", "+0300", "Daylight Savings Time");
 			zones.rmw(zone);
 			zone = ZoneDataBuilder.CreateZoneWithDaylightRule("GTB Standard Time", "20001029T030000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=10", "+0300", "+0200", "Standard Time", "20010325T020000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=3", "+0200", "+0300", "Daylight Savings Time");
 			zones.rmw(zone);
