@@ -4,7 +4,7 @@ using System.Collections;
 namespace RenvoNex.Outlook
 {
 	/// <summary>
-	/// Maps message class names to converters, ignoring case under the current culture.
+	/// Maps message class names to converters, ignoring case without regard to culture.
 	/// </summary>
 	internal sealed class MessageClassRegistry
 	{
@@ -92,6 +92,6 @@ namespace RenvoNex.Outlook
 
 		private static MessageClassRegistry instance;
 
-		private Hashtable handlers = new Hashtable(StringComparer.CurrentCultureIgnoreCase);
+		private Hashtable handlers = new Hashtable(StringComparer.OrdinalIgnoreCase);
 	}
 }
