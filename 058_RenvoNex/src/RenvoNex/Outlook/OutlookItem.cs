@@ -283,7 +283,7 @@ namespace RenvoNex.Outlook
             }
             set
             {
-                this.message.SetSenderEmailAddress(value);
+                ((IOutlookMessageImpl)this.message).SentRepresentingEmailAddress = value;
             }
         }
 
