@@ -840,7 +840,7 @@ namespace RenvoNex.Outlook {
             // Count is read before the item is added, so each new attachment gets its position in
             // the collection. For example, the third attachment added to a collection of two gets
             // 2.
-            IOutlookAttachment attachment = new OutlookAttachment(attachmentName, data, Count, disposition, false, ownerMessage.CodePageValue);
+            IOutlookAttachment attachment = new OutlookAttachment(attachmentName, data, Count, disposition, false, ownerMessage != null ? ownerMessage.CodePageValue : default);
             Add(attachment);
 
             if (ownerMessage != null) {
