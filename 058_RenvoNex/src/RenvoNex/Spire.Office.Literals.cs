@@ -255,7 +255,7 @@ namespace RenvoNex
 
 		public override int GetHashCode()
 		{
-			return this.ToString().GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(this.ToString());
 		}
 
 		internal void SetRawValue(string value, Outlook.OutlookHeaderCollection headers)
