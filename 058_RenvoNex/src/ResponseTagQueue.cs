@@ -10,9 +10,14 @@ internal partial class ResponseTagQueue
     public ResponseTagQueue()
     {
         responses = new Queue();
-        // Each new queue restarts the shared counter at 1, even for tags other queues are still
-        // waiting on.
-        ResponseTagQueue.tagCounter = 1;
+        // The first queue starts the shared counter at 1; later queues continue the same sequence.
+        lock (ResponseTagQueue.counterLock)
+        {
+            if (ResponseTagQueue.tagCounter == 0)
+            {
+                ResponseTagQueue.tagCounter = 1;
+            }
+        }
         tagPrefix = 'A';
     }
 
