@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 internal class RtfCompression
 {
-	private static readonly byte[] RtfPrefix = Encoding.ASCII.GetBytes("{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx");
+	private static readonly byte[] RtfPrefix = Encoding.ASCII.GetBytes("{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx");
 
 	internal static uint ComputeHash(byte[] data)
 	{
@@ -455,7 +455,7 @@ internal class RtfCompression
 		}
 		if (StartsWith(bytes, pngSignature, pngSignature.Length))
 		{
-			return "image/jpeg";
+			return "image/png";
 		}
 		if (StartsWith(bytes, jfifSignature, jfifSignature.Length))
 		{
