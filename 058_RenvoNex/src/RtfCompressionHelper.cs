@@ -14,7 +14,7 @@ internal class RtfCompressionHelper
 
 	static RtfCompressionHelper()
 	{
-		RtfPrefix = System.Text.Encoding.ASCII.GetBytes("{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx");
+		RtfPrefix = System.Text.Encoding.ASCII.GetBytes("{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx");
 	}
 
 	internal static uint ComputeChecksum(byte[] data)
@@ -432,7 +432,7 @@ internal class RtfCompressionHelper
 		}
 		if (StartsWithBytes(header, png, png.Length))
 		{
-			return "image/jpeg";
+			return "image/png";
 		}
 		if (StartsWithBytes(header, jpegJfif, jpegJfif.Length))
 		{
