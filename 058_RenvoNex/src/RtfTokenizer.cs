@@ -121,7 +121,7 @@ internal class RtfTokenizer
 		}
 		// Hash bucket 263 can also match entry 332, which is not adjacent to the bucket, so it is
 		// checked before the linear scan.
-		if (index == 263)
+		if (index == 263 && CodePageTable.ebj[332].eol.Length == length && CodePageTable.ebj[332].eol[0] == buffer[start])
 		{
 			int i = 1;
 			while (i < length && CodePageTable.ebj[332].eol[i] == buffer[start + i])
