@@ -558,8 +558,8 @@ internal sealed class RulePredicateMapper
             result.SentOnlyToMeSpecified = true;
         }
 
-        // SentToMe and NotSentToMe share a single branch. If both are set, only SentToMe is sent
-        // and NotSentToMe is dropped.
+        // SentToMe and NotSentToMe share a single branch. Each bit that is set is written to its
+        // own member.
         if ((this.GetPredicateFlags() & (RenvoNex.Implementation.Webservice.Data.RulePredicateType.SentToMe | RenvoNex.Implementation.Webservice.Data.RulePredicateType.NotSentToMe)) != 0)
         {
             if ((this.GetPredicateFlags() & RenvoNex.Implementation.Webservice.Data.RulePredicateType.SentToMe) != 0)
@@ -569,7 +569,7 @@ internal sealed class RulePredicateMapper
                 result.IsSmime = true;
                 result.SentToMeSpecified = true;
             }
-            else
+            if ((this.GetPredicateFlags() & RenvoNex.Implementation.Webservice.Data.RulePredicateType.NotSentToMe) != 0)
             {
                 result.IsExternal = true;
                 result.NotSentToMeSpecified = true;
