@@ -206,7 +206,10 @@ internal partial class SaslClientSession : ClientBase
 		if (flag)
 		{
 			CommandResponse greeting = reader.CreateRequest((string)null).ReadResponse();
-			greeting.IsOk();
+			if (!greeting.IsOk())
+			{
+				throw new Pop3Exception(string.Concat("Greeting error:", greeting.ResponseText()));
+			}
 		}
 		capabilities = Pop3Constants.Component02.ReadList(this);
 		if (capabilities != null)
@@ -360,7 +363,7 @@ internal partial class SaslClientSession : ClientBase
 				result = Pop3Constants.Component01.AuthenticateSession(this, response.Value());
 				if (result.Status() != TripleState.Continue)
 				{
-					return false;
+					return result.Status() == TripleState.Success;
 				}
 				// A non-base64 initial response means the mechanism needs a second round, answered
 				// from the server's continuation text.
@@ -368,7 +371,10 @@ internal partial class SaslClientSession : ClientBase
 				{
 					response = mechanism.Evaluate(result.ResponseText(), (System.Net.NetworkCredential)null, this);
 					result = Pop3Constants.Component01.AuthenticateSession(this, response.Value());
-					result.IsOk();
+					if (!result.IsOk())
+					{
+						return false;
+					}
 				}
 				return true;
 			}
