@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Web;
 
 /// <summary>
@@ -40,7 +41,7 @@ internal sealed class SearchField2 : HeaderField
 
     private SearchQuery AddIntParameter(string fieldName, int value, string op)
     {
-        // int.ToString() formats with the current culture, so 42 becomes "42".
-        return this.AddParameter(fieldName, value.ToString(), op);
+        // int.ToString(CultureInfo.InvariantCulture) formats with the invariant culture, so 42 becomes "42".
+        return this.AddParameter(fieldName, value.ToString(CultureInfo.InvariantCulture), op);
     }
 }
