@@ -328,9 +328,9 @@ internal sealed class SearchQuery : IEquatable<SearchQuery>, IXmlSerializable
 
         queryString = queryString.Trim();
 
-        // A query that already starts with ( and ends with ) is not wrapped again, even when those
+        // A query that already starts with ( and ends with ) is not wrapped again, unless those
         // parentheses belong to separate groups.
-        if (!queryString.StartsWith("(") || !queryString.EndsWith(")"))
+        if (!queryString.StartsWith("(") || !queryString.EndsWith(")") || !IsEnclosedInParentheses(queryString))
         {
             queryString = string.Format("({0})", queryString);
         }
@@ -365,10 +365,20 @@ internal sealed class SearchQuery : IEquatable<SearchQuery>, IXmlSerializable
                     break;
 
                 case '(':
+                    if (inKey)
+                    {
+                        key += c;
+                        break;
+                    }
                     normalized += c;
                     break;
 
                 case ')':
+                    if (inKey)
+                    {
+                        key += c;
+                        break;
+                    }
                     if (keyPending && !inKey)
                     {
                         // A key that follows a logical operator is wrapped too. Example: 'A' = '1'
@@ -390,6 +400,11 @@ internal sealed class SearchQuery : IEquatable<SearchQuery>, IXmlSerializable
                 // operand of & or | becomes its own group.
                 case '&':
                 case '|':
+                    if (inKey)
+                    {
+                        key += c;
+                        break;
+                    }
                     if (keyPending && !inKey)
                     {
                         normalized += string.Format("({0})", key);
@@ -418,6 +433,38 @@ internal sealed class SearchQuery : IEquatable<SearchQuery>, IXmlSerializable
         }
 
         return normalized;
+    }
+
+    /// <summary>
+    /// Tells whether the first unquoted ( is closed only by the last character.
+    /// </summary>
+    private static bool IsEnclosedInParentheses(string text)
+    {
+        int depth = 0;
+        bool quoted = false;
+
+        for (int i = 0; i < text.Length; ++i)
+        {
+            char c = text[i];
+            if (c == '\'')
+            {
+                quoted = !quoted;
+            }
+            else if (!quoted && c == '(')
+            {
+                ++depth;
+            }
+            else if (!quoted && c == ')')
+            {
+                --depth;
+                if (depth == 0 && i < text.Length - 1)
+                {
+                    return false;
+                }
+            }
+        }
+
+        return true;
     }
 
     /// <summary>
