@@ -322,6 +322,14 @@ internal partial class ServerResponseReader
 		{
 			throw new ServerResponseException("Fail authenticated", ex);
 		}
+		catch (IOException ex)
+		{
+			throw new ServerResponseException("Fail read response", ex);
+		}
+		catch (SocketException ex)
+		{
+			throw new ServerResponseException("Fail read response", ex);
+		}
 		catch
 		{
 		}
@@ -374,6 +382,10 @@ internal partial class ServerResponseReader
 			{
 				length = ServerResponseReader.ReadStream(this.stream, this.buffer, 0, this.buffer.Length);
 				position = 0;
+				if (length == 0)
+				{
+					throw new ServerResponseException(ResponseStatus.No);
+				}
 			}
 			long literalSize = 0L;
 			int parsed = this.ParseLine(this.buffer, position, length - position, true, out literalSize);
@@ -444,6 +456,10 @@ internal partial class ServerResponseReader
 				{
 					length = ServerResponseReader.ReadStream(this.stream, this.buffer, 0, this.buffer.Length);
 					position = 0;
+					if (length == 0)
+					{
+						throw new ServerResponseException(ResponseStatus.No);
+					}
 				}
 				if (literalSize == 0L)
 				{
@@ -514,7 +530,20 @@ internal partial class ServerResponseReader
 				}
 				else if (literalSize == 0L)
 				{
-					literal.Append(this.chars, 0, literalEnd);
+					if (literalEnd < 0)
+					{
+						byte[] rest = new byte[length - literalEnd];
+						Encoding.ASCII.GetBytes(")\r", 0, -literalEnd, rest, 0);
+						Array.Copy(this.buffer, 0, rest, -literalEnd, length);
+						literal.Length += literalEnd;
+						this.stream.PushBack(rest, 0, rest.Length);
+						literalEnd = length;
+					}
+					else
+					{
+						literal.Append(this.chars, 0, literalEnd);
+					}
+					position = literalEnd;
 					literalSize = -1L;
 				}
 				else
@@ -535,6 +564,10 @@ internal partial class ServerResponseReader
 				{
 					length = ServerResponseReader.ReadStream(this.stream, this.buffer, 0, this.buffer.Length);
 					position = 0;
+					if (length == 0)
+					{
+						throw new ServerResponseException(ResponseStatus.No);
+					}
 				}
 				int index = position;
 				int limit = position + length;
