@@ -33,6 +33,7 @@ internal class SmtpReplyReader : AsyncResultBase
         // completes at once with no pages.
         if (!object.ReferenceEquals( this.connection.lhx, request ) || this.connection.lhy == SmtpReplyState.Done)
         {
+            this.pages = new ArrayList();
             this.ado();
             return;
         }
