@@ -23,7 +23,7 @@ internal class StreamAdapter : CachingStreamBase
     /// </summary>
     protected override void Dispose()
     {
-        if (leaveOpen)
+        if (!leaveOpen)
         {
             this.innerStream.Close();
         }
