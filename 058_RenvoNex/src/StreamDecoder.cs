@@ -256,7 +256,7 @@ internal class StreamDecoder : DecoderBase
                             this.pendingBytes.hgy(this.aga()[offset + j]);
                         }
                     }
-                    else if (this.afo.FileType != 0 && this.afo.FileType != 40960)
+                    else if (this.stats[i].FileType != 0 && this.stats[i].FileType != 40960)
                     {
                         this.pendingBytes.hgy((byte)255);
                     }
