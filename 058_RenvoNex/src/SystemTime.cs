@@ -161,7 +161,7 @@ internal sealed class SystemTime
                 break;
         }
         // Example: occurrence 2, Sunday, month 3 gives "FREQ=YEARLY;BYDAY=2SU;BYMONTH=3".
-        string rule = string.Format("FREQ=YEARLY;BYDAY={0}{1};BYMONTH={2}", (int)occurrence, dayName, month);
+        string rule = string.Format("FREQ=YEARLY;BYDAY={0}{1};BYMONTH={2}", ((int)occurrence == 5) ? -1 : (int)occurrence, dayName, month);
         return new RecurrenceRule(new RecurrenceRule2(rule));
     }
     internal DateTime GetOccurrenceDate(int targetYear)
