@@ -120,9 +120,9 @@ internal sealed class SystemTimeRule
             day = "SA";
             break;
         }
-        // The week number becomes the BYDAY ordinal. For example, week 2 on a Sunday in March
-        // gives BYDAY=2SU;BYMONTH=3.
-        string text = System.String.Format("FREQ=YEARLY;BYDAY={0}{1};BYMONTH={2}", (int)this.weekOfMonth, day, this.month);
+        // The week number becomes the BYDAY ordinal, with week 5 meaning the last (-1). For
+        // example, week 2 on a Sunday in March gives BYDAY=2SU;BYMONTH=3.
+        string text = System.String.Format("FREQ=YEARLY;BYDAY={0}{1};BYMONTH={2}", (int)this.weekOfMonth == 5 ? -1 : (int)this.weekOfMonth, day, this.month);
         return new RecurrenceRuleProperty(new RecurrenceRule3(text));
     }
 
