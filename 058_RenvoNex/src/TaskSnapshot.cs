@@ -690,6 +690,18 @@ internal sealed class TaskSnapshot
                 change.Item = field;
                 change.Item1 = value;
                 list.Add(change);
+                if (originalTask.GetReminderDueBy() == System.DateTime.MinValue)
+                {
+                    FieldUri setField = new FieldUri();
+                    setField.FieldURI = FieldUri2.ItemReminderIsSet;
+                    ExchangeTask setValue = new ExchangeTask();
+                    setValue.SetReminderIsSet(true);
+                    setValue.ReminderIsSetSpecified = true;
+                    ItemChoiceWrapper setChange = new ItemChoiceWrapper();
+                    setChange.Item = setField;
+                    setChange.Item1 = setValue;
+                    list.Add(setChange);
+                }
             }
         }
         if (this.GetSubject() != originalTask.GetSubject())
