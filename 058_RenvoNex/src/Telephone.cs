@@ -61,7 +61,7 @@ internal sealed class Telephone
         {
             // Matching ignores case. An unknown name falls through the switch and adds no flag. A
             // repeated name sets the same bit only once.
-            string type = singleType.ToUpper();
+            string type = singleType.ToUpperInvariant();
 
             switch (type)
             {
@@ -273,7 +273,16 @@ internal sealed class Telephone
         // Otherwise the line holds just the number.
         if (this.description > ExtendedFlags.None && this.description <= ExtendedFlags.Msg)
         {
-            property.Parameters(new string[] { string.Format("TYPE={0}", (this.GetTypeName(this.description).Replace(" ", string.Empty)))});
+            System.Collections.ArrayList typeNames = new System.Collections.ArrayList();
+            foreach (ExtendedFlags flag in Enum.GetValues(typeof(ExtendedFlags)))
+            {
+                if (flag != ExtendedFlags.None && (this.description & flag) == flag)
+                {
+                    typeNames.Add(this.GetTypeName(flag).Replace(" ", string.Empty));
+                }
+            }
+
+            property.Parameters(new string[] { string.Format("TYPE={0}", string.Join(",", (string[])typeNames.ToArray(typeof(string))))});
         }
 
         return property;
