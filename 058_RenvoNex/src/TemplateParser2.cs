@@ -46,6 +46,10 @@ internal partial class TemplateParser2 : BaseSource, CharBufferSink, IDisposable
 			}
 			else
 			{
+				if (this.savedElements.Length < parser.elementStackTop - length)
+				{
+					this.savedElements = new byte[parser.elementStackTop - length];
+				}
 				Array.Copy(parser.elementStack, length, this.savedElements, 0, parser.elementStackTop - length);
 				this.savedCount = parser.elementStackTop - length;
 				parser.elementStackTop = length;
@@ -304,6 +308,7 @@ internal partial class TemplateParser2 : BaseSource, CharBufferSink, IDisposable
 					{
 						this.indexBuffer[count++] = i;
 						keepFormatting = keepFormatting || info.iwc == CharacterTable.cr.Phrase;
+						break;
 					}
 				}
 			}
