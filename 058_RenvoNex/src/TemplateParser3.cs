@@ -296,7 +296,7 @@ internal class TemplateParser3
     }
     else if (this.Current().Source() == TokenDecimal)
     {
-      double value = double.Parse(this.Current().Text());
+      double value = double.Parse(this.Current().Text(), System.Globalization.CultureInfo.InvariantCulture);
       DecimalNode number = new DecimalNode(this.Current().Start(), this.Current().End(), value);
       this.Advance();
       return number;
