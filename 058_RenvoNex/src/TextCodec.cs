@@ -152,7 +152,7 @@ internal sealed class TextCodec
 		string text3 = "{\\*\\htmltag ";
 		// Backslashes must be doubled first. Otherwise the backslashes added by \par, \tab, \{ and
 		// \} would be doubled again.
-		html = html.Replace("\\", "\\\\").Replace(Environment.NewLine, "\\par" + Environment.NewLine).Replace("\t", "\\tab")
+		html = html.Replace("\\", "\\\\").Replace(Environment.NewLine, "\\par" + Environment.NewLine).Replace("\t", "\\tab ")
 			.Replace("{", "\\{")
 			.Replace("}", "\\}")
 			.Replace("<img src=\"objattph://\">", "");
