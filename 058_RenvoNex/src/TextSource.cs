@@ -49,11 +49,11 @@ internal class TextSource
 		{
 			return result;
 		}
-		// When a name is given but no encoding was stored, the lookup result is discarded and null
-		// is returned with that name.
+		// When a name is given but no encoding was stored, the encoding is looked up by that name
+		// and returned with that name.
 		if (!string.IsNullOrEmpty(name))
 		{
-			CodePageLookup.GetEncodingByName(name);
+			result = CodePageLookup.GetEncodingByName(name);
 			return result;
 		}
 		// With no name, the default encoding is used and name becomes that code page's name.
