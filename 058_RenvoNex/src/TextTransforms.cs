@@ -138,7 +138,7 @@ internal sealed class TextTransforms
 		string text3 = "{\\*\\htmltag ";
 		// Backslashes must be doubled first, or the backslashes added by the later replacements
 		// would be doubled too.
-		text = text.Replace("\\", "\\\\").Replace(Environment.NewLine, "\\par" + Environment.NewLine).Replace("\\t", "\\tab")
+		text = text.Replace("\\", "\\\\").Replace(Environment.NewLine, "\\par" + Environment.NewLine).Replace("\t", "\\tab ")
 			.Replace("{", "\\{")
 			.Replace("}", "\\}")
 			.Replace("<img src=\"objattph://\">", "");
