@@ -65,15 +65,15 @@ internal class TimeZoneCache
     }
 
     /// <summary>
-    /// Looks in this instance first, then the shared cache, then loads by id. The cast from the
-    /// shared cache throws for a preloaded CalendarDocument and is not caught.
+    /// Looks in this instance first, then the shared cache, then loads by id. A preloaded
+    /// CalendarDocument in the shared cache is treated as a miss.
     /// </summary>
     public TimeZoneDefinition2 Find(string id)
     {
         TimeZoneDefinition2 zone = (TimeZoneDefinition2)zones[id];
         if (zone == null)
         {
-            zone = (TimeZoneDefinition2)cache[id];
+            zone = cache[id] as TimeZoneDefinition2;
             if (zone == null)
             {
                 lock (cache.SyncRoot)
