@@ -355,9 +355,9 @@ internal class TimeZoneCatalog
         item.TryAdd (TimeZoneCatalog.CreateZoneWithDaylight ("FLE Standard Time", "20001029T040000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=10", "+0300", "+0200", "Standard Time", "20010325T030000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=3", "+0200", "+0300", "Daylight Savings Time"));
         item.TryAdd (TimeZoneCatalog.CreateZoneWithDaylight ("E. Europe Standard Time", "20001029T030000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=10", "+0300", "+0200", "Standard Time", "20010325T020000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=3", "+0200", "+0300", "Daylight Savings Time"));
         // Egypt changes on Fridays at midnight, with the last Friday of September for standard and
-        // the first Friday of May for daylight. Its start dates 20000928 and 20010426 follow the
+        // the first Friday of May for daylight. Its start dates 20000929 and 20010504 follow the
         // same weekday patterns.
-        item.TryAdd (TimeZoneCatalog.CreateZoneWithDaylight ("Egypt Standard Time", "20000928T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1FR;BYMONTH=9", "+0300", "+0200", "Standard Time", "20010426T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=1FR;BYMONTH=5", "+0200", "+0300", "Daylight Savings Time"));
+        item.TryAdd (TimeZoneCatalog.CreateZoneWithDaylight ("Egypt Standard Time", "20000929T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1FR;BYMONTH=9", "+0300", "+0200", "Standard Time", "20010504T000000", "FREQ=YEARLY;INTERVAL=1;BYDAY=1FR;BYMONTH=5", "+0200", "+0300", "Daylight Savings Time"));
         item.TryAdd (TimeZoneCatalog.CreateZoneWithDaylight ("GTB Standard Time", "20001029T030000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=10", "+0300", "+0200", "Standard Time", "20010325T020000", "FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=3", "+0200", "+0300", "Daylight Savings Time"));
 
         return item;
