@@ -226,7 +226,11 @@ internal sealed class TimeZoneDefinition
 			return dateTime;
 		}
 		this.EnsureYear(dateTime.Year);
-		List<Boundary> boundaries = this.yearCache[dateTime.Year];
+		List<Boundary> boundaries;
+		lock (this.yearCache)
+		{
+			boundaries = this.yearCache[dateTime.Year];
+		}
 		if (boundaries.Count > 0)
 		{
 			// The first boundary later than the instant holds the offset and saving that apply
@@ -264,7 +268,11 @@ internal sealed class TimeZoneDefinition
 			return dateTime;
 		}
 		this.EnsureYear(dateTime.Year);
-		List<Boundary> boundaries = this.yearCache[dateTime.Year];
+		List<Boundary> boundaries;
+		lock (this.yearCache)
+		{
+			boundaries = this.yearCache[dateTime.Year];
+		}
 		if (boundaries.Count > 0)
 		{
 			foreach (Boundary boundary in boundaries)
@@ -608,8 +616,8 @@ internal sealed class TimeZoneDefinition
 		List<RuleEntry> rules = new List<RuleEntry>();
 		foreach (RuleEntry current in allRules)
 		{
-			// Rule.To is compared exclusively here, so a rule does not count in its final year.
-			if (dateTime.Year >= current.From && dateTime.Year < current.To)
+			// Rule.To is compared inclusively here, so a rule counts in its final year.
+			if (dateTime.Year >= current.From && dateTime.Year <= current.To)
 			{
 				rules.Add(current);
 			}
@@ -824,13 +832,13 @@ internal sealed class TimeZoneDefinition
 			if (from.Kind != DateTimeKind.Utc)
 			{
 				// A floating start time is moved to UTC using the component's own offset.
-				from += (currentStandard.OffsetTo == null) ? TimeSpan.Zero : UtcOffset.ToTimeSpan(currentStandard.OffsetTo.Value);
+				from -= (currentStandard.OffsetTo == null) ? TimeSpan.Zero : UtcOffset.ToTimeSpan(currentStandard.OffsetTo.Value);
 				from = DateTime.SpecifyKind(from, DateTimeKind.Utc);
 			}
 			DateTime to = (next.Start == null) ? DateTime.MaxValue.ToUniversalTime() : next.Start.Value.Time;
 			if (to.Kind != DateTimeKind.Utc)
 			{
-				to += (next.OffsetTo == null) ? TimeSpan.Zero : UtcOffset.ToTimeSpan(next.OffsetTo.Value);
+				to -= (next.OffsetTo == null) ? TimeSpan.Zero : UtcOffset.ToTimeSpan(next.OffsetTo.Value);
 				to = DateTime.SpecifyKind(to, DateTimeKind.Utc);
 			}
 			if (now >= from && now < to)
@@ -871,10 +879,11 @@ internal sealed class TimeZoneDefinition
 				}
 				else if (byDay != null)
 				{
-					// ByDay offsets such as −1 (last) are carried over as the day value.
-					// BuildCalendarZone then reads a value of zero or less as counting back from
-					// the next month.
-					rule.Rule = new DayRule(RetryPolicy.OnOrAfter, byDay.DayOfWeek, byDay.Offset);
+					// ByDay offsets are turned into a forward search start day. A positive offset n
+					// starts from day 7(n−1)+1; a negative offset n such as −1 (last) gives 7n,
+					// which BuildCalendarZone reads as counting back from the next month.
+					int byDayOffset = byDay.Offset;
+					rule.Rule = new DayRule(RetryPolicy.OnOrAfter, byDay.DayOfWeek, (byDayOffset > 0) ? 7 * (byDayOffset - 1) + 1 : 7 * byDayOffset);
 				}
 			}
 			if (component.OffsetTo != null)
