@@ -109,7 +109,12 @@ internal sealed class TnefAttribute
 
 		this.idData = attrData;
 		this.idDataLen = attrData.Length;
-		this.idDataLenCrc = (ushort) (attrData.Length % checksumModulus);
+		uint sum = 0;
+		foreach (byte b in attrData)
+		{
+			unchecked { sum += b; }
+		}
+		this.idDataLenCrc = (ushort) (sum % checksumModulus);
 	}
 
 	/// <summary>
