@@ -611,7 +611,7 @@ internal sealed class TnefDocument {
                 properties.Add(Constants.Body, new PropertyItem(Constants.Body, bodyData));
             }
             else {
-                properties.Add(Constants.BodyUnicode, new PropertyItem(Constants.BodyUnicode, bodyData));
+                properties.Add(Constants.BodyUnicode, new PropertyItem(Constants.BodyUnicode, System.Text.Encoding.Unicode.GetBytes(System.Text.Encoding.Default.GetString(bodyData))));
             }
         }
         OutlookMessage message = OutlookMessage.FromProperties(properties);
@@ -624,7 +624,7 @@ internal sealed class TnefDocument {
             return message;
         }
         System.Text.Encoding encoding = System.Text.Encoding.ASCII;
-        if (this.header.GetValueAttribute().GetData() != null && this.header.GetValueAttribute().GetData().Length > 3) {
+        if (this.header.GetValueAttribute() != null && this.header.GetValueAttribute().GetData() != null && this.header.GetValueAttribute().GetData().Length > 3) {
             int codePage = System.BitConverter.ToInt32(this.header.GetValueAttribute().GetData(), 0);
             try {
                 encoding = System.Text.Encoding.GetEncoding(codePage);
@@ -808,7 +808,7 @@ internal sealed class TnefDocument {
     }
     
     private byte[] ToAsciiZ(string value) {
-        return System.Text.Encoding.ASCII.GetBytes(value + "\0");
+        return System.Text.Encoding.Default.GetBytes(value + "\0");
     }
     
     private byte[] ToTnefDate(System.DateTime date) {
