@@ -286,7 +286,7 @@ internal class TnefEncoder
 			reader.TryUpdateValue(leafKey, tableLayout.eyq());
 		}
 		BlockEntry root = reader.FlushBlock();
-		ulong tableAddress = (tableBlock != null) ? (ulong)tableBlock.Block().Address() : 0UL;
+		ulong tableAddress = (tableBlock != null) ? (ulong)tableBlock.Block().RawValue() : 0UL;
 		// With no recipients, no row subnode is created and the table address stays 0.
 		return new StreamSet(1682U, root.Block().RawValue(), tableAddress, EncryptionMode.None);
 	}
