@@ -866,7 +866,7 @@ internal sealed class TnefMessage
             }
             else
             {
-                properties.Set(ConstantHolder.BodyUnicodeTag, new MapiProperty(ConstantHolder.BodyUnicodeTag, bufferBody));
+                properties.Set(ConstantHolder.BodyUnicodeTag, new MapiProperty(ConstantHolder.BodyUnicodeTag, Encoding.Unicode.GetBytes(Encoding.Default.GetString(bufferBody))));
             }
         }
 
@@ -886,7 +886,7 @@ internal sealed class TnefMessage
         }
 
         Encoding encoding = Encoding.ASCII;
-        byte[] codePageData = this.header.Payload.AttributeData;
+        byte[] codePageData = (this.header.Payload != null) ? this.header.Payload.AttributeData : null;
         if ((codePageData != null) && (codePageData.Length > 3))
         {
             int id = BitConverter.ToInt32(codePageData, 0);
@@ -1162,7 +1162,7 @@ internal sealed class TnefMessage
 
     private byte[] GetAttributeData(string value)
     {
-        return Encoding.ASCII.GetBytes(value + '\0');
+        return Encoding.Default.GetBytes(value + '\0');
     }
 
     private byte[] GetAttributeData(DateTime A_0)
