@@ -206,7 +206,7 @@ internal sealed class UserConfiguration {
                 if ((value.Value == null)) {
                     return null;
                 }
-                // The result is an ArrayList of boxed bytes, not a byte[]. Items that do not parse
+                // The result is a byte[] built from the parsed items. Items that do not parse
                 // are dropped, so it can be shorter than the input.
                 System.Collections.ArrayList bytes = new System.Collections.ArrayList();
                 foreach (string item in value.Value) {
@@ -215,7 +215,7 @@ internal sealed class UserConfiguration {
                         bytes.Add(parsed);
                     }
                 }
-                return bytes;
+                return ((byte[])(bytes.ToArray(typeof(byte))));
             }
             default:
                 return null;
