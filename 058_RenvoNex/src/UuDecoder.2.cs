@@ -87,6 +87,12 @@ internal class UuDecoder : Base64Transform {
 	{
 		state = State.Starting;
 		saved = null;
+		newline = false;
+		inlen = 0;
+		inindex = 0;
+		remaining = 0;
+		overlen = 0;
+		overflowIndex = 0;
 	}
 
 	static byte Base64DecodeByte (byte c)
