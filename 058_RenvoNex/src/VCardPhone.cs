@@ -78,9 +78,9 @@ internal sealed class VCardPhone
         // repeated token has no extra effect.
         foreach (string parameter in parametersList)
         {
-            // Tokens are upper-cased with the current culture before matching. Any token not
+            // Tokens are upper-cased with the invariant culture before matching. Any token not
             // listed here is dropped silently.
-            switch (parameter.ToUpper())
+            switch (parameter.ToUpperInvariant())
             {
                 case "VOICE":
                     this.PhoneType |= VCardPhoneType.VOICE;
@@ -215,7 +215,13 @@ internal sealed class VCardPhone
         {
             // Any spaces are stripped from the formatted parameter. For WORK this gives
             // "TYPE=WORK".
-            telProperty.Parameters = new String[] { String.Format("TYPE={0}", this.GetPhoneTypeName(this.phoneType)).Replace(" ", String.Empty) };
+            var typeNames = new System.Collections.Generic.List<string>();
+            foreach (VCardPhoneType type in Enum.GetValues(typeof(VCardPhoneType)))
+            {
+                if (type != VCardPhoneType.None && (this.phoneType & type) == type)
+                    typeNames.Add(this.GetPhoneTypeName(type));
+            }
+            telProperty.Parameters = new String[] { String.Format("TYPE={0}", String.Join(",", typeNames.ToArray())).Replace(" ", String.Empty) };
         }
         return telProperty;
     }
