@@ -71,7 +71,7 @@ internal sealed class VCardPhoto
         {
             // Upper-casing makes the match ignore case. An unlisted name leaves Format at -1 but
             // keeps formatName, so it is written back out unchanged.
-            switch (this.formatName.ToUpper())
+            switch (this.formatName.ToUpperInvariant())
             {
                 case "GIF":
                     this.type = VCardPhotoType.GIF;
@@ -248,10 +248,9 @@ internal sealed class VCardPhoto
     {
         ContentLine property = new ContentLine();
         property.Name = name;
-        // The parameter always begins with "TYPE=". With no known format and no parsed name, it is
-        // just "TYPE=".
+        // With no known format and no parsed name, no TYPE parameter is written.
         string text = string.Format("TYPE={0}", (object)this.GetFormatName(this.type));
-        if (!string.IsNullOrEmpty(text))
+        if (!string.IsNullOrEmpty(this.GetFormatName(this.type)))
         {
             string[] parameters = new string[1] { text };
             property.Parameters = parameters;
@@ -266,7 +265,7 @@ internal sealed class VCardPhoto
         }
         // Embedded data is marked Base64 so its encoding is declared on the written line.
         property.TransferEncoding = ContentTransferEncoding.Base64;
-        property.Value = property.Charset.GetString(this.data);
+        property.Value = property.Charset.GetString(this.data ?? new byte[0]);
         return property;
     }
 }
