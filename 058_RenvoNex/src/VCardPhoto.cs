@@ -49,7 +49,7 @@ internal sealed class VCardPhoto {
 		}
 		// An unlisted name leaves format as Unknown, but formatText keeps the raw text, so
 		// FormatName can still write it back out.
-		switch (formatText.ToUpper()) {
+		switch (formatText.ToUpperInvariant()) {
 		case "GIF":
 			format = PictureFormat.Gif;
 			break;
@@ -182,16 +182,16 @@ internal sealed class VCardPhoto {
 		ContentLine line = new ContentLine();
 		line.Name = name;
 		string typeParameter = string.Format("TYPE={0}", FormatName(format));
-		if (!string.IsNullOrEmpty(typeParameter)) {
+		if (!string.IsNullOrEmpty(FormatName(format))) {
 			line.Parameters = new string[] { typeParameter };
 		}
 		line.ReferenceKind = valueKind;
 		if (valueKind != ShapeKind.Inline) {
 			line.Content = rawValue;
 		} else {
-			// For inline values imageBytes must be set, because GetString throws on a null array.
+			// Inline values with no imageBytes are written as empty content.
 			line.EncodingKind = ValueEncoding.Base64;
-			line.Content = line.CharacterEncoding.GetString(imageBytes);
+			line.Content = line.CharacterEncoding.GetString(imageBytes ?? new byte[0]);
 		}
 		return line;
 	}
