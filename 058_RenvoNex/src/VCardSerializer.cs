@@ -61,8 +61,17 @@ internal static class VCardSerializer
 		}
 		// Reads only from the current position to the end, so the stream must report Length.
 		byte[] buffer = new byte[stream.Length - stream.Position];
-		stream.Read(buffer, 0, buffer.Length);
-		string text = encoding.GetString(buffer);
+		int offset = 0;
+		while (offset < buffer.Length)
+		{
+			int read = stream.Read(buffer, offset, buffer.Length - offset);
+			if (read <= 0)
+			{
+				break;
+			}
+			offset += read;
+		}
+		string text = encoding.GetString(buffer, 0, offset);
 		// Splits on CRLF except where the break follows "=" (quoted-printable soft break) or is
 		// followed by whitespace (a folded line), so continuations stay with their property. Empty
 		// pieces are skipped.
