@@ -19,20 +19,19 @@ internal class ValueEscaper {
 	}
 
 	public static string Escape(string text) {
-		return text.Replace("\\\\", @"\\\\")
-			.Replace(";", @"\\;")
+		return text.Replace("\\", @"\\")
+			.Replace(";", @"\;")
 			.Replace(",", @"\,")
 			.Replace("\n", @"\n")
-			.Replace("\"", @"\\""");
+			.Replace("\"", @"\""");
 	}
 
+	/// <summary>
+	/// One pass, so an escaped backslash followed by n stays a backslash and an n.
+	/// </summary>
 	public static string Unescape(string text) {
-		return text.Replace(@"\\""", "\"")
-			.Replace(@"\\N", "\n")
-			.Replace(@"\\n", "\n")
-			.Replace(@"\,", ",")
-			.Replace(@"\\;", ";")
-			.Replace(@"\\\\", @"\\");
+		return System.Text.RegularExpressions.Regex.Replace(text, @"\\([\\;,""nN])",
+			m => (m.Groups[1].Value == "n" || m.Groups[1].Value == "N") ? "\n" : m.Groups[1].Value);
 	}
 
 	public const string NewLine = "\r\n";
