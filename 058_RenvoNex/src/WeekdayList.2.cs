@@ -50,11 +50,11 @@ internal class WeekdayList : RecurrenceBase
         // An unset count (-1) is written as 1.
         data.SetCount(this.GetCount() != -1 ? this.GetCount() : 1);
 
-        if ((int)this.GetWeekStart() != -1)
+        if ((int)this.GetWeekStart() != -1 && this.Days != null)
         {
             bool first = true;
             // Days are joined with single spaces, e.g. Monday and Friday give "Monday Friday";
-            // Days must be non-null when the week start is set.
+            // no days are written when Days is null.
             foreach (OutlookCalendarDay d in this.Days)
             {
                 string ss = data.GetDays();
