@@ -32,8 +32,8 @@ internal class WeeklyRecurrence : RecurrenceRuleBase
         {
             bool first = true;
             OutlookCalendarDay[] days = GetCalendarDays();
-            // Calendar days must be set first here, or Length throws on null.
-            for( int m = 0; m < days.Length; m++ )
+            // Calendar days may be unset here; then no days text is written.
+            for( int m = 0; days != null && m < days.Length; m++ )
             {
                 OutlookCalendarDay day = days[m];
                 // No space before the first day, so two days give "A B".
