@@ -164,7 +164,7 @@ internal class ZonedDateTime : ICloneable
             secondLessThanFirstCache = ZonedDateTime.secondLessThanFirstCache = new DateTimeComparison<DateTime, DateTime, bool>(ZonedDateTime.SecondLessThanFirst);
         }
         // The arguments are swapped so CompareWith always receives the plain DateTime first. The
-        // "second" comparer then restores the original order, so this tests right < left.
+        // "second" comparer then restores the original order, so this tests left <= right.
         return CompareWith(right, left, (DateTimeComparison<DateTime, DateTime, bool>)secondLessThanFirstCache);
 
     }
@@ -218,22 +218,22 @@ internal class ZonedDateTime : ICloneable
 
     private static bool LessThan(DateTime first, DateTime second)
     {
-        return (first < second);
+        return (first <= second);
     }
 
     private static bool SecondLessThanFirst(DateTime first, DateTime second)
     {
-        return (second < first);
+        return (second <= first);
     }
 
     private static bool GreaterThan(DateTime first, DateTime second)
     {
-        return (first > second);
+        return (first >= second);
     }
 
     private static bool SecondGreaterThanFirst(DateTime first, DateTime second)
     {
-        return (second > first);
+        return (second >= first);
     }
 
     // Nested Types
