@@ -287,9 +287,11 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
     }
 
     public void Send(MailMessage2 message) {
-        // Only Cc is checked, so a message whose recipients are all in Bcc or the third list is
-        // rejected here, while SendAsync accepts it.
-        if (message.Cc().Count == 0) {
+        // Cc, Bcc and the third list are checked, as in SendAsync, so a message is rejected here
+        // only when all of them are empty.
+        if ((message.Cc() == null || message.Cc().Count == 0)
+            && (message.Bcc() == null || message.Bcc().Count == 0)
+            && (message.__nef2d127de37b942baad06145() == null || message.__nef2d127de37b942baad06145().Count == 0)) {
             throw new ProtocolException("Not found recipient.");
         }
         Send(message.GetEnumerator());
@@ -307,7 +309,13 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
     }
 
     public void Send(System.Collections.Generic.List<RenvoNex.MailMessage> messages) {
-        Send((System.Collections.IEnumerator)messages.GetEnumerator());
+        System.Collections.ArrayList converted = new System.Collections.ArrayList();
+        foreach (RenvoNex.MailMessage message in messages) {
+            foreach (object item in message.um()) {
+                converted.Add(item);
+            }
+        }
+        Send((System.Collections.IEnumerator)converted.GetEnumerator());
     }
 
     /// <summary>
@@ -327,6 +335,7 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
         state.transport = null;
         SetBusy(true);
         System.Threading.Timer timer = null;
+        bool cleanupQueued = false;
         state.timedOut = false;
         state.exception = null;
         try {
@@ -349,11 +358,14 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
             }
             // Only a timeout or an error reaches here. The send worker may still be using the
             // transport after a timeout, so the transport is closed on a pool thread and this
-            // throw does not wait for it.
-            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(state.RunTransportCleanup));
+            // throw does not wait for it. After an error the worker has ended, and the transport
+            // is closed here.
             if (state.timedOut) {
+                System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(state.RunTransportCleanup));
+                cleanupQueued = true;
                 throw new ProtocolException("The operation has timed out.");
             }
+            state.RunTransportCleanup(null);
             // A status exception whose mvo flag is false is rethrown unchanged. Security,
             // authentication and protocol errors also pass through unchanged, and anything else is
             // wrapped as "Failed to send mail." The asynchronous path applies the same mapping.
@@ -367,10 +379,11 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
             }
             throw new ProtocolException("Failed to send mail.", state.exception);
         } finally {
-            // Busy is cleared even when a timeout is thrown, while the worker may still be
-            // running. This lets a new Send start before the previous transport has finished
-            // closing.
-            SetBusy(false);
+            // When a cleanup was queued, it clears busy once the transport is closed and the
+            // worker has ended, so a new Send cannot start before then.
+            if (!cleanupQueued) {
+                SetBusy(false);
+            }
             if (timer != null) {
                 timer.Dispose();
             }
@@ -486,6 +499,11 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
             if (method != DeliveryMethod.SpecifiedPickupDirectory && method != DeliveryMethod.PickupDirectoryFromIis) {
                 try {
                     smtpTransport.__n4a44dc15364204a80fe80e90();
+                } catch {
+                }
+            } else if (sms != null) {
+                try {
+                    sms.__n6b86b273ff34fce19d6b804e();
                 } catch {
                 }
             }
@@ -617,10 +635,10 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
                 return;
             }
             RenvoNex.MailAddress from;
-            // When a Reply-To is set, it is used in place of From for the first address passed to
-            // the transport. The sender falls back to that same address when the message has none.
+            // The first address passed to the transport is From, whether or not a Reply-To is
+            // set. The sender falls back to that same address when the message has none.
             if (currentMessage.ReplyTo() != null) {
-                from = currentMessage.ReplyTo();
+                from = currentMessage.From();
             } else {
                 from = currentMessage.From();
             }
@@ -685,6 +703,7 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
         public System.Exception exception;
         public SmtpMailClient owner;
         public System.Collections.IEnumerator messages;
+        public System.Threading.ManualResetEvent workerDone = new System.Threading.ManualResetEvent(false);
 
         public SendState() {
         }
@@ -694,6 +713,8 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
                 transport.__n4a44dc15364204a80fe80e90();
             } catch {
             }
+            workerDone.WaitOne();
+            owner.SetBusy(false);
         }
     }
 
@@ -741,6 +762,7 @@ internal sealed partial class SmtpMailClient : TransportClient, IChainable {
             } finally {
                 // The event is always set, even for non-CLS exceptions, so the blocked Send call
                 // cannot hang while no timer is running.
+                state.workerDone.Set();
                 timeoutEvent.Set();
             }
         }
