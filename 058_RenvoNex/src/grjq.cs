@@ -54,9 +54,9 @@ internal sealed class TelephoneProperty
         }
         foreach (string type in arrayList)
         {
-            // Matching is case-insensitive through ToUpper, and words not listed here are skipped
+            // Matching is case-insensitive through ToUpperInvariant, and words not listed here are skipped
             // without error. ORing makes a repeated word such as "WORK,work" harmless.
-            switch (type.ToUpper())
+            switch (type.ToUpperInvariant())
             {
                 case "VOICE":
                     this.phoneType |= DisplayFlags2.Voice;
@@ -196,13 +196,22 @@ internal sealed class TelephoneProperty
         VCardProperty property = new VCardProperty();
         property.SetName("TEL");
         property.SetEncodedValue(this.number);
-        // The TYPE parameter is written only when the flags fall inside this numeric range. With
+        // The TYPE parameter lists every single flag set that falls inside this numeric range. With
         // no flags, the line carries just the number.
-        if (this.phoneType > DisplayFlags2.None && this.phoneType <= DisplayFlags2.Message)
+        System.Collections.Generic.List<string> typeNames = new System.Collections.Generic.List<string>();
+        foreach (DisplayFlags2 flag in System.Enum.GetValues(typeof(DisplayFlags2)))
+        {
+            long bits = System.Convert.ToInt64(flag);
+            if (flag > DisplayFlags2.None && flag <= DisplayFlags2.Message && (bits & (bits - 1)) == 0 && (this.phoneType & flag) == flag)
+            {
+                typeNames.Add(this.PhoneTypeName(flag));
+            }
+        }
+        if (typeNames.Count > 0)
         {
             property.SetValues(new string[]
             {
-                string.Format("TYPE={0}", this.PhoneTypeName(this.phoneType).Replace(" ", string.Empty))
+                string.Format("TYPE={0}", string.Join(",", typeNames.ToArray()).Replace(" ", string.Empty))
             });
         }
         return property;
@@ -271,7 +280,7 @@ internal sealed class EmailProperty
         {
             // Unlisted words, including other provider names, are dropped. ORing keeps duplicates
             // from adding anything.
-            switch (type.ToUpper())
+            switch (type.ToUpperInvariant())
             {
                 case "INTERNET":
                     this.emailType |= ItemFlags2.Internet;
@@ -414,13 +423,22 @@ internal sealed class EmailProperty
         VCardProperty property = new VCardProperty();
         property.SetName("EMAIL");
         property.SetEncodedValue(this.address);
-        // TYPE is emitted only for flag values in this range. An entry with no flags produces a
+        // TYPE lists every single flag set that falls in this range. An entry with no flags produces a
         // bare EMAIL line.
-        if (this.emailType > ItemFlags2.None && this.emailType <= ItemFlags2.AppleLink)
+        System.Collections.Generic.List<string> typeNames = new System.Collections.Generic.List<string>();
+        foreach (ItemFlags2 flag in System.Enum.GetValues(typeof(ItemFlags2)))
+        {
+            long bits = System.Convert.ToInt64(flag);
+            if (flag > ItemFlags2.None && flag <= ItemFlags2.AppleLink && (bits & (bits - 1)) == 0 && (this.emailType & flag) == flag)
+            {
+                typeNames.Add(this.EmailTypeName(flag));
+            }
+        }
+        if (typeNames.Count > 0)
         {
             property.SetValues(new string[]
             {
-                string.Format("TYPE={0}", this.EmailTypeName(this.emailType).Replace(" ", string.Empty))
+                string.Format("TYPE={0}", string.Join(",", typeNames.ToArray()).Replace(" ", string.Empty))
             });
         }
         return property;
