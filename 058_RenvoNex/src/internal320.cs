@@ -64,6 +64,7 @@ internal class MailAuthSession:ClientBase
             if(response.Kind() == ResponseKind.Tagged && response.Status() == ResponseStatus.Ok)
             {
                 authenticated=true;
+                break;
             }
             // Set after any request actually reaches the server, whether it succeeded or not. A
             // skipped mechanism leaves it false.
