@@ -255,9 +255,9 @@ internal class DirEntryList : List<DirEntry> {
 		for(uint num1 = 0u; num1 < base.Count; num1 += 1u) {
 			this.GetAt(num1).WriteTo(writer);
 		}
-		// When the entries do not fill a whole block, one blank entry is appended; this adds only
-		// 128 bytes, so it evens out only when a single entry is missing.
-		if(mem.Length % (long)BlockSizing.GetActiveSize() != 0L) {
+		// When the entries do not fill a whole block, blank 128-byte entries are appended until
+		// the stream length is a whole number of blocks.
+		while(mem.Length % (long)BlockSizing.GetActiveSize() != 0L) {
 			DirEntry dirEntry = new DirEntry();
 			dirEntry.WriteTo(writer);
 		}
