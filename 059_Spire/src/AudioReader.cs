@@ -211,6 +211,8 @@ class AudioReader
                         this.dataStart = index + offset;
                         break;
                     }
+                    this.stream.Seek((long) offset, SeekOrigin.Begin);
+                    bytesRead = this.stream.Read(buffer, 0, bufferSize);
                 }
                 index++;
             }
@@ -257,6 +259,10 @@ class AudioReader
                 frameSize /= 2;
             }
             frameSize += header.f();
+            if (frameSize < 1)
+            {
+                break;
+            }
             position += frameSize;
             this.stream.Seek((long) position, SeekOrigin.Begin);
             bytesRead = this.stream.Read(buffer, 0, 4);
@@ -301,8 +307,9 @@ class AudioReader
     }
 
     /// <summary>
-    /// Returns null when the reader is not open or fewer bytes remain than the header or frame
-    /// needs. When it returns, the stream sits at the start of the next frame.
+    /// Returns null when the reader is not open, the header does not match the opened stream, the
+    /// frame size is not positive, or fewer bytes remain than the header or frame needs. When it
+    /// returns, the stream sits at the start of the next frame.
     /// </summary>
     public byte[] ReadFrame()
     {
@@ -319,6 +326,10 @@ class AudioReader
             return null;
         }
         header.a(buffer[0], buffer[1], buffer[2], buffer[3]);
+        if (!(header.a() & (this.sampleRate == header.p()) & (this.channels == header.g()) & (this.layer == header.e()) & (this.padding == (4 - header.i()))))
+        {
+            return null;
+        }
         this.bitrate = header.j();
         frameSize = (0x90 * this.bitrate) * 0x3e8 / this.sampleRate;
         if (this.sampleRate < 32000)
@@ -326,6 +337,10 @@ class AudioReader
             frameSize /= 2;
         }
         frameSize += header.f();
+        if (frameSize < 1)
+        {
+            return null;
+        }
         // Steps back over the header, because the returned frame includes its own 4 header bytes.
         this.stream.Seek(-4L, SeekOrigin.Current);
         byte[] frame = new byte[frameSize];
