@@ -51,8 +51,9 @@ internal class PaletteImage
     }
     int paletteBytes = this.PaletteSize * bytesPerColor;
     // Rounds up to a multiple of 8 and always adds at least one spare byte. Example: 10x10 with a
-    // 4-colour RGB palette gives 112+8=120, then 120, so the buffer has 8 unused zero bytes.
-    int size = this.Width * this.Height + paletteBytes;
+    // 4-colour RGB palette gives 132+8=140, then 136, so the buffer has 4 unused zero bytes.
+    int rowBytes = (this.Width + 3) & ~3;
+    int size = rowBytes * this.Height + paletteBytes;
     size = size + 8;
     size = size / 8;
     size = size * 8;
@@ -77,6 +78,7 @@ internal class PaletteImage
       {
         data[position++] = this.Pixels[x, y];
       }
+      position += rowBytes - this.Width;
     }
     Compressor compressor = new Compressor(data, 9);
     writer.WriteBytes(compressor.Compress());
