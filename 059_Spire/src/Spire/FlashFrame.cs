@@ -466,20 +466,19 @@ namespace Spire
 				img.AddToFrame(this, this.nextDepth());
 			}
 			/// <summary>
-			/// Quality is accepted but not passed to ValbemexImage, so this overload gives the same
-			/// image as the one without quality.
+			/// Quality is passed to ValbemexImage together with the bitmap loaded from the file.
 			/// </summary>
 			public void DrawImage(double x1, double y1, string fileName, short Quality)
 			{
-				ValbemexImage img = new ValbemexImage(x1, y1, fileName);
+				ValbemexImage img = new ValbemexImage(x1, y1, new Bitmap(fileName), Quality);
 				img.AddToFrame(this, this.nextDepth());
 			}
 			/// <summary>
-			/// Quality is ignored here too; only transparency is applied.
+			/// Quality is passed the same way, and transparency is applied as well.
 			/// </summary>
 			public void DrawImage(double x1, double y1, string fileName, short Quality, double transparency)
 			{
-				ValbemexImage img = new ValbemexImage(x1, y1, fileName);
+				ValbemexImage img = new ValbemexImage(x1, y1, new Bitmap(fileName), Quality);
 				img.Transparency = transparency;
 				img.AddToFrame(this, this.nextDepth());
 			}
