@@ -85,7 +85,7 @@ internal class TextStyleRecord
     // Matches the flag written from the same MaxLength != 0 test.
     if (this.MaxLength != 0)
     {
-      writer.WriteUInt16((uint) BitWriter.ToTwipsInt(this.MaxLength));
+      writer.WriteUInt16((uint) this.MaxLength);
     }
     if (hasLayout)
     {
@@ -98,9 +98,12 @@ internal class TextStyleRecord
     PrefixedStringEncoder nameEncoder = new PrefixedStringEncoder(this.FontName);
     byte[] nameBytes = nameEncoder.Encode();
     writer.WriteBytes(nameBytes);
-    PrefixedStringEncoder textEncoder = new PrefixedStringEncoder(this.Text);
-    byte[] textBytes = textEncoder.Encode();
-    writer.WriteBytes(textBytes);
+    if (this.Text.Length != 0)
+    {
+      PrefixedStringEncoder textEncoder = new PrefixedStringEncoder(this.Text);
+      byte[] textBytes = textEncoder.Encode();
+      writer.WriteBytes(textBytes);
+    }
     return BitWriter.EncodeVariableLength(37u, writer.Buffer);
   }
 }
