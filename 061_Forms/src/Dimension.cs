@@ -219,7 +219,7 @@ internal struct Dimension : IFormattable
 	public static Dimension FromPixels(double amount)
 	{
 		Dimension result = default(Dimension);
-		result.value = amount;
+		result.value = amount * PointsPerPixel;
 		result.unit = GraphicsUnit.Point;
 		return result;
 	}
