@@ -362,9 +362,11 @@ namespace Spire.OfficobvoVia.Forms
         {
             view.AltPageCount = 0;
             this.view = view;
-            // The handlers are added on every call, and OpenDocument calls this method after each
-            // successful load.
+            // Handlers from an earlier call are removed before adding, because OpenDocument calls
+            // this method after each successful load.
+            this.view.NavigationButtonStatesChanged -= new GenericEventHandler(this.OnPageEnabledStateChanged);
             this.view.NavigationButtonStatesChanged += new GenericEventHandler(this.OnPageEnabledStateChanged);
+            this.view.PageNumberChanged -= new PageNumberChangedEventHandler(this.OnPageNumberChanged);
             this.view.PageNumberChanged += new PageNumberChangedEventHandler(this.OnPageNumberChanged);
             if (AllowPrint)
             {
@@ -385,12 +387,16 @@ namespace Spire.OfficobvoVia.Forms
             btnHandTool.Enabled = true;
             this.view.UpdateNavigationButtons();
             this.OnPageEnabledStateChanged(null, null);
+            this.view.ZoomChanged -= new ZoomChangedEventHandler(this.OnZoomChanged);
             this.view.ZoomChanged += new ZoomChangedEventHandler(this.OnZoomChanged);
+            this.view.FoundCharEvent -= new FoundCharHandler(this.OnFoundChar);
             this.view.FoundCharEvent += new FoundCharHandler(this.OnFoundChar);
+            this.view.DocClosed -= OnDocClosed;
             this.view.DocClosed += OnDocClosed;
+            this.view.DocLoaded -= OnDocLoaded;
             this.view.DocLoaded += OnDocLoaded;
             // This leaves the document buttons disabled until DocLoaded fires. OpenDocument
-            // re-enables Save and Print itself right after calling this method.
+            // re-enables them itself right after calling this method.
             OnViewUpdated(false);
         }
 		
@@ -581,6 +587,9 @@ namespace Spire.OfficobvoVia.Forms
                     // This runs only after a successful load, including a load that needed a
                     // password.
                     Initialize(view);
+                    OnViewUpdated(true);
+                    SaveButton.Enabled = AllowSave;
+                    PrintButton.Enabled = AllowPrint;
 
                     this.lblTotalPageCount.Text = view.Pages.Length.ToString();
                     if (AllowSave)
@@ -620,8 +629,8 @@ namespace Spire.OfficobvoVia.Forms
         {
             bool check_result = false;
             PassWord pw;
-            // This repeats until a load succeeds or the password dialog is cancelled. Only the
-            // invalid-password message is shown; any other failure simply asks again.
+            // This repeats until a load succeeds or the password dialog is cancelled. A recognised
+            // password message asks again; any other failure is shown and ends the attempt.
             while (true)
             {
                 try
@@ -640,9 +649,14 @@ namespace Spire.OfficobvoVia.Forms
                 }
                 catch (Exception ex)
                 {
-                    if (ex.Message == "Document is encrypted, Open the password needs password.")
+                    if (OpenEncryptFile(ex.Message))
                     {
                         MessageBox.Show(this, "The password which you entered is invalid...", "Password", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
+                    else
+                    {
+                        MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return false;
                     }
                 }
             }
@@ -666,8 +680,31 @@ namespace Spire.OfficobvoVia.Forms
                 // The save runs on a thread-pool thread, so the UI stays responsive while the file
                 // is written. Only the path is passed, so the chosen format is carried by the file
                 // name alone.
-                xml.BeginInvoke(Path, null, null);
+                xml.BeginInvoke(Path, ar => OnSaveCompleted(xml, ar), null);
                 view.Focus();
+            }
+        }
+
+        /// <summary>
+        /// Collects the result of an asynchronous save and reports a failure on the UI thread.
+        /// </summary>
+        private void OnSaveCompleted(SaveAction action, IAsyncResult ar)
+        {
+            string message = null;
+            try
+            {
+                if (!action.EndInvoke(ar))
+                {
+                    message = "The file could not be saved.";
+                }
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+            }
+            if (message != null && IsHandleCreated && !IsDisposed)
+            {
+                BeginInvoke(new MethodInvoker(() => MessageBox.Show(this, message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error)));
             }
         }
 
