@@ -81,13 +81,18 @@ namespace Spire.OfficobvoVia.Forms
             {
                 // Switches the calling thread to the invariant culture before the viewer builds
                 // its print document, so any number or date formatting during printing does not
-                // follow the user's locale. The previous culture is saved in ct but never
-                // restored, so the calling thread keeps the invariant culture after this getter
-                // returns.
+                // follow the user's locale. The previous culture is saved in ct and restored
+                // when this getter returns.
                 System.Globalization.CultureInfo ct = System.Threading.Thread.CurrentThread.CurrentCulture;
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-
-                return _documentViewer.PrintDocument;
+                try
+                {
+                    return _documentViewer.PrintDocument;
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = ct;
+                }
             }
         }
         /// <summary>
@@ -406,7 +411,7 @@ namespace Spire.OfficobvoVia.Forms
         public void SaveToStream(Stream stream, FileType type)
         {
             if (stream == null)
-                throw new ArgumentNullException("\"stream\" parameters can't for null.");
+                throw new ArgumentNullException("stream", "\"stream\" parameters can't for null.");
             if (this._documentViewer != null)
             {
                 this._documentViewer.SaveToStream(stream, type);
