@@ -123,7 +123,7 @@ internal class BlipStoreEntry : OfficeArtRecord
         // being checked.
         short num2 = StreamUtil.ReadByte(A_0);
         A_0.ReadBytes(2);
-        this.Title = Encoding.Unicode.GetString(A_0.ReadBytes(num2));
+        this.Title = Encoding.Unicode.GetString(A_0.ReadBytes(num2)).TrimEnd('\0');
         // A child record is read only if its tag follows. Otherwise the entry ends after the name.
         if (!WrappedRecord.PeekTag(A_0))
         {
