@@ -10,6 +10,8 @@ internal class ChunkIndexWriter : LocaTable, sprᾒ, spr᳴, sprᴂ
 
 	private bool dirty = true;
 
+	private int changeCount;
+
 	public ChunkIndexWriter(LocaTable A_0)
 		: base(A_0.Source(), 0u, 0u, 0u)
 	{
@@ -52,6 +54,7 @@ internal class ChunkIndexWriter : LocaTable, sprᾒ, spr᳴, sprᴂ
 			{
 				return;
 			}
+			int seenChanges = System.Threading.Volatile.Read(ref changeCount);
 			uint offset = 0u;
 			for (int i = 0; i < offsets.GetCount(); i++)
 			{
@@ -67,22 +70,28 @@ internal class ChunkIndexWriter : LocaTable, sprᾒ, spr᳴, sprᴂ
 					offset += length;
 				}
 			}
-			dirty = false;
+			if (System.Threading.Volatile.Read(ref changeCount) == seenChanges)
+			{
+				dirty = false;
+			}
 		}
 	}
 
 	public void Report(object A_0, ItemEventArgs A_1)
 	{
+		System.Threading.Interlocked.Increment(ref changeCount);
 		dirty = true;
 	}
 
 	public void OnRemoved(object A_0)
 	{
+		System.Threading.Interlocked.Increment(ref changeCount);
 		dirty = true;
 	}
 
 	public void OnUpdated(object A_0, ItemEventArgs A_1)
 	{
+		System.Threading.Interlocked.Increment(ref changeCount);
 		dirty = true;
 	}
 
