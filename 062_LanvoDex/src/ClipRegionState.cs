@@ -83,7 +83,7 @@ internal class ClipRegionState : ClipStateBase
 		{
 			clipRegion = currentRegion;
 		}
-		else
+		else if (currentRegion != null)
 		{
 			// After the first commit, clipRegion and the committed area are the same object, so
 			// later intersects change it in place.
