@@ -100,8 +100,7 @@ internal sealed class MimeKeyInfo
         {
             return this.m_class;
         }
-        // Only the KEY entry is written back by SaveTo, so a class name read from CLASS is kept on
-        // the object but dropped on save.
+        // SaveTo writes a non-empty class name back as the CLASS entry.
         set
         {
             this.m_class = value;
@@ -189,7 +188,7 @@ internal sealed class VCardAddress
                 {
                     #region Parse the type...
                     VCardDeliveryAddressType type;
-                    switch (s.ToUpper())
+                    switch (s.ToUpperInvariant())
                     {
                         case "DOM": type = VCardDeliveryAddressType.DOM; break;
                         case "INTL": type = VCardDeliveryAddressType.INTL; break;
