@@ -18,7 +18,12 @@ internal class KeyedLabel : BinaryPayload
 	{
 		byte[] data = new byte[entry.Size()];
 
-		storage.GetStream(entry.StreamName()).Read(data, 0, (int) entry.Size());
+		// A stream shorter than the reported size gives only the bytes it holds.
+		int read = storage.GetStream(entry.StreamName()).Read(data, 0, (int) entry.Size());
+		if (read < data.Length)
+		{
+			System.Array.Resize(ref data, read);
+		}
 		PropertyValue property = new PropertyValue(entry.StreamName(), this.EntityVersion(), PropertyValue.DefaultKind, data);
 
 		cursor.Write(property, PropertyValue.DefaultKind, this.EntityVersion());
