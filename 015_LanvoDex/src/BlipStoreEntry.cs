@@ -113,7 +113,7 @@ internal class BlipStoreEntry : DrawingRecord
 		reader.ReadByte();
 		short nameLength = BinaryHelper.ReadInt16(reader);
 		reader.ReadBytes(2);
-		Name = Encoding.Unicode.GetString(reader.ReadBytes(nameLength));
+		Name = Encoding.Unicode.GetString(reader.ReadBytes(nameLength)).TrimEnd('\0');
 		if (BlipRecord.IsBlipAhead(reader))
 		{
 			Payload = new BlipRecord();
