@@ -5,6 +5,7 @@ IItemRemovedObserver
 private SyncedPageWrapper   wrapper;
 private object              syncRoot = new object();
 private bool                dirty;
+private int                 changeCount;
 private LocaTable.OffsetList offsets;
 private LocaTable           source;
 
@@ -58,6 +59,7 @@ RecalculateOffsets  ()
 		if (!dirty)
 			return;
 
+		int seenChanges = System.Threading.Volatile.Read(ref changeCount);
 		offset = 0;
 		for (        index = 0;
 		             index < offsets.Count;
@@ -74,19 +76,22 @@ RecalculateOffsets  ()
 				offset += length;
 			}
 		}
-		dirty = false;
+		if (System.Threading.Volatile.Read(ref changeCount) == seenChanges)
+			dirty = false;
 	}
 }
 
 public void
 __n5feceb66ffc86f38d952786c(object A_0, ItemEventArgs A_1)
 {
+	System.Threading.Interlocked.Increment(ref changeCount);
 	dirty = true;
 }
 
 public void
 __n5feceb66ffc86f38d952786c(object A_0)
 {
+	System.Threading.Interlocked.Increment(ref changeCount);
 	dirty = true;
 }
 
@@ -94,6 +99,7 @@ public
 void
 HandleChanged  (object A_0, ItemEventArgs A_1)
 {
+	System.Threading.Interlocked.Increment(ref changeCount);
 	dirty = true;
 }
 
