@@ -4,6 +4,7 @@ LocaTable, FieldEntry, ListElement, IWriter
 FontProgram program;
 object syncRoot = new object();
 bool dirty;
+int changeCount;
 LocaTable.OffsetList newOffsets;
 LocaTable sourceTable;
 public LocaTableCopy(LocaTable original)
@@ -47,6 +48,7 @@ lock (syncRoot)
 if (!dirty)
 return;
 
+int seenChanges = System.Threading.Volatile.Read(ref changeCount);
 position = 0;
 
 for (index = 0; index < newOffsets.GetCount(); index++)
@@ -61,19 +63,23 @@ position += size;
 }
 }
 
+if (System.Threading.Volatile.Read(ref changeCount) == seenChanges)
 dirty = false;
 }
 }
 public void OnGlyphAdded(object sender, StateEventArgs args)
 {
+System.Threading.Interlocked.Increment(ref changeCount);
 dirty = true;
 }
 public void OnGlyphsCleared(object sender)
 {
+System.Threading.Interlocked.Increment(ref changeCount);
 dirty = true;
 }
 public void OnGlyphChanged(object sender, StateEventArgs args)
 {
+System.Threading.Interlocked.Increment(ref changeCount);
 dirty = true;
 }
 }
