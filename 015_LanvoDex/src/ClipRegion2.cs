@@ -64,7 +64,7 @@ internal partial class ClipRegion2 : ClipRegionBase {
     public void CommitClip() {
         if (this.xta == null) {
             this.xta = this.xsz;
-        } else {
+        } else if (this.xsz != null) {
             this.xta.Intersect(this.xsz);
         }
         this.xsz = null;
