@@ -53,7 +53,7 @@ internal class ClipRegion3 : BoundedRegion {
     public void CommitClip() {
         if (committedClip == null) {
             committedClip = currentClip;
-        } else {
+        } else if (currentClip != null) {
             committedClip.Intersect(currentClip);
         }
         currentClip = null;
