@@ -61,7 +61,9 @@ internal partial class ClipRegion : RectangleShape {
 
     public void CommitClip() {
         if (mox != null) {
-            mox.Intersect(mow);
+            if (mow != null) {
+                mox.Intersect(mow);
+            }
         } else {
             mox = mow;
         }
