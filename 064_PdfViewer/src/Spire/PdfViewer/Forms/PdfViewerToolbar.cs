@@ -217,7 +217,9 @@ namespace Spire.PdfViewer.Forms
         {
             view.AltPageCount = 0;
             pdfViewer = view;
+            pdfViewer.NavigationButtonStatesChanged -= new NavigationButtonStatesChangedHandler(pdfViewer_NavigationButtonStatesChanged);
             pdfViewer.NavigationButtonStatesChanged += new NavigationButtonStatesChangedHandler(pdfViewer_NavigationButtonStatesChanged);
+            pdfViewer.PageNumberChanged -= new PageNumberChangedEventHandler(pdfViewer_PageNumberChanged);
             pdfViewer.PageNumberChanged += new PageNumberChangedEventHandler(pdfViewer_PageNumberChanged);
             if (_isPrintOrder)
             {
@@ -233,6 +235,7 @@ namespace Spire.PdfViewer.Forms
             textTotalCount.Text = pdfViewer.PageCount.ToString();
             pdfViewer.UpdateNavigationButtons();
             pdfViewer_NavigationButtonStatesChanged(null, null);
+            pdfViewer.ZoomChanged -= new ZoomChangedEventHandler(zoomChanged);
             pdfViewer.ZoomChanged += new ZoomChangedEventHandler(zoomChanged);
         }
 
