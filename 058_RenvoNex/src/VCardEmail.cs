@@ -78,9 +78,9 @@ internal sealed class VCardEmail
         // repeated token has no extra effect.
         foreach (string parameter in parametersList)
         {
-            // Tokens are upper-cased with the current culture before matching. Any token not
+            // Tokens are upper-cased with the invariant culture before matching. Any token not
             // listed here is dropped silently.
-            switch (parameter.ToUpper())
+            switch (parameter.ToUpperInvariant())
             {
                 case "INTERNET":
                     this.EmailType |= VCardEmailType.INTERNET;
@@ -215,13 +215,19 @@ internal sealed class VCardEmail
         emailProperty.Name = "EMAIL";
         emailProperty.Value = this.EmailAddress;
 
-        // A TYPE parameter is written only when emailType compares above None and no greater than
-        // APPLELINK. Otherwise the line carries no parameters.
-        if (this.emailType > VCardEmailType.None && this.emailType <= VCardEmailType.APPLELINK)
+        // A TYPE parameter lists every single type set in emailType. Otherwise the line carries no
+        // parameters.
+        var typeNames = new System.Collections.Generic.List<string>();
+        foreach (VCardEmailType type in Enum.GetValues(typeof(VCardEmailType)))
+        {
+            if (type != VCardEmailType.None && (this.emailType & type) == type)
+                typeNames.Add(this.GetEmailTypeName(type));
+        }
+        if (typeNames.Count > 0)
         {
             // Any spaces are stripped from the formatted parameter. For INTERNET this gives
             // "TYPE=INTERNET".
-            emailProperty.Parameters = new String[] { String.Format("TYPE={0}", this.GetEmailTypeName(this.emailType)).Replace(" ", String.Empty) };
+            emailProperty.Parameters = new String[] { String.Format("TYPE={0}", String.Join(",", typeNames.ToArray())).Replace(" ", String.Empty) };
         }
         return emailProperty;
     }
