@@ -56,7 +56,7 @@ internal sealed class EmailProperty
         {
             // Matching ignores case. Unknown names are dropped without error, and repeated names
             // just set the same bit again.
-            switch (typeName.ToUpper())
+            switch (typeName.ToUpperInvariant())
             {
                 case "INTERNET": typeFlags |= EmailTypeFlags.Internet; break;
                 case "PREF": typeFlags |= EmailTypeFlags.Pref; break;
@@ -157,11 +157,16 @@ internal sealed class EmailProperty
         var line = new ContentLine();
         line.Name = "EMAIL";
         line.Content = this.emailValue;
-        // The TYPE parameter is written only when the flags compare between zero and AppleLink by
-        // numeric value; any other value gets no TYPE parameter.
-        if (this.typeFlags > 0 && this.typeFlags <= EmailTypeFlags.AppleLink)
+        // The TYPE parameter lists every single flag set; with no flag there is no TYPE parameter.
+        var typeNames = new System.Collections.Generic.List<string>();
+        foreach (EmailTypeFlags flag in Enum.GetValues(typeof(EmailTypeFlags)))
         {
-            line.Parameters = new string[] { string.Format("TYPE={0}", this.FlagToName(this.typeFlags).Replace(" ", string.Empty)) };
+            if (flag != EmailTypeFlags.None && (this.typeFlags & flag) == flag)
+                typeNames.Add(this.FlagToName(flag));
+        }
+        if (typeNames.Count > 0)
+        {
+            line.Parameters = new string[] { string.Format("TYPE={0}", string.Join(",", typeNames.ToArray()).Replace(" ", string.Empty)) };
         }
 
         return line;
