@@ -115,4 +115,37 @@ public class FlashMovieTests
         Assert.Equal(2, BitConverter.ToInt16(body, ifAt + 3));        // skips Play and NextFrame
         Assert.Equal(new byte[] { 0x05, 0x04, 0x07, 0x00 }, new ArraySegment<byte>(body, ifAt + 5, 4));
     }
+
+    [Fact]
+    public void SoundWithTrailingZeroBytesEndsAfterItsFrames()
+    {
+        // Three MPEG-1 layer III frames (128 kbit/s, 44100 Hz, 417 bytes each), then four zero bytes.
+        var audio = new byte[3 * 417 + 4];
+        for (int i = 0; i < 3; i++)
+        {
+            audio[i * 417] = 0xFF;
+            audio[i * 417 + 1] = 0xFB;
+            audio[i * 417 + 2] = 0x90;
+        }
+        string path = Path.GetTempFileName();
+        try
+        {
+            File.WriteAllBytes(path, audio);
+            var movie = new FlashMovie(100, 100, 25);
+            var frame = new FlashFrame(movie);
+            var added = System.Threading.Tasks.Task.Run(() => frame.AddSound(new ValbemexSound(path)));
+            Assert.True(added.Wait(10000));
+            movie.AddFrame(frame);
+            var stream = new MemoryStream();
+            movie.SaveToStream(stream);
+
+            byte[] body = Tags(stream.ToArray(), 21).Find(t => t.Key == 14).Value;
+            Assert.Equal(3u * 1152, BitConverter.ToUInt32(body, 3));    // sample count of three frames
+            Assert.Equal(7 + 2 + 3 * 417, body.Length);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }
