@@ -11,7 +11,7 @@ internal class HyperlinkButton : Control
 
 	private Image image;
 
-	private ToolTip toolTip = new ToolTip();
+	private ToolTip toolTip;
 
 	internal void SetLink(string value)
 	{
@@ -83,6 +83,15 @@ internal class HyperlinkButton : Control
 		Thread.Sleep(10);
 		SetVisible(value: true);
 		base.OnLocationChanged(e);
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && toolTip != null)
+		{
+			toolTip.Dispose();
+		}
+		base.Dispose(disposing);
 	}
 
 	protected override CreateParams CreateParams
