@@ -13,7 +13,7 @@ internal class LinkPreviewControl : Control
 
 	private Image preview;
 
-	private ToolTip toolTip = new ToolTip();
+	private ToolTip toolTip;
 
 	//
 	// Summary:
@@ -104,6 +104,15 @@ internal class LinkPreviewControl : Control
 		SetVisibleState(true);
 		base.OnLocationChanged(e);
 		return;
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && toolTip != null)
+		{
+			toolTip.Dispose();
+		}
+		base.Dispose(disposing);
 	}
 	//
 	// Summary:
