@@ -10,7 +10,7 @@ class TooltipImageControl : Control
     #region 字段
     private string hyperlink;
     private Image image;
-    private System.Windows.Forms.ToolTip tooltip = new System.Windows.Forms.ToolTip();
+    private System.Windows.Forms.ToolTip tooltip;
     #endregion
 
     #region 超链接
@@ -70,6 +70,12 @@ class TooltipImageControl : Control
         this.SetVisibleState(true);
         base.OnLocationChanged(e);
         return;
+    }
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && tooltip != null)
+            tooltip.Dispose();
+        base.Dispose(disposing);
     }
     protected override CreateParams CreateParams
     {
