@@ -2,8 +2,8 @@ using System.Collections;
 using System;
 
 /// <summary>
-/// Process-wide map from message class to converter; class names match case-insensitively under the
-/// current culture.
+/// Process-wide map from message class to converter; class names match case-insensitively without
+/// regard to culture.
 /// </summary>
 internal sealed class MessageClassRegistry
 {
@@ -11,7 +11,7 @@ internal sealed class MessageClassRegistry
 
     private static MessageClassRegistry instance;
 
-    private Hashtable handlers = new Hashtable(StringComparer.CurrentCultureIgnoreCase);
+    private Hashtable handlers = new Hashtable(StringComparer.OrdinalIgnoreCase);
 
     private MessageClassRegistry()
 	{
