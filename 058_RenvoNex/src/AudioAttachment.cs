@@ -164,12 +164,10 @@ internal sealed class AudioAttachment
     {
         ContentLine voice = new ContentLine();
         voice.Name = "SOUND";
-        // The formatted string always starts with "TYPE=", so it is never empty and the parameter
-        // is always written, even as "TYPE=" with no value.
-        string type = string.Format("TYPE={0}", FormatName(format));
+        string type = FormatName(format);
         if (!string.IsNullOrEmpty(type))
         {
-            voice.Parameters = new string[] { type };
+            voice.Parameters = new string[] { string.Format("TYPE={0}", type) };
         }
         voice.ReferenceKind = kind;
         if (kind != ShapeKind.Inline)
