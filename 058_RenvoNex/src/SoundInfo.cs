@@ -172,12 +172,10 @@ internal sealed class SoundInfo
         var property = new VCardProperty();
         property.SetName("SOUND");
 
-        // The formatted string always contains "TYPE=", so this check always passes, even when the
-        // type name is null.
-        string attribute = string.Format("TYPE={0}", this.FormatName(this._soundType));
+        string attribute = this.FormatName(this._soundType);
         if (!string.IsNullOrEmpty(attribute))
         {
-            property.SetValues(new string[] { attribute });
+            property.SetValues(new string[] { string.Format("TYPE={0}", attribute) });
         }
 
         property.SetReferenceKind(this._contentCTE);
