@@ -138,6 +138,16 @@ namespace RenvoNex.Tests
         }
 
         [Fact]
+        public void OutlookMessageKeepsTheSentRepresentingAddress()
+        {
+            var item = new RenvoNex.Outlook.OutlookMessage();
+            item.LoadMailMessage(Server.Build("on behalf"));
+            item.SentRepresentingEmailAddress = "boss@example.test";
+            Assert.Equal("boss@example.test", item.SentRepresentingEmailAddress);
+            Assert.Equal("sender@example.test", item.SenderEmailAddress);
+        }
+
+        [Fact]
         public void OutlookMessageKeepsNonAsciiPlainBody()
         {
             var item = new RenvoNex.Outlook.OutlookMessage();
