@@ -350,7 +350,7 @@ internal class ResponseReader
 	}
 
 	/// <summary>
-	/// Asynchronous counterpart of ReceiveResponsesCore; it always parses in single mode.
+	/// Asynchronous counterpart of ReceiveResponsesCore.
 	/// </summary>
 	private class ReadAsyncResult : AsyncOperationResult
 	{
@@ -468,7 +468,7 @@ internal class ResponseReader
 			int position = 0;
 			while (position != this.bytesRead)
 			{
-				int parsed = this.reader.ParseBuffer(this.reader.buffer, position, this.bytesRead - position, true);
+				int parsed = this.reader.ParseBuffer(this.reader.buffer, position, this.bytesRead - position, this.single);
 				for (int i = position; i < position + parsed; i++)
 				{
 					this.reader.chars[i] = (char)this.reader.buffer[i];
@@ -488,8 +488,14 @@ internal class ResponseReader
 						return false;
 					}
 				}
+				else if (this.reader.state == ReadState.Data)
+				{
+					this.responses.Add(new ImapStatusResponse(this.reader.session.Name, this.reader.kind, this.builder.ToString(0, this.builder.Length - 2)));
+					this.builder = new StringBuilder();
+				}
 				else if (this.reader.state == ReadState.Final)
 				{
+					this.responses.Add(new ImapStatusResponse(this.reader.session.Name, this.reader.kind, this.builder.ToString(0, this.builder.Length - 2)));
 					this.reader.transport.WriteToBuffer(this.reader.buffer, position, this.bytesRead - position);
 					this.CompleteWithoutResult();
 					return false;
