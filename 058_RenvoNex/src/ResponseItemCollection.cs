@@ -29,6 +29,7 @@ internal sealed class ResponseItemCollection : ContentItemCollection
             }
             catch
             {
+                throw;
             }
         }
         return collection;
