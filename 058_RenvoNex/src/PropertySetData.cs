@@ -51,7 +51,7 @@ internal class PropertySetData : EntryWriter
         bool reservedIsEmpty = true;
         for (int index = 0; index < 8; index++)
         {
-            if (data[position + index] != 0)
+            if (position + index >= length || data[position + index] != 0)
             {
                 reservedIsEmpty = false;
             }
