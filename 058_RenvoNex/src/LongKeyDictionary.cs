@@ -95,25 +95,22 @@ internal partial class LongKeyDictionary : IDictionary
 	{
 		get
 		{
-			// Indexer get and set bypass the key list, so a key set here never appears in
-			// IDictionary.Keys.
+			// Reads go straight to the table; writes go through AddEntry, so a key set here also
+			// appears in IDictionary.Keys.
 			return (PropertyValue)entries[key];
 		}
 		set
 		{
-			entries[key] = (PropertyValue)value;
+			AddEntry((long)key, (PropertyValue)value);
 		}
 	}
 	public virtual PropertyValue GetEntry(long key)
 	{
 		return entries[key] as PropertyValue;
 	}
-	/// <summary>
-	/// Unlike AddEntry, this does not record the key in the ordered key list.
-	/// </summary>
 	public virtual void SetEntry(long key, PropertyValue value)
 	{
-		entries[key] = value;
+		AddEntry(key, value);
 	}
 	public virtual void CopyTo(Array array, int index)
 	{
