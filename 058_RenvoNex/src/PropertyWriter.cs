@@ -462,7 +462,7 @@ class PropertyWriter
 			bool found = false;
 			foreach (NamedPropertyEntry entry in list)
 			{
-				if (entry.Id2 == msgProp2.Id2 && entry.GetIsNamed() == 0 && guidTable.ResolveGuid(entry.TypeCode - 3) == msgProp2.GetPropertySetId())
+				if (entry.Id2 == msgProp2.Id2 && entry.GetIsNamed() == 0 && msgProp2.GetIsNamed() == 0 && guidTable.ResolveGuid(entry.TypeCode - 3) == msgProp2.GetPropertySetId())
 				{
 					// The new tag's high word is 32768 plus the index slot and its low word is the
 					// property's Id(). Example: slot 2 gives high word 0x8002.
@@ -474,7 +474,7 @@ class PropertyWriter
 				}
 				// A named match also needs a nonzero TypeCode, so entries whose stored GUID value
 				// is 0 are never reused by name.
-				if (entry.GetIsNamed() == 1 && entry.GetIdText() == msgProp2.GetIdText() && entry.TypeCode != 0)
+				if (entry.GetIsNamed() == 1 && entry.GetIdText() == msgProp2.GetIdText() && entry.TypeCode != 0 && guidTable.ResolveGuid(entry.TypeCode - 3) == msgProp2.GetPropertySetId())
 				{
 					long num2 = ByteUtil.Combine((ushort)(32768 + entry.Index), (ushort)msgProp2.Id());
 					msgProp2.SetTag(num2);
@@ -778,9 +778,9 @@ class PropertyWriter
 					nameTable = new NameTable(value.Data());
 					break;
 				}
-				// Enumeration stops as soon as the index and name data are found. A GUID stream or
-				// count that comes after both is not read.
-				if (nameTable != null && index != null)
+				// Enumeration stops as soon as the index, GUID and name data are found. A count that
+				// comes after all three is not read.
+				if (nameTable != null && index != null && guidTable != null)
 				{
 					break;
 				}
@@ -793,12 +793,17 @@ class PropertyWriter
 				enumerator.Dispose();
 			}
 		}
-		// Fresh empty tables are made only when neither the index nor the name data was found. If
-		// only one was found, the other stays null.
-		if (nameTable == null && index == null)
+		// A fresh empty table is made for each of the index, GUID and name data that was not found.
+		if (index == null)
 		{
 			index = new PropertyIndex();
+		}
+		if (guidTable == null)
+		{
 			guidTable = new GuidTable();
+		}
+		if (nameTable == null)
+		{
 			nameTable = new NameTable();
 		}
 	}
