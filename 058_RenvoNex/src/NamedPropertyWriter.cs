@@ -481,9 +481,9 @@ internal class NamedPropertyWriter
             foreach (HeaderField known in existingProperties)
             {
                 // A match is either the same numeric id with kind 0, or kind 1 with the same name
-                // and a non-zero guid index.
-                if ((known.ale == field.ale && known.alg() == 0 && this.guidStream.GetGuidById(known.ald - 3) == new Guid(field.ali().ToString()))
-                    || (known.alg() == 1 && known.alf() == field.alf() && known.ald != 0))
+                // and a non-zero guid index, both in the same property set.
+                if ((known.ale == field.ale && known.alg() == 0 && field.alg() == 0 && this.guidStream.GetGuidById(known.ald - 3) == new Guid(field.ali().ToString()))
+                    || (known.alg() == 1 && known.alf() == field.alf() && known.ald != 0 && this.guidStream.GetGuidById(known.ald - 3) == new Guid(field.ali().ToString())))
                 {
                     long knownTag = ByteArrayHelper.qlj((ushort)(0x8000 + known.alc), (ushort)field.Type());
                     field.SetTag(knownTag);
@@ -751,8 +751,8 @@ internal class NamedPropertyWriter
     }
 
     /// <summary>
-    /// Returns early once both the string and entry streams exist. When the node lacks only one of
-    /// them, that one stays null.
+    /// Returns early once both the string and entry streams exist. Any stream the node lacks is
+    /// made empty.
     /// </summary>
     private void LoadStreams()
     {
@@ -787,19 +787,27 @@ internal class NamedPropertyWriter
                             break;
                     }
                 }
-                // Scanning stops once both the string and entry streams are found, so a bucket
-                // count or guid stream that comes later in the enumeration is not read.
-                if (this.stringStream != null && this.propertyStream != null)
+                // Scanning stops once the string, entry and guid streams are found, so a bucket
+                // count that comes later in the enumeration is not read.
+                if (this.stringStream != null && this.propertyStream != null && this.guidStream != null)
                 {
                     break;
                 }
             }
         }
 
-        if (this.stringStream == null && this.propertyStream == null)
+        if (this.propertyStream == null)
         {
             this.propertyStream = new PropertyStream();
+        }
+
+        if (this.guidStream == null)
+        {
             this.guidStream = new GuidStream();
+        }
+
+        if (this.stringStream == null)
+        {
             this.stringStream = new StringStream();
         }
     }
