@@ -358,7 +358,7 @@ internal class PstWriter : IDisposable
                     break;
 
                 case 30:
-                    result.Add(new PropertyItem2(column.Tag(), flags, Encoding.ASCII.GetString(data)));
+                    result.Add(new PropertyItem2(column.Tag(), flags, Encoding.Default.GetString(data)));
                     break;
 
                 case 31:
@@ -1375,7 +1375,7 @@ internal class PstWriter : IDisposable
                 {
                     return new PropertyItem2(tag, flags, DecodeString(data, false));
                 }
-                return new PropertyItem2(tag, flags, Encoding.ASCII.GetString(data));
+                return new PropertyItem2(tag, flags, Encoding.Default.GetString(data));
             case 31:
                 if (tag == 0x0037001FL)
                 {
