@@ -201,16 +201,19 @@ internal class EncodedWordDecoder : EncoderBase
 						byte value = this.inputBuffer[this.pendingIndex++];
 						this.pendingCount--;
 						// '=' needs two more bytes to form a hex escape. If either byte is not
-						// hex, a literal '=' is written and both bytes are still consumed.
+						// hex, a literal '=' is written and both bytes are left to be decoded next.
 						if (value == (byte)'=' && this.pendingCount >= 2)
 						{
-							byte high = EncoderBase.CharTables.HexMap[this.inputBuffer[this.pendingIndex++]];
-							byte low = EncoderBase.CharTables.HexMap[this.inputBuffer[this.pendingIndex++]];
-							this.pendingCount -= 2;
+							byte high = EncoderBase.CharTables.HexMap[this.inputBuffer[this.pendingIndex]];
+							byte low = EncoderBase.CharTables.HexMap[this.inputBuffer[this.pendingIndex + 1]];
 							if (high == 255 || low == 255)
 								value = (byte)'=';
 							else
+							{
 								value = (byte)(high << 4 | low);
+								this.pendingIndex += 2;
+								this.pendingCount -= 2;
+							}
 						}
 						else if (value == (byte)'_')
 						{
