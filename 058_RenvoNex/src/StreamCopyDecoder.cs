@@ -29,7 +29,9 @@ internal partial class StreamCopyDecoder : EncoderBase
 			61,
 			13,
 			10,
-			32,
+			61,
+			50,
+			48,
 			13,
 			10
 		};
@@ -46,7 +48,9 @@ internal partial class StreamCopyDecoder : EncoderBase
 			61,
 			13,
 			10,
-			9,
+			61,
+			48,
+			57,
 			13,
 			10
 		};
@@ -103,7 +107,9 @@ internal partial class StreamCopyDecoder : EncoderBase
 			61,
 			13,
 			10,
-			32,
+			61,
+			50,
+			48,
 			13,
 			10
 		};
@@ -120,7 +126,9 @@ internal partial class StreamCopyDecoder : EncoderBase
 			61,
 			13,
 			10,
-			9,
+			61,
+			48,
+			57,
 			13,
 			10
 		};
@@ -174,9 +182,10 @@ internal partial class StreamCopyDecoder : EncoderBase
 	internal sealed override EncoderBase CreateCopy()
 	{
 		StreamCopyDecoder copy = this.MemberwiseClone() as StreamCopyDecoder;
+		copy.woy = this.woy.Clone() as byte[];
 		if (this.wpb != null)
 		{
-			// wpb may point at woy, which later escapes mutate. The clone gets its own array so
+			// wpb may point at woy, which later escapes mutate. The clone gets its own arrays so
 			// the pending bytes stay intact.
 			copy.wpb = this.wpb.Clone() as byte[];
 			copy.wpc = this.wpc;
@@ -242,14 +251,17 @@ internal partial class StreamCopyDecoder : EncoderBase
 				resumed = true;
 				break;
 			}
-			if (!resumed)
+			if (!resumed && (!flush || inputOffset < inputEnd || this.wpb != null))
 			{
 				result.SetWidth(inputOffset - result.Width);
 				result.SetHeight(outputOffset - result.Height);
 				result.SetVisible(false);
 				return;
 			}
-			this.wpe = SevenStateKind.Normal;
+			if (resumed)
+			{
+				this.wpe = SevenStateKind.Normal;
+			}
 		}
 		while (inputOffset < inputEnd && outputOffset < outputEnd)
 		{
@@ -340,7 +352,6 @@ internal partial class StreamCopyDecoder : EncoderBase
 					{
 						this.wos = 3;
 					}
-					continue;
 				}
 			}
 			else
@@ -348,8 +359,8 @@ internal partial class StreamCopyDecoder : EncoderBase
 				output[outputOffset++] = value;
 				this.wos++;
 			}
-			// After a literal byte, a soft break is forced at column 75, so no encoded line
-			// exceeds 76 bytes including the break.
+			// After a literal byte or an escape, a soft break is forced at column 75, so no encoded
+			// line exceeds 76 bytes including the break.
 			if (this.wos >= 75)
 			{
 				if (outputOffset + 3 > outputEnd)
@@ -392,6 +403,7 @@ internal partial class StreamCopyDecoder : EncoderBase
 				this.EncodeWhitespaceBeforeCarriageReturn(9, this.woy, ref position, 1, output, ref outputOffset, outputEnd);
 				break;
 			}
+			this.wpe = SevenStateKind.Normal;
 			// Output that ends mid-line, including bytes still queued in wpb, gets a closing soft
 			// break. If the buffer is already full, the break is deferred via wpe.
 			if (this.wos > 0 || (this.wpb != null && this.wos + this.wpb.Length - this.wpc > 0))
@@ -422,10 +434,10 @@ internal partial class StreamCopyDecoder : EncoderBase
 
 	internal sealed override int __n5feceb66ffc86f38d952786c(int count)
 	{
-		int length = count * 3;
-		// Worst case: every byte takes 3 output bytes, plus 2 per started 76-byte line. For
-		// example, count 10 gives 30 + (106 / 76) * 2 = 32.
-		return length + (length + 76) / 76 * 2;
+		int length = count * 9;
+		// Worst case: every byte taken as a 9-byte line feed escape, plus a 3-byte soft break per
+		// started 76-byte line. For example, count 10 gives 90 + (166 / 76) * 3 = 96.
+		return length + (length + 76) / 76 * 3;
 	}
 
 	internal sealed override void __n5feceb66ffc86f38d952786c()
@@ -527,8 +539,7 @@ internal partial class StreamCopyDecoder : EncoderBase
 		{
 			inputOffset++;
 			// Trailing whitespace before CR LF must be escaped. The short table fits on the
-			// current line. The long one breaks first, keeping the whitespace literal on a line of
-			// its own.
+			// current line. The long one breaks first and puts the escape on a line of its own.
 			if (this.wos + 3 <= 75)
 			{
 				this.wpb = (whitespace == 32) ? this.wou : this.wow;
