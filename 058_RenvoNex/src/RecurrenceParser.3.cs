@@ -146,7 +146,7 @@ internal class RecurrenceParser
     private void ReadDayTypeOccurrence()
     {
         // Day types other than "WeekDay" and "WeekendDay" add no weekdays, and occurrences other
-        // than "First" and "Last" add no position.
+        // than "First" to "Fourth" and "Last" add no position.
         if (element.Attributes["DayType"].Value == "WeekDay")
         {
             rule.DaysOfWeek.Add(new NthWeekday(0, DayOfWeek.Monday));
@@ -165,6 +165,21 @@ internal class RecurrenceParser
         if (element.Attributes["DayOccurrence"].Value == "First")
         {
             rule.Occurrences.Add(1);
+        }
+
+        if (element.Attributes["DayOccurrence"].Value == "Second")
+        {
+            rule.Occurrences.Add(2);
+        }
+
+        if (element.Attributes["DayOccurrence"].Value == "Third")
+        {
+            rule.Occurrences.Add(3);
+        }
+
+        if (element.Attributes["DayOccurrence"].Value == "Fourth")
+        {
+            rule.Occurrences.Add(4);
         }
 
         if (element.Attributes["DayOccurrence"].Value == "Last")
