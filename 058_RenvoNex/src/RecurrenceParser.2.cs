@@ -117,9 +117,18 @@ internal class RecurrenceParser {
 			rule.ewx().exg(new WeekdayOccurrence(0, DayOfWeek.Saturday));
 			rule.ewx().exg(new WeekdayOccurrence(0, DayOfWeek.Sunday));
 		}
-		// A DayOccurrence other than First or Last adds nothing here.
+		// A DayOccurrence other than First to Fourth or Last adds nothing here.
 		if (source.Attributes["DayOccurrence"].Value == "First") {
 			rule.ewy().Add(1);
+		}
+		if (source.Attributes["DayOccurrence"].Value == "Second") {
+			rule.ewy().Add(2);
+		}
+		if (source.Attributes["DayOccurrence"].Value == "Third") {
+			rule.ewy().Add(3);
+		}
+		if (source.Attributes["DayOccurrence"].Value == "Fourth") {
+			rule.ewy().Add(4);
 		}
 		if (source.Attributes["DayOccurrence"].Value == "Last") {
 			rule.ewy().Add(-1);
