@@ -55,7 +55,8 @@ static internal class RecurrenceBlobCodec
             reader.ReadBytes(4);
 
             uint period;
-            if (frequency == RenvoNex.Outlook.OutlookRecurrenceFrequency.Daily)
+            if (frequency == RenvoNex.Outlook.OutlookRecurrenceFrequency.Daily
+                && patternType != RenvoNex.Outlook.OutlookRecurrencePatternType.Week)
                 period = reader.ReadUInt32() / 1440u;
             else
                 period = reader.ReadUInt32();
@@ -144,14 +145,6 @@ static internal class RecurrenceBlobCodec
             DateTimeList occurrences = recurrenceRange.GetOccurrences();
             if (occurrences != null && occurrences.Count != 0)
                 recurrenceEndDate = occurrences.GetAt(occurrences.Count - 1);
-        }
-
-        if (recurrencePattern.EndType == RenvoNex.Outlook.OutlookRecurrenceEndType.EndAfterDate)
-        {
-            // When the last occurrence falls exactly on the UNTIL date, the end written is one day
-            // earlier.
-            if (recurrenceEndDate == recurrenceRange.RRules.GetRule(0).GetUntilDate())
-                recurrenceEndDate = recurrenceRange.RRules.GetRule(0).GetUntilDate().AddDays(-1);
         }
 
         // DateTime.MinValue makes the writer emit the 1525252319 placeholder in place of an end
