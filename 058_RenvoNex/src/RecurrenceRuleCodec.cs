@@ -79,10 +79,11 @@ internal static class RecurrenceRuleCodec
 
                 uint period;
 
-                if (outlookRecurrenceFrequency == OutlookRecurrenceFrequency.Daily)
+                if (outlookRecurrenceFrequency == OutlookRecurrenceFrequency.Daily
+                    && outlookRecurrencePatternType != OutlookRecurrencePatternType.Week)
                 {
                     // Daily periods are stored in minutes, so 2880 on disk becomes a period of 2
-                    // days. The writer multiplies by 1440 to match.
+                    // days. The writer multiplies by 1440 to match; a weekday series keeps weeks.
                     period = reader.ReadUInt32() / 1440;
                 }
                 else
@@ -186,13 +187,6 @@ internal static class RecurrenceRuleCodec
             {
                 endDate = occurrences.GetDate(occurrences.Count - 1);
             }
-        }
-
-        // When the last occurrence falls on the rule's own date, the end is moved one day earlier.
-        // Otherwise the end date would match the first rule date.
-        if (rp.GetEndType() == OutlookRecurrenceEndType.EndAfterDate && endDate == pattern.Rules()[0].GetDateTime())
-        {
-            endDate = pattern.Rules()[0].GetDateTime().AddDays(-1);
         }
 
         if (rp.GetEndType() == OutlookRecurrenceEndType.NeverEnd)
