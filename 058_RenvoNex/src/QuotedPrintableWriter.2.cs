@@ -44,6 +44,7 @@ internal class QuotedPrintableWriter : System.IO.TextWriter, ILineFolder
                 this.foldBuffer[2] = 9;
                 this.stream.Write(this.foldBuffer, 0, 3);
                 this.lineLength = 1;
+                this.pendingWhitespace = 0;
                 break;
             case ' ':
                 this.pendingWhitespace = 32;
