@@ -43,6 +43,7 @@ internal class QuotedPrintableWriter : TextWriter, IEncodedText
                 this.stream.Write(this.lineBreak, 0, 3);
                 // The tab after CR LF counts as the first column of the new line.
                 this.linePosition = 1;
+                this.pendingWhitespace = 0;
                 return;
 
             case ' ':
