@@ -61,6 +61,7 @@ internal class QuotedPrintableWriter : System.IO.TextWriter, IStreamInfo {
             // The tab that opens the continuation line counts as its first character, so a new
             // line starts at length one.
             lineLength = 1;
+            pendingWhitespace = 0;
             return;
         case ' ':
             pendingWhitespace = 32;
