@@ -56,8 +56,8 @@ internal sealed class JournalItem : IMessageSource
                 // as they are. A missing property leaves the value 0.
                 journalFlags = (RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookJournalFlags)flags;
                 documentStatus = ReadDocumentStatus(msg);
-                subject = msg.GetPlainTextBody();
-                body = msg.GetSubject();
+                subject = msg.GetSubject();
+                body = msg.GetPlainTextBody();
                 messageClass = msg.GetMessageClass();
             }
             else if (msg.GetMessageClass().StartsWith("IPM.Activity.", StringComparison.OrdinalIgnoreCase))
@@ -83,8 +83,8 @@ internal sealed class JournalItem : IMessageSource
                 msg.TryReadInt(msg.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.LogFlags), ref flags);
                 journalFlags = (RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookJournalFlags)flags;
                 documentStatus = ReadDocumentStatus(msg);
-                subject = msg.GetPlainTextBody();
-                body = msg.GetSubject();
+                subject = msg.GetSubject();
+                body = msg.GetPlainTextBody();
                 messageClass = msg.GetMessageClass();
             }
             else
