@@ -547,10 +547,10 @@ internal abstract class Attachment6 : IDisposable
     internal static string GetFileName(string fullPath)
     {
         // The search covers the whole string backwards for the last '\' or ':'. Example:
-        // "C:\a\b.txt" gives "b.txt". A separator at index 0 is not stripped, and '/' is not
+        // "C:\a\b.txt" gives "b.txt". A separator at index 0 is stripped too, and '/' is not
         // treated as a separator.
         int start = fullPath.LastIndexOfAny(new char[] {'\\', ':'}, fullPath.Length - 1, fullPath.Length);
-        if (start > 0)
+        if (start >= 0)
         {
             return fullPath.Substring(start + 1, fullPath.Length - start - 1);
         }
