@@ -208,9 +208,6 @@ internal abstract class RecurrenceBase
         {
             rule.Count = recurrence.GetCount();
         }
-        // This changes the caller's object. Whatever week start was set before, the WKST written
-        // below is always Monday.
-        recurrence.SetWeekStart(OutlookCalendarDay.Monday);
         // Only 1..31 counts as a day of month; outside that range no day-of-month entry is added.
         bool hasDayOfMonth = recurrence.GetStartOffset() > 0 && recurrence.GetStartOffset() <= 31;
         if (hasDayOfMonth)
