@@ -399,6 +399,10 @@ internal class ResponseParser
 			{
 				end = ResponseParser.ReadFromSource(this.source, this.buffer, 0, this.buffer.Length);
 				start = 0;
+				if (end <= 0)
+				{
+					throw new System.IO.IOException(string.Format("Unable to read data from the transport connection: {0}.", "The connection was closed."));
+				}
 			}
 			long literalLength = 0L;
 			int parsed = this.ParseChunk(this.buffer, start, end - start, true, out literalLength);
@@ -526,7 +530,20 @@ internal class ResponseParser
 						{
 							if (literalLength == 0L)
 							{
-								stringBuilder.Append(this.chars, 0, bodyLength);
+								if (bodyLength < 0)
+								{
+									byte[] rest = new byte[end - bodyLength];
+									System.Text.Encoding.ASCII.GetBytes(")\r", 0, -bodyLength, rest, 0);
+									System.Array.Copy(this.buffer, 0, rest, -bodyLength, end);
+									stringBuilder.Length += bodyLength;
+									this.source.WriteToBuffer(rest, 0, rest.Length);
+									bodyLength = end;
+								}
+								else
+								{
+									stringBuilder.Append(this.chars, 0, bodyLength);
+								}
+								start = bodyLength;
 								literalLength = -1L;
 							}
 							else
@@ -732,10 +749,11 @@ internal class ResponseParser
 				}
 				this.text.Append(this.parser.chars, position, parsed);
 				position += parsed;
-				if (this.parser.state == ResponseParser.ParseState.Initial)
+				if (this.parser.state == ResponseParser.ParseState.Tagged)
 				{
 					this.responses.Add(new ImapResponse(this.parser.tag, this.parser.responseType, this.parser.responseCode, this.text.ToString(0, this.text.Length - 2)));
 					this.text = new System.Text.StringBuilder();
+					this.parser.state = ResponseParser.ParseState.Initial;
 					if (this.singleResponse)
 					{
 						this.parser.source.WriteToBuffer(this.parser.buffer, position, this.bytesRead - position);
