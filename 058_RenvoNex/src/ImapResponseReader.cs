@@ -533,7 +533,20 @@ internal class ImapResponseReader
                         {
                             if (literalLength == 0)
                             {
-                                line.Append(charBuffer, 0, terminatorIndex);
+                                if (terminatorIndex < 0)
+                                {
+                                    byte[] rest = new byte[length - terminatorIndex];
+                                    Encoding.ASCII.GetBytes(")\r", 0, -terminatorIndex, rest, 0);
+                                    Array.Copy(byteBuffer, 0, rest, -terminatorIndex, length);
+                                    line.Length += terminatorIndex;
+                                    stream.WriteToBuffer(rest, 0, rest.Length);
+                                    terminatorIndex = length;
+                                }
+                                else
+                                {
+                                    line.Append(charBuffer, 0, terminatorIndex);
+                                }
+                                position = terminatorIndex;
                                 literalLength = -1;
                             }
                             else
@@ -647,6 +660,7 @@ internal class ImapResponseReader
         {
             if (owner.currentCommand != command || owner.state == ReadState.Done)
             {
+                responses = new ArrayList();
                 InvokeCallback();
                 return;
             }
@@ -748,10 +762,11 @@ internal class ImapResponseReader
                 line.Append(owner.charBuffer, position, consumed);
                 position += consumed;
 
-                if (owner.state == ReadState.Status0)
+                if (owner.state == ReadState.Untagged)
                 {
                     responses.Add(new ImapResponseLine(owner.tag, owner.tagType, owner.statusCode, line.ToString(0, line.Length - 2)));
                     line = new StringBuilder();
+                    owner.state = ReadState.Status0;
                     if (singleResponse)
                     {
                         owner.stream.WriteToBuffer(owner.byteBuffer, position, bytesRead - position);
