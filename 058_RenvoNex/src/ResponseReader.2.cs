@@ -471,9 +471,9 @@ internal class ResponseReader
             //process
     		while (offset != read)
     		{
-    		    // Decoding always runs in single-line mode here, so the operation finishes at the
-    		    // first CRLF of the reply.
-    		    int cbParsed = m_pop.DecodeBytes(m_pop.m_acBuffer, offset, read - offset, true);
+    		    // A blocking operation decodes in single-line mode, so it finishes at the first CRLF
+    		    // of the reply.
+    		    int cbParsed = m_pop.DecodeBytes(m_pop.m_acBuffer, offset, read - offset, m_blocking);
     		    for (int i = offset; i < offset + cbParsed; i++)
     			{
     			    m_pop.m_acParsedBuffer[i] = (char)m_pop.m_acBuffer[i];
@@ -495,8 +495,14 @@ internal class ResponseReader
     			        return(false);
     			    }
     			}
+    			else if (m_pop.State == ReadState.LineComplete)
+    			{
+    			    m_list.Add(new CommandResponse(m_pop.m_response.CommandText, m_pop.m_eProtocol, m_buffer.ToString(0, m_buffer.Length -2)));
+    			    m_buffer = new StringBuilder();
+    			}
     			else if (m_pop.State == ReadState.Complete)
     			{
+    			    m_list.Add(new CommandResponse(m_pop.m_response.CommandText, m_pop.m_eProtocol, m_buffer.ToString(0, m_buffer.Length -2)));
     				// write unused bytes back to buffer
     				// for next read
     				m_pop.m_ioPOP.wkx(m_pop.m_acBuffer, offset, read - offset);
