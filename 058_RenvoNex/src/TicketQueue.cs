@@ -6,8 +6,7 @@ internal class TicketQueue
 	private Queue queue;
 
 	/// <summary>
-	/// The counter is static, so every queue shares one tag sequence and the instance constructor
-	/// resets it to 1 for all of them.
+	/// The counter is static, so every queue shares one tag sequence; the first queue starts it at 1.
 	/// </summary>
 	private static int counter;
 
@@ -18,7 +17,13 @@ internal class TicketQueue
 	public TicketQueue()
 	{
 		queue = new Queue();
-		counter = 1;
+		lock (counterLock)
+		{
+			if (counter == 0)
+			{
+				counter = 1;
+			}
+		}
 		tagPrefix = 'A';
 	}
 
