@@ -505,15 +505,14 @@ private TimeRange mailboxRestriction;
                         > 0)));
             predicates.IsNDRSpecified = true;
         }
-        // SentToMe is checked first, so if both SentToMe and NotSentToMe are set, only SentToMe is
-        // written and NotSentToMe is left unspecified. Each of these two is only ever written as
-        // true.
+        // SentToMe and NotSentToMe are each written when their flag is set. Each of these two is
+        // only ever written as true.
         if (((this.GetFlags() & PredicateFlags.SentToMe)
                     > 0)) {
             predicates.SetSentToMe(true);
             predicates.SentToMeSpecified = true;
         }
-        else if (((this.GetFlags() & PredicateFlags.NotSentToMe)
+        if (((this.GetFlags() & PredicateFlags.NotSentToMe)
                     > 0)) {
             predicates.SetNotSentToMe(true);
             predicates.NotSentToMeSpecified = true;
