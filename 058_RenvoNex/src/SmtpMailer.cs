@@ -70,6 +70,25 @@ internal sealed class SmtpMailer
         }
         return new IPEndPoint(address, 25);
     }
+    private static string ReadReply(Socket socket, byte[] buffer)
+    {
+        StringBuilder reply = new StringBuilder();
+        while (true)
+        {
+            int count = socket.Receive(buffer);
+            if (count <= 0)
+                break;
+            reply.Append(Encoding.ASCII.GetString(buffer, 0, count));
+            string text = reply.ToString();
+            if (!text.EndsWith("\n"))
+                continue;
+            string[] lines = text.TrimEnd('\r', '\n').Split('\n');
+            string last = lines[lines.Length - 1];
+            if (last.Length <= 3 || last[3] != '-')
+                break;
+        }
+        return reply.ToString();
+    }
     /// <summary>
     /// Returns true only when the RCPT TO reply is positive. When a server throws (DNS, connect,
     /// timeout), the exception is kept and the next server is tried. A negative HELO or MAIL FROM
@@ -78,7 +97,6 @@ internal sealed class SmtpMailer
     internal bool TrySend(string address, string[] servers, out Exception error)
     {
         string response;
-        int received;
         Socket socket;
         bool result;
         result = false;
@@ -99,24 +117,20 @@ internal sealed class SmtpMailer
                     socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, timeout);
                 socket.Connect(GetEndPoint(server));
                 // Reads the greeting banner, whose content is not checked.
-                received = socket.Receive(buffer);
-                response = Encoding.ASCII.GetString(buffer, 0, received);
+                response = ReadReply(socket, buffer);
                 // The host name is cached in a static field shared by all instances.
                 if (hostName == null)
                     hostName = Dns.GetHostName();
                 socket.Send(Encoding.ASCII.GetBytes(string.Format("HELO {0}\r\n", hostName)));
-                received = socket.Receive(buffer);
-                response = Encoding.ASCII.GetString(buffer, 0, received);
+                response = ReadReply(socket, buffer);
                 if (!IsPositiveReply(response))
                     return false;
                 socket.Send(Encoding.ASCII.GetBytes(string.Format("MAIL FROM:<{0}>\r\n", "sender@sender.example")));
-                received = socket.Receive(buffer);
-                response = Encoding.ASCII.GetString(buffer, 0, received);
+                response = ReadReply(socket, buffer);
                 if (!IsPositiveReply(response))
                     return false;
                 socket.Send(Encoding.ASCII.GetBytes(string.Format("RCPT TO:<{0}>\r\n", address)));
-                received = socket.Receive(buffer);
-                response = Encoding.ASCII.GetString(buffer, 0, received);
+                response = ReadReply(socket, buffer);
                 result = IsPositiveReply(response);
                 // The QUIT reply is not read, because the socket is closed in finally.
                 socket.Send(Encoding.ASCII.GetBytes("QUIT\r\n"));
