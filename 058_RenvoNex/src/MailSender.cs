@@ -235,6 +235,32 @@ internal sealed class MailSender
 		return new IPEndPoint(address, 25);
 	}
 
+	private static string ReadReply(Socket socket, byte[] buffer)
+	{
+		StringBuilder reply = new StringBuilder();
+		while (true)
+		{
+			int count = socket.Receive(buffer);
+			if (count <= 0)
+			{
+				break;
+			}
+			reply.Append(Encoding.ASCII.GetString(buffer, 0, count));
+			string text = reply.ToString();
+			if (!text.EndsWith("\n"))
+			{
+				continue;
+			}
+			string[] lines = text.TrimEnd('\r', '\n').Split('\n');
+			string last = lines[lines.Length - 1];
+			if (last.Length <= 3 || last[3] != '-')
+			{
+				break;
+			}
+		}
+		return reply.ToString();
+	}
+
 	/// <summary>
 	///  Asks the mail servers one after another whether they accept the recipient.
 	/// </summary>
@@ -267,10 +293,8 @@ internal sealed class MailSender
 					socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, this.timeout);
 				}
 				socket.Connect(this.GetEndPoint(mxRecord));
-				// The greeting is read but not checked. Each Receive reads at most 1024 bytes and
-				// is taken as one whole reply.
-				int recv = socket.Receive(buffer);
-				string reply = Encoding.ASCII.GetString(buffer, 0, recv);
+				// The greeting is read but not checked. Each reply is read up to its last line.
+				string reply = ReadReply(socket, buffer);
 				// The host name is looked up once and cached in a static field shared by all
 				// instances.
 				if (hostName == null)
@@ -278,8 +302,7 @@ internal sealed class MailSender
 					hostName = Dns.GetHostName();
 				}
 				socket.Send(Encoding.ASCII.GetBytes(string.Format("HELO {0}\r\n", hostName)));
-				recv = socket.Receive(buffer);
-				reply = Encoding.ASCII.GetString(buffer, 0, recv);
+				reply = ReadReply(socket, buffer);
 				if (!IsPositiveReply(reply))
 				{
 					// A negative HELO or MAIL FROM reply ends the check as false without trying
@@ -287,15 +310,13 @@ internal sealed class MailSender
 					return false;
 				}
 				socket.Send(Encoding.ASCII.GetBytes(string.Format("MAIL FROM:<{0}>\r\n", "sender@mailcheck.example")));
-				recv = socket.Receive(buffer);
-				reply = Encoding.ASCII.GetString(buffer, 0, recv);
+				reply = ReadReply(socket, buffer);
 				if (!IsPositiveReply(reply))
 				{
 					return false;
 				}
 				socket.Send(Encoding.ASCII.GetBytes(string.Format("RCPT TO:<{0}>\r\n", address)));
-				recv = socket.Receive(buffer);
-				reply = Encoding.ASCII.GetString(buffer, 0, recv);
+				reply = ReadReply(socket, buffer);
 				// The RCPT TO reply decides the result; QUIT is sent without waiting for its
 				// reply.
 				accepted = IsPositiveReply(reply);
