@@ -189,6 +189,32 @@ internal sealed class EmailAddressValidator
         return new IPEndPoint(address, 0x19);
     }
 
+    private static string ReadReply(Socket socket, byte[] data)
+    {
+        StringBuilder reply = new StringBuilder();
+        while (true)
+        {
+            int count = socket.Receive(data);
+            if (count <= 0)
+            {
+                break;
+            }
+            reply.Append(Encoding.ASCII.GetString(data, 0, count));
+            string text = reply.ToString();
+            if (!text.EndsWith("\n"))
+            {
+                continue;
+            }
+            string[] lines = text.TrimEnd('\r', '\n').Split('\n');
+            string last = lines[lines.Length - 1];
+            if (last.Length <= 3 || last[3] != '-')
+            {
+                break;
+            }
+        }
+        return reply.ToString();
+    }
+
     /// <summary>
     /// Tries each server in turn until one completes the dialogue. A failed HELO or MAIL FROM ends
     /// the whole check with false rather than moving on to the next server. Only an exception moves
@@ -214,9 +240,8 @@ internal sealed class EmailAddressValidator
                 }
                 socket.Connect(this.GetEndPoint(str));
                 // Reads the server greeting only so that it is consumed before HELO; its content
-                // is not checked. Each reply is assumed to arrive within a single 1 KB receive.
-                int count = socket.Receive(data);
-                string s = Encoding.ASCII.GetString(data, 0, count);
+                // is not checked. Each reply is read up to its last line.
+                string s = ReadReply(socket, data);
                 // The host name is cached in a static field and shared by all instances. The null
                 // check has no lock, so concurrent first calls may each resolve it.
                 if (heloDomain == null)
@@ -225,24 +250,21 @@ internal sealed class EmailAddressValidator
                 }
                 byte[] buffer2 = Encoding.ASCII.GetBytes(string.Format("HELO {0}\r\n", heloDomain));
                 socket.Send(buffer2);
-                count = socket.Receive(data);
-                s = Encoding.ASCII.GetString(data, 0, count);
+                s = ReadReply(socket, data);
                 if (!IsPositiveReply(s))
                 {
                     return false;
                 }
                 byte[] buffer3 = Encoding.ASCII.GetBytes(string.Format("MAIL FROM:<{0}>\r\n", "sender@validator.example"));
                 socket.Send(buffer3);
-                count = socket.Receive(data);
-                s = Encoding.ASCII.GetString(data, 0, count);
+                s = ReadReply(socket, data);
                 if (!IsPositiveReply(s))
                 {
                     return false;
                 }
                 byte[] buffer4 = Encoding.ASCII.GetBytes(string.Format("RCPT TO:<{0}>\r\n", recipient));
                 socket.Send(buffer4);
-                count = socket.Receive(data);
-                s = Encoding.ASCII.GetString(data, 0, count);
+                s = ReadReply(socket, data);
                 // The RCPT TO reply alone decides the result; QUIT is sent without waiting for its
                 // reply.
                 accepted = IsPositiveReply(s);
