@@ -132,6 +132,7 @@ internal class AsyncReader : AsyncOperationResult {
         // A reader now bound to another connection, or one already finished, completes at once
         // without reading.
         if (this.reader.Session != connection || this.reader.State == FinishedState) {
+            this.responses = new System.Collections.ArrayList();
             this.CompleteWithoutResult();
             return;
         }
