@@ -132,9 +132,9 @@ using RenvoNex.Implementation.Parsing.Outlook.Pst.Ndb.Structures;
 			HttpWebRequest httpWebRequest = this.CreateRequestWithMethod("PROPPATCH", A_0);
 			httpWebRequest.ContentType = "text/xml";
 			StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
-			// When A_1 is true, a flags attribute is added to the read element. When false, the
-			// element is sent without it.
-			streamWriter.Write(string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><D:propertyupdate xmlns:ns0=\"urn:schemas:httpmail:\" xmlns:D=\"DAV:\"><D:set><D:prop><ns0:read{0}>1</ns0:read></D:prop></D:set></D:propertyupdate>", A_1 ? " ns0:flags=\"1\"" : string.Empty));
+			// When A_1 is true, a flags attribute is added to the read element and the value is 1.
+			// When false, the element is sent without it and the value is 0.
+			streamWriter.Write(string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><D:propertyupdate xmlns:ns0=\"urn:schemas:httpmail:\" xmlns:D=\"DAV:\"><D:set><D:prop><ns0:read{0}>{1}</ns0:read></D:prop></D:set></D:propertyupdate>", A_1 ? " ns0:flags=\"1\"" : string.Empty, A_1 ? "1" : "0"));
 			streamWriter.Close();
 			WebResponse response = httpWebRequest.GetResponse();
 			response.Close();
