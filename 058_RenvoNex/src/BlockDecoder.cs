@@ -227,7 +227,7 @@ internal class BlockDecoder : RtfTokenizer
                             this.attributes.Add(this.Buffer()[offset + j]);
                         }
                     }
-                    else if (this.Output.FileType != 0 && this.Output.FileType != 40960)
+                    else if (this.tokens[i].FileType != 0 && this.tokens[i].FileType != 40960)
                     {
                         this.attributes.Add((byte)255);
                     }
