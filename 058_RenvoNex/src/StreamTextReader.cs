@@ -298,7 +298,7 @@ internal class StreamTextReader : TokenReaderBase
 		{
 			return false;
 		}
-		long size = charBuffer.Length * 2;
+		long size = (long)charBuffer.Length * 2;
 		if (size > (long)PositionValue + (maxCharsPerRead + 1))
 		{
 			size = (long)PositionValue + (maxCharsPerRead + 1);
@@ -640,6 +640,6 @@ internal class StreamTextReader : TokenReaderBase
 
 	public void SetEndOfData(bool value)
 	{
-		endOfData = false;
+		endOfData = value;
 	}
 }
