@@ -193,7 +193,7 @@ internal partial class BufferedTextReader : TextScanner {
         }
         // Grows by doubling, capped at Position plus the reserve and at int.MaxValue; the
         // arithmetic is done in long so the doubling cannot overflow.
-        a = chars.Length * 2;
+        a = (long)chars.Length * 2;
         if (a > (long)Position + (charReserve + 1)) {
             a = (long)Position + (charReserve + 1);
         }
@@ -466,6 +466,6 @@ internal partial class BufferedTextReader : TextScanner {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void SetAtEnd(bool value) {
-        decodingStarted = false;
+        decodingStarted = value;
     }
 }
