@@ -766,6 +766,13 @@ internal sealed class TaskMapper
                 // runs when the reminder date is after MinValue.
                 changed.ReminderDueBySpecified = task.ReminderDueBySpecified;
                 itemChanges.Add(CreateSetChange(Reference.UnindexedFieldURIType.itemReminderDueBy, changed));
+                if (originalTask.GetReminderDueBy() == DateTime.MinValue)
+                {
+                    ExchangeItem reminderOn = new ExchangeItem();
+                    reminderOn.SetReminderIsSet(true);
+                    reminderOn.ReminderIsSetSpecified = true;
+                    itemChanges.Add(CreateSetChange(Reference.UnindexedFieldURIType.itemReminderIsSet, reminderOn));
+                }
             }
         }
 
