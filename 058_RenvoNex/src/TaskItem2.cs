@@ -673,6 +673,18 @@ internal sealed class TaskItem2
                 // than DateTime.MinValue. That always holds in this branch.
                 reminderChange.Item1.ReminderDueBySpecified = taskData.ReminderDueBySpecified;
                 changeCollection.Add(reminderChange);
+                if (originalTask.ReminderDueBy == DateTime.MinValue) {
+                    SetItemField reminderOnChange;
+                    reminderOnChange = new SetItemField();
+
+                    reminderOnChange.Item = new PropertyPath();
+                    (reminderOnChange.Item as PropertyPath).FieldURI = ItemPropertyPath.ItemReminderIsSet;
+
+                    reminderOnChange.Item1 = new TaskData2();
+                    reminderOnChange.Item1.bqp(true);
+                    reminderOnChange.Item1.ReminderIsSetSpecified = true;
+                    changeCollection.Add(reminderOnChange);
+                }
             }
         }
 
