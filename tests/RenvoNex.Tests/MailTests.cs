@@ -86,6 +86,13 @@ namespace RenvoNex.Tests
             Assert.Equal(200, lines.Length);
             Assert.All(lines, l => Assert.Equal(line, l));
         }
+
+        [Fact]
+        public void ContentTypesDifferingInCaseShareAHashSetEntry()
+        {
+            var types = new System.Collections.Generic.HashSet<ContentType> { new ContentType("text/plain; charset=utf-8") };
+            Assert.Contains(new ContentType("TEXT/PLAIN; charset=UTF-8"), types);
+        }
     }
 
     public class OutlookFileTests
