@@ -805,7 +805,7 @@ internal sealed class TnefMessage
             }
             else
             {
-                properties.Set(ConstantTable.BodyUnicode, new PropertyValue(ConstantTable.BodyUnicode, body));
+                properties.Set(ConstantTable.BodyUnicode, new PropertyValue(ConstantTable.BodyUnicode, Encoding.Unicode.GetBytes(Encoding.Default.GetString(body))));
             }
         }
         OutlookMessage2 message = OutlookMessage2.FromPropertySet(properties);
@@ -1080,7 +1080,7 @@ internal sealed class TnefMessage
 
     private byte[] ToAnsiZ(string text)
     {
-        return Encoding.ASCII.GetBytes(text + '\0');
+        return Encoding.Default.GetBytes(text + '\0');
     }
 
     private byte[] ToTnefDate(DateTime date)
