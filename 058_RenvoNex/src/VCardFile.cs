@@ -44,10 +44,19 @@ internal static class VCardFile
 			encoding = Encoding.UTF8;
 		}
 		// Reads from the current position to the end, so the stream must support Length and
-		// seeking. The single Read call assumes the whole remainder arrives at once.
+		// seeking.
 		byte[] array = new byte[stream.Length - stream.Position];
-		stream.Read(array, 0, array.Length);
-		string @string = encoding.GetString(array);
+		int offset = 0;
+		while (offset < array.Length)
+		{
+			int read = stream.Read(array, offset, array.Length - offset);
+			if (read <= 0)
+			{
+				break;
+			}
+			offset += read;
+		}
+		string @string = encoding.GetString(array, 0, offset);
 		// Splits on CRLF unless it follows "=" (a soft break in quoted-printable) or is followed
 		// by whitespace (a folded continuation). Those stay inside the logical line.
 		string[] array2 = Regex.Split(@string, "(?<!=)\\r\\n(?!\\s+)");
