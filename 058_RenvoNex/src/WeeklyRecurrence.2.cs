@@ -50,7 +50,7 @@ internal class WeeklyRecurrence : RecurrencePattern
 
         // Day names are added only when a first day of week is set. Otherwise DayNames is left as
         // it is.
-        if (GetFirstDayOfWeek() != (OutlookCalendarDay)(-1))
+        if (GetFirstDayOfWeek() != (OutlookCalendarDay)(-1) && GetDays() != null)
         {
             bool first = true;
             foreach (OutlookCalendarDay day in GetDays())
