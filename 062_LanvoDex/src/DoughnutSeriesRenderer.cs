@@ -210,7 +210,7 @@ internal class DoughnutSeriesRenderer : ChartPlotter {
         {
             num += values[i];
         }
-        // A total of zero gives an infinite scale and no usable sweeps.
-        return 360f / num;
+        // A total of zero gives a scale of zero, so every sweep is empty.
+        return (num == 0f) ? 0f : 360f / num;
     }
 }
