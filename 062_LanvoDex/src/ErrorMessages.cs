@@ -9,8 +9,8 @@ using System.Drawing.Text;
 
 /// <summary>
 /// Format strings for parser errors, meant to be filled with string.Format. Placeholders are
-/// positional, so each argument must match its {0} slot. GlyphPairParseErrorMessage uses {0} twice,
-/// so both glyph slots show the first argument.
+/// positional, so each argument must match its {0} slot. GlyphPairParseErrorMessage uses {0} and {1},
+/// one slot for each glyph argument.
 /// </summary>
 internal class ErrorMessages
 {
@@ -18,7 +18,7 @@ internal class ErrorMessages
 
     public const string GlyphMetricsParseErrorMessage = "Error parsing glyph {0} metrics";
 
-    public const string GlyphPairParseErrorMessage = "Error parsing glyph1: {0}; glyph2: {0}";
+    public const string GlyphPairParseErrorMessage = "Error parsing glyph1: {0}; glyph2: {1}";
 
     public const string ArrayParseErrorMessage = "Error parsing array: {0}";
 
