@@ -1,11 +1,11 @@
 /// <summary>
-/// Read and Write share the value 2, so a mask test cannot tell them apart.
+/// Read, Write, Execute and Shared each use a distinct bit, so a mask test can tell them apart.
 /// </summary>
 internal struct FlagSet
 {
 	public const int Read = 2;
 
-	public const int Write = 2;
+	public const int Write = 1;
 
 	public const int Execute = 4;
 
