@@ -110,14 +110,15 @@ internal class GlyphMap : sprᩞ, ICharIndecydaRel
 	{
 		if (charIndexTable == null)
 		{
-			charIndexTable = new Hashtable();
+			Hashtable table = new Hashtable();
 			for (int i = 0; i < 256; i++)
 			{
-				if (CodeMap().ᜀ(i) != null && !charIndexTable.ContainsKey(CodeMap().ᜀ(i)))
+				if (CodeMap().ᜀ(i) != null && !table.ContainsKey(CodeMap().ᜀ(i)))
 				{
-					charIndexTable.Add(CodeMap().ᜀ(i), i);
+					table.Add(CodeMap().ᜀ(i), i);
 				}
 			}
+			charIndexTable = table;
 		}
 		return charIndexTable;
 	}
