@@ -389,7 +389,7 @@ internal class GlyphRasterizer {
                         // keep the end aligned.
                         if (!snappedStart) {
                             double shift = Math.Abs(zone.Span() - zone.Width());
-                            zone.IsInRange(zone.Offset() + ((zone.Span() > 0.0) ? shift : -shift));
+                            zone.IsInRange(zone.Lower() + ((zone.Span() > 0.0) ? shift : -shift));
                         }
                     }
                 }
