@@ -11,7 +11,7 @@ internal class GraphicsStateLayer : ViewLayer2, IGraphicsState
 
 	private RenderingIntents renderingIntent;
 
-	private float lineWidth = 10f;
+	private float lineWidth = 1f;
 
 	private double flatness;
 
@@ -21,7 +21,7 @@ internal class GraphicsStateLayer : ViewLayer2, IGraphicsState
 
 	private float[] dashPattern;
 
-	private float miterLimit = 1f;
+	private float miterLimit = 10f;
 
 	private bool stroking;
 
@@ -223,7 +223,7 @@ internal class GraphicsStateLayer : ViewLayer2, IGraphicsState
 	}
 
 	/// <summary>
-	/// Stores the miter limit, which starts at 1.
+	/// Stores the miter limit, which starts at 10.
 	/// </summary>
 	public void LineWidth3(float A_0)
 	{
