@@ -173,7 +173,7 @@ internal class HorizontalMetricsTable : FontTable3
         }
 
         // Moves to the table's position before reading records.
-        reader.Seek(this.Length());
+        reader.Seek(this.Offset());
 
         // The long metric count comes from the 'hhea' table, so that table must be loaded before
         // this one.
@@ -189,9 +189,9 @@ internal class HorizontalMetricsTable : FontTable3
 
         int additional = this.Program().GetMaxProfile().NumberOfGlyphs - this.Program().GetTextOutHeader().NumberOfHMetrics;
         // If hhea claims more metrics than maxp has glyphs, there are no trailing bearings and the
-        // array stays null. IsSupported and GetTableData rely on it being set.
+        // array is left empty. IsSupported and GetTableData rely on it being set.
         if (additional < 0)
-            return;
+            additional = 0;
         this.leftSideBearingWhenNumberLessThanMetric = new short[additional];
         for (int i = 0; i < additional; i++)
             this.leftSideBearingWhenNumberLessThanMetric[i] = reader.ReadShort();
