@@ -52,13 +52,13 @@ internal interface IHostUiHandler
 	/// <summary>
 	/// Without PreserveSig a failing HRESULT becomes an exception, unlike the other members here.
 	/// </summary>
-	void TranslateUrl(nint source, out nint target);
+	void GetDropTarget(nint source, out nint target);
 
 	[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-	int GetDropTarget(ref object target);
+	int GetExternal(ref object target);
 
 	[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-	int GetExternal(uint translate, ref ushort url, nint result);
+	int TranslateUrl(uint translate, ref ushort url, nint result);
 
 	[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
 	int FilterDataObject(IDataObject source, ref IDataObject result);
