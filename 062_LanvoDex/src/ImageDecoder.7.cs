@@ -9,7 +9,8 @@ internal partial class ImageDecoder
         int imageHeight, byte[] buffer)
     {
         byte[] rgb = new byte[3];
-        Bitmap bitmap = Image.FromStream(new MemoryStream(buffer)) as Bitmap;
+        MemoryStream rawStream = new MemoryStream(buffer);
+        Bitmap bitmap = Image.FromStream(rawStream) as Bitmap;
         System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, (int)this.Gamma, (int)this.Scale), System.Drawing.Imaging.ImageLockMode.ReadWrite, bitmap.PixelFormat);
 
         IntPtr Iptr = bitmapData.Scan0;
@@ -32,7 +33,7 @@ internal partial class ImageDecoder
             imageLen = bitmap.Width;
         }
 
-        byte[] buf_bitmap = new byte[imageLen * imageHeight];
+        byte[] buf_bitmap = new byte[Math.Abs(bitmapData.Stride) * imageHeight];
 
         long lockedLength = (long)Math.Abs(bitmapData.Stride) * bitmapData.Height;
         // The copy is capped at both the array size and the locked bytes, so Marshal.Copy stays
@@ -43,11 +44,14 @@ internal partial class ImageDecoder
         System.Runtime.InteropServices.Marshal.Copy(Iptr, buf_bitmap, 0, copyLength);
 
         bitmap.UnlockBits(bitmapData);
+        bitmap.Dispose();
+        rawStream.Dispose();
 
         int buffIndex = 0;
         BitmapCanvas result = new BitmapCanvas(imageWidth, imageHeight);
         for (int y = 0; y < imageHeight; ++y)
         {
+            buffIndex = y * Math.Abs(bitmapData.Stride);
             for (int x = 0; x < imageWidth; x++)
             {
                 byte blockByte = buf_bitmap[buffIndex++];
@@ -61,7 +65,7 @@ internal partial class ImageDecoder
                         {
                             if (x + k < imageWidth)
                             {
-                                byte v = (byte)((blockByte >> (7 - k)) & 0x1);
+                                byte v = (byte)(((blockByte >> (7 - k)) & 0x1) * 255);
                                 ar = colorSpace.ToRGB(new float[] { this.SrgbToLinear(v) });
                                 // The cast truncates: 0.5 * 255 = 127.5 becomes 127.
                                 rgb[0] = (byte)(ar[0] * 255);
@@ -70,6 +74,7 @@ internal partial class ImageDecoder
                                 result.SetPixel(x + k, y, rgb[0], rgb[1], rgb[2], (byte)255);
                             }
                         }
+                        x += 7;
                         break;
                     case 1:
                         ar = colorSpace.ToRGB(new float[] { this.SrgbToLinear(blockByte) });
@@ -79,8 +84,9 @@ internal partial class ImageDecoder
                         result.SetPixel(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
                         break;
                     case 3:
-                        ar = colorSpace.ToRGB(new float[] { this.SrgbToLinear(blockByte),
-                            this.SrgbToLinear(buf_bitmap[buffIndex++]), this.SrgbToLinear(buf_bitmap[buffIndex++]) });
+                        ar = colorSpace.ToRGB(new float[] { this.SrgbToLinear(buf_bitmap[buffIndex + 1]),
+                            this.SrgbToLinear(buf_bitmap[buffIndex]), this.SrgbToLinear(blockByte) });
+                        buffIndex += 2;
                         rgb[0] = (byte)(ar[0] * 255);
                         rgb[1] = (byte)(ar[1] * 255);
                         rgb[2] = (byte)(ar[2] * 255);
@@ -113,8 +119,8 @@ internal partial class ImageDecoder
                     // Rows start at multiples of stride, which can exceed width * 4, and pixels
                     // are four bytes apart.
                     int index = y * stride + x * 4;
-                    float[] ar = colorSpace.ToRGB(new float[] { SrgbToLinear(buf_bitmap1[index]),
-                        SrgbToLinear(buf_bitmap1[index + 1]), SrgbToLinear(buf_bitmap1[index + 2]) });
+                    float[] ar = colorSpace.ToRGB(new float[] { SrgbToLinear(buf_bitmap1[index + 2]),
+                        SrgbToLinear(buf_bitmap1[index + 1]), SrgbToLinear(buf_bitmap1[index]) });
                     rgb[0] = (byte)(ar[0] * 255);
                     rgb[1] = (byte)(ar[1] * 255);
                     rgb[2] = (byte)(ar[2] * 255);
