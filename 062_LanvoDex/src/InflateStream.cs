@@ -348,16 +348,18 @@ internal class InflateStream : Stream
         {
             compressedBlock = false;
             int value;
-            if ((value = BaseStream.ReadByte()) != -1)
+            bitBuffer >>= bitCount & 7;
+            bitCount -= bitCount & 7;
+            if ((value = ReadBits(8)) != -1)
             {
                 storedRemaining = value & 255;
-                if ((value = BaseStream.ReadByte()) != -1)
+                if ((value = ReadBits(8)) != -1)
                 {
                     storedRemaining |= (value & 255) << 8;
-                    if ((value = BaseStream.ReadByte()) != -1)
+                    if ((value = ReadBits(8)) != -1)
                     {
                         int complement = value & 255;
-                        if ((value = BaseStream.ReadByte()) != -1)
+                        if ((value = ReadBits(8)) != -1)
                         {
                             complement |= (value & 255) << 8;
                             bitBuffer = 0;
