@@ -32,6 +32,6 @@ namespace LanvoDex.Actions
         CanonicalFormat = 512,
         ExclNonUserAnnots = 1024,
         ExclFKey = 2048,
-        EmbedForm = 4096,
+        EmbedForm = 8192,
     }
 }
