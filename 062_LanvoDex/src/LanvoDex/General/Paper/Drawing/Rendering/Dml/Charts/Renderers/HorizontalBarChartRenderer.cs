@@ -79,9 +79,9 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 		}
 		private float YAxisLabelSpacing
 		{
-			// Units.Length - 1 is the number of gaps between units. A single unit divides by zero,
-			// and float division then gives infinity.
-			get { return PlotAreaHeight / (_YAxis.Units.Length - 1); }
+			// Units.Length - 1 is the number of gaps between units. A single unit counts as one
+			// gap spanning the whole plot.
+			get { return PlotAreaHeight / Math.Max(1, _YAxis.Units.Length - 1); }
 		}
 		private int YAxisLabelInterval
 		{
@@ -89,7 +89,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 		}
 		private float XAxisLabelSpacing
 		{
-			get { return PlotAreaWidth / (_XAxis.Units.Length - 1); }
+			get { return PlotAreaWidth / Math.Max(1, _XAxis.Units.Length - 1); }
 		}
 		private int XAxisLabelInterval
 		{
