@@ -129,6 +129,8 @@ internal class PageLayout : ContentNode2
    PageLayout layout=new PageLayout();
    bool flag=LayoutTolerance.IsActive();
    LayoutTolerance.SetActive(true);
+   try
+   {
    EntityTarget target=page;
    // When the first element is a drawing shape, that shape's children are scanned in place of the
    // page's own elements.
@@ -152,7 +154,11 @@ internal class PageLayout : ContentNode2
     }
     layout.Add(new ImageElement(image));
    }
+   }
+   finally
+   {
    LayoutTolerance.SetActive(flag);
+   }
    return layout;
   }
 
