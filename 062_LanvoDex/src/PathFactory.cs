@@ -397,8 +397,7 @@ internal class PathFactory
             // its own start. Only the last segment's end point survives.
             temp[j] = temp2[3];
         }
-        // The control points go in as a polyline, not as Bezier segments, so they are joined by
-        // straight lines.
+        // FromPolygon adds the control points as Bezier segments, so they form a smooth curve.
         return FromPolygon(temp);
     }
 
@@ -475,12 +474,6 @@ internal class PathFactory
         GdiPathPointType lastType = GdiPathPointType.Start;
         for (int j = 0; j < value.Length; j++)
         {
-            // A Start point opens a new point list. Points before the first Start are dropped,
-            // because the list is still null at that point.
-            if (pathTypes[j] == GdiPathPointType.Start)
-            {
-                points = new ArrayList();
-            }
             // When the point type changes, the finished run is flushed. The new run starts with
             // the previous point so that it joins the run just emitted.
             if (lastType != GdiPathPointType.Start && lastType != pathTypes[j])
@@ -491,6 +484,12 @@ internal class PathFactory
                 {
                     points.Add(value[j - 1]);
                 }
+            }
+            // A Start point opens a new point list once the pending run is flushed. Points before
+            // the first Start are dropped, because the list is still null at that point.
+            if (pathTypes[j] == GdiPathPointType.Start)
+            {
+                points = new ArrayList();
             }
             if (points != null)
             {
