@@ -45,12 +45,13 @@ internal class PdfPackageConverter {
         // Any failure while reading document information is swallowed. The properties set before
         // the failure are kept and the rest stay at their defaults.
         try {
-            properties.Subject = information.Author;
-            properties.Modified = information.CreationDate;
+            properties.Author = information.Author;
+            properties.Created = information.CreationDate;
             properties.Comments = information.Creator;
             properties.Category = information.Keywords;
-            properties.Keywords = information.Subject;
-            properties.Author = information.Title;
+            properties.Keywords = information.Keywords;
+            properties.Subject = information.Subject;
+            properties.Title = information.Title;
         } catch {
         }
 
