@@ -14,7 +14,7 @@ private static void DecodeWideBlock(PixelDecoder decoder, int[] raster, int offs
     int increment = 3 * width + 4 * toSkew;
     // fromSkew comes in as pixel columns and is turned into bytes at 18 bytes per 4 columns. For
     // example, 8 columns becomes 36 bytes, which is two blocks.
-    fromSkew = fromSkew * 18 / 4;
+    fromSkew = fromSkew / 4 * 18;
     // The fast path handles only dimensions that are whole multiples of the block. The do/while
     // below also needs width to be at least 4.
     if ((height & 3) == 0 && (width & 3) == 0) {
@@ -179,7 +179,7 @@ private static void DecodeBlockRows(PixelDecoder decoder, int[] raster, int offs
     int increment = 2 * toSkew + width;
     // Pixel columns are turned into bytes at 10 bytes per 4 columns. For example, 4 columns
     // becomes 10 bytes.
-    fromSkew = fromSkew * 10 / 4;
+    fromSkew = fromSkew / 4 * 10;
     if ((width & 3) == 0 && (height & 1) == 0) {
         for (; height >= 2; height -= 2) {
             x = width >> 2;
@@ -260,10 +260,11 @@ private static void DecodeBlockRows(PixelDecoder decoder, int[] raster, int offs
     }
 }
 /// <summary>
-/// Each block is 4x1 pixels: 4 luminance bytes, then Cb and Cr. fromSkew is used as given, with no
-/// scaling. The do/while requires height to be at least 1.
+/// Each block is 4x1 pixels: 4 luminance bytes, then Cb and Cr. fromSkew is turned from columns
+/// into bytes at 6 bytes per 4 columns. The do/while requires height to be at least 1.
 /// </summary>
 private static void DecodeBlockColumns(PixelDecoder decoder, int[] raster, int offset, int toSkew, int x, int y, int width, int height, byte[] buffer, int position, int fromSkew) {
+    fromSkew = fromSkew / 4 * 6;
     do {
         for (x = width >> 2; x > 0; x--) {
             int cb = buffer[position + 4];
@@ -292,7 +293,7 @@ private static void DecodeBlockColumns(PixelDecoder decoder, int[] raster, int o
             position += 6;
         }
         offset += toSkew;
-        position += fromSkew * 6 / 4;
+        position += fromSkew;
     } while (--height != 0);
 }
 /// <summary>
@@ -319,8 +320,8 @@ private static void DecodeRunLiterals(PixelDecoder decoder, int[] raster, int of
 /// row below offset.
 /// </summary>
 private static void DecodeStripedBlock(PixelDecoder decoder, int[] raster, int offset, int toSkew, int x, int y, int width, int height, byte[] buffer, int position, int fromSkew) {
-    // Integer division drops an odd column before scaling, so 5 becomes 8 bytes, the same as 4.
-    fromSkew = fromSkew / 2 * 4;
+    // Each column is one 4-byte block, so 5 columns become 20 bytes.
+    fromSkew = fromSkew * 4;
     int offset2 = offset + width + toSkew;
     while (height >= 2) {
         x = width;
