@@ -433,6 +433,7 @@ internal class PlaneBitmap {
 		long typical1;
 		long typical2;
 		long context;
+		bool lineTypical = false;
 		for (int row = 0; row < height; row++)
 		{
 			if (template == 0)
@@ -468,6 +469,10 @@ internal class PlaneBitmap {
 			typical2 = 0L;
 			if (typicalPrediction)
 			{
+				if (arithmeticDecoder.DecodeBit(typicalContext, arithmeticDecoder.GetRefinementRegionStats()) != 0)
+				{
+					lineTypical = !lineTypical;
+				}
 				typicalPointer0.SetPointer(-1 - referenceDX, row - 1 - referenceDY);
 				typical0 = typicalPointer0.NextPixel();
 				typical0 = shifter.ShiftUint32(typical0, 1, 0) | typicalPointer0.NextPixel();
@@ -501,13 +506,12 @@ internal class PlaneBitmap {
 					typical0 = (shifter.ShiftUint32(typical0, 1, 0) | typicalPointer0.NextPixel()) & 7L;
 					typical1 = (shifter.ShiftUint32(typical1, 1, 0) | typicalPointer1.NextPixel()) & 7L;
 					typical2 = (shifter.ShiftUint32(typical2, 1, 0) | typicalPointer2.NextPixel()) & 7L;
-					arithmeticDecoder.DecodeBit(typicalContext, arithmeticDecoder.GetRefinementRegionStats());
-					if (typical0 == 0L && typical1 == 0L && typical2 == 0L)
+					if (lineTypical && typical0 == 0L && typical1 == 0L && typical2 == 0L)
 					{
 						SetPixel(col, row, 0);
 						continue;
 					}
-					if (typical0 == 7L && typical1 == 7L && typical2 == 7L)
+					if (lineTypical && typical0 == 7L && typical1 == 7L && typical2 == 7L)
 					{
 						SetPixel(col, row, 1);
 						continue;
@@ -636,6 +640,7 @@ internal class PlaneBitmap {
 							deltaHeight = huffmanDecoder.Decode(tableRefinementHeight).Value();
 							deltaX = huffmanDecoder.Decode(tableRefinementX).Value();
 							deltaY = huffmanDecoder.Decode(tableRefinementY).Value();
+							huffmanDecoder.Decode(tableRefinementSize);
 							document.FlushDecoder();
 							arithmeticDecoder.Start();
 						}
@@ -845,6 +850,7 @@ internal class PlaneBitmap {
 	internal void Expand(int newHeight, int defaultPixel)
 	{
 		System.Collections.BitArray newData = new System.Collections.BitArray(checked(newHeight * width));
+		newData.SetAll(defaultPixel == 1);
 		for (int row = 0; row < height; row++)
 		{
 			for (int col = 0; col < width; col++)
