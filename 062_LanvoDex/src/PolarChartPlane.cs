@@ -274,7 +274,7 @@ internal class PolarChartPlane : sprὸ
             if (currentAng == 0 || currentAng == 180)
             {
                 LeftEdge = System.Math.Max(LeftEdge, w / 2 - Radius());
-                RightEdge = System.Math.Max(LeftEdge, w / 2 - Radius());
+                RightEdge = System.Math.Max(RightEdge, w / 2 - Radius());
             }
 
             // Radius - |sin| * Radius is the horizontal room between the spoke end and the plot
