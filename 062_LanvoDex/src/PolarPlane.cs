@@ -203,7 +203,7 @@ internal class PolarPlane : sprὸ
 				if (angle == 0 || angle == 180)
 				{
 					kqf = Math.Max(kqf, tw/2 - Radius());
-					kqh = Math.Max(kqf, tw/2 - Radius());
+					kqh = Math.Max(kqh, tw/2 - Radius());
 				}
 
 				// Example: with radius 100, a 60-pixel label at 90 degrees needs 60 - (100 - 100)
