@@ -24,17 +24,21 @@ internal class RectanglePartitioner
     internal void Build(ArrayList managedRects)
     {
         root = new Directions();
-        // Sort works in place, so the Top-ordered queue needs its own copy of the list. Both
+        // Sort and Clear work in place, so each queue needs its own copy of the list. Both
         // copies still hold the same TextLine objects.
-        this.Partition(root, new RectQueue(managedRects, new DirectionSorter()),
+        this.Partition(root, new RectQueue((ArrayList)managedRects.Clone(), new DirectionSorter()),
             new RectQueue((ArrayList)managedRects.Clone(), new InverseSorter()));
+        int previousCount = managedRects.Count;
         // Each pass wraps every non-empty side group of the previous tree as one TextLine, whose
         // Child is that group's list, and partitions those again. The loop ends once the whole
-        // tree fits in a single node without children.
+        // tree fits in a single node without children, or once a pass no longer reduces the count.
         while (root.LowChild != null || root.HighChild != null)
         {
             managedRects = new ArrayList();
             Collect(root, managedRects);
+            if (managedRects.Count >= previousCount)
+                break;
+            previousCount = managedRects.Count;
             root = new Directions();
             this.Partition(root, new RectQueue(managedRects, new DirectionSorter()),
                 new RectQueue((ArrayList)managedRects.Clone(), new InverseSorter()));
