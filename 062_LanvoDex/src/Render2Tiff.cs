@@ -58,18 +58,19 @@ internal class Render2Tiff
     }
 
     /// <summary>
-    /// Metadata fields are crossed over, not matched by name: Author goes to Subject, Title to
-    /// Author, Subject to Keywords, and so on.
+    /// Metadata fields are matched by name where the output has one: Author to Author, Title to
+    /// Title, Subject to Subject, Keywords to Keywords, the creation date to Created.
     /// </summary>
     private TiffDocument ConvertTiffDocument(PdfDocumentInformation docInf)
     {
         TiffDocument clTprDoc = new TiffDocument();
-        clTprDoc.Subject = docInf.Author;
-        clTprDoc.Modified = docInf.CreationDate;
+        clTprDoc.Subject = docInf.Subject;
+        clTprDoc.Created = docInf.CreationDate;
         clTprDoc.Comments = docInf.Creator;
         clTprDoc.Category = docInf.Keywords;
-        clTprDoc.Keywords = docInf.Subject;
-        clTprDoc.Author = docInf.Title;
+        clTprDoc.Keywords = docInf.Keywords;
+        clTprDoc.Author = docInf.Author;
+        clTprDoc.Title = docInf.Title;
         return clTprDoc;
     }
 
