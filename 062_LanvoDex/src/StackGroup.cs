@@ -320,9 +320,6 @@ internal class StackGroup : ElementGroup
 					{
 						((ElementGroup)group).AddElement(child.Element());
 					}
-					// This runs inside the loop, so the same group is added to the section once
-					// per child.
-					section.AddElement((LayoutElement)group);
 				}
 			}
 			finally
@@ -333,6 +330,7 @@ internal class StackGroup : ElementGroup
 					disposable2.Dispose();
 				}
 			}
+			section.AddElement((LayoutElement)group);
 		}
 		else
 		{
