@@ -14,6 +14,7 @@ internal class TextBoundsContext : sprḟ, IDisposable {
 		}
 		if (this.textByLocation != null) {
 			this.textByLocation.Clear();
+			this.textByLocation = null;
 		}
 	}
 
