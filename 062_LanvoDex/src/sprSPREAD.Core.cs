@@ -143,8 +143,8 @@ internal class TiffReader
             {
                 return false;
             }
-            // Any nonzero first sample width makes this check fail.
-            if (bitsPerSample[0] != 0)
+            // Any first sample width other than 1, or 0 when the tag is absent, makes this check fail.
+            if (bitsPerSample[0] != 0 && bitsPerSample[0] != 1)
             {
                 return false;
             }
