@@ -38,13 +38,13 @@ internal class sprᤢ
 			this.redTable[i] = this.profile.ᜄ * (float)Math.Pow((double)i / (double)this.tableSize, exponent);
 		}
 		exponent = 1.0 / this.profile.ᜋ;
-		this.stepY = (this.profile.ᜁ - this.profile.ᜇ) / (float)this.tableSize;
+		this.stepY = (this.profile.ᜂ - this.profile.ᜈ) / (float)this.tableSize;
 		for (int i = 0; i <= this.tableSize; i++)
 		{
 			this.greenTable[i] = this.profile.ᜅ * (float)Math.Pow((double)i / (double)this.tableSize, exponent);
 		}
 		exponent = 1.0 / this.profile.ᜌ;
-		this.stepZ = (this.profile.ᜁ - this.profile.ᜇ) / (float)this.tableSize;
+		this.stepZ = (this.profile.ᜃ - this.profile.ᜉ) / (float)this.tableSize;
 		for (int i = 0; i <= this.tableSize; i++)
 		{
 			this.blueTable[i] = this.profile.ᜆ * (float)Math.Pow((double)i / (double)this.tableSize, exponent);
