@@ -63,9 +63,10 @@ internal class PaintSurface
 
     public void RaisePaint(PaintEventArgs pe)
     {
-        // The field is read twice, so a concurrent RemovePaint between check and call can leave it
-        // null.
-        if (paintHandler != null)
-            paintHandler.Invoke(this, pe);
+        // The field is read once into a local, so a concurrent RemovePaint cannot null it between
+        // check and call.
+        PaintEventHandler handler = paintHandler;
+        if (handler != null)
+            handler.Invoke(this, pe);
     }
 }
