@@ -231,7 +231,7 @@ internal class PdfPageLayout : ControlBase
         if (_owner != null)
         {
             int width = _owner.Width;
-            if (base.ContentWidth > width)
+            if (base.ContentWidth * factor > width)
             {
                 _owner.UpdateHorizontalScroll();
             }
@@ -313,12 +313,12 @@ internal class PdfPageLayout : ControlBase
                     // uneven pages never overlap.
                     offsetY += Math.Max(left.Height, right.Height) + clearance;
                 }
-                // An odd last page goes into a new row below the previous page's bottom. It keeps
+                // An odd last page goes into a new row below the previous row's bottom. It keeps
                 // its old x and size, which come from an earlier single-column arrangement or
                 // default bounds.
                 if (_pageList.Count % 2 == 1 && _pageList.Count > 1)
                 {
-                    int top = _pageList[_pageList.Count - 2].Bounds.Bottom + clearance;
+                    int top = offsetY;
                     PdfPageBasic lastPage = _pageList[_pageList.Count - 1];
                     lastPage.Bounds = new Rectangle(lastPage.Bounds.Left, top, lastPage.Bounds.Width, lastPage.Bounds.Height);
                 }
@@ -331,7 +331,7 @@ internal class PdfPageLayout : ControlBase
         if (_owner != null)
         {
             int width = _owner.Width;
-            if (base.ContentWidth > width)
+            if (base.ContentWidth * zoomFactor > width)
             {
                 _owner.UpdateHorizontalScroll();
             }
