@@ -45,6 +45,11 @@ internal class PdfPagePreview : Control, IPageRenderer
 		{
 			components.Dispose();
 		}
+		if (disposing && pageImage != null)
+		{
+			pageImage.Dispose();
+			pageImage = null;
+		}
 		base.Dispose(disposing);
 	}
 
