@@ -81,6 +81,11 @@ internal class PdfPreviewControl : System.Windows.Forms.Control, IPageLayoutList
             {
                 components.Dispose();
             }
+            if (m_bitmap != null)
+            {
+                m_bitmap.Dispose();
+                m_bitmap = null;
+            }
         }
         base.Dispose(disposing);
     }
