@@ -179,9 +179,9 @@ internal class PdfPagesPanel : PaintSurface
         {
             visiblePages.Add(index);
 
-            // The partner is taken only when index - 1 is above 0, so page 0 is never added as a
-            // partner here.
-            if (twoPage && (index - 1 > 0))
+            // The partner is taken when index - 1 is 0 or above, so page 0 is added as the
+            // partner of page 1.
+            if (twoPage && (index - 1 >= 0))
             {
                 visiblePages.Add(index - 1);
                 usedHeight += Math.Max((int)(pages[index].GetBounds().Height * currentZoom),
@@ -316,8 +316,8 @@ internal class PdfPagesPanel : PaintSurface
         {
             viewerWidth = viewer.Width;
 
-            // Scroll bars are refreshed only when the content is wider than the viewer.
-            if (GetOffsetY() > viewerWidth)
+            // Scroll bars are refreshed only when the zoomed content is wider than the viewer.
+            if (GetOffsetY() * zoom > viewerWidth)
             {
                 viewer.UpdateScrollBars2();
             }
@@ -479,15 +479,15 @@ internal class PdfPagesPanel : PaintSurface
                         index = index + 2;
                     }
 
-                    // The unpaired last page goes 8 below the page before it and keeps its own x,
-                    // width and height.
+                    // The unpaired last page goes 8 below the taller page of the previous row and
+                    // keeps its own x, width and height.
                     if ((pages.Count % 2 == 1) && (pages.Count > 1))
                     {
                         PageItem previousPage;
                         PageItem lastPage;
                         int lastTop;
                         previousPage = pages[pages.Count - 2];
-                        lastTop = previousPage.GetBounds().Bottom + PageSpacing;
+                        lastTop = Math.Max(previousPage.GetBounds().Bottom + PageSpacing, top);
                         lastPage = pages[pages.Count - 1];
                         Rectangle lastBounds;
                         lastBounds = lastPage.GetBounds();
@@ -507,7 +507,7 @@ internal class PdfPagesPanel : PaintSurface
             int viewerWidth;
             viewerWidth = viewer.Width;
 
-            if (GetOffsetY() > viewerWidth)
+            if (GetOffsetY() * zoom > viewerWidth)
             {
                 viewer.UpdateScrollBars2();
             }
