@@ -136,9 +136,8 @@ namespace Spire.PdfViewer.Forms
             while (previous >= 0)
             {
                 list.Add(previous);
-                // The test is > 0, not >= 0, so in two-page mode page 0 is never added as the
-                // partner of page 1.
-                if (twoPage && ((previous - 1) > 0))
+                // The test is >= 0, so in two-page mode page 0 is added as the partner of page 1.
+                if (twoPage && ((previous - 1) >= 0))
                 {
                     list.Add(previous - 1);
                     used += Math.Max((int) (this.pages[previous].ᜃ().Height * this.zoom), (int) (this.pages[previous - 1].ᜃ().Height * this.zoom));
@@ -247,12 +246,11 @@ namespace Spire.PdfViewer.Forms
                         top += Math.Max(left.ᜌ(), right.ᜌ()) + 8;
                         index += 2;
                     }
-                    // An odd final page is placed alone, 8 units below the bottom of the page
-                    // before it.
+                    // An odd final page is placed alone at the start of the next row, 8 units
+                    // below the taller page of the row before it.
                     if ((this.pages.Count % 2) == 1)
                     {
-                        PageItem item = this.pages[this.pages.Count - 2];
-                        int lastTop = item.ᜃ().Bottom + 8;
+                        int lastTop = top;
                         PageItem last = this.pages[this.pages.Count - 1];
                         last.ᜀ(new Rectangle(last.ᜃ().Left, lastTop, last.ᜃ().Width, last.ᜃ().Height));
                     }
@@ -264,9 +262,9 @@ namespace Spire.PdfViewer.Forms
             }
             if (this.documentViewer != null)
             {
-                // The canvas is wider than the viewer, so the viewer is asked to adjust, before
-                // the vertical range is set.
-                if (this.ᜋ() > this.documentViewer.Width)
+                // When the zoomed canvas is wider than the viewer, the viewer is asked to adjust,
+                // before the vertical range is set.
+                if (this.ᜋ() * scale > this.documentViewer.Width)
                 {
                     this.documentViewer.ᜐ();
                 }
@@ -302,7 +300,7 @@ namespace Spire.PdfViewer.Forms
             this.ᜂ(this.verticalOffset);
             if (this.documentViewer != null)
             {
-                if (this.ᜋ() > this.documentViewer.Width)
+                if (this.ᜋ() * scale > this.documentViewer.Width)
                 {
                     this.documentViewer.ᜐ();
                 }
