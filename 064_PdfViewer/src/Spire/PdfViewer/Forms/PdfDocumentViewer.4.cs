@@ -52,18 +52,20 @@ namespace Spire.PdfViewer.Forms
                     pageHeight = printableArea.Height;
                 }
 
+                // The stored target stays as set; landscape swaps only this page's copy of it.
+                float targetWidth = pageWidth;
+                float targetHeight = pageHeight;
                 if (currentPrintArgs.PageSettings.Landscape)
                 {
                     printableArea = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
-                    float temp = pageWidth;
-                    pageWidth = pageHeight;
-                    pageHeight = temp;
+                    targetWidth = pageHeight;
+                    targetHeight = pageWidth;
                 }
 
                 //save the current graphics
                 GraphicsState _graphicsState = currentPrintArgs.Graphics.Save();
 
-                if (pageWidth != 0f && pageHeight != 0f)
+                if (targetWidth != 0f && targetHeight != 0f)
                 {
                     float HorizontalScale;
                     float VerticalScale;
@@ -72,13 +74,13 @@ namespace Spire.PdfViewer.Forms
                     // its side.
                     if (pageHeightInPixel > pageWidthInPixel)
                     {
-                        HorizontalScale = pageWidth / pageWidthInPixel;
-                        VerticalScale = pageHeight / pageHeightInPixel;
+                        HorizontalScale = targetWidth / pageWidthInPixel;
+                        VerticalScale = targetHeight / pageHeightInPixel;
                     }
                     else
                     {
-                        HorizontalScale = pageWidth / pageHeightInPixel;
-                        VerticalScale = pageHeight / pageWidthInPixel;
+                        HorizontalScale = targetWidth / pageHeightInPixel;
+                        VerticalScale = targetHeight / pageWidthInPixel;
                     }
 
                     float Scale = Math.Min(HorizontalScale, VerticalScale);
@@ -186,7 +188,7 @@ namespace Spire.PdfViewer.Forms
 				if (position >= num1 || position >= num2)
 				{
 					pageNumber++;
-					if (pageNumber <= this.Pages.Length - 1)
+					if (this.CurrentPageNumber < this.Pages.Length)
 						this.currentPage++;
 				}
 			}
@@ -213,8 +215,7 @@ namespace Spire.PdfViewer.Forms
 
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData) 
 		{
-			// Every key, including unhandled ones, returns true, so none reaches
-			// base.ProcessCmdKey.
+			// Handled keys return true; every other key goes to base.ProcessCmdKey.
 			switch (keyData) 
 			{
 				case Keys.Prior:
@@ -364,7 +365,7 @@ namespace Spire.PdfViewer.Forms
                         return true;
                     }
                 default:
-                    return true;
+                    return base.ProcessCmdKey(ref msg, keyData);
             }
 		}
 
@@ -488,8 +489,8 @@ namespace Spire.PdfViewer.Forms
                 {
                     this.CanGoToFirstPage = false;
                     this.CanGoToPreviousPage = false;
-                    this.CanGoToNextPage = true;
-                    this.CanGoToLastPage = true;
+                    this.CanGoToNextPage = this.PageCache.Pages.Count > 1;
+                    this.CanGoToLastPage = this.PageCache.Pages.Count > 1;
                 }
                 else if (this.currentPageIndex > 0 && this.currentPageIndex < this.PageCache.Pages.Count - 1)
                 {
