@@ -432,7 +432,7 @@ namespace Spire.PdfViewer.Forms
             int PageIndex = annotation.PageIndex;
             PointF location = annotation.Location;
 
-            currentPage = PageIndex;
+            currentPage = PageIndex + 1;
             currentPageIndex = PageIndex;
 
             if (IsSwitchingView)
