@@ -29,9 +29,9 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
                 if (this.DesignMode || value == zoomPercent)
                     return;
 
+                zoomPercent = Math.Abs(value);
                 if (thumbnaisBounds != null)
                 {
-                    zoomPercent = Math.Abs(value);
                     RebuildThumbnails();
 
                     this.VerticalScroll.Value = thumbnaisBounds[currentSelectedPage].Top;
@@ -63,6 +63,11 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
                 if (m_viewer == value)
                     return;
 
+                if (m_viewer != null)
+                {
+                    m_viewer.PdfLoaded -= new DocumentOpenedEventHandler(m_viewer_DocumentLoaded);
+                    m_viewer.PageNumberChanged -= new PageNumberChangedEventHandler(m_viewer_PageNumberChanged);
+                }
                 m_viewer = value;
                 if (m_viewer == null)
                 {
@@ -254,6 +259,7 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
             // into client coordinates.
             m.Translate(this.AutoScrollPosition.X, this.AutoScrollPosition.Y, MatrixOrder.Append);
             g.Transform = m;
+            m.Dispose();
 
             DrawPages(g);
         }
@@ -344,7 +350,7 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
                 index++;
             }
 
-            if (index < thumbnaisBounds.Count - 1)
+            if (index < thumbnaisBounds.Count)
                 PageIndexes.Add(index);
 
             return PageIndexes;
@@ -408,6 +414,7 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
                     g.TranslateTransform(this.AutoScrollPosition.X, this.AutoScrollPosition.Y);   
                     item1.Draw(g);
                     item2.Draw(g);
+                    newImage.Dispose();
 
                     currentSelectedPage = pageIndex;
                     isPageClick = false;
