@@ -155,9 +155,8 @@ namespace Spire.PdfViewer.Forms
             while (previous >= 0)
             {
                 indexes.Add(previous);
-                // The "> 0" test means page 0 is never added as the second page of a pair here. It
-                // is added by itself on a later pass instead.
-                if (twoPages && previous - 1 > 0)
+                // The ">= 0" test lets page 0 be added as the second page of a pair here.
+                if (twoPages && previous - 1 >= 0)
                 {
                     indexes.Add(previous - 1);
                     int firstHeight = (int)(m_pagesVideo[previous].TakeVideoBounds().Height * m_enhance);
@@ -258,7 +257,7 @@ namespace Spire.PdfViewer.Forms
             if (m_documentViewer != null)
             {
                 int viewerWidth = m_documentViewer.Width;
-                if (TakeVideoScrollWidth() > viewerWidth)
+                if (TakeVideoScrollWidth() * scaleFactor > viewerWidth)
                 {
                     m_documentViewer.UpdateScrollBars();
                 }
@@ -396,15 +395,13 @@ namespace Spire.PdfViewer.Forms
                             int rowHeight = Math.Max(leftPage.TakeVideoHeight(), rightPage.TakeVideoHeight());
                             topOffset += rowHeight + VERTICAL_SPACING;
                         }
-                        // With an odd page count, the last page gets its own row below the
-                        // second-to-last page. It keeps its previous left and size.
+                        // With an odd page count, the last page gets its own row below the last
+                        // full pair. It keeps its previous left and size.
                         if (m_pagesVideo.Count % 2 == 1)
                         {
-                            // This uses the second-to-last page's bottom, so a taller first page
-                            // in that row is not taken into account. With only one page, index -2
-                            // throws an exception.
-                            SPRVideoPage previousPage = m_pagesVideo[m_pagesVideo.Count - 2];
-                            int top = previousPage.TakeVideoBounds().Bottom + VERTICAL_SPACING;
+                            // This uses the top of the row after the last full pair, which already
+                            // accounts for the taller page of that pair.
+                            int top = topOffset;
                             SPRVideoPage lastPage = m_pagesVideo[m_pagesVideo.Count - 1];
                             Rectangle lastOld = lastPage.TakeVideoBounds();
                             lastPage.VideoPageBounds(new Rectangle(lastOld.Left, top, lastOld.Width, lastOld.Height));
@@ -423,7 +420,7 @@ namespace Spire.PdfViewer.Forms
                 return;
             }
             int viewerWidth = m_documentViewer.Width;
-            if (TakeVideoScrollWidth() > viewerWidth)
+            if (TakeVideoScrollWidth() * zoomfactor > viewerWidth)
             {
                 m_documentViewer.UpdateScrollBars();
             }
