@@ -255,7 +255,7 @@ namespace Spire.PdfViewer.Forms
             if (_viewer != null)
             {
                 int viewerWidth = _viewer.Width;
-                if (GetDocumentWidth() > viewerWidth)
+                if (GetDocumentWidth() * zoom > viewerWidth)
                 {
                     _viewer.ShowHorizontalScrollBar();
                 }
@@ -321,14 +321,12 @@ namespace Spire.PdfViewer.Forms
                             height = height + max + PAGESPACE;
                             i = i + 2;
                         }
-                        // With an odd count, the last page goes alone on a new row under the page
-                        // before it. It uses that page's bottom, not the taller page of the last
-                        // pair, and keeps its own crop-box left edge and size. A single-page
-                        // document indexes [-1] here.
+                        // With an odd count, the last page goes alone on a new row under the last
+                        // pair, below its taller page, and keeps its own crop-box left edge and
+                        // size. A single-page document places it on the first row.
                         if (_pageInfos.Count % 2 == 1)
                         {
-                            PageItem lastPage1 = _pageInfos[_pageInfos.Count - 2];
-                            int margin = lastPage1.CropBox.Bottom + PAGESPACE;
+                            int margin = height;
                             PageItem lastPage2 = _pageInfos[_pageInfos.Count - 1];
                             lastPage2.AdjustSize(new Rectangle(lastPage2.CropBox.Left, margin, lastPage2.CropBox.Width, lastPage2.CropBox.Height));
                         }
@@ -344,7 +342,7 @@ namespace Spire.PdfViewer.Forms
             if (_viewer != null)
             {
                 int viewerWidth = _viewer.Width;
-                if (GetDocumentWidth() > viewerWidth)
+                if (GetDocumentWidth() * scale > viewerWidth)
                 {
                     _viewer.ShowHorizontalScrollBar();
                 }
