@@ -108,7 +108,7 @@ namespace Spire.PdfViewer.Forms {
 			this.ᜂ(this.contentHeight);
 			if (this.viewer != null) {
 				int viewWidth = this.viewer.Width;
-				if (this.ᜋ() > viewWidth) {
+				if (this.ᜋ() * zoom > viewWidth) {
 					this.viewer.ᜐ();
 				}
 				// Vertical scroll range in device pixels: the last page's bottom scaled by zoom,
@@ -176,12 +176,11 @@ namespace Spire.PdfViewer.Forms {
 						y += pageMaxHeight + 8;
 						pageIndex += 2;
 					}
-					// An odd trailing page goes alone below the last full row. Its top comes from
-					// the page just before it, which is the right page of that row, so it may
-					// overlap the row if the left page is taller.
+					// An odd trailing page goes alone below the last full row. Its top is the
+					// next row position, below the taller page of that row.
 					if (this.al.Count % 2 == 1 && this.al.Count > 1) {
 						sprḣ lastPage = this.al[this.al.Count - 1];
-						int lastTop = this.al[this.al.Count - 2].ᜃ().Bottom + 8;
+						int lastTop = y;
 						lastPage.ᜀ(new Rectangle(lastPage.ᜃ().Left, lastTop, lastPage.ᜃ().Width, lastPage.ᜃ().Height));
 					}
 					// Width covers two of the widest pages plus the 16 column gap and 20 extra
@@ -194,7 +193,7 @@ namespace Spire.PdfViewer.Forms {
 			if (viewer != null)
 			{
 				int viewWidth = this.viewer.Width;
-				if (this.ᜋ() > viewWidth) {
+				if (this.ᜋ() * zoom > viewWidth) {
 					this.viewer.ᜐ();
 				}
 				int viewHeight = (int)(this.al[this.al.Count - 1].ᜃ().Bottom * zoom + 8f);
@@ -270,7 +269,7 @@ namespace Spire.PdfViewer.Forms {
 			// below shrink how far it can reach above.
 			for (int previous = page - 1; previous >= 0; previous -= step) {
 				temp.Add(previous);
-				if (twoPages && previous - 1 > 0) {
+				if (twoPages && previous - 1 >= 0) {
 					temp.Add(previous - 1);
 					covered += Math.Max((int)(this.al[previous].ᜃ().Height * this.zoomFactor), (int)(this.al[previous - 1].ᜃ().Height * this.zoomFactor));
 				} else {
