@@ -147,8 +147,8 @@ namespace Spire.PdfViewer.Forms
 			for (int previous = firstPage - 1; previous >= 0; previous -= step)
 			{
 				list.Add(previous);
-				// Uses previous - 1 > 0, so page 0 is never added as the left partner here.
-				if (twoPages && previous - 1 > 0)
+				// Uses previous - 1 >= 0, so page 0 is added as the left partner of page 1.
+				if (twoPages && previous - 1 >= 0)
 				{
 					list.Add(previous - 1);
 					int rightHeight = (int)((float)ai[previous].ᜃ().Height * zoomFactor);
@@ -242,7 +242,7 @@ namespace Spire.PdfViewer.Forms
 			ᜂ(contentHeight);
 			if (viewer != null)
 			{
-				if (ᜋ() > viewer.Width)
+				if (ᜋ() * zoom > viewer.Width)
 				{
 					viewer.ᜐ();
 				}
@@ -360,12 +360,11 @@ namespace Spire.PdfViewer.Forms
 					int rowHeight = Math.Max(leftPage.ᜌ(), rightPage.ᜌ());
 					top += rowHeight + PageSpacing;
 				}
-				// A trailing odd page gets its own row 8 below the previous page's bottom, keeping
+				// A trailing odd page gets its own row 8 below the previous row's bottom, keeping
 				// its old X and size.
 				if (ai.Count % 2 == 1 && ai.Count > 1)
 				{
-					__nc21bd57d893080a55abd670e previousPage = ai[ai.Count - 2];
-					int lastTop = previousPage.ᜃ().Bottom + 8;
+					int lastTop = top;
 					__nc21bd57d893080a55abd670e lastPage = ai[ai.Count - 1];
 					Rectangle lastOld = lastPage.ᜃ();
 					lastPage.ᜀ(new Rectangle(lastOld.Left, lastTop, lastOld.Width, lastOld.Height));
@@ -381,7 +380,7 @@ namespace Spire.PdfViewer.Forms
 			// this zoom.
 			if (viewer != null)
 			{
-				if (ᜋ() > viewer.Width)
+				if (ᜋ() * zoom > viewer.Width)
 				{
 					viewer.ᜐ();
 				}
