@@ -155,7 +155,7 @@ internal class VirtualScrollablePanel : ScrollablePanel
         {
             pageIndexlist.Add(sindex);
 
-            if (twoPages && sindex - 1 > 0)
+            if (twoPages && sindex - 1 >= 0)
             {
                 pageIndexlist.Add(sindex - 1);
                 usedHeight += Math.Max((int)(this.pages[sindex].Bounds.Height * currentZoom), (int)(this.pages[sindex - 1].Bounds.Height * currentZoom));
@@ -246,7 +246,7 @@ internal class VirtualScrollablePanel : ScrollablePanel
         if (viewer != null)
         {
             int viewerWidth = viewer.Width;
-            if (CalcTotalHeight() > viewerWidth)
+            if (CalcTotalHeight() * zoom > viewerWidth)
             {
                 viewer.ResetBoundedPanel();
             }
@@ -310,11 +310,11 @@ internal class VirtualScrollablePanel : ScrollablePanel
 
                     }
 
-                    // An odd last page goes on its own row, pageSpacing below the page before it,
+                    // An odd last page goes on its own row, pageSpacing below the previous row,
                     // and keeps its earlier Left and size.
                     if (pages.Count % 2 == 1)
                     {
-                        int rectheight = pages.Count > 1 ? this.pages[pages.Count - 2].Bounds.Bottom + pageSpacing : pageSpacing;
+                        int rectheight = top;
                         PageItem lastPage = this.pages[pages.Count - 1];
                         lastPage.SetBounds(new Rectangle(lastPage.Bounds.Left, rectheight, lastPage.Bounds.Width, lastPage.Bounds.Height));
                     }
@@ -334,9 +334,9 @@ internal class VirtualScrollablePanel : ScrollablePanel
         }
 
         int viewerWidth = viewer.Width;
-        // CalcTotalHeight is compared against the viewer's width, and ResetBoundedPanel is called
-        // when it is larger.
-        if (CalcTotalHeight() > viewerWidth)
+        // CalcTotalHeight times the zoom is compared against the viewer's width, and
+        // ResetBoundedPanel is called when it is larger.
+        if (CalcTotalHeight() * zoom > viewerWidth)
         {
             viewer.ResetBoundedPanel();
         }
