@@ -462,6 +462,10 @@ internal class BitPlane
                 typicalBelow = typicalBelowRegister.ᜀ();
                 typicalBelow = bitMixer.ᜀ(typicalBelow, 1, 0) | typicalBelowRegister.ᜀ();
                 typicalBelow = bitMixer.ᜀ(typicalBelow, 1, 0) | typicalBelowRegister.ᜀ();
+                if (arithmeticDecoder.ᜁ(predictionContext, arithmeticDecoder.ᜃ()) != 0)
+                {
+                    lineTypical = !lineTypical;
+                }
             }
 
             for (int column = 0; column < width; column++)
@@ -485,16 +489,12 @@ internal class BitPlane
                     typicalAbove = (bitMixer.ᜀ(typicalAbove, 1, 0) | typicalAboveRegister.ᜀ()) & 7L;
                     typicalCurrent = (bitMixer.ᜀ(typicalCurrent, 1, 0) | typicalCurrentRegister.ᜀ()) & 7L;
                     typicalBelow = (bitMixer.ᜀ(typicalBelow, 1, 0) | typicalBelowRegister.ᜀ()) & 7L;
-                    if (arithmeticDecoder.ᜁ(predictionContext, arithmeticDecoder.ᜃ()) != 0)
-                    {
-                        lineTypical = !lineTypical;
-                    }
-                    if (typicalAbove == 0L && typicalCurrent == 0L && typicalBelow == 0L)
+                    if (lineTypical && typicalAbove == 0L && typicalCurrent == 0L && typicalBelow == 0L)
                     {
                         SetPixel(column, row, 0);
                         continue;
                     }
-                    if (typicalAbove == 7L && typicalCurrent == 7L && typicalBelow == 7L)
+                    if (lineTypical && typicalAbove == 7L && typicalCurrent == 7L && typicalBelow == 7L)
                     {
                         SetPixel(column, row, 1);
                         continue;
@@ -628,6 +628,7 @@ internal class BitPlane
                             deltaHeight = contextModels.ᜀ(refinementHeightTable).ᜀ();
                             referenceX = contextModels.ᜀ(refinementXTable).ᜀ();
                             referenceY = contextModels.ᜀ(refinementYTable).ᜀ();
+                            contextModels.ᜀ(refinementSizeTable);
                             stream.ᜌ();
                             arithmeticDecoder.ᜅ();
                         }
@@ -714,7 +715,7 @@ internal class BitPlane
 
     internal void SetFlag(int value)
     {
-        this.bits.Set(0, value == 1);
+        this.bits.SetAll(value == 1);
     }
 
     internal void CombinePlane(BitPlane source, int x, int y, long operation)
@@ -859,6 +860,7 @@ internal class BitPlane
     internal void Resize(int newHeight, int defaultPixel)
     {
         BitArray newBits = new BitArray(checked(newHeight * this.width));
+        newBits.SetAll(defaultPixel == 1);
 
         for (int row = 0; row < height; row++)
         {
