@@ -47,14 +47,14 @@ internal class ColorConverter
 
 
 
-        this.greenStep = ((this.profile.ᜁ - this.profile.ᜇ) / this.sampleCount);
+        this.greenStep = ((this.profile.ᜂ - this.profile.ᜈ) / this.sampleCount);
 
         for (int i = 0; i <= this.sampleCount; i += 1)
         {
             greenCurve[i] = this.profile.ᜅ * (float)Math.Pow(((double)(i) / ((double)(this.sampleCount))), y);
         }
         y = ((double)(1.0 / this.profile.ᜌ));
-        blueStep = ((this.profile.ᜁ - this.profile.ᜇ) / this.sampleCount);
+        blueStep = ((this.profile.ᜃ - this.profile.ᜉ) / this.sampleCount);
 
         for (int i = 0; i <= this.sampleCount; i += 1)
         {
