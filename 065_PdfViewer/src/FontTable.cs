@@ -7,9 +7,11 @@ internal class FontTable : Spire.PdfViewer.SL.Misc.ICloneable
 {
 	internal ByteReader store;
 	public TagEntry entry;
+	private string tagName;
 	public FontTable(ByteReader source, string tag)
 	{
 		store = source;
+		tagName = tag;
 		// If there is no source or no matching tag, a new entry is created. Otherwise the source's
 		// existing entry is reused.
 		if (source == null || !source.bhn.ContainsKey(tag))
@@ -28,9 +30,10 @@ internal class FontTable : Spire.PdfViewer.SL.Misc.ICloneable
 	}
 	protected virtual FontTable CloneCore()
 	{
-		// MemberwiseClone is shallow, so the copy shares entry and store with this table. The two
-		// lines below act on that shared entry.
+		// MemberwiseClone is shallow, so the copy shares entry and store with this table. The copy
+		// is then given its own entry.
 		FontTable copy = (FontTable)this.MemberwiseClone();
+		copy.entry = new TagEntry(tagName);
 		copy.entry.Flags = 0;
 		copy.entry.Data = copy;
 		return copy;
