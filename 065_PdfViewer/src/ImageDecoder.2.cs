@@ -54,22 +54,22 @@ internal partial class ImageDecoder {
     }
     /// <summary>
     /// Decodes blocks of one row by 2 pixels stored as 4 bytes: two brightness bytes, then cb and
-    /// cr. The do-while loops run at least once, so rows must be at least 1 and width at least 2;
-    /// width 1 makes cols 0, and --cols wraps to -1 and keeps going far beyond the row.
+    /// cr. The outer do-while loop runs at least once, so rows must be at least 1; width 1 makes
+    /// cols 0, so no whole block is decoded and only the half block is written.
     /// </summary>
     private static void UnpackBlock4Bytes(ImageDecoder decoder, int[] pixels, int offset, int scanPad, int cols, int unused, int width, int rows, byte[] data, int dataOffset, int padding) {
         // Padding in bytes at 2 bytes per pixel, so padding 3 gives 6.
         padding = padding * 4 / 2;
         do {
             cols = width >> 1;
-            do {
+            while (cols-- > 0) {
                 int cb = data[dataOffset + 2];
                 int cr = data[dataOffset + 3];
                 decoder.ConvertYCbCr(out pixels[offset], data[dataOffset], cb, cr);
                 decoder.ConvertYCbCr(out pixels[offset + 1], data[dataOffset + 1], cb, cr);
                 offset += 2;
                 dataOffset += 4;
-            } while (--cols != 0);
+            }
             // An odd width ends with a half block: one pixel is written and the full 4 bytes are
             // skipped.
             if ((width & 1) != 0) {
