@@ -37,7 +37,10 @@ internal sealed class PdfDocumentFactory
 				// gets null.
 				lock (syncRoot)
 				{
-					instance = new PdfDocumentFactory();
+					if (instance == null)
+					{
+						instance = new PdfDocumentFactory();
+					}
 				}
 			}
 			return instance;
