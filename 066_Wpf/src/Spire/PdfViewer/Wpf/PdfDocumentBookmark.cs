@@ -309,10 +309,12 @@ namespace Spire.PdfViewer.Wpf
                             X = pdfDestination.Location.X,
                             Y = pdfDestination.Location.Y
                         };
-                        // Unlike the Destination getter, this keeps the location in PDF points
-                        // without converting it to pixels. Because the Destination getter only
-                        // computes when nothing is cached, any bookmark built through this path
-                        // returns these unconverted values.
+                        // Like the Destination getter, this converts the location from PDF points
+                        // to pixels. Because the Destination getter only computes when nothing is
+                        // cached, any bookmark built through this path returns these values.
+                        System.Drawing.PointF pt = new PdfUnitConvertor().ConvertToPixels(new System.Drawing.PointF((float)point.X, (float)point.Y), PdfGraphicsUnit.Point);
+                        point.X = pt.X;
+                        point.Y = pt.Y;
                         destination = new PdfPagePonit(pageIndex, point);
                     }
                 }
