@@ -43,12 +43,13 @@ class ThumbnailPanel : FrameworkElement
 
     public void SetZoomPercent(int A_0)
     {
-        // Ignored before a viewer and boxes exist, so a zoom set too early is lost. A negative
-        // value is stored as its magnitude.
-        if (zoomPercent != A_0 && pageBoxes != null && viewer != null)
+        // Kept before a viewer and boxes exist; the pages are rebuilt once both are there. A
+        // negative value is stored as its magnitude.
+        if (zoomPercent != A_0)
         {
             zoomPercent = Math.Abs(A_0);
-            RebuildPages();
+            if (pageBoxes != null && viewer != null)
+                RebuildPages();
         }
     }
 
@@ -91,11 +92,18 @@ class ThumbnailPanel : FrameworkElement
     {
         if (viewer != A_0)
         {
+            if (viewer != null)
+            {
+                viewer.PdfLoaded -= new DocumentOpenedEventHandler(OnPdfLoaded);
+                viewer.PageNumberChanged -= new PageNumberChangedEventHandler(OnPageNumberChanged);
+            }
             viewer = A_0;
-            // Handlers are added but never removed; switching viewers leaves the old one still
-            // calling this panel.
-            viewer.PdfLoaded += new DocumentOpenedEventHandler(OnPdfLoaded);
-            viewer.PageNumberChanged += new PageNumberChangedEventHandler(OnPageNumberChanged);
+            // Handlers move from the previous viewer to the new one, if any.
+            if (viewer != null)
+            {
+                viewer.PdfLoaded += new DocumentOpenedEventHandler(OnPdfLoaded);
+                viewer.PageNumberChanged += new PageNumberChangedEventHandler(OnPageNumberChanged);
+            }
             RebuildPages();
         }
     }
@@ -130,8 +138,7 @@ class ThumbnailPanel : FrameworkElement
             items = new List<i>();
             pageBoxes = new List<Rect>();
         }
-        viewer = A_0;
-        RebuildPages();
+        SetViewer(A_0);
     }
 
     private void Initialize()
@@ -371,7 +378,11 @@ class ThumbnailPanel : FrameworkElement
             index++;
         }
 
-        // If no box matches, first stays -1 and the index below throws.
+        // If no box matches, no page is returned.
+        if (first == -1)
+        {
+            return pages;
+        }
         pages.Add(first);
         // Remaining viewport height after the first page decides how many following pages are
         // added.
@@ -384,8 +395,8 @@ class ThumbnailPanel : FrameworkElement
             next++;
         }
 
-        // Adds one extra page that may be only partly in view. This check excludes the last page.
-        if (next < pageBoxes.Count - 1)//捕获部分显示的下一页
+        // Adds one extra page that may be only partly in view.
+        if (next < pageBoxes.Count)//捕获部分显示的下一页
         {
             pages.Add(next);
         }
@@ -444,6 +455,7 @@ class ThumbnailPanel : FrameworkElement
                     DrawingContext drawing = visual.RenderOpen();
                     previousItem.ᜀ(drawing);
                     hitItem.ᜀ(drawing);
+                    drawing.Close();
                     selectedIndex = hitIndex;
                     selectingPage = false;
                     return;
