@@ -4,12 +4,13 @@ using System.Windows;
 class ValueHolder
 {
     /// <summary>
-    /// The constructor ignores its argument, so this is always null.
+    /// The value passed to the constructor.
     /// </summary>
     object value;
 
     public ValueHolder(object A_0)
     {
+        value = A_0;
     }
 
     public object Value()
