@@ -174,9 +174,8 @@ internal class FlowDocumentWriter : IFlowWriter
         }
         if(A_0.Contains(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin))
         {
-            // Unlike the other spacing values, the bottom margin is not multiplied by the page
-            // scale.
-            paragraph.SetBottomMargin((float)A_0.GetValue(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin));
+            // Like the other spacing values, the bottom margin is multiplied by the page scale.
+            paragraph.SetBottomMargin((float)A_0.GetValue(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin)*this.scale);
         }
         this.currentParagraph = paragraph;
         if(this.currentClip != null)
