@@ -1,13 +1,13 @@
 /// <summary>
 /// Constant texts are compiled into calling assemblies, so changing one takes effect only after
 /// those callers are rebuilt. Entries with {0} are composite format strings for string.Format with
-/// one argument.
+/// one argument; GlyphPairParseError takes two, {0} and {1}.
 /// </summary>
 internal class FontParserMessages
 {
     public const string UnexpectedType1FontError = "Unexpected Type1 font.";
     public const string GlyphMetricsParseError = "Error parsing glyph {0} metrics";
-    public const string GlyphPairParseError = "Error parsing glyph1: {0}; glyph2: {0}";
+    public const string GlyphPairParseError = "Error parsing glyph1: {0}; glyph2: {1}";
     public const string ArrayParseError = "Error parsing array: {0}";
     /// <summary>
     /// string.Format prints a null argument as an empty string, leaving the message grammatical but
