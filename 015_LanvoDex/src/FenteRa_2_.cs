@@ -516,10 +516,12 @@ internal class HorizontalMetricsTable : FontTable
         int numGlyphs = Source.Parent.aiiw() -
             Source.Style.adkz();
 
-        // A glyph count smaller than the long metric count stops parsing here, before
-        // leftSideBearings is assigned.
+        // A glyph count smaller than the long metric count leaves no bearings to read.
         if (numGlyphs < 0)
+        {
+            leftSideBearings = new short[0];
             return;
+        }
 
         leftSideBearings = new short[numGlyphs];
 
