@@ -71,7 +71,8 @@ internal class HorizontalMetricsTable : TableBase
 		int bearingCount = iej().asfj().amcj() - iej().asfn().agkb();
 		if (bearingCount < 0)
 		{
-			// A negative count leaves the bearing array as it was, possibly null.
+			// A negative count leaves no bearings to read, so the bearing array is empty.
+			this.leftSideBearings = new short[0];
 			return;
 		}
 		this.leftSideBearings = new short[bearingCount];
