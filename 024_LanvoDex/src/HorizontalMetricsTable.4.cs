@@ -63,6 +63,7 @@ internal class HorizontalMetricsTable : FontTable
         int remainingCount = ixy().asyl().amvd() - ixy().asyp().ahdh();
         if (remainingCount < 0)
         {
+            advanceWidths = new short[0];
             return;
         }
 
