@@ -58,8 +58,9 @@ internal class HorizontalMetricsTable : FontTable
 		int bearingCount = this.iif().aslp().amib() - this.iif().aslt().agpr();
 		if (bearingCount < 0)
 		{
-			// A metric count above the glyph count leaves leftSideBearings unassigned, so later
-			// readers of it may see null.
+			// A metric count above the glyph count leaves no bearings to read, so leftSideBearings
+			// is empty.
+			this.leftSideBearings = new short[0];
 			return;
 		}
 		this.leftSideBearings = new short[bearingCount];
