@@ -107,11 +107,11 @@ internal class HorizontalMetricsTable : FontTable2
             index++;
         }
         // The glyphs after the last full record carry only a bearing. For example, 300 glyphs with
-        // 250 records leave 50 bearings. A negative count returns without assigning
-        // leftSideBearings.
+        // 250 records leave 50 bearings. A negative count leaves leftSideBearings empty.
         int bearingCount = ᜨ().ᜇ().ᜁ() - ᜨ().ᜅ().ᜃ();
         if (bearingCount < 0)
         {
+            this.leftSideBearings = new short[0];
             return;
         }
         this.leftSideBearings = new short[bearingCount];
