@@ -207,6 +207,6 @@ internal partial class DoughnutChartRenderer : ChartRendererBase2 {
 		{
 			total += values[i];
 		}
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
