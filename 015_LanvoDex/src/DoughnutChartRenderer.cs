@@ -230,6 +230,6 @@ internal partial class DoughnutChartRenderer : ChartSeriesBuilder
 			total += values[i];
 		}
 
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
