@@ -241,8 +241,8 @@ internal class DoughnutChartRenderer : ChartRendererBase
         {
             sum += ratios[i];
         }
-        // A sum of zero divides to infinity or NaN, so every sweep angle becomes unusable.
-        var max = 360f/sum;
+        // A sum of zero gives a scale of zero, so every sweep is empty.
+        var max = (sum == 0f) ? 0f : 360f/sum;
         return max;
     }
 }
