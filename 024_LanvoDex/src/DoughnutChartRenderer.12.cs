@@ -156,6 +156,6 @@ internal partial class DoughnutChartRenderer : AnnotationRendererBase {
         for (int index = 0; index < values.Length; index++) {
             sum += values[index];
         }
-        return 360f / sum;
+        return (sum == 0f) ? 0f : 360f / sum;
     }
 }
