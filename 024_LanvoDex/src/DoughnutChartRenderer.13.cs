@@ -195,6 +195,6 @@ internal class DoughnutChartRenderer : SeriesRendererBase
         {
             total += values[i];
         }
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
