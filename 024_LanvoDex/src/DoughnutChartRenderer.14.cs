@@ -219,8 +219,7 @@ internal class DoughnutChartRenderer : SeriesRendererBase {
             total += values[index];
         }
 
-        // When every value is zero, the float division gives infinity and the sweep angles are not
-        // finite.
-        return 360 / total;
+        // When every value is zero, the scale is zero and every sweep is empty.
+        return (total == 0f) ? 0f : 360 / total;
     }
 }
