@@ -224,6 +224,6 @@ internal partial class DoughnutChartRenderer : ChartSeriesBase
 		{
 			sum += values[i];
 		}
-		return 360f / sum;
+		return (sum == 0f) ? 0f : 360f / sum;
 	}
 }
