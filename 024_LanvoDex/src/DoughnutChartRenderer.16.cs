@@ -294,7 +294,7 @@ internal class DoughnutChartRenderer : SeriesRenderer
         for (int index = 0; index < values.Length; index++)
             sumValue += values[index];
         //get the angle rate through the sum value.
-        return 360/sumValue;
+        return (sumValue == 0f) ? 0f : 360/sumValue;
     }
 
     /// <summary>
