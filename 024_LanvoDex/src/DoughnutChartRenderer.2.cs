@@ -183,6 +183,6 @@ internal partial class DoughnutChartRenderer : ChartRendererBase {
         for (int i = 0; i < values.Length; i++) {
             total += values[i];
         }
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
