@@ -216,6 +216,6 @@ internal partial class DoughnutChartRenderer : ChartPlotter
 		{
 			total += values[i];
 		}
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
