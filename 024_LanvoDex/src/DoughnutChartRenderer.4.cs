@@ -205,6 +205,6 @@ internal class DoughnutChartRenderer : ChartRendererBase
         {
             sum += angleWeights[i];
         }
-        return 360f / sum;
+        return (sum == 0f) ? 0f : 360f / sum;
     }
 }
