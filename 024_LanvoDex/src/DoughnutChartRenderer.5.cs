@@ -285,7 +285,7 @@ int i;
 for (i = 0; i < arcPiece.Length; i++)
 total += arcPiece[i];
 
-return 360f / total;
+return (total == 0f) ? 0f : 360f / total;
 }
 
 #endregion
