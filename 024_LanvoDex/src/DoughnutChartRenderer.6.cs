@@ -231,7 +231,7 @@ internal class DoughnutChartRenderer : ChartRendererBase
         {
             num += A_0[i];
         }
-        // If the values sum to zero the scale is not finite.
-        return 360f / num;
+        // If the values sum to zero the scale is zero, so every sweep is empty.
+        return (num == 0f) ? 0f : 360f / num;
     }
 }
