@@ -194,7 +194,7 @@ internal class DoughnutChartRenderer : ChartElementBase
         float summ = 0;
         for (var index = 0; index < values.Length; index++)
             summ += values[index];
-        float ratio = 360f / summ;
+        float ratio = (summ == 0f) ? 0f : 360f / summ;
         return ratio;
     }
 }
