@@ -190,8 +190,7 @@ internal class DoughnutChartRenderer : spr5025
 		float num = 0.0f;
 		for (int index = 0; index < values.Length; ++index)
 			num += values[index];
-		// If the values add up to zero, this divides by zero and every sweep comes out as NaN or
-		// infinity.
-		return 360f / num;
+		// If the values add up to zero, the scale is zero and every sweep is empty.
+		return (num == 0f) ? 0f : 360f / num;
 	}
 }
