@@ -195,6 +195,6 @@ internal class DoughnutChartRenderer : SeriesRendererBase {
 			t += dataSourceNumbers[i];
 		}
 
-		return 360f / t;
+		return (t == 0f) ? 0f : 360f / t;
 	}
 }
