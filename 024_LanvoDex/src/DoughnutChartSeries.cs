@@ -284,8 +284,8 @@ internal class DoughnutChartSeries : SeriesBase
         float result = 0;
         for (int index = 0; index < values.Length; index++)
             result += values[index];
-        // A zero total gives an infinite scale, and a negative total turns the slices the other
-        // way.
-        return 360 / result;
+        // A zero total gives a scale of zero, so every sweep is empty; a negative total turns the
+        // slices the other way.
+        return (result == 0f) ? 0f : 360 / result;
     }
 }
