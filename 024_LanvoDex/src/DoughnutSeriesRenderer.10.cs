@@ -212,6 +212,6 @@ internal partial class DoughnutSeriesRenderer : ChartSeriesRenderer
         {
             sum += values[i];
         }
-        return 360f / sum;
+        return (sum == 0f) ? 0f : 360f / sum;
     }
 }
