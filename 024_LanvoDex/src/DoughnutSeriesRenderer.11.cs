@@ -218,6 +218,6 @@ internal partial class DoughnutSeriesRenderer : ChartRendererBase
 		{
 			total += values[i];
 		}
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
