@@ -244,6 +244,6 @@ internal partial class DoughnutSeriesRenderer : ChartRendererBase
         {
             total += values[index];
         }
-        return (360F / total);
+        return (total == 0f) ? 0f : (360F / total);
     }
 }
