@@ -214,7 +214,7 @@ internal class DoughnutSeriesRenderer : ChartSeriesBase
             sum += values[i];
         }
 
-        // Returns degrees per data unit; a sum of zero yields infinity or NaN, not an exception.
-        return 360 / sum;
+        // Returns degrees per data unit; a sum of zero gives zero, so every sweep is empty.
+        return (sum == 0f) ? 0f : 360 / sum;
     }
 }
