@@ -44,7 +44,7 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
         float[] angles = GetValues(SeriesGroup);
         // The factor scales each value to degrees so the slices fill 360. For values 1 and 3 the
         // sum is 4 and the factor is 90, giving extents of 90 and 270. A zero total makes the
-        // factor infinite.
+        // factor zero.
         float angleSum = GetAngleFactor(angles);
 
         /* Start the pie from the very beginning. */
@@ -298,6 +298,6 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
         {
             sum += values[i];
         }
-        return 360f / sum;
+        return (sum == 0f) ? 0f : 360f / sum;
     }
 }
