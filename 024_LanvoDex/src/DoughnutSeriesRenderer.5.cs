@@ -37,7 +37,7 @@ internal class DoughnutSeriesRenderer : ChartBase
         System.Drawing.RectangleF holeBounds = this.GetHoleBounds(center , chartSize);
         float[] percent = CalculatePointPercent(FirstSeries);
         // This gives degrees per unit of value, not an average. For values 1, 2, 1 the total is 4,
-        // so 90 each, giving slices of 90, 180 and 90. A zero total gives infinity.
+        // so 90 each, giving slices of 90, 180 and 90. A zero total gives zero.
         float average = GetAverageAngle(percent);
         // Subtracting 90 turns angle zero a quarter turn counter-clockwise before the first slice
         // starts.
@@ -256,6 +256,6 @@ internal class DoughnutSeriesRenderer : ChartBase
         {
             total += percent[i];
         } 
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
