@@ -201,6 +201,6 @@ internal partial class DoughnutSeriesRenderer : ChartElementRenderer
 		{
 			total += values[i];
 		}
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
