@@ -195,6 +195,6 @@ internal class DoughnutSeriesRenderer : SeriesRendererBase
 		{
 			result += values[i];
 		}
-		return 360.0f / result;
+		return (result == 0f) ? 0f : 360.0f / result;
 	}
 }
