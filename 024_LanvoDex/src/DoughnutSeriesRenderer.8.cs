@@ -215,6 +215,6 @@ internal partial class DoughnutSeriesRenderer : SeriesRendererBase
 		{
 			total += value;
 		}
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
