@@ -26,9 +26,9 @@ internal class DoughnutSeriesRenderer : SeriesRendererBase
 			num += values[i];
 		}
 		// Each slice's sweep is its value times this factor, so values 1, 1 and 2 give 90 degrees
-		// per unit and sweeps of 90, 90 and 180. A zero total gives an infinite factor in float
-		// division, not an exception.
-		return 360f / num;
+		// per unit and sweeps of 90, 90 and 180. A zero total gives a factor of zero, so every sweep
+		// is empty.
+		return (num == 0f) ? 0f : 360f / num;
 	}
 
 	private ChartSeries Series
