@@ -220,7 +220,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts{
 			{
 				num += (values[index]);
 			}
-			return 360f / num;
+			return (num == 0f) ? 0f : 360f / num;
 		}
 	}
 }
