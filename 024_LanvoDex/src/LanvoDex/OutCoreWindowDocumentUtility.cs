@@ -497,7 +497,7 @@ namespace LanvoDex
             {
                 total += values[i];
             }
-            return 360f / total;
+            return (total == 0f) ? 0f : 360f / total;
         }
     }
 }
