@@ -458,6 +458,6 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
         {
             total = total + values[index];
         }
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
