@@ -193,6 +193,6 @@ internal partial class PieChartRenderer : spr5049
 		{
 			total += values[i];
 		}
-		return 360f / total;
+		return (total == 0f) ? 0f : 360f / total;
 	}
 }
