@@ -192,6 +192,6 @@ internal partial class PieSeriesRenderer : ChartElementBase
 		{
 			num += values[i];
 		}
-		return 360f / num;
+		return (num == 0f) ? 0f : 360f / num;
 	}
 }
