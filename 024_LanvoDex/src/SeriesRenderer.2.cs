@@ -190,6 +190,6 @@ internal class SeriesRenderer : SeriesRendererBase
         {
             total += values[i];
         }
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
