@@ -242,6 +242,6 @@ internal partial class SliceLabelRenderer : LabelRendererBase {
             total += values[index];
         }
 
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
