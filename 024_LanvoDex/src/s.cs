@@ -480,6 +480,6 @@ internal class DoughnutChartRenderer : ChartRendererBase
         {
             total += values[i];
         }
-        return 360f / total;
+        return (total == 0f) ? 0f : 360f / total;
     }
 }
