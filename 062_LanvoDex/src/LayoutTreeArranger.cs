@@ -50,6 +50,7 @@ internal class LayoutTreeArranger {
                 break;
             }
             result = FindLeafNode(element.Parent(), ref found);
+            break;
         }
         return result;
     }
