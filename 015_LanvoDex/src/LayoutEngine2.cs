@@ -94,6 +94,7 @@ internal static LayoutElement FindRootNode(LayoutElement node, ref bool changed)
 			return node.Parent();
 		}
 		root_node = FindRootNode(node.Parent(), ref changed);
+		break;
 	}
 	return root_node;
 }
