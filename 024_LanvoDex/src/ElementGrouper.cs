@@ -83,7 +83,7 @@ internal class ElementGrouper
 
 	/// <summary>
 	/// Returns the nearest ancestor that is a ContainerElement, or null when there is none. The
-	/// found flag stops the outer loop once a recursive call succeeds.
+	/// recursive call climbs the rest of the chain, so the loop body runs at most once.
 	/// </summary>
 	internal static Element FindDeepestNode(Element element, ref bool found)
 	{
@@ -98,6 +98,7 @@ internal class ElementGrouper
 			else
 			{
 				result = FindDeepestNode(element.GetParent(), ref found);
+				break;
 			}
 		}
 		return result;
