@@ -75,8 +75,8 @@ internal class ElementLayout
 	internal static ILayoutItem GetInnermostContainer(ILayoutItem item, ref bool found)
 	{
 		ILayoutItem result = null;
-		// This walks up to the nearest ancestor that is a PageBlock. The shared found flag stops
-		// the outer loop once a recursive call has set it.
+		// This walks up to the nearest ancestor that is a PageBlock, or returns null when there is
+		// none. The recursive call climbs the rest of the chain, so the loop body runs at most once.
 		while (item.GetParent() != null && !found)
 		{
 			if (item.GetParent() is PageBlock)
@@ -86,6 +86,7 @@ internal class ElementLayout
 				break;
 			}
 			result = GetInnermostContainer(item.GetParent(), ref found);
+			break;
 		}
 		return result;
 	}
