@@ -65,8 +65,8 @@ internal class LayoutHelper
     internal static Block FindRootContainer(Block block, ref bool found)
     {
         Block result = null;
-        // Returns the first koz ancestor that is an ElementCollection, and null when block has no
-        // koz.
+        // Returns the first koz ancestor that is an ElementCollection, and null when there is
+        // none.
         while (block.koz() != null && !found)
         {
             if (block.koz() is ElementCollection)
@@ -77,6 +77,7 @@ internal class LayoutHelper
             else
             {
                 result = FindRootContainer(block.koz(), ref found);
+                break;
             }
         }
         return result;
