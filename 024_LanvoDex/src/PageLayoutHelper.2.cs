@@ -98,6 +98,7 @@ internal class PageLayoutHelper
 				return result;
 			}
 			result = PageLayoutHelper.FindRootContainer(node.kuw(), ref found);
+			break;
 		}
 		return result;
 	}
