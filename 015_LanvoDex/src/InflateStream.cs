@@ -209,17 +209,19 @@ internal class InflateStream : Stream {
         if (header == 0) {
             isCompressedBlock = false;
             int value;
-            if ((value = BaseStream.ReadByte()) == EndOfStream) {
+            bitBuffer >>= bitCount & 7;
+            bitCount -= bitCount & 7;
+            if ((value = ReadBits(8)) == EndOfStream) {
                 MarkEndOfData();
                 return false;
             }
             storedLength = value & 255;
-            if ((value = BaseStream.ReadByte()) == EndOfStream) {
+            if ((value = ReadBits(8)) == EndOfStream) {
                 MarkEndOfData();
                 return false;
             }
             storedLength |= (value & 255) << 8;
-            if (BaseStream.ReadByte() == EndOfStream || BaseStream.ReadByte() == EndOfStream) {
+            if (ReadBits(8) == EndOfStream || ReadBits(8) == EndOfStream) {
                 MarkEndOfData();
                 return false;
             }
