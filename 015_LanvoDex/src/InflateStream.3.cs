@@ -253,24 +253,26 @@ internal class InflateStream : Stream
         {
             compressedBlock = false;
             int value;
-            if ((value = BaseStream.ReadByte()) == -1)
+            bitBuffer >>= bitCount & 7;
+            bitCount -= bitCount & 7;
+            if ((value = ReadBits(8)) == -1)
             {
                 StopDecoding();
                 return false;
             }
             storedRemaining = value & 255;
-            if ((value = BaseStream.ReadByte()) == -1)
+            if ((value = ReadBits(8)) == -1)
             {
                 StopDecoding();
                 return false;
             }
             storedRemaining |= (value & 255) << 8;
-            if ((value = BaseStream.ReadByte()) == -1)
+            if ((value = ReadBits(8)) == -1)
             {
                 StopDecoding();
                 return false;
             }
-            if ((value = BaseStream.ReadByte()) == -1)
+            if ((value = ReadBits(8)) == -1)
             {
                 StopDecoding();
                 return false;
