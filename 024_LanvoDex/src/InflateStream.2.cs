@@ -407,31 +407,33 @@ internal class InflateStream : Stream
 		{
 			compressedBlock = false;
 			int value;
-			if ((value = BaseStream.ReadByte()) == -1)
+			// Stored data starts on a byte boundary, so the leftover bits of the partial byte are
+			// discarded. Whole bytes already in the bit buffer are read before the stream.
+			bitBuffer >>= bitCount & 7;
+			bitCount -= bitCount & 7;
+			if ((value = ReadBits(8)) == -1)
 			{
 				lastBlock = blockFinished = true;
 				return false;
 			}
 			// For example, the bytes 0x34 0x12 give 0x1234, which is 4660 stored bytes.
 			storedBytesLeft = value & 255;
-			if ((value = BaseStream.ReadByte()) == -1)
+			if ((value = ReadBits(8)) == -1)
 			{
 				lastBlock = blockFinished = true;
 				return false;
 			}
 			storedBytesLeft |= (value & 255) << 8;
-			if (BaseStream.ReadByte() == -1)
+			if (ReadBits(8) == -1)
 			{
 				lastBlock = blockFinished = true;
 				return false;
 			}
-			if (BaseStream.ReadByte() == -1)
+			if (ReadBits(8) == -1)
 			{
 				lastBlock = blockFinished = true;
 				return false;
 			}
-			// Stored data starts on a byte boundary, so the leftover bits of the partial byte are
-			// discarded.
 			bitBuffer = 0;
 			bitCount = 0;
 		}
