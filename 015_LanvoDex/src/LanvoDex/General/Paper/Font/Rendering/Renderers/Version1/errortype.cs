@@ -70,7 +70,7 @@ namespace LanvoDex.General.Paper.Font.Rendering.Renderers.Version1
     FD_Err_Nested_DEFS                    = 0x89,
     FD_Err_Invalid_CodeRange              = 0x8A,
     FD_Err_Execution_Too_Long             = 0x8B,
-    FD_Err_Too_Many_Function_Defs         = 0x8B,
+    FD_Err_Too_Many_Function_Defs         = 0x8C,
     FD_Err_Too_Many_Instruction_Defs      = 0x8D,
     /// <summary>
     /// The codes from 0x8E to 0x9B report missing or malformed font tables.
