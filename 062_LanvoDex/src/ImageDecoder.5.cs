@@ -34,6 +34,7 @@ internal partial class ImageDecoder
 		byte[] pixels = new byte[rowLength * height];
 		Marshal.Copy(scan0, pixels, 0, (int)Math.Min((long)pixels.Length, (long)Math.Abs(data.Stride) * height));
 		bitmap.UnlockBits(data);
+		bitmap.Dispose();
 		BitmapCanvas image = new BitmapCanvas(width, height);
 
 		for (int row = 0; row < height; row++)
@@ -53,7 +54,7 @@ internal partial class ImageDecoder
 								continue;
 							}
 
-							byte value = (byte)(current >> 7 - bit & 1);
+							byte value = (byte)((current >> 7 - bit & 1) * 255);
 							float[] color = colorSpace.ToRGB(new float[] { this.SrgbToLinear(value) });
 							rgb[0] = (byte)(color[0] * 255f);
 							rgb[1] = (byte)(color[1] * 255f);
@@ -61,6 +62,7 @@ internal partial class ImageDecoder
 							image.SetPixel(col + bit, row, rgb[0], rgb[1], rgb[2], (byte)255);
 						}
 
+						col += 7;
 						break;
 					case 1:
 						if (offset < ComponentCount)
@@ -97,6 +99,7 @@ internal partial class ImageDecoder
 		byte[] pixels = new byte[width * height];
 		Marshal.Copy(scan0, pixels, 0, (int)Math.Min((long)pixels.Length, (long)Math.Abs(data.Stride) * height));
 		bitmap.UnlockBits(data);
+		bitmap.Dispose();
 		int componentCount = ComponentCount;
 		BitmapCanvas image = new BitmapCanvas(width, height);
 		try
