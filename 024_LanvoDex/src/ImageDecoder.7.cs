@@ -19,7 +19,8 @@ internal partial class ImageDecoder
 		private MemoryStream ConvertPixels(PDFColorSpace colorSpace, int imageWidth, int imageHeight, byte[] data)
 		{
 			byte[] aver = new byte[3];
-			Bitmap image = System.Drawing.Image.FromStream(new MemoryStream(data)) as Bitmap;
+			MemoryStream rawStream = new MemoryStream(data);
+			Bitmap image = System.Drawing.Image.FromStream(rawStream) as Bitmap;
 			BitmapData bmpData = image.LockBits(new System.Drawing.Rectangle(0, 0, (int)this.asfy(), (int)this.asfo()), ImageLockMode.ReadWrite,
 			                                    image.PixelFormat);
 			// Lock the whole image
@@ -55,10 +56,12 @@ internal partial class ImageDecoder
 					}
 					break;
 			}
-			byte[] rgbValues = new byte[size * imageHeight];
+			byte[] rgbValues = new byte[Math.Abs(stride) * imageHeight];
 			int copyLength = Math.Min(rgbValues.Length, Math.Abs(stride) * bmpData.Height);
 			Marshal.Copy(Scan0, rgbValues, 0, copyLength);
 			image.UnlockBits(bmpData);
+			image.Dispose();
+			rawStream.Dispose();
 			PixelCanvas im = new PixelCanvas(imageWidth, imageHeight);
 
 			if (this.asep.ContainsKey2(PdfNamedAction.b("", 5))
@@ -77,7 +80,7 @@ internal partial class ImageDecoder
 			{
 				for (int u = 0; u < imageWidth; ++u)
 				{
-					index = (pixelByte == 3 ? u * 3 : pixelByte == 0 ? u / 8 : u) + h * size;
+					index = (pixelByte == 3 ? u * 3 : pixelByte == 0 ? u / 8 : u) + h * Math.Abs(stride);
 					byte color = rgbValues[index];
 					float[] rgb;
 					switch (pixelByte)
@@ -89,7 +92,7 @@ internal partial class ImageDecoder
 								{
 									continue;
 								}
-								byte value = (byte)((color >> (7 - bit)) & 1);
+								byte value = (byte)(((color >> (7 - bit)) & 1) * 255);
 								rgb = colorSpace.ToRGB(new float[]{this.ScaleToUnit(value)});
 								aver[0] = (byte)(rgb[0] * 255);
 								aver[1] = (byte)(rgb[1] * 255);
@@ -108,7 +111,7 @@ internal partial class ImageDecoder
 							break;
 
 						case 3:
-							rgb = colorSpace.ToRGB(new float[]{this.ScaleToUnit(color), this.ScaleToUnit(rgbValues[++index]), this.ScaleToUnit(rgbValues[++index])});
+							rgb = colorSpace.ToRGB(new float[]{this.ScaleToUnit(rgbValues[index + 2]), this.ScaleToUnit(rgbValues[index + 1]), this.ScaleToUnit(color)});
 							aver[0] = (byte)(rgb[0] * 255);
 							aver[1] = (byte)(rgb[1] * 255);
 							aver[2] = (byte)(rgb[2] * 255);
@@ -157,7 +160,7 @@ internal partial class ImageDecoder
                 	try 
                 	{
 	                    index = h * stride + u * 4;
-	                    float[] rgb = colorSpace.ToRGB(new float[]{this.ScaleToUnit(rgbValues[index]), this.ScaleToUnit(rgbValues[index + 1]), this.ScaleToUnit(rgbValues[index + 2])
+	                    float[] rgb = colorSpace.ToRGB(new float[]{this.ScaleToUnit(rgbValues[index + 2]), this.ScaleToUnit(rgbValues[index + 1]), this.ScaleToUnit(rgbValues[index])
 	                                                       });
 	                    aver[0] = (byte)(rgb[0] * 255);
 	                    aver[1] = (byte)(rgb[1] * 255);
