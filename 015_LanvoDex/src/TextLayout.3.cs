@@ -164,6 +164,8 @@ internal partial class TextLayout : ElementGroup
 		TextLayout l_0= new TextLayout();
 		bool l_1= ElementColumns.IsEnabled();
 		ElementColumns.SetEnabled(true);
+		try
+		{
 		Collection l_2= A_0;
 		// When the page is wrapped in a single box container, its children are scanned in place of
 		// the page itself.
@@ -185,7 +187,11 @@ internal partial class TextLayout : ElementGroup
 				l_0.AddElement((LayoutNode)new ContainerElement(l_5));
 			}
 		}
-		ElementColumns.SetEnabled(l_1);
+		}
+		finally
+		{
+			ElementColumns.SetEnabled(l_1);
+		}
 		return l_0;
 	}
 
