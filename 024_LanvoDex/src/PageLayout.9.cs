@@ -166,7 +166,8 @@ internal class PageLayout : ElementGroup
         bool backup = DrawingTools.ᜀ();
 
         DrawingTools.ᜀ(true);
-
+        try
+        {
         FontResource items = A_0;
 
         // When the source wraps everything in a single metafile group, that group's children are
@@ -194,8 +195,11 @@ internal class PageLayout : ElementGroup
 
             layout.Add((SPR_Element)new SPR_Image(image));
         }
-
-        DrawingTools.ᜀ(backup);
+        }
+        finally
+        {
+            DrawingTools.ᜀ(backup);
+        }
         return layout;
     }
 
