@@ -124,6 +124,8 @@ internal partial class Cursor2 : ElementGroup2
 		var cursor = new Cursor2();
 		var flag = sprᝓ.ᜀ();
 		sprᝓ.ᜀ(true);
+		try
+		{
 		ContentGroup group = page;
 		// When the first child is a DocumentNode, only that node's children are scanned for
 		// images, not the page's top level.
@@ -146,7 +148,11 @@ internal partial class Cursor2 : ElementGroup2
 			}
 			cursor.AddElement(new sprẎ(image));
 		}
-		sprᝓ.ᜀ(flag);
+		}
+		finally
+		{
+			sprᝓ.ᜀ(flag);
+		}
 		return cursor;
 	}
 
