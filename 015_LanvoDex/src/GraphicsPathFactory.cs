@@ -369,10 +369,8 @@ internal class GraphicsPathFactory
 	  GdiPathPointType currentType = GdiPathPointType.Start;
 	  for (int index = 0; index < points.Length; index++)
 	  {
-	    if (types[index] == GdiPathPointType.Start)
-	      segment = new ArrayList();
-	    // Start points never flush a segment by themselves; only a change between line and Bézier
-	    // types does.
+	    // A change from a line or Bézier run to another type, a Start point included, flushes that
+	    // run first.
 	    if (currentType != GdiPathPointType.Start && currentType != types[index])
 	    {
 	      AddSegment(path, segment, currentType);
@@ -380,6 +378,9 @@ internal class GraphicsPathFactory
 	      if (index > 0)
 	        segment.Add(points[index - 1]);
 	    }
+	    // A Start point opens a new segment once the pending run is flushed.
+	    if (types[index] == GdiPathPointType.Start)
+	      segment = new ArrayList();
 	    // Points before the first Start entry are dropped, since no segment exists to hold them
 	    // yet.
 	    if (segment != null)
