@@ -377,10 +377,6 @@ internal class PathFactory
 		GdiPathPointType currentType = GdiPathPointType.Start;
 		for (int index = 0; index < points.Length; index++)
 		{
-			if (types[index] == GdiPathPointType.Start)
-			{
-				segmentPoints = new ArrayList();
-			}
 			// A change of point type closes the pending run. The new run repeats the previous
 			// point, so it starts where the last one ended.
 			if (currentType != GdiPathPointType.Start && currentType != types[index])
@@ -391,6 +387,11 @@ internal class PathFactory
 				{
 					segmentPoints.Add(points[index - 1]);
 				}
+			}
+			// A Start point opens a new run once the pending run is flushed.
+			if (types[index] == GdiPathPointType.Start)
+			{
+				segmentPoints = new ArrayList();
 			}
 			// Points that come before the first Start-typed point are dropped, because no run has
 			// begun yet. types must be at least as long as points.
