@@ -253,7 +253,7 @@ internal class PolarChartPlane : ChartPlaneBase
       if (num2 == 0f || num2 == 180f)
       {
         ktk = System.Math.Max(ktk, width / 2f - Radius());
-        ktm = System.Math.Max(ktk, width / 2f - Radius());
+        ktm = System.Math.Max(ktm, width / 2f - Radius());
       }
       // Overflow is the label width minus the free room beside the circle at this angle. At 90
       // degrees the sine is 1, so all the label width counts.
