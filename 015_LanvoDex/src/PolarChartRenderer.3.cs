@@ -213,7 +213,7 @@ internal class PolarChartRenderer : spr᫅
 			if (num2 == 0f || num2 == 180f)
 			{
 				kdi = Math.Max(kdi, num3 / 2f - Radius());
-				kdk = Math.Max(kdi, num3 / 2f - Radius());
+				kdk = Math.Max(kdk, num3 / 2f - Radius());
 			}
 			// This is how far a side label sticks out past the circle at this angle. Horizontal
 			// reach is Radius times |sin|.
