@@ -231,7 +231,7 @@ internal class RadarChart : sprḶ
             if (num == 0f || num == 180f)
             {
                 kjy = Math.Max(kjy, num3 / 2f - Radius());
-                kka = Math.Max(kjy, num3 / 2f - Radius());
+                kka = Math.Max(kka, num3 / 2f - Radius());
             }
 
             // Horizontal room left between the label point and the plot edge is R - |sin|·R; the
