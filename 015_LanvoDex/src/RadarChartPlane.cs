@@ -206,7 +206,7 @@ internal class RadarChartPlane : ChartPlane
             if (angle == 0f || angle == 180f)
             {
                 leftInset = Math.Max(leftInset, width / 2f - Radius);
-                topInset = Math.Max(leftInset, width / 2f - Radius);
+                topInset = Math.Max(topInset, width / 2f - Radius);
             }
             else
             {
