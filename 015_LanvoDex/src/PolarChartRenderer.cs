@@ -218,7 +218,7 @@ internal class PolarChartRenderer : ChartPlaneLayout
             if (angle == 0 || angle == 180)
             {
                 adsn = Math.Max(adsn, width / 2 - GetRadius());
-                adsp = Math.Max(adsn, width / 2 - GetRadius());
+                adsp = Math.Max(adsp, width / 2 - GetRadius());
             }
 
             // How far a label's width exceeds the horizontal room between the circle's edge and
