@@ -236,7 +236,7 @@ internal class PolarChartPlane : ChartPlane
             if (num == 0 || num == 180)
             {
                 leftMargin = System.Math.Max(leftMargin, num3 / 2 - GetRadius());
-                rightMargin = System.Math.Max(leftMargin, num3 / 2 - GetRadius());
+                rightMargin = System.Math.Max(rightMargin, num3 / 2 - GetRadius());
             }
             else
             {
