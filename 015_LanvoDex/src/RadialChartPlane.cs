@@ -212,7 +212,7 @@ internal class RadialChartPlane : ChartPlane
 			if (num == 0f || num == 180f)
 			{
 				leftMargin = Math.Max(leftMargin, num3 / 2f - GetRadius());
-				rightMargin = Math.Max(leftMargin, num3 / 2f - GetRadius());
+				rightMargin = Math.Max(rightMargin, num3 / 2f - GetRadius());
 			}
 			// Horizontal overflow of a side label: |sin| is 1 at 90° and 270°, where the point
 			// lies a full radius out and the whole label width plus spacing overflows.
