@@ -198,7 +198,7 @@ internal class PolarPlaneRenderer : spr᪹
 			if (num2 == 0f || num2 == 180f)
 			{
 				this.jkt = Math.Max(this.jkt, num3 / 2f - this.Radius());
-				this.jkv = Math.Max(this.jkt, num3 / 2f - this.Radius());
+				this.jkv = Math.Max(this.jkv, num3 / 2f - this.Radius());
 			}
 			// The overflow is the label width minus the horizontal gap between the anchor and the
 			// side of the circle's bounding square. At 90 degrees the sine is 1 and the whole
