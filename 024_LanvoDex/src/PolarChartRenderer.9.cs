@@ -194,7 +194,7 @@ internal class PolarChartRenderer : ChartRendererBase
                 // Labels at 0 or 180 degrees are centered horizontally, so half their width may
                 // overhang the circle on each side.
                 this.liq = Math.Max(this.liq, num4 / 2f - this.Radius());
-                this.lis = Math.Max(this.liq, num4 / 2f - this.Radius());
+                this.lis = Math.Max(this.lis, num4 / 2f - this.Radius());
             }
             // Side overhang is the label width minus the horizontal room between the label point
             // and the circle edge; at 90 degrees sin is 1 and the full width counts.
