@@ -226,7 +226,7 @@ internal class PolarChart : sprេ
 			if (num == 0f || num == 180f)
 			{
 				jft = Math.Max(jft, h / 2f - Radius());
-				jfv = Math.Max(jft, h / 2f - Radius());
+				jfv = Math.Max(jfv, h / 2f - Radius());
 			}
 			// A side label needs its width minus the gap between the circle and the plot edge at
 			// that angle.
