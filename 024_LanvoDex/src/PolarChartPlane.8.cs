@@ -134,7 +134,7 @@ internal class PolarChartPlane : ChartPlaneBase {
             float width = textDrawer.Bounds().Width + categoryAxis.LabelOffset();
             if (num2 == 0f || num2 == 180f) {
                 leftMargin = System.Math.Max(leftMargin, width / 2f - Radius());
-                rightMargin = System.Math.Max(leftMargin, width / 2f - Radius());
+                rightMargin = System.Math.Max(rightMargin, width / 2f - Radius());
             }
             float num5 = width - (Radius() - (float)System.Math.Abs(System.Math.Sin(a)) * Radius());
             if (num2 > 0f && num2 < 180f) {
