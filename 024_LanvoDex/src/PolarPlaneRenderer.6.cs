@@ -371,7 +371,7 @@ internal class PolarPlaneRenderer : sprᵩ
                 // At 0 or 180 degrees the label is centred on the spoke, so half its width can
                 // overhang the radius.
                 lct = System.Math.Max(lct, labelWidth / 2.0f - GetRadius());
-                lcv = System.Math.Max(lct, labelWidth / 2.0f - GetRadius());
+                lcv = System.Math.Max(lcv, labelWidth / 2.0f - GetRadius());
             }
 
             // Room beside the point is R − |sin|·R: with R 100 at 30 degrees the room is 50, so a
