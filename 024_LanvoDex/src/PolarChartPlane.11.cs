@@ -210,7 +210,7 @@ internal class PolarChartPlane : ChartPlaneBase
             if (c == 0f || c == 180f)
             {
                 this.ugd = System.Math.Max(this.ugd, num2 / 2f - this.GetRadius());
-                this.uge = System.Math.Max(this.ugd, num2 / 2f - this.GetRadius());
+                this.uge = System.Math.Max(this.uge, num2 / 2f - this.GetRadius());
             }
             float num4 = num2 - (this.GetRadius() -
                                  (float) System.Math.Abs(System.Math.Sin(num)) * this.GetRadius());
