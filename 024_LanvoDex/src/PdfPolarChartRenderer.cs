@@ -179,7 +179,7 @@ internal class PdfPolarChartRenderer : ChartPlaneBase
 			if (angleDegree == 0 || angleDegree == 180)
 			{
 				PaddingLeft = Math.Max(PaddingLeft, currentWidth / 2 - Radius);
-				PaddingRight = Math.Max(PaddingLeft, currentWidth / 2 - Radius);
+				PaddingRight = Math.Max(PaddingRight, currentWidth / 2 - Radius);
 			}
 
 			float overflow = currentWidth - (Radius - (float)Math.Abs(Math.Sin(angleRadian)) * Radius);
