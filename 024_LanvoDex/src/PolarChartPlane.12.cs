@@ -154,7 +154,7 @@ internal class PolarChartPlane : ChartPlaneRenderer
 			if (num2 == 0f || num2 == 180f)
 			{
 				MarginLeft = Math.Max(MarginLeft, labelWidth / 2f - GetRadius());
-				MarginRight = Math.Max(MarginLeft, labelWidth / 2f - GetRadius());
+				MarginRight = Math.Max(MarginRight, labelWidth / 2f - GetRadius());
 			}
 			float overflow = labelWidth - (GetRadius() - (float)Math.Abs(Math.Sin(num3)) * GetRadius());
 			if (num2 > 0f && num2 < 180f)
