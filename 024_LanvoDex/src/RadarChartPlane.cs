@@ -221,7 +221,7 @@ using System.Windows.Forms;
 					if (degrees == 0f || degrees == 180f)
 					{
 						leftMargin = Math.Max(leftMargin, width / 2f - Radius);
-						rightMargin = Math.Max(leftMargin, width / 2f - Radius);
+						rightMargin = Math.Max(rightMargin, width / 2f - Radius);
 					}
 					// The label overflows by its width less the horizontal room between its spoke
 					// end and the circle's side.
