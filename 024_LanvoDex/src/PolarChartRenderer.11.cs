@@ -178,7 +178,7 @@ internal class PolarChartRenderer : ChartPlotRenderer
             if (A == 0F || A == 180F)
             {
                 MarginLeft = Math.Max(MarginLeft, w / 2F - Radius());
-                MarginRight = Math.Max(MarginLeft, w / 2F - Radius());
+                MarginRight = Math.Max(MarginRight, w / 2F - Radius());
             }
 
             // Horizontal label room is the radius minus the point's horizontal offset; any
