@@ -229,7 +229,7 @@ internal class PolarChartPlane : acy
 			if (angle == 0f || angle == 180f)
 			{
 				ltm = Math.Max(ltm, labelWidth / 2f - Radius());
-				ltn = Math.Max(ltm, labelWidth / 2f - Radius());
+				ltn = Math.Max(ltn, labelWidth / 2f - Radius());
 			}
 
 			float overhang = labelWidth - (Radius() - (float)Math.Abs(Math.Sin(radians)) * Radius());
