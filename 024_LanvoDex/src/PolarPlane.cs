@@ -230,7 +230,7 @@ internal class PolarPlane : ChartPlaneBase
             if (angle == 0 || angle == 180)
             {
                 lis = Math.Max(lis, width / 2 - (Radius()));
-                liu = Math.Max(lis, width / 2 - (Radius()));
+                liu = Math.Max(liu, width / 2 - (Radius()));
             }
 
             // This is how far the label sticks out past the circle's side. Radius times |sin| is
