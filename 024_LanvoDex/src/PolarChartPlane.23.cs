@@ -231,7 +231,7 @@ class PolarChartPlane : ChartPlane
             if (rot == 0f || rot == 180f)
             {
                 leftMargin = Math.Max(leftMargin, labelWidth / 2f - this.Radius);
-                rightMargin = Math.Max(leftMargin, labelWidth / 2f - this.Radius);
+                rightMargin = Math.Max(rightMargin, labelWidth / 2f - this.Radius);
             }
 
             // This is how far the label reaches past the side of the plot. A spoke at 90 degrees
