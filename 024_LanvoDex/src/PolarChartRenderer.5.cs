@@ -259,7 +259,7 @@ internal class PolarChartRenderer : ChartRendererBase
             if (angle == 0 || angle == 180)
             {
                 uab = System.Math.Max(uab, newWidth / 2 - Radius());
-                uac = System.Math.Max(uab, newWidth / 2 - Radius());
+                uac = System.Math.Max(uac, newWidth / 2 - Radius());
             }
 
             var angleSinAbs = (float)System.Math.Abs(System.Math.Sin(angleInRadians));
