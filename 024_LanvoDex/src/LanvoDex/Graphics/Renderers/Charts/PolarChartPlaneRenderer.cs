@@ -275,7 +275,7 @@ namespace LanvoDex.Graphics.Renderers.Charts
 				if ( dispAng == 0 || dispAng == 180 )
 				{
 					leftMargin = Math.Max( leftMargin, labelWidth / 2 - Radius );
-					rightMargin = Math.Max( leftMargin, labelWidth / 2 - Radius );
+					rightMargin = Math.Max( rightMargin, labelWidth / 2 - Radius );
 				}
 
 				// This is the part of the label that extends past the circle's side. The tip of
