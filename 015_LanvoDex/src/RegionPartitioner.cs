@@ -21,18 +21,23 @@ class RegionPartitioner
     internal void BuildTree(System.Collections.ArrayList items)
     {
        root = new QuadNode();
-       // The same items go into two cursors, one sorted by Left and one by Top. The cloned list
-       // only gives each cursor its own order. The RegionItem objects are shared, so setting
-       // Marked through one cursor hides the item from the other.
-       BuildNode(root, new ItemCursor(items, new LeftComparer()), new ItemCursor((System.Collections.ArrayList)(items.Clone()), new TopComparer()));
+       // The same items go into two cursors, one sorted by Left and one by Top. Each cursor gets
+       // its own copy of the list, because sorting and clearing work in place and the caller's
+       // list stays as it is. The RegionItem objects are shared, so setting Marked through one
+       // cursor hides the item from the other.
+       BuildNode(root, new ItemCursor((System.Collections.ArrayList)(items.Clone()), new LeftComparer()), new ItemCursor((System.Collections.ArrayList)(items.Clone()), new TopComparer()));
+       int previousCount = items.Count;
        // The nodes built here hold at most four groups each, so a tree with children is flattened
        // into one entry per non-empty group and built again over those entries. This repeats until
-       // a single childless root is left. Its groups then point down, through nested lists or
-       // nodes, to the original items.
+       // a single childless root is left, or until a pass no longer reduces the count. The groups
+       // then point down, through nested lists or nodes, to the original items.
        while (root.FirstChild != null || root.SecondChild != null)
        {
           items = new System.Collections.ArrayList();
           GatherEntries(root, items);
+          if (items.Count >= previousCount)
+             break;
+          previousCount = items.Count;
           root = new QuadNode();
           BuildNode(root, new ItemCursor(items, new LeftComparer()), new ItemCursor((System.Collections.ArrayList)(items.Clone()), new TopComparer()));
        }
