@@ -33,22 +33,27 @@ internal class RectanglePartitioner
     }
 
     /// <summary>
-    /// The list passed in is sorted by Left in place and then emptied by Build. A clone is used for
-    /// the Top order so that the two sorts do not disturb each other.
+    /// Build sorts and empties the lists it works on, so each order gets its own copy of the list
+    /// passed in, which stays as it is.
     /// </summary>
     internal void Partition(ArrayList items)
     {
         root = new PartitionNode();
-        this.Build(root, new ItemCursor(items, new LeftComparer()), new ItemCursor((ArrayList)items.Clone(), new TopComparer()));
+        this.Build(root, new ItemCursor((ArrayList)items.Clone(), new LeftComparer()), new ItemCursor((ArrayList)items.Clone(), new TopComparer()));
+        int previousCount = items.Count;
 
         // Each round wraps every non-empty group as one LayoutItem whose Tag is that group's list
         // and rebuilds over them. This repeats until everything fits in a single root with no
-        // children, giving the layered structure that Query walks down through.
+        // children, or until a round no longer reduces the count, giving the layered structure
+        // that Query walks down through.
         while (root.Left() != null || root.Right() != null)
         {
             items = new ArrayList();
             //获取已经整理好的树的 节点
             CollectLeaves(root, items);
+            if (items.Count >= previousCount)
+                break;
+            previousCount = items.Count;
             root = new PartitionNode();
             this.Build(root, new ItemCursor(items, new LeftComparer()), new ItemCursor((ArrayList)items.Clone(), new TopComparer()));
         }
