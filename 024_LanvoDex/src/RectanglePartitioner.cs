@@ -308,14 +308,19 @@ internal class RectanglePartitioner
 	internal void BuildLayout(ArrayList items)
 	{
 		root = new LayoutNode();
-		Partition(root, new RectCursor(items, new LeftComparer()), new RectCursor((ArrayList)items.Clone(), new TopComparer()));
+		// Sorting and clearing work in place, so each cursor gets its own copy of the caller's list.
+		Partition(root, new RectCursor((ArrayList)items.Clone(), new LeftComparer()), new RectCursor((ArrayList)items.Clone(), new TopComparer()));
+		int previousCount = items.Count;
 		// Each pass wraps every non-empty group as a single item whose payload is that group's
 		// list. Passes repeat until everything fits in the four groups of one root with no
-		// children.
+		// children, or until a pass no longer reduces the count.
 		while (root.FirstChild != null || root.SecondChild != null)
 		{
 			items = new ArrayList();
 			Flatten(root, items);
+			if (items.Count >= previousCount)
+				break;
+			previousCount = items.Count;
 			root = new LayoutNode();
 			Partition(root, new RectCursor(items, new LeftComparer()), new RectCursor((ArrayList)items.Clone(), new TopComparer()));
 		}
