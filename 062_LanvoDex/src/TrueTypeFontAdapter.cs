@@ -74,7 +74,7 @@ internal class TrueTypeFontAdapter : QuoteModelBase
             width = this.ttfFont.GetHorizontalMetricsTable().Metrics[0].AdvanceWidth;
         }
         else if (character.Value2 > this.ttfFont.GetHorizontalMetricsTable().Metrics.Count - 1)
-            width = this.ttfFont.GetTextOutHeader().AdvanceWidthMax();
+            width = this.ttfFont.GetHorizontalMetricsTable().Metrics[this.ttfFont.GetHorizontalMetricsTable().Metrics.Count - 1].AdvanceWidth;
         else
             width = this.ttfFont.GetHorizontalMetricsTable().Metrics[character.Value2].AdvanceWidth;
 
@@ -122,9 +122,8 @@ internal class TrueTypeFontAdapter : QuoteModelBase
         if (this.ttfFont.GetOS2() != null)
             return this.ttfFont.GetOS2().TypoAscender();
 
-        // Without OS/2 this returns the 'hhea' descender through Scale(), not the ascender from
-        // Origin().
-        return Scale();
+        // Without OS/2 this returns the 'hhea' ascender through Origin().
+        return Origin();
     }
 
     /// <summary>
