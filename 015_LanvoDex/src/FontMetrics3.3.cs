@@ -64,7 +64,7 @@ internal class FontMetrics3 : FontMetricsBase, IShapeState
         }
         else if (code.GetGlyphId() > (this.font.Opacity().Metrics().Count() - 1))
         {
-            num = this.font.Dash().GetAdvanceWidthMax();
+            num = this.font.Opacity().Metrics()[this.font.Opacity().Metrics().Count() - 1].advanceWidth;
         }
         else
         {
