@@ -167,7 +167,7 @@ internal class TiffDecoder
                 return false;
             }
 
-            if (this.bitsPerSample[0] != 0)
+            if (this.bitsPerSample[0] != 0 && this.bitsPerSample[0] != 1)
             {
                 return false;
             }
