@@ -123,7 +123,7 @@ internal class TiffImageReader
 		{
 			return false;
 		}
-		if (bitsPerSample[0] != 0)
+		if (bitsPerSample[0] != 0 && bitsPerSample[0] != 1)
 		{
 			return false;
 		}
