@@ -97,9 +97,8 @@ internal class TiffHeaderInfo
 		{
 			return false;
 		}
-		// Only a stored depth of zero passes here, so a bitsPerSample tag holding 1 makes the
-		// image fail this test.
-		if (bitsPerSample[0] != 0)
+		// A stored depth of 1, or 0 when the bitsPerSample tag is absent, passes here.
+		if (bitsPerSample[0] != 0 && bitsPerSample[0] != 1)
 		{
 			return false;
 		}
