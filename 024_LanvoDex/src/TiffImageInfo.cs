@@ -169,9 +169,8 @@ internal class TiffImageInfo
 				_photometricInterpretation != TiffPhotometricInterpretationCore.BlackIsZero)
 				return false;
 
-			// Only a BitsPerSample of 0 counts as bi-level, which is the value left when the tag
-			// is absent.
-			if (_bitsPerSample[0] != 0)
+			// A BitsPerSample of 1, or 0 when the tag is absent, counts as bi-level.
+			if (_bitsPerSample[0] != 0 && _bitsPerSample[0] != 1)
 				return false;
 
 			if (_compression == TiffCompressionCore.None)
