@@ -80,7 +80,7 @@ internal class TiffReader
         if (photometric != TiffPhotometricInterpretationCore.WhiteIsZero &&
             photometric != TiffPhotometricInterpretationCore.BlackIsZero)
             return false;
-        if (bitsPerSample[0] != 0)
+        if (bitsPerSample[0] != 0 && bitsPerSample[0] != 1)
             return false;
         return compression == TiffCompressionCore.None ||
                compression == TiffCompressionCore.Rle ||
