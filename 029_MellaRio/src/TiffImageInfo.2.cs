@@ -269,7 +269,7 @@ internal class TiffImageInfo
 			{
 				return false;
 			}
-			if (bitsPerSample[0] != 0)
+			if (bitsPerSample[0] != 0 && bitsPerSample[0] != 1)
 			{
 				return false;
 			}
