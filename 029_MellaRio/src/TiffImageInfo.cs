@@ -324,7 +324,7 @@ internal class TiffImageInfo
             return false;
         }
 
-        if(this.bitsPerSample[0] != 0)
+        if(this.bitsPerSample[0] != 0 && this.bitsPerSample[0] != 1)
         {
             return false;
         }
