@@ -143,7 +143,7 @@ namespace Spire.PdfViewer.Wpf
             while (previous >= 0)
             {
                 visiblePages.Add(previous);
-                bool hasPair = twoPages && previous - 1 > 0;
+                bool hasPair = twoPages && previous - 1 >= 0;
                 if (hasPair)
                 {
                     visiblePages.Add(previous - 1);
@@ -381,7 +381,7 @@ namespace Spire.PdfViewer.Wpf
             }
             if (pages.Count % 2 == 1)
             {
-                double lastTop = pages.Count > 1 ? pages[pages.Count - 2].ᜃ().Bottom + PageSpacing : temporaryHeight;
+                double lastTop = temporaryHeight;
                 PdfPage lastPage = pages[pages.Count - 1];
                 Rect lastBounds = lastPage.ᜃ();
                 lastPage.ᜀ(new Rect(lastBounds.Left, lastTop, lastBounds.Width, lastBounds.Height));
