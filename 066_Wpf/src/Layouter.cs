@@ -175,7 +175,7 @@ internal class Layouter : FrameworkElement
             for (int previous = pageIndex - 1; previous >= 0; previous -= step)
             {
                 list.Add(previous);
-                if (twoPage && previous - 1 > 0)
+                if (twoPage && previous - 1 >= 0)
                 {
                     list.Add(previous - 1);
                     int num7 = (int)(rectangles[previous].GetRect().Height * this.ActualZoom);
@@ -285,7 +285,7 @@ internal class Layouter : FrameworkElement
                     }
                     if (rectangles.Count % 2 == 1)
                     {
-                        double top = rectangles.Count > 1 ? rectangles[rectangles.Count - 2].GetRect().Bottom + 10 : num;
+                        double top = num;
                         PageRectangle item = rectangles[rectangles.Count - 1];
                         Rect rect2 = item.GetRect();
                         double left = rect2.Left;
