@@ -119,7 +119,7 @@ namespace Spire.PdfViewer.Wpf {
                 var previous = first - 1;
                 while(previous >= 0) {
                     result.Add(previous);
-                    if(twoPages && previous - 1 > 0) {
+                    if(twoPages && previous - 1 >= 0) {
                         result.Add(previous - 1);
                         used += Math.Max((int)(pages[previous].ᜂ().Height * scale), (int)(pages[previous - 1].ᜂ().Height * scale));
                     } else {
@@ -285,7 +285,7 @@ namespace Spire.PdfViewer.Wpf {
                         top += rowHeight + PageSpacing;
                     }
                     if(pages.Count % 2 == 1) {
-                        var lastTop = pages.Count > 1 ? pages[pages.Count - 2].ᜂ().Bottom + PageSpacing : PageSpacing;
+                        var lastTop = top;
                         var lastPage = pages[pages.Count - 1];
                         lastPage.ᜀ(new Rect(lastPage.ᜂ().Left, lastTop, lastPage.ᜂ().Width, lastPage.ᜂ().Height));
                     }
