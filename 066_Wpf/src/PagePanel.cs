@@ -235,8 +235,7 @@ internal class PagePanel : FrameworkElement
                 }
                 if (this.pages.Count % 2 == 1 && this.pages.Count > 1)
                 {
-                    PageView one = this.pages[this.pages.Count - 2];
-                    double y = one.Bounds.Bottom + 10;
+                    double y = gap;
                     PageView two = this.pages[this.pages.Count - 1];
                     two.Bounds = new Rect(two.Bounds.Left, y, two.Bounds.Width, two.Bounds.Height);
                 }
