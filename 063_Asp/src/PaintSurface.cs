@@ -27,8 +27,9 @@ internal class PaintSurface {
     }
 
     public void OnPainted(PaintEventArgs arg) {
-        if (this.Painted != null) {
-            this.Painted(this, arg);
+        PaintEventHandler handler = this.Painted;
+        if (handler != null) {
+            handler(this, arg);
         }
     }
 }
