@@ -60,6 +60,11 @@ internal class PdfPagePreview : Control, IPageAdjustable
 		{
 			components.Dispose();
 		}
+		if (disposing && pageImage != null)
+		{
+			pageImage.Dispose();
+			pageImage = null;
+		}
 		base.Dispose(disposing);
 	}
 
