@@ -789,8 +789,8 @@ namespace Spire.PdfViewer.SL
                 {
                     this.CanGoToFirstPage = false;
                     this.CanGoToPreviousPage = false;
-                    this.CanGoToNextPage = true;
-                    this.CanGoToLastPage = true;
+                    this.CanGoToNextPage = this.multiPagePanel.PageList().Count > 1;
+                    this.CanGoToLastPage = this.multiPagePanel.PageList().Count > 1;
                 }
                 else if (this.altPageCount > 0 && this.altPageCount < this.multiPagePanel.PageList().Count - 1)
                 {
@@ -855,8 +855,8 @@ namespace Spire.PdfViewer.SL
                 {
                     this.CanGoToFirstPage = false;
                     this.CanGoToPreviousPage = false;
-                    this.CanGoToNextPage = true;
-                    this.CanGoToLastPage = true;
+                    this.CanGoToNextPage = this.multiPagePanel.PageList().Count > 1;
+                    this.CanGoToLastPage = this.multiPagePanel.PageList().Count > 1;
                 }
                 else if (this.altPageCount > 0 && this.altPageCount < this.multiPagePanel.PageList().Count - 1)
                 {
