@@ -999,8 +999,8 @@ namespace Spire.PdfViewer.SL
                 {
                     CanGoToFirstPage = false;
                     CanGoToPreviousPage = false;
-                    CanGoToNextPage = true;
-                    CanGoToLastPage = true;
+                    CanGoToNextPage = multiPanel.Children().Count > 1;
+                    CanGoToLastPage = multiPanel.Children().Count > 1;
                 }
                 else if (m_AltPageCount > 0 && m_AltPageCount < multiPanel.Children().Count - 1)
                 {
