@@ -65,6 +65,24 @@ namespace Spire.PdfViewer.Forms.Tests
             }
         }
 
+        [Fact]
+        public void KeysTheViewerDoesNotHandleReachBaseProcessing()
+        {
+            using (var viewer = new KeyProbe())
+            {
+                Assert.False(viewer.Press(Keys.Control | Keys.C));
+            }
+        }
+
+        class KeyProbe : PdfDocumentViewer
+        {
+            public bool Press(Keys key)
+            {
+                Message msg = Message.Create(IntPtr.Zero, 0x100, (IntPtr)(int)(key & Keys.KeyCode), IntPtr.Zero);
+                return ProcessCmdKey(ref msg, key);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<Control> AllControls(Control root)
         {
             foreach (Control child in root.Controls)
