@@ -435,6 +435,7 @@ internal class BitImage
         long typicalBits;
         long typicalBelowBits;
         long context;
+        bool lineTypical = false;
         for (int row = 0; row < this.height; row++)
         {
             if (template == 0)
@@ -482,6 +483,10 @@ internal class BitImage
                 typicalBelowBits = typicalBelowWindow.ajju();
                 typicalBelowBits = this.bitPacker.pym(typicalBelowBits, 1, 0) | typicalBelowWindow.ajju();
                 typicalBelowBits = this.bitPacker.pym(typicalBelowBits, 1, 0) | typicalBelowWindow.ajju();
+                if (this.probabilityModel.abno(typicalContext, this.probabilityModel.abnm()) != 0)
+                {
+                    lineTypical = !lineTypical;
+                }
             }
             if (template == 0)
             {
@@ -496,13 +501,12 @@ internal class BitImage
                         typicalAboveBits = (this.bitPacker.pym(typicalAboveBits, 1, 0) | typicalAboveWindow.ajju()) & 7L;
                         typicalBits = (this.bitPacker.pym(typicalBits, 1, 0) | typicalWindow.ajju()) & 7L;
                         typicalBelowBits = (this.bitPacker.pym(typicalBelowBits, 1, 0) | typicalBelowWindow.ajju()) & 7L;
-                        this.probabilityModel.abno(typicalContext, this.probabilityModel.abnm());
-                        if (typicalAboveBits == 0L && typicalBits == 0L && typicalBelowBits == 0L)
+                        if (lineTypical && typicalAboveBits == 0L && typicalBits == 0L && typicalBelowBits == 0L)
                         {
                             this.SetPixel(column, row, 0);
                             continue;
                         }
-                        if (typicalAboveBits == 7L && typicalBits == 7L && typicalBelowBits == 7L)
+                        if (lineTypical && typicalAboveBits == 7L && typicalBits == 7L && typicalBelowBits == 7L)
                         {
                             this.SetPixel(column, row, 1);
                             continue;
@@ -527,13 +531,12 @@ internal class BitImage
                         typicalAboveBits = (this.bitPacker.pym(typicalAboveBits, 1, 0) | typicalAboveWindow.ajju()) & 7L;
                         typicalBits = (this.bitPacker.pym(typicalBits, 1, 0) | typicalWindow.ajju()) & 7L;
                         typicalBelowBits = (this.bitPacker.pym(typicalBelowBits, 1, 0) | typicalBelowWindow.ajju()) & 7L;
-                        this.probabilityModel.abno(typicalContext, this.probabilityModel.abnm());
-                        if (typicalAboveBits == 0L && typicalBits == 0L && typicalBelowBits == 0L)
+                        if (lineTypical && typicalAboveBits == 0L && typicalBits == 0L && typicalBelowBits == 0L)
                         {
                             this.SetPixel(column, row, 0);
                             continue;
                         }
-                        if (typicalAboveBits == 7L && typicalBits == 7L && typicalBelowBits == 7L)
+                        if (lineTypical && typicalAboveBits == 7L && typicalBits == 7L && typicalBelowBits == 7L)
                         {
                             this.SetPixel(column, row, 1);
                             continue;
@@ -652,6 +655,7 @@ internal class BitImage
                             deltaHeight = this.arrayReader.ahpp(refinementHeightTable).abok();
                             deltaX = this.arrayReader.ahpp(refinementXTable).abok();
                             deltaY = this.arrayReader.ahpp(refinementYTable).abok();
+                            this.arrayReader.ahpp(refinementSizeTable);
                             decoderContext.apat();
                             this.probabilityModel.aboc();
                         }
@@ -724,7 +728,7 @@ internal class BitImage
 
     internal void SetSingleBit(int value)
     {
-        this.bits.Set(0, value == 1);
+        this.bits.SetAll(value == 1);
     }
 
     internal void Overlay(BitImage source, int left, int top, long operation)
@@ -854,13 +858,14 @@ internal class BitImage
         return pixel;
     }
 
-    internal void Resize(int newHeight, int reserved)
+    internal void Resize(int newHeight, int defaultPixel)
     {
         if (newHeight < 0 || (long)newHeight * this.width > int.MaxValue)
         {
             throw new System.ArgumentOutOfRangeException("newHeight");
         }
         System.Collections.BitArray resized = new System.Collections.BitArray(newHeight * this.width);
+        resized.SetAll(defaultPixel == 1);
         for (int row = 0; row < this.height; row++)
         {
             for (int column = 0; column < this.width; column++)
