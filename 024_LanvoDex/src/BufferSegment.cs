@@ -484,6 +484,10 @@ internal class BufferSegment
                 tpBelowContext = tpBelow.ReadNext();
                 tpBelowContext = shifter.ᜀ(tpBelowContext, 1, 0) | tpBelow.ReadNext();
                 tpBelowContext = shifter.ᜀ(tpBelowContext, 1, 0) | tpBelow.ReadNext();
+                if (decoder.ᜁ(typicalContext, decoder.ᜃ()) != 0)
+                {
+                    lineTypical = !lineTypical;
+                }
             }
 
             if (template == 0)
@@ -499,16 +503,12 @@ internal class BufferSegment
                         tpAboveContext = (shifter.ᜀ(tpAboveContext, 1, 0) | tpAbove.ReadNext()) & 7L;
                         tpMiddleContext = (shifter.ᜀ(tpMiddleContext, 1, 0) | tpMiddle.ReadNext()) & 7L;
                         tpBelowContext = (shifter.ᜀ(tpBelowContext, 1, 0) | tpBelow.ReadNext()) & 7L;
-                        if (decoder.ᜁ(typicalContext, decoder.ᜃ()) == 1)
-                        {
-                            lineTypical = !lineTypical;
-                        }
-                        if (tpAboveContext == 0L && tpMiddleContext == 0L && tpBelowContext == 0L)
+                        if (lineTypical && tpAboveContext == 0L && tpMiddleContext == 0L && tpBelowContext == 0L)
                         {
                             SetPixel(x, row, 0);
                             continue;
                         }
-                        if (tpAboveContext == 7L && tpMiddleContext == 7L && tpBelowContext == 7L)
+                        if (lineTypical && tpAboveContext == 7L && tpMiddleContext == 7L && tpBelowContext == 7L)
                         {
                             SetPixel(x, row, 1);
                             continue;
@@ -533,16 +533,12 @@ internal class BufferSegment
                         tpAboveContext = (shifter.ᜀ(tpAboveContext, 1, 0) | tpAbove.ReadNext()) & 7L;
                         tpMiddleContext = (shifter.ᜀ(tpMiddleContext, 1, 0) | tpMiddle.ReadNext()) & 7L;
                         tpBelowContext = (shifter.ᜀ(tpBelowContext, 1, 0) | tpBelow.ReadNext()) & 7L;
-                        if (decoder.ᜁ(typicalContext, decoder.ᜃ()) != 0)
-                        {
-                            lineTypical = !lineTypical;
-                        }
-                        if (tpAboveContext == 0L && tpMiddleContext == 0L && tpBelowContext == 0L)
+                        if (lineTypical && tpAboveContext == 0L && tpMiddleContext == 0L && tpBelowContext == 0L)
                         {
                             SetPixel(x, row, 0);
                             continue;
                         }
-                        if (tpAboveContext == 7L && tpMiddleContext == 7L && tpBelowContext == 7L)
+                        if (lineTypical && tpAboveContext == 7L && tpMiddleContext == 7L && tpBelowContext == 7L)
                         {
                             SetPixel(x, row, 1);
                             continue;
@@ -663,6 +659,7 @@ internal class BufferSegment
                             deltaHeight = huffman.ᜀ(heightTable).ᜀ();
                             refOffsetX = huffman.ᜀ(offsetXTable).ᜀ();
                             refOffsetY = huffman.ᜀ(offsetYTable).ᜀ();
+                            huffman.ᜀ(sizeTable);
                             bitReader.ᜌ();
                             decoder.ᜅ();
                         }
@@ -738,7 +735,7 @@ internal class BufferSegment
 
     internal void SetFirstBit(int value)
     {
-        bits.Set(0, value == 1);
+        bits.SetAll(value == 1);
     }
 
     internal void CombineInto(BufferSegment source, int x, int y, long operation)
@@ -869,9 +866,10 @@ internal class BufferSegment
         }
     }
 
-    internal void Resize(int newHeight, int newWidth)
+    internal void Resize(int newHeight, int defaultPixel)
     {
         BitArray resized = new BitArray(checked(newHeight * width));
+        resized.SetAll(defaultPixel == 1);
         for (int row = 0; row < height; row++)
         {
             for (int col = 0; col < width; col++)
