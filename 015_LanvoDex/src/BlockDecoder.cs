@@ -288,18 +288,18 @@ internal partial class BlockDecoder {
         int blue, red;
         // The skip is in pixels, and two pixels take 4 bytes, so a skip of 6 becomes 12 bytes.
         sourceSkip = sourceSkip * 4 / 2;
-        // Both do-while loops run their body before testing. The method therefore expects a width
-        // of at least 2 and a height of at least 1.
+        // The outer do-while loop runs its body before testing, so the method expects a height of
+        // at least 1; a width of 1 decodes no whole pair, only the half pair.
         do {
             x = width >> 1;
-            do {
+            while (x-- > 0) {
                 blue = source[sourceOffset + 2];
                 red = source[sourceOffset + 3];
                 decoder.jlp(out pixels[offset], (int)source[sourceOffset], blue, red);
                 decoder.jlp(out pixels[offset + 1], (int)source[sourceOffset + 1], blue, red);
                 offset += 2;
                 sourceOffset += 4;
-            } while (--x != 0);
+            }
             if ((width & 1) != 0) {
                 blue = source[sourceOffset + 2];
                 red = source[sourceOffset + 3];
