@@ -346,11 +346,12 @@ internal partial class BlockDecoder
         // Converts a pixel skip into bytes at 2 bytes per pixel. For example, a skip of 6 becomes
         // 12.
         sourceSkip = sourceSkip * 4 / 2;
-        // Both loops are do-while, so each body runs at least once before its counter is tested.
+        // The outer loop is do-while, so its body runs at least once before the row count is
+        // tested; a width of 1 decodes no whole pair, only the odd trailing pixel.
         do
         {
             column = width >> 1;
-            do
+            while (column-- > 0)
             {
                 int cb = source[sourceIndex + 2];
                 int cr = source[sourceIndex + 3];
@@ -358,7 +359,7 @@ internal partial class BlockDecoder
                 decoder.ConvertYCbCr(out target[targetIndex + 1], source[sourceIndex + 1], cb, cr);
                 targetIndex += 2;
                 sourceIndex += 4;
-            } while ((column = column - 1) != 0);
+            }
 
             // An odd trailing pixel uses only the first luma byte but still advances past the
             // whole 4-byte group.
