@@ -308,8 +308,8 @@ internal partial class BlockTransformer
 
     /// <summary>
     /// The data holds pairs of pixels in 4 bytes: two luma bytes followed by a shared cb and cr.
-    /// Both loops are do-while, so the body runs before the count is checked. This needs a width of
-    /// at least 2 and a height of at least 1.
+    /// The outer loop is do-while, so its body runs before the row count is checked. This needs a
+    /// height of at least 1; a width of 1 decodes no whole pair, only the odd last pixel.
     /// </summary>
     private static void DecodePackedRow(BlockTransformer owner, int[] pixels, int pixelIndex, int pixelSkip, int x, int y, int width, int height, byte[] data, int dataIndex, int dataSkip)
     {
@@ -319,7 +319,7 @@ internal partial class BlockTransformer
         do
         {
             x = width >> 1;
-            do
+            while (x-- > 0)
             {
                 int cb = data[dataIndex + 2];
                 int cr = data[dataIndex + 3];
@@ -328,7 +328,6 @@ internal partial class BlockTransformer
                 pixelIndex += 2;
                 dataIndex += 4;
             }
-            while ((x = x - 1) != 0);
             // An odd last pixel uses only the first luma byte of its pair, yet it still advances
             // past all 4 bytes.
             if ((width & 1) != 0)
