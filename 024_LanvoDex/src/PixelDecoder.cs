@@ -311,12 +311,12 @@ internal partial class PixelDecoder
         // dataSkip is in pixels and becomes bytes at two bytes per pixel. For example, a 3-pixel
         // skip gives 6 bytes.
         dataSkip = dataSkip * 4 / 2;
-        // Both loops run their body before testing, so this relies on a width of at least 2 and a
-        // height of at least 1.
+        // The outer loop runs its body before testing, so this relies on a height of at least 1; a
+        // width of 1 decodes no whole pair, only the odd last pixel.
         do
         {
             count = width >> 1;
-            do
+            while (count-- > 0)
             {
                 int cb = data[dataIndex + 2];
                 int cr = data[dataIndex + 3];
@@ -325,7 +325,6 @@ internal partial class PixelDecoder
                 pixelIndex += 2;
                 dataIndex += 4;
             }
-            while (--count != 0);
             // An odd last pixel uses the first luma of a full group and still consumes all four
             // bytes.
             if ((width & 1) != 0)
