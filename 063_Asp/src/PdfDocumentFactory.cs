@@ -10,7 +10,9 @@ internal sealed class PdfDocumentFactory {
         get {
             if (PdfDocumentFactory.instance == null) {
                 lock (PdfDocumentFactory.syncRoot) {
-                    PdfDocumentFactory.instance = new PdfDocumentFactory();
+                    if (PdfDocumentFactory.instance == null) {
+                        PdfDocumentFactory.instance = new PdfDocumentFactory();
+                    }
                 }
             }
             return PdfDocumentFactory.instance;
