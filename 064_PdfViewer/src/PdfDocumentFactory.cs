@@ -30,7 +30,10 @@ internal sealed class PdfDocumentFactory
         {
             lock (instanceLock)
             {
-                instance = new PdfDocumentFactory();
+                if (instance == null)
+                {
+                    instance = new PdfDocumentFactory();
+                }
             }
         }
         return instance;
