@@ -13,7 +13,10 @@ sealed class PdfDocumentFactory{static PdfDocumentFactory instance
    lock(
     syncRoot)    
    {
-    instance=new PdfDocumentFactory();
+    if (instance==null)
+    {
+     instance=new PdfDocumentFactory();
+    }
    }
    }return 
    instance;
