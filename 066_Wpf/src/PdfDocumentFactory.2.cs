@@ -47,13 +47,16 @@ internal sealed class PdfDocumentFactory
     {
         get
         {
-            // Only the first call, or calls that race with it, create an instance. Later calls
-            // return the stored one without locking.
+            // Only the first call creates an instance; a call that races with it finds the instance
+            // under the lock. Later calls return the stored one without locking.
             if (instance == null)
             {
                 lock (syncRoot)
                 {
-                    instance = new PdfDocumentFactory();
+                    if (instance == null)
+                    {
+                        instance = new PdfDocumentFactory();
+                    }
                 }
             }
 
