@@ -317,6 +317,7 @@ namespace Spire.PdfViewer.Forms
                                 }
                             }
                             PointF point = des.Location;
+                            point = new PdfUnitConvertor().ConvertToPixels(point, PdfGraphicsUnit.Point);
                             _destination = new PdfPagePonit(pageNumber, point);
                         }
                     }
