@@ -1,11 +1,11 @@
 /// <summary>
-/// The constructor argument is not stored, so GetValue returns the field's default.
+/// Holds the object passed at construction; GetValue returns it.
 /// </summary>
 internal class ValueHolder
 {
     public ValueHolder(object obj)
     {
-
+        this.obj = obj;
     }
 
     private object obj;
