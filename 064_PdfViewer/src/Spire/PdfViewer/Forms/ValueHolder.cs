@@ -5,10 +5,11 @@ namespace Spire.PdfViewer.Forms
         private object value;
 
         /// <summary>
-        /// The argument is not stored, so Value always returns null.
+        /// Stores the argument, which Value returns.
         /// </summary>
         public ValueHolder(object value)
         {
+            this.value = value;
         }
 
         public object Value
