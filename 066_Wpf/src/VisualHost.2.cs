@@ -19,8 +19,8 @@ internal class VisualHost : FrameworkElement
 
     public void AddVisual(Visual visual)
     {
-        // Any exception from Add is dropped, such as one for a visual that already has a parent.
-        // That visual is then not shown.
+        // Any exception from Add is passed to the caller, such as one for a visual that already has
+        // a parent.
         try
         {
             visuals.Add(visual);
