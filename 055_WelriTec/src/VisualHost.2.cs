@@ -18,6 +18,7 @@ internal class VisualHost : FrameworkElement
 		}
 		catch
 		{
+			throw;
 		}
 	}
 
