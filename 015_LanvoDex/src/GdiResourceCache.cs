@@ -80,10 +80,10 @@ internal class GdiResourceCache : IDisposable {
 			return;
 		}
 		// The old occupant is disposed before being replaced, so a caller must not keep using an
-		// object after storing another in its slot. Storing the same object again disposes it and
-		// keeps it.
+		// object after storing another in its slot. Storing the same object again keeps it without
+		// disposing it.
 		IDisposable previous = slots[index] as IDisposable;
-		if (previous != null) {
+		if (previous != null && !ReferenceEquals(previous, value)) {
 			previous.Dispose();
 		}
 		slots[index] = value;
