@@ -31,11 +31,15 @@ internal class GlyphCache
 
 	public virtual Glyph SetGlyph(char character, Glyph glyph)
 	{
-		// Only a character already in the table is replaced; an unknown character leaves the cache
-		// unchanged.
+		// A character already in the table is replaced; an unknown character is added and counted.
 		if (this.glyphs.ContainsKey(character))
 		{
 			this.glyphs[character] = glyph;
+		}
+		else
+		{
+			this.glyphs.Add(character, glyph);
+			this.count++;
 		}
 		return null;
 	}
