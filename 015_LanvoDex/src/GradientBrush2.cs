@@ -14,7 +14,7 @@ internal class GradientBrush2 : BrushBase
 		this.endPoint = endPoint;
 		this.startColor = startColor;
 		this.endColor = endColor;
-		this.factor = 1f;
+		this.factor = factor;
 	}
 
 	public Color EndColor
