@@ -53,6 +53,9 @@ internal class GraphicsScope : IDisposable
 
         graphics.TextRenderingHint = originalTextRenderingHint;
 
+        originalClip.Dispose();
+        originalTransform.Dispose();
+
         // After Restore the other members would use a null graphics, so the scope cannot be used
         // again.
         graphics.Dispose();
@@ -93,8 +96,7 @@ internal class GraphicsScope : IDisposable
 
         try
         {
-            // The fill always starts at the origin; x and y are not used.
-            graphics.FillRectangle(zBrush, (float)0, (float)0, width, height);
+            graphics.FillRectangle(zBrush, x, y, width, height);
         }
         finally
         {
