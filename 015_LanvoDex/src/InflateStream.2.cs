@@ -349,27 +349,28 @@ internal class InflateStream : System.IO.Stream
         {
             compressedBlock = false;
             int value;
-            if ((value = InnerStream.ReadByte()) == -1)
+            ReadBits(bitCount & 7);
+            if ((value = ReadBits(8)) == -1)
             {
                 finalBlock = blockFinished = true;
                 return false;
             }
 
             storedBytesRemaining = value & 255;
-            if ((value = InnerStream.ReadByte()) == -1)
+            if ((value = ReadBits(8)) == -1)
             {
                 finalBlock = blockFinished = true;
                 return false;
             }
 
             storedBytesRemaining |= (value & 255) << 8;
-            if (InnerStream.ReadByte() == -1)
+            if (ReadBits(8) == -1)
             {
                 finalBlock = blockFinished = true;
                 return false;
             }
 
-            if (InnerStream.ReadByte() == -1)
+            if (ReadBits(8) == -1)
             {
                 finalBlock = blockFinished = true;
                 return false;
