@@ -59,6 +59,11 @@ internal class ItemProcessor {
             for (int column = 1; column < rows.FlatCount(); column++) {
                 if (rows.FlatItemAt(column) is PageElementSequence || rows.FlatItemAt(column) is TextLine) {
                     if (!group.ContainsItem(layout.CreateElement(row, column))) {
+                        // A group that a new column does not extend is flushed before it is
+                        // cleared.
+                        if (!group.IsEmpty()) {
+                            FlushGroup(group, result, layout);
+                        }
                         group.ClearItems();
                         closed = false;
                     }
