@@ -267,9 +267,9 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
                 for (int j = 0; j < categoryAxis.MajorElements().Length; j++)
                 {
                     AxisElement category = categoryAxis.MajorElements()[j];
-                    // MapPoint takes the category as x and the ring value as y, so the swapAxes
-                    // setting decides how these are read.
-                    points[j] = MapPoint(category.Value(), ring.Value());
+                    // The category gives the angle and the ring value the radius, whatever the
+                    // swapAxes setting.
+                    points[j] = ToPolarPoint(category.Value(), ring.Value());
                 }
 
                 DrawGridPolygon(points, format, major);
