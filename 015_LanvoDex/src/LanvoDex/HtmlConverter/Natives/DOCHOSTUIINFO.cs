@@ -31,21 +31,11 @@ namespace LanvoDex.HtmlConverter.Natives
 		public uint cbSize;
 
 		/// <summary>
-		/// Reserved; do not use.
-		/// </summary>
-		private long[] reservedValues;
-
-		/// <summary>
 		/// [out] DOCHOSTUIFLAG value (actually a DOCHOSTUIFLAG enumerator combination)
 		/// that specifies the UI for the host.
 		/// </summary>
         [MarshalAs(UnmanagedType.U4)]
 		public uint dwFlags;
-
-		/// <summary>
-		///Reserved; do not use.
-		/// </summary>
-		private byte[] reservedBytes;
 
 		/// <summary>
 		/// [out] DOCHOSTUIDBLCLK value that specifies the double-click behavior of the control.
