@@ -29,6 +29,10 @@ namespace LanvoDex
 
             LanvoDex.General.Find.PdfTextFindCollection results = new LanvoDex.General.Find.PdfTextFindCollection();
             LanvoDex.General.Find.PdfTextFindCollection texts = FindText(searchPatternText);
+            if (texts == null)
+            {
+                return null;
+            }
             Dictionary<float, List<string>> dic = new Dictionary<float, List<string>>();
             for (int i = 0; i < texts.Finds.Length; i++)
             {
@@ -159,9 +163,14 @@ namespace LanvoDex
             // The caller's culture is put back afterwards.
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             LineText = new Dictionary<string, ArrayList>();
-            PdfTextFindCollection results = ExtractTextFinds(searchPatternText, resourceNode, operations, out LineText);
-            System.Threading.Thread.CurrentThread.CurrentCulture = orgCul;
-            return results;
+            try
+            {
+                return ExtractTextFinds(searchPatternText, resourceNode, operations, out LineText);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = orgCul;
+            }
         }
         #endregion        
     }
