@@ -24,7 +24,7 @@ internal class LinearGradientBrush2 : PsBrush
         this.endPoint = endPoint;
         this.startColor = startColor;
         this.endColor = endColor;
-        this.factor = 1;
+        this.factor = factor;
     }
 
     public Color EndColor()
