@@ -401,7 +401,7 @@ internal class MetafilePlayer2 : IDisposable
         RectangleF layout = Reader.ReadRectangleF();
         if (layout.Width < 0f)
         {
-            layout = new RectangleF(-layout.X, layout.Y, -layout.Width, layout.Height);
+            layout = new RectangleF(layout.X + layout.Width, layout.Y, -layout.Width, layout.Height);
         }
         string text = Reader.ReadUnicodeString(length);
         int fontId = State.Flags.ObjectId;
