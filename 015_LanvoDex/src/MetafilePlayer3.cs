@@ -468,11 +468,11 @@ internal class MetafilePlayer3 : IDisposable
 		}
 		RectangleF layoutRect = this.DataReader.ReadRectangleF();
 
-		// A negative width is turned into a positive one by negating X and width, which moves the
-		// layout rectangle's X to the negated value.
+		// A negative width is turned into a positive one by shifting X by the width and negating
+		// the width, so the layout rectangle covers the same area.
 		if( layoutRect.Width < 0 )
 		{
-			layoutRect = new RectangleF( -layoutRect.X, layoutRect.Y, -layoutRect.Width, layoutRect.Height );
+			layoutRect = new RectangleF( layoutRect.X + layoutRect.Width, layoutRect.Y, -layoutRect.Width, layoutRect.Height );
 		}
 
 		string text = this.DataReader.ReadUnicodeString( length );
