@@ -18,10 +18,10 @@ internal class PageComposer
         PageSurface surface = new PageSurface(size, resolution);
         int unitsPerEm = source.UnitsPerEm();
         double scale = surface.Scale();
-        // The product is cast to int before the integer division by unitsPerEm, so both steps
-        // truncate toward zero.
-        surface.SetWidth((int)(source.Width() * scale) / unitsPerEm);
-        surface.SetHeight((int)(source.Height() * scale) / unitsPerEm);
+        // The first two values are floored like the traced samples; the descent is cast to int
+        // before the integer division by unitsPerEm, so both steps truncate toward zero.
+        surface.SetWidth((int)Math.Floor(source.Width() * scale / unitsPerEm));
+        surface.SetHeight((int)Math.Floor(source.Height() * scale / unitsPerEm));
         surface.SetDescent((int)(source.Descent() * scale) / unitsPerEm);
         // Hints are aligned to the pixel grid before the outline is snapped, because SnapElements
         // reads the positions and shifts that AlignHints stores on each region and segment.
@@ -100,9 +100,9 @@ internal class PageComposer
         // shorter than two steps therefore draws nothing.
         double previousX = 0d, previousY = 0d;
         int count = 0;
-        // A vertical line (x1 == x2) cannot be stepped along x without dividing by zero, so it is
-        // stepped along y instead.
-        if (x1 != x2)
+        // A line that changes more along y, including a vertical one (x1 == x2), is stepped along
+        // y instead.
+        if (x1 != x2 && Math.Abs(x2 - x1) >= Math.Abs(y2 - y1))
         {
             double x = x1;
             while (x2 > x1 ? x <= x2 : x >= x2)
@@ -123,11 +123,12 @@ internal class PageComposer
         double current = y1;
         while (y2 > y1 ? current <= y2 : current >= y2)
         {
+            double x = y1 != y2 ? (x2 - x1) * ((current - y1) / (y2 - y1)) + x1 : x1;
             if (count > 1)
             {
-                PlotLinePoint(surface, scale, unitsPerEm, x1, current, (x1 > previousX), (current > previousY));
+                PlotLinePoint(surface, scale, unitsPerEm, x, current, (x > previousX), (current > previousY));
             }
-            previousX = x1;
+            previousX = x;
             previousY = current;
             count++;
             current += y2 > y1 ? FontMetrics2.Current().LineStep() : -FontMetrics2.Current().LineStep();
@@ -183,10 +184,11 @@ internal class PageComposer
         }
         double pixelX = x * scale / unitsPerEm;
         double pixelY = y * scale / unitsPerEm;
-        // Math.Abs keeps the fraction in the range 0 to 1 for negative coordinates, where the int
-        // cast rounds toward zero.
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        // Flooring keeps the fraction in the range 0 to 1 for negative coordinates too.
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
         if (risingY)
         {
             if (risingX)
@@ -237,8 +239,10 @@ internal class PageComposer
         }
         double pixelX = x * scale / unitsPerEm;
         double pixelY = y * scale / unitsPerEm;
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
         if (risingY)
         {
             if (risingX)
@@ -494,8 +498,8 @@ internal class PageComposer
                 // is under 41.7, so the width becomes 166.67 minus Tolerance.
                 if (FontMetrics2.Current().FitWidths() && Math.Abs(region.Width()) > pixel)
                 {
-                    int pixels = (int)(region.Width() / pixel);
-                    if (pixels > 0 && region.Width() - pixels * pixel < pixel / 2)
+                    int pixels = (int)(Math.Abs(region.Width()) / pixel);
+                    if (pixels > 0 && Math.Abs(region.Width()) - pixels * pixel < pixel / 2)
                     {
                         region.SetWidth(pixels * pixel - FontMetrics2.Current().Tolerance());
                         // A negative result falls back to the negated length.
@@ -546,8 +550,8 @@ internal class PageComposer
                 }
                 if (FontMetrics2.Current().FitWidths() && Math.Abs(segment.Width()) > pixel)
                 {
-                    int pixels = (int)(segment.Width() / pixel);
-                    if (pixels > 0 && segment.Width() - pixels * pixel < pixel / 2)
+                    int pixels = (int)(Math.Abs(segment.Width()) / pixel);
+                    if (pixels > 0 && Math.Abs(segment.Width()) - pixels * pixel < pixel / 2)
                     {
                         segment.SetWidth(pixels * pixel - FontMetrics2.Current().Tolerance());
                         if (segment.Width() < 0)
