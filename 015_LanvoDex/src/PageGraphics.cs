@@ -102,7 +102,7 @@ internal class PageGraphics
         PointF center = new PointF(pageSize.Width / 2f, pageSize.Height / 2f);
         // Only these two orientation patterns rotate the clip about the page centre; every other
         // orientation leaves it unrotated.
-        if (m11 == 1f && m12 == 1f && m21 == -1f && m22 == 1f)
+        if (m11 == 0f && m12 == 1f && m21 == -1f && m22 == 0f)
         {
             matrix.RotateAt(90f, center);
         }
