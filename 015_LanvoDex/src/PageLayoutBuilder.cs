@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 /// <summary>
 /// Builds rows (or columns when flipped) out of the child elements of a node.
 /// </summary>
-internal class PageLayoutBuilder : ContentNode2
+internal partial class PageLayoutBuilder : ContentNode2
 {
 	#region Fields
 
