@@ -16,10 +16,11 @@ public Canvas2 BuildCanvas()
 Canvas2 canvas = new Canvas2(dpi, zoom);
 int unitsPerEm = document.GetUnitsPerEm();
 double scale = canvas.GetScale();
-// Integer division follows the cast, so the pixel size is truncated twice. With width 1000, scale
-// 24.5 and 2048 units per em, 24500 / 2048 gives 11.
-canvas.SetWidth((int)((double)document.GetWidth() * scale) / unitsPerEm);
-canvas.SetHeight((int)((double)document.GetHeight() * scale) / unitsPerEm);
+// The first two values are floored like the traced samples. For the baseline, integer division
+// follows the cast, so it is truncated twice. With width 1000, scale 24.5 and 2048 units per em,
+// both ways give 11.
+canvas.SetWidth((int)Math.Floor((double)document.GetWidth() * scale / unitsPerEm));
+canvas.SetHeight((int)Math.Floor((double)document.GetHeight() * scale / unitsPerEm));
 canvas.SetBaseline((int)((double)document.GetBaseline() * scale) / unitsPerEm);
 if (ComparisonTolerance.Instance().IsHintingEnabled() && document.GetHintGroups().Count > 0)
 {
@@ -84,7 +85,7 @@ private void EmitLine(Canvas2 A_0, double A_1, int A_2, double A_3, double A_4, 
 double lastX = 0;
 double lastY = 0;
 int count = 0;
-if (A_3 != A_5)
+if (A_3 != A_5 && Math.Abs(A_5 - A_3) >= Math.Abs(A_6 - A_4))
 {
 double x = A_3;
 // The test picks the direction, so the walk stops on both rising and falling lines. It can stop
@@ -109,11 +110,12 @@ else
 double y = A_4;
 while ((A_6 > A_4) ? y <= A_6 : y >= A_6)
 {
+double x = (A_3 != A_5) ? (A_5 - A_3) * ((y - A_4) / (A_6 - A_4)) + A_3 : A_3;
 if (count > 1)
 {
-this.PlotLinePoint(A_0, A_1, A_2, A_3, y, (A_3 > lastX), (y > lastY));
+this.PlotLinePoint(A_0, A_1, A_2, x, y, (x > lastX), (y > lastY));
 }
-lastX = A_3;
+lastX = x;
 lastY = y;
 count++;
 y += (A_6 > A_4) ? ComparisonTolerance.Instance().LineStep() : -ComparisonTolerance.Instance().LineStep();
@@ -166,8 +168,10 @@ A_6 = !A_6;
 }
 double pixelX = A_3 * A_1 / A_2;
 double pixelY = A_4 * A_1 / A_2;
-double fracX = Math.Abs(pixelX - (int)(pixelX));
-double fracY = Math.Abs(pixelY - (int)(pixelY));
+double fracX = pixelX - Math.Floor(pixelX);
+double fracY = pixelY - Math.Floor(pixelY);
+pixelX = Math.Floor(pixelX);
+pixelY = Math.Floor(pixelY);
 // The four branches cover the four direction quadrants. A pixel is set only when the sample falls
 // in that quadrant's fractional window. This thins the stroke without any antialiasing.
 if (A_6 && A_5)
@@ -208,8 +212,10 @@ A_6 = !A_6;
 }
 double pixelX = A_3 * A_1 / A_2;
 double pixelY = A_4 * A_1 / A_2;
-double fracX = Math.Abs(pixelX - (int)(pixelX));
-double fracY = Math.Abs(pixelY - (int)(pixelY));
+double fracX = pixelX - Math.Floor(pixelX);
+double fracY = pixelY - Math.Floor(pixelY);
+pixelX = Math.Floor(pixelX);
+pixelY = Math.Floor(pixelY);
 if (A_6 && A_5)
 {
 if (fracX > 0.2 && fracY < 0.3)
@@ -458,10 +464,10 @@ snappedLow = false;
 }
 if (ComparisonTolerance.Instance().IsSnappingEnabled() && Math.Abs(box.BaseExtent()) > pixelSize)
 {
-int pixels = (int)(box.BaseExtent() / pixelSize);
+int pixels = (int)(Math.Abs(box.BaseExtent()) / pixelSize);
 // The extent is snapped down to whole pixels only when the rounding drops less than half a pixel.
 // Epsilon keeps the new size just under the pixel boundary.
-if (pixels > 0 && box.BaseExtent() - pixels * pixelSize < pixelSize / 2)
+if (pixels > 0 && Math.Abs(box.BaseExtent()) - pixels * pixelSize < pixelSize / 2)
 {
 box.SetCurrentExtent(pixels * pixelSize - ComparisonTolerance.Instance().Epsilon());
 if (box.BaseExtent() < 0)
@@ -515,8 +521,8 @@ zoneSnappedLow = false;
 }
 if (ComparisonTolerance.Instance().IsSnappingEnabled() && Math.Abs(zone.BaseExtent()) > pixelSize)
 {
-int zonePixels = (int)(zone.BaseExtent() / pixelSize);
-if (zonePixels > 0 && zone.BaseExtent() - zonePixels * pixelSize < pixelSize / 2)
+int zonePixels = (int)(Math.Abs(zone.BaseExtent()) / pixelSize);
+if (zonePixels > 0 && Math.Abs(zone.BaseExtent()) - zonePixels * pixelSize < pixelSize / 2)
 {
 zone.SetCurrentExtent(zonePixels * pixelSize - ComparisonTolerance.Instance().Epsilon());
 if (zone.BaseExtent() < 0)
