@@ -17,10 +17,10 @@ internal class PageRenderer4 {
 		BitmapPage bitmap = new BitmapPage(resolution, scale);
 		int pageNumber = page.PageNumber();
 		double pixels = bitmap.GetPixels();
-		// The cast to int comes before the division by pageNumber, so these offsets are truncated
-		// and then divided as integers.
-		bitmap.SetOffsetX((int)(page.Left() * pixels) / pageNumber);
-		bitmap.SetOffsetY((int)(page.Top() * pixels) / pageNumber);
+		// The offsets are floored like the traced samples. For the line offset the cast to int
+		// comes before the division by pageNumber, so it is truncated and then divided as integers.
+		bitmap.SetOffsetX((int)Math.Floor(page.Left() * pixels / pageNumber));
+		bitmap.SetOffsetY((int)Math.Floor(page.Top() * pixels / pageNumber));
 		bitmap.SetLineOffset((int)(page.OffsetX() * pixels) / pageNumber);
 		// Alignment runs before drawing because it rewrites entry coordinates in place, and
 		// DrawEntries reads those coordinates.
@@ -96,20 +96,21 @@ internal class PageRenderer4 {
 		double previousX = 0.0;
 		double previousY = 0.0;
 		int count = 0;
-		// A vertical line is stepped along y because the general case divides by endX - startX,
-		// which is zero here.
-		if (startX == endX)
+		// A line that changes more along y, including a vertical one, is stepped along y, so a
+		// steep line gets as many samples as its height needs.
+		if (startX == endX || Math.Abs(endY - startY) > Math.Abs(endX - startX))
 		{
 			double y = startY;
 			while (endY > startY ? y <= endY : y >= endY)
 			{
+				double lineX = startX == endX ? startX : (endX - startX) * ((y - startY) / (endY - startY)) + startX;
 				// Plotting starts at the third sample because count must be above 1. The first two
 				// samples only seed previousX and previousY, which set the direction flags.
 				if (count > 1)
 				{
-					PlotLinePoint(bitmap, pixels, pageNumber, startX, y, startX > previousX, y > previousY);
+					PlotLinePoint(bitmap, pixels, pageNumber, lineX, y, lineX > previousX, y > previousY);
 				}
-				previousX = startX;
+				previousX = lineX;
 				previousY = y;
 				count++;
 				// The step sign follows the direction of travel. The end point is sampled only
@@ -173,10 +174,11 @@ internal class PageRenderer4 {
 		}
 		double pixelX = x * pixels / pageNumber;
 		double pixelY = y * pixels / pageNumber;
-		// Abs is needed because the int cast truncates toward zero. For negative coordinates the
-		// raw difference would be negative.
-		double fractionX = Math.Abs(pixelX - (int)pixelX);
-		double fractionY = Math.Abs(pixelY - (int)pixelY);
+		// Flooring keeps the fraction in [0, 1) for negative coordinates too.
+		double fractionX = pixelX - Math.Floor(pixelX);
+		double fractionY = pixelY - Math.Floor(pixelY);
+		pixelX = Math.Floor(pixelX);
+		pixelY = Math.Floor(pixelY);
 		bool plot;
 		// A sample sets its pixel only when its position inside the pixel falls in the window for
 		// its direction of travel. This thins out the dense LineStep samples so that one pixel is
@@ -215,8 +217,10 @@ internal class PageRenderer4 {
 		}
 		double pixelX = x * pixels / pageNumber;
 		double pixelY = y * pixels / pageNumber;
-		double fractionX = Math.Abs(pixelX - (int)pixelX);
-		double fractionY = Math.Abs(pixelY - (int)pixelY);
+		double fractionX = pixelX - Math.Floor(pixelX);
+		double fractionY = pixelY - Math.Floor(pixelY);
+		pixelX = Math.Floor(pixelX);
+		pixelY = Math.Floor(pixelY);
 		if (increasingY)
 		{
 			if (increasingX)
@@ -450,11 +454,11 @@ internal class PageRenderer4 {
 				{
 					continue;
 				}
-				int count = (int)(secondary.GetBaseLength() / unit);
+				int count = (int)(Math.Abs(secondary.GetBaseLength()) / unit);
 				// The length is rounded down to whole pixels only when less than half a pixel is
 				// lost. With unit 0.75, a length of 1.7 becomes 1.5 (remainder 0.2), but 2.0 is
 				// left alone (remainder 0.5, which is not below 0.375).
-				if (count <= 0 || !(secondary.GetBaseLength() - count * unit < unit / 2.0))
+				if (count <= 0 || !(Math.Abs(secondary.GetBaseLength()) - count * unit < unit / 2.0))
 				{
 					continue;
 				}
@@ -510,8 +514,8 @@ internal class PageRenderer4 {
 			{
 				continue;
 			}
-			int primaryCount = (int)(primary.GetBaseLength() / unit);
-			if (primaryCount <= 0 || !(primary.GetBaseLength() - primaryCount * unit < unit / 2.0))
+			int primaryCount = (int)(Math.Abs(primary.GetBaseLength()) / unit);
+			if (primaryCount <= 0 || !(Math.Abs(primary.GetBaseLength()) - primaryCount * unit < unit / 2.0))
 			{
 				continue;
 			}
