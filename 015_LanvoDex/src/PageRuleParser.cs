@@ -166,6 +166,11 @@ internal class PageRuleParser
                     m_document.GetFooter().Add(new TokenHandle(exception.Token()));
                     CssGrammar.ReadTokens(tokenizer, new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
                     tokenizer.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
+                    // A skip that stops at the closing brace has reached the end of this body.
+                    if (tokenizer.CurrentToken().Kind == TokenType.RigthCurlyBracket)
+                    {
+                        return body;
+                    }
                 }
             }
             finally
