@@ -19,7 +19,7 @@ internal class PairComparer : System.Collections.IComparer
         }
         if (difference == 0)
         {
-            return -1;
+            return 0;
         }
         return difference;
     }
