@@ -37,13 +37,16 @@ internal class PapxBinTable : StructureBase
     }
 
     /// <summary>
-    /// Comparison walks this table's counts, so the other table must be at least as long in every
-    /// list.
+    /// Tables whose lists differ in length are not equal; otherwise every list is compared in turn.
     /// </summary>
     public override bool Equals(object obj)
     {
         PapxBinTable other = obj as PapxBinTable;
         if (other == null)
+        {
+            return false;
+        }
+        if (this.FileCharPositions.Count != other.FileCharPositions.Count || this.PageIndexes.Count != other.PageIndexes.Count || this.PapxEntries.Count != other.PapxEntries.Count)
         {
             return false;
         }
@@ -119,12 +122,11 @@ internal class PapxBinTable : StructureBase
 
     public void Add(long filePosition, PapxEntry entry)
     {
-        // A missing position is inserted one slot before its sorted place, putting it before the
-        // run that currently covers it.
+        // A missing position is inserted at its sorted place, keeping the positions ordered.
         int index = this.FileCharPositions.BinarySearch(filePosition);
         if (index < 0)
         {
-            index = ~index - 1;
+            index = ~index;
             this.FileCharPositions.Insert(index, filePosition);
             this.PageIndexes.Insert(index, this.FindOrAddEntry(entry));
             return;
