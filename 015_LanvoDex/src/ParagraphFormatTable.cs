@@ -47,13 +47,16 @@ internal class ParagraphFormatTable : ajp
     }
 
     /// <summary>
-    /// Compares element by element over this table's own counts, so when the other table holds more
-    /// entries than this one, only the shared prefix is compared.
+    /// Compares element by element; tables whose counts differ are not equal.
     /// </summary>
     public override bool ᜀ(object other)
     {
         ParagraphFormatTable table = other as ParagraphFormatTable;
         if (table == null)
+        {
+            return false;
+        }
+        if (Positions.Count != table.Positions.Count || Indexes.Count != table.Indexes.Count || Properties.Count != table.Properties.Count)
         {
             return false;
         }
@@ -136,15 +139,15 @@ internal class ParagraphFormatTable : ajp
     }
 
     /// <summary>
-    /// When the position is absent, the insert goes one slot before the bitwise complement of the
-    /// BinarySearch result. This relies on Positions being sorted.
+    /// When the position is absent, the insert goes at the bitwise complement of the BinarySearch
+    /// result. This relies on Positions being sorted.
     /// </summary>
     public void SetProperties(long position, sprᱭ paragraphProperties)
     {
         int index = Positions.BinarySearch(position);
         if (index < 0)
         {
-            index = ~index - 1;
+            index = ~index;
             Positions.Insert(index, position);
             Indexes.Insert(index, GetOrAddIndex(paragraphProperties));
         }
