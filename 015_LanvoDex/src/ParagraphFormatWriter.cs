@@ -20,10 +20,10 @@ internal class ParagraphFormatWriter
 		list.Tag = 0;
 		// Left, right and first-line values pass through only when non-zero or above a threshold;
 		// others are written as zero.
-		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDxaLeft180, format.GetSpaceAfter() != 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetSpaceAfter()) : (short)0));
+		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDxaLeft180, format.GetFirstLineIndent() != 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetFirstLineIndent()) : (short)0));
 		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDxaRight, format.GetRightIndent() != 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetRightIndent()) : (short)0));
 		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDxaLeft, format.GetLeftIndent() > 1 ? (short)UnitConverter.PointsToTwipsRounded(format.GetLeftIndent()) : (short)0));
-		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDyaBefore, format.GetFirstLineIndent() > 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetFirstLineIndent()) : (short)0));
+		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDyaBefore, format.GetSpaceBefore() > 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetSpaceBefore()) : (short)0));
 
 		int cLineSpace;
 		if(format.GetLineSpacing() > 1)
@@ -33,7 +33,7 @@ internal class ParagraphFormatWriter
 
 		// Zero spacing is written as 0 rather than through the conversion above.
 		list.Entries.Add(Sprm.CreateFromInt(SprmEnum.sprmPDyaLine, format.GetLineSpacing() != 0 ? (int)cLineSpace : (int)0));
-		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDyaAfter, format.GetSpaceBefore() != 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetSpaceBefore()) : (short)0));
+		list.Entries.Add(Sprm.CreateFromShort(SprmEnum.sprmPDyaAfter, format.GetSpaceAfter() != 0 ? (short)UnitConverter.PointsToTwipsRounded(format.GetSpaceAfter()) : (short)0));
 		list.Entries.Add(Sprm.CreateFromBytes(SprmEnum.sprmPRsid, new byte[] { 0x20, 0x4b, 0xdd, 0 }));
 		// Alignments other than Left, Center and Right fall back to 0.
 		byte cJc = 0;
