@@ -131,9 +131,9 @@ internal class ParagraphPropertyTable : ObjectBase
 		int index = this.Positions.BinarySearch(position);
 		if (index < 0)
 		{
-			// Not found: insert before the complement's slot minus one. Entries at the same index
+			// Not found: insert at the complement's slot. Entries at the same index
 			// move one place along.
-			index = ~index - 1;
+			index = ~index;
 			this.Positions.Insert(index, position);
 			this.Indexes.Insert(index, this.GetOrAddEntry(entry));
 			return;
