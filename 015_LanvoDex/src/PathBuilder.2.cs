@@ -103,7 +103,8 @@ internal class PathBuilder
     public void ClosePath()
     {
         // Unlike EndPath, this starts a fresh path so building can continue.
-        CommandBuilder.ᜆ().ᜀ(currentPath);
+        if (currentPath != null)
+            CommandBuilder.ᜆ().ᜀ(currentPath);
         currentPath = new sprῬ();
     }
 
