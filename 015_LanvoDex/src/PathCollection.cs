@@ -34,7 +34,7 @@ internal class PathCollection
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
-            var graphicsPath = (BezierGeometry) current;
+            var graphicsPath = (BezierGeometry) ((DictionaryEntry) current).Value;
             var rectangleF2 = default (System.Drawing.RectangleF);
             rectangleF2.Inflate(rectangleF.Width, rectangleF.Height);
         }
@@ -81,7 +81,7 @@ internal class PathCollection
             {
                 var rectangleF = default (System.Drawing.RectangleF);
                 // A Y greater than A_0 goes to the second collection. A Y equal to A_0 goes to the
-                // first only when the height is zero.
+                // first only when the height is zero; a Y below A_0 goes to the first.
                 if (rectangleF.Y > A_0)
                 {
                     array2.Add(graphicsPath);
@@ -96,6 +96,10 @@ internal class PathCollection
                     {
                         array2.Add(graphicsPath);
                     }
+                }
+                else
+                {
+                    array.Add(graphicsPath);
                 }
             }
         }
