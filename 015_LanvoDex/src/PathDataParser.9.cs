@@ -136,7 +136,7 @@ internal partial class PathDataParser {
                     }
                     for (int index = 0; index < segment.Attributes.Count; index++) {
                         coordinates.Add(coordinates.Count, segment.Attributes[index]);
-                        segment.Extras.Add(coordinates.Count - 1, coordinates[coordinates.Count - 1]);
+                        segment.Extras.Add(segment.Extras.Count, coordinates[coordinates.Count - 1]);
                     }
                     currentX = (float)coordinates[coordinates.Count - 2];
                     currentY = (float)coordinates[coordinates.Count - 1];
