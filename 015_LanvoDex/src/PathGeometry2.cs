@@ -398,6 +398,7 @@ internal partial class PathGeometry2 : PathElementGroup, IProviderFactory
         PathGeometry2 copy = new PathGeometry2();
         copy.penSettings = penSettings;
         copy.style = style;
+        copy.outline = outline;
         copy.next = next;
         copy.effect = effect;
         copy.FillRule(fillRule);
