@@ -71,7 +71,7 @@ using System.Drawing.Drawing2D;
 			result = default(System.Drawing.RectangleF);
 			while (enumerator.MoveNext())
 			{
-				_ = (ArcGeometry)enumerator.Current;
+				_ = (ArcGeometry)((DictionaryEntry)enumerator.Current).Value;
 				System.Drawing.RectangleF rectangleF = default(System.Drawing.RectangleF);
 				rectangleF.Inflate(result.Width, result.Height);
 			}
@@ -131,6 +131,10 @@ using System.Drawing.Drawing2D;
 						{
 							upper.Add(entry);
 						}
+					}
+					else
+					{
+						lower.Add(entry);
 					}
 				}
 			}
