@@ -17,9 +17,9 @@ internal class PathRenderer2 {
         int rank = state.Rank();
         double scale = canvas.Scale();
         // Outline coordinates are divided by Rank after scaling, so canvas pixel = coordinate *
-        // Scale / Rank; the cast truncates toward zero before the division.
-        canvas.SetOriginX((int)(state.MinX() * scale) / rank);
-        canvas.SetOriginY((int)(state.MinY() * scale) / rank);
+        // Scale / Rank; the origin is floored like the traced samples.
+        canvas.SetOriginX((int)Math.Floor(state.MinX() * scale / rank));
+        canvas.SetOriginY((int)Math.Floor(state.MinY() * scale / rank));
         canvas.SetAdvance((int)(state.Spacing() * scale) / rank);
         if (Services.Current().UseHinting()) {
             // Hinting needs metrics: boxes must be fitted before SnapSegments, because snapping
@@ -78,9 +78,9 @@ internal class PathRenderer2 {
         double lastX = 0;
         double lastY = 0;
         int count = 0;
-        // Steps along whichever axis changes; a vertical line falls to the y loop, and a line with
-        // equal ends yields one sample and plots nothing.
-        if (x1 != x2) {
+        // Steps along the axis that changes more; a steep or vertical line falls to the y loop, and
+        // a line with equal ends yields one sample and plots nothing.
+        if (x1 != x2 && Math.Abs(x2 - x1) >= Math.Abs(y2 - y1)) {
             // The step can carry x past x2 without landing on it, so the last sample may fall
             // short of the end point.
             for (double x = x1; x2 > x1 ? x <= x2 : x >= x2; x += (x2 > x1) ? Services.Current().LineStep() : -Services.Current().LineStep()) {
@@ -97,10 +97,11 @@ internal class PathRenderer2 {
             return;
         }
         for (double y = y1; y2 > y1 ? y <= y2 : y >= y2; y += (y2 > y1) ? Services.Current().LineStep() : -Services.Current().LineStep()) {
+            double x = y1 != y2 ? (x2 - x1) * ((y - y1) / (y2 - y1)) + x1 : x1;
             if (count > 1) {
-                PlotLinePoint(canvas, scale, rank, x1, y, (x1 > lastX), (y > lastY));
+                PlotLinePoint(canvas, scale, rank, x, y, (x > lastX), (y > lastY));
             }
-            lastX = x1;
+            lastX = x;
             lastY = y;
             count++;
         }
@@ -142,10 +143,12 @@ internal class PathRenderer2 {
         }
         double pixelX = x * scale / rank;
         double pixelY = y * scale / rank;
-        // Fraction is the position inside the pixel; for negative coordinates the cast truncates
-        // toward zero, so Abs keeps it in [0, 1).
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        // Fraction is the position inside the pixel; flooring keeps it in [0, 1) for negative
+        // coordinates too.
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
         // A sample sets its pixel only when it lies in the part of the cell that the travel
         // direction favours; 2.35 moving up-right has fraction 0.35 > 0.2, so pixel 2 is set if
         // the y fraction is under 0.5.
@@ -172,8 +175,10 @@ internal class PathRenderer2 {
         }
         double pixelX = x * scale / rank;
         double pixelY = y * scale / rank;
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
         // Same scheme as for lines, but with tighter curve thresholds, so curve samples set fewer
         // pixels near cell edges.
         if (increasingY) {
@@ -356,10 +361,10 @@ internal class PathRenderer2 {
                 if (!Services.Current().AdjustStemWidths() || !(Math.Abs(segment.Extent()) > unit)) {
                     continue;
                 }
-                int cells = (int)(segment.Extent() / unit);
+                int cells = (int)(Math.Abs(segment.Extent()) / unit);
                 // Width is rounded down only when the remainder is under half a pixel; 2.3 pixels
                 // becomes 2 less the tolerance, and 2.6 pixels is left.
-                if (cells <= 0 || !(segment.Extent() - cells * unit < unit / 2)) {
+                if (cells <= 0 || !(Math.Abs(segment.Extent()) - cells * unit < unit / 2)) {
                     continue;
                 }
                 segment.SetExtent(cells * unit - Services.Current().Tolerance());
@@ -405,8 +410,8 @@ internal class PathRenderer2 {
             if (!Services.Current().AdjustStemWidths() || !(Math.Abs(anchor.Extent()) > unit)) {
                 continue;
             }
-            int anchorCells = (int)(anchor.Extent() / unit);
-            if (anchorCells <= 0 || !(anchor.Extent() - anchorCells * unit < unit / 2)) {
+            int anchorCells = (int)(Math.Abs(anchor.Extent()) / unit);
+            if (anchorCells <= 0 || !(Math.Abs(anchor.Extent()) - anchorCells * unit < unit / 2)) {
                 continue;
             }
             anchor.SetExtent(anchorCells * unit - Services.Current().Tolerance());
