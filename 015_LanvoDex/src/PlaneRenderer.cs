@@ -78,8 +78,8 @@ internal class PlaneRenderer : ChartRendererBase {
 
     private float YCategoryHeight {
         // Spacing between adjacent categories. It divides by the item count minus one, so the
-        // first and last items fall on the plot edges.
-        get { return PlotHeight() / (YAxis.SortedSeries().Length - 1); }
+        // first and last items fall on the plot edges; a single item spans the whole height.
+        get { return PlotHeight() / System.Math.Max(1, YAxis.SortedSeries().Length - 1); }
     }
 
     private int YLabelInterval {
@@ -87,7 +87,7 @@ internal class PlaneRenderer : ChartRendererBase {
     }
 
     private float XCategoryWidth {
-        get { return PlotWidth() / (XAxis.SortedSeries().Length - 1); }
+        get { return PlotWidth() / System.Math.Max(1, XAxis.SortedSeries().Length - 1); }
     }
 
     private int XLabelInterval {
