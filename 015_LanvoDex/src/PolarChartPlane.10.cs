@@ -141,7 +141,7 @@ internal class PolarChartPlane : ChartPlaneRenderer {
             System.Drawing.PointF[] labelPoints = new System.Drawing.PointF[this.categoryAxis.Labels().Length];
             for (int b = 0; b < this.categoryAxis.Labels().Length; b++) {
                 AxisLabel category = this.categoryAxis.Labels()[b];
-                System.Drawing.PointF point = this.MapPoint(category.Value(), label.Value());
+                System.Drawing.PointF point = this.ToPolarPoint(category.Value(), label.Value());
                 labelPoints[b] = point;
             }
             this.DrawPolygon(labelPoints, labelStyle, isMajor);
@@ -163,7 +163,7 @@ internal class PolarChartPlane : ChartPlaneRenderer {
                 // Each label's horizontal need is taken as half its width plus the gap beyond the
                 // radius; a label at 0 or 180 degrees sits centred over the top or bottom of the
                 // circle, so it overhangs both sides equally.
-                this.rightMargin = System.Math.Max(this.leftMargin, labelWidth / 2f - this.Radius);
+                this.rightMargin = System.Math.Max(this.rightMargin, labelWidth / 2f - this.Radius);
             }
             // Overhang is the label width minus the horizontal room left between the spoke end and
             // the circle's bounding box. At 90 degrees sin is 1, so the whole label width plus gap
