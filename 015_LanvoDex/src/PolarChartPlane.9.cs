@@ -178,7 +178,7 @@ internal class PolarChartPlane : sprḼ
 			for (int j = 0; j < kic.gno().Length; j++)
 			{
 				AxisLabel category = kic.gno()[j];
-				points[j] = MapToPoint(category.ᜀ(), value.ᜀ());
+				points[j] = ComputePoint(category.ᜀ(), value.ᜀ());
 			}
 			ᜁ(points, style, A_0);
 		}
@@ -200,9 +200,9 @@ internal class PolarChartPlane : sprḼ
 			if (num == 0f || num == 180f)
 			{
 				kip = System.Math.Max(kip, num3 / 2f - GetRadius());
-				// Widens the right margin from the current left margin, not from the right one, so
-				// the horizontal labels keep both sides equal.
-				kir = System.Math.Max(kip, num3 / 2f - GetRadius());
+				// Widens the right margin from its own current value, so the horizontal labels
+				// have room on both sides.
+				kir = System.Math.Max(kir, num3 / 2f - GetRadius());
 			}
 			// For a side label, the spare width is the radius minus its horizontal offset.
 			// Example: radius 100 at 90 degrees leaves 0, so the margin is the full label width;
