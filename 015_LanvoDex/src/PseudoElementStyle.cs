@@ -416,9 +416,9 @@ class PseudoElementStyle : StyleNode
     }
 
     public LineHeightValue GetActualLineHeight() {
-        // Line height is read as a FontFamilyValue with that type's default, unlike the matching
-        // property classes used elsewhere.
-        return this.GetActualValue<FontFamilyValue>(PropertyType.LineHeight,FontFamilyValue.CreateDefaultValue()).Value();
+        // Line height is read through its own property class and default, like the other
+        // properties.
+        return this.GetActualValue<LineHeightProperty>(PropertyType.LineHeight,LineHeightProperty.CreateDefaultValue()).Value();
     }
 
     public LineAccessor GetLine() {
