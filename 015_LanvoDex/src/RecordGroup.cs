@@ -53,11 +53,13 @@ internal class RecordGroup : BinaryRecord
     }
 
     /// <summary>
-    /// Throws when obj is not a RecordGroup, since other is not checked for null.
+    /// Returns false when obj is not a RecordGroup.
     /// </summary>
     public override bool Equals2(object obj)
     {
         RecordGroup other = obj as RecordGroup;
+        if (other == null)
+            return false;
 
         if (!GroupType.Equals(other.GroupType))
             return false;
