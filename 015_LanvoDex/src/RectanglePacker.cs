@@ -148,23 +148,23 @@ internal class RectanglePacker
     private static void Flatten(PartitionNode node, ArrayList items)
     {
         RectangleF nwBounds = node.NwBounds;
-        // Empty bounds come only from an empty group here, so empty corners are never wrapped.
-        if (!nwBounds.IsEmpty)
+        // Corners that received no items are never wrapped.
+        if (node.NwItems.Count > 0)
         {
             items.Add(new LayoutItem(node.NwBounds, node.NwItems));
         }
         RectangleF neBounds = node.NeBounds;
-        if (!neBounds.IsEmpty)
+        if (node.NeItems.Count > 0)
         {
             items.Add(new LayoutItem(node.NeBounds, node.NeItems));
         }
         RectangleF swBounds = node.SwBounds;
-        if (!swBounds.IsEmpty)
+        if (node.SwItems.Count > 0)
         {
             items.Add(new LayoutItem(node.SwBounds, node.SwItems));
         }
         RectangleF seBounds = node.SeBounds;
-        if (!seBounds.IsEmpty)
+        if (node.SeItems.Count > 0)
         {
             items.Add(new LayoutItem(node.SeBounds, node.SeItems));
         }
@@ -180,8 +180,7 @@ internal class RectanglePacker
 
     private static RectangleF GetBounds(ArrayList items)
     {
-        // An empty list yields RectangleF.Empty. Flatten relies on this to drop corners that
-        // received no items.
+        // An empty list yields RectangleF.Empty.
         if (items.Count == 0)
         {
             return RectangleF.Empty;
@@ -210,7 +209,8 @@ internal class RectanglePacker
         // The per-corner limit is capped at a quarter of the items, rounded up, so the four
         // corners share a small input evenly. For example, with 10 items and GroupLimit 4 it is
         // min(4, ceil(2.5)) = 3. With 20 items it is min(4, 5) = 4.
-        int limit = Math.Min(this.groupLimit, (int)Math.Ceiling((double)(byLeft.Count() / 4f)));
+        // GroupLimit is taken as at least 2, so every pass of BuildLayout reduces the group count.
+        int limit = Math.Min(Math.Max(2, this.groupLimit), (int)Math.Ceiling((double)(byLeft.Count() / 4f)));
         // The four corners are filled in this order: lowest Left, highest Top, highest Left,
         // lowest Top. Both cursors hold the same LayoutItem objects, so setting Marked here hides
         // an item from the other cursor and no item lands in two corners. Changing the order
