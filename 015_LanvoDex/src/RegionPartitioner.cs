@@ -126,15 +126,14 @@ class RegionPartitioner
 
     private static void GatherEntries(QuadNode node, System.Collections.ArrayList entries)
     {
-       // A group with empty bounds is left out, because ComputeBounds returns empty only for an
-       // empty list.
-       if (!node.TopLeftBounds.IsEmpty)
+       // A group with no items is left out.
+       if (node.TopLeftItems.Count > 0)
           entries.Add(new RegionItem(node.TopLeftBounds, node.TopLeftItems));
-       if (!node.TopRightBounds.IsEmpty)
+       if (node.TopRightItems.Count > 0)
           entries.Add(new RegionItem(node.TopRightBounds, node.TopRightItems));
-       if (!node.BottomLeftBounds.IsEmpty)
+       if (node.BottomLeftItems.Count > 0)
           entries.Add(new RegionItem(node.BottomLeftBounds, node.BottomLeftItems));
-       if (!node.BottomRightBounds.IsEmpty)
+       if (node.BottomRightItems.Count > 0)
           entries.Add(new RegionItem(node.BottomRightBounds, node.BottomRightItems));
        if (node.FirstChild != null)
           GatherEntries(node.FirstChild, entries);
