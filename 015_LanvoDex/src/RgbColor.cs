@@ -38,12 +38,12 @@ internal abstract class RgbColor : IColorMath
     }
 
     /// <summary>
-    /// sRGB to linear conversion: values up to 0.003928 are scaled linearly, for example 0.5
+    /// sRGB to linear conversion: values up to 0.03928 are scaled linearly, for example 0.5
     /// becomes about 0.214.
     /// </summary>
     public static float ToLinear(float value)
     {
-        if (value <= 0.003928)
+        if (value <= 0.03928)
         {
             return value / 12.92f;
         }
@@ -81,7 +81,7 @@ internal abstract class RgbColor : IColorMath
         float[][][] array = new float[height][][];
         for (int i = 0; i < height; i++)
         {
-            array[i] = FillRows(x, y, stepX, width, source[i], null);
+            array[i] = FillRows(x, y + i * stepY, stepX, width, source[i], null);
         }
         return array;
     }
