@@ -209,7 +209,7 @@ internal class ScaledMetafilePlayer : IGraphicsSurface
         // A pixel is a zero-length line stroked in the given color and never filled.
         rectangle = PathGeometry2.FromLine(location, location);
         rectangle.Matrix = new PenSettings(color);
-        DrawShape(rectangle, false, false);
+        RenderShape(rectangle, new PenSettings(color), null);
     }
 
     internal override void LineTo(PointF location)
