@@ -253,15 +253,15 @@ private Brush CreateRadialBrush(IFlagHolder matrixObject){
 			// centre of the smaller circle becomes the gradient origin.
 			if (r1 > r0)
 			{
-				radialShading.GradientOrigin = new Point(x0, y0);
-				radialShading.Center = new Point(x1, y1);
+				radialShading.GradientOrigin = new Point(x0, -y0);
+				radialShading.Center = new Point(x1, -y1);
 				radialShading.RadiusX = r1;
 				radialShading.RadiusY = r1;
 			}
 			else
 			{
-				radialShading.GradientOrigin = new Point(x1, y1);
-				radialShading.Center = new Point(x0, y0);
+				radialShading.GradientOrigin = new Point(x1, -y1);
+				radialShading.Center = new Point(x0, -y0);
 				radialShading.RadiusX = r0;
 				radialShading.RadiusY = r0;
 			}
@@ -274,9 +274,9 @@ private Brush CreateRadialBrush(IFlagHolder matrixObject){
 			for (int i = 0; i <= step; i++)
 			{
 				float t = t0 + i * (t1 - t0) / step;
-				// The offset runs from 0 to 1 across the domain, so the first stop is at 0 and the
-				// last is at 1.
-				float offset = (t - t0) / (t1 - t0);
+				// The offset runs from 0 at the gradient origin to 1 at the brush edge, so the
+				// domain is walked in reverse when the start circle is the larger one.
+				float offset = r1 > r0 ? (t - t0) / (t1 - t0) : (t1 - t) / (t1 - t0);
 				Color color = GetColor(new float[] { t }, functions, colorSpace);
 				GradientStop stop = new GradientStop();
 				stop.Color = color;
@@ -335,15 +335,15 @@ private void DrawRadialShading(){
 			RadialGradientBrush radialShading = new RadialGradientBrush();
 			if (r1 > r0)
 			{
-				radialShading.GradientOrigin = new Point(x0, y0);
-				radialShading.Center = new Point(x1, y1);
+				radialShading.GradientOrigin = new Point(x0, -y0);
+				radialShading.Center = new Point(x1, -y1);
 				radialShading.RadiusX = r1;
 				radialShading.RadiusY = r1;
 			}
 			else
 			{
-				radialShading.GradientOrigin = new Point(x1, y1);
-				radialShading.Center = new Point(x0, y0);
+				radialShading.GradientOrigin = new Point(x1, -y1);
+				radialShading.Center = new Point(x0, -y0);
 				radialShading.RadiusX = r0;
 				radialShading.RadiusY = r0;
 			}
@@ -354,7 +354,7 @@ private void DrawRadialShading(){
 			for (int i = 0; i <= step; i++)
 			{
 				float t = t0 + i * (t1 - t0) / step;
-				float offset = (t - t0) / (t1 - t0);
+				float offset = r1 > r0 ? (t - t0) / (t1 - t0) : (t1 - t) / (t1 - t0);
 				Color color = GetColor(new float[] { t }, functions, colorSpace);
 				GradientStop stop = new GradientStop();
 				stop.Color = color;
