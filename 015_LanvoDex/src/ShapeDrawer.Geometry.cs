@@ -180,6 +180,7 @@ internal partial class ShapeDrawer
                         data.AddBezier(pathPoints[0], pathPoints[0], pathPoints[1], pathPoints[2]);
                         pathPoints.RemoveRange(0, 2);
                     }
+                    currentPoint = pathPoints[0];
                     pathPoints.Clear();
                 }
                 else if (item is ArcSegment)
@@ -209,9 +210,9 @@ internal partial class ShapeDrawer
                     else if (pathPoints.Count == 0 || pathPoints.Count == 2)
                     {
                         if (arc.IsStroked)
-                            data.AddLine(startPoint, end);
-                        // The straight-line case moves startPoint rather than currentPoint.
-                        startPoint = end;
+                            data.AddLine(currentPoint, end);
+                        // The straight-line case moves the pen to the arc's end point.
+                        currentPoint = end;
                         pathPoints.Clear();
                     }
                 }
