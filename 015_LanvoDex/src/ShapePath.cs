@@ -314,6 +314,7 @@ internal class ShapePath : CompositeElement, ElementFilter
 		result.outline = outline;
 		result.parent = parent;
 		result.children = children;
+		result.transform = transform;
 		result.FillRule = fillRule;
 		if (deep)
 		{
