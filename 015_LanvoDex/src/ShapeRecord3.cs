@@ -132,7 +132,7 @@ internal class ShapeRecord3 : BinaryRecord
         charLength = spr᳘.ᜀ(reader);
         // Two bytes skipped after the length; Write puts two zero bytes back.
         reader.ReadBytes(2);
-        ShapeName = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(charLength));
+        ShapeName = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(charLength)).TrimEnd('\0');
 
         // The nested container is read only when the stream says one follows, otherwise
         // ChildContainer stays null.
