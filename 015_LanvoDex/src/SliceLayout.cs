@@ -353,15 +353,20 @@ internal class SliceLayout
 	/// <param name="items">List of LayoutItems.</param>
 	internal void Arrange(ArrayList items) 
 	{
+		int lastCount = items.Count;
 		rootNode = new LayoutNode();
 		TsBuildBspTree(rootNode, new ItemSequence(items, new LeftComparer()), new ItemSequence((ArrayList)items.Clone(), new TopComparer()));
 
 		// Each pass wraps every non-empty strip as one item and indexes those items again. The
-		// loop ends once all groups fit into the root's four strips, with no children left.
+		// loop ends once all groups fit into the root's four strips, with no children left, or
+		// when a pass no longer reduces the number of groups.
 		while(rootNode.FirstChild != null || rootNode.SecondChild != null) 
 		{
 			items = new ArrayList();
 			CollectGroups(rootNode, items);
+			if(items.Count >= lastCount) 
+				break;
+			lastCount = items.Count;
 			rootNode = new LayoutNode();
 			TsBuildBspTree(rootNode, new ItemSequence(items, new LeftComparer()), new ItemSequence((ArrayList)items.Clone(), new TopComparer()));
 		}
@@ -482,21 +487,20 @@ internal class SliceLayout
 	/// </summary>
 	private static void CollectGroups(LayoutNode node, ArrayList groups) 
 	{
-		// A RectangleF is empty when its width or height is not positive. A strip whose items all
-		// have zero area is therefore dropped here, and its items become unreachable by queries.
-		if(!node.LeftBounds.IsEmpty) 
+		// Every strip that holds items is wrapped, even when its bounds have zero width or height.
+		if(node.LeftItems.Count > 0) 
 		{
 			groups.Add(new LayoutItem(node.LeftBounds, node.LeftItems));
 		}
-		if(!node.RightBounds.IsEmpty) 
+		if(node.RightItems.Count > 0) 
 		{
 			groups.Add(new LayoutItem(node.RightBounds, node.RightItems));
 		}
-		if(!node.TopBounds.IsEmpty) 
+		if(node.TopItems.Count > 0) 
 		{
 			groups.Add(new LayoutItem(node.TopBounds, node.TopItems));
 		}
-		if(!node.BottomBounds.IsEmpty) 
+		if(node.BottomItems.Count > 0) 
 		{
 			groups.Add(new LayoutItem(node.BottomBounds, node.BottomItems));
 		}
