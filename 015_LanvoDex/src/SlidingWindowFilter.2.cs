@@ -155,7 +155,7 @@ internal class SlidingWindowFilter
                 int bestBIndex = 0;
                 // Pixel positions are linear offsets of row * Width + column in both images.
                 int pixel = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                int bestA = (int)(Convert.ToUInt32(pixel) >> 24);
+                int bestA = (pixel >> 24) & 0xFF;
                 int bestR = pixel & 0xFF0000;
                 int bestG = pixel & 0xFF00;
                 int bestB = pixel & 0xFF;
@@ -169,7 +169,7 @@ internal class SlidingWindowFilter
                 for (int k = 1; k <= horizontalRadius; k++)
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -199,7 +199,7 @@ internal class SlidingWindowFilter
                     }
                 }
 
-                ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
 
                 // Each step adds the pixel horizontalRadius to the right of the output column. The
                 // index k + horizontalRadius stays below width because k stops at width -
@@ -211,7 +211,7 @@ internal class SlidingWindowFilter
                     // The best value is reloaded from the buffer by index, since the local copy
                     // may hold a candidate from another channel step.
                     bestA = alphas[bestAIndex];
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     alphas[index] = newA;
                     if (IsPreferred(newA, bestA, useMaximum))
                     {
@@ -242,7 +242,7 @@ internal class SlidingWindowFilter
                         bestB = newB;
                         bestBIndex = index;
                     }
-                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                 }
 
                 // Runs only when width - horizontalRadius <= horizontalRadius. Each output column
@@ -304,7 +304,7 @@ internal class SlidingWindowFilter
                     // Advanced after the channel checks, so those checks compare against the index
                     // that is leaving.
                     left++;
-                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                 }
             }
         }
@@ -317,14 +317,14 @@ internal class SlidingWindowFilter
                 int sourcePos = row * source.Width;
                 int targetPos = row * target.Width;
                 int pixel = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                int bestA = (int)(Convert.ToUInt32(pixel) >> 24);
+                int bestA = (pixel >> 24) & 0xFF;
                 int bestR = pixel & 0xFF0000;
                 int bestG = pixel & 0xFF00;
                 int bestB = pixel & 0xFF;
                 for (int k = 1; k < width; k++)
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -348,7 +348,7 @@ internal class SlidingWindowFilter
                 // Writes the single row result into every column of that row.
                 for (int k = 0; k < width; k++)
                 {
-                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)(bestA << 24), (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                 }
             }
         }
@@ -389,7 +389,7 @@ internal class SlidingWindowFilter
                 int bestBIndex = 0;
                 int pixel = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                 readPos += stride;
-                int bestA = (int)(Convert.ToUInt32(pixel) >> 24);
+                int bestA = (pixel >> 24) & 0xFF;
                 int bestR = pixel & 0xFF0000;
                 int bestG = pixel & 0xFF00;
                 int bestB = pixel & 0xFF;
@@ -403,7 +403,7 @@ internal class SlidingWindowFilter
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                     readPos += stride;
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -433,7 +433,7 @@ internal class SlidingWindowFilter
                     }
                 }
 
-                ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                 targetPos += stride;
 
                 // The index k + verticalRadius stays below height because k stops at height -
@@ -444,7 +444,7 @@ internal class SlidingWindowFilter
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                     readPos += stride;
                     bestA = alphas[bestAIndex];
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     alphas[index] = newA;
                     if (IsPreferred(newA, bestA, useMaximum))
                     {
@@ -475,7 +475,7 @@ internal class SlidingWindowFilter
                         bestB = newB;
                         bestBIndex = index;
                     }
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     targetPos += stride;
                 }
 
@@ -533,7 +533,7 @@ internal class SlidingWindowFilter
                         ScanForward(top, height, ref newB, blues, ref bestB, ref bestBIndex);
                     }
                     top++;
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     targetPos += target.Width;
                 }
             }
@@ -548,7 +548,7 @@ internal class SlidingWindowFilter
                 int readPos = offset + column;
                 int pixel = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                 readPos += stride;
-                int bestA = (int)(Convert.ToUInt32(pixel) >> 24);
+                int bestA = (pixel >> 24) & 0xFF;
                 int bestR = pixel & 0xFF0000;
                 int bestG = pixel & 0xFF00;
                 int bestB = pixel & 0xFF;
@@ -556,7 +556,7 @@ internal class SlidingWindowFilter
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                     readPos += stride;
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -579,7 +579,7 @@ internal class SlidingWindowFilter
                 }
                 for (int k = 0; k < height; k++)
                 {
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     targetPos += target.Width;
                 }
             }
@@ -604,15 +604,15 @@ internal class SlidingWindowFilter
         int height = source.Height;
         int sourceStride = source.Width;
         int targetStride = target.Width;
-        // Both sizes are still 0 only if Configure never accepted values. The window then spans
-        // the whole image, while both radii stay 0.
+        // Both sizes are still 0 only if Configure never accepted values. The window then covers
+        // just the centre pixel, matching radii of 0.
         if (windowWidth == 0)
         {
-            windowWidth = source.Width;
+            windowWidth = 2 * horizontalRadius + 1;
         }
         if (windowHeight == 0)
         {
-            windowHeight = source.Height;
+            windowHeight = 2 * verticalRadius + 1;
         }
         int newA = 0;
         int newR = 0;
@@ -643,7 +643,7 @@ internal class SlidingWindowFilter
                 // The first pixel of each row is read before the loops, so sourcePos already
                 // points at the second pixel when they start.
                 int pixel = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                int bestA = (int)(Convert.ToUInt32(pixel) >> 24);
+                int bestA = (pixel >> 24) & 0xFF;
                 int bestR = pixel & 0xFF0000;
                 int bestG = pixel & 0xFF00;
                 int bestB = pixel & 0xFF;
@@ -657,7 +657,7 @@ internal class SlidingWindowFilter
                 for (int k = 1; k <= horizontalRadius; k++)
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -689,9 +689,9 @@ internal class SlidingWindowFilter
 
                 // The pixel is written only if all four values are at most 255. Otherwise this
                 // target pixel is left as it was, but targetPos still moves on.
-                if (bestA <= 255 && bestR <= 255 && bestG <= 255 && bestB <= 255)
+                if (bestA <= 255 && (bestR >> 16) <= 255 && (bestG >> 8) <= 255 && bestB <= 255)
                 {
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb(bestA, bestR, bestG, bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb(bestA, bestR >> 16, bestG >> 8, bestB));
                 }
                 targetPos++;
 
@@ -705,7 +705,7 @@ internal class SlidingWindowFilter
                     // Reloads the stored best because the local value may have been replaced by
                     // the previous channel's candidate.
                     bestA = alphas[bestAIndex];
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     alphas[index] = newA;
                     if (IsPreferred(newA, bestA, useMaximum))
                     {
@@ -736,14 +736,14 @@ internal class SlidingWindowFilter
                         bestB = newB;
                         bestBIndex = index;
                     }
-                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                 }
 
                 // Full window sliding over the row.
                 for (int k = horizontalRadius + 1; k <= width - 1 - horizontalRadius; k++)
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(source, (long)sourcePos++));
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -854,7 +854,7 @@ internal class SlidingWindowFilter
                         }
                     }
 
-                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     // Wraps so that the next pixel overwrites the next-oldest slot. For example,
                     // with windowWidth 5 the slots go 3, 4, 0, 1.
                     slot = (slot + 1) % windowWidth;
@@ -897,7 +897,7 @@ internal class SlidingWindowFilter
                         int scanIndex = start;
                         ScanRing(remaining, ref newB, ref blues, ref scanIndex, ref bestB, ref bestBIndex, windowWidth);
                     }
-                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos++, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     // Advances past the dropped slot so that the next step drops the next-oldest
                     // pixel.
                     slot = (slot + 1) % windowWidth;
@@ -932,7 +932,7 @@ internal class SlidingWindowFilter
                 int bestBIndex = 0;
                 int pixel = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                 readPos += targetStride;
-                int bestA = (int)(Convert.ToUInt32(pixel) >> 24);
+                int bestA = (pixel >> 24) & 0xFF;
                 int bestR = pixel & 0xFF0000;
                 int bestG = pixel & 0xFF00;
                 int bestB = pixel & 0xFF;
@@ -946,7 +946,7 @@ internal class SlidingWindowFilter
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                     readPos += targetStride;
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -978,9 +978,9 @@ internal class SlidingWindowFilter
 
                 // Same guard as in the row pass: when it fails this target pixel keeps its
                 // row-pass value, but targetPos still advances.
-                if (bestA <= 255 && bestR <= 255 && bestG <= 255 && bestB <= 255)
+                if (bestA <= 255 && (bestR >> 16) <= 255 && (bestG >> 8) <= 255 && bestB <= 255)
                 {
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb(bestA, bestR, bestG, bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb(bestA, bestR >> 16, bestG >> 8, bestB));
                 }
                 targetPos += target.Width;
 
@@ -991,7 +991,7 @@ internal class SlidingWindowFilter
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                     readPos += targetStride;
                     bestA = alphas[bestAIndex];
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     alphas[index] = newA;
                     if (IsPreferred(newA, bestA, useMaximum))
                     {
@@ -1022,7 +1022,7 @@ internal class SlidingWindowFilter
                         bestB = newB;
                         bestBIndex = index;
                     }
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     targetPos += targetStride;
                 }
 
@@ -1031,7 +1031,7 @@ internal class SlidingWindowFilter
                 {
                     int next = ColorConverter2.kdi(ColorConverter2.kdi(target, (long)readPos));
                     readPos += targetStride;
-                    newA = (int)(Convert.ToUInt32(next) >> 24);
+                    newA = (next >> 24) & 0xFF;
                     newR = next & 0xFF0000;
                     newG = next & 0xFF00;
                     newB = next & 0xFF;
@@ -1140,7 +1140,7 @@ internal class SlidingWindowFilter
                         }
                     }
 
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     targetPos += targetStride;
                     // Wraps around the ring so that the next read replaces the next-oldest pixel.
                     slot = (slot + 1) % windowHeight;
@@ -1180,7 +1180,7 @@ internal class SlidingWindowFilter
                         int scanIndex = start;
                         ScanRing(remaining, ref newB, ref blues, ref scanIndex, ref bestB, ref bestBIndex, windowHeight);
                     }
-                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)bestR, (int)(byte)bestG, (int)(byte)bestB));
+                    ColorConverter2.kdi(ref target, (long)targetPos, Color.FromArgb((int)(byte)bestA, (int)(byte)(bestR >> 16), (int)(byte)(bestG >> 8), (int)(byte)bestB));
                     targetPos += targetStride;
                     slot = (slot + 1) % windowHeight;
                     remaining--;
