@@ -52,15 +52,15 @@ internal class SlidingWindowFilter
         int sourceStride = source.Width;
         int targetStride = target.Width;
 
-        // A zero size means Initialize never accepted radii. The window then falls back to the
-        // whole image dimension.
+        // A zero size means Initialize never accepted radii. The window then matches the zero
+        // radii and spans a single pixel.
         if (windowWidth == 0)
         {
-            windowWidth = source.Width;
+            windowWidth = 2 * radiusX + 1;
         }
         if (windowHeight == 0)
         {
-            windowHeight = source.Height;
+            windowHeight = 2 * radiusY + 1;
         }
 
         int[] current = new int[ChannelCount];
