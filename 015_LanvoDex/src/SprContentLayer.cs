@@ -129,13 +129,19 @@ internal class SprContentLayer : SprLayoutBlock
 							continue;
 						}
 						string text = fragment.GetText().Trim(new char[] { ' ' });
-						// Only the neighbour is cleared, and only when its trimmed text occurs
-						// inside this fragment's trimmed text. With "abc" and "bc" in the same
-						// font overlapping, "bc" is emptied and "abc" is kept. A fragment already
-						// cleared still takes part, because its text was read before the loop.
+						// The neighbour is cleared when its trimmed text occurs inside this
+						// fragment's trimmed text, and this fragment is cleared when the reverse
+						// holds. With "abc" and "bc" in the same font overlapping, "bc" is emptied
+						// and "abc" is kept. A fragment already cleared still takes part, because
+						// its text was read before the loop.
 						if (text.IndexOf(other.GetText().Trim(new char[] { ' ' })) != -1)
 						{
 							other.ClearText();
+						}
+						else if (other.GetText().Trim(new char[] { ' ' }).IndexOf(text) != -1)
+						{
+							fragment.ClearText();
+							break;
 						}
 					}
 				}
