@@ -44,22 +44,25 @@ internal abstract class StringTableRecord : RecordBase
 			this.count = reader.ReadInt32();
 		}
 		this.extraSize = BinaryHelper.hmg(reader);
-		int length;
-		if (this.isExtended)
+		for (int i = 0; i < this.count; i++)
 		{
-			length = reader.ReadUInt16();
+			int length;
+			if (this.isExtended)
+			{
+				length = reader.ReadUInt16();
+			}
+			else
+			{
+				length = reader.ReadByte();
+			}
+			this.lengths.Add(length);
+			// Extended strings take two bytes per character, so a length of 5 reads 10 bytes.
+			int byteCount = this.isExtended ? 2 * length : length;
+			byte[] item = reader.ReadBytes(byteCount);
+			this.rawData.Add(item);
+			// Extra data is sized by the header value, not by the string length.
+			this.extraData.Add(this.ReadExtra(reader, this.extraSize));
 		}
-		else
-		{
-			length = reader.ReadByte();
-		}
-		this.lengths.Add(length);
-		// Extended strings take two bytes per character, so a length of 5 reads 10 bytes.
-		int byteCount = this.isExtended ? 2 * length : length;
-		byte[] item = reader.ReadBytes(byteCount);
-		this.rawData.Add(item);
-		// Extra data is sized by the header value, not by the string length.
-		this.extraData.Add(this.ReadExtra(reader, this.extraSize));
 	}
 
 	protected override void __n5cf4e26bd3d87da5e03f80a4(BinaryWriter writer)
@@ -77,15 +80,16 @@ internal abstract class StringTableRecord : RecordBase
 		{
 			BinaryHelper.hme(writer, this.count);
 		}
+		BinaryHelper.hme(writer, this.extraSize);
 		for (int i = 0; i < this.lengths.Count; i++)
 		{
 			if (!this.isExtended)
 			{
-				writer.Write((byte)this.count);
+				writer.Write((byte)(int)this.lengths[i]);
 			}
 			else
 			{
-				BinaryHelper.hme(writer, this.count);
+				BinaryHelper.hme(writer, (int)this.lengths[i]);
 			}
 		}
 		foreach (byte[] array in this.rawData)
