@@ -64,12 +64,10 @@ partial class StyleResolver : IDisposable
         using (var context = new MatchContext(element, this, document)) {
             DomElement related = null;
             var style = default(ElementStyle);
-            // On a miss, the style is built from a related element's values: the next sibling if
-            // present, else the parent element. This recurses until an element has neither.
+            // On a miss, the style is built from the parent element's values. This recurses until
+            // an element has no parent element.
             if (!ruleIndex.ContainsRule(context)) {
-                if (element.NextElementSibling() != null) {
-                    related = element.NextElementSibling();
-                } else if (element.GetParentNode() != null && element.GetParentNode().GetNodeType() == LanvoDex.General.Paper.Dom.NodeType.Element) {
+                if (element.GetParentNode() != null && element.GetParentNode().GetNodeType() == LanvoDex.General.Paper.Dom.NodeType.Element) {
                     related = (element.GetParentNode() as DomElement);
                 }
                 var styles = this.CollectStyles(context);
@@ -99,27 +97,28 @@ partial class StyleResolver : IDisposable
     /// </summary>
     public PageRule2 ResolvePageStyles(ReportDocument document) {
         var pageStyles = new CascadedStyleSet();
-        var context = new MatchContext(null, this, document);
-        var marginStyles = new Dictionary<LanvoDex.General.Paper.Css.Model.MarginBox, CascadedStyleSet>();
-        foreach (var directive in document.GetItems()) {
-            if (directive.GetDirectiveType() != LanvoDex.General.Paper.Css.Model.DirectiveType.Page) {
-                continue;
-            }
-            var page = (directive as PageDirective);
-            foreach (var selector in page.GetBody()) {
-                pageStyles.MergeFrom((selector.CompiledSelector() as ParentedNodeList).Flatten(), context);
-            }
-            foreach (var margin in page.GetRules()) {
-                if (!marginStyles.ContainsKey(margin.Box())) {
-                    marginStyles.Add(margin.Box(), new CascadedStyleSet());
+        using (var context = new MatchContext(null, this, document)) {
+            var marginStyles = new Dictionary<LanvoDex.General.Paper.Css.Model.MarginBox, CascadedStyleSet>();
+            foreach (var directive in document.GetItems()) {
+                if (directive.GetDirectiveType() != LanvoDex.General.Paper.Css.Model.DirectiveType.Page) {
+                    continue;
                 }
-                var boxStyles = marginStyles[margin.Box()];
-                foreach (var selector in margin.Rule()) {
-                    boxStyles.MergeFrom((selector.CompiledSelector() as ParentedNodeList).Flatten(), context);
+                var page = (directive as PageDirective);
+                foreach (var selector in page.GetBody()) {
+                    pageStyles.MergeFrom((selector.CompiledSelector() as ParentedNodeList).Flatten(), context);
+                }
+                foreach (var margin in page.GetRules()) {
+                    if (!marginStyles.ContainsKey(margin.Box())) {
+                        marginStyles.Add(margin.Box(), new CascadedStyleSet());
+                    }
+                    var boxStyles = marginStyles[margin.Box()];
+                    foreach (var selector in margin.Rule()) {
+                        boxStyles.MergeFrom((selector.CompiledSelector() as ParentedNodeList).Flatten(), context);
+                    }
                 }
             }
+            return new PageRule2(pageStyles, marginStyles);
         }
-        return new PageRule2(pageStyles, marginStyles);
     }
     /// <summary>
     /// Header rules are collected first and matching media rules are merged after them, so
