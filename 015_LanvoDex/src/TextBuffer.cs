@@ -39,12 +39,12 @@ using System.Collections.Generic;
 
 		public TextBuffer(string attributeName)
 		{
+			Text = "";
+			Initialize();
 			if (!Attributes().ContainsKey(attributeName))
 			{
 				Attributes().Add(attributeName, "");
 			}
-			Text = "";
-			Initialize();
 		}
 
 		public TextBuffer(TextBuffer source)
@@ -70,10 +70,10 @@ using System.Collections.Generic;
 		public virtual void ApplyAttributes(TextBuffer key, object[] values, int start, int end)
 		{
 			start = Math.Max(start, 0);
-			end = Math.Min(end, Text.Length);
+			end = Math.Min(end, Text.Length - 1);
 			// A range starting inside a run changes the neighbour's flag so that run stops before
 			// start.
-			if (Flags[start] == FlagPrev)
+			if (start > 0 && Flags[start] == FlagPrev)
 			{
 				if (Flags[start - 1] == FlagOn)
 				{
@@ -86,11 +86,11 @@ using System.Collections.Generic;
 			}
 			// The character after end is retagged so a run that continued into the range now
 			// starts or ends there.
-			if (Flags[end + 1] == FlagPrev)
+			if (end + 1 < Flags.Length && Flags[end + 1] == FlagPrev)
 			{
 				Flags[end + 1] = FlagOff;
 			}
-			else if (Flags[end + 1] == FlagOn)
+			else if (end + 1 < Flags.Length && Flags[end + 1] == FlagOn)
 			{
 				Flags[end + 1] = FlagNext;
 			}
@@ -99,8 +99,8 @@ using System.Collections.Generic;
 				Flags[index] = FlagOff;
 				// If values is shorter than the range, its last value repeats. With 2 values over
 				// indices 0..4, indices 1 to 4 all take values[1].
-				int valueIndex = Math.Min(index, values.Length - 1);
-				((IDictionary)Segments[index]).Add(key, values[valueIndex]);
+				int valueIndex = Math.Min(index - start, values.Length - 1);
+				((IDictionary)Segments[index])[key] = values[valueIndex];
 			}
 		}
 
@@ -192,7 +192,7 @@ using System.Collections.Generic;
 
 		public virtual int LastIndexOfText(TextBuffer key)
 		{
-			int index = CursorIndex - 1;
+			int index = CursorIndex;
 			object value = CurrentSegment()[key];
 			// The ArrayList indexer throws ArgumentOutOfRangeException at the front of the list.
 			// Catching it ends the scan at the last index reached.
@@ -273,17 +273,17 @@ using System.Collections.Generic;
 			{
 				chars[index] = current;
 				Flags[index] = FlagOff;
-				Segments[index] = new Hashtable(source.CurrentSegment());
-				current = source.NextChar();
+				Segments.Add(new Hashtable(source.CurrentSegment()));
+				current = source.CharAt(source.Position() + 1);
 			}
 			Text = new string(chars);
 		}
 
 		public virtual char FirstChar()
 		{
-			if (Attributes().Count > 0)
+			if (CharsByIndex.Count > 0)
 			{
-				return (char)Attributes()[0];
+				return (char)CharsByIndex[0];
 			}
 			return '\0';
 		}
