@@ -30,13 +30,13 @@ internal class TextCursor : ITextCollection
 
     public TextCursor(string A_0)
     {
+        this.Text  = "";
+        this.Initialize();
+
         if (!GetProperties().ContainsKey(A_0))
         {
             GetProperties().Add(A_0, "");
         }
-
-        this.Text  = "";
-        this.Initialize();
     }
 
     public TextCursor(TextCursor A_0)
@@ -60,11 +60,11 @@ internal class TextCursor : ITextCollection
     public virtual void
         ApplyScopes(TextCursor A_0, object[] A_1, int A_2, int A_3)
     {
-        // The start is clamped to zero and the end to the text length before any index is used.
+        // The start is clamped to zero and the end to the last text index before any index is used.
         A_2 = System.Math.Max(A_2, 0);
-        A_3 = System.Math.Min(A_3, Text.Length);
+        A_3 = System.Math.Min(A_3, Text.Length - 1);
 
-        if (CharStates[A_2] == StateOpening)
+        if (A_2 > 0 && CharStates[A_2] == StateOpening)
         {
             if (CharStates[A_2 - 1] == StateSeen)
             {
@@ -76,24 +76,24 @@ internal class TextCursor : ITextCollection
             }
         }
 
-        if (CharStates[A_3 + 1] == StateOpening)
+        if (A_3 + 1 < CharStates.Length && CharStates[A_3 + 1] == StateOpening)
         {
             CharStates[A_3 + 1] = StateEmpty;
         }
-        else if (CharStates[A_3 + 1] == StateSeen)
+        else if (A_3 + 1 < CharStates.Length && CharStates[A_3 + 1] == StateSeen)
         {
             CharStates[A_3 + 1] = StateFree;
         }
 
         // The range is inclusive at both ends. Each character in it is reset to StateEmpty and
-        // maps A_0 to a value from A_1. The value index is capped at A_1's last element, so with
-        // two values and i = 5, A_1[1] is used. Hashtable.Add throws if A_0 is already a key in
-        // that character's table.
+        // maps A_0 to a value from A_1. The value index is the offset from A_2, capped at A_1's
+        // last element, so with two values and i = A_2 + 5, A_1[1] is used. A value already set
+        // for A_0 on that character is replaced.
         for (int i = A_2; i <= A_3; i++)
         {
             CharStates[i] = StateEmpty;
-            int num = System.Math.Min(i, A_1.Length - 1);
-            ((System.Collections.IDictionary) Scopes[i]).Add((object) A_0, A_1[num]);
+            int num = System.Math.Min(i - A_2, A_1.Length - 1);
+            ((System.Collections.IDictionary) Scopes[i])[(object) A_0] = A_1[num];
         }
     }
 
@@ -182,7 +182,7 @@ internal class TextCursor : ITextCollection
 
     public virtual int LastIndexOfScope(TextCursor A_0)
     {
-        int i = this.CursorIndex - 1;
+        int i = this.CursorIndex;
         object obj = this.CurrentScope()[A_0];
         try
         {
@@ -264,8 +264,8 @@ internal class TextCursor : ITextCollection
         {
             array[j] = c;
             CharStates[j] = StateEmpty;
-            Scopes[j] = new System.Collections.Hashtable(A_0.CurrentScope());
-            c = A_0.NextChar();
+            Scopes.Add(new System.Collections.Hashtable(A_0.CurrentScope()));
+            c = A_0.CharAt(A_0.Position() + 1);
         }
 
         Text = new string(array);
@@ -273,9 +273,9 @@ internal class TextCursor : ITextCollection
 
     public virtual char FirstChar()
     {
-        if (GetProperties().Count > 0)
+        if (CharMap.Count > 0)
         {
-            return (char)GetProperties()[0];
+            return (char)CharMap[0];
         }
 
         return '\0';
