@@ -32,9 +32,9 @@ internal partial class TextLayout : ElementGroup
 
 	internal bool IsAligned(TextElement A_0, TextElement A_1)
 	{
-		if (ElementColumns.SameOrientation(A_0.Orientation(), A_1.Orientation()))
+		if (!ElementColumns.SameOrientation(A_0.Orientation(), A_1.Orientation()))
 		{
-			return true;
+			return false;
 		}
 		return ElementColumns.OnSameLine(A_0.Bounds(), A_1.Bounds(), A_1.Orientation());
 	}
@@ -130,11 +130,17 @@ internal partial class TextLayout : ElementGroup
 							string l_11 = l_8.Label().Trim(' ');
 							// A neighbour whose trimmed label occurs inside this element's trimmed
 							// label is cleared, so text repeated inside an aligned fragment is
-							// kept only once. The element driving the loop is never cleared by its
-							// own pass, but a later element can clear it.
+							// kept only once. When instead this element's trimmed label occurs
+							// inside the neighbour's, this element is cleared and then removed
+							// below.
 							if (l_11.IndexOf(l_9.Label().Trim(' ')) != -1)
 							{
 								l_9.ClearText();
+							}
+							else if (l_9.Label().Trim(' ').IndexOf(l_11) != -1)
+							{
+								l_8.ClearText();
+								break;
 							}
 						}
 					}
