@@ -79,9 +79,13 @@ internal class TextLayout : IFloatProvider
                     Matrix matrix = new Matrix();
                     matrix.Translate(-origin.X, -origin.Y);
                     path.Transform(matrix);
+                    matrix.Dispose();
                 }
                 entry = new GlyphPathCache.GlyphEntry(path, bounds);
-                cache.__n5feceb66ffc86f38d952786c(glyph, entry);
+                if (cache != null)
+                {
+                    cache.__n5feceb66ffc86f38d952786c(glyph, entry);
+                }
             }
         }
         // Returns null when the cache had no entry and no box was built.
