@@ -18,7 +18,7 @@ internal class TextLayoutStack
 		while (items.Count > 0)
 		{
 			TextLayoutInfo brushData = (TextLayoutInfo)items.Pop();
-			if (brushData.Size() == size)
+			if (brushData.Size == size)
 			{
 				return brushData;
 			}
