@@ -97,10 +97,10 @@ internal class TextRotator
 		}
 
 		// The extra rotation is appended after the vertical turn and pivots on the center of the
-		// laid-out bounds.
+		// turned content.
 		if(textPart.Format().Rotation().Angle() != 0d)
 		{
-			A_0.Source().RotateAt((float)textPart.Format().Rotation().Angle(), new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f), MatrixOrder.Append);
+			A_0.Source().RotateAt((float)textPart.Format().Rotation().Angle(), new PointF(bounds.X + (IsVertialText() ? bounds.Height : bounds.Width) / 2f, bounds.Y + (IsVertialText() ? bounds.Width : bounds.Height) / 2f), MatrixOrder.Append);
 		}
 	}
 }
