@@ -174,7 +174,7 @@ internal class TextShapeRecord : RecordBase
 		A_0.ReadBytes(2);
 		// The length is a byte count of UTF-16 text, so an odd or negative value would misread the
 		// text or throw.
-		this.Text = Encoding.Unicode.GetString(A_0.ReadBytes((int)length));
+		this.Text = Encoding.Unicode.GetString(A_0.ReadBytes((int)length)).TrimEnd('\0');
 		// Properties are read only when a property record follows; otherwise Properties stays null
 		// and the chain ends here.
 		if (PropertyRecord.IsNext(A_0))
@@ -217,9 +217,9 @@ internal class TextShapeRecord : RecordBase
 			// matches the bytes written.
 			A_0.Write(current.Anchor);
 			BinaryHelper.WriteValue(A_0, current.ChildIndex);
-			BinaryHelper.WriteValue(A_0, current.GroupId);
-			BinaryHelper.WriteValue(A_0, current.ShapeId);
-			BinaryHelper.WriteValue(A_0, current.Flags);
+			BinaryHelper.WriteValue(A_0, unchecked((int)current.GroupId));
+			BinaryHelper.WriteValue(A_0, unchecked((int)current.ShapeId));
+			BinaryHelper.WriteValue(A_0, unchecked((int)current.Flags));
 			A_0.Write((byte)0);
 			BinaryHelper.WriteValue(A_0, length);
 			A_0.Write(new byte[2]);
