@@ -47,23 +47,34 @@ internal class TiffWriter : IDisposable
         // records which case applies.
         outputImage = ApplyBitmapCompression(image, compression);
 
+        // Dispose frees outputImage only when it was created here, never the bitmap the caller
+        // passed in.
+        ownsOutputImage = (outputImage != image);
+
         ImageCodecInfo info = CodecFinder.FindEncoder(ImageFormat.Tiff);
 
         saveParameters = GetSaveParamters(compression, multiFrame);
         outputImage.Save(outStream, info, saveParameters);
-
-        // Dispose frees outputImage only when it was created here, never the bitmap the caller
-        // passed in.
-        ownsOutputImage = (outputImage != image);
     }
 
     public void AddFrame(ImageWrapper image)
     {
-        System.Drawing.Bitmap frame = ApplyBitmapCompression(image.GetBitmap(), frameCompression);
-        // Reuses the parameter set from Save; slot 0 becomes the save flag here, so AddFrame and
-        // Flush expect Save to have been called with multiFrame true.
-        saveParameters.Param[0] = new EncoderParameter(saveParameters.Param[0].Encoder, (long)EncoderValue.FrameDimensionPage);
-        outputImage.SaveAdd(frame, saveParameters);
+        System.Drawing.Bitmap source = image.GetBitmap();
+        System.Drawing.Bitmap frame = ApplyBitmapCompression(source, frameCompression);
+        try
+        {
+            // Reuses the parameter set from Save; slot 0 becomes the save flag here, so AddFrame and
+            // Flush expect Save to have been called with multiFrame true.
+            saveParameters.Param[0] = new EncoderParameter(saveParameters.Param[0].Encoder, (long)EncoderValue.FrameDimensionPage);
+            outputImage.SaveAdd(frame, saveParameters);
+        }
+        finally
+        {
+            if (frame != source)
+            {
+                frame.Dispose();
+            }
+        }
     }
 
     public void Flush()
