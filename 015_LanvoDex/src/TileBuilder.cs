@@ -231,7 +231,9 @@ internal class TileBuilder {
                 if (includeOthers) {
                     result.Add(other);
                 }
-                result.Add(key);
+                if (!result.Contains(key)) {
+                    result.Add(key);
+                }
             }
         }
         return result;
