@@ -37,8 +37,8 @@ internal class ImageRenderer
 
     /// <summary>
     /// The loop copies the image pixels into pixels, but every lit branch below overwrites each
-    /// entry with a computed alpha and the same rgb. The array is a local and is not written back
-    /// to the bitmap here.
+    /// entry with a computed alpha and the same rgb. The array is written back to the image
+    /// before the method returns.
     /// </summary>
     public void Render(Bitmap image)
     {
@@ -148,6 +148,7 @@ internal class ImageRenderer
                 index = (index + rowPadding);
             }
             // Each path returns early, so only one of the three shading paths runs for any source.
+            WritePixels(image, pixels, width, height);
             return;
         }
         if (!(this.source is ShadedSource))
@@ -189,6 +190,7 @@ internal class ImageRenderer
                 }
                 index = (index + rowPadding);
             }
+            WritePixels(image, pixels, width, height);
             return;
         }
         ShadedSource shaded = ((ShadedSource)(this.source));
@@ -235,6 +237,18 @@ internal class ImageRenderer
                             | rgb);
             }
             index = (index + rowPadding);
+        }
+        WritePixels(image, pixels, width, height);
+    }
+
+    private static void WritePixels(Bitmap image, int[] pixels, int width, int height)
+    {
+        for (int y = 0; (y < height); y = (y + 1))
+        {
+            for (int x = 0; (x < width); x = (x + 1))
+            {
+                image.SetPixel(x, y, Color.FromArgb(pixels[((y * width) + x)]));
+            }
         }
     }
 }
