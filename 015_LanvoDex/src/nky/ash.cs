@@ -73,6 +73,7 @@ namespace nky
             ArrayList coli = new ArrayList();
             sprᣗ rulAttributeManager = new sprᣗ();
             ArrayList coli2 = new ArrayList();
+            ArrayList added = new ArrayList();
             bool lem = sprⅻ.ᜀ();
             // The global flag is forced on for the whole build and its earlier value is put back
             // at the end, so callers see it unchanged. An exception in between would leave it on.
@@ -136,6 +137,11 @@ namespace nky
                                 if (text.IndexOf(value) != -1)
                                 {
                                     paragraph3.sia();
+                                    if (added.Contains(paragraph3))
+                                    {
+                                        hhb.ᜅ(paragraph3);
+                                        added.Remove(paragraph3);
+                                    }
                                 }
                             }
                         }
@@ -148,6 +154,10 @@ namespace nky
                 if (paragraph2.ᜌ() == "")
                 {
                     hhb.ᜅ(paragraph2);
+                }
+                else
+                {
+                    added.Add(paragraph2);
                 }
             }
             sprⅻ.ᜀ(lem);
