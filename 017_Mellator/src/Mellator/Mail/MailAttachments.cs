@@ -40,7 +40,7 @@ namespace Mellator.Mail
                     string path = Path.GetDirectoryName(a);
                     foreach (string fileName in Directory.GetFiles(path, Path.GetFileName(a)))
                     {
-                        FileInfo fileInfo = new FileInfo(Path.Combine(path, fileName));
+                        FileInfo fileInfo = new FileInfo(fileName);
                         this.Add(new MailAttachment() { File = fileInfo });
                     }
                 }
