@@ -10,7 +10,7 @@ namespace Mellator.Mail
     [Guid("E0C83DFB-B115-46B6-BC31-BFDCD15837C5")]
     [ProgId("Mellator.Mail")]
     [ComVisible(true)]
-    class MailClient
+    public class MailClient
     {
        private GenericMailClient _MailClient;
         public string LastErrorMessage { get; private set; }
