@@ -682,8 +682,9 @@ namespace Mellator.Mail {
         ParseCommandLine(args, currentDirectoryInfo, jv, errors, ref lastAttachment, ref lastMailAddress, ref lastBodyPart, ref lastParameterFile);
 
         // Parameter files named inside parameter files are appended to this list while it is being
-        // iterated, which makes the enumeration throw.
-        foreach (var pf in jv.ParameterFile) {
+        // iterated, and are read in turn.
+        for (int pfIndex = 0; pfIndex < jv.ParameterFile.Count; pfIndex++) {
+          var pf = jv.ParameterFile[pfIndex];
           ReadParameterFile(new FileInfo(pf.FileName), jv, errors, ref lastAttachment, ref lastMailAddress, ref lastBodyPart, ref lastParameterFile);
         }
 
