@@ -59,7 +59,7 @@ namespace Mellator.Mail
         {
             foreach (KeyValuePair<string, MailAddress> p in MailRecipients.Parse(list))
             {
-                this.Add(p.Key, p.Value);
+                this.Add(p.Value);
             }
         }
 
