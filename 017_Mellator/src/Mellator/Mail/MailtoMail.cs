@@ -20,11 +20,16 @@ namespace Mellator.Mail {
                 body = this.Body.Text;
             }
 
-            string url = @"mailto:" + recipient + "?Subject=" + subject + "&Body=" + body;
+            string url = @"mailto:" + recipient + "?Subject=" + EscapeField(subject) + "&Body=" + EscapeField(body);
             // Only the first attachment's full path is added.
             if (this.Attachments.Count > 0) url = url + "&Attachment=" + this.Attachments.ElementAt(0).Value.File.FullName;
             // Starting a mailto URL hands it to whatever program is registered for that scheme.
             System.Diagnostics.Process.Start(url);
+        }
+
+        // "&", "?", "#" and line breaks would end the field or the link, so they are percent-encoded.
+        static string EscapeField(string text) {
+            return (text ?? string.Empty).Replace("&", "%26").Replace("?", "%3F").Replace("#", "%23").Replace("\r", "%0D").Replace("\n", "%0A");
         }
     }
 }
