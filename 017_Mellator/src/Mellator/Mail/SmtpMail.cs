@@ -18,6 +18,9 @@ namespace Mellator.Mail
 
 
             ExtendedMailMessage message = new ExtendedMailMessage();
+            SmtpClient smtpClient = null;
+            try
+            {
 
             // Sender and recipient checks throw before any connection is made.
             if (this.From == null || string.IsNullOrWhiteSpace(this.From.Address))
@@ -83,7 +86,7 @@ namespace Mellator.Mail
                 attacher.ContentDisposition.Inline = false;
                 message.Attachments.Add(attacher);
             }
-            SmtpClient smtpClient = new SmtpClient(this.Server);
+            smtpClient = new SmtpClient(this.Server);
             smtpClient.EnableSsl = this.UseSsl;
 
             if (this.Port <= 0)
@@ -119,8 +122,13 @@ namespace Mellator.Mail
                         Thread.Sleep((int)(this.RetryIntervals[retries - 1] * 1000));
                 }
             } while (!success && retries <= RetryIntervals.Length);
-            // Disposing before the throw releases the attachment files held open by the message.
-            message.Dispose();
+            }
+            finally
+            {
+                // Disposing before the throw releases the attachment files held open by the message.
+                if (smtpClient != null) smtpClient.Dispose();
+                message.Dispose();
+            }
 
             if (!success)
                 throw new Exception("Email was not sent." + (string.IsNullOrEmpty(error) ? "" : Environment.NewLine + error));
