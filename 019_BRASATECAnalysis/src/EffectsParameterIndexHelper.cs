@@ -194,7 +194,10 @@ namespace BRASATEC.Analysis
                         iIdx = aiAttIndices[iAtt];
                         break;
                     case AttributeCodingMethod.QSPLINE:
-                        iIdx = aiAttIndices[iAtt] + iLev;
+                        if (iLev < (this.model.GetAttributeLevelCount(iAtt) - 1))
+                        {
+                            iIdx = aiAttIndices[iAtt] + iLev;
+                        }
                         break;
                     case AttributeCodingMethod.EXCLUDED:
                         // nothing to do.  iIdx is a lost cause for the excluded main effects.
@@ -236,7 +239,8 @@ namespace BRASATEC.Analysis
             }
 
             // if another start index calculation was requested...
-            if (aaiInteractionEffects[iBeginning1, iBeginning2] == PARAM_INDEX_UNINITIALIZED)
+            if (aaiInteractionEffects[iBeginning1, iBeginning2] == PARAM_INDEX_UNINITIALIZED ||
+                (aiParameterCount[iAtt1] == 1 && aiParameterCount[iAtt2] == 1))
             {
                 int iIdx = -1;
                 // Interaction blocks follow all main effects in attribute-pair order: (0,1), (0,2)
