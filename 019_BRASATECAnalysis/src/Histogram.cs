@@ -142,9 +142,9 @@ namespace BRASATEC.Analysis
 
         public static Bin[] ComputeFixedWidthBins(double min, double max, double width)
         {
-            // For example, min 0, max 25 and width 10 give 3 bins. Equal min and max give 0, hence
+            // For example, min 0, max 25 and width 10 give 3 bins. Equal min and max can give 0, hence
             // the guard below.
-            int binCount = Convert.ToInt32(Math.Ceiling((max - min) / width));
+            int binCount = Convert.ToInt32(Math.Round((max.Ceiling(width) - min.Floor(width)) / width));
 
             // Special case. If the bincount ended up as zero, create a one.
             if (binCount == 0)
