@@ -28,6 +28,7 @@ namespace BRASATEC.Analysis
         /// </summary>
         public static RandomCSVDrawUtilityProvider Open(string strFile, CultureInfo locale, IProgressMeter progress)
         {
+            RandomCSVDrawUtilityProvider provider = null;
             try
             {
                 TraceTimer timer = new TraceTimer(String.Format("Open {0}", strFile));
@@ -38,7 +39,7 @@ namespace BRASATEC.Analysis
                     progress.Begin();
                 }
 
-                RandomCSVDrawUtilityProvider provider = new RandomCSVDrawUtilityProvider();
+                provider = new RandomCSVDrawUtilityProvider();
                 provider.DataFile = strFile;
                 // This creates an empty temp file, which Dispose deletes.
                 provider.strMMFFile = Path.GetTempFileName();
@@ -116,8 +117,11 @@ namespace BRASATEC.Analysis
 
                             if (progress != null && progress.CheckForCancel())
                             {
-                                // Returns null. The temp file of the abandoned provider is only
-                                // deleted when its finalizer runs.
+                                // Returns null after closing the writer, deleting the temp file
+                                // and ending the progress.
+                                writer.Close();
+                                provider.Dispose();
+                                progress.End();
                                 return null;
                             }
                         }
@@ -141,10 +145,14 @@ namespace BRASATEC.Analysis
             }
             catch (IOException e)
             {
+                if (provider != null) provider.Dispose();
+                if (progress != null) progress.End();
                 throw new IOException(String.Format("The file '{0}' could not be opened.  It may be open in another application.", strFile), e);
             }
             catch (Exception e)
             {
+                if (provider != null) provider.Dispose();
+                if (progress != null) progress.End();
                 throw new Exception(String.Format("An error occurred reading the utility file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", e.Message));
             }
         }
