@@ -148,7 +148,12 @@ namespace BRASATEC.Analysis
 						}
 
 						// create a read-only memory mapped file from the temporary file, using a unique map name and the file's full length.
-						this.mmf = MemoryMappedFile.CreateFromFile(strFileName, FileMode.Open, UniqueIdentifier.Generate(), new FileInfo(strFileName).Length, MemoryMappedFileAccess.Read);
+						// an empty file cannot be mapped; with no respondents the map is not needed.
+						long iFileLength = new FileInfo(strFileName).Length;
+						if (iFileLength > 0)
+						{
+							this.mmf = MemoryMappedFile.CreateFromFile(strFileName, FileMode.Open, UniqueIdentifier.Generate(), iFileLength, MemoryMappedFileAccess.Read);
+						}
 					}
 				}
 			};
