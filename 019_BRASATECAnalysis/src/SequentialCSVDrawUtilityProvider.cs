@@ -36,6 +36,7 @@ namespace BRASATEC.Analysis
 
         public static SequentialCSVDrawUtilityProvider Open(string strFile, CultureInfo locale, IProgressMeter progress)
         {
+            SequentialCSVDrawUtilityProvider provider = null;
             try
             {
                 TraceTimer timer = new TraceTimer(String.Format("Open {0}", strFile));
@@ -46,7 +47,7 @@ namespace BRASATEC.Analysis
                     progress.Begin();
                 }
 
-                SequentialCSVDrawUtilityProvider provider = new SequentialCSVDrawUtilityProvider();
+                provider = new SequentialCSVDrawUtilityProvider();
                 provider.DataFile = strFile;
                 provider.strMMFFile = Path.GetTempFileName();
                 Trace.WriteLine(String.Format("SequentialCSVDrawUtilityProvider created temp file {0}", provider.strMMFFile));
@@ -120,8 +121,10 @@ namespace BRASATEC.Analysis
 
                             if (progress != null && progress.CheckForCancel())
                             {
-                                // Returns null. The temp file of the abandoned provider is only
-                                // deleted when its finalizer runs.
+                                // Returns null. The temp file of the abandoned provider is deleted here.
+                                writer.Close();
+                                provider.Dispose();
+                                progress.End();
                                 return null;
                             }
                         }
@@ -145,10 +148,14 @@ namespace BRASATEC.Analysis
             }
             catch (IOException e)
             {
+                if (provider != null) provider.Dispose();
+                if (progress != null) progress.End();
                 throw new IOException(String.Format("The file '{0}' could not be opened.  It may be open in another application.", strFile), e);
             }
             catch (Exception e)
             {
+                if (provider != null) provider.Dispose();
+                if (progress != null) progress.End();
                 throw new Exception(String.Format("An error occurred reading the utility file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", e.Message));
             }
         }
