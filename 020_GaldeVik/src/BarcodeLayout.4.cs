@@ -47,13 +47,14 @@ internal partial class BarcodeLayout
             }
             ArrayList candidates = new ArrayList();
             LayoutInfo layoutInfo;
-            sprᤨ grouped = BuildBarLayout(edge, image, true, out layoutInfo);
+            LayoutInfo groupedInfo;
+            sprᤨ grouped = BuildBarLayout(edge, image, true, out groupedInfo);
             if (grouped != null)
             {
                 candidates.Add(grouped);
             }
-            // layoutInfo is overwritten here, so both candidates carry the layout from the
-            // ungrouped build.
+            // Each build keeps its own layout, so each candidate carries the layout from the
+            // build that produced it.
             sprᤨ single = BuildBarLayout(edge, image, false, out layoutInfo);
             if (single != null)
             {
@@ -82,7 +83,7 @@ internal partial class BarcodeLayout
                 // candidates.
                 try
                 {
-                    inputs.Add(new EncodingInput(candidate, edge.GetSide(), layoutInfo));
+                    inputs.Add(new EncodingInput(candidate, edge.GetSide(), candidate == grouped ? groupedInfo : layoutInfo));
                 }
                 catch
                 {
