@@ -96,7 +96,7 @@ partial class BarcodeLayout {
         // remainder.
         if (lag > 0 && (int) Math.Round(shift) == 1) {
           row++;
-          shift = 1 - shift;
+          shift = shift - 1;
         }
         colors.RemoveAt(colors.Count - 1);
       } else {
@@ -119,10 +119,10 @@ partial class BarcodeLayout {
           else if (i < modules.Count - 1) {
             if (fraction < 0.5) {
               modules.Set(i, whole > 0 ? whole : 1);
-              modules.Set(i + 1, modules.Get(i + 1) + fraction);
+              modules.Set(i + 1, modules.Get(i + 1) + fraction * CellWidth);
             } else {
               modules.Set(i, whole + 1);
-              modules.Set(i + 1, modules.Get(i + 1) - (1 - fraction));
+              modules.Set(i + 1, modules.Get(i + 1) - (1 - fraction) * CellWidth);
             }
           } else {
             modules.Set(i, whole > 0 ? whole : 1);
