@@ -43,11 +43,12 @@ internal partial class BarcodeLayout
 		}
 
 		float typical = deviations.GetMode();
-		for (int i = 0; i < deviations.Count; i++)
+		for (int i = 0, d = 0; i < edges.Count; i++)
 		{
-			// Index i here matches edge i only because a deviation is added for ready edges alone;
-			// edges skipped above are misaligned.
-			edges.GetEdge(i).SetReady(Math.Abs(deviations.GetAt(i) - typical) <= 0.01);
+			// A deviation was added for ready edges alone, so d advances only on ready edges.
+			if (!edges.GetEdge(i).GetReady())
+				continue;
+			edges.GetEdge(i).SetReady(Math.Abs(deviations.GetAt(d++) - typical) <= 0.01);
 		}
 
 		bool found = false;
@@ -105,7 +106,10 @@ internal partial class BarcodeLayout
 					edges.GetEdge(j).SetNumber(groupCount);
 					edges.GetEdge(k).SetNumber(groupCount);
 					groupCount++;
+					break;
 				}
+				if (edges.GetEdge(i).GetNumber() != -1)
+					break;
 			}
 		}
 
