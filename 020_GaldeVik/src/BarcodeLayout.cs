@@ -137,9 +137,20 @@ internal partial class BarcodeLayout
             }
             position += step;
         }
-        // Reaching the limit without a change returns (0, 0), which callers cannot tell apart from
-        // a real result at the origin.
-        return default(Point);
+        // Reaching the limit without a change returns the last pixel inside the image in the
+        // stepped direction.
+        switch (corner)
+        {
+            case Corner.Slot0:
+                return new Point (image.GetBounds ().Left, start.Y);
+            case Corner.Slot1:
+                return new Point (start.X, image.GetBounds ().Top);
+            case Corner.Slot2:
+                return new Point (image.GetBounds ().Right - 1, start.Y);
+            case Corner.Slot3:
+                return new Point (start.X, image.GetBounds ().Bottom - 1);
+        }
+        return start;
     }
 
     /// <summary>
