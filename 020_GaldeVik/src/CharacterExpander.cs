@@ -8,9 +8,13 @@ internal class CharacterExpander : BaseHandler
         int start = result.Length;
         while (count > 1)
         {
-            // Each 11-bit value holds two characters as first*45+second, so 45*45 is the highest
-            // value that decodes.
+            // Each 11-bit value holds two characters as first*45+second, so 45*45 - 1 is the
+            // highest value that decodes.
             int pair = reader.ReadBits(11);
+            if (pair >= 45 * 45)
+            {
+                throw new System.FormatException();
+            }
             result.Append(DigitTable.AlphanumericChars[pair / 45]);
             result.Append(DigitTable.AlphanumericChars[pair % 45]);
             count -= 2;
