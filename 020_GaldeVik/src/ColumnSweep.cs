@@ -24,8 +24,8 @@ internal class ColumnSweep : SegmentMerger, IEdgeEnumerator
             shapes.Add(new ShapeElement(0, num, image.Bounds().Width, num, image, (ScanOptions2)new EntryMerger(ObjectTable), this));
             num += step;
         }
-        // The index starts at the first line, so the first MoveNext skips it.
-        index = 0;
+        // The index starts before the first line, so the first MoveNext reaches it.
+        index = -1;
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
@@ -61,6 +61,6 @@ internal class ColumnSweep : SegmentMerger, IEdgeEnumerator
 
     public void Reset()
     {
-        index = 0;
+        index = -1;
     }
 }
