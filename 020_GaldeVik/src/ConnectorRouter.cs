@@ -347,7 +347,7 @@ internal class ConnectorRouter : AsyncOperation
 				{
 					items.SetItem(i, (BarcodeItem)null);
 					items.GetItem(j).MarkMutated();
-					items.GetItem(j).AccumulateSqrt(otherLength);
+					items.GetItem(j).AccumulateSqrt(currentLength);
 				}
 			}
 		}
