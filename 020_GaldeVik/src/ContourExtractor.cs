@@ -30,7 +30,7 @@ internal class ContourExtractor
 
 		internal SegmentCursor(Rectangle area, ShapeList2 items)
 		{
-			position = 0;
+			position = -1;
 			bounds = area;
 			if (items != null)
 			{
@@ -49,7 +49,7 @@ internal class ContourExtractor
 
 		public void Reset()
 		{
-			position = 0;
+			position = -1;
 		}
 
 		/// <summary>
@@ -145,7 +145,6 @@ internal class ContourExtractor
 			for (int m = 0; m < outlines.Length; m++)
 			{
 				ShapeList2 shapes = new ShapeList2();
-				shapes.Add(outlines[m]);
 				shapes.Add(outlines[m]);
 				// The X and width come from BottomRight and BottomLeft because FindShapes stores
 				// the region's left corner as BottomRight and its right corner as BottomLeft.
@@ -359,6 +358,9 @@ internal class ContourExtractor
 					int swap = x1;
 					x1 = x2;
 					x2 = swap;
+					swap = y1;
+					y1 = y2;
+					y2 = swap;
 				}
 				// The line values are padded with 255 (light) before and after, by the counts in
 				// the rasterized range.
