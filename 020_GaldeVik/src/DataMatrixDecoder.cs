@@ -61,23 +61,31 @@ internal partial class DataMatrixDecoder
         {
             graphics.Clear(Color.White);
             // The transform must be set before DrawImage, because it only affects later drawing.
-            // It rotates about the canvas origin.
+            // It rotates about the canvas centre.
+            graphics.TranslateTransform(size / 2f, size / 2f);
             graphics.RotateTransform(angle);
+            graphics.TranslateTransform(-size / 2f, -size / 2f);
             graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
             graphics.SmoothingMode = SmoothingMode.HighQuality;
             graphics.CompositingQuality = CompositingQuality.HighQuality;
             graphics.InterpolationMode = InterpolationMode.High;
             graphics.DrawImage(bitmap, size / 4, size / 4);
-            graphics.Dispose();
         }
         catch
         {
+            bitmap2.Dispose();
             return null;
+        }
+        finally
+        {
+            graphics.Dispose();
+            bitmap.Dispose();
         }
 
         // Binarize: dark pixels become 1
         int threshold = src.GetThreshold();
         DataMatrixImage binary = ImageTools.FromBitmap(bitmap2);
+        bitmap2.Dispose();
         for (int x = 0; x < binary.GetWidth(); x++)
         {
             for (int y = 0; y < binary.GetHeight(); y++)
