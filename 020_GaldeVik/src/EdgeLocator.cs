@@ -40,11 +40,10 @@ internal class EdgeLocator : object
 			for (int index = 0; index < runs.Count - 2; index++)
 			{
 				float halfModule = moduleSize / 2f;
-				// A run counts as one module when it is shorter than 1.5 modules; runs shorter
-				// than one module always pass.
-				bool found = runs.ᜀ(index) - moduleSize < halfModule
-					&& runs.ᜀ(index + 1) - moduleSize < halfModule
-					&& runs.ᜀ(index + 2) - moduleSize < halfModule;
+				// A run counts as one module when it lies within half a module of the module size.
+				bool found = Math.Abs(runs.ᜀ(index) - moduleSize) < halfModule
+					&& Math.Abs(runs.ᜀ(index + 1) - moduleSize) < halfModule
+					&& Math.Abs(runs.ᜀ(index + 2) - moduleSize) < halfModule;
 				// Neighbouring runs are checked only where they exist, so a triple at either end
 				// of the row needs no outer gap.
 				if (found && index > 0)
@@ -96,7 +95,7 @@ internal class EdgeLocator : object
 		runs[0] = 1;
 		while (index < 3 && step != 0)
 		{
-			bool inside = (step < 0) ? (y > 0) : (y < image.ᜈ());
+			bool inside = (step < 0) ? (y > 0) : (y < image.ᜈ() - 1);
 			if (!inside)
 			{
 				break;
