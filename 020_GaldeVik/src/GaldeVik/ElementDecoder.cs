@@ -147,7 +147,7 @@ namespace GaldeVik
                 }
             }
 
-            if (result == null && mode == 2)
+            if ((result == null || !result.IsValid) && mode == 2)
             {
                 int[] digits = new int[count];
                 for (int k = 0; k < 4; k++)
@@ -156,7 +156,7 @@ namespace GaldeVik
                     {
                         // Each key is unpacked back into one decimal digit per element, last
                         // element first. It is the reverse of BuildCandidate.
-                        digits[7 - i] = keys[k] % 10;
+                        digits[count - 1 - i] = keys[k] % 10;
                         keys[k] /= 10;
                     }
 
@@ -254,7 +254,7 @@ namespace GaldeVik
         private Candidate ShiftModule(int count, ref int[] widths, int[] digits, int deviation, int fromIndex, int toIndex)
         {
             int key = 0;
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < count; i++)
             {
                 widths[i] = digits[i];
             }
