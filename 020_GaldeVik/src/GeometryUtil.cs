@@ -32,7 +32,7 @@ internal class GeometryUtil
     private static bool SegmentsIntersect(Point start1, Point end1, Point start2, Point end2)
     {
         // Orders each segment so the smaller X, then the smaller Y, comes first. IsWithinBounds
-        // relies on this, treating start as min and end as max.
+        // takes the smaller and larger of each coordinate itself, as Y may still decrease.
         if (start1.X > end1.X)
             Swap(ref start1, ref end1);
         else if (start1.X == end1.X && start1.Y > end1.Y)
@@ -70,7 +70,8 @@ internal class GeometryUtil
 
     private static bool IsWithinBounds(Point min, Point max, Point point)
     {
-        return min.X <= point.X && max.X >= point.X && min.Y <= point.Y && max.Y >= point.Y;
+        return Math.Min(min.X, max.X) <= point.X && Math.Max(min.X, max.X) >= point.X
+            && Math.Min(min.Y, max.Y) <= point.Y && Math.Max(min.Y, max.Y) >= point.Y;
     }
 
     /// <summary>
@@ -112,6 +113,6 @@ internal class GeometryUtil
         double dxStart1 = start1.X - start2.X;
         cross1 = dx2 * dyEnd1 - dy2 * dxEnd1;
         cross2 = dx2 * dyStart1 - dy2 * dxStart1;
-        return !(cross1 * cross2 >= 0.0);
+        return cross1 * cross2 < 0.0 || (cross1 * cross2 == 0.0 && (cross1 != 0.0 || cross2 != 0.0));
     }
 }
