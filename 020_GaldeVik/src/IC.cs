@@ -115,7 +115,10 @@ internal class RegionMap
                 {
                     for (int dx = -1; dx <= 1; dx++)
                     {
-                        border[x + dx, y + dy] = 1;
+                        if ((x + dx >= 0) && (x + dx < grid.Width) && (y + dy >= 0) && (y + dy < grid.Height))
+                        {
+                            border[x + dx, y + dy] = 1;
+                        }
                     }
                 }
             }
