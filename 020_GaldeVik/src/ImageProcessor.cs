@@ -89,7 +89,8 @@ internal class ImageProcessor {
         index = 0;
         for (int row = 0; row < height; row++) {
             for (int col = 0; col < width; col++) {
-                float variance = scanner.ᜁ(col, row, windowRadius);
+                ScanSample sample = scanner.ᜀ(col, row, windowRadius);
+                float variance = sample.ᜀ / countData[index];
                 // Threshold = local mean + half the local standard deviation of the kept pixels
                 // around their means.
                 means[index] += (float)System.Math.Sqrt((double)variance) / 2f;
