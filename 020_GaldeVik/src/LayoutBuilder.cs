@@ -112,25 +112,22 @@ internal class LayoutBuilder : LayoutBase
                     return null;
                 }
 
-                // Even and odd paths are paired by index when merged, so differing counts cannot
-                // be interleaved.
-                if (evenPaths.Count != oddPaths.Count)
-                {
-                    return null;
-                }
-
+                // Every even path is combined with every odd path when merged.
                 PathList merged = new PathList();
                 for (int i = 0; i < evenPaths.Count; i++)
                 {
-                    sprᤸ path = new sprᤸ();
-                    // Merging alternates even and odd modules back into the original bar and space
-                    // order of the segment.
-                    for (int j = 0; j < segment.ᜄ() / 2; j++)
+                    for (int k = 0; k < oddPaths.Count; k++)
                     {
-                        path.Add(evenPaths.ᜀ(i).ᜀ(j));
-                        path.Add(oddPaths.ᜀ(i).ᜀ(j));
+                        sprᤸ path = new sprᤸ();
+                        // Merging alternates even and odd modules back into the original bar and space
+                        // order of the segment.
+                        for (int j = 0; j < segment.ᜄ() / 2; j++)
+                        {
+                            path.Add(evenPaths.ᜀ(i).ᜀ(j));
+                            path.Add(oddPaths.ᜀ(k).ᜀ(j));
+                        }
+                        merged.Add(path);
                     }
-                    merged.Add(path);
                 }
 
                 foreach (sprᤸ path in merged)
@@ -337,7 +334,7 @@ internal class LayoutBuilder : LayoutBase
         ElementList originals = rows.Clone();
         foreach (ScaledIntList item in rows)
         {
-            item.Items().Insert(item.Items().ᜄ() - 1 - 1, start.ᜃ());
+            item.Items().Insert(item.Items().ᜄ() - 1, start.ᜃ());
         }
         rows.AddRange(originals);
 
