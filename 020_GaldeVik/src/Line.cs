@@ -109,7 +109,10 @@ internal class Line {
 			vertical.VerticalX = point.X;
 			return vertical;
 		}
-		// An unflagged zero-slope line gets a NaN line.
-		return new Line(float.NaN, float.NaN);
+		// An unflagged zero-slope line is horizontal, so its perpendicular is vertical.
+		Line perpendicular = new Line(0f, point.X);
+		perpendicular.IsVertical = true;
+		perpendicular.VerticalX = point.X;
+		return perpendicular;
 	}
 }
