@@ -64,6 +64,7 @@ internal class LineBuilder {
                 if (runValue == -1) {
                     runValue = itemValue;
                     runFirst = values[i].Index;
+                    runLast = values[i].Index;
                     runCount = 1;
                     continue;
                 }
@@ -82,6 +83,7 @@ internal class LineBuilder {
                 target.Add(new Segment(runValue, runFirst, runLast, runCount));
                 runValue = itemValue;
                 runFirst = values[i].Index;
+                runLast = values[i].Index;
                 runCount = 1;
             }
         }
