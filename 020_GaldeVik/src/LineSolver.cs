@@ -466,12 +466,12 @@ partial class LineSolver
                     secondaryCount = 0;
                 }
             }
-            // At the last column the range passed to FillRange ends at column - 1, so the final
-            // column keeps its 255 fill.
+            // At the last column the range passed to FillRange ends at that column, so the final
+            // column is filled with the rest of the range.
             if (inRange && column == grid.Width - 1)
             {
-                FillRange(densities, leftLine, rangeStart, column - 1, low, high, true);
-                FillRange(densities, rightLine, rangeStart, column - 1, low, high, false);
+                FillRange(densities, leftLine, rangeStart, column, low, high, true);
+                FillRange(densities, rightLine, rangeStart, column, low, high, false);
                 inRange = false;
             }
         }
