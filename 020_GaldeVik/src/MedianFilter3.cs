@@ -18,7 +18,7 @@ class MedianFilter3 : IBitmapFilter
     private int radius = 2;
     public MedianFilter3(int radius)
     {
-        this.radius = radius;
+        this.Radius = radius;
     }
 
     /// <summary>
@@ -67,11 +67,13 @@ class MedianFilter3 : IBitmapFilter
         {
             Bitmap region = sourceBitmap.Clone(rect, sourceBitmap.PixelFormat);
             Bitmap filtered = ComputeMedian(region);
+            region.Dispose();
 
             // A full copy is taken so the caller's bitmap is left unchanged and only the region is
             // replaced.
             Bitmap result = sourceBitmap.Clone(new Rectangle(new Point(0, 0), sourceBitmap.Size), sourceBitmap.PixelFormat);
             ImageUtil.DrawRegion(ref result, filtered, rect, new Rectangle(0, 0, rect.Width, rect.Height));
+            filtered.Dispose();
             return result;
         }
         return ComputeMedian(sourceBitmap);
