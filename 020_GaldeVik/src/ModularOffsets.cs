@@ -100,9 +100,9 @@ class ModularOffsets {
                                 addressRuns.Add(1);
                             }
                         } else {
-                            // The first entry is the bit itself (0 or 1), not a run length of 1;
+                            // The first entry starts a run of length 1, light or dark;
                             // later entries count runs.
-                            addressRuns.Add(bit);
+                            addressRuns.Add(1);
                         }
                         previousDark = bit > 0;
                     }
@@ -126,7 +126,7 @@ class ModularOffsets {
                                 codewordRuns.Add(1);
                             }
                         } else {
-                            codewordRuns.Add(bit);
+                            codewordRuns.Add(1);
                         }
                         previousDark = bit > 0;
                     }
