@@ -146,12 +146,12 @@ internal class QrEncoder
             try
             {
                 // The error-correction count is block length minus data count. A block that cannot
-                // be corrected makes the whole result an empty builder rather than null.
+                // be corrected makes the whole result null.
                 bytes = CorrectErrors(bytes, bytes.Length - count);
             }
             catch (Exception)
             {
-                return new StringBuilder();
+                return null;
             }
             // Only the data codewords of each block are kept, concatenated in block order.
             for (int j = 0; j < count; j++)
@@ -325,7 +325,7 @@ internal class QrEncoder
                             double hypotenuse = Math.Sqrt((double)(distIK + distJK));
                             // Pythagoras check: the longest side should equal the square root of
                             // the sum of the squared shorter sides.
-                            matches = Math.Abs(distIJ - hypotenuse) <= tolerance;
+                            matches = Math.Abs(lenIJ - hypotenuse) <= tolerance;
                         }
                     }
                     if (Math.Abs(longest - lenIK) <= 0.01f)
@@ -335,7 +335,7 @@ internal class QrEncoder
                         if (matches)
                         {
                             double hypotenuse = Math.Sqrt((double)(distIJ + distJK));
-                            matches = Math.Abs(distIK - hypotenuse) <= tolerance;
+                            matches = Math.Abs(lenIK - hypotenuse) <= tolerance;
                         }
                     }
                     if (Math.Abs(longest - lenJK) <= 0.01f)
@@ -345,7 +345,7 @@ internal class QrEncoder
                         if (matches)
                         {
                             double hypotenuse = Math.Sqrt((double)(distIJ + distIK));
-                            matches = Math.Abs(distJK - hypotenuse) <= tolerance;
+                            matches = Math.Abs(lenJK - hypotenuse) <= tolerance;
                         }
                     }
                     if (matches)
@@ -354,7 +354,12 @@ internal class QrEncoder
                         candidates.Get(j).SetGroupId(groupCount);
                         candidates.Get(k).SetGroupId(groupCount);
                         groupCount++;
+                        break;
                     }
+                }
+                if (candidates.Get(i).GroupId() != -1)
+                {
+                    break;
                 }
             }
         }
@@ -688,12 +693,12 @@ internal class QrEncoder
         // and top-right finders.
         int dimension = matrix.ColumnCount();
         bits = 0;
-        int limit = dimension - 8;
+        int limit = dimension - 7;
         for (int j = dimension - 1; j >= limit; j--)
         {
             bits = this.CopyBit(j, 8, bits);
         }
-        for (int i = dimension - 7; i < dimension; i++)
+        for (int i = dimension - 8; i < dimension; i++)
         {
             bits = this.CopyBit(8, i, bits);
         }
@@ -872,7 +877,7 @@ internal class QrEncoder
                         flip = (j & 1) == 0;
                         break;
                     case 2:
-                        flip = j % 3 == 0;
+                        flip = i % 3 == 0;
                         break;
                     case 3:
                         flip = (j + i) % 3 == 0;
