@@ -68,7 +68,7 @@ internal class RegionExtractor
         // When no row yields an estimate, this divides by a zero count, so moduleWidth is not a
         // positive number and the check below returns null.
         this.moduleWidth = widths.ᜅ() / widths.Count;
-        if (this.moduleWidth <= 0f)
+        if (!(this.moduleWidth > 0f))
         {
             return null;
         }
@@ -157,7 +157,7 @@ internal class RegionExtractor
                         // index i.
                         i--;
                     }
-                    else if (i == runs.Count - 1 && matrix.ᜀ(i, row) == 1)
+                    else if (i == runs.Count - 1 && matrix.ᜀ(lastColumn, row) == 1)
                     {
                         runs.ᜂ(i - 1, runs.ᜀ(i - 1) + run);
                         runs.RemoveAt(i);
