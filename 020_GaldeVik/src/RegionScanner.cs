@@ -88,8 +88,8 @@ internal class RegionScanner : RegionTracer
 			runs.Set(0, 0);
 			int num = 0;
 			bool flag2 = true;
-			// Uses a fresh comparer instead of the configured matcher field.
-			CellMatcher matcher = new LessThanComparer();
+			// Uses the configured matcher field.
+			CellMatcher matcher = this.matcher;
 			ByteSource source = this.ComputeRegion();
 			if (source.Count() > 0)
 			{
