@@ -45,7 +45,7 @@ internal class RegionSearch
 			for (int i = 0; i < runs.Count - 2; i++)
 			{
 				float tolerance = moduleSize / 2f;
-				bool candidate = runs.GetItem(i) - moduleSize < tolerance && runs.GetItem(i + 1) - moduleSize < tolerance && runs.GetItem(i + 2) - moduleSize < tolerance;
+				bool candidate = System.Math.Abs(runs.GetItem(i) - moduleSize) < tolerance && System.Math.Abs(runs.GetItem(i + 1) - moduleSize) < tolerance && System.Math.Abs(runs.GetItem(i + 2) - moduleSize) < tolerance;
 				if (candidate && i > 0)
 				{
 					// Runs next to the three-run pattern must be wider than half a module, or the
@@ -99,8 +99,8 @@ internal class RegionSearch
 		int[] runs = new int[3];
 		int index = 0;
 		runs[0] = 1;
-		// Stops at row zero, so an upward scan reaching the image top returns short runs.
-		while (y > 0 && index < 3)
+		// Stops at the first or last row, so a scan reaching the image edge returns short runs.
+		while ((step < 0 ? y > 0 : y < image.Height() - 1) && index < 3)
 		{
 			y += step;
 			bool dark = IsDark(image, x, y, threshold);
