@@ -614,7 +614,7 @@ internal class RouteFactory
 	/// <returns>The sampled modules.</returns>
 	internal BitGrid ExtractRegion(int x1, int y1, int x2, int y2, int maxShift, out Point[] corners)
 	{
-		int threshold = ((ImageBinarizer)image).ComputeRegionThreshold(this.ToRectangle(x1, y1, x2, y2));
+		int threshold = ((ImageBinarizer)image).ComputeRegionThreshold(this.ToRectangle(Math.Min(x1, x2), Math.Min(y1, y2), Math.Max(x1, x2), Math.Max(y1, y2)));
 		// Normalises the corners so that x1 <= x2 and y1 <= y2.
 		if (x1 > x2)
 		{
