@@ -26,8 +26,8 @@ internal class RowSweep : SegmentMerger, IEdgeEnumerator
             shapes.Add(new ShapeElement(area.Left, num, area.Right, num, image, (ScanOptions2)new EntryMerger(ObjectTable), this));
             num += step;
         }
-        // The index starts at the first line, so the first MoveNext skips it.
-        index = 0;
+        // The index starts before the first line, so the first MoveNext visits it.
+        index = -1;
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
@@ -63,6 +63,6 @@ internal class RowSweep : SegmentMerger, IEdgeEnumerator
 
     public void Reset()
     {
-        index = 0;
+        index = -1;
     }
 }
