@@ -76,9 +76,9 @@ internal class ShapeElement : Document2
 		{
 			start += CurrentRow.GetAt(i);
 		}
-		// The scan starts at StartX, so the run offset is added to it even when the line is
-		// vertical and the value is used as a Y coordinate.
-		start += StartX;
+		// The scan starts at StartY on a vertical line and at StartX otherwise, so the run offset
+		// is added to that start.
+		start += StartX == EndX ? StartY : StartX;
 		for (int j = item.Offset; j <= item.Span; j++)
 		{
 			length += CurrentRow.GetAt(j);
