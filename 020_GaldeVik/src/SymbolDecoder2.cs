@@ -15,6 +15,8 @@ class SymbolDecoder2 : CodecState
 		int[] groupBytes = new int[6];
 		int nextMode = mode;
 		bool rawTail = false;
+		// The latch codeword just before index tells 924 from 901; both give mode 2.
+		bool latch924 = index > 0 && codewords[index - 1] == 924;
 		// The loop ends through the break below, when a mode-switch codeword has been used or the
 		// input is exhausted.
 		while (remaining >= 0)
@@ -37,9 +39,8 @@ class SymbolDecoder2 : CodecState
 			{
 				rawTail = bytes[0] <= 255 && bytes[1] <= 255 && bytes[2] <= 255 && bytes[3] <= 255 && bytes[4] <= 255;
 			}
-			// When the second codeword is 924, full groups are always converted and never copied
-			// raw.
-			if (codewords[1] == 924)
+			// After a 924 latch, full groups are always converted and never copied raw.
+			if (latch924)
 			{
 				rawTail = false;
 			}
