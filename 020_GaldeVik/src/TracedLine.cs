@@ -84,13 +84,13 @@ internal class TracedLine : Line {
 
 		// Least squares example: for (0,0),(1,1),(2,2), n=3, sumX=3, sumXX=5, sumXY=5 and sumY=3.
 		// The denominator is 6, the slope is 1 and the intercept is 0. If every x is equal the
-		// denominator is 0, so the slope is not 0 and the line is returned unflagged.
+		// denominator is 0, so the patch extent below flags the line as vertical.
 		float denominator = region.Count * sumXX - sumX * sumX;
 		float slope = (region.Count * sumXY - sumX * sumY) / denominator;
 		float intercept = (sumXX * sumY - sumX * sumXY) / denominator;
 		TracedLine line = new TracedLine(left, right, top, bottom, slope, intercept, region);
 
-		if (slope != 0f)
+		if (slope != 0f && denominator != 0f)
 		{
 			return line;
 		}
@@ -155,6 +155,10 @@ internal class TracedLine : Line {
 				}
 				region.Add(neighbour);
 				Walk(neighbour, region, threshold, state, image, visited, prober);
+				if (region.Count == 0)
+				{
+					return;
+				}
 			}
 		}
 	}
