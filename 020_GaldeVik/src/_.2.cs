@@ -51,17 +51,17 @@ internal partial class spr៑ {
         int y = ys;
         while (y <= yfinal)
         {
-            // When the row height has no fractional part (within 0.01), the vertical step
+            // When the row height is an even whole number (within 0.01), the vertical step
             // alternates between one less and one more than it.
             if (ᜊ % 2f <= 0.01f)
             {
-                if (Math.Abs(barheight - ᜊ) <= 0.01f)
+                if (barheight - ᜊ >= -0.01f)
                 {
-                    barheight = barheight - 1;
+                    barheight = (int)Math.Round(ᜊ) - 1;
                 }
                 else
                 {
-                    barheight = barheight + 1;
+                    barheight = (int)Math.Round(ᜊ) + 1;
                 }
             }
 
