@@ -72,7 +72,7 @@ internal partial class spr៑
             rowDifferences.ᜂ(i, 0);
         }
 
-        for (int k = 1; k < ratios.Count; k++)
+        for (int k = 0; k < ratios.Count; k++)
         {
             if (ratios.ᜀ(k) > 1f && k < ratios.Count - 1 && ratios.ᜀ(k + 1) > 1f)
             {
@@ -255,13 +255,13 @@ internal partial class spr៑
             gaps.ᜂ(i, gaps.ᜀ(i) - gaps.ᜀ(i - 1));
         }
 
-        if (gaps.ᜀ(0) == 0)
+        if (gaps.Count > 0 && gaps.ᜀ(0) == 0)
         {
             gaps.RemoveAt(0);
         }
 
         // A gap more than 1.6 times the mean is taken to hide a missed boundary and adds one row.
-        // This reads gaps.ᜀ(0), so at least one boundary must exist.
+        // With no boundary the gap list is empty and no row is added here.
         float meanGap = (float)gaps.ᜅ() / (float)gaps.Count;
         for (int i = 1; i < gaps.Count; i++)
         {
