@@ -141,7 +141,7 @@ internal partial class spr៑
 					}
 					// Pixels past 17 modules are cut from the last run and handed back to the
 					// following runs, so the next codeword keeps its full width.
-					int excess = trimmed.ᜅ() - (int)ᜉ * 17;
+					int excess = trimmed.ᜅ() - (int)(ᜉ * 17f);
 					trimmed.ᜂ(trimmed.Count - 1, trimmed.ᜀ(trimmed.Count - 1) - excess);
 					if (excess > ᜉ / 2f)
 					{
@@ -196,7 +196,7 @@ internal partial class spr៑
 				{
 					float width = widths.ᜀ(j);
 					// Rounds each width to whole modules and carries the remainder into the next
-					// run; the last run is forced so the codeword sums to exactly 17.
+					// run; the last run is forced so the codeword sums to 17, but never below 1.
 					float modules = width / ᜉ;
 					int whole = (int)modules;
 					float fraction = modules - whole;
@@ -207,7 +207,7 @@ internal partial class spr៑
 					else if (j >= widths.Count - 1)
 					{
 						widths.ᜀ(j, (float)(whole > 0 ? whole : 1));
-						while (widths.ᜅ() > 17f)
+						while ((widths.ᜅ() > 17f) && (widths.ᜀ(widths.Count - 1) > 1f))
 						{
 							widths.ᜀ(widths.Count - 1, widths.ᜀ(widths.Count - 1) - 1f);
 						}
@@ -219,7 +219,7 @@ internal partial class spr៑
 					else if (fraction < 0.5)
 					{
 						widths.ᜀ(j, (float)(whole > 0 ? whole : 1));
-						widths.ᜀ(j + 1, widths.ᜀ(j + 1) + fraction);
+						widths.ᜀ(j + 1, widths.ᜀ(j + 1) + fraction * ᜉ);
 					}
 					else
 					{
@@ -261,7 +261,7 @@ internal partial class spr៑
 			int extra = rows.ᜀ(r).Count - 17 - 18;
 			if (extra % 17 != 0)
 			{
-				while ((rows.ᜀ(r).Count - 17 - 18) % 17 < 8)
+				while ((rows.ᜀ(r).Count - 17 - 18) % 17 != 0 && (rows.ᜀ(r).Count - 17 - 18) % 17 < 8)
 				{
 					rows.ᜀ(r).RemoveAt(rows.ᜀ(r).Count - 1);
 				}
