@@ -363,6 +363,10 @@ internal partial class spr៑
                 return null;
             }
             detected = ᜁ(image, adc, ade, adf);
+            if (detected == null)
+            {
+                return null;
+            }
         }
         catch
         {
