@@ -170,8 +170,9 @@ internal partial class spr៑
                     for (int index = 0; index < widths.Count; index++)
                     {
                         // Each run is scaled to modules and the rounding error is carried into the
-                        // next run, so errors do not pile up; with a divisor of 2.5, widths 6 and
-                        // 4 give 2.4 and 1.6, the 0.4 moves on, and the result is 2 and 2.
+                        // next run in pixels, so errors do not pile up; with a divisor of 2.5,
+                        // width 6 gives 2.4, the 0.4 moves on as 1 pixel, 4 becomes 5, and the
+                        // result is 2 and 2.
                         float scaled = widths.ᜀ(index) / this.ᜉ;
                         int whole = (int)scaled;
                         float rest = scaled - whole;
@@ -186,12 +187,12 @@ internal partial class spr៑
                                 // A run is never rounded to zero modules, because that would merge
                                 // two bars of opposite colour.
                                 widths.ᜀ(index, whole > 0 ? whole : 1);
-                                widths.ᜀ(index + 1, widths.ᜀ(index + 1) + rest);
+                                widths.ᜀ(index + 1, widths.ᜀ(index + 1) + rest * this.ᜉ);
                             }
                             else
                             {
                                 widths.ᜀ(index, whole + 1);
-                                widths.ᜀ(index + 1, widths.ᜀ(index + 1) - (1f - rest));
+                                widths.ᜀ(index + 1, widths.ᜀ(index + 1) - (1f - rest) * this.ᜉ);
                             }
                         }
                         else
@@ -199,7 +200,7 @@ internal partial class spr៑
                             // The last run of a group absorbs whatever is needed to make the group
                             // total exactly 17 modules, and it is never rounded below 1.
                             widths.ᜀ(index, whole > 0 ? whole : 1);
-                            while (widths.ᜅ() > 17f)
+                            while ((widths.ᜅ() > 17f) && (widths.ᜀ(widths.Count - 1) > 1f))
                             {
                                 widths.ᜀ(widths.Count - 1, widths.ᜀ(widths.Count - 1) - 1f);
                             }
@@ -246,7 +247,7 @@ internal partial class spr៑
             int extra = rows.ᜀ(rowIndex).Count - 17 - 18;
             if (extra % 17 != 0)
             {
-                while (rows.ᜀ(rowIndex).Count - 17 - 1 < 8)
+                while ((rows.ᜀ(rowIndex).Count - 17 - 18) % 17 != 0 && (rows.ᜀ(rowIndex).Count - 17 - 18) % 17 < 8)
                 {
                     rows.ᜀ(rowIndex).RemoveAt(rows.ᜀ(rowIndex).Count - 1);
                 }
