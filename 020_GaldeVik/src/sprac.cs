@@ -94,7 +94,7 @@ internal partial class spr៑
         // counts as horizontal, and then the comparison switches to Y coordinates.
         bool horizontal = Math.Abs(this.ade.X - this.adg.X) > Math.Abs(this.ade.Y - this.adg.Y);
         int distance = Math.Abs(this.ade.X - other.ᜃ().X);
-        int extent = Math.Abs(this.adf.X - this.adc.X);
+        int extent = Math.Abs(this.ade.X - this.adc.X);
         if (horizontal)
         {
             distance = Math.Abs(this.ade.Y - other.ᜃ().Y);
@@ -320,7 +320,11 @@ internal partial class spr៑
             columns++;
         }
         // Half a pixel is subtracted from the mean run length, which slightly raises the row
-        // count; when no column qualifies, the float division gives NaN.
+        // count; when no column qualifies, -1 is returned.
+        if (columns == 0)
+        {
+            return -1;
+        }
         float moduleSize = total / columns - 0.5f;
         this.ᜊ = moduleSize;
         return (int)Math.Round((double)((bottom.Y - top.Y) / moduleSize));
