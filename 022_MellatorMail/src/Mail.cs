@@ -35,15 +35,20 @@ namespace Mellator.Mail
 				body = Body.Text;
 			}
 
-			// Parts are joined without escaping, so characters such as "&" or "?" in the subject
-			// or body end that field early.
-			string mailToUrl = "mailto:" + recipeint + "?Subject=" + subject + "&Body=" + body;
+			// Subject and body are escaped, so characters such as "&" or "?" in the subject
+			// or body do not end that field early.
+			string mailToUrl = "mailto:" + recipeint + "?Subject=" + EscapeField(subject) + "&Body=" + EscapeField(body);
 			if(Attachments.Count > 0)
 			{
 				mailToUrl += "&Attachment=" + Attachments.ElementAt(0).Value.File.FullName;
 			}
 
 			System.Diagnostics.Process.Start(mailToUrl);
+		}
+
+		static string EscapeField(string text)
+		{
+			return (text ?? string.Empty).Replace("&", "%26").Replace("?", "%3F").Replace("#", "%23").Replace("\r", "%0D").Replace("\n", "%0A");
 		}
 	}
 
@@ -116,7 +121,7 @@ namespace Mellator.Mail
 		{
 			foreach(KeyValuePair<string, MailAddress> singleRecipient in Parse(list))
 			{
-				base.Add(singleRecipient.Key, singleRecipient.Value);
+				Add(singleRecipient.Value);
 			}
 		}
 
