@@ -20,6 +20,10 @@ namespace Mellator.Mail
             bool mailSent = false;
 
             var msg = new ExtendedMailMessage();
+            System.Net.Mail.SmtpClient c = null;
+            string lastExceptionMessage = null;
+            try
+            {
 
             if (From == null || string.IsNullOrWhiteSpace(From.Address))
                 throw new Exception("The 'From' address must be set when sending an email via SMTP.");
@@ -76,7 +80,7 @@ namespace Mellator.Mail
             // TLS connection.
             System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object s, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) { return sslPolicyErrors == SslPolicyErrors.None; };
 
-            var c = new System.Net.Mail.SmtpClient(Server);
+            c = new System.Net.Mail.SmtpClient(Server);
             c.EnableSsl = UseSsl;
 
             if (UseSsl)
@@ -98,7 +102,6 @@ namespace Mellator.Mail
             // wait 5, fail, wait 30, then a third failure ends the loop. Only the last error is
             // kept.
             var attempt = 0;
-            string lastExceptionMessage = null;
 
             do
             {
@@ -116,9 +119,13 @@ namespace Mellator.Mail
                         Thread.Sleep((int)(RetryIntervals[attempt - 1] * 1000));
                 }
             } while (!mailSent && attempt <= RetryIntervals.Length);
-                        
-            // Disposing releases attachment files whether or not the send succeeded.
-            msg.Dispose();
+            }
+            finally
+            {
+                // Disposing releases attachment files whether or not the send succeeded.
+                msg.Dispose();
+                if (c != null) c.Dispose();
+            }
         
             if (!mailSent)
                 throw new Exception("Email was not sent." + (string.IsNullOrEmpty(lastExceptionMessage) ? "" : Environment.NewLine + lastExceptionMessage));
