@@ -181,9 +181,12 @@ namespace PrideNex.Desktop
                             refreshedClaims.Remove(accessTokenClaim);
                             refreshedClaims.Add(new Claim("access_token", response.AccessToken));
 
-                            Claim refreshTokenClaim = refreshedClaims.Single(c => c.Type == "refresh_token");
-                            refreshedClaims.Remove(refreshTokenClaim);
-                            refreshedClaims.Add(new Claim("refresh_token", response.RefreshToken));
+                            if (!string.IsNullOrEmpty(response.RefreshToken))
+                            {
+                                Claim refreshTokenClaim = refreshedClaims.Single(c => c.Type == "refresh_token");
+                                refreshedClaims.Remove(refreshTokenClaim);
+                                refreshedClaims.Add(new Claim("refresh_token", response.RefreshToken));
+                            }
 
                             Claim expiresAtClaim = refreshedClaims.Single(c => c.Type == "expires_at");
                             refreshedClaims.Remove(expiresAtClaim);
