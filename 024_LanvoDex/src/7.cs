@@ -140,6 +140,8 @@ internal class GraphicsState2 : IDisposable
             graphics.InterpolationMode = interpolationMode;
             graphics.TextRenderingHint = textRenderingHint;
             graphics.Dispose();
+            clip.Dispose();
+            transform.Dispose();
             graphics = null;
         }
     }
@@ -173,7 +175,7 @@ internal class GraphicsState2 : IDisposable
     {
         using (Brush brush = new SolidBrush(color.ToColor()))
         {
-            graphics.FillRectangle(brush, 0f, 0f, width, height);
+            graphics.FillRectangle(brush, x, y, width, height);
         }
     }
 
@@ -242,7 +244,7 @@ internal class GridCell : ContentElement
                 }
             }
         }
-        return 1;
+        return count;
     }
 
     private static bool Overlaps(RectangleF first, RectangleF second)
