@@ -204,7 +204,7 @@ internal class PolarChartPlane : ChartPlane
             for (int i = 0; i < categoryAxis.MajorTicks().Length; i++)
             {
                 AxisItem spoke = categoryAxis.MajorTicks()[i];
-                points[i] = ConvertPoint(spoke.Value(), ring.Value());
+                points[i] = ToPolarPoint(spoke.Value(), ring.Value());
             }
             DrawGridPolygon(points, gridlines, major);
         }
