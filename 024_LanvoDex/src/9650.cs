@@ -49,8 +49,8 @@ reader.ReadUInt32();
 // The bounding rectangle is consumed and discarded; the region is rebuilt from the listed
 // rectangles alone.
 ReadRectangle(reader);
-GraphicsPath graphicsPath = new GraphicsPath();
-
+using (GraphicsPath graphicsPath = new GraphicsPath())
+{
 // A count of zero yields an empty path, so an empty region.
 for (int i = 0; i < num; i++)
 {
@@ -58,6 +58,7 @@ graphicsPath.AddRectangle(ReadRectangle(reader));
 }
 
 return new Region(graphicsPath);
+}
 }
 
 private static RectangleF ReadRectangle(BinaryReader reader)
