@@ -183,7 +183,7 @@ class AlphaBlender
                     red = UnsignedShift(multCol * pixFore[j] * One + Half, 24) + pixCol[j];
                     other = UnsignedShift(multFore * pixCol[j] * One + Half, 24) + pixFore[j];
                     // Taking the minimum means the result is never above either candidate.
-                    pixCol[j] = red <= other ? red : other;
+                    pixCol[j] = Math.Min(red <= other ? red : other, 255);
                 }
                 pixCol[j] = pixFore[j] + pixCol[j] - UnsignedShift(pixCol[j] * pixFore[j] * One + Half, 24);
                 j++;
@@ -272,7 +272,7 @@ class AlphaBlender
                     red = UnsignedShift(multCol * pixFore[j] * One + Half, 24) + pixCol[j];
                     other = UnsignedShift(multFore * pixCol[j] * One + Half, 24) + pixFore[j];
                     // Same two candidates as ScreenBitmaps, but here the larger is kept.
-                    pixCol[j] = red <= other ? other : red;
+                    pixCol[j] = Math.Min(red <= other ? other : red, 255);
                 }
                 pixCol[j] = pixFore[j] + pixCol[j] - UnsignedShift(pixCol[j] * pixFore[j] * One + Half, 24);
                 j++;
@@ -369,7 +369,7 @@ class AlphaBlender
     }
 
     /// <summary>
-    /// Returns w pixels of row y as 4 ints each, in the order A, R, G, B, each 0..255. The image
+    /// Returns w pixels of row y as 4 ints each, in the order R, G, B, A, each 0..255. The image
     /// must contain columns x to x + w - 1 and row y, or GetPixel throws.
     /// </summary>
     int[] GetByteArray(Bitmap img, int x, int y, int w)
@@ -380,17 +380,17 @@ class AlphaBlender
         while (i < w * 4)
         {
             Color px = img.GetPixel(x + (i / 4), y);
-            array[i + 0] = px.A;
-            array[i + 1] = px.R;
-            array[i + 2] = px.G;
-            array[i + 3] = px.B;
+            array[i + 0] = px.R;
+            array[i + 1] = px.G;
+            array[i + 2] = px.B;
+            array[i + 3] = px.A;
             i += 4;
         }
         return array;
     }
 
     /// <summary>
-    /// Writes groups of 4 ints back as A, R, G, B. Color.FromArgb throws if any value is outside
+    /// Writes groups of 4 ints back as R, G, B, A. Color.FromArgb throws if any value is outside
     /// 0..255, so each caller's arithmetic has to keep its results in that range.
     /// </summary>
     void SetByteArray(ref Bitmap img, int x, int y, int w, int[] array)
@@ -400,7 +400,7 @@ class AlphaBlender
         i = 0;
         while (i < w * 4)
         {
-            Color px = Color.FromArgb(array[i], array[i + 1], array[i + 2], array[i + 3]);
+            Color px = Color.FromArgb(array[i + 3], array[i], array[i + 1], array[i + 2]);
             img.SetPixel(x + (i / 4), y, px);
             i += 4;
         }
@@ -449,7 +449,7 @@ class AlphaBlender
             pixCol = GetByteArray(source, x1, y, x2);
             maxJ = x2 * 4;
             // j indexes the back row and k indexes the source row. Each pass writes three source
-            // values. j moves 4 per pass and k moves 3.
+            // values. j and k both move 4 per pass.
             for (j = 0, k = 0; j < maxJ; )
             {
                 multFore = (255 - pixFore[j + 3]) * One;
@@ -461,7 +461,7 @@ class AlphaBlender
                 k++;
                 pixCol[k] = pixFore[j] + UnsignedShift(pixCol[k] * multFore + Half, 24);
                 j += 2;
-                k++;
+                k += 2;
             }
             SetByteArray(ref result, x1, y, x2, pixCol);
         }
@@ -809,6 +809,7 @@ class AlphaBlender
     public void ApplyColorMatrixPixels(int unitx, int unity, int[] imgData, int imgStep, int imgMod, int[] backData, int backStep, int backMod, int[] resultData, int resultStep, int resultMod)
     {
         int fore, col, end, alpha, red, green, blue;
+        float scale = Kb / 255f, offset = Gu * 255f + 0.5f;
 
         for (int i = 0; i < unity; i++)
         {
@@ -818,15 +819,15 @@ class AlphaBlender
                 fore = imgData[imgMod++];
                 col = backData[backMod++];
 
-                // The same four coefficients applied directly to 0..255 values. There is no /255
-                // on k1, no *255 on k4, and no rounding offset here.
-                alpha = (int)(UnsignedShift(fore, 24) * UnsignedShift(col, 24) * Kb + UnsignedShift(fore, 24) * Ri + UnsignedShift(col, 24) * Ru + Gu);
+                // The same four coefficients, scaled for 0..255 values as in ApplyColorMatrixBitmaps:
+                // k1 divided by 255, k4 multiplied by 255, plus a rounding offset.
+                alpha = (int)(UnsignedShift(fore, 24) * UnsignedShift(col, 24) * scale + UnsignedShift(fore, 24) * Ri + UnsignedShift(col, 24) * Ru + offset);
                 if ((alpha & ~0xff) != 0)
                 {
                     alpha = alpha < 0 ? 0 : 255;
                 }
 
-                red = (int)((fore >> 16 & 0xff) * (col >> 16 & 0xff) * Kb + (fore >> 16 & 0xff) * Ri + (col >> 16 & 0xff) * Ru + Gu);
+                red = (int)((fore >> 16 & 0xff) * (col >> 16 & 0xff) * scale + (fore >> 16 & 0xff) * Ri + (col >> 16 & 0xff) * Ru + offset);
                 if ((red & ~0xff) != 0)
                 {
                     red = red < 0 ? 0 : 255;
@@ -838,7 +839,7 @@ class AlphaBlender
                     alpha = red;
                 }
 
-                green = (int)((fore >> 8 & 0xff) * (col >> 8 & 0xff) * Kb + (fore >> 8 & 0xff) * Ri + (col >> 8 & 0xff) * Ru + Gu);
+                green = (int)((fore >> 8 & 0xff) * (col >> 8 & 0xff) * scale + (fore >> 8 & 0xff) * Ri + (col >> 8 & 0xff) * Ru + offset);
                 if ((green & ~0xff) != 0)
                 {
                     green = green < 0 ? 0 : 255;
@@ -848,7 +849,7 @@ class AlphaBlender
                     alpha = green;
                 }
 
-                blue = (int)((fore & 0xff) * (col & 0xff) * Kb + (fore & 0xff) * Ri + (col & 0xff) * Ru + Gu);
+                blue = (int)((fore & 0xff) * (col & 0xff) * scale + (fore & 0xff) * Ri + (col & 0xff) * Ru + offset);
                 if ((blue & ~0xff) != 0)
                 {
                     blue = blue < 0 ? 0 : 255;
