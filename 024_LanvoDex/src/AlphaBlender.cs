@@ -70,16 +70,16 @@ internal class AlphaBlender
 
     private int[] ReadRow(Bitmap bitmap, int x, int y, int width)
     {
-        // Each pixel takes four ints in A, R, G, B order, each in 0..255, and width 0 gives an
+        // Each pixel takes four ints in R, G, B, A order, each in 0..255, and width 0 gives an
         // empty array. GetPixel throws when a column or y falls outside the bitmap.
         int[] pixels = new int[width * 4];
         for (int index = 0; index < width * 4; index += 4)
         {
             Color color = bitmap.GetPixel(x + index / 4, y);
-            pixels[index] = color.A;
-            pixels[index + 1] = color.R;
-            pixels[index + 2] = color.G;
-            pixels[index + 3] = color.B;
+            pixels[index] = color.R;
+            pixels[index + 1] = color.G;
+            pixels[index + 2] = color.B;
+            pixels[index + 3] = color.A;
         }
         return pixels;
     }
@@ -90,7 +90,7 @@ internal class AlphaBlender
         {
             // Color.FromArgb throws if any element is outside 0..255. Most bitmap blends write
             // unclamped sums, so their inputs must keep every result within a byte.
-            Color color = Color.FromArgb(pixels[index], pixels[index + 1], pixels[index + 2], pixels[index + 3]);
+            Color color = Color.FromArgb(pixels[index + 3], pixels[index], pixels[index + 1], pixels[index + 2]);
             bitmap.SetPixel(x + index / 4, y, color);
         }
     }
@@ -199,7 +199,7 @@ internal class AlphaBlender
                     int fromSrc = UnsignedShift(overlayTransparency * srcPix[index] * Factor + Half, 24) + destPix[index];
                     int fromOverlay = UnsignedShift(srcTransparency * destPix[index] * Factor + Half, 24) + srcPix[index];
                     // This keeps the smaller candidate; BlendHardLight keeps the larger.
-                    destPix[index] = fromSrc <= fromOverlay ? fromSrc : fromOverlay;
+                    destPix[index] = Math.Min(fromSrc <= fromOverlay ? fromSrc : fromOverlay, 255);
                 }
                 destPix[index] = srcPix[index] + destPix[index] - UnsignedShift(destPix[index] * srcPix[index] * Factor + Half, 24);
                 index++;
@@ -226,7 +226,7 @@ internal class AlphaBlender
                 {
                     int fromSrc = UnsignedShift(overlayTransparency * srcPix[index] * Factor + Half, 24) + destPix[index];
                     int fromOverlay = UnsignedShift(srcTransparency * destPix[index] * Factor + Half, 24) + srcPix[index];
-                    destPix[index] = fromSrc <= fromOverlay ? fromOverlay : fromSrc;
+                    destPix[index] = Math.Min(fromSrc <= fromOverlay ? fromOverlay : fromSrc, 255);
                 }
                 destPix[index] = srcPix[index] + destPix[index] - UnsignedShift(destPix[index] * srcPix[index] * Factor + Half, 24);
                 index++;
@@ -280,6 +280,7 @@ internal class AlphaBlender
                     destIndex++;
                 }
                 srcIndex++;
+                destIndex++;
             }
             WriteRow(ref dest, 0, y, width, destPix);
         }
@@ -730,6 +731,8 @@ internal class AlphaBlender
     public void BlendLuminosityRow(int width, int height, int[] src, int srcSkip, int srcOffset,
             int[] dst, int dstSkip, int dstOffset, int[] output, int outputSkip, int outputOffset)
     {
+        float scale = k1 / 255f;
+        float offset = k4 * 255f + 0.5f;
         for (int row = 0; row < height; row++)
         {
             int end = outputOffset + width;
@@ -737,19 +740,18 @@ internal class AlphaBlender
             {
                 int s = src[srcOffset++];
                 int d = dst[dstOffset++];
-                // The combination k1 * s * d + k2 * s + k3 * d + k4 works on raw 0..255 values.
-                // Unlike ApplyLookupTable, k1 is not divided by 255, k4 is not scaled, and the
-                // cast truncates toward zero.
-                int alpha = ClampToByte((int)(UnsignedShift(s, 24) * UnsignedShift(d, 24) * k1 + UnsignedShift(s, 24) * k2 + UnsignedShift(d, 24) * k3 + k4));
-                int red = ClampToByte((int)((s >> 16 & 255) * (d >> 16 & 255) * k1 + (s >> 16 & 255) * k2 + (d >> 16 & 255) * k3 + k4));
+                // The combination k1 * s * d + k2 * s + k3 * d + k4 on 0..255 values, scaled as in
+                // ApplyLookupTable: k1 divided by 255, k4 multiplied by 255, plus a rounding offset.
+                int alpha = ClampToByte((int)(UnsignedShift(s, 24) * UnsignedShift(d, 24) * scale + UnsignedShift(s, 24) * k2 + UnsignedShift(d, 24) * k3 + offset));
+                int red = ClampToByte((int)((s >> 16 & 255) * (d >> 16 & 255) * scale + (s >> 16 & 255) * k2 + (d >> 16 & 255) * k3 + offset));
                 // Alpha is raised to at least each color channel, so no color exceeds alpha in the
                 // packed result.
                 if (alpha < red)
                     alpha = red;
-                int green = ClampToByte((int)((s >> 8 & 255) * (d >> 8 & 255) * k1 + (s >> 8 & 255) * k2 + (d >> 8 & 255) * k3 + k4));
+                int green = ClampToByte((int)((s >> 8 & 255) * (d >> 8 & 255) * scale + (s >> 8 & 255) * k2 + (d >> 8 & 255) * k3 + offset));
                 if (alpha < green)
                     alpha = green;
-                int blue = ClampToByte((int)((s & 255) * (d & 255) * k1 + (s & 255) * k2 + (d & 255) * k3 + k4));
+                int blue = ClampToByte((int)((s & 255) * (d & 255) * scale + (s & 255) * k2 + (d & 255) * k3 + offset));
                 if (alpha < blue)
                     alpha = blue;
                 output[outputOffset++] = alpha << 24 | red << 16 | green << 8 | blue;
