@@ -221,6 +221,11 @@ internal class FontRecord2 : SerializableBase
 			case 3:
 			case 4:
 			case 5:
+			case 6:
+			case 7:
+			case 8:
+			case 9:
+			case 10:
 				return FontStyleRecord.FontFamily.Roman;
 			case 11:
 			case 12:
