@@ -239,7 +239,7 @@ internal class FontRecord2 : RecordBase2
 
 	/// <summary>
 	/// Requires at least four PANOSE bytes. Byte 0 is the family kind and byte 1 the serif style:
-	/// family 2 with serif 2-5 gives Roman, 11-13 gives Swiss, others Unspecified.
+	/// family 2 with serif 2-10 gives Roman, 11-13 gives Swiss, others Unspecified.
 	/// </summary>
 	private FontDescriptor.FontFamily GetFamilyFromPanose(byte[] panose)
 	{
@@ -258,6 +258,11 @@ internal class FontRecord2 : RecordBase2
 					case 3:
 					case 4:
 					case 5:
+					case 6:
+					case 7:
+					case 8:
+					case 9:
+					case 10:
 						return FontDescriptor.FontFamily.Roman;
 					case 11:
 					case 12:
