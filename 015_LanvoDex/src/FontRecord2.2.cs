@@ -207,6 +207,11 @@ internal class FontRecord2 : RecordBase {
 					case 3:
 					case 4:
 					case 5:
+					case 6:
+					case 7:
+					case 8:
+					case 9:
+					case 10:
 						return FontPitchFamily.FontFamily.Roman;
 					case 11:
 					case 12:
