@@ -32,7 +32,7 @@ internal class KeyedEntry : RecordBase
         {
             return FontProperties2.FontFamily.Modern;
         }
-        // Only a first byte of 2 looks at the second byte. There, 2–5 give Roman, 11–13 give
+        // Only a first byte of 2 looks at the second byte. There, 2–10 give Roman, 11–13 give
         // Swiss, and anything else gives Unspecified.
         switch (panoseBytes[0])
         {
@@ -43,6 +43,11 @@ internal class KeyedEntry : RecordBase
                     case 3:
                     case 4:
                     case 5:
+                    case 6:
+                    case 7:
+                    case 8:
+                    case 9:
+                    case 10:
                         return FontProperties2.FontFamily.Roman;
                     case 11:
                     case 12:
