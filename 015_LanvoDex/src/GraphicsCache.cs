@@ -75,7 +75,7 @@ internal class GraphicsCache : IDisposable
             if (value != null)
             {
                 IDisposable disposable = this.objects[index] as IDisposable;
-                if (disposable != null)
+                if (disposable != null && !ReferenceEquals(disposable, value))
                 {
                     disposable.Dispose();
                 }
