@@ -44,9 +44,9 @@ internal class GraphicsCache : IDisposable
     public object GetItem(int idx) { idx &= 0xff; if (idx < 0) return null; if (idx >= objectcache.Length) return null; return objectcache[idx]; }
     /// <summary>
     /// A null value leaves the slot and its object untouched, so a slot cannot be cleared once set.
-    /// Storing the same object again disposes it before it is stored.
+    /// Storing the same object again keeps it without disposing it.
     /// </summary>
-    public void SetItem(int idx, object val) { IDisposable olditem; idx &= 0xff; if (idx < 0) return; if (idx >= objectcache.Length) return; if (val == null) return; olditem = objectcache[idx] as IDisposable; if (olditem != null) olditem.Dispose(); objectcache[idx] = val; }
+    public void SetItem(int idx, object val) { IDisposable olditem; idx &= 0xff; if (idx < 0) return; if (idx >= objectcache.Length) return; if (val == null) return; olditem = objectcache[idx] as IDisposable; if (olditem != null && !ReferenceEquals(olditem, val)) olditem.Dispose(); objectcache[idx] = val; }
 
     public object GetSecondaryItem(int idx) { object objecttocache = null; idx &= 0xff; if (idx < 0) return null; if (idx >= secondarycache.Length) return null; objecttocache = secondarycache[idx]; return objecttocache; }
     public void SetSecondaryItem(int idx, object val) { IDisposable olditem; idx &= 0xff; if (idx < 0) return; if (idx >= secondarycache.Length) return; if (val == null) return; olditem = secondarycache[idx] as IDisposable; if (olditem != null) olditem.Dispose(); secondarycache[idx] = val; }
