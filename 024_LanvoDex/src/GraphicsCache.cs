@@ -89,7 +89,7 @@ internal class GraphicsCache : IDisposable
         // The previous occupant is disposed before it is overwritten, so callers must not keep
         // using it.
         IDisposable old = mSlots[index] as IDisposable;
-        if (old != null)
+        if (old != null && !ReferenceEquals(old, value))
         {
             old.Dispose();
         }
