@@ -130,10 +130,10 @@ internal class ResourceCache2 : IDisposable
 				System.IDisposable Blamo_ = _probi[X_] as IDisposable;
 				
 				//  освободить старый
-				if(Blamo_	!= null)
+				if(Blamo_	!= null && !ReferenceEquals(Blamo_, Raspl_ireg_))
 					Blamo_. Dispose();
 
-				// Disposes the previous occupant before overwriting, even if it is the same object
+				// Disposes the previous occupant before overwriting, unless the same object is
 				// being stored again. A null value never reaches here, so passing null neither
 				// clears nor disposes a slot.
 				_probi[X_] = Raspl_ireg_;
