@@ -26,7 +26,7 @@ internal class LinearGradient : BrushStyle
         this.endPoint = endPoint;
         this.startColor = startColor;
         this.endColor = endColor;
-        this.factor = 1f;
+        this.factor = factor;
     }
     
     public System.Drawing.Color EndColor
