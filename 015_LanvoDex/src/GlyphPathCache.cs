@@ -30,7 +30,7 @@ public virtual GlyphPathCache.GlyphEntry ReplaceEntry(char key, GlyphPathCache.G
 {
 if (!this.entries.ContainsKey(key))
 {
-return null;
+this.EntryCount++;
 }
 this.entries[key] = entry;
 return null;
