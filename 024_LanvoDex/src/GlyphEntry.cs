@@ -69,10 +69,11 @@ using System.Runtime.CompilerServices;
 
 		public virtual GlyphEntry.GlyphData ReplaceGlyph(char ch, GlyphEntry.GlyphData glyph)
 		{
-			if (this.Glyphs.ContainsKey(ch))
+			if (!this.Glyphs.ContainsKey(ch))
 			{
-				this.Glyphs[ch] = glyph;
+				this.Depth++;
 			}
+			this.Glyphs[ch] = glyph;
 			return null;
 		}
 
