@@ -977,7 +977,11 @@ internal class InflaterStream : Stream
         if (header == 0)
         {
             compressedBlock = false;
-            int value = inputStream.ReadByte();
+            // Stored data starts on a byte boundary: the rest of the partial byte is dropped, and
+            // whole bytes already in the bit buffer are read before the stream.
+            bitBuffer >>= bitCount & 7;
+            bitCount -= bitCount & 7;
+            int value = ReadBits(8);
             if (value == -1)
             {
                 return FailBlock();
@@ -985,23 +989,20 @@ internal class InflaterStream : Stream
             // Stored-block LEN is little-endian over two bytes. The following NLEN pair is read
             // and skipped without checking it against LEN.
             storedBytesRemaining = value & 0xFF;
-            value = inputStream.ReadByte();
+            value = ReadBits(8);
             if (value == -1)
             {
                 return FailBlock();
             }
             storedBytesRemaining |= (value & 0xFF) << 8;
-            if (inputStream.ReadByte() == -1)
+            if (ReadBits(8) == -1)
             {
                 return FailBlock();
             }
-            if (inputStream.ReadByte() == -1)
+            if (ReadBits(8) == -1)
             {
                 return FailBlock();
             }
-            // The rest of the current byte is thrown away, because stored data starts on a byte
-            // boundary. This is only correct if the buffer holds no whole unread bytes, which
-            // holds when just the 3 header bits came from the last byte.
             bitBuffer = 0;
             bitCount = 0;
         }
