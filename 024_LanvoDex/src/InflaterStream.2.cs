@@ -300,16 +300,20 @@ internal class InflaterStream : Stream {
         if (header == 0) {
             compressedBlock = false;
             valid = false;
-            int data = baseStream.ReadByte();
+            // Stored data starts on a byte boundary: the rest of the partial byte is dropped, and
+            // whole bytes already in the bit buffer are read before the base stream.
+            bitBuffer >>= bitCount & 7;
+            bitCount -= bitCount & 7;
+            int data = ReadBits(8);
             if (data != -1) {
                 storedRemaining = data & 0xff;
-                data = baseStream.ReadByte();
+                data = ReadBits(8);
                 if (data != -1) {
                     storedRemaining |= (data & 0xff) << 8;
                     // the one's complement of the length is read and skipped
-                    if (baseStream.ReadByte() != -1 && baseStream.ReadByte() != -1) {
-                        // The stored length and stored bytes are read straight from the base
-                        // stream, so the buffered bits are dropped here.
+                    if (ReadBits(8) != -1 && ReadBits(8) != -1) {
+                        // The stored bytes are read straight from the base stream, and the bit
+                        // buffer is empty by now.
                         bitBuffer = 0;
                         bitCount = 0;
                         valid = true;
