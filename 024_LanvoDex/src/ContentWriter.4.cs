@@ -76,6 +76,12 @@ internal class ContentWriter
                 {
                     if (!run.Contains(buffer.GetSegment(line, index)))
                     {
+                        // A run that a new segment does not extend is wrapped before it is
+                        // cleared.
+                        if (!run.IsEmpty())
+                        {
+                            WrapRun(run, groups, buffer);
+                        }
                         run.Clear();
                         flush = false;
                     }
