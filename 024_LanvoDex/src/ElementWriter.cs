@@ -83,9 +83,13 @@ internal class ElementWriter
 			{
 				if (group.GetItem(index) is ContentGroup || group.GetItem(index) is TextElement)
 				{
-					// A slot not already pending starts a new run and drops the previous one.
+					// A slot not already pending starts a new run; the previous one is merged first.
 					if (!pending.Contains(layout.CreateSlot(row, index)))
 					{
+						if (!pending.IsEmpty())
+						{
+							MergePending(pending, result, layout);
+						}
 						pending.Clear();
 						flush = false;
 					}
