@@ -98,6 +98,11 @@ internal class ItemProcessor {
 				{
 					if (!group.Accepts(A_0.GetItem(cellIndex, index)))
 					{
+						// A group that a new item does not extend is merged before it is cleared.
+						if (!group.IsEmpty())
+						{
+							MergeGroup(group, merged, A_0);
+						}
 						group.Clear();
 						flag = false;
 					}
