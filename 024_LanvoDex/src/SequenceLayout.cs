@@ -95,6 +95,11 @@ class SequenceLayout
 				{
 					if (!run.TryAppend(layout.CreateElementAt(groupIndex, index)))
 					{
+						// A run that a new leaf does not extend is collected before it is cleared.
+						if (!run.IsEmpty())
+						{
+							CollectGroup(run, groups, layout);
+						}
 						run.Clear();
 						closeRun = false;
 					}
