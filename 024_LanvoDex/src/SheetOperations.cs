@@ -86,6 +86,11 @@ internal class SheetOperations
 				{
 					if (!group.Accepts(buffer.CreateEntry(i, num)))
 					{
+						// A group that a new piece does not extend is merged before it is cleared.
+						if (!group.IsEmpty())
+						{
+							MergeGroup(group, collected, buffer);
+						}
 						group.Clear();
 						flag2 = false;
 					}
