@@ -88,6 +88,11 @@ internal class ValueSerializer
 				{
 					if (!selection.Contains(renderer.CreatePosition(row, column)))
 					{
+						// A run that a new column does not extend is grouped before it is cleared.
+						if (!selection.IsEmpty())
+						{
+							GroupSelection(selection, groups, renderer);
+						}
 						selection.Clear();
 						separated = false;
 					}
