@@ -82,9 +82,13 @@ internal class LayoutStrategies
                 if (points.GetItemAt(j) is TextElement || points.GetItemAt(j) is TextRunSequence)
                 {
                     // A text element outside the current run starts a new run, which also clears
-                    // the pending group flag.
+                    // the pending group flag; the current run is grouped first.
                     if (!run.ContainsElement(grid.CreatePlacement(i, j)))
                     {
+                        if (!run.IsEmpty())
+                        {
+                            GroupRun(run, target, grid);
+                        }
                         run.Clear();
                         flag = false;
                     }
