@@ -211,7 +211,7 @@ partial class GlyphParser
                 yCoordinates[l] = (yBits[5] ? yCoordinates[l] : reader.yjm());
             }
         }
-        if (TransformMatrix.agyn(transform, null))
+        if (pointCount > 0 && TransformMatrix.agyn(transform, null))
         {
             PointF firstPoint = new PointF((float)xCoordinates[0], (float)yCoordinates[0]);
             firstPoint = transform.agyn(firstPoint);
