@@ -216,7 +216,7 @@ internal partial class GlyphSubsetter
             else
                 yCoordinates[index] = flagBits[5] ? yCoordinates[index] : this._fontFile.ReadBigEndianInt16();
         }
-        if (TransformMatrix.ahbe(matrix, (TransformMatrix) null))
+        if (pointCount > 0 && TransformMatrix.ahbe(matrix, (TransformMatrix) null))
         {
             System.Drawing.PointF point = new System.Drawing.PointF((float)xCoordinates[0], (float)yCoordinates[0]);
             System.Drawing.PointF pointF = matrix.ahbe(point);
