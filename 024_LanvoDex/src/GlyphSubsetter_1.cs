@@ -273,7 +273,7 @@ internal partial class GlyphSubsetter
 				yCoordinates[i] = bits[5] ? yCoordinates[i] : reader.aayo();
 			}
 		}
-		if (ElementGroup.akoj(transform, null))
+		if (pointCount > 0 && ElementGroup.akoj(transform, null))
 		{
 			PointF point = new PointF(xCoordinates[0], yCoordinates[0]);
 			point = transform.akoj(point);
