@@ -21,6 +21,11 @@ namespace LanvoDex
                 PdfTextFindCollection coll1 = new PdfTextFindCollection();
 
                 PdfTextFindCollection coll2 = this.FindText(searchPatternText);
+                if (coll2 == null)
+                {
+                    isTransparent = false;
+                    return null;
+                }
 
                 Dictionary<float, List<string>> dic = new Dictionary<float, List<string>>();
 
@@ -237,9 +242,14 @@ namespace LanvoDex
         {
             CultureInfo cur = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            PdfTextFindCollection m_pPdfTextFindCollection = this.FindText2(searchPatternText, contentReader, elementList);
-            Thread.CurrentThread.CurrentCulture = cur;
-            return m_pPdfTextFindCollection;
+            try
+            {
+                return this.FindText2(searchPatternText, contentReader, elementList);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cur;
+            }
         }
 
         #endregion
