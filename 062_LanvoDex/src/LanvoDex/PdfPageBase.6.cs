@@ -270,6 +270,10 @@ namespace LanvoDex
                 PdfTextFindCollection coll1 = new PdfTextFindCollection();
 
                 PdfTextFindCollection coll2 = this.FindText(searchPatternText);
+                if (coll2 == null)
+                {
+                    return null;
+                }
 
                 Dictionary<float, List<string>> dic = new Dictionary<float, List<string>>();
 
