@@ -569,11 +569,11 @@ internal class EmfPlusPlayer : IDisposable
         int argb = this.GetRecordReader().ReadInt32();
         int length = this.GetRecordReader().ReadInt32();
         RectangleF rect = this.GetRecordReader().ReadRectangleF();
-        // A negative width is mirrored to a positive one. For example, X 10 and width -50 become X
-        // -10 and width 50. Hyperlink matching uses this mirrored rectangle.
+        // A negative width is turned into the same span with a positive width. For example, X 10
+        // and width -50 become X -40 and width 50. Hyperlink matching uses this rectangle.
         if (rect.Width < 0)
         {
-            rect = new RectangleF(-rect.X, rect.Y, -rect.Width, rect.Height);
+            rect = new RectangleF(rect.X + rect.Width, rect.Y, -rect.Width, rect.Height);
         }
         // The character count is checked before the UTF-16 string is read, so a bad length drops
         // the record instead of reading past the data.
