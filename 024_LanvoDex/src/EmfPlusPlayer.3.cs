@@ -530,7 +530,7 @@ internal class EmfPlusPlayer : IDisposable
 		RectangleF layoutRectangle = this.Reader.ReadRectangleF();
 		if (layoutRectangle.Width < 0f)
 		{
-			layoutRectangle = new RectangleF(-layoutRectangle.X, layoutRectangle.Y, -layoutRectangle.Width, layoutRectangle.Height);
+			layoutRectangle = new RectangleF(layoutRectangle.X + layoutRectangle.Width, layoutRectangle.Y, -layoutRectangle.Width, layoutRectangle.Height);
 		}
 		string stringToDraw = this.Reader.ReadUnicodeString(stringLength);
 		int fontId = this.CurrentHeader.GetFlags().GetObjectId();
