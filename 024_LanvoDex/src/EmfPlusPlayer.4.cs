@@ -550,7 +550,7 @@ internal class EmfPlusPlayer : IDisposable
         RectangleF layoutRect = Reader.alat();
         if (layoutRect.Width < 0f)
         {
-            layoutRect = new RectangleF(-layoutRect.X, layoutRect.Y, -layoutRect.Width, layoutRect.Height);
+            layoutRect = new RectangleF(layoutRect.X + layoutRect.Width, layoutRect.Y, -layoutRect.Width, layoutRect.Height);
         }
 
         string textToDraw = Reader.alax(length);
