@@ -401,7 +401,7 @@ internal class EmfPlusPlayer : IDisposable
         RectangleF rectangleF = Reader.ReadRectangle();
         if (rectangleF.Width < 0f)
         {
-            rectangleF = new RectangleF(-rectangleF.X, rectangleF.Y, -rectangleF.Width, rectangleF.Height);
+            rectangleF = new RectangleF(rectangleF.X + rectangleF.Width, rectangleF.Y, -rectangleF.Width, rectangleF.Height);
         }
         string text = Reader.ReadString(length);
         int fontId = Record.Flags.ObjectId;
