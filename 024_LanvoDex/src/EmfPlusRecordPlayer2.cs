@@ -376,7 +376,7 @@ internal class EmfPlusRecordPlayer2 : IDisposable
 		RectangleF layoutRect = Reader().mpe();
 		if (layoutRect.Width < 0f)
 		{
-			layoutRect = new RectangleF(-layoutRect.X, layoutRect.Y, -layoutRect.Width, layoutRect.Height);
+			layoutRect = new RectangleF(layoutRect.X + layoutRect.Width, layoutRect.Y, -layoutRect.Width, layoutRect.Height);
 		}
 		string text = Reader().mpi(length);
 		int fontId = Parameters().opv().ljo();
