@@ -392,10 +392,10 @@ internal class EmfPlusRecordReader : IDisposable
       int formatId = this.Reader().ReadInt32();
       int length = this.Reader().ReadInt32();
       RectangleF layout = this.Reader().ReadRectangle();
-      // A negative width is turned positive by negating both X and width. For example, X = 10 and
-      // width = -30 become X = -10 and width = 30.
+      // A negative width is turned into the same span with a positive width. For example, X = 10
+      // and width = -30 become X = -20 and width = 30.
       if (layout.Width < 0f)
-        layout = new RectangleF(-layout.X, layout.Y, -layout.Width, layout.Height);
+        layout = new RectangleF(layout.X + layout.Width, layout.Y, -layout.Width, layout.Height);
       // The length counts characters of 2 bytes each.
       if (!this.CountFits(length, 2))
         return;
