@@ -424,7 +424,7 @@ internal class spr᪶ : IDisposable
         RectangleF layoutRect = this.ᜱ.ᜌ();
         if (layoutRect.Width < 0f)
         {
-            layoutRect = new RectangleF(-layoutRect.X, layoutRect.Y, -layoutRect.Width, layoutRect.Height);
+            layoutRect = new RectangleF(layoutRect.X + layoutRect.Width, layoutRect.Y, -layoutRect.Width, layoutRect.Height);
         }
         string @string = this.ᜱ.ᜀ(length);
         int fontId = this.ᜭ.ᜈ().ᜀ();
