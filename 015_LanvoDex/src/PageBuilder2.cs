@@ -18,10 +18,10 @@ internal class PageBuilder2
         MonochromeBitmap bitmap = new MonochromeBitmap(dpi, zoom);
         int canvasScale = canvas.GetScale();
         double pixelWidth = bitmap.PixelWidth();
-        // The product is truncated to int before the integer division by canvasScale, so each
-        // offset is rounded toward zero twice.
-        bitmap.OffsetX((int)(canvas.GetLeft() * pixelWidth) / canvasScale);
-        bitmap.OffsetY((int)(canvas.GetTop() * pixelWidth) / canvasScale);
+        // The offsets are floored like the traced samples. The byte offset is truncated to int
+        // before the integer division by canvasScale, so it is rounded toward zero twice.
+        bitmap.OffsetX((int)Math.Floor(canvas.GetLeft() * pixelWidth / canvasScale));
+        bitmap.OffsetY((int)Math.Floor(canvas.GetTop() * pixelWidth / canvasScale));
         bitmap.ByteOffset((int)(canvas.GetByteOffset() * pixelWidth) / canvasScale);
         // Transforms must be aligned before segments are adjusted. AdjustX and AdjustY read the
         // position, shift and draw length that AlignTransforms writes onto each transform element.
@@ -94,20 +94,25 @@ internal class PageBuilder2
         double lastX = 0d;
         double lastY = 0d;
         int count = 0;
-        // A vertical line is stepped along y instead, because the interpolation below divides by
-        // x2 - x1.
-        if (x1 == x2)
+        // A line that changes more along y, including a vertical one, is stepped along y instead,
+        // so a steep line gets as many samples as its height needs.
+        if (x1 == x2 || Math.Abs(y2 - y1) > Math.Abs(x2 - x1))
         {
             double y = y1;
             // The end point is plotted only when the accumulated steps land on it exactly.
             // Otherwise the walk stops just short of it.
             while (y2 > y1 ? y <= y2 : y >= y2)
             {
-                if (count > 1)
+                double lineX = x1 == x2 ? x1 : (x2 - x1) * ((y - y1) / (y2 - y1)) + x1;
+                if (count > 1 && x1 == x2)
                 {
-                    PlotVerticalPoint(bitmap, pixelWidth, canvasScale, x1, y, x1 > lastX, y > lastY);
+                    PlotVerticalPoint(bitmap, pixelWidth, canvasScale, lineX, y, lineX > lastX, y > lastY);
                 }
-                lastX = x1;
+                else if (count > 1)
+                {
+                    PlotPoint(bitmap, pixelWidth, canvasScale, lineX, y, lineX > lastX, y > lastY);
+                }
+                lastX = lineX;
                 lastY = y;
                 count++;
                 y += y2 > y1 ? Config.GetSettings().LineStep() : -Config.GetSettings().LineStep();
@@ -117,8 +122,7 @@ internal class PageBuilder2
         double x = x1;
         while (x2 > x1 ? x <= x2 : x >= x2)
         {
-            // y is interpolated linearly from x. Steep lines therefore get few samples, one per
-            // LineStep in x.
+            // y is interpolated linearly from x, one sample per LineStep in x.
             double y = (y2 - y1) * ((x - x1) / (x2 - x1)) + y1;
             if (count > 1)
             {
@@ -178,10 +182,11 @@ internal class PageBuilder2
         }
         double pixelX = x * pixelWidth / canvasScale;
         double pixelY = y * pixelWidth / canvasScale;
-        // (int) truncates toward zero. Abs keeps the fraction in 0..1 for negative coordinates
-        // too.
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        // Flooring keeps the fraction in 0..1 for negative coordinates too.
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
         if (down && right)
         {
             if (fractionX > 0.2 && fractionY < 0.5)
@@ -225,8 +230,10 @@ internal class PageBuilder2
         }
         double pixelX = x * pixelWidth / canvasScale;
         double pixelY = y * pixelWidth / canvasScale;
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
         if (down && right)
         {
             if (fractionX > 0.2 && fractionY < 0.3)
@@ -478,12 +485,12 @@ internal class PageBuilder2
                 }
                 if (Config.GetSettings().SnapLengths() && Math.Abs(curve.GetDrawLength()) > unit)
                 {
-                    // Truncation makes steps negative for negative draw lengths, so only positive
-                    // lengths are snapped. For example, with unit 500, a draw length of 1100 gives
+                    // Steps are counted on the size of the draw length, and a negative one gets its
+                    // sign back below. For example, with unit 500, a draw length of 1100 gives
                     // 2 steps. The 100 left over is under 250, so the draw length becomes 1000 -
                     // Tolerance.
-                    int steps = (int)(curve.GetDrawLength() / unit);
-                    if (steps > 0 && curve.GetDrawLength() - steps * unit < unit / 2d)
+                    int steps = (int)(Math.Abs(curve.GetDrawLength()) / unit);
+                    if (steps > 0 && Math.Abs(curve.GetDrawLength()) - steps * unit < unit / 2d)
                     {
                         curve.SetDrawLength(steps * unit - Config.GetSettings().Tolerance());
                         if (curve.GetDrawLength() < 0d)
@@ -536,8 +543,8 @@ internal class PageBuilder2
             }
             if (Config.GetSettings().SnapLengths() && Math.Abs(line.GetDrawLength()) > unit)
             {
-                int lineSteps = (int)(line.GetDrawLength() / unit);
-                if (lineSteps > 0 && line.GetDrawLength() - lineSteps * unit < unit / 2d)
+                int lineSteps = (int)(Math.Abs(line.GetDrawLength()) / unit);
+                if (lineSteps > 0 && Math.Abs(line.GetDrawLength()) - lineSteps * unit < unit / 2d)
                 {
                     line.SetDrawLength(lineSteps * unit - Config.GetSettings().Tolerance());
                     if (line.GetDrawLength() < 0d)
