@@ -18,10 +18,11 @@ internal class GlyphPathBuilder
         PathBuilder3 result = new PathBuilder3(dpi, pointSize);
         int unitsPerEm = handle.trf();
         double scale = result.aecn();
-        // Integer truncation happens before the division by units per em, so each metric is
-        // rounded down in scaled units, not in pixels.
-        result.aeco((int)(handle.tqz() * scale) / unitsPerEm);
-        result.aecl((int)(handle.tra() * scale) / unitsPerEm);
+        // The first two metrics are floored like the traced points. For the third, integer
+        // truncation happens before the division by units per em, so it is rounded toward zero in
+        // scaled units, not in pixels.
+        result.aeco((int)Math.Floor(handle.tqz() * scale / unitsPerEm));
+        result.aecl((int)Math.Floor(handle.tra() * scale / unitsPerEm));
         result.aecm((int)(handle.trd() * scale) / unitsPerEm);
         // Hint runs are aligned to the grid before the hints are applied to the outline points,
         // because the hints read the snapped positions.
@@ -90,9 +91,9 @@ internal class GlyphPathBuilder
         double lastX = 0.0;
         double lastY = 0.0;
         int count = 0;
-        // A vertical segment has x0 equal to x1 and would divide by zero in the slope, so it is
-        // stepped along y instead.
-        if (x0 != x1)
+        // A vertical segment, or one that changes more along y, is stepped along y instead, so a
+        // steep segment gets as many samples as its height needs.
+        if (x0 != x1 && Math.Abs(x1 - x0) >= Math.Abs(y1 - y0))
         {
             double x = x0;
             // The loop condition follows the direction of travel, so a segment walked from right
@@ -121,11 +122,12 @@ internal class GlyphPathBuilder
             double y = y0;
             while (y1 > y0 ? y <= y1 : y >= y1)
             {
+                double x = x0 != x1 ? (x1 - x0) * ((y - y0) / (y1 - y0)) + x0 : x0;
                 if (count > 1)
                 {
-                    PlotLinePoint(target, scale, unitsPerEm, x0, y, x0 > lastX, y > lastY);
+                    PlotLinePoint(target, scale, unitsPerEm, x, y, x > lastX, y > lastY);
                 }
-                lastX = x0;
+                lastX = x;
                 lastY = y;
                 count++;
                 y += (y1 > y0) ? (RenderSettings.igg().igh()) : (-RenderSettings.igg().igh());
@@ -179,8 +181,10 @@ internal class GlyphPathBuilder
         // The fractional part decides whether the point is close enough to its pixel to plot; the
         // thresholds differ by stroke direction so each side of the stroke takes pixels from its
         // own edge.
-        double fracX = Math.Abs(px - (int)px);
-        double fracY = Math.Abs(py - (int)py);
+        double fracX = px - Math.Floor(px);
+        double fracY = py - Math.Floor(py);
+        px = Math.Floor(px);
+        py = Math.Floor(py);
         if (rightward && upward && fracX > 0.2 && fracY < 0.5)
         {
             target.aecm((int)px, (int)py);
@@ -207,8 +211,10 @@ internal class GlyphPathBuilder
         }
         double px = (x * scale) / unitsPerEm;
         double py = (y * scale) / unitsPerEm;
-        double fracX = Math.Abs(px - (int)px);
-        double fracY = Math.Abs(py - (int)py);
+        double fracX = px - Math.Floor(px);
+        double fracY = py - Math.Floor(py);
+        px = Math.Floor(px);
+        py = Math.Floor(py);
         // Curve thresholds are tighter than line thresholds in some quadrants; changing one
         // quadrant shifts only strokes travelling in that direction.
         if (rightward && upward && fracX > 0.2 && fracY < 0.3)
@@ -441,8 +447,8 @@ internal class GlyphPathBuilder
                 // 150 becomes 128 minus the tolerance, while 170 is left alone.
                 if (RenderSettings.igg().igo() && Math.Abs(indicator.aghd()) > unit)
                 {
-                    int cells = (int)(indicator.aghd() / unit);
-                    if (cells > 0 && indicator.aghd() - cells * unit < unit / 2)
+                    int cells = (int)(Math.Abs(indicator.aghd()) / unit);
+                    if (cells > 0 && Math.Abs(indicator.aghd()) - cells * unit < unit / 2)
                     {
                         indicator.aghd(cells * unit - RenderSettings.igg().igk());
                         if (indicator.aghd() < 0)
@@ -491,8 +497,8 @@ internal class GlyphPathBuilder
                 }
                 if (RenderSettings.igg().igo() && Math.Abs(spacing.aggt()) > unit)
                 {
-                    int cells = (int)(spacing.aggt() / unit);
-                    if (cells > 0 && spacing.aggt() - cells * unit < unit / 2)
+                    int cells = (int)(Math.Abs(spacing.aggt()) / unit);
+                    if (cells > 0 && Math.Abs(spacing.aggt()) - cells * unit < unit / 2)
                     {
                         spacing.aggt(cells * unit - RenderSettings.igg().igk());
                         if (spacing.aggt() < 0)
