@@ -24,10 +24,11 @@ internal class LayerRenderer
         MonoBitmap bitmap = new MonoBitmap(m_resolution, m_pointSize);
         int units = m_viewport.UnitsPerEm();
         double pixels = bitmap.Pixels;
-        // The product is truncated before the integer division by units, so the result rounds
-        // toward zero. For example, cursor 500, 16 pixels and 1000 units give 8000 / 1000 = 8.
-        bitmap.CursorX = (int)(m_viewport.CursorX() * pixels) / units;
-        bitmap.CursorY = (int)(m_viewport.CursorY() * pixels) / units;
+        // The cursor is floored like the traced points. For the shade the product is truncated
+        // before the integer division by units, so it rounds toward zero. For example, cursor 500,
+        // 16 pixels and 1000 units give 8 either way.
+        bitmap.CursorX = (int)Math.Floor(m_viewport.CursorX() * pixels / units);
+        bitmap.CursorY = (int)Math.Floor(m_viewport.CursorY() * pixels / units);
         bitmap.Shade = (int)(m_viewport.Shade() * pixels) / units;
 
         // Grid fitting runs over every layer before any point is aligned, because AlignElements
@@ -105,7 +106,7 @@ internal class LayerRenderer
         double previousX = 0d;
         double previousY = 0d;
         int count = 0;
-        if (x0 != x1)
+        if (x0 != x1 && Math.Abs(x1 - x0) >= Math.Abs(y1 - y0))
         {
             // LineStep must be greater than zero for this loop to end. The step sign follows the
             // direction of travel, so the loop also works from right to left.
@@ -129,11 +130,12 @@ internal class LayerRenderer
         {
             for (double y = y0; y1 > y0 ? y <= y1 : y >= y1; y += y1 > y0 ? AppConfig.Instance().LineStep() : -AppConfig.Instance().LineStep())
             {
+                double x = x0 != x1 ? (x1 - x0) * ((y - y0) / (y1 - y0)) + x0 : x0;
                 if (count > 1)
                 {
-                    PlotLinePoint(bitmap, pixels, units, x0, y, x0 > previousX, y > previousY);
+                    PlotLinePoint(bitmap, pixels, units, x, y, x > previousX, y > previousY);
                 }
-                previousX = x0;
+                previousX = x;
                 previousY = y;
                 count++;
             }
@@ -184,10 +186,11 @@ internal class LayerRenderer
         }
         double pixelX = x * pixels / units;
         double pixelY = y * pixels / units;
-        // Abs keeps the fraction positive for negative coordinates, where the cast truncates
-        // toward zero.
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        // Flooring keeps the fraction in [0, 1) for negative coordinates too.
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
 
         // A pixel is marked only when the point's position inside the pixel falls in a window
         // chosen by the direction of travel. The windows differ per quadrant and differ from those
@@ -227,8 +230,10 @@ internal class LayerRenderer
         }
         double pixelX = x * pixels / units;
         double pixelY = y * pixels / units;
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
 
         // The thresholds here are tuned separately from PlotLinePoint's, so changing one set
         // leaves the other unchanged.
@@ -447,13 +452,13 @@ internal class LayerRenderer
                 // Only ranges longer than one pixel are resized to a whole number of pixels.
                 if (!(Math.Abs(range.Extent()) > unitsPerPixel))
                     continue;
-                int count = (int)(range.Extent() / unitsPerPixel);
+                int count = (int)(Math.Abs(range.Extent()) / unitsPerPixel);
                 if (count <= 0)
                     continue;
                 // The width is rounded down only when the remainder is under half a pixel. For
                 // example, an extent of 140 at 62.5 gives count 2 and a remainder of 15, which is
                 // less than 31.25, so the width becomes 125 minus the tolerance.
-                if (!(range.Extent() - count * unitsPerPixel < unitsPerPixel / 2d))
+                if (!(Math.Abs(range.Extent()) - count * unitsPerPixel < unitsPerPixel / 2d))
                     continue;
                 // Subtracting the tolerance keeps the edge just short of the pixel boundary.
                 range.Width(count * unitsPerPixel - AppConfig.Instance().Tolerance());
@@ -502,12 +507,12 @@ internal class LayerRenderer
                     continue;
                 if (!(Math.Abs(line.Length()) > unitsPerPixel))
                     continue;
-                int count = (int)(line.Length() / unitsPerPixel);
+                int count = (int)(Math.Abs(line.Length()) / unitsPerPixel);
                 if (count <= 0)
                     continue;
                 // As for ranges, a line is shortened only when the remainder is under half a
                 // pixel.
-                if (!(line.Length() - count * unitsPerPixel < unitsPerPixel / 2d))
+                if (!(Math.Abs(line.Length()) - count * unitsPerPixel < unitsPerPixel / 2d))
                     continue;
                 line.SetLength(count * unitsPerPixel - AppConfig.Instance().Tolerance());
                 if (line.Length() < 0d)
