@@ -14,8 +14,8 @@ internal class PageRenderer
 		PageSurface surface = new PageSurface(this.dpi, this.fontSize);
 		int unitsPerEm = this.outline.thy();
 		double scale = surface.acnn();
-		surface.acnq((int)(this.outline.tht() * scale) / unitsPerEm);
-		surface.acnn((int)(this.outline.thu() * scale) / unitsPerEm);
+		surface.acnq((int)Math.Floor(this.outline.tht() * scale / (double)unitsPerEm));
+		surface.acnn((int)Math.Floor(this.outline.thu() * scale / (double)unitsPerEm));
 		surface.acnm((int)(this.outline.thv() * scale) / unitsPerEm);
 		if (AppOptions.ius().iuw())
 		{
@@ -93,20 +93,21 @@ internal class PageRenderer
 		// Counts points visited; the first two (count 0 and 1) are never plotted, so prevX/prevY
 		// hold a real earlier point before any direction test is made.
 		int count = 0;
-		// A vertical segment would divide by zero in the interpolation below, so it steps along y
-		// instead of x.
-		if (x0 == x1)
+		// A segment that changes more along y, including a vertical one, steps along y instead of
+		// x, so a steep segment gets as many points as its height needs.
+		if (x0 == x1 || Math.Abs(y1 - y0) > Math.Abs(x1 - x0))
 		{
 			// The step is always positive from the options and its sign follows the direction of
 			// travel, so both upward and downward segments end at y1; a zero step would never end
 			// the loop.
 			for (double y = y0; (y1 > y0) ? (y <= y1) : (y >= y1); y += ((y1 > y0) ? AppOptions.ius().iut() : (-AppOptions.ius().iut())))
 			{
+				double x = (x0 == x1) ? x0 : (x1 - x0) * ((y - y0) / (y1 - y0)) + x0;
 				if (count > 1)
 				{
-					this.PlotLinePoint(surface, scale, unitsPerEm, x0, y, x0 > prevX, y > prevY);
+					this.PlotLinePoint(surface, scale, unitsPerEm, x, y, x > prevX, y > prevY);
 				}
-				prevX = x0;
+				prevX = x;
 				prevY = y;
 				count++;
 			}
@@ -116,7 +117,7 @@ internal class PageRenderer
 			for (double x = x0; (x1 > x0) ? (x <= x1) : (x >= x1); x += ((x1 > x0) ? AppOptions.ius().iut() : (-AppOptions.ius().iut())))
 			{
 				// Linear interpolation of y at x; x1 - x0 is never zero here because equal x
-				// values took the branch above.
+				// values and steeper segments took the branch above.
 				double y = (y1 - y0) * ((x - x0) / (x1 - x0)) + y0;
 				if (count > 1)
 				{
@@ -176,8 +177,10 @@ internal class PageRenderer
 		double py = y * scale / (double)unitsPerEm;
 		// Sub-pixel position within the pixel cell; for example, px = 12.35 gives fractionX of
 		// about 0.35 and fills column 12.
-		double fractionX = Math.Abs(px - (double)((int)px));
-		double fractionY = Math.Abs(py - (double)((int)py));
+		double fractionX = px - Math.Floor(px);
+		double fractionY = py - Math.Floor(py);
+		px = Math.Floor(px);
+		py = Math.Floor(py);
 		// Whether a pixel is filled depends on the direction of travel and the point's position
 		// inside the cell, so each side of a stroke uses its own thresholds.
 		if (increasingY)
@@ -216,8 +219,10 @@ internal class PageRenderer
 		}
 		double px = x * scale / (double)unitsPerEm;
 		double py = y * scale / (double)unitsPerEm;
-		double fractionX = Math.Abs(px - (double)((int)px));
-		double fractionY = Math.Abs(py - (double)((int)py));
+		double fractionX = px - Math.Floor(px);
+		double fractionY = py - Math.Floor(py);
+		px = Math.Floor(px);
+		py = Math.Floor(py);
 		if (increasingY)
 		{
 			if (increasingX)
@@ -456,8 +461,8 @@ internal class PageRenderer
 				// a remainder of 22, which is under 32.
 				if (AppOptions.ius().ivb() && Math.Abs(span.aeja()) > unit)
 				{
-					int steps = (int)(span.aeja() / unit);
-					if (steps > 0 && span.aeja() - (double)steps * unit < unit / 2.0)
+					int steps = (int)(Math.Abs(span.aeja()) / unit);
+					if (steps > 0 && Math.Abs(span.aeja()) - (double)steps * unit < unit / 2.0)
 					{
 						span.aeiz((double)steps * unit - AppOptions.ius().iva());
 						if (span.aeja() < 0.0)
@@ -507,8 +512,8 @@ internal class PageRenderer
 				}
 				if (AppOptions.ius().ivb() && Math.Abs(box.aeiq()) > unit)
 				{
-					int steps = (int)(box.aeiq() / unit);
-					if (steps > 0 && box.aeiq() - (double)steps * unit < unit / 2.0)
+					int steps = (int)(Math.Abs(box.aeiq()) / unit);
+					if (steps > 0 && Math.Abs(box.aeiq()) - (double)steps * unit < unit / 2.0)
 					{
 						box.aeiq((double)steps * unit - AppOptions.ius().iva());
 						if (box.aeiq() < 0.0)
