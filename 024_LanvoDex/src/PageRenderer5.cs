@@ -20,11 +20,11 @@ internal class PageRenderer5
         Canvas2 canvas = new Canvas2(this.dpi, this.zoom);
         int resolution = this.document.Resolution();
         double canvasResolution = canvas.Resolution();
-        // The product is cast to int before the integer division by the document resolution, so
-        // the size is truncated. For example, a width of 612 at resolution 72 on a 96 canvas gives
-        // 58752 / 72 = 816.
-        canvas.Width((int)(this.document.Width() * canvasResolution) / resolution);
-        canvas.Height((int)(this.document.Height() * canvasResolution) / resolution);
+        // The first two values are floored like the traced samples. For the baseline the product is
+        // cast to int before the integer division by the document resolution, so it is truncated.
+        // For example, a width of 612 at resolution 72 on a 96 canvas gives 816 both ways.
+        canvas.Width((int)Math.Floor(this.document.Width() * canvasResolution / resolution));
+        canvas.Height((int)Math.Floor(this.document.Height() * canvasResolution / resolution));
         canvas.Baseline((int)(this.document.Baseline() * canvasResolution) / resolution);
 
         // Segments must be aligned before points are snapped, because SnapX and SnapY read the
@@ -110,20 +110,21 @@ internal class PageRenderer5
         double previousY = 0.0;
         int count = 0;
 
-        // A line with equal x values is stepped along y. This keeps the slope division below from
-        // dividing by zero.
-        if (A_3 == A_5)
+        // A line with equal x values, or one that changes more along y, is stepped along y, so a
+        // steep line gets as many samples as its height needs.
+        if (A_3 == A_5 || Math.Abs(A_6 - A_4) > Math.Abs(A_5 - A_3))
         {
             double y = A_4;
             while (A_6 > A_4 ? y <= A_6 : y >= A_6)
             {
                 // The first two samples are never plotted. Every later sample is plotted with its
                 // direction relative to the sample before it.
+                double lineX = A_3 == A_5 ? A_3 : (A_5 - A_3) * ((y - A_4) / (A_6 - A_4)) + A_3;
                 if (count > 1)
                 {
-                    this.PlotLinePixel(A_0, A_1, A_2, A_3, y, A_3 > previousX, y > previousY);
+                    this.PlotLinePixel(A_0, A_1, A_2, lineX, y, lineX > previousX, y > previousY);
                 }
-                previousX = A_3;
+                previousX = lineX;
                 previousY = y;
                 count++;
                 y += A_6 > A_4 ? AppSettings.Instance().Scale() : -AppSettings.Instance().Scale();
@@ -200,10 +201,12 @@ internal class PageRenderer5
 
         double num = A_3 * A_1 / A_2;
         double num2 = A_4 * A_1 / A_2;
-        // The fractional part within the device pixel. Abs is needed because the int cast
-        // truncates toward zero, so negative coordinates would otherwise give a negative fraction.
-        double num3 = Math.Abs(num - (int)num);
-        double num4 = Math.Abs(num2 - (int)num2);
+        // The fractional part within the device pixel. Flooring keeps it in [0, 1) for negative
+        // coordinates too.
+        double num3 = num - Math.Floor(num);
+        double num4 = num2 - Math.Floor(num2);
+        num = Math.Floor(num);
+        num2 = Math.Floor(num2);
 
         bool plot;
         if (A_5 && A_6)
@@ -243,8 +246,10 @@ internal class PageRenderer5
 
         double num = A_3 * A_1 / A_2;
         double num2 = A_4 * A_1 / A_2;
-        double num3 = Math.Abs(num - (int)num);
-        double num4 = Math.Abs(num2 - (int)num2);
+        double num3 = num - Math.Floor(num);
+        double num4 = num2 - Math.Floor(num2);
+        num = Math.Floor(num);
+        num2 = Math.Floor(num2);
 
         bool plot;
         if (A_5 && A_6)
@@ -517,11 +522,11 @@ internal class PageRenderer5
                     continue;
                 }
 
-                int pixels = (int)(path.Length() / pixelSize);
+                int pixels = (int)(Math.Abs(path.Length()) / pixelSize);
                 // The length is only shortened when the part left over past whole pixels is under
                 // half a pixel. For example, 20 / 0.75 gives 26 pixels, leaving 0.5, which is not
                 // under 0.375, so that segment is left as is.
-                if (pixels <= 0 || !(path.Length() - pixels * pixelSize < pixelSize / 2.0))
+                if (pixels <= 0 || !(Math.Abs(path.Length()) - pixels * pixelSize < pixelSize / 2.0))
                 {
                     continue;
                 }
@@ -584,8 +589,8 @@ internal class PageRenderer5
                 continue;
             }
 
-            int segmentPixels = (int)(segment.Length() / pixelSize);
-            if (segmentPixels <= 0 || !(segment.Length() - segmentPixels * pixelSize < pixelSize / 2.0))
+            int segmentPixels = (int)(Math.Abs(segment.Length()) / pixelSize);
+            if (segmentPixels <= 0 || !(Math.Abs(segment.Length()) - segmentPixels * pixelSize < pixelSize / 2.0))
             {
                 continue;
             }
