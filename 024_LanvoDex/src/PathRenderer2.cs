@@ -24,11 +24,11 @@ internal class PathRenderer2
         DrawSurface surface = new DrawSurface(resolution, pointSize);
         int code = glyph.Code;
         double pixelsPerEm = surface.PixelsPerEm;
-        // The value is truncated to an integer before dividing by code, so the result is integer
-        // division. For example, MinX -50 at 20 pixels per em with code 1000 gives -1000 / 1000 =
-        // -1.
-        surface.OriginX = (int)(glyph.MinX * pixelsPerEm) / code;
-        surface.OriginY = (int)(glyph.MinY * pixelsPerEm) / code;
+        // The origin is floored like the traced samples. For example, MinX -50 at 20 pixels per em
+        // with code 1000 gives -1, and MinX -75 gives -2. The advance is truncated to an integer
+        // before dividing by code, so it is integer division.
+        surface.OriginX = (int)Math.Floor(glyph.MinX * pixelsPerEm / code);
+        surface.OriginY = (int)Math.Floor(glyph.MinY * pixelsPerEm / code);
         surface.AdvanceWidth = (int)(glyph.Advance * pixelsPerEm) / code;
 
         // Snapping has to run over every part before alignment, because AlignSegments reads the
@@ -104,9 +104,9 @@ internal class PathRenderer2
     }
 
     /// <summary>
-    /// Samples the line every LineStep glyph units. A vertical line steps along y instead, to avoid
-    /// dividing by zero. The first two samples are counted but not plotted, because the direction
-    /// flags need a real previous sample and previous starts at zero.
+    /// Samples the line every LineStep glyph units along the axis it changes more on, so a steep or
+    /// vertical line steps along y. The first two samples are counted but not plotted, because the
+    /// direction flags need a real previous sample and previous starts at zero.
     /// </summary>
     private void PlotLine(DrawSurface surface, double scale, int code, double x0, double y0, double x1, double y1)
     {
@@ -114,16 +114,17 @@ internal class PathRenderer2
         double previousY = 0d;
         int count = 0;
 
-        if (x0 == x1)
+        if (x0 == x1 || Math.Abs(y1 - y0) > Math.Abs(x1 - x0))
         {
             double y = y0;
             while (y1 > y0 ? y <= y1 : y >= y1)
             {
+                double lineX = x0 == x1 ? x0 : (x1 - x0) * ((y - y0) / (y1 - y0)) + x0;
                 if (count > 1)
                 {
-                    PlotLinePoint(surface, scale, code, x0, y, x0 > previousX, y > previousY);
+                    PlotLinePoint(surface, scale, code, lineX, y, lineX > previousX, y > previousY);
                 }
-                previousX = x0;
+                previousX = lineX;
                 previousY = y;
                 count++;
                 // The loop ends once the sample passes the end point, so the end is plotted only
@@ -198,8 +199,10 @@ internal class PathRenderer2
         // uses its own thresholds to decide whether the pixel counts as covered.
         double pixelX = x * scale / code;
         double pixelY = y * scale / code;
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
 
         bool draw;
         if (increasingY)
@@ -233,8 +236,10 @@ internal class PathRenderer2
 
         double pixelX = x * scale / code;
         double pixelY = y * scale / code;
-        double fractionX = Math.Abs(pixelX - (int)pixelX);
-        double fractionY = Math.Abs(pixelY - (int)pixelY);
+        double fractionX = pixelX - Math.Floor(pixelX);
+        double fractionY = pixelY - Math.Floor(pixelY);
+        pixelX = Math.Floor(pixelX);
+        pixelY = Math.Floor(pixelY);
 
         if (increasingY)
         {
@@ -478,14 +483,14 @@ internal class PathRenderer2
                     continue;
                 // A width is only snapped if it is longer than one pixel and rounds down by less
                 // than half a pixel. With a unit of 50, a width of 110 becomes 2 pixels (remainder
-                // 10), but a width of 130 is left alone (remainder 30). A negative width gives a
-                // pixel count of zero or less, so it is skipped here.
+                // 10), but a width of 130 is left alone (remainder 30). A negative width is counted
+                // by its size and gets its sign back below.
                 if (!(Math.Abs(curve.Width) > unit))
                     continue;
-                int pixels = (int)(curve.Width / unit);
+                int pixels = (int)(Math.Abs(curve.Width) / unit);
                 if (pixels <= 0)
                     continue;
-                if (!(curve.Width - pixels * unit < unit / 2d))
+                if (!(Math.Abs(curve.Width) - pixels * unit < unit / 2d))
                     continue;
 
                 // Epsilon keeps the new width just under the whole pixel count, so the far end
@@ -536,10 +541,10 @@ internal class PathRenderer2
                 continue;
             if (!(Math.Abs(edge.Width) > unit))
                 continue;
-            int edgePixels = (int)(edge.Width / unit);
+            int edgePixels = (int)(Math.Abs(edge.Width) / unit);
             if (edgePixels <= 0)
                 continue;
-            if (!(edge.Width - edgePixels * unit < unit / 2d))
+            if (!(Math.Abs(edge.Width) - edgePixels * unit < unit / 2d))
                 continue;
 
             edge.NewWidth = edgePixels * unit - GeometryOptions.Instance.Epsilon;
