@@ -15,10 +15,11 @@ internal class GlyphRasterizer {
         GlyphBitmap bitmap = new GlyphBitmap(this.dpi, this.pointSize);
         int unitsPerEm = this.glyph.Flags();
         double pixelsPerEm = bitmap.PixelWidth2();
-        // Font units are converted to pixels. The product is cast to int before the integer
-        // division, so the result truncates toward zero.
-        bitmap.CursorX2((int)(this.glyph.MinX() * pixelsPerEm) / unitsPerEm);
-        bitmap.CursorY2((int)(this.glyph.MinY() * pixelsPerEm) / unitsPerEm);
+        // Font units are converted to pixels. The cursor is floored like the traced samples; for
+        // the line width the product is cast to int before the integer division, so it truncates
+        // toward zero.
+        bitmap.CursorX2((int)Math.Floor(this.glyph.MinX() * pixelsPerEm / unitsPerEm));
+        bitmap.CursorY2((int)Math.Floor(this.glyph.MinY() * pixelsPerEm / unitsPerEm));
         bitmap.LineWidth2((int)(this.glyph.Advance() * pixelsPerEm) / unitsPerEm);
         // Hinting runs only when the setting is on and the glyph has hint collections. Zones and
         // ranges are adjusted first, because the outline snapping reads their updated bounds.
@@ -79,10 +80,10 @@ internal class GlyphRasterizer {
         double prevX = 0.0;
         double prevY = 0.0;
         int count = 0;
-        // Lines are stepped along x unless they are vertical, which avoids dividing by zero in the
-        // interpolation. The step size comes from the weight setting, which must be positive or
-        // the loop never ends.
-        if (x0 != x1) {
+        // Lines are stepped along x unless they change more along y or are vertical, so a steep
+        // line gets as many samples as its height needs. The step size comes from the weight
+        // setting, which must be positive or the loop never ends.
+        if (x0 != x1 && Math.Abs(x1 - x0) >= Math.Abs(y1 - y0)) {
             for (double x = x0; (x1 > x0) ? (x <= x1) : (x >= x1); x += (x1 > x0) ? SolverSettings.GetInstance().GetWeight() : -SolverSettings.GetInstance().GetWeight()) {
                 double y = ((y1 - y0) * ((x - x0) / (x1 - x0))) + y0;
                 // The first two samples are skipped, so a previous point exists for direction and
@@ -97,10 +98,11 @@ internal class GlyphRasterizer {
         }
         else {
             for (double y = y0; (y1 > y0) ? (y <= y1) : (y >= y1); y += (y1 > y0) ? SolverSettings.GetInstance().GetWeight() : -SolverSettings.GetInstance().GetWeight()) {
+                double x = (x0 != x1) ? ((x1 - x0) * ((y - y0) / (y1 - y0))) + x0 : x0;
                 if (count > 1) {
-                    this.PlotLinePixel(bitmap, pixelsPerEm, unitsPerEm, x0, y, x0 > prevX, y > prevY);
+                    this.PlotLinePixel(bitmap, pixelsPerEm, unitsPerEm, x, y, x > prevX, y > prevY);
                 }
-                prevX = x0;
+                prevX = x;
                 prevY = y;
                 count++;
             }
@@ -144,8 +146,10 @@ internal class GlyphRasterizer {
         double py = (y * pixelsPerEm) / ((double)unitsPerEm);
         // The fractional part is the sub-pixel position. Each direction quadrant uses its own
         // thresholds to decide whether the covered pixel is set.
-        double fracX = Math.Abs(px - ((int)px));
-        double fracY = Math.Abs(py - ((int)py));
+        double fracX = px - Math.Floor(px);
+        double fracY = py - Math.Floor(py);
+        px = Math.Floor(px);
+        py = Math.Floor(py);
         if (risingY) {
             if (risingX) {
                 if ((fracX > 0.2) && (fracY < 0.5)) {
@@ -173,8 +177,10 @@ internal class GlyphRasterizer {
         }
         double px = (x * pixelsPerEm) / ((double)unitsPerEm);
         double py = (y * pixelsPerEm) / ((double)unitsPerEm);
-        double fracX = Math.Abs(px - ((int)px));
-        double fracY = Math.Abs(py - ((int)py));
+        double fracX = px - Math.Floor(px);
+        double fracY = py - Math.Floor(py);
+        px = Math.Floor(px);
+        py = Math.Floor(py);
         // Curves use slightly different thresholds than lines in two of the quadrants.
         if (risingY) {
             if (risingX) {
@@ -375,8 +381,8 @@ internal class GlyphRasterizer {
                 // pixels, and only when the leftover is under half a pixel, so a zone never
                 // shrinks by more than half a pixel.
                 if (SolverSettings.GetInstance().GetAllowReset() && Math.Abs(zone.Span()) > unitsPerPixel) {
-                    int pixels = (int)(zone.Span() / unitsPerPixel);
-                    if (pixels > 0 && zone.Span() - pixels * unitsPerPixel < unitsPerPixel / 2.0) {
+                    int pixels = (int)(Math.Abs(zone.Span()) / unitsPerPixel);
+                    if (pixels > 0 && Math.Abs(zone.Span()) - pixels * unitsPerPixel < unitsPerPixel / 2.0) {
                         // The width is set slightly under a whole number of pixels so that the far
                         // edge does not spill into the next pixel. The sign of the original span
                         // is then restored.
@@ -424,8 +430,8 @@ internal class GlyphRasterizer {
                 snappedRangeStart = false;
             }
             if (SolverSettings.GetInstance().GetAllowReset() && Math.Abs(range.Span()) > unitsPerPixel) {
-                int pixels = (int)(range.Span() / unitsPerPixel);
-                if (pixels > 0 && range.Span() - pixels * unitsPerPixel < unitsPerPixel / 2.0) {
+                int pixels = (int)(Math.Abs(range.Span()) / unitsPerPixel);
+                if (pixels > 0 && Math.Abs(range.Span()) - pixels * unitsPerPixel < unitsPerPixel / 2.0) {
                     range.Width(pixels * unitsPerPixel - SolverSettings.GetInstance().GetThreshold());
                     if (range.Span() < 0.0) {
                         range.Width(-range.Width());
