@@ -24,11 +24,11 @@ internal class DiagramRenderer
 		Canvas2 canvas = new Canvas2(resolution, zoom);
 		int num = diagram.ujs();
 		double num2 = canvas.aevd();
-		// Each canvas dimension is the diagram value scaled by the canvas factor, then divided in
-		// integer arithmetic by the unit count, so fractions truncate toward zero; e.g. 1000 * 1.5
-		// / 7 gives 1500 / 7 = 214.
-		canvas.aevg((int)((double)diagram.ujn() * num2) / num);
-		canvas.aevd((int)((double)diagram.ujo() * num2) / num);
+		// The first two values are floored like the traced samples. The third is the diagram value
+		// scaled by the canvas factor, then divided in integer arithmetic by the unit count, so
+		// fractions truncate toward zero; e.g. 1000 * 1.5 / 7 gives 1500 / 7 = 214.
+		canvas.aevg((int)Math.Floor((double)diagram.ujn() * num2 / (double)num));
+		canvas.aevd((int)Math.Floor((double)diagram.ujo() * num2 / (double)num));
 		canvas.aevc((int)((double)diagram.ujp() * num2) / num);
 		if (AppSettings.iyn().iyr())
 		{
@@ -109,9 +109,9 @@ internal class DiagramRenderer
 		double prevX = 0.0;
 		double prevY = 0.0;
 		int count = 0;
-		// A vertical line cannot be stepped along x, since the slope would divide by zero, so it
-		// steps along y instead.
-		if (startX != endX)
+		// A vertical line, or one that changes more along y, steps along y instead, so a steep
+		// line gets as many samples as its height needs.
+		if (startX != endX && Math.Abs(endX - startX) >= Math.Abs(endY - startY))
 		{
 			// The step comes from settings and is signed by direction; a zero step would never
 			// advance and loops forever. The endpoint is plotted only if the step lands on it
@@ -134,11 +134,12 @@ internal class DiagramRenderer
 		{
 			for (double num3 = startY; (endY > startY) ? (num3 <= endY) : (num3 >= endY); num3 += (endY > startY) ? AppSettings.iyn().iyo() : (0.0 - AppSettings.iyn().iyo()))
 			{
+				double lineX = (startX != endX) ? (endX - startX) * ((num3 - startY) / (endY - startY)) + startX : startX;
 				if (count > 1)
 				{
-					PlotLinePoint(canvas, scale, units, startX, num3, startX > prevX, num3 > prevY);
+					PlotLinePoint(canvas, scale, units, lineX, num3, lineX > prevX, num3 > prevY);
 				}
-				prevX = startX;
+				prevX = lineX;
 				prevY = num3;
 				count++;
 			}
@@ -180,10 +181,12 @@ internal class DiagramRenderer
 	{
 		double num = x * scale / (double)units;
 		double num2 = y * scale / (double)units;
-		// Fractional position inside the pixel. It is taken as an absolute value, so negative
-		// coordinates measure from the opposite side.
-		double num3 = Math.Abs(num - (int)num);
-		double num4 = Math.Abs(num2 - (int)num2);
+		// Fractional position inside the pixel. Flooring keeps it in [0, 1) for negative
+		// coordinates too.
+		double num3 = num - Math.Floor(num);
+		double num4 = num2 - Math.Floor(num2);
+		num = Math.Floor(num);
+		num2 = Math.Floor(num2);
 		// This setting inverts both direction flags, swapping which quadrant's thresholds apply.
 		if (AppSettings.iyn().iyy())
 		{
@@ -224,8 +227,10 @@ internal class DiagramRenderer
 	{
 		double num = x * scale / (double)units;
 		double num2 = y * scale / (double)units;
-		double num3 = Math.Abs(num - (int)num);
-		double num4 = Math.Abs(num2 - (int)num2);
+		double num3 = num - Math.Floor(num);
+		double num4 = num2 - Math.Floor(num2);
+		num = Math.Floor(num);
+		num2 = Math.Floor(num2);
 		if (AppSettings.iyn().iyy())
 		{
 			increasingX = !increasingX;
@@ -453,11 +458,11 @@ internal class DiagramRenderer
 				{
 					continue;
 				}
-				int num9 = (int)(connector.agzy() / num3);
+				int num9 = (int)(Math.Abs(connector.agzy()) / num3);
 				// Shrinks the span to a whole number of pixels only when it is already within half
 				// a pixel above that count; e.g. a pixel size of 1 and a span of 3.4 gives 3 minus
 				// the tolerance.
-				if (num9 <= 0 || !(connector.agzy() - (double)num9 * num3 < num3 / 2.0))
+				if (num9 <= 0 || !(Math.Abs(connector.agzy()) - (double)num9 * num3 < num3 / 2.0))
 				{
 					continue;
 				}
@@ -510,8 +515,8 @@ internal class DiagramRenderer
 			{
 				continue;
 			}
-			int num16 = (int)(controlPoint.agzo() / num3);
-			if (num16 <= 0 || !(controlPoint.agzo() - (double)num16 * num3 < num3 / 2.0))
+			int num16 = (int)(Math.Abs(controlPoint.agzo()) / num3);
+			if (num16 <= 0 || !(Math.Abs(controlPoint.agzo()) - (double)num16 * num3 < num3 / 2.0))
 			{
 				continue;
 			}
