@@ -90,7 +90,7 @@ internal class ClipTracker
         float m22 = transformState.PageMatrix().agyj();
         Matrix matrix = new Matrix();
         PointF center = new PointF(PageExtent.Width / 2f, PageExtent.Height / 2f);
-        if (m11 == 1f && m12 == 1f && m21 == -1f && m22 == 1f)
+        if (m11 == 0f && m12 == 1f && m21 == -1f && m22 == 0f)
         {
             matrix.RotateAt(90f, center);
         }
