@@ -91,7 +91,7 @@ internal partial class PageRenderer
         float m22 = worldTransform.PageMatrix().ahba();
         Matrix matrix = new Matrix();
         PointF center = new PointF(PageSize.Width / 2f, PageSize.Height / 2f);
-        if (m11 == 1f && m12 == 1f && m21 == -1f && m22 == 1f)
+        if (m11 == 0f && m12 == 1f && m21 == -1f && m22 == 0f)
         {
             matrix.RotateAt(90f, center);
         }
