@@ -87,7 +87,7 @@ internal class CanvasTarget
             float num4 = this.destination.ᜃ().ᜌ();
             Matrix matrix = new Matrix();
             PointF center = new PointF(this.PageSize.Width / 2f, this.PageSize.Height / 2f);
-            if (num == 1f && num2 == 1f && num3 == -1f && num4 == 1f)
+            if (num == 0f && num2 == 1f && num3 == -1f && num4 == 0f)
             {
                 matrix.RotateAt(90f, center);
             }
