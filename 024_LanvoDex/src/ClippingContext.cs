@@ -96,7 +96,7 @@ internal partial class ClippingContext
 			float m22 = viewState.ybi().akor();
 			Matrix matrix = new Matrix();
 			PointF center = new PointF(size.Width / 2f, size.Height / 2f);
-			if (m11 == 1f && m12 == 1f && m21 == -1f && m22 == 1f)
+			if (m11 == 0f && m12 == 1f && m21 == -1f && m22 == 0f)
 			{
 				matrix.RotateAt(90f, center);
 			}
