@@ -86,7 +86,7 @@ internal class PageRenderer
 		float m22 = _state.ytu().alha();
 		Matrix rotation = new Matrix();
 		PointF center = new PointF(pageSize.Width / 2f, pageSize.Height / 2f);
-		if (m11 == 1f && m12 == 1f && m21 == -1f && m22 == 1f)
+		if (m11 == 0f && m12 == 1f && m21 == -1f && m22 == 0f)
 		{
 			rotation.RotateAt(90f, center);
 		}
