@@ -110,7 +110,7 @@ internal class CanvasState
         var rotation = new Matrix();
         var center = new PointF(desiredSize.Width / 2f, desiredSize.Height / 2f);
 
-        if (m11 == 1f && m12 == 1f && m21 == -1f && m22 == 1f)
+        if (m11 == 0f && m12 == 1f && m21 == -1f && m22 == 0f)
         {
             rotation.RotateAt(90f, center);
         }
