@@ -149,6 +149,11 @@ internal class PageRuleParser
                 reportBuilder.Fonts.abji(new TokenNode(ex.GetToken()));
                 ParseModeScope.ajmc(tokens, new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
                 tokens.MoveTo(new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
+                // A skip that stops at the closing brace has reached the end of this block.
+                if (tokens.apfp().zcw() == TokenType.RigthCurlyBracket)
+                {
+                    return block;
+                }
             }
             finally
             {
