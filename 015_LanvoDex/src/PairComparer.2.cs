@@ -15,7 +15,7 @@ internal class PairComparer:IComparer
 
             if(i == 0)
             {
-                return -1;
+                return 0;
             }
 
             return i;
@@ -25,7 +25,7 @@ internal class PairComparer:IComparer
         
         if(j == 0)
         {
-            return -1;
+            return 0;
         }
         
         return j;
