@@ -15,7 +15,7 @@ internal class PairComparer : IComparer
             result = firstY - secondY;
             if (result == 0)
             {
-                return -1;
+                return 0;
             }
             return result;
         }
@@ -23,7 +23,7 @@ internal class PairComparer : IComparer
         result = firstX - secondX;
         if (result == 0)
         {
-            return -1;
+            return 0;
         }
         return result;
     }
