@@ -31,10 +31,10 @@ namespace Y0
             {
                 result = descender1 - descender2;
             }
-            // Pairs with equal First and Second always report -1, never 0.
+            // Pairs with equal First and Second report 0.
             if (result == 0)
             {
-                return -1;
+                return 0;
             }
             return result;
         }
