@@ -19,8 +19,8 @@ int secondX = ( ( sprᰬ ) x ) . ᜁ ;
 int firstY = ( ( sprᰬ ) y ) . ᜀ ;
 int secondY = ( ( sprᰬ ) y ) . ᜁ ;
 if ( ( result = secondX - secondY ) == 0 ) {
-// Equal pairs return -1 instead of 0, so the comparer never reports two items as equal.
-if ( ( result = firstX - firstY ) == 0 ) return - 1 ;
+// Equal pairs return 0.
+if ( ( result = firstX - firstY ) == 0 ) return 0 ;
 return result ;
 }
 return result ;
