@@ -95,6 +95,9 @@ internal class FormattedPropertyTable : IKeyedList {
 	public bool ContentEquals(object other) {
 		FormattedPropertyTable table = other as FormattedPropertyTable;
 		if (table != null) {
+			if (Positions().Count != table.Positions().Count || Items().Count != table.Items().Count || ItemIndices().Count != table.ItemIndices().Count) {
+				return false;
+			}
 			for (int i = 0; i < Positions().Count; ++i) {
 				if (!((long)Positions()[i]).Equals(table.Positions()[i])) {
                     return false;
@@ -154,7 +157,7 @@ internal class FormattedPropertyTable : IKeyedList {
 	public void SetItem(long position, PropertyItem item) {
         int index = Positions().BinarySearch(position);
         if (index < 0) {
-            index = ~index - 1;
+            index = ~index;
             Positions().Insert(index, position);
             this.ItemIndices().Insert(index, this.IndexOfOrAdd(item));
         } else
