@@ -112,7 +112,7 @@ internal class PapxTable : FormatBase
         int index = this.Offsets.BinarySearch(offset);
         if (index < 0)
         {
-            index = ~index - 1;
+            index = ~index;
             this.Offsets.Insert(index, offset);
             this.Indexes.Insert(index, this.findOrAdd(entry));
             return;
