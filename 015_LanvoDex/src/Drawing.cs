@@ -136,6 +136,9 @@ internal partial class PropertyTable : StructureBase
         if (compare == null)
             return false;
 
+        if (compare.Keys().Count != Keys().Count || compare.Values().Count != Values().Count || compare.Indexes().Count != this.Indexes().Count)
+            return false;
+
         for (i = 0; i < Keys().Count; i++)
         {
             if ((temp = (long)Keys()[i]).Equals(compare.Keys()[i]) == false)
@@ -202,7 +205,7 @@ internal partial class PropertyTable : StructureBase
         int index = Keys().BinarySearch(cp);
         if (index < 0)
         {
-            index = ~index - 1;
+            index = ~index;
             Keys().Insert(index, cp);
             this.Indexes().Insert(index, this.FindOrAddProperty(props));
             return;
