@@ -124,6 +124,10 @@ internal class ObjectTable2:BaseCache
         {
             return false;
         }
+        if (this.Positions.Count != other.Positions.Count || this.ItemIndices.Count != other.ItemIndices.Count || this.Items.Count != other.Items.Count)
+        {
+            return false;
+        }
         for (int i = 0; i < this.Positions.Count; i++)
         {
             long position = (long)this.Positions[i];
@@ -196,7 +200,7 @@ internal class ObjectTable2:BaseCache
         int index = this.Positions.BinarySearch(position);
         if (index < 0)
         {
-            index = ~index - 1;
+            index = ~index;
             this.Positions.Insert(index, position);
             this.ItemIndices.Insert(index, this.AddOrFindItem(item));
         }
