@@ -117,6 +117,10 @@ internal class PropertyIndex : DocumentPart
         {
             return false;
         }
+        if (this.GetKeys().Count != other.GetKeys().Count || this.GetItems().Count != other.GetItems().Count || this.GetIndexes().Count != other.GetIndexes().Count)
+        {
+            return false;
+        }
         int keyIndex = 0;
         while (keyIndex < this.GetKeys().Count)
         {
@@ -207,7 +211,7 @@ internal class PropertyIndex : DocumentPart
         int index = this.GetKeys().BinarySearch(position);
         if (index < 0)
         {
-            index = ~index - 1;
+            index = ~index;
             this.GetKeys().Insert(index, position);
             this.GetIndexes().Insert(index, this.GetOrAddItem(list));
         }
