@@ -159,7 +159,7 @@ internal partial class RecordIndex : RecordSet
         }
         else
         {
-            position = ~position - 1;
+            position = ~position;
             GetKeyList().Insert(position, key);
             GetIndexList().Insert(position, IndexOfOrAdd(command));
         }
