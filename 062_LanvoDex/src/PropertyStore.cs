@@ -110,6 +110,7 @@ internal class PropertyStore : IItemProvider
         PropertyStore store = other as PropertyStore;
         if (store != null)
         {
+            if (Keys().Count != store.Keys().Count || Values().Count != store.Values().Count || this.Indexes().Count != store.Indexes().Count) return false;
             for (int i = 0; i < Keys().Count; ++i)
             {
                 long key = (long)Keys()[i];
@@ -172,7 +173,7 @@ internal class PropertyStore : IItemProvider
         int i = Keys().BinarySearch(key);
         if (i < 0)
         {
-            i = ~i - 1;
+            i = ~i;
             Keys().Insert(i, key);
             this.Indexes().Insert(i, this.GetValueIndex(group));
         }
