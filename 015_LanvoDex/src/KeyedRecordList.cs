@@ -114,6 +114,8 @@ internal partial class KeyedRecordList : FormatBase
     KeyedRecordList other = obj as KeyedRecordList;
     if (other == null)
       return false;
+    if (this.Keys.Count != other.Keys.Count || this.Items.Count != other.Items.Count || this.Indexes.Count != other.Indexes.Count)
+      return false;
     for (int index = 0; index < this.Keys.Count; ++index)
     {
       long key = (long) this.Keys[index];
@@ -173,7 +175,7 @@ internal partial class KeyedRecordList : FormatBase
     int num1 = this.Keys.BinarySearch((object) key);
     if (num1 < 0)
     {
-      int index = ~num1 - 1;
+      int index = ~num1;
       this.Keys.Insert(index, (object) key);
       this.Indexes.Insert(index, (object) this.GetOrAddItem(record));
     }
