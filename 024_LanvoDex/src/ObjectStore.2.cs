@@ -118,6 +118,10 @@ internal class ObjectStore : ObjectBase
         {
             return false;
         }
+        if (GetOffsets().Count != store.GetOffsets().Count || this.GetObjects().Count != store.GetObjects().Count || GetIndexes().Count != store.GetIndexes().Count)
+        {
+            return false;
+        }
         for (int i = 0; i < GetOffsets().Count; i++)
         {
             long offset = (long)GetOffsets()[i];
