@@ -119,6 +119,10 @@ internal partial class ObjectTable : ObjectBase
 		{
 			return false;
 		}
+		if (this.Keys.Count != other.Keys.Count || this.Slots.Count != other.Slots.Count || this.Items.Count != other.Items.Count)
+		{
+			return false;
+		}
 		for (int i = 0; i < this.Keys.Count; i++)
 		{
 			long key = (long)this.Keys[i];
