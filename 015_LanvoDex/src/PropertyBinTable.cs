@@ -168,6 +168,11 @@ internal class PropertyBinTable : IFileCharIndex
         var other = A_0 as PropertyBinTable;
         if (other != null)
         {
+            if (this.keys.Count != other.Keys().Count || this.values.Count != other.Values().Count || this.indices.Count != other.Indices().Count)
+            {
+                return false;
+            }
+
             for (int i = 0; i < this.keys.Count; i++)
             {
                 long position = (long)this.keys[i];
