@@ -150,7 +150,7 @@ internal partial class SvgParser
                     for (int k = 0; k < anny.Parameters.Count; k++)
                     {
                         Coordinates.Add(Coordinates.Count, anny.Parameters[k]);
-                        anny.Extras.Add(Coordinates.Count - 1, Coordinates[Coordinates.Count - 1]);
+                        anny.Extras.Add(anny.Extras.Count, Coordinates[Coordinates.Count - 1]);
                     }
 
                     lastX = (float)Coordinates[Coordinates.Count - 2];
