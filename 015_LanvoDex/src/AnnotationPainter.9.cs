@@ -123,7 +123,7 @@ internal partial class AnnotationPainter
 					for (int k = 0; k < current.Attributes.Count; k++)
 					{
 						actionLookup.Add(actionLookup.Count, current.Attributes[k]);
-						current.Children.Add(actionLookup.Count - 1, actionLookup[actionLookup.Count - 1]);
+						current.Children.Add(current.Children.Count, actionLookup[actionLookup.Count - 1]);
 					}
 					currentX = (float)actionLookup[actionLookup.Count - 2];
 					currentY = (float)actionLookup[actionLookup.Count - 1];
