@@ -151,7 +151,7 @@ internal partial class ActionDictionaryReader
                     for (int k = 0; k < segment.aakn.Count; k++)
                     {
                         coordinateValues.Add(coordinateValues.Count, segment.aakn[k]);
-                        segment.aako.Add(coordinateValues.Count - 1, coordinateValues[coordinateValues.Count - 1]);
+                        segment.aako.Add(segment.aako.Count, coordinateValues[coordinateValues.Count - 1]);
                     }
                     currentX = (float)coordinateValues[coordinateValues.Count - 2];
                     currentY = (float)coordinateValues[coordinateValues.Count - 1];
