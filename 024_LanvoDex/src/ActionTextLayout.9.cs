@@ -142,7 +142,7 @@ internal partial class ActionTextLayout
                     for (int j = 0; j < segment.Arguments.Count; j++)
                     {
                         this.argumentValues.Add(this.argumentValues.Count, segment.Arguments[j]);
-                        segment.Metadata.Add(this.argumentValues.Count - 1, this.argumentValues[this.argumentValues.Count - 1]);
+                        segment.Metadata.Add(segment.Metadata.Count, this.argumentValues[this.argumentValues.Count - 1]);
                     }
                     currentX = (float)this.argumentValues[this.argumentValues.Count - 2];
                     currentY = (float)this.argumentValues[this.argumentValues.Count - 1];
