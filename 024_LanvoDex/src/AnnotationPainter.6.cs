@@ -144,7 +144,7 @@ internal partial class AnnotationPainter
                     for (int k = 0; k < segment.Attributes.Count; k++)
                     {
                         this.classStyles.Add(this.classStyles.Count, segment.Attributes[k]);
-                        segment.Lookup.Add(this.classStyles.Count - 1, this.classStyles[this.classStyles.Count - 1]);
+                        segment.Lookup.Add(segment.Lookup.Count, this.classStyles[this.classStyles.Count - 1]);
                     }
                     currentX = (float)this.classStyles[this.classStyles.Count - 2];
                     currentY = (float)this.classStyles[this.classStyles.Count - 1];
