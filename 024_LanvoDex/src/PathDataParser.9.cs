@@ -153,7 +153,7 @@ internal partial class PathDataParser
 					for (int coordIndex = 0; coordIndex < currentElement.Parameters.Count; coordIndex++)
 					{
 						this.Coordinates.Add(this.Coordinates.Count, currentElement.Parameters[coordIndex]);
-						currentElement.Extras.Add(this.Coordinates.Count - 1, this.Coordinates[this.Coordinates.Count - 1]);
+						currentElement.Extras.Add(currentElement.Extras.Count, this.Coordinates[this.Coordinates.Count - 1]);
 					}
 					lastX = (float)this.Coordinates[this.Coordinates.Count - 2];
 					lastY = (float)this.Coordinates[this.Coordinates.Count - 1];
