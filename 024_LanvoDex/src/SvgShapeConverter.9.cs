@@ -146,7 +146,7 @@ internal partial class SvgShapeConverter
                     for (int y = 0; y < current.Parameters.Count; y++)
                     {
                         this.Coordinates.Add(this.Coordinates.Count, current.Parameters[y]);
-                        current.Attributes.Add(this.Coordinates.Count - 1, this.Coordinates[this.Coordinates.Count - 1]);
+                        current.Attributes.Add(current.Attributes.Count, this.Coordinates[this.Coordinates.Count - 1]);
                     }
                     num = (float)this.Coordinates[this.Coordinates.Count - 2];
                     num2 = (float)this.Coordinates[this.Coordinates.Count - 1];
