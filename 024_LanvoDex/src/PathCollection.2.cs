@@ -33,7 +33,7 @@ internal class PathCollection
         {
             while (enumerator.MoveNext())
             {
-                ArcFactory current = (ArcFactory)enumerator.Current;
+                ArcFactory current = (ArcFactory)((DictionaryEntry)enumerator.Current).Value;
             }
         }
         result = emptyRectangle;
@@ -59,7 +59,8 @@ internal class PathCollection
             // both sides.
             GlyphRun run = provider.SplitAt(position);
             // A provider that does not split is placed by its rectangle. It goes right when it
-            // starts after the position. At the position, it goes left only if its height is zero.
+            // starts after the position. At the position, it goes left only if its height is zero;
+            // before the position, it goes left.
             if (run == null)
             {
                 RectangleF rectangleF = default(RectangleF);
@@ -77,6 +78,10 @@ internal class PathCollection
                     {
                         right.Add(provider);
                     }
+                }
+                else
+                {
+                    left.Add(provider);
                 }
             }
             else
