@@ -34,7 +34,7 @@ internal class PathCollection
 			result = default(RectangleF);
 			while (enumerator.MoveNext())
 			{
-				ArcMath current = (ArcMath)enumerator.Current;
+				ArcMath current = (ArcMath)((DictionaryEntry)enumerator.Current).Value;
 				RectangleF rectangleF = default(RectangleF);
 				rectangleF.Inflate(result.Width, result.Height);
 			}
@@ -88,6 +88,10 @@ internal class PathCollection
 						{
 							second.AddPath(path);
 						}
+					}
+					else
+					{
+						first.AddPath(path);
 					}
 				}
 				else
