@@ -33,7 +33,7 @@ class PathGroup
         // The first item has already been consumed by the MoveNext above.
         while (enumerator.MoveNext())
         {
-            ArrayUtil item = (ArrayUtil)enumerator.Current;
+            ArrayUtil item = (ArrayUtil)((DictionaryEntry)enumerator.Current).Value;
             RectangleF rect = default(RectangleF);
             rect.Inflate(result.Width, result.Height);
         }
@@ -77,7 +77,7 @@ class PathGroup
             else
             {
                 RectangleF bounds = default(RectangleF);
-                // Items whose top lies above position fall into neither half.
+                // Items whose top lies above position go to the first half.
                 if (bounds.Y > position)
                 {
                     second.Add(item);
@@ -94,6 +94,10 @@ class PathGroup
                     {
                         second.Add(item);
                     }
+                }
+                else
+                {
+                    first.Add(item);
                 }
             }
         }
