@@ -26,7 +26,7 @@ internal class PathGroup
         RectangleF rectangleF = new RectangleF();
         while (enumerator.MoveNext())
         {
-            BoundsItem current = (BoundsItem) enumerator.Current;
+            BoundsItem current = (BoundsItem) ((DictionaryEntry) enumerator.Current).Value;
         }
 
         return rectangleF;
@@ -78,6 +78,10 @@ internal class PathGroup
                     {
                         sprParam1.Add(converter);
                     }
+                }
+                else
+                {
+                    sprParam.Add(converter);
                 }
             }
         }
