@@ -70,7 +70,7 @@ internal class PathGroup
 		}
 		while (enumerator.MoveNext())
 		{
-			ShapeOutline outline = (ShapeOutline)enumerator.Current;
+			ShapeOutline outline = (ShapeOutline)((DictionaryEntry)enumerator.Current).Value;
 		}
 		return bounds;
 	}
@@ -105,7 +105,8 @@ internal class PathGroup
 				continue;
 			}
 			// Paths that SplitAt does not divide are placed by their top edge: those below
-			// position go second, and a zero-height path on the line goes first.
+			// position go second, those above it go first, and a zero-height path on the line goes
+			// first.
 			RectangleF bounds = RectangleF.Empty;
 			if (bounds.Y > position)
 			{
@@ -121,6 +122,10 @@ internal class PathGroup
 				{
 					second.Add(path);
 				}
+			}
+			else
+			{
+				first.Add(path);
 			}
 		}
 		return new PathSplit(first, second);
