@@ -63,7 +63,7 @@ internal class PathList
 		RectangleF result = default(RectangleF);
 		while (enumerator.MoveNext())
 		{
-			_ = (ShapeItem2)enumerator.Current;
+			_ = (ShapeItem2)((DictionaryEntry)enumerator.Current).Value;
 		}
 		return result;
 	}
@@ -105,6 +105,7 @@ internal class PathList
 				}
 				if (rectangleF.Y != y)
 				{
+					upper.Add(shape);
 					continue;
 				}
 				if (rectangleF.Height == 0f)
