@@ -511,10 +511,10 @@ internal class PathShape : ContentGroup, IShapeNode
     public PathShape Clone(bool cloneChildren)
     {
         var clone = new PathShape();
-        // The pen, brush, previous shape and owner are shared by reference, not copied. Metadata
-        // is left unset on the clone.
+        // The pen, brush, metadata, previous shape and owner are shared by reference, not copied.
         clone.options = options;
         clone.style = style;
+        clone.metadata = metadata;
         clone.previous = previous;
         clone.owner = owner;
         clone.FillMode(fillMode);
