@@ -272,12 +272,12 @@ internal class LineElement : PdfPathBase, IPathElement
 
 	public LineElement Clone(bool cloneElements)
 	{
-		// Brush, transform, parent, pen and fill mode are assigned as they are, not cloned. Clip
-		// is left unset on the result.
+		// Brush, transform, clip, parent, pen and fill mode are assigned as they are, not cloned.
 		LineElement result = new LineElement();
 
 		result.brush = brush;
 		result.transform = transform;
+		result.clip = clip;
 		result.parent = parent;
 		result.pen = pen;
 		result.FillMode = fillMode;
