@@ -58,9 +58,9 @@ internal partial class CartesianChartPlane : sprḯ
 		}
 		private float GetVerticalTickSpacing()
 		{
-			// Spacing between tick marks; with n ticks there are n - 1 gaps, so a single tick
-			// divides by zero.
-			return ᜤ() / (VerticalAxis.gck().Length - 1);
+			// Spacing between tick marks; with n ticks there are n - 1 gaps, and a single tick
+			// counts as one gap.
+			return ᜤ() / System.Math.Max(VerticalAxis.gck().Length - 1, 1);
 		}
 		private int GetVerticalLabelInterval()
 		{
@@ -68,7 +68,7 @@ internal partial class CartesianChartPlane : sprḯ
 		}
 		private float GetHorizontalTickSpacing()
 		{
-			return ᜢ() / (HorizontalAxis.gck().Length - 1);
+			return ᜢ() / System.Math.Max(HorizontalAxis.gck().Length - 1, 1);
 		}
 		private int GetHorizontalLabelInterval()
 		{
