@@ -140,7 +140,7 @@ internal class CartesianAxisRenderer : sprỲ
 	{
 		get
 		{
-			return this.ᜢ() / (float)(this.ole.jvk().Length - 1);
+			return this.ᜢ() / (float)Math.Max(this.ole.jvk().Length - 1, 1);
 		}
 	}
 
