@@ -86,8 +86,8 @@ internal partial class AxisLabelRenderer : ChartElementRenderer
     private float GetValueSpacing()
     {
         // Spacing between adjacent labels along the value extent. N labels span N-1 gaps, so 5
-        // labels over 200 give 50. A single label divides by zero.
-        return aeao() / (float)(aeab.szf().Length - 1);
+        // labels over 200 give 50. A single label counts as one gap.
+        return aeao() / (float)Math.Max(aeab.szf().Length - 1, 1);
     }
 
     private int GetValueLabelInterval()
@@ -97,7 +97,7 @@ internal partial class AxisLabelRenderer : ChartElementRenderer
 
     private float GetCategorySpacing()
     {
-        return aean() / (float)(adzu.szf().Length - 1);
+        return aean() / (float)Math.Max(adzu.szf().Length - 1, 1);
     }
 
     private int GetCategoryLabelInterval()
