@@ -681,7 +681,7 @@ internal class AxisRendererBase : PlaneRendererBase
 
   private float GetValueStep()
   {
-    return ufj() / (ufa.uld().rei().Length - 1);
+    return ufj() / Math.Max(ufa.uld().rei().Length - 1, 1);
   }
 
   private float GetValueMajorStep()
@@ -696,7 +696,7 @@ internal class AxisRendererBase : PlaneRendererBase
 
   protected float GetCategoryStep()
   {
-    return ufi() / (uez.uld().rei().Length - 1);
+    return ufi() / Math.Max(uez.uld().rei().Length - 1, 1);
   }
 
   private float GetCategoryMajorStep()
