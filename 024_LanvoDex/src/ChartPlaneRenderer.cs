@@ -545,9 +545,8 @@ internal class ChartPlaneRenderer : ChartPlane {
 	}
 
 	private float GetSecondaryPointSpacing() {
-		// Assumes at least two points; a single point gives a zero divisor and an infinite
-		// spacing.
-		return this.uca() / (this.ubr.ShapeProperties().rax().Length - 1);
+		// A single point counts as one gap, so the spacing stays finite.
+		return this.uca() / System.Math.Max(this.ubr.ShapeProperties().rax().Length - 1, 1);
 	}
 
 	private float GetSecondaryMajorSpacing() {
@@ -559,7 +558,7 @@ internal class ChartPlaneRenderer : ChartPlane {
 	}
 
 	protected float GetSeriesSpacing() {
-		return this.ubz() / (this.ubq.ShapeProperties().rax().Length - 1);
+		return this.ubz() / System.Math.Max(this.ubq.ShapeProperties().rax().Length - 1, 1);
 	}
 
 	private float GetPrimaryMajorSpacing() {
