@@ -70,7 +70,8 @@ internal class PathPlotter
     }
     public void Flush()
     {
-        Canvas().ᜆ().ᜀ(handlers);
+        if (handlers != null)
+            Canvas().ᜆ().ᜀ(handlers);
         handlers = new HandlerList();
     }
     public void AddShape(sprᲄ shape)
