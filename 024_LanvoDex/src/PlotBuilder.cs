@@ -77,7 +77,8 @@ internal class PlotBuilder
 
     public void Commit()
     {
-        Surface.Renderer().Draw(commands);
+        if (commands != null)
+            Surface.Renderer().Draw(commands);
         commands = new DrawCommandList();
     }
 
