@@ -76,7 +76,8 @@ internal class DrawingTool
 
     public void CommitGroup()
     {
-        Surface.trx().xxn(pending);
+        if (pending != null)
+            Surface.trx().xxn(pending);
         pending = new FontTables();
     }
 
