@@ -162,28 +162,28 @@ internal class RectanglePartitioner
     }
 
     /// <summary>
-    /// Wraps each non-empty group of the tree as one item for the next layer. Groups with empty
-    /// bounds are left out, because ComputeBounds returns Empty only for an empty list.
+    /// Wraps each non-empty group of the tree as one item for the next layer. Groups with no
+    /// items are left out.
     /// </summary>
     private static void CollectLeaves(PartitionNode node, ArrayList result)//遍历树
     {
         RectangleF rectangleF = node.Bounds();
-        if (!rectangleF.IsEmpty)
+        if (node.Items().Count > 0)
         {
             result.Add(new LayoutItem(node.Bounds(), node.Items()));
         }
         rectangleF = node.SortedByTopBounds();
-        if (!rectangleF.IsEmpty)
+        if (node.SortedByTop().Count > 0)
         {
             result.Add(new LayoutItem(node.SortedByTopBounds(), node.SortedByTop()));
         }
         rectangleF = node.Clip();
-        if (!rectangleF.IsEmpty)
+        if (node.Horizontals().Count > 0)
         {
             result.Add(new LayoutItem(node.Clip(), node.Horizontals()));
         }
         rectangleF = node.VerticalsBounds();
-        if (!rectangleF.IsEmpty)
+        if (node.Verticals().Count > 0)
         {
             result.Add(new LayoutItem(node.VerticalsBounds(), node.Verticals()));
         }
