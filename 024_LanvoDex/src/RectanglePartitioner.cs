@@ -426,21 +426,21 @@ internal class RectanglePartitioner
 
 	private static void Flatten(LayoutNode node, ArrayList result)
 	{
-		// RectangleF.IsEmpty is also true for zero width or zero height. A group whose combined
-		// bounds are degenerate is therefore not carried into the next pass.
-		if (!node.FirstBounds.IsEmpty)
+		// Every group that holds items is carried into the next pass, even when its combined
+		// bounds have zero width or height.
+		if (node.FirstItems.Count > 0)
 		{
 			result.Add(new LayoutItem(node.FirstBounds, node.FirstItems));
 		}
-		if (!node.SecondBounds.IsEmpty)
+		if (node.SecondItems.Count > 0)
 		{
 			result.Add(new LayoutItem(node.SecondBounds, node.SecondItems));
 		}
-		if (!node.ThirdBounds.IsEmpty)
+		if (node.ThirdItems.Count > 0)
 		{
 			result.Add(new LayoutItem(node.ThirdBounds, node.ThirdItems));
 		}
-		if (!node.FourthBounds.IsEmpty)
+		if (node.FourthItems.Count > 0)
 		{
 			result.Add(new LayoutItem(node.FourthBounds, node.FourthItems));
 		}
