@@ -127,17 +127,17 @@ internal class RectanglePartitioner
     }
 
     /// <summary>
-    /// Groups whose bounds are empty are not carried into the next level.
+    /// Groups without items are not carried into the next level.
     /// </summary>
     private static void Collect(Directions node, ArrayList lines)
     {
-        if (!node.LeftBounds.IsEmpty)
+        if (node.LeftList.Count > 0)
             lines.Add(new TextLine(node.LeftBounds, node.LeftList));
-        if (!node.BottomBounds.IsEmpty)
+        if (node.BottomList.Count > 0)
             lines.Add(new TextLine(node.BottomBounds, node.BottomList));
-        if (!node.RightBounds.IsEmpty)
+        if (node.RightList.Count > 0)
             lines.Add(new TextLine(node.RightBounds, node.RightList));
-        if (!node.TopBounds.IsEmpty)
+        if (node.TopList.Count > 0)
             lines.Add(new TextLine(node.TopBounds, node.TopList));
         if (node.LowChild != null)
             Collect(node.LowChild, lines);
