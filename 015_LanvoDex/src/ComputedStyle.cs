@@ -527,7 +527,7 @@ internal class ComputedStyle : StyleDeclarationBase
     /// </summary>
     public StyleToken LineHeightValue()
     {
-        return GetProperty(PropertyType.LineHeight, SingleFontFamilyValue.Default()).TypedValue();
+        return GetProperty(PropertyType.LineHeight, LineHeightProperty.Default()).TypedValue();
     }
 
     public LineStackingProperties LineStacking()
