@@ -121,19 +121,19 @@ FillRegion(node.SecondChild, region, result);
 }
 private static void CollectGroups(PackNode node, ArrayList result)
 {
-if (!node.FirstBounds.IsEmpty)
+if (node.FirstItems.Count > 0)
 {
 result.Add(new PackItem(node.FirstBounds, node.FirstItems));
 }
-if (!node.SecondBounds.IsEmpty)
+if (node.SecondItems.Count > 0)
 {
 result.Add(new PackItem(node.SecondBounds, node.SecondItems));
 }
-if (!node.ThirdBounds.IsEmpty)
+if (node.ThirdItems.Count > 0)
 {
 result.Add(new PackItem(node.ThirdBounds, node.ThirdItems));
 }
-if (!node.FourthBounds.IsEmpty)
+if (node.FourthItems.Count > 0)
 {
 result.Add(new PackItem(node.FourthBounds, node.FourthItems));
 }
@@ -150,7 +150,7 @@ private static RectangleF GetBounds(ArrayList items)
 {
 if (items.Count == 0)
 {
-// An empty group gets RectangleF.Empty, which CollectGroups uses to drop that group.
+// An empty group gets RectangleF.Empty.
 return RectangleF.Empty;
 }
 PackItem first = (PackItem)items[0];
@@ -172,7 +172,8 @@ private void BuildNode(PackNode node, ItemCursor horizontal, ItemCursor vertical
 {
 // Each node takes up to four groups, one from each side, so a group holds a quarter of the items,
 // rounded up, capped at SplitDepth. For 10 items and SplitDepth 4, groupSize is min(4, 3) = 3.
-int groupSize = Math.Min(splitDepth, (int)Math.Ceiling((double)(horizontal.GetItemCount() / 4f)));
+// SplitDepth is taken as at least 2, so every pass of Arrange reduces the group count.
+int groupSize = Math.Min(Math.Max(2, splitDepth), (int)Math.Ceiling((double)(horizontal.GetItemCount() / 4f)));
 while (node.FirstItems.Count < groupSize && horizontal.MoveForward())
 {
 PackItem item = horizontal.CurrentItem();
