@@ -109,17 +109,17 @@ CollectFromNode(node.SecondChild, region, result);
 private static void FlattenNode(LayoutNode node, ArrayList result)
 {
 RectangleF top = node.TopBounds;
-// Empty sides produce no group, so the next pass does not see placeholder items.
-if (!top.IsEmpty)
+// Sides without items produce no group, so the next pass does not see placeholder items.
+if (node.TopItems.Count > 0)
 result.Add(new LayoutItem(node.TopBounds, node.TopItems));
 RectangleF right = node.RightBounds;
-if (!right.IsEmpty)
+if (node.RightItems.Count > 0)
 result.Add(new LayoutItem(node.RightBounds, node.RightItems));
 RectangleF bottom = node.BottomBounds;
-if (!bottom.IsEmpty)
+if (node.BottomItems.Count > 0)
 result.Add(new LayoutItem(node.BottomBounds, node.BottomItems));
 RectangleF left = node.LeftBounds;
-if (!left.IsEmpty)
+if (node.LeftItems.Count > 0)
 result.Add(new LayoutItem(node.LeftBounds, node.LeftItems));
 if (node.FirstChild != null)
 FlattenNode(node.FirstChild, result);
@@ -127,8 +127,7 @@ if (node.SecondChild != null)
 FlattenNode(node.SecondChild, result);
 }
 /// <summary>
-/// Returns the union of the item bounds. An empty list yields RectangleF.Empty, which FlattenNode
-/// treats as an absent side.
+/// Returns the union of the item bounds. An empty list yields RectangleF.Empty.
 /// </summary>
 private static RectangleF ComputeBounds(ArrayList items)
 {
@@ -155,7 +154,8 @@ private void Build(LayoutNode node, ItemCursor horizontal, ItemCursor vertical)
 {
 // The per-side quota is a quarter of the items, rounded up, capped by MaxSegments. For example, 10
 // items with MaxSegments 4 give ceil(2.5) = 3 per side, so 12 slots are available.
-int limit = Math.Min(maxSegments, (int)Math.Ceiling((horizontal.Count() / 4f)));
+// MaxSegments is taken as at least 2, so every pass of BuildLayout reduces the group count.
+int limit = Math.Min(Math.Max(2, maxSegments), (int)Math.Ceiling((horizontal.Count() / 4f)));
 LayoutItem item;
 // The four sides take items in turn from the extremes. Top takes the smallest Left values, right
 // takes the largest Top values, bottom takes the largest Left values and left takes the smallest
