@@ -33,7 +33,7 @@ using System.Drawing;
 
 	public static float ToLinear(float value)
 	{
-		if ((double)value <= 0.003928)
+		if ((double)value <= 0.03928)
 		{
 			return value / 12.92f;
 		}
@@ -66,7 +66,7 @@ using System.Drawing;
 		float[][][] array = new float[height][][];
 		for (int i = 0; i < height; i++)
 		{
-			array[i] = Blend(x, y, stepX, width, source[i], null);
+			array[i] = Blend(x, y + i * stepY, stepX, width, source[i], null);
 		}
 		return array;
 	}
