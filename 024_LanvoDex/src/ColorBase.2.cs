@@ -40,7 +40,7 @@ internal abstract class ColorBase : ColorSpaceBase
 
     public static float Linearize(float nC)
     {
-        if (nC <= 0.003928)
+        if (nC <= 0.03928)
         {
             return nC / 12.92f;
         }
@@ -76,8 +76,8 @@ internal abstract class ColorBase : ColorSpaceBase
         for (int i = 0; i < len; i++)
         {
             result[i] = ConvertRows(white, black, height, format, data[i], null);
+            black += width;
         }
-        black += width;
         return result;
     }
 
