@@ -166,8 +166,7 @@ internal partial class MetafileCanvas : GraphicsCanvas
     internal override void SetPixel(PointF point, ColorValue color)
     {
         TextElement element = TextElement.FromLine(point, point);
-        element.Apply(new DrawingPen(color));
-        this.Draw(element, false, false);
+        this.Draw(element, new DrawingPen(color), null);
     }
 
     internal override void LineTo(PointF point)
