@@ -152,8 +152,7 @@ internal partial class MetafilePathPlayer : RecordPlayerBase
 	internal override void SetPixel(PointF point, ColorValue color)
 	{
 		ExtensionData val = ExtensionData.__n6b86b273ff34fce19d6b804e(point, point);
-		val.hwg(new PdfPen2(color));
-		AddPath(val, false, false);
+		AddStyledPath(val, new PdfPen2(color), null);
 	}
 
 	internal override void LineTo(PointF point)
