@@ -260,15 +260,15 @@ internal class ShadingBrushBuilder
 		RadialGradientBrush brush = new RadialGradientBrush();
 		if (r1 > r0)
 		{
-			brush.GradientOrigin = new Point(x0, y0);
-			brush.Center = new Point(x1, y1);
+			brush.GradientOrigin = new Point(x0, -y0);
+			brush.Center = new Point(x1, -y1);
 			brush.RadiusX = r1;
 			brush.RadiusY = r1;
 		}
 		else
 		{
-			brush.GradientOrigin = new Point(x1, y1);
-			brush.Center = new Point(x0, y0);
+			brush.GradientOrigin = new Point(x1, -y1);
+			brush.Center = new Point(x0, -y0);
 			brush.RadiusX = r0;
 			brush.RadiusY = r0;
 		}
@@ -277,7 +277,7 @@ internal class ShadingBrushBuilder
 		for (int i = 0; i <= steps; i++)
 		{
 			float t = t0 + i * (t1 - t0) / steps;
-			float offset = (t - t0) / (t1 - t0);
+			float offset = r1 > r0 ? (t - t0) / (t1 - t0) : (t1 - t) / (t1 - t0);
 			GradientStop stop = new GradientStop();
 			stop.Color = GetColor(new float[] { t }, functions, colorSpace);
 			stop.Offset = offset;
@@ -326,15 +326,15 @@ internal class ShadingBrushBuilder
 		RadialGradientBrush brush = new RadialGradientBrush();
 		if (r1 > r0)
 		{
-			brush.GradientOrigin = new Point(x0, y0);
-			brush.Center = new Point(x1, y1);
+			brush.GradientOrigin = new Point(x0, -y0);
+			brush.Center = new Point(x1, -y1);
 			brush.RadiusX = r1;
 			brush.RadiusY = r1;
 		}
 		else
 		{
-			brush.GradientOrigin = new Point(x1, y1);
-			brush.Center = new Point(x0, y0);
+			brush.GradientOrigin = new Point(x1, -y1);
+			brush.Center = new Point(x0, -y0);
 			brush.RadiusX = r0;
 			brush.RadiusY = r0;
 		}
@@ -343,7 +343,7 @@ internal class ShadingBrushBuilder
 		for (int i = 0; i <= steps; i++)
 		{
 			float t = t0 + i * (t1 - t0) / steps;
-			float offset = (t - t0) / (t1 - t0);
+			float offset = r1 > r0 ? (t - t0) / (t1 - t0) : (t1 - t) / (t1 - t0);
 			GradientStop stop = new GradientStop();
 			stop.Color = GetColor(new float[] { t }, functions, colorSpace);
 			stop.Offset = offset;
