@@ -85,9 +85,9 @@ internal partial class GlyphsRenderer : IDisposable
                             {
                                 if (arcSegment.IsStroked)
                                 {
-                                    graphicsPath.AddLine(pointF, pointF2);
+                                    graphicsPath.AddLine(point, pointF2);
                                 }
-                                pointF = pointF2;
+                                point = pointF2;
                                 list3.Clear();
                             }
                         }
@@ -117,6 +117,7 @@ internal partial class GlyphsRenderer : IDisposable
                                 graphicsPath.AddBezier(list2[0], list2[0], list2[1], list2[2]);
                                 list2.RemoveRange(0, 2);
                             }
+                            point = list2[0];
                             list2.Clear();
                         }
                         else if (obj is PolyBezierSegment)
