@@ -56,8 +56,8 @@ internal partial class GlyphRenderer : IDisposable
                     if (pts.Count == 0)
                     {
                         if (aSegment.IsStroked)
-                            gp.AddLine(pStart, arcPoint);
-                        pStart = arcPoint;
+                            gp.AddLine(pNow, arcPoint);
+                        pNow = arcPoint;
                     }
                     else if (pts.Count > 2)
                     {
@@ -69,8 +69,8 @@ internal partial class GlyphRenderer : IDisposable
                     else if (pts.Count == 2)
                     {
                         if (aSegment.IsStroked)
-                            gp.AddLine(pStart, arcPoint);
-                        pStart = arcPoint;
+                            gp.AddLine(pNow, arcPoint);
+                        pNow = arcPoint;
                         pts.Clear();
                     }
                 }
@@ -92,6 +92,7 @@ internal partial class GlyphRenderer : IDisposable
                         gp.AddBezier(bezierPathPoints[0], bezierPathPoints[0], bezierPathPoints[1], bezierPathPoints[2]);
                         bezierPathPoints.RemoveRange(0, 2);
                     }
+                    pNow = bezierPathPoints[0];
                     bezierPathPoints.Clear();
                 }
                 else if (o is PolyBezierSegment)
