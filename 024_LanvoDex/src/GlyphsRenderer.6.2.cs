@@ -86,9 +86,9 @@ internal partial class GlyphsRenderer : IDisposable
                     {
                         if (arcSegment.IsStroked)
                         {
-                            path.AddLine(startPoint, pointF2);
+                            path.AddLine(pointF, pointF2);
                         }
-                        startPoint = pointF2;
+                        pointF = pointF2;
                     }
                     else if (list.Count > 2)
                     {
@@ -103,9 +103,9 @@ internal partial class GlyphsRenderer : IDisposable
                     {
                         if (arcSegment.IsStroked)
                         {
-                            path.AddLine(startPoint, pointF2);
+                            path.AddLine(pointF, pointF2);
                         }
-                        startPoint = pointF2;
+                        pointF = pointF2;
                         list.Clear();
                     }
                 }
@@ -136,6 +136,7 @@ internal partial class GlyphsRenderer : IDisposable
                         path.AddBezier(list3[0], list3[0], list3[1], list3[2]);
                         list3.RemoveRange(0, 2);
                     }
+                    pointF = list3[0];
                     list3.Clear();
                 }
                 else if (obj is PolyBezierSegment)
