@@ -141,8 +141,8 @@ internal partial class GlyphsRenderer : IDisposable
                     else if (beziers.Count == 0 || beziers.Count == 2)
                     {
                         if (arc.IsStroked)
-                            graphicsPath.AddLine(anchorPoint, endPoint);
-                        anchorPoint = endPoint;
+                            graphicsPath.AddLine(currentPoint, endPoint);
+                        currentPoint = endPoint;
                     }
                 }
                 else if (item is PolyQuadraticBezierSegment)
@@ -168,6 +168,7 @@ internal partial class GlyphsRenderer : IDisposable
                         graphicsPath.AddBezier(points[0], points[0], points[1], points[2]);
                         points.RemoveRange(0, 2);
                     }
+                    currentPoint = points[0];
                 }
                 else if (item is PolyBezierSegment)
                 {
