@@ -107,8 +107,8 @@ internal partial class XpsPageRenderer : IDisposable
         for (int figureIndex = 0; figureIndex < figures.Length; figureIndex++)
         {
             PathFigure figure = figures[figureIndex];
-            // figurePoint is the start of the current run. Arcs that collapse to a line draw from
-            // it and then move it to the arc end.
+            // figurePoint is the start of the figure, and currentPoint follows the pen. Arcs that
+            // collapse to a line draw from the current point and then move it to the arc end.
             PointF figurePoint = ParsePoint(figure.StartPoint);
             PointF currentPoint = figurePoint;
             object[] items = figure.Items;
@@ -139,9 +139,9 @@ internal partial class XpsPageRenderer : IDisposable
                     {
                         if (arcSegment.IsStroked)
                         {
-                            graphicsPath.AddLine(figurePoint, arcPoint);
+                            graphicsPath.AddLine(currentPoint, arcPoint);
                         }
-                        figurePoint = arcPoint;
+                        currentPoint = arcPoint;
                     }
                     else if (arcPoints.Count > 2)
                     {
@@ -156,9 +156,9 @@ internal partial class XpsPageRenderer : IDisposable
                     {
                         if (arcSegment.IsStroked)
                         {
-                            graphicsPath.AddLine(figurePoint, arcPoint);
+                            graphicsPath.AddLine(currentPoint, arcPoint);
                         }
-                        figurePoint = arcPoint;
+                        currentPoint = arcPoint;
                         arcPoints.Clear();
                     }
                 }
@@ -190,6 +190,7 @@ internal partial class XpsPageRenderer : IDisposable
                         graphicsPath.AddBezier(quadraticPoints[0], quadraticPoints[0], quadraticPoints[1], quadraticPoints[2]);
                         quadraticPoints.RemoveRange(0, 2);
                     }
+                    currentPoint = quadraticPoints[0];
                     quadraticPoints.Clear();
                 }
                 else if (item is PolyBezierSegment)
