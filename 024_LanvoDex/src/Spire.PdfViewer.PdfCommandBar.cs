@@ -153,10 +153,10 @@ internal partial class GlyphRunRenderer : IDisposable
                     {
                         if (arcSegment.IsStroked)
                         {
-                            graphicsPath.AddLine(startPoint, endPoint);
+                            graphicsPath.AddLine(currentPoint, endPoint);
                         }
 
-                        startPoint = endPoint;
+                        currentPoint = endPoint;
                     }
                 }
                 else if (item is LanvoDex.Exporting.XPS.Schema.PolyQuadraticBezierSegment)
