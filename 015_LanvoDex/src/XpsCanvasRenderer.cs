@@ -1098,9 +1098,9 @@ internal class XpsCanvasRenderer : IDisposable
                     {
                         if (arc.IsStroked)
                         {
-                            graphicsPath.AddLine(startPoint, endPoint);
+                            graphicsPath.AddLine(currentPoint, endPoint);
                         }
-                        startPoint = endPoint;
+                        currentPoint = endPoint;
                     }
                     else
                     {
