@@ -1205,9 +1205,9 @@ internal class XPSRenderer : IDisposable
                     {
                         if (arc.IsStroked)
                         {
-                            myPath.AddLine(startPoint, endPoint);
+                            myPath.AddLine(curPoint, endPoint);
                         }
-                        startPoint = endPoint;
+                        curPoint = endPoint;
                     }
                     else if (BezierPoints.Count > 2)
                     {
@@ -1222,9 +1222,9 @@ internal class XPSRenderer : IDisposable
                     {
                         if (arc.IsStroked)
                         {
-                            myPath.AddLine(startPoint, endPoint);
+                            myPath.AddLine(curPoint, endPoint);
                         }
-                        startPoint = endPoint;
+                        curPoint = endPoint;
                         BezierPoints.Clear();
                     }
                 }
