@@ -209,8 +209,7 @@ internal partial class PathDataParser : IDisposable
 
                         // More than two points means Bezier data whose last point becomes the new
                         // current point. Two points or none means a straight line from the
-                        // figure's start point, and in that case only the figure start point
-                        // moves.
+                        // current point to the arc's end, which becomes the current point.
                         if (arcPoints.Count > 2)
                         {
                             // Unstroked segments still advance the current point, so later
@@ -230,11 +229,11 @@ internal partial class PathDataParser : IDisposable
                             if (arcSegment.IsStroked)
                             {
                                 gpath.AddLine(
-                                    pathStartPoint,
+                                    startPoint,
                                     endPoint_1);
                             }
 
-                            pathStartPoint = endPoint_1;
+                            startPoint = endPoint_1;
                             arcPoints.Clear();
                         }
 
