@@ -195,10 +195,9 @@ internal class ShapeRecord : SerializableBase
 		reader.ReadByte();
 		short nameLength = BinaryHelper.ReadByteAsShort(reader);
 		reader.ReadBytes(2);
-		// nameLength is a byte count, so an odd length drops the last half character. When
-		// written, the name includes its terminating null, which then comes back as part of
-		// ShapeName.
-		ShapeName = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(nameLength));
+		// nameLength is a byte count, so an odd length drops the last half character. The stored
+		// name includes its terminating null, which is trimmed from ShapeName.
+		ShapeName = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(nameLength)).TrimEnd('\0');
 		// The follow-on record is optional; without a known tag the reader stops after the name.
 		if (!ValueReader2.HasKnownTag(reader))
 		{
