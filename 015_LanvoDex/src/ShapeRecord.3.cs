@@ -199,7 +199,7 @@ internal class ShapeRecord : RecordBase2
 		short num = ByteUtils.ReadByte(A_0);
 		A_0.ReadBytes(2);
 		// The name length is a byte count of UTF-16 text, not a character count.
-		Name = Encoding.Unicode.GetString(A_0.ReadBytes(num));
+		Name = Encoding.Unicode.GetString(A_0.ReadBytes(num)).TrimEnd('\0');
 		// The trailing extra data is optional and is read only when the stream still holds a
 		// readable one.
 		if (EmptyBlip.CanRead(A_0))
