@@ -315,15 +315,15 @@ internal class WindowedBitmapFilter
 	{
 		int width = source.Width;
 		int height = source.Height;
-		// An unconfigured filter falls back to the image size. The field keeps this value for
-		// later calls.
+		// An unconfigured filter falls back to a single-pixel window, matching its zero radii.
+		// The field keeps this value for later calls.
 		if (windowWidth == 0)
 		{
-			windowWidth = source.Width;
+			windowWidth = 2 * radiusX + 1;
 		}
 		if (windowHeight == 0)
 		{
-			windowHeight = source.Height;
+			windowHeight = 2 * radiusY + 1;
 		}
 		// The ring-buffer path needs the full window to fit, for example width 6 with radius 2.
 		// Narrower lines buffer the whole line.
