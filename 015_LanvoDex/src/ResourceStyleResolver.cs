@@ -149,43 +149,44 @@ internal class ResourceStyleResolver : IDisposable
     {
         var styles = new StyleSet();
 
-        var scope = new MatchContext(null, this, styleSheetCollection);
-
-        var specificityScope = new Dictionary<MarginBox, StyleSet>();
-        foreach (var styleSheet in styleSheetCollection.Elements)
+        using (var scope = new MatchContext(null, this, styleSheetCollection))
         {
-            if (styleSheet.GetDirectiveType() != DirectiveType.Page)
+            var specificityScope = new Dictionary<MarginBox, StyleSet>();
+            foreach (var styleSheet in styleSheetCollection.Elements)
             {
-                continue;
-            }
-
-            var mediaStyleSheet = styleSheet as MediaRule2;
-
-            foreach (var declaration in mediaStyleSheet.Items())
-            {
-                styles.Merge((declaration.Value() as PropertyName).GetStyles(), scope);
-            }
-
-            if (mediaStyleSheet.Rules.Count > 0)
-            {
-                foreach (var marginBox in mediaStyleSheet.Rules)
+                if (styleSheet.GetDirectiveType() != DirectiveType.Page)
                 {
-                    if (!specificityScope.ContainsKey(marginBox.Box()))
-                    {
-                        specificityScope.Add(marginBox.Box(), new StyleSet());
-                    }
+                    continue;
+                }
 
-                    var specificity = specificityScope[marginBox.Box()];
+                var mediaStyleSheet = styleSheet as MediaRule2;
 
-                    foreach (var declaration in marginBox.Context())
+                foreach (var declaration in mediaStyleSheet.Items())
+                {
+                    styles.Merge((declaration.Value() as PropertyName).GetStyles(), scope);
+                }
+
+                if (mediaStyleSheet.Rules.Count > 0)
+                {
+                    foreach (var marginBox in mediaStyleSheet.Rules)
                     {
-                        specificity.Merge((declaration.Value() as PropertyName).GetStyles(), scope);
+                        if (!specificityScope.ContainsKey(marginBox.Box()))
+                        {
+                            specificityScope.Add(marginBox.Box(), new StyleSet());
+                        }
+
+                        var specificity = specificityScope[marginBox.Box()];
+
+                        foreach (var declaration in marginBox.Context())
+                        {
+                            specificity.Merge((declaration.Value() as PropertyName).GetStyles(), scope);
+                        }
                     }
                 }
             }
-        }
 
-        return new MarginBoxStyles(styles, specificityScope);
+            return new MarginBoxStyles(styles, specificityScope);
+        }
     }
 
     #endregion
