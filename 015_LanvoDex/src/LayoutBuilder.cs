@@ -81,7 +81,7 @@ internal class LayoutBuilder
         }
         if (container.GetFactory().Style().Degrees != 0)
         {
-            element.Effect.RotateAt((float)container.GetFactory().Style().Degrees, new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f), MatrixOrder.Append);
+            element.Effect.RotateAt((float)container.GetFactory().Style().Degrees, new PointF(bounds.X + (IsVertical() ? bounds.Height : bounds.Width) / 2f, bounds.Y + (IsVertical() ? bounds.Width : bounds.Height) / 2f), MatrixOrder.Append);
         }
     }
 }
