@@ -88,7 +88,7 @@ internal class VerticalTextLayout
 		}
 		if (source.GetBodyProperties().GetRotation().GetAngle() != 0.0)
 		{
-			node.GetTarget().RotateAt((float)source.GetBodyProperties().GetRotation().GetAngle(), new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f), MatrixOrder.Append);
+			node.GetTarget().RotateAt((float)source.GetBodyProperties().GetRotation().GetAngle(), new PointF(bounds.X + (IsVertical ? bounds.Height : bounds.Width) / 2f, bounds.Y + (IsVertical ? bounds.Width : bounds.Height) / 2f), MatrixOrder.Append);
 		}
 	}
 }
