@@ -368,7 +368,7 @@ internal class ShapeTextLayout : IResultProvider
     }
     if (this.document.GetBodyProperties().GetRotation().GetAngle() != 0.0)
     {
-      A_0.GetTransform().RotateAt((float) this.document.GetBodyProperties().GetRotation().GetAngle(), new System.Drawing.PointF(this.bounds.X + this.bounds.Width / 2f, this.bounds.Y + this.bounds.Height / 2f), System.Drawing.Drawing2D.MatrixOrder.Append);
+      A_0.GetTransform().RotateAt((float) this.document.GetBodyProperties().GetRotation().GetAngle(), new System.Drawing.PointF(this.bounds.X + (this.IsVertical() ? this.bounds.Height : this.bounds.Width) / 2f, this.bounds.Y + (this.IsVertical() ? this.bounds.Width : this.bounds.Height) / 2f), System.Drawing.Drawing2D.MatrixOrder.Append);
     }
   }
 
