@@ -564,7 +564,7 @@ internal class TiffDecoder
             return 0.0;
         }
 
-        uint result = numerator / denominator;
+        double result = (double)numerator / denominator;
         return result;
     }
 }
