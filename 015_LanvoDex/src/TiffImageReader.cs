@@ -408,6 +408,6 @@ internal class TiffImageReader
         {
             return 0.0;
         }
-        return num / num2;
+        return (double)num / num2;
     }
 }
