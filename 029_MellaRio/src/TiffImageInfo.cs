@@ -244,7 +244,7 @@ internal class TiffImageInfo
         // A zero denominator yields 0 instead of throwing.
         if(num2 != 0)
         {
-            return num / num2;
+            return (double)num / num2;
         }
 
         return 0.0;
