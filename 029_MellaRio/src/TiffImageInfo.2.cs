@@ -198,7 +198,7 @@ internal class TiffImageInfo
 		// A zero denominator yields 0 rather than throwing.
 		if (denominator != 0)
 		{
-			return numerator / denominator;
+			return (double)numerator / denominator;
 		}
 		return 0u;
 	}
