@@ -758,7 +758,7 @@ internal class ImageHelper
 		{
 			return 0.0;
 		}
-		return numerator / denominator;
+		return (double)numerator / denominator;
 	}
 
 	private static ushort ReadUInt16Ordered(EndianReader reader, bool bigEndian)
