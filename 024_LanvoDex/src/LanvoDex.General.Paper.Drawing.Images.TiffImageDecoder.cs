@@ -367,7 +367,7 @@ internal class TiffImageReader
 		// A zero denominator gives 0 rather than a division error.
 		if (denominator != 0)
 		{
-			return numerator / denominator;
+			return (double)numerator / denominator;
 		}
 		return 0.0;
 	}
