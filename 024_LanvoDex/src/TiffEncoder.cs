@@ -75,12 +75,12 @@ internal class TiffEncoder : IDisposable
 
         // Make the first frame.
         this.stream = EncodeFirstFrame(image, compression);
+        this.disposeStream = !(this.stream == image);
 
         // Save the new file
         ImageCodecInfo encoder = ImageCodecRegistry.GetCodecInfo(ImageFormat.Tiff);
         encoderParameters = GetEncoderParameter(tiffCompression, multiFrame);
         this.stream.Save(stream, encoder, encoderParameters);
-        this.disposeStream = !(this.stream == image);
     }
 
     /// <summary>
@@ -89,12 +89,17 @@ internal class TiffEncoder : IDisposable
     /// <param name="image">image</param>
     public void AppendFrame(BitmapImage image)
     {
-        Image image2 = EncodeFirstFrame(image.GetBitmap(), compression);
+        Bitmap source = image.GetBitmap();
+        Image image2 = EncodeFirstFrame(source, compression);
 
         // Add the new frame
         encoderParameters.Param[0] = new EncoderParameter(encoderParameters.Param[0].Encoder,
                                                           (long)EncoderValue.FrameDimensionPage);
         this.stream.SaveAdd(image2, encoderParameters);
+        if (image2 != source)
+        {
+            image2.Dispose();
+        }
     }
 
     /// <summary>
