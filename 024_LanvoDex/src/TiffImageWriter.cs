@@ -43,21 +43,26 @@ internal class TiffImageWriter : IDisposable
 		// Save must run first, because it sets the compression, image and parameters used by
 		// AppendFrame and Commit.
 		image = PrepareBitmap(bitmap, compression);
-		ImageCodecInfo imageCodecInfo = ImageCodecs.GetEncoder(ImageFormat.Tiff);
-		encoderParameters = CreateEncoderParameters(compression, multiFrame);
-		image.Save(stream, imageCodecInfo, encoderParameters);
 		// This is true only when PrepareBitmap made a converted copy. Dispose never disposes the
 		// caller's bitmap.
 		ownsImage = (image != bitmap);
+		ImageCodecInfo imageCodecInfo = ImageCodecs.GetEncoder(ImageFormat.Tiff);
+		encoderParameters = CreateEncoderParameters(compression, multiFrame);
+		image.Save(stream, imageCodecInfo, encoderParameters);
 	}
 
 	public void AppendFrame(BitmapImage frame)
 	{
-		Bitmap page = PrepareBitmap(frame.GetBitmap(), compression);
+		Bitmap source = frame.GetBitmap();
+		Bitmap page = PrepareBitmap(source, compression);
 		// AppendFrame and Commit overwrite Param[0]. That slot holds the SaveFlag only when Save
 		// ran with multiFrame true.
 		encoderParameters.Param[0] = new EncoderParameter(encoderParameters.Param[0].Encoder, (long)EncoderValue.FrameDimensionPage);
 		image.SaveAdd(page, encoderParameters);
+		if (page != source)
+		{
+			page.Dispose();
+		}
 	}
 
 	public void Commit()
