@@ -289,7 +289,10 @@ internal partial class LayoutClusterer
 				{
 					result.AddElement(other);
 				}
-				result.AddElement(key);
+				if (!result.ContainsElement(key))
+				{
+					result.AddElement(key);
+				}
 			}
 		}
 		return result;
