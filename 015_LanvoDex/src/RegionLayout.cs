@@ -284,7 +284,10 @@ internal partial class RegionLayout
 						found.Add(other);
 						}
 
-					found.Add(key);
+					if (!found.Contains(key))
+						{
+						found.Add(key);
+						}
 					}
 				}
 			}
