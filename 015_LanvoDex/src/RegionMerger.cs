@@ -264,7 +264,10 @@ class RegionMerger
                 {
                     group.Add(other);
                 }
-                group.Add(key);
+                if (!group.ContainsItem(key))
+                {
+                    group.Add(key);
+                }
             }
         }
         return group;
