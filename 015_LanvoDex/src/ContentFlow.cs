@@ -94,6 +94,11 @@ internal class ContentFlow : SpanFlow
                                 {
                                     other.ClearText();
                                 }
+                                else if (other.Text().Trim(' ').IndexOf(text) != -1)
+                                {
+                                    point.ClearText();
+                                    break;
+                                }
                             }
                         }
                         finally
