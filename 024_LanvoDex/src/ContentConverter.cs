@@ -97,6 +97,11 @@ internal partial class ContentConverter : ElementGroup
                             {
                                 other.ClearText();
                             }
+                            else if (other.TextContent().Trim(new char[1] { ' ' }).IndexOf(text) != -1)
+                            {
+                                fragment.ClearText();
+                                break;
+                            }
                         }
                     }
                 }
