@@ -71,12 +71,21 @@ internal partial class GDIDrawCore : TriangleShapeCoreSupportCore
 						}
 						// A neighbour is blanked when its trimmed text occurs inside this item's
 						// trimmed text. A neighbour that is blank after trimming always matches,
-						// because IndexOf of an empty string returns 0.
-						if (!IsNeighboursText(item2, item3) || item2.GetText().Trim(' ').IndexOf(item3.GetText().Trim(' ')) == -1)
+						// because IndexOf of an empty string returns 0. Otherwise this item is
+						// blanked when its trimmed text occurs inside the neighbour's.
+						if (!IsNeighboursText(item2, item3))
 						{
 							continue;
 						}
-						item3.ClearText();
+						if (item2.GetText().Trim(' ').IndexOf(item3.GetText().Trim(' ')) != -1)
+						{
+							item3.ClearText();
+						}
+						else if (item3.GetText().Trim(' ').IndexOf(item2.GetText().Trim(' ')) != -1)
+						{
+							item2.ClearText();
+							break;
+						}
 					}
 				}
 			}
