@@ -130,6 +130,11 @@ internal class ContentBuilder : ElementContainer
                             {
                                 other.ClearLayout();
                             }
+                            else if (other.Content().Trim(new char[] { ' ' }).IndexOf(text) != -1)
+                            {
+                                line.ClearLayout();
+                                break;
+                            }
                         }
                     }
                 }
