@@ -69,10 +69,16 @@ internal class ContentLayer : sprᬹ
 						}
 						string text = item.ᜋ().Trim(' ');
 						// An overlapping, matching run whose trimmed text lies inside this one
-						// counts as a duplicate.
+						// counts as a duplicate; when this run's trimmed text lies inside the
+						// other's, this run is the duplicate.
 						if (text.IndexOf(item2.ᜋ().Trim(' ')) != -1)
 						{
 							item2.jiz();
+						}
+						else if (item2.ᜋ().Trim(' ').IndexOf(text) != -1)
+						{
+							item.jiz();
+							break;
 						}
 					}
 				}
