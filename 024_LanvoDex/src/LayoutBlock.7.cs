@@ -74,10 +74,15 @@ internal partial class LayoutBlock : spr᭭
 					{
 						// A fragment whose trimmed text is contained in this one, lies on the same
 						// line and overlaps it is cleared. For example "Total 12" clears an
-						// overlapping "12" on that line.
+						// overlapping "12" on that line, whichever of the two comes first.
 						if (!ReferenceEquals(item, other) && IsSameLine(item, other) && item.ᜋ().Trim(' ').IndexOf(other.ᜋ().Trim(' ')) != -1)
 						{
 							other.nfz();
+						}
+						else if (!ReferenceEquals(item, other) && IsSameLine(item, other) && other.ᜋ().Trim(' ').IndexOf(item.ᜋ().Trim(' ')) != -1)
+						{
+							item.nfz();
+							break;
 						}
 					}
 				}
