@@ -154,11 +154,17 @@ namespace LanvoDex.General.Paper
                             if (IsSameStyle(txtPart, tp))
                             {
                                 // An overlapping run of the same style is blanked when its
-                                // space-trimmed text appears inside this run's trimmed text. Text
-                                // "Total 12" would blank an overlapping "12", but not the reverse.
+                                // space-trimmed text appears inside this run's trimmed text, and
+                                // this run is blanked when the reverse holds. Text "Total 12"
+                                // blanks an overlapping "12", but not the reverse.
                                 if (txtPart.ᜍ().Trim(new char[] { ' ' }).IndexOf(tp.ᜍ().Trim(new char[] { ' ' })) != -1)
                                 {
                                     tp.umd();
+                                }
+                                else if (tp.ᜍ().Trim(new char[] { ' ' }).IndexOf(txtPart.ᜍ().Trim(new char[] { ' ' })) != -1)
+                                {
+                                    txtPart.umd();
+                                    break;
                                 }
                             }
                         }
