@@ -128,12 +128,20 @@ internal partial class ParagraphLayout : ElementGroup
                     {
                         // A neighbour is cleared only when it shares the font, overlaps, and its
                         // trimmed text is contained in this run's trimmed text; for "Total"
-                        // against "Tot", "Tot" is cleared, not "Total".
+                        // against "Tot", "Tot" is cleared, not "Total". When this run's trimmed
+                        // text is contained in the neighbour's, this run is cleared instead.
                         if (l != model
                             && this.IsSameRun(l, model)
                             && l.Content().Trim(new char[] { ' ' }).IndexOf(model.Content().Trim(new char[] { ' ' })) != -1)
                         {
                             model.ClearBounds();
+                        }
+                        else if (l != model
+                            && this.IsSameRun(l, model)
+                            && model.Content().Trim(new char[] { ' ' }).IndexOf(l.Content().Trim(new char[] { ' ' })) != -1)
+                        {
+                            l.ClearBounds();
+                            break;
                         }
                     }
                 }
