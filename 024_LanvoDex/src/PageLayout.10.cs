@@ -92,6 +92,11 @@ internal partial class PageLayout : LayoutBase
                                 string text = element.GetText().Trim(new char[] { ' ' });
                                 if (text.IndexOf(other.GetText().Trim(new char[] { ' ' })) == -1)
                                 {
+                                    if (other.GetText().Trim(new char[] { ' ' }).IndexOf(text) != -1)
+                                    {
+                                        element.Clear();
+                                        break;
+                                    }
                                     continue;
                                 }
                                 other.Clear();
