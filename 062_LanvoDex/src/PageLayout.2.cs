@@ -89,12 +89,17 @@ internal class PageLayout : ContentNode2
        if(item!=item2 && this.AreEquivalent(item,item2))
        {
         string text=item.Text().Trim(' ');
-        // Only the neighbour whose trimmed text occurs inside this element's trimmed text is
-        // hidden, so the longer of two overlapping copies survives. For "Total 10" over "Total",
-        // "Total" is hidden; the reverse pair hides nothing.
+        // Whichever of two overlapping copies has its trimmed text inside the other's is hidden,
+        // so the longer copy survives. For "Total 10" and "Total", "Total" is hidden in either
+        // order.
         if(text.IndexOf(item2.Text().Trim(' '))!=-1)
         {
          item2.Hide();
+        }
+        else if(item2.Text().Trim(' ').IndexOf(text)!=-1)
+        {
+         item.Hide();
+         break;
         }
        }
       }
