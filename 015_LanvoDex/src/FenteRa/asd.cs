@@ -124,13 +124,22 @@ namespace FenteRa
                         {
                             if (object.ReferenceEquals(w, anotherPageTemplate)) continue;
                             // The other field is hidden only when the pair test passes and its
-                            // trimmed text is contained in this field's trimmed text. Text
-                            // repeated inside an overlapping area therefore appears only once. An
-                            // empty trimmed text is contained in any string, so such a field is
-                            // hidden too when the pair test passes.
+                            // trimmed text is contained in this field's trimmed text; this field
+                            // is hidden when the reverse holds. Text repeated inside an
+                            // overlapping area therefore appears only once. An empty trimmed text
+                            // is contained in any string, so such a field is hidden too when the
+                            // pair test passes.
                             if (!ᜀ(w, anotherPageTemplate)) continue;
                             string curPageText = w.ᜌ().Trim(' ');
-                            if (curPageText.IndexOf(anotherPageTemplate.ᜌ().Trim(' ')) == -1) continue;
+                            if (curPageText.IndexOf(anotherPageTemplate.ᜌ().Trim(' ')) == -1)
+                            {
+                                if (anotherPageTemplate.ᜌ().Trim(' ').IndexOf(curPageText) != -1)
+                                {
+                                    w.she();
+                                    break;
+                                }
+                                continue;
+                            }
                             anotherPageTemplate.she();
                         }
                     }
