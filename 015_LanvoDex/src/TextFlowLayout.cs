@@ -75,10 +75,16 @@ class TextFlowLayout : ContentNode2
                             continue;
                         }
                         string trimmed = sequence.Label().Trim(new char[] { ' ' });
-                        // The other run is cleared only when its trimmed text is part of this
-                        // one's, e.g. "Total" inside "Total 12"; the reverse case is left alone.
+                        // The other run is cleared when its trimmed text is part of this one's,
+                        // e.g. "Total" inside "Total 12"; in the reverse case this run is
+                        // cleared.
                         if (trimmed.IndexOf(other.Label().Trim(new char[] { ' ' })) == -1)
                         {
+                            if (other.Label().Trim(new char[] { ' ' }).IndexOf(trimmed) != -1)
+                            {
+                                sequence.Clear();
+                                break;
+                            }
                             continue;
                         }
                         other.Clear();
