@@ -122,11 +122,16 @@ internal class PageLayout : ElementGroup
                         }
     
                         string temptextvalue1 = stext.ᜋ().Trim(new char[]{' ' });
-                        // A neighbour is marked only when its trimmed text is contained in this
-                        // run's trimmed text. For example, "Total" inside "Total 10" is marked,
-                        // while the reverse pair is not.
+                        // A neighbour is marked when its trimmed text is contained in this run's
+                        // trimmed text, and this run is marked when the reverse holds. For
+                        // example, "Total" is marked against "Total 10" in either order.
                         if (temptextvalue1.IndexOf(temptext1.ᜋ().Trim(new char[]{' ' })) == -1)
                         {
+                            if (temptext1.ᜋ().Trim(new char[]{' ' }).IndexOf(temptextvalue1) != -1)
+                            {
+                                stext.nia();
+                                break;
+                            }
                             continue;
                         }
                         else
