@@ -154,15 +154,22 @@ internal class PageRenderer : ElementGroup
 									});
 									// A frame whose trimmed text is contained in an aligned,
 									// overlapping frame's text is cleared; with "Total 42" and
-									// "42" on one line, the "42" frame loses its text. Order
-									// matters: a later frame can only clear text that is still
-									// present.
+									// "42" on one line, the "42" frame loses its text, whichever
+									// comes first.
 									if (value.IndexOf(other.GetText().Trim(new char[]
 									{
 										' '
 									})) != -1)
 									{
 										other.ClearText();
+									}
+									else if (other.GetText().Trim(new char[]
+									{
+										' '
+									}).IndexOf(value) != -1)
+									{
+										current.ClearText();
+										break;
 									}
 								}
 							}
