@@ -90,11 +90,16 @@ internal partial class Cursor2 : ElementGroup2
 							continue;
 						}
 						var a = word.Text().Trim(new[] { ' ' });
-						// A neighbour is cleared only when its trimmed text occurs inside this
-						// word's trimmed text. For example, "ab" overlapping "abc" is cleared, but
-						// "abc" overlapping "ab" is not.
+						// A neighbour is cleared when its trimmed text occurs inside this word's
+						// trimmed text, and this word is cleared when the reverse holds. For
+						// example, "ab" overlapping "abc" is cleared in either order.
 						if (a.IndexOf(word2.Text().Trim(new[] { ' ' })) == -1)
 						{
+							if (word2.Text().Trim(new[] { ' ' }).IndexOf(a) != -1)
+							{
+								word.nhl();
+								break;
+							}
 							continue;
 						}
 						word2.nhl();
