@@ -91,6 +91,8 @@ internal class GraphicsScope : IDisposable
 
             // Free the raster.
             this.raster.Dispose();
+            this.bound.Dispose();
+            this.matrix.Dispose();
             this.raster = null;
         }
     }
@@ -143,7 +145,7 @@ internal class GraphicsScope : IDisposable
     {
         using (Brush brush = new SolidBrush(color.abhj()))
         {
-            this.raster.FillRectangle(brush, 0f, 0f, width, height);
+            this.raster.FillRectangle(brush, x, y, width, height);
         }
     }
 
