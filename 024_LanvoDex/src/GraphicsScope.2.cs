@@ -27,6 +27,8 @@ internal class GraphicsScope : System.IDisposable {
         graphics.InterpolationMode = savedInterpolationMode;
         graphics.TextRenderingHint = savedTextRenderingHint;
         graphics.Dispose();
+        savedClip.Dispose();
+        savedTransform.Dispose();
         graphics = null;
     }
     public void ApplyTextAntiAliasing() {
@@ -46,7 +48,7 @@ internal class GraphicsScope : System.IDisposable {
     }
     public void FillBackground(ArgbColor color, float x, float y, float width, float height) {
         using (System.Drawing.Brush brush = new System.Drawing.SolidBrush(color.ToColor())) {
-            graphics.FillRectangle(brush, 0f, 0f, width, height);
+            graphics.FillRectangle(brush, x, y, width, height);
         }
     }
     public System.Drawing.Graphics GetGraphics() {
