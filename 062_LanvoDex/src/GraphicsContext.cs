@@ -35,6 +35,8 @@ internal class GraphicsContext : System.IDisposable
         graphics.InterpolationMode = savedInterpolationMode;
         graphics.TextRenderingHint = savedTextRenderingHint;
         graphics.Dispose();
+        savedClip.Dispose();
+        savedTransform.Dispose();
         graphics = null;
     }
 
@@ -67,7 +69,7 @@ internal class GraphicsContext : System.IDisposable
     {
         using (var brush = new System.Drawing.SolidBrush(color.ToColor()))
         {
-            graphics.FillRectangle(brush, 0f, 0f, width, height);
+            graphics.FillRectangle(brush, x, y, width, height);
         }
     }
 
