@@ -40,7 +40,7 @@ internal class LayoutRegion : PdfElement2 {
         }
       }
     }
-    return 1;
+    return count;
   }
 
   private static bool Overlaps(RectangleF A_0, RectangleF A_1) {
