@@ -198,7 +198,7 @@ internal class DmlChartPolarPlaneRenderer : DmlChartPlaneRenderer
             for (int i = 0; i < HorizontalAxis.MajorTicks.Length; i++)
             {
                 AxisTick angleTick = HorizontalAxis.MajorTicks[i];
-                points[i] = MapPoint(angleTick.Value, tick.Value);
+                points[i] = GetPointFromUnitValues(angleTick.Value, tick.Value);
             }
             DrawGridPolygon(points, format, major);
         }
