@@ -182,7 +182,7 @@ internal class PolarChartPlane : ChartPlane
             for (int j = 0; j < categoryAxis.Labels().Length; j++)
             {
                 DataLabel categoryLabel = categoryAxis.Labels()[j];
-                PointF pointF = MapPoint(categoryLabel.Value(), valueLabel.Value());
+                PointF pointF = ToPolarPoint(categoryLabel.Value(), valueLabel.Value());
                 points[j] = pointF;
             }
             DrawGridLine(points, format, major);
