@@ -275,7 +275,7 @@ internal class PolarChartPlane : ChartPlane
             for (int i = 0; i < jnj.gbz().Length; i++)
             {
                 CategoryLabel lTickTitle = jnj.gbz()[i];
-                lWaypoints[i] = MapToPoint(lTickTitle.ᜀ(), lTickLabel.ᜀ());
+                lWaypoints[i] = GetPlotPoint(lTickTitle.ᜀ(), lTickLabel.ᜀ());
             }
             ᜁ(lWaypoints, lLines, pMajor);
         }
