@@ -202,7 +202,7 @@ internal class PolarChartPlane : ChartPlane
             for (int index = 0; index < categoryAxis.GetMajorItems().Length; index++)
             {
                 ChartItem category = categoryAxis.GetMajorItems()[index];
-                points[index] = GetPointAt(category.GetValue(), item.GetValue());
+                points[index] = GetActualPoint(category.GetValue(), item.GetValue());
             }
             DrawGridPolygon(points, format, major);
         }
