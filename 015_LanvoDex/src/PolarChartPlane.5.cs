@@ -181,7 +181,7 @@ internal class PolarChartPlane : ChartPlane
             for (int i = 0; i < angularAxis.GetCategories().Length; i++)
             {
                 ICategory nextCat = angularAxis.GetCategories()[i];
-                PointF nextScreenPointF = TransformPoint(nextCat.GetValue(), cat.GetValue());
+                PointF nextScreenPointF = GetAxialCoordinates(nextCat.GetValue(), cat.GetValue());
                 screenPointFs[i] = nextScreenPointF;
             }
             DrawCirclularGraphics(screenPointFs, lineStyle, isMajorUnit);
