@@ -181,7 +181,7 @@ internal class PolarChartPlane : spr᪽
             for (int gms = 0; gms < kbc.gfo().Length; gms++)
             {
                 ChartDataItem category = kbc.gfo()[gms];
-                px[gms] = MapPoint(category.ᜀ(), value.ᜀ());
+                px[gms] = ToPolarPoint(category.ᜀ(), value.ᜀ());
             }
 
             ᜁ(px, lineFormat, isMajor);
