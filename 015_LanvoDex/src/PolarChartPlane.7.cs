@@ -189,7 +189,7 @@ internal class PolarChartPlane : ChartPlane
             var points = new PointF[VerticalAxis.GetItems().Length];
             for (int index = 0; index < VerticalAxis.GetItems().Length; index++)
             {
-                var category = VerticalAxis.GetItems()[index]; points[index] = ToDevicePoint(category.GetValue(), item.GetValue());
+                var category = VerticalAxis.GetItems()[index]; points[index] = ToPolarPoint(category.GetValue(), item.GetValue());
             }
             DrawGridline(points, gridlines, isMajor);
         }
