@@ -194,7 +194,7 @@ internal class PolarChartPlane : DmlChartRenderer
             for (int i = 0; i < this.xyAxisRenderer.MajorTickMarks.Length; i++)
             {
                 ChartTick angleTick = this.xyAxisRenderer.MajorTickMarks[i];
-                points[i] = this.GetCoordinatesOfValue(angleTick.Value, tickMark.Value);
+                points[i] = this.GetMarkPoint(angleTick.Value, tickMark.Value);
             }
             this.DrawGridLine(points, format, isMajor);
         }
