@@ -144,7 +144,7 @@ internal class PolarChartPlane : ChartLayoutBase {
         {
             PointF[] points = new PointF[XAxis.Scale.Ticks.Length];
             for (int index = 0; index < XAxis.Scale.Ticks.Length; index++)
-                points[index] = MapPoint(XAxis.Scale.Ticks[index].Value, tick.Value);
+                points[index] = PolarToPoint(XAxis.Scale.Ticks[index].Value, tick.Value);
             AddCycleGridLine(points, gridLines, major);
         }
     }
