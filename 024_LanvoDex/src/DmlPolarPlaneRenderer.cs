@@ -183,7 +183,7 @@ internal class DmlPolarPlaneRenderer : ChartPlaneBase
 			for (int i = 0; i < this.AngularAxis.Scale.MajorTicks.Length; i++)
 			{
 				DataPoint category = this.AngularAxis.Scale.MajorTicks[i];
-				points[i] = this.ConvertPoint(category.Value, value.Value);
+				points[i] = this.ToPolarPoint(category.Value, value.Value);
 			}
 			this.DrawGridLine(points, style, major);
 		}
