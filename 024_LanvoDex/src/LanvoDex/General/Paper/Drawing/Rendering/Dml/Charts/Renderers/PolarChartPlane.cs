@@ -143,7 +143,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
         for (int i = 0; i < fig.mbb().Length; i++)
         {
           sprᷯ angleValue = fig.mbb()[i];
-          points[i] = MapToPoint(angleValue.ᜀ(), value.ᜀ());
+          points[i] = ToPolarPoint(angleValue.ᜀ(), value.ᜀ());
         }
         ᜁ(points, layout, major);
       }
