@@ -147,7 +147,7 @@ internal class PolarChartPlane : dp
             for (int pointIndex = 0; pointIndex < ciw.ᜐ().Length; pointIndex++)
             {
                 sprἬ category = ciw.ᜐ()[pointIndex];
-                points[pointIndex] = ᜈ(category.ᜁ(), value.ᜁ());
+                points[pointIndex] = GetPolarPoint(category.ᜁ(), value.ᜁ());
             }
 
             ᜁ(points, lineFormat, isMajor);
