@@ -212,7 +212,7 @@ internal class PolarChartPlane : spr៉
 			for (int j = 0; j < fhj.mad().Length; j++)
 			{
 				sprᷯ sprᷯ2 = fhj.mad()[j];
-				PointF to = MapToPoint(sprᷯ2.ᜀ(), sprᷯ.ᜀ());
+				PointF to = MapPolar(sprᷯ2.ᜀ(), sprᷯ.ᜀ());
 				array3[j] = to;
 			}
 			ᜁ(array3, labelGroup, A_0);
