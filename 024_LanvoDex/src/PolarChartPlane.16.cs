@@ -161,7 +161,7 @@ class PolarChartPlane : ChartPlane {
             PointF[] polygon = new PointF[categoryAxis.Points().Length];
             for (int i = 0; i < categoryAxis.Points().Length; i++) {
                 DataPoint spoke = categoryAxis.Points()[i];
-                polygon[i] = NormalizePoint(spoke.Value(), level.Value());
+                polygon[i] = ToPolar(spoke.Value(), level.Value());
             }
             DrawPolygon(polygon, gridlines, major);
         }
