@@ -209,7 +209,7 @@ internal class PolarChartPlane : ChartPlane {
             for (int i = 0; i < categoryAxis.MajorTicks().Length; i++) {
                 val = categoryAxis.MajorTicks()[i];
                 a = (val.Value());
-                ptArray[i] = GetPoint(a, valq.Value());
+                ptArray[i] = ComputePoint(a, valq.Value());
             }
             DrawPolygon(ptArray, items, major);
         }
