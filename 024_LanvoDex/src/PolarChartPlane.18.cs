@@ -209,7 +209,7 @@ internal class PolarChartPlane : pt
 			sprṘ[] array = ktr.gte();
 			foreach (sprṘ category in array)
 			{
-				PointF pointF = ᜇ(category.ᜀ(), label.ᜀ());
+				PointF pointF = GetPolarPoint(category.ᜀ(), label.ᜀ());
 				points[index] = pointF;
 				index++;
 			}
