@@ -234,7 +234,7 @@ internal class PolarChartPlane
             for (int index = 0; index < this.categoryAxis.Items().Length; index++)
             {
                 ChartAxisItem spoke = this.categoryAxis.Items()[index];
-                points[index] = this.GetPoint(spoke.Position(), ring.Position());
+                points[index] = this.ToPoint(spoke.Position(), ring.Position());
             }
 
             this.DrawPolygon(points, lineFormat, major);
