@@ -147,7 +147,7 @@ internal class PolarChartPlane : ChartRendererBase
             for (int j = 0; j < categoryAxis.Scale.MajorTicks.Length; j++)
             {
                 ChartSeries category = categoryAxis.Scale.MajorTicks[j];
-                points[j] = TransformPoint(category.GetValue(), tick.GetValue());
+                points[j] = PolarToPoint(category.GetValue(), tick.GetValue());
             }
             DrawGridPolygon(points, gridlines, major);
         }
