@@ -225,7 +225,7 @@ internal class PolarChartPlane : CircleRenderer
             for (int i = 0; i < AxisX.Labels.Length; i++)
             {
                 AxisLabel category = AxisX.Labels[i];
-                points[i] = ConvertToPoint(category.Value, label.Value);
+                points[i] = Conversion2LP(category.Value, label.Value);
             }
             DrawPolygon(points, format, major);
         }
