@@ -216,7 +216,7 @@ internal class PolarChartPlane : DmlChartRendererBase
             for (int i = 0; i < PolarValueAxis.TickMarks.Length; i++)
             {
                 DmlChartTickMark category = PolarValueAxis.TickMarks[i];
-                pointsBorder[i] = MapToPoint(category.ValueKeyRaw, tickMark.ValueKeyRaw);
+                pointsBorder[i] = MapPolarPoint(category.ValueKeyRaw, tickMark.ValueKeyRaw);
             }
             DrawPolygon(pointsBorder, gridLines, bMajor);
         }
