@@ -201,7 +201,7 @@ internal class PolarChartPlane : sprែ
             for (int j = 0; j < this.jnr.fvt().Length; j++)
             {
                 sprᷯ categoryLabel = this.jnr.fvt()[j];
-                PointF pointF = this.MapToPoint(categoryLabel.ᜀ(), valueLabel.ᜀ());
+                PointF pointF = this.PolarToPoint(categoryLabel.ᜀ(), valueLabel.ᜀ());
                 array3[j] = pointF;
             }
             this.ᜁ(array3, sprᷴ, A_0);
