@@ -208,7 +208,7 @@ class PolarChartPlane : ChartPlane
             for (int i = 0; i < mainAxis.MajorTicks.Length; i++)
             {
                 ChartTick category = mainAxis.MajorTicks[i];
-                points[i] = this.MapPoint(category.Value, tick.Value);
+                points[i] = this.PolarPointToCartesianPoint(category.Value, tick.Value);
             }
             DrawGridPolygon(points, format, major);
         }
