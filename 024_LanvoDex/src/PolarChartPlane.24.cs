@@ -180,7 +180,7 @@ internal class PolarChartPlane : BaseChartPlane {
             PointF[] points = new PointF[this.valueAxis.Ticks().Length];
             for (int j = 0; j < this.valueAxis.Ticks().Length; j++) {
                 AxisTick angleTick = this.valueAxis.Ticks()[j];
-                PointF point = this.ComputePoint(angleTick.Value(), tick.Value());
+                PointF point = this.PolarToPoint(angleTick.Value(), tick.Value());
                 points[j] = point;
             }
             this.DrawGridLines(points, line, A_0);
