@@ -148,7 +148,7 @@ internal class PolarChartPlane : ChartPlaneBase
             var lps = new PointF[ categoryAxis.Scale().MajorPoints().Length ];
             for ( int i = 0; i < categoryAxis.Scale().MajorPoints().Length; i++ )
             {
-                var pt = this.ToPoint( categoryAxis.Scale().MajorPoints()[ i ].Value(), lb.Value() );
+                var pt = this.PolarToPoint( categoryAxis.Scale().MajorPoints()[ i ].Value(), lb.Value() );
                 lps[ i ] = pt;
             }
             this.DrawGridPolygon( lps, format, major );
