@@ -205,7 +205,7 @@ internal class PolarChartPlane : acy
 			for (int index = 0; index < ltq.ᜬ().ᜇ().Length; index++)
 			{
 				sprᣵ angularTick = ltq.ᜬ().ᜇ()[index];
-				points[index] = ᜁ(angularTick.ᜀ(), radialTick.ᜀ());
+				points[index] = ToPolarPoint(angularTick.ᜀ(), radialTick.ᜀ());
 			}
 
 			ᜁ(points, lineStyle, major);
