@@ -133,7 +133,7 @@ internal class PolarChartPlane : BasePlane
 			for (int j = 0; j < luc.ᜬ().ᜇ().Length; j++)
 			{
 				PlaneSeriesItem item2 = luc.ᜬ().ᜇ()[j];
-				PointF points = ᜁ(item2.ᜀ(), item.ᜀ());
+				PointF points = GetPolarPoint(item2.ᜀ(), item.ᜀ());
 				items[j] = points;
 			}
 			ᜁ(items, val, minor);
