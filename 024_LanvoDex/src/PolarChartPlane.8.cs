@@ -116,7 +116,7 @@ internal class PolarChartPlane : ChartPlaneBase {
             System.Drawing.PointF[] pointFs = new System.Drawing.PointF[categoryAxis.Scale().MajorPoints().Length];
             for (int j = 0; j < categoryAxis.Scale().MajorPoints().Length; j++) {
                 DataPoint category = categoryAxis.Scale().MajorPoints()[j];
-                System.Drawing.PointF value = MapPoint(category.Value(), point.Value());
+                System.Drawing.PointF value = PolarToPoint(category.Value(), point.Value());
                 pointFs[j] = value;
             }
             DrawPolygon(pointFs, dataLabelProperty, flag);
