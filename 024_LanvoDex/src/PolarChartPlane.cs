@@ -130,7 +130,7 @@ internal class PolarChartPlane : ChartPlaneBase
             for (int pointIndex = 0; pointIndex < lra.ᜬ().ᜇ().Length; pointIndex++)
             {
                 DataPoint2 item = lra.ᜬ().ᜇ()[pointIndex];
-                polygon[pointIndex] = ToPolarPoint(item.ᜀ(), value.ᜀ());
+                polygon[pointIndex] = ValueToPoint(item.ᜀ(), value.ᜀ());
             }
             ᜁ(polygon, lines, A_0);
         }
