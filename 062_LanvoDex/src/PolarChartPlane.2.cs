@@ -187,7 +187,7 @@ internal class PolarChartPlane : ChartPlane
             for (int j = 0; j < _angleAxis.GetLabels().Length; j++)
             {
                 AxisLabel angleLabel = _angleAxis.GetLabels()[j];
-                points[j] = ConvertToPoint(angleLabel.GetValue(), radiusLabel.GetValue());
+                points[j] = GetPoint(angleLabel.GetValue(), radiusLabel.GetValue());
             }
             DrawGridRing(points, gridLines, minor);
         }
