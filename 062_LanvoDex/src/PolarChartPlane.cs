@@ -246,7 +246,7 @@ internal class PolarChartPlane : sprὸ
             for (int j = 0; j < PrimaryAxis.grt().Length; j++)
             {
                 ChartValue categoryValueItem = PrimaryAxis.grt()[j];
-                System.Drawing.PointF axisLineInterSectionPoint = PointAt(categoryValueItem.Value(), majorUnitAxisItem.Value());
+                System.Drawing.PointF axisLineInterSectionPoint = ToPolarPoint(categoryValueItem.Value(), majorUnitAxisItem.Value());
                 points1[j] = axisLineInterSectionPoint;
             }
             DrawPolyline(points1, axis, A_0);
