@@ -11,12 +11,14 @@ static class RegionReader
 		uint rectCount = reader.ReadUInt32();
 		reader.ReadUInt32();
 		ReadRectangle(reader);
-		GraphicsPath graphicsPath = new GraphicsPath();
-		for (int i = 0; i < rectCount; i++)
+		using (GraphicsPath graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddRectangle(ReadRectangle(reader));
+			for (int i = 0; i < rectCount; i++)
+			{
+				graphicsPath.AddRectangle(ReadRectangle(reader));
+			}
+			return new Region(graphicsPath);
 		}
-		return new Region(graphicsPath);
 	}
 
 	private static RectangleF ReadRectangle(BinaryReader reader)
