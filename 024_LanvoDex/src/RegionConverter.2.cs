@@ -15,12 +15,14 @@ internal class RegionConverter
 		uint count = reader.ReadUInt32();
 		reader.ReadUInt32();
 		ReadRectangle(reader);
-		GraphicsPath graphicsPath = new GraphicsPath();
-		for (uint i = 0u; i < count; i++)
+		using (GraphicsPath graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddRectangle(ReadRectangle(reader));
+			for (uint i = 0u; i < count; i++)
+			{
+				graphicsPath.AddRectangle(ReadRectangle(reader));
+			}
+			return new Region(graphicsPath);
 		}
-		return new Region(graphicsPath);
 	}
 
 	private static RectangleF ReadRectangle(BinaryReader reader)
