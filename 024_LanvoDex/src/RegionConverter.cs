@@ -18,10 +18,12 @@ internal class RegionConverter
         uint count = reader.ReadUInt32();
         reader.ReadUInt32();
         ReadRectangle(reader);
-        GraphicsPath path = new GraphicsPath();
-        for (int index = 0; index < count; index++)
-            path.AddRectangle(ReadRectangle(reader));
-        return new Region(path);
+        using (GraphicsPath path = new GraphicsPath())
+        {
+            for (int index = 0; index < count; index++)
+                path.AddRectangle(ReadRectangle(reader));
+            return new Region(path);
+        }
     }
 
     private static RectangleF ReadRectangle(BinaryReader reader)
