@@ -24,12 +24,14 @@ internal class RegionReader
 		reader.ReadUInt32();
 
 		ReadRectangle(reader);
-		GraphicsPath graphicsPath = new GraphicsPath();
-		for (int i = 0; i < size; ++i)
+		using (GraphicsPath graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddRectangle(ReadRectangle(reader));
+			for (int i = 0; i < size; ++i)
+			{
+				graphicsPath.AddRectangle(ReadRectangle(reader));
+			}
+			return new Region(graphicsPath);
 		}
-		return new Region(graphicsPath);
 	}
 
 	private static RectangleF ReadRectangle(BinaryReader reader)
