@@ -19,12 +19,14 @@ internal class RegionReader
       uint count = A_0.ReadUInt32();
       A_0.ReadUInt32();
       ReadRectangle(A_0);
-      var graphicsPath = new GraphicsPath();
-      for (int i = 0; i < count; i++)
+      using (var graphicsPath = new GraphicsPath())
       {
-         graphicsPath.AddRectangle(ReadRectangle(A_0));
+         for (int i = 0; i < count; i++)
+         {
+            graphicsPath.AddRectangle(ReadRectangle(A_0));
+         }
+         return new Region(graphicsPath);
       }
-      return new Region(graphicsPath);
    }
 
    /// <summary>
