@@ -11,11 +11,12 @@ internal class RegionReader {
         uint count = reader.ReadUInt32();
         reader.ReadUInt32();
         ReadRectangle(reader);
-        GraphicsPath path = new GraphicsPath();
-        for (uint i = 0u; i < count; i++) {
-            path.AddRectangle(ReadRectangle(reader));
+        using (GraphicsPath path = new GraphicsPath()) {
+            for (uint i = 0u; i < count; i++) {
+                path.AddRectangle(ReadRectangle(reader));
+            }
+            return new Region(path);
         }
-        return new Region(path);
     }
     private static RectangleF ReadRectangle(BinaryReader reader) {
         return RectangleF.FromLTRB((float)reader.ReadInt32(), (float)reader.ReadInt32(), (float)reader.ReadInt32(), (float)reader.ReadInt32());
