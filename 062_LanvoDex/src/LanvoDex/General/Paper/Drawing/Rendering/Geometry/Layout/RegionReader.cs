@@ -17,13 +17,15 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Geometry.Layout
 			uint num = A_0.ReadUInt32();
 			A_0.ReadUInt32();
 			RegionReader.ReadRect(A_0);
-			GraphicsPath graphicsPath = new GraphicsPath();
-			for (int i = 0; i < num; i++)
+			using (GraphicsPath graphicsPath = new GraphicsPath())
 			{
-				RectangleF rect = RegionReader.ReadRect(A_0);
-				graphicsPath.AddRectangle(rect);
+				for (int i = 0; i < num; i++)
+				{
+					RectangleF rect = RegionReader.ReadRect(A_0);
+					graphicsPath.AddRectangle(rect);
+				}
+				return new Region(graphicsPath);
 			}
-			return new Region(graphicsPath);
 		}
 
 		private static RectangleF ReadRect(BinaryReader A_0)
