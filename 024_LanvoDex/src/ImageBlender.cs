@@ -180,15 +180,15 @@ internal class ImageBlender
         int invSourceA = 255 - sourceRow[i + 3];
         int first = UnsignedShiftRight(invBackdropA * sourceRow[i] * scale + round, 24) + backdropRow[i];
         int second = UnsignedShiftRight(invSourceA * backdropRow[i] * scale + round, 24) + sourceRow[i];
-        backdropRow[i] = first <= second ? first : second;
+        backdropRow[i] = System.Math.Min(first <= second ? first : second, 255);
         i++;
         first = UnsignedShiftRight(invBackdropA * sourceRow[i] * scale + round, 24) + backdropRow[i];
         second = UnsignedShiftRight(invSourceA * backdropRow[i] * scale + round, 24) + sourceRow[i];
-        backdropRow[i] = first <= second ? first : second;
+        backdropRow[i] = System.Math.Min(first <= second ? first : second, 255);
         i++;
         first = UnsignedShiftRight(invBackdropA * sourceRow[i] * scale + round, 24) + backdropRow[i];
         second = UnsignedShiftRight(invSourceA * backdropRow[i] * scale + round, 24) + sourceRow[i];
-        backdropRow[i] = first <= second ? first : second;
+        backdropRow[i] = System.Math.Min(first <= second ? first : second, 255);
         i++;
         backdropRow[i] = sourceRow[i] + backdropRow[i] - UnsignedShiftRight(backdropRow[i] * sourceRow[i] * scale + round, 24);
         i++;
@@ -272,15 +272,15 @@ internal class ImageBlender
         int invSourceA = 255 - sourceRow[i + 3];
         int first = UnsignedShiftRight(invBackdropA * sourceRow[i] * scale + round, 24) + backdropRow[i];
         int second = UnsignedShiftRight(invSourceA * backdropRow[i] * scale + round, 24) + sourceRow[i];
-        backdropRow[i] = first <= second ? second : first;
+        backdropRow[i] = System.Math.Min(first <= second ? second : first, 255);
         i++;
         first = UnsignedShiftRight(invBackdropA * sourceRow[i] * scale + round, 24) + backdropRow[i];
         second = UnsignedShiftRight(invSourceA * backdropRow[i] * scale + round, 24) + sourceRow[i];
-        backdropRow[i] = first <= second ? second : first;
+        backdropRow[i] = System.Math.Min(first <= second ? second : first, 255);
         i++;
         first = UnsignedShiftRight(invBackdropA * sourceRow[i] * scale + round, 24) + backdropRow[i];
         second = UnsignedShiftRight(invSourceA * backdropRow[i] * scale + round, 24) + sourceRow[i];
-        backdropRow[i] = first <= second ? second : first;
+        backdropRow[i] = System.Math.Min(first <= second ? second : first, 255);
         i++;
         backdropRow[i] = sourceRow[i] + backdropRow[i] - UnsignedShiftRight(backdropRow[i] * sourceRow[i] * scale + round, 24);
         i++;
@@ -372,7 +372,7 @@ internal class ImageBlender
   }
 
   /// <summary>
-  /// Returns width*4 ints in A, R, G, B order per pixel, each 0..255. GetPixel throws if x+width or
+  /// Returns width*4 ints in R, G, B, A order per pixel, each 0..255. GetPixel throws if x+width or
   /// y falls outside the bitmap, so source and backdrop must be at least as large as the target.
   /// </summary>
   private int[] ReadRow(Bitmap bitmap, int x, int y, int width)
@@ -381,23 +381,23 @@ internal class ImageBlender
     for (int i = 0; i < width * 4; i += 4)
     {
       Color pixel = bitmap.GetPixel(x + i / 4, y);
-      row[i] = pixel.A;
-      row[i + 1] = pixel.R;
-      row[i + 2] = pixel.G;
-      row[i + 3] = pixel.B;
+      row[i] = pixel.R;
+      row[i + 1] = pixel.G;
+      row[i + 2] = pixel.B;
+      row[i + 3] = pixel.A;
     }
     return row;
   }
 
   /// <summary>
   /// Color.FromArgb throws if any row value is outside 0..255, so each blend must keep its results
-  /// in that range. The row is read in the same A, R, G, B order ReadRow writes.
+  /// in that range. The row is read in the same R, G, B, A order ReadRow writes.
   /// </summary>
   private void WriteRow(ref Bitmap bitmap, int x, int y, int width, int[] row)
   {
     for (int i = 0; i < width * 4; i += 4)
     {
-      Color pixel = Color.FromArgb(row[i], row[i + 1], row[i + 2], row[i + 3]);
+      Color pixel = Color.FromArgb(row[i + 3], row[i], row[i + 1], row[i + 2]);
       bitmap.SetPixel(x + i / 4, y, pixel);
     }
   }
@@ -454,8 +454,8 @@ internal class ImageBlender
       int length = width * 4;
       while (sourceIndex < length)
       {
-        // One factor is computed per pixel and used for the next three values. The index then
-        // moves past the fourth value without writing it, so that value keeps the backdrop's own
+        // One factor is computed per pixel and used for the next three values. Both indexes then
+        // move past the fourth value without writing it, so that value keeps the backdrop's own
         // data.
         int factor = (255 - sourceRow[sourceIndex + 3]) * scale;
         backdropRow[backdropIndex] = sourceRow[sourceIndex] + UnsignedShiftRight(backdropRow[backdropIndex] * factor + round, 24);
@@ -465,10 +465,9 @@ internal class ImageBlender
         sourceIndex++;
         backdropIndex++;
         backdropRow[backdropIndex] = sourceRow[sourceIndex] + UnsignedShiftRight(backdropRow[backdropIndex] * factor + round, 24);
-        // Stepping by 2 here keeps sourceIndex in step with the pixel boundary, while
-        // backdropIndex moves by 1.
+        // Stepping both by 2 here keeps them in step with the pixel boundary.
         sourceIndex += 2;
-        backdropIndex++;
+        backdropIndex += 2;
       }
       WriteRow(ref target, left, y, width, backdropRow);
     }
@@ -796,11 +795,13 @@ internal class ImageBlender
   }
 
   /// <summary>
-  /// Here k1..k4 apply to raw 0..255 channel values. k4 is added without the 255 factor or the 0.5
-  /// rounding used in BlendColorImages.
+  /// Here k1..k4 are scaled for raw 0..255 channel values as in BlendColorImages: k1 is divided
+  /// by 255, and k4 is multiplied by 255 with 0.5 added for rounding.
   /// </summary>
   public void ApplyColorMatrixRows(int width, int height, int[] source, int sourceSkip, int sourceOffset, int[] backdrop, int backdropSkip, int backdropOffset, int[] result, int resultSkip, int resultOffset)
   {
+    float productFactor = k1 / 255f;
+    float offset = k4 * 255f + 0.5f;
     for (int row = 0; row < height; row++)
     {
       for (int end = resultOffset + width; resultOffset < end; )
@@ -808,22 +809,22 @@ internal class ImageBlender
         int src = source[sourceOffset++];
         int dst = backdrop[backdropOffset++];
         // The cast truncates toward zero before the range check below.
-        int alpha = (int) (UnsignedShiftRight(src, 24) * UnsignedShiftRight(dst, 24) * k1 + UnsignedShiftRight(src, 24) * k2 + UnsignedShiftRight(dst, 24) * k3 + k4);
+        int alpha = (int) (UnsignedShiftRight(src, 24) * UnsignedShiftRight(dst, 24) * productFactor + UnsignedShiftRight(src, 24) * k2 + UnsignedShiftRight(dst, 24) * k3 + offset);
         if ((alpha & 4294967040L) != 0L)
           alpha = (alpha & 2147483648L) == 0L ? 255 : 0;
-        int red = (int) ((src >> 16 & 255) * (dst >> 16 & 255) * k1 + (src >> 16 & 255) * k2 + (dst >> 16 & 255) * k3 + k4);
+        int red = (int) ((src >> 16 & 255) * (dst >> 16 & 255) * productFactor + (src >> 16 & 255) * k2 + (dst >> 16 & 255) * k3 + offset);
         if ((red & 4294967040L) != 0L)
           red = (red & 2147483648L) == 0L ? 255 : 0;
         // Alpha is raised to at least each color channel, so no packed color byte ever exceeds its
         // alpha.
         if (alpha < red)
           alpha = red;
-        int green = (int) ((src >> 8 & 255) * (dst >> 8 & 255) * k1 + (src >> 8 & 255) * k2 + (dst >> 8 & 255) * k3 + k4);
+        int green = (int) ((src >> 8 & 255) * (dst >> 8 & 255) * productFactor + (src >> 8 & 255) * k2 + (dst >> 8 & 255) * k3 + offset);
         if ((green & 4294967040L) != 0L)
           green = (green & 2147483648L) == 0L ? 255 : 0;
         if (alpha < green)
           alpha = green;
-        int blue = (int) ((src & 255) * (dst & 255) * k1 + (src & 255) * k2 + (dst & 255) * k3 + k4);
+        int blue = (int) ((src & 255) * (dst & 255) * productFactor + (src & 255) * k2 + (dst & 255) * k3 + offset);
         if ((blue & 4294967040L) != 0L)
           blue = (blue & 2147483648L) == 0L ? 255 : 0;
         if (alpha < blue)
