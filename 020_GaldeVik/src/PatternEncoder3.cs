@@ -10,6 +10,10 @@ internal class PatternEncoder3 : BaseEncoder
 		while (count > 1)
 		{
 			int value = reader.ReadBits(11);
+			if (value >= 45 * 45)
+			{
+				throw new System.FormatException();
+			}
 			result.Append(CodeTables.ᜃ[value / 45]);
 			result.Append(CodeTables.ᜃ[value % 45]);
 			count -= 2;
