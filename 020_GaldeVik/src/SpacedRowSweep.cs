@@ -23,8 +23,8 @@ internal class SpacedRowSweep : SegmentMerger, IEdgeEnumerator
         {
             shapes.Add(new ShapeElement(0, i, image.Bounds().Width, i, image, (ScanOptions2)new EntryMerger(ObjectTable), this));
         }
-        // The index starts at the first line, so the first MoveNext skips it.
-        index = 0;
+        // The index starts before the first line, so the first MoveNext visits it.
+        index = -1;
     }
 
     internal SpacedRowSweep(ScanImage image) : this(image, ScanDefaults.PrimaryMode)
@@ -64,6 +64,6 @@ internal class SpacedRowSweep : SegmentMerger, IEdgeEnumerator
 
     public void Reset()
     {
-        index = 0;
+        index = -1;
     }
 }
