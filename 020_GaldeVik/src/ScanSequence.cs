@@ -35,7 +35,7 @@ internal class ScanSequence : SegmentMerger, IEdgeEnumerator
 			Rectangle bounds = image.Bounds();
 			shapes.Add(new ShapeElement(x, 0, x, bounds.Height, image, new EntryMerger(ObjectTable), this));
 		}
-		position = 0;
+		position = -1;
 	}
 
 	/// <summary>
@@ -90,6 +90,6 @@ internal class ScanSequence : SegmentMerger, IEdgeEnumerator
 	/// </summary>
 	public void Reset()
 	{
-		position = 0;
+		position = -1;
 	}
 }
