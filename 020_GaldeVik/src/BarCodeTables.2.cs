@@ -403,6 +403,10 @@ internal class BarCodeTables
             }
             region.Add(neighbour);
             FillRegionUp(neighbour, region, threshold, target, image, visited, prober);
+            if (region.Count == 0)
+            {
+                return;
+            }
         }
     }
 
@@ -442,6 +446,10 @@ internal class BarCodeTables
             }
             region.Add(neighbour);
             FillRegionDown(neighbour, region, threshold, target, image, visited, prober);
+            if (region.Count == 0)
+            {
+                return;
+            }
         }
     }
 
