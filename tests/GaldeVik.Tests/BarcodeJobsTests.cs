@@ -22,6 +22,17 @@ public class BarcodeJobsTests
         }
     }
 
+    // Four pixel rows hold a single row scan line, the first one.
+    [Fact]
+    public void ScannerReadsAStripOnlyOneScanLineHigh()
+    {
+        using (var image = StandardImages.Code39("ABC-123"))
+        using (var strip = image.Clone(new Rectangle(0, 10, image.Width, 4), image.PixelFormat))
+        {
+            Assert.Equal(new[] { "ABC-123" }, GaldeVik.BarcodeScanner.Scan(strip));
+        }
+    }
+
     [Fact]
     public void TypedScanReadsOnlyTheAskedSymbology()
     {
