@@ -85,6 +85,7 @@ namespace BRASATEC.Analysis
                         {
                             // Cancel is checked after each row and gives null, which callers must
                             // treat as cancelled.
+                            progress.End();
                             return null;
                         }
                     }
@@ -100,10 +101,12 @@ namespace BRASATEC.Analysis
             }
             catch (IOException e)
             {
+                if (progress != null) progress.End();
                 throw new IOException(String.Format("The file '{0}' could not be opened.  It may be open in another application.", strFile), e);
             }
             catch (Exception e)
             {
+                if (progress != null) progress.End();
                 throw new Exception(String.Format("An error occurred reading the utility file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", e.Message));
             }
         }
