@@ -98,6 +98,15 @@ namespace Mellator.Mail.Tests
         }
 
         [Fact]
+        public void ParameterFileNamedInAParameterFileIsReadToo()
+        {
+            Write("inner.ini", "COLOUR=red");
+            Write("outer.ini", "PARAMETERFILE=inner.ini");
+
+            Assert.Contains("Command line argument 'COLOUR=red' is unknown.", Run("PARAMETERFILE=outer.ini"));
+        }
+
+        [Fact]
         public void ArgumentErrorsAreCollectedIntoOneError()
         {
             string status = Run("ENCODING=UTF8", "SMTPPORT=abc", "COLOUR=red", "TO=anna@example.com");
