@@ -79,6 +79,14 @@ namespace BRASATEC.Analysis.Tests
 		}
 
 		[Fact]
+		public void Histogram_FixedWidthBinsCoverMinNotOnAStep()
+		{
+			var bins = Histogram.ComputeFixedWidthBins(5, 25, 10);
+			Assert.Equal(new[] { 0.0, 10, 20 }, bins.Select(b => b.Min));
+			Assert.Equal(new[] { 10.0, 20, 30 }, bins.Select(b => b.Max));
+		}
+
+		[Fact]
 		public void Histogram_CountsValuesIntoBins()
 		{
 			var bins = Histogram.ComputeFixedWidthBins(3, 25, 10);
