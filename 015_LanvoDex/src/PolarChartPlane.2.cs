@@ -214,7 +214,7 @@ internal class PolarChartPlane : ChartPlane
             var array = new PointF[categoryAxis.GetMajorTicks().Length];
             for (int i = 0; i < categoryAxis.GetMajorTicks().Length; i++)
             {
-                PointF p4 = GetPoint(categoryAxis.GetMajorTicks()[i].GetValue(), tick.GetValue());
+                PointF p4 = GetPolarPoint(categoryAxis.GetMajorTicks()[i].GetValue(), tick.GetValue());
                 array[i] = p4;
             }
             DrawGridPolygon(array, w, majorGridLines);
