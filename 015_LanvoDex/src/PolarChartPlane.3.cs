@@ -227,7 +227,7 @@ internal class PolarChartPlane : ChartPlaneBase
       for (int j = 0; j < ksx.gwc().Length; j++)
       {
         AxisLabel label2 = ksx.gwc()[j];
-        System.Drawing.PointF pointF = ConvertToPoint(label2.ᜀ(), label.ᜀ());
+        System.Drawing.PointF pointF = PolarToPoint(label2.ᜀ(), label.ᜀ());
         array[j] = pointF;
       }
       ᜁ(array, style, minor);
