@@ -175,7 +175,7 @@ internal class PolarPlaneRenderer : spr᪹
 			for (int i = 0; i < this.jkg.fru().Length; i++)
 			{
 				CategoryItem categoryItem = this.jkg.fru()[i];
-				PointF point = this.MapPoint(categoryItem.ᜀ(), level.ᜀ());
+				PointF point = this.PolarToPoint(categoryItem.ᜀ(), level.ᜀ());
 				array2[i] = point;
 			}
 			this.ᜁ(array2, labelGroup, major);
