@@ -188,7 +188,7 @@ internal class RadialChartPlane : ChartPlane
 			for (int i = 0; i < categoryAxis.GetLabels().Length; i++)
 			{
 				ChartLabel label = categoryAxis.GetLabels()[i];
-				PointF pointF = ToPlanePoint(label.GetValue(), ring.GetValue());
+				PointF pointF = ToPolarPoint(label.GetValue(), ring.GetValue());
 				A_[i] = pointF;
 			}
 			DrawGridLines(A_, obj, A_0);
