@@ -205,7 +205,7 @@ internal class BlipRecord : RecordBase
 		// many bytes.
 		short count = BinaryHelper.iqn(reader);
 		reader.ReadBytes(2);
-		this.Name = Encoding.Unicode.GetString(reader.ReadBytes((int)count));
+		this.Name = Encoding.Unicode.GetString(reader.ReadBytes((int)count)).TrimEnd('\0');
 		if (BlipContainer.wfi(reader))
 		{
 			this.ChildHeader = new BlipContainer();
