@@ -115,8 +115,8 @@ using LanvoDex.General.Paper.Word.Doc.Structures.ODRAW;
 			short number = BinaryHelper.hym(A_0);
 			A_0.ReadBytes(2);
 			// Name bytes are decoded as UTF-16; when writing, a trailing null character is
-			// appended and counted in the length, so a read name carries that terminator.
-			this.Name = Encoding.Unicode.GetString(A_0.ReadBytes((int)number));
+			// appended and counted in the length, so it is trimmed from a read name.
+			this.Name = Encoding.Unicode.GetString(A_0.ReadBytes((int)number)).TrimEnd('\0');
 			// A nested entry is read only when one follows in the stream.
 			if (EntryItem.vns(A_0))
 			{
