@@ -111,9 +111,9 @@ internal partial class ShapeRecord : RecordBase
         reader.ReadByte();
         nameLength = BinaryHelper.ReadShort(reader);
         reader.ReadBytes(2);
-        // nameLength counts bytes, not characters, and any null terminator written on save stays
-        // in Name after reading.
-        Name = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(nameLength));
+        // nameLength counts bytes, not characters, and the null terminator written on save is
+        // trimmed from Name after reading.
+        Name = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(nameLength)).TrimEnd('\0');
 
         // The picture entry is optional and is read only when BlipRecord reports one at the
         // current position.
