@@ -51,8 +51,8 @@ internal class AnimationProperty : ListPropertyHandler {
 			}
 			case TokenType.ValueMs:
 			case TokenType.ValueS: {
-				// The first time value is the duration. A second time value counts as the delay
-				// only when a timing function came between them; any other position throws.
+				// The first time value is the duration. A second time value counts as the delay,
+				// with or without a timing function between them; any other position throws.
 				switch (state) {
 				case State.Undefined:
 				case State.Name: {
@@ -61,6 +61,7 @@ internal class AnimationProperty : ListPropertyHandler {
 					hasDuration = true;
 					break;
 				}
+				case State.Duration:
 				case State.TimingFunction: {
 					if (hasDuration) {
 						animations.Add(new AnimationDelayValue(GetToken(), new ComponentValue[] { value }));
