@@ -46,8 +46,8 @@ internal partial class AnimationProperty : CssPropertyBase
         {
             switch (token.GetTokenType())
             {
-                // The first time value is the duration. A second one is taken as the delay only
-                // after a timing function; a time directly after a duration throws.
+                // The first time value is the duration. A second one is taken as the delay when it
+                // follows the duration or a timing function.
                 case TokenType.ValueMs:
                 case TokenType.ValueS:
                     if (state == State.Undefined || state == State.Name)
@@ -56,7 +56,7 @@ internal partial class AnimationProperty : CssPropertyBase
                         state = State.Duration;
                         hasDuration = true;
                     }
-                    else if (state == State.TimingFunction)
+                    else if (state == State.Duration || state == State.TimingFunction)
                     {
                         if (hasDuration)
                         {
