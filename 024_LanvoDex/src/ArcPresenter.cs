@@ -103,15 +103,15 @@ internal class ArcPresenter
             PdfPath2 path = new PdfPath2();
             ArcBezierBuilder firstArc = new ArcBezierBuilder(first, (double)startAngle, (double)180);
             ArcBezierBuilder secondArc = new ArcBezierBuilder(second, (double)(startAngle + 180), (double)180);
-            SizeF firstRadii = firstArc.Radii();
+            SizeF firstRadii = firstArc.Radii;
             if (!firstRadii.IsEmpty)
             {
                 path.AddSegments(firstArc);
             }
-            SizeF secondRadii = secondArc.Radii();
+            SizeF secondRadii = secondArc.Radii;
             // A half arc with empty radii is skipped, and its corner point stands in so the
             // connecting line still has both ends.
-            path.AddLine(!firstRadii.IsEmpty ? firstArc.EndPoint() : firstArc.CornerPoint(), !secondRadii.IsEmpty ? secondArc.StartPoint() : secondArc.CornerPoint());
+            path.AddLine(!firstRadii.IsEmpty ? firstArc.EndPoint() : firstArc.CornerPoint, !secondRadii.IsEmpty ? secondArc.StartPoint() : secondArc.CornerPoint);
             if (!secondRadii.IsEmpty)
             {
                 path.AddSegments(secondArc);
