@@ -1130,5 +1130,10 @@ internal partial class ArchiveEntry : RecordBase
 		{
 			fcUnused1 += delta;
 		}
+		// fcPlcfBteChpx, the character-property bin table, is moved by the same rule.
+		if (fcPlcfBteChpx > position)
+		{
+			fcPlcfBteChpx += delta;
+		}
 	}
 }
