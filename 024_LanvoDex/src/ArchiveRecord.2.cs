@@ -996,7 +996,8 @@ internal partial class ArchiveRecord : RecordBase
         if (fcSttbfFfn > position) fcSttbfFfn += delta;
         if (fcDop > position) fcDop += delta;
         if (fcSttbfAssoc > position) fcSttbfAssoc += delta;
-        // This is the last offset shifted; the later offsets are left as they are.
+        // These are the last offsets shifted; the later offsets are left as they are.
         if (fcUnused1 > position) fcUnused1 += delta;
+        if (fcPlcfBteChpx > position) fcPlcfBteChpx += delta;
     }
 }
