@@ -108,7 +108,7 @@ internal class AreaChartRenderer : ChartGroupRenderer {
 		PointF[] upperBack = builder.Extrude(upperFront);
 		PointF[] lowerFront = builder.Project(lowerPoints);
 		PointF[] lowerBack = builder.Extrude(lowerFront);
-		float[] upperShading = Area3DFaceBuilder.GetShading(upperPoints);
+		float[] upperShading = Area3DFaceBuilder.GetShading(upperFront);
 		float[] lowerShading = Area3DFaceBuilder.GetShading(lowerFront);
 		ShapeGroup group = new ShapeGroup();
 		// Per segment: bottom and top faces, one side face chosen by orientation, and the back
