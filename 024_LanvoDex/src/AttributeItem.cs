@@ -116,8 +116,12 @@ internal sealed class AttributeItem : DomNode
 
     public override DomNode CloneNode(bool deep)
     {
-        // The deep flag is not used; the copy is built from namespace, prefix and local name.
-        return OwnerDocument.AttachAttribute(NamespaceUri, NodePrefix, LocalName);
+        // The deep flag is not used; the copy is built from namespace, prefix and local name,
+        // then takes this attribute's value and specified flag.
+        AttributeItem clone = (AttributeItem)OwnerDocument.AttachAttribute(NamespaceUri, NodePrefix, LocalName);
+        clone.SetValue(m_value);
+        clone.SetIsSpecified(isSpecified);
+        return clone;
     }
 
     #region Fields
