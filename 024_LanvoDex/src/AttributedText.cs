@@ -40,14 +40,14 @@ internal class AttributedText : ITextMeasurer
 
     public AttributedText(string name)
     {
-        // The name is added to the property table only once. Initialize then replaces that table,
-        // so the entry is not kept.
+        this.text = "";
+        this.Initialize();
+        // The name is added to the property table only once, after Initialize has replaced that
+        // table, so the entry is kept.
         if (!GetTable().ContainsKey(name))
         {
             this.GetTable().Add(name, "");
         }
-        this.text = "";
-        this.Initialize();
     }
 
     public AttributedText(AttributedText source)
@@ -70,14 +70,13 @@ internal class AttributedText : ITextMeasurer
 
     public virtual void ApplyAttributes(AttributedText attribute, object[] values, int start, int end)
     {
-        // Only the bounds are clamped to the text. Marks[end + 1] is still read, so end must be
-        // below text.Length - 1. If start is InnerMark, Marks[start - 1] is also read, so start
-        // must then be at least 1.
+        // Only the bounds are clamped to the text. Marks[end + 1] is read only when end is
+        // below text.Length - 1. If start is above 0 and InnerMark, Marks[start - 1] is also read.
         start = System.Math.Max(start, 0);
-        end = System.Math.Min(end, this.text.Length);
+        end = System.Math.Min(end, this.text.Length - 1);
         // An inner mark at start means a run continues into the range, so the mark before it is
         // downgraded to close the run off.
-        if (this.Marks[start] == AttributedText.InnerMark)
+        if (start > 0 && this.Marks[start] == AttributedText.InnerMark)
         {
             if (this.Marks[start - 1] == AttributedText.OpenMark)
             {
@@ -90,11 +89,11 @@ internal class AttributedText : ITextMeasurer
         }
         // The mark after the range is downgraded in the same way, so no run appears to continue
         // across the newly attributed range.
-        if (this.Marks[end + 1] == AttributedText.InnerMark)
+        if (end + 1 < this.Marks.Length && this.Marks[end + 1] == AttributedText.InnerMark)
         {
             this.Marks[end + 1] = AttributedText.NoMark;
         }
-        else if (this.Marks[end + 1] == AttributedText.OpenMark)
+        else if (end + 1 < this.Marks.Length && this.Marks[end + 1] == AttributedText.OpenMark)
         {
             this.Marks[end + 1] = AttributedText.CloseMark;
         }
@@ -105,7 +104,7 @@ internal class AttributedText : ITextMeasurer
             // Positions past the end of values reuse the last value. For example, with two values,
             // positions 1, 2 and 3 all get values[1].
             int num = System.Math.Min(i, values.Length - 1);
-            (this.attributes[i] as System.Collections.IDictionary).Add(attribute, values[num]);
+            (this.attributes[i] as System.Collections.IDictionary)[attribute] = values[num];
         }
     }
 
@@ -140,7 +139,7 @@ internal class AttributedText : ITextMeasurer
         {
             num++;
         }
-        while (this.Marks[num] == AttributedText.OpenMark);
+        while (num < this.Marks.Length && this.Marks[num] == AttributedText.OpenMark);
         return num;
     }
 
@@ -156,7 +155,7 @@ internal class AttributedText : ITextMeasurer
             {
                 num++;
             }
-            while (obj.Equals((this.attributes[num] as System.Collections.IDictionary)[attribute]));
+            while (num < this.attributes.Count && obj.Equals((this.attributes[num] as System.Collections.IDictionary)[attribute]));
         }
         else
         {
@@ -164,7 +163,7 @@ internal class AttributedText : ITextMeasurer
             {
                 num++;
             }
-            while ((this.attributes[num] as System.Collections.IDictionary)[attribute] == null);
+            while (num < this.attributes.Count && (this.attributes[num] as System.Collections.IDictionary)[attribute] == null);
         }
         return num;
     }
@@ -184,7 +183,7 @@ internal class AttributedText : ITextMeasurer
     public virtual int GetRunStart()
     {
         int num = this.caretIndex;
-        while (this.Marks[num] == AttributedText.OpenMark)
+        while (num > 0 && this.Marks[num] == AttributedText.OpenMark)
         {
             num--;
         }
@@ -193,9 +192,9 @@ internal class AttributedText : ITextMeasurer
 
     public virtual int GetIndexOf(AttributedText attribute)
     {
-        // The scan starts one position before the caret. Reaching the front of the list raises
+        // The scan starts at the caret. Reaching the front of the list raises
         // ArgumentOutOfRangeException, which is caught so the last position reached is returned.
-        int num = this.caretIndex - 1;
+        int num = this.caretIndex;
         object obj = this.GetDictionary()[attribute];
         try
         {
@@ -243,10 +242,13 @@ internal class AttributedText : ITextMeasurer
         // discarded.
         this.properties = new System.Collections.Hashtable();
         this.attributes = new System.Collections.ArrayList();
+        this.characters = new System.Collections.Hashtable();
+        this.columnCount = this.text.Length;
         int num = 0;
         while (num < this.text.Length)
         {
             this.attributes.Add(new System.Collections.Hashtable());
+            this.characters.Add(num, this.text[num]);
             num++;
         }
         this.Marks = new int[this.text.Length];
@@ -263,6 +265,7 @@ internal class AttributedText : ITextMeasurer
         this.properties = source.GetTable();
         // The copy's length is the source's column count minus its line count.
         int num = source.GetColumnCount() - source.GetLineCount();
+        this.columnCount = num;
         this.attributes = new System.Collections.ArrayList(num);
         this.Marks = new int[num];
         char c = source.GetCurrentChar();
@@ -270,11 +273,13 @@ internal class AttributedText : ITextMeasurer
         int num2 = 0;
         while (num2 < num)
         {
+            c = source.text[num2];
             array[num2] = c;
+            this.characters.Add(num2, c);
             this.Marks[num2] = AttributedText.NoMark;
             // Each position gets its own copy of the source's current table, so later edits do not
             // affect the source.
-            this.attributes.Add(new System.Collections.Hashtable(source.GetDictionary()));
+            this.attributes.Add(new System.Collections.Hashtable(source.attributes[num2] as System.Collections.IDictionary));
             c = source.NextChar();
             num2++;
         }
@@ -283,9 +288,9 @@ internal class AttributedText : ITextMeasurer
 
     public virtual char GetCurrentChar()
     {
-        if (this.GetTable().Count > 0)
+        if (this.characters.Count > 0)
         {
-            return (char)this.GetTable()[0];
+            return (char)this.characters[0];
         }
         return '\0';
     }
