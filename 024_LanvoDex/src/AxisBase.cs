@@ -450,7 +450,7 @@ internal class AxisBase : ChartPlaneBase
         else if (degrees < 0d && degrees > -90d)
         {
             x += axis.IsNearSide()
-                ? this.CategoryHalfStep - label.GetBounds().Width - shift
+                ? this.CategoryHalfStep - label.GetBounds().Width + shift
                 : this.CategoryHalfStep + shift;
         }
         else
@@ -862,7 +862,7 @@ internal class AxisBase : ChartPlaneBase
             }
         }
 
-        LabelFormatter label = tick.CreateLabel(this.ValueLabelMaxWidth, this.categoryAxis.GetTextFormat(), this.categoryAxis.GetLineFormat(), this.renderContext);
+        LabelFormatter label = tick.CreateLabel(this.categoryLabelWidth, this.categoryAxis.GetTextFormat(), this.categoryAxis.GetLineFormat(), this.renderContext);
         return label.GetBounds().Size;
     }
 
