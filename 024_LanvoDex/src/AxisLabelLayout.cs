@@ -86,10 +86,9 @@ internal partial class AxisLabelLayout : CartesianChartRenderer
 
     internal OffsetVector GetSeriesOffset(int index, int gapDepth)
     {
-        // gapDepth / 100 is integer division, so the divisor only steps at whole hundreds:
-        // gapDepth 150 gives kyb / 2 * 0.75, the same divisor as gapDepth 100.
-        float unitWidth = kyb / (1 + gapDepth / 100) * (gapDepth / 200f) + kyb * index;
-        float unitHeight = kyc / (1 + gapDepth / 100) * (gapDepth / 200f) + kyc * index;
+        // gapDepth / 100f keeps the fraction: gapDepth 150 gives kyb / 2.5 * 0.75.
+        float unitWidth = kyb / (1 + gapDepth / 100f) * (gapDepth / 200f) + kyb * index;
+        float unitHeight = kyc / (1 + gapDepth / 100f) * (gapDepth / 200f) + kyc * index;
 
         OffsetVector location = new OffsetVector();
         // The vertical part is negated because screen Y grows downward while a positive kyc moves
@@ -101,10 +100,9 @@ internal partial class AxisLabelLayout : CartesianChartRenderer
 
     internal OffsetVector GetGapOffset(int gapDepth)
     {
-        // Integer division again: any gapDepth from 0 to 99 leaves the full kyb and kyc, and 100
-        // to 199 halves them.
-        float unitWidth = kyb / (1 + gapDepth / 100);
-        float unitHeight = kyc / (1 + gapDepth / 100);
+        // Same divisor again: gapDepth 0 leaves the full kyb and kyc, and 100 halves them.
+        float unitWidth = kyb / (1 + gapDepth / 100f);
+        float unitHeight = kyc / (1 + gapDepth / 100f);
         OffsetVector location = new OffsetVector();
         location.ᜀ(unitWidth, -unitHeight);
         return location;
@@ -209,10 +207,10 @@ internal partial class AxisLabelLayout : CartesianChartRenderer
             PointF p2 = GetDepthOffset().ᜀ(p0);
             PointF p3 = GetDepthOffset().ᜀ(p1);
 
-            // When the axis flag is set and the Y rotation is past 180 degrees, the line is drawn
+            // When the axis flag is set and the Y rotation is 180 degrees or more, the line is drawn
             // on the far plane and the opposite edge instead of the near corner, so it stays on
             // the visible wall.
-            if (!axis.ᜋ() || GetRotationY() <= 180)
+            if (!axis.ᜋ() || GetRotationY() < 180)
             {
                 ᜁ(new PointF[] { p0, p2, p3 }, format, major);
             }
@@ -325,10 +323,12 @@ internal partial class AxisLabelLayout : CartesianChartRenderer
 
         if (GetDepthAxis() == null)
         {
+            base.ᜢ();
             return;
         }
         if (GetDepthAxis().lak())
         {
+            base.ᜢ();
             return;
         }
 
