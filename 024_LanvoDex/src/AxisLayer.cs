@@ -95,8 +95,8 @@ internal partial class AxisLayer : AxisBase
 
 	internal IdentityMatrix CreateSeriesMatrix(int seriesIndex, int gapDepth)
 	{
-		float num = this.depthX / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthX * seriesIndex;
-		float num2 = this.depthY / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthY * seriesIndex;
+		float num = this.depthX / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthX * seriesIndex;
+		float num2 = this.depthY / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthY * seriesIndex;
 		IdentityMatrix matrix = new IdentityMatrix();
 		matrix.Translate(num, -num2);
 		return matrix;
@@ -104,8 +104,8 @@ internal partial class AxisLayer : AxisBase
 
 	internal IdentityMatrix CreateGapMatrix(int gapDepth)
 	{
-		float num = this.depthX / (1 + gapDepth / 100);
-		float num2 = this.depthY / (1 + gapDepth / 100);
+		float num = this.depthX / (1 + gapDepth / 100f);
+		float num2 = this.depthY / (1 + gapDepth / 100f);
 		IdentityMatrix matrix = new IdentityMatrix();
 		matrix.Translate(num, -num2);
 		return matrix;
@@ -175,10 +175,10 @@ internal partial class AxisLayer : AxisBase
 			PointF lineEnd = vertical ? new PointF(tickPoint.X, end.Y) : new PointF(end.X, tickPoint.Y);
 			PointF depthStart = this.GetDepthMatrix().TransformPoint(lineStart);
 			PointF depthEnd = this.GetDepthMatrix().TransformPoint(lineEnd);
-			// Seen from a Y rotation past 180, the line runs along the back and then returns to
+			// Seen from a Y rotation of 180 or more, the line runs along the back and then returns to
 			// the front. Otherwise it runs from the front edge to the back and across the back
 			// wall.
-			if (axis.IsVisible() && this.GetRotationY() > 180)
+			if (axis.IsVisible() && this.GetRotationY() >= 180)
 			{
 				this.DrawPolyline(new PointF[]
 				{
