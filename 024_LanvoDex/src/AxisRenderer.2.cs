@@ -111,11 +111,10 @@ internal class AxisRenderer
 
     internal Matrix2 ComputeOffsetPoint(int index, int depthPercent)
     {
-        // depthPercent / 100 is integer division, so the divisor steps only at whole hundreds: 1
-        // for 0..99, 2 for 100..199. With lua = 10 and depthPercent = 150 the offset is 10 / 2 *
-        // 0.75 + 10 * index = 3.75 + 10 * index.
-        float offsetX = lua / (1 + depthPercent / 100) * (depthPercent / 200f) + lua * index;
-        float offsetY = lub / (1 + depthPercent / 100) * (depthPercent / 200f) + lub * index;
+        // depthPercent / 100f keeps the fraction, so depthPercent 150 gives a divisor of 2.5. With
+        // lua = 10 the offset is 10 / 2.5 * 0.75 + 10 * index = 3 + 10 * index.
+        float offsetX = lua / (1 + depthPercent / 100f) * (depthPercent / 200f) + lua * index;
+        float offsetY = lub / (1 + depthPercent / 100f) * (depthPercent / 200f) + lub * index;
         Matrix2 matrix = new Matrix2();
         matrix.ᜀ(offsetX, -offsetY);
         return matrix;
@@ -123,10 +122,10 @@ internal class AxisRenderer
 
     internal Matrix2 ComputeScaledPoint(int depthPercent)
     {
-        // Same integer division as ComputeOffsetPoint: for depthPercent 0..99 this returns the
-        // full per-category step, and for 100..199 it returns half of it.
-        float offsetX = lua / (1 + depthPercent / 100);
-        float offsetY = lub / (1 + depthPercent / 100);
+        // Same divisor as ComputeOffsetPoint: depthPercent 0 returns the full per-category step, and
+        // 100 returns half of it.
+        float offsetX = lua / (1 + depthPercent / 100f);
+        float offsetY = lub / (1 + depthPercent / 100f);
         Matrix2 matrix = new Matrix2();
         matrix.ᜀ(offsetX, -offsetY);
         return matrix;
@@ -251,9 +250,9 @@ internal class AxisRenderer
             PointF shiftedStart = GetDepthTransform().ᜀ(lineStart);
             PointF shiftedEnd = GetDepthTransform().ᜀ(lineEnd);
 
-            // When the rotation passes 180 degrees, the grid line on this axis is drawn on the far
+            // When the rotation reaches 180 degrees, the grid line on this axis is drawn on the far
             // side, ending at the front point instead of starting there.
-            if (axis.ᜋ() && GetAngle() > 180)
+            if (axis.ᜋ() && GetAngle() >= 180)
             {
                 ᜁ(new PointF[] { shiftedStart, shiftedEnd, lineEnd }, lines, isMajor);
             }
@@ -560,7 +559,7 @@ internal class AxisRenderer
             return;
         }
 
-        if (index >= ltl.ᜏ().Count)
+        if (index < 0 || index >= ltl.ᜏ().Count)
         {
             return;
         }
