@@ -69,8 +69,8 @@ internal class AxisRenderer : CartesianPlane
 
     internal IFont GetOffsetVector(int index, int gapPercent)
     {
-        float offsetX = deltaX / (1 + gapPercent / 100) * (gapPercent / 200f) + deltaX * index;
-        float offsetY = deltaY / (1 + gapPercent / 100) * (gapPercent / 200f) + deltaY * index;
+        float offsetX = deltaX / (1 + gapPercent / 100f) * (gapPercent / 200f) + deltaX * index;
+        float offsetY = deltaY / (1 + gapPercent / 100f) * (gapPercent / 200f) + deltaY * index;
         IFont offset = new IFont();
         offset.Translate(offsetX, -offsetY);
         return offset;
@@ -78,8 +78,8 @@ internal class AxisRenderer : CartesianPlane
 
     internal IFont GetOffset(int gapPercent)
     {
-        float offsetX = deltaX / (1 + gapPercent / 100);
-        float offsetY = deltaY / (1 + gapPercent / 100);
+        float offsetX = deltaX / (1 + gapPercent / 100f);
+        float offsetY = deltaY / (1 + gapPercent / 100f);
         IFont offset = new IFont();
         offset.Translate(offsetX, -offsetY);
         return offset;
@@ -144,7 +144,7 @@ internal class AxisRenderer : CartesianPlane
             PointF back = GetDepthOffset().TransformPoint(front);
             PointF backEnd = GetDepthOffset().TransformPoint(frontEnd);
 
-            if (axis.IsOnOppositeSide() && GetAngle() > 180)
+            if (axis.IsOnOppositeSide() && GetAngle() >= 180)
             {
                 DrawPolyline(new PointF[] { back, backEnd, frontEnd }, lineStyle, isMajor);
             }
