@@ -56,11 +56,10 @@ internal partial class AxisRenderer : CartesianPlane
 
 	internal TransformMatrix GetLabelOffset(int index, int percent)
 	{
-		// The integer division percent / 100 makes the divisor 1 for percent below 100 and 2 for
-		// 100 to 199; e.g. percent 150 and index 2 gives ucr * 0.75 / 2 + 2 * ucr along X, so the
-		// label sits partway into its slot.
-		float num = this.ucr / (float)(1 + percent / 100) * ((float)percent / 200f) + this.ucr * (float)index;
-		float num2 = this.ucs / (float)(1 + percent / 100) * ((float)percent / 200f) + this.ucs * (float)index;
+		// The divisor 1 + percent / 100f keeps the fraction; e.g. percent 150 and index 2 gives
+		// ucr * 0.75 / 2.5 + 2 * ucr along X, so the label sits partway into its slot.
+		float num = this.ucr / (float)(1 + percent / 100f) * ((float)percent / 200f) + this.ucr * (float)index;
+		float num2 = this.ucs / (float)(1 + percent / 100f) * ((float)percent / 200f) + this.ucs * (float)index;
 		TransformMatrix matrix = new TransformMatrix();
 		// Y is negated because a positive ucs moves the depth upward on screen, while Y grows
 		// downward.
@@ -70,8 +69,8 @@ internal partial class AxisRenderer : CartesianPlane
 
 	internal TransformMatrix GetTickOffset(int percent)
 	{
-		float num = this.ucr / (float)(1 + percent / 100);
-		float num2 = this.ucs / (float)(1 + percent / 100);
+		float num = this.ucr / (float)(1 + percent / 100f);
+		float num2 = this.ucs / (float)(1 + percent / 100f);
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.akov(num, 0f - num2);
 		return matrix;
@@ -153,7 +152,7 @@ internal partial class AxisRenderer : CartesianPlane
 			System.Drawing.PointF pointF5 = this.DepthOffset().akov(pointF2);
 			// For vertical axes seen from the far side the gridline path runs from the back-right
 			// point round to the front, so the open end faces the viewer.
-			if (axis.IsVerticalAxis() && this.EndAngle() > 180)
+			if (axis.IsVerticalAxis() && this.EndAngle() >= 180)
 			{
 				this.__n4e07408562bedb8b60ce05c1(new System.Drawing.PointF[3] { pointF4, pointF5, pointF2 }, path, isMajor);
 			}
@@ -388,7 +387,7 @@ internal partial class AxisRenderer : CartesianPlane
 		{
 			return;
 		}
-		if (index >= this.ubp.inv().Count)
+		if (index < 0 || index >= this.ubp.inv().Count)
 		{
 			return;
 		}
