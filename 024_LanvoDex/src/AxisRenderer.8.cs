@@ -116,11 +116,10 @@ internal class AxisRenderer : CartesianChartLayout
     /// <param name="borderPadding">Border padding.</param>
     internal ChartOutline ComputeOffset(int index, int borderPadding)
     {
-        // Integer division: borderPadding / 100 is 0 for any padding below 100, so the divisor is
-        // 1 there; only the / 200f term is a float division. With padding 50 and lav 10, index 2:
-        // 10 / 1 * 0.25 + 20 = 22.5.
-        float num1 = this.lav / (1 + borderPadding / 100) * (borderPadding / 200f) + this.lav * index;
-        float num2 = this.law / (1 + borderPadding / 100) * (borderPadding / 200f) + this.law * index;
+        // borderPadding / 100f keeps the fraction, so padding 50 gives a divisor of 1.5. With lav 10
+        // and index 2: 10 / 1.5 * 0.25 + 20, about 21.67.
+        float num1 = this.lav / (1 + borderPadding / 100f) * (borderPadding / 200f) + this.lav * index;
+        float num2 = this.law / (1 + borderPadding / 100f) * (borderPadding / 200f) + this.law * index;
         ChartOutline str = new ChartOutline();
         str.ᜀ(num1, -num2);
         return str;
@@ -133,10 +132,10 @@ internal class AxisRenderer : CartesianChartLayout
     /// <param name="borderPadding">Border padding.</param>
     internal ChartOutline ComputeOffset(int borderPadding)
     {
-        // Same integer division as the indexed overload: padding below 100 leaves lav and law
-        // unchanged, padding 100 to 199 halves them.
-        float num1 = this.lav / (1 + borderPadding / 100);
-        float num2 = this.law / (1 + borderPadding / 100);
+        // Same divisor as the indexed overload: padding 0 leaves lav and law unchanged, padding 100
+        // halves them.
+        float num1 = this.lav / (1 + borderPadding / 100f);
+        float num2 = this.law / (1 + borderPadding / 100f);
         ChartOutline str = new ChartOutline();
         str.ᜀ(num1, -num2);
         return str;
@@ -259,10 +258,10 @@ internal class AxisRenderer : CartesianChartLayout
             }
             System.Drawing.PointF pointF11 = this.OffsetTransform().ᜀ(pointF9);
             System.Drawing.PointF pointF12 = this.OffsetTransform().ᜀ(pointF10);
-            // When the view is past 180 degrees and the axis flag is set, the line runs from the
+            // When the view is at or past 180 degrees and the axis flag is set, the line runs from the
             // shifted pair to the unshifted end; otherwise from the unshifted start through the
             // shifted pair.
-            if (lineProperty.ᜋ() && this.RotationAngle() > 180)
+            if (lineProperty.ᜋ() && this.RotationAngle() >= 180)
             {
                 this.ᜁ(new System.Drawing.PointF[] { pointF11, pointF12, pointF10 }, ael1, isBackWall);
             }
