@@ -92,6 +92,9 @@ internal class AzimuthParser : PropertyBase<AzimuthValue> {
       // side. For example, 20 (center-right) becomes 160, 320 (left) becomes 540 - 320 = 220, and
       // 0 (center) becomes 180.
       if (behind) {
+        if (angle == null) {
+          angle = new CssLength(0.0F, LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
+        }
         if (angle.GetValue() <= 180.0F) {
           angle = new CssLength(180.0F - angle.GetValue(), LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
         } else if (angle.GetValue() > 180.0F) {
