@@ -101,6 +101,10 @@ internal class AzimuthParser : PropertyBase2<AzimuthValue>
 			// With "behind", a direction is mirrored front-to-back about the left/right axis,
 			// keeping its side: above 180 it maps to 540 - a, so far-left 300 becomes 240;
 			// otherwise 180 - a, so right 40 becomes 140 and center 0 becomes 180.
+			if (angle == null)
+			{
+				angle = new CssLength(0.0f, LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
+			}
 			if (angle.GetValue() > 180.0f)
 			{
 				angle = new CssLength(540.0f - angle.GetValue(), LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
