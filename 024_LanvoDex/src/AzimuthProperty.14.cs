@@ -103,6 +103,10 @@ internal class AzimuthProperty : CssProperty<AzimuthValue>
 		// 200, and right 40 becomes 180 - 40 = 140.
 		if (behind)
 		{
+			if (angle == null)
+			{
+				angle = new Angle (0f, LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
+			}
 			if (angle.GetValue () <= 180f)
 			{
 				angle = new Angle (180f - angle.GetValue (), LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
