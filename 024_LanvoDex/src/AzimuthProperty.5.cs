@@ -169,6 +169,11 @@ internal class AzimuthProperty: CssPropertyGeneric<AzimuthValue>
         // results stay within 0 to 360.
         if (__btonbehind)
         {
+            if (__anglevalue == null)
+            {
+                __anglevalue = new CssLength(0, CssUnitType.Deg);
+            }
+
             if (__anglevalue.joj() <= 180.0f)
             {
                 __anglevalue = new CssLength(180.0f - __anglevalue.joj(), CssUnitType.Deg);
