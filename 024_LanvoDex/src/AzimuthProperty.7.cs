@@ -104,6 +104,10 @@ internal class AzimuthProperty : PropertyBase<AzimuthValue>
         // same.
         if (behind)
         {
+            if (angle == null)
+            {
+                angle = new Angle(0f, LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
+            }
             angle = new Angle(angle.GetValue() <= 180f ? 180f - angle.GetValue() : 540f - angle.GetValue(),
                 LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
         }
