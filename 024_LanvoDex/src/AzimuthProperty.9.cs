@@ -102,6 +102,10 @@ internal class AzimuthProperty : CssProperty<AzimuthValue> {
 		// - 20 = 160.
 		if (behind)
 		{
+			if (azimuth == null)
+			{
+				azimuth = new CssLength(0f, CssUnitType.Deg);
+			}
 			if (azimuth.jda() <= 180f)
 			{
 				azimuth = new CssLength(180f - azimuth.jda(), CssUnitType.Deg);
