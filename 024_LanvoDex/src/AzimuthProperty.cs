@@ -120,6 +120,10 @@ class AzimuthProperty : TypedProperty<AzimuthValue>
         // For example, 40 (right) becomes 140, and 320 (left) becomes 540 - 320 = 220.
         if (behind)
         {
+            if (angle == null)
+            {
+                angle = new sprể(0, CssUnitType.Deg);
+            }
             if (angle.ᜇ() <= 180)
             {
                 angle = new sprể(180 - angle.ᜇ(), CssUnitType.Deg);
