@@ -90,6 +90,11 @@ internal class BackgroundProperty : CssPropertyBase
                     {
                         RootValue.Add(new BackgroundPositionParser(Sign, new CssTerm[] { current }));
                     }
+                    if (CssTermHelper.IsImportant(LexicalTokens, i + 1))
+                    {
+                        RootValue.GetComponent(PropertyType.BackgroundPosition).SetImportant(true);
+                        i++;
+                    }
                     break;
 
                 // Identifiers not matched by the keyword types above are taken as colors.
