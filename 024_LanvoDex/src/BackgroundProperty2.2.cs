@@ -17,6 +17,7 @@ class BackgroundProperty2 : CssListProperty
     {
         ComponentValue2 value, nextValue;
         TokenType type, nextType;
+        PositionPart position;
         int l;
         for (l = 0; l < values.Count; l++)
         {
@@ -46,7 +47,7 @@ class BackgroundProperty2 : CssListProperty
                     // the l + 1 lookup in range.
                     if (l >= values.Count - 1)
                     {
-                        result.Add(new PositionPart(FirstValue(), new ComponentValue2[] { value }));
+                        result.Add(position = new PositionPart(FirstValue(), new ComponentValue2[] { value }));
                     }
                     else
                     {
@@ -72,13 +73,18 @@ class BackgroundProperty2 : CssListProperty
                             case TokenType.KeywordRight:
                             case TokenType.KeywordTop:
                             case TokenType.KeywordBottom:
-                                result.Add(new PositionPart(FirstValue(), new ComponentValue2[] { value, nextValue }));
+                                result.Add(position = new PositionPart(FirstValue(), new ComponentValue2[] { value, nextValue }));
                                 l++;
                                 break;
                             default:
-                                result.Add(new PositionPart(FirstValue(), new ComponentValue2[] { value }));
+                                result.Add(position = new PositionPart(FirstValue(), new ComponentValue2[] { value }));
                                 break;
                         }
+                    }
+                    if (TermLookahead.Matches(values, l + 1))
+                    {
+                        position.SetFlag(true);
+                        l++;
                     }
                     break;
                 case TokenType.Ident:
