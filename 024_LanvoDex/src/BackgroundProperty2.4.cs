@@ -145,6 +145,11 @@ internal class BackgroundProperty2 : AnimationParserBase
         {
             list.Add(new BackgroundPositionValue(GetPropertyName(), new CssTerm[] { term }));
         }
+        if (TermChecks.IsImportant(terms, index + 1))
+        {
+            list.Find(PropertyType.BackgroundPosition).SetImportant(true);
+            index++;
+        }
     }
 
     /// <summary>
