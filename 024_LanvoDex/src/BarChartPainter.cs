@@ -120,7 +120,7 @@ internal class BarChartPainter : ChartPlot
                 DataPoint2 yVal = ilserie.Values.GetValue(k);
                 // Stacked shapes skip empty points entirely, so they neither draw nor move the
                 // running base for their category.
-                if (xVal.IsEmpty || yVal.IsEmpty || xVal.ValueType == PointValueType.None || yVal.ValueType == PointValueType.None)
+                if (xVal == null || yVal == null || xVal.IsEmpty || yVal.IsEmpty || xVal.ValueType == PointValueType.None || yVal.ValueType == PointValueType.None)
                 {
                     continue;
                 }
@@ -294,11 +294,15 @@ internal class BarChartPainter : ChartPlot
         {
             startPoint = isNegative ? endFace.Center : baseFace.Center;
         }
+        float span = IsBarDirection ? tipPoint.X - startPoint.X : tipPoint.Y - startPoint.Y;
+        if (span == 0f)
+        {
+            // A zero-length bar has no tip to narrow toward, so its faces keep their size.
+            return;
+        }
         float baseScale;
         if (IsBarDirection)
         {
-            // If the tip and start coincide, the divisor is zero and the scale becomes infinite or
-            // NaN.
             baseScale = (baseFace.Center.X - startPoint.X) / (tipPoint.X - startPoint.X);
         }
         else
@@ -485,9 +489,9 @@ internal class BarChartPainter : ChartPlot
 
     private BarElementBuilder GetBarBuilder(ChartAxisView aAxisView, ChartSeries serie, RenderContext3 aRenderContext, int depthNo)
     {
-        // Builders are cached by fill format, so series sharing a fill format reuse the first
-        // builder and its depth number.
-        BarElementBuilder builder = (BarElementBuilder)lbrBuilderTable.GetValue(serie.FillFormat);
+        // Builders are cached by fill format; standard charts place each series at its own depth,
+        // so they get a builder of their own.
+        BarElementBuilder builder = IsStandard ? null : (BarElementBuilder)lbrBuilderTable.GetValue(serie.FillFormat);
         if (builder == null)
         {
             builder = new BarElementBuilder(aAxisView, serie, aRenderContext, depthNo, GapDepth);
