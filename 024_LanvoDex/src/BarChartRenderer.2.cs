@@ -99,9 +99,10 @@ internal class BarChartRenderer : ChartRendererBase
             {
                 DataPoint category = series.Categories.Get(j);
                 DataPoint value = series.Values.Get(j);
-                // Points with an empty or untyped category or value are skipped. Their start point
+                // Points with a missing, empty or untyped category or value are skipped. Their start point
                 // is not advanced, so the next series stacks on the last drawn value.
-                if (category.IsEmpty || value.IsEmpty || category.ValueType == 0 || value.ValueType == 0)
+                if (category == null || value == null
+                    || category.IsEmpty || value.IsEmpty || category.ValueType == 0 || value.ValueType == 0)
                     continue;
                 PointF endPoint = plane.GetPoint(category.Value, value.Value);
                 if (m_bar.Is3D)
@@ -255,7 +256,10 @@ internal class BarChartRenderer : ChartRendererBase
             : (isNegative ? top.Center : bottom.Center);
         PointF bottomCenter = bottom.Center;
         // The scale is the fraction of the distance from base to apex at each face. Example: base
-        // 0, apex 100, face at 40 gives 0.4. A bar whose apex equals its base divides by zero.
+        // 0, apex 100, face at 40 gives 0.4. A bar whose apex equals its base is left unscaled.
+        float span = IsHorizontal ? apex.X - baseCenter.X : apex.Y - baseCenter.Y;
+        if (span == 0f)
+            return;
         float bottomScale = IsHorizontal
             ? (bottomCenter.X - baseCenter.X) / (apex.X - baseCenter.X)
             : (bottomCenter.Y - baseCenter.Y) / (apex.Y - baseCenter.Y);
