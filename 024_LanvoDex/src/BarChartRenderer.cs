@@ -106,7 +106,8 @@ internal class BarChartRenderer : ChartRendererBase
                 AxisSegment value = series.Values().GetSegment(pointIndex);
                 // Blank or untyped points are skipped entirely and leave the baseline unchanged,
                 // so the next series stacks on the last drawn value.
-                if (category.IsBlank() || value.IsBlank()
+                if (category == null || value == null
+                        || category.IsBlank() || value.IsBlank()
                         || category.GetValueType() == AxisValueType.None
                         || value.GetValueType() == AxisValueType.None)
                 {
@@ -263,7 +264,12 @@ internal class BarChartRenderer : ChartRendererBase
                 : (isNegative ? endQuad.GetCenter() : baseQuad.GetCenter());
         PointF baseCenter = baseQuad.GetCenter();
         // Position of a cap between root and apex, from 0 at the root to 1 at the apex. Example:
-        // root 100, apex 0, cap centre 25 gives 0.75. A root equal to the apex divides by zero.
+        // root 100, apex 0, cap centre 25 gives 0.75. A root equal to the apex leaves the caps
+        // unscaled.
+        if ((this.IsHorizontal ? apex.X - root.X : apex.Y - root.Y) == 0f)
+        {
+            return;
+        }
         float baseRatio = this.IsHorizontal
                 ? (baseCenter.X - root.X) / (apex.X - root.X)
                 : (baseCenter.Y - root.Y) / (apex.Y - root.Y);
