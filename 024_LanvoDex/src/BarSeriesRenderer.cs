@@ -91,9 +91,8 @@ internal class BarSeriesRenderer : ChartRendererBase {
 				DataPoint category = series.GetCategoryPoints().GetPoint(k);
 				DataPoint value = series.GetValuePoints().GetPoint(k);
 				// Points with an empty or zero-kind category or value are skipped, and their stack
-				// base does not move. Unlike the clustered path, this reads category and value
-				// without a null check.
-				if (category.IsEmpty() || value.IsEmpty() || category.GetValueKind() == 0 || value.GetValueKind() == 0) {
+				// base does not move. Missing category or value points are skipped the same way.
+				if (category == null || value == null || category.IsEmpty() || value.IsEmpty() || category.GetValueKind() == 0 || value.GetValueKind() == 0) {
 					continue;
 				}
 				PointF valuePoint = plane.OffsetPoint(category.GetValue(), value.GetValue());
@@ -219,10 +218,13 @@ internal class BarSeriesRenderer : ChartRendererBase {
 		PointF endMiddle = endFace.Center();
 		float baseScale;
 		float endScale;
+		if ((IsHorizontal() ? apex.X - origin.X : apex.Y - origin.Y) == 0f) {
+			return;
+		}
 		if (IsHorizontal()) {
 			// Each face is shrunk by its relative distance from the origin to the apex. For
 			// example, with the origin at 0, the apex at 100 and a face centre at 40, the scale is
-			// 0.4. An apex equal to the origin divides by zero.
+			// 0.4. An apex equal to the origin leaves the faces unscaled.
 			baseScale = (baseMiddle.X - origin.X) / (apex.X - origin.X);
 			endScale = (endMiddle.X - origin.X) / (apex.X - origin.X);
 		} else {
