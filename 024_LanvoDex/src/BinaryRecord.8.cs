@@ -1139,6 +1139,7 @@ internal class BinaryRecord : SerializableBase
         // The order of these checks does not matter, since each field is compared against the same
         // fixed offset and updated on its own.
         if (fcPlcfBtePapx > offset) fcPlcfBtePapx += delta;
+        if (fcPlcfBteChpx > offset) fcPlcfBteChpx += delta;
         if (fcDggInfo > offset) fcDggInfo += delta;
         if (fcPlcfFldAtn > offset) fcPlcfFldAtn += delta;
         if (fcPlcfFldEdn > offset) fcPlcfFldEdn += delta;
