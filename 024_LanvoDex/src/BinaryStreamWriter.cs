@@ -70,7 +70,7 @@ internal class BinaryStreamWriter : IDisposable
 	{
 		for (int num = count; num > 0; num--)
 		{
-			stream.WriteByte((byte)(value >> 8 * num));
+			stream.WriteByte((byte)(value >> 8 * (num - 1)));
 		}
 	}
 
