@@ -42,8 +42,8 @@ internal class BlipMetafileRecord : BlipRecordBase
 			SetTag(rdr.ReadBytes(16));
 		}
 		Blip.ReadBytes(rdr);
-		// Reads recLen bytes as the image data.
-		ImageFileBlob = rdr.ReadBytes((int)Header.recLen);
+		// Reads recLen bytes, less the fields already read, as the image data.
+		ImageFileBlob = rdr.ReadBytes((int)(Header.recLen - GetTrailerSize()));
 	}
 
 	protected override void Write(BinaryWriter wtr)
