@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 /// <summary>
-/// PICT picture record; unlike EMF, the 1347 instance marks the form with the file header.
+/// PICT picture record; as with EMF, the second instance, 1347, marks the form with the file header.
 /// </summary>
 internal class BlipPictRecord : BlipMetafileRecord
 {
@@ -18,8 +18,8 @@ internal class BlipPictRecord : BlipMetafileRecord
 
 	protected override Int16 GetRecordInstance()
 	{
-		// 1347 is used when either Tag or MetafileHeader is missing.
-		return (Int16)(Tag == null || MetafileHeader == null ? 1347 : 1346);
+		// 1346 is used when either Tag or MetafileHeader is missing.
+		return (Int16)(Tag == null || MetafileHeader == null ? 1346 : 1347);
 	}
 
 	protected override Int32 GetTrailerSize()
