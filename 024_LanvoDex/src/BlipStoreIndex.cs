@@ -50,11 +50,11 @@ internal class BlipStoreIndex : IndexedStore
 		BlipData2 blip = (BlipData2)value;
 		blip.Write(writer);
 		long written = writer.BaseStream.Position - start;
-		// Short blips are padded with zeros; the pad length is the bytes already written, not the
-		// remainder to 22, so a 10-byte blip gets 10 more bytes.
-		if (written < 22L)
+		// Short blips are padded with zeros up to the fixed entry size, so the next slot starts
+		// on its boundary.
+		if (written < GetEntrySize())
 		{
-			writer.Write(new byte[written]);
+			writer.Write(new byte[GetEntrySize() - written]);
 		}
 	}
 	/// <summary>
