@@ -163,7 +163,7 @@ internal partial class BlockTransformer
         // becomes 20 bytes.
         sourceSkew = sourceSkew * 10 / 4;
 
-        if ((height & 3) == 0 && (width & 1) == 0)
+        if ((height & 3) == 0 && (width & 3) == 0)
         {
             while (height >= 2)
             {
