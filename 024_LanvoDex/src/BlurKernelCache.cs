@@ -73,8 +73,8 @@ internal class BlurKernelCache
 	/// <param name="srcBitmap">The source bitmap.</param>
 	public void BlurImage(BitWriter2 srcBitmap)
 	{
-		// Each pass sums weight times value in int; with radius 248 the largest sum stays well
-		// inside the int range.
+		// Each pass sums weight times value in long; with radius 248 the largest sum can exceed
+		// the int range.
 		int pixelCount = srcBitmap.Width * srcBitmap.Height;
 		int[] blues = new int[pixelCount];
 		int[] greens = new int[pixelCount];
@@ -117,10 +117,10 @@ internal class BlurKernelCache
 		{
 			for (int x = 0; x < srcBitmap.Width; x++)
 			{
-				int b = 0;
-				int g = 0;
-				int r = 0;
-				int a = 0;
+				long b = 0;
+				long g = 0;
+				long r = 0;
+				long a = 0;
 				int weightSum = 0;
 				int source = index - _radius;
 				for (int k = 0; k < _gaussIndexs.Length; k++)
@@ -139,10 +139,10 @@ internal class BlurKernelCache
 				}
 				// weightSum is never zero because the centre sample always lies inside the row and
 				// its weight is at least 1.
-				resultBlues[index] = b / weightSum;
-				resultGreens[index] = g / weightSum;
-				resultReds[index] = r / weightSum;
-				resultAlphas[index] = a / weightSum;
+				resultBlues[index] = (int)(b / weightSum);
+				resultGreens[index] = (int)(g / weightSum);
+				resultReds[index] = (int)(r / weightSum);
+				resultAlphas[index] = (int)(a / weightSum);
 				index++;
 			}
 			lineStart += srcBitmap.Width;
@@ -157,10 +157,10 @@ internal class BlurKernelCache
 			int firstIndex = firstLine * srcBitmap.Width;
 			for (int x = 0; x < srcBitmap.Width; x++)
 			{
-				int b = 0;
-				int g = 0;
-				int r = 0;
-				int a = 0;
+				long b = 0;
+				long g = 0;
+				long r = 0;
+				long a = 0;
 				int weightSum = 0;
 				int source = firstIndex + x;
 				int line = firstLine;
@@ -179,7 +179,7 @@ internal class BlurKernelCache
 					source += srcBitmap.Width;
 					line++;
 				}
-				srcBitmap.SetPixel(x, y, ColorValue.FromArgb(a / weightSum, r / weightSum, g / weightSum, b / weightSum));
+				srcBitmap.SetPixel(x, y, ColorValue.FromArgb((int)(a / weightSum), (int)(r / weightSum), (int)(g / weightSum), (int)(b / weightSum)));
 			}
 		}
 	}
