@@ -81,6 +81,11 @@ internal class BorderRadiusParser : ShorthandPropertyBase
             throw new CssParseException(p2[4]);
         }
 
+        if (p1.Count == 0)
+        {
+            throw new CssParseException(Token);
+        }
+
         p1 = Sanitize(p1);
         // Without a slash, or with nothing after it, the vertical radii repeat the horizontal
         // ones, so each corner is circular.
@@ -98,8 +103,8 @@ internal class BorderRadiusParser : ShorthandPropertyBase
 
     /// <summary>
     /// Expands one to four radii into exactly four, clockwise from top-left. For example, "1 2"
-    /// gives 1 2 1 2 and "1 2 3" gives 1 2 3 2. An empty list is never passed, because p1 has at
-    /// least one token unless the value starts with a slash.
+    /// gives 1 2 1 2 and "1 2 3" gives 1 2 3 2. An empty list is never passed, because an empty p1
+    /// is rejected first.
     /// </summary>
     private static IList<ComponentValue2> Sanitize(IList<ComponentValue2> tokens)
     {
