@@ -25,6 +25,7 @@ internal abstract partial class BoundedRegion
             region = region.Clone();
             region.Intersect(this.Bounds);
             this.txk = RegionConverter.ConvertRegion(region);
+            region.Dispose();
         }
         return this.txk;
     }
