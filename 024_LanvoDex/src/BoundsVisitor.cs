@@ -215,6 +215,11 @@ internal class BoundsVisitor : ElementVisitor
         for (int int_0 = this.depth - 1; int_0 >= 0; int_0--)
         {
             A_0 = this.ApplyLevel(A_0, int_0);
+            // An item clipped away entirely stays empty; outer matrices do not move it.
+            if (A_0 == System.Drawing.RectangleF.Empty && (System.Drawing.RectangleF) (this.clips)[int_0] != System.Drawing.RectangleF.Empty)
+            {
+                break;
+            }
         }
         // The first item sets the bounds even when it is empty, so hasBounds records that
         // something was seen.
@@ -248,6 +253,10 @@ internal class BoundsVisitor : ElementVisitor
         if (rectangleF_0 != System.Drawing.RectangleF.Empty)
         {
             A_0 = System.Drawing.RectangleF.Intersect(A_0, rectangleF_0);
+            if (A_0 == System.Drawing.RectangleF.Empty)
+            {
+                return A_0;
+            }
         }
         TransformMatrix matrix = (TransformMatrix) (this.transforms)[A_1];
         A_0 = matrix.akpo(A_0);
