@@ -20,7 +20,6 @@ internal class BreakClassCN : BreakClassCP
     public BreakClassCN() { }
 }
 
-[System.Reflection.DefaultMember("Item")]
 internal class BreakClassContent : NodeListBase
 {
 
