@@ -91,7 +91,11 @@ internal class BubbleChartWriter : ChartWriterBase
         // gives 50.
         float maxSize = Math.Min(axis.GetPlotWidth(), axis.GetPlotHeight()) / 8f;
         float width;
-        if (model.GetSizeRepresents() == BubbleSizeRepresents.Area)
+        if (MaxBubbleSize <= 0f)
+        {
+            width = 0f;
+        }
+        else if (model.GetSizeRepresents() == BubbleSizeRepresents.Area)
         {
             // Area mode makes area track value: value 25 of maximum 100 with limit 50 gives
             // sqrt(25·2500/100) = 25; width mode gives 12.5.
