@@ -132,7 +132,7 @@ internal class Canvas6
 			int num3 = items.Count;
 			array = ComputeColumnWidths(num3);
 			float num4 = SumWidths(array);
-			while (num4 > bounds.Width && num3 > 1)
+			while (num4 + fontExtent * (float)(array.Length + 1) > bounds.Width && num3 > 1)
 			{
 				num3 /= 2;
 				array = ComputeColumnWidths(num3);
