@@ -41,15 +41,15 @@ class Canvas7 : DocumentBase
 
     public Canvas7(string name)
     {
-        if (!GetAttributes().ContainsKey((object)name))
-        {
-            // Reset replaces Attributes right after, so this entry is not kept on the instance.
-            GetAttributes().Add((object)name, (object)"");
-        }
         this.Text = "";
         // Reset must follow the Text assignment because it sizes Segments and Marks from
         // Text.Length; here that is zero entries.
         Reset();
+        if (!GetAttributes().ContainsKey((object)name))
+        {
+            // Added after Reset, which replaces Attributes, so this entry is kept on the instance.
+            GetAttributes().Add((object)name, (object)"");
+        }
     }
 
     public Canvas7(Canvas7 source)
@@ -74,12 +74,12 @@ class Canvas7 : DocumentBase
     public virtual void CopyAttributes(Canvas7 key, object[] values, int start, int end)
     {
         start = Math.Max(start, 0);
-        // Only start is raised to 0, so start 0 with MarkLeft still reads Marks[-1], and end+1
-        // must stay below Marks.Length.
-        end = Math.Min(end, this.Text.Length);
+        // Only start is raised to 0; end is capped at the last index, and end+1 is read only
+        // while it stays below Marks.Length.
+        end = Math.Min(end, this.Text.Length - 1);
         // A MarkLeft at start means the new range cuts a run, so the preceding mark is demoted:
         // MarkSet becomes MarkLeft, anything else MarkNone.
-        if (this.Marks[start] == Canvas7.MarkLeft)
+        if (start > 0 && this.Marks[start] == Canvas7.MarkLeft)
         {
             if (this.Marks[start - 1] == Canvas7.MarkSet)
             {
@@ -90,11 +90,11 @@ class Canvas7 : DocumentBase
                 this.Marks[start - 1] = Canvas7.MarkNone;
             }
         }
-        if (this.Marks[end + 1] == Canvas7.MarkLeft)
+        if (end + 1 < this.Marks.Length && this.Marks[end + 1] == Canvas7.MarkLeft)
         {
             this.Marks[end + 1] = Canvas7.MarkNone;
         }
-        else if (this.Marks[end + 1] == Canvas7.MarkSet)
+        else if (end + 1 < this.Marks.Length && this.Marks[end + 1] == Canvas7.MarkSet)
         {
             this.Marks[end + 1] = Canvas7.MarkRight;
         }
@@ -105,7 +105,7 @@ class Canvas7 : DocumentBase
             // Values shorter than the range repeat their last entry; with 2 values over indices
             // 0..4, indices 1..4 all get values[1].
             int valueIndex = Math.Min(index, values.Length - 1);
-            ((IDictionary)this.Segments[index]).Add((object)key, values[valueIndex]);
+            ((IDictionary)this.Segments[index])[(object)key] = values[valueIndex];
             index++;
         }
     }
@@ -139,7 +139,7 @@ class Canvas7 : DocumentBase
         {
             index++;
         }
-        while (this.Marks[index] == Canvas7.MarkSet);
+        while (index < this.Marks.Length && this.Marks[index] == Canvas7.MarkSet);
         return index;
     }
 
@@ -153,7 +153,7 @@ class Canvas7 : DocumentBase
             {
                 index++;
             }
-            while (value.Equals(((IDictionary)this.Segments[index])[(object)key]));
+            while (index < this.Segments.Count && value.Equals(((IDictionary)this.Segments[index])[(object)key]));
         }
         else
         {
@@ -161,7 +161,7 @@ class Canvas7 : DocumentBase
             {
                 index++;
             }
-            while (((IDictionary)this.Segments[index])[(object)key] == null);
+            while (index < this.Segments.Count && ((IDictionary)this.Segments[index])[(object)key] == null);
         }
         return index;
     }
@@ -181,7 +181,7 @@ class Canvas7 : DocumentBase
     public virtual int SkipMarkedRunBack()
     {
         int index = this.Position;
-        while (this.Marks[index] == Canvas7.MarkSet)
+        while (index > 0 && this.Marks[index] == Canvas7.MarkSet)
         {
             index--;
         }
@@ -190,7 +190,7 @@ class Canvas7 : DocumentBase
 
     public virtual int LastIndexOfSegment(Canvas7 key)
     {
-        int index = this.Position - 1;
+        int index = this.Position;
         object value = this.CurrentSegment()[(object)key];
         // Running past the first segment throws; the catch keeps the last index reached instead.
         try
@@ -210,7 +210,7 @@ class Canvas7 : DocumentBase
                 }
             }
         }
-        catch (IndexOutOfRangeException ex)
+        catch (ArgumentOutOfRangeException ex)
         {
             string message = ex.Message;
         }
@@ -227,7 +227,7 @@ class Canvas7 : DocumentBase
                 index--;
             }
         }
-        catch (IndexOutOfRangeException ex)
+        catch (ArgumentOutOfRangeException ex)
         {
             string message = ex.Message;
         }
@@ -243,9 +243,12 @@ class Canvas7 : DocumentBase
     {
         this.Attributes = new Hashtable();
         this.Segments = new ArrayList();
+        this.CharMap = new Hashtable();
+        this.total = this.Text.Length;
         for (int i = 0; i < this.Text.Length; i++)
         {
             this.Segments.Add((object)new Hashtable());
+            this.CharMap.Add((object)i, (object)this.Text[i]);
         }
         this.Marks = new int[this.Text.Length];
         for (int j = 0; j < this.Marks.Length; j++)
@@ -257,9 +260,9 @@ class Canvas7 : DocumentBase
     private void CopyFrom(Canvas7 source)
     {
         this.Attributes = source.GetAttributes();
-        // The copy length is total minus length; both fields stay at zero in the shown code,
-        // giving an empty copy.
+        // The copy length is total minus length.
         int count = source.GetTotal() - source.GetLength();
+        this.total = count;
         this.Segments = new ArrayList(count);
         this.Marks = new int[count];
         char c = source.FirstChar();
@@ -268,11 +271,12 @@ class Canvas7 : DocumentBase
         while (index < count)
         {
             chars[index] = c;
+            this.CharMap.Add((object)index, (object)c);
             this.Marks[index] = Canvas7.MarkNone;
-            // Each entry is a shallow copy of the source's current segment, so every position gets
-            // the same contents.
+            // Each entry is a shallow copy of the source's current segment, and the source
+            // position advances with each character.
             this.Segments.Add((object)new Hashtable(source.CurrentSegment()));
-            c = source.CurrentChar();
+            c = source.CharAt(source.GetPosition() + 1);
             index++;
         }
         this.Text = new string(chars);
@@ -280,11 +284,10 @@ class Canvas7 : DocumentBase
 
     public virtual char FirstChar()
     {
-        if (this.GetAttributes().Count > 0)
+        if (this.CharMap.Count > 0)
         {
-            // Reads key 0 from Attributes, not CharMap; the cast throws if that value is not a
-            // char.
-            return (char)this.GetAttributes()[(object)0];
+            // Reads key 0 from CharMap, the first character.
+            return (char)this.CharMap[(object)0];
         }
         return '\0';
     }
