@@ -92,10 +92,10 @@
   /// </summary>
   internal AffineMatrix CreateDepthOffset(int seriesIndex, int percent)
   {
-   // percent / 100 is integer division, so the divisor is 1 below 100 and 2 from 100 to 199; with
-   // percent 50 and uhk 10 the partial step is 10 / 1 * 0.25 = 2.5.
-   float offsetX = this.uhk / (float)(1 + percent / 100) * ((float)percent / 200f) + this.uhk * (float)seriesIndex;
-   float num = this.uhl / (float)(1 + percent / 100) * ((float)percent / 200f) + this.uhl * (float)seriesIndex;
+   // percent / 100f keeps the fraction, so the divisor is 1.5 for percent 50; with uhk 10 the
+   // partial step is 10 / 1.5 * 0.25, about 1.67.
+   float offsetX = this.uhk / (float)(1 + percent / 100f) * ((float)percent / 200f) + this.uhk * (float)seriesIndex;
+   float num = this.uhl / (float)(1 + percent / 100f) * ((float)percent / 200f) + this.uhl * (float)seriesIndex;
    AffineMatrix matrix = new AffineMatrix();
    // Y is negated because chart coordinates grow downward while positive elevation moves depth
    // upward.
@@ -104,10 +104,9 @@
   }
   internal AffineMatrix CreateScaledOffset(int percent)
   {
-   // Uses the same integer division as CreateDepthOffset, so the divisor only changes at whole
-   // hundreds.
-   float offsetX = this.uhk / (float)(1 + percent / 100);
-   float num = this.uhl / (float)(1 + percent / 100);
+   // Uses the same divisor as CreateDepthOffset.
+   float offsetX = this.uhk / (float)(1 + percent / 100f);
+   float num = this.uhl / (float)(1 + percent / 100f);
    AffineMatrix matrix = new AffineMatrix();
    matrix.akvm(offsetX, -num);
    return matrix;
@@ -211,9 +210,9 @@
     }
     PointF backStart = this.DepthTransform().akvm(lineStart);
     PointF backEnd = this.DepthTransform().akvm(lineEnd);
-    // The face is drawn as front start, back start, back end; a reversed axis with rotation above
-    // 180 draws back start, back end, front end instead.
-    if (!axis.umb() || this.GetRotation() <= 180)
+    // The face is drawn as front start, back start, back end; a reversed axis with rotation of
+    // 180 or more draws back start, back end, front end instead.
+    if (!axis.umb() || this.GetRotation() < 180)
     {
      this.__n4e07408562bedb8b60ce05c1(new PointF[]
      {
@@ -517,9 +516,9 @@
   }
   private void DrawSeriesLabel(int index, PointF start, PointF end)
   {
-   // Indices at or beyond the series count, which can occur from the extra boundary step, are
-   // skipped.
-   if (this.ShowsSeriesLabels() && index < this.ugi.ism().Count)
+   // Indices outside the series list, which the extra boundary step yields (-1 in the zero
+   // orientation, the series count otherwise), are skipped.
+   if (this.ShowsSeriesLabels() && index >= 0 && index < this.ugi.ism().Count)
    {
     AxisLabel label = this.CreateSeriesLabel((SeriesItem)this.ugi.ism()[index]);
     float num = 0f;
