@@ -326,7 +326,7 @@ float loc5;
 if(!axis.IsLowPosition())
 loc5=GetXCategoryOffset()+shift;
 else
-loc5=GetXCategoryOffset()-label.GetBounds().Width-shift;
+loc5=GetXCategoryOffset()-label.GetBounds().Width+shift;
 xValue+=loc5;
 }
 else
@@ -631,7 +631,7 @@ while(point.GetTextLength()==0&&index>=0)
 point=points[index--];
 }
 TextLabel liv;
-liv=point.CreateLabel(GetYLabelMaxWidth(),xAxis.GetTextProperties(),xAxis.GetLineFormat(),renderer);
+liv=point.CreateLabel(labelMaxWidth,xAxis.GetTextProperties(),xAxis.GetLineFormat(),renderer);
 return liv.GetBounds().Size;
 }
 private SizeF MeasureLabels(ChartTextItem[] items, ChartAxis axis)
