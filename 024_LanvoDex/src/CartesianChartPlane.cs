@@ -284,7 +284,7 @@ internal class CartesianChartPlane : ChartPlaneBase
         }
         else if (degrees < 0.0 && degrees > -90.0)
         {
-            x += (!axis.IsNearSide() ? (this.HorizontalHalfStep() + shift) : (this.HorizontalHalfStep() - label.Bounds().Width - shift));
+            x += (!axis.IsNearSide() ? (this.HorizontalHalfStep() + shift) : (this.HorizontalHalfStep() - label.Bounds().Width + shift));
         }
         else
         {
@@ -585,7 +585,7 @@ internal class CartesianChartPlane : ChartPlaneBase
                 point = values[index--];
             }
         }
-        LabelBox label = point.CreateLabel(this.LabelWrapWidth(), this.HorizontalAxis.TextProperties(), this.HorizontalAxis.LineFormat(), this.ChartContext);
+        LabelBox label = point.CreateLabel(this.LabelSpacing, this.HorizontalAxis.TextProperties(), this.HorizontalAxis.LineFormat(), this.ChartContext);
         return label.Bounds().Size;
     }
     private System.Drawing.SizeF MeasureLabels(DataPoint[] values, AxisBase axis)
