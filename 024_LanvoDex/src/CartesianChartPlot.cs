@@ -109,7 +109,7 @@ internal class CartesianChartPlot : ChartPlotBase
 	/// </param>
 	protected virtual void DrawAxisSegment(AxisModel axis, PointF start, PointF end, bool horizontal, bool minor)
 	{
-		DataSeries[] values = minor ? axis.ᜬ().ᜇ() : axis.ᜬ().ᜊ();
+		DataSeries[] values = minor ? axis.ᜬ().ᜊ() : axis.ᜬ().ᜇ();
 		AxisSeries lines = minor ? axis.lvu() : axis.ᜧ();
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -323,7 +323,7 @@ internal class CartesianChartPlot : ChartPlotBase
 		}
 		else if (angle < 0 && angle > -90)
 		{
-			x += (!axis.ᜮ() ? (GetXCenterOffset() + shift) : (GetXCenterOffset() - label.ᜂ().Width - shift));
+			x += (!axis.ᜮ() ? (GetXCenterOffset() + shift) : (GetXCenterOffset() - label.ᜂ().Width + shift));
 		}
 		else
 		{
@@ -632,7 +632,7 @@ internal class CartesianChartPlot : ChartPlotBase
 				value = lsi.ᜬ().ᜇ()[index--];
 			}
 		}
-		TextLabel label = value.ᜀ(GetLabelWrapWidth(), lsi.lwa(), lsi.ᜅ(), lsl);
+		TextLabel label = value.ᜀ(lsu, lsi.lwa(), lsi.ᜅ(), lsl);
 		RectangleF bounds = label.ᜂ();
 		return bounds.Size;
 	}
