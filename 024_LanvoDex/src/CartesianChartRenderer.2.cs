@@ -325,7 +325,7 @@ internal class CartesianChartRenderer
         else if (angle < 0d && angle > -90d)
         {
             x += axis.ᜮ()
-                ? GetXOffset() - text.ᜂ().Width - shift
+                ? GetXOffset() - text.ᜂ().Width + shift
                 : GetXOffset() + shift;
         }
         else
@@ -708,7 +708,7 @@ internal class CartesianChartRenderer
             }
         }
 
-        LabelStyle text = label.ᜀ(GetYLabelMaxWidth(), ltq.lxh(), ltq.ᜅ(), ltt);
+        LabelStyle text = label.ᜀ(lub, ltq.lxh(), ltq.ᜅ(), ltt);
         return text.ᜂ().Size;
     }
 
