@@ -136,7 +136,7 @@ internal class CartesianPlane : PlaneRenderer
 				}
 				// Tick marks are drawn on the first tick, on every tick when the skip is zero, and
 				// otherwise only on multiples of the skip.
-				if (i == 0 || primaryAxis.TickLabelSkip == 0 || i % primaryAxis.TickLabelSkip == 0)
+				if (i == 0 || primaryAxis.TickMarkSkip == 0 || i % primaryAxis.TickMarkSkip == 0)
 				{
 					DrawLine(new PointF(position.X, tickStart), new PointF(position.X, tickEnd), primaryAxis.ShapeProperties);
 				}
@@ -287,7 +287,7 @@ internal class CartesianPlane : PlaneRenderer
 		{
 			if (axis.ShouldSwapLabelEdges)
 			{
-				x += PrimaryCategoryOffset - layout.Bounds.Width - shift;
+				x += PrimaryCategoryOffset - layout.Bounds.Width + shift;
 			}
 			else
 			{
@@ -601,7 +601,7 @@ internal class CartesianPlane : PlaneRenderer
 				tick = ticks[index--];
 			}
 		}
-		ElementLayout layout = tick.CreateLabel(MaxLabelWidth, primaryAxis.TextDefaults, primaryAxis.ShapeProperties, chartContext);
+		ElementLayout layout = tick.CreateLabel(labelWidth, primaryAxis.TextDefaults, primaryAxis.ShapeProperties, chartContext);
 		return layout.Bounds.Size;
 	}
 
@@ -763,11 +763,11 @@ internal class CartesianPlane : PlaneRenderer
 	{
 		get
 		{
-			if (primaryAxis.TickMarkSkip <= 0)
+			if (primaryAxis.TickLabelSkip <= 0)
 			{
 				return ChartHelper.GetLabelInterval(PrimaryPointSpacing, primaryAxis.TextDefaults, chartContext);
 			}
-			return primaryAxis.TickMarkSkip;
+			return primaryAxis.TickLabelSkip;
 		}
 	}
 
