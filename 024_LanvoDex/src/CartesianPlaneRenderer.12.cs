@@ -110,8 +110,8 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 
 	private float NAxisLabelSpacing()
 	{
-		// Needs at least two major labels; with one label the divisor is zero.
-		return afza() / (afyn.trr().Length - 1);
+		// Fewer than two major labels keep the divisor at one.
+		return afza() / Math.Max(afyn.trr().Length - 1, 1);
 	}
 
 	private int NAxisLabelInterval()
@@ -121,7 +121,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 
 	private float GAxisLabelSpacing()
 	{
-		return afyz() / (afyg.trr().Length - 1);
+		return afyz() / Math.Max(afyg.trr().Length - 1, 1);
 	}
 
 	private int GAxisLabelInterval()
@@ -494,6 +494,10 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 
 	private SizeF GetEdgeLabelSize(bool fromStart)
 	{
+		if (afyg.trr().Length == 0)
+		{
+			return SizeF.Empty;
+		}
 		int index = fromStart ? 0 : afyg.trr().Length - 1;
 		AxisLabelItem item = afyg.trr()[index];
 		if (fromStart)
