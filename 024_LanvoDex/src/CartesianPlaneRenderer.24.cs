@@ -147,9 +147,9 @@ internal partial class CartesianPlaneRenderer : sprᴚ
     {
         get
         {
-            // The pixel span is divided by the gaps between labels, so an axis with fewer than two
-            // labels divides by zero or by a negative number.
-            return ᜤ / (YAxisInfo.gjn().Length - 1);
+            // The pixel span is divided by the gaps between labels. Fewer than two labels keep the
+            // divisor at one.
+            return ᜤ / Math.Max(YAxisInfo.gjn().Length - 1, 1);
         }
     }
 
@@ -172,7 +172,7 @@ internal partial class CartesianPlaneRenderer : sprᴚ
     {
         get
         {
-            return ᜢ / (XAxisInfo.gjn().Length - 1);
+            return ᜢ / Math.Max(XAxisInfo.gjn().Length - 1, 1);
         }
     }
 
@@ -642,6 +642,8 @@ internal partial class CartesianPlaneRenderer : sprᴚ
     private SizeF GetEdgeLabelSize(bool fromStart)
     {
         ChartSeries[] labels = XAxisInfo.gjn();
+        if (labels.Length == 0)
+            return SizeF.Empty;
         int i = fromStart ? 0 : labels.Length - 1;
         ChartSeries gln = labels[i];
 
