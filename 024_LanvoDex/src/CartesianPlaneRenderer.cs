@@ -344,7 +344,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase {
                 x += GetCategoryOffset() + offsetX;
             }
             else {
-                x += GetCategoryOffset() - label.ᜂ().Width - offsetX;
+                x += GetCategoryOffset() - label.ᜂ().Width + offsetX;
             }
         }
         else {
@@ -712,7 +712,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase {
             }
         }
 
-        sprỚ label = point.ᜀ(GetValueLabelMaxWidth(), kxc.law(), kxc.ᜅ(), kxf);
+        sprỚ label = point.ᜀ(kxn, kxc.law(), kxc.ᜅ(), kxf);
         RectangleF bounds = label.ᜂ();
         return bounds.Size;
     }
@@ -790,10 +790,10 @@ internal class CartesianPlaneRenderer : ChartPlaneBase {
     private float GetValueLabelWidth() => GetValueLabelSize().Width;
 
     /// <summary>
-    /// Assumes at least two points; a single point divides by zero.
+    /// Fewer than two points keep the divisor at one.
     /// </summary>
     private float GetValueStep() =>
-    kxk() / (kxd.ᜬ().ᜇ().Length - 1);
+    kxk() / Math.Max(kxd.ᜬ().ᜇ().Length - 1, 1);
 
     private float GetValueMajorStep() => kxk() / (kxd.ᜬ().ᜌ() - 1);
 
@@ -801,7 +801,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase {
     ChartMath.ᜀ(GetValueMajorStep(), kxd.law(), kxf);
 
     protected float GetCategoryStep() =>
-    ᜯ() / (kxc.ᜬ().ᜇ().Length - 1);
+    ᜯ() / Math.Max(kxc.ᜬ().ᜇ().Length - 1, 1);
 
     private float GetCategoryMajorStep() => ᜯ() / (kxc.ᜬ().ᜌ() - 1);
 
