@@ -73,8 +73,8 @@ internal class ChartAxisRenderer : Caxis
 
     internal IStrokeStyle GetSeriesOffset(int index, int gapDepth)
     {
-        float dx = this.depthX / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthX * index;
-        float dy = this.depthY / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthY * index;
+        float dx = this.depthX / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthX * index;
+        float dy = this.depthY / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthY * index;
         IStrokeStyle offset = new IStrokeStyle();
         offset.Translate(dx, -dy);
         return offset;
@@ -82,8 +82,8 @@ internal class ChartAxisRenderer : Caxis
 
     internal IStrokeStyle GetSeriesDepth(int gapDepth)
     {
-        float dx = this.depthX / (1 + gapDepth / 100);
-        float dy = this.depthY / (1 + gapDepth / 100);
+        float dx = this.depthX / (1 + gapDepth / 100f);
+        float dy = this.depthY / (1 + gapDepth / 100f);
         IStrokeStyle depth = new IStrokeStyle();
         depth.Translate(dx, -dy);
         return depth;
@@ -158,7 +158,7 @@ internal class ChartAxisRenderer : Caxis
             PointF backEnd = this.DepthShift.TransformPoint(lineEnd);
             // When the category axis is seen from behind, the path leaves out the front-left edge
             // and runs along the back wall, then comes forward on the other side.
-            if (axisContext.IsCategory() && this.RotationY > 180)
+            if (axisContext.IsCategory() && this.RotationY >= 180)
             {
                 this.DrawGridPath(new PointF[] { backStart, backEnd, lineEnd }, lines, major);
             }
