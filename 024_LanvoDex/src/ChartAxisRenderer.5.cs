@@ -60,11 +60,10 @@ internal partial class ChartAxisRenderer : CartesianChartRenderer
 
 	internal ElementGroup CreateScaledOffsetVector(int A_0, int A_1)
 	{
-		// A_1 / 100 is integer division, so the divisor is 1 for A_1 below 100 and 2 for 100..199;
-		// only A_1 / 200f is fractional. Example: ubx 10, A_0 2, A_1 50 gives 10/1*0.25 + 20 =
-		// 22.5.
-		float offsetX = ubx / (1 + A_1 / 100) * (A_1 / 200f) + ubx * A_0;
-		float offsetY = uby / (1 + A_1 / 100) * (A_1 / 200f) + uby * A_0;
+		// A_1 / 100f keeps the fraction, so A_1 50 gives a divisor of 1.5. Example: ubx 10, A_0 2,
+		// A_1 50 gives 10/1.5*0.25 + 20, about 21.67.
+		float offsetX = ubx / (1 + A_1 / 100f) * (A_1 / 200f) + ubx * A_0;
+		float offsetY = uby / (1 + A_1 / 100f) * (A_1 / 200f) + uby * A_0;
 		ElementGroup vector = new ElementGroup();
 		// Y is negated because depth moves up the page while device Y grows downward.
 		vector.akoj(offsetX, -offsetY);
@@ -73,9 +72,9 @@ internal partial class ChartAxisRenderer : CartesianChartRenderer
 
 	internal ElementGroup CreateOffsetVector(int A_0)
 	{
-		// Integer division: A_0 of 0..99 keeps the full step, 100..199 halves it.
-		float offsetX = ubx / (1 + A_0 / 100);
-		float offsetY = uby / (1 + A_0 / 100);
+		// The divisor is 1 + A_0 / 100f: A_0 0 keeps the full step, 100 halves it.
+		float offsetX = ubx / (1 + A_0 / 100f);
+		float offsetY = uby / (1 + A_0 / 100f);
 		ElementGroup vector = new ElementGroup();
 		vector.akoj(offsetX, -offsetY);
 		return vector;
@@ -155,9 +154,9 @@ internal partial class ChartAxisRenderer : CartesianChartRenderer
 			PointF end = ((!A_3) ? new PointF(A_2.X, position.Y) : new PointF(position.X, A_2.Y));
 			PointF shiftedStart = DepthOffset().akoj(start);
 			PointF shiftedEnd = DepthOffset().akoj(end);
-			// When rotated past 180 the line is drawn from the back edge toward the front instead
+			// When rotated to 180 or more the line is drawn from the back edge toward the front instead
 			// of front to back.
-			if (A_0.ugm() && GetRotationAngle() > 180)
+			if (A_0.ugm() && GetRotationAngle() >= 180)
 			{
 				__n4e07408562bedb8b60ce05c1(new PointF[3] { shiftedStart, shiftedEnd, end }, axisLine, A_4);
 			}
@@ -382,8 +381,8 @@ internal partial class ChartAxisRenderer : CartesianChartRenderer
 		{
 			return;
 		}
-		// Indices past the category list, which the reversed ordering can produce, draw nothing.
-		if (A_0 >= uau.imz().Count)
+		// Indices outside the category list, which the reversed ordering can produce, draw nothing.
+		if (A_0 < 0 || A_0 >= uau.imz().Count)
 		{
 			return;
 		}
