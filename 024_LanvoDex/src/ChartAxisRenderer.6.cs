@@ -62,11 +62,10 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 
 	internal TransformMatrix GetSeriesOffset(int seriesIndex, int gapDepth)
 	{
-		// Integer division: gapDepth / 100 truncates, so the divisor is 1 for gapDepth 0..99 and 2
-		// for 100..199; with scaleX 10 and gapDepth 150 the offset is 10 / 2 * 0.75 = 3.75 plus 10
-		// per series index.
-		float offsetX = scaleX / (1 + gapDepth / 100) * (gapDepth / 200f) + scaleX * seriesIndex;
-		float offsetY = scaleY / (1 + gapDepth / 100) * (gapDepth / 200f) + scaleY * seriesIndex;
+		// gapDepth / 100f keeps the fraction, so gapDepth 150 gives a divisor of 2.5; with scaleX 10
+		// the offset is 10 / 2.5 * 0.75 = 3 plus 10 per series index.
+		float offsetX = scaleX / (1 + gapDepth / 100f) * (gapDepth / 200f) + scaleX * seriesIndex;
+		float offsetY = scaleY / (1 + gapDepth / 100f) * (gapDepth / 200f) + scaleY * seriesIndex;
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.akop(offsetX, -offsetY);
 		return matrix;
@@ -74,10 +73,9 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 
 	internal TransformMatrix GetDepthStep(int gapDepth)
 	{
-		// Same truncating divisor as GetSeriesOffset, so the step only shrinks at whole hundreds
-		// of gapDepth; with scaleX 12 and gapDepth 250 the step is 12 / 3 = 4.
-		float stepX = scaleX / (1 + gapDepth / 100);
-		float stepY = scaleY / (1 + gapDepth / 100);
+		// Same divisor as GetSeriesOffset; with scaleX 12 and gapDepth 200 the step is 12 / 3 = 4.
+		float stepX = scaleX / (1 + gapDepth / 100f);
+		float stepY = scaleY / (1 + gapDepth / 100f);
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.akop(stepX, -stepY);
 		return matrix;
@@ -148,9 +146,9 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 			System.Drawing.PointF end = A_3 ? new System.Drawing.PointF(scaled.X, A_2.Y) : new System.Drawing.PointF(A_2.X, scaled.Y);
 			System.Drawing.PointF startBack = DepthTransform.akop(start);
 			System.Drawing.PointF endBack = DepthTransform.akop(end);
-			// For a reversed axis with EndAngle over 180 the polyline runs along the back and
+			// For a reversed axis with EndAngle of 180 or more the polyline runs along the back and
 			// returns to the front end, so the segment sits on the wall nearer the viewer.
-			if (A_0.ugr() && EndAngle > 180)
+			if (A_0.ugr() && EndAngle >= 180)
 			{
 				__n4e07408562bedb8b60ce05c1(new System.Drawing.PointF[3] { startBack, endBack, end }, style, A_4);
 			}
@@ -372,7 +370,7 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 		}
 		// Indexes past the end of the series list are skipped, so a reversed index or the extra
 		// final step never throws.
-		if (A_0 >= ChartSeriesCollection.ina().Count)
+		if (A_0 < 0 || A_0 >= ChartSeriesCollection.ina().Count)
 		{
 			return;
 		}
