@@ -94,11 +94,10 @@ internal partial class ChartAxisRenderer : AxisRendererBase
 
     internal ImageSource2 GetSeriesTransform(int seriesIndex, int gapDepth)
     {
-        // Integer division: gapDepth / 100 truncates, so the divisor is 1 for gapDepth 0..99 and 2
-        // for 100..199. With depthX 10, gapDepth 150 and series 2, tx = 10 / 2 * 0.75 + 20 =
-        // 23.75.
-        float tx = depthX / (1 + gapDepth / 100) * (gapDepth / 200f) + depthX * seriesIndex;
-        float ty = depthY / (1 + gapDepth / 100) * (gapDepth / 200f) + depthY * seriesIndex;
+        // gapDepth / 100f keeps the fraction, so gapDepth 150 gives a divisor of 2.5. With depthX 10
+        // and series 2, tx = 10 / 2.5 * 0.75 + 20 = 23.
+        float tx = depthX / (1 + gapDepth / 100f) * (gapDepth / 200f) + depthX * seriesIndex;
+        float ty = depthY / (1 + gapDepth / 100f) * (gapDepth / 200f) + depthY * seriesIndex;
         ImageSource2 matrix = new ImageSource2();
         // Y is negated because a positive depthY moves content up the page, and page Y grows
         // downward.
@@ -109,10 +108,10 @@ internal partial class ChartAxisRenderer : AxisRendererBase
 
     internal ImageSource2 GetGapTransform(int gapDepth)
     {
-        // Same truncating division as the series transform, so the offset equals the full
-        // per-category depth until gapDepth reaches 100.
-        float tx = depthX / (1 + gapDepth / 100);
-        float ty = depthY / (1 + gapDepth / 100);
+        // Same divisor as the series transform, so the offset is the full per-category depth only at
+        // gapDepth 0.
+        float tx = depthX / (1 + gapDepth / 100f);
+        float ty = depthY / (1 + gapDepth / 100f);
         ImageSource2 matrix = new ImageSource2();
         matrix.akvc(tx, -ty);
         return matrix;
@@ -227,7 +226,7 @@ internal partial class ChartAxisRenderer : AxisRendererBase
             var point4 = GetDepthTransform().akvc(end);
             // When seen from behind, the gridline runs along the back wall and then returns on the
             // front. Otherwise it starts on the front and runs onto the back wall.
-            if (axis.ulf() && GetRotationY() > 180)
+            if (axis.ulf() && GetRotationY() >= 180)
             {
                 __n4e07408562bedb8b60ce05c1(new[]
                 {
@@ -596,7 +595,7 @@ internal partial class ChartAxisRenderer : AxisRendererBase
             return;
         }
 
-        if (index >= ufo.irx().Count)
+        if (index < 0 || index >= ufo.irx().Count)
         {
             return;
         }
