@@ -70,11 +70,10 @@ internal class ChartAxisRenderer : CartesianChartRenderer
     
     internal ShapeStyle CreateOffsetTransform(int index, int gap)
     {
-        // gap / 100 is integer division, so 1 + gap / 100 only grows at whole hundreds: gap 150
-        // gives 2, gap 99 gives 1. The depth step is divided by that, then offset by gap/200 of it
-        // plus one whole step per index.
-        float dx = uig / (1 + gap / 100) * (gap / 200f) + uig * index;
-        float dy = uih / (1 + gap / 100) * (gap / 200f) + uih * index;
+        // 1 + gap / 100f keeps the fraction: gap 150 gives 2.5, gap 50 gives 1.5. The depth step is
+        // divided by that, then offset by gap/200 of it plus one whole step per index.
+        float dx = uig / (1 + gap / 100f) * (gap / 200f) + uig * index;
+        float dy = uih / (1 + gap / 100f) * (gap / 200f) + uih * index;
         // Y is negated because a positive uih moves the far plane up the page, and page Y grows
         // downward.
         ShapeStyle transform = new ShapeStyle(); transform.akwm(dx, -dy);
@@ -83,10 +82,9 @@ internal class ChartAxisRenderer : CartesianChartRenderer
     
     internal ShapeStyle CreateScaleTransform(int gap)
     {
-        // Same integer division as the offset transform, so gaps from 0 to 99 leave the step
-        // unscaled.
-        float dx = uig / (1 + gap / 100);
-        float dy = uih / (1 + gap / 100);
+        // Same divisor as the offset transform, so only a gap of 0 leaves the step unscaled.
+        float dx = uig / (1 + gap / 100f);
+        float dy = uih / (1 + gap / 100f);
         ShapeStyle transform = new ShapeStyle(); transform.akwm(dx, -dy);
         return transform;
     }
@@ -154,9 +152,9 @@ internal class ChartAxisRenderer : CartesianChartRenderer
             PointF nearBack = DepthTransform().akwm(near);
             PointF farBack = DepthTransform().akwm(far);
 
-            // Past 180 degrees of rotation the back-to-front leg is drawn at the near end,
+            // From 180 degrees of rotation on, the back-to-front leg is drawn at the near end,
             // mirroring the usual near-to-back-to-far order.
-            if (axis.umx() && TrailingMargin() > 180) {
+            if (axis.umx() && TrailingMargin() >= 180) {
                 __n4e07408562bedb8b60ce05c1(new PointF[] { nearBack, farBack, far }, line, major);
             } else {
                 __n4e07408562bedb8b60ce05c1(new PointF[] { near, nearBack, farBack }, line, major);
@@ -407,9 +405,9 @@ internal class ChartAxisRenderer : CartesianChartRenderer
         float offset;
 
         if (!HasDepthLabels()) return;
-        // The index may pass the category count when reversed or stepped, and such labels are
-        // skipped.
-        if (index >= uhe.ito().Count )return;
+        // The index may fall outside the category range when reversed or stepped, and such labels
+        // are skipped.
+        if (index < 0 || index >= uhe.ito().Count )return;
 
         label = CreateLabel((CategoryItem)uhe.ito()[index]);
 
