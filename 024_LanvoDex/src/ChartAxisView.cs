@@ -405,10 +405,10 @@ internal partial class ChartAxisView : CartesianPlane
             PointF backStart = DepthOffset.TransformPoint(lineStart);
             PointF backEnd = DepthOffset.TransformPoint(lineEnd);
 
-            // When the view is turned past 180 degrees, a vertical axis line runs along the back
+            // When the view is turned to 180 degrees or more, a vertical axis line runs along the back
             // wall and then forward to the front end. Otherwise it runs from the front back and
             // then along the back wall.
-            if (axis.IsVertical && Angle > 180)
+            if (axis.IsVertical && Angle >= 180)
             {
                 DrawGridPolyline(new PointF[] { backStart, backEnd, lineEnd }, gridLines, isMajor);
             }
@@ -519,8 +519,8 @@ internal partial class ChartAxisView : CartesianPlane
     /// <returns>The offset transform</returns>
     internal TransformMatrix3 ComputeOffsetPoint(int index, int gapDepth)
     {
-        float offsetX = deltaX / (1 + gapDepth / 100) * (gapDepth / 200f) + deltaX * index;
-        float offsetY = deltaY / (1 + gapDepth / 100) * (gapDepth / 200f) + deltaY * index;
+        float offsetX = deltaX / (1 + gapDepth / 100f) * (gapDepth / 200f) + deltaX * index;
+        float offsetY = deltaY / (1 + gapDepth / 100f) * (gapDepth / 200f) + deltaY * index;
         TransformMatrix3 matrix = new TransformMatrix3();
         matrix.Translate(offsetX, -offsetY);
         return matrix;
@@ -533,8 +533,8 @@ internal partial class ChartAxisView : CartesianPlane
     /// <returns>The depth transform</returns>
     internal TransformMatrix3 ComputePoint(int gapDepth)
     {
-        float offsetX = deltaX / (1 + gapDepth / 100);
-        float offsetY = deltaY / (1 + gapDepth / 100);
+        float offsetX = deltaX / (1 + gapDepth / 100f);
+        float offsetY = deltaY / (1 + gapDepth / 100f);
         TransformMatrix3 matrix = new TransformMatrix3();
         matrix.Translate(offsetX, -offsetY);
         return matrix;
