@@ -177,6 +177,10 @@ internal abstract class ChartDataSeries : IFillSource
 
     internal virtual ColorModifier GetOptionsItem(int index)
     {
+        if (Options.FillStyle().Modifiers() == null)
+        {
+            return null;
+        }
         int position = index % Options.FillStyle().Modifiers().Length;
         return Options.FillStyle().Modifiers()[position];
     }
