@@ -495,7 +495,7 @@ internal class ChartPath
                     position = (pointBounds.Height < 0f) ? DmlChartDataLabelRenderPosition.Bottom : DmlChartDataLabelRenderPosition.Top;
                 }
             }
-            else if (Math.Abs(pointBounds.Left - anchor.X) < labelBounds.Height)
+            else if (Math.Abs(pointBounds.Left - anchor.X) < labelBounds.Width)
             {
                 anchor = new PointF(pointBounds.Left, anchor.Y);
                 position = (pointBounds.Width < 0f) ? DmlChartDataLabelRenderPosition.Left : DmlChartDataLabelRenderPosition.Right;
@@ -715,7 +715,7 @@ internal class ChartPath
 
         arcAngle = Math.Atan2(arc.CornerPoint.Y - first.Y, arc.CornerPoint.X - first.X);
         lineAngle = Math.Atan2(first.Y - second.Y, first.X - second.X);
-        return MathUtil.ᜄ(Math.Abs(arcAngle - lineAngle));
+        return 180.0 - Math.Abs(180.0 - MathUtil.ᜄ(Math.Abs(arcAngle - lineAngle)));
     }
 
     private PointF GetMidPoint()
