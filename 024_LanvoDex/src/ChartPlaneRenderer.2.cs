@@ -150,7 +150,7 @@ internal partial class ChartPlaneRenderer : ChartRendererBase
 	{
 		get
 		{
-			return this.advs() / (float)(this.aduy.sup().Length - 1);
+			return this.advs() / (float)Math.Max(this.aduy.sup().Length - 1, 1);
 		}
 	}
 
