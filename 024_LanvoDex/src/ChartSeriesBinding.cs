@@ -1,3 +1,5 @@
+using System;
+
 internal class ChartSeriesBinding
 {
     private SeriesData source;
@@ -63,11 +65,11 @@ internal class ChartSeriesBinding
     }
 
     /// <summary>
-    /// Source must be set. The array has Values.Count slots, and any slot not filled stays null.
+    /// Source must be set. The array has Values.Count or Index slots, whichever is larger, and any slot not filled stays null.
     /// </summary>
     internal DataPoint2[] GetAllItems()
     {
-        DataPoint2[] array = new DataPoint2[Source.Values.Count];
+        DataPoint2[] array = new DataPoint2[Math.Max(Source.Values.Count, Source.Index)];
         int num = 0;
         for (int i = 0; i < Source.Index; i++)
         {
