@@ -82,11 +82,10 @@ internal class ChartViewBase : CartesianChartRenderer
 
     internal TextProperties GetSeriesOffset(int seriesIndex, int gapDepth)
     {
-        // gapDepth / 100 is integer division, so the divisor is 1 for gaps under 100, 2 for 100 to
-        // 199 and so on. With depthOffsetX 10 and gapDepth 150 this gives 10 / 2 * 0.75 + 10 *
-        // seriesIndex, i.e. 3.75 for series 0.
-        float x = depthOffsetX / (1 + gapDepth / 100) * (gapDepth / 200f) + depthOffsetX * seriesIndex;
-        float y = depthOffsetY / (1 + gapDepth / 100) * (gapDepth / 200f) + depthOffsetY * seriesIndex;
+        // gapDepth / 100f keeps the fraction, so gapDepth 150 gives a divisor of 2.5. With
+        // depthOffsetX 10 this gives 10 / 2.5 * 0.75 + 10 * seriesIndex, i.e. 3 for series 0.
+        float x = depthOffsetX / (1 + gapDepth / 100f) * (gapDepth / 200f) + depthOffsetX * seriesIndex;
+        float y = depthOffsetY / (1 + gapDepth / 100f) * (gapDepth / 200f) + depthOffsetY * seriesIndex;
         TextProperties offset = new TextProperties();
         // Y is negated because a positive depthOffsetY moves the point up the page, against the
         // downward Y axis of the drawing surface.
@@ -96,10 +95,9 @@ internal class ChartViewBase : CartesianChartRenderer
 
     internal TextProperties GetGapOffset(int gapDepth)
     {
-        // Same integer division as in GetSeriesOffset: any gapDepth below 100 leaves the full
-        // offset.
-        float x = depthOffsetX / (1 + gapDepth / 100);
-        float y = depthOffsetY / (1 + gapDepth / 100);
+        // Same divisor as in GetSeriesOffset: only gapDepth 0 leaves the full offset.
+        float x = depthOffsetX / (1 + gapDepth / 100f);
+        float y = depthOffsetY / (1 + gapDepth / 100f);
         TextProperties offset = new TextProperties();
         offset.ᜀ(x, -y);
         return offset;
@@ -180,10 +178,10 @@ internal class ChartViewBase : CartesianChartRenderer
             PointF back = GetDepthTransform().ᜀ(front);
             PointF backEnd = GetDepthTransform().ᜀ(frontEnd);
 
-            // The gridline runs from the front edge to the back and then along the back wall; past
-            // 180 degrees on an axis where ᜋ() holds, it runs along the back wall and then forward
+            // The gridline runs from the front edge to the back and then along the back wall; at 180
+            // degrees or more on an axis where ᜋ() holds, it runs along the back wall and then forward
             // on the far side.
-            if (!axis.ᜋ() || GetRotationYAngle() <= 180)
+            if (!axis.ᜋ() || GetRotationYAngle() < 180)
             {
                 ᜁ(new PointF[] { front, back, backEnd }, gridlines, isMajor);
             }
@@ -433,7 +431,7 @@ internal class ChartViewBase : CartesianChartRenderer
         if (!ShouldShowSeriesLabels())
             return;
         // Guards against an index computed from the reversed count running past the series list.
-        if (seriesIndex >= luc.ᜏ().Count)
+        if (seriesIndex < 0 || seriesIndex >= luc.ᜏ().Count)
             return;
 
         LabelStyle label = CreateSeriesLabel((sprⅹ)luc.ᜏ()[seriesIndex]);
