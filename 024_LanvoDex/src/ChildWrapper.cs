@@ -250,7 +250,10 @@ internal class ChildWrapper
 				{
 					list.Add( other );
 				}
-				list.Add( edge );
+				if ( !list.Contains( edge ) )
+				{
+					list.Add( edge );
+				}
 			}
 		}
 
