@@ -78,12 +78,14 @@ internal abstract class ChunkedRecord : RecordBase {
             writer.Write(this.recordId);
         }
 
+        BinaryHelper.hym(writer, this.itemKind);
+
         for (int index = 0; index < this.lengths.Count; ++index) {
             if (!this.isWide) {
-                writer.Write((byte)this.recordId);
+                writer.Write((byte)(int)this.lengths[index]);
             }
             else {
-                BinaryHelper.hym(writer, this.recordId);
+                BinaryHelper.hym(writer, (int)this.lengths[index]);
             }
         }
 
