@@ -44,7 +44,7 @@ abstract class ColorNormalizer : ColorTransformBase
     {
         // Values at or below the threshold use the linear segment; above it the power curve
         // applies. For example, 0.5 maps to about 0.214.
-        if (value <= 0.003928)
+        if (value <= 0.03928)
         {
             return value / 12.92f;
         }
@@ -92,10 +92,9 @@ abstract class ColorNormalizer : ColorTransformBase
             // Each row of source must have at least columns entries, each with an element at index
             // 3.
             result[row] = FillRows( x, y, xStep, columns, source[row], null );
+            // The change to y is made after each row on a local copy, so the caller does not see it.
+            y += yStep;
         }
-        // The change to y is made after the loop on a local copy, so rows do not see it and the
-        // caller does not either.
-        y += yStep;
         return result;
     }
 
@@ -116,9 +115,9 @@ abstract class ColorNormalizer : ColorTransformBase
         for (int i = 0; i < count; i++)
         {
             ApplyTransform( x, y, source[i][3], result[i] );
+            // x is changed after each item, so every item gets its own x.
+            x += xStep;
         }
-        // x is changed only after the loop, so every item gets the same x.
-        x += xStep;
         return result;
     }
 }
