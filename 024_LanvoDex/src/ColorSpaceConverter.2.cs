@@ -35,9 +35,9 @@ internal class ColorSpaceConverter
                     for (int y = 0; y < ySize; y++)
                     {
                         // Each table lookup is in 16.16 fixed point, so ">> 16" drops the
-                        // fraction. Subtracting 128 and casting to byte wraps the result modulo
-                        // 256, so a sum of 128 ends up as 0 and 127 ends up as 255.
-                        Channel[x, y, 0] = (byte)(((ChannelTables.RToY[buffer[x, y, 0]] + ChannelTables.GToY[buffer[x, y, 1]] + ChannelTables.BToY[buffer[x, y, 2]]) >> 16) - 128);
+                        // fraction. The result is used directly as the luminance value, so dark
+                        // pixels stay dark and bright pixels stay bright.
+                        Channel[x, y, 0] = (byte)((ChannelTables.RToY[buffer[x, y, 0]] + ChannelTables.GToY[buffer[x, y, 1]] + ChannelTables.BToY[buffer[x, y, 2]]) >> 16);
                         Channel[x, y, 1] = Channel[x, y, 0];
                         Channel[x, y, 2] = Channel[x, y, 0];
                     }
