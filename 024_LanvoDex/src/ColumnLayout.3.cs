@@ -48,7 +48,7 @@ internal class ColumnLayout : ColumnBase {
 
     if (!CurrentColumn().aojc(container, target)) {
       currentIndex++;
-      Draw(container, target, leftOffset, rightOffset, alignment);
+      DrawAligned(container, target, leftOffset, rightOffset, alignment, flag);
       return;
     }
 
