@@ -63,11 +63,11 @@ internal class ColumnLayout2 : ColumnBase
             return;
         }
         // When the element does not fit, the layout moves to the next column and tries again. The
-        // retry calls the shorter overload, so it always passes false as the flag.
+        // retry passes on the caller's flag.
         if (!CurrentColumn.CanFit(element, renderer))
         {
             this.currentColumnIndex++;
-            DrawText(element, renderer, paraBefore, paraAftert, indent);
+            DrawText(element, renderer, paraBefore, paraAftert, indent, flag);
             return;
         }
         CurrentColumn.Layout(element, renderer, flag);
