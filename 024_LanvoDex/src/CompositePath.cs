@@ -265,6 +265,7 @@ internal class CompositePath : PageLayoutBase {
 		Matrix b = new Matrix();
 		b.Translate(A_0, A_1);
 		a.Transform(b);
+		b.Dispose();
 		return a;
 	}
 	public virtual RectangleF MeasureBounds(
