@@ -95,7 +95,12 @@ internal partial class ContentConverter : ElementGroup
                             // overlapping " 12 " of the same style, but not the reverse.
                             if (text.IndexOf(other.TextContent().Trim(new char[1] { ' ' })) != -1)
                             {
+                                bool processed = other.TextContent().Length > 0 && fragments.IndexOf(other) < fragments.IndexOf(fragment);
                                 other.ClearText();
+                                if (processed)
+                                {
+                                    RectangleHelper.Remove((PageElement)other);
+                                }
                             }
                             else if (other.TextContent().Trim(new char[1] { ' ' }).IndexOf(text) != -1)
                             {
@@ -108,8 +113,9 @@ internal partial class ContentConverter : ElementGroup
             }
 
             RectangleHelper.Update((PageElement)fragment, true);
-            // A fragment cleared while an earlier fragment was processed reaches this point with
-            // empty text and is removed here.
+            // A fragment that cleared itself above reaches this point with empty text and is
+            // removed here; one cleared by an earlier fragment took the early continue and is
+            // never updated.
             if (fragment.TextContent() == "")
             {
                 RectangleHelper.Remove((PageElement)fragment);
