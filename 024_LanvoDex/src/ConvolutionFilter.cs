@@ -22,7 +22,7 @@ internal class ConvolutionFilter {
 
 	internal static void ConvolvePixels(int[] source, int[] target, int width, int height, int stride, int x, int y, int edgeMode, float[] kernel, float divisor, float bias, bool preserveAlpha, int kernelWidth, int kernelHeight, int targetX, int targetY) {
 		float[] sums = new float[4];
-		bias = 255f;
+		bias *= 255f;
 		// These are byte offsets within each 4-element pixel. When alpha is preserved, only the
 		// first three are summed, so offset 3 (alpha) is never convolved.
 		int[] channels = new int[] {2, 1, 0, 3};
