@@ -80,8 +80,8 @@ internal class CurveRenderer : CartesianAxisRenderer
     {
         // The first term centres the offset within one depth step by a fraction of percent / 200.
         // The second term moves the offset back one full step for each index.
-        float x = this.horizontalExtent / (1 + percent / 100) * (percent / 200f) + this.horizontalExtent * index;
-        float y = this.verticalExtent / (1 + percent / 100) * (percent / 200f) + this.verticalExtent * index;
+        float x = this.horizontalExtent / (1 + percent / 100f) * (percent / 200f) + this.horizontalExtent * index;
+        float y = this.verticalExtent / (1 + percent / 100f) * (percent / 200f) + this.verticalExtent * index;
         TransformMatrix matrix = new TransformMatrix();
         matrix.Translate(x, -y);
         return matrix;
@@ -89,8 +89,8 @@ internal class CurveRenderer : CartesianAxisRenderer
 
     internal TransformMatrix CreateScaleMatrix(int percent)
     {
-        float x = this.horizontalExtent / (1 + percent / 100);
-        float y = this.verticalExtent / (1 + percent / 100);
+        float x = this.horizontalExtent / (1 + percent / 100f);
+        float y = this.verticalExtent / (1 + percent / 100f);
         TransformMatrix matrix = new TransformMatrix();
         matrix.Translate(x, -y);
         return matrix;
@@ -163,7 +163,7 @@ internal class CurveRenderer : CartesianAxisRenderer
             PointF toBack = this.DepthOffset.TransformPoint(to);
             // The order of the polyline vertices chooses which face the gridline bends around: the
             // front segment is drawn last or first depending on the rotation.
-            if (axis.IsValueAxis() && this.GetSecondaryAngle() > 180)
+            if (axis.IsValueAxis() && this.GetSecondaryAngle() >= 180)
             {
                 this.DrawPolyline(new PointF[] { fromBack, toBack, to }, line, major);
             }
@@ -404,8 +404,9 @@ internal class CurveRenderer : CartesianAxisRenderer
         {
             return;
         }
-        // Slot indices reach Left, which is one past the last series, so that slot gets no label.
-        if (index >= this.seriesGroup.GetSeries().Count)
+        // Slot indices reach Left, which is one past the last series (or -1 when reversed), so
+        // that slot gets no label.
+        if (index < 0 || index >= this.seriesGroup.GetSeries().Count)
         {
             return;
         }
