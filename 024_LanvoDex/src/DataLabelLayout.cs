@@ -68,7 +68,7 @@ internal class DataLabelLayout
         // outside the content.
         float halfLineWidth = chartContext.ahme().ovx / 2f;
 
-        ChartPath frame = ChartPath.__n1253e9373e781b7500266caa(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y,
+        ChartPath frame = ChartPath.__n1253e9373e781b7500266caa(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y - halfLineWidth,
                                                                               contentBounds.Width + 2f * halfLineWidth, contentBounds.Height + 2f * halfLineWidth));
         frame.izx(NumberFormatter.LayoutGroup(lineStyle, fillStyle, 0, frame));
 
