@@ -65,7 +65,7 @@ internal partial class DataLabel
         // Only half the sweep is used, so the end point lies on the slice's bisector. With start
         // 30 and sweep 60, the end is at 60, which is also the angle passed to Create.
         ArcPath outer = new ArcPath(shapeRect, startAngle, sweepAngle / 2f);
-        PointF pntFrom = outer.GetStartPoint();
+        PointF pntFrom = new PointF(shapeRect.X + shapeRect.Width / 2f, shapeRect.Y + shapeRect.Height / 2f);
         PointF pntTo = outer.GetEndPoint();
         if (!innerRect.IsEmpty)
         {
