@@ -80,8 +80,8 @@ internal class DateAxisScale : AxisBase
 		DateTime first = DateTime.FromOADate(values[0].GetScaleFactor());
 		DateTime last = DateTime.FromOADate(values[values.Length - 1].GetScaleFactor());
 		int totalDays = Math.Abs((last - first).Days);
-		// This needs at least two values.
-		int averageDays = totalDays / (values.Length - 1);
+		// A single value has no gap, so it counts as zero days.
+		int averageDays = values.Length > 1 ? totalDays / (values.Length - 1) : 0;
 
 		if (averageDays == 0)
 		{
