@@ -245,7 +245,7 @@ internal class DmlChartPolarChart : DmlChartRenderer {
 
             for (j = 0; j < categoryAxis.GetMajorPoints ().Length; j++) {
                 DataPoint cat = categoryAxis.GetMajorPoints () [j];
-                p = ConvertPoint (cat.GetValue (), tick.GetValue ());
+                p = ToPolarPoint (cat.GetValue (), tick.GetValue ());
                 pArray [j] = p;
             }
 
