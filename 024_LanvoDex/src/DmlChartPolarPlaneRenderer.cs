@@ -184,7 +184,7 @@ internal class DmlChartPolarPlaneRenderer : DmlChartPlaneRenderer
             for (int i = 0; i < AngleCategoryAxis.Categories.Length; i++)
             {
                 ChartCategory category = AngleCategoryAxis.Categories[i];
-                points[i] = GetPoint(category.Index, layer.Index);
+                points[i] = GetPolarPoint(category.Index, layer.Index);
             }
 
             DrawPolygon(points, gridLines, isMajor);
