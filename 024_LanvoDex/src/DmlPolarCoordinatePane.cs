@@ -178,7 +178,7 @@ internal class DmlPolarCoordinatePane : DmlCoordinatePane
 			for (int num = 0; num < categoryAxis.GetMajorPoints().Length; num++)
 			{
 				DataPoint dataPoint2 = categoryAxis.GetMajorPoints()[num];
-				PointF pointF = ToChartPoint(dataPoint2.GetValue(), dataPoint.GetValue());
+				PointF pointF = ToPolarPoint(dataPoint2.GetValue(), dataPoint.GetValue());
 				array3[num] = pointF;
 			}
 			DrawGridPolygon(array3, gridLines, isMajor);
