@@ -250,7 +250,7 @@ internal class DocumentConverter : IFormatWriter
         }
         if (format.HasAttribute(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin))
         {
-            folder.SetSpaceAfter((float)format.GetAttribute(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin));
+            folder.SetSpaceAfter((float)format.GetAttribute(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin) * scale);
         }
         if (format.HasAttribute(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.LineInterval))
         {
