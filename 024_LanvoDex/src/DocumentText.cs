@@ -70,6 +70,11 @@ class DocumentText
 			// the piece that contains the position.
 			num = ~num - 1;
 		}
+		else if (num == this.Offsets.Count - 1)
+		{
+			// An exact hit on the end offset belongs to the last piece.
+			num--;
+		}
 		if ((bool)this.compressedFlags[num] == compressed)
 		{
 			// When the position is in the last piece, only the end offset needs to grow.
@@ -88,16 +93,10 @@ class DocumentText
 		}
 		else if (num + 1 < (this.Offsets.Count - 1))
 		{
-			if ((int)this.ansiFontIndexes[num] != -1)
-			{
-				// Font index lists stay parallel to Offsets; -1 means the piece has no font of
-				// that kind.
-				this.ansiFontIndexes.Insert(num, this.ansiFontIndexes[num]);
-			}
-			if ((int)this.unicodeFontIndexes[num] != -1)
-			{
-				this.unicodeFontIndexes.Insert(num, this.unicodeFontIndexes[num]);
-			}
+			// Font index lists stay parallel to Offsets; -1 means the piece has no font of
+			// that kind.
+			this.ansiFontIndexes.Insert(num, this.ansiFontIndexes[num]);
+			this.unicodeFontIndexes.Insert(num, this.unicodeFontIndexes[num]);
 			this.Offsets.Insert(num + 1, position);
 			bool flag = (bool)this.compressedFlags[num] ? compressed : false;
 			this.compressedFlags.Insert(num + 1, flag);
@@ -108,7 +107,11 @@ class DocumentText
 		}
 		else
 		{
-			this.Offsets.Add((long)((long)this.Offsets[num + 1] + text.Length));
+			this.ansiFontIndexes.Insert(num, this.ansiFontIndexes[num]);
+			this.unicodeFontIndexes.Insert(num, this.unicodeFontIndexes[num]);
+			this.Offsets.Insert(num + 1, position);
+			this.compressedFlags.Insert(num + 1, (bool)this.compressedFlags[num] ? compressed : false);
+			this.Offsets[num + 2] = (long)((long)this.Offsets[num + 2] + text.Length);
 		}
 		foreach (Fragment current in this.runs)
 		{
@@ -283,7 +286,7 @@ class DocumentText
 		{
 			num2 = num2 / 2L;
 		}
-		if (num2 > (long)this.Offsets[index + 1])
+		if (num2 > ((long)this.Offsets[index + 1] - (long)this.Offsets[index]))
 		{
 			throw new ArgumentException();
 		}
