@@ -195,6 +195,10 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
 	{
 		double end = start + sweep;
 		double middle = start + sweep / 2.0;
+		double turns = Math.Floor(middle / 360.0) * 360.0;
+		start -= turns;
+		end -= turns;
+		middle -= turns;
 		// The sweep is clipped to the quadrant holding its middle, so the extent comes only from
 		// that quarter of the ellipse.
 		if (middle >= 0.0 && middle <= 90.0)
@@ -277,7 +281,10 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
 		}
 		// Any carry left after the last point goes onto the last slice, so the sweeps add up to
 		// the full step total.
-		result[result.Length - 1] += carry;
+		if (result.Length > 0)
+		{
+			result[result.Length - 1] += carry;
+		}
 		return result;
 	}
 
