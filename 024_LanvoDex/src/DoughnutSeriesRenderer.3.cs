@@ -135,6 +135,10 @@ internal class DoughnutSeriesRenderer : ChartSeriesBase
     {
         float end = startAngle + sweepAngle;
         float middle = startAngle + sweepAngle / 2;
+        float turns = (float)Math.Floor(middle / 360f) * 360f;
+        startAngle -= turns;
+        end -= turns;
+        middle -= turns;
         if (middle >= 0 && middle <= 90)
         {
             if (startAngle < 0) startAngle = 0;
