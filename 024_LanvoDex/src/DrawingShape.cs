@@ -149,7 +149,7 @@ internal partial class DrawingShape : RecordBase
         reader.ReadByte();
         short nameLength = BinaryHelper.huh(reader);
         reader.ReadBytes(2);
-        SetName(Encoding.Unicode.GetString(reader.ReadBytes((int)nameLength)));
+        SetName(Encoding.Unicode.GetString(reader.ReadBytes((int)nameLength)).TrimEnd('\0'));
         // The nested header is read only when the stream says one follows, so a record without one
         // keeps a null header and its chain ends when written.
         if (RecordHeader.uwh(reader))
