@@ -134,12 +134,13 @@ internal class ElementBoundsVisitor : ExportState {
         if (TransformMatrix2.NotEquals(cmdGroup.Page, null)) {
             Collect(cmdGroup.Page);
         }
+        bool wasInGroup = inGroup;
         inGroup = true;
         for (int a = 0; a < cmdGroup.Count; a++) {
             group = cmdGroup.GetChild(a);
             group.Accept(this);
         }
-        inGroup = false;
+        inGroup = wasInGroup;
     }
 
     public override void Visit14(TextElement2 cmd) {
