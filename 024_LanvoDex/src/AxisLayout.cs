@@ -87,8 +87,8 @@ internal class AxisLayout : CartesianChartPlane
 
     internal TransformMatrix2 CreateOffsetMatrix(int index, int gapPercent)
     {
-        float x = directionX / (1 + gapPercent / 100) * (gapPercent / 200f) + directionX * index;
-        float y = directionY / (1 + gapPercent / 100) * (gapPercent / 200f) + directionY * index;
+        float x = directionX / (1 + gapPercent / 100f) * (gapPercent / 200f) + directionX * index;
+        float y = directionY / (1 + gapPercent / 100f) * (gapPercent / 200f) + directionY * index;
         TransformMatrix2 matrix = new TransformMatrix2();
         // Y is negated because page y grows downward while directionY grows upward.
         matrix.Translate(x, -y);
@@ -97,8 +97,8 @@ internal class AxisLayout : CartesianChartPlane
 
     internal TransformMatrix2 CreateScaleMatrix(int gapPercent)
     {
-        float x = directionX / (1 + gapPercent / 100);
-        float y = directionY / (1 + gapPercent / 100);
+        float x = directionX / (1 + gapPercent / 100f);
+        float y = directionY / (1 + gapPercent / 100f);
         TransformMatrix2 matrix = new TransformMatrix2();
         matrix.Translate(x, -y);
         return matrix;
@@ -171,10 +171,10 @@ internal class AxisLayout : CartesianChartPlane
             PointF back = DepthStep.TransformPoint(front);
             PointF backEnd = DepthStep.TransformPoint(frontEnd);
 
-            // When the axis crosses at its maximum and the view is turned past 180, the line runs
+            // When the axis crosses at its maximum and the view is turned to 180 or more, the line runs
             // along the back wall and then forward to the far front. Otherwise it runs from the
             // front to the back and then across the back wall.
-            if (axis.CrossesAtMaximum() && GetEndAngle() > 180)
+            if (axis.CrossesAtMaximum() && GetEndAngle() >= 180)
             {
                 DrawPolyline(new PointF[] { back, backEnd, frontEnd }, lines, isMajor);
             }
@@ -438,7 +438,7 @@ internal class AxisLayout : CartesianChartPlane
 
         // Series with an index at or past the series count have no name to draw, so the last
         // boundary is skipped.
-        if (seriesIndex >= ChartGroup.GetSeriesList().Count)
+        if (seriesIndex < 0 || seriesIndex >= ChartGroup.GetSeriesList().Count)
         {
             return;
         }
