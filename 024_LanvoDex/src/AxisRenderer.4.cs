@@ -76,11 +76,11 @@ internal class AxisRenderer : CartesianChartPlot
 
     internal IStrokeStyle GetOffsetPoint(int seriesIndex, int gapDepth)
     {
-        // gapDepth / 100 is integer division, so the divisor is 1 for gapDepth below 100, 2 for
-        // 100 to 199, and so on. With depthStepX = 20 and gapDepth = 150, x = 20 / 2 * 0.75 + 20 *
-        // seriesIndex = 7.5 + 20 * seriesIndex.
-        float x = this.depthStepX / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthStepX * seriesIndex;
-        float y = this.depthStepY / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthStepY * seriesIndex;
+        // gapDepth / 100f keeps the fraction, so the divisor is 1.5 for gapDepth 50 and 2.5 for 150.
+        // With depthStepX = 20 and gapDepth = 150, x = 20 / 2.5 * 0.75 + 20 * seriesIndex = 6 + 20 *
+        // seriesIndex.
+        float x = this.depthStepX / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthStepX * seriesIndex;
+        float y = this.depthStepY / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthStepY * seriesIndex;
         IStrokeStyle result = new IStrokeStyle();
         // Y is negated because depthStepY is measured upward while screen Y grows downward.
         result.Translate(x, -y);
@@ -89,10 +89,9 @@ internal class AxisRenderer : CartesianChartPlot
 
     internal IStrokeStyle GetLabelPoint(int gapDepth)
     {
-        // Same integer division as GetOffsetPoint: for gapDepth 0 to 99 the label shift is one
-        // full depth step, for 100 to 199 it is half a step.
-        float x = this.depthStepX / (1 + gapDepth / 100);
-        float y = this.depthStepY / (1 + gapDepth / 100);
+        // Same divisor as GetOffsetPoint: gapDepth 0 gives one full depth step, 100 gives half a step.
+        float x = this.depthStepX / (1 + gapDepth / 100f);
+        float y = this.depthStepY / (1 + gapDepth / 100f);
         IStrokeStyle result = new IStrokeStyle();
         result.Translate(x, -y);
         return result;
@@ -167,10 +166,10 @@ internal class AxisRenderer : CartesianChartPlot
                 : new System.Drawing.PointF(end.X, location.Y);
             System.Drawing.PointF backStart = DepthOffset().TransformPoint(frontStart);
             System.Drawing.PointF backEnd = DepthOffset().TransformPoint(frontEnd);
-            // When the axis crosses at maximum and the view is turned past 180 degrees, the
+            // When the axis crosses at maximum and the view is turned to 180 degrees or more, the
             // gridline runs along the back wall and returns to the front; otherwise it starts at
             // the front edge and runs across the back.
-            if (axis.CrossesAtMaximum() && EndAngle() > 180)
+            if (axis.CrossesAtMaximum() && EndAngle() >= 180)
             {
                 DrawPolyline(new System.Drawing.PointF[] { backStart, backEnd, frontEnd }, format, isMajor);
             }
