@@ -123,9 +123,9 @@ internal class AxisRenderer : CartesianAxisRenderer
     internal Matrix2 GetOffsetVector(int index, int gapDepth)
     {
         // The gap term places the series inside its depth slot and index adds whole slots.
-        // gapDepth / 100 is integer division, so the divisor stays 1 until gapDepth reaches 100.
-        float offsetX = depthDeltaX / (1 + gapDepth / 100) * (gapDepth / 200f) + depthDeltaX * index;
-        float offsetY = depthDeltaY / (1 + gapDepth / 100) * (gapDepth / 200f) + depthDeltaY * index;
+        // gapDepth / 100f keeps the fraction, so gapDepth 50 gives a divisor of 1.5.
+        float offsetX = depthDeltaX / (1 + gapDepth / 100f) * (gapDepth / 200f) + depthDeltaX * index;
+        float offsetY = depthDeltaY / (1 + gapDepth / 100f) * (gapDepth / 200f) + depthDeltaY * index;
         Matrix2 result = new Matrix2();
         // Y is negated because screen Y grows downward, so a positive depthDeltaY moves shapes up
         // the page.
@@ -135,8 +135,8 @@ internal class AxisRenderer : CartesianAxisRenderer
 
     internal Matrix2 GetOffsetVector(int gapDepth)
     {
-        float offsetX = depthDeltaX / (1 + gapDepth / 100);
-        float offsetY = depthDeltaY / (1 + gapDepth / 100);
+        float offsetX = depthDeltaX / (1 + gapDepth / 100f);
+        float offsetY = depthDeltaY / (1 + gapDepth / 100f);
         Matrix2 result = new Matrix2();
         result.aknx(offsetX, -offsetY);
         return result;
@@ -220,8 +220,8 @@ internal class AxisRenderer : CartesianAxisRenderer
 
             // The point order decides which two faces the gridline runs along: the floor and back
             // plane, or the front and back plane. Which one applies depends on the axis and on the
-            // rotation being past a half turn.
-            if (axis.ugm() && RotationAngle() > 180)
+            // rotation being at or past a half turn.
+            if (axis.ugm() && RotationAngle() >= 180)
             {
                 __n4e07408562bedb8b60ce05c1(new PointF[] { startT, endT, end }, lineStyle, major);
             }
