@@ -69,10 +69,10 @@ internal class AxisRenderer : CartesianPlaneRenderer
 
     internal TransformMatrix CreateTickOffset(int index, int gapPercent)
     {
-        // gapPercent / 100 is integer division. With offsetX = 10 and gapPercent = 150, this gives
-        // 10 / 2 * 0.75 + 10 * index = 3.75 + 10 * index.
-        float x = offsetX / (1 + gapPercent / 100) * (gapPercent / 200f) + offsetX * index;
-        float y = offsetY / (1 + gapPercent / 100) * (gapPercent / 200f) + offsetY * index;
+        // gapPercent / 100f keeps the fraction. With offsetX = 10 and gapPercent = 150, this gives
+        // 10 / 2.5 * 0.75 + 10 * index = 3 + 10 * index.
+        float x = offsetX / (1 + gapPercent / 100f) * (gapPercent / 200f) + offsetX * index;
+        float y = offsetY / (1 + gapPercent / 100f) * (gapPercent / 200f) + offsetY * index;
         TransformMatrix transform = new TransformMatrix();
         transform.ᜀ(x, -y);
         return transform;
@@ -80,10 +80,10 @@ internal class AxisRenderer : CartesianPlaneRenderer
 
     internal TransformMatrix CreateOffset(int gapPercent)
     {
-        // The divisor uses integer division, so gapPercent values from 100 to 199 all halve the
-        // offset.
-        float x = offsetX / (1 + gapPercent / 100);
-        float y = offsetY / (1 + gapPercent / 100);
+        // The divisor is the same as above, so gapPercent 100 halves the offset and 150 divides it by
+        // 2.5.
+        float x = offsetX / (1 + gapPercent / 100f);
+        float y = offsetY / (1 + gapPercent / 100f);
         TransformMatrix transform = new TransformMatrix();
         transform.ᜀ(x, -y);
         return transform;
@@ -156,10 +156,10 @@ internal class AxisRenderer : CartesianPlaneRenderer
                 : new System.Drawing.PointF(end.X, scaled.Y);
             System.Drawing.PointF backStart = DepthTransform.ᜀ(lineStart);
             System.Drawing.PointF backEnd = DepthTransform.ᜀ(lineEnd);
-            // The point order picks which side the L-shaped path takes. When EndAngle is over 180
+            // The point order picks which side the L-shaped path takes. When EndAngle is 180 or more
             // it runs along the back plane and then comes forward to the front end. Otherwise it
             // leaves the front start and runs along the back.
-            if (axis.ᜋ() && EndAngle > 180)
+            if (axis.ᜋ() && EndAngle >= 180)
             {
                 ᜁ(new System.Drawing.PointF[] { backStart, backEnd, lineEnd }, lineStyle, isMajor);
             }
