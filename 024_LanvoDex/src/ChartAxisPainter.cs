@@ -65,10 +65,10 @@ internal partial class ChartAxisPainter : CartesianPlane
 
 	internal NodeLink BuildScaleTransform(int A_0, int A_1)
 	{
-		// Integer division: A_1 / 100 is 0 for 0..99 and 1 for 100..199, so the divisor is 1 or 2.
-		// Example: ugj = 10, A_1 = 150, A_0 = 2 gives 10/2*0.75 + 20 = 23.75.
-		float num = ugj / (float)(1 + A_1 / 100) * ((float)A_1 / 200f) + ugj * (float)A_0;
-		float num2 = ugk / (float)(1 + A_1 / 100) * ((float)A_1 / 200f) + ugk * (float)A_0;
+		// A_1 / 100f keeps the fraction, so A_1 150 gives a divisor of 2.5.
+		// Example: ugj = 10, A_1 = 150, A_0 = 2 gives 10/2.5*0.75 + 20 = 23.
+		float num = ugj / (float)(1 + A_1 / 100f) * ((float)A_1 / 200f) + ugj * (float)A_0;
+		float num2 = ugk / (float)(1 + A_1 / 100f) * ((float)A_1 / 200f) + ugk * (float)A_0;
 		NodeLink transform = new NodeLink();
 		// Screen Y grows downward, so the vertical depth shift is negated to move the point up for
 		// a positive ugk.
@@ -78,10 +78,9 @@ internal partial class ChartAxisPainter : CartesianPlane
 
 	internal NodeLink BuildRotationTransform(int A_0)
 	{
-		// A_0 / 100 is integer division, so the step is the full ugj, ugk below 100 and halved
-		// from 100 up to 199.
-		float num = ugj / (float)(1 + A_0 / 100);
-		float num2 = ugk / (float)(1 + A_0 / 100);
+		// The divisor is 1 + A_0 / 100f, so the step is the full ugj, ugk at 0 and halved at 100.
+		float num = ugj / (float)(1 + A_0 / 100f);
+		float num2 = ugk / (float)(1 + A_0 / 100f);
 		NodeLink transform = new NodeLink();
 		transform.akus(num, 0f - num2);
 		return transform;
@@ -148,9 +147,9 @@ internal partial class ChartAxisPainter : CartesianPlane
 			PointF pointF3 = (A_3 ? new PointF(pointF.X, A_2.Y) : new PointF(A_2.X, pointF.Y));
 			PointF pointF4 = GetDepthOffset().akus(pointF2);
 			PointF pointF5 = GetDepthOffset().akus(pointF3);
-			// Past 180 degrees the front edge is drawn after the back segment, so the gridline
+			// From 180 degrees on the front edge is drawn after the back segment, so the gridline
 			// follows the visible wall.
-			if (A_0.uky() && GetEndAngle() > 180)
+			if (A_0.uky() && GetEndAngle() >= 180)
 			{
 				__n4e07408562bedb8b60ce05c1(new PointF[3] { pointF4, pointF5, pointF3 }, axisLine, A_4);
 			}
