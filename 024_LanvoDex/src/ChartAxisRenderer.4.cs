@@ -95,11 +95,10 @@ internal partial class ChartAxisRenderer : ChartPlaneRenderer
 
     internal TransformMatrix CreateOffsetMatrix(int index, int gapPercent)
     {
-        // gapPercent / 100 is integer division, so the divisor steps by whole units: 0 to 99 gives
-        // 1, 150 gives 2. The second factor is float: a gap of 150 with udh 10 gives 10 / 2 * 0.75
-        // + 10 * index, so 3.75 + 10 * index.
-        float offsetX = udh / (1 + gapPercent / 100) * (gapPercent / 200f) + udh * index;
-        float offsetY = udi / (1 + gapPercent / 100) * (gapPercent / 200f) + udi * index;
+        // gapPercent / 100f keeps the fraction: 0 gives a divisor of 1, 150 gives 2.5. A gap of 150
+        // with udh 10 gives 10 / 2.5 * 0.75 + 10 * index, so 3 + 10 * index.
+        float offsetX = udh / (1 + gapPercent / 100f) * (gapPercent / 200f) + udh * index;
+        float offsetY = udi / (1 + gapPercent / 100f) * (gapPercent / 200f) + udi * index;
         TransformMatrix matrix = new TransformMatrix();
         // The Y offset is negated because screen Y grows downward while a positive udi moves the
         // depth upward.
@@ -109,10 +108,10 @@ internal partial class ChartAxisRenderer : ChartPlaneRenderer
 
     internal TransformMatrix CreateScaleMatrix(int gapPercent)
     {
-        // The divisor uses the same integer division as CreateOffsetMatrix, so both matrices agree
-        // for a given gapPercent.
-        float offsetX = udh / (1 + gapPercent / 100);
-        float offsetY = udi / (1 + gapPercent / 100);
+        // The divisor is the same as in CreateOffsetMatrix, so both matrices agree for a given
+        // gapPercent.
+        float offsetX = udh / (1 + gapPercent / 100f);
+        float offsetY = udi / (1 + gapPercent / 100f);
         TransformMatrix matrix = new TransformMatrix();
         matrix.akpo(offsetX, -offsetY);
         return matrix;
@@ -215,10 +214,10 @@ internal partial class ChartAxisRenderer : ChartPlaneRenderer
             }
             PointF backStart = DepthTransform.akpo(frontStart);
             PointF backEnd = DepthTransform.akpo(frontEnd);
-            // For a vertical axis seen from past 180 degrees, the gridline runs along the back
+            // For a vertical axis seen from 180 degrees or more, the gridline runs along the back
             // plane and then to the front end. Otherwise it runs from the front start along the
             // back plane.
-            if (axis.IsVertical && GetEndAngle > 180)
+            if (axis.IsVertical && GetEndAngle >= 180)
             {
                 __n4e07408562bedb8b60ce05c1(new PointF[] { backStart, backEnd, frontEnd }, line, isMajor);
             }
