@@ -91,11 +91,10 @@ internal partial class ChartAxisRenderer : CartesianAxisRenderer
     }
     internal LineStyle CreateOffsetVector(int index, int gapDepth)
     {
-        // Integer division: gapDepth / 100 truncates before the cast, so the divisor steps 1, 2, 3
-        // as gapDepth crosses 100 and 200. With lbk = 10, gapDepth = 150, index = 2: 10 / 2 * 0.75
-        // + 20 = 23.75.
-        float x = this.lbk / (float)(1 + gapDepth / 100) * ((float)gapDepth / 200f) + this.lbk * (float)index;
-        float y = this.lbl / (float)(1 + gapDepth / 100) * ((float)gapDepth / 200f) + this.lbl * (float)index;
+        // gapDepth / 100f keeps the fraction, so gapDepth 150 gives a divisor of 2.5. With lbk = 10,
+        // gapDepth = 150, index = 2: 10 / 2.5 * 0.75 + 20 = 23.
+        float x = this.lbk / (float)(1 + gapDepth / 100f) * ((float)gapDepth / 200f) + this.lbk * (float)index;
+        float y = this.lbl / (float)(1 + gapDepth / 100f) * ((float)gapDepth / 200f) + this.lbl * (float)index;
         LineStyle offset = new LineStyle();
         // Y is negated because depth runs up the page while screen Y grows downward.
         offset.ᜀ(x, -y);
@@ -103,10 +102,9 @@ internal partial class ChartAxisRenderer : CartesianAxisRenderer
     }
     internal LineStyle CreateScaledVector(int gapDepth)
     {
-        // Same truncating divisor as CreateOffsetVector. gapDepth 0 to 99 keeps the full step, and
-        // 100 to 199 halves it.
-        float x = this.lbk / (float)(1 + gapDepth / 100);
-        float y = this.lbl / (float)(1 + gapDepth / 100);
+        // Same divisor as CreateOffsetVector. gapDepth 0 keeps the full step, and 100 halves it.
+        float x = this.lbk / (float)(1 + gapDepth / 100f);
+        float y = this.lbl / (float)(1 + gapDepth / 100f);
         LineStyle scaled = new LineStyle();
         scaled.ᜀ(x, -y);
         return scaled;
@@ -216,7 +214,7 @@ internal partial class ChartAxisRenderer : CartesianAxisRenderer
             PointF backEnd = this.DepthVector().ᜀ(lineEnd);
             // For a reversed axis seen from the other side, the gridline runs along the back plane
             // and then down the front end, instead of starting at the front.
-            if (axis.ᜋ() && this.LabelAngle() > 180)
+            if (axis.ᜋ() && this.LabelAngle() >= 180)
             {
                 this.ᜁ(new PointF[]
                 {
