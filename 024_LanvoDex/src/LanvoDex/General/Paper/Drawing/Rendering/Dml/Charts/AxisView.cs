@@ -98,19 +98,18 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
 		}
 		internal PointOffset OffsetPoint(int index, int gapPercent)
 		{
-			// gapPercent / 100 is integer division, so the divisor only steps at whole hundreds.
-			// With deltaX 10, gapPercent 150 and index 2, the divisor is 2 and the result is 10 /
-			// 2 * 0.75 + 20 = 23.75.
-			float d_ = this.deltaX / (float)(1 + gapPercent / 100) * ((float)gapPercent / 200f) + this.deltaX * (float)index;
-			float d_2 = this.deltaY / (float)(1 + gapPercent / 100) * ((float)gapPercent / 200f) + this.deltaY * (float)index;
+			// gapPercent / 100f keeps the fraction. With deltaX 10, gapPercent 150 and index 2, the
+			// divisor is 2.5 and the result is 10 / 2.5 * 0.75 + 20 = 23.
+			float d_ = this.deltaX / (float)(1 + gapPercent / 100f) * ((float)gapPercent / 200f) + this.deltaX * (float)index;
+			float d_2 = this.deltaY / (float)(1 + gapPercent / 100f) * ((float)gapPercent / 200f) + this.deltaY * (float)index;
 			PointOffset pointOffset = new PointOffset();
 			pointOffset.Set(d_, -d_2);
 			return pointOffset;
 		}
 		internal PointOffset ScaledVector(int gapPercent)
 		{
-			float num = this.deltaX / (float)(1 + gapPercent / 100);
-			float num2 = this.deltaY / (float)(1 + gapPercent / 100);
+			float num = this.deltaX / (float)(1 + gapPercent / 100f);
+			float num2 = this.deltaY / (float)(1 + gapPercent / 100f);
 			PointOffset pointOffset = new PointOffset();
 			pointOffset.Set(num, -num2);
 			return pointOffset;
@@ -204,10 +203,10 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
 				}
 				PointF pointF3 = this.GetDepthOffset().Apply(pointF);
 				PointF pointF4 = this.GetDepthOffset().Apply(pointF2);
-				// When GetSeriesCount is above 180 the line runs back along the far plane and
+				// When GetSeriesCount is 180 or more the line runs back along the far plane and
 				// returns to the front end. Otherwise it runs from the front point to the back and
-				// across it. A value of exactly 180 takes the second branch.
-				if (axis.IsPerpendicular() && this.GetSeriesCount() > 180)
+				// across it. A value of exactly 180 takes the first branch.
+				if (axis.IsPerpendicular() && this.GetSeriesCount() >= 180)
 				{
 					this.DrawPolyline(new PointF[]
 					{
@@ -475,7 +474,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
 				return;
 			}
 			// This skips the extra boundary step, where the index reaches the series count.
-			if (index >= this.chartGroup.GetSeries().Count)
+			if (index < 0 || index >= this.chartGroup.GetSeries().Count)
 			{
 				return;
 			}
