@@ -73,8 +73,8 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
 
         internal IMatrixReference ComputeOffsetScaled(int index, int gapPercent)
         {
-            float x = directionX / (1 + gapPercent / 100) * (gapPercent / 200f) + directionX * index;
-            float y = directionY / (1 + gapPercent / 100) * (gapPercent / 200f) + directionY * index;
+            float x = directionX / (1 + gapPercent / 100f) * (gapPercent / 200f) + directionX * index;
+            float y = directionY / (1 + gapPercent / 100f) * (gapPercent / 200f) + directionY * index;
             IMatrixReference transformMatrix = new IMatrixReference();
             transformMatrix.Translate(x, -y);
             return transformMatrix;
@@ -82,8 +82,8 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
 
         internal IMatrixReference ComputeOffset(int gapPercent)
         {
-            float x = directionX / (1 + gapPercent / 100);
-            float y = directionY / (1 + gapPercent / 100);
+            float x = directionX / (1 + gapPercent / 100f);
+            float y = directionY / (1 + gapPercent / 100f);
             IMatrixReference transformMatrix = new IMatrixReference();
             transformMatrix.Translate(x, -y);
             return transformMatrix;
@@ -157,9 +157,9 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
                 PointF end = vertical ? new PointF(point.X, point2.Y) : new PointF(point2.X, point.Y);
                 PointF backStart = DepthTransform.Transform(start);
                 PointF backEnd = DepthTransform.Transform(end);
-                // When the view is rotated past 180 degrees, the opposite axis shows its gridline
+                // When the view is rotated to 180 degrees or more, the opposite axis shows its gridline
                 // on the back edge instead of the front-to-back edge.
-                if (axis.IsOpposite() && GetSize() > 180)
+                if (axis.IsOpposite() && GetSize() >= 180)
                 {
                     DrawGridPolygon(new PointF[] { backStart, backEnd, end }, lineFormat, major);
                 }
