@@ -64,10 +64,9 @@ internal partial class SeriesLabel : CartesianPlaneRenderer
 
 	internal IPaintStyle GetSeriesOffset(int index, int gapDepth)
 	{
-		// gapDepth / 100 is integer division, so the divisor steps only at whole hundreds:
-		// gapDepth 150 gives depthX / 2 * 0.75, the same divisor as gapDepth 100.
-		float offsetX = this.depthX / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthX * index;
-		float offsetY = this.depthY / (1 + gapDepth / 100) * (gapDepth / 200f) + this.depthY * index;
+		// gapDepth / 100f keeps the fraction: gapDepth 150 gives depthX / 2.5 * 0.75.
+		float offsetX = this.depthX / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthX * index;
+		float offsetY = this.depthY / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.depthY * index;
 		IPaintStyle transform = new IPaintStyle();
 		transform.Translate(offsetX, -offsetY);
 		return transform;
@@ -75,10 +74,9 @@ internal partial class SeriesLabel : CartesianPlaneRenderer
 
 	internal IPaintStyle GetDepthOffset(int gapDepth)
 	{
-		// Integer division again: any gapDepth below 100 leaves the full depthX and depthY, and
-		// 100 to 199 halves them.
-		float offsetX = this.depthX / (1 + gapDepth / 100);
-		float offsetY = this.depthY / (1 + gapDepth / 100);
+		// Same divisor again: gapDepth 0 leaves the full depthX and depthY, and 100 halves them.
+		float offsetX = this.depthX / (1 + gapDepth / 100f);
+		float offsetY = this.depthY / (1 + gapDepth / 100f);
 		IPaintStyle transform = new IPaintStyle();
 		transform.Translate(offsetX, -offsetY);
 		return transform;
@@ -148,9 +146,9 @@ internal partial class SeriesLabel : CartesianPlaneRenderer
 			PointF lineEnd = vertical ? new PointF(point.X, end.Y) : new PointF(end.X, point.Y);
 			PointF backStart = this.GetDepthTransform().TransformPoint(lineStart);
 			PointF backEnd = this.GetDepthTransform().TransformPoint(lineEnd);
-			// On a value axis rotated past 180 degrees the gridline runs along the back wall and
+			// On a value axis rotated to 180 degrees or more the gridline runs along the back wall and
 			// then forward on the other side, so the polyline is reversed.
-			if (axis.IsValueAxis() && this.GetRotationY() > 180)
+			if (axis.IsValueAxis() && this.GetRotationY() >= 180)
 			{
 				this.DrawPolyline(new PointF[] { backStart, backEnd, lineEnd }, lineFormat, major);
 			}
@@ -377,7 +375,7 @@ internal partial class SeriesLabel : CartesianPlaneRenderer
 			return;
 		}
 		// Guards the extra iteration on the back edge, where i equals the item count.
-		if (index >= this.plot.GetItems().Count)
+		if (index < 0 || index >= this.plot.GetItems().Count)
 		{
 			return;
 		}
