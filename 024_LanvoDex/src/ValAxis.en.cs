@@ -69,10 +69,10 @@ internal partial class AxisRenderer : PlaneRenderer
 
 	internal LineStyle CreateOffset(int index, int gapDepth)
 	{
-		// Whole-number division truncates gapDepth / 100, so gapDepth 150 gives a divisor of 2.
-		// With offsetX 10 and index 1 this gives 10 / 2 * 0.75 + 10 = 13.75.
-		float x = offsetX / (1 + gapDepth / 100) * (gapDepth / 200f) + offsetX * index;
-		float y = offsetY / (1 + gapDepth / 100) * (gapDepth / 200f) + offsetY * index;
+		// gapDepth / 100f keeps the fraction, so gapDepth 150 gives a divisor of 2.5.
+		// With offsetX 10 and index 1 this gives 10 / 2.5 * 0.75 + 10 = 13.
+		float x = offsetX / (1 + gapDepth / 100f) * (gapDepth / 200f) + offsetX * index;
+		float y = offsetY / (1 + gapDepth / 100f) * (gapDepth / 200f) + offsetY * index;
 		LineStyle transform = new LineStyle();
 		// Y is negated because page coordinates grow downward, while a positive offsetY pushes the
 		// series up.
@@ -82,8 +82,8 @@ internal partial class AxisRenderer : PlaneRenderer
 
 	internal LineStyle CreateOffset(int gapDepth)
 	{
-		float x = offsetX / (1 + gapDepth / 100);
-		float y = offsetY / (1 + gapDepth / 100);
+		float x = offsetX / (1 + gapDepth / 100f);
+		float y = offsetY / (1 + gapDepth / 100f);
 		LineStyle transform = new LineStyle();
 		transform.Translate(x, -y);
 		return transform;
@@ -156,10 +156,10 @@ internal partial class AxisRenderer : PlaneRenderer
 			PointF backFront = GetOffsetTransform().TransformPoint(front);
 			PointF backEdge = GetOffsetTransform().TransformPoint(edge);
 
-			// For a reversed axis viewed past 180 degrees, the line runs along the back and then
+			// For a reversed axis viewed at 180 degrees or more, the line runs along the back and then
 			// returns to the front edge. Otherwise it runs from the front edge back and along the
 			// back.
-			if (axis.IsReversed() && GetAngleDegrees() > 180)
+			if (axis.IsReversed() && GetAngleDegrees() >= 180)
 			{
 				DrawPolyline(new PointF[] { backFront, backEdge, edge }, line, major);
 			}
