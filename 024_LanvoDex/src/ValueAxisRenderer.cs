@@ -88,11 +88,10 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
 
     internal Fill ComputeOffset(int index, int gapWidth)
     {
-        // gapWidth / 100 is integer division, so the divisor steps only at whole hundreds:
-        // gapWidth 150 gives 1 + 1 = 2, and the second factor gives 0.75, so the lead-in is kzp /
-        // 2 * 0.75.
-        float x = kzp / (1 + gapWidth / 100) * (gapWidth / 200f) + kzp * index;
-        float y = kzq / (1 + gapWidth / 100) * (gapWidth / 200f) + kzq * index;
+        // gapWidth / 100f keeps the fraction: gapWidth 150 gives 1 + 1.5 = 2.5, and the second factor
+        // gives 0.75, so the lead-in is kzp / 2.5 * 0.75.
+        float x = kzp / (1 + gapWidth / 100f) * (gapWidth / 200f) + kzp * index;
+        float y = kzq / (1 + gapWidth / 100f) * (gapWidth / 200f) + kzq * index;
         Fill offset = new Fill();
         // Y is negated because screen Y grows downward while the depth offset kzq is measured
         // upward.
@@ -102,10 +101,10 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
 
     internal Fill ComputeUnitOffset(int gapWidth)
     {
-        // Same integer division as ComputeOffset: any gapWidth from 0 to 99 leaves the
-        // per-category step at the full kzp and kzq.
-        float x = kzp / (1 + gapWidth / 100);
-        float y = kzq / (1 + gapWidth / 100);
+        // Same divisor as ComputeOffset: only gapWidth 0 leaves the per-category step at the full kzp
+        // and kzq.
+        float x = kzp / (1 + gapWidth / 100f);
+        float y = kzq / (1 + gapWidth / 100f);
         Fill offset = new Fill();
         offset.ᜀ(x, -y);
         return offset;
@@ -204,9 +203,9 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
             PointF backStart = GetDepthOffset().ᜀ(frontStart);
             PointF backEnd = GetDepthOffset().ᜀ(frontEnd);
 
-            // Past 180 degrees the grid line turns at the front corner instead of the back one, so
+            // From 180 degrees on the grid line turns at the front corner instead of the back one, so
             // it follows the visible wall.
-            if (axis.ᜋ() && GetRotationAngle() > 180)
+            if (axis.ᜋ() && GetRotationAngle() >= 180)
                 ᜁ(new PointF[] { backStart, backEnd, frontEnd }, gridLine, isMajor);
             else
                 ᜁ(new PointF[] { frontStart, backStart, backEnd }, gridLine, isMajor);
@@ -521,7 +520,7 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
         if (!ShowsSeriesLabels())
             return;
         // With reversed order the index can pass the list end; such labels are skipped.
-        if (index >= AxisDefinition.ᜏ().Count)
+        if (index < 0 || index >= AxisDefinition.ᜏ().Count)
             return;
 
         sprộ te = CreateLabelText((LabelEntry)AxisDefinition.ᜏ()[index]);
