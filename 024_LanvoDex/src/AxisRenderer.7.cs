@@ -309,7 +309,7 @@ internal class AxisRenderer : ChartPlaneRenderer
         {
             if (axis.IsPrimarySide())
             {
-                x += HorizontalCenterOffset - label.Bounds().Width - shift;
+                x += HorizontalCenterOffset - label.Bounds().Width + shift;
             }
             else
             {
@@ -646,7 +646,7 @@ internal class AxisRenderer : ChartPlaneRenderer
             }
         }
 
-        LabelItem label = segment.CreateLabel(ValueLabelWrapWidth, xAxis.TextStyle(), xAxis.LineFormat(), context);
+        LabelItem label = segment.CreateLabel(labelWrapWidth, xAxis.TextStyle(), xAxis.LineFormat(), context);
         return label.Bounds().Size;
     }
 
