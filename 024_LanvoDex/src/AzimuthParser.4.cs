@@ -110,6 +110,10 @@ internal class AzimuthParser : Property<PropertyValue>
 
         if (behind)
         {
+            if (average == null)
+            {
+                average = new Angle(0f, CssUnitType.Deg);
+            }
             if (average.GetValue() <= 180f)
             {
                 average = new Angle(180f - average.GetValue(), CssUnitType.Deg);
