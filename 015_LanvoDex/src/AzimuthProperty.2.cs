@@ -76,6 +76,8 @@ return AzimuthValue.nol();
 }
 if(behind)
 {
+if(angle == null)
+angle=new CssLength2(0f,LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
 if(angle.NumericValue()<=180f)
 angle=new CssLength2(180f-angle.NumericValue(),LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
 else if(angle.NumericValue()>180f)
