@@ -71,6 +71,7 @@ internal class AzimuthProperty : CssPropertyValue<AzimuthValue>
 
         if (behind)
         {
+            if (angle == null) angle = new CssLength(0, CssUnitType.Deg);
             if (angle.Value <= 180) angle = new CssLength(180 - angle.Value, CssUnitType.Deg);
             else if (angle.Value > 180) angle = new CssLength(540 - angle.Value, CssUnitType.Deg);
         }
