@@ -72,6 +72,9 @@ internal class AzimuthProperty : PropertyBase<AzimuthValue> {
         }
 
         if (behind) {
+            if (angle == null) {
+                angle = new CssLength(0f, LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
+            }
             if (angle.GetValue() <= 180f) {
                 angle = new CssLength(180f - angle.GetValue(), LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
             } else if (angle.GetValue() > 180f) {
