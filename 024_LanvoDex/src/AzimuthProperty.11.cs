@@ -103,6 +103,8 @@ internal class AzimuthProperty : PropertyBase<AzimuthValue>
 		// If specified use behind direction.
 		if (behind)
 		{
+			if (angle == null)
+				angle = new CssLength(0, LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
 			if (angle.ixq() <= 180)
 				angle = new CssLength(180 - angle.ixq(), LanvoDex.General.Paper.Css.Model.CssUnitType.Deg);
 			else
