@@ -97,6 +97,10 @@ class AzimuthProperty
 
         if (behind)
         {
+            if (degree == null)
+            {
+                degree = new CssLength(0f, CssUnitType.Deg);
+            }
             if (degree.iuw() <= 180f)
             {
                 degree = new CssLength(180f - degree.iuw(), CssUnitType.Deg);
