@@ -87,6 +87,10 @@ internal class AzimuthProperty : CssPropertyBase<AzimuthValue>
 		}
 		if (behind)
 		{
+			if (value == null)
+			{
+				value = new CssLength(0f, CssUnitType.Deg);
+			}
 			if (value.GetValue() <= 180f)
 			{
 				value = new CssLength(180f - value.GetValue(), CssUnitType.Deg);
