@@ -92,6 +92,10 @@ internal class AzimuthProperty : PropertyBase<AzimuthValue>
 		}
 		if (behind)
 		{
+			if (angle == null)
+			{
+				angle = new CssLength(0f, CssUnitType.Deg);
+			}
 			if (angle.GetValue() <= 180f)
 			{
 				angle = new CssLength(180f - angle.GetValue(), CssUnitType.Deg);
