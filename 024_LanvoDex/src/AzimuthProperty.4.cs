@@ -112,6 +112,10 @@ internal class AzimuthProperty : CssPropertyBase<AzimuthValue>
 
         if (posBehind)
         {
+            if (angle == null)
+            {
+                angle = new CssLength3(0, CssUnitType.Deg);
+            }
             if (angle.kdt() <= 180)
             {
                 angle = new CssLength3(180 - angle.kdt(), CssUnitType.Deg);
