@@ -89,6 +89,8 @@ internal class AzimuthProperty : CssPropertyBase<AzimuthValue>
 
 		if (behind)
 		{
+			if (angle == null)
+				angle = new CssLength(0, CssUnitType.Deg);
 			if (angle.jft() > 180)
 				angle = new CssLength(540 - angle.jft(), CssUnitType.Deg);
 			else
