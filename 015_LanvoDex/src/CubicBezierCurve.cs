@@ -311,8 +311,8 @@ internal class CubicBezierCurve : ArrayConverter
         half.ControlPoint2.Y = num9 - num11;
         half.EndPoint.X = num8;
         half.EndPoint.Y = num9;
-        Math.Sqrt((double)(num10 * num10 + num11 * num11));
-        float num12 = 0f;
+        float num13 = (float)Math.Sqrt((double)(num10 * num10 + num11 * num11));
+        float num12 = half.EstimateLength(firstLeg * 0.5f, num13, tolerance);
         half.StartPoint.X = num8;
         half.StartPoint.Y = num9;
         half.ControlPoint1.X = num8 + num10;
@@ -321,6 +321,6 @@ internal class CubicBezierCurve : ArrayConverter
         half.ControlPoint2.Y = (this.EndPoint.Y + this.ControlPoint2.Y) * 0.5f;
         half.EndPoint.X = this.EndPoint.X;
         half.EndPoint.Y = this.EndPoint.Y;
-        return num12;
+        return num12 + half.EstimateLength(num13, lastLeg * 0.5f, tolerance);
     }
 }
