@@ -80,6 +80,10 @@ internal class BackgroundProperty4 : MultiValueProperty {
                         }
                     } else
                         result.Add(new BackgroundPositionProperty(this.Reader(), new Token[] { token }));
+                    if (ImportantChecker.IsImportant(values, index + 1)) {
+                        result.GetProperty(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetInherited(true);
+                        ++index;
+                    }
                     break;
                 // A url or none sets the image part.
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Url:
