@@ -93,6 +93,11 @@ internal class BackgroundProperty:ShorthandProperty
                             break;
                         }
                     }
+                    if(TokenLookahead.IsImportant(terms,(i+1)))
+                    {
+                        pValue.Get(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetImportant(true);
+                        i++;
+                    }
                     break;
                 }
                 case TokenType.Url:
