@@ -104,6 +104,11 @@ internal class BackgroundProperty : MultiValueProperty
                         // The last token on its own yields a one-part position.
                         retVal.Add(new PositionValue(this.ExpressionToken, new[] { currentValue }));
                     }
+                    if (ValueHelper.IsCommaOrSpaceAfter(values, index + 1))
+                    {
+                        retVal.Find(PropertyType.BackgroundPosition).SetImportant(true);
+                        index = index + 1;
+                    }
                     index = index + 1;
                     break;
                 case TokenType.Url:
