@@ -102,6 +102,11 @@ internal class BackgroundProperty : CssListPropertyBase
                     {
                         declarations.Add(new BackgroundPositionSingleProperty(Term, new CssTerm[] { term }));
                     }
+                    if (TermHelper.IsImportant(listTerms, index + 1))
+                    {
+                        declarations.GetProperty(PropertyType.BackgroundPosition).SetImportant(true);
+                        index++;
+                    }
                     break;
                 default:
                     // Any token not recognised by one of the cases aborts the whole shorthand.
