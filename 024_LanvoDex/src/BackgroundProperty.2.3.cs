@@ -117,6 +117,11 @@ internal class BackgroundProperty : ShorthandProperty
                             // alone.
                             items.Add(new PositionComponent(GetToken(), new CssTerm[] { term }));
                         }
+                        if (TermLookahead.IsMarkerAt(terms, index + 1))
+                        {
+                            items.Find(PropertyType.BackgroundPosition).SetMarked(true);
+                            index++;
+                        }
                         break;
                     }
                 case TokenType.KeywordRepeat:
