@@ -86,6 +86,10 @@ internal class BackgroundProperty : CssPropertyBase {
                 } else {
                     terms.Add(new PositionTerm(isz(), new ComponentValue[] { current }));
                 }
+                if (TokenLookahead.ris(values, index + 1)) {
+                    terms.__n4e07408562bedb8b60ce05c1(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).__n6b86b273ff34fce19d6b804e(true);
+                    index++;
+                }
                 break;
             case LanvoDex.General.Paper.Css.Parser.TokenType.Url:
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
