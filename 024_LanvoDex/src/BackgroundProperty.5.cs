@@ -78,6 +78,11 @@ internal class BackgroundProperty : CssMultiPartProperty
 				{
 					declarations.Add(new CssBackgroundPart(izh(), new CssTerm[] { term }));
 				}
+				if (CssTermSequence.sde(terms, index + 1))
+				{
+					declarations.__n4e07408562bedb8b60ce05c1(PropertyType.BackgroundPosition).__n6b86b273ff34fce19d6b804e(true);
+					index++;
+				}
 				break;
 				case TokenType.Ident:
 				case TokenType.Hexcolor:
