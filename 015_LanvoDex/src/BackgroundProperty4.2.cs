@@ -73,9 +73,12 @@ internal class BackgroundProperty4 : CompositeProperty
                     }
                     else
                     {
-                        // Position declarations never check for a following important marker,
-                        // unlike the other branches.
                         setter.Add(new BackgroundPositionProperty(GetOwner(), new[] {color}));
+                    }
+                    if (TokenLookup.IsImportant(tokens, i + 1))
+                    {
+                        setter[PropertyType.BackgroundPosition].SetImportant(true);
+                        i++;
                     }
                     break;
                 case TokenType.KeywordRepeat:
