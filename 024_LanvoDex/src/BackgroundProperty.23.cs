@@ -88,6 +88,11 @@ internal class BackgroundProperty
                         }
                     }
 
+                    if (ValueSequence.qvy(values, index + 1))
+                    {
+                        result.__n4e07408562bedb8b60ce05c1(PropertyType.BackgroundPosition).__n6b86b273ff34fce19d6b804e(true);
+                        index++;
+                    }
                     break;
 
                 case TokenType.Url:
