@@ -90,6 +90,11 @@ internal class BackgroundProperty : ListParserBase
 						items.Add(new BackgroundPositionFactory(GetPropertyToken(), new CssTokenStream[] { token }));
 					}
 				}
+				if (TokenListHelper.IsImportant(tokens, i + 1))
+				{
+					items.GetItem(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetImportant(true);
+					i++;
+				}
 				break;
 			}
 		}
