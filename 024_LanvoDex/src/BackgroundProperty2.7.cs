@@ -99,6 +99,11 @@ internal class BackgroundProperty2 : ListProperty
                             result.Add(new ValueComponent(ine(), new ComponentValue[] { token }));
                             break;
                     }
+                    if (TokenLookahead.rav(values, index + 1))
+                    {
+                        result.__n4e07408562bedb8b60ce05c1(PropertyType.BackgroundPosition).__n6b86b273ff34fce19d6b804e(true);
+                        index++;
+                    }
                     break;
                 case TokenType.KeywordRepeat:
                 case TokenType.KeywordRepeatX:
