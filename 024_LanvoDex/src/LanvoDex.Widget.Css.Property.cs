@@ -395,6 +395,11 @@ internal class BackgroundProperty : CssShorthandBase
                             layers.Add(new BackgroundPositionValue(GetTerm(), new CssTerm[] { current }));
                             break;
                     }
+                    if (TokenHelper.IsImportant(terms, i + 1))
+                    {
+                        layers.Get(PropertyType.BackgroundPosition).SetImportant(true);
+                        i++;
+                    }
                     break;
 
                 case TokenType.Url:
