@@ -437,6 +437,11 @@ internal class BackgroundProperty2 : MultiValueProperty
 					A_1.Add(new spr2065(imv(), new CssTerm[] { val }));
 					break;
 				}
+				if (spr1482.qvs(A_0, num3 + 1))
+				{
+					A_1.__n5feceb66ffc86f38d952786c(PropertyType.BackgroundPosition).__n5feceb66ffc86f38d952786c(true);
+					num3++;
+				}
 				break;
 			case TokenType.Url:
 			case TokenType.KeywordNone:
