@@ -497,6 +497,11 @@ internal class BackgroundProperty : ListPropertyBase {
                             }));
                         }
                     }
+                    if (ImportantCheck.IsImportantAt(tokens, i + 1))
+                    {
+                        declarations.Find(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetImportant(true);
+                        i++;
+                    }
                     break;
             }
         }
