@@ -95,12 +95,18 @@ internal class BackgroundProperty : ShorthandProperty
                         case TokenType.KeywordBottom:
                             result.Add(new BackgroundPositionProperty(NameToken(), new TokenReader[] { token, next }));
                             index++;
-                            continue;
+                            break;
                         // Otherwise the next token is left for the following loop pass.
                         default:
                             result.Add(new BackgroundPositionProperty(NameToken(), new TokenReader[] { token }));
-                            continue;
+                            break;
                     }
+                    if (TokenLookahead.Matches(tokens, index + 1))
+                    {
+                        result.GetProperty(PropertyType.BackgroundPosition).SetFlag(true);
+                        index++;
+                    }
+                    continue;
                 case TokenType.Url:
                 case TokenType.KeywordNone:
                     result.Add(new BackgroundImageProperty(NameToken(), new TokenReader[] { token }));
