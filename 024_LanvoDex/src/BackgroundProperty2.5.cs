@@ -87,13 +87,19 @@ internal class BackgroundProperty2 : PropertyListBuilder
                         case TokenType.KeywordBottom:
                             components.Add(new BackgroundPositionProperty(GetNameTerm(), new CssTerm[] { term, nextTerm }));
                             index++;
-                            continue;
+                            break;
                         // The following term is not a position, so it is left for the next loop
                         // step.
                         default:
                             components.Add(new BackgroundPositionProperty(GetNameTerm(), new CssTerm[] { term }));
-                            continue;
+                            break;
                     }
+                    if (TermListHelper.IsImportantAt(terms, index + 1))
+                    {
+                        components.GetByType(PropertyType.BackgroundPosition).SetImportant(true);
+                        index++;
+                    }
+                    continue;
                 // none is routed to the image longhand, not the repeat or attachment ones.
                 case TokenType.Url:
                 case TokenType.KeywordNone:
