@@ -108,6 +108,10 @@ internal class BackgroundProperty: ShorthandProperty {
 							term, term2
 						}));
 						i++;
+						if (CssTokenHelper.sxl(values, i + 1)) {
+							declarations.__n4e07408562bedb8b60ce05c1(PropertyType.BackgroundPosition).jtm(true);
+							i++;
+						}
 						continue;
 					}
 				}
@@ -116,6 +120,10 @@ internal class BackgroundProperty: ShorthandProperty {
 				declarations.Add(new CssBackgroundPosition(this.jtl(), new CssToken2[] {
 					term
 				}));
+				if (CssTokenHelper.sxl(values, i + 1)) {
+					declarations.__n4e07408562bedb8b60ce05c1(PropertyType.BackgroundPosition).jtm(true);
+					i++;
+				}
 				continue;
 			default:
 				// Any token type outside the listed groups fails the whole shorthand.
