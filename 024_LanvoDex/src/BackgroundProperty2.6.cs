@@ -80,6 +80,11 @@ internal class BackgroundProperty2 : CssPropertyParser
                             values.Add(new ColorPart(ium(), new ComponentValue[] { token }));
                             break;
                     }
+                    if (TokenHelper.rtm(exprs, i + 1))
+                    {
+                        values.__n4e07408562bedb8b60ce05c1(PropertyType.BackgroundPosition).__n6b86b273ff34fce19d6b804e(true);
+                        i++;
+                    }
                     break;
 
                 // Each remaining branch uses continue rather than break, so the outer switch is
