@@ -63,6 +63,11 @@ internal class BackgroundProperty2 : ShorthandPropertyBase
 						declarations.Add(new spr2064(ilz(), new ComponentValue2[] { token }));
 					}
 				}
+				if (spr1479.qvb(tokens, index + 1))
+				{
+					declarations.__n5feceb66ffc86f38d952786c(PropertyType.BackgroundPosition).__n5feceb66ffc86f38d952786c(true);
+					index++;
+				}
 			}
 			else
 			{
