@@ -78,12 +78,21 @@ internal class BackgroundProperty3 : ShorthandProperty
                     {
                         values.Add(new PositionItem(GetNameToken(), new CssToken[] { token, token2 }));
                         i++;
+                        if (TokenHelper.IsSeparator(tokens, i + 1))
+                        {
+                            values.GetItem(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetSpecified(true);
+                            i++;
+                        }
                         continue;
                     }
                 }
 
-                // Position items never mark a property as specified here.
                 values.Add(new PositionItem(GetNameToken(), new CssToken[] { token }));
+                if (TokenHelper.IsSeparator(tokens, i + 1))
+                {
+                    values.GetItem(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetSpecified(true);
+                    i++;
+                }
             }
             else
             {
@@ -92,7 +101,7 @@ internal class BackgroundProperty3 : ShorthandProperty
         }
 
         // Throws when no item was marked specified, which happens when no separator follows a
-        // color, image, repeat or attachment token.
+        // color, image, repeat, attachment or position token.
         if (values.SpecifiedCount() == 0)
         {
             throw new CssParseException(GetNameToken());
