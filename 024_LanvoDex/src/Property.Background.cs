@@ -129,16 +129,23 @@ internal class BackgroundParser : CssShorthandProperty
                             case TokenType.Number:
                             case TokenType.ValuePercent:
                                 components.Add(new BackgroundPositionProperty(GetPropertyToken(), new[] { currentTokenValue, nextTokenValue }));
-                                // Skipping the consumed second value means "10px 20px !important"
-                                // leaves the Important token for the next iteration, where it
-                                // reaches the default branch and throws.
                                 i++;
+                                if (CssTokenHelper.IsImportantAt(tokens, i + 1))
+                                {
+                                    components.GetComponent(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetImportant(true);
+                                    i++;
+                                }
                                 continue;
                         }
                         // When the next token is not a position value it is left for the next
                         // iteration, so "center url(...)" yields a one-value position followed by
                         // an image.
                         components.Add(new BackgroundPositionProperty(GetPropertyToken(), new[] { currentTokenValue }));
+                        if (CssTokenHelper.IsImportantAt(tokens, i + 1))
+                        {
+                            components.GetComponent(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundPosition).SetImportant(true);
+                            i++;
+                        }
                         continue;
                     // Angle, time, frequency and unknown dimensions, as well as a leading
                     // !important, have no place in the background shorthand and end parsing with
