@@ -951,6 +951,10 @@ internal partial class FileInformationBlock : OperationBase
 		{
 			fcPlcfBtePapx += delta;
 		}
+		if (fcPlcfBteChpx > position)
+		{
+			fcPlcfBteChpx += delta;
+		}
 		if (fcDggInfo > position)
 		{
 			fcDggInfo += delta;
