@@ -73,7 +73,7 @@ internal class BigEndianWriter4 : IDisposable
 	{
 		for (int num = count; num > 0; num--)
 		{
-			stream.WriteByte((byte)(value >> 8 * num));
+			stream.WriteByte((byte)(value >> 8 * (num - 1)));
 		}
 	}
 
