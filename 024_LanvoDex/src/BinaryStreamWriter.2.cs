@@ -52,7 +52,7 @@ internal class BinaryStreamWriter : IDisposable
         int count = byteCount;
         while (count-- > 0)
         {
-            stream.WriteByte((byte)(value >> 8 * (count + 1)));
+            stream.WriteByte((byte)(value >> 8 * count));
         }
     }
 
