@@ -36,7 +36,7 @@ internal class BinaryStreamWriter : System.IDisposable {
     public void WriteInt32(int count, int value) {
         int remaining = count;
         while (remaining-- > 0) {
-            stream.WriteByte((byte)(value >> 8 * (remaining + 1)));
+            stream.WriteByte((byte)(value >> 8 * remaining));
         }
     }
     public void WriteBytes(byte[] data) {
