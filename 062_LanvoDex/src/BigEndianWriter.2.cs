@@ -56,7 +56,7 @@ internal class BigEndianWriter : IDisposable
     {
         for (int i = count; i-- > 0; )
         {
-            stream.WriteByte((byte)(value >> (8 * (i + 1))));
+            stream.WriteByte((byte)(value >> (8 * i)));
         }
     }
     public void WriteBytes(byte[] data)
