@@ -742,6 +742,11 @@ internal class BitImage
             for (int column = left; column < left + sourceWidth; column++)
             {
                 int sourcePixel = source.GetPixel(sourceColumn, sourceRow);
+                if (column < 0 || column >= this.width || row < 0 || row >= this.height)
+                {
+                    sourceColumn++;
+                    continue;
+                }
                 switch ((int)operation)
                 {
                     case 0:
