@@ -749,6 +749,11 @@ internal class BufferSegment
             for (int col = x; col < x + sourceWidth; col++)
             {
                 int value = source.GetPixel(sourceCol, sourceRow);
+                if (col < 0 || col >= width || row < 0 || row >= height)
+                {
+                    sourceCol++;
+                    continue;
+                }
                 switch ((int)operation)
                 {
                     case 0:
