@@ -351,7 +351,7 @@ internal class BaseRecord : BlipBinaryRecord
 			Trailer = reader.ReadBytes(16);
 		}
 		Footer.Read(reader);
-		Data = reader.ReadBytes((int)Header.Offset);
+		Data = reader.ReadBytes((int)(Header.Offset - ComputeLength()));
 	}
 
 	protected override void SerializeBody(BinaryWriter writer)
@@ -480,9 +480,9 @@ internal class LegacyRecord : BaseRecord
 	{
 		if (Extra != null && Trailer != null)
 		{
-			return 1346;
+			return 1347;
 		}
-		return 1347;
+		return 1346;
 	}
 
 	protected override int ComputeLength()
