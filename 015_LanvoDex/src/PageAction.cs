@@ -34,7 +34,7 @@ internal class PageAction : ActionBase2
             ᜂ(A_0.ReadBytes(16));
         }
         Store().ᜉ(A_0);
-        ᜁ(A_0.ReadBytes((int)ᜈ().ᜁ()));
+        ᜁ(A_0.ReadBytes((int)(ᜈ().ᜁ() - GetLength())));
     }
 
     protected override void WriteTo(System.IO.BinaryWriter A_0)
