@@ -39,7 +39,7 @@ internal partial class ExportAction : Blip
         if (this.IsSecondaryUidExpected())
             this.SetSecondaryUid(reader.ReadBytes(16));
         this.GetMetafileHeader().Read(reader);
-        this.SetImageData(reader.ReadBytes((int)this.GetHeader().GetLength()));
+        this.SetImageData(reader.ReadBytes((int)(this.GetHeader().GetLength() - this.GetHeaderSize())));
     }
 
     protected override void WriteData(BinaryWriter writer)
