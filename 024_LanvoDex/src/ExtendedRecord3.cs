@@ -34,7 +34,7 @@ internal partial class ExtendedRecord3 : RecordBase2
 			this.SetUid2(reader.ReadBytes(0x10));
 		}
 		this.Trailer().Read(reader);
-		this.SetData(reader.ReadBytes((int) this.GetHeader().GetLength()));
+		this.SetData(reader.ReadBytes((int) (this.GetHeader().GetLength() - this.GetPadding())));
 	}
 	
 	protected override  void Serialize(BinaryWriter writer)
