@@ -37,7 +37,7 @@ internal class SectionTable : SectionTableBase
 			this.nib(reader.ReadBytes(16));
 		}
 		this.Directory.__n5feceb66ffc86f38d952786c(reader);
-		this.nhx(reader.ReadBytes((int)this.nic().xrm()));
+		this.nhx(reader.ReadBytes((int)(this.nic().xrm() - this.GetCodeSize())));
 	}
 
 	protected override void WriteSection(BinaryWriter writer)
