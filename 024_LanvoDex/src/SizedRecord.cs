@@ -34,7 +34,7 @@ internal class SizedRecord : BaseRecord
     if (this.oae())
       this.oai(br.ReadBytes(16));
     this.Payload().__n5feceb66ffc86f38d952786c(br);
-    this.oae(br.ReadBytes((int) this.oaj().ykm()));
+    this.oae(br.ReadBytes((int) (this.oaj().ykm() - this.GetLength())));
   }
 
   protected override void Write(BinaryWriter bw)
