@@ -37,7 +37,7 @@ internal class EmfBlipRecord : BlipRecord
             SecondaryUid(reader.ReadBytes(16));
         }
         Properties().ReadFrom(reader);
-        this.Data(reader.ReadBytes((int)Header().Offset()));
+        this.Data(reader.ReadBytes((int)(Header().Offset() - GetTrailerSize())));
     }
 
     protected override void Write(BinaryWriter writer)
