@@ -31,9 +31,9 @@ class CompactRecordB : MetafileRecord
 	{
 		if (base.GetPrimaryId() != null && base.GetSecondaryId() != null)
 		{
-			return 1346;
+			return 1347;
 		}
-		return 1347;
+		return 1346;
 	}
 
 	protected override int GetLength()
