@@ -21,8 +21,8 @@ internal class ThirdRecord : SizedRecord
   protected override short GetCode()
   {
     if (this.oaf() != null && this.oah() != null)
-      return (short) 1346;
-    return (short) 1347;
+      return (short) 1347;
+    return (short) 1346;
   }
 
   protected override int GetLength()
