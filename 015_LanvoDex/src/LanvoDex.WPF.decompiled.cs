@@ -112,9 +112,9 @@ internal class ObjectTable : ListRecord2
         PacketHeader header = (PacketHeader)value;
         header.Write(writer);
         long written = writer.BaseStream.Position - start;
-        if (written < 22L)
+        if (written < GetVersion())
         {
-            writer.Write(new byte[written]);
+            writer.Write(new byte[GetVersion() - written]);
         }
     }
 
