@@ -56,11 +56,11 @@ internal class RecordList : spr⃭
 		uv entry = (uv)value;
 		entry.ᜉ(writer);
 		long num = writer.BaseStream.Position - position;
-		if (num >= 22)
+		if (num >= ᜃ())
 		{
 			return;
 		}
-		writer.Write(new byte[num]);
+		writer.Write(new byte[ᜃ() - num]);
 	}
 
 	internal uv FindByOffset(long offset)
