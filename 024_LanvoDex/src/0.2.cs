@@ -407,9 +407,9 @@ internal class OffsetEntry : EntryBase
         OffsetItem item = (OffsetItem)value;
         item.__n19581e27de7ced00ff1ce50b(writer);
         long written = writer.BaseStream.Position - start;
-        if (written < 22L)
+        if (written < hmp())
         {
-            writer.Write(new byte[written]);
+            writer.Write(new byte[hmp() - written]);
         }
     }
 
