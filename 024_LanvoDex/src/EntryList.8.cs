@@ -51,9 +51,9 @@ internal class EntryList : ListBase
 		ObjectEntry entry = (ObjectEntry)value;
 		entry.__n353767b239099863e13ca954(writer);
 		long num = writer.BaseStream.Position - position;
-		if (num < 22)
+		if (num < hkq())
 		{
-			writer.Write(new byte[num]);
+			writer.Write(new byte[hkq() - num]);
 		}
 	}
 
