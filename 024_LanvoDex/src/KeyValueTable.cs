@@ -49,8 +49,8 @@ internal partial class KeyValueTable : KeyedBase
     EntryRecord entry = (EntryRecord) value;
     entry.__n19581e27de7ced00ff1ce50b(writer);
     long written = writer.BaseStream.Position - start;
-    if (written < 22L)
-      writer.Write(new byte[written]);
+    if (written < this.fer())
+      writer.Write(new byte[this.fer() - written]);
   }
 
   internal EntryRecord FindValue(long key)
