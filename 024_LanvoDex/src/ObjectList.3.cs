@@ -39,8 +39,8 @@ internal class ObjectList : ListBase {
 		EntryObject entry = (EntryObject)value;
 		entry.__n353767b239099863e13ca954(writer);
 		long num = writer.BaseStream.Position - position;
-		if (num < 22L) {
-			writer.Write(new byte[num]);
+		if (num < base.hof()) {
+			writer.Write(new byte[base.hof() - num]);
 		}
 	}
 	internal EntryObject FindEntry(long key)
