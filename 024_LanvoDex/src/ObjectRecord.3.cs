@@ -49,9 +49,9 @@ internal partial class ObjectRecord : RecordBase
         ObjectEntry entry = (ObjectEntry)value;
         entry.__n353767b239099863e13ca954(writer);
         long written = writer.BaseStream.Position - start;
-        if (written < 22)
+        if (written < hon())
         {
-            writer.Write(new byte[written]);
+            writer.Write(new byte[hon() - written]);
         }
     }
 
