@@ -48,9 +48,9 @@ internal class ObjectTable : ArrayRecord
 		PackedHeader header = (PackedHeader)value;
 		header.WriteTo(writer);
 		long written = writer.BaseStream.Position - position;
-		if (written < 22L)
+		if (written < this.GetItemSize())
 		{
-			writer.Write(new byte[written]);
+			writer.Write(new byte[this.GetItemSize() - written]);
 		}
 	}
 
