@@ -121,7 +121,7 @@ internal partial class TiffRgbaImage
         // This converts the source skew from pixels to bytes at 10 bytes per 8 pixels.
         fromSkew = fromSkew * 10 / 4;
 
-        if ((height & 3) == 0 && (width & 1) == 0)
+        if ((height & 3) == 0 && (width & 3) == 0)
         {
             for (; height >= 2; height -= 2)
             {
