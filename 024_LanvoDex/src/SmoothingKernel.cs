@@ -79,10 +79,10 @@ internal class SmoothingKernel {
         int rowStart = 0;
         for (int y = 0; y < image.GetHeight(); y++) {
             for (int x = 0; x < image.GetWidth(); x++) {
-                int blue = 0;
-                int green = 0;
-                int red = 0;
-                int alpha = 0;
+                long blue = 0;
+                long green = 0;
+                long red = 0;
+                long alpha = 0;
                 int weightSum = 0;
                 // Starts radius pixels to the left; taps that fall outside the current row are
                 // skipped, and the weight sum covers only the taps that were used, so edges are
@@ -100,10 +100,10 @@ internal class SmoothingKernel {
                 }
                 // Integer division truncates the result. The centre weight is at least 1, so
                 // weightSum is never zero.
-                outBlues[index] = blue / weightSum;
-                outGreens[index] = green / weightSum;
-                outReds[index] = red / weightSum;
-                outAlphas[index] = alpha / weightSum;
+                outBlues[index] = (int)(blue / weightSum);
+                outGreens[index] = (int)(green / weightSum);
+                outReds[index] = (int)(red / weightSum);
+                outAlphas[index] = (int)(alpha / weightSum);
                 index++;
             }
             rowStart += image.GetWidth();
@@ -117,10 +117,10 @@ internal class SmoothingKernel {
             int firstRow = y - radius;
             int firstIndex = firstRow * image.GetWidth();
             for (int x = 0; x < image.GetWidth(); x++) {
-                int blue = 0;
-                int green = 0;
-                int red = 0;
-                int alpha = 0;
+                long blue = 0;
+                long green = 0;
+                long red = 0;
+                long alpha = 0;
                 int weightSum = 0;
                 int source = firstIndex + x;
                 int row = firstRow;
@@ -137,7 +137,7 @@ internal class SmoothingKernel {
                 }
                 // The vertical pass writes into the source image, which is why Compute changes the
                 // bitmap it receives.
-                image.SetPixelColor(x, y, ArgbColor.FromArgb(alpha / weightSum, red / weightSum, green / weightSum, blue / weightSum));
+                image.SetPixelColor(x, y, ArgbColor.FromArgb((int)(alpha / weightSum), (int)(red / weightSum), (int)(green / weightSum), (int)(blue / weightSum)));
             }
         }
     }
