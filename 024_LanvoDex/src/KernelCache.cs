@@ -106,10 +106,10 @@ internal class KernelCache
 		{
 			for (int x = 0; x < canvas.akmd(); x++)
 			{
-				int sum1 = 0;
-				int sum2 = 0;
-				int sum3 = 0;
-				int sum4 = 0;
+				long sum1 = 0;
+				long sum2 = 0;
+				long sum3 = 0;
+				long sum4 = 0;
 				int weightSum = 0;
 				int position = index - kernelRadius;
 				for (int k = 0; k < weights.Length; k++, position++)
@@ -127,10 +127,10 @@ internal class KernelCache
 					}
 				}
 				// Integer division truncates toward zero, so results stay within 0..255.
-				target1[index] = sum1 / weightSum;
-				target2[index] = sum2 / weightSum;
-				target3[index] = sum3 / weightSum;
-				target4[index] = sum4 / weightSum;
+				target1[index] = (int)(sum1 / weightSum);
+				target2[index] = (int)(sum2 / weightSum);
+				target3[index] = (int)(sum3 / weightSum);
+				target4[index] = (int)(sum4 / weightSum);
 				index++;
 			}
 			rowStart += canvas.akmd();
@@ -147,10 +147,10 @@ internal class KernelCache
 			int startOffset = startRow * canvas.akmd();
 			for (int x = 0; x < canvas.akmd(); x++)
 			{
-				int sum1 = 0;
-				int sum2 = 0;
-				int sum3 = 0;
-				int sum4 = 0;
+				long sum1 = 0;
+				long sum2 = 0;
+				long sum3 = 0;
+				long sum4 = 0;
 				int weightSum = 0;
 				int position = startOffset + x;
 				int row = startRow;
@@ -168,7 +168,7 @@ internal class KernelCache
 					row++;
 				}
 				// Sums are passed in the reverse of the order SplitChannels filled them.
-				canvas.akmb(x, y, ColorSample.aaod(sum4 / weightSum, sum3 / weightSum, sum2 / weightSum, sum1 / weightSum));
+				canvas.akmb(x, y, ColorSample.aaod((int)(sum4 / weightSum), (int)(sum3 / weightSum), (int)(sum2 / weightSum), (int)(sum1 / weightSum)));
 			}
 		}
 	}
