@@ -33,6 +33,8 @@ if(horizontal.Count > 4)
 throw new CssUnexpectedTokenException(horizontal[4]);
 if(vertical.Count > 4)
 throw new CssUnexpectedTokenException(vertical[4]);
+if(horizontal.Count==0)
+throw new CssUnexpectedTokenException(GetOwner());
 horizontal=ExpandToFour(horizontal);
 if(vertical.Count==0)
 vertical=horizontal;
