@@ -58,6 +58,10 @@ internal class BorderRadiusHandler : CssListProperty
 		{
 			throw new CssParseException(vertical[4]);
 		}
+		if (horizontal.Count == 0)
+		{
+			throw new CssParseException(this.ipi());
+		}
 		horizontal = ExpandToFourCorners(horizontal);
 		if (vertical.Count == 0)
 		{
