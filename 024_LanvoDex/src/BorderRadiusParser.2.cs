@@ -35,6 +35,9 @@ internal class BorderRadiusParser : ShorthandParserBase {
         if (vertical.Count > 4) {
             throw new CssParseException(vertical[4]);
         }
+        if (horizontal.Count == 0) {
+            throw new CssParseException(GetPropertyToken());
+        }
         horizontal = ExpandCorners(horizontal);
         if (vertical.Count == 0) {
             vertical = horizontal;
