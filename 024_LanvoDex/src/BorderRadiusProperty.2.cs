@@ -52,6 +52,10 @@ internal class BorderRadiusProperty : CssListProperty
 		{
 			throw new TokenException(values2[4]);
 		}
+		if (values.Count == 0)
+		{
+			throw new TokenException(GetToken());
+		}
 		values = ToQuad(values);
 		if (values2.Count == 0)
 		{
