@@ -56,6 +56,9 @@ internal class BorderRadiusProperty:ShorthandProperty {
     if(vertical.Count > 4) {
       throw new CssParseException(vertical[4]);
     }
+    if(horizontal.Count == 0) {
+      throw new CssParseException(izg());
+    }
     horizontal = FillCorners(horizontal);
     if(vertical.Count == 0) {
       vertical = horizontal;
