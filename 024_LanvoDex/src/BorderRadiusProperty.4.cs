@@ -54,6 +54,9 @@ internal class BorderRadiusProperty : CssMultiPartProperty
         if (verticalTokens.Count > 4)
             throw new CssParseException(verticalTokens[4]);
 
+        if (horizontalTokens.Count == 0)
+            throw new CssParseException(GetDirectToken());
+
         horizontalTokens = GetTokensByFull(horizontalTokens);
 
         if (verticalTokens.Count == 0)
