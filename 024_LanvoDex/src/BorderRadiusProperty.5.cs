@@ -59,6 +59,11 @@ internal class BorderRadiusProperty : ShorthandProperty
             throw new CssSyntaxException(verticalRadii[4]);
         }
 
+        if (horizontalRadii.Count == 0)
+        {
+            throw new CssSyntaxException(jtl());
+        }
+
         //Make sure that horizontalRadii and verticalRadii are exact four.
         horizontalRadii = formatRadiuToFourValue(horizontalRadii);
         if (verticalRadii.Count == 0)
