@@ -56,6 +56,10 @@ internal class BorderRadiusProperty : CssPropertyParser
 		{
 			throw new ParseException2(vertical[4]);
 		}
+		if (horizontal.Count == 0)
+		{
+			throw new ParseException2(GetPropertyTerm());
+		}
 		horizontal = ExpandToFour(horizontal);
 		if (vertical.Count == 0)
 		{
