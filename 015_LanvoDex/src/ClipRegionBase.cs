@@ -29,6 +29,7 @@ internal abstract partial class ClipRegionBase
             region = region.Clone();
             region.Intersect(ClipBounds);
             slm = RegionReader.ConvertRegion(region);
+            region.Dispose();
             return slm;
         }
     }
