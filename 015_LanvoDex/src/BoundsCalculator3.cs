@@ -191,6 +191,11 @@ internal partial class BoundsCalculator3 : Dispatcher
         for (int i = this.depth - 1; i >= 0; i--)
         {
             rect = this.ApplyState(rect, i);
+            // An item clipped away entirely stays empty; outer matrices do not move it.
+            if (rect == RectangleF.Empty && (RectangleF)this.clipBounds[i] != RectangleF.Empty)
+            {
+                break;
+            }
         }
         if (!this.hasBounds)
         {
@@ -213,6 +218,10 @@ internal partial class BoundsCalculator3 : Dispatcher
         if (clip != RectangleF.Empty)
         {
             rect = RectangleF.Intersect(rect, clip);
+            if (rect == RectangleF.Empty)
+            {
+                return rect;
+            }
         }
         TransformMatrix matrix = (TransformMatrix)this.transforms[level];
         rect = matrix.TransformRectangle(rect);
