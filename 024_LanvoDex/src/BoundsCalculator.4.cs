@@ -136,6 +136,10 @@ internal class BoundsCalculator : IVisitor2 {
         // level before that level's transform is applied.
         for (int i = depth - 1;i >= 0;i--) {
             A_0 = ApplyLevel(A_0, i);
+            // An item clipped away entirely stays empty; outer matrices do not move it.
+            if (A_0 == System.Drawing.RectangleF.Empty && (System.Drawing.RectangleF)clipBounds[i] != System.Drawing.RectangleF.Empty) {
+                break;
+            }
         }
         if (!hasBounds) {
             bounds = A_0;
@@ -158,6 +162,9 @@ internal class BoundsCalculator : IVisitor2 {
         System.Drawing.RectangleF a = (System.Drawing.RectangleF)clipBounds[A_1];
         if (a != System.Drawing.RectangleF.Empty) {
             A_0 = System.Drawing.RectangleF.Intersect(A_0, a);
+            if (A_0 == System.Drawing.RectangleF.Empty) {
+                return A_0;
+            }
         }
         TransformMatrix b = (TransformMatrix)transforms[A_1];
         A_0 = b.akov(A_0);
