@@ -209,6 +209,11 @@ internal class BoundsMeasurer : ExportState
         for (int index = depth - 1; index >= 0; index--)
         {
             rect = ApplyLevel(rect, index);
+            // An item clipped away entirely stays empty; outer matrices do not move it.
+            if (rect == global::System.Drawing.RectangleF.Empty && (global::System.Drawing.RectangleF)clipRects[index] != global::System.Drawing.RectangleF.Empty)
+            {
+                break;
+            }
         }
         if (!hasBounds)
         {
@@ -238,6 +243,10 @@ internal class BoundsMeasurer : ExportState
         if (clip != global::System.Drawing.RectangleF.Empty)
         {
             rect = global::System.Drawing.RectangleF.Intersect(rect, clip);
+            if (rect == global::System.Drawing.RectangleF.Empty)
+            {
+                return rect;
+            }
         }
         TransformMatrix matrix = (TransformMatrix)transforms[index];
         rect = matrix.alhe(rect);
