@@ -223,6 +223,11 @@ internal class BoundsVisitor : PsVisitor
 		for (int level = depth - 1; level >= 0; level--)
 		{
 			rectangle = ApplyLevel(rectangle, level);
+			// An item clipped away entirely stays empty; outer matrices do not move it.
+			if (rectangle == RectangleF.Empty && (RectangleF)clips[level] != RectangleF.Empty)
+			{
+				break;
+			}
 		}
 		if (!hasBounds)
 		{
@@ -249,6 +254,10 @@ internal class BoundsVisitor : PsVisitor
 		if (clip != RectangleF.Empty)
 		{
 			rectangle = RectangleF.Intersect(rectangle, clip);
+			if (rectangle == RectangleF.Empty)
+			{
+				return rectangle;
+			}
 		}
 		TransformMatrix transform = (TransformMatrix)transforms[level];
 		rectangle = transform.TransformRectangle(rectangle);
