@@ -100,7 +100,11 @@ internal class ElementLayout : ChartGroupBase
     {
         float maxRadius = Math.Min(renderer.GetPlotWidth(), renderer.GetPlotHeight()) / 8f;
         float radius;
-        if (this.plot.GetSizeRepresents() != BubbleSizeRepresents.Area)
+        if (this.MaxBubbleSize <= 0f)
+        {
+            radius = 0f;
+        }
+        else if (this.plot.GetSizeRepresents() != BubbleSizeRepresents.Area)
         {
             float value = size.GetValue();
             radius = value * maxRadius / this.MaxBubbleSize;
