@@ -124,9 +124,13 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 		// The largest bubble radius is an eighth of the smaller plot side.
 		float maxSize = Math.Min(plane.ContentWidth(), plane.ContentHeight()) / 8f;
 		float size;
+		if (MaxBubbleValue() <= 0f)
+		{
+			size = 0f;
+		}
 		// Zero sizes bubbles by area: radius grows with the square root of value/max. Otherwise
 		// radius is proportional to value/max.
-		if (series.SizeRepresents() == 0)
+		else if (series.SizeRepresents() == 0)
 		{
 			// Example: max radius 80 and value at a quarter of the maximum gives radius
 			// sqrt(0.25)*80 = 40 by area, versus 20 by width.
