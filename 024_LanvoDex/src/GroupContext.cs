@@ -130,7 +130,7 @@ internal class GroupContext
             int columns = this.entries.Count;
             widths = this.GetColumnWidths(columns);
             float total = this.GetTotalWidth(widths);
-            while (total > this.bounds.Size.Width && columns > 1)
+            while (total + this.itemSpacing * (widths.Length + 1) > this.bounds.Size.Width && columns > 1)
             {
                 columns /= 2;
                 widths = this.GetColumnWidths(columns);
