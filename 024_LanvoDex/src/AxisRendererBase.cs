@@ -268,7 +268,7 @@ internal class AxisRendererBase : PlaneRendererBase
     }
     else if (angle < 0.0 && angle > -90.0)
     {
-      x += (axis.uli() ? (GetCategoryOffset() - item.amvk().Width - shift) : (GetCategoryOffset() + shift));
+      x += (axis.uli() ? (GetCategoryOffset() - item.amvk().Width + shift) : (GetCategoryOffset() + shift));
     }
     else
     {
@@ -605,7 +605,7 @@ internal class AxisRendererBase : PlaneRendererBase
       }
     }
 
-    LabelItem item = label.wfb(GetLabelWidthLimit(), uez.ulb(), uez.ukw(), ufc);
+    LabelItem item = label.wfb(ufn, uez.ulb(), uez.ukw(), ufc);
     return item.amvk().Size;
   }
 
