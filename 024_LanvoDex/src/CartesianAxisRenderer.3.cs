@@ -272,7 +272,7 @@ internal class CartesianAxisRenderer : ChartPlane
         else if (degrees < 0d && degrees > -90d)
         {
             x += axis.IsNearOrigin()
-                ? GetHorizontalCategoryOffset() - box.GetBounds().Width - shift
+                ? GetHorizontalCategoryOffset() - box.GetBounds().Width + shift
                 : GetHorizontalCategoryOffset() + shift;
         }
         else
@@ -569,7 +569,7 @@ internal class CartesianAxisRenderer : ChartPlane
                 label = labels[index--];
         }
 
-        LabelBox box = label.CreateLabelBox(GetValueLabelMaxWidth(), horizontalAxis.GetTextFormat(), horizontalAxis.GetLineFormat(), context);
+        LabelBox box = label.CreateLabelBox(categoryLabelWidth, horizontalAxis.GetTextFormat(), horizontalAxis.GetLineFormat(), context);
         return box.GetBounds().Size;
     }
 
