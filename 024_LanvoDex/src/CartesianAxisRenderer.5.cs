@@ -240,7 +240,7 @@ internal class CartesianAxisRenderer : ChartRendererBase {
         }
         else if (rotation < 0.0 && rotation > -90.0)
         {
-            x = ((!axis.ume()) ? (x + (this.GetCategoryOffset() + offset)) : (x + (this.GetCategoryOffset() - label.amvn().Width - offset)));
+            x = ((!axis.ume()) ? (x + (this.GetCategoryOffset() + offset)) : (x + (this.GetCategoryOffset() - label.amvn().Width + offset)));
         }
         else
         {
@@ -514,7 +514,7 @@ internal class CartesianAxisRenderer : ChartRendererBase {
                 tick = this.uft.ulz().rfc()[index--];
             }
         }
-        AxisLabel label = tick.wfw(this.GetLabelAreaWidth(), this.uft.ulv(), this.uft.ulq(), this.ufw);
+        AxisLabel label = tick.wfw(this.ugh, this.uft.ulv(), this.uft.ulq(), this.ufw);
         RectangleF rectangleF = label.amvn();
         return rectangleF.Size;
     }
@@ -584,8 +584,8 @@ internal class CartesianAxisRenderer : ChartRendererBase {
 
     private float GetValueTickSpacing() {
         // This is the plot height divided by the number of gaps between value ticks; a single tick
-        // gives a divisor of 0.
-        return this.ugd() / (float)(this.ufu.ulz().rfc().Length - 1);
+        // keeps the divisor at 1.
+        return this.ugd() / (float)Math.Max(this.ufu.ulz().rfc().Length - 1, 1);
     }
 
     private float GetValueLabelSpacing() {
@@ -597,7 +597,7 @@ internal class CartesianAxisRenderer : ChartRendererBase {
     }
 
     protected float GetCategoryWidth() {
-        return this.ugc() / (float)(this.uft.ulz().rfc().Length - 1);
+        return this.ugc() / (float)Math.Max(this.uft.ulz().rfc().Length - 1, 1);
     }
 
     private float GetCategoryLabelSpacing() {
