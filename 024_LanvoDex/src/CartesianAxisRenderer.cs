@@ -210,7 +210,7 @@ internal class CartesianAxisRenderer : ChartRendererBase
     if (rotation > 0d && rotation < 90d)
       x += axis.ᜮ() ? CategoryCellOffset() + shift : CategoryCellOffset() - label.ᜂ().Width + shift;
     else if (rotation < 0d && rotation > -90d)
-      x += axis.ᜮ() ? CategoryCellOffset() - label.ᜂ().Width - shift : CategoryCellOffset() + shift;
+      x += axis.ᜮ() ? CategoryCellOffset() - label.ᜂ().Width + shift : CategoryCellOffset() + shift;
     else
       x += CategoryCellOffset() - label.ᜂ().Width / 2f;
     return new PointF(x, y);
@@ -473,7 +473,7 @@ internal class CartesianAxisRenderer : ChartRendererBase
       while ((int) tick.ᜉ() == 0 && index >= 0)
         tick = ticks[index--];
     }
-    LabelLayout label = tick.ᜀ(AvailableLabelWidth(), lsh.lvz(), lsh.ᜅ(), lsk);
+    LabelLayout label = tick.ᜀ(lst, lsh.lvz(), lsh.ᜅ(), lsk);
     return label.ᜂ().Size;
   }
 
@@ -543,8 +543,8 @@ internal class CartesianAxisRenderer : ChartRendererBase
 
   private float ValueTickSpacing()
   {
-    // Needs at least two ticks; with one, the divisor is zero.
-    return lsp() / (lsi.ᜬ().ᜇ().Length - 1);
+    // With one tick the divisor is kept at one.
+    return lsp() / Math.Max(lsi.ᜬ().ᜇ().Length - 1, 1);
   }
 
   private float ValueGridSpacing()
@@ -559,7 +559,7 @@ internal class CartesianAxisRenderer : ChartRendererBase
 
   protected float PrimaryTickSpacing()
   {
-    return ᜯ() / (lsh.ᜬ().ᜇ().Length - 1);
+    return ᜯ() / Math.Max(lsh.ᜬ().ᜇ().Length - 1, 1);
   }
 
   private float CategoryGridSpacing()
