@@ -241,7 +241,7 @@ internal class CartesianChartPlane : ChartPlaneBase
         }
         else if (degrees < 0d && degrees > -90d)
         {
-            x += axis.IsLowSide ? OffsetX - label.Bounds.Width - shift : OffsetX + shift;
+            x += axis.IsLowSide ? OffsetX - label.Bounds.Width + shift : OffsetX + shift;
         }
         else
         {
@@ -562,7 +562,7 @@ internal class CartesianChartPlane : ChartPlaneBase
                 tick = XAxis.Scale.MajorTicks[index--];
             }
         }
-        TextElement label = tick.CreateLabel(YLabelMaxWidth, XAxis.TextFormat, XAxis.LineFormat, Context);
+        TextElement label = tick.CreateLabel(xLabelWidth, XAxis.TextFormat, XAxis.LineFormat, Context);
         return label.Bounds.Size;
     }
 
