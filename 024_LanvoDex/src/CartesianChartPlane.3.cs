@@ -343,7 +343,7 @@ internal class CartesianChartPlane : ChartPlaneBase
         {
             x += !axis.ᜮ()
                 ? GetCategoryOffset() + shift
-                : GetCategoryOffset() - label.ᜂ().Width - shift;
+                : GetCategoryOffset() - label.ᜂ().Width + shift;
         }
         else
         {
@@ -723,7 +723,7 @@ internal class CartesianChartPlane : ChartPlaneBase
                 point = points[index--];
         }
 
-        sprộ label = point.ᜀ(GetValueLabelWidth(), lay.lex(), lay.ᜅ(), lbb);
+        sprộ label = point.ᜀ(lbj, lay.lex(), lay.ᜅ(), lbb);
 
         return label.ᜂ().Size;
     }
