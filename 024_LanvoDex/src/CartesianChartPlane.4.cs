@@ -314,7 +314,7 @@ internal class CartesianChartPlane : ChartPlaneBase
         else if (degrees < 0d && degrees > -90d)
         {
             x += axis.IsNearSide
-                ? this.XBetweenOffset - label.Bounds.Width - shift
+                ? this.XBetweenOffset - label.Bounds.Width + shift
                 : this.XBetweenOffset + shift;
         }
         else
@@ -670,7 +670,7 @@ internal class CartesianChartPlane : ChartPlaneBase
             }
         }
 
-        AxisLabelInfo label = tick.CreateLabel(this.LabelMaxWidth, this.XAxis.TextProperties, this.XAxis.AxisLine, this.Context);
+        AxisLabelInfo label = tick.CreateLabel(this.XLabelMaxWidth, this.XAxis.TextProperties, this.XAxis.AxisLine, this.Context);
         return label.Bounds.Size;
     }
 
