@@ -308,7 +308,7 @@ internal class CartesianChartRenderer : ChartRendererBase
 		else if (degree < 0.0 && degree > -90.0)
 		{
 			start += axis.ᜮ()
-				? GetHorizontalHalfStep() - label.ᜂ().Width - num2
+				? GetHorizontalHalfStep() - label.ᜂ().Width + num2
 				: GetHorizontalHalfStep() + num2;
 		}
 		else
@@ -695,7 +695,7 @@ internal class CartesianChartRenderer : ChartRendererBase
 			}
 		}
 
-		var label = tickMark.ᜀ(GetAvailableLabelWidth(),
+		var label = tickMark.ᜀ(kxj,
 			HorizontalBounds.las(),
 			HorizontalBounds.ᜅ(),
 			ChartWorkbook);
