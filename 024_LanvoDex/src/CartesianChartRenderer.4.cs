@@ -418,7 +418,7 @@ internal class CartesianChartRenderer : ChartRendererBase
 		{
 			if (axis.HasLowLabels())
 			{
-				x += ShiftToMids - label.GetBounds().Width - shift;
+				x += ShiftToMids - label.GetBounds().Width + shift;
 			}
 			else
 			{
@@ -774,7 +774,7 @@ internal class CartesianChartRenderer : ChartRendererBase
 			}
 		}
 
-		AxisLabel label = point.CreateLabel(VerticalLabelWidthLimit, HorizontalAxis.GetTextProperties(), HorizontalAxis.GetOutline(), Context);
+		AxisLabel label = point.CreateLabel(HorizontalLabelWidth, HorizontalAxis.GetTextProperties(), HorizontalAxis.GetOutline(), Context);
 
 		return label.GetBounds().Size;
 	}
