@@ -267,7 +267,7 @@ class CartesianPlane : ChartPlaneBase
         }
         else if (rotation < 0.0 && rotation > -90.0)
         {
-            location.X += (axis.ᜮ() ? (HorizontalCategoryOffset() - label.Bounds().Width - shift) : (HorizontalCategoryOffset() + shift));
+            location.X += (axis.ᜮ() ? (HorizontalCategoryOffset() - label.Bounds().Width + shift) : (HorizontalCategoryOffset() + shift));
         }
         else
         {
@@ -580,7 +580,7 @@ class CartesianPlane : ChartPlaneBase
                 point = points[index--];
             }
         }
-        return point.ᜀ(GetLabelMaxWidth(), lra.lus(), lra.ᜅ(), lrd).Bounds().Size;
+        return point.ᜀ(lrl, lra.lus(), lra.ᜅ(), lrd).Bounds().Size;
     }
 
     private SizeF MeasureLabels(DataPoint2[] points, ChartAxis axis)
