@@ -246,7 +246,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
         }
         else if (rotation < 0d && rotation > -90d)
         {
-            x += axis.ugu() ? GetPrimaryCategoryOffset() - label.amos().Width - shift : GetPrimaryCategoryOffset() + shift;
+            x += axis.ugu() ? GetPrimaryCategoryOffset() - label.amos().Width + shift : GetPrimaryCategoryOffset() + shift;
         }
         else
         {
@@ -567,7 +567,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
             }
         }
 
-        TextLabel label = point.wan(GetLabelMaxWidth(), ChartPlotContext.ugn(), ChartPlotContext.ugi(), uan);
+        TextLabel label = point.wan(uay, ChartPlotContext.ugn(), ChartPlotContext.ugi(), uan);
         return label.amos().Size;
     }
 
@@ -650,9 +650,9 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 
     private float GetSecondaryCategoryInterval()
     {
-        // The Length - 1 divisor gives the spacing between category points. A single point divides
-        // by zero.
-        return uau() / (ChartSecondaryContext.ugp().qzq().Length - 1);
+        // The Length - 1 divisor gives the spacing between category points. Fewer than two points
+        // keep the divisor at one.
+        return uau() / Math.Max(ChartSecondaryContext.ugp().qzq().Length - 1, 1);
     }
 
     private float GetSecondaryUnitInterval()
@@ -667,7 +667,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
 
     protected float GetPrimaryCategoryInterval()
     {
-        return uat() / (ChartPlotContext.ugp().qzq().Length - 1);
+        return uat() / Math.Max(ChartPlotContext.ugp().qzq().Length - 1, 1);
     }
 
     private float GetPrimaryUnitInterval()
