@@ -314,7 +314,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
         else if (angle < 0d && angle > -90d)
         {
             x += axis.ShouldDrawLabels
-                ? XCategoryOffset - label.Extent.Width - shift
+                ? XCategoryOffset - label.Extent.Width + shift
                 : XCategoryOffset + shift;
         }
         else
@@ -654,7 +654,7 @@ internal class CartesianPlaneRenderer : ChartPlaneBase
             }
         }
 
-        PositionedShape label = point.CreateLabel(YLabelWidth, XAxis.TextMeasure, XAxis.DefaultLine, Context);
+        PositionedShape label = point.CreateLabel(XLabelWidth, XAxis.TextMeasure, XAxis.DefaultLine, Context);
         return label.Extent.Size;
     }
 
