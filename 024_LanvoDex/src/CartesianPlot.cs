@@ -254,7 +254,7 @@ internal class CartesianPlot : ChartPlane
         }
         else if (loc_3 < 0 && loc_3 > -90)
         {
-            loc_1 += A_0.ᜮ() ? GetHorizontalHalfStep() - A_1.ᜂ().Width - loc_6 : GetHorizontalHalfStep() + loc_6;
+            loc_1 += A_0.ᜮ() ? GetHorizontalHalfStep() - A_1.ᜂ().Width + loc_6 : GetHorizontalHalfStep() + loc_6;
         }
         else
         {
@@ -552,7 +552,7 @@ internal class CartesianPlot : ChartPlane
                 loc_4 = lsz.ᜬ().ᜇ()[loc_1--];
             }
         }
-        TextLabel loc_8 = loc_4.ᜀ(GetLabelWrapWidth(), lsz.lwq(), lsz.ᜅ(), ltc);
+        TextLabel loc_8 = loc_4.ᜀ(ltk, lsz.lwq(), lsz.ᜅ(), ltc);
         return loc_8.ᜂ().Size;
     }
 
