@@ -298,7 +298,7 @@ internal class ChartLayout : BasePlane
 		{
 			if (axis.IsLowSide())
 			{
-				x += CategoryHalfStep - label.Bounds().Width - shift;
+				x += CategoryHalfStep - label.Bounds().Width + shift;
 			}
 			else
 			{
@@ -624,7 +624,7 @@ internal class ChartLayout : BasePlane
 				item = items[index--];
 			}
 		}
-		LabelFormat2 label = item.CreateLabel(ValueLabelMaxWidth, CategoryAxis.TextFormat(), CategoryAxis.LineFormat(), Renderer);
+		LabelFormat2 label = item.CreateLabel(CategoryLabelWidth, CategoryAxis.TextFormat(), CategoryAxis.LineFormat(), Renderer);
 		return label.Bounds().Size;
 	}
 
