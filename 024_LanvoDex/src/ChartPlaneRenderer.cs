@@ -207,7 +207,7 @@ internal class ChartPlaneRenderer : ChartPlane {
 			x += axis.IsTickLabelOutside() ? this.GetPrimaryOffset() + shift : this.GetPrimaryOffset() - label.Bounds().Width + shift;
 		}
 		else if (angle < 0d && angle > -90d) {
-			x += axis.IsTickLabelOutside() ? this.GetPrimaryOffset() - label.Bounds().Width - shift : this.GetPrimaryOffset() + shift;
+			x += axis.IsTickLabelOutside() ? this.GetPrimaryOffset() - label.Bounds().Width + shift : this.GetPrimaryOffset() + shift;
 		}
 		else {
 			x += this.GetPrimaryOffset() - label.Bounds().Width / 2f;
@@ -471,7 +471,7 @@ internal class ChartPlaneRenderer : ChartPlane {
 				point = this.ubq.ShapeProperties().rax()[index--];
 			}
 		}
-		RenderResult result = point.wbs(this.GetSecondaryLabelWidth(), this.ubq.Measure(), this.ubq.AxisLine(), this.ubt);
+		RenderResult result = point.wbs(this.uce, this.ubq.Measure(), this.ubq.AxisLine(), this.ubt);
 		return result.Bounds().Size;
 	}
 
