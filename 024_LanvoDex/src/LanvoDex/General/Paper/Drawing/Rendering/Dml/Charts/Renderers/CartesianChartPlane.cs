@@ -281,7 +281,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 			else if (rotation < 0d && rotation > -90d)
 			{
 				x = x + (axis.uzu()
-					? this.GetPrimaryOffset() - label.Bounds().Width - offset
+					? this.GetPrimaryOffset() - label.Bounds().Width + offset
 					: this.GetPrimaryOffset() + offset);
 			}
 			else
@@ -619,7 +619,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 				}
 			}
 
-			return point.wtl(this.GetLabelWrapWidth(), this.PrimaryAxis.uzm(), this.PrimaryAxis.uzk(), this.ChartContext).Bounds().Size;
+			return point.wtl(this.uua, this.PrimaryAxis.uzm(), this.PrimaryAxis.uzk(), this.ChartContext).Bounds().Size;
 		}
 
 		private SizeF GetLabelsSize(DataPoint[] points, ChartAxis axis)
