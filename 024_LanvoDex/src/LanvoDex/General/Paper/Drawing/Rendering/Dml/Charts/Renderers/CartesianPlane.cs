@@ -252,7 +252,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 			}
 			else if (rotation < 0d && rotation > -90d)
 			{
-				x += axis.ulb() ? this.GetXLabelOffset() - text.amuw().Width - shift : this.GetXLabelOffset() + shift;
+				x += axis.ulb() ? this.GetXLabelOffset() - text.amuw().Width + shift : this.GetXLabelOffset() + shift;
 			}
 			else
 			{
@@ -565,7 +565,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 					label = this.XAxis.ukw().rdz()[index--];
 				}
 			}
-			AxisLabel text = label.weu(this.GetLabelMaxWidth(), this.XAxis.uku(), this.XAxis.ukp(), this.RenderContext);
+			AxisLabel text = label.weu(this.LabelExtent, this.XAxis.uku(), this.XAxis.ukp(), this.RenderContext);
 			return text.amuw().Size;
 		}
 
