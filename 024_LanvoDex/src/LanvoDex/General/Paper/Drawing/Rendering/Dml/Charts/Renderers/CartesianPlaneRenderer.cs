@@ -242,7 +242,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 			}
 			else if (angle < 0.0 && angle > -90.0)
 			{
-				x += (axis.ᜮ() ? (XCategoryOffset() - text.ᜂ().Width - shift) : (XCategoryOffset() + shift));
+				x += (axis.ᜮ() ? (XCategoryOffset() - text.ᜂ().Width + shift) : (XCategoryOffset() + shift));
 			}
 			else
 			{
@@ -531,7 +531,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 					label = lbm.ᜬ().ᜇ()[index--];
 				}
 			}
-			sprỚ text = label.ᜀ(LabelWidthLimit(), lbm.lfl(), lbm.ᜅ(), lbp);
+			sprỚ text = label.ᜀ(lbx, lbm.lfl(), lbm.ᜅ(), lbp);
 			return text.ᜂ().Size;
 		}
 
