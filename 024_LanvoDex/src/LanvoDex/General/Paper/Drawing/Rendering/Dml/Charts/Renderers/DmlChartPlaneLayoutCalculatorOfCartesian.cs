@@ -371,7 +371,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
             else if (angle < 0d && angle > -90d)
             {
                 x += refLine.ᜮ()
-                    ? this.CategoryOffset - text.ᜂ().Width - delta
+                    ? this.CategoryOffset - text.ᜂ().Width + delta
                     : this.CategoryOffset + delta;
             }
             else
@@ -747,7 +747,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
                 }
             }
 
-            bus text = refLabel.ᜀ(this.LabelAvailableWidth, luv.lym(), luv.ᜅ(), luy);
+            bus text = refLabel.ᜀ(lvg, luv.lym(), luv.ᜅ(), luy);
             return text.ᜂ().Size;
         }
 
