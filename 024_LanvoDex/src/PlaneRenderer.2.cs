@@ -214,7 +214,7 @@ internal class PlaneRenderer : ChartElementBase
       if (angle > 0.0 && angle < 90.0)
         x += axis.ᜮ() ? this.CategoryOffset() + shift : this.CategoryOffset() - text.ᜂ().Width + shift;
       else if (angle < 0.0 && angle > -90.0)
-        x += axis.ᜮ() ? this.CategoryOffset() - text.ᜂ().Width - shift : this.CategoryOffset() + shift;
+        x += axis.ᜮ() ? this.CategoryOffset() - text.ᜂ().Width + shift : this.CategoryOffset() + shift;
       else
         x += this.CategoryOffset() - text.ᜂ().Width / 2f;
       return new PointF(x, y);
@@ -455,7 +455,7 @@ internal class PlaneRenderer : ChartElementBase
         while (segment.ᜉ() == 0 && index >= 0)
           segment = segments[index--];
       }
-      sprỚ text = segment.ᜀ(this.LabelAreaWidth(), this.laz.ley(), this.laz.ᜅ(), this.lbc);
+      sprỚ text = segment.ᜀ(this.lbk, this.laz.ley(), this.laz.ᜅ(), this.lbc);
       return text.ᜂ().Size;
     }
 
