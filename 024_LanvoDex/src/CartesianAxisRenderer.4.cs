@@ -511,7 +511,7 @@ internal class CartesianAxisRenderer : ChartElementRenderer
             }
             else
             {
-                x += CategoryOffset() - label.ᜂ().Width - rotationShift;
+                x += CategoryOffset() - label.ᜂ().Width + rotationShift;
             }
         }
         else
@@ -1001,7 +1001,7 @@ internal class CartesianAxisRenderer : ChartElementRenderer
             }
         }
 
-        label = item.ᜀ(LabelWrapWidth(), lah.led(), lah.ᜅ(), lak);
+        label = item.ᜀ(las, lah.led(), lah.ᜅ(), lak);
         bounds = label.ᜂ();
         return bounds.Size;
     }
@@ -1136,8 +1136,8 @@ internal class CartesianAxisRenderer : ChartElementRenderer
     /// </summary>
     private float ValueTickSpacing()
     {
-        // Needs at least two ticks; there are Length - 1 intervals between them.
-        return lap() / (lai.ᜬ().ᜇ().Length - 1);
+        // There are Length - 1 intervals between the ticks; a single tick keeps the divisor at one.
+        return lap() / Math.Max(lai.ᜬ().ᜇ().Length - 1, 1);
     }
 
     /// <summary>
@@ -1161,8 +1161,8 @@ internal class CartesianAxisRenderer : ChartElementRenderer
     /// </summary>
     protected float CategoryWidth()
     {
-        // Needs at least two ticks; there are Length - 1 intervals between them.
-        return ᜯ() / (lah.ᜬ().ᜇ().Length - 1);
+        // There are Length - 1 intervals between the ticks; a single tick keeps the divisor at one.
+        return ᜯ() / Math.Max(lah.ᜬ().ᜇ().Length - 1, 1);
     }
 
     /// <summary>
