@@ -342,7 +342,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
             if (!axis.uzu()) {
                 x += PrimaryHalfStepOffset() + shift;
             } else {
-                x += PrimaryHalfStepOffset() - label.Bounds().Width - shift;
+                x += PrimaryHalfStepOffset() - label.Bounds().Width + shift;
             }
         } else {
             x += PrimaryHalfStepOffset() - label.Bounds().Width / 2f;
@@ -705,7 +705,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
 
         DataLabelLayout label;
 
-        label = segment.wtl(SecondaryLabelSpace(), primaryAxis.uzm(), primaryAxis.uzk(), plane);
+        label = segment.wtl(uua, primaryAxis.uzm(), primaryAxis.uzk(), plane);
 
         RectangleF area = label.Bounds();
         return area.Size;
@@ -795,7 +795,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
     }
 
     private float SecondaryCategoryStep() {
-        return InnerHeight / (secondaryAxis.uzo().rst().Length - 1);
+        return InnerHeight / System.Math.Max(secondaryAxis.uzo().rst().Length - 1, 1);
     }
 
     private float SecondaryMajorStep() {
@@ -807,7 +807,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
     }
 
     protected float GetCategoryStep() {
-        return InnerWidth / (primaryAxis.uzo().rst().Length - 1);
+        return InnerWidth / System.Math.Max(primaryAxis.uzo().rst().Length - 1, 1);
     }
 
     private float PrimaryMajorStep() {
