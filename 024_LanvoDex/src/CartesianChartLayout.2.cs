@@ -280,7 +280,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 			}
 			else
 			{
-				x += GetHorizontalHalfStep() - label.ᜂ().Width - shift;
+				x += GetHorizontalHalfStep() - label.ᜂ().Width + shift;
 			}
 		}
 		else
@@ -586,7 +586,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 			}
 			item = items[index];
 		}
-		sprỘ label = item.ᜀ(GetLabelMaxWidth(), kzs.ldo(), kzs.ᜅ(), kzv);
+		sprỘ label = item.ᜀ(lad, kzs.ldo(), kzs.ᜅ(), kzv);
 		return label.ᜂ().Size;
 	}
 
@@ -680,7 +680,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 	/// </summary>
 	private float GetSecondaryStep()
 	{
-		return laa() / (kzt.ᜬ().ᜇ().Length - 1);
+		return laa() / Math.Max(kzt.ᜬ().ᜇ().Length - 1, 1);
 	}
 
 	private float GetSecondaryUnitStep()
@@ -695,7 +695,7 @@ internal class CartesianChartLayout : ChartPlaneBase
 
 	protected float GetPrimaryStep()
 	{
-		return ᜯ() / (kzs.ᜬ().ᜇ().Length - 1);
+		return ᜯ() / Math.Max(kzs.ᜬ().ᜇ().Length - 1, 1);
 	}
 
 	private float GetPrimaryUnitStep()
