@@ -395,7 +395,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 			}
 			else
 			{
-				x += GetHorizontalShift() - bounds.Width - rotationOffset;
+				x += GetHorizontalShift() - bounds.Width + rotationOffset;
 			}
 		}
 		else
@@ -775,7 +775,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
 			}
 		}
 
-		label = tick.CreateLabel(GetLabelWidthLimit(), HorizontalAxis.GetTextFormat(), HorizontalAxis.GetLineFormat(), Canvas);
+		label = tick.CreateLabel(LabelWrapWidth, HorizontalAxis.GetTextFormat(), HorizontalAxis.GetLineFormat(), Canvas);
 		return label.GetBounds().Size;
 	}
 
