@@ -103,9 +103,8 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 
 	private float GetSecondTickSpacing()
 	{
-		// Divides by the tick count minus one, so an axis with a single tick divides by zero.
-		// Under float rules that gives infinity, not an exception.
-		return this.ᜤ() / (float)(this.jrb.gfm().Length - 1);
+		// Divides by the tick count minus one. Fewer than two ticks keep the divisor at one.
+		return this.ᜤ() / (float)Math.Max(this.jrb.gfm().Length - 1, 1);
 	}
 
 	private int GetSecondLabelStep()
@@ -115,7 +114,7 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 
 	private float GetFirstTickSpacing()
 	{
-		return this.ᜢ() / (float)(this.jqu.gfm().Length - 1);
+		return this.ᜢ() / (float)Math.Max(this.jqu.gfm().Length - 1, 1);
 	}
 
 	private int GetFirstLabelStep()
