@@ -84,8 +84,8 @@ internal partial class CartesianPlaneRenderer : ChartPlaneBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private float YTickSpacing()
 	{
-		// Needs at least two labels, since one label divides by zero.
-		return ᜤ() / (float)(kte.gwc().Length - 1);
+		// Fewer than two labels keep the divisor at one.
+		return ᜤ() / (float)System.Math.Max(kte.gwc().Length - 1, 1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -97,7 +97,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private float XTickSpacing()
 	{
-		return ᜢ() / (float)(ksx.gwc().Length - 1);
+		return ᜢ() / (float)System.Math.Max(ksx.gwc().Length - 1, 1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
