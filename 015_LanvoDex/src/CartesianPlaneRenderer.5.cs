@@ -109,12 +109,12 @@ partial class CartesianPlaneRenderer : sprḶ
 	}
 
 	/// <summary>
-	/// Ticks split the axis length into Length - 1 intervals, so fewer than two ticks divides by
-	/// zero or a negative count.
+	/// Ticks split the axis length into Length - 1 intervals. Fewer than two ticks keep the divisor
+	/// at one.
 	/// </summary>
 	private float ValueInterval
 	{
-		get { return this.ᜤ() / (kjs.gob().Length - 1); }
+		get { return this.ᜤ() / Math.Max(kjs.gob().Length - 1, 1); }
 	}
 
 	private int ValueLabelStep
@@ -124,7 +124,7 @@ partial class CartesianPlaneRenderer : sprḶ
 
 	private float CategoryInterval
 	{
-		get { return this.ᜢ() / (kjl.gob().Length - 1); }
+		get { return this.ᜢ() / Math.Max(kjl.gob().Length - 1, 1); }
 	}
 
 	private int CategoryLabelStep
