@@ -101,9 +101,8 @@ internal class CartesianPlaneRenderer : ChartPlaneRendererBase
 
     private float VerticalLabelInterval
     {
-        // Assumes at least two labels; with one the divisor is zero and the result is infinite or
-        // NaN.
-        get { return ᜤ() / (pvf.kpe().Length - 1); }
+        // Fewer than two labels keep the divisor at one.
+        get { return ᜤ() / Math.Max(pvf.kpe().Length - 1, 1); }
     }
 
     private int VerticalLabelStep
@@ -114,7 +113,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRendererBase
     private float HorizontalLabelInterval
     {
         // Same divisor rule as the vertical interval.
-        get { return ᜢ() / (puy.kpe().Length - 1); }
+        get { return ᜢ() / Math.Max(puy.kpe().Length - 1, 1); }
     }
 
     private int HorizontalLabelStep
