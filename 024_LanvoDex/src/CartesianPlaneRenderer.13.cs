@@ -85,8 +85,8 @@ internal partial class CartesianPlaneRenderer : arc
 
     private float AbscissaTickSpacing()
     {
-        // This needs at least two ticks. With one tick it divides by zero and gives infinity.
-        return this.ᜤ() / (this.pvv.kpt().Length - 1);
+        // Fewer than two ticks keep the divisor at one.
+        return this.ᜤ() / Math.Max(this.pvv.kpt().Length - 1, 1);
     }
 
     private int AbscissaLabelStep()
@@ -98,7 +98,7 @@ internal partial class CartesianPlaneRenderer : arc
 
     private float OrdinateTickSpacing()
     {
-        return this.ᜢ() / (this.pvo.kpt().Length - 1);
+        return this.ᜢ() / Math.Max(this.pvo.kpt().Length - 1, 1);
     }
 
     private int OrdinateLabelStep()
