@@ -144,7 +144,7 @@ internal partial class CartesianPlaneRenderer : ChartRendererBase
         get
         {
             // N ticks leave N - 1 gaps. For example, 5 ticks over 200 units gives a spacing of 50.
-            return aeju() / (aejh.tbh().Length - 1);
+            return aeju() / Math.Max(aejh.tbh().Length - 1, 1);
         }
     }
 
@@ -160,7 +160,7 @@ internal partial class CartesianPlaneRenderer : ChartRendererBase
     {
         get
         {
-            return aejt() / (aeja.tbh().Length - 1);
+            return aejt() / Math.Max(aeja.tbh().Length - 1, 1);
         }
     }
 
