@@ -78,7 +78,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneBase
 	/// </summary>
 	private float GetVerticalLabelSpacing()
 	{
-		return aebq() / (aebd.tal().Length - 1);
+		return aebq() / System.Math.Max(aebd.tal().Length - 1, 1);
 	}
 
 	private int GetVerticalLabelStep()
@@ -88,7 +88,7 @@ internal partial class CartesianPlaneRenderer : ChartPlaneBase
 
 	private float GetHorizontalLabelSpacing()
 	{
-		return aebp() / (aeaw.tal().Length - 1);
+		return aebp() / System.Math.Max(aeaw.tal().Length - 1, 1);
 	}
 
 	private int GetHorizontalLabelStep()
