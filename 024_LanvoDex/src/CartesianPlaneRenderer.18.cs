@@ -95,7 +95,7 @@ internal class CartesianPlaneRenderer : ChartPlane
     /// </summary>
     private float GetValueStep()
     {
-        return (adnu() / (adnh.sos().Length - 1));
+        return (adnu() / System.Math.Max(adnh.sos().Length - 1, 1));
     }
     private int GetValueLabelInterval()
     {
@@ -103,7 +103,7 @@ internal class CartesianPlaneRenderer : ChartPlane
     }
     private float GetCategoryStep()
     {
-        return (adnt() / (adna.sos().Length - 1));
+        return (adnt() / System.Math.Max(adna.sos().Length - 1, 1));
     }
     private int GetCategoryLabelInterval()
     {
