@@ -245,7 +245,7 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 		}
 		else if (num3 < 0.0 && num3 > -90.0)
 		{
-			num += axis.ᜮ() ? (GetXOffset() - label.ᜂ().Width - num6) : (GetXOffset() + num6);
+			num += axis.ᜮ() ? (GetXOffset() - label.ᜂ().Width + num6) : (GetXOffset() + num6);
 		}
 		else
 		{
@@ -641,8 +641,8 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private float GetYStepHeight()
 	{
-		// Assumes at least two ticks; a single tick divides by zero.
-		return lsg() / (float)(yAxis.ᜬ().ᜇ().Length - 1);
+		// Fewer than two ticks keep the divisor at one.
+		return lsg() / (float)Math.Max(yAxis.ᜬ().ᜇ().Length - 1, 1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -660,7 +660,7 @@ internal class CartesianPlaneRenderer : ChartRendererBase
 	[System.Runtime.CompilerServices.SpecialName]
 	protected float GetXStepWidth()
 	{
-		return ᜯ() / (float)(xAxis.ᜬ().ᜇ().Length - 1);
+		return ᜯ() / (float)Math.Max(xAxis.ᜬ().ᜇ().Length - 1, 1);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
