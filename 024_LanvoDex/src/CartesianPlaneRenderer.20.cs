@@ -66,7 +66,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
     {
         // This is the distance between adjacent label positions. For example, adot() of 300 with 7
         // labels gives 50.
-        return adot() / (adog.spq().Length - 1);
+        return adot() / Math.Max(adog.spq().Length - 1, 1);
     }
     private int GetYLabelInterval()
     {
@@ -74,7 +74,7 @@ internal class CartesianPlaneRenderer : ChartPlaneRenderer
     }
     private float GetXStep()
     {
-        return ados() / (adnz.spq().Length - 1);
+        return ados() / Math.Max(adnz.spq().Length - 1, 1);
     }
     private int GetXLabelInterval()
     {
