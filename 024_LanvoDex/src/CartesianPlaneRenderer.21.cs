@@ -95,7 +95,7 @@ internal partial class CartesianPlaneRenderer : PlaneRendererBase {
 	private float VerticalTickSpacing()
 	{
 		// Spacing between adjacent items of sqe(): n items span n - 1 gaps across the plot height.
-		return adop() / (float)(adoc.sqe().Length - 1);
+		return adop() / (float)Math.Max(adoc.sqe().Length - 1, 1);
 	}
 
 	private int VerticalLabelStep()
@@ -105,7 +105,7 @@ internal partial class CartesianPlaneRenderer : PlaneRendererBase {
 
 	private float HorizontalTickSpacing()
 	{
-		return adoo() / (float)(adnv.sqe().Length - 1);
+		return adoo() / (float)Math.Max(adnv.sqe().Length - 1, 1);
 	}
 
 	private int HorizontalLabelStep()
