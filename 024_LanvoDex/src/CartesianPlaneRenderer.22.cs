@@ -88,9 +88,9 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 
 	private float GetYTickSpacing()
 	{
-		// Spacing between ticks along the plot height; with fewer than two ticks the divisor is
-		// zero or negative.
-		return ᜤ() / (krj.gsp().Length - 1);
+		// Spacing between ticks along the plot height; fewer than two ticks keep the divisor at
+		// one.
+		return ᜤ() / Math.Max(krj.gsp().Length - 1, 1);
 	}
 
 	private int GetYLabelInterval()
@@ -100,7 +100,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 
 	private float GetXTickSpacing()
 	{
-		return ᜢ() / (krc.gsp().Length - 1);
+		return ᜢ() / Math.Max(krc.gsp().Length - 1, 1);
 	}
 
 	private int GetXLabelInterval()
