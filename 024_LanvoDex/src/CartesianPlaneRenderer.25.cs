@@ -77,9 +77,8 @@ internal class CartesianPlaneRenderer : BaseChartPlane {
     [System.Runtime.CompilerServices.SpecialName]
     private float ValueTickSpacing()
     {
-        // Divides by the tick count minus one, so one tick divides by zero and gives infinity, and
-        // no ticks gives a negative spacing.
-        return ᜤ() / (mdw.ics().Length - 1);
+        // Divides by the tick count minus one. Fewer than two ticks keep the divisor at one.
+        return ᜤ() / System.Math.Max(mdw.ics().Length - 1, 1);
     }
     [System.Runtime.CompilerServices.SpecialName]
     private int ValueLabelStep()
@@ -89,8 +88,8 @@ internal class CartesianPlaneRenderer : BaseChartPlane {
     [System.Runtime.CompilerServices.SpecialName]
     private float CategoryTickSpacing()
     {
-        // Same as the value spacing. A single category tick divides by zero.
-        return ᜠ() / (mdp.ics().Length - 1);
+        // Same as the value spacing.
+        return ᜠ() / System.Math.Max(mdp.ics().Length - 1, 1);
     }
     [System.Runtime.CompilerServices.SpecialName]
     private int CategoryLabelStep()
