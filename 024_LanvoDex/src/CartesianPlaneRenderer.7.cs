@@ -119,9 +119,8 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 	{
 		get
 		{
-			// This needs at least two major ticks. With one tick the float division by zero yields
-			// infinity.
-			return ᜤ() / (pyj.ksk().Length - 1);
+			// Fewer than two major ticks keep the divisor at one.
+			return ᜤ() / Math.Max(pyj.ksk().Length - 1, 1);
 		}
 	}
 
@@ -137,7 +136,7 @@ internal class CartesianPlaneRenderer : PlaneRendererBase
 	{
 		get
 		{
-			return ᜢ() / (pyc.ksk().Length - 1);
+			return ᜢ() / Math.Max(pyc.ksk().Length - 1, 1);
 		}
 	}
 
