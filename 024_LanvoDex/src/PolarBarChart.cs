@@ -171,7 +171,7 @@ internal partial class PolarBarChart : CartesianChartLayout
 			PointF to = isVertical ? new PointF(point.X, end.Y) : new PointF(end.X, point.Y);
 			PointF shiftedFrom = DepthTransform.ᜀ(from);
 			PointF shiftedTo = DepthTransform.ᜀ(to);
-			if (axis.ᜋ() && EndAngle > 180)
+			if (axis.ᜋ() && EndAngle >= 180)
 			{
 				ᜁ(new PointF[] { shiftedFrom, shiftedTo, to }, lineStyle, isMajor);
 			}
@@ -406,7 +406,7 @@ internal partial class PolarBarChart : CartesianChartLayout
 		{
 			return;
 		}
-		if (index >= lst.ᜏ().Count)
+		if (index < 0 || index >= lst.ᜏ().Count)
 		{
 			return;
 		}
