@@ -159,7 +159,7 @@ internal abstract class FillStyle2 : ElementParent
 
 	internal virtual ActionNode GetSecondaryColor(int index)
 	{
-		// There is no null check here, so ahnu() and both of its arrays must be set;
+		// There is no null check here, so ahnu() and its afac() array must be set;
 		// BuildPointLabel checks only ahnu().
 		int idx = index % GetChartTheme().ahnu().afac().Length;
 		LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = GetChartTheme().ahnu().afac()[idx];
@@ -168,6 +168,10 @@ internal abstract class FillStyle2 : ElementParent
 
 	internal virtual INodeCollection GetSecondaryStyle(int index)
 	{
+		if (GetChartTheme().ahnu().afad() == null)
+		{
+			return null;
+		}
 		int idx = index % GetChartTheme().ahnu().afad().Length;
 		return GetChartTheme().ahnu().afad()[idx];
 	}
