@@ -176,6 +176,10 @@ internal abstract class SeriesBase : IFontProvider
 
     internal virtual ColorModifier GetLineFormat(int index)
     {
+        if (DataSource.GetFillStyle().GetModifiers() == null)
+        {
+            return null;
+        }
         int position = index % DataSource.GetFillStyle().GetModifiers().Length;
         return DataSource.GetFillStyle().GetModifiers()[position];
     }
