@@ -106,6 +106,8 @@ internal partial class ClippingContext
 			}
 			path.Transform(matrix);
 			ApplyClip(new Region(pathBuilder.asjd()), mode);
+			path.Dispose();
+			matrix.Dispose();
 		}
 	}
 
@@ -170,7 +172,10 @@ internal partial class ClippingContext
 	public void PopClip(int id)
 	{
 		spr2524 state = stateStack.nxy(id);
-		RestoreState(state);
+		if (state != null)
+		{
+			RestoreState(state);
+		}
 	}
 
 	public void StoreState(int id)
