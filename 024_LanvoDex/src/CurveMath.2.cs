@@ -185,6 +185,11 @@ internal abstract class CurveMath : CurveBase
             if (-lowValue < 1.4210855e-14f * highValue)
             {
                 roots[rootCount++] = lowPosition;
+                // After the swap the low end is this interval's end and the start of the next one.
+                if (lowPosition == positions[i + 1])
+                {
+                    i++;
+                }
                 continue;
             }
 
