@@ -168,6 +168,10 @@ internal abstract class BezierGeometry : IRunMeasurer
             if (-v0 < RelativeEpsilon * v1)
             {
                 t[found++] = t0;
+                if (t0 == parameters[i + 1])
+                {
+                    i++;
+                }
                 continue;
             }
 
