@@ -136,6 +136,10 @@ internal abstract class BezierMath : GeometryBase
 			if (-lowValue < RelativeEpsilon * highValue)
 			{
 				roots[found++] = lowT;
+				if (lowT == parameters[i + 1])
+				{
+					i++;
+				}
 				continue;
 			}
 			// A root at the upper end is also the start of the next piece, so i++ skips that piece
