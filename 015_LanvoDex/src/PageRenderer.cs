@@ -102,6 +102,8 @@ internal partial class PageRenderer
 
         path.Transform(matrix);
         ClipToRegion(new Region(builder.Path), mode);
+        path.Dispose();
+        matrix.Dispose();
     }
 
     public void ClipToStoredRegion(int index, CombineMode mode)
@@ -158,7 +160,10 @@ internal partial class PageRenderer
     public void PopState(int id)
     {
         CanvasSnapshot snapshot = stateStack.PopMatching(id);
-        RestoreSnapshot(snapshot);
+        if (snapshot != null)
+        {
+            RestoreSnapshot(snapshot);
+        }
     }
 
     public void PushStateDirect(int id)
