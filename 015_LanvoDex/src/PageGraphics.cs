@@ -113,6 +113,8 @@ internal class PageGraphics
         path.Transform(matrix);
         // The path is transformed in place, so GetPath here returns the rotated path.
         ClipRegion(new Region(box.GetPath()), mode);
+        path.Dispose();
+        matrix.Dispose();
     }
 
     public void ClipByRegionIndex(int index, CombineMode mode)
@@ -180,7 +182,10 @@ internal class PageGraphics
     public void PopState(int index)
     {
         TextLayoutInfo state = states.PopMatching(index);
-        RestoreState(state);
+        if (state != null)
+        {
+            RestoreState(state);
+        }
     }
 
     public void SaveState(int index)
