@@ -100,6 +100,8 @@ internal class ClipTracker
         }
         graphicsPath.Transform(matrix);
         CombineClip(new Region(builder.anuy()), mode);
+        graphicsPath.Dispose();
+        matrix.Dispose();
     }
 
     public void ClipToRegionObject(int objectId, CombineMode mode)
@@ -154,7 +156,10 @@ internal class ClipTracker
     public void RestoreState(int id)
     {
         StackEntry entry = stateStack.FindById(id);
-        ApplyStackEntry(entry);
+        if (entry != null)
+        {
+            ApplyStackEntry(entry);
+        }
     }
 
     public void DiscardState(int id)
