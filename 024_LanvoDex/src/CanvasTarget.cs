@@ -97,6 +97,8 @@ internal class CanvasTarget
             }
             path.Transform(matrix);
             this.CombineClip(new Region(builder.Path()), mode);
+            path.Dispose();
+            matrix.Dispose();
         }
     }
 
@@ -154,7 +156,10 @@ internal class CanvasTarget
     public void RestoreState(int index)
     {
         ElementRef state = this.stateStack.Find(index);
-        this.ApplyState(state);
+        if (state != null)
+        {
+            this.ApplyState(state);
+        }
     }
 
     public void SaveStateAt(int index)
