@@ -96,6 +96,8 @@ internal class PageRenderer
 		}
 		path.Transform(rotation);
 		ApplyClip(new Region(builder.atbv()), mode);
+		path.Dispose();
+		rotation.Dispose();
 	}
 
 	public void ClipToRegion(int index, CombineMode mode)
@@ -153,7 +155,10 @@ internal class PageRenderer
 	public void RestoreState(int id)
 	{
 		StackEntry entry = _elementStack.PopTo(id);
-		ApplyEntry(entry);
+		if (entry != null)
+		{
+			ApplyEntry(entry);
+		}
 	}
 
 	public void SaveState(int id)
