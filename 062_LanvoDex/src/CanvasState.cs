@@ -121,6 +121,8 @@ internal class CanvasState
 
         graphicsPath.Transform(rotation);
         CombineClip(new Region(pathGraphics.ᜀ()), mode);
+        graphicsPath.Dispose();
+        rotation.Dispose();
     }
 
     public void ClipToRegion(int regionIndex, CombineMode mode)
@@ -181,7 +183,10 @@ internal class CanvasState
     {
         var memento = savedStates.ᜀ(stateIndex);
 
-        ApplyMemento(memento);
+        if (memento != null)
+        {
+            ApplyMemento(memento);
+        }
     }
 
     public void BeginContainer(int stateIndex)
