@@ -58,9 +58,8 @@ internal class ConvolveMatrixFilter
     internal static void ConvolveChannels(int[] iPixels, int[] oPixels, int iWidth, int iHeight, int totalWidth, int x, int y, int edgeMode, float[] kernel, float divisor, float bias, bool preserveAlpha, int kWidth, int kHeight, int targetX, int targetY)
     {
         float[] sample = new float[4];
-        // The bias argument is always replaced here, so every sum is shifted by 255 before
-        // clamping.
-        bias = 255f;
+        // The bias argument is scaled from the 0..1 range to the 0..255 channel range.
+        bias *= 255f;
 
         int[] orderMap = { R, G, B, A };
 
