@@ -25,7 +25,7 @@ internal class ConvolveMatrixFilter
                                int targetY)
     {
         float[] sums = new float[4];
-        bias = 255f;
+        bias *= 255f;
         int[] channels = new int[] { 2, 1, 0, 3 };
         int channelCount = preserveAlpha ? 3 : 4;
         for (int row = 0; row < orderY; row++)
