@@ -47,8 +47,8 @@ internal class ImageFilter
     internal static void ResampleBlock(int[] source, int[] destination, int width, int height, int stride, int x, int y, int edgeMode, float[] kernel, float divisor, float bias, bool preserveAlpha, int kernelWidth, int kernelHeight, int targetX, int targetY)
     {
         float[] sums = new float[4];
-        // The incoming bias is overwritten, so 255 is always added to every channel sum.
-        bias = 255f;
+        // The incoming bias is scaled from the 0..1 range to the 0..255 channel range.
+        bias *= 255f;
         // Maps channel slots to byte order: slot 0 reads index 2, slot 3 reads the alpha index 3.
         int[] order = new int[]{2, 1, 0, 3};
         // With preserveAlpha only the three colour slots are summed, and alpha is copied from the
