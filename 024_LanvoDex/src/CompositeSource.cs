@@ -349,6 +349,7 @@ internal class CompositeSource : LayoutBase
         Matrix matrix = new Matrix();
         matrix.Translate(dx, dy);
         path.Transform(matrix);
+        matrix.Dispose();
         return path;
     }
 
