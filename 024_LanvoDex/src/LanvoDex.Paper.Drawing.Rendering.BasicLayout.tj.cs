@@ -54,9 +54,8 @@ internal class TextBlockLayout : ITextFrame
         if (!CurrentLine.TryLayout(graphics, style))
         {
             currentIndex++;
-            // The retry goes through the five-argument overload, so flag is reset to false for the
-            // column it falls through to.
-            Draw(graphics, style, leftPadding, rightPadding, alignment);
+            // The retry passes on the caller's flag.
+            Draw(graphics, style, leftPadding, rightPadding, alignment, flag);
             return;
         }
         CurrentLine.Layout(graphics, style, flag);
