@@ -53,7 +53,7 @@ internal class TextColumnLayout:ITextLayout
       if(!CurrentColumn.Fits(context,scale))
       {
          currentIndex++;
-         DrawText(context,scale,leftIndent,rightIndent,alignment);
+         DrawTextClipped(context,scale,leftIndent,rightIndent,alignment,clip);
          return;
       }
       CurrentColumn.Draw(context,scale,clip);
