@@ -62,15 +62,16 @@ internal abstract class EntryTable : RecordBase2
 		{
 			ByteUtils.WriteUInt16(A_0, entryCount);
 		}
+		ByteUtils.WriteUInt16(A_0, valueKind);
 		for (int i = 0; i < lengths.Count; i++)
 		{
 			if (wideLengths)
 			{
-				ByteUtils.WriteUInt16(A_0, entryCount);
+				ByteUtils.WriteUInt16(A_0, (int)lengths[i]);
 			}
 			else
 			{
-				A_0.Write((byte)entryCount);
+				A_0.Write((byte)(int)lengths[i]);
 			}
 		}
 		foreach (byte[] data in payloads)
