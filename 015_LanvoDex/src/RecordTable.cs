@@ -54,12 +54,13 @@ internal abstract class RecordTable : SerializableBase
         {
             BinaryHelper.WriteInt16FromInt(writer, this.length);
         }
+        BinaryHelper.WriteInt16FromInt(writer, this.recordType);
         for (int index = 0; index < this.sizes.Count; index++)
         {
             if (this.wide)
-                BinaryHelper.WriteInt16FromInt(writer, this.length);
+                BinaryHelper.WriteInt16FromInt(writer, (int)this.sizes[index]);
             else
-                writer.Write((byte)this.length);
+                writer.Write((byte)(int)this.sizes[index]);
         }
         foreach (byte[] data in this.blocks)
             writer.Write(data);
