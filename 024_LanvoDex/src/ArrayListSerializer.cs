@@ -77,15 +77,16 @@ internal abstract class ArrayListSerializer : RecordBase2
 		{
 			BinaryHelper.ici(writer, count);
 		}
+		BinaryHelper.ici(writer, itemTag);
 		for (int i = 0; i < lengths.Count; i++)
 		{
 			if (isWide)
 			{
-				BinaryHelper.ici(writer, count);
+				BinaryHelper.ici(writer, (int)lengths[i]);
 			}
 			else
 			{
-				writer.Write((byte)count);
+				writer.Write((byte)(int)lengths[i]);
 			}
 		}
 		foreach (byte[] item in buffers)
