@@ -60,15 +60,17 @@ internal abstract class BinaryPayloadSerializer : RecordBase
             BinaryHelper.iqh(writer, headerValue);
         }
 
+        BinaryHelper.iqh(writer, itemKind);
+
         for (int index = 0; index < counts.Count; index++)
         {
             if (wide)
             {
-                BinaryHelper.iqh(writer, headerValue);
+                BinaryHelper.iqh(writer, (int)counts[index]);
             }
             else
             {
-                writer.Write((byte)headerValue);
+                writer.Write((byte)(int)counts[index]);
             }
         }
 
