@@ -75,15 +75,16 @@ internal abstract class SerializedBlock : Serializable
         {
             BinaryUtil.ᜀ(writer, this.count);
         }
+        BinaryUtil.ᜀ(writer, this.valueType);
         for (int i = 0; i < this.lengths.Count; i++)
         {
             if (!this.wide)
             {
-                writer.Write((byte)this.count);
+                writer.Write((byte)(int)this.lengths[i]);
             }
             else
             {
-                BinaryUtil.ᜀ(writer, this.count);
+                BinaryUtil.ᜀ(writer, (int)this.lengths[i]);
             }
         }
         foreach (byte[] current in this.chunks)
