@@ -49,15 +49,16 @@ internal abstract class SegmentedRecord : BinaryRecord
 		{
 			writer.Write(this.key);
 		}
+		BinaryHelper.WriteUInt16(writer, this.valueLength);
 		for (int index = 0; index < this.sizes.Count; index++)
 		{
 			if (this.extended)
 			{
-				BinaryHelper.WriteUInt16(writer, this.key);
+				BinaryHelper.WriteUInt16(writer, (int)this.sizes[index]);
 			}
 			else
 			{
-				writer.Write((byte)this.key);
+				writer.Write((byte)(int)this.sizes[index]);
 			}
 		}
 		foreach (byte[] block in this.blocks)
