@@ -80,7 +80,7 @@ using System.Drawing;
 		}
 		for (int i = 0; i < count; i++)
 		{
-			Fill(x, y, source[i][3], array[i]);
+			Fill(x + i * step, y, source[i][3], array[i]);
 		}
 		return array;
 	}
