@@ -95,7 +95,7 @@ internal abstract class RgbColor : IColorMath
         for (int i = 0; i < count; i++)
         {
             // Passes the fourth value of each source entry as the blend weight.
-            Blend(x, y, source[i][3], result[i]);
+            Blend(x + i * step, y, source[i][3], result[i]);
         }
         return result;
     }
