@@ -91,8 +91,8 @@ internal abstract class ColorBase : ColorSpaceBase
         for (i = 0; i < format; i++)
         {
             ConvertColor(white, black, data[i][3], nVals[i]);
+            white += width;
         }
-        white += width;
         return nVals;
     }
     #endregion
