@@ -49,7 +49,7 @@ internal abstract class ColorBase : ColorSpace
     /// <param name="value"></param>
     /// <returns></returns>
     public static float SrgbToLinear(float value)
-	{   if (value <= 0.003928)
+	{   if (value <= 0.03928)
 		{   return value / 12.92F;
                     }
                         return (float)System.Math.Pow((value + 0.055F) / 1.055F, 2.4000000953674316);}
