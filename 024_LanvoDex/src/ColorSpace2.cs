@@ -34,7 +34,7 @@ internal abstract class ColorSpace2 : ColorModel2
 
 	public static float ToLinear(float value)
 	{
-		if (value <= 0.003928f)
+		if (value <= 0.03928f)
 		{
 			return value / 12.92f;
 		}
@@ -70,8 +70,8 @@ internal abstract class ColorSpace2 : ColorModel2
 		{
 			array[row] = ProcessRows(x, y, stepX, width, source[row], null);
 			row++;
+			y += stepY;
 		}
-		y += stepY;
 		return array;
 	}
 
@@ -85,8 +85,8 @@ internal abstract class ColorSpace2 : ColorModel2
 		for (int i = 0; i < width; i++)
 		{
 			ApplyPixel(x, y, source[i][3], array[i]);
+			x += stepX;
 		}
-		x += stepX;
 		return array;
 	}
 }
