@@ -107,13 +107,14 @@ internal partial class XpsBoundsVisitor : Dispatcher
         {
             Include(geometry.Effect());
         }
+        bool wasInsideGeometry = insideGeometry;
         insideGeometry = true;
         for (int i = 0; i < geometry.hvh(); i++)
         {
             PathElement2 child = geometry.hvg(i);
             child.Accept(this);
         }
-        insideGeometry = false;
+        insideGeometry = wasInsideGeometry;
     }
 
     public override void Visit(TextElement5 element)
