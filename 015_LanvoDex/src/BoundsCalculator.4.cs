@@ -118,13 +118,14 @@ internal class BoundsCalculator : ContentVisitor
 		{
 			Measure(group.__nd4735e3a265e16eee03f5971());
 		}
+		bool wasInGroup = inGroup;
 		inGroup = true;
 		for (int i = 0; i < group.etr(); i++)
 		{
 			PathSegment segment = group.etq(i);
 			segment.__nad48ff99415b2f007dc35b7e(this);
 		}
-		inGroup = false;
+		inGroup = wasInGroup;
 	}
 
 	public override void VisitResource(TextRun run)
