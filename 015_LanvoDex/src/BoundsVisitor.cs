@@ -105,13 +105,14 @@ internal class BoundsVisitor : ElementVisitor2
 		{
 			Inspect(path.Source());
 		}
+		bool wasInClip = inClip;
 		inClip = true;
 		for (int i = 0; i < path.hve(); i++)
 		{
 			IDrawable child = path[i];
 			child.Accept(this);
 		}
-		inClip = false;
+		inClip = wasInClip;
 	}
 
 	public override void VisitShape(TextRun5 run)
