@@ -103,10 +103,11 @@ internal class ExtentCalculator : ElementVisitor
             return;
         if (clip.Owner != null)
             Measure(clip.Owner);
+        bool wasInsideClip = insideClip;
         insideClip = true;
         for (int i = 0; i < clip.GetCount(); i++)
             ((ContentGroup)clip).GetItem(i).Accept(this);
-        insideClip = false;
+        insideClip = wasInsideClip;
     }
 
     public override void Enter(TextElement2 text)
