@@ -211,12 +211,16 @@ internal class PiePlot : ChartPlot
     /// <summary>
     /// Reach of the arc, clipped to the quadrant that holds its middle angle. With start 30 and
     /// sweep 40, the ends are 30 and 70, giving width radiusX·sin70 and height radiusY·cos30.
-    /// Angles outside 0..360 match no branch and are used unclipped.
+    /// Angles are first shifted by whole turns so the middle lies in 0..360.
     /// </summary>
     private static SizeF ComputeSliceExtent(double startAngle, double sweepAngle, float radiusY, float radiusX)
     {
         double endAngle = startAngle + sweepAngle;
         double middle = startAngle + sweepAngle / 2d;
+        double turns = Math.Floor(middle / 360d) * 360d;
+        startAngle -= turns;
+        endAngle -= turns;
+        middle -= turns;
 
         if (middle >= 0d && middle <= 90d)
         {
@@ -301,7 +305,10 @@ internal class PiePlot : ChartPlot
         }
 
         // The leftover carry goes to the last slice so the angles cover every entry.
-        angles[angles.Length - 1] += carry;
+        if (angles.Length > 0)
+        {
+            angles[angles.Length - 1] += carry;
+        }
         return angles;
     }
 
