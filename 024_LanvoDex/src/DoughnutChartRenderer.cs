@@ -234,6 +234,10 @@ internal class DoughnutChartRenderer : ChartRenderer
     {
         double endAngle = startAngle + sweepAngle;
         double middleAngle = startAngle + sweepAngle / 2d;
+        double turns = Math.Floor(middleAngle / 360d) * 360d;
+        startAngle -= turns;
+        endAngle -= turns;
+        middleAngle -= turns;
 
         if (middleAngle >= 0d && middleAngle <= 90d)
         {
@@ -321,7 +325,10 @@ internal class DoughnutChartRenderer : ChartRenderer
         }
 
         // Leftover carry goes to the last slice so the total sweep adds up.
-        angles[angles.Length - 1] += carry;
+        if (angles.Length > 0)
+        {
+            angles[angles.Length - 1] += carry;
+        }
         return angles;
     }
 
