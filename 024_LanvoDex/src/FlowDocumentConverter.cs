@@ -250,8 +250,7 @@ internal class FlowDocumentConverter : DocumentWriterBase
         }
         if (sep.anly(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin))
         {
-            // The bottom margin is the only value in this method not multiplied by scale.
-            sectionStyle.asda((float)sep.anlz(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin));
+            sectionStyle.asda((float)sep.anlz(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.BottomMargin) * this.scale);
         }
         if (sep.anly(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum.HorizontalAlignment))
         {
