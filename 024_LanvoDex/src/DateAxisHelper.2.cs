@@ -61,7 +61,7 @@ internal class DateAxisHelper : AxisBase
 		System.DateTime dateTime2 = System.DateTime.FromOADate((double)ticks[ticks.Length - 1].GetValue());
 		System.TimeSpan timeSpan = dateTime2 - dateTime;
 		int totalDays = Math.Abs(timeSpan.Days);
-		int num = totalDays / (ticks.Length - 1);
+		int num = ticks.Length > 1 ? totalDays / (ticks.Length - 1) : 0;
 		if (num == 0)
 		{
 			num = 1;
