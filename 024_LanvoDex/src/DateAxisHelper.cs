@@ -127,7 +127,7 @@ internal class DateAxisHelper : ChartAxis
         var spanDays = Math.Abs(span.Days);
 
         // average number of days between two values, at least one
-        var averageDays = spanDays / (values.Length - 1);
+        var averageDays = values.Length > 1 ? spanDays / (values.Length - 1) : 0;
         if (averageDays == 0)
             averageDays = 1;
 
