@@ -93,7 +93,7 @@ internal class DateAxisLayout : AxisFormat
 
         int maxGapDayCount = Math.Abs(count.Days), maxGapDay;
 
-        maxGapDay = maxGapDayCount / (source.Length - 1);
+        maxGapDay = source.Length > 1 ? maxGapDayCount / (source.Length - 1) : 0;
         if (maxGapDay == 0)
             maxGapDay = 1;
 
