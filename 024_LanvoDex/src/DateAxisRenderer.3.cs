@@ -62,7 +62,7 @@ internal class DateAxisRenderer : AxisRendererBase
 		DateTime dateTime2 = DateTime.FromOADate(ticks[ticks.Length - 1].wfw());
 		TimeSpan timeSpan = dateTime2 - dateTime;
 		int num = Math.Abs(timeSpan.Days);
-		int num2 = num / (ticks.Length - 1);
+		int num2 = ticks.Length > 1 ? num / (ticks.Length - 1) : 0;
 		if (num2 == 0)
 		{
 			num2 = 1;
