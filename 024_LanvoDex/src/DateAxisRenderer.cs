@@ -86,7 +86,7 @@ internal class DateAxisRenderer : AxisScaleBase
         DateTime first = DateTime.FromOADate(points[0].Value);
         DateTime last = DateTime.FromOADate(points[points.Length - 1].Value);
         int totalDays = Math.Abs((last - first).Days);
-        int averageDays = totalDays / (points.Length - 1);
+        int averageDays = points.Length > 1 ? totalDays / (points.Length - 1) : 0;
         if (averageDays == 0)
         {
             averageDays = 1;
