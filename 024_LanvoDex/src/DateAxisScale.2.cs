@@ -81,7 +81,7 @@ internal class DateAxisScale : AxisTickBase
         System.DateTime dateTime2 = System.DateTime.FromOADate((double)ticks[ticks.Length - 1].wgk());
         System.TimeSpan timeSpan = dateTime2 - dateTime;
         int num = System.Math.Abs(timeSpan.Days);
-        int num2 = num / (ticks.Length - 1);
+        int num2 = ticks.Length > 1 ? num / (ticks.Length - 1) : 0;
         if (num2 == 0)
         {
             num2 = 1;
