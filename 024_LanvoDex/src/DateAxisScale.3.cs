@@ -62,7 +62,7 @@ internal class DateAxisScale : DateScaleBase
         DateTime date2 = DateTime.FromOADate((double)categories[categories.Length - 1].weu());
         TimeSpan span = date2 - date1;
         int interval = Math.Abs(span.Days);
-        int dateAxisMajorTimeInterval = interval / (categories.Length - 1);
+        int dateAxisMajorTimeInterval = categories.Length > 1 ? interval / (categories.Length - 1) : 0;
         if (dateAxisMajorTimeInterval == 0)
         {
             dateAxisMajorTimeInterval = 1;
