@@ -62,7 +62,7 @@ internal class DateTickGenerator : TickGeneratorBase
         System.DateTime first = System.DateTime.FromOADate(labels[0].wfb());
         System.DateTime last = System.DateTime.FromOADate(labels[labels.Length - 1].wfb());
         int span = System.Math.Abs((last - first).Days);
-        int interval = span / (labels.Length - 1);
+        int interval = labels.Length > 1 ? span / (labels.Length - 1) : 0;
         if (interval == 0)
         {
             interval = 1;
