@@ -86,7 +86,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
                 int daySpan = Math.Abs(dateSpan.Days);
                 // This is the average spacing in whole days, not a common divisor. For example,
                 // 730 days across 3 values gives 365, which picks Years with an interval of 1.
-                int gcd = daySpan / (aValues.Length - 1);
+                int gcd = aValues.Length > 1 ? daySpan / (aValues.Length - 1) : 0;
                 if (gcd == 0)
                 {
                     gcd = 1;
