@@ -93,7 +93,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
 			var lastDate = DateTime.FromOADate(values[values.Length - 1].__n6b86b273ff34fce19d6b804e());
 			var totalDays = firstDate - lastDate;
 			var absDiffDays = Math.Abs(totalDays.Days);
-			var AvDiffDays = absDiffDays/(values.Length - 1);
+			var AvDiffDays = values.Length > 1 ? absDiffDays/(values.Length - 1) : 0;
 			if (AvDiffDays == 0)
 			{
 				AvDiffDays = 1;
