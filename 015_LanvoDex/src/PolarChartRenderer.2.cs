@@ -124,7 +124,7 @@ internal class PolarChartRenderer : PlaneRenderer {
             System.Drawing.PointF[] polygon = new System.Drawing.PointF[AngleAxis.Ticks.Length];
             for (int i = 0; i < AngleAxis.Ticks.Length; i++) {
                 AxisScale spoke = AngleAxis.Ticks[i];
-                polygon[i] = ToPoint(spoke.Value, tick.Value);
+                polygon[i] = PolarToPoint(spoke.Value, tick.Value);
             }
             DrawGridPolygon(polygon, format, major);
         }
