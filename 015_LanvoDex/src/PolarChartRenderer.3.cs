@@ -191,7 +191,7 @@ internal class PolarChartRenderer : spr᫅
 			for (int i = 0; i < kcv.gfv().Length; i++)
 			{
 				ChartSeries category = kcv.gfv()[i];
-				PointF pointF2 = ConvertPoint(category.ᜀ(), series.ᜀ());
+				PointF pointF2 = ToPolarPoint(category.ᜀ(), series.ᜀ());
 				pointF[i] = pointF2;
 			}
 			ᜁ(pointF, lineFormat, A_0);
