@@ -196,7 +196,7 @@ internal class PolarChartRenderer : ChartRendererBase
 			for (int j = 0; j < CategoryAxis.Items().Length; j++)
 			{
 				ChartCategory category = CategoryAxis.Items()[j];
-				PointF point = MapPoint(category.Value(), tick.Value());
+				PointF point = MapPolar(category.Value(), tick.Value());
 				points[j] = point;
 			}
 			DrawPolygon(points, format, major);
