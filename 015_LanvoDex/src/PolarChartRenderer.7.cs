@@ -187,7 +187,7 @@ internal class PolarChartRenderer : ChartPlaneRenderer
 			for (int j = 0; j < XAxis.Ticks().Length; j++)
 			{
 				ChartDataPoint category = XAxis.Ticks()[j];
-				points[j] = MapPoint(category.Value(), tick.Value());
+				points[j] = MapPolar(category.Value(), tick.Value());
 			}
 			DrawPolygon(points, pen, major);
 		}
