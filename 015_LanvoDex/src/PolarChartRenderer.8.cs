@@ -181,7 +181,7 @@ internal class PolarChartRenderer : ChartRendererBase
 			for (int j = 0; j < categoryAxis.MajorTicks().Length; j++)
 			{
 				AxisTick categoryTick = categoryAxis.MajorTicks()[j];
-				points[j] = this.MapToPoint(categoryTick.Value(), tick.Value());
+				points[j] = this.ToPolarPoint(categoryTick.Value(), tick.Value());
 			}
 			this.DrawPolygon(points, format, major);
 		}
