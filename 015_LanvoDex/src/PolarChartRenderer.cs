@@ -190,7 +190,7 @@ internal class PolarChartRenderer : ChartPlaneLayout
             for (int i = 0; i < adry.LabelValues().Length; i++)
             {
                 DataPoint2 category = adry.LabelValues()[i];
-                points[i] = ToPoint(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c());
+                points[i] = ToPolarPoint(category.__n5feceb66ffc86f38d952786c(), value.__n5feceb66ffc86f38d952786c());
             }
             DrawPolyline(points, gridline, isMajor);
         }
