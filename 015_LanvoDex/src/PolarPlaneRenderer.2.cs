@@ -154,7 +154,7 @@ internal class PolarPlaneRenderer : ChartPlaneRendererBase
 			for (int j = 0; j < categoryAxis.GetItems().Length; j++)
 			{
 				ChartSeries category = categoryAxis.GetItems()[j];
-				PointF point = TransformPoint(category.GetValue(), tick.GetValue());
+				PointF point = ToPolarPoint(category.GetValue(), tick.GetValue());
 				points[j] = point;
 			}
 			DrawPolygon(points, format, major);
