@@ -135,7 +135,7 @@ internal class PolarPlaneRenderer : ChartPlaneRenderer {
             PointF[] polygon = new PointF[this.XAxis.DataPoints.Length];
             for (int i = 0; i < this.XAxis.DataPoints.Length; i++) {
                 ChartValueBase category = this.XAxis.DataPoints[i];
-                polygon[i] = this.MapPoint(category.GetValue(), value.GetValue());
+                polygon[i] = this.PolarPointMapping(category.GetValue(), value.GetValue());
             }
 
             this.DrawGridPolygon(polygon, pen, major);
