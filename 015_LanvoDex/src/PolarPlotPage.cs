@@ -188,7 +188,7 @@ var points = new System.Drawing.PointF[phv.SortedSeries.Length];
 for (int i = 0; i < phv.SortedSeries.Length; i++)
 {
 var item = phv.SortedSeries[i];
-points[i] = ToPoint(item.ᜀ(), value.ᜀ());
+points[i] = getPoint(item.ᜀ(), value.ᜀ());
 }
 ᜁ(points, lines, major);
 }
