@@ -204,7 +204,7 @@ internal class RadarChart : sprḶ
             while (num < kjl.gob().Length)
             {
                 DataPoint item = kjl.gob()[num];
-                PointF item2 = ValueToPoint(item.ᜀ(), pos.ᜀ());
+                PointF item2 = PolarToPoint(item.ᜀ(), pos.ᜀ());
                 array[num] = item2;
                 num++;
             }
