@@ -160,7 +160,7 @@ internal class PolarChartPlane : ChartPlane
 			for (int j = 0; j < CategoryAxis.Scale().MajorLabels().Length; j++)
 			{
 				AxisLabel angleLabel = CategoryAxis.Scale().MajorLabels()[j];
-				points[j] = MapPoint(angleLabel.Value(), radialLabel.Value());
+				points[j] = PolarPoint(angleLabel.Value(), radialLabel.Value());
 			}
 			AddGridline(points, gridlines, major);
 		}
