@@ -132,7 +132,7 @@ internal class PolarChartPlane : ChartPlaneRenderer
 			for (int i = 0; i < HorizontalAxis.GetScale().GetMajorTicks().Length; i++)
 			{
 				AxisTick angleTick = HorizontalAxis.GetScale().GetMajorTicks()[i];
-				System.Drawing.PointF pointF = GetPoint(angleTick.GetValue(), radialTick.GetValue());
+				System.Drawing.PointF pointF = GetPolarPoint(angleTick.GetValue(), radialTick.GetValue());
 				array2[i] = pointF;
 			}
 			DrawGridLine(array2, gridLines, major);
