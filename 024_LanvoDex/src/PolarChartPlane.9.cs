@@ -230,7 +230,7 @@ internal class PolarChartPlane : ChartPlaneBase
             for (int i = 0; i < ChartPlotContext.Scale.Points.Length; i++)
             {
                 ChartPoint angleItem = ChartPlotContext.Scale.Points[i];
-                path[i] = MapPoint(angleItem.Value, radialItem.Value);
+                path[i] = GetPolarPoint(angleItem.Value, radialItem.Value);
             }
             DrawPolygon(path, style, major);
         }
