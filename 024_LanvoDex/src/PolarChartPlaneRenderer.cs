@@ -169,7 +169,7 @@ internal class PolarChartPlaneRenderer : ChartPlaneRenderer
 			PointF[] points = new PointF[categoryAxis.GetMajorTicks().Length];
 			for (int i = 0; i < categoryAxis.GetMajorTicks().Length; i++) {
 				ChartDataPoint category = categoryAxis.GetMajorTicks()[i];
-				points[i] = MapPoint(category.GetValue(), tick.GetValue());
+				points[i] = ToPolarPoint(category.GetValue(), tick.GetValue());
 			}
 			DrawElement(points, format, major);
 		}
