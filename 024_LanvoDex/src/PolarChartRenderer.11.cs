@@ -158,7 +158,7 @@ internal class PolarChartRenderer : ChartPlotRenderer
             // circle.
             var points = new PointF[CategoryAxis.Ticks().Length];
             for (int i = 0; i < CategoryAxis.Ticks().Length; i++)
-                points[i] = MapPoint(CategoryAxis.Ticks()[i].Value(), tick.Value());
+                points[i] = Transform(CategoryAxis.Ticks()[i].Value(), tick.Value());
             DrawGridline(points, style, Major);
         }
     }
