@@ -202,7 +202,7 @@ internal class PolarChartRenderer : ChartPlaneRendererBase
             {
                 AxisTick category = categoryAxis.SortedTicks()[index];
 
-                PointF point = ValueToPoint(category.Value(),
+                PointF point = GetPolarPoint(category.Value(),
                         tick.Value());
                 points[index] = point;
             }
