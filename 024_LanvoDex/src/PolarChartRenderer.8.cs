@@ -249,9 +249,7 @@ internal class PolarChartRenderer : ChartPlaneRenderer
             for (int corner = 0; corner < angleAxis.MajorTicks().Length; corner++)
             {
                 AxisTick angleTick = angleAxis.MajorTicks()[corner];
-                // ToPoint applies the inverted ordering, so arguments are passed angle first as
-                // the inverted case expects.
-                points[corner] = ToPoint(angleTick.Value(), tick.Value());
+                points[corner] = ToPolarPoint(angleTick.Value(), tick.Value());
             }
 
             DrawPolygon(points, style, major);
