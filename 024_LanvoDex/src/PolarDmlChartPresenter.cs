@@ -262,9 +262,7 @@ internal class PolarDmlChartPresenter : DmlChartPresenterBase
             for (int i = 0; i < CategoryAxis.Marks.Length; i++)
             {
                 DataPoint category = CategoryAxis.Marks[i];
-                // MapPoint is given the category first, since it swaps its arguments on
-                // CategoryFirst.
-                points[i] = MapPoint(category.Value, mark.Value);
+                points[i] = PointToPlaneInner(category.Value, mark.Value);
             }
             DrawPolygon(points, style, major);
         }
