@@ -227,7 +227,7 @@ internal class PolarPlaneRenderer : PlaneRenderer
             int index = 0;
             foreach (AxisLabel spoke in base.CategoryAxis.Labels())
             {
-                points[index] = this.ValueToPoint(spoke.Value(), ring.Value());
+                points[index] = this.PolarToPoint(spoke.Value(), ring.Value());
                 index++;
             }
             this.DrawGridPolygon(points, style, major);
