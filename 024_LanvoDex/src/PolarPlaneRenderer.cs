@@ -142,7 +142,7 @@ internal class PolarPlaneRenderer : DmlChartPlaneRenderer
             for (int j = 0; j < CategoryAxis.Bounds.MajorTicks.Length; j++)
             {
                 AxisTick categoryTick = CategoryAxis.Bounds.MajorTicks[j];
-                points[j] = ValueToPoint(categoryTick.Value, radialTick.Value);
+                points[j] = PolarToPoint(categoryTick.Value, radialTick.Value);
             }
 
             DrawGridlines(points, gridlines, major);
