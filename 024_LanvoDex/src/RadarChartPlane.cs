@@ -198,7 +198,7 @@ using System.Windows.Forms;
 					for (int num = 0; num < categoryAxis.GetMajorPoints().Length; num++)
 					{
 						DataPoint categoryPoint = categoryAxis.GetMajorPoints()[num];
-						PointF pointF = GetPoint(categoryPoint.GetValue(), dataPoint.GetValue());
+						PointF pointF = GetPolarPoint(categoryPoint.GetValue(), dataPoint.GetValue());
 						array3[num] = pointF;
 					}
 					DrawGridLine(array3, labelSet, major);
