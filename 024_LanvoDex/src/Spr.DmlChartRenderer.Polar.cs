@@ -175,7 +175,7 @@ internal class PolarChartRenderer : ChartElementRenderer
             for (int j = 0; j < AxCat.Plane.Items.Length; j++)
             {
                 ChartItem cat = AxCat.Plane.Items[j];
-                points[j] = ValueToPoint(cat.Value, val.Value);
+                points[j] = PolarToCartesian(cat.Value, val.Value);
             }
             DrawGridPolygon(points, lines, major);
         }
