@@ -180,7 +180,7 @@ internal class PolarPlane : sprὸ
 				for(int i = 0; i < kpr.grd().Length; i++)
 				{
 					ChartItem tick = kpr.grd()[i];
-					PointF unitSpace = MapPoint(tick.ᜀ(), label.ᜀ());
+					PointF unitSpace = PolarToPoint(tick.ᜀ(), label.ᜀ());
 					pPoints[i] = unitSpace;
 				}
 				ᜁ(pPoints, providedOptions, forYAxis);
