@@ -112,6 +112,10 @@ internal partial class DoughnutChartRenderer : ChartRendererBase2 {
 	{
 		float endAngle = startAngle + sweepAngle;
 		float midAngle = startAngle + sweepAngle / 2f;
+		float turns = (float)System.Math.Floor(midAngle / 360f) * 360f;
+		startAngle -= turns;
+		endAngle -= turns;
+		midAngle -= turns;
 		if (midAngle >= 0f && midAngle <= 90f)
 		{
 			if (startAngle < 0f)
