@@ -126,6 +126,10 @@ internal partial class DoughnutChartRenderer : ChartSeriesBuilder
 	{
 		float end = start + sweep;
 		float middle = start + sweep / 2;
+		float turns = (float)Math.Floor(middle / 360f) * 360f;
+		start -= turns;
+		end -= turns;
+		middle -= turns;
 
 		if (middle >= 0 && middle <= 90)
 		{
