@@ -151,6 +151,10 @@ internal class DoughnutChartRenderer : ChartRendererBase
     {
         var end = start + sweepAngle;
         var middle = start + sweepAngle/2;
+        var turns = (float)Math.Floor(middle / 360f) * 360f;
+        start -= turns;
+        end -= turns;
+        middle -= turns;
 
         if (middle >= 0.0f && middle <= 90f)
         {
