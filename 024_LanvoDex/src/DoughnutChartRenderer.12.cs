@@ -97,6 +97,10 @@ internal partial class DoughnutChartRenderer : AnnotationRendererBase {
     private static SizeF GetSectorExtent(float startAngle, float sweepAngle, float radius) {
         float end = startAngle + sweepAngle;
         float middle = startAngle + sweepAngle / 2f;
+        float turns = (float)Math.Floor(middle / 360f) * 360f;
+        startAngle -= turns;
+        end -= turns;
+        middle -= turns;
         if (middle >= 0f && middle <= 90f) {
             startAngle = (startAngle < 0f) ? 0f : startAngle;
             end = (end > 90f) ? 90f : end;
