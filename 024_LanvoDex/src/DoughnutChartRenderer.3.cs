@@ -116,6 +116,10 @@ internal partial class DoughnutChartRenderer : ChartPlotter
 	{
 		float endAngle = startAngle + sweepAngle;
 		float middle = startAngle + sweepAngle / 2f;
+		float turns = (float)System.Math.Floor(middle / 360f) * 360f;
+		startAngle -= turns;
+		endAngle -= turns;
+		middle -= turns;
 		if (middle >= 0f && middle <= 90f)
 		{
 			if (startAngle < 0f)
