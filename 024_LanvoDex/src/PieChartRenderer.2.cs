@@ -118,6 +118,10 @@ internal partial class PieChartRenderer : spr5049
 	{
 		float endAngle = startAngle + sweep;
 		float middle = startAngle + sweep / 2f;
+		float turns = (float)Math.Floor(middle / 360f) * 360f;
+		startAngle -= turns;
+		endAngle -= turns;
+		middle -= turns;
 
 		if (middle >= 0f && middle <= 90f)
 		{
