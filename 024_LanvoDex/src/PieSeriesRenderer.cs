@@ -121,6 +121,10 @@ internal partial class PieSeriesRenderer : ChartElementBase
 	{
 		float end = startAngle + sweepAngle;
 		float middle = startAngle + sweepAngle / 2f;
+		float turns = (float)Math.Floor(middle / 360f) * 360f;
+		startAngle -= turns;
+		end -= turns;
+		middle -= turns;
 		if (middle >= 0f && middle <= 90f)
 		{
 			startAngle = (startAngle < 0f) ? 0f : startAngle;
