@@ -119,6 +119,10 @@ internal class SeriesRenderer : SeriesRendererBase
     {
         float endAngle = startAngle + sweep;
         float middle = startAngle + sweep / 2f;
+        float turns = (float)Math.Floor(middle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middle -= turns;
         if (middle >= 0f && middle <= 90f)
         {
             startAngle = startAngle < 0f ? 0f : startAngle;
