@@ -385,6 +385,10 @@ internal class DoughnutChartRenderer : ChartRendererBase
     {
         float endAngle = startAngle + sweep;
         float middle = startAngle + sweep / 2f;
+        float turns = (float)Math.Floor(middle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middle -= turns;
         if (middle >= 0f && middle <= 90f)
         {
             if (startAngle < 0f)
