@@ -64,6 +64,8 @@ namespace FenteRa
 			int index = pcc.BinarySearch(position);
 			if (index < 0)
 				index = ~index - 1;
+			else if (index == pcc.Count - 1)
+				index--;
 
 			if ((bool)compressedFlags[index] == compressed)
 			{
@@ -81,14 +83,16 @@ namespace FenteRa
 			{
 				if (index + 1 >= pcc.Count - 1)
 				{
-					pcc.Add((long)pcc[index + 1] + str.Length);
+					primaryIndices.Insert(index, primaryIndices[index]);
+					secondaryIndices.Insert(index, secondaryIndices[index]);
+					pcc.Insert(index + 1, position);
+					compressedFlags.Insert(index + 1, (bool)compressedFlags[index] ? compressed : false);
+					pcc[index + 2] = (long)pcc[index + 2] + str.Length;
 				}
 				else
 				{
-					if ((int)primaryIndices[index] != -1)
-						primaryIndices.Insert(index, primaryIndices[index]);
-					if ((int)secondaryIndices[index] != -1)
-						secondaryIndices.Insert(index, secondaryIndices[index]);
+					primaryIndices.Insert(index, primaryIndices[index]);
+					secondaryIndices.Insert(index, secondaryIndices[index]);
 
 					pcc.Insert(index + 1, position);
 					compressedFlags.Insert(index + 1, (bool)compressedFlags[index] ? compressed : false);
@@ -237,7 +241,7 @@ namespace FenteRa
 				if (!((bool)compressedFlags[index]))
 					temp /= 2;
 
-				if (temp <= (long)pcc[index + 1])
+				if (temp <= (long)pcc[index + 1] - (long)pcc[index])
 				{
 					long res = (long)pcc[index] + temp;
 
