@@ -137,23 +137,23 @@ internal class TextLayout
         int index = this.offsets.BinarySearch(position);
         if (index < 0)
             index = ~index - 1;
+        else if (index == this.offsets.Count - 1)
+            index--;
 
         if ((bool)this.compressedFlags[index] != compressed)
         {
             if (index + 1 >= this.offsets.Count - 1)
             {
-                this.offsets.Add((long)(this.offsets[index + 1]) + value.Length);
+                this.fontIndices.Insert(index, this.fontIndices[index]);
+                this.colorIndices.Insert(index, this.colorIndices[index]);
+                this.offsets.Insert(index + 1, position);
+                this.compressedFlags.Insert(index + 1, compressed ? (bool)this.compressedFlags[index] : false);
+                this.offsets[index + 2] = (long)(this.offsets[index + 2]) + value.Length;
             }
             else
             {
-                if ((int)this.fontIndices[index] != -1)
-                {
-                    this.fontIndices.Insert(index, this.fontIndices[index]);
-                }
-                if ((int)this.colorIndices[index] != -1)
-                {
-                    this.colorIndices.Insert(index, this.colorIndices[index]);
-                }
+                this.fontIndices.Insert(index, this.fontIndices[index]);
+                this.colorIndices.Insert(index, this.colorIndices[index]);
 
                 this.offsets.Insert(index + 1, position);
                 this.compressedFlags.Insert(index + 1, compressed ? (bool)this.compressedFlags[index] : false);
@@ -334,7 +334,7 @@ internal class TextLayout
         long delta = position - (long)this.positions[index];
         if (!(bool)this.compressedFlags[index])
             delta /= 2;
-        if (delta > (long)this.offsets[index + 1])
+        if (delta > (long)this.offsets[index + 1] - (long)this.offsets[index])
             throw new ArgumentException();
         return (long)this.offsets[index] + delta;
     }
