@@ -70,6 +70,10 @@ class TextRunBuffer
         {
             index = ~index - 1;
         }
+        else if (index == textOffsets.Count - 1)
+        {
+            index--;
+        }
         if ((bool)compressedFlags[index] == compressed)
         {
             if (index + 1 >= textOffsets.Count - 1)
@@ -86,18 +90,16 @@ class TextRunBuffer
         }
         else if (index + 1 >= textOffsets.Count - 1)
         {
-            textOffsets.Add((long)textOffsets[index + 1] + value.Length);
+            flagPayloadIndexes.Insert(index, flagPayloadIndexes[index]);
+            shortRecordIndexes.Insert(index, shortRecordIndexes[index]);
+            textOffsets.Insert(index + 1, position);
+            compressedFlags.Insert(index + 1, (bool)compressedFlags[index] ? compressed : false);
+            textOffsets[index + 2] = (long)textOffsets[index + 2] + value.Length;
         }
         else
         {
-            if ((int)flagPayloadIndexes[index] != -1)
-            {
-                flagPayloadIndexes.Insert(index, flagPayloadIndexes[index]);
-            }
-            if ((int)shortRecordIndexes[index] != -1)
-            {
-                shortRecordIndexes.Insert(index, shortRecordIndexes[index]);
-            }
+            flagPayloadIndexes.Insert(index, flagPayloadIndexes[index]);
+            shortRecordIndexes.Insert(index, shortRecordIndexes[index]);
             textOffsets.Insert(index + 1, position);
             bool insertedFlag = (bool)compressedFlags[index] ? compressed : false;
             compressedFlags.Insert(index + 1, insertedFlag);
@@ -241,7 +243,7 @@ class TextRunBuffer
         {
             delta /= 2L;
         }
-        if (delta <= (long)textOffsets[index + 1])
+        if (delta <= (long)textOffsets[index + 1] - (long)textOffsets[index])
         {
             return (long)textOffsets[index] + delta;
         }
