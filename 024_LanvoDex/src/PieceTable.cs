@@ -62,6 +62,10 @@ internal class PieceTable {
         {
             i = ~i - 1;
         }
+        else if (i == textPositions.Count - 1)
+        {
+            i--;
+        }
 
         if ((bool)compressed[i] == makeNew)
         {
@@ -80,19 +84,17 @@ internal class PieceTable {
         }
         else if (i + 1 >= textPositions.Count - 1)
         {
-            textPositions.Add((long)textPositions[i + 1] + str.Length);
+            fontIndices.Insert(i, fontIndices[i]);
+            imageIndices.Insert(i, imageIndices[i]);
+            textPositions.Insert(i + 1, pos);
+            compressed.Insert(i + 1, (bool)compressed[i] && makeNew);
+            textPositions[i + 2] = (long)textPositions[i + 2] + str.Length;
         }
         else
         {
             // create new part
-            if ((int)fontIndices[i] != -1)
-            {
-                fontIndices.Insert(i, fontIndices[i]);
-            }
-            if ((int)imageIndices[i] != -1)
-            {
-                imageIndices.Insert(i, imageIndices[i]);
-            }
+            fontIndices.Insert(i, fontIndices[i]);
+            imageIndices.Insert(i, imageIndices[i]);
             textPositions.Insert(i + 1, pos);
             compressed.Insert(i + 1, (bool)compressed[i] && makeNew);
 
