@@ -74,26 +74,26 @@ internal class SerializedTextBuffer
 		{
 			num = ~num - 1;
 		}
+		else if (num == this.charOffsets.Count - 1)
+		{
+			num--;
+		}
 		bool flag2 = (bool)this.singleByteFlags[num] != A_2;
 		if (flag2)
 		{
 			bool flag3 = num + 1 >= this.charOffsets.Count - 1;
 			if (flag3)
 			{
-				this.charOffsets.Add((long)this.charOffsets[num + 1] + (long)A_1.Length);
+				this.fontIndices.Insert(num, this.fontIndices[num]);
+				this.brushIndices.Insert(num, this.brushIndices[num]);
+				this.charOffsets.Insert(num + 1, A_0);
+				this.singleByteFlags.Insert(num + 1, (bool)this.singleByteFlags[num] ? A_2 : false);
+				this.charOffsets[num + 2] = (long)this.charOffsets[num + 2] + (long)A_1.Length;
 			}
 			else
 			{
-				bool flag5 = (int)this.fontIndices[num] != -1;
-				if (flag5)
-				{
-					this.fontIndices.Insert(num, this.fontIndices[num]);
-				}
-				bool flag6 = (int)this.brushIndices[num] != -1;
-				if (flag6)
-				{
-					this.brushIndices.Insert(num, this.brushIndices[num]);
-				}
+				this.fontIndices.Insert(num, this.fontIndices[num]);
+				this.brushIndices.Insert(num, this.brushIndices[num]);
 				this.charOffsets.Insert(num + 1, A_0);
 				ArrayList arrayList = this.singleByteFlags;
 				int i = num + 1;
@@ -283,7 +283,7 @@ internal class SerializedTextBuffer
 			{
 				num2 /= 2L;
 			}
-			bool flag4 = num2 <= (long)this.charOffsets[num + 1];
+			bool flag4 = num2 <= (long)this.charOffsets[num + 1] - (long)this.charOffsets[num];
 			if (flag4)
 			{
 				long result = (long)this.charOffsets[num] + num2;
