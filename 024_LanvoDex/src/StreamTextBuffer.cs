@@ -67,6 +67,8 @@ internal class StreamTextBuffer {
 		int index = characterPositions.BinarySearch(position);
 		if (index < 0) {
 			index = ~index - 1;
+		} else if (index == characterPositions.Count - 1) {
+			index--;
 		}
 
 		if ((bool)compressedFlags[index] == compressed) {
@@ -78,15 +80,14 @@ internal class StreamTextBuffer {
 				}
 			}
 		} else if (index + 1 >= characterPositions.Count - 1) {
-			characterPositions.Add((long)characterPositions[index + 1] + value.Length);
+			fieldIndices.Insert(index, fieldIndices[index]);
+			annotationIndices.Insert(index, annotationIndices[index]);
+			characterPositions.Insert(index + 1, position);
+			compressedFlags.Insert(index + 1, (bool)compressedFlags[index] && compressed);
+			characterPositions[index + 2] = (long)characterPositions[index + 2] + value.Length;
 		} else {
-			if ((int)fieldIndices[index] != -1) {
-				fieldIndices.Insert(index, fieldIndices[index]);
-			}
-
-			if ((int)annotationIndices[index] != -1) {
-				annotationIndices.Insert(index, annotationIndices[index]);
-			}
+			fieldIndices.Insert(index, fieldIndices[index]);
+			annotationIndices.Insert(index, annotationIndices[index]);
 
 			characterPositions.Insert(index + 1, position);
 			compressedFlags.Insert(index + 1, (bool)compressedFlags[index] && compressed);
@@ -225,7 +226,7 @@ internal class StreamTextBuffer {
 			delta /= 2;
 		}
 
-		if (delta > (long)characterPositions[index + 1]) {
+		if (delta > (long)characterPositions[index + 1] - (long)characterPositions[index]) {
 			throw new System.ArgumentException();
 		}
 
