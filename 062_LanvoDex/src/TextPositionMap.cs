@@ -65,6 +65,8 @@ internal class TextPositionMap
         int index = TextOffsets.BinarySearch(position);
         if (index < 0)
             index = ~index - 1;
+        else if (index == TextOffsets.Count - 1)
+            index--;
 
         if ((bool)compressedFlags[index] == compressed)
         {
@@ -80,14 +82,16 @@ internal class TextPositionMap
         }
         else if (index + 1 >= TextOffsets.Count - 1)
         {
-            TextOffsets.Add((long)TextOffsets[index + 1] + text.Length);
+            modifierIndexes.Insert(index, modifierIndexes[index]);
+            toggleIndexes.Insert(index, toggleIndexes[index]);
+            TextOffsets.Insert(index + 1, position);
+            compressedFlags.Insert(index + 1, (bool)compressedFlags[index] ? compressed : false);
+            TextOffsets[index + 2] = (long)TextOffsets[index + 2] + text.Length;
         }
         else
         {
-            if ((int)modifierIndexes[index] != -1)
-                modifierIndexes.Insert(index, modifierIndexes[index]);
-            if ((int)toggleIndexes[index] != -1)
-                toggleIndexes.Insert(index, toggleIndexes[index]);
+            modifierIndexes.Insert(index, modifierIndexes[index]);
+            toggleIndexes.Insert(index, toggleIndexes[index]);
             TextOffsets.Insert(index + 1, position);
             compressedFlags.Insert(index + 1, (bool)compressedFlags[index] ? compressed : false);
             for (int i = index + 2; i < TextOffsets.Count; i++)
@@ -214,7 +218,7 @@ internal class TextPositionMap
         long delta = streamPosition - (long)streamPositions[index];
         if (!(bool)compressedFlags[index])
             delta /= 2L;
-        if (delta <= (long)TextOffsets[index + 1])
+        if (delta <= (long)TextOffsets[index + 1] - (long)TextOffsets[index])
             return (long)TextOffsets[index] + delta;
         throw new ArgumentException();
     }
