@@ -72,14 +72,15 @@ internal class AnimationProperty : ShorthandProperty
 				case TokenType.ValueMs:
 					switch (state)
 					{
-						// The first time value is the duration; a later one after a timing function
-						// is the delay; a time after a duration with no timing between throws.
+						// The first time value is the duration; a later one after the duration or a
+						// timing function is the delay; a time in any other place throws.
 						case State.Undefined:
 						case State.Name:
 							subkeywords.Add(new DurationValue(ᜊ(), new[] { value }));
 							hasDuration = true;
 							state = State.Duration;
 							break;
+						case State.Duration:
 						case State.TimingFunction:
 							if (hasDuration)
 							{
