@@ -70,8 +70,8 @@ internal class AnimationProperty : sprᤤ
                         break;
 
                     // The first time value is the duration and the second is the delay. The delay
-                    // is accepted only straight after a timing function, so "1s 2s" is rejected
-                    // while "1s ease 2s" is accepted.
+                    // is accepted straight after the duration or a timing function, so both "1s 2s"
+                    // and "1s ease 2s" are accepted.
                     case TokenType.ValueMs:
                     case TokenType.ValueS:
                         if (state == State.Undefined || state == State.Name)
@@ -80,7 +80,7 @@ internal class AnimationProperty : sprᤤ
                             state = State.Duration;
                             hasDuration = true;
                         }
-                        else if (state == State.TimingFunction && hasDuration)
+                        else if ((state == State.Duration || state == State.TimingFunction) && hasDuration)
                         {
                             maps.Add(new bfc(ᜊ(), new TokenReader[] { value }));
                             state = State.Delay;
