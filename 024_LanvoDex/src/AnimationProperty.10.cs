@@ -50,7 +50,7 @@ partial class AnimationProperty
                         hasDuration = true;
                         continue;
                     }
-                    else if (state == State.TimingFunction)
+                    else if (state == State.Duration || state == State.TimingFunction)
                     {
                         if (hasDuration)
                         {
