@@ -62,7 +62,7 @@ internal class AnimationProperty : ShorthandPropertyBase
                         state = State.Duration;
                         hasDuration = true;
                     }
-                    else if (state == State.TimingFunction)
+                    else if (state == State.Duration || state == State.TimingFunction)
                     {
                         if (hasDuration)
                         {
