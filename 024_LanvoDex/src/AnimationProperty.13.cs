@@ -54,7 +54,7 @@ internal partial class AnimationProperty : PropertyBuilderBase
                     }
                     else
                     {
-                        if (currentState != State.TimingFunction)
+                        if (currentState != State.Duration && currentState != State.TimingFunction)
                         {
                             throw new CssParseException(token);
                         }
