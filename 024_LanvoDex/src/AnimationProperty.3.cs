@@ -58,6 +58,7 @@ internal partial class AnimationProperty : CssPropertyParser {
                                 hasDuration = true;
                                 continue;
                             }
+                            case State.Duration:
                             case State.TimingFunction: {
                                 if (hasDuration) {
                                     result.Add(new DelayValue(GetPropertyToken(), new[] { token }));
