@@ -125,7 +125,7 @@ internal partial class AnimationProperty : CssPropertyBase
 							valueState = State.Duration;
 							hasDuration = true;
 						}
-						else if (valueState == State.TimingFunction)
+						else if (valueState == State.Duration || valueState == State.TimingFunction)
 						{
 							if (hasDuration)
 							{
