@@ -42,7 +42,7 @@ internal partial class AnimationProperty : AnimationPropertyBase
             state = State.Duration;
             hasDuration = true;
           }
-          else if (state == State.TimingFunction)
+          else if (state == State.Duration || state == State.TimingFunction)
           {
             if (hasDuration)
             {
