@@ -35,7 +35,7 @@ internal partial class AnimationProperty : CssPropertyBase {
                         declarations.Add(new AnimationDurationProperty(GetNameToken(), new CssToken[]{token}));
                         state = AnimationProperty.State.Duration;
                         hasDuration = true;
-                    } else if (state == AnimationProperty.State.TimingFunction && hasDuration) {
+                    } else if ((state == AnimationProperty.State.Duration || state == AnimationProperty.State.TimingFunction) && hasDuration) {
                         declarations.Add(new AnimationDelayProperty(GetNameToken(), new CssToken[]{token}));
                         state = AnimationProperty.State.Delay;
                     } else if (state == AnimationProperty.State.TimingFunction) {
