@@ -49,7 +49,7 @@ partial class AnimationProperty : ListProperty
 					curState = State.Duration;
 					hasDuration = true;
 				}
-				else if (curState == State.TimingFunction)
+				else if (curState == State.Duration || curState == State.TimingFunction)
 				{
 					if (hasDuration)
 					{
