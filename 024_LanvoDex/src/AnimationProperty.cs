@@ -35,7 +35,7 @@ internal partial class AnimationProperty : CssMultiPartProperty
                         state = State.Duration;
                         hasDuration = true;
                     }
-                    else if (State.TimingFunction == state)
+                    else if (State.Duration == state || State.TimingFunction == state)
                     {
                         if (hasDuration)
                         {
