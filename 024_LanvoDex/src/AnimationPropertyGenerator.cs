@@ -71,8 +71,8 @@ internal class AnimationPropertyGenerator : ListPropertyBase
                 case TokenType.ValueMs:
                 case TokenType.ValueS:
                     // The first time value is the duration. A second one is the delay, and it is
-                    // accepted only straight after a timing function, so "spin 2s ease 1s" parses
-                    // but "spin 2s 1s" throws.
+                    // accepted straight after the duration or a timing function, so both
+                    // "spin 2s ease 1s" and "spin 2s 1s" parse.
                     if (State.Undefined == state || State.Name == state)
                     {
                         property.Add(new AnimationDurationProperty(this.Select(), new TokenReader[]
@@ -83,7 +83,7 @@ internal class AnimationPropertyGenerator : ListPropertyBase
                     }
                     else
                     {
-                        if (State.TimingFunction != state)
+                        if (State.Duration != state && State.TimingFunction != state)
                         {
                             throw new CssParseException(current);
                         }
