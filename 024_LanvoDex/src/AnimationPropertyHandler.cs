@@ -60,9 +60,8 @@ internal partial class AnimationProperty : CssShorthandProperty
 
 				case LanvoDex.General.Paper.Css.Parser.TokenType.ValueMs:
 				case LanvoDex.General.Paper.Css.Parser.TokenType.ValueS:
-					// The first time value is the duration, and a time after a timing function is
-					// the delay. A second time right after the duration throws, so a delay needs a
-					// timing function before it.
+					// The first time value is the duration, and a time after the duration or a
+					// timing function is the delay.
 					if (state == AnimationProperty.State.Undefined || state == AnimationProperty.State.Name)
 					{
 						properties.Add (new AnimationDurationProperty (this.GetNameNode (), new CssNode[]
@@ -71,7 +70,7 @@ internal partial class AnimationProperty : CssShorthandProperty
 						}));
 						state = AnimationProperty.State.Duration;
 					}
-					else if (state == AnimationProperty.State.TimingFunction)
+					else if (state == AnimationProperty.State.Duration || state == AnimationProperty.State.TimingFunction)
 					{
 						properties.Add (new AnimationDelayProperty (this.GetNameNode (), new CssNode[]
 						{
