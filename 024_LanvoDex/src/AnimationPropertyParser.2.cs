@@ -46,7 +46,7 @@ internal partial class AnimationPropertyParser: ShorthandPropertyBase
                         continue;
                     }
 
-                    if (currentState == State.TimingFunction)
+                    if (currentState == State.Duration || currentState == State.TimingFunction)
                     {
                         currentState = State.Delay;
                         pParts.Add(new DelayPropertyValue(GetToken(), new[] { pToken }));
