@@ -46,7 +46,7 @@ internal partial class AnimationPropertyParser : ShorthandProperty
                         state = State.Duration;
                         hasDuration = true;
                     }
-                    else if (state == State.TimingFunction)
+                    else if (state == State.Duration || state == State.TimingFunction)
                     {
                         if (hasDuration)
                         {
