@@ -3,7 +3,7 @@ internal class OpacityFilter2 : Filter
     public override ArgbColor ApplyOpacity(ArgbColor A_0)
     {
         // Alpha is 255 times the parameter value, so 0.5 gives Round(127.5); RGB are kept.
-        return new ArgbColor(A_0.GetRed(), A_0.GetGreen(), A_0.GetBlue(), AngleHelper.Round(255.0 * this.GetParameter().GetValue()));
+        return new ArgbColor(AngleHelper.Round(255.0 * this.GetParameter().GetValue()), A_0.GetRed(), A_0.GetGreen(), A_0.GetBlue());
     }
 
     protected override Filter CreateFilter()
