@@ -101,7 +101,7 @@ class GroupedSeriesRenderer : ChartRendererBase
         PointF[] upperBack = builder.DepthPoints(upperFront);
         PointF[] lowerFront = builder.ProjectPoints(lowerPoints);
         PointF[] lowerBack = builder.DepthPoints(lowerFront);
-        float[] upperShades = BandBuilder.ComputeShades(upperPoints);
+        float[] upperShades = BandBuilder.ComputeShades(upperFront);
         float[] lowerShades = BandBuilder.ComputeShades(lowerFront);
 
         BandSet bands = new BandSet();
