@@ -104,6 +104,9 @@ internal sealed partial class DomAttribute : DomNode2
 
 	public override DomNode2 CloneNode(bool deep)
 	{
-		return GetOwnerDocument().CreateAttribute(GetLocalName(), GetBaseUri(), GetPrefix());
+		DomAttribute clone = GetOwnerDocument().CreateAttribute(GetLocalName(), GetBaseUri(), GetPrefix());
+		clone.AssignValue(attributeValue);
+		clone.SetSpecified(isSpecified);
+		return clone;
 	}
 }
