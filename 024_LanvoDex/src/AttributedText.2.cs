@@ -33,12 +33,12 @@ internal class AttributedText : ITextMetrics
 
 	public AttributedText(string key)
 	{
+		Text = "";
+		InitializeSegments();
 		if (!GetAttributes().ContainsKey(key))
 		{
 			GetAttributes().Add(key, "");
 		}
-		Text = "";
-		InitializeSegments();
 	}
 
 	public AttributedText(AttributedText source)
@@ -60,8 +60,8 @@ internal class AttributedText : ITextMetrics
 	public virtual void SetAttributeRange(AttributedText key, object[] values, int start, int end)
 	{
 		start = Math.Max(start, 0);
-		end = Math.Min(end, Text.Length);
-		if (Flags[start] == FlagPending)
+		end = Math.Min(end, Text.Length - 1);
+		if (start > 0 && Flags[start] == FlagPending)
 		{
 			if (Flags[start - 1] == FlagClear)
 			{
@@ -72,11 +72,11 @@ internal class AttributedText : ITextMetrics
 				Flags[start - 1] = FlagSet;
 			}
 		}
-		if (Flags[end + 1] == FlagPending)
+		if (end + 1 < Flags.Length && Flags[end + 1] == FlagPending)
 		{
 			Flags[end + 1] = FlagSet;
 		}
-		else if (Flags[end + 1] == FlagClear)
+		else if (end + 1 < Flags.Length && Flags[end + 1] == FlagClear)
 		{
 			Flags[end + 1] = FlagAlt;
 		}
@@ -84,7 +84,7 @@ internal class AttributedText : ITextMetrics
 		{
 			Flags[i] = FlagSet;
 			int num = Math.Min(i, values.Length - 1);
-			((IDictionary)Segments[i]).Add(key, values[num]);
+			((IDictionary)Segments[i])[key] = values[num];
 		}
 	}
 
@@ -114,7 +114,7 @@ internal class AttributedText : ITextMetrics
 		{
 			num++;
 		}
-		while (Flags[num] == FlagClear);
+		while (num < Flags.Length && Flags[num] == FlagClear);
 		return num;
 	}
 
@@ -128,7 +128,7 @@ internal class AttributedText : ITextMetrics
 			{
 				num++;
 			}
-			while (value.Equals(((IDictionary)Segments[num])[key]));
+			while (num < Segments.Count && value.Equals(((IDictionary)Segments[num])[key]));
 		}
 		else
 		{
@@ -136,7 +136,7 @@ internal class AttributedText : ITextMetrics
 			{
 				num++;
 			}
-			while (((IDictionary)Segments[num])[key] == null);
+			while (num < Segments.Count && ((IDictionary)Segments[num])[key] == null);
 		}
 		return num;
 	}
@@ -155,7 +155,7 @@ internal class AttributedText : ITextMetrics
 	public virtual int FindPreviousUnmarked()
 	{
 		int num = currentIndex;
-		while (Flags[num] == FlagClear)
+		while (num > 0 && Flags[num] == FlagClear)
 		{
 			num--;
 		}
@@ -164,7 +164,7 @@ internal class AttributedText : ITextMetrics
 
 	public virtual int LastIndexOfSegment(AttributedText key)
 	{
-		int num = currentIndex - 1;
+		int num = currentIndex;
 		object value = CurrentSegment()[key];
 		try
 		{
@@ -216,9 +216,12 @@ internal class AttributedText : ITextMetrics
 	{
 		Attributes = new Hashtable();
 		Segments = new ArrayList();
+		CharMap = new Hashtable();
+		endIndex = Text.Length;
 		for (int i = 0; i < Text.Length; i++)
 		{
 			Segments.Add(new Hashtable());
+			CharMap.Add(i, Text[i]);
 		}
 		Flags = new int[Text.Length];
 		for (int i = 0; i < Flags.Length; i++)
@@ -231,6 +234,7 @@ internal class AttributedText : ITextMetrics
 	{
 		Attributes = source.GetAttributes();
 		int num = source.End() - source.Start();
+		endIndex = num;
 		Segments = new ArrayList(num);
 		Flags = new int[num];
 		char c = source.GetFirstChar();
@@ -238,18 +242,19 @@ internal class AttributedText : ITextMetrics
 		for (int i = 0; i < num; i++)
 		{
 			c2[i] = c;
+			CharMap.Add(i, c);
 			Flags[i] = FlagSet;
-			Segments[i] = new Hashtable(source.CurrentSegment());
-			c = source.GetNextChar();
+			Segments.Add(new Hashtable(source.CurrentSegment()));
+			c = source.GetCharAt(source.Position() + 1);
 		}
 		Text = new string(c2);
 	}
 
 	public virtual char GetFirstChar()
 	{
-		if (GetAttributes().Count > 0)
+		if (CharMap.Count > 0)
 		{
-			return (char)GetAttributes()[0];
+			return (char)CharMap[0];
 		}
 		return '\0';
 	}
