@@ -21,13 +21,13 @@ internal class TextBuffer : ITextCursor
 	/// <param name="name">The name registered in the variable table.</param>
 	public TextBuffer(string name)
 	{
+		// Text must be set first, because Initialize sizes Scopes and Marks from Text.Length.
+		Text = "";
+		Initialize();
 		if (!VariableTable.ContainsKey(name))
 		{
 			VariableTable.Add(name, "");
 		}
-		// Text must be set first, because Initialize sizes Scopes and Marks from Text.Length.
-		Text = "";
-		Initialize();
 	}
 	
 	/// <summary>
@@ -123,8 +123,8 @@ internal class TextBuffer : ITextCursor
 		get
 		{
 			int index = Position + 1;
-			// This stops only at a non-break mark, so one must lie after Position within Marks.
-			while (Marks[index] == MarkBreak)
+			// This stops at a non-break mark or at Marks.Length.
+			while (index < Marks.Length && Marks[index] == MarkBreak)
 			{
 				index++;
 			}
@@ -149,7 +149,7 @@ internal class TextBuffer : ITextCursor
 		{
 			int index = Position;
 			// When the current mark is not a break, this returns Position itself.
-			while (Marks[index] == MarkBreak)
+			while (index > 0 && Marks[index] == MarkBreak)
 			{
 				index--;
 			}
@@ -239,10 +239,10 @@ internal class TextBuffer : ITextCursor
 	public virtual void Annotate(TextBuffer key, object[] values, int from, int to)
 	{
 		from = Math.Max(from, 0);
-		to = Math.Min(to, Text.Length);
+		to = Math.Min(to, Text.Length - 1);
 		// A close mark at the range start moves to the position before it if that one is a break.
 		// Otherwise the previous mark is cleared.
-		if (Marks[from] == MarkClose)
+		if (from > 0 && Marks[from] == MarkClose)
 		{
 			if (Marks[from - 1] == MarkBreak)
 			{
@@ -254,11 +254,11 @@ internal class TextBuffer : ITextCursor
 			}
 		}
 		// A mark just after the range is relaxed: close becomes none, break becomes open.
-		if (Marks[to + 1] == MarkClose)
+		if (to + 1 < Marks.Length && Marks[to + 1] == MarkClose)
 		{
 			Marks[to + 1] = MarkNone;
 		}
-		else if (Marks[to + 1] == MarkBreak)
+		else if (to + 1 < Marks.Length && Marks[to + 1] == MarkBreak)
 		{
 			Marks[to + 1] = MarkOpen;
 		}
@@ -269,7 +269,7 @@ internal class TextBuffer : ITextCursor
 			// positions 0, 1, 2 and 3 get values 0, 1, 2 and 2. A range starting at 5 gets value 2
 			// everywhere.
 			int valueIndex = Math.Min(index, values.Length - 1);
-			((IDictionary)Scopes[index]).Add(key, values[valueIndex]);
+			((IDictionary)Scopes[index])[key] = values[valueIndex];
 		}
 	}
 
@@ -302,7 +302,7 @@ internal class TextBuffer : ITextCursor
 			{
 				index++;
 			}
-			while (value.Equals(((IDictionary)Scopes[index])[key]));
+			while (index < Scopes.Count && value.Equals(((IDictionary)Scopes[index])[key]));
 		}
 		else
 		{
@@ -310,7 +310,7 @@ internal class TextBuffer : ITextCursor
 			{
 				index++;
 			}
-			while (((IDictionary)Scopes[index])[key] == null);
+			while (index < Scopes.Count && ((IDictionary)Scopes[index])[key] == null);
 		}
 		return index;
 	}
@@ -341,9 +341,9 @@ internal class TextBuffer : ITextCursor
 	/// </summary>
 	public virtual int CountScopesBetween(TextBuffer key)
 	{
-		// The start, Position - 1, is not tested itself. Example: Position 5, with scopes 2 to 4
-		// sharing the value and scope 1 not, returns 2.
-		int index = Position - 1;
+		// The walk starts at Position. Example: Position 5, with scopes 2 to 4 sharing its value
+		// and scope 1 not, returns 2.
+		int index = Position;
 		object value = CurrentScope[key];
 		try
 		{
@@ -362,7 +362,7 @@ internal class TextBuffer : ITextCursor
 				}
 			}
 		}
-		catch (IndexOutOfRangeException)
+		catch (ArgumentOutOfRangeException)
 		{
 		}
 		return index;
@@ -387,7 +387,7 @@ internal class TextBuffer : ITextCursor
 				index--;
 			}
 		}
-		catch (IndexOutOfRangeException)
+		catch (ArgumentOutOfRangeException)
 		{
 		}
 		return index;
@@ -408,14 +408,13 @@ internal class TextBuffer : ITextCursor
 	}
 
 	/// <summary>
-	/// Returns the character stored under the first key of the variable table.
+	/// Returns the first character.
 	/// </summary>
 	public virtual char FirstVariableChar()
 	{
-		if (VariableTable.Count > 0)
+		if (Chars.Count > 0)
 		{
-			// This looks up the key 0 as a boxed int, not the first entry by insertion order.
-			return (char)VariableTable[0];
+			return (char)Chars[0];
 		}
 		return '\0';
 	}
@@ -501,16 +500,19 @@ internal class TextBuffer : ITextCursor
 	#region Private methods
 	
 	/// <summary>
-	/// Resets variables, scopes and marks for the current text.
+	/// Resets variables, characters, scopes and marks for the current text.
 	/// </summary>
 	private void Initialize()
 	{
 		Variables = new Hashtable();
 		Scopes = new ArrayList();
+		Chars = new Hashtable();
+		finish = Text.Length;
 		
 		for (int count = 0; count < Text.Length; count++)
 		{
 			Scopes.Add(new Hashtable());
+			Chars.Add(count, Text[count]);
 		}
 		
 		Marks = new int[Text.Length];
@@ -536,6 +538,7 @@ internal class TextBuffer : ITextCursor
 		Variables = other.VariableTable;
 		
 		length = other.EndIndex - other.StartIndex;
+		finish = length;
 		Scopes = new ArrayList(length);
 		Marks = new int[length];
 		
@@ -546,11 +549,12 @@ internal class TextBuffer : ITextCursor
 		while (j < length)
 		{
 			characters[j] = ch;
+			Chars.Add(j, ch);
 			Marks[j] = MarkNone;
 			// Each scope is a new Hashtable, so Add calls on this buffer leave the other buffer's
 			// dictionaries unchanged.
 			Scopes.Add(new Hashtable(other.CurrentScope));
-			ch = other.NextChar();
+			ch = other.CharAt(other.Position2 + 1);
 			j++;
 		}
 		Text = new string(characters);
