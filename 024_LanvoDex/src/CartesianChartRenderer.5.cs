@@ -238,7 +238,7 @@ internal class CartesianChartRenderer : ChartPlaneRenderer
 		}
 		else if (angle < 0.0 && angle > -90.0)
 		{
-			x += (axis.una() ? (GetPrimaryCenterOffset() - text.amwl().Width - shift) : (GetPrimaryCenterOffset() + shift));
+			x += (axis.una() ? (GetPrimaryCenterOffset() - text.amwl().Width + shift) : (GetPrimaryCenterOffset() + shift));
 		}
 		else
 		{
