@@ -244,6 +244,10 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
 	{
 		double endAngle = startAngle + sweepAngle;
 		double midAngle = startAngle + sweepAngle / 2d;
+		double turns = Math.Floor(midAngle / 360d) * 360d;
+		startAngle -= turns;
+		endAngle -= turns;
+		midAngle -= turns;
 		if (midAngle >= 0d && midAngle <= 90d)
 		{
 			startAngle = startAngle < 0d ? 0d : startAngle;
