@@ -4,7 +4,7 @@ internal class OpacityEffect : Effect
     public override ArgbColor ApplyOpacity(ArgbColor color)
     {
         // The colour's own alpha is replaced, not scaled: opacity 0.2 gives 255 × 0.2 = 51.
-        return new ArgbColor(color.GetRed(), color.GetGreen(), MathHelper2.Round(((double)255) * GetOpacity().GetValue()), color.GetBlue());
+        return new ArgbColor(MathHelper2.Round(((double)255) * GetOpacity().GetValue()), color.GetRed(), color.GetGreen(), color.GetBlue());
     }
 
     protected override Effect Clone()
