@@ -15,7 +15,7 @@ internal partial class ChartLabel {
         var calculator = new BoundsCalculator3();
         var bounds = calculator.Measure(layout);
         var padding = context.StyleResolver().nhr / 2f;
-        var frame = PathGeometry2.FromRect2(new RectangleF(bounds.X - padding, bounds.Y, bounds.Width + (2f * padding), bounds.Height + (2f * padding)));
+        var frame = PathGeometry2.FromRect2(new RectangleF(bounds.X - padding, bounds.Y - padding, bounds.Width + (2f * padding), bounds.Height + (2f * padding)));
         frame.Style(TextLayoutHelper.GetOrCreateSeries(config, style, 0, (PathElement2)frame));
         frame.Outline(TextLayoutHelper.GetOrCreateItem(useConfigOutline ? config : new ElementConfig(), style, 0));
         var content = new ChartSeriesElement();
