@@ -47,7 +47,7 @@ internal class TransformedShape
 		BoundsCalculator2 calculator = new BoundsCalculator2();
 		RectangleF textBounds = calculator.__n785f3ec7eb32f30b90cd0fcf(text);
 		float halfLine = context.StyleResolver().nhr / 2f;
-		GraphicsPath2 outline = GraphicsPath2.hvq(new RectangleF(textBounds.X - halfLine, textBounds.Y, textBounds.Width + 2f * halfLine, textBounds.Height + 2f * halfLine));
+		GraphicsPath2 outline = GraphicsPath2.hvq(new RectangleF(textBounds.X - halfLine, textBounds.Y - halfLine, textBounds.Width + 2f * halfLine, textBounds.Height + 2f * halfLine));
 		outline.hvo(AxisMath.afaa(gdiObjects, series, 0, (IDrawable)outline));
 		GdiObjectPair pair = useGivenGdiObjects ? gdiObjects : new GdiObjectPair();
 		outline.hvo(AxisMath.afaa(pair, series, 0));
