@@ -59,7 +59,7 @@ internal class PlacedShape
         BoundsVisitor visitor = new BoundsVisitor();
         RectangleF area = visitor.MeasureBounds(frame);
         float margin = context.StyleResolver().Margin / 2f;
-        DmlPath background = DmlPath.FromRectangleSegment(new RectangleF(area.X - margin, area.Y, area.Width + 2f * margin, area.Height + 2f * margin));
+        DmlPath background = DmlPath.FromRectangleSegment(new RectangleF(area.X - margin, area.Y - margin, area.Width + 2f * margin, area.Height + 2f * margin));
         background.Style = ChartRenderUtil.CreateElement(style, theme, 0, background);
 
         SeriesStyle borderStyle;
