@@ -66,9 +66,9 @@ internal class PlacedShape
         RectangleF measuredRect = calculator.Measure(content);
 
         // Half the outline width is added on each side so the stroke is not clipped. For example,
-        // an outline width of 4 gives 2, which moves X left by 2 and widens the box by 4.
+        // an outline width of 4 gives 2, which moves X left and Y up by 2 and widens the box by 4.
         float outlineWidth = context.Outline().Width / 2f;
-        PdfPath2 path = PdfPath2.FromRectangle(new RectangleF(measuredRect.X - outlineWidth, measuredRect.Y,
+        PdfPath2 path = PdfPath2.FromRectangle(new RectangleF(measuredRect.X - outlineWidth, measuredRect.Y - outlineWidth,
                                                               measuredRect.Width + 2f * outlineWidth, measuredRect.Height + 2f * outlineWidth));
         path.SetFill(ChartGeometry.CreateFill(shapeStyle, fill, 0, path));
         // An unstroked shape gets a fresh AxisGroup instead of the shape style, so the shape
