@@ -68,7 +68,7 @@ internal class PositionedShape
         // The border is widened by half the line width on each side, so the stroke stays around
         // the text rather than over it.
         float halfLine = context.ahnc().oxc / 2f;
-        GraphicsPath3 border = GraphicsPath3.__n1253e9373e781b7500266caa(new RectangleF(bounds.X - halfLine, bounds.Y, bounds.Width + 2f * halfLine, bounds.Height + 2f * halfLine));
+        GraphicsPath3 border = GraphicsPath3.__n1253e9373e781b7500266caa(new RectangleF(bounds.X - halfLine, bounds.Y - halfLine, bounds.Width + 2f * halfLine, bounds.Height + 2f * halfLine));
         border.jbm(ChartDrawing.aizy(shapeProperties, series, 0, border));
         ShapeProperties borderProperties;
         if (useShapeProperties)
