@@ -55,10 +55,10 @@ internal partial class RenderResult
 		BoundsVisitor visitor = new BoundsVisitor();
 		RectangleF contentBounds = visitor.MeasureBounds(content);
 
-		// The frame gains half the line width on each side. For a width of 2, X moves left by 1
-		// and both width and height grow by 2.
+		// The frame gains half the line width on each side. For a width of 2, X moves left by 1,
+		// Y moves up by 1, and both width and height grow by 2.
 		float halfLineWidth = renderContext.StyleResolver().oer / 2f;
-		TextElement frame = TextElement.ihz(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y, contentBounds.Width + 2f * halfLineWidth, contentBounds.Height + 2f * halfLineWidth));
+		TextElement frame = TextElement.ihz(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y - halfLineWidth, contentBounds.Width + 2f * halfLineWidth, contentBounds.Height + 2f * halfLineWidth));
 		frame.ihx(FormatHelper.ResolveValue(axisLine, series, 0, frame));
 
 		AxisLine line = useAxisLine ? axisLine : new AxisLine();
