@@ -73,7 +73,12 @@ internal class ContentLayer : sprᬹ
 						// other's, this run is the duplicate.
 						if (text.IndexOf(item2.ᜋ().Trim(' ')) != -1)
 						{
+							bool processed = item2.ᜋ().Length > 0 && arrayList.IndexOf(item2) < arrayList.IndexOf(item);
 							item2.jiz();
+							if (processed)
+							{
+								dos.ᜅ(item2);
+							}
 						}
 						else if (item2.ᜋ().Trim(' ').IndexOf(text) != -1)
 						{
