@@ -136,7 +136,12 @@ internal class SprContentLayer : SprLayoutBlock
 						// its text was read before the loop.
 						if (text.IndexOf(other.GetText().Trim(new char[] { ' ' })) != -1)
 						{
+							bool processed = other.GetText().Length > 0 && fragments.IndexOf(other) < fragments.IndexOf(fragment);
 							other.ClearText();
+							if (processed)
+							{
+								SprElementTracker.Discard(other);
+							}
 						}
 						else if (other.GetText().Trim(new char[] { ' ' }).IndexOf(text) != -1)
 						{
