@@ -135,7 +135,12 @@ internal partial class TextLayout : ElementGroup
 							// below.
 							if (l_11.IndexOf(l_9.Label().Trim(' ')) != -1)
 							{
+								bool l_12 = l_9.Label().Length > 0 && l_0.IndexOf(l_9) < l_0.IndexOf(l_8);
 								l_9.ClearText();
+								if (l_12)
+								{
+									LineHelper.Remove(l_9);
+								}
 							}
 							else if (l_9.Label().Trim(' ').IndexOf(l_11) != -1)
 							{
