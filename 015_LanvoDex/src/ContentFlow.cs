@@ -92,7 +92,12 @@ internal class ContentFlow : SpanFlow
                                 string text = point.Text().Trim(' ');
                                 if (text.IndexOf(other.Text().Trim(' ')) != -1)
                                 {
+                                    bool processed = other.Text().Length > 0 && points.IndexOf(other) < points.IndexOf(point);
                                     other.ClearText();
+                                    if (processed)
+                                    {
+                                        ElementHelper.Release(other);
+                                    }
                                 }
                                 else if (other.Text().Trim(' ').IndexOf(text) != -1)
                                 {
