@@ -79,7 +79,12 @@ internal partial class GDIDrawCore : TriangleShapeCoreSupportCore
 						}
 						if (item2.GetText().Trim(' ').IndexOf(item3.GetText().Trim(' ')) != -1)
 						{
+							bool processed = item3.GetText().Length > 0 && arrayList.IndexOf(item3) < arrayList.IndexOf(item2);
 							item3.ClearText();
+							if (processed)
+							{
+								Objects.Remove(item3);
+							}
 						}
 						else if (item3.GetText().Trim(' ').IndexOf(item2.GetText().Trim(' ')) != -1)
 						{
