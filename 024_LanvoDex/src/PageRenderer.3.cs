@@ -161,7 +161,12 @@ internal class PageRenderer : ElementGroup
 										' '
 									})) != -1)
 									{
+										bool processed = other.GetText().Length > 0 && arrayList.IndexOf(other) < arrayList.IndexOf(current);
 										other.ClearText();
+										if (processed)
+										{
+											ElementHelper2.Remove(other);
+										}
 									}
 									else if (other.GetText().Trim(new char[]
 									{
