@@ -25,10 +25,9 @@ internal class ChannelConverter
 				while (j < columns)
 				{
 					// The three table entries are summed and shifted right 16, so they hold values
-					// scaled by 65536; 128 is then subtracted before the cast to byte. The cast
-					// keeps only the low 8 bits, so a sum outside 0..255 wraps instead of
-					// clamping.
-					result[i, j, 0] = (byte)((ColorConversionTables.YRedTable[(int)pixels[i, j, 0]] + ColorConversionTables.YGreenTable[(int)pixels[i, j, 1]] + ColorConversionTables.YBlueTable[(int)pixels[i, j, 2]] >> 16) - 128);
+					// scaled by 65536. The cast to byte keeps only the low 8 bits, so a sum
+					// outside 0..255 wraps instead of clamping.
+					result[i, j, 0] = (byte)(ColorConversionTables.YRedTable[(int)pixels[i, j, 0]] + ColorConversionTables.YGreenTable[(int)pixels[i, j, 1]] + ColorConversionTables.YBlueTable[(int)pixels[i, j, 2]] >> 16);
 					result[i, j, 1] = result[i, j, 0];
 					result[i, j, 2] = result[i, j, 0];
 					j++;
@@ -46,7 +45,7 @@ internal class ChannelConverter
 				int l = 0;
 				while (l < columns)
 				{
-					// Unlike Y, no 128 is subtracted here, so any offset has to come from the Cb
+					// As for Y, no 128 is subtracted here, so any offset has to come from the Cb
 					// tables themselves; the cast to byte wraps out-of-range sums.
 					result[k, l, 0] = (byte)(ColorConversionTables.CbRedTable[(int)pixels[k, l, 0]] + ColorConversionTables.CbGreenTable[(int)pixels[k, l, 1]] + ColorConversionTables.CbBlueTable[(int)pixels[k, l, 2]] >> 16);
 					result[k, l, 1] = result[k, l, 0];
