@@ -14,7 +14,7 @@ internal class ChannelConverter
                     progress.__n5feceb66ffc86f38d952786c(total, height * x);
                     for (int y = 0; y < height; y++)
                     {
-                        result[x, y, 0] = (byte)((ColorTables.zaa[source[x, y, 0]] + ColorTables.zab[source[x, y, 1]] + ColorTables.zac[source[x, y, 2]] >> 16) - 128);
+                        result[x, y, 0] = (byte)(ColorTables.zaa[source[x, y, 0]] + ColorTables.zab[source[x, y, 1]] + ColorTables.zac[source[x, y, 2]] >> 16);
                         result[x, y, 1] = result[x, y, 0];
                         result[x, y, 2] = result[x, y, 0];
                     }
