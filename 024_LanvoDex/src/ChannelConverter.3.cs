@@ -33,7 +33,7 @@ internal class ChannelConverter
 
 					for (int j = 0; j < height; j++)
 					{
-						rgbData[i, j, 0] = (byte)(((ColorConversionTables.yzl[input[i, j, 0]] + ColorConversionTables.yzm[input[i, j, 1]] + ColorConversionTables.yzn[input[i, j, 2]]) >> 16) - 128);
+						rgbData[i, j, 0] = (byte)((ColorConversionTables.yzl[input[i, j, 0]] + ColorConversionTables.yzm[input[i, j, 1]] + ColorConversionTables.yzn[input[i, j, 2]]) >> 16);
 
 						rgbData[i, j, 1] = rgbData[i, j, 0];
 
