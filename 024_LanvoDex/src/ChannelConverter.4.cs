@@ -22,7 +22,7 @@ internal class ChannelConverter
                     progress(total, height * x);
                     for (int y = 0; y < height; y++)
                     {
-                        result[x, y, 0] = (byte)(((ColorTables.ztl[source[x, y, 0]] + ColorTables.ztm[source[x, y, 1]] + ColorTables.ztn[source[x, y, 2]]) >> 16) - 128);
+                        result[x, y, 0] = (byte)((ColorTables.ztl[source[x, y, 0]] + ColorTables.ztm[source[x, y, 1]] + ColorTables.ztn[source[x, y, 2]]) >> 16);
                         result[x, y, 1] = result[x, y, 0];
                         result[x, y, 2] = result[x, y, 0];
                     }
