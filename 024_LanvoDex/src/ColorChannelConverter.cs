@@ -28,7 +28,7 @@ internal class ColorChannelConverter
                     int col = 0;
                     while (col < columns)
                     {
-                        array[row, col, 0] = (byte)((LookupTables.zhh[source[row, col, 0]] + LookupTables.zhi[source[row, col, 1]] + LookupTables.zhj[source[row, col, 2]] >> 16) - 128);
+                        array[row, col, 0] = (byte)(LookupTables.zhh[source[row, col, 0]] + LookupTables.zhi[source[row, col, 1]] + LookupTables.zhj[source[row, col, 2]] >> 16);
                         array[row, col, 1] = array[row, col, 0];
                         array[row, col, 2] = array[row, col, 0];
                         col++;
