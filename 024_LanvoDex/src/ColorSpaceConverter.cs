@@ -20,9 +20,8 @@ internal class ColorSpaceConverter
             for (int y = 0; y < height; y++)
             {
               // Each table entry is pre-scaled by 65536, so the summed lookups shift right by 16
-              // to give an integer value; 128 is then subtracted before the cast, and the cast
-              // keeps only the low 8 bits.
-              result[x, y, 0] = (byte) ((ColorTables.ᜆ[(int) source[x, y, 0]] + ColorTables.ᜇ[(int) source[x, y, 1]] + ColorTables.ᜈ[(int) source[x, y, 2]] >> 16) - 128);
+              // to give an integer value, and the cast keeps only the low 8 bits.
+              result[x, y, 0] = (byte) (ColorTables.ᜆ[(int) source[x, y, 0]] + ColorTables.ᜇ[(int) source[x, y, 1]] + ColorTables.ᜈ[(int) source[x, y, 2]] >> 16);
               result[x, y, 1] = result[x, y, 0];
               result[x, y, 2] = result[x, y, 0];
             }
@@ -34,7 +33,7 @@ internal class ColorSpaceConverter
             progress.ᜀ(total, height * x);
             for (int y = 0; y < height; y++)
             {
-              // Unlike Y, the Cb sum is shifted by 16 and cast without subtracting 128.
+              // As for Y, the Cb sum is shifted by 16 and cast without subtracting 128.
               result[x, y, 0] = (byte) (ColorTables.ᜉ[(int) source[x, y, 0]] + ColorTables.ᜊ[(int) source[x, y, 1]] + ColorTables.ᜋ[(int) source[x, y, 2]] >> 16);
               result[x, y, 1] = result[x, y, 0];
               result[x, y, 2] = result[x, y, 0];
