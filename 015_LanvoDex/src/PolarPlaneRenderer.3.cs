@@ -156,7 +156,7 @@ internal class PolarPlaneRenderer : AxisRendererBase
       for (int index = 0; index < HorizontalAxis.GetItems().Length; index++)
       {
         CategoryItem spoke = HorizontalAxis.GetItems()[index];
-        points[index] = ToPlanePoint(spoke.GetValue(), ring.GetValue());
+        points[index] = PolarToPoint(spoke.GetValue(), ring.GetValue());
       }
       DrawPolygon(points, lineStyle, major);
     }
