@@ -184,7 +184,7 @@ internal class RadarChartPlane : ChartPlane
             for (var i = 0; i < CategoryAxis.SeriesPoints.Length; i++)
             {
                 var subCat = CategoryAxis.SeriesPoints[i];
-                points[i] = ComputePoint(subCat.Value, cat.Value);
+                points[i] = GetRadarPoint(subCat.Value, cat.Value);
             }
 
             DrawPolygonGridline(points, lines, major);
