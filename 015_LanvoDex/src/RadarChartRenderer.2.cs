@@ -307,7 +307,7 @@ internal class RadarChartRenderer : ChartPlaneRenderer
             for (Int32 x = 0; x < categoryAxis.Labels.Length; x++)
             {
                 category = categoryAxis.Labels[x];
-                points[x] = MapPoint(category.Value, label.Value);
+                points[x] = MapPolarPoint(category.Value, label.Value);
             }
 
             // 绘制一条网格线
