@@ -116,7 +116,7 @@ namespace LanvoDex {
                 PointF[] points = new PointF[jph.fxx().Length];
                 for (int index = 0; index < jph.fxx().Length; ++index) {
                     spr᷷ number = jph.fxx()[index];
-                    PointF pointF = ᜀ(number.ᜀ(), value.ᜀ());
+                    PointF pointF = ToPolarPoint(number.ᜀ(), value.ᜀ());
                     points[index] = pointF;
                 }
                 ᜁ(points, lines, major);
