@@ -152,7 +152,7 @@ internal class PdfPolarChartRenderer : ChartPlaneBase
 			for (int j = 0; j < CatAxis.Scale.MajorItems.Length; j++)
 			{
 				ChartSeries catItem = CatAxis.Scale.MajorItems[j];
-				points[j] = GetAbsPoint(catItem.Value, radiusItem.Value);
+				points[j] = GetPolarPoint(catItem.Value, radiusItem.Value);
 			}
 			DrawGridPolygon(points, gridLines, isMajor);
 		}
