@@ -176,7 +176,7 @@ internal class PolarAxisPlane : ChartElementBase
 			for (int i = 0; i < this.CategoryAxis.ᜬ().ᜇ().Length; i++)
 			{
 				AxisSegment category = this.CategoryAxis.ᜬ().ᜇ()[i];
-				points[i] = this.MapPoint(category.ᜀ(), segment.ᜀ());
+				points[i] = this.ToPolarPoint(category.ᜀ(), segment.ᜀ());
 			}
 			this.ᜁ(points, format, major);
 		}
