@@ -201,7 +201,7 @@ internal class PolarChart : sprេ
 			while (num < jfg.fua().Length)
 			{
 				sprᶀ category = jfg.fua()[num];
-				System.Drawing.PointF p = ToPolarPoint(category.ᜀ(), ring.ᜀ());
+				System.Drawing.PointF p = PolarToPoint(category.ᜀ(), ring.ᜀ());
 				array2[num] = p;
 				num++;
 			}
