@@ -154,7 +154,7 @@ internal class PolarChartRenderer : ChartPlotBase
         {
             var rgm2 = new PointF[XAxis.GetScale().GetMajorValues().Length];
             for (int index = 0; index < XAxis.GetScale().GetMajorValues().Length; ++index)
-                rgm2[index] = TransformDataPoint(XAxis.GetScale().GetMajorValues()[index].GetValue(), rgm1.GetValue());
+                rgm2[index] = ComputePolarPoint(XAxis.GetScale().GetMajorValues()[index].GetValue(), rgm1.GetValue());
             DrawGridPolygon(rgm2, gridlines, major);
         }
     }
