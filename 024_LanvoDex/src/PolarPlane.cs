@@ -202,7 +202,7 @@ internal class PolarPlane : ChartPlaneBase
             for (int j = 0; j < lif.him().Length; j++)
             {
                 var item = lif.him()[j];
-                var point = ToPlanePoint(item.ᜀ(), tick.ᜀ());
+                var point = ToPolarPoint(item.ᜀ(), tick.ᜀ());
 
                 points[j] = point;
             }
