@@ -132,7 +132,7 @@ internal class RadarChartRenderer : ChartRendererBase
 			for (int j = 0; j < this.kwy.ᜬ().ᜇ().Length; j++)
 			{
 				DataSeries category = this.kwy.ᜬ().ᜇ()[j];
-				points[j] = this.GetPointFromValues(category.ᜀ(), value.ᜀ());
+				points[j] = this.ValueToPoint(category.ᜀ(), value.ᜀ());
 			}
 			this.ᜁ(points, format, major);
 		}
