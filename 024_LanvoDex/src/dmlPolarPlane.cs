@@ -182,9 +182,7 @@ internal class dmlPolarPlane : dmlBasePlane
             PointF[] points = new PointF[categories.Length];
             for (int index = 0; index < categories.Length; index++)
             {
-                // GetPlotPoint takes the category-first order into account, so the points follow
-                // the categories around one ring at this tick's value.
-                points[index] = GetPlotPoint(categories[index].GetValue(), tick.GetValue());
+                points[index] = ToPoint(categories[index].GetValue(), tick.GetValue());
             }
             DrawPolygon(points, format, major);
         }
