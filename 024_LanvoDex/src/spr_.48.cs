@@ -318,7 +318,7 @@ internal class sprᯩ : spr់ {
 				var xAxisPoint = jmo
 					.fve()[coorAxisPointTempCount];
 
-				var gridLinePoint = ᜀ(
+				var gridLinePoint = GetPolarPoint(
 					xAxisPoint.ᜀ(),
 					coorAxisPoint.ᜀ());
 
