@@ -190,7 +190,7 @@ internal class sprᯭ : sprះ
                 for (var i = 0; i < jtr.cni().Length; i++)
                 {
                     var category = jtr.cni()[i];
-                    var point = ᜀ(category.ᜀ(), tick.ᜀ());
+                    var point = ToPolarPoint(category.ᜀ(), tick.ᜀ());
                     points[i] = point;
                 }
                 ᜁ(points, lineStyle, major);
