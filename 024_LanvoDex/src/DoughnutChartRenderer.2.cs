@@ -108,6 +108,10 @@ internal partial class DoughnutChartRenderer : ChartRendererBase {
     private static SizeF GetOvershoot(float startAngle, float sweepAngle, float radius) {
         float endAngle = startAngle + sweepAngle;
         float midAngle = startAngle + sweepAngle / 2f;
+        float turns = (float)Math.Floor(midAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        midAngle -= turns;
         if (midAngle >= 0f && midAngle <= 90f) {
             if (startAngle < 0f) {
                 startAngle = 0f;
