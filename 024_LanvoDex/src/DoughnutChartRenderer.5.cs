@@ -196,6 +196,10 @@ double start, end;
 
 endAngle = startAngle + sweepAngle;
 middleAngle = startAngle + sweepAngle / 2f;
+float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+startAngle -= turns;
+endAngle -= turns;
+middleAngle -= turns;
 
 if (middleAngle >= 0f && middleAngle <= 90f)
 {
