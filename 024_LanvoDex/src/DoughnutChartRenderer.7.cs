@@ -121,6 +121,10 @@ internal class DoughnutChartRenderer : ChartElementBase
     {
         float stopAngle = angle + sweepAngle;
         float middleAngle = angle + sweepAngle / 2f;
+        float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+        angle -= turns;
+        stopAngle -= turns;
+        middleAngle -= turns;
 
         if (middleAngle >= 0f && middleAngle <= 90f)
         {
