@@ -124,12 +124,16 @@ internal class DoughnutChartRenderer : SeriesRendererBase {
 
     /// <summary>
     /// Clamp the slice to the quadrant that holds its bisector, and measure the farthest x and y
-    /// reach of the slice edge from the centre on that quadrant. Bisectors outside 0 to 360 are not
-    /// clamped.
+    /// reach of the slice edge from the centre on that quadrant. The angles are first shifted by
+    /// whole turns so the bisector lies in 0 to 360.
     /// </summary>
     private static System.Drawing.SizeF GetSliceExtent(float startAngle, float sweepAngle, float radius) {
         float endAngle = startAngle + sweepAngle;
         float midAngle = startAngle + sweepAngle / 2;
+        float turns = (float)System.Math.Floor(midAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        midAngle -= turns;
 
         if (midAngle >= 0 && midAngle <= 90) {
             if (startAngle < 0) {
