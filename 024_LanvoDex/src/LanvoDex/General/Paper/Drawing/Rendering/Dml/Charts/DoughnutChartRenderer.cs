@@ -121,6 +121,10 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts{
 		{
 			float num = startAngle + sweepAngle;
 			float num2 = startAngle + sweepAngle / 2f;
+			float turns = (float)Math.Floor(num2 / 360f) * 360f;
+			startAngle -= turns;
+			num -= turns;
+			num2 -= turns;
 			if (num2 >= 0f && num2 <= 90f)
 			{
 				if (startAngle < 0f)
