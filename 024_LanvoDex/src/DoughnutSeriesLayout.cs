@@ -165,6 +165,10 @@ internal class DoughnutSeriesLayout : ChartRendererBase
 
         endAngle = startAngle + angle;
         middleAngle = startAngle + angle / 2f;
+        float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middleAngle -= turns;
 
         if (middleAngle >= 0f && middleAngle <= 90f)
         {
