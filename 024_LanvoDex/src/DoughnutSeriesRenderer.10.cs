@@ -112,6 +112,10 @@ internal partial class DoughnutSeriesRenderer : ChartSeriesRenderer
     {
         float endAngle = startAngle + sweep;
         float middleAngle = startAngle + sweep / 2f;
+        float turns = (float)System.Math.Floor(middleAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middleAngle -= turns;
         if (middleAngle >= 0f && middleAngle <= 90f)
         {
             if (startAngle < 0f)
