@@ -118,6 +118,10 @@ internal partial class DoughnutSeriesRenderer : ChartRendererBase
 	{
 		float endAngle = startAngle + sweep;
 		float midAngle = startAngle + sweep / 2f;
+		float turns = (float)Math.Floor(midAngle / 360f) * 360f;
+		startAngle -= turns;
+		endAngle -= turns;
+		midAngle -= turns;
 		if (midAngle >= 0f && midAngle <= 90f)
 		{
 			if (startAngle < 0f)
