@@ -375,6 +375,10 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
     {
         float endAngle = startAngle + sweep;
         float middleAngle = startAngle + sweep / 2f;
+        float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middleAngle -= turns;
         if (middleAngle > 90 && middleAngle <= 180)
         {
             if (startAngle < 90)
