@@ -140,6 +140,10 @@ internal partial class SliceLabelRenderer : LabelRendererBase {
     private static System.Drawing.SizeF GetSliceExtent(float startAngle, float sweepAngle, float radius) {
         float endAngle = startAngle + sweepAngle;
         float midAngle = startAngle + sweepAngle / 2f;
+        float turns = (float)System.Math.Floor(midAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        midAngle -= turns;
 
         if (midAngle >= 0 && midAngle <= 90)
         {
