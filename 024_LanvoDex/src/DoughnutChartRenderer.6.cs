@@ -149,6 +149,10 @@ internal class DoughnutChartRenderer : ChartRendererBase
     {
         float num = A_0 + A_1;
         float num2 = A_0 + A_1 / 2;
+        float turns = (float)Math.Floor(num2 / 360f) * 360f;
+        A_0 -= turns;
+        num -= turns;
+        num2 -= turns;
 
         // Limits the sweep to the quadrant holding the slice's middle, so the extent uses the
         // edges inside that quadrant.
