@@ -113,6 +113,10 @@ internal class DoughnutChartRenderer : spr5025
 	{
 		float endAngle = startAngle + sweepAngle;
 		float middleAngle = startAngle + sweepAngle / 2f;
+		float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+		startAngle -= turns;
+		endAngle -= turns;
+		middleAngle -= turns;
 		// The sweep is cut back to the quadrant that holds its middle angle, and the extent is
 		// measured only inside that quadrant.
 		if (middleAngle >= 0f && middleAngle <= 90f)
