@@ -127,6 +127,10 @@ internal class DoughnutChartRenderer : SeriesRendererBase {
 	private static SizeF GetSectorExtent(float startAngle, float sweepAngle, float r) {
 		float t = startAngle + sweepAngle;
 		float halfend = startAngle + sweepAngle / 2;
+		float turns = (float)Math.Floor(halfend / 360f) * 360f;
+		startAngle -= turns;
+		t -= turns;
+		halfend -= turns;
 
 		if (halfend >= 0 && halfend <= 90) {
 			startAngle = startAngle < 0 ? 0 : startAngle;
