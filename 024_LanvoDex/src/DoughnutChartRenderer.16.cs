@@ -209,6 +209,10 @@ internal class DoughnutChartRenderer : SeriesRenderer
     {
         float endAngle = startAngle + sweepAngle;
         float middleAngle = startAngle + sweepAngle/2f;
+        float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middleAngle -= turns;
 
         if (middleAngle >= 0f && middleAngle <= 90f)
         {
