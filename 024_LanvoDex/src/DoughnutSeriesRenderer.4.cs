@@ -184,12 +184,17 @@ internal class DoughnutSeriesRenderer : ChartRendererBase
 
     /// <summary>
     /// The slice's angles are clipped to the quadrant holding its mid angle, so the result measures
-    /// only that quadrant's reach. A mid angle outside 0 to 360 leaves the angles unclipped.
+    /// only that quadrant's reach. The angles are first shifted by whole turns so the mid angle
+    /// lies in 0 to 360.
     /// </summary>
     private static SizeF GetDistances(float startAngle, float extent, float radius)
     {
         float endAngle = startAngle + extent;
         float currentMidAngle = startAngle + extent / 2;
+        float turns = (float)Math.Floor(currentMidAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        currentMidAngle -= turns;
 
         if (currentMidAngle >= 0 && currentMidAngle <= 90)
         {
