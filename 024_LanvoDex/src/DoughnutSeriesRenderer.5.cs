@@ -148,12 +148,16 @@ internal class DoughnutSeriesRenderer : ChartBase
     /// <summary>
     /// The slice's extent is measured only within the quadrant holding its bisector. For start 60
     /// and sweep 60, the end is clipped to 90, giving a width equal to chartSize and a height of
-    /// half of it. A bisector outside 0 to 360 skips clipping.
+    /// half of it. The angles are first shifted by whole turns so the bisector lies in 0 to 360.
     /// </summary>
     private static SizeF CalculatePieShadowSize(float start , float sweep , float chartSize)
     {  
         float angle = start + sweep;
         float angle3 = start + sweep / 2;
+        float turns = (float)Math.Floor(angle3 / 360f) * 360f;
+        start -= turns;
+        angle -= turns;
+        angle3 -= turns;
         if ( angle3 >= 0 && angle3 <= 90 )
         {
             if ( start < 0 )
