@@ -123,6 +123,10 @@ internal class DoughnutSeriesRenderer : SeriesRendererBase
 	{
 		float omega = start + sweep;
 		float phi = start + sweep / 2;
+		float turns = (float)Math.Floor(phi / 360f) * 360f;
+		start -= turns;
+		omega -= turns;
+		phi -= turns;
 		if(phi >= 0 && phi <= 90)
 		{
 			start = Math.Max(start, 0f);
