@@ -161,8 +161,12 @@ internal class DoughnutSeriesRenderer : SeriesRendererBase
 	{
 		float endAngle = startAngle + sweepAngle;
 		float middleAngle = startAngle + sweepAngle / 2f;
-		// The slice is clipped to the quadrant of its middle angle. A middle angle outside 0 to
-		// 360 skips clipping.
+		float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+		startAngle -= turns;
+		endAngle -= turns;
+		middleAngle -= turns;
+		// The slice is clipped to the quadrant of its middle angle. The angles are first shifted
+		// by whole turns so the middle angle lies in 0 to 360.
 		if (middleAngle >= 0f && middleAngle <= 90f)
 		{
 			startAngle = (startAngle < 0f) ? 0f : startAngle;
