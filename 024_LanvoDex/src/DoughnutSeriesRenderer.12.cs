@@ -140,6 +140,10 @@ internal partial class DoughnutSeriesRenderer : ChartRendererBase
     {
         float endAngle = startAngle + sweepAngle;
         float midAngle = startAngle + (sweepAngle / 2F);
+        float turns = (float)Math.Floor(midAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        midAngle -= turns;
         if (midAngle >= 0.0F && midAngle <= 90F)
         {
             if (startAngle < 0.0F)
