@@ -136,6 +136,10 @@ internal class DoughnutSeriesRenderer : ChartPlotter {
     {
         float val = startAngle + sweepAngle;
         float val2 = startAngle + sweepAngle / 2f;
+        float turns = (float)Math.Floor(val2 / 360f) * 360f;
+        startAngle -= turns;
+        val -= turns;
+        val2 -= turns;
         if (val2 >= 0f && val2 <= 90f)
         {
             startAngle = (startAngle < 0f) ? 0f : startAngle;
