@@ -117,6 +117,10 @@ internal partial class DoughnutChartRenderer : ChartRendererBase
     {
         float endAngle = startAngle + sweepAngle;
         float middleAngle = startAngle + (sweepAngle / 2f);
+        float turns = (float)Math.Floor(middleAngle / 360f) * 360f;
+        startAngle -= turns;
+        endAngle -= turns;
+        middleAngle -= turns;
         if ((middleAngle >= 0f) && (middleAngle <= 90f))
         {
             startAngle = (startAngle < 0f) ? 0f : startAngle;
