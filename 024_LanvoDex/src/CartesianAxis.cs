@@ -317,11 +317,10 @@ internal class CartesianAxis : ChartLayout
 
     internal IPaint ComputeRotatedOffset(int index, int gapWidth)
     {
-        // gapWidth / 100 is integer division, so the divisor steps only at whole hundreds:
-        // gapWidth 150 gives 1 + 1 = 2, not 2.5. The first term centres the item inside its depth
-        // slot and index * step moves it to slot index.
-        float x = _tickSpaceX / (1 + gapWidth / 100) * (gapWidth / 200f) + _tickSpaceX * index;
-        float y = _tickSpaceY / (1 + gapWidth / 100) * (gapWidth / 200f) + _tickSpaceY * index;
+        // gapWidth / 100f keeps the fraction: gapWidth 150 gives 1 + 1.5 = 2.5. The first term
+        // centres the item inside its depth slot and index * step moves it to slot index.
+        float x = _tickSpaceX / (1 + gapWidth / 100f) * (gapWidth / 200f) + _tickSpaceX * index;
+        float y = _tickSpaceY / (1 + gapWidth / 100f) * (gapWidth / 200f) + _tickSpaceY * index;
         IPaint offset = new IPaint();
         offset.Translate(x, -y);
         return offset;
@@ -329,10 +328,10 @@ internal class CartesianAxis : ChartLayout
 
     internal IPaint ComputeOffset(int gapWidth)
     {
-        // Same integer division as ComputeRotatedOffset: gapWidth 0..99 leaves the full step,
-        // 100..199 halves it, 200..299 gives a third.
-        float x = _tickSpaceX / (1 + gapWidth / 100);
-        float y = _tickSpaceY / (1 + gapWidth / 100);
+        // Same divisor as ComputeRotatedOffset: gapWidth 0 leaves the full step, 100 halves it, 200
+        // gives a third.
+        float x = _tickSpaceX / (1 + gapWidth / 100f);
+        float y = _tickSpaceY / (1 + gapWidth / 100f);
         IPaint offset = new IPaint();
         offset.Translate(x, -y);
         return offset;
@@ -405,9 +404,9 @@ internal class CartesianAxis : ChartLayout
             PointF back = DepthTranslation.TransformPoint(front);
             PointF backEnd = DepthTranslation.TransformPoint(frontEnd);
 
-            // Once the view has turned past 180° on a reversed axis, the front edge is drawn in
+            // Once the view has turned to 180° or more on a reversed axis, the front edge is drawn in
             // place of the leading edge so the line stays on the visible wall.
-            if (axis.IsReversedSide && EndIndex > 180)
+            if (axis.IsReversedSide && EndIndex >= 180)
                 DrawPolyline(new PointF[] { back, backEnd, frontEnd }, line, major);
             else
                 DrawPolyline(new PointF[] { front, back, backEnd }, line, major);
