@@ -87,10 +87,10 @@ internal partial class ChartAxis : CartesianChartPlane
 
     internal PointVector ComputeTickPoint(int index, int nLen)
     {
-        // nLen / 100 is integer division, so the divisor is 1 for nLen below 100 and steps up only
-        // at each whole hundred; e.g. nLen 50 gives vectorX * 0.25 + vectorX * index.
-        float xPos = vectorX / (1 + nLen / 100) * (nLen / 200f) + vectorX * index,
-            yPos = vectorY / (1 + nLen / 100) * (nLen / 200f) + vectorY * index;
+        // nLen / 100f keeps the fraction, so nLen 50 gives a divisor of 1.5, i.e. vectorX / 1.5 * 0.25
+        // + vectorX * index.
+        float xPos = vectorX / (1 + nLen / 100f) * (nLen / 200f) + vectorX * index,
+            yPos = vectorY / (1 + nLen / 100f) * (nLen / 200f) + vectorY * index;
         PointVector returnedObj = new PointVector();
         // The Y component is negated because vectorY grows upward while PDF page Y grows downward.
         returnedObj.ᜀ(xPos, -yPos);
@@ -99,10 +99,10 @@ internal partial class ChartAxis : CartesianChartPlane
 
     internal PointVector ComputeLabelPoint(int nLen)
     {
-        // Same integer division as in ComputeTickPoint: nLen 150 gives 1 + 1 = 2, so the point is
-        // half of the per-category vector.
-        float xPos = vectorX / (1 + nLen / 100),
-            yPos = vectorY / (1 + nLen / 100);
+        // Same divisor as in ComputeTickPoint: nLen 100 gives 1 + 1 = 2, so the point is half of the
+        // per-category vector.
+        float xPos = vectorX / (1 + nLen / 100f),
+            yPos = vectorY / (1 + nLen / 100f);
         PointVector returnedObj = new PointVector();
         returnedObj.ᜀ(xPos, -yPos);
         return returnedObj;
@@ -176,9 +176,9 @@ internal partial class ChartAxis : CartesianChartPlane
             PointF _currAxLeft = this.DepthVector().ᜀ(currAxLeft),
                 _currAxRight = this.DepthVector().ᜀ(currAxRight);
 
-            // At sweeps above 180 the tick path runs along the far edge, so the back segment is
+            // At sweeps of 180 or more the tick path runs along the far edge, so the back segment is
             // drawn from the projected points instead of from the front corner.
-            if (axis.ᜋ() && SweepAngle() > 180)
+            if (axis.ᜋ() && SweepAngle() >= 180)
             {
                 ᜁ(new PointF[] { _currAxLeft, _currAxRight, currAxRight }, ldq, isOut);
             }
