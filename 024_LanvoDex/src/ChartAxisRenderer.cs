@@ -83,10 +83,10 @@ internal class ChartAxisRenderer : CartesianAxisRenderer
 
 	internal AxisTransform GetLabelOffset(int index, int gapDepth)
 	{
-		// gapDepth / 100 is integer division, so 150 gives a divisor of 2 and 99 gives 1. Example:
-		// directionX 10, gapDepth 150, index 2 gives 10 / 2 * 0.75 + 20 = 23.75.
-		float offsetX = this.directionX / (1 + gapDepth / 100) * (gapDepth / 200f) + this.directionX * index;
-		float offsetY = this.directionY / (1 + gapDepth / 100) * (gapDepth / 200f) + this.directionY * index;
+		// gapDepth / 100f keeps the fraction, so 150 gives a divisor of 2.5. Example: directionX 10,
+		// gapDepth 150, index 2 gives 10 / 2.5 * 0.75 + 20 = 23.
+		float offsetX = this.directionX / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.directionX * index;
+		float offsetY = this.directionY / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.directionY * index;
 		AxisTransform transform = new AxisTransform();
 		// The Y offset is negated because a positive directionY moves upward on the page, as
 		// GetBounds shows, while device Y grows downward.
@@ -96,8 +96,8 @@ internal class ChartAxisRenderer : CartesianAxisRenderer
 
 	internal AxisTransform GetTickOffset(int gapDepth)
 	{
-		float offsetX = this.directionX / (1 + gapDepth / 100);
-		float offsetY = this.directionY / (1 + gapDepth / 100);
+		float offsetX = this.directionX / (1 + gapDepth / 100f);
+		float offsetY = this.directionY / (1 + gapDepth / 100f);
 		AxisTransform transform = new AxisTransform();
 		transform.ᜀ(offsetX, -offsetY);
 		return transform;
@@ -174,7 +174,7 @@ internal class ChartAxisRenderer : CartesianAxisRenderer
 			PointF backEnd = this.DepthStep().ᜀ(frontEnd);
 			// The polyline takes the back line plus the depth segment at its end in this case.
 			// Otherwise it takes the depth segment at the front point plus the back line.
-			if (axisData.ᜋ() && this.RotationAngle() > 180)
+			if (axisData.ᜋ() && this.RotationAngle() >= 180)
 			{
 				this.ᜁ(new PointF[] { back, backEnd, frontEnd }, lineStyle, major);
 			}
