@@ -103,11 +103,10 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 
 	internal TransformMatrix CreateSeriesTransform(int seriesIndex, int gapDepth)
 	{
-		// gapDepth / 100 is integer division, so the divisor steps only at whole hundreds: 0..99
-		// gives 1, 100..199 gives 2. With scaleX 10 and gapDepth 150 the x shift is 10 / 2 * 0.75
-		// + 10 * seriesIndex, which is 3.75 for the first series.
-		float x = this.scaleX / (1 + gapDepth / 100) * (gapDepth / 200f) + this.scaleX * seriesIndex;
-		float y = this.scaleY / (1 + gapDepth / 100) * (gapDepth / 200f) + this.scaleY * seriesIndex;
+		// gapDepth / 100f keeps the fraction: gapDepth 150 gives a divisor of 2.5. With scaleX 10 the
+		// x shift is 10 / 2.5 * 0.75 + 10 * seriesIndex, which is 3 for the first series.
+		float x = this.scaleX / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.scaleX * seriesIndex;
+		float y = this.scaleY / (1 + gapDepth / 100f) * (gapDepth / 200f) + this.scaleY * seriesIndex;
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.Translate(x, -y);
 		return matrix;
@@ -115,10 +114,9 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 
 	internal TransformMatrix CreateSeriesTransform(int gapDepth)
 	{
-		// Integer division again: gapDepth below 100 yields the full scale step, 100..199 yields
-		// half of it.
-		float x = this.scaleX / (1 + gapDepth / 100);
-		float y = this.scaleY / (1 + gapDepth / 100);
+		// Same divisor again: gapDepth 0 yields the full scale step, 100 yields half of it.
+		float x = this.scaleX / (1 + gapDepth / 100f);
+		float y = this.scaleY / (1 + gapDepth / 100f);
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.Translate(x, -y);
 		return matrix;
@@ -207,10 +205,10 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 			PointF lineEnd = vertical ? new PointF(point.X, end.Y) : new PointF(end.X, point.Y);
 			PointF backStart = this.GetDepthTransform().TransformPoint(lineStart);
 			PointF backEnd = this.GetDepthTransform().TransformPoint(lineEnd);
-			// When the axis is on the back side and the view is turned past 180 degrees, the line
+			// When the axis is on the back side and the view is turned to 180 degrees or more, the line
 			// runs along the back plane and then forward to the front end; otherwise it runs from
 			// the front start back and across the back plane.
-			if (axis.IsBackSide() && this.GetEndAngle() > 180)
+			if (axis.IsBackSide() && this.GetEndAngle() >= 180)
 			{
 				this.DrawGridPolyline(new PointF[] { backStart, backEnd, lineEnd }, format, major);
 			}
