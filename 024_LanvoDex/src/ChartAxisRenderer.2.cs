@@ -223,9 +223,9 @@ internal class ChartAxisRenderer : CartesianChartRenderer
 
             PointF backFrom = GetDepthTransform().ᜀ(from);
             PointF backTo = GetDepthTransform().ᜀ(to);
-            // When the angle is over 180 the polyline runs back edge first and ends at the front.
+            // When the angle is 180 or more the polyline runs back edge first and ends at the front.
             // Otherwise it goes front, then back, then along the back edge.
-            if (axis.ᜋ() && GetAngle() > 180)
+            if (axis.ᜋ() && GetAngle() >= 180)
             {
                 ᜁ(new PointF[3]
                 {
