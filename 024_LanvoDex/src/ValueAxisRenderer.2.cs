@@ -148,9 +148,9 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
 			PointF frontEnd = isVertical ? new PointF(point.X, end.Y) : new PointF(end.X, point.Y);
 			PointF back = DepthTransform().TransformPoint(front);
 			PointF backEnd = DepthTransform().TransformPoint(frontEnd);
-			// A secondary axis seen from behind (Y rotation above 180) runs along the back edge
+			// A secondary axis seen from behind (Y rotation of 180 or more) runs along the back edge
 			// and then comes forward; all other gridlines start at the front and run back.
-			if (axis.IsSecondary() && GetRotationY() > 180)
+			if (axis.IsSecondary() && GetRotationY() >= 180)
 			{
 				DrawPolyline(new PointF[3]
 				{
