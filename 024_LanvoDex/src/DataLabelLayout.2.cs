@@ -417,7 +417,7 @@ internal partial class DataLabelLayout
 					position = (bounds.Height < 0f) ? DmlChartDataLabelRenderPosition.Bottom : DmlChartDataLabelRenderPosition.Top;
 				}
 			}
-			else if (Math.Abs(bounds.Left - anchor.X) < labelBounds.Height)
+			else if (Math.Abs(bounds.Left - anchor.X) < labelBounds.Width)
 			{
 				anchor = new PointF(bounds.Left, anchor.Y);
 				position = (bounds.Width < 0f) ? DmlChartDataLabelRenderPosition.Left : DmlChartDataLabelRenderPosition.Right;
@@ -588,7 +588,7 @@ internal partial class DataLabelLayout
 		PointF arcStart = arc.amhm();
 		double arcAngle = Math.Atan2(arcStart.Y - first.Y, arc.amhm().X - first.X);
 		double lineAngle = Math.Atan2(first.Y - second.Y, first.X - second.X);
-		return AngleMath.aixt(Math.Abs(arcAngle - lineAngle));
+		return 180.0 - Math.Abs(180.0 - AngleMath.aixt(Math.Abs(arcAngle - lineAngle)));
 	}
 
 	private PointF MidAnchor()
