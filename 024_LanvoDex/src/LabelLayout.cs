@@ -421,7 +421,7 @@ internal class LabelLayout
 					position = ((anchorBounds.Height < 0f) ? LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.DmlChartDataLabelRenderPosition.Bottom : LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.DmlChartDataLabelRenderPosition.Top);
 				}
 			}
-			else if (Math.Abs(anchorBounds.Left - point.X) < labelBounds.Height)
+			else if (Math.Abs(anchorBounds.Left - point.X) < labelBounds.Width)
 			{
 				point = new PointF(anchorBounds.Left, point.Y);
 				position = ((anchorBounds.Width < 0f) ? LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.DmlChartDataLabelRenderPosition.Left : LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.DmlChartDataLabelRenderPosition.Right);
@@ -591,7 +591,7 @@ internal class LabelLayout
 		PointF pointF = builder.CornerPoint();
 		double num = Math.Atan2(pointF.Y - first.Y, builder.CornerPoint().X - first.X);
 		double num2 = Math.Atan2(first.Y - second.Y, first.X - second.X);
-		return MathUtil2.ajqx(Math.Abs(num - num2));
+		return 180.0 - Math.Abs(180.0 - MathUtil2.ajqx(Math.Abs(num - num2)));
 	}
 
 	private PointF GetMidPoint()
