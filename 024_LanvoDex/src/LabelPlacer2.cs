@@ -419,8 +419,8 @@ internal class LabelPlacer2
         {
             if (isColumn)
             {
-                // Uses the label height for both orientations when deciding whether the label
-                // fits.
+                // A column compares with the label height, a bar below with the label width, when
+                // deciding whether the label fits.
                 if (Math.Abs(plotBounds.Bottom - anchor.Y) < labelBounds.Height)
                 {
                     anchor = new PointF(anchor.X, plotBounds.Bottom);
@@ -429,7 +429,7 @@ internal class LabelPlacer2
                     position = plotBounds.Height < 0f ? DmlChartDataLabelRenderPosition.Bottom : DmlChartDataLabelRenderPosition.Top;
                 }
             }
-            else if (Math.Abs(plotBounds.Left - anchor.X) < labelBounds.Height)
+            else if (Math.Abs(plotBounds.Left - anchor.X) < labelBounds.Width)
             {
                 anchor = new PointF(plotBounds.Left, anchor.Y);
                 position = plotBounds.Width < 0f ? DmlChartDataLabelRenderPosition.Left : DmlChartDataLabelRenderPosition.Right;
@@ -608,9 +608,9 @@ internal class LabelPlacer2
         PointF center = arc.GetCenter();
         double toCenter = Math.Atan2(center.Y - start.Y, (double)(center.X - start.X));
         double toEnd = Math.Atan2((double)(start.Y - end.Y), (double)(start.X - end.X));
-        // The absolute difference of two atan2 results can be up to 360, so the value is not
-        // folded into 0 to 180.
-        return AngleMath.ToDegrees(Math.Abs(toCenter - toEnd));
+        // The absolute difference of two atan2 results can be up to 360, so the value is folded
+        // into 0 to 180.
+        return 180d - Math.Abs(180d - AngleMath.ToDegrees(Math.Abs(toCenter - toEnd)));
     }
 
     private PointF GetAnchorMidpoint()
