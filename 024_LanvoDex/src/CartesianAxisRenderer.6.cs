@@ -91,8 +91,8 @@ internal class CartesianAxisRenderer : ChartRendererBase2
 
     private float GetYTickSpacing()
     {
-        // Assumes at least two major ticks. With one tick this divides by zero.
-        return this.afzn() / (this.afza.tsc().Length - 1);
+        // With one major tick the divisor is kept at one.
+        return this.afzn() / System.Math.Max(this.afza.tsc().Length - 1, 1);
     }
 
     private int GetYLabelInterval()
@@ -102,8 +102,8 @@ internal class CartesianAxisRenderer : ChartRendererBase2
 
     private float GetXTickSpacing()
     {
-        // Same spacing rule as the Y axis, with the same minimum of two ticks.
-        return this.afzm() / (this.afyt.tsc().Length - 1);
+        // Same spacing rule as the Y axis.
+        return this.afzm() / System.Math.Max(this.afyt.tsc().Length - 1, 1);
     }
 
     private int GetXLabelInterval()
