@@ -102,11 +102,11 @@ internal partial class CartesianAxisRenderer : ChartElementRenderer
 	}
 
 	/// <summary>
-	/// Needs at least two ticks; one tick makes the divisor zero and the float result infinite.
+	/// A single tick keeps the divisor at one instead of zero.
 	/// </summary>
 	private float VerticalTickSpacing()
 	{
-		return ᜤ() / (float)(jxp.gmt().Length - 1);
+		return ᜤ() / (float)Math.Max(jxp.gmt().Length - 1, 1);
 	}
 
 	private int VerticalLabelInterval()
@@ -116,7 +116,7 @@ internal partial class CartesianAxisRenderer : ChartElementRenderer
 
 	private float HorizontalTickSpacing()
 	{
-		return ᜢ() / (float)(jxi.gmt().Length - 1);
+		return ᜢ() / (float)Math.Max(jxi.gmt().Length - 1, 1);
 	}
 
 	private int HorizontalLabelInterval()
