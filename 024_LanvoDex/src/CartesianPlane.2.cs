@@ -323,7 +323,7 @@ internal class CartesianPlane : ChartPlaneBase
         else if (degrees < 0d && degrees > -90d)
         {
             x += axis.LabelsAtLowSide
-                ? this.HorizontalHalfSpacing - textBlock.Bounds.Width - shift
+                ? this.HorizontalHalfSpacing - textBlock.Bounds.Width + shift
                 : this.HorizontalHalfSpacing + shift;
         }
         else
@@ -666,7 +666,7 @@ internal class CartesianPlane : ChartPlaneBase
             }
         }
 
-        TextBlock textBlock = label.CreateTextBlock(this.ValueLabelMaxWidth, this.XAxis.TextFormat, this.XAxis.LineFormat, this.Canvas);
+        TextBlock textBlock = label.CreateTextBlock(this.CategoryLabelWidth, this.XAxis.TextFormat, this.XAxis.LineFormat, this.Canvas);
         return textBlock.Bounds.Size;
     }
 
