@@ -278,7 +278,7 @@ internal partial class CartesianChartRenderer : ChartRendererBase
 			}
 			else
 			{
-				x += HorizontalCategoryOffset - label.Bounds().Width - shift;
+				x += HorizontalCategoryOffset - label.Bounds().Width + shift;
 			}
 			return new PointF(x, y);
 		}
@@ -596,7 +596,7 @@ internal partial class CartesianChartRenderer : ChartRendererBase
 				label = labels[index--];
 			}
 		}
-		TextLabel textLabel = label.CreateTextLabel(LabelWrapWidth, horizontalAxis.TextProperties(), horizontalAxis.LineStyle(), renderContext);
+		TextLabel textLabel = label.CreateTextLabel(maxLabelSize, horizontalAxis.TextProperties(), horizontalAxis.LineStyle(), renderContext);
 		return textLabel.Bounds().Size;
 	}
 
