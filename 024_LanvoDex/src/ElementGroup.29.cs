@@ -218,7 +218,7 @@ internal partial class ElementGroup : Element, System.Collections.IEnumerable, S
     /// </summary>
     internal ElementList ExtractSelection(System.Drawing.RectangleF area)
     {
-        PositionList list = FindAligned(area, (float) 2, false);
+        PositionList list = FindAligned(area, (float) 2, false) ?? new PositionList();
 
         ElementList b = new ElementList();
 
@@ -268,7 +268,7 @@ internal partial class ElementGroup : Element, System.Collections.IEnumerable, S
     internal PositionList GetNestedIntersections(System.Drawing.RectangleF area, float tolerance)
     {
         PositionList list = new PositionList();
-        PositionList list2 = GetElementsAligned(area, tolerance);
+        PositionList list2 = GetElementsAligned(area, tolerance) ?? new PositionList();
         foreach (ElementPosition position in list2)
         {
             if (position.mlq() is ElementGroup)
@@ -728,7 +728,7 @@ internal partial class ElementGroup : Element, System.Collections.IEnumerable, S
             RegisterWithParent();
             CalculateCentroid();
             CalculateAverageSpacing();
-            // This must follow the empty check, because it throws when the first row is empty.
+            // This must follow the empty check, because it throws when every row is empty.
             CalculateOrigin();
             CalculateFillRatio();
             CalculateFontStyle();
@@ -756,11 +756,16 @@ internal partial class ElementGroup : Element, System.Collections.IEnumerable, S
 
     private void CalculateOrigin()
     {
-        if (elementRows.ankw() == 0 || elementRows.ankn(0).Count == 0)
+        int row = 0;
+        while (row < elementRows.ankw() && elementRows.ankn(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == elementRows.ankw())
         {
             throw new System.InvalidOperationException(" Null reference while calculating Origin.");
         }
-        origin = ((Element)elementRows.ankn(0)[0]).__nd4735e3a265e16eee03f5971();
+        origin = ((Element)elementRows.ankn(row)[0]).__nd4735e3a265e16eee03f5971();
     }
 
     private void CalculateFillRatio()
@@ -949,9 +954,13 @@ internal partial class ElementGroup : Element, System.Collections.IEnumerable, S
         string name = "";
         if (!HasNoElements())
         {
-            // The first element's name is taken from the first element of row 0 directly. If row 0
-            // is empty while later rows are not, this fails.
-            name = GetRow(0).__n5feceb66ffc86f38d952786c(0).GetCommonName();
+            // The first element's name is taken from the first element of the first non-empty row.
+            int first = 0;
+            while (GetRow(first).vpc() == 0)
+            {
+                first++;
+            }
+            name = GetRow(first).__n5feceb66ffc86f38d952786c(0).GetCommonName();
             foreach (ElementPosition position in this)
             {
                 var otherName = position.mlq().GetCommonName();
