@@ -23,7 +23,14 @@ internal partial class EmfPlusRenderer : EmfRecordBase
         if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)command.LogPen.Style;
-            pen.DashStyle = dashStyle;
+            if (dashStyle == DashStyle.Custom)
+            {
+                pen.Color = Color.Transparent;
+            }
+            else
+            {
+                pen.DashStyle = dashStyle;
+            }
         }
         int objectIndex = command.ObjectIndex;
         GetDeviceContext().GetObjectTable().Store(pen, objectIndex);
@@ -39,7 +46,7 @@ internal partial class EmfPlusRenderer : EmfRecordBase
         bounds.Width = 2 * radius;
         bounds.Height = 2 * radius;
         PointF lineStart = GetDeviceContext().GetCurrentPosition();
-        bool drawn = GdiNative.AngleArc(GetDeviceContext().GetHdc(), command.Center.X, command.Center.Y, command.Radius, command.StartAngle, command.StartAngle);
+        bool drawn = GdiNative.AngleArc(GetDeviceContext().GetHdc(), command.Center.X, command.Center.Y, command.Radius, command.StartAngle, 0f);
         EmfRecordBase.CheckResult(drawn);
         PointF lineEnd = GetDeviceContext().GetCurrentPosition();
         float startAngle = -command.StartAngle;
