@@ -23,7 +23,11 @@ internal partial class EmfRecordPlayer : RenderBase
         }
 
         pS_PEN_STYLE = (LanvoDex.Native.PS_PEN_STYLE)penStyleRecord.LogPen.Style;
-        if (pS_PEN_STYLE != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (pS_PEN_STYLE == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (pS_PEN_STYLE != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)penStyleRecord.LogPen.Style;
             pen.DashStyle = dashStyle;
@@ -44,7 +48,7 @@ internal partial class EmfRecordPlayer : RenderBase
         empty.Width = 2 * radius;
         empty.Height = 2 * radius;
         PointF point = GetGraphicsContext().GetCurrentPosition();
-        bool pResultOfAngleArc = GdiNative.AngleArc(GetGraphicsContext().GetHdc(), arcRecord.Center.X, arcRecord.Center.Y, arcRecord.Radius, arcRecord.StartAngle, arcRecord.StartAngle);
+        bool pResultOfAngleArc = GdiNative.AngleArc(GetGraphicsContext().GetHdc(), arcRecord.Center.X, arcRecord.Center.Y, arcRecord.Radius, arcRecord.StartAngle, 0f);
         RenderBase.VerifyResult(pResultOfAngleArc);
         PointF pointF = GetGraphicsContext().GetCurrentPosition();
         float num = -arcRecord.StartAngle;
@@ -373,7 +377,7 @@ internal partial class EmfRecordPlayer : RenderBase
     private void StrokePath(nint A_0)
     {
         PathRecord pathRecord = (PathRecord)ReadStructure(A_0, typeof(PathRecord));
-        if (GetGraphicsContext().GetPath() != null && !GetGraphicsContext().IsInPath() && GetGraphicsContext().GetPen() != null && pathRecord.Bounds.Bottom >= 0)
+        if (GetGraphicsContext().GetPath() != null && !GetGraphicsContext().IsInPath() && GetGraphicsContext().GetPen() != null)
         {
             GetGraphicsContext().GetPath().FillMode = GetGraphicsContext().GetFillMode();
             GetCanvas().Draw(GetGraphicsContext().GetPen(), GetGraphicsContext().GetPath());
@@ -482,10 +486,11 @@ internal partial class EmfRecordPlayer : RenderBase
         {
             GetCanvas().Draw((Image)image, GetGraphicsContext().GetBrush(), (RectangleF)rectangle, (RectangleF)rectangle2, (uint)dibRecord.RasterOperation);
             image.Dispose();
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+
+        if (mask != null)
+        {
+            mask.Dispose();
         }
     }
 }
