@@ -73,12 +73,12 @@ internal class EntryCache
 					}
 				}
 				// Copies from the default only when the entry has neither value; when the default
-				// has both, the second assignment wins.
+				// has both, both are copied.
 				if (entry.uul().utx() == null && entry.uul().utw() == null)
 				{
 					if (series.utk().uul().utw() != null)
 					{
-						entry.uul().utx(series.utk().uul().utw());
+						entry.uul().utw(series.utk().uul().utw());
 					}
 					if (series.utk().uul().utx() != null)
 					{
@@ -89,7 +89,7 @@ internal class EntryCache
 				// more.
 				if (entry.uuh() < 0 && series.utk().uuh() >= 0)
 				{
-					entry.uuf(series.utk().uuh());
+					entry.uuh(series.utk().uuh());
 				}
 			}
 		}
