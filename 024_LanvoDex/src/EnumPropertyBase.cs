@@ -61,6 +61,7 @@ internal abstract class EnumPropertyBase<T> : KeywordProperty<T> where T : struc
             if (s.Type == TokenType.Important)
             {
                 Important = true;
+                continue;
             }
 
             int t0;
