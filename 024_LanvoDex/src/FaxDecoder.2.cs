@@ -44,7 +44,7 @@ internal partial class FaxDecoder : CodecBase
                     // Horizontal mode: a2 ends the following run, so the two runs a0..a1 and
                     // a1..a2 are written as a pair.
                     int a2 = FindDifferenceBounded(SourceBuffer, SourceOffset, a1, ColumnCount, GetBit(SourceBuffer, SourceOffset, a1));
-                    WriteCode(EolCode);
+                    WriteBits(1, 3);
                     // At the row start (a0 + a1 == 0), or when a0 is white, the first run is white
                     // and the second black; otherwise the colors swap.
                     if (a0 + a1 == 0 || GetBit(SourceBuffer, SourceOffset, a0) == 0)
