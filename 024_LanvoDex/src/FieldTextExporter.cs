@@ -56,7 +56,7 @@ internal class FieldTextExporter
 
         // The scan stops at the first carriage return or at end. The returned position excludes
         // the carriage return itself.
-        while (wordDoc.GetTextStream().Text[processed] != '\r' && processed != end)
+        while (processed != end && wordDoc.GetTextStream().Text[processed] != '\r')
         {
             ++processed;
         }
@@ -123,7 +123,7 @@ internal class FieldTextExporter
                 }
                 // Every run in a range shares the same paragraph, so its style count is passed on
                 // for character formatting.
-                position = EmitTextRun(word, chars, runs[iIndex], position, paragraphs.GetCount());
+                position = EmitTextRun(word, chars, runs[iIndex], position, paragraphs != null ? paragraphs.GetCount() : 0);
             }
         }
 
