@@ -50,11 +50,10 @@ internal class FlexFlowProperty : ListPropertyBase
 
     protected override DeclarationList CreateDefaultList()
     {
-      // Both entries here are flex-wrap initial values, so this default list has no flex-direction
-      // entry.
+      // The default list holds the flex-direction and flex-wrap initial values.
       return new DeclarationList()
       {
-        FlexWrapProperty.CreateInitial(),
+        FlexDirectionProperty.CreateInitial(),
         FlexWrapProperty.CreateInitial()
       };
     }
