@@ -69,7 +69,7 @@ internal class FlexParser : ShorthandPropertyBase
     protected override DeclarationList BuildDefaults()
     {
         DeclarationList declarations = new DeclarationList();
-        declarations.Add(FlexGrowProperty.CreateDefault());
+        declarations.Add(FlexGrowProperty.CreateInitial());
         declarations.Add(FlexShrinkProperty.Initial());
         declarations.Add(FlexBasisProperty.CreateDefault());
         return declarations;
