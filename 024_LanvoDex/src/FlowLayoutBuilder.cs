@@ -244,7 +244,7 @@ internal class FlowLayoutBuilder : sprᷚ
 		}
 		else if (item.ᜇ() is FlowLayoutBuilder)
 		{
-			FlowLayoutBuilder nested = new FlowLayoutBuilder(true);
+			FlowLayoutBuilder nested = new FlowLayoutBuilder(((FlowLayoutBuilder)item.ᜇ()).IsEnabled);
 			nested.ᜅ(item.ᜇ().ᜧ());
 			foreach (sprᬸ child in item.ᜇ())
 			{
@@ -257,8 +257,8 @@ internal class FlowLayoutBuilder : sprᷚ
 				{
 					((sprᷚ)nested).ᜀ(child.ᜇ());
 				}
-				element.ᜀ((Element)nested);
 			}
+			element.ᜀ((Element)nested);
 		}
 		else
 		{
