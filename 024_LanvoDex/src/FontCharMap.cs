@@ -83,16 +83,21 @@ internal class FontCharMap : ICharMapper, spr176 {
 	public Hashtable __n5feceb66ffc86f38d952786c() {
 		// Built once on first use and never rebuilt, so later encoding changes are not reflected.
 		if (nameToCode == null) {
-			nameToCode = new Hashtable();
-			for (int i = 0; i < 256; i++) {
-				if (Encoding.akrv(i) != null) {
-					// When several codes share a name, the lowest code wins because the loop runs
-					// upward.
-					if (nameToCode.ContainsKey(Encoding.akrv(i))) {
-						continue;
-					}
+			lock (this.syncRoot) {
+				if (nameToCode == null) {
+					Hashtable table = new Hashtable();
+					for (int i = 0; i < 256; i++) {
+						if (Encoding.akrv(i) != null) {
+							// When several codes share a name, the lowest code wins because the loop runs
+							// upward.
+							if (table.ContainsKey(Encoding.akrv(i))) {
+								continue;
+							}
 
-					nameToCode.Add(Encoding.akrv(i), i);
+							table.Add(Encoding.akrv(i), i);
+						}
+					}
+					nameToCode = table;
 				}
 			}
 		}
