@@ -31,7 +31,7 @@ internal class FontMetrics : FontMetricsBase, IFontMetrics2 {
 			return 0d;
 		}
 		int glyphId = cmap.ixj(c);
-		HMetricsTable.LongHorMetric metric = font.asxn().Metrics[glyphId];
+		HMetricsTable.LongHorMetric metric = font.asxn().Metrics[Math.Min(glyphId, font.asxn().Metrics.Count - 1)];
 		// Divides by units per em, so an advance of 500 in a 1000-unit font gives 0.5.
 		return (double)metric.AdvanceWidth / (double)font.asxg().amvh();
 	}
