@@ -65,6 +65,7 @@ internal partial class FontProperty : CssPropertyBase {
             if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold) {
                 parts.Add(new FontWeightValue(new FontWeightTerm(first, LanvoDex.General.Paper.Css.Model.FontWeight.Bold)));
             }
+            font.Dispose();
         }
         else {
             foreach (CssComponent part in new FontProperty.FontShorthandParser(base.GetPropertyTerm(), terms).BuildParts()) {
@@ -208,7 +209,7 @@ internal partial class FontProperty : CssPropertyBase {
                 }
                 // This is reached when the family terms end without a name, so a value with only a
                 // size and no family yields no family part at all but does not throw.
-                if (names.Count == 0) {
+                if (expectName) {
                     throw new CssParseException(propertyTerm);
                 }
                 parts.Add(new FontFamilyValue(propertyTerm, new FontFamilyNameList(names)));
