@@ -28,9 +28,9 @@ internal abstract class FontResource : DocumentResource
 		FontName = name;
 		Style = style;
 		FontFile = FontFactory2.ᜂ().ᜀ(name, style, name);
-		// When embedding, a missing font file is an error; otherwise the file is given the
+		// A missing font file is an error; otherwise, when not embedding, the file is given the
 		// requested style and name.
-		if (embed)
+		if (embed || FontFile == null)
 		{
 			if (FontFile == null)
 			{
