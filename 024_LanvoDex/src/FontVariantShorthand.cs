@@ -25,8 +25,13 @@ internal class FontVariantShorthand : CssPropertyBase
 			throw new CssParseException(Token);
 		}
 
-		// "normal" sets all six longhands to normal. Tokens after a leading "normal" or "none" are
-		// not read.
+		// A leading "normal" or "none" must stand alone.
+		if ((enumerator.Current.Type == TokenType.KeywordNormal || enumerator.Current.Type == TokenType.KeywordNone) && tokens.Count > 1)
+		{
+			throw new CssParseException(tokens[1]);
+		}
+
+		// "normal" sets all six longhands to normal.
 		if (enumerator.Current.Type == TokenType.KeywordNormal)
 		{
 			values.Add(new FontVariantAlternates(Token, new CssToken[] { enumerator.Current }));
