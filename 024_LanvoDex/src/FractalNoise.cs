@@ -99,8 +99,8 @@ internal class FractalNoise
 
   internal double Noise1D(double x)
   {
-    // The cast truncates toward zero, so x = -0.5 gives cell 0 and fraction -0.5.
-    int cell = (int) x;
+    // Flooring rounds toward negative infinity, so x = -0.5 gives cell -1 and fraction 0.5.
+    int cell = (int) Math.Floor(x);
     double fraction = x - (double) cell;
     return this.Interpolate(this.HashNoise(cell), this.HashNoise(cell + 1), fraction);
   }
@@ -114,8 +114,8 @@ internal class FractalNoise
 
   internal double Noise2D(double x, double y)
   {
-    int cellX = (int) x;
-    int cellY = (int) y;
+    int cellX = (int) Math.Floor(x);
+    int cellY = (int) Math.Floor(y);
     double fractionX = x - (double) cellX;
     double fractionY = y - (double) cellY;
     double v00 = this.HashNoise2D(cellX, cellY);
