@@ -400,12 +400,13 @@ internal class ColumnCountProperty : CssProperty<NumericPropertyValue> {
     private ColumnCountProperty() {
     }
     /// <summary>
-    /// The first token is popped before peeking, so the value comes from the token after it.
+    /// The first token is read before it is popped, so the value comes from that token.
     /// </summary>
     internal override NumericPropertyValue CreateValue(System.Collections.Generic.IList<CssToken> raw) {
         CssValueReader args = new CssValueReader(ServiceProvider, raw);
+        CssToken first = args.Peek();
         args.Pop();
-        return new NumericPropertyValue(args.Peek());
+        return new NumericPropertyValue(first);
     }
     protected override CssProperty<NumericPropertyValue> CreateEmpty() {
         return new ColumnCountProperty();
