@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-internal class GeneratedContent : ContentBase
+internal partial class GeneratedContent : ContentBase
 {
     public GeneratedContent( ContentSource source ):base(source)
     {
