@@ -61,9 +61,13 @@ internal class GlyphCache : CacheBase
 					Matrix matrix = new Matrix();
 					matrix.Translate(-origin.X, -origin.Y);
 					graphicsPath.Transform(matrix);
+					matrix.Dispose();
 				}
 				glyph = new GlyphStore.Glyph(graphicsPath, rectangleF);
-				glyphStore.__n5feceb66ffc86f38d952786c(character, glyph);
+				if (glyphStore != null)
+				{
+					glyphStore.__n5feceb66ffc86f38d952786c(character, glyph);
+				}
 			}
 		}
 		return glyph;
