@@ -52,9 +52,11 @@ internal class GlyphCache : IGridSampler
     // untranslated.
     if (FeatureFlags.IsEnabled())
     {
-      Matrix matrix = new Matrix();
-      matrix.Translate(-origin.X, -origin.Y);
-      outline.Transform(matrix);
+      using (Matrix matrix = new Matrix())
+      {
+        matrix.Translate(-origin.X, -origin.Y);
+        outline.Transform(matrix);
+      }
     }
     glyph = new GlyphFont.CachedGlyph(outline, bounds);
     // Nothing is stored when key 0 holds no cache, so every call rebuilds the glyph.
