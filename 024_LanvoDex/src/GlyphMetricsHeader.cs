@@ -1,7 +1,7 @@
 internal struct GlyphMetricsHeader
 {
 	public const int FlagRead = 2;
-	public const int FlagWrite = 2;
+	public const int FlagWrite = 1;
 	public const int FlagModify = 4;
 	public const int FlagAll = 8;
 	/// <summary>
