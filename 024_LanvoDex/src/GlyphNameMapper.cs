@@ -103,20 +103,27 @@ internal class GlyphNameMapper : ICharGlyphMap, ITableProvider
     {
         if (this.glyphCodes == null)
         {
-            this.glyphCodes = new Hashtable();
-            for (int code = 0; code < 256; code++)
+            lock (this.syncRoot)
             {
-                if (this.GlyphNames.akrg(code) == null)
+                if (this.glyphCodes == null)
                 {
-                    continue;
+                    Hashtable table = new Hashtable();
+                    for (int code = 0; code < 256; code++)
+                    {
+                        if (this.GlyphNames.akrg(code) == null)
+                        {
+                            continue;
+                        }
+                        // When several codes share a name, the lowest code is kept because the loop runs
+                        // upward from 0.
+                        if (table.ContainsKey(this.GlyphNames.akrg(code)))
+                        {
+                            continue;
+                        }
+                        table.Add(this.GlyphNames.akrg(code), code);
+                    }
+                    this.glyphCodes = table;
                 }
-                // When several codes share a name, the lowest code is kept because the loop runs
-                // upward from 0.
-                if (this.glyphCodes.ContainsKey(this.GlyphNames.akrg(code)))
-                {
-                    continue;
-                }
-                this.glyphCodes.Add(this.GlyphNames.akrg(code), code);
             }
         }
         return this.glyphCodes;
