@@ -135,6 +135,7 @@ internal class GlyphRasterizer : IByteSource {
 		bands[0].odv = MaxY;
 		while (top >= 0) {
 			CellCount = 0;
+			SpanTable.Clear();
 			HasPendingSpan = 1;
 			MinY = bands[top].odu;
 			MaxY = bands[top].odv;
@@ -145,7 +146,7 @@ internal class GlyphRasterizer : IByteSource {
 				if (middle == bottom) {
 					return 1;
 				}
-				if (bottom - upper >= FlattenTolerance) {
+				if (upper - bottom >= FlattenTolerance) {
 					RecursionCount++;
 				}
 				bands[top + 1].odu = bottom;
@@ -173,7 +174,9 @@ internal class GlyphRasterizer : IByteSource {
 	public int BeginRender(GlyphRequest request) {
 		GlyphOutline outline = (GlyphOutline)request.wlp;
 		IClipRegion surface = request.wln;
-		request.wln.__n5feceb66ffc86f38d952786c(request.wlo.rga, request.wlo.rgb, request.wlo.rgd, request.wlo.rgc);
+		if (surface != null) {
+			request.wln.__n5feceb66ffc86f38d952786c(request.wlo.rga, request.wlo.rgb, request.wlo.rgd, request.wlo.rgc);
+		}
 		if (outline == null) {
 			return 20;
 		}
@@ -192,6 +195,7 @@ internal class GlyphRasterizer : IByteSource {
 			return -1;
 		}
 		target = request.wlo;
+		Outline = outline;
 		ClipBounds = new ClipLimits();
 		// Bit 2 clear clips to the target size. Bit 2 set without bit 4 uses the full signed
 		// 16-bit range. With both set, request.wls is used.
@@ -417,8 +421,10 @@ internal class GlyphRasterizer : IByteSource {
 	/// Cells above, below or right of the box are tracked but their sums are dropped.
 	/// </summary>
 	public void UpdateCell(int ex, int ey) {
-		bool outside = ey < MinY || ey > MaxY || ex > MaxX;
+		bool outside = ey < MinY || ey >= MaxY || ex > MaxX;
 		if (outside) {
+			AddCell();
+			HasPendingSpan = 1;
 			CoverSum = 0;
 			CoverTotal = 0;
 		} else {
@@ -430,6 +436,7 @@ internal class GlyphRasterizer : IByteSource {
 				CoverSum = 0;
 				CoverTotal = 0;
 			}
+			HasPendingSpan = 0;
 		}
 		StartX = ex;
 		StartY = ey;
