@@ -198,13 +198,18 @@ internal class GroupContext
     private void LayoutRows()
     {
         int fitted = 0;
+        bool full = false;
         foreach (RowLayout row in this.rows)
         {
             this.legendWidth = Math.Max(this.legendWidth, row.Size.Width);
-            if (this.legendHeight + row.Size.Height <= this.bounds.Height)
+            if (!full && this.legendHeight + row.Size.Height <= this.bounds.Height)
             {
                 fitted++;
                 this.legendHeight += row.Size.Height;
+            }
+            else
+            {
+                full = true;
             }
         }
         float spacing;
