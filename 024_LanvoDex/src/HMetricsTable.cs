@@ -98,7 +98,7 @@ internal class HMetricsTable : TableBase {
 
 	internal override bool CheckConsistency() {
 		// Holds only when both arrays match the counts in asxm() and asxi().
-		return hMetrics.Count == iwd().asxm().ahbv() && leftSideBearing.Length == iwd().asxi().amtv() - iwd().asxm().ahbv();
+		return hMetrics.Count == iwd().asxm().ahbv() && leftSideBearing != null && leftSideBearing.Length == iwd().asxi().amtv() - iwd().asxm().ahbv();
 	}
 
 	/**
