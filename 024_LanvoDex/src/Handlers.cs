@@ -183,9 +183,11 @@ internal class GridColumnSpanHandler : TypedProperty<FlexBasisValue>
   internal override FlexBasisValue Header(IList<TokenReader> terms)
     {
         ValueParser2 helper = new ValueParser2(GetPropertyType(), terms);
+        helper.MoveNext();
+        ((Declaration)this).SetPriority(helper.GetPriority());
         TokenType type = helper.Current().GetTokenType();
         // Only an integer token is accepted for a span; a number such as 2.5 or a keyword throws.
-        // No MoveNext is called here before reading Current, unlike the opacity and flex-grow
+        // MoveNext is called here before reading Current, as in the opacity and flex-grow
         // handlers.
         if (type == TokenType.Integer)
         {
