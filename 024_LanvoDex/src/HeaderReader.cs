@@ -19,8 +19,8 @@ internal class HeaderReader
 
     internal byte ReadByte()
     {
-        // 255 is returned when bitsPerValue is not 8 or when the read throws, so callers cannot
-        // tell a real 255 byte from a missing one.
+        // 255 is returned when bitsPerValue is not 8, so callers cannot
+        // tell a real 255 byte from a missing one; a failed read throws.
         byte result = 255;
         try
         {
@@ -31,6 +31,7 @@ internal class HeaderReader
         }
         catch (Exception)
         {
+            throw;
         }
         return result;
     }
