@@ -155,7 +155,7 @@ internal class HorizontalMetricsTable : TableBase
 				{
 					LongHorMetric metric = metrics[i];
 					writer.WriteUInt16(metric.AdvanceWidth);
-					writer.WriteUInt16(metric.LeftSideBearing);
+					writer.WriteInt16(metric.LeftSideBearing);
 				}
 				short[] bearings = leftSideBearings;
 				for (int i = 0; i < bearings.Length; i++)
