@@ -151,8 +151,8 @@ internal class OfPieChartLayout : ChartLayoutBase
         secondHalfWidth = IsPieOfPie ? secondRadius : secondRadius * 2f;
         // The whole group is centred horizontally, with the main chart on the left and the
         // secondary chart flush at the right end.
-        mainCenter = new PointF((renderer.GetBounds().Width - totalWidth) / 2f + radius, center.Y);
-        secondCenter = new PointF((renderer.GetBounds().Width + totalWidth) / 2f - secondHalfWidth, center.Y);
+        mainCenter = new PointF(renderer.GetBounds().Left + (renderer.GetBounds().Width - totalWidth) / 2f + radius, center.Y);
+        secondCenter = new PointF(renderer.GetBounds().Left + (renderer.GetBounds().Width + totalWidth) / 2f - secondHalfWidth, center.Y);
         mainRect = ChartLayoutBase.RectFromCenter(mainCenter, radius, radius);
         secondRect = ChartLayoutBase.RectFromCenter(secondCenter, secondHalfWidth, secondRadius);
     }
@@ -302,7 +302,7 @@ internal class OfPieChartLayout : ChartLayoutBase
             format = GetChart().GetPointFormats().GetFormat(pointIndex);
             // Segments stack downward from rect.Top, and each one spans the height that matches
             // its share of the total.
-            RectangleF segmentRect = RectangleF.FromLTRB(rect.Left, top + heights[i], rect.Right, top);
+            RectangleF segmentRect = RectangleF.FromLTRB(rect.Left, top, rect.Right, top + heights[i]);
             TextElement segment = TextElement.CreateRectangle(segmentRect);
             FormatHelper.UpdateSeries(segment, format, (SeriesBase)context.GetState().GetSeries(), pointIndex);
             context.GetElements().Add(segment);
