@@ -10,12 +10,13 @@ internal class ImageBinarizer
     /// </summary>
     private const int Threshold = 500;
     /// <summary>
-    /// False until ToBinaryBitmap runs, and never reset afterwards, so a later ToPackedBytes call
-    /// on the same instance uses the light-pixel rule.
+    /// Set to true by ToBinaryBitmap and to false by ToPackedBytes, so each call uses its own
+    /// rule regardless of earlier calls on the same instance.
     /// </summary>
     private bool setBitForLight;
     public byte[] ToPackedBytes(System.Drawing.Bitmap bitmap)
     {
+        setBitForLight = false;
         PixelBuffer inputBitmap = ToPixelBuffer(bitmap);
         // Rounds up to whole bytes, e.g. a width of 10 gives 2 bytes per row, with 6 padding bits.
         int bytesPerRow = inputBitmap.get_Width() / 8;
