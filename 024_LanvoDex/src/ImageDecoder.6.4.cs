@@ -16,7 +16,7 @@ internal partial class ImageDecoder
 		IntPtr scan0 = bitmapData.Scan0;
 		int bitsPerPixel = Image.GetPixelFormatSize(bitmap.PixelFormat);
 		int bytesPerPixel = bitsPerPixel / 8;
-		int rowLength = bytesPerPixel * (int)Resolution;
+		int rowLength = bytesPerPixel == 3 ? Math.Abs(stride) : bytesPerPixel * (int)Resolution;
 
 		if (bytesPerPixel == 0)
 		{
@@ -39,6 +39,7 @@ internal partial class ImageDecoder
 		int lockedLength = Math.Abs(stride) * bitmapData.Height;
 		Marshal.Copy(scan0, pixels, 0, Math.Min(pixels.Length, lockedLength));
 		bitmap.UnlockBits(bitmapData);
+		bitmap.Dispose();
 
 		int index = 0;
 		PixelCanvas canvas = new PixelCanvas(width, height);
@@ -46,12 +47,16 @@ internal partial class ImageDecoder
 		{
 			for (int x = 0; x < width; x++)
 			{
-				index = x + y * rowLength;
+				index = (bytesPerPixel == 0 ? x / 8 : x * bytesPerPixel) + y * rowLength;
 				byte value = pixels[index];
 				float[] color;
 				switch (bytesPerPixel)
 				{
 					case 0:
+						if (x % 8 != 0)
+						{
+							break;
+						}
 						for (int bit = 0; bit < 8; bit++)
 						{
 							if (x + bit >= width)
@@ -74,7 +79,7 @@ internal partial class ImageDecoder
 						canvas.SetPixel(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
 						break;
 					case 3:
-						color = colorSpace.ToRGB(new float[] { NormalizeByte(value), NormalizeByte(pixels[index++]), NormalizeByte(pixels[index++]) });
+						color = colorSpace.ToRGB(new float[] { NormalizeByte(pixels[index + 2]), NormalizeByte(pixels[index + 1]), NormalizeByte(value) });
 						rgb[0] = (byte)(color[0] * 255f);
 						rgb[1] = (byte)(color[1] * 255f);
 						rgb[2] = (byte)(color[2] * 255f);
@@ -103,7 +108,7 @@ internal partial class ImageDecoder
 				try
 				{
 					int index = y * stride + x * 4;
-					float[] color = colorSpace.ToRGB(new float[] { NormalizeByte(pixels[index]), NormalizeByte(pixels[index + 1]), NormalizeByte(pixels[index + 2]) });
+					float[] color = colorSpace.ToRGB(new float[] { NormalizeByte(pixels[index + 2]), NormalizeByte(pixels[index + 1]), NormalizeByte(pixels[index]) });
 					rgb[0] = (byte)(color[0] * 255f);
 					rgb[1] = (byte)(color[1] * 255f);
 					rgb[2] = (byte)(color[2] * 255f);
