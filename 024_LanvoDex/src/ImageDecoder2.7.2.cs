@@ -14,7 +14,8 @@ internal partial class ImageDecoder2
     private MemoryStream ConvertImageBytes(PDFColorSpace colorSpace, int width, int height, byte[] data)
     {
         byte[] rgb = new byte[3];
-        Bitmap bitmap = Image.FromStream(new MemoryStream(data)) as Bitmap;
+        MemoryStream imageStream = new MemoryStream(data);
+        Bitmap bitmap = Image.FromStream(imageStream) as Bitmap;
         BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, (int)Width(), (int)Opacity()), ImageLockMode.ReadWrite, bitmap.PixelFormat);
         Opacity();
         int stride = bitmapData.Stride;
@@ -25,7 +26,7 @@ internal partial class ImageDecoder2
         switch (bytesPerPixel)
         {
             case 3:
-                rowLength = bytesPerPixel * (int)Width();
+                rowLength = Math.Abs(stride);
                 break;
             // Zero bytes per pixel means fewer than 8 bits per pixel, so several pixels share one
             // byte.
@@ -54,12 +55,14 @@ internal partial class ImageDecoder2
         // buffer. Stride is negative for bottom-up bitmaps, hence Math.Abs.
         Marshal.Copy(scan, pixels, 0, Math.Min(pixels.Length, available));
         bitmap.UnlockBits(bitmapData);
+        bitmap.Dispose();
+        imageStream.Dispose();
         PixelCanvas canvas = new PixelCanvas(width, height);
         for (int y = 0; y < height; y++)
         {
-            for (int x = 0; x < width; x++)
+            for (int x = 0; x < width; x += bytesPerPixel == 0 ? 8 : 1)
             {
-                int index = x + y * rowLength;
+                int index = y * rowLength + (bytesPerPixel == 0 ? x / 8 : x * bytesPerPixel);
                 byte value = pixels[index];
                 float[] color;
                 switch (bytesPerPixel)
@@ -97,7 +100,7 @@ internal partial class ImageDecoder2
                     }
                     case 3:
                     {
-                        color = colorSpace.ToRGB(new float[] { NormalizeByte(value), NormalizeByte(pixels[index++]), NormalizeByte(pixels[index++]) });
+                        color = colorSpace.ToRGB(new float[] { NormalizeByte(pixels[index + 2]), NormalizeByte(pixels[index + 1]), NormalizeByte(value) });
                         rgb[0] = (byte)(color[0] * 255f);
                         rgb[1] = (byte)(color[1] * 255f);
                         rgb[2] = (byte)(color[2] * 255f);
@@ -114,7 +117,7 @@ internal partial class ImageDecoder2
     {
         byte[] rgb = new byte[3];
         // Locking as 32bpp ARGB makes every pixel 4 bytes, stored B, G, R, A in memory. The first
-        // three bytes go to the colour space in that memory order.
+        // three bytes go to the colour space as R, G, B.
         BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, (int)Width(), (int)Opacity()), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
         Opacity();
         int stride = bitmapData.Stride;
@@ -140,7 +143,7 @@ internal partial class ImageDecoder2
                     // This is the byte offset of pixel (x, y). For example, y = 2, stride = 40, x
                     // = 3 gives 80 + 12 = 92.
                     index = y * stride + x * 4;
-                    float[] color = colorSpace.ToRGB(new float[] { NormalizeByte(pixels[index]), NormalizeByte(pixels[index + 1]), NormalizeByte(pixels[index + 2]) });
+                    float[] color = colorSpace.ToRGB(new float[] { NormalizeByte(pixels[index + 2]), NormalizeByte(pixels[index + 1]), NormalizeByte(pixels[index]) });
                     rgb[0] = (byte)(color[0] * 255f);
                     rgb[1] = (byte)(color[1] * 255f);
                     rgb[2] = (byte)(color[2] * 255f);
