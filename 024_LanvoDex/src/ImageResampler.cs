@@ -29,6 +29,7 @@ internal class ImageResampler
 
     public ImageResampler(Bitmap image, Bitmap map, ColorChannel xChannel, ColorChannel yChannel, float scaleX, float scaleY)
     {
+        sourceImage = image;
         displacementMap = map;
         this.scaleX = scaleX;
         this.scaleY = scaleY;
@@ -44,11 +45,12 @@ internal class ImageResampler
 
     public int[] RenderRegion(Bitmap image, int column, int row, int size)
     {
+        bool ownsImage = image == null;
         if (image == null)
         {
             image = new Bitmap(size, size);
         }
-        Bitmap region = image.Clone(new Rectangle(column, column, size - column, size - column), image.PixelFormat);
+        Bitmap region = image.Clone(new Rectangle(column, row, size, size), image.PixelFormat);
         Bitmap map = displacementMap.Clone(new Rectangle(0, 0, displacementMap.Width, displacementMap.Height), displacementMap.PixelFormat);
         SampleMap xMap = GetXSampleMap(column);
         SampleMap yMap = GetYSampleMap(row);
@@ -60,7 +62,14 @@ internal class ImageResampler
         {
             FilterColumns(map, region, xMap.Indices, xMap.Offsets, yMap.Indices, yMap.Offsets);
         }
-        return PixelPacker.GetPixels(region);
+        int[] pixels = PixelPacker.GetPixels(region);
+        region.Dispose();
+        map.Dispose();
+        if (ownsImage)
+        {
+            image.Dispose();
+        }
+        return pixels;
     }
 
     public SampleMap GetXSampleMap(int column)
@@ -205,8 +214,8 @@ internal class ImageResampler
                 destinationIndex++;
                 mapIndex++;
             }
-            destinationIndex += mapSkip;
-            mapIndex += destinationSkip;
+            destinationIndex += destinationSkip;
+            mapIndex += mapSkip;
         }
     }
 
@@ -218,10 +227,8 @@ internal class ImageResampler
         int startY = marginY;
         int endX = startX + width;
         int endY = startY + height;
-        int rowStart = 0;
-        int mapRowStart = 0;
-        int destinationSkip = rowStart - width;
-        int mapSkip = mapRowStart - width;
+        int destinationSkip = destination.Width - width;
+        int mapSkip = map.Width - width;
         int xShift = xChannel.GetIndex() * 8;
         int yShift = yChannel.GetIndex() * 8;
         int destinationIndex = 0;
