@@ -46,8 +46,8 @@ internal class ImageResizer
         using (Graphics graphics = ImageResizer.CreateGraphics((Image) bitmap))
         {
           graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-          // Drawn at the image's own size, not stretched to width and height.
-          graphics.DrawImage(image, 0, 0);
+          // Drawn stretched to the computed width and height.
+          graphics.DrawImage(image, 0, 0, width, height);
         }
         using (MemoryStream memoryStream = new MemoryStream())
         {
