@@ -11,7 +11,7 @@ internal partial class ImageSliceDrawer : ByteSizes
         arcBounds.Width = 2 * radius;
         arcBounds.Height = 2 * radius;
         System.Drawing.PointF startPoint = GetDeviceContext().GetCurrentPosition();
-        bool succeeded = GdiMethods.AngleArc(GetDeviceContext().GetHdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, record.StartAngle);
+        bool succeeded = GdiMethods.AngleArc(GetDeviceContext().GetHdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, 0f);
         ByteSizes.CheckResult(succeeded);
         System.Drawing.PointF endPoint = GetDeviceContext().GetCurrentPosition();
         float startAngle = -record.StartAngle;
@@ -414,6 +414,7 @@ internal partial class ImageSliceDrawer : ByteSizes
         }
         if (sourceBitmap == null)
         {
+            maskBitmap?.Dispose();
             return;
         }
         GetGraphics().Render((System.Drawing.Image)sourceBitmap, GetDeviceContext().GetBrush(), (System.Drawing.RectangleF)destRect, (System.Drawing.RectangleF)sourceRect, (uint)record.RasterOperation);
