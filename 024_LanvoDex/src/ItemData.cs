@@ -173,8 +173,11 @@ internal class ItemData : SerializableRecord
 			case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				// SizeInBytes minus 2 is Payload.Length.
-				BinaryHelper.fnx(writer, SizeInBytes - 2);
+				// SizeInBytes minus 2 is Payload.Length. A size is only written when Payload holds none.
+				if (Code == 0)
+				{
+					BinaryHelper.fnx(writer, SizeInBytes - 2);
+				}
 				break;
 			}
 		}
