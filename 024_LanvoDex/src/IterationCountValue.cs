@@ -50,7 +50,7 @@ internal class IterationCountValue : PropertyBase<OrderValue>
 
 	public static IterationCountValue CreateDefault()
 	{
-		// The default is the inherit value, not a numeric count.
-		return new IterationCountValue(OrderValue.Inherit);
+		// The default is a single play of the animation cycle.
+		return new IterationCountValue(OrderValue.One());
 	}
 }
