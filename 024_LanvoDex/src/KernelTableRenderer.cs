@@ -363,14 +363,14 @@ class KernelTableRenderer
 		int[] pixel = new int[ChannelCount];
 		int[] best = new int[ChannelCount];
 		int[] bestPos = new int[ChannelCount];
-		// Without a successful Configure, the table sizes fall back to the image dimensions.
+		// Without a successful Configure, the table sizes follow the current kernel sizes.
 		if (this.m_tableWidth == 0)
 		{
-			this.m_tableWidth = src.Width;
+			this.m_tableWidth = 2 * this.m_kernelSizeHorizontal + 1;
 		}
 		if (this.m_tableHeight == 0)
 		{
-			this.m_tableHeight = src.Height;
+			this.m_tableHeight = 2 * this.m_kernelSizeVertical + 1;
 		}
 		int horzKernel = this.m_kernelSizeHorizontal;
 		int verKernel = this.m_kernelSizeVertical;
