@@ -252,10 +252,6 @@ internal class KeyedEntry : RecordBase
         }
         ByteConverter.WriteByte(writer, (short)altNameOffset);
         Panose.Write(writer);
-        for (int i = 0; i < 8; i++)
-        {
-            EncodedData[i] = 1;
-        }
         writer.Write(EncodedData);
         writer.Write(System.Text.Encoding.Unicode.GetBytes(FaceName + '\0'));
         if (AltFaceName != null && AltFaceName != "")
