@@ -164,6 +164,9 @@ internal class LabelPlacer
             sweep = Math.Abs(sweep);
         }
 
+        if (sweep >= 360d)
+            return true;
+
         double from = AngleMath.ajrj(start);
         double to = AngleMath.ajrj(from + sweep);
 
