@@ -21,6 +21,7 @@ internal class OverflowXProperty : RuleBlock {
             throw new ParseException2(tokens[2]);
         }
         TokenReader reader = new TokenReader(NameToken(), tokens);
+        reader.ReadImportant();
         // When the reader reports the important flag, its one value token goes to both axes.
         // Otherwise the first token sets x and the second sets y.
         if (reader.IsImportant())
