@@ -177,8 +177,11 @@ internal class TableSprm : FlagRecordBase
                     break;
                 default:
                     // For other variable operations a length byte is written here ahead of
-                    // Operand.
-                    BinaryHelper.fcb(bw, this.TotalSize - 2);
+                    // Operand only when Operand holds no prefix (Size is 0).
+                    if (this.Size == 0)
+                    {
+                        BinaryHelper.fcb(bw, this.TotalSize - 2);
+                    }
                     break;
             }
         }
