@@ -157,7 +157,7 @@ namespace LanvoDex.General.Paper
                                 // space-trimmed text appears inside this run's trimmed text, and
                                 // this run is blanked when the reverse holds. Text "Total 12"
                                 // blanks an overlapping "12", but not the reverse.
-                                if (txtPart.ᜍ().Trim(new char[] { ' ' }).IndexOf(tp.ᜍ().Trim(new char[] { ' ' })) != -1)
+                                if (tp.ᜍ().Trim(new char[] { ' ' }).Length > 0 && txtPart.ᜍ().Trim(new char[] { ' ' }).IndexOf(tp.ᜍ().Trim(new char[] { ' ' })) != -1)
                                 {
                                     tp.umd();
                                 }
