@@ -185,7 +185,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
                 for (int pointCount = 0; pointCount < CategoryAxis.Categories.Length; pointCount++)
                 {
                     DmlChartAxisCategory cat = CategoryAxis.Categories[pointCount];
-                    pts[pointCount] = GetPointByValue(cat.Value, item.Value);
+                    pts[pointCount] = GetPolarPoint(cat.Value, item.Value);
                 }
                 DrawGridLine(pts, gridlines, major);
             }
