@@ -259,7 +259,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.Internal
                 if (angle == 0 || angle == 180)
                 {
                     jvm = System.Math.Max(jvm, labelInfoWidth / 2 - ᜎ());
-                    jvo = System.Math.Max(jvm, labelInfoWidth / 2 - ᜎ());
+                    jvo = System.Math.Max(jvo, labelInfoWidth / 2 - ᜎ());
                 }
 
                 // This is the label width minus the part of the radius the spoke does not cover
