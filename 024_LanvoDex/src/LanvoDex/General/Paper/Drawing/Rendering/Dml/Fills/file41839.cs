@@ -404,7 +404,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Fills
                 stops[0] = FirstStop.ToColorStop(0f, context.Theme, context.ColorMap);
 
             if (this.NeedsEndStop)
-                stops[stops.Length - 1] = LastStop.ToColorStop(0f, context.Theme, context.ColorMap);
+                stops[stops.Length - 1] = LastStop.ToColorStop(1f, context.Theme, context.ColorMap);
         }
 
         #endregion
