@@ -91,8 +91,11 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player
         {
             if (savedClip != null)
             {
-                // A null current clip here is not guarded against.
-                savedClip.Intersect(clipRegion);
+                // A null current clip leaves the saved clip as it is.
+                if (clipRegion != null)
+                {
+                    savedClip.Intersect(clipRegion);
+                }
             }
             else
             {
