@@ -147,10 +147,10 @@ namespace LanvoDex.General.Paper.Engine.Html.HTMLRules
 				CssToken last = list[list.Count - 1];
 				if (last.zcw() == TokenType.BadString)
 				{
-					// A BadString left last by an unterminated quote gets a closing single quote
-					// and becomes a String, e.g. 'abc becomes 'abc', so Match still gets a usable
-					// value.
-					last = new CssToken(last.zct() + '\'', TokenType.String, last.zcx());
+					// A BadString left last by an unterminated quote gets a closing quote matching
+					// its opening one and becomes a String, e.g. 'abc becomes 'abc', so Match still
+					// gets a usable value.
+					last = new CssToken(last.zct() + last.zct()[0], TokenType.String, last.zcx());
 					list[list.Count - 1] = last;
 				}
 			}
