@@ -248,8 +248,9 @@ namespace LanvoDex.General.Paper.Word.Doc
 
                     default:
                         // Writes the payload length, which is the total size minus the 2-byte
-                        // opcode, e.g. a 3-byte payload gives 3.
-                        BinaryFieldIO.hsi(writer, GetTotalSize() - 2);     // -2 = SPRM size.
+                        // opcode, only when the payload does not already hold its own length byte.
+                        if (GetOperandSize() == 0)
+                            BinaryFieldIO.hsi(writer, GetTotalSize() - 2);     // -2 = SPRM size.
                         break;
                 }
             }
