@@ -112,6 +112,8 @@ namespace LanvoDex.Graphics.Layer
                 {
                     array.ᜁ(i);
                 }
+
+                i--;
             }
         }
 
