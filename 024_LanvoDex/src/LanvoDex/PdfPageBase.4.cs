@@ -41,7 +41,8 @@ namespace LanvoDex
                     {
                         // Every word containing the pattern is kept, not only exact matches, so
                         // each find on the line has a word to consume in the second loop.
-                        if (str == searchPatternText || str.Contains(searchPatternText))
+                        if (string.Equals(str, searchPatternText, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal)
+                            || str.IndexOf(searchPatternText, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) >= 0)
                         {
                             lst.Add(str);
                         }
@@ -64,12 +65,12 @@ namespace LanvoDex
                     float y = find.Position.Y;
 
                     // Finds on one line consume the line's word list in order, and a find is kept
-                    // only when its word equals the pattern exactly. For example, "foo foobar foo"
+                    // only when its word equals the pattern (ignoring case when ignoreCase is set). For example, "foo foobar foo"
                     // gives [foo, foobar, foo], so three finds for "foo" keep the first and third.
                     List<string> lst = dic[y];
                     if (lst.Count > 0)
                     {
-                        if (lst[0] == searchPatternText)
+                        if (string.Equals(lst[0], searchPatternText, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
                         {
                             coll1.Add(find);
                         }
