@@ -132,7 +132,7 @@ namespace LanvoDex {
                 float width = format.ᜁ().Width + jpk;
                 if (num1 == 0f || num1 == 180f) {
                     jpu = Math.Max(jpu, width / 2f - ᜎ());
-                    jpw = Math.Max(jpu, width / 2f - ᜎ());
+                    jpw = Math.Max(jpw, width / 2f - ᜎ());
                 }
                 // Shows how far the label overhangs the side margin past the circle's horizontal
                 // reach at this angle. With radius 100, angle 90 and width 30, the overhang is 30.
