@@ -514,9 +514,9 @@ internal class LayerRenderer
                 // pixel.
                 if (!(Math.Abs(line.Length()) - count * unitsPerPixel < unitsPerPixel / 2d))
                     continue;
-                line.SetLength(count * unitsPerPixel - AppConfig.Instance().Tolerance());
+                line.SetDelta(count * unitsPerPixel - AppConfig.Instance().Tolerance());
                 if (line.Length() < 0d)
-                    line.SetLength(-line.Delta());
+                    line.SetDelta(-line.Delta());
                 if (snappedStart)
                     continue;
                 // When the end was snapped, the target is moved by the excess so the snapped end
