@@ -327,8 +327,8 @@ internal class LayoutEngine2
 
   /// <summary>
   /// In horizontal containers, containers below each node are tried as matching rows. In vertical
-  /// ones, plain pieces to the right are tried as parts of the same text. Only the last merge
-  /// attempt's result is kept in the return flag.
+  /// ones, plain pieces to the right are tried as parts of the same text. The return flag is true
+  /// if any merge attempt succeeded.
   /// </summary>
   private static bool MergeAlignedNeighbours(Container container, ElementCollection skipped)
   {
@@ -356,7 +356,7 @@ internal class LayoutEngine2
         {
           // Two containers merge only as rows with matching cells. Pieces that are not containers
           // are handled in the next branch.
-          merged = LayoutEngine2.MergeContainers(node, other, container);
+          merged |= LayoutEngine2.MergeContainers(node, other, container);
         }
         else if (!(node.GetElement() is Container) && !(other.GetElement() is Container) && !container.IsHorizontal())
         {
@@ -366,7 +366,7 @@ internal class LayoutEngine2
             canMerge = LayoutEngine2.CanJoin(node.GetElement(), other.GetElement());
         }
         if (canMerge)
-          merged = LayoutEngine2.MergeNodes(node, other);
+          merged |= LayoutEngine2.MergeNodes(node, other);
       }
     }
     return merged;
@@ -464,6 +464,7 @@ internal class LayoutEngine2
     if (blocked)
       return merged;
     secondNode.Remove();
+    combined.SetParent(parent);
     firstNode.SetElement((Element) combined);
     merged = true;
     return merged;
