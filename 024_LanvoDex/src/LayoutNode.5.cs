@@ -1,4 +1,4 @@
-internal class LayoutNode : ContainerBase, IRenderable
+internal partial class LayoutNode : ContainerBase, IRenderable
 {
 	public LayoutStyle GetAppearance()
 	{
