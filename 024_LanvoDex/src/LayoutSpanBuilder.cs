@@ -73,6 +73,10 @@ internal class LayoutSpanBuilder
                     _item = span;
                 }
             }
+            else
+            {
+                ((sprᴘ)_item).ᜀ(atomicElement);
+            }
         }
     }
 
