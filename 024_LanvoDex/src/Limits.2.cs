@@ -1,4 +1,4 @@
-internal class Limits
+internal partial class Limits
 {
   /// <summary>
   /// Compile-time constant, so each use in this assembly is compiled in as 50.
