@@ -64,7 +64,7 @@ internal class LineLayout : PageBase2
         // content items remaining past its start index. Every other item gets an offset of zero.
         if (A_2 && lineBox != null && lineBox.Content != null && lineBox.Content.Items != null && lineBox.Content.Items.Count > lineBox.Content.StartIndex)
         {
-            A_0.Offset = this.y + this.usedWidth + measuredSize.Height;
+            A_0.Offset = this.y + measuredSize.Height;
         }
         else
         {
@@ -86,7 +86,7 @@ internal class LineLayout : PageBase2
             return true;
         }
         MeasuredSize measuredSize = A_1.Measure(A_0.Element);
-        return measuredSize.MinWidth + this.usedWidth <= this.height;
+        return measuredSize.MinWidth + this.usedWidth <= this.width;
     }
     /// <summary>
     /// Increment the width of the column
