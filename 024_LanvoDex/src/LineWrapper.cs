@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
-internal class LineWrapper : LineLayoutBase
+internal partial class LineWrapper : LineLayoutBase
 {
     public LineWrapper(IBoundsProvider provider) : base(provider)
     {
