@@ -24,7 +24,7 @@ using LanvoDex.General.Paper.Css.Parser;
 		{
 			// The error is reported at the property's start token, because no offending value
 			// token exists yet.
-			if (rules.size() == 0)
+			if (list.Count == 0)
 			{
 				throw new CssParseException(from());
 			}
