@@ -12,8 +12,8 @@ internal abstract class MetafilePlayerBase : SpanLayoutHandle, System.IDisposabl
 
    public override void Dispose() {
        base.Dispose();
-       reader.aofm();
-       recordReader.Dispose();
+       reader?.aofm();
+       recordReader?.Dispose();
    }
 
    protected override ShapeNode ReadNextRecord() {
