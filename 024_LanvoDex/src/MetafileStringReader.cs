@@ -38,7 +38,8 @@ internal class MetafileStringReader : MetafilePlayerBase
                 string comment = Encoding.ASCII.GetString(lve().ReadBytes(size));
                 // The last byte of the comment payload is dropped, so an empty payload would make
                 // Substring throw.
-                strings.Add(comment.Substring(0, comment.Length - 1));
+                if (comment.Length > 0)
+                    strings.Add(comment.Substring(0, comment.Length - 1));
             }
         }
         else if (lvh().aisw() == GdiWmfRecordType.WmfExtTextOut)
