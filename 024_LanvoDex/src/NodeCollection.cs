@@ -27,6 +27,9 @@ internal class NodeCollection {
 	internal Node2 FindByName(string name) {
 		// Throws if the collection is empty, since entry 0 is taken as the root.
 		Node2 root = FindNext(this[0u], this[0u].Child);
+		if (root == null) {
+			return null;
+		}
 		return FindInTree(root, name);
 	}
 
