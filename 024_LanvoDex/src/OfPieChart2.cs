@@ -151,13 +151,13 @@ internal class OfPieChart2 : DoughnutSeriesRenderer
 		}
 
 		PointF anchor = layout.GetAnchorPoint();
-		float secondHalfWidth = this.IsPieOfPie() ? secondRadius : secondRadius * 2;
+		float secondHalfHeight = this.IsPieOfPie() ? secondRadius : secondRadius * 2;
 		// The pie and second plot are centred as a group across the view width and share the
 		// anchor's Y.
 		PointF firstCenter = new PointF((layout.ViewBounds.Width - totalWidth) / 2 + radius, anchor.Y);
-		PointF secondCenter = new PointF((layout.ViewBounds.Width + totalWidth) / 2 - secondHalfWidth, anchor.Y);
+		PointF secondCenter = new PointF((layout.ViewBounds.Width + totalWidth) / 2 - secondRadius, anchor.Y);
 		firstBounds = DoughnutSeriesRenderer.CreateBounds(firstCenter, radius, radius);
-		secondBounds = DoughnutSeriesRenderer.CreateBounds(secondCenter, secondHalfWidth, secondRadius);
+		secondBounds = DoughnutSeriesRenderer.CreateBounds(secondCenter, secondHalfHeight, secondRadius);
 	}
 	private void SplitPoints(DataPoint[] points, out DataPoint[] firstPoints, out DataPoint[] secondPoints)
 	{
@@ -277,8 +277,9 @@ internal class OfPieChart2 : DoughnutSeriesRenderer
 	{
 		float[] heights = new float[points.Length];
 		// Heights are proportional to value so the stacked segments fill the bar exactly; a zero
-		// sum yields infinite or NaN heights.
-		float scale = bounds.Height / SumValues(points);
+		// sum gives zero heights.
+		float sum = SumValues(points);
+		float scale = sum == 0 ? 0 : bounds.Height / sum;
 
 		for (int j = 0; j < points.Length; j++)
 		{
@@ -291,7 +292,7 @@ internal class OfPieChart2 : DoughnutSeriesRenderer
 			int index = points[l].Index();
 			AngleRange format = Chart().PointFormats().GetFormat(index);
 			// Segments stack downward from the top, each starting where the previous one ended.
-			RectangleF segment = RectangleF.FromLTRB(bounds.Left, y + heights[l], bounds.Right, y);
+			RectangleF segment = RectangleF.FromLTRB(bounds.Left, y, bounds.Right, y + heights[l]);
 			LineShape shape = LineShape.CreateRectangle(segment);
 			ChartFormatHelper.RenderChartElement(shape, format, context.Style().DataPointStyle(), index);
 			context.Shapes().Add3(shape);
