@@ -16,8 +16,8 @@ internal partial class OfficeArtFCalloutRule : Record {
     }
     protected virtual void Validate() {
         // All four header checks must pass or parsing stops: the first, third and fourth getters
-        // must read 0, 0 and 8, and the second must read 61460.
-        if (GetHeader().vre() != 0 || GetHeader().vrc() != 61460 || GetHeader().vrb() != 0 || GetHeader().vrd() != 8L) {
+        // must read 0, 0 and 8, and the second must read 61463.
+        if (GetHeader().vre() != 0 || GetHeader().vrc() != 61463 || GetHeader().vrb() != 0 || GetHeader().vrd() != 8L) {
             throw new System.Exception("'OfficeArtFCalloutRule' structure is not valid");
         }
     }
