@@ -44,6 +44,8 @@ internal class Os2MetricsTable : TableBase
     private ushort defaultChar;
     private ushort breakChar;
     private ushort maxContext;
+    private ushort lowerOpticalPointSize;
+    private ushort upperOpticalPointSize;
 
     public Os2MetricsTable(TableRecord record) : base(record)
     {
@@ -317,6 +319,11 @@ internal class Os2MetricsTable : TableBase
             breakChar = source.ifl();
             maxContext = source.ifl();
         }
+        if (version >= 5)
+        {
+            lowerOpticalPointSize = source.ifl();
+            upperOpticalPointSize = source.ifl();
+        }
         // Read order here and write order in BuildTable must stay in step.
         base.iem(source);
     }
@@ -421,6 +428,11 @@ internal class Os2MetricsTable : TableBase
                 writer.kzh(defaultChar);
                 writer.kzh(breakChar);
                 writer.kzh(maxContext);
+            }
+            if (version >= 5)
+            {
+                writer.kzh(lowerOpticalPointSize);
+                writer.kzh(upperOpticalPointSize);
             }
             iem(writer, memoryStream, out data, out length, out checksum);
         }
