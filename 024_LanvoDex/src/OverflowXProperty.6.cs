@@ -51,8 +51,8 @@ internal class OverflowXProperty : MultiValueCssProperty
     protected override CssPropertyList CreateInitialDeclarations()
     {
         CssPropertyList list = new CssPropertyList();
-        // Initial state differs between the axes: x is auto and y is visible.
-        list.Add(OverflowXDeclaration.Auto);
+        // Initial state is the same on both axes: x and y are visible.
+        list.Add(OverflowXDeclaration.Visible);
         list.Add(OverflowYDeclaration.Visible);
         return list;
     }
