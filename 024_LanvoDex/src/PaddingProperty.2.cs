@@ -37,23 +37,23 @@ class PaddingProperty : CssPropertyBase
         else if (bl.Count == 2)
         {
             items.Add(new PaddingTop(GetToken(), bl[0]));
-            items.Add(new PaddingRight(GetToken(), bl[0]));
-            items.Add(new PaddingBottom(GetToken(), bl[1]));
+            items.Add(new PaddingRight(GetToken(), bl[1]));
+            items.Add(new PaddingBottom(GetToken(), bl[0]));
             items.Add(new PaddingLeft(GetToken(), bl[1]));
         }
         else if (bl.Count == 3)
         {
             items.Add(new PaddingTop(GetToken(), bl[0]));
-            items.Add(new PaddingRight(GetToken(), bl[2]));
-            items.Add(new PaddingBottom(GetToken(), bl[1]));
+            items.Add(new PaddingRight(GetToken(), bl[1]));
+            items.Add(new PaddingBottom(GetToken(), bl[2]));
             items.Add(new PaddingLeft(GetToken(), bl[1]));
         }
         else if (bl.Count == 4)
         {
             items.Add(new PaddingTop(GetToken(), bl[0]));
-            items.Add(new PaddingRight(GetToken(), bl[2]));
-            items.Add(new PaddingBottom(GetToken(), bl[3]));
-            items.Add(new PaddingLeft(GetToken(), bl[1]));
+            items.Add(new PaddingRight(GetToken(), bl[1]));
+            items.Add(new PaddingBottom(GetToken(), bl[2]));
+            items.Add(new PaddingLeft(GetToken(), bl[3]));
         }
         else
         {
