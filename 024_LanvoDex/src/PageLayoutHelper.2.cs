@@ -434,9 +434,9 @@ internal class PageLayoutHelper
 				bool canJoin = false;
 				if (fragment.nkl() is ElementGroup && neighbor.nkl() is ElementGroup)
 				{
-					// TryMergeGroups overwrites merged instead of adding to it, so a failed
-					// attempt after a successful one reports no change for this pass.
-					merged = PageLayoutHelper.TryMergeGroups(fragment, neighbor, group);
+					// TryMergeGroups adds to merged, so a failed attempt after a successful one
+					// still reports the change for this pass.
+					merged |= PageLayoutHelper.TryMergeGroups(fragment, neighbor, group);
 				}
 				else if (!(fragment.nkl() is ElementGroup) && !(neighbor.nkl() is ElementGroup) && !group.kwt())
 				{
@@ -444,8 +444,8 @@ internal class PageLayoutHelper
 				}
 				if (canJoin)
 				{
-					// MergeIntoRow also overwrites merged.
-					merged = PageLayoutHelper.MergeIntoRow(fragment, neighbor);
+					// MergeIntoRow also adds to merged.
+					merged |= PageLayoutHelper.MergeIntoRow(fragment, neighbor);
 				}
 			}
 		}
