@@ -38,29 +38,35 @@ class PageRasterizer
             cultureInfo = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         }
-        if (document.ConvertOptions.UsePsMode)
+        try
         {
-            ConvertPsMode(document, stream, startPage, endPage);
-        }
-        else
-        {
-            currentDocument = document;
-            // Up to 60 pages, every page image is buffered in memory before layout starts. Above
-            // that, each page is laid out right after its image is saved, so only one page image
-            // is in use at a time.
-            if (document.Pages.Count <= MaxDirectPageCount)
+            if (document.ConvertOptions.UsePsMode)
             {
-                ConvertSmall(document, stream, startPage, endPage);
+                ConvertPsMode(document, stream, startPage, endPage);
             }
             else
             {
-                ConvertLarge(document, stream, startPage, endPage);
+                currentDocument = document;
+                // Up to 60 pages, every page image is buffered in memory before layout starts. Above
+                // that, each page is laid out right after its image is saved, so only one page image
+                // is in use at a time.
+                if (document.Pages.Count <= MaxDirectPageCount)
+                {
+                    ConvertSmall(document, stream, startPage, endPage);
+                }
+                else
+                {
+                    ConvertLarge(document, stream, startPage, endPage);
+                }
             }
         }
-        if (document.ConvertOptions.UseInvariantCulture)
+        finally
         {
-            // Put the caller's culture back. This runs only on the same option that replaced it.
-            System.Threading.Thread.CurrentThread.CurrentCulture = cultureInfo;
+            if (document.ConvertOptions.UseInvariantCulture)
+            {
+                // Put the caller's culture back. This runs only on the same option that replaced it.
+                System.Threading.Thread.CurrentThread.CurrentCulture = cultureInfo;
+            }
         }
     }
 
@@ -144,7 +150,7 @@ class PageRasterizer
         fontCache.EmitFontResources();
 
         PdfUnitConvertor convertor = new PdfUnitConvertor();
-        int sizeIndex = 0;
+        int sizeIndex = startPage;
         int page = startPage;
         while (page <= endPage)
         {
@@ -230,7 +236,7 @@ class PageRasterizer
         }
 
         PdfUnitConvertor convertor = new PdfUnitConvertor();
-        int sizeIndex = 0;
+        int sizeIndex = startPage;
         int streamIndex = 0;
         for (; streamIndex < pageStreams.Count; )
         {
