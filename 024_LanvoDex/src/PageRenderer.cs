@@ -85,22 +85,34 @@ internal class PageRenderer
 				{
 					continue;
 				}
-				Bitmap image = new Bitmap((Stream)new MemoryStream(box.Content()));
-				image.SetResolution(1f, 1f);
-				PointF pointF2 = box.Location();
-				PointF pointF3 = box.Location();
-				// Offsets are floored to whole pixels from the group origin, and both bitmaps use
-				// 1 dpi so GDI+ draws each picture at its pixel size.
-				graphics.DrawImage((Image)image, (float)Math.Floor(pointF2.X - pointF.X) * 1f, (float)Math.Floor(pointF3.Y - pointF.Y) * 1f);
+				using (MemoryStream imageStream = new MemoryStream(box.Content()))
+				using (Bitmap image = new Bitmap((Stream)imageStream))
+				{
+					image.SetResolution(1f, 1f);
+					PointF pointF2 = box.Location();
+					PointF pointF3 = box.Location();
+					// Offsets are floored to whole pixels from the group origin, and both bitmaps use
+					// 1 dpi so GDI+ draws each picture at its pixel size.
+					graphics.DrawImage((Image)image, (float)Math.Floor(pointF2.X - pointF.X) * 1f, (float)Math.Floor(pointF3.Y - pointF.Y) * 1f);
+				}
 			}
 		}
 		finally
 		{
 			((IDisposable)graphics)?.Dispose();
 		}
-		MemoryStream memoryStream = new MemoryStream();
-		bitmap.Save((Stream)memoryStream, ImageFormat.Png);
-		return new BoxSequence(new ImageBlock(pointF, new SizeF(A_1.Size.Width * 1f, A_1.Size.Height * 1f), memoryStream.ToArray()));
+		using (MemoryStream memoryStream = new MemoryStream())
+		{
+			try
+			{
+				bitmap.Save((Stream)memoryStream, ImageFormat.Png);
+			}
+			finally
+			{
+				bitmap.Dispose();
+			}
+			return new BoxSequence(new ImageBlock(pointF, new SizeF(A_1.Size.Width * 1f, A_1.Size.Height * 1f), memoryStream.ToArray()));
+		}
 	}
 
 	/// <summary>
