@@ -140,6 +140,10 @@ internal class PageRuleParser
                     // discard the rest of the block.
                     SemanticContext.ExpectTokens(tokenizer, new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
                     tokenizer.SkipTo(new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
+                    if (tokenizer.Peek().Type == TokenType.RigthCurlyBracket)
+                    {
+                        return result;
+                    }
                 }
             }
             finally
