@@ -127,8 +127,14 @@ internal abstract class PaintVisitorBase : VisitorBase, RenderContext4
                 departsBackgroundExtent = true;
                 if (IsZoomOut())
                 {
-                    width *= horizontalScale;
-                    height *= verticalScale;
+                    if (horizontalScale < 1)
+                    {
+                        width *= horizontalScale;
+                    }
+                    if (verticalScale < 1)
+                    {
+                        height *= verticalScale;
+                    }
                 }
             }
         }
@@ -186,8 +192,8 @@ internal abstract class PaintVisitorBase : VisitorBase, RenderContext4
             float width = GetParent().GetElement().GetScaleX();
             float height = GetParent().GetElement().GetScaleY();
             // A zero scale falls back to 1 to avoid dividing by zero.
-            float widthInverse = width != 0f ? 1f / width : 1f;
-            float heightInverse = height != 0f ? 1f / height : 1f;
+            float widthInverse = width != 0f && width < 1f ? 1f / width : 1f;
+            float heightInverse = height != 0f && height < 1f ? 1f / height : 1f;
             return new SizeF(widthInverse, heightInverse);
         }
         return new SizeF(1f, 1f);
