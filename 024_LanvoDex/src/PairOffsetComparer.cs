@@ -12,10 +12,10 @@ internal class PairOffsetComparer : System.Collections.IComparer {
         if (firstMinY != secondMinY) {
             return firstMinY - secondMinY;
         }
-        // Boxes that share the same position always compare as -1 in both directions, so the
-        // ordering is not symmetric for such boxes.
+        // Boxes that share the same position compare as equal, so the
+        // ordering is symmetric for such boxes.
         if (firstMinX == secondMinX) {
-            return -1;
+            return 0;
         }
         // Subtraction is used to compare, which assumes the coordinate differences fit in an int
         // without overflow.
