@@ -49,7 +49,7 @@ internal class PathCustomAppearanceOptions : FilterBase
     /// <returns>An object with the same data as the current object.</returns>
     protected override FilterBase Clone()
     {
-        return new PathCustomAppearanceOptions();
+        return new PathCustomAppearanceOptions(this.Settings);
     }
 
     #endregion
