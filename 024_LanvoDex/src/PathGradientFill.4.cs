@@ -235,7 +235,7 @@ internal class PathGradientFill : FillBase
         }
         if (HasLast)
         {
-            fractionToColor[fractionToColor.Length - 1] = Last.ToFractionToColor(0f, context.GetColorSpace(), context.GetColorLevel());
+            fractionToColor[fractionToColor.Length - 1] = Last.ToFractionToColor(1f, context.GetColorSpace(), context.GetColorLevel());
         }
     }
 }
