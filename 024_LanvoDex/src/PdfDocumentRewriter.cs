@@ -93,7 +93,7 @@ class PdfDocumentRewriter
                 System.Drawing.Image pageImage = A_0.RenderPageImage(tempImageStream, index);
                 // The byte array outlives the memory stream, so it is still valid after the stream
                 // is disposed in the finally block.
-                pageImages.Add(tempImageStream.GetBuffer());
+                pageImages.Add(tempImageStream.ToArray());
                 pageImage.Dispose();
                 pageImage = null;
             }
@@ -144,7 +144,6 @@ class PdfDocumentRewriter
             exporter.AddPages(pages);
             pageIndex++;
         }
-        fontsCache.EndUpdate();
 
         // The writer's output is rewound before copying, so the copy starts at the beginning. A_1
         // is written and flushed but never rewound or closed; the caller owns it.
