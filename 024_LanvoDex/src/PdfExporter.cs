@@ -40,6 +40,8 @@ internal class PdfExporter
             oldCulture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         }
+        try
+        {
         if (doc.ConvertOptions.UsePsMode)
         {
             ConvertToMemoryPs(doc, outStream, startPageNumber, endPageNumber);
@@ -58,11 +60,14 @@ internal class PdfExporter
                 this.ConvertToMemoryBmp2(doc, outStream, startPageNumber, endPageNumber);
             }
         }
-        // Restores the culture saved above; if any export step throws, this line is skipped and
-        // the thread keeps the invariant culture.
+        }
+        finally
+        {
+        // Restores the culture saved above, also when an export step throws.
         if (doc.ConvertOptions.UseInvariantCulture)
         {
             Thread.CurrentThread.CurrentCulture = oldCulture;
+        }
         }
     }
 
@@ -144,7 +149,7 @@ internal class PdfExporter
 
         //create streams
         var convertor = new PdfUnitConvertor();
-        var pageInAllIndex = 0;
+        var pageInAllIndex = startIndex;
         var tmpPageIndex = startIndex;
         // endIndex is inclusive; with startIndex greater than endIndex no page is added.
         while (tmpPageIndex <= endIndex)
@@ -154,9 +159,8 @@ internal class PdfExporter
             // Rewinds the stream just written so the page context reads it from the first byte.
             memStream.Position = 0;
 
-            // Size is read through pageInAllIndex, which starts at 0 rather than at startIndex, so
-            // for a range not starting at page 0 the size comes from a page earlier in the
-            // document than the one being rendered.
+            // Size is read through pageInAllIndex, which starts at startIndex, so the size comes
+            // from the page being rendered.
             var width = convertor.ConvertFromPixels(doc.Pages[pageInAllIndex].RenderPage.zve().Width, PdfGraphicsUnit.Point);
             var height = convertor.ConvertFromPixels(doc.Pages[pageInAllIndex].RenderPage.zve().Height, PdfGraphicsUnit.Point);
             var pageSize = new SizeF(width, height);
@@ -231,12 +235,12 @@ internal class PdfExporter
 
         //create streams
         var convertor = new PdfUnitConvertor();
-        var pageInAllIndex = 0;
+        var pageInAllIndex = startIndex;
         var tmpPageIndex = 0;
         while (tmpPageIndex < streamCollection.Count)
         {
-            // pageInAllIndex starts at 0 while the streams start at startIndex, so sizes are taken
-            // from the first pages of the document in order, not from the pages in the range.
+            // pageInAllIndex starts at startIndex like the streams, so sizes are taken from the
+            // pages in the range.
             var width = convertor.ConvertFromPixels(doc.Pages[pageInAllIndex].RenderPage.zve().Width, PdfGraphicsUnit.Point);
             var height = convertor.ConvertFromPixels(doc.Pages[pageInAllIndex].RenderPage.zve().Height, PdfGraphicsUnit.Point);
             var pageSize = new SizeF(width, height);
