@@ -202,9 +202,9 @@ internal class PdfMetafileRenderer2 : GdiDevice
 	{
 		// A point becomes a zero-length line; it is only stroked, with a brush of the given color.
 		GraphicsPath3 path = GraphicsPath3.jbq(p, p);
-		path.jbm(new ColorBrush(color));
+		ColorBrush pen = new ColorBrush(color);
 
-		this.DrawShape(path, false, false);
+		this.ApplyStyle(path, pen, (BrushStyle) null);
 	}
 
 	internal override void LineTo(PointF p)
