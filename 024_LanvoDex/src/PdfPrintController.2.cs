@@ -538,10 +538,10 @@ internal class PdfPrintController:IDisposable
         //save state
         var state = graph.Save();
 
-        // The hard margin here is converted at 96 per inch to match the pixel scale used for the
-        // metafile.
-        float hardMarginX = -e.PageSettings.HardMarginX / 100 * 96;
-        float hardMarginY = -e.PageSettings.HardMarginY / 100 * 96;
+        // The hard margin is in hundredths of an inch, the same display units as the printable
+        // area, and is applied before the metafile scale.
+        float hardMarginX = -e.PageSettings.HardMarginX;
+        float hardMarginY = -e.PageSettings.HardMarginY;
         graph.TranslateTransform(hardMarginX, hardMarginY);
         graph.TranslateTransform(printableArea.X, printableArea.Y);
         //Update graph transform to show metafile
