@@ -28,26 +28,29 @@ internal class PdfToImageConverter {
 	internal void ConvertPageRange(PdfDocumentBase document, Stream output, int startPage, int endPage) {
 		CultureInfo cultureInfo = null;
 		// The current culture is saved only when the invariant option is set, and restored below
-		// under the same check. Number formatting in the output then stays culture-neutral.
+		// whenever it was saved. Number formatting in the output then stays culture-neutral.
 		if (document.ConvertOptions.UseInvariantCulture) {
 			cultureInfo = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		}
-		if (document.ConvertOptions.UsePsMode) {
-			ConvertDirect(document, output, startPage, endPage);
-		} else {
-			sourceDocument = document;
-			// Documents of up to MaxInMemoryPages pages have every selected page recorded into a
-			// list before replay. Longer ones record and replay one page at a time, so recorded
-			// pages never pile up in a list.
-			if (document.Pages.Count <= MaxInMemoryPages) {
-				ConvertPagesInMemory(document, output, startPage, endPage);
+		try {
+			if (document.ConvertOptions.UsePsMode) {
+				ConvertDirect(document, output, startPage, endPage);
 			} else {
-				ConvertPagesIncrementally(document, output, startPage, endPage);
+				sourceDocument = document;
+				// Documents of up to MaxInMemoryPages pages have every selected page recorded into a
+				// list before replay. Longer ones record and replay one page at a time, so recorded
+				// pages never pile up in a list.
+				if (document.Pages.Count <= MaxInMemoryPages) {
+					ConvertPagesInMemory(document, output, startPage, endPage);
+				} else {
+					ConvertPagesIncrementally(document, output, startPage, endPage);
+				}
 			}
-		}
-		if (document.ConvertOptions.UseInvariantCulture) {
-			Thread.CurrentThread.CurrentCulture = cultureInfo;
+		} finally {
+			if (cultureInfo != null) {
+				Thread.CurrentThread.CurrentCulture = cultureInfo;
+			}
 		}
 	}
 
