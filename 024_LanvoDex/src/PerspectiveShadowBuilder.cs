@@ -115,7 +115,7 @@ internal class PerspectiveShadowBuilder : IShapeVisitor
   // Thin, unfilled or unstroked paths use the plain shadow transform plus the group's linear part.
   if (path == null || path.GetPen() == null || path.GetBrush() == null || path.GetPen().Width() <= 1f)
   {
-   currentShadowTransform = shadowTransform;
+   currentShadowTransform = shadowTransform.Clone();
    if (TransformMatrix3.NotEqual(groupTransform, null))
    {
     currentShadowTransform.Multiply(groupTransform, MatrixOrder.Append);
