@@ -148,8 +148,8 @@ internal class PieOfPieRenderer : ChartRendererBase
 		}
 		System.Drawing.PointF center = area.__n73475cb40a568e8da8a045ce();
 		float secondWidth = IsPie ? secondSize : secondSize * 2f;
-		System.Drawing.PointF primaryCenter = new System.Drawing.PointF((area.__n4a44dc15364204a80fe80e90().Width - totalWidth) / 2f + size, center.Y);
-		System.Drawing.PointF secondaryCenter = new System.Drawing.PointF((area.__n4a44dc15364204a80fe80e90().Width + totalWidth) / 2f - secondWidth, center.Y);
+		System.Drawing.PointF primaryCenter = new System.Drawing.PointF(area.__n4a44dc15364204a80fe80e90().Left + (area.__n4a44dc15364204a80fe80e90().Width - totalWidth) / 2f + size, center.Y);
+		System.Drawing.PointF secondaryCenter = new System.Drawing.PointF(area.__n4a44dc15364204a80fe80e90().Left + (area.__n4a44dc15364204a80fe80e90().Width + totalWidth) / 2f - secondWidth, center.Y);
 		primaryBounds = ChartRendererBase.yck(primaryCenter, size, size);
 		secondaryBounds = ChartRendererBase.yck(secondaryCenter, secondWidth, secondSize);
 	}
@@ -283,7 +283,7 @@ internal class PieOfPieRenderer : ChartRendererBase
 		{
 			int index = points[k].waf();
 			ChartStyleSet style = ycn().aptr().raj(index);
-			System.Drawing.RectangleF rectangle = System.Drawing.RectangleF.FromLTRB(bounds.Left, top + heights[k], bounds.Right, top);
+			System.Drawing.RectangleF rectangle = System.Drawing.RectangleF.FromLTRB(bounds.Left, top, bounds.Right, top + heights[k]);
 			Annotation segment = Annotation.igt(rectangle);
 			ChartMath.aifh(segment, style, element.agsq().oep(), index);
 			element.agsp().igi(segment);
