@@ -229,7 +229,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
         /// </summary>
         internal PdfExtractedPageElement ExtractRegion(RectangleF rect)
         {
-            PageElementReferenceList references = GetElementsInRegion(rect, 2f, false);
+            PageElementReferenceList references = GetElementsInRegion(rect, 2f, false) ?? new PageElementReferenceList();
             PdfExtractedPageElement extracted = new PdfExtractedPageElement();
             foreach (PageElementReference reference in references)
             {
@@ -273,7 +273,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
         internal PageElementReferenceList GetLeafElementsInRegion(RectangleF rect, float threshold)
         {
             PageElementReferenceList result = new PageElementReferenceList();
-            PageElementReferenceList references = GetElementsInRegion(rect, threshold);
+            PageElementReferenceList references = GetElementsInRegion(rect, threshold) ?? new PageElementReferenceList();
             foreach (PageElementReference reference in references)
             {
                 if (reference.Element is PdfCompositePageElement)
@@ -675,11 +675,16 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
 
         private void UpdateOrigin()
         {
-            if (m_children.GetRowCount() == 0 || m_children.GetRow(0).Count == 0)
+            int row = 0;
+            while (row < m_children.GetRowCount() && m_children.GetRow(row).Count == 0)
+            {
+                row++;
+            }
+            if (row == m_children.GetRowCount())
             {
                 throw new InvalidOperationException(PageElementConstants.NoElementsMessage);
             }
-            m_origin = ((PdfPageElement)m_children.GetRow(0)[0]).Origin;
+            m_origin = ((PdfPageElement)m_children.GetRow(row)[0]).Origin;
         }
 
         private void UpdateDensity()
@@ -899,7 +904,12 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
                 {
                     return fontName;
                 }
-                fontName = this[0][0].FontName;
+                int first = 0;
+                while (this[first].Count == 0)
+                {
+                    first++;
+                }
+                fontName = this[first][0].FontName;
                 foreach (PageElementReference reference in this)
                 {
                     if (fontName != reference.Element.FontName)
