@@ -58,19 +58,18 @@ internal class StyleCache
                     format.TextFormat.Alignment = defaults.TextFormat.DefaultAlignment;
             }
 
-            // The default's own Format is applied after InheritedFormat, so when both are set
-            // Format wins.
+            // Both the default's InheritedFormat and its Format are copied.
             if (format.LabelStyle.Format == null && format.LabelStyle.InheritedFormat == null)
             {
                 if (defaults.LabelStyle.InheritedFormat != null)
-                    format.LabelStyle.Format = defaults.LabelStyle.InheritedFormat;
+                    format.LabelStyle.InheritedFormat = defaults.LabelStyle.InheritedFormat;
                 if (defaults.LabelStyle.Format != null)
                     format.LabelStyle.Format = defaults.LabelStyle.Format;
             }
 
             // A negative Angle is taken as unset.
             if (format.Angle < 0 && defaults.Angle >= 0)
-                format.Index = defaults.Angle;
+                format.Angle = defaults.Angle;
         }
     }
 }
