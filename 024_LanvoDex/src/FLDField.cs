@@ -51,7 +51,7 @@ internal class TextFieldConverter
 		int position = start;
 		bool isEmpty = position == end;
 		System.Collections.ArrayList segments = new System.Collections.ArrayList();
-		while (document.agvn().agty[position] != '\r' && position != end)
+		while (position != end && document.agvn().agty[position] != '\r')
 		{
 			position++;
 		}
@@ -100,7 +100,7 @@ internal class TextFieldConverter
 			{
 				startsWithObject = true;
 			}
-			position = AppendTextSegment(paragraph, chars, sprmGroups[i], position, group.Length());
+			position = AppendTextSegment(paragraph, chars, sprmGroups[i], position, group != null ? group.Length() : 0);
 		}
 		if (!startsWithObject)
 		{
