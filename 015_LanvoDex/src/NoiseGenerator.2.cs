@@ -109,7 +109,7 @@ internal class NoiseGenerator
 
 	internal double InterpolatedNoise(double x)
 	{
-		int whole = (int)x;
+		int whole = (int)Math.Floor(x);
 		double fraction = x - whole;
 		return Interpolate(Hash(whole), Hash(whole + 1), fraction);
 	}
@@ -122,8 +122,8 @@ internal class NoiseGenerator
 
 	internal double InterpolatedNoise(double x, double y)
 	{
-		int wholeX = (int)x;
-		int wholeY = (int)y;
+		int wholeX = (int)Math.Floor(x);
+		int wholeY = (int)Math.Floor(y);
 		double fractionX = x - wholeX;
 		double fractionY = y - wholeY;
 		double corner1 = Hash(wholeX, wholeY);
