@@ -121,9 +121,8 @@ internal class NoiseGenerator
 
     internal double ValueNoise1D(double x)
     {
-        // The cast truncates toward zero, so for negative x the fraction is negative and
-        // interpolation runs backwards across the cell.
-        int whole = (int)x;
+        // Flooring keeps the fraction in [0, 1) for negative x as well.
+        int whole = (int)Math.Floor(x);
         double fraction = x - whole;
         return CosineInterpolate(HashNoise1D(whole), HashNoise1D(whole + 1), fraction);
     }
@@ -138,8 +137,8 @@ internal class NoiseGenerator
 
     internal double ValueNoise2D(double x, double y)
     {
-        int wholeX = (int)x;
-        int wholeY = (int)y;
+        int wholeX = (int)Math.Floor(x);
+        int wholeY = (int)Math.Floor(y);
         double fractionX = x - wholeX;
         double fractionY = y - wholeY;
         double topLeft = HashNoise2D(wholeX, wholeY);
