@@ -121,7 +121,7 @@ internal class FractalNoise
 
     internal double Noise1D(double x)
     {
-        int a = (int)x;
+        int a = (int)Math.Floor(x);
         double b = x - a;
 
         return CosineInterpolate(Hash1D(a), Hash1D(a + 1), b);
@@ -135,8 +135,8 @@ internal class FractalNoise
 
     internal double Noise2D(double x, double y)
     {
-        int a = (int)x;
-        int b = (int)y;
+        int a = (int)Math.Floor(x);
+        int b = (int)Math.Floor(y);
         double c = x - a;
         double d = y - b;
         double e = Hash2D(a, b);
