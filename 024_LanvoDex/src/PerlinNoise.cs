@@ -106,7 +106,7 @@ internal class PerlinNoise
 
 	internal double SmoothNoise1D(double x)
 	{
-		int integerX = (int)x;
+		int integerX = (int)Math.Floor(x);
 		double fractionX = x - (double)integerX;
 		return Interpolate(Hash1D(integerX), Hash1D(integerX + 1), fractionX);
 	}
@@ -119,8 +119,8 @@ internal class PerlinNoise
 
 	internal double SmoothNoise2D(double x, double y)
 	{
-		int integerX = (int)x;
-		int integerY = (int)y;
+		int integerX = (int)Math.Floor(x);
+		int integerY = (int)Math.Floor(y);
 		double fractionX = x - (double)integerX;
 		double fractionY = y - (double)integerY;
 		double v1 = Hash2D(integerX, integerY);
