@@ -121,7 +121,7 @@ using System;
 
         internal double ValueNoise1D(double x)
         {
-            int xa = (int)x;
+            int xa = (int)Math.Floor(x);
             double fraction = x - xa;
 
             return CosineInterpolate(HashValue1D(xa), HashValue1D(xa+1), fraction);
@@ -136,8 +136,8 @@ using System;
 
         internal double ValueNoise2D(double x, double y)
         {
-            int xa = (int)x;
-            int ya = (int)y;
+            int xa = (int)Math.Floor(x);
+            int ya = (int)Math.Floor(y);
             double xFraction = x - xa;
             double yFraction = y - ya;
 
