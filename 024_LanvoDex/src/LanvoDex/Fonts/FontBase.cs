@@ -28,7 +28,7 @@ namespace LanvoDex.Fonts
 			this.FamilyName = familyName;
 			this.Style = style;
 			this.FileMetrics = FontFactory.Instance().FindFont(familyName, style, familyName);
-			if (embed)
+			if (embed || this.FileMetrics == null)
 			{
 				if (this.FileMetrics == null)
 				{
