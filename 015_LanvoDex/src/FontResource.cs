@@ -16,7 +16,7 @@ internal abstract class FontResource : NamedResource
         this.FamilyName = familyName;
         this.FontStyle = style;
         this.Handle = FontResolver.GetInstance().FindFont(familyName, style, familyName);
-        if (!styled)
+        if (!styled && this.Handle != null)
         {
             this.Handle.SetStyle(style);
             this.Handle.SetName(familyName);
