@@ -78,10 +78,14 @@ internal class GlyphPathCache : IVector
 			Matrix matrix = new Matrix();
 			matrix.Translate(-origin.X, -origin.Y);
 			path.Transform(matrix);
+			matrix.Dispose();
 		}
 
 		cachedPath = new PathCache.CachedPath(path, bounds);
-		cache.SetPath(character, cachedPath);
+		if (cache != null)
+		{
+			cache.SetPath(character, cachedPath);
+		}
 		return cachedPath;
 	}
 }
