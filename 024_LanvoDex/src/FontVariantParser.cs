@@ -37,6 +37,10 @@ internal class FontVariantParser : RuleBlock
         #region Support all keywords are the normal or none
 
         CssToken item = terms[0];
+        if ((item.zcw() == TokenType.KeywordNormal || item.zcw() == TokenType.KeywordNone) && terms.Count > 1)
+        {
+            throw new ParseException2(terms[1]);
+        }
         switch(item.zcw())
         {
             case TokenType.KeywordNormal:
