@@ -85,6 +85,8 @@ internal class FontVariantParser : MultiValueProperty
             throw new UnexpectedTokenException(Reader());
 
         var item = enumerator.Current;
+        if ((item.Kind == TokenType.KeywordNormal || item.Kind == TokenType.KeywordNone) && values.Count > 1)
+            throw new UnexpectedTokenException(values[1]);
         switch (item.Kind)
         {
             case TokenType.KeywordNormal:
