@@ -252,7 +252,7 @@ sealed partial class GlyphSubsetter
 
 			if (flagBits[3])
 			{
-				repeatCount = reader.ReadSByte();
+				repeatCount = (byte)reader.ReadSByte();
 				repeat = 0;
 
 				while (repeat < repeatCount && flagIndex+1 < pointCount)
@@ -274,7 +274,7 @@ sealed partial class GlyphSubsetter
 
 			if (xBits[1])
 			{
-				xCoordinates[xIndex]= reader.ReadSByte() * (xBits[4] ? 1 : -1);
+				xCoordinates[xIndex]= (byte)reader.ReadSByte() * (xBits[4] ? 1 : -1);
 			}
 			else
 			{
@@ -290,7 +290,7 @@ sealed partial class GlyphSubsetter
 
 			if (yBits[2])
 			{
-				yCoordinates[yIndex]= reader.ReadSByte() * (yBits[5] ? 1 : -1);
+				yCoordinates[yIndex]= (byte)reader.ReadSByte() * (yBits[5] ? 1 : -1);
 			}
 			else
 			{
