@@ -166,7 +166,7 @@ internal partial class GlyphSubsetter {
             pointFlags[i] = flag;
             bool[] flags = StringUtil.ToBits(pointFlags[i]);
             if (flags[3]) {
-                int repeatCount = reader.ReadSByte();
+                int repeatCount = (byte)reader.ReadSByte();
                 for (int j = 0; j < repeatCount; j++) {
                     if (i + 1 >= pointCount) {
                         throw new FontException();
@@ -182,7 +182,7 @@ internal partial class GlyphSubsetter {
         {
             bool[] flags = StringUtil.ToBits(pointFlags[i]);
             if (flags[1]) {
-                xs[i] = reader.ReadSByte() * (flags[4] ? 1 : -1);
+                xs[i] = (byte)reader.ReadSByte() * (flags[4] ? 1 : -1);
             } else {
                 xs[i] = (flags[4] ? xs[i] : reader.ReadInt16());
             }
@@ -193,7 +193,7 @@ internal partial class GlyphSubsetter {
         {
             bool[] flags = StringUtil.ToBits(pointFlags[i]);
             if (flags[2]) {
-                ys[i] = reader.ReadSByte() * (flags[5] ? 1 : -1);
+                ys[i] = (byte)reader.ReadSByte() * (flags[5] ? 1 : -1);
             } else {
                 ys[i] = (flags[5] ? ys[i] : reader.ReadInt16());
             }
