@@ -160,12 +160,15 @@ internal partial class GlyphsRenderer : IDisposable
                     {
                         points.Add(this.ParsePoint(value));
                     }
-                    // Each pass uses three points (start, control, end) and repeats the start as
-                    // the first control point. Removing two keeps the end as the next start. For
-                    // example, 5 points give 2 curves.
+                    // Each pass uses three points (start, control, end) and raises the control
+                    // point to the two cubic control points. Removing two keeps the end as the
+                    // next start. For example, 5 points give 2 curves.
                     while (points.Count > 2)
                     {
-                        graphicsPath.AddBezier(points[0], points[0], points[1], points[2]);
+                        graphicsPath.AddBezier(points[0],
+                            new PointF(points[0].X + (2f / 3f) * (points[1].X - points[0].X), points[0].Y + (2f / 3f) * (points[1].Y - points[0].Y)),
+                            new PointF(points[2].X + (2f / 3f) * (points[1].X - points[2].X), points[2].Y + (2f / 3f) * (points[1].Y - points[2].Y)),
+                            points[2]);
                         points.RemoveRange(0, 2);
                     }
                     currentPoint = points[0];
@@ -206,6 +209,7 @@ internal partial class GlyphsRenderer : IDisposable
         {
             path = new PdfPath();
         }
+        graphicsPath.Dispose();
         return path;
     }
 
