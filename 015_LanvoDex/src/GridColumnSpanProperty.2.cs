@@ -22,6 +22,8 @@ internal class GridColumnSpanProperty : TypedStyleProperty<CssTextIndent>
     internal override CssTextIndent TypedValue(IList<TokenReader> tokens)
     {
         ValueParser hvParser = new ValueParser(GetComponent(), tokens);
+        hvParser.Advance();
+        SetImportant(hvParser.ReadImportant());
 
         LanvoDex.General.Paper.Css.Parser.TokenType tokenType = hvParser.Current().GetTokenType();
 
