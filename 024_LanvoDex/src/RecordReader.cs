@@ -18,8 +18,8 @@ internal class RecordReader
     // Methods
     internal byte ReadByte()
     {
-        // 255 is returned when format is not 8 or when the read throws, so callers cannot tell a
-        // stored 255 from an absent byte.
+        // 255 is returned when format is not 8, so callers cannot tell a stored 255 from an
+        // absent byte; a failed read throws.
         byte result = (byte)255;
         try
         {
@@ -30,6 +30,7 @@ internal class RecordReader
         }
         catch (Exception)
         {
+            throw;
         }
         return result;
     }
