@@ -24,6 +24,7 @@ internal class RecordReader
       }
       catch (Exception)
       {
+        throw;
       }
     }
     return num;
