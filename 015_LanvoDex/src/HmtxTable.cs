@@ -67,7 +67,8 @@ internal class HmtxTable : FontTable2
         int bearingCount = base.GetFont().LineWidth().GetNumGlyphs() - base.GetFont().Dash().GetNumberOfHMetrics();
         if (bearingCount < 0)
         {
-            // A negative count leaves leftSideBearings null, so later uses of the array can fail.
+            // A negative count leaves leftSideBearings empty.
+            this.leftSideBearings = new short[0];
             return;
         }
         this.leftSideBearings = new short[bearingCount];
