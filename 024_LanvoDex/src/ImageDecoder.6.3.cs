@@ -17,7 +17,7 @@ internal partial class ImageDecoder
         IntPtr scan = data.Scan0;
         int pixelFormatSize = Image.GetPixelFormatSize(bitmap.PixelFormat);
         int bytesPerPixel = pixelFormatSize / 8;
-        int rowSize = bytesPerPixel * (int)this.arnh();
+        int rowSize = bytesPerPixel == 3 ? Math.Abs(stride) : bytesPerPixel * (int)this.arnh();
         if (bytesPerPixel != 3)
         {
             if (bytesPerPixel == 0)
@@ -42,6 +42,7 @@ internal partial class ImageDecoder
         int available = (int)Math.Max(0L, Math.Min((long)pixels.Length, (long)stride * data.Height));
         Marshal.Copy(scan, pixels, 0, available);
         bitmap.UnlockBits(data);
+        bitmap.Dispose();
         int index = 0;
         PixelBuffer buffer = new PixelBuffer(width, height);
 
@@ -63,12 +64,16 @@ internal partial class ImageDecoder
         {
             for (int x = 0; x < width; x++)
             {
-                index = x + y * rowSize;
+                index = (bytesPerPixel == 0 ? x / 8 : x * bytesPerPixel) + y * rowSize;
                 byte value = pixels[index];
                 float[] color;
                 switch (bytesPerPixel)
                 {
                     case 0:
+                        if (x % 8 != 0)
+                        {
+                            break;
+                        }
                         for (int bit = 0; bit < 8; bit++)
                         {
                             if (x + bit < width)
@@ -90,7 +95,7 @@ internal partial class ImageDecoder
                         buffer.hib(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
                         break;
                     case 3:
-                        color = colorSpace.ToRGB(new float[] { this.NormalizeComponent(value), this.NormalizeComponent(pixels[index++]), this.NormalizeComponent(pixels[index++]) });
+                        color = colorSpace.ToRGB(new float[] { this.NormalizeComponent(pixels[index + 2]), this.NormalizeComponent(pixels[index + 1]), this.NormalizeComponent(value) });
                         rgb[0] = (byte)(color[0] * 255f);
                         rgb[1] = (byte)(color[1] * 255f);
                         rgb[2] = (byte)(color[2] * 255f);
@@ -118,7 +123,7 @@ internal partial class ImageDecoder
                 try
                 {
                     int index = y * stride + x * 4;
-                    float[] color = colorSpace.ToRGB(new float[] { this.NormalizeComponent(destination[index]), this.NormalizeComponent(destination[index + 1]), this.NormalizeComponent(destination[index + 2]) });
+                    float[] color = colorSpace.ToRGB(new float[] { this.NormalizeComponent(destination[index + 2]), this.NormalizeComponent(destination[index + 1]), this.NormalizeComponent(destination[index]) });
                     rgb[0] = (byte)(color[0] * 255f);
                     rgb[1] = (byte)(color[1] * 255f);
                     rgb[2] = (byte)(color[2] * 255f);
