@@ -1601,7 +1601,7 @@ internal class PdfImageDecoder
         int rowBytes = bytesPerPixel * (int)ImageWidth;
         if (bytesPerPixel == 3)
         {
-            rowBytes = bytesPerPixel * (int)ImageWidth;
+            rowBytes = Math.Abs(stride);
         }
         else if (bytesPerPixel == 0)
         {
@@ -1622,18 +1622,23 @@ internal class PdfImageDecoder
         byte[] pixels = new byte[rowBytes * imageHeight];
         Marshal.Copy(scan0, pixels, 0, pixels.Length);
         source.UnlockBits(bitmapData);
+        source.Dispose();
         int index = 0;
         BitmapCanvas canvas = new BitmapCanvas(imageWidth, imageHeight);
         for (int y = 0; y < imageHeight; y++)
         {
             for (int x = 0; x < imageWidth; x++)
             {
-                index = x + y * rowBytes;
+                index = (bytesPerPixel == 0 ? x / 8 : x * bytesPerPixel) + y * rowBytes;
                 byte value = pixels[index];
                 float[] color;
                 switch (bytesPerPixel)
                 {
                     case 0:
+                        if (x % 8 != 0)
+                        {
+                            break;
+                        }
                         for (int bit = 0; bit < 8; bit++)
                         {
                             if (x + bit >= imageWidth)
@@ -1656,7 +1661,7 @@ internal class PdfImageDecoder
                         canvas.SetPixel(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
                         break;
                     case 3:
-                        color = space.ToRGB(new float[] { NormalizeByte(value), NormalizeByte(pixels[index++]), NormalizeByte(pixels[index++]) });
+                        color = space.ToRGB(new float[] { NormalizeByte(pixels[index + 2]), NormalizeByte(pixels[index + 1]), NormalizeByte(value) });
                         rgb[0] = (byte)(color[0] * 255f);
                         rgb[1] = (byte)(color[1] * 255f);
                         rgb[2] = (byte)(color[2] * 255f);
