@@ -746,7 +746,7 @@ partial class PdfImageDecoder
         IntPtr scan0 = bitmapData.Scan0;
         int bitPerPixel = System.Drawing.Image.GetPixelFormatSize(bitmap.PixelFormat);
         int bytesPerPixel = bitPerPixel / 8;
-        int rowSize = bytesPerPixel * (int)Width;
+        int rowSize = bytesPerPixel == 3 ? Math.Abs(stride) : bytesPerPixel * (int)Width;
         if (bytesPerPixel == 0)
         {
             rowSize = (int)Width * bitPerPixel / 8;
@@ -767,17 +767,22 @@ partial class PdfImageDecoder
         byte[] buf = new byte[rowSize * pixelHeight];
         Marshal.Copy(scan0, buf, 0, Math.Min(buf.Length, GetLockedLength(bitmapData)));
         bitmap.UnlockBits(bitmapData);
+        bitmap.Dispose();
         RasterImage rgbBitmap = new RasterImage(pixelWidth, pixelHeight);
         float[] value;
         for (int row = 0; row < pixelHeight; row++)
         {
             for (int col = 0; col < pixelWidth; col++)
             {
-                int idx = col + row * rowSize;
+                int idx = (bytesPerPixel == 0 ? col / 8 : col * bytesPerPixel) + row * rowSize;
                 byte color = buf[idx];
                 switch (bytesPerPixel)
                 {
                     case 0:
+                        if (col % 8 != 0)
+                        {
+                            break;
+                        }
                         for (int i = 0; i < 8; i++)
                         {
                             if (col + i >= pixelWidth)
@@ -800,7 +805,7 @@ partial class PdfImageDecoder
                         rgbBitmap.SetPixel(col, row, rgb[0], rgb[1], rgb[2], (byte)255);
                         break;
                     case 3:
-                        value = targetColorSpace.ToRGB(new float[] { ToComponent(color), ToComponent(buf[idx++]), ToComponent(buf[idx++]) });
+                        value = targetColorSpace.ToRGB(new float[] { ToComponent(buf[idx + 2]), ToComponent(buf[idx + 1]), ToComponent(color) });
                         rgb[0] = (byte)(value[0] * 255);
                         rgb[1] = (byte)(value[1] * 255);
                         rgb[2] = (byte)(value[2] * 255);
