@@ -1298,7 +1298,7 @@ namespace LanvoDex.Rform
             int rowLength = bytesPerPixel * (int)Width;
             if (bytesPerPixel == 3)
             {
-                rowLength = bytesPerPixel * (int)Width;
+                rowLength = Math.Abs(stride);
             }
             else if (bytesPerPixel == 0)
             {
@@ -1315,18 +1315,21 @@ namespace LanvoDex.Rform
             byte[] pixels = new byte[rowLength * pixelHeight];
             Marshal.Copy(scan0, pixels, 0, pixels.Length);
             bitmap.UnlockBits(bits);
+            bitmap.Dispose();
             int index = 0;
             MaskBitmap result = new MaskBitmap(pixelWidth, pixelHeight);
             for (int y = 0; y < pixelHeight; y++)
             {
                 for (int x = 0; x < pixelWidth; x++)
                 {
-                    index = x + y * rowLength;
+                    index = (bytesPerPixel == 0 ? x / 8 : x * bytesPerPixel) + y * rowLength;
                     byte value = pixels[index];
                     float[] color;
                     switch (bytesPerPixel)
                     {
                         case 0:
+                            if (x % 8 != 0)
+                                break;
                             for (int bit = 0; bit < 8; bit++)
                             {
                                 if (x + bit >= pixelWidth)
@@ -1347,7 +1350,7 @@ namespace LanvoDex.Rform
                             result.SetPixel(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
                             break;
                         case 3:
-                            color = space.ToRGB(new float[] { Normalize(value), Normalize(pixels[index++]), Normalize(pixels[index++]) });
+                            color = space.ToRGB(new float[] { Normalize(pixels[index + 2]), Normalize(pixels[index + 1]), Normalize(value) });
                             rgb[0] = (byte)(color[0] * 255f);
                             rgb[1] = (byte)(color[1] * 255f);
                             rgb[2] = (byte)(color[2] * 255f);
