@@ -63,6 +63,7 @@ internal class TileWarper
 
 	public TileWarper(Bitmap image, Bitmap map, ChannelShift xShift, ChannelShift yShift, float xScale, float yScale)
 	{
+		tileSource = image;
 		displacementMap = map;
 		scaleX = xScale;
 		scaleY = yScale;
@@ -76,11 +77,12 @@ internal class TileWarper
 
 	public int[] ComputeTile(Bitmap image, int column, int row, int size)
 	{
+		bool ownsImage = image == null;
 		if (image == null)
 		{
 			image = new Bitmap(size, size);
 		}
-		Bitmap target = image.Clone(new Rectangle(column, column, size - column, size - column), image.PixelFormat);
+		Bitmap target = image.Clone(new Rectangle(column, row, size, size), image.PixelFormat);
 		Bitmap map = displacementMap.Clone(new Rectangle(0, 0, displacementMap.Width, displacementMap.Height), displacementMap.PixelFormat);
 		SampleSlice columnSlice = GetColumnSlice(column);
 		SampleSlice rowSlice = GetRowSlice(row);
@@ -92,7 +94,14 @@ internal class TileWarper
 		{
 			BlendSamples(map, target, columnSlice.Indices, columnSlice.Offsets, rowSlice.Indices, rowSlice.Offsets);
 		}
-		return BitmapPixels.ToPixelArray(target);
+		int[] pixels = BitmapPixels.ToPixelArray(target);
+		target.Dispose();
+		map.Dispose();
+		if (ownsImage)
+		{
+			image.Dispose();
+		}
+		return pixels;
 	}
 
 	public SampleSlice GetColumnSlice(int index)
@@ -121,8 +130,8 @@ internal class TileWarper
 		int startY = padY;
 		int endX = startX + width;
 		int endY = startY + height;
-		int targetRowSkip = map.Width - width;
-		int mapRowSkip = target.Width - width;
+		int targetRowSkip = target.Width - width;
+		int mapRowSkip = map.Width - width;
 		int targetIndex = 0;
 		int mapIndex = 0;
 		int scaleXFixed = (int)(scaleX / 255d * 32768d + 0.5);
@@ -239,8 +248,8 @@ internal class TileWarper
 		int startY = padY;
 		int endX = startX + width;
 		int endY = startY + height;
-		int targetRowSkip = 0 - width;
-		int mapRowSkip = 0 - width;
+		int targetRowSkip = target.Width - width;
+		int mapRowSkip = map.Width - width;
 		int xShift = xChannel.agyb() * 8;
 		int yShift = yChannel.agyb() * 8;
 		int targetIndex = 0;
