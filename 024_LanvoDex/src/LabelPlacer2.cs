@@ -67,6 +67,7 @@ internal class LabelPlacer2
         if (left < 0f)
         {
             TranslateBy(-left, 0f);
+            right -= left;
         }
         if (right > 0f)
         {
@@ -75,6 +76,7 @@ internal class LabelPlacer2
         if (top < 0f)
         {
             TranslateBy(0f, -top);
+            bottom -= top;
         }
         if (bottom > 0f)
         {
