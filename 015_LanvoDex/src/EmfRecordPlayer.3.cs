@@ -117,7 +117,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             pen.Width = 1f;
         }
         PS_PEN_STYLE style = (PS_PEN_STYLE)(int)penRecord.Pen.Style;
-        if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (style == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)penRecord.Pen.Style;
             pen.DashStyle = dashStyle;
@@ -137,7 +141,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         bounds.Width = (float)(2 * radius);
         bounds.Height = (float)(2 * radius);
         PointF startPoint = DeviceContext().GetCurrentPosition();
-        bool flag = GdiNative.AngleArc(DeviceContext().GetHdc(), arcRecord.Origin.X, arcRecord.Origin.Y, arcRecord.Radius, arcRecord.StartAngle, arcRecord.StartAngle);
+        bool flag = GdiNative.AngleArc(DeviceContext().GetHdc(), arcRecord.Origin.X, arcRecord.Origin.Y, arcRecord.Radius, arcRecord.StartAngle, 0f);
         CheckLastError(flag);
         PointF endPoint = DeviceContext().GetCurrentPosition();
         float startAngle = -arcRecord.StartAngle;
