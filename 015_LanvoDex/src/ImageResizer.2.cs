@@ -41,7 +41,7 @@ internal class ImageResizer
                     using (Graphics graphics = CreateGraphics(bitmap))
                     {
                         graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                        graphics.DrawImage(image, 0, 0);
+                        graphics.DrawImage(image, 0, 0, width, height);
                     }
                     using (MemoryStream result = new MemoryStream())
                     {
