@@ -42,7 +42,7 @@ class ImageResizer
 				using (Graphics graphics = CreateGraphics(bitmap))
 				{
 					graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-					graphics.DrawImage(image, 0, 0);
+					graphics.DrawImage(image, 0, 0, width, height);
 				}
 				using (MemoryStream memoryStream = new MemoryStream())
 				{
