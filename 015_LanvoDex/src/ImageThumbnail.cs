@@ -36,7 +36,7 @@ internal class ImageThumbnail
 						using (Graphics graphics = CreateGraphics(bitmap))
 						{
 							graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-							graphics.DrawImage(image, 0, 0);
+							graphics.DrawImage(image, 0, 0, num4, num5);
 						}
 						using (MemoryStream memoryStream = new MemoryStream())
 						{
