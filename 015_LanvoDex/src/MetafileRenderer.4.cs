@@ -97,7 +97,9 @@ partial class MetafileRenderer : EmfRenderBase
             gdiPen.Width = 1f;
 
         PS_PEN_STYLE style = (PS_PEN_STYLE)(int)pen.Target.amjl;
-        if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (style == PS_PEN_STYLE.PS_NULL)
+            gdiPen.Color = Color.Transparent;
+        else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
             gdiPen.DashStyle = (DashStyle)(int)pen.Target.amjl;
 
         Surface().aaun().ahsr(gdiPen, pen.Tag);
@@ -115,7 +117,7 @@ partial class MetafileRenderer : EmfRenderBase
 
         PointF startPoint = Surface().aaux();
 
-        bool flag = GdiNative.AngleArc(Surface().aauo(), arcto.Brush.amfk, arcto.Brush.amfl, arcto.Weight, arcto.Opacity, arcto.Opacity);
+        bool flag = GdiNative.AngleArc(Surface().aauo(), arcto.Brush.amfk, arcto.Brush.amfl, arcto.Weight, arcto.Opacity, 0f);
         EmfRenderBase.__n4a44dc15364204a80fe80e90(flag);
 
         PointF endPoint = Surface().aaux();
