@@ -176,7 +176,11 @@ internal partial class MetafileRenderer3 : MetafileRenderContext
             p.Width = 1;
         }
 
-        if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            p.Color = Color.Transparent;
+        }
+        else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             p.DashStyle = (DashStyle)(int)pen.LogPen.Style;
         }
@@ -202,7 +206,7 @@ internal partial class MetafileRenderer3 : MetafileRenderContext
         EllipseRect.Height = 2 * radius;
 
         PointF ptXY = Gdi().GetPosition();
-        bool isSuccess = NativeGdi.AngleArc(Gdi().GetHdc(), angleArc.Family.X, angleArc.Family.Y, angleArc.Radius, angleArc.Size, angleArc.Size);
+        bool isSuccess = NativeGdi.AngleArc(Gdi().GetHdc(), angleArc.Family.X, angleArc.Family.Y, angleArc.Radius, angleArc.Size, 0f);
 
         CheckLastError(isSuccess);
         PointF ptPositon = Gdi().GetPosition();
