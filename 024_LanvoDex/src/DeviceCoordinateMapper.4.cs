@@ -95,7 +95,11 @@ internal partial class DeviceCoordinateMapper : MetafileRenderer2
         else
             pen.Width = this.LogicalToDeviceWidth((float) point.X);
         PS_PEN_STYLE penStyle = (PS_PEN_STYLE) (int) penRecord.armq.armr;
-        if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle) (int) penRecord.armq.armr;
             pen.DashStyle = dashStyle;
@@ -114,7 +118,7 @@ internal partial class DeviceCoordinateMapper : MetafileRenderer2
         rect.Width = (float) (2 * radius);
         rect.Height = (float) (2 * radius);
         PointF start = this.GetSurface().aegq();
-        bool flag = GdiNative.AngleArc(this.GetSurface().aegh(), arc.armu.ariq, arc.armu.arir, arc.armv, arc.armw, arc.armw);
+        bool flag = GdiNative.AngleArc(this.GetSurface().aegh(), arc.armu.ariq, arc.armu.arir, arc.armv, arc.armw, 0f);
         MetafileRenderer2.CheckResult(flag);
         PointF end = this.GetSurface().aegq();
         float startAngle = -arc.armw;
