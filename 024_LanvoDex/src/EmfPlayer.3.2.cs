@@ -111,7 +111,11 @@ internal partial class EmfPlayer : RecordPlayerBase
             pen.Width = 1f;
 
         LanvoDex.Native.PS_PEN_STYLE style = (LanvoDex.Native.PS_PEN_STYLE)(int)record.LogPen.Style;
-        if (style != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (style == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (style != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)record.LogPen.Style;
             pen.DashStyle = dashStyle;
@@ -132,7 +136,7 @@ internal partial class EmfPlayer : RecordPlayerBase
         bounds.Width = 2 * radius;
         bounds.Height = 2 * radius;
         PointF startPoint = GetDeviceContext().GetCurrentPosition();
-        bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, record.StartAngle);
+        bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, 0f);
         RecordPlayerBase.CheckResult(result);
         PointF endPoint = GetDeviceContext().GetCurrentPosition();
         float startAngle = -record.StartAngle;
