@@ -135,7 +135,11 @@ internal partial class EmfPlayer : MetafilePlayerBase
         }
 
         PS_PEN_STYLE iPenStyle = (PS_PEN_STYLE)(int)data.lopn.lopnStyle;
-        if (iPenStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (iPenStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (iPenStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             pen.DashStyle = (DashStyle)(int)data.lopn.lopnStyle;
         }
@@ -158,7 +162,7 @@ internal partial class EmfPlayer : MetafilePlayerBase
         rct.Height = 2 * radius;
         PointF start = CurrentContext().GetCurrentPosition();
         bool res = GdiNative.AngleArc(CurrentContext().GetHdc(), data.ptlCenter.x, data.ptlCenter.y,
-            data.nRadius, data.eStartAngle, data.eStartAngle);
+            data.nRadius, data.eStartAngle, 0f);
         AssertResult(res);
         PointF end = CurrentContext().GetCurrentPosition();
         float startAng = -data.eStartAngle;
