@@ -104,7 +104,11 @@ internal partial class EmfPlusRenderer : RenderContextBase
 			pen.Width = 1f;
 		}
 		PS_PEN_STYLE style = (PS_PEN_STYLE)(int)record.anoz.anpa;
-		if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+		if (style == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
+		else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
 		{
 			pen.DashStyle = (DashStyle)(int)record.anoz.anpa;
 		}
@@ -122,7 +126,7 @@ internal partial class EmfPlusRenderer : RenderContextBase
 		bounds.Width = 2 * radius;
 		bounds.Height = 2 * radius;
 		PointF startPoint = pja().acdc();
-		bool succeeded = GdiNative.AngleArc(pja().acct(), record.anpd.ankz, record.anpd.anla, record.anpe, record.anpf, record.anpf);
+		bool succeeded = GdiNative.AngleArc(pja().acct(), record.anpd.ankz, record.anpd.anla, record.anpe, record.anpf, 0f);
 		RenderContextBase.pim(succeeded);
 		PointF endPoint = pja().acdc();
 		float startAngle = -record.anpf;
