@@ -106,7 +106,9 @@ internal partial class EmfRecordPlayer : EmfRecordBase
         else
             pen.Width = 1f;
         LanvoDex.Native.PS_PEN_STYLE style = (LanvoDex.Native.PS_PEN_STYLE)(int)record.Pen.Style;
-        if (style != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (style == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+            pen.Color = System.Drawing.Color.Transparent;
+        else if (style != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
             pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)(int)record.Pen.Style;
         Surface().ObjectTable().SetObject((object)pen, record.Index);
     }
@@ -122,7 +124,7 @@ internal partial class EmfRecordPlayer : EmfRecordBase
         bounds.Width = 2 * radius;
         bounds.Height = 2 * radius;
         System.Drawing.PointF startPoint = Surface().GetCurrentPosition();
-        bool result = GdiNative.AngleArc(Surface().Hdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, record.StartAngle);
+        bool result = GdiNative.AngleArc(Surface().Hdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, 0f);
         EmfRecordBase.CheckResult(result);
         System.Drawing.PointF arcStart = Surface().GetCurrentPosition();
         float startAngle = -record.StartAngle;
