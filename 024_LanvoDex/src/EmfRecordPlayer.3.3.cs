@@ -104,7 +104,11 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
 			pen.Width = 1f;
 		}
 		LanvoDex.Native.PS_PEN_STYLE pS_PEN_STYLE = (LanvoDex.Native.PS_PEN_STYLE)srrecord.aqzm.aqzn;
-		if (pS_PEN_STYLE != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+		if (pS_PEN_STYLE == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = System.Drawing.Color.Transparent;
+		}
+		else if (pS_PEN_STYLE != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
 		{
 			System.Drawing.Drawing2D.DashStyle dashStyle = (System.Drawing.Drawing2D.DashStyle)srrecord.aqzm.aqzn;
 			pen.DashStyle = dashStyle;
@@ -124,7 +128,7 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
 		rectangleF.Width = 2 * radius;
 		rectangleF.Height = 2 * radius;
 		System.Drawing.PointF pointF = this.GetDeviceContext().adtw();
-		bool value = GdiNative.AngleArc(this.GetDeviceContext().adtn(), obj.aqzq.aqvm, obj.aqzq.aqvn, obj.aqzr, obj.aqzs, obj.aqzs);
+		bool value = GdiNative.AngleArc(this.GetDeviceContext().adtn(), obj.aqzq.aqvm, obj.aqzq.aqvn, obj.aqzr, obj.aqzs, 0f);
 		EmfPlayerBase.__n4a44dc15364204a80fe80e90(value);
 		System.Drawing.PointF pointF2 = this.GetDeviceContext().adtw();
 		float startAngle = 0f - obj.aqzs;
