@@ -110,7 +110,11 @@ internal partial class EmfRecordPlayer : EmfRecordPlayerBase
 		}
 
 		PS_PEN_STYLE style = (PS_PEN_STYLE)(int)record.Pen.Style;
-		if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+		if (style == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
+		else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
 		{
 			DashStyle dashStyle = (DashStyle)(int)record.Pen.Style;
 			pen.DashStyle = dashStyle;
@@ -130,7 +134,7 @@ internal partial class EmfRecordPlayer : EmfRecordPlayerBase
 		bounds.Height = (float)(2 * radius);
 
 		PointF start = GetDeviceContext().GetCurrentPosition();
-		bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, record.StartAngle);
+		bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(), record.Center.X, record.Center.Y, record.Radius, record.StartAngle, 0f);
 		CheckResult(result);
 		PointF end = GetDeviceContext().GetCurrentPosition();
 
