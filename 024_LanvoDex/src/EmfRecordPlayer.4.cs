@@ -114,7 +114,11 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
         }
 
         LanvoDex.Native.PS_PEN_STYLE penStyle = (LanvoDex.Native.PS_PEN_STYLE)(int)(record.aqtc.aqtd);
-        if (penStyle != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (penStyle != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)(record.aqtc.aqtd);
             pen.DashStyle = dashStyle;
@@ -134,7 +138,7 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
         bounds.Width = 2 * radius;
         bounds.Height = 2 * radius;
         PointF startPoint = GetDeviceContext().adnm();
-        EmfPlayerBase.__n4a44dc15364204a80fe80e90(GdiNative.AngleArc(GetDeviceContext().adnd(), record.aqtg.aqpc, record.aqtg.aqpd, record.aqth, record.aqti, record.aqti));
+        EmfPlayerBase.__n4a44dc15364204a80fe80e90(GdiNative.AngleArc(GetDeviceContext().adnd(), record.aqtg.aqpc, record.aqtg.aqpd, record.aqth, record.aqti, 0f));
         PointF endPoint = GetDeviceContext().adnm();
         float startAngle = -record.aqti;
         float sweepAngle = -record.aqtj;
