@@ -156,7 +156,11 @@ internal partial class EmfRecordPlayer : EmfRecordBase
         // Pen style
         LanvoDex.Native.PS_PEN_STYLE penStyle = (LanvoDex.Native.PS_PEN_STYLE)(int)record.LogPen.Style;
 
-        if (penStyle != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (penStyle != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)record.LogPen.Style;
             pen.DashStyle = dashStyle;
@@ -183,7 +187,7 @@ internal partial class EmfRecordPlayer : EmfRecordBase
                                             record.Center.Y,
                                             record.Radius,
                                             record.StartAngle,
-                                            record.StartAngle);
+                                            0f);
         EmfRecordBase.CheckReturn(isSuccess);
         PointF finish = GetGraphicsBuffer().GetCurrentPosition();
 
