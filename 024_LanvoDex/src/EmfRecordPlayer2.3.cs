@@ -110,7 +110,10 @@ internal partial class EmfRecordPlayer2 : MetafileRenderer2 {
 			pen.Width = 1f;
 		}
 		pS_PEN_STYLE = (PS_PEN_STYLE)spr.armc.armd;
-		if (pS_PEN_STYLE != PS_PEN_STYLE.PS_INSIDEFRAME) {
+		if (pS_PEN_STYLE == PS_PEN_STYLE.PS_NULL) {
+			pen.Color = Color.Transparent;
+		}
+		else if (pS_PEN_STYLE != PS_PEN_STYLE.PS_INSIDEFRAME) {
 			pen.DashStyle = (DashStyle)spr.armc.armd;
 		}
 		int armb = spr.armb;
@@ -127,7 +130,7 @@ internal partial class EmfRecordPlayer2 : MetafileRenderer2 {
 		empty.Width = (float)(2 * armh);
 		empty.Height = (float)(2 * armh);
 		PointF point = Canvas().aegi();
-		if (GdiNative.AngleArc(Canvas().aefz(), spr.armg.aric, spr.armg.arid, spr.armh, spr.armi, spr.armi)) {
+		if (GdiNative.AngleArc(Canvas().aefz(), spr.armg.aric, spr.armg.arid, spr.armh, spr.armi, 0f)) {
 			CheckResult(true);
 		}
 		else {
