@@ -144,7 +144,11 @@ internal partial class EmfRecordRenderer : DataSizes
             pen.Width = 1f;
         }
         PS_PEN_STYLE mark = (PS_PEN_STYLE)(int)emr.LogPen.Style;
-        if (mark != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (mark == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (mark != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             pen.DashStyle = (DashStyle)(int)emr.LogPen.Style;
         }
@@ -167,7 +171,7 @@ internal partial class EmfRecordRenderer : DataSizes
         rect.Width = (float)(2 * radius);
         rect.Height = (float)(2 * radius);
         PointF startPoint = GetDeviceContext().GetCurrentPosition();
-        bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(), emr.Center.X, emr.Center.Y, emr.Radius, emr.StartAngle, emr.StartAngle);
+        bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(), emr.Center.X, emr.Center.Y, emr.Radius, emr.StartAngle, 0f);
         DataSizes.CheckResult(result);
         PointF endPoint = GetDeviceContext().GetCurrentPosition();
         float startAngle = -emr.StartAngle;
