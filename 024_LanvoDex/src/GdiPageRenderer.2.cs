@@ -134,7 +134,11 @@ internal partial class GdiPageRenderer : MetafilePlayerBase
 
         PS_PEN_STYLE style = (PS_PEN_STYLE)exCreatePenParam.LogPen.Style;
 
-        if (!(style == PS_PEN_STYLE.PS_INSIDEFRAME))
+        if (style == PS_PEN_STYLE.PS_NULL)
+        {
+            newPen.Color = Color.Transparent;
+        }
+        else if (!(style == PS_PEN_STYLE.PS_INSIDEFRAME))
         {
             newPen.DashStyle = (DashStyle)exCreatePenParam.LogPen.Style;
         }
@@ -166,7 +170,7 @@ internal partial class GdiPageRenderer : MetafilePlayerBase
 
         //update current point
         bool result = GdiNative.AngleArc(GetDeviceContext().GetHdc(),
-            angleArcParam.Center.X, angleArcParam.Center.Y, angleArcParam.Radius, angleArcParam.StartAngle, angleArcParam.StartAngle);
+            angleArcParam.Center.X, angleArcParam.Center.Y, angleArcParam.Radius, angleArcParam.StartAngle, 0f);
         Assert(result);
 
         //get the new current point
