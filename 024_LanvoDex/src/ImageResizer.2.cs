@@ -37,7 +37,7 @@ internal class ImageResizer
                 using (System.Drawing.Graphics graphics = ImageResizer.CreateGraphics(bitmap))
                 {
                     graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                    graphics.DrawImage(image, 0, 0);
+                    graphics.DrawImage(image, 0, 0, width, height);
                 }
                 using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
                 {
