@@ -42,7 +42,7 @@ internal class ImageResizer
                         g.InterpolationMode = 
                             System.Drawing.Drawing2D.InterpolationMode.
                             HighQualityBicubic;
-                        g.DrawImage(image, 0, 0);
+                        g.DrawImage(image, 0, 0, width, height);
                     }
 
                     using (var ms = new MemoryStream())
