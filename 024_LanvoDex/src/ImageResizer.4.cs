@@ -52,9 +52,8 @@ internal class ImageResizer
                 using (Graphics graphics = ImageResizer.CreateGraphics(bitmap))
                 {
                     graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                    // The image is drawn at its own size, without being stretched to the new
-                    // bitmap size.
-                    graphics.DrawImage(image, 0, 0);
+                    // The image is stretched to the new bitmap size.
+                    graphics.DrawImage(image, 0, 0, width, height);
                 }
 
                 using (MemoryStream memoryStream = new MemoryStream())
