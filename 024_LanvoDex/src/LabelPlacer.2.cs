@@ -143,6 +143,10 @@ internal class LabelPlacer
             startAngle += sweepAngle;
             sweepAngle = Math.Abs(sweepAngle);
         }
+        if (sweepAngle >= 360.0)
+        {
+            return true;
+        }
         double start = AngleMath.ajsl(startAngle);
         double end = AngleMath.ajsl(start + sweepAngle);
         if (start > end)
