@@ -144,7 +144,11 @@ namespace LanvoDex.Xps
             }
 
             PS_PEN_STYLE style = (PS_PEN_STYLE)(int)logpen.lopnStyle;
-            if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+            if (style == PS_PEN_STYLE.PS_NULL)
+            {
+                pen.Color = Color.Transparent;
+            }
+            else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
             {
                 pen.DashStyle = (DashStyle)(int)logpen.lopnStyle;
             }
@@ -168,7 +172,7 @@ namespace LanvoDex.Xps
             bounds.Height = (float)(2 * radius);
             PointF start = CurrentDC().GetCurrentPosition();
             bool result = GdiNative.AngleArc(CurrentDC().GetHdc(), record.ptlCenter.x, record.ptlCenter.y,
-                record.nRadius, record.eStartAngle, record.eStartAngle);
+                record.nRadius, record.eStartAngle, 0f);
             CheckResult(result);
             PointF end = CurrentDC().GetCurrentPosition();
             float startAngle = -record.eStartAngle;
