@@ -109,7 +109,11 @@ internal partial class MetafileCanvas : DataSizes
 			pen.Width = 1f;
 		}
 		PS_PEN_STYLE style = (PS_PEN_STYLE)(int)penRecord.Pen.Style;
-		if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+		if (style == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
+		else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
 		{
 			DashStyle dashStyle = (DashStyle)(int)penRecord.Pen.Style;
 			pen.DashStyle = dashStyle;
@@ -129,7 +133,7 @@ internal partial class MetafileCanvas : DataSizes
 		bounds.Width = 2 * radius;
 		bounds.Height = 2 * radius;
 		PointF startPoint = GetGdiContext().GetCurrentPosition();
-		bool result = GdiApi.AngleArc(GetGdiContext().GetHdc(), arcRecord.Center.X, arcRecord.Center.Y, arcRecord.Radius, arcRecord.StartAngle, arcRecord.StartAngle);
+		bool result = GdiApi.AngleArc(GetGdiContext().GetHdc(), arcRecord.Center.X, arcRecord.Center.Y, arcRecord.Radius, arcRecord.StartAngle, 0f);
 		DataSizes.CheckResult(result);
 		PointF endPoint = GetGdiContext().GetCurrentPosition();
 		float startAngle = -arcRecord.StartAngle;
