@@ -1284,7 +1284,11 @@ internal partial class MetafilePlayer : ByteSizes
 			pen.Width = 1f;
 		}
 		PS_PEN_STYLE penStyle = (PS_PEN_STYLE)record.aepw.aepx;
-		if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+		if (penStyle == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
+		else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
 		{
 			DashStyle dashStyle = (DashStyle)record.aepw.aepx;
 			pen.DashStyle = dashStyle;
@@ -1303,7 +1307,7 @@ internal partial class MetafilePlayer : ByteSizes
 		bounds.Width = (float)(2 * radius);
 		bounds.Height = (float)(2 * radius);
 		PointF start = this.State().urf();
-		bool result = GdiNative.AngleArc(this.State().uqw(), record.aeqa.aelw, record.aeqa.aelx, record.aeqb, record.aeqc, record.aeqc);
+		bool result = GdiNative.AngleArc(this.State().uqw(), record.aeqa.aelw, record.aeqa.aelx, record.aeqb, record.aeqc, 0f);
 		ByteSizes.__n5feceb66ffc86f38d952786c(result);
 		PointF end = this.State().urf();
 		float startAngle = -record.aeqc;
@@ -1660,10 +1664,10 @@ internal partial class MetafilePlayer : ByteSizes
 		{
 			this.kyd().ptq((Image)image, this.State().ura(), (RectangleF)destination, (RectangleF)source, (uint)record.aetj);
 			image.Dispose();
-			if (mask != null)
-			{
-				mask.Dispose();
-			}
+		}
+		if (mask != null)
+		{
+			mask.Dispose();
 		}
 	}
 
