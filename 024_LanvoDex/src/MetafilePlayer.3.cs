@@ -110,7 +110,11 @@ internal partial class MetafilePlayer : ByteSizes
             pen.Width = 1f;
         }
         PS_PEN_STYLE penStyle = (PS_PEN_STYLE)(int)penRecord.LogPen.Style;
-        if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)penRecord.LogPen.Style;
             pen.DashStyle = dashStyle;
@@ -130,7 +134,7 @@ internal partial class MetafilePlayer : ByteSizes
         rc.Width = 2 * radius;
         rc.Height = 2 * radius;
         PointF pt = DeviceContext().CurrentPosition();
-        bool succeeded = GdiNative.AngleArc(DeviceContext().Handle(), arcRecord.Center.X, arcRecord.Center.Y, arcRecord.Radius, arcRecord.StartAngle, arcRecord.StartAngle);
+        bool succeeded = GdiNative.AngleArc(DeviceContext().Handle(), arcRecord.Center.X, arcRecord.Center.Y, arcRecord.Radius, arcRecord.StartAngle, 0f);
         ByteSizes.CheckSuccess(succeeded);
         PointF pointF = DeviceContext().CurrentPosition();
         float startAngle = 0f - arcRecord.StartAngle;
