@@ -105,7 +105,11 @@ internal partial class MetafileRecordPlayer : MetafileRendererBase
             pen1.Width = 1.0f;
 
         PS_PEN_STYLE penStyle = (PS_PEN_STYLE)(int)record.Payload.aqtl;
-        if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            pen1.Color = Color.Transparent;
+        }
+        else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)record.Payload.aqtl;
             pen1.DashStyle = dashStyle;
@@ -123,7 +127,7 @@ internal partial class MetafileRecordPlayer : MetafileRendererBase
         rectangleF1.Width = (float)(2 * radius);
         rectangleF1.Height = (float)(2 * radius);
         PointF pointF1 = GetDeviceContext().adod();
-        bool b = GdiNative.AngleArc(GetDeviceContext().adnu(), record.aqto.aqpk, record.aqto.aqpl, record.aqtp, record.aqtq, record.aqtq);
+        bool b = GdiNative.AngleArc(GetDeviceContext().adnu(), record.aqto.aqpk, record.aqto.aqpl, record.aqtp, record.aqtq, 0f);
         MetafileRendererBase.__n4a44dc15364204a80fe80e90(b);
         PointF pointF2 = GetDeviceContext().adod();
         float startAngle = -record.aqtq;
