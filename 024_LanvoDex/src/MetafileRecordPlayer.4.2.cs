@@ -112,7 +112,11 @@ internal partial class MetafileRecordPlayer : DataSizes
             myPen.Width = 1f;
         }
         PS_PEN_STYLE psStyle = (PS_PEN_STYLE)(int)penAttr.Pen.Style;
-        if (psStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (psStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            myPen.Color = Color.Transparent;
+        }
+        else if (psStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle penStyle = (DashStyle)(int)penAttr.Pen.Style;
             myPen.DashStyle = penStyle;
@@ -137,7 +141,7 @@ internal partial class MetafileRecordPlayer : DataSizes
                 arcdata.Center.Y,
                 arcdata.Radius,
                 arcdata.StartAngle,
-                arcdata.StartAngle
+                0f
         );
         DataSizes.CheckResult(bRet);
         PointF newPt = GetDeviceContext().GetCurrentPoint();
