@@ -105,7 +105,11 @@ internal partial class MetafileRenderer : GdiDeviceBase
 			val3.Width = LogicalToDeviceWidth(val4.X);
 		}
 		PS_PEN_STYLE style = (PS_PEN_STYLE)(int)val.LogPen.Style;
-		if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
+		if (style == PS_PEN_STYLE.PS_NULL)
+		{
+			val3.Color = Color.Transparent;
+		}
+		else if (style != PS_PEN_STYLE.PS_INSIDEFRAME)
 		{
 			val3.DashStyle = (DashStyle)(int)val.LogPen.Style;
 		}
@@ -122,7 +126,7 @@ internal partial class MetafileRenderer : GdiDeviceBase
 		rectangleF.Width = 2 * radius;
 		rectangleF.Height = 2 * radius;
 		PointF start = GetDeviceContext().GetCurrentPosition();
-		bool result = GdiNative.AngleArc(GetDeviceContext().GetHandle(), obj.Center.X, obj.Center.Y, obj.Radius, obj.StartAngle, obj.StartAngle);
+		bool result = GdiNative.AngleArc(GetDeviceContext().GetHandle(), obj.Center.X, obj.Center.Y, obj.Radius, obj.StartAngle, 0f);
 		GdiDeviceBase.CheckResult(result);
 		PointF end = GetDeviceContext().GetCurrentPosition();
 		float startAngle = -obj.StartAngle;
