@@ -125,7 +125,11 @@ private void DrawWithPen(IntPtr record)
   }
 
   PS_PEN_STYLE penStyle = (PS_PEN_STYLE)(Int32)penRecord.arbg.arbh;
-  if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+  if (penStyle == PS_PEN_STYLE.PS_NULL)
+  {
+    pen.Color = Color.Transparent;
+  }
+  else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
   {
     DashStyle dashStyle = (DashStyle)(Int32)penRecord.arbg.arbh;
     pen.DashStyle = dashStyle;
@@ -149,7 +153,7 @@ private void DrawAngleArc(IntPtr record)
 
   Boolean success = GdiNative.AngleArc(this.CanvasState().advh(),
   arcRecord.arbk.aqxg, arcRecord.arbk.aqxh, arcRecord.arbl, arcRecord.arbm,
-  arcRecord.arbm);
+  0f);
   MetafileRecordBase.__n4a44dc15364204a80fe80e90(success);
   System.Drawing.PointF endPoint = this.CanvasState().advq();
   Single startAngle = -arcRecord.arbm;
