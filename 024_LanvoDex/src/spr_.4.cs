@@ -111,7 +111,11 @@ internal partial class spr᫉ : spr⃡
             newPen.Width = 1f;
         }
         LanvoDex.Native.PS_PEN_STYLE iStyle = (LanvoDex.Native.PS_PEN_STYLE)(int)structure.ᜁ.ᜀ;
-        if (iStyle != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (iStyle == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            newPen.Color = System.Drawing.Color.Transparent;
+        }
+        else if (iStyle != LanvoDex.Native.PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             System.Drawing.Drawing2D.DashStyle style = (System.Drawing.Drawing2D.DashStyle)(int)structure.ᜁ.ᜀ;
             newPen.DashStyle = style;
@@ -131,7 +135,7 @@ internal partial class spr᫉ : spr⃡
         rectangleF.Width = 2 * radius;
         rectangleF.Height = 2 * radius;
         System.Drawing.PointF startPoint = ᜈ().ᜃ();
-        bool moved = spr᷋.AngleArc(ᜈ().ᜏ(), structure.ᜀ.vcs, structure.ᜀ.vct, structure.ᜁ, structure.ᜂ, structure.ᜂ);
+        bool moved = spr᷋.AngleArc(ᜈ().ᜏ(), structure.ᜀ.vcs, structure.ᜀ.vct, structure.ᜁ, structure.ᜂ, 0f);
         spr⃡.ᜀ(moved);
         System.Drawing.PointF arcStart = ᜈ().ᜃ();
         float startAngle = -structure.ᜂ;
