@@ -110,7 +110,11 @@ internal partial class spr᪹ : sprᦇ
             pen.Width = 1f;
         }
         PS_PEN_STYLE penStyle = (PS_PEN_STYLE)(int)penRecord.ᜁ.ᜀ;
-        if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
+        if (penStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
+        else if (penStyle != PS_PEN_STYLE.PS_INSIDEFRAME)
         {
             DashStyle dashStyle = (DashStyle)(int)penRecord.ᜁ.ᜀ;
             pen.DashStyle = dashStyle;
@@ -130,7 +134,7 @@ internal partial class spr᪹ : sprᦇ
         bounds.Width = 2 * radius;
         bounds.Height = 2 * radius;
         PointF lineStart = ᜈ().ᜃ();
-        bool result = sprᭇ.AngleArc(ᜈ().ᜏ(), arcRecord.ᜀ.ntl, arcRecord.ᜀ.ntm, arcRecord.ᜁ, arcRecord.ᜂ, arcRecord.ᜂ);
+        bool result = sprᭇ.AngleArc(ᜈ().ᜏ(), arcRecord.ᜀ.ntl, arcRecord.ᜀ.ntm, arcRecord.ᜁ, arcRecord.ᜂ, 0f);
         sprᦇ.ᜀ(result);
         PointF lineEnd = ᜈ().ᜃ();
         float startAngle = -arcRecord.ᜂ;
