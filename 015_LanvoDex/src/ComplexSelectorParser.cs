@@ -152,7 +152,7 @@ internal class ComplexSelectorParser
             if (TokenType.BadString == value.Kind)
             {
                 // hacks
-                value = new Token(value.Value + '\'', TokenType.String, value.Origin);
+                value = new Token(value.Value + value.Value[0], TokenType.String, value.Origin);
                 values[values.Count - 1] = value;
             }
         }
