@@ -143,7 +143,7 @@ class DeclarationParser
 			CssToken last = values[values.Count - 1];
 			if (last.Type == TokenType.BadString)
 			{
-				values[values.Count - 1] = new CssToken(last.Value + '\'', TokenType.String, last.Context);
+				values[values.Count - 1] = new CssToken(last.Value + last.Value[0], TokenType.String, last.Context);
 			}
 		}
 		return values;
