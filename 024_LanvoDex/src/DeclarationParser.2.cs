@@ -136,7 +136,7 @@ internal class DeclarationParser
             CssToken2 last = exprs[exprs.Count - 1];
             if (last.GetTokenType() == TokenType.BadString)
             {
-                exprs[exprs.Count - 1] = new CssToken2(last.GetText() + '\'', TokenType.String, last.GetLocation());
+                exprs[exprs.Count - 1] = new CssToken2(last.GetText() + last.GetText()[0], TokenType.String, last.GetLocation());
             }
         }
         return exprs;
