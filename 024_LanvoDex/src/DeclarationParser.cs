@@ -127,7 +127,7 @@ internal class DeclarationParser {
 			TokenReader last = list[list.Count - 1];
 			if (last.Type() == TokenType.BadString)
 			{
-				last = new TokenReader(last.Text() + '\'', TokenType.String, last.Position());
+				last = new TokenReader(last.Text() + last.Text()[0], TokenType.String, last.Position());
 				list[list.Count - 1] = last;
 			}
 		}
