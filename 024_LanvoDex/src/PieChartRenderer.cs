@@ -142,8 +142,8 @@ internal class PieChartRenderer : DoughnutSeriesRenderer
 
         PointF center = layout.GetCenter();
         float secondHalfWidth = this.IsPieOfPie ? secondRadius : secondRadius * 2f;
-        PointF firstCenter = new PointF((layout.Bounds().Width - totalWidth) / 2f + radius, center.Y);
-        PointF secondCenter = new PointF((layout.Bounds().Width + totalWidth) / 2f - secondHalfWidth, center.Y);
+        PointF firstCenter = new PointF(layout.Bounds().Left + (layout.Bounds().Width - totalWidth) / 2f + radius, center.Y);
+        PointF secondCenter = new PointF(layout.Bounds().Left + (layout.Bounds().Width + totalWidth) / 2f - secondRadius, center.Y);
         firstBounds = DoughnutSeriesRenderer.BoundsFromCenter(firstCenter, radius, radius);
         secondBounds = DoughnutSeriesRenderer.BoundsFromCenter(secondCenter, secondHalfWidth, secondRadius);
     }
@@ -254,7 +254,8 @@ internal class PieChartRenderer : DoughnutSeriesRenderer
     private void DrawBar(DataPoint[] points, RectangleF bounds, RenderContext3 context)
     {
         float[] heights = new float[points.Length];
-        float scale = bounds.Height / PieChartRenderer.SumValues(points);
+        float sum = PieChartRenderer.SumValues(points);
+        float scale = sum == 0 ? 0 : bounds.Height / sum;
         int i = 0;
         while (i < points.Length)
         {
@@ -268,7 +269,7 @@ internal class PieChartRenderer : DoughnutSeriesRenderer
         {
             int index = points[j].Index();
             SeriesFormatOptions seriesFormat = this.PlotStyle().SeriesFormats().GetFormat(index);
-            RectangleF segment = RectangleF.FromLTRB(bounds.Left, top + heights[j], bounds.Right, top);
+            RectangleF segment = RectangleF.FromLTRB(bounds.Left, top, bounds.Right, top + heights[j]);
             GraphicsPath3 path = GraphicsPath3.FromRectangle(segment);
             ChartDrawing.ApplyStyle(path, seriesFormat, (ChartDataSeries)context.Theme().BarStyle(), index);
             context.Output().Add((PdfElement2)path);
