@@ -34,6 +34,10 @@ internal class DirectoryTree
 	internal DirectoryEntry FindNode(string name)
 	{
 		DirectoryEntry root = GetNodeAt(this[0u], this[0u].ChildId);
+		if (root == null)
+		{
+			return null;
+		}
 		return FindNode(root, name);
 	}
 
