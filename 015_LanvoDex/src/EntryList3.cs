@@ -34,6 +34,10 @@ class EntryList3
     internal TreeNode FindByName(string name)
     {
         TreeNode start = this.LocateAt(this[0u], this[0u].klh);
+        if (start == null)
+        {
+            return null;
+        }
         return this.FindInSubtree(start, name);
     }
 
