@@ -19,8 +19,8 @@ internal abstract class MetafilePlayerBase : ShapeBrush, IDisposable
 	public override void Dispose()
 	{
 		base.Dispose();
-		binaryReader.ajum();
-		metafileReader.Dispose();
+		binaryReader?.ajum();
+		metafileReader?.Dispose();
 	}
 
 	protected override DrawingElement Play()
