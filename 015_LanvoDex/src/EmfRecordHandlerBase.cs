@@ -16,8 +16,8 @@ internal abstract class EmfRecordHandlerBase : CaptureBase, IDisposable
     public override void Dispose2()
     {
         base.Dispose();
-        StreamReader.DisposeStreams();
-        RecordReader.Dispose();
+        StreamReader?.DisposeStreams();
+        RecordReader?.Dispose();
     }
 
     protected override ChartSeriesElement PlayRecords()
