@@ -31,7 +31,8 @@ internal class WmfTexquasaVoor : MetafilePlayer2
             if (escapeFunction == CommentEscape)
             {
                 string text = System.Text.Encoding.ASCII.GetString(this.GetReader().ReadBytes(byteCount));
-                this.texts.Add(text.Substring(0, text.Length - 1));
+                if (text.Length > 0)
+                    this.texts.Add(text.Substring(0, text.Length - 1));
             }
             return true;
         }
