@@ -36,7 +36,8 @@ internal class WmfTexquasaVoor : WmfPlayerBase
 			if (escapeFunction == CommentEscape)
 			{
 				string text = Encoding.ASCII.GetString(Reader().ReadBytes(byteCount));
-				strings.Add(text.Substring(0, text.Length - 1));
+				if (text.Length > 0)
+					strings.Add(text.Substring(0, text.Length - 1));
 			}
 			return true;
 		}
