@@ -29,7 +29,8 @@ internal partial class EmfCommentReader : EmfRecordHandlerBase
         {
             int length = StreamReader.ReadInt32();
             string text = Encoding.Unicode.GetString(StreamReader.ReadBytes(length));
-            pse.Add(text.Substring(0, text.Length - 1));
+            if (text.Length > 0)
+                pse.Add(text.Substring(0, text.Length - 1));
         }
     }
 
