@@ -1,4 +1,4 @@
-internal class Limits
+internal partial class Limits
 {
     public const int MaxItems = 1000;
 }
