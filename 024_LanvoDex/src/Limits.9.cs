@@ -1,7 +1,7 @@
 /// <summary>
 /// Provide the default capacity
 /// </summary>
-internal class Limits
+internal partial class Limits
 {
 	/// <summary>
 	/// 1000
