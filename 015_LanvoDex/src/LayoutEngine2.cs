@@ -561,6 +561,7 @@ private static bool MergeBuilders(ItemLocation first_cell, ItemLocation second_c
 	// The second slot is cleared and the first takes the merged builder, so the pair becomes one
 	// item.
 	second_cell.Reset();
+	merged.Parent(root);
 	first_cell.Item = merged;
 	return true;
 }
