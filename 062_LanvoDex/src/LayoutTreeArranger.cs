@@ -355,6 +355,7 @@ internal class LayoutTreeArranger {
         // The second grid is removed and the first slot takes the combined grid, so the parent
         // keeps one item where it had two.
         second.Remove();
+        combined.Parent(grid);
         first.SetElement(combined);
         merged = true;
         return merged;
