@@ -548,6 +548,7 @@ internal class ElementLayout
 			return false;
 		}
 		neighbor.Remove();
+		merged.SetParent(blocks);
 		item.SetElement(merged);
 		return true;
 	}
