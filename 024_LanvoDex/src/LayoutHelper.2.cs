@@ -407,6 +407,7 @@ internal class LayoutHelper
         if (blocked) return merged;
         // The second cell is cleared first, and then the first cell receives the merged columns.
         secondCell.neh();
+        orderedByDimension.kpa(parent);
         firstCell.nem(orderedByDimension);
         merged = true;
         return merged;
