@@ -37,6 +37,8 @@ internal partial class Os2Table : FontTable
     private ushort defaultChar;
     private ushort breakChar;
     private ushort maxContext;
+    private ushort lowerOpticalPointSize;
+    private ushort upperOpticalPointSize;
 
     public Os2Table(ActionCollection2 owner) : base(owner)
     {
@@ -272,6 +274,12 @@ internal partial class Os2Table : FontTable
             this.maxContext = reader.ReadUInt16();
         }
 
+        if (this.version >= 5)
+        {
+            this.lowerOpticalPointSize = reader.ReadUInt16();
+            this.upperOpticalPointSize = reader.ReadUInt16();
+        }
+
         base.ReadTable(reader);
     }
 
@@ -365,6 +373,12 @@ internal partial class Os2Table : FontTable
                 writer.WriteUInt16(this.defaultChar);
                 writer.WriteUInt16(this.breakChar);
                 writer.WriteUInt16(this.maxContext);
+            }
+
+            if (this.version >= 5)
+            {
+                writer.WriteUInt16(this.lowerOpticalPointSize);
+                writer.WriteUInt16(this.upperOpticalPointSize);
             }
 
             this.WriteTable(writer, stream, out data, out length, out checksum);
