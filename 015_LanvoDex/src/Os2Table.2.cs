@@ -38,6 +38,8 @@ internal class Os2Table : FontTable
     private ushort defaultChar;
     private ushort breakChar;
     private ushort maxContext;
+    private ushort lowerOpticalPointSize;
+    private ushort upperOpticalPointSize;
     private byte[] panose=new byte[10];
     private uint[] unicodeRange=new uint[4];
     private byte[] vendorId=new byte[4];     
@@ -283,6 +285,12 @@ internal class Os2Table : FontTable
             maxContext=reader.ReadUInt16BigEndian();
         }
         
+        if (version>=5)
+        {
+            lowerOpticalPointSize=reader.ReadUInt16BigEndian();
+            upperOpticalPointSize=reader.ReadUInt16BigEndian();
+        }
+        
         base.Read(reader);
     }
 
@@ -381,6 +389,12 @@ internal class Os2Table : FontTable
                 writer.WriteUInt16(defaultChar);
                 writer.WriteUInt16(breakChar);
                 writer.WriteUInt16(maxContext);
+            }
+            
+            if (version>=5)
+            {
+                writer.WriteUInt16(lowerOpticalPointSize);
+                writer.WriteUInt16(upperOpticalPointSize);
             }
 
             WriteTable(writer, stream, out data, out checksum, out length);
