@@ -77,6 +77,8 @@ internal class Os2Table3 : TableBase {
     private ushort breakChar;
 
     private ushort maxContext;
+    private ushort lowerOpticalPointSize;
+    private ushort upperOpticalPointSize;
 
     public ushort Version {
         get {
@@ -358,6 +360,10 @@ internal class Os2Table3 : TableBase {
             breakChar = stream.ixf();
             maxContext = stream.ixf();
         }
+        if (version >= 5) {
+            lowerOpticalPointSize = stream.ixf();
+            upperOpticalPointSize = stream.ixf();
+        }
         base.iwg(stream);
     }
 
@@ -451,6 +457,10 @@ internal class Os2Table3 : TableBase {
                     writer.lqp(defaultChar);
                     writer.lqp(breakChar);
                     writer.lqp(maxContext);
+                }
+                if (version >= 5) {
+                    writer.lqp(lowerOpticalPointSize);
+                    writer.lqp(upperOpticalPointSize);
                 }
                 iwg(writer, memoryStream, out data, out length, out checksum);
             } finally {
