@@ -41,6 +41,8 @@ private short capHeight ;
 private ushort defaultChar ;
 private ushort breakChar ;
 private ushort maxContext ;
+private ushort lowerOpticalPointSize ;
+private ushort upperOpticalPointSize ;
 /// <summary>
 /// A newly built table starts at version 3, so writing it includes both the version 1 and version 2
 /// field groups.
@@ -244,6 +246,10 @@ defaultChar = reader . ᜄ ( ) ;
 breakChar = reader . ᜄ ( ) ;
 maxContext = reader . ᜄ ( ) ;
 }
+if ( version >= 5 ) {
+lowerOpticalPointSize = reader . ᜄ ( ) ;
+upperOpticalPointSize = reader . ᜄ ( ) ;
+}
 base . ᜀ ( reader ) ;
 }
 internal override void WriteSubset ( out byte [ ] data , out uint length , out uint checkSum )
@@ -339,6 +345,10 @@ writer . WriteInt16 ( capHeight ) ;
 writer . WriteUInt16 ( defaultChar ) ;
 writer . WriteUInt16 ( breakChar ) ;
 writer . WriteUInt16 ( maxContext ) ;
+}
+if ( version >= 5 ) {
+writer . WriteUInt16 ( lowerOpticalPointSize ) ;
+writer . WriteUInt16 ( upperOpticalPointSize ) ;
 }
 ᜀ ( writer , stream , out data , out length , out checkSum ) ;
 }
