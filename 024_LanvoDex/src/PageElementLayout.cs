@@ -172,9 +172,9 @@ internal class PageElementLayout
             // so index 1 exists whenever at least the group and its part are covered.
             float larger = Math.Max(covered.GetAt(0).Element().Bounds().Height, covered.GetAt(1).Element().Bounds().Height);
             float smaller = Math.Min(covered.GetAt(0).Element().Bounds().Height, covered.GetAt(1).Element().Bounds().Height);
-            // When heights are checked, the merge needs the taller element to be at least 2.5
-            // times the shorter one. For example, heights 10 and 30 give 3.0 and merge; heights 10
-            // and 20 give 2.0 and are skipped.
+            // When heights are checked, the taller element must be less than 2.5 times the
+            // shorter one. For example, heights 10 and 20 give 2.0 and merge; heights 10 and 30
+            // give 3.0 and are skipped.
             if (checkHeights && !(larger / smaller < 2.5))
             {
                 continue;
@@ -474,6 +474,7 @@ internal class PageElementLayout
             return result;
         }
         second.Detach();
+        merged.SetParent(layout);
         first.SetElement((FlowElement)merged);
         result = true;
         return result;
