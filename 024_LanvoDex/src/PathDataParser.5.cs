@@ -262,16 +262,20 @@ internal partial class PathDataParser : IDisposable
                             points_2.Add(bezierP);
                         }
 
-                        // Each pass takes anchor, control and end, with the anchor repeated as the
-                        // first control point, then drops two points so the end becomes the next
-                        // anchor. For example, [s,a,b,c,d] draws (s,s,a,b) and then (b,b,c,d),
-                        // leaving [d].
+                        // Each pass takes anchor, control and end, raises the quadratic control
+                        // point to two cubic control points, then drops two points so the end
+                        // becomes the next anchor. For example, [s,a,b,c,d] draws s to b through
+                        // a and then b to d through c, leaving [d].
                         while (points_2.Count > 2)
                         {
                             gpath.AddBezier(
                                 points_2[0],
-                                points_2[0],
-                                points_2[1],
+                                new PointF(
+                                    points_2[0].X + (2f / 3f) * (points_2[1].X - points_2[0].X),
+                                    points_2[0].Y + (2f / 3f) * (points_2[1].Y - points_2[0].Y)),
+                                new PointF(
+                                    points_2[2].X + (2f / 3f) * (points_2[1].X - points_2[2].X),
+                                    points_2[2].Y + (2f / 3f) * (points_2[1].Y - points_2[2].Y)),
                                 points_2[2]);
 
                             points_2.RemoveRange(
@@ -347,6 +351,8 @@ internal partial class PathDataParser : IDisposable
         {
             pdfPath = new PdfPath();
         }
+
+        gpath.Dispose();
 
         return pdfPath;
     }
