@@ -175,9 +175,12 @@ internal partial class ShapeDrawer
                     // curves. A trailing odd point is dropped.
                     while (pathPoints.Count > 2)
                     {
-                        // Each quadratic pair is emitted as a cubic curve whose first control
-                        // point equals its start point.
-                        data.AddBezier(pathPoints[0], pathPoints[0], pathPoints[1], pathPoints[2]);
+                        // Each quadratic pair is emitted as a cubic curve whose control points
+                        // lie two thirds of the way from each end toward the quadratic control.
+                        data.AddBezier(pathPoints[0],
+                            new PointF(pathPoints[0].X + (2f / 3f) * (pathPoints[1].X - pathPoints[0].X), pathPoints[0].Y + (2f / 3f) * (pathPoints[1].Y - pathPoints[0].Y)),
+                            new PointF(pathPoints[2].X + (2f / 3f) * (pathPoints[1].X - pathPoints[2].X), pathPoints[2].Y + (2f / 3f) * (pathPoints[1].Y - pathPoints[2].Y)),
+                            pathPoints[2]);
                         pathPoints.RemoveRange(0, 2);
                     }
                     currentPoint = pathPoints[0];
@@ -247,6 +250,7 @@ internal partial class ShapeDrawer
             // A geometry that produces no points still returns a non-null empty path.
             path = new PdfPath();
         }
+        data.Dispose();
         return path;
     }
     /// <summary>
