@@ -114,7 +114,10 @@ internal partial class GlyphsRenderer : IDisposable
                             }
                             while (list2.Count > 2)
                             {
-                                graphicsPath.AddBezier(list2[0], list2[0], list2[1], list2[2]);
+                                graphicsPath.AddBezier(list2[0],
+                                    new PointF(list2[0].X + (2f / 3f) * (list2[1].X - list2[0].X), list2[0].Y + (2f / 3f) * (list2[1].Y - list2[0].Y)),
+                                    new PointF(list2[2].X + (2f / 3f) * (list2[1].X - list2[2].X), list2[2].Y + (2f / 3f) * (list2[1].Y - list2[2].Y)),
+                                    list2[2]);
                                 list2.RemoveRange(0, 2);
                             }
                             point = list2[0];
@@ -165,6 +168,7 @@ internal partial class GlyphsRenderer : IDisposable
                 {
                     result = new PdfPath();
                 }
+                graphicsPath.Dispose();
             }
         }
         return result;
