@@ -89,7 +89,10 @@ internal partial class GlyphRenderer : IDisposable
                     }
                     while (bezierPathPoints.Count > 2)
                     {
-                        gp.AddBezier(bezierPathPoints[0], bezierPathPoints[0], bezierPathPoints[1], bezierPathPoints[2]);
+                        gp.AddBezier(bezierPathPoints[0],
+                            new PointF(bezierPathPoints[0].X + (2f / 3f) * (bezierPathPoints[1].X - bezierPathPoints[0].X), bezierPathPoints[0].Y + (2f / 3f) * (bezierPathPoints[1].Y - bezierPathPoints[0].Y)),
+                            new PointF(bezierPathPoints[2].X + (2f / 3f) * (bezierPathPoints[1].X - bezierPathPoints[2].X), bezierPathPoints[2].Y + (2f / 3f) * (bezierPathPoints[1].Y - bezierPathPoints[2].Y)),
+                            bezierPathPoints[2]);
                         bezierPathPoints.RemoveRange(0, 2);
                     }
                     pNow = bezierPathPoints[0];
@@ -131,6 +134,7 @@ internal partial class GlyphRenderer : IDisposable
         {
             pdfPath = new PdfPath();
         }
+        gp.Dispose();
         return pdfPath;
     }
 
