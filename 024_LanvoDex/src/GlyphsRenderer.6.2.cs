@@ -133,7 +133,10 @@ internal partial class GlyphsRenderer : IDisposable
                     }
                     while (list3.Count > 2)
                     {
-                        path.AddBezier(list3[0], list3[0], list3[1], list3[2]);
+                        path.AddBezier(list3[0],
+                            new PointF(list3[0].X + (2f / 3f) * (list3[1].X - list3[0].X), list3[0].Y + (2f / 3f) * (list3[1].Y - list3[0].Y)),
+                            new PointF(list3[2].X + (2f / 3f) * (list3[1].X - list3[2].X), list3[2].Y + (2f / 3f) * (list3[1].Y - list3[2].Y)),
+                            list3[2]);
                         list3.RemoveRange(0, 2);
                     }
                     pointF = list3[0];
@@ -191,6 +194,7 @@ internal partial class GlyphsRenderer : IDisposable
         {
             result = new PdfPath();
         }
+        path.Dispose();
         return result;
     }
 
