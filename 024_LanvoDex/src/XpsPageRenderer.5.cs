@@ -181,13 +181,16 @@ internal partial class XpsPageRenderer : IDisposable
                     {
                         quadraticPoints.Add(ParsePoint(pointText));
                     }
-                    // Each quadratic takes three points and is drawn as a cubic whose first
-                    // control point equals the start. The list then advances by two, so the end
+                    // Each quadratic takes three points and is drawn as the equivalent cubic. The
+                    // list then advances by two, so the end
                     // point starts the next curve. Leftover points that do not form a full triple
                     // are discarded.
                     while (quadraticPoints.Count > 2)
                     {
-                        graphicsPath.AddBezier(quadraticPoints[0], quadraticPoints[0], quadraticPoints[1], quadraticPoints[2]);
+                        graphicsPath.AddBezier(quadraticPoints[0],
+                            new PointF(quadraticPoints[0].X + (2f / 3f) * (quadraticPoints[1].X - quadraticPoints[0].X), quadraticPoints[0].Y + (2f / 3f) * (quadraticPoints[1].Y - quadraticPoints[0].Y)),
+                            new PointF(quadraticPoints[2].X + (2f / 3f) * (quadraticPoints[1].X - quadraticPoints[2].X), quadraticPoints[2].Y + (2f / 3f) * (quadraticPoints[1].Y - quadraticPoints[2].Y)),
+                            quadraticPoints[2]);
                         quadraticPoints.RemoveRange(0, 2);
                     }
                     currentPoint = quadraticPoints[0];
@@ -230,6 +233,7 @@ internal partial class XpsPageRenderer : IDisposable
 
         if (graphicsPath.PointCount <= 0)
         {
+            graphicsPath.Dispose();
             path = new PdfPath();
             return path;
         }
@@ -238,6 +242,7 @@ internal partial class XpsPageRenderer : IDisposable
         // GraphicsPath defaults to Alternate, so the result is even-odd unless the fill mode is
         // changed elsewhere.
         path.FillMode = graphicsPath.FillMode == System.Drawing.Drawing2D.FillMode.Alternate ? PdfFillMode.Alternate : PdfFillMode.Winding;
+        graphicsPath.Dispose();
         return path;
     }
 
