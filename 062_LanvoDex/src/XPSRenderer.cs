@@ -1274,6 +1274,7 @@ internal class XPSRenderer : IDisposable
         {
             resultPath = new PdfPath();
         }
+        myPath.Dispose();
         return resultPath;
     }
 
