@@ -28,7 +28,9 @@ internal class OutlineCustomAppearanceOptions : FilterBase
     /// <returns>An object with the same data as the current object.</returns>
     protected override FilterBase Clone()
     {
-        return new OutlineCustomAppearanceOptions();
+        OutlineCustomAppearanceOptions clone = new OutlineCustomAppearanceOptions();
+        clone.Settings = this.Settings;
+        return clone;
     }
 
     #endregion
