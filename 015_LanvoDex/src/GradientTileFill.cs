@@ -241,7 +241,7 @@ internal class GradientTileFill : EffectBase, IStyleable
 
 		if (NeedsEndStop)
 		{
-			stops[stops.Length - 1] = LastFill.GetBounds(0f, elementLayout.LayoutInfo, elementLayout.Cache);
+			stops[stops.Length - 1] = LastFill.GetBounds(1f, elementLayout.LayoutInfo, elementLayout.Cache);
 		}
 	}
 }
