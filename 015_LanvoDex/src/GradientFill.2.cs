@@ -221,7 +221,7 @@ internal class GradientFill : FillBase
         }
         if (NeedsEndStop)
         {
-            stops[stops.Length - 1] = LastStop.ToBrushStop(0f, context.Palette, context.Style);
+            stops[stops.Length - 1] = LastStop.ToBrushStop(1f, context.Palette, context.Style);
         }
     }
 }
