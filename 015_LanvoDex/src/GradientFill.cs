@@ -163,7 +163,7 @@ internal partial class GradientFill : Fill2
         }
         if (NeedsEndStop)
         {
-            penStyles[penStyles.Length - 1] = LastStop.ToPenStyle(0f, context.ColorScheme, context.ColorMap);
+            penStyles[penStyles.Length - 1] = LastStop.ToPenStyle(1f, context.ColorScheme, context.ColorMap);
         }
     }
 }
