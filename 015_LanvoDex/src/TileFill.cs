@@ -207,7 +207,7 @@ internal class TileFill : FillElement
         if (NeedsLeadingStop)
             stops[0] = FirstStop.CreateStop(0f, context.Theme, context.ColorMap);
         if (NeedsTrailingStop)
-            stops[stops.Length - 1] = LastStop.CreateStop(0f, context.Theme, context.ColorMap);
+            stops[stops.Length - 1] = LastStop.CreateStop(1f, context.Theme, context.ColorMap);
     }
 
     #endregion
