@@ -117,7 +117,7 @@ internal partial class TileFlipBrushSpec
         }
         if (NeedsEndStop)
         {
-            stops[stops.Length - 1] = LastStop.ᜀ(0f, context.ᜈ(), context.ᜇ());
+            stops[stops.Length - 1] = LastStop.ᜀ(1f, context.ᜈ(), context.ᜇ());
         }
     }
 
