@@ -185,7 +185,7 @@ internal partial class GradientFill : EffectBase {
             stops[0] = this.FirstStop().ToGradientStop(0f, context.ColorScheme(), context.ColorMap());
         }
         if (this.NeedsTrailingStop()) {
-            stops[stops.Length - 1] = this.LastStop().ToGradientStop(0f, context.ColorScheme(), context.ColorMap());
+            stops[stops.Length - 1] = this.LastStop().ToGradientStop(1f, context.ColorScheme(), context.ColorMap());
         }
     }
 }
