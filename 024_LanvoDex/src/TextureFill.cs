@@ -246,7 +246,7 @@ internal class TextureFill : Fill {
 			stops[0] = FirstLayer.CreateStop(0f, page.GetTheme(), page.GetColorMap());
 		}
 		if (HasTrailingGap) {
-			stops[stops.Length - 1] = LastLayer.CreateStop(0f, page.GetTheme(), page.GetColorMap());
+			stops[stops.Length - 1] = LastLayer.CreateStop(1f, page.GetTheme(), page.GetColorMap());
 		}
 	}
 
