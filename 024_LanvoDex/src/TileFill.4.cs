@@ -275,6 +275,6 @@ internal class TileFill : FillBase, IFillProperties
         if (HasLeadingGap)
             tiles[0] = FirstStop.anxi(0f, context.agvk(), context.agvl());
         if (HasTrailingGap)
-            tiles[tiles.Length - 1] = LastStop.anxi(0f, context.agvk(), context.agvl());
+            tiles[tiles.Length - 1] = LastStop.anxi(1f, context.agvk(), context.agvl());
     }
 }
