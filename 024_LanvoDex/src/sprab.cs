@@ -239,7 +239,7 @@ internal class sprះ : cy, cx
 		}
 		if (NeedsEndStop())
 		{
-			stopArray[stopArray.Length - 1] = LastStop().ᜀ(0f, context.ᜈ(), context.ᜇ());
+			stopArray[stopArray.Length - 1] = LastStop().ᜀ(1f, context.ᜈ(), context.ᜇ());
 		}
 	}
 }
