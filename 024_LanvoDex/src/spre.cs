@@ -274,7 +274,7 @@ internal partial class GradientFill : ResolverBase, IResolver
         }
         if (this.NeedsEndStop())
         {
-            stops[stops.Length - 1] = this.LastStop().ToColorStop(0f, context.GetColorScheme(), context.GetColorMap());
+            stops[stops.Length - 1] = this.LastStop().ToColorStop(1f, context.GetColorScheme(), context.GetColorMap());
         }
     }
 }
