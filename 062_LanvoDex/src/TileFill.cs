@@ -249,13 +249,13 @@ internal class TileFill : FillBase, IPaintSink
 	{
 		if (this.HasLeadingStop())
 		{
-			// Both boundary stops are measured at 0f and reuse the colour of the first or last
-			// layer.
+			// The boundary stops are measured at 0f and 1f and reuse the colour of the first or
+			// last layer.
 			A_0[0] = this.FirstLayer().Measure(0f, A_1.Theme, A_1.Fill);
 		}
 		if (this.HasTrailingStop())
 		{
-			A_0[A_0.Length - 1] = this.LastLayer().Measure(0f, A_1.Theme, A_1.Fill);
+			A_0[A_0.Length - 1] = this.LastLayer().Measure(1f, A_1.Theme, A_1.Fill);
 		}
 	}
 }
