@@ -89,9 +89,8 @@ internal class Render2Tiff
             using (MemoryStream objMemoryStream = new MemoryStream())
             {
                 Image image = doc.RenderPageToMetafile(objMemoryStream, num);
-                // GetBuffer returns the whole internal array, which can be longer than the written
-                // data, so each stored buffer may carry trailing zero bytes.
-                objImagebuffer.Add(objMemoryStream.GetBuffer());
+                // ToArray copies only the written data, so no trailing buffer space is stored.
+                objImagebuffer.Add(objMemoryStream.ToArray());
                 image.Dispose();
                 image = null;
             }
