@@ -159,8 +159,7 @@ internal class FigureGraphics : PdfGraphicsBase
     internal override void DrawPoint(PointF point, Color2 color)
     {
         Anchor path = Anchor.ᜁ(point, point);
-        path.ᜀ(new Pen(color));
-        AddPath(path, false, false);
+        AddPath(path, new Pen(color), (sprᾩ)null);
     }
 
     internal override void DrawPolyline(PointF point)
