@@ -137,12 +137,7 @@ internal partial class PdfMetafilePlayer : IMetafileCanvas {
     internal override void DrawPoint(System.Drawing.PointF _pt, ColorValue _color) {
         GraphicsPath2 _sdraw = GraphicsPath2.__nd6d824abba4afde81129c71d(_pt, _pt);
 
-        _sdraw.hvo(new Pen2(_color));
-
-        DrawPath(_sdraw,
-            false,
-            false
-            );
+        DrawPath(_sdraw, new Pen2(_color), (Brush2)null);
     }
 
     internal override void LineTo(System.Drawing.PointF _ptEnd) {
