@@ -141,8 +141,7 @@ internal partial class PathRecorder : RendererBase
     internal override void DrawPoint(PointF point, ArgbColor color)
     {
         ActionSource path = ActionSource.__n5ef6fdf32513aa7cd11f72be(point, point);
-        path.ihq(new Pen2(color));
-        this.DrawPath(path, false, false);
+        this.DrawWithStyle(path, new Pen2(color), (Brush2)null);
     }
 
     internal override void LineTo(PointF point)
