@@ -226,8 +226,7 @@ internal class PdfPathRecorder : GdiRecorderBase
 	internal override void DrawPoint(PointF point, ColorValue color)
 	{
 		ChartPath dot = ChartPath.jab(point, point);
-		dot.izx(new Pen2(color));
-		RenderPath(dot, false, false);
+		RenderPath(dot, new Pen2(color), (Brush2)null);
 	}
 
 	/// <summary>
