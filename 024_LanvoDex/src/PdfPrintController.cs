@@ -401,10 +401,10 @@ internal class PdfPrintController : IDisposable
         float width = (float)PrinterUnitConvert.Convert((double)clip.Width, PrinterUnit.Display, PrinterUnit.ThousandthsOfAnInch) / 1000f * 96f / x;
         float height = (float)PrinterUnitConvert.Convert((double)clip.Height, PrinterUnit.Display, PrinterUnit.ThousandthsOfAnInch) / 1000f * 96f / y;
         GraphicsState graphicsState = graphics.Save();
-        // These are integer divisions, so the hard margin is rounded down to whole hundredths of
-        // an inch before scaling to 96 DPI.
-        float hardMarginX = -e.PageSettings.HardMarginX / 100 * 96;
-        float hardMarginY = -e.PageSettings.HardMarginY / 100 * 96;
+        // The hard margin is in hundredths of an inch, the same display units as the margins, and
+        // is applied before the metafile scale.
+        float hardMarginX = -e.PageSettings.HardMarginX;
+        float hardMarginY = -e.PageSettings.HardMarginY;
         graphics.TranslateTransform(hardMarginX, hardMarginY);
         graphics.TranslateTransform(margins.X, margins.Y);
         graphics.ScaleTransform(x, y);
