@@ -422,9 +422,9 @@ internal class PdfPrintAdapter : IDisposable
 
         GraphicsState xState = g.Save();
 
-        float transX = -e.PageSettings.HardMarginX / 100 * 96;
+        float transX = -e.PageSettings.HardMarginX;
      
-        float transY = -e.PageSettings.HardMarginY / 100f * 96;
+        float transY = -e.PageSettings.HardMarginY;
 
         g.TranslateTransform(transX, transY);
         g.TranslateTransform(pageArea.X, pageArea.Y);
