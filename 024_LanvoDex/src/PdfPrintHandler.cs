@@ -448,8 +448,8 @@ internal class PdfPrintHandler : IDisposable
 			g.Save();
 
 		// Set Origin
-		float x1offset = -e.PageSettings.HardMarginX / 100 * 96F;
-		float y1offset = -e.PageSettings.HardMarginY / 100 * 96F;
+		float x1offset = -e.PageSettings.HardMarginX;
+		float y1offset = -e.PageSettings.HardMarginY;
 		g.TranslateTransform(
 			x1offset,
 			y1offset);
