@@ -400,8 +400,8 @@ internal class PdfPrintRenderer : IDisposable
 		float width = (float)PrinterUnitConvert.Convert((double)sourceRegion.Width, PrinterUnit.Display, PrinterUnit.ThousandthsOfAnInch) / 1000f * 96f / num;
 		float height = (float)PrinterUnitConvert.Convert((double)sourceRegion.Height, PrinterUnit.Display, PrinterUnit.ThousandthsOfAnInch) / 1000f * 96f / num2;
 		GraphicsState gstate = graphics.Save();
-		float dy = -e.PageSettings.HardMarginX / 100f * 96f;
-		float num3 = -e.PageSettings.HardMarginY / 100f * 96f;
+		float dy = -e.PageSettings.HardMarginX;
+		float num3 = -e.PageSettings.HardMarginY;
 		graphics.TranslateTransform(dy, num3);
 		graphics.TranslateTransform(targetArea.X, targetArea.Y);
 		graphics.ScaleTransform(num, num2);
