@@ -118,7 +118,7 @@ internal class ShadowLayoutVisitor : ContentVisitor
 		// needed and the shadow uses the plain projection plus the node transform.
 		if (path == null || path.izw() == null || path.izy() == null || path.izw().yzh() <= 1f)
 		{
-			scaleTransform = projectionTransform;
+			scaleTransform = projectionTransform.alif();
 			if (TransformMatrix.alhv(nodeTransform, null))
 			{
 				scaleTransform.alhv(nodeTransform, MatrixOrder.Append);
