@@ -402,8 +402,8 @@ namespace LanvoDex
 			float width = (float)PrinterUnitConvert.Convert((double)tileBounds.Width, PrinterUnit.Display, PrinterUnit.ThousandthsOfAnInch) / 1000f * 96f / num;
 			float height = (float)PrinterUnitConvert.Convert((double)tileBounds.Height, PrinterUnit.Display, PrinterUnit.ThousandthsOfAnInch) / 1000f * 96f / num2;
 			GraphicsState gstate = graphics.Save();
-			float dx = (0f - e.PageSettings.HardMarginX) / 100f * 96f;
-			float dy = (0f - e.PageSettings.HardMarginY) / 100f * 96f;
+			float dx = 0f - e.PageSettings.HardMarginX;
+			float dy = 0f - e.PageSettings.HardMarginY;
 			graphics.TranslateTransform(dx, dy);
 			graphics.TranslateTransform(area.X, area.Y);
 			graphics.ScaleTransform(num, num2);
