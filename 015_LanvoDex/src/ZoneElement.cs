@@ -201,7 +201,7 @@ internal class ZoneElement
 
     internal ContentFlow ExtractFlow(RectangleF area)
     {
-        ElementGroup2 items = FindOverlapping(area, 2f, false);
+        ElementGroup2 items = FindOverlapping(area, 2f, false) ?? new ElementGroup2();
         ContentFlow flow = new ContentFlow();
         foreach (ElementItem item in items)
         {
@@ -246,7 +246,7 @@ internal class ZoneElement
     internal ElementGroup2 FindOverlappingDeep(RectangleF area, float threshold)
     {
         ElementGroup2 result = new ElementGroup2();
-        ElementGroup2 items = FindOverlapping(area, threshold);
+        ElementGroup2 items = FindOverlapping(area, threshold) ?? new ElementGroup2();
         foreach (ElementItem item in items)
         {
             if (item.Element() is ZoneElement)
@@ -666,12 +666,17 @@ internal class ZoneElement
 
     private void UpdateLocation()
     {
-        if (storage.RowCount() == 0 || storage.GetRow(0).Count == 0)
+        int row = 0;
+        while (row < storage.RowCount() && storage.GetRow(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == storage.RowCount())
         {
             throw new InvalidOperationException();
         }
 
-        location = ((ElementBase)(storage.GetRow(0)[0])).Location();
+        location = ((ElementBase)(storage.GetRow(row)[0])).Location();
     }
 
     private void UpdateDensity()
@@ -825,7 +830,12 @@ internal class ZoneElement
             return value;
         }
 
-        value = this.GetSpan(0).GetSpan(0).Format();
+        int first = 0;
+        while (GetSpan(first).Count() == 0)
+        {
+            first++;
+        }
+        value = this.GetSpan(first).GetSpan(0).Format();
 
         foreach (ElementItem item in this)
         {
