@@ -243,7 +243,7 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
     {
         ElementLine selected;
         ElementCluster group;
-        selected = SplitIntoLines(area, 2f, false);
+        selected = SplitIntoLines(area, 2f, false) ?? new ElementLine();
         group = new ElementCluster();
         foreach (ElementPosition item in selected)
         {
@@ -305,7 +305,7 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
         ElementLine selected;
 
         result = new ElementLine();
-        selected = SplitLines(area, ratio);
+        selected = SplitLines(area, ratio) ?? new ElementLine();
         foreach (ElementPosition item in selected)
         {
             if (item.Element() is ElementGroup)
@@ -830,12 +830,17 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
 
     private void UpdateLocation()
     {
-        if (storage.RowCount() == 0 || storage.Row(0).Count == 0)
+        int row = 0;
+        while (row < storage.RowCount() && storage.Row(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == storage.RowCount())
         {
             throw new InvalidOperationException(PdfNamedAction.DecryptString("", 8));
         }
 
-        location = ((LayoutElement)storage.Row(0)[0]).Location();
+        location = ((LayoutElement)storage.Row(row)[0]).Location();
     }
 
     private void UpdateFillRatio()
@@ -1002,7 +1007,12 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
             return label;
         }
 
-        label = GetItem(0).GetItem(0).Label();
+        int first = 0;
+        while (GetItem(first).PointCount() == 0)
+        {
+            first++;
+        }
+        label = GetItem(first).GetItem(0).Label();
         foreach (ElementPosition item in this)
         {
             if (label != item.Element().Label())
