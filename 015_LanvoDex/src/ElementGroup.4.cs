@@ -200,7 +200,7 @@ internal class ElementGroup : IFlowItem, IElementCursor, IEnumerator, IEnumerabl
 
     internal ElementBlock IntersectingGroup(RectangleF region)
     {
-        ElementLine found = FindOverlapping(region, 2f, false);
+        ElementLine found = FindOverlapping(region, 2f, false) ?? new ElementLine();
         ElementBlock group = new ElementBlock();
         foreach (ElementSlot slot in found)
         {
@@ -240,7 +240,7 @@ internal class ElementGroup : IFlowItem, IElementCursor, IEnumerator, IEnumerabl
     internal ElementLine FindOverlappingDeep(RectangleF region, float overlappedFraction)
     {
         ElementLine result = new ElementLine();
-        ElementLine found = FindOverlapping(region, overlappedFraction);
+        ElementLine found = FindOverlapping(region, overlappedFraction) ?? new ElementLine();
         foreach (ElementSlot slot in found)
         {
             if (slot.GetElement() is ElementGroup)
@@ -635,10 +635,13 @@ internal class ElementGroup : IFlowItem, IElementCursor, IEnumerator, IEnumerabl
 
     private void UpdateOrigin()
     {
-        if (storage.RowCount() == 0 || storage.GetRow(0).Count == 0)
+        int row = 0;
+        while (row < storage.RowCount() && storage.GetRow(row).Count == 0)
+            row++;
+        if (row == storage.RowCount())
             throw new InvalidOperationException(EmptyGroupMessage);
 
-        origin = ((IFlowItem)storage.GetRow(0)[0]).Origin;
+        origin = ((IFlowItem)storage.GetRow(row)[0]).Origin;
     }
 
     private void UpdateDensity()
@@ -785,7 +788,10 @@ internal class ElementGroup : IFlowItem, IElementCursor, IEnumerator, IEnumerabl
         if (HasNestedGroups())
             return label;
 
-        label = this[0][0].GetLabel();
+        int first = 0;
+        while (this[first].GetCount() == 0)
+            first++;
+        label = this[first][0].GetLabel();
         foreach (ElementSlot slot in this)
         {
             string current = slot.GetElement().GetLabel();
