@@ -184,7 +184,7 @@ internal partial class ElementGroup : IElementVisitor, IElementCursor, IEnumerat
 
 	internal FlowGroup ToFlowGroup(System.Drawing.RectangleF region)
 	{
-		ElementCollection found = SearchRegion(region, 2f, limited: false);
+		ElementCollection found = SearchRegion(region, 2f, limited: false) ?? new ElementCollection();
 		FlowGroup flowGroup = new FlowGroup();
 		foreach (ElementRef item in found)
 		{
@@ -227,7 +227,7 @@ internal partial class ElementGroup : IElementVisitor, IElementCursor, IEnumerat
 	internal ElementCollection FindInGroups(System.Drawing.RectangleF region, float threshold)
 	{
 		ElementCollection result = new ElementCollection();
-		ElementCollection found = FindWithinDistance(region, threshold);
+		ElementCollection found = FindWithinDistance(region, threshold) ?? new ElementCollection();
 		foreach (ElementRef item in found)
 		{
 			if (item.Element() is ElementGroup)
@@ -645,11 +645,16 @@ internal partial class ElementGroup : IElementVisitor, IElementCursor, IEnumerat
 
 	private void UpdateLocation()
 	{
-		if (grid.RowCount() == 0 || grid.GetRow(0).Count == 0)
+		int row = 0;
+		while (row < grid.RowCount() && grid.GetRow(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == grid.RowCount())
 		{
 			throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.Decode("갭짲鏦䜯騱錳艵飷脹魻\u0fbd餿墁蛃芅猇ꁉꅋ뵍끏뱑뽓뵕", 10));
 		}
-		cachedLocation = ((IElementVisitor)grid.GetRow(0)[0]).Location();
+		cachedLocation = ((IElementVisitor)grid.GetRow(row)[0]).Location();
 	}
 
 	private void UpdateRatio()
@@ -823,7 +828,12 @@ internal partial class ElementGroup : IElementVisitor, IElementCursor, IEnumerat
 		{
 			return text;
 		}
-		text = this[0].Get(0).Label();
+		int first = 0;
+		while (this[first].Count() == 0)
+		{
+			first++;
+		}
+		text = this[first].Get(0).Label();
 		foreach (ElementRef item in this)
 		{
 			if (text != item.Element().Label())
