@@ -189,7 +189,7 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
 
     internal ElementSet BuildElementSet(RectangleF area)
     {
-        BlockList blocks = this.LayoutWithMarginRule(area, 2f, false);
+        BlockList blocks = this.LayoutWithMarginRule(area, 2f, false) ?? new BlockList();
         ElementSet elementSet = new ElementSet();
         foreach (ElementRef elementRef in blocks)
         {
@@ -224,7 +224,7 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
     internal BlockList LayoutNested(RectangleF area, float margin)
     {
         BlockList result = new BlockList();
-        BlockList blocks = this.LayoutWithMargin(area, margin);
+        BlockList blocks = this.LayoutWithMargin(area, margin) ?? new BlockList();
         foreach (ElementRef elementRef in blocks)
         {
             if (elementRef.GetElement() is ElementGroup)
@@ -581,9 +581,12 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
 
     private void UpdatePosition()
     {
-        if (this.store.GetRowCount() == 0 || this.store.GetRow(0).Count == 0)
+        int row = 0;
+        while (row < this.store.GetRowCount() && this.store.GetRow(row).Count == 0)
+            ++row;
+        if (row == this.store.GetRowCount())
             throw new InvalidOperationException(PdfNamedAction.b("\x65F6\x1E09\x8F34\x5106\x931A", 18));
-        this.position = ((LayoutElement)store.GetRow(0)[0]).Position;
+        this.position = ((LayoutElement)store.GetRow(row)[0]).Position;
     }
 
     private void UpdateFillRatio()
@@ -744,7 +747,10 @@ internal class ElementGroup : LayoutElement, IElementList, IEnumerator, IEnumera
             string key = "";
             if (this.HasNoEmptyRows())
                 return key;
-            key = this.GetRow(0).GetElement(0).Key;
+            int first = 0;
+            while (this.GetRow(first).Count == 0)
+                ++first;
+            key = this.GetRow(first).GetElement(0).Key;
             foreach (ElementRef elementRef in this)
             {
                 if (elementRef.GetElement().Key != key)
