@@ -242,7 +242,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
         /// </summary>
         internal ElementGroup ExtractElements(RectangleF area)
         {
-            ElementPositionList positions = Intersects(area, 2f, false);
+            ElementPositionList positions = Intersects(area, 2f, false) ?? new ElementPositionList();
             ElementGroup group = new ElementGroup();
             foreach (ElementPosition position in positions)
             {
@@ -293,7 +293,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
         internal ElementPositionList IntersectsRecursive(RectangleF boundingBox, float tolerance)
         {
             ElementPositionList result = new ElementPositionList();
-            ElementPositionList matches = Intersects(boundingBox, tolerance);
+            ElementPositionList matches = Intersects(boundingBox, tolerance) ?? new ElementPositionList();
             foreach (ElementPosition position in matches)
             {
                 if (position.Element is PageElementCollection)
@@ -741,11 +741,16 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
 
         private void UpdateFirstCharUpperLeft()
         {
-            if (m_cols.RowCount == 0 || m_cols.GetRow(0).Count == 0)
+            int row = 0;
+            while (row < m_cols.RowCount && m_cols.GetRow(row).Count == 0)
+            {
+                row++;
+            }
+            if (row == m_cols.RowCount)
             {
                 throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 14));
             }
-            m_ptTxtBlkFirstTxtUL = ((PageElementBase)m_cols.GetRow(0)[0]).FirstCharUpperLeft;
+            m_ptTxtBlkFirstTxtUL = ((PageElementBase)m_cols.GetRow(row)[0]).FirstCharUpperLeft;
         }
 
         private void UpdateDensity()
@@ -958,7 +963,12 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
                 {
                     return name;
                 }
-                name = this[0].GetElement(0).FontName;
+                int first = 0;
+                while (this[first].Count == 0)
+                {
+                    first++;
+                }
+                name = this[first].GetElement(0).FontName;
                 foreach (ElementPosition position in this)
                 {
                     string other = position.Element.FontName;
