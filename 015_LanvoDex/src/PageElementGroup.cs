@@ -218,7 +218,7 @@ internal class PageElementGroup : LayoutItem, IElementCursor, IEnumerator, IEnum
 
 	internal Canvas BuildIntersectingLayout(RectangleF region)
 	{
-		ElementSelection selection = this.SelectByOverlap(region, 2f, false);
+		ElementSelection selection = this.SelectByOverlap(region, 2f, false) ?? new ElementSelection();
 		Canvas canvas = new Canvas();
 		foreach (object obj in selection)
 		{
@@ -262,7 +262,7 @@ internal class PageElementGroup : LayoutItem, IElementCursor, IEnumerator, IEnum
 	internal ElementSelection SelectDeep(RectangleF region, float threshold)
 	{
 		ElementSelection selection = new ElementSelection();
-		ElementSelection candidates = this.SelectNear(region, threshold);
+		ElementSelection candidates = this.SelectNear(region, threshold) ?? new ElementSelection();
 		foreach (object obj in candidates)
 		{
 			ElementPosition position = (ElementPosition)obj;
@@ -701,11 +701,16 @@ internal class PageElementGroup : LayoutItem, IElementCursor, IEnumerator, IEnum
 
 	private void UpdateOrigin()
 	{
-		if (this.elements.RowCount() == 0 || this.elements.Row(0).Count == 0)
+		int row = 0;
+		while (row < this.elements.RowCount() && this.elements.Row(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == this.elements.RowCount())
 		{
 			throw new InvalidOperationException("empty line is not allowed");
 		}
-		this.origin = ((LayoutItem)this.elements.Row(0)[0]).Origin();
+		this.origin = ((LayoutItem)this.elements.Row(row)[0]).Origin();
 	}
 
 	private void UpdateFillRatio()
@@ -872,7 +877,12 @@ internal class PageElementGroup : LayoutItem, IElementCursor, IEnumerator, IEnum
 		{
 			return "";
 		}
-		string text = this.Row(0).ElementAt(0).Label();
+		int first = 0;
+		while (this.Row(first).Count() == 0)
+		{
+			first++;
+		}
+		string text = this.Row(first).ElementAt(0).Label();
 		foreach (object obj in this)
 		{
 			ElementPosition position = (ElementPosition)obj;
