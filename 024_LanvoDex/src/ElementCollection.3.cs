@@ -220,7 +220,7 @@ internal class ElementCollection : LayoutElement, IElementCursor, IEnumerator, I
 
     internal ElementCollection3 CollectOverlapping(RectangleF outerRect)
     {
-        var pair = SelectByArea(outerRect, 2f, false);
+        var pair = SelectByArea(outerRect, 2f, false) ?? new ElementSelection();
 
         ElementCollection3 result = new ElementCollection3();
 
@@ -278,7 +278,7 @@ internal class ElementCollection : LayoutElement, IElementCursor, IEnumerator, I
     {
         ElementSelection result = new ElementSelection();
 
-        ElementSelection pair = SelectWithMargin(rect, overlayRatio);
+        ElementSelection pair = SelectWithMargin(rect, overlayRatio) ?? new ElementSelection();
 
         foreach (ElementCell ele in pair)
         {
@@ -825,12 +825,17 @@ internal class ElementCollection : LayoutElement, IElementCursor, IEnumerator, I
 
     private void UpdateAnchor()
     {
-        if (this.Elements_.RowCount() == 0 || this.Elements_.GetRow(0).Count == 0)
+        int theRowIndex = 0;
+        while (theRowIndex < this.Elements_.RowCount() && this.Elements_.GetRow(theRowIndex).Count == 0)
+        {
+            theRowIndex++;
+        }
+        if (theRowIndex == this.Elements_.RowCount())
         {
             throw new InvalidOperationException("The collection contains no elements.");
         }
 
-        this.MaterialPosition_ = ((LayoutElement)this.Elements_.GetRow(0)[0]).Anchor;
+        this.MaterialPosition_ = ((LayoutElement)this.Elements_.GetRow(theRowIndex)[0]).Anchor;
     }
 
     private void UpdateFillRatio()
@@ -1045,7 +1050,12 @@ internal class ElementCollection : LayoutElement, IElementCursor, IEnumerator, I
                 return baseObjectID;
             }
 
-            baseObjectID = GetElement(0).GetElement(0).Label;
+            int theRowIndex = 0;
+            while (GetElement(theRowIndex).ElementCount() == 0)
+            {
+                theRowIndex++;
+            }
+            baseObjectID = GetElement(theRowIndex).GetElement(0).Label;
 
             foreach (ElementCell item in this)
             {
