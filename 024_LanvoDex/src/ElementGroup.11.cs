@@ -287,7 +287,7 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
 
     internal ElementCluster Collect(RectangleF area)
     {
-        ElementList found = this.CollectFiltered(area, 2f, false);
+        ElementList found = this.CollectFiltered(area, 2f, false) ?? new ElementList();
         ElementCluster cluster = new ElementCluster();
         foreach (ElementSlot slot in found)
         {
@@ -330,7 +330,7 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
     internal ElementList CollectIntersecting(RectangleF area, Single threshold)
     {
         ElementList result = new ElementList();
-        ElementList found = this.CollectWithin(area, threshold);
+        ElementList found = this.CollectWithin(area, threshold) ?? new ElementList();
         foreach (ElementSlot slot in found)
         {
             if (slot.Element is ElementGroup)
@@ -689,11 +689,16 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
 
     private void UpdateOrigin()
     {
-        if (rows.RowCount == 0 || rows.GetRow(0).Count == 0)
+        Int32 row = 0;
+        while (row < rows.RowCount && rows.GetRow(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == rows.RowCount)
         {
             throw new InvalidOperationException(PdfNamedAction.GetString("", 19));
         }
-        origin = ((Element)rows.GetRow(0)[0]).Origin;
+        origin = ((Element)rows.GetRow(row)[0]).Origin;
     }
 
     private void UpdateHeight()
@@ -890,7 +895,12 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
             {
                 return result;
             }
-            result = this.ElementAt(0).ElementAt(0).FontName;
+            Int32 first = 0;
+            while (this.ElementAt(first).Count == 0)
+            {
+                first++;
+            }
+            result = this.ElementAt(first).ElementAt(0).FontName;
             foreach (ElementSlot slot in this)
             {
                 String name = slot.Element.FontName;
