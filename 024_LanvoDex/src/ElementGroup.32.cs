@@ -190,7 +190,7 @@ internal partial class ElementGroup : ElementSequenceBase, IElementIterator, Sys
 
 	internal GroupList CreateRunsIn(System.Drawing.RectangleF area)
 	{
-		ElementBuffer subset = this.FindElements(area, 2f, false);
+		ElementBuffer subset = this.FindElements(area, 2f, false) ?? new ElementBuffer();
 		GroupList result = new GroupList();
 		foreach (ElementPosition element in subset)
 		{
@@ -237,7 +237,7 @@ internal partial class ElementGroup : ElementSequenceBase, IElementIterator, Sys
 	internal ElementBuffer FindContainedElements(System.Drawing.RectangleF area, float size)
 	{
 		ElementBuffer result = new ElementBuffer();
-		ElementBuffer subSet = this.FindElementsInArea(area, size);
+		ElementBuffer subSet = this.FindElementsInArea(area, size) ?? new ElementBuffer();
 		foreach (ElementPosition point in subSet)
 		{
 			if (point.Element() is ElementGroup)
@@ -690,11 +690,16 @@ internal partial class ElementGroup : ElementSequenceBase, IElementIterator, Sys
 	{
 		int stepwise = 10;
 
-		if (children.RowCount() == 0 || children.GetRow(0).Count == 0)
+		int row = 0;
+		while (row < children.RowCount() && children.GetRow(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == children.RowCount())
 		{
 			throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.GetString("쏎", stepwise));
 		}
-		origin = ((ElementSequenceBase)children.GetRow(0)[0]).Origin();
+		origin = ((ElementSequenceBase)children.GetRow(row)[0]).Origin();
 	}
 
 	private void UpdateCoverage()
@@ -865,7 +870,12 @@ internal partial class ElementGroup : ElementSequenceBase, IElementIterator, Sys
 		{
 			return "";
 		}
-		str = this.GetChildAt(0).GetAt(0).Label();
+		int first = 0;
+		while (this.GetChildAt(first).Count() == 0)
+		{
+			first++;
+		}
+		str = this.GetChildAt(first).GetAt(0).Label();
 		foreach (ElementPosition point in this)
 		{
 			if (str != point.Element().Label())
