@@ -201,7 +201,7 @@ internal partial class ElementGroup : Element, IElementCollection, IEnumerator, 
 
 	internal ElementBuffer ExtractRegion(RectangleF region)
 	{
-		ElementHolderList found = this.SearchAligned(region, 2f, false);
+		ElementHolderList found = this.SearchAligned(region, 2f, false) ?? new ElementHolderList();
 		ElementBuffer buffer = new ElementBuffer();
 		foreach (ElementLocation location in found)
 		{
@@ -248,7 +248,7 @@ internal partial class ElementGroup : Element, IElementCollection, IEnumerator, 
 	internal ElementHolderList SearchNested(RectangleF region, float threshold)
 	{
 		ElementHolderList result = new ElementHolderList();
-		ElementHolderList found = this.LocateWithin(region, threshold);
+		ElementHolderList found = this.LocateWithin(region, threshold) ?? new ElementHolderList();
 		foreach (ElementLocation location in found)
 		{
 			if (location.Element() is ElementGroup)
@@ -639,11 +639,16 @@ internal partial class ElementGroup : Element, IElementCollection, IEnumerator, 
 
 	private void UpdateFirstPosition()
 	{
-		if (this.elements.RowCount() == 0 || this.elements.GetRow(0).Count == 0)
+		int row = 0;
+		while (row < this.elements.RowCount() && this.elements.GetRow(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == this.elements.RowCount())
 		{
 			throw new InvalidOperationException(StringCipher.Decrypt("AclixSGrYahE/JuyX8dEPbqR6bcUgdc2Su1szf3gFpKyvmyMO+dSXXg==", "72ee88418570487da47dd1777e55924c"));
 		}
-		this.firstPosition = ((Element)this.elements.GetRow(0)[0]).FirstPosition();
+		this.firstPosition = ((Element)this.elements.GetRow(row)[0]).FirstPosition();
 	}
 
 	private void UpdateTotalArea()
@@ -808,7 +813,12 @@ internal partial class ElementGroup : Element, IElementCollection, IEnumerator, 
 		{
 			return result;
 		}
-		result = this.GetRow(0).ElementAt(0).Caption();
+		int first = 0;
+		while (this.GetRow(first).Count() == 0)
+		{
+			first++;
+		}
+		result = this.GetRow(first).ElementAt(0).Caption();
 		foreach (ElementLocation location in this)
 		{
 			if (result != location.Element().Caption())
