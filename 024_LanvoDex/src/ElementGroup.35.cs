@@ -198,7 +198,7 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
 
     internal ElementCollection3 ToSpanLayout(RectangleF area)
     {
-        ElementCollection selection = this.SelectWithTolerance(area, 2f, false);
+        ElementCollection selection = this.SelectWithTolerance(area, 2f, false) ?? new ElementCollection();
         ElementCollection3 layout = new ElementCollection3();
         foreach (ElementPosition position in selection)
         {
@@ -245,7 +245,7 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
     internal ElementCollection SelectCovering(RectangleF area, float tolerance)
     {
         ElementCollection collection = new ElementCollection();
-        ElementCollection selection = this.SelectWithTolerance(area, tolerance);
+        ElementCollection selection = this.SelectWithTolerance(area, tolerance) ?? new ElementCollection();
         foreach (ElementPosition position in selection)
         {
             if (position.Element is ElementGroup)
@@ -659,11 +659,16 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
 
     private void UpdateAnchor()
     {
-        if (this.store.RowCount == 0 || this.store.GetRow(0).Count == 0)
+        int row = 0;
+        while (row < this.store.RowCount && this.store.GetRow(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == this.store.RowCount)
         {
             throw new InvalidOperationException();
         }
-        this.anchor = ((Element)this.store.GetRow(0)[0]).Anchor;
+        this.anchor = ((Element)this.store.GetRow(row)[0]).Anchor;
     }
 
     private void UpdateFillRatio()
@@ -878,7 +883,12 @@ internal class ElementGroup : Element, IElementCursor, IEnumerator, IEnumerable
             {
                 return text;
             }
-            text = this[0].ElementAt(0).Name;
+            int first = 0;
+            while (this[first].Count == 0)
+            {
+                first++;
+            }
+            text = this[first].ElementAt(0).Name;
             foreach (ElementPosition position in this)
             {
                 if (text != position.Element.Name)
