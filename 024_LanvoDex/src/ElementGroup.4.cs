@@ -194,7 +194,7 @@ internal partial class ElementGroup : LayoutElement, IElementCursor, IEnumerator
 
 	internal ContentConverter CollectWithin(RectangleF area)
 	{
-		NodeCollection nodes = this.WrapLinesCore(area, 2f, false);
+		NodeCollection nodes = this.WrapLinesCore(area, 2f, false) ?? new NodeCollection();
 		ContentConverter converter = new ContentConverter();
 		foreach (IPageNode current in nodes)
 		{
@@ -238,7 +238,7 @@ internal partial class ElementGroup : LayoutElement, IElementCursor, IEnumerator
 	internal NodeCollection FilterLines(RectangleF area, float threshold)
 	{
 		NodeCollection result = new NodeCollection();
-		NodeCollection nodes = this.WrapLines(area, threshold);
+		NodeCollection nodes = this.WrapLines(area, threshold) ?? new NodeCollection();
 		foreach (IPageNode current in nodes)
 		{
 			if (current.Element() is ElementGroup)
@@ -639,11 +639,16 @@ internal partial class ElementGroup : LayoutElement, IElementCursor, IEnumerator
 
 	private void UpdateAnchor()
 	{
-		if (this.store.RowCount() == 0 || this.store.GetRow(0).Count == 0)
+		int row = 0;
+		while (row < this.store.RowCount() && this.store.GetRow(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == this.store.RowCount())
 		{
 			throw new InvalidOperationException(PdfNamedAction.DecodeString("\U0001ac57\U0001ac6c\U0001ac7d\U0001ac56\U0001ac77\U0001ac63\U0001ac76\U0001ac7e\U0001ac6c\U0001ac68\U0001ac7d\U0001ac66\U0001ac7d\U0001ac56\U0001ac6c\U0001ac6d\U0001ac75\U0001ac6e\U0001ac75\U0001ac77\U0001ac7c\U0001ac6c\U0001ac6d\U0001ac57\U0001ac6c\U0001ac6b\U0001ac62\U0001ac78\U0001ac57\U0001ac60\U0001ac6c\U0001ac79\U0001ac76\U0001ac6d\U0001ac7d\U0001ac62\U0001ac63\U0001ac6c\U0001ac66\U0001ac78\U0001ac7c\U0001ac7d\U0001ac62\U0001ac78\U0001ac6e", 6));
 		}
-		this.anchor = ((LayoutElement)this.store.GetRow(0)[0]).Anchor();
+		this.anchor = ((LayoutElement)this.store.GetRow(row)[0]).Anchor();
 	}
 
 	private void UpdateExtent()
@@ -810,7 +815,12 @@ internal partial class ElementGroup : LayoutElement, IElementCursor, IEnumerator
 		{
 			return title;
 		}
-		title = this.GetLine(0).GetElement(0).Title();
+		int first = 0;
+		while (this.GetLine(first).Count() == 0)
+		{
+			first++;
+		}
+		title = this.GetLine(first).GetElement(0).Title();
 		foreach (IPageNode current in this)
 		{
 			string elementTitle = current.Element().Title();
