@@ -196,7 +196,7 @@ internal partial class ElementGroup : LayoutElement, ICursor, IEnumerator, IEnum
 
 	internal PageRenderer BuildTree(RectangleF region)
 	{
-		ElementSelection selection = SelectWithinScaled(region, 2f, false);
+		ElementSelection selection = SelectWithinScaled(region, 2f, false) ?? new ElementSelection();
 		PageRenderer renderer = new PageRenderer();
 		foreach (ElementCursor item in selection)
 		{
@@ -235,7 +235,7 @@ internal partial class ElementGroup : LayoutElement, ICursor, IEnumerator, IEnum
 	internal ElementSelection SelectNested(RectangleF region, float threshold)
 	{
 		ElementSelection selection = new ElementSelection();
-		ElementSelection within = SelectWithin(region, threshold);
+		ElementSelection within = SelectWithin(region, threshold) ?? new ElementSelection();
 		foreach (ElementCursor item in within)
 		{
 			if (item.Current is ElementGroup)
@@ -577,11 +577,16 @@ internal partial class ElementGroup : LayoutElement, ICursor, IEnumerator, IEnum
 
 	private void UpdateAnchor()
 	{
-		if (store.RowCount() == 0 || store.GetRow(0).Count == 0)
+		int row = 0;
+		while (row < store.RowCount() && store.GetRow(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == store.RowCount())
 		{
 			throw new InvalidOperationException(PdfNamedAction.DecodeText("WOoGLArYvPSjDA9nrtUD2YOBqWk27X4oiXcvOKD4iAnv1K3eE49v_8yiiCxuGudJ3y4qEP7z2_7u4BeC9_A4Kw", 4));
 		}
-		anchor = ((LayoutElement)store.GetRow(0)[0]).Anchor;
+		anchor = ((LayoutElement)store.GetRow(row)[0]).Anchor;
 	}
 
 	private void UpdateArea()
@@ -862,7 +867,12 @@ internal partial class ElementGroup : LayoutElement, ICursor, IEnumerator, IEnum
 			{
 				return text;
 			}
-			text = this[0][0].Text;
+			int first = 0;
+			while (this[first].TotalCount2 == 0)
+			{
+				first++;
+			}
+			text = this[first][0].Text;
 			foreach (ElementCursor item in this)
 			{
 				if (text != item.Current.Text)
