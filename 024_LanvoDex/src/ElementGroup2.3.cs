@@ -216,7 +216,7 @@ internal class ElementGroup2 : LayoutElement, IElementCursor, IEnumerator, IEnum
 
     internal ElementSection ExtractSection(RectangleF rect)
     {
-        ElementLine nearby = CollectNearbyCore(rect, 2f, false);
+        ElementLine nearby = CollectNearbyCore(rect, 2f, false) ?? new ElementLine();
         ElementSection section = new ElementSection();
         foreach (ElementLocation location in nearby)
         {
@@ -264,7 +264,7 @@ internal class ElementGroup2 : LayoutElement, IElementCursor, IEnumerator, IEnum
     internal ElementLine CollectNestedNearby(RectangleF rect, float senseLength)
     {
         ElementLine result = new ElementLine();
-        ElementLine nearby = CollectNearby(rect, senseLength);
+        ElementLine nearby = CollectNearby(rect, senseLength) ?? new ElementLine();
         foreach (ElementLocation location in nearby)
         {
             if (location.Element() is ElementGroup2)
@@ -731,13 +731,18 @@ internal class ElementGroup2 : LayoutElement, IElementCursor, IEnumerator, IEnum
 
     private void UpdateAnchorPoint()
     {
-        if (rows.RowCount() == 0 || rows.GetRow(0).Count == 0)
+        int row = 0;
+        while (row < rows.RowCount() && rows.GetRow(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == rows.RowCount())
         {
             throw new InvalidOperationException(
                 LanvoDex.Actions.PdfNamedAction.DecryptString("", 9));
         }
 
-        anchorPoint = ((LayoutElement)rows.GetRow(0)[0]).AnchorPoint();
+        anchorPoint = ((LayoutElement)rows.GetRow(row)[0]).AnchorPoint();
     }
 
     private void UpdateFillRatio()
@@ -918,7 +923,12 @@ internal class ElementGroup2 : LayoutElement, IElementCursor, IEnumerator, IEnum
             return text;
         }
 
-        text = this[0][0].Text();
+        int first = 0;
+        while (this[first].ItemCount() == 0)
+        {
+            first++;
+        }
+        text = this[first][0].Text();
         foreach (ElementLocation location in this)
         {
             if (text != location.Element().Text())
