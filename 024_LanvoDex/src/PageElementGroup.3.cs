@@ -187,7 +187,7 @@ internal partial class PageElementGroup : PageElementBase, IElementCursor, Syste
 
     internal ElementGroupBuilder CollectIntersecting(System.Drawing.RectangleF area)
     {
-        ElementRefList found = this.FindNear(area, 2f, false);
+        ElementRefList found = this.FindNear(area, 2f, false) ?? new ElementRefList();
         ElementGroupBuilder builder = new ElementGroupBuilder();
         foreach (ElementRef elementRef in found)
         {
@@ -229,7 +229,7 @@ internal partial class PageElementGroup : PageElementBase, IElementCursor, Syste
     internal ElementRefList FindNested(System.Drawing.RectangleF area, float tolerance)
     {
         ElementRefList result = new ElementRefList();
-        ElementRefList found = this.FindNear(area, tolerance);
+        ElementRefList found = this.FindNear(area, tolerance) ?? new ElementRefList();
         foreach (ElementRef elementRef in found)
         {
             if (elementRef.Element is PageElementGroup)
@@ -662,11 +662,16 @@ internal partial class PageElementGroup : PageElementBase, IElementCursor, Syste
 
     private void UpdateAnchor()
     {
-        if (store.RowCount() == 0 || store.GetRow(0).Count == 0)
+        int row = 0;
+        while (row < store.RowCount() && store.GetRow(row).Count == 0)
+        {
+            row++;
+        }
+        if (row == store.RowCount())
         {
             throw new System.InvalidOperationException("1,1|2,1|3,1|4,1|5,1|6,1|7,1|8,3|9,1");
         }
-        anchor = ((PageElementBase)store.GetRow(0)[0]).Anchor;
+        anchor = ((PageElementBase)store.GetRow(row)[0]).Anchor;
     }
 
     private void UpdateCoverage()
@@ -880,7 +885,12 @@ internal partial class PageElementGroup : PageElementBase, IElementCursor, Syste
             {
                 return label;
             }
-            label = this[0][0].Label;
+            int first = 0;
+            while (this[first].Count == 0)
+            {
+                first++;
+            }
+            label = this[first][0].Label;
             foreach (ElementRef elementRef in this)
             {
                 if (label != elementRef.Element.Label)
