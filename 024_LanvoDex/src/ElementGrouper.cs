@@ -572,6 +572,7 @@ internal class ElementGrouper
 		if (!blocked)
 		{
 			other.Remove();
+			combined.SetParent(container);
 			item.SetElement(combined);
 			merged = true;
 		}
