@@ -477,6 +477,7 @@ internal class ElementLayout
 		// The second row is removed and the first row's slot takes the table, so the table stays
 		// where the first row was.
 		second.Remove();
+		table.SetParent(block);
 		first.SetItem(table);
 		return true;
 	}
