@@ -63,6 +63,7 @@ internal partial class FontProperty : MultiValueProperty
         {
             values.Add(new FontWeightProperty(new FontWeightValue(token, FontWeight.Bold)));
         }
+        font.Dispose();
         return values;
     }
 
@@ -199,7 +200,7 @@ internal partial class FontProperty : MultiValueProperty
                     familyNames[familyNames.Count - 1] = string.Concat(familyNames[familyNames.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 0), token.Value);
                 }
             }
-            if (familyNames.Count == 0)
+            if (expectName)
             {
                 throw new UnexpectedTokenException(this.firstToken);
             }
