@@ -69,6 +69,7 @@ internal class FontProperty : PropertyBase
         if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold)
             values.Add(new FontWeightValue(new FontWeightValue2(first, FontWeight.Bold)));
 
+        font.Dispose();
         return values;
     }
 
@@ -196,7 +197,7 @@ internal class FontProperty : PropertyBase
                 }
             }
 
-            if (names.Count == 0)
+            if (expectName)
                 throw new ParseException(token);
 
             values.Add(new FontFamilyList(token, new StringListValue2(names)));
