@@ -56,6 +56,7 @@ internal class FontPropertyBuilder : ShorthandProperty
 			{
 				values.Add(new FontWeightProperty(new FontWeightValue(firstToken, FontWeight.Bold)));
 			}
+			font.Dispose();
 			return values;
 		}
 		foreach (StyleValue current in new FontValueParser(GetToken(), tokens).Parse())
@@ -181,7 +182,7 @@ internal class FontPropertyBuilder : ShorthandProperty
 					names[names.Count - 1] = names[names.Count - 1] + " " + item2.GetText();
 				}
 			}
-			if (names.Count == 0)
+			if (flag)
 			{
 				throw new CssParseException(propertyToken);
 			}
