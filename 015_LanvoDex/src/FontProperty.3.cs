@@ -64,6 +64,7 @@ internal partial class FontProperty : CompositeProperty
 		{
 			declarations.Add(new FontWeightComponent(new FontFamily2(token, FontWeight.Bold)));
 		}
+		font.Dispose();
 		return declarations;
 	}
 
@@ -192,7 +193,7 @@ internal partial class FontProperty : CompositeProperty
 					names[names.Count - 1] = names[names.Count - 1] + "\0" + token.Value();
 				}
 			}
-			if (names.Count == 0)
+			if (expectName)
 			{
 				throw new CssUnexpectedTokenException(this.ssz);
 			}
