@@ -78,6 +78,7 @@ internal partial class FontShorthandProperty : CssListProperty
             declarations.Add(new FontWeightItem(new FontWeightValue(token, FontWeight.Bold)));
         }
 
+        font.Dispose();
         return declarations;
     }
 
@@ -213,7 +214,7 @@ internal partial class FontShorthandProperty : CssListProperty
                     }
                 }
 
-                if (familyNames.Count == 0)
+                if (expectName)
                 {
                     throw new CssParseException2(textSnapshot);
                 }
