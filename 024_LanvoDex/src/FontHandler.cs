@@ -61,6 +61,7 @@ partial class FontHandler : CssListProperty
             result.Add(new FontWeightProperty(new FontWeightValue(fontToken, FontWeight.Bold)));
         }
 
+        ownerFont.Dispose();
         return result;
     }
 
@@ -181,7 +182,7 @@ partial class FontHandler : CssListProperty
                 }
             }
 
-            if (familyNames.Count == 0) throw new TokenException(token);
+            if (expectName) throw new TokenException(token);
             result.Add(new FontFamilyProperty(token, new FontFamilyValue(familyNames)));
             return result;
         }
