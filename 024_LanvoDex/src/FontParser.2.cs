@@ -92,6 +92,7 @@ internal partial class FontParser
             cache.Add(new FontWeightDeclaration(new FontWeightValue(word, FontWeight.Bold)));
         }
 
+        systemFont.Dispose();
         return cache;
     }
 
@@ -243,7 +244,7 @@ internal partial class FontParser
                 }
             }
 
-            if (familyList.Count == 0)
+            if (newName)
             {
                 throw new CssParseException(Token);
             }
