@@ -34,6 +34,7 @@ internal partial class FontParser : AnimationParserBase {
         if ((Font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold) {
             declarations.Add(new FontWeightProperty(new FontWeightValue(Token, FontWeight.Bold)));
         }
+        Font.Dispose();
         return declarations;
     }
 
@@ -119,7 +120,7 @@ internal partial class FontParser : AnimationParserBase {
                     FontFamily[FontFamily.Count - 1] += LanvoDex.Actions.PdfNamedAction.b("", 19) + Token.xmx();
                 }
             }
-            if (FontFamily.Count == 0) throw new UnexpectedTokenException(tzp);
+            if (AddFontFamilyTokenToRecord) throw new UnexpectedTokenException(tzp);
             Declarations.Add(new FontFamilyDeclaration(tzp, new FamilyNameList(FontFamily)));
             return Declarations;
         }
