@@ -69,6 +69,7 @@ class FontProperty : CssPropertyParser
             {
                 properties.Add( new FontWeightProperty( new FontWeightValue( firstToken, FontWeight.Bold ) ) );
             }
+            font.Dispose();
         }
         else
         {
@@ -217,7 +218,7 @@ class FontProperty : CssPropertyParser
                     fontFamilyList[fontFamilyList.Count - 1] = fontFamilyList[fontFamilyList.Count - 1] + token.Text;
                 }
             }
-            if ( fontFamilyList.Count == 0 )
+            if ( needFamilyName )
             {
                 throw new InvalidValueException( this._declarationName );
             }
