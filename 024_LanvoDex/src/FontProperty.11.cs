@@ -65,6 +65,7 @@ internal partial class FontProperty : ShorthandProperty
         {
             declarations.Add(new FontWeightProperty(new FontWeightValue(value, LanvoDex.General.Paper.Css.Model.FontWeight.Bold)));
         }
+        font.Dispose();
         return declarations;
     }
 
@@ -187,7 +188,7 @@ internal partial class FontProperty : ShorthandProperty
                 }
             }
 
-            if (families.Count == 0)
+            if (expectName)
             {
                 throw new CssParseException(tti);
             }
