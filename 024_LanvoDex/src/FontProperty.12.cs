@@ -65,6 +65,7 @@ internal partial class FontProperty : ShorthandPropertyBase
             styles.Add(new FontWeightComponent(new FontWeightSpec(term, FontWeight.Bold)));
         }
 
+        font.Dispose();
         return styles;
     }
 
@@ -198,7 +199,7 @@ internal partial class FontProperty : ShorthandPropertyBase
                 }
             }
 
-            if ( names.Count == 0 )
+            if ( expectName )
             {
                 throw new CssParseException(termObject);
             }
