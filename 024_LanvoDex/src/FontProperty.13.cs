@@ -106,7 +106,7 @@ internal partial class FontProperty : FontBaseProperty
 						names[names.Count - 1] = string.Concat(names[names.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 2), token.xop());
 					}
 				}
-				if (names.Count == 0)
+				if (expectName)
 				{
 					throw new CssParseException(source);
 				}
@@ -233,6 +233,7 @@ internal partial class FontProperty : FontBaseProperty
 		{
 			result.Add(new FontWeightValue(new FontWeightKeyword(value, FontWeight.Bold)));
 		}
+		font.Dispose();
 		return result;
 	}
 	protected override CssValueList DefaultValues()
