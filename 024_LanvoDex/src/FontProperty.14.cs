@@ -98,6 +98,7 @@ internal partial class FontProperty
                 );
         }
 
+        systemFontCache.Dispose();
         return result;
     }
 
@@ -260,9 +261,8 @@ internal partial class FontProperty
                 }
             }
 
-            // If the only collected tokens were commas, the leading comma already threw; this
-            // guards against an empty list regardless.
-            if (fontFamilyNameList.Count == 0)
+            // A trailing comma leaves a name still expected and throws as well.
+            if (appendDevide)
             {
                 throw new CssParseException(resolveAt);
             }
