@@ -126,7 +126,7 @@ internal partial class FontProperty : ShorthandPropertyBase
                 }
             }
 
-            if (names.Count == 0)
+            if (state_comma)
                 throw new CssParseException(propertyValue);
 
             cov.Add(new FontFamilyValue(propertyValue, new FontFamilyNameList(names)));
@@ -257,6 +257,7 @@ internal partial class FontProperty : ShorthandPropertyBase
         if ((font.Style & FontStyle.Bold) == FontStyle.Bold)
             cov.Add(new FontWeightValue(new FontWeightKeyword(term, FontWeight.Bold)));
 
+        font.Dispose();
         return cov;
     }
 
