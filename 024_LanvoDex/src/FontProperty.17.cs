@@ -79,6 +79,7 @@ internal partial class FontProperty : CssPropertyBase
         values.Add((IComponent) new FontStyleValue(LanvoDex.General.Paper.Css.Model.FontStyle.Italic));
       if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold)
         values.Add((IComponent) new FontWeightValue(new FontWeightComponent(first, FontWeight.Bold)));
+      font.Dispose();
       return values;
     }
 
@@ -207,9 +208,8 @@ internal partial class FontProperty : CssPropertyBase
               stringList[stringList.Count - 1] = string.Concat(stringList[stringList.Count - 1], LanvoDex.Actions.PdfNamedAction.b("⌂", 14), current.GetText());
           }
         }
-        // Trailing commas with nothing after them still leave at least one name, so this throws
-        // only if no name was gathered.
-        if (stringList.Count == 0)
+        // A trailing comma leaves the flag set, so it is rejected like a leading one.
+        if (flag)
           throw new CssSyntaxException(this.token);
         list.Add((IComponent) new FontFamilyNameList(this.token, new StringValueList((IList<string>) stringList)));
         return list;
