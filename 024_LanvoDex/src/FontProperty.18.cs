@@ -80,6 +80,7 @@ internal partial class FontProperty : CssPropertyBase
                 opherands.Add(new FontWeightDeclaration(new FontWeightValue(firstToken, FontWeight.Bold)));
             }
 
+            font.Dispose();
             return opherands;
         }
         else
@@ -243,7 +244,7 @@ internal partial class FontProperty : CssPropertyBase
                 _lastFonts[_lastFonts.Count - 1] += (" " + token.wrq());
             }
 
-            if (_lastFonts.Count == 0)
+            if (hasCommaBeenAdded)
             {
                 throw new CssParseException(_owner);
             }
