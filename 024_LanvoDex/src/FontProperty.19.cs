@@ -86,6 +86,7 @@ internal partial class FontProperty : ShorthandPropertyBase {
                 FontWeight.Bold)));
         }
 
+        font.Dispose();
         return declarations;
     }
 
@@ -198,7 +199,7 @@ internal partial class FontProperty : ShorthandPropertyBase {
                 }
             }
 
-            if (familyNames.Count == 0) {
+            if (expectName) {
                 throw new CssParseException(propertyToken);
             }
 
