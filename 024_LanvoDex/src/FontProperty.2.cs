@@ -108,7 +108,7 @@ partial class FontProperty
                 }
             }
 
-            if (names.Count == 0)
+            if (first)
                 throw new CssParseException(token);
 
             declarations.Add(new FontFamilyDeclaration(token, new FontFamilyNames(names)));
