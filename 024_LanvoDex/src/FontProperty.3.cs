@@ -67,6 +67,7 @@ internal partial class FontProperty : CssMultiPartProperty
         if ((systemFont.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold)
             terms.Add(new FontWeightDeclaration(new FontWeightValue(systemFontToken, FontWeight.Bold)));
 
+        systemFont.Dispose();
         return terms;
     }
 
