@@ -70,6 +70,7 @@ internal partial class FontProperty : ListParserBase
         {
             declarations.Add(new spr5687(new spr2200(first, LanvoDex.General.Paper.Css.Model.FontWeight.Bold)));
         }
+        font.Dispose();
         return declarations;
     }
 
@@ -201,7 +202,7 @@ internal partial class FontProperty : ListParserBase
                     }
                 }
             }
-            if (names.Count == 0)
+            if (expectName)
             {
                 throw new ParseErrorException(this.term);
             }
