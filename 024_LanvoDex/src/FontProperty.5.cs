@@ -63,6 +63,7 @@ internal partial class FontProperty : CssListPropertyBase
         {
             declarations.Add(new FontWeightDeclaration(new FontWeightValue(term, FontWeight.Bold)));
         }
+        font.Dispose();
         return declarations;
     }
 
@@ -181,7 +182,7 @@ internal partial class FontProperty : CssListPropertyBase
                     names[names.Count - 1] = names[names.Count - 1] + " " + term.yqg();
                 }
             }
-            if (names.Count == 0)
+            if (expectName)
             {
                 throw new CssParseException(usl);
             }
