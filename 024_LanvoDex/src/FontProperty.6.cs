@@ -58,6 +58,7 @@ internal partial class FontProperty : CssPropertyParser
 			{
 				declarations.Add(new FontWeightDeclaration(new FontWeightValue(firstTerm, FontWeight.Bold)));
 			}
+			font.Dispose();
 			return declarations;
 		}
 		foreach (CssProperty item in new FontShorthandParser(GetPropertyTerm(), terms).ParseShorthand())
@@ -180,7 +181,7 @@ internal partial class FontProperty : CssPropertyParser
 						}
 					}
 				}
-				if (names.Count == 0)
+				if (flag)
 				{
 					throw new ParseException2(Property);
 				}
