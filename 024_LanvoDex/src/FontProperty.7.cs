@@ -70,6 +70,7 @@ internal partial class FontProperty : CssShorthandBase
 		{
 			A_1.Add(new FontWeightProperty(new FontWeightValue(a, LanvoDex.General.Paper.Css.Model.FontWeight.Bold)));
 		}
+		c.Dispose();
 		return A_1;
 	}
 
@@ -206,7 +207,7 @@ internal partial class FontProperty : CssShorthandBase
 				}
 			}
 
-			if (l.Count == 0)
+			if (m)
 			{
 				throw new CssParseException(utf);
 			}
