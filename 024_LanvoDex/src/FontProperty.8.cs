@@ -55,6 +55,7 @@ internal partial class FontProperty : ShorthandProperty
             {
                 parts.Add(new FontWeightProperty(new FontWeightValue(additionalValue, FontWeight.Bold)));
             }
+            font.Dispose();
             return parts;
         }
         foreach (AnimationStyleItem item in new FontShorthandParser(itt(), terms).CollectParts())
@@ -174,7 +175,7 @@ internal partial class FontProperty : ShorthandProperty
                         names[names.Count - 1] = string.Concat(names[names.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 18), term.xuh());
                     }
                 }
-                if (names.Count == 0)
+                if (expectName)
                 {
                     throw new CssParseException(txp);
                 }
