@@ -93,6 +93,7 @@ internal partial class FontProperty : CssShorthandProperty
                 declarations.Add(new FontWeightValue(new FontWeightTerm(firstToken, FontWeight.Bold)));
             }
 
+            font.Dispose();
             return declarations;
         } else {
             var enumerator = new FontParser(GetSourceToken(), tokens).BuildParts().GetEnumerator();
@@ -212,7 +213,7 @@ internal partial class FontProperty : CssShorthandProperty
                 }
             }
 
-            if (names.Count == 0) {
+            if (expectName) {
                 throw new CssParseException(sourceToken);
             }
 
