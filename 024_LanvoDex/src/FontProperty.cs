@@ -54,6 +54,7 @@ internal partial class FontProperty : AnimationParserBase {
                 declarations.Add(new FontWeightComponent(new WeightValue(first, FontWeight.Bold)));
             }
 
+            font.Dispose();
             return declarations;
         }
 
@@ -144,7 +145,7 @@ internal partial class FontProperty : AnimationParserBase {
                     }
                 }
 
-                if (names.Count == 0) {
+                if (expectName) {
                     throw new CssParseException(token);
                 }
 
