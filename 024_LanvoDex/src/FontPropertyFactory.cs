@@ -81,6 +81,7 @@ internal partial class FontPropertyFactory : PropertyListBuilder
             result.Add(new FontWeightProperty(new FontWeightValue(firstValue, FontWeight.Bold)));
         }
 
+        font.Dispose();
         return result;
     }
 
@@ -200,7 +201,7 @@ internal partial class FontPropertyFactory : PropertyListBuilder
                 }
             }
 
-            if (familyNames.Count == 0)
+            if (expectName)
             {
                 throw new ParseException(this.inputValue);
             }
