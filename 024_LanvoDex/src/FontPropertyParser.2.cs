@@ -69,6 +69,7 @@ internal class FontPropertyParser : ShorthandProperty
                 result.Add(new FontWeightProperty(new FontWeightSpecifier(first, FontWeight.Bold)));
             }
 
+            font.Dispose();
             return result;
         }
 
@@ -212,7 +213,7 @@ internal class FontPropertyParser : ShorthandProperty
                 }
             }
 
-            if (names.Count == 0)
+            if (hadComma)
             {
                 throw new CssSyntaxException(component);
             }
