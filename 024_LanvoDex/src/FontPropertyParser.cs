@@ -65,6 +65,7 @@ internal partial class FontPropertyParser : RuleBlock
         {
             values.Add(new FontWeightProperty(new FontWeightValue(firstTerm, FontWeight.Bold)));
         }
+        font.Dispose();
         return values;
     }
 
@@ -189,7 +190,7 @@ internal partial class FontPropertyParser : RuleBlock
                 }
                 _list[_list.Count - 1] = string.Concat(_list[_list.Count - 1], " ", term.GetText());
             }
-            if (_list.Count == 0)
+            if (_appendSpace)
             {
                 throw new ParseException2(source);
             }
