@@ -67,6 +67,7 @@ internal class FontShorthand : ListPropertyBase
                 style.Add(new FontWeightProperty(new FontWeightValue(first, FontWeight.Bold)));
             }
 
+            font.Dispose();
             return style;
         }
 
@@ -216,7 +217,7 @@ internal class FontShorthand : ListPropertyBase
                 strings[strings.Count - 1] += " " + item.GetValue();
             }
 
-            if (strings.Count == 0)
+            if (expectName)
             {
                 throw new CssParseException(source);
             }
