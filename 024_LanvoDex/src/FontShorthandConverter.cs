@@ -76,6 +76,7 @@ internal partial class FontShorthandConverter : FontPropertyBase
         {
             result.Add(new FontWeightValue(new BoldWeightValue(fontToken, FontWeight.Bold)));
         }
+        font.Dispose();
         return result;
     }
 
@@ -196,7 +197,7 @@ internal partial class FontShorthandConverter : FontPropertyBase
                         , v.wjf());
                 }
             }
-            if (clauses.Count == 0)
+            if (comma)
             {
                 throw new CssParseException(firstValue);
             }
