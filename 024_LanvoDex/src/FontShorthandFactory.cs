@@ -65,6 +65,7 @@ internal partial class FontShorthandFactory : PropertyBuilderBase
         {
             items.Add(new FontWeightValue(new WeightKeywordTerm(term, LanvoDex.General.Paper.Css.Model.FontWeight.Bold)));
         }
+        font.Dispose();
         return items;
     }
 
@@ -181,7 +182,7 @@ internal partial class FontShorthandFactory : PropertyBuilderBase
                     list2[list2.Count - 1] = list2[list2.Count - 1] + "" + current2.wht();
                 }
             }
-            if (list2.Count == 0)
+            if (flag)
             {
                 throw new CssParseException(sourceValue);
             }
