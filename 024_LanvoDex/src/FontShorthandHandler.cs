@@ -108,7 +108,7 @@ internal partial class FontShorthandHandler : CssListProperty
 						}
 					}
 				}
-				if (list.Count == 0)
+				if (flag)
 				{
 					throw new CssParseException(syy);
 				}
@@ -260,6 +260,7 @@ internal partial class FontShorthandHandler : CssListProperty
 		{
 			values.Add(new FontWeightValue(new WeightTerm(firstToken, FontWeight.Bold)));
 		}
+		font.Dispose();
 		return values;
 	}
 
