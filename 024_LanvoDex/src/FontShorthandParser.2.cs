@@ -46,6 +46,7 @@ internal partial class FontShorthandParser : ShorthandParserBase {
             if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold) {
                 items.Add(new FontWeightProperty(new FontWeightValue(first, FontWeight.Bold)));
             }
+            font.Dispose();
             return items;
         }
         foreach (Declaration item in new FontItemReader(GetPropertyToken(), values).BuildFontItems()) {
@@ -148,7 +149,7 @@ internal partial class FontShorthandParser : ShorthandParserBase {
                     names[names.Count - 1] = string.Concat(names[names.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 13), value.GetText());
                 }
             }
-            if (names.Count == 0) {
+            if (expectName) {
                 throw new CssParseException(Source);
             }
             items.Add(new FontFamilyProperty(Source, new FamilyNameList(names)));
