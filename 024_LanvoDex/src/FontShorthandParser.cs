@@ -65,6 +65,7 @@ internal partial class FontShorthandParser : ShorthandPropertyBase
         if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold)
             declarations.Add(new FontWeightValue(new FontWeightSpec(first, FontWeight.Bold)));
 
+        font.Dispose();
         return declarations;
     }
 
@@ -196,7 +197,7 @@ internal partial class FontShorthandParser : ShorthandPropertyBase
                 }
             }
 
-            if (families.Count == 0)
+            if (expectName)
                 throw new CssParseException(source);
 
             declarations.Add(new FontFamilyProperty(source, new CssStringList(families)));
