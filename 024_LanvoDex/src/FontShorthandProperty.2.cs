@@ -61,6 +61,7 @@ internal partial class FontShorthandProperty : CssShorthandProperty
 			{
 				components.Add(new FontWeightDeclaration(new FontWeightValue(token, FontWeight.Bold)));
 			}
+			font.Dispose();
 			return components;
 		}
 		foreach (ComponentBase component in new FontParser(GetNameToken(), tokens).Parse())
@@ -188,7 +189,7 @@ internal partial class FontShorthandProperty : CssShorthandProperty
 					names[names.Count - 1] = string.Concat(names[names.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 10), token.GetText());
 				}
 			}
-			if (names.Count == 0)
+			if (expectName)
 			{
 				throw new CssParseException(propertyToken);
 			}
