@@ -83,7 +83,7 @@ internal partial class FontShorthandProperty:ShorthandProperty {
 					familyNames[familyNames.Count - 1] = familyNames[familyNames.Count - 1] + spr111.uv() + familyToken.yjn();
 				}
 			}
-			if (familyNames.Count == 0) {
+			if (expectName) {
 				throw new CssParseException(unq);
 			}
 			values.Add(new FontFamilyValue(unq, new FontFamilyNames(familyNames)));
@@ -182,6 +182,7 @@ internal partial class FontShorthandProperty:ShorthandProperty {
 		if ((systemFont.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold) {
 			values.Add(new FontWeightValue(new FontWeightKeyword(firstToken, LanvoDex.General.Paper.Css.Model.FontWeight.Bold)));
 		}
+		systemFont.Dispose();
 		return values;
 	}
 	protected sealed override ValueList CreateDefaultValues() {
