@@ -68,6 +68,7 @@ internal partial class FontValueBuilder : ListPropertyHandler
             result.Add(new FontWeightValue(new FontWeightSetting(firstValue, FontWeight.Bold)));
         }
 
+        font.Dispose();
         return result;
     }
 
@@ -206,7 +207,7 @@ internal partial class FontValueBuilder : ListPropertyHandler
                 }
             }
 
-            if (names.Count == 0)
+            if (expectName)
             {
                 throw new CssParseException(sourceValue);
             }
