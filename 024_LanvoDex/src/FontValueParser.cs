@@ -86,6 +86,7 @@ internal partial class FontValueParser : AnimationPropertyBase
             p.Add(new FontWeightProperty(new FontWeightValue(value, FontWeight.Bold)));
         }
 
+        sysFont.Dispose();
         return p;
     }
 
@@ -222,7 +223,7 @@ internal partial class FontValueParser : AnimationPropertyBase
                     }
                 }
 
-                if (familyNames.Count == 0)
+                if (expectName)
                 {
                     throw new UrlParseException(this.parentvalue);
                 }
