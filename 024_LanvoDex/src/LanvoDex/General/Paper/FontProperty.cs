@@ -52,6 +52,7 @@ namespace LanvoDex.General.Paper {
             if ((font.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold) {
                 components.Add(new FontWeightValue(new FontWeightKeyword(first, FontWeight.Bold)));
             }
+            font.Dispose();
             return components;
         }
         protected override ValueList DefaultValues() {
@@ -138,7 +139,7 @@ namespace LanvoDex.General.Paper {
                         names[names.Count - 1] = string.Concat(names[names.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 7), token.wgj());
                     }
                 }
-                if (names.Count == 0) {
+                if (expectName) {
                     throw new RuleException(stw);
                 }
                 components.Add(new FontFamilyValue(stw, new FontFamilyNames(names)));
