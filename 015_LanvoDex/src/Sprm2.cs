@@ -154,7 +154,10 @@ internal class Sprm2 : SerializableBase
 				case SprmEnum.sprmPTIstdInfo:
 					break;
 				default:
-					BinaryHelper.WriteInt16FromInt(writer, GetSize() - 2);
+					if (GetOpcode() == 0)
+					{
+						BinaryHelper.WriteInt16FromInt(writer, GetSize() - 2);
+					}
 					break;
 			}
 		}
