@@ -165,7 +165,10 @@ internal class SprmEntry : RecordBase
 				case SprmEnum.sprmPTIstdInfo:
 					break;
 				default:
-					BinaryHelper.WriteValue(writer, this.TotalSize() - 2);
+					if (this.Code() == 0)
+					{
+						BinaryHelper.WriteValue(writer, this.TotalSize() - 2);
+					}
 					break;
 			}
 		}
