@@ -132,7 +132,10 @@ internal partial class SprmRecord : RecordBase2
 			case SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				ByteUtils.WriteUInt16(writer, Size - 2);
+				if (Opcode == 0)
+				{
+					ByteUtils.WriteUInt16(writer, Size - 2);
+				}
 				break;
 			}
 		}
