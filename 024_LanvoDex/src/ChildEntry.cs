@@ -168,7 +168,8 @@ internal class ChildEntry : EntryBase
           break;
         default:
           // This length equals the operand's byte count, because GetOperandSize adds 2.
-          BinaryFieldIO.hqa(writer, this.GetOperandSize() - 2);
+          if (this.GetOpcode() == 0)
+            BinaryFieldIO.hqa(writer, this.GetOperandSize() - 2);
           break;
       }
     }
