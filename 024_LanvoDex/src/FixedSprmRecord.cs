@@ -134,7 +134,9 @@ internal partial class FixedSprmRecord : RecordBase {
                     break;
 
                 default:
-                    BinaryHelper.WriteValue(writer, this.ComputeSize() - 2);
+                    if (this.Operand == 0) {
+                        BinaryHelper.WriteValue(writer, this.ComputeSize() - 2);
+                    }
                     break;
             }
         }
