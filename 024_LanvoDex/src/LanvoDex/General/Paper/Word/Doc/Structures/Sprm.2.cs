@@ -152,7 +152,9 @@ namespace LanvoDex.General.Paper.Word.Doc.Structures {
 				case SprmEnum.sprmPTIstdInfo:
 					break;
 				default:
-					BinaryHelpers.hnt(A_0, TotalSize - 2);
+					if (SizeCode == 0) {
+						BinaryHelpers.hnt(A_0, TotalSize - 2);
+					}
 					break;
 				}
 			}
