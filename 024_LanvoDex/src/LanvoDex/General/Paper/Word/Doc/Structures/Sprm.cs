@@ -163,7 +163,7 @@ namespace LanvoDex.General.Paper.Word.Doc.Structures
 
             SprmDescriptor.SpraType operandType = this.Descriptor.ztx();
 
-            if (operandType == SprmDescriptor.SpraType.Variable
+            if (operandType == SprmDescriptor.SpraType.Variable && this.Opcode == 0
                 && !(sprm == SprmEnum.sprmTDefTable || sprm == SprmEnum.sprmPChgTabs
                     || sprm == SprmEnum.sprmTTableBorders80 || sprm == SprmEnum.sprmTTableBorders
                     || sprm == SprmEnum.sprmTBrcLeftCv || sprm == SprmEnum.sprmTBrcTopCv
