@@ -186,7 +186,7 @@ namespace LanvoDex.General.Paper.Word.Doc.Structures
                     break;
                 case SprmDescriptor.SpraType.Variable:
 
-                    if (sprm != SprmEnum.sprmTDefTable &&
+                    if (Code == 0 && sprm != SprmEnum.sprmTDefTable &&
                         sprm != SprmEnum.sprmPChgTabs &&
                         sprm != SprmEnum.sprmTTableBorders80 &&
                         sprm != SprmEnum.sprmTTableBorders &&
