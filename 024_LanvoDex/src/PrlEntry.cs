@@ -119,7 +119,9 @@ internal class PrlEntry : RecordBase {
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.Write(writer, Size - 2);
+                    if (Operand == 0) {
+                        BinaryHelper.Write(writer, Size - 2);
+                    }
                     break;
             }
         }
