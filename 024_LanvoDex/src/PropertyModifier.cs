@@ -194,7 +194,10 @@ internal class PropertyModifier : RecordBase
 
                 default:
                 {
-                    BinaryIo.ibu(writer, (ComputeSize - 2));
+                    if ((Prefix == 0))
+                    {
+                        BinaryIo.ibu(writer, (ComputeSize - 2));
+                    }
                     break;
                 }
             }
