@@ -167,7 +167,10 @@ internal class PropertyReader : RecordBase
 
                 default:
                     // TotalSize minus 2 equals OperandData.Length.
-                    BinaryHelper.hym(A_0, this.TotalSize - 2);
+                    if (this.PrefixLength == 0)
+                    {
+                        BinaryHelper.hym(A_0, this.TotalSize - 2);
+                    }
                     break;
             }
         }
