@@ -162,7 +162,10 @@ internal class Sprm : RecordBase
 			case SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				BinaryHelper.Write(A_0, this.Size - 2);
+				if (this.Opcode == 0)
+				{
+					BinaryHelper.Write(A_0, this.Size - 2);
+				}
 				break;
 			}
 		}
