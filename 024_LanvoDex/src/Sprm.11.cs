@@ -133,8 +133,9 @@ internal partial class Sprm : RecordBase2
         BinaryHelper.hnc(writer, (int)sprm);
         SprmDescriptor.SpraType type = Descriptor.xbx();
         // Codes listed here keep their length prefix inside Operand, so only other variable codes
-        // get a length byte written here.
+        // whose Operand holds no prefix (Opcode is 0) get a length byte written here.
         if (type == SprmDescriptor.SpraType.Variable
+            && Opcode == 0
             && sprm != SprmEnum.sprmTDefTable
             && sprm != SprmEnum.sprmPChgTabs
             && sprm != SprmEnum.sprmTTableBorders80
@@ -147,8 +148,7 @@ internal partial class Sprm : RecordBase2
             && sprm != SprmEnum.sprmTDefTableShdRaw
             && sprm != SprmEnum.sprmPTIstdInfo)
         {
-            // ByteSize - 2 is the operand length; a default variable code read from the file also
-            // has its length byte in Operand, so it is written twice.
+            // ByteSize - 2 is the operand length.
             BinaryHelper.hnc(writer, ByteSize - 2);
         }
         if (Operand != null)
