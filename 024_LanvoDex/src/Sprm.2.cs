@@ -171,7 +171,10 @@ internal class Sprm : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.isc(writer, TotalSize - 2);
+                    if (Opcode == 0)
+                    {
+                        BinaryHelper.isc(writer, TotalSize - 2);
+                    }
                     break;
             }
         }
