@@ -152,7 +152,10 @@ internal class Sprm : RecordBase2
         case SprmEnum.sprmPTIstdInfo:
           break;
         default:
-          BinaryHelper.Write(writer, this.ComputeSize() - 2);
+          if (this.GetParamSize() == 0)
+          {
+            BinaryHelper.Write(writer, this.ComputeSize() - 2);
+          }
           break;
       }
     }
