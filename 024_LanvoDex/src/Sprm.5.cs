@@ -175,7 +175,10 @@ internal class Sprm : RecordBase
                 case WordStructures.SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryIO.WriteInt16(writer, Size - 2);
+                    if (Operand == 0)
+                    {
+                        BinaryIO.WriteInt16(writer, Size - 2);
+                    }
                     break;
             }
         }
