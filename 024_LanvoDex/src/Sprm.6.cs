@@ -185,7 +185,10 @@ internal class Sprm : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    StreamHelper.hxy(A_0, SerializedSize() - 2);
+                    if (OperandLength() == 0)
+                    {
+                        StreamHelper.hxy(A_0, SerializedSize() - 2);
+                    }
                     break;
             }
         }
