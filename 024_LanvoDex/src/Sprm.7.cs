@@ -178,7 +178,10 @@ internal class Sprm : SerializableBase
 			case SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				PrimitiveIO.Write(stream, Size - 2);
+				if (Operand == 0)
+				{
+					PrimitiveIO.Write(stream, Size - 2);
+				}
 				break;
 			}
 		}
