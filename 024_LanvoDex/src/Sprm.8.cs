@@ -153,7 +153,10 @@ internal partial class Sprm : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.hvy(writer, Size - 2);
+                    if (Opcode == 0)
+                    {
+                        BinaryHelper.hvy(writer, Size - 2);
+                    }
                     break;
             }
         }
