@@ -159,7 +159,10 @@ internal class Sprm : RecordBase
                 case SprmEnum.sprmPChgTabs:
                     break;
                 default:
-                    BinaryHelper.Write(bw, ComputeSize() - 2);
+                    if (this.Opcode == 0)
+                    {
+                        BinaryHelper.Write(bw, ComputeSize() - 2);
+                    }
                     break;
             }
         }
