@@ -166,7 +166,10 @@ internal class Sprm : RecordBase
 			case SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				BinaryHelper.hxo(writer, Size - 2);
+				if (Opcode == 0)
+				{
+					BinaryHelper.hxo(writer, Size - 2);
+				}
 				break;
 			}
 		}
