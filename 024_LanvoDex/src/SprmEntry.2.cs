@@ -137,7 +137,10 @@ internal class SprmEntry : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.icx(writer, Size - 2);
+                    if (Opcode == 0)
+                    {
+                        BinaryHelper.icx(writer, Size - 2);
+                    }
                     break;
             }
         }
