@@ -205,8 +205,11 @@ internal class SprmEntry : RecordBase
 			default:
 			{
 				// TotalSize minus 2 is the operand length, written as a length prefix for other
-				// variable codes.
-				BinaryHelper.hnh(writer, this.TotalSize() - 2);
+				// variable codes whose operand holds none.
+				if (this.ExtraLength() == 0)
+				{
+					BinaryHelper.hnh(writer, this.TotalSize() - 2);
+				}
 				break;
 			}
 			}
