@@ -122,7 +122,10 @@ internal class SprmEntry : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    FieldCodec.fbp(writer, GetSize() - 2);
+                    if (GetOpcode() == 0)
+                    {
+                        FieldCodec.fbp(writer, GetSize() - 2);
+                    }
                     break;
             }
         }
