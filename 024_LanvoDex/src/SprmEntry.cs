@@ -146,7 +146,10 @@ internal class SprmEntry : RecordBase
 					break;
 
 				default:
-					BinaryHelper.WriteValue(writer, Size - 2);
+					if (OperandLength == 0)
+					{
+						BinaryHelper.WriteValue(writer, Size - 2);
+					}
 					break;
 			}
 		}
