@@ -212,8 +212,9 @@ internal class SprmInstruction : RecordBase
 					default:
 					{
 						// Other variable opcodes get an explicit two-byte length before the data,
-						// equal to the data length.
-						BinaryHelper.WriteUInt16(writer, GetSprmSize() - 2);
+						// equal to the data length, unless the data already holds its length byte.
+						if (GetArgument() == 0)
+							BinaryHelper.WriteUInt16(writer, GetSprmSize() - 2);
 						break;
 					}
 				}
