@@ -195,8 +195,10 @@ internal class SprmInstruction : RecordBase
                     case SprmEnum.sprmPTIstdInfo:
                         break;
                     default:
-                        // Writes a length equal to the Payload byte count ahead of the payload.
-                        BinaryHelper.pvf(writer, GetSize() - 2);
+                        // Writes a length equal to the Payload byte count ahead of the payload,
+                        // unless Payload already holds its length byte.
+                        if (PrefixLength == 0)
+                            BinaryHelper.pvf(writer, GetSize() - 2);
                         break;
                 }
                 break;
