@@ -179,6 +179,7 @@ internal partial class SprmOperation : RecordBase2
         // Variable sprms that already carry their own prefix inside the operand bytes get no extra
         // length byte; this list has to match the prefixed cases used when reading.
         if (GetDescriptor().Kind == SprmRecord.SpraType.Variable
+            && GetOperandType() == 0
             && sprm != LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDefTable
             && sprm != LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmPChgTabs
             && sprm != LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTTableBorders80
