@@ -162,7 +162,10 @@ internal partial class SprmOperation : RecordBase
 			case SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				BinaryHelper.huh(writer, this.Size - 2);
+				if (this.SprmCode == 0)
+				{
+					BinaryHelper.huh(writer, this.Size - 2);
+				}
 				break;
 			}
 		}
