@@ -131,7 +131,10 @@ case SprmEnum.sprmTDefTable:
 case SprmEnum.sprmTBrcTopCv:
 break;
 default:
+if (this.OperandOffset() == 0)
+{
 BinaryHelper.hto(A_0, this.Size() - 2);
+}
 break;
 }
 break;
