@@ -185,7 +185,10 @@ internal class SprmOperation : RecordBase
 				break;
 			default:
 				// GetSize - 2 equals Operand.Length.
-				BinaryHelper.imm(writer, this.GetSize - 2);
+				if (this.Opcode == 0)
+				{
+					BinaryHelper.imm(writer, this.GetSize - 2);
+				}
 				break;
 			}
 		}
