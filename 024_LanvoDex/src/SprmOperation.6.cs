@@ -148,7 +148,10 @@ internal class SprmOperation : RecordBase
                 case SprmEnum.sprmTCellPaddingDefault:
                     break;
                 default:
-                    BinaryHelper.hnn(writer, ComputeSize - 2);
+                    if (Opcode == 0)
+                    {
+                        BinaryHelper.hnn(writer, ComputeSize - 2);
+                    }
                     break;
             }
         }
