@@ -121,7 +121,10 @@ internal partial class SprmOperation : OperationBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.hlw(writer, GetSize() - 2);
+                    if (GetPrefixLength() == 0)
+                    {
+                        BinaryHelper.hlw(writer, GetSize() - 2);
+                    }
                     break;
             }
         }
