@@ -162,7 +162,10 @@ internal class SprmOperation : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.fik(writer, GetTotalSize() - 2);
+                    if (GetOperandSize() == 0)
+                    {
+                        BinaryHelper.fik(writer, GetTotalSize() - 2);
+                    }
                     break;
             }
         }
