@@ -192,9 +192,10 @@ internal partial class SprmRecord : RecordBase
 					break;
 
 				default:
-					// Writes payload length as the prefix, but Payload already holds the prefix
-					// read by ReadFrom in the default case.
-					BinaryHelper.hoy(A_0, this.ComputeSize() - 2);
+					// Writes payload length as the prefix, only when Payload does not already hold
+					// one (as ReadFrom leaves it in the default case).
+					if (this.Operand() == 0)
+						BinaryHelper.hoy(A_0, this.ComputeSize() - 2);
 					break;
 			}
 		}
