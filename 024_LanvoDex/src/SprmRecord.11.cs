@@ -156,7 +156,7 @@ internal class SprmRecord : RecordBase
         SprmOperand.SpraType type = Operand.xck();
         if (type == SprmOperand.SpraType.Variable)
         {
-            if (!(SprmEnum.sprmTDefTable == sprm || SprmEnum.sprmPChgTabs == sprm || SprmEnum.sprmTTableBorders80 == sprm || SprmEnum.sprmTTableBorders == sprm || SprmEnum.sprmTBrcLeftCv == sprm || SprmEnum.sprmTBrcTopCv == sprm || SprmEnum.sprmTBrcRightCv == sprm || SprmEnum.sprmTBrcBottomCv == sprm || SprmEnum.sprmTCellPaddingDefault == sprm || SprmEnum.sprmTDefTableShdRaw == sprm || SprmEnum.sprmPTIstdInfo == sprm))
+            if (PrefixLength == 0 && !(SprmEnum.sprmTDefTable == sprm || SprmEnum.sprmPChgTabs == sprm || SprmEnum.sprmTTableBorders80 == sprm || SprmEnum.sprmTTableBorders == sprm || SprmEnum.sprmTBrcLeftCv == sprm || SprmEnum.sprmTBrcTopCv == sprm || SprmEnum.sprmTBrcRightCv == sprm || SprmEnum.sprmTBrcBottomCv == sprm || SprmEnum.sprmTCellPaddingDefault == sprm || SprmEnum.sprmTDefTableShdRaw == sprm || SprmEnum.sprmPTIstdInfo == sprm))
             {
                 BinaryHelper.hoc(writer, ByteLength - 2);
             }
