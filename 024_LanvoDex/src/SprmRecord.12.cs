@@ -137,7 +137,10 @@ partial class SprmRecord : RecordBase
             case SprmEnum.sprmPTIstdInfo:
                 break;
             default:
-                PrimitiveIO.fky(writer, GetTotalSize() - 2);
+                if (this.GetOperandSize() == 0)
+                {
+                    PrimitiveIO.fky(writer, GetTotalSize() - 2);
+                }
                 break;
             }
         }
