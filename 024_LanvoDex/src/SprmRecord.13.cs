@@ -152,7 +152,10 @@ internal partial class SprmRecord : RecordBase
 			case SprmEnum.sprmTDefTableShdRaw:
 				break;
 			default:
-				BinaryHelper.Write(A_0, GetSize() - 2);
+				if (GetOpcode() == 0)
+				{
+					BinaryHelper.Write(A_0, GetSize() - 2);
+				}
 				break;
 			}
 		}
