@@ -219,7 +219,10 @@ internal partial class SprmRecord : RecordBase
                     case Structures.SprmEnum.sprmTCellPaddingDefault:
                         break;
                     default:
-                        StreamIO.fiq(writer, ComputeSize() - 2);
+                        if (PrefixSize() == 0)
+                        {
+                            StreamIO.fiq(writer, ComputeSize() - 2);
+                        }
                         break;
                 }
                 break;
