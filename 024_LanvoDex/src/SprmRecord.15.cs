@@ -131,7 +131,8 @@ internal class SprmRecord : PropertyBase {
      break;
 
     default:
-     BinaryFieldIO.fcc(b, Size - 2);
+     if (Opcode == 0)
+      BinaryFieldIO.fcc(b, Size - 2);
      break;
    }
   }
