@@ -159,7 +159,10 @@ internal partial class SprmRecord : Node
 			case SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				BinaryHelper.hxg(A_0, this.ComputeSize() - 2);
+				if (this.GetExtraLength() == 0)
+				{
+					BinaryHelper.hxg(A_0, this.ComputeSize() - 2);
+				}
 				break;
 			}
 		}
