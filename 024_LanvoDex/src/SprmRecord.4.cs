@@ -155,7 +155,10 @@ internal class SprmRecord : RecordBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryHelper.htf(writer, GetSize() - 2);
+                    if (GetOpcode() == 0)
+                    {
+                        BinaryHelper.htf(writer, GetSize() - 2);
+                    }
                     break;
             }
         }
