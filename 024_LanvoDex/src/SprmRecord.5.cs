@@ -154,7 +154,10 @@ internal class SprmRecord : RecordBase
 				case SprmEnum.sprmPTIstdInfo:
 					break;
 				default:
-					BinaryHelper.hnu(writer, GetSize() - 2);
+					if (Opcode == 0)
+					{
+						BinaryHelper.hnu(writer, GetSize() - 2);
+					}
 					break;
 			}
 		}
