@@ -164,7 +164,10 @@ internal class SprmRecord : RecordBase2
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    BinaryCodec.hmw(A_0, this.TotalSize - 2);
+                    if (this.OperandSize == 0)
+                    {
+                        BinaryCodec.hmw(A_0, this.TotalSize - 2);
+                    }
                     break;
             }
         }
