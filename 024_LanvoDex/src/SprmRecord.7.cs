@@ -151,9 +151,12 @@ internal class SprmRecord : EntryListBase
                 case SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    // Only this group writes a separate length byte, so its OperandBytes must not
-                    // already hold one; the listed codes carry their prefix inside OperandBytes.
-                    SprmIO.hns(writer, Size - 2);
+                    // A separate length byte is written only when OperandBytes does not already
+                    // hold one; the listed codes carry their prefix inside OperandBytes.
+                    if (OperandWord == 0)
+                    {
+                        SprmIO.hns(writer, Size - 2);
+                    }
                     break;
             }
         }
