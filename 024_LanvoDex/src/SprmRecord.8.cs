@@ -162,7 +162,10 @@ internal class SprmRecord : RecordBase {
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    SprmIo.Write(A_0, Size() - 2);
+                    if (Opcode() == 0)
+                    {
+                        SprmIo.Write(A_0, Size() - 2);
+                    }
                     break;
             }
         }
