@@ -185,9 +185,12 @@ internal class SprmRecord : SerializableBase
                 case Structures.SprmEnum.sprmPTIstdInfo:
                     break;
                 default:
-                    // Writes a length byte computed as Payload.Length. Here Payload is expected to
-                    // hold only the value bytes.
-                    BinaryHelper.eso(writer, Size - 2);
+                    // Writes a length byte computed as Payload.Length, only when Payload holds
+                    // only the value bytes (Operand is 0).
+                    if (Operand == 0)
+                    {
+                        BinaryHelper.eso(writer, Size - 2);
+                    }
                     break;
             }
         }
