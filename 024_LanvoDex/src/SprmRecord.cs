@@ -204,7 +204,8 @@ internal class SprmRecord : RecordBase
                     break;                                                      // Does not contain a size byte.
 
                 default:                                                        // Contains a size byte.
-                    BinaryHelper.Write(writer, Size - 2);
+                    if (PrefixLength == 0)
+                        BinaryHelper.Write(writer, Size - 2);
                     break;
             }
         }
