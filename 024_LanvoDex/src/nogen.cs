@@ -162,7 +162,10 @@ internal class SprmInstruction : RecordBase2
 			case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmPTIstdInfo:
 				break;
 			default:
-				BinaryHelpers.hvv(writer, ComputeSize() - 2);
+				if (Param == 0)
+				{
+					BinaryHelpers.hvv(writer, ComputeSize() - 2);
+				}
 				break;
 			}
 		}
