@@ -142,7 +142,10 @@ internal class SprmRecord : spr័
                 case SprmEnum.sprmTDefTableShdRaw:
                     break;
                 default:
-                    sprḔ.ᜀ(writer, Size - 2);
+                    if (PrefixSize == 0)
+                    {
+                        sprḔ.ᜀ(writer, Size - 2);
+                    }
                     break;
             }
         }
