@@ -90,7 +90,7 @@ internal class ContentFlow : SpanFlow
                                     continue;
                                 }
                                 string text = point.Text().Trim(' ');
-                                if (text.IndexOf(other.Text().Trim(' ')) != -1)
+                                if (other.Text().Trim(' ').Length > 0 && text.IndexOf(other.Text().Trim(' ')) != -1)
                                 {
                                     bool processed = other.Text().Length > 0 && points.IndexOf(other) < points.IndexOf(point);
                                     other.ClearText();
