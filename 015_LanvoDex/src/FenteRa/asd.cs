@@ -126,12 +126,11 @@ namespace FenteRa
                             // The other field is hidden only when the pair test passes and its
                             // trimmed text is contained in this field's trimmed text; this field
                             // is hidden when the reverse holds. Text repeated inside an
-                            // overlapping area therefore appears only once. An empty trimmed text
-                            // is contained in any string, so such a field is hidden too when the
-                            // pair test passes.
+                            // overlapping area therefore appears only once. A field whose trimmed
+                            // text is empty is never hidden here.
                             if (!ᜀ(w, anotherPageTemplate)) continue;
                             string curPageText = w.ᜌ().Trim(' ');
-                            if (curPageText.IndexOf(anotherPageTemplate.ᜌ().Trim(' ')) == -1)
+                            if (anotherPageTemplate.ᜌ().Trim(' ').Length == 0 || curPageText.IndexOf(anotherPageTemplate.ᜌ().Trim(' ')) == -1)
                             {
                                 if (anotherPageTemplate.ᜌ().Trim(' ').IndexOf(curPageText) != -1)
                                 {
