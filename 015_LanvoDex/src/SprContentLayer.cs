@@ -134,7 +134,7 @@ internal class SprContentLayer : SprLayoutBlock
 						// holds. With "abc" and "bc" in the same font overlapping, "bc" is emptied
 						// and "abc" is kept. A fragment already cleared still takes part, because
 						// its text was read before the loop.
-						if (text.IndexOf(other.GetText().Trim(new char[] { ' ' })) != -1)
+						if (other.GetText().Trim(new char[] { ' ' }).Length > 0 && text.IndexOf(other.GetText().Trim(new char[] { ' ' })) != -1)
 						{
 							bool processed = other.GetText().Length > 0 && fragments.IndexOf(other) < fragments.IndexOf(fragment);
 							other.ClearText();
