@@ -78,7 +78,7 @@ class TextFlowLayout : ContentNode2
                         // The other run is cleared when its trimmed text is part of this one's,
                         // e.g. "Total" inside "Total 12"; in the reverse case this run is
                         // cleared.
-                        if (trimmed.IndexOf(other.Label().Trim(new char[] { ' ' })) == -1)
+                        if (other.Label().Trim(new char[] { ' ' }).Length == 0 || trimmed.IndexOf(other.Label().Trim(new char[] { ' ' })) == -1)
                         {
                             if (other.Label().Trim(new char[] { ' ' }).IndexOf(trimmed) != -1)
                             {
