@@ -133,7 +133,7 @@ internal partial class TextLayout : ElementGroup
 							// kept only once. When instead this element's trimmed label occurs
 							// inside the neighbour's, this element is cleared and then removed
 							// below.
-							if (l_11.IndexOf(l_9.Label().Trim(' ')) != -1)
+							if (l_9.Label().Trim(' ').Length > 0 && l_11.IndexOf(l_9.Label().Trim(' ')) != -1)
 							{
 								bool l_12 = l_9.Label().Length > 0 && l_0.IndexOf(l_9) < l_0.IndexOf(l_8);
 								l_9.ClearText();
