@@ -126,7 +126,7 @@ internal class ContentBuilder : ElementContainer
                         if ((object)line != (object)other && this.IsSameLine(line, other))
                         {
                             string text = line.Content().Trim(new char[] { ' ' });
-                            if (text.IndexOf(other.Content().Trim(new char[] { ' ' })) != -1)
+                            if (other.Content().Trim(new char[] { ' ' }).Length > 0 && text.IndexOf(other.Content().Trim(new char[] { ' ' })) != -1)
                             {
                                 other.ClearLayout();
                             }
