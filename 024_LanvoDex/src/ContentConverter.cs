@@ -93,7 +93,7 @@ internal partial class ContentConverter : ElementGroup
                             string text = fragment.TextContent().Trim(new char[1] { ' ' });
                             // Containment is tested on trimmed text: "Total 12" blanks an
                             // overlapping " 12 " of the same style, but not the reverse.
-                            if (text.IndexOf(other.TextContent().Trim(new char[1] { ' ' })) != -1)
+                            if (other.TextContent().Trim(new char[1] { ' ' }).Length > 0 && text.IndexOf(other.TextContent().Trim(new char[1] { ' ' })) != -1)
                             {
                                 bool processed = other.TextContent().Length > 0 && fragments.IndexOf(other) < fragments.IndexOf(fragment);
                                 other.ClearText();
