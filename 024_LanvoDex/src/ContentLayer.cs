@@ -71,7 +71,7 @@ internal class ContentLayer : sprᬹ
 						// An overlapping, matching run whose trimmed text lies inside this one
 						// counts as a duplicate; when this run's trimmed text lies inside the
 						// other's, this run is the duplicate.
-						if (text.IndexOf(item2.ᜋ().Trim(' ')) != -1)
+						if (item2.ᜋ().Trim(' ').Length > 0 && text.IndexOf(item2.ᜋ().Trim(' ')) != -1)
 						{
 							bool processed = item2.ᜋ().Length > 0 && arrayList.IndexOf(item2) < arrayList.IndexOf(item);
 							item2.jiz();
