@@ -69,15 +69,14 @@ internal partial class GDIDrawCore : TriangleShapeCoreSupportCore
 						{
 							continue;
 						}
-						// A neighbour is blanked when its trimmed text occurs inside this item's
-						// trimmed text. A neighbour that is blank after trimming always matches,
-						// because IndexOf of an empty string returns 0. Otherwise this item is
-						// blanked when its trimmed text occurs inside the neighbour's.
+						// A neighbour is blanked when its trimmed text is not blank and occurs
+						// inside this item's trimmed text. Otherwise this item is blanked when its
+						// trimmed text occurs inside the neighbour's.
 						if (!IsNeighboursText(item2, item3))
 						{
 							continue;
 						}
-						if (item2.GetText().Trim(' ').IndexOf(item3.GetText().Trim(' ')) != -1)
+						if (item3.GetText().Trim(' ').Length > 0 && item2.GetText().Trim(' ').IndexOf(item3.GetText().Trim(' ')) != -1)
 						{
 							bool processed = item3.GetText().Length > 0 && arrayList.IndexOf(item3) < arrayList.IndexOf(item2);
 							item3.ClearText();
