@@ -75,7 +75,7 @@ internal partial class LayoutBlock : spr᭭
 						// A fragment whose trimmed text is contained in this one, lies on the same
 						// line and overlaps it is cleared. For example "Total 12" clears an
 						// overlapping "12" on that line, whichever of the two comes first.
-						if (!ReferenceEquals(item, other) && IsSameLine(item, other) && item.ᜋ().Trim(' ').IndexOf(other.ᜋ().Trim(' ')) != -1)
+						if (!ReferenceEquals(item, other) && IsSameLine(item, other) && other.ᜋ().Trim(' ').Length > 0 && item.ᜋ().Trim(' ').IndexOf(other.ᜋ().Trim(' ')) != -1)
 						{
 							other.nfz();
 						}
