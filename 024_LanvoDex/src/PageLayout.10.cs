@@ -90,7 +90,7 @@ internal partial class PageLayout : LayoutBase
                             if (this.ShouldMerge(element, other))
                             {
                                 string text = element.GetText().Trim(new char[] { ' ' });
-                                if (text.IndexOf(other.GetText().Trim(new char[] { ' ' })) == -1)
+                                if (other.GetText().Trim(new char[] { ' ' }).Length == 0 || text.IndexOf(other.GetText().Trim(new char[] { ' ' })) == -1)
                                 {
                                     if (other.GetText().Trim(new char[] { ' ' }).IndexOf(text) != -1)
                                     {
