@@ -132,6 +132,7 @@ internal partial class ParagraphLayout : ElementGroup
                         // text is contained in the neighbour's, this run is cleared instead.
                         if (l != model
                             && this.IsSameRun(l, model)
+                            && model.Content().Trim(new char[] { ' ' }).Length > 0
                             && l.Content().Trim(new char[] { ' ' }).IndexOf(model.Content().Trim(new char[] { ' ' })) != -1)
                         {
                             model.ClearBounds();
