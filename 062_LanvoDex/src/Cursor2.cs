@@ -93,7 +93,7 @@ internal partial class Cursor2 : ElementGroup2
 						// A neighbour is cleared when its trimmed text occurs inside this word's
 						// trimmed text, and this word is cleared when the reverse holds. For
 						// example, "ab" overlapping "abc" is cleared in either order.
-						if (a.IndexOf(word2.Text().Trim(new[] { ' ' })) == -1)
+						if (word2.Text().Trim(new[] { ' ' }).Length == 0 || a.IndexOf(word2.Text().Trim(new[] { ' ' })) == -1)
 						{
 							if (word2.Text().Trim(new[] { ' ' }).IndexOf(a) != -1)
 							{
