@@ -92,7 +92,7 @@ internal class PageLayout : ContentNode2
         // Whichever of two overlapping copies has its trimmed text inside the other's is hidden,
         // so the longer copy survives. For "Total 10" and "Total", "Total" is hidden in either
         // order.
-        if(text.IndexOf(item2.Text().Trim(' '))!=-1)
+        if(item2.Text().Trim(' ').Length>0 && text.IndexOf(item2.Text().Trim(' '))!=-1)
         {
          item2.Hide();
         }
