@@ -73,9 +73,9 @@ internal class ChartPath
         transform.ᜀ(elementBounds.X, elementBounds.Y);
         placed = transform.ᜀ(labelBounds);
         chartArea = new RectangleF(PointF.Empty, Context().ᜃ());
-        // Overhangs are measured once, before any shift. A label no larger than the chart area
-        // ends fully inside it. Example: chart width 300 and label right edge 320 gives a shift of
-        // -20.
+        // Overhangs are measured before any shift, and the left and top shifts carry over to the
+        // right and bottom overhangs. A label no larger than the chart area ends fully inside it.
+        // Example: chart width 300 and label right edge 320 gives a shift of -20.
         left = placed.Left - chartArea.Left;
         right = placed.Right - chartArea.Right;
         top = placed.Top - chartArea.Top;
@@ -83,6 +83,7 @@ internal class ChartPath
         if (left < 0f)
         {
             Translate(-left, 0f);
+            right -= left;
         }
         if (right > 0f)
         {
@@ -91,6 +92,7 @@ internal class ChartPath
         if (top < 0f)
         {
             Translate(0f, -top);
+            bottom -= top;
         }
         if (bottom > 0f)
         {
