@@ -75,11 +75,12 @@ internal partial class DataLabelLayout
 		float bottom = placed.Bottom - area.Bottom;
 		// The left check runs before the right one, and top before bottom. So when the label is
 		// larger than the area, the right and bottom corrections win. Example: area width 100,
-		// label width 120 at left -5. It first moves +5, then -15, which leaves its right edge at
+		// label width 120 at left -5. It first moves +5, then -20, which leaves its right edge at
 		// 100.
 		if (left < 0f)
 		{
 			MoveBy(0f - left, 0f);
+			right -= left;
 		}
 		if (right > 0f)
 		{
@@ -88,6 +89,7 @@ internal partial class DataLabelLayout
 		if (top < 0f)
 		{
 			MoveBy(0f, 0f - top);
+			bottom -= top;
 		}
 		if (bottom > 0f)
 		{
