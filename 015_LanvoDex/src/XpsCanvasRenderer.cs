@@ -423,11 +423,13 @@ internal class XpsCanvasRenderer : IDisposable
 
         if (graphicsPath.PathData.Points.LongLength <= 0L)
         {
+            graphicsPath.Dispose();
             return new PdfPath();
         }
         PdfPath pdfPath = new PdfPath(graphicsPath.PathPoints, graphicsPath.PathTypes);
         pdfPath.FillMode = graphicsPath.FillMode == FillMode.Alternate ? PdfFillMode.Alternate : PdfFillMode.Winding;
         pdfPath.CloseAllFigures();
+        graphicsPath.Dispose();
         return pdfPath;
     }
 
@@ -1155,6 +1157,7 @@ internal class XpsCanvasRenderer : IDisposable
         {
             pdfPath = new PdfPath();
         }
+        graphicsPath.Dispose();
         return pdfPath;
     }
 
