@@ -31,6 +31,10 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		{
 			pen.DashStyle = (DashStyle)pS_PEN_STYLE;
 		}
+		else if (pS_PEN_STYLE == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
 		PS_PEN_CAP_STYLE pS_PEN_CAP_STYLE = (PS_PEN_CAP_STYLE)(record.acby & 0xF00);
 		switch (pS_PEN_CAP_STYLE)
 		{
