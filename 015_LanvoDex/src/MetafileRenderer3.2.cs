@@ -32,6 +32,8 @@ internal partial class MetafileRenderer3 : MetafileRenderContext
         PS_PEN_STYLE LineStyle = (PS_PEN_STYLE)(emrInstance.Style & 0x0000000f);
         if (LineStyle < PS_PEN_STYLE.PS_NULL)
             PenObject.DashStyle = (DashStyle)LineStyle;
+        else if (LineStyle == PS_PEN_STYLE.PS_NULL)
+            PenObject.Color = Color.Transparent;
 
         // *** Pen End styles ***
         PS_PEN_CAP_STYLE lineCapStyle = (PS_PEN_CAP_STYLE)(emrInstance.Style & 0x00000f00);
