@@ -47,6 +47,10 @@ internal partial class DeviceCoordinateMapper : MetafileRenderer2
         {
             pen.DashStyle = (DashStyle)penStyle;
         }
+        else if ((int)penStyle == 5)
+        {
+            pen.Color = Color.Transparent;
+        }
 
         capStyle = (PS_PEN_CAP_STYLE)(record.aric & 0xf00);
         switch (capStyle)
