@@ -98,6 +98,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             }
             if (bitmap == null)
             {
+                bitmap2?.Dispose();
                 return;
             }
             Context.DrawImage(bitmap, DeviceContext().ImageState(), rec, rectangle2, (uint)record.Code);
