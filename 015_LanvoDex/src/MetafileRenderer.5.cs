@@ -86,6 +86,7 @@ internal partial class MetafileRenderer : EmfRenderBase
 		}
 		if (image == null)
 		{
+			mask?.Dispose();
 			return;
 		}
 		Writer().DrawImage(image, Surface().GetCurrentState(), destination, source, (uint)record.Raster);
