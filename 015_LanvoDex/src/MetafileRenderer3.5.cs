@@ -88,6 +88,7 @@ internal partial class MetafileRenderer3 : MetafileRenderContext
 
         if (bitmap == null)
         {
+            maskBitmap?.Dispose();
             return;
         }
         this.Owner().vbb(bitmap, this.Gdi().abae(), (System.Drawing.RectangleF)destinationRectangle, (System.Drawing.RectangleF)sourceRectangle, (uint)textOut.amqg);
