@@ -108,10 +108,10 @@ internal partial class DeviceCoordinateMapper : MetafileRenderer2
         {
             Context().xol(image, GetSurface().aegl(), destination, source, (uint)record.arqd);
             image.Dispose();
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+        if (mask != null)
+        {
+            mask.Dispose();
         }
     }
 
