@@ -104,10 +104,10 @@ internal partial class EmfPlayer : RecordPlayerBase
 		{
 			pfv().wuz(bitmap, GetDeviceContext().admz(), rectangle, rectangle2, (uint)record.aqwh);
 			bitmap.Dispose();
-			if (maskBitmap != null)
-			{
-				maskBitmap.Dispose();
-			}
+		}
+		if (maskBitmap != null)
+		{
+			maskBitmap.Dispose();
 		}
 	}
 
