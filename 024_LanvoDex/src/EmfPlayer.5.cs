@@ -168,11 +168,10 @@ internal partial class EmfPlayer : MetafilePlayerBase
                 srcRectangle,
                 (uint)maskBlt.RasterOperation);
             bitmap.Dispose();
-
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+        if (mask != null)
+        {
+            mask.Dispose();
         }
     }
 
