@@ -89,9 +89,9 @@ private void PlayImageRecord(IntPtr record) {
     if (image != null) {
         GetCanvas().DrawImage(image, GetDeviceState().GetStretchMode(), destination, source, (uint)data.RasterCode);
         image.Dispose();
-        if (mask != null) {
-            mask.Dispose();
-        }
+    }
+    if (mask != null) {
+        mask.Dispose();
     }
 }
 
