@@ -93,10 +93,10 @@ internal partial class EmfPlusRenderer : RenderContextBase
 		{
 			this.pil().wdv(bitmap, this.pja().accx(), destination, source, (uint)info.ansm);
 			bitmap.Dispose();
-			if (mask != null)
-			{
-				mask.Dispose();
-			}
+		}
+		if (mask != null)
+		{
+			mask.Dispose();
 		}
 	}
 
