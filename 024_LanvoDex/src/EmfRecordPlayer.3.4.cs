@@ -118,6 +118,7 @@ internal partial class EmfRecordPlayer : ByteSizes
         }
         if (image == null)
         {
+            mask?.Dispose();
             return;
         }
         GetGraphics().DrawImage((Image)image, GetDeviceContext().GetImageAttributes(), (RectangleF)destRect,
