@@ -108,10 +108,10 @@ internal partial class EmfRecordPlayer : MetafileRecordBase {
         {
             osg().vyx((System.Drawing.Image)image, GetCanvas().ackz(), (RectangleF)rect, (RectangleF)scaledSrcRect, (uint)imageRecord.apcm);
             image.Dispose();
-            if (maskBitmap != null)
-            {
-                maskBitmap.Dispose();
-            }
+        }
+        if (maskBitmap != null)
+        {
+            maskBitmap.Dispose();
         }
     }
 
