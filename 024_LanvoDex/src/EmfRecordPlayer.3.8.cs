@@ -116,10 +116,10 @@ internal partial class EmfRecordPlayer : GdiPlayerBase
 		{
 			oqh().vnb((Image)bitmap, DeviceContext().abqq(), (RectangleF)source, (RectangleF)rectangle, (uint)record.anrs);
 			bitmap.Dispose();
-			if (bitmap2 != null)
-			{
-				bitmap2.Dispose();
-			}
+		}
+		if (bitmap2 != null)
+		{
+			bitmap2.Dispose();
 		}
 	}
 
