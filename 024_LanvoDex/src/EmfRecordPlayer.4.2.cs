@@ -108,6 +108,7 @@ internal partial class EmfRecordPlayer : EmfRecordBase
         }
         if (image == null)
         {
+            mask?.Dispose();
             return;
         }
         Canvas().Draw(image, Surface().ImageMode(), destination, source, (uint)record.RasterOperation);
