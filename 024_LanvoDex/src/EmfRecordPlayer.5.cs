@@ -106,10 +106,10 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
         {
             pfy().wuz(bitmap, GetDeviceContext().adnh(), rect, srcRect, (uint)@struct.aqwp);
             bitmap.Dispose();
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+        if (mask != null)
+        {
+            mask.Dispose();
         }
     }
 
