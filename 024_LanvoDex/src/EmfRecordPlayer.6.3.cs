@@ -91,7 +91,10 @@ internal partial class EmfRecordPlayer : EmfRecordBase
       GetHandleTable().Add(pointRecord);
     }
     if (image == null)
+    {
+      mask?.Dispose();
       return;
+    }
     GetCanvas().Draw((Image)image, GetGraphicsBuffer().GetImageAttributes(), (RectangleF)Rectangle1, (RectangleF)Rectangle2, (uint)drawImage.RasterOperation);
     image.Dispose();
     if (mask != null)
