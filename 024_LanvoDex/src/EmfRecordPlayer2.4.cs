@@ -99,6 +99,7 @@ internal partial class EmfRecordPlayer2 : MetafileRenderer2
 		}
 		if (bitmap == null)
 		{
+			maskBitmap?.Dispose();
 			return;
 		}
 		Context().xol(bitmap, Canvas().aegd(), rclDest, rclSrc, (uint)record.arpp);
