@@ -105,6 +105,7 @@ internal partial class EmfRecordRenderer : DataSizes
 
         if (image == null)
         {
+            mask?.Dispose();
             return;
         }
 
