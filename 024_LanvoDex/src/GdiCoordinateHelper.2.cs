@@ -91,10 +91,10 @@ internal partial class GdiCoordinateHelper : MetafileSizes
 		{
 			this.oud().wau(bitmap, this.DeviceContext().acmx(), rectangle, rectangle2, (uint)rasterRecord.apfi);
 			bitmap.Dispose();
-			if (mask != null)
-			{
-				mask.Dispose();
-			}
+		}
+		if (mask != null)
+		{
+			mask.Dispose();
 		}
 	}
 
