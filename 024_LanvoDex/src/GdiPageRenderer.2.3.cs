@@ -93,10 +93,11 @@ if(image!=null)
 {
 okr().vbe((Image)image,DeviceContext().aazh(),destination,source,(uint)record.amqc);
 image.Dispose();
+}
 if(mask!=null)
 {
 mask.Dispose();
-}}}
+}}
 private void ApplyFontRecord (IntPtr recordPtr){
  Type type=typeof(FontRecord);
 FontRecord record=(FontRecord)MarshalStructure(recordPtr,type);
