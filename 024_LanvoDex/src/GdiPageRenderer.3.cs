@@ -135,6 +135,7 @@ internal partial class GdiPageRenderer : MetafilePlayerBase
 
         if (image == null)
         {
+            mask?.Dispose();
             return;
         }
 
