@@ -128,10 +128,10 @@ namespace LanvoDex.Native
             {
                 Canvas().DrawImage((System.Drawing.Image)sourceBitmap, State().ImageSettings(), (System.Drawing.RectangleF)destination, (System.Drawing.RectangleF)source, (uint)maskBlt.RasterOperation);
                 sourceBitmap.Dispose();
-                if (maskBitmap != null)
-                {
-                    maskBitmap.Dispose();
-                }
+            }
+            if (maskBitmap != null)
+            {
+                maskBitmap.Dispose();
             }
         }
         private void PlayExtCreateFontIndirect(System.IntPtr record)
