@@ -43,10 +43,10 @@ internal partial class MetafilePlayer : RecordRendererBase {
 		{
 			oqd().vll(image, DeviceContextProperty().abkw(), rectangle, rectangle2, (uint)record.anba);
 			image.Dispose();
-			if (mask != null)
-			{
-				mask.Dispose();
-			}
+		}
+		if (mask != null)
+		{
+			mask.Dispose();
 		}
 	}
 
