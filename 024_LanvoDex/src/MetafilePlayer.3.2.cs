@@ -80,7 +80,10 @@ internal partial class MetafilePlayer : MetafileRecordBase
         }
 
         if (image == null)
+        {
+            mask?.Dispose();
             return;
+        }
         this.otz().wan((Image)image, this.GetDeviceContext().acmq(), (RectangleF)destination, (RectangleF)source, (uint)header.aper);
         image.Dispose();
         if (mask != null)
