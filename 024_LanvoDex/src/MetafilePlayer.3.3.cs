@@ -110,10 +110,10 @@ internal partial class MetafilePlayer : MetafilePlayerBase
         {
             ous().wbg((Image)bitmap, GetDeviceContext().acnn(), destination, source, (uint)image.apfk);
             bitmap.Dispose();
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+        if (mask != null)
+        {
+            mask.Dispose();
         }
     }
 
