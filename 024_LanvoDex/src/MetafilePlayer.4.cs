@@ -83,6 +83,7 @@ internal partial class MetafilePlayer : ByteSizes {
 			PenObject().suc(dirty);
 		}
 		if (sourceImage == null) {
+			maskImage?.Dispose();
 			return;
 		}
 		phd().wwj(sourceImage, DeviceContext().ador(), destination, source, (uint)record.aqxr);
