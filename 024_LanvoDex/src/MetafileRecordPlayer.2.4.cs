@@ -49,6 +49,7 @@ internal partial class MetafileRecordPlayer : MetafileRecordBase
 
 		if (source == null)
 		{
+			mask?.Dispose();
 			return;
 		}
 		GetGraphics().Draw(source, GetDeviceContext().GetStretchMode(), destination, sourceRect, (uint)record.Rop);
