@@ -110,8 +110,8 @@ internal partial class MetafileRecordPlayer : MetafileRendererBase
 		{
 			pgn().wvt(bitmap2, GetDeviceContext().adny(), rectangle, rectangle2, (uint)record.aqwx);
 			bitmap2.Dispose();
-			bitmap?.Dispose();
 		}
+		bitmap?.Dispose();
 	}
 
 	private void PlayCreateFont(IntPtr A_0)
