@@ -217,11 +217,10 @@ internal partial class MetafileRecordPlayer : DataSizes {
             qal().xpk(image, GetDeviceContext().aehi(), srcRect.IsEmpty ? (RectangleF)destRect : (RectangleF)destRect, srcRect, (uint)data.arqt);
             //释放图片资源
             image.Dispose();
-
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+        if (mask != null)
+        {
+            mask.Dispose();
         }
 
 
