@@ -109,10 +109,10 @@ internal partial class MetafileRenderer : MetafileRendererBase
         {
             GetCanvas().Draw(bitmap, GetDeviceContext().GetRenderOptions(), exSrc, rectangle2, (uint) record.RasterOperation);
             bitmap.Dispose();
-            if (mask != null)
-            {
-                mask.Dispose();
-            }
+        }
+        if (mask != null)
+        {
+            mask.Dispose();
         }
     }
 
