@@ -109,10 +109,10 @@ internal partial class MetafileRenderer : GdiDeviceBase
 		{
 			ply().xda(bitmap, GetDeviceContext().aduz(), destination, source, (uint)drawImage.arep);
 			bitmap.Dispose();
-			if (mask != null)
-			{
-				mask.Dispose();
-			}
+		}
+		if (mask != null)
+		{
+			mask.Dispose();
 		}
 	}
 
