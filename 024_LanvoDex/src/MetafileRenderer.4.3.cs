@@ -131,10 +131,10 @@ using System.Runtime.InteropServices;
                 Canvas().DrawImage(bitmap, CanvasState().ImageAttributes(), (RectangleF)rcuImage, (RectangleF)rcuSource,
                     (uint)image.RasterOperation);
                 bitmap.Dispose();
-                if (mask != null)
-                {
-                    mask.Dispose();
-                }
+            }
+            if (mask != null)
+            {
+                mask.Dispose();
             }
 		}
 		private void SetFontRecord(IntPtr ptrRecord_)
