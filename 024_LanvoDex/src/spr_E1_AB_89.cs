@@ -104,6 +104,7 @@ internal partial class spr᫉ : spr⃡
         }
         if (image == null)
         {
+            mask?.Dispose();
             return;
         }
         ᜏ().ᜀ((Image)image, ᜈ().ᜅ(), (RectangleF)destination, (RectangleF)source, (uint)record.ᜅ);
