@@ -71,6 +71,7 @@ internal class LabelLayout
 		if (left < 0f)
 		{
 			Translate(0f - left, 0f);
+			right -= left;
 		}
 		if (right > 0f)
 		{
@@ -79,6 +80,7 @@ internal class LabelLayout
 		if (top < 0f)
 		{
 			Translate(0f, 0f - top);
+			bottom -= top;
 		}
 		if (bottom > 0f)
 		{
