@@ -194,7 +194,7 @@ internal partial class ElementGroup : LayoutElement, IElementNavigator, IEnumera
 
 	internal ElementBlock ExtractBlock(RectangleF area)
 	{
-		ElementSelection selection = FindInArea(area, 2f, false);
+		ElementSelection selection = FindInArea(area, 2f, false) ?? new ElementSelection();
 		ElementBlock block = new ElementBlock();
 		foreach (ElementPosition position in selection)
 		{
@@ -237,7 +237,7 @@ internal partial class ElementGroup : LayoutElement, IElementNavigator, IEnumera
 	internal ElementSelection FindInAreaRecursive(RectangleF area, float threshold)
 	{
 		ElementSelection result = new ElementSelection();
-		ElementSelection selection = FindInArea(area, threshold);
+		ElementSelection selection = FindInArea(area, threshold) ?? new ElementSelection();
 		foreach (ElementPosition position in selection)
 		{
 			if (position.GetElement() is ElementGroup group)
@@ -673,11 +673,16 @@ internal partial class ElementGroup : LayoutElement, IElementNavigator, IEnumera
 
 	private void UpdateLocation()
 	{
-		if (rows.GetRowCount() == 0 || rows.GetRow(0).Count == 0)
+		int row = 0;
+		while (row < rows.GetRowCount() && rows.GetRow(row).Count == 0)
+		{
+			row++;
+		}
+		if (row == rows.GetRowCount())
 		{
 			throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.GetString("", 3));
 		}
-		location = ((LayoutElement)rows.GetRow(0)[0]).Location;
+		location = ((LayoutElement)rows.GetRow(row)[0]).Location;
 	}
 
 	private void UpdateDensity()
@@ -889,7 +894,12 @@ internal partial class ElementGroup : LayoutElement, IElementNavigator, IEnumera
 			{
 				return name;
 			}
-			name = this[0].GetElement(0).FontName;
+			int first = 0;
+			while (this[first].GetCount() == 0)
+			{
+				first++;
+			}
+			name = this[first].GetElement(0).FontName;
 			foreach (ElementPosition position in this)
 			{
 				if (name != position.GetElement().FontName)
