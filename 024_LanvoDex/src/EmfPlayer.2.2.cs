@@ -48,6 +48,8 @@ internal partial class EmfPlayer
 
         if (penStyle < PS_PEN_STYLE.PS_NULL)
             pen.DashStyle = (DashStyle)penStyle;
+        else if (penStyle == PS_PEN_STYLE.PS_NULL)
+            pen.Color = Color.Transparent;
 
         penCapStyle = (PS_PEN_CAP_STYLE)(record.aqog & 0x00000F00);
 
