@@ -45,6 +45,10 @@ internal partial class EmfPlayer : MetafilePlayerBase
         {
             pen.DashStyle = (DashStyle)pen_style;
         }
+        else if (pen_style == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
 
         //线头的属性
         endCap = (PS_PEN_CAP_STYLE)(logPen.elpPenStyle & 0xF00);
