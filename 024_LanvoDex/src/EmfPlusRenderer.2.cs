@@ -30,6 +30,10 @@ internal partial class EmfPlusRenderer : EmfRecordBase
 		{
 			pen.DashStyle = (DashStyle)penStyle;
 		}
+		else if ((int)penStyle == 5)
+		{
+			pen.Color = Color.Transparent;
+		}
 		PS_PEN_CAP_STYLE capStyle = (PS_PEN_CAP_STYLE)(row.PenStyle & 3840);
 		if (capStyle == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
 		{
