@@ -37,6 +37,10 @@ internal partial class EmfRecordPlayer : DrawingBase
 		{
 			pen.DashStyle = (DashStyle)penStyle;
 		}
+		else if (penStyle == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
 
 		PS_PEN_CAP_STYLE capStyle = (PS_PEN_CAP_STYLE)(logPen.Style & 0xF00);
 
