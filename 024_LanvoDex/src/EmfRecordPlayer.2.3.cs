@@ -50,6 +50,8 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
 
         if (style < LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
             pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)style;
+        else if (style == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+            pen.Color = System.Drawing.Color.Transparent;
 
         var index = record.ObjectIndex;
         GetDeviceContext().GetObjectTable().SetObject(pen, index);
