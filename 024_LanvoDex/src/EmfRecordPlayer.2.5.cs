@@ -30,6 +30,10 @@ internal partial class EmfRecordPlayer : EmfRecordPlayerBase
 			{
 				pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)penStyle;
 			}
+			else if (penStyle == PS_PEN_STYLE.PS_NULL)
+			{
+				pen.Color = System.Drawing.Color.Transparent;
+			}
 
 			capStyle = (PS_PEN_CAP_STYLE)(penData.Style & 0xF00);
 			switch (capStyle)
