@@ -54,6 +54,10 @@ internal partial class EmfRecordPlayer : MetafileRecordBase
 		{
 			pen.DashStyle = (DashStyle)styleType;
 		}
+		else if (styleType == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
 
 		cap = (PS_PEN_CAP_STYLE)(logPen.lopnStyle & 0xF00);
 
