@@ -34,6 +34,10 @@ internal partial class EmfRecordPlayer : RenderBase
         {
             penRecord.DashStyle = (DashStyle)penStyle;
         }
+        else if (penStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            penRecord.Color = Color.Transparent;
+        }
 
         PS_PEN_JOIN_STYLE joinStyle = (PS_PEN_JOIN_STYLE)(gdiHandle.Style & 0xF000);
         switch (joinStyle)
