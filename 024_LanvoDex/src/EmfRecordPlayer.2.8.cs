@@ -25,6 +25,10 @@ internal partial class EmfRecordPlayer : GdiPlayerBase
         {
             penFromWin.DashStyle = (System.Drawing.Drawing2D.DashStyle)penStyle;
         }
+        else if (penStyle == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            penFromWin.Color = System.Drawing.Color.Transparent;
+        }
         LanvoDex.Native.PS_PEN_CAP_STYLE capStyle = (LanvoDex.Native.PS_PEN_CAP_STYLE)(penRecord.Style & 0xf00);
         if (capStyle != LanvoDex.Native.PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
         {
