@@ -36,6 +36,8 @@ internal partial class EmfRecordPlayer : EmfRecordBase
         PS_PEN_STYLE pS = (PS_PEN_STYLE)(lg.lopnStyle & 0x000F);
         if (pS < PS_PEN_STYLE.PS_NULL)
             pen.DashStyle = (DashStyle)pS;
+        else if (pS == PS_PEN_STYLE.PS_NULL)
+            pen.Color = Color.Transparent;
 
         // Pen End Cap  Style
         PS_PEN_CAP_STYLE capStyle = (PS_PEN_CAP_STYLE)(lg.lopnStyle & 0x0F00);
