@@ -37,6 +37,10 @@ internal partial class GdiDrawingHelper : ByteSizes
         {
             p.DashStyle = (DashStyle)psStyle;
         }
+        else if (psStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            p.Color = Color.Transparent;
+        }
 
         PS_PEN_CAP_STYLE psCapStyle = (PS_PEN_CAP_STYLE)(lb.lbStyle & 0xF00);
         switch (psCapStyle)
