@@ -38,6 +38,10 @@ internal partial class MetafileCanvas
         {
             pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)penStyle;
         }
+        else if (penStyle == LanvoDex.Native.PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = System.Drawing.Color.Transparent;
+        }
         capStyle = (LanvoDex.Native.PS_PEN_CAP_STYLE)(logPen.PenStyle & 0xF00);
         switch (capStyle)
         {
