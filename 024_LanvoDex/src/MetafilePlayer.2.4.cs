@@ -32,6 +32,10 @@ internal partial class MetafilePlayer : MetafilePlayerBase
         {
             localPen.DashStyle = (DashStyle)psStyle;
         }
+        else if (psStyle == PS_PEN_STYLE.PS_NULL)
+        {
+            localPen.Color = Color.Transparent;
+        }
 
         psEndCap = (PS_PEN_CAP_STYLE)(emrCreatePen.PenStyle & 0x00000F00);
         if (PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND == psEndCap)
