@@ -56,6 +56,10 @@ internal partial class MetafilePlayer : ByteSizes
 		{
 			pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)penStyle;
 		}
+		else if (penStyle == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
 		int handleID = modPEN.amrx;
 		GetDrawingSurface().abjt().aifd(pen, handleID);
 	}
