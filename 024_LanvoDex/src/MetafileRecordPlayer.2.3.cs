@@ -29,6 +29,10 @@ internal partial class MetafileRecordPlayer : DataSizes
 		{
 			pen.DashStyle = (DashStyle)penStyle;
 		}
+		else if (penStyle == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
 		PS_PEN_CAP_STYLE capStyle = (PS_PEN_CAP_STYLE)(record.PenStyle & 0xF00);
 		if (capStyle == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
 		{
