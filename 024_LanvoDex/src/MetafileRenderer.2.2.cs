@@ -37,6 +37,10 @@ internal partial class MetafileRenderer : GdiDeviceBase
     {
       pen.DashStyle = (DashStyle)PenStyle;
     }
+    else if (PenStyle == PS_PEN_STYLE.PS_NULL)
+    {
+      pen.Color = Color.Transparent;
+    }
 
     var dw = (handle.Style & 0x00000F00);
 
