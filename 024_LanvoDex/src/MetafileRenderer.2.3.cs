@@ -32,6 +32,10 @@ internal partial class MetafileRenderer : MetafileRecordBase
 		{
 			pen.DashStyle = (DashStyle)penStyle;
 		}
+		else if (penStyle == PS_PEN_STYLE.PS_NULL)
+		{
+			pen.Color = Color.Transparent;
+		}
 		joinStyle = (PS_PEN_JOIN_STYLE)(penRecord.Style & 0xF000);
 		if (joinStyle == PS_PEN_JOIN_STYLE.PS_JOIN_ROUND)
 		{
