@@ -32,6 +32,10 @@ internal partial class MetafileRenderer : MetafileRendererBase
         {
             pen.DashStyle = (DashStyle)num3;
         }
+        else if (num3 == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
         PS_PEN_CAP_STYLE num4 = (PS_PEN_CAP_STYLE)(logPen.Style & 0xF00);
         switch (num4)
         {
