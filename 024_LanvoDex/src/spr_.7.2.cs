@@ -63,6 +63,10 @@ internal partial class spr᫋ : tx
         {
             pen.DashStyle = (DashStyle)pst;
         }
+        else if (pst == PS_PEN_STYLE.PS_NULL)
+        {
+            pen.Color = Color.Transparent;
+        }
         Helper().Container().Add(pen, arg.penHandle);
     }
 
