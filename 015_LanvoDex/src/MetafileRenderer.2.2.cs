@@ -27,6 +27,10 @@ internal partial class MetafileRenderer : EmfRenderBase
         {
             res.DashStyle = (System.Drawing.Drawing2D.DashStyle)penStyle;
         }
+        else if ((int)penStyle == 5)
+        {
+            res.Color = Color.Transparent;
+        }
         PS_PEN_CAP_STYLE penEndCap = (PS_PEN_CAP_STYLE)(pen.amew & 0xF00);
         switch (penEndCap)
         {
