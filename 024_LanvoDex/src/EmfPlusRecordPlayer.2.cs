@@ -21,6 +21,8 @@ internal partial class EmfPlusRecordPlayer : ByteSizes
     PS_PEN_STYLE psPenStyle = (PS_PEN_STYLE) (logPen.Style & 0xF);
     if ((int) psPenStyle < 5)
       pen.DashStyle = (DashStyle) psPenStyle;
+    else if ((int) psPenStyle == 5)
+      pen.Color = Color.Transparent;
     PS_PEN_CAP_STYLE psPenCapStyle = (PS_PEN_CAP_STYLE) (logPen.Style & 0xF00);
     if (psPenCapStyle == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
       pen.EndCap = LineCap.Round;
