@@ -28,6 +28,10 @@ private void SelectPen(nint A_0)
     {
         pen.DashStyle = (DashStyle)pS_PEN_STYLE;
     }
+    else if ((int)pS_PEN_STYLE == 5)
+    {
+        pen.Color = Color.Transparent;
+    }
     PS_PEN_CAP_STYLE pS_PEN_CAP_STYLE = (PS_PEN_CAP_STYLE)(record.ankl & 0xF00);
     if (pS_PEN_CAP_STYLE == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
     {
