@@ -35,6 +35,8 @@ internal partial class EmfRecordPlayer : GdiRecordBase
 
 		if (physicalPenStyle <= PS_PEN_STYLE.PS_DASHDOTDOT)
 			pen.DashStyle = (DashStyle)physicalPenStyle;
+		else if (physicalPenStyle == PS_PEN_STYLE.PS_NULL)
+			pen.Color = Color.Transparent;
 
 		PS_PEN_CAP_STYLE pen_Cap_Style = (PS_PEN_CAP_STYLE)(logPen.lopnStyle & 0xF00);
 		if (pen_Cap_Style == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
