@@ -29,6 +29,10 @@ internal partial class EmfRecordPlayer : EmfRecordBase
 		{
 			pen.DashStyle = (DashStyle)pS_PEN_STYLE;
 		}
+		else if ((int)pS_PEN_STYLE == 5)
+		{
+			pen.Color = Color.Transparent;
+		}
 		PS_PEN_CAP_STYLE pS_PEN_CAP_STYLE = (PS_PEN_CAP_STYLE)(elementPDF.penStyle & 0xf00);
 		if (pS_PEN_CAP_STYLE == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
 		{
