@@ -53,6 +53,10 @@ internal partial class EmfRecordPlayer : ByteSizes {
 		{
 			pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)stylePen;
 		}
+		else if ((int)stylePen == 5)
+		{
+			pen.Color = Color.Transparent;
+		}
 		GetDeviceContext().GetObjectTable().Add(pen, sPStruct.ObjectIndex);
 	}
 
