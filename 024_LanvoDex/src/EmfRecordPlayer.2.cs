@@ -25,6 +25,10 @@ internal partial class EmfRecordPlayer : EmfPlayerBase
 		{
 			pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)pS_PEN_STYLE;
 		}
+		else if ((int)pS_PEN_STYLE == 5)
+		{
+			pen.Color = System.Drawing.Color.Transparent;
+		}
 		PS_PEN_CAP_STYLE pS_PEN_CAP_STYLE = (PS_PEN_CAP_STYLE)(@struct.style & 0xF00);
 		switch (pS_PEN_CAP_STYLE)
 		{
