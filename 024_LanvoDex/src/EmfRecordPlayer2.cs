@@ -53,6 +53,10 @@ internal partial class EmfRecordPlayer2 : MetafileRenderer2
         {
             bpen.DashStyle = (System.Drawing.Drawing2D.DashStyle)penStyle;
         }
+        else if ((int)penStyle == 5)
+        {
+            bpen.Color = System.Drawing.Color.Transparent;
+        }
         int ind = bLogPen.X;
         Canvas().aefy().amdv(bpen, ind);
     }
