@@ -67,6 +67,9 @@ internal partial class EmfRecordRenderer : DataSizes
             case PS_PEN_STYLE.PS_DASHDOTDOT:// _.._.._
                 pen.DashStyle = (System.Drawing.Drawing2D.DashStyle)psStyle;
                 break;
+            case PS_PEN_STYLE.PS_NULL:
+                pen.Color = System.Drawing.Color.Transparent;
+                break;
         }
 
         int ihPen = extcreate.Index;
