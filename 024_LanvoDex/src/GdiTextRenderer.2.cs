@@ -38,6 +38,10 @@ internal partial class GdiTextRenderer : GdiRendererBase
         {
             pen.DashStyle = (DashStyle)penStyle;
         }
+        else if ((int)penStyle == 5)
+        {
+            pen.Color = Color.Transparent;
+        }
 
         PS_PEN_CAP_STYLE endCap = (PS_PEN_CAP_STYLE)(penRecord.Style & 0x00000f00);
         switch (endCap)
