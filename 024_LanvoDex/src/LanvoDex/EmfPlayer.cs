@@ -32,6 +32,10 @@ namespace LanvoDex
 			{
 				pen.DashStyle = ( (System.Drawing.Drawing2D.DashStyle)penStyle );
 			}
+			else if ( (int)penStyle == 5 )
+			{
+				pen.Color = System.Drawing.Color.Transparent;
+			}
 			LanvoDex.Native.PS_PEN_CAP_STYLE capStyle = ( (LanvoDex.Native.PS_PEN_CAP_STYLE)( penRecord.amhz & 0x0F00 ) );
 			if ( capStyle == LanvoDex.Native.PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND )
 			{
