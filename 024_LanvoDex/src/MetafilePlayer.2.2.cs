@@ -56,6 +56,10 @@ internal partial class MetafilePlayer : ByteSizes
         {
             pen.DashStyle = (DashStyle)dashStyle;
         }
+        else if ((int)dashStyle == 5)
+        {
+            pen.Color = Color.Transparent;
+        }
         if (getResult == true)
         {
             pen.MiterLimit = miterLimit;
