@@ -31,6 +31,8 @@ internal partial class MetafilePlayer : MetafileRecordBase
         PS_PEN_STYLE psPenStyle = (PS_PEN_STYLE)(_logPen.PenStyle & 0xF);
         if ((int)psPenStyle < 5)
             _pen.DashStyle = (DashStyle)psPenStyle;
+        else if ((int)psPenStyle == 5)
+            _pen.Color = Color.Transparent;
 
         PS_PEN_CAP_STYLE _endCap = (PS_PEN_CAP_STYLE)(_logPen.PenStyle & 0xF00);
         if (_endCap == PS_PEN_CAP_STYLE.PS_ENDCAP_FLAT)
