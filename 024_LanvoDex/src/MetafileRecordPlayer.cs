@@ -31,6 +31,10 @@ internal partial class MetafileRecordPlayer : MetafileRendererBase
         {
             pen.DashStyle = (DashStyle)penStyle;
         }
+        else if ((int)penStyle == 5)
+        {
+            pen.Color = Color.Transparent;
+        }
 
         PS_PEN_CAP_STYLE capStyle = (PS_PEN_CAP_STYLE)(logPen.Style & 0xF00);
         if (capStyle == PS_PEN_CAP_STYLE.PS_ENDCAP_ROUND)
