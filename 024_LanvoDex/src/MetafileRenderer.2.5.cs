@@ -68,6 +68,10 @@ internal partial class MetafileRenderer : MetafileRecordBase
 		{
 			pen.DashStyle = (DashStyle)pS_PEN_STYLE;
 		}
+		else if ((int)pS_PEN_STYLE == 5)
+		{
+			pen.Color = Color.Transparent;
+		}
 		int styleIndex = penObject.StyleIndex;
 		GetDeviceContext().GetObjectTable().SetObject(pen, styleIndex);
 	}
