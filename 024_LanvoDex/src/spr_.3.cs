@@ -56,6 +56,10 @@ internal partial class spr᫉ : spr⃡
         {
             pen.DashStyle = (DashStyle)penStyle;
         }
+        else if ((int)penStyle == 5)
+        {
+            pen.Color = Color.Transparent;
+        }
         ᜈ().ᜇ().ᜀ(pen, logPen.ᜀ);
     }
 
