@@ -44,6 +44,10 @@ internal partial class spr᪹ : sprᦇ
         {
             pen.DashStyle = (DashStyle)nUnitStyle;
         }
+        else if ((int)nUnitStyle == 5)
+        {
+            pen.Color = Color.Transparent;
+        }
 
         eudtStyleCap = (PS_PEN_CAP_STYLE)(flPenDesc.ᜅ & 0xF00);
         switch (eudtStyleCap)
