@@ -14,7 +14,7 @@ internal class ProcessingInstructionNode : NodeBase
     [System.Runtime.CompilerServices.SpecialName]
     public override LanvoDex.General.Paper.Dom.NodeType NodeType()
     {
-        return LanvoDex.General.Paper.Dom.NodeType.Comment;
+        return LanvoDex.General.Paper.Dom.NodeType.ProcessingInstruction;
     }
 
     public override DomNode __n5feceb66ffc86f38d952786c(bool deep)
