@@ -226,14 +226,22 @@ internal class QuadraticBezier : CurveSegment2
 		half.ControlPoint.Y = midY - dy;
 		half.EndPoint.X = midX;
 		half.EndPoint.Y = midY;
-		float length = 0f;
+		float length = half.ComputeLength(Distance(half.StartPoint, half.ControlPoint), Distance(half.ControlPoint, half.EndPoint), tolerance);
 		half.StartPoint.X = midX;
 		half.StartPoint.Y = midY;
 		half.ControlPoint.X = midX + dx;
 		half.ControlPoint.Y = midY + dy;
 		half.EndPoint.X = EndPoint.X;
 		half.EndPoint.Y = EndPoint.Y;
+		length += half.ComputeLength(Distance(half.StartPoint, half.ControlPoint), Distance(half.ControlPoint, half.EndPoint), tolerance);
 		return length;
+	}
+
+	private static float Distance(PointF a, PointF b)
+	{
+		float x = b.X - a.X;
+		float y = b.Y - a.Y;
+		return (float)Math.Sqrt(x * x + y * y);
 	}
 
 	public virtual float Length
