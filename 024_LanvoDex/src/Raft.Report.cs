@@ -84,8 +84,8 @@ internal class LabelLayout2
         RectangleF contentBounds = measurer.MeasureBounds(content);
         float halfLineWidth = context.GetBorderLine().Width / 2.0f;
         // The frame is widened by half the border width on each side so the stroke sits outside
-        // the content; the top edge is not shifted up, only the height grows by a full line width.
-        LineShape border = LineShape.FromRectangle(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y, contentBounds.Width + 2.0f * halfLineWidth, contentBounds.Height + 2.0f * halfLineWidth));
+        // the content; the top edge is likewise shifted up by half a line width.
+        LineShape border = LineShape.FromRectangle(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y - halfLineWidth, contentBounds.Width + 2.0f * halfLineWidth, contentBounds.Height + 2.0f * halfLineWidth));
         border.ApplyFormat(ChartFormatHelper.BuildSeriesRenderer(lines, fillStyle, 0, border));
         ChartLines borderLines;
         if (useLinesForBorder)
