@@ -74,7 +74,7 @@ internal class RecordCollection
 			{
 				if (builder.GetDefaultRecord().GetTarget().GetAction() != null)
 				{
-					record.GetTarget().SetDestination(builder.GetDefaultRecord().GetTarget().GetAction());
+					record.GetTarget().SetAction(builder.GetDefaultRecord().GetTarget().GetAction());
 				}
 				if (builder.GetDefaultRecord().GetTarget().GetDestination() != null)
 				{
