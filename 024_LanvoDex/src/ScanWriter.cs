@@ -86,6 +86,12 @@ internal class ScanWriter
                 {
                     if (!pending.ahdq(items.lbu(row, column)))
                     {
+                        // A group that a new column does not extend is collected before it is
+                        // cleared.
+                        if (!pending.ahdo())
+                        {
+                            ScanWriter.CollectGroup(pending, groups, items);
+                        }
                         pending.ahdk();
                         closeGroup = false;
                     }
