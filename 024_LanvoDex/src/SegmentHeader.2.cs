@@ -36,9 +36,9 @@ internal class SegmentHeader
         searchRange = 1;
         while (true)
         {
-            // Stops at the first power of two reaching half of Level. For example, Level 12 halves
-            // to 6, so searchRange ends at 8 and entrySelector at 3.
-            if (searchRange >= Level >> 1)
+            // Stops at the largest power of two not exceeding Level. For example, for Level 12
+            // searchRange ends at 8 and entrySelector at 3.
+            if ((searchRange << 1) > Level)
             {
                 break;
             }
