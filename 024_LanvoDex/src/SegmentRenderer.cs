@@ -59,6 +59,10 @@ internal class SegmentRenderer
         // NaN marks that no part lies in the front half; the rim is then skipped.
         double frontStart = double.NaN;
         double frontSweep = 0.0;
+        // A front part that follows a back part, after the first front run, starts a second rim.
+        double wrapStart = double.NaN;
+        double wrapSweep = 0.0;
+        bool previousFront = false;
         for (int i = 0; i < spans.Length; i++)
         {
             AngularSpan part = spans[i];
@@ -71,15 +75,28 @@ internal class SegmentRenderer
             // add to the front rim.
             if (part.StartAngle >= 0.0 && part.StartAngle < 180.0)
             {
-                frontSweep += part.SweepAngle;
-                if (double.IsNaN(frontStart))
+                if (!double.IsNaN(wrapStart) || (!double.IsNaN(frontStart) && !previousFront && !MathHelper.aiyl(part.SweepAngle)))
                 {
-                    frontStart = part.StartAngle;
+                    wrapSweep += part.SweepAngle;
+                    if (double.IsNaN(wrapStart))
+                    {
+                        wrapStart = part.StartAngle;
+                    }
+                }
+                else
+                {
+                    frontSweep += part.SweepAngle;
+                    if (double.IsNaN(frontStart))
+                    {
+                        frontStart = part.StartAngle;
+                    }
                 }
             }
+            previousFront = part.StartAngle >= 0.0 && part.StartAngle < 180.0;
             segments[i] = upper;
         }
         DrawFrontRim(bounds, offset, index, frontStart, frontSweep);
+        DrawFrontRim(bounds, offset, index, wrapStart, wrapSweep);
         DrawOutline(segments, index);
     }
 
