@@ -58,7 +58,7 @@ class SequenceLayout
 					// Wrapped lines at the same gap are consulted only when the unwrapped check
 					// did not mark the block as spread.
 					ElementList3 wrapped = layout.GetWrappedLines(wrapper, distance, 0f);
-					isSpread = !unwrapped.IsEmpty() && distance / wrapped.DistanceTo(block) > 2d;
+					isSpread = !wrapped.IsEmpty() && distance / wrapped.DistanceTo(block) > 2d;
 				}
 			}
 
