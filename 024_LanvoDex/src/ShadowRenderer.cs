@@ -19,6 +19,7 @@ internal class ShadowRenderer : ExportState
     private ArrayList shadowPaths;
     private bool hasFilledChild;
     private readonly Stack matrices = new Stack();
+    private readonly Stack filledFlags = new Stack();
 
     public ShadowRenderer(ShadowEffectBase data)
     {
@@ -53,6 +54,7 @@ internal class ShadowRenderer : ExportState
     public override void Visit(LayoutElement2 shape)
     {
         PushMatrix(shape.Page());
+        filledFlags.Push(hasFilledChild);
         CheckFilledChildren(shape);
         base.Visit(shape);
     }
@@ -60,6 +62,7 @@ internal class ShadowRenderer : ExportState
     public override void LeaveGroup(LayoutElement2 shape)
     {
         PopMatrix();
+        hasFilledChild = (bool)filledFlags.Pop();
         base.Visit2(shape);
     }
 
@@ -164,6 +167,10 @@ internal class ShadowRenderer : ExportState
         resultMatrix.Translate(zoomCenterPoint.X, zoomCenterPoint.Y, MatrixOrder.Append);
         // Prepend makes the shadow scale and skew apply before the zoom about the centre.
         resultMatrix.Multiply(moveShadowTransitionToShapeTransition, MatrixOrder.Prepend);
+        if (shapeMatrix != null)
+        {
+            resultMatrix.Multiply(shapeMatrix, MatrixOrder.Append);
+        }
     }
 
     private RectangleF MeasureTransformedBounds(LineShape line)
@@ -204,7 +211,7 @@ internal class ShadowRenderer : ExportState
             // colour.
             if (line.Brush() != null)
                 shadowPaths.Add(CreateFillShadow(i));
-            else
+            else if (line.Pen() != null)
                 shadowPaths.Add(CreateStrokeShadow(i));
         }
     }
