@@ -78,25 +78,25 @@ internal class ShapeTreeRenderer : ChartRendererBase
 
     /// <summary>
     /// A negative height means close sits above open in device space (Y grows downward), which
-    /// selects the down-bar style and format.
+    /// selects the up-bar style and format.
     /// </summary>
     internal static void DrawUpDownBar(PointF open, PointF close, float width, LayoutSpacing upDownBars, RenderContext3 context)
     {
-        // Height stays signed, so a down bar is built from a rectangle with negative height
+        // Height stays signed, so an up bar is built from a rectangle with negative height
         // anchored at the open point.
         float height = close.Y - open.Y;
         float left = open.X - width / 2f;
         float top = open.Y;
         RectangleF bounds = new RectangleF(left, top, width, height);
 
-        ChartDataSeries style = height < 0f
+        ChartDataSeries style = height >= 0f
             ? context.GetDefaultStyles().GetDownBarStyle()
             : context.GetDefaultStyles().GetUpBarStyle();
         ShapeProperties properties = new ShapeProperties();
         // Without explicit up/down bar settings an empty ShapeProperties is used and only the
         // default style applies.
         if (upDownBars != null)
-            properties = height < 0f ? upDownBars.GetDownBarsFormat() : upDownBars.GetUpBarsFormat();
+            properties = height >= 0f ? upDownBars.GetDownBarsFormat() : upDownBars.GetUpBarsFormat();
 
         GraphicsPath3 path = GraphicsPath3.FromRectangle(bounds);
         ChartDrawing.ApplyFormat(path, properties, null, style, 0);
