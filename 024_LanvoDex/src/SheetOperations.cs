@@ -51,7 +51,7 @@ internal class SheetOperations
 				if (!flag)
 				{
 					ElementGroup2 columnGroup = buffer.BuildColumn(item, gap, 0f);
-					flag = !rowGroup.IsEmpty() && gap / columnGroup.DistanceTo(sequence) > 2.0;
+					flag = !columnGroup.IsEmpty() && gap / columnGroup.DistanceTo(sequence) > 2.0;
 				}
 			}
 			if (flag)
