@@ -8,9 +8,9 @@ internal class ShiftLeftOperation : StackOperation, IStackOperation
 		if (shift > 0)
 		{
 			stack.Push(value >> shift);
+			return;
 		}
-		// Only the count's low five bits apply, so a count of 33 shifts by one.
-		stack.Push(value << shift);
+		stack.Push(value << -shift);
 	}
 
 }
