@@ -47,9 +47,9 @@ internal class SizedEntryCodec : RecordBase
 		record.__n19581e27de7ced00ff1ce50b(writer);
 		// Counts the bytes this record wrote, measured from the position saved before writing.
 		long num = writer.BaseStream.Position - position;
-		if (num < 8)
+		if (num < hlj())
 		{
-			writer.Write(new byte[num]);
+			writer.Write(new byte[hlj() - num]);
 		}
 	}
 }
