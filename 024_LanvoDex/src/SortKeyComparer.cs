@@ -3,8 +3,8 @@ using System.Collections;
 internal class SortKeyComparer : IComparer
 {
     /// <summary>
-    /// Orders by nll first and then by nlk. Keys that tie on both return -1 rather than 0, so the
-    /// comparer never reports two keys as equal.
+    /// Orders by nll first and then by nlk. Keys that tie on both return 0, so the
+    /// comparer reports them as equal.
     /// </summary>
     int IComparer.Compare(object x, object y)
     {
@@ -24,7 +24,7 @@ internal class SortKeyComparer : IComparer
         }
         if (difference == 0)
         {
-            return -1;
+            return 0;
         }
         return difference;
     }
