@@ -241,8 +241,9 @@ internal class PageElementList : System.Collections.IEnumerator, System.Collecti
 
     void IStateMachine.Start()
     {
-        // Start always resets the dimension to Default but keeps reverseSort. ApplySort does
-        // nothing while isSorted is already true.
+        // Start always resets the dimension to Default but keeps reverseSort. A changed dimension
+        // marks the list unsorted so ApplySort sorts it again.
+        if (sortDimension != LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.PageElementSortDimensionEnum.Default) isSorted = false;
         sortDimension = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.PageElementSortDimensionEnum.Default;
         ApplySort();
         cursor = new ElementCursor(GetEnumerator());
