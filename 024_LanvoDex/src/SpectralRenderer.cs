@@ -131,6 +131,7 @@ class SpectralRenderer
 					}
 					offset += stride;
 				}
+				WritePixels(image, pixels, width, height);
 				return;
 			}
 			// The direction is the same for every pixel, so it is computed and normalized once,
@@ -165,6 +166,7 @@ class SpectralRenderer
 				}
 				offset += stride;
 			}
+			WritePixels(image, pixels, width, height);
 			return;
 		}
 		// One buffer of four floats per column is reused for every row.
@@ -202,6 +204,18 @@ class SpectralRenderer
 				pixels[offset++] = (level << 24) | rgb;
 			}
 			offset += stride;
+		}
+		WritePixels(image, pixels, width, height);
+	}
+
+	private static void WritePixels(Bitmap image, int[] pixels, int width, int height)
+	{
+		for (int y = 0; y < height; y++)
+		{
+			for (int x = 0; x < width; x++)
+			{
+				image.SetPixel(x, y, Color.FromArgb(pixels[y * width + x]));
+			}
 		}
 	}
 }
