@@ -342,8 +342,8 @@ internal class ChartAxisRenderer : CartesianPlaneRenderer
 		{
 			length = this.GetPlotWidth();
 		}
-		// A zero point count gives an infinite or NaN point length here; nothing guards it.
-		float pointLength = length / this.plotGroup.GetPointCount();
+		// A zero point count is treated as one so the point length stays finite.
+		float pointLength = length / Math.Max(1, this.plotGroup.GetPointCount());
 		float depth = AxisMath.ComputeDepth(this.plotGroup, pointLength, this.GetChartModel().GetDepthPercent());
 		this.ApplyDepth(depth);
 	}
