@@ -174,7 +174,7 @@ internal class PolarPlaneRenderer : ChartPlaneRenderer
             for (int index = 0; index < CategoryAxis.Items.Length; index++)
             {
                 ChartSeries category = CategoryAxis.Items[index];
-                points[index] = ConvertPoint(category.Value, series.Value);
+                points[index] = ConvertPolar(category.Value, series.Value);
             }
             DrawSeriesPoints(points, group, primary);
         }
