@@ -10,8 +10,11 @@ internal   class StackShiftOperation  : StackOperationBase, IUndoStack
         {
             stack.Push(value >> shift);
         }
-        // C# uses only the low five bits of the count, so 33 shifts by 1.
-        stack.Push(value << shift);
+        else
+        {
+            // C# uses only the low five bits of the count, so 33 shifts by 1.
+            stack.Push(value << -shift);
+        }
     }
     public StackShiftOperation ()
     {
