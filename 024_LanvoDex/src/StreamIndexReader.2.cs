@@ -124,11 +124,10 @@ internal class StreamIndexReader
 
                 // Only a space or tab may separate the two numbers. A line break here drops the
                 // candidate.
-                if (IsSpaceOrTab(current))
+                if (IsSpaceOrTab(current) && long.TryParse(str, out objectNumber))
                 {
-                    // The digit run contains only '0' to '9', so Parse cannot fail on format. A
-                    // very long run can still overflow long.
-                    objectNumber = long.Parse(str);
+                    // The digit run contains only '0' to '9', so parsing cannot fail on format. A
+                    // very long run can still overflow long, which drops the candidate.
                     previous = current;
                     current = stream.ReadByte();
                     while (IsSpaceOrTab(current))
@@ -157,12 +156,11 @@ internal class StreamIndexReader
                             current = stream.ReadByte();
                         }
 
-                        if (!IsSpaceOrTab(current))
+                        if (!IsSpaceOrTab(current) || !int.TryParse(str, out generation))
                         {
                             break;
                         }
 
-                        generation = int.Parse(str);
                         previous = current;
                         current = stream.ReadByte();
                         while (IsSpaceOrTab(current))
