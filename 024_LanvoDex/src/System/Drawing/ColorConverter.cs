@@ -404,7 +404,8 @@ namespace System.Drawing
 			// public. The null passed to GetValue is the target instance, which static fields
 			// ignore. Color is a value type, so GetValue returns a boxed copy. Changes the caller
 			// makes to the result never reach the table.
-			object value = typeof(ColorConverter).GetField(color.ToString()).GetValue(null);
+			System.Reflection.FieldInfo field = typeof(ColorConverter).GetField(color.ToString());
+			object value = field != null ? field.GetValue(null) : null;
 			// A field declared as Color holds a struct, so when the field exists its boxed value
 			// is never null. The cast back to Color unboxes the copy.
 			if (value != null)
