@@ -47,6 +47,13 @@ internal class TextNode : TextElement {
         // longer supply them.
         DomNode parent = GetParentNode();
         DomNode previous = GetPreviousSibling();
+        if (previous == null && !string.IsNullOrEmpty(A_0)) {
+            // A first child has no previous sibling to anchor on, so the new node goes right after this one first.
+            newNode = parent.GetOwnerDocument().CreateTextNode(A_0);
+            parent.InsertAfter(newNode, this);
+            parent.RemoveChild(this);
+            return newNode;
+        }
         // Remove this node.<br />
         GetParentNode().RemoveChild(this);
         // On null or empty input this node stays removed with nothing in its place.
