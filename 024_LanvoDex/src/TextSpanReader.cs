@@ -36,11 +36,11 @@ internal class TextSpanReader : TextLayoutBase
         int remaining = value;
         while (remaining > 0)
         {
-            // Running out of symbols leaves the output short of the value; with symbols 10, 5 and
-            // 1, the value 7 gives the 5 symbol then two 1 symbols.
+            // Running out of symbols before the value is reached sends it to the fallback; with
+            // symbols 10, 5 and 1, the value 7 gives the 5 symbol then two 1 symbols.
             if (!enumerator.MoveNext())
             {
-                break;
+                return Definition.Fallback.Format(value);
             }
             int repeat = remaining / enumerator.Current.Weight;
             // Needing more than three copies of one symbol sends the whole value to the fallback,
