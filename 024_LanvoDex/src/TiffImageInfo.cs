@@ -525,7 +525,7 @@ internal class TiffImageInfo
 		}
 
 		// Example: 300/1 gives 300.
-		return nom / denom;
+		return (double)nom / denom;
 	}
 
 	#endregion Parse
