@@ -207,7 +207,7 @@ internal class TransformValueParser: ValueBase {
 		}
 	}
 
-	protected override string ToString() {
+	public override string ToString() {
 		return functions.ToString();
 	}
 
