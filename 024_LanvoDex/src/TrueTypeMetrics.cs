@@ -192,7 +192,7 @@ internal class TrueTypeMetrics : GlyphMetricsBase
         {
             if (this.fontFile.ᜋ() == null)
             {
-                return this.Descent;
+                return this.Ascent;
             }
             return this.fontFile.ᜋ().pme();
         }
