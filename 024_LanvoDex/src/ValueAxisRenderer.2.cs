@@ -281,7 +281,7 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
 	{
 		float length = isHorizontal ? GetPlotWidth() : GetPlotHeight();
 		// The slot width per point along the category direction feeds the depth size.
-		float categoryWidth = length / series.GetPointCount();
+		float categoryWidth = length / Math.Max(1, series.GetPointCount());
 		float depth = ChartMath.CalculateDepth(series, categoryWidth, GetView3D().GetDepthPercent());
 		SetDepth(depth);
 	}
@@ -398,7 +398,7 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
 		{
 			return;
 		}
-		if (index >= series.GetCategories().Count)
+		if (index < 0 || index >= series.GetCategories().Count)
 		{
 			return;
 		}
