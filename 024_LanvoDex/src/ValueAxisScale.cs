@@ -43,7 +43,7 @@ internal class ValueAxisScale : AxisScale
             this.minimum = this.isMinimumFixed ? this.minimum : RoundDown(this.minimum, this.majorUnit, flag);
             this.maximum = this.isMaximumFixed ? this.maximum : RoundUp(this.maximum, this.majorUnit, flag);
             // Small data, e.g. a maximum of 0.8 with unit 1, gets a top of exactly one unit.
-            if (!this.isMaximumFixed && Axis.GetIsMajorUnitAuto() && this.dataMaximum <= this.majorUnit)
+            if (!this.isMaximumFixed && Axis.GetIsMajorUnitAuto() && this.dataMaximum > 0.0 && this.dataMaximum <= this.majorUnit)
             {
                 this.maximum = this.majorUnit;
             }
@@ -133,18 +133,24 @@ internal class ValueAxisScale : AxisScale
     }
 
     /// <summary>
-    /// Decimals needed to show the unit: 0.05 gives 2, 0.2 gives 1, and 1 or more gives 0.
+    /// Decimals needed to show the unit: 0.05 gives 2, 0.2 gives 1, and whole numbers give 0.
     /// </summary>
     private static int GetDecimals(double A_0)
     {
         int result;
-        if (A_0 >= 1.0)
+        if (A_0 == Math.Floor(A_0))
         {
             result = 0;
         }
         else
         {
-            result = Math.Abs((int)Math.Log10(A_0)) + 1;
+            decimal num = new decimal((float)A_0);
+            result = 0;
+            while (num != decimal.Truncate(num))
+            {
+                num *= 10m;
+                result++;
+            }
         }
         return result;
     }
