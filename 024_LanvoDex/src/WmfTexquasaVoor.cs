@@ -24,7 +24,9 @@ internal class WmfTexquasaVoor : MetafilePlayer2 {
                 // The last character of the comment text is dropped, so the payload is expected to
                 // carry a trailing terminator.
                 string c = System.Text.Encoding.ASCII.GetString(ldh().ReadBytes(byteCount));
-                strings.Add(c.Substring(0, c.Length - 1));
+                if (c.Length != 0) {
+                    strings.Add(c.Substring(0, c.Length - 1));
+                }
             }
         }
         else if (ldk().aiad() == LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiWmfRecordType.WmfExtTextOut) {
