@@ -29,9 +29,12 @@ internal class WmfTextReader : MetafileRecordHandler
             if (escapeFunction == CommentEscapeFunction)
             {
                 string text = System.Text.Encoding.ASCII.GetString(lvc().ReadBytes(byteCount));
-                // The last byte of the comment payload is dropped, so an empty payload would make
-                // Substring throw.
-                texts.Add(text.Substring(0, text.Length - 1));
+                // The last byte of the comment payload is dropped, so an empty payload adds
+                // nothing.
+                if (text.Length != 0)
+                {
+                    texts.Add(text.Substring(0, text.Length - 1));
+                }
             }
         }
         else if (lvf().aisl() == LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiWmfRecordType.WmfExtTextOut)
