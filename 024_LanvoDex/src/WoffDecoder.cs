@@ -89,7 +89,12 @@ internal class WoffDecoder
 		}
 		bmy inflater = new bmy(new MemoryStream(data), CompressionMode.Decompress);
 		byte[] result = new byte[(long)table.ᜃ];
-		inflater.Read(result, 0, result.Length);
+		int total = 0;
+		int read;
+		while (total < result.Length && (read = inflater.Read(result, total, result.Length - total)) > 0)
+		{
+			total += read;
+		}
 		return result;
 	}
 }
