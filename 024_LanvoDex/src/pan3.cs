@@ -39,7 +39,7 @@ class ShiftOpcode
 		}
 		else
 		{
-			stack.Push(value << shift);
+			stack.Push(value << -shift);
 		}
 	}
 }
