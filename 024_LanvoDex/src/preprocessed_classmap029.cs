@@ -131,7 +131,7 @@ internal partial class spr᷿ {
     private static void PutYCbCr41Tile(spr᷿ image, int[] raster, int offset, int toSkew, int x, int y, int width, int height, byte[] data, int dataOffset, int fromSkew) {
         do {
             x = width >> 2;
-            do {
+            while (x-- > 0) {
                 int cb = data[dataOffset + 4];
                 int cr = data[dataOffset + 5];
                 for (int column = 0; column < 4; column++) {
@@ -139,7 +139,7 @@ internal partial class spr᷿ {
                 }
                 offset += 4;
                 dataOffset += 6;
-            } while (--x != 0);
+            }
             // A trailing partial group still occupies a full 6-byte unit in the source.
             if ((width & 3) != 0) {
                 int remainder = width & 3;
@@ -177,9 +177,9 @@ internal partial class spr᷿ {
     /// Each 1x2 unit is 4 bytes: the top luma, the bottom luma, then Cb and Cr.
     /// </summary>
     private static void PutYCbCr12Tile(spr᷿ image, int[] raster, int offset, int toSkew, int x, int y, int width, int height, byte[] data, int dataOffset, int fromSkew) {
-        // Converts a skew counted in pixels to bytes. Two pixels share one 4-byte unit, so 6
-        // pixels become 12 bytes.
-        fromSkew = fromSkew / 2 * 4;
+        // Converts a skew counted in pixels to bytes. Each column is one 4-byte unit, so 6
+        // pixels become 24 bytes.
+        fromSkew = fromSkew * 4;
         int stride = width + toSkew;
         while (height >= 2) {
             x = width;
