@@ -93,11 +93,10 @@ internal class MetafileRecordDecoder
         // Rewinds so decoding starts at the first byte written.
         this.stream.Position = 0L;
         object objectData = new ObjectDecoder(this.stream, this.context).Decode(this.objectType, (int) this.stream.Length);
-        if (objectData == null)
+        if (objectData != null)
         {
-            return;
+            this.context.ObjectTable().SetObject(this.objectId, objectData);
         }
-        this.context.ObjectTable().SetObject(this.objectId, objectData);
         Guard.DisposeSafely(this.stream);
         this.stream = null;
         this.isContinuing = false;
