@@ -373,7 +373,8 @@ internal class sprᯩ : spr់ {
 				// left and right.
 				jnb = System.Math.Max(jnb,
 					lableWidth / 2 - ᜎ());
-				jnd = jnb;
+				jnd = System.Math.Max(jnd,
+					lableWidth / 2 - ᜎ());
 			}
 
 			// The label's overhang on its side is its width minus the horizontal room between the
