@@ -144,6 +144,8 @@ namespace BRASATEC.Data.IO
 		{
 			using (var reader = CSVFileReader.Open(strFile, locale))
 			{
+				if (reader == null)
+					throw new FileNotFoundException("The file was not found.", strFile);
 				return reader.ColumnLabels;
 			}
 		}
