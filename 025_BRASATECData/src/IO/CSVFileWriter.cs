@@ -59,8 +59,8 @@ namespace BRASATEC.Data.IO
 		{
 			if (field is string)
 				return CSVFile.FormatField((string)field, culture, bRemoveReturns);
-			else if (field is double)
-				return ((double)field).ToString(culture);
+			else if (field is double || field is float || field is decimal)
+				return CSVFile.FormatField(((IFormattable)field).ToString(null, culture), culture, bRemoveReturns);
 			else
 				return field.ToString();
 		}
@@ -101,7 +101,7 @@ namespace BRASATEC.Data.IO
 		
 		~CSVFileWriter()
 		{
-			this.Close();
+			// The underlying stream may already be finalized here, so it is not flushed or closed.
 		}
 
 		///<summary>
