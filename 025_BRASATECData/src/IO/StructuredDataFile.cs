@@ -55,7 +55,15 @@ namespace BRASATEC.Data.IO
 		{
 			// Reading the headers on open leaves the reader positioned at the first record.
 			var open = new StructuredDataFileReader() { filename = filename, reader = new StreamReader(filename, Encoding.UTF8) };
-			open.ReadHeaders(allowemptydata);
+			try
+			{
+				open.ReadHeaders(allowemptydata);
+			}
+			catch
+			{
+				open.Dispose();
+				throw;
+			}
 			return open;
 		}
 
@@ -90,10 +98,10 @@ namespace BRASATEC.Data.IO
 			
 			// Reaching the end of the file without a [Data] line throws unless allowemptydata is
 			// set. The [Data] line is matched without regard to case.
+			if (curheader != null)
+				headers.Add(curheader);
 			if (string.Compare(line, "[Data]", true) == 0)
 			{
-				if (curheader != null)
-					headers.Add(curheader);
 				firstrecordline = linenumber + 1;
 			}
 			else if(string.IsNullOrWhiteSpace(line) && !allowemptydata)
@@ -331,7 +339,14 @@ namespace BRASATEC.Data.IO
 
 		~StructuredDataFileWriter()
 		{
-			Dispose();
+			// The underlying stream may already have been finalized.
+			try
+			{
+				Dispose();
+			}
+			catch
+			{
+			}
 		}
 
 		public static StructuredDataFileWriter Create(string filename)
@@ -403,9 +418,9 @@ namespace BRASATEC.Data.IO
 				// which causes them to crash when we try to Contain on a char.
 				// For these cases, we'll supply a blank string
 				string tucol = c == null ? string.Empty : string.Copy(c);
-				// Only quotes and commas cause a field to be quoted. The doubled quotes are undone
+				// Only quotes, commas and line breaks cause a field to be quoted. The doubled quotes are undone
 				// by ParseFields.
-				if (tucol.Contains("\"") || tucol.Contains(','))
+				if (tucol.Contains("\"") || tucol.Contains(',') || tucol.Contains('\n') || tucol.Contains('\r'))
 					lst.Add(string.Format("\"{0}\"", tucol.Replace("\"", "\"\"")));
 				else
 					lst.Add(tucol);
