@@ -115,8 +115,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 
             // "0" comes back both for Black and for any name Color.FromName does not know. Only an
             // unknown name is reset to the default grey. This check runs after the prefix swap, so
-            // a custom "#000000" shows up here as "ff000000" and is also reset to grey.
-            if (lc.SWColor == "0" && lc.Color != "Black")
+            // a custom "#000000" shows up here as "ff000000" and is kept as a valid black.
+            if (lc.SWColor == "0" && lc.Color != "Black" && !lc.Color.StartsWith(SwCustomColorNamePrefix, StringComparison.Ordinal))
             {
                 lc.Color = DefaultColorName;
                 lc.SWColor = ColorNameToSWColor(lc.Color);
@@ -216,8 +216,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             lw.Color = CorrectCustomColorNameToSw(lw.Color);
 
             // This is the same unknown-name fallback as for cables. A custom black, already
-            // rewritten to the "ff" prefix, also falls back to grey here.
-            if (lw.SWColor == "0" && lw.Color != "Black")
+            // rewritten to the "ff" prefix, is kept as black here.
+            if (lw.SWColor == "0" && lw.Color != "Black" && !lw.Color.StartsWith(SwCustomColorNamePrefix, StringComparison.Ordinal))
             {
                 lw.Color = DefaultColorName;
                 lw.SWColor = ColorNameToSWColor(lw.Color);
@@ -292,11 +292,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             foreach (var value in values)
             {
                 var c = Color.FromKnownColor((KnownColor)value);
-                if (c.R == red && c.G == green && c.B == blue)
+                if (!c.IsSystemColor && c.A == 255 && c.R == red && c.G == green && c.B == blue)
                 {
-                    // The name is matched only on R, G and B, against every KnownColor in enum
-                    // order, so the first match wins. That can be a system colour name rather than
-                    // a web colour name. Any "Grey" is spelled "Gray" to match the spelling
+                    // The name is matched on R, G and B against the opaque, non-system KnownColors
+                    // in enum order, so the first match wins and is a web colour name. Any "Grey"
+                    // is spelled "Gray" to match the spelling
                     // ColorNameToSWColor expects.
                     return c.Name.Replace(GreyColor, GrayColor);
                 }
@@ -737,9 +737,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             {
                 c.AssignDesignatorFromToByWires(connected);
             }
-            // This decodes the twist value that SetProperties stored in the description. Clearing
-            // the description changes the shared library entry, but c.Comment was already set from
-            // the full text above.
+            // This decodes the twist value that SetProperties stored in the description. Only the
+            // returned cable's comment is cleared; the shared library entry keeps the twist text.
             if (libcable.Description.StartsWith(TwistPerLengthDescriptionConstant))
             {
                 var twistPerLength = libcable.Description.Replace(TwistPerLengthDescriptionConstant, "");
@@ -747,7 +746,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                 {
                     c.Type = CableType.TwistedPair;
                     c.Parameters[HarnessUtils.TwistPerLengthPropertyName] = twistPerLength;
-                    libcable.Description = "";
+                    c.Comment = "";
                 }
             }
 
