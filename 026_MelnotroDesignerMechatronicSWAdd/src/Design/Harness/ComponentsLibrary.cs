@@ -192,6 +192,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                             MechatronicAddin.ErrorHandlingService.LogWarning("Can not load connector: " + connector.TypeId);
                             return null;
                         }
+                        missingModel = connector.Type == ConnectorType.MCAD;
                     }
 
                     var swModelExtension = (ModelDocExtension)swModel.Extension;
@@ -321,7 +322,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                         AddValueNode(xDoc, el, "CompName", connector.TypeId);
                         AddValueNode(xDoc, el, "SWDocName", Path.GetFileName(filename));
                         AddValueNode(xDoc, el, "Default", "");
-                        AddValueNode(xDoc, el, "Description", connector.Parameters["Comment"]);
+                        AddValueNode(xDoc, el, "Description", connector.Parameters?["Comment"] ?? "");
                         AddValueNode(xDoc, el, "Pins", string.Join(",", connector.Pins.Select(p => p.ID)));
                         AddValueNode(xDoc, el, "Terminals", "");
                         AddValueNode(xDoc, el, "Gauge", "");
@@ -339,7 +340,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                         if (comp != null)
                         {
                             UpdateValueNode(comp, "SWDocName", Path.GetFileName(filename));
-                            UpdateValueNode(comp, "Description", connector.Parameters["Comment"]);
+                            UpdateValueNode(comp, "Description", connector.Parameters?["Comment"] ?? "");
                             UpdateValueNode(comp, "Pins", string.Join(",", connector.Pins.Select(p => p.ID)));
                         }
                     }
