@@ -144,6 +144,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           foreach (DesignChangeItem designChangeItem in list)
           {
             Wire wire = designChangeItem.NewObject as Wire;
+            progressData?.IncProgress();
             // Wires belonging to a cable are skipped here; they are routed in the cable loop below
             // with their cable passed in.
             if (designChangeItem.ChangeSubType != DataChangeSubType.WireInCable)
@@ -160,6 +161,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           progressData?.StartNewProgress("Routing cables...", list1.Count);
           foreach (Cable cable in list1)
           {
+            progressData?.IncProgress();
             foreach (Wire wire in cable.Wires)
             {
               if (string.IsNullOrEmpty(((HarnessLink) wire).DesignatorFrom) || string.IsNullOrEmpty(((HarnessLink) wire).DesignatorTo))
