@@ -145,7 +145,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                                 else
                                     errorHandlingService.LogWarning("Cable " + cableid + " was not re-reouted due to it routed via user defined locations");
                             }
-                            if (!reroute)
+                            else
                             {
                                 // Cables missing from the current design have no old object to
                                 // remove and are skipped.
