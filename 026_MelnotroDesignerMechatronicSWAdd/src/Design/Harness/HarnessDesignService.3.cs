@@ -161,7 +161,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                         // The current design is written to a temporary .xlsx before any edits, so
                         // the reimport starts from the wiring list that matches the model as it
                         // stands now.
-                        recentImportFrom = Path.GetTempFileName() + ".xlsx";
+                        var tempFileName = Path.GetTempFileName();
+                        File.Delete(tempFileName);
+                        recentImportFrom = tempFileName + ".xlsx";
                         SetRecentImportFromToFile(currentData, recentImportFrom);
                     }
 
@@ -197,6 +199,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 
                         PrepareImportFromToFileByDesign(context.WorkingDesign, recentImportFrom);                        
                         ReimportFromTo(allChanges);
+                        File.Delete(recentImportFrom);
                     }
 
                     progressData?.IncProgress();
