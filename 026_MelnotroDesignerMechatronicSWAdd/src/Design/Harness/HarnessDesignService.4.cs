@@ -176,17 +176,17 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 
                     logger.Debug("Collecting bundle segments");
                     configurations = SwDocumentService.GetDocumentCustomProperty(doc, "BundleSegmentsStorage");
-                    var bundlesegments = Contracts.Utilities.JsonConvertWrapper.DeserializeObject<List<BundleSegment>>(configurations);
-                    // Unlike the twisted-pair list, a missing or empty BundleSegmentsStorage
-                    // property is not replaced with an empty list here.
-                    foreach (var bundleSegment in bundlesegments)
+                    var bundlesegments = Contracts.Utilities.JsonConvertWrapper.DeserializeObject<List<BundleSegment>>(configurations) ?? new List<BundleSegment>();
+                    // A missing or empty BundleSegmentsStorage property is replaced with an
+                    // empty list here.
+                    foreach (var bundleSegment in bundlesegments.ToList())
                     {
                         // A segment is dropped when there is no route or sketch to measure it
                         // against, or when its length cannot be updated from the connection
                         // points.
                         if (electricalRoute == null || mainSketch == null || !UpdateLength(bundleSegment, design.ConnectionPoints, electricalRoute, mainSketch))
                         {
-                            design.BundleSegments.Remove(bundleSegment);
+                            bundlesegments.Remove(bundleSegment);
                             // The end points are looked up case-insensitively only to name the
                             // segment in the warning; either one may be missing, and then its name
                             // is empty.
