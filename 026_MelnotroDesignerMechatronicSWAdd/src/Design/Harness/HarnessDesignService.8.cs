@@ -53,7 +53,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                     // A DMS component name takes over as the library key only when native MCAD
                     // models are enabled and the connector has a non-empty value for that
                     // parameter.
-                    var isDMSComponent = serverSettingselneTra.UseNativeMCADModels && !string.IsNullOrEmpty(con.Parameters[serverSettingselneTra.DMSComponentName]);
+                    var isDMSComponent = serverSettingselneTra.UseNativeMCADModels && !string.IsNullOrEmpty(con.Parameters?[serverSettingselneTra.DMSComponentName]);
                     var compTypeId = isDMSComponent? con.Parameters[serverSettingselneTra.DMSComponentName] : con.TypeId;
                     string modelReference;
                     componentNameByConnectorkind.TryGetValue(compTypeId,
@@ -86,8 +86,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                         SwHostingService.SwHostApp.SetUserPreferenceToggle(455, true);
 
                         // Active-document notifications stay suspended while the library part is
-                        // opened and inspected. They are resumed only inside the non-DMS branch
-                        // below.
+                        // opened and inspected. They are resumed once the inspection below is
+                        // done.
                         documentServiceSW.ActiveDocNotificationSuspended = true;
                         var doc = SwHostingService.SwHostApp.OpenDoc(modelReference, 1, 131, "");
                         bool? containsConnectionPoints = null;
@@ -139,10 +139,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                             // This entry is keyed by TypeId, not by compTypeId, so for DMS
                             // components it writes a different key from the lookup.
                             componentNameByConnectorkind[con.TypeId] = con.ModelData.ModelPartName;
-
-                            SwHostingService.SwHostApp.SetUserPreferenceToggle(455, false);
-                            documentServiceSW.ActiveDocNotificationSuspended = false;
                         }
+
+                        SwHostingService.SwHostApp.SetUserPreferenceToggle(455, false);
+                        documentServiceSW.ActiveDocNotificationSuspended = false;
 
                         if (closeDoc && modelDoc != null)
                             SwHostingService.SwHostApp.CloseDoc(modelDoc.GetTitle());
@@ -180,6 +180,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                         if (x == 0 && y == 0)
                         {
                             x = offset + SwUnitConverter.PcbToSw(40000000);
+                            offset = x;
                         }
 
                         // The transform is translation only, with zero rotation and unit scale.
@@ -200,8 +201,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                             if (modelDoc == null)
                             {
                                 errorHandlingService.Logger.Error($"Connector model doc is null: {con.Designator}");
-                                // The connector is skipped without custom properties, and its
-                                // unsupported-format flag is not recorded.
+                                // The connector is skipped without custom properties, but its
+                                // unsupported-format flag is still recorded.
+                                if (unSupportedSwFile)
+                                {
+                                    unSupportedSwFormat.Add(con.TypeId);
+                                }
                                 continue;
                             }
 
@@ -351,8 +356,15 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                             cp.DirectionInComponent = new Point3D{X = directionInC[0], Y = directionInC[1], Z = directionInC[2]};
                             cp.PositionInAssembly = DoTransform(cp.PositionInComponent, comp.Transform2);
                             // The direction goes through the same full transform as the position,
-                            // so the component's translation is also added to it.
-                            cp.DirectionInAssembly = DoTransform(cp.DirectionInComponent, comp.Transform2);
+                            // and the transformed origin is subtracted so no translation remains.
+                            var originInAssembly = DoTransform(new Point3D(0, 0, 0), comp.Transform2);
+                            var directionEnd = DoTransform(cp.DirectionInComponent, comp.Transform2);
+                            cp.DirectionInAssembly = new Point3D
+                            {
+                                X = directionEnd.X - originInAssembly.X,
+                                Y = directionEnd.Y - originInAssembly.Y,
+                                Z = directionEnd.Z - originInAssembly.Z
+                            };
                             
                             dc.ConnectionPoints.Add(cp);
                         }
