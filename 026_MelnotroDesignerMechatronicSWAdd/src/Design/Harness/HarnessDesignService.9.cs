@@ -128,8 +128,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                         .Select(c => c.Designator).ToList();
 
                 // Tries every start/end connection point pair and returns the first walk that
-                // collected any intermediate points; if no pair yields one, the empty list is
-                // returned.
+                // reaches the end point with any intermediate points; if no pair yields one, the
+                // empty list is returned.
                 foreach (var cpstart in cpstarts)
                 {
                     foreach (var cpend in cpends)
@@ -188,8 +188,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                                 if (currentsegment != null)
                                     route.Add(currentsegment);
                             }
-                            if (ret.Any())
+                            if (currentsegment != null && ret.Any())
                                 return ret;
+                            ret.Clear();
                         }
                     }
                 }
