@@ -59,7 +59,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
         {
             var routeManager = root?.GetRouteManager();
             var modelDoc = root as ModelDoc2;
-            var components = root.GetComponents(false) as object[];
+            var components = root.GetComponents(true) as object[];
             if (components == null)
             {
                 return null;
@@ -107,10 +107,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
         {
             using (new ScopesLogger(MechatronicAddin.ErrorHandlingService, true))
             {
-                // The .xlsx path is built by adding a suffix to a fresh temp file name, so the
-                // workbook is written beside the empty temp file that GetTempFileName creates.
+                // The .xlsx path is built by adding a suffix to a fresh temp file name. The empty
+                // temp file that GetTempFileName creates is deleted at once.
                 if (filename == null)
-                    filename = Path.GetTempFileName() + XlsxExtenstionSuffix;
+                {
+                    filename = Path.GetTempFileName();
+                    File.Delete(filename);
+                    filename += XlsxExtenstionSuffix;
+                }
                 Workbook workbook = new Workbook();
                 Worksheet sheet = workbook.ActiveSheet;
                 // Eleven columns, one for each header cell written below.
@@ -249,7 +253,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             // The DMS component parameter is used only when native MCAD models are enabled and
             // that parameter holds a value. Otherwise the connector's TypeId is used.
             if (!serverSettingselneTra.UseNativeMCADModels ||
-                string.IsNullOrEmpty(conn.Parameters[serverSettingselneTra.DMSComponentName]))
+                string.IsNullOrEmpty(conn.Parameters?[serverSettingselneTra.DMSComponentName]))
             {
                     return conn.TypeId;
             }
@@ -317,6 +321,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                     foreach (var wire in cable.Wires)
                     {
                         var wireProp = cableProp.Wires.FirstOrDefault(w => w.Name == wire.Designator);
+                        if (wireProp == null)
+                        {
+                            MechatronicAddin.ErrorHandlingService
+                                .LogError(
+                                    $"Cannot find wire '{wire.Designator}' for cable '{cable.Designator}' in library for import from-to");
+                            continue;
+                        }
                         XmlElement fromToData = doc.CreateElement("fromToData", doc.DocumentElement.NamespaceURI);
                         fromToList.AppendChild(fromToData);
 
