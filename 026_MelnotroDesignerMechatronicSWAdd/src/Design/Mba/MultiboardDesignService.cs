@@ -191,6 +191,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Mba
                                     if (x < epsilon || y < epsilon || z < epsilon)
                                     {
                                         // Import in another way
+                                        SwHostingService.SwHostApp.CloseDoc(model.GetTitle());
                                         model = SwParts.Import3dModelIntoPart(modelData, partPath,
                                             swSaveAsmAsPartOptions_e.swSaveAsmAsPart_ExteriorComponents, null) as ModelDoc2;
                                         // On this path the re-imported model continues on to have
@@ -222,6 +223,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Mba
                             // The silent option suppresses save dialogs. Failures surface only
                             // through the errors and warnings counters and through the file check
                             // below.
+                            model.SetReadOnlyState(false);
                             model.Extension.SaveAs(partPath, (int) swSaveAsVersion_e.swSaveAsCurrentVersion, (int) swSaveAsOptions_e.swSaveAsOptions_Silent, null, ref errors, ref warnings);
                             // The document is closed by title right after saving, so no imported
                             // part stays open.
@@ -238,6 +240,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Mba
                                 {
                                     errorHandlingService.LogWarning(
                                         string.Format(Plugin.Common.Properties.LocalizedStrings.MessageModelWasNotProperlyImported, modelData.ModelDisplayName));
+                                    SwHostingService.SwHostApp.CloseDoc(model.GetTitle());
                                 }
                                 else
                                 {
@@ -369,10 +372,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Mba
 
                 var alreadyExported =
                     SwDocumentService.GetDocumentCustomProperty(doc, "IsMbaPartBody");
-                // Export happens only when IsMbaPartBody holds some value other than True
-                // (compared case-insensitively). Missing, empty or True values skip the export.
-                if (!(string.IsNullOrEmpty(alreadyExported) ||
-                      alreadyExported.Equals(bool.TrueString, StringComparison.OrdinalIgnoreCase)))
+                // Export happens unless IsMbaPartBody holds True (compared case-insensitively).
+                // Missing or empty values lead to the export; True skips it.
+                if (!string.Equals(alreadyExported, bool.TrueString, StringComparison.OrdinalIgnoreCase))
                 {
                     SwComponents.Export3dBodyPart(outExportedPartsFolderPath, component, model, SwDesignUtils.CorrectName(enclosureModel.Name),
                         true, false);
