@@ -1665,8 +1665,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                         if (parentRegion.BoardRegion.IsFlex && !flexRegionsBendsAlreadyAdded.Contains(parentRegion.BoardRegion.Name))
                         {
                             /*check if all split line are used -> it is needed to add a bend*/
-                            var listOtherRegionsSplitParentRegion = regionInfoList.Where(r => MultiRegionUtils.GetParentRegionName(r) == boardRegion.Name);
-                            // When more than one region names this boundary region as parent, the
+                            var listOtherRegionsSplitParentRegion = regionInfoList.Where(r => MultiRegionUtils.GetParentRegionName(r) == parentRegion.BoardRegion.Name);
+                            // When more than one region names this parent flex region as parent, the
                             // parent flex bend is not added here. It is left to the later loop
                             // over flex regions that have no bend yet.
                             if (listOtherRegionsSplitParentRegion.Count() > 1)
