@@ -261,7 +261,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             foreach (var region in GetRegionExtrusionFeatures(part))
             {
                 var brd = FillBoardRegionByExtrusion(baseAssembly, part, componentAssemblies, region, isRF20);
-                result.Add(brd, region);
+                if (brd is not null)
+                {
+                    result.Add(brd, region);
+                }
             }
 
             return result;
@@ -586,9 +589,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                 if (bendingLineFromFlex == null || bend.GetDefinition() is not SketchedBendFeatureData)
                 {
                     MechatronicAddin.ErrorHandlingService.LogWarning("RF20. Cannot calculate bend '" + bend.Name + "'");
-                    // Returning here stops the whole scan at the first bend whose line or
-                    // definition cannot be read, so later bends are never compared.
-                    return;
+                    // A bend whose line or definition cannot be read is skipped, and the scan
+                    // goes on with the later bends.
+                    continue;
                 }
                 dynamic pSP = bendingLineFromFlex.GetStartPoint2();
                 dynamic pEP = bendingLineFromFlex.GetEndPoint2();
