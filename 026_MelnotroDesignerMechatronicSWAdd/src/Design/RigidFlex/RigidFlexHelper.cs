@@ -95,9 +95,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
 				// collect all items
 				List<Feature> featuresToDelete = RigidFlexDocFeatures.GetRegionExtrusionFeatures(partModelDoc).ToList();
 				Feature boardExtrusionFeature = SwDocFeatures.GetBoardExtrusionFeature(partModelDoc);
-				// The board extrusion is added even when null, so the list is never empty and the
-				// Count check below always passes; a null feature fails at GetSketchSubFeature.
-				featuresToDelete.Add(boardExtrusionFeature);
+				// The board extrusion is added only when the part has one.
+				if (boardExtrusionFeature != null)
+					featuresToDelete.Add(boardExtrusionFeature);
 
 				if (featuresToDelete.Count() > 0)
 				{
