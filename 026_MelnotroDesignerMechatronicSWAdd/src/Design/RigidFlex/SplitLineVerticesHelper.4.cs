@@ -75,6 +75,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                             if (SwMathExtenstions.SwPointToPointDistance(vertexPoint1, endPointBottom) < tempDistance)
                             {
                                 MathUtilities.Swap(ref vertexPoint1, ref vertexPoint2);
+                                MathUtilities.Swap(ref vertex1, ref vertex2);
                             }
 
                             // edge on the split line at the bottom layer check
