@@ -107,6 +107,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.SmartSketches
         {
             foreach (SketchSegment sketchSegment in sketchSegments)
             {
+                if (((ISketchSegment)sketchSegment).GetType() != (int)swSketchSegments_e.swSketchLINE)
+                    continue;
+
                 SketchPoint startPoint = sketchSegment.GetStartPoint(false);
                 SketchPoint endPoint = sketchSegment.GetEndPoint(false);
                 if ((startPoint.IsCloseTo(segmentStartPoint) && endPoint.IsCloseTo(segmentEndPoint))
