@@ -428,9 +428,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
             var boardAreaAttribute = feature.GetSpecificAttribute(a => a.GetDefinition() == SwHostingService.RegisteredAttributes.BoardAreaAttributeDef.UnsafeObject);
 
             // The attribute instance name is the designator plus the suffix, for example
-            // "KO1_BoardAreaAttribute". An empty designator gives just "_BoardAreaAttribute".
+            // "KO1_BoardAreaAttribute". An empty designator uses the feature name in its place.
             if (boardAreaAttribute == null)
-                boardAreaAttribute = SwHostingService.RegisteredAttributes.BoardAreaAttributeDef.UnsafeObject.CreateInstance5(this.modelDoc, feature, boardarea.Designator + "_" + BoardAreaAttributeName, 0, (int)swInConfigurationOpts_e.swAllConfiguration);
+                boardAreaAttribute = SwHostingService.RegisteredAttributes.BoardAreaAttributeDef.UnsafeObject.CreateInstance5(this.modelDoc, feature, (string.IsNullOrEmpty(boardarea.Designator) ? feature.Name : boardarea.Designator) + "_" + BoardAreaAttributeName, 0, (int)swInConfigurationOpts_e.swAllConfiguration);
 
             if (boardAreaAttribute != null)
             {
