@@ -295,9 +295,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
                     {
                         if ((AttributeDef)attribute.GetDefinition() == attributeDef.UnsafeObject)
                         {
-                            // Dictionary.Add throws if one feature carries two matching
-                            // attributes.
-                            result.Add(feature, attribute);
+                            // Only the first matching attribute per feature is kept.
+                            if (!result.ContainsKey(feature))
+                            {
+                                result.Add(feature, attribute);
+                            }
                         }
                     }
                 }
