@@ -282,11 +282,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Extensions
 
             foreach (var feature in features)
             {
-                // Stops at the first feature already in the requested state, so the via cut
-                // features after it are left unchanged.
+                // Skips a feature already in the requested state and goes on with the via cut
+                // features after it.
                 if (feature.IsSuppressed() == suppress)
                 {
-                    return;
+                    continue;
                 }
 
                 var suppressValue = suppress ? (int)swFeatureSuppressionAction_e.swSuppressFeature : (int)swFeatureSuppressionAction_e.swUnSuppressFeature;
