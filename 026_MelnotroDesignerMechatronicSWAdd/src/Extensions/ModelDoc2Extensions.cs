@@ -71,7 +71,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Extensions
 
                     // Sketch point coordinates are in sketch space; this transform maps them into
                     // model space before they are compared with the contour.
-                    var arTransformParams = (double[]) skechTearDrop.ModelToSketchTransform.ArrayData;
+                    var arTransformParams = (double[]) ((MathTransform) skechTearDrop.ModelToSketchTransform.Inverse()).ArrayData;
 
                     foreach (SketchPoint sketchPoint in (object[]) skechTearDrop.GetSketchPoints2())
                     {
