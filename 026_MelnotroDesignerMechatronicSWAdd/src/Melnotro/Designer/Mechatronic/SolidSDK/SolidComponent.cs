@@ -45,7 +45,7 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
     {
       object other;
       var lst = (UnsafeObject.GetBodies3(type, out other) as object[]);
-      foreach (var l in lst)
+      foreach (var l in lst ?? new object[0])
       {
         using (var body = SolidSDKObject<SolidWorks.Interop.sldworks.Body2>.CreateSolidObj<SolidBody>(l as SolidWorks.Interop.sldworks.Body2))
         {
