@@ -55,6 +55,8 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
                 EnsureNames();
                 UnsafeObject.SetCustomProperty(name, value);
             }
+            else
+                hasNames = false;
         }
 
         public Tuple<string, string>[] GetProperties(bool componentTypeOnly)
