@@ -153,8 +153,8 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
 
   public class SolidModelDocExtension : SolidSDKObject<SolidWorks.Interop.sldworks.ModelDocExtension>
   {
-    public const int DeleteChildren = 1;
-    public const int DeleteAbsorbed = 2;
+    public const int DeleteChildren = 2;
+    public const int DeleteAbsorbed = 1;
 
     public void SaveAs(string path)
     {
@@ -199,11 +199,12 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
 
     public void SetOrAdd(string name, string value)
     {
-      // A property whose value is empty is treated as missing and added again as text rather than
-      // set.
+      // A property whose value is empty may be missing, so it is added as text and then set, since
+      // adding does not overwrite an existing one.
       if (string.IsNullOrEmpty(Get(name)))
       {
         Add(name, value);
+        Set(name, value);
       }
       else
       {
@@ -315,12 +316,12 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
     public SolidModelDoc AttachedModel => SolidSDKObject<SolidWorks.Interop.sldworks.ModelDoc2>.CreateSolidObj<SolidModelDoc>(UnsafeObject as SolidWorks.Interop.sldworks.ModelDoc2, true);
 
     /// <summary>
-    /// Bodies are disposed as the enumeration advances; a null result from the part throws on
-    /// iteration.
+    /// Bodies are disposed as the enumeration advances; a null result from the part yields
+    /// nothing.
     /// </summary>
     public IEnumerable<SolidBody> GetBodies(int type, bool visibleOnly)
     {
-      var lst = (UnsafeObject.GetBodies2(type, visibleOnly) as object[]);
+      var lst = (UnsafeObject.GetBodies2(type, visibleOnly) as object[]) ?? new object[0];
       foreach (var l in lst)
       {
         using (var body = SolidSDKObject<SolidWorks.Interop.sldworks.Body2>.CreateSolidObj<SolidBody>(l as SolidWorks.Interop.sldworks.Body2))
