@@ -197,6 +197,11 @@ namespace SolidWorks.Interop.swconst
         swPersistReferencedObject_Ok
     }
 
+    public enum swRebuildOnActivation_e
+    {
+        swDontRebuildActiveDoc
+    }
+
     public enum swRebuildOptions_e
     {
         swRebuildAll

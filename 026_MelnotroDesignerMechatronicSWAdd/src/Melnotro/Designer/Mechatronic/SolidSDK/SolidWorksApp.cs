@@ -89,7 +89,7 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
         public void ActivateDocSilent(string name)
         {
             int err = 0;
-            UnsafeObject.ActivateDoc3(name, true, OpenDocOptionsSilent, ref err);
+            UnsafeObject.ActivateDoc3(name, true, (int)SolidWorks.Interop.swconst.swRebuildOnActivation_e.swDontRebuildActiveDoc, ref err);
         }
 
         public void ActivateDoc(SolidModelDoc doc, bool rebuild = false)
