@@ -118,6 +118,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                         }
                         else
                         {
+                            SwHostingService.SwHostApp.CloseDoc(partModelDoc.GetTitle());
                             // A failed save where the target is already open means the open part
                             // cannot be overwritten. The method returns null at once and skips the
                             // fallback extrusion, so the open document is left untouched.
@@ -302,6 +303,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
             // Properties are written to the document after import, so it is saved again to persist
             // them at the target path.
+            modelDoc.SetReadOnlyState(false);
             modelDoc.SaveAs(targetPartPath);
             return (PartDoc)modelDoc;
         }

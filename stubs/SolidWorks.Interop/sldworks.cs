@@ -498,6 +498,8 @@ namespace SolidWorks.Interop.sldworks
 
         bool IsOpenedReadOnly();
 
+        bool SetReadOnlyState(bool setReadOnly);
+
         Feature FirstFeature();
 
         object GetActiveSketch2();
