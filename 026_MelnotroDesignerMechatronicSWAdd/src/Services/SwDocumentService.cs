@@ -148,14 +148,18 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Services
                     if (current2DDoc != null && current2DDoc.GetType() == (int)swDocumentTypes_e.swDocASSEMBLY)
                     {
                         current3DDoc = new SolidModelDoc(current2DDoc);
-                        current3DDoc = ProjectUtilities.IsEcadDataProject(current3DDoc) ? current3DDoc : null;
+                        if (!ProjectUtilities.IsEcadDataProject(current3DDoc))
+                        {
+                            current3DDoc.Dispose();
+                            current3DDoc = null;
+                        }
                     }
                 }
 
             if (current3DDoc == null)
             {
-                // A context is cleared here only when a project GUID was set.
-                if (ActiveProjectManagedGuid != null)
+                // A context is cleared here when one is set or a project GUID was set.
+                if (ActiveProjectManagedGuid != null || ActiveProjectContext != null)
                 {
                     ActiveProjectManagedGuid = null;
                     ActiveProjectContext?.SolidActiveDoc?.Dispose();
@@ -202,19 +206,20 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Services
         }        
 
         /// <summary>
-        /// The unsubscribe removes a new lambda, not the one added above, so disposing the returned
-        /// object leaves the handler subscribed.
+        /// Disposing the returned object removes the handler added above.
         /// </summary>
         public override IDisposable NotifyCurrentDocumentChanged(Action onChangedAction)
         {
-            CurrentDocumentChanged += (sender, project) => onChangedAction();
-            return new DisposableAction(() => CurrentDocumentChanged -= (sender, project) => onChangedAction());
+            void Handler(object sender, DocumentProjectData project) => onChangedAction();
+            CurrentDocumentChanged += Handler;
+            return new DisposableAction(() => CurrentDocumentChanged -= Handler);
         }
 
         public override IDisposable NotifyCurrentDocumentChanged(Action<DocumentProjectData> onChangedAction)
         {
-            CurrentDocumentChanged += (sender, project) => onChangedAction(project);
-            return new DisposableAction(() => CurrentDocumentChanged -= (sender, project) => onChangedAction(project));
+            void Handler(object sender, DocumentProjectData project) => onChangedAction(project);
+            CurrentDocumentChanged += Handler;
+            return new DisposableAction(() => CurrentDocumentChanged -= Handler);
         }
         
         public void SuspendActiveDocumentNotifications()
