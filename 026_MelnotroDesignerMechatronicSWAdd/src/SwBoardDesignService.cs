@@ -473,14 +473,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             using (var logger = new ScopesLogger(MechatronicAddin.ErrorHandlingService))
             {
-                // Only the first Created change is used; a changed design variant arrives as a
-                // newly created variant, so its id selects which models to download.
+                // Only the first created design variant is used; a changed design variant arrives
+                // as a newly created variant, so its id selects which models to download.
                 var variant = changes
                     .SelectMany(vm => vm.Changes)
-                    .FirstOrDefault(item => item.ChangeType == DataChangeType.Created); // The changes in design variants are handled as addition of a new design variant
+                    .FirstOrDefault(item => item.ObjectType == DataChangeObjectType.DesignVariant && item.ChangeType == DataChangeType.Created); // The changes in design variants are handled as addition of a new design variant
 
-                // Without a Created change the variant of the pulled board data is used; an empty
-                // id means the design has no variations.
+                // Without a created design variant the variant of the pulled board data is used; an
+                // empty id means the design has no variations.
                 var variantId = variant?.UniqueID ?? boardContext.BoardData.DesignVariantId;
                 var variantName = variant?.VariantName ?? boardContext.BoardData.DesignVariantName;
 
@@ -718,6 +718,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                                 // same document twice.
                                 if (doc != null)
                                 {
+                                    doc.SetReadOnlyState(false);
                                     doc.Extension.SaveAs(fullFilePath, (int) swSaveAsVersion_e.swSaveAsCurrentVersion,
                                         (int) swSaveAsOptions_e.swSaveAsOptions_Silent, null, ref error, ref warning);
                                     SwHostingService.SwHostApp.CloseDoc(doc.GetTitle());
@@ -797,6 +798,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                                                 serverSettingsCache.CompanyComponentId, componentTypeInfo.CompanyComponentId);
                                         }
                                     }
+                                    doc.SetReadOnlyState(false);
                                     doc.Extension.SaveAs(fullFilePath, (int) swSaveAsVersion_e.swSaveAsCurrentVersion,
                                         (int) swSaveAsOptions_e.swSaveAsOptions_Silent, null, ref error, ref warning);
                                     SwHostingService.SwHostApp.CloseDoc(doc.GetTitle());
@@ -868,7 +870,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                             assembly = SwHostingService.SwHostApp.AddNewAssembly()?.UnsafeObject as AssemblyDoc;
                         else
                             assembly = SwHostingService.SwHostApp.OpenDoc(projectFullPath, 
-                                (int) swDocumentTypes_e.swDocPART,
+                                (int) swDocumentTypes_e.swDocASSEMBLY,
                                 (int) swOpenDocOptions_e.swOpenDocOptions_Silent, "")?.UnsafeObject as AssemblyDoc;
                     }
 
@@ -1247,7 +1249,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 errorHandlingService.Logger.Warn("Skip upload model with path '" + model.ModelFilePath + "' - file is empty.");
             }
             var models = changedModels.Except(allMissingModels).Except(emptyModels).ToList();
-            repositoryService.Push3dBodyModels(serverConnectionService.CheckConnectionStatus(), models, false);
+            repositoryService.Push3dBodyModels(serverConnectionService.CheckConnectionStatus(), models, forceModelsUpdate);
         }
         
         public bool IsDesignValid(object configuration, IDesignData design, List<IssueDescriptor> errors, 
