@@ -863,7 +863,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 }
 
                 // Shows the result as a temporary body in the board outline part.
-                result.Display3(currentContext.BoardOutlinePart, 0, (int)swTempBodySelectOptions_e.swTempBodySelectOptionNone);
+                result?.Display3(currentContext.BoardOutlinePart, 0, (int)swTempBodySelectOptions_e.swTempBodySelectOptionNone);
                 return result;
             }
             finally
