@@ -199,6 +199,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 // This must be set before the edit starts so that rebuild events coming from it
                 // are ignored.
                 documentService.DocumentNotificationsSuspended = true;
+                AssemblyDoc editedAssembly = null;
                 try
                 {
                     // The stored transform is the placement the holes still match; the new one
@@ -216,6 +217,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     // sketches are edited in that part's context.
                     actionContext.OutlineComponent.Select(false);
                     assembly.EditPart();
+                    editedAssembly = assembly;
                     // Builds a name suffix of the form "@<component name>@<assembly title without
                     // extension>" for entities inside the edited component.
                     var prefix = "@" + actionContext.OutlineComponent.Name2 + "@" + Path.GetFileNameWithoutExtension(outlineModel.GetTitle());
@@ -231,6 +233,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     // after a successful update, so a failed update is tried again from the old
                     // placement next time.
                     assembly.EditAssembly();
+                    editedAssembly = null;
                     assembly.EditRebuild();
 
                     outlineModel.GraphicsRedraw();
@@ -238,6 +241,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 }
                 finally
                 {
+                    editedAssembly?.EditAssembly();
                     if (solidFeatureManager != null)
                     {
                         solidFeatureManager.UnsafeObject.EnableFeatureTree = true;
