@@ -488,7 +488,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     {
                         // Skip duplicated components
                         errorHandlingService.LogError(string.Format(LocalizedStrings.Duplicate_component_id_detected__0__for_type__1_,
-                            componentType.Id, boardComponent.Id));
+                            boardComponent.Id, componentType.Id));
                         continue;
                     }
                     componentType.Components.Add(boardComponent);
@@ -751,9 +751,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 // with several configurations that is the exported file; otherwise it is the part
                 // file. Enclosures always use the part file. If the two sides differ, the part is
                 // re-exported on every run.
-                string computedFileHash = GetFileHash(EnsureComponentResolved(component).GetConfigurationCount() > 1 && !isEnclosure ? exportedFilePath : component.GetPathName(), useStep);
+                bool usesExportedFile = EnsureComponentResolved(component).GetConfigurationCount() > 1 && !isEnclosure;
+                string computedFileHash = GetFileHash(usesExportedFile ? exportedFilePath : component.GetPathName(), useStep);
                 string exportedFileHash = LoadHashFromFile(checkSumFilePath);
-                if (computedFileHash != exportedFileHash)
+                if (computedFileHash != exportedFileHash ||
+                    usesExportedFile && File.GetLastWriteTimeUtc(component.GetPathName()) > File.GetLastWriteTimeUtc(exportedFilePath))
                 {
                     // The stale checksum is removed before re-export. If DoExport throws, the next
                     // run then sees a missing sidecar and exports again instead of trusting an old
@@ -857,8 +859,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     catch (Exception ex)
                     {
                         // If the rename fails, the temp copy is deleted so GUID-named files do not
-                        // pile up. The target may then be missing or old, and only a log entry
-                        // records this.
+                        // pile up. The target may then be missing or old, so the export counts as
+                        // failed.
+                        fileSaved = false;
                         File.Delete(tempFilePath);
                         MechatronicAddin.ErrorHandlingService.Logger.Error(ex, "Cannot rename file '{0}' to '{1}'", tempFilePath, exportedFilePath);
                     }
@@ -870,10 +873,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 MechatronicAddin.ErrorHandlingService.Logger.Error("Failed to export to file '" + exportedFilePath + "'");
             }
 
-            // The hash is computed and stored even when the export failed. The next run then sees
-            // a matching checksum and does not retry until the source changes.
+            // The hash is stored only when the export succeeded, so a failed export is retried
+            // on the next run.
             string hash = GetFileHash(partDoc.GetConfigurationCount() > 1 && !isEnclosure ? exportedFilePath : component.GetPathName(), useStep);
-            SaveHashToFile(checkSumFilePath, hash);
+            if (fileSaved)
+            {
+                SaveHashToFile(checkSumFilePath, hash);
+            }
             // The original document is restored only in the assembly case, matching the earlier
             // activation.
             if (partDoc.IsAssembly())
@@ -1176,9 +1182,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             // element 8 is the local Z axis's Z component, so a part facing up gives acos(1) = 0
             // and a flipped part gives acos(-1) = PI. The sign of element 2 only picks the sign of
             // that angle.
-            var rotationZ = Math.Acos(matrixData[8]) *
+            var rotationZ = Math.Acos(SafeLimitIdentity(matrixData[8])) *
                             (matrixData[2] < 0 ? -1 : 1);
-            var rotationX = Math.Acos(matrixData[4]) *
+            var rotationX = Math.Acos(SafeLimitIdentity(matrixData[4])) *
                             (matrixData[3] < 0 ? -1 : 1);
             rotation = -rotationX;
             // Only a Z tilt within 1e-05 rad of zero counts as top side. Any tilt beyond that,
