@@ -783,7 +783,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 					return;
 				}
 
-				var isMultiboard = documentService.ActiveProjectContext.IsMultiboard;
+				var isMultiboard = documentService.ActiveProjectContext?.IsMultiboard ?? false;
 				var activeProjectGuid = GetDocumentCustomProperty(document, PartPropertyName_ManagedProjectGuid);
 				var activeMbaProjectGuid = GetDocumentCustomProperty(document, PartPropertyName_ManagedMbaProjectGuid);
 				if (!isMultiboard && !string.IsNullOrEmpty(activeProjectGuid) && string.IsNullOrEmpty(activeMbaProjectGuid))
