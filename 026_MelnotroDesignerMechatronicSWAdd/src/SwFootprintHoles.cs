@@ -206,7 +206,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 var profileName = ((Feature)cut)?.Name;
                 // The extruded cut is made in the board outline document and cuts through all,
                 // from the profile sketch named above.
-                var cutFeature = SwFromPcbImporter.MakeExtrudedCutThroughAll(boardOutlineDoc, profileName);
+                cutFeature = (Feature)SwFromPcbImporter.MakeExtrudedCutThroughAll(boardOutlineDoc, profileName);
 
                 if (cutFeature == null)
                 {
