@@ -105,18 +105,18 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     var sketchManager = assemblyModelDoc.SketchManager;
                     var sketch = sketchManager.ActiveSketch;
                     var contours = (object[])sketch.GetSketchContours();
-                    // A sketch with no contours is left untouched, so no holes get inserted
-                    // either; the redraw only happens when old geometry exists to delete.
-                    if (contours == null)
-                        return;
+                    // A sketch with no contours has no old geometry to delete, so the holes are
+                    // inserted directly.
+                    if (contours != null)
+                    {
+                        foreach (ISketchContour c in contours)
+                            c.Select(true, 1);
 
-                    foreach (ISketchContour c in contours)
-                        c.Select(true, 1);
-
-                    // Every contour is selected and then deleted in one step, so the sketch keeps
-                    // its identity and name while its contents are replaced.
-                    assemblyModelDoc.EditDelete();
-                    assemblyModelDoc.ClearSelection2(true);
+                        // Every contour is selected and then deleted in one step, so the sketch keeps
+                        // its identity and name while its contents are replaced.
+                        assemblyModelDoc.EditDelete();
+                        assemblyModelDoc.ClearSelection2(true);
+                    }
                     foreach (var hole in holes)
                         SwSketchFactory.InsertHole(hole, sketchManager);
                 }, string.Empty, assemblyModelDoc, false, true);
