@@ -374,10 +374,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     var st = boardContext.BoardData.BoardLayers.FirstOrDefault(l => l.Name == viasGroup.Key.StartLayerName);
                     var en = boardContext.BoardData.BoardLayers.FirstOrDefault(l => l.Name == viasGroup.Key.EndLayerName);
 
-                    // A start or end layer name missing from BoardLayers ends the whole method, so
-                    // any groups not yet processed are skipped as well.
+                    // A start or end layer name missing from BoardLayers skips only this group;
+                    // the remaining groups are still processed.
                     if (st == null || en == null)
-                        return;
+                        continue;
 
                     var layersZRange = ShapeUtils.GetLayersZRange(boardContext.BoardData, st, en);
 
