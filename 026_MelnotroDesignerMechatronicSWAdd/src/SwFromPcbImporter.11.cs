@@ -414,7 +414,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
             var configViasToProceed = useViasColaboration && boardContext.Configuration.CurrentDesign != null &&
             boardContext.Configuration.CurrentDesign.Vias != null
-                ? boardContext.BoardData.Vias.ToList()
+                ? boardContext.Configuration.CurrentDesign.Vias.ToList()
                 : new List<BoardVia>();
 
             // Interlayer geometry is rebuilt from the saved design when copper collaboration is
