@@ -122,7 +122,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     SwDocumentService.SetDocumentCustomProperty(partModelDoc, "PCB Outline", bool.TrueString);
 
                     // The part is saved before the assembly is activated so that AddComponent5
-                    // below can load it from the board folder by file name.
+                    // below can load it from its saved path in the board folder.
                     partModelDoc.SaveAs(Path.Combine(boardContext.BoardFolderPath, boardFileName));
 
                     boardContext.BoardOutlinePart = part;
@@ -145,7 +145,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 {
                     if (boardContext.BoardOutlineComponent == null)
                     {
-                        boardContext.BoardOutlineComponent = boardContext.Assembly.AddComponent5(boardFileName, (int)swAddComponentConfigOptions_e.swAddComponentConfigOptions_CurrentSelectedConfig, "", false, "", -1, -1, -1);
+                        boardContext.BoardOutlineComponent = boardContext.Assembly.AddComponent5(Path.Combine(boardContext.BoardFolderPath, boardFileName), (int)swAddComponentConfigOptions_e.swAddComponentConfigOptions_CurrentSelectedConfig, "", false, "", -1, -1, -1);
                         boardContext.BoardOutlinePart = SwComponents.EnsureComponentResolved(boardContext.BoardOutlineComponent, true) as PartDoc; //NOTE: if we don't ensure resolution, boardContext.BoardOutlinePart can stay null for unresolved virtual parts until the next time SW interacts with it
                     }
                     SetBoardPartColor();
@@ -166,9 +166,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     boardContext.SwBoard = new SwBoardAssembly(boardContext);
                 }
 
-                // Outline recomputation and comparison run only when some change item is a
-                // deletion; for other changes the warning is never raised.
-                if (boardOutlineChangeItems.Any(b => b.ChangeType == DataChangeType.Deleted))
+                // Outline recomputation and comparison are skipped when some change item is a
+                // deletion; for other changes a corrected outline raises a warning.
+                if (!boardOutlineChangeItems.Any(b => b.ChangeType == DataChangeType.Deleted))
                 {
                     ComplexShape newBoardOutline = null;
                     if (isMultiRegion)
