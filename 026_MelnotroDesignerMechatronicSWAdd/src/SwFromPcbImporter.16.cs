@@ -65,75 +65,80 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 bool assemblyIsOff = false;
                 string currentDocPath = SwHostingService.SwHostApp.SolidActiveDoc.PathName;
                 // The toggle and the hidden window apply only to the region loop and are undone at
-                // the end. Nothing restores them if an exception is thrown inside the loop.
+                // the end, also when an exception is thrown inside the loop.
                 SwHostingService.SwHostApp.SetUserPreferenceToggle(InMemoryOpenToggle, true);
                 SwHostingService.SwHostApp.DocumentVisible(false, 1);//hide document window
-                // Components are grouped by board region. For multi-region boards, each region has
-                // its own sub-assembly, and replacements have to be made in that sub-assembly
-                // rather than in the top assembly.
-                foreach (var group in type.Components.GroupBy(component => component.BoardRegionName))
+                try
                 {
-                    AssemblyDoc assembly = boardContext.Assembly;
-                    // The selection is cleared for each group, so ReplaceComponents2 acts only on
-                    // the instances selected for this region.
-                    if (assembly is ModelDoc2)
+                    // Components are grouped by board region. For multi-region boards, each region has
+                    // its own sub-assembly, and replacements have to be made in that sub-assembly
+                    // rather than in the top assembly.
+                    foreach (var group in type.Components.GroupBy(component => component.BoardRegionName))
                     {
-                        ((ModelDoc2) assembly).ClearSelection2(true);
-                    }
-
-                    if (!string.IsNullOrEmpty(group.Key) && boardContext.MultiRegionContext.ComponentAssemblies.TryGetValue(group.Key, out var regionComponent))
-                    {
-                        dynamic regionComponentModel = regionComponent.GetModelDoc2();
-                        assembly = (AssemblyDoc)regionComponentModel;
-                        if (regionComponentModel is ModelDoc2 regionComponentModelDoc)
+                        AssemblyDoc assembly = boardContext.Assembly;
+                        // The selection is cleared for each group, so ReplaceComponents2 acts only on
+                        // the instances selected for this region.
+                        if (assembly is ModelDoc2)
                         {
-                            SwHostingService.SwHostApp.ActivateDoc(regionComponentModelDoc.GetPathName(), false);
-                            // This records that the active document changed, so the document that
-                            // was active before can be reactivated once all groups are processed.
-                            assemblyIsOff = true;
-                        }
-                    }
-
-                    foreach (var component in group)
-                    {
-                        var swcomponent = GetSwComponentForBoardComponent(boardContext, component.Designator, serializedComponentsStorage)?.Component;
-
-                        if (swcomponent == null)
-                        {
-                            errorHandlingService.Logger.Warn($"Could not find component with designator '{component.Designator}' on updating component shape.");
-                            continue;
+                            ((ModelDoc2) assembly).ClearSelection2(true);
                         }
 
-                        // Only live instances are selected for replacement. A component that
-                        // exists only in serialized storage has its stored model data updated in
-                        // place.
-                        if (swcomponent.Instance != null)
+                        if (!string.IsNullOrEmpty(group.Key) && boardContext.MultiRegionContext.ComponentAssemblies.TryGetValue(group.Key, out var regionComponent))
                         {
-                            swcomponent.Instance.Select(append: true);
-                            continue;
+                            dynamic regionComponentModel = regionComponent.GetModelDoc2();
+                            assembly = (AssemblyDoc)regionComponentModel;
+                            if (regionComponentModel is ModelDoc2 regionComponentModelDoc)
+                            {
+                                SwHostingService.SwHostApp.ActivateDoc(regionComponentModelDoc.GetPathName(), false);
+                                // This records that the active document changed, so the document that
+                                // was active before can be reactivated once all groups are processed.
+                                assemblyIsOff = true;
+                            }
                         }
 
-                        var serialized = (SerializedSwComponent)swcomponent;
+                        foreach (var component in group)
+                        {
+                            var swcomponent = GetSwComponentForBoardComponent(boardContext, component.Designator, serializedComponentsStorage)?.Component;
 
-                        serialized.Update3dModelData(type.BodyShape, errorHandlingService);
-                        serialized.UpdateComponentTypeId(type.Id, errorHandlingService);
-                        serialized.SetProperty("Mechatronic Item Guid", type.ItemGuid);
-                        serialized.SetProperty("Mechatronic Revision Guid", type.RevisionGuid);
-                        serializedComponentsStorage.AddOrUpdateSerializedComponent(serialized);
-                    }
+                            if (swcomponent == null)
+                            {
+                                errorHandlingService.Logger.Warn($"Could not find component with designator '{component.Designator}' on updating component shape.");
+                                continue;
+                            }
 
-                    if (!string.IsNullOrEmpty(newModelPath))
-                    {
-                        assembly.ReplaceComponents2(newModelPath, "", true, (int) swReplaceComponentsConfiguration_e.swReplaceComponentsConfiguration_MatchName, true);
+                            // Only live instances are selected for replacement. A component that
+                            // exists only in serialized storage has its stored model data updated in
+                            // place.
+                            if (swcomponent.Instance != null)
+                            {
+                                swcomponent.Instance.Select(append: true);
+                                continue;
+                            }
+
+                            var serialized = (SerializedSwComponent)swcomponent;
+
+                            serialized.Update3dModelData(type.BodyShape, errorHandlingService);
+                            serialized.UpdateComponentTypeId(type.Id, errorHandlingService);
+                            serialized.SetProperty("Mechatronic Item Guid", type.ItemGuid);
+                            serialized.SetProperty("Mechatronic Revision Guid", type.RevisionGuid);
+                            serializedComponentsStorage.AddOrUpdateSerializedComponent(serialized);
+                        }
+
+                        if (!string.IsNullOrEmpty(newModelPath))
+                        {
+                            assembly.ReplaceComponents2(newModelPath, "", true, (int) swReplaceComponentsConfiguration_e.swReplaceComponentsConfiguration_MatchName, true);
+                        }
                     }
                 }
-
-                if (assemblyIsOff && !string.IsNullOrEmpty(currentDocPath))
+                finally
                 {
-                    SwHostingService.SwHostApp.ActivateDoc(currentDocPath, false);
+                    if (assemblyIsOff && !string.IsNullOrEmpty(currentDocPath))
+                    {
+                        SwHostingService.SwHostApp.ActivateDoc(currentDocPath, false);
+                    }
+                    SwHostingService.SwHostApp.DocumentVisible(true, 1);//show document window
+                    SwHostingService.SwHostApp.SetUserPreferenceToggle(InMemoryOpenToggle, false);
                 }
-                SwHostingService.SwHostApp.DocumentVisible(true, 1);//show document window
-                SwHostingService.SwHostApp.SetUserPreferenceToggle(InMemoryOpenToggle, false);
             }
         }
 
@@ -286,9 +291,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 if (!(boardContext.BoardData.GetBoardObjectByDesignator(change.ObjectDesignator) is BoardComponent component))
                 {
-                    // This return, not continue, ends the whole method. The remaining changes, and
-                    // the Fix and Unfix calls themselves, are then skipped.
-                    return;
+                    // The change is skipped, and the remaining changes are still processed.
+                    continue;
                 }
 
                 var swcomponent = GetSwComponentForBoardComponent(boardContext, change.ObjectDesignator, serializedComponentsStorage, swassemblyComponents)
@@ -296,7 +300,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
                 if (swcomponent == null)
                 {
-                    return;
+                    continue;
                 }
 
 
@@ -331,7 +335,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 if (!(boardContext.BoardData.GetBoardObjectByDesignator(change.ObjectDesignator) is BoardComponent component))
                 {
-                    return;
+                    continue;
                 }
 
                 var swcomponent = GetSwComponentForBoardComponent(boardContext, change.ObjectDesignator, serializedComponentsStorage, swassemblyComponents)
@@ -339,7 +343,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
                 if (swcomponent == null)
                 {
-                    return;
+                    continue;
                 }
 
                 if (!component.IsLocked)
@@ -403,7 +407,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             }
             
             var faces = new List<Face2>();
-            foreach (var extrusion in boardExtrusions)
+            foreach (var extrusion in boardExtrusions.Where(e => e != null))
             {
                 faces.AddRange(FindFacesForExtrusion(extrusion, top));
             }
