@@ -45,8 +45,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     swLogger.Debug(
                         "AddComponents3 failed to insert all the components at once, trying to add them one by one...");
                     // Each path is inserted in its own call, so one model that cannot be placed
-                    // does not stop the rest. A failed insert gets a user warning and is left out
-                    // of the result, so the list can end up shorter than paths.
+                    // does not stop the rest. A failed insert gets a user warning and a null entry
+                    // in the result, so the list stays aligned with paths.
                     foreach (var i in Enumerable.Range(0, paths.Length))
                     {
                         swLogger.Debug($"Inserting '{paths[i]}' ...");
@@ -62,6 +62,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                         }
                         else
                         {
+                            component2sList.Add(null);
                             swLogger.Debug($"Failed to insert the component {singlePath[0]}");
                             errorHandlingService.LogWarning($"Unable to place the model for component {Path.GetFileName(singlePath[0])}." +
                                                             $"Please try to replace the model in ECAD in the way described in the documentation for the “broken model“ case.");
@@ -95,14 +96,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     ((ModelDoc2)boardContext.Assembly).ClearSelection2(true);
                 }
 
-                // Entries that are not Component2 instances become null here and are filtered out,
-                // so the returned array can be shorter than the inserted list.
+                // Entries that are not Component2 instances become null here, so the returned array
+                // stays aligned with componentsInfo.
                 return component2s.Select((c, i) =>
                 {
                     if (!(c is Component component2)) return null;
 
                     return new SwAssemblyComponent(componentsInfo[i].BoardRegionName, assembly, component2);
-                }).Where(x => x != null).ToArray();
+                }).ToArray();
             }
         }
 
