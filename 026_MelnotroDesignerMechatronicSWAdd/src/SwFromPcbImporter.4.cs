@@ -176,15 +176,18 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             foreach (var addBendsChange in addBendsChanges)
             {
                 var newLine = addBendsChange.NewObject as BendingLine;
+                var isMatched = false;
 
                 foreach (var removedBendsChange in removedBendsChanges)
                 {
                     var oldLine = removedBendsChange.OldObject as BendingLine;
                     if (newLine.StartPoint.IsCloseTo(oldLine.StartPoint, 20))
                         if (newLine.EndPoint.IsCloseTo(oldLine.EndPoint, 20))
-                            continue;
-                    addSingleBendsChanges.Add(addBendsChange);
+                            isMatched = true;
                 }
+
+                if (removedBendsChanges.Any() && !isMatched)
+                    addSingleBendsChanges.Add(addBendsChange);
             }
 
             if (addBendsChanges.Any() && !removedBendsChanges.Any())
