@@ -76,7 +76,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             using (new ScopesLogger(MechatronicAddin.ErrorHandlingService))
             {
-                Dictionary<string, string> rigidFlexCachedLayersByRegion = new Dictionary<string, string>();
+                Dictionary<string, string> rigidFlexCachedLayersByRegion = cachedLayersByRegion ?? (cachedLayersByRegion = new Dictionary<string, string>());
                 
                 foreach (string regionName in regionNamesToDelete)
                 {
