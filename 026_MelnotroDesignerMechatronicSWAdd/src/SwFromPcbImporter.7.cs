@@ -71,6 +71,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
             // for prevent adding additional sketch line to sketch
             var orderContrainsVertices = SwHostingService.SwHostApp.GetUserPreferenceToggle((int)swUserPreferenceToggle_e.swSketchAutomaticInferences);
+            SwHostingService.SwHostApp.SetUserPreferenceToggle((int)swUserPreferenceToggle_e.swSketchAutomaticInferences, false);
             cachedDecals.Clear();
 
             try
