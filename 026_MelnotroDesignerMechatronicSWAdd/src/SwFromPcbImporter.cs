@@ -186,6 +186,13 @@ internal partial class SwFromPcbImporter
                 (int)swAddComponentConfigOptions_e.swAddComponentConfigOptions_CurrentSelectedConfig,
                 "", false, "", 0, 0, 0);
 
+            if (comp == null)
+            {
+                ModelDoc2 baseAsmDoc = baseAssemblyDoc as ModelDoc2;
+                errorHandlingService.LogError(string.Format(LocalizedStrings.MessageCantAddComponentPartToAssembly, asmFileName, baseAsmDoc.GetTitle()));
+                return;
+            }
+
             // The new component is selected so it is the only current selection.
             comp.Select4(false, null, false);
             comp.Transform2 = SwTransform.EmptyMathTransform;
