@@ -15,11 +15,6 @@ namespace BRASATEC.Data.IO
 
 		}
 
-		~SDFDemographicFileWriter()
-		{
-			Dispose();
-		}
-
 		/// <summary>
 		/// Layout: one "Demographics File" section with Version, VariableCount and RespIDLabel,
 		/// then one "Variable" section per variable. Both Index and Category numbers start at 1.
