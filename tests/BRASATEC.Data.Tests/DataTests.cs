@@ -155,5 +155,31 @@ namespace BRASATEC.Data.Tests
 			Assert.Equal("0.5", reread.GetRespondent("r1")["Weight"]);
 			Assert.Equal("", reread.GetRespondent("r2")["Weight"]);
 		}
+
+		[Fact]
+		public void Csv_WritesDecimalsInTheFileCulture()
+		{
+			var english = CultureInfo.GetCultureInfo("en-US");
+			var thread = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+			try
+			{
+				string file = FilePath("decimal.csv");
+				using (var writer = CSVFileWriter.Create(file, english))
+				{
+					writer.AddLine("Name", "Price");
+					writer.AddLine("A", 1.5m);
+				}
+				using (var reader = CSVFileReader.Open(file, english))
+				{
+					reader.ReadLine();
+					Assert.Equal(new[] { "A", "1.5" }, reader.ReadLine());
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = thread;
+			}
+		}
 	}
 }
