@@ -181,5 +181,21 @@ namespace BRASATEC.Data.Tests
 				CultureInfo.CurrentCulture = thread;
 			}
 		}
+
+		[Fact]
+		public void StructuredDataFile_KeepsALineBreakInsideARecord()
+		{
+			string file = FilePath("lines.sdf");
+			using (var writer = StructuredDataFileWriter.Create(file))
+			{
+				writer.AddRecord(new[] { "1", "two\nlines" });
+				writer.AddRecord(new[] { "2", "one" });
+			}
+			using (var reader = StructuredDataFileReader.Open(file))
+			{
+				Assert.Equal(new[] { "1", "two\nlines" }, reader.ReadNextRecord());
+				Assert.Equal(new[] { "2", "one" }, reader.ReadNextRecord());
+			}
+		}
 	}
 }
