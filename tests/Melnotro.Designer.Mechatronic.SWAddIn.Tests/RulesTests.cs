@@ -21,6 +21,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Tests
             Assert.Equal("Red", CablesLibrary.SWColorToColorName("255"));
             Assert.Equal(CablesLibrary.ColorNameToSWColor("Gray"), CablesLibrary.ColorNameToSWColor("Grey"));
             Assert.Equal("#010203", CablesLibrary.SWColorToColorName((3 << 16 | 2 << 8 | 1).ToString()));
+            Assert.Equal("Black", CablesLibrary.SWColorToColorName("0"));
+            Assert.Equal("White", CablesLibrary.SWColorToColorName("16777215"));
         }
     }
 }
