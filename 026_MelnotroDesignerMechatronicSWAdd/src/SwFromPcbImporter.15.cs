@@ -194,13 +194,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     return;
                 }
 
-                // The returned array is assumed to line up index by index with componentsInfo; the
-                // designator loop below reads componentsInfo[index] for components[index], so any
-                // reordering or skipping inside the overload would set the wrong designators.
+                // The returned array lines up index by index with componentsInfo, with a null entry
+                // for a component that could not be inserted; the designator loop below reads
+                // componentsInfo[index] for components[index].
                 SwAssemblyComponent[] components = AddComponentsToAssembly(assembly, componentsInfo);
 
                 scopesLogger.Debug(
-                    $"Added {components.Count()} components: {string.Join(",", components.Select(c => c.Component.Designator))}");
+                    $"Added {components.Count(c => c != null)} components: {string.Join(",", components.Where(c => c != null).Select(c => c.Component.Designator))}");
 
                 ModelDoc2 activeDocument = (ModelDoc2)assembly;
 
@@ -219,7 +219,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                         object[] c;
                         if ((c = assembly.GetComponents(true) as object[]) != null)
                         {
-                            foreach (var index in Enumerable.Range(0, components.Length))
+                            foreach (var index in Enumerable.Range(0, components.Length).Where(i => components[i] != null))
                             {
                                 // Components are matched by Name against the full top-level list
                                 // of the assembly, so a name shared by two components resolves to
