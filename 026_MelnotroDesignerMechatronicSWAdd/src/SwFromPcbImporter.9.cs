@@ -459,6 +459,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                         SwDocumentService.SetDocumentCustomProperty(layerModelComponentModelDoc,
                             "Mechatronic Part Type", "CopperLayer");
 
+                        layerModelComponentModelDoc.SetReadOnlyState(false);
                         layerModelComponentModelDoc.SaveAs(layerModelPath);
                     }
 
