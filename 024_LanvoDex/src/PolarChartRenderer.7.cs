@@ -232,7 +232,7 @@ internal class PolarChartRenderer : ChartPlaneRendererBase
             {
                 leftMargin = Math.Max(leftMargin,
                   width / 2 - Radius());
-                rightMargin = Math.Max(leftMargin,
+                rightMargin = Math.Max(rightMargin,
                   width / 2 - Radius());
             }
 
