@@ -267,7 +267,7 @@ internal class PolarChartRenderer : PlaneRenderer
             for (int index = 0; index < _catAxis.RenderableElements.Length; index++)
             {
                 AxisTick category = _catAxis.RenderableElements[index];
-                points[index] = MapPoint(category.Position, element.Position);
+                points[index] = PolarPoint(category.Position, element.Position);
             }
 
             DrawGridPolygon(points, gridLines, isMajor);
