@@ -228,9 +228,9 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.Internal
                 {
                     sprᷩ cat = juz.cpa()[i];
 
-                    // This goes through ᜀ(x, y), so the jvh swap applies here, unlike the spokes
-                    // and labels, which call GetPolarPoint directly.
-                    PointF point = ᜀ(cat.ᜀ(), level.ᜀ());
+                    // Like the spokes and labels, this calls GetPolarPoint directly, so the jvh
+                    // swap does not apply.
+                    PointF point = GetPolarPoint(cat.ᜀ(), level.ᜀ());
                     pts[i] = point;
                 }
 
