@@ -182,7 +182,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
                 for (int i = 0; i < jos.fxi().Length; i++)
                 {
                     spr᷵ category = jos.fxi()[i];
-                    points[i] = ᜀ(category.ᜀ(), value.ᜀ());
+                    points[i] = PolarToPoint(category.ᜀ(), value.ᜀ());
                 }
 
                 ᜁ(points, lineFormat, major);
