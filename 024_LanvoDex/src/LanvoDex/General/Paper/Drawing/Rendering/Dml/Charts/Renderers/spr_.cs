@@ -178,7 +178,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers
                 for (int _i = 0; _i < liq.him().Length; _i++)
                 {
                     var _cat = liq.him()[_i];
-                    _points[_i] = ᜇ(_cat.ᜀ(), _tick.ᜀ());
+                    _points[_i] = ToPolarPoint(_cat.ᜀ(), _tick.ᜀ());
                 }
                 ᜁ(_points, _strokeBrush, A_0);
             }
