@@ -220,7 +220,7 @@ namespace LanvoDex.Graphics.Renderers.Charts
 				for ( int i = 0; i < categoryAxis.Labels.Length; i++ )
 				{
 					preLabel = categoryAxis.Labels[i];
-					curPt = ValueToPoint( preLabel.Value, valueLabel.Value );
+					curPt = ToPoint( preLabel.Value, valueLabel.Value );
 					preLocation[i] = curPt;
 				}
 
