@@ -336,7 +336,7 @@ internal class PolarPlaneRenderer : sprᵩ
 			for (int j = 0; j < lce.heh().Length; ++j)
             {
 				pp category = lce.heh()[j];
-				points[j] = ᜇ(category.ᜀ(), tick.ᜀ());
+				points[j] = PolarToScreen(category.ᜀ(), tick.ᜀ());
 			}
 
 			ᜁ(points, lineFormat, a_major);
