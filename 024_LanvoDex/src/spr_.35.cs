@@ -168,7 +168,7 @@ internal class sprᰭ: pu
 			for (int num2 = 0; num2 < kps.gpu().Length; num2++)
 			{
 				sprṘ item = kps.gpu()[num2];
-				PointF point = ᜇ(item.ᜀ(), sprṘ.ᜀ());
+				PointF point = ᜀ(item.ᜀ(), sprṘ.ᜀ());
 				array[num2] = point;
 			}
 			ᜁ(array, spr, A_0);
