@@ -177,14 +177,21 @@ internal class QuadraticCurve : ArcGeometry
         half.ControlPoint.Y = midY - dy;
         half.EndPoint.X = midX;
         half.EndPoint.Y = midY;
-        float length = 0f;
+        float length = half.ApproximateLength(Distance(half.StartPoint, half.ControlPoint), Distance(half.ControlPoint, half.EndPoint), tolerance);
         half.StartPoint.X = midX;
         half.StartPoint.Y = midY;
         half.ControlPoint.X = midX + dx;
         half.ControlPoint.Y = midY + dy;
         half.EndPoint.X = EndPoint.X;
         half.EndPoint.Y = EndPoint.Y;
+        length += half.ApproximateLength(Distance(half.StartPoint, half.ControlPoint), Distance(half.ControlPoint, half.EndPoint), tolerance);
         return length;
+    }
+    private static float Distance(PointF a, PointF b)
+    {
+        float dx = b.X - a.X;
+        float dy = b.Y - a.Y;
+        return (float)System.Math.Sqrt((double)(dx * dx + dy * dy));
     }
     public virtual float Length()
     {
