@@ -455,7 +455,7 @@ internal class RectanglePartitioner
 	}
 
 	/// <summary>
-	/// Returns Empty for no items, which the Flatten checks rely on to skip unused groups.
+	/// Returns Empty for no items. Flatten skips unused groups by their item count.
 	/// </summary>
 	private static RectangleF GetBounds(ArrayList items)
 	{
