@@ -67,6 +67,10 @@ internal sealed class GeometryUtil
 		ArcBezierBuilder[] topArcs = new ArcBezierBuilder[parts.Length];
 		double frontStart = double.NaN;
 		double frontSweep = 0.0;
+		// A front part that follows a back part, after the first front run, starts a second face.
+		double wrapStart = double.NaN;
+		double wrapSweep = 0.0;
+		bool previousFront = false;
 		for (int i = 0; i < parts.Length; i++)
 		{
 			AngleRange2 part = parts[i];
@@ -81,15 +85,28 @@ internal sealed class GeometryUtil
 			// part qualifies, frontStart stays NaN and DrawOuterFace draws nothing.
 			if (part.StartAngle >= 0.0 && part.StartAngle < 180.0)
 			{
-				frontSweep += part.SweepAngle;
-				if (double.IsNaN(frontStart))
+				if (!double.IsNaN(wrapStart) || (!double.IsNaN(frontStart) && !previousFront && !MathUtil2.IsZero(part.SweepAngle)))
 				{
-					frontStart = part.StartAngle;
+					wrapSweep += part.SweepAngle;
+					if (double.IsNaN(wrapStart))
+					{
+						wrapStart = part.StartAngle;
+					}
+				}
+				else
+				{
+					frontSweep += part.SweepAngle;
+					if (double.IsNaN(frontStart))
+					{
+						frontStart = part.StartAngle;
+					}
 				}
 			}
+			previousFront = part.StartAngle >= 0.0 && part.StartAngle < 180.0;
 			topArcs[i] = topArc;
 		}
 		DrawOuterFace(bounds, offset, pointIndex, frontStart, frontSweep);
+		DrawOuterFace(bounds, offset, pointIndex, wrapStart, wrapSweep);
 		DrawCap(topArcs, pointIndex);
 	}
 
