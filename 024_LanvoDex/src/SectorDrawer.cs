@@ -80,6 +80,10 @@ internal class SectorDrawer
 		EllipticalArc2[] topArcs = new EllipticalArc2[spans.Length];
 		double frontStart = double.NaN;
 		double frontSweep = 0.0;
+		// A front span that follows a back span, after the first front run, starts a second rim.
+		double wrapStart = double.NaN;
+		double wrapSweep = 0.0;
+		bool previousFront = false;
 		for (int i = 0; i < spans.Length; i++)
 		{
 			ArcSpan span = spans[i];
@@ -94,15 +98,28 @@ internal class SectorDrawer
 			// DrawOuterFace then draws nothing.
 			if (span.Start >= 0.0 && span.Start < 180.0)
 			{
-				frontSweep += span.Sweep;
-				if (double.IsNaN(frontStart))
+				if (!double.IsNaN(wrapStart) || (!double.IsNaN(frontStart) && !previousFront && !MathUtil.ᜀ(span.Sweep)))
 				{
-					frontStart = span.Start;
+					wrapSweep += span.Sweep;
+					if (double.IsNaN(wrapStart))
+					{
+						wrapStart = span.Start;
+					}
+				}
+				else
+				{
+					frontSweep += span.Sweep;
+					if (double.IsNaN(frontStart))
+					{
+						frontStart = span.Start;
+					}
 				}
 			}
+			previousFront = span.Start >= 0.0 && span.Start < 180.0;
 			topArcs[i] = topArc;
 		}
 		DrawOuterFace(bounds, offset, pointIndex, frontStart, frontSweep);
+		DrawOuterFace(bounds, offset, pointIndex, wrapStart, wrapSweep);
 		DrawTopFace(topArcs, pointIndex);
 	}
 
