@@ -15,6 +15,7 @@ internal class ShadowLayoutVisitor : ContentVisitor
 	private TransformMatrix nodeTransform;
 	private ArrayList shadowItems;
 	private bool hasFilledPath;
+	private readonly Stack filledFlags = new Stack();
 
 	public ShadowLayoutVisitor(ShadowContext shadowContext)
 	{
@@ -36,6 +37,7 @@ internal class ShadowLayoutVisitor : ContentVisitor
 	public override void Visit(LayoutNode node)
 	{
 		PushTransform(node.Primary());
+		filledFlags.Push(hasFilledPath);
 		DetectFilledPath(node);
 		base.Visit(node);
 	}
@@ -43,6 +45,7 @@ internal class ShadowLayoutVisitor : ContentVisitor
 	public override void LeaveLayoutNode(LayoutNode node)
 	{
 		PopTransform();
+		hasFilledPath = (bool)filledFlags.Pop();
 		base.Visit2(node);
 	}
 
@@ -157,6 +160,10 @@ internal class ShadowLayoutVisitor : ContentVisitor
 		// The centre scaling is applied after the projection, so it acts on points that have
 		// already been projected.
 		scaleTransform.alhv(projectionTransform, MatrixOrder.Prepend);
+		if (TransformMatrix.alhv(nodeTransform, null))
+		{
+			scaleTransform.alhv(nodeTransform, MatrixOrder.Append);
+		}
 	}
 
 	private RectangleF GetTransformedBounds(ChartPath path)
@@ -184,7 +191,7 @@ internal class ShadowLayoutVisitor : ContentVisitor
 		// comes before the first in the item list.
 		for (int i = shadowPaths.Count - 1; i >= 0; i--)
 		{
-			if (((ChartPath)shadowPaths[i]).izn() == 0)
+			if (((ChartPath)shadowPaths[i]).izn() == 0 || (path.izy() == null && path.izw() == null))
 			{
 				continue;
 			}
