@@ -16,6 +16,7 @@ internal class PerspectiveShadowBuilder : IShapeVisitor
  private ArrayList results;
  private bool hasFilledPath;
  private readonly Stack transformStack = new Stack();
+ private readonly Stack filledFlags = new Stack();
 
  public PerspectiveShadowBuilder(ShadowEffectBase effect)
  {
@@ -39,6 +40,7 @@ internal class PerspectiveShadowBuilder : IShapeVisitor
  public override void Visit(ShapeGroup2 group)
  {
   PushTransform(group.GetTransform());
+  filledFlags.Push(hasFilledPath);
   DetectFilledPaths(group);
   base.Visit(group);
  }
@@ -46,6 +48,7 @@ internal class PerspectiveShadowBuilder : IShapeVisitor
  public override void Leave(ShapeGroup2 group)
  {
   PopTransform();
+  hasFilledPath = (bool) filledFlags.Pop();
   base.Leave(group);
  }
 
@@ -154,6 +157,10 @@ internal class PerspectiveShadowBuilder : IShapeVisitor
   currentShadowTransform.Scale(scaleX, scaleY, MatrixOrder.Append);
   currentShadowTransform.Translate(center.X, center.Y, MatrixOrder.Append);
   currentShadowTransform.Multiply(shadowTransform, MatrixOrder.Prepend);
+  if (TransformMatrix3.NotEqual(groupTransform, null))
+  {
+   currentShadowTransform.Multiply(groupTransform, MatrixOrder.Append);
+  }
  }
 
  private RectangleF GetPathBounds(PdfPath2 path)
@@ -185,7 +192,7 @@ internal class PerspectiveShadowBuilder : IShapeVisitor
   // first.
   for (int i = shadowPaths.Count - 1; i >= 0; i--)
   {
-   if (((PdfPath2) shadowPaths[i]).Count() != 0)
+   if (((PdfPath2) shadowPaths[i]).Count() != 0 && (path.GetBrush() != null || path.GetPen() != null))
    {
     // Filled paths get a filled shadow; outline-only paths get a stroked shadow with the same pen.
     PdfPath2 item = (path.GetBrush() != null) ? CreateFilledShadow(i) : CreateOutlineShadow(i);
