@@ -129,8 +129,8 @@ internal class ShapeRecord : RecordBase
 		short nameLength = BinaryHelper.hyf(reader);
 		reader.ReadBytes(2);
 		// The name length is in bytes, not characters, and includes any trailing null written by
-		// WriteChain.
-		Name = Encoding.Unicode.GetString(reader.ReadBytes(nameLength));
+		// WriteChain, which is trimmed from Name.
+		Name = Encoding.Unicode.GetString(reader.ReadBytes(nameLength)).TrimEnd('\0');
 		// Parent is only created when ShapeContainer.vnc reports more data for it in the reader.
 		if (ShapeContainer.vnc(reader))
 		{
