@@ -72,8 +72,8 @@ internal class ConnectorEndRenderer : ChartRendererBase
     {
       float y = to.Y - from.Y;
       RectangleF bounds = new RectangleF(from.X - width / 2f, from.Y, width, y);
-      BinderBase style = y < 0f ? context.Theme().DownBarStyle() : context.Theme().UpBarStyle();
-      AxisLine line = sizing != null ? (y < 0f ? sizing.DownBarLine() : sizing.UpBarLine()) : new AxisLine();
+      BinderBase style = y >= 0f ? context.Theme().DownBarStyle() : context.Theme().UpBarStyle();
+      AxisLine line = sizing != null ? (y >= 0f ? sizing.DownBarLine() : sizing.UpBarLine()) : new AxisLine();
       ElementCollection2 parts = ElementCollection2.FromRectangle(bounds);
       TextMeasurer.AppendParts(parts, line, style, 0);
       context.Output().Add((PathElement) parts);
