@@ -91,7 +91,7 @@ internal class ChartSeriesRenderer2
 
         ShapeStyleBase theme = default(ShapeStyleBase);
         ElementConfig shapeProperties = default(ElementConfig);
-        if (height < 0f)
+        if (height >= 0f)
         {
             theme = context.StyleResolver().GetDownBarStyle();
         }
@@ -102,7 +102,7 @@ internal class ChartSeriesRenderer2
         shapeProperties = new ElementConfig();
         if (upDownBars != null)
         {
-            if (height < 0f)
+            if (height >= 0f)
             {
                 shapeProperties = upDownBars.SecondaryOptions;
             }
