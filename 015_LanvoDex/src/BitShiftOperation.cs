@@ -9,8 +9,8 @@ internal class BitShiftOperation : BaseOperation, IStackOperation
 
         if( shift > 0 )
             stack.Push( value >> shift );
-
-        stack.Push( value << shift );
+        else
+            stack.Push( value << -shift );
     }
 
     void IStackOperation.Evaluate( Stack<object> stack )
