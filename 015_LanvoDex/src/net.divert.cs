@@ -372,7 +372,7 @@ internal class EntryTable : FixedSizeTable
 		long written = writer.BaseStream.Position - position;
 		if (written < 8L)
 		{
-			writer.Write(new byte[written]);
+			writer.Write(new byte[8L - written]);
 		}
 	}
 }
