@@ -49,7 +49,7 @@ internal class PieceTable : ListRecord2
 		long num = A_0.BaseStream.Position - position;
 		if (num < 8L)
 		{
-			A_0.Write(new byte[num]);
+			A_0.Write(new byte[8L - num]);
 		}
 	}
 }
