@@ -49,7 +49,7 @@ internal class RecordCodec : CodecBase
 		long num = writer.BaseStream.Position - position;
 		if (num < 8)
 		{
-			writer.Write(new byte[num]);
+			writer.Write(new byte[8 - num]);
 		}
 	}
 }
