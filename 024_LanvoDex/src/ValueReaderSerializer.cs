@@ -46,7 +46,7 @@ internal class ValueReaderSerializer : BinaryValueBase
 		long num = writer.BaseStream.Position - position;
 		if (num < 8)
 		{
-			writer.Write(new byte[num]);
+			writer.Write(new byte[8 - num]);
 		}
 	}
 }
