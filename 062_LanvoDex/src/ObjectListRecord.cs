@@ -39,7 +39,7 @@ internal class ObjectListRecord:ArrayRecord
 		long written = A_0.BaseStream.Position - start;
 		if (written < 8)
 		{
-			A_0.Write(new byte[written]);
+			A_0.Write(new byte[8 - written]);
 		}
 	}
 }
