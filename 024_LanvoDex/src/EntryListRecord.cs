@@ -45,6 +45,6 @@ internal class EntryListRecord : SerializableBase
 
         long L_2 = A_0.BaseStream.Position - L_0;
         if (L_2 < 8)
-            A_0.Write(new byte[L_2]);
+            A_0.Write(new byte[8 - L_2]);
     }
 }
