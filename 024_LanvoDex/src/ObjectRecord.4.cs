@@ -47,7 +47,7 @@ internal class ObjectRecord : ObjectRecordBase
         long length = writer.BaseStream.Position - start;
         if (length < 22L)
         {
-            writer.Write(new byte[length]);
+            writer.Write(new byte[22L - length]);
         }
     }
 
