@@ -94,7 +94,7 @@ using System.IO;
 			
 			long length = writer.BaseStream.Position - start;
 			if (length < 22) {
-				writer.Write (new byte[length]);
+				writer.Write (new byte[22 - length]);
 			}
 		}
 		
