@@ -317,7 +317,7 @@ internal class KeyedValueMap : KeyedBase {
         record.__n19581e27de7ced00ff1ce50b(A_0);
         long written = A_0.BaseStream.Position - position;
         if (written < 22L) {
-            A_0.Write(new byte[written]);
+            A_0.Write(new byte[22L - written]);
         }
     }
     internal NestedRecord FindByKey(long A_0) {
