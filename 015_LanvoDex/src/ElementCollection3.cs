@@ -241,6 +241,10 @@ internal partial class ElementCollection3 : IEnumerator, IEnumerable, ILayerStat
 
 	void ILayerStateful.Reset2()
 	{
+		if (sortDimension != PageElementSortDimensionEnum.Default)
+		{
+			sorted = false;
+		}
 		sortDimension = PageElementSortDimensionEnum.Default;
 		Sort();
 		cursor = new SortedCursor(GetEnumerator());
