@@ -263,6 +263,10 @@ internal class PageElementList : IEnumerator, IEnumerable, IStateToggle
 
 	void IStateToggle.Reset3()
 	{
+		if (sortDimension != PageElementSortDimensionEnum.Default)
+		{
+			isSorted = false;
+		}
 		sortDimension = PageElementSortDimensionEnum.Default;
 		Sort();
 		cursor = new PageElementCursor(GetEnumerator());
