@@ -257,6 +257,10 @@ internal class ElementGroup2 : IEnumerator, IEnumerable, IElementContainer
 
     void IElementContainer.ResetCursor()
     {
+        if (this.sortDimension != PageElementSortDimensionEnum.Default)
+        {
+            this.isSorted = false;
+        }
         this.sortDimension = PageElementSortDimensionEnum.Default;
         this.ApplySort();
         this.cursor = new SortCursor(this.GetEnumerator());
