@@ -214,6 +214,10 @@ internal class PageElementList : IEnumerator, IEnumerable, Cursor2
 
 	void Cursor2.Source()
 	{
+		if (sortDimension != PageElementSortDimensionEnum.Default)
+		{
+			isSorted = false;
+		}
 		sortDimension = PageElementSortDimensionEnum.Default;
 		SortElements();
 		cursor = new ElementCursor(GetEnumerator());
