@@ -7,13 +7,13 @@ using LanvoDex.Graphics;
 internal partial class GlyphRunRenderer : IDisposable
 {
     /// <summary>
-    /// Builds a PDF radial brush from an XPS radial gradient, with origin and centre converted to
-    /// points and stop offsets normalised to 0–1 by SplitGradientStops.
+    /// Builds a PDF radial brush from an XPS radial gradient, with origin, centre and radii
+    /// converted to points and stop offsets normalised to 0–1 by SplitGradientStops.
     /// </summary>
     private PdfRadialGradientBrush CreateRadialBrush(LanvoDex.Exporting.XPS.Schema.RadialGradientBrush radialGradient)
     {
-        float radiusX = (float)radialGradient.RadiusX;
-        float radiusY = (float)radialGradient.RadiusY;
+        float radiusX = this.ToPoints((double)radialGradient.RadiusX);
+        float radiusY = this.ToPoints((double)radialGradient.RadiusY);
         // If either radius is zero, both are set to zero, so the brush never gets a one-axis
         // radius.
         if (radiusX == 0f || radiusY == 0f)
@@ -222,9 +222,11 @@ internal partial class GlyphRunRenderer : IDisposable
             // Only Alternate and Winding exist in either enum, so every other value maps to
             // Winding.
             pdfPath.FillMode = graphicsPath.FillMode == System.Drawing.Drawing2D.FillMode.Alternate ? PdfFillMode.Alternate : PdfFillMode.Winding;
+            graphicsPath.Dispose();
             return pdfPath;
         }
 
+        graphicsPath.Dispose();
         pdfPath = new PdfPath();
         return pdfPath;
     }
