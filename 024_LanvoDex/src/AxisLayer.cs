@@ -315,7 +315,7 @@ internal partial class AxisLayer : AxisBase
 	protected virtual void CalculateDepth()
 	{
 		float size = this.isTransposed ? this.GetPlotWidth() : this.GetPlotHeight();
-		float categoryWidth = size / this.chartGroup.GetCategoryCount();
+		float categoryWidth = size / Math.Max(1, this.chartGroup.GetCategoryCount());
 		float depth = CoordinateMath.ComputeDepth(this.chartGroup, categoryWidth, this.GetSettings().GetDepthPercent());
 		this.SetDepth(depth);
 	}
