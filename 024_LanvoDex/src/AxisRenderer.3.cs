@@ -258,7 +258,7 @@ internal class AxisRenderer : CartesianPlane
     protected virtual void UpdateScale()
     {
         float size = isHorizontal ? GetPlotWidth() : GetPlotHeight();
-        float unit = size / seriesLayout.GetDivisionCount();
+        float unit = size / Math.Max(1, seriesLayout.GetDivisionCount());
         float depth = GeometryUtil.ComputeDepth(seriesLayout, unit, GetChartContext().GetDepthPercent());
         SetScale(depth);
     }
