@@ -300,8 +300,8 @@ internal class AxisRenderer : CartesianChartPlot
     protected virtual void UpdateScale()
     {
         float length = this.isHorizontal ? PlotWidth() : PlotHeight();
-        // ClusterCount of zero gives an infinite or NaN cluster length here.
-        float clusterLength = length / this.dataSource.ClusterCount();
+        // A ClusterCount of zero is treated as one so the cluster length stays finite.
+        float clusterLength = length / Math.Max(1, this.dataSource.ClusterCount());
         float depth = ChartMath.ComputeDepth(this.dataSource, clusterLength, ChartSettings().DepthPercent());
         SetLength(depth);
     }
