@@ -284,7 +284,7 @@ internal class ChartAxisRenderer : Caxis
     protected virtual void ComputeDepth()
     {
         float length = this.isHorizontal ? this.GetPlotWidth() : this.GetPlotHeight();
-        float categoryWidth = length / this.seriesGroup.GetCategoryCount();
+        float categoryWidth = length / Math.Max(1, this.seriesGroup.GetCategoryCount());
         float depth = ChartMath.ComputeDepth(this.seriesGroup, categoryWidth, this.View.GetDepthPercent());
         this.SetDepth(depth);
     }
