@@ -363,7 +363,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
 			}
 			// This is the width or height available per data point. A width of 300 with 6 points
 			// gives 50.
-			float a_ = num / (float)this.chartGroup.GetPointCount();
+			float a_ = num / (float)Math.Max(1, this.chartGroup.GetPointCount());
 			float f = ChartMath.ComputeDepth(this.chartGroup, a_, this.GetChartModel().GetDepthPercent());
 			this.SetScale(f);
 		}
