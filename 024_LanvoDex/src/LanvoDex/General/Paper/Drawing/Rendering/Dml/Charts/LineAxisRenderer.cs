@@ -289,7 +289,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts
             float length = isHorizontal ? PlotWidth() : PlotHeight();
             // The depth is derived from the length of one category unit along the category
             // direction and the layout depth percent.
-            float unitLength = length / dataModel.UnitCount();
+            float unitLength = length / Math.Max(1, dataModel.UnitCount());
             float depth = ChartRenderHelper.ComputeDepth(dataModel, unitLength, Layout.DepthPercent());
             SetLength(depth);
         }
