@@ -289,7 +289,7 @@ internal partial class AxisRenderer : PlaneRenderer
 	protected virtual void ComputeScale()
 	{
 		float length = isHorizontal ? GetPlotWidth() : GetPlotHeight();
-		float unit = length / SeriesCollection.GetCategoryCount();
+		float unit = length / Math.Max(1, SeriesCollection.GetCategoryCount());
 		float scale = AxisHelper.ComputeDepthScale(SeriesCollection, unit, GetModel().GetDepthPercent());
 		ApplyScale(scale);
 	}
