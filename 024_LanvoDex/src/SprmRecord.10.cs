@@ -217,12 +217,12 @@ internal partial class SprmRecord : RecordBase
 			return false;
 
 		// Null and non-null payloads never compare equal, while two null payloads compare equal
-		// without checking the opcode.
+		// when their opcodes match.
 		if ((this.Payload() == null && var_2.Payload() != null) || this.Payload() != null && var_2.Payload() == null)
 			return false;
 
 		if (this.Payload() == null && var_2.Payload() == null)
-			return true;
+			return this.Instruction().xdp() == var_2.Instruction().xdp();
 
 		if (this.Payload().Length != var_2.Payload().Length)
 			return false;
