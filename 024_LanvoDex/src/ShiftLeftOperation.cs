@@ -8,6 +8,6 @@ internal class ShiftLeftOperation : StackOperation, IStackOperator {
             A_0.Push(num2 >> num);
             return;
         }
-        A_0.Push(num2 << num);
+        A_0.Push(num2 << -num);
     }
 }
