@@ -11,7 +11,7 @@ internal class ShiftInstruction : OperatorBase, IStackConsumer
         if (shift > 0)
             stack.Push(value >> shift);
         else
-            stack.Push(value << shift);
+            stack.Push(value << -shift);
     }
     #endregion
 }
