@@ -58,9 +58,8 @@ internal class CrossRefReader
 					previous = current;
 					current = stream.ReadByte();
 				}
-				if (IsSpaceOrTab(current))
+				if (IsSpaceOrTab(current) && int.TryParse(number, out int objectNumber))
 				{
-					int objectNumber = int.Parse(number);
 					previous = current;
 					current = stream.ReadByte();
 					while (IsSpaceOrTab(current))
@@ -80,11 +79,10 @@ internal class CrossRefReader
 							previous = current;
 							current = stream.ReadByte();
 						}
-						if (!IsSpaceOrTab(current))
+						if (!IsSpaceOrTab(current) || !int.TryParse(number, out int generation))
 						{
 							break;
 						}
-						int generation = int.Parse(number);
 						previous = current;
 						current = stream.ReadByte();
 						while (IsSpaceOrTab(current))
