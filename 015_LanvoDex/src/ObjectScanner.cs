@@ -92,9 +92,8 @@ internal class ObjectScanner
 					previous = current;
 					current = stream.ReadByte();
 				}
-				if (IsSpaceOrTab(current))
+				if (IsSpaceOrTab(current) && int.TryParse(number, out objectNumber))
 				{
-					objectNumber = int.Parse(number);
 					previous = current;
 					current = stream.ReadByte();
 					while (IsSpaceOrTab(current))
@@ -120,11 +119,10 @@ internal class ObjectScanner
 							previous = current;
 							current = stream.ReadByte();
 						}
-						if (!IsSpaceOrTab(current))
+						if (!IsSpaceOrTab(current) || !int.TryParse(number, out generation))
 						{
 							break;
 						}
-						generation = int.Parse(number);
 						previous = current;
 						current = stream.ReadByte();
 						while (IsSpaceOrTab(current))
