@@ -96,9 +96,8 @@ internal class ObjectTableReader
                     current = this.stream.ReadByte();
                 }
 
-                if (this.IsBlank(current))
+                if (this.IsBlank(current) && int.TryParse(digits, out objectNumber))
                 {
-                    objectNumber = int.Parse(digits);
                     previous = current;
                     current = this.stream.ReadByte();
                     while (this.IsBlank(current))
@@ -120,12 +119,11 @@ internal class ObjectTableReader
                             current = this.stream.ReadByte();
                         }
 
-                        if (!this.IsBlank(current))
+                        if (!this.IsBlank(current) || !int.TryParse(digits, out nextNumber))
                         {
                             break;
                         }
 
-                        nextNumber = int.Parse(digits);
                         previous = current;
                         current = this.stream.ReadByte();
                         while (this.IsBlank(current))
