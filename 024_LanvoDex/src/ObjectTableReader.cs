@@ -120,11 +120,8 @@ internal class ObjectTableReader
                     previous = current;
                     current = this.stream.ReadByte();
                 }
-                if (this.IsBlank(current))
+                if (this.IsBlank(current) && long.TryParse(number, out objectNumber))
                 {
-                    // A run of digits too long for long makes long.Parse throw, which ends the
-                    // whole scan.
-                    objectNumber = long.Parse(number);
                     previous = current;
                     current = this.stream.ReadByte();
                     while (this.IsBlank(current))
@@ -150,13 +147,10 @@ internal class ObjectTableReader
                             previous = current;
                             current = this.stream.ReadByte();
                         }
-                        if (!this.IsBlank(current))
+                        if (!this.IsBlank(current) || !int.TryParse(number, out generation))
                         {
                             break;
                         }
-                        // The same applies here, since a generation too large for int makes
-                        // int.Parse throw.
-                        generation = int.Parse(number);
                         previous = current;
                         current = this.stream.ReadByte();
                         while (this.IsBlank(current))
