@@ -104,9 +104,8 @@ internal class StreamIndexReader
                     previous = current;
                     current = this.stream.ReadByte();
                 }
-                if (this.IsSpaceOrTab(current))
+                if (this.IsSpaceOrTab(current) && long.TryParse(text, out objectNumber))
                 {
-                    objectNumber = long.Parse(text);
                     previous = current;
                     current = this.stream.ReadByte();
                     while (this.IsSpaceOrTab(current))
@@ -126,11 +125,10 @@ internal class StreamIndexReader
                             previous = current;
                             current = this.stream.ReadByte();
                         }
-                        if (!this.IsSpaceOrTab(current))
+                        if (!this.IsSpaceOrTab(current) || !int.TryParse(text, out generation))
                         {
                             break;
                         }
-                        generation = int.Parse(text);
                         previous = current;
                         current = this.stream.ReadByte();
                         while (this.IsSpaceOrTab(current))
