@@ -48,7 +48,7 @@ internal class StyleCache
             SeriesFormatOptions defaults = series.GetDefaultFormat();
 
             if (!format.IsAuto && defaults.IsAuto)
-                format.IsVisible = defaults.TextFormat;
+                format.TextFormat = defaults.TextFormat;
 
             if (format.IsAuto && defaults.IsAuto)
             {
