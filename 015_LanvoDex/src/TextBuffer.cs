@@ -152,7 +152,7 @@ using System.Collections.Generic;
 				{
 					index++;
 				}
-				while (value.Equals(((IDictionary)Segments[index])[key]));
+				while (index < Segments.Count && value.Equals(((IDictionary)Segments[index])[key]));
 			}
 			else
 			{
@@ -160,7 +160,7 @@ using System.Collections.Generic;
 				{
 					index++;
 				}
-				while (((IDictionary)Segments[index])[key] == null);
+				while (index < Segments.Count && ((IDictionary)Segments[index])[key] == null);
 			}
 			return index;
 		}
@@ -250,9 +250,12 @@ using System.Collections.Generic;
 		{
 			Attributes2 = new Hashtable();
 			Segments = new ArrayList();
+			CharsByIndex = new Hashtable();
+			endOffset = Text.Length;
 			for (int index = 0; index < Text.Length; index++)
 			{
 				Segments.Add(new Hashtable());
+				CharsByIndex.Add(index, Text[index]);
 			}
 			Flags = new int[Text.Length];
 			for (int index = 0; index < Flags.Length; index++)
@@ -265,6 +268,7 @@ using System.Collections.Generic;
 		{
 			Attributes2 = source.Attributes();
 			int length = source.EndOffset() - source.StartOffset();
+			endOffset = length;
 			Segments = new ArrayList(length);
 			Flags = new int[length];
 			char current = source.FirstChar();
@@ -272,6 +276,7 @@ using System.Collections.Generic;
 			for (int index = 0; index < length; index++)
 			{
 				chars[index] = current;
+				CharsByIndex.Add(index, current);
 				Flags[index] = FlagOff;
 				Segments.Add(new Hashtable(source.CurrentSegment()));
 				current = source.CharAt(source.Position() + 1);
