@@ -142,7 +142,7 @@ internal class TextCursor : ITextCollection
             {
                 i++;
             }
-            while (obj.Equals(((System.Collections.IDictionary) Scopes[i])[A_0]));
+            while (i < Scopes.Count && obj.Equals(((System.Collections.IDictionary) Scopes[i])[A_0]));
         }
         else
         {
@@ -150,7 +150,7 @@ internal class TextCursor : ITextCollection
             {
                 i++;
             }
-            while (((System.Collections.IDictionary) Scopes[i])[A_0] == null);
+            while (i < Scopes.Count && ((System.Collections.IDictionary) Scopes[i])[A_0] == null);
         }
 
         return i;
@@ -237,9 +237,12 @@ internal class TextCursor : ITextCollection
     {
         Properties = new System.Collections.Hashtable();
         Scopes = new System.Collections.ArrayList();
+        CharMap = new System.Collections.Hashtable();
+        endOffset = Text.Length;
         for (int i = 0; i < Text.Length; i++)
         {
             Scopes.Add(new System.Collections.Hashtable());
+            CharMap.Add(i, Text[i]);
         }
 
         CharStates = new int[Text.Length];
@@ -256,6 +259,7 @@ internal class TextCursor : ITextCollection
         // new table holding A_0's current scope entries, and reading advances through A_0's
         // characters.
         int num = A_0.EndOffset() - A_0.StartOffset();
+        endOffset = num;
         Scopes = new System.Collections.ArrayList(num);
         CharStates = new int[num];
         char c = A_0.FirstChar();
@@ -263,6 +267,7 @@ internal class TextCursor : ITextCollection
         for (int j = 0; j < num; j++)
         {
             array[j] = c;
+            CharMap.Add(j, c);
             CharStates[j] = StateEmpty;
             Scopes.Add(new System.Collections.Hashtable(A_0.CurrentScope()));
             c = A_0.CharAt(A_0.Position() + 1);
