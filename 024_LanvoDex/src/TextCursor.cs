@@ -22,13 +22,12 @@ internal class TextCursor : TextSourceBase
 
     public TextCursor(string A_0)
     {
+        text = "";
+        Initialize();
         if (!Attributes().ContainsKey(A_0))
         {
             Attributes().Add(A_0, "");
         }
-
-        text = "";
-        Initialize();
     }
 
     public TextCursor(TextCursor A_0)
@@ -50,8 +49,8 @@ internal class TextCursor : TextSourceBase
     public virtual void MarkRange(TextCursor A_0, object[] A_1, int A_2, int A_3)
     {
         A_2 = Math.Max(A_2, 0);
-        A_3 = Math.Min(A_3, text.Length);
-        if (markers[A_2] == MarkEnd)
+        A_3 = Math.Min(A_3, text.Length - 1);
+        if (A_2 > 0 && markers[A_2] == MarkEnd)
         {
             if (markers[A_2 - 1] == MarkBoundary)
             {
@@ -63,11 +62,11 @@ internal class TextCursor : TextSourceBase
             }
         }
 
-        if (markers[A_3 + 1] == MarkEnd)
+        if (A_3 + 1 < markers.Length && markers[A_3 + 1] == MarkEnd)
         {
             markers[A_3 + 1] = MarkNone;
         }
-        else if (markers[A_3 + 1] == MarkBoundary)
+        else if (A_3 + 1 < markers.Length && markers[A_3 + 1] == MarkBoundary)
         {
             markers[A_3 + 1] = MarkStart;
         }
@@ -120,14 +119,14 @@ internal class TextCursor : TextSourceBase
             do
             {
                 num++;
-            } while (obj.Equals(((IDictionary) scopes[num])[A_0]));
+            } while (num < scopes.Count && obj.Equals(((IDictionary) scopes[num])[A_0]));
         }
         else
         {
             do
             {
                 num++;
-            } while (((IDictionary) scopes[num])[A_0] == null);
+            } while (num < scopes.Count && ((IDictionary) scopes[num])[A_0] == null);
         }
 
         return num;
@@ -211,9 +210,12 @@ internal class TextCursor : TextSourceBase
     {
         properties = new Hashtable();
         scopes = new ArrayList();
+        charMap = new Hashtable();
+        columnNumber = text.Length;
         for (int i = 0; i < text.Length; i++)
         {
             scopes.Add(new Hashtable());
+            charMap.Add(i, text[i]);
         }
 
         markers = new int[text.Length];
@@ -227,6 +229,7 @@ internal class TextCursor : TextSourceBase
     {
         properties = A_0.Attributes();
         int num = A_0.ColumnNumber() - A_0.LineNumber();
+        columnNumber = num;
         scopes = new ArrayList(num);
         markers = new int[num];
         char c = A_0.Peek();
@@ -234,9 +237,10 @@ internal class TextCursor : TextSourceBase
         for (int i = 0; i < num; i++)
         {
             chrs[i] = c;
+            charMap.Add(i, c);
             markers[i] = MarkNone;
             scopes.Add(new Hashtable(A_0.Metadata()));
-            c = A_0.CurrentChar();
+            c = A_0.CharAt(A_0.Position() + 1);
         }
 
         text = new string(chrs);
@@ -244,9 +248,9 @@ internal class TextCursor : TextSourceBase
 
     public virtual char Peek()
     {
-        if (Attributes().Count > 0)
+        if (charMap.Count > 0)
         {
-            return (char) Attributes()[0];
+            return (char) charMap[0];
         }
 
         return '\0';
