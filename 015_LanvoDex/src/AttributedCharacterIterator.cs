@@ -22,11 +22,11 @@ internal class AttributedCharacterIterator : IAttributedCharacterIterator
 
 	public AttributedCharacterIterator(string attribute)
 	{
+		text = "";
+		Initialize();
 		if (!AllAttributeKeys().ContainsKey(attribute)) {
 			AllAttributeKeys().Add(attribute,"");
 		}
-		text = "";
-		Initialize();
 	}
 
 	/// <summary>
@@ -59,17 +59,17 @@ internal class AttributedCharacterIterator : IAttributedCharacterIterator
 
 	public virtual void AddAttribute(AttributedCharacterIterator attribute, object[] values, int begin, int end) {
 		begin = Math.Max(begin, 0);
-		end = Math.Min(end, text.Length);
-		if (runFlags[begin] == FlagStart) {
+		end = Math.Min(end, text.Length - 1);
+		if (begin > 0 && runFlags[begin] == FlagStart) {
 			if (runFlags[begin - 1] == FlagContinue) {
 				runFlags[begin - 1] = FlagStart;
 			} else {
 				runFlags[begin - 1] = FlagNone;
 			}
 		}
-		if (runFlags[end + 1] == FlagStart) {
+		if (end + 1 < runFlags.Length && runFlags[end + 1] == FlagStart) {
 			runFlags[end + 1] = FlagNone;
-		} else if (runFlags[end + 1] == FlagContinue) {
+		} else if (end + 1 < runFlags.Length && runFlags[end + 1] == FlagContinue) {
 			runFlags[end + 1] = FlagEnd;
 		}
 		for (int i = begin; i <= end; i++) {
@@ -130,11 +130,11 @@ internal class AttributedCharacterIterator : IAttributedCharacterIterator
 		if (value != null) {
 			do {
 				limit++;
-			} while (value.Equals(((IDictionary)runAttributes[limit])[attribute]));
+			} while (limit < runAttributes.Count && value.Equals(((IDictionary)runAttributes[limit])[attribute]));
 		} else {
 			do {
 				limit++;
-			} while (((IDictionary)runAttributes[limit])[attribute] == null);
+			} while (limit < runAttributes.Count && ((IDictionary)runAttributes[limit])[attribute] == null);
 		}
 		return limit;
 	}
@@ -214,8 +214,11 @@ internal class AttributedCharacterIterator : IAttributedCharacterIterator
 	private void Initialize() {
 		attributeKeys = new Hashtable();
 		runAttributes = new ArrayList();
+		characters = new Hashtable();
+		endIndex = text.Length;
 		for (int i = 0; i < text.Length; i++) {
 			runAttributes.Add(new Hashtable());
+			characters.Add(i, text[i]);
 		}
 		runFlags = new int[text.Length];
 		for (int i = 0; i < runFlags.Length; i++) {
@@ -227,23 +230,25 @@ internal class AttributedCharacterIterator : IAttributedCharacterIterator
 	{
 		attributeKeys = other.AllAttributeKeys();
 		int num = other.EndIndex() - other.BeginIndex();
+		endIndex = num;
 		runAttributes = new ArrayList(num);
 		runFlags = new int[num];
 		char c = other.First();
 		char[] array = new char[num];
 		for (int num2 = 0; num2 < num; num2++) {
 			array[num2] = c;
+			characters.Add(num2, c);
 			runFlags[num2] = FlagNone;
 			runAttributes.Add(new Hashtable(other.CurrentAttributes()));
-			c = other.Next();
+			c = other.SetIndex(other.Index() + 1);
 		}
 		text = new string(array);
 	}
 
 	public virtual char First()
 	{
-		if (AllAttributeKeys().Count > 0) {
-			return (char)AllAttributeKeys()[0];
+		if (characters.Count > 0) {
+			return (char)characters[0];
 		}
 		return '\0';
 	}
