@@ -82,7 +82,7 @@ internal class TextNode : MutableText
 		if (next != null)
 			parent.ReplaceChild(newText, next);
 		else
-			parent.AppendChild(newText);
+			parent.InsertBefore(newText, parent.GetFirstChild());
 
 		return newText;
 	}
