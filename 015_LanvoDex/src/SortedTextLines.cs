@@ -45,6 +45,10 @@ internal class SortedTextLines : CounterFormatter
                 numOfFrames--;
             }
         }
+        if (lastPercentage > 0)
+        {
+            return CounterStyle().Fallback().FormatValue(step);
+        }
 
         return strFrame.ToString();
     }
