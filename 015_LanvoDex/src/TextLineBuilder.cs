@@ -27,7 +27,7 @@ internal class TextLineBuilder : CounterStyle3
         while (remaining > 0)
         {
             if (!symbolEnumerator.MoveNext())
-                break;
+                return GetRule().ResolveAction.Format(value);
 
             var repeatCount = remaining / symbolEnumerator.Current.Number;
 
