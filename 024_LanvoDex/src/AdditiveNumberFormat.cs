@@ -75,6 +75,10 @@ internal class AdditiveNumberFormat : yg
 				count--;
 			}
 		}
+		if (remainder > 0)
+		{
+			return this.ᜀ().ᜁ().ᜀ(number);
+		}
 		return result.ToString();
 	}
 
