@@ -15,7 +15,7 @@ internal class LineTextBuilder : AlphabetWriterBase {
         int remaining = value;
         while (remaining > 0) {
             if (!enumerator.MoveNext())
-                break;
+                return swi().ToPdfAction().swi(value);
             int repeat = remaining / enumerator.Current.GetWeight();
             if (repeat > 3)
                 return swi().ToPdfAction().swi(value);
