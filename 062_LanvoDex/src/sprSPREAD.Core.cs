@@ -396,21 +396,21 @@ internal class TiffReader
     }
 
     /// <summary>
-    /// Uses integer division, so the fraction is dropped: 300/1 gives 300.0, 7/2 gives 3.0. A zero
-    /// denominator gives 0 instead of throwing.
+    /// Keeps the fraction: 300/1 gives 300.0, 7/2 gives 3.5. A zero denominator gives 0 instead of
+    /// throwing.
     /// </summary>
     private static double ReadRational(BigEndianReader2 A_0, bool A_1)
     {
         uint num = ReadLong(A_0, A_1);
         uint num2 = ReadLong(A_0, A_1);
-        uint num3;
+        double num3;
         if (num2 == 0)
         {
             num3 = 0u;
         }
         else
         {
-            num3 = num / num2;
+            num3 = (double)num / num2;
         }
         return num3;
     }
