@@ -258,9 +258,9 @@ internal partial class TiffRgbaImage
     /// </summary>
     private static void PutYCbCr12Tile(TiffRgbaImage image, int[] raster, int offset, int toSkew, int x, int y, int width, int height, byte[] buffer, int bufferOffset, int fromSkew)
     {
-        // A skew counted in pixels over two rows becomes 4 bytes per pixel pair. For example, 6
-        // becomes 12. Integer division drops an odd pixel.
-        fromSkew = fromSkew / 2 * 4;
+        // A skew counted in pixels becomes 4 bytes per pixel column, since each column is one
+        // block. For example, 6 becomes 24.
+        fromSkew = fromSkew * 4;
         int row1 = offset + width + toSkew;
 
         while (height >= 2)
