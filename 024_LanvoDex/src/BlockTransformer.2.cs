@@ -323,9 +323,9 @@ internal partial class BlockTransformer
     /// </summary>
     private static void TransformFifthPass(BlockTransformer transformer, int[] dest, int destIndex, int destSkew, int x, int y, int width, int height, byte[] source, int sourceIndex, int sourceSkew)
     {
-        // Two rows share one source row of 4 bytes per column, so a skew is halved and then scaled
-        // by 4. A skew of 6 gives 12 bytes. The integer division drops an odd last pixel.
-        sourceSkew = sourceSkew / 2 * 4;
+        // Two rows share one source row of 4 bytes per column, so a skew of 6 columns gives 24
+        // bytes.
+        sourceSkew = sourceSkew * 4;
         int row1 = destIndex + width + destSkew;
 
         while (height >= 2)
