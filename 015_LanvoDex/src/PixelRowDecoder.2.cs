@@ -171,8 +171,8 @@ internal partial class PixelRowDecoder {
   int u;
   int v;
   int nextRow = pixelIndex + width + pixelPadding;
-  // Padding is rounded down to an even number and doubled; 5 becomes 8 bytes.
-  sourcePadding = (sourcePadding / 2) * 4;
+  // Each skipped column is one 4-byte pair; 5 becomes 20 bytes.
+  sourcePadding = sourcePadding * 4;
   while (height >= 2) {
    count = width;
    do {
