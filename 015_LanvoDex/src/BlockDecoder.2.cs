@@ -182,8 +182,8 @@ internal partial class BlockDecoder
 
   private static void DecodeHalfBlock(BlockDecoder decoder, int[] pixels, int offset, int stride, int count, int reserved, int width, int height, byte[] data, int dataOffset, int padding)
   {
-    // Odd padding rounds down. For example, 5 becomes 8 bytes: two pairs of 4.
-    padding = padding / 2 * 4;
+    // Each skipped column is one 4-byte entry. For example, 5 becomes 20 bytes.
+    padding = padding * 4;
     // Each 4-byte entry holds two vertically stacked indices. next points one row below offset.
     int next = offset + width + stride;
     while (height >= 2)
