@@ -336,8 +336,8 @@ internal partial class BlockDecoder
 
 	private static void UnpackPairedRows(BlockDecoder decoder, int[] pixels, int offset, int skip, int count, int reserved, int width, int height, byte[] data, int dataOffset, int dataSkip)
 	{
-		// Each column pair takes 4 bytes. An odd skip rounds down, so 5 becomes 8 bytes.
-		dataSkip = dataSkip / 2 * 4;
+		// Each column takes 4 bytes, so a skip of 5 becomes 20 bytes.
+		dataSkip = dataSkip * 4;
 		int lower = offset + width + skip;
 		while (height >= 2)
 		{
