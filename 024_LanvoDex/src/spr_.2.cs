@@ -258,9 +258,8 @@ internal partial class sprḁ
     /// </summary>
     private static void DecodeColumnStrip(sprḁ converter, int[] pixels, int destOffset, int destSkip, int count, int reserved, int width, int height, byte[] source, int sourceOffset, int sourceSkip)
     {
-        // Integer division drops an odd skip's last unit before scaling. For example, a skip of 5
-        // becomes 8 bytes.
-        sourceSkip = sourceSkip / 2 * 4;
+        // Each skipped column is one 4-byte group. For example, a skip of 5 becomes 20 bytes.
+        sourceSkip = sourceSkip * 4;
         int nextRow = destOffset + width + destSkip;
         while (height >= 2)
         {
