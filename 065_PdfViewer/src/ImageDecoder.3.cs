@@ -48,7 +48,7 @@ internal partial class ImageDecoder
             }
 
             pixelIndex += pixelSkip;
-            dataIndex += dataSkip;
+            dataIndex += dataSkip * 6 / 4;
         }
         while (--height != 0);
     }
@@ -77,7 +77,7 @@ internal partial class ImageDecoder
 
     private static void WriteCmykRows(ImageDecoder decoder, int[] pixels, int pixelIndex, int pixelSkip, int counter, int reserved, int width, int height, byte[] data, int dataIndex, int dataSkip)
     {
-        dataSkip = dataSkip / 2 * 4;
+        dataSkip = dataSkip * 4;
         int nextRowIndex = pixelIndex + width + pixelSkip;
 
         while (height >= 2)
