@@ -9,12 +9,12 @@ using LanvoDex.Exporting.XPS.Schema;
 internal partial class XpsPageRenderer : IDisposable
 {
     /// <summary>
-    /// The XPS origin and centre are converted to page points before the brush is built.
+    /// The XPS origin, centre and radii are converted to page points before the brush is built.
     /// </summary>
     private PdfRadialGradientBrush CreateRadialGradientBrush(RadialGradientBrush A_0)
     {
-        float radiusX = (float)A_0.RadiusX;
-        float radiusY = (float)A_0.RadiusY;
+        float radiusX = this.ToPoints((double)A_0.RadiusX);
+        float radiusY = this.ToPoints((double)A_0.RadiusY);
         // If either radius is zero, both are forced to zero, so a degenerate ellipse never keeps
         // one nonzero axis.
         if (radiusX == 0f || radiusY == 0f)
