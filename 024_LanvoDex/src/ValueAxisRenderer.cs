@@ -519,7 +519,7 @@ internal partial class ValueAxisRenderer : CartesianChartPlane
     {
         if (!ShowsSeriesLabels())
             return;
-        // With reversed order the index can pass the list end; such labels are skipped.
+        // The index can fall outside the list, either end; such labels are skipped.
         if (index < 0 || index >= AxisDefinition.ᜏ().Count)
             return;
 
