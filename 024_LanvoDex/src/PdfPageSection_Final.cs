@@ -316,7 +316,10 @@ internal class MetafileTextReader : MetafileRecordReader
             if (escapeFunction == CommentEscape)
             {
                 string comment = Encoding.ASCII.GetString(ldv().ReadBytes(byteCount));
-                m_texts.Add(comment.Substring(0, comment.Length - 1));
+                if (comment.Length > 0)
+                {
+                    m_texts.Add(comment.Substring(0, comment.Length - 1));
+                }
             }
         }
         else if (ldy().aias() == GdiWmfRecordType.WmfExtTextOut)
