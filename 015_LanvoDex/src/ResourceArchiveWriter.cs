@@ -96,7 +96,12 @@ internal class ResourceArchiveWriter
         {
             DeflateDecompressor decompressor = new DeflateDecompressor(new MemoryStream(data), LanvoDex.General.Paper.Base.Zip.CompressionMode.Decompress);
             byte[] buffer = new byte[entry.UnpackedSize];
-            decompressor.Read(buffer, 0, buffer.Length);
+            int total = 0;
+            int read;
+            while (total < buffer.Length && (read = decompressor.Read(buffer, total, buffer.Length - total)) > 0)
+            {
+                total += read;
+            }
             data = buffer;
         }
 
