@@ -60,7 +60,12 @@ internal class FontWriter
         {
             InflateStream decompressor = new InflateStream(new MemoryStream(data));
             byte[] buffer = new byte[entry.Extra];
-            decompressor.Read(buffer, 0, buffer.Length);
+            int total = 0;
+            int read;
+            while (total < buffer.Length && (read = decompressor.Read(buffer, total, buffer.Length - total)) > 0)
+            {
+                total += read;
+            }
             data = buffer;
         }
         return data;
