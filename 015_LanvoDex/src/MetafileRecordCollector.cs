@@ -68,11 +68,10 @@ internal class MetafileRecordCollector
 		buffer.Position = 0L;
 		EmfPlusPlayer player = new EmfPlusPlayer(buffer, context);
 		object obj = player.ReadObject(objectType, (int)buffer.Length);
-		if (obj == null)
+		if (obj != null)
 		{
-			return;
+			context.PathHandler.SetObject(objectId, obj);
 		}
-		context.PathHandler.SetObject(objectId, obj);
 		CommonHelpers.DisposeStream(buffer);
 		buffer = null;
 		collecting = false;
