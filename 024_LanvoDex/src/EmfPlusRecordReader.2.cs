@@ -71,11 +71,10 @@ internal class EmfPlusRecordReader
         this.buffer.Position = 0L;
         ObjectDecoder objectDecoder = new ObjectDecoder(this.buffer, this.source);
         object obj = objectDecoder.ReadObject(this.objectType, (int)this.buffer.Length);
-        if (obj == null)
+        if (obj != null)
         {
-            return;
+            this.source.GetObjectTable().SetObject(this.objectId, obj);
         }
-        this.source.GetObjectTable().SetObject(this.objectId, obj);
         StringUtil.CloseQuietly(this.buffer);
         this.buffer = null;
         this.isContinuing = false;
