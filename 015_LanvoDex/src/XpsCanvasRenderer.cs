@@ -1008,8 +1008,8 @@ internal class XpsCanvasRenderer : IDisposable
 
     private PdfRadialGradientBrush GetRadialGradientBrush(RadialGradientBrush gradientBrush)
     {
-        float radiusX = (float)gradientBrush.RadiusX;
-        float radiusY = (float)gradientBrush.RadiusY;
+        float radiusX = ConvertToPixels(gradientBrush.RadiusX);
+        float radiusY = ConvertToPixels(gradientBrush.RadiusY);
         PointF point;
         PathDataReader reader = new PathDataReader(gradientBrush.GradientOrigin);
         reader.Read(out point);
