@@ -384,8 +384,8 @@ internal partial class PathDataParser2 : IDisposable
 
     private PdfRadialGradientBrush ConvertRadialGradient(RadialGradientBrush gradientBrush)
     {
-        float radiusX = (float)gradientBrush.RadiusX;
-        float radiusY = (float)gradientBrush.RadiusY;
+        float radiusX = this.ToPoints(gradientBrush.RadiusX);
+        float radiusY = this.ToPoints(gradientBrush.RadiusY);
         if (radiusX == 0f)
         {
             radiusX = radiusY = 0f;
