@@ -14,8 +14,8 @@ internal partial class ShapeDrawer
     /// <returns></returns>
     private PdfRadialGradientBrush ConvertRadialGradientBrush(LanvoDex.Exporting.XPS.Schema.RadialGradientBrush brush)
     {
-        float rx = (float)brush.RadiusX;
-        float ry = (float)brush.RadiusY;
+        float rx = ToPoints(brush.RadiusX);
+        float ry = ToPoints(brush.RadiusY);
         PointF gradientOrigin, center;
         PdfRadialGradientBrush radialBrush = null;
         List<object> gradientStops;
