@@ -426,8 +426,8 @@ internal partial class GlyphsRenderer : IDisposable
 		PdfRadialGradientBrush radialBrush;
 		float radiusX, radiusY;
 
-		radiusX = (float) gradientBrush.RadiusX;
-		radiusY = (float) gradientBrush.RadiusY;
+		radiusX = ToPoints((double) gradientBrush.RadiusX);
+		radiusY = ToPoints((double) gradientBrush.RadiusY);
 
 		if(radiusX == 0 || radiusY == 0)
 		{
