@@ -316,8 +316,8 @@ internal partial class GlyphRenderer : IDisposable
 	}
 	private PdfRadialGradientBrush CreateRadialGradientBrush(RadialGradientBrush brush)
 	{
-		float radiusX = (float)brush.RadiusX;
-		float num = (float)brush.RadiusY;
+		float radiusX = this.ToFloat(brush.RadiusX);
+		float num = this.ToFloat(brush.RadiusY);
 		if (radiusX == 0f || num == 0f)
 		{
 			radiusX = (num = 0f);
