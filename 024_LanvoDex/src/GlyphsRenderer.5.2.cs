@@ -327,8 +327,8 @@ internal partial class GlyphsRenderer : IDisposable
 
     private LanvoDex.Graphics.PdfRadialGradientBrush CreateRadialGradientBrush(LanvoDex.Exporting.XPS.Schema.RadialGradientBrush brush)
     {
-        float radiusX = (float)brush.RadiusX;
-        float radiusY = (float)brush.RadiusY;
+        float radiusX = this.PixelsToPoints((double)brush.RadiusX);
+        float radiusY = this.PixelsToPoints((double)brush.RadiusY);
         if (radiusX == 0f || radiusY == 0f)
         {
             radiusX = radiusY = 0f;
