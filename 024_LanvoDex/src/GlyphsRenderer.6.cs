@@ -9,13 +9,13 @@ using LanvoDex.Exporting.XPS.Schema;
 internal partial class GlyphsRenderer : IDisposable
 {
     /// <summary>
-    /// Builds a PDF radial gradient from a radial gradient brush. Centre and origin are converted
-    /// to points; the radii are passed to the brush as given.
+    /// Builds a PDF radial gradient from a radial gradient brush. Centre, origin and radii are
+    /// converted to points.
     /// </summary>
     private PdfRadialGradientBrush CreateRadialGradientBrush(RadialGradientBrush radialGradientBrush)
     {
-        float width = (float)radialGradientBrush.RadiusX;
-        float height = (float)radialGradientBrush.RadiusY;
+        float width = this.ToPoints((double)radialGradientBrush.RadiusX);
+        float height = this.ToPoints((double)radialGradientBrush.RadiusY);
         // A zero radius on either axis collapses both radii to 0, so the brush never gets an
         // ellipse that is flat in one direction only.
         if (width == 0 || height == 0)
