@@ -18,7 +18,7 @@ internal partial class AxisTickCalculator : DateScaleBase
             maximum = maximumFixed
                 ? maximum
                 : RoundUp(maximum, step, rounded);
-            if (!maximumFixed && axis.IsRoundingEnabled() && originalMaximum <= step)
+            if (!maximumFixed && axis.IsRoundingEnabled() && originalMaximum > 0d && originalMaximum <= step)
             {
                 maximum = step;
             }
@@ -112,12 +112,19 @@ internal partial class AxisTickCalculator : DateScaleBase
 
     private static int GetDecimals(double value)
     {
-        if (value >= 1d)
+        if (value == System.Math.Floor(value))
         {
             return 0;
         }
 
-        return System.Math.Abs((int)System.Math.Log10(value)) + 1;
+        decimal scaled = new decimal((float)value);
+        int decimals = 0;
+        while (scaled != decimal.Truncate(scaled))
+        {
+            scaled *= 10m;
+            decimals++;
+        }
+        return decimals;
     }
 
     private static double RoundUp(double value, double interval, bool rounded)
