@@ -30,7 +30,7 @@ internal class AxisTickGenerator : AxisBase
 			bool tight = attempt != 0 || Axis.IsTightFit();
 			minimum = minimumFixed ? minimum : RoundDownToStep(minimum, step, tight);
 			maximum = maximumFixed ? maximum : RoundUpToStep(maximum, step, tight);
-			if (!maximumFixed && Axis.IsTightFit() && dataMaximum <= step)
+			if (!maximumFixed && Axis.IsTightFit() && dataMaximum > 0.0 && dataMaximum <= step)
 			{
 				maximum = step;
 			}
@@ -104,11 +104,18 @@ internal class AxisTickGenerator : AxisBase
 
 	private static int GetDecimalPlaces(double value)
 	{
-		if (value >= 1.0)
+		if (value == Math.Floor(value))
 		{
 			return 0;
 		}
-		return Math.Abs((int)Math.Log10(value)) + 1;
+		decimal scaled = new decimal((float)value);
+		int decimals = 0;
+		while (scaled != decimal.Truncate(scaled))
+		{
+			scaled *= 10m;
+			decimals++;
+		}
+		return decimals;
 	}
 
 	private static double RoundUpToStep(double value, double stepSize, bool tight)
