@@ -30,7 +30,7 @@ internal class AxisTickGenerator : AxisBase
 			bool flag = i != 0 || rso.uzz();
 			minimum = (minimumFixed ? minimum : RoundDownToStep(minimum, step, flag));
 			maximum = (maximumFixed ? maximum : RoundUpToStep(maximum, step, flag));
-			if (!maximumFixed && rso.uzz() && dataMaximum <= step)
+			if (!maximumFixed && rso.uzz() && dataMaximum > 0.0 && dataMaximum <= step)
 			{
 				maximum = step;
 			}
@@ -104,11 +104,18 @@ internal class AxisTickGenerator : AxisBase
 
 	private static int GetDecimalPlaces(double A_0)
 	{
-		if (A_0 >= 1.0)
+		if (A_0 == Math.Floor(A_0))
 		{
 			return 0;
 		}
-		return Math.Abs((int)Math.Log10(A_0)) + 1;
+		decimal scaled = new decimal((float)A_0);
+		int decimals = 0;
+		while (scaled != decimal.Truncate(scaled))
+		{
+			scaled *= 10m;
+			decimals++;
+		}
+		return decimals;
 	}
 
 	private static double RoundUpToStep(double A_0, double A_1, bool A_2)
