@@ -28,7 +28,7 @@ internal class AxisTickGenerator : ChartAxis
 			bool exact = attempt != 0 || chart.HasNoFill();
 			minimum = (minimumFixed ? minimum : RoundDown(minimum, step, exact));
 			maximum = (maximumFixed ? maximum : RoundUp(maximum, step, exact));
-			if (!maximumFixed && chart.HasNoFill() && dataMaximum <= step)
+			if (!maximumFixed && chart.HasNoFill() && dataMaximum > 0.0 && dataMaximum <= step)
 			{
 				maximum = step;
 			}
@@ -102,11 +102,18 @@ internal class AxisTickGenerator : ChartAxis
 
 	private static int GetDecimals(double value)
 	{
-		if (value >= 1.0)
+		if (value == System.Math.Floor(value))
 		{
 			return 0;
 		}
-		return System.Math.Abs((int)System.Math.Log10(value)) + 1;
+		decimal scaled = new decimal((float)value);
+		int decimals = 0;
+		while (scaled != decimal.Truncate(scaled))
+		{
+			scaled *= 10m;
+			decimals++;
+		}
+		return decimals;
 	}
 
 	private static double RoundUp(double value, double unit, bool exact)
