@@ -27,7 +27,7 @@ class AxisTickGenerator : ChartAxis
 
             m_min = m_hasMin ? m_min : FloorToStep(m_min, m_major, exact);
             m_max = m_hasMax ? m_max : CeilToStep(m_max, m_major, exact);
-            if (!m_hasMax && Chart.IsStacked() && m_originalMax <= m_major)
+            if (!m_hasMax && Chart.IsStacked() && m_originalMax > 0d && m_originalMax <= m_major)
             {
                 m_max = m_major;
             }
@@ -113,11 +113,18 @@ class AxisTickGenerator : ChartAxis
 
     private static int GetDecimals(double step)
     {
-        if (step >= 1d)
+        if (step == Math.Floor(step))
         {
             return 0;
         }
-        return Math.Abs((int)Math.Log10(step)) + 1;
+        decimal scaled = new decimal((float)step);
+        int decimals = 0;
+        while (scaled != decimal.Truncate(scaled))
+        {
+            scaled *= 10m;
+            decimals++;
+        }
+        return decimals;
     }
 
     private static double CeilToStep(double value, double step, bool exact)
