@@ -19,7 +19,7 @@ internal class AxisTickGenerator : AxisFormat
             bool exact = attempt != 0 || axis.IsDualAxis;
             minimum = minFixed ? minimum : AdjustMinimum(minimum, majorUnit, exact);
             maximum = maxFixed ? maximum : AdjustMaximum(maximum, majorUnit, exact);
-            if (!maxFixed && axis.IsDualAxis && originalMaximum <= majorUnit)
+            if (!maxFixed && axis.IsDualAxis && originalMaximum > 0d && originalMaximum <= majorUnit)
             {
                 maximum = majorUnit;
             }
@@ -99,11 +99,18 @@ internal class AxisTickGenerator : AxisFormat
 
     private static int GetDecimals(double step)
     {
-        if (step >= 1d)
+        if (step == Math.Floor(step))
         {
             return 0;
         }
-        return Math.Abs((int)Math.Log10(step)) + 1;
+        decimal scaled = new decimal((float)step);
+        int decimals = 0;
+        while (scaled != decimal.Truncate(scaled))
+        {
+            scaled *= 10m;
+            decimals++;
+        }
+        return decimals;
     }
 
     private static double AdjustMaximum(double value, double step, bool exact)
