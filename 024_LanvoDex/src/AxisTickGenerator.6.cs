@@ -18,7 +18,7 @@ internal partial class AxisTickGenerator : AxisScaleBase
             min = minFixed ? min : RoundMinimum(min, interval, roundOutward);
             max = maxFixed ? max : RoundMaximum(max, interval, roundOutward);
 
-            if (!maxFixed && Axis.IsAutoExtended && originalMax <= interval)
+            if (!maxFixed && Axis.IsAutoExtended && originalMax > 0 && originalMax <= interval)
                 max = interval;
 
             int maxNumLabels = (int)Math.Round(Math.Abs(max - min) / interval) + 1;
@@ -98,10 +98,17 @@ internal partial class AxisTickGenerator : AxisScaleBase
 
     private static int GetDecimals(double value)
     {
-        if (value >= 1)
+        if (value == Math.Floor(value))
             return 0;
 
-        return Math.Abs((int)Math.Log10(value)) + 1;
+        decimal scaled = new decimal((float)value);
+        int decimals = 0;
+        while (scaled != decimal.Truncate(scaled))
+        {
+            scaled *= 10m;
+            decimals++;
+        }
+        return decimals;
     }
 
     private static double RoundMaximum(double value, double step, bool roundOutward)
