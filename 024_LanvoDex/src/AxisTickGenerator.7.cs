@@ -23,7 +23,7 @@ internal partial class AxisTickGenerator : CategoryAxisRenderer
 			bool exact = attempt != 0 || AxisOptions.UseExactBounds;
 			_minimum = _minimumFixed ? _minimum : RoundMinimum(_minimum, _majorUnit, exact);
 			_maximum = _maximumFixed ? _maximum : RoundMaximum(_maximum, _majorUnit, exact);
-			if (!_maximumFixed && AxisOptions.UseExactBounds && _dataMaximum <= _majorUnit)
+			if (!_maximumFixed && AxisOptions.UseExactBounds && _dataMaximum > 0d && _dataMaximum <= _majorUnit)
 			{
 				_maximum = _majorUnit;
 			}
@@ -111,11 +111,18 @@ internal partial class AxisTickGenerator : CategoryAxisRenderer
 
 	private static int GetDecimalPlaces(double step)
 	{
-		if (step >= 1d)
+		if (step == Math.Floor(step))
 		{
 			return 0;
 		}
-		return Math.Abs((int)Math.Log10(step)) + 1;
+		decimal scaled = new decimal((float)step);
+		int decimals = 0;
+		while (scaled != decimal.Truncate(scaled))
+		{
+			scaled *= 10m;
+			decimals++;
+		}
+		return decimals;
 	}
 
 	private static double RoundMaximum(double value, double step, bool exact)
