@@ -17,7 +17,7 @@ internal partial class AxisTickGenerator : AxisTickBase
 			astw = astt ? astw : RoundMinimum(astw, asty, minimumOnly);
 			astx = astu ? astx : RoundMaximum(astx, asty, minimumOnly);
 
-			if (!astu && AxisScale.umx() && astz <= asty)
+			if (!astu && AxisScale.umx() && astz > 0.0 && astz <= asty)
 			{
 				astx = asty;
 			}
@@ -105,13 +105,20 @@ internal partial class AxisTickGenerator : AxisTickBase
 
 	private static int GetRoundingDigits(double majorUnit)
 	{
-		if (majorUnit >= 1.0)
+		if (majorUnit == System.Math.Floor(majorUnit))
 		{
 			return 0;
 		}
 		else
 		{
-			return (System.Math.Abs((int)(System.Math.Log10(majorUnit)))) + 1;
+			decimal scaled = new decimal((float)majorUnit);
+			int decimals = 0;
+			while (scaled != decimal.Truncate(scaled))
+			{
+				scaled *= 10m;
+				decimals++;
+			}
+			return decimals;
 		}
 	}
 
