@@ -15,7 +15,7 @@ internal partial class AxisTickGenerator : TickGeneratorBase
 			bool tight = attempt != 0 || reb.uln();
 			aste = astb ? aste : RoundDownToStep(aste, astg, tight);
 			astf = astc ? astf : RoundUpToStep(astf, astg, tight);
-			if (!astc && reb.uln() && asth <= astg)
+			if (!astc && reb.uln() && asth > 0 && asth <= astg)
 			{
 				astf = astg;
 			}
@@ -93,11 +93,18 @@ internal partial class AxisTickGenerator : TickGeneratorBase
 	}
 	private static int GetDecimals(double step)
 	{
-		if (step >= 1)
+		if (step == Math.Floor(step))
 		{
 			return 0;
 		}
-		return Math.Abs((int)Math.Log10(step)) + 1;
+		decimal scaled = new decimal((float)step);
+		int decimals = 0;
+		while (scaled != decimal.Truncate(scaled))
+		{
+			scaled *= 10m;
+			decimals++;
+		}
+		return decimals;
 	}
 	private static double RoundUpToStep(double value, double step, bool tight)
 	{
