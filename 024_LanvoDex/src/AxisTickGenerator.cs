@@ -16,7 +16,7 @@ internal partial class AxisTickGenerator : AxisTickGeneratorBase
             bool extend = attempt != 0 || this.axis.IsExtended();
             this.minimum = this.minimumFixed ? this.minimum : RoundDownMinimum(this.minimum, this.interval, extend);
             this.maximum = this.maximumFixed ? this.maximum : RoundUpMaximum(this.maximum, this.interval, extend);
-            if (!this.maximumFixed && this.axis.IsExtended() && this.dataMaximum <= this.interval)
+            if (!this.maximumFixed && this.axis.IsExtended() && this.dataMaximum > 0.0 && this.dataMaximum <= this.interval)
             {
                 this.maximum = this.interval;
             }
@@ -91,13 +91,19 @@ internal partial class AxisTickGenerator : AxisTickGeneratorBase
     private static int GetDecimals(double interval)
     {
         int result;
-        if (interval >= 1.0)
+        if (interval == Math.Floor(interval))
         {
             result = 0;
         }
         else
         {
-            result = Math.Abs((int)Math.Log10(interval)) + 1;
+            decimal scaled = new decimal((float)interval);
+            result = 0;
+            while (scaled != decimal.Truncate(scaled))
+            {
+                scaled *= 10m;
+                result++;
+            }
         }
         return result;
     }
