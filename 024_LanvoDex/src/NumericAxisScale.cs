@@ -16,7 +16,7 @@ internal partial class NumericAxisScale : AxisTextStyle
 			bool strict = attempt != 0 || this.Axis.IsMirrored;
 			this.minimum = this.minAuto ? this.minimum : FloorToStep(this.minimum, this.majorUnit, strict);
 			this.maximum = this.maxAuto ? this.maximum : CeilToStep(this.maximum, this.majorUnit, strict);
-			if (!this.maxAuto && this.Axis.IsMirrored && this.rawMaximum <= this.majorUnit)
+			if (!this.maxAuto && this.Axis.IsMirrored && this.rawMaximum > 0d && this.rawMaximum <= this.majorUnit)
 			{
 				this.maximum = this.majorUnit;
 			}
@@ -91,11 +91,18 @@ internal partial class NumericAxisScale : AxisTextStyle
 
 	private static int GetDecimals(double step)
 	{
-		if (step >= 1d)
+		if (step == Math.Floor(step))
 		{
 			return 0;
 		}
-		return Math.Abs((int)Math.Log10(step)) + 1;
+		decimal scaled = new decimal((float)step);
+		int decimals = 0;
+		while (scaled != decimal.Truncate(scaled))
+		{
+			scaled *= 10m;
+			decimals++;
+		}
+		return decimals;
 	}
 
 	private static double CeilToStep(double value, double step, bool strict)
