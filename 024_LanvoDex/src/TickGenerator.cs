@@ -10,7 +10,7 @@ internal partial class TickGenerator : AxisRendererBase
             bool skipOffset = attempt != 0 || rex.umj();
             minValue = minIsAuto ? minValue : CalculateMin(minValue, stepSize, skipOffset);
             maxValue = maxIsAuto ? maxValue : CalculateMax(maxValue, stepSize, skipOffset);
-            if (!maxIsAuto && rex.umj() && rawMax <= stepSize)
+            if (!maxIsAuto && rex.umj() && rawMax > 0 && rawMax <= stepSize)
             {
                 maxValue = stepSize;
             }
@@ -128,9 +128,16 @@ internal partial class TickGenerator : AxisRendererBase
 
     private static int GetDecimalPlaces(double A_0)
     {
-        if (A_0 >= 1)
+        if (A_0 == System.Math.Floor(A_0))
             return 0;
-        return System.Math.Abs((int)System.Math.Log10(A_0)) + 1;
+        decimal scaled = new decimal((float)A_0);
+        int decimals = 0;
+        while (scaled != decimal.Truncate(scaled))
+        {
+            scaled *= 10m;
+            decimals++;
+        }
+        return decimals;
     }
 
     private static double CalculateMax(double A_0, double A_1, bool A_2)
