@@ -8,14 +8,14 @@ using LanvoDex.Graphics;
 internal partial class PathDataParser : IDisposable
 {
     /// <summary>
-    /// Builds a PDF radial gradient from an XPS radial brush. Origin and center are converted from
-    /// DIPs to points. Stop offsets come back from SplitGradientStops sorted and clamped to cover 0
-    /// and 1.
+    /// Builds a PDF radial gradient from an XPS radial brush. Origin, center and radii are converted
+    /// from DIPs to points. Stop offsets come back from SplitGradientStops sorted and clamped to
+    /// cover 0 and 1.
     /// </summary>
     private PdfRadialGradientBrush ConvertRadialGradient(RadialGradientBrush radialGradientBrush)
     {
-        var x = (float)radialGradientBrush.RadiusX;
-        var y = (float)radialGradientBrush.RadiusY;
+        var x = this.DipToPoints(radialGradientBrush.RadiusX);
+        var y = this.DipToPoints(radialGradientBrush.RadiusY);
 
         // A zero radius on either axis collapses both radii to zero, so a degenerate ellipse never
         // yields a gradient that is flat in only one direction.
