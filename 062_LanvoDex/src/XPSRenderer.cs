@@ -1090,8 +1090,8 @@ internal class XPSRenderer : IDisposable
 
     private PdfRadialGradientBrush CreateRadialGradientBrush(RadialGradientBrush brush)
     {
-        float radiusX = (float)brush.RadiusX;
-        float radiusY = (float)brush.RadiusY;
+        float radiusX = this.ToPoints(brush.RadiusX);
+        float radiusY = this.ToPoints(brush.RadiusY);
 
         PointF point;
         PathDataReader reader = new PathDataReader(brush.GradientOrigin);
