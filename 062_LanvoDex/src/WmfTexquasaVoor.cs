@@ -35,7 +35,10 @@ internal class WmfTexquasaVoor : BoundsCalculator2
 				if (escapeFunction == MfCommentEscape)
 				{
 					string comment = Encoding.ASCII.GetString(GetReader().ReadBytes(byteCount));
-					m_comments.Add(comment.Substring(0, comment.Length - 1));
+					if (comment.Length > 0)
+					{
+						m_comments.Add(comment.Substring(0, comment.Length - 1));
+					}
 				}
 				break;
 			}
