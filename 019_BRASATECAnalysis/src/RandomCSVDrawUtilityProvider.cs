@@ -46,6 +46,8 @@ namespace BRASATEC.Analysis
                 Trace.WriteLine("RandomCSVDrawUtilityProvider created temp file {0}", provider.strMMFFile);
                 using (Data.IO.CSVFileReader reader = Data.IO.CSVFileReader.Open(strFile, locale))
                 {
+                    if (reader == null)
+                        throw new FileNotFoundException("The file was not found.", strFile);
                     string[] columnLabels = reader.ColumnLabels; // { Respondent, Draw, Fit, Utility1, ... } skipping over this value, only need column count
                     int iColumnCount = reader.ColumnCount;
                     // The columns are Respondent, Draw and Fit, then the utilities, so 13 columns
