@@ -109,7 +109,7 @@ internal class CartesianChartPlot : ChartPlotBase
 	/// </param>
 	protected virtual void DrawAxisSegment(AxisModel axis, PointF start, PointF end, bool horizontal, bool minor)
 	{
-		DataSeries[] values = minor ? axis.ᜬ().ᜊ() : axis.ᜬ().ᜇ();
+		DataSeries[] values = minor ? axis.ᜬ().ᜇ() : axis.ᜬ().ᜊ();
 		AxisSeries lines = minor ? axis.lvu() : axis.ᜧ();
 		for (int i = 0; i < values.Length; i++)
 		{
