@@ -268,9 +268,8 @@ internal partial class SeriesLabel : CartesianPlaneRenderer
 	protected virtual void ComputeDepth()
 	{
 		float size = this.isHorizontal ? this.GetPlotWidth() : this.GetPlotHeight();
-		// A plot with no points makes this a float division by zero, giving infinity or NaN
-		// instead of an exception.
-		float pointSize = size / this.plot.GetPointCount();
+		// A plot with no points is treated as one point so the point size stays finite.
+		float pointSize = size / Math.Max(1, this.plot.GetPointCount());
 		float depth = ChartMath.ComputeDepth(this.plot, pointSize, this.GetOptions().GetDepthPercent());
 		this.SetDepth(depth);
 	}
