@@ -450,7 +450,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                             var newBoardHole = item.NewObject as BoardHole;
                             if (newBoardHole != null)
                             {
-                                if (oldBoardHole.AssociatedComponentDesignator != newBoardHole.AssociatedComponentDesignator)
+                                if (oldBoardHole.Designator != newBoardHole.Designator)
                                 {
                                     holeSource.EnqueueHoleDesignatorChanged(item.BoardObject as BoardHole, newBoardHole.Designator);
                                 }
