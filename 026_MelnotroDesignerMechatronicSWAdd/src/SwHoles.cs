@@ -23,7 +23,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// designator is used.
         /// </summary>
         public string ActualDesignator => string.IsNullOrEmpty(UniqueID) ? Designator : OriginalDesignator;
-        public string UniqueKey => string.IsNullOrEmpty(UniqueID) ? OriginalDesignator : UniqueID;
+        public string UniqueKey => string.IsNullOrEmpty(UniqueID) ? Designator : UniqueID;
         /// <summary>
         /// Example: Designator "H2", OriginalDesignator "H1", UniqueID "7" gives "H2@H1@7"; if both
         /// designators are "H1" it gives "H1@7"; with no UniqueID it gives "H2".
