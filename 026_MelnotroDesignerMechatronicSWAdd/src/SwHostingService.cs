@@ -460,14 +460,16 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// </summary>
         public string GetPathToPcbAssembly()
         {
-            var fileBrowser = new OpenFileDialog();
-            fileBrowser.Multiselect = false;
-            fileBrowser.Filter = "PCB Assembly Files (*.SLDASM)|*.SLDASM";
-            if (fileBrowser.ShowDialog() == DialogResult.OK)
+            using (var fileBrowser = new OpenFileDialog())
             {
-                return fileBrowser.FileName;
+                fileBrowser.Multiselect = false;
+                fileBrowser.Filter = "PCB Assembly Files (*.SLDASM)|*.SLDASM";
+                if (fileBrowser.ShowDialog() == DialogResult.OK)
+                {
+                    return fileBrowser.FileName;
+                }
+                return null;
             }
-            return null;
 
         }
 
@@ -494,7 +496,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             // Throws if no document is active, since the active document is dereferenced without a
             // check.
-            return SwHostApp.SolidActiveDoc.Handle;
+            using (SolidModelDoc activeDoc = SwHostApp.SolidActiveDoc)
+            {
+                return activeDoc.Handle;
+            }
         }
        
         private void RaiseBeforeDocumentSave(string name)
