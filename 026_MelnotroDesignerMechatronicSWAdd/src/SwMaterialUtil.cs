@@ -13,10 +13,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             new double[] { ((double) r) / 255.0, ((double) g) / 255.0, ((double) b) / 255.0, ambient, diffuse, specular, shininess, transparency, emission };
 
         /// <summary>
-        /// Alpha becomes the transparency value, so an opaque colour (A = 255) gives 1.0, not 0.
+        /// Alpha is inverted into the transparency value, so an opaque colour (A = 255) gives 0.
         /// </summary>
         public static double[] MaterialPropertyValuesToArray(Color materialColor, double ambient = 1.0, double diffuse = 1.0, double specular = 0.01, double shininess = 0.01, double emission = 0.0) => 
-            MaterialPropertyValuesToArray(materialColor.R, materialColor.G, materialColor.B, ambient, diffuse, specular, shininess, ((double) materialColor.A) / 255.0, emission);
+            MaterialPropertyValuesToArray(materialColor.R, materialColor.G, materialColor.B, ambient, diffuse, specular, shininess, 1.0 - ((double) materialColor.A) / 255.0, emission);
 
         public static double[] MaterialPropertyValuesToArray(uint color, double ambient = 1.0, double diffuse = 1.0, double specular = 0.01, double shininess = 0.01, double transparency = 0.0, double emission = 0.0)
         {
