@@ -79,12 +79,21 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         }
 
         /// <summary>
-        /// Only the project subscription is removed here; the idle and design-changed handlers
-        /// added in Initialize stay attached.
+        /// Removes the project, idle and design-changed subscriptions added in Initialize and
+        /// detaches from the observed assembly. The idle handler is left alone once the host has
+        /// been released, since the host no longer raises it.
         /// </summary>
         public void Dispose()
         {
             projectService.ProjectChanged -= ProjectServiceProjectChanged;
+            if (SwHostingService.SwHostApp != null)
+                SwHostingService.SwHostApp.OnIdleNotify -= HostAppOnIdleNotify;
+            designService.DesignChanged -= SwDesignServiceDesignChanged;
+            if (observableAssembly != null)
+            {
+                UnsuscribeFromDocEvents(observableAssembly);
+                observableAssembly = null;
+            }
         }
 
         private void ProjectServiceProjectChanged()
