@@ -299,8 +299,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             }
 
             // Load calls this only with non-empty hole ids; if the plated parameter is missing,
-            // holesPlated is null and Split throws here.
-            var platedHoles = holesPlated.Split(',');
+            // holesPlated is null and every hole stays plated.
+            var platedHoles = (holesPlated ?? string.Empty).Split(',');
             foreach (var platedPair in platedHoles)
             {
                 if (string.IsNullOrEmpty(platedPair))
