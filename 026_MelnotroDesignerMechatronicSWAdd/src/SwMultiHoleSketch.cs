@@ -160,6 +160,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             SwSketchFactory.ExecuteSketchAction(() =>
                 {
                     var sketchContours = (object[])sketch.GetSketchContours();
+                    if (sketchContours == null)
+                    {
+                        return;
+                    }
                     var extension = modelDoc.Extension;
                     foreach (ISketchContour skContour in sketchContours)
                     {
