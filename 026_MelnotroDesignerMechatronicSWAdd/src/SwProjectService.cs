@@ -71,11 +71,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 				LastChangeNotificationAcknowledgement = documentService.ActiveProjectLastAcknowledgement,
 				ProjectType = string.IsNullOrEmpty(documentService.ActiveMultiboardProjectId)? ProjectType.Board : ProjectType.MultiBoard
 			};
+			if (!string.IsNullOrEmpty(documentService.ActiveProjectType))
+				projectData.ProjectType = ProjectUtilities.ProjectTypeFromString(documentService.ActiveProjectType);
 			// Assigned through the property so ProjectChanged fires and notifications are
 			// resubscribed.
 			SwCurrentProject = projectData;
-			if (!string.IsNullOrEmpty(documentService.ActiveProjectType))
-				SwCurrentProject.ProjectType = ProjectUtilities.ProjectTypeFromString(documentService.ActiveProjectType);
 		}
 
 		protected override IRepositoryService RepositoryService
@@ -244,23 +244,24 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 			var projectName = McadProjectUtils.GenerateMcadProjectAssemblyName(project, hostingEnvironmentService) + ".sldasm";
 
 			// Set the FileName
-			var saveDlg = new SaveFileDialog
+			using (var saveDlg = new SaveFileDialog
 			{
 				InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal),
 				FileName = projectName,
 				Filter = "Assembly (*.asm, *.sldasm)|*.asm;*.sldasm|All files (*.*)|*.*"
-			};
-
-			// Under automated tests the dialog is skipped and the path is left unchanged, yet the
-			// call succeeds.
-			if (autoTestService?.IsEnabled() == true || saveDlg.ShowDialog() == DialogResult.OK)
+			})
 			{
-				if (autoTestService?.IsEnabled() != true)
-					project.ProjectFullPath = saveDlg.FileName;
-				return true;
-			}
+				// Under automated tests the dialog is skipped and the path is left unchanged, yet the
+				// call succeeds.
+				if (autoTestService?.IsEnabled() == true || saveDlg.ShowDialog() == DialogResult.OK)
+				{
+					if (autoTestService?.IsEnabled() != true)
+						project.ProjectFullPath = saveDlg.FileName;
+					return true;
+				}
 
-			return false;
+				return false;
+			}
 		}
 
 		public void CheckoutProject(ProjectData project, IDesignData designData)
