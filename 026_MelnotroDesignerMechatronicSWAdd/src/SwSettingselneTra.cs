@@ -150,7 +150,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         private void SwSetBooleanValue(string key, bool value)
         {
             SetStringValue(key, value ? "1" : "0");
-            SettingChanged?.Invoke(key);
         }
 
         private int SwGetIntegerValue(string key, int defaultValue)
@@ -172,7 +171,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             // ToString and TryParse both use the current culture, so a value written under one
             // decimal separator may not parse under another and then reads back as the default.
             SetStringValue(key, value.ToString());
-            SettingChanged?.Invoke(key);
         }
 
         private decimal SwGetDecimalValue(string key, decimal defaultValue)
@@ -195,7 +193,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         private void SwSetIntegerValue(string key, decimal value)
         {
             SetStringValue(key, value.ToString());
-            SettingChanged?.Invoke(key);
         }
 
         #region IApplicationSpecific
