@@ -224,7 +224,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 				else if (prevVertex == (currentEdge.GetEndVertex() as Vertex))
 				{
 					nextVertex = currentEdge.GetStartVertex() as Vertex;
-					segment.Reverse();
+					segment?.Reverse();
 				}
 				else if (prevVertex == (currentEdge.GetStartVertex() as Vertex))
 				{
