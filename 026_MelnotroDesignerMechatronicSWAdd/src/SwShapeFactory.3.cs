@@ -101,7 +101,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
         public static void UpdateHolesInfoSW2018FromSketchContours(Sketch sketch, IEnumerable<KeyValuePair<string, SwHoleInfo>> holesInfo)
         {
-            foreach (SketchContour sketchContour in (object[])sketch.GetSketchContours())
+            object[] sketchContours = (object[])sketch.GetSketchContours();
+            if (sketchContours == null)
+            {
+                return;
+            }
+            foreach (SketchContour sketchContour in sketchContours)
             {
                 UpdateHoleInfoSW2018FromGeometry(sketchContour, holesInfo);
             }
@@ -409,9 +414,15 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             var lineEdge1End = (double[])cp1.EndPoint;
             var lineEdge2End = (double[])cp2.EndPoint;
             double epsilon = SwUnitConverter.PcbToSw(10);
-            // The two edges may point either way from the shared corner. If their start points do
-            // not meet within a tolerance of 10 board units, the second edge is flipped so that
-            // both run out from that corner.
+            // The two edges may point either way from the shared corner. Within a tolerance of 10
+            // board units, each edge is flipped as needed so that both run out from that corner.
+            if (!Points2Equals(lineEdge1Start, lineEdge2Start, epsilon) &&
+                !Points2Equals(lineEdge1Start, lineEdge2End, epsilon))
+            {
+                var tmp1 = lineEdge1Start;
+                lineEdge1Start = lineEdge1End;
+                lineEdge1End = tmp1;
+            }
             if (!Points2Equals(lineEdge1Start, lineEdge2Start, epsilon))
             {
                 var tmp = lineEdge2Start;
