@@ -131,11 +131,19 @@ public static partial class SwShapeFactory
 
         var resolution = SwUnitConverter.PcbToSw(10);
         // The two edges share one corner, but either may run away from it. If their start points
-        // differ, p1 and p3 are swapped, so that p0 and p1 name the shared corner and p2 and p3
-        // name the two far corners.
+        // differ, the points of each edge are swapped as needed, so that p0 and p1 name the shared
+        // corner and p2 and p3 name the two far corners.
         if (!Points2Equals(p0, p1, resolution))
         {
-            (p1, p3) = (p3, p1);
+            if (Points2Equals(p2, p1, resolution) || Points2Equals(p2, p3, resolution))
+            {
+                (p0, p2) = (p2, p0);
+            }
+
+            if (!Points2Equals(p0, p1, resolution))
+            {
+                (p1, p3) = (p3, p1);
+            }
         }
 
         // The midpoint of the two far corners is the rectangle's centre, because those corners lie
@@ -287,7 +295,7 @@ public static partial class SwShapeFactory
         if (contours.Length == 0)
         {
             // Case 1, open contour.
-            return GetSketchShape((SketchContour)convertedContours[0]);
+            return GetSketchShape((SketchContour)convertedContours.FirstOrDefault());
         }
 
         // Case 3, contour with floating area, recognising it as a polyline and filling it would be wrong
@@ -555,11 +563,11 @@ public static partial class SwShapeFactory
                 var ellipseParams = curve.GetEllipseParams() as double[];
                 var centerX = ellipseParams[0];
                 var centerY = ellipseParams[1];
-                var pt1diffX = point1X[0] - centerX;
-                var pt1diffY = point1X[1] - centerY;
+                var pt1diffX = test1[0] - centerX;
+                var pt1diffY = test1[1] - centerY;
                 var dirX = test1[3];
                 var dirY = test1[4];
-                // The 2D cross product of (start minus centre) with the tangent at parameter 0 is
+                // The 2D cross product of (point at parameter 0 minus centre) with the tangent there is
                 // positive when the curve turns anticlockwise around the centre. For example, a
                 // start offset of (1, 0) with a tangent of (0, 1) gives a cross of 1, so the arc
                 // is anticlockwise. If evaluation returns null, the arc keeps the anticlockwise
