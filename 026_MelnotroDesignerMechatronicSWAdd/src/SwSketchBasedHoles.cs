@@ -230,7 +230,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             var unresolvedGeometry = SwShapeFactory.GetSketchContoursAsHoles(sketch);
             // The older single-hole layout describes only one contour, so only the first contour
             // is used.
-            var geometry = unresolvedGeometry?.First();
+            var geometry = unresolvedGeometry?.FirstOrDefault();
             if (geometry == null) { return; }
 
             var platedParameter = (Parameter)attribute.GetParameter("MelnotroMechatronic_HolePlated");
@@ -263,7 +263,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             var sketch = (Sketch)sketchFeature.GetSpecificFeature();
             var unresolvedGeometry = SwShapeFactory.GetSketchContoursAsHoles(sketch);
-            var geometry = unresolvedGeometry?.First();
+            var geometry = unresolvedGeometry?.FirstOrDefault();
             if (geometry == null) { return; }
 
             // A cutout in the older layout is never plated, and its type is forced to CutOut
@@ -477,6 +477,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     var holesList = groupsForSeparateCut.Any() ? groupsForSeparateCut.First() : new List<BoardHole>();
 
                     UpdateExistingHolesFeture(modelDoc, sketchSelectionPath, holesList, addCutoutQueue);
+                    addCutoutQueue.Clear();
 
                     if (groupsForSeparateCut.Any())
                     {
@@ -680,7 +681,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             // its name.
             if (addCutouts.Count == 1 && parentFeature != null)
             {
-                var cutoutDesignator = addCutoutQueue.First().Designator;
+                var cutoutDesignator = addCutouts.First().Designator;
                 parentFeature.Name = cutoutDesignator;
             }
 
@@ -714,7 +715,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             // The cut depth is Height and the start offset is Bottom, converted from board units.
             // RetrieveCutouts reads them back as offset and offset plus depth; for example, an
             // offset of 0.2 and a depth of 0.5 give 0.2 and 0.7.
-            SwFromPcbImporter.MakeExtrudedCut(modelDoc, sketchFeature.GetNameForSelection(out var sketchType), SwUnitConverter.PcbToSw(cavities.First().Height), SwUnitConverter.PcbToSw(cavities.First().Bottom), swEndConditions_e.swEndCondBlind);
+            parentFeature = SwFromPcbImporter.MakeExtrudedCut(modelDoc, sketchFeature.GetNameForSelection(out var sketchType), SwUnitConverter.PcbToSw(cavities.First().Height), SwUnitConverter.PcbToSw(cavities.First().Bottom), swEndConditions_e.swEndCondBlind);
 
             if (parentFeature != null)
             {
