@@ -991,9 +991,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                         for (int i = 1; i < polyLineSegment.Points.Count; i++)
                         {
                             workingPoint = polyWorkingPoint;
-                            // Points too close to the last kept point are dropped; the test
-                            // compares a converted point with an unconverted WPF point.
-                            var isTooClose = TooClose(polyWorkingPoint, polyLineSegment.Points[i]);
+                            // Points too close to the last kept point are dropped; both points
+                            // are compared in converted units.
+                            var isTooClose = TooClose(polyWorkingPoint, WpfToSWCopper(polyLineSegment.Points[i]));
                             if(isTooClose)
                                 continue;
 
@@ -1239,9 +1239,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     InsertClosedShape(modelDoc, shape.Correct(), sketchManager, ref skippedGraph);
                 }, sketch, modelDoc, true, true);
 
-                // Uses AND, so the flag stays set only if both the earlier run and this rebuild
+                // Uses OR, so the flag is set if either the earlier run or this rebuild
                 // skipped graphics.
-                skippedGraphics &= skippedGraph;
+                skippedGraphics |= skippedGraph;
 
                 MechatronicAddin.ErrorHandlingService.Logger.Error("The move board failed. Sketch was rebuilt");
             }
