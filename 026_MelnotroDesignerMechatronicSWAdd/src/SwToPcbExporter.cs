@@ -362,8 +362,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
         /// <summary>
         /// Returns null when the part has neither a usable fillet nor a usable chamfer, so callers
-        /// can leave the part out. The extrusion feature and its sketch are dereferenced without
-        /// null checks.
+        /// can leave the part out. It also returns null when the extrusion feature or its sketch
+        /// is missing.
         /// </summary>
         private PointTransformSet GetPointTransformSet(SwBoardContext boardContext, ModelDoc2 modelDoc, string regionName)
         {
@@ -372,7 +372,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             var boardExtrusionFeature = modelDoc.GetBoardExtrusionFeature();
             // The sketch is recorded so that fillet and chamfer changes coming back from the other
             // side can be applied to the outline sketch.
-            Sketch outlineSketch = (Sketch)boardExtrusionFeature.GetSketchSubFeature().GetSpecificFeature();
+            Sketch outlineSketch = (Sketch)boardExtrusionFeature?.GetSketchSubFeature()?.GetSpecificFeature();
+            if (outlineSketch == null)
+            {
+                return null;
+            }
 
             var features = modelDoc.GetDocumentFeatures();
 
@@ -451,6 +455,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     continue;
                 }
 
+                int firstFilletTransformIndex = result.Count;
                 for (int i = 0; i < edges.Length; i++)
                 {
                     var edge = (Edge)edges[i];
@@ -463,10 +468,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     if (Math.Abs(startPoint[0] - endPoint[0]) > double.Epsilon || Math.Abs(startPoint[1] - endPoint[1]) > double.Epsilon)
                     {
                         errorHandlingService.Logger.Warn("Fillet is skipped. Start and End of Edge not equal. " + feature.Name);
-                        filletDef.ReleaseSelectionAccess();
-                        // This break abandons the rest of this fillet's edges, but transforms
-                        // already added for its earlier edges remain. Access has just been
-                        // released here, and it is released again after the loop.
+                        result.RemoveRange(firstFilletTransformIndex, result.Count - firstFilletTransformIndex);
+                        // This break abandons the rest of this fillet's edges, and transforms
+                        // already added for its earlier edges are removed. Access is released
+                        // after the loop.
                         break;
                     }
 
@@ -519,6 +524,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     continue;
                 }
 
+                int firstChamferTransformIndex = result.Count;
                 for (int i = 0; i < edges.Length; i++)
                 {
                     var edge = (Edge)edges[i];
@@ -528,7 +534,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                     if (Math.Abs(startPoint[0] - endPoint[0]) > double.Epsilon || Math.Abs(startPoint[1] - endPoint[1]) > double.Epsilon)
                     {
                         errorHandlingService.Logger.Warn("Chamfer is skipped. Start and End of Edge not equal. " + feature.Name);
-                        chamferDef.ReleaseSelectionAccess();
+                        result.RemoveRange(firstChamferTransformIndex, result.Count - firstChamferTransformIndex);
                         break;
                     }
 
@@ -637,10 +643,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
                 bool isVariant = BoardVariants.VariantNameFromReference(designator, false, out baseDesignator, out variantName);
 
-                // The name says "visible", but this is true when the instance is suppressed. Every
-                // use below relies on that meaning.
+                // True when the instance exists and is not suppressed.
                 bool instanceVisible = swComponent.Instance != null
-                    && swComponent.Instance.GetSuppression() == (int)swComponentSuppressionState_e.swComponentSuppressed;
+                    && swComponent.Instance.GetSuppression() != (int)swComponentSuppressionState_e.swComponentSuppressed;
 
                 if (isVariant == false)
                 {
@@ -977,11 +982,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
                 foreach (var feature in features)
                 {
-                    // Because of the "== -1" condition, the first feature always sets this index,
-                    // which makes it 0, and every later PLine moves it forward. In the end it
-                    // holds the index of the last PLine, or 0 when there is none, and then no
-                    // check is done.
-                    if (feature.GetTypeName2() == "PLine" ||
+                    // Only the first PLine sets this index. It stays -1 when there is none, and
+                    // then no check is done.
+                    if (feature.GetTypeName2() == "PLine" &&
                         firstSplitLineFeatureIndex == -1)
                     {
                         firstSplitLineFeatureIndex = index;
