@@ -36,11 +36,14 @@ namespace CalvaTra.ProtocolHandler
             // null, so the process falls through to registration.
             if (urlArg.Value != null)
             {
+                try
+                {
                 //URI
                 Uri protocalUsed = new Uri(urlArg.Value);
                 NameValueCollection param = System.Web.HttpUtility.ParseQueryString(protocalUsed.Query);
 
                 string cramTable = ToCramTable(param["app"], param["ledger"]);
+                if (cramTable == null) throw new ArgumentException("Unknown app: " + param["app"]);
                 string cramID = param["id"];
                 if (param["app"].ToLower() == "ledgers")
                 {
@@ -48,8 +51,6 @@ namespace CalvaTra.ProtocolHandler
                     // "4.56" becomes "45".
                     cramID = ((int)(Convert.ToDecimal(cramID) * 10)).ToString();
                 }
-                try
-                {
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(server + port + "/S" + cramTable + ":" + cramID);
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 }
@@ -97,14 +98,16 @@ namespace CalvaTra.ProtocolHandler
             // Office trusts a protocol when a key named after it, colon included, exists under
             // each version's Trusted Protocols policy. Only the keys are created; no values are
             // written.
-            RegistryKey cu = Registry.CurrentUser.OpenSubKey("Software")
-            .OpenSubKey(@"Policies\Microsoft", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.CreateSubKey);
-
-            cu.CreateSubKey(@"Office\11.0\Common\Security\Trusted Protocols\All Applications\wellania-software:");
-            cu.CreateSubKey(@"Office\12.0\Common\Security\Trusted Protocols\All Applications\wellania-software:");
-            cu.CreateSubKey(@"Office\14.0\Common\Security\Trusted Protocols\All Applications\wellania-software:");
-            cu.CreateSubKey(@"Office\15.0\Common\Security\Trusted Protocols\All Applications\wellania-software:");
-            cu.CreateSubKey(@"Office\16.0\Common\Security\Trusted Protocols\All Applications\wellania-software:");
+            using (RegistryKey software = Registry.CurrentUser.OpenSubKey("Software"))
+            using (RegistryKey cu = software
+            .OpenSubKey(@"Policies\Microsoft", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.CreateSubKey))
+            {
+            cu.CreateSubKey(@"Office\11.0\Common\Security\Trusted Protocols\All Applications\wellania-software:").Dispose();
+            cu.CreateSubKey(@"Office\12.0\Common\Security\Trusted Protocols\All Applications\wellania-software:").Dispose();
+            cu.CreateSubKey(@"Office\14.0\Common\Security\Trusted Protocols\All Applications\wellania-software:").Dispose();
+            cu.CreateSubKey(@"Office\15.0\Common\Security\Trusted Protocols\All Applications\wellania-software:").Dispose();
+            cu.CreateSubKey(@"Office\16.0\Common\Security\Trusted Protocols\All Applications\wellania-software:").Dispose();
+            }
 
 
             if (!silent)
