@@ -543,6 +543,9 @@ namespace VENOM
 				driver.Navigate().GoToUrl(url);
 				WebDriverWait wait = new WebDriverWait(driver, TimeSpan.FromSeconds(15.0));
 
+				// PDFs already in the folder before the click are not counted as the new download.
+				string[] existingPdfs = Directory.GetFiles(downloadFolderPath, "*.pdf");
+
 				// Locate and click the element that initiates the PDF download.
 				wait.Until<IWebElement>((IWebDriver d) => d.FindElement(By.Id("share-quote-preview"))).Click();
 
@@ -554,9 +557,16 @@ namespace VENOM
 				do
 				{
 					string[] pdfFiles = Directory.GetFiles(downloadFolderPath, "*.pdf");
-					if (pdfFiles.Length > 0)
+					foreach (string pdfFile in pdfFiles)
 					{
-						downloadedFile = pdfFiles[0];
+						if (Array.IndexOf(existingPdfs, pdfFile) < 0)
+						{
+							downloadedFile = pdfFile;
+							break;
+						}
+					}
+					if (downloadedFile != null)
+					{
 						break;
 					}
 					System.Threading.Thread.Sleep(500);
