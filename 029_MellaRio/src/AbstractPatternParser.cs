@@ -52,6 +52,11 @@ internal abstract class AbstractPatternParser : FormatPart
     {
       // bounds and signOffsets are filled here for the outer ends and by SplitSegments for the
       // inner boundaries; a leading '-' is skipped so padding goes after the sign.
+      if (bounds == null)
+      {
+        A_2.SetKindAndChars(ValueKind4.Formatted, A_0);
+        return;
+      }
       bounds[0] = 0;
       if (A_0.Length > 0 && A_0[0] == '-')
       {
