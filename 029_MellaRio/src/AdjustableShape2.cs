@@ -38,7 +38,7 @@ internal class AdjustableShape2 : ShapeBase
         else
         {
             // Adjustments are in units of 1/100000. Values[0] sets the shaft and Values[1] sets
-            // the head, so both must be present.
+            // the head, which uses the default when absent.
             shaftWidth = bounds.Width * System.Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 100000f;
             if (bounds.Height > bounds.Width)
             {
@@ -48,7 +48,7 @@ internal class AdjustableShape2 : ShapeBase
             {
                 aspectRatio = 1f;
             }
-            shaftLength = bounds.Height * (1f - System.Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / (100000f * aspectRatio));
+            shaftLength = bounds.Height * (1f - (ShapeContext.Adjustments.Values.Count > 1 ? System.Convert.ToSingle(ShapeContext.Adjustments.Values[1]) : 50000f) / (100000f * aspectRatio));
         }
         // A zero or negative shaft width gets special shapes only in two cases. Otherwise it falls
         // through to the normal outline.
