@@ -219,9 +219,9 @@ internal partial struct AngleSectorFinder {
             int alignment = label.ascs();
             switch (alignment) {
                 case 1: { ((ArrayList)groups[0]).Add(indices[index]); break; }
-                case 2: { ((ArrayList)groups[0]).Add(indices[index]); break; }
-                case 3: { ((ArrayList)groups[0]).Add(indices[index]); break; }
-                case 4: { ((ArrayList)groups[0]).Add(indices[index]); break; }
+                case 2: { ((ArrayList)groups[1]).Add(indices[index]); break; }
+                case 3: { ((ArrayList)groups[2]).Add(indices[index]); break; }
+                case 4: { ((ArrayList)groups[3]).Add(indices[index]); break; }
             }
             index++;
         }
