@@ -62,12 +62,11 @@ internal partial struct AngleSectorFinder
         // or row span.
         for (int pass = 0; pass < 2; pass++)
         {
-            bool sharesColumn = (r2.Left >= r1.Left && r2.Left <= r1.Right)
-                || (r2.Right >= r1.Left && r2.Right <= r1.Right);
+            bool sharesColumn = r2.Left <= r1.Right && r2.Right >= r1.Left;
 
             if (sharesColumn)
             {
-                if (r2.Bottom >= r1.Top && r2.Bottom <= r1.Bottom)
+                if (r2.Bottom >= r1.Top && r2.Top <= r1.Bottom)
                     return true;
                 if (r2.Top >= r1.Top && r2.Top <= r1.Bottom)
                     return true;
@@ -136,7 +135,7 @@ internal partial struct AngleSectorFinder
                     if (ContainsAll(next, current))
                     {
                         groups.RemoveAt(o);
-                        break;
+                        o--;
                     }
                 }
                 else if (ContainsAll(current, next))
@@ -218,12 +217,15 @@ internal partial struct AngleSectorFinder
 
     internal static RectangleF GetPieOutline(RectangleF bounds, double startAngle, double sweepAngle)
     {
-        GraphicsPath path = new GraphicsPath();
-        path.AddPie(bounds.X, bounds.Y, bounds.Width, bounds.Height, (float)startAngle, (float)sweepAngle);
-        // Widening by the 1-pixel pen makes the bounds include the drawn stroke, not just the
-        // geometric pie.
-        path.Widen(new Pen(Color.Black, 1f));
-        return ImageUtil.GetBounds(path);
+        using (GraphicsPath path = new GraphicsPath())
+        using (Pen pen = new Pen(Color.Black, 1f))
+        {
+            path.AddPie(bounds.X, bounds.Y, bounds.Width, bounds.Height, (float)startAngle, (float)sweepAngle);
+            // Widening by the 1-pixel pen makes the bounds include the drawn stroke, not just the
+            // geometric pie.
+            path.Widen(pen);
+            return ImageUtil.GetBounds(path);
+        }
     }
 
     internal static string[,] InterpolatePercentTable(int rowIndex, string[,] table, int decimals)
@@ -234,8 +236,8 @@ internal partial struct AngleSectorFinder
             return table;
 
         double percentSum = 0d;
-        double largestNegative = Convert.ToDouble(table[rowIndex, 2]);
-        double smallestPositive = Convert.ToDouble(table[rowIndex, 2]);
+        double largestNegative = double.NegativeInfinity;
+        double smallestPositive = double.PositiveInfinity;
         double adjustment = 0d;
 
         // With 1 decimal the adjustment is 0.005, and with 3 it is 0.00005. With 0 or 2 decimals
@@ -267,8 +269,8 @@ internal partial struct AngleSectorFinder
                 if (Convert.ToDouble(table[g, 2]) != smallestPositive)
                     continue;
 
-                smallestPositive = Convert.ToDouble(table[g, 0]);
-                table[g, 0] = (smallestPositive - adjustment).ToString();
+                double value = Convert.ToDouble(table[g, 0]);
+                table[g, 0] = (value - adjustment).ToString();
             }
         }
         else if (percentSum < 1d)
@@ -278,8 +280,8 @@ internal partial struct AngleSectorFinder
                 if (Convert.ToDouble(table[i, 2]) != largestNegative)
                     continue;
 
-                largestNegative = Convert.ToDouble(table[i, 0]);
-                table[i, 0] = (largestNegative + adjustment).ToString();
+                double value = Convert.ToDouble(table[i, 0]);
+                table[i, 0] = (value + adjustment).ToString();
             }
         }
 
