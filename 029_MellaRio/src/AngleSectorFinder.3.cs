@@ -28,9 +28,9 @@ internal partial struct AngleSectorFinder
         double num29 = A_3.__n624b60c58c9d8bfb6ff1886c() - 90f;
         double num30 = 0.0;
         double num24 = 90f - A_3.__n624b60c58c9d8bfb6ff1886c();
-        // Radius is shrunk so an exploded slice still fits: half the width over (1 + value/100).
-        // With a width of 200 and a value of 25, the radius is 100 / 1.25 = 80.
-        double num2 = A_2.Width / 2.0 / (1f + A_3.__nd59eced1ded07f84c145592f() / 100f);
+        // Radius is shrunk so an exploded slice still fits: half the shorter side over (1 + value/100).
+        // With a shorter side of 200 and a value of 25, the radius is 100 / 1.25 = 80.
+        double num2 = Math.Min(A_2.Width, A_2.Height) / 2.0 / (1f + A_3.__nd59eced1ded07f84c145592f() / 100f);
         for (int num25 = 0; num25 < spr.Count; num25++)
         {
             spr.fxb(num25).aouy();
@@ -65,6 +65,7 @@ internal partial struct AngleSectorFinder
         }
         double dot = 90f - A_3.__n624b60c58c9d8bfb6ff1886c();
         RectangleF rect = ImageUtil.GetBounds(path);
+        path.Dispose();
         for (int j = 0; j < spr.Count; j++)
         {
             DataPoint serie = spr.fxb(j);
