@@ -4,9 +4,9 @@ internal partial struct AngleSectorFinder
     {
         for (int i = 0; i < startAngles.Length; i++)
         {
-            // Start is exclusive and end inclusive; % binds before +, so only the sweep is
-            // wrapped.
-            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] + sweepAngles[i] % 360.0)
+            // Start is exclusive and end inclusive; the sweep is not wrapped, so a full
+            // circle keeps its width.
+            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] + sweepAngles[i])
             {
                 return i;
             }
@@ -16,7 +16,7 @@ internal partial struct AngleSectorFinder
         angle += 360.0;
         for (int j = 0; j < startAngles.Length; j++)
         {
-            if (angle > startAngles[j] % 360.0 && angle <= startAngles[j] + sweepAngles[j] % 360.0)
+            if (angle > startAngles[j] % 360.0 && angle <= startAngles[j] + sweepAngles[j])
             {
                 return j;
             }
