@@ -117,6 +117,12 @@ internal partial struct AngleSectorFinder
             {
                 sweep = 0.001;
             }
+            if (point == null)
+            {
+                startAngle += sweep;
+                rotation -= sweep;
+                continue;
+            }
             if (point.Explosion() > 0f)
             {
                 RotateAroundCenter(point, pieRect, startAngle, (float)(sweep == 0d ? 0.01 : sweep), rotation);
@@ -164,6 +170,12 @@ internal partial struct AngleSectorFinder
             if (sweep == 0d)
             {
                 sweep = 0.001;
+            }
+            if (point == null)
+            {
+                startAngle += sweep;
+                rotation -= sweep;
+                continue;
             }
             if (point.Explosion() > 0f)
             {
@@ -301,9 +313,9 @@ internal partial struct AngleSectorFinder
                 fontSize = renderer.LabelFontSize() * 0.2f;
             }
 
-            labelSize = MeasureFormattedText(context, renderer.Sheets(), seriesIndex, k - 1, labelValue, fontSize, contentHeight, pieValues[0]);
             // When the total is zero, 0.01 is used as the label value instead of dividing by zero.
             labelValue = total == 0d ? 0.01 : pieValues[k] / total;
+            labelSize = MeasureFormattedText(context, renderer.Sheets(), seriesIndex, k - 1, labelValue, fontSize, contentHeight, pieValues[0]);
             sweep = pieTotal == 0d ? 0d : pieValues[k] / pieTotal * 360d;
 
             // The offset pushes labels of exploded slices outward by the same fraction of radius.
