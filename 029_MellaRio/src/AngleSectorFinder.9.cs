@@ -38,6 +38,8 @@ internal partial struct AngleSectorFinder
         region.Intersect(new RectangleF(bounds.X, -bounds.Y, bounds.Width, bounds.Height));
         bool clear = context.Canvas().IsEmpty(region);
         region.Dispose();
+        piePath.Dispose();
+        framePath.Dispose();
         return clear;
     }
 
