@@ -260,6 +260,14 @@ internal class ApproximateMath
 
 	internal static object ValuesEqual(Workbook2 workbook, object first, object second)
 	{
+		if (first == null)
+		{
+			if (second == null)
+			{
+				return true;
+			}
+			return second is ErrorValue2 ? second : (object)false;
+		}
 		if (first is ErrorValue2)
 		{
 			return first;
