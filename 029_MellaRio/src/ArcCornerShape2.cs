@@ -51,6 +51,7 @@ internal class ArcCornerShape2 : ShapeRenderer7
             path.CloseFigure();
             Brush brush = CapRenderer.CreatePathBrush(this.Shape.GetFill(), path);
             this.Canvas.FillPath(brush, path);
+            path.Dispose();
         }
         if (!this.Shape.GetLine().IsNone())
         {
@@ -71,6 +72,11 @@ internal class ArcCornerShape2 : ShapeRenderer7
             // when the path is drawn.
             path1.StartFigure();
             this.Canvas.DrawPath(pen1, path1);
+            path1.Dispose();
+        }
+        if (pen1 != null)
+        {
+            pen1.Dispose();
         }
         base.DrawLabel();
 	}
