@@ -21,10 +21,10 @@ internal class ArcGaugeShape : ShapeRenderer7
 		float endAngle = 0f;
 		if (Shape.aorn != null && Shape.aorn.ktl.Count > 0)
 		{
-			// Angles are stored in 60000ths of a degree; both entries are read once the list has
-			// any item.
+			// Angles are stored in 60000ths of a degree; a missing second entry keeps the default
+			// end.
 			startAngle = Convert.ToSingle(Shape.aorn.ktl[0]) / 60000f;
-			endAngle = Convert.ToSingle(Shape.aorn.ktl[1]) / 60000f;
+			endAngle = Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) / 60000f : 270f;
 		}
 		else
 		{
