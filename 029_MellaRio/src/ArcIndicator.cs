@@ -26,8 +26,10 @@ internal class ArcIndicator : ShapeRenderer7 {
                 startValue = 0f;
             } else {
                 startValue = Convert.ToSingle(Shape.Adjustments.Values[0]);
-                // If any adjustments exist, at least two are expected: start, then end.
-                endValue = Convert.ToSingle(Shape.Adjustments.Values[1]);
+                // When a second adjustment exists, it gives the end.
+                if (Shape.Adjustments.Values.Count > 1) {
+                    endValue = Convert.ToSingle(Shape.Adjustments.Values[1]);
+                }
             }
 
             if (startValue <= 0f) {
@@ -57,7 +59,9 @@ internal class ArcIndicator : ShapeRenderer7 {
                 startValue = 0f;
             } else {
                 startValue = Convert.ToSingle(Shape.Adjustments.Values[0]);
-                endValue = Convert.ToSingle(Shape.Adjustments.Values[1]);
+                if (Shape.Adjustments.Values.Count > 1) {
+                    endValue = Convert.ToSingle(Shape.Adjustments.Values[1]);
+                }
             }
 
             if (startValue <= 0f) {
