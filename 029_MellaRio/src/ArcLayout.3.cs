@@ -137,9 +137,10 @@ internal partial struct ArcLayout
                     int lowerRow = row;
                     while (lowerRow > 0)
                     {
-                        if (((ArrayList)rows[lowerRow - 1])[column] != null)
+                        object lowerMatch = FindByX((ArrayList)rows[lowerRow - 1], x);
+                        if (lowerMatch != null)
                         {
-                            lowerPoint = (PointF)((ArrayList)rows[lowerRow - 1])[column];
+                            lowerPoint = (PointF)lowerMatch;
                             break;
                         }
 
@@ -237,5 +238,18 @@ internal partial struct ArcLayout
 
         DrawTreeLinks(context, (IList)stack, (IList)rows, baseY, seriesFlag, stream, result, categoryAxis, bounds);
         return result;
+    }
+
+    private static object FindByX(ArrayList row, float x)
+    {
+        foreach (PointF candidate in row)
+        {
+            if (candidate.X == x)
+            {
+                return candidate;
+            }
+        }
+
+        return null;
     }
 }
