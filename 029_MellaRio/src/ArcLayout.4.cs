@@ -127,7 +127,7 @@ internal partial struct ArcLayout
                         // Rows are indexed by chain position, so a missing point takes the
                         // position of the nearest lower series that produced one for the same
                         // category, else the baseline.
-                        object below = ((ArrayList)rows[level - 1])[pointIndex];
+                        object below = FindByX((ArrayList)rows[level - 1], (float)left);
                         if (below != null)
                         {
                             fallback = (PointF)below;
@@ -218,8 +218,16 @@ internal partial struct ArcLayout
 
                 // Error amounts are rescaled to percent of the same absolute total as the point,
                 // so a fixed error of 1 on a total of 10 spans 10 percent.
-                minus = minus * 100d / total;
-                plus = plus * 100d / total;
+                if (total != 0d)
+                {
+                    minus = minus * 100d / total;
+                    plus = plus * 100d / total;
+                }
+                else
+                {
+                    minus = 0d;
+                    plus = 0d;
+                }
                 float plusHeight = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 float minusHeight = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 errorBar.auno(location, plusHeight, minusHeight);
