@@ -126,8 +126,9 @@ internal partial struct ArcLayout
                 {
                     if (total == 0d)
                     {
-                        // With a zero total, no outline is added for this point and no label is
+                        // With a zero total, the outline sits on the zero line and no label is
                         // collected.
+                        row.Add(CreateBorderPoints(plot, position, barWidth, zeroLine, context));
                         continue;
                     }
                     // The result is a percentage scaled by the axis span. For example, a sum of 30
