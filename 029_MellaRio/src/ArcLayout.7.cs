@@ -115,7 +115,7 @@ internal partial struct ArcLayout
                     for (int m = 0; m < k; m++)
                     {
                         DataPoint3 below = ((Cell3)series[m]).aqbf().iss(pointIndex);
-                        if (below != null)
+                        if (below != null && !below.__n5feceb66ffc86f38d952786c())
                         {
                             stacked += System.Math.Abs(below.__n8527a891e224136950ff32ca());
                         }
@@ -131,6 +131,7 @@ internal partial struct ArcLayout
                 }
                 if (percent)
                 {
+                    offset = 0f;
                     if (total != 0d)
                     {
                         // Percent mode scales by the share of the category total. For example,
@@ -180,7 +181,7 @@ internal partial struct ArcLayout
                 // The centre label is added once per series, after its last category, by averaging
                 // four corners around the middle. This needs count of at least 2, or index
                 // count/2-1 goes negative.
-                if (j == count - 1)
+                if (j == count - 1 && count >= 2)
                 {
                     System.Drawing.PointF[] upperLeft = (System.Drawing.PointF[])column[count / 2 - 1];
                     System.Drawing.PointF[] upperRight = (System.Drawing.PointF[])column[count / 2];
