@@ -20,26 +20,30 @@ internal partial struct ArcLayout
             PointF[][] faces = backFirst ? new PointF[][] { bottom, top } : new PointF[][] { top, bottom };
             foreach (PointF[] face in faces)
             {
-                GraphicsPath gp = new GraphicsPath();
-                gp.AddPolygon(face);
-                // Faces use a 2/3 scaled brush and the side panel 0.5, so the side is shaded
-                // differently from the faces.
-                using (Brush t = BrushFactory.CreateBrushScaled(fill, DimensionReader.GetPathBounds(gp), 2f / 3))
+                using (GraphicsPath gp = new GraphicsPath())
                 {
-                    context.FillPath(t, gp);
+                    gp.AddPolygon(face);
+                    // Faces use a 2/3 scaled brush and the side panel 0.5, so the side is shaded
+                    // differently from the faces.
+                    using (Brush t = BrushFactory.CreateBrushScaled(fill, DimensionReader.GetPathBounds(gp), 2f / 3))
+                    {
+                        context.FillPath(t, gp);
+                    }
+                    context.DrawPath(pen, gp);
                 }
-                context.DrawPath(pen, gp);
             }
             // Rotations above 360 skip the side panel entirely.
             if (plot.GetRotation() <= 360)
             {
-                GraphicsPath gq = new GraphicsPath();
-                gq.AddPolygon(new PointF[] { p[1], p[2], p[6], p[5] });
-                using (Brush tq = BrushFactory.CreateBrushScaled(fill, DimensionReader.GetPathBounds(gq), 0.5f))
+                using (GraphicsPath gq = new GraphicsPath())
                 {
-                    context.FillPath(tq, gq);
+                    gq.AddPolygon(new PointF[] { p[1], p[2], p[6], p[5] });
+                    using (Brush tq = BrushFactory.CreateBrushScaled(fill, DimensionReader.GetPathBounds(gq), 0.5f))
+                    {
+                        context.FillPath(tq, gq);
+                    }
+                    context.DrawPath(pen, gq);
                 }
-                context.DrawPath(pen, gq);
             }
         }
         finally { if (pen != null) pen.Dispose(); }
@@ -78,13 +82,15 @@ internal partial struct ArcLayout
                 profile[i] = near[i];
                 profile[profile.Length - 1 - i] = far[i];
             }
-            GraphicsPath gp = new GraphicsPath();
-            gp.AddPolygon(profile);
-            using (Brush t = BrushFactory.CreateBrush(fill, DimensionReader.GetPathBounds(gp)))
+            using (GraphicsPath gp = new GraphicsPath())
             {
-                context.FillPath(t, gp);
+                gp.AddPolygon(profile);
+                using (Brush t = BrushFactory.CreateBrush(fill, DimensionReader.GetPathBounds(gp)))
+                {
+                    context.FillPath(t, gp);
+                }
+                context.DrawPath(pen, gp);
             }
-            context.DrawPath(pen, gp);
         }
         finally { if (pen != null) pen.Dispose(); }
     }
