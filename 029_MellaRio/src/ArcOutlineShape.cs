@@ -72,6 +72,7 @@ internal class ArcOutlineShape : ShapeRenderer7
                             // The full cap ellipse is filled first; the body path below covers
                             // only its lower half.
                             this.Canvas.FillEllipse(sbr, topRect);
+                            gp.Dispose();
                             gp = new GraphicsPath();
                             gp.AddArc(arcRect2, 0F, 180F);
                             gp.AddLine(points[0], points[3]);
@@ -109,6 +110,7 @@ internal class ArcOutlineShape : ShapeRenderer7
                             arcPath.AddLine(points[2], points[1]);
                             arcPath.CloseFigure();
                             this.Canvas.FillPath(sbr, arcPath);
+                            arcPath.Dispose();
                         }
                         break;
                 }
@@ -169,6 +171,8 @@ internal class ArcOutlineShape : ShapeRenderer7
         //Restore default setting
         base.DrawLabel();
         this.Canvas.SetSmoothingMode(mode);
+        gp.Dispose();
+        pen?.Dispose();
     }
     #endregion
 }
