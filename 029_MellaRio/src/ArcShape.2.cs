@@ -75,7 +75,7 @@ using System.Drawing.Imaging;
                 }
                 else if (offsetX > bounds.Width && offsetY < bounds.Height / 2f)
                 {
-                    angle = 360f - (float)(Math.Atan((double)((bounds.Height / 2f + offsetY) / (offsetX - bounds.Width / 2f))) * 180.0 / Math.PI);
+                    angle = 360f - (float)(Math.Atan((double)((bounds.Height / 2f - offsetY) / (offsetX - bounds.Width / 2f))) * 180.0 / Math.PI);
                 }
                 else
                 {
@@ -154,7 +154,7 @@ using System.Drawing.Imaging;
                     array[6] = new PointF(0.42f * bounds.Width + bounds.X, bounds.Height + bounds.Y);
                 }
             }
-            else if (angle > 90f + halfAngle && angle < 180f)
+            else if (angle > 90f + halfAngle && angle <= 180f)
             {
                 array[0] = new PointF(bounds.X, offsetY + bounds.Y);
                 array[1] = new PointF(offsetX + bounds.X, bounds.Height * 0.58f + bounds.Y);
@@ -320,7 +320,7 @@ using System.Drawing.Imaging;
                 }
                 else if (offsetX > element.Width() && offsetY < element.Height() / 2f)
                 {
-                    rotation = 360f - (float)(Math.Atan((double)((element.Height() / 2f + offsetY) / (offsetX - element.Width() / 2f))) * 180.0 / Math.PI);
+                    rotation = 360f - (float)(Math.Atan((double)((element.Height() / 2f - offsetY) / (offsetX - element.Width() / 2f))) * 180.0 / Math.PI);
                 }
                 else
                 {
@@ -353,7 +353,7 @@ using System.Drawing.Imaging;
             // If no band matches, the rectangle stays empty at the origin, so the text is drawn at
             // zero size.
             RectangleF rectangle = default(RectangleF);
-            if (rotation > 0f && rotation < 90f - halfAngle)
+            if (rotation > 0f && rotation <= 90f - halfAngle)
             {
                 rectangle = element.Bounds();
             }
@@ -375,7 +375,7 @@ using System.Drawing.Imaging;
                     rectangle = element.Bounds();
                 }
             }
-            else if (rotation > 90f + halfAngle && rotation < 180f)
+            else if (rotation > 90f + halfAngle && rotation <= 180f)
             {
                 rectangle = new RectangleF(element.X() + offsetX, element.Y(), element.Bounds().Width, element.Bounds().Height);
             }
