@@ -47,7 +47,7 @@ internal class ArcShape4 : ShapeRenderer4
 		int w = (int)base.Shape.getWidth();
 		int h = (int)base.Shape.getHeight();
 		RectangleF bounds = new RectangleF((float)num, (float)num2, (float)w, (float)h);
-		base.Canvas.SmoothingMode();
+		var smoothingMode = base.Canvas.SmoothingMode();
 		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int x = 0;
 		int num3 = 0;
@@ -140,6 +140,7 @@ internal class ArcShape4 : ShapeRenderer4
 		shapeRenderer.Draw(base.Canvas, base.Shape, bounds);
 		// Content is drawn after the shape so it sits on top.
 		base.RenderContent();
+		base.Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static ArcShape4()
