@@ -136,7 +136,7 @@ internal partial struct ArrayConstantReader
                 A_1 = min;
                 A_2 = max;
             }
-            else
+            else if (found)
             {
                 if (min < A_1)
                 {
