@@ -34,7 +34,7 @@ internal partial struct ArrayConstantReader {
                 // above zero, e.g. data 100..110 gives 100/10 = 10. Otherwise the branch below
                 // anchors the minimum at zero.
                 if (dataMinimum / span >= 5d) {
-                    minimum = RenderHelpers.SubtractWithPrecision(dataMinimum, step) / 2d;
+                    minimum = RenderHelpers.SubtractWithPrecision(dataMinimum, step / 2d);
                     maximum = dataMinimum + step;
                     majorUnit = Math.Abs(unit);
                     double low = dataMinimum - majorUnit;
