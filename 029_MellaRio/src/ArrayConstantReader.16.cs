@@ -298,7 +298,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                upper = axis.BottomMargin();
+                upper = axis.LeftMargin();
             }
         }
 
