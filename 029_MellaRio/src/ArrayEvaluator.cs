@@ -100,8 +100,7 @@ internal partial class ArrayEvaluator
     }
     /// <summary>
     /// A single-cell source is stretched to match the criteria ranges, so the function behaves as
-    /// if the source were the same size. Only the bottom row bound is moved, which grows the row
-    /// count only.
+    /// if the source were the same size. The bottom row and right column bounds are moved.
     /// </summary>
     internal static CellRange5 BroadcastRange(CellRange5 range, object[] others)
     {
@@ -134,6 +133,7 @@ internal partial class ArrayEvaluator
             return range;
         }
         range.ayfq.abnw = range.ayfq.abnw + dimensions[0] - 1;
+        range.ayfq.abny = range.ayfq.abny + dimensions[1] - 1;
         return range;
     }
     /// <summary>
@@ -244,14 +244,13 @@ internal partial class ArrayEvaluator
                 double total = 0.0;
                 object matched = null;
                 object value = null;
-                string[] cellOperators = new string[]
+                string[] cellOperators = new string[ranges.Length];
+                object[] cellCriteria = new object[ranges.Length];
+                for (int k = 0; k < ranges.Length; k++)
                 {
-                    operators[i][j]
-                };
-                object[] cellCriteria = new object[]
-                {
-                    criteria[i][j]
-                };
+                    cellOperators[k] = operators[i][j];
+                    cellCriteria[k] = criteria[i][j];
+                }
                 for (int row = 0; row < dimensions[0]; row++)
                 {
                     for (int column = 0; column < dimensions[1]; column++)
