@@ -169,9 +169,9 @@ class ArrayFormulaEvaluator
         }
         if (shape[0] != 1 || shape[1] != 1)
         {
-            // Only the last row is moved, so the column count stays 1 and the range is changed in
-            // place.
+            // The last row and column are moved, so the range is changed in place.
             range.apmd.afrb = range.apmd.afrb + shape[0] - 1;
+            range.apmd.afrd = range.apmd.afrd + shape[1] - 1;
         }
         return range;
     }
@@ -182,8 +182,19 @@ class ArrayFormulaEvaluator
         // rows as the criteria ranges.
         if (source is RangeReference)
         {
-            RangeReference sourceRange = ResizeRange((RangeReference)source, ranges);
-            source = evaluator.htv(sourceRange, true, true, true, false).arta;
+            RangeReference sourceRange = (RangeReference)source;
+            int lastRow = sourceRange.apmd.afrb;
+            int lastColumn = sourceRange.apmd.afrd;
+            try
+            {
+                sourceRange = ResizeRange(sourceRange, ranges);
+                source = evaluator.htv(sourceRange, true, true, true, false).arta;
+            }
+            finally
+            {
+                sourceRange.apmd.afrb = lastRow;
+                sourceRange.apmd.afrd = lastColumn;
+            }
         }
         for (int i = 0; i < ranges.Length; i++)
         {
@@ -284,8 +295,13 @@ class ArrayFormulaEvaluator
             {
                 int count = 0;
                 double sum = 0;
-                string[] texts = new string[] { criteriaTexts[i][j] };
-                object[] values = new object[] { criteriaValues[i][j] };
+                string[] texts = new string[ranges.Length];
+                object[] values = new object[ranges.Length];
+                for (int k = 0; k < ranges.Length; k++)
+                {
+                    texts[k] = criteriaTexts[i][j];
+                    values[k] = criteriaValues[i][j];
+                }
                 for (int row = 0; row < shape[0]; row++)
                 {
                     for (int column = 0; column < shape[1]; column++)
