@@ -28,8 +28,8 @@ internal class ArrayOperations
     {
         int rowCount = 1;
         int columnCount = 1;
-        // Stays true only while no scalar is present and no range after index 0 raises the target
-        // size. In that case the input array is returned as it is, with no copying.
+        // Stays true only while no scalar is present and no range after index 0 differs from the
+        // target size. In that case the input array is returned as it is, with no copying.
         bool unchanged = true;
         for (int i = 0; i < values.Length; i++)
         {
@@ -51,6 +51,10 @@ internal class ArrayOperations
                     unchanged = false;
                 }
             }
+            else if (i != 0 && grid.Length < rowCount)
+            {
+                unchanged = false;
+            }
             // Only row 0 sets the width of a range, so later rows are assumed to be no wider. An
             // empty range (zero rows) throws here.
             if (grid[0].Length > columnCount)
@@ -60,6 +64,10 @@ internal class ArrayOperations
                 {
                     unchanged = false;
                 }
+            }
+            else if (i != 0 && grid[0].Length < columnCount)
+            {
+                unchanged = false;
             }
         }
         if (unchanged)
@@ -271,8 +279,8 @@ internal class ArrayOperations
     }
 
     /// <summary>
-    /// Joins paired items as text. For nested arrays every output cell is built from element 0 of
-    /// both inner arrays, so all cells in a row hold the same string.
+    /// Joins paired items as text. For nested arrays each output cell joins the matching elements
+    /// of both inner arrays.
     /// </summary>
     internal static object DescribePairs(Array first, Array second)
     {
@@ -307,12 +315,12 @@ internal class ArrayOperations
                 result[i] = new object[secondItems.Length];
                 for (int index = 0; index < firstItems.Length; index++)
                 {
-                    object firstValue = firstItems.GetValue(0);
+                    object firstValue = firstItems.GetValue(index);
                     if (firstValue == null)
                     {
                         firstValue = "";
                     }
-                    object secondValue = secondItems.GetValue(0);
+                    object secondValue = secondItems.GetValue(index);
                     if (secondValue == null)
                     {
                         secondValue = "";
@@ -325,8 +333,8 @@ internal class ArrayOperations
     }
 
     /// <summary>
-    /// A null item gives just the value's text, and a non-null scalar item leaves its result row
-    /// null. Inner arrays repeat the join of element 0 with the value.
+    /// A null item gives just the value's text, and a non-null scalar item is joined with the
+    /// value. Inner arrays join each of their elements with the value.
     /// </summary>
     internal static object DescribeWithValue(Array items, object value)
     {
@@ -344,7 +352,7 @@ internal class ArrayOperations
                 result[i] = new object[inner.Length];
                 for (int index = 0; index < inner.Length; index++)
                 {
-                    object first = inner.GetValue(0);
+                    object first = inner.GetValue(index);
                     if (first == null)
                     {
                         first = "";
@@ -356,6 +364,10 @@ internal class ArrayOperations
                     }
                     result[i][index] = first.ToString() + second.ToString();
                 }
+            }
+            else
+            {
+                result[i] = new object[] { item.ToString() + ((value == null) ? "" : value.ToString()) };
             }
         }
         return result;
@@ -464,8 +476,7 @@ internal class ArrayOperations
 
     /// <summary>
     /// Marks double and DateTime cells true and everything else false, including null cells. A null
-    /// row stays null, and if row 0 is null the width stays 0, so later rows are sized zero and
-    /// writing into them throws.
+    /// row stays null, and each row is sized to the wider of row 0 and the row itself.
     /// </summary>
     internal static object BuildBooleanMask(object values)
     {
@@ -483,7 +494,7 @@ internal class ArrayOperations
             {
                 length = cells.Length;
             }
-            result[index] = new object[length];
+            result[index] = new object[Math.Max(length, cells.Length)];
             for (int j = 0; j < cells.Length; j++)
             {
                 if (cells.GetValue(j) == null)
@@ -507,7 +518,7 @@ internal class ArrayOperations
     }
 
     /// <summary>
-    /// The fast path sizes rows from row 0 but fills each row to its own length. On the general
+    /// The fast path sizes each row to the wider of row 0 and the row itself. On the general
     /// path the first error value returned by the conversion ends the call and is returned in place
     /// of the grid.
     /// </summary>
@@ -517,7 +528,7 @@ internal class ArrayOperations
         if (values is double[][])
         {
             double[][] numbers = (double[][])values;
-            int length = numbers[0].Length;
+            int length = (numbers[0] == null) ? 0 : numbers[0].Length;
             result = new object[numbers.Length][];
             for (int i = 0; i < numbers.Length; i++)
             {
@@ -525,7 +536,7 @@ internal class ArrayOperations
                 {
                     continue;
                 }
-                result[i] = new object[length];
+                result[i] = new object[Math.Max(length, numbers[i].Length)];
                 for (int index = 0; index < numbers[i].Length; index++)
                 {
                     result[i][index] = Math.Abs(numbers[i][index]);
