@@ -17,16 +17,19 @@ class ArrowPainter:ShapeBase
 				flip=new System.Drawing.Drawing2D.Matrix(-1,0,0,-1,ShapeContext.GetBounds().Width,ShapeContext.GetBounds().Height);
 
 				Canvas.MultiplyTransform(flip);
+				flip.Dispose();
 				break;
 			case 2:
 				flip=new System.Drawing.Drawing2D.Matrix(1,0,0,-1,0,ShapeContext.GetBounds().Height);
 
 				Canvas.MultiplyTransform(flip);
+				flip.Dispose();
 				break;
 			case 4:
 				flip=new System.Drawing.Drawing2D.Matrix(-1,0,0,1,ShapeContext.GetBounds().Width,0);
 
 				Canvas.MultiplyTransform(flip);
+				flip.Dispose();
 				break;
 			}
 		}
