@@ -28,7 +28,7 @@ internal class ArrowShape : ShapeRenderer3
             if (Shape.placement.kqt.Count <= 0)
             {
                 w = bounds.Width * 0.5f;
-                float k = bounds.Height / bounds.Width;
+                float k = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1;
                 // Example: bounds 100 by 200 gives k = 2, so h = 200 * (1 - 50000/200000) = 150,
                 // leaving a 50 high head at each end.
                 h = bounds.Height * (1 - (50000f / (100000.0f * k)));
@@ -41,15 +41,15 @@ internal class ArrowShape : ShapeRenderer3
                 // The ratio is clamped to 1 for wide boxes, so head length is measured against the
                 // width only when the box is taller than wide.
                 float k = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1;
-                h = bounds.Height * (1 - (Convert.ToSingle(Shape.placement.kqt[1]) / (100000.0f * k)));
+                h = bounds.Height * (1 - ((Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 50000f) / (100000.0f * k)));
             }
         }
         else
         {
             w = bounds.Width * 0.5f;
-            // A zero width makes k infinite and a zero height makes it zero; no guard stops either
+            // A zero width makes k infinite; no guard stops this
             // here.
-            float k = bounds.Height / bounds.Width;
+            float k = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1;
             h = bounds.Height * (1 - (50000f / (100000.0f * k)));
         }
         // Degenerate inputs fall back to simpler open or triangular outlines instead of the
@@ -92,18 +92,18 @@ internal class ArrowShape : ShapeRenderer3
                 pts[9] = new PointF((bounds.Width - w) / 2 + StartX, bounds.Height - h + StartY);
                 break;
             case 3:
-                // This branch omits the StartX/StartY offset on most points, so the figure sits
-                // relative to the origin rather than the shape's start.
-                pts[0] = new PointF(StartX, bounds.Height - h);
-                pts[1] = new PointF(bounds.Width / 2, StartY);
-                pts[2] = new PointF(bounds.Width, bounds.Height - h);
-                pts[3] = new PointF((bounds.Width - w) / 2 + w, bounds.Height - h);
-                pts[4] = new PointF((bounds.Width - w) / 2 + w, h);
-                pts[5] = new PointF(bounds.Width, h);
-                pts[6] = new PointF(bounds.Width / 2, bounds.Height);
-                pts[7] = new PointF(StartX, h);
-                pts[8] = new PointF((bounds.Width - w) / 2, h);
-                pts[9] = new PointF((bounds.Width - w) / 2, bounds.Height - h);
+                // This branch applies the StartX/StartY offset to every point, so the figure sits
+                // relative to the shape's start.
+                pts[0] = new PointF(StartX, bounds.Height - h + StartY);
+                pts[1] = new PointF(bounds.Width / 2 + StartX, StartY);
+                pts[2] = new PointF(bounds.Width + StartX, bounds.Height - h + StartY);
+                pts[3] = new PointF((bounds.Width - w) / 2 + w + StartX, bounds.Height - h + StartY);
+                pts[4] = new PointF((bounds.Width - w) / 2 + w + StartX, h + StartY);
+                pts[5] = new PointF(bounds.Width + StartX, h + StartY);
+                pts[6] = new PointF(bounds.Width / 2 + StartX, bounds.Height + StartY);
+                pts[7] = new PointF(StartX, h + StartY);
+                pts[8] = new PointF((bounds.Width - w) / 2 + StartX, h + StartY);
+                pts[9] = new PointF((bounds.Width - w) / 2 + StartX, bounds.Height - h + StartY);
                 break;
             case 2:
                 pts[0] = new PointF(StartX, bounds.Height - h + StartY);
