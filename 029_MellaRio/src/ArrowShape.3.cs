@@ -31,7 +31,7 @@ internal class ArrowShape : ShapeBase
         // The defaults are 18515/100000 of size for the shaft width, head half-width and head
         // length, and 48123/100000 of each side for the box. For example, a 200x100 box gives size
         // 100, shaft 18.515, and a central box of 96.246 by 48.123.
-        if (ShapeContext.Adjustments == null || ShapeContext.Adjustments.Values.Count <= 0)
+        if (ShapeContext.Adjustments == null || ShapeContext.Adjustments.Values.Count < 4)
         {
             shaftWidth = size * 0.18515f;
             headHalfWidth = size * 18515f / 100000f;
