@@ -67,12 +67,14 @@ class ArrowShape4 : ElementRenderer
 
         // A shaft margin of half the height or more leaves no shaft. An exact float compare with
         // the full width is needed to reach this case.
+        bool toLeft = element.SubShapeIndex == 3 || element.SubShapeIndex == 4;
         if (a <= 0f && b == bounds.Width)
         {
-            vertexes[0] = new PointF(bounds.Left, bounds.Height / 2 + bounds.Top);
-            vertexes[1] = new PointF(bounds.Width + bounds.Left, bounds.Top);
-            vertexes[2] = new PointF(bounds.Width + bounds.Left, bounds.Height / 2 + bounds.Top);
-            vertexes[3] = new PointF(bounds.Width + bounds.Left, bounds.Height + bounds.Top);
+            float edge = toLeft ? bounds.Left : bounds.Width + bounds.Left;
+            vertexes[0] = new PointF(toLeft ? bounds.Width + bounds.Left : bounds.Left, bounds.Height / 2 + bounds.Top);
+            vertexes[1] = new PointF(edge, bounds.Top);
+            vertexes[2] = new PointF(edge, bounds.Height / 2 + bounds.Top);
+            vertexes[3] = new PointF(edge, bounds.Height + bounds.Top);
 
             graphicsPath.AddLine(vertexes[0], vertexes[2]);
             graphicsPath.AddLine(vertexes[1], vertexes[2]);
@@ -85,9 +87,9 @@ class ArrowShape4 : ElementRenderer
         if (a <= 0f && b <= 0f)
         {
             //Only the arrow head is left.
-            vertexes[0] = new PointF(bounds.Left, bounds.Top);
-            vertexes[1] = new PointF(bounds.Width + bounds.Left, bounds.Height / 2 + bounds.Top);
-            vertexes[2] = new PointF(bounds.Left, bounds.Height + bounds.Top);
+            vertexes[0] = new PointF(toLeft ? bounds.Width + bounds.Left : bounds.Left, bounds.Top);
+            vertexes[1] = new PointF(toLeft ? bounds.Left : bounds.Width + bounds.Left, bounds.Height / 2 + bounds.Top);
+            vertexes[2] = new PointF(toLeft ? bounds.Width + bounds.Left : bounds.Left, bounds.Height + bounds.Top);
 
             graphicsPath.AddLine(vertexes[0], vertexes[1]);
             graphicsPath.AddLine(vertexes[1], vertexes[2]);
