@@ -35,9 +35,9 @@ internal partial struct AxisGridPainter
         else
             crossValue -= minimum;
         // Converts the crossing value into a pixel shift along the plot height. Example: min 0,
-        // max 100, cross 25, height 200 gives shift 50. A zero range (max equal to min) divides by
-        // zero here.
-        int shift = (int)(crossValue / (maximum - minimum) * chart.HeaderStyle().GetHeight());
+        // max 100, cross 25, height 200 gives shift 50. A zero range (max equal to min) gives no
+        // shift.
+        int shift = maximum == minimum ? 0 : (int)(crossValue / (maximum - minimum) * chart.HeaderStyle().GetHeight());
         if (shift != 0)
             axis.GetAxisLine().SetPoints(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);
         // This runs after the shifted SetPoints, so when Gap is not negative the axis line is
