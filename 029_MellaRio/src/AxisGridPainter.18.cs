@@ -172,7 +172,7 @@ internal partial struct AxisGridPainter
                         // minor marks also take the places of the missing major marks:
                         x += axis.TickSpacing() * stepX / 2f;
                         y += axis.TickSpacing() * stepY / 2f;
-                        if (IsBetweenOrNear(y, start.Y, end.Y))
+                        if (IsBetweenOrNear(x, start.X, end.X))
                         {
                             if (minorAbove)
                                 axis.GetLinePainter().DrawLine(x, y - axis.MinorTickLength(), x, y);
