@@ -146,10 +146,10 @@ internal partial struct AxisGridPainter
 					}
 
 					// Each advance is stepX times the number of units in one tick interval, so one
-					// step per unit. If that count is zero, the position never moves and the loop
-					// never ends.
-					lineX += stepX * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable());
-					lineY += stepY * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable());
+					// step per unit. A count of zero is raised to one, so the position always
+					// moves.
+					lineX += stepX * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable()));
+					lineY += stepY * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable()));
 				}
 
 				bool minorAbove = false;
@@ -201,8 +201,8 @@ internal partial struct AxisGridPainter
 						axis.Canvas().DrawLine(lineX, lineY, lineX, lineY + axis.MinorTickLength());
 					}
 
-					lineX += stepX * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable());
-					lineY += stepY * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable());
+					lineX += stepX * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable()));
+					lineY += stepY * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable()));
 				}
 			}
 			else
@@ -288,8 +288,8 @@ internal partial struct AxisGridPainter
 						axis.Canvas().DrawLine(beginX - axis.MajorTickLength(), beginY, beginX, beginY);
 					}
 
-					beginX += stepX * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable());
-					beginY += stepY * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable());
+					beginX += stepX * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable()));
+					beginY += stepY * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.SheetsView(), (int)axis.CenterMarginView(), (int)axis.Scale(), axis.Renderer().IsPrintable()), (int)axis.Scale(), axis.Renderer().IsPrintable()));
 				}
 
 				bool minorRight = false;
@@ -356,8 +356,8 @@ internal partial struct AxisGridPainter
 					}
 
 					bool isPrintable = axis.Renderer().IsPrintable();
-					beginX += stepX * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), isPrintable), (int)axis.Scale(), isPrintable);
-					beginY += stepY * CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), isPrintable), (int)axis.Scale(), isPrintable);
+					beginX += stepX * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), isPrintable), (int)axis.Scale(), isPrintable));
+					beginY += stepY * System.Math.Max(1, CountMonthsBetween(shapePath, AddDateInterval(axis.LeftOffset(), axis.BodyStyleView(), (int)axis.FooterStyleView(), (int)axis.Scale(), isPrintable), (int)axis.Scale(), isPrintable));
 				}
 			}
 
