@@ -86,11 +86,11 @@ internal partial struct AxisGridPainter
 			}
 		}
 		bool useLabels = false;
-		if (style.HasSourceLabels() && labels.Count > 0)
+		if (style.HasSourceLabels() && labels != null && labels.Count > 0)
 		{
 			useLabels = true;
 		}
-		if (levels != null && levels.Length > 0 && labels.Count > 0)
+		if (levels != null && levels.Length > 0 && labels != null && labels.Count > 0)
 		{
 			useLabels = true;
 		}
@@ -263,7 +263,7 @@ internal partial struct AxisGridPainter
 			}
 		}
 		// Level rows are drawn only when levels and labels exist and labels are shown.
-		if (levels == null || levels.Length <= 0 || labels.Count <= 0 || scale.LabelPosition == 0)
+		if (levels == null || levels.Length <= 0 || labels == null || labels.Count <= 0 || scale.LabelPosition == 0)
 		{
 			return;
 		}
