@@ -331,6 +331,6 @@ internal partial struct AxisGridPainter
 
             previous = current;
         }
-        while (minorPoint >= bounds.X && minorPoint <= bounds.X + bounds.Width);
+        while (unit > 0 && minorPoint >= bounds.X && minorPoint <= bounds.X + bounds.Width);
     }
 }
