@@ -372,7 +372,7 @@ internal partial struct AxisGridPainter
         bool drawForward = false;
         bool drawBackward = false;
 
-        switch (axis.GetMajorTickMark())
+        switch (axis.GetMinorTickMark())
         {
             case Direction.Cross:
                 drawForward = true;
