@@ -245,8 +245,8 @@ internal partial struct AxisGridPainter
 
         LabelStyle style = axis.GetLabelStyle();
         DataPoint point = series.GetPoints().GetAt(0);
-        string format = point.GetNumberFormat();
-        bool sourceLinked = point.IsSourceLinked();
+        string format = point != null ? point.GetNumberFormat() : "";
+        bool sourceLinked = point != null ? point.IsSourceLinked() : false;
         bool useSourceFormat = false;
         if (style.UsesSourceLabels() && point != null)
         {
