@@ -163,7 +163,7 @@ internal partial struct AxisGridPainter
             // log lines fall at multiples inside each decade.
             int exponent = GeometryHelper2.GetExponent(logMinorUnit);
             double logStep = axis.IsLogScale() ? axis.TransformValue(logMinorUnit) : logMinorUnit;
-            if (!axis.MinorGridLines().IsVisible() || !(logMinorUnit > 0d))
+            if (!axis.MinorGridLines().IsVisible() || !(logMinorUnit > 0d) || !(logStep > 0d))
             {
                 return;
             }
