@@ -82,6 +82,16 @@ internal struct AxisLayout
 			double offsetY = (yValue - origin) / (valueMax - valueMin) * bounds.Height;
 			BarSegment xError = cell.aqba();
 			PointF errorOrigin = new PointF((float)x, baseline);
+			// The error bar origin follows the same reversal rule as the bubble centre below, so
+			// both x and y error bars stay aligned with the bubble.
+			if (valueAxis.__n2c624232cdd221771294dfbb())
+			{
+				errorOrigin.Y += (float)offsetY;
+			}
+			else
+			{
+				errorOrigin.Y -= (float)offsetY;
+			}
 			double plus = 0.0;
 			double minus = 0.0;
 			float plusLength = 0f;
@@ -111,18 +121,11 @@ internal struct AxisLayout
 				// A plus of 2 on a 0..10 range over 400 px is 80 px.
 				plusLength = (float)(plus / (categoryMax - categoryMin) * bounds.Width);
 				minusLength = (float)(minus / (categoryMax - categoryMin) * bounds.Width);
-				if (valueAxis.__n2c624232cdd221771294dfbb())
-				{
-					// The error bar origin follows the same reversal rule as the bubble centre
-					// below, so bars and bubble stay aligned.
-					errorOrigin.Y += (float)offsetY;
-				}
-				else
-				{
-					errorOrigin.Y -= (float)offsetY;
-				}
 			}
-			xError.auno(errorOrigin, plusLength, minusLength);
+			if (xError != null)
+			{
+				xError.auno(errorOrigin, plusLength, minusLength);
+			}
 			BarSegment yError = cell.aqaz();
 			plus = 0.0;
 			minus = 0.0;
@@ -149,7 +152,10 @@ internal struct AxisLayout
 				plusLength = (float)plus / (float)(valueMax - valueMin) * bounds.Height;
 				minusLength = (float)minus / (float)(valueMax - valueMin) * bounds.Height;
 			}
-			yError.auno(errorOrigin, plusLength, minusLength);
+			if (yError != null)
+			{
+				yError.auno(errorOrigin, plusLength, minusLength);
+			}
 			if (valueAxis.__n2c624232cdd221771294dfbb())
 			{
 				y += offsetY;
@@ -343,9 +349,9 @@ internal struct AxisLayout
 		double categoryMax = categoryAxis.__n3fdba35f04dc8c462986c992() ? MathUtil.rdb(categoryAxis.__nb17ef6d19c7a5b1ee83b907c()) : categoryAxis.__nb17ef6d19c7a5b1ee83b907c();
 		double categoryUnit = categoryAxis.__n3fdba35f04dc8c462986c992() ? MathUtil.rdb(categoryAxis.__n8527a891e224136950ff32ca()) : categoryAxis.__n8527a891e224136950ff32ca();
 		// Midpoints of the current ranges serve as the data extent if no point supplies one.
-		double dataMaxX = (categoryMax - categoryMin) / 2.0;
+		double dataMaxX = (categoryMax + categoryMin) / 2.0;
 		double dataMinX = dataMaxX;
-		double dataMaxY = (valueMax - valueMin) / 2.0;
+		double dataMaxY = (valueMax + valueMin) / 2.0;
 		double dataMinY = dataMaxY;
 		GetDataRange(items, count, ref dataMaxX, ref dataMinX, ref dataMaxY, ref dataMinY);
 		double margin = GetBoundsMinorSideEighth(bounds);
@@ -422,7 +428,7 @@ internal struct AxisLayout
 							tick += step;
 						}
 						valueTicks.Reverse();
-						tick = 0.0;
+						tick = -step;
 						while (tick > last || MathUtil.rdd(last, tick) < step)
 						{
 							tick = MathUtil.rcx(tick, digits);
@@ -546,7 +552,7 @@ internal struct AxisLayout
 					tick += step;
 				}
 				categoryTicks.Reverse();
-				tick = 0.0;
+				tick = -step;
 				while (tick > last || MathUtil.rdd(last, tick) < step)
 				{
 					tick = MathUtil.rcx(tick, digits);
