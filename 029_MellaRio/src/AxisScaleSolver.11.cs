@@ -181,7 +181,7 @@ internal partial class AxisScaleSolver
             GetNiceStep(span, out step, out margin);
             if (dataMin / span >= 5.0)
             {
-                axisMin = DrawingUtils.SubtractWithPrecision(dataMin, margin) / 2.0;
+                axisMin = DrawingUtils.SubtractWithPrecision(dataMin, margin / 2.0);
                 axisMax = dataMin + margin;
                 majorUnit = Math.Abs(step);
                 // When 8 or more steps would cover the data, the unit is moved up to the next
