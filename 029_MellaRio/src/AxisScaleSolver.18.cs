@@ -109,9 +109,8 @@ internal partial class AxisScaleSolver
 				// At 90 degrees with height 14 each label reserves 28.
 				itemExtent *= 2f;
 			}
-			// fitCount is 0 when a single label is wider than `available`, and the modulo below
-			// would then throw DivideByZeroException.
-			fitCount = (int)(available / (itemExtent + spacing));
+			// fitCount is at least 1, even when a single label is wider than `available`.
+			fitCount = System.Math.Max(1, (int)(available / (itemExtent + spacing)));
 			if (count % fitCount == 0)
 			{
 				// Ceiling division. For example, 50 labels with room for 12 gives a step of 5.
@@ -240,7 +239,7 @@ internal partial class AxisScaleSolver
 			{
 				itemExtent *= 2f;
 			}
-			capacity = (int)(available / (itemExtent + spacing));
+			capacity = System.Math.Max(1, (int)(available / (itemExtent + spacing)));
 			if (count % capacity == 0)
 			{
 				interval = count / capacity;
