@@ -259,7 +259,7 @@ internal partial class AxisScaleSolver
                 int width = plotArea.BoundsWidth();
                 plotBounds = view.GetPlotArea().GetBounds();
                 plotArea.BoundsWidth(width + plotBounds.X);
-                view.GetPlotArea().BoundsHeight(0);
+                view.GetPlotArea().BoundsLeft(0);
             }
             // Both extents are capped so the far edge never passes 4000.
             if (view.GetPlotArea().BoundsWidth() + view.GetPlotArea().BoundsLeft() > 4000)
@@ -551,11 +551,11 @@ internal partial class AxisScaleSolver
                 int axisExtent = (int)(view.GetYAxis().Renderer().MeasuredWidth() + view.GetYAxis().LabelPrecision() + view.GetYAxis().LabelDigits() + 0.5);
                 if (secondaryGroup.GetKind() == PatternKind2.BarStacked || secondaryGroup.GetKind() == PatternKind2.Bar)
                 {
-                    ApplyAlternateToggle(view.GetXAxis(), secondaryRotated);
+                    ApplyAlternateToggle(view.GetYAxis(), secondaryRotated);
                     SizeF panelArea = secondaryRotated
                         ? new SizeF(rect.Width * 0.2f, rect.Height * 0.9f)
                         : new SizeF(rect.Width * 0.9f, rect.Height * 0.2f);
-                    Size panelSize = ElementRenderer.MeasureElement(view, view.GetXAxis().LegendPanel(), panelArea, outer);
+                    Size panelSize = ElementRenderer.MeasureElement(view, view.GetYAxis().LegendPanel(), panelArea, outer);
                     axisExtent += panelSize.Height;
                 }
                 if (primaryRotated != secondaryRotated)
