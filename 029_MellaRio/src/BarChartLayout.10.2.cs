@@ -171,6 +171,7 @@ internal partial struct BarChartLayout
                 {
                     context.__n5feceb66ffc86f38d952786c(segmentBrush, segmentPath);
                 }
+                segmentPath.Dispose();
                 // These two additions together advance by span, so doubled or shortened strips
                 // move the position by their own width.
                 current += span - step;
@@ -233,6 +234,8 @@ internal partial struct BarChartLayout
                 context.__n6b86b273ff34fce19d6b804e(outline, baseTop.X, baseTop.Y, capTop.X, capTop.Y);
                 context.__n6b86b273ff34fce19d6b804e(outline, baseBottom.X, baseBottom.Y, capBottom.X, capBottom.Y);
             }
+            basePath.Dispose();
+            capPath.Dispose();
         }
     }
 
