@@ -221,7 +221,7 @@ internal partial struct BarChartLayout
                     // with the axis orientation and the sign of the value.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.Y -= barTop;
                         }
@@ -232,7 +232,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.Y += barTop;
                         }
