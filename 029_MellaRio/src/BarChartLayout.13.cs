@@ -163,10 +163,15 @@ internal partial struct BarChartLayout
                 }
 
                 // With every value zero or missing at this category there is no percentage to
-                // draw, so the point is skipped without adding a null placeholder, which shifts
-                // later indices in linePoints.
+                // draw, so the point is skipped with a null placeholder that keeps later indices
+                // in linePoints aligned.
                 if (total == 0d)
+                {
+                    linePoints.Add(null);
+                    if (current.Equals(series))
+                        allPoints.Add(null);
                     continue;
+                }
 
                 // Percent height: |stacked| / total of absolute values across all series at this
                 // category, scaled to 100 then mapped to pixels; e.g. stacked 30, total 120, span
