@@ -269,13 +269,13 @@ internal partial struct BarChartLayout
             // For a bar below the baseline, the inside end is at the bottom, so the offsets swap
             // with isAbove.
             case LabelPosition.InsideEnd:
-                if (A_5)
+                if (!A_5)
                     y = A_4.Y + A_4.Height - size.Height - 1f;
                 else
                     y = A_4.Y + 5f;
                 break;
             case LabelPosition.InsideBase:
-                if (A_5)
+                if (!A_5)
                     y = A_4.Y + 5f;
                 else
                     y = A_4.Y + A_4.Height - size.Height - 1f;
