@@ -24,6 +24,7 @@ internal partial struct BarChartLayout
 		});
 		graphicsPath.CloseAllFigures();
 		Brush brush = brushFactory.CreateBrush(graphicsPath);
+		Brush initialBrush = brush;
 		int angle = preview.ShadowSize();
 		// At straight-on angles the line test would be degenerate, so the Y order of the back edge
 		// decides the shade instead. A 180° view sees the mirror side, so the choice is flipped.
@@ -61,6 +62,10 @@ internal partial struct BarChartLayout
 				brush = backY < lineY ? brushFactory.CreateBrush(graphicsPath, 0.6666667f) : brushFactory.CreateBrush(graphicsPath);
 			}
 		}
+		if (brush != initialBrush)
+		{
+			initialBrush.Dispose();
+		}
 		canvas.FillPath(brush, graphicsPath);
 		Pen pen = node.GetMainController().CreatePenForPath(graphicsPath);
 		canvas.DrawLine(pen, front[0], back[0]);
@@ -69,6 +74,7 @@ internal partial struct BarChartLayout
 		canvas.DrawLine(pen, front[1], front[0]);
 		brush.Dispose();
 		pen.Dispose();
+		graphicsPath.Dispose();
 	}
 
 	private static PointF ComputeShadowPoint(PagePreview preview, float left, float offset, float position, float width, float depth, int index, int count, bool above)
