@@ -390,6 +390,7 @@ internal partial struct BarChartLayout
             return;
         }
 
+        path = null;
         pen = new System.Drawing.Pen(System.Drawing.Color.Black, 2f);
         try
         {
@@ -407,6 +408,7 @@ internal partial struct BarChartLayout
         }
         finally
         {
+            if (path != null) ((System.IDisposable)path).Dispose();
             if (pen != null) ((System.IDisposable)pen).Dispose();
         }
     }
