@@ -227,9 +227,9 @@ internal partial struct BarChartLayout
                     }
 
                     // Error amounts are in data units and are turned into percent of the same
-                    // total so they match the bar scale. A zero total still reaches this division.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    // total so they match the bar scale. A zero total gives zero-length error bars.
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
 
@@ -237,7 +237,7 @@ internal partial struct BarChartLayout
                     // toward the side the value grows on.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += end;
                         }
@@ -248,7 +248,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= end;
                         }
