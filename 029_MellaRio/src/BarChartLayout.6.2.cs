@@ -231,15 +231,15 @@ internal partial struct BarChartLayout
                             break;
                     }
 
-                    min = min * 100d / total;
-                    max = max * 100d / total;
+                    min = total != 0d ? min * 100d / total : 0d;
+                    max = total != 0d ? max * 100d / total : 0d;
                     plusWidth = (float)max / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * rect.Width;
                     minusWidth = (float)min / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * rect.Width;
                     // The error bar anchor moves to the bar's far end, toward the side its sign
                     // and the axis orientation put it.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             labelPoint.X += barStart;
                         }
@@ -250,7 +250,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             labelPoint.X -= barStart;
                         }
@@ -259,8 +259,8 @@ internal partial struct BarChartLayout
                             labelPoint.X += barStart;
                         }
                     }
+                    errorBars.Draw(labelPoint, plusWidth, minusWidth);
                 }
-                errorBars.Draw(labelPoint, plusWidth, minusWidth);
 
                 // Converts the stacked far end into the left edge of the rect: for bars drawn
                 // rightward subtract the width, for leftward bars the far end is already the left
