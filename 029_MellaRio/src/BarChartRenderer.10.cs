@@ -192,6 +192,7 @@ internal partial struct BarChartRenderer
                 {
                     canvas.FillPath(brush, segment);
                 }
+                segment.Dispose();
                 current += sweep;
             }
         }
@@ -249,6 +250,8 @@ internal partial struct BarChartRenderer
                 canvas.DrawLine(pen, outerTop.X, outerTop.Y, innerTopPoint.X, innerTopPoint.Y);
                 canvas.DrawLine(pen, outerBottom.X, outerBottom.Y, innerBottom.X, innerBottom.Y);
             }
+            outerPath.Dispose();
+            innerPath.Dispose();
         }
     }
 
