@@ -185,11 +185,11 @@ internal partial struct BarChartRenderer
                     plusLength = (float)plusValue / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
                     minusLength = (float)minusValue / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
 
-                    // The anchor moves to the stacked offset, but in the opposite direction to
-                    // where the bar itself is placed below.
+                    // The anchor moves to the stacked offset, on the same side as where the bar
+                    // itself is placed below.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -200,7 +200,7 @@ internal partial struct BarChartRenderer
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
