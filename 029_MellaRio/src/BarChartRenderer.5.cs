@@ -221,8 +221,8 @@ internal partial struct BarChartRenderer
 
                     // Error amounts are put on the same percent-of-total scale as the bars. Their
                     // lengths can then use the same span-to-pixel factor.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
                     minusLength = (float)minus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
                     // The error bar anchor moves to the outer end of the stacked bar. The
@@ -230,7 +230,7 @@ internal partial struct BarChartRenderer
                     // reversed.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += barEnd;
                         }
@@ -241,7 +241,7 @@ internal partial struct BarChartRenderer
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= barEnd;
                         }
