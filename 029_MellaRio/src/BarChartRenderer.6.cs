@@ -190,15 +190,15 @@ internal partial struct BarChartRenderer
                     }
                     // Error amounts are turned into percent of the same category total as the bar,
                     // so they scale with the bar lengths.
-                    minus = minus * 100.0 / total;
-                    plus = plus * 100.0 / total;
+                    minus = total != 0.0 ? minus * 100.0 / total : 0.0;
+                    plus = total != 0.0 ? plus * 100.0 / total : 0.0;
                     plusLength = (float) plus / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Width;
                     minusLength = (float) minus / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Width;
                     // A reversed value axis flips which side of the origin the error bar anchor
                     // moves to.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0.0)
+                        if (value < 0.0)
                         {
                             anchor.X += barEnd;
                         }
@@ -209,7 +209,7 @@ internal partial struct BarChartRenderer
                     }
                     else
                     {
-                        if (value <= 0.0)
+                        if (value < 0.0)
                         {
                             anchor.X -= barEnd;
                         }
