@@ -15,7 +15,7 @@ internal class BarsIcon : ShapeBase
 		float num4 = 1f;
 		if (ShapeContext.acwr != null)
 		{
-			if (ShapeContext.acwr.lop.Count > 0)
+			if (ShapeContext.acwr.lop.Count > 2)
 			{
 				num = (float)System.Math.Min(ShapeContext.acxf(), ShapeContext.acxh()) * System.Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f;
 				num2 = (float)System.Math.Min(ShapeContext.acxf(), ShapeContext.acxh()) * System.Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f * num4;
