@@ -41,10 +41,11 @@ internal class BentArrowShape : ElementRenderer
         RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
 
         canvas.Reset();
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
-        // Unlike the block arc, values are recomputed on every call, so an empty adjustment list
-        // gives start and end angles of zero, not the defaults.
+        // Unlike the block arc, values are recomputed on every call, so an unrecognised pair of
+        // adjustments gives start and end angles of zero, not the defaults.
         int startAngle = 0;
         int endAngle = 0;
         ArrayList adjustments = element.AdjustData.Values;
@@ -64,6 +65,11 @@ internal class BentArrowShape : ElementRenderer
                 {
                     startAngle = DefaultStartAngle;
                     endAngle = Convert.ToInt32(first.GetValue());
+                }
+                else
+                {
+                    startAngle = DefaultStartAngle;
+                    endAngle = 0;
                 }
                 break;
             }
@@ -102,6 +108,7 @@ internal class BentArrowShape : ElementRenderer
         ShapeRenderer6 renderer = new ShapeRenderer6(ShapeKind6.Arc, x, y, width, height, element.Spacing().GetWidth(), element.Spacing().GetColor(), element.Handles().GetColor(), geometry);
         renderer.AssignAngle((float)element.Angle());
         renderer.Render(canvas, element, bounds);
+        canvas.SetSmoothingMode(smoothingMode);
     }
 
     static BentArrowShape()
