@@ -134,6 +134,7 @@ internal class BevelShapeRenderer : ShapeRenderer3
 			System.Drawing.Brush brush = GeometryHelper3.CreateBrush(Shape.LayoutHandler(), path);
 			Target.FillPolygon(brush, outline);
 			Target.FillPolygon(brush, fold);
+			path.Dispose();
 		}
 		
 		if (!Shape.PaddingCalc().IsEmpty())
@@ -142,6 +143,9 @@ internal class BevelShapeRenderer : ShapeRenderer3
 			Target.DrawPolygon(pen, outline);
 			Target.DrawPolygon(pen, fold);
 		}
+		
+		if (pen != null)
+			pen.Dispose();
 		
 		base.RenderContent();
 		Target.SetSmoothingMode(previousMode);
