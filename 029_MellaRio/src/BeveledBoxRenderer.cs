@@ -127,6 +127,15 @@ internal class BeveledBoxRenderer : ElementRenderer
 			canvas.DrawPolygon(l_border, l_center);
 		}
 
+		if (l_border != null) l_border.Dispose();
+		if (l_rightBrush != null) l_rightBrush.Dispose();
+		if (l_bottomBrush != null) l_bottomBrush.Dispose();
+		if (l_sideBrush != null) l_sideBrush.Dispose();
+		if (l_centerBrush != null) l_centerBrush.Dispose();
+		l_centerPath.Dispose();
+
 		base.RenderShape();
+
+		canvas.SetSmoothingMode(l_old);
 	}
 }
