@@ -45,9 +45,9 @@ internal class BeveledShape : ShapeRenderer7
                 // Settings are in hundred-thousandths of the shorter side: 25000 on a 100x50 box
                 // gives an inset of 12.5.
                 firstInset = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f;
-                // This reads a second entry whenever the list is non-empty, so the list must hold
-                // at least two entries here.
-                secondInset = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
+                // A second entry, when present, gives the second inset; otherwise it stays 0.
+                if (Shape.aorn.ktl.Count > 1)
+                    secondInset = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
             }
             // Only the first inset set: it acts exactly like the default case, with the side
             // chosen by aora.
