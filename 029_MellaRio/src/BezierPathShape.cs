@@ -57,13 +57,13 @@ internal class BezierPathShape : IDisposable
 		{
 			brush = BrushFactory3.CreateBrush(shape.PageSetup(), GraphicsUtilities.GetPathBounds(path), 0.5f);
 		}
-		// The shape argument is dereferenced here even when it is null, which the gradient check
+		// The shape argument may be null here, which the gradient check
 		// above tolerates.
-		if (shape.PageSetup().FillType() != 0)
+		if (shape != null && shape.PageSetup().FillType() != 0)
 		{
 			canvas.FillPath(brush, path);
 		}
-		if (shape.CommandQueue().IsVisible())
+		if (shape != null && shape.CommandQueue().IsVisible())
 		{
 			canvas.DrawPath(pen, path);
 		}
