@@ -245,13 +245,13 @@ internal class BinaryCodec
     }
 
     /// <summary>
-    /// Values up to 128 take one byte; larger first bytes carry 7 low bits and a second byte the
+    /// Values below 128 take one byte; other first bytes carry 7 low bits and a second byte the
     /// high bits, e.g. 0x85 0x02 gives 5 + 2 * 128 = 261.
     /// </summary>
     internal static int ReadVarInt(byte[] data, ref int offset)
     {
         int result = 0;
-        if (data[offset] <= 128)
+        if (data[offset] < 128)
         {
             byte b = data[offset++];
             result = b;
@@ -270,7 +270,7 @@ internal class BinaryCodec
     internal static int ReadVarIntFromStream(BinaryReader reader)
     {
         int result = reader.ReadByte();
-        if (result > 128)
+        if (result >= 128)
         {
             result &= 0x7F;
             result += reader.ReadByte() << 7;
@@ -295,7 +295,7 @@ internal class BinaryCodec
     }
 
     /// <summary>
-    /// Reads at most four 7-bit groups; a byte above 128 ends the sequence and is added unmasked.
+    /// Reads at most four 7-bit groups; a byte below 128 ends the sequence and is added unmasked.
     /// </summary>
     internal static int DecodeVarInt(byte[] data, ref int offset)
     {
@@ -303,7 +303,7 @@ internal class BinaryCodec
         int index = 0;
         while (true)
         {
-            if (data[offset] > 128)
+            if (data[offset] < 128)
             {
                 result += data[offset++] << index * 7;
                 break;
@@ -328,7 +328,7 @@ internal class BinaryCodec
         while (true)
         {
             b = reader.ReadByte();
-            if (b > 128)
+            if (b < 128)
             {
                 result += b << index * 7;
                 break;
