@@ -187,15 +187,15 @@ internal class BinaryCodec
   }
 
   /// <summary>
-  /// A first byte up to 128 is the whole value; above 128 its low 7 bits are added to the next byte
+  /// A first byte below 128 is the whole value; from 128 up its low 7 bits are added to the next byte
   /// times 128, e.g. 0x81 0x02 gives 1 + 256 = 257.
   /// </summary>
   internal static int ReadVarInt(byte[] A_0, ref int A_1)
   {
     int num1 = 0;
-    // A single byte of exactly 128 reads as 128, even though WriteVarInt never writes that byte on
-    // its own.
-    if (A_0[A_1] <= (byte) 128)
+    // A first byte of exactly 128 starts a two-byte value, as WriteVarInt writes it for multiples
+    // of 128.
+    if (A_0[A_1] < (byte) 128)
     {
       num1 = (int) A_0[A_1++];
       return num1;
@@ -208,7 +208,7 @@ internal class BinaryCodec
   internal static int ReadVarIntStream(System.IO.BinaryReader A_0)
   {
     int num1 = (int) A_0.ReadByte();
-    if (num1 <= 128)
+    if (num1 < 128)
       return num1;
     num1 &= (int) sbyte.MaxValue;
     num1 += (int) A_0.ReadByte() << 7;
@@ -231,15 +231,15 @@ internal class BinaryCodec
   }
 
   /// <summary>
-  /// Reads up to four 7-bit groups, least significant first; a byte above 128 ends the value and is
-  /// added whole, high bit included.
+  /// Reads up to four 7-bit groups, least significant first; a byte below 128 ends the value and is
+  /// added whole.
   /// </summary>
   internal static int ReadPackedInt(byte[] A_0, ref int A_1)
   {
     int num1 = 0;
     for (int index = 0; index < 4; ++index)
     {
-      if (A_0[A_1] <= (byte) 128)
+      if (A_0[A_1] >= (byte) 128)
       {
         num1 += ((int) A_0[A_1++] & (int) sbyte.MaxValue) << index * 7;
       }
@@ -258,7 +258,7 @@ internal class BinaryCodec
     for (int num2 = 0; num2 < 4; ++num2)
     {
       int num3 = (int) A_0.ReadByte();
-      if (num3 <= 128)
+      if (num3 >= 128)
       {
         num1 += (num3 & (int) sbyte.MaxValue) << num2 * 7;
       }
