@@ -115,9 +115,10 @@ internal partial class BinaryRecordScanner {
             case 101: {
                 if (includeLocalReferences) {
                     int firstRow = BitConverter.ToInt32(data, position + 1);
-                    // An area moves only when its first row falls inside the row band; its last
-                    // row is not checked here.
-                    if (firstRow >= range.StartRow && firstRow <= range.StartColumn) {
+                    int lastRow = BitConverter.ToInt32(data, position + 5);
+                    // An area moves only when both its first and last row fall inside the row
+                    // band.
+                    if (firstRow >= range.StartRow && lastRow <= range.StartColumn) {
                         int firstColumn = BitHelper.amcp(data, position + 9);
                         // Each end column is shifted on its own, so an area that straddles the
                         // insert point only grows on the right.
@@ -200,7 +201,7 @@ internal partial class BinaryRecordScanner {
                 if (context.jsn().rdz().kji(sheetReference) == context.juy()) {
                     int firstRow = BitConverter.ToInt32(data, position + 3);
                     int lastRow = BitConverter.ToInt32(data, position + 7);
-                    // Unlike the local area case, both first and last row must lie in the band
+                    // As in the local area case, both first and last row must lie in the band
                     // before the columns move.
                     if (firstRow >= range.StartRow && lastRow <= range.StartColumn) {
                         int firstColumn = BitHelper.amcp(data, position + 11);
@@ -259,6 +260,9 @@ internal partial class BinaryRecordScanner {
                 return result;
             }
             if (range.StartColumn < lastRow) {
+                return result;
+            }
+            if (range.EndColumn < lastColumn) {
                 return result;
             }
             adjusted = true;
