@@ -84,12 +84,20 @@ internal partial class BinaryRecordScanner
                 case 24:
                     {
                         // Only subtype 29 carries the 4-byte value at position + 2 that is
-                        // collected, but every type 24 token is 6 bytes long whatever its subtype.
+                        // collected. Subtype 25 takes 14 bytes, 29 takes 6, any other one byte.
                         if (data[position + 1] == 29)
                         {
                             arrayList.Add(BitConverter.ToInt32(data, position + 2));
+                            position += 6;
                         }
-                        position += 6;
+                        else if (data[position + 1] == 25)
+                        {
+                            position += 14;
+                        }
+                        else
+                        {
+                            position++;
+                        }
                         break;
                     }
                 case 25:
@@ -165,14 +173,16 @@ internal partial class BinaryRecordScanner
                 case 35:
                 case 67:
                 case 99:
-                // The sizes for 44, 76 and 108 differ between this method and UpdateRecords, which
-                // skips them as 7 bytes, so the two walks can part ways on streams that hold these
-                // tokens.
+                    {
+                        position += 5;
+                        break;
+                    }
+                // Tokens 44, 76 and 108 take 7 bytes, the same size UpdateRecords skips them as.
                 case 44:
                 case 76:
                 case 108:
                     {
-                        position += 5;
+                        position += 7;
                         break;
                     }
                 case 37:
@@ -272,6 +282,22 @@ internal partial class BinaryRecordScanner
                     {
                         length = BitConverter.ToUInt16(data, position + 1);
                         position += length * 2 + 3;
+                        break;
+                    }
+                case 24:
+                    {
+                        if (data[position + 1] == 25)
+                        {
+                            position += 14;
+                        }
+                        else if (data[position + 1] == 29)
+                        {
+                            position += 6;
+                        }
+                        else
+                        {
+                            position++;
+                        }
                         break;
                     }
                 case 25:
