@@ -282,12 +282,12 @@ internal partial class BinaryRecordScanner
                     break;
                 case 25:
                     byte g = data[position + 1];
-                    // Subtype 4 reads its length two bytes later than RewriteBody does and adds 4
-                    // instead of 5, so the two scanners step differently over this token.
+                    // Subtype 4 reads its length at the same offset as RewriteBody does and adds 5,
+                    // so the two scanners step alike over this token.
                     if (g == 4)
                     {
-                        ushort c = BitConverter.ToUInt16(data, position + 4);
-                        position += c + 4;
+                        ushort c = BitConverter.ToUInt16(data, position + 2);
+                        position += c + 5;
                     }
                     else
                     {
