@@ -157,8 +157,10 @@ internal partial class BinaryRecordScanner {
                 0);
             index = 4;
         }
-        // Unlike Deserialize, there is no zero-length check here, so the token byte is read even
-        // when the length is 0.
+        // As in Deserialize, a zero length holds no value, so the token byte is not read.
+        if (length == 0) {
+            return false;
+        }
         byte token = data[index];
         if (token == 23) {
             if (excludeString) {
