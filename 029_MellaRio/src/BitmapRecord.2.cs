@@ -37,7 +37,9 @@ internal class BitmapRecord : RecordBase
     internal void EncodePixels(byte[] A_0)
     {
         MemoryStream stream = new MemoryStream(A_0);
-        Bitmap bitmap = new Bitmap(Image.FromStream(stream));
+        Image image = Image.FromStream(stream);
+        Bitmap bitmap = new Bitmap(image);
+        image.Dispose();
         ushort width = (ushort)bitmap.Width;
         ushort height = (ushort)bitmap.Height;
         // Rows are padded to four bytes; a width of 5 gives 15 bytes plus 1 pad byte = 16.
@@ -78,6 +80,7 @@ internal class BitmapRecord : RecordBase
                     Data[num5++] = 0;
                 }
             }
+            bitmap.Dispose();
             return;
         }
         // Large images keep only the header in Data and spread pixels over chunks; the first chunk
@@ -124,6 +127,7 @@ internal class BitmapRecord : RecordBase
             }
         }
         chunks.Add(array);
+        bitmap.Dispose();
     }
 
     /// <summary>
