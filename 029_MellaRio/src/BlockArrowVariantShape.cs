@@ -67,6 +67,7 @@ internal class BlockArrowVariantShape : ShapeRenderer4
         renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     /// <summary>
