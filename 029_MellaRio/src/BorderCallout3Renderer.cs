@@ -18,12 +18,14 @@ internal class BorderCallout3Renderer : ShapeRenderer3
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			return;
 		}
 		case 2:
 		{
 			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			return;
 		}
 		case 4:
@@ -31,6 +33,7 @@ internal class BorderCallout3Renderer : ShapeRenderer3
 		}
 		Matrix matrix2 = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
 		Target.MultiplyTransform(matrix2);
+		matrix2.Dispose();
 	}
 
 	/// <summary>
@@ -147,7 +150,7 @@ internal class BorderCallout3Renderer : ShapeRenderer3
 		float num6 = 0f;
 		float num7 = 0f;
 		float num8 = 0f;
-		if (Shape.placement != null)
+		if (Shape.placement != null && Shape.placement.AdjustValues.Count > 0)
 		{
 			num = Convert.ToSingle(Shape.placement.AdjustValues[1]) / 100000f * Shape.ContentWidth();
 			num2 = Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f * Shape.ContentHeight();
