@@ -379,9 +379,9 @@ internal class BorderShape : ElementRenderer
                 else
                 {
                     points[0] = new PointF(left + 4 * lineWidth, top + 4 * lineWidth);
-                    // Every corner is moved by +4 * lineWidth on y, so the bottom point sits below
-                    // rect by that amount.
-                    points[3] = new PointF(left + rect.Width - 4 * lineWidth, top + element.Height() + 4 * lineWidth);
+                    // Every corner is pulled in by 4 * lineWidth on y, so the bottom point sits
+                    // above the bottom edge by that amount.
+                    points[3] = new PointF(left + rect.Width - 4 * lineWidth, top + element.Height() - 4 * lineWidth);
                     points[1] = new PointF(left + 4 * lineWidth, top + rect.Height - 4 * lineWidth);
                     points[2] = new PointF(left + rect.Width - 4 * lineWidth, top + 4 * lineWidth);
                 }
