@@ -578,9 +578,9 @@ internal class BorderShape2 : ShapeRenderer3
                 else
                 {
                     from = new PointF(left + stroke * 4f, top + 4f * stroke);
-                    // For a thin stroke, the end point adds 4 * stroke to the height instead of
-                    // subtracting it. At stroke 1 with height 50, it lands at top+54.
-                    to = new PointF(left + bounds.Width - 4f * stroke, top + Shape.ContentHeight() + 4f * stroke);
+                    // For a thin stroke, the end point subtracts 4 * stroke from the height. At
+                    // stroke 1 with height 50, it lands at top+46.
+                    to = new PointF(left + bounds.Width - 4f * stroke, top + Shape.ContentHeight() - 4f * stroke);
                 }
                 return true;
             case 2:
