@@ -53,6 +53,13 @@ internal class BorderedPanel : ShapeBase
 		}
 		// Text is drawn last so it sits above the fill and outlines.
 		base.DrawContent();
+		graphicsPath.Dispose();
+		graphicsPath2.Dispose();
+		graphicsPath3.Dispose();
+		graphicsPath4.Dispose();
+		graphicsPath5.Dispose();
+		graphicsPath6.Dispose();
+		pen.Dispose();
 	}
 
 	/// <summary>
@@ -75,10 +82,9 @@ internal class BorderedPanel : ShapeBase
 		}
 		else
 		{
-			// At least two adjust values are read once any are present; a single value would fail
-			// on the index.
+			// A missing second adjust value falls back to the default band width.
 			foldDepth = ShapeContext.GetHeight() * System.Convert.ToSingle(ShapeContext.AdjustValues.Values[0]) / 100000f;
-			halfBandWidth = ShapeContext.GetWidth() / 2f * System.Convert.ToSingle(ShapeContext.AdjustValues.Values[1]) / 100000f;
+			halfBandWidth = ShapeContext.GetWidth() / 2f * (ShapeContext.AdjustValues.Values.Count > 1 ? System.Convert.ToSingle(ShapeContext.AdjustValues.Values[1]) : 50000f) / 100000f;
 		}
 		inset = width / 2f - halfBandWidth;
 		bandTop = height - foldDepth;
