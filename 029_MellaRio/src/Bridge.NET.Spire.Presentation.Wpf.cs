@@ -158,9 +158,9 @@ internal partial struct PieChartRenderer
         double sweepAngle360 = 90 - plot.GetFirstSliceAngle();
         var slicePaths = new System.Drawing.Drawing2D.GraphicsPath();
         var arrayList = new System.Collections.ArrayList();
-        // Leaves room for the largest pull-out. Example: width 200 with a 25% maximum explosion
-        // gives 100/1.25 = 80.
-        var radius = rect.Width / 2d / (1f + plot.GetMaxExplosion() / 100f);
+        // Leaves room for the largest pull-out. Example: a shorter side of 200 with a 25% maximum
+        // explosion gives 100/1.25 = 80.
+        var radius = Math.Min(rect.Width, rect.Height) / 2d / (1f + plot.GetMaxExplosion() / 100f);
         var centerX = rect.X + rect.Width / 2d;
         var centerY = rect.Y + rect.Height / 2d;
         var rectangleF = new System.Drawing.RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
@@ -256,6 +256,7 @@ internal partial struct PieChartRenderer
                         }
 
                         graphics.DrawPath(pen, borderPath);
+                        borderPath.Dispose();
                     }
                 }
             }
@@ -284,6 +285,7 @@ internal partial struct PieChartRenderer
         sweepAngle = 0d;
         var connectorWidth = (float)(radius * DefaultMinRatio);
         var pieArea = ImageUtil.GetBounds(slicePaths);
+        slicePaths.Dispose();
 
         for (var i = 0; i < points.Count; i++)
         {
