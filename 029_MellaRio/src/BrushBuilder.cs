@@ -160,10 +160,12 @@ internal class BrushBuilder
             {
                 // These two kinds fill a rectangle or circle built from the bounds; every other
                 // non-linear kind follows the shape's own path.
-                GraphicsPath gradientPath = this.CreateGradientPath(bounds);
-                PathGradientBrush brush1 = new PathGradientBrush(gradientPath);
-                brush1.InterpolationColors = blend;
-                return brush1;
+                using (GraphicsPath gradientPath = this.CreateGradientPath(bounds))
+                {
+                    PathGradientBrush brush1 = new PathGradientBrush(gradientPath);
+                    brush1.InterpolationColors = blend;
+                    return brush1;
+                }
             }
             else
             {
