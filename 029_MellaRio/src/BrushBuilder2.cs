@@ -160,7 +160,7 @@ internal class BrushBuilder2
             case BrushKind.Gradient:
                 // This uses the path builder and not the stored gradient, so a fill set through
                 // SetGradient does not shape this brush.
-                return pathGradient.CreateBrush(path, pen, reverse, scale);
+                return PathBrushes().CreateBrush(path, pen, reverse, scale);
 
             case BrushKind.Hatch:
                 return hatchBrush;
@@ -316,6 +316,10 @@ internal class BrushBuilder2
             {
                 canvas.FillRectangle(brush, bounds);
             }
+            if (brush != hatchBrush && brush != imageTexture && brush != pathTexture)
+            {
+                brush.Dispose();
+            }
         }
         canvas.Restore(state);
     }
@@ -333,6 +337,7 @@ internal class BrushBuilder2
         // ends.
         brush.SetSigmaBellShape(1f, 1f);
         canvas.FillPolygon(brush, new PointF[] { first, second, third });
+        brush.Dispose();
     }
             
     public Brush CreateGradientPathBrush(GraphicsPath path, bool reverse, float scale)
