@@ -42,9 +42,11 @@ internal struct BrushFactory
         Brush brush = null;
         if (fill.IsGradient())
         {
-            GraphicsPath path = new GraphicsPath();
-            path.AddRectangle(rect);
-            brush = fill.GetGradient().CreateBrush(path, alternate, 1f);
+            using (GraphicsPath path = new GraphicsPath())
+            {
+                path.AddRectangle(rect);
+                brush = fill.GetGradient().CreateBrush(path, alternate, 1f);
+            }
         }
         else if (alternate)
         {
@@ -63,9 +65,11 @@ internal struct BrushFactory
         Color color = default(Color);
         if (fill.IsGradient())
         {
-            GraphicsPath path = new GraphicsPath();
-            path.AddRectangle(rect);
-            brush = fill.GetGradient().CreateBrush(path, false, factor);
+            using (GraphicsPath path = new GraphicsPath())
+            {
+                path.AddRectangle(rect);
+                brush = fill.GetGradient().CreateBrush(path, false, factor);
+            }
         }
         else
         {
