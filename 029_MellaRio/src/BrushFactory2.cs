@@ -113,11 +113,11 @@ internal class BrushFactory2
 			case SheetProtectionMode.Texture:
 				// Pictures are resampled to the bounds size, truncated to whole pixels; a zero
 				// size makes Bitmap throw.
-				return new TextureBrush(new Bitmap(this.textureBrush.Image, new Size((int)bounds.Width, (int)bounds.Height)));
+				return CreateScaledTextureBrush(this.textureBrush.Image, bounds);
 			case SheetProtectionMode.Hatch:
 				return this.hatchBrush;
 			case SheetProtectionMode.Picture:
-				return new TextureBrush(new Bitmap(this.wrappedTextureBrush.Image, new Size((int)bounds.Width, (int)bounds.Height)));
+				return CreateScaledTextureBrush(this.wrappedTextureBrush.Image, bounds);
 		}
 		return new SolidBrush(Color.White);
 	}
@@ -129,11 +129,11 @@ internal class BrushFactory2
 			case SheetProtectionMode.Gradient:
 				return this.gradientFactory.CreateBrush(bounds, flag);
 			case SheetProtectionMode.Texture:
-				return new TextureBrush(new Bitmap(this.textureBrush.Image, new Size((int)bounds.Width, (int)bounds.Height)));
+				return CreateScaledTextureBrush(this.textureBrush.Image, bounds);
 			case SheetProtectionMode.Hatch:
 				return this.hatchBrush;
 			case SheetProtectionMode.Picture:
-				return new TextureBrush(new Bitmap(this.wrappedTextureBrush.Image, new Size((int)bounds.Width, (int)bounds.Height)));
+				return CreateScaledTextureBrush(this.wrappedTextureBrush.Image, bounds);
 		}
 		return new SolidBrush(Color.White);
 	}
@@ -167,6 +167,14 @@ internal class BrushFactory2
 				return this.wrappedTextureBrush;
 		}
 		return new SolidBrush(Color.White);
+	}
+
+	private static TextureBrush CreateScaledTextureBrush(Image image, RectangleF bounds)
+	{
+		using (Bitmap bitmap = new Bitmap(image, new Size((int)bounds.Width, (int)bounds.Height)))
+		{
+			return new TextureBrush(bitmap);
+		}
 	}
 
 	private SheetProtectionMode brushKind = SheetProtectionMode.None;
