@@ -56,8 +56,8 @@ internal class BurstShape : ShapeBase
 		float textLeft = ShapeContext.GetBounds().X + ShapeContext.GetBounds().Width * 0.28f;
 		float textTop = ShapeContext.GetBounds().Y + ShapeContext.GetBounds().Height * 0.36f;
 		System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(textLeft, textTop, ShapeContext.GetBounds().Width * 0.37f, ShapeContext.GetBounds().Height * 0.4f);
-		// The inset runs only when the outline is empty.
-		if (ShapeContext.GetOutline().IsEmpty())
+		// The inset runs only when the outline is not empty.
+		if (!ShapeContext.GetOutline().IsEmpty())
 		{
 			textBounds.Inflate(-(ShapeContext.GetOutline().GetWidth() / 2f), -(ShapeContext.GetOutline().GetWidth() / 2f));
 		}
