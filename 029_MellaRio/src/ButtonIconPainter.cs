@@ -32,18 +32,26 @@ internal class ButtonIconPainter : ShapeRenderer3
 		// The brush is built from the front rectangle's path, so a gradient fill spans that
 		// rectangle even where it is applied to the back pages.
 		System.Drawing.Brush brush = GeometryHelper3.CreateBrush(Shape.LayoutHandler(), graphicsPath);
+		System.Drawing.Drawing2D.GraphicsPath frontPath = CreateFrontPath(rectangleF);
+		System.Drawing.Drawing2D.GraphicsPath middlePath = CreateMiddlePath();
+		System.Drawing.Drawing2D.GraphicsPath backPath = CreateBackPath();
 		if (!Shape.LayoutHandler().IsNone())
 		{
-			Target.FillPath(brush, CreateFrontPath(rectangleF));
-			Target.FillPath(brush, CreateMiddlePath());
-			Target.FillPath(brush, CreateBackPath());
+			Target.FillPath(brush, frontPath);
+			Target.FillPath(brush, middlePath);
+			Target.FillPath(brush, backPath);
 		}
 		if (!Shape.PaddingCalc().IsNone())
 		{
-			Target.DrawPath(pen, CreateFrontPath(rectangleF));
-			Target.DrawPath(pen, CreateMiddlePath());
-			Target.DrawPath(pen, CreateBackPath());
+			Target.DrawPath(pen, frontPath);
+			Target.DrawPath(pen, middlePath);
+			Target.DrawPath(pen, backPath);
 		}
+		frontPath.Dispose();
+		middlePath.Dispose();
+		backPath.Dispose();
+		graphicsPath.Dispose();
+		pen.Dispose();
 		RenderContent();
 		Target.SetSmoothingMode(smoothingMode);
 	}
@@ -121,6 +129,7 @@ internal class ButtonIconPainter : ShapeRenderer3
 		bounds.X += (float)Shape.Marker().GetLeft();
 		// Moving the text down by two margins lines it up with the top of the front page.
 		bounds.Y += (float)Shape.Marker().GetTop() + marginY * 2f;
+		bounds.Height -= marginY * 2f;
 		// The width is reduced by three horizontal margins: two for the page offset and one for
 		// the front page's right inset.
 		bounds.Width -= marginX * 3f;
