@@ -90,6 +90,9 @@ internal class CalloutShape : ElementRenderer
 
             graphicsPath6.AddPolygon(pts8);
             canvas.FillPath(brush, graphicsPath6);
+            graphicsPath.Dispose();
+            graphicsPath5.Dispose();
+            graphicsPath6.Dispose();
         }
 
         if (!element.Spacing().IsHidden())
@@ -135,10 +138,16 @@ internal class CalloutShape : ElementRenderer
 
             graphicsPath3.AddPolygon(pts5);
             canvas.DrawPath(pen, graphicsPath3);
+            graphicsPath4.Dispose();
+            graphicsPath2.Dispose();
+            graphicsPath3.Dispose();
         }
 
         RenderShape();
         canvas.SetSmoothingMode(smoothingMode);
+        pen.Dispose();
+        brush.Dispose();
+        path2.Dispose();
     }
 
     /// <summary>
@@ -172,6 +181,7 @@ internal class CalloutShape : ElementRenderer
 
         rect.X += (float)element.Selection().LeftOffset();
         rect.Y += (float)element.Selection().TopOffset() + marginY * 2;
+        rect.Height -= marginY * 2;
 
         // Three horizontal margins come off: two for the narrower body and one more so text keeps
         // clear of the frame strip.
