@@ -127,14 +127,13 @@ internal class CalloutShape2 : ElementRenderer {
                             2f * innerRadiusY,
                             270f, -90f);
 
-        // The left leg starts at top + radiusX, a width fraction used as a vertical coordinate. On
-        // a non-square frame it does not meet the inner arc's end exactly, and GraphicsPath joins
-        // the gap with a straight segment.
-        graphicsPath.AddLine(left + shaftWidth, top + radiusX, left + shaftWidth, top + height);
+        // The left leg starts at top + radiusY, where the inner arc ends, so the outline stays a
+        // single continuous loop.
+        graphicsPath.AddLine(left + shaftWidth, top + radiusY, left + shaftWidth, top + height);
 
         graphicsPath.AddLine(left + shaftWidth, top + height, left, top + height);
 
-        graphicsPath.AddLine(left, top + height, left, top + radiusX);
+        graphicsPath.AddLine(left, top + height, left, top + radiusY);
 
         graphicsPath.CloseFigure();
 
