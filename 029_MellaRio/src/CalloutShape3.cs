@@ -80,6 +80,9 @@ internal class CalloutShape3 : ShapeRenderer4
             backFillPoints[5] = new PointF(StartX + Shape.getWidth() - offsetX, StartY + offsetY);
             backFill.AddPolygon(backFillPoints);
             Canvas.FillPath(brush, backFill);
+            frontFill.Dispose();
+            middleFill.Dispose();
+            backFill.Dispose();
         }
 
         if (!Shape.getHandleStyle().IsActive())
@@ -119,8 +122,13 @@ internal class CalloutShape3 : ShapeRenderer4
             backOutlinePoints[5] = new PointF(StartX + Shape.getWidth() - offsetX, StartY + offsetY);
             backOutline.AddPolygon(backOutlinePoints);
             Canvas.DrawPath(pen, backOutline);
+            frontOutline.Dispose();
+            middleOutline.Dispose();
+            backOutline.Dispose();
         }
 
+        pen.Dispose();
+        boundsPath.Dispose();
         RenderContent();
         // Restores the caller's smoothing mode; it is left unchanged if an exception is thrown
         // earlier.
@@ -160,6 +168,7 @@ internal class CalloutShape3 : ShapeRenderer4
         textRect.X += (float)Shape.getShadow().GetLeft();
         // Moves the text down past the two rear-sheet offsets.
         textRect.Y += (float)Shape.getShadow().GetTop() + offsetY * 2;
+        textRect.Height -= offsetY * 2;
         // Narrows by three horizontal offsets to keep text clear of the rear sheets.
         textRect.Width -= offsetX * 3;
         // A rectangle shorter than the font is grown to one line height, keeping the same center.
