@@ -46,7 +46,7 @@ internal class CalloutShape5 : ShapeRenderer7
                 ws = minValue * (Convert.ToSingle(Shape.Geometry.AdjustValueList[0]) / 100000f);
             }
             // adj is the head length taken in from the pointed end.
-            adj = minValue * Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) / 100000f;
+            adj = minValue * (Shape.Geometry.AdjustValueList.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) : 50000f) / 100000f;
         }
         else
         {
