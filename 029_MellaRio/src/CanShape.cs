@@ -93,6 +93,7 @@ internal class CanShape : ShapeRenderer4
                     // The arcs reach half a width beyond the left or right edge, so part of the
                     // shape can spread past its bounding rectangle.
                     Canvas.FillPath(brush, finalpath);
+                    finalpath.Dispose();
                 }
                 if (!Shape.getHandleStyle().IsActive())
                 {
@@ -117,6 +118,7 @@ internal class CanShape : ShapeRenderer4
                     finalpath1.AddArc(left - width / 2, top + totalHeight - 2 * height, width, 2 * height, 0, 90);
                     finalpath1.CloseFigure();
                     Canvas.FillPath(brush, finalpath1);
+                    finalpath1.Dispose();
                 }
                 if (!Shape.getHandleStyle().IsActive())
                 {
@@ -133,5 +135,6 @@ internal class CanShape : ShapeRenderer4
         // anti-aliased.
         base.RenderContent();
         Canvas.SetSmoothingMode(originalMode);
+        pen.Dispose();
     }
 }
