@@ -180,6 +180,7 @@ internal partial struct CapRenderer
         // The format is a copy, so adding LineLimit does not alter the shared typographic format.
         StringFormat vStringFormat = new StringFormat(StringFormat.GenericTypographic);
         vStringFormat.FormatFlags |= StringFormatFlags.LineLimit;
+        SolidBrush vBrush = new SolidBrush(A_6);
 
         SizeF vStringSize = MeasureText(
             A_0, A_3, A_5, new SizeF(int.MaxValue, int.MaxValue));
@@ -194,13 +195,13 @@ internal partial struct CapRenderer
             // A stacked run of n characters is treated as 2n - 1 character slots.
             int vOffsetByteCount = vCharCount * 2 - 1;
             // Example: "ABC" measured 36 wide gives 12 per character and 5 slots, so vTextHeight
-            // is 60. This only serves to centre the stack vertically. An empty string divides by
-            // zero here.
-            float vTextHeight = vStringSize.Width / vCharCount * vOffsetByteCount;
+            // is 60. This only serves to centre the stack vertically. An empty string gives a zero
+            // height.
+            float vTextHeight = vCharCount == 0 ? 0 : vStringSize.Width / vCharCount * vOffsetByteCount;
 
             if (A_8 == ShapeStyleKind.Center && A_7 == ShapeStyleKind.Center)
             {
-                A_2 = new RectangleF(A_2.Width / 2 - vCharWidth / 2, A_2.Y, vCharWidth, A_2.Height);
+                A_2 = new RectangleF(A_2.X + A_2.Width / 2 - vCharWidth / 2, A_2.Y, vCharWidth, A_2.Height);
             }
             else if (A_8 == ShapeStyleKind.Top && A_7 == ShapeStyleKind.Left)
             {
@@ -212,7 +213,7 @@ internal partial struct CapRenderer
             }
             else if (A_8 == ShapeStyleKind.Top && A_7 == ShapeStyleKind.Right)
             {
-                A_2 = new RectangleF(A_2.Width - vCharWidth / 2, A_2.Y, vCharWidth, A_2.Height);
+                A_2 = new RectangleF(A_2.X + A_2.Width - vCharWidth, A_2.Y, vCharWidth, A_2.Height);
             }
             else if (A_8 == ShapeStyleKind.Top && A_7 == ShapeStyleKind.Justify)
             {
@@ -277,7 +278,9 @@ internal partial struct CapRenderer
         // Unrotated text is drawn straight into the cell without touching the transform.
         if (vRotationAngle == 0)
         {
-            A_0.DrawString(A_3, A_5, new SolidBrush(A_6), A_2, vStringFormat);
+            A_0.DrawString(A_3, A_5, vBrush, A_2, vStringFormat);
+            vBrush.Dispose();
+            vStringFormat.Dispose();
             return;
         }
 
@@ -288,7 +291,9 @@ internal partial struct CapRenderer
             // After a quarter turn the box's width and height are swapped and centred on the
             // origin, so the rotated text still fills the original cell.
             A_2 = new RectangleF(-A_2.Height / 2, -A_2.Width / 2, A_2.Height, A_2.Width);
-            A_0.DrawString(A_3, A_5, new SolidBrush(A_6), A_2, vStringFormat);
+            A_0.DrawString(A_3, A_5, vBrush, A_2, vStringFormat);
+            vBrush.Dispose();
+            vStringFormat.Dispose();
             // ResetTransform clears the whole transform, including any that was set on the canvas
             // before this call.
             A_0.ResetTransform();
@@ -307,7 +312,9 @@ internal partial struct CapRenderer
         // The measured text box is centred on the cell centre, which is now the origin, so
         // rotation turns it about its own middle.
         RectangleF vRect = new RectangleF(-vRotatedStringSize.Width / 2, -vRotatedStringSize.Height / 2, vRotatedStringSize.Width, vRotatedStringSize.Height);
-        A_0.DrawString(A_3, A_5, new SolidBrush(A_6), vRect, vStringFormat);
+        A_0.DrawString(A_3, A_5, vBrush, vRect, vStringFormat);
+        vBrush.Dispose();
+        vStringFormat.Dispose();
         A_0.ResetTransform();
     }
 
