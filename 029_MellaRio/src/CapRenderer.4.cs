@@ -38,10 +38,9 @@ internal partial struct CapRenderer
 		}
 		switch (style.Border())
 		{
-			// The start head treats Short as 5 widths while the end head treats Short as 3, so the
-			// two ends differ for the same setting.
+			// The start head treats Short as 3 widths, the same as the end head.
 			case AlignmentMode.Short:
-				startLength = 5f * lineWidth;
+				startLength = 3f * lineWidth;
 				break;
 			case AlignmentMode.Medium:
 				startLength = 4f * lineWidth;
@@ -58,9 +57,13 @@ internal partial struct CapRenderer
 			startWidth += 2f * lineWidth;
 		}
 
-		// Diagonal of the direction vector; a zero-length line makes it 0 and the offsets below
-		// divide by it.
+		// Diagonal of the direction vector; a zero-length line uses 1 so the offsets below come
+		// out as zero.
 		double length = Math.Sqrt(Math.Pow((double)shape.aosb(), 2.0) + Math.Pow((double)shape.aosd(), 2.0));
+		if (length == 0.0)
+		{
+			length = 1.0;
+		}
 		double offsetX = 0.0;
 		double offsetY = 0.0;
 		switch (style.Fill())
