@@ -162,22 +162,20 @@ internal partial struct CapRenderer
         float x1;
         float x2;
         float y1;
+        float y2;
         if (A_0.aorn != null)
         {
             x1 = Convert.ToSingle(A_0.aorn.ktl[1]) / 100000f * A_0.aosb();
             x2 = Convert.ToSingle(A_0.aorn.ktl[3]) / 100000f * A_0.aosb();
             y1 = Convert.ToSingle(A_0.aorn.ktl[0]) / 100000f * A_0.aosd();
-            // This value is converted and then discarded, so a non-numeric entry at index 2 still
-            // throws here even though it never affects the result.
-            Convert.ToSingle(A_0.aorn.ktl[2]);
-            A_0.aosd();
+            y2 = Convert.ToSingle(A_0.aorn.ktl[2]) / 100000f * A_0.aosd();
         }
         else
         {
             x1 = -0.08333f * A_0.aosb();
             x2 = -0.38333f * A_0.aosb();
             y1 = 0.1875f * A_0.aosd();
-            A_0.aosd();
+            y2 = 1.125f * A_0.aosd();
         }
 
         float extraWidth = 0f;
@@ -193,9 +191,9 @@ internal partial struct CapRenderer
         }
 
         float extraHeight = 0f;
-        // The vertical range here is taken from x1 and y1.
-        float minY = x1 > y1 ? y1 : x1;
-        float maxY = x1 < y1 ? y1 : x1;
+        // The vertical range here is taken from y1 and y2.
+        float minY = y1 > y2 ? y2 : y1;
+        float maxY = y1 < y2 ? y2 : y1;
         if (minY < 0f)
         {
             extraHeight += -minY;
