@@ -132,9 +132,8 @@ internal partial class CaptionLabel : ControlBase
     internal int ColumnCount()
     {
         float num2;
-        // GetFont().Size is read before the null check below, so that check never guards this
-        // access.
-        if (GetFont().Size <= 6f)
+        // GetFont() is tested for null before its Size is read.
+        if (GetFont() != null && GetFont().Size <= 6f)
         {
             num2 = 0.6f;
         }
