@@ -85,6 +85,9 @@ internal class CartIcon : ShapeRenderer7
 			};
 			graphicsPath2.AddPolygon(points6);
 			Canvas.FillPath(brush, graphicsPath2);
+			graphicsPath3.Dispose();
+			graphicsPath4.Dispose();
+			graphicsPath2.Dispose();
 		}
 		// The outline repeats the same three figures so that it matches the fill exactly. If you
 		// change one set of points, change the other set the same way.
@@ -130,9 +133,14 @@ internal class CartIcon : ShapeRenderer7
 			};
 			graphicsPath7.AddPolygon(points4);
 			Canvas.DrawPath(pen, graphicsPath7);
+			graphicsPath5.Dispose();
+			graphicsPath6.Dispose();
+			graphicsPath7.Dispose();
 		}
 		DrawLabel();
 		Canvas.SetSmoothingMode(smoothingMode);
+		pen?.Dispose();
+		graphicsPath.Dispose();
 	}
 
 	/// <summary>
@@ -160,6 +168,7 @@ internal class CartIcon : ShapeRenderer7
 		}
 		rectangleF.X += (float)Shape.GetMargins().GetLeft();
 		rectangleF.Y += (float)Shape.GetMargins().GetTop() + layerOffsetY * 2f;
+		rectangleF.Height -= layerOffsetY * 2f;
 		rectangleF.Width -= layerOffsetX * 3f;
 		// If the box is shorter than one line of text, it is grown to the font height and stays
 		// centred on the old box, so a single line can still be drawn.
