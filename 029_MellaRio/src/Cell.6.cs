@@ -385,7 +385,7 @@ internal partial class Cell
         if (format.HasTopBorder() && format.HasFlag(RecordKind4.NumberFormat))
         {
             combined.SetTag(format.TagId(), format.NameRaw());
-            combined.IsAutoWrap(combined.IsAutoWrap());
+            combined.IsAutoWrap(format.IsAutoWrap());
         }
 
         if (format.HasDiagonal())
