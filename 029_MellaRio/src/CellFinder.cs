@@ -44,18 +44,19 @@ internal class CellFinder
         else
         {
             string pattern = criteria.ToString();
-            // The compiled Regex is rebuilt only when the pattern text changes, so repeated
-            // searches for the same pattern reuse it. Case sensitivity is fixed when the Regex is
-            // built, so changing that option alone does not rebuild it.
-            if (this.criteriaRegex == null || !pattern.Equals(this.criteriaText))
+            // The compiled Regex is rebuilt only when the pattern text or the case option changes,
+            // so repeated searches for the same pattern reuse it.
+            if (this.criteriaRegex == null || !pattern.Equals(this.criteriaText) || ((this.criteriaRegex.Options & RegexOptions.IgnoreCase) != 0) == this.options.llx())
             {
                 this.criteriaText = pattern;
                 this.criteriaRegex = new Regex(this.criteriaText, this.options.llx() ? RegexOptions.Compiled : (RegexOptions.Compiled | RegexOptions.IgnoreCase));
             }
         }
         // Only Int32, Double and DateTime criteria set a numeric or date flag; any other type is
-        // matched through its text. The flags are set here and never cleared, so on a reused
-        // finder a flag from an earlier call stays set.
+        // matched through its text. The flags are cleared first, so a flag from an earlier call on
+        // a reused finder does not carry over.
+        this.isNumericCriteria = false;
+        this.isDateCriteria = false;
         TypeCode typeCode = Type.GetTypeCode(criteria.GetType());
         switch (typeCode)
         {
@@ -541,16 +542,21 @@ internal class CellFinder
         {
             complianceString = complianceString.ToUpper();
         }
+        string plainCriteria = this.criteriaText;
+        if (this.options.lme() && !this.options.llx())
+        {
+            plainCriteria = plainCriteria.ToUpper();
+        }
         switch (this.options.llz())
         {
             case MatchMode.StartsWith:
-                return complianceString.StartsWith(this.criteriaText);
+                return complianceString.StartsWith(plainCriteria);
 
             case MatchMode.EndsWith:
-                return complianceString.EndsWith(this.criteriaText);
+                return complianceString.EndsWith(plainCriteria);
 
             case MatchMode.Contains:
-                return !(complianceString.IndexOf(this.criteriaText) == -1);
+                return !(complianceString.IndexOf(plainCriteria) == -1);
 
             case MatchMode.WholeCell:
                 if (this.options.lme())
