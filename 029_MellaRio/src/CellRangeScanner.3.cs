@@ -53,11 +53,11 @@ internal partial class CellRangeScanner
 		{
 			ApplyStyleElement(format, CommentKind.SecondRowStripe);
 		}
-		if (row == AnchorBottom)
+		if (column == AnchorBottom)
 		{
 			ApplyStyleElement(format, CommentKind.FirstColumnStripe);
 		}
-		if (row == AnchorBottom + 1)
+		if (column == AnchorBottom + 1)
 		{
 			ApplyStyleElement(format, CommentKind.SecondColumnStripe);
 		}
