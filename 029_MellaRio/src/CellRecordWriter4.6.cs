@@ -214,9 +214,13 @@ internal partial class CellRecordWriter4 : CanvasTarget
                 Image keyed = new Bitmap(img.Width, img.Height);
                 Graphics graphics = Graphics.FromImage(keyed);
                 graphics.DrawImage(img, new Rectangle(0, 0, keyed.Width, keyed.Height), 0, 0, keyed.Width, keyed.Height, GraphicsUnit.Pixel, attributes);
+                graphics.Dispose();
+                attributes.Dispose();
                 MemoryStream keyedStream = new MemoryStream();
                 keyed.Save(keyedStream, ImageFormat.Png);
-                img = Image.FromStream(keyedStream);
+                keyed.Dispose();
+                keyedStream.Seek(0L, SeekOrigin.Begin);
+                img = ReplaceImage(img, Image.FromStream(keyedStream));
                 saveFlag = true;
             }
         }
@@ -228,12 +232,12 @@ internal partial class CellRecordWriter4 : CanvasTarget
             // result of the previous step; changing the order changes the output colours.
             if (block.Element().Border.Brightness != 0d)
             {
-                img = ApplyBrightness(img, block.Element().Border.Brightness);
+                img = ReplaceImage(img, ApplyBrightness(img, block.Element().Border.Brightness));
                 saveFlag = true;
             }
             if (block.Element().Border.Contrast != 0d)
             {
-                img = ApplyContrast(img, block.Element().Border.Contrast);
+                img = ReplaceImage(img, ApplyContrast(img, block.Element().Border.Contrast));
                 saveFlag = true;
             }
             if (block.Element().Border.IsRecolored)
@@ -242,7 +246,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
             }
             if (block.Element().Border.IsGrayscale)
             {
-                img = ToGrayscale(img);
+                img = ReplaceImage(img, ToGrayscale(img));
                 saveFlag = true;
             }
         }
@@ -250,6 +254,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
         // When nothing was changed, the original bytes are cached, so the source encoding is kept.
         if (saveFlag == false)
         {
+            img.Dispose();
             stream.Seek(0L, SeekOrigin.Begin);
             aypr[index] = stream;
             return stream;
@@ -275,6 +280,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
                     break;
             }
         }
+        img.Dispose();
         stream.Seek(0L, SeekOrigin.Begin);
         aypr[index] = stream;
         return stream;
@@ -306,11 +312,15 @@ internal partial class CellRecordWriter4 : CanvasTarget
         ImageAttributes attributes = new ImageAttributes();
         attributes.SetColorMatrix(clrMatrix);
         //shift the colors of the image
+        if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+        {
+            img = new Bitmap(img);
+        }
         using (Graphics graphics = Graphics.FromImage(img))
         {
             Rectangle tRect = new Rectangle(0, 0, img.Width, img.Height);
-            // The image is drawn onto itself, so the caller's image is changed in place and then
-            // returned.
+            // The image is drawn onto itself, so the caller's image (or a copy of it when indexed)
+            // is changed in place and then returned.
             graphics.DrawImage(img, tRect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
         }
 
@@ -343,12 +353,28 @@ internal partial class CellRecordWriter4 : CanvasTarget
         ImageAttributes attributes = new ImageAttributes();
         attributes.SetColorMatrix(clrMatrix);
 
+        if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+        {
+            img = new Bitmap(img);
+        }
         using (Graphics graphics = Graphics.FromImage(img))
         {
             Rectangle tRect = new Rectangle(0, 0, img.Width, img.Height);
             graphics.DrawImage(img, tRect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
         }
         return img;
+    }
+
+    /// <summary>
+    /// dispose the current image when a different one replaces it
+    /// </summary>
+    private static Image ReplaceImage(Image current, Image next)
+    {
+        if (!ReferenceEquals(current, next))
+        {
+            current.Dispose();
+        }
+        return next;
     }
 
     /// <summary>
