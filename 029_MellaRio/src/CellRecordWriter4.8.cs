@@ -46,7 +46,7 @@ float a,b;
     }
     for ( e=bounds.akux; e <= bounds.akuz; e ++ )
     {
-        b +=((float)(ayou.jsq().aebg(e)*aypi[1]));
+        b +=((float)(ayou.jsq().aeac(e)*72*aypi[1]));
     }
     // Scrolling columns that overlap the frozen range akux..akuz were already counted in the loop
     // above, so they are skipped here. A negative index stops the loop.
@@ -306,9 +306,9 @@ public System.Collections.Generic.IEnumerator<Block> ChildEnumerator;
                         return false;
                     }
                     this.Node=(Block)this.SourceEnumerator.Current;
-                    // A block with no children, or only one, is yielded as itself. Only blocks
-                    // with two or more children are flattened.
-                    if (this.Node.iza == null || this.Node.iza.Count <= 1)
+                    // A block with no children is yielded as itself. Blocks with one or more
+                    // children are flattened.
+                    if (this.Node.iza == null || this.Node.iza.Count == 0)
                     {
                         this.current=this.Node;
                         this.state=5;
