@@ -133,47 +133,51 @@ internal partial struct CellRenderer3
 
     public static void DrawAlignedText(Canvas canvas, Rectangle bounds, string text, int angle, Font font, Color color, PatternKind alignment, PatternKind lineAlignment)
     {
-        StringFormat format = new StringFormat();
-        format.Alignment = TextMeasure.ToStringAlignment(alignment);
-        format.LineAlignment = TextMeasure.ToStringAlignment(lineAlignment);
-        int num = Math.Abs(angle);
-        if (num == 0)
+        using (StringFormat format = new StringFormat())
+        using (Brush brush = new SolidBrush(color))
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
-            return;
-        }
-        if (num == 90)
-        {
+            format.Alignment = TextMeasure.ToStringAlignment(alignment);
+            format.LineAlignment = TextMeasure.ToStringAlignment(lineAlignment);
+            int num = Math.Abs(angle);
+            if (num == 0)
+            {
+                canvas.DrawString(text, font, brush, bounds, format);
+                return;
+            }
+            if (num == 90)
+            {
+                canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+                canvas.RotateTransform((float)(-angle));
+                // After a 90° rotation, the width and height swap. The box is re-centred on the
+                // translated origin.
+                bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
+                canvas.DrawString(text, font, brush, bounds, format);
+                canvas.ResetTransform();
+                return;
+            }
+            // Other angles: the bounding box's diagonal is used as the widest a single line can be
+            // once rotated. NoWrap keeps the text on one line.
+            double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2) + Math.Pow((double)bounds.Height, 2));
+            format.FormatFlags = StringFormatFlags.NoWrap;
+            SizeF sizeF = canvas.MeasureString(text, font, (int)diagonal, format);
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             canvas.RotateTransform((float)(-angle));
-            // After a 90° rotation, the width and height swap. The box is re-centred on the
-            // translated origin.
-            bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            RectangleF layoutRectangle = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
+            canvas.DrawString(text, font, brush, layoutRectangle, format);
             canvas.ResetTransform();
-            return;
         }
-        // Other angles: the bounding box's diagonal is used as the widest a single line can be
-        // once rotated. NoWrap keeps the text on one line.
-        double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2) + Math.Pow((double)bounds.Height, 2));
-        format.FormatFlags = StringFormatFlags.NoWrap;
-        SizeF sizeF = canvas.MeasureString(text, font, (int)diagonal, format);
-        canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        canvas.RotateTransform((float)(-angle));
-        RectangleF layoutRectangle = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), layoutRectangle, format);
-        canvas.ResetTransform();
     }
 
     internal static void DrawRotatedText(Canvas canvas, string text, PointF origin, SizeF maxSize, int angle, Font font, Color color, AnchorKind2 anchor)
     {
         using (Brush brush = new SolidBrush(color))
+        using (StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic))
+        using (StringFormat measureFormat = new StringFormat(StringFormat.GenericTypographic))
         {
-            StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
             // Trimming is set only on this format; the measuring call gets a fresh typographic
             // format, so the size it measures is the full untrimmed text.
             stringFormat.Trimming = StringTrimming.EllipsisCharacter;
-            SizeF size = canvas.MeasureString(text, font, origin, new StringFormat(StringFormat.GenericTypographic));
+            SizeF size = canvas.MeasureString(text, font, origin, measureFormat);
             double num = Math.Abs(angle) / 180.0 * Math.PI;
             // Horizontal footprint of the rotated text: width·cos + height·sin. At 30°, a 100×20
             // box gives 86.6 + 10 = 96.6.
@@ -235,36 +239,39 @@ internal partial struct CellRenderer3
 
     public static void DrawTrimmedText(Canvas canvas, Rectangle bounds, string text, int angle, Font font, Color color, PatternKind alignment, PatternKind lineAlignment)
     {
-        StringFormat format = new StringFormat(StringFormat.GenericTypographic);
-        format.Alignment = TextMeasure.ToStringAlignment(alignment);
-        format.LineAlignment = TextMeasure.ToStringAlignment(lineAlignment);
-        format.FormatFlags |= StringFormatFlags.LineLimit;
-        format.Trimming = StringTrimming.EllipsisCharacter;
-        int num = Math.Abs(angle);
-        if (num == 0)
+        using (StringFormat format = new StringFormat(StringFormat.GenericTypographic))
+        using (Brush brush = new SolidBrush(color))
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
-            return;
-        }
-        if (num == 90)
-        {
+            format.Alignment = TextMeasure.ToStringAlignment(alignment);
+            format.LineAlignment = TextMeasure.ToStringAlignment(lineAlignment);
+            format.FormatFlags |= StringFormatFlags.LineLimit;
+            format.Trimming = StringTrimming.EllipsisCharacter;
+            int num = Math.Abs(angle);
+            if (num == 0)
+            {
+                canvas.DrawString(text, font, brush, bounds, format);
+                return;
+            }
+            if (num == 90)
+            {
+                canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+                canvas.RotateTransform((float)(-angle));
+                bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
+                canvas.DrawString(text, font, brush, bounds, format);
+                canvas.ResetTransform();
+                return;
+            }
+            double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2) + Math.Pow((double)bounds.Height, 2));
+            // This assignment replaces the flags, so LineLimit and the typographic flags no longer
+            // apply to angled text.
+            format.FormatFlags = StringFormatFlags.NoWrap;
+            SizeF sizeF = canvas.MeasureString(text, font, (int)diagonal, format);
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             canvas.RotateTransform((float)(-angle));
-            bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            RectangleF layoutRectangle = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
+            canvas.DrawString(text, font, brush, layoutRectangle, format);
             canvas.ResetTransform();
-            return;
         }
-        double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2) + Math.Pow((double)bounds.Height, 2));
-        // This assignment replaces the flags, so LineLimit and the typographic flags no longer
-        // apply to angled text.
-        format.FormatFlags = StringFormatFlags.NoWrap;
-        SizeF sizeF = canvas.MeasureString(text, font, (int)diagonal, format);
-        canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        canvas.RotateTransform((float)(-angle));
-        RectangleF layoutRectangle = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), layoutRectangle, format);
-        canvas.ResetTransform();
     }
 
     internal static void ResetBorderStates(ChartView view)
