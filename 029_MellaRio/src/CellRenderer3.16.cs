@@ -48,8 +48,9 @@ internal partial struct CellRenderer3
         // Scales the crossing position to pixels of grid height; for example, position 2 across a
         // range of -10 with height 200 gives -40, which moves the drawn line down by 40.
         int lineOffset = (int)(position / (lower - upper) * view.GetGridStyle().Margin());
-        // A second line is drawn only when the crossing point is moved off the base edge.
-        if (lineOffset != 0)
+        // A second line is drawn when the crossing point is moved off the base edge, or when the
+        // base edge line below is not drawn.
+        if (lineOffset != 0 || view.GetLegendWidth() < 0)
         {
             LineStyleRenderer.DrawLineCoords(canvas, corners[0].X, corners[0].Y - lineOffset, corners[1].X, corners[1].Y - lineOffset, layout.PrimaryAxis());
         }
@@ -222,6 +223,7 @@ internal partial struct CellRenderer3
                 {
                     rect.X = corners[0].X + index * stepX + stepX / 2f - layout.gapY / 2f;
                     rect.Y = corners[0].Y - layout.gapX - spacing;
+                    vAlign = PatternKind.Bottom;
                     if (!betweenCategories)
                     {
                         rect.X -= stepX / 2f;
