@@ -33,10 +33,10 @@ internal partial struct CellRenderer3
         // and truncated toward zero. For example, a distance of 25 over a range of 100 with a
         // scale of 200 gives 50.
         int crossOffset = (int)(crossDistance / (activeGrid.GetTitleBox().LeftMargin() - activeGrid.GetTitleBox().BottomMargin()) * activeGrid.GetGridStyle().Margin());
-        if (crossOffset != 0)
+        if (crossOffset != 0 || activeGrid.GetLegendWidth() < 0)
         {
-            // The shifted copy of the axis line is drawn only when the offset is non-zero, so a
-            // zero offset does not draw the same line twice.
+            // The shifted copy of the axis line is skipped for a zero offset only when the
+            // unshifted line below is drawn, so the same line is not drawn twice.
             LineStyleRenderer.DrawLineCoords(canvas, gridPosition[0].X, gridPosition[0].Y - crossOffset, gridPosition[1].X, gridPosition[1].Y - crossOffset, layout.PrimaryAxis());
         }
         if (activeGrid.GetLegendWidth() >= 0)
@@ -153,6 +153,7 @@ internal partial struct CellRenderer3
                     {
                         rectangleF.X = centerX - layout.tickWidth / 2f;
                         rectangleF.Y = gridPosition[0].Y - layout.tickHeight - labelGap;
+                        vAlignStyle = PatternKind.Bottom;
                         if (!onTickMarks)
                         {
                             rectangleF.X -= num6 / 2f;
