@@ -116,8 +116,10 @@ internal partial struct CellRenderer3
                     // without major marks the minor marks also take the major positions
                     posX += layout.FirstPageNumber() * stepX / 2f;
                     posY += layout.FirstPageNumber() * stepY / 2f;
-                    // Only the Y coordinate is range-checked here, whatever the axis direction.
-                    if (IsTickInRange(posY, start.Y, end.Y))
+                    // The coordinate that runs along the axis is range-checked here.
+                    if (horizontal
+                        ? IsTickInRange(posX, start.X, end.X)
+                        : IsTickInRange(posY, start.Y, end.Y))
                     {
                         if (minorFirst)
                             DrawTickMark(canvas, layout, horizontal, true, posX, posY, layout.LabelDigits());
