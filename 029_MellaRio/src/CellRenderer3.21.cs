@@ -219,7 +219,7 @@ internal partial struct CellRenderer3
                 // After the last major tick leaves the span, a minor tick can still fall inside
                 // when one major spacing is longer than the axis, so its midpoint is tried once
                 // before leaving.
-                if (layout.FirstPageNumber() * step > end.Y - start.Y)
+                if (Math.Abs(layout.FirstPageNumber() * step) > Math.Abs(end.Y - start.Y))
                 {
                     float middle = y - layout.FirstPageNumber() * step / 2f;
                     if (IsWithinSpan(middle, start.Y, end.Y))
