@@ -40,10 +40,10 @@ internal partial struct CellRenderer3
 		// the grid length. With lower 0, upper 100, position reduced to -25 and length 200, this
 		// gives 50.
 		int offset = (int)(position / (lower - upper) * view.GetGridStyle().Margin());
-		if (offset != 0)
+		if (offset != 0 || view.GetLegendWidth() < 0)
 		{
-			// The shifted axis line is drawn only when the crossing falls off the edge; an offset
-			// of zero would just redraw the edge line.
+			// The shifted axis line is skipped for a zero offset only when the edge line below is
+			// drawn, so the same line is not drawn twice.
 			LineStyleRenderer.DrawLineCoords(canvas, corners[0].X, corners[0].Y - offset, corners[1].X, corners[1].Y - offset, layout.PrimaryAxis());
 		}
 		if (view.GetLegendWidth() >= 0)
@@ -161,6 +161,7 @@ internal partial struct CellRenderer3
 				{
 					bounds.X = centerX - layout.tickWidth / 2f;
 					bounds.Y = corners[0].Y - layout.tickHeight - gap;
+					vertical = PatternKind.Bottom;
 					bounds.Width = layout.tickWidth;
 					bounds.Height = layout.tickHeight;
 				}
@@ -184,7 +185,7 @@ internal partial struct CellRenderer3
 					}
 					else if (stepX < 0f && stepY < 0f)
 					{
-						bounds.X = corners[0].X + index * stepX + shift;
+						bounds.X = centerX + shift;
 						horizontal = PatternKind.Left;
 					}
 					else if (stepX < 0f && stepY > 0f)
