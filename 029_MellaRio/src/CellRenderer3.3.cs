@@ -174,6 +174,6 @@ internal partial struct CellRenderer3
             }
             position += step;
         }
-        while (minimum <= position && position <= maximum);
+        while (step != 0 && minimum <= position && position <= maximum);
     }
 }
