@@ -101,7 +101,7 @@ internal partial struct CellRenderer3
             }
             x += step;
         }
-        while (start <= x && x <= end);
+        while (step != 0f && start <= x && x <= end);
     }
 
     internal static void DrawHeaderBand(Canvas canvas, ChartLayout layout, bool flipped, float axisX, Rectangle bounds, int count)
