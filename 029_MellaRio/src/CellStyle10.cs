@@ -22,8 +22,8 @@ internal class CellStyle10
         Worksheet2 sheet = this.owner.Owner().Owner().Sheet;
         WorkbookContext workbook = sheet.Records();
         // An index outside the format table disables the filter and lets every cell pass; the
-        // upper test uses > Count, so index Count itself still reaches the lookup.
-        if (this.columnIndex < 0 || this.columnIndex > workbook.rgy().Count)
+        // upper test uses >= Count, so index Count itself does not reach the lookup.
+        if (this.columnIndex < 0 || this.columnIndex >= workbook.rgy().Count)
         {
             return true;
         }
