@@ -6,7 +6,7 @@ internal partial class CellStyle9
 	{
 		set
 		{
-			SetDisplayed(true);
+			SetDisplayed(value);
 		}
 	}
 
