@@ -207,9 +207,8 @@ internal partial class CellStyle9
             if (distance <= part)
             {
                 result[0] = index;
-                // The new offset equals the current offset plus (part - distance) rescaled to
-                // Units.eem. The original remainder is kept as written.
-                result[1] = (int)((part - distance) * Units.eem / size + offset + 0.5);
+                // The new offset equals (part - distance) rescaled to Units.eem.
+                result[1] = (int)((part - distance) * Units.eem / size + 0.5);
                 return result;
             }
             distance -= part;
@@ -266,7 +265,7 @@ internal partial class CellStyle9
             if (distance <= part)
             {
                 result[0] = index;
-                result[1] = (int)((part - distance) * Units.eel / size + offset + 0.5);
+                result[1] = (int)((part - distance) * Units.eel / size + 0.5);
                 return result;
             }
             distance -= part;
