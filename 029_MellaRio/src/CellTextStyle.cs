@@ -58,11 +58,11 @@ internal partial class CellTextStyle : ElementBase
 		{
 			if (source is LayoutElement)
 			{
-				font = ((LayoutElement)source).Metrics().Font();
+				font = RenderHelpers.CloneFont(((LayoutElement)source).Metrics().Font());
 			}
 			else if (source is CellStyle11)
 			{
-				font = ((CellStyle11)source).Font();
+				font = RenderHelpers.CloneFont(((CellStyle11)source).Font());
 			}
 			else
 			{
