@@ -58,8 +58,8 @@ internal class ChamferedShapeGeometry : ShapeRenderer7
 				// is the whole side. For bounds 200 by 100 with a value of 16000, the inset is 100
 				// * 16000 / 100000 = 16.
 				inset1 = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f;
-				// Whenever the list is not empty, both the first and the second entry are read.
-				inset2 = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
+				// The second entry is read only when the list holds one.
+				inset2 = Shape.aorn.ktl.Count > 1 ? System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f : 0f;
 			}
 			else
 			{
@@ -74,7 +74,7 @@ internal class ChamferedShapeGeometry : ShapeRenderer7
 				switch (Shape.aora)
 				{
 				case 1:
-					hexagon[0] = new System.Drawing.PointF(bounds.X, bounds.Y);
+					hexagon[0] = new System.Drawing.PointF(inset1 + bounds.X, bounds.Y);
 					hexagon[1] = new System.Drawing.PointF(bounds.Right, bounds.Y);
 					hexagon[2] = new System.Drawing.PointF(bounds.Right, bounds.Bottom - inset1);
 					hexagon[3] = new System.Drawing.PointF(bounds.Right - inset1, bounds.Bottom);
@@ -162,7 +162,7 @@ internal class ChamferedShapeGeometry : ShapeRenderer7
 					octagon[7] = new System.Drawing.PointF(bounds.X, inset2 + bounds.Y);
 					break;
 				case 3:
-					octagon[0] = new System.Drawing.PointF(inset2 + bounds.X, bounds.Y);
+					octagon[0] = new System.Drawing.PointF(inset1 + bounds.X, bounds.Y);
 					octagon[1] = new System.Drawing.PointF(bounds.Right - inset2, bounds.Y);
 					octagon[2] = new System.Drawing.PointF(bounds.Right, inset2 + bounds.Y);
 					octagon[3] = new System.Drawing.PointF(bounds.Right, bounds.Bottom - inset1);
