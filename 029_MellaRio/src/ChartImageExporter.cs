@@ -29,6 +29,9 @@ internal class ChartImageExporter
 		graphics2.Save();
 		graphics2.Dispose();
 		metafile.Dispose();
+		graphics.ReleaseHdc(hdc);
+		graphics.Dispose();
+		image.Dispose();
 		// Rewinds so the caller can read the metafile from the start.
 		stream.Seek(0L, SeekOrigin.Begin);
 	}
