@@ -77,9 +77,17 @@ internal partial struct ChartLayout2
             // reversed axis the offset moves down instead of up.
             double yOffset = (point.GetY() - crossValue) / (yMax - yMin) * bounds.Height;
             DrawingSurface xErrorBars = series.GetXErrorBars();
-            // The error bar centre starts at baseline and only gets its Y offset inside the x
-            // error bar block. Y error bars reuse whatever value it has at that point.
+            // The error bar centre starts at baseline and is moved by the Y offset, so both x and
+            // y error bars are drawn at the bubble.
             PointF barCenter = new PointF((float)x, baseline);
+            if (yAxis.IsReversed())
+            {
+                barCenter.Y += (float)yOffset;
+            }
+            else
+            {
+                barCenter.Y -= (float)yOffset;
+            }
             double plus = 0d;
             double minus = 0d;
             float plusLength = 0f;
@@ -107,14 +115,6 @@ internal partial struct ChartLayout2
                 }
                 plusLength = (float)(plus / (xMax - xMin) * bounds.Width);
                 minusLength = (float)(minus / (xMax - xMin) * bounds.Width);
-                if (yAxis.IsReversed())
-                {
-                    barCenter.Y += (float)yOffset;
-                }
-                else
-                {
-                    barCenter.Y -= (float)yOffset;
-                }
                 xErrorBars.AddShape(barCenter, plusLength, minusLength);
             }
 
@@ -223,10 +223,14 @@ internal partial struct ChartLayout2
             }
             else
             {
-                context.FillRectangle(new SolidBrush(Color.White), bubbleBounds);
+                using (SolidBrush brush = new SolidBrush(Color.White))
+                {
+                    context.FillRectangle(brush, bubbleBounds);
+                }
             }
         }
         point.GetBorder().DrawPath(path);
+        path.Dispose();
         diameter = bubbleBounds.Width;
         return true;
     }
@@ -294,9 +298,9 @@ internal partial struct ChartLayout2
         double xMajor = xAxis.GetMajorUnit();
         // These midpoint seeds are only used when no series has a non-empty point. Otherwise
         // ComputeDataBounds overwrites them with the first real value it finds.
-        double dataXMax = (xMax - xMin) / 2d;
+        double dataXMax = (xMax + xMin) / 2d;
         double dataXMin = dataXMax;
-        double dataYMax = (yMax - yMin) / 2d;
+        double dataYMax = (yMax + yMin) / 2d;
         double dataYMin = dataYMax;
         ComputeDataBounds(seriesList, count, ref dataXMax, ref dataXMin, ref dataYMax, ref dataYMin);
         // The bubble radius in pixels is an eighth of the shorter side of the plot area. The same
@@ -383,7 +387,7 @@ internal partial struct ChartLayout2
                             tick += step;
                         }
                         yTicks.Reverse();
-                        tick = 0d;
+                        tick = -step;
                         while (tick > last || GeometryHelper2.Subtract(last, tick) < step)
                         {
                             tick = GeometryHelper2.Round(tick, digits);
@@ -513,7 +517,7 @@ internal partial struct ChartLayout2
                     tick += step;
                 }
                 xTicks.Reverse();
-                tick = 0d;
+                tick = -step;
                 while (tick > last || GeometryHelper2.Subtract(last, tick) < step)
                 {
                     tick = GeometryHelper2.Round(tick, digits);
