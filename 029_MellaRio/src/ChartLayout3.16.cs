@@ -207,7 +207,7 @@ internal partial struct ChartLayout3
                     }
 
                     double value = valueAxis.ToAxisValue(point.GetValue());
-                    float height = (float)(baseValue - value) / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * renderer.HeaderStyle().GetHeight();
+                    float height = (float)(baseValue - value) / (float)(maximum - minimum) * renderer.HeaderStyle().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
