@@ -128,11 +128,12 @@ internal partial struct ChartLayout3
                 {
                     PointF point = new PointF((float)x, baseline);
                     int key = groupIndex;
+                    int lowerIndex = categoryAxis.FitToPage() ? pointCount - 1 - pointIndex : pointIndex;
                     while (key > 0)
                     {
-                        if (((ArrayList)rows[key - 1])[pointIndex] != null)
+                        if (((ArrayList)rows[key - 1])[lowerIndex] != null)
                         {
-                            point = (PointF)((ArrayList)rows[key - 1])[pointIndex];
+                            point = (PointF)((ArrayList)rows[key - 1])[lowerIndex];
                             break;
                         }
                         key--;
@@ -256,8 +257,8 @@ internal partial struct ChartLayout3
 
                         // Error amounts are scaled to percent of the category total so they match
                         // the units of the plotted shares.
-                        lower = lower * 100d / total;
-                        upper = upper * 100d / total;
+                        lower = total != 0d ? lower * 100d / total : 0d;
+                        upper = total != 0d ? upper * 100d / total : 0d;
                         upperHeight = (float)upper / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
                         lowerHeight = (float)lower / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
                         errorBar.AddPoint(location, upperHeight, lowerHeight);
