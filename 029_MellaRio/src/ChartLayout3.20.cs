@@ -28,6 +28,7 @@ internal partial struct ChartLayout3
 		if (angle == 0 || angle == 360 || angle == 180)
 		{
 			bool level = angle == 0 || angle == 360;
+			brush.Dispose();
 			if (back[1].Y > back[0].Y)
 			{
 				brush = level ? brushFactory.CreateBrush(path, 2f / 3f) : brushFactory.CreateBrush(path);
@@ -39,6 +40,7 @@ internal partial struct ChartLayout3
 		}
 		else if (angle == 90 || angle == 270)
 		{
+			brush.Dispose();
 			if (back[0].Y > front[0].Y)
 			{
 				brush = brushFactory.CreateBrush(path);
@@ -61,10 +63,12 @@ internal partial struct ChartLayout3
 			// between the front half (0-90, 270-360) and the back half (90-270) of the rotation.
 			if ((angle > 0 && angle < 90) || (angle > 270 && angle < 360))
 			{
+				brush.Dispose();
 				brush = pointY > lineY ? brushFactory.CreateBrush(path, 2f / 3f) : brushFactory.CreateBrush(path);
 			}
 			else if (angle > 90 && angle < 270)
 			{
+				brush.Dispose();
 				brush = pointY < lineY ? brushFactory.CreateBrush(path, 2f / 3f) : brushFactory.CreateBrush(path);
 			}
 		}
@@ -78,6 +82,7 @@ internal partial struct ChartLayout3
 		// disposed here.
 		brush.Dispose();
 		pen.Dispose();
+		path.Dispose();
 	}
 
 	private static PointF ComputeLabelAnchor(PageRenderer2 renderer, float left, float width, float position, float labelWidth, float labelHeight, int index, int count, bool above)
@@ -204,8 +209,13 @@ internal partial struct ChartLayout3
 		for (int i = 0; i < series.Count; i++)
 		{
 			DataSeries2 current = series.GetSeries(i);
-			// Each series must hold at least index + 1 points.
-			double value = current.GetPoints()[index].GetValue();
+			// A series holding fewer than index + 1 points is skipped.
+			DataPoint item = current.GetPoints().GetPoint(index);
+			if (item == null)
+			{
+				continue;
+			}
+			double value = item.GetValue();
 			// Zero values count toward neither total.
 			if (value > 0.0)
 			{
