@@ -115,6 +115,8 @@ internal partial struct ChartLayout3 {
                     context.DrawPath(pen, litPath);
                     context.DrawPath(pen, shadedPath);
                 }
+                litPath.Dispose();
+                shadedPath.Dispose();
             }
 
             int gap = renderer.Gap();
@@ -147,5 +149,6 @@ internal partial struct ChartLayout3 {
         if (pen != null) {
             pen.Dispose();
         }
+        outline.Dispose();
     }
 }
