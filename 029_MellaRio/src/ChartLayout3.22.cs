@@ -245,6 +245,7 @@ internal partial struct ChartLayout3
                     shade -= 0.011111111f;
                 }
                 pen.__n5feceb66ffc86f38d952786c(path, shade);
+                path.Dispose();
                 // This cancels the loop's own tick increment, so the net advance is step. That
                 // covers double and shortened steps.
                 i += step - tick;
@@ -295,6 +296,7 @@ internal partial struct ChartLayout3
             edges.AddLine(frontMin.X, frontMin.Y, frontMax.X, frontMax.Y);
             edges.AddLine(backMin.X, backMin.Y, backMax.X, backMax.Y);
             point.aoux().aeiu(edges);
+            edges.Dispose();
         }
         else
         {
@@ -328,7 +330,10 @@ internal partial struct ChartLayout3
             sides.StartFigure();
             sides.AddLine(frontMax.X, frontMax.Y, backMax.X, backMax.Y);
             point.aoux().aeiu(sides);
+            sides.Dispose();
         }
+        frontPath.Dispose();
+        backPath.Dispose();
     }
 
     /// <summary>
@@ -403,5 +408,6 @@ internal partial struct ChartLayout3
         GraphicsPath path = new GraphicsPath();
         path.AddCurve(ptfs);
         point.aoux().aeiu(path);
+        path.Dispose();
     }
 }
