@@ -126,7 +126,7 @@ internal partial struct ChartLayout3
 				// When the line style changes between neighbours, the run drawn so far is flushed
 				// and a new run starts from its last point. The two runs then share a vertex and
 				// the line stays joined.
-				if (!runPoint.aoux().aeiu(dataPoint.aoux()) && run.Count > 1)
+				if (run.Count > 1 && !runPoint.aoux().aeiu(dataPoint.aoux()))
 				{
 					DrawCurveSegments(context, ToPointArray(run), runPoint);
 					runPoint = dataPoint;
@@ -386,7 +386,7 @@ internal partial struct ChartLayout3
 						{
 							StrokeClippedPolyline(context, pen, ToPointArray(segment), clippedTension);
 							segment.Clear();
-							segment.Add(point);
+							segment.Add(points[index]);
 							wasInside = false;
 							wasOutside = false;
 						}
@@ -395,7 +395,7 @@ internal partial struct ChartLayout3
 							context.__n5feceb66ffc86f38d952786c(pen, ToPointArray(segment, 0, splitIndex), tension);
 							StrokeClippedPolyline(context, pen, ToPointArray(segment, splitIndex, segment.Count - 1), clippedTension);
 							segment.Clear();
-							segment.Add(point);
+							segment.Add(points[index]);
 							wasInside = false;
 							wasOutside = false;
 						}
