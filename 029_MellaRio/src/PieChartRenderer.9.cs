@@ -305,19 +305,19 @@ internal partial struct PieChartRenderer
 					((ArrayList)array[0]).Add(A_1[num]);
 					break;
 				case 2:
-					((ArrayList)array[0]).Add(A_1[num]);
+					((ArrayList)array[1]).Add(A_1[num]);
 					break;
 				default:
 					if (num3 != 3)
 					{
 						if (num3 == 4)
 						{
-							((ArrayList)array[0]).Add(A_1[num]);
+							((ArrayList)array[3]).Add(A_1[num]);
 						}
 					}
 					else
 					{
-						((ArrayList)array[0]).Add(A_1[num]);
+						((ArrayList)array[2]).Add(A_1[num]);
 					}
 					break;
 				}
