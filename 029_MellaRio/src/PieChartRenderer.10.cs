@@ -54,10 +54,8 @@ using System.Collections;
 			// rectangle's edges lie wholly outside the other's on an axis.
 			for (int pass = 0; pass < 2; pass++)
 			{
-				bool overlapsHorizontally = (second.Left >= first.Left && second.Left <= first.Right)
-					|| (second.Right >= first.Left && second.Right <= first.Right);
-				bool overlapsVertically = (second.Bottom >= first.Top && second.Bottom <= first.Bottom)
-					|| (second.Top >= first.Top && second.Top <= first.Bottom);
+				bool overlapsHorizontally = second.Left <= first.Right && second.Right >= first.Left;
+				bool overlapsVertically = second.Top <= first.Bottom && second.Bottom >= first.Top;
 				if (overlapsHorizontally && overlapsVertically)
 				{
 					return true;
@@ -126,7 +124,7 @@ using System.Collections;
 						if (ContainsAllItems(nextGroup, currentGroup))
 						{
 							groups.RemoveAt(next);
-							break;
+							next--;
 						}
 					}
 					else if (ContainsAllItems(currentGroup, nextGroup))
@@ -218,12 +216,15 @@ using System.Collections;
 
 		internal static RectangleF GetWidenedPieBounds(RectangleF bounds, double startAngle, double sweepAngle)
 		{
-			System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
-			graphicsPath.AddPie(bounds.X, bounds.Y, bounds.Width, bounds.Height, (float)startAngle, (float)sweepAngle);
-			// Widening with a 1-pixel pen makes the bounds include the outline stroke, not just
-			// the geometric pie.
-			graphicsPath.Widen(new Pen(Color.Black, 1f));
-			return GraphicsUtilities.GetPathBounds(graphicsPath);
+			using (System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath())
+			using (Pen pen = new Pen(Color.Black, 1f))
+			{
+				graphicsPath.AddPie(bounds.X, bounds.Y, bounds.Width, bounds.Height, (float)startAngle, (float)sweepAngle);
+				// Widening with a 1-pixel pen makes the bounds include the outline stroke, not just
+				// the geometric pie.
+				graphicsPath.Widen(pen);
+				return GraphicsUtilities.GetPathBounds(graphicsPath);
+			}
 		}
 
 		internal static string[,] AdjustTableValues(int index, string[,] table, int decimals)
@@ -235,8 +236,8 @@ using System.Collections;
 				return table;
 			}
 			double total = 0.0;
-			double negativeValue = Convert.ToDouble(table[index, 2]);
-			double positiveValue = Convert.ToDouble(table[index, 2]);
+			double negativeValue = double.NegativeInfinity;
+			double positiveValue = double.PositiveInfinity;
 			double correction = 0.0;
 			if (decimals == 1)
 			{
@@ -268,8 +269,8 @@ using System.Collections;
 				{
 					if (Convert.ToDouble(table[row, 2]) == positiveValue)
 					{
-						positiveValue = Convert.ToDouble(table[row, 0]);
-						table[row, 0] = (positiveValue - correction).ToString();
+						double value = Convert.ToDouble(table[row, 0]);
+						table[row, 0] = (value - correction).ToString();
 					}
 				}
 			}
@@ -279,8 +280,8 @@ using System.Collections;
 				{
 					if (Convert.ToDouble(table[row, 2]) == negativeValue)
 					{
-						negativeValue = Convert.ToDouble(table[row, 0]);
-						table[row, 0] = (negativeValue + correction).ToString();
+						double value = Convert.ToDouble(table[row, 0]);
+						table[row, 0] = (value + correction).ToString();
 					}
 				}
 			}
