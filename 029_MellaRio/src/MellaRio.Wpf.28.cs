@@ -38,6 +38,8 @@ internal partial struct PieChartRenderer
 		bool visible = canvas.Context().IsRegionEmpty(region);
 		// The region holds GDI+ resources and is released before returning.
 		region.Dispose();
+		piePath.Dispose();
+		framePath.Dispose();
 		return visible;
 	}
 
