@@ -27,7 +27,7 @@ using System.Drawing.Drawing2D;
 				}
 				// Example: 100 wide, 200 tall, second value 50000 gives ratio 2 and stemLength 200
 				// * 0.75 = 150.
-				stemLength = bounds.Height * (1f - System.Convert.ToSingle(Shape.aorn.ktl[1]) / (100000f * ratio));
+				stemLength = bounds.Height * (1f - (Shape.aorn.ktl.Count > 1 ? System.Convert.ToSingle(Shape.aorn.ktl[1]) : 50000f) / (100000f * ratio));
 			}
 			else
 			{
