@@ -20,7 +20,7 @@ internal class ArrowShapeRenderer : ShapeRenderer3
         {
             shaftWidth = bounds.Width * Convert.ToSingle(Shape.placement.kqt[0]) / 100000f;
             ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
-            shaftLength = bounds.Height * (1f - Convert.ToSingle(Shape.placement.kqt[1]) / (100000f * ratio));
+            shaftLength = bounds.Height * (1f - (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 50000f) / (100000f * ratio));
         }
         else
         {
