@@ -114,6 +114,19 @@ namespace VENOM.Tests
         }
 
         [Fact]
+        public void Button1ReportsTheNewPdfWhenAnEarlierOneIsInTheFolder()
+        {
+            string folder = Path.Combine(venom, "DLDownloads");
+            Directory.CreateDirectory(folder);
+            WritePdf(Path.Combine(folder, "Quote_3000195360000_1.pdf"), "Quote 3000195360000");
+            Answer("3000195363743.1");
+            ShowMain().Button1.PerformClick();
+            string pdf = Path.Combine(folder, "Quote_3000195363743_1.pdf");
+            Assert.True(File.Exists(pdf), string.Join("; ", messages));
+            Assert.Equal("Download complete: " + pdf, messages.Single());
+        }
+
+        [Fact]
         public void Button2WritesAMessageAndALogRowPerPurchaseOrder()
         {
             string folder = Path.Combine(venom, "INPUT");
