@@ -43,13 +43,15 @@ internal partial struct ChartLayout3
 
     private static void FillFace(Canvas canvas, TileStyle style, Pen pen, PointF[] polygon, float factor)
     {
-        var path = new GraphicsPath();
-        path.AddPolygon(polygon);
-        using (var fill = BrushFactory3.CreateBrush(style, GraphicsUtilities.GetPathBounds(path), factor))
+        using (var path = new GraphicsPath())
         {
-            canvas.FillPath(fill, path);
+            path.AddPolygon(polygon);
+            using (var fill = BrushFactory3.CreateBrush(style, GraphicsUtilities.GetPathBounds(path), factor))
+            {
+                canvas.FillPath(fill, path);
+            }
+            canvas.DrawPath(pen, path);
         }
-        canvas.DrawPath(pen, path);
     }
 
     private static void RenderFaces(Canvas canvas, ChartView view, ShapeElement shape, PointF[] firstEdge, PointF[] secondEdge, PointF[] firstOpposite, PointF[] secondOpposite)
@@ -74,13 +76,15 @@ internal partial struct ChartLayout3
 
             if (polygon != null)
             {
-                var path = new GraphicsPath();
-                path.AddPolygon(polygon);
-                using (var fill = BrushFactory3.CreateBrush(brush, GraphicsUtilities.GetPathBounds(path)))
+                using (var path = new GraphicsPath())
                 {
-                    canvas.FillPath(fill, path);
+                    path.AddPolygon(polygon);
+                    using (var fill = BrushFactory3.CreateBrush(brush, GraphicsUtilities.GetPathBounds(path)))
+                    {
+                        canvas.FillPath(fill, path);
+                    }
+                    canvas.DrawPath(pen, path);
                 }
-                canvas.DrawPath(pen, path);
             }
         }
     }
