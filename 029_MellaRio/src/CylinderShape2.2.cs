@@ -88,6 +88,7 @@ internal class CylinderShape2 : ShapeRenderer3
                             bodyPath.AddLine(points[2], points[1]);
                             bodyPath.CloseFigure();
                             Target.FillPath(brush, bodyPath);
+                            bodyPath.Dispose();
                             break;
                         }
                     case 2:
@@ -115,6 +116,7 @@ internal class CylinderShape2 : ShapeRenderer3
                             bodyPath.AddLine(points[2], points[1]);
                             bodyPath.CloseFigure();
                             Target.FillPath(brush, bodyPath);
+                            bodyPath.Dispose();
                             break;
                         }
                 }
@@ -189,5 +191,7 @@ internal class CylinderShape2 : ShapeRenderer3
         // Base content is drawn after fill and outline so it sits on top of the shape.
         base.RenderContent();
         Target.SetSmoothingMode(oldMode);
+        boundsPath.Dispose();
+        pen.Dispose();
     }
 }
