@@ -62,7 +62,7 @@ internal class RoundedCalloutShape : ShapeRenderer4
         // Angle, in degrees, of the diagonal from the centre to a corner, measured from vertical;
         // it splits the sides into the sectors tested below. For a square it is 45.
         float limit = ToDegrees(Math.Atan(bounds.Width / bounds.Height));
-        // Angles exactly on a sector boundary (0, 90, 180, 270 or 90 ± limit) match no branch, so
+        // Angles exactly on a sector boundary (0, 90, 270 or 90 ± limit) match no branch, so
         // only the corner arcs are added and no pointer is drawn.
         float angle = ComputeTipAngle(bounds.Width, bounds.Height, tipX, tipY, adjustX, adjustY);
 
@@ -104,7 +104,7 @@ internal class RoundedCalloutShape : ShapeRenderer4
                     new PointF(0.17f * w + x, h + y));
             }
         }
-        else if (angle > 90f + limit && angle < 180f)
+        else if (angle > 90f + limit && angle <= 180f)
         {
             AddOutline(path, bounds, arcSize, tipX, 0f, CalloutSide.Left,
                 new PointF(tipX + x, h * 0.83f + y),
@@ -210,7 +210,7 @@ internal class RoundedCalloutShape : ShapeRenderer4
         float angle = ComputeTipAngle(width, height, tipX, tipY, adjustX, adjustY);
 
         RectangleF textBounds = default(RectangleF);
-        if (angle > 0f && angle < 90f - limit)
+        if (angle > 0f && angle <= 90f - limit)
         {
             textBounds = Shape.getBoundsRect();
         }
@@ -222,7 +222,7 @@ internal class RoundedCalloutShape : ShapeRenderer4
         {
             textBounds = adjustX < 0f ? ShiftedBounds(tipX, 0f) : Shape.getBoundsRect();
         }
-        else if (angle > 90f + limit && angle < 180f)
+        else if (angle > 90f + limit && angle <= 180f)
         {
             textBounds = ShiftedBounds(tipX, 0f);
         }
@@ -305,7 +305,7 @@ internal class RoundedCalloutShape : ShapeRenderer4
             // giving 270 to 360.
             if (tipX > width && tipY < height / 2f)
             {
-                return 360f - ToDegrees(Math.Atan((height / 2f + tipY) / (tipX - width / 2f)));
+                return 360f - ToDegrees(Math.Atan((height / 2f - tipY) / (tipX - width / 2f)));
             }
             // Angle from the top-left corner, not from the centre; tipX of zero makes the division
             // give infinity, so Atan returns 90.
