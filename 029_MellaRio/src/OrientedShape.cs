@@ -18,13 +18,19 @@ internal class OrientedShape : ShapeRenderer7 {
 	internal OrientedShape(Canvas canvas, float offsetX, float offsetY, ShapeStyle5 shape) : base(canvas, offsetX, offsetY, shape) { 
 		switch (Shape.FlipMode) {
 		   case 3:
-		      Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.ComputeLayoutBounds.Width, Shape.ComputeLayoutBounds.Height));
+		      Matrix bothFlip = new Matrix(-1f, 0f, 0f, -1f, Shape.ComputeLayoutBounds.Width, Shape.ComputeLayoutBounds.Height);
+		      Canvas.MultiplyTransform(bothFlip);
+		      bothFlip.Dispose();
 		      break;
 		   case 4:
-		      Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, 1f, Shape.ComputeLayoutBounds.Width, 0f));
+		      Matrix horizontalFlip = new Matrix(-1f, 0f, 0f, 1f, Shape.ComputeLayoutBounds.Width, 0f);
+		      Canvas.MultiplyTransform(horizontalFlip);
+		      horizontalFlip.Dispose();
 		      break;
 		   case 2:
-		      Canvas.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ComputeLayoutBounds.Height));
+		      Matrix verticalFlip = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ComputeLayoutBounds.Height);
+		      Canvas.MultiplyTransform(verticalFlip);
+		      verticalFlip.Dispose();
 		      break;
 		}
 	}
@@ -253,7 +259,7 @@ internal class OrientedShape : ShapeRenderer7 {
 		// The text box copies each branch's offsetX and offsetY. That way the label sits in the
 		// rectangular part of the bubble, never over the pointer.
 		RectangleF rectangleF = default(RectangleF);
-		if (angle > 0f && angle < 90f - diagonal) {
+		if (angle > 0f && angle <= 90f - diagonal) {
 			rectangleF = Shape.GetBounds();
 		} else if (angle > 90f - diagonal && angle < 90f) {
 			rectangleF = Shape.GetBounds();
@@ -338,10 +344,14 @@ internal class OrientedShape : ShapeRenderer7 {
 		// shape they cancel the box shift from the pointer side, so the mirrored label lines up
 		// with the mirrored outline.
 		if (Shape.FlipMode == 2) {
-			Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.ComputeLayoutBounds.Width + rectangleF.X - Shape.GetLeft(), Shape.ComputeLayoutBounds.Height));
+			Matrix textFlip = new Matrix(-1f, 0f, 0f, -1f, Shape.ComputeLayoutBounds.Width + rectangleF.X - Shape.GetLeft(), Shape.ComputeLayoutBounds.Height);
+			Canvas.MultiplyTransform(textFlip);
+			textFlip.Dispose();
 		}
 		if (Shape.FlipMode == 4) {
-			Canvas.MultiplyTransform(new Matrix(1f, 0f, 0f, 1f, -rectangleF.X + Shape.GetLeft(), 0f));
+			Matrix textShift = new Matrix(1f, 0f, 0f, 1f, -rectangleF.X + Shape.GetLeft(), 0f);
+			Canvas.MultiplyTransform(textShift);
+			textShift.Dispose();
 		}
 		CapRenderer.DrawRotatedText(Canvas, Shape, textBounds, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetFontColor(), Shape.HorizontalAlign, Shape.VerticalAlign);
 	}
