@@ -14,19 +14,23 @@ internal class CalloutShape2 : ShapeRenderer7
       {
       case 2:
       {
-         this.Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0.0f, Shape.GetBounds().Height));
+         System.Drawing.Drawing2D.Matrix Matrix = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0.0f, Shape.GetBounds().Height);
+         this.Canvas.MultiplyTransform(Matrix);
+         Matrix.Dispose();
          break;
       }
       case 3:
       {
          System.Drawing.Drawing2D.Matrix Matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, (float)Shape.GetBounds().Width, (float)Shape.GetBounds().Height);
          this.Canvas.MultiplyTransform(Matrix);
+         Matrix.Dispose();
          break;
       }
       case 4:
       {
          System.Drawing.Drawing2D.Matrix Matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, (float)Shape.GetBounds().Width, 0.0f);
          this.Canvas.MultiplyTransform(Matrix);
+         Matrix.Dispose();
          break;
       }
       }
@@ -370,7 +374,7 @@ internal class CalloutShape2 : ShapeRenderer7
          tipAngle = 360f - (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
 
       System.Drawing.RectangleF textRect = default(System.Drawing.RectangleF);
-      if (tipAngle > 0f && tipAngle < 90f - cornerAngle)
+      if (tipAngle > 0f && tipAngle <= 90f - cornerAngle)
       {
          textRect = Shape.Frame;
       }
