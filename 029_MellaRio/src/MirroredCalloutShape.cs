@@ -23,6 +23,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			// place instead of moving it to negative x.
 			matrix = new Matrix(-1f, 0f, 0f, 1f, this.Shape.ResolveDrawBounds().Width, 0f);
 			this.Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 2:
@@ -30,6 +31,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			Matrix matrix;
 			matrix = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.ResolveDrawBounds().Height);
 			this.Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 3:
@@ -37,6 +39,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			Matrix matrix;
 			matrix = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width, this.Shape.ResolveDrawBounds().Height);
 			this.Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		}
@@ -52,17 +55,17 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		PointF[] points = new PointF[7];
 		// Corner diameter is 30% of the shorter side, e.g. a 200x100 box gives 2*100*0.15 = 30.
 		float cornerSize = 2f * Math.Min(bounds.Width, bounds.Height) * 0.15f;
-		// Only Count > 0 is checked, yet index 1 is read too. RenderContent checks Count > 1, so
-		// the two methods can disagree on a one-value list.
+		// Only Count > 0 is checked; a missing index 1 takes the default. RenderContent checks
+		// Count > 1, so the two methods can disagree on a one-value list.
 		if (this.Shape.placement != null && this.Shape.placement.Values.Count > 0)
 		{
 			adjustX = System.Convert.ToSingle(this.Shape.placement.Values[0]);
-			adjustY = System.Convert.ToSingle(this.Shape.placement.Values[1]);
+			adjustY = this.Shape.placement.Values.Count > 1 ? System.Convert.ToSingle(this.Shape.placement.Values[1]) : 61957f;
 			// Tail position is measured from the top-left of bounds: the centre plus the absolute
 			// offset, e.g. width 200 and adjust 25000 gives 100 + 200*0.25 = 150. The sign is
 			// dropped here and used only later to pick the quadrant.
 			tailX = bounds.Width / 2f + bounds.Width * Math.Abs(System.Convert.ToSingle(this.Shape.placement.Values[0]) / 100000f);
-			tailY = bounds.Height / 2f + bounds.Height * Math.Abs(System.Convert.ToSingle(this.Shape.placement.Values[1]) / 100000f);
+			tailY = bounds.Height / 2f + bounds.Height * Math.Abs((this.Shape.placement.Values.Count > 1 ? System.Convert.ToSingle(this.Shape.placement.Values[1]) : 61957f) / 100000f);
 		}
 		else
 		{
@@ -403,7 +406,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		}
 		// An angle that misses every range leaves textBounds empty, at 0,0 with zero size.
 		RectangleF textBounds = new RectangleF();
-		if (angle > 0f && angle < 90f - diagonalAngle)
+		if (angle > 0f && angle <= 90f - diagonalAngle)
 		{
 			textBounds = this.Shape.OffsetBounds();
 		}
