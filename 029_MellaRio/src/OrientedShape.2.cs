@@ -16,18 +16,21 @@ internal class OrientedShape : ShapeRenderer3
                 {
                     Matrix flipBoth = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width, this.Shape.ResolveDrawBounds().Height);
                     this.Target.MultiplyTransform(flipBoth);
+                    flipBoth.Dispose();
                     return;
                 }
             case ShapeFlip.Vertical:
                 {
                     Matrix flipVertical = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.ResolveDrawBounds().Height);
                     this.Target.MultiplyTransform(flipVertical);
+                    flipVertical.Dispose();
                     return;
                 }
             case ShapeFlip.Horizontal:
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, this.Shape.ResolveDrawBounds().Width, 0f);
                     this.Target.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     return;
                 }
         }
@@ -308,7 +311,7 @@ internal class OrientedShape : ShapeRenderer3
         // This stays as an empty rectangle at the origin when the angle lies exactly on a sector
         // boundary. It matches the degenerate polygon in CreateShapePath.
         RectangleF textBounds = default(RectangleF);
-        if (angle > 0f && angle < 90f - cornerAngle)
+        if (angle > 0f && angle <= 90f - cornerAngle)
         {
             textBounds = this.Shape.OffsetBounds();
         }
@@ -431,12 +434,15 @@ internal class OrientedShape : ShapeRenderer3
         // counter-shift by the same amount.
         if (this.Shape.Flip == ShapeFlip.Vertical)
         {
-            this.Target.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width + textBounds.X - this.Shape.OffsetX(), this.Shape.ResolveDrawBounds().Height));
+            Matrix textFlip = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width + textBounds.X - this.Shape.OffsetX(), this.Shape.ResolveDrawBounds().Height);
+            this.Target.MultiplyTransform(textFlip);
+            textFlip.Dispose();
         }
         if (this.Shape.Flip == ShapeFlip.Horizontal)
         {
             Matrix matrix = new Matrix(1f, 0f, 0f, 1f, -textBounds.X + this.Shape.OffsetX(), 0f);
             this.Target.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
 
         GeometryHelper3.DrawText(this.Target, this.Shape, drawBounds, this.Shape.Text(), this.Shape.Orientation(), this.Shape.Font(), this.Shape.Color(), this.Shape.Alignment(), this.Shape.VerticalAlignment());
