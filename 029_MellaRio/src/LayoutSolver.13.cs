@@ -39,7 +39,7 @@ internal partial struct LayoutSolver
                 ToScientificParts(span, out spanStep, out spanBound);
                 if (low / span >= 5d)
                 {
-                    minimum = GeometryHelper2.Subtract(low, spanBound) / 2d;
+                    minimum = GeometryHelper2.Subtract(low, spanBound / 2d);
                     maximum = low + spanBound;
                     majorUnit = Math.Abs(spanStep);
                     double lower = low - majorUnit;
