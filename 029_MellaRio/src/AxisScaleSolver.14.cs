@@ -108,7 +108,7 @@ internal partial class AxisScaleSolver
             }
             else
             {
-                axisMax = layout.BottomMargin();
+                axisMax = layout.LeftMargin();
             }
         }
 
