@@ -319,7 +319,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                maximum = axis.Minimum();
+                maximum = axis.Maximum();
             }
         }
 
