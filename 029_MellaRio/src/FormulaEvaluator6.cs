@@ -170,10 +170,11 @@ internal class FormulaEvaluator6
         }
         if (size[0] != 1 || size[1] != 1)
         {
-            // Mutates the passed anchor in place and grows only the last row, by the smallest
-            // criteria row count minus one; e.g. a single-cell value range with a 5x3 smallest
-            // criteria size gets LastRow + 4.
+            // Grows the last row and column by the smallest criteria size minus one; e.g. a
+            // single-cell value range with a 5x3 smallest criteria size gets LastRow + 4 and
+            // LastColumn + 2.
             anchor.Range.LastRow = anchor.Range.LastRow + size[0] - 1;
+            anchor.Range.LastColumn = anchor.Range.LastColumn + size[1] - 1;
         }
         return anchor;
     }
@@ -300,10 +301,14 @@ internal class FormulaEvaluator6
                 double total = 0d;
                 Object matched = null;
                 Object value = null;
-                // Each criterion is applied alone, so texts and values hold one entry while every
-                // criteria range is still walked.
-                String[] texts = new String[] { criteriaTexts[outer][inner] };
-                Object[] values = new Object[] { criteriaValues[outer][inner] };
+                // Each criterion is applied alone, to every criteria range.
+                String[] texts = new String[criteriaRanges.Length];
+                Object[] values = new Object[criteriaRanges.Length];
+                for (int k = 0; k < criteriaRanges.Length; k++)
+                {
+                    texts[k] = criteriaTexts[outer][inner];
+                    values[k] = criteriaValues[outer][inner];
+                }
                 for (int row = 0; row < size[0]; row++)
                 {
                     for (int column = 0; column < size[1]; column++)
