@@ -60,6 +60,10 @@ internal class JaggedArrayMath
                     sameShape = false;
                 }
             }
+            else if (i != 0 && matrix.Length < rowCount)
+            {
+                sameShape = false;
+            }
             // Only row 0 is checked for the column count. A jagged entry with zero rows makes this
             // throw.
             if (matrix[0].Length > columnCount)
@@ -69,6 +73,10 @@ internal class JaggedArrayMath
                 {
                     sameShape = false;
                 }
+            }
+            else if (i != 0 && matrix[0].Length < columnCount)
+            {
+                sameShape = false;
             }
         }
         if (sameShape)
@@ -318,17 +326,17 @@ internal class JaggedArrayMath
                 Array leftRow = (Array)item;
                 Array rightRow = (Array)right.GetValue(i);
                 // The row is sized from the right row, but the loop runs over the left row's
-                // length. Each cell joins the first cells of both rows, with nulls read as empty
+                // length. Each cell joins the matching cells of both rows, with nulls read as empty
                 // text.
                 result[i] = new object[rightRow.Length];
                 for (int j = 0; j < leftRow.Length; j++)
                 {
-                    object first = leftRow.GetValue(0);
+                    object first = leftRow.GetValue(j);
                     if (first == null)
                     {
                         first = "";
                     }
-                    object second = rightRow.GetValue(0);
+                    object second = rightRow.GetValue(j);
                     if (second == null)
                     {
                         second = "";
@@ -359,8 +367,8 @@ internal class JaggedArrayMath
     }
 
     /// <summary>
-    /// Joins the first cell of each row with the text of value, repeated across the row's width. A
-    /// null row gives only the text of value. A scalar entry leaves its row null.
+    /// Joins each cell of each row with the text of value. A null row gives only the text of value,
+    /// and a scalar entry is joined with the text of value.
     /// </summary>
     internal static object FormatWithValue(Array values, object value)
     {
@@ -381,7 +389,7 @@ internal class JaggedArrayMath
                 result[i] = new object[row.Length];
                 for (int j = 0; j < row.Length; j++)
                 {
-                    object first = row.GetValue(0);
+                    object first = row.GetValue(j);
                     if (first == null)
                     {
                         first = "";
@@ -393,6 +401,13 @@ internal class JaggedArrayMath
                     }
                     result[i][j] = first.ToString() + second.ToString();
                 }
+            }
+            else
+            {
+                result[i] = new object[1]
+                {
+                    item.ToString() + ((value == null) ? "" : value.ToString())
+                };
             }
         }
         return result;
@@ -502,7 +517,7 @@ internal class JaggedArrayMath
 
     /// <summary>
     /// Marks cells holding a double or a DateTime as true and all other cells as false. Null rows
-    /// stay null in the result. The width comes from row 0, and if row 0 is null the width stays 0.
+    /// stay null in the result. Each row is sized to the wider of row 0 and the row itself.
     /// </summary>
     internal static object NonNullMask(object values)
     {
@@ -520,7 +535,7 @@ internal class JaggedArrayMath
             {
                 columns = row.Length;
             }
-            result[i] = new object[columns];
+            result[i] = new object[Math.Max(columns, row.Length)];
             for (int j = 0; j < row.Length; j++)
             {
                 if (row.GetValue(j) == null)
@@ -545,8 +560,8 @@ internal class JaggedArrayMath
 
     /// <summary>
     /// Returns the absolute value of each cell. For object rows, the first error value returned by
-    /// GetMagnitude is returned alone instead of an array. For double rows, every row is sized by
-    /// the width of row 0.
+    /// GetMagnitude is returned alone instead of an array. For double rows, every row is sized to
+    /// the wider of row 0 and the row itself.
     /// </summary>
     internal static object AbsoluteValues(Workbook2 workbook, object values)
     {
@@ -576,7 +591,7 @@ internal class JaggedArrayMath
             return result;
         }
         double[][] numbers = (double[][])values;
-        int columns = numbers[0].Length;
+        int columns = (numbers[0] == null) ? 0 : numbers[0].Length;
         object[][] absolute = new object[numbers.Length][];
         for (int k = 0; k < numbers.Length; k++)
         {
@@ -584,7 +599,7 @@ internal class JaggedArrayMath
             {
                 continue;
             }
-            absolute[k] = new object[columns];
+            absolute[k] = new object[Math.Max(columns, numbers[k].Length)];
             for (int l = 0; l < numbers[k].Length; l++)
             {
                 absolute[k][l] = Math.Abs(numbers[k][l]);
