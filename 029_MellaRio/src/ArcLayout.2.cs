@@ -129,12 +129,13 @@ internal partial struct ArcLayout
                     int row = seriesNumber;
                     while (row > 0)
                     {
-                        if (((ArrayList)rows[row - 1])[pointIndex] == null)
+                        object lower = FindByX((ArrayList)rows[row - 1], (float)x);
+                        if (lower == null)
                         {
                             row--;
                             continue;
                         }
-                        anchor = (PointF)((ArrayList)rows[row - 1])[pointIndex];
+                        anchor = (PointF)lower;
                         break;
                     }
                     // The first row has nothing below it, so a gap always drops to the baseline.
