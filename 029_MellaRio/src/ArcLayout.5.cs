@@ -127,7 +127,7 @@ internal partial struct ArcLayout
 
                 // An empty or missing point is placed on the nearest lower series' point in the
                 // same category, or on the baseline. This keeps the point count per series equal
-                // to the category count, so index j lines up across the series in stackedPoints.
+                // to the category count, so every series in stackedPoints has a point at this x.
                 if (dataPoint == null || dataPoint.__n5feceb66ffc86f38d952786c())
                 {
                     PointF basePoint = new PointF(x, baseLine);
@@ -135,7 +135,7 @@ internal partial struct ArcLayout
                     // previous series present, it looks at most one level down.
                     for (int lower = i; lower > 0; lower--)
                     {
-                        object below = ((ArrayList)stackedPoints[lower - 1])[j];
+                        object below = FindByX((ArrayList)stackedPoints[lower - 1], x);
                         if (below != null)
                         {
                             basePoint = (PointF)below;
@@ -227,8 +227,8 @@ internal partial struct ArcLayout
                 }
                 // Error amounts are rescaled into the same percent space as the point. Example: a
                 // fixed value of 10 with a total of 200 becomes 5%.
-                plusValue = plusValue * 100d / total;
-                minusValue = minusValue * 100d / total;
+                plusValue = total != 0d ? plusValue * 100d / total : 0d;
+                minusValue = total != 0d ? minusValue * 100d / total : 0d;
                 float minusHeight = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * rect.Height;
                 float plusHeight = (float)plusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * rect.Height;
                 errorBar.auno(point, minusHeight, plusHeight);
