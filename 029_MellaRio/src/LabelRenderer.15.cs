@@ -222,12 +222,10 @@ internal partial struct LabelRenderer
                     {
                         posX += axis.FirstPageNumber() * stepX / 2f;
                         posY += axis.FirstPageNumber() * stepY / 2f;
-                        // This check tests Y, not X, so on an almost flat segment it can pass or
-                        // fail on Y alone.
-                        if ((start.Y <= posY && posY <= end.Y)
-                            || (start.Y >= posY && posY >= end.Y)
-                            || Math.Round((double)posY) == Math.Round((double)start.Y)
-                            || Math.Round((double)posY) == Math.Round((double)end.Y))
+                        if ((start.X <= posX && posX <= end.X)
+                            || (start.X >= posX && posX >= end.X)
+                            || Math.Round((double)posX) == Math.Round((double)start.X)
+                            || Math.Round((double)posX) == Math.Round((double)end.X))
                         {
                             if (minorAbove)
                             {
