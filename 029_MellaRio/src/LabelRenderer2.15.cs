@@ -223,12 +223,10 @@ internal partial struct LabelRenderer2
                     {
                         posX += axis.GetTickSpacing() * stepX / 2f;
                         posY += axis.GetTickSpacing() * stepY / 2f;
-                        // This bounds test looks at Y, though this horizontal branch walks its
-                        // main loop by X.
-                        if ((start.Y <= posY && posY <= end.Y)
-                            || (start.Y >= posY && posY >= end.Y)
-                            || Math.Round(posY) == Math.Round(start.Y)
-                            || Math.Round(posY) == Math.Round(end.Y))
+                        if ((start.X <= posX && posX <= end.X)
+                            || (start.X >= posX && posX >= end.X)
+                            || Math.Round(posX) == Math.Round(start.X)
+                            || Math.Round(posX) == Math.Round(end.X))
                         {
                             if (minorUp)
                             {
