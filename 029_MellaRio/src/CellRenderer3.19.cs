@@ -149,10 +149,10 @@ internal partial struct CellRenderer3
                     }
 
                     // Each advance is the base step times a multiplier, so a major mark falls only
-                    // every few intervals. If the multiplier is zero, x and y never move, and the
-                    // loop only ends if the rounding test fails.
-                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
-                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    // every few intervals. A multiplier of zero is raised to one, so x and y always
+                    // move.
+                    x += stepX * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty()));
+                    y += stepY * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty()));
                 }
 
                 bool minorAbove = false;
@@ -210,8 +210,8 @@ internal partial struct CellRenderer3
 
                     // The minor advance uses PaperSource and RightMargin where the major pass uses
                     // PaperSize and TopMargin, so minor spacing can differ from major spacing.
-                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
-                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    x += stepX * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty()));
+                    y += stepY * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty()));
                 }
             }
             else
@@ -303,8 +303,8 @@ internal partial struct CellRenderer3
                         LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), y, x, y, layout.PrimaryAxis());
                     }
 
-                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
-                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());
+                    x += stepX * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty()));
+                    y += stepY * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty()));
                 }
 
                 bool minorRight = false;
@@ -375,8 +375,8 @@ internal partial struct CellRenderer3
                     }
 
                     bool dirty = layout.Model().IsDirty();
-                    x += stepX * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty);
-                    y += stepY * GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty);
+                    x += stepX * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty));
+                    y += stepY * System.Math.Max(1, GetUnitDifference(range, AddUnits(layout.PrimaryUnit(), layout.PaperSource(), (int)layout.RightMargin(), (int)layout.BottomMargin(), dirty), (int)layout.BottomMargin(), dirty));
                 }
             }
 
