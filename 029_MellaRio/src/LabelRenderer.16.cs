@@ -121,8 +121,8 @@ internal partial struct LabelRenderer
                             axis.MajorAxis().DrawLine(x, y - axis.ColumnCount(), x, y);
                         if (majorBelow)
                             axis.MajorAxis().DrawLine(x, y, x, y + axis.ColumnCount());
-                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
-                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        x += stepX * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty()));
+                        y += stepY * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty()));
                     }
 
                     bool minorAbove = false;
@@ -160,8 +160,8 @@ internal partial struct LabelRenderer
                             axis.MajorAxis().DrawLine(x, y - axis.RowCount(), x, y);
                         if (minorBelow)
                             axis.MajorAxis().DrawLine(x, y, x, y + axis.RowCount());
-                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
-                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        x += stepX * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty()));
+                        y += stepY * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty()));
                     }
                 }
                 else
@@ -204,8 +204,8 @@ internal partial struct LabelRenderer
                             axis.MajorAxis().DrawLine(x, y, x + axis.ColumnCount(), y);
                         if (majorLeft)
                             axis.MajorAxis().DrawLine(x - axis.ColumnCount(), y, x, y);
-                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
-                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
+                        x += stepX * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty()));
+                        y += stepY * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty()));
                     }
 
                     bool minorRight = false;
@@ -243,8 +243,8 @@ internal partial struct LabelRenderer
                         // IsDirty is read once per tick here and reused for both the X and the Y
                         // advance.
                         bool dirty = axis.Owner2().IsDirty();
-                        x += stepX * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty);
-                        y += stepY * GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty);
+                        x += stepX * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty));
+                        y += stepY * System.Math.Max(1, GetUnitDifference(range, AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), dirty), (int)axis.BottomMargin(), dirty));
                     }
                 }
 
