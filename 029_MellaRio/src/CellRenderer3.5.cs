@@ -178,7 +178,7 @@ internal partial struct CellRenderer3
                 DrawMinorTick(canvas, layout, isAbove, minorX, axisY, bounds);
             previous = current;
         }
-        while (minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
+        while (stepWidth > 0 && minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
     }
 
     internal static void DrawAxisLabels(Canvas canvas, ChartLayout layout, bool isAbove, float axisY, Rectangle bounds, ChartSeriesGroup group)
