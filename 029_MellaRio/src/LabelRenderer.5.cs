@@ -332,7 +332,7 @@ internal partial struct LabelRenderer
             }
             previous = next;
         }
-        while (ruleX >= bounds.X && ruleX <= bounds.X + bounds.Width);
+        while (step > 0 && ruleX >= bounds.X && ruleX <= bounds.X + bounds.Width);
     }
 
 }
