@@ -112,7 +112,7 @@ internal partial struct CellRenderer3 {
             double minorBase = layout.RightMargin();
             int exponent = DrawingUtils.GetMagnitude(minorBase);
             double logStep = layout.IsUpdating() ? DrawingUtils.Log10Value(minorBase) : minorBase;
-            if (!layout.TertiaryAxis().HasMode() || !(minorBase > 0d)) {
+            if (!layout.TertiaryAxis().HasMode() || !(minorBase > 0d) || !(logStep > 0d)) {
                 return;
             }
             // The loop runs one step past maximum so that minor lines inside the last decade are
