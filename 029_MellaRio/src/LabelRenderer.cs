@@ -132,7 +132,7 @@ internal partial struct LabelRenderer
             // Step holds the transformed base, and the outer loop advances one decade at a time in
             // transformed units.
             double step = axis.ToLog(logBase);
-            if (!axis.LabelAxis().HasVisibleLine() || !(logBase > 0d))
+            if (!axis.LabelAxis().HasVisibleLine() || !(logBase > 0d) || !(step > 0d))
                 return;
 
             // The loop runs one step past the limit so that the minor lines of the last partial
