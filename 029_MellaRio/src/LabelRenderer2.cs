@@ -154,7 +154,7 @@ internal partial struct LabelRenderer2
             double logBase = scale.GetMinorUnit();
             int power = ChartRenderHelper.GetOrderOfMagnitude(logBase);
             double step = ChartRenderHelper.ComputeLog10(logBase);
-            if (!scale.GetMinorGridLines().IsVisible() || !(logBase > 0d))
+            if (!scale.GetMinorGridLines().IsVisible() || !(logBase > 0d) || !(step > 0d))
             {
                 return;
             }
