@@ -130,8 +130,8 @@ internal partial struct ArrayConstantReader
 		PagePreview owner = axis.Owner2();
 		ItemTextFormat textFormat = axis.Painter();
 		LayoutNode labelNode = series.Points().GetSample(0);
-		string numberFormat = labelNode.GetSubtitleText();
-		bool linkedToSource = labelNode.GetIsEnabled();
+		string numberFormat = labelNode != null ? labelNode.GetSubtitleText() : "";
+		bool linkedToSource = labelNode != null ? labelNode.GetIsEnabled() : false;
 		bool useNumberFormat = false;
 		if (textFormat.IsAutoText && labelNode != null)
 		{
