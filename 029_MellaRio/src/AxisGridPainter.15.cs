@@ -20,8 +20,8 @@ internal partial struct AxisGridPainter
         LabelStyle style = axis.GetLabelStyle();
         DataSeries2 series = page.Sheets().GetAt(0);
         DataPoint point = series.Points().GetAt(0);
-        string format = point.NumberFormat();
-        bool sourceLinked = point.IsSourceLinked();
+        string format = point != null ? point.NumberFormat() : "";
+        bool sourceLinked = point != null ? point.IsSourceLinked() : false;
         bool useSourceFormat = false;
         if (style.IsLinkedToSource() && point != null)
         {
