@@ -231,8 +231,8 @@ internal partial struct LayoutSolver
         PageRenderer2 renderer = scale.Renderer();
         LabelStyle style = scale.TickLabelStyle();
         DataPoint point = series.Points().ItemAt(0);
-        string format = point.NumberFormat();
-        bool dateFormat = point.IsDateFormat();
+        string format = point != null ? point.NumberFormat() : "";
+        bool dateFormat = point != null ? point.IsDateFormat() : false;
         bool useSourceFormat = false;
         if (style.IsLinkedToSource() && point != null)
         {
