@@ -119,7 +119,7 @@ internal partial struct ArrayConstantReader
                 }
             }
 
-            int row = (int)(extent / (l + height));
+            int row = System.Math.Max(1, (int)(extent / (l + height)));
             int val;
             if (labelCount % row == 0)
             {
@@ -241,7 +241,7 @@ internal partial struct ArrayConstantReader
                 l *= 2f;
             }
 
-            int gap = (int)(extent / (l + height));
+            int gap = System.Math.Max(1, (int)(extent / (l + height)));
             int val;
             if (labelCount % gap == 0)
             {
