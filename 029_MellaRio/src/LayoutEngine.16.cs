@@ -95,7 +95,7 @@ internal partial struct LayoutEngine
             }
             // The needed step is a ceiling division. With 100 labels and 30 fitting per line, the
             // step is 100 / 30 rounded up, which is 4.
-            int perLine = (int)(available / (labelSize + spacing));
+            int perLine = System.Math.Max(1, (int)(available / (labelSize + spacing)));
             int steps;
             if (count % perLine == 0)
                 steps = count / perLine;
@@ -227,7 +227,7 @@ internal partial struct LayoutEngine
             {
                 labelSize *= 2;
             }
-            int perLine = (int)(available / (labelSize + spacing));
+            int perLine = System.Math.Max(1, (int)(available / (labelSize + spacing)));
             int steps;
             if (count % perLine == 0)
                 steps = count / perLine;
