@@ -103,7 +103,7 @@ internal partial struct LayoutSolver
                 labelExtent *= 2f;
             }
 
-            int perLine = (int)(available / (labelExtent + extraWidth));
+            int perLine = System.Math.Max(1, (int)(available / (labelExtent + extraWidth)));
             int step = count % perLine == 0 ? count / perLine : count / perLine + 1;
 
             if (axis.__nd4735e3a265e16eee03f5971() == ScaleInfo.Days)
@@ -227,7 +227,7 @@ internal partial struct LayoutSolver
                 labelExtent *= 2f;
             }
 
-            int perLine = (int)(available / (labelExtent + extraWidth));
+            int perLine = System.Math.Max(1, (int)(available / (labelExtent + extraWidth)));
             int step = count % perLine == 0 ? count / perLine : count / perLine + 1;
 
             if (axis.__nd4735e3a265e16eee03f5971() == ScaleInfo.Days)
