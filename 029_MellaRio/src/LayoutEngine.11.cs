@@ -199,7 +199,7 @@ internal partial struct LayoutEngine
 
 			if (minValue / dRange >= 5)
 			{
-				dMinValue = DrawingUtils.SubtractWithPrecision(minValue, dStep) / 2;
+				dMinValue = DrawingUtils.SubtractWithPrecision(minValue, dStep / 2);
 				dMaxValue = minValue + dStep;
 				majorValue = Math.Abs(dUnit);
 
