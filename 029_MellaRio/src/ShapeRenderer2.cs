@@ -811,7 +811,7 @@ internal struct ShapeRenderer2
         }
         // This is a fraction of the axis length in pixels. With cross 25 on 0..100 and length 200,
         // the result is 50.
-        return (int)(crossValue / (maximum - minimum) * length);
+        return maximum == minimum ? 0 : (int)(crossValue / (maximum - minimum) * length);
     }
 
     private static bool IsUnsupportedKind(ChartView view)
