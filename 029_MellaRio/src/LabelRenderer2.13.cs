@@ -47,8 +47,8 @@ internal partial struct LabelRenderer2
 
         // Scales that distance into pixels; for example min 0, max 100, position 25 and a size of
         // 200 give an offset of 50. The cast truncates toward zero, and maxValue equal to minValue
-        // would divide by zero.
-        int offset = (int)(position / (maxValue - minValue) * chart.GetHeader().fzz());
+        // gives no offset.
+        int offset = maxValue == minValue ? 0 : (int)(position / (maxValue - minValue) * chart.GetHeader().fzz());
         if (offset != 0)
         {
             LineStyleRenderer.DrawLineXY(context, corners[0].X, corners[0].Y - offset, corners[1].X, corners[1].Y - offset, axis.ndb());
