@@ -252,7 +252,7 @@ internal partial struct LabelRenderer2
 		else
 			span = chart.GetRightSection().GetMaximum() - chart.GetRightSection().GetCrossesAt();
 
-		crossOffset = (int)(span / (chart.GetRightSection().GetMaximum() - chart.GetRightSection().GetMinimum()) * chart.GetHeader().GetWidth());
+		crossOffset = chart.GetRightSection().GetMaximum() == chart.GetRightSection().GetMinimum() ? 0 : (int)(span / (chart.GetRightSection().GetMaximum() - chart.GetRightSection().GetMinimum()) * chart.GetHeader().GetWidth());
 		LineStyleRenderer.DrawLineXY(context, corners[0].X, corners[0].Y, corners[0].X, corners[0].Y - chart.GetHeader().GetHeight(), axis.GetLineStyle());
 		if (crossOffset > 0)
 			LineStyleRenderer.DrawLineXY(context, corners[0].X + crossOffset, corners[0].Y, corners[0].X + crossOffset, corners[0].Y - chart.GetHeader().GetHeight(), axis.GetLineStyle());
