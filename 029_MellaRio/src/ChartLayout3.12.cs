@@ -162,11 +162,15 @@ internal partial struct ChartLayout3
                         total += Math.Abs(other.Value());
                 }
 
-                // A category where every series is zero has no percentage, so it gets no entry in
-                // points, clipPoints or the result. Later entries then shift down one index in
-                // those lists.
+                // A category where every series is zero has no percentage, so it gets a null slot
+                // in points and clipPoints, which keeps later entries on their category index.
                 if (total == 0d)
+                {
+                    points.Add(null);
+                    if (current.Equals(series))
+                        clipPoints.Add(null);
                     continue;
+                }
 
                 // Percent height: |stacked| over the sum of absolute values at this category,
                 // scaled to 100. Example: stacked 30, total 120 gives 25, and on a 0..100 axis
