@@ -198,9 +198,14 @@ internal partial struct LabelLayout
                 }
 
                 // A category whose values sum to zero in absolute terms has no percentage, so it
-                // is left out of the path and gets no label or drop line.
+                // gets a null slot in the path and no label or drop line.
                 if (total == 0d)
                 {
+                    path.Add(null);
+                    if (current.Equals(group))
+                    {
+                        drawnPoints.Add(null);
+                    }
                     continue;
                 }
 
