@@ -227,7 +227,7 @@ internal partial struct BarChartLayout
                     // value sign points to.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorOrigin.Y -= top;
                         }
@@ -238,7 +238,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorOrigin.Y += top;
                         }
