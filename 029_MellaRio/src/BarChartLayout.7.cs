@@ -205,7 +205,7 @@ internal partial struct BarChartLayout
 					// baseline in the value's direction.
 					if (valueAxis.FitToPage())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.Y -= top;
 						}
@@ -216,7 +216,7 @@ internal partial struct BarChartLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.Y += top;
 						}
