@@ -209,7 +209,7 @@ internal partial struct BarChartLayout
 					// from the origin on the side the value and axis direction point to.
 					if (valueAxis.GetIsReversed())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += left;
 						}
@@ -220,7 +220,7 @@ internal partial struct BarChartLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X -= left;
 						}
