@@ -193,7 +193,7 @@ internal partial struct BarChartRenderer
                     // Its direction depends on the sign and on whether the value axis is reversed.
                     if (scale.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -204,7 +204,7 @@ internal partial struct BarChartRenderer
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
