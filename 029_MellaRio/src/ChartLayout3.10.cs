@@ -245,7 +245,7 @@ internal partial struct ChartLayout3
 
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= top;
                         }
@@ -256,7 +256,7 @@ internal partial struct ChartLayout3
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += top;
                         }
