@@ -201,7 +201,7 @@ internal partial struct ChartLayout3
                     float minusLength = (float)minusValue / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * area.Height;
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             // The error bar anchor is moved to the far end of the stacked bar. The
                             // direction depends on the sign of the value and on axis reversal,
@@ -215,7 +215,7 @@ internal partial struct ChartLayout3
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += top;
                         }
