@@ -195,7 +195,7 @@ internal partial struct ChartLayout3
                     float minusHeight = (float)minus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= top;
                         }
@@ -206,7 +206,7 @@ internal partial struct ChartLayout3
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += top;
                         }
