@@ -196,7 +196,7 @@ internal partial struct ChartLayoutHelper
                     {
                         // The error bar anchor moves to the outer end of the stack, towards the
                         // side the value lies on, mirrored when the axis is reversed.
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -207,7 +207,7 @@ internal partial struct ChartLayoutHelper
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
