@@ -196,7 +196,7 @@ internal partial struct ChartLayoutHelper
                     // drawn on, for the anchor here and for barStart below.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += barStart;
                         }
@@ -207,7 +207,7 @@ internal partial struct ChartLayoutHelper
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= barStart;
                         }
