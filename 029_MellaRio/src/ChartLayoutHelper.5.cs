@@ -217,7 +217,7 @@ internal partial struct ChartLayoutHelper
 					// with axis reversal and with the sign of the value.
 					if (valueAxis.FitToPage())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += barEnd;
 						}
@@ -226,7 +226,7 @@ internal partial struct ChartLayoutHelper
 							anchor.X -= barEnd;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						anchor.X -= barEnd;
 					}
