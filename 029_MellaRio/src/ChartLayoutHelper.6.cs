@@ -210,7 +210,7 @@ internal partial struct ChartLayoutHelper
                     // flips the direction.
                     if (valueAxis.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -221,7 +221,7 @@ internal partial struct ChartLayoutHelper
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
@@ -237,8 +237,7 @@ internal partial struct ChartLayoutHelper
                 float x;
                 if (valueAxis.FitToPage())
                 {
-                    // The value >= 0 tests here treat zero as positive, while the anchor above
-                    // treats zero as negative; both yield a zero-width bar.
+                    // The value >= 0 tests here treat zero as positive, as the anchor above does.
                     x = value >= 0d ? baseline - left : baseline + left - width;
                 }
                 else
