@@ -168,14 +168,14 @@ internal partial struct LabelLayout
         {
           // The error-bar anchor is moved from the baseline to the bar's outer end, and the
           // direction flips with the sign of the value and with the axis direction.
-          if (value <= 0d)
+          if (value < 0d)
             anchor.Y -= top;
           else
             anchor.Y += top;
         }
         else
         {
-          if (value <= 0d)
+          if (value < 0d)
             anchor.Y += top;
           else
             anchor.Y -= top;
