@@ -218,7 +218,7 @@ internal partial struct LabelLayout
 					float minusLength = (float)minusValue / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
 					if (valueAxis.FitToPage())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							// The error bar is anchored at the outer end of this bar's stack
 							// segment, on the side the value points to.
@@ -231,7 +231,7 @@ internal partial struct LabelLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.Y += top;
 						}
