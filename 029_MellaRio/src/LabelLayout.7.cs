@@ -227,7 +227,7 @@ internal partial struct LabelLayout
 				float lowerLength = (float)lower / valueRange * plotArea.Height;
 				if (valueAxis.FitToPage())
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						anchor.Y -= top;
 					}
@@ -236,7 +236,7 @@ internal partial struct LabelLayout
 						anchor.Y += top;
 					}
 				}
-				else if (value <= 0d)
+				else if (value < 0d)
 				{
 					anchor.Y += top;
 				}
