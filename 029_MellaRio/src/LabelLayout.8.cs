@@ -204,7 +204,7 @@ internal partial struct LabelLayout
                     float minusLength = (float)minus / (float)(scale.LeftMargin() - scale.BottomMargin()) * area.Height;
                     if (scale.FitToPage())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             // The error bar anchor sits at the outer end of the stack. Which way
                             // that lies depends on the sign of the value and on whether the scale
@@ -218,7 +218,7 @@ internal partial struct LabelLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += top;
                         }
