@@ -177,14 +177,14 @@ internal partial struct LabelLayout2
                     // of the origin that matches the value's sign.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             errorPoint.X += stackedLength;
                         else
                             errorPoint.X -= stackedLength;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             errorPoint.X -= stackedLength;
                         else
                             errorPoint.X += stackedLength;
