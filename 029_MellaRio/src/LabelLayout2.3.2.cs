@@ -165,14 +165,14 @@ internal partial struct LabelLayout2
                     // of the origin that matches the sign of the value and the axis direction.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             anchor.X += barEnd;
                         else
                             anchor.X -= barEnd;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             anchor.X -= barEnd;
                         else
                             anchor.X += barEnd;
