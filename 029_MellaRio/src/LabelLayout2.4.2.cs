@@ -208,7 +208,7 @@ internal partial struct LabelLayout2
                     // sign, mirrored for a reversed axis.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += stackLength;
                         }
@@ -219,7 +219,7 @@ internal partial struct LabelLayout2
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= stackLength;
                         }
