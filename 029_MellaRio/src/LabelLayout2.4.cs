@@ -191,7 +191,7 @@ internal partial struct LabelLayout2
                     // by the value's sign and the axis direction.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += barEnd;
                         }
@@ -202,7 +202,7 @@ internal partial struct LabelLayout2
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= barEnd;
                         }
