@@ -178,13 +178,13 @@ internal partial struct LabelLayout2 {
                     // side where the value extends, with the direction flipped on a reversed value
                     // axis.
                     if (valueAxis.IsReversed()) {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X += left;
                         } else {
                             anchor.X -= left;
                         }
                     } else {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X -= left;
                         } else {
                             anchor.X += left;
