@@ -214,7 +214,7 @@ internal partial struct LabelLayout2
 					upperLength = (float)upperExtent / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
 					if (valueScale.IsReversed())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							labelLocation.X += barLeft;
 						}
@@ -223,7 +223,7 @@ internal partial struct LabelLayout2
 							labelLocation.X -= barLeft;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						labelLocation.X -= barLeft;
 					}
