@@ -403,8 +403,8 @@ internal partial struct BarChartLayout
                     float minusHeight = (float)minusValue / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
                     if (valueAxis.FitToPage())
                     {
-                        // A zero value moves the anchor in the negative direction.
-                        if (value <= 0d)
+                        // A zero value moves the anchor in the positive direction, like its bar.
+                        if (value < 0d)
                         {
                             anchor.Y -= barTop;
                         }
@@ -415,7 +415,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += barTop;
                         }
