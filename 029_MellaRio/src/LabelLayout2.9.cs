@@ -245,6 +245,7 @@ internal partial struct LabelLayout2
 					shade -= 0.011111111f;
 
 				brushes.Fill(band, shade);
+				band.Dispose();
 				// Same as current += span; written in two steps.
 				current += span - step;
 				current += step;
@@ -299,6 +300,8 @@ internal partial struct LabelLayout2
 			surface.Draw(outerTop.X, outerTop.Y, innerTop.X, innerTop.Y);
 			surface.Draw(outerBottom.X, outerBottom.Y, innerBottom.X, innerBottom.Y);
 		}
+		outerPath.Dispose();
+		innerPath.Dispose();
 	}
 
 	/// <summary>
