@@ -167,8 +167,8 @@ internal partial struct ChartLayout3
 						}
 						// Error amounts are rescaled to percent of the same total, so they share
 						// the units of the stacked height.
-						secondAmount = secondAmount * 100d / total;
-						firstAmount = firstAmount * 100d / total;
+						secondAmount = total != 0d ? secondAmount * 100d / total : 0d;
+						firstAmount = total != 0d ? firstAmount * 100d / total : 0d;
 						float firstHeight = (float)firstAmount / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
 						float secondHeight = (float)secondAmount / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
 						errorBars.AddPoint(location, firstHeight, secondHeight);
