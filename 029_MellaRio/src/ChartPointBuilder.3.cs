@@ -238,8 +238,8 @@ internal partial struct ChartPointBuilder
                         }
                         // Error amounts go through the same percent-of-total and pixel scaling as
                         // y, so bars match the stacked heights.
-                        plus = plus * 100d / total;
-                        minus = minus * 100d / total;
+                        plus = total != 0d ? plus * 100d / total : 0d;
+                        minus = total != 0d ? minus * 100d / total : 0d;
                         float minusHeight = (float)minus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
                         float plusHeight = (float)plus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
                         errorBars.AddPoint(point, minusHeight, plusHeight);
