@@ -182,10 +182,10 @@ internal partial struct LabelLayout
                     }
 
                     // Error amounts are converted to percent of the same category total as the
-                    // point, so they scale with the percent axis. A total of 0 reaches this
-                    // division unguarded.
-                    plus = plus * 100d / total;
-                    minus = minus * 100d / total;
+                    // point, so they scale with the percent axis. A zero total gives zero-length error
+                    // bars.
+                    plus = total != 0d ? plus * 100d / total : 0d;
+                    minus = total != 0d ? minus * 100d / total : 0d;
                     float minusHeight = (float)minus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
                     float plusHeight = (float)plus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
 
