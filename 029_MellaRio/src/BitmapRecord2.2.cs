@@ -31,7 +31,9 @@ internal class BitmapRecord2 : PacketBase
     internal void LoadBitmap(byte[] data)
     {
         MemoryStream stream = new MemoryStream(data);
-        Bitmap bitmap = new Bitmap(Image.FromStream(stream));
+        Image image = Image.FromStream(stream);
+        Bitmap bitmap = new Bitmap(image);
+        image.Dispose();
         ushort width = (ushort)bitmap.Width, height = (ushort)bitmap.Height;
         int rowSize = width * 3;
         int padding = rowSize % 4;
@@ -97,6 +99,7 @@ internal class BitmapRecord2 : PacketBase
         {
             chunks.Add(chunk);
         }
+        bitmap.Dispose();
     }
     internal override void WriteTo(BinaryStreamWriter writer)
     {
