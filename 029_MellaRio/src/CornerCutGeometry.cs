@@ -55,7 +55,8 @@ internal class CornerCutGeometry : ShapeRenderer3
 				// Adjustment values are read as parts of 100000 of the shorter side, so 16667 on a
 				// 120 x 60 box gives 60 * 16667 / 100000, about 10.
 				a = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(Shape.placement.kqt[0]) / 100000f;
-				b = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(Shape.placement.kqt[1]) / 100000f;
+				if (Shape.placement.kqt.Count > 1)
+					b = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(Shape.placement.kqt[1]) / 100000f;
 			}
 
 			// Only a is non-zero, so one six-point outline is drawn with a; the cut corners differ
