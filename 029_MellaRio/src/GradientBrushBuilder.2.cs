@@ -86,6 +86,7 @@ internal class GradientBrushBuilder
         {
             GraphicsPath p = this.CreateGradientPath(bounds);
             PathGradientBrush gdib = new PathGradientBrush(p);
+            p.Dispose();
             gdib.InterpolationColors = cb;
             return gdib;
         }
@@ -93,6 +94,7 @@ internal class GradientBrushBuilder
         {
             GraphicsPath p = this.CreateGradientPath(bounds);
             PathGradientBrush gdib = new PathGradientBrush(p);
+            p.Dispose();
             gdib.InterpolationColors = cb;
             return gdib;
         }
