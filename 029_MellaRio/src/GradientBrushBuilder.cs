@@ -108,6 +108,7 @@ internal class GradientBrushBuilder
 		{
 			GraphicsPath path2 = CreateGradientPath(rectangleF);
 			PathGradientBrush pathGradientBrush2 = new PathGradientBrush(path2);
+			path2.Dispose();
 			pathGradientBrush2.InterpolationColors = colorBlend;
 			return pathGradientBrush2;
 		}
@@ -115,6 +116,7 @@ internal class GradientBrushBuilder
 		{
 			GraphicsPath path1 = CreateGradientPath(rectangleF);
 			PathGradientBrush pathGradientBrush = new PathGradientBrush(path1);
+			path1.Dispose();
 			pathGradientBrush.InterpolationColors = colorBlend;
 			return pathGradientBrush;
 		}
