@@ -102,7 +102,9 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		PathGradientBrush pathBrush;
 		if (FillType == FillKind.Rectangle || FillType == FillKind.Circle)
 		{
-			pathBrush = new PathGradientBrush(CreateGradientPath(bounds));
+			GraphicsPath gradientPath = CreateGradientPath(bounds);
+			pathBrush = new PathGradientBrush(gradientPath);
+			gradientPath.Dispose();
 		}
 		else
 		{
