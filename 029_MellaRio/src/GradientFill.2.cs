@@ -183,6 +183,7 @@ internal class GradientFill {
         if (GetPhase() == GradientPhase.Rectangle || GetPhase() == GradientPhase.Circle) {
             gradientPath = this.CreateGradientPath(bounds);
             pathBrush = new System.Drawing.Drawing2D.PathGradientBrush(gradientPath);
+            gradientPath.Dispose();
             pathBrush.InterpolationColors = blend;
             return pathBrush;
         } else {
