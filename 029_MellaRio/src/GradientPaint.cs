@@ -168,6 +168,7 @@ internal class GradientPaint
         {
             GraphicsPath gradientPath = this.CreateGradientPath(bounds);
             PathGradientBrush shapeBrush = new PathGradientBrush(gradientPath);
+            gradientPath.Dispose();
             shapeBrush.InterpolationColors = blend;
             return shapeBrush;
         }
