@@ -354,11 +354,9 @@ internal class OutlineShape2 : ShapeRenderer7
                      }
                      else
                      {
-                        // Thin diamond lines are inset by 4 × weight on both axes at the start.
-                        // The end is moved in on X and down on Y by the same amount, so it shifts
-                        // rather than shrinks.
+                        // Thin diamond lines are inset by 4 × weight on both axes at both ends.
                         diamondPoints[0] = new PointF(originX + weight * 4f, originY + weight * 4f);
-                        diamondPoints[3] = new PointF(originX + bounds.Width - 4f * weight, originY + Shape.Height() + 4f * weight);
+                        diamondPoints[3] = new PointF(originX + bounds.Width - 4f * weight, originY + Shape.Height() - 4f * weight);
                      }
                      path.AddLine(diamondPoints[0], diamondPoints[3]);
                      break;
@@ -384,7 +382,7 @@ internal class OutlineShape2 : ShapeRenderer7
                      else
                      {
                         diamondPoints[0] = new PointF(originX + weight * 4f, originY + weight * 4f);
-                        diamondPoints[3] = new PointF(originX + bounds.Width - weight * 4f, originY + Shape.Height() + 4f * weight);
+                        diamondPoints[3] = new PointF(originX + bounds.Width - weight * 4f, originY + Shape.Height() - 4f * weight);
                      }
                      path.AddLine(diamondPoints[3], diamondPoints[0]);
                      break;
