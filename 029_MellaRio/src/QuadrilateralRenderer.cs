@@ -83,6 +83,8 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 			Canvas.DrawPolygon(pen, center);
 		}
 
+		pen.Dispose();
+		centerPath.Dispose();
 		base.RenderContent();
 		Canvas.SetSmoothingMode(previousMode);
 	}
