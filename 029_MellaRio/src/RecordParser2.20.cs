@@ -100,6 +100,9 @@ internal partial class RecordParser2 {
       length = BitConverter.ToInt32(data, 0);
       offset = 4;
     }
+    if (length == 0) {
+      return false;
+    }
     switch (data[offset]) {
       case 0x1e:
         return length == 3;
