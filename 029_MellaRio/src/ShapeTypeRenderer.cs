@@ -29,7 +29,7 @@ internal class ShapeTypeRenderer : ShapeRenderer4
         RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
         // The current smoothing mode is read before anti-aliasing is turned on so that curved
         // edges are drawn smoothed.
-        Canvas.SmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
         int firstAdjust = 0;
@@ -37,8 +37,7 @@ internal class ShapeTypeRenderer : ShapeRenderer4
         ArrayList adjustments = Shape.canvas.AdjustValues;
         switch (adjustments.Count)
         {
-            // An unrecognised code leaves both angles at 0 rather than at the defaults, because
-            // the branch sets nothing.
+            // An unrecognised code falls back to both defaults.
             case 1:
                 {
                     PathToken first = (PathToken)adjustments[0];
@@ -53,6 +52,11 @@ internal class ShapeTypeRenderer : ShapeRenderer4
                     {
                         firstAdjust = 17694720;
                         secondAdjust = Convert.ToInt32(first.Value);
+                    }
+                    else
+                    {
+                        firstAdjust = 17694720;
+                        secondAdjust = 0;
                     }
                     break;
                 }
@@ -96,6 +100,7 @@ internal class ShapeTypeRenderer : ShapeRenderer4
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Arc, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
         renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     static ShapeTypeRenderer()
