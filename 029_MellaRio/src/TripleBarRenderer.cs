@@ -18,7 +18,7 @@ internal class TripleBarRenderer : ShapeRenderer7
     float barRatio;
     float gapRatio;
     float radiusRatio;
-    if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
+    if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 2)
     {
       barRatio = Convert.ToSingle(this.Shape.Adjustments.Values[0]);
       gapRatio = Convert.ToSingle(this.Shape.Adjustments.Values[1]);
