@@ -144,9 +144,10 @@ internal class ThumbIcon : ShapeRenderer2
 			textBounds.Width -= indent;
 		}
 		textBounds.X += (float)Item.Marker.GetLeft();
-		// The text box is pushed down two offsets to start at the top of the front page and made
-		// three offsets narrower. For a 100-wide item that removes 22.2.
+		// The text box is pushed down two offsets to start at the top of the front page, made two
+		// offsets shorter to end with it, and three offsets narrower. For a 100-wide item that removes 22.2.
 		textBounds.Y += (float)Item.Marker.GetTop() + this.offsetY * 2f;
+		textBounds.Height -= this.offsetY * 2f;
 		textBounds.Width -= this.offsetX * 3f;
 		// When the box is shorter than the measured text, it grows to the text height and stays
 		// centred on its original middle.
