@@ -17,16 +17,19 @@ internal class MirroredShape : ShapeRenderer4 {
                 // e.g. 100 by 50 maps (0,0) to (100,50).
                 System.Drawing.Drawing2D.Matrix trans270 = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
                 Canvas.MultiplyTransform(trans270);
+                trans270.Dispose();
                 break;
             case FlipType.Vertical:
                 // Mirrors top to bottom; the height shift keeps the shape inside its bounds.
                 System.Drawing.Drawing2D.Matrix transf = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, (float)Shape.GetBounds().Height);
                 Canvas.MultiplyTransform(transf);
+                transf.Dispose();
                 break;
             case FlipType.Horizontal:
                 // Mirrors left to right within the width.
                 System.Drawing.Drawing2D.Matrix trans180 = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, Shape.GetBounds().Width, 0);
                 Canvas.MultiplyTransform(trans180);
+                trans180.Dispose();
                 break;
         }
     }
@@ -73,9 +76,9 @@ internal class MirroredShape : ShapeRenderer4 {
         // Negative sweeps trace the inner curve backwards so the outline stays one closed figure.
         prb.AddArc(rightArcX - innerWidth, top + innerTop, 2 * innerWidth, 2 * innerHeight, 0, -90);
         prb.AddArc(left + stemLeft, top + innerTop, 2 * innerWidth, 2 * innerHeight, 270, -90);
-        prb.AddLine(left + stemLeft, top + cornerWidth, left + stemLeft, top + height);
+        prb.AddLine(left + stemLeft, top + cornerHeight, left + stemLeft, top + height);
         prb.AddLine(left + stemLeft, top + height, left, top + height);
-        prb.AddLine(left, top + height, left, top + cornerWidth);
+        prb.AddLine(left, top + height, left, top + cornerHeight);
         prb.CloseFigure();
         return prb;
     }
