@@ -419,6 +419,7 @@ internal struct GraphicsHelper
                     matrix.Translate(center.X - bounds.Height / 2f, center.Y - bounds.Width / 2f);
             }
             canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
         layout.Render(canvas);
     }
@@ -437,11 +438,11 @@ internal struct GraphicsHelper
             float columnWidth = 12f;
             int length = text.Length;
             int slots = length * 2 - 1;
-            float textHeight = textSize.Width / length * slots;
+            float textHeight = length == 0 ? 0 : textSize.Width / length * slots;
             if (vertical == ShapeStyleKind.Center)
             {
                 if (horizontal == ShapeStyleKind.Center)
-                    bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                    bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
                 else if (horizontal == ShapeStyleKind.Left)
                     bounds = new RectangleF(bounds.X, bounds.Height / 2f - textHeight / 2f, columnWidth, bounds.Height);
                 else if (horizontal == ShapeStyleKind.Right)
@@ -456,7 +457,7 @@ internal struct GraphicsHelper
                 else if (horizontal == ShapeStyleKind.Center)
                     bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
                 else if (horizontal == ShapeStyleKind.Right)
-                    bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                    bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
                 else if (horizontal == ShapeStyleKind.Justify)
                     bounds = new RectangleF(bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
             }
