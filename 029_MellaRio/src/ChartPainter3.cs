@@ -286,6 +286,7 @@ internal struct ChartPainter3
                 matrix.Translate(center.X - bounds.Height / 2f, center.Y - bounds.Width / 2f);
             }
             context.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
         layout.Render(context);
     }
@@ -299,10 +300,10 @@ internal struct ChartPainter3
             float columnWidth = 12f;
             int length = text.Length;
             int rows = length * 2 - 1;
-            float stackHeight = textSize.Width / length * rows;
+            float stackHeight = length == 0 ? 0f : textSize.Width / length * rows;
             if (lineAlignment == ShapeKind2.Center && alignment == ShapeKind2.Center)
             {
-                bounds = new System.Drawing.RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new System.Drawing.RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
             }
             else if (lineAlignment == ShapeKind2.Top && alignment == ShapeKind2.Left)
             {
@@ -314,7 +315,7 @@ internal struct ChartPainter3
             }
             else if (lineAlignment == ShapeKind2.Top && alignment == ShapeKind2.Right)
             {
-                bounds = new System.Drawing.RectangleF(bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new System.Drawing.RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
             }
             else if (lineAlignment == ShapeKind2.Top && alignment == ShapeKind2.Justify)
             {
