@@ -84,17 +84,20 @@ internal partial class HatchBrushPainter : GradientBuilder
 
 	internal Brush CreateBrush(Rectangle bounds)
 	{
-		// The path is not disposed here.
-		GraphicsPath graphicsPath = new GraphicsPath();
-		graphicsPath.AddRectangle(bounds);
-		return this.CreateBrush(graphicsPath, false, 1f);
+		using (GraphicsPath graphicsPath = new GraphicsPath())
+		{
+			graphicsPath.AddRectangle(bounds);
+			return this.CreateBrush(graphicsPath, false, 1f);
+		}
 	}
 
 	internal Brush CreateBrush(RectangleF bounds)
 	{
-		GraphicsPath graphicsPath = new GraphicsPath();
-		graphicsPath.AddRectangle(bounds);
-		return this.CreateBrush(graphicsPath, false, 1f);
+		using (GraphicsPath graphicsPath = new GraphicsPath())
+		{
+			graphicsPath.AddRectangle(bounds);
+			return this.CreateBrush(graphicsPath, false, 1f);
+		}
 	}
 
 	/// <summary>
