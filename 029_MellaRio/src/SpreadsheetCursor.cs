@@ -248,16 +248,20 @@ internal class HatchFill : IHatchBrush
 
     internal Brush CreateBrush(Rectangle bounds)
     {
-        GraphicsPath path = new GraphicsPath();
-        path.AddRectangle(bounds);
-        return this.CreateBrush(path, false, 1f);
+        using (GraphicsPath path = new GraphicsPath())
+        {
+            path.AddRectangle(bounds);
+            return this.CreateBrush(path, false, 1f);
+        }
     }
 
     internal Brush CreateBrush(RectangleF bounds)
     {
-        GraphicsPath path = new GraphicsPath();
-        path.AddRectangle(bounds);
-        return this.CreateBrush(path, false, 1f);
+        using (GraphicsPath path = new GraphicsPath())
+        {
+            path.AddRectangle(bounds);
+            return this.CreateBrush(path, false, 1f);
+        }
     }
 
     public Brush CreateBrush(GraphicsPath path, bool flag, float brightness)
