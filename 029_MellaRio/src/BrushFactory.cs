@@ -356,9 +356,10 @@ internal partial class BrushFactory : BrushHost {
     }
 
     internal Brush CreateBrush(RectangleF bounds) {
-        GraphicsPath path = new GraphicsPath();
-        path.AddRectangle(bounds);
-        return CreateBrush(path, 1f);
+        using (GraphicsPath path = new GraphicsPath()) {
+            path.AddRectangle(bounds);
+            return CreateBrush(path, 1f);
+        }
     }
 
     internal Brush CreateBrush(GraphicsPath path) {
