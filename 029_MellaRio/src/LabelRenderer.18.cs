@@ -162,7 +162,7 @@ internal partial struct LabelRenderer
             // When one major step is longer than the whole axis, the loop above ends after a
             // single tick. This adds the minor tick that falls before the next, out-of-range,
             // major tick.
-            if (axis.FirstPageNumber() * unit > end.Y - start.Y)
+            if (Math.Abs(axis.FirstPageNumber() * unit) > Math.Abs(end.Y - start.Y))
             {
                 float lastMinorY = y - axis.FirstPageNumber() * unit / 2f;
                 if (IsWithinAxis(lastMinorY, start.Y, end.Y))
