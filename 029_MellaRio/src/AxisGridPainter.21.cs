@@ -207,7 +207,7 @@ internal partial struct AxisGridPainter
 			// When one major interval is longer than the whole axis, the loop above stops after a
 			// single tick, so this adds the minor tick halfway back from the next position if it
 			// still falls on the axis.
-			if (scale.__nb7a56873cd771f2c446d369b() * step > end.Y - start.Y)
+			if (Math.Abs(scale.__nb7a56873cd771f2c446d369b() * step) > Math.Abs(end.Y - start.Y))
 			{
 				float lastMinorY = y - scale.__nb7a56873cd771f2c446d369b() * step / 2f;
 				if (IsWithinTickRange(lastMinorY, start.Y, end.Y))
