@@ -228,7 +228,7 @@ internal partial struct LabelRenderer
             }
             position += step;
         }
-        while (top <= position && position <= bottom);
+        while (step != 0f && top <= position && position <= bottom);
     }
     #endregion
 }
