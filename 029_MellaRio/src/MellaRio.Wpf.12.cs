@@ -240,6 +240,6 @@ internal partial struct LabelRenderer
                 axis.MajorAxis().DrawLine(position, baseline, position, baseline + axis.RowCount());
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0f && start <= position && position <= end);
     }
 }
