@@ -169,6 +169,6 @@ internal partial struct LabelRenderer
             }
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0f && start <= position && position <= end);
     }
 }
