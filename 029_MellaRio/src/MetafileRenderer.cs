@@ -17,7 +17,8 @@ internal class MetafileRenderer
 		size[1] = (int)(page.HeightInInches * 96.0 + 0.99900001287460327) + 1;
 		Rectangle rectangle = new Rectangle(0, 0, size[0], size[1]);
 		Graphics graphics = Graphics.FromImage(image);
-		using (Metafile metafile = new Metafile(output, graphics.GetHdc(), rectangle, MetafileFrameUnit.Pixel))
+		System.IntPtr hdc = graphics.GetHdc();
+		using (Metafile metafile = new Metafile(output, hdc, rectangle, MetafileFrameUnit.Pixel))
 		{
 			Graphics metafileGraphics = Graphics.FromImage(metafile);
 			try
@@ -36,6 +37,9 @@ internal class MetafileRenderer
 				metafileGraphics.Dispose();
 			}
 		}
+		graphics.ReleaseHdc(hdc);
+		graphics.Dispose();
+		image.Dispose();
 		output.Seek(0L, SeekOrigin.Begin);
 	}
 }
