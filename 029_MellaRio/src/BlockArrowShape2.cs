@@ -77,6 +77,7 @@ internal class BlockArrowShape2 : ShapeRenderer4
         renderer.Draw(Canvas, Shape, bounds);
         // Label text is drawn after the outline so it sits on top.
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     private static readonly PointPair [] textRectangles = { new PointPair(0, 0, 21600, 21600) };
