@@ -371,6 +371,19 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Tests
         }
 
         [Fact]
+        public void A_setting_written_once_is_announced_once()
+        {
+            var settings = fixture.Resolve<ISwSettingselneTra>();
+            var changed = new List<string>();
+            settings.SettingChanged += changed.Add;
+
+            settings.IgnoreComponentsSmallerThanHeight = 3.5m;
+
+            settings.SettingChanged -= changed.Add;
+            Assert.Equal(new[] { "IgnoreComponentsSmallerThanHeight" }, changed);
+        }
+
+        [Fact]
         public void Enclosure_bodies_are_kept_in_the_project_with_unique_names()
         {
             var board = OpenBoard();
