@@ -384,6 +384,25 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Tests
         }
 
         [Fact]
+        public void The_project_change_announces_the_project_type_the_document_names()
+        {
+            var projects = fixture.Resolve<IProjectService>();
+            var assembly = new StandInDocument("Typed.SLDASM", StandInSolidWorks.DocAssembly);
+            assembly.Properties["ManagedProjectGuid"] = "33333333-0000-0000-0000-000000000003";
+            assembly.Properties["ManagedProjectName"] = "Typed board";
+            assembly.Properties["ManagedProjectType"] = "PCB";
+            var announced = new List<ProjectType?>();
+            ProjectChangedHandler record = () => announced.Add(projects.CurrentProject?.ProjectType);
+            projects.ProjectChanged += record;
+
+            fixture.Host.Open(assembly);
+
+            projects.ProjectChanged -= record;
+            Assert.NotEmpty(announced);
+            Assert.All(announced, type => Assert.Equal(ProjectType.PCB, type));
+        }
+
+        [Fact]
         public void Enclosure_bodies_are_kept_in_the_project_with_unique_names()
         {
             var board = OpenBoard();
