@@ -71,7 +71,7 @@ class AdjustablePathShape : ShapeRenderer4
 		int width = (int)base.Shape.getWidth();
 		int height = (int)base.Shape.getHeight();
 		RectangleF rect = new RectangleF(left, top, width, height);
-		base.Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = base.Canvas.SmoothingMode();
 		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjs = base.Shape.canvas.aefw;
 		// Each default matches adjustValues, so a code the shape does not store keeps its default
@@ -132,5 +132,6 @@ class AdjustablePathShape : ShapeRenderer4
 		shapeRenderer.Rotation = (float)base.Shape.getAngle();
 		shapeRenderer.Draw(base.Canvas, base.Shape, rect);
 		base.RenderContent();
+		base.Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
