@@ -41,7 +41,7 @@ internal class AdjustableShape : ShapeRenderer4
         int width = (int)this.Shape.getWidth();
         int height = (int)this.Shape.getHeight();
         RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        this.Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         // Tokens are matched by code: 327 to 330 fill the first to fourth adjustment, and any
         // other code is ignored. A repeated code keeps its last value.
@@ -116,6 +116,7 @@ internal class AdjustableShape : ShapeRenderer4
         renderer.Draw(this.Canvas, this.Shape, bounds);
         // Runs after the outline is rendered, so the content is painted over the shape.
         base.RenderContent();
+        this.Canvas.SetSmoothingMode(smoothingMode);
     }
     static AdjustableShape()
     {
