@@ -49,9 +49,7 @@ internal class AdjustableShape : ShapeRenderer2
 		int width = (int)Item.GetWidth();
 		int height = (int)Item.GetHeight();
 		RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
-		// The returned smoothing mode is discarded, so anti-aliasing stays on after this method
-		// returns.
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
@@ -142,6 +140,7 @@ internal class AdjustableShape : ShapeRenderer2
 		renderer.SetRotation((float)Item.Rotation);
 		renderer.Draw(Canvas, Item, bounds);
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	/// <summary>
