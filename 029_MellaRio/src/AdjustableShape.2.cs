@@ -26,6 +26,7 @@ using System.Drawing.Drawing2D;
       int height = (int)element.Height();
       RectangleF bounds = new RectangleF(x,y,width,height);
       canvas.PrepareDrawing();
+      SmoothingMode smoothingMode = canvas.SmoothingMode();
       canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
       // Only adjustments with ids 327 to 332 are read; any other id is ignored, and a missing id
       // keeps its default.
@@ -69,6 +70,7 @@ using System.Drawing.Drawing2D;
       renderer.Render(canvas,element,bounds);
       // The base rendering runs after the shape itself has been drawn.
       base.RenderShape();
+      canvas.SetSmoothingMode(smoothingMode);
     }
     static AdjustableShape() {
       // Points built from IntMinimum offsets are not literal coordinates; they are passed on as-is
