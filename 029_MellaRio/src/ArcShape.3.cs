@@ -104,7 +104,7 @@ internal class BorderShape : ShapeRenderer2
 		int width = (int)Item.apve();
 		int height = (int)Item.apvg();
 		var bounds = new System.Drawing.RectangleF(left, top, width, height);
-		Canvas.SmoothingMode();
+		var smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		var commands = Item.Cursor.Items;
 		// These defaults match the field initializer, so an adjustment that is absent from the
@@ -154,6 +154,7 @@ internal class BorderShape : ShapeRenderer2
 		instance.afxm((float)Item.Rotation);
 		instance.afxm(Canvas, Item, bounds);
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static BorderShape()
