@@ -87,7 +87,7 @@ internal class ArcShape3 : ShapeRenderer4
 		int num3 = (int)Shape.getWidth();
 		int num4 = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF((int)num, (int)num2, (int)num3, (int)num4);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int num5 = 0;
 		int num6 = 0;
@@ -167,6 +167,7 @@ internal class ArcShape3 : ShapeRenderer4
 			}
 			RenderContent();
 			// Returning here skips the path geometry; text is still drawn by the call above.
+			Canvas.SetSmoothingMode(smoothingMode);
 			return;
 		}
 		PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRects, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
@@ -178,6 +179,7 @@ internal class ArcShape3 : ShapeRenderer4
 		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	internal override void RenderContent()
