@@ -46,7 +46,7 @@ internal class ArrowShape2 : ElementRenderer
         int height = (int)element.Height();
         RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
 
-        canvas.SmoothingMode();
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         ArrayList adjustments = element.Parameters.Items;
@@ -124,6 +124,7 @@ internal class ArrowShape2 : ElementRenderer
         // Rotation is applied by the renderer after the preset outline is built.
         renderer.AssignAngle((float)element.Angle());
         renderer.Render(canvas, element, bounds);
+        canvas.SetSmoothingMode(smoothingMode);
     }
 
     static ArrowShape2()
