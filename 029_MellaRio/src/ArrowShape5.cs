@@ -86,7 +86,7 @@ internal class ArrowShape5 : ShapeRenderer4
 		int num3 = (int)Shape.getWidth();
 		int num4 = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF((int)num, (int)num2, (int)num3, (int)num4);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList tokens = Shape.canvas.aefw;
 		int num5 = -1800;
@@ -138,5 +138,6 @@ internal class ArrowShape5 : ShapeRenderer4
 		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
