@@ -43,7 +43,7 @@ internal class BlockArrowShape : ElementRenderer
 		int num3 = (int)element.Width();
 		int num4 = (int)element.Height();
 		RectangleF rect = new RectangleF(num, num2, num3, num4);
-		canvas.SmoothingMode();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList dJObjectCollection = element.Parameters.Items;
 		// Defaults match the field initializer; an adjustment id that is absent keeps its default
@@ -111,6 +111,7 @@ internal class BlockArrowShape : ElementRenderer
 		renderer.Render(canvas, element, rect);
 		
 		base.RenderShape();
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static BlockArrowShape()
