@@ -69,7 +69,7 @@ internal class ComplexPathShape : ShapeRenderer4
 		// Bounds come from the shape's own position cast to int, not from StartX and StartY, so
 		// any fractional part is dropped.
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		// If the list is non-empty, any of the four codes 327 to 330 that is absent keeps its
 		// default value, and any other code is ignored. If a code appears more than once, the last
@@ -115,5 +115,6 @@ internal class ComplexPathShape : ShapeRenderer4
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
