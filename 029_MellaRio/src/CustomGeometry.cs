@@ -316,9 +316,7 @@ class FramedPresetShape : ElementRenderer
 		int x = (int)element.X(), y = (int)element.Y(),
 			width = (int)element.Width(), height = (int)element.Height();
 		RectangleF rect = new RectangleF(x, y, width, height);
-		// The returned mode is discarded, so this method leaves anti-aliasing on after it
-		// finishes.
-		canvas.SmoothingMode();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
@@ -368,5 +366,6 @@ class FramedPresetShape : ElementRenderer
 		shp.AssignAngle((float)element.Angle());
 		shp.Render(canvas, element, rect);
 		base.RenderShape();
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 }
