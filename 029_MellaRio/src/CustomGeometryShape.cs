@@ -40,7 +40,7 @@ internal class CustomGeometryShape : ElementRenderer
         int num = (int)element.Width();
         int num2 = (int)element.Height();
         RectangleF rect = new RectangleF((float)x, (float)y, (float)num, (float)num2);
-        canvas.SmoothingMode();
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         int value = 0;
@@ -112,6 +112,7 @@ internal class CustomGeometryShape : ElementRenderer
         shapePath.Render(canvas, element, rect);
 
         RenderShape();
+        canvas.SetSmoothingMode(smoothingMode);
     }
 
     /// <summary>
