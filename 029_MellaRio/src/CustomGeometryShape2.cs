@@ -77,7 +77,7 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		width = (int)Item.apve();
 		height = (int)Item.apvg();
 		bounds = new RectangleF(left, top, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
 		adjustments = Item.Cursor.Items;
@@ -142,5 +142,6 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		renderer.afxm((float)Item.Rotation);
 		renderer.afxm(Canvas, Item, bounds);
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
