@@ -38,7 +38,7 @@ internal class DualAdjustShape : ShapeRenderer4
                 (float) b,
                 (float) c,
                 (float) d);
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(
             SmoothingMode.AntiAlias);
         int k = 0, m = 0;
@@ -136,6 +136,7 @@ internal class DualAdjustShape : ShapeRenderer4
         renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, e);
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
     static DualAdjustShape()
     {
