@@ -35,7 +35,7 @@ internal class FrameShape : ShapeRenderer4 {
         width = (int)Shape.getWidth();
         height = (int)Shape.getHeight();
         bounds = new System.Drawing.RectangleF(left, top, width, height);
-        Canvas.SmoothingMode();
+        var smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         adjustments = Shape.canvas.aefw;
         // Locals start at the same defaults as the field, so a code missing from the list keeps
@@ -93,6 +93,7 @@ internal class FrameShape : ShapeRenderer4 {
         renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
     static FrameShape() {
         // Entries from FormulaMarker upward are not literal coordinates. For example, -2147483648
