@@ -37,7 +37,7 @@ internal class GaugeDisplay : ShapeRenderer2
 		int width = Convert.ToInt32(Item.GetWidth());
 		int height = Convert.ToInt32(Item.GetHeight());
 		RectangleF bounds = new RectangleF(left, top, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
@@ -119,6 +119,7 @@ internal class GaugeDisplay : ShapeRenderer2
 		renderer.Draw(Canvas, Item, bounds);
 		// Base rendering runs after the shape is drawn, so its output lies on top.
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static GaugeDisplay()
