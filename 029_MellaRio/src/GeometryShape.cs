@@ -45,7 +45,7 @@ internal class GeometryShape : ShapeRenderer4
         int width = (int)Shape.getWidth();
         int height = (int)Shape.getHeight();
         RectangleF imgRect = new RectangleF(x, y, width, height);
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int adjust1 = 0;
         int adjust2 = 0;
@@ -134,6 +134,7 @@ internal class GeometryShape : ShapeRenderer4
         renderer.Draw(Canvas, Shape, imgRect);
         // Text is drawn after the outline so the label sits on top of it.
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     /// <summary>
