@@ -117,7 +117,7 @@ internal class ShapePainter4 : ShapeRenderer4
 		int width = (int)Shape.getWidth();
 		int height = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF(left, top, width, height);
-		Canvas.SmoothingMode();
+		var smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		ArrayList adjustments = Shape.canvas.Adjustments;
 		// These defaults match the field initializer, so a shape with no adjustments draws the
@@ -163,6 +163,7 @@ internal class ShapePainter4 : ShapeRenderer4
 		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	/// <summary>
