@@ -51,7 +51,7 @@ internal class FrameShape2 : ShapeRenderer4
         RectangleF bounds = new RectangleF(x, y, width, height);
         // The current smoothing mode is read but not stored, so anti-aliasing set on the next line
         // stays in effect after drawing.
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         ArrayList adjustValues = Shape.canvas.AdjustValues;
         int adjust1 = -10080;
@@ -111,6 +111,7 @@ internal class FrameShape2 : ShapeRenderer4
         renderer.Draw(Canvas, Shape, bounds);
         // Text is drawn after the geometry so it sits on top of the filled body.
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     
