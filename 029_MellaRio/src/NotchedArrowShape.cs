@@ -41,7 +41,7 @@ internal class NotchedArrowShape : ElementRenderer
 		int num3 = (int)element.Width();
 		int num4 = (int)element.Height();
 		RectangleF rect = new RectangleF(num, num2, num3, num4);
-		canvas.SmoothingMode();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList dJObjectCollection = element.Adjustments.Items;
 		// Defaults equal the field initializer; ids 327 to 330 override them in order and any
@@ -96,6 +96,7 @@ internal class NotchedArrowShape : ElementRenderer
 		renderer.Render(canvas, element, rect);
 		
 		base.RenderShape();
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static NotchedArrowShape()
