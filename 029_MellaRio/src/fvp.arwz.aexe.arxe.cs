@@ -81,7 +81,7 @@ internal class CalloutShape : ShapeRenderer4 {
         System.Drawing.RectangleF rect;
         rect = new System.Drawing.RectangleF(x, y, width, heigth);
 
-        Canvas.SmoothingMode();
+        var smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
         ArrayList adjustments = Shape.canvas.Adjustments;
@@ -148,5 +148,6 @@ internal class CalloutShape : ShapeRenderer4 {
         renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 }
