@@ -75,8 +75,7 @@ internal class ShapePainter2 : ShapeRenderer7
 		float width = Shape.GetBounds().Width;
 		float height = Shape.GetBounds().Height;
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		// The previous smoothing mode is saved so it can be restored after drawing; the early
-		// return for no paths skips that restore.
+		// The previous smoothing mode is saved so it can be restored after drawing.
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = CapRenderer.CreatePen(Shape.GetLineFormat());
@@ -84,6 +83,7 @@ internal class ShapePainter2 : ShapeRenderer7
 		int count = paths.Length;
 		if (count == 0)
 		{
+			Canvas.SetSmoothingMode(smoothingMode);
 			return;
 		}
 		for (int i = 0; i < count; i++)
@@ -168,9 +168,7 @@ internal class ArrowShape3 : ShapeRenderer7
 
 	internal override void DrawShape()
 	{
-		// The current smoothing mode is read but not kept, so anti-aliasing stays on after this
-		// shape is drawn.
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		float x = OriginalLeft;
 		float y = OriginalTop;
@@ -261,6 +259,7 @@ internal class ArrowShape3 : ShapeRenderer7
 			Canvas.DrawPolygon(pen, centerFace);
 		}
 		base.DrawLabel();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
 internal class WaveShape : ShapeRenderer4
