@@ -16,7 +16,7 @@ internal class GuidedPresetShape : ShapeRenderer2
 		int width = (int)Item.GetWidth();
 		int height = (int)Item.GetHeight();
 		RectangleF rect = new RectangleF((float)x, (float)y, (float)width, (float)height);
-		Canvas.GetSmoothingMode();
+		SmoothingMode smoothingMode = Canvas.GetSmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjustValueList = Item.Cursor.Items;
 		int adjust1 = -10080;
@@ -70,6 +70,7 @@ internal class GuidedPresetShape : ShapeRenderer2
 		renderer.SetRotation((float)Item.GetRotation());
 		renderer.Render(Canvas, Item, rect);
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static GuidedPresetShape()
