@@ -84,6 +84,7 @@ internal class CalloutShape : ShapeRenderer2
 		Int32 height = (Int32)Item.GetHeight();
 		RectangleF bounds = new RectangleF(left, top, width, height);
 		Canvas.BeginShape();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Int32 first = 0;
 		Int32 second = 0;
@@ -149,5 +150,6 @@ internal class CalloutShape : ShapeRenderer2
 		// The base rendering runs after the shape is drawn, so anything it paints lands on top of
 		// the arrow.
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
