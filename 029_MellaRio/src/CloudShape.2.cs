@@ -41,6 +41,7 @@ internal class CloudShape : ElementRenderer
         int height = (int)element.Height();
         RectangleF bounds = new RectangleF(x, y, width, height);
         canvas.ResetState();
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         ArrayList items = element.Parameters.Items;
         int num = 23400;
@@ -116,6 +117,7 @@ internal class CloudShape : ElementRenderer
         renderer.Render(canvas, element, bounds);
         // Base rendering runs after the outline so that it draws on top.
         base.RenderShape();
+        canvas.SetSmoothingMode(smoothingMode);
     }
 
     static CloudShape()
