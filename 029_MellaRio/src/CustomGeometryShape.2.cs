@@ -36,6 +36,7 @@ internal class CustomGeometryShape : ShapeRenderer2
       int num4 = (int) this.Item.GetHeight();
       RectangleF rectangleF = new RectangleF((float) num1, (float) num2, (float) num3, (float) num4);
       this.Canvas.Reset();
+      SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
       this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
       ArrayList adjustments = this.Item.Cursor.Items;
       int val1_1 = -1800;
@@ -75,6 +76,7 @@ internal class CustomGeometryShape : ShapeRenderer2
       renderer.Render(this.Canvas, this.Item, rectangleF);
       // Base rendering runs after the outline so that it draws on top.
       base.RenderItem();
+      this.Canvas.SetSmoothingMode(smoothingMode);
     }
 
     static CustomGeometryShape()
