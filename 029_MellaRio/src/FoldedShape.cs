@@ -41,6 +41,7 @@ internal class FoldedShape : ElementRenderer
         int height = (int)element.Height();
         RectangleF bounds = new RectangleF(x, y, width, height);
         canvas.ResetState();
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         ArrayList items = element.Adjustments.Items;
         int num = -10080;
@@ -106,6 +107,7 @@ internal class FoldedShape : ElementRenderer
         renderer.AssignAngle((float)element.Angle());
         renderer.Render(canvas, element, bounds);
         base.RenderShape();
+        canvas.SetSmoothingMode(smoothingMode);
     }
 
     static FoldedShape()
