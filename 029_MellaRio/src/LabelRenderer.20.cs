@@ -20,6 +20,7 @@ internal class LabelRenderer : ElementRenderer
 
 	internal override void DrawContent()
 	{
+		SmoothingMode smoothingMode = this.canvas.SmoothingMode();
 		this.canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Layer layer = this.element.Layer();
 		DisplaySettings settings = this.element.Parent();
@@ -61,5 +62,6 @@ internal class LabelRenderer : ElementRenderer
         // Replaces the glow set earlier so it uses the brush fitted to the measured text.
         effectLayer.SetGlow(brush, this.element.Spacing().LineColor(), (int)this.element.Spacing().LineWidth());
         effectLayer.DrawText(this.canvas, fontFamily, fontStyles, settings.Size + 12, settings.Title, new Point(-10, 0), stringFormat);
+        this.canvas.SetSmoothingMode(smoothingMode);
 	}
 }
