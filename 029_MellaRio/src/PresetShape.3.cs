@@ -30,7 +30,7 @@ internal class PresetShape : ShapeRenderer2
         int width = (int)Item.GetWidth();
         int height = (int)Item.GetHeight();
         RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         int first = 0;
@@ -117,6 +117,7 @@ internal class PresetShape : ShapeRenderer2
         renderer.SetRotation((float)Item.Rotation);
         renderer.Render(Canvas, Item, bounds);
         base.RenderItem();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     static PresetShape()
