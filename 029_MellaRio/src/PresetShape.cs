@@ -34,7 +34,7 @@ internal class PresetShape : ShapeRenderer4
         int width = (int)Shape.getWidth();
         int height = (int)Shape.getHeight();
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF((float)x, (float)y, (float)width, (float)height);
-        Canvas.SmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         int firstAdjust = 0;
         int secondAdjust = 0;
@@ -113,6 +113,7 @@ internal class PresetShape : ShapeRenderer4
         renderer.Draw(Canvas, Shape, bounds);
         // Base content is rendered last so it sits on top of the outline.
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
     
     static PresetShape()
