@@ -38,7 +38,7 @@ internal class PresetShape2 : ShapeRenderer2 {
         width = (int)Item.apve();
         height = (int)Item.apvg();
         bounds = new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height);
-        Canvas.SmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         commands = Item.Cursor.Items;
         // The adjustment ids 327..330 map to the four handle values. Any handle that is not
@@ -87,6 +87,7 @@ internal class PresetShape2 : ShapeRenderer2 {
         renderer.afxm((float)Item.Rotation);
         renderer.afxm(Canvas, Item, bounds);
         base.RenderItem();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     static PresetShape2() {
