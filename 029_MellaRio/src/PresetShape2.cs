@@ -28,8 +28,7 @@ internal class PresetShape2 : ShapeRenderer4
         int width = (int)Shape.getWidth();
         int height = (int)Shape.getHeight();
         RectangleF rect = new RectangleF(left, top, width, height);
-        // The current mode is read but not kept, so anti-aliasing remains on after this draw.
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int temp;
         // The first adjustment replaces the whole array. Without one, the value is 1800 and not
@@ -55,6 +54,7 @@ internal class PresetShape2 : ShapeRenderer4
         renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
     static PresetShape2()
     {
