@@ -107,7 +107,7 @@ internal class PresetShape3 : ElementRenderer
         int width = (int)this.element.Width();
         int height = (int)this.element.Height();
         RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        this.canvas.SmoothingMode();
+        SmoothingMode smoothingMode = this.canvas.SmoothingMode();
         this.canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int adjust1 = 0;
         int adjust2 = 0;
@@ -201,5 +201,6 @@ internal class PresetShape3 : ElementRenderer
         renderer.AssignAngle((float)this.element.Angle());
         renderer.Render(this.canvas, this.element, bounds);
         base.RenderShape();
+        this.canvas.SetSmoothingMode(smoothingMode);
     }
 }
