@@ -75,7 +75,7 @@ internal class PresetShape3 : ShapeRenderer4
 		int width = (int)this.Shape.getWidth();
 		int height = (int)this.Shape.getHeight();
 		RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
-		this.Canvas.SmoothingMode();
+		System.Drawing.Drawing2D.SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
 		this.Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		if (this.Shape.canvas.Adjustments.Count > 0)
 		{
@@ -102,5 +102,6 @@ internal class PresetShape3 : ShapeRenderer4
 		renderer.FlipVertical = this.Shape.getIsLocked();
 		renderer.Draw(this.Canvas, this.Shape, bounds);
 		base.RenderContent();
+		this.Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
