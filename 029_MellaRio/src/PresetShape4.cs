@@ -18,7 +18,7 @@ internal class PresetShape4 : ShapeRenderer2
 		int num3 = (int)Item.apve();
 		int num4 = (int)Item.apvg();
 		RectangleF destRect = new RectangleF(num, num2, num3, num4);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList aire = Item.Cursor.Items;
 		int num5 = 23400;
@@ -106,6 +106,7 @@ internal class PresetShape4 : ShapeRenderer2
 		spr2.afxm((float)Item.Rotation);
 		spr2.afxm(Canvas, Item, destRect);
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static PresetShape4()
