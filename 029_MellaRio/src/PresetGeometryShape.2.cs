@@ -86,7 +86,7 @@ internal class PresetGeometryShape : ShapeRenderer2
         int width = (int)Item.apve();
         int height = (int)Item.apvg();
         RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int adjust1 = 0;
         int adjust2 = 0;
@@ -147,6 +147,7 @@ internal class PresetGeometryShape : ShapeRenderer2
         // canvas.
         renderer.afxm((float)Item.Rotation);
         renderer.afxm(Canvas, Item, rect);
+        Canvas.SetSmoothingMode(smoothingMode);
     }
     #endregion
 }
