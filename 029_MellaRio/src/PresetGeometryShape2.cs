@@ -28,8 +28,7 @@ internal class PresetGeometryShape2 : ShapeRenderer2
         int width = (int)this.Item.GetWidth();
         int height = (int)this.Item.GetHeight();
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height);
-        // The returned mode is discarded, so anti-aliasing stays switched on after drawing.
-        this.Canvas.SmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         // Only the first adjust value is read, and any further ones are ignored.
         if (this.Item.Cursor.Items.Count > 0)
@@ -59,6 +58,7 @@ internal class PresetGeometryShape2 : ShapeRenderer2
         ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.LeftBracket, left, top, width, height, this.Item.GetLine().GetColor(), this.Item.GetLine().GetWidth(), this.Item.Fill.GetTint(), geometry);
         renderer.SetRotation((float)this.Item.Rotation);
         renderer.Draw(this.Canvas, this.Item, bounds);
+        this.Canvas.SetSmoothingMode(smoothingMode);
     }
 
     // Methods
