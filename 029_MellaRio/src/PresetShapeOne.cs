@@ -90,7 +90,7 @@ internal class PresetShapeOne : ShapeRenderer4
 		int width = (Int32)Shape.getWidth();
 		int height = (Int32)Shape.getHeight();
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjustments = Shape.canvas.adjustments;
 		int adjust1 = 23400;
@@ -160,5 +160,6 @@ internal class PresetShapeOne : ShapeRenderer4
 		renderer.Draw(Canvas, Shape, bounds);
 		// The content is drawn after the outline so that it sits on top.
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
