@@ -81,7 +81,7 @@ internal class PresetShapeTwo : ShapeRenderer4
 		int width = (Int32)Shape.getWidth();
 		int height = (Int32)Shape.getHeight();
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjustments = Shape.canvas.adjustments;
 		int adjust1 = 23400;
@@ -145,5 +145,6 @@ internal class PresetShapeTwo : ShapeRenderer4
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
