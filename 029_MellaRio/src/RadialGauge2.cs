@@ -114,7 +114,7 @@ internal class RadialGauge2 : ShapeRenderer4
         int width = (int)Shape.getWidth();
         int height = (int)Shape.getHeight();
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(left, top, width, height);
-        Canvas.SmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         // With no adjust token the fallback is 1800, while RenderContent falls back to 1736, so
         // geometry and text inset can disagree.
@@ -142,6 +142,7 @@ internal class RadialGauge2 : ShapeRenderer4
         renderer.Draw(Canvas, Shape, bounds);
         // Text is drawn after the outline, so it sits on top of the brace strokes.
         RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     internal override void RenderContent()
