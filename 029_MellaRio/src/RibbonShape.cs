@@ -53,7 +53,7 @@ internal class RibbonShape:ShapeRenderer4
 				height=(int) Shape.getHeight();
 				RectangleF bounds;
 				bounds=new RectangleF((float) left,(float) top,(float) width,(float) height);
-				Canvas.SmoothingMode();
+				SmoothingMode smoothingMode=Canvas.SmoothingMode();
 				Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 					ArrayList adjustments;
 				adjustments=Shape.canvas.Adjustments;
@@ -146,6 +146,7 @@ int adjust8;
 				renderer.Draw(Canvas, Shape, bounds);
 				// Label text is drawn after the outline so it sits on top of the fill.
 				base.RenderContent();
+				Canvas.SetSmoothingMode(smoothingMode);
 		}
 
 
