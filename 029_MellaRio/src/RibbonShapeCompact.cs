@@ -53,7 +53,7 @@ internal class RibbonShapeCompact:ShapeRenderer4
 				height=(int) Shape.getHeight();
 				RectangleF bounds;
 				bounds=new RectangleF((float) left,(float) top,(float) width,(float) height);
-				Canvas.SmoothingMode();
+				SmoothingMode smoothingMode=Canvas.SmoothingMode();
 				Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 					ArrayList adjustments;
 				adjustments=Shape.canvas.Adjustments;
@@ -129,6 +129,7 @@ int adjust6;
 				renderer.Rotation = ((float) Shape.getAngle());
 				renderer.Draw(Canvas, Shape, bounds);
 				base.RenderContent();
+				Canvas.SetSmoothingMode(smoothingMode);
 		}
 
 
