@@ -52,7 +52,7 @@ internal class WaveRibbonShape:ShapeRenderer4
 				height=(int) Shape.getHeight();
 				RectangleF bounds;
 				bounds=new RectangleF((float) left,(float) top,(float) width,(float) height);
-				Canvas.SmoothingMode();
+				SmoothingMode smoothingMode=Canvas.SmoothingMode();
 				Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 					ArrayList adjustments;
 				adjustments=Shape.canvas.Adjustments;
@@ -142,6 +142,7 @@ int adjust8;
 				renderer.Rotation = ((float) Shape.getAngle());
 				renderer.Draw(Canvas, Shape, bounds);
 				base.RenderContent();
+				Canvas.SetSmoothingMode(smoothingMode);
 		}
 
 
