@@ -30,7 +30,7 @@ internal class ShapeDrawer2 : ShapeRenderer4
 		int num4 = (int)Shape.getWidth();
 		int num5 = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF(num2, num3, num4, num5);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		if (Shape.canvas.aefw.Count <= 0)
 		{
@@ -50,6 +50,7 @@ internal class ShapeDrawer2 : ShapeRenderer4
 		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, rect);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static ShapeDrawer2()
