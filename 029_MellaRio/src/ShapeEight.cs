@@ -28,7 +28,7 @@ internal class ShapeEight : ShapeRenderer4
 		int width = (int)Shape.getWidth();
 		int height = (int)Shape.getHeight();
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
@@ -112,6 +112,7 @@ internal class ShapeEight : ShapeRenderer4
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static ShapeEight()
