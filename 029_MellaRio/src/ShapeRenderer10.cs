@@ -135,7 +135,7 @@ class ShapeRenderer10 : ShapeRenderer4
         int width = (int)this.Shape.getWidth();
         int height = (int)this.Shape.getHeight();
         System.Drawing.RectangleF r = new RectangleF(left, top, width, height);
-        Canvas.SmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         // Anti-aliasing is switched on before drawing so the arcs of the arrow come out smooth.
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         int adj2 = 0, adj3 = 0, adj4 = 0;
@@ -226,5 +226,6 @@ class ShapeRenderer10 : ShapeRenderer4
         cs.Draw(Canvas, Shape, r);
         // This runs after the arrow has been drawn, so the content is drawn over the shape.
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 }
