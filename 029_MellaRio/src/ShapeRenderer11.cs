@@ -27,8 +27,7 @@ internal class ShapeRenderer11 : ShapeRenderer4
 		int width = (int)Shape.getWidth();
 		int height = (int)Shape.getHeight();
 		RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
-		// The returned mode is discarded, so anti-aliasing stays on after drawing.
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		if (Shape.canvas.Adjustments.Count > 0)
 		{
@@ -56,6 +55,7 @@ internal class ShapeRenderer11 : ShapeRenderer4
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 	static ShapeRenderer11()
 	{
