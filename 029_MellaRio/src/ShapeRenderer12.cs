@@ -32,7 +32,7 @@ internal class ShapeRenderer12 : ShapeRenderer4
         int height = (int)Shape.getHeight();
         RectangleF bounds = new RectangleF(x, y, width, height);
         // Anti-aliasing is switched on here so that the bracket's curved corners render smoothly.
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         // Only the first token is used. Any further tokens are ignored.
@@ -60,6 +60,7 @@ internal class ShapeRenderer12 : ShapeRenderer4
         // Rotation is applied before drawing, so the outline is rotated with the shape.
         renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     static ShapeRenderer12()
