@@ -38,9 +38,7 @@ internal class ShapeRenderer3 : ShapeRenderer4
         int width = (int)this.Shape.getWidth();
         int height = (int)this.Shape.getHeight();
         RectangleF r = new RectangleF((float)x, (float)y, (float)width, (float)height);
-        // The current smoothing mode is read here but its result is discarded, so the anti-alias
-        // mode set next is never restored.
-        this.Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int startAngle = 0;
         int thickness = 0;
@@ -98,6 +96,7 @@ internal class ShapeRenderer3 : ShapeRenderer4
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BlockArc, x, y, width, height, this.Shape.arxi().avif(), this.Shape.arxi().avij(), this.Shape.getSelectionHandler().OutlineColor, geometry);
         renderer.Rotation = (float)this.Shape.getAngle();
         renderer.Draw(this.Canvas, this.Shape, r);
+        this.Canvas.SetSmoothingMode(smoothingMode);
     }
 
     static ShapeRenderer3()
