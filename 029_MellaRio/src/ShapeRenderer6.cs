@@ -35,7 +35,7 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 		int c = (int)this.Shape.getWidth();
 		int d = (int)this.Shape.getHeight();
 		RectangleF rectangleF = new RectangleF((float)a, (float)b, (float)c, (float)d);
-		this.Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
 		this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int a2 = 0;
 		int y2 = 0;
@@ -113,6 +113,7 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 		renderer.Rotation = (float)this.Shape.getAngle();
 		renderer.Draw(this.Canvas, this.Shape, rectangleF);
 		base.RenderContent();
+		this.Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static ShapeRenderer6()
