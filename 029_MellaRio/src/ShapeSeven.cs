@@ -32,7 +32,7 @@ internal class ShapeSeven : ShapeRenderer4
 		int width = (int)Shape.getWidth();
 		int height = (int)Shape.getHeight();
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
@@ -116,6 +116,7 @@ internal class ShapeSeven : ShapeRenderer4
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static ShapeSeven()
