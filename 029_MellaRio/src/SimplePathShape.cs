@@ -71,7 +71,7 @@ class SimplePathShape : ShapeRenderer4
 		int width = (int)base.Shape.getWidth();
 		int height = (int)base.Shape.getHeight();
 		RectangleF rect = new RectangleF(left, top, width, height);
-		base.Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = base.Canvas.SmoothingMode();
 		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjs = base.Shape.canvas.aefw;
 		// Each default matches adjustValues, so a missing code keeps its default value.
@@ -121,5 +121,6 @@ class SimplePathShape : ShapeRenderer4
 		shapeRenderer.Rotation = (float)base.Shape.getAngle();
 		shapeRenderer.Draw(base.Canvas, base.Shape, rect);
 		base.RenderContent();
+		base.Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
