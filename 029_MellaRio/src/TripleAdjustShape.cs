@@ -36,7 +36,7 @@ internal class TripleAdjustShape : ShapeRenderer4
                 (float) b,
                 (float) c,
                 (float) d);
-        Canvas.SmoothingMode();
+        SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(
             SmoothingMode.AntiAlias);
         // Each adjustment is matched by its code: 327 feeds the first value, 328 the second and
@@ -151,6 +151,7 @@ internal class TripleAdjustShape : ShapeRenderer4
         renderer.Draw(Canvas, Shape, e);
         // Text and other content are drawn after the outline so they appear on top.
         base.RenderContent();
+        Canvas.SetSmoothingMode(smoothingMode);
     }
     static TripleAdjustShape()
     {
