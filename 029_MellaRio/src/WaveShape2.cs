@@ -149,7 +149,7 @@ internal class WaveShape2 : ShapeRenderer4
 		int width = (int)Shape.getWidth();
 		int height = (int)Shape.getHeight();
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		Canvas.SmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		// Unlike ComplexPathShape, only the first adjust entry is read and its code is never
 		// checked.
@@ -177,5 +177,6 @@ internal class WaveShape2 : ShapeRenderer4
 		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
