@@ -43,7 +43,7 @@ internal partial class AdjustedOutlineShape : ElementRenderer
 		int width = (int)element.Width();
 		int height = (int)element.Height();
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		canvas.__nb17ef6d19c7a5b1ee83b907c();
+		var smoothingMode = canvas.__nb17ef6d19c7a5b1ee83b907c();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
@@ -135,6 +135,7 @@ internal partial class AdjustedOutlineShape : ElementRenderer
 		renderer.Render(canvas, element, bounds);
 		// Text is drawn last so it sits on top of the filled outline.
 		base.RenderShape();
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static AdjustedOutlineShape()
