@@ -36,6 +36,7 @@ internal class PresetShape : ElementRenderer
 		int height = (int)element.Height();
 		RectangleF rc = new RectangleF(left, top, width, height);
 		canvas.ResetTransform();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjustments = element.Geometry.Adjustments;
 		int value = 23400;
@@ -109,6 +110,7 @@ internal class PresetShape : ElementRenderer
 		renderer.AssignAngle((float)element.Angle());
 		renderer.Render(canvas, element, rc);
 		base.RenderShape();
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	static PresetShape()
