@@ -14,6 +14,7 @@ class TextLabelShape : ShapeRenderer4
     internal override void Render()
     {
         Canvas canvas = base.Canvas;
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         ShapeStyle6 outline = base.Shape.getOutline();
@@ -59,5 +60,6 @@ class TextLabelShape : ShapeRenderer4
         Brush brush = GraphicsHelper.CreateFillBrushForPath(base.Shape.getSelectionHandler(), path);
         renderer.DrawLineBrush(brush, base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
         renderer.DrawText(canvas, fontFamily, regular, state.GetLevel() + 12, state.GetTitle(), new Point(-10, 0), stringFormat);
+        canvas.SetSmoothingMode(smoothingMode);
     }
 }
