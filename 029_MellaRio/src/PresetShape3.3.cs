@@ -75,6 +75,7 @@ internal class PresetShape3 : ShapeRenderer2
 		int height = (int)Item.GetHeight();
 		RectangleF bounds = new RectangleF(left, top, width, height);
 		Canvas.SaveState();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
 		ArrayList adjustments = Item.Cursor.Items;
@@ -123,5 +124,6 @@ internal class PresetShape3 : ShapeRenderer2
 		renderer.Draw(Canvas, Item, bounds);
 		// Runs after the shape is drawn, so anything the base class paints lands on top of it.
 		base.RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
