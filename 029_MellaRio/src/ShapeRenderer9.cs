@@ -482,6 +482,7 @@ internal class ShapeRenderer9
 
 	internal void Draw(Canvas canvas, Shape shape, RectangleF bounds)
 	{
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.HighQuality);
 		Pen pen = new Pen(this.lineColor, this.lineWidth);
 		pen.StartCap = LineCap.Flat;
@@ -553,6 +554,7 @@ internal class ShapeRenderer9
 		catch (Exception)
 		{
 		}
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	internal virtual Matrix GetTransform()
