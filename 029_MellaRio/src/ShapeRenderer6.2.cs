@@ -480,6 +480,7 @@ internal partial class ShapeRenderer6
 #if MELLARIO_DIAGRAMSHAPE_DRAW // paints a DiagramShape, a model no built file constructs (DiagramShape.cs and its renderers are out, project file)
     internal void Render(Canvas context, DiagramShape shape, global::System.Drawing.RectangleF bounds)
     {
+        SmoothingMode smoothingMode = context.SmoothingMode();
         context.SetSmoothingMode(SmoothingMode.HighQuality);
         Pen ownPen = new Pen(this.lineColor, this.lineWidth);
         ownPen.StartCap = LineCap.Flat;
@@ -553,6 +554,7 @@ internal partial class ShapeRenderer6
         catch (Exception)
         {
         }
+        context.SetSmoothingMode(smoothingMode);
     }
 #endif
 
