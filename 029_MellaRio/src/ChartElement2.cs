@@ -14,18 +14,21 @@ internal class ChartElement2 : ShapeRenderer3
 		{
 			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 3:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		}
