@@ -60,13 +60,17 @@ internal ArrowShape7(Canvas canvas, float left, float top, ShapeStyle5 shape) : 
         case 3:
             rotate = new Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(rotate);
+            rotate.Dispose();
             break;
         case 2:
-            Canvas.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, Shape.GetBounds().Height));
+            Matrix flip = new Matrix(1, 0, 0, -1, 0, Shape.GetBounds().Height);
+            Canvas.MultiplyTransform(flip);
+            flip.Dispose();
             break;
         case 4:
             mirror = new Matrix(-1, 0, 0, 1, Shape.GetBounds().Width, 0);
             Canvas.MultiplyTransform(mirror);
+            mirror.Dispose();
             break;
     }
 }
@@ -100,16 +104,16 @@ internal override GraphicsPath CreateBasePath(RectangleF rect)
     }
     else
     {
-        // Adjustment values are fractions scaled by 100000, even indices for y and odd for x; any
-        // non-empty list must hold at least eight entries or indexing throws.
-        x1 = Convert.ToSingle(Shape.AdjustValues.Values[1]) / 100000f * Shape.GetWidth();
+        // Adjustment values are fractions scaled by 100000, even indices for y and odd for x;
+        // missing entries after the first take the defaults.
+        x1 = (Shape.AdjustValues.Values.Count > 1 ? Convert.ToSingle(Shape.AdjustValues.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
         y1 = Convert.ToSingle(Shape.AdjustValues.Values[0]) / 100000f * Shape.GetHeight();
-        x2 = Convert.ToSingle(Shape.AdjustValues.Values[3]) / 100000f * Shape.GetWidth();
-        y2 = Convert.ToSingle(Shape.AdjustValues.Values[2]) / 100000f * Shape.GetHeight();
-        x3 = Convert.ToSingle(Shape.AdjustValues.Values[5]) / 100000f * Shape.GetWidth();
-        y3 = Convert.ToSingle(Shape.AdjustValues.Values[4]) / 100000f * Shape.GetHeight();
-        x4 = Convert.ToSingle(Shape.AdjustValues.Values[7]) / 100000f * Shape.GetWidth();
-        y4 = Convert.ToSingle(Shape.AdjustValues.Values[6]) / 100000f * Shape.GetHeight();
+        x2 = (Shape.AdjustValues.Values.Count > 3 ? Convert.ToSingle(Shape.AdjustValues.Values[3]) : -16667f) / 100000f * Shape.GetWidth();
+        y2 = (Shape.AdjustValues.Values.Count > 2 ? Convert.ToSingle(Shape.AdjustValues.Values[2]) : 18750f) / 100000f * Shape.GetHeight();
+        x3 = (Shape.AdjustValues.Values.Count > 5 ? Convert.ToSingle(Shape.AdjustValues.Values[5]) : -16667f) / 100000f * Shape.GetWidth();
+        y3 = (Shape.AdjustValues.Values.Count > 4 ? Convert.ToSingle(Shape.AdjustValues.Values[4]) : 100000f) / 100000f * Shape.GetHeight();
+        x4 = (Shape.AdjustValues.Values.Count > 7 ? Convert.ToSingle(Shape.AdjustValues.Values[7]) : -8333f) / 100000f * Shape.GetWidth();
+        y4 = (Shape.AdjustValues.Values.Count > 6 ? Convert.ToSingle(Shape.AdjustValues.Values[6]) : 112963f) / 100000f * Shape.GetHeight();
     }
 
     // Bounding box of the four leader points, taken as nested min/max so no array is needed.
@@ -212,14 +216,14 @@ internal override void DrawLabel()
     }
     else
     {
-        x1 = Convert.ToSingle(Shape.AdjustValues.Values[1]) / 100000f * Shape.GetWidth();
+        x1 = (Shape.AdjustValues.Values.Count > 1 ? Convert.ToSingle(Shape.AdjustValues.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
         y1 = Convert.ToSingle(Shape.AdjustValues.Values[0]) / 100000f * Shape.GetHeight();
-        x2 = Convert.ToSingle(Shape.AdjustValues.Values[3]) / 100000f * Shape.GetWidth();
-        y2 = Convert.ToSingle(Shape.AdjustValues.Values[2]) / 100000f * Shape.GetHeight();
-        x3 = Convert.ToSingle(Shape.AdjustValues.Values[5]) / 100000f * Shape.GetWidth();
-        y3 = Convert.ToSingle(Shape.AdjustValues.Values[4]) / 100000f * Shape.GetHeight();
-        x4 = Convert.ToSingle(Shape.AdjustValues.Values[7]) / 100000f * Shape.GetWidth();
-        y4 = Convert.ToSingle(Shape.AdjustValues.Values[6]) / 100000f * Shape.GetHeight();
+        x2 = (Shape.AdjustValues.Values.Count > 3 ? Convert.ToSingle(Shape.AdjustValues.Values[3]) : -16667f) / 100000f * Shape.GetWidth();
+        y2 = (Shape.AdjustValues.Values.Count > 2 ? Convert.ToSingle(Shape.AdjustValues.Values[2]) : 18750f) / 100000f * Shape.GetHeight();
+        x3 = (Shape.AdjustValues.Values.Count > 5 ? Convert.ToSingle(Shape.AdjustValues.Values[5]) : -16667f) / 100000f * Shape.GetWidth();
+        y3 = (Shape.AdjustValues.Values.Count > 4 ? Convert.ToSingle(Shape.AdjustValues.Values[4]) : 100000f) / 100000f * Shape.GetHeight();
+        x4 = (Shape.AdjustValues.Values.Count > 7 ? Convert.ToSingle(Shape.AdjustValues.Values[7]) : -8333f) / 100000f * Shape.GetWidth();
+        y4 = (Shape.AdjustValues.Values.Count > 6 ? Convert.ToSingle(Shape.AdjustValues.Values[6]) : 112963f) / 100000f * Shape.GetHeight();
     }
 
     minX = x3 > (x1 > x2 ? x2 : x1) ? (x1 > x2 ? x2 : x1) : x3;
