@@ -62,11 +62,15 @@ internal class ElementRenderer : IDisposable
 			
 			if (element.Width() <= element.Spacing().Thickness())
 			{
-				canvas.MultiplyTransform(CreateFlipMatrix(element));
+				System.Drawing.Drawing2D.Matrix flip = CreateFlipMatrix(element);
+				canvas.MultiplyTransform(flip);
+				flip.Dispose();
 				return;
 			}
 			
-			canvas.MultiplyTransform(CreateRotationMatrix(element));
+			System.Drawing.Drawing2D.Matrix rotation = CreateRotationMatrix(element);
+			canvas.MultiplyTransform(rotation);
+			rotation.Dispose();
 			return;
 		case ShapeKind5.BentConnector2:
 		case ShapeKind5.BentConnector3:
@@ -76,7 +80,9 @@ internal class ElementRenderer : IDisposable
 		case ShapeKind5.CurvedConnector3:
 		case ShapeKind5.CurvedConnector4:
 		case ShapeKind5.CurvedConnector5:
-			canvas.MultiplyTransform(CreateTransformMatrix(element));
+			System.Drawing.Drawing2D.Matrix transform = CreateTransformMatrix(element);
+			canvas.MultiplyTransform(transform);
+			transform.Dispose();
 			return;
 		// Ribbon and Ribbon2 get opposite handling: Ribbon adds 180 degrees when not locked,
 		// Ribbon2 when locked. SetAngle changes the shape itself, so building a second renderer
@@ -127,7 +133,9 @@ internal class ElementRenderer : IDisposable
 			return;
 		}
 		
-		canvas.MultiplyTransform(CreateRotationMatrix(element));
+		System.Drawing.Drawing2D.Matrix shapeRotation = CreateRotationMatrix(element);
+		canvas.MultiplyTransform(shapeRotation);
+		shapeRotation.Dispose();
 	}
 	
 	internal System.Drawing.Drawing2D.GraphicsPath BuildCapsulePath(System.Drawing.RectangleF bounds)
