@@ -20,14 +20,17 @@ internal class FlipAwareShape : ShapeRenderer3
                 // mode 4 mirrors horizontally across the width.
                 Matrix c = new Matrix(1, 0, 0, -1, 0, Shape.ResolveDrawBounds().Height);
                 Target.MultiplyTransform(c);
+                c.Dispose();
                 break;
             case 3:
                 Matrix m = new Matrix(-1, 0, 0, -1, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
                 Target.MultiplyTransform(m);
+                m.Dispose();
                 break;
             case 4:
                 Matrix myMatrix = new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0);
                 Target.MultiplyTransform(myMatrix);
+                myMatrix.Dispose();
                 break;
             default:
                 break;
@@ -66,14 +69,14 @@ internal class FlipAwareShape : ShapeRenderer3
         {
             // Adjustment pairs are stored Y first, then X: [0]/[1] start point, [2]/[3] first
             // bend, [4]/[5] second bend, [6]/[7] end point.
-            x5 = Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000 * Shape.ContentWidth();
+            x5 = (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : -8333f) / 100000 * Shape.ContentWidth();
             x4 = Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000 * Shape.ContentHeight();
-            x3_1 = Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000 * Shape.ContentWidth();
-            x3_2 = Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000 * Shape.ContentHeight();
-            y3_1 = Convert.ToSingle(Shape.placement.Adjustments[5]) / 100000 * Shape.ContentWidth();
-            y3_2 = Convert.ToSingle(Shape.placement.Adjustments[4]) / 100000 * Shape.ContentHeight();
-            y5 = Convert.ToSingle(Shape.placement.Adjustments[7]) / 100000 * Shape.ContentWidth();
-            y4 = Convert.ToSingle(Shape.placement.Adjustments[6]) / 100000 * Shape.ContentHeight();
+            x3_1 = (Shape.placement.Adjustments.Count > 3 ? Convert.ToSingle(Shape.placement.Adjustments[3]) : -16667f) / 100000 * Shape.ContentWidth();
+            x3_2 = (Shape.placement.Adjustments.Count > 2 ? Convert.ToSingle(Shape.placement.Adjustments[2]) : 18750f) / 100000 * Shape.ContentHeight();
+            y3_1 = (Shape.placement.Adjustments.Count > 5 ? Convert.ToSingle(Shape.placement.Adjustments[5]) : -16667f) / 100000 * Shape.ContentWidth();
+            y3_2 = (Shape.placement.Adjustments.Count > 4 ? Convert.ToSingle(Shape.placement.Adjustments[4]) : 100000f) / 100000 * Shape.ContentHeight();
+            y5 = (Shape.placement.Adjustments.Count > 7 ? Convert.ToSingle(Shape.placement.Adjustments[7]) : -8333f) / 100000 * Shape.ContentWidth();
+            y4 = (Shape.placement.Adjustments.Count > 6 ? Convert.ToSingle(Shape.placement.Adjustments[6]) : 112963f) / 100000 * Shape.ContentHeight();
         }
 
         // The pointer's extent is used to shift the box so pointer points left of or above it stay
@@ -171,14 +174,14 @@ internal class FlipAwareShape : ShapeRenderer3
         }
         else
         {
-            x5 = Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000 * Shape.ContentWidth();
+            x5 = (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : -8333f) / 100000 * Shape.ContentWidth();
             x4 = Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000 * Shape.ContentHeight();
-            x3_1 = Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000 * Shape.ContentWidth();
-            x3_2 = Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000 * Shape.ContentHeight();
-            y3_1 = Convert.ToSingle(Shape.placement.Adjustments[5]) / 100000 * Shape.ContentWidth();
-            y3_2 = Convert.ToSingle(Shape.placement.Adjustments[4]) / 100000 * Shape.ContentHeight();
-            y5 = Convert.ToSingle(Shape.placement.Adjustments[7]) / 100000 * Shape.ContentWidth();
-            y4 = Convert.ToSingle(Shape.placement.Adjustments[6]) / 100000 * Shape.ContentHeight();
+            x3_1 = (Shape.placement.Adjustments.Count > 3 ? Convert.ToSingle(Shape.placement.Adjustments[3]) : -16667f) / 100000 * Shape.ContentWidth();
+            x3_2 = (Shape.placement.Adjustments.Count > 2 ? Convert.ToSingle(Shape.placement.Adjustments[2]) : 18750f) / 100000 * Shape.ContentHeight();
+            y3_1 = (Shape.placement.Adjustments.Count > 5 ? Convert.ToSingle(Shape.placement.Adjustments[5]) : -16667f) / 100000 * Shape.ContentWidth();
+            y3_2 = (Shape.placement.Adjustments.Count > 4 ? Convert.ToSingle(Shape.placement.Adjustments[4]) : 100000f) / 100000 * Shape.ContentHeight();
+            y5 = (Shape.placement.Adjustments.Count > 7 ? Convert.ToSingle(Shape.placement.Adjustments[7]) : -8333f) / 100000 * Shape.ContentWidth();
+            y4 = (Shape.placement.Adjustments.Count > 6 ? Convert.ToSingle(Shape.placement.Adjustments[6]) : 112963f) / 100000 * Shape.ContentHeight();
         }
 
         float minX = Math.Min(Math.Min(Math.Min(x5, x3_1), y3_1), y5);
