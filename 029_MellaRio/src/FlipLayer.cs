@@ -33,6 +33,7 @@ internal class FlipLayer : ShapeRenderer7
                 return;
         }
         Canvas.MultiplyTransform(flip);
+        flip.Dispose();
     }
 
     /// <summary>
@@ -64,9 +65,9 @@ internal class FlipLayer : ShapeRenderer7
             // Adjustment values are in 1/100000 of the size. For example, 50000 on a height of 80
             // gives 40.
             y1 = Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f * Shape.GetHeight();
-            x1 = Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f * Shape.GetWidth();
-            y2 = Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f * Shape.GetHeight();
-            x2 = Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f * Shape.GetWidth();
+            x1 = (Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
+            y2 = (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 112500f) / 100000f * Shape.GetHeight();
+            x2 = (Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(Shape.Adjustments.Values[3]) : -38333f) / 100000f * Shape.GetWidth();
         }
 
         float minX = x1 > x2 ? x2 : x1;
@@ -142,9 +143,9 @@ internal class FlipLayer : ShapeRenderer7
         else
         {
             y1 = Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f * Shape.GetHeight();
-            x1 = Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f * Shape.GetWidth();
-            y2 = Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f * Shape.GetHeight();
-            x2 = Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f * Shape.GetWidth();
+            x1 = (Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
+            y2 = (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 112500f) / 100000f * Shape.GetHeight();
+            x2 = (Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(Shape.Adjustments.Values[3]) : -38333f) / 100000f * Shape.GetWidth();
         }
 
         float minX = x1 > x2 ? x2 : x1;
