@@ -9,15 +9,18 @@ internal class FlipTransformStep : ShapeRenderer7 {
         case 3:
             System.Drawing.Drawing2D.Matrix bothFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(bothFlip);
+            bothFlip.Dispose();
             break;
         case 2:
             System.Drawing.RectangleF bounds = Shape.GetBounds();
             System.Drawing.Drawing2D.Matrix verticalFlip = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, bounds.Height);
             Canvas.MultiplyTransform(verticalFlip);
+            verticalFlip.Dispose();
             break;
         case 4:
             System.Drawing.Drawing2D.Matrix horizontalFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f);
             Canvas.MultiplyTransform(horizontalFlip);
+            horizontalFlip.Dispose();
             break;
         }
     }
@@ -31,8 +34,8 @@ internal class FlipTransformStep : ShapeRenderer7 {
             adjust3 = 12500L;
         } else {
             adjust1 = System.Convert.ToInt64(Shape.Adjustments.Values[0]);
-            adjust2 = System.Convert.ToInt64(Shape.Adjustments.Values[1]);
-            adjust3 = System.Convert.ToInt64(Shape.Adjustments.Values[2]);
+            adjust2 = Shape.Adjustments.Values.Count > 1 ? System.Convert.ToInt64(Shape.Adjustments.Values[1]) : 50000L;
+            adjust3 = Shape.Adjustments.Values.Count > 2 ? System.Convert.ToInt64(Shape.Adjustments.Values[2]) : 12500L;
         }
 
         NamedValue[] adjustValues = new NamedValue[] {
