@@ -15,16 +15,19 @@ internal class FlipTransformedShape : ShapeRenderer7
         {
             var matrix = new Matrix(-1, 0, 0, -1, Shape.Bounds().Width, Shape.Bounds().Height);
             Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
         else if (Shape.FlipMode == 2)
         {
             var matrix = new Matrix(1, 0, 0, -1, 0, Shape.Bounds().Height);
             Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
         else if (Shape.FlipMode == 4)
         {
             var matrix = new Matrix(-1, 0, 0, 1, Shape.Bounds().Width, 0);
             Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
     }
 
@@ -53,20 +56,20 @@ internal class FlipTransformedShape : ShapeRenderer7
         topMax = 0;
         bottomMin = 0;
         bottomMax = 0;
-        // Adjust values need at least eight entries; a non-empty list with fewer throws when
-        // indexed. Each value is in 1/100000 of a side, so 50000 on a 200-wide shape gives 100.
+        // Missing adjust values after the first take the defaults. Each value is in 1/100000 of a
+        // side, so 50000 on a 200-wide shape gives 100.
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
         {
             // Odd indices are x positions scaled by width, even indices are y positions scaled by
             // height.
-            leftMin = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.Width();
+            leftMin = (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : -8333f) / 100000f * Shape.Width();
             leftMax = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.Height();
-            rightMin = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.Width();
-            rightMax = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.Height();
-            topMin = Convert.ToSingle(Shape.Geometry.AdjustValues[5]) / 100000f * Shape.Width();
-            topMax = Convert.ToSingle(Shape.Geometry.AdjustValues[4]) / 100000f * Shape.Height();
-            bottomMin = Convert.ToSingle(Shape.Geometry.AdjustValues[7]) / 100000f * Shape.Width();
-            bottomMax = Convert.ToSingle(Shape.Geometry.AdjustValues[6]) / 100000f * Shape.Height();
+            rightMin = (Shape.Geometry.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValues[3]) : -16667f) / 100000f * Shape.Width();
+            rightMax = (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 18750f) / 100000f * Shape.Height();
+            topMin = (Shape.Geometry.AdjustValues.Count > 5 ? Convert.ToSingle(Shape.Geometry.AdjustValues[5]) : -16667f) / 100000f * Shape.Width();
+            topMax = (Shape.Geometry.AdjustValues.Count > 4 ? Convert.ToSingle(Shape.Geometry.AdjustValues[4]) : 100000f) / 100000f * Shape.Height();
+            bottomMin = (Shape.Geometry.AdjustValues.Count > 7 ? Convert.ToSingle(Shape.Geometry.AdjustValues[7]) : -8918f) / 100000f * Shape.Width();
+            bottomMax = (Shape.Geometry.AdjustValues.Count > 6 ? Convert.ToSingle(Shape.Geometry.AdjustValues[6]) : 112963f) / 100000f * Shape.Height();
         }
         else
         {
@@ -246,14 +249,14 @@ internal class FlipTransformedShape : ShapeRenderer7
         bottomMax = 0f;
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
         {
-            leftMin = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.Width();
+            leftMin = (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : -8333f) / 100000f * Shape.Width();
             leftMax = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.Height();
-            rightMin = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.Width();
-            rightMax = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.Height();
-            topMin = Convert.ToSingle(Shape.Geometry.AdjustValues[5]) / 100000f * Shape.Width();
-            topMax = Convert.ToSingle(Shape.Geometry.AdjustValues[4]) / 100000f * Shape.Height();
-            bottomMin = Convert.ToSingle(Shape.Geometry.AdjustValues[7]) / 100000f * Shape.Width();
-            bottomMax = Convert.ToSingle(Shape.Geometry.AdjustValues[6]) / 100000f * Shape.Height();
+            rightMin = (Shape.Geometry.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValues[3]) : -16667f) / 100000f * Shape.Width();
+            rightMax = (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 18750f) / 100000f * Shape.Height();
+            topMin = (Shape.Geometry.AdjustValues.Count > 5 ? Convert.ToSingle(Shape.Geometry.AdjustValues[5]) : -16667f) / 100000f * Shape.Width();
+            topMax = (Shape.Geometry.AdjustValues.Count > 4 ? Convert.ToSingle(Shape.Geometry.AdjustValues[4]) : 100000f) / 100000f * Shape.Height();
+            bottomMin = (Shape.Geometry.AdjustValues.Count > 7 ? Convert.ToSingle(Shape.Geometry.AdjustValues[7]) : -8918f) / 100000f * Shape.Width();
+            bottomMax = (Shape.Geometry.AdjustValues.Count > 6 ? Convert.ToSingle(Shape.Geometry.AdjustValues[6]) : 112963f) / 100000f * Shape.Height();
         }
         else
         {
