@@ -14,13 +14,19 @@ internal class FlippedShape : ShapeRenderer3
             case 3:
                 // Mode 3 negates both axes and translates by the full width and height, so the
                 // mirrored shape stays inside the same draw bounds.
-                Target.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height));
+                Matrix bothFlip = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
+                Target.MultiplyTransform(bothFlip);
+                bothFlip.Dispose();
                 break;
             case 2:
-                Target.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height));
+                Matrix verticalFlip = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
+                Target.MultiplyTransform(verticalFlip);
+                verticalFlip.Dispose();
                 break;
             case 4:
-                Target.MultiplyTransform(new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f));
+                Matrix horizontalFlip = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
+                Target.MultiplyTransform(horizontalFlip);
+                horizontalFlip.Dispose();
                 break;
         }
     }
@@ -34,20 +40,20 @@ internal class FlippedShape : ShapeRenderer3
         float height = bounds.Height;
         float x1, y1, x2, y2, x3, y3, x4, y4;
         // Adjust values come in y,x pairs: even indexes scale the content height and odd indexes
-        // scale the content width. The branch indexes up to 7, so once any values are present,
-        // eight are needed.
+        // scale the content width. The branch indexes up to 7; values missing after the first
+        // take the defaults.
         if (Shape.placement != null && Shape.placement.AdjustValues.Count > 0)
         {
             // Values are in hundred-thousandths of the content size, e.g. -8333 on a width of 120
             // gives x1 = -10.
-            x1 = Convert.ToSingle(Shape.placement.AdjustValues[1]) / 100000f * Shape.ContentWidth();
+            x1 = (Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.placement.AdjustValues[1]) : -8333f) / 100000f * Shape.ContentWidth();
             y1 = Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f * Shape.ContentHeight();
-            x2 = Convert.ToSingle(Shape.placement.AdjustValues[3]) / 100000f * Shape.ContentWidth();
-            y2 = Convert.ToSingle(Shape.placement.AdjustValues[2]) / 100000f * Shape.ContentHeight();
-            x3 = Convert.ToSingle(Shape.placement.AdjustValues[5]) / 100000f * Shape.ContentWidth();
-            y3 = Convert.ToSingle(Shape.placement.AdjustValues[4]) / 100000f * Shape.ContentHeight();
-            x4 = Convert.ToSingle(Shape.placement.AdjustValues[7]) / 100000f * Shape.ContentWidth();
-            y4 = Convert.ToSingle(Shape.placement.AdjustValues[6]) / 100000f * Shape.ContentHeight();
+            x2 = (Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.placement.AdjustValues[3]) : -16667f) / 100000f * Shape.ContentWidth();
+            y2 = (Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.placement.AdjustValues[2]) : 18750f) / 100000f * Shape.ContentHeight();
+            x3 = (Shape.placement.AdjustValues.Count > 5 ? Convert.ToSingle(Shape.placement.AdjustValues[5]) : -16667f) / 100000f * Shape.ContentWidth();
+            y3 = (Shape.placement.AdjustValues.Count > 4 ? Convert.ToSingle(Shape.placement.AdjustValues[4]) : 100000f) / 100000f * Shape.ContentHeight();
+            x4 = (Shape.placement.AdjustValues.Count > 7 ? Convert.ToSingle(Shape.placement.AdjustValues[7]) : -8918f) / 100000f * Shape.ContentWidth();
+            y4 = (Shape.placement.AdjustValues.Count > 6 ? Convert.ToSingle(Shape.placement.AdjustValues[6]) : 112963f) / 100000f * Shape.ContentHeight();
         }
         else
         {
@@ -139,14 +145,14 @@ internal class FlippedShape : ShapeRenderer3
         float x1, y1, x2, y2, x3, y3, x4, y4;
         if (Shape.placement != null && Shape.placement.AdjustValues.Count > 0)
         {
-            x1 = Convert.ToSingle(Shape.placement.AdjustValues[1]) / 100000f * Shape.ContentWidth();
+            x1 = (Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.placement.AdjustValues[1]) : -8333f) / 100000f * Shape.ContentWidth();
             y1 = Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f * Shape.ContentHeight();
-            x2 = Convert.ToSingle(Shape.placement.AdjustValues[3]) / 100000f * Shape.ContentWidth();
-            y2 = Convert.ToSingle(Shape.placement.AdjustValues[2]) / 100000f * Shape.ContentHeight();
-            x3 = Convert.ToSingle(Shape.placement.AdjustValues[5]) / 100000f * Shape.ContentWidth();
-            y3 = Convert.ToSingle(Shape.placement.AdjustValues[4]) / 100000f * Shape.ContentHeight();
-            x4 = Convert.ToSingle(Shape.placement.AdjustValues[7]) / 100000f * Shape.ContentWidth();
-            y4 = Convert.ToSingle(Shape.placement.AdjustValues[6]) / 100000f * Shape.ContentHeight();
+            x2 = (Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.placement.AdjustValues[3]) : -16667f) / 100000f * Shape.ContentWidth();
+            y2 = (Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.placement.AdjustValues[2]) : 18750f) / 100000f * Shape.ContentHeight();
+            x3 = (Shape.placement.AdjustValues.Count > 5 ? Convert.ToSingle(Shape.placement.AdjustValues[5]) : -16667f) / 100000f * Shape.ContentWidth();
+            y3 = (Shape.placement.AdjustValues.Count > 4 ? Convert.ToSingle(Shape.placement.AdjustValues[4]) : 100000f) / 100000f * Shape.ContentHeight();
+            x4 = (Shape.placement.AdjustValues.Count > 7 ? Convert.ToSingle(Shape.placement.AdjustValues[7]) : -8918f) / 100000f * Shape.ContentWidth();
+            y4 = (Shape.placement.AdjustValues.Count > 6 ? Convert.ToSingle(Shape.placement.AdjustValues[6]) : 112963f) / 100000f * Shape.ContentHeight();
         }
         else
         {
