@@ -20,18 +20,21 @@ internal class FlippedShape : ShapeRenderer4
             // The flip is multiplied into the canvas transform, so it applies to everything drawn
             // on this canvas afterwards.
             this.Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
             return;
         }
         case 3:
         {
             Matrix bothFlip = new Matrix(-1f, 0f, 0f, -1f, this.Shape.getWidth(), this.Shape.getHeight());
             this.Canvas.MultiplyTransform(bothFlip);
+            bothFlip.Dispose();
             return;
         }
         case 4:
         {
             Matrix horizontalFlip = new Matrix(-1f, 0f, 0f, 1f, this.Shape.getWidth(), 0f);
             this.Canvas.MultiplyTransform(horizontalFlip);
+            horizontalFlip.Dispose();
             return;
         }
         default:
