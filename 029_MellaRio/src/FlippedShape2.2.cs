@@ -9,7 +9,9 @@ internal class FlippedShape2 : ShapeBase
 		int flip = ShapeContext.Flip;
 		if (flip == 1 || flip == 4)
 		{
-			Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, 1f, ShapeContext.GetFrame().Width, 0f));
+			Matrix mirror = new Matrix(-1f, 0f, 0f, 1f, ShapeContext.GetFrame().Width, 0f);
+			Canvas.MultiplyTransform(mirror);
+			mirror.Dispose();
 		}
 	}
 
