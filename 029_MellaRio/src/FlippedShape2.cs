@@ -12,6 +12,7 @@ internal class FlippedShape2 : ShapeRenderer7
     {
       Matrix mirror = new Matrix(-1f, 0f, 0f, 1f, this.Shape.aotf().Width, 0f);
       this.Canvas.MultiplyTransform(mirror);
+      mirror.Dispose();
     }
   }
 
