@@ -11,6 +11,7 @@ internal class FlippedShape3 : ShapeRenderer7 {
 		{
 			System.Drawing.Drawing2D.Matrix flipBoth = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetFrame().Width, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(flipBoth);
+			flipBoth.Dispose();
 			break;
 		}
 		case 2:
@@ -23,12 +24,14 @@ internal class FlippedShape3 : ShapeRenderer7 {
 			System.Drawing.RectangleF flipBounds = Shape.GetFrame();
 			System.Drawing.Drawing2D.Matrix flipVertical = new System.Drawing.Drawing2D.Matrix(m11, m12, m21, m22, dx, flipBounds.Height);
 			Canvas.MultiplyTransform(flipVertical);
+			flipVertical.Dispose();
 			break;
 		}
 		case 4:
 		{
 			System.Drawing.Drawing2D.Matrix flipHorizontal = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(flipHorizontal);
+			flipHorizontal.Dispose();
 			break;
 		}
 		}
@@ -43,7 +46,7 @@ internal class FlippedShape3 : ShapeRenderer7 {
 			if (Shape.Adjustments.Values.Count > 0)
 			{
 				adjustX = Convert.ToInt64(Shape.Adjustments.Values[0]);
-				adjustY = Convert.ToInt64(Shape.Adjustments.Values[1]);
+				adjustY = Shape.Adjustments.Values.Count > 1 ? Convert.ToInt64(Shape.Adjustments.Values[1]) : 62500L;
 			}
 			else
 			{
