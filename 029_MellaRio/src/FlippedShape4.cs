@@ -18,16 +18,19 @@ internal class FlippedShape4 : ShapeRenderer7
         {
             Matrix matrix0 = new Matrix(-1f, 0f, 0f, -1f, this.Shape.GetBounds().Width, this.Shape.GetBounds().Height);
             this.Canvas.MultiplyTransform(matrix0);
+            matrix0.Dispose();
         }
         else if (this.Shape.FlipMode == 2)
         {
             Matrix matrix1 = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.GetBounds().Height);
             this.Canvas.MultiplyTransform(matrix1);
+            matrix1.Dispose();
         }
         else if (this.Shape.FlipMode == 4)
         {
             Matrix matrix2 = new Matrix(-1f, 0f, 0f, 1f, this.Shape.GetBounds().Width, 0f);
             this.Canvas.MultiplyTransform(matrix2);
+            matrix2.Dispose();
         }
 	}
 
@@ -48,16 +51,16 @@ internal class FlippedShape4 : ShapeRenderer7
         float y18 = 0f;
         if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
         {
-            // Adjustments come in y,x pairs, in hundred-thousandths of the size. Values 0 to 7 are
-            // read whenever the list is non-empty, so a list with fewer than eight entries throws.
-            x9 = Convert.ToSingle(this.Shape.Adjustments.Values[1]) / 100000f * width;
+            // Adjustments come in y,x pairs, in hundred-thousandths of the size. Values missing
+            // after the first take the defaults.
+            x9 = (this.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(this.Shape.Adjustments.Values[1]) : -8333f) / 100000f * width;
             y9 = Convert.ToSingle(this.Shape.Adjustments.Values[0]) / 100000f * height;
-            x12 = Convert.ToSingle(this.Shape.Adjustments.Values[3]) / 100000f * width;
-            y12 = Convert.ToSingle(this.Shape.Adjustments.Values[2]) / 100000f * height;
-            x15 = Convert.ToSingle(this.Shape.Adjustments.Values[5]) / 100000f * width;
-            y15 = Convert.ToSingle(this.Shape.Adjustments.Values[4]) / 100000f * height;
-            x18 = Convert.ToSingle(this.Shape.Adjustments.Values[7]) / 100000f * width;
-            y18 = Convert.ToSingle(this.Shape.Adjustments.Values[6]) / 100000f * height;
+            x12 = (this.Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(this.Shape.Adjustments.Values[3]) : -16667f) / 100000f * width;
+            y12 = (this.Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(this.Shape.Adjustments.Values[2]) : 18750f) / 100000f * height;
+            x15 = (this.Shape.Adjustments.Values.Count > 5 ? Convert.ToSingle(this.Shape.Adjustments.Values[5]) : -16667f) / 100000f * width;
+            y15 = (this.Shape.Adjustments.Values.Count > 4 ? Convert.ToSingle(this.Shape.Adjustments.Values[4]) : 100000f) / 100000f * height;
+            x18 = (this.Shape.Adjustments.Values.Count > 7 ? Convert.ToSingle(this.Shape.Adjustments.Values[7]) : -8333f) / 100000f * width;
+            y18 = (this.Shape.Adjustments.Values.Count > 6 ? Convert.ToSingle(this.Shape.Adjustments.Values[6]) : 112963f) / 100000f * height;
         }
         else
         {
@@ -161,14 +164,14 @@ internal class FlippedShape4 : ShapeRenderer7
         float y18 = 0f;
         if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
         {
-            x9 = Convert.ToSingle(this.Shape.Adjustments.Values[1]) / 100000f * width;
+            x9 = (this.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(this.Shape.Adjustments.Values[1]) : -8333f) / 100000f * width;
             y9 = Convert.ToSingle(this.Shape.Adjustments.Values[0]) / 100000f * height;
-            x12 = Convert.ToSingle(this.Shape.Adjustments.Values[3]) / 100000f * width;
-            y12 = Convert.ToSingle(this.Shape.Adjustments.Values[2]) / 100000f * height;
-            x15 = Convert.ToSingle(this.Shape.Adjustments.Values[5]) / 100000f * width;
-            y15 = Convert.ToSingle(this.Shape.Adjustments.Values[4]) / 100000f * height;
-            x18 = Convert.ToSingle(this.Shape.Adjustments.Values[7]) / 100000f * width;
-            y18 = Convert.ToSingle(this.Shape.Adjustments.Values[6]) / 100000f * height;
+            x12 = (this.Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(this.Shape.Adjustments.Values[3]) : -16667f) / 100000f * width;
+            y12 = (this.Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(this.Shape.Adjustments.Values[2]) : 18750f) / 100000f * height;
+            x15 = (this.Shape.Adjustments.Values.Count > 5 ? Convert.ToSingle(this.Shape.Adjustments.Values[5]) : -16667f) / 100000f * width;
+            y15 = (this.Shape.Adjustments.Values.Count > 4 ? Convert.ToSingle(this.Shape.Adjustments.Values[4]) : 100000f) / 100000f * height;
+            x18 = (this.Shape.Adjustments.Values.Count > 7 ? Convert.ToSingle(this.Shape.Adjustments.Values[7]) : -8333f) / 100000f * width;
+            y18 = (this.Shape.Adjustments.Values.Count > 6 ? Convert.ToSingle(this.Shape.Adjustments.Values[6]) : 112963f) / 100000f * height;
         }
         else
         {
