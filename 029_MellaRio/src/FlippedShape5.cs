@@ -19,18 +19,21 @@ internal class FlippedShape5 : ShapeRenderer7
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.aotf().Width, Shape.aotf().Height);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 2:
 		{
 			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.aotf().Height);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.aotf().Width, 0f);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		default:
@@ -56,14 +59,14 @@ internal class FlippedShape5 : ShapeRenderer7
 			if (Shape.aorn.ktl.Count > 0)
 			{
 				// Adjustment values are stored in 1/100000 of the side, so 50000 on a width of 200
-				// gives 100. Index order is Y before X per point, and at least six entries are
-				// assumed once the list is non-empty.
-				tipX = Convert.ToSingle(Shape.aorn.ktl[5]) / 100000f * Shape.aosb();
-				tipY = Convert.ToSingle(Shape.aorn.ktl[4]) / 100000f * Shape.aosd();
-				anchorX = Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f * Shape.aosb();
+				// gives 100. Index order is Y before X per point; entries missing after the first
+				// take the defaults.
+				tipX = (Shape.aorn.ktl.Count > 5 ? Convert.ToSingle(Shape.aorn.ktl[5]) : -46667f) / 100000f * Shape.aosb();
+				tipY = (Shape.aorn.ktl.Count > 4 ? Convert.ToSingle(Shape.aorn.ktl[4]) : 112500f) / 100000f * Shape.aosd();
+				anchorX = (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : -8333f) / 100000f * Shape.aosb();
 				anchorY = Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f * Shape.aosd();
-				bendX = Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f * Shape.aosb();
-				bendY = Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f * Shape.aosd();
+				bendX = (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : -16667f) / 100000f * Shape.aosb();
+				bendY = (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 18750f) / 100000f * Shape.aosd();
 			}
 			else
 			{
@@ -154,12 +157,12 @@ internal class FlippedShape5 : ShapeRenderer7
 		// exactly the same shift as the drawn rectangle.
 		if (Shape.aorn != null && Shape.aorn.ktl.Count > 0)
 		{
-			tipX = Convert.ToSingle(Shape.aorn.ktl[5]) / 100000f * Shape.aosb();
-			tipY = Convert.ToSingle(Shape.aorn.ktl[4]) / 100000f * Shape.aosd();
-			anchorX = Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f * Shape.aosb();
+			tipX = (Shape.aorn.ktl.Count > 5 ? Convert.ToSingle(Shape.aorn.ktl[5]) : -46667f) / 100000f * Shape.aosb();
+			tipY = (Shape.aorn.ktl.Count > 4 ? Convert.ToSingle(Shape.aorn.ktl[4]) : 112500f) / 100000f * Shape.aosd();
+			anchorX = (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : -8333f) / 100000f * Shape.aosb();
 			anchorY = Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f * Shape.aosd();
-			bendX = Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f * Shape.aosb();
-			bendY = Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f * Shape.aosd();
+			bendX = (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : -16667f) / 100000f * Shape.aosb();
+			bendY = (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 18750f) / 100000f * Shape.aosd();
 		}
 		else
 		{
