@@ -15,15 +15,19 @@ internal class FlippedShape6 : ShapeRenderer7
         switch (Shape.Flip)
         {
             case FlipType.Both:
-                Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetFrame().Width, Shape.GetFrame().Height));
+                System.Drawing.Drawing2D.Matrix matrixb = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetFrame().Width, Shape.GetFrame().Height);
+                Canvas.MultiplyTransform(matrixb);
+                matrixb.Dispose();
                 break;
             case FlipType.Vertical:
                 var matrixv = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, Shape.GetFrame().Height);
                 Canvas.MultiplyTransform(matrixv);
+                matrixv.Dispose();
                 break;
             case FlipType.Horizontal:
                 var matrix = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, Shape.GetFrame().Width, 0);
                 Canvas.MultiplyTransform(matrix);
+                matrix.Dispose();
                 break;
         }
     }
@@ -39,14 +43,14 @@ internal class FlippedShape6 : ShapeRenderer7
         float x2 = 0f;
         float y1 = 0f;
         float y2 = 0f;
-        // Adjustment order is y1, x1, y2, x2, each in 1/100000 of the shape size. Any non-empty
-        // list must hold at least four values. Example: 50000 on width 200 gives x = 100.
+        // Adjustment order is y1, x1, y2, x2, each in 1/100000 of the shape size. Values missing
+        // after the first take the defaults. Example: 50000 on width 200 gives x = 100.
         if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
         {
-            x1 = Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f * Shape.GetWidth();
-            x2 = Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f * Shape.GetWidth();
+            x1 = (Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
+            x2 = (Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(Shape.Adjustments.Values[3]) : -38333f) / 100000f * Shape.GetWidth();
             y1 = Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f * Shape.GetHeight();
-            y2 = Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f * Shape.GetHeight();
+            y2 = (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 112500f) / 100000f * Shape.GetHeight();
         }
         else
         {
@@ -131,10 +135,10 @@ internal class FlippedShape6 : ShapeRenderer7
         float y2 = 0f;
         if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
         {
-            x1 = Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f * Shape.GetWidth();
-            x2 = Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f * Shape.GetWidth();
+            x1 = (Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
+            x2 = (Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(Shape.Adjustments.Values[3]) : -38333f) / 100000f * Shape.GetWidth();
             y1 = Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f * Shape.GetHeight();
-            y2 = Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f * Shape.GetHeight();
+            y2 = (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 112500f) / 100000f * Shape.GetHeight();
         }
         else
         {
