@@ -16,15 +16,18 @@ internal class FlippedShapeRenderer : ShapeBase
 				// Mirrors both axes about the box: (x, y) becomes (Width - x, Height - y).
 				Matrix bothFlip = new Matrix(-1.0f, 0.0f, 0.0f, -1.0f, this.ShapeContext.GetBounds().Width, this.ShapeContext.GetBounds().Height);
 				this.Canvas.MultiplyTransform(bothFlip);
+				bothFlip.Dispose();
 				break;
 			case ChartShapeOrientation.ForwardDiagonal:
 				Matrix verticalFlip = new Matrix(1.0f, 0.0f, 0.0f, -1.0f, 0.0f, this.ShapeContext.GetBounds().Height);
 				this.Canvas.MultiplyTransform(verticalFlip);
+				verticalFlip.Dispose();
 				break;
 			case ChartShapeOrientation.HorizontalFlip:
 				{
 					Matrix horizontalFlip = new Matrix(-1.0f, 0.0f, 0.0f, 1.0f, this.ShapeContext.GetBounds().Width, 0.0f);
 					this.Canvas.MultiplyTransform(horizontalFlip);
+					horizontalFlip.Dispose();
 				}
 				break;
 		}
@@ -47,14 +50,13 @@ internal class FlippedShapeRenderer : ShapeBase
 		if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 0)
 		{
 			// Adjustment values are fractions in units of 1/100000 of width or height; e.g. 50000
-			// on a width of 200 gives 100. Indexes 0 to 5 must all exist once the list is
-			// non-empty.
-			x3 = Convert.ToSingle(ShapeContext.Adjustments.Values[5]) / 1E+05f * ShapeContext.GetWidth();
-			y3 = Convert.ToSingle(ShapeContext.Adjustments.Values[4]) / 1E+05f * ShapeContext.GetHeight();
-			x1 = Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 1E+05f * ShapeContext.GetWidth();
+			// on a width of 200 gives 100. Indexes missing after 0 take the defaults.
+			x3 = (ShapeContext.Adjustments.Values.Count > 5 ? Convert.ToSingle(ShapeContext.Adjustments.Values[5]) : -46667f) / 1E+05f * ShapeContext.GetWidth();
+			y3 = (ShapeContext.Adjustments.Values.Count > 4 ? Convert.ToSingle(ShapeContext.Adjustments.Values[4]) : 112500f) / 1E+05f * ShapeContext.GetHeight();
+			x1 = (ShapeContext.Adjustments.Values.Count > 1 ? Convert.ToSingle(ShapeContext.Adjustments.Values[1]) : -8333f) / 1E+05f * ShapeContext.GetWidth();
 			y1 = Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 1E+05f * ShapeContext.GetHeight();
-			x2 = Convert.ToSingle(ShapeContext.Adjustments.Values[3]) / 1E+05f * ShapeContext.GetWidth();
-			y2 = Convert.ToSingle(ShapeContext.Adjustments.Values[2]) / 1E+05f * ShapeContext.GetHeight();
+			x2 = (ShapeContext.Adjustments.Values.Count > 3 ? Convert.ToSingle(ShapeContext.Adjustments.Values[3]) : -16667f) / 1E+05f * ShapeContext.GetWidth();
+			y2 = (ShapeContext.Adjustments.Values.Count > 2 ? Convert.ToSingle(ShapeContext.Adjustments.Values[2]) : 18750f) / 1E+05f * ShapeContext.GetHeight();
 		}
 		else
 		{
@@ -158,12 +160,12 @@ internal class FlippedShapeRenderer : ShapeBase
 		float y2 = 0f;
 		if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 0)
 		{
-			x3 = Convert.ToSingle(ShapeContext.Adjustments.Values[5]) / 1E+05f * ShapeContext.GetWidth();
-			y3 = Convert.ToSingle(ShapeContext.Adjustments.Values[4]) / 1E+05f * ShapeContext.GetHeight();
-			x1 = Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 1E+05f * ShapeContext.GetWidth();
+			x3 = (ShapeContext.Adjustments.Values.Count > 5 ? Convert.ToSingle(ShapeContext.Adjustments.Values[5]) : -46667f) / 1E+05f * ShapeContext.GetWidth();
+			y3 = (ShapeContext.Adjustments.Values.Count > 4 ? Convert.ToSingle(ShapeContext.Adjustments.Values[4]) : 112500f) / 1E+05f * ShapeContext.GetHeight();
+			x1 = (ShapeContext.Adjustments.Values.Count > 1 ? Convert.ToSingle(ShapeContext.Adjustments.Values[1]) : -8333f) / 1E+05f * ShapeContext.GetWidth();
 			y1 = Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 1E+05f * ShapeContext.GetHeight();
-			x2 = Convert.ToSingle(ShapeContext.Adjustments.Values[3]) / 1E+05f * ShapeContext.GetWidth();
-			y2 = Convert.ToSingle(ShapeContext.Adjustments.Values[2]) / 1E+05f * ShapeContext.GetHeight();
+			x2 = (ShapeContext.Adjustments.Values.Count > 3 ? Convert.ToSingle(ShapeContext.Adjustments.Values[3]) : -16667f) / 1E+05f * ShapeContext.GetWidth();
+			y2 = (ShapeContext.Adjustments.Values.Count > 2 ? Convert.ToSingle(ShapeContext.Adjustments.Values[2]) : 18750f) / 1E+05f * ShapeContext.GetHeight();
 		}
 		else
 		{
