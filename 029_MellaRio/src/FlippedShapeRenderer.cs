@@ -15,6 +15,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				// bottom.
 				Matrix matrix2 = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.aotf().Height);
 				Canvas.MultiplyTransform(matrix2);
+				matrix2.Dispose();
 				break;
 			}
 			case 3:
@@ -22,6 +23,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				// Mirror both axes, which equals a 180-degree turn about the shape's centre.
 				Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.aotf().Width, Shape.aotf().Height);
 				Canvas.MultiplyTransform(matrix);
+				matrix.Dispose();
 				break;
 			}
 			case 4:
@@ -30,6 +32,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				// x 50 to 150.
 				Matrix matrix3 = new Matrix(-1f, 0f, 0f, 1f, Shape.aotf().Width, 0f);
 				Canvas.MultiplyTransform(matrix3);
+				matrix3.Dispose();
 				break;
 			}
 			}
@@ -55,17 +58,16 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				if (Shape.aorn.ktl.Count > 0)
 				{
 					// Adjust values are in 1/100000 of the box size, stored y-first as pairs;
-					// index 1 is x and 0 is y. E.g. -8333 on width 120 gives x1 = -10. Once the
-					// list is non-empty, indices 0 to 7 are read, so it must hold at least eight
-					// values.
-					x1 = Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f * width;
+					// index 1 is x and 0 is y. E.g. -8333 on width 120 gives x1 = -10. Values
+					// missing after the first take the defaults.
+					x1 = (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : -8333f) / 100000f * width;
 					y1 = Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f * height;
-					x2 = Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f * width;
-					y2 = Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f * height;
-					x3 = Convert.ToSingle(Shape.aorn.ktl[5]) / 100000f * width;
-					y3 = Convert.ToSingle(Shape.aorn.ktl[4]) / 100000f * height;
-					x4 = Convert.ToSingle(Shape.aorn.ktl[7]) / 100000f * width;
-					y4 = Convert.ToSingle(Shape.aorn.ktl[6]) / 100000f * height;
+					x2 = (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : -16667f) / 100000f * width;
+					y2 = (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 18750f) / 100000f * height;
+					x3 = (Shape.aorn.ktl.Count > 5 ? Convert.ToSingle(Shape.aorn.ktl[5]) : -16667f) / 100000f * width;
+					y3 = (Shape.aorn.ktl.Count > 4 ? Convert.ToSingle(Shape.aorn.ktl[4]) : 100000f) / 100000f * height;
+					x4 = (Shape.aorn.ktl.Count > 7 ? Convert.ToSingle(Shape.aorn.ktl[7]) : -8333f) / 100000f * width;
+					y4 = (Shape.aorn.ktl.Count > 6 ? Convert.ToSingle(Shape.aorn.ktl[6]) : 112963f) / 100000f * height;
 				}
 				else
 				{
@@ -182,14 +184,14 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			{
 				if (Shape.aorn.ktl.Count > 0)
 				{
-					x1 = Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f * width;
+					x1 = (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : -8333f) / 100000f * width;
 					y1 = Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f * height;
-					x2 = Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f * width;
-					y2 = Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f * height;
-					x3 = Convert.ToSingle(Shape.aorn.ktl[5]) / 100000f * width;
-					y3 = Convert.ToSingle(Shape.aorn.ktl[4]) / 100000f * height;
-					x4 = Convert.ToSingle(Shape.aorn.ktl[7]) / 100000f * width;
-					y4 = Convert.ToSingle(Shape.aorn.ktl[6]) / 100000f * height;
+					x2 = (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : -16667f) / 100000f * width;
+					y2 = (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 18750f) / 100000f * height;
+					x3 = (Shape.aorn.ktl.Count > 5 ? Convert.ToSingle(Shape.aorn.ktl[5]) : -16667f) / 100000f * width;
+					y3 = (Shape.aorn.ktl.Count > 4 ? Convert.ToSingle(Shape.aorn.ktl[4]) : 100000f) / 100000f * height;
+					x4 = (Shape.aorn.ktl.Count > 7 ? Convert.ToSingle(Shape.aorn.ktl[7]) : -8333f) / 100000f * width;
+					y4 = (Shape.aorn.ktl.Count > 6 ? Convert.ToSingle(Shape.aorn.ktl[6]) : 112963f) / 100000f * height;
 				}
 				else
 				{
