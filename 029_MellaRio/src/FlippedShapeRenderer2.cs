@@ -8,14 +8,17 @@ internal class FlippedShapeRenderer2 : ShapeRenderer7
         case 2:
           System.Drawing.Drawing2D.Matrix x = new System.Drawing.Drawing2D.Matrix(1f, 0.0f, 0.0f, -1f, 0.0f, this.Shape.GetBounds().Height);
           this.Canvas.MultiplyTransform(x);
+          x.Dispose();
           break;
         case 3:
           System.Drawing.Drawing2D.Matrix matrix1 = new System.Drawing.Drawing2D.Matrix(-1f, 0.0f, 0.0f, -1f, this.Shape.GetBounds().Width, this.Shape.GetBounds().Height);
           this.Canvas.MultiplyTransform(matrix1);
+          matrix1.Dispose();
           break;
         case 4:
           System.Drawing.Drawing2D.Matrix matrix2 = new System.Drawing.Drawing2D.Matrix(-1f, 0.0f, 0.0f, 1f, this.Shape.GetBounds().Width, 0.0f);
           this.Canvas.MultiplyTransform(matrix2);
+          matrix2.Dispose();
           break;
       }
     }
