@@ -6,13 +6,19 @@ class FlippedShapeRenderer4 : ShapeRenderer7 {
         switch (Shape.Flip)
         {
             case FlipType.Both:
-                Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height));
+                System.Drawing.Drawing2D.Matrix bothFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height);
+                Canvas.MultiplyTransform(bothFlip);
+                bothFlip.Dispose();
                 break;
             case FlipType.Vertical:
-                Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetBounds().Height));
+                System.Drawing.Drawing2D.Matrix verticalFlip = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetBounds().Height);
+                Canvas.MultiplyTransform(verticalFlip);
+                verticalFlip.Dispose();
                 break;
             case FlipType.Horizontal:
-                Canvas.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f));
+                System.Drawing.Drawing2D.Matrix horizontalFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f);
+                Canvas.MultiplyTransform(horizontalFlip);
+                horizontalFlip.Dispose();
                 break;
         }
     }
@@ -47,15 +53,15 @@ class FlippedShapeRenderer4 : ShapeRenderer7 {
         y2 = 0f;
         if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
         {
-            // Adjustment values are in 1/100000 of the shape size and must hold at least six
-            // entries, read here in (y, x) pairs for the bar point, the elbow and the tip. For
+            // Adjustment values are in 1/100000 of the shape size (entries missing after the first
+            // take the defaults), read in (y, x) pairs for the bar point, the elbow and the tip. For
             // example, 50000 on a 200-wide shape gives x = 100.
-            x3 = System.Convert.ToSingle(Shape.Adjustments.Values[5]) / 100000f * Shape.GetWidth();
-            y3 = System.Convert.ToSingle(Shape.Adjustments.Values[4]) / 100000f * Shape.GetHeight();
-            x1 = System.Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f * Shape.GetWidth();
+            x3 = (Shape.Adjustments.Values.Count > 5 ? System.Convert.ToSingle(Shape.Adjustments.Values[5]) : -46667f) / 100000f * Shape.GetWidth();
+            y3 = (Shape.Adjustments.Values.Count > 4 ? System.Convert.ToSingle(Shape.Adjustments.Values[4]) : 112500f) / 100000f * Shape.GetHeight();
+            x1 = (Shape.Adjustments.Values.Count > 1 ? System.Convert.ToSingle(Shape.Adjustments.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
             y1 = System.Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f * Shape.GetHeight();
-            x2 = System.Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f * Shape.GetWidth();
-            y2 = System.Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f * Shape.GetHeight();
+            x2 = (Shape.Adjustments.Values.Count > 3 ? System.Convert.ToSingle(Shape.Adjustments.Values[3]) : -16667f) / 100000f * Shape.GetWidth();
+            y2 = (Shape.Adjustments.Values.Count > 2 ? System.Convert.ToSingle(Shape.Adjustments.Values[2]) : 18750f) / 100000f * Shape.GetHeight();
         }
         else
         {
@@ -164,12 +170,12 @@ class FlippedShapeRenderer4 : ShapeRenderer7 {
         y2 = 0f;
         if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
         {
-            x3 = System.Convert.ToSingle(Shape.Adjustments.Values[5]) / 100000f * Shape.GetWidth();
-            y3 = System.Convert.ToSingle(Shape.Adjustments.Values[4]) / 100000f * Shape.GetHeight();
-            x1 = System.Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f * Shape.GetWidth();
+            x3 = (Shape.Adjustments.Values.Count > 5 ? System.Convert.ToSingle(Shape.Adjustments.Values[5]) : -46667f) / 100000f * Shape.GetWidth();
+            y3 = (Shape.Adjustments.Values.Count > 4 ? System.Convert.ToSingle(Shape.Adjustments.Values[4]) : 112500f) / 100000f * Shape.GetHeight();
+            x1 = (Shape.Adjustments.Values.Count > 1 ? System.Convert.ToSingle(Shape.Adjustments.Values[1]) : -8333f) / 100000f * Shape.GetWidth();
             y1 = System.Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f * Shape.GetHeight();
-            x2 = System.Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f * Shape.GetWidth();
-            y2 = System.Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f * Shape.GetHeight();
+            x2 = (Shape.Adjustments.Values.Count > 3 ? System.Convert.ToSingle(Shape.Adjustments.Values[3]) : -16667f) / 100000f * Shape.GetWidth();
+            y2 = (Shape.Adjustments.Values.Count > 2 ? System.Convert.ToSingle(Shape.Adjustments.Values[2]) : 18750f) / 100000f * Shape.GetHeight();
         }
         else
         {
