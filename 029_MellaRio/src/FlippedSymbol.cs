@@ -27,6 +27,7 @@ class FlippedSymbol : ShapeRenderer7
                     // The matrix maps x to width - x, so with a width of 100 a point at x = 10
                     // lands at x = 90 and the shape stays within its own bounds.
                     Canvas.MultiplyTransform(Matrix_temp);
+                    Matrix_temp.Dispose();
                     break;
                 }
 
@@ -37,6 +38,7 @@ class FlippedSymbol : ShapeRenderer7
                     // The matrix maps y to height - y, so with a height of 40 a point at y = 5
                     // lands at y = 35.
                     Canvas.MultiplyTransform(Matrix_temp);
+                    Matrix_temp.Dispose();
                     break;
                 }
 
@@ -45,6 +47,7 @@ class FlippedSymbol : ShapeRenderer7
                     //Rotate by 180
                     Matrix Matrix_temp = new Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
                     Canvas.MultiplyTransform(Matrix_temp);
+                    Matrix_temp.Dispose();
                     break;
                 }
 
@@ -70,18 +73,18 @@ class FlippedSymbol : ShapeRenderer7
         float d = 0;
         float e = 0;
 
-        // A list that is present but holds fewer than six values throws here, because indexes up
-        // to 5 are read.
+        // A list that is present but holds fewer than six values takes the defaults for the
+        // missing ones.
         if (Shape.Geometry != null && Shape.Geometry.AdjustValueList.Count > 0)
         {
             // Each adjustment value is in hundred-thousandths of the size, so 50000 on a width of
             // 200 gives 100. Even indexes scale by height and odd indexes by width.
-            e = Convert.ToSingle(Shape.Geometry.AdjustValueList[5]) / 100000 * Shape.GetWidth();
-            a = Convert.ToSingle(Shape.Geometry.AdjustValueList[4]) / 100000 * Shape.GetHeight();
-            b = Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) / 100000 * Shape.GetWidth();
+            e = (Shape.Geometry.AdjustValueList.Count > 5 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[5]) : -46667f) / 100000 * Shape.GetWidth();
+            a = (Shape.Geometry.AdjustValueList.Count > 4 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[4]) : 112500f) / 100000 * Shape.GetHeight();
+            b = (Shape.Geometry.AdjustValueList.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) : -8333f) / 100000 * Shape.GetWidth();
             c = Convert.ToSingle(Shape.Geometry.AdjustValueList[0]) / 100000 * Shape.GetHeight();
-            d = Convert.ToSingle(Shape.Geometry.AdjustValueList[3]) / 100000 * Shape.GetWidth();
-            m_a = Convert.ToSingle(Shape.Geometry.AdjustValueList[2]) / 100000 * Shape.GetHeight();
+            d = (Shape.Geometry.AdjustValueList.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[3]) : -16667f) / 100000 * Shape.GetWidth();
+            m_a = (Shape.Geometry.AdjustValueList.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[2]) : 18750f) / 100000 * Shape.GetHeight();
         }
         else
         {
@@ -192,12 +195,12 @@ class FlippedSymbol : ShapeRenderer7
         float e = 0;
         if (Shape.Geometry != null && Shape.Geometry.AdjustValueList.Count > 0)
         {
-            e = Convert.ToSingle(Shape.Geometry.AdjustValueList[5]) / 100000 * Shape.GetWidth();
-            a = Convert.ToSingle(Shape.Geometry.AdjustValueList[4]) / 100000 * Shape.GetHeight();
-            b = Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) / 100000 * Shape.GetWidth();
+            e = (Shape.Geometry.AdjustValueList.Count > 5 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[5]) : -46667f) / 100000 * Shape.GetWidth();
+            a = (Shape.Geometry.AdjustValueList.Count > 4 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[4]) : 112500f) / 100000 * Shape.GetHeight();
+            b = (Shape.Geometry.AdjustValueList.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) : -8333f) / 100000 * Shape.GetWidth();
             c = Convert.ToSingle(Shape.Geometry.AdjustValueList[0]) / 100000 * Shape.GetHeight();
-            d = Convert.ToSingle(Shape.Geometry.AdjustValueList[3]) / 100000 * Shape.GetWidth();
-            m_a = Convert.ToSingle(Shape.Geometry.AdjustValueList[2]) / 100000 * Shape.GetHeight();
+            d = (Shape.Geometry.AdjustValueList.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[3]) : -16667f) / 100000 * Shape.GetWidth();
+            m_a = (Shape.Geometry.AdjustValueList.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValueList[2]) : 18750f) / 100000 * Shape.GetHeight();
         }
         else
         {
