@@ -23,18 +23,21 @@ internal class FoldedCornerShape:ShapeRenderer3
 			// bounds rather than about the origin.
 			Matrix matrix=new Matrix(1,0,0,-1,0,bounds.Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			return;
 		}
 		else if(Shape.FlipMode==FlipValue.FlipBoth)
 		{
 			Matrix matrix=new Matrix(-1,0,0,-1,Shape.ResolveDrawBounds().Width,Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			return;
 		}
 		else if(Shape.FlipMode==FlipValue.FlipHorizental)
 		{
 			Matrix matrix=new Matrix(-1,0,0,1,Shape.ResolveDrawBounds().Width,0);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			return;
 		}
 	}
@@ -67,8 +70,8 @@ internal class FoldedCornerShape:ShapeRenderer3
 			bandHeight=Shape.ContentHeight()*Convert.ToSingle(Shape.placement.AdjustList[0])/100000f;
 			// The second adjustment holds the angle in 60000ths of a degree. For example, 6600000
 			// / 60000 = 110 degrees.
-			angle=Convert.ToSingle(Shape.placement.AdjustList[1])/60000f;
-			bandGap=Shape.ContentHeight()*Convert.ToSingle(Shape.placement.AdjustList[2])/100000f;
+			angle=Shape.placement.AdjustList.Count>1?Convert.ToSingle(Shape.placement.AdjustList[1])/60000f:110;
+			bandGap=Shape.ContentHeight()*(Shape.placement.AdjustList.Count > 2 ? Convert.ToSingle(Shape.placement.AdjustList[2]) : 11759f)/100000f;
 		}
 
 		// Angles of 90 or more are mirrored to 180 minus the angle, so the sine, cosine and
