@@ -14,14 +14,17 @@ internal class FrameShape : ElementRenderer
       case 3:
         Matrix flipBoth = new Matrix(-1f, 0f, 0f, -1f, element.CurrentFrame().Width, element.CurrentFrame().Height);
         canvas.MultiplyTransform(flipBoth);
+        flipBoth.Dispose();
         break;
       case 1:
         Matrix flipVertical = new Matrix(1f, 0f, 0f, -1f, 0f, element.CurrentFrame().Height);
         canvas.MultiplyTransform(flipVertical);
+        flipVertical.Dispose();
         break;
       case 4:
         Matrix flipHorizontal = new Matrix(-1f, 0f, 0f, 1f, element.CurrentFrame().Width, 0f);
         canvas.MultiplyTransform(flipHorizontal);
+        flipHorizontal.Dispose();
         break;
     }
   }
