@@ -21,18 +21,21 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 				{
 					Matrix rotateMat = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetBounds().Height);
 					Canvas.MultiplyTransform(rotateMat);
+					rotateMat.Dispose();
 					break;
 				}
 			case 3:
 				{
 					Matrix rotateMat = new Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height);
 					Canvas.MultiplyTransform(rotateMat);
+					rotateMat.Dispose();
 					break;
 				}
 			case 4:
 				{
 					Matrix rotateMat = new Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f);
 					Canvas.MultiplyTransform(rotateMat);
+					rotateMat.Dispose();
 					break;
 				}
 		}
@@ -50,13 +53,13 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 		float y1 = 0f;
 		float y2 = 0f;
 		// Adjust values are in 1/100000 of the box size, indexed y1, x1, y2, x2; with fewer than
-		// four entries the lookups throw.
+		// four entries the missing ones take the defaults.
 		if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
 		{
-			x1 = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.GetWidth();
-			x2 = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.GetWidth();
+			x1 = (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : -8333f) / 100000f * Shape.GetWidth();
+			x2 = (Shape.Geometry.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValues[3]) : -38333f) / 100000f * Shape.GetWidth();
 			y1 = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.GetHeight();
-			y2 = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.GetHeight();
+			y2 = (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 112500f) / 100000f * Shape.GetHeight();
 		}
 		else
 		{
@@ -147,10 +150,10 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 		float y2 = 0f;
 		if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
 		{
-			x1 = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.GetWidth();
-			x2 = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.GetWidth();
+			x1 = (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : -8333f) / 100000f * Shape.GetWidth();
+			x2 = (Shape.Geometry.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValues[3]) : -38333f) / 100000f * Shape.GetWidth();
 			y1 = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.GetHeight();
-			y2 = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.GetHeight();
+			y2 = (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 112500f) / 100000f * Shape.GetHeight();
 		}
 		else
 		{
