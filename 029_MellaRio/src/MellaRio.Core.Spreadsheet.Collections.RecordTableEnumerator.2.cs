@@ -9,18 +9,21 @@ internal class FlippedShapeRenderer3 : ShapeRenderer7
 		{
 			System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.aotf().Width, Shape.aotf().Height);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 2:
 		{
 			System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.aotf().Height);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 4:
 		{
 			System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.aotf().Width, 0f);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		}
@@ -36,10 +39,10 @@ internal class FlippedShapeRenderer3 : ShapeRenderer7
 		if (Shape.aorn != null && Shape.aorn.ktl.Count > 0)
 		{
 			adjust1 = System.Convert.ToInt64(Shape.aorn.ktl[0]);
-			adjust2 = System.Convert.ToInt64(Shape.aorn.ktl[1]);
-			adjust3 = System.Convert.ToInt64(Shape.aorn.ktl[2]);
-			adjust4 = System.Convert.ToInt64(Shape.aorn.ktl[3]);
-			adjust5 = System.Convert.ToInt64(Shape.aorn.ktl[4]);
+			adjust2 = Shape.aorn.ktl.Count > 1 ? System.Convert.ToInt64(Shape.aorn.ktl[1]) : 1142319L;
+			adjust3 = Shape.aorn.ktl.Count > 2 ? System.Convert.ToInt64(Shape.aorn.ktl[2]) : 20457681L;
+			adjust4 = Shape.aorn.ktl.Count > 3 ? System.Convert.ToInt64(Shape.aorn.ktl[3]) : 10800000L;
+			adjust5 = Shape.aorn.ktl.Count > 4 ? System.Convert.ToInt64(Shape.aorn.ktl[4]) : 12500L;
 		}
 		else
 		{
