@@ -21,18 +21,21 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                     // inside its bounds instead of flipping above them.
                     Matrix matrixChangeYAxis1 = new Matrix(1, 0, 0, -1, 0, Shape.GetBounds().Height);
                     Canvas.MultiplyTransform(matrixChangeYAxis1);
+                    matrixChangeYAxis1.Dispose();
                     break;
                 case 3:
                     // Mirrors both axes about the bounds, which is the same as a half turn within
                     // the box.
                     Matrix matrixChangeYAxis2 = new Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
                     Canvas.MultiplyTransform(matrixChangeYAxis2);
+                    matrixChangeYAxis2.Dispose();
                     break;
                 case 4:
                     {
                         // Mirrors horizontally: x becomes bounds width minus x.
                         Matrix matrixChangeYAxis = new Matrix(-1, 0, 0, 1, Shape.GetBounds().Width, 0);
                         Canvas.MultiplyTransform(matrixChangeYAxis);
+                        matrixChangeYAxis.Dispose();
                         break;
                     }
                default:
@@ -66,8 +69,8 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 {
                     length = Shape.Height() * Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000;
                     // The angle adjustment is in 60000ths of a degree, so 6600000 gives 110.
-                    angle = Convert.ToSingle(Shape.Adjustments.Values[1]) / 60000;
-                    originalLength = Shape.Height() * Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000;
+                    angle = Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) / 60000 : 110;
+                    originalLength = Shape.Height() * (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 11759) / 100000;
 
                 }
                 else
