@@ -11,6 +11,7 @@ internal class MergeRenderer : ShapeRenderer7
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 		}
 	}
 
