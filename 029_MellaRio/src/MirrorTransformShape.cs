@@ -22,18 +22,21 @@ internal class MirrorTransformShape : ShapeRenderer7
 			// lands back inside the frame.
 			Matrix matrix3 = new Matrix(-1f, 0f, 0f, -1f, Shape.GetFrame().Width, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(matrix3);
+			matrix3.Dispose();
 			break;
 		}
 		case 2:
 		{
 			Matrix matrix2 = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(matrix2);
+			matrix2.Dispose();
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		}
@@ -62,11 +65,11 @@ internal class MirrorTransformShape : ShapeRenderer7
 		}
 		else if (Shape.AdjustValues.Values.Count > 0)
 		{
-			// If there is at least one value, all four are read.
+			// If there is at least one value, missing later ones take the defaults.
 			num = Convert.ToSingle(Shape.AdjustValues.Values[0]) / 100000f * height;
-			num2 = Convert.ToSingle(Shape.AdjustValues.Values[1]) / 100000f * width;
-			num3 = Convert.ToSingle(Shape.AdjustValues.Values[2]) / 100000f * height;
-			num4 = Convert.ToSingle(Shape.AdjustValues.Values[3]) / 100000f * width;
+			num2 = (Shape.AdjustValues.Values.Count > 1 ? Convert.ToSingle(Shape.AdjustValues.Values[1]) : -8333f) / 100000f * width;
+			num3 = (Shape.AdjustValues.Values.Count > 2 ? Convert.ToSingle(Shape.AdjustValues.Values[2]) : 112500f) / 100000f * height;
+			num4 = (Shape.AdjustValues.Values.Count > 3 ? Convert.ToSingle(Shape.AdjustValues.Values[3]) : -38333f) / 100000f * width;
 		}
 		else
 		{
@@ -158,9 +161,9 @@ internal class MirrorTransformShape : ShapeRenderer7
 		else if (Shape.AdjustValues.Values.Count > 0)
 		{
 			num = Convert.ToSingle(Shape.AdjustValues.Values[0]) / 100000f * height;
-			num2 = Convert.ToSingle(Shape.AdjustValues.Values[1]) / 100000f * width;
-			num3 = Convert.ToSingle(Shape.AdjustValues.Values[2]) / 100000f * height;
-			num4 = Convert.ToSingle(Shape.AdjustValues.Values[3]) / 100000f * width;
+			num2 = (Shape.AdjustValues.Values.Count > 1 ? Convert.ToSingle(Shape.AdjustValues.Values[1]) : -8333f) / 100000f * width;
+			num3 = (Shape.AdjustValues.Values.Count > 2 ? Convert.ToSingle(Shape.AdjustValues.Values[2]) : 112500f) / 100000f * height;
+			num4 = (Shape.AdjustValues.Values.Count > 3 ? Convert.ToSingle(Shape.AdjustValues.Values[3]) : -38333f) / 100000f * width;
 		}
 		else
 		{
