@@ -14,13 +14,19 @@ internal class MirroredArrowShape : ShapeRenderer3
 		switch (Shape.aoop)
 		{
 		case 3:
-			Target.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height));
+			System.Drawing.Drawing2D.Matrix bothFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
+			Target.MultiplyTransform(bothFlip);
+			bothFlip.Dispose();
 			break;
 		case 2:
-			Target.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height));
+			System.Drawing.Drawing2D.Matrix verticalFlip = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
+			Target.MultiplyTransform(verticalFlip);
+			verticalFlip.Dispose();
 			break;
 		case 4:
-			Target.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f));
+			System.Drawing.Drawing2D.Matrix horizontalFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
+			Target.MultiplyTransform(horizontalFlip);
+			horizontalFlip.Dispose();
 			break;
 		case 1:
 			break;
@@ -59,14 +65,14 @@ internal class MirroredArrowShape : ShapeRenderer3
 		{
 			// Values are in 1/100000 of the box, with y at even indices and x at odd ones. For
 			// example, 50000 with a width of 120 gives x1 = 60.
-			x1 = Convert.ToSingle(Shape.placement.kqt[1]) / 100000f * Shape.ContentWidth();
+			x1 = (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : -8333f) / 100000f * Shape.ContentWidth();
 			y1 = Convert.ToSingle(Shape.placement.kqt[0]) / 100000f * Shape.ContentHeight();
-			x2 = Convert.ToSingle(Shape.placement.kqt[3]) / 100000f * Shape.ContentWidth();
-			y2 = Convert.ToSingle(Shape.placement.kqt[2]) / 100000f * Shape.ContentHeight();
-			x3 = Convert.ToSingle(Shape.placement.kqt[5]) / 100000f * Shape.ContentWidth();
-			y3 = Convert.ToSingle(Shape.placement.kqt[4]) / 100000f * Shape.ContentHeight();
-			x4 = Convert.ToSingle(Shape.placement.kqt[7]) / 100000f * Shape.ContentWidth();
-			y4 = Convert.ToSingle(Shape.placement.kqt[6]) / 100000f * Shape.ContentHeight();
+			x2 = (Shape.placement.kqt.Count > 3 ? Convert.ToSingle(Shape.placement.kqt[3]) : -16667f) / 100000f * Shape.ContentWidth();
+			y2 = (Shape.placement.kqt.Count > 2 ? Convert.ToSingle(Shape.placement.kqt[2]) : 18750f) / 100000f * Shape.ContentHeight();
+			x3 = (Shape.placement.kqt.Count > 5 ? Convert.ToSingle(Shape.placement.kqt[5]) : -16667f) / 100000f * Shape.ContentWidth();
+			y3 = (Shape.placement.kqt.Count > 4 ? Convert.ToSingle(Shape.placement.kqt[4]) : 100000f) / 100000f * Shape.ContentHeight();
+			x4 = (Shape.placement.kqt.Count > 7 ? Convert.ToSingle(Shape.placement.kqt[7]) : -8333f) / 100000f * Shape.ContentWidth();
+			y4 = (Shape.placement.kqt.Count > 6 ? Convert.ToSingle(Shape.placement.kqt[6]) : 112963f) / 100000f * Shape.ContentHeight();
 		}
 		// The minimum and maximum over the four points find how far the leader reaches outside the
 		// box.
@@ -175,14 +181,14 @@ internal class MirroredArrowShape : ShapeRenderer3
 		}
 		else
 		{
-			x1 = Convert.ToSingle(Shape.placement.kqt[1]) / 100000f * Shape.ContentWidth();
+			x1 = (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : -8333f) / 100000f * Shape.ContentWidth();
 			y1 = Convert.ToSingle(Shape.placement.kqt[0]) / 100000f * Shape.ContentHeight();
-			x2 = Convert.ToSingle(Shape.placement.kqt[3]) / 100000f * Shape.ContentWidth();
-			y2 = Convert.ToSingle(Shape.placement.kqt[2]) / 100000f * Shape.ContentHeight();
-			x3 = Convert.ToSingle(Shape.placement.kqt[5]) / 100000f * Shape.ContentWidth();
-			y3 = Convert.ToSingle(Shape.placement.kqt[4]) / 100000f * Shape.ContentHeight();
-			x4 = Convert.ToSingle(Shape.placement.kqt[7]) / 100000f * Shape.ContentWidth();
-			y4 = Convert.ToSingle(Shape.placement.kqt[6]) / 100000f * Shape.ContentHeight();
+			x2 = (Shape.placement.kqt.Count > 3 ? Convert.ToSingle(Shape.placement.kqt[3]) : -16667f) / 100000f * Shape.ContentWidth();
+			y2 = (Shape.placement.kqt.Count > 2 ? Convert.ToSingle(Shape.placement.kqt[2]) : 18750f) / 100000f * Shape.ContentHeight();
+			x3 = (Shape.placement.kqt.Count > 5 ? Convert.ToSingle(Shape.placement.kqt[5]) : -16667f) / 100000f * Shape.ContentWidth();
+			y3 = (Shape.placement.kqt.Count > 4 ? Convert.ToSingle(Shape.placement.kqt[4]) : 100000f) / 100000f * Shape.ContentHeight();
+			x4 = (Shape.placement.kqt.Count > 7 ? Convert.ToSingle(Shape.placement.kqt[7]) : -8333f) / 100000f * Shape.ContentWidth();
+			y4 = (Shape.placement.kqt.Count > 6 ? Convert.ToSingle(Shape.placement.kqt[6]) : 112963f) / 100000f * Shape.ContentHeight();
 		}
 		float minX = ((x1 > x2) ? x2 : x1);
 		minX = ((!(x3 > minX)) ? x3 : minX);
