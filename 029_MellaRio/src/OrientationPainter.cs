@@ -17,18 +17,21 @@ internal class OrientationPainter : ShapeRenderer3
                 {
                     Matrix matrix3 = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
                     Target.MultiplyTransform(matrix3);
+                    matrix3.Dispose();
                     break;
                 }
             case ShapeKind2.DownArrow:
                 {
                     Matrix matrix2 = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
                     Target.MultiplyTransform(matrix2);
+                    matrix2.Dispose();
                     break;
                 }
             case ShapeKind2.UpArrow:
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
                     Target.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     break;
                 }
         }
@@ -50,13 +53,13 @@ internal class OrientationPainter : ShapeRenderer3
         {
             // The guide values are in thousandths of a percent of the box size, so 100000 means
             // the full width or height. The indices map 5/4 to the pointer end, 1/0 to the bend
-            // and 3/2 to the tip. Any list with at least one entry is read up to index 5.
-            num5 = Convert.ToSingle(Shape.placement.AdjValList[5]) / 100000f * Shape.ContentWidth();
-            num6 = Convert.ToSingle(Shape.placement.AdjValList[4]) / 100000f * Shape.ContentHeight();
-            num7 = Convert.ToSingle(Shape.placement.AdjValList[1]) / 100000f * Shape.ContentWidth();
+            // and 3/2 to the tip. Entries missing after the first take the defaults.
+            num5 = (Shape.placement.AdjValList.Count > 5 ? Convert.ToSingle(Shape.placement.AdjValList[5]) : -46667f) / 100000f * Shape.ContentWidth();
+            num6 = (Shape.placement.AdjValList.Count > 4 ? Convert.ToSingle(Shape.placement.AdjValList[4]) : 112500f) / 100000f * Shape.ContentHeight();
+            num7 = (Shape.placement.AdjValList.Count > 1 ? Convert.ToSingle(Shape.placement.AdjValList[1]) : -8333f) / 100000f * Shape.ContentWidth();
             num8 = Convert.ToSingle(Shape.placement.AdjValList[0]) / 100000f * Shape.ContentHeight();
-            num9 = Convert.ToSingle(Shape.placement.AdjValList[3]) / 100000f * Shape.ContentWidth();
-            num10 = Convert.ToSingle(Shape.placement.AdjValList[2]) / 100000f * Shape.ContentHeight();
+            num9 = (Shape.placement.AdjValList.Count > 3 ? Convert.ToSingle(Shape.placement.AdjValList[3]) : -16667f) / 100000f * Shape.ContentWidth();
+            num10 = (Shape.placement.AdjValList.Count > 2 ? Convert.ToSingle(Shape.placement.AdjValList[2]) : 18750f) / 100000f * Shape.ContentHeight();
         }
         else
         {
@@ -138,12 +141,12 @@ internal class OrientationPainter : ShapeRenderer3
         float tipY = 0f;
         if (Shape.placement != null && Shape.placement.AdjValList.Count > 0)
         {
-            pointerX = Convert.ToSingle(Shape.placement.AdjValList[5]) / 100000f * Shape.ContentWidth();
-            pointerY = Convert.ToSingle(Shape.placement.AdjValList[4]) / 100000f * Shape.ContentHeight();
-            bendX = Convert.ToSingle(Shape.placement.AdjValList[1]) / 100000f * Shape.ContentWidth();
+            pointerX = (Shape.placement.AdjValList.Count > 5 ? Convert.ToSingle(Shape.placement.AdjValList[5]) : -46667f) / 100000f * Shape.ContentWidth();
+            pointerY = (Shape.placement.AdjValList.Count > 4 ? Convert.ToSingle(Shape.placement.AdjValList[4]) : 112500f) / 100000f * Shape.ContentHeight();
+            bendX = (Shape.placement.AdjValList.Count > 1 ? Convert.ToSingle(Shape.placement.AdjValList[1]) : -8333f) / 100000f * Shape.ContentWidth();
             bendY = Convert.ToSingle(Shape.placement.AdjValList[0]) / 100000f * Shape.ContentHeight();
-            tipX = Convert.ToSingle(Shape.placement.AdjValList[3]) / 100000f * Shape.ContentWidth();
-            tipY = Convert.ToSingle(Shape.placement.AdjValList[2]) / 100000f * Shape.ContentHeight();
+            tipX = (Shape.placement.AdjValList.Count > 3 ? Convert.ToSingle(Shape.placement.AdjValList[3]) : -16667f) / 100000f * Shape.ContentWidth();
+            tipY = (Shape.placement.AdjValList.Count > 2 ? Convert.ToSingle(Shape.placement.AdjValList[2]) : 18750f) / 100000f * Shape.ContentHeight();
         }
         else
         {
