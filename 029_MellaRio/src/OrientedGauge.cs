@@ -19,6 +19,7 @@ internal class OrientedGauge : ShapeRenderer3
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
                     Target.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     return;
                 }
 
@@ -26,6 +27,7 @@ internal class OrientedGauge : ShapeRenderer3
                 {
                     Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
                     Target.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     return;
                 }
 
@@ -33,6 +35,7 @@ internal class OrientedGauge : ShapeRenderer3
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
                     Target.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     return;
                 }
         }
@@ -50,14 +53,14 @@ internal class OrientedGauge : ShapeRenderer3
         float y1 = 0f;
         float y2 = 0f;
         // Adjustment values are in 1/100000 of the content size: 50000 on a 200-wide box gives
-        // 100. Indices 0 and 2 are Y, 1 and 3 are X; at least four entries are read once the list
-        // is non-empty.
+        // 100. Indices 0 and 2 are Y, 1 and 3 are X; entries missing after the first take the
+        // defaults.
         if (Shape.placement != null && Shape.placement.kqt.Count > 0)
         {
-            x1 = Convert.ToSingle(Shape.placement.kqt[1]) / 100000f * Shape.ContentWidth();
-            x2 = Convert.ToSingle(Shape.placement.kqt[3]) / 100000f * Shape.ContentWidth();
+            x1 = (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : -8333f) / 100000f * Shape.ContentWidth();
+            x2 = (Shape.placement.kqt.Count > 3 ? Convert.ToSingle(Shape.placement.kqt[3]) : -38333f) / 100000f * Shape.ContentWidth();
             y1 = Convert.ToSingle(Shape.placement.kqt[0]) / 100000f * Shape.ContentHeight();
-            y2 = Convert.ToSingle(Shape.placement.kqt[2]) / 100000f * Shape.ContentHeight();
+            y2 = (Shape.placement.kqt.Count > 2 ? Convert.ToSingle(Shape.placement.kqt[2]) : 112500f) / 100000f * Shape.ContentHeight();
         }
         else
         {
@@ -146,10 +149,10 @@ internal class OrientedGauge : ShapeRenderer3
         float y2 = 0f;
         if (Shape.placement != null && Shape.placement.kqt.Count > 0)
         {
-            x1 = Convert.ToSingle(Shape.placement.kqt[1]) / 100000f * Shape.ContentWidth();
-            x2 = Convert.ToSingle(Shape.placement.kqt[3]) / 100000f * Shape.ContentWidth();
+            x1 = (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : -8333f) / 100000f * Shape.ContentWidth();
+            x2 = (Shape.placement.kqt.Count > 3 ? Convert.ToSingle(Shape.placement.kqt[3]) : -38333f) / 100000f * Shape.ContentWidth();
             y1 = Convert.ToSingle(Shape.placement.kqt[0]) / 100000f * Shape.ContentHeight();
-            y2 = Convert.ToSingle(Shape.placement.kqt[2]) / 100000f * Shape.ContentHeight();
+            y2 = (Shape.placement.kqt.Count > 2 ? Convert.ToSingle(Shape.placement.kqt[2]) : 112500f) / 100000f * Shape.ContentHeight();
         }
         else
         {
