@@ -32,14 +32,17 @@ internal class OrientedIcon : ShapeRenderer3
 				// without it a scale of -1 would move it above the origin.
 				matrix = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.ResolveDrawBounds().Height);
 				this.Target.MultiplyTransform(matrix);
+				matrix.Dispose();
 				break;
 			case 3:
 				matrix = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width, this.Shape.ResolveDrawBounds().Height);
 				this.Target.MultiplyTransform(matrix);
+				matrix.Dispose();
 				break;
 			case 4:
 				matrix = new Matrix(-1f, 0f, 0f, 1f, this.Shape.ResolveDrawBounds().Width, 0f);
 				this.Target.MultiplyTransform(matrix);
+				matrix.Dispose();
 				break;
 			default:
 				break;
@@ -75,13 +78,13 @@ internal class OrientedIcon : ShapeRenderer3
 			else
 			{
 				// Adjust values are in hundred-thousandths of the content size, so 50000 means
-				// half; at least six entries are needed or the indexer throws.
-				calloutX = Convert.ToSingle(this.Shape.placement.AdjustValues[5]) / 100000f * this.Shape.ContentWidth();
-				calloutY = Convert.ToSingle(this.Shape.placement.AdjustValues[4]) / 100000f * this.Shape.ContentHeight();
-				accentX = Convert.ToSingle(this.Shape.placement.AdjustValues[1]) / 100000f * this.Shape.ContentWidth();
+				// half; entries missing after the first take the defaults.
+				calloutX = (this.Shape.placement.AdjustValues.Count > 5 ? Convert.ToSingle(this.Shape.placement.AdjustValues[5]) : -46667f) / 100000f * this.Shape.ContentWidth();
+				calloutY = (this.Shape.placement.AdjustValues.Count > 4 ? Convert.ToSingle(this.Shape.placement.AdjustValues[4]) : 112500f) / 100000f * this.Shape.ContentHeight();
+				accentX = (this.Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(this.Shape.placement.AdjustValues[1]) : -8333f) / 100000f * this.Shape.ContentWidth();
 				accentY = Convert.ToSingle(this.Shape.placement.AdjustValues[0]) / 100000f * this.Shape.ContentHeight();
-				bendX = Convert.ToSingle(this.Shape.placement.AdjustValues[3]) / 100000f * this.Shape.ContentWidth();
-				bendY = Convert.ToSingle(this.Shape.placement.AdjustValues[2]) / 100000f * this.Shape.ContentHeight();
+				bendX = (this.Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(this.Shape.placement.AdjustValues[3]) : -16667f) / 100000f * this.Shape.ContentWidth();
+				bendY = (this.Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(this.Shape.placement.AdjustValues[2]) : 18750f) / 100000f * this.Shape.ContentHeight();
 			}
 		}
 		else
@@ -220,12 +223,12 @@ internal class OrientedIcon : ShapeRenderer3
 			}
 			else
 			{
-				calloutX = Convert.ToSingle(this.Shape.placement.AdjustValues[5]) / 100000f * this.Shape.ContentWidth();
-				calloutY = Convert.ToSingle(this.Shape.placement.AdjustValues[4]) / 100000f * this.Shape.ContentHeight();
-				accentX = Convert.ToSingle(this.Shape.placement.AdjustValues[1]) / 100000f * this.Shape.ContentWidth();
+				calloutX = (this.Shape.placement.AdjustValues.Count > 5 ? Convert.ToSingle(this.Shape.placement.AdjustValues[5]) : -46667f) / 100000f * this.Shape.ContentWidth();
+				calloutY = (this.Shape.placement.AdjustValues.Count > 4 ? Convert.ToSingle(this.Shape.placement.AdjustValues[4]) : 112500f) / 100000f * this.Shape.ContentHeight();
+				accentX = (this.Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(this.Shape.placement.AdjustValues[1]) : -8333f) / 100000f * this.Shape.ContentWidth();
 				accentY = Convert.ToSingle(this.Shape.placement.AdjustValues[0]) / 100000f * this.Shape.ContentHeight();
-				bendX = Convert.ToSingle(this.Shape.placement.AdjustValues[3]) / 100000f * this.Shape.ContentWidth();
-				bendY = Convert.ToSingle(this.Shape.placement.AdjustValues[2]) / 100000f * this.Shape.ContentHeight();
+				bendX = (this.Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(this.Shape.placement.AdjustValues[3]) : -16667f) / 100000f * this.Shape.ContentWidth();
+				bendY = (this.Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(this.Shape.placement.AdjustValues[2]) : 18750f) / 100000f * this.Shape.ContentHeight();
 			}
 		}
 		else
