@@ -15,18 +15,21 @@ internal class OrientedIconPainter : ShapeRenderer3
 			// only vertically and direction 4 only horizontally.
 			System.Drawing.Drawing2D.Matrix transform = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(transform);
+			transform.Dispose();
 			break;
 		}
 		case 2:
 		{
 			System.Drawing.Drawing2D.Matrix transform = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(transform);
+			transform.Dispose();
 			break;
 		}
 		case 4:
 		{
 			System.Drawing.Drawing2D.Matrix transform = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
 			Target.MultiplyTransform(transform);
+			transform.Dispose();
 			break;
 		}
 		}
@@ -99,12 +102,12 @@ internal class OrientedIconPainter : ShapeRenderer3
 		if (Shape.placement != null && Shape.placement.Adjustments.Count > 0)
 		{
 			// Adjustment values are in 1/100000 of the box size, so 18750 gives 0.1875 of the
-			// height. The order is y1, x1, y2, x2. At least four values are needed once any are
-			// present.
+			// height. The order is y1, x1, y2, x2. Values missing after the first take the
+			// defaults.
 			y1 = System.Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000f * Shape.ContentHeight();
-			x1 = System.Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000f * Shape.ContentWidth();
-			y2 = System.Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000f * Shape.ContentHeight();
-			x2 = System.Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000f * Shape.ContentWidth();
+			x1 = (Shape.placement.Adjustments.Count > 1 ? System.Convert.ToSingle(Shape.placement.Adjustments[1]) : -8333f) / 100000f * Shape.ContentWidth();
+			y2 = (Shape.placement.Adjustments.Count > 2 ? System.Convert.ToSingle(Shape.placement.Adjustments[2]) : 112500f) / 100000f * Shape.ContentHeight();
+			x2 = (Shape.placement.Adjustments.Count > 3 ? System.Convert.ToSingle(Shape.placement.Adjustments[3]) : -38333f) / 100000f * Shape.ContentWidth();
 		}
 		else
 		{
