@@ -23,7 +23,7 @@ internal class OrientedMatrixLayer : ShapeRenderer3
             else
             {
                 val = Convert.ToInt64(Shape.placement.AdjustValues[0]);
-                num3 = Convert.ToInt64(Shape.placement.AdjustValues[1]);
+                num3 = Shape.placement.AdjustValues.Count > 1 ? Convert.ToInt64(Shape.placement.AdjustValues[1]) : 62500L;
             }
             float num2 = Shape.ContentWidth() / 2f + Shape.ContentWidth() * Math.Abs((float)val / 100000f);
             float num5 = Shape.ContentHeight() / 2f + Shape.ContentHeight() * Math.Abs((float)num3 / 100000f);
@@ -154,6 +154,7 @@ internal class OrientedMatrixLayer : ShapeRenderer3
             case 3:
                 matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
                 Target.MultiplyTransform(matrix);
+                matrix.Dispose();
                 break;
             case 2:
                 {
@@ -165,11 +166,13 @@ internal class OrientedMatrixLayer : ShapeRenderer3
                     RectangleF rectangleF = Shape.ResolveDrawBounds();
                     matrix = new Matrix(m, m2, m3, m4, dx, rectangleF.Height);
                     Target.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     break;
                 }
             case 4:
                 matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
                 Target.MultiplyTransform(matrix);
+                matrix.Dispose();
                 break;
         }
     }
