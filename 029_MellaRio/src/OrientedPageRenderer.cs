@@ -12,17 +12,23 @@ internal class OrientedPageRenderer : ShapeRenderer7
 				break;
 			case 2:
 				{
-					Canvas.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetBounds().Height));
+					Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetBounds().Height);
+					Canvas.MultiplyTransform(matrix);
+					matrix.Dispose();
 					break;
 				}
 			case 3:
 				{
-					Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height));
+					Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height);
+					Canvas.MultiplyTransform(matrix);
+					matrix.Dispose();
 					break;
 				}
 			case 4:
 				{
-					Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f));
+					Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f);
+					Canvas.MultiplyTransform(matrix);
+					matrix.Dispose();
 					break;
 				}
 		}
@@ -45,7 +51,7 @@ internal class OrientedPageRenderer : ShapeRenderer7
 		else
 		{
 			adjust1 = Convert.ToInt64(Shape.Adjustments.Values[0]);
-			adjust2 = Convert.ToInt64(Shape.Adjustments.Values[1]);
+			adjust2 = Shape.Adjustments.Values.Count > 1 ? Convert.ToInt64(Shape.Adjustments.Values[1]) : 62500L;
 		}
 
 		int stringKey = 6;
