@@ -18,16 +18,19 @@ class OrientedRectangleShape : ShapeRenderer7
         {
             Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, (float) base.Shape.GetFrame().Width, (float) base.Shape.GetFrame().Height);
             base.Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
         else if (base.Shape.Flip == 2)
         {
             Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, base.Shape.GetFrame().Height);
             base.Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
         else if (base.Shape.Flip == 4)
         {
             Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, base.Shape.GetFrame().Width, 0f);
             base.Canvas.MultiplyTransform(matrix);
+            matrix.Dispose();
         }
     }
 
@@ -44,8 +47,8 @@ class OrientedRectangleShape : ShapeRenderer7
         float num8 = 0f;
         float num9 = 0f;
         float num10 = 0f;
-        // Without adjustments the default leader points are used; with adjustments at least six
-        // values must be present, since indices 0 to 5 are read.
+        // Without adjustments the default leader points are used; with adjustments, values
+        // missing after the first take the same defaults.
         if (base.Shape.Adjustments == null || base.Shape.Adjustments.Values.Count <= 0)
         {
             num5 = -0.46667f * base.Shape.GetWidth();
@@ -59,12 +62,12 @@ class OrientedRectangleShape : ShapeRenderer7
         {
             // Adjustment values are in thousandths of a percent, so 100000 means the full width or
             // height; for example 50000 on a width of 200 gives 100.
-            num5 = (Convert.ToSingle(base.Shape.Adjustments.Values[5]) / 100000f) * base.Shape.GetWidth();
-            num6 = (Convert.ToSingle(base.Shape.Adjustments.Values[4]) / 100000f) * base.Shape.GetHeight();
-            num7 = (Convert.ToSingle(base.Shape.Adjustments.Values[1]) / 100000f) * base.Shape.GetWidth();
+            num5 = ((base.Shape.Adjustments.Values.Count > 5 ? Convert.ToSingle(base.Shape.Adjustments.Values[5]) : -46667f) / 100000f) * base.Shape.GetWidth();
+            num6 = ((base.Shape.Adjustments.Values.Count > 4 ? Convert.ToSingle(base.Shape.Adjustments.Values[4]) : 112500f) / 100000f) * base.Shape.GetHeight();
+            num7 = ((base.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(base.Shape.Adjustments.Values[1]) : -8333f) / 100000f) * base.Shape.GetWidth();
             num8 = (Convert.ToSingle(base.Shape.Adjustments.Values[0]) / 100000f) * base.Shape.GetHeight();
-            num9 = (Convert.ToSingle(base.Shape.Adjustments.Values[3]) / 100000f) * base.Shape.GetWidth();
-            num10 = (Convert.ToSingle(base.Shape.Adjustments.Values[2]) / 100000f) * base.Shape.GetHeight();
+            num9 = ((base.Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(base.Shape.Adjustments.Values[3]) : -16667f) / 100000f) * base.Shape.GetWidth();
+            num10 = ((base.Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(base.Shape.Adjustments.Values[2]) : 18750f) / 100000f) * base.Shape.GetHeight();
         }
         // num11/num12 and num13/num14 become the horizontal and vertical extent of the three
         // leader points, used to tell how far the leader spills outside the frame.
@@ -165,12 +168,12 @@ class OrientedRectangleShape : ShapeRenderer7
         }
         else
         {
-            num7 = (Convert.ToSingle(base.Shape.Adjustments.Values[5]) / 100000f) * base.Shape.GetWidth();
-            num8 = (Convert.ToSingle(base.Shape.Adjustments.Values[4]) / 100000f) * base.Shape.GetHeight();
-            num9 = (Convert.ToSingle(base.Shape.Adjustments.Values[1]) / 100000f) * base.Shape.GetWidth();
+            num7 = ((base.Shape.Adjustments.Values.Count > 5 ? Convert.ToSingle(base.Shape.Adjustments.Values[5]) : -46667f) / 100000f) * base.Shape.GetWidth();
+            num8 = ((base.Shape.Adjustments.Values.Count > 4 ? Convert.ToSingle(base.Shape.Adjustments.Values[4]) : 112500f) / 100000f) * base.Shape.GetHeight();
+            num9 = ((base.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(base.Shape.Adjustments.Values[1]) : -8333f) / 100000f) * base.Shape.GetWidth();
             num10 = (Convert.ToSingle(base.Shape.Adjustments.Values[0]) / 100000f) * base.Shape.GetHeight();
-            num11 = (Convert.ToSingle(base.Shape.Adjustments.Values[3]) / 100000f) * base.Shape.GetWidth();
-            num12 = (Convert.ToSingle(base.Shape.Adjustments.Values[2]) / 100000f) * base.Shape.GetHeight();
+            num11 = ((base.Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(base.Shape.Adjustments.Values[3]) : -16667f) / 100000f) * base.Shape.GetWidth();
+            num12 = ((base.Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(base.Shape.Adjustments.Values[2]) : 18750f) / 100000f) * base.Shape.GetHeight();
         }
         float num13 = num11;
         if (num13 > (((num7 > num9) ? num9 : num7)))
