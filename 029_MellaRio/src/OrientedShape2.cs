@@ -14,18 +14,21 @@ internal class OrientedShape2 : ShapeRenderer3
 		{
 			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 3:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		}
@@ -46,12 +49,12 @@ internal class OrientedShape2 : ShapeRenderer3
 		float lineY2 = 0f;
 		if (Shape.placement != null && Shape.placement.Adjustments.Count > 0)
 		{
-			lineX1 = Convert.ToSingle(Shape.placement.Adjustments[5]) / 100000f * Shape.ContentWidth();
-			lineY1 = Convert.ToSingle(Shape.placement.Adjustments[4]) / 100000f * Shape.ContentHeight();
-			lineX3 = Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000f * Shape.ContentWidth();
+			lineX1 = (Shape.placement.Adjustments.Count > 5 ? Convert.ToSingle(Shape.placement.Adjustments[5]) : -46667f) / 100000f * Shape.ContentWidth();
+			lineY1 = (Shape.placement.Adjustments.Count > 4 ? Convert.ToSingle(Shape.placement.Adjustments[4]) : 112500f) / 100000f * Shape.ContentHeight();
+			lineX3 = (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : -8333f) / 100000f * Shape.ContentWidth();
 			lineY3 = Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000f * Shape.ContentHeight();
-			lineX2 = Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000f * Shape.ContentWidth();
-			lineY2 = Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000f * Shape.ContentHeight();
+			lineX2 = (Shape.placement.Adjustments.Count > 3 ? Convert.ToSingle(Shape.placement.Adjustments[3]) : -16667f) / 100000f * Shape.ContentWidth();
+			lineY2 = (Shape.placement.Adjustments.Count > 2 ? Convert.ToSingle(Shape.placement.Adjustments[2]) : 18750f) / 100000f * Shape.ContentHeight();
 		}
 		else
 		{
@@ -122,12 +125,12 @@ internal class OrientedShape2 : ShapeRenderer3
 		float lineY2 = 0f;
 		if (Shape.placement != null && Shape.placement.Adjustments.Count > 0)
 		{
-			lineX1 = Convert.ToSingle(Shape.placement.Adjustments[5]) / 100000f * Shape.ContentWidth();
-			lineY1 = Convert.ToSingle(Shape.placement.Adjustments[4]) / 100000f * Shape.ContentHeight();
-			lineX3 = Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000f * Shape.ContentWidth();
+			lineX1 = (Shape.placement.Adjustments.Count > 5 ? Convert.ToSingle(Shape.placement.Adjustments[5]) : -46667f) / 100000f * Shape.ContentWidth();
+			lineY1 = (Shape.placement.Adjustments.Count > 4 ? Convert.ToSingle(Shape.placement.Adjustments[4]) : 112500f) / 100000f * Shape.ContentHeight();
+			lineX3 = (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : -8333f) / 100000f * Shape.ContentWidth();
 			lineY3 = Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000f * Shape.ContentHeight();
-			lineX2 = Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000f * Shape.ContentWidth();
-			lineY2 = Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000f * Shape.ContentHeight();
+			lineX2 = (Shape.placement.Adjustments.Count > 3 ? Convert.ToSingle(Shape.placement.Adjustments[3]) : -16667f) / 100000f * Shape.ContentWidth();
+			lineY2 = (Shape.placement.Adjustments.Count > 2 ? Convert.ToSingle(Shape.placement.Adjustments[2]) : 18750f) / 100000f * Shape.ContentHeight();
 		}
 		else
 		{
