@@ -21,6 +21,7 @@ internal class OrientedShape3 : ShapeRenderer3
 			// mirrored drawing inside the same bounds.
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
 			Target.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 2:
@@ -29,12 +30,14 @@ internal class OrientedShape3 : ShapeRenderer3
 			// Mode 2 mirrors vertically only, so only the height is added back.
 			Matrix matrix2 = new Matrix(1f, 0f, 0f, -1f, 0f, drawBounds.Height);
 			Target.MultiplyTransform(matrix2);
+			matrix2.Dispose();
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix3 = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
 			Target.MultiplyTransform(matrix3);
+			matrix3.Dispose();
 			break;
 		}
 		}
@@ -64,10 +67,10 @@ internal class OrientedShape3 : ShapeRenderer3
 		}
 		else
 		{
-			num = Convert.ToSingle(Shape.placement.AdjustValues[1]) / 100000f * Shape.ContentWidth();
-			num2 = Convert.ToSingle(Shape.placement.AdjustValues[3]) / 100000f * Shape.ContentWidth();
+			num = (Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.placement.AdjustValues[1]) : -8333f) / 100000f * Shape.ContentWidth();
+			num2 = (Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.placement.AdjustValues[3]) : -38333f) / 100000f * Shape.ContentWidth();
 			num3 = Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f * Shape.ContentHeight();
-			num4 = Convert.ToSingle(Shape.placement.AdjustValues[2]) / 100000f * Shape.ContentHeight();
+			num4 = (Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.placement.AdjustValues[2]) : 112500f) / 100000f * Shape.ContentHeight();
 		}
 		// The minimum and maximum of each axis find how far the line reaches past the box edges.
 		float num5 = (num > num2) ? num2 : num;
@@ -140,10 +143,10 @@ internal class OrientedShape3 : ShapeRenderer3
 		}
 		else
 		{
-			num = Convert.ToSingle(Shape.placement.AdjustValues[1]) / 100000f * Shape.ContentWidth();
-			num2 = Convert.ToSingle(Shape.placement.AdjustValues[3]) / 100000f * Shape.ContentWidth();
+			num = (Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.placement.AdjustValues[1]) : -8333f) / 100000f * Shape.ContentWidth();
+			num2 = (Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.placement.AdjustValues[3]) : -38333f) / 100000f * Shape.ContentWidth();
 			num3 = Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f * Shape.ContentHeight();
-			num4 = Convert.ToSingle(Shape.placement.AdjustValues[2]) / 100000f * Shape.ContentHeight();
+			num4 = (Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.placement.AdjustValues[2]) : 112500f) / 100000f * Shape.ContentHeight();
 		}
 		float num5 = (num > num2) ? num2 : num;
 		float num6 = (num < num2) ? num2 : num;
