@@ -11,13 +11,19 @@ internal class RotatedPageRenderer : ShapeRenderer3
         switch (Shape.FlipMode)
         {
             case 3:
-                Target.MultiplyTransform(new Matrix(-1, 0, 0, -1, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height));
+                Matrix bothFlip = new Matrix(-1, 0, 0, -1, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
+                Target.MultiplyTransform(bothFlip);
+                bothFlip.Dispose();
                 break;
             case 2:
-                Target.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, Shape.ResolveDrawBounds().Height));
+                Matrix verticalFlip = new Matrix(1, 0, 0, -1, 0, Shape.ResolveDrawBounds().Height);
+                Target.MultiplyTransform(verticalFlip);
+                verticalFlip.Dispose();
                 break;
             case 4:
-                Target.MultiplyTransform(new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0));
+                Matrix horizontalFlip = new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0);
+                Target.MultiplyTransform(horizontalFlip);
+                horizontalFlip.Dispose();
                 break;
         }
     }
@@ -34,7 +40,7 @@ internal class RotatedPageRenderer : ShapeRenderer3
         else
         {
             adjust1 = Convert.ToInt64(Shape.placement.AdjustValues[0]);
-            adjust2 = Convert.ToInt64(Shape.placement.AdjustValues[1]);
+            adjust2 = Shape.placement.AdjustValues.Count > 1 ? Convert.ToInt64(Shape.placement.AdjustValues[1]) : 62500;
         }
 
         NamedValue[] values = new NamedValue[] { new NamedValue("", adjust1), new NamedValue("", adjust2) };
