@@ -14,16 +14,19 @@ internal ShapeCompositeElement(Canvas canvas, float offsetX, float offsetY, Shap
             // bounds.
             var mh = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(mh);
+            mh.Dispose();
             break;
 
         case FlipType.Vertical: // Mirror image top-to-bottom 
             var mv = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(mv);
+            mv.Dispose();
             break;
 
         case FlipType.Horizontal: // Mirror image left-to-right 
             var m2 = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, Shape.GetBounds().Width, 0);
             Canvas.MultiplyTransform(m2);
+            m2.Dispose();
             break;
 
         default:
