@@ -61,10 +61,14 @@ internal class ShapeRenderer2 : IDisposable
                 }
                 if (Item.apve() <= Item.apvf().afuv())
                 {
-                    Canvas.MultiplyTransform(CreateFlipMatrix(Item));
+                    Matrix flip = CreateFlipMatrix(Item);
+                    Canvas.MultiplyTransform(flip);
+                    flip.Dispose();
                     return;
                 }
-                Canvas.MultiplyTransform(CreateRotationMatrix(Item));
+                Matrix rotation = CreateRotationMatrix(Item);
+                Canvas.MultiplyTransform(rotation);
+                rotation.Dispose();
                 return;
             case CellErrorValue.BentConnector2:
             case CellErrorValue.BentConnector3:
@@ -74,7 +78,9 @@ internal class ShapeRenderer2 : IDisposable
             case CellErrorValue.CurvedConnector3:
             case CellErrorValue.CurvedConnector4:
             case CellErrorValue.CurvedConnector5:
-                Canvas.MultiplyTransform(CreateOrientationMatrix(Item));
+                Matrix orientation = CreateOrientationMatrix(Item);
+                Canvas.MultiplyTransform(orientation);
+                orientation.Dispose();
                 return;
             case CellErrorValue.Ribbon:
                 if (Item.Checked)
@@ -115,7 +121,9 @@ internal class ShapeRenderer2 : IDisposable
                     Rotate(item.Rotation);
                     return;
                 }
-                Canvas.MultiplyTransform(CreateRotationMatrix(Item));
+                Matrix shapeRotation = CreateRotationMatrix(Item);
+                Canvas.MultiplyTransform(shapeRotation);
+                shapeRotation.Dispose();
                 return;
         }
     }
