@@ -65,11 +65,15 @@ internal partial class ShapeRenderer4 : IDisposable
 				}
 				else if (shape.getWidth() <= shape.getHandleStyle().BorderWidth())
 				{
-					Canvas.MultiplyTransform(this.CreateFlipMatrix(Shape));
+					Matrix flip = this.CreateFlipMatrix(Shape);
+					Canvas.MultiplyTransform(flip);
+					flip.Dispose();
 				}
 				else
 				{
-					Canvas.MultiplyTransform(this.CreateRotationMatrix(Shape));
+					Matrix rotation = this.CreateRotationMatrix(Shape);
+					Canvas.MultiplyTransform(rotation);
+					rotation.Dispose();
 				}
 				break;
 			case CellErrorValue.BentConnector2:
@@ -80,7 +84,9 @@ internal partial class ShapeRenderer4 : IDisposable
 			case CellErrorValue.CurvedConnector3:
 			case CellErrorValue.CurvedConnector4:
 			case CellErrorValue.CurvedConnector5:
-				Canvas.MultiplyTransform(CreateOrientationMatrix(Shape));
+				Matrix orientation = CreateOrientationMatrix(Shape);
+				Canvas.MultiplyTransform(orientation);
+				orientation.Dispose();
 				break;
 			case CellErrorValue.Ribbon:
 				if (shape.getIsLocked())
@@ -120,7 +126,9 @@ internal partial class ShapeRenderer4 : IDisposable
 					}
 					else
 					{
-						Canvas.MultiplyTransform(this.CreateRotationMatrix(Shape));
+						Matrix shapeRotation = this.CreateRotationMatrix(Shape);
+						Canvas.MultiplyTransform(shapeRotation);
+						shapeRotation.Dispose();
 					}
 				}
 				break;
