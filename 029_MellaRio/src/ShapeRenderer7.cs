@@ -85,7 +85,9 @@ internal class ShapeRenderer7 : IDisposable
             case CellErrorValue.CurvedConnector5:
                 // Connectors need flip as well as rotation, so they get a full matrix instead of a
                 // plain rotation.
-                Canvas.MultiplyTransform(this.CreateTransformMatrix(this.Shape));
+                Matrix transform = this.CreateTransformMatrix(this.Shape);
+                Canvas.MultiplyTransform(transform);
+                transform.Dispose();
                 break;
             case CellErrorValue.Ribbon:
                 if (this.Shape.IsFlipVertical() == true)
@@ -129,7 +131,9 @@ internal class ShapeRenderer7 : IDisposable
                     {
                         // A shape that is neither rotated nor rotatable still gets a rotation,
                         // built from the shape's own position rather than from Left/Top.
-                        Canvas.MultiplyTransform(this.CreateRotationMatrix(this.Shape));
+                        Matrix rotation = this.CreateRotationMatrix(this.Shape);
+                        Canvas.MultiplyTransform(rotation);
+                        rotation.Dispose();
                     }
                 }
                 break;
