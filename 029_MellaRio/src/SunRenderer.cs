@@ -13,18 +13,21 @@ internal class SunRenderer : ShapeRenderer7
 		{
 			Matrix matrix2 = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(matrix2);
+			matrix2.Dispose();
 			break;
 		}
 		case 2:
 		{
 			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(matrix);
+			matrix.Dispose();
 			break;
 		}
 		case 3:
 		{
 			Matrix matrix3 = new Matrix(-1f, 0f, 0f, -1f, Shape.GetFrame().Width, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(matrix3);
+			matrix3.Dispose();
 			break;
 		}
 		}
@@ -45,8 +48,8 @@ internal class SunRenderer : ShapeRenderer7
 		if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
 		{
 			startAngle = Convert.ToSingle(Shape.Adjustments.Values[0]) / 60000f;
-			endAngle = Convert.ToSingle(Shape.Adjustments.Values[1]) / 60000f;
-			thickness = size * Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f;
+			endAngle = Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) / 60000f : 0f;
+			thickness = size * (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 25000f) / 100000f;
 		}
 		else
 		{
