@@ -13,6 +13,7 @@ internal class TransformedShape : ShapeRenderer7
 		{
 			Matrix val = new Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height);
 			Canvas.MultiplyTransform(val);
+			val.Dispose();
 			break;
 		}
 		case 2:
@@ -20,12 +21,14 @@ internal class TransformedShape : ShapeRenderer7
 			float num = 1f;
 			Matrix val = new Matrix(num, 0f, 0f, -1f, 0f, Shape.GetBounds().Height);
 			Canvas.MultiplyTransform(val);
+			val.Dispose();
 			break;
 		}
 		case 4:
 		{
 			Matrix val = new Matrix(-1f, 0f, 0f, 1f, Shape.GetBounds().Width, 0f);
 			Canvas.MultiplyTransform(val);
+			val.Dispose();
 			break;
 		}
 		}
@@ -39,8 +42,8 @@ internal class TransformedShape : ShapeRenderer7
 		if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
 		{
 			num = Convert.ToInt64(Shape.Adjustments.Values[0]);
-			num2 = Convert.ToInt64(Shape.Adjustments.Values[1]);
-			num3 = Convert.ToInt64(Shape.Adjustments.Values[2]);
+			num2 = Shape.Adjustments.Values.Count > 1 ? Convert.ToInt64(Shape.Adjustments.Values[1]) : 50000L;
+			num3 = Shape.Adjustments.Values.Count > 2 ? Convert.ToInt64(Shape.Adjustments.Values[2]) : 12500L;
 		}
 		else
 		{
