@@ -19,7 +19,7 @@ internal class BlockArrowShape : ShapeRenderer7
             {
                 ratio = bounds.Width / bounds.Height;
             }
-            headOffset = bounds.Width * (1f - System.Convert.ToSingle(Shape.AdjustValues.Values[1]) / (100000f * ratio));
+            headOffset = bounds.Width * (1f - (Shape.AdjustValues.Values.Count > 1 ? System.Convert.ToSingle(Shape.AdjustValues.Values[1]) : 50000f) / (100000f * ratio));
         }
         else
         {
@@ -95,6 +95,7 @@ internal class ChartRenderer : ShapeRenderer7
                 {
                     System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ComputeLayoutBounds.Width, 0f);
                     Canvas.MultiplyTransform(matrix);
+                    matrix.Dispose();
                     break;
                 }
         }
