@@ -33,7 +33,7 @@ internal class ArrowShape : ShapeRenderer7
       {
       // Stored values are in hundred-thousandths of height and width.
       shaftHeight = h * Convert.ToSingle(this.Shape.aorn.ktl[0]) / 100000f;
-      headOffset = w * (1f - Convert.ToSingle(this.Shape.aorn.ktl[1]) / (100000f * ratio));
+      headOffset = w * (1f - (this.Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(this.Shape.aorn.ktl[1]) : 50000f) / (100000f * ratio));
       }
 
     // A zero shaft with the head filling the width collapses to three open lines instead of a
