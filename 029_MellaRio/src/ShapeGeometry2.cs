@@ -19,7 +19,7 @@ internal class ShapeGeometry2 : ShapeRenderer7
 		{
 			shaftHeight = bounds.Height * Convert.ToSingle(this.Shape.Adjustments.Values[0]) / 100000f;
 			float ratio = bounds.Width > bounds.Height ? bounds.Width / bounds.Height : 1f;
-			headWidth = bounds.Width * (1f - Convert.ToSingle(this.Shape.Adjustments.Values[1]) / (100000f * ratio));
+			headWidth = bounds.Width * (1f - (this.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(this.Shape.Adjustments.Values[1]) : 50000f) / (100000f * ratio));
 		}
 		else
 		{
