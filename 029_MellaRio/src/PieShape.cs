@@ -25,7 +25,7 @@ internal class PieShape : ShapeRenderer7
 		else
 		{
 			startAngle = Convert.ToSingle(this.Shape.AdjustValues.Values[0]) / 60000f;
-			endAngle = Convert.ToSingle(this.Shape.AdjustValues.Values[1]) / 60000f;
+			endAngle = this.Shape.AdjustValues.Values.Count > 1 ? Convert.ToSingle(this.Shape.AdjustValues.Values[1]) / 60000f : 270f;
 		}
 		if (endAngle > startAngle)
 		{
