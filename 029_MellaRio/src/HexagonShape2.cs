@@ -21,11 +21,10 @@ internal class HexagonShape2 : ShapeRenderer7
 			num = System.Math.Min(bounds.Width, bounds.Height) * 0.33333f;
 			num2 = System.Math.Min(bounds.Width, bounds.Height) * 0.33333f;
 		} else {
-			// The else branch reads both ktl[0] and ktl[1], so a list holding a single value would
-			// fail here.
+			// A list holding a single value takes the default third for ktl[1].
 			num = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f;
-			num2 = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
-			num3 = System.Convert.ToSingle(Shape.aorn.ktl[0]) + System.Convert.ToSingle(Shape.aorn.ktl[1]);
+			num2 = System.Math.Min(bounds.Width, bounds.Height) * (Shape.aorn.ktl.Count > 1 ? System.Convert.ToSingle(Shape.aorn.ktl[1]) : 33333f) / 100000f;
+			num3 = System.Convert.ToSingle(Shape.aorn.ktl[0]) + (Shape.aorn.ktl.Count > 1 ? System.Convert.ToSingle(Shape.aorn.ktl[1]) : 33333f);
 		}
 		// A zero or negative arm thickness degenerates to the plain bounding rectangle.
 		if (num <= 0f) {
