@@ -12,7 +12,7 @@ internal class EqualsShape : ShapeRenderer7 {
         float adjx = 0, adjy = 0;
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0) {
             adjx = Math.Min(rec.Width,rec.Height)*Convert.ToSingle(Shape.Geometry.AdjustValues[0])/100000;
-            adjy = Math.Min(rec.Width, rec.Height) * Convert.ToSingle(Shape.Geometry.AdjustValues[1])/100000;
+            adjy = Shape.Geometry.AdjustValues.Count > 1 ? Math.Min(rec.Width, rec.Height) * Convert.ToSingle(Shape.Geometry.AdjustValues[1])/100000 : Math.Min(rec.Width, rec.Height) * 0.1176f;
         }
         else {
             adjx = Math.Min(rec.Width, rec.Height) * 0.24562f;
