@@ -565,11 +565,11 @@ internal class BatteryShape : ShapeRenderer3
 		Brush brush = CapRenderer.CreatePathBrush(Shape.LayoutHandler(), boundsPath);
 		Pen pen = CapRenderer.CreatePen(Shape.PaddingCalc());
 		// Adjust values are read in units of 1/100000 of the shorter side. 50000 gives half the
-		// shorter side. kqt needs at least two entries once the first one exists.
+		// shorter side. A missing second entry takes the default half.
 		if (Shape.placement != null && Shape.placement.kqt.Count > 0)
 		{
 			num6 = num5 * (Convert.ToSingle(Shape.placement.kqt[0]) / 100000f);
-			num7 = num5 * Convert.ToSingle(Shape.placement.kqt[1]) / 100000f;
+			num7 = num5 * (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 50000f) / 100000f;
 		}
 		else
 		{
