@@ -53,7 +53,7 @@ internal class NotchedFrameShape : ShapeRenderer7
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
         {
             this.bandHeight = Shape.GetHeight() * System.Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f;
-            this.bandHalfWidth = Shape.GetWidth() / 2f * System.Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f;
+            this.bandHalfWidth = Shape.GetWidth() / 2f * (Shape.Geometry.AdjustValues.Count > 1 ? System.Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : 50000f) / 100000f;
         }
         else
         {
