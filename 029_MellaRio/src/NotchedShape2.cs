@@ -20,7 +20,7 @@ internal class NotchedShape2 : ShapeRenderer7
     if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
     {
       notchHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(this.Shape.Adjustments.Values[0]) / 100000f;
-      notchWidth = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(this.Shape.Adjustments.Values[1]) / 100000f;
+      notchWidth = Math.Min(bounds.Width, bounds.Height) * (this.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(this.Shape.Adjustments.Values[1]) : 50000f) / 100000f;
     }
     else
     {
