@@ -21,7 +21,7 @@ class RoundedCornerShape : ShapeRenderer7
         else
         {
             firstRadius = System.Math.Min(rect.Width, rect.Height) * System.Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f;
-            secondRadius = System.Math.Min(rect.Width, rect.Height) * System.Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f;
+            secondRadius = Shape.Adjustments.Values.Count > 1 ? System.Math.Min(rect.Width, rect.Height) * System.Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f : 0f;
         }
         if (firstRadius <= 0f && secondRadius == 0f)
         {
