@@ -34,10 +34,9 @@ internal class RoundedCornerShape2 : ShapeRenderer7
         else if (Shape.aorn.ktl.Count > 0)
         {
             // Stored values are in thousandths of a percent, so 50000 means half the shorter side.
-            // Index 1 is read whenever the list is non-empty, so a list holding a single value
-            // throws here.
+            // A list holding a single value gives b the default 16%.
             a = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Shape.aorn.ktl[0]) / 100000.0f;
-            b = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000.0f;
+            b = Shape.aorn.ktl.Count > 1 ? Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000.0f : Math.Min(rect.Width, rect.Height) * 0.16f;
         }
         else
         {
