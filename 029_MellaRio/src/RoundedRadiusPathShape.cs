@@ -31,9 +31,8 @@ internal class RoundedRadiusPathShape : ShapeRenderer7
 			// Adjustment values are scaled by 100000 against the shorter side, so a value of 50000
 			// on a 200 by 100 box gives a radius of 50.
 			firstRadius = size * Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f;
-			// Reads a second entry whenever the list is not empty, so a list with only one value
-			// throws here.
-			secondRadius = size * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
+			// A list with only one value keeps the default zero second radius.
+			secondRadius = Shape.aorn.ktl.Count > 1 ? size * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f : 0f;
 		}
 
 		// A zero first radius with a zero second radius gives a plain rectangle. A negative first
