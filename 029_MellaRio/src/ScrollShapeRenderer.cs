@@ -28,7 +28,7 @@ internal class ScrollShapeRenderer : ShapeRenderer7
 		if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
 		{
 			radius = height * System.Convert.ToSingle(Shape.Adjustments.Values[0]) / 209999.98f;
-			middle = height * System.Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f;
+			middle = Shape.Adjustments.Values.Count > 1 ? height * System.Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f : 3f * height / 6f;
 		}
 		else
 		{
