@@ -37,7 +37,7 @@ internal class StarShape6 : ShapeRenderer7
       // Stored values are in hundred-thousandths; ratio only scales the head when the shape is
       // taller than wide, otherwise 1.
       ratio = h > w ? h / w : 1f;
-      headOffset = h * (1f - Convert.ToSingle(this.Shape.aorn.ktl[1]) / (100000f * ratio));
+      headOffset = h * (1f - (this.Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(this.Shape.aorn.ktl[1]) : 50000f) / (100000f * ratio));
       }
 
     // A zero shaft with the head filling the width collapses to three open lines instead of a
