@@ -40,7 +40,7 @@ class TwinBarSymbol : ShapeRenderer7
         if (Shape.Geometry != null && Shape.Geometry.AdjustValueList.Count > 0)
         {
             a = x * (Convert.ToSingle(Shape.Geometry.AdjustValueList[0]) / 100000);
-            b = x * Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) / 100000;
+            b = Shape.Geometry.AdjustValueList.Count > 1 ? x * Convert.ToSingle(Shape.Geometry.AdjustValueList[1]) / 100000 : x * 0.5f;
         }
         else
         {
