@@ -36,10 +36,9 @@ internal class WaveShapeRenderer : ShapeRenderer7
             if (Shape.Adjustments.Values.Count > 0)
             {
                 // Adjustment 0 scales the amplitude by height and adjustment 1 scales the shift by
-                // width. When there is at least one value, the second one is read as well, so the
-                // list must hold two entries.
+                // width. A missing second value gives the default zero shift.
                 amplitude = Convert.ToSingle(Shape.Adjustments.Values[0]) * height / AdjustmentUnit;
-                shift = Convert.ToSingle(Shape.Adjustments.Values[1]) * width / AdjustmentUnit;
+                shift = Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) * width / AdjustmentUnit : 0f;
             }
             else
             {
