@@ -21,7 +21,7 @@ internal class CalloutShape4 : ShapeRenderer7
         if (Shape.aorn != null && Shape.aorn.ktl.Count > 0)
         {
             shaftWidth = rect.Width * Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f;
-            shaftLength = rect.Height * (1f - Convert.ToSingle(Shape.aorn.ktl[1]) / (100000f * ratio));
+            shaftLength = rect.Height * (1f - (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : 50000f) / (100000f * ratio));
         }
         else
         {
