@@ -55,7 +55,7 @@ Shape.Rotation(0);
 		insetWidth = Shape.GetWidth()/2 *50000/100000;
 		}else {
 		insetHeight = Shape.GetHeight() *System.Convert.ToSingle(Shape.AdjustValues.Values[0])/100000;
-		insetWidth = Shape.GetWidth() /2  *System.Convert.ToSingle(Shape.AdjustValues.Values[1])/100000;
+		insetWidth = Shape.GetWidth() /2  *(Shape.AdjustValues.Values.Count > 1 ? System.Convert.ToSingle(Shape.AdjustValues.Values[1]) : 50000)/100000;
 		}
 		float nmb=A_2/2f-insetWidth;
 		float nmc=A_3-insetHeight;
@@ -130,7 +130,7 @@ internal class RoundedBorderShape:ShapeRenderer7{
 		}else
 		{
 		   w = A_3* System.Convert.ToSingle(Shape.AdjustValues.Values[0])/100000;
-			val = A_2 * System.Convert.ToSingle(Shape.AdjustValues.Values[1])/100000;
+			val = A_2 * (Shape.AdjustValues.Values.Count > 1 ? System.Convert.ToSingle(Shape.AdjustValues.Values[1]) : 0)/100000;
 		}
 		GraphicsPath path=new System.Drawing.Drawing2D.GraphicsPath();
 		float span = A_2 - 2*System.Math.Abs(val);
@@ -180,7 +180,7 @@ internal class ChartSeriesShape:ShapeRenderer7{
 			}else
 			{
 				val1 = System.Convert.ToInt64(Shape.AdjustValues.Values[0]);
-				val2 = System.Convert.ToInt64(Shape.AdjustValues.Values[1]);
+				val2 = Shape.AdjustValues.Values.Count > 1 ? System.Convert.ToInt64(Shape.AdjustValues.Values[1]) : 50000;
 			}
 		PresetGeometry trans=null;
 		NamedValue[] atr={
