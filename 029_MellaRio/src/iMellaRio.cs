@@ -30,22 +30,22 @@ internal class CrossShape6 : ShapeRenderer7
 		if (Shape.aorn != null)
 		{
 			// Adjustment values are in units of 1/100000 of the shorter side. For example, 25000
-			// on a 200 by 80 box gives 80 * 0.25 = 20. Once Count is above zero, indices 0 to 2
-			// are read with no further count check, so fewer than three values throws.
+			// on a 200 by 80 box gives 80 * 0.25 = 20. Missing values after index 0 take the
+			// default 25000.
 			if (Shape.aorn.ktl.Count > 0)
 			{
 				shaftWidth = minSide * (Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f);
-				headWidth = minSide * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
-				headLength = minSide * Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f;
+				headWidth = minSide * (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : 25000f) / 100000f;
+				headLength = minSide * (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 25000f) / 100000f;
 				// When ktl[1] is exactly 50000 the head length is forced to zero, so the
 				// arrowheads flatten into the shaft line.
-				if (Convert.ToSingle(Shape.aorn.ktl[1]) == 50000f)
+				if (Shape.aorn.ktl.Count > 1 && Convert.ToSingle(Shape.aorn.ktl[1]) == 50000f)
 				{
 					headLength = 0f;
 				}
 				// When ktl[1] is exactly 0 the shaft width is also dropped to zero, so head width
 				// and shaft width vanish together.
-				if (Convert.ToSingle(Shape.aorn.ktl[1]) == 0f)
+				if (Shape.aorn.ktl.Count > 1 && Convert.ToSingle(Shape.aorn.ktl[1]) == 0f)
 				{
 					shaftWidth = 0f;
 				}
@@ -149,14 +149,14 @@ internal class BarShape : ShapeRenderer7
 		if (Shape.aorn != null)
 		{
 			// Values are in units of 1/100000. The first three scale by the shorter side, while
-			// stemWidth scales by the full width. Once Count is above zero, indices 0 to 3 are
-			// read unchecked.
+			// stemWidth scales by the full width. Missing values after index 0 take their
+			// defaults.
 			if (Shape.aorn.ktl.Count > 0)
 			{
 				barThickness = minSide * (Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f);
-				headHalfHeight = minSide * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
-				headLength = minSide * Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f;
-				stemWidth = bounds.Width * Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f;
+				headHalfHeight = minSide * (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : 25000f) / 100000f;
+				headLength = minSide * (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 25000f) / 100000f;
+				stemWidth = bounds.Width * (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : 48123f) / 100000f;
 			}
 			else
 			{
@@ -229,10 +229,10 @@ internal class BracketShape : ShapeRenderer7
 			if (Shape.aorn.ktl.Count > 0)
 			{
 				// Each curl's radius takes ktl[0] as a fraction of roughly twice 100000. This
-				// makes 2 * curveHeight come out near height * ktl[0] / 105000. Once Count is
-				// above zero, ktl[0] and ktl[1] are read unchecked.
+				// makes 2 * curveHeight come out near height * ktl[0] / 105000. A missing ktl[1]
+				// keeps the default middle point.
 				curveHeight = height * Convert.ToSingle(Shape.aorn.ktl[0]) / 209999.98f;
-				middleOffset = height * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
+				middleOffset = Shape.aorn.ktl.Count > 1 ? height * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f : 3f * height / 6f;
 			}
 			else
 			{
