@@ -26,8 +26,8 @@ internal class BeveledFrameShape : ShapeRenderer7
             // Adjustment values are in hundred-thousandths of the shorter side, so 25000 on a 200
             // by 100 box gives 25.
             thickness = minSide * (Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f);
-            headWidth = minSide * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
-            headLength = minSide * Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f;
+            headWidth = minSide * (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : 25000f) / 100000f;
+            headLength = minSide * (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 25000f) / 100000f;
         }
         else
         {
