@@ -27,14 +27,14 @@ internal class PolygonShape : ShapeRenderer7
         headWidth = 0f;
         headLength = 0f;
         minSide = Math.Min(width, height);
-        // Adjust values need at least three entries. All three sizes scale by the shorter side, so
+        // Missing adjust values take the default. All three sizes scale by the shorter side, so
         // the arrow keeps its proportions on long thin shapes.
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
         {
             shaftWidth = minSide * (Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f);
             // The same result as the line above; only the order of operations differs.
-            headWidth = minSide * Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f;
-            headLength = minSide * Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f;
+            headWidth = minSide * (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : 25000f) / 100000f;
+            headLength = minSide * (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 25000f) / 100000f;
         }
         else
         {
