@@ -42,9 +42,9 @@ class ArrowShape10 : ShapeRenderer7
         else
         {
             num5 = num13 * (Convert.ToSingle(base.Shape.Adjustments.Values[0]) / 100000f);
-            num6 = num13 * (Convert.ToSingle(base.Shape.Adjustments.Values[1]) / 100000f);
-            num7 = num13 * (Convert.ToSingle(base.Shape.Adjustments.Values[2]) / 100000f);
-            num8 = width * (Convert.ToSingle(base.Shape.Adjustments.Values[3]) / 100000f);
+            num6 = num13 * ((base.Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(base.Shape.Adjustments.Values[1]) : 25000f) / 100000f);
+            num7 = num13 * ((base.Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(base.Shape.Adjustments.Values[2]) : 25000f) / 100000f);
+            num8 = width * ((base.Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(base.Shape.Adjustments.Values[3]) : 64616f) / 100000f);
         }
         // num9 is the length of the rectangular tail block measured from the tail end.
         num9 = num8;
