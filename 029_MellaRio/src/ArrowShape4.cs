@@ -63,9 +63,9 @@ internal class ArrowShape4 : ShapeRenderer7
             if (Shape.Adjustments.Values.Count > 0)
             {
                 adj1 = size * (Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f);
-                adj2 = size * Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f;
-                adj3 = size * Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000f;
-                adj4 = height * Convert.ToSingle(Shape.Adjustments.Values[3]) / 100000f;
+                adj2 = size * (Shape.Adjustments.Values.Count > 1 ? Convert.ToSingle(Shape.Adjustments.Values[1]) : 25000f) / 100000f;
+                adj3 = size * (Shape.Adjustments.Values.Count > 2 ? Convert.ToSingle(Shape.Adjustments.Values[2]) : 25000f) / 100000f;
+                adj4 = height * (Shape.Adjustments.Values.Count > 3 ? Convert.ToSingle(Shape.Adjustments.Values[3]) : 66019f) / 100000f;
             }
             else
             {
