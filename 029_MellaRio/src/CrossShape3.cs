@@ -29,12 +29,12 @@ internal class CrossShape3 : ShapeRenderer7
 				// proportions on a stretched shape. 18515 on a 100 by 200 box gives a shaft of
 				// about 18.5.
 				shaftWidth = minSide * (Convert.ToSingle(Shape.aorn.ktl[0]) / 100000f);
-				headHalfWidth = minSide * Convert.ToSingle(Shape.aorn.ktl[1]) / 100000f;
-				headLength = minSide * Convert.ToSingle(Shape.aorn.ktl[2]) / 100000f;
+				headHalfWidth = minSide * (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : 18515f) / 100000f;
+				headLength = minSide * (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 18515f) / 100000f;
 				// The fourth value sizes the central block on both axes relative to its own side,
 				// so the block follows the shape's aspect ratio unlike the arrowheads.
-				crossHeight = bounds.Height * Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f;
-				crossWidth = bounds.Width * Convert.ToSingle(Shape.aorn.ktl[3]) / 100000f;
+				crossHeight = bounds.Height * (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : 48123f) / 100000f;
+				crossWidth = bounds.Width * (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : 48123f) / 100000f;
 			}
 			else
 			{
