@@ -9,9 +9,9 @@ internal class DownArrowShape : ShapeRenderer7 {
         float adjx = 0, adjy = 0, yw = 0, yh = 0, xw = 0, xh = 0, headY = 0, minsfl = Math.Min(width, height);
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0) {
             adjx = minsfl * (Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000);
-            adjy = minsfl * Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000;
-            yw = minsfl * Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000;
-            yh = height * Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000;
+            adjy = minsfl * (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : 25000) / 100000;
+            yw = minsfl * (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 25000) / 100000;
+            yh = height * (Shape.Geometry.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValues[3]) : 66019) / 100000;
         }
         else {
             adjx = 0.25f * minsfl;
