@@ -9,9 +9,9 @@ internal class RightArrowShape2 : ShapeRenderer7 {
         float xw = 0, yw = 0, yh = 0, xh = 0, adjx = 0, adjy = 0, headX = 0, xwadj = Math.Min(width, height);
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0) {
             adjx = xwadj * (Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000);
-            adjy = xwadj * Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000;
-            xw = xwadj * Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000;
-            yh = width * Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000;
+            adjy = xwadj * (Shape.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.Geometry.AdjustValues[1]) : 25000) / 100000;
+            xw = xwadj * (Shape.Geometry.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.Geometry.AdjustValues[2]) : 25000) / 100000;
+            yh = width * (Shape.Geometry.AdjustValues.Count > 3 ? Convert.ToSingle(Shape.Geometry.AdjustValues[3]) : 64616) / 100000;
         }
         else {
             adjx = xwadj * 0.25f;
