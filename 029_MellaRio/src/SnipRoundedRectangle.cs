@@ -22,15 +22,14 @@ float num2=0f;
 float num3=0f;
 float num4=0f;
 float num5=Math.Min(width, height);
-// Only the count being above zero is checked, yet four adjustments are read, so the list must hold
-// at least four values or indexing throws.
+// Values missing after the first take their defaults.
 if (Shape.aorn != null && Shape.aorn.ktl.Count > 0)
 {
 // Each value is taken as 1/100000 of the shorter side; 25000 on a 100 by 60 box gives 15.
 num = num5 * (Convert.ToSingle(Shape.aorn.ktl[0])/100000f);
-num2 = num5 * Convert.ToSingle(Shape.aorn.ktl[1])/100000f;
-num3 = num5 * Convert.ToSingle(Shape.aorn.ktl[2])/100000f;
-num4 = num5 * Convert.ToSingle(Shape.aorn.ktl[3])/100000f;
+num2 = num5 * (Shape.aorn.ktl.Count > 1 ? Convert.ToSingle(Shape.aorn.ktl[1]) : 25000f)/100000f;
+num3 = num5 * (Shape.aorn.ktl.Count > 2 ? Convert.ToSingle(Shape.aorn.ktl[2]) : 25000f)/100000f;
+num4 = num5 * (Shape.aorn.ktl.Count > 3 ? Convert.ToSingle(Shape.aorn.ktl[3]) : 43750f)/100000f;
 }
 else
 {
