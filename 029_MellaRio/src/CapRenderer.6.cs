@@ -393,12 +393,11 @@ internal partial struct CapRenderer
         }
         else
         {
-            // With adjustments present, four values are read, so a list shorter than four will
-            // throw here.
+            // With adjustments present, values missing after the first take the fixed fractions.
             num = Convert.ToSingle(slot.adjustments.values[0]) / 100000f * slot.shape_height();
-            num2 = Convert.ToSingle(slot.adjustments.values[1]) / 100000f * slot.shape_width();
-            num3 = Convert.ToSingle(slot.adjustments.values[2]) / 100000f * slot.shape_height();
-            num4 = Convert.ToSingle(slot.adjustments.values[3]) / 100000f * slot.shape_width();
+            num2 = (slot.adjustments.values.Count > 1 ? Convert.ToSingle(slot.adjustments.values[1]) : -8333f) / 100000f * slot.shape_width();
+            num3 = (slot.adjustments.values.Count > 2 ? Convert.ToSingle(slot.adjustments.values[2]) : 112500f) / 100000f * slot.shape_height();
+            num4 = (slot.adjustments.values.Count > 3 ? Convert.ToSingle(slot.adjustments.values[3]) : -38333f) / 100000f * slot.shape_width();
         }
 
         float extraWidth = 0f;
