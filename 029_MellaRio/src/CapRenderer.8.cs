@@ -19,14 +19,14 @@ internal partial struct CapRenderer
 
 		if (shapePosition.aorn != null)
 		{
-			scaleX1 = System.Convert.ToSingle(shapePosition.aorn.ktl[1])/ 100000 * shapePosition.aosb();
+			scaleX1 = (shapePosition.aorn.ktl.Count > 1 ? System.Convert.ToSingle(shapePosition.aorn.ktl[1]) : -8333f)/ 100000 * shapePosition.aosb();
 			scaleY1 = System.Convert.ToSingle(shapePosition.aorn.ktl[0])/ 100000 * shapePosition.aosd();
-			scaleX2 = System.Convert.ToSingle(shapePosition.aorn.ktl[3]) / 100000 * shapePosition.aosb();
-			scaleY2 = System.Convert.ToSingle(shapePosition.aorn.ktl[2]) / 100000 * shapePosition.aosd();
-			scaleX3 = System.Convert.ToSingle(shapePosition.aorn.ktl[5]) / 100000 * shapePosition.aosb();
-			scaleY3 = System.Convert.ToSingle(shapePosition.aorn.ktl[4]) / 100000 * shapePosition.aosd();
-			scaleX4 = System.Convert.ToSingle(shapePosition.aorn.ktl[7]) / 100000 * shapePosition.aosb();
-			scaleY4 = System.Convert.ToSingle(shapePosition.aorn.ktl[6]) / 100000 * shapePosition.aosd();
+			scaleX2 = (shapePosition.aorn.ktl.Count > 3 ? System.Convert.ToSingle(shapePosition.aorn.ktl[3]) : -8333f) / 100000 * shapePosition.aosb();
+			scaleY2 = (shapePosition.aorn.ktl.Count > 2 ? System.Convert.ToSingle(shapePosition.aorn.ktl[2]) : 18750f) / 100000 * shapePosition.aosd();
+			scaleX3 = (shapePosition.aorn.ktl.Count > 5 ? System.Convert.ToSingle(shapePosition.aorn.ktl[5]) : -16667f) / 100000 * shapePosition.aosb();
+			scaleY3 = (shapePosition.aorn.ktl.Count > 4 ? System.Convert.ToSingle(shapePosition.aorn.ktl[4]) : 100000f) / 100000 * shapePosition.aosd();
+			scaleX4 = (shapePosition.aorn.ktl.Count > 7 ? System.Convert.ToSingle(shapePosition.aorn.ktl[7]) : -8918f) / 100000 * shapePosition.aosb();
+			scaleY4 = (shapePosition.aorn.ktl.Count > 6 ? System.Convert.ToSingle(shapePosition.aorn.ktl[6]) : 112963f) / 100000 * shapePosition.aosd();
 		}
 		else
 		{
@@ -104,7 +104,7 @@ internal partial struct CapRenderer
 		if (shapePosition.aorn != null)
 		{
 			scaleX1 = System.Convert.ToSingle(shapePosition.aorn.ktl[0])/ 100000 * a;
-			scaleY1 = System.Convert.ToSingle(shapePosition.aorn.ktl[1])/ 100000 * b;
+			scaleY1 = (shapePosition.aorn.ktl.Count > 1 ? System.Convert.ToSingle(shapePosition.aorn.ktl[1]) : 62500f)/ 100000 * b;
 		}
 		else
 		{
