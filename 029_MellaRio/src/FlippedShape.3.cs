@@ -57,13 +57,13 @@ internal class FlippedShape : ShapeBase
 			{
 				// Adjustment values are fractions scaled by 100000; for example 50000 on a width
 				// of 200 gives 100. Index order pairs height with the even indices and width with
-				// the odd ones, so a list with fewer than six values throws.
-				num3 = Convert.ToSingle(ShapeContext.Adjustments.Values[5]) / 100000f * ShapeContext.GetWidth();
-				num4 = Convert.ToSingle(ShapeContext.Adjustments.Values[4]) / 100000f * ShapeContext.GetHeight();
-				num5 = Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f * ShapeContext.GetWidth();
+				// the odd ones; values missing after the first take the defaults.
+				num3 = (ShapeContext.Adjustments.Values.Count > 5 ? Convert.ToSingle(ShapeContext.Adjustments.Values[5]) : -46667f) / 100000f * ShapeContext.GetWidth();
+				num4 = (ShapeContext.Adjustments.Values.Count > 4 ? Convert.ToSingle(ShapeContext.Adjustments.Values[4]) : 112500f) / 100000f * ShapeContext.GetHeight();
+				num5 = (ShapeContext.Adjustments.Values.Count > 1 ? Convert.ToSingle(ShapeContext.Adjustments.Values[1]) : -8333f) / 100000f * ShapeContext.GetWidth();
 				num6 = Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 100000f * ShapeContext.GetHeight();
-				num7 = Convert.ToSingle(ShapeContext.Adjustments.Values[3]) / 100000f * ShapeContext.GetWidth();
-				num8 = Convert.ToSingle(ShapeContext.Adjustments.Values[2]) / 100000f * ShapeContext.GetHeight();
+				num7 = (ShapeContext.Adjustments.Values.Count > 3 ? Convert.ToSingle(ShapeContext.Adjustments.Values[3]) : -16667f) / 100000f * ShapeContext.GetWidth();
+				num8 = (ShapeContext.Adjustments.Values.Count > 2 ? Convert.ToSingle(ShapeContext.Adjustments.Values[2]) : 18750f) / 100000f * ShapeContext.GetHeight();
 			}
 			else
 			{
@@ -219,12 +219,12 @@ internal class FlippedShape : ShapeBase
 		float num8 = 0f;
 		if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 0)
 		{
-			num3 = Convert.ToSingle(ShapeContext.Adjustments.Values[5]) / 100000f * ShapeContext.GetWidth();
-			num4 = Convert.ToSingle(ShapeContext.Adjustments.Values[4]) / 100000f * ShapeContext.GetHeight();
-			num5 = Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f * ShapeContext.GetWidth();
+			num3 = (ShapeContext.Adjustments.Values.Count > 5 ? Convert.ToSingle(ShapeContext.Adjustments.Values[5]) : -46667f) / 100000f * ShapeContext.GetWidth();
+			num4 = (ShapeContext.Adjustments.Values.Count > 4 ? Convert.ToSingle(ShapeContext.Adjustments.Values[4]) : 112500f) / 100000f * ShapeContext.GetHeight();
+			num5 = (ShapeContext.Adjustments.Values.Count > 1 ? Convert.ToSingle(ShapeContext.Adjustments.Values[1]) : -8333f) / 100000f * ShapeContext.GetWidth();
 			num6 = Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 100000f * ShapeContext.GetHeight();
-			num7 = Convert.ToSingle(ShapeContext.Adjustments.Values[3]) / 100000f * ShapeContext.GetWidth();
-			num8 = Convert.ToSingle(ShapeContext.Adjustments.Values[2]) / 100000f * ShapeContext.GetHeight();
+			num7 = (ShapeContext.Adjustments.Values.Count > 3 ? Convert.ToSingle(ShapeContext.Adjustments.Values[3]) : -16667f) / 100000f * ShapeContext.GetWidth();
+			num8 = (ShapeContext.Adjustments.Values.Count > 2 ? Convert.ToSingle(ShapeContext.Adjustments.Values[2]) : 18750f) / 100000f * ShapeContext.GetHeight();
 		}
 		else
 		{
