@@ -44,9 +44,9 @@ internal class MirroredShape : ShapeBase
         if ((ShapeContext.acwr != null) && (ShapeContext.acwr.lop.Count > 0))
         {
             num5 = (Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f) * height;
-            num6 = (Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f) * width;
-            num7 = (Convert.ToSingle(ShapeContext.acwr.lop[2]) / 100000f) * height;
-            num8 = (Convert.ToSingle(ShapeContext.acwr.lop[3]) / 100000f) * width;
+            num6 = ((ShapeContext.acwr.lop.Count > 1 ? Convert.ToSingle(ShapeContext.acwr.lop[1]) : -8333f) / 100000f) * width;
+            num7 = ((ShapeContext.acwr.lop.Count > 2 ? Convert.ToSingle(ShapeContext.acwr.lop[2]) : 112500f) / 100000f) * height;
+            num8 = ((ShapeContext.acwr.lop.Count > 3 ? Convert.ToSingle(ShapeContext.acwr.lop[3]) : -38333f) / 100000f) * width;
         }
         else
         {
@@ -122,9 +122,9 @@ internal class MirroredShape : ShapeBase
         if (ShapeContext.acwr != null)
         {
             num5 = (Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f) * height;
-            num6 = (Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f) * width;
-            num7 = (Convert.ToSingle(ShapeContext.acwr.lop[2]) / 100000f) * height;
-            num8 = (Convert.ToSingle(ShapeContext.acwr.lop[3]) / 100000f) * width;
+            num6 = ((ShapeContext.acwr.lop.Count > 1 ? Convert.ToSingle(ShapeContext.acwr.lop[1]) : -8333f) / 100000f) * width;
+            num7 = ((ShapeContext.acwr.lop.Count > 2 ? Convert.ToSingle(ShapeContext.acwr.lop[2]) : 112500f) / 100000f) * height;
+            num8 = ((ShapeContext.acwr.lop.Count > 3 ? Convert.ToSingle(ShapeContext.acwr.lop[3]) : -38333f) / 100000f) * width;
         }
         else
         {
