@@ -38,7 +38,7 @@ internal class ArrowGaugeShape : ShapeBase
 			// The aspect ratio never drops below 1, so the head length never exceeds the second
 			// adjustment fraction of the width.
 			aspectRatio = (bounds.Width > bounds.Height) ? (bounds.Width / bounds.Height) : 1f;
-			shaftLength = bounds.Width * (1f - Convert.ToSingle(ile.acwr.lop[1]) / (100000f * aspectRatio));
+			shaftLength = bounds.Width * (1f - (ile.acwr.lop.Count > 1 ? Convert.ToSingle(ile.acwr.lop[1]) : 50000f) / (100000f * aspectRatio));
 		}
 		// No shaft and full-length shaft: only a horizontal line and a vertical bar at the right
 		// edge are drawn, not a closed figure.
