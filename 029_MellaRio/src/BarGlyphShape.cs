@@ -23,7 +23,7 @@ internal class BarGlyphShape : ShapeBase
 		else
 		{
 			barHeight = size * Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 100000f;
-			gap = size * Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f;
+			gap = size * (ShapeContext.Adjustments.Values.Count > 1 ? Convert.ToSingle(ShapeContext.Adjustments.Values[1]) : 11760f) / 100000f;
 		}
 		float left = 0.135f * bounds.Width + OffsetX;
 		float right = 0.865f * bounds.Width + OffsetX;
