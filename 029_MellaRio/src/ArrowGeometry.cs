@@ -25,9 +25,9 @@ internal class ArrowGeometry : ShapeBase
 		if (ShapeContext.acwr != null && ShapeContext.acwr.lop.Count > 0)
 		{
 			shaftWidth = minSide * (Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f);
-			headWidth = minSide * Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f;
-			headLength = minSide * Convert.ToSingle(ShapeContext.acwr.lop[2]) / 100000f;
-			boxWidth = width * Convert.ToSingle(ShapeContext.acwr.lop[3]) / 100000f;
+			headWidth = minSide * (ShapeContext.acwr.lop.Count > 1 ? Convert.ToSingle(ShapeContext.acwr.lop[1]) : 25000f) / 100000f;
+			headLength = minSide * (ShapeContext.acwr.lop.Count > 2 ? Convert.ToSingle(ShapeContext.acwr.lop[2]) : 25000f) / 100000f;
+			boxWidth = width * (ShapeContext.acwr.lop.Count > 3 ? Convert.ToSingle(ShapeContext.acwr.lop[3]) : 64616f) / 100000f;
 		}
 		else
 		{
