@@ -22,14 +22,13 @@ internal class ArrowShape2 : ShapeBase
 		// Shaft and head sizes scale with the shorter side, but the centre block width scales with
 		// the box width alone.
 		float size = Math.Min(bounds.Width, bounds.Height);
-		// When adjustments exist, four entries are read, so a list holding fewer than four throws
-		// here.
+		// When adjustments exist, entries missing after the first take the defaults.
 		if (ShapeContext.acwr != null && ShapeContext.acwr.lop.Count > 0)
 		{
 			shaft = size * (Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f);
-			headSpread = size * Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f;
-			headLength = size * Convert.ToSingle(ShapeContext.acwr.lop[2]) / 100000f;
-			middle = bounds.Width * Convert.ToSingle(ShapeContext.acwr.lop[3]) / 100000f;
+			headSpread = size * (ShapeContext.acwr.lop.Count > 1 ? Convert.ToSingle(ShapeContext.acwr.lop[1]) : 25000f) / 100000f;
+			headLength = size * (ShapeContext.acwr.lop.Count > 2 ? Convert.ToSingle(ShapeContext.acwr.lop[2]) : 25000f) / 100000f;
+			middle = bounds.Width * (ShapeContext.acwr.lop.Count > 3 ? Convert.ToSingle(ShapeContext.acwr.lop[3]) : 48123f) / 100000f;
 		}
 		else
 		{
