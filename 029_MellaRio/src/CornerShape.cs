@@ -24,16 +24,16 @@ internal class CornerShape : ShapeRenderer3
         if (Shape.placement != null && Shape.placement.AdjustValues.Count > 0)
         {
             stemWidth = shortSide * (Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f);
-            headSize = shortSide * Convert.ToSingle(Shape.placement.AdjustValues[1]) / 100000f;
-            tipInset = shortSide * Convert.ToSingle(Shape.placement.AdjustValues[2]) / 100000f;
+            headSize = shortSide * (Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(Shape.placement.AdjustValues[1]) : 25000f) / 100000f;
+            tipInset = shortSide * (Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(Shape.placement.AdjustValues[2]) : 25000f) / 100000f;
             // A head value of exactly 50000 sets the tip inset to zero, and a head value of 0 sets
             // the stem width to zero. These checks compare the raw adjust value, not the scaled
             // size.
-            if (Convert.ToSingle(Shape.placement.AdjustValues[1]) == 50000f)
+            if (Shape.placement.AdjustValues.Count > 1 && Convert.ToSingle(Shape.placement.AdjustValues[1]) == 50000f)
             {
                 tipInset = 0f;
             }
-            else if (Convert.ToSingle(Shape.placement.AdjustValues[1]) == 0f)
+            else if (Shape.placement.AdjustValues.Count > 1 && Convert.ToSingle(Shape.placement.AdjustValues[1]) == 0f)
             {
                 stemWidth = 0f;
             }
