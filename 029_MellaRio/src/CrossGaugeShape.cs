@@ -35,10 +35,9 @@ internal class CrossGaugeShape : ShapeBase
 		{
 			// Adjustment values are in 1/100000 of the shorter side, so 50000 means half of it.
 			shaftWidth = size * (Convert.ToSingle(ile.acwr.lop[0]) / 100000f);
-			// Three values are read once any exist, so a list with only one or two entries throws
-			// here.
-			headHalfWidth = size * Convert.ToSingle(ile.acwr.lop[1]) / 100000f;
-			headLength = size * Convert.ToSingle(ile.acwr.lop[2]) / 100000f;
+			// A list with only one or two entries takes the defaults for the missing ones.
+			headHalfWidth = size * (ile.acwr.lop.Count > 1 ? Convert.ToSingle(ile.acwr.lop[1]) : 25000f) / 100000f;
+			headLength = size * (ile.acwr.lop.Count > 2 ? Convert.ToSingle(ile.acwr.lop[2]) : 25000f) / 100000f;
 		}
 		GraphicsPath graphicsPath = new GraphicsPath();
 		// Gap from the head's edge to the shaft's edge; with shaftWidth 20 and headHalfWidth 20 it
