@@ -26,7 +26,7 @@ internal class DoubleBarShape : ShapeRenderer3
 			if (Shape.placement.Adjustments.Count > 0)
 			{
 				pt = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000;
-				pt1 = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000;
+				pt1 = Math.Min(rect.Width, rect.Height) * (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : 11760f) / 100000;
 			}
 			else
 			{
