@@ -30,8 +30,7 @@ internal class HeptagonPathShape : ShapeRenderer3
 
         if (Shape.placement != null && Shape.placement.AdjustValues.Count > 0)
         {
-            // Reading this branch requires at least two adjust values; with only one,
-            // AdjustValues[1] is out of range.
+            // With only one adjust value, the head takes the default 50000.
             topAdj = width * System.Convert.ToSingle(Shape.placement.AdjustValues[0]) / 100000f;
 
             if (height > width)
@@ -41,7 +40,7 @@ internal class HeptagonPathShape : ShapeRenderer3
 
             // bottomAdj is where the stem meets the head. Example: with height 200, width 100 and
             // adjust 50000, the ratio is 2, giving 200*(1-0.25) = 150.
-            bottomAdj = height * (1 - System.Convert.ToSingle(Shape.placement.AdjustValues[1]) / (100000f * heigh2width));
+            bottomAdj = height * (1 - (Shape.placement.AdjustValues.Count > 1 ? System.Convert.ToSingle(Shape.placement.AdjustValues[1]) : 50000f) / (100000f * heigh2width));
         }
         else
         {
