@@ -30,10 +30,10 @@ using System.Windows.Forms;
 			}
 			else
 			{
-				// A non-empty list must hold at least two entries, or indexing throws.
+				// A missing second entry takes the default third.
 				dx = minValue * Convert.ToSingle(Shape.placement.kqt[0]) / 1E+05f;
-				dy = minValue * Convert.ToSingle(Shape.placement.kqt[1]) / 1E+05f;
-				adj = Convert.ToSingle(Shape.placement.kqt[0]) + Convert.ToSingle(Shape.placement.kqt[1]);
+				dy = minValue * (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 33333f) / 1E+05f;
+				adj = Convert.ToSingle(Shape.placement.kqt[0]) + (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 33333f);
 			}
 			// A zero or negative first arm leaves a plain rectangle.
 			if (dx <= 0f)
