@@ -26,13 +26,12 @@ using System.Windows.Forms;
 			float adj3;
 			float minValue = Math.Min(Width, Height);
 			// Adjustment values are in thousandths of a percent of the shorter side: 25000 on a
-			// 200x100 box gives 25. If the list is non-empty it must hold at least three entries,
-			// or indexing throws.
+			// 200x100 box gives 25. Entries missing after the first take the defaults.
 			if (Shape.placement != null && Shape.placement.kqt.Count > 0)
 			{
 				adj1 = minValue * (Convert.ToSingle(Shape.placement.kqt[0]) / 1E+05f);
-				adj2 = minValue * Convert.ToSingle(Shape.placement.kqt[1]) / 1E+05f;
-				adj3 = minValue * Convert.ToSingle(Shape.placement.kqt[2]) / 1E+05f;
+				adj2 = minValue * (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 25000f) / 1E+05f;
+				adj3 = minValue * (Shape.placement.kqt.Count > 2 ? Convert.ToSingle(Shape.placement.kqt[2]) : 25000f) / 1E+05f;
 			}
 			else
 			{
