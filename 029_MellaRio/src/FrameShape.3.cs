@@ -18,13 +18,13 @@ internal class FrameShape : ShapeBase
 		if (ShapeContext.acwr != null && ShapeContext.acwr.lop.Count > 0)
 		{
 			num = num4 * (System.Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f);
-			num2 = num4 * System.Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f;
-			num3 = num4 * System.Convert.ToSingle(ShapeContext.acwr.lop[2]) / 100000f;
-			if (System.Convert.ToSingle(ShapeContext.acwr.lop[1]) == 50000f)
+			num2 = num4 * (ShapeContext.acwr.lop.Count > 1 ? System.Convert.ToSingle(ShapeContext.acwr.lop[1]) : 25000f) / 100000f;
+			num3 = num4 * (ShapeContext.acwr.lop.Count > 2 ? System.Convert.ToSingle(ShapeContext.acwr.lop[2]) : 25000f) / 100000f;
+			if (ShapeContext.acwr.lop.Count > 1 && System.Convert.ToSingle(ShapeContext.acwr.lop[1]) == 50000f)
 			{
 				num3 = 0f;
 			}
-			else if (System.Convert.ToSingle(ShapeContext.acwr.lop[1]) == 0f)
+			else if (ShapeContext.acwr.lop.Count > 1 && System.Convert.ToSingle(ShapeContext.acwr.lop[1]) == 0f)
 			{
 				num = 0f;
 			}
