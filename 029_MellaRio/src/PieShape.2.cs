@@ -26,7 +26,7 @@ internal class PieShape : ShapeBase
         if (this.ile.acwr != null && this.ile.acwr.lop.Count > 0)
         {
             num3 = Convert.ToSingle(this.ile.acwr.lop[0]) / 60000f;
-            num4 = Convert.ToSingle(this.ile.acwr.lop[1]) / 60000f;
+            num4 = this.ile.acwr.lop.Count > 1 ? Convert.ToSingle(this.ile.acwr.lop[1]) / 60000f : 270f;
         }
         else
         {
