@@ -59,8 +59,8 @@ internal class PieShape2 : ShapeBase
     }
 
     /// <summary>
-    /// Both values stay 0 when no adjustments exist. Only a non-empty list is checked, so a list
-    /// holding a single value will throw when reading the second.
+    /// Both values stay 0 when no adjustments exist. A list holding a single value leaves the
+    /// second at 0.
     /// </summary>
     private void ReadAdjustments(out float start, out float end)
     {
@@ -69,7 +69,7 @@ internal class PieShape2 : ShapeBase
         if (ShapeContext.acwr != null && ShapeContext.acwr.lop.Count > 0)
         {
             start = System.Convert.ToSingle(ShapeContext.acwr.lop[0]);
-            end = System.Convert.ToSingle(ShapeContext.acwr.lop[1]);
+            end = ShapeContext.acwr.lop.Count > 1 ? System.Convert.ToSingle(ShapeContext.acwr.lop[1]) : 0f;
         }
     }
 
