@@ -37,9 +37,9 @@ internal class NotchedRectangleShape : ShapeRenderer3
 			if (Shape.placement.Adjustments.Count > 0)
 			{
 				pt = m * (Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000);
-				pt1 = m * Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000;
-				pt2 = m * Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000;
-				pt3 = width * Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000;
+				pt1 = m * (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : 25000f) / 100000;
+				pt2 = m * (Shape.placement.Adjustments.Count > 2 ? Convert.ToSingle(Shape.placement.Adjustments[2]) : 25000f) / 100000;
+				pt3 = width * (Shape.placement.Adjustments.Count > 3 ? Convert.ToSingle(Shape.placement.Adjustments[3]) : 64616f) / 100000;
 			}
 			else
 			{
