@@ -51,11 +51,11 @@ internal class PointerShape : ShapeRenderer3
 			else
 			{
 				shaftThickness = minSize * (Convert.ToSingle(this.Shape.placement.AdjustValues[0]) / 100000f);
-				headHalfHeight = minSize * Convert.ToSingle(this.Shape.placement.AdjustValues[1]) / 100000f;
-				headLength = minSize * Convert.ToSingle(this.Shape.placement.AdjustValues[2]) / 100000f;
+				headHalfHeight = minSize * (this.Shape.placement.AdjustValues.Count > 1 ? Convert.ToSingle(this.Shape.placement.AdjustValues[1]) : 25000f) / 100000f;
+				headLength = minSize * (this.Shape.placement.AdjustValues.Count > 2 ? Convert.ToSingle(this.Shape.placement.AdjustValues[2]) : 25000f) / 100000f;
 				// Unlike the other adjust values, body length scales with width, e.g. 64616 of
 				// width 100 gives about 64.6.
-				bodyLength = width * Convert.ToSingle(this.Shape.placement.AdjustValues[3]) / 100000f;
+				bodyLength = width * (this.Shape.placement.AdjustValues.Count > 3 ? Convert.ToSingle(this.Shape.placement.AdjustValues[3]) : 64616f) / 100000f;
 			}
 		}
 		else
