@@ -122,9 +122,8 @@ internal class RoundedCornerRectShape : ShapeBase
             else
             {
                 roundSize = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f;
-                // Reads the second value whenever any value exists, so a list with only one entry
-                // throws here.
-                cutSize = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeContext.acwr.lop[1]) / 100000f;
+                // A list with only one entry takes the default 16% for the second value.
+                cutSize = Math.Min(bounds.Width, bounds.Height) * (ShapeContext.acwr.lop.Count > 1 ? Convert.ToSingle(ShapeContext.acwr.lop[1]) : 16000f) / 100000f;
             }
             diameter = roundSize * 2f;
             arcBounds = new RectangleF(bounds.Location, new SizeF(diameter, diameter));
