@@ -34,10 +34,9 @@ internal class RoundedCornerShape : ShapeRenderer3
         else
         {
             // Adjustments are in 100000ths of the shorter side, so 25000 on 200 by 100 bounds
-            // gives 25. Index 1 is read whenever any value exists, so a list holding a single
-            // value throws here.
+            // gives 25. A list holding a single value keeps the default zero second radius.
             single = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Shape.placement.kqt[0]) / 100000f;
-            single1 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Shape.placement.kqt[1]) / 100000f;
+            single1 = Math.Min(bounds.Width, bounds.Height) * (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 0f) / 100000f;
         }
         // A negative second radius does not take this exit; it falls through to the two-radius
         // branch and gives an arc rectangle of negative size.
