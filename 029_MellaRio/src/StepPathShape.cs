@@ -31,11 +31,10 @@ internal class StepPathShape : ShapeBase
         }
         else
         {
-            // This branch reads lop[1] whenever the count is above zero, so it needs at least two
-            // adjust values.
+            // A missing lop[1] takes the default 50000 for the head.
             stemWidth = bounds.Width * Convert.ToSingle(ile.acwr.lop[0]) / 100000f;
             ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
-            headOffset = bounds.Height * (1f - Convert.ToSingle(ile.acwr.lop[1]) / (100000f * ratio));
+            headOffset = bounds.Height * (1f - (ile.acwr.lop.Count > 1 ? Convert.ToSingle(ile.acwr.lop[1]) : 50000f) / (100000f * ratio));
         }
 
         // A zero-width stem degenerates: a full-height offset gives open lines only, and a
