@@ -29,9 +29,9 @@ internal class RoundedRectangleShape2 : ShapeRenderer3
         else
         {
             shaft = size * (Convert.ToSingle(Shape.placement.Adjustments[0]) / 100000f);
-            headWidth = size * Convert.ToSingle(Shape.placement.Adjustments[1]) / 100000f;
-            headLength = size * Convert.ToSingle(Shape.placement.Adjustments[2]) / 100000f;
-            bend = size * Convert.ToSingle(Shape.placement.Adjustments[3]) / 100000f;
+            headWidth = size * (Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) : 25000f) / 100000f;
+            headLength = size * (Shape.placement.Adjustments.Count > 2 ? Convert.ToSingle(Shape.placement.Adjustments[2]) : 25000f) / 100000f;
+            bend = size * (Shape.placement.Adjustments.Count > 3 ? Convert.ToSingle(Shape.placement.Adjustments[3]) : 43750f) / 100000f;
         }
 
         float shaftWidth = shaft;
