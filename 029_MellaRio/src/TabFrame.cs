@@ -78,7 +78,7 @@ internal class TabFrame : ShapeRenderer3
 		else
 		{
 			bandHeight = Shape.ContentHeight() * Convert.ToSingle(Shape.placement.kqt[0]) / 100000f;
-			bandHalfWidth = Shape.ContentWidth() / 2f * Convert.ToSingle(Shape.placement.kqt[1]) / 100000f;
+			bandHalfWidth = Shape.ContentWidth() / 2f * (Shape.placement.kqt.Count > 1 ? Convert.ToSingle(Shape.placement.kqt[1]) : 50000f) / 100000f;
 		}
 		// The inset is the space left on each side of the central band, and depth always equals
 		// the band height.
