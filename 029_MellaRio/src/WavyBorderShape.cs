@@ -30,7 +30,7 @@ internal class WavyBorderShape : ShapeRenderer3
 			if (Shape.placement.Adjustments.Count > 0)
 			{
 				amplitude = Convert.ToSingle(Shape.placement.Adjustments[0]) * height / 100000;
-				shift = Convert.ToSingle(Shape.placement.Adjustments[1]) * width / 100000;
+				shift = Shape.placement.Adjustments.Count > 1 ? Convert.ToSingle(Shape.placement.Adjustments[1]) * width / 100000 : 0;
 			}
 			else
 			{
