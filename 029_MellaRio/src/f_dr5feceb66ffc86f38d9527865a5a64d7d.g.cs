@@ -24,7 +24,7 @@ internal class SplitArrowShape : ShapeRenderer3 {
             if (bounds.Width < bounds.Height) {
                 ratio = 1f;
             }
-            headX = bounds.Width * (1f - System.Convert.ToSingle(Shape.placement.kqt[1]) / (100000f * ratio));
+            headX = bounds.Width * (1f - (Shape.placement.kqt.Count > 1 ? System.Convert.ToSingle(Shape.placement.kqt[1]) : 50000f) / (100000f * ratio));
         } else {
             shaftHeight = bounds.Height * 0.5f;
             if (bounds.Width < bounds.Height) {
