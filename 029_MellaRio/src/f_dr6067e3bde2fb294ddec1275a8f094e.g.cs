@@ -26,7 +26,7 @@ internal class NotchedArrowShape2 : ShapeRenderer3 {
             } else {
                 ratio = 1f;
             }
-            headX = bounds.Width * (1f - System.Convert.ToSingle(Shape.placement.kqt[1]) / (100000f * ratio));
+            headX = bounds.Width * (1f - (Shape.placement.kqt.Count > 1 ? System.Convert.ToSingle(Shape.placement.kqt[1]) : 50000f) / (100000f * ratio));
         } else {
             shaftHeight = bounds.Height * 0.5f;
             ratio = bounds.Width / bounds.Height;
