@@ -29,8 +29,7 @@ internal class StyledRoundedShape : ShapeRenderer3
         float width = bounds.Width;
         float height = bounds.Height;
 
-        // If any adjustment is present, indices 0 through 4 are all read, so the list must then
-        // hold at least five entries.
+        // If any adjustment is present, indices 1 through 4 that are missing take the defaults.
         if (Shape.placement == null || Shape.placement.kqt.Count <= 0)
         {
             // Default values
@@ -56,18 +55,18 @@ internal class StyledRoundedShape : ShapeRenderer3
         {
             // Get adjustments from the shape properties
             thickness = minSide * (System.Convert.ToSingle(Shape.placement.kqt[0]) / 100000f);
-            headSize = minSide * System.Convert.ToSingle(Shape.placement.kqt[1]) / 100000f;
-            headLength = minSide * System.Convert.ToSingle(Shape.placement.kqt[2]) / 100000f;
-            radius = minSide * System.Convert.ToSingle(Shape.placement.kqt[3]) / 100000f;
+            headSize = minSide * (Shape.placement.kqt.Count > 1 ? System.Convert.ToSingle(Shape.placement.kqt[1]) : 25000f) / 100000f;
+            headLength = minSide * (Shape.placement.kqt.Count > 2 ? System.Convert.ToSingle(Shape.placement.kqt[2]) : 25000f) / 100000f;
+            radius = minSide * (Shape.placement.kqt.Count > 3 ? System.Convert.ToSingle(Shape.placement.kqt[3]) : 42665f) / 100000f;
             if (height > width)
             {
                 // This is the same height rescaling as in the default branch, applied to the
                 // stored fifth adjustment.
-                tailHeight = minSide * System.Convert.ToSingle(Shape.placement.kqt[4]) / (100000f * width / height);
+                tailHeight = minSide * (Shape.placement.kqt.Count > 4 ? System.Convert.ToSingle(Shape.placement.kqt[4]) : 75000f) / (100000f * width / height);
             }
             else
             {
-                tailHeight = minSide * System.Convert.ToSingle(Shape.placement.kqt[4]) / 100000f;
+                tailHeight = minSide * (Shape.placement.kqt.Count > 4 ? System.Convert.ToSingle(Shape.placement.kqt[4]) : 75000f) / 100000f;
             }
         }
 
