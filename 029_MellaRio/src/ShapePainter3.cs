@@ -22,7 +22,7 @@ class ShapePainter3 : ShapeRenderer7
         else
         {
             firstAdjust = System.Convert.ToInt64(Shape.Adjustments.Values[0]);
-            secondAdjust = System.Convert.ToInt64(Shape.Adjustments.Values[1]);
+            secondAdjust = Shape.Adjustments.Values.Count > 1 ? System.Convert.ToInt64(Shape.Adjustments.Values[1]) : 50000L;
         }
         NamedValue[] values = new NamedValue[2];
         values[0] = new NamedValue(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString("", stringKey), firstAdjust);
