@@ -23,7 +23,7 @@ internal class RectangleShape : ShapeRenderer3
             else
             {
                 adjust1 = Convert.ToInt64(Shape.placement.AdjustValues[0]);
-                adjust2 = Convert.ToInt64(Shape.placement.AdjustValues[1]);
+                adjust2 = Shape.placement.AdjustValues.Count > 1 ? Convert.ToInt64(Shape.placement.AdjustValues[1]) : 50000L;
             }
         }
         else
