@@ -26,7 +26,7 @@ internal class BorderedPanelRenderer : ShapeRenderer3
 			if (Shape.placement.Adjustments.Count > 0)
 			{
 				adjust1 = Convert.ToInt64(Shape.placement.Adjustments[0]);
-				adjust2 = Convert.ToInt64(Shape.placement.Adjustments[1]);
+				adjust2 = Shape.placement.Adjustments.Count > 1 ? Convert.ToInt64(Shape.placement.Adjustments[1]) : 50000;
 			}
 			else
 			{
