@@ -14,7 +14,7 @@ internal partial struct CapRenderer {
         }
         else {
             adj1 = Convert.ToInt64(shape.Geometry.AdjustValues[0]);
-            adj2 = Convert.ToInt64(shape.Geometry.AdjustValues[1]);
+            adj2 = shape.Geometry.AdjustValues.Count > 1 ? Convert.ToInt64(shape.Geometry.AdjustValues[1]) : 50000L;
         }
         NamedValue[] adjustValues = new NamedValue[2]{
             new NamedValue("FollowCirclegd3dlhb", adj1),
