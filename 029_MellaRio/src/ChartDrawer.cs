@@ -17,8 +17,8 @@ internal class ChartDrawer : ShapeRenderer7
 		if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
 		{
 			num = Convert.ToInt64(this.Shape.Adjustments.Values[0]);
-			num1 = Convert.ToInt64(this.Shape.Adjustments.Values[1]);
-			num2 = Convert.ToInt64(this.Shape.Adjustments.Values[2]);
+			num1 = this.Shape.Adjustments.Values.Count > 1 ? Convert.ToInt64(this.Shape.Adjustments.Values[1]) : 50000L;
+			num2 = this.Shape.Adjustments.Values.Count > 2 ? Convert.ToInt64(this.Shape.Adjustments.Values[2]) : 25000L;
 		}
 		else
 		{
