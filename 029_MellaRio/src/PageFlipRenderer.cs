@@ -37,8 +37,8 @@ internal class PageFlipRenderer : ShapeBase
         if (this.ShapeContext.acwr != null && this.ShapeContext.acwr.lop.Count > 0)
         {
             adjust1 = Convert.ToInt64(this.ShapeContext.acwr.lop[0]);
-            adjust2 = Convert.ToInt64(this.ShapeContext.acwr.lop[1]);
-            adjust3 = Convert.ToInt64(this.ShapeContext.acwr.lop[2]);
+            adjust2 = this.ShapeContext.acwr.lop.Count > 1 ? Convert.ToInt64(this.ShapeContext.acwr.lop[1]) : 50000L;
+            adjust3 = this.ShapeContext.acwr.lop.Count > 2 ? Convert.ToInt64(this.ShapeContext.acwr.lop[2]) : 12500L;
         }
         else
         {
