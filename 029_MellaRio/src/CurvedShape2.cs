@@ -28,8 +28,8 @@ internal class CurvedShape2 : ShapeRenderer7
         else if (Shape.aorn.ktl.Count > 0)
         {
             adjust1 = Convert.ToInt64(Shape.aorn.ktl[0]);
-            adjust2 = Convert.ToInt64(Shape.aorn.ktl[1]);
-            adjust3 = Convert.ToInt64(Shape.aorn.ktl[2]);
+            adjust2 = Shape.aorn.ktl.Count > 1 ? Convert.ToInt64(Shape.aorn.ktl[1]) : 50000L;
+            adjust3 = Shape.aorn.ktl.Count > 2 ? Convert.ToInt64(Shape.aorn.ktl[2]) : 25000L;
         }
         else
         {
