@@ -18,8 +18,8 @@ internal class GaugeRenderer : ShapeRenderer7
     if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
     {
       adjust1 = Convert.ToInt64(this.Shape.Adjustments.Values[0]);
-      adjust2 = Convert.ToInt64(this.Shape.Adjustments.Values[1]);
-      adjust3 = Convert.ToInt64(this.Shape.Adjustments.Values[2]);
+      adjust2 = this.Shape.Adjustments.Values.Count > 1 ? Convert.ToInt64(this.Shape.Adjustments.Values[1]) : -670584L;
+      adjust3 = this.Shape.Adjustments.Values.Count > 2 ? Convert.ToInt64(this.Shape.Adjustments.Values[2]) : 75000L;
     }
     else
     {
