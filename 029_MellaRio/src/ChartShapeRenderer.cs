@@ -52,8 +52,8 @@ internal class ChartShapeRenderer : ShapeRenderer7
             if (Shape.Adjustments.Values.Count > 0)
             {
                 adj1 = Convert.ToInt64(Shape.Adjustments.Values[0]);
-                adj2 = Convert.ToInt64(Shape.Adjustments.Values[1]);
-                adj3 = Convert.ToInt64(Shape.Adjustments.Values[2]);
+                adj2 = Shape.Adjustments.Values.Count > 1 ? Convert.ToInt64(Shape.Adjustments.Values[1]) : 50000;
+                adj3 = Shape.Adjustments.Values.Count > 2 ? Convert.ToInt64(Shape.Adjustments.Values[2]) : 25000;
             }
             else
             {
