@@ -18,8 +18,8 @@ internal class SeriesShapeRenderer : ShapeRenderer7
 		if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)
 		{
 			adjust1 = System.Convert.ToInt64(Shape.Adjustments.Values[0]);
-			adjust2 = System.Convert.ToInt64(Shape.Adjustments.Values[1]);
-			adjust3 = System.Convert.ToInt64(Shape.Adjustments.Values[2]);
+			adjust2 = Shape.Adjustments.Values.Count > 1 ? System.Convert.ToInt64(Shape.Adjustments.Values[1]) : 50000L;
+			adjust3 = Shape.Adjustments.Values.Count > 2 ? System.Convert.ToInt64(Shape.Adjustments.Values[2]) : 25000L;
 		}
 		else
 		{
