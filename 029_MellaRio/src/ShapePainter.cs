@@ -12,8 +12,8 @@ internal class ShapePainter : ShapeBase {
         long c = 25000L;
         if (ShapeContext.acwr != null && ShapeContext.acwr.lop.Count > 0) {
             a = Convert.ToInt64(ShapeContext.acwr.lop[0]);
-            b = Convert.ToInt64(ShapeContext.acwr.lop[1]);
-            c = Convert.ToInt64(ShapeContext.acwr.lop[2]);
+            b = ShapeContext.acwr.lop.Count > 1 ? Convert.ToInt64(ShapeContext.acwr.lop[1]) : 50000L;
+            c = ShapeContext.acwr.lop.Count > 2 ? Convert.ToInt64(ShapeContext.acwr.lop[2]) : 25000L;
         }
         ColorStop[] stops = new ColorStop[]
         {
