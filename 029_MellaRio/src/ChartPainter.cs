@@ -76,6 +76,10 @@ internal struct ChartPainter
 
             ChartSeries4 xErrorBars = series.BorderFormat();
             PointF errorPoint = new PointF((float)x, baselineY);
+            if (yAxis.FitToPage())
+                errorPoint.Y += (float)offset;
+            else
+                errorPoint.Y -= (float)offset;
             double plusValue = 0d;
             double minusValue = 0d;
             float plusLength = 0f;
@@ -102,10 +106,6 @@ internal struct ChartPainter
                 // units on a 0..100 axis 400 px wide gives 20 px.
                 plusLength = (float)(plusValue / (maxX - minX) * bounds.Width);
                 minusLength = (float)(minusValue / (maxX - minX) * bounds.Width);
-                if (yAxis.FitToPage())
-                    errorPoint.Y += (float)offset;
-                else
-                    errorPoint.Y -= (float)offset;
             }
 
             xErrorBars.AddPoint(errorPoint, plusLength, minusLength);
@@ -217,10 +217,12 @@ internal struct ChartPainter
             if (point.GetMinimumValue() > 0d)
                 point.GetChildLayoutField().FillArea(path);
             else
-                canvas.FillEllipse(new SolidBrush(Color.White), ellipse);
+                using (SolidBrush brush = new SolidBrush(Color.White))
+                    canvas.FillEllipse(brush, ellipse);
         }
 
         point.GetMainController().DrawPath(path);
+        path.Dispose();
         width = ellipse.Width;
         return true;
     }
@@ -352,11 +354,11 @@ internal struct ChartPainter
         double minX = xAxis.BottomMargin();
         double maxX = xAxis.LeftMargin();
         double xUnit = xAxis.TopMargin();
-        // Seed the data extents with the axis midpoint span; ComputeValueRanges overwrites them at
+        // Seed the data extents with the axis midpoint; ComputeValueRanges overwrites them at
         // the first usable point, so these seeds only survive when no point qualifies.
-        double dataMaxX = (maxX - minX) / 2d;
+        double dataMaxX = (maxX + minX) / 2d;
         double dataMinX = dataMaxX;
-        double dataMaxY = (maxY - minY) / 2d;
+        double dataMaxY = (maxY + minY) / 2d;
         double dataMinY = dataMaxY;
         ComputeValueRanges(seriesList, pointCount, ref dataMaxX, ref dataMinX, ref dataMaxY, ref dataMinY);
         double padding = GetRectangleShortSide(bounds);
@@ -446,7 +448,7 @@ internal struct ChartPainter
                         }
 
                         yValues.Reverse();
-                        tick = 0d;
+                        tick = -yStep;
                         while (tick > lastY || RenderHelpers.SubtractWithPrecision(lastY, tick) < yStep)
                         {
                             tick = RenderHelpers.RoundToDigits(tick, yDigits);
@@ -578,7 +580,7 @@ internal struct ChartPainter
                 }
 
                 xValues.Reverse();
-                tick = 0d;
+                tick = -xStep;
                 while (tick > lastX || RenderHelpers.SubtractWithPrecision(lastX, tick) < xStep)
                 {
                     tick = RenderHelpers.RoundToDigits(tick, xDigits);
