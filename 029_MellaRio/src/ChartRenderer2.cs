@@ -359,10 +359,10 @@ internal partial struct ChartRenderer2
         double xMax = xAxis.IsUpdating() ? DrawingUtils.Log10Value(xAxis.LeftMargin()) : xAxis.LeftMargin();
         double xMajor = xAxis.IsUpdating() ? DrawingUtils.Log10Value(xAxis.TopMargin()) : xAxis.TopMargin();
 
-        // Fallback is half the axis span, used when no point supplies a value.
-        double maxX = (xMax - xMin) / 2d;
+        // Fallback is the axis midpoint, used when no point supplies a value.
+        double maxX = (xMax + xMin) / 2d;
         double minX = maxX;
-        double maxY = (yMax - yMin) / 2d;
+        double maxY = (yMax + yMin) / 2d;
         double minY = maxY;
         GetValueRange(groups, pointCount, ref maxX, ref minX, ref maxY, ref minY);
         double markerSize = MarkerSizeFromBounds(bounds);
@@ -443,7 +443,7 @@ internal partial struct ChartRenderer2
                             tick += step;
                         }
                         yTicks.Reverse();
-                        tick = 0d;
+                        tick = -step;
                         while (tick > last || DrawingUtils.SubtractWithPrecision(last, tick) < step)
                         {
                             tick = DrawingUtils.RoundToSignificantDigits(tick, digits);
@@ -575,7 +575,7 @@ internal partial struct ChartRenderer2
                     tick += step;
                 }
                 xTicks.Reverse();
-                tick = 0d;
+                tick = -step;
                 while (tick > last || DrawingUtils.SubtractWithPrecision(last, tick) < step)
                 {
                     tick = DrawingUtils.RoundToSignificantDigits(tick, digits);
@@ -652,7 +652,7 @@ internal partial struct ChartRenderer2
                 // the opposite, skipping blanks but counting dirty points.
                 if (point != null && !point.GetIsDirty())
                 {
-                    // The first qualifying point replaces the half-span fallback rather than being
+                    // The first qualifying point replaces the midpoint fallback rather than being
                     // compared with it.
                     if (!hasX)
                     {
