@@ -83,6 +83,16 @@ internal partial struct ChartRenderer2
 			// units.
 			double offset = (point.__n8527a891e224136950ff32ca() - baseValue) / (yMax - yMin) * plotRect.Height;
 			PointF errorOrigin = new PointF((float)x, baseY);
+			if (yAxis.__n2c624232cdd221771294dfbb())
+			{
+				// The error-bar origin is moved to the bubble's row, so both the X and the Y bars
+				// start there.
+				errorOrigin.Y += (float)offset;
+			}
+			else
+			{
+				errorOrigin.Y -= (float)offset;
+			}
 			double plus;
 			double minus;
 
@@ -114,16 +124,6 @@ internal partial struct ChartRenderer2
 				}
 				float plusLength = (float)(plus / (xMax - xMin) * plotRect.Width);
 				float minusLength = (float)(minus / (xMax - xMin) * plotRect.Width);
-				if (yAxis.__n2c624232cdd221771294dfbb())
-				{
-					// The error-bar origin is moved to the bubble's row before the X bars are
-					// drawn. The Y bars then reuse that moved origin.
-					errorOrigin.Y += (float)offset;
-				}
-				else
-				{
-					errorOrigin.Y -= (float)offset;
-				}
 				xErrorBar.avmb(errorOrigin, plusLength, minusLength);
 			}
 
@@ -323,9 +323,9 @@ internal partial struct ChartRenderer2
 
 		// This seeds the bounds at the middle of the axis span. ComputeDataBounds overwrites them
 		// as soon as a point qualifies, so an empty series leaves this midpoint in place.
-		double dataMaxX = (xMax - xMin) / 2d;
+		double dataMaxX = (xMax + xMin) / 2d;
 		double dataMinX = dataMaxX;
-		double dataMaxY = (yMax - yMin) / 2d;
+		double dataMaxY = (yMax + yMin) / 2d;
 		double dataMinY = dataMaxY;
 		ComputeDataBounds(seriesList, pointCount, ref dataMaxX, ref dataMinX, ref dataMaxY, ref dataMinY);
 		double padding = GetShortSideEighthFromRect(plotRect);
@@ -412,8 +412,8 @@ internal partial struct ChartRenderer2
 					{
 						value = 0d;
 						// The upward pass from zero adds values up to and past first. After the
-						// reverse, the downward pass starts at zero again, so zero is added twice
-						// when the range spans it.
+						// reverse, the downward pass starts one step below zero, so zero is added
+						// once.
 						while (value <= first || ChartRenderHelper.SubtractWithPrecision(value, first) < step)
 						{
 							value = ChartRenderHelper.RoundToDigits(value, digits);
@@ -421,7 +421,7 @@ internal partial struct ChartRenderer2
 							value += step;
 						}
 						yValues.Reverse();
-						value = 0d;
+						value = -step;
 						while (value > last || ChartRenderHelper.SubtractWithPrecision(last, value) < step)
 						{
 							value = ChartRenderHelper.RoundToDigits(value, digits);
@@ -552,7 +552,7 @@ internal partial struct ChartRenderer2
 						value += step;
 					}
 					xValues.Reverse();
-					value = 0d;
+					value = -step;
 					while (value > last || ChartRenderHelper.SubtractWithPrecision(last, value) < step)
 					{
 						value = ChartRenderHelper.RoundToDigits(value, digits);
