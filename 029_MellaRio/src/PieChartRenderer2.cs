@@ -140,8 +140,8 @@ internal partial struct PieChartRenderer2
       GraphicsPath outline = new GraphicsPath();
       ArrayList slicePaths = new ArrayList();
       // The radius is reduced so pulled-out slices still fit. With an explosion of 25, the radius
-      // is width/2/1.25.
-      double radius = (double) bounds.Width / 2d / (1f + group.Offset() / 100f);
+      // is the shorter side/2/1.25.
+      double radius = (double) Math.Min(bounds.Width, bounds.Height) / 2d / (1f + group.Offset() / 100f);
       double centerX = (double) bounds.X + (double) bounds.Width / 2d;
       double centerY = (double) bounds.Y + (double) bounds.Height / 2d;
       RectangleF pieRect = new RectangleF((float) (centerX - radius), (float) (centerY - radius), (float) (2d * radius), (float) (2d * radius));
@@ -228,6 +228,7 @@ internal partial struct PieChartRenderer2
                   border.AddArc(pieRect, (float) startAngle, (float) sweep);
                }
                canvas.DrawPath(pen, border);
+               border.Dispose();
             }
          } finally {
             if (pen != null)
@@ -257,6 +258,7 @@ internal partial struct PieChartRenderer2
       sweep = 0;
       float arrowInset = (float) (radius * (double) DefaultInset);
       RectangleF outlineBounds = GraphicsUtilities.GetPathBounds(outline);
+      outline.Dispose();
       for (int tr = 0; tr < samples.Count; tr++)
       {
          ShapeElement shape = samples.GetShape(tr);
