@@ -56,7 +56,7 @@ internal partial struct AngleSectorFinder
         double labelAngle = 90 - series.FirstSliceAngle();
         GraphicsPath outline = new GraphicsPath();
         ArrayList slicePaths = new ArrayList();
-        double radius = bounds.Width / 2.0 / (1f + series.MaxExplosion() / 100f);
+        double radius = Math.Min(bounds.Width, bounds.Height) / 2.0 / (1f + series.MaxExplosion() / 100f);
         double centerX = bounds.X + bounds.Width / 2.0;
         double centerY = bounds.Y + bounds.Height / 2.0;
         RectangleF pieBounds = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2.0 * radius), (float)(2.0 * radius));
@@ -132,6 +132,7 @@ internal partial struct AngleSectorFinder
         sweep = 0.0;
         float leaderRadius = (float)(radius * ArcScale);
         RectangleF pieArea = ImageUtil.GetBounds(outline);
+        outline.Dispose();
         string[,] labelTexts = new string[points.Count, 3];
         for (int index = 0; index < points.Count; ++index)
         {
