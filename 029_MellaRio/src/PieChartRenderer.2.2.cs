@@ -33,8 +33,8 @@ internal partial struct PieChartRenderer
 		ArrayList bounds = new ArrayList();
 
 		// Shrinks the radius so a slice pulled out by the largest explosion still fits; with 25
-		// percent and a width of 200, the radius is 100 / 1.25 = 80.
-		double xrotation = plotBounds.Width / 2d / (1f + style.GetMaxExplosion() / 100f);
+		// percent and a shorter side of 200, the radius is 100 / 1.25 = 80.
+		double xrotation = Math.Min(plotBounds.Width, plotBounds.Height) / 2d / (1f + style.GetMaxExplosion() / 100f);
 
 		#region Slices
 		for (int i = 0; i < points.Count; i++)
@@ -86,6 +86,7 @@ internal partial struct PieChartRenderer
 		// Resets the angle so the label pass starts at the first slice again.
 		endAngle = 90f - style.GetFirstSliceAngle();
 		RectangleF shadowRect = ImageUtil.GetBounds(linePath);
+		linePath.Dispose();
 
 		#region Labels
 		for (int index = 0; index < points.Count; index++)
