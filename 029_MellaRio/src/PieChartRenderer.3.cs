@@ -28,8 +28,8 @@ internal partial struct PieChartRenderer
         double midAngleBase = 90f - series.Rotation();
 
         // Shrinks the radius so an exploded slice still fits the bounds; with 25 the radius is
-        // Width/2/1.25, for a width of 200 that is 80.
-        double radius = bounds.Width / 2d / (1f + series.Width() / 100f);
+        // the shorter side/2/1.25, for a shorter side of 200 that is 80.
+        double radius = System.Math.Min(bounds.Width, bounds.Height) / 2d / (1f + series.Width() / 100f);
 
         const double defaultRatio = 0.01;
 
@@ -74,6 +74,7 @@ internal partial struct PieChartRenderer
         // slice.
         double labelAngleBase = 90f - series.Rotation();
         System.Drawing.RectangleF cirleRectToGet = GraphicsUtilities.GetPathBounds(pathLegendKeys);
+        pathLegendKeys.Dispose();
 
         for (int j = 0; j < points.Count; j++)
         {
