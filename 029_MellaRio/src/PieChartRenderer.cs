@@ -79,7 +79,7 @@ internal partial struct PieChartRenderer
         double cstart = 90 - series.Rotation();
         GraphicsPath wholeCirclePath = new GraphicsPath();
         ArrayList pathList = new ArrayList();
-        double r = rect.Width / 2d / (1f + series.GetGapWidth() / 100f);
+        double r = Math.Min(rect.Width, rect.Height) / 2d / (1f + series.GetGapWidth() / 100f);
         double centerX = rect.X + rect.Width / 2d, centerY = rect.Y + rect.Height / 2d;
         RectangleF rectf = new RectangleF((float)(centerX - r), (float)(centerY - r), (float)(2d * r), (float)(2d * r));
 
@@ -139,6 +139,7 @@ internal partial struct PieChartRenderer
                 outline.AddLine(current, center);
             }
             point.GetMainController().DrawPath(outline);
+            outline.Dispose();
             if (!centerDrawn && point.GetMainController().HasVisibleLine() && point.GetCachedHeight() <= 0f)
             {
                 canvas.FillPie(new SolidBrush(Color.Black), center.X - 0.5f, center.Y - 0.5f, 1f, 1f, 0f, 360f);
@@ -155,6 +156,7 @@ internal partial struct PieChartRenderer
         csweep = 0d;
         float textHeight = (float)(r * LabelScale);
         RectangleF area = GraphicsUtilities.GetPathBounds(wholeCirclePath);
+        wholeCirclePath.Dispose();
         string[,] strs = new string[points.Count, 3];
         for (int stri = 0; stri < points.Count; stri++)      // 计算各扇区的百分比文本
         {
