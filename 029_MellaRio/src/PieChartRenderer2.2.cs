@@ -28,9 +28,9 @@ internal partial struct PieChartRenderer2
         double midAngle = 90f - group.Rotation();
         GraphicsPath piePath = new GraphicsPath();
         ArrayList slicePaths = new ArrayList();
-        // Shrinks the radius so the most exploded slice still fits: width 200 with 25 gives radius
-        // 80, and 80 × 1.25 = 100.
-        double radius = bounds.Width / 2d / (1f + group.Offset() / 100f);
+        // Shrinks the radius so the most exploded slice still fits: a shorter side of 200 with 25
+        // gives radius 80, and 80 × 1.25 = 100.
+        double radius = Math.Min(bounds.Width, bounds.Height) / 2d / (1f + group.Offset() / 100f);
 
         for (int t = 0; t < points.Count; t++)
         {
@@ -72,6 +72,7 @@ internal partial struct PieChartRenderer2
         // Reset so the label pass walks the same slice angles as the drawing pass.
         midAngle = 90f - group.Rotation();
         RectangleF pieArea = GraphicsUtilities.GetPathBounds(piePath);
+        piePath.Dispose();
         for (int index = 0; index < points.Count; index++)
         {
             ShapeElement item = points.ncx(index);
