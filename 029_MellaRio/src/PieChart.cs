@@ -479,6 +479,7 @@ internal class PieChart : IDisposable
   }
   GraphicsPath slicesPath = CreateSlicesPath();
   RectangleF slicesBounds = GraphicsUtilities.GetPathBounds(slicesPath);
+  slicesPath.Dispose();
   foreach (PieSlice slice in this.Slices)
   {
    if (slice == null || slice.LabelLines().Length < 1)
@@ -938,6 +939,7 @@ internal class PieChart : IDisposable
    using (Region region = new Region(path))
    {
     region.Intersect(topPie);
+    topPie.Dispose();
     if (!canvas.Context().IsRegionEmpty(region))
     {
      return false;
@@ -948,6 +950,7 @@ internal class PieChart : IDisposable
    using (Region region = new Region(path))
    {
     region.Intersect(bottomPie);
+    bottomPie.Dispose();
     if (!canvas.Context().IsRegionEmpty(region))
     {
      return false;
@@ -1038,6 +1041,7 @@ internal class PieChart : IDisposable
     // XOR with the slice leaves the chart area outside the slice, so any remaining part of the
     // label rectangle means the label sticks out of its slice.
     region.Xor(slicePath);
+    slicePath.Dispose();
     if ((int)slice.DataPoint().GetFooterElement().Source().Fill().FillType == 0
      || slice.DataPoint().GetFooterElement().Source().Fill().ForeColor.IsEmpty)
     {
