@@ -445,6 +445,7 @@ internal class PieChart : IDisposable
 		}
 		GraphicsPath outline = BuildOutline();
 		RectangleF outlineBounds = ImageUtil.GetBounds(outline);
+		outline.Dispose();
 		PieSlice[] array = SliceArray;
 		foreach (PieSlice slice in array)
 		{
@@ -1025,6 +1026,7 @@ internal class PieChart : IDisposable
 			using (Region region = new Region(line))
 			{
 				region.Intersect(top);
+				top.Dispose();
 				if (!context.Canvas().IsEmpty(region))
 				{
 					return false;
@@ -1035,6 +1037,7 @@ internal class PieChart : IDisposable
 			using (Region region = new Region(line))
 			{
 				region.Intersect(bottom);
+				bottom.Dispose();
 				if (!context.Canvas().IsEmpty(region))
 				{
 					return false;
@@ -1106,6 +1109,7 @@ internal class PieChart : IDisposable
 			using (Region region = new Region(area))
 			{
 				region.Xor(pie);
+				pie.Dispose();
 				Color fillColor = Color.Empty;
 				if (slice.DataPoint().Label().TextBox().Frame().FillKind() != 0)
 				{
