@@ -219,13 +219,13 @@ internal partial struct AngleSectorFinder
 			if (renderer.ElementKindValue() != TokenKind5.PieExploded)
 			{
 				// When the chart kind is not PieExploded, the radius shrinks so the slice plus its
-				// explosion still fits. For example, width 200 with 25% explosion gives radius 100
+				// explosion still fits. For example, a shorter side of 200 with 25% explosion gives radius 100
 				// / 1.25 = 80 and offset 20, totalling the full 100.
-				radius = bounds.Width / 2d / (1d + explosion);
+				radius = Math.Min(bounds.Width, bounds.Height) / 2d / (1d + explosion);
 			}
 			else
 			{
-				radius = bounds.Width / 2d;
+				radius = Math.Min(bounds.Width, bounds.Height) / 2d;
 			}
 			double offset = radius * explosion;
 			double x = 0d;
