@@ -238,16 +238,16 @@ internal partial struct PieChartRenderer
 
             double max;
             // In a non-exploded chart the radius is reduced so that the exploded slice still fits:
-            // with a half-width of 100 and 25% explosion, max is 80 and the edge reaches 100. An
-            // exploded-pie chart type keeps the full half-width, so its slices can reach past the
+            // with half the shorter side at 100 and 25% explosion, max is 80 and the edge reaches 100. An
+            // exploded-pie chart type keeps the full half of the shorter side, so its slices can reach past the
             // bounds.
             if (autoShape.GetChartType() != TokenKind5.PieExploded)
             {
-                max = drawingBounds.Width / 2d / (1d + explosion);
+                max = Math.Min(drawingBounds.Width, drawingBounds.Height) / 2d / (1d + explosion);
             }
             else
             {
-                max = drawingBounds.Width / 2d;
+                max = Math.Min(drawingBounds.Width, drawingBounds.Height) / 2d;
             }
 
             double offset = max * explosion;
