@@ -219,12 +219,12 @@ internal partial struct PieChartRenderer
             if (preview.ViewModeValue() != PatternKind2.PieExploded)
             {
                 // Outside exploded mode the radius shrinks so radius plus explosion offset still
-                // fits the bounds. Example: width 200, explosion 0.25 gives 100 / 1.25 = 80.
-                radius = bounds.Width / 2d / (1d + explosion);
+                // fits the bounds. Example: shorter side 200, explosion 0.25 gives 100 / 1.25 = 80.
+                radius = Math.Min(bounds.Width, bounds.Height) / 2d / (1d + explosion);
             }
             else
             {
-                radius = bounds.Width / 2d;
+                radius = Math.Min(bounds.Width, bounds.Height) / 2d;
             }
             double offset = radius * explosion;
             double x = 0d;
