@@ -224,7 +224,7 @@ internal partial struct PieChartRenderer2
 
             double radius;
             if (view.GetChartType() != PatternKind2.Doughnut)
-                radius = bounds.Width / 2d / (1d + explosion);
+                radius = Math.Min(bounds.Width, bounds.Height) / 2d / (1d + explosion);
             else
                 radius = bounds.Width / 2d;
 
