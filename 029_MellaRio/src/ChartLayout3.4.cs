@@ -127,11 +127,10 @@ internal partial struct ChartLayout3
                     arrayList.Add(start);
                     PointF[] end = LabelLayout.BuildEdgePoints(sheet, chart, startAngle, posX, posY, interval_0, number + 1, axisLabelCol.Count);
                     arrayList.Add(end);
-                    // Each point adds a start and an end entry. Empty points add a third null
-                    // entry, so the list is not a fixed stride per point.
+                    // Each point adds a start and an end entry; empty points add nothing more,
+                    // so the list keeps two entries per point.
                     if (point == null || point.GetIsPinned())
                     {
-                        arrayList.Add(null);
                     }
                     else if (label.HasVisibleSeries())
                     {
@@ -150,13 +149,13 @@ internal partial struct ChartLayout3
                             if (verDivideNum % 2 != 0)
                             {
                                 ShapeElement oneUnitStart = xPointArray.GetPoint(verDivideNum / 2);
-                                middleValue = oneUnitStart.GetWidthValue();
+                                middleValue = oneUnitStart != null ? oneUnitStart.GetWidthValue() : 0d;
                             }
                             else
                             {
                                 ShapeElement frontUnitAxisPoint = xPointArray.GetPoint(verDivideNum / 2);
                                 ShapeElement behindUnitAxisPoint = xPointArray.GetPoint(verDivideNum / 2 - 1);
-                                middleValue = (frontUnitAxisPoint.GetWidthValue() + behindUnitAxisPoint.GetWidthValue()) / 2d;
+                                middleValue = ((frontUnitAxisPoint != null ? frontUnitAxisPoint.GetWidthValue() : 0d) + (behindUnitAxisPoint != null ? behindUnitAxisPoint.GetWidthValue() : 0d)) / 2d;
                             }
                             float middleX = (float)(axisMaxValue - middleValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().OffsetY();
                             if (ChartAxes.FitToPage())
@@ -250,9 +249,8 @@ internal partial struct ChartLayout3
                         pointIndex = verDivideNum - 1 - position;
                     }
                     ShapeElement point = xPointArray.GetPoint(pointIndex);
-                    // Unlike the loop above, a non-null empty point here keeps its own width value
-                    // instead of 0, which sets its bar length.
-                    double pointValue = point != null ? point.GetWidthValue() : 0d;
+                    // As in the loop above, a missing or empty point keeps value 0.
+                    double pointValue = 0d;
                     if (point != null && !point.GetIsPinned())
                     {
                         pointValue = point.GetWidthValue();
@@ -269,7 +267,6 @@ internal partial struct ChartLayout3
                     arrayList.Add(end);
                     if (point == null || point.GetIsPinned())
                     {
-                        arrayList.Add(null);
                     }
                     else if (label.HasVisibleSeries())
                     {
@@ -282,13 +279,13 @@ internal partial struct ChartLayout3
                             if (verDivideNum % 2 != 0)
                             {
                                 ShapeElement oneUnitStart = xPointArray.GetPoint(verDivideNum / 2);
-                                middleValue = oneUnitStart.GetWidthValue();
+                                middleValue = oneUnitStart != null ? oneUnitStart.GetWidthValue() : 0d;
                             }
                             else
                             {
                                 ShapeElement frontUnitAxisPoint = xPointArray.GetPoint(verDivideNum / 2);
                                 ShapeElement behindUnitAxisPoint = xPointArray.GetPoint(verDivideNum / 2 - 1);
-                                middleValue = (frontUnitAxisPoint.GetWidthValue() + behindUnitAxisPoint.GetWidthValue()) / 2d;
+                                middleValue = ((frontUnitAxisPoint != null ? frontUnitAxisPoint.GetWidthValue() : 0d) + (behindUnitAxisPoint != null ? behindUnitAxisPoint.GetWidthValue() : 0d)) / 2d;
                             }
                             float middleX = (float)(axisMaxValue - middleValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().OffsetY();
                             if (ChartAxes.FitToPage())
