@@ -89,7 +89,7 @@ internal partial struct ChartLayout3
             float barWidth = (float)slotWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth);
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
-            offset += seriesIndex * (barWidth - overlapWidth);
+            offset = seriesIndex * (barWidth - overlapWidth);
             float barX = (float)slotWidth * pointIndex + gapSpace / 2f + offset;
             if (!categoryAxis.IsBetweenCategories() && !renderer.IsLayoutDirty())
             {
