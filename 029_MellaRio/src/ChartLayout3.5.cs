@@ -119,11 +119,10 @@ internal partial struct ChartLayout3
 				PointF[] valueEdge = LabelLayout.BuildEdgePoints(canvas, view, depthOffset, height, left, segmentDepth, seriesIndex + 1, orderedGroups.Count);
 				faces.Add(valueEdge);
 
-				// A null placeholder keeps the faces list at three entries per category even when
-				// the point is empty or missing.
+				// An empty or missing point keeps its two edges at the crossing value, so the faces
+				// list holds two entries per category.
 				if (point == null || point.GetIsPinned())
 				{
-					faces.Add(null);
 					continue;
 				}
 
@@ -141,13 +140,14 @@ internal partial struct ChartLayout3
 					double middleValue;
 					if (categoryTotal % 2 != 0)
 					{
-						middleValue = samples.GetItem(categoryTotal / 2).GetWidthValue();
+						ShapeElement middle = samples.GetItem(categoryTotal / 2);
+						middleValue = middle != null ? middle.GetWidthValue() : 0d;
 					}
 					else
 					{
 						ShapeElement upper = samples.GetItem(categoryTotal / 2);
 						ShapeElement lower = samples.GetItem(categoryTotal / 2 - 1);
-						middleValue = (upper.GetWidthValue() + lower.GetWidthValue()) / 2d;
+						middleValue = ((upper != null ? upper.GetWidthValue() : 0d) + (lower != null ? lower.GetWidthValue() : 0d)) / 2d;
 					}
 
 					float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
