@@ -159,13 +159,13 @@ internal partial struct ChartLayout3 {
                     // The error bar anchor moves from the baseline to the stack's outer edge,
                     // upward for positive values unless the axis is reversed.
                     if (valueAxis.IsReversed()) {
-                        if (!(value <= 0d)) {
+                        if (!(value < 0d)) {
                             anchor.Y += top;
                         } else {
                             anchor.Y -= top;
                         }
                     } else {
-                        if (!(value <= 0d)) {
+                        if (!(value < 0d)) {
                             anchor.Y -= top;
                         } else {
                             anchor.Y += top;
