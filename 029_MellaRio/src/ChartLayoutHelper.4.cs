@@ -264,7 +264,7 @@ internal partial struct ChartLayoutHelper
                         barBounds.Width -= plotArea.X - barBounds.X;
                         barBounds.X = plotArea.X;
                     }
-                    else if (barBounds.Right > plotArea.Right)
+                    if (barBounds.Right > plotArea.Right)
                     {
                         barBounds.Width -= barBounds.Right - plotArea.Right;
                     }
