@@ -278,8 +278,8 @@ internal partial struct ChartPointBuilder
             zeroLine = plotArea.Y + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
         }
 
-        bool isHidden = match.IsHidden();
-        LineFormat lineFormat = match.LineFormat();
+        bool isHidden = series.IsHidden();
+        LineFormat lineFormat = series.LineFormat();
         int categoryCount = categories.Count;
         ValueRange range = categoryAxis.Kind();
         int minimum = (int)categoryAxis.BottomMargin();
@@ -353,7 +353,13 @@ internal partial struct ChartPointBuilder
 
                 if (sample == null)
                 {
-                    points.Add(new PointF(left, baseline));
+                    PointF gap = new PointF(left, baseline);
+                    int gapPosition = 0;
+                    while (gapPosition < points.Count && (points[gapPosition] == null || !(gap.X < ((PointF)points[gapPosition]).X)))
+                    {
+                        gapPosition++;
+                    }
+                    points.Insert(gapPosition, gap);
                     continue;
                 }
 
