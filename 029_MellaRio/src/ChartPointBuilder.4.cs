@@ -47,8 +47,8 @@ internal partial struct ChartPointBuilder
 		{
 			zeroY = plotArea.Y + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
 		}
-		bool isHidden = firstSeries.IsHidden();
-		LineFormat lineFormat = firstSeries.LineFormat();
+		bool isHidden = series.IsHidden();
+		LineFormat lineFormat = series.LineFormat();
 		int categoryCount = categories.Count;
 		ValueRange range = categoryAxis.Kind();
 		int minIndex = (int)categoryAxis.BottomMargin();
@@ -114,7 +114,13 @@ internal partial struct ChartPointBuilder
 				}
 				if (node == null)
 				{
-					points.Add(new PointF(x, baseline));
+					PointF gap = new PointF(x, baseline);
+					int gapPosition = 0;
+					while (gapPosition < points.Count && (points[gapPosition] == null || !(gap.X < ((PointF)points[gapPosition]).X)))
+					{
+						gapPosition++;
+					}
+					points.Insert(gapPosition, gap);
 					continue;
 				}
 				double value = node.GetWidthValue();
@@ -211,10 +217,10 @@ internal partial struct ChartPointBuilder
 							break;
 						}
 						// Error extents are converted to the same percent-of-stack scale as the
-						// point heights. Here sum is nonzero, because a zero sum would imply a
-						// zero value and a zero height.
-						plus = plus * 100.0 / sum;
-						minus = minus * 100.0 / sum;
+						// point heights. A zero sum gives zero extents, matching the zero
+						// point height.
+						plus = (sum != 0.0) ? plus * 100.0 / sum : 0.0;
+						minus = (sum != 0.0) ? minus * 100.0 / sum : 0.0;
 						float minusHeight = (float)minus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
 						float plusHeight = (float)plus / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
 						errorBars.AddPoint(point, minusHeight, plusHeight);
@@ -368,6 +374,7 @@ internal partial struct ChartPointBuilder
 				graphicsPath.AddPolygon(polygon);
 				series.ErrorBars().FillArea(graphicsPath);
 				series.MarkerFormat().DrawPath(graphicsPath);
+				graphicsPath.Dispose();
 				PointF first = polygon[0];
 				series.MarkerFormat().DrawLine(first.X, first.Y, first.X, baseline);
 			}
