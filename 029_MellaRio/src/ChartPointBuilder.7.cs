@@ -97,10 +97,8 @@ internal partial struct ChartPointBuilder
 					points.Add(end);
 					if (sample == null || sample.GetIsExpanded())
 					{
-						// A missing or flagged sample still adds its start and end arrays, then a
-						// null, so SubdividePoints gets a break in the run instead of a skipped
-						// category.
-						points.Add(null);
+						// A missing or flagged sample still adds its start and end arrays, so
+						// SubdividePoints keeps two entries per category.
 						continue;
 					}
 					if (current.AllFormatsDefault())
@@ -116,15 +114,17 @@ internal partial struct ChartPointBuilder
 						center = preview.HeaderBandHost().Left() + center;
 						double median;
 						// Median of the first pointCount samples: with 5 points it is sample 2,
-						// with 4 points it is the mean of samples 1 and 2. A null sample at either
-						// index throws here.
+						// with 4 points it is the mean of samples 1 and 2. A null sample counts as 0.
 						if (pointCount % 2 != 0)
 						{
-							median = samples.GetSample(pointCount / 2).GetWidthValue();
+							LayoutNode middle = samples.GetSample(pointCount / 2);
+							median = middle != null ? middle.GetWidthValue() : 0d;
 						}
 						else
 						{
-							median = (samples.GetSample(pointCount / 2).GetWidthValue() + samples.GetSample(pointCount / 2 - 1).GetWidthValue()) / 2d;
+							LayoutNode upper = samples.GetSample(pointCount / 2);
+							LayoutNode lower = samples.GetSample(pointCount / 2 - 1);
+							median = ((upper != null ? upper.GetWidthValue() : 0d) + (lower != null ? lower.GetWidthValue() : 0d)) / 2d;
 						}
 						float medianLength = (float)(baseValue - median) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 						if (valueAxis.FitToPage())
@@ -177,9 +177,9 @@ internal partial struct ChartPointBuilder
 					}
 					int sampleIndex = categoryAxis.FitToPage() ? pointCount - 1 - category : category;
 					LayoutNode sample = samples.GetSample(sampleIndex);
-					// Unlike the first branch, a flagged sample still takes its own value here; it
-					// is only kept out of lastSample and the label list.
-					double value = sample != null ? sample.GetWidthValue() : 0d;
+					// As in the first branch, a flagged sample takes zero here; it is also kept
+					// out of lastSample and the label list.
+					double value = 0d;
 					if (sample != null && !sample.GetIsExpanded())
 					{
 						value = sample.GetWidthValue();
@@ -196,7 +196,6 @@ internal partial struct ChartPointBuilder
 					points.Add(end);
 					if (sample == null || sample.GetIsExpanded())
 					{
-						points.Add(null);
 						continue;
 					}
 					if (current.AllFormatsDefault())
@@ -210,11 +209,14 @@ internal partial struct ChartPointBuilder
 						double median;
 						if (pointCount % 2 != 0)
 						{
-							median = samples.GetSample(pointCount / 2).GetWidthValue();
+							LayoutNode middle = samples.GetSample(pointCount / 2);
+							median = middle != null ? middle.GetWidthValue() : 0d;
 						}
 						else
 						{
-							median = (samples.GetSample(pointCount / 2).GetWidthValue() + samples.GetSample(pointCount / 2 - 1).GetWidthValue()) / 2d;
+							LayoutNode upper = samples.GetSample(pointCount / 2);
+							LayoutNode lower = samples.GetSample(pointCount / 2 - 1);
+							median = ((upper != null ? upper.GetWidthValue() : 0d) + (lower != null ? lower.GetWidthValue() : 0d)) / 2d;
 						}
 						float medianLength = (float)(baseValue - median) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
 						if (valueAxis.FitToPage())
