@@ -128,13 +128,16 @@ internal partial struct ChartPointBuilder
 				float height;
 				if (isPercent)
 				{
-					// A category whose total is zero has no share to show and gets no point in
-					// this row. That leaves the row shorter than the category count.
+					// A category whose total is zero has no share to show and gets a point on
+					// the zero line, so the row keeps one point per category.
 					if (total == 0d)
 					{
-						continue;
+						height = 0f;
 					}
-					height = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Height();
+					else
+					{
+						height = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Height();
+					}
 				}
 				else
 				{
@@ -174,12 +177,12 @@ internal partial struct ChartPointBuilder
 					}
 					// Series with default formatting get a single label placed in the middle of
 					// the band, at the average of the two middle categories on this row and the
-					// row below. With an odd count, the category after the middle one is used.
-					PointF[] first = (PointF[])row[categoryCount / 2 - 1];
+					// row below. With an odd count above one, the category after the middle one is used.
+					PointF[] first = (PointF[])row[Math.Max(categoryCount / 2 - 1, 0)];
 					PointF[] second = (PointF[])row[categoryCount / 2];
-					PointF[] previousFirst = (PointF[])previousRow[categoryCount / 2 - 1];
+					PointF[] previousFirst = (PointF[])previousRow[Math.Max(categoryCount / 2 - 1, 0)];
 					PointF[] previousSecond = (PointF[])previousRow[categoryCount / 2];
-					if (categoryCount % 2 != 0)
+					if (categoryCount % 2 != 0 && categoryCount > 1)
 					{
 						second = (PointF[])row[categoryCount / 2 + 1];
 						previousSecond = (PointF[])previousRow[categoryCount / 2 + 1];
