@@ -123,7 +123,9 @@ internal partial class ChildResolver : PatternMatcher
             }
             // The slice keeps the same function and flag but takes its own cursors, so a slice
             // never shares cursors with its parent.
-            return new ChildResolver(this.pdu, this.Context, cursors, this.pdx);
+            ChildResolver slice = new ChildResolver(this.pdu, this.Context, cursors, this.pdx);
+            slice.pdv = this.pdv;
+            return slice;
         }
         return this;
     }
@@ -140,7 +142,9 @@ internal partial class ChildResolver : PatternMatcher
                     cursors[i] = this.Elements[i].Trim(A_0);
                 }
             }
-            return new ChildResolver(this.pdu, this.Context, cursors, this.pdx);
+            ChildResolver slice = new ChildResolver(this.pdu, this.Context, cursors, this.pdx);
+            slice.pdv = this.pdv;
+            return slice;
         }
         return this;
     }
