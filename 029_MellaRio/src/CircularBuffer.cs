@@ -70,7 +70,7 @@ internal class CircularBuffer
 
     public bool IsEmpty()
     {
-        return this.head == this.tail;
+        return this.head == this.items.Length;
     }
 
     public void ResetIndices()
@@ -230,6 +230,10 @@ internal class CircularBuffer
                 return;
             }
             this.head++;
+            if (this.head == this.items.Length)
+            {
+                this.head = 0;
+            }
             return;
         }
         // Within the upper segment, older items move forward one slot and head advances. In the
