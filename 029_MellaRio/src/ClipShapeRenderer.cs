@@ -19,6 +19,7 @@ internal class ClipShapeRenderer : ShapeRenderer2
             path.AddRectangle(node.GetBounds());
             Brush brush = PaintFactory.CreateBrush(node.Fill, path);
             context.FillRectangle(brush, node.GetBounds());
+            path.Dispose();
         }
 
         if (!node.GetLine().IsNone())
@@ -31,6 +32,7 @@ internal class ClipShapeRenderer : ShapeRenderer2
             node.GetLine().SetEndCap(PaintSource.None);
             Pen pen = PaintFactory.CreatePen(node.GetLine());
             context.DrawRectangle(pen, node.GetLeft(), node.GetTop(), node.GetWidth(), node.GetHeight());
+            pen.Dispose();
             node.GetLine().SetStartCap(startCap);
             node.GetLine().SetEndCap(endCap);
         }
