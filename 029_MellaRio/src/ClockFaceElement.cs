@@ -34,6 +34,8 @@ internal class ClockFaceElement : ShapeRenderer4 {
 			Canvas.DrawLine(pen,left+width/2+(float)((width/2)*Math.Cos(AngleConverter4.DegreesToRadians(45))),top+height/2-(float)((height/2)*Math.Sin(AngleConverter4.DegreesToRadians(45))),left+width/2+(float)((width/2)*Math.Cos(AngleConverter4.DegreesToRadians(225))),top+height/2-(float)((height/2)*Math.Sin(AngleConverter4.DegreesToRadians(225))));
 			Canvas.DrawLine(pen,left+width/2+(float)((width/2)*Math.Cos(AngleConverter4.DegreesToRadians(135))),top+height/2-(float)((height/2)*Math.Sin(AngleConverter4.DegreesToRadians(135))),left+width/2+(float)((width/2)*Math.Cos(AngleConverter4.DegreesToRadians(315))),top+height/2-(float)((height/2)*Math.Sin(AngleConverter4.DegreesToRadians(315))));
 		}
+		pen.Dispose();
+		path.Dispose();
 		base.RenderContent();
 		Canvas.SetSmoothingMode(previousMode);
 	}
