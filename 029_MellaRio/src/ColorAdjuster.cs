@@ -26,7 +26,7 @@ internal class ColorAdjuster
             else
             {
                 linear = SrgbToLinear(channels[index]);
-                scaled = linear * (1 + (1 - factor));
+                scaled = linear * (1 + factor);
             }
             channels[index] = LinearToSrgb(scaled);
         }
@@ -286,9 +286,10 @@ internal class ColorAdjuster
     {
         HsvColor hsl;
         hsl = ToHsl(color);
-        // The product is not wrapped, so a factor above 1 can leave the hue outside the range
-        // FromHsl expects.
-        hsl.Hue = hsl.Hue * factor;
+        // The product is wrapped into 0..360, the range FromHsl expects; the Hue setter would
+        // otherwise clamp it, so 400 would give 360 instead of 40.
+        double hue = (hsl.Hue * factor) % 360;
+        hsl.Hue = hue < 0 ? hue + 360 : hue;
         return FromHsl(hsl);
     }
 
@@ -296,8 +297,9 @@ internal class ColorAdjuster
     {
         HsvColor hsl;
         hsl = ToHsl(color);
-        // The sum is not wrapped, so the result must stay in 0..360 for FromHsl.
-        hsl.Hue = hsl.Hue + offset;
+        // The sum is wrapped into 0..360, the range FromHsl expects.
+        double hue = (hsl.Hue + offset) % 360;
+        hsl.Hue = hue < 0 ? hue + 360 : hue;
         return FromHsl(hsl);
     }
 
