@@ -235,6 +235,7 @@ internal class ColorBlendBrushFactory
         GraphicsPath path = new GraphicsPath();
         path.AddRectangle(rect);
         PointF[] points = path.PathPoints;
+        path.Dispose();
         PathGradientBrush pathGBrush = new PathGradientBrush(points);
         pathGBrush.CenterColor = start;
         Color[] colors = { end };
