@@ -220,7 +220,10 @@ internal class ColorFlattener
 
     internal static void AddColors(ChartElementFormat format, System.Collections.ArrayList colors)
     {
-        AddColors((ViewNode)format.TextFormatOrNull(), colors);
+        if (format.TextFormatOrNull() != null)
+        {
+            AddColors((ViewNode)format.TextFormatOrNull(), colors);
+        }
     }
 
     internal static void AddColors(ViewNode node, System.Collections.ArrayList colors)
