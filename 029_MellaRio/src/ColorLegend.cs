@@ -49,8 +49,8 @@ internal class ColorLegend
 
 	internal void CopyFrom(ColorLegend source, CopyOptions options, int rowOffset, int columnOffset)
 	{
-		// The stop collection is copied only when the source has stops, so an empty source keeps
-		// this instance's existing stops.
+		// The stop collection is copied only when the source has stops; otherwise this instance's
+		// existing stops are replaced to match the source.
 		isReversed = source.isReversed;
 		isLocked = source.isLocked;
 		isDirty = source.isDirty;
@@ -60,6 +60,10 @@ internal class ColorLegend
 		{
 			stops = new RecordCollection();
 			stops.CopyFrom(source.stops);
+		}
+		else
+		{
+			stops = source.stops != null ? new RecordCollection() : null;
 		}
 	}
 
