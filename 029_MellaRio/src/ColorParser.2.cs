@@ -170,7 +170,7 @@ internal partial class ColorParser
 
                                 // Palette numbers run from 1 to 56; "Color0]" or "Color57]" fall
                                 // through to the scan for ']' and leave tint unchanged.
-                                if (chars[index] == ']' && number > 0 && number < 57)
+                                if (index < end && chars[index] == ']' && number > 0 && number < 57)
                                 {
                                     // Without a workbook palette the fixed default table is used;
                                     // otherwise the palette's own colours take precedence.
@@ -315,6 +315,7 @@ internal partial class ColorParser
                         && chars[index] == '\u84DD'
                         && chars[index + 1] == '\u7EFF')
                     {
+                        tint = System.Drawing.Color.Cyan;
                         return index + 4;
                     }
                 }
