@@ -33,9 +33,10 @@ internal class ColorScaleRenderer : CellContent
 			}
 			else
 			{
-				// The ratio is not clamped, so a value outside the thresholds extrapolates; e.g.
-				// min 0, max 10, value 15 gives 1.5 and channel values can go past 255.
+				// The ratio is clamped, so a value outside the thresholds takes the end color; e.g.
+				// min 0, max 10, value 15 gives 1.0 and channel values stay within 0-255.
 				ratio = (float)((cell.ToDouble() - minimum) / (maximum - minimum));
+				ratio = ratio < 0.0 ? 0.0 : (ratio > 1.0 ? 1.0 : ratio);
 			}
 			Color high = style.BorderColor;
 			Color low = style.ForeColor;
@@ -80,6 +81,7 @@ internal class ColorScaleRenderer : CellContent
 			if (maximum != minimum)
 			{
 				ratio = (float)((cell.ToDouble() - minimum) / (maximum - minimum));
+				ratio = ratio < 0.0 ? 0.0 : (ratio > 1.0 ? 1.0 : ratio);
 			}
 			else if (cell.ToDouble() == maximum)
 			{
