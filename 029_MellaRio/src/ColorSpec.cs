@@ -514,9 +514,9 @@ internal class ColorSpec
                 this.ApplyLevel(value);
                 return;
             }
-            // The + 0.5 rounds to the nearest unit instead of truncating. For example, 0.123456
+            // Math.Round rounds to the nearest unit instead of truncating. For example, 0.123456
             // becomes 12346.
-            this.Stops.abeh(BrightnessKey.Tint, (int)(value * 100000.0 + 0.5));
+            this.Stops.abeh(BrightnessKey.Tint, (int)Math.Round(value * 100000.0, MidpointRounding.AwayFromZero));
         }
 
     /// <summary>
