@@ -147,8 +147,8 @@ internal partial class ColorTagParser
                         {
                             index += 5;
                             // The palette number may have one or two digits. After the second
-                            // digit the code reads chars[index] again and relies on the array
-                            // holding the closing bracket.
+                            // digit the code checks index against end before reading the
+                            // closing bracket.
                             if (chars[index] >= '0' && chars[index] <= '9')
                             {
                                 System.Int32 number = chars[index] - '0';
@@ -160,7 +160,7 @@ internal partial class ColorTagParser
                                 }
                                 // Only palette numbers 1 to 56 are accepted. "[Color0]" and
                                 // "[Color57]" are skipped as unrecognised directives.
-                                if (chars[index] == ']' && number > 0 && number < 57)
+                                if (index < end && chars[index] == ']' && number > 0 && number < 57)
                                 {
                                     // When the formatter has a context, its palette supplies the
                                     // colour. Without one, a fixed table keyed by the same number
@@ -293,6 +293,7 @@ internal partial class ColorTagParser
                         && chars[index] == '\u84DD'
                         && chars[index + 1] == '\u7EFF')
                     {
+                        this.color = System.Drawing.Color.Cyan;
                         return index + 4;
                     }
                 }
