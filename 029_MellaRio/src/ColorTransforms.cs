@@ -13,9 +13,9 @@ internal class ColorTransforms
         for (int i = 0; i < 3; i++)
         {
             double linear = SrgbToLinear(channels[i]);
-            // For amount <= 0 this scales linear light by (2 - amount). With amount -0.5, linear
-            // 0.2 becomes 0.5.
-            double adjusted = linear * (1.0 + (1.0 - amount));
+            // For amount <= 0 this scales linear light by (1 + amount). With amount -0.5, linear
+            // 0.2 becomes 0.1.
+            double adjusted = linear * (1.0 + amount);
             if (amount > 0)
             {
                 // For amount > 0 this blends toward white: amount 0.6 maps linear 0.5 to
@@ -251,15 +251,17 @@ internal class ColorTransforms
     internal static Color ScaleHue(Color color, double amount)
     {
         HslColor hsl = ColorToHsl(color);
-        // The scaled or offset hue is not wrapped into 0..360. HslToColor only folds a channel by
+        // The scaled or offset hue is wrapped into 0..360 before conversion. HslToColor only folds a channel by
         // one turn, so hues beyond -240..600 give out-of-range channels.
-        hsl.aknl(hsl.aknk() * amount);
+        double hue = (hsl.aknk() * amount) % 360.0;
+        hsl.aknl(hue < 0 ? hue + 360.0 : hue);
         return HslToColor(hsl);
     }
     internal static Color OffsetHue(Color color, double amount)
     {
         HslColor hsl = ColorToHsl(color);
-        hsl.aknl(hsl.aknk() + amount);
+        double hue = (hsl.aknk() + amount) % 360.0;
+        hsl.aknl(hue < 0 ? hue + 360.0 : hue);
         return HslToColor(hsl);
     }
     internal static Color SetSaturation(Color color, double amount)
@@ -273,13 +275,13 @@ internal class ColorTransforms
     internal static Color ScaleSaturation(Color color, double amount)
     {
         HslColor hsl = ColorToHsl(color);
-        hsl.aknk(hsl.aknm() * amount);
+        hsl.aknk(Math.Min(1.0, hsl.aknm() * amount));
         return HslToColor(hsl);
     }
     internal static Color OffsetSaturation(Color color, double amount)
     {
         HslColor hsl = ColorToHsl(color);
-        hsl.aknk(hsl.aknm() + amount);
+        hsl.aknk(Math.Min(1.0, hsl.aknm() + amount));
         return HslToColor(hsl);
     }
     internal static Color SetLightness(Color color, double amount)
