@@ -64,8 +64,8 @@ internal class CompositeArrowShape : ShapeRenderer4
         }
         case 2:
         {
-            // Only ascending pairs of codes are matched. An unmatched pair leaves all four values
-            // at zero, so the polygon is degenerate rather than built from defaults.
+            // Ascending pairs of codes are matched directly. Any other pair is read by code, and
+            // values not found keep their defaults.
             if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 328)
             {
                 barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
@@ -108,12 +108,16 @@ internal class CompositeArrowShape : ShapeRenderer4
                 headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
                 shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
             }
+            else
+            {
+                this.ApplyAdjustmentsByCode(bounds, ref barInset, ref headInset, ref headDepth, ref shaftInset);
+            }
             break;
         }
         case 3:
         {
-            // Only the four ascending triples are matched. Any other order or mix leaves every
-            // value at zero.
+            // The four ascending triples are matched directly. Any other order or mix is read by
+            // code, and values not found keep their defaults.
             if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 328 && ((PathToken)this.Shape.canvas.adjustments[2]).Code == 329)
             {
                 barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
@@ -141,6 +145,10 @@ internal class CompositeArrowShape : ShapeRenderer4
                 headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
                 shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
+            }
+            else
+            {
+                this.ApplyAdjustmentsByCode(bounds, ref barInset, ref headInset, ref headDepth, ref shaftInset);
             }
             break;
         }
@@ -193,5 +201,32 @@ internal class CompositeArrowShape : ShapeRenderer4
         points[17] = new PointF(bounds.X + headLength, bounds.Y + bounds.Height / 2f + headHalfHeight);
         graphicsPath.AddPolygon(points);
         return graphicsPath;
+    }
+    private void ApplyAdjustmentsByCode(RectangleF bounds, ref float barInset, ref float headInset, ref float headDepth, ref float shaftInset)
+    {
+        barInset = bounds.Width * 0.25462964f;
+        headInset = bounds.Height * 5200f / 21600f;
+        headDepth = bounds.Width * 2630f / 21600f;
+        shaftInset = bounds.Height * 8193f / 21600f;
+        for (int i = 0; i < this.Shape.canvas.adjustments.Count; i++)
+        {
+            PathToken token = (PathToken)this.Shape.canvas.adjustments[i];
+            if (token.Code == 327)
+            {
+                barInset = bounds.Width * (Convert.ToSingle(token.Value) / 21600f);
+            }
+            else if (token.Code == 328)
+            {
+                headInset = bounds.Height * Convert.ToSingle(token.Value) / 21600f;
+            }
+            else if (token.Code == 329)
+            {
+                headDepth = bounds.Width * Convert.ToSingle(token.Value) / 21600f;
+            }
+            else if (token.Code == 330)
+            {
+                shaftInset = bounds.Height * Convert.ToSingle(token.Value) / 21600f;
+            }
+        }
     }
 }
