@@ -128,7 +128,11 @@ internal class CompositeRegion : IRowCollection
 			row++;
 		}
 		int num;
-		// Unlike Locate, this assumes offsets is non-null, so it throws on an empty union.
+		// Like Locate, an empty union has no position to move to.
+		if (offsets == null)
+		{
+			return false;
+		}
 		for (num = 0; num < offsets.Length && row >= offsets[num]; num++)
 		{
 		}
@@ -137,6 +141,7 @@ internal class CompositeRegion : IRowCollection
 			return false;
 		}
 		int num2 = ((num <= 0) ? row : (row - offsets[num - 1]));
+		current = num;
 		regions[num].Reset();
 		return regions[num].MoveTo(num2 / regions[num].Rank3, num2 % regions[num].Rank3);
 	}
