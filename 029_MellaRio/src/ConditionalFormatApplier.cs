@@ -252,9 +252,12 @@ internal class ConditionalFormatApplier
 	{
 		CellFormat11 result;
 
-		// Matches only when the cell's formula text equals the rule's first formula exactly; the
-		// formula is not evaluated.
-		if(range.Formula != condition.FirstFormula)
+		// The rule's first formula is evaluated; it matches when the result is true or a non-zero
+		// number.
+		CellStyleTarget target = condition as CellStyleTarget;
+		object value = evaluator.EvaluateTokens(target.GetFirstFormulaTokens(), range.Worksheet);
+		bool matches = value is bool ? (bool)value : (value is double && (double)value != 0);
+		if(!matches)
 			result = null;
 		else
 			result = CreateFormat(condition, format);
