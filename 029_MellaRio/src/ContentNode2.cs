@@ -50,13 +50,9 @@ internal class ContentNode2 : CellStyle9
 
 	public override void ApplyText(string value)
 	{
-		// Null or empty text clears only this button's payload, not its peers'.
-		if (value == null || value == "") {
-			Payload = null;
-			return;
-		}
+		// Null or empty text clears the payload of this button and of its peers.
 		var valid = false;
-		var bytes = StreamFormatRouter.Route(GetFormat(), GetMetrics().juy(), value, false, true, false, out valid);
+		var bytes = value == null || value == "" ? null : StreamFormatRouter.Route(GetFormat(), GetMetrics().juy(), value, false, true, false, out valid);
 		if (!GetBook().tph()) {
 			foreach (CellStyle9 item in Book) {
 				if (item.Source() != RecordKind.OptionButton)
