@@ -66,7 +66,7 @@ internal class CornerCutGeometry : ShapeRenderer3
 				switch (Shape.aoop)
 				{
 					case 1:
-						polyBottom[0] = new PointF(A_0.X, A_0.Y);
+						polyBottom[0] = new PointF(a + A_0.X, A_0.Y);
 						polyBottom[1] = new PointF(A_0.Right, A_0.Y);
 						polyBottom[2] = new PointF(A_0.Right, A_0.Bottom - a);
 						polyBottom[3] = new PointF(A_0.Right - a, A_0.Bottom);
