@@ -42,6 +42,13 @@ internal class CornerCutShape2 : ShapeRenderer3
             Target.DrawPath(pen, path3);
             Target.DrawPath(pen, path4);
         }
+        path0.Dispose();
+        path1.Dispose();
+        path2.Dispose();
+        path3.Dispose();
+        path4.Dispose();
+        if (pen != null) pen.Dispose();
+        boundsPath.Dispose();
         // Content is drawn after fill and outline so it sits on top of the shape.
         base.RenderContent();
     }
