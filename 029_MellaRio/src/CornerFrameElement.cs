@@ -44,8 +44,17 @@ internal class CornerFrameElement : ShapeRenderer4 {
 			Canvas.DrawPath(pen,part3Path);
 			Canvas.DrawPath(pen,part4Path);
 		}
+		DisposeAll(pen,part0Path,part1Path,part2Path,part3Path,part4Path);
 		// Called last so the shape's content is drawn over the frame.
 		base.RenderContent();
+	}
+
+	private static void DisposeAll(params IDisposable[] items) {
+		foreach (IDisposable item in items) {
+			if (item!=null) {
+				item.Dispose();
+			}
+		}
 	}
 
 	/// <summary>
