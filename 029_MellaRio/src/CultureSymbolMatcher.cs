@@ -343,9 +343,9 @@ internal class CultureSymbolMatcher : IFormatSource
 
     public virtual int ClassifyFormatToken(char[] chars, int index)
     {
-        // This requires at least four characters from index onward, so a bare three-letter
-        // abbreviation at the very end of the array never matches.
-        if (index + 3 >= chars.Length)
+        // This requires at least three characters from index onward, so a bare three-letter
+        // abbreviation at the very end of the array still matches.
+        if (index + 3 > chars.Length)
         {
             return 0;
         }
