@@ -79,6 +79,7 @@ internal class CutCornerShape3 : ShapeRenderer7
         if (alignment == ShapeStyleKind.Right || alignment == ShapeStyleKind.Distributed)
         {
             textRect.X += padding + inset;
+            textRect.Width -= padding + inset;
         }
         else if (alignment == ShapeStyleKind.Left || alignment == ShapeStyleKind.Justify)
         {
