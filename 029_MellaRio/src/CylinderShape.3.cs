@@ -49,6 +49,7 @@ internal class CylinderShape : ShapeRenderer2 {
 			body.AddLine(left + width, top + 5.0f * height / 6.0f, left + width, top + height / 6.0f);
 			body.CloseFigure();
 			Canvas.__n5feceb66ffc86f38d952786c(brush, body);
+			body.Dispose();
 		}
 
 		// Outlines follow the fill so the pen strokes are drawn over it; the full top ellipse is
@@ -66,6 +67,12 @@ internal class CylinderShape : ShapeRenderer2 {
 											   left + width, top + 5.0f * height / 6.0f,
 											   left + width, top + height / 6.0f);
 		}
+
+		pen.Dispose();
+		if (!(brush is TextureBrush) && !(brush is HatchBrush)) {
+			brush.Dispose();
+		}
+		boundsPath.Dispose();
 
 		base.RenderItem();
 		// Restored after base.RenderItem so that call still draws with anti-aliasing.
