@@ -39,6 +39,7 @@ internal class CylinderShape3 : ShapeRenderer4
 			graphicsPath2.AddLine(x + width, y + 5f * height / 6f, x + width, y + height / 6f);
 			graphicsPath2.CloseFigure();
 			Canvas.FillPath(brush, graphicsPath2);
+			graphicsPath2.Dispose();
 		}
 		if (!Shape.getHandleStyle().IsActive())
 		{
@@ -51,5 +52,14 @@ internal class CylinderShape3 : ShapeRenderer4
 		}
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
+		graphicsPath.Dispose();
+		if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		if (pen != null)
+		{
+			pen.Dispose();
+		}
 	}
 }
