@@ -43,16 +43,16 @@ internal class DataTableImporter
         int rowsToCopy = startCell.GetColumn();
 
         // If the table's rows plus the start row exceed 0xFFFF, the copied row count is capped at
-        // 0xFFFF. For example, 70000 table rows copy as 65535.
+        // 0xFFFF minus the start row. For example, 70000 table rows from row 0 copy as 65535.
         if (table.Rows.Count + columnsToCopy > 0xFFFF)
-            rowsCount = 0xFFFF;
+            rowsCount = 0xFFFF - columnsToCopy;
         else
             rowsCount = table.Rows.Count;
 
         // If the table's columns plus the start column exceed 0xFF, the copied column count is
-        // capped at 0xFF. Otherwise every column is copied.
+        // capped at 0xFF minus the start column. Otherwise every column is copied.
         if (table.Columns.Count + rowsToCopy > 0xFF)
-            columnsCount = 0xFF;
+            columnsCount = 0xFF - rowsToCopy;
         else
             columnsCount = table.Columns.Count;
 
@@ -111,9 +111,9 @@ internal class DataTableImporter
                         cell.SetInt((int)value);
                         break;
                     case TypeCode.Int64:
-                        // Values up to 536870911 (2^29 - 1) go through SetInt. Larger values are
-                        // stored as a double number instead.
-                        if ((long)value <= 536870911L)
+                        // Values from int.MinValue up to 536870911 (2^29 - 1) go through SetInt.
+                        // Other values are stored as a double number instead.
+                        if ((long)value >= int.MinValue && (long)value <= 536870911L)
                             cell.SetInt((int)(long)value);
                         else
                             cell.SetNumber((double)(long)value);
