@@ -122,6 +122,18 @@ internal class DateArithmetic
 
         // Days from the start date to the end of its own year, with 12 months of 30 days.
         days += ((13 - start.Month) * 30) - start.Day;
+        // US rule: the last day of February counts as day 30.
+        if (!european && start.Month == 2)
+        {
+            if (start.Day == 28 && start.Year != 1900 && !DateTime.IsLeapYear(start.Year))
+            {
+                days -= 2.0;
+            }
+            else if (start.Day == 29 && DateTime.IsLeapYear(start.Year))
+            {
+                days -= 1.0;
+            }
+        }
         if (start.Day == 31)
         {
             days += 1.0;
