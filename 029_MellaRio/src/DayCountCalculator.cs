@@ -393,7 +393,7 @@ internal class DayCountCalculator
         DateTime periodStart;
         if (settlement > firstInterest)
         {
-            periodStart = PreviousCouponDate(firstInterest, settlement, months, basis);
+            periodStart = PreviousCouponDate(firstInterest, settlement, frequency, basis);
         }
         else
         {
@@ -1266,7 +1266,7 @@ internal class DayCountCalculator
         DateTime previous = (DateTime)CouponPreviousDate(settlement, maturity, frequency, basis);
         double accruedDays = DayCount(previous, settlement, (byte)1, basis);
         double periodDays = (double)CouponDays(settlement, maturity, frequency, basis);
-        double daysToNext = periodDays - accruedDays + 1d;
+        double daysToNext = periodDays - accruedDays;
         double result = 0d;
         if (coupons <= 1d)
         {
@@ -1502,6 +1502,10 @@ internal class DayCountCalculator
     /// </summary>
     internal static double NumberOfPeriods(double rate, double payment, double presentValue, double futureValue, double type)
     {
+        if (rate == 0d)
+        {
+            return -(presentValue + futureValue) / payment;
+        }
         double ratio = (payment * (1d + rate * type) / rate - futureValue) / (presentValue + payment * (1d + rate * type) / rate);
         return Math.Log(ratio, 1d + rate);
     }
@@ -1805,19 +1809,21 @@ internal class DayCountCalculator
         {
             return ErrorValue3.Div0;
         }
-        double[] positive = new double[values.Length - negatives];
-        double[] negative = new double[negatives];
+        double[] positive = new double[values.Length];
+        double[] negative = new double[values.Length];
         int positiveIndex = 0;
         int negativeIndex = 0;
         for (int i = 0; i < values.Length; i++)
         {
             if (values[i] < 0d)
             {
-                negative[negativeIndex++] = values[i];
+                negative[i] = values[i];
+                negativeIndex++;
             }
             else
             {
-                positive[positiveIndex++] = values[i];
+                positive[i] = values[i];
+                positiveIndex++;
             }
         }
         double futureValue = -WeightedAverageGrowth(reinvestRate, positive) * Math.Pow(1d + reinvestRate, (double)positive.Length);
