@@ -60,7 +60,7 @@ internal class DecagonShape : ShapeRenderer4
         // triangle and returned early, without the ten-point outline.
         if (stemWidth <= 0.0F)
         {
-            if (headOffset == bounds.Width)
+            if (headOffset == bounds.Height)
             {
                 points[0] = new PointF(StartX, bounds.Height / 2.0F + StartY);
                 points[1] = new PointF(bounds.Width + StartX, StartY);
@@ -103,19 +103,18 @@ internal class DecagonShape : ShapeRenderer4
                 points[9] = new PointF((bounds.Width - stemWidth) / 2.0F + StartX, bounds.Height - headOffset + StartY);
                 break;
 
-            // Unlike the other cases, these points carry no StartX/StartY offset except at points
-            // 0, 1 and 7.
+            // Like the other cases, every point carries the StartX/StartY offset.
             case 3:
-                points[0] = new PointF(StartX, bounds.Height - headOffset);
-                points[1] = new PointF(bounds.Width / 2.0F, StartY);
-                points[2] = new PointF(bounds.Width, bounds.Height - headOffset);
-                points[3] = new PointF((bounds.Width - stemWidth) / 2.0F + stemWidth, bounds.Height - headOffset);
-                points[4] = new PointF((bounds.Width - stemWidth) / 2.0F + stemWidth, headOffset);
-                points[5] = new PointF(bounds.Width, headOffset);
-                points[6] = new PointF(bounds.Width / 2.0F, bounds.Height);
-                points[7] = new PointF(StartX, headOffset);
-                points[8] = new PointF((bounds.Width - stemWidth) / 2.0F, headOffset);
-                points[9] = new PointF((bounds.Width - stemWidth) / 2.0F, bounds.Height - headOffset);
+                points[0] = new PointF(StartX, bounds.Height - headOffset + StartY);
+                points[1] = new PointF(bounds.Width / 2.0F + StartX, StartY);
+                points[2] = new PointF(bounds.Width + StartX, bounds.Height - headOffset + StartY);
+                points[3] = new PointF((bounds.Width - stemWidth) / 2.0F + stemWidth + StartX, bounds.Height - headOffset + StartY);
+                points[4] = new PointF((bounds.Width - stemWidth) / 2.0F + stemWidth + StartX, headOffset + StartY);
+                points[5] = new PointF(bounds.Width + StartX, headOffset + StartY);
+                points[6] = new PointF(bounds.Width / 2.0F + StartX, bounds.Height + StartY);
+                points[7] = new PointF(StartX, headOffset + StartY);
+                points[8] = new PointF((bounds.Width - stemWidth) / 2.0F + StartX, headOffset + StartY);
+                points[9] = new PointF((bounds.Width - stemWidth) / 2.0F + StartX, bounds.Height - headOffset + StartY);
                 break;
         }
 
