@@ -22,6 +22,11 @@ internal class DiamondShape : ShapeRenderer3
 				graphicsPath.AddRectangle(rectangleF);
 				Brush value = GeometryHelper3.mxo(Shape.LayoutHandler(), graphicsPath);
 				Target.__n5feceb66ffc86f38d952786c(value, rectangleF);
+				if (!(value is TextureBrush) && !(value is HatchBrush))
+				{
+					value.Dispose();
+				}
+				graphicsPath.Dispose();
 			}
 			if (!Shape.PaddingCalc().aiey())
 			{
@@ -39,6 +44,7 @@ internal class DiamondShape : ShapeRenderer3
 				Target.__n5feceb66ffc86f38d952786c(pen, array[0], array[2]);
 				Target.__n5feceb66ffc86f38d952786c(pen, array[1], array[3]);
 			}
+			pen.Dispose();
 			base.RenderContent();
 			Target.__n5feceb66ffc86f38d952786c(smoothingMode);
 		}
