@@ -28,15 +28,20 @@ internal override void DrawShape()
         path.AddRectangle(bounds);
         brush = CapRenderer.CreatePathBrush(Shape.GetFill(), path);
         Canvas.FillRectangle(brush, bounds);
+        if (!(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        path.Dispose();
     }
 
     if (!Shape.GetLine().IsEmpty())
     {
         points = new PointF[4];
-        points[0] = new PointF(bounds.X, bounds.Bottom / 2f);
-        points[1] = new PointF(bounds.Right / 2f, bounds.Y);
-        points[2] = new PointF(bounds.Right, bounds.Bottom / 2f);
-        points[3] = new PointF(bounds.Right / 2f, bounds.Bottom);
+        points[0] = new PointF(bounds.X, bounds.Y + bounds.Height / 2f);
+        points[1] = new PointF(bounds.X + bounds.Width / 2f, bounds.Y);
+        points[2] = new PointF(bounds.Right, bounds.Y + bounds.Height / 2f);
+        points[3] = new PointF(bounds.X + bounds.Width / 2f, bounds.Bottom);
         Canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         Canvas.DrawLine(pen, points[0], points[2]);
         Canvas.DrawLine(pen, points[1], points[3]);
@@ -45,6 +50,7 @@ internal override void DrawShape()
     // The label is drawn last so text sits above fill and lines.
     base.DrawLabel();
     Canvas.SetSmoothingMode(previousMode);
+    pen.Dispose();
 }
 }
 class ArrowShape7 : ShapeRenderer7
