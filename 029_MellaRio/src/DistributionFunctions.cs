@@ -2,7 +2,7 @@ using System;
 
 internal class DistributionFunctions
 {
-    private static double tolerance;
+    private static double tolerance = System.Math.Pow(2.0, -52);
 
     private static bool TryBetaDensityRanged(ref double x, double alpha, double beta, double lower, double upper)
     {
@@ -359,7 +359,7 @@ internal class DistributionFunctions
 
     private static double GammaContinuedFraction(double shape, double x)
     {
-        double tiny = double.Epsilon;
+        double tiny = 1.0 / System.Math.Sqrt(double.MaxValue);
         double big = 1.0 / tiny;
         double iteration = 0.0;
         double partialNumerator = 0.0;
@@ -393,7 +393,7 @@ internal class DistributionFunctions
             previousNumerator = numerator;
             olderDenominator = previousDenominator;
             previousDenominator = denominator;
-            // Once the numerator exceeds 1/double.Epsilon, all four recurrence terms are scaled
+            // Once the numerator exceeds the square root of double.MaxValue, all four recurrence terms are scaled
             // down together. This keeps them finite, and the ratio numerator/denominator, which is
             // the estimate, is unchanged.
             if (System.Math.Abs(numerator) > big)
@@ -865,6 +865,10 @@ internal class DistributionFunctions
         }
         // This is the residual sum of squares Syy − Sxy²/Sxx, divided by the count − 2 degrees of
         // freedom.
+        if (count < 3)
+        {
+            return ErrorValue2.DivisionByZero;
+        }
         double variance = sumYY - sumXY * sumXY / sumXX;
         variance /= (double)(count - 2);
         return System.Math.Sqrt(variance);
@@ -1205,8 +1209,8 @@ internal class DistributionFunctions
 
     internal static object FisherZInverse(double y)
     {
-        // For a very large |y| both exponentials overflow, and the quotient becomes NaN.
-        double result = (System.Math.Exp(2.0 * y) - 1.0) / (System.Math.Exp(2.0 * y) + 1.0);
+        // This is the hyperbolic tangent of y, which stays finite for any y.
+        double result = System.Math.Tanh(y);
         return result;
     }
 
@@ -1221,6 +1225,10 @@ internal class DistributionFunctions
             // The degrees of freedom are (rows − 1)·(columns − 1), using the first row's width for
             // every row.
             int degreesOfFreedom = (rowCount - 1) * (actual[0].Length - 1);
+            if (rowCount == 1 || actual[0].Length == 1)
+            {
+                degreesOfFreedom = rowCount * actual[0].Length - 1;
+            }
             for (int i = 0; i < rowCount; i++)
             {
                 for (int j = 0; j < actual[i].Length; j++)
@@ -1231,6 +1239,10 @@ internal class DistributionFunctions
             // The statistic is replaced by the value ChiSquareCdf returns for it, and that value
             // is what is returned.
             statistic = DistributionFunctions.ChiSquareCdf(statistic, (double)degreesOfFreedom, out isError);
+            if (isError)
+            {
+                return ErrorValue2.NotAvailable;
+            }
             return statistic;
         }
         return ErrorValue2.NotAvailable;
@@ -1344,6 +1356,10 @@ internal class DistributionFunctions
         {
             // When x is not present, its rank is interpolated between the last value below it and
             // the next one up.
+            if (lastBelow < 0 || lastBelow + 1 >= count)
+            {
+                return ErrorValue2.NotAvailable;
+            }
             rank = ((double)lastBelow + (x - values[lastBelow]) / (values[lastBelow + 1] - values[lastBelow])) / (double)(count - 1);
         }
         double scale = System.Math.Pow(10.0, significance);
