@@ -6,7 +6,7 @@ internal class DistributionMath
 	/// Tolerance shared by GammaSeries and GammaContinuedFraction; each stops once its relative
 	/// change is no greater than this value.
 	/// </summary>
-	private static double convergenceTolerance;
+	private static double convergenceTolerance = Math.Pow(2.0, -52);
 
 	/// <summary>
 	/// Computes the bounded beta density in place of x. It returns false and leaves x unchanged if
@@ -519,7 +519,7 @@ internal class DistributionMath
 	/// </summary>
 	private static double GammaContinuedFraction(double a, double x)
 	{
-		double tiny = double.Epsilon;
+		double tiny = Math.Pow(2.0, -52);
 		double big = 1.0 / tiny;
 		double iteration = 0.0;
 		double an = 0.0;
@@ -1073,6 +1073,10 @@ internal class DistributionMath
 		}
 		// Residual sum of squares Syy - Sxy^2 / Sxx, divided by n - 2 for the fitted slope and
 		// intercept.
+		if (count < 3)
+		{
+			return ErrorValue2.DivisionByZero;
+		}
 		double residual = sumYY - sumXY * sumXY / sumXX;
 		residual /= count - 2;
 		return Math.Sqrt(residual);
@@ -1464,7 +1468,7 @@ internal class DistributionMath
 
 	internal static object Tanh(double x)
 	{
-		return (Math.Exp(2.0 * x) - 1.0) / (Math.Exp(2.0 * x) + 1.0);
+		return Math.Tanh(x);
 	}
 
 	internal static object ChiSquareStatistic(double[][] observed, double[][] expected)
@@ -1479,6 +1483,10 @@ internal class DistributionMath
 		// Degrees of freedom are (rows - 1) * (columns - 1), with the column count taken from the
 		// first row.
 		int degreesOfFreedom = (rowCount - 1) * (observed[0].Length - 1);
+		if (rowCount == 1 || observed[0].Length == 1)
+		{
+			degreesOfFreedom = rowCount * observed[0].Length - 1;
+		}
 		for (int row = 0; row < rowCount; row++)
 		{
 			for (int column = 0; column < observed[row].Length; column++)
@@ -1488,6 +1496,10 @@ internal class DistributionMath
 		}
 		// The statistic is converted to its upper-tail probability, which is the value returned.
 		statistic = ChiSquareUpperTail(statistic, (double)degreesOfFreedom, out error);
+		if (error)
+		{
+			return ErrorValue2.NotAvailable;
+		}
 		return statistic;
 	}
 
@@ -1623,6 +1635,10 @@ internal class DistributionMath
 		}
 		else
 		{
+			if (lastSmaller < 0 || lastSmaller >= count - 1)
+			{
+				return ErrorValue2.NotAvailable;
+			}
 			// Linear interpolation between the neighbours of x. For values 1, 3, 5 and x = 2 the
 			// rank is (0 + 1/2) / 2 = 0.25.
 			rank = (lastSmaller + (double)(x - values[lastSmaller]) / (double)(values[lastSmaller + 1] - values[lastSmaller])) / (count - 1);
