@@ -72,6 +72,8 @@ internal class DoubleByteText
       // Characters whose last byte lies within the skipped bytes are dropped.
       if (bytes <= start)
         continue;
+      if (length == 0)
+        return builder.ToString();
       if (width != 2)
       {
         builder.Append(chars[index]);
