@@ -53,8 +53,8 @@ internal partial class DrawingObject
 
     public void Ready(bool value)
     {
-        // This always enables, whatever value is passed.
-        Enabled2(true);
+        // This sets the active state that the getter reads back.
+        Active(value);
     }
 
     public ShapeKind Mode()
