@@ -26,10 +26,10 @@ internal class DualBarIndicator : ShapeRenderer4
         else if (Shape.canvas.adjustments.Count == 1)
         {
             // With one adjustment, the value 327 sets the arrow-head limit; any other value sets
-            // adj2 from the width instead.
+            // adj2 from the height instead.
             if (((PathToken)Shape.canvas.adjustments[0]).Value != 327)
             {
-                adj2 = width - width * (Convert.ToSingle(((PathToken)Shape.canvas.adjustments[0]).Value) / 21600.0f);
+                adj2 = height - 2 * (height * Convert.ToSingle(((PathToken)Shape.canvas.adjustments[0]).Value)) / 21600.0f;
                 limit = width - width * 0.7558333f;
             }
             else
@@ -85,6 +85,13 @@ internal class DualBarIndicator : ShapeRenderer4
             Canvas.DrawRectangle(stroke, x + 0.06444f * scale, y + barOffset, p3, barHeight);
             Canvas.DrawPath(stroke, arrow);
         }
+        arrow.Dispose();
+        path.Dispose();
+        if (!(fill is TextureBrush) && !(fill is HatchBrush))
+        {
+            fill.Dispose();
+        }
+        stroke.Dispose();
         // The label is drawn after the fill and outline, so it sits on top of them.
         base.RenderContent();
     }
