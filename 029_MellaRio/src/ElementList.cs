@@ -151,7 +151,11 @@ internal partial class ElementList : System.Collections.CollectionBase	,IRecordC
         }
         counts.Sort();
         // The list is sorted ascending, so the last entry is the largest point count. With no
-        // series, counts is empty and this index is -1, which throws.
+        // series, counts is empty and zero is returned.
+        if (counts.Count == 0)
+        {
+            return 0;
+        }
         return (int) counts[counts.Count - 1];
     }
 
