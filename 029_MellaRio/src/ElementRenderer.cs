@@ -37,7 +37,10 @@ internal struct ElementRenderer
         }
         if (element.GetRenderer().GetFormatSettings().IsVisible())
         {
-            canvas.DrawRectangle(LineStyleRenderer.CreateDashedPen(element.GetRenderer().GetFormatSettings()), bounds);
+            using (Pen pen = LineStyleRenderer.CreateDashedPen(element.GetRenderer().GetFormatSettings()))
+            {
+                canvas.DrawRectangle(pen, bounds);
+            }
         }
         TextRenderingHint hint = view.GetCanvas().TextRenderingHint();
         // Anti-aliasing is applied only when both the chart area and the box have transparent
@@ -83,7 +86,10 @@ internal struct ElementRenderer
         }
         if (layout.GetFormatSettings().IsVisible())
         {
-            canvas.DrawRectangle(LineStyleRenderer.CreateDashedPen(layout.GetFormatSettings()), bounds);
+            using (Pen pen = LineStyleRenderer.CreateDashedPen(layout.GetFormatSettings()))
+            {
+                canvas.DrawRectangle(pen, bounds);
+            }
         }
         DrawRotatedText(view.GetCanvas(), layout.currentBounds, element.Name(), element.Index(), layout.CellFont(), layout.FontColor(), element.Primary(), element.Fill());
     }
@@ -117,7 +123,11 @@ internal struct ElementRenderer
         int absAngle = Math.Abs(angle);
         if (absAngle == 0)
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absAngle == 90)
@@ -132,15 +142,20 @@ internal struct ElementRenderer
             // rebuilt centred on the new origin with the sides exchanged; e.g. a 40x100 box
             // becomes 100x40 at (-50,-20).
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
             // The transform is reset so later drawing on the canvas is not shifted or rotated.
             canvas.ResetTransform();
+            format.Dispose();
             return;
         }
         // An angle of 255 marks stacked text, drawn one character at a time instead of rotated.
         if (absAngle == 255)
         {
             TextMeasure.DrawCharacters(canvas, text, font, color, (float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+            format.Dispose();
             return;
         }
         // The text width is capped at the box diagonal, the longest straight run that fits in the
@@ -153,7 +168,11 @@ internal struct ElementRenderer
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         canvas.RotateTransform((float)(-angle));
         RectangleF textRect = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), textRect, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            canvas.DrawString(text, font, textBrush, textRect, format);
+        }
         canvas.ResetTransform();
+        format.Dispose();
     }
 }
