@@ -30,9 +30,9 @@ internal partial class ElementStyle2
     [SpecialName]
     public bool HasCustomStyle()
     {
-        // Reports true when neither tint nor a stored border exists; GetBorder never returns null,
-        // so only the empty tint decides that test, otherwise the enabled flag answers.
-        if (ColorHelper.IsEmptyColor(this.tint) && this.GetBorder() == null)
+        // Reports true when neither tint nor a stored border exists; HasBorder tests for a stored border,
+        // otherwise the enabled flag answers.
+        if (ColorHelper.IsEmptyColor(this.tint) && !this.HasBorder())
         {
             return true;
         }
