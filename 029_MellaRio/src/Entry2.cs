@@ -203,11 +203,10 @@ class Entry2
 		if (context.rhn().CheckRecordMarker((byte)1, Content))
 		{
 			context.rhn().ReadRowAndColumn(Content, out row, out column);
-			// A non-null cell is expected to have a Handle, since shape.Data is read without a
-			// check. Once this branch is taken its result is returned and the raw content is not
-			// tried.
+			// A cell without a Handle falls through to the raw content. When the cell has a
+			// Handle, its result is returned and the raw content is not tried.
 			cell = allocator.GetCellOrCreate(row, column);
-			if (cell != null)
+			if (cell != null && cell.Handle() != null)
 			{
 				ShapeRecord shape = cell.Handle();
 				byte[] data = shape.Data;
