@@ -3,8 +3,7 @@ using System.Collections;
 internal class ExtentComparer : System.Collections.IComparer
 {
     /// <summary>
-    /// Orders by lau first and then by las. The method never returns 0, so equal ranges compare as
-    /// -1 in both directions and sort order among them is not stable.
+    /// Orders by lau first and then by las. Equal ranges compare as 0.
     /// </summary>
     public int Compare(object A_0, object A_1)
     {
@@ -21,6 +20,10 @@ internal class ExtentComparer : System.Collections.IComparer
         if (first.las() > second.las())
         {
             return 1;
+        }
+        if (first.las() == second.las())
+        {
+            return 0;
         }
         return -1;
     }
