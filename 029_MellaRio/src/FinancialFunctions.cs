@@ -415,13 +415,12 @@ internal class FinancialFunctions
 		{
 			return ErrorValue2.Num;
 		}
-		// This turns frequency into months per period. The PreviousCouponDate call below takes it
-		// as its frequency argument, so that call steps -12 / months.
+		// This turns frequency into months per period, used to step back from firstInterest.
 		int months = 12 / frequency;
 		DateTime periodStart;
 		if (settlement > firstInterest)
 		{
-			periodStart = PreviousCouponDate(firstInterest, settlement, months, basis);
+			periodStart = PreviousCouponDate(firstInterest, settlement, frequency, basis);
 		}
 		else
 		{
@@ -1379,8 +1378,8 @@ internal class FinancialFunctions
 		DateTime previous = (DateTime)GetPreviousCouponDate(settlement, maturity, frequency, basis);
 		double elapsed = DaysBetween(previous, settlement, 1, basis);
 		double periodDays = (double)CouponDays(settlement, maturity, frequency, basis);
-		// The +1 adds a day to the remaining count used in the direct formula.
-		double remaining = periodDays - elapsed + 1.0;
+		// Days from settlement to the next coupon, used in the direct formula.
+		double remaining = periodDays - elapsed;
 		if (couponCount <= 1.0)
 		{
 			double cost = price;
@@ -1612,8 +1611,12 @@ internal class FinancialFunctions
 
 	internal static double PeriodCount(double rate, double payment, double presentValue, double futureValue, double type)
 	{
-		// Closed form for the number of periods. A rate of 0 divides by zero, and a non-positive
+		// Closed form for the number of periods; a rate of 0 uses the linear count. A non-positive
 		// ratio makes the log NaN.
+		if (rate == 0.0)
+		{
+			return -(presentValue + futureValue) / payment;
+		}
 		double ratio = (payment * (1.0 + rate * type) / rate - futureValue) / (presentValue + payment * (1.0 + rate * type) / rate);
 		return Math.Log(ratio, 1.0 + rate);
 	}
@@ -1932,23 +1935,20 @@ internal class FinancialFunctions
 		{
 			return ErrorValue2.Null;
 		}
-		double[] positives = new double[values.Length - negativeCount];
-		double[] negatives = new double[negativeCount];
-		int positiveIndex = 0;
-		int negativeIndex = 0;
+		double[] positives = new double[values.Length];
+		double[] negatives = new double[values.Length];
 		for (int index = 0; index < values.Length; index++)
 		{
 			if (values[index] < 0.0)
 			{
-				negatives[negativeIndex++] = values[index];
+				negatives[index] = values[index];
 			}
 			else
 			{
-				positives[positiveIndex++] = values[index];
+				positives[index] = values[index];
 			}
 		}
-		// Positives are compounded as if they were consecutive, counting from the first period.
-		// Their real positions in values are not kept.
+		// Each value keeps its own period; the slots of the other sign stay zero.
 		double futurePositive = -NetPresentValue(reinvestRate, positives) * Math.Pow(1.0 + reinvestRate, (double)positives.Length);
 		double presentNegative = NetPresentValue(financeRate, negatives) * (1.0 + financeRate);
 		// values.Length - 1 is the number of periods between the first cash flow and the last.
