@@ -141,6 +141,10 @@ internal class FlipAwareShape : ShapeRenderer3
         Target.DrawLine(pen, left + x5 + imgxadj, top + x4 + imgyadj, left + x3_1 + imgxadj, top + x3_2 + imgyadj);
         Target.DrawLine(pen, left + x3_1 + imgxadj, top + x3_2 + imgyadj, left + y3_1 + imgxadj, top + y3_2 + imgyadj);
         Target.DrawLine(pen, left + y3_1 + imgxadj, top + y3_2 + imgyadj, left + y5 + imgxadj, top + y4 + imgyadj);
+        g.Dispose();
+        myGraphicsPath.Dispose();
+        if (!(s2s is TextureBrush) && !(s2s is HatchBrush)) s2s?.Dispose();
+        pen?.Dispose();
         this.RenderContent();
     }
     /// <summary>
