@@ -131,9 +131,8 @@ internal class FlipLayer : ShapeRenderer7
         float x1;
         float y2;
         float x2;
-        // Unlike CreateBasePath, this checks only for null. An empty Values list is read by index
-        // here.
-        if (Shape.Adjustments == null)
+        // Like CreateBasePath, this uses defaults for a null or empty Values list.
+        if (Shape.Adjustments == null || Shape.Adjustments.Values.Count <= 0)
         {
             y1 = 0.1875f * Shape.GetHeight();
             x1 = -0.08333f * Shape.GetWidth();
