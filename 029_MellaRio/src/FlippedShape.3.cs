@@ -198,6 +198,10 @@ internal class FlippedShape : ShapeBase
 		// by the same overhang.
 		Canvas.DrawLine(pen, x + num3 + num11, y + num4 + num14, x + num7 + num11, y + num8 + num14);
 		Canvas.DrawLine(pen, x + num7 + num11, y + num8 + num14, x + num5 + num11, y + num6 + num14);
+		if (!(brush is TextureBrush) && !(brush is HatchBrush)) brush?.Dispose();
+		pen?.Dispose();
+		graphicsPath2.Dispose();
+		graphicsPath.Dispose();
 		PaintOutline();
 	}
 
