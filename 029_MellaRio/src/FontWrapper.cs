@@ -5,7 +5,7 @@ internal class FontWrapper : XlsExtendedFormat
     public FontWrapper(XlsExtendedFormat format)
         : base(format.AppImplementation, format.Parent)
     {
-        format.CopyFrom(this);
+        CopyFrom(format);
         m_font = AppImplementation.CreateFont(format.GetFont());
         // Index -1 detaches this copy from the workbook's format table.
         SetXfIndex(-1);
