@@ -346,7 +346,7 @@ internal partial class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, S
 			tokenBytes = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytesWithLength(Tokens(), out length, version);
 			tokensLength = (ushort)length;
 		}
-		else
+		else if (tokens != null || tokenBytes == null)
 		{
 			tokenBytes = null;
 			tokensLength = 0;
@@ -360,7 +360,9 @@ internal partial class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, S
 	public override int GetStoreSize(MellaRio.ExcelVersion version)
 	{
 		// 22 fixed bytes plus the formula size from DataValidationRecord; non-97 layouts add 12.
-		int size = 22 + DataValidationRecord.GetPtgsSize(tokens, version, true);
+		int size = 22 + (tokens == null && tokenBytes != null
+			? tokenBytes.Length
+			: DataValidationRecord.GetPtgsSize(tokens, version, true));
 		if (version != MellaRio.ExcelVersion.Version97to2003)
 		{
 			size += 12;
@@ -458,16 +460,16 @@ internal partial class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, S
 		if (tokenBytes != null)
 		{
 			int bytesCount = tokenBytes.Length;
-			tokenBytes = new byte[bytesCount];
+			copy.tokenBytes = new byte[bytesCount];
 			for (int i = bytesCount - 1; i >= 0; i--)
-				tokenBytes[i] = copy.tokenBytes[i];
+				copy.tokenBytes[i] = tokenBytes[i];
 		}
 		if (tokens != null)
 		{
 			int tokensCount = tokens.Length;
-			tokens = new MellaRio.Core.Parser.Biff_Records.Formula.Ptg[tokensCount];
+			copy.tokens = new MellaRio.Core.Parser.Biff_Records.Formula.Ptg[tokensCount];
 			for (int i = tokensCount - 1; i >= 0; i--)
-				tokens[i] = (MellaRio.Core.Parser.Biff_Records.Formula.Ptg)copy.tokens[i].Clone();
+				copy.tokens[i] = (MellaRio.Core.Parser.Biff_Records.Formula.Ptg)tokens[i].Clone();
 		}
 		copy.extendedData1 = extendedData1;
 		copy.extendedData2 = extendedData2;
