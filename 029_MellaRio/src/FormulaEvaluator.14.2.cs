@@ -58,12 +58,15 @@ internal partial class FormulaEvaluator : IDisposable
             char[] separators = new char[] { this.GetListSeparator(), ':' };
             if (args.IndexOfAny(separators) == -1)
             {
-                if (!double.TryParse(args, styles, null, out value))
+                if (double.TryParse(args, styles, null, out value))
+                {
+                    sign = Math.Sign(value);
+                    return sign.ToString();
+                }
+                if (args.IndexOfAny(this.Delimiters) == -1)
                 {
                     return this.ErrorMessages[this.BadRangeIndex];
                 }
-                sign = Math.Sign(value);
-                return sign.ToString();
             }
         }
 
