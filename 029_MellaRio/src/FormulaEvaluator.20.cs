@@ -90,14 +90,17 @@ internal partial class FormulaEvaluator
         }
         else
         {
-            // A single column with one cell per known y is turned into one row, so x values are
-            // always read from knownX[0].
+            // A single column with one cell per known y is read as one row; other shapes are read
+            // row by row like known y.
             if (knownX.Length == knownY.Length && knownX[0].Length == 1)
             {
-                knownX = MatrixStatistics.Transpose(knownX);
+                xValues = MatrixStatistics.Transpose(knownX)[0];
+            }
+            else
+            {
+                xValues = FlattenRows(knownX);
             }
 
-            xValues = knownX[0];
             if (xValues == null || xValues.Length == 0)
             {
                 xValues = new double[knownY.Length];
@@ -231,10 +234,13 @@ internal partial class FormulaEvaluator
         {
             if (knownX.Length == knownY.Length && knownX[0].Length == 1)
             {
-                knownX = MatrixStatistics.Transpose(knownX);
+                xValues = MatrixStatistics.Transpose(knownX)[0];
+            }
+            else
+            {
+                xValues = FlattenRows(knownX);
             }
 
-            xValues = knownX[0];
             if (xValues == null || xValues.Length == 0)
             {
                 xValues = new double[knownY.Length];
@@ -250,10 +256,15 @@ internal partial class FormulaEvaluator
             return ErrorValue2.Ref;
         }
 
-        // The logarithm is taken after the length check and before fitting. Math.Log gives
-        // -Infinity for 0 and NaN for negative values, and these flow into the fit.
+        // The logarithm is taken after the length check and before fitting. A zero or negative y
+        // gives #NUM!.
         for (int index = 0; index < knownY.Length; index++)
         {
+            if (knownY[index] <= 0d)
+            {
+                return ErrorValue2.Num;
+            }
+
             knownY[index] = System.Math.Log(knownY[index]);
         }
 
@@ -307,6 +318,10 @@ internal partial class FormulaEvaluator
             if (rows != null)
             {
                 arrays[argumentIndex] = rows;
+            }
+            else
+            {
+                return ErrorValue2.Value;
             }
         }
 
@@ -368,8 +383,8 @@ internal partial class FormulaEvaluator
             if (value is System.Array)
             {
                 System.Collections.ArrayList values = new System.Collections.ArrayList();
-                // Values taken from an array are multiplied in without the zero and negative
-                // checks applied to single values.
+                // Values taken from an array are multiplied in without the zero check applied to
+                // single values. A negative value yields #NUM!.
                 value = CellValueHelpers.CollectArrayValuesExtended(values, value, cell, false, false, false, false, Context.BookModel().xga(), false);
                 if (value is ErrorValue2)
                 {
@@ -378,6 +393,11 @@ internal partial class FormulaEvaluator
 
                 for (int index = 0; index < values.Count; index++)
                 {
+                    if ((double)values[index] < 0d)
+                    {
+                        return ErrorValue2.Num;
+                    }
+
                     product = product * (double)values[index];
                 }
 
@@ -456,5 +476,29 @@ internal partial class FormulaEvaluator
 
         object[] arrays = (object[])pairs;
         return DistributionFunctions.LinearRegressionPredict((double)target, (double[])arrays[0], (double[])arrays[1]);
+    }
+
+    private static double[] FlattenRows(double[][] matrix)
+    {
+        int length = 0;
+        foreach (double[] matrixRow in matrix)
+        {
+            length += matrixRow == null ? 0 : matrixRow.Length;
+        }
+
+        double[] flat = new double[length];
+        int position = 0;
+        foreach (double[] matrixRow in matrix)
+        {
+            if (matrixRow == null)
+            {
+                continue;
+            }
+
+            matrixRow.CopyTo(flat, position);
+            position += matrixRow.Length;
+        }
+
+        return flat;
     }
 }
