@@ -100,7 +100,7 @@ internal partial class FormulaEvaluator
                         {
                             return -1d;
                         }
-                        return 0;
+                        return 0d;
                     case TypeCode.Double:
                         return -1d * (double)o;
                     case TypeCode.DateTime:
@@ -132,7 +132,7 @@ internal partial class FormulaEvaluator
                         {
                             return -1d;
                         }
-                        return 0;
+                        return 0d;
                     case TypeCode.Double:
                         return -1d * (double)o;
                 }
@@ -184,7 +184,7 @@ internal partial class FormulaEvaluator
                 }
             }
         }
-        return o;
+        return arrS;
     }
     private object EvaluateMultiply(FormulaNode2 A_0, Cell3 A_1)
     {
