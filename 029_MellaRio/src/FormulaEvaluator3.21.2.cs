@@ -89,13 +89,16 @@ internal partial class FormulaEvaluator3
         }
         else
         {
-            // A single column of x with one entry per y value is turned into one row so that
-            // knownX[0] holds all x values.
+            // A single column of x with one entry per y value is read as one row; other shapes
+            // are read row by row like y.
             if (knownX.Length == yValues.Length && knownX[0].Length == 1)
             {
-                knownX = MatrixStatistics.Transpose(knownX);
+                xValues = MatrixStatistics.Transpose(knownX)[0];
             }
-            xValues = knownX[0];
+            else
+            {
+                xValues = FlattenRows(knownX);
+            }
             if (xValues == null || xValues.Length == 0)
             {
                 xValues = new double[yValues.Length];
@@ -215,13 +218,16 @@ internal partial class FormulaEvaluator3
         }
         else
         {
-            // A single column of x with one entry per y value is turned into one row so that
-            // knownX[0] holds all x values; for example x of 4x1 with 4 y values becomes 1x4.
+            // A single column of x with one entry per y value is read as one row; for example x
+            // of 4x1 with 4 y values gives 4 x values. Other shapes are read row by row like y.
             if (knownX.Length == yValues.Length && knownX[0].Length == 1)
             {
-                knownX = MatrixStatistics.Transpose(knownX);
+                xValues = MatrixStatistics.Transpose(knownX)[0];
             }
-            xValues = knownX[0];
+            else
+            {
+                xValues = FlattenRows(knownX);
+            }
             if (xValues == null || xValues.Length == 0)
             {
                 xValues = new double[yValues.Length];
@@ -304,7 +310,7 @@ internal partial class FormulaEvaluator3
                 double sum = 0d;
                 for (int i = 0; i < allRows.Length; i++)
                 {
-                    Array currentRow = (Array)allRows.GetValue(i);
+                    Array currentRow = allRows.GetValue(i) as Array ?? new object[] { allRows.GetValue(i) };
                     for (int j = 0; j < currentRow.Length; j++)
                     {
                         if (currentRow.GetValue(j) is double)
@@ -320,23 +326,20 @@ internal partial class FormulaEvaluator3
             {
                 Array rows = (Array)value;
                 object first = rows.GetValue(0);
-                // A one-dimensional array is treated as a single row and must already hold
-                // doubles.
+                // A one-dimensional array is treated as a single row.
                 if (!(first is Array))
                 {
-                    operands[index] = new double[1][];
-                    operands[index][0] = (double[])rows;
-                    continue;
+                    first = rows;
+                    rows = new object[] { rows };
                 }
 
                 Array row = (Array)first;
                 operands[index] = new double[rows.Length][];
                 for (int rowIndex = 0; rowIndex < rows.Length; rowIndex++)
                 {
-                    // Each row buffer is sized from the previous row before row is reassigned, so
-                    // rows longer than the first one do not fit.
-                    operands[index][rowIndex] = new double[row.Length];
+                    // Each row buffer is sized from its own row, so rows of any length fit.
                     row = (Array)rows.GetValue(rowIndex);
+                    operands[index][rowIndex] = new double[row.Length];
                     for (int column = 0; column < row.Length; column++)
                     {
                         object item = row.GetValue(column);
@@ -434,5 +437,26 @@ internal partial class FormulaEvaluator3
         // is.
         object[][] result = CellValueHelpers.CopyJaggedToObjects(DistributionFunctions.BuildFrequencyTable(data, bins, out failed));
         return result;
+    }
+
+    private static double[] FlattenRows(double[][] matrix)
+    {
+        int length = 0;
+        foreach (double[] matrixRow in matrix)
+        {
+            length += matrixRow == null ? 0 : matrixRow.Length;
+        }
+        double[] flat = new double[length];
+        int position = 0;
+        foreach (double[] matrixRow in matrix)
+        {
+            if (matrixRow == null)
+            {
+                continue;
+            }
+            matrixRow.CopyTo(flat, position);
+            position += matrixRow.Length;
+        }
+        return flat;
     }
 }
