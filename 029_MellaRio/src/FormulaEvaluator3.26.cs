@@ -25,7 +25,7 @@ internal partial class FormulaEvaluator3
 				double sum = 0.0;
 				for (int i = 0; i < rows.Length; i++)
 				{
-					Array row = (Array)rows.GetValue(i);
+					Array row = rows.GetValue(i) as Array ?? new object[] { rows.GetValue(i) };
 					for (int j = 0; j < row.Length; j++)
 					{
 						if (row.GetValue(j) is double)
@@ -43,18 +43,17 @@ internal partial class FormulaEvaluator3
 				// A one-dimensional array is treated as a single row, so it always has height 1.
 				if (!(first is Array))
 				{
-					matrices[index] = new double[1][];
-					matrices[index][0] = (double[])rows;
-					continue;
+					first = rows;
+					rows = new object[] { rows };
 				}
 				Array row = (Array)first;
 				matrices[index] = new double[rows.Length][];
 				for (int rowIndex = 0; rowIndex < rows.Length; rowIndex++)
 				{
-					matrices[index][rowIndex] = new double[row.Length];
 					// The inner length is taken from each row in turn, so ragged rows keep their
 					// own widths.
 					row = (Array)rows.GetValue(rowIndex);
+					matrices[index][rowIndex] = new double[row.Length];
 					for (int column = 0; column < row.Length; column++)
 					{
 						object item = row.GetValue(column);
@@ -163,6 +162,10 @@ internal partial class FormulaEvaluator3
 				}
 				for (int i = 0; i < values.Count; i++)
 				{
+					if ((double)values[i] < 0.0)
+					{
+						return ErrorValue2.Num;
+					}
 					product *= (double)values[i];
 				}
 				count += values.Count;
