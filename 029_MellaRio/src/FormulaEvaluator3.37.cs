@@ -252,6 +252,10 @@ internal partial class FormulaEvaluator3
         }
         // The operand is converted first so that text holding a number can be divided; anything
         // still not a double after conversion becomes a value error.
+        if (value is ErrorValue)
+        {
+            return value;
+        }
         value = CellValueHelpers.FormatCellText(value, Context2.BookModel().IsDate1904());
         if (value == null)
         {
