@@ -77,8 +77,7 @@ internal partial class FormulaEvaluator3
                 }
                 if (!(value is object[][]))
                     return (ErrorValue2)8;
-                // The loop writes into this clone, but the method returns the original value, not
-                // the negated clone.
+                // The loop writes into this clone, and the negated clone is returned.
                 object[][] rows = JaggedArrayHelper.CloneJagged((object[][])value);
                 for (int rowIndex = 0; rowIndex < rows.Length; rowIndex++)
                 {
@@ -107,7 +106,7 @@ internal partial class FormulaEvaluator3
                         }
                     }
                 }
-                return value;
+                return rows;
             }
             case NodeKind.SubFormula:
             {
@@ -120,7 +119,7 @@ internal partial class FormulaEvaluator3
                 {
                     case TypeCode.Boolean:
                         if (!(bool)value)
-                            return 0;
+                            return 0d;
                         return -1d;
                     case TypeCode.Double:
                         return -1d * (double)value;
@@ -163,7 +162,7 @@ internal partial class FormulaEvaluator3
                         }
                     }
                 }
-                return value;
+                return rows;
             }
             case NodeKind.AddressOfR1C1:
             {
@@ -177,7 +176,7 @@ internal partial class FormulaEvaluator3
                 if (typeCode == TypeCode.Boolean)
                 {
                     if (!(bool)value)
-                        return 0;
+                        return 0d;
                     return -1d;
                 }
                 if (typeCode == TypeCode.Double)
