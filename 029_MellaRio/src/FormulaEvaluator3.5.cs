@@ -103,7 +103,8 @@ internal partial class FormulaEvaluator3
                         {
                             return ErrorValue2.Value;
                         }
-                        NegateElements(JaggedArrayUtil.CopyJaggedArray((object[][])value));
+                        value = JaggedArrayUtil.CopyJaggedArray((object[][])value);
+                        NegateElements((object[][])value);
                         return value;
                 }
             }
@@ -123,7 +124,7 @@ internal partial class FormulaEvaluator3
                     case TypeCode.Boolean:
                         if (!(bool)value)
                         {
-                            return 0;
+                            return 0d;
                         }
                         return -1d;
                     case TypeCode.Double:
@@ -147,7 +148,8 @@ internal partial class FormulaEvaluator3
                         {
                             return ErrorValue2.Value;
                         }
-                        NegateElements(JaggedArrayUtil.CopyJaggedArray((object[][])value));
+                        value = JaggedArrayUtil.CopyJaggedArray((object[][])value);
+                        NegateElements((object[][])value);
                         return value;
                 }
             }
@@ -169,7 +171,7 @@ internal partial class FormulaEvaluator3
                 {
                     if (!(bool)value)
                     {
-                        return 0;
+                        return 0d;
                     }
                     return -1d;
                 }
