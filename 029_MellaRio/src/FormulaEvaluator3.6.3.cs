@@ -81,8 +81,8 @@ internal partial class FormulaEvaluator3
 						}
 					}
 				}
-				// The original operand is returned here, not the negated copy held in rows.
-				return operand;
+				// The negated copy held in rows is returned, not the original operand.
+				return rows;
 			}
 			case NodeKind3.Reference:
 			{
@@ -100,8 +100,7 @@ internal partial class FormulaEvaluator3
 				{
 					if (!(bool)operand)
 					{
-						// This path returns an int 0, not a double, for false.
-						return 0;
+						return 0.0;
 					}
 					return -1.0;
 				}
@@ -158,7 +157,7 @@ internal partial class FormulaEvaluator3
 						}
 					}
 				}
-				return operand;
+				return rows;
 			}
 			case NodeKind3.Function:
 			{
@@ -176,7 +175,7 @@ internal partial class FormulaEvaluator3
 				{
 					if (!(bool)operand)
 					{
-						return 0;
+						return 0.0;
 					}
 					return -1.0;
 				}
