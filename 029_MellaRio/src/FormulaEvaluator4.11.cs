@@ -131,13 +131,13 @@ internal partial class FormulaEvaluator4
 			}
 			for (int i = 0; i < columnOffsets.Count; i++)
 			{
-				// The inner loop repeats the same pair once for each row offset, so result can
-				// receive duplicate pairs.
+				// The inner loop adds one pair for each row offset, paired with the current
+				// column offset.
 				for (int j = 0; j < rowOffsets.Count; j++)
 				{
 					result.Add(new int[2]
 					{
-						sheet.eni - sheet.eqb().anwf() + 1 + (int)rowOffsets[i],
+						sheet.eni - sheet.eqb().anwf() + 1 + (int)rowOffsets[j],
 						sheet.enn + (int)columnOffsets[i]
 					});
 				}
@@ -211,7 +211,7 @@ internal partial class FormulaEvaluator4
 				result.Add(new int[2]
 				{
 					sheet.enm + (int)rowSteps[i],
-					sheet.enk - sheet.eqb().anwf() + 1 + (int)columnSteps[i]
+					sheet.enk - sheet.eqb().anwf() + 1 + (int)columnSteps[j]
 				});
 			}
 		}
