@@ -84,7 +84,7 @@ internal partial class FormulaEvaluator4
         aqtp(keyed1, (CellKey)19, keyed2, (CellKey)21, keyed3, (CellKey)20);
         SheetShape part1 = LayoutFactory.aqre(workbook);
         SheetShape part2 = LayoutFactory.aqrf(workbook);
-        SheetShape part3 = LayoutFactory.aqrf(workbook);
+        SheetShape part3 = LayoutFactory.aqrg(workbook);
         SheetShape part4 = LayoutFactory.aqrh(workbook);
         SheetShape part5 = LayoutFactory.aqri(workbook);
         SheetShape part6 = LayoutFactory.aqrj(workbook);
