@@ -90,13 +90,16 @@ internal partial class FormulaEvaluator7
 		}
 		else
 		{
-			// A single column whose height equals the y count is turned into one row, so a
+			// A single column whose height equals the y count is read as one row, so a
 			// vertical known_x range pairs with y values read row by row.
 			if (knownX.Length == yValues.Length && knownX[0].Length == 1)
 			{
-				knownX = RegressionMath.TransposeMatrix(knownX);
+				xValues = RegressionMath.TransposeMatrix(knownX)[0];
 			}
-			xValues = knownX[0];
+			else
+			{
+				xValues = FlattenRows(knownX);
+			}
 			if (xValues == null || xValues.Length == 0)
 			{
 				xValues = new double[yValues.Length];
@@ -107,8 +110,8 @@ internal partial class FormulaEvaluator7
 			}
 		}
 
-		// Only the first row of known x is used, so a multi-row x range that is not a single
-		// column ends up here with a length mismatch.
+		// Known x is read row by row like known y, so an x range with a different cell count
+		// ends up here with a length mismatch.
 		if (xValues.Length != yValues.Length)
 		{
 			return ErrorValue2.Ref;
@@ -223,9 +226,12 @@ internal partial class FormulaEvaluator7
 		{
 			if (knownX.Length == yValues.Length && knownX[0].Length == 1)
 			{
-				knownX = RegressionMath.TransposeMatrix(knownX);
+				xValues = RegressionMath.TransposeMatrix(knownX)[0];
 			}
-			xValues = knownX[0];
+			else
+			{
+				xValues = FlattenRows(knownX);
+			}
 			if (xValues == null || xValues.Length == 0)
 			{
 				xValues = new double[yValues.Length];
@@ -241,10 +247,13 @@ internal partial class FormulaEvaluator7
 			return ErrorValue2.Ref;
 		}
 
-		// Logs are taken after the length check. A zero or negative y gives negative infinity or
-		// NaN, which then feeds into the fit.
+		// Logs are taken after the length check. A zero or negative y gives #NUM!.
 		for (int index = 0; index < yValues.Length; index++)
 		{
+			if (yValues[index] <= 0d)
+			{
+				return ErrorValue2.Num;
+			}
 			yValues[index] = Math.Log(yValues[index]);
 		}
 
@@ -293,11 +302,14 @@ internal partial class FormulaEvaluator7
 				return value;
 			}
 			double[][] matrix = FormulaHelper.ToDoubleMatrix(value, Context.Document().xip());
-			// A null conversion leaves its slot null, and reading its row count below would then
-			// throw.
+			// A null conversion yields #VALUE!.
 			if (matrix != null)
 			{
 				matrices[index] = matrix;
+			}
+			else
+			{
+				return ErrorValue2.Value;
 			}
 		}
 
@@ -362,6 +374,10 @@ internal partial class FormulaEvaluator7
 				}
 				for (int valueIndex = 0; valueIndex < values.Count; valueIndex++)
 				{
+					if ((double)values[valueIndex] < 0d)
+					{
+						return ErrorValue2.Num;
+					}
 					product *= (double)values[valueIndex];
 				}
 				count += values.Count;
@@ -383,7 +399,8 @@ internal partial class FormulaEvaluator7
 				}
 				double number = (double)value;
 				// A scalar zero short-circuits to 0. A scalar negative gives #NUM!, and so does a
-				// call with no values at all. Range values are multiplied in without these checks.
+				// call with no values at all. A range negative also gives #NUM!, and range zeros
+				// are multiplied in.
 				if (number == 0d)
 				{
 					return 0d;
@@ -430,5 +447,26 @@ internal partial class FormulaEvaluator7
 		}
 		object[] arrays = (object[])pairs;
 		return DistributionMath.LinearFit((double)x, (double[])arrays[0], (double[])arrays[1]);
+	}
+
+	private static double[] FlattenRows(double[][] matrix)
+	{
+		int length = 0;
+		foreach (double[] matrixRow in matrix)
+		{
+			length += matrixRow == null ? 0 : matrixRow.Length;
+		}
+		double[] flat = new double[length];
+		int position = 0;
+		foreach (double[] matrixRow in matrix)
+		{
+			if (matrixRow == null)
+			{
+				continue;
+			}
+			matrixRow.CopyTo(flat, position);
+			position += matrixRow.Length;
+		}
+		return flat;
 	}
 }
