@@ -359,7 +359,7 @@ using MellaRio.Core.Spreadsheet;
 
                 tokenSize = (UInt16)num;
             }
-            else
+            else if (tokens != null || tokenBytes == null)
             {
                 tokenBytes = null;
                 tokenSize = 0;
@@ -377,7 +377,9 @@ using MellaRio.Core.Spreadsheet;
         public override int GetSize(ExcelVersion version)
         {
             // 22 bytes of fixed fields precede the tokens; the 2007 layout adds 12 more.
-            int num = 22 + DataValidationRecord.GetPtgsSize(tokens, version, true);
+            int num = 22 + (tokens == null && tokenBytes != null
+                            ? tokenBytes.Length
+                            : DataValidationRecord.GetPtgsSize(tokens, version, true));
 
             if (version != ExcelVersion.Version97to2003)
             {
