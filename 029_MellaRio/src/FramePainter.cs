@@ -43,6 +43,13 @@ internal class FramePainter : ShapeRenderer7 {
          Canvas.DrawPath(pen, secondCurl);
          Canvas.DrawPath(pen, secondCurlEnd);
       }
+      boundsPath.Dispose();
+      pen.Dispose();
+      body.Dispose();
+      firstCurl.Dispose();
+      firstCurlEnd.Dispose();
+      secondCurl.Dispose();
+      secondCurlEnd.Dispose();
       // The label is drawn last so fill and outline never cover the text.
       base.DrawLabel();
    }
