@@ -37,9 +37,9 @@ internal class FrameShape : ElementRenderer
     RectangleF bounds = new RectangleF(x, y, width, height);
     GraphicsPath boundsPath = new GraphicsPath();
     boundsPath.AddRectangle(bounds);
-    // This brush is made from the whole bounding rectangle and then dropped; only the part brushes
+    // This brush is made from the whole bounding rectangle and then disposed; only the part brushes
     // below are used to fill.
-    ChartPainter3.CreatePathBrush(element.Handles(), boundsPath);
+    ChartPainter3.CreatePathBrush(element.Handles(), boundsPath)?.Dispose();
     Pen pen = ChartPainter3.CreateLinePen(element.Spacing());
     GraphicsPath bodyPath = CreatePartPath(x, y, width, height, 0);
     Brush bodyBrush = ChartPainter3.CreatePathBrush(element.Handles(), bodyPath);
@@ -71,6 +71,18 @@ internal class FrameShape : ElementRenderer
       canvas.DrawPath(pen, leftFoldPath);
       canvas.DrawPath(pen, rightFoldPath);
     }
+    pen?.Dispose();
+    bodyBrush?.Dispose();
+    leftEndBrush?.Dispose();
+    rightEndBrush?.Dispose();
+    leftFoldBrush?.Dispose();
+    rightFoldBrush?.Dispose();
+    boundsPath.Dispose();
+    bodyPath.Dispose();
+    leftEndPath.Dispose();
+    rightEndPath.Dispose();
+    leftFoldPath.Dispose();
+    rightFoldPath.Dispose();
     base.RenderShape();
   }
   internal GraphicsPath CreatePartPath(float x, float y, float width, float height, int part)
