@@ -57,18 +57,19 @@ internal class FramedShape : ShapeRenderer7
 						RectangleF rectangleF_ = new RectangleF(location, size);
 						// Arcs run clockwise from the top right, moving the box corner by corner
 						// so the figure closes into one rounded outline.
-						rectangleF_.X = Shape.GetBounds().Right - num;
+						rectangleF_.X = Shape.GetBounds().Width - num + OriginalLeft;
 						graphicsPath_.AddArc(rectangleF_, 270f, 90f);
-						rectangleF_.Y = Shape.GetBounds().Bottom - num;
+						rectangleF_.Y = Shape.GetBounds().Height - num + OriginalTop;
 						graphicsPath_.AddArc(rectangleF_, 0f, 90f);
-						rectangleF_.X = Shape.GetBounds().Left;
+						rectangleF_.X = OriginalLeft;
 						graphicsPath_.AddArc(rectangleF_, 90f, 90f);
-						rectangleF_.Y = Shape.GetBounds().Top;
+						rectangleF_.Y = OriginalTop;
 						graphicsPath_.AddArc(rectangleF_, 180f, 90f);
 						graphicsPath_.CloseFigure();
 					}
 					Brush brush_ = CapRenderer.CreatePathBrush(Shape.GetFill(), graphicsPath_);
 					Canvas.FillPath(brush_, graphicsPath_);
+					graphicsPath_.Dispose();
 				}
 				if (!Shape.GetLine().IsNone())
 				{
@@ -113,6 +114,11 @@ internal class FramedShape : ShapeRenderer7
 						graphicsPath_2.StartFigure();
 					}
 					Canvas.DrawPath(pen_, graphicsPath_2);
+					graphicsPath_2.Dispose();
+				}
+				if (pen_ != null)
+				{
+					pen_.Dispose();
 				}
 				base.DrawLabel();
 				Canvas.SetSmoothingMode(smoothingMode_);
