@@ -39,9 +39,9 @@ internal class GaugeDisplay : ShapeRenderer2
 		RectangleF bounds = new RectangleF(left, top, width, height);
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		int adjust1 = 0;
-		int adjust2 = 0;
-		int adjust3 = 0;
+		int adjust1 = 13000;
+		int adjust2 = 19400;
+		int adjust3 = 7200;
 		if (Item.Cursor.Items.Count > 0)
 		{
 			// Adjustments are matched by index: 327, 328 and 329 map to the first, second and
@@ -88,8 +88,8 @@ internal class GaugeDisplay : ShapeRenderer2
 					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 				}
-				// Two adjustments in an unmatched index pair leave all three values at zero, and
-				// those zeros are still stored.
+				// Two adjustments in an unmatched index pair leave all three values at their
+				// defaults, and those are stored.
 				break;
 			// Three adjustments are taken by position, without checking their indexes.
 			case 3:
