@@ -89,6 +89,9 @@ internal class GaugeNeedleRenderer : ShapeBase
                         // The side face uses the 0.8 and 0 shading. Its brush rectangle is the
                         // strip of width depth along the right edge.
                         ila.__n5feceb66ffc86f38d952786c(BrushFactory2.afrz(ile.acxn(), sideRect, 0.8f, 0f), sideFace);
+                        topFace.Dispose();
+                        frontFace.Dispose();
+                        sideFace.Dispose();
                         break;
                     }
                     case 2: {
@@ -129,6 +132,9 @@ internal class GaugeNeedleRenderer : ShapeBase
                         bottomFace.AddLine(points[6], points[0]);
                         bottomFace.CloseFigure();
                         ila.__n5feceb66ffc86f38d952786c(BrushFactory2.afrz(ile.acxn(), bottomRect, 1f, 20f), bottomFace);
+                        frontFace.Dispose();
+                        sideFace.Dispose();
+                        bottomFace.Dispose();
                         break;
                     }
                     case 3: {
@@ -167,6 +173,9 @@ internal class GaugeNeedleRenderer : ShapeBase
                         bottomFace.AddLine(points[3], points[4]);
                         bottomFace.CloseFigure();
                         ila.__n5feceb66ffc86f38d952786c(BrushFactory2.afrz(ile.acxn(), bottomRect, 1f, 20f), bottomFace);
+                        frontFace.Dispose();
+                        sideFace.Dispose();
+                        bottomFace.Dispose();
                         break;
                     }
                     case 4: {
@@ -204,6 +213,9 @@ internal class GaugeNeedleRenderer : ShapeBase
                         // The front face is filled last in this case, after the top and side
                         // faces, so it is drawn over both of their shared edges.
                         ila.__n5feceb66ffc86f38d952786c(fillBrush, frontFace);
+                        topFace.Dispose();
+                        sideFace.Dispose();
+                        frontFace.Dispose();
                         break;
                     }
                 }
@@ -252,6 +264,7 @@ internal class GaugeNeedleRenderer : ShapeBase
                         // forms one continuous figure.
                         outline.CloseFigure();
                         ila.__n5feceb66ffc86f38d952786c(outlinePen, outline);
+                        outline.Dispose();
                         break;
                     }
                     case 2: {
@@ -277,6 +290,7 @@ internal class GaugeNeedleRenderer : ShapeBase
                         outline.AddLine(points[6], points[0]);
                         outline.CloseFigure();
                         ila.__n5feceb66ffc86f38d952786c(outlinePen, outline);
+                        outline.Dispose();
                         break;
                     }
                     case 3: {
@@ -302,6 +316,7 @@ internal class GaugeNeedleRenderer : ShapeBase
                         outline.AddLine(points[3], points[4]);
                         outline.CloseFigure();
                         ila.__n5feceb66ffc86f38d952786c(outlinePen, outline);
+                        outline.Dispose();
                         break;
                     }
                     case 4: {
@@ -327,6 +342,7 @@ internal class GaugeNeedleRenderer : ShapeBase
                         outline.AddLine(points[5], points[3]);
                         outline.CloseFigure();
                         ila.__n5feceb66ffc86f38d952786c(outlinePen, outline);
+                        outline.Dispose();
                         break;
                     }
                 }
