@@ -26,7 +26,9 @@ internal class GaugeRenderer : ElementRenderer
         Brush l_bk = ChartPainter3.CreatePathBrush(element.Handles(), l_bkPath);
         Pen l_border = ChartPainter3.CreateLinePen(element.Spacing());
 		canvas.FillEllipse(l_bk, l_bounds);
-		canvas.DrawEllipse(ChartPainter3.CreateLinePen(element.Spacing()), l_bounds);
+		canvas.DrawEllipse(l_border, l_bounds);
+		l_bk.Dispose();
+		l_bkPath.Dispose();
 		// Resets the fill state after the face background is painted, before the eye brushes are
 		// built from it.
 		element.Handles().Reset();
@@ -130,6 +132,11 @@ internal class GaugeRenderer : ElementRenderer
 			canvas.DrawLine(l_border, l_mouthX + rotationOffset + element.X(), l_mouthY + l_mouthH / 2.0f + rotationOffset + element.Y(), l_mouthX + l_mouthW + rotationOffset + element.X(), l_mouthY + l_mouthH / 2.0f + rotationOffset + element.Y());
 		}
 
+		l_sroke.Dispose();
+		l_sroke2.Dispose();
+		l_clipPath.Dispose();
+		l_clipPath2.Dispose();
+		l_border.Dispose();
 		base.RenderShape();
 		// Restores the caller's smoothing mode after drawing with antialiasing.
 		canvas.SetSmoothingMode(l_old);
