@@ -100,6 +100,7 @@ internal class GradientBrushFactory : IPathFillOptions
 			// create PathGradientBrush
 			defaultGradient = GetGradientPath(rect);
 			PathGradientBrush gradient1 = new PathGradientBrush(defaultGradient);
+			defaultGradient.Dispose();
 			gradient1.InterpolationColors =blend;
 
 			return gradient1;
@@ -144,9 +145,8 @@ internal class GradientBrushFactory : IPathFillOptions
 
 			int alph = stopColor.A;
 
-			// Only RGB is scaled, alpha is kept; a cycleScale above 1 can push a channel past 255
-			// and make FromArgb throw.
-			pushcolor = Color.FromArgb(alph,(int)(stopColor.R * cycleScale),(int)(stopColor.G * cycleScale),(int)(stopColor.B * cycleScale));
+			// Only RGB is scaled, alpha is kept; a cycleScale above 1 is capped at 255 per channel.
+			pushcolor = Color.FromArgb(alph,Math.Min(255,(int)(stopColor.R * cycleScale)),Math.Min(255,(int)(stopColor.G * cycleScale)),Math.Min(255,(int)(stopColor.B * cycleScale)));
 
 			float stopPosition = (float)(stop.GetPosition() /100f);
 
