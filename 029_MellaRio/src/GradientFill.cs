@@ -819,6 +819,7 @@ internal partial class GradientFill
             second.SetColor(FormulaErrorKind.Rgb, secondColor.ToArgb());
         }
 
+        this.stops = new DataPointCollection(this);
         ColorTint stop = null;
         switch (style)
         {
