@@ -37,9 +37,10 @@ internal class GradientPainter : BarRendererBase
 			}
 			else
 			{
-				// Values outside the stops give a ratio below 0 or above 1, which pushes channels
-				// past 0..255; Color.FromArgb then throws and the catch returns null.
+				// Values outside the stops give a ratio below 0 or above 1, which would push channels
+				// past 0..255, so the ratio is held to 0..1 and the colour stays at the nearer stop.
 				ratio = (float)((probe.lmk() - minValue) / (maxValue - minValue));
+				ratio = System.Math.Min(1.0, System.Math.Max(0.0, ratio));
 			}
 			Color maxColor = stops.aymj();
 			Color minColor = stops.aymh();
@@ -85,6 +86,7 @@ internal class GradientPainter : BarRendererBase
 			if (upperValue != lowerValue)
 			{
 				ratio = (float)((probe.lmk() - lowerValue) / (upperValue - lowerValue));
+				ratio = System.Math.Min(1.0, System.Math.Max(0.0, ratio));
 			}
 			else if (probe.lmk() == upperValue)
 			{
