@@ -104,11 +104,11 @@ internal abstract class GraphicsWrapper : Canvas {
 	}
 
 	public void DrawLines( System.Drawing.Pen pen, System.Drawing.Point[] points ) {
-		this.Graphics.DrawClosedCurve( pen, points );
+		this.Graphics.DrawLines( pen, points );
 	}
 
 	public void DrawLines( System.Drawing.Pen pen, System.Drawing.PointF[] points ) {
-		this.Graphics.DrawClosedCurve( pen, points );
+		this.Graphics.DrawLines( pen, points );
 	}
 
 	public void DrawClosedCurve( System.Drawing.Pen pen, System.Drawing.Point[] points, float tension, System.Drawing.Drawing2D.FillMode fillMode ) {
