@@ -35,6 +35,13 @@ internal class GridCellPainter : ShapeRenderer4
 			Canvas.DrawLine(pen, num + width / 8f, num2, num + width / 8f, num2 + height);
 			Canvas.DrawLine(pen, num + 7f * width / 8f, num2, num + 7f * width / 8f, num2 + height);
 		}
+		// Hatch and texture fills hand out the fill's shared brush, which stays with the fill.
+		if (!(brush is HatchBrush) && !(brush is TextureBrush))
+		{
+			brush?.Dispose();
+		}
+		pen?.Dispose();
+		graphicsPath.Dispose();
 		RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
 	}
