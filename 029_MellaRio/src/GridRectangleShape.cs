@@ -44,5 +44,8 @@ internal class GridRectangleShape : ElementRenderer
 
 		base.RenderShape();
 		canvas.SetSmoothingMode(mode);
+		pen?.Dispose();
+		brush?.Dispose();
+		graphicsPath.Dispose();
 	}
 }
