@@ -32,6 +32,9 @@ internal class GridShape : ShapeBase
 			Canvas.DrawLine( pn, l+w/8, t, l+w/8, t+h);
 			Canvas.DrawLine( pn, l+7*w/8, t, l+7*w/8, t+h);
 		}
+		path.Dispose();
+		if( brsh != null ) brsh.Dispose();
+		if( pn != null ) pn.Dispose();
 		base.DrawText();
 		Canvas.SetSmoothingMode( defMode );
 	}
