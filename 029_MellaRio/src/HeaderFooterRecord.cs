@@ -132,13 +132,13 @@ internal class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 		int centerHeaderLength = BitConverter.ToUInt16(data, position + 4);
 		int centerFooterLength = BitConverter.ToUInt16(data, position + 6);
 		position += 8;
-		Encoding encoding = Encoding.ASCII;
+		Encoding encoding = Encoding.GetEncoding(28591);
 		// A zero count means the string is absent and nothing is read for it, so the order of the
 		// four blocks must match the order of the counts.
 		if (leftHeaderLength != 0)
 		{
 			// Each present string repeats its count, then has a flag byte: non-zero means two
-			// bytes per character, zero means one byte per character read as ASCII.
+			// bytes per character, zero means one byte per character read as Latin-1.
 			leftHeaderLength = BitConverter.ToUInt16(data, position);
 			position += 2;
 			if (data[position] != 0)
