@@ -377,7 +377,9 @@ internal class ImageFill
             rectangleF2 = new RectangleF(0, 0, (float)bitmap.Width, (float)bitmap.Height);
             rectangleF3 = new RectangleF(0, 0, (float)source.Width, (float)source.Height);
             graphic.DrawImage(source, rectangleF2, rectangleF3, GraphicsUnit.Pixel);
+            graphic.Dispose();
             textureBrush1 = new TextureBrush(bitmap);
+            bitmap.Dispose();
             return textureBrush1;
         }
         else if (this.repeat == BrushPalette.FitWidth)
@@ -390,6 +392,7 @@ internal class ImageFill
             rectangleF5 = new RectangleF(0, 0, (float)bitmap1.Width, (float)bitmap1.Height);
             rectangleF6 = new RectangleF(0, 0, (float)source.Width, (float)source.Height);
             graphic1.DrawImage(source, rectangleF5, rectangleF6, GraphicsUnit.Pixel);
+            graphic1.Dispose();
             // Remainder of the bounds height over one tile; with 60 high bounds and 25 high tiles
             // it is 10.
             width = (int)rectangleF4.Height % bitmap1.Height;
@@ -399,6 +402,7 @@ internal class ImageFill
             // on a tile boundary: 60 - (25 - 10) = 45, a whole number of tiles.
             matrix1.Translate(rectangleF4.X, rectangleF4.Y - (float)(bitmap1.Height - width));
             textureBrush2.Transform = matrix1;
+            bitmap1.Dispose();
             return textureBrush2;
         }
         else
@@ -411,11 +415,13 @@ internal class ImageFill
             rectangleF8 = new RectangleF(0, 0, (float)bitmap2.Width, (float)bitmap2.Height);
             rectangleF9 = new RectangleF(0, 0, (float)source.Width, (float)source.Height);
             graphic2.DrawImage(source, rectangleF8, rectangleF9, GraphicsUnit.Pixel);
+            graphic2.Dispose();
             height = (int)rectangleF7.Height % bitmap2.Height;
             textureBrush3 = new TextureBrush(bitmap2);
             matrix2 = new Matrix();
             matrix2.Translate(rectangleF7.X, rectangleF7.Y - (float)(bitmap2.Height - height));
             textureBrush3.Transform = matrix2;
+            bitmap2.Dispose();
             return textureBrush3;
         }
     }
