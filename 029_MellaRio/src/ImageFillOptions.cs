@@ -313,7 +313,9 @@ internal class ImageFillOptions
             System.Drawing.RectangleF stretchTarget = new System.Drawing.RectangleF(0f, 0f, (float)stretchBitmap.Width, (float)stretchBitmap.Height);
             System.Drawing.RectangleF stretchSource = new System.Drawing.RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
             stretchGraphics.DrawImage(image, stretchTarget, stretchSource, System.Drawing.GraphicsUnit.Pixel);
+            stretchGraphics.Dispose();
             System.Drawing.TextureBrush stretchBrush = new System.Drawing.TextureBrush(stretchBitmap);
+            stretchBitmap.Dispose();
             return stretchBrush;
         }
 
@@ -326,6 +328,7 @@ internal class ImageFillOptions
             System.Drawing.RectangleF stackTarget = new System.Drawing.RectangleF(0f, 0f, (float)stackBitmap.Width, (float)stackBitmap.Height);
             System.Drawing.RectangleF stackSource = new System.Drawing.RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
             stackGraphics.DrawImage(image, stackTarget, stackSource, System.Drawing.GraphicsUnit.Pixel);
+            stackGraphics.Dispose();
             // The brush is shifted up by the strip height minus the leftover, so whole copies line
             // up with the bottom edge. For example, a height of 60 over a 25 strip leaves 10,
             // giving a shift of 15.
@@ -334,6 +337,7 @@ internal class ImageFillOptions
             System.Drawing.Drawing2D.Matrix stackMatrix = new System.Drawing.Drawing2D.Matrix();
             stackMatrix.Translate(bounds.X, bounds.Y - (stackBitmap.Height - stackRemainder));
             stackBrush.Transform = stackMatrix;
+            stackBitmap.Dispose();
             return stackBrush;
         }
 
@@ -344,12 +348,14 @@ internal class ImageFillOptions
         System.Drawing.RectangleF scaledTarget = new System.Drawing.RectangleF(0f, 0f, (float)scaledBitmap.Width, (float)scaledBitmap.Height);
         System.Drawing.RectangleF scaledSource = new System.Drawing.RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
         scaledGraphics.DrawImage(image, scaledTarget, scaledSource, System.Drawing.GraphicsUnit.Pixel);
+        scaledGraphics.Dispose();
         // Uses the same bottom alignment as the stacked case, based on the scaled strip height.
         int scaledRemainder = ((int)bounds.Height) % scaledBitmap.Height;
         System.Drawing.TextureBrush scaledBrush = new System.Drawing.TextureBrush(scaledBitmap);
         System.Drawing.Drawing2D.Matrix scaledMatrix = new System.Drawing.Drawing2D.Matrix();
         scaledMatrix.Translate(bounds.X, bounds.Y - (scaledBitmap.Height - scaledRemainder));
         scaledBrush.Transform = scaledMatrix;
+        scaledBitmap.Dispose();
         return scaledBrush;
     }
 }
