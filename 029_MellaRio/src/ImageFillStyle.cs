@@ -268,10 +268,12 @@ internal partial class ImageFillStyle : IChartImage
             RectangleF stretchedDest = new RectangleF(0f, 0f, (float)stretched.Width, (float)stretched.Height);
             RectangleF stretchedSource = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
             stretchedGraphics.DrawImage(this.image, stretchedDest, stretchedSource, GraphicsUnit.Pixel);
+            stretchedGraphics.Dispose();
             TextureBrush stretchedBrush = new TextureBrush(stretched);
             Matrix stretchedMatrix = new Matrix();
             stretchedMatrix.Translate(bounds.X, bounds.Y);
             stretchedBrush.Transform = stretchedMatrix;
+            stretched.Dispose();
             return stretchedBrush;
         }
         int scaledHeight;
@@ -290,6 +292,7 @@ internal partial class ImageFillStyle : IChartImage
         RectangleF dest = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
         RectangleF source = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
         graphics.DrawImage(this.image, dest, source, GraphicsUnit.Pixel);
+        graphics.Dispose();
         // Shifts the tiles up so the last tile ends flush with the bottom of the bounds, e.g.
         // bounds height 450 with tiles 200 high leaves 50, shifting up by 150.
         int remainder = (int)bounds.Height % bitmap.Height;
@@ -297,6 +300,7 @@ internal partial class ImageFillStyle : IChartImage
         Matrix matrix = new Matrix();
         matrix.Translate(bounds.X, bounds.Y - (bitmap.Height - remainder));
         brush.Transform = matrix;
+        bitmap.Dispose();
         return brush;
     }
     /// <summary>
