@@ -263,7 +263,7 @@ internal class IndexRecord3 : PacketBase
 		data = new byte[10];
 		Array.Copy(BitConverter.GetBytes(cmcs), 0, this.data, 0, 2);
 
-		data[2] = (byte)irwFirst;
+		Array.Copy(BitConverter.GetBytes(irwFirst), 0, this.data, 2, 2);
 		Array.Copy(BitConverter.GetBytes(irwLast), 0, this.data, 4, 2);
 		Array.Copy(BitConverter.GetBytes(iColFirst), 0, this.data, 6, 4);
 	}
