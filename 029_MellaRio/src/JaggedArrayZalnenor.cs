@@ -52,12 +52,15 @@ internal class JaggedArrayZalnenor
 				continue;
 			}
 			object[][] block = (object[][])blocks[i];
+			if (i != 0 && (block.Length < rows || block[0].Length < columns))
+			{
+				sameShape = false;
+			}
 			if (block.Length > rows)
 			{
 				rows = block.Length;
-				// The first table sets the reference size, so only a later, larger table makes the
-				// shapes differ. A later, smaller table does not clear sameShape, so such a set is
-				// returned unchanged.
+				// The first table sets the reference size, so a later table that is larger or
+				// smaller makes the shapes differ.
 				if (i != 0)
 				{
 					sameShape = false;
@@ -191,7 +194,8 @@ internal class JaggedArrayZalnenor
 
 	/// <summary>
 	/// Adds cell by cell after both operands are normalised to matching row arrays. A null row adds
-	/// as 0.0. Every row uses the first row's width, so the first left row must not be null.
+	/// as 0.0. Every row uses the first row's width, taken from the first right row when the first
+	/// left row is null.
 	/// </summary>
 	internal static object ApplyOperationToJagged(Workbook3 workbook, object left, object right, bool flag)
 	{
@@ -206,7 +210,7 @@ internal class JaggedArrayZalnenor
 			Array rightRow = (Array)rightRows[i];
 			if (i == 0)
 			{
-				columns = leftRow.Length;
+				columns = (leftRow != null) ? leftRow.Length : ((rightRow != null) ? rightRow.Length : 0);
 			}
 			result[i] = new object[columns];
 			for (int j = 0; j < columns; j++)
@@ -313,10 +317,10 @@ internal class JaggedArrayZalnenor
 			{
 				Array leftRow = (Array)value;
 				Array rightRow = (Array)right.GetValue(i);
-				// The row is sized by the right row but filled only as far as the left row
-				// reaches. Extra right cells stay null.
+				// The row is sized by the right row but filled only as far as both rows
+				// reach. Extra right cells stay null.
 				result[i] = new object[rightRow.Length];
-				for (int j = 0; j < leftRow.Length; j++)
+				for (int j = 0; j < leftRow.Length && j < rightRow.Length; j++)
 				{
 					object leftValue = leftRow.GetValue(j);
 					if (leftValue == null)
@@ -367,7 +371,7 @@ internal class JaggedArrayZalnenor
 			{
 				result[i] = new object[1]
 				{
-					suffix.ToString()
+					(suffix == null) ? "" : suffix.ToString()
 				};
 			}
 			else if (value is Array)
@@ -516,7 +520,7 @@ internal class JaggedArrayZalnenor
 				columns = row.Length;
 			}
 			result[i] = new object[columns];
-			for (int j = 0; j < row.Length; j++)
+			for (int j = 0; j < Math.Min(columns, row.Length); j++)
 			{
 				if (row.GetValue(j) != null)
 				{
