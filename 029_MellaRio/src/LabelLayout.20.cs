@@ -71,10 +71,9 @@ internal partial struct LabelLayout
       // toward the slice's own side before projecting.
       System.Drawing.PointF point = GetVertexPoint(view, originX, distance, ApplyOffset(offset, mirrored, width, ratio), side);
       points[row + 4] = new System.Drawing.PointF(point.X, point.Y + offsetY);
-      // With ratio below 1 both inner points share one offset and the inner edge collapses to a
-      // line; only a full ratio gives the inner face its own width.
-      if (ratio == 1f)
-        offset += advance;
+      // The inner face is scaled by ratio, so its second point advances by ratio of the full
+      // width.
+      offset += advance * ratio;
       point = GetVertexPoint(view, originX, distance, ApplyOffset(offset, mirrored, width, ratio), side);
       points[row + stride + 4] = new System.Drawing.PointF(point.X, point.Y + offsetY);
       // The first row fills slots 0, 3, 4 and 7, and the second fills 1, 2, 5 and 6, giving the
@@ -300,6 +299,7 @@ internal partial struct LabelLayout
       canvas.DrawLine(pen, previous[1], previous[0]);
       if (brush != null)
         brush.Dispose();
+      path.Dispose();
     }
   }
 }
