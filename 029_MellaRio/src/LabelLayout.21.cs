@@ -76,9 +76,9 @@ internal partial struct LabelLayout
         ChartLayout layout = shape.Workbook().GetTitleBox();
         double reference = layout.EffectiveZoomLevel();
         ElementList series = shape.Workbook().GetDataSeries();
-        series.MaxChildCount();
+        int pointCount = series.MaxChildCount();
 
-        for (int pointIndex = 0; pointIndex < shape.Owner().Count; pointIndex++)
+        for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
         {
             for (int seriesIndex = 0; seriesIndex < series.Count; seriesIndex++)
             {
