@@ -252,6 +252,7 @@ internal partial struct LabelLayout
                 {
                     canvas.FillPath(brush, sidePath);
                 }
+                sidePath.Dispose();
                 angle += step;
             }
         }
@@ -348,6 +349,8 @@ internal partial struct LabelLayout
                 canvas.DrawLine(pen, topLeft.X, topLeft.Y, bottomLeft.X, bottomLeft.Y);
                 canvas.DrawLine(pen, topRight.X, topRight.Y, bottomRight.X, bottomRight.Y);
             }
+            topPath.Dispose();
+            bottomPath.Dispose();
         }
     }
 }
