@@ -186,12 +186,14 @@ internal partial struct LabelLayout
                 return;
             }
 
-            GraphicsPath path = new GraphicsPath();
-            PointF[] points = ToPointArray(segment);
-            path.AddLines(points);
-            using (Pen pen = LineStyleRenderer.CreateDashedPen(element.CommandQueue()))
+            using (GraphicsPath path = new GraphicsPath())
             {
-                canvas.DrawPath(pen, path);
+                PointF[] points = ToPointArray(segment);
+                path.AddLines(points);
+                using (Pen pen = LineStyleRenderer.CreateDashedPen(element.CommandQueue()))
+                {
+                    canvas.DrawPath(pen, path);
+                }
             }
         }
 
@@ -226,8 +228,8 @@ internal partial struct LabelLayout
         }
 
         /// <summary>
-        /// Marks near-duplicate points as Empty and then compacts them out, so a genuine point at
-        /// (0,0) is also removed by the compaction.
+        /// Marks near-duplicate points as dropped and then compacts them out; a genuine point at
+        /// (0,0) is kept.
         /// </summary>
         private static void RemoveEmptyPoints(ref PointF[] points)
         {
@@ -236,6 +238,7 @@ internal partial struct LabelLayout
                 last = points[0];
 
             int removed = 0;
+            bool[] dropped = new bool[points.Length];
             for (int index = 1; index < points.Length; index++)
             {
                 PointF current = points[index];
@@ -246,7 +249,7 @@ internal partial struct LabelLayout
 
                 if (Math.Abs(last.X - current.X) < 1f && Math.Abs(last.Y - current.Y) < 1f)
                 {
-                    points[index] = PointF.Empty;
+                    dropped[index] = true;
                     removed++;
                 }
                 else
@@ -262,7 +265,7 @@ internal partial struct LabelLayout
             int count = 0;
             for (int index = 0; index < points.Length; index++)
             {
-                if (points[index].IsEmpty)
+                if (dropped[index])
                     continue;
                 result[count] = points[index];
                 count++;
