@@ -343,14 +343,14 @@ internal partial struct LabelLayout
 					}
 					hasRange = true;
 				}
-				// Up/down bars use the first and the last series of the whole chart, found by
-				// position in the list.
+				// Up/down bars use the first and the last series collected for this group, found
+				// by position in the list.
 				if (seriesIndex == 0)
 				{
 					firstY = location.Y;
 					hasFirst = true;
 				}
-				else if (seriesIndex == seriesCount - 1)
+				else if (seriesIndex == seriesPoints.Count - 1)
 				{
 					lastY = location.Y;
 					hasLast = true;
