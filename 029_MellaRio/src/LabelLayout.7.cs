@@ -142,7 +142,7 @@ internal partial struct LabelLayout
 			float barWidth = (float)categoryWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth);
 			float overlapWidth = barWidth * overlap;
 			float gapSpace = barWidth * gapWidth;
-			offset += position * (barWidth - overlapWidth);
+			offset = position * (barWidth - overlapWidth);
 			float left = (float)categoryWidth * pointIndex + gapSpace / 2f + offset;
 			// Bars are centred on tick marks rather than between them here, so each bar shifts
 			// left by half a category.
