@@ -317,13 +317,13 @@ internal partial struct LabelLayout
 					hasLow = true;
 				}
 				// First and last series give up/down bar ends; the last is tested against the
-				// total series count, not the matched list length.
+				// number of laid-out series.
 				if (i == 0)
 				{
 					firstY = p.Y;
 					hasFirst = true;
 				}
-				else if (i == seriesCount - 1)
+				else if (i == seriesPoints.Count - 1)
 				{
 					lastY = p.Y;
 					hasLast = true;
