@@ -110,7 +110,7 @@ internal partial struct LabelLayout2
             }
 
             double value = element.GetValue();
-            float length = (float)(crossValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
+            float length = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Width;
             bool isZero = false;
             // A zero-length bar is still laid out and labelled, but its border and fill bounds are
             // left unchanged.
