@@ -182,7 +182,7 @@ internal partial struct LabelLayout2
 					// the value axis is reversed.
 					if (valueAxis.IsReversed())
 					{
-						if (value > 0d)
+						if (value >= 0d)
 						{
 							anchor.X -= stackedWidth;
 						}
@@ -191,7 +191,7 @@ internal partial struct LabelLayout2
 							anchor.X += stackedWidth;
 						}
 					}
-					else if (value > 0d)
+					else if (value >= 0d)
 					{
 						anchor.X += stackedWidth;
 					}
