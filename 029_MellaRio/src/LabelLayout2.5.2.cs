@@ -224,7 +224,8 @@ internal partial struct LabelLayout2 {
                     if (rect.X < bounds.X) {
                         rect.Width -= bounds.X - rect.X;
                         rect.X = (float)bounds.X;
-                    } else if (rect.Right > bounds.Right) {
+                    }
+                    if (rect.Right > bounds.Right) {
                         rect.Width -= rect.Right - bounds.Right;
                     }
                     // Bars clipped to under about a third of their height are dropped, so slivers
