@@ -201,20 +201,20 @@ internal partial struct LabelLayout2
                     // axis is reversed.
                     if (valueAxis.IsReversed())
                     {
-                        if (!(value <= 0d))
+                        if (!(value < 0d))
                             anchor.X -= stackWidth;
                         else
                             anchor.X += stackWidth;
                     }
                     else
                     {
-                        if (!(value <= 0d))
+                        if (!(value < 0d))
                             anchor.X += stackWidth;
                         else
                             anchor.X -= stackWidth;
                     }
+                    errorBars.AddShape(anchor, plusWidth, minusWidth);
                 }
-                errorBars.AddShape(anchor, plusWidth, minusWidth);
 
                 // The left edge depends on which way the stack grows. On a growing-right stack,
                 // the bar ends at crossX + stackWidth and starts barWidth before that.
@@ -254,7 +254,7 @@ internal partial struct LabelLayout2
                         bar.Width -= plotArea.X - bar.X;
                         bar.X = (float)plotArea.X;
                     }
-                    else if (bar.Right > plotArea.Right)
+                    if (bar.Right > plotArea.Right)
                     {
                         bar.Width -= bar.Right - plotArea.Right;
                     }
@@ -324,11 +324,13 @@ internal partial struct LabelLayout2
             {
                 end = new PointF((float)(labelBounds.X + labelBounds.Width / 2), (float)(labelBounds.Y + labelBounds.Height));
                 context.DrawLine(pen, start, end);
+                pen.Dispose();
                 return;
             }
             PointF elbow = new PointF(end.X - 3f, end.Y);
             context.DrawLine(pen, elbow, end);
             context.DrawLine(pen, start, elbow);
+            pen.Dispose();
             return;
         }
 
@@ -346,11 +348,13 @@ internal partial struct LabelLayout2
         {
             bottomEnd = new PointF((float)(labelBounds.X + labelBounds.Width / 2), (float)labelBounds.Y);
             context.DrawLine(bottomPen, bottomStart, bottomEnd);
+            bottomPen.Dispose();
             return;
         }
         PointF bottomElbow = new PointF(bottomEnd.X - 3f, bottomEnd.Y);
         context.DrawLine(bottomPen, bottomElbow, bottomEnd);
         context.DrawLine(bottomPen, bottomStart, bottomElbow);
+        bottomPen.Dispose();
     }
 
     internal static void CollectRows(Canvas context, PageRenderer2 renderer, float crossValue, double baseValue, int categoryCount)
