@@ -110,10 +110,9 @@ internal partial struct LabelLayout2
                     continue;
 
                 double value = point.Value();
-                // Length is scaled by the raw axis min and max, not the log-converted ones, so on
-                // a log axis the bar length uses mixed units. A positive length means the value
-                // lies below the cross value.
-                float length = (float)(crossValue - value) / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * bounds.Width;
+                // Length is scaled by the log-converted axis min and max on a log axis, matching
+                // the cross value. A positive length means the value lies below the cross value.
+                float length = (float)(crossValue - value) / (float)(maxValue - minValue) * bounds.Width;
                 bool isZero = false;
                 if (length == 0f)
                     isZero = true;
@@ -145,17 +144,15 @@ internal partial struct LabelLayout2
                             minus = plus;
                             break;
                     }
-                    // Error bar lengths use the log-converted range, unlike the bar length above.
+                    // Error bar lengths use the log-converted range, like the bar length above.
                     plusLength = (float)plus / (float)(maxValue - minValue) * bounds.Width;
                     minusLength = (float)minus / (float)(maxValue - minValue) * bounds.Width;
                     if (valueAxis.IsReversed())
                         anchor.X += length;
                     else
                         anchor.X -= length;
+                    errorBars.AddShape(anchor, plusLength, minusLength);
                 }
-                // This runs even when the series has no error bars, so errorBars must be non-null
-                // here.
-                errorBars.AddShape(anchor, plusLength, minusLength);
 
                 // After this block length is never negative and left is the bar's left edge, on
                 // whichever side of the origin the value falls.
