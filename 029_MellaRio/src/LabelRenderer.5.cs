@@ -330,6 +330,10 @@ internal partial struct LabelRenderer
             {
                 DrawRule(canvas, axis, flipped, ruleX, position, bounds);
             }
+            if (step == 0d || next == previous)
+            {
+                break;
+            }
             previous = next;
         }
         while (step > 0 && ruleX >= bounds.X && ruleX <= bounds.X + bounds.Width);
