@@ -118,11 +118,10 @@ internal partial struct ChartPointBuilder
                     points.Add(basePoints);
                     PointF[] topPoints = BarChartLayout.BuildLabelPoints(canvas, preview, depth, height, x, barWidth, seriesIndex + 1, seriesList.Count);
                     points.Add(topPoints);
-                    // A null entry keeps the base, top and label triples aligned in the list for
-                    // blank or missing samples.
+                    // Blank or missing samples add only their base and top, like every other
+                    // sample, so the list keeps two entries per category.
                     if (node == null || node.GetIsExpanded())
                     {
-                        points.Add(null);
                     }
                     else if (series.AllFormatsDefault())
                     {
@@ -136,11 +135,14 @@ internal partial struct ChartPointBuilder
                             double middleValue;
                             if (count % 2 != 0)
                             {
-                                middleValue = samples.GetSample(count / 2).GetWidthValue();
+                                LayoutNode middle = samples.GetSample(count / 2);
+                                middleValue = middle != null ? middle.GetWidthValue() : 0d;
                             }
                             else
                             {
-                                middleValue = (samples.GetSample(count / 2).GetWidthValue() + samples.GetSample(count / 2 - 1).GetWidthValue()) / 2d;
+                                LayoutNode upper = samples.GetSample(count / 2);
+                                LayoutNode lower = samples.GetSample(count / 2 - 1);
+                                middleValue = ((upper != null ? upper.GetWidthValue() : 0d) + (lower != null ? lower.GetWidthValue() : 0d)) / 2d;
                             }
                             float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                             if (valueAxis.FitToPage())
@@ -204,9 +206,8 @@ internal partial struct ChartPointBuilder
                         sampleIndex = count - 1 - slot;
                     }
                     LayoutNode node = samples.GetSample(sampleIndex);
-                    // Unlike the branch above, a blank node still contributes its own value to the
-                    // height here.
-                    double value = node != null ? node.GetWidthValue() : 0d;
+                    // As in the branch above, a blank node keeps value 0.
+                    double value = 0d;
                     if (node != null && !node.GetIsExpanded())
                     {
                         value = node.GetWidthValue();
@@ -223,7 +224,6 @@ internal partial struct ChartPointBuilder
                     points.Add(topPoints);
                     if (node == null || node.GetIsExpanded())
                     {
-                        points.Add(null);
                     }
                     else if (series.AllFormatsDefault())
                     {
@@ -234,11 +234,14 @@ internal partial struct ChartPointBuilder
                             double middleValue;
                             if (count % 2 != 0)
                             {
-                                middleValue = samples.GetSample(count / 2).GetWidthValue();
+                                LayoutNode middle = samples.GetSample(count / 2);
+                                middleValue = middle != null ? middle.GetWidthValue() : 0d;
                             }
                             else
                             {
-                                middleValue = (samples.GetSample(count / 2).GetWidthValue() + samples.GetSample(count / 2 - 1).GetWidthValue()) / 2d;
+                                LayoutNode upper = samples.GetSample(count / 2);
+                                LayoutNode lower = samples.GetSample(count / 2 - 1);
+                                middleValue = ((upper != null ? upper.GetWidthValue() : 0d) + (lower != null ? lower.GetWidthValue() : 0d)) / 2d;
                             }
                             float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
                             if (valueAxis.FitToPage())
