@@ -259,7 +259,7 @@ internal partial struct ChartLayoutHelper
                 }
 
                 // Bars entirely left or right of the plot area are dropped; the others are clipped
-                // horizontally, one side only.
+                // horizontally on each side they overflow.
                 if (bounds.Right >= plotArea.X && bounds.Left <= plotArea.Right)
                 {
                     if (bounds.X < plotArea.X)
@@ -267,7 +267,7 @@ internal partial struct ChartLayoutHelper
                         bounds.Width -= plotArea.X - bounds.X;
                         bounds.X = (float)plotArea.X;
                     }
-                    else if (bounds.Right > plotArea.Right)
+                    if (bounds.Right > plotArea.Right)
                     {
                         bounds.Width -= bounds.Right - plotArea.Right;
                     }
@@ -342,11 +342,13 @@ internal partial struct ChartLayoutHelper
                 {
                     end = new PointF((float)(labelBounds.X + labelBounds.Width / 2), (float)(labelBounds.Y + labelBounds.Height));
                     canvas.DrawLine(pen, start, end);
+                    pen.Dispose();
                     return;
                 }
                 PointF elbow = new PointF(end.X - 3f, end.Y);
                 canvas.DrawLine(pen, elbow, end);
                 canvas.DrawLine(pen, start, elbow);
+                pen.Dispose();
                 return;
             }
         }
@@ -362,11 +364,13 @@ internal partial struct ChartLayoutHelper
                 {
                     end = new PointF((float)(labelBounds.X + labelBounds.Width / 2), (float)labelBounds.Y);
                     canvas.DrawLine(pen, start, end);
+                    pen.Dispose();
                     return;
                 }
                 PointF elbow = new PointF(end.X - 3f, end.Y);
                 canvas.DrawLine(pen, elbow, end);
                 canvas.DrawLine(pen, start, elbow);
+                pen.Dispose();
             }
         }
     }
