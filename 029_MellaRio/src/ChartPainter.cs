@@ -108,7 +108,7 @@ internal struct ChartPainter
                 minusLength = (float)(minusValue / (maxX - minX) * bounds.Width);
             }
 
-            xErrorBars.AddPoint(errorPoint, plusLength, minusLength);
+            xErrorBars?.AddPoint(errorPoint, plusLength, minusLength);
 
             ChartSeries4 yErrorBars = series.FillFormat();
             plusValue = 0d;
@@ -137,7 +137,7 @@ internal struct ChartPainter
                 minusLength = (float)minusValue / (float)(maxY - minY) * bounds.Height;
             }
 
-            yErrorBars.AddPoint(errorPoint, plusLength, minusLength);
+            yErrorBars?.AddPoint(errorPoint, plusLength, minusLength);
 
             if (yAxis.FitToPage())
                 y += offset;
