@@ -280,9 +280,7 @@ internal partial struct BarChartLayout
             float barWidth = (float)slotWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth);
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
-            // offset grows on every pass of the loop, so the shift for seriesPosition adds up
-            // across points.
-            offset += seriesPosition * (barWidth - overlapWidth);
+            offset = seriesPosition * (barWidth - overlapWidth);
             float left = (float)slotWidth * index + gapSpace / 2f + offset;
             if (!categoryAxis.IsBetweenCategories() && !workbook.IsPrinting())
             {
