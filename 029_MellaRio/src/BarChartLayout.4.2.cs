@@ -277,7 +277,7 @@ internal partial struct BarChartLayout
 						rect.Width -= bounds.X - rect.X;
 						rect.X = bounds.X;
 					}
-					else if (rect.Right > bounds.Right)
+					if (rect.Right > bounds.Right)
 					{
 						rect.Width -= rect.Right - bounds.Right;
 					}
