@@ -310,7 +310,7 @@ internal partial struct BarChartLayout
                         barRect.Width -= rect.X - barRect.X;
                         barRect.X = (float)rect.X;
                     }
-                    else if (barRect.Right > rect.Right)
+                    if (barRect.Right > rect.Right)
                     {
                         barRect.Width -= barRect.Right - rect.Right;
                     }
