@@ -183,7 +183,7 @@ internal partial struct BarChartRenderer
 				bounds.Width -= plotArea.X - bounds.X;
 				bounds.X = plotArea.X;
 			}
-			else if (bounds.Right > plotArea.Right)
+			if (bounds.Right > plotArea.Right)
 			{
 				bounds.Width -= bounds.Right - plotArea.Right;
 			}
