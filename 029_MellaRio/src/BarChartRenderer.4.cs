@@ -241,7 +241,7 @@ internal partial struct BarChartRenderer
                 }
 
                 // Bars lying wholly outside horizontally are skipped. Bars that are partly outside
-                // are trimmed on one side only.
+                // are trimmed on each side they overflow.
                 if (barBounds.Right >= bounds.X && barBounds.Left <= bounds.Right)
                 {
                     if (barBounds.X < bounds.X)
@@ -249,7 +249,7 @@ internal partial struct BarChartRenderer
                         barBounds.Width -= bounds.X - barBounds.X;
                         barBounds.X = bounds.X;
                     }
-                    else if (barBounds.Right > bounds.Right)
+                    if (barBounds.Right > bounds.Right)
                     {
                         barBounds.Width -= barBounds.Right - bounds.Right;
                     }
