@@ -250,7 +250,7 @@ internal partial struct BarChartRenderer
                         barRect.Width -= bounds.X - barRect.X;
                         barRect.X = (float) bounds.X;
                     }
-                    else if (barRect.Right > bounds.Right)
+                    if (barRect.Right > bounds.Right)
                     {
                         barRect.Width -= barRect.Right - bounds.Right;
                     }
