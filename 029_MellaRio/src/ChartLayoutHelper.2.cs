@@ -183,7 +183,7 @@ internal partial struct ChartLayoutHelper
                 cell.Width -= bounds.X - cell.X;
                 cell.X = bounds.X;
             }
-            else if (cell.Right > bounds.Right)
+            if (cell.Right > bounds.Right)
             {
                 cell.Width -= cell.Right - bounds.Right;
             }
