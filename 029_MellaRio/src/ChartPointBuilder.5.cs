@@ -105,6 +105,7 @@ internal partial struct ChartPointBuilder {
 				graphicsPath.AddPolygon(array);
 				series.ErrorBars().FillArea(graphicsPath);
 				series.MarkerFormat().DrawPath(graphicsPath);
+				graphicsPath.Dispose();
 			}
 			num--;
 		}
