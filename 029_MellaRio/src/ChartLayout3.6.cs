@@ -127,12 +127,16 @@ internal partial struct ChartLayout3
 				{
 					if (total == 0d)
 					{
-						// A category whose total is zero gets no outline in this series' row.
-						continue;
+						// A category whose total is zero gets its outline on the zero line, so the
+						// row keeps one outline per category.
+						offset = 0f;
 					}
-					// For example, stacked 30 of total 120 is 25%. With an axis span of 100 and a
-					// grid height of 200, the offset is 50.
-					offset = (float)stacked * 100f / (float)total / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
+					else
+					{
+						// For example, stacked 30 of total 120 is 25%. With an axis span of 100 and a
+						// grid height of 200, the offset is 50.
+						offset = (float)stacked * 100f / (float)total / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
+					}
 				}
 				else
 				{
