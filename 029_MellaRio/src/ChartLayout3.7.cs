@@ -155,13 +155,15 @@ internal partial struct ChartLayout3
                     if (total == 0d)
                     {
                         // A category whose values are all empty or zero has no share to draw, so
-                        // it adds no top points; later index-based reads of current and previous
-                        // then shift for the categories after it.
-                        continue;
+                        // its top points sit on the zero line and the row keeps one per category.
+                        height = 0f;
                     }
-                    // Example: with stacked 30 and total 120 the top sits at 25 on a 0 to 100
-                    // axis, which is scaled by gco over the axis span.
-                    height = (float)stacked * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
+                    else
+                    {
+                        // Example: with stacked 30 and total 120 the top sits at 25 on a 0 to 100
+                        // axis, which is scaled by gco over the axis span.
+                        height = (float)stacked * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
+                    }
                 }
                 else
                 {
