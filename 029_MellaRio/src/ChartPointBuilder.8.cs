@@ -139,12 +139,14 @@ internal partial struct ChartPointBuilder
 			    {
 				    if (total == 0d)
 				    {
-					    // A zero total in percent mode skips the point without adding to row.
-					    // Later rows are then shorter, and index-based reads of row or previousRow
-					    // can shift or run out of range.
-					    continue;
+					    // A zero total in percent mode puts the point on the zero line, so the row
+					    // keeps one point per category.
+					    extent = 0f;
 				    }
-				    extent = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
+				    else
+				    {
+					    extent = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().Inset();
+				    }
 			    }
 			    else
 			    {
