@@ -193,7 +193,7 @@ internal partial class ColorTagParser
                         }
                         // Palette numbers run from 1 to 56 only. "Color0]" and "Color57]" are both
                         // skipped without setting a colour.
-                        if (chars[pos] != ']' || number <= 0 || number >= 57)
+                        if (pos >= end || chars[pos] != ']' || number <= 0 || number >= 57)
                         {
                             break;
                         }
@@ -341,10 +341,10 @@ internal partial class ColorTagParser
                     {
                         break;
                     }
-                    // This three-character name is consumed but sets no colour, so colorValue
-                    // keeps its previous value.
+                    // This three-character name is the one for cyan.
                     if (chars[pos + 2] == '\u8272' && chars[pos] == '\u84DD' && chars[pos + 1] == '\u7EFF')
                     {
+                        colorValue = Color.Cyan;
                         return pos + 4;
                     }
                     break;
