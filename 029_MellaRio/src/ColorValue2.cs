@@ -504,8 +504,8 @@ internal partial class ColorValue2
 		{
 			return 0.0;
 		}
-		// A non-theme tint is stored in 1/100000 units, so 0.25 is stored as 25000. Rounding
-		// adds 0.5 before truncating.
+		// A non-theme tint is stored in 1/100000 units, so 0.25 is stored as 25000. The setter
+		// rounds to the nearest unit.
 		return IsThemeBased ? ComputeTint() : (Effects.GetValue(OptionKind2.Tint) / 100000f);
 	}
 
@@ -516,7 +516,7 @@ internal partial class ColorValue2
 			SetTint(value);
 			return;
 		}
-		Effects.SetValue(OptionKind2.Tint, (int)(value * 100000.0 + 0.5));
+		Effects.SetValue(OptionKind2.Tint, (int)Math.Round(value * 100000.0, MidpointRounding.AwayFromZero));
 	}
 
 	/// <summary>
