@@ -538,7 +538,7 @@ internal class ColorFormat
 				ApplyTintToStops(value);
 				return;
 			}
-			Stops.wvr(StopProperty.Tint, (int)(value * 100000.0 + 0.5));
+			Stops.wvr(StopProperty.Tint, (int)Math.Round(value * 100000.0, MidpointRounding.AwayFromZero));
 		}
 	}
 
