@@ -253,7 +253,7 @@ internal partial class ColorPalette5 {
                 num2 = num * (1.0 - (1.0 - factor)) + (1.0 - factor);
             }
             else{
-                num2 = num * (1.0 + (1.0 - factor));
+                num2 = num * (1.0 + factor);
             }
             array[i] = ToSrgb(num2);
         }
