@@ -277,7 +277,7 @@ internal partial class ColorPalette3
             for (int index = 0; index < 3; ++index)
             {
                 double num = this.ToLinear((int)numArray[index]);
-                double d = num * (1.0 + (1.0 - A_1));
+                double d = num * (1.0 + A_1);
                 numArray[index] = this.ToSrgb(d);
             }
         }
