@@ -34,7 +34,7 @@ using System.Linq;
 				if ( amount > 0 )	{
 					y = t * ( 1- ( 1 - amount ));
 					y += ( 1 - amount ); }
-				else	y = t * ( 1 + ( 1 - amount ));
+				else	y = t * ( 1 + amount );
 				nx [ i ] = ToSrgbChannel( y );
 			}
 			return Color. FromArgb( nx [ 0 ], nx [ 1 ], nx [ 2 ] );
@@ -436,8 +436,9 @@ using System.Linq;
 		internal static Color ScaleHue(Color color, double amount )	{
 
 			HsvColor2 hsl = ToHsl( color );
-			// Scaling can move the hue past 360, and FromHsl wraps only one turn.
-			hsl. Hue( hsl. Hue( )* amount );
+			// The scaled hue is wrapped into 0..360; the Hue setter would otherwise clamp it.
+			double hue = ( hsl. Hue( )* amount )% 360;
+			hsl. Hue( hue < 0 ? hue + 360 : hue );
 			return FromHsl( hsl );
 		}
 
@@ -447,8 +448,9 @@ using System.Linq;
 		internal static Color OffsetHue(Color color, double amount )	{
 
 			HsvColor2 hsl = ToHsl( color );
-			// Offsets are in degrees. Keep the sum within about one turn of 0..360.
-			hsl. Hue( hsl. Hue( )+ amount );
+			// Offsets are in degrees; the sum is wrapped into 0..360.
+			double hue = ( hsl. Hue( )+ amount )% 360;
+			hsl. Hue( hue < 0 ? hue + 360 : hue );
 			return FromHsl( hsl );
 		}
 
