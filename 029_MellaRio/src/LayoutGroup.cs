@@ -79,6 +79,7 @@ internal partial class LayoutGroup : ArrayRange
         int temp;
         // A nonzero y moves the target one cell forward.
         if (y > 0) x = x + 1;
+        if (_NumberOfPageRenderers == null) return false;
         for (int i = 0; i < _NumberOfPageRenderers.Length; i++)
         {
             if (x < _NumberOfPageRenderers[i])
@@ -87,6 +88,7 @@ internal partial class LayoutGroup : ArrayRange
                 else temp = x;
                 // The chosen range is restarted before seeking so its earlier position does not
                 // affect the result.
+                _SuccCurrentIndex = i;
                 _Readers[i].Visit();
                 return _Readers[i].Seek(temp / _Readers[i].ColumnCount, temp % _Readers[i].ColumnCount);
             }
