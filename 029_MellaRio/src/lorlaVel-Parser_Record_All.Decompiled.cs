@@ -334,7 +334,9 @@ internal class ConditionalFormatApplier
 	private ExtendedFormat2 ApplyFormulaFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
 		ExtendedFormat2 result = null;
-		if (range.Formula == conditionalFormat.FirstFormula)
+		MellaRio.Core.Spreadsheet.ConditionalFormatRule rule = conditionalFormat as MellaRio.Core.Spreadsheet.ConditionalFormatRule;
+		object value = evaluator.EvaluateTokens(rule.GetFirstFormulaTokens(), range.Worksheet);
+		if (value is bool ? (bool)value : (value is double && (double)value != 0))
 		{
 			result = CreateFormat(conditionalFormat, format);
 		}
