@@ -274,9 +274,11 @@ internal partial class FormatResolver
 
 	private ExtendedFormat2 ResolveFormulaFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
-		// A formula rule applies only when the cell's own formula text equals the rule's first
-		// formula. The formula is not evaluated.
-		if (!(range.Formula == conditionalFormat.FirstFormula))
+		// A formula rule applies when the rule's first formula evaluates to true or a non-zero
+		// number.
+		MellaRio.Core.Spreadsheet.ConditionalFormatRule extendedFormat = (object)conditionalFormat as MellaRio.Core.Spreadsheet.ConditionalFormatRule;
+		object value = evaluator.EvaluateTokens(extendedFormat.GetFirstFormulaTokens(), range.Worksheet);
+		if (!(value is bool ? (bool)value : (value is double && (double)value != 0)))
 		{
 			return null;
 		}
