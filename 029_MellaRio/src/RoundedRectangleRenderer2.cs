@@ -49,6 +49,13 @@ internal class RoundedRectangleRenderer2 : ShapeRenderer7
 			Canvas.DrawPath(pen, path3);
 			Canvas.DrawPath(pen, path4);
 			}
+		path0.Dispose();
+		path1.Dispose();
+		path2.Dispose();
+		path3.Dispose();
+		path4.Dispose();
+		pen.Dispose();
+		boundsPath.Dispose();
 		// The label is drawn last so it sits above both the fill and the outlines.
 		base.DrawLabel();
 		}
