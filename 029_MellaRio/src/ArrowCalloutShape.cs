@@ -23,8 +23,8 @@ internal class ArrowCalloutShape : ShapeRenderer4
 		float num8 = 0f;
 		PointF[] array = new PointF[18];
 		int count = Shape.canvas.Items.Count;
-		// Items are matched by position and code order, so a list with codes out of ascending
-		// order, or an unlisted pair or triple, leaves all four values at zero.
+		// Items are matched by position and code order; a pair or triple in another order, or with
+		// other codes, is read by code, and values not found keep their defaults.
 		switch (count)
 		{
 		case 1:
@@ -102,6 +102,10 @@ internal class ArrowCalloutShape : ShapeRenderer4
 				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
 				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 			}
+			else
+			{
+				ReadAdjustmentsByCode(A_0, ref num5, ref num6, ref num7, ref num8);
+			}
 			break;
 		case 3:
 			if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 328 && ((PathToken)Shape.canvas.Items[2]).Code == 329)
@@ -131,6 +135,10 @@ internal class ArrowCalloutShape : ShapeRenderer4
 				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
 				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).Value) / 21600f;
+			}
+			else
+			{
+				ReadAdjustmentsByCode(A_0, ref num5, ref num6, ref num7, ref num8);
 			}
 			break;
 		case 4:
@@ -180,5 +188,28 @@ internal class ArrowCalloutShape : ShapeRenderer4
 		array[17] = new PointF(A_0.X + num6, A_0.Y + num2);
 		graphicsPath.AddPolygon(array);
 		return graphicsPath;
+	}
+
+	/// <summary>
+	/// Starts every value at its default and then reads each item by its code, so items in any
+	/// order, or mixed with other codes, still give a shape.
+	/// </summary>
+	private void ReadAdjustmentsByCode(RectangleF A_0, ref float num5, ref float num6, ref float num7, ref float num8)
+	{
+		num5 = A_0.Height * 0.25462964f;
+		num6 = A_0.Width * 5200f / 21600f;
+		num7 = A_0.Height * 2630f / 21600f;
+		num8 = A_0.Width * 8193f / 21600f;
+		foreach (PathToken token in Shape.canvas.Items)
+		{
+			if (token.Code == 327)
+				num5 = A_0.Height * (Convert.ToSingle(token.Value) / 21600f);
+			else if (token.Code == 328)
+				num6 = A_0.Width * Convert.ToSingle(token.Value) / 21600f;
+			else if (token.Code == 329)
+				num7 = A_0.Height * Convert.ToSingle(token.Value) / 21600f;
+			else if (token.Code == 330)
+				num8 = A_0.Width * Convert.ToSingle(token.Value) / 21600f;
+		}
 	}
 }
