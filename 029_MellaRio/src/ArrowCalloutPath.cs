@@ -62,8 +62,8 @@ class ArrowCalloutPath : ElementRenderer
                     num2 = A_0.Width * Convert.ToSingle(((ShapeProperty)element.Adjustments.Items[0]).GetValue()) / 21600f;
                 }
                 break;
-            // A pair matches only in ascending id order. Any other pair leaves all four sizes at
-            // 0, and the points then trace the plain bounding rectangle.
+            // A pair in ascending id order is matched directly. Any other pair is read by id, and
+            // sizes not found keep their defaults.
             case 2:
                 if (((ShapeProperty)element.Adjustments.Items[0]).GetPropertyId() == 327 && ((ShapeProperty)element.Adjustments.Items[1]).GetPropertyId() == 328)
                 {
@@ -107,9 +107,13 @@ class ArrowCalloutPath : ElementRenderer
                     num = A_0.Height * Convert.ToSingle(((ShapeProperty)element.Adjustments.Items[0]).GetValue()) / 21600f;
                     num2 = A_0.Width * Convert.ToSingle(((ShapeProperty)element.Adjustments.Items[1]).GetValue()) / 21600f;
                 }
+                else
+                {
+                    ReadAdjustmentsByCode(A_0, ref num5, ref num6, ref num, ref num2);
+                }
                 break;
-            // Only these four ascending triples match. Any other triple leaves the sizes at 0,
-            // giving the plain rectangle.
+            // These four ascending triples are matched directly. Any other triple is read by id,
+            // and sizes not found keep their defaults.
             case 3:
                 if (((ShapeProperty)element.Adjustments.Items[0]).GetPropertyId() == 327 && ((ShapeProperty)element.Adjustments.Items[1]).GetPropertyId() == 328 && ((ShapeProperty)element.Adjustments.Items[2]).GetPropertyId() == 329)
                 {
@@ -138,6 +142,10 @@ class ArrowCalloutPath : ElementRenderer
                     num6 = A_0.Width * Convert.ToSingle(((ShapeProperty)element.Adjustments.Items[1]).GetValue()) / 21600f;
                     num = A_0.Height * 2630f / 21600f;
                     num2 = A_0.Width * Convert.ToSingle(((ShapeProperty)element.Adjustments.Items[2]).GetValue()) / 21600f;
+                }
+                else
+                {
+                    ReadAdjustmentsByCode(A_0, ref num5, ref num6, ref num, ref num2);
                 }
                 break;
             // With four values the ids are not checked. The values are taken by position as 327,
@@ -187,5 +195,28 @@ class ArrowCalloutPath : ElementRenderer
         array[17] = new PointF(A_0.X + num6, A_0.Y + num9);
         graphicsPath.AddPolygon(array);
         return graphicsPath;
+    }
+
+    /// <summary>
+    /// Starts every size at its default and then reads each value by its id, so values in any
+    /// order, or mixed with other ids, still give a shape.
+    /// </summary>
+    private void ReadAdjustmentsByCode(RectangleF A_0, ref float num5, ref float num6, ref float num, ref float num2)
+    {
+        num5 = A_0.Height * 0.25462964f;
+        num6 = A_0.Width * 5200f / 21600f;
+        num = A_0.Height * 2630f / 21600f;
+        num2 = A_0.Width * 8193f / 21600f;
+        foreach (ShapeProperty property in element.Adjustments.Items)
+        {
+            if (property.GetPropertyId() == 327)
+                num5 = A_0.Height * (Convert.ToSingle(property.GetValue()) / 21600f);
+            else if (property.GetPropertyId() == 328)
+                num6 = A_0.Width * Convert.ToSingle(property.GetValue()) / 21600f;
+            else if (property.GetPropertyId() == 329)
+                num = A_0.Height * Convert.ToSingle(property.GetValue()) / 21600f;
+            else if (property.GetPropertyId() == 330)
+                num2 = A_0.Width * Convert.ToSingle(property.GetValue()) / 21600f;
+        }
     }
 }
