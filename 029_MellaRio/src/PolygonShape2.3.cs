@@ -24,8 +24,8 @@ internal class PolygonShape2 : ShapeRenderer2 {
 		stemInset = 0.0f;
 		points = new PointF[18];
 		// Which case applies depends only on how many adjustments are stored and, for one to
-		// three, on the ids in stored order; an order or mix not listed leaves all four insets at
-		// zero.
+		// three, on the ids in stored order; an order or mix not listed is read by id, and insets
+		// not found keep their defaults.
 		count = Item.Cursor.Items.Count;
 		switch (count) {
 			// With a single adjustment, 327 sets sideInset, 328 headInset, 329 headDepth, and any
@@ -97,6 +97,9 @@ internal class PolygonShape2 : ShapeRenderer2 {
 					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
 				}
+				else {
+					ReadAdjustmentsByCode(bounds, ref sideInset, ref headInset, ref headDepth, ref stemInset);
+				}
 				break;
 
 			case 3:
@@ -123,6 +126,9 @@ internal class PolygonShape2 : ShapeRenderer2 {
 					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
 					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[2]).Value) / 21600.0f;
+				}
+				else {
+					ReadAdjustmentsByCode(bounds, ref sideInset, ref headInset, ref headDepth, ref stemInset);
 				}
 				break;
 
@@ -178,5 +184,24 @@ internal class PolygonShape2 : ShapeRenderer2 {
 		// AddPolygon closes the figure from points[17] back to points[0].
 		path.AddPolygon(points);
 		return path;
+	}
+
+	// Starts every inset at its default and then reads each adjustment by its id, so adjustments
+	// in any order, or mixed with other ids, still give a shape.
+	private void ReadAdjustmentsByCode(RectangleF bounds, ref float sideInset, ref float headInset, ref float headDepth, ref float stemInset) {
+		headInset = bounds.Width * 5200.0f / 21600.0f;
+		sideInset = bounds.Height * 0.25462964f;
+		headDepth = bounds.Height * 2630.0f / 21600.0f;
+		stemInset = bounds.Width * 8193.0f / 21600.0f;
+		foreach (PathToken token in Item.Cursor.Items) {
+			if (token.Code == 327)
+				sideInset = bounds.Height * (Convert.ToSingle(token.Value) / 21600.0f);
+			else if (token.Code == 328)
+				headInset = bounds.Width * Convert.ToSingle(token.Value) / 21600.0f;
+			else if (token.Code == 329)
+				headDepth = bounds.Height * Convert.ToSingle(token.Value) / 21600.0f;
+			else if (token.Code == 330)
+				stemInset = bounds.Width * Convert.ToSingle(token.Value) / 21600.0f;
+		}
 	}
 }
