@@ -85,8 +85,7 @@ internal class ElementRenderer : IDisposable
 			transform.Dispose();
 			return;
 		// Ribbon and Ribbon2 get opposite handling: Ribbon adds 180 degrees when not locked,
-		// Ribbon2 when locked. SetAngle changes the shape itself, so building a second renderer
-		// for the same shape adds another 180.
+		// Ribbon2 when locked. The 180 is added to the rotation only; the shape keeps its angle.
 		case ShapeKind5.Ribbon:
 			if (element.Locked())
 			{
@@ -98,18 +97,12 @@ internal class ElementRenderer : IDisposable
 				return;
 			}
 			
-			DiagramShape target = element;
-			target.SetAngle(target.Angle() + 180);
-			
-			RotateAroundCenter(element.Angle());
+			RotateAroundCenter(element.Angle() + 180);
 			return;
 		case ShapeKind5.Ribbon2:
 			if (element.Locked())
 			{
-				DiagramShape flipped = element;
-				flipped.SetAngle(flipped.Angle() + 180);
-				
-				RotateAroundCenter(element.Angle());
+				RotateAroundCenter(element.Angle() + 180);
 				return;
 			}
 			
@@ -227,6 +220,8 @@ internal class ElementRenderer : IDisposable
 		
 		context.DrawPath(pen, path);
 		context.SetSmoothingMode(previousMode);
+		pen.Dispose();
+		path.Dispose();
 	}
 	
 	internal virtual void FillShape(Canvas context, float x, float y, float width, float height)
@@ -247,7 +242,12 @@ internal class ElementRenderer : IDisposable
 			context.FillPath(brush, path);
 			
 			context.SetSmoothingMode(previousMode);
+			if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+			{
+				brush.Dispose();
+			}
 		}
+		path.Dispose();
 	}
 	
 	internal virtual void RenderShape()
