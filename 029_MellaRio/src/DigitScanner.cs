@@ -630,8 +630,8 @@ internal class DigitScanner : ITextMeasurer
     public virtual int MatchDatePattern(char[] text, int index)
 
     {
-        // At least four characters must be available from the index, or nothing matches.
-        if (index + 3 >= text.Length)
+        // At least three characters must be available from the index, or nothing matches.
+        if (index + 3 > text.Length)
 
             return 0;
 
