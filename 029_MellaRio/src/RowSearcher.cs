@@ -602,10 +602,8 @@ internal class RowSearcher
                         break;
 
                     case System.TypeCode.Int64:
-                        // Only the upper bound is tested. A negative Int64 below int.MinValue
-                        // still takes the (int) cast, and under unchecked arithmetic that keeps
-                        // only its low 32 bits.
-                        if ((long)(((long)obj2)) > (long)(0x1fffffffL))
+                        // Values above 0x1fffffff or below int.MinValue are stored as a double.
+                        if ((long)(((long)obj2)) > (long)(0x1fffffffL) || (long)obj2 < int.MinValue)
                         {
                             sourcecell.llg((double)(long)obj2);
 
