@@ -544,7 +544,7 @@ internal class TableValueWriter
 					}
 					break;
 				case TypeCode.Int64:
-					if ((long)value <= 536870911L)
+					if ((long)value >= int.MinValue && (long)value <= 536870911L)
 					{
 						cell.SetInteger((int)(long)value);
 					}
