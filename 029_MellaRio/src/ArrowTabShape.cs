@@ -80,6 +80,7 @@ float textWidth2 = CapRenderer.MeasureFontPadding(Shape.aosl());
 if (Shape.aosn() == ShapeStyleKind.Right || Shape.aosn() == ShapeStyleKind.Distributed)
 {
 bounds.X += textWidth2 + circleWidth;
+bounds.Width -= textWidth2 + circleWidth;
 }
 else if (Shape.aosn() == ShapeStyleKind.Left || Shape.aosn() == ShapeStyleKind.Justify)
 {
