@@ -28,6 +28,7 @@ internal class CylinderShape : ShapeRenderer7 {
             path.AddLine(x + width, y + height * 5 / 6, x + width, y + height / 6);
             path.CloseFigure();
             Canvas.FillPath(fillBrush, path);
+            path.Dispose();
         }
 
         if (!Shape.GetLine().IsNone()) {
@@ -39,5 +40,10 @@ internal class CylinderShape : ShapeRenderer7 {
         }
         base.DrawLabel();
         Canvas.SetSmoothingMode(curSmoothingMode);
+        actualPath.Dispose();
+        if (!(fillBrush is TextureBrush) && !(fillBrush is HatchBrush)) {
+            fillBrush.Dispose();
+        }
+        pen.Dispose();
     }
 }
