@@ -64,15 +64,20 @@ internal class ShapePainter : ShapeRenderer4
 			path.AddEllipse(bounds);
 			Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), path);
 			Canvas.FillEllipse(brush, bounds);
+			if (!(brush is TextureBrush) && !(brush is HatchBrush))
+			{
+				brush.Dispose();
+			}
+			path.Dispose();
 		}
 
 		if (!Shape.getHandleStyle().IsActive())
 		{
 			PointF[] points = new PointF[4];
-			points[0] = new PointF(bounds.X, bounds.Bottom / 2f);
-			points[1] = new PointF(bounds.Right / 2f, bounds.Y);
-			points[2] = new PointF(bounds.Right, bounds.Bottom / 2f);
-			points[3] = new PointF(bounds.Right / 2f, bounds.Bottom);
+			points[0] = new PointF(bounds.X, bounds.Y + bounds.Height / 2f);
+			points[1] = new PointF(bounds.X + bounds.Width / 2f, bounds.Y);
+			points[2] = new PointF(bounds.Right, bounds.Y + bounds.Height / 2f);
+			points[3] = new PointF(bounds.X + bounds.Width / 2f, bounds.Bottom);
 			Canvas.DrawEllipse(pen, bounds);
 			Canvas.DrawLine(pen, points[0], points[2]);
 			Canvas.DrawLine(pen, points[1], points[3]);
@@ -80,6 +85,7 @@ internal class ShapePainter : ShapeRenderer4
 
 		base.RenderContent();
 		Canvas.SetSmoothingMode(oldMode);
+		pen.Dispose();
 	}
 }
 
