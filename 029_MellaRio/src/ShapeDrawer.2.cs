@@ -25,14 +25,19 @@ internal class ShapeDrawer : ShapeBase
             fillPath.AddRectangle(bounds);
             brush = BrushFactory2.CreateBrush(ShapeContext.GetFill(), fillPath);
             Canvas.FillRectangle(brush, bounds);
+            if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+            {
+                brush.Dispose();
+            }
+            fillPath.Dispose();
         }
         if (!ShapeContext.GetLine().IsNone())
         {
             points = new System.Drawing.PointF[4];
-            points[0] = new System.Drawing.PointF(bounds.X, bounds.Bottom / 2f);
-            points[1] = new System.Drawing.PointF(bounds.Right / 2f, bounds.Y);
-            points[2] = new System.Drawing.PointF(bounds.Right, bounds.Bottom / 2f);
-            points[3] = new System.Drawing.PointF(bounds.Right / 2f, bounds.Bottom);
+            points[0] = new System.Drawing.PointF(bounds.X, bounds.Y + bounds.Height / 2f);
+            points[1] = new System.Drawing.PointF(bounds.X + bounds.Width / 2f, bounds.Y);
+            points[2] = new System.Drawing.PointF(bounds.Right, bounds.Y + bounds.Height / 2f);
+            points[3] = new System.Drawing.PointF(bounds.X + bounds.Width / 2f, bounds.Bottom);
             // The rectangle outline is drawn first, then the two lines crossing it.
             Canvas.DrawRectangle(pen, bounds);
             Canvas.DrawLine(pen, points[0], points[2]);
@@ -40,5 +45,6 @@ internal class ShapeDrawer : ShapeBase
         }
         base.DrawText();
         Canvas.SetSmoothingMode(smoothingMode);
+        pen.Dispose();
     }
 }
