@@ -86,6 +86,13 @@ class TwinBarSymbol : ShapeRenderer7
             Canvas.DrawRectangle(pen, startX + 0.06444f * x, startY + adaptY, dbx, height - 2 * adaptY);
             Canvas.DrawPath(pen, gp);
         }
+        gp.Dispose();
+        gp1.Dispose();
+        if (!(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        pen.Dispose();
         // The base label drawing is used, so text is placed without regard to the bars.
         base.DrawLabel();
     }
