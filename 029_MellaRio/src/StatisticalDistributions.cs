@@ -2,7 +2,7 @@ using System;
 
 internal class StatisticalDistributions
 {
-    private static double tolerance;
+    private static double tolerance = Math.Pow(2.0, -52);
 
     public static double BetaCdf(double x, double alpha, double beta, out bool error)
     {
@@ -485,7 +485,7 @@ internal class StatisticalDistributions
     private static double UpperGammaContinuedFraction(double a, double x)
     {
         const double MaxIterations = 10000;
-        double tiny = double.Epsilon;
+        double tiny = Math.Pow(2.0, -52);
         double huge = 1 / tiny;
         double iteration = 0;
         double factor = 1 - a;
@@ -1058,6 +1058,10 @@ internal class StatisticalDistributions
             sumYY = sumYY + (knownY[i] - meanY) * (knownY[i] - meanY);
             sumXY = sumXY + (knownX[i] - meanX) * (knownY[i] - meanY);
         }
+        if (count < 3)
+        {
+            return ErrorValue3.DivisionByZero;
+        }
         variance = sumYY - sumXY * sumXY / sumXX;
         variance = variance / (count - 2);
         return Math.Sqrt(variance);
@@ -1466,7 +1470,7 @@ internal class StatisticalDistributions
     internal static object FisherZInverse(double y)
     {
         // This is tanh(y), the inverse of FisherZ.
-        double result = (Math.Exp(2 * y) - 1) / (Math.Exp(2 * y) + 1);
+        double result = Math.Tanh(y);
         return result;
     }
 
@@ -1483,6 +1487,10 @@ internal class StatisticalDistributions
         // Degrees of freedom are (rows - 1)(columns - 1), with the column count taken from the
         // first row. Expected must have at least as many columns in each row as actual.
         int degreesOfFreedom = (actualRows - 1) * (actual[0].Length - 1);
+        if (actualRows == 1 || actual[0].Length == 1)
+        {
+            degreesOfFreedom = actualRows * actual[0].Length - 1;
+        }
         for (int row = 0; row < actualRows; row++)
         {
             for (int column = 0; column < actual[row].Length; column++)
@@ -1493,6 +1501,10 @@ internal class StatisticalDistributions
         // The Pearson statistic is passed through ChiSquareCdf, and that value is what gets
         // returned.
         statistic = ChiSquareCdf(statistic, (double)degreesOfFreedom, out error);
+        if (error)
+        {
+            return ErrorValue3.NotAvailable;
+        }
         return statistic;
     }
 
@@ -1636,6 +1648,10 @@ internal class StatisticalDistributions
         {
             // Interpolates linearly between the neighbours around x. For example, {1, 2, 4} with x
             // = 3 gives (1 + (3-2)/(4-2))/2 = 0.75.
+            if (below < 0 || below >= count - 1)
+            {
+                return ErrorValue3.NotAvailable;
+            }
             rank = (below + ((double)(x - values[below]) / (double)(values[below + 1] - values[below]))) / (count - 1);
         }
         double scale = Math.Pow(10, significance);
