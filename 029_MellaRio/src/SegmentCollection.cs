@@ -172,6 +172,10 @@ internal partial class SegmentCollection : CollectionBase, IRecordCollection
 			arrayList.Add(this[i].PointsRef().Count);
 		}
 		arrayList.Sort();
+		if (arrayList.Count == 0)
+		{
+			return 0;
+		}
 
 		return (int)arrayList[arrayList.Count - 1];
 	}
