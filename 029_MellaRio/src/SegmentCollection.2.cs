@@ -138,7 +138,7 @@ internal partial class SegmentCollection : System.Collections.CollectionBase, IS
 
 	/// <summary>
 	/// Returns the largest values count among the series, e.g. counts 4, 2, 5 give 5. With no
-	/// series, reading index -1 throws.
+	/// series, zero is returned.
 	/// </summary>
 	internal int GetMaxValueCount()
 	{
@@ -148,6 +148,10 @@ internal partial class SegmentCollection : System.Collections.CollectionBase, IS
 			arrayList.Add(this[i].GetValues().Count);
 		}
 		arrayList.Sort();
+		if (arrayList.Count == 0)
+		{
+			return 0;
+		}
 		return (int)arrayList[arrayList.Count - 1];
 	}
 
