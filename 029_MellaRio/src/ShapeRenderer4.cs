@@ -98,19 +98,13 @@ internal partial class ShapeRenderer4 : IDisposable
 				}
 				else
 				{
-					// The stored angle is changed on the shape, so each construction for an
-					// unlocked Ribbon adds another 180 degrees.
-					shape.setAngle(shape.getAngle() + 180);
-					Rotate(shape.getAngle());
+					Rotate(shape.getAngle() + 180);
 				}
 				break;
 			case CellErrorValue.Ribbon2:
 				if (shape.getIsLocked())
 				{
-					// The locked Ribbon2 case mutates the shape's angle the same way, adding 180
-					// on every construction.
-					shape.setAngle(shape.getAngle() + 180);
-					Rotate(shape.getAngle());
+					Rotate(shape.getAngle() + 180);
 				}
 				else if (shape.getAngle() > 0)
 				{
