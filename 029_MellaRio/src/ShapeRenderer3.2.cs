@@ -62,21 +62,17 @@ internal partial class ShapeRenderer3 : System.IDisposable
                 }
                 else
                 {
-                    // A visible right-arrow callout is always turned half a turn further. The new
-                    // angle is written back to the item, so building a second renderer for the
-                    // same item adds another 180.
-                    Shape.SetRotation(Shape.Rotation() + 180);
-                    this.RotateAroundCenter(Shape.Rotation());
+                    // A visible right-arrow callout is always turned half a turn further; the item
+                    // keeps its stored angle.
+                    this.RotateAroundCenter(Shape.Rotation() + 180);
                 }
                 break;
             case ShapeKind5.LeftArrowCallout:
                 if (Shape.IsHidden())
                 {
                     // For left-arrow callouts this is reversed from the right-arrow case: the
-                    // extra 180 applies when the item is hidden, and is stored on the item as
-                    // well.
-                    Shape.SetRotation(Shape.Rotation() + 180);
-                    this.RotateAroundCenter(Shape.Rotation());
+                    // extra 180 applies when the item is hidden.
+                    this.RotateAroundCenter(Shape.Rotation() + 180);
                 }
                 else if (Shape.Rotation() > 0)
                 {
