@@ -141,6 +141,10 @@ internal class FlippedShape4 : ShapeRenderer7
         this.Canvas.DrawLine(pen1, num1 + x9 + dx, num2 + y9 + dy, num1 + x12 + dx, num2 + y12 + dy);
         this.Canvas.DrawLine(pen1, num1 + x12 + dx, num2 + y12 + dy, num1 + x15 + dx, num2 + y15 + dy);
         this.Canvas.DrawLine(pen1, num1 + x15 + dx, num2 + y15 + dy, num1 + x18 + dx, num2 + y18 + dy);
+        path.Dispose();
+        path1.Dispose();
+        if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush)) brush.Dispose();
+        if (pen1 != null) pen1.Dispose();
         this.DrawLabel();
 	}
 
