@@ -139,6 +139,10 @@ class FlippedShapeRenderer4 : ShapeRenderer7 {
         Canvas.DrawLine(pen, left + x2 + shiftX, top + y2 + shiftY, left + x1 + shiftX, top + y1 + shiftY);
         // The accent bar runs the full height of the box at x1, ignoring y1.
         Canvas.DrawLine(pen, left + x1 + shiftX, top + shiftY, left + x1 + shiftX, top + height + shiftY);
+        fillPath.Dispose();
+        brushPath.Dispose();
+        if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush)) brush?.Dispose();
+        pen?.Dispose();
         DrawLabel();
     }
 
