@@ -382,7 +382,7 @@ internal partial struct CapRenderer
         float num3 = 0f;
         float num4 = 0f;
 
-        if (slot.adjustments == null)
+        if (slot.adjustments == null || slot.adjustments.values.Count <= 0)
         {
             // Without adjustments, fixed fractions place the two label points. Negative x
             // fractions put them left of the shape.
