@@ -106,6 +106,16 @@ internal class MirroredShape : ShapeBase
             Canvas.FillPath(brush, path);
         }
         Canvas.__n6b86b273ff34fce19d6b804e(pen, x + startX + offsetLeft, y + startY + offsetTop, x + endX + offsetLeft, y + endY + offsetTop);
+        path.Dispose();
+        path2.Dispose();
+        if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        if (pen != null)
+        {
+            pen.Dispose();
+        }
         RenderContent();
     }
 
@@ -119,7 +129,7 @@ internal class MirroredShape : ShapeBase
         float num6 = 0f;
         float num7 = 0f;
         float num8 = 0f;
-        if (ShapeContext.acwr != null)
+        if ((ShapeContext.acwr != null) && (ShapeContext.acwr.lop.Count > 0))
         {
             num5 = (Convert.ToSingle(ShapeContext.acwr.lop[0]) / 100000f) * height;
             num6 = ((ShapeContext.acwr.lop.Count > 1 ? Convert.ToSingle(ShapeContext.acwr.lop[1]) : -8333f) / 100000f) * width;
