@@ -5,7 +5,7 @@ internal partial class FontProxy : CellFormat11
 public FontProxy(CellFormat11 format):
 base((ApplicationImplementation)format.AppImplementation, format.Parent)
 {
-format.CopyFrom(this);
+CopyFrom(format);
 font = AppImplementation.CreateFont(format.Value);
 SetFontIndex(-1);
 InitColors();
