@@ -238,7 +238,7 @@ internal class FormulaRecord2 : BiffCellRecordBase, BiffRecord2, ICloneable, IBi
         if (tokens != null && tokens.Length > 0) {
             tokenData = FormulaUtil.ConvertTokens(get_TokensArray(), out returnBytes, version);
             tokenDataLength = (ushort)returnBytes;
-        } else {
+        } else if (tokens != null || tokenData == null) {
             tokenData = null;
             tokenDataLength = 0;
         }
@@ -250,7 +250,9 @@ internal class FormulaRecord2 : BiffCellRecordBase, BiffRecord2, ICloneable, IBi
     }
 
     public override int GetSize(ExcelVersion version) {
-        int size = 22 + DataValidationRecord.GetPtgsSize(tokens, version, true);
+        int size = 22 + (tokens == null && tokenData != null
+                         ? tokenData.Length
+                         : DataValidationRecord.GetPtgsSize(tokens, version, true));
         if (version != ExcelVersion.Version97to2003) {
             size += 4;
         }
@@ -328,17 +330,17 @@ internal class FormulaRecord2 : BiffCellRecordBase, BiffRecord2, ICloneable, IBi
         FormulaRecord2 formula = (FormulaRecord2)base.Clone();
         if (tokenData != null) {
             int num = tokenData.Length;
-            tokenData = new byte[num];
+            formula.tokenData = new byte[num];
             for (int i = num - 1; i >= 0; i--) {
-                tokenData[i] = formula.tokenData[i];
+                formula.tokenData[i] = tokenData[i];
             }
         }
 
         if (tokens != null) {
             int num = tokens.Length;
-            tokens = new Ptg[num];
+            formula.tokens = new Ptg[num];
             for (int i = num - 1; i >= 0; i--) {
-                tokens[i] = (Ptg)formula.tokens[i].Clone();
+                formula.tokens[i] = (Ptg)tokens[i].Clone();
             }
         }
 
