@@ -214,7 +214,7 @@ internal partial class Cell {
             {
                 context.Context().rhn().ReadRowAndColumn(rpos, out x, out y);
                 referencedCell = context.GetCellOrCreate(x, y);
-                if (referencedCell == null)
+                if (referencedCell == null || referencedCell.Handle() == null)
                 {
                     return false;
                 }
