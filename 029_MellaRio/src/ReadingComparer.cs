@@ -3,7 +3,7 @@ using System.Collections;
 internal class ReadingComparer : IComparer
 {
 	/// <summary>
-	/// Orders by xtg ascending, then by xte ascending; equal keys return -1, never 0.
+	/// Orders by xtg ascending, then by xte ascending; equal keys return 0.
 	/// </summary>
 	public int Compare(object x, object y)
 	{
@@ -13,6 +13,8 @@ internal class ReadingComparer : IComparer
 			return 1;
 		if(mergeX.xtg()!=mergeY.xtg())
 			return -1;
+		if(mergeX.xte()==mergeY.xte())
+			return 0;
 		if(mergeX.xte()<=mergeY.xte())
 			return -1;
 		else
