@@ -26,7 +26,10 @@ internal struct LayoutRenderer
         }
         if (node.Layout().ShadowPainter().IsVisible())
         {
-            context.DrawRectangle(LineStyleRenderer.CreatePen(node.Layout().ShadowPainter()), bounds);
+            using (Pen pen = LineStyleRenderer.CreatePen(node.Layout().ShadowPainter()))
+            {
+                context.DrawRectangle(pen, bounds);
+            }
         }
         // The hint is saved so smoothing forced for this part can be put back afterwards; the
         // restore repeats the same condition so it only runs when the hint was changed.
@@ -58,7 +61,10 @@ internal struct LayoutRenderer
         }
         if (layout.ShadowPainter().IsVisible())
         {
-            context.DrawRectangle(LineStyleRenderer.CreatePen(layout.ShadowPainter()), bounds);
+            using (Pen pen = LineStyleRenderer.CreatePen(layout.ShadowPainter()))
+            {
+                context.DrawRectangle(pen, bounds);
+            }
         }
         DrawRotatedText(data.GetRenderContext(), layout.bounds, cursor.Label(), cursor.Rotation(), layout.ResolvedFont(), layout.ForeColor(), cursor.PrimaryStyle(), cursor.SecondaryStyle());
     }
@@ -95,7 +101,11 @@ internal struct LayoutRenderer
         int angle = Math.Abs(rotation);
         if (angle == 0)
         {
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (angle == 90)
@@ -106,10 +116,14 @@ internal struct LayoutRenderer
             // centred on the new origin with the sides exchanged; a 40x100 area becomes 100x40 at
             // (-50,-20).
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
             // ResetTransform clears the whole transform, not just this turn, so any transform set
             // before this call is lost too.
             context.ResetTransform();
+            format.Dispose();
             return;
         }
         // A rotation magnitude of 255 is treated as a mode rather than an angle: the text is drawn
@@ -117,6 +131,7 @@ internal struct LayoutRenderer
         if (angle == 255)
         {
             TextLayoutHelper.DrawStackedText(context, text, font, color, (float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+            format.Dispose();
             return;
         }
         // For other angles the text may run along any line through the area, so the diagonal
@@ -129,7 +144,11 @@ internal struct LayoutRenderer
         context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.RotateTransform((float)(-rotation));
         RectangleF textBounds = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
-        context.DrawString(text, font, new SolidBrush(color), textBounds, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            context.DrawString(text, font, textBrush, textBounds, format);
+        }
         context.ResetTransform();
+        format.Dispose();
     }
 }
