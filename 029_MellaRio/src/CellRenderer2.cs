@@ -353,14 +353,20 @@ internal partial struct CellRenderer2
 
         if (absoluteAngle == 0)
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
         }
         else if (absoluteAngle == 90)
         {
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             canvas.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
             canvas.ResetTransform();
         }
         else
@@ -371,9 +377,13 @@ internal partial struct CellRenderer2
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             canvas.RotateTransform((float)(-angle));
             RectangleF textBounds = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
-            canvas.DrawString(text, font, new SolidBrush(color), textBounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, textBounds, format);
+            }
             canvas.ResetTransform();
         }
+        format.Dispose();
 
         if (hintChanged)
         {
