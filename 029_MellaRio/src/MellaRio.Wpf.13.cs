@@ -116,7 +116,11 @@ internal partial struct LabelRenderer
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -124,8 +128,12 @@ internal partial struct LabelRenderer
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             canvas.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
             canvas.ResetTransform();
+            format.Dispose();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2d) + Math.Pow((double)bounds.Height, 2d));
@@ -134,8 +142,12 @@ internal partial struct LabelRenderer
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         canvas.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), layout, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            canvas.DrawString(text, font, textBrush, layout, format);
+        }
         canvas.ResetTransform();
+        format.Dispose();
     }
 
     public static void DrawRotatedTrimmedText(Canvas canvas, Rectangle bounds, string text, int angle, Font font, Color color, PatternKind horizontalAlignment, PatternKind verticalAlignment)
@@ -146,7 +158,11 @@ internal partial struct LabelRenderer
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -155,8 +171,12 @@ internal partial struct LabelRenderer
             canvas.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             format.Trimming = StringTrimming.EllipsisCharacter;
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
             canvas.ResetTransform();
+            format.Dispose();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2d) + Math.Pow((double)bounds.Height, 2d));
@@ -165,8 +185,12 @@ internal partial struct LabelRenderer
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         canvas.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), layout, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            canvas.DrawString(text, font, textBrush, layout, format);
+        }
         canvas.ResetTransform();
+        format.Dispose();
     }
 
     internal static void DrawAngledText(Canvas canvas, string text, PointF origin, SizeF area, int angle, Font font, Color color, AnchorKind2 anchor)
@@ -253,7 +277,11 @@ internal partial struct LabelRenderer
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -261,8 +289,12 @@ internal partial struct LabelRenderer
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             canvas.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, format);
+            }
             canvas.ResetTransform();
+            format.Dispose();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow((double)bounds.Width, 2d) + Math.Pow((double)bounds.Height, 2d));
@@ -271,8 +303,12 @@ internal partial struct LabelRenderer
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         canvas.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), layout, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            canvas.DrawString(text, font, textBrush, layout, format);
+        }
         canvas.ResetTransform();
+        format.Dispose();
     }
 
     internal static void ApplyBorderDefaults(PagePreview preview)
