@@ -68,11 +68,8 @@ internal partial class FormulaEvaluator3
 		}
 		else
 		{
-			// A single column as long as knownY is transposed into one row, so knownXRows[0] holds
-			// every x value either way.
-			if (knownXRows.Length == knownY.Length && knownXRows[0].Length == 1)
-				knownXRows = ArrayHelper2.Transpose(knownXRows);
-			knownX = knownXRows[0];
+			// Known x is read row by row like known y, so a single column keeps its shape.
+			knownX = FlattenRows(knownXRows);
 			if (knownX == null || knownX.Length == 0)
 			{
 				knownX = new double[knownY.Length];
@@ -164,9 +161,7 @@ internal partial class FormulaEvaluator3
 		}
 		else
 		{
-			if (knownXRows.Length == knownY.Length && knownXRows[0].Length == 1)
-				knownXRows = ArrayHelper2.Transpose(knownXRows);
-			knownX = knownXRows[0];
+			knownX = FlattenRows(knownXRows);
 			if (knownX == null || knownX.Length == 0)
 			{
 				knownX = new double[knownY.Length];
@@ -214,6 +209,21 @@ internal partial class FormulaEvaluator3
 		return result;
 	}
 
+	private static double[] FlattenRows(double[][] matrix)
+	{
+		int length = 0;
+		foreach (double[] matrixRow in matrix)
+			length += matrixRow.Length;
+		double[] flat = new double[length];
+		int position = 0;
+		foreach (double[] matrixRow in matrix)
+		{
+			matrixRow.CopyTo(flat, position);
+			position += matrixRow.Length;
+		}
+		return flat;
+	}
+
 	/// <summary>
 	/// Gathers each argument as a matrix of doubles for a multi-variable least-squares fit; every
 	/// argument must have the same row count.
@@ -234,7 +244,7 @@ internal partial class FormulaEvaluator3
 				double sum = 0d;
 				for (int row = 0; row < rows.Length; row++)
 				{
-					Array items = (Array)rows.GetValue(row);
+					Array items = rows.GetValue(row) as Array ?? new object[] { rows.GetValue(row) };
 					for (int column = 0; column < items.Length; column++)
 					{
 						if (items.GetValue(column) is double)
@@ -250,18 +260,16 @@ internal partial class FormulaEvaluator3
 				// A flat array is taken as one row of doubles.
 				if (!(first is Array))
 				{
-					tensor[index] = new double[1][];
-					tensor[index][0] = (double[])array;
-					continue;
+					first = array;
+					array = new object[] { array };
 				}
 				Array row = (Array)first;
 				tensor[index] = new double[array.Length][];
 				for (int rowIndex = 0; rowIndex < array.Length; rowIndex++)
 				{
-					// Each row is sized from the previous row read, so all rows are expected to be
-					// equally wide.
-					tensor[index][rowIndex] = new double[row.Length];
+					// Each row is sized from the row itself, so ragged rows keep their own widths.
 					row = (Array)array.GetValue(rowIndex);
+					tensor[index][rowIndex] = new double[row.Length];
 					for (int column = 0; column < row.Length; column++)
 					{
 						object item = row.GetValue(column);
