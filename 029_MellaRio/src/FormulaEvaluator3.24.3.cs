@@ -21,6 +21,10 @@ internal partial class FormulaEvaluator3
 				}
 				for (int i = 0; i < values.Count; i++)
 				{
+					if ((double)values[i] < 0.0)
+					{
+						return (ErrorValue3)5;
+					}
 					product *= (double)values[i];
 				}
 				count += values.Count;
