@@ -23,6 +23,10 @@ internal partial class FormulaEvaluator3
 				}
 				for (int i = 0; i < arrayList.Count; i++)
 				{
+					if ((double)arrayList[i] < 0.0)
+					{
+						return ErrorValue2.Num;
+					}
 					num *= (double)arrayList[i];
 				}
 				num2 += arrayList.Count;
