@@ -169,11 +169,7 @@ internal partial class FormulaEvaluator3 {
             knownX = new double[1][];
             knownX[0] = xValues;
         } else {
-            if (knownX.Length == knownY.Length && knownX[0].Length == 1) {
-                knownX = RegressionMath.TransposeMatrix(knownX);
-            }
-
-            xValues = knownX[0];
+            xValues = FlattenRows(knownX);
             if (xValues == null || xValues.Length == 0) {
                 xValues = new double[knownY.Length];
                 for (int index = 0; index < knownY.Length; index++) {
@@ -269,11 +265,7 @@ internal partial class FormulaEvaluator3 {
                 xValues[index] = index + 1;
             }
         } else {
-            if (knownX.Length == knownY.Length && knownX[0].Length == 1) {
-                knownX = RegressionMath.TransposeMatrix(knownX);
-            }
-
-            xValues = knownX[0];
+            xValues = FlattenRows(knownX);
             if (xValues == null || xValues.Length == 0) {
                 xValues = new double[knownY.Length];
                 for (int index = 0; index < knownY.Length; index++) {
@@ -316,5 +308,20 @@ internal partial class FormulaEvaluator3 {
         }
 
         return result;
+    }
+    private static double[] FlattenRows(double[][] matrix) {
+        int length = 0;
+        foreach (double[] matrixRow in matrix) {
+            length += matrixRow.Length;
+        }
+
+        double[] flat = new double[length];
+        int position = 0;
+        foreach (double[] matrixRow in matrix) {
+            matrixRow.CopyTo(flat, position);
+            position += matrixRow.Length;
+        }
+
+        return flat;
     }
 }
