@@ -192,6 +192,10 @@ internal partial class FormulaEvaluator
 				obj = null;
 				break;
 		}
+		if (obj is ErrorValue)
+		{
+			return obj;
+		}
 		obj = CellValueHelpers.FormatCellText(obj, Context.BookModel().xga());
 		if (obj == null)
 		{
