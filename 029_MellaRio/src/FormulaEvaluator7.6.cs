@@ -105,7 +105,7 @@ internal partial class FormulaEvaluator7
 					}
 				}
 			}
-			return value;
+			return rows;
 		}
 		case OperandKind2.Reference:
 		{
@@ -123,7 +123,7 @@ internal partial class FormulaEvaluator7
 			case TypeCode.Boolean:
 				if (!(bool)value)
 				{
-					return 0;
+					return 0.0;
 				}
 				return -1.0;
 			case TypeCode.Double:
@@ -165,7 +165,7 @@ internal partial class FormulaEvaluator7
 					}
 				}
 			}
-			return value;
+			return rows;
 		}
 		case OperandKind2.Function:
 		{
@@ -183,7 +183,7 @@ internal partial class FormulaEvaluator7
 			case TypeCode.Boolean:
 				if (!(bool)value)
 				{
-					return 0;
+					return 0.0;
 				}
 				return -1.0;
 			case TypeCode.Double:
