@@ -37,9 +37,9 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 		RectangleF rectangleF = new RectangleF((float)a, (float)b, (float)c, (float)d);
 		SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
 		this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		int a2 = 0;
-		int y2 = 0;
-		int x = 0;
+		int a2 = 13000;
+		int y2 = 19400;
+		int x = 7200;
 		if (this.Shape.canvas.aefw.Count > 0)
 		{
 			int count = this.Shape.canvas.aefw.Count;
