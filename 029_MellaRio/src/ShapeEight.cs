@@ -30,9 +30,9 @@ internal class ShapeEight : ShapeRenderer4
 		RectangleF bounds = new RectangleF(x, y, width, height);
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		int adjust1 = 0;
-		int adjust2 = 0;
-		int adjust3 = 0;
+		int adjust1 = 13000;
+		int adjust2 = 19400;
+		int adjust3 = 14400;
 		// Codes 327, 328 and 329 select the first, second and third adjustment; missing ones take
 		// the defaults above.
 		ArrayList adjustments = Shape.canvas.aefw;
@@ -63,7 +63,7 @@ internal class ShapeEight : ShapeRenderer4
 				}
 				break;
 			// A pair of codes outside the three ascending combinations leaves all three values at
-			// zero.
+			// their defaults.
 			case 2:
 				if (((PathToken)adjustments[0]).Code == 327 && ((PathToken)adjustments[1]).Code == 328)
 				{
