@@ -34,9 +34,9 @@ internal class ShapeSeven : ShapeRenderer4
 		RectangleF bounds = new RectangleF(x, y, width, height);
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		int adjust1 = 0;
-		int adjust2 = 0;
-		int adjust3 = 0;
+		int adjust1 = 13000;
+		int adjust2 = 19400;
+		int adjust3 = 7200;
 		// Tokens carry codes 327, 328 and 329 for the first, second and third adjustment; any
 		// adjustment not supplied falls back to its default.
 		if (Shape.canvas.aefw.Count > 0)
@@ -65,7 +65,7 @@ internal class ShapeSeven : ShapeRenderer4
 				}
 				break;
 			// Only the three ascending code pairs are recognised; any other pair leaves all three
-			// values at zero, and those zeros are stored below.
+			// values at their defaults, and those are stored below.
 			case 2:
 				if (((PathToken)Shape.canvas.aefw[0]).Code == 327 && ((PathToken)Shape.canvas.aefw[1]).Code == 328)
 				{
