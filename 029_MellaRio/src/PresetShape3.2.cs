@@ -109,9 +109,9 @@ internal class PresetShape3 : ElementRenderer
         RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
         SmoothingMode smoothingMode = this.canvas.SmoothingMode();
         this.canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-        int adjust1 = 0;
-        int adjust2 = 0;
-        int adjust3 = 0;
+        int adjust1 = 13000;
+        int adjust2 = 19400;
+        int adjust3 = 7200;
         if (this.element.Parameters.Items.Count > 0)
         {
             int count = this.element.Parameters.Items.Count;
