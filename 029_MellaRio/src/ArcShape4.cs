@@ -49,9 +49,9 @@ internal class ArcShape4 : ShapeRenderer4
 		RectangleF bounds = new RectangleF((float)num, (float)num2, (float)w, (float)h);
 		var smoothingMode = base.Canvas.SmoothingMode();
 		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		int x = 0;
-		int num3 = 0;
-		int num4 = 0;
+		int x = 5400;
+		int num3 = 16200;
+		int num4 = 2700;
 		ArrayList adjustValues = base.Shape.canvas.AdjustValues;
 		if (adjustValues.Count > 0)
 		{
