@@ -51,9 +51,9 @@ internal class AdjustableShape : ShapeRenderer2
 		RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		int adjust1 = 0;
-		int adjust2 = 0;
-		int adjust3 = 0;
+		int adjust1 = 5400;
+		int adjust2 = 5400;
+		int adjust3 = 18900;
 		// With no stored adjustments, adjustValues keeps its previous contents instead of being
 		// reset to the defaults.
 		if (Item.Cursor.Items.Count > 0)
@@ -82,8 +82,8 @@ internal class AdjustableShape : ShapeRenderer2
 					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 				}
 				break;
-			// A two-value pair in any order not listed below leaves all three handles at zero, not
-			// at the defaults.
+			// A two-value pair in any order not listed below leaves all three handles at the
+			// defaults.
 			case 2:
 				if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328)
 				{
