@@ -47,9 +47,9 @@ internal class GeometryShape : ShapeRenderer4
         RectangleF imgRect = new RectangleF(x, y, width, height);
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-        int adjust1 = 0;
-        int adjust2 = 0;
-        int adjust3 = 0;
+        int adjust1 = 5400;
+        int adjust2 = 5400;
+        int adjust3 = 18900;
         // With no saved adjustments the branch is skipped and adjustValues keeps its previous
         // contents.
         if (Shape.canvas.adjustments.Count > 0)
