@@ -89,6 +89,9 @@ internal class ShapeRenderer5 : ElementRenderer
 					side.CloseFigure();
 					Brush sideBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), side, 0.8f, 0f);
 					canvas.FillPath(sideBrush, side);
+					top.Dispose();
+					front.Dispose();
+					side.Dispose();
 					break;
 				}
 				case 2:
@@ -126,6 +129,9 @@ internal class ShapeRenderer5 : ElementRenderer
 					bottom.CloseFigure();
 					Brush bottomBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), bottom, 1f, 20f);
 					canvas.FillPath(bottomBrush, bottom);
+					front.Dispose();
+					side.Dispose();
+					bottom.Dispose();
 					break;
 				}
 				case 3:
@@ -163,6 +169,9 @@ internal class ShapeRenderer5 : ElementRenderer
 					bottom.CloseFigure();
 					Brush bottomBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), bottom, 1f, 20f);
 					canvas.FillPath(bottomBrush, bottom);
+					front.Dispose();
+					side.Dispose();
+					bottom.Dispose();
 					break;
 				}
 				case 4:
@@ -200,6 +209,9 @@ internal class ShapeRenderer5 : ElementRenderer
 					front.CloseFigure();
 					Brush frontBrush = ChartPainter3.CreatePathBrush(element.Handles(), front);
 					canvas.FillPath(frontBrush, front);
+					top.Dispose();
+					side.Dispose();
+					front.Dispose();
 					break;
 				}
 				}
@@ -247,6 +259,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[5], points[3]);
 					outline.CloseFigure();
 					canvas.DrawPath(pen, outline);
+					outline.Dispose();
 					break;
 				}
 				case 2:
@@ -273,6 +286,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[6], points[0]);
 					outline.CloseFigure();
 					canvas.DrawPath(pen, outline);
+					outline.Dispose();
 					break;
 				}
 				case 3:
@@ -299,6 +313,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[3], points[4]);
 					outline.CloseFigure();
 					canvas.DrawPath(pen, outline);
+					outline.Dispose();
 					break;
 				}
 				case 4:
@@ -325,6 +340,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[5], points[3]);
 					outline.CloseFigure();
 					canvas.DrawPath(pen, outline);
+					outline.Dispose();
 					break;
 				}
 				}
