@@ -94,6 +94,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
                     AddEdges(outline, points, edges);
                     outline.CloseFigure();
                     Canvas.DrawPath(pen, outline);
+                    outline.Dispose();
                 }
             } else {
                 // With zero depth the outline is an ellipse in the integer-truncated area, not the
@@ -175,6 +176,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(
             Shape.getSelectionHandler(), face);
         Canvas.FillPath(brush, face);
+        face.Dispose();
     }
 
     /// <summary>
@@ -185,6 +187,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPathScaled(
             Shape.getSelectionHandler(), face, scale, offset);
         Canvas.FillPath(brush, face);
+        face.Dispose();
     }
 
     internal override void RenderContent() {
