@@ -26,7 +26,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		Brush faceBrush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), facePath);
 		Pen pen = GraphicsHelper.CreatePen(Shape.arxi());
 		Canvas.FillEllipse(faceBrush, faceBounds);
-		Canvas.DrawEllipse(GraphicsHelper.CreatePen(Shape.arxi()), faceBounds);
+		Canvas.DrawEllipse(pen, faceBounds);
 		_ = Shape.getSelectionHandler().OutlineColor;
 
 		GraphicsPath leftEyePath = new GraphicsPath();
@@ -119,6 +119,10 @@ internal class ArcShapeRenderer : ShapeRenderer4
 			Canvas.DrawLine(pen, mouthX + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + PendingOffset + Shape.getY(), mouthX + mouthWidth + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + PendingOffset + Shape.getY());
 		}
 
+		pen.Dispose();
+		facePath.Dispose();
+		leftEyePath.Dispose();
+		rightEyePath.Dispose();
 		// Base content is drawn after the face so it lies on top, and the smoothing mode is
 		// restored only after that.
 		base.RenderContent();
