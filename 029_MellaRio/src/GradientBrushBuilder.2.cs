@@ -122,9 +122,8 @@ internal class GradientBrushBuilder
         {
             StrokeStyle cs2 = (StrokeStyle)alClor[i];
             Color c = cs2.Tint();
-            // Brightness scales RGB but not alpha; a value above 1 can push a channel past 255 and
-            // make FromArgb throw.
-            Color tempcolor2 = Color.FromArgb(c.A, (int)(c.R * brightness), (int)(c.G * brightness), (int)(c.B * brightness));
+            // Brightness scales RGB but not alpha; a value above 1 is capped at 255 per channel.
+            Color tempcolor2 = Color.FromArgb(c.A, Math.Min(255, (int)(c.R * brightness)), Math.Min(255, (int)(c.G * brightness)), Math.Min(255, (int)(c.B * brightness)));
             float offset2 = cs2.Thickness() / 100.0f;
             alClor2.Add(tempcolor2);
             alOfffset.Add(offset2);
