@@ -152,13 +152,13 @@ internal class GradientBrushBuilder
 			Color color = colorScale.Tint;
 			byte a = color.A;
 			Color color2 = colorScale.Tint;
-			// Brightness scales red, green and blue but keeps alpha. FromArgb throws if a scaled
-			// channel goes past 255, so brightness above 1 only works for dark stops.
+			// Brightness scales red, green and blue but keeps alpha; a value above 1 is capped at 255
+			// per channel.
 			int red = (int)((float)(int)color2.R * brightness);
 			Color color3 = colorScale.Tint;
 			int green = (int)((float)(int)color3.G * brightness);
 			Color color4 = colorScale.Tint;
-			Color color5 = Color.FromArgb(a, red, green, (int)((float)(int)color4.B * brightness));
+			Color color5 = Color.FromArgb(a, Math.Min(255, red), Math.Min(255, green), Math.Min(255, (int)((float)(int)color4.B * brightness)));
 			float num = (float)(colorScale.Scale / 100f);
 			arrayList2.Add(color5);
 			arrayList3.Add(num);
