@@ -133,9 +133,8 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		{
 			IColorStyle stop = (IColorStyle)sortedStops[i];
 			Color stopColor = stop.GetColor();
-			// Brightness scales RGB but keeps alpha. A value above 1 can push a channel past 255,
-			// which Color.FromArgb rejects.
-			Color color = Color.FromArgb((int)stopColor.A, (int)(stopColor.R * brightness), (int)(stopColor.G * brightness), (int)(stopColor.B * brightness));
+			// Brightness scales RGB but keeps alpha; a value above 1 is capped at 255 per channel.
+			Color color = Color.FromArgb((int)stopColor.A, Math.Min(255, (int)(stopColor.R * brightness)), Math.Min(255, (int)(stopColor.G * brightness)), Math.Min(255, (int)(stopColor.B * brightness)));
 			float position = (float)(stop.GetWidth() / 100f);
 			colors.Add(color);
 			positions.Add(position);
