@@ -238,10 +238,10 @@ internal class GradientFill {
             stop = (GradientStop3)sorted[i];
 
             alpha = stop.asct().A;
-            // A brightness above 1 can push a channel past 255, and FromArgb then throws.
+            // A brightness above 1 is capped at 255 per channel.
             red = (int)(stop.asct().R * brightness);
             green = (int)(stop.asct().G * brightness);
-            color = System.Drawing.Color.FromArgb((int)alpha, red, green, (int)(stop.asct().B * brightness));
+            color = System.Drawing.Color.FromArgb((int)alpha, System.Math.Min(255, red), System.Math.Min(255, green), System.Math.Min(255, (int)(stop.asct().B * brightness)));
             // Stop positions are stored as percentages, so 50 becomes 0.5.
             position = (float)(stop.ascu() / 100f);
             colors.Add(color);
