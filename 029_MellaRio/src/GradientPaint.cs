@@ -246,10 +246,9 @@ internal class GradientPaint
         {
             ColorStop2 stop = (ColorStop2)sortedStops[i];
             Color stopColor = stop.GetColor();
-            // factor is applied with no clamp, so a factor above 1 can push a channel past 255 and
-            // make FromArgb throw.
-            Color color = Color.FromArgb(stopColor.A, (int)(stopColor.R * factor),
-                (int)(stopColor.G * factor), (int)(stopColor.B * factor));
+            // A factor above 1 is capped at 255 per channel.
+            Color color = Color.FromArgb(stopColor.A, Math.Min(255, (int)(stopColor.R * factor)),
+                Math.Min(255, (int)(stopColor.G * factor)), Math.Min(255, (int)(stopColor.B * factor)));
             // Stop positions are percentages; 50 becomes 0.5.
             float position = (float)(stop.GetPosition() / 100f);
             colors.Add(color);
