@@ -178,8 +178,8 @@ internal class BrushBuilder
 
     /// <summary>
     /// Stops are sorted by ValueComparer2 before use. Thickness is a percentage: 25 becomes
-    /// position 0.25. RGB is scaled by factor and alpha is kept. A factor above 1 can push a
-    /// channel past 255, and FromArgb rejects that.
+    /// position 0.25. RGB is scaled by factor and alpha is kept. A factor above 1 is capped at
+    /// 255 per channel.
     /// </summary>
     private ColorBlend CreateColorBlend(float factor)
     {
@@ -205,7 +205,7 @@ internal class BrushBuilder
             System.Drawing.Color greenSource = stop.Tint();
             int green = (int)(greenSource.G * factor);
             System.Drawing.Color blueSource = stop.Tint();
-            System.Drawing.Color color = System.Drawing.Color.FromArgb(alpha, red, green, (int)(blueSource.B * factor));
+            System.Drawing.Color color = System.Drawing.Color.FromArgb(alpha, Math.Min(255, red), Math.Min(255, green), Math.Min(255, (int)(blueSource.B * factor)));
             float position = (float)(stop.Thickness() / 100.0f);
             colors.Add(color);
             positions.Add(position);
