@@ -41,6 +41,7 @@ internal class StyledBrushBuilder
 		{
 			GraphicsPath path2 = CreateGradientPath(rectangleF);
 			pathGradientBrush = new PathGradientBrush(path2);
+			path2.Dispose();
 			pathGradientBrush.InterpolationColors = colorBlend;
 			return pathGradientBrush;
 		}
@@ -48,6 +49,7 @@ internal class StyledBrushBuilder
 		{
 			GraphicsPath path1 = CreateGradientPath(rectangleF);
 			pathGradientBrush = new PathGradientBrush(path1);
+			path1.Dispose();
 			pathGradientBrush.InterpolationColors = colorBlend;
 			return pathGradientBrush;
 		}
@@ -80,14 +82,14 @@ internal class StyledBrushBuilder
 			int num5 = (num2 & 0xFF0000) >> 16;
 			// Percent maps to alpha on a 0 to 255 scale. 50 percent gives 127 after integer
 			// division.
-			Color color = Color.FromArgb(colorTint.GetPercent() * 255 / 100, (int)((float)num3 * brightness), (int)((float)num4 * brightness), (int)((float)num5 * brightness));
+			Color color = Color.FromArgb(colorTint.GetPercent() * 255 / 100, Math.Min(255, (int)((float)num3 * brightness)), Math.Min(255, (int)((float)num4 * brightness)), Math.Min(255, (int)((float)num5 * brightness)));
 			Color color2 = colorTint.CellColor.Color;
 			int num6 = color2.R;
 			Color color3 = colorTint.CellColor.Color;
 			int num7 = color3.G;
 			Color color4 = colorTint.CellColor.Color;
 			int num8 = color4.B;
-			color = Color.FromArgb(colorTint.GetPercent() * 255 / 100, (int)((float)num6 * brightness), (int)((float)num7 * brightness), (int)((float)num8 * brightness));
+			color = Color.FromArgb(colorTint.GetPercent() * 255 / 100, Math.Min(255, (int)((float)num6 * brightness)), Math.Min(255, (int)((float)num7 * brightness)), Math.Min(255, (int)((float)num8 * brightness)));
 			// Stop positions are stored as percentages. 25 becomes 0.25.
 			float num9 = (float)((double)colorTint.GetSeconds() / 100.0);
 			arrayList2.Add(color);
