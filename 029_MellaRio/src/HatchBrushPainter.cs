@@ -79,6 +79,10 @@ internal partial class HatchBrushPainter : GradientBuilder
 		// The fill type is set on the host, so FillType reflects this change for every reader of
 		// that host.
 		this.host.SetFillType(TextAlign.Pattern);
+		if (this.hatchBrush != null)
+		{
+			this.hatchBrush.Dispose();
+		}
 		this.hatchBrush = new HatchBrush(style, foreColor, backColor);
 	}
 
@@ -142,6 +146,9 @@ internal partial class HatchBrushPainter : GradientBuilder
 		case TextAlign.Texture:
 			brush.Dispose();
 			break;
+		default:
+			brush.Dispose();
+			break;
 		}
 	}
 
@@ -202,11 +209,14 @@ internal partial class HatchBrushPainter : GradientBuilder
 		{
 			return;
 		}
-		// Only the texture is freed; the hatch brush is left alone, and the finalizer path skips
-		// managed cleanup.
+		// The texture and the hatch brush are freed; the finalizer path skips managed cleanup.
 		if (disposing && this.textureStyle != null)
 		{
 			this.textureStyle.Dispose();
+		}
+		if (disposing && this.hatchBrush != null)
+		{
+			this.hatchBrush.Dispose();
 		}
 		this.disposed = true;
 	}
