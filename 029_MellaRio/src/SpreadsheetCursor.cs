@@ -238,6 +238,8 @@ internal class HatchFill : IHatchBrush
     public void SetHatch(System.Drawing.Color foreColor, System.Drawing.Color backColor, System.Drawing.Drawing2D.HatchStyle style)
     {
         this.context.FillType(FillMode3.Hatch);
+        if (this.hatchBrush != null)
+            this.hatchBrush.Dispose();
         this.hatchBrush = new HatchBrush(style, foreColor, backColor);
     }
 
@@ -313,6 +315,9 @@ internal class HatchFill : IHatchBrush
             case FillMode3.Texture:
                 brush.Dispose();
                 break;
+            default:
+                brush.Dispose();
+                break;
         }
     }
 
@@ -376,6 +381,8 @@ internal class HatchFill : IHatchBrush
             return;
         if ((disposing) && (this.textureFiller != null))
             this.textureFiller.Dispose();
+        if ((disposing) && (this.hatchBrush != null))
+            this.hatchBrush.Dispose();
         this.disposed = true;
     }
 }
