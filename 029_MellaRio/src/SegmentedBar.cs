@@ -36,6 +36,13 @@ internal class SegmentedBar : ShapeRenderer2
 			Canvas.DrawLine(pen, x + width / 8f, y, x + width / 8f, y + height);
 			Canvas.DrawLine(pen, x + 7f * width / 8f, y, x + 7f * width / 8f, y + height);
 		}
+		// Hatch and texture fills hand out the fill's shared brush, which stays with the fill.
+		if (!(brush is HatchBrush) && !(brush is TextureBrush))
+		{
+			brush?.Dispose();
+		}
+		pen?.Dispose();
+		graphicsPath.Dispose();
 		RenderItem();
 		Canvas.SetSmoothingMode(smoothingMode);
 	}
