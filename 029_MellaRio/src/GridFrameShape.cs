@@ -28,6 +28,11 @@ internal class GridFrameShape : ShapeRenderer7 {
             Canvas.DrawLine(pen, left + width / 8f, top, left + width / 8f, top + height);
             Canvas.DrawLine(pen, left, top + height / 8f, left + width, top + height / 8f);
         }
+        // Hatch and texture fills hand out the fill's shared brush, which stays with the fill.
+        if (!(brush is HatchBrush) && !(brush is TextureBrush))
+            brush?.Dispose();
+        pen.Dispose();
+        path.Dispose();
 
         DrawLabel();
         Canvas.SetSmoothingMode(previousMode);
