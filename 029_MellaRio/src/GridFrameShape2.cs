@@ -39,6 +39,13 @@ class GridFrameShape2 : ShapeRenderer4
 			base.Canvas.DrawLine(narrPen, x + width / 8f, y, x + width / 8f, y + height);
 			base.Canvas.DrawLine(narrPen, x, y + height / 8f, x + width, y + height / 8f);
 		}
+		// Hatch and texture fills hand out the fill's shared brush, which stays with the fill.
+		if (!(brush is HatchBrush) && !(brush is TextureBrush))
+		{
+			brush?.Dispose();
+		}
+		narrPen.Dispose();
+		graphicsPath.Dispose();
 		// Content is drawn after the fill and outline so that it stays on top of them.
 		base.RenderContent();
 		base.Canvas.SetSmoothingMode(smoothingMode);
