@@ -29,6 +29,11 @@ internal class RectangleGridShape : ShapeRenderer3 {
             Target.DrawLine(pen, left + width / 8f, top, left + width / 8f, top + height);
             Target.DrawLine(pen, left, top + height / 8f, left + width, top + height / 8f);
         }
+        // Hatch and texture fills hand out the fill's shared brush, which stays with the fill.
+        if (!(brush is System.Drawing.Drawing2D.HatchBrush) && !(brush is System.Drawing.TextureBrush))
+            brush?.Dispose();
+        pen.Dispose();
+        path.Dispose();
 
         base.RenderContent();
         Target.SetSmoothingMode(previousMode);
