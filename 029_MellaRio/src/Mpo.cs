@@ -327,7 +327,9 @@ internal class TextureFill
 			RectangleF dstRect0 = new RectangleF(0f, 0f, bitmap0.Width, bitmap0.Height);
 			RectangleF srcRect0 = new RectangleF(0f, 0f, A_0.Width, A_0.Height);
 			graphics0.DrawImage(A_0, dstRect0, srcRect0, GraphicsUnit.Pixel);
+			graphics0.Dispose();
 			TextureBrush textureBrush0 = new TextureBrush(bitmap0);
+			bitmap0.Dispose();
 			return textureBrush0;
 		}
 		if (wrapStyle == TileWrap.Tile)
@@ -340,6 +342,7 @@ internal class TextureFill
 			RectangleF dstRect = new RectangleF(0f, 0f, bitmap.Width, bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, A_0.Width, A_0.Height);
 			graphics.DrawImage(A_0, dstRect, srcRect, GraphicsUnit.Pixel);
+			graphics.Dispose();
 			// Remainder of the bounds height over one tile height. With a height of 250 and tiles
 			// 100 high, it is 50, so the first row is moved up by 50 and a whole tile ends on the
 			// bottom edge.
@@ -348,6 +351,7 @@ internal class TextureFill
 			Matrix matrix2 = new Matrix();
 			matrix2.Translate(rectangleF.X, rectangleF.Y - (float)(bitmap.Height - num));
 			textureBrush2.Transform = matrix2;
+			bitmap.Dispose();
 			return textureBrush2;
 		}
 		RectangleF bounds = ImageUtil.GetBounds(A_1);
@@ -359,11 +363,13 @@ internal class TextureFill
 		RectangleF dstRect2 = new RectangleF(0f, 0f, bitmap2.Width, bitmap2.Height);
 		RectangleF srcRect2 = new RectangleF(0f, 0f, A_0.Width, A_0.Height);
 		graphics2.DrawImage(A_0, dstRect2, srcRect2, GraphicsUnit.Pixel);
+		graphics2.Dispose();
 		int num2 = (int)bounds.Height % bitmap2.Height;
 		TextureBrush textureBrush3 = new TextureBrush(bitmap2);
 		Matrix matrix3 = new Matrix();
 		matrix3.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num2));
 		textureBrush3.Transform = matrix3;
+		bitmap2.Dispose();
 		return textureBrush3;
 	}
 }
