@@ -293,7 +293,9 @@ internal class TextureSettings
 			RectangleF destRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
 			graphics.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
+			graphics.Dispose();
 			TextureBrush result = new TextureBrush(bitmap);
+			bitmap.Dispose();
 			return result;
 		}
 		if (this.fit == FitMode.FitWidth)
@@ -305,6 +307,7 @@ internal class TextureSettings
 			RectangleF destRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
 			graphics.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
+			graphics.Dispose();
 			// Shifting the tiles up by the height minus the leftover lines the tile edge up with
 			// the bottom of bounds: bounds height 400 with tiles of 150 leaves 100, so tiles start
 			// 50 above bounds.Y.
@@ -313,6 +316,7 @@ internal class TextureSettings
 			Matrix matrix = new Matrix();
 			matrix.Translate(bounds.X, bounds.Y - (float)(bitmap.Height - num2));
 			textureBrush.Transform = matrix;
+			bitmap.Dispose();
 			return textureBrush;
 		}
 		// Same as the width fit but the height is divided by scale: scale 2 halves the tile
@@ -322,11 +326,13 @@ internal class TextureSettings
 		RectangleF destRect2 = new RectangleF(0f, 0f, (float)bitmap2.Width, (float)bitmap2.Height);
 		RectangleF srcRect2 = new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
 		graphics2.DrawImage(image, destRect2, srcRect2, GraphicsUnit.Pixel);
+		graphics2.Dispose();
 		int num3 = (int)bounds.Height % bitmap2.Height;
 		TextureBrush textureBrush2 = new TextureBrush(bitmap2);
 		Matrix matrix2 = new Matrix();
 		matrix2.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num3));
 		textureBrush2.Transform = matrix2;
+		bitmap2.Dispose();
 		return textureBrush2;
 	}
 
