@@ -203,7 +203,9 @@ internal class TiledBrushOptions
             RectangleF destRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
             RectangleF srcRect = new RectangleF(0f, 0f, (float)source.Width, (float)source.Height);
             graphics.DrawImage(source, destRect, srcRect, GraphicsUnit.Pixel);
+            graphics.Dispose();
             TextureBrush textureBrush = new TextureBrush(bitmap);
+            bitmap.Dispose();
             result = textureBrush;
         }
         else
@@ -217,6 +219,7 @@ internal class TiledBrushOptions
             RectangleF destRect2 = new RectangleF(0f, 0f, (float)bitmap2.Width, (float)bitmap2.Height);
             RectangleF srcRect2 = new RectangleF(0f, 0f, (float)source.Width, (float)source.Height);
             graphics2.DrawImage(source, destRect2, srcRect2, GraphicsUnit.Pixel);
+            graphics2.Dispose();
             // Leftover height once whole tiles fill the bounds. Example: bounds 250 high, tile 100
             // gives 50.
             int num2 = (int)bounds.Height % bitmap2.Height;
@@ -227,6 +230,7 @@ internal class TiledBrushOptions
             // at the top.
             matrix.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num2));
             textureBrush3.Transform = matrix;
+            bitmap2.Dispose();
             result = textureBrush3;
         }
         return result;
