@@ -200,7 +200,8 @@ internal class JaggedArrayMath
 
     /// <summary>
     /// Each result cell is ApproximateMath.AddValues of the two matched cells, with flag passed
-    /// through. The column count is read from the first left row and reused for every row. A null
+    /// through. The column count is read from the first left row, or the first right row when that
+    /// left row is null, and reused for every row. A null
     /// row on either side counts as zeros, 0.0 per cell.
     /// </summary>
     internal static object ApplyPairwiseWithFlag(Workbook2 workbook, object left, object right, bool flag)
@@ -216,7 +217,7 @@ internal class JaggedArrayMath
             Array rightRow = (Array)rightRows[i];
             if (i == 0)
             {
-                columns = leftRow.Length;
+                columns = (leftRow != null) ? leftRow.Length : ((rightRow != null) ? rightRow.Length : 0);
             }
             result[i] = new object[columns];
             for (int j = 0; j < columns; j++)
@@ -325,11 +326,11 @@ internal class JaggedArrayMath
             {
                 Array leftRow = (Array)item;
                 Array rightRow = (Array)right.GetValue(i);
-                // The row is sized from the right row, but the loop runs over the left row's
-                // length. Each cell joins the matching cells of both rows, with nulls read as empty
+                // The row is sized from the right row, and the loop stops at the shorter of the
+                // two rows. Each cell joins the matching cells of both rows, with nulls read as empty
                 // text.
                 result[i] = new object[rightRow.Length];
-                for (int j = 0; j < leftRow.Length; j++)
+                for (int j = 0; j < leftRow.Length && j < rightRow.Length; j++)
                 {
                     object first = leftRow.GetValue(j);
                     if (first == null)
@@ -380,7 +381,7 @@ internal class JaggedArrayMath
             {
                 result[i] = new object[1]
                 {
-                    value.ToString()
+                    (value == null) ? "" : value.ToString()
                 };
             }
             else if (item is Array)
