@@ -130,6 +130,16 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 		// Leader line first, then the accent bar: a full-height vertical line at x1.
 		Canvas.DrawLine(pen, rectLeft + x1 + offsetLeft, rectTop + y1 + offsetTop, rectLeft + x2 + offsetLeft, rectTop + y2 + offsetTop);
 		Canvas.DrawLine(pen, rectLeft + x1 + offsetLeft, rectTop + offsetTop, rectLeft + x1 + offsetLeft, rectTop + rectangleHeight + offsetTop);
+		path.Dispose();
+		brushPath.Dispose();
+		if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		if (pen != null)
+		{
+			pen.Dispose();
+		}
 		DrawLabel();
 	}
 
