@@ -134,6 +134,16 @@ internal class MirrorTransformShape : ShapeRenderer7
 		}
 		// The line is drawn even when the line style is none; only the fill checks IsNone.
 		Canvas.DrawLine(pen, x + startX + shiftX, y + startY + shiftY, x + endX + shiftX, y + endY + shiftY);
+		graphicsPath.Dispose();
+		graphicsPath2.Dispose();
+		if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		if (pen != null)
+		{
+			pen.Dispose();
+		}
 		DrawLabel();
 	}
 
