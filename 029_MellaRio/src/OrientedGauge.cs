@@ -134,6 +134,16 @@ internal class OrientedGauge : ShapeRenderer3
         // offset by the same shift as the box.
         Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + y1 + shiftY, offsetX + x2 + shiftX, offsetY + y2 + shiftY);
         Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + shiftY, offsetX + x1 + shiftX, offsetY + height + shiftY);
+        fillPath.Dispose();
+        graphicsPath.Dispose();
+        if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        if (pen != null)
+        {
+            pen.Dispose();
+        }
         RenderContent();
     }
 
