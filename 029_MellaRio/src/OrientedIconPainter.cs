@@ -62,6 +62,16 @@ internal class OrientedIconPainter : ShapeRenderer3
 		// The line is always stroked, even when no outline is set. Only the fill depends on the
 		// fill setting.
 		Target.DrawLine(pen, left + x1 + shiftX, top + y1 + shiftY, left + x2 + shiftX, top + y2 + shiftY);
+		graphicsPath.Dispose();
+		graphicsPath2.Dispose();
+		if (brush != null && !(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+		{
+			brush.Dispose();
+		}
+		if (pen != null)
+		{
+			pen.Dispose();
+		}
 		RenderContent();
 	}
 
