@@ -296,14 +296,14 @@ internal partial struct LabelLayout
                     hasLow = true;
                 }
 
-                // First comes from row 0 only and last from row seriesCount - 1. Both must be
+                // First comes from row 0 only and last from the final collected row. Both must be
                 // present for an up/down bar.
                 if (row == 0)
                 {
                     first = p.Y;
                     hasFirst = true;
                 }
-                else if (row == seriesCount - 1)
+                else if (row == seriesPoints.Count - 1)
                 {
                     last = p.Y;
                     hasLast = true;
