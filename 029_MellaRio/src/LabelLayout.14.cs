@@ -389,7 +389,7 @@ internal partial struct LabelLayout
                     firstY = point.Y;
                     hasFirst = true;
                 }
-                else if (pathIndex == seriesCount - 1)
+                else if (pathIndex == paths.Count - 1)
                 {
                     lastY = point.Y;
                     hasLast = true;
