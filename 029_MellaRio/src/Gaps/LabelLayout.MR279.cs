@@ -12,7 +12,8 @@ internal partial struct LabelLayout
 		ChartLayout axis = point.Workbook().GetTitleBox();
 		double baseline = axis.EffectiveZoomLevel();
 		ElementList series = point.Workbook().GetDataSeries();
-		for (int column = 0; column < point.Owner().Count; column++)
+		int pointCount = series.MaxChildCount();
+		for (int column = 0; column < pointCount; column++)
 		{
 			for (int row = 0; row < series.Count; row++)
 			{
