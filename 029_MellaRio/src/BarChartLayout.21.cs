@@ -176,7 +176,8 @@ internal partial struct BarChartLayout
 		LogarithmicAxis axis = node.GetContext().RulerTopHost();
 		double baseline = axis.EffectiveMinimum();
 		SegmentCollection segments = node.GetContext().PageListHost();
-		for (int column = 0; column < node.GetParentHost().Count; column++)
+		int pointCount = segments.MaxSegmentCount();
+		for (int column = 0; column < pointCount; column++)
 		{
 			for (int row = 0; row < segments.Count; row++)
 			{
