@@ -160,10 +160,9 @@ internal partial struct ChartLayout3
 		AxisScale3 scale = point.GetRenderer().TopMargin();
 		double crossesAt = scale.GetCrossesAt();
 		SegmentCollection sheets = point.GetRenderer().Sheets();
-		sheets.GetMaxPointCount();
-		// Only positions that exist in this point's own collection are scanned, so longer series
-		// add nothing beyond that count.
-		for (int pointIndex = 0; pointIndex < point.GetCollection().Count; pointIndex++)
+		int pointCount = sheets.GetMaxPointCount();
+		// Every position up to the longest series is scanned.
+		for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 		{
 			for (int seriesIndex = 0; seriesIndex < sheets.Count; seriesIndex++)
 			{
