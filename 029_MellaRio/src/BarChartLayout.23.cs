@@ -193,6 +193,7 @@ internal partial struct BarChartLayout
                     ratio -= 0.011111111f;
 
                 brushes.FillArea(path, ratio);
+                path.Dispose();
                 curveY += space;
             }
         }
@@ -273,6 +274,8 @@ internal partial struct BarChartLayout
             edgePath.AddLine(topMaxPoint.X, topMaxPoint.Y, bottomMaxPoint.X, bottomMaxPoint.Y);
             node.GetMainController().DrawPath(edgePath);
         }
+        topPath.Dispose();
+        bottomPath.Dispose();
     }
 
     //找到两点之间的最值点
