@@ -169,6 +169,7 @@ internal partial struct LabelLayout2
 					shade -= 0.011111111f;
 				}
 				renderer.FillPath(segment, shade);
+				segment.Dispose();
 				current += span - step;
 				current += step;
 			}
@@ -212,6 +213,8 @@ internal partial struct LabelLayout2
 			builder.DrawLine(outerMaster.X, outerMaster.Y, innerMaster.X, innerMaster.Y);
 			builder.DrawLine(outerSlave.X, outerSlave.Y, innerSlave.X, innerSlave.Y);
 		}
+		outerPath.Dispose();
+		innerPath.Dispose();
 	}
 
 	private static void GetExtremePoints(Hashtable hashtable, out PointF slavePoint, out PointF masterPoint, out int slaveAngle, out int masterAngle)
