@@ -245,6 +245,7 @@ internal partial struct ChartLayoutHelper
 					shade -= 0.011111111f;
 				}
 				brushes.FillArea(face, shade);
+				face.Dispose();
 				// Together these two lines advance position by step.
 				position += step - segment;
 				position += segment;
@@ -293,6 +294,8 @@ internal partial struct ChartLayoutHelper
 			line.DrawLine(highestStart.X, highestStart.Y, highestEnd.X, highestEnd.Y);
 			line.DrawLine(lowestStart.X, lowestStart.Y, lowestEnd.X, lowestEnd.Y);
 		}
+		startPath.Dispose();
+		endPath.Dispose();
 	}
 
 	/// <summary>
