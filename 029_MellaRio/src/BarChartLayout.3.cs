@@ -172,6 +172,7 @@ internal partial struct BarChartLayout {
 		Pen pen = format.GetMainController().CreatePenForPath(graphicsPath);
 		canvas.DrawPath(pen, graphicsPath);
 		pen.Dispose();
+		graphicsPath.Dispose();
 	}
 
 	private static void RemoveClosePoints(ArrayList points) {
@@ -202,6 +203,7 @@ internal partial struct BarChartLayout {
 		}
 		int num = 0;
 		int num2 = 1;
+		bool[] dropped = new bool[points.Length];
 		while (num2 < points.Length) {
 			PointF pointF = points[num2];
 			// Stops once only two points would remain.
@@ -209,9 +211,9 @@ internal partial struct BarChartLayout {
 				break;
 			}
 			if (Math.Abs(empty.X - pointF.X) < 1f && Math.Abs(empty.Y - pointF.Y) < 1f) {
-				// PointF.Empty marks a removed slot, so a real point at (0,0) is also dropped
-				// during compaction.
-				points[num2] = PointF.Empty;
+				// The removed slot is marked apart from the point, so a real point at (0,0) is
+				// kept during compaction.
+				dropped[num2] = true;
 				num++;
 			} else {
 				empty = points[num2];
@@ -223,7 +225,7 @@ internal partial struct BarChartLayout {
 			int num3 = 0;
 			int num4 = 0;
 			while (num4 < points.Length) {
-				if (!points[num4].IsEmpty) {
+				if (!dropped[num4]) {
 					array[num3] = points[num4];
 					num3++;
 				}
