@@ -256,6 +256,7 @@ internal partial struct ChartLayout3
 			previous = points[0];
 		}
 		int removed = 0;
+		bool[] dropped = new bool[points.Length];
 		for (int index = 1; index < points.Length; index++)
 		{
 			PointF current = points[index];
@@ -265,10 +266,10 @@ internal partial struct ChartLayout3
 				break;
 			}
 			// A point within 1 unit of the last kept point on both axes is treated as a duplicate.
-			// It is marked empty and dropped when the array is rebuilt.
+			// It is marked dropped and left out when the array is rebuilt.
 			if (Math.Abs(previous.X - current.X) < 1f && Math.Abs(previous.Y - current.Y) < 1f)
 			{
-				points[index] = PointF.Empty;
+				dropped[index] = true;
 				removed++;
 			}
 			else
@@ -282,7 +283,7 @@ internal partial struct ChartLayout3
 			int count = 0;
 			for (int index = 0; index < points.Length; index++)
 			{
-				if (!points[index].IsEmpty)
+				if (!dropped[index])
 				{
 					result[count] = points[index];
 					count++;
