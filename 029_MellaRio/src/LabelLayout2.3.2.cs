@@ -208,7 +208,7 @@ internal partial struct LabelLayout2
                         bar.Width -= plotArea.X - bar.X;
                         bar.X = (float)plotArea.X;
                     }
-                    else if (bar.Right > plotArea.Right)
+                    if (bar.Right > plotArea.Right)
                     {
                         bar.Width -= bar.Right - plotArea.Right;
                     }
