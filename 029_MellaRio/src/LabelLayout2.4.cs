@@ -249,7 +249,7 @@ internal partial struct LabelLayout2
                         bounds.Width -= plotArea.X - bounds.X;
                         bounds.X = (float)plotArea.X;
                     }
-                    else if (bounds.Right > plotArea.Right)
+                    if (bounds.Right > plotArea.Right)
                     {
                         bounds.Width -= bounds.Right - plotArea.Right;
                     }
