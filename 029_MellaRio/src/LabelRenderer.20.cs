@@ -63,5 +63,9 @@ internal class LabelRenderer : ElementRenderer
         effectLayer.SetGlow(brush, this.element.Spacing().LineColor(), (int)this.element.Spacing().LineWidth());
         effectLayer.DrawText(this.canvas, fontFamily, fontStyles, settings.Size + 12, settings.Title, new Point(-10, 0), stringFormat);
         this.canvas.SetSmoothingMode(smoothingMode);
+		brush.Dispose();
+		graphicsPath.Dispose();
+		stringFormat.Dispose();
+		font.Dispose();
 	}
 }
