@@ -157,6 +157,9 @@ internal partial struct LabelRenderer {
             if (draw && linePosition >= bounds.Y && linePosition <= bounds.Y + bounds.Height) {
                 DrawNodes(canvas, axis, isSecondary, position, linePosition, bounds);
             }
+            if (current == previous) {
+                break;
+            }
             previous = current;
         } while (linePosition >= bounds.Y && linePosition <= bounds.Y + bounds.Height);
     }
