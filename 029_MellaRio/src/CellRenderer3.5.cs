@@ -176,6 +176,8 @@ internal partial struct CellRenderer3
 
             if (isMinor && minorX >= bounds.X && minorX <= bounds.X + bounds.Width)
                 DrawMinorTick(canvas, layout, isAbove, minorX, axisY, bounds);
+            if (current == previous)
+                break;
             previous = current;
         }
         while (stepWidth > 0 && minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
