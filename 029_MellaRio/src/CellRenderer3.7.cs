@@ -274,6 +274,10 @@ internal partial struct CellRenderer3
 			{
 				DrawEdges(canvas, layout, reversed, x, position, bounds);
 			}
+			if (next == current)
+			{
+				break;
+			}
 			current = next;
 		}
 		while (position >= bounds.Y && position <= bounds.Y + bounds.Height);
