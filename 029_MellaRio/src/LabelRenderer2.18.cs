@@ -208,7 +208,7 @@ internal partial struct LabelRenderer2
             // This check only matters when one major step is larger than the whole span, so the
             // loop above drew a single major tick. It then places a minor tick halfway past that
             // tick, if it still falls within the span.
-            if (axis.GetMajorUnit() * step > end.Y - start.Y)
+            if (Math.Abs(axis.GetMajorUnit() * step) > Math.Abs(end.Y - start.Y))
             {
                 float lastMinorY = y - axis.GetMajorUnit() * step / 2f;
                 if (IsWithinSpan(lastMinorY, start.Y, end.Y))
