@@ -187,7 +187,7 @@ internal partial struct LabelLayout2
 				barBounds.Width -= bounds.X - barBounds.X;
 				barBounds.X = bounds.X;
 			}
-			else if (barBounds.Right > bounds.Right)
+			if (barBounds.Right > bounds.Right)
 			{
 				barBounds.Width -= barBounds.Right - bounds.Right;
 			}
