@@ -163,6 +163,16 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			Canvas.DrawLine(pen, left + x3 + offsetX, top + y3 + offsetY, left + x4 + offsetX, top + y4 + offsetY);
 			// This is the side bar, a full-height vertical line at x1.
 			Canvas.DrawLine(pen, left + x1 + offsetX, top + offsetY, left + x1 + offsetX, top + height + offsetY);
+			graphicsPath.Dispose();
+			boundsPath.Dispose();
+			if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+			{
+				brush.Dispose();
+			}
+			if (pen != null)
+			{
+				pen.Dispose();
+			}
 			DrawLabel();
 		}
 
