@@ -172,6 +172,16 @@ class FlippedSymbol : ShapeRenderer7
                              startX + d + dx, startY + m_a + dy);
         Canvas.DrawLine(pen, startX + d + dx, startY + m_a + dy,
                              startX + b + dx, startY + c + dy);
+        gp.Dispose();
+        gp1.Dispose();
+        if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        if (pen != null)
+        {
+            pen.Dispose();
+        }
         DrawLabel();
     }
 
