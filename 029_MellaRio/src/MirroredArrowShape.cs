@@ -147,6 +147,16 @@ internal class MirroredArrowShape : ShapeRenderer3
 		Target.DrawLine(pen, offsetX + x3 + shiftX, offsetY + y3 + shiftY, offsetX + x4 + shiftX, offsetY + y4 + shiftY);
 		// The accent bar is vertical at x1 and spans the full box height, whatever y1 is.
 		Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + shiftY, offsetX + x1 + shiftX, offsetY + height + shiftY);
+		graphicsPath.Dispose();
+		graphicsPath2.Dispose();
+		if (brush != null && !(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+		{
+			brush.Dispose();
+		}
+		if (pen != null)
+		{
+			pen.Dispose();
+		}
 		RenderContent();
 	}
 
