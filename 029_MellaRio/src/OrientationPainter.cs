@@ -121,6 +121,16 @@ internal class OrientationPainter : ShapeRenderer3
         Target.DrawLine(pen, (x + num9) + num13, (y + num10) + num14, (x + num7) + num13, (y + num8) + num14);
         // The vertical divider runs through the bend's x over the full box height.
         Target.DrawLine(pen, (x + num7) + num13, y + num14, (x + num7) + num13, (y + height) + num14);
+        graphicsPath.Dispose();
+        boundsPath.Dispose();
+        if (fill != null && !(fill is TextureBrush) && !(fill is HatchBrush))
+        {
+            fill.Dispose();
+        }
+        if (pen != null)
+        {
+            pen.Dispose();
+        }
         RenderContent();
     }
     /// <summary>
