@@ -136,6 +136,16 @@ internal class FlippedShapeRenderer : ShapeBase
 		Canvas.DrawLine(pen, left + x2 + offsetX, top + y2 + offsetY, left + x1 + offsetX, top + y1 + offsetY);
 		// The accent bar is vertical at x1 and spans the full box height whatever y1 is.
 		Canvas.DrawLine(pen, left + x1 + offsetX, top + offsetY, left + x1 + offsetX, top + height + offsetY);
+		fillPath.Dispose();
+		brushPath.Dispose();
+		if (brush != null && !(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		if (pen != null)
+		{
+			pen.Dispose();
+		}
 
 		// Text is drawn last so it sits on top of the fill and lines.
 		DrawShapeOutline();
