@@ -113,7 +113,11 @@ internal partial struct AxisGridPainter
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -121,8 +125,12 @@ internal partial struct AxisGridPainter
             context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
             context.ResetTransform();
+            format.Dispose();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
@@ -131,8 +139,12 @@ internal partial struct AxisGridPainter
         context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-        context.DrawString(text, font, new SolidBrush(color), layout, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            context.DrawString(text, font, textBrush, layout, format);
+        }
         context.ResetTransform();
+        format.Dispose();
     }
 
     public static void DrawTrimmedText(Canvas context, Rectangle bounds, string text, int angle, Font font, Color color,
@@ -144,7 +156,11 @@ internal partial struct AxisGridPainter
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -153,8 +169,12 @@ internal partial struct AxisGridPainter
             context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             format.Trimming = StringTrimming.EllipsisCharacter;
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
             context.ResetTransform();
+            format.Dispose();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
@@ -163,8 +183,12 @@ internal partial struct AxisGridPainter
         context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-        context.DrawString(text, font, new SolidBrush(color), layout, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            context.DrawString(text, font, textBrush, layout, format);
+        }
         context.ResetTransform();
+        format.Dispose();
     }
 
     internal static void DrawAngledText(Canvas context, string text, PointF origin, SizeF available, int angle,
@@ -248,7 +272,11 @@ internal partial struct AxisGridPainter
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
+            format.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -256,8 +284,12 @@ internal partial struct AxisGridPainter
             context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            context.DrawString(text, font, new SolidBrush(color), bounds, format);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, format);
+            }
             context.ResetTransform();
+            format.Dispose();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
@@ -266,8 +298,12 @@ internal partial struct AxisGridPainter
         context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-        context.DrawString(text, font, new SolidBrush(color), layout, format);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            context.DrawString(text, font, textBrush, layout, format);
+        }
         context.ResetTransform();
+        format.Dispose();
     }
 
     internal static void ResetCellBorders(PageRenderer2 renderer)
