@@ -673,14 +673,20 @@ internal struct CellTextRenderer
 		int rotationAngle = Math.Abs(angle);
 		if (rotationAngle == 0)
 		{
-			canvas.DrawString(text, font, new SolidBrush(color), bounds, strFormat);
+			using (SolidBrush textBrush = new SolidBrush(color))
+			{
+				canvas.DrawString(text, font, textBrush, bounds, strFormat);
+			}
 		}
 		else if (rotationAngle == 90)
 		{
 			canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
 			canvas.RotateTransform((float)(-angle));
 			bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-			canvas.DrawString(text, font, new SolidBrush(color), bounds, strFormat);
+			using (SolidBrush textBrush = new SolidBrush(color))
+			{
+				canvas.DrawString(text, font, textBrush, bounds, strFormat);
+			}
 			canvas.ResetTransform();
 		}
 		else
@@ -691,9 +697,13 @@ internal struct CellTextRenderer
 			canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
 			canvas.RotateTransform((float)(-angle));
 			RectangleF rectF = new RectangleF(-actualDrawingSize.Width / 2, -actualDrawingSize.Height / 2, actualDrawingSize.Width, actualDrawingSize.Height);
-			canvas.DrawString(text, font, new SolidBrush(color), rectF, strFormat);
+			using (SolidBrush textBrush = new SolidBrush(color))
+			{
+				canvas.DrawString(text, font, textBrush, rectF, strFormat);
+			}
 			canvas.ResetTransform();
 		}
+		strFormat.Dispose();
 
 		if (hintChanged)
 		{
