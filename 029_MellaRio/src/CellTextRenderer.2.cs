@@ -766,7 +766,10 @@ internal struct CellTextRenderer
             context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             context.RotateTransform((float)(-(float)angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            context.DrawString(text, font, new SolidBrush(color), bounds, stringFormat);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, stringFormat);
+            }
             context.ResetTransform();
         }
         else if (num != 0)
@@ -777,13 +780,20 @@ internal struct CellTextRenderer
             context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             context.RotateTransform((float)(-(float)angle));
             RectangleF rect = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
-            context.DrawString(text, font, new SolidBrush(color), rect, stringFormat);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, rect, stringFormat);
+            }
             context.ResetTransform();
         }
         else
         {
-            context.DrawString(text, font, new SolidBrush(color), bounds, stringFormat);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                context.DrawString(text, font, textBrush, bounds, stringFormat);
+            }
         }
+        stringFormat.Dispose();
         if (flag)
         {
             context.SetTextRenderingHint(textRenderingHint);
