@@ -476,7 +476,11 @@ internal struct GraphicsHelper
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, strFormat);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, strFormat);
+            }
+            strFormat.Dispose();
             return;
         }
         if (absoluteAngle == 90)
@@ -489,8 +493,12 @@ internal struct GraphicsHelper
             else if (vertical == ShapeStyleKind.Top)
                 canvas.TranslateTransform(bounds.Height - textSize.Width + 10f, 0f);
             bounds = new RectangleF(-(bounds.Height / 2f), -(bounds.Width / 2f), bounds.Height, bounds.Width);
-            canvas.DrawString(text, font, new SolidBrush(color), bounds, strFormat);
+            using (SolidBrush textBrush = new SolidBrush(color))
+            {
+                canvas.DrawString(text, font, textBrush, bounds, strFormat);
+            }
             canvas.ResetTransform();
+            strFormat.Dispose();
             return;
         }
         double num2 = Math.Sqrt(Math.Pow(bounds.Width, 2.0) + Math.Pow(bounds.Height, 2.0));
@@ -499,8 +507,12 @@ internal struct GraphicsHelper
         canvas.TranslateTransform(bounds.Left + bounds.Width / 2f, bounds.Top + bounds.Height / 2f);
         canvas.RotateTransform(-angle);
         RectangleF target = new RectangleF(-rotatedSize.Width / 2f, -rotatedSize.Height / 2f, rotatedSize.Width, rotatedSize.Height);
-        canvas.DrawString(text, font, new SolidBrush(color), target, strFormat);
+        using (SolidBrush textBrush = new SolidBrush(color))
+        {
+            canvas.DrawString(text, font, textBrush, target, strFormat);
+        }
         canvas.ResetTransform();
+        strFormat.Dispose();
     }
 
     public static StringAlignment ToStringAlignment(ShapeStyleKind kind)
