@@ -40,8 +40,8 @@ internal class ShapeRenderer3 : ShapeRenderer4
         RectangleF r = new RectangleF((float)x, (float)y, (float)width, (float)height);
         SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-        int startAngle = 0;
-        int thickness = 0;
+        int startAngle = 11796480;
+        int thickness = 5400;
         // Code 327 sets the start angle and code 328 sets the thickness; each one falls back to
         // its default when it is missing. Once any tokens exist, the defaults are replaced here.
         if (this.Shape.canvas.Tokens.Count > 0)
@@ -59,8 +59,8 @@ internal class ShapeRenderer3 : ShapeRenderer4
                         startAngle = 11796480;
                         thickness = Convert.ToInt32(((PathToken)this.Shape.canvas.Tokens[0]).Value);
                     }
-                    // An unmatched single code, or an unmatched pair, leaves both values at 0.
-                    // That means a 0 angle and a 0 thickness are stored, not the defaults.
+                    // An unmatched single code, or an unmatched pair, leaves both values at their
+                    // defaults, and those are stored.
                     break;
                 case 2:
                     if (((PathToken)this.Shape.canvas.Tokens[0]).Code == 327 && ((PathToken)this.Shape.canvas.Tokens[1]).Code == 328)
