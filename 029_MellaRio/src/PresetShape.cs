@@ -36,8 +36,8 @@ internal class PresetShape : ShapeRenderer4
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF((float)x, (float)y, (float)width, (float)height);
         System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-        int firstAdjust = 0;
-        int secondAdjust = 0;
+        int firstAdjust = 1350;
+        int secondAdjust = 25920;
         // Adjustment tokens are matched by code: 327 sets the first value and 328 the second, and
         // any value not supplied falls back to 1350 or 25920.
         if (Shape.canvas.Adjustments.Count > 0)
@@ -91,8 +91,7 @@ internal class PresetShape : ShapeRenderer4
                     break;
                 }
             }
-            // Two-token pairs not listed above leave both values at 0, and these replace the
-            // defaults.
+            // Two-token pairs not listed above leave both values at their defaults.
             this.adjustValues = new int[] {
                     firstAdjust,
                     secondAdjust};
