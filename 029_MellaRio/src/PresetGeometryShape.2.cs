@@ -88,8 +88,8 @@ internal class PresetGeometryShape : ShapeRenderer2
         RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-        int adjust1 = 0;
-        int adjust2 = 0;
+        int adjust1 = 11796480;
+        int adjust2 = 5400;
         // With no stored entries the earlier adjustValues stay in place; otherwise they are
         // replaced by the pair chosen below.
         if (Item.Cursor.Items.Count > 0)
