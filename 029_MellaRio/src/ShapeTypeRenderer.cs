@@ -32,7 +32,7 @@ internal class ShapeTypeRenderer : ShapeRenderer4
         System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
-        int firstAdjust = 0;
+        int firstAdjust = 17694720;
         int secondAdjust = 0;
         ArrayList adjustments = Shape.canvas.AdjustValues;
         switch (adjustments.Count)
