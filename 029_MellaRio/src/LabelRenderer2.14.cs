@@ -212,6 +212,7 @@ internal partial struct LabelRenderer2
 				{
 					bounds.X = points[0].X + index * stepX + stepX / 2f - A_1.LabelWidth / 2f;
 					bounds.Y = points[0].Y - A_1.LabelHeight - offset;
+					verticalAlignment = Alignment4.Bottom;
 					if (!betweenCategories)
 					{
 						bounds.X -= stepX / 2f;
