@@ -174,6 +174,7 @@ internal partial struct LabelRenderer2
                 {
                     bounds.X = corners[0].X + index * stepX + stepX / 2f - axis.nby / 2f;
                     bounds.Y = corners[0].Y - axis.nbz - gap;
+                    vertical = Alignment4.Bottom;
                     bounds.Width = axis.nby;
                     bounds.Height = axis.nbz;
                 }
@@ -197,7 +198,7 @@ internal partial struct LabelRenderer2
                     }
                     else if (stepX < 0f && stepY < 0f)
                     {
-                        bounds.X = corners[0].X + index * stepX + shift;
+                        bounds.X = corners[0].X + index * stepX + stepX / 2f + shift;
                         horizontal = Alignment4.Left;
                     }
                     else if (stepX < 0f && stepY > 0f)
