@@ -119,7 +119,7 @@ internal partial struct LabelRenderer2
 
         float position = first;
         // The first mark is drawn before the bounds test. The walk ends once position leaves
-        // [start, end].
+        // [start, end] or the step is zero.
         do
         {
             if (forward)
@@ -132,6 +132,6 @@ internal partial struct LabelRenderer2
             }
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0 && start <= position && position <= end);
     }
 }
