@@ -114,18 +114,18 @@ internal partial struct LabelRenderer2
             float labelLeft;
             float labelCenter;
             // Reversed axes mirror every x from the right edge; tickX is the slot's trailing edge
-            // in drawing order and labelCenter the middle of the slot.
+            // in drawing order and labelCenter the centre of the label box.
             if (axis.IsReversed())
             {
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 labelLeft = (float)(bounds.X + bounds.Width - position);
-                labelCenter = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                labelCenter = (float)(bounds.X + bounds.Width - position + step / 2d);
             }
             else
             {
                 tickX = (float)(bounds.X + (index + 1) * step);
                 labelLeft = (float)(bounds.X + position - step);
-                labelCenter = (float)(bounds.X + (index + 1) * step - step / 2d);
+                labelCenter = (float)(bounds.X + position - step / 2d);
             }
 
             // A label is drawn only when labels are enabled, the index falls on the label
