@@ -277,6 +277,12 @@ internal partial struct LabelRenderer2
         {
             bool drawTick = true;
             int current = AddDateInterval(axis.GetBaseDate(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnitCount(), previous, axis.GetChartData().GetIsLocked());
+            // Brings the boundary up to the current major date when one major step spans several
+            // base units.
+            while (boundary < current)
+            {
+                boundary = AddDateInterval(axis.GetBaseDate(), axis.GetBaseUnitScale(), (int)axis.GetBaseUnitCount(), boundary, axis.GetChartData().GetIsLocked());
+            }
             // A major step landing exactly on a base-unit boundary is skipped, because the
             // category pass already drew a tick there; the boundary then moves on one base unit.
             if (current == boundary)
