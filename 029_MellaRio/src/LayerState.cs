@@ -719,6 +719,10 @@ internal class LayerState
                 Content.Tag(copy);
             }
         }
+        else
+        {
+            Content = null;
+        }
         width = A_0.width;
         height = A_0.height;
         offsetX = A_0.offsetX;
