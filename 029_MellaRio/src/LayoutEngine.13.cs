@@ -295,7 +295,7 @@ internal partial struct LayoutEngine
             }
             else
             {
-                upper = axis.__nf5ca38f748a1d6eaf726b8a4();
+                upper = axis.__nb17ef6d19c7a5b1ee83b907c();
             }
         }
 
