@@ -68,11 +68,11 @@ internal partial struct LayoutEngine
         }
         // The grouping setters are called twice per axis. The AllItemsValid results of the next
         // two lines are written last, so they override the GroupByPredicate values, and each axis
-        // is set from the other axis's items.
+        // is set from its own items.
         preview.GetRowCollection().SetPrimaryGrouping(GroupByPredicate(preview.GetRowCollection().PrimaryItems()));
         preview.GetRowCollection().SetSecondaryGrouping(GroupByPredicate(preview.GetRowCollection().SecondaryItems()));
-        preview.GetRowCollection().SetSecondaryGrouping(AllItemsValid(preview.GetRowCollection().PrimaryItems()));
-        preview.GetRowCollection().SetPrimaryGrouping(AllItemsValid(preview.GetRowCollection().SecondaryItems()));
+        preview.GetRowCollection().SetSecondaryGrouping(AllItemsValid(preview.GetRowCollection().SecondaryItems()));
+        preview.GetRowCollection().SetPrimaryGrouping(AllItemsValid(preview.GetRowCollection().PrimaryItems()));
         // This runs after grouping so that the transfer copies settings already adjusted by
         // ApplyStyles and FitAllItems.
         if (!preview.ColumnHeaderBar().IsVisible() && HasNumericCells(preview))
@@ -377,15 +377,15 @@ internal partial struct LayoutEngine
                 ConfigureAxisCore(context, preview.GetHorizontalScroll(), maximum, minimum, hasRange, preview.GetHorizontalScroll().TickValues, first.Kind(), bounds, primaryRotated, primary.ItemAt(0));
             }
             // When both first series are plotted, each axis gets its own range. The secondary call
-            // passes primaryRange, not the hasRange just computed, as its flag.
+            // passes its own computed flag.
             if (first.IsPlotted() && second.IsPlotted())
             {
                 double lower;
                 double upper;
                 bool primaryRange = ComputeBounds2(primary.GetItems(), out lower, out upper, preview.GetHorizontalScroll());
                 ConfigureAxisCore(context, preview.GetHorizontalScroll(), upper, lower, primaryRange, preview.GetHorizontalScroll().TickValues, first.Kind(), bounds, primaryRotated, primary.ItemAt(0));
-                hasRange = ComputeBounds2(secondary.GetItems(), out lower, out upper, preview.GetVerticalScroll());
-                ConfigureAxisCore(context, preview.GetVerticalScroll(), upper, lower, primaryRange, preview.GetVerticalScroll().TickValues, second.Kind(), bounds, secondaryRotated, secondary.ItemAt(0));
+                bool secondaryRange = ComputeBounds2(secondary.GetItems(), out lower, out upper, preview.GetVerticalScroll());
+                ConfigureAxisCore(context, preview.GetVerticalScroll(), upper, lower, secondaryRange, preview.GetVerticalScroll().TickValues, second.Kind(), bounds, secondaryRotated, secondary.ItemAt(0));
                 SnapshotValues(preview.GetHorizontalScroll());
                 SnapshotValues(preview.GetVerticalScroll());
             }
@@ -528,11 +528,11 @@ internal partial struct LayoutEngine
                 int offset = (int)(preview.GetColumnHeaderBar().LabelFont().GetSize() + preview.GetColumnHeaderBar().LabelOffset() + preview.GetColumnHeaderBar().TickLength() + 0.5);
                 if (second.Kind() == TokenKind.BarStacked || second.Kind() == TokenKind.BarClustered)
                 {
-                    // For bar kinds this measures the row header bar's label area, not the column
-                    // header bar's, and adds its height to the offset.
-                    RotateTextItem(preview.GetRowHeaderBar(), secondaryRotated);
+                    // For bar kinds this measures the column header bar's label area and adds its
+                    // height to the offset.
+                    RotateTextItem(preview.GetColumnHeaderBar(), secondaryRotated);
                     SizeF available = new SizeF(plotArea.Width, plotArea.Height);
-                    Size titleBox = preview.GetRowHeaderBar().LabelArea().MeasureSize(available);
+                    Size titleBox = preview.GetColumnHeaderBar().LabelArea().MeasureSize(available);
                     offset += titleBox.Height;
                 }
                 if (primaryRotated != secondaryRotated)
