@@ -5,10 +5,10 @@ internal partial struct LayoutEngine
 	internal static float ComputeInterpolatedOffset(AxisRange axis, int start, int length, bool vertical, RowCollection series)
 	{
 		// With no series there is nothing to place the crossing against, so the offset is the
-		// start of the span, zero.
+		// start of the span.
 		if(series.Count == 0)
 		{
-			return 0f;
+			return start;
 		}
 		bool reversed;
 		// A vertical span runs the other way to a horizontal one, so the reversed flag is flipped
@@ -413,9 +413,9 @@ internal partial struct LayoutEngine
 			bounds.X = left;
 			bounds.Width = oldRight - bounds.X;
 		}
-		if(preview.boundsWidth > preview.Width())
+		if(preview.boundsLeft + preview.boundsWidth > preview.Width())
 		{
-			preview.boundsWidth = preview.Width();
+			preview.boundsWidth = preview.Width() - preview.boundsLeft;
 		}
 		int rightLimit = preview.Width() - right;
 		if(bounds.Right > rightLimit)
@@ -429,9 +429,9 @@ internal partial struct LayoutEngine
 			bounds.Y = top;
 			bounds.Height = oldBottom - bounds.Y;
 		}
-		if(preview.boundsHeight > preview.Height())
+		if(preview.boundsTop + preview.boundsHeight > preview.Height())
 		{
-			preview.boundsHeight = preview.Height();
+			preview.boundsHeight = preview.Height() - preview.boundsTop;
 		}
 		int bottomLimit = preview.Height() - bottom;
 		if(bounds.Bottom > bottomLimit)
