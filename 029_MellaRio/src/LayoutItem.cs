@@ -420,17 +420,15 @@ internal partial class LayoutItem : ElementBase {
 
 #if MELLARIO_LAYOUTITEM_PAINT // LayoutItem is constructed by no built file and Paint is called only by itself; its painter ElementRenderer2.cs is out (project file).
     /// <summary>
-    /// Paints this element onto renderContext. Draw bounds are computed first if they are not
-    /// ready. With adjustOffsets set, the offsets are then shifted so the draw bounds start at the
+    /// Paints this element onto renderContext. Draw bounds are computed first. With
+    /// adjustOffsets set, the offsets are then shifted so the draw bounds start at the
     /// old offset. Kinds without a case paint nothing. Only kind 30 falls through to the second
     /// switch, which picks a renderer by Command().
     /// </summary>
     public virtual void Paint(Canvas renderContext, bool adjustOffsets) {
-        // This flag is shared with the layout bounds. If ComputeLayoutBounds ran first, the draw
-        // bounds are not computed here and keep whatever value they last held.
-        if (!boundsReady) {
-            ComputeDrawBounds();
-        }
+        // The readiness flag is shared with the layout bounds, so the draw bounds are computed
+        // here on every paint, even if ComputeLayoutBounds ran first.
+        ComputeDrawBounds();
         // This must run after the bounds are resolved, because the shift is measured against
         // drawBounds.
         if (adjustOffsets) {
@@ -459,6 +457,7 @@ internal partial class LayoutItem : ElementBase {
                     if (stream.Length == 0L) {
                         continue;
                     }
+                    stream.Position = 0L;
                     Image image = Image.FromStream((Stream)stream);
                     // The source rectangle starts one pixel before the image and is one pixel
                     // wider and taller. For a 100 by 40 image it spans -1 to 100 across and -1 to
@@ -1079,12 +1078,12 @@ internal partial class LayoutItem : ElementBase {
                             ? new RectangleF(rect.X, rect.Y - rect.Height / 2f, rect.Width, rect.Height)
                             : rect;
                     }
-                    // This assignment starts again from rect. When both axes are collapsed, only
-                    // the horizontal shift remains, and the vertical one just made is dropped.
+                    // This assignment starts from the rectangle as shifted above, so when both
+                    // axes are collapsed both shifts are kept.
                     if (contentWidth <= 1f) {
                         layoutBounds = paddingCalc.aiff() <= 1f
-                            ? new RectangleF(rect.X - rect.Width / 2f, rect.Y, rect.Width, rect.Height)
-                            : rect;
+                            ? new RectangleF(layoutBounds.X - rect.Width / 2f, layoutBounds.Y, rect.Width, rect.Height)
+                            : layoutBounds;
                     }
                 }
                 break;
