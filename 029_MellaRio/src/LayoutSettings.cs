@@ -98,7 +98,7 @@ internal class LayoutSettings : ICloneable, IPageLayout
 
 	{
 
-		if (width > 0.0 && width < 1.0)
+		if (value > 0.0 && value < 1.0)
 
 		{
 
@@ -475,8 +475,8 @@ internal class LayoutSettings : ICloneable, IPageLayout
 
 		LayoutSettings obj = new LayoutSettings();
 
-		// The fresh copy starts with width 0.0, so the setter's range branch is skipped and the
-		// value is copied as is.
+		// The stored width is never strictly between 0.0 and 1.0, so the setter's range branch is
+		// skipped and the value is copied as is.
 		obj.Width(Width());
 
 		obj.Palette(Palette());
