@@ -5,13 +5,13 @@ internal partial struct LayoutSolver
     /// <summary>
     /// Returns the pixel position along [start, start + length] where the crossing axis meets this
     /// scale, clamping the crossing into the scale range and storing the clamped value back through
-    /// SetCrossing. Empty segments give 0.
+    /// SetCrossing. Empty segments give start.
     /// </summary>
     internal static float ComputeSplitOffset(AxisScale3 scale, int start, int length, bool vertical, SegmentCollection segments)
     {
         if (segments.Count == 0)
         {
-            return 0f;
+            return start;
         }
 
         // A vertical axis runs bottom-up on screen, so its direction flag is the inverse of
@@ -412,9 +412,9 @@ internal partial struct LayoutSolver
             bounds.X = left;
             bounds.Width = boundsRight - bounds.X;
         }
-        if (page.PlotWidth > page.ContentWidth())
+        if (page.PlotLeft + page.PlotWidth > page.ContentWidth())
         {
-            page.PlotWidth = page.ContentWidth();
+            page.PlotWidth = page.ContentWidth() - page.PlotLeft;
         }
         // Keeps the original right margin inside the content width.
         int rightLimit = page.ContentWidth() - right;
@@ -430,9 +430,9 @@ internal partial struct LayoutSolver
             bounds.Y = top;
             bounds.Height = boundsBottom - bounds.Y;
         }
-        if (page.PlotHeight > page.ContentHeight())
+        if (page.PlotTop + page.PlotHeight > page.ContentHeight())
         {
-            page.PlotHeight = page.ContentHeight();
+            page.PlotHeight = page.ContentHeight() - page.PlotTop;
         }
         int bottomLimit = page.ContentHeight() - bottom;
         if (bounds.Bottom > bottomLimit)
