@@ -178,8 +178,8 @@ internal partial struct LayoutSolver {
             axis.aoxk(mirrored == axis.aoxm() ? AnchorMode.Inside : AnchorMode.Start);
         }
 
-        // Only a zero value for this setting keeps the placement computed above; any other value
-        // inverts it once more by swapping Start with End and Inside with Outside.
+        // Any non-zero value for this setting keeps the placement computed above; zero inverts it
+        // once more by swapping Start with End and Inside with Outside.
         if ((int)axis.__n6f4b6612125fb3a0daecd279() != 0) {
             return;
         }
