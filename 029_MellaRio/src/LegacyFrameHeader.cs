@@ -590,7 +590,7 @@ internal class LegacyFrameHeader : PacketBase
 		data[12] |= (byte)((source[10] & 7) << 3);
 		data[12] |= (byte)((source[10] & 0x30) << 2);
 		data[13] = (byte)((source[10] & 0x40) >> 6);
-		data[13] |= (byte)((data[14] & 0x7f) << 1);
+		data[13] |= (byte)((source[14] & 0x7f) << 1);
 		data[14] = source[12];
 		data[15] = source[13];
 	}
