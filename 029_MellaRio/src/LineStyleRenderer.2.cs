@@ -213,13 +213,25 @@ internal partial struct LineStyleRenderer
 		case Alignment8.DarkGray:
 			// The gray patterns replace the pen with a black-on-white hatch brush pen of the same
 			// width, so style.Color is not used for these.
-			pen = new Pen(new HatchBrush(HatchStyle.Percent70, Color.Black, Color.White), num);
+			pen.Dispose();
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Percent70, Color.Black, Color.White))
+			{
+				pen = new Pen(brush, num);
+			}
 			break;
 		case Alignment8.MediumGray:
-			pen = new Pen(new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White), num);
+			pen.Dispose();
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White))
+			{
+				pen = new Pen(brush, num);
+			}
 			break;
 		case Alignment8.LightGray:
-			pen = new Pen(new HatchBrush(HatchStyle.Percent25, Color.Black, Color.White), num);
+			pen.Dispose();
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Percent25, Color.Black, Color.White))
+			{
+				pen = new Pen(brush, num);
+			}
 			break;
 		// Any pattern not listed here draws as a solid line in the style color.
 		default:
