@@ -111,13 +111,25 @@ internal partial struct LineStyleRenderer
 		case ItemStyle.DarkGray:
 			// The gray styles replace the colored pen with a black-on-white hatch, so the style's
 			// line color is not used.
-			pen = new Pen(new HatchBrush(HatchStyle.Percent70, Color.Black, Color.White), width);
+			pen.Dispose();
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Percent70, Color.Black, Color.White))
+			{
+				pen = new Pen(brush, width);
+			}
 			break;
 		case ItemStyle.MediumGray:
-			pen = new Pen(new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White), width);
+			pen.Dispose();
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White))
+			{
+				pen = new Pen(brush, width);
+			}
 			break;
 		case ItemStyle.LightGray:
-			pen = new Pen(new HatchBrush(HatchStyle.Percent25, Color.Black, Color.White), width);
+			pen.Dispose();
+			using (HatchBrush brush = new HatchBrush(HatchStyle.Percent25, Color.Black, Color.White))
+			{
+				pen = new Pen(brush, width);
+			}
 			break;
 		default:
 			// Any line kind not listed, including solid, gets a plain solid pen in the style's
