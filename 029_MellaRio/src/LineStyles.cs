@@ -135,22 +135,31 @@ internal struct LineStyles
             // only the width carries over.
             case ParentMode.DarkGray:
                 {
-                    HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent70, Color.Black, Color.White);
-                    pen = new Pen(hatchBrush, width);
+                    pen.Dispose();
+                    using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent70, Color.Black, Color.White))
+                    {
+                        pen = new Pen(hatchBrush, width);
+                    }
                     break;
                 }
 
             case ParentMode.MediumGray:
                 {
-                    HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White);
-                    pen = new Pen(hatchBrush, width);
+                    pen.Dispose();
+                    using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White))
+                    {
+                        pen = new Pen(hatchBrush, width);
+                    }
                     break;
                 }
 
             case ParentMode.LightGray:
                 {
-                    HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent25, Color.Black, Color.White);
-                    pen = new Pen(hatchBrush, width);
+                    pen.Dispose();
+                    using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent25, Color.Black, Color.White))
+                    {
+                        pen = new Pen(hatchBrush, width);
+                    }
                     break;
                 }
 
