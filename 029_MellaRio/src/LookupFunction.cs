@@ -157,6 +157,9 @@ internal class LookupFunction {
                             case TypeCode.String:
                                 result = this.MatchText((string) item, table, start, end, fixedIndex, vertical, matchType);
                                 break;
+                            default:
+                                result = this.MatchText(item.ToString(), table, start, end, fixedIndex, vertical, matchType);
+                                break;
                         }
                         // The first lookup value with no match ends the whole call with that error
                         // rather than filling one slot.
@@ -207,7 +210,11 @@ internal class LookupFunction {
                         if (!(result is ErrorValue2)) {
                             return result;
                         }
-                        return this.MatchText(upper, table, start, middle - 1, fixedIndex, vertical, matchType);
+                        result = this.MatchText(upper, table, start, middle - 1, fixedIndex, vertical, matchType);
+                        if (result is ErrorValue2 && found != -1) {
+                            return (double) found;
+                        }
+                        return result;
                     }
                     int comparison = upper.CompareTo(value.ToString().ToUpper());
                     // On an exact hit the scan moves forward past equal neighbours, skipping
