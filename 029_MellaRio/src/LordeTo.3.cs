@@ -92,6 +92,10 @@ internal class Cursor2
             m_connectors = new StyleFormat(m_sheet, this, ConnectorKind.Cursor);
             m_connectors.CopyAll(source.m_connectors);
         }
+        else
+        {
+            m_connectors = null;
+        }
     }
 
     /// <summary>
@@ -321,7 +325,7 @@ internal class CellBorderMatcher
         {
             return true;
         }
-        if (m_rowIndex > workbook.rfe().Count)
+        if (m_rowIndex >= workbook.rfe().Count)
         {
             return true;
         }
