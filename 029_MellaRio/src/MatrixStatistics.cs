@@ -293,37 +293,31 @@ internal class MatrixStatistics
         for (int row = 0; row < count; row++)
         {
             residualSum += (knownY[row] - estimates[row]) * (knownY[row] - estimates[row]);
-            regressionSum += (meanY - estimates[row]) * (meanY - estimates[row]);
+            // No intercept is fitted, so the regression sum is measured around zero.
+            regressionSum += estimates[row] * estimates[row];
         }
 
-        // This subtracts one for an intercept even though none is fitted, so degrees of freedom
-        // are count - variables - 1.
-        double degreesOfFreedom = count - variables - 1;
+        // No intercept is fitted, so degrees of freedom are count - variables.
+        double degreesOfFreedom = count - variables;
         double residualVariance = residualSum / degreesOfFreedom;
         result[2][1] = Math.Sqrt(residualVariance);
 
         double[][] design = new double[knownX.Length][];
         for (int row = 0; row < knownX.Length; row++)
         {
-            design[row] = new double[knownX[row].Length + 1];
-            for (int col = 0; col < knownX[row].Length + 1; col++)
+            design[row] = new double[knownX[row].Length];
+            for (int col = 0; col < knownX[row].Length; col++)
             {
-                if (col != 0)
-                {
-                    design[row][col] = knownX[row][col - 1];
-                }
-                else
-                {
-                    design[row][col] = 1d;
-                }
+                design[row][col] = knownX[row][col];
             }
         }
 
         double[][] transposed = Transpose(design);
         double[][] product = MultiplyMatrices(transposed, design);
-        // Unlike FitModel, the inverse is used without a null check, so a singular design throws
-        // here.
+        // As in FitModel, a singular XᵀX yields null, and the standard errors in row 1 are then
+        // left unset.
         double[][] inverse = InvertMatrix(product);
+        if (inverse != null)
         for (int i = 0; i < inverse.Length; i++)
         {
             for (int j = 0; j < inverse[i].Length; j++)
@@ -337,6 +331,7 @@ internal class MatrixStatistics
             }
         }
 
+        result[1][variables] = 0d;
         result[3][0] = regressionSum / variables / residualVariance;
         result[3][1] = degreesOfFreedom;
         result[4][0] = regressionSum;
