@@ -40,7 +40,7 @@ internal class MetafileCodec
 		while (read != -1 && offset + read < array.Length)
 		{
 			offset += read;
-			read = compressionStream.Read(array, offset, length);
+			read = compressionStream.Read(array, offset, array.Length - offset);
 		}
 		if (addPlaceableHeader)
 		{
