@@ -31,6 +31,11 @@ internal partial class ArrayFormula : NodeWalkerBase
     this.paramInRow = paramInRow;
   }
 
+  private ArrayFormula(FunctionDefinition definition, ParseContext context, ArrayRange[] operands, bool paramInRow, bool forceValueKind): this(definition, context, operands, paramInRow)
+  {
+    this.forceValueKind = forceValueKind;
+  }
+
   /// <summary>
   /// Fixes the range of the operands.
   /// </summary>
@@ -169,8 +174,8 @@ internal partial class ArrayFormula : NodeWalkerBase
         ranges[i] = this.Children[i].GetRow(index);
       }
     }
-    // The sliced copy keeps the same definition and paramInRow; only the operands change.
-    return new ArrayFormula(this.definition, this.Source, ranges, this.paramInRow);
+    // The sliced copy keeps the same definition, paramInRow and forceValueKind; only the operands change.
+    return new ArrayFormula(this.definition, this.Source, ranges, this.paramInRow, this.forceValueKind);
   }
 
   /// <summary>
@@ -193,7 +198,7 @@ internal partial class ArrayFormula : NodeWalkerBase
         ranges[i] = this.Children[i].GetColumn(index);
       }
     }
-    return new ArrayFormula(this.definition, this.Source, ranges, this.paramInRow);
+    return new ArrayFormula(this.definition, this.Source, ranges, this.paramInRow, this.forceValueKind);
   }
 
   /// <summary>
