@@ -155,11 +155,13 @@ internal partial struct PieChartRenderer2
     {
         // The path is widened by the pen so that clearance is tested against the stroke as drawn,
         // dash width included, not against a zero-width line.
-        GraphicsPath graphicsPath = new GraphicsPath();
-        graphicsPath.AddLine(start, elbow);
-        graphicsPath.AddLine(elbow, end);
-        graphicsPath.Widen(pen);
-        return IsPathVisible(canvas, graphicsPath, obstacles);
+        using (GraphicsPath graphicsPath = new GraphicsPath())
+        {
+            graphicsPath.AddLine(start, elbow);
+            graphicsPath.AddLine(elbow, end);
+            graphicsPath.Widen(pen);
+            return IsPathVisible(canvas, graphicsPath, obstacles);
+        }
     }
 
     /// <summary>
@@ -343,6 +345,10 @@ internal partial struct PieChartRenderer2
         for (RectangleF rectangleF = GetPieBounds(sliceBounds, startAngle, sweepAngle); num * direction > 0f && !ContainsRectangle(rectangleF, rect); rectangleF = GetPieBounds(sliceBounds, startAngle, sweepAngle))
         {
             num -= direction;
+            if (num * direction < 0f)
+            {
+                num = 0f;
+            }
             num5 = num4 * (double)num / 100.0;
             pointF = PointOnCircle(num2, num3, centerAngle - sweepAngle / 2.0, num5);
             sliceBounds = new RectangleF((float)((double)pointF.X - num4), (float)((double)pointF.Y - num4), bounds.Width, bounds.Height);
