@@ -115,7 +115,8 @@ internal partial struct ArcLayout
             System.Drawing.RectangleF bounds = GetBounds(polygon);
             using (System.Drawing.Brush brush = BrushFactory.CreateBrush(cell.GetFill(), bounds))
                 context.FillPolygon(brush, polygon);
-            context.DrawPolygon(LineStyles.CreateStylePen(cell.GetLineStyle()), polygon);
+            using (var pen = LineStyles.CreateStylePen(cell.GetLineStyle()))
+                context.DrawPolygon(pen, polygon);
         }
 
         if (drawDropLines)
