@@ -31,7 +31,7 @@ internal class PointList : CollectionBase
             {
                 continue;
             }
-            if (i - front > 1)
+            if (i > front)
             {
                 InnerList.RemoveAt(i);
                 InnerList.Insert(front, item);
