@@ -42,6 +42,11 @@ internal abstract class NumberPatternFormatter : ScaledNumberParser
     internal override void Format(FormatContext context, double value, MarkedTextBuffer buffer)
     {
         adfs.Format(context, value, buffer);
+        if (adft == null)
+        {
+            buffer.SetKindAndChars(ValueKind6.Number, buffer.Buffer);
+            return;
+        }
         FormatDigits(buffer.Buffer, context, buffer);
     }
 
