@@ -126,11 +126,11 @@ internal partial struct ArcLayout
                     // points average indexes 1 and 2.
                     if (pointCount % 2 != 0)
                     {
-                        middleValue = points.iss(pointCount / 2).__n8527a891e224136950ff32ca();
+                        middleValue = ValueOrZero(points.iss(pointCount / 2));
                     }
                     else
                     {
-                        middleValue = (points.iss(pointCount / 2).__n8527a891e224136950ff32ca() + points.iss(pointCount / 2 - 1).__n8527a891e224136950ff32ca()) / 2d;
+                        middleValue = (ValueOrZero(points.iss(pointCount / 2)) + ValueOrZero(points.iss(pointCount / 2 - 1))) / 2d;
                     }
 
                     float middleLength = (float)(baseValue - middleValue) / valueRange * plot.rfs().auml();
@@ -154,5 +154,10 @@ internal partial struct ArcLayout
             ComputeBorderPoint.alho(context, plot, labels);
             labels.Clear();
         }
+    }
+
+    private static double ValueOrZero(DataPoint3 point)
+    {
+        return point != null ? point.__n8527a891e224136950ff32ca() : 0d;
     }
 }
