@@ -46,13 +46,13 @@ internal partial class BinaryRecordScanner
 				}
 				case 25:
 				{
-					// Only kind 4 carries a 16-bit length here; the step is that length plus 5
+					// Only kind 4 carries a 16-bit count here; the step is twice that count plus 6
 					// bytes, and every other kind is 4 bytes.
 					byte kind = data[offset + 1];
 					if (kind == 4)
 					{
 						ushort length = BitConverter.ToUInt16(data, offset + 2);
-						offset += length + 5;
+						offset += length * 2 + 6;
 					}
 					else
 					{
@@ -196,8 +196,8 @@ internal partial class BinaryRecordScanner
 					byte kind = data[offset + 1];
 					if (kind == 4)
 					{
-						// In this walk the length is read at offset + 4 and the step is length +
-						// 4, which differs from RelocateCodeSection.
+						// In this walk the first jump offset, the jump table's size, is read at
+						// offset + 4 and the step is that value + 4, the same total as RelocateCodeSection.
 						ushort length = BitConverter.ToUInt16(data, offset + 4);
 						offset += length + 4;
 					}
