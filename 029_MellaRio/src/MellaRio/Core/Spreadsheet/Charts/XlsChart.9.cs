@@ -103,10 +103,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			}
 			if (pageSetup != null)
 				cloned.pageSetup = pageSetup.Clone(cloned);
-			chartAreaProps = (ChartPosRecord)(ArrayCloner.CloneObject(chartAreaProps));
+			cloned.chartAreaProps = (ChartPosRecord)(ArrayCloner.CloneObject(chartAreaProps));
 			if (floorFormat != null)
 				cloned.floorFormat = floorFormat.Clone(cloned);
-			chartFormat = (PlotGrowthRecord)(ArrayCloner.CloneObject(chartFormat));
+			cloned.chartFormat = (PlotGrowthRecord)(ArrayCloner.CloneObject(chartFormat));
 			if (chartSeries != null)
 				cloned.chartSeries = chartSeries.Clone(cloned, hashNewNames, dicFontIndexes);
 			if (m_title != null)
@@ -235,7 +235,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				axis.HasMinorGridLines = false;
 				axis.HasMajorGridLines = false;
 			}
-			if (Array.IndexOf<ExcelChartType>(BubbleChartTypes, type) == -1)
+			if (axis != null && Array.IndexOf<ExcelChartType>(BubbleChartTypes, type) == -1)
 				axis.HasMajorGridLines = true;
 		}
 		public override void UpdateFormula(int iCurIndex, int iSourceIndex, Rectangle sourceRect, int iDestIndex, Rectangle destRect)
@@ -310,7 +310,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			// Log10 is undefined at 0, so an empty fraction counts as zero digits.
 			int val2 = part1 == 0 ? 0 : (int)Math.Log10(part1) + 1;
 			double total = Math.Abs(part2) + part1 / Math.Pow(10, val2);
-			total *= Math.Sign(part2);
+			if (part2 != 0)
+				total *= Math.Sign(part2);
 			return total;
 		}
 		/// <summary>
