@@ -1,3 +1,4 @@
+using System;
 using System.Linq.Expressions;
 using MellaRio.Core.Compatibility;
 using MellaRio.Core.Spreadsheet;
@@ -11,14 +12,14 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 			get
 			{
 				// Stored in 1/12700 units, so 1.0 round-trips as 12700; the getter divides by a
-				// float literal and loses precision on large offsets.
-				return OX / 12700f;
+				// double literal.
+				return OX / 12700d;
 			}
 			set
 			{
-				// Adding 0.5 before truncating rounds half up only for non-negative values; -1.0
-				// stores -12699.
-				OX = (int)(value * 12700 + 0.5);
+				// Adding 0.5 before flooring rounds half up for all values; -1.0
+				// stores -12700.
+				OX = (int)Math.Floor(value * 12700 + 0.5);
 			}
 		}
 		
@@ -26,11 +27,11 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 		{
 			get
 			{
-				return OY / 12700f;
+				return OY / 12700d;
 			}
 			set
 			{
-				OY = (int)(value * 12700 + 0.5);
+				OY = (int)Math.Floor(value * 12700 + 0.5);
 			}
 		}
 		
