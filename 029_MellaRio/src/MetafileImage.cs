@@ -302,6 +302,8 @@ internal class MetafileImage
         }
         catch (Exception)
         {
+            if (src.CanSeek)
+                src.Seek(0, SeekOrigin.Begin);
             return attrs;
         }
 
@@ -373,8 +375,8 @@ internal class MetafileImage
     internal static ImageFormat GetRawFormat(byte[] bytes)
     {
         MemoryStream ms = new MemoryStream(bytes);
-        Image img = Image.FromStream(ms);
-        return img.RawFormat;
+        using (Image img = Image.FromStream(ms))
+            return img.RawFormat;
     }
 
     internal static byte[] ToBitmapFile(byte[] bytes)
@@ -388,17 +390,25 @@ internal class MetafileImage
         {
         int existingLen = BitConverter.ToInt32(bytes, 20);
 
-        // A bare DIB gets a 14-byte file header in front. The array is 54 bytes longer, so 40 of
-        // those bytes stay zero at the end. The pixel-data offset is written as 54, which assumes
-        // a 40-byte info header and no colour table.
-        byte[] ret = new byte[bytes.Length + 54];
+        // A bare DIB gets a 14-byte file header in front. The pixel-data offset covers the file
+        // header, the info header and any colour table.
+        byte[] ret = new byte[bytes.Length + 14];
 
         //Bitmap file header
         ret[0] = 66;//B
         ret[1] = 77;//M
 
         Array.Copy(BitConverter.GetBytes(ret.Length), 0, ret, 2, 4);
-        ret[10] = 54;//Offset 00 00 00 54
+        int pixelOffset = 14 + BitConverter.ToInt32(bytes, 0);
+        int bitCount = BitConverter.ToUInt16(bytes, 14);
+        if (bitCount > 0 && bitCount <= 8)
+        {
+            int colours = BitConverter.ToInt32(bytes, 32);
+            if (colours == 0)
+                colours = 1 << bitCount;
+            pixelOffset += colours * 4;
+        }
+        Array.Copy(BitConverter.GetBytes(pixelOffset), 0, ret, 10, 4);
 
         Array.Copy(bytes, 0, ret, 14, bytes.Length);
         return ret;
@@ -418,6 +428,7 @@ internal class MetafileImage
         payload.axwd(srcwmf.payload);
         height = srcwmf.height;
         width = srcwmf.width;
+        resolution = srcwmf.resolution;
     }
 
     ///<Summary>
@@ -626,7 +637,7 @@ internal class MetafileImage
                 break;
             case 1346:
             case 1347:
-                Kind = 6;
+                Kind = 4;
                 break;
             case 1760:
             case 1761:
@@ -634,7 +645,7 @@ internal class MetafileImage
                 break;
             case 1960:
             case 1961:
-                Kind = 6;
+                Kind = 7;
                 break;
         }
 
@@ -644,8 +655,8 @@ internal class MetafileImage
         index += 8;
 
         bool hasSecondId = false;
-        // Kind 4 and kind 7 are tested here, but the switch above never assigns them, so for those
-        // they come from Kind as it was before this call.
+        // Kinds 4, 6 and 7 are tested against their even instance value; the odd value marks a
+        // second id.
         switch (Kind)
         {
             case 4:
@@ -661,23 +672,22 @@ internal class MetafileImage
 
         if (data.axwj())
         {
-            index += 16;
             if (hasSecondId)
             {
                 data.axwe(new byte[16]);
                 Array.Copy(srcmeta, index, data.axwd(), 0, 16);
                 index += 16;
             }
+            index += 16;
             data.axvw = BitConverter.ToInt32(srcmeta, index);
             index += 4;
             // The metafile bounds give right minus left. For WMF this value, divided by the EMU
             // width at 96 dpi, yields the resolution.
             int remainedLen = BitConverter.ToInt32(srcmeta, index + 8) - BitConverter.ToInt32(srcmeta, index);
             index += 16;
-            // The EMU size is converted to pixels at newDpi. The division is done in integers
-            // before the + 0.5, so the result is truncated.
-            Width = (int)(BitConverter.ToInt32(srcmeta, index) * newDpi / 914400 + 0.5);
-            Height = (int)(BitConverter.ToInt32(srcmeta, index + 4) * newDpi / 914400 + 0.5);
+            // The EMU size is converted to pixels at newDpi, rounding half up.
+            Width = (int)(BitConverter.ToInt32(srcmeta, index) * newDpi / 914400.0 + 0.5);
+            Height = (int)(BitConverter.ToInt32(srcmeta, index + 4) * newDpi / 914400.0 + 0.5);
             if (Kind == 3 && Width != 0)
                 Resolution = remainedLen * 96 / Width;
             index += 8;
