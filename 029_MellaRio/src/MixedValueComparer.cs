@@ -218,17 +218,26 @@ internal class MixedValueComparer : IComparer
 			}
 			return -1;
 		}
-		// Neither argument is a known type: a non-null x sorts after y ascending.
+		// x is not a known type: a non-null x sorts before any known type or null ascending, and
+		// equal to another value of an unknown type.
 		if (x != null)
 		{
+			if (y != null && !(y is string) && !(y is int) && !(y is double) && !(y is DateTime))
+			{
+				return 0;
+			}
 			if (!ascending)
 			{
-				return -1;
+				return 1;
 			}
-			return 1;
+			return -1;
 		}
-		// Both null, or x null with y of another type, never gives 0, so ascending returns 1 and
+		// Both null gives 0; x null with y of another type returns 1 ascending and
 		// descending -1.
+		if (y == null)
+		{
+			return 0;
+		}
 		if (!ascending)
 		{
 			return -1;
