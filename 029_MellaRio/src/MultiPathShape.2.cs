@@ -13,7 +13,7 @@ internal class MultiPathShape : ShapeBase
 	/// </summary>
 	private GraphicsPath[] GetPathForFormula( RectangleF Frame ) 
 	{
-		GraphicsPath thisPath = new GraphicsPath();
+		GraphicsPath thisPath;
 		if( ShapeContext.GetPathGroup() == null )
 			return null;
 		PathGroup pathLst = ShapeContext.GetPathGroup();
@@ -39,6 +39,7 @@ internal class MultiPathShape : ShapeBase
 		for ( int j = 0; j < lPathListCount; j++ )
 		{
 			PathElement geoPath = (PathElement)pathLst.GetPaths()[j];
+			thisPath = new GraphicsPath();
 			width = (int)geoPath.GetWidth();
 			height = (int)geoPath.GetHeight();
 			// Raising a zero size to one keeps the scaling divisions below from dividing by zero.
@@ -130,17 +131,29 @@ internal class MultiPathShape : ShapeBase
 		GraphicsPath[] PathLst = GetPathForFormula( r );
 		// With no paths the method returns early and draws nothing, text included.
 		if( PathLst == null || PathLst.Length == 0 )
+		{
+			Canvas.SetSmoothingMode( defMode );
+			if( !(fillBrsh is HatchBrush) && !(fillBrsh is TextureBrush) )
+				fillBrsh?.Dispose();
+			pn?.Dispose();
+			path.Dispose();
 			return;
+		}
 		for ( int i = 0; i < PathLst.Length; i++ )
 		{
 			if( !ShapeContext.GetFill().IsNone() )
 				Canvas.FillPath( fillBrsh, PathLst[i] );
 			if( !ShapeContext.GetLine().IsNone() )
 				Canvas.DrawPath( pn, PathLst[i] );
+			PathLst[i].Dispose();
 		}
 		base.DrawText();
 		// Restores the caller's smoothing mode so later drawing on the shared canvas is
 		// unaffected.
 		Canvas.SetSmoothingMode( defMode );
+		if( !(fillBrsh is HatchBrush) && !(fillBrsh is TextureBrush) )
+			fillBrsh?.Dispose();
+		pn?.Dispose();
+		path.Dispose();
 	}
 }
