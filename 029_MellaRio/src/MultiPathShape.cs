@@ -12,9 +12,8 @@ internal class MultiPathShape : ShapeRenderer4
 
 	private System.Drawing.Drawing2D.GraphicsPath[] CreatePaths(System.Drawing.RectangleF bounds)
 	{
-		// A single path is shared by every group, so each array entry refers to the same path and
-		// accumulates all figures drawn so far.
-		System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
+		// Each group gets its own path, so each array entry holds only that group's figures.
+		System.Drawing.Drawing2D.GraphicsPath graphicsPath;
 		if (Shape.getGroups() == null)
 		{
 			return null;
@@ -38,10 +37,19 @@ internal class MultiPathShape : ShapeRenderer4
 		int height = (int)bounds.Height;
 		for (int i = 0; i < count; i++)
 		{
-			// Revision and Timestamp give the group's coordinate width and height; a zero here
-			// makes the integer scaling below divide by zero.
+			graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
+			// Revision and Timestamp give the group's coordinate width and height; a zero is
+			// raised to one so the integer scaling below never divides by zero.
 			coordWidth = (int)((ShapeState)groups.Items()[i]).Revision();
 			coordHeight = (int)((ShapeState)groups.Items()[i]).Timestamp();
+			if (coordWidth == 0)
+			{
+				coordWidth = 1;
+			}
+			if (coordHeight == 0)
+			{
+				coordHeight = 1;
+			}
 			foreach (ShapeGroupInfo item in ((ShapeState)groups.Items()[i]).Items())
 			{
 				PathAction action;
@@ -116,8 +124,7 @@ internal class MultiPathShape : ShapeRenderer4
 	}
 
 	/// <summary>
-	/// Restores the caller's smoothing mode after drawing, except when there are no paths, where
-	/// the early return skips the restore.
+	/// Restores the caller's smoothing mode after drawing, including when there are no paths.
 	/// </summary>
 	internal override void Render()
 	{
@@ -137,11 +144,15 @@ internal class MultiPathShape : ShapeRenderer4
 		System.Drawing.Brush brush = null;
 		if (paths == null)
 		{
+			pen.Dispose();
+			Canvas.SetSmoothingMode(smoothingMode);
 			return;
 		}
 		int count = paths.Length;
 		if (count == 0)
 		{
+			pen.Dispose();
+			Canvas.SetSmoothingMode(smoothingMode);
 			return;
 		}
 		for (int i = 0; i < count; i++)
@@ -150,6 +161,11 @@ internal class MultiPathShape : ShapeRenderer4
 			{
 				brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), paths[i]);
 				Canvas.FillPath(brush, paths[i]);
+				// Hatch and texture fills hand out the fill's shared brush, which stays with the fill.
+				if (!(brush is System.Drawing.Drawing2D.HatchBrush) && !(brush is System.Drawing.TextureBrush))
+				{
+					brush.Dispose();
+				}
 			}
 			if (!Shape.getHandleStyle().IsActive())
 			{
@@ -157,6 +173,7 @@ internal class MultiPathShape : ShapeRenderer4
 			}
 		}
 		base.RenderContent();
+		pen.Dispose();
 		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
