@@ -91,7 +91,11 @@ internal class NodeCollector
 		{
 			Collect(sheet.BottomBorder(), colors);
 		}
-		if (sheet.DiagonalBorder() != null && sheet.VerticalBorder().IsMerged())
+		if (sheet.DiagonalBorder() != null && sheet.DiagonalBorder().IsMerged())
+		{
+			Collect(sheet.DiagonalBorder(), colors);
+		}
+		if (sheet.VerticalBorder().IsMerged())
 		{
 			Collect(sheet.VerticalBorder(), colors);
 		}
