@@ -189,7 +189,7 @@ internal class NumberPatternFormatter2 : NumberPatternFormatter {
         // Removes optional '#' from the exponent part, walking backwards so each removal leaves
         // the unvisited indexes unchanged.
         int position = builder.OutputBuffer().Length - 1;
-        while (position > settings.GetExponentPosition()) {
+        while (settings.GetExponentPosition() >= 0 && position > settings.GetExponentPosition()) {
             if (builder.OutputBuffer()[position] == '#') {
                 builder.OutputBuffer().Remove(position, 1);
             }
@@ -197,7 +197,7 @@ internal class NumberPatternFormatter2 : NumberPatternFormatter {
         }
         // An exponent left with no digits gets one '0', so at least one exponent digit always
         // prints.
-        if (settings.GetExponentPosition() + 1 == builder.OutputBuffer().Length) {
+        if (settings.GetExponentPosition() >= 0 && settings.GetExponentPosition() + 1 == builder.OutputBuffer().Length) {
             builder.OutputBuffer().Append('0');
         }
     }
