@@ -16,7 +16,12 @@ internal class NumericCodec
 		if ((data[offset + 4] & 3) != 0 || data[offset] != 0 || data[offset + 1] != 0 || data[offset + 2] != 0 || data[offset + 3] != 0)
 		{
 			double scaled;
-			scaled = BitConverter.ToDouble(data, offset) * 100.0;
+			double value = BitConverter.ToDouble(data, offset);
+			if (value > 1.7976931348623156E+306 || value < -1.7976931348623156E+306)
+			{
+				return false;
+			}
+			scaled = value * 100.0;
 			byte[] bytes;
 			bytes = BitConverter.GetBytes(scaled);
 			if ((bytes[4] & 3) == 0 && bytes[3] == 0 && bytes[2] == 0 && bytes[1] == 0 && bytes[0] == 0)
@@ -43,6 +48,10 @@ internal class NumericCodec
 			if ((bytes[4] & 3) == 0 && bytes[3] == 0 && bytes[2] == 0 && bytes[1] == 0 && bytes[0] == 0)
 			{
 				return true;
+			}
+			if (value > 1.7976931348623156E+306 || value < -1.7976931348623156E+306)
+			{
+				return false;
 			}
 			double scaled;
 			scaled = value * 100.0;
@@ -209,6 +218,10 @@ internal class NumericCodec
 			target[targetOffset + 1] = bytes[1];
 			target[targetOffset + 2] = bytes[2];
 			target[targetOffset + 3] = bytes[3];
+			return;
+		}
+		if (value > 1.7976931348623156E+306 || value < -1.7976931348623156E+306)
+		{
 			return;
 		}
 		double scaled = value * 100.0;
