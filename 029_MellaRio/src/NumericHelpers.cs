@@ -161,10 +161,10 @@ class NumericHelpers
         }
         double[][] transposed = Transpose(design);
         double[][] product = MultiplyMatrices(transposed, design);
-        // InvertMatrix returns null when a pivot is exactly zero, and inverse.Length below would
-        // then throw. Near-singular rows are zeroed instead, which yields a standard error of 0.
+        // InvertMatrix returns null when a pivot is exactly zero, and the standard errors are then
+        // left unset. Near-singular rows are zeroed instead, which yields a standard error of 0.
         double[][] inverse = InvertMatrix(product);
-        for (int key = 0; key < inverse.Length; key++)
+        for (int key = 0; inverse != null && key < inverse.Length; key++)
         {
             for (int let = 0; let < inverse[key].Length; let++)
             {
@@ -277,31 +277,24 @@ class NumericHelpers
         for (int k = 0; k < rowCount; k++)
         {
             residualSum += (knownY[k] - estimates[k]) * (knownY[k] - estimates[k]);
-            // The regression sum is measured around meanY even though the model has no intercept,
-            // so R² and F here use the centred total.
-            regressionSum += (meanY - estimates[k]) * (meanY - estimates[k]);
+            // The regression sum is measured around zero because the model has no intercept,
+            // so R² and F here use the uncentred total.
+            regressionSum += estimates[k] * estimates[k];
         }
-        // The intercept is forced to zero, yet one degree of freedom is still subtracted for it
-        // here, and the standard errors below come from a design matrix that includes a ones
+        // The intercept is forced to zero, so no degree of freedom is subtracted for it here,
+        // and the standard errors below come from a design matrix without a ones
         // column.
-        double degreesOfFreedom = rowCount - columnCount - 1;
+        double degreesOfFreedom = rowCount - columnCount;
         double variance = residualSum / degreesOfFreedom;
         double standardError = Math.Sqrt(variance);
         result[2][1] = standardError;
         double[][] design = new double[knownX.Length][];
         for (int r = 0; r < knownX.Length; r++)
         {
-            design[r] = new double[knownX[r].Length + 1];
-            for (int gap = 0; gap < knownX[r].Length + 1; gap++)
+            design[r] = new double[knownX[r].Length];
+            for (int gap = 0; gap < knownX[r].Length; gap++)
             {
-                if (gap != 0)
-                {
-                    design[r][gap] = knownX[r][gap - 1];
-                }
-                else
-                {
-                    design[r][gap] = 1.0d;
-                }
+                design[r][gap] = knownX[r][gap];
             }
         }
         double[][] transposed = Transpose(design);
@@ -319,6 +312,7 @@ class NumericHelpers
                 }
             }
         }
+        result[1][columnCount] = 0.0d;
         double fStatistic = regressionSum / columnCount / variance;
         result[3][0] = fStatistic;
         result[3][1] = degreesOfFreedom;
