@@ -289,6 +289,11 @@ internal class NumericZalnenor
 		{
 			return right;
 		}
+		// An empty operand equals only another empty one, as the formula evaluators treat it.
+		if (left == null || right == null)
+		{
+			return left == right;
+		}
 		TypeCode leftType = Type.GetTypeCode(left.GetType());
 		if (leftType == TypeCode.Boolean)
 		{
