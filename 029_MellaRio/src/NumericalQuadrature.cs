@@ -262,7 +262,7 @@ internal abstract class NumericalQuadrature
             array4[3] = num2;
             A_6[0] = 0.0;
             A_6[1] = 0.0;
-            int num5 = 1;
+            double num5 = 1.0;
             int num6 = 0;
             while (num6 <= A_3 - 1)
             {
