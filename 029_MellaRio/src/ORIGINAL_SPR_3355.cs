@@ -20,7 +20,7 @@ internal class OutlineBuilder
 			switch (variant)
 			{
 			case 1:
-				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right, bounds.Bottom), startColor, endColor, 1f);
+				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom), startColor, endColor, 1f);
 				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
