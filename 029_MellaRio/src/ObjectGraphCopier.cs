@@ -148,6 +148,7 @@ internal class ObjectGraphCopier
 					{
 						continue;
 					}
+					result = (ErrorValue2)8;
 					switch (Type.GetTypeCode(item.GetType()))
 					{
 					case TypeCode.Double:
@@ -215,7 +216,11 @@ internal class ObjectGraphCopier
 					{
 						result = MatchText(key, table, low, middle - 1, fixedIndex, vertical, matchType);
 					}
-					return result;
+					if (!(result is ErrorValue2) || found == -1)
+					{
+						return result;
+					}
+					return (double)found;
 				}
 				// Both sides are upper-cased, so ascending matching ignores case; the comparison
 				// is culture-sensitive string ordering.
