@@ -72,11 +72,14 @@ internal class OutlinedTextPainter : TextBase
 			{
 				SolidBrush solidBrush = new SolidBrush(this.fillColor);
 				context.__n5feceb66ffc86f38d952786c((Brush)solidBrush, graphicsPath);
+				solidBrush.Dispose();
 			}
 			else
 			{
 				context.__n5feceb66ffc86f38d952786c(this.fillBrush, graphicsPath);
 			}
+			pen.Dispose();
+			graphicsPath.Dispose();
 		}
 		return true;
 	}
@@ -95,11 +98,14 @@ internal class OutlinedTextPainter : TextBase
 			{
 				SolidBrush solidBrush = new SolidBrush(this.fillColor);
 				context.__n5feceb66ffc86f38d952786c((Brush)solidBrush, graphicsPath);
+				solidBrush.Dispose();
 			}
 			else
 			{
 				context.__n5feceb66ffc86f38d952786c(this.fillBrush, graphicsPath);
 			}
+			pen.Dispose();
+			graphicsPath.Dispose();
 		}
 		return true;
 	}
