@@ -17,10 +17,14 @@ internal class PackedIntReader
         int result;
         relative = BitConverter.ToInt16(data, offset);
         result = relative + baseValue;
-        // Only overflow is wrapped. A negative sum is returned as it is.
+        // Both overflow and a negative sum are wrapped into 0..65535.
         if (result > 65535)
         {
             result -= 65535 + 1;
+        }
+        else if (result < 0)
+        {
+            result += 65535 + 1;
         }
 
         return result;
