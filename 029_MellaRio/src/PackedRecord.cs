@@ -221,7 +221,7 @@ internal partial class PackedRecord
             if (current > index)
             {
                 position = offset;
-                implicitIndex = current - previous == 1;
+                implicitIndex = index - previous == 1;
                 return false;
             }
             previous = current;
