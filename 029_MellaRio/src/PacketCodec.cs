@@ -153,6 +153,8 @@ internal class PacketCodec : PacketBase
         {
             data[1] |= 1;
         }
+        int styleCode = GetStyleCode(validation.Style);
+        data[1] |= (byte)((styleCode & 63) << 2);
         if (validation.IsEnabled)
         {
             data[2] = 4;
@@ -161,6 +163,7 @@ internal class PacketCodec : PacketBase
         {
             data[2] |= 8;
         }
+        data[2] |= (byte)((styleCode >> 6) & 3);
 
         switch (validation.Mode)
         {
@@ -215,6 +218,24 @@ internal class PacketCodec : PacketBase
             }
         }
         return true;
+    }
+
+    private int GetStyleCode(CellStyle13 style)
+    {
+        switch (style)
+        {
+            case CellStyle13.On: return 1;
+            case CellStyle13.Off: return 2;
+            case CellStyle13.Disable: return 3;
+            case CellStyle13.Hiragana: return 4;
+            case CellStyle13.FullKatakana: return 5;
+            case CellStyle13.HalfKatakana: return 6;
+            case CellStyle13.FullAlpha: return 7;
+            case CellStyle13.HalfAlpha: return 8;
+            case CellStyle13.FullHangul: return 9;
+            case CellStyle13.HalfHangul: return 10;
+            default: return 0;
+        }
     }
 
     private int GetStringSize(byte[] encoded)
