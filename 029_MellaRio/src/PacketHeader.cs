@@ -595,9 +595,9 @@ internal class PacketHeader : PacketBase
         bits = (byte)(data[10] & 64);
         bits >>= 6;
         Data[13] = bits;
-        // Data[14] was zeroed by the loop above, so this always leaves Data[13] equal to the bit
-        // taken from data[10]; it has to run before Data[14] is overwritten on the next line.
-        bits = (byte)(Data[14] & 127);
+        // The low seven bits of data[14] fill bits 1-7 of Data[13], above the bit taken from
+        // data[10].
+        bits = (byte)(data[14] & 127);
         bits <<= 1;
         Data[13] |= bits;
         Data[14] = data[12];
