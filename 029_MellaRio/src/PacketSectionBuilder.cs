@@ -51,9 +51,10 @@ internal class PacketSectionBuilder : PacketBase
                 formulaSize++;
             }
             Size((short)(Size() + (short)formulaSize));
-            // Reallocating clears every byte, so the flag defaults set in the constructor are gone
-            // and all later fields must be written after this point.
+            // Reallocating clears every byte, so the flag default set in the constructor is set
+            // again and all later fields must be written after this point.
             data = new byte[Size()];
+            data[1] = 2;
             Array.Copy(BitConverter.GetBytes((ushort)formulaSize), 0, data, 16, 2);
             Array.Copy(BitConverter.GetBytes((ushort)A_0.GetImageData2().Length), 0, data, 18, 2);
             Array.Copy(BitConverter.GetBytes(174200844), 0, data, 20, 4);
