@@ -65,15 +65,13 @@ internal partial class PageCache : BorderSettings
 
     public override void WriteEntryValue(string value)
     {
-        // A null or empty value clears only this button's data; the other buttons keep theirs.
-        if (value == null || value == "")
-        {
-            flk = null;
-            return;
-        }
-
+        // A null or empty value clears the data of every button in the group.
         bool valid = false;
-        byte[] data = TextCodec.aajb(fne(), fnf().argb(), value, false, true, false, out valid);
+        byte[] data = null;
+        if (value != null && value != "")
+        {
+            data = TextCodec.aajb(fne(), fnf().argb(), value, false, true, false, out valid);
+        }
 
         if (!fnc().atfk())
         {
