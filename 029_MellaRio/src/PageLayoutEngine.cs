@@ -212,7 +212,7 @@ internal partial class PageLayoutEngine
                 size += cells.GetColumnWidthInches(r);
             }
             printableWidth = size * 72d;
-            size += leftMargin + rightMargin;
+            size += (leftMargin + rightMargin) / 2.54;
             pageWidth = size;
             size = 0d;
             for (int s = range.StartRow; s <= range.StartColumn; s++)
@@ -220,7 +220,7 @@ internal partial class PageLayoutEngine
                 size += cells.GetRowHeightInches(s);
             }
             printableHeight = size * 72d;
-            size += topMargin + bottomMargin;
+            size += (topMargin + bottomMargin) / 2.54;
             pageHeight = size;
             return;
         }
