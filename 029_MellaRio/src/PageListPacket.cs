@@ -54,6 +54,7 @@ internal class PageListPacket : PacketBase
             // Reallocating drops any bytes set earlier, so this must run before the alignment and
             // rotation bits are written.
             this.data = new byte[this.GetLength()];
+            this.data[1] = (byte)2;
             System.Array.Copy(BitConverter.GetBytes((ushort)extraLength), 0, this.data, 16, 2);
             System.Array.Copy(BitConverter.GetBytes((ushort)style.Data().Length), 0, this.data, 18, 2);
             System.Array.Copy(BitConverter.GetBytes(174200844), 0, this.data, 20, 4);
