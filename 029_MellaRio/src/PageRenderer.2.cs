@@ -423,7 +423,7 @@ internal partial class PageRenderer
 				Apply(sheet, page);
 				// Without auto-size on a dirty page, the outline is cleared and the plot area is
 				// reset from the rendered bounds.
-				if (!page.HeaderAccess().AutoSize() && page.IsDirty())
+				if (page != null && !page.HeaderAccess().AutoSize() && page.IsDirty())
 				{
 					sheet.Outline().SetLabel("");
 					sheet.Outline().SetBounds(0, 0, 0, 0);
