@@ -101,7 +101,7 @@ internal partial class PageRenderer
         ApplyFormat(context.pun(), chart.GetXAxis());
         ApplyFormat(context.puq(), chart.GetYAxis());
         ApplyFormat(context.puo(), chart.GetTitleBox());
-        ApplyFormat(context.puq(), chart.GetLegend());
+        ApplyFormat(context.pup(), chart.GetLegend());
     }
 
     private void ApplyFormat(ChartElementFormat format, ChartLayout layout)
