@@ -97,6 +97,8 @@ internal class PageTable
 		{
 			if (index <= -1)
 			{
+				RootKey = default(CellAddress);
+				PageMap = null;
 				return;
 			}
 			if (names.GetEntry(index).Kind() == RecordKind2.SelfReference)
