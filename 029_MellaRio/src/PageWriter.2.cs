@@ -130,7 +130,7 @@ internal partial class PageWriter
 			row = track.Channel();
 			// A jump past several blocks emits one index record per skipped block, even for empty
 			// ones.
-			while (row > blockLimit)
+			while (row > blockLimit && row <= 65535)
 			{
 				this.FlushBlock(blockOffsets, memoryStream, memoryStream2, writer, startPosition);
 				blockLimit += 32;
