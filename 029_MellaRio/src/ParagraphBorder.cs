@@ -192,11 +192,11 @@ internal class ParagraphBorder
             }
             if (selection.Column >= index)
             {
-                // Active column is clamped at 0, unlike the row case which clamps at index.
+                // A deletion may not move the active column left of the point of deletion.
                 selection.Column = selection.Column + count;
-                if (selection.Column < 0)
+                if (selection.Column < index)
                 {
-                    selection.Column = 0;
+                    selection.Column = index;
                 }
             }
             num++;
@@ -344,6 +344,10 @@ internal class ParagraphBorder
                     // This accumulates onto the existing padding, so padding is expected to start
                     // at zero.
                     this.padding = (int)(this.padding * 72f * 20f / this.context.ardr().fgt() + 0.5);
+                }
+                else
+                {
+                    this.padding = 8070;
                 }
                 this.extent = (short)num2;
                 this.position = 0;
@@ -544,13 +548,13 @@ internal class ParagraphBorder
             }
         }
         Worksheet2 sheet = this.context.ardu();
-        // Hidden rows are not counted. The loop checks the row at position each time, not the row
-        // at i, so num drops once per step whenever that row is hidden.
+        // Hidden rows are not counted. Each hidden row from num up to the split lowers the count
+        // by one.
         if (num != 0)
         {
             for (int i = num; i < position; i++)
             {
-                int index = sheet.xkp().atjh(position);
+                int index = sheet.xkp().atjh(i);
                 if (index != -1)
                 {
                     Row2 row = sheet.xkp().atjd(index);
