@@ -49,6 +49,7 @@ internal class PathHitShape : IDisposable
             // In GDI+ path types, 0 starts a figure, 1 is a line point and 128 closes the subpath.
             types[3] |= 128;
         }
+        this.hitPath.Dispose();
         this.hitPath = new GraphicsPath(new PointF[]
 			{
 				start,
@@ -181,7 +182,7 @@ internal class PathHitShape : IDisposable
 			0,
 			1,
 			1,
-			1 | 128
+			1
 		};
         Empty = new PathHitShape();
     }
