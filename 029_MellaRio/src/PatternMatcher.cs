@@ -113,7 +113,8 @@ internal abstract class PatternMatcher : SparseRangeBase
             {
                 blockRows = span;
             }
-            else if (span < rowSpan)
+
+            if (span < rowSpan)
             {
                 rowSpan = span;
             }
@@ -128,7 +129,7 @@ internal abstract class PatternMatcher : SparseRangeBase
                 pending = false;
                 if (first > -1)
                 {
-                    rmax = Math.Max(first, rmax);
+                    rmin = Math.Min(part.PreviousIndex(), rmin);
                 }
             }
 
@@ -142,7 +143,7 @@ internal abstract class PatternMatcher : SparseRangeBase
 
                 if (first > -1)
                 {
-                    rmin = Math.Min(part.PreviousIndex(), rmin);
+                    rmax = Math.Max(first, rmax);
                 }
             }
 
@@ -676,7 +677,7 @@ internal abstract class PatternMatcher : SparseRangeBase
             case 3:
                 // The cached binding for this column is reused as it stands; the elements are not
                 // scanned again.
-                if (bindings[colIndex - firstColumn] != null)
+                if (bindings != null && colIndex >= firstColumn && colIndex <= lastColumn && bindings[colIndex - firstColumn] != null)
                 {
                     currentBlock = bindings[colIndex - firstColumn].Handler();
                     return currentBlock != null;
@@ -710,8 +711,12 @@ internal abstract class PatternMatcher : SparseRangeBase
                     FillCompleted(atomIts);
                 }
 
-                calc = new HandlerBinding();
-                bindings[colIndex - firstColumn] = calc;
+                if (bindings != null && colIndex >= firstColumn && colIndex <= lastColumn)
+                {
+                    calc = new HandlerBinding();
+                    bindings[colIndex - firstColumn] = calc;
+                }
+
                 break;
 
             case 4:
@@ -1079,7 +1084,6 @@ internal abstract class PatternMatcher : SparseRangeBase
 
         // A 1x1 block has a single position. The second call clears currentBlock and ends the
         // walk.
-        colIndex++;
         if (colIndex > 0)
         {
             currentBlock = null;
