@@ -220,6 +220,10 @@ internal class Picture2 {
 		}
 		catch (System.Exception)
 		{
+			if (stream.CanSeek)
+			{
+				stream.Seek(0L, System.IO.SeekOrigin.Begin);
+			}
 			return info;
 		}
 		if (!stream.CanSeek)
@@ -270,9 +274,11 @@ internal class Picture2 {
 
 	internal static System.Drawing.Imaging.ImageFormat DetectFormat(byte[] data)
 	{
-		System.IO.MemoryStream stream = new System.IO.MemoryStream(data);
-		System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
-		return image.RawFormat;
+		using (System.IO.MemoryStream stream = new System.IO.MemoryStream(data))
+		using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+		{
+			return image.RawFormat;
+		}
 	}
 
 	internal static byte[] EnsureBmpHeader(byte[] data)
@@ -285,11 +291,22 @@ internal class Picture2 {
 		try
 		{
 			System.BitConverter.ToInt32(data, 20);
-			byte[] array = new byte[data.Length + 54];
+			byte[] array = new byte[data.Length + 14];
 			array[0] = 66;
 			array[1] = 77;
 			System.Array.Copy(System.BitConverter.GetBytes(array.Length), 0, array, 2, 4);
-			array[10] = 54;
+			int pixelOffset = 14 + System.BitConverter.ToInt32(data, 0);
+			int bitCount = System.BitConverter.ToUInt16(data, 14);
+			if (bitCount > 0 && bitCount <= 8)
+			{
+				int colours = System.BitConverter.ToInt32(data, 32);
+				if (colours == 0)
+				{
+					colours = 1 << bitCount;
+				}
+				pixelOffset += colours * 4;
+			}
+			System.Array.Copy(System.BitConverter.GetBytes(pixelOffset), 0, array, 10, 4);
 			System.Array.Copy(data, 0, array, 14, data.Length);
 			result = array;
 		}
@@ -309,6 +326,7 @@ internal class Picture2 {
 		this.record.CopyFrom(other.record);
 		this.height = other.height;
 		this.width = other.width;
+		this.resolution = other.resolution;
 	}
 
 	internal uint GetPayloadSize()
@@ -537,19 +555,19 @@ internal class Picture2 {
 		}
 		else
 		{
-			offset += 16;
 			if (hasSecondId)
 			{
 				current.ExtraData(new byte[16]);
 				System.Array.Copy(data, offset, current.ExtraData(), 0, 16);
 				offset += 16;
 			}
+			offset += 16;
 			current.Position = System.BitConverter.ToInt32(data, offset);
 			offset += 4;
 			int boundsWidth = System.BitConverter.ToInt32(data, offset + 8) - System.BitConverter.ToInt32(data, offset);
 			offset += 16;
-			this.SetWidth((int)(System.BitConverter.ToInt32(data, offset) * dpi / 914400 + 0.5));
-			this.SetHeight((int)(System.BitConverter.ToInt32(data, offset + 4) * dpi / 914400 + 0.5));
+			this.SetWidth((int)(System.BitConverter.ToInt32(data, offset) * (double)dpi / 914400 + 0.5));
+			this.SetHeight((int)(System.BitConverter.ToInt32(data, offset + 4) * (double)dpi / 914400 + 0.5));
 			if (GetKind() == 3 && this.GetWidth() != 0)
 			{
 				SetResolution(boundsWidth * 96 / this.GetWidth());
