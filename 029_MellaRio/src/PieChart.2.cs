@@ -814,6 +814,7 @@ internal class PieChart : IDisposable
 				}
 				break;
 			}
+			path.Dispose();
 			path = new GraphicsPath();
 			elbow = new PointF(bottomPoint.X, bottomPoint.Y + elbowLength);
 			path.AddLine(bottomPoint, elbow);
@@ -866,6 +867,7 @@ internal class PieChart : IDisposable
 				}
 				break;
 			}
+			path.Dispose();
 			path = new GraphicsPath();
 			elbow = new PointF(bottomPoint.X, bottomPoint.Y + elbowLength);
 			path.AddLine(bottomPoint, elbow);
@@ -918,6 +920,7 @@ internal class PieChart : IDisposable
 				}
 				break;
 			}
+			path.Dispose();
 			path = new GraphicsPath();
 			elbow = new PointF(topPoint.X, topPoint.Y - elbowLength);
 			path.AddLine(topPoint, elbow);
@@ -970,6 +973,7 @@ internal class PieChart : IDisposable
 				}
 				break;
 			}
+			path.Dispose();
 			path = new GraphicsPath();
 			elbow = new PointF(topPoint.X, topPoint.Y - elbowLength);
 			path.AddLine(topPoint, elbow);
@@ -1005,6 +1009,7 @@ internal class PieChart : IDisposable
 			break;
 		}
 		}
+		path.Dispose();
 		if (pen != null)
 		{
 			pen.Dispose();
@@ -1162,6 +1167,8 @@ internal class PieChart : IDisposable
 			}
 			probe = RotateSlice(slice, 0f);
 			found = false;
+			offset = 0f;
+			span = 0f;
 			while (probe.CentralAngle() > slice.CentralAngle() - slice.ArcSpan() / 2f)
 			{
 				probe = RotateSlice(probe, -step);
@@ -1200,6 +1207,8 @@ internal class PieChart : IDisposable
 			}
 			probe = RotateSlice(slice, 0f);
 			found = false;
+			offset = 0f;
+			span = 0f;
 			while (probe.CentralAngle() < slice.CentralAngle() + slice.ArcSpan() / 2f)
 			{
 				probe = RotateSlice(probe, step);
@@ -1585,7 +1594,7 @@ internal class PieChart : IDisposable
 		{
 			PieSlice[] parts = ((PieSlice)arrayList[0]).SplitAt(180f);
 			arrayList[0] = parts[1];
-			if (parts[1].SweepAngle() > 0f)
+			if (parts[0].SweepAngle() > 0f)
 			{
 				arrayList.Add(parts[0]);
 			}
