@@ -130,5 +130,10 @@ internal partial struct PieChartRenderer
 			endAngle -= sweepAngle;
 		}
 		#endregion
+
+		foreach (GraphicsPath path in bounds)
+		{
+			path.Dispose();
+		}
 	}
 }
