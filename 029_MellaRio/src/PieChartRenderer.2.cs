@@ -113,7 +113,9 @@ internal partial struct PieChartRenderer
 
             // A candidate whose widened stroke overlaps any other shape is skipped, and the next
             // edge is tried.
-            if (!HasVisibleIntersection(canvas, testPath, paths))
+            bool clear = HasVisibleIntersection(canvas, testPath, paths);
+            testPath.Dispose();
+            if (!clear)
             {
                 continue;
             }
