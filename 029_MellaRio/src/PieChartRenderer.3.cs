@@ -112,5 +112,10 @@ internal partial struct PieChartRenderer
 
             labelAngleBase -= sweepAngle;
         }
+
+        foreach (System.Drawing.Drawing2D.GraphicsPath path in arrayList)
+        {
+            path.Dispose();
+        }
     }
 }
