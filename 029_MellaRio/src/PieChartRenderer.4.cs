@@ -127,6 +127,12 @@ internal partial struct PieChartRenderer
             {
                 sweepAngle = 0.001;
             }
+            if (point == null)
+            {
+                startAngle += sweepAngle;
+                remaining -= sweepAngle;
+                continue;
+            }
             // A positive cached height appears to be the slice explosion. DrawRotatedBand moves
             // the drawing before the path is created, and ResetTransform undoes that afterwards;
             // the two calls must stay paired.
@@ -171,6 +177,12 @@ internal partial struct PieChartRenderer
             if (sweepAngle == 0d)
             {
                 sweepAngle = 0.001;
+            }
+            if (point == null)
+            {
+                startAngle += sweepAngle;
+                remaining -= sweepAngle;
+                continue;
             }
             if (point.GetCachedHeight() > 0f)
             {
@@ -299,7 +311,7 @@ internal partial struct PieChartRenderer
                 PointF lowerEnd = new PointF((float)(secondCenterX + secondPieRadius * Math.Cos(-angle)), (float)(secondCenterY - secondPieRadius * Math.Sin(-angle)));
                 // When the combined slice is exploded, the start points move right by the same
                 // fraction of the main radius.
-                if (current.GetCachedHeight() > 0f)
+                if (current != null && current.GetCachedHeight() > 0f)
                 {
                     float shift = (float)(mainPieRadius * current.GetCachedHeight() / 100d);
                     upperStart.X += shift;
@@ -350,7 +362,7 @@ internal partial struct PieChartRenderer
                 PointF upperEnd = new PointF((float)(secondCenterX + secondPieRadius * Math.Cos(Math.PI - angle)), (float)(secondCenterY - secondPieRadius * Math.Sin(Math.PI - angle)));
                 PointF lowerStart = new PointF((float)(mainCenterX + mainPieRadius * Math.Cos(-edgeAngle)), (float)(mainCenterY - mainPieRadius * Math.Sin(-edgeAngle)));
                 PointF lowerEnd = new PointF((float)(secondCenterX + secondPieRadius * Math.Cos(angle + Math.PI)), (float)(secondCenterY - secondPieRadius * Math.Sin(angle + Math.PI)));
-                if (current.GetCachedHeight() > 0f)
+                if (current != null && current.GetCachedHeight() > 0f)
                 {
                     float shift = (float)(mainPieRadius * current.GetCachedHeight() / 100d);
                     upperStart.X += shift;
@@ -418,11 +430,8 @@ internal partial struct PieChartRenderer
             {
                 fontSize = preview.Width() * 0.2f;
             }
-            // ratio temporarily holds the combined value for measuring and is recomputed below for
-            // drawing.
             double ratio = values[0];
             SizeF labelSize = new SizeF(0f, 0f);
-            labelSize = MeasureText(canvas, preview.PageListHost(), seriesIndex, index - 1, ratio, fontSize, height, values[0]);
             double labelX = 0d;
             double labelY = 0d;
             double offset = 0d;
@@ -453,6 +462,7 @@ internal partial struct PieChartRenderer
                 radius = secondPieRadius;
                 offset = secondPieRadius * explosion;
             }
+            labelSize = MeasureText(canvas, preview.PageListHost(), seriesIndex, index - 1, ratio, fontSize, height, values[0]);
             // Slots with zero sweep get no label, and the angles do not advance.
             if (sweepAngle == 0d)
             {
