@@ -107,7 +107,7 @@ internal partial struct PieChartRenderer
             // A zero sweep is raised to 0.001° so the slice still produces a pie path.
             if (sweepAngle == 0d)
                 sweepAngle = 0.001;
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
                 PlaceWithSpiralSearch(point, pieBounds, startAngle, (float)sweepAngle, placeAngle);
             GraphicsPath path = new GraphicsPath();
             path.AddPie(pieBounds.X, pieBounds.Y, pieBounds.Width, pieBounds.Height, (float)startAngle, (float)sweepAngle);
@@ -124,9 +124,10 @@ internal partial struct PieChartRenderer
             canvas.FillPath(brush, path);
             if (brush != null)
                 brush.Dispose();
+            path.Dispose();
             // The transform set up for an exploded slice is reset after drawing, so the shift does
             // not carry into the next slice.
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
                 canvas.ResetTransform();
             startAngle += sweepAngle;
             placeAngle -= sweepAngle;
@@ -162,7 +163,7 @@ internal partial struct PieChartRenderer
             sweepAngle = ComputeSweepAngle(pieValues[index], pieTotal);
             if (sweepAngle == 0d)
                 sweepAngle = 0.001;
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
                 PlaceWithSpiralSearch(point, pieBounds, startAngle, (float)sweepAngle, placeAngle);
             GraphicsPath outline = new GraphicsPath();
             // A full circle is drawn as an arc so no radius line from the centre appears.
@@ -173,7 +174,8 @@ internal partial struct PieChartRenderer
             canvas.DrawPath(pen, outline);
             if (pen != null)
                 pen.Dispose();
-            if (point.GetExplosion() > 0f)
+            outline.Dispose();
+            if (point != null && point.GetExplosion() > 0f)
                 canvas.ResetTransform();
             startAngle += sweepAngle;
             placeAngle -= sweepAngle;
@@ -226,7 +228,7 @@ internal partial struct PieChartRenderer
             PointF upper = new PointF((float)(pieCenterX + pieRadius * Math.Cos(edgeAngle)), (float)(pieCenterY - pieRadius * Math.Sin(edgeAngle)));
             PointF lower = new PointF((float)(pieCenterX + pieRadius * Math.Cos(-edgeAngle)), (float)(pieCenterY - pieRadius * Math.Sin(-edgeAngle)));
             // The merged slice explodes rightward along 0°, so only x moves.
-            if (otherPoint.GetExplosion() > 0f)
+            if (otherPoint != null && otherPoint.GetExplosion() > 0f)
             {
                 float shift = (float)(pieRadius * otherPoint.GetExplosion() / 100d);
                 upper.X += shift;
