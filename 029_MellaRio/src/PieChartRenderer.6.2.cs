@@ -113,6 +113,7 @@ internal partial struct PieChartRenderer
                 {
                     context.DrawPath(pen, path);
                 }
+                path.Dispose();
                 // Slices are placed end to end, so each one starts where the previous one ended.
                 startAngle += spanAngle;
             }
@@ -273,6 +274,7 @@ internal partial struct PieChartRenderer
                 {
                     context.DrawPath(pen, path);
                 }
+                path.Dispose();
                 startAngle += spanAngle;
             }
             radius += ringWidth;
