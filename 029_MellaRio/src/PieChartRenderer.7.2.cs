@@ -246,6 +246,7 @@ internal partial struct PieChartRenderer
                     if (ContainsAll(other, current))
                     {
                         clusters.RemoveAt(index2);
+                        --index1;
                         break;
                     }
                 }
