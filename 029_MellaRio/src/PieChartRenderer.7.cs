@@ -109,6 +109,8 @@ internal partial struct PieChartRenderer
 			ringRect.Width += 2f * (float)ringWidth;
 			ringRect.Height += 2f * (float)ringWidth;
 		}
+		centerX = bounds.X + bounds.Width / 2d;
+		centerY = bounds.Y + bounds.Height / 2d;
 		float labelHeight = preview.Height();
 		for (int ringIndex = 0; ringIndex < seriesList.Count; ringIndex++)
 		{
