@@ -103,5 +103,10 @@ internal partial struct PieChartRenderer2
 
             midAngle -= sweepAngle;
         }
+
+        foreach (GraphicsPath path in slicePaths)
+        {
+            path.Dispose();
+        }
     }
 }
