@@ -177,6 +177,7 @@ internal partial struct PieChartRenderer2
                 brush = new SolidBrush(color);
             }
             g.FillPath(brush, path);
+            path.Dispose();
             if (brush != null)
             {
                 brush.Dispose();
@@ -216,7 +217,7 @@ internal partial struct PieChartRenderer2
             else
             {
                 serie = sc.GetShape(i - 1);
-                color = serie.CommandQueue().GetColor();
+                color = serie != null ? serie.CommandQueue().GetColor() : Color.Black;
             }
             Pen pen;
             if (serie != null)
@@ -248,6 +249,7 @@ internal partial struct PieChartRenderer2
                 path.AddArc(areaChart, (float)ct, (float)st);
             }
             g.DrawPath(pen, path);
+            path.Dispose();
             if (pen != null)
             {
                 pen.Dispose();
@@ -342,8 +344,7 @@ internal partial struct PieChartRenderer2
         // data labels of the pie
         //
         PageOverlay labels = data.GetOverlay();
-        // The first label measurement uses yValues[0]. Later labels are given the value computed
-        // in the previous iteration, because the measurement comes before the update.
+        // Each label is measured and drawn with its own value, computed before the measurement.
         double valueForLabel1 = yValues[0];
         // Label angles start at half the combined sweep and run clockwise, which mirrors the
         // negative drawing start angle in math-style coordinates.
@@ -385,9 +386,9 @@ internal partial struct PieChartRenderer2
             {
                 maxWidth = view.GetWidth() * 0.2f;
             }
-            SizeF titleSize1 = MeasureCell(g, view.GetDataSeries(), groupIndex, pos - 1, valueForLabel1, maxWidth, chartHeight, yValues[0]);
             // Label values are fractions of all points. When everything is zero, 0.01 stands in.
             valueForLabel1 = subTotal == 0d ? 0.01 : yValues[pos] / subTotal;
+            SizeF titleSize1 = MeasureCell(g, view.GetDataSeries(), groupIndex, pos - 1, valueForLabel1, maxWidth, chartHeight, yValues[0]);
             double sweep = total == 0d ? 0d : yValues[pos] / total * 2d * 180d;
             double offset = space * explosion;
             // The label is placed at the middle of the slice's sweep.
