@@ -159,6 +159,7 @@ internal partial struct PieChartRenderer2
                         pen.Dispose();
                     }
                 }
+                path.Dispose();
                 // The next slice starts where this one ends. The angle is not advanced for the
                 // zero-valued points skipped above.
                 startAngle += sweepAngle;
@@ -404,6 +405,7 @@ internal partial struct PieChartRenderer2
                         pen.Dispose();
                     }
                 }
+                path.Dispose();
                 startAngle += sweepAngle;
             }
             innerRadius += ringWidth;
