@@ -318,7 +318,7 @@ internal partial struct PieChartRenderer2
 					if (AllContained(candidate, current))
 					{
 						clusters.RemoveAt(inner);
-						break;
+						inner--;
 					}
 				}
 				else if (AllContained(current, candidate))
