@@ -20,9 +20,9 @@ internal class PieShape2 : ShapeBase
         {
             System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
             ReadAdjustments(out start, out end);
-            // With no positive start adjustment the default is the upper-right quarter, closed
+            // With no positive start or end adjustment the default is the upper-right quarter, closed
             // back to the centre so the fill forms a quarter wedge.
-            if (start <= 0f)
+            if (start <= 0f && end <= 0f)
             {
                 graphicsPath.AddArc(bounds, 270f, 90f);
                 graphicsPath.AddLine(ilg + bounds.Width, ilh + bounds.Height / 2f, ilg + bounds.Width / 2f, ilh + bounds.Height / 2f);
@@ -43,7 +43,7 @@ internal class PieShape2 : ShapeBase
         {
             var path = new System.Drawing.Drawing2D.GraphicsPath();
             ReadAdjustments(out start, out end);
-            if (start <= 0f)
+            if (start <= 0f && end <= 0f)
             {
                 path.AddArc(bounds, 270f, 90f);
             }
@@ -78,9 +78,9 @@ internal class PieShape2 : ShapeBase
         startAngle = ToDegrees(start);
         float endAngle = ToDegrees(end);
         sweepAngle = endAngle - startAngle;
-        // An end that wraps past a start in another quadrant gives a negative difference, so it is
+        // An end that wraps past the start gives a negative difference, so it is
         // turned into the remaining positive sweep. For example, 300° to 30° gives 360 - 270 = 90.
-        if (!InSameQuadrant(start, end) && endAngle - startAngle < 0f)
+        if (endAngle - startAngle < 0f)
         {
             sweepAngle = 360f - System.Math.Abs(endAngle - startAngle);
         }
