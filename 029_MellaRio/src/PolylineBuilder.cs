@@ -149,6 +149,7 @@ internal struct PolylineBuilder
 
 				plusLength = (float)plus / (float)(valueMax - valueMin) * plotArea.Height;
 				minusLength = (float)minus / (float)(valueMax - valueMin) * plotArea.Height;
+				origin.Y = valueAxis.FitToPage() ? baseY + (float)offset : baseY - (float)offset;
 				yErrorBars.AddPoint(origin, plusLength, minusLength);
 			}
 
