@@ -31,8 +31,8 @@ internal class PresetShape2 : ShapeRenderer4
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int temp;
-        // The first adjustment replaces the whole array. Without one, the value is 1800 and not
-        // the 3600 set at construction.
+        // The first adjustment replaces the whole array. Without one, the value is the 3600 set
+        // at construction.
         if (Shape.canvas.Adjustments.Count > 0)
         {
             temp = Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
@@ -40,7 +40,7 @@ internal class PresetShape2 : ShapeRenderer4
         }
         else
         {
-            this.adjustValues = new[] { 1800 };
+            this.adjustValues = new[] { 3600 };
         }
         // The geometry uses a 21600 by 21600 coordinate space; the renderer scales it to the
         // shape's size.
