@@ -259,8 +259,8 @@ internal partial class PropertySet2
 			if (value is Color)
 			{
 				Color color = (Color)value;
-				// Only the 24-bit RGB part is kept and the alpha is dropped.
-				return color.ToArgb() & 0xFFFFFF;
+				// Only the 24-bit RGB part is kept, low byte red as stored, and the alpha is dropped.
+				return color.R | (color.G << 8) | (color.B << 16);
 			}
 			return (int)record.GetValue();
 		}
