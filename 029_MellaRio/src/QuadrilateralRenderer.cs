@@ -84,6 +84,11 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 		}
 
 		pen.Dispose();
+		foreach (Brush brush in new Brush[] { darkBrush, mediumBrush, lightBrush, centerBrush })
+		{
+			if (!(brush is TextureBrush) && !(brush is HatchBrush))
+				brush.Dispose();
+		}
 		centerPath.Dispose();
 		base.RenderContent();
 		Canvas.SetSmoothingMode(previousMode);
