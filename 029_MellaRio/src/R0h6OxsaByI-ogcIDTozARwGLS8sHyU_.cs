@@ -139,6 +139,12 @@ internal partial class RangeCursor : IRowCollection
             }
             this.colIndex = this.firstColumn;
         }
+        if (this.firstSheet < this.lastSheet)
+        {
+            ushort sheet = (ushort)this.sheetIndex;
+            this.address.SheetIndex = sheet;
+            this.address.RowIndex = sheet;
+        }
         return true;
     }
 
@@ -199,8 +205,8 @@ internal partial class RangeCursor : IRowCollection
 
     public IRowCollection Slice(int row)
     {
-        // A single-row range is already its own slice, so the row argument is ignored.
-        if (this.firstRow == this.lastRow)
+        // A single-row range on one sheet is already its own slice, so the row argument is ignored.
+        if (this.firstRow == this.lastRow && this.firstSheet == this.lastSheet)
         {
             return this;
         }
