@@ -170,6 +170,9 @@ internal struct RadialPlotter
 				((IDisposable)brush).Dispose();
 			}
 		}
-		canvas.DrawPolygon(LineStyleRenderer.CreateDashedPen(group.GetLineStyle()), array);
+		using (Pen outlinePen = LineStyleRenderer.CreateDashedPen(group.GetLineStyle()))
+		{
+			canvas.DrawPolygon(outlinePen, array);
+		}
 	}
 }
