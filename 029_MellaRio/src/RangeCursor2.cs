@@ -266,7 +266,7 @@ internal class RangeCursor2 : IRowCollection
         }
         row += firstRow;
         // track is used here without a null check, so Reset or a prior step must have loaded it.
-        if (track.channel != row)
+        if (track.channel != row || blockIndex > lastBlock)
         {
             blockIndex = rows.SearchBlockOffset(row, firstBlock, lastBlock);
             if (blockIndex < 0)
@@ -298,7 +298,7 @@ internal class RangeCursor2 : IRowCollection
                 return Advance();
             }
         }
-        cellIndex = track.BinarySearchEvent(column + firstColumn, rowStart, rowEnd);
+        cellIndex = track.BinarySearchEvent(column, rowStart, rowEnd);
         if (cellIndex >= 0)
         {
             // Each branch leaves cellIndex one before the cell to visit, because Advance
