@@ -80,10 +80,9 @@ internal class RangeLookupEvaluator {
                 if (firstRow == 0 && lastRow == 1048575 && matchType != 0) {
                     // Whole-column reference on an approximate match: the scan end is rounded up
                     // to one below the next power of two of the last used row, e.g. 700 gives 2^10
-                    // - 1 = 1023. When the last used row is 0, Log gives negative infinity, Pow
-                    // gives 0 and the end becomes -1, which the firstRow check below raises back
-                    // to firstRow.
-                    double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow, 2d)));
+                    // - 1 = 1023. When the last used row is 0, Log gives 0, Pow gives 1 and the
+                    // end becomes 0, which the firstRow check below raises to firstRow if needed.
+                    double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow + 1d, 2d)));
                     lastUsedRow = (int)power - 1;
                 }
                 lastRow = lastUsedRow;
@@ -208,6 +207,9 @@ internal class RangeLookupEvaluator {
                                     break;
                                 case TypeCode.String:
                                     result = this.MatchText((string)item, values, start, end, lineIndex, vertical, matchType);
+                                    break;
+                                default:
+                                    result = this.MatchText(item.ToString(), values, start, end, lineIndex, vertical, matchType);
                                     break;
                             }
                             if (!(result is double)) {
@@ -340,7 +342,11 @@ internal class RangeLookupEvaluator {
                         if (!(result is ErrorValue2)) {
                             return result;
                         }
-                        return this.MatchText(upperText, values, start, middle - 1, lineIndex, vertical, matchType);
+                        result = this.MatchText(upperText, values, start, middle - 1, lineIndex, vertical, matchType);
+                        if (!(result is ErrorValue2) || found == -1) {
+                            return result;
+                        }
+                        return (double)found;
                     }
                     int comparison = upperText.CompareTo(item.ToString().ToUpper());
                     if (comparison == 0) {
