@@ -322,6 +322,7 @@ internal class RangeSelection
             if (loc_GroupLast == range.lastColumn)
             {
                 loc_GroupFirst = loc_GroupLast = -1;
+                loc_Order.Clear();
                 loc_Line = loc_Start;
                 while (loc_Line < range.lastColumn)
                 {
@@ -923,7 +924,7 @@ internal class RangeSelection
 
     /// <summary>
     /// Copies style and either formula tokens or value; references are shifted by the line distance
-    /// only when the column check finds a difference.
+    /// only when the line check finds a difference.
     /// </summary>
     private void MoveCell(EvaluationContext2 source, EvaluationContext2 target)
     {
@@ -933,7 +934,7 @@ internal class RangeSelection
         {
             target.SetFormulaText((string)null);
             target.SetFormulaTokens(source.GetFormulaTokens());
-            if (source.GetColumn() != target.GetColumn())
+            if (source.GetRow() != target.GetRow())
             {
                 loc_Tokens = target.GetFormulaTokens();
                 ArrayUtil.ShiftRows(sheet.GetWorkbook(), true, 0, target.GetRow() - source.GetRow(), 0, 0, -1, -1, loc_Tokens);
