@@ -26,6 +26,7 @@ internal class RangeSelection2
         if (replace)
         {
             ranges.Clear();
+            selectedIndex = 0;
         }
         ranges.Add(CellRange5.FromCoordinates(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1));
         if (replace)
