@@ -39,7 +39,7 @@ internal partial class RecordParser2
 					}
 					ArrayFormula formula = context.lni();
 					data = formula.awmu();
-					return TryReadEntries(baseRow, baseColumn, data, start, end, row, column, sheetIndex, worksheet, checkDirectReferences, names);
+					return TryReadEntries(baseRow, baseColumn, data, -1, end, row, column, sheetIndex, worksheet, checkDirectReferences, names);
 				}
 				case 2:
 					pos += 7;
@@ -76,13 +76,13 @@ internal partial class RecordParser2
 				case 25:
 				{
 					byte attribute = data[pos + 1];
-					// Attribute 4 carries a count of jump entries that are skipped along with the
-					// five header bytes. For example, a count of 6 advances 11 bytes. Every other
-					// attribute is four bytes long.
+					// Attribute 4 carries a count followed by count + 1 two-byte jump entries. For
+					// example, a count of 6 advances 18 bytes. Every other attribute is four bytes
+					// long.
 					if (attribute == 4)
 					{
 						ushort jumpCount = BitConverter.ToUInt16(data, pos + 2);
-						pos += jumpCount + 5;
+						pos += jumpCount * 2 + 6;
 					}
 					else
 					{
@@ -267,13 +267,27 @@ internal partial class RecordParser2
 					pos += length * 2 + 3;
 					break;
 				}
+				case 24:
+					if (data[pos + 1] == 25)
+					{
+						pos += 14;
+					}
+					else if (data[pos + 1] == 29)
+					{
+						pos += 6;
+					}
+					else
+					{
+						pos++;
+					}
+					break;
 				case 25:
 				{
 					byte attribute = data[pos + 1];
 					if (attribute == 4)
 					{
 						ushort jumpCount = BitConverter.ToUInt16(data, pos + 2);
-						pos += jumpCount + 5;
+						pos += jumpCount * 2 + 6;
 					}
 					else
 					{
