@@ -96,7 +96,7 @@ internal partial class RecordParser2
                         byte bIndex1 = data[i + 1];
 
                         // Every subtype here takes 4 bytes except 0x04, whose 16-bit value at i +
-                        // 2 adds a variable tail; a value of 6 moves i by 11.
+                        // 2 adds a variable tail; a value of 6 moves i by 18.
                         switch (bIndex1)
                         {
                             case 0x40:
@@ -108,7 +108,7 @@ internal partial class RecordParser2
                                 break;
                             case 0x04:
                                 ushort fhe = BitConverter.ToUInt16(data, i + 2);
-                                i += fhe + 5;
+                                i += fhe * 2 + 6;
                                 break;
                             case 0x08:
                                 i = i + 4;
@@ -392,7 +392,7 @@ internal partial class RecordParser2
                             break;
                         case 0x04:
                             ushort fhe = BitConverter.ToUInt16(data, i + 2);
-                            i += fhe + 5;
+                            i += fhe * 2 + 6;
                             break;
                         case 0x08:
                             i = i + 4;
