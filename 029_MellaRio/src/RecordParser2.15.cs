@@ -43,7 +43,7 @@ internal partial class RecordParser2 {
           // attributes are a fixed 4 bytes.
           if(attr == 4){
             ushort count = BitConverter.ToUInt16(data, offset + 2);
-            offset += count + 5;
+            offset += (count + 1) * 2 + 4;
           } else{
             offset += 4;
           }
