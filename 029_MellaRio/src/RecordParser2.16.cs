@@ -87,12 +87,12 @@ internal partial class RecordParser2
                     break;
                 case 25:
                     attribute = data[position + 1];
-                    // Attribute 4 carries a 16-bit count followed by that many bytes, plus 5 bytes
-                    // of header. Every other attribute is a fixed 4 bytes.
+                    // Attribute 4 carries a 16-bit count followed by count + 1 two-byte entries,
+                    // plus 4 bytes of header. Every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -222,9 +222,9 @@ internal partial class RecordParser2
                     if (context.ardr().ffa().wuv(sheetIndex) == context.argb())
                     {
                         row = BitConverter.ToInt32(data, position + 3);
-                        lastRow = BitConverter.ToUInt16(data, position + 7);
+                        lastRow = BitConverter.ToInt32(data, position + 7);
                         // Unlike the same-sheet area case, this test uses both the first row
-                        // (32-bit) and the last row (16-bit). The area must lie wholly inside the
+                        // (32-bit) and the last row (32-bit). The area must lie wholly inside the
                         // band to be moved.
                         if (range.afra <= row && range.lastColumn >= lastRow)
                         {
@@ -287,11 +287,11 @@ internal partial class RecordParser2
         }
 
         // When range starts right of startColumn, only a left strip is left. That happens only if
-        // range spans every row of the rectangle; otherwise the remainder is not a single
-        // rectangle, so nothing is returned.
+        // range spans every row of the rectangle and reaches endColumn; otherwise the remainder is
+        // not a single rectangle, so nothing is returned.
         if (range.afrc > startColumn)
         {
-            if (range.afra > startRow || range.lastColumn < endRow)
+            if (range.afra > startRow || range.lastColumn < endRow || range.afrd < endColumn)
             {
                 return result;
             }
