@@ -68,10 +68,10 @@ internal partial class RecordParser2
                     byte subToken = data[offset + 1];
                     if (subToken == 4)
                     {
-                        // Only sub-token 4 carries its own byte count: the size plus a 5-byte
-                        // header. Every other sub-token is a fixed 4 bytes.
+                        // Only sub-token 4 carries its own count: size + 1 two-byte entries plus a
+                        // 4-byte header. Every other sub-token is a fixed 4 bytes.
                         int size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
@@ -169,8 +169,14 @@ internal partial class RecordParser2
                     // turned into an error.
                     offset += 13;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     offset += 7;
                     break;
