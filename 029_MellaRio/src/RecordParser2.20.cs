@@ -186,7 +186,7 @@ internal partial class RecordParser2 {
         case 0x19:
           flags = data[pos + 1];
           if (flags == 0x04) {
-            pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+            pos += 2 * BitConverter.ToUInt16(data, pos + 2) + 6;
           } else {
             pos += 4;
           }
