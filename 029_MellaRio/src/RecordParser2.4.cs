@@ -92,11 +92,11 @@ internal partial class RecordParser2
 
                 case 0x19:
                     // The subtype byte sets the length. Subtype 4 has a 16-bit count at pos + 2
-                    // and is skipped as count + 5 bytes; every other subtype is 4 bytes.
+                    // and is skipped as 2 * count + 6 bytes; every other subtype is 4 bytes.
                     switch (data[pos + 1])
                     {
                         case 4:
-                            pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                            pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                             continue;
 
                         default:
