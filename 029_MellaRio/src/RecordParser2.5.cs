@@ -43,10 +43,10 @@ internal partial class RecordParser2
                     if (attribute == 4)
                     {
                         int length = BitConverter.ToUInt16(tokens, position + 2);
-                        // With attribute 4, a 2-byte count at offset 2 is followed by that many
-                        // extra bytes. A count of 3 skips 3+5 = 8 bytes. Any other attribute is a
-                        // fixed 4 bytes.
-                        position += length + 5;
+                        // With attribute 4, a 2-byte count at offset 2 is followed by count + 1
+                        // two-byte entries. A count of 3 skips 3*2+6 = 12 bytes. Any other attribute
+                        // is a fixed 4 bytes.
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -190,7 +190,7 @@ internal partial class RecordParser2
                     if (attribute == 4)
                     {
                         int length = BitConverter.ToUInt16(tokens, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -214,7 +214,7 @@ internal partial class RecordParser2
                     // The stored name index is 1-based, while nameMap holds 0-based indexes. That
                     // is why 1 is added back before writing.
                     int nameIndex = BitConverter.ToUInt16(tokens, position + 1) - 1;
-                    int newName = -1;
+                    int newName = nameIndex + 1;
                     if (nameMap[nameIndex] != null)
                     {
                         newName = (int)nameMap[nameIndex] + 1;
