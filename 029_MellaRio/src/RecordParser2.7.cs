@@ -90,11 +90,11 @@ internal partial class RecordParser2
                     option = data[position + 1];
                     if (option == 4)
                     {
-                        attributeLength = BitConverter.ToUInt16(data, position + 2);
-                        // The option 4 form carries a ushort length at offset 2 and five header
+                        attributeLength = BitConverter.ToUInt16(data, position + 4);
+                        // The option 4 form carries a ushort length at offset 4 and four header
                         // bytes. This must match the skip in ReadUnicodeString, which reads its
                         // length at offset 4 and uses a 4-byte header.
-                        position += attributeLength + 5;
+                        position += attributeLength + 4;
                     }
                     else
                     {
