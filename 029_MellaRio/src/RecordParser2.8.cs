@@ -33,10 +33,10 @@ internal partial class RecordParser2
                         {
                             // Tokens 1 and 2 are clamped to the last column instead of being
                             // turned into error tokens. For example, column 16380 shifted by 10
-                            // becomes 1048575, not an error.
+                            // becomes 16383, not an error.
                             index += delta;
-                            if (index > 1048575)
-                                index = 1048575;
+                            if (index > 16383)
+                                index = 16383;
                             CellRefCodec.WriteColumnReference(data, offset + 5, index, 0, false, false);
                         }
                     }
@@ -83,7 +83,7 @@ internal partial class RecordParser2
                             int sheetIndex = context.ardr().ffa().wuv(tableSheetRef);
                             // Only tables in this workbook on a sheet in range are adjusted; other
                             // table references are skipped with their bytes left as they are.
-                            if (bookIndex == context.ardr().ffe() && sheetIndex >= 0 && sheetIndex <= context.ardr().Count)
+                            if (bookIndex == context.ardr().ffe() && sheetIndex >= 0 && sheetIndex < context.ardr().Count)
                             {
                                 CellFormula formula = context.ardr().few(sheetIndex).areu().zuw(listId);
                                 // When either flag bit in 48 is already set, the reference is left
