@@ -83,7 +83,7 @@ internal partial class RecordParser2
                         if (attribute == 4)
                         {
                             ushort length = BitConverter.ToUInt16(tokens, position + 2);
-                            position += length + 5;
+                            position += length * 2 + 6;
                         }
                         else
                         {
