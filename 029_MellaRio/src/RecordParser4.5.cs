@@ -46,7 +46,7 @@ internal partial class RecordParser4
                         ReadRecordPayload(reader);
                         if ((recordData[2] == 0))
                         {
-                            string text = System.Text.Encoding.ASCII.GetString(recordData, 3, recordData.Length - 3);
+                            string text = System.Text.Encoding.GetEncoding(28591).GetString(recordData, 3, recordData.Length - 3);
                             cell.Bind((object)text);
                         }
                         else
