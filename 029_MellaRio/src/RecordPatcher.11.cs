@@ -71,13 +71,13 @@ internal partial class RecordPatcher
                 case 25:
                     {
                         byte options = data[pos + 1];
-                        // With options 4 a 16-bit count is read at pos+2, and the token takes that
-                        // many bytes plus 5 more. Every other options value is treated as a fixed
-                        // 4 bytes.
+                        // With options 4 a 16-bit count is read at pos+2, and the token takes two
+                        // bytes per counted entry plus 6 more. Every other options value is treated
+                        // as a fixed 4 bytes.
                         if (options == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                            pos += skip + 5;
+                            pos += skip * 2 + 6;
                         }
                         else
                         {
@@ -260,7 +260,7 @@ internal partial class RecordPatcher
                         if (options == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                            pos += skip + 5;
+                            pos += skip * 2 + 6;
                         }
                         else
                         {
@@ -411,7 +411,7 @@ internal partial class RecordPatcher
                         if (options == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(data, start + 2);
-                            start += skip + 5;
+                            start += skip * 2 + 6;
                         }
                         else
                         {
