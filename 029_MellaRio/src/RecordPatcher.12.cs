@@ -62,10 +62,10 @@ internal partial class RecordPatcher
                     if (attribute == 4)
                     {
                         size = BitConverter.ToUInt16(data, offset + 2);
-                        // When the attribute is 4, the 16-bit value at +2 is added on top of a
-                        // 5-byte fixed part. For example, a size of 6 advances the scan by 11
-                        // bytes.
-                        offset += size + 5;
+                        // When the attribute is 4, the 16-bit value at +2 is doubled and added on
+                        // top of a 6-byte fixed part. For example, a size of 6 advances the scan
+                        // by 18 bytes.
+                        offset += size * 2 + 6;
                     }
                     else
                     {
@@ -237,7 +237,7 @@ internal partial class RecordPatcher
                     if (attribute == 4)
                     {
                         size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
