@@ -42,11 +42,10 @@ internal partial class RecordPatcher
 					break;
 				}
 				case 25:
-					// With a 4 in the option byte, a 16-bit count of 2-byte jump entries follows,
-					// so skipping it takes count*2+4 bytes plus the token; only when the count
-					// stays within the data length does count+5 land past the entries.
+					// With a 4 in the option byte, a 16-bit count follows and then count+1 2-byte
+					// jump entries, so skipping it takes count*2+6 bytes including the token.
 					if (data[pos + 1] == 4)
-						pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+						pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 					else
 						pos += 4;
 					break;
@@ -204,7 +203,7 @@ internal partial class RecordPatcher
 				}
 				case 25:
 					if (data[pos + 1] == 4)
-						pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+						pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 					else
 						pos += 4;
 					break;
