@@ -77,10 +77,10 @@ internal partial class RecordPatcher
                     break;
                 case 25:
                     attr = data[offset + 1];
-                    // Attribute 4 carries a 16-bit count at offset+2 and is skipped as that count
-                    // plus 5 bytes; every other attribute is skipped as 4 bytes.
+                    // Attribute 4 carries a 16-bit count at offset+2 and is skipped as twice that
+                    // count plus 6 bytes; every other attribute is skipped as 4 bytes.
                     if (attr == 4)
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     else
                         offset += 4;
                     break;
