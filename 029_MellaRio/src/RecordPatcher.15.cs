@@ -65,10 +65,10 @@ internal partial class RecordPatcher {
                 case 25: {
                     byte attributeType = data[offset + 1];
                     if (attributeType == 4) {
-                        // For this attribute type the 16-bit value counts extra bytes after the
-                        // 5-byte token, so both are skipped together.
+                        // For this attribute type the 16-bit value counts two-byte entries (one
+                        // fewer than stored) after the 4-byte token, so both are skipped together.
                         ushort skip = System.BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += skip * 2 + 6;
                     } else {
                         offset += 4;
                     }
@@ -145,7 +145,9 @@ internal partial class RecordPatcher {
                         // column byte followed by a byte that is left as is.
                         RangeBounds clipped = ClipBounds(bounds, count, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out removed);
                         if (removed) {
-                            data[offset] = (byte)(data[offset] + 6);
+                            if (data[offset] != 43 && data[offset] != 75 && data[offset] != 107) {
+                                data[offset] = (byte)(data[offset] + 6);
+                            }
                         } else if (changed) {
                             // Each row is written back only when it differs, while both column
                             // bytes are always rewritten once anything changed.
@@ -210,7 +212,7 @@ internal partial class RecordPatcher {
                         bool removed;
                         RangeBounds clipped = ClipBounds(bounds, count, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out removed);
                         if (removed) {
-                            data[offset] = (byte)(data[offset] + 6);
+                            data[offset] = (byte)(data[offset] + 2);
                         } else if (changed) {
                             if (clipped.FirstX != firstRow) {
                                 System.Array.Copy(System.BitConverter.GetBytes((ushort)clipped.FirstX), 0, data, offset + 3, 2);
