@@ -85,7 +85,7 @@ internal partial class RecordPatcher
                     {
                         return;
                     }
-                    // Only this subtype carries its own 16-bit size; a size of 6 advances 11
+                    // Only this subtype carries its own 16-bit count; a count of 6 advances 18
                     // bytes, every other subtype advances a fixed 4.
                     if (data[offset + 1] == 4)
                     {
@@ -94,7 +94,7 @@ internal partial class RecordPatcher
                             return;
                         }
                         ushort size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
@@ -197,7 +197,10 @@ internal partial class RecordPatcher
                         {
                             // Adding 6 turns the range token into its error form of the same
                             // width, so the following offsets stay valid.
-                            data[offset] = (byte)(data[offset] + 6);
+                            if (token != 43 && token != 75 && token != 107)
+                            {
+                                data[offset] = (byte)(data[offset] + 6);
+                            }
                         }
                         else if (changed)
                         {
