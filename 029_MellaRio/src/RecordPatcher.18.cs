@@ -75,11 +75,12 @@ internal partial class RecordPatcher {
                 case 25:
                     attr = data[offset + 1];
 
-                    // Only attribute 4 carries a variable-length payload: its 16-bit count plus 5
-                    // header bytes are skipped. Every other attribute takes a fixed 4 bytes.
+                    // Only attribute 4 carries a variable-length payload: 4 header bytes plus a
+                    // table of count + 1 two-byte entries are skipped. Every other attribute takes
+                    // a fixed 4 bytes.
                     if (attr == 4) {
                         skip = System.BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += (skip + 1) * 2 + 4;
                         break;
                     }
 
