@@ -113,12 +113,12 @@ internal partial class RecordPatcher
                             return;
                         }
                         byte attribute = data[pos + 1];
-                        // Attribute 4 carries a 16-bit count followed by more data, so a count of
-                        // 3 skips 3 + 5 = 8 bytes.
+                        // Attribute 4 carries a 16-bit count followed by count + 1 two-byte jump
+                        // entries, so a count of 3 skips 3 * 2 + 6 = 12 bytes.
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, pos + 2);
-                            pos += count + 5;
+                            pos += count * 2 + 6;
                         }
                         else
                         {
