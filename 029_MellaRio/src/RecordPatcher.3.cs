@@ -122,13 +122,13 @@ internal partial class RecordPatcher
                     {
                         return;
                     }
-                    // Only attribute 4 has a variable tail: a 16-bit count at +2 and then size+5
+                    // Only attribute 4 has a variable tail: a 16-bit count at +2 and then size*2+6
                     // bytes are skipped. All other attributes take a fixed 4 bytes.
                     byte attribute = data[pos + 1];
                     if (attribute == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, pos + 2);
-                        pos += size + 5;
+                        pos += size * 2 + 6;
                     }
                     else
                     {
@@ -223,8 +223,7 @@ internal partial class RecordPatcher
                     if (rowDelta != 0)
                     {
                         // The first row uses the flags at +6 and the last row uses the flags at
-                        // +8. The last row is not checked for underflow here, but the cast to
-                        // ushort wraps any negative value.
+                        // +8. Both rows are clamped to the range 0 to 65535.
                         if ((data[pos + 6] & 128) != 0)
                         {
                             int firstRow = BitConverter.ToUInt16(data, pos + 1) + rowDelta;
@@ -244,6 +243,10 @@ internal partial class RecordPatcher
                             if (lastRow > 65535)
                             {
                                 lastRow = 65535;
+                            }
+                            else if (lastRow < 0)
+                            {
+                                lastRow = 0;
                             }
                             Array.Copy(BitConverter.GetBytes((ushort)lastRow), 0, data, pos + 3, 2);
                         }
