@@ -220,6 +220,7 @@ internal partial struct LabelRenderer2
                 {
                     bounds.X = centerX - axis.ncb / 2f;
                     bounds.Y = corners[0].Y - axis.nca - labelOffset;
+                    verticalAlign = Alignment4.Bottom;
                     if (!betweenTicks)
                     {
                         bounds.X -= stepX / 2f;
