@@ -89,7 +89,8 @@ internal partial struct LabelRenderer2
 
         float position = start;
         // The loop is a do-while, so the start mark is always drawn, even if it lies outside
-        // A_4..A_5. Marks stop at the first step that leaves that range.
+        // A_4..A_5. Marks stop at the first step that leaves that range, or after the first mark
+        // when the step is zero.
         do
         {
             if (drawBefore)
@@ -98,7 +99,7 @@ internal partial struct LabelRenderer2
                 LineStyleRenderer.DrawLineXY(A_0, position, A_3, position, A_3 + A_1.ndi(), A_1.ndb());
             position += step;
         }
-        while (A_4 <= position && position <= A_5);
+        while (step != 0f && A_4 <= position && position <= A_5);
     }
 
     /// <summary>
