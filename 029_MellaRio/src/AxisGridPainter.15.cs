@@ -227,6 +227,6 @@ internal partial struct AxisGridPainter
             }
             position += step;
         }
-        while (top <= position && position <= bottom);
+        while (step != 0f && top <= position && position <= bottom);
     }
 }
