@@ -266,6 +266,6 @@ internal partial struct AxisGridPainter
             }
             position += step;
         }
-        while (left <= position && position <= right);
+        while (step != 0f && left <= position && position <= right);
     }
 }
