@@ -138,6 +138,6 @@ internal partial struct AxisGridPainter
             }
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0f && start <= position && position <= end);
     }
 }
