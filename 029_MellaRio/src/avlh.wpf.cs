@@ -246,6 +246,6 @@ internal partial struct LabelRenderer2
 			}
 			position += step;
 		}
-		while (top <= position && position <= bottom);
+		while (step != 0f && top <= position && position <= bottom);
 	}
 }
