@@ -143,13 +143,13 @@ internal partial struct LabelRenderer
 				// FitToPage lays items out from the right edge, reversing their order.
 				tickX = (float)(bounds.X + bounds.Width - (i + 1) * step);
 				labelLeft = (float)(bounds.X + bounds.Width - offset);
-				labelCenter = (float)(bounds.X + bounds.Width - (i + 1) * step + step / 2d);
+				labelCenter = (float)(bounds.X + bounds.Width - offset + step / 2d);
 			}
 			else
 			{
 				tickX = (float)(bounds.X + (i + 1) * step);
 				labelLeft = (float)(bounds.X + offset - step);
-				labelCenter = (float)(bounds.X + (i + 1) * step - step / 2d);
+				labelCenter = (float)(bounds.X + offset - step / 2d);
 			}
 
 			// Labels are drawn only every Copies() items and only where a value exists; Copies()
