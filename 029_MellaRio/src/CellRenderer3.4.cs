@@ -100,11 +100,11 @@ internal partial struct CellRenderer3 {
             if (layout.FitToPage()) {
                 majorPos = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 cellStart = (float)(bounds.X + bounds.Width - cellEnd);
-                cellCenter = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                cellCenter = (float)(bounds.X + bounds.Width - cellEnd + step / 2d);
             } else {
                 majorPos = (float)(bounds.X + (index + 1) * step);
                 cellStart = (float)(bounds.X + cellEnd - step);
-                cellCenter = (float)(bounds.X + (index + 1) * step - step / 2d);
+                cellCenter = (float)(bounds.X + cellEnd - step / 2d);
             }
             // Only every Copies()-th category gets a label, and only while a value exists in
             // layout.net for it.
