@@ -409,9 +409,9 @@ internal partial struct ArrayConstantReader
             bounds.Width = right - bounds.X;
         }
 
-        if (preview.ClipWidth > preview.Width())
+        if (preview.ClipX + preview.ClipWidth > preview.Width())
         {
-            preview.ClipWidth = preview.Width();
+            preview.ClipWidth = preview.Width() - preview.ClipX;
         }
 
         // The right limit leaves the same right gap that existed before clamping.
@@ -429,9 +429,9 @@ internal partial struct ArrayConstantReader
             bounds.Height = bottom - bounds.Y;
         }
 
-        if (preview.ClipHeight > preview.Height())
+        if (preview.ClipY + preview.ClipHeight > preview.Height())
         {
-            preview.ClipHeight = preview.Height();
+            preview.ClipHeight = preview.Height() - preview.ClipY;
         }
 
         // Same rule vertically: the bottom keeps its original gap to the area edge.
