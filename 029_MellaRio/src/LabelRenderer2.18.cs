@@ -205,22 +205,18 @@ internal partial struct LabelRenderer2
                 y += axis.GetMajorUnit() * step;
             }
 
-            // This check only matters when one major step is larger than the whole span, so the
-            // loop above drew a single major tick. It then places a minor tick halfway past that
-            // tick, if it still falls within the span.
-            if (Math.Abs(axis.GetMajorUnit() * step) > Math.Abs(end.Y - start.Y))
+            // The loop above stops one major step past the last major tick; a minor tick halfway
+            // past that tick is still drawn if it falls within the span.
+            float lastMinorY = y - axis.GetMajorUnit() * step / 2f;
+            if (IsWithinSpan(lastMinorY, start.Y, end.Y))
             {
-                float lastMinorY = y - axis.GetMajorUnit() * step / 2f;
-                if (IsWithinSpan(lastMinorY, start.Y, end.Y))
+                if (minorInside)
                 {
-                    if (minorInside)
-                    {
-                        LineStyleRenderer.DrawLineXY(context, x, lastMinorY, x + axis.GetTickLength(), lastMinorY, axis.GetLineStyle());
-                    }
-                    if (minorOutside)
-                    {
-                        LineStyleRenderer.DrawLineXY(context, x - axis.GetTickLength(), lastMinorY, x, lastMinorY, axis.GetLineStyle());
-                    }
+                    LineStyleRenderer.DrawLineXY(context, x, lastMinorY, x + axis.GetTickLength(), lastMinorY, axis.GetLineStyle());
+                }
+                if (minorOutside)
+                {
+                    LineStyleRenderer.DrawLineXY(context, x - axis.GetTickLength(), lastMinorY, x, lastMinorY, axis.GetLineStyle());
                 }
             }
 
