@@ -204,22 +204,18 @@ internal partial struct AxisGridPainter
 				y += scale.__nb7a56873cd771f2c446d369b() * step;
 			}
 
-			// When one major interval is longer than the whole axis, the loop above stops after a
-			// single tick, so this adds the minor tick halfway back from the next position if it
-			// still falls on the axis.
-			if (Math.Abs(scale.__nb7a56873cd771f2c446d369b() * step) > Math.Abs(end.Y - start.Y))
+			// The loop above stops one major interval past the last major tick, so this adds the
+			// minor tick halfway back from that position if it still falls on the axis.
+			float lastMinorY = y - scale.__nb7a56873cd771f2c446d369b() * step / 2f;
+			if (IsWithinTickRange(lastMinorY, start.Y, end.Y))
 			{
-				float lastMinorY = y - scale.__nb7a56873cd771f2c446d369b() * step / 2f;
-				if (IsWithinTickRange(lastMinorY, start.Y, end.Y))
+				if (minorRight)
 				{
-					if (minorRight)
-					{
-						scale.aoxs().aeiu(x, lastMinorY, x + scale.aoxt(), lastMinorY);
-					}
-					if (minorLeft)
-					{
-						scale.aoxs().aeiu(x - scale.aoxt(), lastMinorY, x, lastMinorY);
-					}
+					scale.aoxs().aeiu(x, lastMinorY, x + scale.aoxt(), lastMinorY);
+				}
+				if (minorLeft)
+				{
+					scale.aoxs().aeiu(x - scale.aoxt(), lastMinorY, x, lastMinorY);
 				}
 			}
 
