@@ -216,22 +216,18 @@ internal partial struct CellRenderer3
                     continue;
                 }
 
-                // After the last major tick leaves the span, a minor tick can still fall inside
-                // when one major spacing is longer than the axis, so its midpoint is tried once
-                // before leaving.
-                if (Math.Abs(layout.FirstPageNumber() * step) > Math.Abs(end.Y - start.Y))
+                // After the last major tick leaves the span, a minor tick can still fall inside,
+                // so its midpoint is tried once before leaving.
+                float lastMiddle = y - layout.FirstPageNumber() * step / 2f;
+                if (IsWithinSpan(lastMiddle, start.Y, end.Y))
                 {
-                    float middle = y - layout.FirstPageNumber() * step / 2f;
-                    if (IsWithinSpan(middle, start.Y, end.Y))
+                    if (minorRight)
                     {
-                        if (minorRight)
-                        {
-                            LineStyleRenderer.DrawLineCoords(canvas, x, middle, x + layout.LabelPrecision(), middle, layout.PrimaryAxis());
-                        }
-                        if (minorLeft)
-                        {
-                            LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), middle, x, middle, layout.PrimaryAxis());
-                        }
+                        LineStyleRenderer.DrawLineCoords(canvas, x, lastMiddle, x + layout.LabelPrecision(), lastMiddle, layout.PrimaryAxis());
+                    }
+                    if (minorLeft)
+                    {
+                        LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), lastMiddle, x, lastMiddle, layout.PrimaryAxis());
                     }
                 }
                 break;
