@@ -84,6 +84,7 @@ internal class ShapePainter2 : ShapeRenderer7
 		if (count == 0)
 		{
 			Canvas.SetSmoothingMode(smoothingMode);
+			pen.Dispose();
 			return;
 		}
 		for (int i = 0; i < count; i++)
@@ -94,12 +95,18 @@ internal class ShapePainter2 : ShapeRenderer7
 			{
 				Brush brush = CapRenderer.CreatePathBrush(Shape.GetFill(), paths[i]);
 				Canvas.FillPath(brush, paths[i]);
+				if (!(brush is TextureBrush) && !(brush is HatchBrush))
+				{
+					brush.Dispose();
+				}
 			}
 			if (!Shape.GetLineFormat().IsNoLine())
 			{
 				Canvas.DrawPath(pen, paths[i]);
 			}
+			paths[i].Dispose();
 		}
+		pen.Dispose();
 		base.DrawLabel();
 		Canvas.SetSmoothingMode(smoothingMode);
 	}
@@ -258,6 +265,12 @@ internal class ArrowShape3 : ShapeRenderer7
 			Canvas.DrawPolygon(pen, leftFace);
 			Canvas.DrawPolygon(pen, centerFace);
 		}
+		if (!(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		pen.Dispose();
+		graphicsPath.Dispose();
 		base.DrawLabel();
 		Canvas.SetSmoothingMode(smoothingMode);
 	}
