@@ -392,7 +392,10 @@ internal partial struct ArcLayout
                 try
                 {
                     context.FillPolygon(brush, polygon);
-                    context.DrawPolygon(LineStyles.CreateStylePen(serie.aqbb()), polygon);
+                    using (Pen pen = LineStyles.CreateStylePen(serie.aqbb()))
+                    {
+                        context.DrawPolygon(pen, polygon);
+                    }
                 }
                 finally
                 {
