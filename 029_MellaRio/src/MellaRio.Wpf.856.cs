@@ -49,8 +49,7 @@ internal class FrameShape2 : ShapeRenderer4
         int width = (int)Shape.getWidth();
         int height = (int)Shape.getHeight();
         RectangleF bounds = new RectangleF(x, y, width, height);
-        // The current smoothing mode is read but not stored, so anti-aliasing set on the next line
-        // stays in effect after drawing.
+        // The current smoothing mode is stored so it can be put back once drawing is done.
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         ArrayList adjustValues = Shape.canvas.AdjustValues;
