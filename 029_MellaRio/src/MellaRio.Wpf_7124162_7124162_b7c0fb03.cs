@@ -177,11 +177,11 @@ internal partial struct BarChartLayout
             return;
         }
 
-        // All slots between low and high are null, so the point goes just before high, after first
-        // and before last.
-        if (upper == high && lower == low)
+        // All slots between low and upper are null, so the point goes just before upper, after
+        // first and before the point at upper.
+        if (lower == low)
         {
-            points.Insert(high, point);
+            points.Insert(upper, point);
         }
     }
 
