@@ -204,6 +204,8 @@ internal class MetafilePicture
         }
         catch (Exception)
         {
+            if (stream.CanSeek)
+                stream.Seek(0x00L, SeekOrigin.Begin);
             return info;
         }
 
@@ -239,9 +241,9 @@ internal class MetafilePicture
 
     internal static ImageFormat DetectFormat(byte[] data)
     {
-        MemoryStream ms = new MemoryStream(data);
-        Image imageFromStream = Image.FromStream(ms);
-        return imageFromStream.RawFormat;
+        using (MemoryStream ms = new MemoryStream(data))
+        using (Image imageFromStream = Image.FromStream(ms))
+            return imageFromStream.RawFormat;
     }
 
     internal static byte[] WrapAsBitmap(byte[] data)
@@ -252,11 +254,20 @@ internal class MetafilePicture
         try
         {
             BitConverter.ToInt32(data, 20);
-            byte[] wrapped = new byte[data.Length + 54];
+            byte[] wrapped = new byte[data.Length + 14];
             wrapped[0] = (byte)'B';
             wrapped[1] = (byte)'M';
             Array.Copy(BitConverter.GetBytes(wrapped.Length), 0, wrapped, 2, 4);
-            wrapped[10] = 54;
+            int pixelOffset = 14 + BitConverter.ToInt32(data, 0);
+            int bitCount = BitConverter.ToUInt16(data, 14);
+            if (bitCount > 0 && bitCount <= 8)
+            {
+                int colours = BitConverter.ToInt32(data, 32);
+                if (colours == 0)
+                    colours = 1 << bitCount;
+                pixelOffset += colours * 4;
+            }
+            Array.Copy(BitConverter.GetBytes(pixelOffset), 0, wrapped, 10, 4);
             Array.Copy(data, 0, wrapped, 14, data.Length);
             return wrapped;
         }
@@ -447,10 +458,17 @@ internal class MetafilePicture
         temp.FixedSize = (short)(BitConverter.ToUInt16(data, offset) >> 4);
         temp.FormatCode = BitConverter.ToUInt16(data, offset + 2);
         short instance = temp.FixedSize;
-        if (instance == 0x542 || instance == 0x543 || instance == 0x6e0 || instance == 0x6e1
-            || instance == 0x7a8 || instance == 0x7a9)
+        if (instance == 0x542 || instance == 0x543)
+        {
+            this.Flags(4);
+        }
+        else if (instance == 0x6e0 || instance == 0x6e1)
         {
             this.Flags(6);
+        }
+        else if (instance == 0x7a8 || instance == 0x7a9)
+        {
+            this.Flags(7);
         }
         else if (instance == 0x216 || instance == 0x217)
         {
@@ -487,19 +505,19 @@ internal class MetafilePicture
         }
         else
         {
-            offset += 16;
             if (hasSecondUid)
             {
                 temp.Payload = new byte[16];
                 Array.Copy(data, offset, temp.Payload, 0, 16);
                 offset += 16;
             }
+            offset += 16;
             temp.declaredSize = BitConverter.ToInt32(data, offset);
             offset += 4;
             boundsWidth = BitConverter.ToInt32(data, offset + 8) - BitConverter.ToInt32(data, offset);
             offset += 16;
-            this.Width((int)(BitConverter.ToInt32(data, offset) * dpi / 914400 + 0.5));
-            this.Height((int)(BitConverter.ToInt32(data, offset + 4) * dpi / 914400 + 0.5));
+            this.Width((int)(BitConverter.ToInt32(data, offset) * (double)dpi / 914400 + 0.5));
+            this.Height((int)(BitConverter.ToInt32(data, offset + 4) * (double)dpi / 914400 + 0.5));
             if (this.Flags() == 0x03 && this.Width() != 0)
                 this.Dpi(boundsWidth * 96 / this.Width());
             offset += 8;
