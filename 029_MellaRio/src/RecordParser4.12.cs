@@ -241,8 +241,8 @@ internal partial class RecordParser4
                         offset += 4;
                         int boundsWidth = BitConverter.ToInt32(data, offset + 8) - BitConverter.ToInt32(data, offset);
                         offset += 16;
-                        picture.SetWidth((int)(BitConverter.ToInt32(data, offset) * context.rii() / 914400 + 0.5));
-                        picture.SetHeight((int)(BitConverter.ToInt32(data, offset + 4) * context.rgm() / 914400 + 0.5));
+                        picture.SetWidth((int)(BitConverter.ToInt32(data, offset) * context.rii() / 914400.0 + 0.5));
+                        picture.SetHeight((int)(BitConverter.ToInt32(data, offset + 4) * context.rgm() / 914400.0 + 0.5));
                         if (picture.GetKind() == 3 && picture.GetWidth() != 0)
                         {
                             picture.SetResolution(boundsWidth * 96 / picture.GetWidth());
