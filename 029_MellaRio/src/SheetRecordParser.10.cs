@@ -247,8 +247,8 @@ internal partial class SheetRecordParser
                         offset += 4;
                         boundsWidth = System.BitConverter.ToInt32(buffer, offset + 8) - System.BitConverter.ToInt32(buffer, offset);
                         offset += 16;
-                        picture.Width((int)(System.BitConverter.ToInt32(buffer, offset) * aeny.rfs() / 914400 + 0.5));
-                        picture.Height((int)(System.BitConverter.ToInt32(buffer, offset + 4) * aeny.rdr() / 914400 + 0.5));
+                        picture.Width((int)(System.BitConverter.ToInt32(buffer, offset) * aeny.rfs() / 914400.0 + 0.5));
+                        picture.Height((int)(System.BitConverter.ToInt32(buffer, offset + 4) * aeny.rdr() / 914400.0 + 0.5));
                         if (picture.Flags() == 3 && picture.Width() != 0)
                             picture.Dpi(boundsWidth * 96 / picture.Width());
 
