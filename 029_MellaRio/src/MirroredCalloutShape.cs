@@ -96,9 +96,10 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		// side that this angle splits off, e.g. a 100x100 box gives 45.
 		float diagonalAngle = (float)(Math.Atan((double)(bounds.Width / bounds.Height)) * 180 / 3.1415926535897931);
 		float angle = 0f;
-		// The quadrant comes from the signs of the raw adjusts, so an adjust of exactly zero on
-		// either axis falls to the last branch, 360 minus the angle.
-		if (adjustX > 0f && adjustY > 0f)
+		// The quadrant comes from the signs of the raw adjusts; a zero horizontal adjust with a
+		// positive vertical one counts as the first quadrant, and any other adjust of exactly zero
+		// falls to the last branch, 360 minus the angle.
+		if (adjustX >= 0f && adjustY > 0f)
 		{
 			angle = (float)(Math.Atan((double)(tailY / tailX)) * 180 / 3.1415926535897931);
 		}
@@ -114,10 +115,10 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		{
 			angle = 360f - (float)(Math.Atan((double)(tailY / tailX)) * 180 / 3.1415926535897931);
 		}
-		// Each range below picks the side and half-side that carries the pointer. Bounds are
-		// strict, so an angle exactly on a boundary (0, 90, 90 ± diagonal, ...) matches no branch
-		// and only the figure close is added, giving an empty outline.
-		if (angle > 0f && angle < 90f - diagonalAngle)
+		// Each range below picks the side and half-side that carries the pointer. A range includes
+		// its upper bound where it meets a diagonal; an angle of exactly 0, 90, 180 or 270 matches
+		// no branch, and only the figure close is added, giving an empty outline.
+		if (angle > 0f && angle <= 90f - diagonalAngle)
 		{
 			SizeF size = new SizeF(cornerSize, cornerSize);
 			RectangleF corner = new RectangleF(bounds.Location, size);
@@ -153,7 +154,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			corner.X = bounds.Left;
 			graphicsPath.AddArc(corner, 90f, 90f);
 		}
-		else if (angle > 90f && angle < 90f + diagonalAngle)
+		else if (angle > 90f && angle <= 90f + diagonalAngle)
 		{
 			SizeF size = new SizeF(cornerSize, cornerSize);
 			RectangleF corner = new RectangleF(bounds.Location, size);
@@ -215,7 +216,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			graphicsPath.AddLine(points[0], points[1]);
 			graphicsPath.AddLine(points[1], points[2]);
 		}
-		else if (angle > 180f && angle < 180f + (90f - diagonalAngle))
+		else if (angle > 180f && angle <= 180f + (90f - diagonalAngle))
 		{
 			SizeF size = new SizeF(cornerSize, cornerSize);
 			RectangleF corner = new RectangleF(bounds.Location, size);
@@ -301,7 +302,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 				graphicsPath.AddArc(corner, 90f, 90f);
 			}
 		}
-		else if (angle > 270f && angle < 270f + diagonalAngle)
+		else if (angle > 270f && angle <= 270f + diagonalAngle)
 		{
 			SizeF size = new SizeF(cornerSize, cornerSize);
 			RectangleF corner = new RectangleF(bounds.Location, size);
@@ -388,7 +389,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		// ratio.
 		float diagonalAngle = (float)(Math.Atan((double)(this.Shape.ContentWidth() / this.Shape.ContentHeight())) * 180 / 3.1415926535897931);
 		float angle = 0f;
-		if (adjustX > 0f && adjustY > 0f)
+		if (adjustX >= 0f && adjustY > 0f)
 		{
 			angle = (float)(Math.Atan((double)(tailY / tailX)) * 180 / 3.1415926535897931);
 		}
@@ -406,7 +407,12 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		}
 		// An angle that misses every range leaves textBounds empty, at 0,0 with zero size.
 		RectangleF textBounds = new RectangleF();
-		if (angle > 0f && angle <= 90f - diagonalAngle)
+		// A tail inside the box gives a plain rectangle in CreatePath, so the text is not shifted.
+		if (tailX <= this.Shape.ContentWidth() && tailY <= this.Shape.ContentHeight())
+		{
+			textBounds = this.Shape.OffsetBounds();
+		}
+		else if (angle > 0f && angle <= 90f - diagonalAngle)
 		{
 			textBounds = this.Shape.OffsetBounds();
 		}
@@ -414,7 +420,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 		{
 			textBounds = this.Shape.OffsetBounds();
 		}
-		else if (angle > 90f && angle < 90f + diagonalAngle)
+		else if (angle > 90f && angle <= 90f + diagonalAngle)
 		{
 			if (tailX > this.Shape.ContentWidth())
 			{
@@ -431,7 +437,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			float shiftX = tailX - this.Shape.ContentWidth();
 			textBounds = new RectangleF(this.Shape.OffsetX() + shiftX, this.Shape.OffsetY(), this.Shape.OffsetBounds().Width, this.Shape.OffsetBounds().Height);
 		}
-		else if (angle > 180f && angle < 180f + (90f - diagonalAngle))
+		else if (angle > 180f && angle <= 180f + (90f - diagonalAngle))
 		{
 			if (tailY > this.Shape.ContentHeight())
 			{
@@ -459,7 +465,7 @@ internal class MirroredCalloutShape : ShapeRenderer3
 				textBounds = new RectangleF(this.Shape.OffsetX(), this.Shape.OffsetY() + shiftY, this.Shape.OffsetBounds().Width, this.Shape.OffsetBounds().Height);
 			}
 		}
-		else if (angle > 270f && angle < 270f + diagonalAngle)
+		else if (angle > 270f && angle <= 270f + diagonalAngle)
 		{
 			float shiftY = tailY - this.Shape.ContentHeight();
 			textBounds = new RectangleF(this.Shape.OffsetX(), this.Shape.OffsetY() + shiftY, this.Shape.OffsetBounds().Width, this.Shape.OffsetBounds().Height);
