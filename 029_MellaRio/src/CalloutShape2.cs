@@ -95,8 +95,9 @@ internal class CalloutShape2 : ShapeRenderer7
       float tipAngle;
       // The quadrant comes from the signs of the adjustments, not from tipX and tipY, which are
       // always positive. The atan of tipY over tipX therefore always falls between 0 and 90
-      // degrees before it is reflected. A zero adjustment falls through to the last branch.
-      if (adjustX > 0f && adjustY > 0f)
+      // degrees before it is reflected. A zero horizontal adjustment with a positive vertical one
+      // counts as the first quadrant; any other zero adjustment falls through to the last branch.
+      if (adjustX >= 0f && adjustY > 0f)
          tipAngle = (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
       else if (adjustX < 0f && adjustY > 0f)
          tipAngle = 180f - (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
@@ -105,10 +106,10 @@ internal class CalloutShape2 : ShapeRenderer7
       else
          tipAngle = 360f - (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
 
-      // The bounds are strict. A tipAngle landing exactly on a split angle matches no branch, so
-      // the path is only the closed empty figure. The same holds in DrawLabel, where textRect
-      // stays empty.
-      if (tipAngle > 0f && tipAngle < 90f - cornerAngle)
+      // Each band includes its upper bound where it meets a split angle. A tipAngle of exactly 0,
+      // 90, 180 or 270 matches no branch, so the path is only the closed empty figure. The same
+      // holds in DrawLabel, where textRect stays empty.
+      if (tipAngle > 0f && tipAngle <= 90f - cornerAngle)
       {
          // The pointer leaves the right edge between 58% and 83% of the height. It is inserted
          // after the top-right arc so the outline keeps the same winding order.
@@ -140,7 +141,7 @@ internal class CalloutShape2 : ShapeRenderer7
          corner.X = bounds.Left;
          path.AddArc(corner, 90f, 90f);
       }
-      else if (tipAngle > 90f && tipAngle < 90f + cornerAngle)
+      else if (tipAngle > 90f && tipAngle <= 90f + cornerAngle)
       {
          // When the tip lies past the right edge, the body is shifted right by offsetX and the
          // pointer drawn back to the left edge. In the mirrored case the pointer is reflected
@@ -198,7 +199,7 @@ internal class CalloutShape2 : ShapeRenderer7
          path.AddLine(points[0], points[1]);
          path.AddLine(points[1], points[2]);
       }
-      else if (tipAngle > 180f && tipAngle < 180f + (90f - cornerAngle))
+      else if (tipAngle > 180f && tipAngle <= 180f + (90f - cornerAngle))
       {
          // In the 180 to 270 range the tip points up and left. If it reaches past the height, the
          // whole body moves down by offsetY and the pointer goes to the origin of bounds.
@@ -280,7 +281,7 @@ internal class CalloutShape2 : ShapeRenderer7
             path.AddArc(corner, 90f, 90f);
          }
       }
-      else if (tipAngle > 270f && tipAngle < 270f + cornerAngle)
+      else if (tipAngle > 270f && tipAngle <= 270f + cornerAngle)
       {
          float offsetY = tipY - bounds.Height;
          points[0] = new System.Drawing.PointF(0.58f * bounds.Width + bounds.X, offsetY + bounds.Y);
@@ -364,7 +365,7 @@ internal class CalloutShape2 : ShapeRenderer7
       }
       float cornerAngle = (float)(Math.Atan((double)(Shape.GetWidth() / Shape.GetHeight())) * 180.0 / 3.1415926535897931);
       float tipAngle;
-      if (adjustX > 0f && adjustY > 0f)
+      if (adjustX >= 0f && adjustY > 0f)
          tipAngle = (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
       else if (adjustX < 0f && adjustY > 0f)
          tipAngle = 180f - (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
@@ -374,7 +375,11 @@ internal class CalloutShape2 : ShapeRenderer7
          tipAngle = 360f - (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
 
       System.Drawing.RectangleF textRect = default(System.Drawing.RectangleF);
-      if (tipAngle > 0f && tipAngle <= 90f - cornerAngle)
+      if (tipX <= Shape.GetWidth() && tipY <= Shape.GetHeight())
+      {
+         textRect = Shape.Frame;
+      }
+      else if (tipAngle > 0f && tipAngle <= 90f - cornerAngle)
       {
          textRect = Shape.Frame;
       }
@@ -382,7 +387,7 @@ internal class CalloutShape2 : ShapeRenderer7
       {
          textRect = Shape.Frame;
       }
-      else if (tipAngle > 90f && tipAngle < 90f + cornerAngle)
+      else if (tipAngle > 90f && tipAngle <= 90f + cornerAngle)
       {
          if (tipX > Shape.GetWidth())
          {
@@ -405,7 +410,7 @@ internal class CalloutShape2 : ShapeRenderer7
             offsetX = 0f;
          textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.Frame.Width, Shape.Frame.Height);
       }
-      else if (tipAngle > 180f && tipAngle < 180f + (90f - cornerAngle))
+      else if (tipAngle > 180f && tipAngle <= 180f + (90f - cornerAngle))
       {
          if (tipY > Shape.GetHeight())
          {
@@ -433,7 +438,7 @@ internal class CalloutShape2 : ShapeRenderer7
             textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
          }
       }
-      else if (tipAngle > 270f && tipAngle < 270f + cornerAngle)
+      else if (tipAngle > 270f && tipAngle <= 270f + cornerAngle)
       {
          float offsetY = tipY - Shape.GetHeight();
          textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
