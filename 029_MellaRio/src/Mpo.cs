@@ -463,7 +463,7 @@ internal class ElementStyle
 		{
 			// The element is treated as visible whenever the tint passes ColorHelper.adjm and no
 			// detail provider has been assigned. Otherwise it is visible only if Visible was set.
-			if (ColorHelper.adjm(tint) && Detail == null)
+			if (ColorHelper.adjm(tint) && !HasDetail)
 			{
 				return true;
 			}
