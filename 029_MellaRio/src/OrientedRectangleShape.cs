@@ -155,9 +155,8 @@ class OrientedRectangleShape : ShapeRenderer7
         float num10 = 0f;
         float num11 = 0f;
         float num12 = 0f;
-        // This check differs from CreatePath: an adjustment list that is present but empty is not
-        // treated as default here, and indexing it would fail.
-        if (base.Shape.Adjustments == null)
+        // As in CreatePath, an adjustment list that is present but empty is treated as default.
+        if (base.Shape.Adjustments == null || base.Shape.Adjustments.Values.Count <= 0)
         {
             num7 = -0.46667f * base.Shape.GetWidth();
             num8 = 1.125f * base.Shape.GetHeight();
