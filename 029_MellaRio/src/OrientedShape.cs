@@ -76,9 +76,11 @@ internal class OrientedShape : ShapeRenderer7 {
 		float diagonal = (float)(Math.Atan(rect.Width / rect.Height) * 180.0 / Math.PI);
 		float angle = 0f;
 		// The signs of the raw adjustments pick the quadrant. The tip values are absolute, so the
-		// atan result always lies in 0..90 and is folded into 0..360 here. Zero or mixed-sign
-		// pairs that match none of the first three tests fall to the last branch (360 - a).
-		if (adjustX > 0f && adjustY > 0f) {
+		// atan result always lies in 0..90 and is folded into 0..360 here. A zero horizontal
+		// adjustment with a positive vertical one counts as the first quadrant; other zero or
+		// mixed-sign pairs that match none of the first three tests fall to the last branch
+		// (360 - a).
+		if (adjustX >= 0f && adjustY > 0f) {
 			angle = (float)(Math.Atan(tipY / tipX) * 180.0 / Math.PI);
 		} else if (adjustX < 0f && adjustY > 0f) {
 			angle = 180f - (float)(Math.Atan(tipY / tipX) * 180.0 / Math.PI);
@@ -90,7 +92,7 @@ internal class OrientedShape : ShapeRenderer7 {
 		// Every branch puts the tip at point 0. Points 1 and 6 are the pointer's base on the box
 		// edge, at 17%/42% or 58%/83% of that edge. The rest trace the box corners in order, so
 		// AddPolygon gives one closed outline.
-		if (angle > 0f && angle < 90f - diagonal) {
+		if (angle > 0f && angle <= 90f - diagonal) {
 			array[0] = new PointF(rect.X + tipX, rect.Y + tipY);
 			array[1] = new PointF(rect.X + rect.Width, rect.Y + rect.Height * 0.83f);
 			array[2] = new PointF(rect.X + rect.Width, rect.Y + rect.Height);
@@ -106,7 +108,7 @@ internal class OrientedShape : ShapeRenderer7 {
 			array[4] = new PointF(rect.X + rect.Width, rect.Y);
 			array[5] = new PointF(rect.X + rect.Width, rect.Y + rect.Height);
 			array[6] = new PointF(rect.X + rect.Width * 0.83f, rect.Y + rect.Height);
-		} else if (angle > 90f && angle < 90f + diagonal) {
+		} else if (angle > 90f && angle <= 90f + diagonal) {
 			if (tipX > rect.Width) {
 				// When the tip lies past the right edge, the box itself moves right by the
 				// overshoot. That keeps the box and the tip at the same distance from each other
@@ -137,7 +139,7 @@ internal class OrientedShape : ShapeRenderer7 {
 			array[4] = new PointF(tipX + rect.X, rect.Y + rect.Height);
 			array[5] = new PointF(offsetX + rect.X, rect.Height + rect.Y);
 			array[6] = new PointF(offsetX + rect.X, rect.Height * 0.83f + rect.Y);
-		} else if (angle > 180f && angle < 180f + (90f - diagonal)) {
+		} else if (angle > 180f && angle <= 180f + (90f - diagonal)) {
 			// These sub-branches follow the same rule in the vertical direction. If the tip
 			// overshoots the height, the box moves down by offsetY so the pointer still leaves
 			// from the correct edge.
@@ -182,7 +184,7 @@ internal class OrientedShape : ShapeRenderer7 {
 				array[5] = new PointF(rect.X, offsetY + rect.Y);
 				array[6] = new PointF(rect.Width * 0.17f + rect.X, offsetY + rect.Y);
 			}
-		} else if (angle > 270f && angle < 270f + diagonal) {
+		} else if (angle > 270f && angle <= 270f + diagonal) {
 			float offsetY = tipY - rect.Height;
 			array[0] = new PointF(rect.X + tipX, rect.Y);
 			array[1] = new PointF(0.83f * rect.Width + rect.X, offsetY + rect.Y);
@@ -224,6 +226,7 @@ internal class OrientedShape : ShapeRenderer7 {
 	/// stay in step, or the label drifts off the box.
 	/// </summary>
 	internal override void DrawLabel() {
+		bool tipInside = false;
 		float tipX = 0f;
 		float tipY = 0f;
 		float adjustX = 0f;
@@ -239,6 +242,9 @@ internal class OrientedShape : ShapeRenderer7 {
 			adjustY = Convert.ToSingle(Shape.Adjustments.Values[1]);
 			tipX = Shape.GetWidth() / 2f + Shape.GetWidth() * Math.Abs(Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000f);
 			tipY = Shape.GetHeight() / 2f + Shape.GetHeight() * Math.Abs(Convert.ToSingle(Shape.Adjustments.Values[1]) / 100000f);
+			// As in CreateBasePath, a tip inside the box leaves a plain rectangle, so the text box
+			// is not shifted.
+			tipInside = tipX <= Shape.GetWidth() && tipY <= Shape.GetHeight();
 		} else {
 			adjustX = -20473f;
 			adjustY = 61957f;
@@ -247,7 +253,7 @@ internal class OrientedShape : ShapeRenderer7 {
 		}
 		float diagonal = (float)(Math.Atan(Shape.GetWidth() / Shape.GetHeight()) * 180.0 / Math.PI);
 		float angle = 0f;
-		if (adjustX > 0f && adjustY > 0f) {
+		if (adjustX >= 0f && adjustY > 0f) {
 			angle = (float)(Math.Atan(tipY / tipX) * 180.0 / Math.PI);
 		} else if (adjustX < 0f && adjustY > 0f) {
 			angle = 180f - (float)(Math.Atan(tipY / tipX) * 180.0 / Math.PI);
@@ -259,11 +265,13 @@ internal class OrientedShape : ShapeRenderer7 {
 		// The text box copies each branch's offsetX and offsetY. That way the label sits in the
 		// rectangular part of the bubble, never over the pointer.
 		RectangleF rectangleF = default(RectangleF);
-		if (angle > 0f && angle <= 90f - diagonal) {
+		if (tipInside) {
+			rectangleF = Shape.GetBounds();
+		} else if (angle > 0f && angle <= 90f - diagonal) {
 			rectangleF = Shape.GetBounds();
 		} else if (angle > 90f - diagonal && angle < 90f) {
 			rectangleF = Shape.GetBounds();
-		} else if (angle > 90f && angle < 90f + diagonal) {
+		} else if (angle > 90f && angle <= 90f + diagonal) {
 			if (tipX > Shape.GetWidth()) {
 				float offsetX = tipX - Shape.GetWidth();
 				rectangleF = new RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.GetBounds().Width, Shape.GetBounds().Height);
@@ -273,7 +281,7 @@ internal class OrientedShape : ShapeRenderer7 {
 		} else if (angle > 90f + diagonal && angle < 180f) {
 			float offsetX = tipX - Shape.GetWidth();
 			rectangleF = new RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.GetBounds().Width, Shape.GetBounds().Height);
-		} else if (angle > 180f && angle < 180f + (90f - diagonal)) {
+		} else if (angle > 180f && angle <= 180f + (90f - diagonal)) {
 			if (tipY > Shape.GetHeight()) {
 				float offsetX = tipX - Shape.GetWidth();
 				float offsetY = tipY - Shape.GetHeight();
@@ -291,7 +299,7 @@ internal class OrientedShape : ShapeRenderer7 {
 				float offsetY = tipY - Shape.GetHeight();
 				rectangleF = new RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.GetBounds().Width, Shape.GetBounds().Height);
 			}
-		} else if (angle > 270f && angle < 270f + diagonal) {
+		} else if (angle > 270f && angle <= 270f + diagonal) {
 			float offsetY = tipY - Shape.GetHeight();
 			rectangleF = new RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.GetBounds().Width, Shape.GetBounds().Height);
 		} else if (angle > 270f + diagonal && angle < 360f) {
@@ -324,8 +332,10 @@ internal class OrientedShape : ShapeRenderer7 {
 			string s = Shape.GetText().Substring(0, 1);
 			// GenericTypographic measures without GDI+'s extra leading and trailing space, so
 			// charWidth is close to the glyph's advance.
-			StringFormat typographic = new StringFormat(StringFormat.GenericTypographic);
-			SizeF sizeF = Canvas.MeasureString(s, Shape.GetFont(), new SizeF(int.MaxValue, int.MaxValue), typographic);
+			SizeF sizeF;
+			using (StringFormat typographic = new StringFormat(StringFormat.GenericTypographic)) {
+				sizeF = Canvas.MeasureString(s, Shape.GetFont(), new SizeF(int.MaxValue, int.MaxValue), typographic);
+			}
 			float charWidth = sizeF.Width;
 			if (textBounds.Width > 2f * charWidth) {
 				textBounds.Width -= charWidth;
