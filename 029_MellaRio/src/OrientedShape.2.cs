@@ -85,10 +85,10 @@ internal class OrientedShape : ShapeRenderer3
         // both adjust values go through Math.Abs. The quadrant is restored from their signs below.
         float tipAngle = (float)(Math.Atan(tipY / tipX) * 180d / Math.PI);
         float angle;
-        // The quadrant comes from the signs of the raw adjust values. Either value being exactly
-        // zero falls through to the last branch (360 minus tipAngle). So do a positive X with a
-        // negative Y.
-        if (adjustX > 0f && adjustY > 0f)
+        // The quadrant comes from the signs of the raw adjust values. A zero X with a positive Y
+        // counts as the first quadrant; any other value of exactly zero falls through to the last
+        // branch (360 minus tipAngle). So does a positive X with a negative Y.
+        if (adjustX >= 0f && adjustY > 0f)
         {
             angle = tipAngle;
         }
@@ -106,10 +106,10 @@ internal class OrientedShape : ShapeRenderer3
         }
 
         // Each sector sets the seven polygon points. Point 0 is the tip, the two points beside it
-        // are where the pointer meets an edge, and the rest trace the box. Every test uses strict
-        // bounds, so an angle exactly on a sector boundary (0, 90, 90 plus or minus cornerAngle,
-        // and so on) matches no branch. In that case every point stays at its default (0,0).
-        if (angle > 0f && angle < 90f - cornerAngle)
+        // are where the pointer meets an edge, and the rest trace the box. Each sector includes its
+        // upper bound where it meets a diagonal; an angle of exactly 0, 90, 180 or 270 matches no
+        // branch, and every point then stays at its default (0,0).
+        if (angle > 0f && angle <= 90f - cornerAngle)
         {
             pointFArray[0] = new PointF(rect.X + tipX, rect.Y + tipY);
             pointFArray[1] = new PointF(rect.X + rect.Width, rect.Y + rect.Height * 0.83f);
@@ -129,7 +129,7 @@ internal class OrientedShape : ShapeRenderer3
             pointFArray[5] = new PointF(rect.X + rect.Width, rect.Y + rect.Height);
             pointFArray[6] = new PointF(rect.X + rect.Width * 0.83f, rect.Y + rect.Height);
         }
-        else if (angle > 90f && angle < 90f + cornerAngle)
+        else if (angle > 90f && angle <= 90f + cornerAngle)
         {
             if (tipX > rect.Width)
             {
@@ -167,7 +167,7 @@ internal class OrientedShape : ShapeRenderer3
             pointFArray[5] = new PointF(shiftX + rect.X, rect.Height + rect.Y);
             pointFArray[6] = new PointF(shiftX + rect.X, rect.Height * 0.83f + rect.Y);
         }
-        else if (angle > 180f && angle < 180f + (90f - cornerAngle))
+        else if (angle > 180f && angle <= 180f + (90f - cornerAngle))
         {
             // When the tip overshoots on both axes, the box is moved by both overshoots, shiftX
             // and shiftY. Point 0 goes to the rectangle's own top-left corner.
@@ -221,7 +221,7 @@ internal class OrientedShape : ShapeRenderer3
                 pointFArray[6] = new PointF(rect.Width * 0.17f + rect.X, shiftY + rect.Y);
             }
         }
-        else if (angle > 270f && angle < 270f + cornerAngle)
+        else if (angle > 270f && angle <= 270f + cornerAngle)
         {
             float shiftY = tipY - rect.Height;
             pointFArray[0] = new PointF(rect.X + tipX, rect.Y);
@@ -291,7 +291,7 @@ internal class OrientedShape : ShapeRenderer3
         float cornerAngle = (float)(Math.Atan(this.Shape.ContentWidth() / this.Shape.ContentHeight()) * 180d / Math.PI);
         float tipAngle = (float)(Math.Atan(tipY / tipX) * 180d / Math.PI);
         float angle;
-        if (adjustX > 0f && adjustY > 0f)
+        if (adjustX >= 0f && adjustY > 0f)
         {
             angle = tipAngle;
         }
@@ -308,10 +308,15 @@ internal class OrientedShape : ShapeRenderer3
             angle = 360f - tipAngle;
         }
 
-        // This stays as an empty rectangle at the origin when the angle lies exactly on a sector
-        // boundary. It matches the degenerate polygon in CreateShapePath.
+        // A tip inside the box leaves a plain rectangle in CreateShapePath, so the text box is not
+        // shifted. Otherwise this stays as an empty rectangle at the origin when the angle lies
+        // exactly on 0, 90, 180 or 270. It matches the degenerate polygon in CreateShapePath.
         RectangleF textBounds = default(RectangleF);
-        if (angle > 0f && angle <= 90f - cornerAngle)
+        if (tipX <= this.Shape.ContentWidth() && tipY <= this.Shape.ContentHeight())
+        {
+            textBounds = this.Shape.OffsetBounds();
+        }
+        else if (angle > 0f && angle <= 90f - cornerAngle)
         {
             textBounds = this.Shape.OffsetBounds();
         }
@@ -319,7 +324,7 @@ internal class OrientedShape : ShapeRenderer3
         {
             textBounds = this.Shape.OffsetBounds();
         }
-        else if (angle > 90f && angle < 90f + cornerAngle)
+        else if (angle > 90f && angle <= 90f + cornerAngle)
         {
             if (tipX > this.Shape.ContentWidth())
             {
@@ -336,7 +341,7 @@ internal class OrientedShape : ShapeRenderer3
             float shiftX = tipX - this.Shape.ContentWidth();
             textBounds = new RectangleF(this.Shape.OffsetX() + shiftX, this.Shape.OffsetY(), this.Shape.OffsetBounds().Width, this.Shape.OffsetBounds().Height);
         }
-        else if (angle > 180f && angle < 180f + (90f - cornerAngle))
+        else if (angle > 180f && angle <= 180f + (90f - cornerAngle))
         {
             if (tipY > this.Shape.ContentHeight())
             {
@@ -364,7 +369,7 @@ internal class OrientedShape : ShapeRenderer3
                 textBounds = new RectangleF(this.Shape.OffsetX(), this.Shape.OffsetY() + shiftY, this.Shape.OffsetBounds().Width, this.Shape.OffsetBounds().Height);
             }
         }
-        else if (angle > 270f && angle < 270f + cornerAngle)
+        else if (angle > 270f && angle <= 270f + cornerAngle)
         {
             float shiftY = tipY - this.Shape.ContentHeight();
             textBounds = new RectangleF(this.Shape.OffsetX(), this.Shape.OffsetY() + shiftY, this.Shape.OffsetBounds().Width, this.Shape.OffsetBounds().Height);
@@ -411,6 +416,7 @@ internal class OrientedShape : ShapeRenderer3
             string str = this.Shape.Text().Substring(0, 1);
             StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
             SizeF sizeF = this.Target.MeasureString(str, this.Shape.Font(), new SizeF(2.14748365E+09f, 2.14748365E+09f), stringFormat);
+            stringFormat.Dispose();
             float charWidth = sizeF.Width;
             if (drawBounds.Width > 2f * charWidth)
             {
