@@ -284,39 +284,33 @@ internal class RegressionMath
         for (int row = 0; row < rowCount; row++)
         {
             residualSum += (knownY[row] - estimates[row]) * (knownY[row] - estimates[row]);
-            // The regression sum is still measured around the mean of y.
-            regressionSum += (meanY - estimates[row]) * (meanY - estimates[row]);
+            // The regression sum is measured around zero because the fit has no intercept.
+            regressionSum += estimates[row] * estimates[row];
         }
 
-        // There is no trailing-zero adjustment here, unlike the regression with intercept.
-        double degreesOfFreedom = rowCount - columnCount - 1;
+        // There is no trailing-zero adjustment here, unlike the regression with intercept, and no
+        // degree of freedom is taken for the intercept.
+        double degreesOfFreedom = rowCount - columnCount;
         double meanSquaredError = residualSum / degreesOfFreedom;
         double standardError = System.Math.Sqrt(meanSquaredError);
         result[2][1] = standardError;
 
-        // The design matrix again includes a leading column of ones, so the inverse has
-        // columnCount + 1 rows and fills all columnCount + 1 slots of row 1.
+        // The design matrix has no column of ones, so the inverse has columnCount rows; the
+        // intercept slot of row 1 is set to 0 below.
         double[][] design = new double[knownX.Length][];
         for (int row = 0; row < knownX.Length; row++)
         {
-            design[row] = new double[knownX[row].Length + 1];
-            for (int col = 0; col < knownX[row].Length + 1; col++)
+            design[row] = new double[knownX[row].Length];
+            for (int col = 0; col < knownX[row].Length; col++)
             {
-                if (col != 0)
-                {
-                    design[row][col] = knownX[row][col - 1];
-                }
-                else
-                {
-                    design[row][col] = 1d;
-                }
+                design[row][col] = knownX[row][col];
             }
         }
 
         double[][] transposed = TransposeMatrix(design);
         double[][] product = MultiplyMatrices(transposed, design);
         double[][] inverse = InvertMatrix(product);
-        for (int row = 0; row < inverse.Length; row++)
+        for (int row = 0; inverse != null && row < inverse.Length; row++)
         {
             for (int col = 0; col < inverse[row].Length; col++)
             {
@@ -329,6 +323,7 @@ internal class RegressionMath
             }
         }
 
+        result[1][columnCount] = 0d;
         double fStatistic = regressionSum / columnCount / meanSquaredError;
         result[3][0] = fStatistic;
         result[3][1] = degreesOfFreedom;
