@@ -299,7 +299,7 @@ internal abstract  class Quadrature
         double[] upperCosine = new double[] { cosB, -sinB, -cosB, sinB };
         result[0] = 0d;
         result[1] = 0d;
-        int divisor = 1;
+        double divisor = 1d;
 
         for (int k = 0; k <= termCount - 1; k++)
         {
@@ -311,8 +311,8 @@ internal abstract  class Quadrature
                 phase -= 4;
             }
 
-            // The k-th term is divided by frequency to the power k + 1; an integer overflows if
-            // frequency and termCount are large, and zero frequency divides by zero.
+            // The k-th term is divided by frequency to the power k + 1; zero frequency divides by
+            // zero.
             divisor *= frequency;
             result[0] = result[0] + (upperDerivatives[k] * upperSine[phase] - lowerDerivatives[k] * lowerSine[phase]) / (1d * divisor);
             result[1] = result[1] + (upperDerivatives[k] * upperCosine[phase] - lowerDerivatives[k] * lowerCosine[phase]) / (1d * divisor);
