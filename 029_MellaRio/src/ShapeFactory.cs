@@ -26,7 +26,7 @@ internal class ShapeFactory
                         // Variants 1 and 2 cover the whole rectangle with a single shape. They
                         // differ only in which end of the colour line holds startColor, which
                         // reverses the gradient.
-                        edge = new EdgeLine(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right, bounds.Bottom), startColor, endColor, 1f);
+                        edge = new EdgeLine(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom), startColor, endColor, 1f);
                         shape = GeometryConverter.CreateShape(bounds);
                         shape.AddSegment(edge);
                         shapes.Add(shape);
