@@ -108,7 +108,7 @@ using System.Drawing.Imaging;
             // The seven points trace the tip (array[0]), the near base point of the pointer, the
             // rectangle's corners, then the far base point. Each band puts the pointer base on the
             // edge facing the tip at 0.17/0.42 or 0.58/0.83 of that edge.
-            if (angle > 0f && angle < 90f - halfAngle)
+            if (angle > 0f && angle <= 90f - halfAngle)
             {
                 array[0] = new PointF(bounds.X + offsetX, bounds.Y + offsetY);
                 array[1] = new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height * 0.83f);
