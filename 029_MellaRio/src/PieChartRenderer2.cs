@@ -240,7 +240,10 @@ internal partial struct PieChartRenderer2
          // out.
          if (!centerDrawn && shape.CommandQueue().IsVisible() && shape.GetCachedHeight() <= 0)
          {
-            canvas.FillPie(new SolidBrush(Color.Black), center.X - 0.5f, center.Y - 0.5f, 1f, 1f, 0, 360f);
+            using (SolidBrush dotBrush = new SolidBrush(Color.Black))
+            {
+               canvas.FillPie(dotBrush, center.X - 0.5f, center.Y - 0.5f, 1f, 1f, 0, 360f);
+            }
             centerDrawn = true;
          }
          if (shape.GetCachedHeight() > 0)
@@ -294,6 +297,10 @@ internal partial struct PieChartRenderer2
             DrawArrowSegments(canvas, outlineBounds, slicePaths, group.GetAreaFormat(), labelBounds, label.Origin, arrowInset);
          }
          startAngle -= sweep;
+      }
+      foreach (GraphicsPath path in slicePaths)
+      {
+         path.Dispose();
       }
    }
 }
