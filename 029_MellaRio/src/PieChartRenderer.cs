@@ -142,7 +142,10 @@ internal partial struct PieChartRenderer
             outline.Dispose();
             if (!centerDrawn && point.GetMainController().HasVisibleLine() && point.GetCachedHeight() <= 0f)
             {
-                canvas.FillPie(new SolidBrush(Color.Black), center.X - 0.5f, center.Y - 0.5f, 1f, 1f, 0f, 360f);
+                using (SolidBrush dotBrush = new SolidBrush(Color.Black))
+                {
+                    canvas.FillPie(dotBrush, center.X - 0.5f, center.Y - 0.5f, 1f, 1f, 0f, 360f);
+                }
                 centerDrawn = true;
             }
             if (point.GetCachedHeight() > 0f)
@@ -221,6 +224,10 @@ internal partial struct PieChartRenderer
             if (series.IsEnabled() && label.GetAnchor() == LabelPosition.Callout)
                 DrawCalloutOutline(canvas, area, pathList, series.AreaFormat(), labelRect, label.LabelAnchorPoint, textHeight);
             start -= csweep;
+        }
+        foreach (GraphicsPath path in pathList)
+        {
+            path.Dispose();
         }
     }
 }
