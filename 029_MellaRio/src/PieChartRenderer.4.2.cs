@@ -4,7 +4,7 @@ internal partial struct PieChartRenderer
     {
         for (int a = 0; a < starts.Length; a++)
         {
-            if (angle > starts[a] % 360.0 && angle <= starts[a] + sweeps[a])
+            if (angle > starts[a] % 360.0 && angle <= starts[a] % 360.0 + sweeps[a])
             {
                 return a;
             }
@@ -14,7 +14,7 @@ internal partial struct PieChartRenderer
         angle += 360.0;
         for (int b = 0; b < starts.Length; b++)
         {
-            if (angle > starts[b] % 360.0 && angle <= starts[b] + sweeps[b])
+            if (angle > starts[b] % 360.0 && angle <= starts[b] % 360.0 + sweeps[b])
             {
                 return b;
             }
