@@ -5,7 +5,7 @@ internal partial struct PieChartRenderer
 		for (int i = 0; i < startAngles.Length; i++)
 		{
 			// A shared boundary angle belongs to the slice ending there.
-			if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] + sweepAngles[i])
+			if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] % 360.0 + sweepAngles[i])
 			{
 				return i;
 			}
@@ -14,7 +14,7 @@ internal partial struct PieChartRenderer
 		angle += 360.0;
 		for (int k = 0; k < startAngles.Length; k++)
 		{
-			if (angle > startAngles[k] % 360.0 && angle <= startAngles[k] + sweepAngles[k])
+			if (angle > startAngles[k] % 360.0 && angle <= startAngles[k] % 360.0 + sweepAngles[k])
 			{
 				return k;
 			}
