@@ -6,7 +6,7 @@ internal partial struct AngleSectorFinder
         {
             // Start is exclusive and end inclusive; the sweep is not wrapped, so a full
             // circle keeps its width.
-            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] + sweepAngles[i])
+            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] % 360.0 + sweepAngles[i])
             {
                 return i;
             }
@@ -16,7 +16,7 @@ internal partial struct AngleSectorFinder
         angle += 360.0;
         for (int j = 0; j < startAngles.Length; j++)
         {
-            if (angle > startAngles[j] % 360.0 && angle <= startAngles[j] + sweepAngles[j])
+            if (angle > startAngles[j] % 360.0 && angle <= startAngles[j] % 360.0 + sweepAngles[j])
             {
                 return j;
             }
