@@ -124,8 +124,6 @@ internal partial struct SeriesLayout
                 plusLength = (float)(plus / (categoryMax - categoryMin) * plotArea.Width);
                 if (valueAxis.FitToPage())
                 {
-                    // The anchor's Y is moved to the point only here, so vertical bars share this
-                    // Y only when horizontal bars exist; otherwise they stay at the baseline.
                     anchor.Y += (float)offset;
                 }
                 else
@@ -159,6 +157,7 @@ internal partial struct SeriesLayout
                 }
                 minusLength = (float)minus / (float)(valueMax - valueMin) * plotArea.Height;
                 plusLength = (float)plus / (float)(valueMax - valueMin) * plotArea.Height;
+                anchor.Y = valueAxis.FitToPage() ? baseline + (float)offset : baseline - (float)offset;
                 verticalBars.AddPoint(anchor, minusLength, plusLength);
             }
 
