@@ -131,9 +131,6 @@ internal partial struct SeriesLayout
                 // between-categories adjustment used for the step.
                 minusLength = (float)(minus / (categoryMax - categoryMin) * bounds.Width);
                 plusLength = (float)(plus / (categoryMax - categoryMin) * bounds.Width);
-                // The bar origin is shifted to the point's height here, so vertical bars drawn
-                // later reuse this origin only when horizontal bars exist; otherwise they start at
-                // the baseline.
                 if (valueAxis.IsReversed())
                 {
                     barOrigin.Y += (float)offset;
@@ -169,6 +166,7 @@ internal partial struct SeriesLayout
                 }
                 minusLength = (float)minus / (float)(valueMax - valueMin) * bounds.Height;
                 plusLength = (float)plus / (float)(valueMax - valueMin) * bounds.Height;
+                barOrigin.Y = valueAxis.IsReversed() ? baseY + (float)offset : baseY - (float)offset;
                 verticalBars.Draw(barOrigin, minusLength, plusLength);
             }
 
