@@ -472,9 +472,6 @@ internal partial struct PieChartRenderer2
             }
             double ratio = primaryValues[0];
             SizeF labelSize = new SizeF(0f, 0f);
-            // Index - 1 is the point index, so the aggregate label gets -1. The size is measured
-            // before the ratio is recomputed for the slot.
-            labelSize = MeasureCell(canvas, view.GetDataSeries(), groupIndex, index - 1, ratio, fontSize, height, primaryValues[0]);
             double labelX = 0d;
             double labelY = 0d;
             double innerRadius = 0d;
@@ -505,6 +502,8 @@ internal partial struct PieChartRenderer2
                 radius = secondaryRadius;
                 innerRadius = secondaryRadius * offsetRatio;
             }
+            // Index - 1 is the point index, so the aggregate label gets -1.
+            labelSize = MeasureCell(canvas, view.GetDataSeries(), groupIndex, index - 1, ratio, fontSize, height, primaryValues[0]);
             // Slices with zero sweep get no label, and they skip the angle advance at the end of
             // the loop.
             if (sweepAngle == 0d)
