@@ -388,9 +388,6 @@ internal partial struct PieChartRenderer {
             margin = chartData.__n5feceb66ffc86f38d952786c() * 0.2f;
          }
          double share = mainValues[0];
-         // The label is measured with share still set to the combined value. share is set per
-         // slice only after measuring.
-         SizeF labelSize = MeasureCellContent(context, chartData.GetPictures(), seriesIndex, index - 1, share, margin, height, mainValues[0]);
          double radius;
          double offsetRadius;
          if (index < mainCount) {
@@ -414,6 +411,7 @@ internal partial struct PieChartRenderer {
             radius = secondaryRadius;
             offsetRadius = secondaryRadius * explosionRatio;
          }
+         SizeF labelSize = MeasureCellContent(context, chartData.GetPictures(), seriesIndex, index - 1, share, margin, height, mainValues[0]);
          // Zero-sweep slices get no label, but startAngle is not advanced for them.
          if (sweepAngle == 0d) {
             continue;
