@@ -117,6 +117,12 @@ internal partial struct AngleSectorFinder {
                 sweepAngle = 0.001;
             }
 
+            if (point == null) {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
+            }
+
             if (point.Explosion() > 0f) {
                 RotateAroundCenter(point, firstBounds, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), reverseAngle);
             }
@@ -162,6 +168,12 @@ internal partial struct AngleSectorFinder {
             sweepAngle = AngleFraction(firstValues[sliceIndex], firstTotal);
             if (sweepAngle == 0d) {
                 sweepAngle = 0.001;
+            }
+
+            if (point == null) {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
             }
 
             if (point.Explosion() > 0f) {
@@ -293,7 +305,7 @@ internal partial struct AngleSectorFinder {
                 System.Drawing.PointF upperEnd = new System.Drawing.PointF((float)(secondCenterX + secondPieRadius * System.Math.Cos(angle)), (float)(secondCenterY - secondPieRadius * System.Math.Sin(angle)));
                 System.Drawing.PointF lowerStart = new System.Drawing.PointF((float)(firstCenterX + firstPieRadius * System.Math.Cos(-angle)), (float)(firstCenterY - firstPieRadius * System.Math.Sin(-angle)));
                 System.Drawing.PointF lowerEnd = new System.Drawing.PointF((float)(secondCenterX + secondPieRadius * System.Math.Cos(-angle)), (float)(secondCenterY - secondPieRadius * System.Math.Sin(-angle)));
-                if (otherPoint.Explosion() > 0f) {
+                if (otherPoint != null && otherPoint.Explosion() > 0f) {
                     // The combined slice is centred on 0 degrees, so its explosion moves it along
                     // +X only, and the line starts move by the same amount.
                     float offset = (float)(firstPieRadius * otherPoint.Explosion() / 100d);
@@ -354,7 +366,7 @@ internal partial struct AngleSectorFinder {
                 System.Drawing.PointF upperEnd = new System.Drawing.PointF((float)(secondCenterX + secondPieRadius * System.Math.Cos(System.Math.PI - angle)), (float)(secondCenterY - secondPieRadius * System.Math.Sin(System.Math.PI - angle)));
                 System.Drawing.PointF lowerStart = new System.Drawing.PointF((float)(firstCenterX + firstPieRadius * System.Math.Cos(-startAngle)), (float)(firstCenterY - firstPieRadius * System.Math.Sin(-startAngle)));
                 System.Drawing.PointF lowerEnd = new System.Drawing.PointF((float)(secondCenterX + secondPieRadius * System.Math.Cos(angle + System.Math.PI)), (float)(secondCenterY - secondPieRadius * System.Math.Sin(angle + System.Math.PI)));
-                if (otherPoint.Explosion() > 0f) {
+                if (otherPoint != null && otherPoint.Explosion() > 0f) {
                     float offset = (float)(firstPieRadius * otherPoint.Explosion() / 100d);
                     upperStart.X += offset;
                     lowerStart.X += offset;
@@ -429,7 +441,6 @@ internal partial struct AngleSectorFinder {
 
             double percentage = firstValues[0];
             System.Drawing.SizeF labelSize = new System.Drawing.SizeF(0f, 0f);
-            labelSize = MeasureFormattedText(context, renderer.Sheets(), seriesIndex, index - 1, percentage, fontSize, contentHeight, firstValues[0]);
             double labelX = 0d;
             double labelY = 0d;
             double offsetRadius = 0d;
@@ -489,6 +500,7 @@ internal partial struct AngleSectorFinder {
                 offsetRadius = secondPieRadius * explosionRatio;
             }
 
+            labelSize = MeasureFormattedText(context, renderer.Sheets(), seriesIndex, index - 1, percentage, fontSize, contentHeight, firstValues[0]);
             if (sweepAngle != 0d) {
                 // This is the slice's mid-angle in degrees. The label sits along it at a distance
                 // set by the position.
