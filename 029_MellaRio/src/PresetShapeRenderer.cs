@@ -59,10 +59,9 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
                         break;
                 }
             } else {
-                Canvas.FillRectangle(
-                    (System.Drawing.Brush)
-                    new System.Drawing.SolidBrush(System.Drawing.Color.White),
-                    area);
+                using (System.Drawing.Brush white = new System.Drawing.SolidBrush(System.Drawing.Color.White)) {
+                    Canvas.FillRectangle(white, area);
+                }
             }
         }
 
@@ -106,6 +105,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         // Runs before the old smoothing mode comes back, so the text is drawn with antialiasing.
         RenderContent();
         Canvas.SetSmoothingMode(oldMode);
+        pen.Dispose();
     }
 
     /// <summary>
@@ -176,6 +176,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(
             Shape.getSelectionHandler(), face);
         Canvas.FillPath(brush, face);
+        if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush)) brush.Dispose();
         face.Dispose();
     }
 
@@ -187,6 +188,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPathScaled(
             Shape.getSelectionHandler(), face, scale, offset);
         Canvas.FillPath(brush, face);
+        if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush)) brush.Dispose();
         face.Dispose();
     }
 
