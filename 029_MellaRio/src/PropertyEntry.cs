@@ -69,7 +69,12 @@ internal partial class PropertyEntry :
         // can cast to int[] or string[].
         var list = this.CreateArray(singleType, count);
         for (int i = 0; i < count; ++i)
+        {
             list[i] = ReadSingleValue(singleType, stream, remaining - 4);
+            // Vector elements of 16 bits are packed, without the padding of a single value.
+            if (singleType == Spire.CompoundFile.XLS.PropertyType.Int16)
+                stream.Position -= 2;
+        }
         return list;
     }
 
@@ -464,9 +469,8 @@ internal partial class PropertyEntry :
     public int CompareTo(object obj)
     {
         var p = (PropertyEntry)obj;
-        // Sorts by ascending identifier; obj must be a PropertyEntry, and the subtraction can
-        // overflow when the identifiers are far apart.
-        return this.GetId() - p.GetId();
+        // Sorts by ascending identifier; obj must be a PropertyEntry.
+        return this.GetId().CompareTo(p.GetId());
     }
 
     private int id;
