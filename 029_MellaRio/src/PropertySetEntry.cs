@@ -109,6 +109,11 @@ internal partial class PropertySetEntry : IPropertyData, IComparable
 			// Every item gets the same size budget, so the budget does not shrink as items are
 			// read.
 			list[i] = ReadValue(itemType, stream, size - 4);
+			// Vector elements of 16 bits are packed, without the padding of a single value.
+			if (itemType == PropertyType.Int16)
+			{
+				stream.Position -= 2L;
+			}
 		}
 		return list;
 	}
@@ -469,6 +474,6 @@ internal partial class PropertySetEntry : IPropertyData, IComparable
 	{
 		PropertySetEntry other = (PropertySetEntry)obj;
 		// Orders entries by full identifier, vector flag included.
-		return GetId() - other.GetId();
+		return GetId().CompareTo(other.GetId());
 	}
 }
