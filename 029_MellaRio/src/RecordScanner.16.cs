@@ -101,14 +101,14 @@ internal partial class RecordScanner
                         offset += length * 2 + 3;
                         break;
                     }
-                // Only a kind of 4 carries a variable payload, whose 2-byte size at +2 is added to
-                // 5 fixed bytes. Every other kind is a fixed 4 bytes.
+                // Only a kind of 4 carries a variable payload: its 2-byte count at +2 gives count + 1
+                // two-byte entries after 4 fixed bytes. Every other kind is a fixed 4 bytes.
                 case 25:
                     {
                         kind = data[offset + 1];
                         if (kind == 4)
                         {
-                            offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                            offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                         }
                         else
                         {
@@ -245,7 +245,7 @@ internal partial class RecordScanner
                         if (sheet.Records().rgr().kma(sheetIndex) == sheet.RowCount())
                         {
                             row = BitConverter.ToInt32(data, offset + 3);
-                            lastRow = BitConverter.ToUInt16(data, offset + 7);
+                            lastRow = BitConverter.ToInt32(data, offset + 7);
                             if (range.FirstX <= row && range.LastX >= lastRow)
                             {
                                 column = ReferenceCodec.ReadUInt14(data, offset + 11);
@@ -370,12 +370,16 @@ internal partial class RecordScanner
             return result;
         }
         // The deletion starts inside the area on Y: the area keeps the Y part before range.FirstY,
-        // provided range covers all of its X extent.
+        // provided range covers all of its X extent and reaches past lastY.
         if (range.FirstX > firstX)
         {
             return result;
         }
         if (range.LastX < lastX)
+        {
+            return result;
+        }
+        if (range.LastY < lastY)
         {
             return result;
         }
