@@ -25,8 +25,14 @@ internal partial class RecordScanner
       {
         case 1:
         case 2:
+        case 38:
+        case 39:
         case 40:
+        case 70:
+        case 71:
         case 72:
+        case 102:
+        case 103:
         case 104:
         case 42:
         case 44:
@@ -69,10 +75,10 @@ internal partial class RecordScanner
         case 25:
         {
           byte attribute = data[offset + 1];
-          // Only this attribute carries a variable-length tail, sized by the 2-byte value after
-          // it.
+          // Only this attribute carries a variable-length tail: count + 1 two-byte entries, the
+          // count being the 2-byte value after it.
           if (attribute == 4)
-            offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+            offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
           else
             offset += 4;
           break;
