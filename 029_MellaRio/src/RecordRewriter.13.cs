@@ -70,12 +70,12 @@ internal partial class RecordRewriter
                 case 25:
                     {
                         byte attribute = data[offset + 1];
-                        // Attribute 4 carries a 2-byte size after the header, and the whole block
-                        // is skipped by that size plus 5.
+                        // Attribute 4 carries a 2-byte count, and the whole block is skipped as the
+                        // 4 header bytes plus count + 1 two-byte offsets.
                         if (attribute == 4)
                         {
                             ushort jumpSize = BitConverter.ToUInt16(data, offset + 2);
-                            offset += jumpSize + 5;
+                            offset += jumpSize * 2 + 6;
                         }
                         else
                         {
@@ -148,7 +148,7 @@ internal partial class RecordRewriter
                         // The clip decides whether the area is gone entirely or must shrink or
                         // shift. The token keeps its size in every outcome.
                         clipped = ClipRectangleToBounds(range, shift, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out deleted);
-                        if (deleted)
+                        if (deleted && data[offset] != 43 && data[offset] != 75 && data[offset] != 107)
                         {
                             data[offset] = (byte)(data[offset] + 6);
                         }
@@ -228,7 +228,7 @@ internal partial class RecordRewriter
                         clipped = ClipRectangleToBounds(range, shift, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out deleted);
                         if (deleted)
                         {
-                            data[offset] = (byte)(data[offset] + 6);
+                            data[offset] = (byte)(data[offset] + 2);
                         }
                         else if (changed)
                         {
