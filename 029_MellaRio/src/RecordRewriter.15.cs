@@ -77,12 +77,12 @@ internal partial class RecordRewriter
                 case 25:
                     {
                         byte attribute = data[offset + 1];
-                        // Only attribute 4 carries an extra variable part. Its size is read from
-                        // the token and added on top of the fixed 5 bytes.
+                        // Only attribute 4 carries an extra variable part: count + 1 two-byte
+                        // offsets, with the count read from the token, on top of the fixed 4 bytes.
                         if (attribute == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(data, offset + 2);
-                            offset += skip + 5;
+                            offset += skip * 2 + 6;
                         }
                         else
                         {
@@ -164,7 +164,7 @@ internal partial class RecordRewriter
                         // The area is clipped against the removed span. deleted means the whole
                         // area fell inside it; changed means some bound moved.
                         clipped = ClipRectangleToSpan(range, shift, row, column, lastRow, lastColumn, out changed, out deleted);
-                        if (deleted)
+                        if (deleted && data[offset] != 43 && data[offset] != 75 && data[offset] != 107)
                         {
                             // Adding 6 maps the area token to its error-area form with the same
                             // 9-byte size (37 becomes 43).
