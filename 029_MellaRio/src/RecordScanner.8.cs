@@ -45,10 +45,10 @@ using System;
 						if (value >= start)
 						{
 							value += offset;
-							// Shifted values are clamped to 1048575 rather than marked invalid.
-							if (value > 1048575)
+							// Shifted values are clamped to 16383 rather than marked invalid.
+							if (value > 16383)
 							{
-								value = 1048575;
+								value = 16383;
 							}
 							ReferenceCodec.WriteShortOffset(data, position + 5, value, 0, false, false);
 						}
@@ -93,7 +93,7 @@ using System;
 						regionId = BitConverter.ToInt32(data, position + 6);
 						workbookIndex = sheet.Records().rgr().kmb(sheetKey);
 						sheetIndex = sheet.Records().rgr().kma(sheetKey);
-						if (workbookIndex == sheet.Records().rgu() && sheetIndex >= 0 && sheetIndex <= sheet.Records().Count)
+						if (workbookIndex == sheet.Records().rgu() && sheetIndex >= 0 && sheetIndex < sheet.Records().Count)
 						{
 							region = sheet.Records().rgm(sheetIndex).jwh().FindById(regionId);
 							if (region != null && (data[position + 5] & 48) == 0)
