@@ -253,7 +253,7 @@ internal partial class SheetRecordParser
 			if (payload[2] != 0)
 				text = Encoding.Unicode.GetString(payload, 3, payload.Length - 3);
 			else
-				text = Encoding.ASCII.GetString(payload, 3, payload.Length - 3);
+				text = Encoding.GetEncoding(28591).GetString(payload, 3, payload.Length - 3);
 			cell.AssignValue(text);
 			return;
 		}
