@@ -43,12 +43,12 @@ internal partial class RecordScanner
                 case 25:
                 {
                     byte attribute = data[position + 1];
-                    // Only attribute 4 carries its own 2-byte length, so its size is that length
-                    // plus 5; every other attribute is skipped as 4 bytes.
+                    // Only attribute 4 carries its own 2-byte count, so its size is twice that
+                    // count plus 6; every other attribute is skipped as 4 bytes.
                     if (attribute == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -217,7 +217,7 @@ internal partial class RecordScanner
                     if (attribute == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -246,9 +246,9 @@ internal partial class RecordScanner
                     // The stored name reference is one-based while nameMap keys are zero-based, so
                     // 1 is taken off here and added back on the write; a stored 3 looks up key 2.
                     int nameIndex = BitConverter.ToUInt16(data, position + 1) - 1;
-                    // If the name is unmapped and both sheets share one context, newIndex stays -1
-                    // and is written as 0xFFFF.
-                    int newIndex = -1;
+                    // If the name is unmapped and both sheets share one context, the stored index is
+                    // written back unchanged.
+                    int newIndex = nameIndex + 1;
                     if (nameMap[nameIndex] != null)
                     {
                         newIndex = (int)nameMap[nameIndex] + 1;
