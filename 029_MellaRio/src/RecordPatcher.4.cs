@@ -47,7 +47,7 @@ internal partial class RecordPatcher
                     if (data[position + 1] == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -91,9 +91,9 @@ internal partial class RecordPatcher
                         // one is taken off here and added back when writing. A stored 3 looks up
                         // key 2.
                         int nameIndex = BitConverter.ToUInt16(data, position + 1) - 1;
-                        // If the name is unmapped and both sheets share one workbook, newIndex
-                        // stays -1. Cast to ushort it is written back as 0xFFFF.
-                        int newIndex = -1;
+                        // If the name is unmapped and both sheets share one workbook, the stored
+                        // index is written back unchanged.
+                        int newIndex = nameIndex + 1;
                         if (nameMap[nameIndex] != null)
                         {
                             newIndex = (int)nameMap[nameIndex] + 1;
@@ -318,7 +318,7 @@ internal partial class RecordPatcher
                     if (data[position + 1] == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
