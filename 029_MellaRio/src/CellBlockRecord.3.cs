@@ -45,6 +45,7 @@ internal class CellBlockRecord : PacketBase
 			}
 			this.ftt = (short)((int)this.ftt + formulaSize);
 			this.data = new byte[(int)this.ftt];
+			this.data[1] = 2;
 			Array.Copy(BitConverter.GetBytes((ushort)formulaSize), 0, this.data, 16, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)shape.fqj.Length), 0, this.data, 18, 2);
 			Array.Copy(BitConverter.GetBytes(174200844), 0, this.data, 20, 4);
