@@ -284,14 +284,14 @@ internal class PageLayoutBuilder
             for (int column = area.FirstY; column <= area.LastY; column++)
                 size += cells.GetColumnWidthInches(column);
             printableWidth = size * 72d;
-            size += leftMargin + rightMargin;
+            size += (leftMargin + rightMargin) / 2.54;
             pageWidth = size;
 
             size = 0d;
             for (int row = area.FirstX; row <= area.LastX; row++)
                 size += cells.GetWidthInInches(row);
             printableHeight = size * 72d;
-            size += topMargin + bottomMargin;
+            size += (topMargin + bottomMargin) / 2.54;
             pageHeight = size;
             return;
         }
