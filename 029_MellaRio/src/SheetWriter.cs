@@ -85,7 +85,7 @@ internal partial class SheetWriter {
 			rowIndex = row.Id();
 			// Gaps in the row sequence flush once per skipped block, so empty blocks still get an
 			// offset and an offset table.
-			while(rowIndex > blockEnd) {
+			while(rowIndex > blockEnd && rowIndex <= 65535) {
 				FlushBlock(offsets, cellStream, rowStream, A_0, blockStart);
 				blockEnd += 32;
 			}
