@@ -126,7 +126,7 @@ partial class SheetStreamWriter
             rowIndex = row.arkn();
             // Flushes once for each block boundary passed, so rows with wide gaps between them
             // still emit one index entry per skipped block.
-            while (rowIndex > blockEnd)
+            while (rowIndex > blockEnd && rowIndex <= 65535)
             {
                 FlushBlock(blockInfo, cellData, rowData, output, startPosition);
                 blockEnd += 32;
