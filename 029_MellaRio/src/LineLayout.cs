@@ -206,9 +206,9 @@ internal class LineLayout
 			if (selection.Column2 >= param)
 			{
 				selection.Column2 = selection.Column2 + cof;
-				if (selection.Column2 < 0)
+				if (selection.Column2 < param)
 				{
-					selection.Column2 = 0;
+					selection.Column2 = param;
 				}
 			}
 		}
@@ -260,8 +260,7 @@ internal class LineLayout
 			if (selection.Row2 >= param)
 			{
 				selection.Row2 = selection.Row2 + cof;
-				// Unlike the column case, a deleted row clamps the selection row to param rather
-				// than to 0.
+				// As in the column case, a deleted row clamps the selection row to param.
 				if (selection.Row2 < param)
 				{
 					selection.Row2 = param;
@@ -348,7 +347,7 @@ internal class LineLayout
 				width = 0;
 				// Widths are summed only for up to 7 columns and converted from pixels to twips
 				// (1/20 point) at the sheet's DPI, e.g. 96 px at 96 DPI gives 1440; 8 or more
-				// columns keep the height unchanged.
+				// columns use the fixed 8070.
 				if (column < 8)
 				{
 					Allocator allocator = worksheet.Context();
@@ -357,6 +356,10 @@ internal class LineLayout
 						height += allocator.GetColumnWidth2(i);
 					}
 					height = (int)(height * 72f * 20f / worksheet.Records().GetDpi() + 0.5);
+				}
+				else
+				{
+					height = 8070;
 				}
 				topPosition = (short)column;
 				leftPosition = 0;
