@@ -911,7 +911,9 @@ internal class PieChart : IDisposable
   path.Widen(pen);
   // The test runs to the start point, which is one pixel outside the anchor, so the line touching
   // the slice it points at does not count as crossing it.
-  if (!this.IsClearOfSlices(canvas, path) || !towardAnchor)
+  bool clear = this.IsClearOfSlices(canvas, path);
+  path.Dispose();
+  if (!clear || !towardAnchor)
   {
    return false;
   }
@@ -1087,6 +1089,8 @@ internal class PieChart : IDisposable
  private bool SearchFittingPosition(Canvas canvas, PieSlice slice, SizeF size, float step, ref float offset, ref float fitted, out PointF location)
  {
   bool inside = false;
+  offset = 0f;
+  fitted = 0f;
   PieSlice rotated = RotateSlice(slice, 0f);
   // The search steps 0.5 degrees at a time until half the sweep has been covered. Once the fitting
   // run ends, it returns the middle of that run, at offset minus half the fitted span.
@@ -1096,8 +1100,7 @@ internal class PieChart : IDisposable
   {
    rotated = RotateSlice(rotated, step);
    RectangleF bounds = GetLabelBounds(rotated, size);
-   // offset and fitted are shared by both directions, so the second search starts from where the
-   // first one stopped.
+   // offset and fitted start at zero for each direction, so they match the rotation of this search.
    offset += step;
    if (FitsInsideSlice(canvas, slice, bounds))
    {
@@ -1474,7 +1477,7 @@ internal class PieChart : IDisposable
    slice = (PieSlice)ordered[0];
    PieSlice[] parts = slice.SplitAt(180f);
    ordered[0] = parts[1];
-   if (parts[1].SweepAngle() > 0f)
+   if (parts[0].SweepAngle() > 0f)
    {
     ordered.Add(parts[0]);
    }
