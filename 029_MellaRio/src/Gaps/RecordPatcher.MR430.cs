@@ -42,7 +42,7 @@ internal partial class RecordPatcher
                 case 25:
                     if (data[offset + 1] == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
