@@ -102,10 +102,10 @@ internal partial class RecordPatcher
                     attr = data[pos + 1];
 
                     // For attribute 4 the following two-byte count sets the skip distance. For
-                    // example, a count of 3 advances 8 bytes.
+                    // example, a count of 3 advances 12 bytes.
                     if (attr == 4)
                     {
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     }
                     else
                     {
@@ -352,7 +352,7 @@ internal partial class RecordPatcher
 
                     if (attr == 4)
                     {
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     }
                     else
                     {
