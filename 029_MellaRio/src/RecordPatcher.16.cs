@@ -52,11 +52,11 @@ internal partial class RecordPatcher {
             }
             case 25: {
                 byte attribute = data[offset + 1];
-                // Attribute 4 carries a 16-bit count that is added to the skip, so the skip is
-                // size plus 5 instead of the fixed 4.
+                // Attribute 4 carries a 16-bit count followed by count + 1 two-byte entries, so the
+                // skip is size * 2 + 6 instead of the fixed 4.
                 if (attribute == 4) {
                     ushort size = System.BitConverter.ToUInt16(data, offset + 2);
-                    offset += size + 5;
+                    offset += size * 2 + 6;
                 } else {
                     offset += 4;
                 }
