@@ -60,9 +60,9 @@ internal partial class RecordPatcher {
                     byte attrType = data[offset + 1];
                     if (attrType == 4)
                     {
-                        // For attribute type 4 the count is read at +4 and the step is count+4.
-                        // CollectInt32Values reads it at +2 and steps count+5, so these layouts
-                        // must be kept apart.
+                        // For attribute type 4 the word at +4 is the first jump offset, which equals
+                        // the jump table's size, and the step is that value+4. CollectInt32Values
+                        // reads the count at +2 and steps count*2+6, the same total.
                         ushort count = BitConverter.ToUInt16(data, offset + 4);
                         offset += count + 4;
                     }
@@ -356,10 +356,10 @@ internal partial class RecordPatcher {
                     byte attrType = data[position + 1];
                     if (attrType == 4)
                     {
-                        // This layout reads the count at +2 and skips count+5 bytes. With a count
-                        // of 3 the step is 8.
+                        // This layout reads the count at +2 and skips count*2+6 bytes. With a count
+                        // of 3 the step is 12.
                         ushort count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
