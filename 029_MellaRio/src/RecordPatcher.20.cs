@@ -54,11 +54,11 @@ internal partial class RecordPatcher
 
                 case 25:
                     kind = data[offset + 1];
-                    // Kind 4 carries its own 16-bit length at offset+2, and that many extra bytes
-                    // follow the five-byte header.
+                    // Kind 4 carries a 16-bit count at offset+2, and count + 1 two-byte entries
+                    // follow the four-byte header.
                     if (kind == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
