@@ -90,12 +90,12 @@ internal partial class RecordPatcher
                         break;
                     case 0x19:  // attribute
                         attrType = data[position + 1];
-                        // Type 4 carries a 16-bit count at +2 that adds to the fixed 5 bytes. For
-                        // example, a count of 6 skips 11 bytes. Every other attribute type is 4
-                        // bytes.
+                        // Type 4 carries a 16-bit count at +2, and count + 1 two-byte entries follow
+                        // the fixed 4 bytes. For example, a count of 6 skips 18 bytes. Every other
+                        // attribute type is 4 bytes.
                         if (attrType == 4)
                         {
-                            position = position + BitConverter.ToUInt16(data, position + 2) + 5;
+                            position = position + BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                         }
                         else
                         {
