@@ -95,7 +95,7 @@ internal partial class RecordPatcher
                         if (kind == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                            pos += skip + 5;
+                            pos += skip * 2 + 6;
                         }
                         else
                         {
