@@ -77,7 +77,7 @@ internal partial class RecordPatcher
                     if (kind == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
