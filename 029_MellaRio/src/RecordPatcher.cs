@@ -38,9 +38,9 @@ internal partial class RecordPatcher {
                 case 25:
                     if (data[pos + 1] == 4) {
                         ushort choiceLength = BitConverter.ToUInt16(data, pos + 2);
-                        // This variant carries a 16-bit length, and the token spans that many
-                        // bytes plus 5.
-                        pos += choiceLength + 5;
+                        // This variant carries a 16-bit count, and the token spans count + 1
+                        // two-byte entries plus 4 bytes.
+                        pos += choiceLength * 2 + 6;
                     } else {
                         pos += 4;
                     }
@@ -178,7 +178,7 @@ internal partial class RecordPatcher {
                 case 25:
                     if (data[pos + 1] == 4) {
                         ushort choiceLength = BitConverter.ToUInt16(data, pos + 2);
-                        size = choiceLength + 5;
+                        size = choiceLength * 2 + 6;
                     } else {
                         size = 4;
                     }
