@@ -38,13 +38,13 @@ internal partial class RecordRewriter {
 					}
 					break;
 				}
-				// Only subtype 4 carries a 2-byte size plus 5 header bytes; every other subtype is
-				// a fixed 4 bytes.
+				// Only subtype 4 carries a 2-byte count, with count + 1 two-byte entries after 4
+				// header bytes; every other subtype is a fixed 4 bytes.
 				case 25:
 					if (data[pos + 1] == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						pos += size + 5;
+						pos += size * 2 + 6;
 					}
 					else
 					{
@@ -147,7 +147,7 @@ internal partial class RecordRewriter {
 					if (data[pos + 1] == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						pos += size + 5;
+						pos += size * 2 + 6;
 					}
 					else
 					{
