@@ -246,10 +246,10 @@ partial class RecordRewriter
 
                         if (buf[pos + 1] == 0x04)
                         {
-                            // This token carries its own payload length in the next two bytes, so
-                            // it skips payload plus 5 header bytes. For example, cbChoose = 10
-                            // advances by 15.
-                            ushort cbChoose = BitConverter.ToUInt16(buf, pos + 2); pos += cbChoose + 5;
+                            // This token carries a count in the next two bytes, and count + 1
+                            // two-byte entries follow 4 header bytes. For example, cbChoose = 10
+                            // advances by 26.
+                            ushort cbChoose = BitConverter.ToUInt16(buf, pos + 2); pos += cbChoose * 2 + 6;
                         }
                         else
                         {
@@ -474,9 +474,9 @@ partial class RecordRewriter
                         {
                             ushort cbChoose = BitConverter.ToUInt16(buf, pos + 2);
 
-                            if (pos + cbChoose + 5 > cb) { return res; }
+                            if (pos + cbChoose * 2 + 6 > cb) { return res; }
 
-                            Array.Copy(buf, pos, res, pD, cbChoose + 5); pD += cbChoose + 5; pos += cbChoose + 5;
+                            Array.Copy(buf, pos, res, pD, cbChoose * 2 + 6); pD += cbChoose * 2 + 6; pos += cbChoose * 2 + 6;
                         }
                         else
                         {
