@@ -90,11 +90,11 @@ internal partial class RecordScanner
                 case 25: // attribute
                     if (data[i + 1] == 4)
                     {
-                        // Subtype 4 carries a 2-byte count of trailing bytes, so the token is
-                        // count+5 bytes. A count of 6 gives 11. Every other subtype is a fixed 4
-                        // bytes.
+                        // Subtype 4 carries a 2-byte count of trailing two-byte entries, less one,
+                        // so the token is count*2+6 bytes. A count of 6 gives 18. Every other
+                        // subtype is a fixed 4 bytes.
                         int count = BitConverter.ToUInt16(data, i + 2);
-                        i += count + 5;
+                        i += count * 2 + 6;
                     }
                     else
                         i += 4;
@@ -324,7 +324,7 @@ internal partial class RecordScanner
                     if (data[i + 1] == 4)
                     {
                         int count = BitConverter.ToUInt16(data, i + 2);
-                        i += count + 5;
+                        i += count * 2 + 6;
                     }
                     else
                         i += 4;
