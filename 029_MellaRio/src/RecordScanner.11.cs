@@ -84,10 +84,10 @@ internal partial class RecordScanner
 				byte attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					// The ushort at pos + 2 is a byte count, so a count of 6 advances 6 + 5 = 11
-					// bytes.
+					// The ushort at pos + 2 counts the two-byte entries that follow, less one, so a
+					// count of 6 advances 6 * 2 + 6 = 18 bytes.
 					int count = BitConverter.ToUInt16(data, pos + 2);
-					pos += count + 5;
+					pos += count * 2 + 6;
 				}
 				else
 				{
@@ -310,7 +310,7 @@ internal partial class RecordScanner
 				if (attribute == 4)
 				{
 					int count = BitConverter.ToUInt16(data, pos + 2);
-					pos += count + 5;
+					pos += count * 2 + 6;
 				}
 				else
 				{
