@@ -97,8 +97,8 @@ internal partial class RecordScanner
                                 return false;
                             }
                             ushort size = BitConverter.ToUInt16(data, offset + 2);
-                            // For example, a size of 6 advances 6 + 5 = 11 bytes.
-                            offset += size + 5;
+                            // For example, a size of 6 advances 6 * 2 + 6 = 18 bytes.
+                            offset += size * 2 + 6;
                         }
                         else
                         {
@@ -333,7 +333,7 @@ internal partial class RecordScanner
                                 return;
                             }
                             ushort size = BitConverter.ToUInt16(data, offset + 2);
-                            offset += size + 5;
+                            offset += size * 2 + 6;
                         }
                         else
                         {
@@ -550,7 +550,7 @@ internal partial class RecordScanner
                                 return;
                             }
                             ushort size = BitConverter.ToUInt16(data, offset + 2);
-                            offset += size + 5;
+                            offset += size * 2 + 6;
                         }
                         else
                         {
