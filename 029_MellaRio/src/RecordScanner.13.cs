@@ -61,11 +61,11 @@ internal partial class RecordScanner {
                     break;
                 case 0x19:
                     attribute = data[offset + 1];
-                    // Attribute 4 has a variable size: 5 bytes plus the 16-bit count at offset +
-                    // 2. Every other attribute takes 4 bytes.
+                    // Attribute 4 has a variable size: 6 bytes plus twice the 16-bit count at
+                    // offset + 2. Every other attribute takes 4 bytes.
                     if (attribute == 4) {
                         count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     }
                     else {
                         offset += 4;
@@ -258,7 +258,7 @@ internal partial class RecordScanner {
                     attribute = data[offset + 1];
                     if (attribute == 4) {
                         count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     }
                     else {
                         offset += 4;
