@@ -63,9 +63,9 @@ internal partial class RecordScanner
 				if (attribute == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, position + 2);
-					// Attribute 4 is followed by a 2-byte count of bytes to skip past the 5-byte
-					// header; other attributes take 4 bytes in all.
-					position += skip + 5;
+					// Attribute 4 is followed by a 2-byte count, and count + 1 two-byte entries
+					// follow the 4-byte header; other attributes take 4 bytes in all.
+					position += skip * 2 + 6;
 				}
 				else
 				{
@@ -283,7 +283,7 @@ internal partial class RecordScanner
 				if (attribute == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, position + 2);
-					position += skip + 5;
+					position += skip * 2 + 6;
 				}
 				else
 				{
