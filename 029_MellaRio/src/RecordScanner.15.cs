@@ -37,10 +37,10 @@ internal partial class RecordScanner {
             case 25: {
                 byte attribute = data[offset + 1];
                 if (attribute == 4) {
-                    // With attribute 4 the following word gives extra bytes to step over. The 5
-                    // covers the token, the attribute byte, that word and one more byte.
+                    // With attribute 4 the following word is a count, and count + 1 two-byte entries
+                    // follow the token, the attribute byte and that word.
                     ushort skip = System.BitConverter.ToUInt16(data, offset + 2);
-                    offset += skip + 5;
+                    offset += skip * 2 + 6;
                 } else {
                     offset += 4;
                 }
