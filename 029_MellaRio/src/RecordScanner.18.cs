@@ -86,12 +86,13 @@ internal partial class RecordScanner
                 case 25:
                     {
                         byte attribute = data[pos + 1];
-                        // Only attribute 4 carries a variable-length tail whose size is in the
-                        // next two bytes; every other attribute token is a fixed four bytes.
+                        // Only attribute 4 carries a variable-length tail of count + 1 two-byte
+                        // entries, the count being in the next two bytes; every other attribute
+                        // token is a fixed four bytes.
                         if (attribute == 4)
                         {
                             ushort length = BitConverter.ToUInt16(data, pos + 2);
-                            pos += length + 5;
+                            pos += length * 2 + 6;
                         }
                         else
                         {
@@ -309,7 +310,7 @@ internal partial class RecordScanner
                         if (attribute == 4)
                         {
                             ushort length = BitConverter.ToUInt16(data, pos + 2);
-                            pos += length + 5;
+                            pos += length * 2 + 6;
                         }
                         else
                         {
