@@ -68,12 +68,12 @@ internal partial class RecordScanner
 			case 25:
 			{
 				byte attribute = data[position + 1];
-				// Attribute 4 is followed by a two-byte length, giving 5 + length bytes; every
+				// Attribute 4 is followed by a two-byte count, giving 6 + 2 * count bytes; every
 				// other attribute is a fixed four bytes.
 				if (attribute == 4)
 				{
 					ushort length = BitConverter.ToUInt16(data, position + 2);
-					position += length + 5;
+					position += length * 2 + 6;
 				}
 				else
 				{
@@ -215,7 +215,7 @@ internal partial class RecordScanner
 				if (attribute == 4)
 				{
 					ushort length = BitConverter.ToUInt16(data, position + 2);
-					position += length + 5;
+					position += length * 2 + 6;
 				}
 				else
 				{
