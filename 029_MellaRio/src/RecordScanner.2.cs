@@ -63,11 +63,11 @@ internal partial class RecordScanner {
                 break;
             }
             case 25: {
-                // When the second byte is 4, a 16-bit length follows, plus 5 head bytes. Any other
-                // value is a fixed 4-byte token.
+                // When the second byte is 4, a 16-bit count follows, then count + 1 two-byte
+                // entries. Any other value is a fixed 4-byte token.
                 if (data[pos + 1] == 4) {
                     ushort length = System.BitConverter.ToUInt16(data, pos + 2);
-                    pos += length + 5;
+                    pos += length * 2 + 6;
                 } // if
                 else {
                     pos += 4;
@@ -298,9 +298,9 @@ internal partial class RecordScanner {
             case 25: {
                 if (data[pos + 1] == 4) {
                     ushort count = System.BitConverter.ToUInt16(data, pos + 2);
-                    System.Array.Copy(data, pos, output, outPos, count + 5);
-                    outPos += count + 5;
-                    pos += count + 5;
+                    System.Array.Copy(data, pos, output, outPos, count * 2 + 6);
+                    outPos += count * 2 + 6;
+                    pos += count * 2 + 6;
                 } // if
                 else {
                     System.Array.Copy(data, pos, output, outPos, 4);
