@@ -104,9 +104,9 @@ internal partial class RecordScanner
                             }
                             ushort count = BitConverter.ToUInt16(data, pos + 2);
                             // The skip grows with the count stored at pos + 2. For example, a
-                            // count of 6 takes 6 + 5 = 11 bytes. Any other attribute takes a fixed
+                            // count of 6 takes 6 * 2 + 6 = 18 bytes. Any other attribute takes a fixed
                             // 4 bytes.
-                            pos += count + 5;
+                            pos += count * 2 + 6;
                         }
                         else
                         {
