@@ -79,11 +79,11 @@ internal static void ScanRecords(int unused, int rowOffset, int firstRow, int co
 			position += BitConverter.ToUInt16(data, position + 1) * 2 + 3;
 			break;
 		case 25:
-			// Only subtype 4 carries a 2-byte length at offset 2, skipped with a 5-byte header.
-			// Any other subtype is 4 bytes long.
+			// Only subtype 4 carries a 2-byte count at offset 2, followed by count + 1 two-byte
+			// entries. Any other subtype is 4 bytes long.
 			if (data[position + 1] == 4)
 			{
-				position += BitConverter.ToUInt16(data, position + 2) + 5;
+				position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
 			}
 			else
 			{
