@@ -58,9 +58,10 @@ internal partial class RecordScanner
 					if (attribute == 4)
 					{
 						ushort choiceCount = BitConverter.ToUInt16(data, offset + 2);
-						// Offsets 2 and 4 hold the choice count here, with 5 and 4 added, so both
-						// walks move the same total only if the choice count is read as written.
-						offset += choiceCount + 5;
+						// The count at offset 2 gives count + 1 two-byte offsets after 4 fixed bytes;
+						// the other walk reads the first offset, the table's size, at offset 4 and
+						// adds 4, so both walks move the same total.
+						offset += choiceCount * 2 + 6;
 					}
 					else
 					{
