@@ -95,7 +95,7 @@ internal partial class RecordScanner
                     if (attribute == 4)
                     {
                         int length = BitConverter.ToUInt16(data, pos + 2);
-                        pos += length + 5;
+                        pos += length * 2 + 6;
                     }
                     else
                     {
