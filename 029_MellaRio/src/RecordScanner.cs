@@ -170,7 +170,7 @@ partial class RecordScanner
                 if (data[position + 1] == 0x04)
                 {
                     var skip = System.BitConverter.ToUInt16(data, position + 2);
-                    position += skip + 5;
+                    position += skip * 2 + 6;
                 }
                 else
                 {
