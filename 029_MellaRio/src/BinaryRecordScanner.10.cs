@@ -71,11 +71,11 @@ internal partial class BinaryRecordScanner {
             }
             case 25: {
                 byte attribute = data[position + 1];
-                // Attribute 4 carries its own 16-bit length for the trailing jump data; every
+                // Attribute 4 carries a 16-bit count and count + 1 two-byte jump offsets; every
                 // other attribute is a fixed 4 bytes.
                 if (attribute == 4) {
                     ushort choiceLength = BitConverter.ToUInt16(data, position + 2);
-                    position += choiceLength + 5;
+                    position += choiceLength * 2 + 6;
                 }
                 else {
                     position += 4;
