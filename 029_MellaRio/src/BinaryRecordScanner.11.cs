@@ -71,12 +71,12 @@ internal partial class BinaryRecordScanner
 
                 case 25:
                     option = data[position + 1];
-                    // Option 4 carries a 16-bit count of trailing bytes. For example, count 3
-                    // advances 8 bytes. Every other option is a fixed 4 bytes.
+                    // Option 4 carries a 16-bit count and count + 1 two-byte offsets. For example,
+                    // count 3 advances 12 bytes. Every other option is a fixed 4 bytes.
                     if (option == 4)
                     {
                         count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
