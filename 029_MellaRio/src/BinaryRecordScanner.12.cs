@@ -40,11 +40,11 @@ byte[] data,int offset,int end) {
 			}
 			case 25: {
 				byte attribute=data[offset+1];
-				// Only attribute 4 carries a variable-length payload, sized by the 16-bit value
-				// that follows.
+				// Only attribute 4 carries a variable-length payload: the 16-bit value that
+				// follows, plus one, gives its count of two-byte offsets.
 				if(attribute==4) {
 					ushort length=BitConverter.ToUInt16(data,offset+2);
-					offset+=length+5;
+					offset+=length*2+6;
 				} else {
 					offset+=4;
 				}
@@ -221,7 +221,7 @@ byte[] data,int offset,int end) {
 				byte attribute=data[offset+1];
 				if(attribute==4) {
 					ushort length=BitConverter.ToUInt16(data,offset+2);
-					offset+=length+5;
+					offset+=length*2+6;
 				} else {
 					offset+=4;
 				}
