@@ -108,10 +108,10 @@ internal partial class BinaryRecordScanner
                             case 4:
                                 {
                                     // Subtype 4 carries a 2-byte length at position + 2 and is
-                                    // skipped as length + 5 bytes. Every other subtype is a fixed
-                                    // 4 bytes.
+                                    // skipped as length * 2 + 6 bytes. Every other subtype is a
+                                    // fixed 4 bytes.
                                     length = BitConverter.ToUInt16(data, position + 2);
-                                    position += length + 5;
+                                    position += length * 2 + 6;
                                     break;
                                 }
                             default:
@@ -308,7 +308,7 @@ internal partial class BinaryRecordScanner
                             case 4:
                                 {
                                     length = BitConverter.ToUInt16(data, position + 2);
-                                    position += length + 5;
+                                    position += length * 2 + 6;
                                     break;
                                 }
                             default:
