@@ -64,11 +64,11 @@ internal partial class BinaryRecordScanner {
 					if (!HasBytes(pos, 4, end))
 						return;
 					attrType = data[pos + 1];
-					// Attribute type 4 carries a 16-bit count, and the token takes count + 5
+					// Attribute type 4 carries a 16-bit count, and the token takes count * 2 + 6
 					// bytes; every other attribute type takes 4.
 					if (attrType == 4) {
 						ushort count = System.BitConverter.ToUInt16(data, pos + 2);
-						pos += count + 5;
+						pos += count * 2 + 6;
 					} else {
 						pos += 4;
 					}
