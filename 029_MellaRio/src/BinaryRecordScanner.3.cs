@@ -67,7 +67,7 @@ internal partial class BinaryRecordScanner
                     if (o == 4)
                     {
                         ushort e = BitConverter.ToUInt16(data, position + 2);
-                        position += e + 5;
+                        position += e * 2 + 6;
                     }
                     else
                     {
@@ -282,12 +282,12 @@ internal partial class BinaryRecordScanner
                     break;
                 case 25:
                     byte g = data[position + 1];
-                    // Subtype 4 reads its length at the same offset as RewriteBody does and adds 5,
-                    // so the two scanners step alike over this token.
+                    // Subtype 4 reads its count at the same offset as RewriteBody does and steps
+                    // count * 2 + 6, so the two scanners step alike over this token.
                     if (g == 4)
                     {
                         ushort c = BitConverter.ToUInt16(data, position + 2);
-                        position += c + 5;
+                        position += c * 2 + 6;
                     }
                     else
                     {
