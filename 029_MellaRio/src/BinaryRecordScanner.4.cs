@@ -85,12 +85,12 @@ internal partial class BinaryRecordScanner
                 case 25:
                 {
                     byte attribute = data[position + 1];
-                    // Attribute 4 is followed by a 2-byte count, and the skip is count + 5 bytes.
-                    // A count of 3 advances 8 bytes. Every other attribute is a fixed 4 bytes.
+                    // Attribute 4 is followed by a 2-byte count; the skip is count * 2 + 6 bytes.
+                    // A count of 3 advances 12 bytes. Every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
@@ -283,7 +283,7 @@ internal partial class BinaryRecordScanner
                     if (attribute == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
