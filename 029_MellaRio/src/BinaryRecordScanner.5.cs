@@ -86,9 +86,9 @@ internal partial class BinaryRecordScanner
                         byte attribute = data[position + 1];
                         if (attribute == 4)
                         {
-                            // Here the skip length is read from a 16-bit field at position+2, plus
-                            // 5 for the fixed header bytes. A field of 10 moves 15 bytes.
-                            position += BitConverter.ToUInt16(data, position + 2) + 5;
+                            // Here the 16-bit count at position+2 gives count + 1 two-byte offsets
+                            // after the 4 fixed header bytes. A count of 10 moves 26 bytes.
+                            position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                         }
                         else
                         {
@@ -320,7 +320,7 @@ internal partial class BinaryRecordScanner
                         byte attribute = data[position + 1];
                         if (attribute == 4)
                         {
-                            position += BitConverter.ToUInt16(data, position + 2) + 5;
+                            position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                         }
                         else
                         {
