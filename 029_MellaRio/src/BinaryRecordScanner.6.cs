@@ -49,14 +49,14 @@ internal partial class BinaryRecordScanner
                 case 25:
                     if (position + 2 > data.Length)
                         return false;
-                    // When the sub-type byte is 4 the token carries a 16-bit length of trailing
-                    // data, so a length of 10 skips 10 + 5 = 15 bytes; any other sub-type is a
-                    // fixed 4 bytes.
+                    // When the sub-type byte is 4 the token carries a 16-bit count and count + 1
+                    // two-byte offsets, so a count of 10 skips 10 * 2 + 6 = 26 bytes; any other
+                    // sub-type is a fixed 4 bytes.
                     if (data[position + 1] == 4)
                     {
                         if (position + 4 > data.Length)
                             return false;
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                         position += 4;
@@ -159,7 +159,7 @@ internal partial class BinaryRecordScanner
                     {
                         if (position + 4 > data.Length)
                             return;
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                         position += 4;
@@ -261,7 +261,7 @@ internal partial class BinaryRecordScanner
                     {
                         if (position + 4 > data.Length)
                             return;
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                         position += 4;
