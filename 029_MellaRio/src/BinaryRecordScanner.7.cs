@@ -64,12 +64,12 @@ internal partial class BinaryRecordScanner
 					break;
 				}
 			case 25:
-				// When the second byte is 4, the following ushort gives the extra bytes to skip on
-				// top of the 5-byte header.
+				// When the second byte is 4, the following ushort count gives count + 1 two-byte
+				// offsets to skip on top of the 4-byte header.
 				if (data[offset + 1] == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, offset + 2);
-					offset += skip + 5;
+					offset += skip * 2 + 6;
 				}
 				else
 				{
@@ -247,7 +247,7 @@ internal partial class BinaryRecordScanner
 				if (data[offset + 1] == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, offset + 2);
-					offset += skip + 5;
+					offset += skip * 2 + 6;
 				}
 				else
 				{
