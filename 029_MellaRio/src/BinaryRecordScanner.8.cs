@@ -60,12 +60,12 @@ internal partial class BinaryRecordScanner
                 case 25:
                     {
                         byte attrType = data[offset + 1];
-                        // Attribute type 4 carries its own variable length after a fixed 5-byte
-                        // header; all other attribute types are 4 bytes long.
+                        // Attribute type 4 carries count + 1 two-byte offsets after a fixed 4-byte
+                        // header holding the count; all other attribute types are 4 bytes long.
                         if (attrType == 4)
                         {
                             ushort choiceLength = BitConverter.ToUInt16(data, offset + 2);
-                            offset += choiceLength + 5;
+                            offset += choiceLength * 2 + 6;
                         }
                         else
                         {
