@@ -47,13 +47,13 @@ internal partial class BinaryRecordScanner {
                     break;
                 }
 
-                // When the attribute byte is 4, the token carries a 16-bit length of extra data.
-                // The total step is that length plus 5.
+                // When the attribute byte is 4, the token carries a 16-bit count of extra offsets.
+                // The total step is twice that count plus 6.
                 case 25: {
                     byte attr = data[offset + 1];
                     if (attr == 4) {
                         ushort length = BitConverter.ToUInt16(data, offset + 2);
-                        offset += length + 5;
+                        offset += length * 2 + 6;
                     } else {
                         offset += 4;
                     }
