@@ -224,10 +224,10 @@ internal partial class BinaryRecordScanner {
                     break;
                 case 25:
                     if (data[position + 1] == 4) {
-                        // Subtype 4 carries a 16-bit payload length at offset 2 and occupies that
-                        // length plus 5 bytes; every other subtype is 4 bytes.
+                        // Subtype 4 carries a 16-bit count at offset 2 and occupies twice that
+                        // count plus 6 bytes; every other subtype is 4 bytes.
                         position += BitConverter.ToUInt16(data,
-                            position + 2) + 5;
+                            position + 2) * 2 + 6;
                     } else {
                         position += 4;
                     }
@@ -463,9 +463,9 @@ internal partial class BinaryRecordScanner {
                             position,
                             result,
                             offset,
-                            choiceLength + 5);
-                        offset += choiceLength + 5;
-                        position += choiceLength + 5;
+                            choiceLength * 2 + 6);
+                        offset += choiceLength * 2 + 6;
+                        position += choiceLength * 2 + 6;
                     } else {
                         Array.Copy(data,
                             position,
