@@ -43,11 +43,11 @@ internal partial class RecordParser2
                     offset += BitConverter.ToUInt16(data, offset + 1) * 2 + 3;
                     break;
                 case 25:
-                    // Only a subtype byte of 4 carries a 16-bit length at offset + 2; a length of
-                    // 10 skips 10 + 5 = 15 bytes, and any other subtype is a fixed four bytes.
+                    // Only a subtype byte of 4 carries a 16-bit count at offset + 2; a count of
+                    // 10 skips 10 * 2 + 6 = 26 bytes, and any other subtype is a fixed four bytes.
                     if (data[offset + 1] == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
@@ -140,7 +140,7 @@ internal partial class RecordParser2
                 case 25:
                     if (data[offset + 1] == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
@@ -225,7 +225,7 @@ internal partial class RecordParser2
                 case 25:
                     if (data[offset + 1] == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
