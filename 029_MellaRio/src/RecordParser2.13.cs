@@ -67,13 +67,13 @@ internal partial class RecordParser2
                     break;
                 case 25:
                     attribute = data[offset + 1];
-                    // Attribute 4 carries a 16-bit length that sets how many further bytes follow.
-                    // A length of 6 advances 6 + 5 = 11 bytes; every other attribute occupies a
+                    // Attribute 4 carries a 16-bit count, and count + 1 two-byte offsets follow.
+                    // A length of 6 advances 6 * 2 + 6 = 18 bytes; every other attribute occupies a
                     // fixed 4 bytes.
                     if (attribute == 4)
                     {
                         length = BitConverter.ToUInt16(data, offset + 2);
-                        offset += length + 5;
+                        offset += length * 2 + 6;
                     }
                     else
                     {
@@ -269,7 +269,7 @@ internal partial class RecordParser2
                     if (attribute == 4)
                     {
                         length = BitConverter.ToUInt16(data, offset + 2);
-                        offset += length + 5;
+                        offset += length * 2 + 6;
                     }
                     else
                     {
