@@ -65,12 +65,12 @@ internal partial class RecordParser2
                     position += count * 2 + 3;
                     break;
                 case 25:
-                    // A subtype of 4 carries a 2-byte length at offset 2 and advances length + 5;
-                    // every other subtype is a fixed 4 bytes.
+                    // A subtype of 4 carries a 2-byte length at offset 2 and advances length * 2 +
+                    // 6; every other subtype is a fixed 4 bytes.
                     if (data[position + 1] == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -276,7 +276,7 @@ internal partial class RecordParser2
                     if (data[position + 1] == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
