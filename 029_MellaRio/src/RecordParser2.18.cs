@@ -49,12 +49,12 @@ internal partial class RecordParser2
                 case 0x19:
                 {
                     // Only attribute type 4 carries a variable-length payload; with usSkip 6 the
-                    // token takes 11 bytes, and every other type takes a fixed 4.
+                    // token takes 18 bytes, and every other type takes a fixed 4.
                     byte bAttrType = pData[nOffset + 1];
                     if (bAttrType == 4)
                     {
                         ushort usSkip = BitConverter.ToUInt16(pData, nOffset + 2);
-                        nOffset += usSkip + 5;
+                        nOffset += usSkip * 2 + 6;
                     }
                     else
                     {
@@ -296,7 +296,7 @@ internal partial class RecordParser2
                     if (bAttrType == 4)
                     {
                         ushort usSkip = BitConverter.ToUInt16(pData, nOffset + 2);
-                        nOffset += usSkip + 5;
+                        nOffset += usSkip * 2 + 6;
                     }
                     else
                     {
