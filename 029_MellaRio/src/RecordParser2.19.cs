@@ -58,7 +58,7 @@ internal partial class RecordParser2
 					if (data[pos + 1] == 4)
 					{
 						count = BitConverter.ToUInt16(data, pos + 2);
-						pos += count + 5;
+						pos += count * 2 + 6;
 					}
 					else
 					{
@@ -190,7 +190,7 @@ internal partial class RecordParser2
 					if (data[pos + 1] == 4)
 					{
 						count = BitConverter.ToUInt16(data, pos + 2);
-						pos += count + 5;
+						pos += count * 2 + 6;
 					}
 					else
 					{
