@@ -56,9 +56,9 @@ internal partial class RecordParser2
                     if (data[pos + 1] == 4)
                     {
                         ushort choiceCount = BitConverter.ToUInt16(data, pos + 2);
-                        // A choose-style token stores its choice count, and its length is that
-                        // count plus 5.
-                        pos += choiceCount + 5;
+                        // A choose-style token stores its choice count less one, and its length is
+                        // twice that count plus 6.
+                        pos += choiceCount * 2 + 6;
                     }
                     else
                     {
@@ -232,7 +232,7 @@ internal partial class RecordParser2
                     if (data[pos + 1] == 4)
                     {
                         ushort choiceCount = BitConverter.ToUInt16(data, pos + 2);
-                        copyLength = choiceCount + 5;
+                        copyLength = choiceCount * 2 + 6;
                     }
                     else
                     {
