@@ -79,7 +79,7 @@ internal partial class RecordParser2
 					if (attribute == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						pos += size + 5;
+						pos += size * 2 + 6;
 					}
 					else
 					{
