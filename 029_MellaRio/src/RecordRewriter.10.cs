@@ -45,10 +45,10 @@ internal static void RewriteOffsets(byte[] bytes, int index, int count, System.C
                     index += (ushort)(formulaLength + 3);
                 break;
             case 25:
-                // Only flag value 4 carries a length word, and that length is skipped together
-                // with the five header bytes.
+                // Only flag value 4 carries a count word, and count + 1 two-byte offsets are
+                // skipped together with the four header bytes.
                 if (bytes[index + 1] == 4)
-                    index += System.BitConverter.ToUInt16(bytes, index + 2) + 5;
+                    index += System.BitConverter.ToUInt16(bytes, index + 2) * 2 + 6;
                 else
                     index += 4;
                 break;
@@ -185,7 +185,7 @@ internal static void RewriteOffsets(byte[] bytes, int index, int count, System.C
                 break;
             case 25:
                 if (bytes[index + 1] == 4)
-                    index += System.BitConverter.ToUInt16(bytes, index + 2) + 5;
+                    index += System.BitConverter.ToUInt16(bytes, index + 2) * 2 + 6;
                 else
                     index += 4;
                 break;
