@@ -46,11 +46,11 @@ internal partial class RecordRewriter
                 case 25:
                 {
                     byte attribute = buffer[offset + 1];
-                    // Only attribute 4 has a variable size. A count of 3 skips 8 bytes.
+                    // Only attribute 4 has a variable size. A count of 3 skips 12 bytes.
                     if (attribute == 4)
                     {
                         ushort count = BitConverter.ToUInt16(buffer, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     }
                     else
                     {
