@@ -86,8 +86,8 @@ internal partial class RecordRewriter
 				if (kind == 4)
 				{
 					ushort length = BitConverter.ToUInt16(data, position + 2);
-					// Kind 4 carries a 2-byte length for its following data, plus 5 header bytes.
-					position += length + 5;
+					// Kind 4 carries a 2-byte length; length + 1 two-byte offsets follow 4 header bytes.
+					position += length * 2 + 6;
 				}
 				else
 				{
