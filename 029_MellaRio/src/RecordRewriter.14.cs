@@ -73,12 +73,12 @@ internal partial class RecordRewriter
                     break;
                 case 25:
                     attribute = data[offset + 1];
-                    // For attribute 4, a 16-bit count follows, and that many extra bytes are
-                    // skipped beyond the 5-byte header. Every other attribute is 4 bytes in total.
+                    // For attribute 4, a 16-bit count follows, and count + 1 two-byte offsets are
+                    // skipped beyond the 4-byte header. Every other attribute is 4 bytes in total.
                     if (attribute == 4)
                     {
                         int skip = BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += skip * 2 + 6;
                     }
                     else
                     {
