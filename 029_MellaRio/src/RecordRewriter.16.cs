@@ -103,12 +103,11 @@ internal partial class RecordRewriter
                     }
                     attribute = data[offset + 1];
                     // Attribute 4 is followed by a jump table. The word at offset+2 gives the
-                    // table's entry count, and the 5 added here covers the 4 header bytes plus one
-                    // more.
+                    // table's entry count less one; each entry takes 2 bytes after 4 header bytes.
                     if (attribute == 4)
                     {
                         jumpCount = BitConverter.ToUInt16(data, offset + 2);
-                        offset += jumpCount + 5;
+                        offset += jumpCount * 2 + 6;
                     }
                     else
                     {
