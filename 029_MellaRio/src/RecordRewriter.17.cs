@@ -257,10 +257,10 @@ internal partial class RecordRewriter
                 case 25:
                     if (data[offset + 1] == 4)
                     {
-                        // Here the size sits right after the subtype byte, and 5 bytes are added
-                        // to it.
+                        // Here the count sits right after the subtype byte, and count + 1 two-byte
+                        // offsets follow the 4 fixed bytes.
                         ushort size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
