@@ -48,11 +48,11 @@ internal partial class RecordRewriter
                 case 25:
                     attrType = buffer[position + 1];
                     // Attribute type 4 carries a two-byte count that sets the token's length, so
-                    // with a count of 3 the walk moves 8 bytes; other types take a fixed 4.
+                    // with a count of 3 the walk moves 12 bytes; other types take a fixed 4.
                     if (attrType == 4)
                     {
                         attrLength = System.BitConverter.ToUInt16(buffer, position + 2);
-                        position += attrLength + 5;
+                        position += attrLength * 2 + 6;
                     }
                     else
                     {
