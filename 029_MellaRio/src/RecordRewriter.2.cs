@@ -81,11 +81,11 @@ internal partial class RecordRewriter
                     break;
 
                 case 0x19:
-                    // An option byte of 4 means a jump table follows. Its entry count sits at
-                    // pos+2, so the skip is count+5 bytes; every other option is a fixed 4 bytes.
+                    // An option byte of 4 means a jump table of count+1 entries follows, count at
+                    // pos+2, so the skip is count*2+6 bytes; every other option is a fixed 4 bytes.
                     if (buffer[pos + 1] == 4)
                     {
-                        pos += BitConverter.ToUInt16(buffer, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(buffer, pos + 2) * 2 + 6;
                     }
                     else
                     {
