@@ -67,9 +67,9 @@ internal partial class RecordRewriter
 				if (attribute == 4)
 				{
 					ushort count = BitConverter.ToUInt16(data, offset + 2);
-					// Attribute 4 carries a two-byte count of extra bytes; a count of 6 skips 6 +
-					// 5 = 11 bytes.
-					offset += count + 5;
+					// Attribute 4 carries a two-byte count and count + 1 two-byte offsets; a count
+					// of 6 skips 6 * 2 + 6 = 18 bytes.
+					offset += count * 2 + 6;
 				}
 				else
 				{
