@@ -69,12 +69,12 @@ internal partial class RecordRewriter
 
                 case 25:
                     attrType = data[pos + 1];
-                    // Type 4 carries a 16-bit skip length after its 4-byte header, so the bytes it
-                    // covers are jumped over as well; e.g. skip 6 moves pos by 11.
+                    // Type 4 carries a 16-bit count, and count + 1 two-byte offsets after its
+                    // 4-byte header are jumped over as well; e.g. skip 6 moves pos by 18.
                     if (attrType == 4)
                     {
                         skip = BitConverter.ToUInt16(data, pos + 2);
-                        pos += skip + 5;
+                        pos += skip * 2 + 6;
                     }
                     else
                     {
