@@ -113,8 +113,8 @@ internal class RecordRewriter
                             return false;
                         }
                         byte attrType = data[position + 1];
-                        // Subtype 4 is followed by a 16-bit count, and the step is count + 5
-                        // bytes. Example: a count of 3 advances 8. Every other subtype is treated
+                        // Subtype 4 is followed by a 16-bit count, and the step is count * 2 + 6
+                        // bytes. Example: a count of 3 advances 12. Every other subtype is treated
                         // as four bytes long.
                         if (attrType == 4)
                         {
@@ -123,7 +123,7 @@ internal class RecordRewriter
                                 return false;
                             }
                             ushort size = BitConverter.ToUInt16(data, position + 2);
-                            position += size + 5;
+                            position += size * 2 + 6;
                         }
                         else
                         {
@@ -370,7 +370,7 @@ internal class RecordRewriter
                                 return false;
                             }
                             ushort size = BitConverter.ToUInt16(data, position + 2);
-                            position += size + 5;
+                            position += size * 2 + 6;
                         }
                         else
                         {
