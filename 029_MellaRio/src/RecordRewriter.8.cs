@@ -58,14 +58,14 @@ internal partial class RecordRewriter {
                             return false;
                         }
                         byte attribute = data[pos + 1];
-                        // Attribute 4 carries a 16-bit size that sets the skip to size + 5, so
-                        // size 6 moves 11 bytes; every other attribute is a fixed 4 bytes.
+                        // Attribute 4 carries a 16-bit size that sets the skip to size * 2 + 6, so
+                        // size 6 moves 18 bytes; every other attribute is a fixed 4 bytes.
                         if (attribute == 4) {
                             if (!HasBytes(data, pos, 4)) {
                                 return false;
                             }
                             ushort size = BitConverter.ToUInt16(data, pos + 2);
-                            pos += size + 5;
+                            pos += size * 2 + 6;
                         } else {
                             pos += 4;
                         }
@@ -202,7 +202,7 @@ internal partial class RecordRewriter {
                                 return false;
                             }
                             ushort size = BitConverter.ToUInt16(data, pos + 2);
-                            pos += size + 5;
+                            pos += size * 2 + 6;
                         } else {
                             pos += 4;
                         }
@@ -301,7 +301,7 @@ internal partial class RecordRewriter {
                                 return false;
                             }
                             ushort size = BitConverter.ToUInt16(data, offset + 2);
-                            offset += size + 5;
+                            offset += size * 2 + 6;
                         } else {
                             offset += 4;
                         }
