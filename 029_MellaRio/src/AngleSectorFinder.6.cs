@@ -237,7 +237,7 @@ internal partial struct AngleSectorFinder
                 // counterclockwise.
                 PointF upper = new PointF((float)(centerX + pieRadius * Math.Cos(angle)), (float)(centerY - pieRadius * Math.Sin(angle)));
                 PointF lower = new PointF((float)(centerX + pieRadius * Math.Cos(-angle)), (float)(centerY - pieRadius * Math.Sin(-angle)));
-                if (otherPoint.Explosion() > 0f)
+                if (otherPoint != null && otherPoint.Explosion() > 0f)
                 {
                     // An exploded "other" slice is pushed right by its explosion share of
                     // pieRadius, so the line ends follow it.
@@ -253,7 +253,7 @@ internal partial struct AngleSectorFinder
                 double angle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
                 PointF upper = new PointF((float)(centerX + pieRadius * Math.Cos(angle)), (float)(centerY - pieRadius * Math.Sin(angle)));
                 PointF lower = new PointF((float)(centerX + pieRadius * Math.Cos(-angle)), (float)(centerY - pieRadius * Math.Sin(-angle)));
-                if (otherPoint.Explosion() > 0f)
+                if (otherPoint != null && otherPoint.Explosion() > 0f)
                 {
                     float shift = (float)(pieRadius * otherPoint.Explosion() / 100d);
                     upper.X += shift;
