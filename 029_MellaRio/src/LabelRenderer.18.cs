@@ -159,19 +159,15 @@ internal partial struct LabelRenderer
                 y += axis.FirstPageNumber() * unit;
             }
 
-            // When one major step is longer than the whole axis, the loop above ends after a
-            // single tick. This adds the minor tick that falls before the next, out-of-range,
-            // major tick.
-            if (Math.Abs(axis.FirstPageNumber() * unit) > Math.Abs(end.Y - start.Y))
+            // The loop above ends one major step past the last major tick. This adds the minor
+            // tick that falls before that next, out-of-range, major tick.
+            float lastMinorY = y - axis.FirstPageNumber() * unit / 2f;
+            if (IsWithinAxis(lastMinorY, start.Y, end.Y))
             {
-                float lastMinorY = y - axis.FirstPageNumber() * unit / 2f;
-                if (IsWithinAxis(lastMinorY, start.Y, end.Y))
-                {
-                    if (minorInside)
-                        axis.MajorAxis().DrawLine(x, lastMinorY, x + axis.ColumnCount(), lastMinorY);
-                    if (minorOutside)
-                        axis.MajorAxis().DrawLine(x - axis.ColumnCount(), lastMinorY, x, lastMinorY);
-                }
+                if (minorInside)
+                    axis.MajorAxis().DrawLine(x, lastMinorY, x + axis.ColumnCount(), lastMinorY);
+                if (minorOutside)
+                    axis.MajorAxis().DrawLine(x - axis.ColumnCount(), lastMinorY, x, lastMinorY);
             }
 
             if (offset <= 0)
