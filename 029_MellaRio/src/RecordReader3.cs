@@ -52,7 +52,7 @@ internal class RecordReader3
             case 635:
             {
                 this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
-                int stringIndex = BitConverter.ToInt32(this.buffer, 4);
+                int stringIndex = BitConverter.ToInt32(this.buffer, 0);
                 RangeBounds bounds = BinaryCodec.ReadRegion(this.buffer, 4);
                 int position = this.sheet.Rows().AppendCell(bounds.FirstX, bounds.FirstY);
                 entry = this.sheet.Rows().GetEntry(position);
