@@ -106,7 +106,7 @@ partial class RecordRewriter
                     // The declared length must match exactly for the chosen encoding. For example,
                     // sn = 3 needs len = 9 when the text is Unicode and len = 6 when it is not.
                     if (fUnicode && (sn * 2 + 3 == len)) { return System.Text.Encoding.Unicode.GetString(buf, pos + 3, sn * 2); }
-                    if ((!fUnicode) && (sn + 3 == len)) { return System.Text.Encoding.ASCII.GetString(buf, pos + 3, sn); }
+                    if ((!fUnicode) && (sn + 3 == len)) { char[] chars = new char[sn]; for (int i = 0; i < sn; i++) { chars[i] = (char)buf[pos + 3 + i]; } return new string(chars); }
 
                     return null;
                 }
