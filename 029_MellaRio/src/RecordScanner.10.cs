@@ -320,6 +320,14 @@ internal partial class RecordScanner
                         i += length * 2 + 3;
                         break;
                     }
+                case 24:
+                    if (data[i + 1] == 25)
+                        i += 14;
+                    else if (data[i + 1] == 29)
+                        i += 6;
+                    else
+                        i++;
+                    break;
                 case 25: // attribute
                     if (data[i + 1] == 4)
                     {
