@@ -58,12 +58,20 @@ internal partial class RecordScanner
 			}
 			case 24:
 				// Only a token 24 whose next byte is 29 yields a value, the four bytes after that
-				// byte; the token is six bytes long either way.
-				if (data[position + 1] == 29)
+				// byte; that token is six bytes long, one with 25 is fourteen, any other is one.
+				if (data[position + 1] == 25)
+				{
+					position += 14;
+				}
+				else if (data[position + 1] == 29)
 				{
 					list.Add(BitConverter.ToInt32(data, position + 2));
+					position += 6;
 				}
-				position += 6;
+				else
+				{
+					position++;
+				}
 				break;
 			case 25:
 			{
@@ -100,24 +108,24 @@ internal partial class RecordScanner
 				position += 4;
 				break;
 			case 35:
-			case 44:
 			case 67:
-			case 76:
 			case 99:
-			case 108:
 				position += 5;
 				break;
 			case 36:
 			case 40:
 			case 42:
+			case 44:
 			case 57:
 			case 68:
 			case 72:
 			case 74:
+			case 76:
 			case 89:
 			case 100:
 			case 104:
 			case 106:
+			case 108:
 			case 121:
 				position += 7;
 				break;
@@ -209,6 +217,20 @@ internal partial class RecordScanner
 				position += length * 2 + 3;
 				break;
 			}
+			case 24:
+				if (data[position + 1] == 25)
+				{
+					position += 14;
+				}
+				else if (data[position + 1] == 29)
+				{
+					position += 6;
+				}
+				else
+				{
+					position++;
+				}
+				break;
 			case 25:
 			{
 				byte attribute = data[position + 1];
@@ -247,16 +269,22 @@ internal partial class RecordScanner
 				position += 5;
 				break;
 			case 36:
+			case 38:
+			case 39:
 			case 40:
 			case 42:
 			case 44:
 			case 57:
 			case 68:
+			case 70:
+			case 71:
 			case 72:
 			case 74:
 			case 76:
 			case 89:
 			case 100:
+			case 102:
+			case 103:
 			case 104:
 			case 106:
 			case 108:
@@ -281,7 +309,7 @@ internal partial class RecordScanner
 				{
 					if (useWide)
 					{
-						int value = BitConverter.ToUInt16(data, position + 5);
+						int value = BitConverter.ToInt32(data, position + 5);
 						if (value == matchWide)
 						{
 							value += delta;
@@ -319,7 +347,7 @@ internal partial class RecordScanner
 				{
 					if (useWide)
 					{
-						int value = BitConverter.ToUInt16(data, position + 7);
+						int value = BitConverter.ToInt32(data, position + 7);
 						if (value == matchWide)
 						{
 							value += delta;
