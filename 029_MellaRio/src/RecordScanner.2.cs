@@ -193,6 +193,13 @@ internal partial class RecordScanner {
                 System.Array.Copy(data, end, output, newLength + outPos, data.Length - end);
             } // if
         } // if
+        else {
+            outPos = start;
+            System.Array.Copy(data, 0, output, 0, start);
+            if (end <= data.Length) {
+                System.Array.Copy(data, end, output, end + expansion, data.Length - end);
+            } // if
+        } // else
 
         int index = sheet.Records().rgr().kly(sheet.Records().rgu(), sheet.RowCount());
         // This is a template for the new token: a type byte followed by the 16-bit value from kly.
