@@ -78,6 +78,20 @@ internal static void ScanRecords(int unused, int rowOffset, int firstRow, int co
 			// 5 advances 5*2+3 = 13 bytes.
 			position += BitConverter.ToUInt16(data, position + 1) * 2 + 3;
 			break;
+		case 24:
+			if (data[position + 1] == 25)
+			{
+				position += 14;
+			}
+			else if (data[position + 1] == 29)
+			{
+				position += 6;
+			}
+			else
+			{
+				position++;
+			}
+			break;
 		case 25:
 			// Only subtype 4 carries a 2-byte count at offset 2, followed by count + 1 two-byte
 			// entries. Any other subtype is 4 bytes long.
@@ -127,6 +141,10 @@ internal static void ScanRecords(int unused, int rowOffset, int firstRow, int co
 			if (rowOffset != 0 && IsHighBitSet(flags))
 			{
 				row = BitConverter.ToInt32(data, position + 1) + rowOffset;
+				if (row > MaxRow)
+				{
+					row = MaxRow;
+				}
 				if (row <= MaxRow)
 				{
 					if (row < 0)
@@ -210,7 +228,7 @@ internal static void ScanRecords(int unused, int rowOffset, int firstRow, int co
 					ReferenceCodec.WriteShortOffsetAlt(data, position + 9, column, 0, false, false);
 					data[position + 10] |= flags;
 				}
-				flags = data[position + 12];
+				flags = (byte)(data[position + 12] & 192);
 				if (IsBit6Set(flags))
 				{
 					column = ReferenceCodec.ReadUInt14(data, position + 11) + columnOffset;
@@ -228,8 +246,14 @@ internal static void ScanRecords(int unused, int rowOffset, int firstRow, int co
 			}
 			position += 13;
 			break;
+		case 38:
+		case 39:
 		case 40:
+		case 70:
+		case 71:
 		case 72:
+		case 102:
+		case 103:
 		case 104:
 			position += 7;
 			break;
