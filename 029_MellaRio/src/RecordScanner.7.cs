@@ -53,6 +53,21 @@ internal partial class RecordScanner
 					// the token takes 3 + 2 × count bytes, e.g. 5 characters take 13 bytes.
 					offset += charCount * 2 + 3;
 					break;
+				case 24:
+					byte extended = data[offset + 1];
+					if (extended == 25)
+					{
+						offset += 14;
+					}
+					else if (extended == 29)
+					{
+						offset += 6;
+					}
+					else
+					{
+						offset++;
+					}
+					break;
 				case 25:
 					byte attribute = data[offset + 1];
 					if (attribute == 4)
@@ -136,6 +151,12 @@ internal partial class RecordScanner
 					}
 					offset += 13;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -296,7 +317,7 @@ internal partial class RecordScanner
 					return Encoding.Unicode.GetString(data, offset + 3, 2 * charCount);
 				case 24:
 					byte extended = data[offset + 1];
-					// Token 24 takes a sub-code that sets its length: 14 bytes for 25, 5 for 29, 1
+					// Token 24 takes a sub-code that sets its length: 14 bytes for 25, 6 for 29, 1
 					// for anything else.
 					if (extended == 25)
 					{
@@ -304,7 +325,7 @@ internal partial class RecordScanner
 					}
 					else if (extended == 29)
 					{
-						offset += 5;
+						offset += 6;
 					}
 					else
 					{
