@@ -14,7 +14,7 @@ internal class RecordSequence : System.ICloneable
         }
         // Only the first entry can be the marker; null is returned when the group is empty or
         // starts with a different type.
-        return records[0] as StreamIdRecord;
+        return records.Count > 0 ? records[0] as StreamIdRecord : null;
     }
     [System.Runtime.CompilerServices.SpecialName]
     public int RecordIndex()
