@@ -537,7 +537,12 @@ internal class RecordSerializer2
 						}
 						else
 						{
-							text = Encoding.ASCII.GetString(data, position + 3, charCount);
+							char[] compressed = new char[charCount];
+							for (int i = 0; i < charCount; i++)
+							{
+								compressed[i] = (char)data[position + 3 + i];
+							}
+							text = new string(compressed);
 							position += 3 + charCount;
 						}
 						writer.WriteBytes(BitConverter.GetBytes(charCount), 0, 2);
