@@ -1,6 +1,6 @@
 /// <summary>
-/// Points 2 and 3 are assigned in crossed order, so the polygon joins the top-right corner to the
-/// bottom-left corner and forms an hourglass rather than a rectangle.
+/// Points are assigned in order around the rectangle: top-left, top-right, bottom-right and
+/// bottom-left, so the polygon forms a rectangle.
 /// </summary>
 internal class RectanglePolygonShape : ShapeRenderer4
 {
@@ -17,8 +17,8 @@ internal class RectanglePolygonShape : ShapeRenderer4
 		System.Drawing.PointF[] points = new System.Drawing.PointF[4];
 		points[0] = new System.Drawing.PointF(x, y);
 		points[1] = new System.Drawing.PointF(x + width, y);
-		points[3] = new System.Drawing.PointF(x + width, y + height);
-		points[2] = new System.Drawing.PointF(x, y + height);
+		points[2] = new System.Drawing.PointF(x + width, y + height);
+		points[3] = new System.Drawing.PointF(x, y + height);
 		System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 		graphicsPath.AddPolygon(points);
 		return graphicsPath;
