@@ -26,10 +26,10 @@ internal class RectangleShape : ShapeBase
         pointFArray = new PointF[4];
         pointFArray[0] = new PointF(left, top);
         pointFArray[1] = new PointF(left + width, top);
-        // Index 3 holds bottom-right and 2 bottom-left, so the polygon runs top-left, top-right,
-        // bottom-left, bottom-right and the edges cross.
-        pointFArray[3] = new PointF(left + width, top + height);
-        pointFArray[2] = new PointF(left, top + height);
+        // Index 2 holds bottom-right and 3 bottom-left, so the polygon runs top-left, top-right,
+        // bottom-right, bottom-left around the bounds.
+        pointFArray[2] = new PointF(left + width, top + height);
+        pointFArray[3] = new PointF(left, top + height);
         graphicsPath = new GraphicsPath();
         graphicsPath.AddPolygon(pointFArray);
         return graphicsPath;
