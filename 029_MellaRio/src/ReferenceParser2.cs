@@ -116,10 +116,13 @@ internal partial class ReferenceParser2
                 {
                     index++;
                 }
-                // The row is stored zero-based, so "12" gives 11. A digit run too long for int
-                // makes int.Parse throw instead of returning false.
-                row = int.Parse(text.Substring(start, index - start)) - 1;
-                if (row > 1048575)
+                // The row is stored zero-based, so "12" gives 11.
+                if (!int.TryParse(text.Substring(start, index - start), out row))
+                {
+                    return false;
+                }
+                row = row - 1;
+                if (row > 1048575 || row < 0)
                 {
                     return false;
                 }
@@ -205,8 +208,12 @@ internal partial class ReferenceParser2
                 {
                     index++;
                 }
-                row = int.Parse(reference.Substring(start, index - start)) - 1;
-                if (row > 1048575)
+                if (!int.TryParse(reference.Substring(start, index - start), out row))
+                {
+                    return false;
+                }
+                row = row - 1;
+                if (row > 1048575 || row < 0)
                 {
                     return false;
                 }
