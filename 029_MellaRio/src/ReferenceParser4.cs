@@ -111,8 +111,12 @@ internal partial class ReferenceParser4
 				}
 				// Rows are stored 0-based, so "1048576" becomes 1048575, the largest row allowed,
 				// and "0" becomes -1.
-				row = int.Parse(reference.Substring(start, index - start)) - 1;
-				if (row > 1048575)
+				if (!int.TryParse(reference.Substring(start, index - start), out row))
+				{
+					return false;
+				}
+				row = row - 1;
+				if (row > 1048575 || row < 0)
 				{
 					return false;
 				}
@@ -197,8 +201,12 @@ internal partial class ReferenceParser4
 				{
 					index++;
 				}
-				row = int.Parse(reference.Substring(start, index - start)) - 1;
-				if (row > 1048575)
+				if (!int.TryParse(reference.Substring(start, index - start), out row))
+				{
+					return false;
+				}
+				row = row - 1;
+				if (row > 1048575 || row < 0)
 				{
 					return false;
 				}
