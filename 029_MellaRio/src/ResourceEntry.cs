@@ -170,7 +170,7 @@ internal class ResourceEntry
 			int num2 = 0;
 			A_1.GetFormulaCodec().ReadDimensions(this.Payload, out num, out num2);
 			Cell3 lv = A_0.GetCellAt(num, num2);
-			if (lv != null)
+			if (lv != null && lv.Data() != null)
 			{
 				PictureData lv_ = lv.Data();
 				byte[] adke = lv_.GetBytes();
