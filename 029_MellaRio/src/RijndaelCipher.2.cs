@@ -15,6 +15,8 @@ internal class RijndaelCipher {
 	public void SetCipherMode(System.Security.Cryptography.CipherMode mode)
 	{
 		rijndael.Mode = mode;
+		decryptor = rijndael.CreateDecryptor();
+		encryptor = rijndael.CreateEncryptor();
 	}
 
 	public RijndaelCipher(RijndaelCipher.KeySize keySize, byte[] key, System.Security.Cryptography.CipherMode mode)
@@ -35,8 +37,10 @@ internal class RijndaelCipher {
 			num = 32;
 			break;
 		}
-		decryptor = rijndael.CreateDecryptor(key, new byte[num]);
-		encryptor = rijndael.CreateEncryptor(key, new byte[num]);
+		rijndael.Key = key;
+		rijndael.IV = new byte[rijndael.BlockSize / 8];
+		decryptor = rijndael.CreateDecryptor();
+		encryptor = rijndael.CreateEncryptor();
 	}
 
 	public void Encrypt(byte[] input, byte[] output)
@@ -51,7 +55,9 @@ internal class RijndaelCipher {
 	{
 		System.IO.MemoryStream stream = new System.IO.MemoryStream(input);
 		System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(stream, decryptor, System.Security.Cryptography.CryptoStreamMode.Read);
-		cryptoStream.Read(output, 0, input.Length);
+		int read = 0, n;
+		while (read < input.Length && (n = cryptoStream.Read(output, read, input.Length - read)) > 0)
+			read += n;
 		cryptoStream.Close();
 	}
 }
