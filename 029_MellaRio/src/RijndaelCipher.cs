@@ -8,20 +8,21 @@ internal class RijndaelCipher
 {
    	#region Methods
 	/// <summary>
-	/// Sets the mode on the underlying algorithm object only. The transforms are created once, in
-	/// the constructor.
+	/// Sets the mode on the underlying algorithm object and creates the transforms again, so the
+	/// new mode applies to later Encrypt and Decrypt calls.
 	/// </summary>
 	public System.Security.Cryptography.CipherMode Mode
 	{
 		set
 		{
 			rijndael.Mode = value;
+			decryptor = rijndael.CreateDecryptor();
+			encryptor = rijndael.CreateEncryptor();
 		}
 	}
 	/// <summary>
 	/// Uses no padding, so every buffer passed to Encrypt or Decrypt must be a whole number of
-	/// 16-byte blocks. The IV is zero-filled, with its length chosen by key size: 16, 24 or 32
-	/// bytes.
+	/// 16-byte blocks. The IV is zero-filled, with its length equal to the block size.
 	/// </summary>
 	public RijndaelCipher(RijndaelCipher.KeySize keySize, byte[] key, System.Security.Cryptography.CipherMode mode)
 	{
@@ -29,7 +30,7 @@ internal class RijndaelCipher
 		rijndael.Padding = System.Security.Cryptography.PaddingMode.None;
 		rijndael.Mode = mode;
 
-		// If keySize is outside the enum, num stays 0 and an empty IV is passed.
+		// If keySize is outside the enum, num stays 0.
 		int num = 0;
         switch (keySize)
         {
@@ -43,8 +44,10 @@ internal class RijndaelCipher
                 num = 32;
                 break;
         }
-        decryptor = rijndael.CreateDecryptor(key, new byte[num]);
-        encryptor = rijndael.CreateEncryptor(key, new byte[num]);
+        rijndael.Key = key;
+        rijndael.IV = new byte[rijndael.BlockSize / 8];
+        decryptor = rijndael.CreateDecryptor();
+        encryptor = rijndael.CreateEncryptor();
 	}
 
 	public void Encrypt(byte[] input, byte[] output)
@@ -64,7 +67,9 @@ internal class RijndaelCipher
 		System.Security.Cryptography.CryptoStream l = new System.Security.Cryptography.CryptoStream(stream, decryptor, System.Security.Cryptography.CryptoStreamMode.Read);
 		// Reads up to input.Length bytes into output, which must be at least that long. A single
 		// Read call may return fewer bytes than requested.
-		l.Read(output, 0, input.Length);
+		int read = 0, n;
+		while (read < input.Length && (n = l.Read(output, read, input.Length - read)) > 0)
+			read += n;
 		l.Close();
 	}
 	#endregion Methods
