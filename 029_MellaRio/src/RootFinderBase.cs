@@ -193,7 +193,7 @@ internal abstract class RootFinderBase
 			}
 		}
 		x = estimate;
-		return maxIterations > iterations;
+		return converged;
 	}
 
 	/// <summary>
@@ -202,6 +202,7 @@ internal abstract class RootFinderBase
 	/// </summary>
 	public bool TrySolveByInterpolation(ref double x, double tolerance) {
 		int lastRound = 0;
+		bool converged = false;
 		double[] nodes = new double[10];
 		double[] values = new double[10];
 		int rounds = 10;
@@ -262,13 +263,14 @@ internal abstract class RootFinderBase
 				else {
 					index = 10;
 					rounds = 0;
+					converged = true;
 				}
 			}
 			start = estimate;
 		}
 		x = estimate;
-		// Only the first round leaves lastRound at 9, so this is true for every exit path.
-		return 10 > lastRound;
+		// True only when some sample reached the tolerance.
+		return converged;
 	}
 
 	public double SolveBySecant(double fallback, double previous, double current, int maxIterations, double tolerance) {
