@@ -70,8 +70,8 @@ internal class RoundedCornerPath : ShapeRenderer4
         if (width > height)
         {
             // Each hidden/locked combination picks its own start and sweep angles, which mirrors
-            // the curve. The neither and locked-only cases use primaryShift for wide shapes. The
-            // hidden cases use secondaryShift.
+            // the curve. The neither and hidden-only cases use primaryShift for wide shapes. The
+            // locked cases use secondaryShift.
             if (!hidden && !locked)
             {
                 // With width 200, this band applies when offset < -100. At offset -150 the first
