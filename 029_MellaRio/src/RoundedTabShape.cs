@@ -53,6 +53,12 @@ internal class RoundedTabShape : ShapeRenderer4
 			Canvas.DrawPath(pen, graphicsPath4);
 			Canvas.DrawPath(pen, graphicsPath5);
 		}
+		pen.Dispose();
+		graphicsPath.Dispose();
+		graphicsPath2.Dispose();
+		graphicsPath3.Dispose();
+		graphicsPath4.Dispose();
+		graphicsPath5.Dispose();
 		base.RenderContent();
 	}
 	/// <summary>
