@@ -155,7 +155,7 @@ internal partial class RowCollection : System.Collections.CollectionBase
             }
           }
 
-          if (range.FirstY == range.LastY)
+          if (range.FirstY == range.LastY && newY == range.FirstY)
           {
             if (newX == range.FirstX - 1)
             {
