@@ -62,8 +62,8 @@ internal class RowFormat
 
     public void Flagged(bool value)
     {
-        // Stores true whatever value is passed.
-        this.flagged = true;
+        // Stores the value that is passed.
+        this.flagged = value;
     }
 
     /// <summary>
