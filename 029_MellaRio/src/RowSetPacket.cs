@@ -59,7 +59,7 @@ internal class RowSetPacket : PacketBase
 			writer.Write(Tag());
 			writer.Write((short)(length + headerLength));
 			writer.Write(header);
-			writer.Write(page);
+			writer.Write(page, length);
 		}
 	}
 
