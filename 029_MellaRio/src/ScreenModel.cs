@@ -267,7 +267,7 @@ internal class ScreenModel
                     {
                         // The first row after the fixed run whose Pitch is zero. When the sorted
                         // order reaches this row, the fixed block is written just before it.
-                        gapRow = track.channel;
+                        gapRow = row;
                         break;
                     }
                     fixedLast = row;
@@ -279,6 +279,7 @@ internal class ScreenModel
                 if (fixedLast == region.LastX)
                 {
                     fixedFirst = fixedLast = -1;
+                    rows.Clear();
                     row = start;
                     while (row < region.LastX)
                     {
