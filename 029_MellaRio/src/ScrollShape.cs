@@ -87,6 +87,7 @@ internal class ScrollShape : ShapeRenderer4
                     // area between the curls.
                     gp.CloseFigure();
                     Canvas.FillPath(FillBrush, gp);
+                    gp.Dispose();
                 }
                 if (!Shape.getHandleStyle().IsActive())
                 {
@@ -112,6 +113,7 @@ internal class ScrollShape : ShapeRenderer4
                     gp1.AddArc(px + width / 2, py + height - 2 * round, width, 2 * round, 180, -90);
                     gp1.CloseFigure();
                     Canvas.FillPath(FillBrush, gp1);
+                    gp1.Dispose();
                 }
                 if (!Shape.getHandleStyle().IsActive())
                 {
@@ -124,6 +126,7 @@ internal class ScrollShape : ShapeRenderer4
                 }
                 break;
         }
+        if (LinePen != null) LinePen.Dispose();
         // Content is drawn after the outline so that it sits on top of it.
         base.RenderContent();
         // Restoring the saved smoothing mode keeps anti-aliasing from carrying over to later
