@@ -37,6 +37,7 @@ internal class ScrollShape2 : ShapeRenderer2
             bodyPath.AddLine(left + (width / 6f), top, left + (((5f * width) / 6f)), top);
             bodyPath.CloseFigure();
             this.Canvas.FillPath(brush, bodyPath);
+            bodyPath.Dispose();
         }
         if (!this.Item.GetLine().IsNone())
         {
@@ -49,5 +50,7 @@ internal class ScrollShape2 : ShapeRenderer2
         // Runs before the smoothing mode is restored, so it also draws with anti-aliasing.
         base.RenderItem();
         this.Canvas.SetSmoothingMode(oldMode);
+        pen.Dispose();
+        boundsPath.Dispose();
     }
 }
