@@ -16,8 +16,8 @@ internal class SegmentList : CollectionBase
 			{
 				continue;
 			}
-			// A matching segment at insertAt or insertAt + 1 is left where it is.
-			if (i - insertAt > 1)
+			// A matching segment already at insertAt is left where it is.
+			if (i - insertAt > 0)
 			{
 				InnerList.RemoveAt(i);
 				InnerList.Insert(insertAt, segment);
