@@ -25,7 +25,7 @@ internal class SegmentNode {
 		// RowIndex + i.
 		if (source.RowIndex != source.SheetIndex) {
 			if (!(rows is CompositeNode)) {
-				content = new SegmentNode.SegmentCell(rows);
+				content = new SegmentNode.SegmentCell[] { new SegmentNode.SegmentCell(rows) };
 				return;
 			}
 			IRowCollection[] children = ((CompositeNode)rows).GetChildren();
@@ -245,7 +245,7 @@ internal class SegmentNode {
 			}
 			if (lastColumn == firstColumn) {
 				kind = 2;
-				data = ReadColumn(sheet.Cells(), node.MinY + columnOffset, node.MinX + firstRow, node.MinX + lastRow, cell, lastRow - firstRow + 1);
+				data = ReadColumn(sheet.Cells(), node.MinY + firstColumn, node.MinX + firstRow, node.MinX + lastRow, cell, lastRow - firstRow + 1);
 				if (data == null) {
 					return;
 				}
