@@ -77,7 +77,7 @@ internal class SegmentWriter : PacketBase
 		}
 		Array.Copy(formula, 2, data, num, formula.Length - 2);
 		num += formula.Length - 2;
-		if (op == PhaseKind.Between || op == PhaseKind.NotBetween)
+		if (kind == RecordKind.CellValue && item.ValueBytes != null && (op == PhaseKind.Between || op == PhaseKind.NotBetween))
 		{
 			byte[] values = item.ValueBytes;
 			Array.Copy(values, 2, data, num, values.Length - 2);
