@@ -34,10 +34,13 @@ class SegmentedBorderPainter:ShapeBase
 
 		int count=paths.Length;
 
-		// With no pieces this returns before the smoothing mode is restored and before the text is
-		// drawn.
+		// With no pieces this restores the smoothing mode and returns before the text is drawn.
 		if(count==0)
 			{
+			pen.Dispose();
+
+			Canvas.SetSmoothingMode(smoothing);
+
 			return;
 			}
 
@@ -52,6 +55,11 @@ class SegmentedBorderPainter:ShapeBase
 				System.Drawing.Brush brush=BrushFactory2.CreateBrush(ShapeContext.GetFill(),paths[index]);
 
 				Canvas.FillPath(brush,paths[index]);
+
+				if(!(brush is System.Drawing.Drawing2D.HatchBrush)&&!(brush is System.Drawing.TextureBrush))
+					{
+					brush.Dispose();
+					}
 				}
 
 			if(!ShapeContext.GetLine().IsNone())
@@ -60,6 +68,13 @@ class SegmentedBorderPainter:ShapeBase
 				}
 
 			index++;
+			}
+
+		pen.Dispose();
+
+		foreach(System.Drawing.Drawing2D.GraphicsPath path in paths)
+			{
+			path.Dispose();
 			}
 
 		base.Render();
