@@ -48,11 +48,11 @@ internal class SessionContext
     {
         if (source.content != null)
         {
-            content.CopyFrom(source.content);
+            Content.CopyFrom(source.content);
         }
         if (source.headers != null)
         {
-            headers.CopyFrom(source.headers);
+            Headers.CopyFrom(source.headers);
         }
         if (source.meta != null)
         {
