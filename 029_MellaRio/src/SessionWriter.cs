@@ -87,7 +87,7 @@ class SessionWriter
         switch (context.GetEvaluationContext().GetCalculationSettings().GetCalculationMode())
         {
             case FillPattern3.AutomaticExceptTables:
-                writer.Write((ushort)2);
+                writer.Write((ushort)0xFFFF);
                 break;
             case FillPattern3.Manual:
                 writer.WriteInt16(0);
