@@ -94,6 +94,7 @@ internal class ShadowedTextRenderer : TextEffectBase
                 pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
+                pen.Dispose();
                 
                 if (!ShadowUseSolidFill)
                 {
@@ -103,8 +104,10 @@ internal class ShadowedTextRenderer : TextEffectBase
                 {
                     solidBrush = new SolidBrush(ShadowFillColor);
                     canvas.FillPath(solidBrush, path);
+                    solidBrush.Dispose();
                 }
                 
+                path.Dispose();
                 step++;
             }
         }
@@ -140,6 +143,7 @@ internal class ShadowedTextRenderer : TextEffectBase
                 pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
+                pen.Dispose();
                 
                 if (!ShadowUseSolidFill)
                 {
@@ -149,8 +153,10 @@ internal class ShadowedTextRenderer : TextEffectBase
                 {
                     solidBrush = new SolidBrush(ShadowFillColor);
                     canvas.FillPath(solidBrush, path);
+                    solidBrush.Dispose();
                 }
 
+                path.Dispose();
                 step++;
             }
         }
@@ -195,6 +201,7 @@ internal class ShadowedTextRenderer : TextEffectBase
                 pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
+                pen.Dispose();
                 
                 if (!ShadowUseSolidFill)
                 {
@@ -204,8 +211,10 @@ internal class ShadowedTextRenderer : TextEffectBase
                 {
                     solidBrush = new SolidBrush(ShadowFillColor);
                     canvas.FillPath(solidBrush, path);
+                    solidBrush.Dispose();
                 }
                 
+                path.Dispose();
                 step++;
             }
         }
@@ -240,6 +249,7 @@ internal class ShadowedTextRenderer : TextEffectBase
                 pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
+                pen.Dispose();
                 
                 if (!ShadowUseSolidFill)
                 {
@@ -249,8 +259,10 @@ internal class ShadowedTextRenderer : TextEffectBase
                 {
                     solidBrush = new SolidBrush(ShadowFillColor);
                     canvas.FillPath(solidBrush, path);
+                    solidBrush.Dispose();
                 }
 
+                path.Dispose();
                 step++;
             }
         }
@@ -277,6 +289,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         extentY = origin.Y;
         
         succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref extentX, ref extentY);
+        path.Dispose();
         
         if (succeeded)
         {
@@ -312,6 +325,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         extentY = layout.Height;
         
         succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref extentX, ref extentY);
+        path.Dispose();
 
         if (succeeded)
         {
