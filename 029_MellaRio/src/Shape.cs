@@ -185,6 +185,7 @@ internal partial class Shape : IObjectReference
 	public void setWidth(float A_0)
 	{
 		width = A_0;
+		boundsDirty = true;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -197,6 +198,7 @@ internal partial class Shape : IObjectReference
 	public void setHeight(float A_0)
 	{
 		height = A_0;
+		boundsDirty = true;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -209,6 +211,7 @@ internal partial class Shape : IObjectReference
 	public void setX(float A_0)
 	{
 		x = A_0;
+		boundsDirty = true;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -221,6 +224,7 @@ internal partial class Shape : IObjectReference
 	public void setY(float A_0)
 	{
 		y = A_0;
+		boundsDirty = true;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1046,8 +1050,7 @@ internal partial class Shape : IObjectReference
 
 	/// <summary>
 	/// Recomputes the cached drawing area from position, size, border width and kind, and then
-	/// marks it clean. Nothing shown sets boundsDirty back to true, so setX, setWidth and the other
-	/// setters do not trigger a recompute after the first one.
+	/// marks it clean. setX, setY, setWidth and setHeight mark it stale again.
 	/// </summary>
 	private void UpdateBounds()
 	{
@@ -1209,8 +1212,8 @@ internal partial class Shape : IObjectReference
 		// Shape and bounds move by the same offset so that boundsDirty can stay false. Every call
 		// adds the offset again, so painting repeatedly with A_1 true moves the shape further each
 		// time.
-		setX(getX() + num);
-		setY(getY() + num2);
+		x += num;
+		y += num2;
 		bounds.X += num;
 		bounds.Y += num2;
 	}
@@ -1257,7 +1260,12 @@ internal partial class Shape : IObjectReference
 		{
 			return;
 		}
+		float savedX = x;
+		float savedY = y;
 		PaintWith(getPainter(), true);
+		x = savedX;
+		y = savedY;
+		boundsDirty = true;
 	}
 
 	internal bool IsPaintable()
