@@ -92,6 +92,17 @@ internal override void Render()
         Canvas.DrawPath(pen, pathCloudE);
     }
 
+    pen?.Dispose();
+    // Texture and hatch fills hand out the fill's shared brush, which stays with the fill.
+    foreach (var brush in new System.Drawing.Brush[] { brushCloud1, brushCloud2, brushCloud3, brushCloudD, brushCloudE })
+    {
+        if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+        {
+            brush?.Dispose();
+        }
+    }
+    p.Dispose(); pathCloud1.Dispose(); pathCloud2.Dispose(); pathCloud3.Dispose(); pathCloudD.Dispose(); pathCloudE.Dispose();
+
     base.RenderContent();
 }
 
