@@ -13,9 +13,9 @@ internal partial class ShapeFormat3
         {
             if (ColorHelper.IsEmptyColor(outlineColor) == false)
                 return isVisible;
-            // Tests the property, which never returns null, so this branch always returns the
-            // stored flag.
-            if (Fill != null)
+            // Tests whether a fill is actually set, so the stored flag counts only when one is
+            // present.
+            if (HasFill())
                 return isVisible;
             return true;
         }
