@@ -82,7 +82,7 @@ internal class ShapeGeometry : ShapeRenderer4
 			{
 				// The anchor lies right of the body and above its middle. The angle is folded into
 				// the 270..360 range.
-				angle = 360 - (float)(Math.Atan((bounds.Height / 2 + offsetY) / (offsetX - bounds.Width / 2)) * 180 / Math.PI);
+				angle = 360 - (float)(Math.Atan((bounds.Height / 2 - offsetY) / (offsetX - bounds.Width / 2)) * 180 / Math.PI);
 			}
 			else
 			{
@@ -315,7 +315,7 @@ internal class ShapeGeometry : ShapeRenderer4
 			}
 			else if (offsetX > this.Shape.getWidth() && offsetY < this.Shape.getHeight() / 2)
 			{
-				angle = 360 - (float)(Math.Atan((this.Shape.getHeight() / 2 + offsetY) / (offsetX - this.Shape.getWidth() / 2)) * 180 / Math.PI);
+				angle = 360 - (float)(Math.Atan((this.Shape.getHeight() / 2 - offsetY) / (offsetX - this.Shape.getWidth() / 2)) * 180 / Math.PI);
 			}
 			else
 			{
