@@ -10,6 +10,10 @@ private static void DrawFrame(Canvas canvas, Shape shape) {
         a.AddRectangle(shape.getBoundsRect());
         Brush b = GraphicsHelper.CreateFillBrushForPath(shape.getSelectionHandler(), a);
         canvas.FillRectangle(b, shape.getBoundsRect());
+        if (!(b is TextureBrush) && !(b is HatchBrush)) {
+            b.Dispose();
+        }
+        a.Dispose();
     }
     // Arrow heads are cleared while the pen is built so the ellipse outline carries none, then
     // restored so the border keeps them.
@@ -20,6 +24,7 @@ private static void DrawFrame(Canvas canvas, Shape shape) {
         shape.getHandleStyle().Origin(default(ArrowHead));
         Pen e = GraphicsHelper.CreatePen(shape.getHandleStyle());
         canvas.DrawEllipse(e, shape.getX(), shape.getY(), shape.getWidth(), shape.getHeight());
+        e.Dispose();
         shape.getHandleStyle().Offset(c);
         shape.getHandleStyle().Origin(d);
     }
