@@ -20,6 +20,11 @@ internal class ShapeLabelRenderer : ElementRenderer
 			graphicsPath.AddRectangle(shape.Bounds());
 			Brush brush = ChartPainter3.CreatePathBrush(shape.Handles(), graphicsPath);
 			context.FillRectangle(brush, shape.Bounds());
+			if (!(brush is TextureBrush) && !(brush is HatchBrush))
+			{
+				brush.Dispose();
+			}
+			graphicsPath.Dispose();
 		}
 
 		if (!shape.Spacing().IsNone())
@@ -30,6 +35,7 @@ internal class ShapeLabelRenderer : ElementRenderer
 			shape.Spacing().SetEndArrow(ArrowStyle.None);
 			Pen pen = ChartPainter3.CreateLinePen(shape.Spacing());
 			context.DrawRectangle(pen, shape.X(), shape.Y(), shape.Width(), shape.Height());
+			pen.Dispose();
 			shape.Spacing().SetBeginArrow(beginArrow);
 			shape.Spacing().SetEndArrow(endArrow);
 		}
