@@ -127,6 +127,11 @@ internal class ShapeOutlineDrawer : ShapeRenderer7
             // The flap is filled after the outline so it sits over it, then both are stroked so
             // the fold line shows on top of the fill.
             Canvas.FillPolygon(brush, fold);
+            if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+            {
+                brush.Dispose();
+            }
+            graphicsPath.Dispose();
         }
 
         if (!Shape.GetLine().IsNone())
@@ -134,6 +139,8 @@ internal class ShapeOutlineDrawer : ShapeRenderer7
             Canvas.DrawPolygon(pen, outline);
             Canvas.DrawPolygon(pen, fold);
         }
+
+        pen?.Dispose();
 
         // The label is drawn before the smoothing mode is restored, so its text is also
         // anti-aliased.
