@@ -503,19 +503,21 @@ internal struct ShapeRenderer
                     case 0:
                     case 1:
                     case 8:
-                        // These GraphicsPath objects are not disposed here.
+                        // These GraphicsPath objects are disposed once their bounds are read.
                         GraphicsPath leftPath = new GraphicsPath();
                         leftPath.AddPolygon(new PointF[] { points[0], points[3], points[7], points[4] });
                         using (Brush leftBrush = BrushFactory.CreateBrush(plot.GetFrame().GetFill(), DimensionReader.GetPathBounds(leftPath)))
                         {
                             ctx.FillPolygon(leftBrush, new PointF[] { points[0], points[3], points[7], points[4] });
                         }
+                        leftPath.Dispose();
                         GraphicsPath backPath = new GraphicsPath();
                         backPath.AddPolygon(new PointF[] { points[2], points[3], points[7], points[6] });
                         using (Brush backBrush = BrushFactory.CreateBrush(plot.GetFrame().GetFill(), DimensionReader.GetPathBounds(backPath)))
                         {
                             ctx.FillPolygon(backBrush, new PointF[] { points[2], points[3], points[7], points[6] });
                         }
+                        backPath.Dispose();
 
                         if (plot.GetValueAxis().IsReversed())
                             guide = new PointF[] { points[4], points[0], points[7], points[3], points[6], points[2] };
@@ -799,7 +801,7 @@ internal struct ShapeRenderer
             if (dateSteps)
                 minorPosition = Interpolator.AddUnits(scale, axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)minorPosition, plot.GetBaseUnit());
             else
-                minorPosition += axis.GetMinorUnit();
+                minorPosition += minorUnit;
         }
     }
 
