@@ -621,11 +621,13 @@ internal struct ShapeRenderer2
     /// </summary>
     private static void FillFaceByPath(Canvas canvas, TileStyle style, PointF[] face)
     {
-        GraphicsPath path = new GraphicsPath();
-        path.AddPolygon(face);
-        using (Brush brush = BrushFactory3.CreateBrush(style, GraphicsUtilities.GetPathBounds(path)))
+        using (GraphicsPath path = new GraphicsPath())
         {
-            canvas.FillPolygon(brush, face);
+            path.AddPolygon(face);
+            using (Brush brush = BrushFactory3.CreateBrush(style, GraphicsUtilities.GetPathBounds(path)))
+            {
+                canvas.FillPolygon(brush, face);
+            }
         }
     }
 
@@ -741,8 +743,8 @@ internal struct ShapeRenderer2
             }
         }
 
-        // Minor lines follow the same scheme using RightMargin as the step. That value is raw, not
-        // log-mapped, while the loop test uses the mapped maximum.
+        // Minor lines follow the same scheme using RightMargin as the step. Off category axes the
+        // step is mapped the same way as the maximum used by the loop test.
         if (axis.TertiaryAxis().IsVisible() && minorStep > 0d)
         {
             double value;
@@ -782,7 +784,7 @@ internal struct ShapeRenderer2
                 }
                 else
                 {
-                    value += axis.RightMargin();
+                    value += minorStep;
                 }
             }
         }
