@@ -57,11 +57,12 @@ internal partial class ShapeStyle5 : IObjectReference
     internal System.Drawing.RectangleF contentBounds = new System.Drawing.RectangleF(0, 0, 0, 0);
     internal System.Drawing.RectangleF layoutBounds = new System.Drawing.RectangleF(0, 0, 0, 0);
     /// <summary>
-    /// One flag covers both layoutBounds and contentBounds, and only the constructor clears it.
-    /// Once either Update method has run, neither getter recomputes, and later changes to position,
-    /// size or padding are not reflected.
+    /// This flag covers layoutBounds and contentBoundsComputed covers contentBounds; only
+    /// construction clears them. Once an Update method has run, its getter does not recompute, and
+    /// later changes to position, size or padding are not reflected.
     /// </summary>
     private bool boundsComputed = false;
+    private bool contentBoundsComputed = false;
     public AdjustmentValues adjustments;
     private Canvas renderer;
 
@@ -408,14 +409,13 @@ internal partial class ShapeStyle5 : IObjectReference
     }
 
     /// <summary>
-    /// Computes the content box on first read only. If layout bounds were computed first, this
-    /// returns the stored contentBounds without running UpdateContentBounds.
+    /// Computes the content box on first read only.
     /// </summary>
     internal System.Drawing.RectangleF ComputeContentBounds
     {
         get
         {
-            if (!boundsComputed)
+            if (!contentBoundsComputed)
             {
                 UpdateContentBounds();
             }
@@ -501,11 +501,14 @@ internal partial class ShapeStyle5 : IObjectReference
                         else
                         {
                             // This moves the child into bitmap coordinates by changing its fields
-                            // in place. The shift persists after rendering, so each later render
-                            // of this group shifts the child again.
+                            // in place. The original position is restored after rendering.
+                            float childX = child.x;
+                            float childY = child.y;
                             child.x -= topLeft.X;
                             child.y -= topLeft.Y;
                             child.Render(exporter, false);
+                            child.x = childX;
+                            child.y = childY;
                         }
                     }
                     System.Drawing.RectangleF imageRect = new System.Drawing.RectangleF(-1f, -1f, imageWidth, imageHeight);
@@ -523,6 +526,8 @@ internal partial class ShapeStyle5 : IObjectReference
                     // so the drawn image is not scaled.
                     canvas.DrawImage(bitmap, new System.Drawing.RectangleF(0f, 0f, imageRect.Width, imageRect.Height), imageRect, System.Drawing.GraphicsUnit.Pixel);
                     exporter.Paint();
+                    bitmap.Dispose();
+                    output.Dispose();
                     return;
                 }
                 // The unrotated path: each child draws itself straight onto the same canvas using
@@ -1353,7 +1358,7 @@ internal partial class ShapeStyle5 : IObjectReference
     }
 
     /// <summary>
-    /// Does nothing once either bounds set has been computed.
+    /// Does nothing once the layout bounds have been computed.
     /// </summary>
     public void Refresh()
     {
@@ -1364,12 +1369,11 @@ internal partial class ShapeStyle5 : IObjectReference
     }
 
     /// <summary>
-    /// Does nothing once either bounds set has been computed, including when only the layout bounds
-    /// were computed.
+    /// Does nothing once the content bounds have been computed.
     /// </summary>
     public void RefreshContent()
     {
-        if (!boundsComputed)
+        if (!contentBoundsComputed)
         {
             UpdateContentBounds();
         }
@@ -1433,7 +1437,7 @@ internal partial class ShapeStyle5 : IObjectReference
     /// <summary>
     /// This mirrors UpdateLayoutBounds for contentBounds. It differs for presets 33 to 40, which
     /// always use the rotated box and leave bounds untouched, and in the Preset20/32 shift at the
-    /// end. It sets the same shared flag.
+    /// end. It sets its own computed flag.
     /// </summary>
     private void UpdateContentBounds()
     {
@@ -1621,8 +1625,7 @@ internal partial class ShapeStyle5 : IObjectReference
                 }
                 break;
         }
-        // Once set, the layout getter will not recompute either, even if layoutBounds was never
-        // filled.
-        boundsComputed = true;
+        // Once set, the content getter will not recompute.
+        contentBoundsComputed = true;
     }
 }
