@@ -436,6 +436,8 @@ internal class SheetBinaryWriter
 	private void WriteColorScale(FormulaCell rule)
 	{
 		BorderList colorScale = rule.Validation();
+		RecordBase2 beginRecord = new RecordBase2(469);
+		beginRecord.Write(stream);
 		WriteThreshold(colorScale.Minimum);
 		// The midpoint threshold and its colour are written only for three-colour scales;
 		// thresholds come first, then colours, in the same order of minimum, midpoint and maximum.
@@ -453,6 +455,8 @@ internal class SheetBinaryWriter
 		}
 		color = new ColorRecord(colorScale.MaximumColor(), evaluation);
 		color.Write(stream);
+		RecordBase2 endRecord = new RecordBase2(470);
+		endRecord.Write(stream);
 	}
 
 	private void WriteMergedCells(WorkbookContext sheetContext)
