@@ -305,8 +305,8 @@ internal partial class SheetRecordParser {
         CellRange7 range = new CellRange7();
         range.StartRow = BitConverter.ToUInt16(this.payload, offset);
         range.StartColumn = BitConverter.ToUInt16(this.payload, offset + 2);
-        range.EndRow = BitConverter.ToInt16(this.payload, offset + 4);
-        range.EndColumn = BitConverter.ToInt16(this.payload, offset + 6);
+        range.EndRow = BitConverter.ToUInt16(this.payload, offset + 4);
+        range.EndColumn = BitConverter.ToUInt16(this.payload, offset + 6);
         run.AddRange(range);
         offset += 8;
       }
