@@ -183,13 +183,13 @@ internal partial class SheetRecordParser
             if ((flags & 0x400) == 0)
             {
                 shape.TextBody[BorderEdge.Left].aybr((BitField)(nXFormType & 0x000F));
-                nX = (int)nXForm & 0x3F;
+                nX = (int)nXForm & 0x7F;
                 shape.TextBody[BorderEdge.Left].aybs(workbook.rdp().peq(nX));
             }
             if ((flags & 0x800) == 0)
             {
                 shape.TextBody[BorderEdge.Right].aybr((BitField)((nXFormType & 0x00F0) >> 4));
-                nX = ((int)nXForm & 0x3F8) >> 7;
+                nX = ((int)nXForm & 0x3F80) >> 7;
                 shape.TextBody[BorderEdge.Right].aybs(workbook.rdp().peq(nX));
             }
             bool hasDiagonalDown = (nXForm & 0x4000u) != 0;
@@ -198,25 +198,25 @@ internal partial class SheetRecordParser
             if ((flags & 0x1000) == 0)
             {
                 shape.TextBody[BorderEdge.Top].aybr((BitField)((nXFormType & 0x0F00) >> 8));
-                nX = (int)nXForm & 0x3F00;
+                nX = (int)nXForm & 0x7F;
                 shape.TextBody[BorderEdge.Top].aybs(workbook.rdp().peq(nX));
             }
             if ((flags & 0x2000) == 0)
             {
                 shape.TextBody[BorderEdge.Bottom].aybr((BitField)((nXFormType & 0xF000) >> 12));
-                nX = ((int)nXForm & 0x3F8) >> 7;
+                nX = ((int)nXForm & 0x3F80) >> 7;
                 shape.TextBody[BorderEdge.Bottom].aybs(workbook.rdp().peq(nX));
             }
             if ((flags & 0x4000) == 0 && hasDiagonalDown)
             {
                 shape.TextBody[BorderEdge.DiagonalDown].aybr((BitField)((nXForm & 0x1E00000u) >> 21));
-                nX = ((int)nXForm & 0x1FC00) >> 14;
+                nX = ((int)nXForm & 0x1FC000) >> 14;
                 shape.TextBody[BorderEdge.DiagonalDown].aybs(workbook.rdp().peq(nX));
             }
             if ((flags & 0x8000) == 0 && hasDiagonalUp)
             {
                 shape.TextBody[BorderEdge.DiagonalUp].aybr((BitField)((nXForm & 0x1E00000u) >> 21));
-                nX = ((int)nXForm & 0x1FC00) >> 14;
+                nX = ((int)nXForm & 0x1FC000) >> 14;
                 shape.TextBody[BorderEdge.DiagonalUp].aybs(workbook.rdp().peq(nX));
             }
             offset += 8;
