@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SheetRecordWriter
+internal partial class SheetRecordWriter
 {
 	private CellRangeScanner context;
 
