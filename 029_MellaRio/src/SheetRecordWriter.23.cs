@@ -197,13 +197,13 @@ internal partial class SheetRecordWriter
                     continue;
                 }
                 DateTime date = (DateTime) item.Payload;
-                // The first and last group items (0 and last) take no dates. Day items are offset
-                // by one: 1 January has DayOfYear 1, so it matches A_0 = 2.
+                // The first and last group items (0 and last) take no dates. Day items count the
+                // days of a leap year: 1 January is item 1 and 1 March is item 61 in every year.
                 if (A_0 == 0 || A_0 == last)
                 {
                     continue;
                 }
-                if (A_0 == date.DayOfYear + 1)
+                if (A_0 == date.DayOfYear + (date.Month > 2 && !DateTime.IsLeapYear(date.Year) ? 1 : 0))
                 {
                     list.Add(k);
                 }
