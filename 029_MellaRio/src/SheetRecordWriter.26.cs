@@ -88,8 +88,8 @@ internal partial class SheetRecordWriter
 		while (context.Names().Count() > index)
 		{
 			PivotField2 field = context.Names().anyq(index);
-			// This test also admits an offset equal to oqv(), which the counting pass leaves out.
-			if (field.GetOffset() >= 0 && field.GetOffset() <= field.GetItems().oqv())
+			// This test matches the counting pass, which leaves out an offset equal to oqv().
+			if (field.GetOffset() >= 0 && field.GetOffset() < field.GetItems().oqv())
 			{
 				CellRecord4 item = field.GetItems().oqu((int)field.GetOffset());
 				paths[pathIndex] = new int[2];
@@ -173,7 +173,7 @@ internal partial class SheetRecordWriter
 	{
 		// With an sx definition and at least one value, the calculated field's formula is evaluated in place of a
 		// statistic, with this writer as the formula source around it.
-		if (field.HasSxDefinition() && values.Count != 0)
+		if (field.HasSxDefinition() && values != null && values.Count != 0)
 		{
 			IsRebuilding = true;
 			allocator.Context().SetFormulaSource(this);
