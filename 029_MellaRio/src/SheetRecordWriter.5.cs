@@ -207,12 +207,10 @@ internal partial class SheetRecordWriter
         // The block's second and end styles are the same instance.
         CellFormat7 blockEnd = borderedRow;
         this.WriteBlock(coloredRowLarge, borderedRow, blockEnd);
-        // The returned style is discarded; only the call itself takes place at this point, between
-        // WriteBlock and WriteFooterRows.
-        StyleFactory.CreateNineTyped(workbook);
-        // Reuses the style made for WriteAllBlocks at the start, so footer rows and all blocks
-        // share one CellFormat7 instance.
-        this.WriteFooterRows(coloredRowThird);
+        // The footer style is created at this point, between WriteBlock and WriteFooterRows.
+        CellFormat7 nineTyped = StyleFactory.CreateNineTyped(workbook);
+        // Footer rows take their own style, not the one made for WriteAllBlocks at the start.
+        this.WriteFooterRows(nineTyped);
         CellFormat7 whiteFilledDelegate = StyleFactory.CreateWhiteFilledDelegate(workbook);
         this.WriteMatchingRows(whiteFilledDelegate);
         // Computed once and shared by both conditional factories and the later highlight step, so
