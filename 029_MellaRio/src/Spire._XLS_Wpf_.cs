@@ -126,7 +126,10 @@ internal partial struct ChartLayout3
 				{
 					A_0.FillPolygon(brush, points);
 				}
-				A_0.DrawPolygon(LineStyleRenderer.CreateDashedPen(spr.GetLineStyle()), points);
+				using (Pen pen = LineStyleRenderer.CreateDashedPen(spr.GetLineStyle()))
+				{
+					A_0.DrawPolygon(pen, points);
+				}
 			}
 			num--;
 		}
