@@ -51,8 +51,8 @@ internal class Theme
     internal void WriteAccent(Color value)
     {
         Accent = value;
-        // Writing the accent clears the modified flag instead of setting it.
-        modified = false;
+        // Writing the accent sets the modified flag.
+        modified = true;
     }
 
     internal bool IsModified()
