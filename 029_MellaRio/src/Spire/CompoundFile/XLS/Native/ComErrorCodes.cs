@@ -9,7 +9,7 @@ namespace Spire.CompoundFile.XLS.Native {
         S_OK = 0x00000000,
         S_FALSE = 0x00000001,
         E_FAIL = 0x80004005,
-        E_NOTIMPL = 0x80000001,
+        E_NOTIMPL = 0x80004001,
 
         // This will be used if function parameters are of unsupported 
         // datatypes.
