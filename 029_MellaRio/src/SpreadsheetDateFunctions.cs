@@ -402,7 +402,7 @@ internal class SpreadsheetDateFunctions
 		int daysToSaturday = 6 - (int)date.DayOfWeek;
 		if (daysToSaturday <= count)
 		{
-			return date.AddDays((double)(count + 1));
+			return date.AddDays((double)(count + 2));
 		}
 		return date.AddDays((double)count);
 	}
@@ -492,7 +492,7 @@ internal class SpreadsheetDateFunctions
 				{
 					continue;
 				}
-				if (holidays[j] > dateTime && holidays[j] <= date)
+				if (holidays[j] >= dateTime && holidays[j] < date)
 				{
 					switch (dateTime.DayOfWeek)
 					{
@@ -524,7 +524,7 @@ internal class SpreadsheetDateFunctions
 		bool negative = false;
 		// Reversed dates are swapped so the counting below always runs forward. The sign is
 		// restored on return.
-		if (days < 0)
+		if (days <= 0)
 		{
 			negative = true;
 			DateTime swapDate = startDate;
@@ -544,6 +544,21 @@ internal class SpreadsheetDateFunctions
 			if (endDate.DayOfWeek == DayOfWeek.Saturday)
 			{
 				days--;
+			}
+			if (holidays != null)
+			{
+				for (int i = 0; i < holidays.Length; i++)
+				{
+					DayOfWeek holidayDay = holidays[i].DayOfWeek;
+					if (holidayDay == DayOfWeek.Sunday || holidayDay == DayOfWeek.Saturday)
+					{
+						continue;
+					}
+					if (holidays[i] > startDate && holidays[i] <= endDate)
+					{
+						days--;
+					}
+				}
 			}
 			if (negative)
 			{
