@@ -385,7 +385,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 				{
 					num2--;
 				}
-				if (num2 == 0)
+				if (num2 == 0 && num3 > -1)
 				{
 					// Only the single chosen occurrence is replaced. For "a-b-c" with "-" replaced
 					// by "+" and instance 2, the result is "a-b+c".
