@@ -70,6 +70,7 @@ internal class StarShape6 : ShapeRenderer7
       {
       case 1:
       case 2:
+      case 3:
       case 4:
         points[0] = new PointF(left, h - headOffset + top);
         points[1] = new PointF(w / 2f + left, top);
@@ -81,20 +82,6 @@ internal class StarShape6 : ShapeRenderer7
         points[7] = new PointF(left, headOffset + top);
         points[8] = new PointF((w - shaftWidth) / 2f + left, headOffset + top);
         points[9] = new PointF((w - shaftWidth) / 2f + left, h - headOffset + top);
-        break;
-      case 3:
-        // Unlike the other directions, these x and y values omit the left and top offsets except
-        // at points 0, 1 and 7.
-        points[0] = new PointF(left, h - headOffset);
-        points[1] = new PointF(w / 2f, top);
-        points[2] = new PointF(w, h - headOffset);
-        points[3] = new PointF((w - shaftWidth) / 2f + shaftWidth, h - headOffset);
-        points[4] = new PointF((w - shaftWidth) / 2f + shaftWidth, headOffset);
-        points[5] = new PointF(w, headOffset);
-        points[6] = new PointF(w / 2f, h);
-        points[7] = new PointF(left, headOffset);
-        points[8] = new PointF((w - shaftWidth) / 2f, headOffset);
-        points[9] = new PointF((w - shaftWidth) / 2f, h - headOffset);
         break;
       default:
         break;
