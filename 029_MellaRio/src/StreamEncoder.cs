@@ -137,7 +137,7 @@ internal class StreamEncoder
         }
         if (wholeRows)
         {
-            return firstRow > 65535 ? AreaInvalid : AreaWholeRows;
+            return (firstRow > 65535 || lastRow > 65535) ? AreaInvalid : AreaWholeRows;
         }
         return CanWriteArea(firstRow, firstColumn, lastRow, lastColumn) ? AreaFull : AreaInvalid;
     }
@@ -274,6 +274,7 @@ internal class StreamEncoder
                 case 32:
                 case 64:
                 case 96:
+                    AdjustJumps(jumps, offset, 7, writer);
                     writer.WriteBytes(data, offset, 8);
                     offset += 15;
                     break;
