@@ -55,10 +55,10 @@ internal class StringRecord3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw,
                             (int)textLength,
                             out bytesRead,
                             false);
-        // If the bytes read are fewer than two per character the text was one byte per character;
-        // e.g. 5 characters read in 5 bytes gives false and in 10 bytes gives true.
-        encodingFlag = (text.Length *
-               2) > bytesRead;
+        // The bytes read include the one-byte flag, so more than one byte per character means
+        // UTF-16; e.g. 5 characters read in 6 bytes gives false and in 11 bytes gives true.
+        encodingFlag = (text.Length +
+               1) < bytesRead;
     }
     public override void InfillInternalData(MellaRio.Core.Parser.Biff_Records.DataProvider provider,
                        int offset,
@@ -80,7 +80,11 @@ internal class StringRecord3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw,
     public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         int size;
-        if (!encodingFlag)
+        if (text == null)
+        {
+            size = 0;
+        }
+        else if (!encodingFlag)
         {
             size = text.Length;
         }
