@@ -344,7 +344,11 @@ internal class StyledCell2 : TextBlock2
         }
         BufferState state = (BufferState) rows[(int) Cursor.Row];
         // A state with flags 0 is a cell entry and flags 1 is a shape; any other flag value is
-        // skipped. A null state leaves format null, so the dereference below throws.
+        // skipped. A null state is skipped as well.
+        if (state == null)
+        {
+            return;
+        }
         if (state != null)
         {
             if (state.Flags == 0)
