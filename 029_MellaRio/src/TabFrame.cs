@@ -59,6 +59,17 @@ internal class TabFrame : ShapeRenderer3
 			Target.DrawPath(pen, leftCurlPath);
 			Target.DrawPath(pen, rightCurlPath);
 		}
+		graphicsPath.Dispose();
+		if (!(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		pen.Dispose();
+		bandPath.Dispose();
+		leftEndPath.Dispose();
+		rightEndPath.Dispose();
+		leftCurlPath.Dispose();
+		rightCurlPath.Dispose();
 		base.RenderContent();
 	}
 
