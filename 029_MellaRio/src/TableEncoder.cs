@@ -339,6 +339,7 @@ internal class TableEncoder
                     case 32:
                     case 64:
                     case 96:
+                        ShiftOffsets(list, offset, 7, ms);
                         ms.WriteBytes(data, offset, 8);
                         // Only 8 bytes are copied but 15 are consumed, so the last 7 bytes of this
                         // token are dropped.
@@ -539,7 +540,7 @@ internal class TableEncoder
                             // still kept.
                             ms.WriteByte((byte)(data[offset] + 2));
                             ms.WriteBytes(data, offset + 1, 2);
-                            ms.Advance(6);
+                            ms.Advance(4);
                         }
                         else
                         {
