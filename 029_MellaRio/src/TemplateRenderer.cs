@@ -94,8 +94,8 @@ internal class TemplateRenderer : FormatterBase2 {
                     ++startIndex1;
                     break;
 
-                // A fill or padding marker always takes the next character with it as its
-                // argument, so the pair stays together in one template.
+                // A fill or padding marker takes the next character, if there is one, with it as
+                // its argument, so the pair stays together in one template.
                 case '*':
                 case '_':
                     if (pendingPattern) {
@@ -106,8 +106,10 @@ internal class TemplateRenderer : FormatterBase2 {
                     pendingFill = true;
                     stringBuilder.Append(chArray[startIndex1]);
                     ++startIndex1;
-                    stringBuilder.Append(chArray[startIndex1]);
-                    ++startIndex1;
+                    if (startIndex1 < length) {
+                        stringBuilder.Append(chArray[startIndex1]);
+                        ++startIndex1;
+                    }
                     break;
 
                 case 'A':
