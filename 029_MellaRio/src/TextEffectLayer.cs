@@ -274,7 +274,7 @@ class TextEffectLayer : RenderBase
         OutlineLayer highlightLayer = new OutlineLayer();
         // The highlight takes its alpha from the outline colour, so a translucent outline also
         // gets a translucent highlight.
-        highlightLayer.SetColors(Color.FromArgb(color.A, 255, 255), Color.FromArgb(0x0 | (0x0 << 24), 0, 0, 0), 0, true);
+        highlightLayer.SetColors(Color.FromArgb(color.A, 255, 255, 255), Color.FromArgb(0x0 | (0x0 << 24), 0, 0, 0), 0, true);
         this.HighlightLayer = highlightLayer;
         this.Offset = offset;
         this.EffectLayer = effectLayer;
@@ -298,7 +298,7 @@ class TextEffectLayer : RenderBase
         effectLayer.SetFill(Color.FromArgb(0 << 24 | 0, 0, 0, 0), color, width, offset.X, offset.Y);
         this.ShadowColor = color;
         OutlinedTextPainter highlightLayer = new OutlinedTextPainter();
-        highlightLayer.SetFill(Color.FromArgb(color.A, 255, 255), Color.FromArgb(0x0 | (0x0 << 24), 0, 0, 0), 0, offset.X, offset.Y);
+        highlightLayer.SetFill(Color.FromArgb(color.A, 255, 255, 255), Color.FromArgb(0x0 | (0x0 << 24), 0, 0, 0), 0, offset.X, offset.Y);
         this.HighlightLayer = highlightLayer;
         this.Offset = offset;
         this.EffectLayer = effectLayer;
@@ -327,7 +327,7 @@ class TextEffectLayer : RenderBase
         {
             this.EffectLayer.DrawText(context, family, style, size, text, new Point(location.X + this.Offset.X, location.Y + this.Offset.Y), format);
         }
-        if (this.IsHidden)
+        if (this.IsHidden && this.OutlineLayer != null)
         {
             // The outline uses the same offset as the effect layer.
             this.OutlineLayer.DrawText(context, family, style, size, text, new Point(location.X + this.Offset.X, location.Y + this.Offset.Y), format);
