@@ -73,9 +73,11 @@ internal partial class TextEffectRenderer : IGraphicsCanvas
 	{
 		// 32bpp ARGB keeps the alpha of A_0, so a translucent background stays translucent.
 		this.Canvas = new Bitmap(A_1, A_2, PixelFormat.Format32bppArgb);
-		Graphics graphics = Graphics.FromImage(this.Canvas);
-		SolidBrush solidBrush = new SolidBrush(A_0);
-		graphics.FillRectangle(solidBrush, 0, 0, this.Canvas.Width, this.Canvas.Height);
+		using (Graphics graphics = Graphics.FromImage(this.Canvas))
+		using (SolidBrush solidBrush = new SolidBrush(A_0))
+		{
+			graphics.FillRectangle(solidBrush, 0, 0, this.Canvas.Width, this.Canvas.Height);
+		}
 	}
 
 	public void ClearShadow()
@@ -117,7 +119,7 @@ internal partial class TextEffectRenderer : IGraphicsCanvas
 		this.EffectColor = A_0;
 		TextPathPainter object2 = new TextPathPainter();
 		// The mask keeps the shadow's alpha so blurred edges fade at the same opacity.
-		object2.SetStyle(Color.FromArgb(A_0.A, 255, 255), Color.FromArgb(0, 0, 0, 0), 0, true);
+		object2.SetStyle(Color.FromArgb(A_0.A, 255, 255, 255), Color.FromArgb(0, 0, 0, 0), 0, true);
 		this.MaskLayer = object2;
 		this.ShadowOffset = A_2;
 		this.ShadowLayer = @object;
@@ -133,7 +135,7 @@ internal partial class TextEffectRenderer : IGraphicsCanvas
 		@object.Configure(Color.FromArgb(0, 0, 0, 0), A_0, A_1, A_2.X, A_2.Y);
 		this.EffectColor = A_0;
 		ShadowedTextRenderer object2 = new ShadowedTextRenderer();
-		object2.Configure(Color.FromArgb(A_0.A, 255, 255), Color.FromArgb(0, 0, 0, 0), 0, A_2.X, A_2.Y);
+		object2.Configure(Color.FromArgb(A_0.A, 255, 255, 255), Color.FromArgb(0, 0, 0, 0), 0, A_2.X, A_2.Y);
 		this.MaskLayer = object2;
 		this.ShadowOffset = A_2;
 		this.ShadowLayer = @object;
@@ -152,7 +154,7 @@ internal partial class TextEffectRenderer : IGraphicsCanvas
 		}
 		// Glow is drawn at the shadow offset, not at the text position, and only in this Point
 		// overload.
-		if (this.IsGlowEnabled)
+		if (this.IsGlowEnabled && this.GlowLayer != null)
 		{
 			this.GlowLayer.DrawText(A_0, A_1, A_2, A_3, A_4, new Point(A_5.X + this.ShadowOffset.X, A_5.Y + this.ShadowOffset.Y), A_6);
 		}
@@ -194,7 +196,7 @@ internal partial class TextEffectRenderer : IGraphicsCanvas
 		float num4 = 0f;
 		// Shadow size counts only while SetClip(true) is in force, matching when DrawText paints
 		// the shadow.
-		if (this.IsEffectEnabled)
+		if (this.IsEffectEnabled && this.ShadowLayer != null)
 		{
 			flag = this.ShadowLayer.MeasureText(A_0, A_1, A_2, A_3, A_4, A_5, A_6, ref num3, ref num4);
 			if (!flag)
@@ -239,7 +241,7 @@ internal partial class TextEffectRenderer : IGraphicsCanvas
 		}
 		float num3 = 0f;
 		float num4 = 0f;
-		if (this.IsEffectEnabled)
+		if (this.IsEffectEnabled && this.ShadowLayer != null)
 		{
 			flag = this.ShadowLayer.MeasureText(A_0, A_1, A_2, A_3, A_4, A_5, A_6, ref num3, ref num4);
 			if (!flag)
