@@ -97,7 +97,7 @@ internal class TextLayout
                 {
                     int end = run.agpn + run.agpm;
                     int newEnd = start + length;
-                    run.agpm = start - run.agpn + 1;
+                    run.agpm = start - run.agpn;
                     CellRange4 item = new CellRange4();
                     item.agpv(run);
                     item.agpn = start;
@@ -113,6 +113,7 @@ internal class TextLayout
                         end = newEnd;
                         newEnd = swap;
                     }
+                    item.agpm = end - item.agpn;
                     CellRange4 tail = new CellRange4();
                     tail.agpv(run);
                     tail.agpn = end;
