@@ -18,9 +18,9 @@ internal class TextPacket : RecordBase
 		emd[1] = 8;
 		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 2, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 4, 2);
-		// End row and end column keep only their low byte.
-		emd[6] = (byte)range.EndRow;
-		emd[8] = (byte)range.EndColumn;
+		// End row and end column are written as two bytes each, like the start.
+		Array.Copy(BitConverter.GetBytes((ushort)range.EndRow), 0, emd, 6, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.EndColumn), 0, emd, 8, 2);
 		Array.Copy(array, 0, emd, 10, array.Length);
 	}
 }
