@@ -114,11 +114,13 @@ internal class TextPathRenderer : TextEffectBase
         matrix.Scale(this.scaleX, this.scaleY);
         matrix.Translate(this.translateX, this.translateY);
         canvas.MultiplyTransform(matrix);
+        matrix.Dispose();
         if (this.usesColorFill)
         {
             System.Drawing.SolidBrush shadowBrush = new System.Drawing.SolidBrush(this.fillColor);
             // The shadow uses the same fill as the face; only its transform sets it apart.
             canvas.FillPath(shadowBrush, path);
+            shadowBrush.Dispose();
         }
         else
         {
@@ -133,6 +135,7 @@ internal class TextPathRenderer : TextEffectBase
             System.Drawing.Pen pen = new System.Drawing.Pen(this.outlineColor, ((float)(width)));
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
+            pen.Dispose();
         }
         // The face is filled after the outlines so it covers the inner half of each stroke,
         // leaving only the outer part visible.
@@ -140,11 +143,13 @@ internal class TextPathRenderer : TextEffectBase
         {
             System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(this.fillColor);
             canvas.FillPath(textBrush, path);
+            textBrush.Dispose();
         }
         else
         {
             canvas.FillPath(this.fillBrush, path);
         }
+        path.Dispose();
         return true;
     }
 
@@ -161,16 +166,19 @@ internal class TextPathRenderer : TextEffectBase
             System.Drawing.Pen pen = new System.Drawing.Pen(this.outlineColor, ((float)(width)));
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
+            pen.Dispose();
         }
         if (this.usesColorFill)
         {
             System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(this.fillColor);
             canvas.FillPath(textBrush, path);
+            textBrush.Dispose();
         }
         else
         {
             canvas.FillPath(this.fillBrush, path);
         }
+        path.Dispose();
         return true;
     }
 
@@ -186,6 +194,7 @@ internal class TextPathRenderer : TextEffectBase
         width = origin.X;
         height = origin.Y;
         bool succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref width, ref height);
+        path.Dispose();
         if (!succeeded)
         {
             return false;
@@ -213,6 +222,7 @@ internal class TextPathRenderer : TextEffectBase
         width = ((float)(bounds.Width));
         height = ((float)(bounds.Height));
         bool succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref width, ref height);
+        path.Dispose();
         if (!succeeded)
         {
             return false;
