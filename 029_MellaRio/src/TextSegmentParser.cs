@@ -89,8 +89,8 @@ internal partial class TextSegmentParser : DateFormatBase
 			char c = chars[start];
 			switch (c)
 			{
-			// These characters always consume the next character as well, for example "_)" or
-			// "*-", so a trailing one reads past the end of the array.
+			// These characters consume the next character as well, if there is one, for example
+			// "_)" or "*-".
 			case '*':
 			case '_':
 				if (inDateText)
@@ -102,8 +102,11 @@ internal partial class TextSegmentParser : DateFormatBase
 				inNumberText = true;
 				buffer.Append(chars[start]);
 				start++;
-				buffer.Append(chars[start]);
-				start++;
+				if (start < end)
+				{
+					buffer.Append(chars[start]);
+					start++;
+				}
 				break;
 			case '.':
 			{
@@ -315,8 +318,8 @@ internal partial class TextSegmentParser : DateFormatBase
 				break;
 			}
 			case '\u4E0A':
-				// Needs two characters after the slash, so start + 5 must lie inside the array.
-				if (start + 5 < chars.Length && chars[start + 1] == UnitScale.AmText[1] && chars[start + 2] == '/' && chars[start + 3] == UnitScale.PmText[0] && chars[start + 4] == UnitScale.PmText[1])
+				// Needs two characters after the slash, so start + 4 must lie inside the array.
+				if (start + 4 < chars.Length && chars[start + 1] == UnitScale.AmText[1] && chars[start + 2] == '/' && chars[start + 3] == UnitScale.PmText[0] && chars[start + 4] == UnitScale.PmText[1])
 				{
 					AddSegment(items, indexes, buffer, inDateText, inNumberText, new PairSegment(Context, null, null, new string(chars, start, 2), new string(chars, start + 3, 2)));
 					inDateText = false;
