@@ -55,6 +55,7 @@ internal class ThumbIcon : ShapeRenderer2
 			frontPath.AddLine(frontPoints[3], frontPoints[0]);
 			frontPath.CloseFigure();
 			Canvas.FillPath(brush, frontPath);
+			frontPath.Dispose();
 			GraphicsPath middlePath = new GraphicsPath();
 			PointF[] middlePoints = new PointF[6];
 			middlePoints[0] = new PointF(this.CurrentX + this.offsetX, this.CurrentY + 2f * this.offsetY);
@@ -67,6 +68,7 @@ internal class ThumbIcon : ShapeRenderer2
 			middlePoints[5] = new PointF(this.CurrentX + Item.GetWidth() - 2f * this.offsetX, this.CurrentY + 2f * this.offsetY);
 			middlePath.AddPolygon(middlePoints);
 			Canvas.FillPath(brush, middlePath);
+			middlePath.Dispose();
 			GraphicsPath backPath = new GraphicsPath();
 			PointF[] backPoints = new PointF[6];
 			backPoints[0] = new PointF(this.CurrentX + 2f * this.offsetX, this.CurrentY + this.offsetY);
@@ -77,6 +79,7 @@ internal class ThumbIcon : ShapeRenderer2
 			backPoints[5] = new PointF(this.CurrentX + Item.GetWidth() - this.offsetX, this.CurrentY + this.offsetY);
 			backPath.AddPolygon(backPoints);
 			Canvas.FillPath(brush, backPath);
+			backPath.Dispose();
 		}
 		// The outline paths repeat the fill geometry exactly, so any change to one must be made to
 		// the other as well.
@@ -96,6 +99,7 @@ internal class ThumbIcon : ShapeRenderer2
 			frontPath.AddLine(frontPoints[3], frontPoints[0]);
 			frontPath.CloseFigure();
 			Canvas.DrawPath(pen, frontPath);
+			frontPath.Dispose();
 			GraphicsPath middlePath = new GraphicsPath();
 			PointF[] middlePoints = new PointF[6];
 			middlePoints[0] = new PointF(this.CurrentX + this.offsetX, this.CurrentY + 2f * this.offsetY);
@@ -106,6 +110,7 @@ internal class ThumbIcon : ShapeRenderer2
 			middlePoints[5] = new PointF(this.CurrentX + Item.GetWidth() - 2f * this.offsetX, this.CurrentY + 2f * this.offsetY);
 			middlePath.AddPolygon(middlePoints);
 			Canvas.DrawPath(pen, middlePath);
+			middlePath.Dispose();
 			GraphicsPath backPath = new GraphicsPath();
 			PointF[] backPoints = new PointF[6];
 			backPoints[0] = new PointF(this.CurrentX + 2f * this.offsetX, this.CurrentY + this.offsetY);
@@ -116,7 +121,14 @@ internal class ThumbIcon : ShapeRenderer2
 			backPoints[5] = new PointF(this.CurrentX + Item.GetWidth() - this.offsetX, this.CurrentY + this.offsetY);
 			backPath.AddPolygon(backPoints);
 			Canvas.DrawPath(pen, backPath);
+			backPath.Dispose();
 		}
+		pen.Dispose();
+		if (!(brush is HatchBrush) && !(brush is TextureBrush))
+		{
+			brush.Dispose();
+		}
+		fillArea.Dispose();
 		this.RenderItem();
 		Canvas.SetSmoothingMode(smoothingMode);
 	}
