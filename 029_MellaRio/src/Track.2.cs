@@ -495,7 +495,7 @@ internal class Track
 			return 0.0;
 		}
 		// Height is stored in units of 1/20, so a stored 300 reads back as 15.0.
-		return this.duration / 20f;
+		return this.duration / 20d;
 	}
 
 	public void Seconds(double value)
