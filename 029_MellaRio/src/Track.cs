@@ -649,7 +649,7 @@ internal partial class Track
             return 0d;
         }
         // Stored heights are in twentieths, so a stored 300 reads back as 15.
-        return width / 20f;
+        return width / 20d;
     }
 
     /// <summary>
