@@ -50,10 +50,10 @@ internal class TrackCodec
                 pos += 4;
                 // Position is the whole byte plus the 16-bit part over 65536, e.g. fraction 32768
                 // with whole 0 gives 0.5.
-                Double dr = BitConverter.ToUInt16(buf, pos) / 65536f + buf[pos + 2];
+                Double dr = (BitConverter.ToUInt16(buf, pos) / 65536f + buf[pos + 2]) * 100f;
 
                 // Compares at Double.Epsilon, so only an exact match counts; the positions
-                // compared here are not scaled by 100 as in BuildTrack.
+                // compared here are scaled by 100 as in BuildTrack.
                 if (Math.Abs(dr - lfmt.GetSeconds()) > Double.Epsilon)
                 {
                     isFillZero = false;
