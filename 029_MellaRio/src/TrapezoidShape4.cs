@@ -91,6 +91,7 @@ internal class TrapezoidShape4 : ShapeRenderer4
 		if (Shape.getStartCap() == (ShapeStyleKind)7 || Shape.getStartCap() == (ShapeStyleKind)9)
 		{
 			textBounds.X += fontScale + quarterWidth;
+			textBounds.Width -= fontScale + quarterWidth;
 		}
 		else if (Shape.getStartCap() == (ShapeStyleKind)0 || Shape.getStartCap() == (ShapeStyleKind)8)
 		{
