@@ -395,7 +395,7 @@ internal class TreeNode2
 						next[3] |= node.level << 1;
 						A_5[3] = next[3];
 					}
-					node = this.parent;
+					node = node.parent;
 				}
 			}
 			else
@@ -581,10 +581,9 @@ internal class TreeNode2
 				total[3] = 8192;
 				if (A_2 != 0)
 				{
-					// Copies A_2 * 2 slots starting at index 4. When A_2 is greater than 1, this
-					// also takes slots past the parent indexes, and the current level's slot is
-					// overwritten just below.
-					Array.Copy(A_4, 4, total, 4, A_2 * 2);
+					// Copies the A_2 parent indexes starting at index 4; the current level's slot
+					// is set just below.
+					Array.Copy(A_4, 4, total, 4, A_2);
 				}
 				total[4 + A_2] = this.level;
 				A_0.Add(total);
@@ -617,7 +616,7 @@ internal class TreeNode2
 				for (int i = A_2; i >= A_4[0]; i--)
 				{
 					next[4 + i] = A_4[4 + i] = node.level;
-					node = this.parent;
+					node = node.parent;
 				}
 			}
 			else
