@@ -12,7 +12,7 @@ internal partial class UnitConverter
 	/// </summary>
 	public const double MaxFixedValue = 32767.99998474121;
 
-	public const double MinFixedValue = -32768.99998474121;
+	public const double MinFixedValue = -32768.0;
 
 	public const double MillimetersPerInch = 25.4;
 
@@ -350,7 +350,7 @@ internal partial class UnitConverter
 
 	public static double PixelsToMilliPointsDouble(int value)
 	{
-		return ScaleByMilliPointsPerInch(value, 96f);
+		return RatioToMilliPoints(value, 96f);
 	}
 
 	public static float RatioToMilliPoints(float value, float unitsPerInch)
@@ -477,9 +477,9 @@ internal partial class UnitConverter
 		{
 			value = 32767.99998474121;
 		}
-		else if (value < -32768.99998474121)
+		else if (value < MinFixedValue)
 		{
-			value = -32768.99998474121;
+			value = MinFixedValue;
 		}
 		return ByteUtil.RoundToInt32(value * 65536.0);
 	}
