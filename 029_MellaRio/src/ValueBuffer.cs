@@ -86,8 +86,17 @@ internal class ValueBuffer
 			break;
 		}
 		case TypeCode.Decimal:
+			Add((double)(decimal)value, index);
 			break;
 		default:
+			if (value is ErrorValue)
+			{
+				Add((ErrorValue)value, index);
+			}
+			else
+			{
+				Add(value.ToString(), index);
+			}
 			break;
 		}
 	}
@@ -203,6 +212,7 @@ internal class ValueBuffer
 		falseIndices = null;
 		trueIndices = null;
 		nullIndices = null;
+		errorEntries = null;
 		count = 0;
 	}
 
