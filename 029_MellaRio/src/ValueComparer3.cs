@@ -80,7 +80,10 @@ internal class ValueComparer3 : System.Collections.IComparer {
             }
             return ascending ? 1 : -1;
         }
-        // A null or unrecognised x sorts after any y.
+        // Two nulls are equal; otherwise a null or unrecognised x sorts after any y.
+        if (x == null && y == null) {
+            return 0;
+        }
         return ascending ? 1 : -1;
     }
 }
