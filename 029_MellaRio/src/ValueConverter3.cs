@@ -209,7 +209,7 @@ internal partial class ValueConverter3
                 // A null column leaves its slot null instead of holding a mask row.
                 if (arrayVal.GetValue(columnNo) != null)
                 {
-                    Array temp = (Array)arrayVal.GetValue(columnNo);
+                    Array temp = arrayVal.GetValue(columnNo) as Array ?? new object[] { arrayVal.GetValue(columnNo) };
                     reslut[columnNo] = new object[temp.Length];
                     for (int j = 0; j < temp.Length; j++)
                     {
@@ -260,7 +260,7 @@ internal partial class ValueConverter3
             {
                 if (arrayVal.GetValue(columnNo) != null)
                 {
-                    Array temp = (Array)arrayVal.GetValue(columnNo);
+                    Array temp = arrayVal.GetValue(columnNo) as Array ?? new object[] { arrayVal.GetValue(columnNo) };
                     reslut[columnNo] = new object[temp.Length];
                     for (int j = 0; j < temp.Length; j++)
                     {
