@@ -30,11 +30,11 @@ internal class ViewOptions
 	{
 		get
 		{
-			return visible;
+			return enabled;
 		}
 		set
 		{
-			visible = value;
+			enabled = value;
 		}
 	}
 
@@ -51,4 +51,6 @@ internal class ViewOptions
 	}
 
 	private bool visible = true;
+
+	private bool enabled = true;
 }
