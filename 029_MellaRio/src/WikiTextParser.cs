@@ -209,12 +209,14 @@ internal partial class WikiTextParser : DateTimeFormatter
                         inDatePattern = false;
                     }
                     inNumberPattern = true;
-                    // Padding and fill codes always take the next character too; a trailing '_' or
-                    // '*' at the end of the format reads past the array.
+                    // Padding and fill codes take the next character too, when the format has one.
                     text.Append(format[start]);
                     start++;
-                    text.Append(format[start]);
-                    start++;
+                    if (start < end)
+                    {
+                        text.Append(format[start]);
+                        start++;
+                    }
                     break;
 
                 case 'a':
@@ -281,7 +283,7 @@ internal partial class WikiTextParser : DateTimeFormatter
                 // The CJK morning/afternoon pair is recognised only when written in full as five
                 // characters with a slash.
                 case '\u4E0A':
-                    if (start + 5 < format.Length
+                    if (start + 4 < format.Length
                         && format[start + 1] == ExcelConstants.MorningMarker[1]
                         && format[start + 2] == '/'
                         && format[start + 3] == ExcelConstants.AfternoonMarker[0]
