@@ -58,7 +58,8 @@ internal partial class WorkbookWriter
 
     private void ReadGlyph(int glyphIndex, FileHeader2 header, DpiConverter converter)
     {
-        if (glyphIndex < 0 || glyphIndex >= glyphOffsets.Length)
+        if (glyphIndex < 0 || glyphIndex >= glyphOffsets.Length
+            || (glyphIndex + 1 < glyphOffsets.Length && glyphOffsets[glyphIndex + 1] == glyphOffsets[glyphIndex]))
         {
             return;
         }
@@ -319,6 +320,7 @@ internal partial class WorkbookWriter
                 else
                 {
                     dataWriter.WriteInt16(contourCount);
+                    remaining -= 2;
                     byte[] bounds = reader.ReadBytes(8);
                     dataWriter.WriteBytes(bounds, 0, bounds.Length);
                     remaining -= bounds.Length;
