@@ -1283,6 +1283,11 @@ internal enum OrientationType
 InterfaceType(ComInterfaceType.InterfaceIsIUnknown), CLSCompliant(false)]
 internal interface IRootStorage
 {
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint GetData(ref ClipboardData2 format, ref ComStreamRef medium);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint GetDataHere(ref ClipboardData2 format, ref ComStreamRef medium);
     /// <summary>
     /// PreserveSig makes each method return the raw HRESULT instead of throwing, so callers must
     /// check the result themselves.
