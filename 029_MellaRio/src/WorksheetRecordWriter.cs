@@ -61,7 +61,7 @@ internal class WorksheetRecordWriter
 		switch (calculationMode)
 		{
 		case SheetViewType.AutomaticExceptTables:
-			writer.Write((ushort)2);
+			writer.Write((ushort)0xFFFF);
 			break;
 		case SheetViewType.Manual:
 			writer.WriteInt16(0);
