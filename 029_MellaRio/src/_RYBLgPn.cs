@@ -64,12 +64,17 @@ internal class OutlinedTextRenderer : TextBase
 			context.DrawPath(pen, path);
 			if (useSolidFill)
 			{
-				context.FillPath(new SolidBrush(fillColor), path);
+				using (SolidBrush brush = new SolidBrush(fillColor))
+				{
+					context.FillPath(brush, path);
+				}
 			}
 			else
 			{
 				context.FillPath(fillBrush, path);
 			}
+			pen.Dispose();
+			path.Dispose();
 		}
 		return true;
 	}
@@ -88,12 +93,17 @@ internal class OutlinedTextRenderer : TextBase
 			context.DrawPath(pen, path);
 			if (useSolidFill)
 			{
-				context.FillPath(new SolidBrush(fillColor), path);
+				using (SolidBrush brush = new SolidBrush(fillColor))
+				{
+					context.FillPath(brush, path);
+				}
 			}
 			else
 			{
 				context.FillPath(fillBrush, path);
 			}
+			pen.Dispose();
+			path.Dispose();
 		}
 		return true;
 	}
@@ -104,7 +114,9 @@ internal class OutlinedTextRenderer : TextBase
 		path.AddString(text, family, (int)style, emSize, origin, format);
 		offsetX = origin.X;
 		offsetY = origin.Y;
-		if (!GraphicsPathHelper.GetPathMinOffset(context, path, ref offsetX, ref offsetY))
+		bool found = GraphicsPathHelper.GetPathMinOffset(context, path, ref offsetX, ref offsetY);
+		path.Dispose();
+		if (!found)
 		{
 			return false;
 		}
@@ -125,7 +137,9 @@ internal class OutlinedTextRenderer : TextBase
 		path.AddString(text, family, (int)style, emSize, layoutRect, format);
 		offsetX = layoutRect.Width;
 		offsetY = layoutRect.Height;
-		if (!GraphicsPathHelper.GetPathMinOffset(context, path, ref offsetX, ref offsetY))
+		bool found = GraphicsPathHelper.GetPathMinOffset(context, path, ref offsetX, ref offsetY);
+		path.Dispose();
+		if (!found)
 		{
 			return false;
 		}
