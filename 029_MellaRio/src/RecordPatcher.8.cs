@@ -167,7 +167,7 @@ internal partial class RecordPatcher
                     lastRow = BitConverter.ToUInt16(data, pos + 3);
                     firstColumn = data[pos + 5];
                     lastColumn = data[pos + 7];
-                    for (int row = firstRow; row < lastRow; row++)
+                    for (int row = firstRow; row <= lastRow; row++)
                     {
                         Track track = sheet.GetRowHandle(row);
                         if (track == null)
@@ -284,7 +284,7 @@ internal partial class RecordPatcher
                         {
                             lastColumn = columnLast;
                         }
-                        for (int row = firstRow; row < lastRow; row++)
+                        for (int row = firstRow; row <= lastRow; row++)
                         {
                             Track track = sheet.GetRowHandle(row);
                             if (track == null)
@@ -344,7 +344,7 @@ internal partial class RecordPatcher
                         if (bookIndex == context.rgu() && sheetIndex >= 0 && sheetIndex < context.Count)
                         {
                             Allocator otherSheet = context.rgm(sheetIndex).jvi();
-                            for (int row = firstRow; row < lastRow; row++)
+                            for (int row = firstRow; row <= lastRow; row++)
                             {
                                 Track track = otherSheet.GetRowHandle(row);
                                 if (track == null)
