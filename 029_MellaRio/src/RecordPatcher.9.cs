@@ -244,7 +244,7 @@ internal partial class RecordPatcher
                     int column = data[position + 5];
                     if (!external && bookIndex == context.rgu())
                     {
-                        if (sheetIndex >= 0 && sheetIndex <= context.Count)
+                        if (sheetIndex >= 0 && sheetIndex < context.Count)
                         {
                             string name = context.rgm(sheetIndex).jvp();
                             references.AddUnique(new ReferenceKey(false, bookName, name, row, column));
@@ -273,7 +273,7 @@ internal partial class RecordPatcher
                     int lastColumn = data[position + 9];
                     if (!external && bookIndex == context.rgu())
                     {
-                        if (sheetIndex >= 0 && sheetIndex <= context.Count)
+                        if (sheetIndex >= 0 && sheetIndex < context.Count)
                         {
                             string name = context.rgm(sheetIndex).jvp();
                             references.AddUnique(new ReferenceKey(false, bookName, name, firstRow, firstColumn, lastRow, lastColumn));
