@@ -80,6 +80,21 @@ internal partial class RecordRewriter
                     }
                     break;
 
+                case 0x18:
+                    if (buffer[pos + 1] == 0x19)
+                    {
+                        pos += 14;
+                    }
+                    else if (buffer[pos + 1] == 0x1D)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
+
                 case 0x19:
                     // An option byte of 4 means a jump table of count+1 entries follows, count at
                     // pos+2, so the skip is count*2+6 bytes; every other option is a fixed 4 bytes.
@@ -173,8 +188,8 @@ internal partial class RecordRewriter
                     // area reference
                     if (rowDelta != 0)
                     {
-                        // The first row of an area is floored at 0 while its last row is only
-                        // capped. So when rows are removed, an area can keep its first row and
+                        // Both rows of an area are floored at 0 and capped at 65535. So when
+                        // rows are removed, an area can keep its first row and
                         // still move its last one.
                         if ((buffer[pos + 6] & 0x80) != 0)
                         {
@@ -186,9 +201,9 @@ internal partial class RecordRewriter
                         {
                             row = BitConverter.ToUInt16(buffer, pos + 3) + rowDelta;
                             // The unsigned read plus a delta can go negative only when the delta
-                            // is negative. In that case the last row is not floored, and the cast
-                            // wraps it; for example, -1 becomes 65535.
-                            row = Math.Min(row, 65535);
+                            // is negative. In that case the last row is floored at 0 so the cast
+                            // does not wrap it.
+                            row = Math.Max(0, Math.Min(row, 65535));
                             Array.Copy(BitConverter.GetBytes((ushort)row), 0, buffer, pos + 3, 2);
                         }
                     }
@@ -217,6 +232,12 @@ internal partial class RecordRewriter
                     pos += 9;
                     break;
 
+                case 0x26:
+                case 0x46:
+                case 0x66:
+                case 0x27:
+                case 0x47:
+                case 0x67:
                 case 0x28:
                 case 0x48:
                 case 0x68:
