@@ -46,6 +46,10 @@ internal partial class RecordRewriter
                         if (row >= range.StartRow && row <= range.StartColumn && column >= range.EndRow)
                         {
                             column += shift;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[offset + 3] = (byte)column;
                         }
                     }
@@ -69,6 +73,20 @@ internal partial class RecordRewriter
                     else
                     {
                         offset += (ushort)(length + 3);
+                    }
+                    break;
+                case 24:
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
                     }
                     break;
                 case 25:
@@ -154,8 +172,14 @@ internal partial class RecordRewriter
                     }
                     offset += 9;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     offset += 7;
                     break;
@@ -195,6 +219,10 @@ internal partial class RecordRewriter
                         if (row >= range.StartRow && row <= range.StartColumn && column >= range.EndRow)
                         {
                             column += shift;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[offset + 5] = (byte)column;
                         }
                     }
