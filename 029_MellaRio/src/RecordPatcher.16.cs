@@ -26,8 +26,10 @@ internal partial class RecordPatcher {
                     int value = data[offset + 3];
                     if (x >= bounds.FirstX && x <= bounds.LastX && value >= bounds.FirstY) {
                         value += delta;
-                        // This single reference is not clamped: a result above 255 or below 0
-                        // wraps when cast to a byte, unlike the area cases below.
+                        // Capped at 255 like the area cases below, so the byte cannot wrap.
+                        if (value > 255) {
+                            value = 255;
+                        }
                         data[offset + 3] = (byte)value;
                     }
                 }
@@ -50,6 +52,15 @@ internal partial class RecordPatcher {
                 }
                 break;
             }
+            case 24:
+                if (data[offset + 1] == 25) {
+                    offset += 14;
+                } else if (data[offset + 1] == 29) {
+                    offset += 6;
+                } else {
+                    offset++;
+                }
+                break;
             case 25: {
                 byte attribute = data[offset + 1];
                 // Attribute 4 carries a 16-bit count followed by count + 1 two-byte entries, so the
@@ -91,12 +102,18 @@ internal partial class RecordPatcher {
             case 108:
                 offset += 5;
                 break;
+            case 38:
+            case 39:
             case 40:
             case 57:
             case 60:
+            case 70:
+            case 71:
             case 72:
             case 89:
             case 92:
+            case 102:
+            case 103:
             case 104:
             case 121:
             case 124:
@@ -165,6 +182,9 @@ internal partial class RecordPatcher {
                     int value = data[offset + 5];
                     if (x >= bounds.FirstX && x <= bounds.LastX && value >= bounds.FirstY) {
                         value += delta;
+                        if (value > 255) {
+                            value = 255;
+                        }
                         data[offset + 5] = (byte)value;
                     }
                 }
