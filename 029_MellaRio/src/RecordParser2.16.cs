@@ -46,9 +46,13 @@ internal partial class RecordParser2
                         // is moved only when its row lies in [afra, lastColumn].
                         if (row >= range.afra && row <= range.lastColumn && column >= range.afrc)
                         {
-                            // Single-cell references are not clamped at maxColumn, unlike the area
+                            // Single-cell references are clamped at maxColumn, like the area
                             // cases below.
                             column += shift;
+                            if (column > maxColumn)
+                            {
+                                column = maxColumn;
+                            }
                             CellRefCodec.WriteColumnReference(data, position + 5, column, 0, false, false);
                         }
                     }
@@ -84,6 +88,20 @@ internal partial class RecordParser2
                     // 9 bytes.
                     length = BitConverter.ToUInt16(data, position + 1);
                     position += length * 2 + 3;
+                    break;
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
                     break;
                 case 25:
                     attribute = data[position + 1];
@@ -164,8 +182,14 @@ internal partial class RecordParser2
                     }
                     position += 13;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     position += 7;
                     break;
@@ -210,6 +234,10 @@ internal partial class RecordParser2
                         if (row >= range.afra && row <= range.lastColumn && column >= range.afrc)
                         {
                             column += shift;
+                            if (column > maxColumn)
+                            {
+                                column = maxColumn;
+                            }
                             CellRefCodec.WriteColumnReference(data, position + 7, column, 0, false, false);
                         }
                     }
