@@ -96,6 +96,25 @@ internal partial class RecordRewriter
                     }
                     break;
 
+                case 0x18:
+                    if (offset + 2 > end)
+                    {
+                        return;
+                    }
+                    if (data[offset + 1] == 0x19)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 0x1D)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
+
                 case 0x19:
                     if (offset + 4 > end)
                     {
@@ -224,8 +243,14 @@ internal partial class RecordRewriter
                     offset += 9;
                     break;
 
+                case 0x26:
+                case 0x27:
                 case 0x28:
+                case 0x46:
+                case 0x47:
                 case 0x48:
+                case 0x66:
+                case 0x67:
                 case 0x68:
                     offset += 7;
                     break;
