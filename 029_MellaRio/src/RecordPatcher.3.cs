@@ -116,6 +116,24 @@ internal partial class RecordPatcher
                     }
                     break;
                 }
+                case 24:
+                    if (pos + 2 > end)
+                    {
+                        return;
+                    }
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
                 case 25:
                 {
                     if (pos + 4 > end)
@@ -288,8 +306,14 @@ internal partial class RecordPatcher
                     pos += 9;
                     break;
                 }
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     pos += 7;
                     break;
