@@ -72,6 +72,16 @@ internal partial class RecordPatcher {
                     }
                     break;
 
+                case 24:
+                    if (data[offset + 1] == 25) {
+                        offset += 14;
+                    } else if (data[offset + 1] == 29) {
+                        offset += 6;
+                    } else {
+                        offset += 1;
+                    }
+                    break;
+
                 case 25:
                     attr = data[offset + 1];
 
@@ -120,12 +130,18 @@ internal partial class RecordPatcher {
                     offset += 5;
                     break;
 
+                case 38:
+                case 39:
                 case 40:
                 case 57:
                 case 60:
+                case 70:
+                case 71:
                 case 72:
                 case 89:
                 case 92:
+                case 102:
+                case 103:
                 case 104:
                 case 121:
                 case 124:
@@ -280,11 +296,8 @@ internal partial class RecordPatcher {
 
                 // These token values are listed only to stop the walk explicitly. Their width is
                 // not handled here, so stopping avoids reading the bytes that follow out of step.
-                case 24:
                 case 26:
                 case 27:
-                case 38:
-                case 39:
                 case 46:
                 case 47:
                 case 48:
@@ -298,8 +311,6 @@ internal partial class RecordPatcher {
                 case 56:
                 case 62:
                 case 63:
-                case 70:
-                case 71:
                 case 78:
                 case 79:
                 case 80:
@@ -313,8 +324,6 @@ internal partial class RecordPatcher {
                 case 88:
                 case 94:
                 case 95:
-                case 102:
-                case 103:
                 case 110:
                 case 111:
                 case 112:
