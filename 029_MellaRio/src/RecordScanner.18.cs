@@ -53,6 +53,8 @@ internal partial class RecordScanner
                     break;
 
                 case 1: case 2:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 44: case 74: case 76: case 106: case 108:
                 case 57: case 89: case 121:
@@ -82,6 +84,21 @@ internal partial class RecordScanner
                         pos += length * 2 + 3;
                         break;
                     }
+
+                case 24:
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
 
                 case 25:
                     {
