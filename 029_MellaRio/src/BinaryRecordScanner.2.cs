@@ -60,6 +60,17 @@ internal partial class BinaryRecordScanner {
 					pos += length * 2 + 3;
 					break;
 				}
+				case 24:
+					if (!HasBytes(pos, 2, end))
+						return;
+					if (data[pos + 1] == 25) {
+						pos += 14;
+					} else if (data[pos + 1] == 29) {
+						pos += 6;
+					} else {
+						pos++;
+					}
+					break;
 				case 25:
 					if (!HasBytes(pos, 4, end))
 						return;
@@ -185,6 +196,8 @@ internal partial class BinaryRecordScanner {
 					}
 					pos += 13;
 					break;
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					pos += 7;
 					break;
