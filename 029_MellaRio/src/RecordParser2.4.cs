@@ -90,6 +90,22 @@ internal partial class RecordParser2
                     pos += BitConverter.ToUInt16(data, pos + 1) * 2 + 3;
                     continue;
 
+                case 0x18:
+                    switch (data[pos + 1])
+                    {
+                        case 0x19:
+                            pos += 14;
+                            continue;
+
+                        case 0x1D:
+                            pos += 6;
+                            continue;
+
+                        default:
+                            pos++;
+                            continue;
+                    }
+
                 case 0x19:
                     // The subtype byte sets the length. Subtype 4 has a 16-bit count at pos + 2
                     // and is skipped as 2 * count + 6 bytes; every other subtype is 4 bytes.
@@ -259,6 +275,12 @@ internal partial class RecordParser2
                     pos += 13;
                     continue;
 
+                case 0x26:
+                case 0x46:
+                case 0x66:
+                case 0x27:
+                case 0x47:
+                case 0x67:
                 case 0x28:
                 case 0x48:
                 case 0x68:
