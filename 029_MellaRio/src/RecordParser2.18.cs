@@ -46,6 +46,21 @@ internal partial class RecordParser2
                     break;
                 }
 
+                case 0x18:
+                    if (pData[nOffset + 1] == 0x19)
+                    {
+                        nOffset += 14;
+                    }
+                    else if (pData[nOffset + 1] == 0x1D)
+                    {
+                        nOffset += 6;
+                    }
+                    else
+                    {
+                        nOffset++;
+                    }
+                    break;
+
                 case 0x19:
                 {
                     // Only attribute type 4 carries a variable-length payload; with usSkip 6 the
@@ -157,6 +172,8 @@ internal partial class RecordParser2
                     break;
                 }
 
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                 case 0x2A: case 0x4A: case 0x6A:
                 case 0x2C: case 0x4C: case 0x6C:
