@@ -347,6 +347,21 @@ internal partial class RecordPatcher
                     }
                     break;
 
+                case 24:
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
+
                 case 25:
                     attr = data[pos + 1];
 
