@@ -68,6 +68,20 @@ internal partial class RecordPatcher
                         }
                         break;
                     }
+                case 24:
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
                 case 25:
                     {
                         byte options = data[pos + 1];
@@ -254,6 +268,20 @@ internal partial class RecordPatcher
                         }
                         break;
                     }
+                case 24:
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
                 case 25:
                     {
                         byte options = data[pos + 1];
