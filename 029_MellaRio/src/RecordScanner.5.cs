@@ -82,6 +82,7 @@ internal partial class RecordScanner
                 case 37: case 69: case 101:
                     position += 13;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 72: case 104:
                     position += 7;
                     break;
@@ -136,7 +137,7 @@ internal partial class RecordScanner
                     position += 9;
                     break;
                 }
-                case 59: case 91: case 123:
+                case 59: case 61: case 91: case 93: case 123: case 125:
                 {
                     int index = BitConverter.ToUInt16(data, position + 1);
                     if (indexMap[index] != null)
@@ -152,16 +153,11 @@ internal partial class RecordScanner
                     position += 15;
                     break;
                 }
-                // These tokens are skipped without any rewrite here, while MatchEntries remaps
-                // them with 59, 91 and 123.
-                case 61: case 93: case 125:
-                    position += 15;
-                    break;
-                case 24: case 26: case 27: case 38: case 39:
+                case 24: case 26: case 27:
                 case 46: case 47: case 48: case 49: case 50: case 51: case 52: case 53:
-                case 54: case 55: case 56: case 62: case 63: case 70: case 71:
+                case 54: case 55: case 56: case 62: case 63:
                 case 78: case 79: case 80: case 81: case 82: case 83: case 84: case 85:
-                case 86: case 87: case 88: case 94: case 95: case 102: case 103:
+                case 86: case 87: case 88: case 94: case 95:
                 case 110: case 111: case 112: case 113: case 114: case 115: case 116:
                 case 117: case 118: case 119: case 120:
                     // Token lengths for these values are not handled, so walking on would misalign
@@ -287,6 +283,7 @@ internal partial class RecordScanner
                 case 37: case 69: case 101:
                     position += 13;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 72: case 104:
                     position += 7;
                     break;
@@ -374,11 +371,11 @@ internal partial class RecordScanner
                     position += 15;
                     break;
                 }
-                case 24: case 26: case 27: case 38: case 39:
+                case 24: case 26: case 27:
                 case 46: case 47: case 48: case 49: case 50: case 51: case 52: case 53:
-                case 54: case 55: case 56: case 62: case 63: case 70: case 71:
+                case 54: case 55: case 56: case 62: case 63:
                 case 78: case 79: case 80: case 81: case 82: case 83: case 84: case 85:
-                case 86: case 87: case 88: case 94: case 95: case 102: case 103:
+                case 86: case 87: case 88: case 94: case 95:
                 case 110: case 111: case 112: case 113: case 114: case 115: case 116:
                 case 117: case 118: case 119: case 120:
                     // An unknown token length makes the rest of the stream unreadable, so the
