@@ -93,6 +93,25 @@ internal partial class RecordPatcher
                     }
                     break;
 
+                case 24:
+                    if (position + 2 > end)
+                    {
+                        return;
+                    }
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
+
                 case 25:
                     if (position + 4 > end)
                     {
@@ -132,7 +151,8 @@ internal partial class RecordPatcher
                     position += 5;
                     break;
 
-                case 40: case 57: case 60: case 72: case 89: case 92: case 104: case 121: case 124:
+                case 38: case 39: case 40: case 57: case 60: case 70: case 71: case 72: case 89: case 92:
+                case 102: case 103: case 104: case 121: case 124:
                     position += 7;
                     break;
 
