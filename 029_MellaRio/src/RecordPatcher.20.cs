@@ -52,6 +52,21 @@ internal partial class RecordPatcher
                     }
                     break;
 
+                case 24:
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
+
                 case 25:
                     kind = data[offset + 1];
                     // Kind 4 carries a 16-bit count at offset+2, and count + 1 two-byte entries
@@ -87,6 +102,7 @@ internal partial class RecordPatcher
                     offset += 5;
                     break;
 
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 57: case 58: case 60:
                 case 72: case 89: case 90: case 92:
                 case 104: case 121: case 122: case 124:
