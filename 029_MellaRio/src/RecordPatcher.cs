@@ -108,6 +108,12 @@ internal partial class RecordPatcher {
                 // at offset 2.
                 Array.Copy(data, end, result, newLength + 2, data.Length - end);
             }
+        } else {
+            outPos = start;
+            Array.Copy(data, 0, result, 0, start);
+            if (end <= data.Length) {
+                Array.Copy(data, end, result, end - count * 3, data.Length - end);
+            }
         }
         // Computed once and stamped into every rewritten reference as bytes 1 and 2 of the token.
         int sheetIndex = sheet.Records().rgr().kly(sheet.Records().rgu(), sheet.RowCount());
