@@ -11,7 +11,7 @@ internal partial class FormulaCodec
         int listId = BitConverter.ToInt32(data, offset + 6);
         int externIndex = context.rgr().kmb(option);
         int sheetIndex = context.rgr().kma(option);
-        if (externIndex != context.rgu() || sheetIndex < 0 || sheetIndex > context.Count)
+        if (externIndex != context.rgu() || sheetIndex < 0 || sheetIndex >= context.Count)
         {
             return RecordTableEnumerator.b("", 16);
         }
@@ -104,7 +104,7 @@ internal partial class FormulaCodec
         int listId = BitConverter.ToInt32(data, offset + 6);
         int externIndex = context.rgr().kmb(option);
         int sheetIndex = context.rgr().kma(option);
-        if (externIndex != context.rgu() || sheetIndex < 0 || sheetIndex > context.Count)
+        if (externIndex != context.rgu() || sheetIndex < 0 || sheetIndex >= context.Count)
         {
             return null;
         }
