@@ -14,7 +14,7 @@ internal class BiffRecordCollection : ICloneable
             {
                 return null;
             }
-            return records[0] as StreamIdRecord;
+            return records.Count > 0 ? records[0] as StreamIdRecord : null;
         }
     }
 
