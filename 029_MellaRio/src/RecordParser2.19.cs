@@ -48,11 +48,19 @@ internal partial class RecordParser2
 					pos += count * 2 + 3;
 					break;
 				case 24:
-					if (data[pos + 1] == 29)
+					if (data[pos + 1] == 25)
+					{
+						pos += 14;
+					}
+					else if (data[pos + 1] == 29)
 					{
 						values.Add(BitConverter.ToInt32(data, pos + 2));
+						pos += 6;
 					}
-					pos += 6;
+					else
+					{
+						pos++;
+					}
 					break;
 				case 25:
 					if (data[pos + 1] == 4)
@@ -86,9 +94,6 @@ internal partial class RecordParser2
 				case 35:
 				case 67:
 				case 99:
-				case 44:
-				case 76:
-				case 108:
 					pos += 5;
 					break;
 				case 36:
@@ -100,6 +105,9 @@ internal partial class RecordParser2
 				case 42:
 				case 74:
 				case 106:
+				case 44:
+				case 76:
+				case 108:
 				case 57:
 				case 89:
 				case 121:
@@ -186,6 +194,20 @@ internal partial class RecordParser2
 					count = BitConverter.ToUInt16(data, pos + 1);
 					pos += count * 2 + 3;
 					break;
+				case 24:
+					if (data[pos + 1] == 25)
+					{
+						pos += 14;
+					}
+					else if (data[pos + 1] == 29)
+					{
+						pos += 6;
+					}
+					else
+					{
+						pos++;
+					}
+					break;
 				case 25:
 					if (data[pos + 1] == 4)
 					{
@@ -223,6 +245,12 @@ internal partial class RecordParser2
 				case 36:
 				case 68:
 				case 100:
+				case 38:
+				case 70:
+				case 102:
+				case 39:
+				case 71:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -253,7 +281,7 @@ internal partial class RecordParser2
 					{
 						if (shiftRows)
 						{
-							value = BitConverter.ToUInt16(data, pos + 5);
+							value = BitConverter.ToInt32(data, pos + 5);
 							if (value == row)
 							{
 								value += delta;
@@ -288,7 +316,7 @@ internal partial class RecordParser2
 					{
 						if (shiftRows)
 						{
-							value = BitConverter.ToUInt16(data, pos + 7);
+							value = BitConverter.ToInt32(data, pos + 7);
 							if (value == row)
 							{
 								value += delta;
