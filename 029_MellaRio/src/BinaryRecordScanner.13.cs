@@ -238,8 +238,14 @@ internal partial class BinaryRecordScanner
                 case 36:
                 case 68:
                 case 100:
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                 case 42:
                 case 74:
@@ -381,7 +387,7 @@ internal partial class BinaryRecordScanner
                         {
                             if (useShortField)
                             {
-                                value = BitConverter.ToUInt16(data, position + 5);
+                                value = BitConverter.ToInt32(data, position + 5);
                                 if (value == shortTarget)
                                 {
                                     // Only an exact match is moved. A target of 5 with delta -1
@@ -425,7 +431,7 @@ internal partial class BinaryRecordScanner
                         {
                             if (useShortField)
                             {
-                                value = BitConverter.ToUInt16(data, position + 7);
+                                value = BitConverter.ToInt32(data, position + 7);
                                 if (value == shortTarget)
                                 {
                                     value += delta;
