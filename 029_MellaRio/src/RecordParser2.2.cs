@@ -146,6 +146,15 @@ internal partial class RecordParser2
                 Array.Copy(data, end, result, newLength + outPos, data.Length - end);
             }
         }
+        else
+        {
+            outPos = start;
+            Array.Copy(data, 0, result, 0, start);
+            if (end <= data.Length)
+            {
+                Array.Copy(data, end, result, end + extra, data.Length - end);
+            }
+        }
         // The current sheet index goes into every rewritten reference; only its low 16 bits fit
         // the header.
         int sheetIndex = context.ardr().ffa().wut(context.ardr().ffe(), context.argb());
