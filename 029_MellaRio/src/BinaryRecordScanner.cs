@@ -365,6 +365,20 @@ internal partial class BinaryRecordScanner {
                     newLength + offset,
                     data.Length - end);
             }
+        } else {
+            offset = start;
+            Array.Copy(data,
+                0,
+                result,
+                0,
+                start);
+            if (end <= data.Length) {
+                Array.Copy(data,
+                    end,
+                    result,
+                    end + count,
+                    data.Length - end);
+            }
         }
         // Every rewritten reference points at the same sheet, so the 3-byte prefix is built once
         // and reused for each entry.
