@@ -69,6 +69,7 @@ internal partial class RecordParser2
                     position += 5;
                     break;
                 case 36: case 68: case 100:
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
@@ -84,7 +85,6 @@ internal partial class RecordParser2
                     position += 13;
                     break;
                 case 32: case 64: case 96:
-                case 61: case 93: case 125:
                     position += 15;
                     break;
                 case 57: case 89: case 121:
@@ -119,7 +119,7 @@ internal partial class RecordParser2
                     }
                     position += 9;
                     break;
-                case 59: case 91: case 123:
+                case 59: case 61: case 91: case 93: case 123: case 125:
                     sheet = BitConverter.ToUInt16(tokens, position + 1);
                     if (sheetMap[sheet] != null)
                     {
@@ -249,6 +249,7 @@ internal partial class RecordParser2
                     break;
                 }
                 case 36: case 68: case 100:
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
@@ -318,8 +319,6 @@ internal partial class RecordParser2
                     position += 9;
                     break;
                 case 59: case 91: case 123:
-                // These codes are rewritten here with a 15-byte size. RelocateBlock only skips
-                // them.
                 case 61: case 93: case 125:
                     sheet = BitConverter.ToUInt16(tokens, position + 1);
                     if (sheetMap[sheet] != null)
