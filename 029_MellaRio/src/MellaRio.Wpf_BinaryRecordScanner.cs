@@ -27,6 +27,12 @@ internal partial class BinaryRecordScanner
 				case 36:
 				case 68:
 				case 100:
+				case 38:
+				case 70:
+				case 102:
+				case 39:
+				case 71:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -82,9 +88,6 @@ internal partial class BinaryRecordScanner
 				case 32:
 				case 64:
 				case 96:
-				case 61:
-				case 93:
-				case 125:
 					offset += 15;
 					break;
 				case 34:
@@ -117,6 +120,9 @@ internal partial class BinaryRecordScanner
 				case 59:
 				case 91:
 				case 123:
+				case 61:
+				case 93:
+				case 125:
 				{
 					int reference = BitConverter.ToUInt16(data, offset + 1);
 					// A reference missing from the map is left as is when keepUnmapped is true;
@@ -191,6 +197,20 @@ internal partial class BinaryRecordScanner
 					offset += count * 2 + 3;
 					break;
 				}
+				case 24:
+					if (data[offset + 1] == 25)
+					{
+						offset += 14;
+					}
+					else if (data[offset + 1] == 29)
+					{
+						offset += 6;
+					}
+					else
+					{
+						offset++;
+					}
+					break;
 				case 25:
 				{
 					byte kind = data[offset + 1];
@@ -244,6 +264,12 @@ internal partial class BinaryRecordScanner
 				case 99:
 					offset += 5;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
