@@ -77,6 +77,20 @@ internal partial class RecordParser2
                     count = BitConverter.ToUInt16(data, offset + 1);
                     offset += count * 2 + 3;
                     break;
+                case 24:
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
                 case 25:
                     attrType = data[offset + 1];
                     // Only attribute type 4 carries a variable skip, read at offset + 4. Any other
@@ -163,8 +177,14 @@ internal partial class RecordParser2
                     }
                     offset += 13;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     offset += 7;
                     break;
