@@ -60,6 +60,20 @@ internal partial class BinaryRecordScanner
                     int d = BitConverter.ToUInt16(data, position + 1);
                     position += d * 2 + 3;
                     break;
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
                 case 25:
                     byte o = data[position + 1];
                     // Only subtype 4 carries a length field; every other subtype is a fixed 4
@@ -135,6 +149,7 @@ internal partial class BinaryRecordScanner
                     }
                     position += 13;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 57: case 89: case 121:
@@ -273,7 +288,7 @@ internal partial class BinaryRecordScanner
                     }
                     else if (e == 29)
                     {
-                        position += 5;
+                        position += 6;
                     }
                     else
                     {
