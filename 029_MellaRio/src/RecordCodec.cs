@@ -445,7 +445,7 @@ internal class RecordCodec
 					}
 					else
 					{
-						text = Encoding.ASCII.GetString(data, offset + 3, length);
+						text = Encoding.GetEncoding(28591).GetString(data, offset + 3, length);
 						offset += 3 + length;
 					}
 					writer.WriteBytes(BitConverter.GetBytes(length), 0, 2);
