@@ -90,7 +90,7 @@ internal partial class FormulaDecoder
                                 }
                                 else
                                 {
-                                    text = System.Text.Encoding.ASCII.GetString(data, position + 3, length);
+                                    text = System.Text.Encoding.GetEncoding(28591).GetString(data, position + 3, length);
                                     position += 3 + length;
                                 }
                                 if (!string.IsNullOrEmpty(text))
