@@ -725,7 +725,7 @@ internal class FormulaTokenParser
                             }
                             else
                             {
-                                text = Encoding.ASCII.GetString(data, position + 3, length);
+                                text = Encoding.GetEncoding(28591).GetString(data, position + 3, length);
                                 position = position + (3 + length);
                             }
                             values[row][column] = text;
