@@ -220,7 +220,7 @@ internal partial class FormulaDecoder3
 							}
 							else
 							{
-								text = Encoding.ASCII.GetString(data, position + 3, length);
+								text = Encoding.GetEncoding(28591).GetString(data, position + 3, length);
 								position += 3 + length;
 							}
 							if (text != null && text != "")
