@@ -93,7 +93,7 @@ internal partial class FormulaTokenDecoder
 						}
 						else
 						{
-							text = Encoding.ASCII.GetString(data, cursor + 3, length);
+							text = Encoding.GetEncoding(28591).GetString(data, cursor + 3, length);
 							cursor += 3 + length;
 						}
 						if (text != "")
