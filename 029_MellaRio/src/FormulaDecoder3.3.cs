@@ -45,7 +45,7 @@ internal partial class FormulaDecoder3
                         {
                             if (data[endIndex + 2] == 0x0)
                             {
-                                str = Encoding.ASCII.GetString(data, endIndex + 3, strLen);
+                                str = Encoding.GetEncoding(28591).GetString(data, endIndex + 3, strLen);
                                 endIndex += 3 + strLen;
                             }
                             else
