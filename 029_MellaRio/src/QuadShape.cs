@@ -2,8 +2,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 	/// <summary>
-	/// Corners are stored in the order top-left, top-right, bottom-left, bottom-right, so
-	/// AddPolygon joins them in that order.
+	/// Corners are stored in the order top-left, top-right, bottom-right, bottom-left, so
+	/// AddPolygon joins them around the rectangle.
 	/// </summary>
 	internal class QuadShape : ShapeRenderer7
 	{
@@ -21,8 +21,8 @@ using System.Drawing.Drawing2D;
 			PointF[] corners = new PointF[4];
 			corners[0] = new PointF(left, top);
 			corners[1] = new PointF(left + width, top);
-			corners[3] = new PointF(left + width, top + height);
-			corners[2] = new PointF(left, top + height);
+			corners[2] = new PointF(left + width, top + height);
+			corners[3] = new PointF(left, top + height);
 			GraphicsPath path = new GraphicsPath();
 			path.AddPolygon(corners);
 			return path;
