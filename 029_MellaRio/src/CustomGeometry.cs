@@ -284,10 +284,8 @@ class QuadrilateralShape : ElementRenderer
 		PointF[] points = new PointF[4];
 		points[0] = new PointF(x, y);
 		points[1] = new PointF(x + width, y);
-		// Index 3 is the bottom-right and index 2 the bottom-left, so the polygon is traced
-		// top-left, top-right, bottom-left, bottom-right and its sides cross.
-		points[3] = new PointF(x + width, y + height);
-		points[2] = new PointF(x, y + height);
+		points[2] = new PointF(x + width, y + height);
+		points[3] = new PointF(x, y + height);
 		GraphicsPath path = new GraphicsPath();
 		path.AddPolygon(points);
 		return path;
