@@ -106,8 +106,12 @@ internal class FormulaTokenEncoder
 				{
 					position++;
 				}
-				row = int.Parse(reference.Substring(start, position - start)) - 1;
-				if (row > 1048575)
+				if (!int.TryParse(reference.Substring(start, position - start), out row))
+				{
+					return false;
+				}
+				row = row - 1;
+				if (row > 1048575 || row < 0)
 				{
 					return false;
 				}
@@ -188,8 +192,12 @@ internal class FormulaTokenEncoder
 				{
 					position++;
 				}
-				row = int.Parse(reference.Substring(start, position - start)) - 1;
-				if (row > 1048575)
+				if (!int.TryParse(reference.Substring(start, position - start), out row))
+				{
+					return false;
+				}
+				row = row - 1;
+				if (row > 1048575 || row < 0)
 				{
 					return false;
 				}
