@@ -300,7 +300,7 @@ class NumericHelpers
         double[][] transposed = Transpose(design);
         double[][] product = MultiplyMatrices(transposed, design);
         double[][] inverse = InvertMatrix(product);
-        for (int gap = 0; gap < inverse.Length; gap++)
+        for (int gap = 0; inverse != null && gap < inverse.Length; gap++)
         {
             for (int column = 0; column < inverse[gap].Length; column++)
             {
