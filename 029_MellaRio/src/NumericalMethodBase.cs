@@ -194,12 +194,13 @@ abstract class NumericalMethodBase
             }
         }
         value = current;
-        return maxIterations > iterations;
+        return converged;
     }
 
     public bool TryRationalRoot(ref double value, double tolerance)
     {
         int rounds = 0;
+        bool converged = false;
         double[] nodes = new double[10];
         double[] values = new double[10];
         int remaining = 10;
@@ -267,6 +268,7 @@ abstract class NumericalMethodBase
                 {
                     index = 10;
                     remaining = 0;
+                    converged = true;
                 }
                 else
                 {
@@ -276,7 +278,7 @@ abstract class NumericalMethodBase
             estimate = current;
         }
         value = current;
-        return 10 > rounds;
+        return converged;
     }
 
     public double Secant(double fallback, double previous, double current, int maxIterations, double tolerance)
