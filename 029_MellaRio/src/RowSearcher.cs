@@ -130,9 +130,8 @@ internal class RowSearcher
                     }
                     else if (this.searchOptions.agsm())
                     {
-                        // An empty search text matches every string cell here, since IndexOf
-                        // returns 0 for an empty string.
-                        if (cellStr.IndexOf(cellvalue) != -1)
+                        // An empty search text matches no cell here.
+                        if (cellvalue.Length > 0 && cellStr.IndexOf(cellvalue) != -1)
                         {
                             dbcell.llk(cellStr.Replace(cellvalue, value));
                             result++;
@@ -145,7 +144,7 @@ internal class RowSearcher
                         // This relies on ToUpper keeping the string length, so the indexes line
                         // up.
                         string cellUpper = cellStr.ToUpper();
-                        if (cellUpper.IndexOf(cellvalue) != -1)
+                        if (cellvalue.Length > 0 && cellUpper.IndexOf(cellvalue) != -1)
                         {
                             System.Text.StringBuilder builder = new System.Text.StringBuilder();
                             int startIndex = 0;
