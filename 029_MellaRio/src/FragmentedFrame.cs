@@ -71,7 +71,7 @@ internal class FragmentedFrame : PacketBase
 			writer.Write( Tag() );
 			writer.Write( (short)(length + m_headerLength) );
 			writer.Write( header );
-			writer.Write( page );
+			writer.Write( page, length );
 		}
 	}
 
