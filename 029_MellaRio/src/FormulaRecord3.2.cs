@@ -64,7 +64,7 @@ internal class FormulaRecord3 : PacketBase
 			writer.Write(GetCode());
 			writer.Write((short)(length + headerLength));
 			writer.Write(header);
-			writer.Write(chunk);
+			writer.Write(chunk, length);
 		}
 	}
 
