@@ -32,6 +32,7 @@ internal class CylinderShape4 : ShapeRenderer7
 			bodyPath.AddLine(left + width / 6f, top, left + 5f * width / 6f, top);
 			bodyPath.CloseFigure();
 			this.Canvas.FillPath(brush, bodyPath);
+			bodyPath.Dispose();
 		}
 		if (!this.Shape.Line().IsNone())
 		{
@@ -43,5 +44,7 @@ internal class CylinderShape4 : ShapeRenderer7
 		}
 		base.DrawLabel();
 		this.Canvas.SetSmoothingMode(smoothingMode);
+		pen.Dispose();
+		graphicsPath.Dispose();
 	}
 }
