@@ -41,6 +41,7 @@ internal class ArcFrameShape : ShapeRenderer4
 			graphicsPath2.AddLine(x + width / 6f, y, x + 5f * width / 6f, y);
 			graphicsPath2.CloseFigure();
 			Canvas.FillPath(brush, graphicsPath2);
+			graphicsPath2.Dispose();
 		}
 		if (!Shape.getHandleStyle().IsActive())
 		{
@@ -52,5 +53,7 @@ internal class ArcFrameShape : ShapeRenderer4
 		}
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
+		pen.Dispose();
+		graphicsPath.Dispose();
 	}
 }
