@@ -73,7 +73,7 @@ internal class CellRecordWriter3 : PacketBase
 		}
 		Array.Copy(data, 2, this.data, offset, data.Length - 2);
 		offset += data.Length - 2;
-		if (kind == MellaRio.ComparisonOperatorType.Between || kind == MellaRio.ComparisonOperatorType.NotBetween)
+		if (token == TokenKind.Kind0 && formula.AltParsedFormula() != null && (kind == MellaRio.ComparisonOperatorType.Between || kind == MellaRio.ComparisonOperatorType.NotBetween))
 		{
 			byte[] alt = formula.AltParsedFormula();
 			Array.Copy(alt, 2, this.data, offset, alt.Length - 2);
