@@ -85,19 +85,24 @@ internal class OutlinedTextRenderer : TextEffectBase
         // glyphs.
         outlinePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(outlinePen, path);
+        outlinePen.Dispose();
 
         strokePen = new Pen(StrokeColor, (float) StrokeWidth);
         strokePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(strokePen, path);
+        strokePen.Dispose();
 
         if (!UseSolidFill)
         {
             canvas.FillPath(FillBrush, path);
+            path.Dispose();
             return true;
         }
 
         solidBrush = new SolidBrush(FillColor);
         canvas.FillPath(solidBrush, path);
+        solidBrush.Dispose();
+        path.Dispose();
 
         return true;
     }
@@ -119,19 +124,24 @@ internal class OutlinedTextRenderer : TextEffectBase
         outlinePen = new Pen(OutlineColor, (float) (StrokeWidth + OutlineExtra));
         outlinePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(outlinePen, path);
+        outlinePen.Dispose();
         
         strokePen = new Pen(StrokeColor, (float) StrokeWidth);
         strokePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(strokePen, path);
+        strokePen.Dispose();
 
         if (!UseSolidFill)
         {
             canvas.FillPath(FillBrush, path);
+            path.Dispose();
             return true;
         }
         
         solidBrush = new SolidBrush(FillColor);
         canvas.FillPath(solidBrush, path);
+        solidBrush.Dispose();
+        path.Dispose();
         
         return true;
     }
@@ -157,6 +167,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         extentY = origin.Y;
         
         succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref extentX, ref extentY);
+        path.Dispose();
 
         if (succeeded)
         {
@@ -193,6 +204,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         extentY = layout.Height;
         
         succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref extentX, ref extentY);
+        path.Dispose();
 
         if (succeeded)
         {
