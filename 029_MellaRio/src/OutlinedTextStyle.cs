@@ -47,6 +47,7 @@ internal class OutlinedTextStyle : TextEffectBase
             System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, (float)pen_width);
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
+            pen.Dispose();
         }
 
         // The fill goes on after the strokes, so it covers their inner half and only the outer
@@ -55,11 +56,13 @@ internal class OutlinedTextStyle : TextEffectBase
         {
             System.Drawing.Brush solidBrush = new System.Drawing.SolidBrush(fillColor);
             canvas.FillPath(solidBrush, path);
+            solidBrush.Dispose();
         }
         else
         {
             canvas.FillPath(fillBrush, path);
         }
+        path.Dispose();
         return true;
     }
 
@@ -73,17 +76,20 @@ internal class OutlinedTextStyle : TextEffectBase
             System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, (float)pen_width);
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
+            pen.Dispose();
         }
 
         if (useSolidFill)
         {
             System.Drawing.Brush solidBrush = new System.Drawing.SolidBrush(fillColor);
             canvas.FillPath(solidBrush, path);
+            solidBrush.Dispose();
         }
         else
         {
             canvas.FillPath(fillBrush, path);
         }
+        path.Dispose();
         return true;
     }
 
@@ -97,6 +103,7 @@ internal class OutlinedTextStyle : TextEffectBase
         resultY = origin.Y;
 
         bool calculation_result = TextPathMetrics.MeasurePathOrigin(canvas, path, ref resultX, ref resultY);
+        path.Dispose();
         if (!calculation_result)
         {
             return false;
@@ -127,6 +134,7 @@ internal class OutlinedTextStyle : TextEffectBase
         resultY = layout.Height;
 
         bool calculation_result = TextPathMetrics.MeasurePathOrigin(canvas, path, ref resultX, ref resultY);
+        path.Dispose();
         if (!calculation_result)
         {
             return false;
