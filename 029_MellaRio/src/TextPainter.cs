@@ -51,22 +51,23 @@ internal partial class TextPainter : TextEffectBase
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, origin, format);
-        // Pen, brush and path are not disposed here, so each call leaves GDI+ handles for the
-        // finalizer to release.
         System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, OutlineWidth);
         // Round joins stop sharp glyph corners from producing long miter spikes on thick outlines.
         pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
         canvas.DrawPath(pen, graphicsPath);
+        pen.Dispose();
         if (UseSolidFill)
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
             canvas.FillPath(brush, graphicsPath);
+            brush.Dispose();
         }
         else
         {
             // If SetBrushPaint was never called, FillBrush is still null in this branch.
             canvas.FillPath(FillBrush, graphicsPath);
         }
+        graphicsPath.Dispose();
         return true;
     }
 
@@ -80,15 +81,18 @@ internal partial class TextPainter : TextEffectBase
         System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, OutlineWidth);
         pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
         canvas.DrawPath(pen, graphicsPath);
+        pen.Dispose();
         if (UseSolidFill)
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
             canvas.FillPath(brush, graphicsPath);
+            brush.Dispose();
         }
         else
         {
             canvas.FillPath(FillBrush, graphicsPath);
         }
+        graphicsPath.Dispose();
         return true;
     }
 
@@ -102,7 +106,9 @@ internal partial class TextPainter : TextEffectBase
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, origin, format);
         width = origin.X;
         height = origin.Y;
-        if (TextPathMetrics.MeasurePathOrigin(canvas, graphicsPath, ref width, ref height))
+        bool measured = TextPathMetrics.MeasurePathOrigin(canvas, graphicsPath, ref width, ref height);
+        graphicsPath.Dispose();
+        if (measured)
         {
             float outline = 0f;
             float unused = 0f;
@@ -126,7 +132,9 @@ internal partial class TextPainter : TextEffectBase
         // Unlike the point overload, the seed here is the layout size and not its position.
         width = layoutRect.Width;
         height = layoutRect.Height;
-        if (TextPathMetrics.MeasurePathOrigin(canvas, graphicsPath, ref width, ref height))
+        bool measured = TextPathMetrics.MeasurePathOrigin(canvas, graphicsPath, ref width, ref height);
+        graphicsPath.Dispose();
+        if (measured)
         {
             float outline = 0f;
             float unused = 0f;
