@@ -52,6 +52,7 @@ internal class TextPathPainter : TextEffectBase {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)emSize, origin, format);
         PaintPath(canvas, path);
+        path.Dispose();
         return true;
     }
 
@@ -60,6 +61,7 @@ internal class TextPathPainter : TextEffectBase {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)emSize, layout, format);
         PaintPath(canvas, path);
+        path.Dispose();
         return true;
     }
 
@@ -71,7 +73,9 @@ internal class TextPathPainter : TextEffectBase {
         // already hold changed values.
         x = origin.X;
         y = origin.Y;
-        return ApplyOutlineOffset(canvas, path, ref x, ref y);
+        bool measured = ApplyOutlineOffset(canvas, path, ref x, ref y);
+        path.Dispose();
+        return measured;
     }
 
     public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float x, ref float y)
@@ -80,7 +84,9 @@ internal class TextPathPainter : TextEffectBase {
         path.AddString(text, family, (int)style, (float)emSize, layout, format);
         x = layout.Width;
         y = layout.Height;
-        return ApplyOutlineOffset(canvas, path, ref x, ref y);
+        bool measured = ApplyOutlineOffset(canvas, path, ref x, ref y);
+        path.Dispose();
+        return measured;
     }
 
     private void PaintPath(Canvas canvas, System.Drawing.Drawing2D.GraphicsPath path)
@@ -94,6 +100,7 @@ internal class TextPathPainter : TextEffectBase {
             // Round joins stop sharp glyph corners from spiking outward on the wider strokes.
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
+            pen.Dispose();
         }
 
         // When Outlined is false the fill repeats once per outline pass, so an OutlineWidth of
@@ -117,6 +124,7 @@ internal class TextPathPainter : TextEffectBase {
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
             canvas.FillPath((System.Drawing.Brush)brush, path);
+            brush.Dispose();
         }
         else
         {
