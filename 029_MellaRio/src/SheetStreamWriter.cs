@@ -183,7 +183,7 @@ partial class SheetStreamWriter
                         {
                             for (int gap = nextColumn; gap < column; gap++)
                             {
-                                formatIndexes.aowe(rowFormat == 15 ? workbookWriter.aasw.asrf(gap) : rowFormat);
+                                formatIndexes.aowe(hasRowFormat ? rowFormat : workbookWriter.aasw.asrf(gap));
                             }
                         }
                     }
