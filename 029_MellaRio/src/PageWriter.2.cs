@@ -185,7 +185,7 @@ internal partial class PageWriter
 						{
 							for (int index = nextColumn; index < column; index++)
 							{
-								if (defaultXf == 15)
+								if (!hasTarget)
 								{
 									xfs.Add(this.pathBuilder.Source.GetColumnStyle(index));
 								}
