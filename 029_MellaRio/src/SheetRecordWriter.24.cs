@@ -43,7 +43,7 @@ internal partial class SheetRecordWriter
                 {
                     if (groupIndex != 0 && groupIndex != field.sxCache.antm.groupItems.Count - 1)
                     {
-                        if (groupIndex == dateTime.DayOfYear + 1)
+                        if (groupIndex == dateTime.DayOfYear + (dateTime.Month > 2 && !System.DateTime.IsLeapYear(dateTime.Year) ? 1 : 0))
                         {
                             arrayList.Add(i);
                         }
