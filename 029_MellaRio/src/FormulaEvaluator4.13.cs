@@ -42,7 +42,7 @@ internal partial class FormulaEvaluator4
 						}
 						break;
 					case CellKind.Days:
-						if (groupIndex != 0 && groupIndex != style.oon.anrc.dcu.Count - 1 && groupIndex == dateTime.DayOfYear + 1)
+						if (groupIndex != 0 && groupIndex != style.oon.anrc.dcu.Count - 1 && groupIndex == dateTime.DayOfYear + (dateTime.Month > 2 && !DateTime.IsLeapYear(dateTime.Year) ? 1 : 0))
 						{
 							arrayList.Add(i);
 						}
