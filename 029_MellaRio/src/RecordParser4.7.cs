@@ -173,13 +173,13 @@ internal partial class RecordParser4
             if ((flags & 0x400U) == 0U)
             {
                 format.Annotation2().GetBorder(BorderEdge.Left).SetLineStyle((ImageLayer)(lineStyles & 0xF));
-                colorIndex = (int)colors & 0x3F;
+                colorIndex = (int)colors & 0x7F;
                 format.Annotation2().GetBorder(BorderEdge.Left).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 0x800U) == 0U)
             {
                 format.Annotation2().GetBorder(BorderEdge.Right).SetLineStyle((ImageLayer)((lineStyles & 0xF0) >> 4));
-                colorIndex = ((int)colors & 0x3F8) >> 7;
+                colorIndex = ((int)colors & 0x3F80) >> 7;
                 format.Annotation2().GetBorder(BorderEdge.Right).Color = workbook.Palette().GetColor(colorIndex);
             }
             bool diagonalDown = (colors & 0x4000U) != 0U;
@@ -188,25 +188,25 @@ internal partial class RecordParser4
             if ((flags & 0x1000U) == 0U)
             {
                 format.Annotation2().GetBorder(BorderEdge.Top).SetLineStyle((ImageLayer)((lineStyles & 0xF00) >> 8));
-                colorIndex = (int)colors & 0x3F00;
+                colorIndex = (int)colors & 0x7F;
                 format.Annotation2().GetBorder(BorderEdge.Top).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 0x2000U) == 0U)
             {
                 format.Annotation2().GetBorder(BorderEdge.Bottom).SetLineStyle((ImageLayer)((lineStyles & 0xF000) >> 12));
-                colorIndex = ((int)colors & 0x3F8) >> 7;
+                colorIndex = ((int)colors & 0x3F80) >> 7;
                 format.Annotation2().GetBorder(BorderEdge.Bottom).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 0x4000U) == 0U && diagonalDown)
             {
                 format.Annotation2().GetBorder(BorderEdge.DiagonalDown).SetLineStyle((ImageLayer)((colors & 0x1E00000U) >> 21));
-                colorIndex = ((int)colors & 0x1FC00) >> 14;
+                colorIndex = ((int)colors & 0x1FC000) >> 14;
                 format.Annotation2().GetBorder(BorderEdge.DiagonalDown).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 0x8000U) == 0U && diagonalUp)
             {
                 format.Annotation2().GetBorder(BorderEdge.DiagonalUp).SetLineStyle((ImageLayer)((colors & 0x1E00000U) >> 21));
-                colorIndex = ((int)colors & 0x1FC00) >> 14;
+                colorIndex = ((int)colors & 0x1FC000) >> 14;
                 format.Annotation2().GetBorder(BorderEdge.DiagonalUp).Color = workbook.Palette().GetColor(colorIndex);
             }
             offset += 8;
