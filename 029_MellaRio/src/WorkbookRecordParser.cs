@@ -343,13 +343,13 @@ internal class WorkbookRecordParser
             if ((flags & 16384) == 0 && diagonalDown)
             {
                 format.Annotation2().GetBorder(BorderEdge.DiagonalDown).SetLineStyle((ImageLayer)(int)((colors & 31457280) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 format.Annotation2().GetBorder(BorderEdge.DiagonalDown).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 32768) == 0 && diagonalUp)
             {
                 format.Annotation2().GetBorder(BorderEdge.DiagonalUp).SetLineStyle((ImageLayer)(int)((colors & 31457280) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 format.Annotation2().GetBorder(BorderEdge.DiagonalUp).Color = workbook.Palette().GetColor(colorIndex);
             }
             offset += 8;
