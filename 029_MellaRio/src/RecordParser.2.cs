@@ -332,13 +332,13 @@ internal partial class RecordParser
             if ((flags & 16384u) == 0u && diagonalDown)
             {
                 shape.TextBody[BorderEdge.DiagonalDown].aybr((BitField)(int)((colors & 31457280u) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 shape.TextBody[BorderEdge.DiagonalDown].aybs(this.workbook.rdp().peq(colorIndex));
             }
             if ((flags & 32768u) == 0u && diagonalUp)
             {
                 shape.TextBody[BorderEdge.DiagonalUp].aybr((BitField)(int)((colors & 31457280u) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 shape.TextBody[BorderEdge.DiagonalUp].aybs(this.workbook.rdp().peq(colorIndex));
             }
             offset += 8;
