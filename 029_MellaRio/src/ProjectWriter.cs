@@ -464,6 +464,8 @@ internal class ProjectWriter
     private void WriteStyleRanges(FormulaCell3 formulaCell)
     {
         CellStyle4 ranges = formulaCell.Ranges;
+        BiffRecord beginRecord = new BiffRecord(469);
+        beginRecord.WriteTo(buffer);
         this.WriteCfValue(ranges.NormalStyleValue);
         if (ranges.HeaderStyleValue != null)
         {
@@ -479,6 +481,8 @@ internal class ProjectWriter
         }
         colorRecord = new AddressRecord(ranges.BorderColorRecords, workbook);
         colorRecord.WriteTo(buffer);
+        BiffRecord endRecord = new BiffRecord(470);
+        endRecord.WriteTo(buffer);
     }
 
     private void WriteRanges(Worksheet2 sheet)
