@@ -239,7 +239,7 @@ internal partial class SheetRecordWriter
 
 			cell.SetState(secondState);
 
-			if (field.GetOffset() < 0 || field.GetOffset() > field.GetItems().oqv())
+			if (field.GetOffset() < 0 || field.GetOffset() >= field.GetItems().oqv())
 			{
 				cell.ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey));
 			}
@@ -274,7 +274,7 @@ internal partial class SheetRecordWriter
 		{
 			PivotField2 field = context.Names().anyq(index);
 
-			if (field.GetOffset() < 0 || field.GetOffset() > field.GetItems().oqv())
+			if (field.GetOffset() < 0 || field.GetOffset() >= field.GetItems().oqv())
 			{
 				continue;
 			}
