@@ -568,6 +568,10 @@ internal partial struct CellPainter {
          path.AddRectangle(shape.getBoundsRect());
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(shape.getSelectionHandler(), path);
          canvas.FillRectangle(brush, shape.getBoundsRect());
+         if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush)) {
+            brush.Dispose();
+         }
+         path.Dispose();
       }
 
       if (!shape.arxi().avic()) {
@@ -577,6 +581,7 @@ internal partial struct CellPainter {
          shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          canvas.DrawRectangle(pen, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
+         pen.Dispose();
          shape.arxi().avid(startArrow);
          shape.arxi().avig(endArrow);
       }
