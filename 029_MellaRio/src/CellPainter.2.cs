@@ -683,6 +683,10 @@ internal partial struct CellPainter {
             graphicsPath.AddRectangle(node.Bounds);
             Brush brush = PaintFactory.auev(node.Fill, graphicsPath);
             context.FillRectangle(brush, node.Bounds);
+            if (!(brush is TextureBrush) && !(brush is HatchBrush)) {
+                brush.Dispose();
+            }
+            graphicsPath.Dispose();
         }
 
         if (!node.apvf().afuo()) {
@@ -692,6 +696,7 @@ internal partial struct CellPainter {
             node.apvf().afus(PaintSource.None);
             Pen pen = PaintFactory.auev(node.apvf());
             context.DrawRectangle(pen, node.apvh(), node.apvj(), node.apve(), node.apvg());
+            pen.Dispose();
             node.apvf().afup(beginStyle);
             node.apvf().afus(endStyle);
         }
