@@ -16,6 +16,9 @@ internal class ContentArranger : ShapeRenderer7
       graphicsPath.AddRectangle(shape.GetBounds());
       Brush brush = CapRenderer.CreatePathBrush(shape.GetFill(), graphicsPath);
       canvas.FillRectangle(brush, shape.GetBounds());
+      if (!(brush is TextureBrush) && !(brush is HatchBrush))
+        brush.Dispose();
+      graphicsPath.Dispose();
     }
     if (shape.GetLine().IsEmpty())
       return;
@@ -28,6 +31,7 @@ internal class ContentArranger : ShapeRenderer7
       canvas.DrawRectangle(pen, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
     else
       canvas.DrawRectangle(pen, shape.GetFrame().X, shape.GetFrame().Y, shape.GetWidth(), shape.GetHeight());
+    pen.Dispose();
     shape.GetLine().SetHeadKind(headKind);
     shape.GetLine().SetTailKind(tailKind);
   }
