@@ -91,6 +91,11 @@ internal class ShapeRenderer5 : ShapeRenderer7
             graphicsPath.AddRectangle(shape.aosi());
             Brush brush = CapRenderer.CreatePathBrush(shape.aosj(), graphicsPath);
             canvas.FillRectangle(brush, bounds);
+            if (!(brush is TextureBrush) && !(brush is HatchBrush))
+            {
+                brush.Dispose();
+            }
+            graphicsPath.Dispose();
         }
         if (shape.aosk().aihl())
         {
@@ -127,6 +132,7 @@ internal class ShapeRenderer5 : ShapeRenderer7
                 canvas.DrawRectangle(pen, shape.aosf(), shape.aosg(), shape.aosb(), shape.aosd());
             }
         }
+        pen.Dispose();
         shape.aosk().aihm(savedStart);
         shape.aosk().aihp(savedEnd);
     }
