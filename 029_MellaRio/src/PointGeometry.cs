@@ -1013,6 +1013,11 @@ internal struct PointGeometry
             path.AddRectangle(style.aosi());
             System.Drawing.Brush brush = CapRenderer.CreatePathBrush(style.aosj(), path);
             canvas.FillRectangle(brush, style.aosi());
+            if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+            {
+                brush.Dispose();
+            }
+            path.Dispose();
         }
         if (!style.aosk().aihl())
         {
@@ -1031,6 +1036,7 @@ internal struct PointGeometry
             {
                 canvas.DrawRectangle(pen, style.aosf(), style.aosg(), style.aosb(), style.aosd());
             }
+            pen.Dispose();
             style.aosk().aihm(startCap);
             style.aosk().aihp(endCap);
         }
