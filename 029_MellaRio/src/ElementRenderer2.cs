@@ -741,6 +741,11 @@ internal struct ElementRenderer2
 			path.AddRectangle(item.OffsetBounds());
 			Brush brush = GeometryHelper3.CreateBrush(item.LayoutHandler(), path);
 			context.FillRectangle(brush, item.OffsetBounds());
+			if (!(brush is TextureBrush) && !(brush is HatchBrush))
+			{
+				brush.Dispose();
+			}
+			path.Dispose();
 		}
 
 		if (item.PaddingCalc().IsEmpty())
@@ -760,6 +765,7 @@ internal struct ElementRenderer2
 		{
 			context.DrawRectangle(pen, item.OffsetX(), item.OffsetY(), item.ContentWidth(), item.ContentHeight());
 		}
+		pen.Dispose();
 		item.PaddingCalc().SetBeginArrow(beginArrow);
 		item.PaddingCalc().SetEndArrow(endArrow);
 	}
