@@ -19,6 +19,10 @@ internal class ClipShapeRenderer : ShapeRenderer2
             path.AddRectangle(node.GetBounds());
             Brush brush = PaintFactory.CreateBrush(node.Fill, path);
             context.FillRectangle(brush, node.GetBounds());
+            if (!(brush is TextureBrush) && !(brush is HatchBrush))
+            {
+                brush.Dispose();
+            }
             path.Dispose();
         }
 
