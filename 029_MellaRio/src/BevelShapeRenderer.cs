@@ -134,6 +134,10 @@ internal class BevelShapeRenderer : ShapeRenderer3
 			System.Drawing.Brush brush = GeometryHelper3.CreateBrush(Shape.LayoutHandler(), path);
 			Target.FillPolygon(brush, outline);
 			Target.FillPolygon(brush, fold);
+			if (!(brush is System.Drawing.TextureBrush) && !(brush is HatchBrush))
+			{
+				brush.Dispose();
+			}
 			path.Dispose();
 		}
 		
