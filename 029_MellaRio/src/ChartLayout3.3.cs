@@ -321,7 +321,8 @@ internal partial struct ChartLayout3
 				try
 				{
 					canvas.FillPolygon(brush, polygon);
-					canvas.DrawPolygon(LineStyleRenderer.CreateDashedPen(seriesGroup.GetLineStyle()), polygon);
+					using (Pen pen = LineStyleRenderer.CreateDashedPen(seriesGroup.GetLineStyle()))
+						canvas.DrawPolygon(pen, polygon);
 				}
 				finally
 				{
