@@ -274,7 +274,7 @@ internal class StatisticalDistributions
         {
             return 0;
         }
-        double ratio = Math.Pow(numeratorDegrees * x, numeratorDegrees) * Math.Pow(denominatorDegrees, denominatorDegrees) / Math.Pow(numeratorDegrees * x + denominatorDegrees, numeratorDegrees + denominatorDegrees);
+        double ratio = Math.Exp(numeratorDegrees * Math.Log(numeratorDegrees * x) + denominatorDegrees * Math.Log(denominatorDegrees) - (numeratorDegrees + denominatorDegrees) * Math.Log(numeratorDegrees * x + denominatorDegrees));
         double result = Math.Sqrt(ratio) / x / SpecialFunctions.aifu(numeratorDegrees / 2, denominatorDegrees / 2);
         return result;
     }
