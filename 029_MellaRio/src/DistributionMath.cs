@@ -301,7 +301,7 @@ internal class DistributionMath
 		{
 			return 0.0;
 		}
-		double num = Math.Pow(degreesOfFreedom1 * x, degreesOfFreedom1) * Math.Pow(degreesOfFreedom2, degreesOfFreedom2) / Math.Pow(degreesOfFreedom1 * x + degreesOfFreedom2, degreesOfFreedom1 + degreesOfFreedom2);
+		double num = Math.Exp(degreesOfFreedom1 * Math.Log(degreesOfFreedom1 * x) + degreesOfFreedom2 * Math.Log(degreesOfFreedom2) - (degreesOfFreedom1 + degreesOfFreedom2) * Math.Log(degreesOfFreedom1 * x + degreesOfFreedom2));
 		return Math.Sqrt(num) / x / SpecialFunctions.amgo(degreesOfFreedom1 / 2.0, degreesOfFreedom2 / 2.0);
 	}
 
