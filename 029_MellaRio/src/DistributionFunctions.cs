@@ -202,7 +202,7 @@ internal class DistributionFunctions
         {
             return 0.0;
         }
-        double ratio = System.Math.Pow(numeratorDegrees * x, numeratorDegrees) * System.Math.Pow(denominatorDegrees, denominatorDegrees) / System.Math.Pow(numeratorDegrees * x + denominatorDegrees, numeratorDegrees + denominatorDegrees);
+        double ratio = System.Math.Exp(numeratorDegrees * System.Math.Log(numeratorDegrees * x) + denominatorDegrees * System.Math.Log(denominatorDegrees) - (numeratorDegrees + denominatorDegrees) * System.Math.Log(numeratorDegrees * x + denominatorDegrees));
         return System.Math.Sqrt(ratio) / x / SpecialFunctions.amee(numeratorDegrees / 2.0, denominatorDegrees / 2.0);
     }
 
