@@ -44,6 +44,17 @@ internal class NotchedFrameShape : ShapeRenderer7
             Canvas.DrawPath(pen, graphicsPath4);
             Canvas.DrawPath(pen, graphicsPath5);
         }
+        path.Dispose();
+        if (!(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        pen.Dispose();
+        graphicsPath1.Dispose();
+        graphicsPath2.Dispose();
+        graphicsPath3.Dispose();
+        graphicsPath4.Dispose();
+        graphicsPath5.Dispose();
         base.DrawLabel();
     }
 
