@@ -44,6 +44,16 @@ Shape.Rotation(0);
 		Canvas.DrawPath(pen, lt);
 		Canvas.DrawPath(pen, cMod);
 		}
+		path.Dispose();
+		if(!(brush is TextureBrush) && !(brush is HatchBrush)) {
+		brush.Dispose();
+		}
+		pen.Dispose();
+		tl.Dispose();
+		br.Dispose();
+		rb.Dispose();
+		lt.Dispose();
+		cMod.Dispose();
 		//图形所在的文本框内添加文字
 		 base.DrawLabel();
 	}
