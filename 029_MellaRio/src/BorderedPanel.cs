@@ -59,6 +59,10 @@ internal class BorderedPanel : ShapeBase
 		graphicsPath4.Dispose();
 		graphicsPath5.Dispose();
 		graphicsPath6.Dispose();
+		if (!(brush is System.Drawing.TextureBrush) && !(brush is System.Drawing.Drawing2D.HatchBrush))
+		{
+			brush.Dispose();
+		}
 		pen.Dispose();
 	}
 
