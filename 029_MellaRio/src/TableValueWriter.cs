@@ -124,7 +124,7 @@ internal class TableValueWriter
 					}
 					else if (options.apob())
 					{
-						if (text.IndexOf(oldText) != -1)
+						if (oldText.Length != 0 && text.IndexOf(oldText) != -1)
 						{
 							cell.ParseAndSetText(text.Replace(oldText, newText));
 							num++;
