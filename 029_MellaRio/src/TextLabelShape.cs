@@ -61,5 +61,12 @@ class TextLabelShape : ShapeRenderer4
         renderer.DrawLineBrush(brush, base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
         renderer.DrawText(canvas, fontFamily, regular, state.GetLevel() + 12, state.GetTitle(), new Point(-10, 0), stringFormat);
         canvas.SetSmoothingMode(smoothingMode);
+        if (!(brush is TextureBrush) && !(brush is HatchBrush))
+        {
+            brush.Dispose();
+        }
+        path.Dispose();
+        stringFormat.Dispose();
+        font.Dispose();
     }
 }
