@@ -274,12 +274,12 @@ internal class TextureSettings
 	}
 
 	/// <summary>
-	/// Builds a brush for the picture within bounds; the flag test sends a false tiled value to a
-	/// plain repeating brush and a true one through the fit modes.
+	/// Builds a brush for the picture within bounds; a tiled picture gets a plain repeating brush
+	/// and a non-tiled one goes through the fit modes.
 	/// </summary>
 	internal Brush CreateBrush(Image image, RectangleF bounds)
 	{
-		if (!this.tiled)
+		if (this.tiled)
 		{
 			TextureBrush result = new TextureBrush(image, WrapMode.Tile);
 			return result;
@@ -316,6 +316,7 @@ internal class TextureSettings
 			Matrix matrix = new Matrix();
 			matrix.Translate(bounds.X, bounds.Y - (float)(bitmap.Height - num2));
 			textureBrush.Transform = matrix;
+			matrix.Dispose();
 			bitmap.Dispose();
 			return textureBrush;
 		}
@@ -332,6 +333,7 @@ internal class TextureSettings
 		Matrix matrix2 = new Matrix();
 		matrix2.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num3));
 		textureBrush2.Transform = matrix2;
+		matrix2.Dispose();
 		bitmap2.Dispose();
 		return textureBrush2;
 	}
