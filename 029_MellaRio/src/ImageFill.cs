@@ -365,6 +365,7 @@ internal class ImageFill
             matrix = new Matrix();
             matrix.Translate(rectangleF.X, rectangleF.Y);
             textureBrush.Transform = matrix;
+            matrix.Dispose();
             return textureBrush;
         }
         else if (this.repeat == BrushPalette.Stretch)
@@ -402,6 +403,7 @@ internal class ImageFill
             // on a tile boundary: 60 - (25 - 10) = 45, a whole number of tiles.
             matrix1.Translate(rectangleF4.X, rectangleF4.Y - (float)(bitmap1.Height - width));
             textureBrush2.Transform = matrix1;
+            matrix1.Dispose();
             bitmap1.Dispose();
             return textureBrush2;
         }
@@ -421,6 +423,7 @@ internal class ImageFill
             matrix2 = new Matrix();
             matrix2.Translate(rectangleF7.X, rectangleF7.Y - (float)(bitmap2.Height - height));
             textureBrush3.Transform = matrix2;
+            matrix2.Dispose();
             bitmap2.Dispose();
             return textureBrush3;
         }
