@@ -315,6 +315,7 @@ internal class TextureFill
 			Matrix matrix = new Matrix();
 			matrix.Translate(rectangleF.X, rectangleF.Y);
 			textureBrush.Transform = matrix;
+			matrix.Dispose();
 			return textureBrush;
 		}
 		if (wrapStyle == TileWrap.Stretch)
@@ -351,6 +352,7 @@ internal class TextureFill
 			Matrix matrix2 = new Matrix();
 			matrix2.Translate(rectangleF.X, rectangleF.Y - (float)(bitmap.Height - num));
 			textureBrush2.Transform = matrix2;
+			matrix2.Dispose();
 			bitmap.Dispose();
 			return textureBrush2;
 		}
@@ -369,6 +371,7 @@ internal class TextureFill
 		Matrix matrix3 = new Matrix();
 		matrix3.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num2));
 		textureBrush3.Transform = matrix3;
+		matrix3.Dispose();
 		bitmap2.Dispose();
 		return textureBrush3;
 	}
@@ -618,6 +621,13 @@ internal class BatteryShape : ShapeRenderer3
 			Target.DrawRectangle(pen, num + 0.06444f * num14, num2 + num9, width, num10);
 			Target.DrawPath(pen, graphicsPath);
 		}
+		graphicsPath.Dispose();
+		boundsPath.Dispose();
+		if (!(brush is TextureBrush) && !(brush is HatchBrush))
+		{
+			brush.Dispose();
+		}
+		pen.Dispose();
 		base.RenderContent();
 	}
 }
