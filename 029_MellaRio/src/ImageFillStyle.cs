@@ -255,6 +255,7 @@ internal partial class ImageFillStyle : IChartImage
             Matrix tileMatrix = new Matrix();
             tileMatrix.Translate(bounds.X, bounds.Y);
             tileBrush.Transform = tileMatrix;
+            tileMatrix.Dispose();
             return tileBrush;
         }
         // Tile mode draws the image stretched into one bitmap the size of the bounds, so the shape
@@ -273,6 +274,7 @@ internal partial class ImageFillStyle : IChartImage
             Matrix stretchedMatrix = new Matrix();
             stretchedMatrix.Translate(bounds.X, bounds.Y);
             stretchedBrush.Transform = stretchedMatrix;
+            stretchedMatrix.Dispose();
             stretched.Dispose();
             return stretchedBrush;
         }
@@ -300,6 +302,7 @@ internal partial class ImageFillStyle : IChartImage
         Matrix matrix = new Matrix();
         matrix.Translate(bounds.X, bounds.Y - (bitmap.Height - remainder));
         brush.Transform = matrix;
+        matrix.Dispose();
         bitmap.Dispose();
         return brush;
     }
