@@ -293,12 +293,12 @@ internal class ImageFillOptions
     }
 
     /// <summary>
-    /// Despite its name, the tiled flag being false gives a plain repeating texture of the original
-    /// image. The fill mode is honoured only when the flag is true.
+    /// A tiled picture gives a plain repeating texture of the original image. The fill mode is
+    /// honoured only when the flag is false.
     /// </summary>
     internal System.Drawing.Brush CreateBrush(System.Drawing.Image image, System.Drawing.RectangleF bounds)
     {
-        if (!this.tiled)
+        if (this.tiled)
         {
             System.Drawing.TextureBrush tileBrush = new System.Drawing.TextureBrush(image, System.Drawing.Drawing2D.WrapMode.Tile);
             return tileBrush;
@@ -337,6 +337,7 @@ internal class ImageFillOptions
             System.Drawing.Drawing2D.Matrix stackMatrix = new System.Drawing.Drawing2D.Matrix();
             stackMatrix.Translate(bounds.X, bounds.Y - (stackBitmap.Height - stackRemainder));
             stackBrush.Transform = stackMatrix;
+            stackMatrix.Dispose();
             stackBitmap.Dispose();
             return stackBrush;
         }
@@ -355,6 +356,7 @@ internal class ImageFillOptions
         System.Drawing.Drawing2D.Matrix scaledMatrix = new System.Drawing.Drawing2D.Matrix();
         scaledMatrix.Translate(bounds.X, bounds.Y - (scaledBitmap.Height - scaledRemainder));
         scaledBrush.Transform = scaledMatrix;
+        scaledMatrix.Dispose();
         scaledBitmap.Dispose();
         return scaledBrush;
     }
