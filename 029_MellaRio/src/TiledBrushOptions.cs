@@ -230,6 +230,7 @@ internal class TiledBrushOptions
             // at the top.
             matrix.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num2));
             textureBrush3.Transform = matrix;
+            matrix.Dispose();
             bitmap2.Dispose();
             result = textureBrush3;
         }
