@@ -25,7 +25,7 @@ internal class PaletteBuilder
 				ColorEntry entry = styles[index];
 				int argb = Color.FromArgb(data[offset], data[offset + 1], data[offset + 2]).ToArgb();
 				offset += 4;
-				double position = BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2];
+				double position = (BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2]) * 100f;
 				if (Math.Abs(position - entry.Position()) > double.Epsilon || entry.Color.fnp(workbook) != argb)
 				{
 					matches = false;
