@@ -76,11 +76,12 @@ internal class ArrowShape5 : ElementRenderer
 		// stays off the slanted edge.
 		float quarterWidth = shapeBounds.Width / 4f;
 		float fontScale = ChartPainter3.GetFontScale(element.Font());
-		// Alignments 7 and 9 shift the text start right, while alignments 0 and 8 shorten the box
-		// from the right instead.
+		// Alignments 7 and 9 shift the text start right and shorten the box by as much, while
+		// alignments 0 and 8 shorten the box from the right only.
 		if (element.Alignment() == (ShapeKind2)7 || element.Alignment() == (ShapeKind2)9)
 		{
 			bounds.X += fontScale + quarterWidth;
+			bounds.Width -= fontScale + quarterWidth;
 		}
 		else if ((int)element.Alignment() == 0 || element.Alignment() == (ShapeKind2)8)
 		{
