@@ -7,7 +7,7 @@ using System.Drawing;
 internal class UnitConverter2
 {
     public const double FixedMaxValue = 32767.99998474121;
-    public const double FixedMinValue = -32768.99998474121;
+    public const double FixedMinValue = -32768.0;
     public const double MillimetersPerInch = 25.4;
     private const double PointsPerInch = 72d;
     public const float PointsPerTenthInch = 0.71999997f;
@@ -252,7 +252,7 @@ internal class UnitConverter2
 
     public static double PixelsToPointsDefault(int value)
     {
-        return FloatPointsScale(value, 96f);
+        return DivideToPoints(value, 96f);
     }
 
     public static float DivideToPoints(float value, float dpi)
