@@ -51,6 +51,11 @@ internal class ValueCollector
             }
             value = 0d;
         }
+        if (value is ErrorValue2)
+        {
+            Add((ErrorValue2)value, index);
+            return;
+        }
 
         switch (Type.GetTypeCode(value.GetType()))
         {
@@ -70,6 +75,12 @@ internal class ValueCollector
                 break;
             case TypeCode.String:
                 Add((string)value, index);
+                break;
+            case TypeCode.Decimal:
+                Add((double)(decimal)value, index);
+                break;
+            default:
+                Add(value.ToString(), index);
                 break;
         }
     }
@@ -188,6 +199,7 @@ internal class ValueCollector
         falseIndices = null;
         trueIndices = null;
         nullIndices = null;
+        errorEntries = null;
         count = 0;
     }
 
