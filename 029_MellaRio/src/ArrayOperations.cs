@@ -489,7 +489,7 @@ internal class ArrayOperations
             {
                 continue;
             }
-            Array cells = (Array)rows.GetValue(index);
+            Array cells = rows.GetValue(index) as Array ?? new object[] { rows.GetValue(index) };
             if (index == 0)
             {
                 length = cells.Length;
