@@ -89,7 +89,8 @@ internal class GlyphSubsetWriter
 
 	private void ReadGlyph(int glyphIndex, FileHeader glyphTable, PendingGlyph target)
 	{
-		if (glyphIndex < 0 || glyphIndex >= this.offsets.Length || this.activeGlyphs.ContainsKey(glyphIndex))
+		if (glyphIndex < 0 || glyphIndex >= this.offsets.Length || this.activeGlyphs.ContainsKey(glyphIndex)
+			|| (glyphIndex + 1 < this.offsets.Length && this.offsets[glyphIndex + 1] == this.offsets[glyphIndex]))
 		{
 			return;
 		}
@@ -344,6 +345,7 @@ internal class GlyphSubsetWriter
 				else
 				{
 					glyphWriter.afjm((int)contourCount);
+					remaining -= 2;
 					byte[] bounds = this.reader.afjp(8);
 					glyphWriter.afjm(bounds, 0, bounds.Length);
 					remaining -= bounds.Length;
