@@ -58,7 +58,7 @@ internal class CacheWriter
 		CalcMode calcMode = worksheet.Document().Document().xji();
 		if (calcMode == CalcMode.AutomaticExceptTables)
 		{
-			writer.Write((ushort)2);
+			writer.Write((ushort)0xFFFF);
 		}
 		else if (calcMode == CalcMode.Manual)
 		{
