@@ -9,6 +9,10 @@ using System.Runtime.InteropServices;
 internal interface IComDataObject
 {
     [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint GetData(ref spr2449 format, ref spr1485 medium);
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint GetDataHere(ref spr2449 format, ref spr1485 medium);
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     uint QueryGetData(ref spr2449 format);
     [MethodImpl(MethodImplOptions.PreserveSig)]
     uint GetCanonicalFormat(ref spr2449 format, ref spr2449 result);
