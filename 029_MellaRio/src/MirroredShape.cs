@@ -7,6 +7,7 @@ internal class MirroredShape: ShapeRenderer3 {
 		if (Shape.aoop == 1 || Shape.aoop == 4) {
 			Matrix flip = new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0);
 			Target.__n6b86b273ff34fce19d6b804e(flip);
+			flip.Dispose();
 		}
 	}
 
