@@ -11,6 +11,7 @@ internal class FlippedShapeRenderer : ShapeRenderer3
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
 			Target.__n6b86b273ff34fce19d6b804e(matrix);
+			matrix.Dispose();
 		}
 	}
 	internal override void __n5feceb66ffc86f38d952786c()
