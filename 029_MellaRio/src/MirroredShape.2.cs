@@ -13,18 +13,21 @@ internal class MirroredShape : ShapeBase
                 {
                     Matrix mWrite2 = new Matrix(-1f, 0f, 0f, 1f, ShapeContext.acyj().Width, 0f);
                     Canvas.__n6b86b273ff34fce19d6b804e(mWrite2);
+                    mWrite2.Dispose();
                     return;
                 }
             case 2:
                 {
                     Matrix mWrite3 = new Matrix(1f, 0f, 0f, -1f, 0f, ShapeContext.acyj().Height);
                     Canvas.__n6b86b273ff34fce19d6b804e(mWrite3);
+                    mWrite3.Dispose();
                     return;
                 }
             case 3:
                 {
                     Matrix mWrite4 = new Matrix(-1f, 0f, 0f, -1f, ShapeContext.acyj().Width, ShapeContext.acyj().Height);
                     Canvas.__n6b86b273ff34fce19d6b804e(mWrite4);
+                    mWrite4.Dispose();
                     return;
                 }
         }
