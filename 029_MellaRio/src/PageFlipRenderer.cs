@@ -16,14 +16,17 @@ internal class PageFlipRenderer : ShapeBase
             case (byte)3:
                 Matrix matrix3 = new Matrix(-1, 0, 0, -1, (float)this.ShapeContext.acyj().Width, (float)this.ShapeContext.acyj().Height);
                 this.Canvas.__n6b86b273ff34fce19d6b804e(matrix3);
+                matrix3.Dispose();
                 break;
             case (byte)2:
                 Matrix matrix2 = new Matrix(1, 0, 0, -1, 0, (float)this.ShapeContext.acyj().Height);
                 this.Canvas.__n6b86b273ff34fce19d6b804e(matrix2);
+                matrix2.Dispose();
                 break;
             case (byte)4:
                 Matrix matrix = new Matrix(-1, 0, 0, 1, (float)this.ShapeContext.acyj().Width, 0);
                 this.Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+                matrix.Dispose();
                 break;
         }
     }
