@@ -18,6 +18,7 @@ internal class CalloutShape2 : ElementRenderer {
                                                           element.CurrentFrame().Height);
 
                 canvas.__n6b86b273ff34fce19d6b804e(graphMatrix);
+                graphMatrix.Dispose();
 
                 break;
             }
@@ -31,6 +32,7 @@ internal class CalloutShape2 : ElementRenderer {
                                                           element.CurrentFrame().Height);
 
                 canvas.__n6b86b273ff34fce19d6b804e(graphMatrix);
+                graphMatrix.Dispose();
 
                 break;
             }
@@ -44,6 +46,7 @@ internal class CalloutShape2 : ElementRenderer {
                                                           0f);
 
                 canvas.__n6b86b273ff34fce19d6b804e(graphMatrix);
+                graphMatrix.Dispose();
 
                 break;
             }
