@@ -54,6 +54,10 @@ internal class RoundedRectangleRenderer2 : ShapeRenderer7
 		path2.Dispose();
 		path3.Dispose();
 		path4.Dispose();
+		if (!(brush is TextureBrush) && !(brush is HatchBrush))
+			{
+			brush.Dispose();
+			}
 		pen.Dispose();
 		boundsPath.Dispose();
 		// The label is drawn last so it sits above both the fill and the outlines.
