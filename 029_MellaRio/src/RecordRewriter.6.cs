@@ -5,7 +5,8 @@ internal partial class RecordRewriter
     /// <summary>
     /// Walks one formula token stream in place and moves column references at or past firstColumn
     /// by shift. Each token is skipped by its fixed or encoded length, so any length here that is
-    /// wrong puts every later token out of step. Nothing is written when adjust is false.
+    /// wrong puts every later token out of step. When adjust is false only sheet-qualified tokens
+    /// are touched.
     /// </summary>
     internal static void PatchInstructions(SheetContext context, bool adjust, int firstColumn, int shift, int sourceColumn, int targetColumn, int position, int end, byte[] data)
     {
@@ -80,6 +81,20 @@ internal partial class RecordRewriter
                         }
                         break;
                     }
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
                 case 25:
                     {
                         byte option = data[position + 1];
@@ -170,8 +185,14 @@ internal partial class RecordRewriter
                     }
                     position += 9;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     position += 7;
                     break;
