@@ -959,8 +959,8 @@ internal partial class ShapeNode : ConverterContext
                 break;
             case ShapeData.DimensionLine:
                 {
-                    // A dimension line with text gets 12 units of extra height, half above and
-                    // half below, before the shift. Null and empty text both count as no text.
+                    // A dimension line with text gets half of a 12-unit text offset as extra room
+                    // above its top edge. Null and empty text both count as no text.
                     float textOffset = 0f;
                     if (Text != null && Text != "")
                     {
