@@ -85,8 +85,9 @@ using System.Drawing;
     /// </summary>
     public static bool ConvertOffset(Canvas context,float valueX,float valueY,ref float resultX,ref float resultY) {
       GraphicsUnit graphicsUnit=context.PageUnit();
-      float dpiX=context.DpiX();
-      float dpiY=context.DpiY();
+      // The Canvas slots are shifted: PageScale() holds DPI X and DpiX() holds DPI Y.
+      float dpiX=context.PageScale();
+      float dpiY=context.DpiX();
       switch(graphicsUnit) {
         case GraphicsUnit.Display:
         case GraphicsUnit.Pixel:
