@@ -110,8 +110,9 @@ internal class GraphicsPathHelper
 	{
 		// World and unknown units return false and leave x and y untouched.
 		GraphicsUnit graphicsUnit = context.PageUnit();
-		float dpiX = context.DpiX();
-		float dpiY = context.DpiY();
+		// The Canvas slots are shifted: PageScale() holds DPI X and DpiX() holds DPI Y.
+		float dpiX = context.PageScale();
+		float dpiY = context.DpiX();
 		switch (graphicsUnit)
 		{
 		case GraphicsUnit.World:
