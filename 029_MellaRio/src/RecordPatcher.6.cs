@@ -88,6 +88,20 @@ internal partial class RecordPatcher
                             position = position + (ushort)(length + 3);
                         }
                         break;
+                    case 0x18:  // extended
+                        if (data[position + 1] == 0x19)
+                        {
+                            position = position + 14;
+                        }
+                        else if (data[position + 1] == 0x1D)
+                        {
+                            position = position + 6;
+                        }
+                        else
+                        {
+                            position = position + 1;
+                        }
+                        break;
                     case 0x19:  // attribute
                         attrType = data[position + 1];
                         // Type 4 carries a 16-bit count at +2, and count + 1 two-byte entries follow
@@ -128,7 +142,13 @@ internal partial class RecordPatcher
                     case 0x6A:
                         position = position + 5;
                         break;
-                    case 0x28:  // mem err, name x, ref err 3d
+                    case 0x26:  // mem area, mem err, mem no mem, name x, ref err 3d
+                    case 0x46:
+                    case 0x66:
+                    case 0x27:
+                    case 0x47:
+                    case 0x67:
+                    case 0x28:
                     case 0x48:
                     case 0x68:
                     case 0x39:
