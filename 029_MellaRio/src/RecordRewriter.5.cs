@@ -67,6 +67,21 @@ internal partial class RecordRewriter
                     }
                     break;
 
+                case 24:
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
+
                 case 25:
                     attrType = data[pos + 1];
                     // Type 4 carries a 16-bit count, and count + 1 two-byte offsets after its
@@ -163,8 +178,14 @@ internal partial class RecordRewriter
                     pos += 9;
                     break;
 
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     pos += 7;
                     break;
