@@ -30,7 +30,7 @@ internal partial class RecordScanner
             switch (data[offset])
             {
                 // These tokens hold a 4-byte row at +1 and a 14-bit column at +5, 7 bytes in all.
-                // The shifted column is not capped at MaxColumn here, unlike in the area cases.
+                // The shifted column is capped at MaxColumn, as in the area cases.
                 case 1:
                 case 36:
                 case 68:
@@ -43,6 +43,10 @@ internal partial class RecordScanner
                             if (row >= range.FirstX && row <= range.LastX && column >= range.FirstY)
                             {
                                 column += shift;
+                                if (column > MaxColumn)
+                                {
+                                    column = MaxColumn;
+                                }
                                 ReferenceCodec.WriteShortOffset(data, offset + 5, column, 0, false, false);
                             }
                         }
@@ -52,14 +56,20 @@ internal partial class RecordScanner
                 // These tokens are 7 bytes long, the same as a cell reference, but are skipped
                 // without being adjusted.
                 case 2:
+                case 38:
+                case 39:
                 case 40:
                 case 42:
                 case 44:
                 case 57:
+                case 70:
+                case 71:
                 case 72:
                 case 74:
                 case 76:
                 case 89:
+                case 102:
+                case 103:
                 case 104:
                 case 106:
                 case 108:
@@ -99,6 +109,22 @@ internal partial class RecordScanner
                     {
                         length = BitConverter.ToUInt16(data, offset + 1);
                         offset += length * 2 + 3;
+                        break;
+                    }
+                case 24:
+                    {
+                        if (data[offset + 1] == 25)
+                        {
+                            offset += 14;
+                        }
+                        else if (data[offset + 1] == 29)
+                        {
+                            offset += 6;
+                        }
+                        else
+                        {
+                            offset++;
+                        }
                         break;
                     }
                 // Only a kind of 4 carries a variable payload: its 2-byte count at +2 gives count + 1
@@ -229,6 +255,10 @@ internal partial class RecordScanner
                             if (row >= range.FirstX && row <= range.LastX && column >= range.FirstY)
                             {
                                 column += shift;
+                                if (column > MaxColumn)
+                                {
+                                    column = MaxColumn;
+                                }
                                 ReferenceCodec.WriteShortOffset(data, offset + 7, column, 0, false, false);
                             }
                         }
