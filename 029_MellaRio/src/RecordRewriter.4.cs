@@ -79,6 +79,25 @@ internal partial class RecordRewriter
                     break;
                 }
 
+                case 24:
+                    if (!TokenFits(data, offset, 2))
+                    {
+                        return;
+                    }
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
+
                 case 25:
                 {
                     if (!TokenFits(data, offset, 2))
@@ -177,7 +196,9 @@ internal partial class RecordRewriter
                     offset += 9;
                     break;
 
-                case 40: case 72: case 104:
+                case 38: case 39: case 40:
+                case 70: case 71: case 72:
+                case 102: case 103: case 104:
                     offset += 7;
                     break;
 
