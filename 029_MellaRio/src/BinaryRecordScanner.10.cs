@@ -27,10 +27,12 @@ internal partial class BinaryRecordScanner {
                 if (includeLocalReferences) {
                     int row = BitConverter.ToInt32(data, position + 1);
                     int column = BitHelper.amcp(data, position + 5);
-                    // A single-cell reference gets no upper clamp, unlike the area cases, so
-                    // column plus offset can pass 16383 here.
+                    // A single-cell reference is capped at 16383, like the area cases.
                     if (row >= range.StartRow && row <= range.StartColumn && column >= range.EndRow) {
                         column += offset;
+                        if (column > 16383) {
+                            column = 16383;
+                        }
                         BitHelper.amcp(data, position + 5, column, 0, false, false);
                     }
                 }
@@ -69,6 +71,17 @@ internal partial class BinaryRecordScanner {
                 position += length * 2 + 3;
                 break;
             }
+            case 24:
+                if (data[position + 1] == 25) {
+                    position += 14;
+                }
+                else if (data[position + 1] == 29) {
+                    position += 6;
+                }
+                else {
+                    position++;
+                }
+                break;
             case 25: {
                 byte attribute = data[position + 1];
                 // Attribute 4 carries a 16-bit count and count + 1 two-byte jump offsets; every
@@ -144,8 +157,14 @@ internal partial class BinaryRecordScanner {
                 position += 13;
                 break;
             }
+            case 38:
+            case 39:
             case 40:
+            case 70:
+            case 71:
             case 72:
+            case 102:
+            case 103:
             case 104:
                 position += 7;
                 break;
@@ -188,6 +207,9 @@ internal partial class BinaryRecordScanner {
                     int column = BitHelper.amcp(data, position + 7);
                     if (row >= range.StartRow && row <= range.StartColumn && column >= range.EndRow) {
                         column += offset;
+                        if (column > 16383) {
+                            column = 16383;
+                        }
                         BitHelper.amcp(data, position + 7, column, 0, false, false);
                     }
                 }
