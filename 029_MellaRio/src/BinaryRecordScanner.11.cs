@@ -69,6 +69,21 @@ internal partial class BinaryRecordScanner
                     position += count * 2 + 3;
                     break;
 
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
+
                 case 25:
                     option = data[position + 1];
                     // Option 4 carries a 16-bit count and count + 1 two-byte offsets. For example,
@@ -187,8 +202,14 @@ internal partial class BinaryRecordScanner
                     position += 13;
                     break;
 
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     position += 7;
                     break;
