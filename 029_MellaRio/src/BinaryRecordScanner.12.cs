@@ -38,6 +38,15 @@ byte[] data,int offset,int end) {
 				offset+=count*2+3;
 				break;
 			}
+			case 24:
+				if(data[offset+1]==25) {
+					offset+=14;
+				} else if(data[offset+1]==29) {
+					offset+=6;
+				} else {
+					offset++;
+				}
+				break;
 			case 25: {
 				byte attribute=data[offset+1];
 				// Only attribute 4 carries a variable-length payload: the 16-bit value that
@@ -114,6 +123,8 @@ byte[] data,int offset,int end) {
 				offset+=13;
 				break;
 			}
+			case 38: case 70: case 102:
+			case 39: case 71: case 103:
 			case 40: case 72: case 104:
 				offset+=7;
 				break;
