@@ -134,6 +134,12 @@ internal partial class BinaryRecordScanner
 			case 109:
 				offset += 13;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -243,6 +249,14 @@ internal partial class BinaryRecordScanner
 					offset += length * 2 + 3;
 					break;
 				}
+			case 24:
+				if (data[offset + 1] == 25)
+					offset += 14;
+				else if (data[offset + 1] == 29)
+					offset += 6;
+				else
+					offset++;
+				break;
 			case 25:
 				if (data[offset + 1] == 4)
 				{
@@ -295,8 +309,14 @@ internal partial class BinaryRecordScanner
 			case 107:
 				offset += 13;
 				break;
+			case 38:
+			case 39:
 			case 40:
+			case 70:
+			case 71:
 			case 72:
+			case 102:
+			case 103:
 			case 104:
 				offset += 7;
 				break;
