@@ -57,6 +57,20 @@ internal partial class BinaryRecordScanner
                         offset += length * 2 + 3;
                         break;
                     }
+                case 24:
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
                 case 25:
                     {
                         byte attrType = data[offset + 1];
@@ -88,6 +102,8 @@ internal partial class BinaryRecordScanner
                     offset += 5;
                     break;
                 case 2:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
