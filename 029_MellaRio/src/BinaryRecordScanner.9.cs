@@ -47,6 +47,16 @@ internal partial class BinaryRecordScanner {
                     break;
                 }
 
+                case 24:
+                    if (data[offset + 1] == 25) {
+                        offset += 14;
+                    } else if (data[offset + 1] == 29) {
+                        offset += 6;
+                    } else {
+                        offset++;
+                    }
+                    break;
+
                 // When the attribute byte is 4, the token carries a 16-bit count of extra offsets.
                 // The total step is twice that count plus 6.
                 case 25: {
@@ -141,6 +151,8 @@ internal partial class BinaryRecordScanner {
                     offset += 13;
                     break;
 
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     offset += 7;
                     break;
