@@ -64,6 +64,20 @@ internal partial class RecordParser2
                     int count = BitConverter.ToUInt16(data, position + 1);
                     position += count * 2 + 3;
                     break;
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
                 case 25:
                     // A subtype of 4 carries a 2-byte length at offset 2 and advances length * 2 +
                     // 6; every other subtype is a fixed 4 bytes.
@@ -101,14 +115,20 @@ internal partial class RecordParser2
                     position += 5;
                     break;
                 case 36:
+                case 38:
+                case 39:
                 case 40:
                 case 42:
                 case 57:
                 case 68:
+                case 70:
+                case 71:
                 case 72:
                 case 74:
                 case 89:
                 case 100:
+                case 102:
+                case 103:
                 case 104:
                 case 106:
                 case 121:
@@ -272,6 +292,20 @@ internal partial class RecordParser2
                     int count = BitConverter.ToUInt16(data, position + 1);
                     position += count * 2 + 3;
                     break;
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
                 case 25:
                     if (data[position + 1] == 4)
                     {
@@ -307,14 +341,20 @@ internal partial class RecordParser2
                     position += 5;
                     break;
                 case 2:
+                case 38:
+                case 39:
                 case 40:
                 case 42:
                 case 44:
                 case 57:
+                case 70:
+                case 71:
                 case 72:
                 case 74:
                 case 76:
                 case 89:
+                case 102:
+                case 103:
                 case 104:
                 case 106:
                 case 108:
