@@ -37,6 +37,15 @@ internal partial class RecordParser2 {
           offset += length * 2 + 3;
           break;
         }
+        case 24:
+          if(data[offset + 1] == 25){
+            offset += 14;
+          } else if(data[offset + 1] == 29){
+            offset += 6;
+          } else{
+            offset++;
+          }
+          break;
         case 25: {
           byte attr = data[offset + 1];
           // Only this attribute carries a variable-length tail sized by its count; the other
@@ -132,8 +141,14 @@ internal partial class RecordParser2 {
           offset += 13;
           break;
         }
+        case 38:
+        case 39:
         case 40:
+        case 70:
+        case 71:
         case 72:
+        case 102:
+        case 103:
         case 104:
           offset += 7;
           break;
