@@ -105,6 +105,12 @@ internal partial class RecordPatcher
 				case 109:
 					pos += 9;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -201,6 +207,14 @@ internal partial class RecordPatcher
 						pos += (ushort)(length + 3);
 					break;
 				}
+				case 24:
+					if (data[pos + 1] == 25)
+						pos += 14;
+					else if (data[pos + 1] == 29)
+						pos += 6;
+					else
+						pos++;
+					break;
 				case 25:
 					if (data[pos + 1] == 4)
 						pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
@@ -246,8 +260,14 @@ internal partial class RecordPatcher
 				case 107:
 					pos += 9;
 					break;
+				case 38:
+				case 39:
 				case 40:
+				case 70:
+				case 71:
 				case 72:
+				case 102:
+				case 103:
 				case 104:
 					pos += 7;
 					break;
