@@ -75,6 +75,14 @@ internal partial class RecordPatcher
                     else
                         offset += (ushort)((int)length + 3);
                     break;
+                case 24:
+                    if (data[offset + 1] == 25)
+                        offset += 14;
+                    else if (data[offset + 1] == 29)
+                        offset += 6;
+                    else
+                        offset++;
+                    break;
                 case 25:
                     attr = data[offset + 1];
                     // Attribute 4 carries a 16-bit count at offset+2 and is skipped as twice that
@@ -113,12 +121,18 @@ internal partial class RecordPatcher
                 case 108:
                     offset += 5;
                     break;
+                case 38:
+                case 39:
                 case 40:
                 case 57:
                 case 60:
+                case 70:
+                case 71:
                 case 72:
                 case 89:
                 case 92:
+                case 102:
+                case 103:
                 case 104:
                 case 121:
                 case 124:
