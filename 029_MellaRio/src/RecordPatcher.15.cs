@@ -62,6 +62,15 @@ internal partial class RecordPatcher {
                     }
                     break;
                 }
+                case 24:
+                    if (data[offset + 1] == 25) {
+                        offset += 14;
+                    } else if (data[offset + 1] == 29) {
+                        offset += 6;
+                    } else {
+                        offset++;
+                    }
+                    break;
                 case 25: {
                     byte attributeType = data[offset + 1];
                     if (attributeType == 4) {
@@ -163,8 +172,14 @@ internal partial class RecordPatcher {
                     }
                     offset += 9;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                 case 57:
                 case 89:
