@@ -80,6 +80,25 @@ internal partial class RecordPatcher
                         break;
                     }
 
+                case 24:
+                    if (!HasBytes(data, offset, 2))
+                    {
+                        return;
+                    }
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
+
                 case 25:
                     if (!HasBytes(data, offset, 2))
                     {
@@ -223,8 +242,14 @@ internal partial class RecordPatcher
                     offset += 9;
                     break;
 
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     offset += 7;
                     break;
