@@ -52,6 +52,15 @@ internal partial class RecordPatcher {
                         offset += (ushort)(charCount + 3);
                     }
                     break;
+                case 24:
+                    if (data[offset + 1] == 25) {
+                        offset += 14;
+                    } else if (data[offset + 1] == 29) {
+                        offset += 6;
+                    } else {
+                        offset++;
+                    }
+                    break;
                 case 25:
                     attrFlags = data[offset + 1];
                     // Flag value 4 carries a two-byte length at offset + 4 that is added to the
@@ -83,6 +92,7 @@ internal partial class RecordPatcher {
                 case 31: case 43: case 75: case 107:
                     offset += 9;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 57: case 60: case 72: case 89: case 92: case 104: case 121: case 124:
                     offset += 7;
                     break;
