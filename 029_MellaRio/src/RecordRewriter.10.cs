@@ -100,8 +100,14 @@ internal static void RewriteOffsets(byte[] bytes, int index, int count, System.C
             case 101: case 107: case 109:
                 index += 9;
                 break;
+            case 38:
+            case 39:
             case 40:
+            case 70:
+            case 71:
             case 72:
+            case 102:
+            case 103:
             case 104:
                 index += 7;
                 break;
@@ -235,8 +241,14 @@ internal static void RewriteOffsets(byte[] bytes, int index, int count, System.C
             case 101: case 107: case 109:
                 index += 9;
                 break;
+            case 38:
+            case 39:
             case 40:
+            case 70:
+            case 71:
             case 72:
+            case 102:
+            case 103:
             case 104:
                 index += 7;
                 break;
