@@ -43,6 +43,20 @@ internal partial class RecordRewriter
                     }
                     break;
                 }
+                case 24:
+                    if (buffer[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (buffer[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
                 case 25:
                 {
                     byte attribute = buffer[offset + 1];
@@ -70,6 +84,7 @@ internal partial class RecordRewriter
                 case 35: case 36: case 42: case 67: case 68: case 74: case 99: case 100: case 106:
                     offset += 5;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 57: case 58: case 60: case 72: case 89: case 90: case 92:
                 case 104: case 121: case 122: case 124:
                     offset += 7;
