@@ -80,6 +80,20 @@ internal partial class RecordRewriter
 				}
 				break;
 			}
+			case 24:
+				if (data[position + 1] == 25)
+				{
+					position += 14;
+				}
+				else if (data[position + 1] == 29)
+				{
+					position += 6;
+				}
+				else
+				{
+					position++;
+				}
+				break;
 			case 25:
 			{
 				byte kind = data[position + 1];
@@ -178,8 +192,14 @@ internal partial class RecordRewriter
 				position += 9;
 				break;
 			}
+			case 38:
+			case 39:
 			case 40:
+			case 70:
+			case 71:
 			case 72:
+			case 102:
+			case 103:
 			case 104:
 				position += 7;
 				break;
