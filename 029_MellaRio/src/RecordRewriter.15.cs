@@ -74,6 +74,20 @@ internal partial class RecordRewriter
                         }
                     }
                     break;
+                case 24:
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
                 case 25:
                     {
                         byte attribute = data[offset + 1];
@@ -191,8 +205,14 @@ internal partial class RecordRewriter
                     }
                     offset += 9;
                     break;
+                case 38:
+                case 39:
                 case 40:
+                case 70:
+                case 71:
                 case 72:
+                case 102:
+                case 103:
                 case 104:
                     offset += 7;
                     break;
