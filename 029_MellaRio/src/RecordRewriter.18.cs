@@ -45,6 +45,14 @@ internal partial class RecordRewriter
                     else
                         position += (ushort)(stringLength + 3);
                     break;
+                case 24:
+                    if (buffer[position + 1] == 25)
+                        position += 14;
+                    else if (buffer[position + 1] == 29)
+                        position += 6;
+                    else
+                        position++;
+                    break;
                 case 25:
                     attrType = buffer[position + 1];
                     // Attribute type 4 carries a two-byte count that sets the token's length, so
@@ -136,14 +144,20 @@ internal partial class RecordRewriter
                     }
                     position += 9;
                     break;
+                case 38:
+                case 39:
                 case 40:
                 case 57:
                 case 58:
                 case 60:
+                case 70:
+                case 71:
                 case 72:
                 case 89:
                 case 90:
                 case 92:
+                case 102:
+                case 103:
                 case 104:
                 case 121:
                 case 122:
