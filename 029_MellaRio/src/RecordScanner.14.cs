@@ -57,6 +57,20 @@ internal partial class RecordScanner
 				position += length * 2 + 3;
 				break;
 			}
+			case 24:
+				if (data[position + 1] == 25)
+				{
+					position += 14;
+				}
+				else if (data[position + 1] == 29)
+				{
+					position += 6;
+				}
+				else
+				{
+					position++;
+				}
+				break;
 			case 25:
 			{
 				byte attribute = data[position + 1];
@@ -114,8 +128,14 @@ internal partial class RecordScanner
 			case 107:
 				position += 13;
 				break;
+			case 38:
+			case 39:
 			case 40:
+			case 70:
+			case 71:
 			case 72:
+			case 102:
+			case 103:
 			case 104:
 				position += 7;
 				break;
@@ -277,6 +297,20 @@ internal partial class RecordScanner
 				position += length * 2 + 3;
 				break;
 			}
+			case 24:
+				if (data[position + 1] == 25)
+				{
+					position += 14;
+				}
+				else if (data[position + 1] == 29)
+				{
+					position += 6;
+				}
+				else
+				{
+					position++;
+				}
+				break;
 			case 25:
 			{
 				byte attribute = data[position + 1];
@@ -369,8 +403,14 @@ internal partial class RecordScanner
 				}
 				position += 13;
 				break;
+			case 38:
+			case 39:
 			case 40:
+			case 70:
+			case 71:
 			case 72:
+			case 102:
+			case 103:
 			case 104:
 				position += 7;
 				break;
