@@ -34,6 +34,15 @@ internal partial class RecordScanner {
                 offset += length * 2 + 3;
                 break;
             }
+            case 24:
+                if (data[offset + 1] == 25) {
+                    offset += 14;
+                } else if (data[offset + 1] == 29) {
+                    offset += 6;
+                } else {
+                    offset++;
+                }
+                break;
             case 25: {
                 byte attribute = data[offset + 1];
                 if (attribute == 4) {
@@ -131,8 +140,14 @@ internal partial class RecordScanner {
                 }
                 offset += 13;
                 break;
+            case 38:
+            case 39:
             case 40:
+            case 70:
+            case 71:
             case 72:
+            case 102:
+            case 103:
             case 104:
                 offset += 7;
                 break;
