@@ -139,7 +139,7 @@ using System;
 					}
 					else if (subType == 29)
 					{
-						position += 5;
+						position += 6;
 					}
 					else
 					{
@@ -232,6 +232,12 @@ using System;
 					}
 					position += 13;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
