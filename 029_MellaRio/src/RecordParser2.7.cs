@@ -86,6 +86,22 @@ internal partial class RecordParser2
                     position += stringLength * 2 + 3;
                     break;
 
+                case 24:
+                    option = data[position + 1];
+                    if (option == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (option == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
+
                 case 25:
                     option = data[position + 1];
                     if (option == 4)
@@ -193,6 +209,12 @@ internal partial class RecordParser2
                     position += 13;
                     break;
 
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -369,8 +391,8 @@ internal partial class RecordParser2
                     // For example, a length of 3 reads 6 bytes starting after the 3-byte header.
                     return Encoding.Unicode.GetString(data, position + 3, 2 * stringLength);
 
-                // Token 24 appears only in this walker. Its size depends on the following byte:
-                // option 25 skips 14, option 29 skips 5, and any other option skips just the token
+                // Token 24 appears in both walkers. Its size depends on the following byte:
+                // option 25 skips 14, option 29 skips 6, and any other option skips just the token
                 // byte.
                 case 24:
                     option = data[position + 1];
@@ -380,7 +402,7 @@ internal partial class RecordParser2
                     }
                     else if (option == 29)
                     {
-                        position += 5;
+                        position += 6;
                     }
                     else
                     {
