@@ -130,7 +130,7 @@ internal partial class RecordParser2
                         }
                         else if (subToken == 29)
                         {
-                            offset += 5;
+                            offset += 6;
                         }
                         else
                         {
@@ -224,6 +224,12 @@ internal partial class RecordParser2
                     }
                     offset += 13;
                     continue;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
