@@ -341,15 +341,23 @@ internal partial class RecordPatcher {
                     }
                     break;
                 }
-                // Token 24 is always 6 bytes long, whether or not its value is collected.
+                // Token 24 is 14 bytes with subtype 25, 6 with 29 and 1 with any other.
                 case 24:
                     // Only subtype 29 carries a value that is gathered. Other subtypes are
                     // skipped.
-                    if (data[position + 1] == 29)
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
                     {
                         result.Add((object)BitConverter.ToInt32(data, position + 2));
+                        position += 6;
                     }
-                    position += 6;
+                    else
+                    {
+                        position++;
+                    }
                     break;
                 case 25:
                 {
