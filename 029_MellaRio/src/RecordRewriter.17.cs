@@ -246,13 +246,21 @@ internal partial class RecordRewriter
                     break;
                 }
                 case 24:
-                    // Whatever its subtype, a type 24 token is skipped as 6 bytes. The value is
-                    // read only for subtype 29.
-                    if (data[offset + 1] == 29)
+                    // A type 24 token is 14 bytes with subtype 25, 6 with 29 and 1 with any
+                    // other. The value is read only for subtype 29.
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
                     {
                         values.Add(BitConverter.ToInt32(data, offset + 2));
+                        offset += 6;
                     }
-                    offset += 6;
+                    else
+                    {
+                        offset++;
+                    }
                     break;
                 case 25:
                     if (data[offset + 1] == 4)
