@@ -99,8 +99,12 @@ internal partial class ObveRoc
                 {
                     i++;
                 }
-                row = int.Parse(text.Substring(start, i - start)) - 1;
-                if (row > 1048575)
+                if (!int.TryParse(text.Substring(start, i - start), out row))
+                {
+                    return false;
+                }
+                row = row - 1;
+                if (row > 1048575 || row < 0)
                 {
                     return false;
                 }
@@ -177,8 +181,12 @@ internal partial class ObveRoc
                 {
                     i++;
                 }
-                row = int.Parse(text.Substring(start, i - start)) - 1;
-                if (row > 1048575)
+                if (!int.TryParse(text.Substring(start, i - start), out row))
+                {
+                    return false;
+                }
+                row = row - 1;
+                if (row > 1048575 || row < 0)
                 {
                     return false;
                 }
