@@ -125,7 +125,7 @@ internal partial class SheetWriter {
 						WriteBlanks(cells, formats, rowIndex, nextColumn);
 					} else if(column - nextColumn <= 3) {
 						for(int id = nextColumn; id < column; id++) {
-							if(rowFormat == 15) {
+							if(!useRowFormat) {
 								formats.Push(_workBook.Resolver.GetValue(id));
 							} else {
 								formats.Push(rowFormat);
