@@ -296,6 +296,7 @@ internal partial class RecordPatcher
                     offset += 5;
                     break;
 
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 72: case 104:
                 case 58: case 90: case 122:
                 case 60: case 92: case 124:
