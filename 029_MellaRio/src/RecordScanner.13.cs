@@ -322,6 +322,12 @@ internal partial class RecordScanner {
                 case 0x24:
                 case 0x44:
                 case 0x64:
+                case 0x26:
+                case 0x46:
+                case 0x66:
+                case 0x27:
+                case 0x47:
+                case 0x67:
                 case 0x28:
                 case 0x48:
                 case 0x68:
