@@ -113,6 +113,12 @@ internal partial class RecordRewriter
 			case 101:
 				offset += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
