@@ -338,6 +338,12 @@ internal partial class RecordParser2
                 case 36:
                 case 68:
                 case 100:
+                case 38:
+                case 70:
+                case 102:
+                case 39:
+                case 71:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
