@@ -72,6 +72,14 @@ internal partial class RecordScanner
           // bytes; a count of 5 advances 13 bytes.
           offset += BitConverter.ToUInt16(data, offset + 1) * 2 + 3;
           break;
+        case 24:
+          if (data[offset + 1] == 25)
+            offset += 14;
+          else if (data[offset + 1] == 29)
+            offset += 6;
+          else
+            offset++;
+          break;
         case 25:
         {
           byte attribute = data[offset + 1];
