@@ -64,6 +64,20 @@ internal partial class RecordParser2
                     int length = BitConverter.ToUInt16(data, offset + 1);
                     offset += length * 2 + 3;
                     break;
+                case 24:
+                    if (data[offset + 1] == 25)
+                    {
+                        offset += 14;
+                    }
+                    else if (data[offset + 1] == 29)
+                    {
+                        offset += 6;
+                    }
+                    else
+                    {
+                        offset++;
+                    }
+                    break;
                 case 25:
                     byte subToken = data[offset + 1];
                     if (subToken == 4)
