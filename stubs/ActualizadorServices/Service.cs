@@ -95,8 +95,8 @@ namespace ActualizadorServices
                 if (error == null)
                     using (var cmd = new SqlCommand("UPDATE ContratosDetallesErp SET versionDB = @v WHERE idContrato = @c", cn))
                     { cmd.Parameters.AddWithValue("@c", contrato); cmd.Parameters.AddWithValue("@v", version); cmd.ExecuteNonQuery(); }
-                foreach (var n2 in Empresas(cn, contrato))
-                    r.Add(new { db = "PELDAREX_" + n2, estado = error == null ? "OK" : "ERROR", respuesta = error ?? "actualizada a versión " + version });
+                foreach (var numeroLegal in Empresas(cn, contrato))
+                    r.Add(new { db = "PELDAREX_" + numeroLegal, estado = error == null ? "OK" : "ERROR", respuesta = error ?? "actualizada a versión " + version });
             }
             return r;
         }
