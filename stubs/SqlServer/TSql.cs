@@ -217,8 +217,8 @@ namespace SqlServer
             {
                 if (t[i].Is("CONVERT") && i + 1 < t.Count && t[i + 1].IsSym("("))
                 {
-                    int close = Close(t, i + 1), comma = -1, d2 = 0;
-                    for (int j = i + 2; j < close; j++) { if (t[j].IsSym("(")) d2++; else if (t[j].IsSym(")")) d2--; else if (t[j].IsSym(",") && d2 == 0) { if (comma < 0) comma = j; else { t.RemoveRange(j, close - j); close = j; break; } } }
+                    int close = Close(t, i + 1), comma = -1, innerDepth = 0;
+                    for (int j = i + 2; j < close; j++) { if (t[j].IsSym("(")) innerDepth++; else if (t[j].IsSym(")")) innerDepth--; else if (t[j].IsSym(",") && innerDepth == 0) { if (comma < 0) comma = j; else { t.RemoveRange(j, close - j); close = j; break; } } }
                     if (comma < 0) continue;
                     var type = t.GetRange(i + 2, comma - i - 2);
                     var expr = t.GetRange(comma + 1, close - comma - 1);
@@ -230,8 +230,8 @@ namespace SqlServer
             for (int i = t.Count - 1; i >= 0; i--)
             {
                 if (!(t[i].Is("CAST") && i + 1 < t.Count && t[i + 1].IsSym("("))) continue;
-                int close = Close(t, i + 1), asAt = -1, d2 = 0;
-                for (int j = i + 2; j < close; j++) { if (t[j].IsSym("(")) d2++; else if (t[j].IsSym(")")) d2--; else if (t[j].Is("AS") && d2 == 0) asAt = j; }
+                int close = Close(t, i + 1), asAt = -1, innerDepth = 0;
+                for (int j = i + 2; j < close; j++) { if (t[j].IsSym("(")) innerDepth++; else if (t[j].IsSym(")")) innerDepth--; else if (t[j].Is("AS") && innerDepth == 0) asAt = j; }
                 if (asAt < 0) continue;
                 var expr = t.GetRange(i + 2, asAt - i - 2);
                 string type = t[asAt + 1].Text.ToUpperInvariant();
@@ -257,12 +257,12 @@ namespace SqlServer
                 List<Tok> n;
                 if (t[i + 1].IsSym("(")) { int c = Close(t, i + 1); n = t.GetRange(i + 1, c - i); t.RemoveRange(i, c - i + 1); }
                 else { n = new List<Tok> { t[i + 1] }; t.RemoveRange(i, 2); }
-                int d2 = 0, end = t.Count;
+                int innerDepth = 0, end = t.Count;
                 for (int j = i; j < t.Count; j++)
                 {
-                    if (t[j].IsSym("(")) d2++;
-                    else if (t[j].IsSym(")") && --d2 < 0) { end = j; break; }
-                    else if (d2 == 0 && (t[j].Is("UNION") || t[j].Is("EXCEPT") || t[j].Is("INTERSECT"))) { end = j; break; }
+                    if (t[j].IsSym("(")) innerDepth++;
+                    else if (t[j].IsSym(")") && --innerDepth < 0) { end = j; break; }
+                    else if (innerDepth == 0 && (t[j].Is("UNION") || t[j].Is("EXCEPT") || t[j].Is("INTERSECT"))) { end = j; break; }
                 }
                 t.Insert(end, new Tok(K.Word, "LIMIT")); t.InsertRange(end + 1, n);
             }
