@@ -336,7 +336,7 @@ namespace SqlServer
             Sql(t, ctx);
         }
 
-        static List<Tok> Select(IEnumerable<Tok> expr) => new List<Tok> { new Tok(K.Word, "SELECT") }.Concat(expr).ToList();
+        static List<Tok> Select(IEnumerable<Tok> expr) => new List<Tok> { new Tok(TokenKind.Word, "SELECT") }.Concat(expr).ToList();
 
         object Scalar(List<Tok> t, Ctx ctx)
         {
@@ -566,7 +566,7 @@ namespace SqlServer
                     }
                     Replace(t, ref i, start, k.Is("COLUMNS") ? "__columns" : "__tables");
                 }
-                else if ((k.Is("COL_LENGTH") || k.Is("OBJECT_ID")) && i + 3 < t.Count && t[i + 1].IsSym("(") && t[i + 2].Kind == K.Str)
+                else if ((k.Is("COL_LENGTH") || k.Is("OBJECT_ID")) && i + 3 < t.Count && t[i + 1].IsSym("(") && t[i + 2].Kind == TokenKind.Str)
                 {
                     int close = TSql.Close(t, i + 1);
                     var parts = t[i + 2].Text.Split('.').Select(p => p.Trim('[', ']')).ToArray();
@@ -574,13 +574,13 @@ namespace SqlServer
                     object val = null;
                     if (k.Is("OBJECT_ID"))
                         val = Lookup($"SELECT rowid FROM \"{dbn}\".sqlite_master WHERE name = @t COLLATE NOCASE AND type = 'table'", table, null);
-                    else if (t[i + 4].Kind == K.Str)
+                    else if (t[i + 4].Kind == TokenKind.Str)
                     {
                         var type = Lookup($"SELECT type FROM \"{dbn}\".pragma_table_info(@t) WHERE name = @c COLLATE NOCASE", table, t[i + 4].Text) as string;
                         if (type != null) { var m = Regex.Match(type, @"\(\s*(\d+)"); val = m.Success ? int.Parse(m.Groups[1].Value) * (type.StartsWith("N", StringComparison.OrdinalIgnoreCase) ? 2 : 1) : type.ToUpperInvariant().Contains("MAX") || type.Contains("2147483647") ? -1 : 4; }
                     }
                     t.RemoveRange(i, close - i + 1);
-                    t.Insert(i, val == null ? new Tok(K.Word, "NULL") : new Tok(K.Num, val.ToString()));
+                    t.Insert(i, val == null ? new Tok(TokenKind.Word, "NULL") : new Tok(TokenKind.Num, val.ToString()));
                 }
             }
             return t;
@@ -597,7 +597,7 @@ namespace SqlServer
         static void Replace(List<Tok> t, ref int i, int start, string table)
         {
             t.RemoveRange(start, i - start + 1);
-            t.InsertRange(start, new[] { new Tok(K.Ident, "main"), new Tok(K.Sym, "."), new Tok(K.Ident, table) });
+            t.InsertRange(start, new[] { new Tok(TokenKind.Ident, "main"), new Tok(TokenKind.Sym, "."), new Tok(TokenKind.Ident, table) });
             i = start + 2;
         }
 
@@ -664,7 +664,7 @@ namespace SqlServer
             int p = 0;
             for (int k = 0; k < asAt; k++)
             {
-                if (!(t[k].Kind == K.Word && t[k].Text.StartsWith("@"))) continue;
+                if (!(t[k].Kind == TokenKind.Word && t[k].Text.StartsWith("@"))) continue;
                 string pn = t[k].Text;
                 object value;
                 if (named.TryGetValue(pn, out value)) { }
@@ -673,7 +673,7 @@ namespace SqlServer
                 {
                     int e = k + 1; d = 0;
                     while (e < asAt && !(d == 0 && (t[e].IsSym("=") || t[e].IsSym(",")))) { if (t[e].IsSym("(")) d++; else if (t[e].IsSym(")")) d--; e++; }
-                    if (e < asAt && t[e].IsSym("=")) value = t[e + 1].Kind == K.Str ? t[e + 1].Text : t[e + 1].Is("NULL") ? DBNull.Value : (object)double.Parse(t[e + 1].Text, CultureInfo.InvariantCulture);
+                    if (e < asAt && t[e].IsSym("=")) value = t[e + 1].Kind == TokenKind.Str ? t[e + 1].Text : t[e + 1].Is("NULL") ? DBNull.Value : (object)double.Parse(t[e + 1].Text, CultureInfo.InvariantCulture);
                     else throw new SqlError(201, 4, 16, $"Procedure or function '{name}' expects parameter '{pn}', which was not supplied.");
                 }
                 ctx.Vars[pn] = value; p++;

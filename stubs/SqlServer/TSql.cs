@@ -9,21 +9,21 @@ using System.Text.RegularExpressions;
 
 namespace SqlServer
 {
-    enum K { Word, Ident, Str, Num, Sym }
+    enum TokenKind { Word, Ident, Str, Num, Sym }
 
     class Tok
     {
-        public K Kind; public string Text;
+        public TokenKind Kind; public string Text;
         public string Hint; // the SQL Server type of a CAST that this token starts
-        public Tok(K k, string t) { Kind = k; Text = t; }
-        public bool Is(string w) => Kind == K.Word && string.Equals(Text, w, StringComparison.OrdinalIgnoreCase);
-        public bool IsSym(string s) => Kind == K.Sym && Text == s;
-        public bool IsName => Kind == K.Ident || Kind == K.Word && !Text.StartsWith("@");
+        public Tok(TokenKind k, string t) { Kind = k; Text = t; }
+        public bool Is(string w) => Kind == TokenKind.Word && string.Equals(Text, w, StringComparison.OrdinalIgnoreCase);
+        public bool IsSym(string s) => Kind == TokenKind.Sym && Text == s;
+        public bool IsName => Kind == TokenKind.Ident || Kind == TokenKind.Word && !Text.StartsWith("@");
         public string Name => Text;
         public override string ToString() => Kind switch
         {
-            K.Ident => "\"" + Text.Replace("\"", "\"\"") + "\"",
-            K.Str => "'" + Text.Replace("'", "''") + "'",
+            TokenKind.Ident => "\"" + Text.Replace("\"", "\"\"") + "\"",
+            TokenKind.Str => "'" + Text.Replace("'", "''") + "'",
             _ => Text,
         };
     }
@@ -50,32 +50,32 @@ namespace SqlServer
                     if (c != '\'') i++;
                     var sb = new StringBuilder(); i++;
                     while (i < s.Length) { if (s[i] == '\'') { if (At(s, i + 1) == '\'') { sb.Append('\''); i += 2; continue; } i++; break; } sb.Append(s[i++]); }
-                    r.Add(new Tok(K.Str, sb.ToString())); continue;
+                    r.Add(new Tok(TokenKind.Str, sb.ToString())); continue;
                 }
                 if (c == '[' || c == '"')
                 {
                     char close = c == '[' ? ']' : '"'; int e = s.IndexOf(close, i + 1); if (e < 0) e = s.Length;
-                    r.Add(new Tok(K.Ident, s.Substring(i + 1, e - i - 1))); i = e + 1; continue;
+                    r.Add(new Tok(TokenKind.Ident, s.Substring(i + 1, e - i - 1))); i = e + 1; continue;
                 }
                 if (c == '0' && (At(s, i + 1) == 'x' || At(s, i + 1) == 'X'))
                 {
                     int st = i += 2; while (i < s.Length && Uri.IsHexDigit(s[i])) i++;
-                    r.Add(new Tok(K.Num, "X'" + s.Substring(st, i - st) + "'")); continue;
+                    r.Add(new Tok(TokenKind.Num, "X'" + s.Substring(st, i - st) + "'")); continue;
                 }
                 if (char.IsDigit(c) || c == '.' && char.IsDigit(At(s, i + 1)))
                 {
                     int st = i; while (i < s.Length && (char.IsDigit(s[i]) || s[i] == '.')) i++;
-                    r.Add(new Tok(K.Num, s.Substring(st, i - st))); continue;
+                    r.Add(new Tok(TokenKind.Num, s.Substring(st, i - st))); continue;
                 }
                 if (char.IsLetter(c) || c == '_' || c == '@' || c == '#')
                 {
                     int st = i; i++;
                     while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '@' || s[i] == '#' || s[i] == '$')) i++;
-                    r.Add(new Tok(K.Word, s.Substring(st, i - st))); continue;
+                    r.Add(new Tok(TokenKind.Word, s.Substring(st, i - st))); continue;
                 }
                 string two = i + 1 < s.Length ? s.Substring(i, 2) : "";
-                if (two == "<>" || two == "!=" || two == "<=" || two == ">=" || two == "||") { r.Add(new Tok(K.Sym, two)); i += 2; continue; }
-                r.Add(new Tok(K.Sym, c.ToString())); i++;
+                if (two == "<>" || two == "!=" || two == "<=" || two == ">=" || two == "||") { r.Add(new Tok(TokenKind.Sym, two)); i += 2; continue; }
+                r.Add(new Tok(TokenKind.Sym, c.ToString())); i++;
             }
             return r;
         }
@@ -100,7 +100,7 @@ namespace SqlServer
             if (t[i].Is("IF"))
             {
                 i++; var cond = new List<Tok>(); int depth = 0;
-                while (i < t.Count && !(depth == 0 && t[i].Kind == K.Word && Starts.Contains(t[i].Text) && cond.Count > 0))
+                while (i < t.Count && !(depth == 0 && t[i].Kind == TokenKind.Word && Starts.Contains(t[i].Text) && cond.Count > 0))
                 {
                     if (t[i].IsSym("(")) depth++; else if (t[i].IsSym(")")) depth--;
                     cond.Add(t[i++]);
@@ -132,7 +132,7 @@ namespace SqlServer
                 if (k.IsSym("(")) d++; else if (k.IsSym(")")) d--;
                 else if (k.Is("CASE")) caseDepth++;
                 else if (k.Is("END") && caseDepth > 0) { caseDepth--; toks.Add(k); i++; continue; }
-                if (d == 0 && caseDepth == 0 && k.Kind == K.Word && Starts.Contains(k.Text))
+                if (d == 0 && caseDepth == 0 && k.Kind == TokenKind.Word && Starts.Contains(k.Text))
                 {
                     var prev = toks[toks.Count - 1];
                     bool cont =
@@ -180,9 +180,9 @@ namespace SqlServer
             {
                 if (!t[i].IsName) continue;
                 if (i + 3 < t.Count && t[i + 1].IsSym(".") && t[i + 2].IsSym(".") && t[i + 3].IsName)
-                { t[i] = new Tok(K.Ident, dbAlias(t[i].Name)); t.RemoveAt(i + 2); i += 2; continue; }
+                { t[i] = new Tok(TokenKind.Ident, dbAlias(t[i].Name)); t.RemoveAt(i + 2); i += 2; continue; }
                 if (i + 4 < t.Count && t[i + 1].IsSym(".") && t[i + 2].IsName && t[i + 3].IsSym(".") && t[i + 4].IsName)
-                { t[i] = new Tok(K.Ident, dbAlias(t[i].Name)); t.RemoveRange(i + 2, 2); i += 2; continue; }
+                { t[i] = new Tok(TokenKind.Ident, dbAlias(t[i].Name)); t.RemoveRange(i + 2, 2); i += 2; continue; }
                 if (i + 2 < t.Count && t[i].Is("dbo") && t[i + 1].IsSym(".") && t[i + 2].IsName && !(i > 0 && t[i - 1].IsSym(".")))
                 { t.RemoveRange(i, 2); i--; continue; }
             }
@@ -205,11 +205,11 @@ namespace SqlServer
                 bool tablePos = false;
                 if (k.Is("FROM") || k.Is("JOIN") || k.Is("INTO") || k.Is("UPDATE") || k.Is("TABLE")) { tablePos = true; if (k.Is("FROM")) fromDepth = depth; }
                 else if (k.IsSym(",") && depth == fromDepth) tablePos = true;
-                else if (k.Kind == K.Word && Keywords.Contains(k.Text) && !k.Is("AS")) { if (depth == fromDepth) fromDepth = -1; }
-                if (!tablePos || i + 1 >= t.Count || !t[i + 1].IsName || t[i + 1].Kind == K.Word && Keywords.Contains(t[i + 1].Text)) continue;
+                else if (k.Kind == TokenKind.Word && Keywords.Contains(k.Text) && !k.Is("AS")) { if (depth == fromDepth) fromDepth = -1; }
+                if (!tablePos || i + 1 >= t.Count || !t[i + 1].IsName || t[i + 1].Kind == TokenKind.Word && Keywords.Contains(t[i + 1].Text)) continue;
                 if (i + 2 < t.Count && t[i + 2].IsSym(".")) continue;
                 if (t[i + 1].Text.StartsWith("#")) continue;
-                t.Insert(i + 1, new Tok(K.Ident, cur)); t.Insert(i + 2, new Tok(K.Sym, "."));
+                t.Insert(i + 1, new Tok(TokenKind.Ident, cur)); t.Insert(i + 2, new Tok(TokenKind.Sym, "."));
                 i += 3;
             }
             // CONVERT(type, e[, style]) -> CAST(e AS type); then CAST by target type.
@@ -222,8 +222,8 @@ namespace SqlServer
                     if (comma < 0) continue;
                     var type = t.GetRange(i + 2, comma - i - 2);
                     var expr = t.GetRange(comma + 1, close - comma - 1);
-                    var repl = new List<Tok> { new Tok(K.Word, "CAST"), new Tok(K.Sym, "(") };
-                    repl.AddRange(expr); repl.Add(new Tok(K.Word, "AS")); repl.AddRange(type); repl.Add(new Tok(K.Sym, ")"));
+                    var repl = new List<Tok> { new Tok(TokenKind.Word, "CAST"), new Tok(TokenKind.Sym, "(") };
+                    repl.AddRange(expr); repl.Add(new Tok(TokenKind.Word, "AS")); repl.AddRange(type); repl.Add(new Tok(TokenKind.Sym, ")"));
                     t.RemoveRange(i, close - i + 1); t.InsertRange(i, repl);
                 }
             }
@@ -237,16 +237,16 @@ namespace SqlServer
                 string type = t[asAt + 1].Text.ToUpperInvariant();
                 string len = asAt + 3 < close && t[asAt + 2].IsSym("(") ? t[asAt + 3].Text : null;
                 var repl = new List<Tok>();
-                void Fn(string name, params Tok[] extra) { repl.Add(new Tok(K.Word, name)); repl.Add(new Tok(K.Sym, "(")); repl.AddRange(expr); foreach (var x in extra) { repl.Add(new Tok(K.Sym, ",")); repl.Add(x); } repl.Add(new Tok(K.Sym, ")")); }
-                if (type == "CHAR" || type == "NCHAR") { Fn("tsql_char", new Tok(K.Num, len ?? "1")); repl.Add(new Tok(K.Word, "COLLATE")); repl.Add(new Tok(K.Word, "TSQL")); } // padded text compares without its trailing spaces
-                else if (TextTypes.Contains(type)) Fn("tsql_text", new Tok(K.Num, len != null && !len.Equals("MAX", StringComparison.OrdinalIgnoreCase) ? len : "-1"));
+                void Fn(string name, params Tok[] extra) { repl.Add(new Tok(TokenKind.Word, name)); repl.Add(new Tok(TokenKind.Sym, "(")); repl.AddRange(expr); foreach (var x in extra) { repl.Add(new Tok(TokenKind.Sym, ",")); repl.Add(x); } repl.Add(new Tok(TokenKind.Sym, ")")); }
+                if (type == "CHAR" || type == "NCHAR") { Fn("tsql_char", new Tok(TokenKind.Num, len ?? "1")); repl.Add(new Tok(TokenKind.Word, "COLLATE")); repl.Add(new Tok(TokenKind.Word, "TSQL")); } // padded text compares without its trailing spaces
+                else if (TextTypes.Contains(type)) Fn("tsql_text", new Tok(TokenKind.Num, len != null && !len.Equals("MAX", StringComparison.OrdinalIgnoreCase) ? len : "-1"));
                 else if (type.Contains("BINARY") || type == "IMAGE")
-                    Fn("tsql_binary", new Tok(K.Num, len != null && !len.Equals("MAX", StringComparison.OrdinalIgnoreCase) ? len : "-1"), new Tok(K.Num, type == "BINARY" ? "1" : "0"));
-                else if (type.Contains("DATE") || type == "TIME") Fn("tsql_datetime", new Tok(K.Num, type == "DATE" ? "1" : "0"));
-                else if (type.Contains("INT") || type == "BIT") { repl.AddRange(new[] { new Tok(K.Word, "CAST"), new Tok(K.Sym, "(") }); repl.AddRange(expr); repl.AddRange(new[] { new Tok(K.Word, "AS"), new Tok(K.Word, "INTEGER"), new Tok(K.Sym, ")") }); }
+                    Fn("tsql_binary", new Tok(TokenKind.Num, len != null && !len.Equals("MAX", StringComparison.OrdinalIgnoreCase) ? len : "-1"), new Tok(TokenKind.Num, type == "BINARY" ? "1" : "0"));
+                else if (type.Contains("DATE") || type == "TIME") Fn("tsql_datetime", new Tok(TokenKind.Num, type == "DATE" ? "1" : "0"));
+                else if (type.Contains("INT") || type == "BIT") { repl.AddRange(new[] { new Tok(TokenKind.Word, "CAST"), new Tok(TokenKind.Sym, "(") }); repl.AddRange(expr); repl.AddRange(new[] { new Tok(TokenKind.Word, "AS"), new Tok(TokenKind.Word, "INTEGER"), new Tok(TokenKind.Sym, ")") }); }
                 else if (type == "DECIMAL" || type == "NUMERIC" || type == "MONEY")
-                    Fn("tsql_round", new Tok(K.Num, asAt + 5 < close && t[asAt + 4].IsSym(",") ? t[asAt + 5].Text : type == "MONEY" ? "4" : "0"));
-                else { repl.AddRange(new[] { new Tok(K.Word, "CAST"), new Tok(K.Sym, "(") }); repl.AddRange(expr); repl.AddRange(new[] { new Tok(K.Word, "AS"), new Tok(K.Word, "REAL"), new Tok(K.Sym, ")") }); }
+                    Fn("tsql_round", new Tok(TokenKind.Num, asAt + 5 < close && t[asAt + 4].IsSym(",") ? t[asAt + 5].Text : type == "MONEY" ? "4" : "0"));
+                else { repl.AddRange(new[] { new Tok(TokenKind.Word, "CAST"), new Tok(TokenKind.Sym, "(") }); repl.AddRange(expr); repl.AddRange(new[] { new Tok(TokenKind.Word, "AS"), new Tok(TokenKind.Word, "REAL"), new Tok(TokenKind.Sym, ")") }); }
                 repl[0].Hint = string.Concat(t.GetRange(asAt + 1, close - asAt - 1).Select(x => x.Text));
                 t.RemoveRange(i, close - i + 1); t.InsertRange(i, repl);
             }
@@ -264,7 +264,7 @@ namespace SqlServer
                     else if (t[j].IsSym(")") && --innerDepth < 0) { end = j; break; }
                     else if (innerDepth == 0 && (t[j].Is("UNION") || t[j].Is("EXCEPT") || t[j].Is("INTERSECT"))) { end = j; break; }
                 }
-                t.Insert(end, new Tok(K.Word, "LIMIT")); t.InsertRange(end + 1, n);
+                t.Insert(end, new Tok(TokenKind.Word, "LIMIT")); t.InsertRange(end + 1, n);
             }
             // Functions, variables, literals, types.
             for (int i = 0; i < t.Count; i++)
@@ -274,57 +274,57 @@ namespace SqlServer
                 if (ddl && k.Is("IDENTITY") && call)
                 {
                     int c = Close(t, i + 1); t.RemoveRange(i, c - i + 1);
-                    if (i > 0 && t[i - 1].Kind == K.Word && t[i - 1].Text.ToUpperInvariant().Contains("INT")) t[i - 1] = new Tok(K.Word, "INTEGER");
+                    if (i > 0 && t[i - 1].Kind == TokenKind.Word && t[i - 1].Text.ToUpperInvariant().Contains("INT")) t[i - 1] = new Tok(TokenKind.Word, "INTEGER");
                     int j = i; bool pk = false;
                     while (j < t.Count && !t[j].IsSym(",") && !t[j].IsSym(")")) { if (t[j].Is("KEY")) { pk = true; break; } j++; }
-                    if (pk) t.Insert(j + 1, new Tok(K.Word, "AUTOINCREMENT"));
-                    else t.InsertRange(i, new[] { new Tok(K.Word, "PRIMARY"), new Tok(K.Word, "KEY"), new Tok(K.Word, "AUTOINCREMENT") });
+                    if (pk) t.Insert(j + 1, new Tok(TokenKind.Word, "AUTOINCREMENT"));
+                    else t.InsertRange(i, new[] { new Tok(TokenKind.Word, "PRIMARY"), new Tok(TokenKind.Word, "KEY"), new Tok(TokenKind.Word, "AUTOINCREMENT") });
                     i--;
                 }
                 else if (k.Is("COLLATE") && i + 1 < t.Count && t[i + 1].Text.StartsWith("SQL_", StringComparison.OrdinalIgnoreCase))
-                    t[i + 1] = new Tok(K.Word, t[i + 1].Text.IndexOf("_CS_", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "TSQL"); // named SQL Server collations
+                    t[i + 1] = new Tok(TokenKind.Word, t[i + 1].Text.IndexOf("_CS_", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "TSQL"); // named SQL Server collations
                 else if (ddl && (k.Is("CLUSTERED") || k.Is("NONCLUSTERED"))) { t.RemoveAt(i); i--; }
                 else if (ddl && k.Is("ON") && i + 1 < t.Count && t[i + 1].Is("PRIMARY")) { t.RemoveRange(i, 2); i--; }
-                else if (ddl && k.Kind == K.Word && TextTypes.Contains(k.Text) && i > 0 && (t[i - 1].IsName || t[i - 1].Is("ADD")))
+                else if (ddl && k.Kind == TokenKind.Word && TextTypes.Contains(k.Text) && i > 0 && (t[i - 1].IsName || t[i - 1].Is("ADD")))
                 {
                     int j = i + 1; if (j < t.Count && t[j].IsSym("(")) j = Close(t, j) + 1;
-                    t.InsertRange(j, new[] { new Tok(K.Word, "COLLATE"), new Tok(K.Word, "TSQL") });
+                    t.InsertRange(j, new[] { new Tok(TokenKind.Word, "COLLATE"), new Tok(TokenKind.Word, "TSQL") });
                 }
-                else if (k.Kind == K.Word && call)
+                else if (k.Kind == TokenKind.Word && call)
                 {
                     switch (k.Text.ToUpperInvariant())
                     {
                         case "ISNULL":
                             // ISNULL takes the type of its first argument; a 'true'/'false' replacement only fits a BIT.
                             int isnullEnd = Close(t, i + 1);
-                            bool bitDefault = isnullEnd - 2 > i + 2 && t[isnullEnd - 2].IsSym(",") && t[isnullEnd - 1].Kind == K.Str
+                            bool bitDefault = isnullEnd - 2 > i + 2 && t[isnullEnd - 2].IsSym(",") && t[isnullEnd - 1].Kind == TokenKind.Str
                                 && (t[isnullEnd - 1].Text.Equals("true", StringComparison.OrdinalIgnoreCase) || t[isnullEnd - 1].Text.Equals("false", StringComparison.OrdinalIgnoreCase));
-                            t[i] = new Tok(K.Word, "ifnull") { Hint = bitDefault ? "BIT" : null }; break;
-                        case "LEN": t[i] = new Tok(K.Word, "tsql_len"); break;
-                        case "LEFT": t[i] = new Tok(K.Word, "tsql_left"); break;
-                        case "RIGHT": t[i] = new Tok(K.Word, "tsql_right"); break;
-                        case "CHARINDEX": t[i] = new Tok(K.Word, "tsql_charindex"); break;
-                        case "YEAR": case "MONTH": case "DAY": t[i] = new Tok(K.Word, "tsql_" + k.Text.ToLowerInvariant()); break;
-                        case "SCOPE_IDENTITY": t[i] = new Tok(K.Word, "last_insert_rowid"); break;
+                            t[i] = new Tok(TokenKind.Word, "ifnull") { Hint = bitDefault ? "BIT" : null }; break;
+                        case "LEN": t[i] = new Tok(TokenKind.Word, "tsql_len"); break;
+                        case "LEFT": t[i] = new Tok(TokenKind.Word, "tsql_left"); break;
+                        case "RIGHT": t[i] = new Tok(TokenKind.Word, "tsql_right"); break;
+                        case "CHARINDEX": t[i] = new Tok(TokenKind.Word, "tsql_charindex"); break;
+                        case "YEAR": case "MONTH": case "DAY": t[i] = new Tok(TokenKind.Word, "tsql_" + k.Text.ToLowerInvariant()); break;
+                        case "SCOPE_IDENTITY": t[i] = new Tok(TokenKind.Word, "last_insert_rowid"); break;
                         case "GETDATE":
                             t.RemoveRange(i, 3);
                             t.InsertRange(i, Tokenize("strftime('%Y-%m-%d %H:%M:%f','now','localtime')")); break;
                     }
                 }
-                else if (k.Kind == K.Word && k.Text.StartsWith("@@"))
+                else if (k.Kind == TokenKind.Word && k.Text.StartsWith("@@"))
                 {
                     var u = k.Text.ToUpperInvariant();
-                    t[i] = u == "@@IDENTITY" ? new Tok(K.Word, "last_insert_rowid()") : u == "@@ROWCOUNT" ? new Tok(K.Word, "changes()")
-                        : u == "@@VERSION" ? new Tok(K.Str, "Microsoft SQL Server (stand-in on SQLite)") : new Tok(K.Num, "0");
+                    t[i] = u == "@@IDENTITY" ? new Tok(TokenKind.Word, "last_insert_rowid()") : u == "@@ROWCOUNT" ? new Tok(TokenKind.Word, "changes()")
+                        : u == "@@VERSION" ? new Tok(TokenKind.Str, "Microsoft SQL Server (stand-in on SQLite)") : new Tok(TokenKind.Num, "0");
                 }
-                else if (k.Kind == K.Word && k.Text.StartsWith("@")) t[i] = new Tok(K.Word, k.Text.ToLowerInvariant());
-                else if (k.Kind == K.Str)
+                else if (k.Kind == TokenKind.Word && k.Text.StartsWith("@")) t[i] = new Tok(TokenKind.Word, k.Text.ToLowerInvariant());
+                else if (k.Kind == TokenKind.Str)
                 {
-                    if (k.Text.Equals("true", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Num, "1");
-                    else if (k.Text.Equals("false", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Num, "0");
-                    else { var iso = DateLiteral(k.Text, dateFormat); if (iso != null) t[i] = new Tok(K.Str, iso); }
+                    if (k.Text.Equals("true", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(TokenKind.Num, "1");
+                    else if (k.Text.Equals("false", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(TokenKind.Num, "0");
+                    else { var iso = DateLiteral(k.Text, dateFormat); if (iso != null) t[i] = new Tok(TokenKind.Str, iso); }
                 }
-                else if (k.Is("MAX") && !call && i > 1 && t[i - 1].IsSym("(")) t[i] = new Tok(K.Num, "2147483647");
+                else if (k.Is("MAX") && !call && i > 1 && t[i - 1].IsSym("(")) t[i] = new Tok(TokenKind.Num, "2147483647");
             }
             ConcatPlus(t);
             hints = Hints(t);
@@ -354,7 +354,7 @@ namespace SqlServer
                     if (rest == 0 || rest == 1 || rest == 2 && t[j - 2].Is("AS")) h = t[i].Hint;
                 }
                 // A lone decimal literal (0.00 AS x) is numeric in SQL Server, with the literal's scale.
-                if (h == null && t[i].Kind == K.Num && t[i].Text.Contains(".") && (j == i + 1 || j == i + 2 || j == i + 3 && t[i + 1].Is("AS")))
+                if (h == null && t[i].Kind == TokenKind.Num && t[i].Text.Contains(".") && (j == i + 1 || j == i + 2 || j == i + 3 && t[i + 1].Is("AS")))
                     h = "DECIMAL(38," + (t[i].Text.Length - t[i].Text.IndexOf('.') - 1) + ")";
                 r.Add(h);
                 if (j >= t.Count || !t[j].IsSym(",")) break;
@@ -371,9 +371,9 @@ namespace SqlServer
             {
                 if (at < 0 || at >= t.Count) return false;
                 if (left && at >= 2 && t[at].Is("TSQL") && t[at - 1].Is("COLLATE")) at -= 2;
-                if (t[at].Kind == K.Str) return true;
-                if (left && t[at].IsSym(")")) { int d = 0, j = at; for (; j >= 0; j--) { if (t[j].IsSym(")")) d++; else if (t[j].IsSym("(") && --d == 0) break; } return j > 0 && t[j - 1].Kind == K.Word && TextFuncs.Contains(t[j - 1].Text); }
-                return !left && t[at].Kind == K.Word && TextFuncs.Contains(t[at].Text) && at + 1 < t.Count && t[at + 1].IsSym("(");
+                if (t[at].Kind == TokenKind.Str) return true;
+                if (left && t[at].IsSym(")")) { int d = 0, j = at; for (; j >= 0; j--) { if (t[j].IsSym(")")) d++; else if (t[j].IsSym("(") && --d == 0) break; } return j > 0 && t[j - 1].Kind == TokenKind.Word && TextFuncs.Contains(t[j - 1].Text); }
+                return !left && t[at].Kind == TokenKind.Word && TextFuncs.Contains(t[at].Text) && at + 1 < t.Count && t[at + 1].IsSym("(");
             }
             var plus = new List<int>();
             for (int i = 0; i < t.Count; i++) if (t[i].IsSym("+")) plus.Add(i);
@@ -391,13 +391,13 @@ namespace SqlServer
                         for (int j = a + 1; j < b && ok; j++)
                         {
                             if (t[j].IsSym("(")) d++; else if (t[j].IsSym(")")) { d--; if (d < 0) ok = false; }
-                            else if (d == 0 && (t[j].Kind == K.Sym && t[j].Text != "." || t[j].Kind == K.Word && Keywords.Contains(t[j].Text) || t[j].Is("AND") || t[j].Is("OR") || t[j].Is("THEN") || t[j].Is("ELSE") || t[j].Is("WHEN") || t[j].Is("END") || t[j].Is("FROM") || t[j].Is("LIKE"))) ok = false;
+                            else if (d == 0 && (t[j].Kind == TokenKind.Sym && t[j].Text != "." || t[j].Kind == TokenKind.Word && Keywords.Contains(t[j].Text) || t[j].Is("AND") || t[j].Is("OR") || t[j].Is("THEN") || t[j].Is("ELSE") || t[j].Is("WHEN") || t[j].Is("END") || t[j].Is("FROM") || t[j].Is("LIKE"))) ok = false;
                         }
                         if (ok && d == 0) { concat.Add(p); changed = true; break; }
                     }
                 }
             }
-            foreach (var p in concat) t[p] = new Tok(K.Sym, "||");
+            foreach (var p in concat) t[p] = new Tok(TokenKind.Sym, "||");
         }
 
         /// <summary>A literal such as '31/12/2024' under SET DATEFORMAT dmy, as yyyy-MM-dd HH:mm:ss.fff.</summary>
