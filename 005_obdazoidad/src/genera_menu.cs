@@ -63,23 +63,23 @@ public class genera_menu : RadForm
         }
         habilita_dehabilita_botones(part_estado: false);
         int par_index_ = 0;
-        string text = "";
+        string texto_nivel_0 = "";
         string par_tag = "";
         int par_index_2 = 0;
-        string text2 = "";
+        string texto_nivel_1 = "";
         string par_tag2 = "";
         int par_index_3 = 0;
         string par_tag3 = "";
-        string text3 = "";
+        string texto_nivel_2 = "";
         int par_index_4 = 0;
         string par_tag4 = "";
-        string text4 = "";
+        string texto_nivel_3 = "";
         int par_index_5 = 0;
         string par_tag5 = "";
-        string text5 = "";
+        string texto_nivel_4 = "";
         int par_index_6 = 0;
         string par_tag6 = "";
-        string text6 = "";
+        string texto_nivel_5 = "";
         DataTable dataTable = new DataTable();
         dataTable.Columns.Add("indice_0", typeof(int));
         dataTable.Columns.Add("indice_1", typeof(int));
@@ -100,44 +100,44 @@ public class genera_menu : RadForm
             // Index is the node's position among its siblings. leer adds nodes in row order, so a
             // node gets the same position back when the tree is loaded.
             par_index_ = tree_menu.Nodes[i].Index;
-            text = tree_menu.Nodes[i].Text.Trim();
+            texto_nivel_0 = tree_menu.Nodes[i].Text.Trim();
             // The tag holds "module;condition". A node with no tag is saved with empty module and
             // condition columns.
             par_tag = ((tree_menu.Nodes[i].Tag == null) ? "" : tree_menu.Nodes[i].Tag.ToString());
             funciones_publicas.accede_barra_de_estado(0, tree_menu.Nodes.Count, i, 0, "");
-            guarda_treeview_nivel_0(dataTable, par_index_, par_tag, text);
+            guarda_treeview_nivel_0(dataTable, par_index_, par_tag, texto_nivel_0);
             // Each nested loop is one level deeper, down to level 5, which is six levels in all.
             // This matches the Level == 5 limit in cmd_agregar_Click and the six indice columns.
             for (int j = 0; j < tree_menu.Nodes[i].Nodes.Count; j++)
             {
                 par_index_2 = tree_menu.Nodes[i].Nodes[j].Index;
-                text2 = tree_menu.Nodes[i].Nodes[j].Text;
+                texto_nivel_1 = tree_menu.Nodes[i].Nodes[j].Text;
                 par_tag2 = ((tree_menu.Nodes[i].Nodes[j].Tag == null) ? "" : tree_menu.Nodes[i].Nodes[j].Tag.ToString());
-                guarda_treeview_nivel_1(dataTable, par_index_, par_index_2, par_tag2, text2);
+                guarda_treeview_nivel_1(dataTable, par_index_, par_index_2, par_tag2, texto_nivel_1);
                 for (int k = 0; k < tree_menu.Nodes[i].Nodes[j].Nodes.Count; k++)
                 {
                     par_index_3 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Index;
-                    text3 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Text;
+                    texto_nivel_2 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Text;
                     par_tag3 = ((tree_menu.Nodes[i].Nodes[j].Nodes[k].Tag == null) ? "" : tree_menu.Nodes[i].Nodes[j].Nodes[k].Tag.ToString());
-                    guarda_treeview_nivel_2(dataTable, par_index_, par_index_2, par_index_3, par_tag3, text3);
+                    guarda_treeview_nivel_2(dataTable, par_index_, par_index_2, par_index_3, par_tag3, texto_nivel_2);
                     for (int l = 0; l < tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes.Count; l++)
                     {
                         par_index_4 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Index;
-                        text4 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Text;
+                        texto_nivel_3 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Text;
                         par_tag4 = ((tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Tag == null) ? "" : tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Tag.ToString());
-                        guarda_treeview_nivel_3(dataTable, par_index_, par_index_2, par_index_3, par_index_4, par_tag4, text4);
+                        guarda_treeview_nivel_3(dataTable, par_index_, par_index_2, par_index_3, par_index_4, par_tag4, texto_nivel_3);
                         for (int m = 0; m < tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes.Count; m++)
                         {
                             par_index_5 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Index;
-                            text5 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Text;
+                            texto_nivel_4 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Text;
                             par_tag5 = ((tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Tag == null) ? "" : tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Tag.ToString());
-                            guarda_treeview_nivel_4(dataTable, par_index_, par_index_2, par_index_3, par_index_4, par_index_5, par_tag5, text5);
+                            guarda_treeview_nivel_4(dataTable, par_index_, par_index_2, par_index_3, par_index_4, par_index_5, par_tag5, texto_nivel_4);
                             for (int n = 0; n < tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Nodes.Count; n++)
                             {
                                 par_index_6 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Nodes[n].Index;
-                                text6 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Nodes[n].Text;
+                                texto_nivel_5 = tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Nodes[n].Text;
                                 par_tag6 = ((tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Nodes[n].Tag == null) ? "" : tree_menu.Nodes[i].Nodes[j].Nodes[k].Nodes[l].Nodes[m].Nodes[n].Tag.ToString());
-                                guarda_treeview_nivel_5(dataTable, par_index_, par_index_2, par_index_3, par_index_4, par_index_5, par_index_6, par_tag6, text6);
+                                guarda_treeview_nivel_5(dataTable, par_index_, par_index_2, par_index_3, par_index_4, par_index_5, par_index_6, par_tag6, texto_nivel_5);
                             }
                         }
                     }
@@ -166,13 +166,13 @@ public class genera_menu : RadForm
     /// </summary>
     private void guarda_treeview_nivel_0(DataTable par_DataTable_guardar, int par_index_0, string par_tag, string par_texto)
     {
-        string text = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
+        string texto = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
         // Splits the "module;condition" tag on ";". Part 0 becomes ejecutar and part 1 becomes
         // condicion.
-        string text2 = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
-        string text3 = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
+        string ejecutar = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
+        string condicion = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
         // A root row stores every index as 0. On load, roots are placed by row order alone.
-        par_DataTable_guardar.Rows.Add(0, 0, 0, 0, 0, 0, 0, text.Trim(), text2.Trim(), text3.Trim());
+        par_DataTable_guardar.Rows.Add(0, 0, 0, 0, 0, 0, 0, texto.Trim(), ejecutar.Trim(), condicion.Trim());
         par_DataTable_guardar.AcceptChanges();
     }
 
@@ -181,10 +181,10 @@ public class genera_menu : RadForm
     /// </summary>
     private void guarda_treeview_nivel_1(DataTable par_DataTable_guardar, int par_index_0, int par_index_1, string par_tag, string par_texto)
     {
-        string text = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
-        string text2 = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
-        string text3 = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
-        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, 0, 0, 0, 0, 1, text.Trim(), text2.Trim(), text3.Trim());
+        string texto = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
+        string ejecutar = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
+        string condicion = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
+        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, 0, 0, 0, 0, 1, texto.Trim(), ejecutar.Trim(), condicion.Trim());
         par_DataTable_guardar.AcceptChanges();
     }
 
@@ -193,10 +193,10 @@ public class genera_menu : RadForm
     /// </summary>
     private void guarda_treeview_nivel_2(DataTable par_DataTable_guardar, int par_index_0, int par_index_1, int par_index_2, string par_tag, string par_texto)
     {
-        string text = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
-        string text2 = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
-        string text3 = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
-        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, 0, 0, 0, 2, text.Trim(), text2.Trim(), text3.Trim());
+        string texto = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
+        string ejecutar = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
+        string condicion = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
+        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, 0, 0, 0, 2, texto.Trim(), ejecutar.Trim(), condicion.Trim());
         par_DataTable_guardar.AcceptChanges();
     }
 
@@ -205,10 +205,10 @@ public class genera_menu : RadForm
     /// </summary>
     private void guarda_treeview_nivel_3(DataTable par_DataTable_guardar, int par_index_0, int par_index_1, int par_index_2, int par_index_3, string par_tag, string par_texto)
     {
-        string text = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
-        string text2 = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
-        string text3 = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
-        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, par_index_3, 0, 0, 3, text.Trim(), text2.Trim(), text3.Trim());
+        string texto = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
+        string ejecutar = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
+        string condicion = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
+        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, par_index_3, 0, 0, 3, texto.Trim(), ejecutar.Trim(), condicion.Trim());
         par_DataTable_guardar.AcceptChanges();
     }
 
@@ -217,10 +217,10 @@ public class genera_menu : RadForm
     /// </summary>
     private void guarda_treeview_nivel_4(DataTable par_DataTable_guardar, int par_index_0, int par_index_1, int par_index_2, int par_index_3, int par_index_4, string par_tag, string par_texto)
     {
-        string text = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
-        string text2 = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
-        string text3 = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
-        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, par_index_3, par_index_4, 0, 4, text.Trim(), text2.Trim(), text3.Trim());
+        string texto = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
+        string ejecutar = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
+        string condicion = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
+        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, par_index_3, par_index_4, 0, 4, texto.Trim(), ejecutar.Trim(), condicion.Trim());
         par_DataTable_guardar.AcceptChanges();
     }
 
@@ -229,10 +229,10 @@ public class genera_menu : RadForm
     /// </summary>
     private void guarda_treeview_nivel_5(DataTable par_DataTable_guardar, int par_index_0, int par_index_1, int par_index_2, int par_index_3, int par_index_4, int par_index_5, string par_tag, string par_texto)
     {
-        string text = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
-        string text2 = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
-        string text3 = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
-        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, par_index_3, par_index_4, par_index_5, 5, text.Trim(), text2.Trim(), text3.Trim());
+        string texto = funciones_publicas.reemplaza_caracteres_especiales_sql(par_texto);
+        string ejecutar = funciones_publicas.getwordnum(par_tag, 0, ";").Trim();
+        string condicion = funciones_publicas.getwordnum(par_tag, 1, ";").Trim();
+        par_DataTable_guardar.Rows.Add(par_index_0, par_index_1, par_index_2, par_index_3, par_index_4, par_index_5, 5, texto.Trim(), ejecutar.Trim(), condicion.Trim());
         par_DataTable_guardar.AcceptChanges();
     }
 
@@ -269,45 +269,45 @@ public class genera_menu : RadForm
             // nivel chooses how many indice values are used to reach the parent. A level n row
             // uses indice_0 through indice_(n-1). The node's own index is given by where it is
             // appended.
-            int num = System.Convert.ToInt32(dataTable.Rows[i]["nivel"].ToString());
-            int num2 = System.Convert.ToInt32(dataTable.Rows[i]["indice_0"]);
-            int num3 = System.Convert.ToInt32(dataTable.Rows[i]["indice_1"]);
-            int num4 = System.Convert.ToInt32(dataTable.Rows[i]["indice_2"]);
-            int num5 = System.Convert.ToInt32(dataTable.Rows[i]["indice_3"]);
-            int num6 = System.Convert.ToInt32(dataTable.Rows[i]["indice_4"]);
-            int num7 = System.Convert.ToInt32(dataTable.Rows[i]["indice_5"]);
-            string text = dataTable.Rows[i]["texto"].ToString().Trim();
-            string text2 = dataTable.Rows[i]["ejecutar"].ToString().Trim();
-            string text3 = dataTable.Rows[i]["condicion"].ToString().Trim();
+            int nivel = System.Convert.ToInt32(dataTable.Rows[i]["nivel"].ToString());
+            int indice_0 = System.Convert.ToInt32(dataTable.Rows[i]["indice_0"]);
+            int indice_1 = System.Convert.ToInt32(dataTable.Rows[i]["indice_1"]);
+            int indice_2 = System.Convert.ToInt32(dataTable.Rows[i]["indice_2"]);
+            int indice_3 = System.Convert.ToInt32(dataTable.Rows[i]["indice_3"]);
+            int indice_4 = System.Convert.ToInt32(dataTable.Rows[i]["indice_4"]);
+            int indice_5 = System.Convert.ToInt32(dataTable.Rows[i]["indice_5"]);
+            string texto = dataTable.Rows[i]["texto"].ToString().Trim();
+            string ejecutar = dataTable.Rows[i]["ejecutar"].ToString().Trim();
+            string condicion = dataTable.Rows[i]["condicion"].ToString().Trim();
             RadTreeNode radTreeNode = new RadTreeNode();
-            radTreeNode.Text = text;
+            radTreeNode.Text = texto;
             // The tag is rebuilt in the same "module;condition" form that the editing buttons and
             // the save step split on ";".
-            radTreeNode.Tag = text2 + ";" + text3;
+            radTreeNode.Tag = ejecutar + ";" + condicion;
             radTreeNode.Expanded = true;
-            if (num == 0)
+            if (nivel == 0)
             {
                 tree_menu.Nodes.Add(radTreeNode);
             }
-            if (num == 1)
+            if (nivel == 1)
             {
-                tree_menu.Nodes[num2].Nodes.Add(radTreeNode);
+                tree_menu.Nodes[indice_0].Nodes.Add(radTreeNode);
             }
-            if (num == 2)
+            if (nivel == 2)
             {
-                tree_menu.Nodes[num2].Nodes[num3].Nodes.Add(radTreeNode);
+                tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes.Add(radTreeNode);
             }
-            if (num == 3)
+            if (nivel == 3)
             {
-                tree_menu.Nodes[num2].Nodes[num3].Nodes[num4].Nodes.Add(radTreeNode);
+                tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes.Add(radTreeNode);
             }
-            if (num == 4)
+            if (nivel == 4)
             {
-                tree_menu.Nodes[num2].Nodes[num3].Nodes[num4].Nodes[num5].Nodes.Add(radTreeNode);
+                tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes[indice_3].Nodes.Add(radTreeNode);
             }
-            if (num == 5)
+            if (nivel == 5)
             {
-                tree_menu.Nodes[num2].Nodes[num3].Nodes[num4].Nodes[num5].Nodes[num6].Nodes.Add(radTreeNode);
+                tree_menu.Nodes[indice_0].Nodes[indice_1].Nodes[indice_2].Nodes[indice_3].Nodes[indice_4].Nodes.Add(radTreeNode);
             }
         }
     }
@@ -329,23 +329,23 @@ public class genera_menu : RadForm
             // Assumes the selected node has a tag. Nodes created by this form or loaded by leer
             // always get one.
             string tag = selectedNode.Tag.ToString().Trim();
-            string text = funciones_publicas.getwordnum(tag, 0, ";").Trim();
-            string text2 = funciones_publicas.getwordnum(tag, 1, ";").Trim();
+            string modulo = funciones_publicas.getwordnum(tag, 0, ";").Trim();
+            string no_mostrar_si = funciones_publicas.getwordnum(tag, 1, ";").Trim();
             ingresa_texto_menu ingresa_texto_menu = new ingresa_texto_menu();
             ingresa_texto_menu.set_texto = selectedNode.Text.Trim();
-            ingresa_texto_menu.set_modulo = text;
-            ingresa_texto_menu.set_no_mostrar_si = text2;
+            ingresa_texto_menu.set_modulo = modulo;
+            ingresa_texto_menu.set_no_mostrar_si = no_mostrar_si;
             ingresa_texto_menu.ShowDialog();
-            string text3 = ingresa_texto_menu.get_texto;
+            string texto_nuevo = ingresa_texto_menu.get_texto;
             // A blank text is treated as a cancel. The node is left unchanged and the buttons are
             // turned back on.
-            if (text3.Trim() == string.Empty)
+            if (texto_nuevo.Trim() == string.Empty)
             {
                 ingresa_texto_menu.Dispose();
                 habilita_dehabilita_botones(part_estado: true);
                 return;
             }
-            selectedNode.Text = text3.Trim();
+            selectedNode.Text = texto_nuevo.Trim();
             selectedNode.Tag = ingresa_texto_menu.get_modulo.Trim() + ";" + ingresa_texto_menu.get_no_mostrar_si.Trim();
             ingresa_texto_menu.Dispose();
             selectedNode.Selected = false;
