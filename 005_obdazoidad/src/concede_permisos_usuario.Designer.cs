@@ -12,7 +12,7 @@ public partial class concede_permisos_usuario : RadForm
     private funciones_publicas funciones_publicas;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string[] bk;
+    private string[] id_usuarios_existentes_;
 
     public string[] _id_usuario;
 
@@ -24,11 +24,11 @@ public partial class concede_permisos_usuario : RadForm
     {
         get
         {
-            return bk;
+            return id_usuarios_existentes_;
         }
         set
         {
-            bk = value;
+            id_usuarios_existentes_ = value;
         }
     }
 
