@@ -69,12 +69,12 @@ public partial class concede_permisos_usuario : RadForm
 
     private void consulta_usuarios()
     {
-        string text = "";
-        text = ((var_id_usuarios_activos_consulta != "") ? ("where usuarios.id not in (" + var_id_usuarios_activos_consulta.Trim() + ") and usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()) : ("where usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()));
+        string var_filtro = "";
+        var_filtro = ((var_id_usuarios_activos_consulta != "") ? ("where usuarios.id not in (" + var_id_usuarios_activos_consulta.Trim() + ") and usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()) : ("where usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()));
         SqlConnection cnn = funciones_publicas.abre_sql(false, "", "");
         try
         {
-        string sentencia = "SET DATEFORMAT dmy use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " select usuarios.id as id, ltrim(rtrim(usuarios.usuario)) as usuario, usuarios.clave as clave, usuarios.id_tema as id_tema, usuarios.id_empresa as id_empresa from usuarios " + text + " order by usuarios.usuario ";
+        string sentencia = "SET DATEFORMAT dmy use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " select usuarios.id as id, ltrim(rtrim(usuarios.usuario)) as usuario, usuarios.clave as clave, usuarios.id_tema as id_tema, usuarios.id_empresa as id_empresa from usuarios " + var_filtro + " order by usuarios.usuario ";
         if (list_usuarios_disp.Items.Count > 0)
         {
             list_usuarios_disp.Items.Clear();
@@ -137,16 +137,16 @@ public partial class concede_permisos_usuario : RadForm
             return;
         }
         var_id_usuarios_activos_consulta = "";
-        int num = 0;
+        int cantidad_seleccionados = 0;
         for (int i = 0; i < list_usuarios_disp.Items.Count; i++)
         {
             if (list_usuarios_disp.Items[i].Selected)
             {
-                string text = list_usuarios_disp.Items[i].Value.ToString().Trim();
-                string text2 = list_usuarios_disp.Items[i].Text.Trim();
-                id_usuario[num] = text;
-                det_usuario[num] = text2;
-                num++;
+                string id_seleccionado = list_usuarios_disp.Items[i].Value.ToString().Trim();
+                string det_seleccionado = list_usuarios_disp.Items[i].Text.Trim();
+                id_usuario[cantidad_seleccionados] = id_seleccionado;
+                det_usuario[cantidad_seleccionados] = det_seleccionado;
+                cantidad_seleccionados++;
             }
         }
         Close();
