@@ -1,6 +1,7 @@
 using System;
-using System.ComponentModel;
-using System.Drawing;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
 
@@ -8,88 +9,161 @@ namespace obdazoidad
 {
 public partial class concede_permisos_usuario : RadForm
 {
-    /// <summary>
-    /// Container for designer-created components; Dispose releases it only when disposing managed
-    /// resources and it was created.
-    /// </summary>
-    private IContainer components;
+    private funciones_publicas funciones_publicas;
 
-    private RadListControl list_usuarios_disp;
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private string[] id_usuarios_existentes_;
 
-    private RadButton cmd_aceptar;
+    public string[] _id_usuario;
 
-    private RadButton cmd_salir;
+    public string[] _det_usuario;
 
-    protected override void Dispose(bool disposing)
+    private string var_id_usuarios_activos_consulta;
+
+    public string[] id_usuarios_existentes
     {
-        if (disposing && components != null)
+        get
         {
-            components.Dispose();
+            return id_usuarios_existentes_;
         }
-        base.Dispose(disposing);
+        set
+        {
+            id_usuarios_existentes_ = value;
+        }
     }
 
-    private void InitializeComponent()
+    public string[] id_usuario
     {
-        this.list_usuarios_disp = new Telerik.WinControls.UI.RadListControl();
-        this.cmd_aceptar = new Telerik.WinControls.UI.RadButton();
-        this.cmd_salir = new Telerik.WinControls.UI.RadButton();
-        ((System.ComponentModel.ISupportInitialize)(this.list_usuarios_disp)).BeginInit();
-        ((System.ComponentModel.ISupportInitialize)(this.cmd_aceptar)).BeginInit();
-        ((System.ComponentModel.ISupportInitialize)(this.cmd_salir)).BeginInit();
-        ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
-        this.SuspendLayout();
-        // 
-        // list_usuarios_disp
-        // 
-        this.list_usuarios_disp.ItemHeight = 30;
-        this.list_usuarios_disp.Location = new System.Drawing.Point(8, 11);
-        this.list_usuarios_disp.Margin = new System.Windows.Forms.Padding(4);
-        this.list_usuarios_disp.Name = "list_usuarios_disp";
-        this.list_usuarios_disp.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
-        this.list_usuarios_disp.Size = new System.Drawing.Size(286, 407);
-        this.list_usuarios_disp.TabIndex = 0;
-        // 
-        // cmd_aceptar
-        // 
-        this.cmd_aceptar.Font = new System.Drawing.Font("Segoe UI", 8.25F, System.Drawing.FontStyle.Bold);
-        this.cmd_aceptar.Location = new System.Drawing.Point(16, 428);
-        this.cmd_aceptar.Margin = new System.Windows.Forms.Padding(4);
-        this.cmd_aceptar.Name = "cmd_aceptar";
-        this.cmd_aceptar.Size = new System.Drawing.Size(104, 30);
-        this.cmd_aceptar.TabIndex = 1;
-        this.cmd_aceptar.Text = "Aceptar";
-        this.cmd_aceptar.Click += new System.EventHandler(this.cmd_aceptar_Click);
-        // 
-        // cmd_salir
-        // 
-        this.cmd_salir.Font = new System.Drawing.Font("Segoe UI", 8.25F, System.Drawing.FontStyle.Bold);
-        this.cmd_salir.Location = new System.Drawing.Point(178, 428);
-        this.cmd_salir.Margin = new System.Windows.Forms.Padding(4);
-        this.cmd_salir.Name = "cmd_salir";
-        this.cmd_salir.Size = new System.Drawing.Size(104, 30);
-        this.cmd_salir.TabIndex = 2;
-        this.cmd_salir.Text = "Salir";
-        this.cmd_salir.Click += new System.EventHandler(this.cmd_salir_Click);
-        // 
-        // concede_permisos_usuario
-        // 
-        this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-        this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-        this.ClientSize = new System.Drawing.Size(305, 467);
-        this.ControlBox = false;
-        this.Controls.Add(this.cmd_salir);
-        this.Controls.Add(this.cmd_aceptar);
-        this.Controls.Add(this.list_usuarios_disp);
-        this.Name = "concede_permisos_usuario";
-        this.RootElement.ApplyShapeToControl = true;
-        this.Text = "Conceder permisos";
-        ((System.ComponentModel.ISupportInitialize)(this.list_usuarios_disp)).EndInit();
-        ((System.ComponentModel.ISupportInitialize)(this.cmd_aceptar)).EndInit();
-        ((System.ComponentModel.ISupportInitialize)(this.cmd_salir)).EndInit();
-        ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
-        this.ResumeLayout(false);
+        get
+        {
+            return _id_usuario;
+        }
+        set
+        {
+            _id_usuario = value;
+        }
+    }
 
+    public string[] det_usuario
+    {
+        get
+        {
+            return _det_usuario;
+        }
+        set
+        {
+            _det_usuario = value;
+        }
+    }
+
+    public concede_permisos_usuario()
+    {
+        funciones_publicas = new funciones_publicas();
+        _id_usuario = new string[1000];
+        _det_usuario = new string[1000];
+        var_id_usuarios_activos_consulta = "";
+        InitializeComponent();
+        funciones_publicas.propiedades_generales_formulario(this, Globales.var_icono);
+        base.Shown += evento_shown;
+    }
+
+    private void consulta_usuarios()
+    {
+        string var_filtro = "";
+        var_filtro = ((var_id_usuarios_activos_consulta != "") ? ("where usuarios.id not in (" + var_id_usuarios_activos_consulta.Trim() + ") and usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()) : ("where usuarios.id_empresa = " + Globales.var_id_empresa.ToString().Trim()));
+        SqlConnection cnn = funciones_publicas.abre_sql(false, "", "");
+        try
+        {
+        string sentencia = "SET DATEFORMAT dmy use " + funciones_publicas.lee_registro("base_configuracion").Trim() + " select usuarios.id as id, ltrim(rtrim(usuarios.usuario)) as usuario, usuarios.clave as clave, usuarios.id_tema as id_tema, usuarios.id_empresa as id_empresa from usuarios " + var_filtro + " order by usuarios.usuario ";
+        if (list_usuarios_disp.Items.Count > 0)
+        {
+            list_usuarios_disp.Items.Clear();
+        }
+        DataTable dataTable = funciones_publicas.libcon1_a_datatable(cnn, sentencia, true);
+        if (dataTable.Rows.Count > 0)
+        {
+            for (int i = 0; i < dataTable.Rows.Count; i++)
+            {
+                RadListDataItem x = new RadListDataItem();
+                x.Value = dataTable.Rows[i]["id"].ToString().Trim();
+                x.Text = dataTable.Rows[i]["usuario"].ToString().Trim();
+                list_usuarios_disp.Items.Add(x);
+            }
+        }
+        }
+        finally
+        {
+            cnn.Close();
+        }
+    }
+
+    private void evento_shown(object sender, EventArgs e)
+    {
+        try
+        {
+            Array.Clear(id_usuario, 0, id_usuario.Length);
+            Array.Clear(det_usuario, 0, det_usuario.Length);
+        }
+        catch (Exception)
+        {
+        }
+        for (int i = 0; i < id_usuarios_existentes.Length; i++)
+        {
+            if (id_usuarios_existentes[i] != null)
+            {
+                var_id_usuarios_activos_consulta = var_id_usuarios_activos_consulta + "'" + id_usuarios_existentes[i].Trim().Replace("'", "''") + "',";
+            }
+            else
+            {
+                break;
+            }
+        }
+        if (var_id_usuarios_activos_consulta.Trim() != string.Empty)
+        {
+            var_id_usuarios_activos_consulta = var_id_usuarios_activos_consulta.Substring(0, var_id_usuarios_activos_consulta.Trim().Length - 1);
+        }
+        if (list_usuarios_disp.Items.Count > 0)
+        {
+            list_usuarios_disp.Items.Clear();
+        }
+        consulta_usuarios();
+    }
+
+    private void cmd_aceptar_Click(object sender, EventArgs e)
+    {
+        if (list_usuarios_disp.SelectedIndex == -1)
+        {
+            MessageBox.Show("Debe seleccionar algun usuario de la lista", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            return;
+        }
+        var_id_usuarios_activos_consulta = "";
+        int cantidad_seleccionados = 0;
+        for (int i = 0; i < list_usuarios_disp.Items.Count; i++)
+        {
+            if (list_usuarios_disp.Items[i].Selected)
+            {
+                string id_seleccionado = list_usuarios_disp.Items[i].Value.ToString().Trim();
+                string det_seleccionado = list_usuarios_disp.Items[i].Text.Trim();
+                id_usuario[cantidad_seleccionados] = id_seleccionado;
+                det_usuario[cantidad_seleccionados] = det_seleccionado;
+                cantidad_seleccionados++;
+            }
+        }
+        Close();
+    }
+
+    private void cmd_salir_Click(object sender, EventArgs e)
+    {
+        var_id_usuarios_activos_consulta = "";
+        try
+        {
+            Array.Clear(id_usuario, 0, id_usuario.Length);
+            Array.Clear(det_usuario, 0, det_usuario.Length);
+        }
+        catch (Exception)
+        {
+        }
+        Close();
     }
 }
 }
