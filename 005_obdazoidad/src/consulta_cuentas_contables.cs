@@ -364,12 +364,12 @@ public class consulta_cuentas_contables : RadForm
 			int index_4 = Convert.ToInt32(dataTable.Rows[fila]["index_4"]);
 			int moneda = Convert.ToInt32(dataTable.Rows[fila]["moneda"]);
 			bool ajustable = Convert.ToBoolean(dataTable.Rows[fila]["ajustable"]);
-			string str = dataTable.Rows[fila]["det_moneda"].ToString().Trim();
+			string detalle_moneda = dataTable.Rows[fila]["det_moneda"].ToString().Trim();
 			decimal cotizacion_moneda = Convert.ToDecimal(dataTable.Rows[fila]["cotizacion"]);
 			bool local = Convert.ToBoolean(dataTable.Rows[fila]["local"]);
 			bool ambito = Convert.ToBoolean(dataTable.Rows[fila]["empresa_local_asiento_paralelo"]);
 			int empresa_destino = Convert.ToInt32(dataTable.Rows[fila]["empresa_destino_asiento_paralelo"]);
-			string str2 = dataTable.Rows[fila]["asientos_paralelos_tipo"].ToString().Trim();
+			string tipo_asiento_paralelo = dataTable.Rows[fila]["asientos_paralelos_tipo"].ToString().Trim();
 			int codigo_cuenta = 0;
 			Color foreColor = Color.Black;
 			if (nivel == 0)
@@ -397,22 +397,22 @@ public class consulta_cuentas_contables : RadForm
 			}
 			// The node text is "code - description", and click_cmd_aceptar reads the description
 			// back as word 1 split on "-".
-			string str3 = dataTable.Rows[fila]["descripcion"].ToString().Trim();
+			string descripcion = dataTable.Rows[fila]["descripcion"].ToString().Trim();
 			RadTreeNode radTreeNode = new RadTreeNode();
 			radTreeNode.ForeColor = foreColor;
 			if (nivel == 4 && !var_solo_subcuentas)
 			{
-				radTreeNode.Text = funciones_publicas.ceros(codigo_cuenta, 3) + " - " + str3;
+				radTreeNode.Text = funciones_publicas.ceros(codigo_cuenta, 3) + " - " + descripcion;
 			}
 			else
 			{
-				radTreeNode.Text = codigo_cuenta.ToString() + " - " + str3;
+				radTreeNode.Text = codigo_cuenta.ToString() + " - " + descripcion;
 			}
 			// The Tag holds nine comma-separated fields in a fixed order: code, currency code,
 			// currency description, rate, local parallel flag, remote company, entry type,
 			// adjustable, local currency. click_cmd_aceptar reads them by position, so this order
 			// and those indexes must change together.
-			string value = codigo_cuenta.ToString() + "," + moneda.ToString().Trim() + "," + str + "," + cotizacion_moneda.ToString().Trim() + "," + ambito.ToString() + "," + empresa_destino.ToString().Trim() + "," + str2.Trim() + "," + ajustable.ToString() + "," + local.ToString();
+			string value = codigo_cuenta.ToString() + "," + moneda.ToString().Trim() + "," + detalle_moneda + "," + cotizacion_moneda.ToString().Trim() + "," + ambito.ToString() + "," + empresa_destino.ToString().Trim() + "," + tipo_asiento_paralelo.Trim() + "," + ajustable.ToString() + "," + local.ToString();
 			radTreeNode.Tag = value;
 			if (nivel == 0)
 			{
@@ -437,7 +437,7 @@ public class consulta_cuentas_contables : RadForm
 			if (nivel == 4 && !var_solo_subcuentas)
 			{
 				tree_plan_cuentas.Nodes[index_0].Nodes[index_1].Nodes[index_2].Nodes[index_3].Nodes.Add(radTreeNode);
-				radTreeNode.ToolTipText = "Moneda: " + str;
+				radTreeNode.ToolTipText = "Moneda: " + detalle_moneda;
 			}
 		}
 	}
