@@ -30,28 +30,28 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 			return -2;
 		}
 		int month = par_mes_asiento;
-		string valor = par_fecha_asiento;
+		string fecha_asiento = par_fecha_asiento;
 		int tipo_asiento = par_tipo_asiento;
-		string valor2 = par_id_grupo_comprobantes.Trim();
-		int num = numeracion_asientos.consulta_numero(par_sql_command, Globales.var_id_empresa.ToString().Trim(), Globales.var_id_ejercicio, tipo_asiento, month, true);
-		if (num == 0)
+		string id_grupo_comprobantes = par_id_grupo_comprobantes.Trim();
+		int numero_asiento = numeracion_asientos.consulta_numero(par_sql_command, Globales.var_id_empresa.ToString().Trim(), Globales.var_id_ejercicio, tipo_asiento, month, true);
+		if (numero_asiento == 0)
 		{
 			return -1;
 		}
 		for (int i = 0; i < par_obj_datatable_asientos_principal.Rows.Count; i++)
 		{
-			string valor3 = par_obj_datatable_asientos_principal.Rows[i]["id_movimiento"].ToString().Trim();
-			string valor4 = par_obj_datatable_asientos_principal.Rows[i]["numero_cuenta"].ToString().Trim();
-			string valor5 = par_obj_datatable_asientos_principal.Rows[i]["tipo_cambio"].ToString().Trim();
-			string valor6 = par_obj_datatable_asientos_principal.Rows[i]["cod_moneda"].ToString().Trim();
-			string valor7 = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_principal.Rows[i]["descripcion"].ToString().Trim());
-			string valor8 = par_obj_datatable_asientos_principal.Rows[i]["cantidad"].ToString().Trim();
-			string valor9 = par_obj_datatable_asientos_principal.Rows[i]["debito"].ToString().Trim();
-			string valor10 = par_obj_datatable_asientos_principal.Rows[i]["credito"].ToString().Trim();
-			string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + par_fecha_hora_actual + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + valor3 + ", '" + valor + "', " + num.ToString().Trim() + ", " + valor5 + ", " + tipo_asiento.ToString().Trim() + ", " + valor4 + ", " + valor6 + ", '" + valor7 + "', " + valor8 + ", " + valor9 + ", " + valor10 + ", " + valor2 + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", 'false', 'false', 'false', 'false' ) ";
+			string id_movimiento = par_obj_datatable_asientos_principal.Rows[i]["id_movimiento"].ToString().Trim();
+			string numero_cuenta = par_obj_datatable_asientos_principal.Rows[i]["numero_cuenta"].ToString().Trim();
+			string tipo_cambio = par_obj_datatable_asientos_principal.Rows[i]["tipo_cambio"].ToString().Trim();
+			string cod_moneda = par_obj_datatable_asientos_principal.Rows[i]["cod_moneda"].ToString().Trim();
+			string descripcion = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_principal.Rows[i]["descripcion"].ToString().Trim());
+			string cantidad = par_obj_datatable_asientos_principal.Rows[i]["cantidad"].ToString().Trim();
+			string debito = par_obj_datatable_asientos_principal.Rows[i]["debito"].ToString().Trim();
+			string credito = par_obj_datatable_asientos_principal.Rows[i]["credito"].ToString().Trim();
+			string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + par_fecha_hora_actual + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + id_movimiento + ", '" + fecha_asiento + "', " + numero_asiento.ToString().Trim() + ", " + tipo_cambio + ", " + tipo_asiento.ToString().Trim() + ", " + numero_cuenta + ", " + cod_moneda + ", '" + descripcion + "', " + cantidad + ", " + debito + ", " + credito + ", " + id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", 'false', 'false', 'false', 'false' ) ";
 			funciones_publicas.libins1_transaction(par_sql_command, cadena_conexion);
 		}
-		return num;
+		return numero_asiento;
 	}
 
 	public int guarda_asiento_local(string par_fecha_hora_actual, SqlCommand par_sql_command, int par_mes_asiento, string par_fecha_asiento, int par_tipo_asiento, string par_id_grupo_comprobantes, DataTable par_obj_datatable_asientos_local)
@@ -61,29 +61,29 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 			return -2;
 		}
 		int month = par_mes_asiento;
-		string valor = par_fecha_asiento;
+		string fecha_asiento = par_fecha_asiento;
 		int tipo_asiento = par_tipo_asiento;
-		string valor2 = par_id_grupo_comprobantes.Trim();
-		int num = numeracion_asientos.consulta_numero(par_sql_command, Globales.var_id_empresa.ToString().Trim(), Globales.var_id_ejercicio, tipo_asiento, month, true);
-		if (num == 0)
+		string id_grupo_comprobantes = par_id_grupo_comprobantes.Trim();
+		int numero_asiento = numeracion_asientos.consulta_numero(par_sql_command, Globales.var_id_empresa.ToString().Trim(), Globales.var_id_ejercicio, tipo_asiento, month, true);
+		if (numero_asiento == 0)
 		{
 			return -1;
 		}
 		for (int i = 0; i < par_obj_datatable_asientos_local.Rows.Count; i++)
 		{
-			string valor3 = par_obj_datatable_asientos_local.Rows[i]["id_movimiento"].ToString().Trim();
-			string valor4 = par_obj_datatable_asientos_local.Rows[i]["numero_cuenta"].ToString().Trim();
-			string valor5 = par_obj_datatable_asientos_local.Rows[i]["tipo_cambio"].ToString().Trim();
-			string valor6 = par_obj_datatable_asientos_local.Rows[i]["cod_moneda"].ToString().Trim();
-			string valor7 = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_local.Rows[i]["descripcion"].ToString().Trim());
-			string valor8 = par_obj_datatable_asientos_local.Rows[i]["cantidad"].ToString().Trim();
-			string valor9 = par_obj_datatable_asientos_local.Rows[i]["debito"].ToString().Trim();
-			string valor10 = par_obj_datatable_asientos_local.Rows[i]["credito"].ToString().Trim();
-			string valor11 = par_obj_datatable_asientos_local.Rows[i]["copia"].ToString().Trim();
-			string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + par_fecha_hora_actual + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + valor3 + ", '" + valor + "', " + num.ToString().Trim() + ", " + valor5 + ", " + tipo_asiento.ToString().Trim() + ", " + valor4 + ", " + valor6 + ", '" + valor7 + "', " + valor8 + ", " + valor9 + ", " + valor10 + ", " + valor2 + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + valor11 + "', 'true', 'false', 'false' ) ";
+			string id_movimiento = par_obj_datatable_asientos_local.Rows[i]["id_movimiento"].ToString().Trim();
+			string numero_cuenta = par_obj_datatable_asientos_local.Rows[i]["numero_cuenta"].ToString().Trim();
+			string tipo_cambio = par_obj_datatable_asientos_local.Rows[i]["tipo_cambio"].ToString().Trim();
+			string cod_moneda = par_obj_datatable_asientos_local.Rows[i]["cod_moneda"].ToString().Trim();
+			string descripcion = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_local.Rows[i]["descripcion"].ToString().Trim());
+			string cantidad = par_obj_datatable_asientos_local.Rows[i]["cantidad"].ToString().Trim();
+			string debito = par_obj_datatable_asientos_local.Rows[i]["debito"].ToString().Trim();
+			string credito = par_obj_datatable_asientos_local.Rows[i]["credito"].ToString().Trim();
+			string copia = par_obj_datatable_asientos_local.Rows[i]["copia"].ToString().Trim();
+			string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + par_fecha_hora_actual + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + id_movimiento + ", '" + fecha_asiento + "', " + numero_asiento.ToString().Trim() + ", " + tipo_cambio + ", " + tipo_asiento.ToString().Trim() + ", " + numero_cuenta + ", " + cod_moneda + ", '" + descripcion + "', " + cantidad + ", " + debito + ", " + credito + ", " + id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + copia + "', 'true', 'false', 'false' ) ";
 			funciones_publicas.libins1_transaction(par_sql_command, cadena_conexion);
 		}
-		return num;
+		return numero_asiento;
 	}
 
 	public int guarda_asiento_remoto(string par_fecha_hora_actual, SqlCommand par_sql_command, string par_id_empresa_remota, int par_mes_asiento, string par_fecha_asiento, int par_tipo_asiento, string par_id_grupo_comprobantes, DataTable par_obj_datatable_asientos_remoto)
@@ -92,31 +92,31 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		{
 			return -2;
 		}
-		string valor = par_id_empresa_remota;
+		string id_empresa_remota = par_id_empresa_remota;
 		int month = par_mes_asiento;
-		string valor2 = par_fecha_asiento;
+		string fecha_asiento = par_fecha_asiento;
 		int tipo_asiento = par_tipo_asiento;
-		string valor3 = par_id_grupo_comprobantes.Trim();
-		int num = numeracion_asientos.consulta_numero(par_sql_command, valor, Globales.var_id_ejercicio, tipo_asiento, month, true);
-		if (num == 0)
+		string id_grupo_comprobantes = par_id_grupo_comprobantes.Trim();
+		int numero_asiento = numeracion_asientos.consulta_numero(par_sql_command, id_empresa_remota, Globales.var_id_ejercicio, tipo_asiento, month, true);
+		if (numero_asiento == 0)
 		{
 			return -1;
 		}
 		for (int i = 0; i < par_obj_datatable_asientos_remoto.Rows.Count; i++)
 		{
-			string valor4 = par_obj_datatable_asientos_remoto.Rows[i]["id_movimiento"].ToString().Trim();
-			string valor5 = par_obj_datatable_asientos_remoto.Rows[i]["numero_cuenta"].ToString().Trim();
-			string valor6 = par_obj_datatable_asientos_remoto.Rows[i]["tipo_cambio"].ToString().Trim();
-			string valor7 = par_obj_datatable_asientos_remoto.Rows[i]["cod_moneda"].ToString().Trim();
-			string valor8 = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_remoto.Rows[i]["descripcion"].ToString().Trim());
-			string valor9 = par_obj_datatable_asientos_remoto.Rows[i]["cantidad"].ToString().Trim();
-			string valor10 = par_obj_datatable_asientos_remoto.Rows[i]["debito"].ToString().Trim();
-			string valor11 = par_obj_datatable_asientos_remoto.Rows[i]["credito"].ToString().Trim();
-			string valor12 = par_obj_datatable_asientos_remoto.Rows[i]["copia"].ToString().Trim();
-			string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + par_fecha_hora_actual + "', " + valor + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + valor4 + ", '" + valor2 + "', " + num.ToString().Trim() + ", " + valor6 + ", " + tipo_asiento.ToString().Trim() + ", " + valor5 + ", " + valor7 + ", '" + valor8 + "', " + valor9 + ", " + valor10 + ", " + valor11 + ", " + valor3 + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + valor12 + "', 'false', 'true', 'false' ) ";
+			string id_movimiento = par_obj_datatable_asientos_remoto.Rows[i]["id_movimiento"].ToString().Trim();
+			string numero_cuenta = par_obj_datatable_asientos_remoto.Rows[i]["numero_cuenta"].ToString().Trim();
+			string tipo_cambio = par_obj_datatable_asientos_remoto.Rows[i]["tipo_cambio"].ToString().Trim();
+			string cod_moneda = par_obj_datatable_asientos_remoto.Rows[i]["cod_moneda"].ToString().Trim();
+			string descripcion = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_remoto.Rows[i]["descripcion"].ToString().Trim());
+			string cantidad = par_obj_datatable_asientos_remoto.Rows[i]["cantidad"].ToString().Trim();
+			string debito = par_obj_datatable_asientos_remoto.Rows[i]["debito"].ToString().Trim();
+			string credito = par_obj_datatable_asientos_remoto.Rows[i]["credito"].ToString().Trim();
+			string copia = par_obj_datatable_asientos_remoto.Rows[i]["copia"].ToString().Trim();
+			string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + par_fecha_hora_actual + "', " + id_empresa_remota + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + id_movimiento + ", '" + fecha_asiento + "', " + numero_asiento.ToString().Trim() + ", " + tipo_cambio + ", " + tipo_asiento.ToString().Trim() + ", " + numero_cuenta + ", " + cod_moneda + ", '" + descripcion + "', " + cantidad + ", " + debito + ", " + credito + ", " + id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + copia + "', 'false', 'true', 'false' ) ";
 			funciones_publicas.libins1_transaction(par_sql_command, cadena_conexion);
 		}
-		return num;
+		return numero_asiento;
 	}
 
 	public void guarda_relacion_asientos_principal_paralelos(SqlCommand par_sql_command, string par_id_empresa, string par_id_ejercicio, string par_tipo_asiento, DateTime par_fecha_asiento_principal, string par_numero_asiento_principal, DateTime par_fecha_asiento_paralelo_local, string par_numero_asiento_paralelo_local, string par_empresa_asiento_paralelo_remoto, DateTime par_fecha_asiento_paralelo_remoto, string par_numero_asiento_remoto)
@@ -140,17 +140,17 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 
 	public void modifica_asiento_principal(SqlCommand par_sql_command, int par_tipo_asiento, DataTable par_obj_datatable_asientos_principal, string par_id_grupo_comprobantes)
 	{
-		string valor = par_obj_datatable_asientos_principal.Rows[0]["numero_asiento"].ToString().Trim();
-		string valor2 = par_obj_datatable_asientos_principal.Rows[0]["fecha_asiento"].ToString().Trim();
+		string numero_asiento = par_obj_datatable_asientos_principal.Rows[0]["numero_asiento"].ToString().Trim();
+		string fecha_asiento = par_obj_datatable_asientos_principal.Rows[0]["fecha_asiento"].ToString().Trim();
 		int month = Convert.ToDateTime(par_obj_datatable_asientos_principal.Rows[0]["fecha_asiento"]).Month;
-		string valor3 = par_obj_datatable_asientos_principal.Rows[0]["fecha_procesado"].ToString().Trim();
-		int num = par_tipo_asiento;
-		string text = "";
+		string fecha_procesado = par_obj_datatable_asientos_principal.Rows[0]["fecha_procesado"].ToString().Trim();
+		int tipo_asiento = par_tipo_asiento;
+		string filtro_grupo_comprobantes = "";
 		if (par_id_grupo_comprobantes.Trim() != string.Empty)
 		{
-			text = " and asientos.id_grupo_comprobantes_compras = " + par_id_grupo_comprobantes.Trim() + " ";
+			filtro_grupo_comprobantes = " and asientos.id_grupo_comprobantes_compras = " + par_id_grupo_comprobantes.Trim() + " ";
 		}
-		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + valor.ToString().Trim() + " and asientos.tipo_asiento = " + num.ToString().Trim() + " and month(asientos.fecha_asiento) = " + month.ToString().Trim() + text;
+		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + numero_asiento.ToString().Trim() + " and asientos.tipo_asiento = " + tipo_asiento.ToString().Trim() + " and month(asientos.fecha_asiento) = " + month.ToString().Trim() + filtro_grupo_comprobantes;
 		funciones_publicas.libins1(par_sql_command, cadena_conexion);
 		if (par_id_grupo_comprobantes.Trim() == string.Empty)
 		{
@@ -158,32 +158,32 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		}
 		for (int i = 0; i < par_obj_datatable_asientos_principal.Rows.Count; i++)
 		{
-			int valor4 = Convert.ToInt32(par_obj_datatable_asientos_principal.Rows[i]["id_movimiento"]);
-			string valor5 = par_obj_datatable_asientos_principal.Rows[i]["numero_cuenta"].ToString().Trim();
-			string valor6 = par_obj_datatable_asientos_principal.Rows[i]["tipo_cambio"].ToString().Trim();
-			string valor7 = par_obj_datatable_asientos_principal.Rows[i]["cod_moneda"].ToString().Trim();
-			string valor8 = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_principal.Rows[i]["descripcion"].ToString().Trim());
-			string valor9 = par_obj_datatable_asientos_principal.Rows[i]["cantidad"].ToString().Trim();
-			string valor10 = par_obj_datatable_asientos_principal.Rows[i]["debito"].ToString().Trim();
-			string valor11 = par_obj_datatable_asientos_principal.Rows[i]["credito"].ToString().Trim();
-			string cadena_conexion2 = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + valor3 + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + valor4.ToString() + ", '" + valor2 + "', " + valor.ToString().Trim() + ", " + valor6 + ", " + num.ToString().Trim() + ", " + valor5 + ", " + valor7 + ", '" + valor8 + "', " + valor9 + ", " + valor10 + ", " + valor11 + ", " + par_id_grupo_comprobantes.Trim() + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", 'false', 'false', 'false', 'false' ) ";
+			int id_movimiento = Convert.ToInt32(par_obj_datatable_asientos_principal.Rows[i]["id_movimiento"]);
+			string numero_cuenta = par_obj_datatable_asientos_principal.Rows[i]["numero_cuenta"].ToString().Trim();
+			string tipo_cambio = par_obj_datatable_asientos_principal.Rows[i]["tipo_cambio"].ToString().Trim();
+			string cod_moneda = par_obj_datatable_asientos_principal.Rows[i]["cod_moneda"].ToString().Trim();
+			string descripcion = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_principal.Rows[i]["descripcion"].ToString().Trim());
+			string cantidad = par_obj_datatable_asientos_principal.Rows[i]["cantidad"].ToString().Trim();
+			string debito = par_obj_datatable_asientos_principal.Rows[i]["debito"].ToString().Trim();
+			string credito = par_obj_datatable_asientos_principal.Rows[i]["credito"].ToString().Trim();
+			string cadena_conexion2 = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + fecha_procesado + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + id_movimiento.ToString() + ", '" + fecha_asiento + "', " + numero_asiento.ToString().Trim() + ", " + tipo_cambio + ", " + tipo_asiento.ToString().Trim() + ", " + numero_cuenta + ", " + cod_moneda + ", '" + descripcion + "', " + cantidad + ", " + debito + ", " + credito + ", " + par_id_grupo_comprobantes.Trim() + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", 'false', 'false', 'false', 'false' ) ";
 			funciones_publicas.libins1_transaction(par_sql_command, cadena_conexion2);
 		}
 	}
 
 	public void modifica_asiento_local(SqlCommand par_sql_command, DataTable par_obj_datatable_asientos_local, string par_id_grupo_comprobantes)
 	{
-		string valor = par_obj_datatable_asientos_local.Rows[0]["numero_asiento"].ToString().Trim();
-		string valor2 = par_obj_datatable_asientos_local.Rows[0]["fecha_asiento"].ToString().Trim();
-		string valor3 = Convert.ToDateTime(par_obj_datatable_asientos_local.Rows[0]["fecha_asiento"]).Month.ToString();
-		string valor4 = par_obj_datatable_asientos_local.Rows[0]["fecha_procesado"].ToString().Trim();
-		string valor5 = par_obj_datatable_asientos_local.Rows[0]["tipo_asiento"].ToString().Trim();
-		string text = "";
+		string numero_asiento = par_obj_datatable_asientos_local.Rows[0]["numero_asiento"].ToString().Trim();
+		string fecha_asiento = par_obj_datatable_asientos_local.Rows[0]["fecha_asiento"].ToString().Trim();
+		string mes_asiento = Convert.ToDateTime(par_obj_datatable_asientos_local.Rows[0]["fecha_asiento"]).Month.ToString();
+		string fecha_procesado = par_obj_datatable_asientos_local.Rows[0]["fecha_procesado"].ToString().Trim();
+		string tipo_asiento = par_obj_datatable_asientos_local.Rows[0]["tipo_asiento"].ToString().Trim();
+		string filtro_grupo_comprobantes = "";
 		if (par_id_grupo_comprobantes.Trim() != string.Empty)
 		{
-			text = " and asientos.id_grupo_comprobantes_compras = " + par_id_grupo_comprobantes.Trim() + " ";
+			filtro_grupo_comprobantes = " and asientos.id_grupo_comprobantes_compras = " + par_id_grupo_comprobantes.Trim() + " ";
 		}
-		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + valor.Trim() + " and asientos.tipo_asiento = " + valor5.Trim() + " and month(asientos.fecha_asiento) = " + valor3.Trim() + text;
+		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + Globales.var_id_empresa.ToString().Trim() + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + numero_asiento.Trim() + " and asientos.tipo_asiento = " + tipo_asiento.Trim() + " and month(asientos.fecha_asiento) = " + mes_asiento.Trim() + filtro_grupo_comprobantes;
 		funciones_publicas.libins1(par_sql_command, cadena_conexion);
 		if (par_id_grupo_comprobantes.Trim() == string.Empty)
 		{
@@ -191,34 +191,34 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		}
 		for (int i = 0; i < par_obj_datatable_asientos_local.Rows.Count; i++)
 		{
-			string valor6 = par_obj_datatable_asientos_local.Rows[i]["id_movimiento"].ToString().Trim();
-			string valor7 = par_obj_datatable_asientos_local.Rows[i]["numero_cuenta"].ToString().Trim();
-			string valor8 = par_obj_datatable_asientos_local.Rows[i]["tipo_cambio"].ToString().Trim();
-			string valor9 = par_obj_datatable_asientos_local.Rows[i]["cod_moneda"].ToString().Trim();
-			string valor10 = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_local.Rows[i]["descripcion"].ToString().Trim());
-			string valor11 = par_obj_datatable_asientos_local.Rows[i]["cantidad"].ToString().Trim();
-			string valor12 = par_obj_datatable_asientos_local.Rows[i]["debito"].ToString().Trim();
-			string valor13 = par_obj_datatable_asientos_local.Rows[i]["credito"].ToString().Trim();
-			string valor14 = par_obj_datatable_asientos_local.Rows[i]["copia"].ToString().Trim();
-			string cadena_conexion2 = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + valor4 + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + valor6 + ", '" + valor2 + "', " + valor.Trim() + ", " + valor8 + ", " + valor5.Trim() + ", " + valor7 + ", " + valor9 + ", '" + valor10 + "', " + valor11 + ", " + valor12 + ", " + valor13 + ", " + par_id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + valor14.Trim() + "', 'true', 'false', 'false' ) ";
+			string id_movimiento = par_obj_datatable_asientos_local.Rows[i]["id_movimiento"].ToString().Trim();
+			string numero_cuenta = par_obj_datatable_asientos_local.Rows[i]["numero_cuenta"].ToString().Trim();
+			string tipo_cambio = par_obj_datatable_asientos_local.Rows[i]["tipo_cambio"].ToString().Trim();
+			string cod_moneda = par_obj_datatable_asientos_local.Rows[i]["cod_moneda"].ToString().Trim();
+			string descripcion = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_local.Rows[i]["descripcion"].ToString().Trim());
+			string cantidad = par_obj_datatable_asientos_local.Rows[i]["cantidad"].ToString().Trim();
+			string debito = par_obj_datatable_asientos_local.Rows[i]["debito"].ToString().Trim();
+			string credito = par_obj_datatable_asientos_local.Rows[i]["credito"].ToString().Trim();
+			string copia = par_obj_datatable_asientos_local.Rows[i]["copia"].ToString().Trim();
+			string cadena_conexion2 = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + fecha_procesado + "', " + Globales.var_id_empresa.ToString().Trim() + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + id_movimiento + ", '" + fecha_asiento + "', " + numero_asiento.Trim() + ", " + tipo_cambio + ", " + tipo_asiento.Trim() + ", " + numero_cuenta + ", " + cod_moneda + ", '" + descripcion + "', " + cantidad + ", " + debito + ", " + credito + ", " + par_id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + copia.Trim() + "', 'true', 'false', 'false' ) ";
 			funciones_publicas.libins1_transaction(par_sql_command, cadena_conexion2);
 		}
 	}
 
 	public void modifica_asiento_remoto(SqlCommand par_sql_command, string par_id_empresa_remota, DataTable par_obj_datatable_asientos_remoto, string par_id_grupo_comprobantes)
 	{
-		string valor = par_id_empresa_remota.Trim();
-		string valor2 = par_obj_datatable_asientos_remoto.Rows[0]["numero_asiento"].ToString().Trim();
-		string valor3 = par_obj_datatable_asientos_remoto.Rows[0]["fecha_asiento"].ToString().Trim();
-		string valor4 = Convert.ToDateTime(par_obj_datatable_asientos_remoto.Rows[0]["fecha_asiento"]).Month.ToString();
-		string valor5 = par_obj_datatable_asientos_remoto.Rows[0]["fecha_procesado"].ToString().Trim();
-		string valor6 = par_obj_datatable_asientos_remoto.Rows[0]["tipo_asiento"].ToString().Trim();
-		string text = "";
+		string id_empresa_remota = par_id_empresa_remota.Trim();
+		string numero_asiento = par_obj_datatable_asientos_remoto.Rows[0]["numero_asiento"].ToString().Trim();
+		string fecha_asiento = par_obj_datatable_asientos_remoto.Rows[0]["fecha_asiento"].ToString().Trim();
+		string mes_asiento = Convert.ToDateTime(par_obj_datatable_asientos_remoto.Rows[0]["fecha_asiento"]).Month.ToString();
+		string fecha_procesado = par_obj_datatable_asientos_remoto.Rows[0]["fecha_procesado"].ToString().Trim();
+		string tipo_asiento = par_obj_datatable_asientos_remoto.Rows[0]["tipo_asiento"].ToString().Trim();
+		string filtro_grupo_comprobantes = "";
 		if (par_id_grupo_comprobantes.Trim() != string.Empty)
 		{
-			text = " and asientos.id_grupo_comprobantes_compras = " + par_id_grupo_comprobantes.Trim() + " ";
+			filtro_grupo_comprobantes = " and asientos.id_grupo_comprobantes_compras = " + par_id_grupo_comprobantes.Trim() + " ";
 		}
-		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + valor + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + valor2.Trim() + " and asientos.tipo_asiento = " + valor6.Trim() + " and month(asientos.fecha_asiento) = " + valor4.Trim() + text;
+		string cadena_conexion = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " delete from asientos where asientos.empresa = " + id_empresa_remota + " and asientos.id_ejercicio = " + Globales.var_id_ejercicio.ToString().Trim() + " and asientos.numero_asiento = " + numero_asiento.Trim() + " and asientos.tipo_asiento = " + tipo_asiento.Trim() + " and month(asientos.fecha_asiento) = " + mes_asiento.Trim() + filtro_grupo_comprobantes;
 		funciones_publicas.libins1(par_sql_command, cadena_conexion);
 		if (par_id_grupo_comprobantes.Trim() == string.Empty)
 		{
@@ -226,16 +226,16 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		}
 		for (int i = 0; i < par_obj_datatable_asientos_remoto.Rows.Count; i++)
 		{
-			string valor7 = par_obj_datatable_asientos_remoto.Rows[i]["id_movimiento"].ToString().Trim();
-			string valor8 = par_obj_datatable_asientos_remoto.Rows[i]["numero_cuenta"].ToString().Trim();
-			string valor9 = par_obj_datatable_asientos_remoto.Rows[i]["tipo_cambio"].ToString().Trim();
-			string valor10 = par_obj_datatable_asientos_remoto.Rows[i]["cod_moneda"].ToString().Trim();
-			string valor11 = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_remoto.Rows[i]["descripcion"].ToString().Trim());
-			string valor12 = par_obj_datatable_asientos_remoto.Rows[i]["cantidad"].ToString().Trim();
-			string valor13 = par_obj_datatable_asientos_remoto.Rows[i]["debito"].ToString().Trim();
-			string valor14 = par_obj_datatable_asientos_remoto.Rows[i]["credito"].ToString().Trim();
-			string valor15 = par_obj_datatable_asientos_remoto.Rows[i]["copia"].ToString().Trim();
-			string cadena_conexion2 = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + valor5 + "', " + valor + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + valor7 + ", '" + valor3 + "', " + valor2.Trim() + ", " + valor9 + ", " + valor6.Trim() + ", " + valor8 + ", " + valor10 + ", '" + valor11 + "', " + valor12 + ", " + valor13 + ", " + valor14 + ", " + par_id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + valor15.Trim() + "', 'false', 'true', 'false' ) ";
+			string id_movimiento = par_obj_datatable_asientos_remoto.Rows[i]["id_movimiento"].ToString().Trim();
+			string numero_cuenta = par_obj_datatable_asientos_remoto.Rows[i]["numero_cuenta"].ToString().Trim();
+			string tipo_cambio = par_obj_datatable_asientos_remoto.Rows[i]["tipo_cambio"].ToString().Trim();
+			string cod_moneda = par_obj_datatable_asientos_remoto.Rows[i]["cod_moneda"].ToString().Trim();
+			string descripcion = funciones_publicas.reemplaza_caracteres_especiales_sql(par_obj_datatable_asientos_remoto.Rows[i]["descripcion"].ToString().Trim());
+			string cantidad = par_obj_datatable_asientos_remoto.Rows[i]["cantidad"].ToString().Trim();
+			string debito = par_obj_datatable_asientos_remoto.Rows[i]["debito"].ToString().Trim();
+			string credito = par_obj_datatable_asientos_remoto.Rows[i]["credito"].ToString().Trim();
+			string copia = par_obj_datatable_asientos_remoto.Rows[i]["copia"].ToString().Trim();
+			string cadena_conexion2 = "SET DATEFORMAT dmy use " + funciones_publicas.lee_configuracion_sistema("base_obdazoidad").ToString().Trim() + " insert into asientos ( fecha_procesado, empresa, id_ejercicio, id_movimiento, fecha_asiento, numero_asiento, tipo_cambio, tipo_asiento, numero_cuenta, moneda, descripcion, cantidad, debito, credito, id_grupo_comprobantes_compras, punto_venta_orden_pago_compras, numero_orden_pago_compras, numero_efectivizacion_compras, copia, local, remoto, anulado )  values ( '" + fecha_procesado + "', " + id_empresa_remota + ", " + Globales.var_id_ejercicio.ToString().Trim() + ", " + id_movimiento + ", '" + fecha_asiento + "', " + numero_asiento.Trim() + ", " + tipo_cambio + ", " + tipo_asiento.Trim() + ", " + numero_cuenta + ", " + cod_moneda + ", '" + descripcion + "', " + cantidad + ", " + debito + ", " + credito + ", " + par_id_grupo_comprobantes + ", " + var_pto_vta_orden_pago + ", " + var_nro_orden_pago + ", " + var_nro_efectivizacion + ", '" + copia.Trim() + "', 'false', 'true', 'false' ) ";
 			funciones_publicas.libins1_transaction(par_sql_command, cadena_conexion2);
 		}
 	}
