@@ -28,7 +28,6 @@ public partial class funciones_publicas
 	/// </summary>
 	public int retorna_indice_seleccionado_radgridview(RadGridView par_RadGridView)
 	{
-		int num;
 		RadGridView vRadGridView = par_RadGridView;
 		int i = 0;
 		while (i < vRadGridView.Rows.Count)
@@ -39,12 +38,10 @@ public partial class funciones_publicas
 			}
 			else
 			{
-				num = i;
-				return num;
+				return i;
 			}
 		}
-		num = -1;
-		return num;
+		return -1;
 	}
 
 	public RadPanel crea_RadPanel_titulo(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, ElementVisibility par_visibilidad_linea, string par_texto, string par_nombre_fte, float par_tamaño_fte, FontStyle par_estilo_fte, ContentAlignment par_alineacion)
@@ -151,15 +148,13 @@ public partial class funciones_publicas
 	public string genera_xml_de_texto(string par_mensaje)
 	{
 		// par_mensaje is inserted as is and must already be valid XML content.
-		string str = string.Concat("<?xml version=\"1.0\" encoding=\"utf-8\"?><error>", par_mensaje.Trim(), "</error>");
-		return str;
+		return string.Concat("<?xml version=\"1.0\" encoding=\"utf-8\"?><error>", par_mensaje.Trim(), "</error>");
 	}
 
 	public Bitmap cambia_tamaño_imagen(Bitmap par_Bitmap, int par_ancho, int par_alto)
 	{
 		// Stretches to the given size without keeping the aspect ratio.
-		Bitmap bitmap = new Bitmap(par_Bitmap, new Size(par_ancho, par_alto));
-		return bitmap;
+		return new Bitmap(par_Bitmap, new Size(par_ancho, par_alto));
 	}
 
 	public bool crea_carpatas_y_sub_carpetas(string par_carpetas)
