@@ -162,15 +162,15 @@ public partial class funciones_publicas
 		bool flag;
 		try
 		{
-			int num = getwordcount(par_carpetas, "\\");
-			if (num == 0)
+			int cantidad_carpetas = getwordcount(par_carpetas, "\\");
+			if (cantidad_carpetas == 0)
 			{
 				flag = false;
 			}
 			else
 			{
 				string str = "";
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < cantidad_carpetas; i++)
 				{
 					// Each prefix ending in a backslash is created in order, so parents exist
 					// before children. Returns false when no segment is counted.
@@ -305,13 +305,13 @@ public partial class funciones_publicas
 		DataTable dataTable;
 		try
 		{
-			int num = par_numero_final + 1;
+			int limite_superior = par_numero_final + 1;
 			DataTable dataTable_numeros = new DataTable();
 			dataTable_numeros.Columns.Add("numero", typeof(int));
 			Random random = new Random();
 			while (true)
 			{
-				int numero = random.Next(par_numero_inicial, num);
+				int numero = random.Next(par_numero_inicial, limite_superior);
 				DataRow[] dataRowArray = dataTable_numeros.Select(string.Concat("numero = ", numero.ToString().Trim()));
 				if (dataRowArray.Length == 0)
 				{
@@ -322,7 +322,7 @@ public partial class funciones_publicas
 				// is present, so the table is those values in random order. For 1..5, Next(1, 6)
 				// draws 1–5 and stops at 5 rows. If the final value is below the initial one, Next
 				// throws and the method returns null.
-				if (dataTable_numeros.Rows.Count >= num - par_numero_inicial)
+				if (dataTable_numeros.Rows.Count >= limite_superior - par_numero_inicial)
 				{
 					break;
 				}
@@ -339,7 +339,7 @@ public partial class funciones_publicas
 
 	public int envia_recibe(string xml, string url, string soap_action, out string ret_resultado, out string ret_mensaje_error)
 	{
-		int num;
+		int resultado;
 		try
 		{
 			System.Net.ServicePointManager.Expect100Continue = true;
@@ -371,21 +371,21 @@ public partial class funciones_publicas
 			if (ret_resultado == string.Empty)
 			{
 				ret_mensaje_error = "Respuesta Vacía";
-				num = -1;
+				resultado = -1;
 			}
 			else
 			{
 				ret_mensaje_error = "";
-				num = 1;
+				resultado = 1;
 			}
 		}
 		catch (Exception exception)
 		{
 			ret_resultado = "";
 			ret_mensaje_error = exception.Message.Trim();
-			num = -1;
+			resultado = -1;
 		}
-		return num;
+		return resultado;
 	}
 
 	private string htmlEntities(string par_cadena)
@@ -431,7 +431,7 @@ public partial class funciones_publicas
 		// Allocated before the try, so callers get an array even when parsing fails. Nodes not
 		// found by the XPath give "".
 		ret_respuestas = new string[cantidad_nodos];
-		int num;
+		int resultado;
 		try
 		{
 			XmlDocument xmlDocument = new XmlDocument();
@@ -451,14 +451,14 @@ public partial class funciones_publicas
 				}
 			}
 			ret_mensaje_error = "";
-			num = 1;
+			resultado = 1;
 		}
 		catch (Exception exception)
 		{
 			ret_mensaje_error = string.Concat("Error al extraer el valor del XML: ", exception.Message.Trim());
-			num = -1;
+			resultado = -1;
 		}
-		return num;
+		return resultado;
 	}
 
 	public string[] extra_valor_xml(string par_cadena_xml, string par_clave)
@@ -493,7 +493,7 @@ public partial class funciones_publicas
 
     public int asigna_configuracion_sistema_a_datatable_global(string par_sistema)
     {
-       int num;
+       int resultado;
         try
         {
             using (SqlConnection sqlConnection = this.abre_sql(false, "", ""))
@@ -530,13 +530,13 @@ public partial class funciones_publicas
                 }
                 sqlConnection.Close();
             }
-            num = 1;
+            resultado = 1;
         }
         catch (Exception)
         {
-            num = -1;
+            resultado = -1;
         }
-        return num;
+        return resultado;
     }
 
 	public object[] ejecuta_clase_y_funcion(string par_clase_punto_funcion, object[] par_objeto_parametros_enviar, bool par_sin_detalle_sistema = false)
@@ -678,12 +678,12 @@ public partial class funciones_publicas
         int resultado;
         try
         {
-            int num = this.devuelve_primer_sector_numero_cuenta(par_numero_cuenta);
+            int num_primero = this.devuelve_primer_sector_numero_cuenta(par_numero_cuenta);
             int num_ultimo = this.devuelve_ultimo_sector_numero_cuenta(par_numero_cuenta);
             string str = this.ceros(num_ultimo, 3);
             // Joins the first sector with the last sector passed through ceros(…, 3), so sectors
             // of different digit counts can be compared as one int.
-            resultado = int.Parse(string.Concat(num.ToString().Trim(), str));
+            resultado = int.Parse(string.Concat(num_primero.ToString().Trim(), str));
         }
         catch (Exception exception)
         {
@@ -742,10 +742,10 @@ public partial class funciones_publicas
                 // becomes 110100005. A joined code too long for an int throws, which shows an
                 // error and returns an empty string.
                 int numero_cuenta = int.Parse(string.Concat(new string[] { dataTable.Rows[i]["codigo_0"].ToString().Trim(), dataTable.Rows[i]["codigo_1"].ToString().Trim(), dataTable.Rows[i]["codigo_2"].ToString().Trim(), dataTable.Rows[i]["codigo_3"].ToString().Trim(), dataTable.Rows[i]["codigo_4"].ToString().Trim() }));
-                int num = this.devuelve_ultimo_sector_numero_cuenta(numero_cuenta);
+                int ultimo_sector = this.devuelve_ultimo_sector_numero_cuenta(numero_cuenta);
 				// Accounts whose last sector is 0 are left out. Both bounds are recomputed for
 				// every row, and any helper that fails shows its own error box and yields 0.
-				if (this.agrega_ceros_segundo_sector_numero_cuenta(numero_cuenta) >= this.agrega_ceros_segundo_sector_numero_cuenta(par_numero_cuenta_desde) && this.agrega_ceros_segundo_sector_numero_cuenta(numero_cuenta) <= this.agrega_ceros_segundo_sector_numero_cuenta(par_numero_cuenta_hasta) && num != 0)
+				if (this.agrega_ceros_segundo_sector_numero_cuenta(numero_cuenta) >= this.agrega_ceros_segundo_sector_numero_cuenta(par_numero_cuenta_desde) && this.agrega_ceros_segundo_sector_numero_cuenta(numero_cuenta) <= this.agrega_ceros_segundo_sector_numero_cuenta(par_numero_cuenta_hasta) && ultimo_sector != 0)
                 {
                     cuentas = string.Concat(cuentas, numero_cuenta.ToString().Trim(), ", ");
                 }
