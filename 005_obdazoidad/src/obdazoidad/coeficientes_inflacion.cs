@@ -238,8 +238,7 @@ namespace obdazoidad
         private void txt_coeficiente_gotgocus(object sender, EventArgs e)
         {
             var obj_txt_coeficiente = sender as RadSpinEditor;
-            // A cast to object forces a plain reference comparison with null.
-            if ((object)obj_txt_coeficiente != null)
+            if (obj_txt_coeficiente != null)
             {
                 obj_txt_coeficiente.SpinElement.TextBoxItem.HideSelection = false;
                 obj_txt_coeficiente.SpinElement.TextBoxItem.SelectAll();
