@@ -77,8 +77,8 @@ public partial class funciones_publicas
 	{
 		// find is a regex pattern, so metacharacters in it are not literal, and "$" in replace is
 		// a substitution.
-		string str = (matchWholeWord ? string.Format("\\b{0}\\b", find) : find);
-		return System.Text.RegularExpressions.Regex.Replace(input, str, replace);
+		string patron = (matchWholeWord ? string.Format("\\b{0}\\b", find) : find);
+		return System.Text.RegularExpressions.Regex.Replace(input, patron, replace);
 	}
 
 	public RadPictureBox crea_obligatorio(string par_name, int par_ancho, int par_alto, object par_object, int par_arriba = 0, int par_izquierda = 0)
@@ -159,37 +159,37 @@ public partial class funciones_publicas
 
 	public bool crea_carpatas_y_sub_carpetas(string par_carpetas)
 	{
-		bool flag;
+		bool resultado;
 		try
 		{
 			int cantidad_carpetas = getwordcount(par_carpetas, "\\");
 			if (cantidad_carpetas == 0)
 			{
-				flag = false;
+				resultado = false;
 			}
 			else
 			{
-				string str = "";
+				string ruta_acumulada = "";
 				for (int i = 0; i < cantidad_carpetas; i++)
 				{
 					// Each prefix ending in a backslash is created in order, so parents exist
 					// before children. Returns false when no segment is counted.
 					string carpeta = string.Concat(getwordnum(par_carpetas, i, "\\"), "\\");
-					str = string.Concat(str, carpeta);
-					if (!System.IO.Directory.Exists(str))
+					ruta_acumulada = string.Concat(ruta_acumulada, carpeta);
+					if (!System.IO.Directory.Exists(ruta_acumulada))
 					{
-						System.IO.Directory.CreateDirectory(str);
+						System.IO.Directory.CreateDirectory(ruta_acumulada);
 					}
 				}
-				flag = true;
+				resultado = true;
 			}
 		}
 		catch (Exception exception)
 		{
 			this.mensaje_error(exception.Message.Trim(), "");
-			flag = false;
+			resultado = false;
 		}
-		return flag;
+		return resultado;
 	}
 
 	public XmlBrowser crea_XmlBrowser(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto_xml)
@@ -439,8 +439,8 @@ public partial class funciones_publicas
 			XmlNode[] xmlNodeArray = new XmlNode[cantidad_nodos];
 			for (int j = 0; j < cantidad_nodos; j++)
 			{
-				string str = par_nodos_extraer_valor[j].Trim();
-				xmlNodeArray[j] = xmlDocument.SelectSingleNode(str);
+				string xpath = par_nodos_extraer_valor[j].Trim();
+				xmlNodeArray[j] = xmlDocument.SelectSingleNode(xpath);
 				if (xmlNodeArray[j] != null)
 				{
 					ret_respuestas[j] = xmlNodeArray[j].InnerText.Trim();
@@ -474,14 +474,14 @@ public partial class funciones_publicas
 			{
 				num++;
 			}
-			string[] str = new string[num];
+			string[] valores = new string[num];
 			num = -1;
 			foreach (XElement xElementValor in xElement.Descendants(par_clave.Trim()))
 			{
 				num++;
-				str[num] = xElementValor.Value;
+				valores[num] = xElementValor.Value;
 			}
-			strArrays = str;
+			strArrays = valores;
 		}
 		catch (Exception exception)
 		{
@@ -501,8 +501,8 @@ public partial class funciones_publicas
                 string var_nombre_basedatos = this.lee_registro("base_configuracion");
                 // The database name comes from the registry; the row is filtered by the current
                 // company.
-                string str = string.Concat("SET DATEFORMAT dmy use ", var_nombre_basedatos.Trim(), " select * from configuracion where id_empresa = ", Globales.var_id_empresa.ToString().Trim());
-                using (SqlDataReader sqlDataReader = this.libcon1(sqlConnection, str))
+                string consulta = string.Concat("SET DATEFORMAT dmy use ", var_nombre_basedatos.Trim(), " select * from configuracion where id_empresa = ", Globales.var_id_empresa.ToString().Trim());
+                using (SqlDataReader sqlDataReader = this.libcon1(sqlConnection, consulta))
                 {
                     if (sqlDataReader.HasRows)
                     {
@@ -551,28 +551,28 @@ public partial class funciones_publicas
 			}
 			else
 			{
-				string str = getwordnum(par_clase_punto_funcion, 0, ".").Trim();
+				string nombre_clase = getwordnum(par_clase_punto_funcion, 0, ".").Trim();
 				string nombre_funcion = getwordnum(par_clase_punto_funcion, 1, ".").Trim();
 				Type type = null;
 				if (!par_sin_detalle_sistema)
 				{
 					// Unless par_sin_detalle_sistema is set, the class is looked up inside the
 					// namespace held in Globales.var_detalle_sistema.
-					type = System.Reflection.Assembly.GetExecutingAssembly().GetType(string.Concat(Globales.var_detalle_sistema.Trim(), ".", str));
+					type = System.Reflection.Assembly.GetExecutingAssembly().GetType(string.Concat(Globales.var_detalle_sistema.Trim(), ".", nombre_clase));
 				}
 				else
 				{
-					type = System.Reflection.Assembly.GetExecutingAssembly().GetType(str);
+					type = System.Reflection.Assembly.GetExecutingAssembly().GetType(nombre_clase);
 				}
 				// GetType returns null for an unknown name, and CreateInstance then throws, so a
 				// bad class name yields null. The class needs a public parameterless constructor.
-				object obj = Activator.CreateInstance(type);
+				object instancia = Activator.CreateInstance(type);
 				System.Reflection.MethodInfo method = type.GetMethod(nombre_funcion);
 				if (method != null)
 				{
 					// The target method must return object[]; any other return type throws and
 					// yields null.
-					object[] resultado = (object[])method.Invoke(obj, par_objeto_parametros_enviar);
+					object[] resultado = (object[])method.Invoke(instancia, par_objeto_parametros_enviar);
 					objArray = resultado;
 				}
 				else
@@ -680,10 +680,10 @@ public partial class funciones_publicas
         {
             int num_primero = this.devuelve_primer_sector_numero_cuenta(par_numero_cuenta);
             int num_ultimo = this.devuelve_ultimo_sector_numero_cuenta(par_numero_cuenta);
-            string str = this.ceros(num_ultimo, 3);
+            string ultimo_sector_con_ceros = this.ceros(num_ultimo, 3);
             // Joins the first sector with the last sector passed through ceros(…, 3), so sectors
             // of different digit counts can be compared as one int.
-            resultado = int.Parse(string.Concat(num_primero.ToString().Trim(), str));
+            resultado = int.Parse(string.Concat(num_primero.ToString().Trim(), ultimo_sector_con_ceros));
         }
         catch (Exception exception)
         {
@@ -730,7 +730,7 @@ public partial class funciones_publicas
 
     public string devuelve_cadena_numero_cuentas_entre_rango(int par_numero_cuenta_desde, int par_numero_cuenta_hasta)
     {
-        string str;
+        string resultado;
         try
         {
             string consulta = string.Concat("SET DATEFORMAT dmy use ", this.lee_configuracion_sistema("base_obdazoidad").ToString().Trim(), " select plan_cuentas.* from plan_cuentas where plan_cuentas.empresa = ", Globales.var_id_empresa.ToString(), " and plan_cuentas.id_ejercicio = ", Globales.var_id_ejercicio.ToString(), " order by plan_cuentas.codigo_0, plan_cuentas.codigo_1, plan_cuentas.codigo_2, plan_cuentas.codigo_3, plan_cuentas.codigo_4 ");
@@ -756,14 +756,14 @@ public partial class funciones_publicas
                 // empty when nothing matches.
                 cuentas = cuentas.Substring(0, cuentas.Length - 2);
             }
-            str = cuentas;
+            resultado = cuentas;
         }
         catch (Exception exception)
         {
             this.mensaje_error(exception.Message, "");
-            str = "";
+            resultado = "";
         }
-        return str;
+        return resultado;
     }
 
     public void mensaje_informacion(string par_texto, string par_caption)
