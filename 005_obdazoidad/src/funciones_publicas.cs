@@ -220,19 +220,15 @@ public partial class funciones_publicas
 
 	public string elimina_caracter_final_cadena(string par_cadena, int par_cant_car_eliminar = 1)
 	{
-		string str = "";
 		// The cut is taken from the text without trailing spaces, so "abc " gives "ab". A count
 		// larger than that length throws.
-		str = (!(par_cadena.Trim() != "") ? "" : par_cadena.TrimEnd().Substring(0, par_cadena.TrimEnd().Length - par_cant_car_eliminar));
-		return str;
+		return (!(par_cadena.Trim() != "") ? "" : par_cadena.TrimEnd().Substring(0, par_cadena.TrimEnd().Length - par_cant_car_eliminar));
 	}
 
 	public string reemplaza_caracteres_no_permitidos_nombre_archivo(string par_nombre_archivo)
 	{
-		string str = "";
 		// "<" and ">" become words, so the name can grow longer.
-		str = par_nombre_archivo.Replace('~', '_').Replace('“', '_').Replace('#', '_').Replace('%', '_').Replace('&', '_').Replace('*', '_').Replace(':', '_').Replace("<", "_menor_").Replace(">", "_mayor_").Replace('?', '_').Replace('/', '_').Replace('\\', '_').Replace('{', '_').Replace('|', '_').Replace('}', '_');
-		return str;
+		return par_nombre_archivo.Replace('~', '_').Replace('“', '_').Replace('#', '_').Replace('%', '_').Replace('&', '_').Replace('*', '_').Replace(':', '_').Replace("<", "_menor_").Replace(">", "_mayor_").Replace('?', '_').Replace('/', '_').Replace('\\', '_').Replace('{', '_').Replace('|', '_').Replace('}', '_');
 	}
 
 	public Bitmap junta_dos_imagenes_divide_tamaño_cada_una(Image par_image1, Image par_image2, int par_space)
