@@ -513,12 +513,12 @@ public partial class funciones_publicas
                             string nombre_campo = sqlDataReader.GetName(i).ToString().Trim();
                             if (nombre_campo != "id_empresa")
                             {
-                                object value = sqlDataReader[i];
+                                object valor_campo = sqlDataReader[i];
                                 // Columns.Add throws if the global table already has the column, so a
                                 // second load into the same table returns -1. Only the first row read is
                                 // copied, and id_empresa is skipped.
                                 Globales.obj_datatable_configuracion.Columns.Add(nombre_campo, sqlDataReader.GetFieldType(i));
-                                Globales.obj_datatable_configuracion.Rows[0][nombre_campo] = value;
+                                Globales.obj_datatable_configuracion.Rows[0][nombre_campo] = valor_campo;
                             }
                         }
                     }
