@@ -827,8 +827,8 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
         int var_numero_filas = par_datatable_buscar_id.Rows.Count;
         if (var_numero_filas > 0)
         {
-            int valor = System.Convert.ToInt32(par_datatable_buscar_id.AsEnumerable().Max(row => row["id_movimiento"]));
-            return valor + 1;
+            int ultimo_id = System.Convert.ToInt32(par_datatable_buscar_id.AsEnumerable().Max(row => row["id_movimiento"]));
+            return ultimo_id + 1;
         }
         else
         {
