@@ -280,27 +280,27 @@ public class consulta_cuentas_contables : RadForm
 	{
 		tree_plan_cuentas = funciones_publicas.crea_rad_treeview("tree_plan_cuentas", var_tab_index++, 675, 615, 10, 10, "Arial", 8f, FontStyle.Bold, SortOrder.Ascending, Color.Black, TreeLineStyle.Solid, true, true, true, false, false, false, false, false, ExpandMode.Multiple, "/", true);
 		Controls.Add(tree_plan_cuentas);
-		RadPanel value = funciones_publicas.crea_radpanel("panel_divisor", var_tab_index++, 900, 3, 631, 0, ElementVisibility.Visible);
-		Controls.Add(value);
+		RadPanel panel_divisor = funciones_publicas.crea_radpanel("panel_divisor", var_tab_index++, 900, 3, 631, 0, ElementVisibility.Visible);
+		Controls.Add(panel_divisor);
 		// Without this button, the dialog can only be closed, so Salir stays true and all outputs
 		// come back cleared.
 		if (var_mostrar_boton_aceptar)
 		{
-			RadButton radButton = funciones_publicas.crea_rad_button("cmd_aceptar", var_tab_index++, 110, 24, 641, 10, "&Aceptar", "Arial", 9f, FontStyle.Bold, ContentAlignment.MiddleCenter, null);
-			radButton.Click += click_cmd_aceptar;
-			Controls.Add(radButton);
+			RadButton cmd_aceptar = funciones_publicas.crea_rad_button("cmd_aceptar", var_tab_index++, 110, 24, 641, 10, "&Aceptar", "Arial", 9f, FontStyle.Bold, ContentAlignment.MiddleCenter, null);
+			cmd_aceptar.Click += click_cmd_aceptar;
+			Controls.Add(cmd_aceptar);
 		}
-		RadButton radButton2 = funciones_publicas.crea_rad_button("cmd_expandir", var_tab_index++, 40, 24, 641, 130, "&+", "Arial", 9f, FontStyle.Bold, ContentAlignment.MiddleCenter, null);
-		Controls.Add(radButton2);
-		radButton2.Click += cmd_expandir_Click;
-		RadButton radButton3 = funciones_publicas.crea_rad_button("cmd_contraer", var_tab_index++, 40, 24, 641, 180, "&-", "Arial", 9f, FontStyle.Bold, ContentAlignment.MiddleCenter, null);
-		Controls.Add(radButton3);
-		radButton3.Click += cmd_contraer_Click;
-		RadLabel value2 = funciones_publicas.crea_rad_label("lbl_filro", var_tab_index++, 100, 24, 640, 200, "Filtrar: ", "Arial", 10f, FontStyle.Bold, ContentAlignment.MiddleRight);
-		Controls.Add(value2);
-		RadTextBox radTextBox = funciones_publicas.crea_rad_textbox("txt_filtro", var_tab_index++, 334, 24, 641, 310, "", 60, "Arial", 10f, FontStyle.Regular, HorizontalAlignment.Left, false);
-		((Control)radTextBox).TextChanged += cambia_texto_filtro;
-		Controls.Add(radTextBox);
+		RadButton cmd_expandir = funciones_publicas.crea_rad_button("cmd_expandir", var_tab_index++, 40, 24, 641, 130, "&+", "Arial", 9f, FontStyle.Bold, ContentAlignment.MiddleCenter, null);
+		Controls.Add(cmd_expandir);
+		cmd_expandir.Click += cmd_expandir_Click;
+		RadButton cmd_contraer = funciones_publicas.crea_rad_button("cmd_contraer", var_tab_index++, 40, 24, 641, 180, "&-", "Arial", 9f, FontStyle.Bold, ContentAlignment.MiddleCenter, null);
+		Controls.Add(cmd_contraer);
+		cmd_contraer.Click += cmd_contraer_Click;
+		RadLabel lbl_filtro = funciones_publicas.crea_rad_label("lbl_filro", var_tab_index++, 100, 24, 640, 200, "Filtrar: ", "Arial", 10f, FontStyle.Bold, ContentAlignment.MiddleRight);
+		Controls.Add(lbl_filtro);
+		RadTextBox txt_filtro = funciones_publicas.crea_rad_textbox("txt_filtro", var_tab_index++, 334, 24, 641, 310, "", 60, "Arial", 10f, FontStyle.Regular, HorizontalAlignment.Left, false);
+		((Control)txt_filtro).TextChanged += cambia_texto_filtro;
+		Controls.Add(txt_filtro);
 		tree_plan_cuentas.ClearSelection();
 	}
 
