@@ -383,20 +383,20 @@ public class genera_menu : RadForm
             habilita_dehabilita_botones(part_estado: false);
             ingresa_texto_menu ingresa_texto_menu = new ingresa_texto_menu();
             ingresa_texto_menu.ShowDialog();
-            string text = ingresa_texto_menu.get_texto;
+            string texto_nuevo = ingresa_texto_menu.get_texto;
             // A blank text cancels the add.
-            if (text.Trim() == string.Empty)
+            if (texto_nuevo.Trim() == string.Empty)
             {
                 ingresa_texto_menu.Dispose();
                 habilita_dehabilita_botones(part_estado: true);
                 return;
             }
-            RadTreeNode value = new RadTreeNode
+            RadTreeNode nuevo_nodo = new RadTreeNode
             {
-                Text = text.Trim(),
+                Text = texto_nuevo.Trim(),
                 Tag = ingresa_texto_menu.get_modulo.Trim() + ";" + ingresa_texto_menu.get_no_mostrar_si.Trim()
             };
-            selectedNode.Nodes.Add(value);
+            selectedNode.Nodes.Add(nuevo_nodo);
             ingresa_texto_menu.Dispose();
             habilita_dehabilita_botones(part_estado: true);
         }
