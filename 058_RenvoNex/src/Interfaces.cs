@@ -14,7 +14,7 @@ internal interface IRuleApplier
 // The restart interface of the converter chain: when the reader finds that the input encoding was wrong it asks its downstream
 // steps CanReset() and, if so, Reset()s them to run again from the start; Flush() gives up that chance (after it no restart).
 // The implementers named the pair HasPending/Restart (Tokenizer), DoesBufferEndWithDoubleEOL/Reset (HtmlWriter), IsActive/Reset
-// (EncodingStreamWriter) and __n5fe../__nd47.. (TokenStreamReader, spr1347); StreamTextReader calls CanReset()/Reset().
+// (EncodingStreamWriter) and __n5fe../__nd47.. (TokenStreamReader, TextFormatWriter.cs); StreamTextReader calls CanReset()/Reset().
 internal interface IFlushable
 {
     bool CanReset();

@@ -1,5 +1,5 @@
 // ExtractionOptions' fields: its constructors, With* setters and properties
-// (ExtractionOptions_StreamCopier.cs) read and write them; no half declares them. Types as those
+// (ExtractionOptions.cs) read and write them; no half declares them. Types as those
 // members give them.
 internal partial class ExtractionOptions
 {

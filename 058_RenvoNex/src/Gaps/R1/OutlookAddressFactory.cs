@@ -3,7 +3,7 @@
 // value and back (the contact sections ContactAddresses / OutlookContactAddresses2 write and read ADR lines through it).
 // The ADR value is the seven vCard parts post office box; extended address; street; locality; region; postal code;
 // country, in that order, as VCardAddress.cs (the other rendering's ADR line) splits and joins them. Global namespace,
-// as ContactAddresses (_num5417..) names it unqualified.
+// as ContactAddresses (ContactAddresses.cs) names it unqualified.
 internal sealed class OutlookAddressFactory
 {
     private readonly RenvoNex.Outlook.OutlookContactAddress address;

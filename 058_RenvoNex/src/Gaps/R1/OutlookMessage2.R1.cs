@@ -379,7 +379,7 @@ internal sealed partial class OutlookMessage2
 }
 
 // The names the classes written against the other rendering of this message (TaskItem.2,
-// RecurrencePattern2, MimeConverter, 3546) call; each forwards to the member doing that work here.
+// RecurrencePattern2, MimeConverter, RecordReader.cs) call; each forwards to the member doing that work here.
 internal sealed partial class OutlookMessage2
 {
     // Tag of the named property with this id, 1 when none (the other copy's FindValueById).

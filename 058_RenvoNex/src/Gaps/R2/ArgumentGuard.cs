@@ -1,5 +1,5 @@
 /// <summary>
-/// The argument checks of the storage code. Only kog is called by compiled code (zz_InternalAPI6's NamedValue:
+/// The argument checks of the storage code. Only kog is called by compiled code (DirEntry.cs's NamedValue:
 /// IsValidName, and WriteTo, which encodes the name only when it holds): a name is there to be written. Declared in no
 /// copy (the left-out CustomPropertyCollection calls CheckIsNullOrEmpty/CheckIsNull on it as well).
 /// </summary>

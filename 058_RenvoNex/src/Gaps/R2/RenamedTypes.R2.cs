@@ -60,7 +60,7 @@ global using TextCodec = RtfTextConverter;
 // and MsoHtmlReader of the left-out renderings override it) ParseResult; its TextFormatWriter (= PrettyPrinter),
 // WordMarkupConverter (= MsoHtmlReader) and UrlRequestWriter override the same two members.
 global using ParseResult = RtfConversionStep;
-// The HTML element writer of the kept converter rendering: ReaderBuilder2, ExtractionOptions_StreamCopier, UrlRequestWriter,
+// The HTML element writer of the kept converter rendering: ReaderBuilder2, ExtractionOptions.cs, UrlRequestWriter,
 // WordMarkupConverter, ChunkDecoder and StreamChannel name ElementWriter ConnectionOptions2 (same ten constructor arguments:
 // writer, two flags, line widths 72/78, resolver, three flags, stream; ResourceBase.2 takes it in the slot where
 // StreamChannel overrides with ConnectionOptions2).
@@ -78,7 +78,7 @@ global using ByDayValue = RecurrenceDay;
 // (No alias MeetingResponse = WeekOfMonth, the week-of-month name of RecurrenceRuleBase/RecurrenceDayRule/SystemTime/OutlookRecurrenceCodec:
 // all of those are out, and the name is the web-service MeetingResponse element's class in ItemBag.)
 // The escaping text writer base: the kept converter rendering (ParserOptions, ReaderBuilder(2), TextFormatWriter,
-// ExtractionOptions_StreamCopier) names HtmlEscapingWriter (base of the compiled EncodingStreamWriter.2 and CharStreamWriter)
+// ExtractionOptions.cs) names HtmlEscapingWriter (base of the compiled EncodingStreamWriter.2 and CharStreamWriter)
 // MarkupWriterBase; MarkupWriterBase.cs is the same class in the other rendering and stays out (RenvoNex.R2.props).
 global using MarkupWriterBase = HtmlEscapingWriter;
 // The character sink HtmlEscapingWriter, CharBuffer2 and TextBufferBase implement: ContainerReference is ITextSink (CharSink):
@@ -130,7 +130,7 @@ global using CalendarObject = CalendarFile;
 // TimeZoneComponent (properties + STANDARD/DAYLIGHT observances) CalendarDocument.
 global using CalendarDocument = TimeZoneComponent;
 // The STANDARD observance of a VTIMEZONE: TimeZoneCatalog, VTimeZone and MeetingInvitation name StandardComponent
-// (renvonex_strings.cs's name, beside DaylightComponent) StandardTime.
+// (PropertyParserBase.cs's name, beside DaylightComponent) StandardTime.
 global using StandardTime = StandardComponent;
 // The calendar property list in the CalendarProperty2 rendering: AttendeeCollection is PropertyList (AttendeeCollection.cs
 // stays out, RenvoNex.R2.props).
@@ -142,7 +142,7 @@ global using IValueProperty = IPostalCode;
 global using StartDateProperty = DtStartProperty;
 // The iCalendar DURATION value: MeetingInvitation and the TRIGGER/DURATION properties of another rendering name TimeSpanValue DurationValue.
 global using DurationValue = TimeSpanValue;
-// The message class under another rendering's name: EmailMessage (spr.cs, Imap.cs, zz_InternalAPI6, EntryCollection.2) is
+// The message class under another rendering's name: EmailMessage (spr.cs, Imap.cs, DirEntry.cs, EntryCollection.2) is
 // MailMessage2 (the same class header; EmailMessage_.cs stays out, RenvoNex.R2.props).
 global using EmailMessage = MailMessage2;
 // The iCalendar value helper (quote/unquote, escape/unescape, text of a value): ActionDisplayValue, Essentials and the
@@ -207,7 +207,7 @@ global using FormatTypeProperty = FormatTypeParameter;
 global using DelegatedFromProperty = DelegatedFromParameter;
 // The TRANSP property: AlphaMode (AlphaMode.cs, out) is TransparencyProperty member for member.
 global using AlphaMode = TransparencyProperty;
-// The METHOD property: renvonex_strings.cs's CalendarMethod (under #if RENVONEX_METHOD_COPY) is MethodProperty member for member.
+// The METHOD property: PropertyParserBase.cs's CalendarMethod (under #if RENVONEX_METHOD_COPY) is MethodProperty member for member.
 global using CalendarMethod = MethodProperty;
 // The TZNAME property: TimeZoneNameProperty (TimeZoneNameProperty.2.cs, out) is TimeZoneName member for member.
 global using TimeZoneNameProperty = TimeZoneName;
