@@ -591,7 +591,7 @@ internal static class CodePageTables
 			75497473u
 		};
 		// Both byte tables belong in the embedded resource RenvoNex.Resources.unicode ("02"/"01"), which no folder
-		// holds; they are built at run time from the tables above and the framework's encoders (Gaps/R1/CodePageClassBuilder).
+		// holds; they are built at run time from the tables above and the framework's encoders (CodePageClassBuilder.cs).
 		SecondaryCodeBytes = CodePageClassBuilder.BuildSecondaryCodeBytes(CharacterFlagTable, CodePageTable);
 		PrimaryCodeBytes = CodePageClassBuilder.BuildPrimaryCodeBytes(CodePageTable);
 	}

@@ -42,7 +42,7 @@ internal abstract partial class CalendarPropertyFactory
 				case "CREATED": return new CreatedProperty(parameters, value);
 				case "DESCRIPTION": return new DescriptionProperty(parameters, value);
 				case "DTEND":
-					// DtEndProperty (Gaps/R1) has no (parameters, value) constructor: the parameters (TZID) go in before the value is read.
+					// DtEndProperty (DtEndProperty.cs) has no (parameters, value) constructor: the parameters (TZID) go in before the value is read.
 					DtEndProperty end = new DtEndProperty();
 					foreach (ParameterBase parameter in parameters)
 						end.GetParameters().Add(parameter);

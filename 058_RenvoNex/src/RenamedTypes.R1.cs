@@ -47,7 +47,7 @@ global using IAttachmentHost = IMailAddressInfo;
 // AttendeeList; r0.cs reads its response-requested flag (IsReadOnly) as adapter.nqz().wxb()/wxc().
 global using AttendeeList = MeetingInvite;
 // The pending-whitespace state of the plain-text writers: PieceTable (twin of TextNodeReader) names SyncMode PrintState
-// (PendingSpace = Space, PendingLineBreak = LineBreak; Gaps/R1/SyncMode.cs).
+// (PendingSpace = Space, PendingLineBreak = LineBreak; SyncMode.cs).
 global using PrintState = SyncMode;
 // The character category of a text piece (bits 27-29, mask 0x38000000): PieceTable, TextBufferCursor and FormulaParser
 // name RunTextType TokenFlags (FormulaParser writes Space 0x08000000 / NonSpace 0x30000000; TextBufferCursor's whitespace
@@ -63,7 +63,7 @@ global using MultiValuePropertySerializer = RenvoNex.MultiValuePropertySerialize
 // sets Priority2.EndOfFile/MarkerStart..End/CloseNested/RemoveNested/Text/Tag).
 global using ParseMode = Priority2;
 // LimitedTextWriter.2's base: the text sink (its twin LimitedTextWriter.cs derives from IRefreshableStore : CharSink =
-// ITextSink; PieceTable/TextNodeReader pass it where an ITextSink is taken). Members in Gaps/R1/LimitedTextWriter.R1.cs.
+// ITextSink; PieceTable/TextNodeReader pass it where an ITextSink is taken). Members in LimitedTextWriter.R1.cs.
 global using TextWriterBase = ITextSink;
 // The converter setting key: CharStreamWriter sends Dispatch(OptionKey.Encoding, enc) where its twin EncodingStreamWriter.cs
 // sends Notify(ExportFormat.Encoding, enc) at the same step; IDispatcher (Interfaces.3.cs) takes it. ExportFormat (Enums.cs)
@@ -78,7 +78,7 @@ global using DecodingException = CodecException;
 // PageFile.cs, exactly as DataStore does with PageInfo.AMapValid of type DisplayMode (Enums.cs, three values 0..2).
 global using EntryDetails = DisplayMode;
 // BaseItemId (ItemId.cs's base) = ItemBaseType: FolderIdParser returns an ItemId as ItemBaseType, so the two names are the
-// one abstract folder-reference base of the web-service proxy (BaseFolderIdType, Gaps/R1/ItemBaseType.cs).
+// one abstract folder-reference base of the web-service proxy (BaseFolderIdType, ItemBaseType.cs).
 global using BaseItemId = ItemBaseType;
 // Contact = ContactRecord: the web-service contact item (ContactItemType) under the two names of the proxy's renderings
 // (RenvoNex.4.2.cs / ContactItem.cs say Contact, ItemsContainer and the contact sections ContactRecord), both the
@@ -90,7 +90,7 @@ global using Contact = ContactRecord;
 global using AttachmentParser = AttachmentInfo;
 // ExchangeMessage = MessageItem: the web-service ItemType under RenvoNex.4.2.cs's name - its item list ExchangeMessage[]
 // Items lists the same item elements ("Contact" -> Contact, "CalendarItem", "DistributionList", ...) as ItemsContainer's
-// MessageItem[] Items (Gaps/R1/MessageItem.cs).
+// MessageItem[] Items (MessageItem.cs).
 global using ExchangeMessage = MessageItem;
 // EncryptionMode = VisibilityLevel: in the compiled pst code (BlockReference, LocatorRecord, frame.cs CurrentFormat) it is the
 // file format, Unicode (64-bit ids, LocatorRecord's "x64" layout) or Ansi (32-bit), exactly VisibilityLevel's two values.
@@ -100,7 +100,7 @@ global using EncryptionMode = VisibilityLevel;
 global using BaseFolderId = ItemBaseType;
 // AttendeeType / FolderKind: EmailAddressEntry.cs (the web-service e-mail dictionary entry) names its Key and MailboxType
 // attribute types so; they are the schema's EmailAddressKeyType (EmailAddress1..3, what every contact reader switches on)
-// and MailboxTypeType (Gaps/R1). Nothing else names either.
+// and MailboxTypeType (Webservice/Reference/MailboxTypeType.cs). Nothing else names either.
 global using AttendeeType = RenvoNex.Implementation.Webservice.Reference.EmailAddressKeyType;
 global using FolderKind = RenvoNex.Implementation.Webservice.Reference.MailboxTypeType;
 // Contact model: ContactAdapter = ContactItem (OutlookMessage2.CreateMessageImpl and OutlookContact make
