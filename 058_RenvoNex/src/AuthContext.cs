@@ -283,7 +283,7 @@ internal class TimedSmtpOperation : TimeoutStream
 }
 #endif
 // The STARTTLS command of the ServiceClient/SmtpProtocol rendering (SmtpStatusCode, SmtpProtocol: declared in no copy): named by
-// nothing compiled; the compiled SMTP path sends STARTTLS in DataStream (Gaps/R2; twin CertificateChecker.cs, out).
+// nothing compiled; the compiled SMTP path sends STARTTLS in DataStream (DataStream.cs; twin CertificateChecker.cs, out).
 #if RENVONEX_SMTP_SERVICECLIENT
 internal class SmtpCommandHandler
 {

@@ -1,5 +1,5 @@
 // Gap written from its callers, declared in no copy: the RTF tokenizer's character-code helpers (RtfTokenizer, BlockDecoder,
-// UrlRequestWriter call them by coded names). Partial, so each caller side adds the members it calls in its own Gaps file.
+// UrlRequestWriter call them by coded names). Partial, so each caller side adds the members it calls in its own file.
 // Here the member RtfTokenizer.ReadControlSymbol calls for the \'hh escape: two hex digit bytes -> the byte value 0..255;
 // a value above 255 when either byte is not a hex digit (the caller then emits the escape as text).
 internal static partial class CharCodes

@@ -53,7 +53,7 @@ global using ValidationOptions = WindowSettings;
 global using IMailItem = IMailMessage;
 // The static text-conversion helper in three renderings: TextTransforms and TextCodec are RtfTextConverter (same twelve
 // members in the same order, each over its own copy of the converter pipelines); the FormattingSpire.Email.cs copy is the one
-// MailMessage2/OutlookMessage2 call and its pipelines are kept (Gaps/R2/RtfTextConverter.R2.cs gives the other names).
+// MailMessage2/OutlookMessage2 call and its pipelines are kept (RtfTextConverter.R2.cs gives the other names).
 global using TextTransforms = RtfTextConverter;
 global using TextCodec = RtfTextConverter;
 // One step of a text conversion: the kept converter rendering names RtfConversionStep (IsComplete/Process, as PrettyPrinter
@@ -119,7 +119,7 @@ global using ExpandOptions = CalendarComponentList;
 // The web-service recurrence pattern records: RecurrencePattern/IndexedItem (yearly) derive from DataObject, the
 // RecurrenceRuleBase rendering's name of the record base CalendarNode (one abstract conversion back to the recurrence, as
 // CalendarNode.Build; overrides lined up on Build). ScalarItem (absolute monthly) derives from DataRecord, that rendering's
-// name of the interval record base DayPatternBase (Gaps/R2: daily, weekly and monthly records carry an interval, the yearly
+// name of the interval record base DayPatternBase (DayPatternBase.cs: daily, weekly and monthly records carry an interval, the yearly
 // ones do not, as in the EWS schema).
 global using DataRecord = DayPatternBase;
 global using DataObject = CalendarNode;
@@ -183,7 +183,7 @@ global using DefaultOnly = SingleMode;
 // The iCalendar TIME value with zone and UTC flag: DateTimeValue.2 names TimeOfDayValue (Essentials.cs; the NetSpell.cs copy
 // DateTimeProperty2 is under #if) DateTimeProperty2.
 global using DateTimeProperty2 = TimeOfDayValue;
-// The converter stream (Gaps/R2/BlockStream.cs): StreamCopier.CopyStream creates it as ProgressStream, the byte writers of the
+// The converter stream (BlockStream.cs): StreamCopier.CopyStream creates it as ProgressStream, the byte writers of the
 // kept rendering (TextEncodingWriter, CharStreamWriter) take it as their ByteSink (SetReader/GetBuffer/Commit/Complete, the
 // members EncodingStreamWriter calls on BlockStream as AttachReader/GetWriteBuffer/Commit/Complete).
 global using ProgressStream = BlockStream;
@@ -238,7 +238,7 @@ global using TzOffsetToProperty = TimeZoneOffsetToProperty;
 // FallbackMapping/Encoder/Decoder where CodePageLookup has SystemDefault/Current/Oem = tzi().tzm()/tzq()/tzr(); Charset's
 // Codec/HeaderCodec/BodyCodec by the same setter order). GetDefault() = DefaultCharset, GetCodePages() = CodePages.
 global using EncodingProvider = Charset;
-// The converter chain's restart interface: CharBufferSink (Gaps/R2/CharBufferSink.cs, under #if RENVONEX_SINK_COPY) is IFlushable
+// The converter chain's restart interface: CharBufferSink (CharBufferSink.cs, under #if RENVONEX_SINK_COPY) is IFlushable
 // (WordMarkupConverter implements only CharBufferSink and passes itself to SourceNode.SetListener(IFlushable); same bool/Flush/Reset
 // members, HasPendingOutput = CanReset, the name StreamTextReader calls).
 global using CharBufferSink = IFlushable;
@@ -300,7 +300,7 @@ global using EntryView = RecordCursor;
 // entry 4-byte tag, 6/2 flag byte, 3 zero bytes, data right-aligned in 8 bytes; its coded override is that CreateBuffer); PayloadBuilder.cs out.
 global using PayloadBuilder = LongSetSerializer;
 // The HTML token: AttributePart.cs (the kept rendering's attribute part pair) names it HtmlToken, the converters Codec
-// (Gaps/R2/Codec.cs; HtmlPartCatalog in the left-out TextCodec rendering).
+// (Codec.cs; HtmlPartCatalog in the left-out TextCodec rendering).
 global using HtmlToken = Codec;
 // SegmentWriter/PartReaderBase's default attribute part: `new AttributeInfo(AttrPartMajor.Complete, AttrPartMinor.X)` is
 // AttributePart's (major, minor) pair, the same two enums.
