@@ -1,4 +1,4 @@
-// Gap written from its callers (MailAddress, MailAddressCollection, ContentType, MessageHeaders, DateHeader):
+// Written from its callers (MailAddress, MailAddressCollection, ContentType, MessageHeaders, DateHeader):
 // the RFC 5322 / RFC 2045 lexical helpers for addresses, tokens, quoted strings and dates.
 using System;
 using System.Globalization;

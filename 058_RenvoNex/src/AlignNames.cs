@@ -1,4 +1,4 @@
-// Gap written from its callers (ElementWriter's HTML escaping with named entities: AlignNames.gaw[ch - 160] and the escape table
+// Written from its callers (ElementWriter's HTML escaping with named entities: AlignNames.gaw[ch - 160] and the escape table
 // it hands CharStreamWriter through ICharEscaper.GetCharTable with mask 1): which characters the HTML writer writes as named
 // character references. Every character U+00A0..U+00FF has a name (EntityTable), so gaw maps each to its NamedCharCode; gaz
 // flags those and the four markup characters '"', '&', '<', '>' with bit 1 (CharStreamWriter sends a flagged character to

@@ -1,4 +1,4 @@
-// Gap written from its callers (MimeReader, MimeEntity, MailMessage2, MessageHeaders, MailAddress, ContentType, Attachment,
+// Written from its callers (MimeReader, MimeEntity, MailMessage2, MessageHeaders, MailAddress, ContentType, Attachment,
 // ImapFetchParser): the base of every MIME part (its header collection) and the RFC 2047 encoded-word helpers for header text.
 using System;
 using System.Text;

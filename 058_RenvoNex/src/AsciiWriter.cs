@@ -1,4 +1,4 @@
-// Gap written from its callers (EncodedWordEncoder, DateHeaderCodec): text as ASCII bytes, whole (cdc) or written into a
+// Written from its callers (EncodedWordEncoder, DateHeaderCodec): text as ASCII bytes, whole (cdc) or written into a
 // buffer at an offset (cdd).
 internal static class AsciiWriter
 {

@@ -1,4 +1,4 @@
-// Gap written from its caller (LineWrapWriter): the result of an asynchronous operation made of several inner writes;
+// Written from its caller (LineWrapWriter): the result of an asynchronous operation made of several inner writes;
 // it completes when the sequence is closed and every inner write has ended.
 using System;
 using System.Threading;

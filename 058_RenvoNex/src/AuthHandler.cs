@@ -1,4 +1,4 @@
-// Gap written by its role: the end of the DATA section, the fourth helper of SmtpCommands (ResponseSender in the
+// Written by its role: the end of the DATA section, the fourth helper of SmtpCommands (ResponseSender in the
 // left-out SmtpCommands.2 rendering, called when the session's data stream closes), over DataStream; DataStream's body
 // stream sends CRLF.CRLF through it on Close. Only OK (250) accepts the message.
 internal class AuthHandler

@@ -1,4 +1,4 @@
-// Gap written from its callers (ReservedWordTables.AuxInstance01 = cnq, ImapClient2 through ImapFolderImpl.CreateFolder) and
+// Written from its callers (ReservedWordTables.AuxInstance01 = cnq, ImapClient2 through ImapFolderImpl.CreateFolder) and
 // its twin in the other client copy (QuotedParameterWriter): the IMAP CREATE command, "tag CREATE "mailbox"".
 internal class AuxiliaryHandler1 : ImapCommandBase
 {

@@ -1,4 +1,4 @@
-// Gap written from its caller (ImapClient2.RenameFolder through ReservedWordTables.SharedInstance15): the IMAP RENAME
+// Written from its caller (ImapClient2.RenameFolder through ReservedWordTables.SharedInstance15): the IMAP RENAME
 // command; the argument holds both mailbox names.
 internal class AuxiliaryHandler2 : ImapCommandBase
 {

@@ -1,4 +1,4 @@
-// Gap written from its callers (ReservedWordTables.AuxInstance03 = coe, ImapClient2's unsubscribe step): the IMAP
+// Written from its callers (ReservedWordTables.AuxInstance03 = coe, ImapClient2's unsubscribe step): the IMAP
 // UNSUBSCRIBE command, "tag UNSUBSCRIBE mailbox", the name written as SUBSCRIBE (HeaderLineWriter) writes it.
 internal class AuxiliaryHandler3 : ImapCommandBase
 {

@@ -1,4 +1,4 @@
-// Gap written from its callers (MimeReader, MimeEntity, MailMessage2): a MIME part with a content body.
+// Written from its callers (MimeReader, MimeEntity, MailMessage2): a MIME part with a content body.
 using System;
 using System.IO;
 using System.Text;

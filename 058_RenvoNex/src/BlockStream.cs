@@ -1,4 +1,4 @@
-// Gap written from its callers: the converter stream of the text/HTML/RTF converter pipelines, declared in no copy.
+// Written from its callers: the converter stream of the text/HTML/RTF converter pipelines, declared in no copy.
 // One class under three names (aliases in RenamedTypes.R2.cs): StreamCopier.CopyStream creates it as ProgressStream(source,
 // converter) and reads converted bytes from it; the builders' BeginTransform(Stream, BlockStream) hand it to the pipeline's
 // writer as the byte sink (ByteSink in TextEncodingWriter/CharStreamWriter: SetReader, GetBuffer, Commit, Complete) and

@@ -1,4 +1,4 @@
-// Gap written from its callers (ItemCache.GetOrCreate, ServerConnection, MailConnection, Channel2): the pool of connections
+// Written from its callers (ItemCache.GetOrCreate, ServerConnection, MailConnection, Channel2): the pool of connections
 // to one end point. arv hands out a connected stream: one its resolver makes (a TimedSession for the IMAP connection),
 // connected through the end point.
 using System;

@@ -1,4 +1,4 @@
-// Gap written from its callers (ServerConnection, MailConnection, ItemCache, Channel2): the server end point of a pooled
+// Written from its callers (ServerConnection, MailConnection, ItemCache, Channel2): the server end point of a pooled
 // connection (host and port) with the pool settings ItemCache reads, and the TCP connect a Channel2 asks for.
 using System;
 using System.Net;

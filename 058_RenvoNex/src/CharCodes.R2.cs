@@ -1,4 +1,4 @@
-// Gap written from its callers, declared in no copy: the RTF field-instruction readers UrlRequestWriter calls when a \fldinst
+// Written from its callers, declared in no copy: the RTF field-instruction readers UrlRequestWriter calls when a \fldinst
 // group closes (the text collected in a CharBuffer). The instruction syntax is the RTF/Word field syntax: a field name, then
 // arguments (plain or in double quotes) and switches (\x, some taking a value):
 //   HYPERLINK "target" or HYPERLINK \l "bookmark"   -> link target, local flag

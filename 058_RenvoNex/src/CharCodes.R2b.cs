@@ -1,4 +1,4 @@
-// Gap written from its caller (TextEncodingWriter.EncodeChars, the RTF text writer; CharTable2 there = CharCodes, its
+// Written from its caller (TextEncodingWriter.EncodeChars, the RTF text writer; CharTable2 there = CharCodes, its
 // hcu/hcy = hca/hce here by the two renderings' letter offset): the escape table for the chars below 256 and the
 // two lowercase hex digits of a \'hh escape. Only the writer's own branches decide the entries: zero = copied as one
 // byte (printable ASCII); non-zero = escaped: the controls and DEL, '"' and '\' (doubled again in its Escape mode),

@@ -1,4 +1,4 @@
-// Gap written from its callers, declared in no copy: the RTF tokenizer's character-code helpers (RtfTokenizer, BlockDecoder,
+// Written from its callers, declared in no copy: the RTF tokenizer's character-code helpers (RtfTokenizer, BlockDecoder,
 // UrlRequestWriter call them by coded names). Partial, so each caller side adds the members it calls in its own file.
 // Here the member RtfTokenizer.ReadControlSymbol calls for the \'hh escape: two hex digit bytes -> the byte value 0..255;
 // a value above 255 when either byte is not a hex digit (the caller then emits the escape as text).

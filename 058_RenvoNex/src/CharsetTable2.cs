@@ -1,4 +1,4 @@
-// Gap written from its callers (Charset.cs: CharsetTable2.Current.ByCodePage / ByWebName / Default / Fallback, CharsetContext.DefaultCodePages,
+// Written from its callers (Charset.cs: CharsetTable2.Current.ByCodePage / ByWebName / Default / Fallback, CharsetContext.DefaultCodePages,
 // BuildCodePages), declared in no copy (the twin Charset2.2.cs reads CodePageCatalog.Tables, declared nowhere either): the culture database
 // behind Charset (= EncodingProvider, the culture record: locale id - CultureException names it so -, culture name, the culture's code pages).
 // It is built on first use from the cultures and code pages the runtime provides, as EncodingRegistry is for the code pages.

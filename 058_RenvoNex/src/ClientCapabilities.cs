@@ -1,4 +1,4 @@
-// Gap written from its caller (MailConnection): the login methods an IMAP server offers in its CAPABILITY reply
+// Written from its caller (MailConnection): the login methods an IMAP server offers in its CAPABILITY reply
 // (Basic is the plain LOGIN command, the others the AUTH= mechanisms).
 using System;
 

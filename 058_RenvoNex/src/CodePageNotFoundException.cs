@@ -1,4 +1,4 @@
-// Gap written from its callers (CodePageLookup throws it for a code page it cannot map; EncodingNotFoundException, the
+// Written from its callers (CodePageLookup throws it for a code page it cannot map; EncodingNotFoundException, the
 // "charset not installed" case, derives from it with the constructors below): an invalid or unknown code page or charset
 // name, in the form of its twin CultureException (the invalid culture of the same lookups).
 using System;

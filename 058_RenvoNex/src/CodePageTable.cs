@@ -1,4 +1,4 @@
-// Gap written from its callers, declared in no copy: the RTF control-word table RtfTokenizer (FindKeyword/ReadControlWord)
+// Written from its callers, declared in no copy: the RTF control-word table RtfTokenizer (FindKeyword/ReadControlWord)
 // and BlockDecoder (DecodeSymbol/ApplyEntryMode/ApplyStatus) read. ebi[hash] = first keyword id of a hash bucket,
 // ebj[id] = the keyword (eol name bytes, eog hash, eoi character a symbol word stands for, eoj parameter when none is
 // written, eok BlockDecoder handles the word, eoh the value ApplyEntryMode/ApplyStatus take), ebk = the hash step.

@@ -1,4 +1,4 @@
-// Gap written from its caller (LineWrapWriter): a write-only stream that writes what it gets as quoted-printable,
+// Written from its caller (LineWrapWriter): a write-only stream that writes what it gets as quoted-printable,
 // breaking lines longer than lineLength with soft line breaks ("=" CR LF).
 using System.IO;
 using System.Text;

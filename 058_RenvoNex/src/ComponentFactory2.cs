@@ -1,4 +1,4 @@
-// Gap written from its callers (CalendarComponent.Clone: CreateComponent(name, properties); CalendarFile.ParseComponent,
+// Written from its callers (CalendarComponent.Clone: CreateComponent(name, properties); CalendarFile.ParseComponent,
 // which names it ComponentFactory - that name is the compiled property factory base in NetSpell.cs, another class): the
 // iCalendar component for a BEGIN name, with its properties and the components nested in it.
 using System;

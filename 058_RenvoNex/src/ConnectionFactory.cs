@@ -1,4 +1,4 @@
-// Gap written from its caller (SmtpSession, the EHLO command, through SmtpCommands.ConnectionFactory; the eighth helper
+// Written from its caller (SmtpSession, the EHLO command, through SmtpCommands.ConnectionFactory; the eighth helper
 // of SmtpCommands, as ConnectionIO (mvu/mvv) is in the left-out SmtpCommands.2 rendering): sends what is queued on the
 // SMTP connection and reads a multi-line reply as one Record per line, at once or in the background.
 using System;

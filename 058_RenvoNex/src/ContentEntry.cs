@@ -1,4 +1,4 @@
-// Gap written from its callers (MailMessage2): a resource linked into an HTML view (an image, say), known by its
+// Written from its callers (MailMessage2): a resource linked into an HTML view (an image, say), known by its
 // Content-ID and, for a file, its Content-Location.
 using System;
 

@@ -1,4 +1,4 @@
-// Gap written from its only caller (AuthContext.TryCompletePostBlock), declared in no copy: a captured ExecutionContext kept
+// Written from its only caller (AuthContext.TryCompletePostBlock), declared in no copy: a captured ExecutionContext kept
 // together with the callback it was captured for, so a later operation with the same callback can reuse it.
 using System;
 using System.Threading;

@@ -1,4 +1,4 @@
-// Gap written from its caller (QuotedPrintableEncoder, the quoted-printable decoder): where the decoder stands in an "=XY" escape.
+// Written from its caller (QuotedPrintableEncoder, the quoted-printable decoder): where the decoder stands in an "=XY" escape.
 internal enum ConversationAction
 {
 	Text,

@@ -1,4 +1,4 @@
-// Gap written from its callers (DataStore, DirectoryNode, DirectoryEntryData): the PST page type byte of a page trailer
+// Written from its callers (DataStore, DirectoryNode, DirectoryEntryData): the PST page type byte of a page trailer
 // (ptype, [MS-PST] 2.2.2.7.1), written twice (ptype, ptypeRepeat) by DataStore.WriteMapPage and read back by
 // ReadPageTrailer. DirectoryNode sizes B-tree entries by it (block-tree leaf entries 24/12 bytes, node-tree leaf entries
 // 32/16, i.e. BBTENTRY/NBTENTRY in Unicode/ANSI files), which is what its HEADER_REPAIR name stands for.

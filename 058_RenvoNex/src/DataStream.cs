@@ -1,4 +1,4 @@
-// Gap written from its callers (SmtpTransport, RequestSender, CommandSender, SmtpSession, ProtocolSender, FtpCommandClient):
+// Written from its callers (SmtpTransport, RequestSender, CommandSender, SmtpSession, ProtocolSender, FtpCommandClient):
 // the SMTP connection. Connect opens the TCP link to the server (direct SSL or STARTTLS when the client asks for it), reads
 // the greeting, says EHLO (HELO when EHLO is refused), notes the server's extensions and logs in with the credentials when
 // the server offers AUTH. Commands are queued in the write buffer (gyk) and sent by Flush; OpenReadStream gives the DATA

@@ -1,4 +1,4 @@
-// Gap written from its callers (CalendarRecurrence: the month of a yearly recurrence, defaulting to DateTime.Now.Month and
+// Written from its callers (CalendarRecurrence: the month of a yearly recurrence, defaulting to DateTime.Now.Month and
 // written to the EWS record as value - 1; RecurrenceRuleProperty casts the RRULE BYMONTH number to it): the month, 1 = January.
 internal enum DayPositionCode
 {

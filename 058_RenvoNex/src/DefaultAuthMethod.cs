@@ -1,4 +1,4 @@
-// Gap written from its callers (SmtpTransport's default mechanisms, beside OAuth2Mechanism): the LOGIN mechanism.
+// Written from its callers (SmtpTransport's default mechanisms, beside OAuth2Mechanism): the LOGIN mechanism.
 // The first step answers with the user name, the next with the password (both base64), per session object.
 using System;
 using System.Collections;

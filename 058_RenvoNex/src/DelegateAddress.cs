@@ -1,4 +1,4 @@
-// Gap written from its callers (NetSpell.cs DelegatedFromProperty, MemberProperty; the Essentials.cs rendering names it
+// Written from its callers (NetSpell.cs DelegatedFromProperty, MemberProperty; the Essentials.cs rendering names it
 // MailAddress2 for DelegatedFromParameter/MemberProperty): the value of the DELEGATED-FROM / MEMBER parameters (RFC 5545
 // 3.2.4, 3.2.11), a comma-separated list of calendar addresses such as "mailto:a@x","mailto:b@x". The callers pass the text
 // with its outer quotes removed; ToString gives the list back, each address quoted, as a parameter value is written.

@@ -1,4 +1,4 @@
-// Gap written from its callers (CharsetResolver.AnalyzeBytes / DetectBytes), declared in no copy: how far code page detection may fall back.
+// Written from its callers (CharsetResolver.AnalyzeBytes / DetectBytes), declared in no copy: how far code page detection may fall back.
 // The values follow the calls: flags > 0 turns on allowCommonFallbacks, flags > 1 also allowAnyFallbacks (EncodingDetector.DetectCodePage).
 internal enum DetectionFlags
 {

@@ -1,4 +1,4 @@
-// Gap written from its callers (MailMessage2, Attachment3): the alternate views of a message, or the linked resources of a
+// Written from its callers (MailMessage2, Attachment3): the alternate views of a message, or the linked resources of a
 // view; disposing the list disposes every item.
 using System;
 using System.Collections.ObjectModel;

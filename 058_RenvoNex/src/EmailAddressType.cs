@@ -1,4 +1,4 @@
-// Gap written from its callers (MailAddress's EWS constructor and ToEmailAddressRecord, MailMessage2.ApplyTnefMessage): the
+// Written from its callers (MailAddress's EWS constructor and ToEmailAddressRecord, MailMessage2.ApplyTnefMessage): the
 // web-service e-mail address record, an address with its display name and routing type ("SMTP").
 internal class EmailAddressType
 {

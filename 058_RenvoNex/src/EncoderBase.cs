@@ -1,4 +1,4 @@
-// Gap written from its callers (Base64Decoder, QuotedPrintableEncoder, StreamCopyDecoder, UuEncoder, UuDecoder,
+// Written from its callers (Base64Decoder, QuotedPrintableEncoder, StreamCopyDecoder, UuEncoder, UuDecoder,
 // EncodedWordDecoder, EncodedWordEncoder, TextDecoding, MimeReader, and as Base64Transform QuotedPrintableDecoder and the
 // other converter copies): the base of the byte converters of MIME transfer encodings, with the shared lookup tables
 // and the stream loop that runs a converter over a whole stream.

@@ -1,4 +1,4 @@
-// Gap written from its callers (CodePageLookup.TryGetByCodePage / TryGetByName: EncodingRegistry.cdz.cfi / .cfk), declared in no copy
+// Written from its callers (CodePageLookup.TryGetByCodePage / TryGetByName: EncodingRegistry.cdz.cfi / .cfk), declared in no copy
 // (the twin CodePageInfo read CodePageCatalog.bmm.bnv / .bnx, declared nowhere either): the registry of the charsets the code can name,
 // by code page and by name (names matched without regard to case). It is built on first use from the encodings the runtime provides
 // (code page, IANA/web name, display name). The culture side of the database is CharsetTable2 (for Charset);

@@ -1,4 +1,4 @@
-// Gap written from its callers: the iCalendar ENCODING parameter (RFC 5545 3.2.7), declared in no copy. Attachment2 (ATTACH)
+// Written from its callers: the iCalendar ENCODING parameter (RFC 5545 3.2.7), declared in no copy. Attachment2 (ATTACH)
 // adds EncodingValues.Base64 to binary content (with VALUE=BINARY) and its SetValue tests for an ENCODING parameter; the
 // AttachmentProperty twin names the same instance CommonParameters.Base64. In the form of the VALUE parameter (IcalValueType).
 internal class EncodingValues : ParameterBase

@@ -1,4 +1,4 @@
-// Gap written from its caller (ElementWriter's HTML escaping: EntityTable.oxp[(int)code].oxz, written as '&' name ';'): the
+// Written from its caller (ElementWriter's HTML escaping: EntityTable.oxp[(int)code].oxz, written as '&' name ';'): the
 // names of the named character references, indexed by NamedCharCode. The names are the HTML standard's (HTML 4.01 markup and
 // Latin-1 entities, kept in HTML5): quot, amp, lt, gt, then nbsp ... yuml for U+00A0 ... U+00FF.
 internal static partial class EntityTable

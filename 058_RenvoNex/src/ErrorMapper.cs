@@ -1,4 +1,4 @@
-// Gap written from its callers (SmtpTransport.SendEnvelope through SmtpCommands.ErrorMapper): the RCPT TO command on the
+// Written from its callers (SmtpTransport.SendEnvelope through SmtpCommands.ErrorMapper): the RCPT TO command on the
 // SMTP connection; true when the server takes the recipient, false when it refuses this one mailbox, an error otherwise
 // (the same reply rules as SmtpCommandChannel, the left-out copy for MailSession).
 using System;

@@ -1,4 +1,4 @@
-// Gap written from its callers (RecurrencePattern3: FilterItem.exc(text) for each RRULE/EXRULE line, ewn(start, from, to) for the
+// Written from its callers (RecurrencePattern3: FilterItem.exc(text) for each RRULE/EXRULE line, ewn(start, from, to) for the
 // dates a rule gives, exb() for the rule text it writes back; RecurrenceRuleCodec: GetDateTime() = the rule's UNTIL;
 // FilterCollection.AddNew: new FilterItem()), declared in no copy: one recurrence rule of a recurrence set, the RRULE value
 // (RecurrenceRule3) with the occurrence expansion of RFC 5545 3.3.10: FREQ periods from the start, stepped by INTERVAL, the

@@ -1,4 +1,4 @@
-// Gap written from its callers (Pop3ClientAdapter.GetMessage/GetMessageStream through ProtocolRegistry.Formatter): the
+// Written from its callers (Pop3ClientAdapter.GetMessage/GetMessageStream through ProtocolRegistry.Formatter): the
 // POP3 RETR command. The reply's lines (without the status line and the closing ".", a doubled leading "." made single)
 // are the message source, one byte per character as the reply reader made them.
 using System;

@@ -1,4 +1,4 @@
-// Gap written from its callers (MessageHeaders, MimeReader, MailPart, MimePart, OutlookHeaderCollection, MailHtmlRenderer, MailMessage2):
+// Written from its callers (MessageHeaders, MimeReader, MailPart, MimePart, OutlookHeaderCollection, MailHtmlRenderer, MailMessage2):
 // the text of each mail header id, the usual spelling of a header name and whether a header may appear only once.
 using System;
 using RenvoNex.Implementation.Messages;

@@ -1,4 +1,4 @@
-// Gap written from its callers (SecureTransport, ServerConnection, MailConnection, ClientSettings, ImapFolderImpl, SASL sessions):
+// Written from its callers (SecureTransport, ServerConnection, MailConnection, ClientSettings, ImapFolderImpl, SASL sessions):
 // the credentials a mail client gives its login; LoginCredential implements it.
 using System.Net;
 

@@ -1,4 +1,4 @@
-// Gap written from its callers (MessageHeaders; implemented by MailMessage2, EncodingSettings, AttachmentPart):
+// Written from its callers (MessageHeaders; implemented by MailMessage2, EncodingSettings, AttachmentPart):
 // what a header set asks of the message it belongs to.
 using System.Text;
 

@@ -1,4 +1,4 @@
-// Gap written from its callers (LineWrapWriter, MessageHeaders, MailMessage2): the writer a MIME message is written to,
+// Written from its callers (LineWrapWriter, MessageHeaders, MailMessage2): the writer a MIME message is written to,
 // headers first, then each part's content through a content stream.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapResponseReader, ImapSession2): one command whose replies the IMAP reply reader
+// Written from its callers (ImapResponseReader, ImapSession2): one command whose replies the IMAP reply reader
 // reads: its tag (pet sets it, pes gives it), reading its first reply, and finishing it (the reader skips what is left
 // of its replies) when the next command starts.
 internal class ImapCommand

@@ -1,4 +1,4 @@
-// Gap written from its caller (Channel2's owner bookkeeping): the error for a pooled stream in a state it should never
+// Written from its caller (Channel2's owner bookkeeping): the error for a pooled stream in a state it should never
 // reach.
 using System;
 

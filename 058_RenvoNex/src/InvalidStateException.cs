@@ -1,4 +1,4 @@
-// Gap written from its callers (EncodedWordEncoder, ClientSettings): an operation made in a state that does not allow it.
+// Written from its callers (EncodedWordEncoder, ClientSettings): an operation made in a state that does not allow it.
 using System;
 
 internal class InvalidStateException : InvalidOperationException

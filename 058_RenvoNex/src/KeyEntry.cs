@@ -1,6 +1,6 @@
 using System;
 
-// Gap written from its callers (DataStore.KeyTree): an entry of an intermediate PST B-tree page (BTENTRY, [MS-PST]
+// Written from its callers (DataStore.KeyTree): an entry of an intermediate PST B-tree page (BTENTRY, [MS-PST]
 // 2.2.2.7.7.1): the lowest key under the child page and the child page's BREF (block id and file offset); 24 bytes in
 // Unicode files (8-byte key, bid, ib), 12 in ANSI files (4 bytes each). FindChild picks the child by Key; the page
 // writer writes Key and ChildHandle back.

@@ -1,4 +1,4 @@
-// Gap written from its caller (LineWrapWriter): a write-only stream that writes what it gets as base64, in lines of at most lineLength characters.
+// Written from its caller (LineWrapWriter): a write-only stream that writes what it gets as base64, in lines of at most lineLength characters.
 using System;
 using System.IO;
 using System.Text;

@@ -1,4 +1,4 @@
-// Gap written from its callers (RenvoNex.Smtp.SmtpClient, SmtpTransport, DataStream, EmailDispatcher, BatchMailSender):
+// Written from its callers (RenvoNex.Smtp.SmtpClient, SmtpTransport, DataStream, EmailDispatcher, BatchMailSender):
 // the SMTP client behind the public SmtpClient. Host, port and credentials live in MailTransport2; each send opens an
 // SmtpTransport link to the server (direct SSL or STARTTLS when EnableSsl is set, login when a user name or an OAuth
 // token is set), sends the envelope and the MIME message, and ends the session with QUIT.

@@ -1,4 +1,4 @@
-// Gap written from its callers (CommandBase, ReaderService, CapabilityCommand, StartTlsCommand, TopResponseReader,
+// Written from its callers (CommandBase, ReaderService, CapabilityCommand, StartTlsCommand, TopResponseReader,
 // Pop3UidlReader and the POP3 commands of this slice): sends the command line a command wrote into the session's write
 // buffer and reads the server's reply through the session's ResponseReader, either the one status line ("+OK", "-ERR"
 // or the "+ " continuation) or a multi-line reply (status line, the lines, the closing "." line).

@@ -1,4 +1,4 @@
-// Gap written from its callers (PopClientSession, Pop3Client, Pop3ClientAdapter, ClientSettings): which details a POP3
+// Written from its callers (PopClientSession, Pop3Client, Pop3ClientAdapter, ClientSettings): which details a POP3
 // message listing fetches (sequence number, UIDL unique id, LIST size, TOP headers).
 using System;
 

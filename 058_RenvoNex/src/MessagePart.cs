@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFetchParser's BODYSTRUCTURE parser and fetches, MailMessage2's body-part search):
+// Written from its callers (ImapFetchParser's BODYSTRUCTURE parser and fetches, MailMessage2's body-part search):
 // one part of a message's structure: its part number ("1", "2.1"; empty for the root of a single-part message),
 // content type, Content-ID, transfer encoding, size and disposition, and its content when it has been read.
 using System;

@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFetchParser, MailMessage2's body-part search): a multipart part of a message's
+// Written from its callers (ImapFetchParser, MailMessage2's body-part search): a multipart part of a message's
 // structure, holding its child parts in order.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Gap written from its callers (MimeReader, MimeEntity, MailMessage2): a multipart MIME part holding child parts.
+// Written from its callers (MimeReader, MimeEntity, MailMessage2): a multipart MIME part holding child parts.
 using System;
 using System.Collections.ObjectModel;
 using System.IO;

@@ -1,4 +1,4 @@
-// Gap written from its callers (Attachment3 = alternate view, AttachmentPart = attachment, MailMessage2, the public Attachment):
+// Written from its callers (Attachment3 = alternate view, AttachmentPart = attachment, MailMessage2, the public Attachment):
 // the content of an attachment or a view: one MIME part with its stream, type, name and id.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFetchParser, ImapStatusClient, FolderStatusReader, ReaderService): the unsigned decimal numbers of IMAP replies
+// Written from its callers (ImapFetchParser, ImapStatusClient, FolderStatusReader, ReaderService): the unsigned decimal numbers of IMAP replies
 // (message numbers, sizes, UIDs); false for anything else.
 using System.Globalization;
 

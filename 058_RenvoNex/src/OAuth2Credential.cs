@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFolderImpl, OAuth2MechanismBase): a user name with an OAuth 2.0 access token for XOAUTH2 logins.
+// Written from its callers (ImapFolderImpl, OAuth2MechanismBase): a user name with an OAuth 2.0 access token for XOAUTH2 logins.
 using System.Net;
 
 internal class OAuth2Credential : NetworkCredential, ICredentialProvider

@@ -1,4 +1,4 @@
-// Gap written from its callers, declared in no copy: the helper each RenvoNex.Outlook.OutlookContactAddress creates for
+// Written from its callers, declared in no copy: the helper each RenvoNex.Outlook.OutlookContactAddress creates for
 // itself (`new OutlookAddressFactory(this)`, exposed as OutlookAddressHelper), which turns the address into the vCard ADR
 // value and back (the contact sections ContactAddresses / OutlookContactAddresses2 write and read ADR lines through it).
 // The ADR value is the seven vCard parts post office box; extended address; street; locality; region; postal code;

@@ -1,4 +1,4 @@
-// Gap written from its caller ParameterList.Parse (ParameterFactory.Instance, Create(name, value)), declared in no copy: the
+// Written from its caller ParameterList.Parse (ParameterFactory.Instance, Create(name, value)), declared in no copy: the
 // iCalendar (RFC 5545 3.2) parameter of a parsed content line, as the class of that parameter name the property code
 // builds and tests (VALUE IcalValueType, ENCODING EncodingValues, TZID TimeZoneIdProperty, CN CommonNameProperty, CUTYPE
 // CalendarUserType, ROLE ReplyRole, PARTSTAT ParticipationStatusProperty, RSVP RsvpProperty, SENT-BY/FMTTYPE/

@@ -1,4 +1,4 @@
-// Gap written from its caller (SaslSessionClient's SASL login through ProtocolRegistry.Parser): the POP3 AUTH command
+// Written from its caller (SaslSessionClient's SASL login through ProtocolRegistry.Parser): the POP3 AUTH command
 // (RFC 5034); the argument is the mechanism name, the server answers with a "+ " continuation.
 internal class ParserService : CommandBase
 {

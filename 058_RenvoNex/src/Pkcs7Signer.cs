@@ -1,4 +1,4 @@
-// Gap written from its callers (MailMessage2 Sign/VerifySignedContent/ExtractSignedContent/ExtractSigned; the EmailMessage
+// Written from its callers (MailMessage2 Sign/VerifySignedContent/ExtractSignedContent/ExtractSigned; the EmailMessage
 // rendering names it TaldarenUtility, declared nowhere either): S/MIME signed data over System.Security.Cryptography.Pkcs.
 // The signature carries the content (application/pkcs7-mime; smime-type=signed-data), so Verify gives the content back.
 // As MailMessage2's detached-signature check, only the signature value is checked, not the certificate chain.

@@ -1,4 +1,4 @@
-// Gap written from its callers (Pop3Client, ClientSettings, SaslClientSession, ResponseReader, Pop3UidlReader, CapabilityCommand):
+// Written from its callers (Pop3Client, ClientSettings, SaslClientSession, ResponseReader, Pop3UidlReader, CapabilityCommand):
 // the error a POP3 session raises for a negative or unreadable server reply.
 using System;
 

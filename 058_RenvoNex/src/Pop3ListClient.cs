@@ -1,4 +1,4 @@
-// Gap written from its callers (Pop3ClientAdapter through ProtocolRegistry.Tokenizer): the POP3 LIST command, giving
+// Written from its callers (Pop3ClientAdapter through ProtocolRegistry.Tokenizer): the POP3 LIST command, giving
 // each message's number and size, as Pop3UidlReader does for UIDL.
 using System;
 using RenvoNex.Pop3;

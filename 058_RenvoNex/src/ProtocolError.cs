@@ -1,4 +1,4 @@
-// Gap written from its callers: the error the SMTP classes throw for a refused or broken exchange
+// Written from its callers: the error the SMTP classes throw for a refused or broken exchange
 // (message + server response, or reply code + response) and for a host that cannot be reached.
 using System;
 

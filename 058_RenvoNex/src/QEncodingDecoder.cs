@@ -1,4 +1,4 @@
-// Gap written from its caller (TextDecoding.CreateDecoder for RetryPolicy3.QEncoding, which named the Base64Transform
+// Written from its caller (TextDecoding.CreateDecoder for RetryPolicy3.QEncoding, which named the Base64Transform
 // QuotedPrintableDecoder with a 'Q' flag that no copy has): the decoder of RFC 2047 "Q" text, quoted-printable in which
 // '_' stands for a blank. The '_' bytes become blanks before the quoted-printable decoder (QuotedPrintableEncoder, the
 // EncoderBase one CreateDecoder gives for quoted-printable) runs; an encoded "=5F" still gives '_'.

@@ -1,4 +1,4 @@
-// Gap written from its callers: the error for a recipient the server refused at RCPT TO (SmtpTransport.SendEnvelope);
+// Written from its callers: the error for a recipient the server refused at RCPT TO (SmtpTransport.SendEnvelope);
 // IsFatal is set when no recipient was accepted.
 internal class RecipientStatus : ProtocolError
 {

@@ -1,4 +1,4 @@
-// Gap written from its callers: the error for several recipients refused at RCPT TO (SmtpTransport.SendEnvelope);
+// Written from its callers: the error for several recipients refused at RCPT TO (SmtpTransport.SendEnvelope);
 // holds each RecipientStatus.
 using System.Collections;
 

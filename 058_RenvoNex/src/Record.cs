@@ -1,4 +1,4 @@
-// Gap written from its caller (SmtpSession.ParseEhloResponse, through SmtpCommands.ConnectionFactory): one line of a
+// Written from its caller (SmtpSession.ParseEhloResponse, through SmtpCommands.ConnectionFactory): one line of a
 // server reply, its code and its text (twin SmtpResponse of the left-out MailSession rendering: ygk/ygj).
 internal class Record
 {

@@ -1,4 +1,4 @@
-// Gap written from its callers (RecurrenceRuleBase in RenvoNex.cs, RecurrenceRule in RenvoNex.3.cs, and as ByDayValue
+// Written from its callers (RecurrenceRuleBase in RenvoNex.cs, RecurrenceRule in RenvoNex.3.cs, and as ByDayValue
 // RecurrenceBase, RecurrenceRuleProperty, RecurrenceRuleCodec, WeekDayList, WeeklyRecurrencePattern): one iCalendar BYDAY
 // value, a two-letter day code (or a comma-joined list of codes, as the converters build for "every day", "weekday" and
 // "weekend day") with an ordinal week number ("2MO" = second Monday, "-1FR" = last Friday, 0 = every week).

@@ -1,4 +1,4 @@
-// Gap written from its callers: the SMTP reply codes (RFC 5321) that the SMTP command classes compare and cast.
+// Written from its callers: the SMTP reply codes (RFC 5321) that the SMTP command classes compare and cast.
 internal enum ReplyCode
 {
 	ServiceReady = 220,

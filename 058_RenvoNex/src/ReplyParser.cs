@@ -1,4 +1,4 @@
-// Gap written from its callers (RequestSender, CommandSender, ProtocolSender, FtpCommandClient through SmtpCommands.ReplyParser):
+// Written from its callers (RequestSender, CommandSender, ProtocolSender, FtpCommandClient through SmtpCommands.ReplyParser):
 // sends the command queued on the SMTP connection and reads the server's reply code and text, at once or in the background.
 using System;
 

@@ -1,4 +1,4 @@
-// Gap written from its callers (Pop3ClientAdapter, the POP3 commands of ProtocolRegistry, MapperService): the POP3
+// Written from its callers (Pop3ClientAdapter, the POP3 commands of ProtocolRegistry, MapperService): the POP3
 // connection. Connect opens the TCP link (SSL from the start when asked), reads the greeting and the server's
 // capabilities (CAPA); the login (ResumeSession, Authenticate) uses a SASL mechanism the server lists (AUTH, RFC 5034)
 // or USER/PASS. Commands are written into the write buffer and sent by Flush; replies are read by the ResponseReader.

@@ -1,4 +1,4 @@
-// Gap written from its callers (SmtpTransport.BeginSend / EndSend): the state of an envelope sent in the background on the
+// Written from its callers (SmtpTransport.BeginSend / EndSend): the state of an envelope sent in the background on the
 // SMTP connection: MAIL FROM, RCPT TO for each recipient (refused ones gathered by the rules of SmtpTransport.SendEnvelope),
 // then DATA (MAIL FROM names `from`, as SendEnvelope does). End gives the writer for the message body, which carries the error for the refused recipients.
 // (MailPart.SendAsyncResult is another class: the MIME writer's state, nested in MailPart.)

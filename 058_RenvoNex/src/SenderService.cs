@@ -1,4 +1,4 @@
-// Gap written from its caller (SaslSessionClient's USER/PASS login through ProtocolRegistry.Sender): the POP3 USER command.
+// Written from its caller (SaslSessionClient's USER/PASS login through ProtocolRegistry.Sender): the POP3 USER command.
 internal class SenderService : CommandBase
 {
 	internal SenderService()

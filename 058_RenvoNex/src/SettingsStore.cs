@@ -1,4 +1,4 @@
-// Gap written by its role: the AUTH command, the first helper of SmtpCommands (twin SmtpResponseClient, Transport in the
+// Written by its role: the AUTH command, the first helper of SmtpCommands (twin SmtpResponseClient, Transport in the
 // left-out SmtpCommands.2 rendering: SendCommandWithArgument/SendCommand), over DataStream; DataStream.Authenticate sends
 // its AUTH line and the answers to the server's challenges through it. Returns the reply; the caller checks the code.
 internal class SettingsStore

@@ -1,4 +1,4 @@
-// Gap written from its callers: the base of the mail clients ImapFolderImpl (IMAP) and ClientSettings (POP3),
+// Written from its callers: the base of the mail clients ImapFolderImpl (IMAP) and ClientSettings (POP3),
 // holding host, port and credentials as MailTransport2 does for its own client.
 using System;
 

@@ -1,4 +1,4 @@
-// Gap written by its role: the STARTTLS command, the ninth helper of SmtpCommands (twin CertificateChecker,
+// Written by its role: the STARTTLS command, the ninth helper of SmtpCommands (twin CertificateChecker,
 // CertificateValidator in the left-out SmtpCommands.2 rendering: same checks), over DataStream; DataStream.Connect sends
 // it before switching the link to TLS. Only ServiceReady (220) lets the switch go on.
 internal class StreamFactory

@@ -1,4 +1,4 @@
-// Gap written from its caller (ImapFetchParser): a read-only stream over the raw text of an IMAP literal, one byte per
+// Written from its caller (ImapFetchParser): a read-only stream over the raw text of an IMAP literal, one byte per
 // character, so a literal held as one character per octet comes back byte for byte.
 using System.IO;
 

@@ -1,4 +1,4 @@
-// Gap written from its caller (TopResponseReader): a read-only stream over the text of a POP3 reply, one byte per
+// Written from its caller (TopResponseReader): a read-only stream over the text of a POP3 reply, one byte per
 // character, as the reply reader made one character per received byte.
 using System.IO;
 using System.Text;

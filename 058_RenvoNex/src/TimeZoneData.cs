@@ -1,4 +1,4 @@
-// Gap written from its callers (TimeZoneComponent2's constructor and static instance, TimeZoneCache, MeetingInvitation, which
+// Written from its callers (TimeZoneComponent2's constructor and static instance, TimeZoneCache, MeetingInvitation, which
 // name it TimeZoneDefinition3: that name is the compiled EWS XML type, another class; the left-out TimeZoneDefinition2.cs
 // builds the same zone wrapper from it with GetId/GetDaylightName/GetKey): a time zone of the system's zone list, over
 // System.TimeZoneInfo. The TZID is the standard name (the Windows zone key and standard name agree for most zones), the key

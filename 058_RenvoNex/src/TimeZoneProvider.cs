@@ -1,4 +1,4 @@
-// Gap written from its callers (TimeZoneCache, MeetingInvitation, the left-out TimeZoneDefinition2.cs: GetLocal, xwi,
+// Written from its callers (TimeZoneCache, MeetingInvitation, the left-out TimeZoneDefinition2.cs: GetLocal, xwi,
 // FindById; TimeZoneComponent2, which names it TimeZoneDefaults: GetUTC): the zones of the system's zone list.
 using System;
 

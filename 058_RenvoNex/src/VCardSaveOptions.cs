@@ -1,7 +1,7 @@
 using RenvoNex.Implementation.Parsing.Outlook.Mapi;
 using RenvoNex.Implementation.Parsing.vCard;
 
-// Gap written from its callers (ContactItem.SaveToFile/SaveToStream/WriteToStream, VCardSerializer.Write), declared in no
+// Written from its callers (ContactItem.SaveToFile/SaveToStream/WriteToStream, VCardSerializer.Write), declared in no
 // copy under this name: the vCard output options (ContactOutFormat.VCard). The other rendering's ContactFilter.cs (left
 // out) is the same options object on its own base: version, an X- extension switch that starts on, and a default
 // instance (version's default, switch on), which Create() follows.

@@ -1,4 +1,4 @@
-// Gap written from its callers (RecurrenceBase, CalendarRecurrence): which week of the month a monthly or yearly
+// Written from its callers (RecurrenceBase, CalendarRecurrence): which week of the month a monthly or yearly
 // recurrence falls in; the number is the week counted from 1, Last is counted from the end.
 internal enum WeekOfMonth
 {

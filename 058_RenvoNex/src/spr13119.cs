@@ -1,4 +1,4 @@
-// Gap written from its callers (PropertySetCodec): the exception its bounds checks throw when a
+// Written from its callers (PropertySetCodec): the exception its bounds checks throw when a
 // property-set stream is missing or shorter than declared; Load catches it and reads nothing.
 using System;
 

@@ -1,4 +1,4 @@
-// Gap written from its caller (MailConnection.Connect): the TLS stream the IMAP connection wraps its socket stream in,
+// Written from its caller (MailConnection.Connect): the TLS stream the IMAP connection wraps its socket stream in,
 // authenticated as client to the host with the client certificates; the caller's callback (else the default rules)
 // checks the server certificate.
 using System.IO;

@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapListCommand, ImapSession, ImapFolderImpl, ImapFolder): the folders a LIST reply names.
+// Written from its callers (ImapListCommand, ImapSession, ImapFolderImpl, ImapFolder): the folders a LIST reply names.
 using System.Collections.Generic;
 
 namespace RenvoNex.IMap

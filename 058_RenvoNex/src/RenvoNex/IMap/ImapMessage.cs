@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFetchParser, ImapFolderImpl): one message summary of an IMAP FETCH reply.
+// Written from its callers (ImapFetchParser, ImapFolderImpl): one message summary of an IMAP FETCH reply.
 using System;
 
 namespace RenvoNex.IMap

@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFetchParser, ImapSession, ImapFolderImpl, ImapClient): the message summaries of a folder.
+// Written from its callers (ImapFetchParser, ImapSession, ImapFolderImpl, ImapClient): the message summaries of a folder.
 using System.Collections.Generic;
 
 namespace RenvoNex.IMap

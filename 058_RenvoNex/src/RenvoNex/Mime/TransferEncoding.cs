@@ -1,4 +1,4 @@
-// Gap written from its callers (MimeBodyPart, MimePart2, MimePart3, RenvoNex.6): the Content-Transfer-Encoding of a MIME part.
+// Written from its callers (MimeBodyPart, MimePart2, MimePart3, RenvoNex.6): the Content-Transfer-Encoding of a MIME part.
 namespace RenvoNex.Mime
 {
 	internal enum TransferEncoding

@@ -1,4 +1,4 @@
-// Gap written from its callers (MailPart, MailMessageHeaders, MimeBodyPart): the ids of the mail headers; HeaderNames holds their text.
+// Written from its callers (MailPart, MailMessageHeaders, MimeBodyPart): the ids of the mail headers; HeaderNames holds their text.
 namespace RenvoNex.Implementation.Messages
 {
 	internal enum MailHeaderID

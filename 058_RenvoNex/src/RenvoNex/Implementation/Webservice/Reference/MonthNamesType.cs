@@ -1,4 +1,4 @@
-// Gap written from its callers (YearMonthDate, RelativeRecurrenceDto, RecurrenceBuilder, and under the name MonthName
+// Written from its callers (YearMonthDate, RelativeRecurrenceDto, RecurrenceBuilder, and under the name MonthName
 // RecurrencePattern and IndexedItem): the month of the web-service recurrence records, counted from 0 - every caller
 // converts it to the month number by adding 1 and back by subtracting 1 (the schema's month names, in calendar order).
 namespace RenvoNex.Implementation.Webservice.Reference
