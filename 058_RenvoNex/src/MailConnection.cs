@@ -195,7 +195,7 @@ internal partial class MailConnection : ServerConnection
                 ReservedWordTables.SharedInstance19.ExecuteCommand(this, timeout);
                 readGreeting = false;
             }
-            SslStream sslStream = new spr8804(target.vcl(), stream.GetInnerStream(), clientCertificates, target, Options, null, Protocol.certificateValidator);
+            SslStream sslStream = new ClientTlsStream(target.vcl(), stream.GetInnerStream(), clientCertificates, target, Options, null, Protocol.certificateValidator);
             stream.SetInnerStream(sslStream);
             // The parser must be rebuilt over the encrypted stream; the old one reads the raw
             // socket.

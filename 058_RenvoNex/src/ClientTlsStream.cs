@@ -6,9 +6,9 @@ using System.Net.Security;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 
-internal class spr8804 : SslStream
+internal class ClientTlsStream : SslStream
 {
-	internal spr8804(string host, Stream inner, X509CertificateCollection clientCertificates, CacheRequest target, ImapFolderImpl options, object state, RemoteCertificateValidationCallback validator)
+	internal ClientTlsStream(string host, Stream inner, X509CertificateCollection clientCertificates, CacheRequest target, ImapFolderImpl options, object state, RemoteCertificateValidationCallback validator)
 		: base(inner, false, validator)
 	{
 		AuthenticateAsClient(host, clientCertificates ?? new X509CertificateCollection(), SslProtocols.Tls12, false);
