@@ -10,13 +10,13 @@ internal class PropertySetCodec : BinaryPayload {
         try {
             var source = keyDirEntry.GetStream(entry.__nef2d127de37b942baad06145());
             if (source == null || entry.Size() < 0 || entry.Size() > source.Length - source.Position) {
-                throw new spr13119();
+                throw new PropertySetTruncatedException();
             }
             byte[] tempStreamBytes = new byte[entry.Size()];
             source.Read(tempStreamBytes, 0, (int)entry.Size());
             Generate(kg, tempStreamBytes);
         }
-        catch(spr13119) {
+        catch(PropertySetTruncatedException) {
         }
     }
     
@@ -102,7 +102,7 @@ internal class PropertySetCodec : BinaryPayload {
 
     private static void RequireBytes(byte[] byteStr, int idx, int count) {
         if (idx < 0 || idx > byteStr.Length - count) {
-            throw new spr13119();
+            throw new PropertySetTruncatedException();
         }
     }
 
@@ -115,7 +115,7 @@ internal class PropertySetCodec : BinaryPayload {
             A0 = A0 + A1;
             return;
         }
-        throw new spr13119();
+        throw new PropertySetTruncatedException();
     }
 
     /// <summary>

@@ -2,9 +2,9 @@
 // property-set stream is missing or shorter than declared; Load catches it and reads nothing.
 using System;
 
-internal class spr13119 : Exception
+internal class PropertySetTruncatedException : Exception
 {
-    internal spr13119()
+    internal PropertySetTruncatedException()
         : base("The property stream is shorter than its declared size.")
     {
     }
