@@ -196,10 +196,10 @@ internal class FindCompletedEventArgs : AsyncCompletedEventArgs
     /// Throws the stored exception if the call failed or was cancelled. Otherwise it returns the
     /// first result, cast to its expected type.
     /// </summary>
-    public spr8171 GetResult()
+    public FindResult GetResult()
     {
         base.RaiseExceptionIfNecessary();
-        return (spr8171) this.results[0];
+        return (FindResult) this.results[0];
     }
 }
 
