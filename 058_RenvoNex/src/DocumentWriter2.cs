@@ -141,20 +141,20 @@ internal class DocumentWriter2 : TokenBuilder
         {
             return 0;
         }
-        int index = spr11891.uby.uca()[(int)hash];
+        int index = CssPropertyTable.Instance.HashIndex()[(int)hash];
         if (index <= 0)
         {
             return 0;
         }
         while (true)
         {
-            string name = spr11891.uby.ucc()[index].uck;
+            string name = CssPropertyTable.Instance.Entries()[index].Name;
             if (name.Length == length && buffer.MatchesAt(range.Offset, name, 0))
             {
                 return (ushort)index;
             }
             index++;
-            if (spr11891.uby.ucc()[index].ucj != hash)
+            if (CssPropertyTable.Instance.Entries()[index].Hash != hash)
             {
                 return 0;
             }
