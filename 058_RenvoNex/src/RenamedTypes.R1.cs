@@ -116,7 +116,7 @@ global using PropertyBag2 = LongKeyDictionary;
 global using VCardDocument = HeaderList;
 // DraftMailItem = EmbeddedMessage and DistributionListItem = DistributionList: ItemsContainer's names for the "message" and
 // "DistributionList" item elements, which ItemContainer.cs / ItemChoice.cs (the other renderings) give as EmbeddedMessage /
-// DistributionList; MailMessage2.4.2's BuildOutlookItem builds a DraftMailItem exactly as System.Web.Mail's ApplyTnefMessage
+// DistributionList; MailMessage2.4.2's BuildOutlookItem builds a DraftMailItem exactly as MailMessage2.MimeConversion.cs's ApplyTnefMessage
 // builds its EmbeddedMessage (MIME text base64, message class, recipients with SMTP routing).
 global using DraftMailItem = EmbeddedMessage;
 global using DistributionListItem = DistributionList;

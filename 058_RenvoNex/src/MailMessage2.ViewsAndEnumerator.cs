@@ -98,7 +98,7 @@ internal partial class MailMessage2
 		}
 	}
 
-    // The enumerator MailMessage2.3's GetEnumerator returns, as the MailMessage2.10 copy declares it.
+    // The enumerator MailMessage2.SavingAndSigning.cs's GetEnumerator returns, as the MailMessage2.10 copy declares it.
     /// <summary>
     /// Yields exactly one item, the message itself. MoveNext returns true once and false afterwards
     /// until Reset is called.
