@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 // Exchange web-service proxy data class (MessageType: an e-mail item), missing from the library's generated proxy; named
-// EmbeddedMessage by its callers (ItemAttachmentType's item, Attachment's EWS constructor, System.Web.Mail's
+// EmbeddedMessage by its callers (ItemAttachmentType's item, Attachment's EWS constructor, MailMessage2.MimeConversion.cs's
 // ApplyTnefMessage). Scalars in the Get/Set form and arrays as properties, as the library's proxy classes hold them
 // (MessageAddresses.cs); only the members callers use.
 [XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 // Exchange web-service proxy data class (SingleRecipientType: one mailbox, an item's Sender or From), missing from the
-// library's generated proxy; named MailboxHolder by System.Web.Mail's ApplyTnefMessage.
+// library's generated proxy; named MailboxHolder by MailMessage2.MimeConversion.cs's ApplyTnefMessage.
 [XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
 internal class MailboxHolder
 {
