@@ -1,6 +1,6 @@
 // Written from its caller PropertyList.Parse (the content lines of a VCALENDAR: factory.CreateProperty(name, parameters, value)):
 // the concrete iCalendar (RFC 5545 3.7/3.8) property factory, which no copy holds. Each name gives the compiled class of that
-// property, the one the readers cast FindProperty(name) to (OutlookMessage2.9, CalendarFile, TimeZoneComponent2, RecurrenceRuleCodec);
+// property, the one the readers cast FindProperty(name) to (OutlookMessage2.Calendar, CalendarFile, TimeZoneComponent2, RecurrenceRuleCodec);
 // any other name (X-..., URL, RDATE, ...) is kept as a TextProperty with its text as given, so it is written back unchanged.
 using System;
 

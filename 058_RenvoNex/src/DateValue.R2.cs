@@ -1,5 +1,5 @@
 // Member of DateValue (the iCalendar DATE value; DateTimeValue, the DATE-TIME value, derives from it) that its callers use
-// and no copy declares (OutlookMessage2.9 writes DTSTART/DTEND/CREATED/DTSTAMP as .msg file times): the value as a UTC
+// and no copy declares (OutlookMessage2.Calendar writes DTSTART/DTEND/CREATED/DTSTAMP as .msg file times): the value as a UTC
 // instant. A DATE-TIME marked UTC ("...Z") is taken as it stands; any other value is taken as local time of this machine
 // (a TZID zone of the value is not applied here).
 using System;

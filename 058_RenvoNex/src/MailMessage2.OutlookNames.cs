@@ -1,4 +1,4 @@
-// The names the MailMessage2 -> OutlookMessage2 conversion (OutlookMessage2.2/.5/.6/.8) calls
+// The names the MailMessage2 -> OutlookMessage2 conversion (OutlookMessage2.Loading/.PropertyWriting/.MailBodies/.Attachments) calls
 // MailMessage2's members by; each forwards to the member that holds the data.
 using System.Collections.Generic;
 using System.Text;

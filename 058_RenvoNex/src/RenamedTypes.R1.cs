@@ -18,7 +18,7 @@ global using AttributeLevel = RenvoNex.Implementation.Messages.TNEFAttributeLeve
 // entry interface EntryBase; the twin copy (EntryDescriptor, IStoreReader, QualifiedTypeName) names it IRecordHeader.
 global using EntryBase = IRecordHeader;
 // The outbound code page detector (counts the characters of a text, then picks a code page that encodes them):
-// NCS.c_.cs, PstStore and NodeTable name CharsetResolver TextEncodingHelper.
+// OutlookMessage2.MailConversion.cs, PstStore and NodeTable name CharsetResolver TextEncodingHelper.
 global using TextEncodingHelper = CharsetResolver;
 // The text sink the HTML/RTF readers copy text to: TextNodeReader, PageTable, ChunkDecoder, TextCursor and MarkupWriterBase
 // name ITextSink CharSink (same members: IsFull, Write(char[], int, int), Write(int); PieceTable is its twin of TextNodeReader).
@@ -36,7 +36,7 @@ global using VTimeZoneRecord = TimeZoneDefinition;
 global using TimeZoneDefinition2 = TimeZoneComponent2;
 // The appointment view of a .msg item: OutlookMessage2.CreateMessageImpl, OutlookAppointment (r0.cs) and MeetingRequestConverter
 // name AppointmentItem AppointmentAdapter (the twin OutlookMessage.2.cs creates AppointmentItem(this) at the same message-class
-// checks where OutlookMessage2.3.cs creates AppointmentAdapter(this)).
+// checks where OutlookMessage2.FilesAndTnef.cs creates AppointmentAdapter(this)).
 global using AppointmentAdapter = AppointmentItem;
 // The item views OutlookMessage2.CreateMessageImpl returns (IMailAddressInfo: DisplayName = message class, Address = subject,
 // Label = body, as TaskItem/OutlookNote/ActivityItem implement it): the twin OutlookMessage.2.cs returns the same items as

@@ -123,7 +123,7 @@ global using ExpandOptions = CalendarComponentList;
 // ones do not, as in the EWS schema).
 global using DataRecord = DayPatternBase;
 global using DataObject = CalendarNode;
-// The VCALENDAR object: MeetingInvitation, OutlookMessage2.5/.9, CalendarEvent and the appointment writer name CalendarFile
+// The VCALENDAR object: MeetingInvitation, OutlookMessage2.PropertyWriting/.Calendar, CalendarEvent and the appointment writer name CalendarFile
 // (properties + component list, (properties, components) constructor, Load(stream), the BEGIN:VCALENDAR text) CalendarObject.
 global using CalendarObject = CalendarFile;
 // The VTIMEZONE component: TimeZoneCatalog, VTimeZone, TimeZoneCache, MeetingInvitation and the zone writer name
@@ -137,7 +137,7 @@ global using StandardTime = StandardComponent;
 global using AttendeeCollection = PropertyList;
 // The TEXT-value mark of the calendar properties (IPostalCode) under the name of the CalendarProperty2 rendering.
 global using IValueProperty = IPostalCode;
-// DTSTART: TimeZoneCatalog, VTimeZone, MeetingInvitation and OutlookMessage2.9 name DtStartProperty StartDateProperty
+// DTSTART: TimeZoneCatalog, VTimeZone, MeetingInvitation and OutlookMessage2.Calendar name DtStartProperty StartDateProperty
 // (StartDateProperty.cs, the same constructors over the missing ComponentProperty base, stays out).
 global using StartDateProperty = DtStartProperty;
 // The iCalendar DURATION value: MeetingInvitation and the TRIGGER/DURATION properties of another rendering name TimeSpanValue DurationValue.

@@ -1,7 +1,7 @@
 using RenvoNex.Outlook;
 
 // OutlookMessage2's fields: every half uses them and none declares them. The static constructor
-// (OutlookMessage2.10.cs) sets initialized and prefixBytes; _Initialize (OutlookMessage2.cs) creates
+// (OutlookMessage2.EmbeddedMessages.cs) sets initialized and prefixBytes; _Initialize (OutlookMessage2.cs) creates
 // the collections.
 internal sealed partial class OutlookMessage2
 {
