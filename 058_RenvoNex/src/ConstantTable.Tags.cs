@@ -1,5 +1,5 @@
 // PR_ tags of ConstantTable's name table (ConstantTable.cs) that no MAPI header here holds (Exchange store, address book,
-// profile, news and pst properties). Each value is the one the static constructor (ConstantTable.3.cs) assigns to the coded
+// profile, news and pst properties). Each value is the one the static constructor (ConstantTable.StaticConstructor.cs) assigns to the coded
 // field in the same place: the constructor assigns the tags in the name table's order (string tags as X, X_A, X_W, as the
 // 567 header-checked tags show), so the unnamed run between two named tags is lined up with the names between them, checked
 // by type (_W = PT_UNICODE, _O = PT_OBJECT, a stem with a _W twin = PT_STRING8, same property id as its stem). Only runs

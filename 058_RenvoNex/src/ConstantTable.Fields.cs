@@ -1,4 +1,4 @@
-// Declarations of ConstantTable's fields. The static constructor (ConstantTable.3.cs) assigns the
+// Declarations of ConstantTable's fields. The static constructor (ConstantTable.StaticConstructor.cs) assigns the
 // coded fields and the name table (ConstantTable.cs) keys on the PR_ tags; neither file declares them.
 // PR_ values: the MAPI property tags, PROP_TAG(type, id) as the MAPI headers define them
 // (string tags as PT_STRING8, their _W twins as PT_UNICODE).
