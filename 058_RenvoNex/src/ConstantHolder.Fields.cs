@@ -1,4 +1,4 @@
-// Fields of ConstantHolder that its static constructor (ConstantHolder.3.cs) assigns and no copy declares.
+// Fields of ConstantHolder that its static constructor (ConstantHolder.StaticConstructor.cs) assigns and no copy declares.
 internal sealed partial class ConstantHolder
 {
 	// The tag -> text cache the static constructor allocates (ConstantHolder.2.cs, which declared it with GetText, is left
