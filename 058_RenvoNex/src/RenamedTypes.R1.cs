@@ -34,7 +34,7 @@ global using VTimeZoneRecord = TimeZoneDefinition;
 // (CalendarDocument = TimeZoneComponent), Id = GetTZId, Default = Instance, GetUtcOffset, SetOffset = UpdateOffset, HasDaylightTime).
 // Free, as TimeZoneDefinition2.2.cs (a copy of TimeZoneDefinition) is left out.
 global using TimeZoneDefinition2 = TimeZoneComponent2;
-// The appointment view of a .msg item: OutlookMessage2.CreateMessageImpl, OutlookAppointment (r0.cs) and MeetingRequestConverter
+// The appointment view of a .msg item: OutlookMessage2.CreateMessageImpl, OutlookAppointment (OutlookContact.cs) and MeetingRequestConverter
 // name AppointmentItem AppointmentAdapter (the twin OutlookMessage.2.cs creates AppointmentItem(this) at the same message-class
 // checks where OutlookMessage2.FilesAndTnef.cs creates AppointmentAdapter(this)).
 global using AppointmentAdapter = AppointmentItem;
@@ -44,7 +44,7 @@ global using AppointmentAdapter = AppointmentItem;
 global using IAttachmentHost = IMailAddressInfo;
 // The appointment's meeting recipients: AppointmentItem names MeetingInvite (ctor(OutlookMessage2): unsendable-recipient blob,
 // PR_RESPONSE_REQUESTED flag, the message's organizer/attendee recipients; WriteAttendees(component) = AttendeeList.WriteTo)
-// AttendeeList; r0.cs reads its response-requested flag (IsReadOnly) as adapter.nqz().wxb()/wxc().
+// AttendeeList; OutlookContact.cs reads its response-requested flag (IsReadOnly) as adapter.nqz().wxb()/wxc().
 global using AttendeeList = MeetingInvite;
 // The pending-whitespace state of the plain-text writers: PieceTable (twin of TextNodeReader) names SyncMode PrintState
 // (PendingSpace = Space, PendingLineBreak = LineBreak; SyncMode.cs).
