@@ -1,4 +1,4 @@
-// Members of ContentDisposition (spr.cs holds only its two type names) that its callers (MailMessage2, BasePart,
+// Members of ContentDisposition (MailTemplate.2.cs holds only its two type names) that its callers (MailMessage2, BasePart,
 // MimePartParser, MimeConverter) use: a parsed Content-Disposition header value.
 using System;
 using System.Collections.Specialized;

@@ -242,7 +242,7 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
 
 // The other rendering's copy of DailyRecurrencePattern (on its pattern base RecurrencePattern2, used by the
 // left-out OutlookRecurrenceCodec); the compiled copy is DailyRecurrencePattern.cs on RecurrencePatternBase
-// (RecurrenceRuleCodec's model). Kept out of the build as frame.cs keeps its PageFile copies.
+// (RecurrenceRuleCodec's model). Kept out of the build as FileHeader.2.cs keeps its PageFile copies.
 #if RENVONEX_RECURRENCE_PATTERN2_COPY
 internal sealed class DailyRecurrencePattern : RecurrencePattern2,
                                                 IOutlookRecurrencePattern

@@ -73,7 +73,7 @@ global using OptionKey = ExportFormat;
 // char buffer cannot be allocated, where its twin BufferedTextReader throws CodecException("Transform Failure.", ex) at
 // the same step; CodecException.cs (message / message+inner ctors) is the only copy declared.
 global using DecodingException = CodecException;
-// The PST ROOT record's fAMapValid byte ([MS-PST] 2.2.2.5): TreeNode (frame.cs PropertyStore, the other rendering of the ROOT
+// The PST ROOT record's fAMapValid byte ([MS-PST] 2.2.2.5): TreeNode (FileHeader.2.cs PropertyStore, the other rendering of the ROOT
 // record PageInfo) holds it as EntryDetails, read as (EntryDetails)reader.ReadByte() and tested against Invalid/Valid in
 // PageFile.cs, exactly as DataStore does with PageInfo.AMapValid of type DisplayMode (Enums.cs, three values 0..2).
 global using EntryDetails = DisplayMode;
@@ -92,7 +92,7 @@ global using AttachmentParser = AttachmentInfo;
 // Items lists the same item elements ("Contact" -> Contact, "CalendarItem", "DistributionList", ...) as ItemsContainer's
 // MessageItem[] Items (MessageItem.cs).
 global using ExchangeMessage = MessageItem;
-// EncryptionMode = VisibilityLevel: in the compiled pst code (BlockReference, LocatorRecord, frame.cs CurrentFormat) it is the
+// EncryptionMode = VisibilityLevel: in the compiled pst code (BlockReference, LocatorRecord, FileHeader.2.cs CurrentFormat) it is the
 // file format, Unicode (64-bit ids, LocatorRecord's "x64" layout) or Ansi (32-bit), exactly VisibilityLevel's two values.
 global using EncryptionMode = VisibilityLevel;
 // BaseFolderId = ItemBaseType: FolderRequest's folder ids (BaseFolderId[]) are the same abstract folder-reference base

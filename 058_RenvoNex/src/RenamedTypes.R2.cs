@@ -142,7 +142,7 @@ global using IValueProperty = IPostalCode;
 global using StartDateProperty = DtStartProperty;
 // The iCalendar DURATION value: MeetingInvitation and the TRIGGER/DURATION properties of another rendering name TimeSpanValue DurationValue.
 global using DurationValue = TimeSpanValue;
-// The message class under another rendering's name: EmailMessage (spr.cs, Imap.cs, DirEntry.cs, EntryCollection.2) is
+// The message class under another rendering's name: EmailMessage (MailTemplate.2.cs, Imap.cs, DirEntry.cs, EntryCollection.2) is
 // MailMessage2 (the same class header; EmailMessage_.cs stays out, RenvoNex.R2.props).
 global using EmailMessage = MailMessage2;
 // The iCalendar value helper (quote/unquote, escape/unescape, text of a value): ActionDisplayValue, Essentials and the
@@ -171,7 +171,7 @@ global using MonthName = RenvoNex.Implementation.Webservice.Reference.MonthNames
 // numbers: QuotedPrintable 0, Base64 1, SevenBit 2, EightBit 3, Binary 4, UUEncode 5, BinHex 6, unset -1) names RetryPolicy3
 // ValueEncoding; its coder calls are TextDecoding's, as VCardProperty's.
 global using ValueEncoding = RetryPolicy3;
-// The red-black colour of a compound-file directory entry: DirectoryEntry2 (san.cs) names DirEntryColor (its twin
+// The red-black colour of a compound-file directory entry: DirectoryEntry2 (DirectoryEntry2.2.cs) names DirEntryColor (its twin
 // DirectoryEntry, same ReadByte cast) NodeColor.
 global using NodeColor = RenvoNex.Implementation.Parsing.Outlook.Storage.System.DirEntryColor;
 // The calendar-address list of the DELEGATED-FROM / MEMBER parameters: the Essentials.cs rendering (DelegatedFromParameter)

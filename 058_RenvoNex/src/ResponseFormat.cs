@@ -11,7 +11,7 @@ internal enum ResponseFormat
     pkw = 3,
     pkx = 4,
     pky = 5,
-    // The compound-file directory entry types DirectoryEntry2 (san.cs) and the .msg writers name: Storage and Stream as the
+    // The compound-file directory entry types DirectoryEntry2 (DirectoryEntry2.2.cs) and the .msg writers name: Storage and Stream as the
     // named twin Direction (Storage = 1, Stream = 2, LockBytes = 3, Property = 4), Empty (unallocated entry) 0 and Root 5,
     // the compound file format's other two entry types.
     Empty = pkt,
