@@ -1,6 +1,6 @@
 // LimitedTextWriter (the capped text sink PieceTable.ReadString / TextNodeReader fill through WriteTo) as an ITextSink,
 // as ChunkStore is: the writes go to its Append methods and IsFull is its limit test. Its base name TextWriterBase is
-// the text sink itself (alias in RenamedTypes.R1.cs; the twin copy LimitedTextWriter.cs derives from IRefreshableStore,
+// the text sink itself (alias in RenamedTypes.Outlook.cs; the twin copy LimitedTextWriter.cs derives from IRefreshableStore,
 // which is a CharSink = ITextSink).
 internal partial class LimitedTextWriter
 {

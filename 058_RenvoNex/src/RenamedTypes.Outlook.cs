@@ -63,7 +63,7 @@ global using MultiValuePropertySerializer = RenvoNex.MultiValuePropertySerialize
 // sets Priority2.EndOfFile/MarkerStart..End/CloseNested/RemoveNested/Text/Tag).
 global using ParseMode = Priority2;
 // LimitedTextWriter.2's base: the text sink (its twin LimitedTextWriter.cs derives from IRefreshableStore : CharSink =
-// ITextSink; PieceTable/TextNodeReader pass it where an ITextSink is taken). Members in LimitedTextWriter.R1.cs.
+// ITextSink; PieceTable/TextNodeReader pass it where an ITextSink is taken). Members in LimitedTextWriter.TextSink.cs.
 global using TextWriterBase = ITextSink;
 // The converter setting key: CharStreamWriter sends Dispatch(OptionKey.Encoding, enc) where its twin EncodingStreamWriter.cs
 // sends Notify(ExportFormat.Encoding, enc) at the same step; IDispatcher (Interfaces.3.cs) takes it. ExportFormat (Enums.cs)
