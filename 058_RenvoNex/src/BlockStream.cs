@@ -1,5 +1,5 @@
 // Written from its callers: the converter stream of the text/HTML/RTF converter pipelines, declared in no copy.
-// One class under three names (aliases in RenamedTypes.R2.cs): StreamCopier.CopyStream creates it as ProgressStream(source,
+// One class under three names (aliases in RenamedTypes.Mime.cs): StreamCopier.CopyStream creates it as ProgressStream(source,
 // converter) and reads converted bytes from it; the builders' BeginTransform(Stream, BlockStream) hand it to the pipeline's
 // writer as the byte sink (ByteSink in TextEncodingWriter/CharStreamWriter: SetReader, GetBuffer, Commit, Complete) and
 // BeginTransformSource(BlockStream, Stream) to the pipeline's reader as the byte source (StreamTextReader/BlockDecoder:

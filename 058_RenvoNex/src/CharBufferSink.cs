@@ -3,7 +3,7 @@
 // the HtmlWriter/MsoHtmlReader/HtmlRtfConverter implementations use.
 // This is IFlushable (Interfaces.cs), the converter chain's restart interface under the other rendering's name
 // (WordMarkupConverter implements only CharBufferSink and registers itself through SourceNode.SetListener(IFlushable); same
-// three members, HasPendingOutput = CanReset): alias CharBufferSink = IFlushable (RenamedTypes.R2.cs), this copy kept out.
+// three members, HasPendingOutput = CanReset): alias CharBufferSink = IFlushable (RenamedTypes.Mime.cs), this copy kept out.
 #if RENVONEX_SINK_COPY
 internal interface CharBufferSink
 {

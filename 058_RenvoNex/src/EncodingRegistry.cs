@@ -2,7 +2,7 @@
 // (the twin CodePageInfo read CodePageCatalog.bmm.bnv / .bnx, declared nowhere either): the registry of the charsets the code can name,
 // by code page and by name (names matched without regard to case). It is built on first use from the encodings the runtime provides
 // (code page, IANA/web name, display name). The culture side of the database is CharsetTable2 (for Charset);
-// FilterCodePages is in EncodingRegistry.R2.cs.
+// FilterCodePages is in EncodingRegistry.DetectionOrder.cs.
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -701,7 +701,7 @@ internal enum PermissionFlags2
 }
 
 #if RENVONEX_RETRYPOLICY2_COPY
-// RetryPolicy2 is the RTF encapsulation (global alias in RenamedTypes.R2.cs onto IO/Rtf RtfEncapsulation).
+// RetryPolicy2 is the RTF encapsulation (global alias in RenamedTypes.Mime.cs onto IO/Rtf RtfEncapsulation).
 internal enum RetryPolicy2
 {
 	Value0 = 0,

@@ -193,7 +193,7 @@ internal enum RecurrenceFlags
 }
 
 // The text-node kind: IO/RunType.cs (compiled) is the same enum (same values in the same order); alias
-// ProtectionMask = RunType in RenamedTypes.R2.cs. This copy is kept out.
+// ProtectionMask = RunType in RenamedTypes.Mime.cs. This copy is kept out.
 #if RENVONEX_RUNTYPE_COPY
 /// <summary>
 /// Value3221225472 is Value2147483648 | Value1073741824 (0x80000000 + 0x40000000 = 0xC0000000), and

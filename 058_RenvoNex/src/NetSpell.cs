@@ -179,7 +179,7 @@ internal class ContactExporter : MessageConverter
 
 // DateTimeProperty2 is TimeOfDayValue (Essentials.cs) in another rendering: the iCalendar TIME value (HHmmss / HHmmss\Z) with its
 // zone and UTC flag, same fields and (zone) / (DateTime, zone) constructors; TimeOfDayValue has the method forms
-// DateTimeValue.2 calls (IsUtc(), SetUtc, GetTimeZone, SetTimeZone), so this copy is kept out (alias in RenamedTypes.R2.cs).
+// DateTimeValue.2 calls (IsUtc(), SetUtc, GetTimeZone, SetTimeZone), so this copy is kept out (alias in RenamedTypes.Mime.cs).
 #if RENVONEX_TIME_COPY
 internal partial class DateTimeProperty2 : ComponentBase
 {
@@ -340,7 +340,7 @@ internal abstract class ComponentFactory
 
 // SENT-BY / FMTTYPE / DELEGATED-FROM parameters: the same three classes as Essentials.cs's SentByParameter, FormatTypeParameter and
 // DelegatedFromParameter (same names, constructors and values; Address/Delegator there as GetAddress()); those are kept
-// (ParameterFactory creates them), these stay out (aliases in RenamedTypes.R2.cs).
+// (ParameterFactory creates them), these stay out (aliases in RenamedTypes.Mime.cs).
 #if RENVONEX_PARAM_COPY
 internal class SentByProperty : ParameterBase
 {

@@ -2,7 +2,7 @@
 // FREQ, INTERVAL, COUNT, UNTIL, WKST and the BYDAY / BYMONTH / BYMONTHDAY / BYSETPOS lists. RecurrenceRuleProperty and
 // RecurrenceRule (RenvoNex.3.cs) hold one, the Outlook recurrence builders (RecurrenceRuleBase, RecurrenceBase, the
 // recurrence patterns) fill one and RecurrenceRuleCodec / RecurrenceRule.getOutlookRecurrence read one back.
-// RecurrenceRule2 is the same class (RenamedTypes.R2.cs). An unset INTERVAL or COUNT reads as -1 (the callers test >= 0).
+// RecurrenceRule2 is the same class (RenamedTypes.Mime.cs). An unset INTERVAL or COUNT reads as -1 (the callers test >= 0).
 using System;
 using System.Collections;
 using System.Text;

@@ -141,5 +141,5 @@ global using BaseEntity = ItemIdBase;
 global using FolderIdChoice = FolderTarget;
 // SMTP authentication: OAuth2Mechanism adds ISaslMechanism to OAuth2MechanismBase (an ICredentialProvider2), and SmtpTransport
 // lists it among its AuthMethod[] defaults; AuthMethod / IImapExtension / Authenticator are already this one SASL mechanism
-// interface (RenamedTypes.R2.cs), so ISaslMechanism is it too (re-listing the base's interface).
+// interface (RenamedTypes.Mime.cs), so ISaslMechanism is it too (re-listing the base's interface).
 global using ISaslMechanism = ICredentialProvider2;

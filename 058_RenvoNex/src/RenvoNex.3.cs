@@ -5,7 +5,7 @@ using RenvoNex.Outlook;
 
 // RecurrenceRule is RecurrenceRuleProperty (RecurrenceRuleProperty.cs) in another rendering, member for member (GetFrequency() =
 // Recurrence, getOutlookRecurrence = ToRecurrence, same four constructors); RecurrenceRuleProperty is kept with its family
-// (RecurrenceBase, SystemTimeRule, ZoneDataBuilder), this copy is kept out (RenamedTypes.R2.cs).
+// (RecurrenceBase, SystemTimeRule, ZoneDataBuilder), this copy is kept out (RenamedTypes.Mime.cs).
 #if RENVONEX_RRULE_COPY
 /// <summary>
 /// Implements calendar property RRULE.

@@ -2,7 +2,7 @@ using System;
 using RenvoNex.Outlook;
 
 // RecurrenceRuleBase is RecurrenceBase (RecurrenceBase.cs) in another rendering, member for member (To*Rule = Convert*,
-// CreateRule = BuildRule, ToRecurrenceDay = ToByDayValue); RecurrenceBase is compiled, this copy is kept out (RenamedTypes.R2.cs).
+// CreateRule = BuildRule, ToRecurrenceDay = ToByDayValue); RecurrenceBase is compiled, this copy is kept out (RenamedTypes.Mime.cs).
 #if RENVONEX_RECURRENCE_COPY
 /// <summary>
 /// Base for recurrence patterns. Interval, end date, count and week start default to 0, MinValue,

@@ -1,7 +1,7 @@
 // Written from its callers: the iCalendar DURATION value (RFC 5545 3.3.6), "[+|-]P" then either "nW" or
 // "[nD][T[nH][nM][nS]]" ("-PT15M" = 15 minutes before, "P1DT2H" = one day two hours): the alarm offset of a TRIGGER
 // (TriggerProperty keeps one when the text is not a date-time) and the length of a DURATION. DurationValue is the same
-// value under another rendering's name (RenamedTypes.R2.cs).
+// value under another rendering's name (RenamedTypes.Mime.cs).
 using System;
 using System.Text;
 

@@ -1,7 +1,7 @@
 // Written from its callers: the iCalendar VTIMEZONE component (RFC 5545 3.6.5): its TZID property and the STANDARD /
 // DAYLIGHT observance components (TimeZoneCatalog and VTimeZone build one per zone, TimeZoneCache keys them by TZID,
 // TimeZoneComponent2 reads the offsets from the observances). CalendarDocument is the same class under another
-// rendering's name (RenamedTypes.R2.cs).
+// rendering's name (RenamedTypes.Mime.cs).
 using System.Text;
 
 internal class TimeZoneComponent : CalendarComponent

@@ -53,7 +53,7 @@ global using ValidationOptions = WindowSettings;
 global using IMailItem = IMailMessage;
 // The static text-conversion helper in three renderings: TextTransforms and TextCodec are RtfTextConverter (same twelve
 // members in the same order, each over its own copy of the converter pipelines); the FormattingSpire.Email.cs copy is the one
-// MailMessage2/OutlookMessage2 call and its pipelines are kept (RtfTextConverter.R2.cs gives the other names).
+// MailMessage2/OutlookMessage2 call and its pipelines are kept (RtfTextConverter.OtherNames.cs gives the other names).
 global using TextTransforms = RtfTextConverter;
 global using TextCodec = RtfTextConverter;
 // One step of a text conversion: the kept converter rendering names RtfConversionStep (IsComplete/Process, as PrettyPrinter
