@@ -1,4 +1,4 @@
-// Type name joins of slice R2: one class that callers name in two ways.
+// Type name joins of the MIME/SMTP/POP3/IMAP side: one class that callers name in two ways.
 // IMAP message flags: ImapSession and ImapHostInfo name MessageFlags2 (static Seen()/Deleted()/Flagged()) HeaderToken.
 global using HeaderToken = MessageFlags2;
 // Types declared in a namespace that global-namespace files of this slice name without a using.
