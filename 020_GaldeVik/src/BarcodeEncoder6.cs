@@ -17,8 +17,7 @@ internal class BarcodeEncoder6 : EncoderBase {
     }
 
     private string EncodeDefault(string text) {
-        string result = Encode(text, 2);
-        return result;
+        return Encode(text, 2);
     }
 
     internal string Transform(string text, bool parseParentheses) {

@@ -528,8 +528,7 @@ internal sealed class StreamWrapper : System.IO.Stream
 
 	public override int Read(byte[] buffer, int offset, int count)
 	{
-		int num = this.innerStream.Read(buffer, offset, count);
-		return num;
+		return this.innerStream.Read(buffer, offset, count);
 	}
 
 	public override long Seek(long offset, System.IO.SeekOrigin origin)

@@ -331,8 +331,7 @@ internal class Edge : IComparable
 		if (obj is Edge)
 		{
 			Edge item = (Edge)obj;
-			int start = (int)(this.GetSlope() - item.GetSlope());
-			return start;
+			return (int)(this.GetSlope() - item.GetSlope());
 		}
 		return -1;
 	}

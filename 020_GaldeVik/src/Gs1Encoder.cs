@@ -711,8 +711,7 @@ internal class Gs1Encoder : EncoderBase {
         }
         int value = sums.Sum() % 211;
         value = 211 * (characters.Count + 1 - 4) + value;
-        IntList4 result = BuildCharacter(value);
-        return result;
+        return BuildCharacter(value);
     }
 
     internal static IntList4 EncodeCombination(int value, int modules, int elementCount, int maxWidth, int noNarrow) {

@@ -74,8 +74,7 @@ internal class Attachment3 : MimeEntity2
     [System.Runtime.CompilerServices.SpecialName]
     public System.Uri GetContentLocation()
     {
-        System.Uri uri = this.zd();
-        return uri;
+        return this.zd();
     }
 
     /// <summary>

@@ -41,8 +41,7 @@ internal class ByteSource : StreamWrapper
 
     public override int EndRead(System.IAsyncResult asyncResult)
     {
-        int bytesRead = ByteSource.ReadAsyncResult.CompleteRead(asyncResult);
-        return bytesRead;
+        return ByteSource.ReadAsyncResult.CompleteRead(asyncResult);
     }
 
     public override int Read(byte[] buffer, int offset, int count)

@@ -284,8 +284,7 @@ internal class Channel2 : System.IO.Stream {
         return innerStream.Seek(offset, origin);
     }
     public override int Read(Byte[] buffer, int offset, int count) {
-        int nRead = innerStream.Read(buffer, offset, count);
-        return nRead;
+        return innerStream.Read(buffer, offset, count);
     }
     public override void Write(Byte[] buffer, int offset, int count) {
         innerStream.Write(buffer, offset, count);

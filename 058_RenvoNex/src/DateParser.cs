@@ -198,8 +198,7 @@ internal static class DateParser
                 ofs = GetTimeFromRFC822(match.Groups["ofs"].Value);
                 // The offset is subtracted to reach UTC: "12:00 +0200" becomes 10:00 UTC, and
                 // "12:00 EST" (-5 h) becomes 17:00 UTC.
-                DateTime dt = new DateTime(year, month, day, hour, min, sec, ms, DateTimeKind.Utc) - ofs;
-                return dt;
+                return new DateTime(year, month, day, hour, min, sec, ms, DateTimeKind.Utc) - ofs;
             }
             catch (Exception e)
             {

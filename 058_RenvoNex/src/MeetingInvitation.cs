@@ -410,8 +410,7 @@ internal sealed class MeetingInvitation : Attachment3
 		CalendarComponentList components = new CalendarComponentList();
 		components.TryAdd( timeZoneDocument );
 		components.TryAdd(meeting);
-		CalendarObject calendarObject = new CalendarObject( calendarProperties, components );
-		return calendarObject;
+		return new CalendarObject( calendarProperties, components );
 	}
 
 	/// <summary>

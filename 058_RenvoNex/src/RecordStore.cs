@@ -186,8 +186,7 @@ internal class RecordStore {
   }
   private ChunkHeader ReadHeader(PropertyTag offset) {
     byte[] data = dataFile.ReadEntry(offset);
-    ChunkHeader a = new ChunkHeader(data);
-    return a;
+    return new ChunkHeader(data);
   }
   private IDictionary<decimal, object> ReadChildMap(byte[] data, byte keySize) {
     IDictionary<decimal, object> dictionary = new Dictionary<decimal, object>();

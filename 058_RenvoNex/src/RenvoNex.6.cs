@@ -440,8 +440,7 @@ internal abstract class Attachment4 : IDisposable
         // gives "a.txt".
         int idx = fileName.LastIndexOfAny(new[] {'\\', ':'}, fileName.Length - 1, fileName.Length);
         // A name with no separator is returned whole.
-        string name = (idx >= 0) ? fileName.Substring(idx + 1, fileName.Length - idx - 1) : fileName;
-        return name;
+        return (idx >= 0) ? fileName.Substring(idx + 1, fileName.Length - idx - 1) : fileName;
     }
 
     public virtual void SaveToFile(string fileName)

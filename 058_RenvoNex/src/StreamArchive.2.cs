@@ -114,8 +114,7 @@ internal static class StreamArchive
         }
 
 
-        var retCollection = new Archive(applicationName, timestamp, fileList, checkSum);
-        return retCollection;
+        return new Archive(applicationName, timestamp, fileList, checkSum);
     }
 
     public static void CopyStream(Stream sourceStream, Stream destinationStream)

@@ -95,8 +95,7 @@ internal class StreamWrapper : StreamCopier2
 	}
 	public override int EndRead(IAsyncResult result)
 	{
-		int result2 = source.EndRead(result);
-		return result2;
+		return source.EndRead(result);
 	}
 	public override void EndWrite(IAsyncResult asyncResult)
 	{
@@ -108,13 +107,11 @@ internal class StreamWrapper : StreamCopier2
 	}
 	public override int Read(byte[] buffer, int offset, int count)
 	{
-		int result = source.Read(buffer, offset, count);
-		return result;
+		return source.Read(buffer, offset, count);
 	}
 	public override long Seek(long offset, System.IO.SeekOrigin origin)
 	{
-		long result = source.Seek(offset, origin);
-		return result;
+		return source.Seek(offset, origin);
 	}
 	public override void SetLength(long value)
 	{

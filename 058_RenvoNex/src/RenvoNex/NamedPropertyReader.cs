@@ -159,8 +159,7 @@ namespace RenvoNex
         protected static long
             ReadOffsetField(byte[] A_0)
         {
-            long num = (long)BitConverter.ToUInt32(A_0, 0);
-            return num;
+            return (long)BitConverter.ToUInt32(A_0, 0);
         }
         /// <summary>
         /// A_1 is where the value starts in A_0; variable-size types take all the bytes from there
