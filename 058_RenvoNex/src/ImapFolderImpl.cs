@@ -1590,20 +1590,20 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 		{
 			throw new ArgumentNullException("node");
 		}
-		string text = node.Attributes["Name"].Value;
+		string fieldName = node.Attributes["Name"].Value;
 		if (node.Attributes["Operator"] == null)
 		{
 			throw new ArgumentNullException("node");
 		}
-		string text2 = node.Attributes["Operator"].Value;
+		string operatorName = node.Attributes["Operator"].Value;
 		if (node.Attributes["Value"] == null)
 		{
 			throw new ArgumentNullException("node");
 		}
-		string text3 = node.Attributes["Value"].Value;
+		string value = node.Attributes["Value"].Value;
 		// A missing Name, Operator or Value attribute throws, but an empty Name or Operator yields
 		// an empty condition.
-		if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(text2))
+		if (string.IsNullOrEmpty(fieldName) || string.IsNullOrEmpty(operatorName))
 		{
 			return string.Empty;
 		}
@@ -1633,7 +1633,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			NameIdMaps.NameIdMap25 = dictionary;
 		}
 		int num;
-		if (NameIdMaps.NameIdMap25.TryGetValue(text, out num))
+		if (NameIdMaps.NameIdMap25.TryGetValue(fieldName, out num))
 		{
 			switch (num)
 			{
@@ -1646,56 +1646,56 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			case 6:
 				// Text fields: "Contains" gives e.g. SUBJECT "hello", and "NotContains" gives NOT
 				// SUBJECT "hello". The value is placed between quotes as given.
-				if (text2 == "Contains")
+				if (operatorName == "Contains")
 				{
-					return string.Format("{0} \"{1}\"", text.ToUpper(), text3);
+					return string.Format("{0} \"{1}\"", fieldName.ToUpper(), value);
 				}
-				if (text2 == "NotContains")
+				if (operatorName == "NotContains")
 				{
-					return string.Format("{2} {0} \"{1}\"", text.ToUpper(), text3, "NOT");
+					return string.Format("{2} {0} \"{1}\"", fieldName.ToUpper(), value, "NOT");
 				}
-				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for text fields", text2));
+				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for text fields", operatorName));
 			// Dates are inserted as given, so the caller supplies them already in the form the
 			// server expects. "=", "<", ">=" and "!=" map to ON, BEFORE, SINCE and NOT ON; no
 			// other operator is accepted.
 			case 7:
-				if (text2 == "=")
+				if (operatorName == "=")
 				{
-					return string.Format("{1} {0}", text3, "ON");
+					return string.Format("{1} {0}", value, "ON");
 				}
-				if (text2 == "<")
+				if (operatorName == "<")
 				{
-					return string.Format("{1} {0}", text3, "BEFORE");
+					return string.Format("{1} {0}", value, "BEFORE");
 				}
-				if (text2 == ">=")
+				if (operatorName == ">=")
 				{
-					return string.Format("{1} {0}", text3, "SINCE");
+					return string.Format("{1} {0}", value, "SINCE");
 				}
-				if (text2 == "!=")
+				if (operatorName == "!=")
 				{
-					return string.Format("{1} {2} {0}", text3, "NOT", "ON");
+					return string.Format("{1} {2} {0}", value, "NOT", "ON");
 				}
-				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for date fields", text2));
+				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for date fields", operatorName));
 			// The same four operators apply to the sent date: SENTON, SENTBEFORE, SENTSINCE and
 			// NOT SENTON.
 			case 8:
-				if (text2 == "=")
+				if (operatorName == "=")
 				{
-					return string.Format("{1} {0}", text3, "SENTON");
+					return string.Format("{1} {0}", value, "SENTON");
 				}
-				if (text2 == "<")
+				if (operatorName == "<")
 				{
-					return string.Format("{1} {0}", text3, "SENTBEFORE");
+					return string.Format("{1} {0}", value, "SENTBEFORE");
 				}
-				if (text2 == ">=")
+				if (operatorName == ">=")
 				{
-					return string.Format("{1} {0}", text3, "SENTSINCE");
+					return string.Format("{1} {0}", value, "SENTSINCE");
 				}
-				if (text2 == "!=")
+				if (operatorName == "!=")
 				{
-					return string.Format("{1} {2} {0}", text3, "NOT", "SENTON");
+					return string.Format("{1} {2} {0}", value, "NOT", "SENTON");
 				}
-				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for date fields", text2));
+				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for date fields", operatorName));
 			// Flag fields accept only "=". "True" gives the upper-cased field name, and any other
 			// value gives that name prefixed with UN. Other operators yield an empty string, which
 			// the caller rejects.
@@ -1704,51 +1704,51 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			case 11:
 			case 12:
 			case 13:
-				if (!(text2 == "="))
+				if (!(operatorName == "="))
 				{
 					return string.Empty;
 				}
-				if (text3 == "True")
+				if (value == "True")
 				{
-					return text.ToUpper();
+					return fieldName.ToUpper();
 				}
-				return string.Format("UN{0}", text.ToUpper());
+				return string.Format("UN{0}", fieldName.ToUpper());
 			// Same as the flag fields, except that a value other than "True" is negated with NOT
 			// instead of an UN prefix.
 			case 14:
 			case 15:
 			case 16:
-				if (!(text2 == "="))
+				if (!(operatorName == "="))
 				{
 					return string.Empty;
 				}
-				if (text3 == "True")
+				if (value == "True")
 				{
-					return text.ToUpper();
+					return fieldName.ToUpper();
 				}
-				return string.Format("{1} {0}", text.ToUpper(), "NOT");
+				return string.Format("{1} {0}", fieldName.ToUpper(), "NOT");
 			// Only strict "<" and ">" exist for size, mapping to SMALLER and LARGER; there is no
 			// equality test.
 			case 17:
-				if (text2 == "<")
+				if (operatorName == "<")
 				{
-					return string.Format("{1} {0}", text3, "SMALLER");
+					return string.Format("{1} {0}", value, "SMALLER");
 				}
-				if (text2 == ">")
+				if (operatorName == ">")
 				{
-					return string.Format("{1} {0}", text3, "LARGER");
+					return string.Format("{1} {0}", value, "LARGER");
 				}
-				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for integer fields", text2));
+				throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" comparsion operator for integer fields", operatorName));
 			}
 		}
 		// Names outside the table are accepted only as "Header:<name>" with "=".
 		// "Header:X-Priority" with value 1 becomes HEADER "X-Priority" "1". Only the segment after
 		// the first colon is used.
-		if (!text.StartsWith("Header:") || !(text2 == "="))
+		if (!fieldName.StartsWith("Header:") || !(operatorName == "="))
 		{
-			throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" as field name", text));
+			throw new NotSupportedException(string.Format("Imap protocol does not support \"{0}\" as field name", fieldName));
 		}
-		return string.Format("{2} \"{0}\" \"{1}\"", text.Split(new char[] { ':' })[1], text3, "HEADER");
+		return string.Format("{2} \"{0}\" \"{1}\"", fieldName.Split(new char[] { ':' })[1], value, "HEADER");
 	}
 
 	private void WriteFoldersToPst(ImapFolderCollection folders, PstFile pst, SubscriptionFlags options)
