@@ -867,21 +867,21 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 		}
 		// Requires a selected folder; GetCurrentFolder returns null otherwise.
 		ImapFolder imapFolder = this.GetFolder(this.GetCurrentFolder().Name);
-		int num = imapFolder.MessageCount;
-		if (maxNumberOfMessages >= num)
+		int rangeEnd = imapFolder.MessageCount;
+		if (maxNumberOfMessages >= rangeEnd)
 		{
 			return this.pch.FetchMessageHeaders();
 		}
 		// Range of the newest messages by sequence number. With 50 messages and a limit of 10 this
 		// fetches 41..50. Asking for at least as many as exist fetches every header instead.
-		int num2 = num - maxNumberOfMessages + 1;
-		ImapMessageCollection imapMessageCollection = this.pch.FetchEnvelopes(num2, num);
+		int rangeStart = rangeEnd - maxNumberOfMessages + 1;
+		ImapMessageCollection imapMessageCollection = this.pch.FetchEnvelopes(rangeStart, rangeEnd);
 		// Shortfall to make up when the server returned fewer envelopes than asked for; 8 of 10
 		// leaves 2.
-		int num3 = maxNumberOfMessages - imapMessageCollection.Count;
+		int shortfall = maxNumberOfMessages - imapMessageCollection.Count;
 		// Each pass rereads the folder size, since it can change between fetches. Once the limit
 		// covers the whole folder, it falls back to fetching every header.
-		while (num3 > 0)
+		while (shortfall > 0)
 		{
 			imapFolder = this.GetFolder(this.GetCurrentFolder().Name);
 			if (maxNumberOfMessages >= imapFolder.MessageCount)
@@ -890,14 +890,14 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			}
 			// The next range starts just past the previous upper bound and is as long as the
 			// shortfall. After 41..50 with 2 missing it asks for 51..52.
-			num2 = num + 1;
-			num += num3;
-			ImapMessageCollection imapMessageCollection2 = this.pch.FetchEnvelopes(num2, num);
+			rangeStart = rangeEnd + 1;
+			rangeEnd += shortfall;
+			ImapMessageCollection imapMessageCollection2 = this.pch.FetchEnvelopes(rangeStart, rangeEnd);
 			foreach (ImapMessage item in imapMessageCollection2)
 			{
 				imapMessageCollection.Add(item);
 			}
-			num3 -= imapMessageCollection2.Count;
+			shortfall -= imapMessageCollection2.Count;
 		}
 		return imapMessageCollection;
 	}
