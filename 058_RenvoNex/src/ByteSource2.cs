@@ -3,7 +3,7 @@ using System.Text;
 /// <summary>
 /// The character source ParserOptions.ParseStream puts under its HTML reader for RTF that carries HTML (the
 /// de-encapsulation path; its BlockDecoder reads a plain stream, BlockReadStream's inner one). No copy holds it; plainest
-/// form its callers allow (assumed): the RTF control-word table (R1's CodePageTable) maps no \htmltag or
+/// form its callers allow (assumed): the RTF control-word table (the Outlook side's CodePageTable) maps no \htmltag or
 /// \htmlrtf, so the kept HTML tags cannot be taken out; the source gives the RTF's text (BytecodeCompiler.TextCapture,
 /// UrlRequestWriter) as HTML text - '&amp;', '&lt;', '&gt;' escaped, a br for each line break - which the HTML reader
 /// then reads. The text survives, the HTML markup does not.

@@ -480,7 +480,7 @@ internal class FileHeader {
 }
 #endif
 // MessageHolder of the left-out SerializerFactory family (ContentLine2/ContentLineCollection, StreamStorage writers): named by
-// nothing compiled but R1's AttachmentCollection4 (itself named only by the left-out src/ResourceScope.cs), so kept out.
+// nothing compiled but the Outlook side's AttachmentCollection4 (itself named only by the left-out src/ResourceScope.cs), so kept out.
 #if RENVONEX_SERIALIZER_COPY
 internal sealed class MessageHolder : ICurrentItem {
     private ContentLineCollection contentLines;

@@ -1,5 +1,5 @@
 // Written from its callers (CommandBase, ReaderService, CapabilityCommand, StartTlsCommand, TopResponseReader,
-// Pop3UidlReader and the POP3 commands of this slice): sends the command line a command wrote into the session's write
+// Pop3UidlReader and the POP3 commands of this client): sends the command line a command wrote into the session's write
 // buffer and reads the server's reply through the session's ResponseReader, either the one status line ("+OK", "-ERR"
 // or the "+ " continuation) or a multi-line reply (status line, the lines, the closing "." line).
 internal class MapperService

@@ -1,7 +1,7 @@
 // Type name joins of the MIME/SMTP/POP3/IMAP side: one class that callers name in two ways.
 // IMAP message flags: ImapSession and ImapHostInfo name MessageFlags2 (static Seen()/Deleted()/Flagged()) HeaderToken.
 global using HeaderToken = MessageFlags2;
-// Types declared in a namespace that global-namespace files of this slice name without a using.
+// Types declared in a namespace that global-namespace files of this side name without a using.
 global using AmountValue = RenvoNex.Outlook.AmountValue;
 global using EntryDescriptor = RenvoNex.EntryDescriptor;
 global using DayPosition = RenvoNex.Implementation.Parsing.Calendar.DayPosition;
