@@ -66,6 +66,6 @@ internal struct AttributePart {
     }
     public override string ToString() {
         return
-          ((object)major).ToString() + " /" + ((object)minor).ToString() + "/";
+          major.ToString() + " /" + minor.ToString() + "/";
     }
 }

@@ -782,7 +782,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
         // Each End method accepts only the IAsyncResult returned by its own Begin method. Delegate
         // BeginInvoke returns an AsyncResult, and the cast to the matching delegate type fails for
         // any other result. Exceptions thrown on the worker thread are rethrown by EndInvoke.
-        ResetHandler d = (ResetHandler)((AsyncResult)(object)result).AsyncDelegate;
+        ResetHandler d = (ResetHandler)((AsyncResult)result).AsyncDelegate;
         d.EndInvoke(result);
     }
 
@@ -795,7 +795,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public void EndClose(IAsyncResult result)
     {
-        DisconnectHandler d = (DisconnectHandler)((AsyncResult)(object)result).AsyncDelegate;
+        DisconnectHandler d = (DisconnectHandler)((AsyncResult)result).AsyncDelegate;
         d.EndInvoke(result);
     }
 
@@ -814,7 +814,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public void EndDeleteMessage(IAsyncResult result)
     {
-        DeleteMessageHandler d = (DeleteMessageHandler)((AsyncResult)(object)result).AsyncDelegate;
+        DeleteMessageHandler d = (DeleteMessageHandler)((AsyncResult)result).AsyncDelegate;
         d.EndInvoke(result);
     }
 
@@ -826,7 +826,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public void EndCloseSession(IAsyncResult result)
     {
-        CloseSessionHandler d = (CloseSessionHandler)((AsyncResult)(object)result).AsyncDelegate;
+        CloseSessionHandler d = (CloseSessionHandler)((AsyncResult)result).AsyncDelegate;
         d.EndInvoke(result);
     }
 
@@ -838,7 +838,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public MailMessage2 EndRetrieveMessage(IAsyncResult result)
     {
-        RetrieveMessageHandler d = (RetrieveMessageHandler)((AsyncResult)(object)result).AsyncDelegate;
+        RetrieveMessageHandler d = (RetrieveMessageHandler)((AsyncResult)result).AsyncDelegate;
         return d.EndInvoke(result);
     }
 
@@ -850,7 +850,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public long EndGetMailboxSize(IAsyncResult result)
     {
-        MailboxSizeHandler d = (MailboxSizeHandler)((AsyncResult)(object)result).AsyncDelegate;
+        MailboxSizeHandler d = (MailboxSizeHandler)((AsyncResult)result).AsyncDelegate;
         return d.EndInvoke(result);
     }
 
@@ -873,7 +873,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
     /// <returns>The messages count.</returns>
     public int EndGetMessageCount(IAsyncResult result)
     {
-        MessageCountHandler d = (MessageCountHandler)((AsyncResult)(object)result).AsyncDelegate;
+        MessageCountHandler d = (MessageCountHandler)((AsyncResult)result).AsyncDelegate;
         return d.EndInvoke(result);
     }
 
@@ -885,7 +885,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public Pop3Message EndGetMessageInfo(IAsyncResult result)
     {
-        MessageInfoHandler d = (MessageInfoHandler)((AsyncResult)(object)result).AsyncDelegate;
+        MessageInfoHandler d = (MessageInfoHandler)((AsyncResult)result).AsyncDelegate;
         return d.EndInvoke(result);
     }
 
@@ -897,7 +897,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public Pop3MessageInfoCollection EndListMessages(IAsyncResult result)
     {
-        ListMessagesHandler d = (ListMessagesHandler)((AsyncResult)(object)result).AsyncDelegate;
+        ListMessagesHandler d = (ListMessagesHandler)((AsyncResult)result).AsyncDelegate;
         return d.EndInvoke(result);
     }
 
@@ -909,7 +909,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public void EndConnect(IAsyncResult result)
     {
-        ConnectHandler d = (ConnectHandler)((AsyncResult)(object)result).AsyncDelegate;
+        ConnectHandler d = (ConnectHandler)((AsyncResult)result).AsyncDelegate;
         d.EndInvoke(result);
     }
 
@@ -921,7 +921,7 @@ internal sealed partial class ClientSettings : SmtpHostSettings
 
     public void EndSaveMessage(IAsyncResult result)
     {
-        SaveMessageHandler d = (SaveMessageHandler)((AsyncResult)(object)result).AsyncDelegate;
+        SaveMessageHandler d = (SaveMessageHandler)((AsyncResult)result).AsyncDelegate;
         d.EndInvoke(result);
     }
 

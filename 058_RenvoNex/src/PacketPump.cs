@@ -139,7 +139,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
             ((System.IDisposable)Session).Dispose();
         }
         Session = null;
-        System.GC.SuppressFinalize((object)this);
+        System.GC.SuppressFinalize(this);
     }
     #endregion
     #region Operators

@@ -206,7 +206,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
             default:
                 // Any field name other than the five cases above throws instead of returning
                 // false, which aborts the whole Search.
-                throw new System.NotSupportedException(string.Format("Pop3Client does not support \"{0}\" as field name", (object)name));
+                throw new System.NotSupportedException(string.Format("Pop3Client does not support \"{0}\" as field name", name));
         }
     }
     private bool CompareText(string field, string opr, string value)
@@ -236,7 +236,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
             case "!=":
                 return field != value;
             default:
-                throw new System.NotSupportedException(string.Format("Can not support \"{0}\" comparsion operator for text", (object)opr));
+                throw new System.NotSupportedException(string.Format("Can not support \"{0}\" comparsion operator for text", opr));
         }
     }
     private bool CompareDate(string field, string opr, System.DateTime value)
@@ -267,7 +267,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
             case "!=":
                 return date != value;
             default:
-                throw new System.NotSupportedException(string.Format("Can not support \"{0}\" comparsion operator for date", (object)opr));
+                throw new System.NotSupportedException(string.Format("Can not support \"{0}\" comparsion operator for date", opr));
         }
     }
     internal RenvoNex.Pop3.Pop3MessageInfoCollection GetMessageInfos(ConnectionOptions options)
@@ -374,11 +374,11 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal MailMessage2 GetMessageHeaders(int number, int lineCount)
     {
-        return ProtocolRegistry.Resolver.RetrieveMessage(innerConnection, string.Format("{0} {1}", (object)number, (object)lineCount));
+        return ProtocolRegistry.Resolver.RetrieveMessage(innerConnection, string.Format("{0} {1}", number, lineCount));
     }
     internal MailMessage2 GetMessageHeaders(string number, int lineCount)
     {
-        return ProtocolRegistry.Resolver.RetrieveMessage(innerConnection, string.Format("{0} {1}", (object)number, (object)lineCount));
+        return ProtocolRegistry.Resolver.RetrieveMessage(innerConnection, string.Format("{0} {1}", number, lineCount));
     }
     internal ImapStatusResponse Reset()
     {

@@ -35,7 +35,7 @@ internal partial class ResponseTagQueue
             {
                 ResponseTagQueue.tagCounter = 1;
             }
-            return string.Format("{0:000}", (object)ResponseTagQueue.tagCounter++);
+            return string.Format("{0:000}", ResponseTagQueue.tagCounter++);
         }
     }
 
@@ -54,7 +54,7 @@ internal partial class ResponseTagQueue
     {
         lock (responses.SyncRoot)
         {
-            responses.Enqueue((object)response);
+            responses.Enqueue(response);
         }
     }
 

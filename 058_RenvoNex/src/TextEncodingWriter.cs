@@ -427,7 +427,7 @@
       this.pendingChars = (char[]) null;
       this.encodedBytes = (byte[]) null;
       this.encoder = (System.Text.Encoder) null;
-      System.GC.SuppressFinalize((object) this);
+      System.GC.SuppressFinalize(this);
     }
 
     internal void WriteBytes(byte[] bytes, int offset, int count)

@@ -44,7 +44,7 @@ internal class TicketQueue
 			{
 				counter = 1;
 			}
-			result = string.Format("{0:000}", (object)counter++);
+			result = string.Format("{0:000}", counter++);
 		}
 		finally
 		{
