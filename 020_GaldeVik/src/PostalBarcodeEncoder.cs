@@ -99,28 +99,28 @@ internal partial class PostalBarcodeEncoder : BarcodeEncoderBase
         secondCharacter = ComputeQuotients(secondCharacter);
         thirdCharacter = ComputeQuotients(thirdCharacter);
         fourthCharacter = ComputeQuotients(fourthCharacter);
-        int num2 = -1;
-        int num3 = -1;
-        int num4 = -1;
-        int num5 = -1;
+        int firstValue = -1;
+        int secondValue = -1;
+        int thirdValue = -1;
+        int fourthValue = -1;
         try
         {
-            num2 = DecodeGroupValue(firstCharacter, true);
-            num3 = DecodeGroupValue(secondCharacter, false);
-            num4 = DecodeGroupValue(thirdCharacter, true);
-            num5 = DecodeGroupValue(fourthCharacter, false);
+            firstValue = DecodeGroupValue(firstCharacter, true);
+            secondValue = DecodeGroupValue(secondCharacter, false);
+            thirdValue = DecodeGroupValue(thirdCharacter, true);
+            fourthValue = DecodeGroupValue(fourthCharacter, false);
         }
         catch
         {
             return null;
         }
-        if (num2 == -1 || num3 == -1 || num4 == -1 || num5 == -1)
+        if (firstValue == -1 || secondValue == -1 || thirdValue == -1 || fourthValue == -1)
         {
             return null;
         }
-        int num6 = 1597 * num2 + num3;
-        long num7 = 4537077L * num6 + (1597 * num4 + num5);
-        return num7.ToString().PadLeft(13, '0');
+        int leftPairValue = 1597 * firstValue + secondValue;
+        long decodedNumber = 4537077L * leftPairValue + (1597 * thirdValue + fourthValue);
+        return decodedNumber.ToString().PadLeft(13, '0');
     }
 
     internal override bool IsValid()
