@@ -125,23 +125,23 @@ internal partial class PostalBarcodeEncoder : BarcodeEncoderBase
 
     internal override bool IsValid()
     {
-        int num = CodeTables.ComputeChecksum(NormalizeWidths(firstCharacter, true), 1);
-        int num2 = CodeTables.ComputeChecksum(NormalizeWidths(secondCharacter, false), 2);
-        int num3 = CodeTables.ComputeChecksum(NormalizeWidths(thirdCharacter, true), 3);
-        int num4 = CodeTables.ComputeChecksum(NormalizeWidths(fourthCharacter, false), 4);
-        int num5 = (num + num2 + num3 + num4) % 79;
-        if (num5 >= 8)
+        int firstSum = CodeTables.ComputeChecksum(NormalizeWidths(firstCharacter, true), 1);
+        int secondSum = CodeTables.ComputeChecksum(NormalizeWidths(secondCharacter, false), 2);
+        int thirdSum = CodeTables.ComputeChecksum(NormalizeWidths(thirdCharacter, true), 3);
+        int fourthSum = CodeTables.ComputeChecksum(NormalizeWidths(fourthCharacter, false), 4);
+        int checkValue = (firstSum + secondSum + thirdSum + fourthSum) % 79;
+        if (checkValue >= 8)
         {
-            num5++;
+            checkValue++;
         }
-        if (num5 >= 72)
+        if (checkValue >= 72)
         {
-            num5++;
+            checkValue++;
         }
-        int by = num5 / 9;
-        int num6 = num5 % 9;
-        sprᤸ leftPattern = CodeTables.GetInstance().GetDigitPattern(by);
-        sprᤸ rightPattern = CodeTables.GetInstance().GetDigitPattern(num6);
+        int leftCheckValue = checkValue / 9;
+        int rightCheckValue = checkValue % 9;
+        sprᤸ leftPattern = CodeTables.GetInstance().GetDigitPattern(leftCheckValue);
+        sprᤸ rightPattern = CodeTables.GetInstance().GetDigitPattern(rightCheckValue);
         if (!leftPattern.ᜀ(leftFinder))
         {
             return false;
