@@ -219,11 +219,11 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 	/// </summary>
 	internal static string Normalize(string queryString)
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		int num = 0;
-		bool flag = false;
-		bool flag2 = false;
+		string result = string.Empty;
+		string condition = string.Empty;
+		int quotes = 0;
+		bool collecting = false;
+		bool conditionPending = false;
 		queryString = queryString.Trim();
 		if (!queryString.StartsWith("(") || !queryString.EndsWith(")"))
 		{
@@ -236,67 +236,67 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 			switch (c)
 			{
 			case '(':
-				text += c;
+				result += c;
 				break;
 			case ')':
 				// A condition finished by a closing bracket keeps the brackets it already has,
 				// unless it follows a connector.
-				if (flag2 && !flag)
+				if (conditionPending && !collecting)
 				{
-					if (text.EndsWith("&") || text.EndsWith("|"))
+					if (result.EndsWith("&") || result.EndsWith("|"))
 					{
-						text += string.Format("({0})", text2);
+						result += string.Format("({0})", condition);
 					}
 					else
 					{
-						text += text2;
+						result += condition;
 					}
-					flag2 = false;
+					conditionPending = false;
 				}
-				text += c;
+				result += c;
 				break;
 			case '&':
 			case '|':
 				// A condition ended by a connector is wrapped, since nothing else will close it.
-				if (flag2 && !flag)
+				if (conditionPending && !collecting)
 				{
-					text += string.Format("({0})", text2);
-					flag2 = false;
+					result += string.Format("({0})", condition);
+					conditionPending = false;
 				}
-				text += c;
+				result += c;
 				break;
 			case '\'':
-				num++;
-				if (flag && !flag2)
+				quotes++;
+				if (collecting && !conditionPending)
 				{
-					text2 += c;
+					condition += c;
 				}
 				// The first quote of each group of four starts collecting a new condition.
-				if (!flag && (num - 1) % 4 == 0)
+				if (!collecting && (quotes - 1) % 4 == 0)
 				{
-					flag = true;
-					text2 = c.ToString();
+					collecting = true;
+					condition = c.ToString();
 				}
-				if (num % 4 == 0 && flag)
+				if (quotes % 4 == 0 && collecting)
 				{
-					flag = false;
-					flag2 = true;
+					collecting = false;
+					conditionPending = true;
 				}
 				break;
 			default:
-				if (flag && !flag2)
+				if (collecting && !conditionPending)
 				{
-					text2 += c;
+					condition += c;
 				}
 				break;
 			}
 		}
 		// Wraps a condition still pending at the end of the text when nothing else has placed it.
-		if ((text == string.Empty || text.EndsWith("&") || text.EndsWith("|")) && flag2 && !flag)
+		if ((result == string.Empty || result.EndsWith("&") || result.EndsWith("|")) && conditionPending && !collecting)
 		{
-			text += string.Format("({0})", text2);
+			result += string.Format("({0})", condition);
 		}
-		return text;
+		return result;
 	}
 
 	/// <summary>
