@@ -128,7 +128,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 	{
 		int depth = 0;
 		int quotes = 0;
-		string text = string.Empty;
+		string collected = string.Empty;
 		string text2 = queryString;
 		for (int i = 0; i < text2.Length; i++)
 		{
@@ -148,19 +148,19 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 			case '\'':
 				break;
 			default:
-				text += c;
+				collected += c;
 				continue;
 			}
 			quotes++;
 			// Even quotes close a field or a value, so any text collected inside them is dropped.
 			if (quotes % 2 == 0)
 			{
-				text = string.Empty;
+				collected = string.Empty;
 				continue;
 			}
 			if (quotes == 1)
 			{
-				if (text.Trim().Length != 0)
+				if (collected.Trim().Length != 0)
 				{
 					return false;
 				}
@@ -170,17 +170,17 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 			// brackets removed, must be exactly one connector.
 			if ((quotes - 1) % 4 == 0)
 			{
-				text = text.Replace("(", string.Empty).Replace(")", string.Empty).Trim();
-				if (text != "&" && text != "|")
+				collected = collected.Replace("(", string.Empty).Replace(")", string.Empty).Trim();
+				if (collected != "&" && collected != "|")
 				{
 					return false;
 				}
-				text = string.Empty;
+				collected = string.Empty;
 				continue;
 			}
 			// Quotes 3, 7, 11 open a value; the text since the field's closing quote must be a
 			// known operator.
-			switch (text.Trim())
+			switch (collected.Trim())
 			{
 			case "Contains":
 			case "IsEmpty":
@@ -192,7 +192,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 			case "NotContains":
 			case "IsNotEmpty":
 			case "!=":
-				text = string.Empty;
+				collected = string.Empty;
 				continue;
 			default:
 				return false;
@@ -202,7 +202,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 		{
 			return false;
 		}
-		if (text.Trim().Length != 0)
+		if (collected.Trim().Length != 0)
 		{
 			return false;
 		}
