@@ -129,10 +129,9 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 		int depth = 0;
 		int quotes = 0;
 		string collected = string.Empty;
-		string text2 = queryString;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < queryString.Length; i++)
 		{
-			char c = text2[i];
+			char c = queryString[i];
 			switch (c)
 			{
 			case '(':
@@ -229,10 +228,9 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 		{
 			queryString = string.Format("({0})", queryString);
 		}
-		string text3 = queryString;
-		for (int i = 0; i < text3.Length; i++)
+		for (int i = 0; i < queryString.Length; i++)
 		{
-			char c = text3[i];
+			char c = queryString[i];
 			switch (c)
 			{
 			case '(':
