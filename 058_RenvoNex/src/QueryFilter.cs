@@ -308,15 +308,15 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 		xmlDocument.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
 		XmlNode xmlNode = xmlDocument.AppendChild(xmlDocument.CreateElement("Query"));
 		string value = string.Empty;
-		bool flag = false;
-		string text = this.query;
-		for (int num = 0; num < text.Length; num++)
+		bool inQuotes = false;
+		string queryText = this.query;
+		for (int i = 0; i < queryText.Length; i++)
 		{
-			char c = text[num];
+			char c = queryText[i];
 			switch (c)
 			{
 			case '(':
-				if (flag)
+				if (inQuotes)
 				{
 					value += c;
 				}
@@ -326,7 +326,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 				}
 				break;
 			case ')':
-				if (flag)
+				if (inQuotes)
 				{
 					value += c;
 				}
@@ -334,8 +334,8 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 				{
 					if (xmlNode != null)
 					{
-						string text2 = value.Trim();
-						this.FillCondition(xmlNode, xmlDocument, text2);
+						string condition = value.Trim();
+						this.FillCondition(xmlNode, xmlDocument, condition);
 						xmlNode = xmlNode.ParentNode;
 					}
 					value = string.Empty;
@@ -343,7 +343,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 				break;
 			case '&':
 			case '|':
-				if (flag)
+				if (inQuotes)
 				{
 					value += c;
 				}
@@ -353,7 +353,7 @@ internal sealed class QueryFilter : IEquatable<QueryFilter>, IXmlSerializable
 				}
 				break;
 			case '\'':
-				flag = !flag;
+				inQuotes = !inQuotes;
 				value += c;
 				break;
 			default:
