@@ -63,8 +63,8 @@ class PropertyWriter
 				return list;
 			}
 			// Trailing bytes fewer than 8 are ignored.
-			int num = Data().Length / 8;
-			for (int i = 0; i < num; i++)
+			int entryCount = Data().Length / 8;
+			for (int i = 0; i < entryCount; i++)
 			{
 				list.Add(GetEntryAt(i));
 			}
@@ -96,28 +96,28 @@ class PropertyWriter
 
 		public NamedPropertyEntry GetEntryAt(int position)
 		{
-			int num = position * 8;
-			if (num >= Data().Length)
+			int offset = position * 8;
+			if (offset >= Data().Length)
 			{
 				return null;
 			}
-			return GetEntry(num);
+			return GetEntry(offset);
 		}
 
 		public long AppendEntry(uint id, int isNamed, int guidIndex)
 		{
-			int num = Data().Length / 8;
+			int entryCount = Data().Length / 8;
 			// The record is built from the current entry count, so the position written into the
 			// index is the zero-based slot the record now fills.
-			byte[] array = BuildEntryRecord(id, isNamed, guidIndex, num);
-			uint num2 = System.BitConverter.ToUInt32(array, 0);
-			uint num3 = System.BitConverter.ToUInt32(array, 4);
-			data = ByteUtil.Concat(data, array);
+			byte[] record = BuildEntryRecord(id, isNamed, guidIndex, entryCount);
+			uint firstDword = System.BitConverter.ToUInt32(record, 0);
+			uint secondDword = System.BitConverter.ToUInt32(record, 4);
+			data = ByteUtil.Concat(data, record);
 			// The returned key is a bucket tag: high word 4096 plus (first dword XOR low 16 bits
 			// of second dword) mod 251, low word 258. Example: first dword 0x8005 and second word
 			// 0x0003 give 0x8006 = 32774, 32774 % 251 = 144, so the high word is 4240. The 251
 			// matches the bucket count written under tag 65539.
-			return ByteUtil.Combine((ushort)(4096 + (num2 ^ num3 & 0xFFFF) % 251), (ushort)258);
+			return ByteUtil.Combine((ushort)(4096 + (firstDword ^ secondDword & 0xFFFF) % 251), (ushort)258);
 		}
 
 		public byte[] BuildEntryRecord(uint id, int isNamed, int guidIndex, int position)
@@ -177,8 +177,8 @@ class PropertyWriter
 			{
 				return list;
 			}
-			int num = data.Length / 16;
-			for (int i = 0; i < num; i++)
+			int guidCount = data.Length / 16;
+			for (int i = 0; i < guidCount; i++)
 			{
 				list.Add(ResolveGuid(i));
 			}
@@ -214,12 +214,12 @@ class PropertyWriter
 			{
 				// Any position at or past the end of the table gives the empty GUID, not an
 				// exception.
-				int num = position * 16;
-				if (num >= data.Length)
+				int offset = position * 16;
+				if (offset >= data.Length)
 				{
 					return System.Guid.Empty;
 				}
-				return GetGuidAt(num);
+				return GetGuidAt(offset);
 			}
 			}
 		}
@@ -231,8 +231,8 @@ class PropertyWriter
 				// -4 means "not found". With empty data the fixed GUIDs are not checked either.
 				return -4;
 			}
-			int num = data.Length / 16;
-			for (int i = 0; i < num; i++)
+			int guidCount = data.Length / 16;
+			for (int i = 0; i < guidCount; i++)
 			{
 				if (guid == ResolveGuid(i))
 				{
@@ -256,36 +256,36 @@ class PropertyWriter
 
 		public int AddGuid(System.Guid guid)
 		{
-			int num = FindGuidIndex(guid);
-			if (num != -4)
+			int index = FindGuidIndex(guid);
+			if (index != -4)
 			{
 				// Found indexes are shifted by 3 so the two fixed set GUIDs (-2, -1) and the empty
 				// GUID (-3) map to stored values 1, 0 and... wait, -3+3 is 0, -2+3 is 1 and -1+3
 				// is 2, while table slot 0 becomes 3. Readers subtract 3 again, as
 				// WriteMappingFile does.
-				return num + 3;
+				return index + 3;
 			}
 			byte[] b = guid.ToByteArray();
-			int num2;
+			int oldLength;
 			if (data != null)
 			{
-				num2 = data.Length;
+				oldLength = data.Length;
 			}
 			else
 			{
-				num2 = 0;
+				oldLength = 0;
 			}
-			int num3 = num2;
-			byte[] array2 = new byte[num3 + b.Length];
+			int insertAt = oldLength;
+			byte[] grown = new byte[insertAt + b.Length];
 			if (data != null)
 			{
-				System.Array.Copy(data, array2, data.Length);
+				System.Array.Copy(data, grown, data.Length);
 			}
-			System.Array.Copy(b, 0, array2, num3, b.Length);
-			data = array2;
+			System.Array.Copy(b, 0, grown, insertAt, b.Length);
+			data = grown;
 			// A new GUID goes at the end, so its slot is the old byte length divided by 16, plus
 			// the same offset of 3. Example: 32 bytes already present gives slot 2, stored as 5.
-			return (num3 >> 4) + 3;
+			return (insertAt >> 4) + 3;
 		}
 	}//end of class GuidTable
 
