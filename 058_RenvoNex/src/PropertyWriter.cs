@@ -259,10 +259,9 @@ class PropertyWriter
 			int index = FindGuidIndex(guid);
 			if (index != -4)
 			{
-				// Found indexes are shifted by 3 so the two fixed set GUIDs (-2, -1) and the empty
-				// GUID (-3) map to stored values 1, 0 and... wait, -3+3 is 0, -2+3 is 1 and -1+3
-				// is 2, while table slot 0 becomes 3. Readers subtract 3 again, as
-				// WriteMappingFile does.
+				// Found indexes are shifted by 3, so the empty GUID (-3) and the two fixed set GUIDs
+				// (-2, -1) map to stored values 0, 1 and 2, while table slot 0 becomes 3. Readers
+				// subtract 3 again, as WriteMappingFile does.
 				return index + 3;
 			}
 			byte[] b = guid.ToByteArray();
