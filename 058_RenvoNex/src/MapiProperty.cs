@@ -194,14 +194,14 @@ internal class MapiProperty
     /// </summary>
     internal void SetLongData(long value)
     {
-        byte[] buffer1 = new byte[8];
-        buffer1[0] = (byte)(value & 0xff);
-        buffer1[1] = (byte)((value & 0xff00) >> 8);
-        buffer1[2] = (byte)((value & 0xff0000) >> 0x10);
-        buffer1[3] = (byte)((value & 0xff000000) >> 0x18);
-        buffer1[4] = 3;
+        byte[] bytes = new byte[8];
+        bytes[0] = (byte)(value & 0xff);
+        bytes[1] = (byte)((value & 0xff00) >> 8);
+        bytes[2] = (byte)((value & 0xff0000) >> 0x10);
+        bytes[3] = (byte)((value & 0xff000000) >> 0x18);
+        bytes[4] = 3;
 
-        this.data = buffer1;
+        this.data = bytes;
     }
 
     internal void SetTag(long value)
@@ -215,16 +215,16 @@ internal class MapiProperty
     /// </summary>
     internal void SetLongPairData(long first, long second)
     {
-        byte[] buffer1 = new byte[8];
-        buffer1[0] = (byte)(first & 0xff);
-        buffer1[1] = (byte)((first & 0xff00) >> 8);
-        buffer1[2] = (byte)((first & 0xff0000) >> 0x10);
-        buffer1[3] = (byte)((first & 0xff000000) >> 0x18);
-        buffer1[4] = (byte)((second & 0xff000000) >> 0x18);
-        buffer1[5] = (byte)((second & 0xff0000) >> 0x10);
-        buffer1[6] = (byte)((second & 0xff00) >> 8);
-        buffer1[7] = (byte)(second & 0xff);
-        this.data = buffer1;
+        byte[] bytes = new byte[8];
+        bytes[0] = (byte)(first & 0xff);
+        bytes[1] = (byte)((first & 0xff00) >> 8);
+        bytes[2] = (byte)((first & 0xff0000) >> 0x10);
+        bytes[3] = (byte)((first & 0xff000000) >> 0x18);
+        bytes[4] = (byte)((second & 0xff000000) >> 0x18);
+        bytes[5] = (byte)((second & 0xff0000) >> 0x10);
+        bytes[6] = (byte)((second & 0xff00) >> 8);
+        bytes[7] = (byte)(second & 0xff);
+        this.data = bytes;
     }
 
     /// <summary>
@@ -233,17 +233,17 @@ internal class MapiProperty
     /// </summary>
     internal void SetDateTime(DateTime value)
     {
-        long num1 = value.ToFileTime();
-        byte[] buffer1 = new byte[8];
-        buffer1[0] = (byte)(num1 & 0xff);
-        buffer1[1] = (byte)((num1 & 0xff00) >> 8);
-        buffer1[2] = (byte)((num1 & 0xff0000) >> 0x10);
-        buffer1[3] = (byte)((num1 & 0xff000000) >> 0x18);
-        buffer1[4] = (byte)((num1 & ((((long)255) << 0x20))) >> 0x20);
-        buffer1[5] = (byte)((num1 & ((((long)65280) << 0x20))) >> 40);
-        buffer1[6] = (byte)((num1 & ((((long)16711680) << 0x20))) >> 0x30);
-        buffer1[7] = (byte)((num1 & (unchecked((long)0xff00000000000000))) >> 0x38);
-        this.data = buffer1;
+        long fileTime = value.ToFileTime();
+        byte[] bytes = new byte[8];
+        bytes[0] = (byte)(fileTime & 0xff);
+        bytes[1] = (byte)((fileTime & 0xff00) >> 8);
+        bytes[2] = (byte)((fileTime & 0xff0000) >> 0x10);
+        bytes[3] = (byte)((fileTime & 0xff000000) >> 0x18);
+        bytes[4] = (byte)((fileTime & ((((long)255) << 0x20))) >> 0x20);
+        bytes[5] = (byte)((fileTime & ((((long)65280) << 0x20))) >> 40);
+        bytes[6] = (byte)((fileTime & ((((long)16711680) << 0x20))) >> 0x30);
+        bytes[7] = (byte)((fileTime & (unchecked((long)0xff00000000000000))) >> 0x38);
+        this.data = bytes;
     }
 
     /// <summary>
@@ -284,10 +284,10 @@ internal class MapiProperty
             throw new InvalidOperationException("The binary data can not be empty.");
         if (data.Length < 4)
             return this.ReadInt16();
-        int num2 = data[3];
-        for (int num1 = 1; num1 < 4; num1++)
-            num2 = (num2 << 8) + data[3 - num1];
-        return num2;
+        int value = data[3];
+        for (int i = 1; i < 4; i++)
+            value = (value << 8) + data[3 - i];
+        return value;
     }
 
     public virtual short ReadInt16()
@@ -296,9 +296,9 @@ internal class MapiProperty
             throw new InvalidOperationException("The binary data can not be empty.");
         if (data.Length >= 2)
         {
-            int num1 = data[1];
-            num1 = (num1 << 8) + data[0];
-            return (short)num1;
+            int value = data[1];
+            value = (value << 8) + data[0];
+            return (short)value;
         }
         // With a single byte, the value is that byte with no sign extension, from 0 to 255.
         return data[0];
@@ -315,8 +315,8 @@ internal class MapiProperty
     {
         // The 64-bit value is read as a FILETIME and converted to local time, which reverses
         // SetDateTime.
-        long num1 = this.ReadInt64();
-        return DateTime.FromFileTime(num1);
+        long fileTime = this.ReadInt64();
+        return DateTime.FromFileTime(fileTime);
     }
 
     public virtual string ReadString(int codePage)
@@ -342,9 +342,9 @@ internal class MapiProperty
         if (this.values != null && this.values.Count > 0)
             return this.JoinValues();
         string text1;
-        long num1 = this.tag & 0xffff;
+        long valueType = this.tag & 0xffff;
         // Only 8-bit string types use the code page; every other type is decoded as UTF-16LE.
-        if (num1 == PtString8 || num1 == MvString8)
+        if (valueType == PtString8 || valueType == MvString8)
         {
             if (encoding1 == null)
             {
@@ -381,11 +381,11 @@ internal class MapiProperty
         // list items exist.
         if (this.data == null || this.data.Length <= 0)
             return null;
-        long num1 = this.tag & 0xffff;
+        long valueType = this.tag & 0xffff;
         if (this.values != null && this.values.Count > 0)
             return this.JoinValues();
         string text1;
-        if (num1 == PtString8 || num1 == MvString8)
+        if (valueType == PtString8 || valueType == MvString8)
             text1 = Encoding.ASCII.GetString(TextCodec.EncodeRtfBinary(this.data));
         else
             text1 = Encoding.Unicode.GetString(this.data);
@@ -417,8 +417,8 @@ internal class MapiProperty
 
     public virtual string ToString3()
     {
-        int num1 = this.Type();
-        switch (num1)
+        int type = this.Type();
+        switch (type)
         {
             case PtShort:
                 return this.ReadInt16().ToString();
@@ -451,10 +451,10 @@ internal class MapiProperty
     {
         if (this.data == null)
             return "";
-        StringBuilder builder1 = new StringBuilder();
-        for (int num1 = 0; num1 < this.data.Length; num1++)
-            builder1.AppendFormat("{0:X2}", this.data[num1]);
-        return builder1.ToString();
+        StringBuilder builder = new StringBuilder();
+        for (int i = 0; i < this.data.Length; i++)
+            builder.AppendFormat("{0:X2}", this.data[i]);
+        return builder.ToString();
     }
 
     static MapiProperty()
