@@ -86,24 +86,24 @@ internal struct CodePageProbe
 	}
 	public void CountReader(TextReader reader, int count)
 	{
-		char[] array = new char[1024];
-		int num;
+		char[] buffer = new char[1024];
+		int chunk;
 		while (count != 0)
 		{
 			// Reads at most 1024 chars per pass and stops early when the reader returns 0.
-			num = Math.Min(array.Length, count);
-			int num2 = reader.Read(array, 0, num);
-			if (num2 == 0)
+			chunk = Math.Min(buffer.Length, count);
+			int read = reader.Read(buffer, 0, chunk);
+			if (read == 0)
 			{
 				break;
 			}
-			int num3 = 0;
-			count -= num2;
-			num2++;
-			while ((num2 = num2 - 1) != 0)
+			int index = 0;
+			count -= read;
+			read++;
+			while ((read = read - 1) != 0)
 			{
-				this.counts[(int)CodePageTables.SecondaryCodeBytes[(int)array[num3]]]++;
-				num3++;
+				this.counts[(int)CodePageTables.SecondaryCodeBytes[(int)buffer[index]]]++;
+				index++;
 			}
 		}
 	}
