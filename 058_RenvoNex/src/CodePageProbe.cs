@@ -175,7 +175,7 @@ internal struct CodePageProbe
 		// With no candidate left, 65001 is returned.
 		return 65001;
 	}
-	internal static int CountTrailingZeros(uint value)
+	internal static int CountSetBitsPlusOne(uint value)
 	{
 		// Starts at 1 and adds one per set bit, so the result is one more than the bit count.
 		// ScoreCodePages relies on this for the 65001 slot.
@@ -214,7 +214,7 @@ internal struct CodePageProbe
 			num &= CodePageProbe.ExcludedMask;
 		}
 		// Example: three candidate bits give an array of four, the last filled with 65001.
-		int[] array = new int[CodePageProbe.CountTrailingZeros(num)];
+		int[] array = new int[CodePageProbe.CountSetBitsPlusOne(num)];
 		int num4 = 0;
 		while (num != 0u)
 		{
