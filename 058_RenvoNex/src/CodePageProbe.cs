@@ -46,12 +46,12 @@ internal struct CodePageProbe
 	}
 	public static int[] GetCodePageValues()
 	{
-		int[] array = new int[CodePageTables.CodePageTable.Length];
+		int[] codePages = new int[CodePageTables.CodePageTable.Length];
 		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
 		{
-			array[i] = CodePageTables.CodePageTable[i].CodePage;
+			codePages[i] = CodePageTables.CodePageTable[i].CodePage;
 		}
-		return array;
+		return codePages;
 	}
 	public void ResetCounts()
 	{
@@ -110,20 +110,20 @@ internal struct CodePageProbe
 	public int GetCodePages(int[] preferred, bool allowMarkedExtensions, bool allowExtensions, bool restrictToMask)
 	{
 		// Starts with every bit set, so with no counted characters every candidate stays.
-		uint num = 4294967295u;
+		uint candidates = 4294967295u;
 		for (int i = 0; i < this.counts.Length; i++)
 		{
 			if (this.counts[i] != 0)
 			{
-				uint num2 = CodePageTables.CharacterFlagTable[i];
+				uint charFlags = CodePageTables.CharacterFlagTable[i];
 				if (allowExtensions || (allowMarkedExtensions && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0u))
 				{
 					// Bit 0 of SecondaryFlagTable only marks the extension as allowed and is
 					// masked out of the code-page bits.
-					num2 |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
+					charFlags |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
 				}
-				num &= num2;
-				if (num == 0u)
+				candidates &= charFlags;
+				if (candidates == 0u)
 				{
 					// Once empty the intersection cannot grow, so the scan stops.
 					break;
@@ -132,9 +132,9 @@ internal struct CodePageProbe
 		}
 		if (restrictToMask)
 		{
-			num &= CodePageProbe.ExcludedMask;
+			candidates &= CodePageProbe.ExcludedMask;
 		}
-		return CodePageProbe.ExtractCodePage(ref num, preferred);
+		return CodePageProbe.ExtractCodePage(ref candidates, preferred);
 	}
 	internal static int ExtractCodePage(ref uint mask, int[] preferred)
 	{
@@ -179,31 +179,31 @@ internal struct CodePageProbe
 	{
 		// Starts at 1 and adds one per set bit, so the result is one more than the bit count.
 		// ScoreCodePages relies on this for the 65001 slot.
-		int num = 1;
+		int count = 1;
 		while (value != 0u)
 		{
 			if ((value & 1u) != 0u)
 			{
-				num++;
+				count++;
 			}
 			value >>= 1;
 		}
-		return num;
+		return count;
 	}
 	public int[] ScoreCodePages(int[] preferred, bool allowMarkedExtensions, bool allowExtensions, bool restrictToMask)
 	{
-		uint num = 4294967295u;
+		uint candidates = 4294967295u;
 		for (int i = 0; i < this.counts.Length; i++)
 		{
 			if (this.counts[i] != 0)
 			{
-				uint num2 = CodePageTables.CharacterFlagTable[i];
+				uint charFlags = CodePageTables.CharacterFlagTable[i];
 				if (allowExtensions || (allowMarkedExtensions && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0u))
 				{
-					num2 |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
+					charFlags |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
 				}
-				num &= num2;
-				if (num == 0u)
+				candidates &= charFlags;
+				if (candidates == 0u)
 				{
 					break;
 				}
@@ -211,17 +211,17 @@ internal struct CodePageProbe
 		}
 		if (restrictToMask)
 		{
-			num &= CodePageProbe.ExcludedMask;
+			candidates &= CodePageProbe.ExcludedMask;
 		}
 		// Example: three candidate bits give an array of four, the last filled with 65001.
-		int[] array = new int[CodePageProbe.CountSetBitsPlusOne(num)];
-		int num4 = 0;
-		while (num != 0u)
+		int[] codePages = new int[CodePageProbe.CountSetBitsPlusOne(candidates)];
+		int filled = 0;
+		while (candidates != 0u)
 		{
-			array[num4++] = CodePageProbe.ExtractCodePage(ref num, preferred);
+			codePages[filled++] = CodePageProbe.ExtractCodePage(ref candidates, preferred);
 		}
-		array[num4] = 65001;
-		return array;
+		codePages[filled] = 65001;
+		return codePages;
 	}
 	public int GetConfidence(int codePage)
 	{
