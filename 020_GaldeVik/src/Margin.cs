@@ -73,11 +73,11 @@ internal class Margin
 
     public override int GetHashCode()
     {
-        uint num = (uint)this.topMargin;
-        uint num2 = (uint)this.rightMargin;
-        uint num3 = (uint)this.bottomMargin;
-        uint num4 = (uint)this.leftMargin;
-        return (int)(num ^ (num2 << 13 | num2 >> 19) ^ (num3 << 26 | num3 >> 6) ^ (num4 << 7 | num4 >> 25));
+        uint top = (uint)this.topMargin;
+        uint right = (uint)this.rightMargin;
+        uint bottom = (uint)this.bottomMargin;
+        uint left = (uint)this.leftMargin;
+        return (int)(top ^ (right << 13 | right >> 19) ^ (bottom << 26 | bottom >> 6) ^ (left << 7 | left >> 25));
     }
 
     public override string ToString()
