@@ -84,25 +84,13 @@ internal class Margin
     {
         string[] array = new string[9];
         array[0] = "{ ";
-        string[] array2 = array;
-        int num = 1;
-        int num2 = this.Top;
-        array2[num] = num2.ToString();
+        array[1] = this.Top.ToString();
         array[2] = " LM = ";
-        string[] array3 = array;
-        int num3 = 3;
-        num2 = this.Right;
-        array3[num3] = num2.ToString();
+        array[3] = this.Right.ToString();
         array[4] = " RM = ";
-        string[] array4 = array;
-        int num4 = 5;
-        num2 = this.Bottom;
-        array4[num4] = num2.ToString();
+        array[5] = this.Bottom.ToString();
         array[6] = " TM = ";
-        string[] array5 = array;
-        int num5 = 7;
-        num2 = this.Left;
-        array5[num5] = num2.ToString();
+        array[7] = this.Left.ToString();
         array[8] = " }";
         return string.Concat(array);
     }
