@@ -20,8 +20,8 @@ internal class VinImporter
 			{
 				// An 18-character text starting with 'I' has that leading 'I' removed before the
 				// length check.
-				bool flag = item.Text().Length == 18 && item.Text()[0] == 'I';
-				if (flag)
+				bool hasLeadingI = item.Text().Length == 18 && item.Text()[0] == 'I';
+				if (hasLeadingI)
 				{
 					item.Text(item.Text().Remove(0, 1));
 				}
@@ -30,19 +30,19 @@ internal class VinImporter
 					continue;
 				}
 				// Texts containing I, O or Q are skipped without being added.
-				bool flag2 = item.Text().IndexOf('I') > -1;
-				if (!flag2)
+				bool hasI = item.Text().IndexOf('I') > -1;
+				if (!hasI)
 				{
-					bool flag3 = item.Text().IndexOf('O') > -1;
-					if (!flag3)
+					bool hasO = item.Text().IndexOf('O') > -1;
+					if (!hasO)
 					{
-						bool flag4 = item.Text().IndexOf('Q') > -1;
-						if (!flag4)
+						bool hasQ = item.Text().IndexOf('Q') > -1;
+						if (!hasQ)
 						{
 							item.Category = EncodingMode.Vin;
 							// With no threshold mode, the check digit is not verified.
-							bool flag5 = ((object)document as ShapeElement).Projection.ThresholdSettings == ThresholdMode.None;
-							if (flag5 || VinImporter.HasValidCheckDigit(item))
+							bool noThreshold = ((object)document as ShapeElement).Projection.ThresholdSettings == ThresholdMode.None;
+							if (noThreshold || VinImporter.HasValidCheckDigit(item))
 							{
 								document.AddResult(item);
 							}
@@ -60,20 +60,20 @@ internal class VinImporter
 		string text = item.Text();
 		// The check digit sits at position nine, index 8.
 		char c = text[8];
-		string text2 = c.ToString();
-		string text3 = null;
+		string givenCheckDigit = c.ToString();
+		string computedCheckDigit = null;
 		string input = text;
 		CheckDigitBase checkDigit = new EncoderFactory().CreateEncoder(item.Category, input);
 		if (checkDigit != null)
 		{
-			text3 = checkDigit.ComputeCheckDigit();
+			computedCheckDigit = checkDigit.ComputeCheckDigit();
 		}
 		// A missing encoder or a mismatch rejects the item, leaving its title unchanged.
-		if (text3 == null || text3 != text2)
+		if (computedCheckDigit == null || computedCheckDigit != givenCheckDigit)
 		{
 			return false;
 		}
-		item.Title(text3);
+		item.Title(computedCheckDigit);
 		item.Text(input);
 		return true;
 	}
