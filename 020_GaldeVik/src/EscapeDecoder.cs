@@ -59,52 +59,52 @@ internal class EscapeDecoder
         return result;
     }
 
-    private static bool DecodeCodeSets(BarcodeItem A_0) {
-        char[] array = A_0.GetChars();
-        int num = A_0.startDelimiter - 103 + 1;
-        if (num > EscapeDecoder.codeSetC || num < EscapeDecoder.codeSetA) {
+    private static bool DecodeCodeSets(BarcodeItem item) {
+        char[] chars = item.GetChars();
+        int codeSet = item.startDelimiter - 103 + 1;
+        if (codeSet > EscapeDecoder.codeSetC || codeSet < EscapeDecoder.codeSetA) {
             return false;
         }
         StringBuilder stringBuilder = new StringBuilder();
-        for (int num2 = 0; num2 < array.Length; num2++) {
-            char c = array[num2];
+        for (int i = 0; i < chars.Length; i++) {
+            char c = chars[i];
             if (c < '`') {
-                stringBuilder.Append(EscapeDecoder.MapChar(c, num));
+                stringBuilder.Append(EscapeDecoder.MapChar(c, codeSet));
             }
-            else if (num == EscapeDecoder.codeSetC && c < 'd') {
+            else if (codeSet == EscapeDecoder.codeSetC && c < 'd') {
                 stringBuilder.Append((int)c);
             }
             else if (c == EscapeDecoder.fnc3 || c == EscapeDecoder.fnc2 || c == EscapeDecoder.fnc1) {
                 stringBuilder.Append(c);
             }
             else if (c == 'b') {
-                if (num2 + 1 < array.Length) {
-                    num2++;
-                    int shifted = num == EscapeDecoder.codeSetA ? EscapeDecoder.codeSetB : EscapeDecoder.codeSetA;
-                    stringBuilder.Append(EscapeDecoder.MapChar(array[num2], shifted));
+                if (i + 1 < chars.Length) {
+                    i++;
+                    int shifted = codeSet == EscapeDecoder.codeSetA ? EscapeDecoder.codeSetB : EscapeDecoder.codeSetA;
+                    stringBuilder.Append(EscapeDecoder.MapChar(chars[i], shifted));
                 }
             }
             else if (c == 'c') {
-                num = EscapeDecoder.codeSetC;
+                codeSet = EscapeDecoder.codeSetC;
             }
             else if (c == 'd') {
-                if (num == EscapeDecoder.codeSetB) {
+                if (codeSet == EscapeDecoder.codeSetB) {
                     stringBuilder.Append(c);
                 }
                 else {
-                    num = EscapeDecoder.codeSetB;
+                    codeSet = EscapeDecoder.codeSetB;
                 }
             }
             else if (c == 'e') {
-                if (num == EscapeDecoder.codeSetA) {
+                if (codeSet == EscapeDecoder.codeSetA) {
                     stringBuilder.Append(c);
                 }
                 else {
-                    num = EscapeDecoder.codeSetA;
+                    codeSet = EscapeDecoder.codeSetA;
                 }
             }
         }
-        A_0.SetChars(stringBuilder.ToString().ToCharArray());
+        item.SetChars(stringBuilder.ToString().ToCharArray());
         return true;
     }
 
@@ -119,23 +119,23 @@ internal class EscapeDecoder
         return num == 'i';
     }
 
-    private static bool VerifyCheckDigit(BarcodeItem A_0)
+    private static bool VerifyCheckDigit(BarcodeItem item)
     {
-        string text = A_0.Text();
-        string a = text.Substring(text.Length - 1, 1);
-        string text2 = null;
-        string text3 = text.Substring(0, text.Length - 1);
-        CheckDigitBase checker = new EncoderFactory().CreateEncoder(A_0.Category, text3);
+        string text = item.Text();
+        string givenCheckDigit = text.Substring(text.Length - 1, 1);
+        string computed = null;
+        string body = text.Substring(0, text.Length - 1);
+        CheckDigitBase checker = new EncoderFactory().CreateEncoder(item.Category, body);
         if (checker != null)
         {
-            text2 = checker.Calculate();
+            computed = checker.Calculate();
         }
-        if (text2 != null)
+        if (computed != null)
         {
-            if (!(text2 != a))
+            if (!(computed != givenCheckDigit))
             {
-                A_0.Title(text2);
-                A_0.Text(text3);
+                item.Title(computed);
+                item.Text(body);
                 return true;
             }
         }
