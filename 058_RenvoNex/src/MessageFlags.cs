@@ -107,9 +107,9 @@ internal class MessageFlags
     /// </summary>
     public bool Contains(MessageFlags flags)
     {
-        bool flag = null == flags;
+        bool isNull = null == flags;
         bool result;
-        if (flag)
+        if (isNull)
         {
             result = false;
         }
@@ -126,17 +126,17 @@ internal class MessageFlags
     /// </summary>
     public static bool operator !=(MessageFlags left, MessageFlags right)
     {
-        bool flag = ReferenceEquals(left, null);
-        bool flag2 = ReferenceEquals(right, null);
+        bool leftIsNull = ReferenceEquals(left, null);
+        bool rightIsNull = ReferenceEquals(right, null);
         bool result;
-        if (flag && flag2)
+        if (leftIsNull && rightIsNull)
         {
             result = false;
         }
         else
         {
-            bool flag3 = flag || flag2;
-            if (flag3)
+            bool eitherIsNull = leftIsNull || rightIsNull;
+            if (eitherIsNull)
             {
                 result = true;
             }
@@ -150,17 +150,17 @@ internal class MessageFlags
 
     public static bool operator ==(MessageFlags left, MessageFlags right)
     {
-        bool flag = ReferenceEquals(left, null);
-        bool flag2 = ReferenceEquals(right, null);
+        bool leftIsNull = ReferenceEquals(left, null);
+        bool rightIsNull = ReferenceEquals(right, null);
         bool result;
-        if (flag && flag2)
+        if (leftIsNull && rightIsNull)
         {
             result = true;
         }
         else
         {
-            bool flag3 = flag || flag2;
-            if (flag3)
+            bool eitherIsNull = leftIsNull || rightIsNull;
+            if (eitherIsNull)
             {
                 result = false;
             }
@@ -179,28 +179,28 @@ internal class MessageFlags
     internal string ToImapFlags()
     {
         StringBuilder stringBuilder = new StringBuilder();
-        bool flag = (this.value & 2L) != 0L;
-        if (flag)
+        bool answered = (this.value & 2L) != 0L;
+        if (answered)
         {
             stringBuilder.Append("\\Answered ");
         }
-        bool flag2 = (this.value & 8L) != 0L;
-        if (flag2)
+        bool deleted = (this.value & 8L) != 0L;
+        if (deleted)
         {
             stringBuilder.Append("\\Deleted ");
         }
-        bool flag3 = (this.value & 16L) != 0L;
-        if (flag3)
+        bool draft = (this.value & 16L) != 0L;
+        if (draft)
         {
             stringBuilder.Append("\\Draft ");
         }
-        bool flag4 = (this.value & 4L) != 0L;
-        if (flag4)
+        bool flagged = (this.value & 4L) != 0L;
+        if (flagged)
         {
             stringBuilder.Append("\\Flagged ");
         }
-        bool flag5 = (this.value & 1L) != 0L;
-        if (flag5)
+        bool seen = (this.value & 1L) != 0L;
+        if (seen)
         {
             stringBuilder.Append("\\Seen ");
         }
