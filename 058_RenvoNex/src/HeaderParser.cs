@@ -72,8 +72,7 @@ internal static class HeaderParser
 			// Normal.
 			case 9:
 				{
-					string text3 = headerValue.ToLower();
-					switch (text3)
+					switch (headerValue.ToLower())
 					{
 						case "urgent": return PriorityLevel3.High;
 						case "non-urgent": return PriorityLevel3.Low;
@@ -83,8 +82,7 @@ internal static class HeaderParser
 			// Only "1" and "5" map to High and Low, so "2" to "4" or any other text give Normal.
 			case 10:
 				{
-					string text2 = headerValue.ToLower();
-					switch (text2)
+					switch (headerValue.ToLower())
 					{
 						case "1": return PriorityLevel3.High;
 						case "5": return PriorityLevel3.Low;
@@ -93,8 +91,7 @@ internal static class HeaderParser
 				}
 			case 11:
 				{
-					string text4 = headerValue.ToLower();
-					switch (text4)
+					switch (headerValue.ToLower())
 					{
 						case "high": return PriorityLevel3.High;
 						case "low": return PriorityLevel3.Low;
@@ -105,8 +102,7 @@ internal static class HeaderParser
 			// explicit "normal".
 			case 12:
 				{
-					string text5 = headerValue.ToLower();
-					switch (text5)
+					switch (headerValue.ToLower())
 					{
 						case "company-confidential": return ExpandMode.CompanyConfidential;
 						case "private": return ExpandMode.Private;
@@ -229,8 +225,7 @@ internal static class HeaderParser
 				}
 			case 9:
 				{
-					string text6 = text.ToLower();
-					switch (text6)
+					switch (text.ToLower())
 					{
 						case "urgent": return PriorityLevel3.High;
 						case "non-urgent": return PriorityLevel3.Low;
@@ -239,8 +234,7 @@ internal static class HeaderParser
 				}
 			case 10:
 				{
-					string text5 = text.ToLower();
-					switch (text5)
+					switch (text.ToLower())
 					{
 						case "1": return PriorityLevel3.High;
 						case "5": return PriorityLevel3.Low;
