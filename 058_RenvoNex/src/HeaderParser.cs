@@ -215,13 +215,13 @@ internal static class HeaderParser
 			// text, so line breaks are removed a second time here.
 			case 8:
 				{
-					EncodedText obj = new EncodedText(header.Data(), encoding);
-					char[] obj2 = new char[2] { '\r', '\n' };
-					if (obj.Text.IndexOfAny(obj2) >= 0)
+					EncodedText subject = new EncodedText(header.Data(), encoding);
+					char[] lineBreaks = new char[2] { '\r', '\n' };
+					if (subject.Text.IndexOfAny(lineBreaks) >= 0)
 					{
-						obj.SetText(obj.Text.Replace("\r", string.Empty).Replace("\n", string.Empty));
+						subject.SetText(subject.Text.Replace("\r", string.Empty).Replace("\n", string.Empty));
 					}
-					return obj;
+					return subject;
 				}
 			case 9:
 				{
