@@ -15,33 +15,33 @@ internal class DoubleCheckDigitProcessor
 		return items.Count;
 	}
 
-	private static bool ValidateCheckDigit(BarcodeItem A_0)
+	private static bool ValidateCheckDigit(BarcodeItem item)
 	{
-		string text = A_0.Text();
-		bool flag = text.Length > 10;
-		string text2 = (flag ? text.Substring(text.Length - 2, 2) : text.Substring(text.Length - 1, 1));
-		string text3 = null;
-		string text4 = (flag ? text.Substring(0, text.Length - 2) : text.Substring(0, text.Length - 1));
-		CheckDigitBase r = new EncoderFactory().CreateEncoder(EncodingMode.Code11, text4);
-		string text5 = null;
-		if (r != null)
+		string text = item.Text();
+		bool hasTwoCheckDigits = text.Length > 10;
+		string givenCheckDigits = (hasTwoCheckDigits ? text.Substring(text.Length - 2, 2) : text.Substring(text.Length - 1, 1));
+		string checkDigits = null;
+		string body = (hasTwoCheckDigits ? text.Substring(0, text.Length - 2) : text.Substring(0, text.Length - 1));
+		CheckDigitBase encoder = new EncoderFactory().CreateEncoder(EncodingMode.Code11, body);
+		string computed = null;
+		if (encoder != null)
 		{
-			text5 = r.ComputeCheckDigit();
+			computed = encoder.ComputeCheckDigit();
 		}
-		if (text5 != null)
+		if (computed != null)
 		{
-			text3 = text5;
+			checkDigits = computed;
 		}
-		if (text3 == null)
-		{
-			return false;
-		}
-		if (text2 != text3)
+		if (checkDigits == null)
 		{
 			return false;
 		}
-		A_0.Title(text3);
-		A_0.Text(text4);
+		if (givenCheckDigits != checkDigits)
+		{
+			return false;
+		}
+		item.Title(checkDigits);
+		item.Text(body);
 		return true;
 	}
 }
