@@ -9,31 +9,31 @@ internal class BarcodeWriter : EncoderBase
 
     internal override string Decode(string A_0)
     {
-        int num = 11;
-        string str = "";
-        string str2 = EncodingTables.StripAndPad(A_0, EncodingTables.StartPattern, num);
-        if (str2.Length > num)
+        int length = 11;
+        string pattern = "";
+        string data = EncodingTables.StripAndPad(A_0, EncodingTables.StartPattern, length);
+        if (data.Length > length)
         {
-            str2 = str2.Substring(0, num);
+            data = data.Substring(0, length);
         }
         else
         {
-            while (str2.Length < num)
+            while (data.Length < length)
             {
-                str2 = str2 + '0';
+                data = data + '0';
             }
         }
 
-        ProcessMainDigits(str2);
-        str += EncodingTables.EndPattern;
+        ProcessMainDigits(data);
+        pattern += EncodingTables.EndPattern;
         for (int i = 0; i < 6; i++)
         {
-            str += EncodingTables.OddDigitPatterns[str2[i] - '0'];
+            pattern += EncodingTables.OddDigitPatterns[data[i] - '0'];
         }
-        str += EncodingTables.GuardPattern;
-        for (int i = 6; i < num; i++)
+        pattern += EncodingTables.GuardPattern;
+        for (int i = 6; i < length; i++)
         {
-            str += EncodingTables.ThirdDigitPatterns[str2[i] - '0'];
+            pattern += EncodingTables.ThirdDigitPatterns[data[i] - '0'];
         }
 
         if (Theme == TokenKind.Strict && CheckDigitCalculator.HasInvalidLength(Source.Symbology))
@@ -43,20 +43,20 @@ internal class BarcodeWriter : EncoderBase
 
         if (Theme == TokenKind.Default || Theme == TokenKind.Extended)
         {
-            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, str2);
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, data);
             if (segment != null)
             {
                 string digits = segment.GetDigits();
                 if (digits != null)
                 {
                     ProcessSupplement(digits);
-                    str += EncodingTables.ThirdDigitPatterns[digits[0] - '0'];
+                    pattern += EncodingTables.ThirdDigitPatterns[digits[0] - '0'];
                 }
             }
         }
 
-        str += EncodingTables.EndPattern;
-        return str;
+        pattern += EncodingTables.EndPattern;
+        return pattern;
     }
 
     internal override float DrawCaption(Graphics A_0, PointF A_1, SizeF A_2, int A_3, Brush A_4, Brush A_5, DerivedFieldDescriptor A_6, StringFormat A_7)
