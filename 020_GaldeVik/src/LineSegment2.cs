@@ -17,21 +17,21 @@ internal class LineSegment2
   /// </summary>
   internal void SnapTo(Point target)
   {
-    Point point = this.ProjectOnto(target);
-    double num1 = PointGeometry.Distance(point, this.start);
-    double num2 = PointGeometry.Distance(point, this.end);
-    double num3 = PointGeometry.Distance(this.start, this.end);
-    if (num1 > num3 && num1 > num2)
+    Point projection = this.ProjectOnto(target);
+    double toStart = PointGeometry.Distance(projection, this.start);
+    double toEnd = PointGeometry.Distance(projection, this.end);
+    double length = PointGeometry.Distance(this.start, this.end);
+    if (toStart > length && toStart > toEnd)
     {
-      this.end.X = point.X;
-      this.end.Y = point.Y;
+      this.end.X = projection.X;
+      this.end.Y = projection.Y;
     }
     else
     {
-      if (num2 <= num3 || num2 <= num1)
+      if (toEnd <= length || toEnd <= toStart)
         return;
-      this.start.X = point.X;
-      this.start.Y = point.Y;
+      this.start.X = projection.X;
+      this.start.Y = projection.Y;
     }
   }
 
@@ -41,11 +41,11 @@ internal class LineSegment2
   /// </summary>
   internal Point ProjectOnto(Point target)
   {
-    int num1 = this.start.X - this.end.X;
-    int num2 = this.start.Y - this.end.Y;
-    int num3 = num1 * num1;
-    int num4 = num2 * num2;
-    int x = (num4 * this.start.X + num3 * target.X + num1 * num2 * (target.Y - this.start.Y)) / (num3 + num4);
-    return new Point(x, (num3 * this.start.Y + num4 * target.Y + num1 * num2 * (target.X - this.start.X)) / (num3 + num4));
+    int dx = this.start.X - this.end.X;
+    int dy = this.start.Y - this.end.Y;
+    int dx2 = dx * dx;
+    int dy2 = dy * dy;
+    int x = (dy2 * this.start.X + dx2 * target.X + dx * dy * (target.Y - this.start.Y)) / (dx2 + dy2);
+    return new Point(x, (dx2 * this.start.Y + dy2 * target.Y + dx * dy * (target.X - this.start.X)) / (dx2 + dy2));
   }
 }
