@@ -13,29 +13,29 @@ internal class ItemProcessor2
 		return items.Count;
 	}
 
-	private static bool ValidateCheckDigit(BarcodeItem A_0)
+	private static bool ValidateCheckDigit(BarcodeItem item)
 	{
-		string text = A_0.Text();
-		string text2 = text.Substring(text.Length - 1, 1);
-		string text3 = null;
-		string text4 = text.Substring(0, text.Length - 1);
-		CheckDigitBase r = new EncoderFactory().CreateEncoder(A_0.Category, text4);
-		string text5 = null;
-		if (r != null)
+		string text = item.Text();
+		string givenCheckDigit = text.Substring(text.Length - 1, 1);
+		string checkDigit = null;
+		string body = text.Substring(0, text.Length - 1);
+		CheckDigitBase encoder = new EncoderFactory().CreateEncoder(item.Category, body);
+		string computed = null;
+		if (encoder != null)
 		{
-			text5 = r.ComputeCheckDigit();
+			computed = encoder.ComputeCheckDigit();
 		}
-		if (text5 == null)
-		{
-			return false;
-		}
-		text3 = text5;
-		if (text3 != text2)
+		if (computed == null)
 		{
 			return false;
 		}
-		A_0.Title(text3);
-		A_0.Text(text4);
+		checkDigit = computed;
+		if (checkDigit != givenCheckDigit)
+		{
+			return false;
+		}
+		item.Title(checkDigit);
+		item.Text(body);
 		return true;
 	}
 }
