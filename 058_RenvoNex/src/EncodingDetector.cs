@@ -114,32 +114,32 @@ internal struct EncodingDetector
 	{
 		// Starts with every code page possible; each class seen at least once narrows the set to
 		// pages that can encode it.
-		uint num = uint.MaxValue;
+		uint candidates = uint.MaxValue;
 		for (int i = 0; i < counts.Length; i++)
 		{
 			if (counts[i] == 0)
 			{
 				continue;
 			}
-			uint num2 = CodePageTables.CharacterFlagTable[i];
+			uint charFlags = CodePageTables.CharacterFlagTable[i];
 			// Bit 0 of a fallback mask marks a common fallback and is not a code page, so it is
 			// stripped before merging.
 			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0))
 			{
-				num2 |= CodePageTables.SecondaryFlagTable[i] & 0xFFFFFFFEu;
+				charFlags |= CodePageTables.SecondaryFlagTable[i] & 0xFFFFFFFEu;
 			}
-			num &= num2;
+			candidates &= charFlags;
 			// Once no code page is left, further classes cannot add one back.
-			if (num == 0)
+			if (candidates == 0)
 			{
 				break;
 			}
 		}
 		if (onlyValidCodePages)
 		{
-			num &= FlagMask;
+			candidates &= FlagMask;
 		}
-		return ResolveCodePage(ref num, preferredCodePages);
+		return ResolveCodePage(ref candidates, preferredCodePages);
 	}
 
 	internal static int ResolveCodePage(ref uint mask, int[] preferredCodePages)
@@ -204,33 +204,33 @@ internal struct EncodingDetector
 
 	public int[] DetectCodePages(int[] preferredCodePages, bool allowCommonFallbacks, bool allowAnyFallbacks, bool onlyValidCodePages)
 	{
-		uint num = uint.MaxValue;
+		uint candidates = uint.MaxValue;
 		for (int i = 0; i < counts.Length; i++)
 		{
 			if (counts[i] == 0)
 			{
 				continue;
 			}
-			uint num2 = CodePageTables.CharacterFlagTable[i];
+			uint charFlags = CodePageTables.CharacterFlagTable[i];
 			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0))
 			{
-				num2 |= CodePageTables.SecondaryFlagTable[i] & 0xFFFFFFFEu;
+				charFlags |= CodePageTables.SecondaryFlagTable[i] & 0xFFFFFFFEu;
 			}
-			num &= num2;
-			if (num == 0)
+			candidates &= charFlags;
+			if (candidates == 0)
 			{
 				break;
 			}
 		}
 		if (onlyValidCodePages)
 		{
-			num &= FlagMask;
+			candidates &= FlagMask;
 		}
-		int[] array = new int[GetBitLength(num)];
+		int[] array = new int[GetBitLength(candidates)];
 		int count = 0;
-		while (num != 0)
+		while (candidates != 0)
 		{
-			array[count++] = ResolveCodePage(ref num, preferredCodePages);
+			array[count++] = ResolveCodePage(ref candidates, preferredCodePages);
 		}
 		// The list always ends with 65001, even when no other code page qualified.
 		array[count] = 65001;
@@ -239,9 +239,9 @@ internal struct EncodingDetector
 
 	public int GetConfidencePercent(int codePage)
 	{
-		uint num = 0u;
-		int num2 = 0;
-		int num3 = 0;
+		uint pageMask = 0u;
+		int covered = 0;
+		int total = 0;
 		byte index = CodePageTables.PrimaryCodeBytes[codePage % CodePageTables.PrimaryCodeBytes.Length];
 		if (index != 255)
 		{
@@ -250,28 +250,28 @@ internal struct EncodingDetector
 				|| (tableCodePage == 38598 && codePage == 28598)
 				|| (tableCodePage == 936 && codePage == 54936))
 			{
-				num = CodePageTables.CodePageTable[index].Flags;
+				pageMask = CodePageTables.CodePageTable[index].Flags;
 			}
 		}
-		if (num != 0)
+		if (pageMask != 0)
 		{
 			for (int i = 0; i < counts.Length; i++)
 			{
 				// A class counts as covered only when it allows every bit of this code page's
 				// mask.
-				if (num == (CodePageTables.CharacterFlagTable[i] & num))
+				if (pageMask == (CodePageTables.CharacterFlagTable[i] & pageMask))
 				{
-					num2 += counts[i];
+					covered += counts[i];
 				}
-				num3 += counts[i];
+				total += counts[i];
 			}
 		}
-		if (num3 == 0)
+		if (total == 0)
 		{
 			return 0;
 		}
 		// Multiplies as long so large counts cannot overflow; 30 covered of 40 gives 75.
-		return (int)(num2 * 100L / num3);
+		return (int)(covered * 100L / total);
 	}
 
 	public int SelectCodePage(bool allowCommonFallbacks, bool allowAnyFallbacks)
