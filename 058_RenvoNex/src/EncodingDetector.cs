@@ -186,7 +186,7 @@ internal struct EncodingDetector
 		return 65001;
 	}
 
-	internal static int GetBitLength(uint value)
+	internal static int CountSetBitsPlusOne(uint value)
 	{
 		// Starts at 1 and adds one per set bit, so the array also has room for the trailing 65001;
 		// for 0b1011 it returns 4.
@@ -226,7 +226,7 @@ internal struct EncodingDetector
 		{
 			candidates &= FlagMask;
 		}
-		int[] array = new int[GetBitLength(candidates)];
+		int[] array = new int[CountSetBitsPlusOne(candidates)];
 		int count = 0;
 		while (candidates != 0)
 		{
