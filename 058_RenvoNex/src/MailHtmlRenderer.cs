@@ -323,18 +323,18 @@ class MailHtmlRenderer : IStringSettings
         stringBuilder.Append((A_0.GetTasks() != null) ? string.Format(this.GetSubjectTemplate(), HtmlEncoder.jve(A_0.GetTasks())) : string.Format(this.GetSubjectTemplate(), string.Empty));
         if (A_0.Attachments().Count > 0)
         {
-            string text2 = string.Empty;
+            string attachmentNames = string.Empty;
             foreach (Attachment item in A_0.Attachments())
             {
-                text2 += HtmlEncoder.jve(item.GetStore().Name + ", ");
+                attachmentNames += HtmlEncoder.jve(item.GetStore().Name + ", ");
             }
             // Strips the trailing ", " left by the loop. The separator is encoded along with each
             // name, so this relies on the encoder leaving ", " unchanged.
-            if (text2.Length > 2)
+            if (attachmentNames.Length > 2)
             {
-                text2 = text2.Substring(0, text2.Length - 2);
+                attachmentNames = attachmentNames.Substring(0, attachmentNames.Length - 2);
             }
-            stringBuilder.Append(string.Format(this.GetAttachmentsTemplate(), text2));
+            stringBuilder.Append(string.Format(this.GetAttachmentsTemplate(), attachmentNames));
         }
         // The first importance header is tried first, and the second is used only when it is
         // absent.
@@ -348,23 +348,23 @@ class MailHtmlRenderer : IStringSettings
         }
         if (!string.IsNullOrEmpty(A_0.Body3))
         {
-            string text3 = this.InsertHeadContent(A_0.HtmlBody());
-            int num = text3.IndexOf("<body", System.StringComparison.InvariantCultureIgnoreCase);
+            string html = this.InsertHeadContent(A_0.HtmlBody());
+            int bodyTagStart = html.IndexOf("<body", System.StringComparison.InvariantCultureIgnoreCase);
             // The block goes right after the opening <body ...> tag. Position 0 counts as not
             // found, so a body starting with "<body" gets the block put before it.
-            if (num > 0)
+            if (bodyTagStart > 0)
             {
                 System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder(1024);
-                int num2 = text3.IndexOf(">", num);
-                stringBuilder2.Append(text3.Substring(0, num2 + 1));
+                int bodyTagEnd = html.IndexOf(">", bodyTagStart);
+                stringBuilder2.Append(html.Substring(0, bodyTagEnd + 1));
                 stringBuilder2.Append("<div>").Append(stringBuilder.ToString()).Append("</div>");
-                stringBuilder2.Append(text3.Substring(num2 + 1));
+                stringBuilder2.Append(html.Substring(bodyTagEnd + 1));
                 A_0.SetDisplayName(stringBuilder2.ToString());
             }
             else
             {
                 // With no body tag, the block is placed in front of the whole HTML body.
-                A_0.SetDisplayName(stringBuilder.Append(text3).ToString());
+                A_0.SetDisplayName(stringBuilder.Append(html).ToString());
             }
         }
         else
@@ -394,22 +394,22 @@ class MailHtmlRenderer : IStringSettings
     /// element right after "&lt;html&gt;" (6 characters long). Otherwise the text is left
     /// unchanged.
     /// </summary>
-    private string InsertHeadContent(string A_0)
+    private string InsertHeadContent(string html)
     {
         if (!string.IsNullOrEmpty(this.GetHeadContent()))
         {
-            int num = A_0.IndexOf("</head>", System.StringComparison.InvariantCultureIgnoreCase);
-            if (num > 0)
+            int headEnd = html.IndexOf("</head>", System.StringComparison.InvariantCultureIgnoreCase);
+            if (headEnd > 0)
             {
-                return A_0.Insert(num, this.GetHeadContent());
+                return html.Insert(headEnd, this.GetHeadContent());
             }
-            int num2 = A_0.IndexOf("<html>", System.StringComparison.InvariantCultureIgnoreCase);
-            if (num2 >= 0)
+            int htmlTagStart = html.IndexOf("<html>", System.StringComparison.InvariantCultureIgnoreCase);
+            if (htmlTagStart >= 0)
             {
-                return A_0.Insert(num2 + 6, string.Format("<head>{0}</head>", this.GetHeadContent()));
+                return html.Insert(htmlTagStart + 6, string.Format("<head>{0}</head>", this.GetHeadContent()));
             }
         }
-        return A_0;
+        return html;
     }
 
     /// <summary>
