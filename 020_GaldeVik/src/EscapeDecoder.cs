@@ -16,8 +16,8 @@ internal class EscapeDecoder
 
     private static char fnc1 = 'f';
 
-    internal static int CountDecodedChars(Document2 A_0) {
-        PathBuilderList list = EscapeDecoder.ExtractEntries(A_0);
+    internal static int CountDecodedChars(Document2 document) {
+        PathBuilderList list = EscapeDecoder.ExtractEntries(document);
         int count = 0;
         foreach (BarcodeItem b in list) {
             if (b.GetChars() == null || b.GetChars().Length < 1) {
@@ -26,22 +26,22 @@ internal class EscapeDecoder
             char c = b.GetChars()[0];
             if (c == EscapeDecoder.fnc1 || c == EscapeDecoder.fnc2 || c == EscapeDecoder.fnc3) {
                 b.Text(b.Text().Remove(0, 1));
-                if (c == EscapeDecoder.fnc1 && !(A_0 as ShapeElement).Projection.IsSymbologyIdSuppressed()) {
+                if (c == EscapeDecoder.fnc1 && !(document as ShapeElement).Projection.IsSymbologyIdSuppressed()) {
                     b.Text(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 7) + b.Text());
                 }
                 b.Category = EncodingMode.Gs1128;
             }
-            A_0.AddResult(b);
+            document.AddResult(b);
             count++;
         }
         return count;
     }
 
-    internal static PathBuilderList ExtractEntries(Document2 A_0) {
-        PathBuilderList found = BarcodeEncoder5.Scan(A_0, false, (PatternBase)ServiceLocator.GetAaProvider());
+    internal static PathBuilderList ExtractEntries(Document2 document) {
+        PathBuilderList found = BarcodeEncoder5.Scan(document, false, (PatternBase)ServiceLocator.GetAaProvider());
         PathBuilderList result = new PathBuilderList();
         foreach (BarcodeItem b in found) {
-            if ((A_0 as ShapeElement).Projection.GetValidationMode() != ValidationMode.Raw) {
+            if ((document as ShapeElement).Projection.GetValidationMode() != ValidationMode.Raw) {
                 if (!EscapeDecoder.HasStartCode(b.Text())) {
                     b.Text(b.startDelimiter + b.Text());
                 }
@@ -108,15 +108,15 @@ internal class EscapeDecoder
         return true;
     }
 
-    private static bool HasStartCode(string A_0) {
-        if (A_0 == null || A_0.Trim().Length == 0) {
+    private static bool HasStartCode(string text) {
+        if (text == null || text.Trim().Length == 0) {
             return false;
         }
-        char num = A_0[0];
-        if (num == 'g' || num == 'h') {
+        char first = text[0];
+        if (first == 'g' || first == 'h') {
             return true;
         }
-        return num == 'i';
+        return first == 'i';
     }
 
     private static bool VerifyCheckDigit(BarcodeItem item)
@@ -142,28 +142,28 @@ internal class EscapeDecoder
         return false;
     }
 
-    private static string MapChar(char A_0, int A_1)
+    private static string MapChar(char value, int codeSet)
     {
-        if (A_1 == EscapeDecoder.codeSetA)
+        if (codeSet == EscapeDecoder.codeSetA)
         {
-            if (A_0 > '?')
+            if (value > '?')
             {
-                char c = (char)(A_0 - 64);
+                char c = (char)(value - 64);
                 return c.ToString();
             }
-            char c3 = (char)(A_0 + 32);
+            char c3 = (char)(value + 32);
             return c3.ToString();
         }
-        if (A_1 == EscapeDecoder.codeSetB)
+        if (codeSet == EscapeDecoder.codeSetB)
         {
-            char c2 = (char)(A_0 + 32);
+            char c2 = (char)(value + 32);
             return c2.ToString();
         }
-        int a = A_0;
-        if (a >= 10)
+        int code = value;
+        if (code >= 10)
         {
-            return a.ToString();
+            return code.ToString();
         }
-        return GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 1) + a;
+        return GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 1) + code;
     }
 }
