@@ -21,27 +21,27 @@ internal class CheckDigitCalculator3 : CheckDigitBase
 
 	private string Calculate(string digits)
 	{
-		int num = 0;
-		int num2 = 0;
-		char[] array = digits.ToCharArray();
+		int unweightedSum = 0;
+		int weightedSum = 0;
+		char[] reversed = digits.ToCharArray();
 		// Reversing makes index 0 the rightmost digit, so weighting works for any length.
-		Array.Reverse(array);
-		digits = new string(array);
+		Array.Reverse(reversed);
+		digits = new string(reversed);
 		int num3;
 		for (num3 = 0; num3 < digits.Length; num3++)
 		{
 			// Even positions from the right are weighted by three.
 			if (num3 % 2 == 0)
 			{
-				num2 += int.Parse(digits[num3].ToString());
+				weightedSum += int.Parse(digits[num3].ToString());
 				continue;
 			}
-			num += int.Parse(digits[num3].ToString());
+			unweightedSum += int.Parse(digits[num3].ToString());
 		}
-		int num4 = (3 * num2 + num) % 10;
+		int remainder = (3 * weightedSum + unweightedSum) % 10;
 		// The outer % 10 turns a sum that is already a multiple of ten into 0, not 10. For "12",
 		// 3*2+1 = 7, so the check digit is 3.
-		num3 = (10 - num4) % 10;
+		num3 = (10 - remainder) % 10;
 		return num3.ToString();
 	}
 }
