@@ -1,32 +1,32 @@
 internal class CheckDigitFilter
 {
-    internal static int Apply(Document2 A_0) {
-        PathBuilderList list = BarcodeEncoder.BuildSegments(A_0, false, ServiceLocator.GetRecordIndex());
+    internal static int Apply(Document2 document) {
+        PathBuilderList list = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetRecordIndex());
         foreach (BarcodeItem b in list) {
-            if ((A_0 as ShapeElement).Projection.GetValidationMode() != ValidationMode.Checksum || CheckDigitFilter.VerifyCheckDigit(b)) {
-                A_0.AddResult(b);
+            if ((document as ShapeElement).Projection.GetValidationMode() != ValidationMode.Checksum || CheckDigitFilter.VerifyCheckDigit(b)) {
+                document.AddResult(b);
             }
         }
         return list.Count;
     }
 
-    private static bool VerifyCheckDigit(BarcodeItem A_0)
+    private static bool VerifyCheckDigit(BarcodeItem item)
     {
-        string text = A_0.Text();
-        string a = text.Substring(text.Length - 1, 1);
-        string text2 = null;
-        string text3 = text.Substring(0, text.Length - 1);
-        CheckDigitBase checker = new EncoderFactory().CreateEncoder(A_0.Category, text3);
+        string text = item.Text();
+        string givenCheckDigit = text.Substring(text.Length - 1, 1);
+        string computed = null;
+        string body = text.Substring(0, text.Length - 1);
+        CheckDigitBase checker = new EncoderFactory().CreateEncoder(item.Category, body);
         if (checker != null)
         {
-            text2 = checker.Calculate();
+            computed = checker.Calculate();
         }
-        if (text2 != null)
+        if (computed != null)
         {
-            if (!(text2 != a))
+            if (!(computed != givenCheckDigit))
             {
-                A_0.Title(text2);
-                A_0.Text(text3);
+                item.Title(computed);
+                item.Text(body);
                 return true;
             }
         }
