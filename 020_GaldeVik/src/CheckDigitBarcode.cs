@@ -39,50 +39,50 @@ internal class CheckDigitBarcode : EncoderBase
   #region Virtual Method
   internal override void RenderPrimary()
   {
-    float num = GraphicsUnitConverter.ToInches(this.Source.Unit, this.Source.Resolution.Width, this.Source.NarrowBarWidth);
-    if (num < 0.015f)
+    float barWidthInches = GraphicsUnitConverter.ToInches(this.Source.Unit, this.Source.Resolution.Width, this.Source.NarrowBarWidth);
+    if (barWidthInches < 0.015f)
     {
       this.Layout.SetBarWidth((int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Width, 0.02f) + 0.5f));
       return;
     }
-    if (num > 0.025f)
+    if (barWidthInches > 0.025f)
     {
       this.Layout.SetBarWidth((int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Width, 0.02f) + 0.5f));
       return;
     }
-    this.Layout.SetBarWidth((int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Width, num) + 0.5f));
+    this.Layout.SetBarWidth((int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Width, barWidthInches) + 0.5f));
   }
 
   internal override void WriteOutput()
   {
-    float num = GraphicsUnitConverter.ToInches(this.Source.Unit, this.Source.Resolution.Height, this.Source.QuietZoneTop);
-    if (num < 0.115f)
+    float barHeightInches = GraphicsUnitConverter.ToInches(this.Source.Unit, this.Source.Resolution.Height, this.Source.QuietZoneTop);
+    if (barHeightInches < 0.115f)
     {
       this.Layout.SetBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, 0.125f));
     }
     else
     {
-      if (num > 0.135f)
+      if (barHeightInches > 0.135f)
       {
         this.Layout.SetBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, 0.125f));
       }
       else
       {
-        this.Layout.SetBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, num));
+        this.Layout.SetBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, barHeightInches));
       }
     }
-    float num2 = GraphicsUnitConverter.ToInches(this.Source.Unit, this.Source.Resolution.Height, this.Source.QuietZoneTop);
-    if (num2 < 0.04f)
+    float shortBarHeightInches = GraphicsUnitConverter.ToInches(this.Source.Unit, this.Source.Resolution.Height, this.Source.QuietZoneTop);
+    if (shortBarHeightInches < 0.04f)
     {
       this.Layout.SetShortBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, 0.05f));
       return;
     }
-    if (num2 > 0.06f)
+    if (shortBarHeightInches > 0.06f)
     {
       this.Layout.SetShortBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, 0.05f));
       return;
     }
-    this.Layout.SetShortBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, num2));
+    this.Layout.SetShortBarHeight((int)GraphicsUnitConverter.ToPixels(GraphicsUnit.Inch, this.Source.Resolution.Height, shortBarHeightInches));
   }
 
   internal override string Decode(string A_0)
