@@ -64,7 +64,7 @@ internal class VinCheckDigit : CheckDigitBase
             return null;
         }
         // Position weights. The ninth position gets 0 because it holds the check digit itself.
-        int[] array = new int[]
+        int[] weights = new int[]
         {
             8,
             7,
@@ -84,7 +84,7 @@ internal class VinCheckDigit : CheckDigitBase
             3,
             2
         };
-        int num = 0;
+        int sum = 0;
         for (int i = 0; i < text.Length; i++)
         {
             if (i == 8)
@@ -93,10 +93,10 @@ internal class VinCheckDigit : CheckDigitBase
                 // result.
                 continue;
             }
-            int num2 = 0;
+            int value = 0;
             if (char.IsDigit(text[i]))
             {
-                num2 = (int)(text[i] - '0');
+                value = (int)(text[i] - '0');
             }
             else
             {
@@ -105,21 +105,21 @@ internal class VinCheckDigit : CheckDigitBase
                 {
                     if (current.Letter == text[i])
                     {
-                        num2 = current.Weight;
+                        value = current.Weight;
                         break;
                     }
                 }
             }
-            num += num2 * array[i];
+            sum += value * weights[i];
         }
         // For example a weighted sum of 351 gives 351 % 11 = 10, which takes the special branch
         // below; any other remainder is returned as a single digit.
-        int num3 = num % 11;
-        if (num3 == 10)
+        int remainder = sum % 11;
+        if (remainder == 10)
         {
             return GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("⍺", 5);
         }
-        return num3.ToString();
+        return remainder.ToString();
     }
 
     private class CharValueList : System.Collections.Generic.List<VinCheckDigit.CharValue>
