@@ -1,4 +1,4 @@
-namespace nUy5fRKxmsCtL9Qaqj
+namespace ZalviTraor
 {
 	using System.Text;
 	using System;
