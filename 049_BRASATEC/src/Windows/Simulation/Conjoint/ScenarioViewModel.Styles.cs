@@ -1,5 +1,5 @@
 // The cell styles the scenario reports write with, which no file holds, named by their uses in
-// ScenarioViewModel.4 (titles, column headers, row labels and values, time headers).
+// ScenarioViewModel.SimulationReport (titles, column headers, row labels and values, time headers).
 using BRASATEC.Analysis;
 
 namespace BRASATEC.Windows.Simulation.Conjoint
