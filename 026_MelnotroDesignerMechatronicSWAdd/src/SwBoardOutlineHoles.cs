@@ -38,7 +38,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         this.holesInfo.Load(specificAttribute);
       Sketch sketch = (Sketch) this.profileFeature.GetSpecificFeature();
       this.unresolvedGeometry = SwShapeFactory.GetBoardSketchHoles(sketch);
-      List<string> source = new List<string>();
+      List<string> missingDesignators = new List<string>();
       foreach (KeyValuePair<string, SwHoleInfo> holesInfo in this.holesInfo.HolesInfo)
       {
         // A stored cutout record matches by entity id alone, whatever shape type the sketch
@@ -58,13 +58,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           this.unresolvedGeometry.Remove(hole);
         }
         else
-          source.Add(holesInfo.Key);
+          missingDesignators.Add(holesInfo.Key);
       }
       // Stored records whose sketch entity is gone are dropped and the attribute is saved again,
       // but only if at least one went missing, so an unchanged part is not rewritten.
-      if (!source.Any<string>())
+      if (!missingDesignators.Any<string>())
         return;
-      foreach (string designator in source)
+      foreach (string designator in missingDesignators)
         this.holesInfo.Remove(designator);
       this.holesInfo.Save(this.profileFeature, modelDoc);
     }
@@ -93,25 +93,25 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         // cutout form of the new designator and is reported by RetrieveCutouts.
         if (!SwHoleGeometry.RecognizeFreePad(shape))
           shape.ShapeType = HoleType.Cutout;
-        string str = SwHoleCollector.MakeNewDesignator(designators, shape.ShapeType == HoleType.Cutout);
+        string newDesignator = SwHoleCollector.MakeNewDesignator(designators, shape.ShapeType == HoleType.Cutout);
         // The new name goes into the caller's set right away, so the next shape in this loop and
         // later callers cannot be given the same designator.
-        designators.Add(str);
+        designators.Add(newDesignator);
         SwHoleInfo info = new SwHoleInfo()
         {
-          Designator = str,
-          OriginalDesignator = str,
+          Designator = newDesignator,
+          OriginalDesignator = newDesignator,
           Id = shape.EntityId,
           HoleType = shape.ShapeType,
           IsPlated = (byte) 0
         };
-        this.boardHoles.Add(str, new SwHole()
+        this.boardHoles.Add(newDesignator, new SwHole()
         {
-          Designator = str,
+          Designator = newDesignator,
           Geometry = shape,
           Info = info
         });
-        this.holesInfo.Add(str, info);
+        this.holesInfo.Add(newDesignator, info);
       }
       this.holesInfo.Save(this.profileFeature, this.partModelDoc);
     }
@@ -157,13 +157,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         return;
       // Records are looked up before the queue entries are removed from holesInfo, since the
       // lookup needs them to still be there. Queued items with no record are skipped.
-      List<SwHoleInfo> list = this.removeQueue.Select<BoardCutAbstruct, SwHoleInfo>((Func<BoardCutAbstruct, SwHoleInfo>) (h => this.holesInfo.GetInfo(((DesignatedObject) h).Designator, h.UniqueID))).Where<SwHoleInfo>((Func<SwHoleInfo, bool>) (i => i != null)).ToList<SwHoleInfo>();
+      List<SwHoleInfo> removedRecords = this.removeQueue.Select<BoardCutAbstruct, SwHoleInfo>((Func<BoardCutAbstruct, SwHoleInfo>) (h => this.holesInfo.GetInfo(((DesignatedObject) h).Designator, h.UniqueID))).Where<SwHoleInfo>((Func<SwHoleInfo, bool>) (i => i != null)).ToList<SwHoleInfo>();
       foreach (BoardCutAbstruct boardCutAbstruct in this.removeQueue)
         this.holesInfo.Remove(boardCutAbstruct);
       // The sketch is addressed as "<feature name>@<selection path>", so one sketch can be
       // selected from the document being edited.
       string featureEntityName = this.profileFeature.Name + "@" + editingPartSelectionPath;
-      SwMultiHoleSketch.RemoveHolesFromMultiholeSketch(activeDoc, list, featureEntityName);
+      SwMultiHoleSketch.RemoveHolesFromMultiholeSketch(activeDoc, removedRecords, featureEntityName);
       this.holesInfo.Save(this.profileFeature, this.partModelDoc);
       this.removeQueue.Clear();
     }
@@ -184,7 +184,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         else
         {
           string featureEntityName = this.profileFeature.Name + "@" + editingPartSelectionPath;
-          bool flag = false;
+          bool recordsChanged = false;
           if (this.moveHoleQueue.Any<BoardHole>())
           {
             // Moves run against the assembly when one is given, otherwise against the part.
@@ -208,7 +208,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             }
             this.holesInfo.Add((IEnumerable<BoardHole>) this.addHoleQueue);
             this.holesInfo.Add((IEnumerable<BoardCutout>) this.addCutoutQueue);
-            flag = true;
+            recordsChanged = true;
             this.addHoleQueue.Clear();
             this.addCutoutQueue.Clear();
           }
@@ -228,7 +228,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 info.OriginalDesignator = info.Designator;
               }
             }
-            flag = true;
+            recordsChanged = true;
             this.uniqueIdChangedQueue.Clear();
           }
           if (this.designatorChangedQueue.Any<KeyValuePair<BoardHole, string>>())
@@ -244,11 +244,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 info.Designator = keyValuePair.Value;
               }
             }
-            flag = true;
+            recordsChanged = true;
             this.designatorChangedQueue.Clear();
           }
           // The attribute is saved only when adds, id changes or renames were applied.
-          if (!flag)
+          if (!recordsChanged)
             return;
           this.holesInfo.Save(this.profileFeature, this.partModelDoc);
         }
