@@ -138,10 +138,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           this.EditSketch();
           progressData?.IncProgress();
           // Only added wires are routed; changed or removed wires are not handled here.
-          List<DesignChangeItem> list = changes.Where<DesignChangeItem>((Func<DesignChangeItem, bool>) (c => c.ObjectType == DataChangeObjectType.Wire && c.ChangeType == DataChangeType.Add)).ToList<DesignChangeItem>();
-          progressData?.StartNewProgress("Routing wires...", list.Count);
-          List<string> source = new List<string>();
-          foreach (DesignChangeItem designChangeItem in list)
+          List<DesignChangeItem> addedWireChanges = changes.Where<DesignChangeItem>((Func<DesignChangeItem, bool>) (c => c.ObjectType == DataChangeObjectType.Wire && c.ChangeType == DataChangeType.Add)).ToList<DesignChangeItem>();
+          progressData?.StartNewProgress("Routing wires...", addedWireChanges.Count);
+          List<string> unroutableWires = new List<string>();
+          foreach (DesignChangeItem designChangeItem in addedWireChanges)
           {
             Wire wire = designChangeItem.NewObject as Wire;
             progressData?.IncProgress();
@@ -152,32 +152,32 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
               // A wire missing either endpoint designator cannot be routed; it is collected and
               // reported in one warning after both loops.
               if (string.IsNullOrEmpty(((HarnessLink) wire).DesignatorFrom) || string.IsNullOrEmpty(((HarnessLink) wire).DesignatorTo))
-                source.Add(((DesignatedObject) wire).Designator);
+                unroutableWires.Add(((DesignatedObject) wire).Designator);
               else
                 this.RouteWire(autoRoute, wire, connectorsInfo, pointsFromDesign, null);
             }
           }
-          List<Cable> list1 = changes.Where<DesignChangeItem>((Func<DesignChangeItem, bool>) (c => c.ObjectType == DataChangeObjectType.Cable && c.ChangeType == DataChangeType.Add)).Select<DesignChangeItem, Cable>((Func<DesignChangeItem, Cable>) (c => c.NewObject as Cable)).ToList<Cable>();
-          progressData?.StartNewProgress("Routing cables...", list1.Count);
-          foreach (Cable cable in list1)
+          List<Cable> addedCables = changes.Where<DesignChangeItem>((Func<DesignChangeItem, bool>) (c => c.ObjectType == DataChangeObjectType.Cable && c.ChangeType == DataChangeType.Add)).Select<DesignChangeItem, Cable>((Func<DesignChangeItem, Cable>) (c => c.NewObject as Cable)).ToList<Cable>();
+          progressData?.StartNewProgress("Routing cables...", addedCables.Count);
+          foreach (Cable cable in addedCables)
           {
             progressData?.IncProgress();
             foreach (Wire wire in cable.Wires)
             {
               if (string.IsNullOrEmpty(((HarnessLink) wire).DesignatorFrom) || string.IsNullOrEmpty(((HarnessLink) wire).DesignatorTo))
-                source.Add(((DesignatedObject) wire).Designator);
+                unroutableWires.Add(((DesignatedObject) wire).Designator);
               else
                 this.RouteWire(autoRoute, wire, connectorsInfo, pointsFromDesign, cable);
             }
           }
-          if (source.Any<string>())
-            this.errorHandlingService.LogWarning("Unable to route the following wires: " + string.Join(",", (IEnumerable<string>) source) + ". The problem is: connectivities are not set.");
+          if (unroutableWires.Any<string>())
+            this.errorHandlingService.LogWarning("Unable to route the following wires: " + string.Join(",", (IEnumerable<string>) unroutableWires) + ". The problem is: connectivities are not set.");
           progressData?.StartNewProgress("Routing cables and wires...", 2);
           // Tangency is applied after all routes exist, because it works on the spline segments
           // the routing created.
           this.MakeTangentToConnectionPoints(pointsFromDesign, connectorsInfo);
           progressData?.IncProgress();
-          HashSet<string> stringSet = new HashSet<string>();
+          HashSet<string> alternatePathWires = new HashSet<string>();
           // Only from/to groups holding more than one wire are checked; a single wire between two
           // endpoints cannot be an alternate path.
           foreach (HashSet<string> wireset1 in this.context.FromToForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (m => m.Value.Count > 1)).Select<KeyValuePair<string, HashSet<string>>, HashSet<string>>((Func<KeyValuePair<string, HashSet<string>>, HashSet<string>>) (m => m.Value)))
@@ -187,12 +187,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             // along different paths, so every wire in the group is reported.
             if (this.context.RoutingPathsForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (v => v.Value.Overlaps((IEnumerable<string>) wireset))).ToList<KeyValuePair<string, HashSet<string>>>().Count > 1)
             {
-              foreach (string str in wireset)
-                stringSet.Add(str);
+              foreach (string wireDesignator in wireset)
+                alternatePathWires.Add(wireDesignator);
             }
           }
-          if (stringSet.Any<string>())
-            this.errorHandlingService.LogWarning("There are alternate routing paths found for '" + string.Join(",", (IEnumerable<string>) stringSet.OrderBy<string, string>((Func<string, string>) (w => w))) + "'. Please check the alternatives and change the path if necessary.");
+          if (alternatePathWires.Any<string>())
+            this.errorHandlingService.LogWarning("There are alternate routing paths found for '" + string.Join(",", (IEnumerable<string>) alternatePathWires.OrderBy<string, string>((Func<string, string>) (w => w))) + "'. Please check the alternatives and change the path if necessary.");
         }
         finally
         {
