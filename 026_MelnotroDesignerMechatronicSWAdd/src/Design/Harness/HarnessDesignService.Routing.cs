@@ -180,9 +180,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           HashSet<string> alternatePathWires = new HashSet<string>();
           // Only from/to groups holding more than one wire are checked; a single wire between two
           // endpoints cannot be an alternate path.
-          foreach (HashSet<string> wireset1 in this.context.FromToForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (m => m.Value.Count > 1)).Select<KeyValuePair<string, HashSet<string>>, HashSet<string>>((Func<KeyValuePair<string, HashSet<string>>, HashSet<string>>) (m => m.Value)))
+          foreach (HashSet<string> wireset in this.context.FromToForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (m => m.Value.Count > 1)).Select<KeyValuePair<string, HashSet<string>>, HashSet<string>>((Func<KeyValuePair<string, HashSet<string>>, HashSet<string>>) (m => m.Value)))
           {
-            HashSet<string> wireset = wireset1;
             // If the wires of one group overlap more than one routing path entry, they were laid
             // along different paths, so every wire in the group is reported.
             if (this.context.RoutingPathsForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (v => v.Value.Overlaps((IEnumerable<string>) wireset))).ToList<KeyValuePair<string, HashSet<string>>>().Count > 1)
