@@ -16,12 +16,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         public static GeometricShape GetBoardSketchShape(Sketch sketch)
         {
             GC.Collect();
-            object[] val = (object[])sketch.GetSketchRegions();
-            if (val.Length == 1)
+            object[] regions = (object[])sketch.GetSketchRegions();
+            if (regions.Length == 1)
             {
-                return SwShapeFactory.OneRegionBoardSketchShape(new SwShapeFactory.RegionDescription((SketchRegion)val[0]));
+                return SwShapeFactory.OneRegionBoardSketchShape(new SwShapeFactory.RegionDescription((SketchRegion)regions[0]));
             }
-            return SwShapeFactory.MultiRegionBoardSketchShape(((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>());
+            return SwShapeFactory.MultiRegionBoardSketchShape(((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>());
         }
 
         /// <summary>
@@ -30,21 +30,21 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// </summary>
         public static SketchContour GetBoardSketchOuterContour(Sketch sketch)
         {
-            object[] val = (object[])sketch.GetSketchRegions();
-            object[] val2 = (object[])sketch.GetSketchContours();
+            object[] regions = (object[])sketch.GetSketchRegions();
+            object[] contours = (object[])sketch.GetSketchContours();
             // With exactly one region and one contour, that contour is the outline and no bounds
             // matching is needed.
-            if (val.Length == 1 && val2.Length == 1)
+            if (regions.Length == 1 && contours.Length == 1)
             {
-                return (SketchContour)val2[0];
+                return (SketchContour)contours[0];
             }
-            SwShapeFactory.RegionDescription[] sortedArray = ((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription[] sortedArray = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
             SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(sortedArray);
-            object[] val3 = regionDescription.OuterLoop.GetEdges();
-            SwShapeFactory.ShapeBoundsHash outerBounds = SwShapeFactory.GetBoundsFromEdges(val3);
+            object[] outerEdges = regionDescription.OuterLoop.GetEdges();
+            SwShapeFactory.ShapeBoundsHash outerBounds = SwShapeFactory.GetBoundsFromEdges(outerEdges);
             // Regions and contours are separate API objects, so they are paired by comparing
             // bounds built from their edges; the first contour with equal bounds wins.
-            return (SketchContour)((IEnumerable<object>)val2).FirstOrDefault((object c) => SwShapeFactory.GetBoundsFromEdges((object[])((SketchContour)c).GetEdges()).Equals(outerBounds));
+            return (SketchContour)((IEnumerable<object>)contours).FirstOrDefault((object c) => SwShapeFactory.GetBoundsFromEdges((object[])((SketchContour)c).GetEdges()).Equals(outerBounds));
         }
 
         /// <summary>
@@ -53,14 +53,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// </summary>
         public static bool IsBoardSketchOuterContourValid(Sketch sketch)
         {
-            object[] val = (object[])sketch.GetSketchRegions();
-            object[] val2 = (object[])sketch.GetSketchContours();
-            foreach (SwShapeFactory.RegionDescription item in ((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>())
+            object[] regions = (object[])sketch.GetSketchRegions();
+            object[] contours = (object[])sketch.GetSketchContours();
+            foreach (SwShapeFactory.RegionDescription region in ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>())
             {
-                if (item.CountInnerLoops > 0)
+                if (region.CountInnerLoops > 0)
                 {
-                    dynamic val3 = item.OuterLoop.GetEdges();
-                    return val3 != null && val3.Length > 0;
+                    dynamic outerEdges = region.OuterLoop.GetEdges();
+                    return outerEdges != null && outerEdges.Length > 0;
                 }
             }
             return false;
@@ -72,20 +72,20 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// </summary>
         public static GeometricShape SimplifyAndInflateShape(this GeometricShape shape, int offset)
         {
-            bool flag = default(bool);
+            bool isCorrected = default(bool);
             // The contour is repaired before inflating because the inflated copy is taken from the
             // repaired shape, not the input.
-            GeometricShape geometricShape = ShapeChecker.MakeValidContour(shape, out flag, (List<BoardPoint>)null);
+            GeometricShape geometricShape = ShapeChecker.MakeValidContour(shape, out isCorrected, (List<BoardPoint>)null);
             if (geometricShape == null)
             {
                 return null;
             }
-            List<GeometricShape> list = new Contours(geometricShape).GetInflatedCopy((double)offset).ToShapes();
-            if (list.Count != 1)
+            List<GeometricShape> inflatedShapes = new Contours(geometricShape).GetInflatedCopy((double)offset).ToShapes();
+            if (inflatedShapes.Count != 1)
             {
                 return null;
             }
-            return list.First<GeometricShape>();
+            return inflatedShapes.First<GeometricShape>();
         }
 
         /// <summary>
@@ -95,29 +95,29 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         public static List<SwHoleGeometry> GetBoardSketchHoles(Sketch sketch)
         {
             SwShapeFactory.ShapeBoundsHash[] internalLoopsBoundsArray = SwShapeFactory.GetInternalLoopsBounds(sketch).ToArray<SwShapeFactory.ShapeBoundsHash>();
-            List<SwHoleGeometry> list = new List<SwHoleGeometry>();
-            object[] val = (object[])sketch.GetSketchContours();
-            foreach (SketchContour item in val)
+            List<SwHoleGeometry> holes = new List<SwHoleGeometry>();
+            object[] contours = (object[])sketch.GetSketchContours();
+            foreach (SketchContour contour in contours)
             {
-                object[] val2 = (object[])item.GetEdges();
-                SwShapeFactory.ShapeBoundsHash boundsFromEdges = SwShapeFactory.GetBoundsFromEdges(val2);
+                object[] edges = (object[])contour.GetEdges();
+                SwShapeFactory.ShapeBoundsHash boundsFromEdges = SwShapeFactory.GetBoundsFromEdges(edges);
                 if (internalLoopsBoundsArray.Contains<SwShapeFactory.ShapeBoundsHash>(boundsFromEdges))
                 {
-                    SwHoleGeometry holeInfoGeometry = SwShapeFactory.GetHoleInfoGeometry(item, false);
+                    SwHoleGeometry holeInfoGeometry = SwShapeFactory.GetHoleInfoGeometry(contour, false);
                     if (holeInfoGeometry != null)
                     {
-                        list.Add(holeInfoGeometry);
+                        holes.Add(holeInfoGeometry);
                     }
                 }
             }
             // Every inner loop must produce exactly one hole; a loop with no matching contour, or
             // a contour whose hole geometry is null, makes the counts differ and raises the
             // message.
-            if (internalLoopsBoundsArray.Length != list.Count)
+            if (internalLoopsBoundsArray.Length != holes.Count)
             {
                 throw new InformationMessageException("Can't parse internal contours at board outline sketch");
             }
-            return list;
+            return holes;
         }
 
         /// <summary>
@@ -127,14 +127,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         public static void GetBoardSketchHoles(Sketch sketch, List<BoardHole> holes, List<BoardCutout> cutouts)
         {
             SwShapeFactory.ShapeBoundsHash[] internalLoopsBounds = SwShapeFactory.GetInternalLoopsBounds(sketch).ToArray<SwShapeFactory.ShapeBoundsHash>();
-            object[] val = (object[])sketch.GetSketchContours();
-            foreach (SketchContour item in val)
+            object[] contours = (object[])sketch.GetSketchContours();
+            foreach (SketchContour contour in contours)
             {
-                object[] val2 = (object[])item.GetEdges();
-                SwShapeFactory.ShapeBoundsHash boundsFromEdges = SwShapeFactory.GetBoundsFromEdges(val2);
+                object[] edges = (object[])contour.GetEdges();
+                SwShapeFactory.ShapeBoundsHash boundsFromEdges = SwShapeFactory.GetBoundsFromEdges(edges);
                 if (internalLoopsBounds.Contains<SwShapeFactory.ShapeBoundsHash>(boundsFromEdges))
                 {
-                    BoardCutout boardCutout = SwShapeFactory.RecognizeCutout(item);
+                    BoardCutout boardCutout = SwShapeFactory.RecognizeCutout(contour);
                     if (boardCutout != null)
                     {
                         cutouts.Add(boardCutout);
@@ -149,24 +149,24 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// </summary>
         public static List<SwHoleGeometry> GetSketchContoursAsHoles(Sketch sketch)
         {
-            List<SwHoleGeometry> list = new List<SwHoleGeometry>();
-            object[] val = (object[])sketch.GetSketchContours();
-            if (val == null)
+            List<SwHoleGeometry> holes = new List<SwHoleGeometry>();
+            object[] contours = (object[])sketch.GetSketchContours();
+            if (contours == null)
             {
-                return list;
+                return holes;
             }
             // The X inversion flag is worked out once per sketch and applied to every contour.
             bool isInverted = NeedToInvertXLocation(sketch);
-            foreach (SketchContour item in val)
+            foreach (SketchContour contour in contours)
             {
-                object[] val2 = (object[])item.GetEdges();
-                SwHoleGeometry holeInfoGeometry = SwShapeFactory.GetHoleInfoGeometry(item, isInverted);
+                object[] edges = (object[])contour.GetEdges();
+                SwHoleGeometry holeInfoGeometry = SwShapeFactory.GetHoleInfoGeometry(contour, isInverted);
                 if (holeInfoGeometry != null)
                 {
-                    list.Add(holeInfoGeometry);
+                    holes.Add(holeInfoGeometry);
                 }
             }
-            return list;
+            return holes;
         }
 
         private static int GetConstructionsCount(Sketch sketch)
@@ -180,16 +180,16 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// </summary>
         private static IEnumerable<SwShapeFactory.ShapeBoundsHash> GetInternalLoopsBounds(Sketch sketch)
         {
-            object[] val = (object[])sketch.GetSketchRegions();
-            SwShapeFactory.RegionDescription[] internalShellsRegions = ((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
+            object[] regions = (object[])sketch.GetSketchRegions();
+            SwShapeFactory.RegionDescription[] internalShellsRegions = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
             SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(internalShellsRegions);
             Loop2 loop = (Loop2)regionDescription.Region.GetFirstLoop();
             while (loop != null)
             {
                 if (!loop.IsOuter())
                 {
-                    SwShapeFactory.ShapeBoundsHash val2 = SwShapeFactory.GetBoundsFromEdges(loop.GetEdges());
-                    yield return val2;
+                    SwShapeFactory.ShapeBoundsHash loopBounds = SwShapeFactory.GetBoundsFromEdges(loop.GetEdges());
+                    yield return loopBounds;
                 }
                 loop = (Loop2)loop.GetNext();
             }
