@@ -62,14 +62,14 @@ namespace VENOM
 				Button val = _Button1;
 				if (val != null)
 				{
-					((Control)val).Click -= value2;
+					val.Click -= value2;
 				}
 
 				_Button1 = value;
 				val = _Button1;
 				if (val != null)
 				{
-					((Control)val).Click += value2;
+					val.Click += value2;
 				}
 			}
 		}
@@ -84,14 +84,14 @@ namespace VENOM
 				Button val = _Button2;
 				if (val != null)
 				{
-					((Control)val).Click -= value2;
+					val.Click -= value2;
 				}
 
 				_Button2 = value;
 				val = _Button2;
 				if (val != null)
 				{
-					((Control)val).Click += value2;
+					val.Click += value2;
 				}
 			}
 		}
@@ -106,14 +106,14 @@ namespace VENOM
 				Button val = _Button3;
 				if (val != null)
 				{
-					((Control)val).Click -= value2;
+					val.Click -= value2;
 				}
 
 				_Button3 = value;
 				val = _Button3;
 				if (val != null)
 				{
-					((Control)val).Click += value2;
+					val.Click += value2;
 				}
 			}
 		}
@@ -128,14 +128,14 @@ namespace VENOM
 				Button val = _Button4;
 				if (val != null)
 				{
-					((Control)val).Click -= value2;
+					val.Click -= value2;
 				}
 
 				_Button4 = value;
 				val = _Button4;
 				if (val != null)
 				{
-					((Control)val).Click += value2;
+					val.Click += value2;
 				}
 			}
 		}
@@ -218,70 +218,70 @@ namespace VENOM
 			Label4 = new Label();
 			Label2 = new Label();
 			SuspendLayout();
-			((Control)Button1).Location = new Point(2, 284);
-			((Control)Button1).Margin = new Padding(4, 5, 4, 5);
-			((Control)Button1).Name = "Button1";
-			((Control)Button1).Size = new Size(267, 56);
-			((Control)Button1).TabIndex = 0;
-			((ButtonBase)Button1).Text = "DOWNLOAD QUOTE AS PDF";
-			((ButtonBase)Button1).UseVisualStyleBackColor = true;
-			((Control)Button2).Location = new Point(2, 350);
-			((Control)Button2).Margin = new Padding(4, 5, 4, 5);
-			((Control)Button2).Name = "Button2";
-			((Control)Button2).Size = new Size(267, 58);
-			((Control)Button2).TabIndex = 1;
-			((ButtonBase)Button2).Text = "Designate Folder of POs for Parsing MSG generation";
-			((ButtonBase)Button2).UseVisualStyleBackColor = true;
-			((Control)Button3).Location = new Point(814, 352);
-			((Control)Button3).Margin = new Padding(4, 5, 4, 5);
-			((Control)Button3).Name = "Button3";
-			((Control)Button3).Size = new Size(267, 56);
-			((Control)Button3).TabIndex = 2;
-			((ButtonBase)Button3).Text = "UPLOAD TO GOSL";
-			((ButtonBase)Button3).UseVisualStyleBackColor = true;
-			((Control)Button4).Location = new Point(814, 284);
-			((Control)Button4).Margin = new Padding(4, 5, 4, 5);
-			((Control)Button4).Name = "Button4";
-			((Control)Button4).Size = new Size(267, 56);
-			((Control)Button4).TabIndex = 3;
-			((ButtonBase)Button4).Text = "The Harper Proposal Generator";
-			((ButtonBase)Button4).UseVisualStyleBackColor = true;
-			((Label)Label3).AutoSize = true;
-			((Control)Label3).Font = new Font("Segoe UI Semibold", 16.2f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Point, 0);
-			((Control)Label3).ForeColor = Color.DarkRed;
-			((Control)Label3).Location = new Point(841, 232);
-			((Control)Label3).Name = "Label3";
-			((Control)Label3).Size = new Size(222, 38);
-			((Control)Label3).TabIndex = 6;
-			((Label)Label3).Text = "Coming Soonish";
-			((Label)Label4).AutoSize = true;
-			((Control)Label4).Font = new Font("Stencil", 18f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Point, 0);
-			((Control)Label4).ForeColor = Color.DarkOliveGreen;
-			((Control)Label4).Location = new Point(12, 244);
-			((Control)Label4).Name = "Label4";
-			((Control)Label4).Size = new Size(226, 35);
-			((Control)Label4).TabIndex = 7;
-			((Label)Label4).Text = "Operational";
-			((Label)Label2).AutoSize = true;
-			((Control)Label2).Location = new Point(291, 232);
-			((Control)Label2).Margin = new Padding(4, 0, 4, 0);
-			((Control)Label2).Name = "Label2";
-			((Control)Label2).Size = new Size(53, 20);
-			((Control)Label2).TabIndex = 5;
-			((Label)Label2).Text = "Label2";
+			Button1.Location = new Point(2, 284);
+			Button1.Margin = new Padding(4, 5, 4, 5);
+			Button1.Name = "Button1";
+			Button1.Size = new Size(267, 56);
+			Button1.TabIndex = 0;
+			Button1.Text = "DOWNLOAD QUOTE AS PDF";
+			Button1.UseVisualStyleBackColor = true;
+			Button2.Location = new Point(2, 350);
+			Button2.Margin = new Padding(4, 5, 4, 5);
+			Button2.Name = "Button2";
+			Button2.Size = new Size(267, 58);
+			Button2.TabIndex = 1;
+			Button2.Text = "Designate Folder of POs for Parsing MSG generation";
+			Button2.UseVisualStyleBackColor = true;
+			Button3.Location = new Point(814, 352);
+			Button3.Margin = new Padding(4, 5, 4, 5);
+			Button3.Name = "Button3";
+			Button3.Size = new Size(267, 56);
+			Button3.TabIndex = 2;
+			Button3.Text = "UPLOAD TO GOSL";
+			Button3.UseVisualStyleBackColor = true;
+			Button4.Location = new Point(814, 284);
+			Button4.Margin = new Padding(4, 5, 4, 5);
+			Button4.Name = "Button4";
+			Button4.Size = new Size(267, 56);
+			Button4.TabIndex = 3;
+			Button4.Text = "The Harper Proposal Generator";
+			Button4.UseVisualStyleBackColor = true;
+			Label3.AutoSize = true;
+			Label3.Font = new Font("Segoe UI Semibold", 16.2f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Point, 0);
+			Label3.ForeColor = Color.DarkRed;
+			Label3.Location = new Point(841, 232);
+			Label3.Name = "Label3";
+			Label3.Size = new Size(222, 38);
+			Label3.TabIndex = 6;
+			Label3.Text = "Coming Soonish";
+			Label4.AutoSize = true;
+			Label4.Font = new Font("Stencil", 18f, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Point, 0);
+			Label4.ForeColor = Color.DarkOliveGreen;
+			Label4.Location = new Point(12, 244);
+			Label4.Name = "Label4";
+			Label4.Size = new Size(226, 35);
+			Label4.TabIndex = 7;
+			Label4.Text = "Operational";
+			Label2.AutoSize = true;
+			Label2.Location = new Point(291, 232);
+			Label2.Margin = new Padding(4, 0, 4, 0);
+			Label2.Name = "Label2";
+			Label2.Size = new Size(53, 20);
+			Label2.TabIndex = 5;
+			Label2.Text = "Label2";
 			base.AutoScaleDimensions = new SizeF(8f, 20f);
 			base.AutoScaleMode = AutoScaleMode.Font;
 			BackColor = Color.Black;
 			BackgroundImage = global::VENOM.My.Resources.Resources.VHC2;
 			BackgroundImageLayout = ImageLayout.Center;
 			base.ClientSize = new Size(1094, 753);
-			base.Controls.Add((Control)(object)Label4);
-			base.Controls.Add((Control)(object)Label3);
-			base.Controls.Add((Control)(object)Label2);
-			base.Controls.Add((Control)(object)Button4);
-			base.Controls.Add((Control)(object)Button3);
-			base.Controls.Add((Control)(object)Button2);
-			base.Controls.Add((Control)(object)Button1);
+			base.Controls.Add(Label4);
+			base.Controls.Add(Label3);
+			base.Controls.Add(Label2);
+			base.Controls.Add(Button4);
+			base.Controls.Add(Button3);
+			base.Controls.Add(Button2);
+			base.Controls.Add(Button1);
 			DoubleBuffered = true;
 			base.FormBorderStyle = FormBorderStyle.FixedSingle;
 			base.Icon = (Icon)resources.GetObject("$this.Icon");
