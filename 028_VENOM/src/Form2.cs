@@ -58,18 +58,18 @@ namespace VENOM
 			{
 				// Detaching the handler from the old button before attaching it to the new one
 				// keeps Click from firing twice or staying on a replaced control.
-				EventHandler value2 = Button1_Click;
-				Button val = _Button1;
-				if (val != null)
+				EventHandler clickHandler = Button1_Click;
+				Button button = _Button1;
+				if (button != null)
 				{
-					val.Click -= value2;
+					button.Click -= clickHandler;
 				}
 
 				_Button1 = value;
-				val = _Button1;
-				if (val != null)
+				button = _Button1;
+				if (button != null)
 				{
-					val.Click += value2;
+					button.Click += clickHandler;
 				}
 			}
 		}
@@ -80,18 +80,18 @@ namespace VENOM
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = Button2_Click;
-				Button val = _Button2;
-				if (val != null)
+				EventHandler clickHandler = Button2_Click;
+				Button button = _Button2;
+				if (button != null)
 				{
-					val.Click -= value2;
+					button.Click -= clickHandler;
 				}
 
 				_Button2 = value;
-				val = _Button2;
-				if (val != null)
+				button = _Button2;
+				if (button != null)
 				{
-					val.Click += value2;
+					button.Click += clickHandler;
 				}
 			}
 		}
@@ -102,18 +102,18 @@ namespace VENOM
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = Button3_Click;
-				Button val = _Button3;
-				if (val != null)
+				EventHandler clickHandler = Button3_Click;
+				Button button = _Button3;
+				if (button != null)
 				{
-					val.Click -= value2;
+					button.Click -= clickHandler;
 				}
 
 				_Button3 = value;
-				val = _Button3;
-				if (val != null)
+				button = _Button3;
+				if (button != null)
 				{
-					val.Click += value2;
+					button.Click += clickHandler;
 				}
 			}
 		}
@@ -124,18 +124,18 @@ namespace VENOM
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = Button4_Click;
-				Button val = _Button4;
-				if (val != null)
+				EventHandler clickHandler = Button4_Click;
+				Button button = _Button4;
+				if (button != null)
 				{
-					val.Click -= value2;
+					button.Click -= clickHandler;
 				}
 
 				_Button4 = value;
-				val = _Button4;
-				if (val != null)
+				button = _Button4;
+				if (button != null)
 				{
-					val.Click += value2;
+					button.Click += clickHandler;
 				}
 			}
 		}
