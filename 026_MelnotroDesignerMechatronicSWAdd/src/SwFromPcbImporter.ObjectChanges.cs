@@ -35,7 +35,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 {
                     // Preference 455 is switched on and documents are hidden while inserting; the
                     // finally block switches both back whatever happens.
-                    SwHostingService.SwHostApp.SetUserPreferenceToggle(455, true);
+                    SwHostingService.SwHostApp.SetUserPreferenceToggle(InMemoryOpenToggle, true);
                     SwHostingService.SwHostApp.DocumentVisible(false, 1);
 
                     // The active document path is remembered so it can be activated again once
@@ -106,7 +106,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                             SwHostingService.SwHostApp.ActivateDoc(pathNameOfActiveDocument, false);
                         }
                         SwHostingService.SwHostApp.DocumentVisible(true, 1);
-                        SwHostingService.SwHostApp.SetUserPreferenceToggle(455, false);
+                        SwHostingService.SwHostApp.SetUserPreferenceToggle(InMemoryOpenToggle, false);
                     }
 
                 }, assembly);
