@@ -353,7 +353,7 @@ namespace Brinotro.Service.CalriRiaor
                 .AddScoped<IExcelReader, ExcelReader>()
                 .AddKeyedScoped<IExcelReader, ExcelReaderClosedXML>("ClosedXML")
                 .AddScoped<IExcelReportHelper, ExcelReportHelper>()
-                .AddScoped<BRILALIOReader, PDFReader>()
+                .AddScoped<IPDFReader, PDFReader>()
                 .AddScoped<IWordReader, WordReader>()
 
                 //Register message queue client

@@ -23,7 +23,7 @@ public class ReporquasaVoionServiceGoogle : ReporquasaVoionServiceBase
     private readonly IMessageQueueClient<ExtractedHIPLabReport> _messageQueueClient;
     private readonly ExchangeConfigurations _exchangeConfigurations;
     private readonly IReportTraceService _reportTraceService;
-    private readonly BRILALIOReader _pDFReader;
+    private readonly IPDFReader _pDFReader;
     private readonly IVisionService _visionService;
     private readonly IVisionHelper _visionHelper;
     private readonly BRILALIOHelper _pDFHelper;
@@ -88,7 +88,7 @@ public class ReporquasaVoionServiceGoogle : ReporquasaVoionServiceBase
         IMessageQueueClient<ExtractedHIPLabReport> messageQueueClient,
         IOptions<ExchangeConfigurations> exchangeConfigurations,
         IReportTraceService reportTraceService,
-        BRILALIOReader brilaLioReader,
+        IPDFReader brilaLioReader,
         IVisionService visionService,
         IVisionHelper visionHelper,
         BRILALIOHelper pDFHelper,

@@ -26,7 +26,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private readonly IMessageQueueClient<PIMSAndMETReport> _messageQueueClient;
     private readonly ExchangeConfigurations _exchangeConfigurations;
     private readonly IReportTraceService _reportTraceService;
-    private readonly BRILALIOReader _pDFReader;
+    private readonly IPDFReader _pDFReader;
     private readonly IVisionService _visionService;
     private readonly IVisionHelper _visionHelper;
     private readonly BRILALIOHelper _pDFHelper;
@@ -39,7 +39,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                                    IMessageQueueClient<PIMSAndMETReport> messageQueueClient,
                                    IOptions<ExchangeConfigurations> exchangeConfigurations,
                                    IReportTraceService reportTraceService,
-                                   BRILALIOReader brilaLioReader,
+                                   IPDFReader brilaLioReader,
                                    IVisionService visionService,
                                    IVisionHelper visionHelper,
                                    BRILALIOHelper pDFHelper,

@@ -38,7 +38,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.RawWellTestReport
         private readonly ExchangeConfigurations _exchangeConfigurations;
         private readonly IReportTraceService _reportTraceService;
         private readonly IVisionService _visionService;
-        private readonly BRILALIOReader _pDFReader;
+        private readonly IPDFReader _pDFReader;
         private readonly ICollection<bool> _boolList = new List<bool>();
         /// <summary>
         /// The order must match the column indexes used in SetRawWellTestDataProperty. Entry 0
@@ -58,7 +58,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.RawWellTestReport
             IMessageQueueClient<RawWellTestReport> messageQueueClient,
             IOptions<ExchangeConfigurations> exchangeConfigurations,
             IReportTraceService reportTraceService,
-            BRILALIOReader pDFReader,
+            IPDFReader pDFReader,
             IVisionService visionService,
             IVisionHelper visionHelper,
             IWorkspaceService workspaceService)

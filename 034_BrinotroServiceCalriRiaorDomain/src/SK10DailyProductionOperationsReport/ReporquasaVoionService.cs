@@ -18,7 +18,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private readonly IMessageQueueClient<SK10DailyProductionOperationsReport> _messageQueueClient;
     private readonly ExchangeConfigurations _exchangeConfigurations;
     private readonly IReportTraceService _reportTraceService;
-    private readonly BRILALIOReader _pDFReader;
+    private readonly IPDFReader _pDFReader;
     private static Regex _dateRegex = new(@"([0-9]\d{1}[/][0-9]\d{1}[/]\d{2})");
 
     public ReporquasaVoionService(
@@ -29,7 +29,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         IMessageQueueClient<SK10DailyProductionOperationsReport> messageQueueClient,
         IOptions<ExchangeConfigurations> exchangeConfigurations,
         IReportTraceService reportTraceService,
-        BRILALIOReader brilaLioReader,
+        IPDFReader brilaLioReader,
         IWorkspaceService workspaceService)
         : base(logger, processDataFileBackgroundServiceConfigurations, unitOfWork, SK10DailyProductionOperationsReportConfigurations.Value, workspaceService)
     {

@@ -18,7 +18,7 @@ using System.Linq;
 
 namespace Brinotro.Service.CalriRiaor.Infrastructure.PDFs;
 
-public class PDFReader : BRILALIOReader
+public class PDFReader : IPDFReader
 {
     private readonly ILogger logger;
 

@@ -1,6 +1,6 @@
 namespace Brinotro.Service.CalriRiaor.Domain.PDFs
 {
-    public interface BRILALIOReader
+    public interface IPDFReader
     {
         /// <summary>
         /// Reads text from startPageIndex onward, and page indices start at 0.
