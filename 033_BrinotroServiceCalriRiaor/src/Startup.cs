@@ -370,7 +370,7 @@ namespace Brinotro.Service.CalriRiaor
                 .Services.AddScoped<RPCHttpClientHandler>()
                 .AddScoped<UserIdentityHttpHandler>()
                 .AddSingleton<IVisionHelper, VisionHelper>()
-                .AddSingleton<BRILALIOHelper, PDFHelper>()
+                .AddSingleton<IPDFHelper, PDFHelper>()
                 ;
 
             // This registers code-page encodings that .NET does not include by default. Readers of

@@ -24,7 +24,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private readonly IPDFReader _pDFReader;
     private readonly IVisionService _visionService;
     private readonly IVisionHelper _visionHelper;
-    private readonly BRILALIOHelper _pDFHelper;
+    private readonly IPDFHelper _pDFHelper;
 
     public ReporquasaVoionService(
         ILogger<ReporquasaVoionService> logger,
@@ -37,7 +37,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         IPDFReader brilaLioReader,
         IVisionService visionService,
         IVisionHelper visionHelper,
-        BRILALIOHelper pDFHelper,
+        IPDFHelper pDFHelper,
         IWorkspaceService workspaceService
         ) : base(logger, processDataFileBackgroundServiceConfigurations, unitOfWork, dailyReportSummaryReportConfigurations.Value, workspaceService)
     {

@@ -38,7 +38,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
         private readonly IPDFReader _pDFReader;
         private readonly IVisionService _visionService;
         private readonly IVisionHelper _visionHelper;
-        private readonly BRILALIOHelper _pDFHelper;
+        private readonly IPDFHelper _pDFHelper;
 
         /// <summary>
         /// Set by GetSection when a section title row is seen. It is never reset per file or per
@@ -67,7 +67,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
             IPDFReader brilaLioReader,
             IVisionService visionService,
             IVisionHelper visionHelper,
-            BRILALIOHelper pDFHelper,
+            IPDFHelper pDFHelper,
             IWorkspaceService workspaceService) : base(logger,
                 processDataFileBackgroundServiceConfigurations,
                 unitOfWork,

@@ -26,7 +26,7 @@ public class ReporquasaVoionServiceGoogle : ReporquasaVoionServiceBase
     private readonly IPDFReader _pDFReader;
     private readonly IVisionService _visionService;
     private readonly IVisionHelper _visionHelper;
-    private readonly BRILALIOHelper _pDFHelper;
+    private readonly IPDFHelper _pDFHelper;
 
     /// <summary>
     /// This holds per-report parse state on the service instance, so one instance should read one
@@ -91,7 +91,7 @@ public class ReporquasaVoionServiceGoogle : ReporquasaVoionServiceBase
         IPDFReader brilaLioReader,
         IVisionService visionService,
         IVisionHelper visionHelper,
-        BRILALIOHelper pDFHelper,
+        IPDFHelper pDFHelper,
         IWorkspaceService workspaceService
     ) : base(logger, processDataFileBackgroundServiceConfigurations, unitOfWork, hipLabReportConfigurations.Value, workspaceService)
     {

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Brinotro.Service.CalriRiaor.Domain.PDFs;
 
-public class PDFHelper : BRILALIOHelper
+public class PDFHelper : IPDFHelper
 {
     //https://github.com/empira/PDFsharp/blob/master/docs/programming/how-to-access-the-page-content-stream.md
     public IEnumerable<TextBlock> ExtractTextBlocks(PdfPage page)

@@ -29,7 +29,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
     private readonly IPDFReader _pDFReader;
     private readonly IVisionService _visionService;
     private readonly IVisionHelper _visionHelper;
-    private readonly BRILALIOHelper _pDFHelper;
+    private readonly IPDFHelper _pDFHelper;
     private string _lastSection = string.Empty;
 
     public ReporquasaVoionService(ILogger<ReporquasaVoionService> logger,
@@ -42,7 +42,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                                    IPDFReader brilaLioReader,
                                    IVisionService visionService,
                                    IVisionHelper visionHelper,
-                                   BRILALIOHelper pDFHelper,
+                                   IPDFHelper pDFHelper,
                                    IWorkspaceService workspaceService) : base(logger, processDataFileBackgroundServiceConfigurations, unitOfWork, pIMSAndMETReportConfigurations.Value, workspaceService)
     {
         _pIMSAndMETReportConfigurations = pIMSAndMETReportConfigurations.Value;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Brinotro.Service.CalriRiaor.Domain.PDFs
 {
-    public interface BRILALIOHelper
+    public interface IPDFHelper
     {
         /// <summary>
         /// Extracts text blocks from a single content object or from a whole page.
