@@ -34,7 +34,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         IMessageQueueClient<DailyReportSummaryReport> messageQueueClient,
         IOptions<ExchangeConfigurations> exchangeConfigurations,
         IReportTraceService reportTraceService,
-        IPDFReader brilaLioReader,
+        IPDFReader pDFReader,
         IVisionService visionService,
         IVisionHelper visionHelper,
         IPDFHelper pDFHelper,
@@ -45,7 +45,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         _messageQueueClient = messageQueueClient;
         _exchangeConfigurations = exchangeConfigurations.Value;
         _reportTraceService = reportTraceService;
-        _pDFReader = brilaLioReader;
+        _pDFReader = pDFReader;
         _visionService = visionService;
         _visionHelper = visionHelper;
         _pDFHelper = pDFHelper;

@@ -64,7 +64,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
             IMessageQueueClient<DailyReportSummaryReport> messageQueueClient,
             IOptions<ExchangeConfigurations> exchangeConfigurations,
             IReportTraceService reportTraceService,
-            IPDFReader brilaLioReader,
+            IPDFReader pDFReader,
             IVisionService visionService,
             IVisionHelper visionHelper,
             IPDFHelper pDFHelper,
@@ -78,7 +78,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DailyReportSummary
             _messageQueueClient = messageQueueClient;
             _exchangeConfigurations = exchangeConfigurations.Value;
             _reportTraceService = reportTraceService;
-            _pDFReader = brilaLioReader;
+            _pDFReader = pDFReader;
             _visionService = visionService;
             _visionHelper = visionHelper;
             _pDFHelper = pDFHelper;

@@ -88,7 +88,7 @@ public class ReporquasaVoionServiceGoogle : ReporquasaVoionServiceBase
         IMessageQueueClient<ExtractedHIPLabReport> messageQueueClient,
         IOptions<ExchangeConfigurations> exchangeConfigurations,
         IReportTraceService reportTraceService,
-        IPDFReader brilaLioReader,
+        IPDFReader pDFReader,
         IVisionService visionService,
         IVisionHelper visionHelper,
         IPDFHelper pDFHelper,
@@ -99,7 +99,7 @@ public class ReporquasaVoionServiceGoogle : ReporquasaVoionServiceBase
         _messageQueueClient = messageQueueClient;
         _exchangeConfigurations = exchangeConfigurations.Value;
         _reportTraceService = reportTraceService;
-        _pDFReader = brilaLioReader;
+        _pDFReader = pDFReader;
         _visionService = visionService;
         _visionHelper = visionHelper;
         _pDFHelper = pDFHelper;

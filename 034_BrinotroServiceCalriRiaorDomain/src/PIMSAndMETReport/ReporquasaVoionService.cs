@@ -39,7 +39,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
                                    IMessageQueueClient<PIMSAndMETReport> messageQueueClient,
                                    IOptions<ExchangeConfigurations> exchangeConfigurations,
                                    IReportTraceService reportTraceService,
-                                   IPDFReader brilaLioReader,
+                                   IPDFReader pDFReader,
                                    IVisionService visionService,
                                    IVisionHelper visionHelper,
                                    IPDFHelper pDFHelper,
@@ -49,7 +49,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         _messageQueueClient = messageQueueClient;
         _exchangeConfigurations = exchangeConfigurations.Value;
         _reportTraceService = reportTraceService;
-        _pDFReader = brilaLioReader;
+        _pDFReader = pDFReader;
         _visionService = visionService;
         _visionHelper = visionHelper;
         _pDFHelper = pDFHelper;

@@ -29,7 +29,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         IMessageQueueClient<SK10DailyProductionOperationsReport> messageQueueClient,
         IOptions<ExchangeConfigurations> exchangeConfigurations,
         IReportTraceService reportTraceService,
-        IPDFReader brilaLioReader,
+        IPDFReader pDFReader,
         IWorkspaceService workspaceService)
         : base(logger, processDataFileBackgroundServiceConfigurations, unitOfWork, SK10DailyProductionOperationsReportConfigurations.Value, workspaceService)
     {
@@ -37,7 +37,7 @@ public class ReporquasaVoionService : ReporquasaVoionServiceBase
         _messageQueueClient = messageQueueClient;
         _exchangeConfigurations = exchangeConfigurations.Value;
         _reportTraceService = reportTraceService;
-        _pDFReader = brilaLioReader;
+        _pDFReader = pDFReader;
     }
 
     /// <summary>
