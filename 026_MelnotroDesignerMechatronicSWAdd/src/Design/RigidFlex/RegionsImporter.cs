@@ -146,7 +146,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                     if (null == edges)
                         continue;
 
-                    var list = new List<BoardLine>();
+                    var faceLines = new List<BoardLine>();
                     foreach (Edge edge in edges)
                     {
                         var startVertex = (Vertex)edge.GetStartVertex();
@@ -157,13 +157,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                             var p2Raw = endVertex.GetPoint();
                             BoardPoint startPoint = new BoardPoint(SwUnitConverter.SwToPcb(p1Raw[0]), SwUnitConverter.SwToPcb(p1Raw[1]));
                             BoardPoint endPoint = new BoardPoint(SwUnitConverter.SwToPcb(p2Raw[0]), SwUnitConverter.SwToPcb(p2Raw[1]));
-                            list.Add(new BoardLine(startPoint, endPoint));
+                            faceLines.Add(new BoardLine(startPoint, endPoint));
                         }
                     }
                     foreach (var regionObject in regionObjects)
                     {
-                        int num = 0;
-                        foreach (var edge in list)
+                        int insideEdgeCount = 0;
+                        foreach (var edge in faceLines)
                         {
                             var point = new IntPoint(edge.StartPoint.X, (long)edge.StartPoint.Y);
                             var point2 = new IntPoint(edge.EndPoint.X, (long)edge.EndPoint.Y);
@@ -171,11 +171,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                             {
                                 break;
                             }
-                            if (++num <= 1)
+                            if (++insideEdgeCount <= 1)
                                 continue;
                             break;
                         }
-                        if (num <= 1)
+                        if (insideEdgeCount <= 1)
                             continue;
 
                         double[] thisRegionObjectMaterialValues = regionObject.Extrusion.GetMaterialPropertyValues();
