@@ -67,40 +67,40 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
         object[] sketchSegments = (object[]) routingSketch.GetSketchSegments();
         if (sketchSegments == null)
           return;
-        List<ISketchLine> list = connectiosFromDesign.Values.SelectMany<HarnessDesignService.DesignConnector, HarnessDesignService.ConnectionPointDescriptor>((Func<HarnessDesignService.DesignConnector, IEnumerable<HarnessDesignService.ConnectionPointDescriptor>>) (c => c.ConnectionPoints)).Select<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>((Func<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>) (cm => cm.ConnectionLineDescriptor)).Where<HarnessDesignService.ConnectionLineDescriptor>((Func<HarnessDesignService.ConnectionLineDescriptor, bool>) (cp => cp?.Line != null)).Select<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>((Func<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>) (cp => cp.Line)).ToList<ISketchLine>();
+        List<ISketchLine> connectionLines = connectiosFromDesign.Values.SelectMany<HarnessDesignService.DesignConnector, HarnessDesignService.ConnectionPointDescriptor>((Func<HarnessDesignService.DesignConnector, IEnumerable<HarnessDesignService.ConnectionPointDescriptor>>) (c => c.ConnectionPoints)).Select<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>((Func<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>) (cm => cm.ConnectionLineDescriptor)).Where<HarnessDesignService.ConnectionLineDescriptor>((Func<HarnessDesignService.ConnectionLineDescriptor, bool>) (cp => cp?.Line != null)).Select<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>((Func<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>) (cp => cp.Line)).ToList<ISketchLine>();
         ModelDoc2 modelDoc2 = (ModelDoc2) this.context.Assembly;
-        foreach (SketchSegment sketchSegment1 in sketchSegments)
+        foreach (SketchSegment segment in sketchSegments)
         {
           // Segment type 3 is a spline; only splines get tangent relations.
-          if (((ISketchSegment) sketchSegment1).GetType() == 3)
+          if (((ISketchSegment) segment).GetType() == 3)
           {
-            ISketchSpline sketchSegment2 = sketchSegment1 as ISketchSpline;
+            ISketchSpline spline = segment as ISketchSpline;
             ISketchPoint startPoint = (ISketchPoint) null;
             ISketchPoint endPoint = (ISketchPoint) null;
             // The first and last points of the spline are its two ends; the points between them
             // are not compared.
-            foreach (object point in (IEnumerable) sketchSegment2.GetPoints2())
+            foreach (object point in (IEnumerable) spline.GetPoints2())
             {
-              ISketchPoint isketchPoint = (ISketchPoint) point;
+              ISketchPoint splinePoint = (ISketchPoint) point;
               if (startPoint == null)
-                startPoint = isketchPoint;
-              endPoint = isketchPoint;
+                startPoint = splinePoint;
+              endPoint = splinePoint;
             }
             if (endPoint != null && startPoint != null)
             {
               // Only the first line touching either spline end is used, so a spline touching lines
               // at both ends gets one tangent relation.
-              ISketchLine isketchLine1 = connetionPointsFromDesign.Values.FirstOrDefault<ISketchLine>((Func<ISketchLine, bool>) (l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2())));
-              if (isketchLine1 == null)
-                isketchLine1 = list.FirstOrDefault<ISketchLine>((Func<ISketchLine, bool>) (l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2())));
-              if (isketchLine1 != null)
+              ISketchLine touchingLine = connetionPointsFromDesign.Values.FirstOrDefault<ISketchLine>((Func<ISketchLine, bool>) (l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2())));
+              if (touchingLine == null)
+                touchingLine = connectionLines.FirstOrDefault<ISketchLine>((Func<ISketchLine, bool>) (l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2())));
+              if (touchingLine != null)
               {
-                SketchSegment lineSegment = isketchLine1 as SketchSegment;
+                SketchSegment lineSegment = touchingLine as SketchSegment;
                 // Selection is cleared before and after so that only the spline and the line are
                 // selected for SketchAddConstraints; the second SelectByID2 appends to the
                 // selection.
                 modelDoc2.ClearSelection();
-                modelDoc2.Extension.SelectByID2(sketchSegment1.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, (Callout) null, 0);
+                modelDoc2.Extension.SelectByID2(segment.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, (Callout) null, 0);
                 modelDoc2.Extension.SelectByID2(lineSegment.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, (Callout) null, 0);
                 modelDoc2.SketchAddConstraints("sgTANGENT");
                 modelDoc2.ClearSelection();
