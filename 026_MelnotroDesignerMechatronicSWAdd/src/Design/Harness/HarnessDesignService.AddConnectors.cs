@@ -303,17 +303,17 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
         /// </summary>
         private static Point3D DoTransform(Point3D point, MathTransform transform)
         {
-            var m1 = new BodyTransformation(point.X, point.Y, point.Z, 0, 0, 0, 1, 1, 1);
-            var m2 = SwTransform.ConvertDoubleMatrixToMathTransform(m1.TransformationMatrix, 1d);
-            var res2 = SwTransform.ConvertMathTransformToTransformation(m2.Multiply(transform) as MathTransform);
+            var pointTranslation = new BodyTransformation(point.X, point.Y, point.Z, 0, 0, 0, 1, 1, 1);
+            var pointTransform = SwTransform.ConvertDoubleMatrixToMathTransform(pointTranslation.TransformationMatrix, 1d);
+            var mapped = SwTransform.ConvertMathTransformToTransformation(pointTransform.Multiply(transform) as MathTransform);
 
-            Point3D res3 = new Point3D
+            Point3D mappedPoint = new Point3D
             {
-                X = res2.TranslationX,
-                Y = res2.TranslationY,
-                Z = res2.TranslationZ,
+                X = mapped.TranslationX,
+                Y = mapped.TranslationY,
+                Z = mapped.TranslationZ,
             };
-            return res3;
+            return mappedPoint;
 
         }
         /// <summary>
