@@ -71,11 +71,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             projectService.ProjectChanged += ProjectServiceProjectChanged;
             SwHostingService.SwHostApp.OnIdleNotify += HostAppOnIdleNotify;
-            var designService1 = designService;
-            designService1.DesignChanged += SwDesignServiceDesignChanged;
+            designService.DesignChanged += SwDesignServiceDesignChanged;
             // The holes manager gets this observer plus all imported services, so Initialize must
             // run after MEF has satisfied the imports.
-            this.holesManager = new SwComponentHolesManager(this,  documentService, designService1, settingService, errorHandlingService, serverSettingselneTra, boardGeometryService, serverConnectionService);
+            this.holesManager = new SwComponentHolesManager(this,  documentService, designService, settingService, errorHandlingService, serverSettingselneTra, boardGeometryService, serverConnectionService);
         }
 
         /// <summary>
