@@ -555,18 +555,18 @@ public static partial class SwShapeFactory
         var counterclockwise = true;
         // The call asks for one derivative at parameter 0. Items 3 and 4 of the result are the x
         // and y of the first derivative, which gives the tangent direction.
-        var test1 = curve.Evaluate2(0, 1) as double[];
+        var startEvaluation = curve.Evaluate2(0, 1) as double[];
         var point1X = curveParams.StartPoint as double[];
         {
-            if (test1 != null)
+            if (startEvaluation != null)
             {
                 var ellipseParams = curve.GetEllipseParams() as double[];
                 var centerX = ellipseParams[0];
                 var centerY = ellipseParams[1];
-                var pt1diffX = test1[0] - centerX;
-                var pt1diffY = test1[1] - centerY;
-                var dirX = test1[3];
-                var dirY = test1[4];
+                var pt1diffX = startEvaluation[0] - centerX;
+                var pt1diffY = startEvaluation[1] - centerY;
+                var dirX = startEvaluation[3];
+                var dirY = startEvaluation[4];
                 // The 2D cross product of (point at parameter 0 minus centre) with the tangent there is
                 // positive when the curve turns anticlockwise around the centre. For example, a
                 // start offset of (1, 0) with a tangent of (0, 1) gives a cross of 1, so the arc
