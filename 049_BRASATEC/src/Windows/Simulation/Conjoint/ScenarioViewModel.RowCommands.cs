@@ -122,9 +122,9 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 
             if (Settings.ExternalEffectsSettings.MultiStoreSettings.MarginalProductAvailability != null)
             {
-                List<float> list2 = Settings.ExternalEffectsSettings.MultiStoreSettings.MarginalProductAvailability.ToList();
-                if (idx < list2.Count()) list2.RemoveAt(idx);
-                Settings.ExternalEffectsSettings.MultiStoreSettings.MarginalProductAvailability = list2.ToArray();
+                List<float> marginalAvailability = Settings.ExternalEffectsSettings.MultiStoreSettings.MarginalProductAvailability.ToList();
+                if (idx < marginalAvailability.Count()) marginalAvailability.RemoveAt(idx);
+                Settings.ExternalEffectsSettings.MultiStoreSettings.MarginalProductAvailability = marginalAvailability.ToArray();
 
                 // Each store keeps its own per-row availability array, trimmed at the same index
                 // as the marginal availability.
