@@ -151,8 +151,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             {
               // A wire missing either endpoint designator cannot be routed; it is collected and
               // reported in one warning after both loops.
-              if (string.IsNullOrEmpty(((HarnessLink) wire).DesignatorFrom) || string.IsNullOrEmpty(((HarnessLink) wire).DesignatorTo))
-                unroutableWires.Add(((DesignatedObject) wire).Designator);
+              if (string.IsNullOrEmpty(wire.DesignatorFrom) || string.IsNullOrEmpty(wire.DesignatorTo))
+                unroutableWires.Add(wire.Designator);
               else
                 this.RouteWire(autoRoute, wire, connectorsInfo, pointsFromDesign, null);
             }
@@ -164,14 +164,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             progressData?.IncProgress();
             foreach (Wire wire in cable.Wires)
             {
-              if (string.IsNullOrEmpty(((HarnessLink) wire).DesignatorFrom) || string.IsNullOrEmpty(((HarnessLink) wire).DesignatorTo))
-                unroutableWires.Add(((DesignatedObject) wire).Designator);
+              if (string.IsNullOrEmpty(wire.DesignatorFrom) || string.IsNullOrEmpty(wire.DesignatorTo))
+                unroutableWires.Add(wire.Designator);
               else
                 this.RouteWire(autoRoute, wire, connectorsInfo, pointsFromDesign, cable);
             }
           }
           if (unroutableWires.Any<string>())
-            this.errorHandlingService.LogWarning("Unable to route the following wires: " + string.Join(",", (IEnumerable<string>) unroutableWires) + ". The problem is: connectivities are not set.");
+            this.errorHandlingService.LogWarning("Unable to route the following wires: " + string.Join(",", unroutableWires) + ". The problem is: connectivities are not set.");
           progressData?.StartNewProgress("Routing cables and wires...", 2);
           // Tangency is applied after all routes exist, because it works on the spline segments
           // the routing created.
@@ -184,14 +184,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           {
             // If the wires of one group overlap more than one routing path entry, they were laid
             // along different paths, so every wire in the group is reported.
-            if (this.context.RoutingPathsForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (v => v.Value.Overlaps((IEnumerable<string>) wireset))).ToList<KeyValuePair<string, HashSet<string>>>().Count > 1)
+            if (this.context.RoutingPathsForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (v => v.Value.Overlaps(wireset))).ToList<KeyValuePair<string, HashSet<string>>>().Count > 1)
             {
               foreach (string wireDesignator in wireset)
                 alternatePathWires.Add(wireDesignator);
             }
           }
           if (alternatePathWires.Any<string>())
-            this.errorHandlingService.LogWarning("There are alternate routing paths found for '" + string.Join(",", (IEnumerable<string>) alternatePathWires.OrderBy<string, string>((Func<string, string>) (w => w))) + "'. Please check the alternatives and change the path if necessary.");
+            this.errorHandlingService.LogWarning("There are alternate routing paths found for '" + string.Join(",", alternatePathWires.OrderBy<string, string>((Func<string, string>) (w => w))) + "'. Please check the alternatives and change the path if necessary.");
         }
         finally
         {
