@@ -157,7 +157,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         return;
       // Records are looked up before the queue entries are removed from holesInfo, since the
       // lookup needs them to still be there. Queued items with no record are skipped.
-      List<SwHoleInfo> removedRecords = this.removeQueue.Select<BoardCutAbstruct, SwHoleInfo>((Func<BoardCutAbstruct, SwHoleInfo>) (h => this.holesInfo.GetInfo(((DesignatedObject) h).Designator, h.UniqueID))).Where<SwHoleInfo>((Func<SwHoleInfo, bool>) (i => i != null)).ToList<SwHoleInfo>();
+      List<SwHoleInfo> removedRecords = this.removeQueue.Select<BoardCutAbstruct, SwHoleInfo>((Func<BoardCutAbstruct, SwHoleInfo>) (h => this.holesInfo.GetInfo(h.Designator, h.UniqueID))).Where<SwHoleInfo>((Func<SwHoleInfo, bool>) (i => i != null)).ToList<SwHoleInfo>();
       foreach (BoardCutAbstruct boardCutAbstruct in this.removeQueue)
         this.holesInfo.Remove(boardCutAbstruct);
       // The sketch is addressed as "<feature name>@<selection path>", so one sketch can be
@@ -219,7 +219,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
               // Each record is found by the hole's designator and unique id as they were when it
               // was queued; a hole with no record is skipped quietly, but the attribute is still
               // saved.
-              SwHoleInfo info = this.holesInfo.GetInfo(((DesignatedObject) keyValuePair.Key).Designator, ((BoardCutAbstruct) keyValuePair.Key).UniqueID);
+              SwHoleInfo info = this.holesInfo.GetInfo(keyValuePair.Key.Designator, keyValuePair.Key.UniqueID);
               if (info != null)
               {
                 info.UniqueID = keyValuePair.Value;
@@ -235,7 +235,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           {
             foreach (KeyValuePair<BoardHole, string> keyValuePair in this.designatorChangedQueue)
             {
-              SwHoleInfo info = this.holesInfo.GetInfo(((DesignatedObject) keyValuePair.Key).Designator, ((BoardCutAbstruct) keyValuePair.Key).UniqueID);
+              SwHoleInfo info = this.holesInfo.GetInfo(keyValuePair.Key.Designator, keyValuePair.Key.UniqueID);
               if (info != null)
               {
                 // A rename overwrites both the current and the original designator with the new
