@@ -38,7 +38,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             if (((ISketchSegment) sketchSegment).GetType() == 0)
             {
               ISketchLine isketchLine = sketchSegment as ISketchLine;
-              ConnectionPoint connectionPoint = this.context.WorkingDesign.ConnectionPoints.FirstOrDefault<ConnectionPoint>((Func<ConnectionPoint, bool>) (c => c.Tag == sketchSegment.GetName()));
+              ConnectionPoint connectionPoint = this.context.WorkingDesign.ConnectionPoints.FirstOrDefault<ConnectionPoint>(c => c.Tag == sketchSegment.GetName());
               // When several lines match the same designator, the last one wins.
               if (connectionPoint != null)
                 fromSketch[connectionPoint.Designator] = isketchLine;
@@ -67,7 +67,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
         object[] sketchSegments = (object[]) routingSketch.GetSketchSegments();
         if (sketchSegments == null)
           return;
-        List<ISketchLine> connectionLines = connectiosFromDesign.Values.SelectMany<HarnessDesignService.DesignConnector, HarnessDesignService.ConnectionPointDescriptor>((Func<HarnessDesignService.DesignConnector, IEnumerable<HarnessDesignService.ConnectionPointDescriptor>>) (c => c.ConnectionPoints)).Select<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>((Func<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>) (cm => cm.ConnectionLineDescriptor)).Where<HarnessDesignService.ConnectionLineDescriptor>((Func<HarnessDesignService.ConnectionLineDescriptor, bool>) (cp => cp?.Line != null)).Select<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>((Func<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>) (cp => cp.Line)).ToList<ISketchLine>();
+        List<ISketchLine> connectionLines = connectiosFromDesign.Values.SelectMany<HarnessDesignService.DesignConnector, HarnessDesignService.ConnectionPointDescriptor>(c => c.ConnectionPoints).Select<HarnessDesignService.ConnectionPointDescriptor, HarnessDesignService.ConnectionLineDescriptor>(cm => cm.ConnectionLineDescriptor).Where<HarnessDesignService.ConnectionLineDescriptor>(cp => cp?.Line != null).Select<HarnessDesignService.ConnectionLineDescriptor, ISketchLine>(cp => cp.Line).ToList<ISketchLine>();
         ModelDoc2 modelDoc2 = (ModelDoc2) this.context.Assembly;
         foreach (SketchSegment segment in sketchSegments)
         {
@@ -90,9 +90,9 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             {
               // Only the first line touching either spline end is used, so a spline touching lines
               // at both ends gets one tangent relation.
-              ISketchLine touchingLine = connetionPointsFromDesign.Values.FirstOrDefault<ISketchLine>((Func<ISketchLine, bool>) (l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2())));
+              ISketchLine touchingLine = connetionPointsFromDesign.Values.FirstOrDefault<ISketchLine>(l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()));
               if (touchingLine == null)
-                touchingLine = connectionLines.FirstOrDefault<ISketchLine>((Func<ISketchLine, bool>) (l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2())));
+                touchingLine = connectionLines.FirstOrDefault<ISketchLine>(l => startPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || startPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetEndPoint2()) || endPoint.IsCloseTo((ISketchPoint) l.IGetStartPoint2()));
               if (touchingLine != null)
               {
                 SketchSegment lineSegment = touchingLine as SketchSegment;
@@ -138,7 +138,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           this.EditSketch();
           progressData?.IncProgress();
           // Only added wires are routed; changed or removed wires are not handled here.
-          List<DesignChangeItem> addedWireChanges = changes.Where<DesignChangeItem>((Func<DesignChangeItem, bool>) (c => c.ObjectType == DataChangeObjectType.Wire && c.ChangeType == DataChangeType.Add)).ToList<DesignChangeItem>();
+          List<DesignChangeItem> addedWireChanges = changes.Where<DesignChangeItem>(c => c.ObjectType == DataChangeObjectType.Wire && c.ChangeType == DataChangeType.Add).ToList<DesignChangeItem>();
           progressData?.StartNewProgress("Routing wires...", addedWireChanges.Count);
           List<string> unroutableWires = new List<string>();
           foreach (DesignChangeItem designChangeItem in addedWireChanges)
@@ -157,7 +157,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                 this.RouteWire(autoRoute, wire, connectorsInfo, pointsFromDesign, null);
             }
           }
-          List<Cable> addedCables = changes.Where<DesignChangeItem>((Func<DesignChangeItem, bool>) (c => c.ObjectType == DataChangeObjectType.Cable && c.ChangeType == DataChangeType.Add)).Select<DesignChangeItem, Cable>((Func<DesignChangeItem, Cable>) (c => c.NewObject as Cable)).ToList<Cable>();
+          List<Cable> addedCables = changes.Where<DesignChangeItem>(c => c.ObjectType == DataChangeObjectType.Cable && c.ChangeType == DataChangeType.Add).Select<DesignChangeItem, Cable>(c => c.NewObject as Cable).ToList<Cable>();
           progressData?.StartNewProgress("Routing cables...", addedCables.Count);
           foreach (Cable cable in addedCables)
           {
@@ -180,18 +180,18 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           HashSet<string> alternatePathWires = new HashSet<string>();
           // Only from/to groups holding more than one wire are checked; a single wire between two
           // endpoints cannot be an alternate path.
-          foreach (HashSet<string> wireset in this.context.FromToForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (m => m.Value.Count > 1)).Select<KeyValuePair<string, HashSet<string>>, HashSet<string>>((Func<KeyValuePair<string, HashSet<string>>, HashSet<string>>) (m => m.Value)))
+          foreach (HashSet<string> wireset in this.context.FromToForWires.Where<KeyValuePair<string, HashSet<string>>>(m => m.Value.Count > 1).Select<KeyValuePair<string, HashSet<string>>, HashSet<string>>(m => m.Value))
           {
             // If the wires of one group overlap more than one routing path entry, they were laid
             // along different paths, so every wire in the group is reported.
-            if (this.context.RoutingPathsForWires.Where<KeyValuePair<string, HashSet<string>>>((Func<KeyValuePair<string, HashSet<string>>, bool>) (v => v.Value.Overlaps(wireset))).ToList<KeyValuePair<string, HashSet<string>>>().Count > 1)
+            if (this.context.RoutingPathsForWires.Where<KeyValuePair<string, HashSet<string>>>(v => v.Value.Overlaps(wireset)).ToList<KeyValuePair<string, HashSet<string>>>().Count > 1)
             {
               foreach (string wireDesignator in wireset)
                 alternatePathWires.Add(wireDesignator);
             }
           }
           if (alternatePathWires.Any<string>())
-            this.errorHandlingService.LogWarning("There are alternate routing paths found for '" + string.Join(",", alternatePathWires.OrderBy<string, string>((Func<string, string>) (w => w))) + "'. Please check the alternatives and change the path if necessary.");
+            this.errorHandlingService.LogWarning("There are alternate routing paths found for '" + string.Join(",", alternatePathWires.OrderBy<string, string>(w => w)) + "'. Please check the alternatives and change the path if necessary.");
         }
         finally
         {
