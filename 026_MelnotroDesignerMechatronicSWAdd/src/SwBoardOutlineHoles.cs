@@ -43,7 +43,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
       {
         // A stored cutout record matches by entity id alone, whatever shape type the sketch
         // geometry reports; other records also need the shape type to agree.
-        SwHoleGeometry hole = this.unresolvedGeometry.FirstOrDefault<SwHoleGeometry>((Func<SwHoleGeometry, bool>) (g => (g.ShapeType == holesInfo.Value.HoleType || holesInfo.Value.HoleType == HoleType.Cutout) && g.EntityId == holesInfo.Value.Id));
+        SwHoleGeometry hole = this.unresolvedGeometry.FirstOrDefault<SwHoleGeometry>(g => (g.ShapeType == holesInfo.Value.HoleType || holesInfo.Value.HoleType == HoleType.Cutout) && g.EntityId == holesInfo.Value.Id);
         if (hole != null)
         {
           this.boardHoles.Add(holesInfo.Key, new SwHole()
@@ -73,7 +73,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     {
       get
       {
-        return this.holesInfo.HolesInfo.Select<KeyValuePair<string, SwHoleInfo>, string>((Func<KeyValuePair<string, SwHoleInfo>, string>) (p => p.Key));
+        return this.holesInfo.HolesInfo.Select<KeyValuePair<string, SwHoleInfo>, string>(p => p.Key);
       }
     }
 
@@ -157,7 +157,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         return;
       // Records are looked up before the queue entries are removed from holesInfo, since the
       // lookup needs them to still be there. Queued items with no record are skipped.
-      List<SwHoleInfo> removedRecords = this.removeQueue.Select<BoardCutAbstruct, SwHoleInfo>((Func<BoardCutAbstruct, SwHoleInfo>) (h => this.holesInfo.GetInfo(h.Designator, h.UniqueID))).Where<SwHoleInfo>((Func<SwHoleInfo, bool>) (i => i != null)).ToList<SwHoleInfo>();
+      List<SwHoleInfo> removedRecords = this.removeQueue.Select<BoardCutAbstruct, SwHoleInfo>(h => this.holesInfo.GetInfo(h.Designator, h.UniqueID)).Where<SwHoleInfo>(i => i != null).ToList<SwHoleInfo>();
       foreach (BoardCutAbstruct boardCutAbstruct in this.removeQueue)
         this.holesInfo.Remove(boardCutAbstruct);
       // The sketch is addressed as "<feature name>@<selection path>", so one sketch can be
@@ -260,7 +260,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
       // A hole also counts as a cutout when its geometry says it is a board cutout, even if the
       // record type is not Cutout. Such a hole can then show up in both RetrieveCutouts and
       // RetrieveHoles.
-      foreach (SwHole swHole in this.boardHoles.Values.Where<SwHole>((Func<SwHole, bool>) (h => h.Info.HoleType == HoleType.Cutout || h.IsBoardCutout())))
+      foreach (SwHole swHole in this.boardHoles.Values.Where<SwHole>(h => h.Info.HoleType == HoleType.Cutout || h.IsBoardCutout()))
       {
         GeometricShape geometricShape = swHole.Geometry.Shape;
         if (swHole.Geometry.Shape.ShapeType == GeometricShapeType.Circle)
@@ -287,7 +287,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     {
       // Holes come from matched records only, so a record dropped in the constructor is never
       // reported. The geometry then writes its position and size into each hole.
-      foreach (SwHole swHole in this.boardHoles.Values.Where<SwHole>((Func<SwHole, bool>) (h => h.Info.HoleType != HoleType.Cutout)))
+      foreach (SwHole swHole in this.boardHoles.Values.Where<SwHole>(h => h.Info.HoleType != HoleType.Cutout))
       {
         BoardHole boardHole = new BoardHole()
         {
