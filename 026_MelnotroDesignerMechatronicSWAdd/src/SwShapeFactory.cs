@@ -21,7 +21,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 return SwShapeFactory.OneRegionBoardSketchShape(new SwShapeFactory.RegionDescription((SketchRegion)regions[0]));
             }
-            return SwShapeFactory.MultiRegionBoardSketchShape(((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>());
+            return SwShapeFactory.MultiRegionBoardSketchShape(((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>());
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 return (SketchContour)contours[0];
             }
-            SwShapeFactory.RegionDescription[] sortedArray = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription[] sortedArray = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>();
             SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(sortedArray);
             object[] outerEdges = regionDescription.OuterLoop.GetEdges();
             SwShapeFactory.ShapeBoundsHash outerBounds = SwShapeFactory.GetBoundsFromEdges(outerEdges);
@@ -55,7 +55,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             object[] regions = (object[])sketch.GetSketchRegions();
             object[] contours = (object[])sketch.GetSketchContours();
-            foreach (SwShapeFactory.RegionDescription region in ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>())
+            foreach (SwShapeFactory.RegionDescription region in ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>())
             {
                 if (region.CountInnerLoops > 0)
                 {
@@ -171,7 +171,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
         private static int GetConstructionsCount(Sketch sketch)
         {
-            return ((object[])sketch.GetSketchSegments()).Cast<SketchSegment>().Where<SketchSegment>((Func<SketchSegment, bool>)(s => s.ConstructionGeometry)).Count<SketchSegment>();
+            return ((object[])sketch.GetSketchSegments()).Cast<SketchSegment>().Where<SketchSegment>(s => s.ConstructionGeometry).Count<SketchSegment>();
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         private static IEnumerable<SwShapeFactory.ShapeBoundsHash> GetInternalLoopsBounds(Sketch sketch)
         {
             object[] regions = (object[])sketch.GetSketchRegions();
-            SwShapeFactory.RegionDescription[] internalShellsRegions = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription[] internalShellsRegions = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>();
             SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(internalShellsRegions);
             Loop2 loop = (Loop2)regionDescription.Region.GetFirstLoop();
             while (loop != null)
