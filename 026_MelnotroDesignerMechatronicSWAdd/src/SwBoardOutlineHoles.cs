@@ -103,7 +103,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           OriginalDesignator = newDesignator,
           Id = shape.EntityId,
           HoleType = shape.ShapeType,
-          IsPlated = (byte) 0
+          IsPlated = 0
         };
         this.boardHoles.Add(newDesignator, new SwHole()
         {
@@ -203,8 +203,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             if (is_fixed_micro_segments)
             {
               Feature sketchFeature = (Feature) this.partModelDoc.GetActiveSketch2();
-              string actualSketchName = sketchFeature != null ? sketchFeature.Name : (string) null;
-              MechatronicAddin.ErrorHandlingService.LogWarning(string.Format(LocalizedStrings.MessageMicroSegmentsFixed, (object) actualSketchName), LogEntry.LogType.Warning, (string) null, (string) null, (string) null);
+              string actualSketchName = sketchFeature != null ? sketchFeature.Name : null;
+              MechatronicAddin.ErrorHandlingService.LogWarning(string.Format(LocalizedStrings.MessageMicroSegmentsFixed, actualSketchName), LogEntry.LogType.Warning, (string) null, (string) null, (string) null);
             }
             this.holesInfo.Add((IEnumerable<BoardHole>) this.addHoleQueue);
             this.holesInfo.Add((IEnumerable<BoardCutout>) this.addCutoutQueue);
@@ -267,10 +267,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
           // A circle is reported as a complex shape made of two arcs, so every cutout comes out as
           // an outline. The 0 and 180 arguments give two half-circles.
-          List<ArcShape> arcShapeList = ShapeUtils.ConvertCircleIntoTwoArcs((CircleShape) (object) swHole.Geometry.Shape, 0.0, 180.0, true);
-          geometricShape = (GeometricShape) new ComplexShape()
+          List<ArcShape> arcShapeList = ShapeUtils.ConvertCircleIntoTwoArcs((CircleShape) swHole.Geometry.Shape, 0.0, 180.0, true);
+          geometricShape = new ComplexShape()
           {
-            Shapes = Enumerable.Cast<GeometricShape>((IEnumerable) arcShapeList).ToArray<GeometricShape>()
+            Shapes = Enumerable.Cast<GeometricShape>(arcShapeList).ToArray<GeometricShape>()
           };
         }
         BoardCutout boardCutout = new BoardCutout()
@@ -278,7 +278,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           Designator = swHole.Designator,
           Shape = geometricShape
         };
-        ((BoardObject) boardCutout).Location = default(BoardPoint);
+        boardCutout.Location = default(BoardPoint);
         yield return boardCutout;
       }
     }
