@@ -21,7 +21,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 return SwShapeFactory.OneRegionBoardSketchShape(new SwShapeFactory.RegionDescription((SketchRegion)regions[0]));
             }
-            return SwShapeFactory.MultiRegionBoardSketchShape(((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>());
+            return SwShapeFactory.MultiRegionBoardSketchShape(regions.Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>());
         }
 
         /// <summary>
@@ -38,13 +38,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 return (SketchContour)contours[0];
             }
-            SwShapeFactory.RegionDescription[] sortedArray = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription[] sortedArray = regions.Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>();
             SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(sortedArray);
             object[] outerEdges = regionDescription.OuterLoop.GetEdges();
             SwShapeFactory.ShapeBoundsHash outerBounds = SwShapeFactory.GetBoundsFromEdges(outerEdges);
             // Regions and contours are separate API objects, so they are paired by comparing
             // bounds built from their edges; the first contour with equal bounds wins.
-            return (SketchContour)((IEnumerable<object>)contours).FirstOrDefault((object c) => SwShapeFactory.GetBoundsFromEdges((object[])((SketchContour)c).GetEdges()).Equals(outerBounds));
+            return (SketchContour)contours.FirstOrDefault((object c) => SwShapeFactory.GetBoundsFromEdges((object[])((SketchContour)c).GetEdges()).Equals(outerBounds));
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             object[] regions = (object[])sketch.GetSketchRegions();
             object[] contours = (object[])sketch.GetSketchContours();
-            foreach (SwShapeFactory.RegionDescription region in ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>())
+            foreach (SwShapeFactory.RegionDescription region in regions.Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>())
             {
                 if (region.CountInnerLoops > 0)
                 {
@@ -80,7 +80,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
                 return null;
             }
-            List<GeometricShape> inflatedShapes = new Contours(geometricShape).GetInflatedCopy((double)offset).ToShapes();
+            List<GeometricShape> inflatedShapes = new Contours(geometricShape).GetInflatedCopy(offset).ToShapes();
             if (inflatedShapes.Count != 1)
             {
                 return null;
@@ -181,7 +181,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         private static IEnumerable<SwShapeFactory.ShapeBoundsHash> GetInternalLoopsBounds(Sketch sketch)
         {
             object[] regions = (object[])sketch.GetSketchRegions();
-            SwShapeFactory.RegionDescription[] internalShellsRegions = ((IEnumerable<object>)regions).Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription[] internalShellsRegions = regions.Select<object, SwShapeFactory.RegionDescription>(r => new SwShapeFactory.RegionDescription((SketchRegion)r)).ToArray<SwShapeFactory.RegionDescription>();
             SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(internalShellsRegions);
             Loop2 loop = (Loop2)regionDescription.Region.GetFirstLoop();
             while (loop != null)
