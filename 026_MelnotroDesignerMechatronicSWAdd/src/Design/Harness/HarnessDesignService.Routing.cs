@@ -75,8 +75,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
           if (((ISketchSegment) segment).GetType() == 3)
           {
             ISketchSpline spline = segment as ISketchSpline;
-            ISketchPoint startPoint = (ISketchPoint) null;
-            ISketchPoint endPoint = (ISketchPoint) null;
+            ISketchPoint startPoint = null;
+            ISketchPoint endPoint = null;
             // The first and last points of the spline are its two ends; the points between them
             // are not compared.
             foreach (object point in (IEnumerable) spline.GetPoints2())
@@ -100,8 +100,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
                 // selected for SketchAddConstraints; the second SelectByID2 appends to the
                 // selection.
                 modelDoc2.ClearSelection();
-                modelDoc2.Extension.SelectByID2(segment.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, (Callout) null, 0);
-                modelDoc2.Extension.SelectByID2(lineSegment.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, (Callout) null, 0);
+                modelDoc2.Extension.SelectByID2(segment.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, null, 0);
+                modelDoc2.Extension.SelectByID2(lineSegment.GetName(), "SKETCHSEGMENT", 0.0, 0.0, 0.0, true, 0, null, 0);
                 modelDoc2.SketchAddConstraints("sgTANGENT");
                 modelDoc2.ClearSelection();
               }
@@ -205,7 +205,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
             }
             catch (SEHException ex)
             {
-              this.errorHandlingService.LogError(string.Format(Properties.LocalizedStrings.ErrorRoutingCouldNotBeCompleted), (Exception) ex);
+              this.errorHandlingService.LogError(string.Format(Properties.LocalizedStrings.ErrorRoutingCouldNotBeCompleted), ex);
             }
           }
           // The assembly is put back into edit mode whether routing succeeded or failed.
