@@ -204,7 +204,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             {
               Feature sketchFeature = (Feature) this.partModelDoc.GetActiveSketch2();
               string actualSketchName = sketchFeature != null ? sketchFeature.Name : null;
-              MechatronicAddin.ErrorHandlingService.LogWarning(string.Format(LocalizedStrings.MessageMicroSegmentsFixed, actualSketchName), LogEntry.LogType.Warning, (string) null, (string) null, (string) null);
+              MechatronicAddin.ErrorHandlingService.LogWarning(string.Format(LocalizedStrings.MessageMicroSegmentsFixed, actualSketchName), LogEntry.LogType.Warning, null, null, null);
             }
             this.holesInfo.Add((IEnumerable<BoardHole>) this.addHoleQueue);
             this.holesInfo.Add((IEnumerable<BoardCutout>) this.addCutoutQueue);
