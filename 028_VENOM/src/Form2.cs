@@ -438,7 +438,7 @@ namespace VENOM
 
 							try
 							{
-								customerNumberText = ((ISearchContext)wait.Until<IWebElement>((Func<IWebDriver, IWebElement>)((IWebDriver d) => d.FindElement(By.Id("soldToCustomerCtrl_customerNumber"))))).FindElement(By.ClassName("field-value")).Text.Trim();
+								customerNumberText = wait.Until<IWebElement>((IWebDriver d) => d.FindElement(By.Id("soldToCustomerCtrl_customerNumber"))).FindElement(By.ClassName("field-value")).Text.Trim();
 							}
 							catch (Exception ex)
 							{
@@ -450,7 +450,7 @@ namespace VENOM
 							}
 							try
 							{
-								accountNumberText = ((ISearchContext)wait.Until<IWebElement>((Func<IWebDriver, IWebElement>)((IWebDriver d) => d.FindElement(By.Id("soldToCustomerCtrl_accountNumber"))))).FindElement(By.ClassName("field-value")).Text.Trim();
+								accountNumberText = wait.Until<IWebElement>((IWebDriver d) => d.FindElement(By.Id("soldToCustomerCtrl_accountNumber"))).FindElement(By.ClassName("field-value")).Text.Trim();
 							}
 							catch (Exception ex)
 							{
