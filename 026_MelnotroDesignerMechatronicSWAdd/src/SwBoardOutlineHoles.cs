@@ -39,18 +39,18 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
       Sketch sketch = (Sketch) this.profileFeature.GetSpecificFeature();
       this.unresolvedGeometry = SwShapeFactory.GetBoardSketchHoles(sketch);
       List<string> missingDesignators = new List<string>();
-      foreach (KeyValuePair<string, SwHoleInfo> holesInfo in this.holesInfo.HolesInfo)
+      foreach (KeyValuePair<string, SwHoleInfo> storedHole in this.holesInfo.HolesInfo)
       {
         // A stored cutout record matches by entity id alone, whatever shape type the sketch
         // geometry reports; other records also need the shape type to agree.
-        SwHoleGeometry hole = this.unresolvedGeometry.FirstOrDefault<SwHoleGeometry>(g => (g.ShapeType == holesInfo.Value.HoleType || holesInfo.Value.HoleType == HoleType.Cutout) && g.EntityId == holesInfo.Value.Id);
+        SwHoleGeometry hole = this.unresolvedGeometry.FirstOrDefault<SwHoleGeometry>(g => (g.ShapeType == storedHole.Value.HoleType || storedHole.Value.HoleType == HoleType.Cutout) && g.EntityId == storedHole.Value.Id);
         if (hole != null)
         {
-          this.boardHoles.Add(holesInfo.Key, new SwHole()
+          this.boardHoles.Add(storedHole.Key, new SwHole()
           {
-            Designator = holesInfo.Key,
+            Designator = storedHole.Key,
             Geometry = hole,
-            Info = holesInfo.Value
+            Info = storedHole.Value
           });
           // Removing the matched geometry leaves only unmatched shapes behind, and
           // DesignateEntities later names them. It also stops two records from claiming the same
@@ -58,7 +58,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           this.unresolvedGeometry.Remove(hole);
         }
         else
-          missingDesignators.Add(holesInfo.Key);
+          missingDesignators.Add(storedHole.Key);
       }
       // Stored records whose sketch entity is gone are dropped and the attribute is saved again,
       // but only if at least one went missing, so an unchanged part is not rewritten.
@@ -214,15 +214,15 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           }
           if (this.uniqueIdChangedQueue.Any<KeyValuePair<BoardHole, string>>())
           {
-            foreach (KeyValuePair<BoardHole, string> keyValuePair in this.uniqueIdChangedQueue)
+            foreach (KeyValuePair<BoardHole, string> uniqueIdChange in this.uniqueIdChangedQueue)
             {
               // Each record is found by the hole's designator and unique id as they were when it
               // was queued; a hole with no record is skipped quietly, but the attribute is still
               // saved.
-              SwHoleInfo info = this.holesInfo.GetInfo(keyValuePair.Key.Designator, keyValuePair.Key.UniqueID);
+              SwHoleInfo info = this.holesInfo.GetInfo(uniqueIdChange.Key.Designator, uniqueIdChange.Key.UniqueID);
               if (info != null)
               {
-                info.UniqueID = keyValuePair.Value;
+                info.UniqueID = uniqueIdChange.Value;
                 // Giving a record a new unique id also sets its current designator as the original
                 // one.
                 info.OriginalDesignator = info.Designator;
@@ -233,15 +233,15 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
           }
           if (this.designatorChangedQueue.Any<KeyValuePair<BoardHole, string>>())
           {
-            foreach (KeyValuePair<BoardHole, string> keyValuePair in this.designatorChangedQueue)
+            foreach (KeyValuePair<BoardHole, string> designatorChange in this.designatorChangedQueue)
             {
-              SwHoleInfo info = this.holesInfo.GetInfo(keyValuePair.Key.Designator, keyValuePair.Key.UniqueID);
+              SwHoleInfo info = this.holesInfo.GetInfo(designatorChange.Key.Designator, designatorChange.Key.UniqueID);
               if (info != null)
               {
                 // A rename overwrites both the current and the original designator with the new
                 // value.
-                info.OriginalDesignator = keyValuePair.Value;
-                info.Designator = keyValuePair.Value;
+                info.OriginalDesignator = designatorChange.Value;
+                info.Designator = designatorChange.Value;
               }
             }
             recordsChanged = true;
