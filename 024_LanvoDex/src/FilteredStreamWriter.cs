@@ -65,7 +65,7 @@ internal class LabelProvider : KeyedItem
     }
 }
 #endif
-#if LANVODEX_024_UNNAMED_INTERFACES // PageStreamAdapter: the font-program view (hidden flag, data length) over a TrueTypeFont held nowhere; named by no compiled file (only comments name it: 024 PairLoader, Gaps/A/IEncoding.cs)
+#if LANVODEX_024_UNNAMED_INTERFACES // PageStreamAdapter: the font-program view (hidden flag, data length) over a TrueTypeFont held nowhere; named by no compiled file (only comments name it: 024 PairLoader, IEncoding.cs)
 internal class PageStreamAdapter : PropertyHolderBase
 {
     private TrueTypeFont font;

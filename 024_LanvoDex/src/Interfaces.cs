@@ -99,7 +99,7 @@ internal interface IBoundedShape
 #endif
 
 // 024's text-run interface (IsBold/IsItalic/Font/Direction/Brush/ColorKey/Text/Apply/Reset/Clear): no compiled file implements
-// or calls these members; the name ITextRun belongs to 015's font-face interface (DocumentFont, PdfFont2, OpenTypeFace; Gaps/A/ITextRun.cs).
+// or calls these members; the name ITextRun belongs to 015's font-face interface (DocumentFont, PdfFont2, OpenTypeFace; ITextRun.cs).
 #if LANVODEX_024_TEXTRUN_COPY
 internal interface ITextRun
 {

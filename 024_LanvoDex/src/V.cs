@@ -113,7 +113,7 @@ internal interface IStackConsumer
 internal delegate void PointCallback(short code, long first, long second);
 
 // The cmap lookup key of 015 CharMapper.GetGlyph(LookupKey, char) (`key as UShortPair`, null test, Low/High = platform/encoding id):
-// a class on the key base LookupKey (Gaps/A/LookupKey.cs); its First/Second struct copies (015 _.cs, 062 Records.cs) are out.
+// a class on the key base LookupKey (LookupKey.cs); its First/Second struct copies (015 _.cs, 062 Records.cs) are out.
 internal class UShortPair : LookupKey
 {
     public ushort Low;

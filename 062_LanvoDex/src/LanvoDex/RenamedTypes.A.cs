@@ -35,10 +35,10 @@ global using spr᳸ = global::PdfReference;
 // 015's PdfStreamContent (015 Program.cs) is the PDF stream object of 062's ContentStream member for member (GetContentStream =
 // GetBuffer, Get/SetContentBytes = ToBytes/SetBytes, Get/SetIsNewContent = IsEmpty/SetEmpty, AppendChar/AppendString/AppendBytes
 // = WriteChar/WriteString/WriteBytes, SkipEncryption = MarkFlushed, ResetContent = Reset, SetEncryptedContent = LoadFrom, same
-// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in Gaps/A/ContentStream.A.cs.
+// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in ContentStream.A.cs.
 global using PdfStreamContent = global::ContentStream;
 // 062's content-stream writer PdfStreamWriter (operators from hidden strings) is 015's PdfContentWriter (PdfContentWriter.3.cs,
-// operators readable) slot for slot; 062 member names forwarded in Gaps/A/PdfContentWriter.A.cs.
+// operators readable) slot for slot; 062 member names forwarded in PdfContentWriter.A.cs.
 global using PdfStreamWriter = global::PdfContentWriter;
 // 062's sprἦ is the stream filter interface ICompressor (062 InternalInterfaces.2: Level, Name, Compress, CompressText,
 // CompressStream, DecompressText, Decompress): Ascii85Encoder implements it under that name (`CompressionType sprἦ.Level`),
@@ -51,18 +51,18 @@ global using PageContentSink = global::PdfCrossTable;
 // XObject wrapper PdfResourceObject (ctor (PdfDictionary, name)); 024 ResourceResolver builds it for the XObjects.
 global using PdfResourceElement = global::PdfResourceObject;
 // 062's PdfDrawingContext (PdfPageBase.4/.6/.9: GetInstance(), the page's resources for text extraction) is 024's
-// ResourceResolver (its 062 names in Gaps/A/ResourceResolver.A.cs).
+// ResourceResolver (its 062 names in ResourceResolver.A.cs).
 global using PdfDrawingContext = global::ResourceResolver;
 // 024 ResourceResolver's font entry ResourceValue(PdfObject) is the text-extraction font 062 FontResolver(PdfObject)
 // (062 PdfPageBase.5/.10 read the page's fonts `as FontResolver`; 015's copy PdfFontDecoder, DecodeFontName = DecodeText).
 global using ResourceValue = global::FontResolver;
 // 024's BinaryInput (FontFileReader, HeaderTable, TrueTypeFontParser, GlyphLoader) is the big-endian font reader 062
 // BigEndianReader2: 024 GlyphLoader(BinaryInput, bool) = 062 GlyphLoader(BigEndianReader2, bool), 024 TableRecord.ReadFrom
-// (BinaryInput) = 062 TableRecord.Read(BigEndianReader2); 024 member names in Gaps/A/BinaryInputNames.cs.
+// (BinaryInput) = 062 TableRecord.Read(BigEndianReader2); 024 member names in BinaryInputNames.cs.
 global using BinaryInput = global::BigEndianReader2;
 // 015's BigEndianReader3 (CMapSubtable.2, CharacterMap, EncodedTable, GlyphData, TiffDecoder, ImageFileHelper, FontWriter, ...)
 // is the same big-endian stream reader as 062 BigEndianReader2 (same fields and bodies; 015 names ReadBigEndianUInt16 etc.
-// = ReadUInt16 etc., forwarders in Gaps/A/BigEndianReader3Names.cs). 062's other class of that name, a JBIG2 bit
+// = ReadUInt16 etc., forwarders in BigEndianReader3Names.cs). 062's other class of that name, a JBIG2 bit
 // helper (Jbig2Document/PlaneBitmap), is named Jbig2BitOps.
 global using BigEndianReader3 = global::BigEndianReader2;
 // 024's LicenseResolver (PdfDocumentBase: GetLicenseType(License) in CheckLicense, the InternalLicense test in WriteWarning)
@@ -77,7 +77,7 @@ global using PdfLayerReference = global::PdfReference;
 global using FontFactory2 = global::PdfFontCache;
 global using FontRegistry = global::PdfFontCache;
 // 062's FontMetrics (the TrueType face: 062 FontFactory.CreateFace, ScaledFont, DeflateWriter.CreateMetrics) is 024's FontInfo
-// (PdfFontCache.ResolveFont, TrueTypeFontParser.CreateFontInfo) member for member; slot names differ (A.props), 062 names in Gaps/A/FontInfo.A.cs.
+// (PdfFontCache.ResolveFont, TrueTypeFontParser.CreateFontInfo) member for member; slot names differ (A.props), 062 names in FontInfo.A.cs.
 global using FontMetrics = global::FontInfo;
 // 062's DeflateWriter (062 DictionaryWriter, GlyphRun, LanvoDex.Asp.7: the TrueType font reader/subsetter over FontMetrics) is
 // 024's TrueTypeFontParser method for method (A.props). 024 FlateCompressor names a deflate stream DeflateWriter (another class, held nowhere).
@@ -105,7 +105,7 @@ global using ContentPart = global::StreamSource;
 // 024's AttributeList (CidFont's char/glyph maps, TrueTypeFontParser/GlyphLoader's subset glyph sets, CmapSubtable's code -> glyph
 // table, SmoothingKernel's cache) is the int-keyed sorted list 015 IntKeyedSortedList: 015 StyledFont (= 024 CidFont) and 015
 // TrueTypeFontReader (= 024 TrueTypeFontParser) hold IntKeyedSortedList at the same spots; 062 names it GlyphSubset/CharMapDictionary/
-// GlyphIdMap. 024 member names in Gaps/A/IntKeyedSortedListNames.cs.
+// GlyphIdMap. 024 member names in IntKeyedSortedListNames.cs.
 global using AttributeList = global::IntKeyedSortedList;
 // 062's GlyphSubset (PostTable.ReadTable, CffFont.ReadItems, 062 DeflateWriter.WriteSubset: the subset's old -> new glyph ids,
 // GetSourceGlyph(i)/GetTargetGlyph(i)) is the same int-keyed sorted list (= 024 AttributeList at the same spots of TrueTypeFontParser).
@@ -122,7 +122,7 @@ global using Margin2 = global::Spacing2;
 // The callers' Utilities (062 GlyphLoader ByteToBits/IsOdd, ImageElement, ChartSeriesValues, DataExporterBase, ContentRecord,
 // ScaledFont, 024 ActionWriter2: IsSameText, IsNotNullOrEmpty, ReadAllStreamBytes, GetResourceBytes, CopyStream, ...) is the
 // general helper 062 CommonHelper, which declares those members; the other class of that name, 024 Utilities.cs's
-// drawing helpers, which nothing calls, is named DrawingUtilities. 024 names in Gaps/A/CommonHelper.A.cs.
+// drawing helpers, which nothing calls, is named DrawingUtilities. 024 names in CommonHelper.A.cs.
 global using Utilities = global::CommonHelper;
 // The color spaces' cache interface BrilaLioCache (062 PdfLabColorSpace/PdfCalGrayColorSpace cast `this` to it, call
 // GetInternals()/SetInternals(primitive) and hand it to PdfNewDocument.Cache.Search) is the internals holder the color spaces
@@ -184,7 +184,7 @@ global using IGlyphSequence = System.Collections.IEnumerable;
 // slot 015's copies fill with TableBuildContext (PdfFont2 GetRuns()/GetCurrentRun(), ContentStreamProcessor's context): Defaults/Metrics =
 // Table() (nominal width, scale), SubroutineIndex = Block(), SubroutineInfo = Position() (bias), Resources = Sink() (private dict values).
 global using PageStateSource = global::TableBuildContext;
-// 062's font-face interface IFontFace (Interfaces.cs, under #if there) is 015's face interface ITextRun slot for slot (Gaps/A/ITextRun.cs);
+// 062's font-face interface IFontFace (Interfaces.cs, under #if there) is 015's face interface ITextRun slot for slot (ITextRun.cs);
 // its implementers are the 062 copies of the 015 faces (PageFontBase, OpenTypeFont, XGraphics FontBase2/SubsetFont, all out) and its
 // callers receive 015 faces (ObjectFactory2 makes OpenTypeFace). TrueTypeRenderFont and spr᜴ (RenamedTypes.cs) name ITextRun directly.
 global using IFontFace = global::ITextRun;
@@ -218,14 +218,14 @@ global using Graphics2 = global::IPathGeometry;
 global using PathBuilder7 = global::PathBuilder;
 // 015's ContentSource2 (FileEntry.Source, NameTableReader, CffTable, MemoryStreamSource) is the font data source 062 StreamSource:
 // OpenStream, GetContentBytes = Clone (MemoryStreamSource returns a copy of itself), CanSeek = IsAvailable (true); its Position is
-// in Gaps/A/StreamSource.A.cs. 015 FileEntry(FileInfo) already makes the 062 FileSource : StreamSource, and 015's BigEndianReader over a
+// in StreamSource.A.cs. 015 FileEntry(FileInfo) already makes the 062 FileSource : StreamSource, and 015's BigEndianReader over a
 // ContentSource2 is the 062 reader over a StreamSource.
 global using ContentSource2 = global::StreamSource;
 // 024 TextOperandParser's CustomEncoding (the simple-font encoding for EncodingType.ZapfDingbatsEncoding; `is CustomEncoding` maps the
 // glyph names through the glyph list) is 062's ZapfDingbats encoding table CustomEncodingTable (062 LanvoDex.Asp.3 makes it for the same type).
 global using CustomEncoding = global::CustomEncodingTable;
 // 024 TextOperandParser.3's XpselneTraHost (ᜀ() the instance, ᜃ() the font-face factory, ᜀ(source) a face of a font source) is the
-// font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in Gaps/A/ServiceRegistry.A.cs.
+// font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in ServiceRegistry.A.cs.
 global using XpselneTraHost = global::ServiceRegistry;
 // 062's ResourceFile (a font file entry: name, extension, source, length; FontSource's files, ChainLink's node, GlyphRun, ObjectFactory2)
 // is 015's FileEntry member for member (its getters as properties; same constructors); one copy built (062 ResourceFile.cs out, A.props).
@@ -238,7 +238,7 @@ global using XpsByteSource = global::ByteArraySource;
 global using SourceFile = global::FileEntry;
 // The font-format kinds: 024/062's key base KeyedItem (abstract Key(); Equals/GetHashCode by key) is 015's NamedItem (abstract Name; the
 // same Equals/GetHashCode), and 062's registry of the three shared kinds SharedRegistry (Options(), Context(), Config()) is 015's
-// SharedServices (ActionKeys, FontActions, Entry; forwarders in Gaps/A/SharedServices.A.cs), kind for kind: 062 ActionNames (four key
+// SharedServices (ActionKeys, FontActions, Entry; forwarders in SharedServices.A.cs), kind for kind: 062 ActionNames (four key
 // names) = NamedActionKeys, RegistryContext (held by no file: the TrueType kind, whose three extensions 062 FontTableParser asks for)
 // = TrueTypeActions (three names), StandardNameProvider (the key alone; 062 TTFFont's kind for a FontFile3 program) = NamedEntry.
 // One copy built (024 KeyedItem.2.cs, 062 SharedRegistry.cs, ActionNames.cs, StandardNameProvider.cs out, A.props), so the kinds the
