@@ -91,7 +91,7 @@ global using PdfDictionary2 = global::PdfDictionary;
 global using PdfTextAnnotationIcon = global::LanvoDex.Annotations.PdfPopupIcon;
 // The PDF boolean: 015 PdfActionState (Enabled, Status, Index; ctor(bool)) is PdfBoolean (Value; the parser builds
 // PdfBoolean, so the gradient /Extend and layer /Visible reads through `as PdfActionState` would be null). The 015 copy in
-// PdfPrintControlHelper.cs stays out (#if); Enabled is forwarded in Gaps/B/PdfBoolean.cs.
+// PdfPrintControlHelper.cs stays out (#if); Enabled is forwarded in PdfBoolean.cs.
 global using PdfActionState = global::PdfBoolean;
 // The second parameter of the render font factory (015 PDFFontViewer.CreateFont(dict, options); Type3Font casts it to
 // PdfDictionary and reads its /Font entries into the key map) is the page's resources: 062 FontTool passes
@@ -137,14 +137,14 @@ global using PayloadEventArgs = global::ResourceEventArgs;
 // is out with ListContainer and CompositeRecord (LanvoDex.B.props); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
 // The parsed content operations list: 015 OperatorCollection (Texts.cs: same List<ContentOperation>, Add, GetEnumerator;
 // its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
-// are Count()/Parse(), its ToContentString in Gaps/B/OperationCollection.B.cs.
+// are Count()/Parse(), its ToContentString in OperationCollection.B.cs.
 global using OperatorCollection = global::OperationCollection;
 // The rendering PDF writer's security settings and the /P permission bits stand in the namespaces their qualified
 // callers name (024 PdfEncryptionHandler, PdfWriterOptions, 015 PdfDocumentWriter.3); the global-namespace callers
 // (062 PdfRc4SecurityHandler, PdfWriterSettings, PdfDocument2, Gaps/B) name them bare.
 global using PdfSecurityOptions = global::LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity.PdfSecurityOptions;
 global using PdfUserAccessPermission = global::LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission;
-// The three observers of 062 ObservableItemList (Gaps/B/ItemListObservers.cs) under the other names its collections and
+// The three observers of 062 ObservableItemList (ItemListObservers.cs) under the other names its collections and
 // listeners give them: 062 HandlerCollection (its Listeners) holds IItemHandler = IItemAddedListener; 015 ObserverCollection
 // (its Observers) holds IFontCache = IItemRemovedObserver; 062 XGraphics SubsetFont reports removals as IItemRemovedListener.
 global using IItemHandler = global::IItemAddedListener;
@@ -175,13 +175,13 @@ global using ResourceRegistry = global::PdfResources;
 // CreateCaseInsensitiveTable over CollectionsUtil.CreateCaseInsensitiveHashtable); 015 XmlContentWriter names it so.
 global using CaseInsensitiveTables = global::HashtableFactory;
 // The scaled font: 015 FontMetrics2 is 062 ScaledFont (same ctor (size, style, face), Scale, Bold/Italic and synthetic flags, ascent/
-// descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in Gaps/B/ScaledFont.B.cs.
+// descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in ScaledFont.B.cs.
 global using FontMetrics2 = global::ScaledFont;
 // The message table: 062 PdfListWidgetItemCollection reads StringsResource.index_out_of_range where 015 TableRowSource reads
-// SR.index_out_of_range (the same index check); no folder holds a StringsResource, SR is the table (Gaps/B/SR.cs).
+// SR.index_out_of_range (the same index check); no folder holds a StringsResource, SR is the table (SR.cs).
 global using StringsResource = global::SR;
 // The hint-range entry of a glyph outline: 062 TokenRuleCollection/IRangeMapper name it Entry2, 015 IRangeChecker and the path hint collection
-// (015 ElementCollection.cs, a copy of TokenRuleCollection, out in LanvoDex.B.props) CurveItem (Gaps/B/CurveItem.cs).
+// (015 ElementCollection.cs, a copy of TokenRuleCollection, out in LanvoDex.B.props) CurveItem (CurveItem.cs).
 global using Entry2 = global::CurveItem;
 // One glyph outline element model (LanvoDex.B.props): 062's names for the 015 elements its copy DrawingContext and
 // 062 Glyph's outline walks use: the element interface, its store, move (MovablePoint, DrawingContext.AddMarker), curve
@@ -196,7 +196,7 @@ global using ControlPoint = global::LineSegment4;
 // A glyph's list of hint sets: 015 GlyphPage's ElementGroupCollection (out) is 062 TokenRuleCollectionList.
 global using ElementGroupCollection = global::TokenRuleCollectionList;
 // 062 Glyph (spr_.4.cs, under #if) is another copy of the glyph outline 015 GlyphPage, which the compiled fonts build (GlyfTable,
-// DocumentFont, PdfFont2, TrueTypeFont2); 062 member names (MinX/MinY/Advance/Ascent/Flags/Metrics/Contours) in Gaps/B/GlyphPage.B.cs.
+// DocumentFont, PdfFont2, TrueTypeFont2); 062 member names (MinX/MinY/Advance/Ascent/Flags/Metrics/Contours) in GlyphPage.B.cs.
 global using Glyph = global::GlyphPage;
 // 062 SignatureHandler (the signature dictionary writer) implements `PdfObject BrilaLioSignatureBuilder.Element`, and 062 PdfSignature
 // hands it on as a wrapper (GetElement(), new PdfReferenceHolder(handler)): the wrapper interface BrilaLioWrapper.
@@ -215,7 +215,7 @@ global using Bounds3 = global::MetafileImage;
 // background colour, fill mode) that Gaps/D GdiNative stands in for (same members).
 global using NativeGdi = global::GdiNative;
 // DataReader: 015's name for the big-endian font-data reader (015 OffsetReader, CmapTable2), the same reader as 062 BigEndianReader2
-// (015 ImageWrapper already reads through it); its short names are in Gaps/B/DataReaderNames.B.cs.
+// (015 ImageWrapper already reads through it); its short names are in DataReaderNames.B.cs.
 global using DataReader = global::BigEndianReader2;
 // 015 PdfFont2's glyph-name encoding (new FontEncoding3(this), the name -> code Hashtable of Glyph()) is the one its twin
 // DocumentFont builds the same way: 015 GlyphEncoding2 (GetNameTable).
