@@ -1,6 +1,6 @@
 using System;
 
-// TableDecoder: a region segment of the outside JBIG2 decoder copy (on DecoderBase2; JBIG2Decode images decode through Gaps/D/Jbig2Image.cs); its one other user, 015 DocumentLoader (new TableDecoder(doc, xdoc) as its settings), means another class.
+// TableDecoder: a region segment of the outside JBIG2 decoder copy (on DecoderBase2; JBIG2Decode images decode through LanvoDex/General/Render/Decode/Jbig2Image.cs); its one other user, 015 DocumentLoader (new TableDecoder(doc, xdoc) as its settings), means another class.
 #if LANVODEX_024_JBIG2_COPY
 internal partial class TableDecoder : DecoderBase2
 {
