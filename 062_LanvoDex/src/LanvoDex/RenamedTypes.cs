@@ -18,7 +18,7 @@ global using BinaryFieldIO = global::BinaryHelpers;
 global using BinaryFontReader = global::BigEndianReader2;
 global using BinaryReaderSource = global::BigEndianReader2;
 global using BinaryStream = global::BigEndianReader;
-// BitmapFactory: its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (Gaps/G/RenamedTypes.G.cs).
+// BitmapFactory: its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (RenamedTypes.G.cs).
 global using BitmapFactory = global::ImageFormatHelper;
 global using Block2 = global::LayoutElement;
 global using BoxCommand = global::BoundsRecord;
