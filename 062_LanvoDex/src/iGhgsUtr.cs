@@ -236,7 +236,7 @@ internal class PageMargins {
 		return hash;
 	}
 }
-#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (Gaps/L/RenamedTypes.L.cs)
+#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (RenamedTypes.L.cs)
 internal class ShapeContainer2 {
 	private RunProperties pictureFrame;
 
