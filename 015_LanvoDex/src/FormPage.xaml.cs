@@ -385,7 +385,7 @@ internal sealed partial class MatchContext : IDisposable
 }
 #endif
 
-// ZlibCompressStream: part of the embedded zlib library copy (engines held nowhere); FlateDecode output goes through System.IO.Compression (Gaps/A DeflateOutputStream).
+// ZlibCompressStream: part of the embedded zlib library copy (engines held nowhere); FlateDecode output goes through System.IO.Compression (062 DeflateOutputStream).
 #if LANVODEX_015_ZLIB_COPY
 internal class ZlibCompressStream : Stream, IDisposable
 {

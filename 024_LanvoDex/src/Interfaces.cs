@@ -277,7 +277,7 @@ internal interface IFontContext
 }
 #endif
 
-#if LANVODEX_024_PARAGRAPH_FORMAT_COPY // ITextLayout (LineSpacing/Indent/Padding/margins): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C
+#if LANVODEX_024_PARAGRAPH_FORMAT_COPY // ITextLayout (LineSpacing/Indent/Padding/margins): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in 062
 internal interface ITextLayout
 {
     TextAlignment Alignment();

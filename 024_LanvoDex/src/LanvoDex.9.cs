@@ -176,7 +176,7 @@ int PointCount(int index);
 [System.Runtime.CompilerServices.SpecialName] int SegmentCount();
 int Intersect(int first, int second);
 }
-#if LANVODEX_024_UNNAMED_INTERFACES // ITextLayout (DrawText/SetLeading/SetAnchor): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C
+#if LANVODEX_024_UNNAMED_INTERFACES // ITextLayout (DrawText/SetLeading/SetAnchor): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in 062
 internal interface ITextLayout { void DrawText(IPaintContext context, ScaleBase scale, double x, double y, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment alignment); void DrawTextClipped(IPaintContext context, ScaleBase scale, double x, double y, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment alignment, bool clip); void SetLeading(double leading); void SetIndent(double indent); void SetAnchor(LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAnchoringType anchor); }
 #endif
 internal struct Flags32 { public uint Value; }

@@ -440,7 +440,7 @@ internal partial class TrueTypeFontParser
     }
 
     // Out: the OpenType (CFF-outline) subset writer; it needs the CFF parser 024 StreamEncoder.cs (ParentNode2, DictData, BlobBase, held nowhere) and its one caller,
-    // 024 LanvoDex.4.cs DocumentWriter, stands under #if LANVODEX_FONT_WRITER_FAMILY. DrawString embeds TrueType programs whole (Gaps/A CompositeFont, AnsiTrueTypeFont).
+    // 024 LanvoDex.4.cs DocumentWriter, stands under #if LANVODEX_FONT_WRITER_FAMILY. DrawString embeds TrueType programs whole (062 CompositeFont, AnsiTrueTypeFont).
 #if LANVODEX_FONT_WRITER_FAMILY
     /// <summary>
     /// Writes the font with a rebuilt character map.

@@ -5,7 +5,7 @@ using System.IO;
 internal partial class DeflateOutputStream : StreamWrapper
 	{
 		// The deflater of the embedded zlib copy (held nowhere) is the System.IO.Compression writer of the other half
-		// (Gaps/A); each write is sync-flushed to the output, as the zlib copy does.
+		// (062); each write is sync-flushed to the output, as the zlib copy does.
 		internal DeflateOutputStream(Stream stream)
 			: this(stream, Spire.Compression.CompressionLevel.Normal, false) { }
 

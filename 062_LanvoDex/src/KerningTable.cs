@@ -25,7 +25,7 @@ internal partial class KerningTable
 		return pairs;
 	}
 
-#if LANVODEX_062_UNNAMED_DECLS // Load(reader, TableCursor): no compiled file calls it; TableCursor is held nowhere (the readers use Read, Gaps/A)
+#if LANVODEX_062_UNNAMED_DECLS // Load(reader, TableCursor): no compiled file calls it; TableCursor is held nowhere (the readers use Read, 062)
 	/// <summary>
 	/// Skips the version, then walks each subtable and always seeks to start+length afterwards, so
 	/// skipped or partly read subtables leave the stream aligned.

@@ -1,4 +1,4 @@
-// The font cache of the metafile image under its callers' names: Owner (024 PdfToImageConverter, Gaps/C PdfDocumentBase:
+// The font cache of the metafile image under its callers' names: Owner (024 PdfToImageConverter, 062 PdfDocumentBase:
 // bounds.Owner = DocumentFontCache), Target (062 RenderContext) and FontProvider() (015 EmfPlusRecordReader2), all for CreateFont.
 internal partial class MetafileImage
 {

@@ -1,5 +1,5 @@
 // The content-stream operators the writer (015 PdfContentWriter, slots lined up with 062 PdfStreamWriter's callers)
-// writes and Gaps/B/PdfOperators does not hold (file-format data, PDF content-stream operator names).
+// writes and 062 PdfOperators does not hold (file-format data, PDF content-stream operator names).
 internal static partial class PdfOperators
 {
     public const string EndText = "ET";

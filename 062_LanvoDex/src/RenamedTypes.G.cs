@@ -1,5 +1,5 @@
 // Names under which the 024 files use a class the build holds under another name.
-// HyperlinkAnnotation: the 024 name (Gaps/C PageTextNode Annotation/SetAnnotation; 024 EmfPlusPlayer, ContentRenderer, PdfShapeWriter) of the
+// HyperlinkAnnotation: the 024 name (062 PageTextNode Annotation/SetAnnotation; 024 EmfPlusPlayer, ContentRenderer, PdfShapeWriter) of the
 // page-model hyperlink 015 PsHyperlink: the same fields (bounds, jump flag, destination, hyperlink and jump type, page number) and the same three
 // constructors (area + target, area + jump type, area + page); 024 HyperlinkAnnotation.2.cs is out (LanvoDex.D.props).
 global using HyperlinkAnnotation = global::PsHyperlink;

@@ -5,7 +5,7 @@ global using sprᾜ = global::TextStateLayer;
 // LayerHandler, LayerProcessor, spr᷵: the names ILayerRegistry (Register(LayerHandler), Resolve(Type)), its implementer LayerRegistry
 // (LanvoDex.Asp.35.cs: Register(LayerProcessor), a Hashtable keyed by the entry's type) and PageContentWriter (registry.Register((spr᷵)
 // new PageCoordinate(w, h)); RenderLayer reads it back with (PageCoordinate)registry.Resolve(typeof(PageCoordinate))) give the registry's
-// entry type: the marker interface PageCoordinate implements, Gaps/J/IPositionValue.
+// entry type: the marker interface PageCoordinate implements, 062 IPositionValue.
 global using LayerHandler = global::IPositionValue;
 global using LayerProcessor = global::IPositionValue;
 global using spr᷵ = global::IPositionValue;

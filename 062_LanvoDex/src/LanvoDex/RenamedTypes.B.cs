@@ -31,7 +31,7 @@ global using PdfDocumentException = global::LanvoDex.Exceptions.PdfDocumentExcep
 // the class 015/024 hold as AttachmentNameTree (ctor(), ctor(names dictionary), Get/SetAttachments, wrapper).
 global using DocumentNames = global::AttachmentNameTree;
 // The 015 copy of the PDF object model is the compiled one: PdfObjectDictionary is PdfDictionary and PdfArray2 is
-// PdfArray (same fields, constructors and members in the same order; member names forwarded in Gaps/B
+// PdfArray (same fields, constructors and members in the same order; member names forwarded in 062
 // PdfDictionary.B2.cs, PdfArray.B2.cs); IEnabledState is the object interface they implement (PdfObject).
 global using PdfObjectDictionary = global::PdfDictionary;
 global using PdfArray2 = global::PdfArray;
@@ -62,7 +62,7 @@ global using IPageSettingsSource = global::ResourceEventArgs;
 // EncryptContent=Write(handler, number), EncryptBytes=EncodeFilter, same filters/predictor/compression); the file
 // parser builds ContentStream, so the 015 `is PdfStream` tests need the one class. 062 copy compiled (LanvoDex.B.props).
 global using PdfStream = global::ContentStream;
-// The XMP layer (Gaps/B XmpMetadata/XmpSchema/XmpType/XmpStructure/XmpSimpleProperty): the compiled copies name its
+// The XMP layer (062 XmpMetadata/XmpSchema/XmpType/XmpStructure/XmpSimpleProperty): the compiled copies name its
 // classes differently. XmpArray (062 DublinCoreSchema, PagedTextSchema, 015 schemas) is the array property 062
 // XmpArrayProperty (rdf:Bag/Seq/Alt of rdf:li; the readable copies read Creator.Items from it); the language
 // alternative XmpLanguageAlternative (DublinCoreSchema Title/Description/Rights) is 024 XmpSimpleValue (Alt of
@@ -101,7 +101,7 @@ global using PdfFontOptions = global::PdfResources;
 // ObjectTableWriter's SortedNameList(true) (same place, same Add(tag, bytes) / Count / DictionaryEntry walk).
 global using EntryDictionary = global::SortedNameList;
 // 015 SortedListWithDefaults is another copy of 024 SortedNameList (a SortedList whose default ctor calls (true); the
-// (bool) ctor its callers use - NamedDestinationCollection, EntryList, ResourceStore - is SortedNameList's, Gaps/A).
+// (bool) ctor its callers use - NamedDestinationCollection, EntryList, ResourceStore - is SortedNameList's, 062).
 global using SortedListWithDefaults = global::SortedNameList;
 // The Type 3 glyph painter of the GDI renderer (024 Type3Font.painter, 024 TextOperandParser.GlyphSource): 024
 // LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
@@ -141,7 +141,7 @@ global using PayloadEventArgs = global::ResourceEventArgs;
 global using OperatorCollection = global::OperationCollection;
 // The rendering PDF writer's security settings and the /P permission bits stand in the namespaces their qualified
 // callers name (024 PdfEncryptionHandler, PdfWriterOptions, 015 PdfDocumentWriter.3); the global-namespace callers
-// (062 PdfRc4SecurityHandler, PdfWriterSettings, PdfDocument2, Gaps/B) name them bare.
+// (062 PdfRc4SecurityHandler, PdfWriterSettings, PdfDocument2, 062) name them bare.
 global using PdfSecurityOptions = global::LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity.PdfSecurityOptions;
 global using PdfUserAccessPermission = global::LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission;
 // The three observers of 062 ObservableItemList (ItemListObservers.cs) under the other names its collections and
@@ -207,12 +207,12 @@ global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;
 global using RecordEntry = global::RecordHeader;
 // PathFigure2: the 062 name of the path figure 015 PathBuilder4 (062 PathFigure2.cs, the same class in the 062 element tree, is out).
 global using PathFigure2 = global::PathBuilder4;
-// Bounds3: what most compiled callers mean by it (024 PdfToImageConverter, BoundsRenderer, EmfPagePlayer, Gaps/C PdfDocumentBase:
+// Bounds3: what most compiled callers mean by it (024 PdfToImageConverter, BoundsRenderer, EmfPagePlayer, 062 PdfDocumentBase:
 // new Bounds3(stream), played by the metafile renderer) is the metafile image; 024 Bounds3.cs is a copy of the compiled 015
 // MetafileImage (same members under other names), not built. The float interval 015 Bounds3.cs is renamed FloatInterval.
 global using Bounds3 = global::MetafileImage;
 // NativeGdi: 015 DeviceContext's name for the gdi32 device-context calls (MoveToEx, Get/SetArcDirection, text align/colour,
-// background colour, fill mode) that Gaps/D GdiNative stands in for (same members).
+// background colour, fill mode) that 062 GdiNative stands in for (same members).
 global using NativeGdi = global::GdiNative;
 // DataReader: 015's name for the big-endian font-data reader (015 OffsetReader, CmapTable2), the same reader as 062 BigEndianReader2
 // (015 ImageWrapper already reads through it); its short names are in DataReaderNames.B.cs.

@@ -132,7 +132,7 @@ global using IDocumentRenderer = global::IFlowWriter;
 global using IPageWriter = global::IFlowWriter;
 // The shared font cache under a third name: 024 MultiLineText, TextBlockElement and PdfPageRenderer take it by FontFactory3.GetInstance()/
 // Instance() and cast it to FontFactory for CreateFont(name, size, style); that is 024 PdfFontCache (FontCache.2.cs, : FontFactory),
-// whose shared instance Gaps/A and Gaps/B give under those names (FontFactory2 and FontRegistry are aliases of it, RenamedTypes.A.cs).
+// whose shared instance 062 gives under those names (FontFactory2 and FontRegistry are aliases of it, RenamedTypes.A.cs).
 global using FontFactory3 = global::PdfFontCache;
 // The crop margins of a page-tree image (024 PaperImage's attributes/Parent2; SvgExporter.2 crops the bitmap to
 // attributes.Intersect(bounds) where 062 HtmlWriter.2, the same code over the 062 image, uses CropMargins.ApplyTo, the call
@@ -143,7 +143,7 @@ global using ImageAttributes2 = global::CropMargins;
 // under the name SvgPage.
 global using SvgPage = global::SizedShape;
 // The on/off property of the Word binary-format model under a second name: 024 CellFormat, StyleDefinition and
-// officeToPdf build new ToggleProperty(true) / new ToggleProperty(operand byte) as BandStyle builds CellMargin (Gaps/C).
+// officeToPdf build new ToggleProperty(true) / new ToggleProperty(operand byte) as BandStyle builds CellMargin (062).
 global using ToggleProperty = global::CellMargin;
 // The PDF-to-HTML markup writer (XmlWriter over the HTML file, open-element stack, class styles into the
 // style files) under the names 062 HtmlWriter.2/HtmlBuilder give it: 024 HtmlExportWriter; its lower-casing
@@ -177,7 +177,7 @@ global using EmptyCell = global::EmptyElement;
 // auto = 7) is the data point's chart marker 062 DmlChartMarkerParser; the 015 MarkerProperties copies stay out.
 global using MarkerProperties = global::DmlChartMarkerParser;
 // The width source of one line-breaking pass under the names the two line-breaker interfaces give it (062 IListTransform,
-// 024 IListTransformer): WidthProvider (Gaps/C), the one 015 LineLayoutBuilder and AxisEdgeLayout use.
+// 024 IListTransformer): WidthProvider (062), the one 015 LineLayoutBuilder and AxisEdgeLayout use.
 global using ListContext = global::WidthProvider;
 global using ListRange = global::WidthProvider;
 // The DrawingML text body properties (anchor, insets, rotation, wrap, vertical type, overflow) that 015 ChartDocument2.SetStyle,
@@ -187,13 +187,13 @@ global using CellStyle = global::TextBodyProperties;
 // new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem.
 global using StyleParser = global::NamedActionItem;
 // FormatOwner: the paragraph format a 062 ColorSource paragraph returns from GetOwner (alignment, indents, line spacing, space
-// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C).
+// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (062).
 global using FormatOwner = global::ITextLayout;
 // DmlParagraphProperties: the DrawingML paragraph properties 062 TextFormatAdapter reads (alignment, first-line indent, margins,
 // line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it.
 global using DmlParagraphProperties = global::ParagraphSettings;
 // IPenResolver: the type 062 ShapeContext gives its PenResolver field and CreateLine() (the run fill/outline colour resolver
-// 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements.
+// 062 ColorSchemeResolver reads) = IColorResolver (062), the interface PenResolver implements.
 global using IPenResolver = global::IColorResolver;
 // sprồ: the type of 062 RunProperties.EastAsianFont (a run's East Asian typeface, beside LatinFont = DefaultChartSettings, SymbolFont =
 // DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in.

@@ -5,7 +5,7 @@ global using MetafileReader = global::MetafileBinaryReader;
 global using DocumentContext3 = global::IContentRenderer;
 // IContentElementList: the 024 name of the parsed content operations list (024 ContentParser.Parse(), DocumentContext.Layers(): Count(), Clear(), enumerated) that 062 names OperationCollection (ContentStreamParser.Parse(), PageContentRenderer.contentElements).
 global using IContentElementList = global::OperationCollection;
-// GdiApi: the 024 GDI renderer's name for the gdi32 calls (SaveDC/RestoreDC, Set/GetMapMode, SetGraphicsMode, SelectObject, ArcTo...) that Gaps/D/GdiNative stands in for.
+// GdiApi: the 024 GDI renderer's name for the gdi32 calls (SaveDC/RestoreDC, Set/GetMapMode, SetGraphicsMode, SelectObject, ArcTo...) that 062 GdiNative stands in for.
 global using GdiApi = global::GdiNative;
 // ClipState3: the 024 name of the renderer's colour and path state (GraphicsRenderer cacheStore, pushed and popped with the graphics state; PdfPageBase.GraphicObject with Set/GetStroke/FillColorSpace) that 062 names ColorState (PageContentRenderer currentState / colorStateStack).
 global using ClipState3 = global::ColorState;
@@ -131,7 +131,7 @@ global using ArcSegment = global::ArcPathBuilder;
 global using CubicBezier3 = global::CubicBezier;
 // DocumentNode: the 062 name (PageRenderer4/5 groups and root node, RecordScaler, BoundsCalculator2, ChartPlotter, HtmlWriter.2 node.GetItem(i) is PathShape, ExtentCalculator/BoundsVisitor Enter/Exit(DocumentNode) = Dispatcher Visit/Process(ChartSeriesElement)) of the 015 element group ChartSeriesElement (settings = Format, region = Line, transform = Effect/Data, clip = Parent; children are 015 path elements); 062 DocumentNode.cs is out (LanvoDex.D.props), its member names forwarded in ChartSeriesElement.D.cs.
 global using DocumentNode = global::ChartSeriesElement;
-// ContentNode, ContentGroup: the 062 names (PageRenderer4/5 layers and groups, MarkerRenderer/BubbleSeriesRenderer/LanvoDex.Asp.2 casts of path geometries and figures, PathBuilder, ExtentCalculator) of the 015 element base PathElement2 and element group PathElementGroup (Gaps/D; parent link, GetAt/Insert/AddRange/RemoveAt/IndexOf/GetItems added there); 062 ContentNode.cs and ContentGroup.cs are out (LanvoDex.D.props).
+// ContentNode, ContentGroup: the 062 names (PageRenderer4/5 layers and groups, MarkerRenderer/BubbleSeriesRenderer/LanvoDex.Asp.2 casts of path geometries and figures, PathBuilder, ExtentCalculator) of the 015 element base PathElement2 and element group PathElementGroup (062; parent link, GetAt/Insert/AddRange/RemoveAt/IndexOf/GetItems added there); 062 ContentNode.cs and ContentGroup.cs are out (LanvoDex.D.props).
 global using ContentNode = global::PathElement2;
 global using ContentGroup = global::PathElementGroup;
 // ElementList4: the 062 name (ElementVisitor Enter(ElementList4) = Dispatcher Visit(ObjectList); GraphicsPathVisitor reads Items) of the 015 bezier-quad list element ObjectList; 062 ElementList4.cs is out (LanvoDex.D.props).

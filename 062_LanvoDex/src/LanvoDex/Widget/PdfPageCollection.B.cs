@@ -1,6 +1,6 @@
 // Slice B: the page import the document classes call on their page collection (LoadedDocument.ClonePage and its
 // copies: Pages.Add(sourceDocument, page, destinations)), held by no folder. Written like the new document's
-// ClonePage (Gaps/A PdfNewDocument): a page of the source page's size is added to this document and the source
+// ClonePage (062 PdfNewDocument): a page of the source page's size is added to this document and the source
 // page is drawn on it as a template; its annotations are not copied, so no destinations are collected.
 using System.Collections.Generic;
 using System.Drawing;
