@@ -19,6 +19,6 @@ internal partial class ColorState
     internal System.Drawing.Drawing2D.GraphicsPath GetPath() { return Path; }
     internal void SetPath(System.Drawing.Drawing2D.GraphicsPath value) { Path = value; }
     internal ColorState ᜀ() { return Copy(); }
-    // The fill colour space (GraphicsRenderer.2 FillWithBrush: the pattern brush fills only when none is set).
+    // The fill colour space (GraphicsRenderer.StrokeAndFill FillWithBrush: the pattern brush fills only when none is set).
     internal PDFColorSpace ᜁ() { return FillColorSpace; }
 }

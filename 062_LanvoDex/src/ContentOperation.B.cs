@@ -1,4 +1,4 @@
-// One content-stream operation under the method names the 024 renderer (GraphicsRenderer.4/.10/.11) reads it by:
+// One content-stream operation under the method names the 024 renderer (GraphicsRenderer.RenderContent/.ShowText/.XObjects) reads it by:
 // GetOperator / GetName = OperatorName, GetOperands = Operands, GetStream / GetDictionary = Resource (the inline
 // image's or form's stream the parser attaches).
 internal partial class ContentOperation

@@ -97,7 +97,7 @@ namespace LanvoDex
                 return null;
             }
 
-            // Empties the cache (024 GraphicsRenderer.4, after a form's Type 3 ExtGState: "clear the image cache";
+            // Empties the cache (024 GraphicsRenderer.RenderContent, after a form's Type 3 ExtGState: "clear the image cache";
             // 024's other copies of that step call it Clear() / aftu()).
             internal void FlushImageCache()
             {

@@ -105,7 +105,7 @@ global using EntryDictionary = global::SortedNameList;
 global using SortedListWithDefaults = global::SortedNameList;
 // The Type 3 glyph painter of the GDI renderer (024 Type3Font.painter, 024 TextOperandParser.GlyphSource): 024
 // LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
-// ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.13 DrawGlyph). 015's WPF twin is FontResources.
+// ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.TextRendering DrawGlyph). 015's WPF twin is FontResources.
 global using spr᩵ = global::Type3GlyphFactory;
 // The CSS engine aliases below name classes that are out with the CSS engine group (LanvoDex.C.props): off with it.
 #if LANVODEX_CSS_ENGINE

@@ -168,7 +168,7 @@ internal partial class GraphicsRenderer
     internal ColorState GetCurrentState() { return cacheStore; }
     internal ColorState GetGraphicsState() { return cacheStore; }
     internal ColorState GetGraphicsContext() { return cacheStore; }
-    // The state ResetClipState renews (GraphicsRenderer.12: cacheStore = new ClipState3()); null once disposed.
+    // The state ResetClipState renews (GraphicsRenderer.Operators: cacheStore = new ClipState3()); null once disposed.
     internal ColorState GetClipState() { return cacheStore; }
     internal Color GetFillColor() { return cacheStore.FillColor; }
     internal Color GetStrokeColor() { return cacheStore.StrokeColor; }
@@ -185,7 +185,7 @@ internal partial class GraphicsRenderer
     internal void SetCurrentPoint(PointF point) { currentPoint = point; }
     internal void SetTextPosition(PointF point) { textPosition = point; }
 
-    // The same accessors under the names GraphicsRenderer.2.cs uses (it strokes with a pen of nca(), fills
+    // The same accessors under the names GraphicsRenderer.StrokeAndFill.cs uses (it strokes with a pen of nca(), fills
     // with a brush of ᜡ(), draws ᜊ() on ncc()).
     internal Graphics ncc() { return graphics; }
     internal GraphicsPath ᜊ() { return cacheStore.Path; }
