@@ -36,7 +36,7 @@ internal partial class PdfDictionary
         return IsLocal;
     }
 
-    // The key names 062 PdfPageBase.2 reads a page dictionary by (Contents, Rotate): the names of the keys themselves,
+    // The key names 062 PdfPageBase.Properties reads a page dictionary by (Contents, Rotate): the names of the keys themselves,
     // as the constant names say (held by no folder).
     internal static class DictionaryProperties
     {

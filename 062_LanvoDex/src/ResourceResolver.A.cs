@@ -1,5 +1,5 @@
 // The page-resource collector under the names 062's text extraction gives it (PdfDrawingContext in
-// PdfPageBase.4/.6/.9: GetInstance().CreateResources/GetPageResources(page), and for a form XObject's own
+// PdfPageBase.ExtractText/.FindText/.FindTextResources: GetInstance().CreateResources/GetPageResources(page), and for a form XObject's own
 // resources CopyDictionary/GetResourceItems/GetResourceEntries). 015's copy (PageResourceBuilder, with its
 // caller FenteRa.dll.cs) lines them up: MergeResources, WrapResourceEntries (the XObjects) and
 // FlattenResourceDictionary (the fonts), here BuildReferenceEntries and FlattenDictionary.

@@ -1,4 +1,4 @@
-// Named destinations of PdfDocumentBase, written from their callers (062 PdfPageBase.13 ResolveElement: GetDestination(name|string)
+// Named destinations of PdfDocumentBase, written from their callers (062 PdfPageBase.Resources ResolveElement: GetDestination(name|string)
 // for an annotation's /Dest when the page is copied; 015 PdfPageBase.14 and the bookmark widgets: GetNamedDestination): the
 // destination array a name stands for, looked up in the catalog's /Dests dictionary and its /Names /Dests name tree (ISO 32000
 // 12.3.2.3); a dictionary value holds the array under /D.

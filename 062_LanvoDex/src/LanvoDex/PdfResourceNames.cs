@@ -1,4 +1,4 @@
-// The resource-dictionary key names 062 PdfPageBase.3 (ReplaceImage, image lookup) reads a page's resources by:
+// The resource-dictionary key names 062 PdfPageBase.ReplaceImage (ReplaceImage, image lookup) reads a page's resources by:
 // the names of the keys themselves, as the constant names say (held by no folder).
 namespace LanvoDex
 {

@@ -47,14 +47,14 @@ global using sprἦ = global::ICompressor;
 // 062's PageContentSink is the cross table: PdfPageBase's field PageContent is set from the ctor's PdfDocumentWriter2 (= PdfCrossTable)
 // crossTable and resolves through ResolveObject; PdfPageWidget(document, PageContentSink crossTable, dict); PageContentSink.Dereference.
 global using PageContentSink = global::PdfCrossTable;
-// 062's PdfResourceElement (PdfPageBase.9 text extraction of a form XObject: ParseObject(), Dictionary) is 062's
+// 062's PdfResourceElement (PdfPageBase.FindTextResources text extraction of a form XObject: ParseObject(), Dictionary) is 062's
 // XObject wrapper PdfResourceObject (ctor (PdfDictionary, name)); 024 ResourceResolver builds it for the XObjects.
 global using PdfResourceElement = global::PdfResourceObject;
-// 062's PdfDrawingContext (PdfPageBase.4/.6/.9: GetInstance(), the page's resources for text extraction) is 024's
+// 062's PdfDrawingContext (PdfPageBase.ExtractText/.FindText/.FindTextResources: GetInstance(), the page's resources for text extraction) is 024's
 // ResourceResolver (its 062 names in ResourceResolver.A.cs).
 global using PdfDrawingContext = global::ResourceResolver;
 // 024 ResourceResolver's font entry ResourceValue(PdfObject) is the text-extraction font 062 FontResolver(PdfObject)
-// (062 PdfPageBase.5/.10 read the page's fonts `as FontResolver`; 015's copy PdfFontDecoder, DecodeFontName = DecodeText).
+// (062 PdfPageBase.TextState/.PageContent read the page's fonts `as FontResolver`; 015's copy PdfFontDecoder, DecodeFontName = DecodeText).
 global using ResourceValue = global::FontResolver;
 // 024's BinaryInput (FontFileReader, HeaderTable, TrueTypeFontParser, GlyphLoader) is the big-endian font reader 062
 // BigEndianReader2: 024 GlyphLoader(BinaryInput, bool) = 062 GlyphLoader(BigEndianReader2, bool), 024 TableRecord.ReadFrom
@@ -87,7 +87,7 @@ global using DeflateWriter = global::TrueTypeFontParser;
 // and CanvasRestoreArgs name them (RenamedTypes.B.cs); 024's copy of the layer code names the pair DocumentEventHandler/DocumentEventArgs.
 global using PrimitiveChangeHandler = global::ChangeHandler;
 global using ChangeEventArgs = global::ResourceEventArgs;
-// 062 PdfPageBase.3 ReplaceImage: new PdfReferenceHolder((PdfPageT)image), where 015's copy makes the reference over the image
+// 062 PdfPageBase.ReplaceImage ReplaceImage: new PdfReferenceHolder((PdfPageT)image), where 015's copy makes the reference over the image
 // itself (its wrapper form): PdfPageT is the element-wrapper interface PdfImage implements (BrilaLioWrapper, PdfReference(BrilaLioWrapper)).
 global using PdfPageT = global::BrilaLioWrapper;
 // 024's DocumentEventArgs/DocumentEventHandler (024 Pdf3DStreamObject's begin/end save events, 024 OptionalContentLayer =

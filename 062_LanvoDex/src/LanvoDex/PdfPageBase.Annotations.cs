@@ -18,7 +18,7 @@ namespace LanvoDex
             }
         }
 
-        // 024 PdfAnnotationWidgetCollection's name (DoRemove/DoRemoveAt/Clear) for 062 PdfPageBase.13's AddAnnotation, which is
+        // 024 PdfAnnotationWidgetCollection's name (DoRemove/DoRemoveAt/Clear) for 062 PdfPageBase.Resources's AddAnnotation, which is
         // the same method as 015/024 PdfPageBase.SyncAnnotationDictionary step for step: the annotation (and its popup) taken out
         // of the page's /Annots.
         internal void SyncAnnotationDictionary(PdfAnnotation annotation)
