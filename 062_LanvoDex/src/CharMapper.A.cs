@@ -1,4 +1,4 @@
-// The TrueType character map's glyph lookup and mapping under the names 024 TextOperandParser.5 uses (Lookup = GetGlyph, Add = AddMapping).
+// The TrueType character map's glyph lookup and mapping under the names 024 TextOperandParser.ApplyText uses (Lookup = GetGlyph, Add = AddMapping).
 internal partial class CharMapper
 {
     public ValueBase Lookup(char character) { return GetGlyph(character); }

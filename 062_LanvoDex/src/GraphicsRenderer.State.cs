@@ -235,7 +235,7 @@ internal partial class GraphicsRenderer
     // The text state a form XObject's renderer takes over from its parent (ContentHelper.PaintContent).
     internal RendererTextState GetTextState() { return new RendererTextState(this); }
 
-    // The text position, the font size and the character spacing under the names TextOperandParser.5/.6 ask them by
+    // The text position, the font size and the character spacing under the names TextOperandParser.ApplyText/.DrawGlyphs ask them by
     // (062's copy of the same methods, PdfRenderFont.ApplyTextState/DrawText, asks CurrentPoint(), FontSize() and
     // TextRise()). The text position is textPosition (moved by the runs and the TJ offsets, reset by the text
     // matrix). The character spacing: 062's TextRise() is the value of its operator 15 (SetStrokeWidth), which it

@@ -1,5 +1,5 @@
 // The per-document font cache (024 FontCache.2.cs, PdfFontCache) under the names its callers give it
-// (024 TextOperandParser.3/.12, PdfToImageConverter), lined up by argument and return types and the order of use:
+// (024 TextOperandParser.RenderFonts/.ResolveFont, PdfToImageConverter), lined up by argument and return types and the order of use:
 // ᜇ() the name map, ᜀ(name, style, fallback) ResolveFont, ᜀ(alias, name, tag) RegisterFontAlias, ᜃ(name) the tag
 // (the font reader the alias was registered with), ᜀ(name, data, overwrite) RegisterFontData, ᜃ() EmitFontResources
 // (after the subsets are stored), ᜅ() ResetFonts (before the pages fill the cache; = FontFactory2.UseDefaultSources, which

@@ -1,4 +1,4 @@
-// 024 TextOperandParser.3's names on the font service registry (its XpselneTraHost = 062 ServiceRegistry, RenamedTypes.A.cs):
+// 024 TextOperandParser.RenderFonts's names on the font service registry (its XpselneTraHost = 062 ServiceRegistry, RenamedTypes.A.cs):
 // ᜀ() the registry instance, ᜃ() its font-face factory, and on the factory ᜀ(FontSource) the face made from a font source (Create).
 internal partial class ServiceRegistry
 {
@@ -14,7 +14,7 @@ internal static class FontFaceFactoryNames
         return factory.Create(data);
     }
 
-    // ᜀ(source, reader): the face of a font source read through an open reader (CreateWithOptions; TextOperandParser.3 reads the
+    // ᜀ(source, reader): the face of a font source read through an open reader (CreateWithOptions; TextOperandParser.RenderFonts reads the
     // tag first); ᜀ(kind, source): the face of a font program of the given kind (CreateFromFile).
     internal static IFontFace ᜀ(this sprᴫ factory, FontSource data, BigEndianReader reader)
     {

@@ -8,7 +8,7 @@ internal partial class SharedServices
 
     public static NamedEntry muj() { return Entry; }
 
-    // 062's names of the same registry (062 SharedRegistry, aliased here: ObjectFactory2, TTFFont, TextOperandParser.3): Options() the
+    // 062's names of the same registry (062 SharedRegistry, aliased here: ObjectFactory2, TTFFont, TextOperandParser.RenderFonts): Options() the
     // four-key kind, Context() the TrueType kind, Config() the kind of a bare font program (FontFile3).
     public static NamedActionKeys Options() { return ActionKeys; }
 

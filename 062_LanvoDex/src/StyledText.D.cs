@@ -29,7 +29,7 @@ internal partial class StyledText
     // The run's width once drawn: the renderer moves the text position by it before the next run.
     internal float GetAdvance() { return XPosition; }
 
-    // The run's accessors under the names 024 TextOperandParser.4-.7 give them (parameters typed there as
+    // The run's accessors under the names 024 TextOperandParser.GlyphWidths/.ApplyText/.DrawGlyphs/.ProcessTextOperand give them (parameters typed there as
     // TextState/TextRenderState/TextSegment/sprᾝ); each pairs with the property 062's copy reads in the same place
     // (PdfFontHelper.MeasureCharAdvances, RenderFont.GetGlyphWidths, PdfRenderFont.ApplyTextState/DrawText).
     internal float GetHorizontalScaling() { return ScalePercent; }

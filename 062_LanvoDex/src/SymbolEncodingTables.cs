@@ -1,7 +1,7 @@
-// The Symbol and MacExpert built-in encodings as EncodingMaps, named as 024 TextOperandParser.10 (CreateEncoding) makes them
+// The Symbol and MacExpert built-in encodings as EncodingMaps, named as 024 TextOperandParser.Encoding (CreateEncoding) makes them
 // (062 LanvoDex.Asp.3 names them NamedActionSequence / MacExpertEncodingTable); no table of either is held by any file. The Symbol
 // map holds the PDF Reference's Symbol encoding (Annex D, Symbol Set and Encoding: codes 040-176 and 240-376); the MacExpert map
-// starts empty: GetName answers .notdef, GetCode 0 (TextOperandParser_10 keeps a Symbol font's codes as they are). Written from the callers.
+// starts empty: GetName answers .notdef, GetCode 0 (TextOperandParser.EncodingNames keeps a Symbol font's codes as they are). Written from the callers.
 internal class StandardEncoding2 : EncodingMap
 {
     // Codes 040-176.

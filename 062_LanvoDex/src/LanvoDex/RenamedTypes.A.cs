@@ -137,7 +137,7 @@ global using CMapCollection = global::ZipArchive;
 global using SingletonHost = global::SharedInstanceHolder;
 // 062 DocumentIdGenerator's MD5 state MD5Context is 062 Md5Context.cs (Count/State/Buffer/Digest; included in A.props).
 global using MD5Context = global::Md5Context;
-// 062's sprᩨ (GlyphRun, ObjectFactory2) and 024's sprᜳ (PdfToImageConverter, TextOperandParser.3) are the OpenType face 015
+// 062's sprᩨ (GlyphRun, ObjectFactory2) and 024's sprᜳ (PdfToImageConverter, TextOperandParser.RenderFonts) are the OpenType face 015
 // TrueTypeFont2.cs holds readable, class named OpenTypeFace (A.props; 062 spr_.3.cs and 024 spr_.6.cs out).
 global using sprᩨ = global::OpenTypeFace;
 global using sprᜳ = global::OpenTypeFace;
@@ -160,10 +160,10 @@ global using FinderFactoryBase = global::IFontDataFinder;
 // (GlyphIdKey) or a glyph name (GlyphNameKey)) is the glyph key EquatableKey (glyph id IntBox, glyph name StringKey), which
 // FontBase's subclass FontBase2 names in the same slots (GetGlyph(EquatableKey), GlyphNames()).
 global using GlyphKey = global::EquatableKey;
-// 024's FontInstance (Type1/CFF font: FontFace.PrimaryInstance/SecondaryInstance, FontProgram.GetGlyph/FindFont/LoadFont, TextOperandParser.5)
+// 024's FontInstance (Type1/CFF font: FontFace.PrimaryInstance/SecondaryInstance, FontProgram.GetGlyph/FindFont/LoadFont, TextOperandParser.ApplyText)
 // is 062's FontBase slot for slot (both make their charstring interpreter for a glyph with `this`: 024 PdfPageProcessor = 062
 // PdfContentProcessor); 024 FontInstance.cs and PdfPageProcessor.cs are out (A.props). 062 FontBase is itself 015 PdfFont2 slot for slot and
-// nothing compiled makes it; the one compiled user of the name, 024 TextOperandParser.5 (`CurrentFont is FontInstance`, CurrentFont an
+// nothing compiled makes it; the one compiled user of the name, 024 TextOperandParser.ApplyText (`CurrentFont is FontInstance`, CurrentFont an
 // ITextRun face), tests for the built CFF face, which is PdfFont2.
 global using FontInstance = global::PdfFont2;
 // 062's FontLocator (IFontFaceFactory.CreateFromFile/CreateFromPath/CreateDerived, IFontDataFinder.Find(locators, criteria)) is the
@@ -204,7 +204,7 @@ global using FontDataReader2 = global::BigEndianReader2;
 // primary/secondary name tables, style, glyph by key, FindFont = glyph index by name, LoadFont = the glyph's charstring run, GlyphIdType,
 // MeasureString); nothing compiled makes it (024 FontProgram.cs, with its glyph table FontTableLoader.cs and charstring block
 // BlockDescriptor.cs made only by it, out, A.props). The name's compiled users (062 FontBase/IFont.Program(), FontTable3, 024
-// TextOperandParser.5 casts of a page font) mean that face.
+// TextOperandParser.ApplyText casts of a page font) mean that face.
 global using FontProgram = global::PdfFont2;
 // IPath, Graphics2: the 062 factory's (RenderObjectFactory.CreatePath) and 015's (LayerFactory.CreateBrushLayer, PathElement,
 // ItemStack) names of the view-layer path interface 062 Interfaces.cs IPathGeometry, whose member names (Transform, AddPath,
@@ -224,16 +224,16 @@ global using ContentSource2 = global::StreamSource;
 // 024 TextOperandParser's CustomEncoding (the simple-font encoding for EncodingType.ZapfDingbatsEncoding; `is CustomEncoding` maps the
 // glyph names through the glyph list) is 062's ZapfDingbats encoding table CustomEncodingTable (062 LanvoDex.Asp.3 makes it for the same type).
 global using CustomEncoding = global::CustomEncodingTable;
-// 024 TextOperandParser.3's XpselneTraHost (ᜀ() the instance, ᜃ() the font-face factory, ᜀ(source) a face of a font source) is the
+// 024 TextOperandParser.RenderFonts's XpselneTraHost (ᜀ() the instance, ᜃ() the font-face factory, ᜀ(source) a face of a font source) is the
 // font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in ServiceRegistry.A.cs.
 global using XpselneTraHost = global::ServiceRegistry;
 // 062's ResourceFile (a font file entry: name, extension, source, length; FontSource's files, ChainLink's node, GlyphRun, ObjectFactory2)
 // is 015's FileEntry member for member (its getters as properties; same constructors); one copy built (062 ResourceFile.cs out, A.props).
 global using ResourceFile = global::FileEntry;
-// 024's XpsByteSource (TextOperandParser.3 SerializeFont, GlyphsRenderer.8, 024 TTFFont: new XpsByteSource(bytes) handed to the face
+// 024's XpsByteSource (TextOperandParser.RenderFonts SerializeFont, GlyphsRenderer.8, 024 TTFFont: new XpsByteSource(bytes) handed to the face
 // factory as the font program's source) is 062's byte-array stream source ByteArraySource; no folder holds a class of that name.
 global using XpsByteSource = global::ByteArraySource;
-// 024's SourceFile (TextOperandParser.3 CreateRenderFont, StreamDocument: a font file entry of name, extension, source, length) is a third
+// 024's SourceFile (TextOperandParser.RenderFonts CreateRenderFont, StreamDocument: a font file entry of name, extension, source, length) is a third
 // copy of 015's FileEntry (same constructors; 024 SourceFile.cs out, A.props).
 global using SourceFile = global::FileEntry;
 // The font-format kinds: 024/062's key base KeyedItem (abstract Key(); Equals/GetHashCode by key) is 015's NamedItem (abstract Name; the
@@ -248,7 +248,7 @@ global using SharedRegistry = global::SharedServices;
 global using ActionNames = global::NamedActionKeys;
 global using RegistryContext = global::TrueTypeActions;
 global using StandardNameProvider = global::NamedEntry;
-// 062's FontSource (the face factory's input: IFontFaceFactory/IFontLoader/IFontDataFinder, 024 StreamDocument/TextOperandParser.3) is
+// 062's FontSource (the face factory's input: IFontFaceFactory/IFontLoader/IFontDataFinder, 024 StreamDocument/TextOperandParser.RenderFonts) is
 // 015's NamePair2 (a font's names, kind and file entries; its kind FontLocator = NamedItem and files ResourceFile = FileEntry already
 // joined above); one copy built (062 FontSource.cs out, A.props).
 global using FontSource = global::NamePair2;

@@ -156,7 +156,7 @@ global using ShapeTransform = global::Placement;
 global using TransformableShape = global::Sprite;
 global using AnnotationActionTarget = global::Transformable;
 // 015 FontCore (FontWrapper.cs, out in LanvoDex.B.props) is a copy of 062 FontBase, itself a copy of 015 PdfFont2 (062 FontBase.cs out,
-// LanvoDex.A.props); 024 TextOperandParser.5 tests the render font against the name: the built CFF/Type1 face PdfFont2.
+// LanvoDex.A.props); 024 TextOperandParser.ApplyText tests the render font against the name: the built CFF/Type1 face PdfFont2.
 global using FontCore = global::PdfFont2;
 // The shared font cache: 015 NamedActionCache is 024 PdfFontCache (the same fields substitutions/entries/syncRoot/default name/
 // sources/fonts/name index and the same methods in the same order: Set/Get/ResetSources = SetFonts/GetFonts/ResetFonts,

@@ -1,4 +1,4 @@
-// The char-to-Unicode map of a font encoding that 024 TextOperandParser.5 calls (MapCharToUnicode), written as the 015 copy of this class has it: the
+// The char-to-Unicode map of a font encoding that 024 TextOperandParser.ApplyText calls (MapCharToUnicode), written as the 015 copy of this class has it: the
 // code's Unicode value from the font's CMap (the hex text GetCompositeGlyph reads from it too), else the code itself.
 namespace LanvoDex.General.Render.Font
 {

@@ -1,7 +1,7 @@
 // The renderer's font with an embedded Compact Font Format program (/FontFile3 Type1C or CIDFontType0C, ISO 32000 9.9):
 // held by no LanvoDex folder. Written from its callers (015 PDFFontViewer.CreateFont for a /Type1 font with a FontFile3;
 // 062 TTFFont for a FontFile3 that is no OpenType program, asking outlines by code, name and glyph index; 024
-// TextOperandParser.5 GetGlyphIndex for a code the text maps to nothing, .6 the font matrix ᜌ; 062 StyledText the font
+// TextOperandParser.ApplyText GetGlyphIndex for a code the text maps to nothing, .DrawGlyphs the font matrix ᜌ; 062 StyledText the font
 // matrix ᜋ; 062 CIDFontType2.MapCharToGlyphId the glyph index of a CID or a glyph name), with only those members. The
 // program is read by the served NuGet package PdfPig (its CFF parser, UglyToad.PdfPig.Fonts.CompactFontFormat): glyph names
 // by code (the program's encoding) and by glyph index (its charset), glyph paths by name; outlines are brought to text space

@@ -1,6 +1,6 @@
 // The renderer's Type 1 font with an embedded font program (/FontFile, ISO 32000 9.9): held by no LanvoDex folder. Written
 // from its callers (015 PDFFontViewer.CreateFont makes it for a /Type1 font whose descriptor has a FontFile; 024
-// TextOperandParser.6 reads its font matrix ᜆ), with only those members and the outlines OutlineFont asks for. The glyph
+// TextOperandParser.DrawGlyphs reads its font matrix ᜆ), with only those members and the outlines OutlineFont asks for. The glyph
 // outlines come from the served NuGet package PdfPig (its Type 1 parser, UglyToad.PdfPig.Fonts.Type1), in glyph space,
 // brought to text space by the font matrix with y downwards (the GDI way 062 TrueTypeFont.GetGlyph gives its outlines).
 using System.Collections.Generic;

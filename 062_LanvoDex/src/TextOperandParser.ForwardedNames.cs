@@ -89,7 +89,7 @@ internal partial class TextOperandParser
     internal void ApplyTextState(GraphicsRenderer renderer, StyledText text, Graphics graphics) { ApplyType3Font(renderer, text, graphics); }
     internal void DrawText(GraphicsRenderer renderer, StyledText text, Graphics graphics, PointF origin) { DrawGlyphs(renderer, text, graphics, origin); }
     internal float MeasureCharAdvances(GraphicsRenderer renderer, StyledText text, string value, int offset) { return (float)MeasureGlyphsWidth(renderer, text, value, offset); }
-    // 024 TextOperandParser.6 asks the run's font leq() where 062 PdfRenderFont.DrawText asks text.Font.IsReady().
+    // 024 TextOperandParser.DrawGlyphs asks the run's font leq() where 062 PdfRenderFont.DrawText asks text.Font.IsReady().
     internal bool leq() { return IsReady; }
     internal void BuildEncoding(string codes, string text, PdfFontCache fontCache) { MapCharacters(codes, text, fontCache); }
 }

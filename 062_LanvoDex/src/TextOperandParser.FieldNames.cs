@@ -1,4 +1,4 @@
-// Two fields of TextOperandParser.cs under the names the parts TextOperandParser.4-.14 and _10 use: the font dictionary
+// Two fields of TextOperandParser.cs under the names the parts of TextOperandParser other than FontLookup and RenderFonts use: the font dictionary
 // (fontSource; TextOperandParser.cs holds it as fontDictionary, set by the constructor; BindFontContext "sets the font
 // dictionary" through fontSource) and the simple font's encoding (currentEncoding; TextOperandParser.cs declares it as
 // charEncoding, the type CreateEncoding returns, and uses it nowhere else; 062 EncodingMap, of which 024 ActionBase is a copy).
@@ -18,7 +18,7 @@ internal partial class TextOperandParser
         set { charEncoding = value; }
     }
 
-    // The installed-font index (normalized family name -> its font files) under the names TextOperandParser.2 uses:
+    // The installed-font index (normalized family name -> its font files) under the names TextOperandParser.FontLookup uses:
     // IndexFontFiles fills FileGroups, FindFontEntry/LoadFont read GetFileGroups(); TextOperandParser.cs keeps it as
     // fontTable, returned by FontTable (which builds it on first use). One field: 062's copy FontTool has it as fileIndex,
     // filled by BuildFileIndex and returned by FontTable.
@@ -59,7 +59,7 @@ internal partial class TextOperandParser
         set { fontStyle = value; }
     }
 
-    // The font's name as read from the font dictionary, before ResolveFontName maps it (TextOperandParser.12 keeps it in label,
+    // The font's name as read from the font dictionary, before ResolveFontName maps it (TextOperandParser.ResolveFont keeps it in label,
     // Label() returns it): TextOperandParser.cs declares it as rawFontName (string.Empty) and uses it nowhere else.
     private string label
     {
@@ -67,27 +67,27 @@ internal partial class TextOperandParser
         set { rawFontName = value; }
     }
 
-    // The last text shown through the font and its raw form (TextOperandParser.7 stores _chars/_unicodechars here when the font
-    // is loaded; TextOperandParser.6 decodes them again with DecodeText(text, rawText) when a glyph index runs out of range).
+    // The last text shown through the font and its raw form (TextOperandParser.ProcessTextOperand stores _chars/_unicodechars here when the font
+    // is loaded; TextOperandParser.DrawGlyphs decodes them again with DecodeText(text, rawText) when a glyph index runs out of range).
     // No field of TextOperandParser.cs or of its copies holds them.
     private string DefaultFontName = string.Empty;
 
     private string DefaultFontStyle = string.Empty;
 
-    // The font's last character code as TextOperandParser.10 IsEncodable reads it (position < 32 && position != -1): TextOperandParser.cs
+    // The font's last character code as TextOperandParser.Encoding IsEncodable reads it (position < 32 && position != -1): TextOperandParser.cs
     // keeps the LastChar entry in lastChar (-1 until read); 024's copy FontCatalog.10 reads it as lastCode at the same spot.
     private int position
     {
         get { return lastChar; }
     }
 
-    // Set by TextOperandParser.12 when the font name maps to the Wingdings fallback for a symbol font (024's copy FontCatalog.12 sets
+    // Set by TextOperandParser.ResolveFont when the font name maps to the Wingdings fallback for a symbol font (024's copy FontCatalog.12 sets
     // isResolved2 there); no field of TextOperandParser.cs holds it.
     private bool fontResolved;
 
-    // The TJ array's number before a string (TextOperandParser.7 ProcessTextOperand sets it before the show callback and 0 after;
+    // The TJ array's number before a string (TextOperandParser.ProcessTextOperand ProcessTextOperand sets it before the show callback and 0 after;
     // 024's copy FontCatalog.7 calls it SetTextAdjustment): TextOperandParser.cs keeps it in scale (Scale), which
-    // TextOperandParser.6 DrawGlyphs reads (a line-break glyph is skipped while it is 0) and nothing else sets.
+    // TextOperandParser.DrawGlyphs DrawGlyphs reads (a line-break glyph is skipped while it is 0) and nothing else sets.
     internal void SetKerning(float value)
     {
         Scale = value;
