@@ -15,7 +15,7 @@ namespace LanvoDex.Graphics
             return pen;
         }
 
-        // The same factory under the names the getter files (PdfPens.2 .. .8) call it by.
+        // The same factory under the names the getter files (PdfPens.DarkOrangeToFloralWhite .. PdfPens.SiennaToWheat) call it by.
         private static PdfPen GetPen(KnownColor name) { return CreatePen(name); }
         private static PdfPen Create(KnownColor name) { return CreatePen(name); }
         private static PdfPen GetDefaultPen(KnownColor name) { return CreatePen(name); }
