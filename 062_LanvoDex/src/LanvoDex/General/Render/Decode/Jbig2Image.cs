@@ -1,4 +1,4 @@
-// The JBIG2 decoder front the image decoders call for the JBIG2Decode filter (062 ImageDecoder.3/.8: the embedded JBIG2
+// The JBIG2 decoder front the image decoders call for the JBIG2Decode filter (062 ImageDecoder.DecodeRawPixels/.DecodedStream: the embedded JBIG2
 // segments of the image stream and the /JBIG2Globals segments -> 1-bit rows, each padded to a byte, 0 = black, as the
 // product's own decoder gave them). The decoding is done by pdfbox-jbig2 from the NuGet package
 // PdfPig.Filters.Jbig2.PdfboxJbig2 (Apache-2.0); this class only hands it the bytes.

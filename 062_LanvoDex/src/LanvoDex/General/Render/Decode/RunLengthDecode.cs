@@ -1,4 +1,4 @@
-// The RunLengthDecode stream filter (ISO 32000-1, 7.4.5) the image decoders call (062 ImageDecoder.8, 024 ImageDecoder.7.4:
+// The RunLengthDecode stream filter (ISO 32000-1, 7.4.5) the image decoders call (062 ImageDecoder.DecodedStream, 024 ImageDecoder.7.4:
 // RunLengthDecode.Decode(encoded bytes, decode parameters) -> decoded bytes; 015 PdfImageDecoder beside ASCIIHexDecode).
 // Held by no folder (the Rle* classes there are the font (EOT) escape-byte RLE, another coding); written from its callers.
 using System;

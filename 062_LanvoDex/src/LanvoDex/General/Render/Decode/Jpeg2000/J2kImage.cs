@@ -1,4 +1,4 @@
-// The JPEG 2000 decoder front the image decoders call for the JPXDecode filter (062 ImageDecoder.8, 024 ImageDecoder2.8/.8.2:
+// The JPEG 2000 decoder front the image decoders call for the JPXDecode filter (062 ImageDecoder.DecodedStream, 024 ImageDecoder2.8/.8.2:
 // J2kImage.FromStream(encoded JPX bytes, isIndexed) -> a GDI+ bitmap). The decoder itself is held by no folder (only a few
 // fragment files of a JPEG 2000 library lie there): the decoding is done by OpenJpeg from the NuGet package
 // PdfPig.Filters.Jpx.OpenJpeg (BSD-2-Clause); this class only hands it the bytes and returns its picture as a Bitmap.

@@ -40,7 +40,7 @@ internal partial class ImageDecoder
 
     // The soft mask with /Matte (ContentHelper.ApplySoftMask; 024 PageRenderer2.5, the same step's other copy,
     // calls them DecodeImage(CreateColorSpace(ResolveResourceKey()), ...), DecodeGrayImage and ReadImage; 062's own
-    // mask branches (ImageDecoder.2/.3) call DecodeImage(CreateColorSpace(ResourceName), ...), DecodeMonochromeImage
+    // mask branches (ImageDecoder.LoadImage/.DecodeRawPixels) call DecodeImage(CreateColorSpace(ResourceName), ...), DecodeMonochromeImage
     // and ReadPixels at the same places).
     internal string GetColorSpaceName() { return get_ResourceName(); }
     internal LanvoDex.General.Render.ColorSpace.PDFColorSpace GetColorSpace(string name) { return CreateColorSpace(name); }
