@@ -19,7 +19,7 @@ internal partial class ContentStream
     internal void ᜁ(byte[] value) { SetBytes(value); }
     internal MemoryStream ᜃ() { return GetBuffer(); }
     internal void SetData(byte[] value) { SetBytes(value); }
-    // 024 ByteTextParser.5.2 (a font's /ToUnicode stream): WriteValue() decodes it through its filters, get_Content() its bytes.
+    // 024 ByteTextParser.ParseCMap (a font's /ToUnicode stream): WriteValue() decodes it through its filters, get_Content() its bytes.
     internal void WriteValue() { WriteObjectTree(); }
     internal byte[] get_Content() { return ToBytes(); }
 }

@@ -142,7 +142,7 @@ internal partial class PdfCrossTable
         return ResolveReference(obj);
     }
 
-    // 024 ByteTextParser.4's name (crossTable.ᜄ(reference) as PdfDictionary: a font resource) of ResolveReference.
+    // 024 ByteTextParser.ParseText's name (crossTable.ᜄ(reference) as PdfDictionary: a font resource) of ResolveReference.
     internal IStatusHolder ᜄ(IStatusHolder obj)
     {
         return ResolveReference(obj);

@@ -6,7 +6,7 @@ internal partial class PdfName
         return first != second;
     }
 
-    // 024's name (ByteTextParser.6.2: a font's /Encoding name compared with the Identity encodings) of the name's value.
+    // 024's name (ByteTextParser.ParseContents: a font's /Encoding name compared with the Identity encodings) of the name's value.
     internal string aeee()
     {
         return GetValue();
