@@ -1,4 +1,4 @@
-// ICC-based colour space: written from its callers (PdfICCColor, PdfCanvas.3, PdfSolidBrush).
+// ICC-based colour space: written from its callers (PdfICCColor, PdfCanvas.PensAndPaths, PdfSolidBrush).
 namespace LanvoDex.ColorSpace
 {
     /// <summary>

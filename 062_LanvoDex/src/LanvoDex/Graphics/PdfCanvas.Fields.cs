@@ -528,7 +528,7 @@ namespace LanvoDex.Graphics
         }
 
 
-        // Called first by the text-layout drawer (LanvoDex/Graphics/PdfCanvas.C.cs). A drawing operation opens no graphics
+        // Called first by the text-layout drawer (LanvoDex/Graphics/PdfCanvas.LayoutResult.cs). A drawing operation opens no graphics
         // state of its own (Save writes q, Restore Q), so nothing is written or marked here.
         private void BeginMark()
         {
