@@ -1,5 +1,5 @@
 // The 024 names of the three flags of the metafile playback host 015 PageRecorder (024 calls the host PageTextState): the converters
-// (024 PdfToImageConverter, 062 PdfDocumentBase.C) set IsSuppressed before they play a page, and 024 EmfPagePlayer reads IsClipped and
+// (024 PdfToImageConverter, 062 PdfDocumentBase.PageContext) set IsSuppressed before they play a page, and 024 EmfPagePlayer reads IsClipped and
 // ORs the record handler's transparency into IsTransparent where its 015 twin MetafileRenderer2 reads IsFrozen and ORs warnings into IsHidden.
 partial class PageRecorder
 {

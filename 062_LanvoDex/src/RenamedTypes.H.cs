@@ -10,7 +10,7 @@ global using QuadraticBezier = global::QuadrilateralShape;
 // then PageSizeItem.Add3(shapes)); its readable twin 024 PageRasterizer takes the same step as PageRenderer3.Render(size, false) -> LayoutElement2,
 // PageSizeItem.Add3(element). 024 ShapeGroup2.cs, a format-writer group on FormatVisitorBase (held nowhere), is out (LanvoDex.D.props).
 global using ShapeGroup2 = global::LayoutElement2;
-// PageTextState: the metafile playback host the converters hand the page player (024 PdfToImageConverter, EmfPagePlayer; 062 PdfDocumentBase.C),
+// PageTextState: the metafile playback host the converters hand the page player (024 PdfToImageConverter, EmfPagePlayer; 062 PdfDocumentBase.PageContext),
 // 015 PageRecorder member for member (parent IVisitable = IResourceSource, GetWarningReporter = GetResources, the three flags in order
 // IsCollecting/IsFrozen/IsHidden = IsSuppressed/IsClipped/IsTransparent, PageRects = PageRectangles, PointLabels = BuildPointTextMap, isExported = isPending);
 // 024 PageTextState.cs is out (LanvoDex.D.props); the 024 flag name the converters set is forwarded in PageRecorder.H.cs.
@@ -19,7 +19,7 @@ global using PageTextState = global::PageRecorder;
 // 015 ScopedNodeRewriter step for step (ColorKeyMask = ColorRange; on an image set the range, on a shape copy the pen and swap a solid brush
 // whose colour the range holds for transparent white), as 015 EmbeddedImage adds it; 024 ReferenceRewriter.cs is out (LanvoDex.D.props).
 global using ReferenceRewriter = global::ScopedNodeRewriter;
-// EmfPagePlayer: the page metafile player the converters make (024 PdfToImageConverter, 062 PdfDocumentBase.C: new EmfPagePlayer(bounds, textState),
+// EmfPagePlayer: the page metafile player the converters make (024 PdfToImageConverter, 062 PdfDocumentBase.PageContext: new EmfPagePlayer(bounds, textState),
 // TryLoad(size, false), Dispose) is 015 MetafileRenderer2 (not built; its GDI record half 015 MetafilePlayer stands on types held nowhere); the built
 // EMF+ half with the same ctor (MetafileImage, PageRecorder) and steps is 015 EmfCommentRecordHandler. The page metafile is recorded EMF+ dual, so
 // its EMF+ records carry the page; GDI-only records after a GetDC are not played. 024 EmfPagePlayer.cs is out (LanvoDex.D.props).

@@ -1,6 +1,6 @@
 // The page-record members of PdfDocumentBase the converters call (024 PdfToImageConverter; 024 SvgConverter names them
 // CollectPageFonts/CreatePageContext, 024 PdfImageExporter PreparePage/GetPage, 024 PdfToHtmlExporter bie/bih), written
-// from those callers over the page's render context (PdfPageBase.RenderPage) and the renderer PdfDocumentBase.3 uses.
+// from those callers over the page's render context (PdfPageBase.RenderPage) and the renderer PdfDocumentBase.RenderPageImage uses.
 using System;
 using System.Drawing;
 using System.IO;

@@ -3,7 +3,7 @@ namespace LanvoDex
 {
     public abstract partial class PdfDocumentBase
     {
-        // The page as a finished image (PdfDocumentBase.3 RenderPageImage: the page drawn at its render size in pixels), marked
+        // The page as a finished image (PdfDocumentBase.RenderPageImage RenderPageImage: the page drawn at its render size in pixels), marked
         // 96 dpi so one pixel is one XPS unit (1/96 inch); the XPS writer (062 sprᵿ) in prebuilt-pages mode puts it on a
         // fixed page of that size.
         internal System.Drawing.Image ᜂ(int index)
