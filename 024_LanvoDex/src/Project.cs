@@ -130,7 +130,7 @@ internal class Interval : Bounds4
 }
 #endif
 #if LANVODEX_024_BIGENDIAN_COPY
-// Out: the same struct as 015 system6.cs BigEndianUInt16 (compiled; FromBigEndian forwards there, BigEndianUInt16.B.cs).
+// Out: the same struct as 015 system6.cs BigEndianUInt16 (compiled; FromBigEndian forwards there, BigEndianUInt16.CallerNames.cs).
 internal struct BigEndianUInt16
 {
 	public static BigEndianUInt16 FromBigEndian(ushort raw)

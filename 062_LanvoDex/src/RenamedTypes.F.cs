@@ -11,7 +11,7 @@ global using MathBase = global::IBinaryOperation;
 global using IListenerRegistry = global::VisitItem;
 // WarningSink: 015 SharedDefaults' and StyleBinding's name of the warning receiver (Warn(type, source, message[, extra])) 015 FenteRa.8 declares as IWarningSink; SharedDefaults is its do-nothing instance.
 global using WarningSink = global::IWarningSink;
-// MetafileBrush: the 015 copy of the WMF/EMF GDI brush object (the same fields and stock defaults, brush style/colour/hatch, 16/32-bit, texture and DIB pattern readers, the brush builder) that 062 names GdiBrushObject (the IGdiObject 015 ItemRegistry.2 registers); 015 MetafileBrush.cs is out, its property names in GdiBrushObject.F.cs.
+// MetafileBrush: the 015 copy of the WMF/EMF GDI brush object (the same fields and stock defaults, brush style/colour/hatch, 16/32-bit, texture and DIB pattern readers, the brush builder) that 062 names GdiBrushObject (the IGdiObject 015 ItemRegistry.2 registers); 015 MetafileBrush.cs is out, its property names in GdiBrushObject.CallerNames.cs.
 global using MetafileBrush = global::GdiBrushObject;
 // RectRegion2: 015 PageRenderer's and CanvasSnapshot's name of the EMF+ clip region (ctor(bounds), Reset, Combine(Region, CombineMode), Translate, Clone, GetClipRegion) that 015 names RectangleRegion.
 global using RectRegion2 = global::RectangleRegion;

@@ -38,7 +38,7 @@ global using spr᳸ = global::PdfReference;
 // filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in ContentStream.A.cs.
 global using PdfStreamContent = global::ContentStream;
 // 062's content-stream writer PdfStreamWriter (operators from hidden strings) is 015's PdfContentWriter (PdfContentWriter.3.cs,
-// operators readable) slot for slot; 062 member names forwarded in PdfContentWriter.A.cs.
+// operators readable) slot for slot; 062 member names forwarded in PdfContentWriter.CallerNames.cs.
 global using PdfStreamWriter = global::PdfContentWriter;
 // 062's sprἦ is the stream filter interface ICompressor (062 InternalInterfaces.2: Level, Name, Compress, CompressText,
 // CompressStream, DecompressText, Decompress): Ascii85Encoder implements it under that name (`CompressionType sprἦ.Level`),
@@ -51,7 +51,7 @@ global using PageContentSink = global::PdfCrossTable;
 // XObject wrapper PdfResourceObject (ctor (PdfDictionary, name)); 024 ResourceResolver builds it for the XObjects.
 global using PdfResourceElement = global::PdfResourceObject;
 // 062's PdfDrawingContext (PdfPageBase.ExtractText/.FindText/.FindTextResources: GetInstance(), the page's resources for text extraction) is 024's
-// ResourceResolver (its 062 names in ResourceResolver.A.cs).
+// ResourceResolver (its 062 names in ResourceResolver.CallerNames.cs).
 global using PdfDrawingContext = global::ResourceResolver;
 // 024 ResourceResolver's font entry ResourceValue(PdfObject) is the text-extraction font 062 FontResolver(PdfObject)
 // (062 PdfPageBase.TextState/.PageContent read the page's fonts `as FontResolver`; 015's copy PdfFontDecoder, DecodeFontName = DecodeText).
@@ -77,7 +77,7 @@ global using PdfLayerReference = global::PdfReference;
 global using FontFactory2 = global::PdfFontCache;
 global using FontRegistry = global::PdfFontCache;
 // 062's FontMetrics (the TrueType face: 062 FontFactory.CreateFace, ScaledFont, DeflateWriter.CreateMetrics) is 024's FontInfo
-// (PdfFontCache.ResolveFont, TrueTypeFontParser.CreateFontInfo) member for member; slot names differ (A.props), 062 names in FontInfo.A.cs.
+// (PdfFontCache.ResolveFont, TrueTypeFontParser.CreateFontInfo) member for member; slot names differ (A.props), 062 names in FontInfo.CallerNames.cs.
 global using FontMetrics = global::FontInfo;
 // 062's DeflateWriter (062 DictionaryWriter, GlyphRun, LanvoDex.Asp.7: the TrueType font reader/subsetter over FontMetrics) is
 // 024's TrueTypeFontParser method for method (A.props). 024 FlateCompressor names a deflate stream DeflateWriter (another class, held nowhere).
@@ -122,7 +122,7 @@ global using Margin2 = global::Spacing2;
 // The callers' Utilities (062 GlyphLoader ByteToBits/IsOdd, ImageElement, ChartSeriesValues, DataExporterBase, ContentRecord,
 // ScaledFont, 024 ActionWriter2: IsSameText, IsNotNullOrEmpty, ReadAllStreamBytes, GetResourceBytes, CopyStream, ...) is the
 // general helper 062 CommonHelper, which declares those members; the other class of that name, 024 Utilities.cs's
-// drawing helpers, which nothing calls, is named DrawingUtilities. 024 names in CommonHelper.A.cs.
+// drawing helpers, which nothing calls, is named DrawingUtilities. 024 names in CommonHelper.CallerNames.cs.
 global using Utilities = global::CommonHelper;
 // The color spaces' cache interface BrilaLioCache (062 PdfLabColorSpace/PdfCalGrayColorSpace cast `this` to it, call
 // GetInternals()/SetInternals(primitive) and hand it to PdfNewDocument.Cache.Search) is the internals holder the color spaces
@@ -218,14 +218,14 @@ global using Graphics2 = global::IPathGeometry;
 global using PathBuilder7 = global::PathBuilder;
 // 015's ContentSource2 (FileEntry.Source, NameTableReader, CffTable, MemoryStreamSource) is the font data source 062 StreamSource:
 // OpenStream, GetContentBytes = Clone (MemoryStreamSource returns a copy of itself), CanSeek = IsAvailable (true); its Position is
-// in StreamSource.A.cs. 015 FileEntry(FileInfo) already makes the 062 FileSource : StreamSource, and 015's BigEndianReader over a
+// in StreamSource.CallerNames.cs. 015 FileEntry(FileInfo) already makes the 062 FileSource : StreamSource, and 015's BigEndianReader over a
 // ContentSource2 is the 062 reader over a StreamSource.
 global using ContentSource2 = global::StreamSource;
 // 024 TextOperandParser's CustomEncoding (the simple-font encoding for EncodingType.ZapfDingbatsEncoding; `is CustomEncoding` maps the
 // glyph names through the glyph list) is 062's ZapfDingbats encoding table CustomEncodingTable (062 LanvoDex.Asp.3 makes it for the same type).
 global using CustomEncoding = global::CustomEncodingTable;
 // 024 TextOperandParser.RenderFonts's XpselneTraHost (ᜀ() the instance, ᜃ() the font-face factory, ᜀ(source) a face of a font source) is the
-// font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in ServiceRegistry.A.cs.
+// font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in ServiceRegistry.CallerNames.cs.
 global using XpselneTraHost = global::ServiceRegistry;
 // 062's ResourceFile (a font file entry: name, extension, source, length; FontSource's files, ChainLink's node, GlyphRun, ObjectFactory2)
 // is 015's FileEntry member for member (its getters as properties; same constructors); one copy built (062 ResourceFile.cs out, A.props).

@@ -175,7 +175,7 @@ global using ResourceRegistry = global::PdfResources;
 // CreateCaseInsensitiveTable over CollectionsUtil.CreateCaseInsensitiveHashtable); 015 XmlContentWriter names it so.
 global using CaseInsensitiveTables = global::HashtableFactory;
 // The scaled font: 015 FontMetrics2 is 062 ScaledFont (same ctor (size, style, face), Scale, Bold/Italic and synthetic flags, ascent/
-// descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in ScaledFont.B.cs.
+// descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in ScaledFont.CallerNames.cs.
 global using FontMetrics2 = global::ScaledFont;
 // The message table: 062 PdfListWidgetItemCollection reads StringsResource.index_out_of_range where 015 TableRowSource reads
 // SR.index_out_of_range (the same index check); no folder holds a StringsResource, SR is the table (SR.cs).
@@ -196,7 +196,7 @@ global using ControlPoint = global::LineSegment4;
 // A glyph's list of hint sets: 015 GlyphPage's ElementGroupCollection (out) is 062 TokenRuleCollectionList.
 global using ElementGroupCollection = global::TokenRuleCollectionList;
 // 062 Glyph (spr_.4.cs, under #if) is another copy of the glyph outline 015 GlyphPage, which the compiled fonts build (GlyfTable,
-// DocumentFont, PdfFont2, TrueTypeFont2); 062 member names (MinX/MinY/Advance/Ascent/Flags/Metrics/Contours) in GlyphPage.B.cs.
+// DocumentFont, PdfFont2, TrueTypeFont2); 062 member names (MinX/MinY/Advance/Ascent/Flags/Metrics/Contours) in GlyphPage.CallerNames.cs.
 global using Glyph = global::GlyphPage;
 // 062 SignatureHandler (the signature dictionary writer) implements `PdfObject BrilaLioSignatureBuilder.Element`, and 062 PdfSignature
 // hands it on as a wrapper (GetElement(), new PdfReferenceHolder(handler)): the wrapper interface BrilaLioWrapper.
