@@ -13,7 +13,7 @@ global using ShapeGroup2 = global::LayoutElement2;
 // PageTextState: the metafile playback host the converters hand the page player (024 PdfToImageConverter, EmfPagePlayer; 062 PdfDocumentBase.PageContext),
 // 015 PageRecorder member for member (parent IVisitable = IResourceSource, GetWarningReporter = GetResources, the three flags in order
 // IsCollecting/IsFrozen/IsHidden = IsSuppressed/IsClipped/IsTransparent, PageRects = PageRectangles, PointLabels = BuildPointTextMap, isExported = isPending);
-// 024 PageTextState.cs is out (LanvoDex.D.props); the 024 flag name the converters set is forwarded in PageRecorder.H.cs.
+// 024 PageTextState.cs is out (LanvoDex.D.props); the 024 flag name the converters set is forwarded in PageRecorder.PageTextStateFlags.cs.
 global using PageTextState = global::PageRecorder;
 // ReferenceRewriter: the colour-key visitor 024 PaperImage adds to an image's visitors (new ReferenceRewriter(ColorKeyMask)) is the built
 // 015 ScopedNodeRewriter step for step (ColorKeyMask = ColorRange; on an image set the range, on a shape copy the pen and swap a solid brush

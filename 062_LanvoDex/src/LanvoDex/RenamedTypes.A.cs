@@ -35,7 +35,7 @@ global using spr᳸ = global::PdfReference;
 // 015's PdfStreamContent (015 Program.cs) is the PDF stream object of 062's ContentStream member for member (GetContentStream =
 // GetBuffer, Get/SetContentBytes = ToBytes/SetBytes, Get/SetIsNewContent = IsEmpty/SetEmpty, AppendChar/AppendString/AppendBytes
 // = WriteChar/WriteString/WriteBytes, SkipEncryption = MarkFlushed, ResetContent = Reset, SetEncryptedContent = LoadFrom, same
-// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in ContentStream.A.cs.
+// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in ContentStream.PdfStreamContentNames.cs.
 global using PdfStreamContent = global::ContentStream;
 // 062's content-stream writer PdfStreamWriter (operators from hidden strings) is 015's PdfContentWriter (PdfContentWriter.3.cs,
 // operators readable) slot for slot; 062 member names forwarded in PdfContentWriter.CallerNames.cs.
@@ -238,7 +238,7 @@ global using XpsByteSource = global::ByteArraySource;
 global using SourceFile = global::FileEntry;
 // The font-format kinds: 024/062's key base KeyedItem (abstract Key(); Equals/GetHashCode by key) is 015's NamedItem (abstract Name; the
 // same Equals/GetHashCode), and 062's registry of the three shared kinds SharedRegistry (Options(), Context(), Config()) is 015's
-// SharedServices (ActionKeys, FontActions, Entry; forwarders in SharedServices.A.cs), kind for kind: 062 ActionNames (four key
+// SharedServices (ActionKeys, FontActions, Entry; forwarders in SharedServices.CallerNames.cs), kind for kind: 062 ActionNames (four key
 // names) = NamedActionKeys, RegistryContext (held by no file: the TrueType kind, whose three extensions 062 FontTableParser asks for)
 // = TrueTypeActions (three names), StandardNameProvider (the key alone; 062 TTFFont's kind for a FontFile3 program) = NamedEntry.
 // One copy built (024 KeyedItem.2.cs, 062 SharedRegistry.cs, ActionNames.cs, StandardNameProvider.cs out, A.props), so the kinds the

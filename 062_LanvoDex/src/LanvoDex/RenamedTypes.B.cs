@@ -137,7 +137,7 @@ global using PayloadEventArgs = global::ResourceEventArgs;
 // is out with ListContainer and CompositeRecord (LanvoDex.B.props); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
 // The parsed content operations list: 015 OperatorCollection (Texts.cs: same List<ContentOperation>, Add, GetEnumerator;
 // its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
-// are Count()/Parse(), its ToContentString in OperationCollection.B.cs.
+// are Count()/Parse(), its ToContentString in OperationCollection.ContentString.cs.
 global using OperatorCollection = global::OperationCollection;
 // The rendering PDF writer's security settings and the /P permission bits stand in the namespaces their qualified
 // callers name (024 PdfEncryptionHandler, PdfWriterOptions, 015 PdfDocumentWriter.3); the global-namespace callers

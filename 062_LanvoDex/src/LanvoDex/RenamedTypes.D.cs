@@ -78,7 +78,7 @@ global using ShapePath = global::PathGeometry2;
 global using PathShape = global::PathGeometry2;
 // PsPath: the 062 element-tree name (BoundsVisitor Enter/Exit(PsPath) = ElementVisitor Enter/Exit(PathGeometry2); PathGradientBrush2(PsPath boundary, center), built by 015 EmfPlusRecordReader2 from a PathGeometry2; RenderContext.ApplyClipPath/ClipSource, fed PageRenderer5's current path and read into DocumentNode.SetHandle(PathGeometry2); ShapeScaler) of the path geometry 015 PathGeometry2. (024 RenderFactory.CreatePath's PsPath, a view-layer ClipState2, means another class.)
 global using PsPath = global::PathGeometry2;
-// PsPen, sprỞ: the 062 names (RenderContext.CurrentPen, Graphics.WriteStyle/WriteStrokeStyle, ShapeScaler, 015 ChartData/EmfPlusRecordReader2/FillPathBatch; PageRenderer5's scrambled sprỞ: new sprỞ(color), CopyBrush, shape.Options = pen) of the pen 015 PenSettings (the path geometry's Options): the same fields, constructors and members (BaseColor = Tint, Kind = PenKind, Join = LineJoin, DashEnd = DashCapStyle, Dashing = DashStyle, CreatePen = ToPen; forwarded in PenSettings.D.cs); 062 PsPen.cs is out (LanvoDex.D.props).
+// PsPen, sprỞ: the 062 names (RenderContext.CurrentPen, Graphics.WriteStyle/WriteStrokeStyle, ShapeScaler, 015 ChartData/EmfPlusRecordReader2/FillPathBatch; PageRenderer5's scrambled sprỞ: new sprỞ(color), CopyBrush, shape.Options = pen) of the pen 015 PenSettings (the path geometry's Options): the same fields, constructors and members (BaseColor = Tint, Kind = PenKind, Join = LineJoin, DashEnd = DashCapStyle, Dashing = DashStyle, CreatePen = ToPen; forwarded in PenSettings.Setters.cs); 062 PsPen.cs is out (LanvoDex.D.props).
 global using PsPen = global::PenSettings;
 global using sprỞ = global::PenSettings;
 // PenOptions: the 062 metafile renderer base's name (MetafileRenderer.DrawImage(region, pen, brush), overridden by PageRenderer5 with its pen and called by BoundsCalculator2 with RenderContext's pen; ClonableNode.Apply; ObjectTransformer over shape.Options()) of the same pen 015 PenSettings.
@@ -138,7 +138,7 @@ global using ContentGroup = global::PathElementGroup;
 global using ElementList4 = global::ObjectList;
 // LayoutRectangle: the 062 name (ElementVisitor.Owner, the tiled region of 062 DocumentNode) of the 015 region RectRegion (Dispatcher's current region; ChartSeriesElement.Line); 062 LayoutRectangle.cs is out (LanvoDex.D.props).
 global using LayoutRectangle = global::RectRegion;
-// BoundsVisitor: the 062/024 name (024 GraphicsHelper, RenderResult.2, p1362_SeriesBase; 062 DataLabelLayout, HtmlWriter.2, MarkerRenderer: new BoundsVisitor().MeasureBounds(node)) of the element-tree bounds visitor 015 BoundsCalculator3; 062 BoundsVisitor.cs is out (LanvoDex.D.props), MeasureBounds forwarded in BoundsCalculator3.D.cs.
+// BoundsVisitor: the 062/024 name (024 GraphicsHelper, RenderResult.2, p1362_SeriesBase; 062 DataLabelLayout, HtmlWriter.2, MarkerRenderer: new BoundsVisitor().MeasureBounds(node)) of the element-tree bounds visitor 015 BoundsCalculator3; 062 BoundsVisitor.cs is out (LanvoDex.D.props), MeasureBounds forwarded in BoundsCalculator3.CallerNames.cs.
 global using BoundsVisitor = global::BoundsCalculator3;
 // ExtentCalculator: 062 RecordScaler's name (new ExtentCalculator(), MeasureNode(group), MaxAbsVertical) of the element-tree extent visitor 015 XpsBoundsVisitor; 062 ExtentCalculator.cs is out (LanvoDex.D.props), its member names forwarded in XpsBoundsVisitor.CallerNames.cs.
 global using ExtentCalculator = global::XpsBoundsVisitor;
@@ -169,7 +169,7 @@ global using IScaledShape = global::IShapeNode;
 global using IScalableShape = global::IShapeNode;
 // GdiPenObject: the 062/024 players' name (BoundsCalculator2, RenderContext, ObjectRegistry2.2: new GdiPenObject(), ReadPen16, SetBrush, SetPenStyle, CreateNativePen) of the GDI pen object 062 MfObjPenBase; 024 GdiPenObject.cs is out (LanvoDex.D.props).
 global using GdiPenObject = global::MfObjPenBase;
-// DrawingHost, PlayerOptions: the 062 metafile sessions' names (DrawingSessionBase(MetafileImage, DrawingHost) host with Dispose, warning context, stop/fail flags; BoundsCalculator2(image, new PlayerOptions()); PageRenderer5/RecordReader2 options) for the playback host 015 PageRecorder: 062 DrawingSessionBase is 015 CaptureBase(MetafileImage, PageRecorder) field for field (host, image, size, ready flag, Dispose of both, TryLoad/TryCapture, warning reporter of the host); the 062 flag names are forwarded in PageRecorder.D.cs.
+// DrawingHost, PlayerOptions: the 062 metafile sessions' names (DrawingSessionBase(MetafileImage, DrawingHost) host with Dispose, warning context, stop/fail flags; BoundsCalculator2(image, new PlayerOptions()); PageRenderer5/RecordReader2 options) for the playback host 015 PageRecorder: 062 DrawingSessionBase is 015 CaptureBase(MetafileImage, PageRecorder) field for field (host, image, size, ready flag, Dispose of both, TryLoad/TryCapture, warning reporter of the host); the 062 flag names are forwarded in PageRecorder.DrawingHostNames.cs.
 global using DrawingHost = global::PageRecorder;
 global using PlayerOptions = global::PageRecorder;
 // DefaultRecordSink: 062 MetafileStringReader's name (base(new MetafileImage(data), new DefaultRecordSink())) for the same default host; its 024 copy CommentStringReader passes new PlayerOptions().
