@@ -215,7 +215,7 @@ global using Bounds3 = global::MetafileImage;
 // background colour, fill mode) that 062 GdiNative stands in for (same members).
 global using NativeGdi = global::GdiNative;
 // DataReader: 015's name for the big-endian font-data reader (015 OffsetReader, CmapTable2), the same reader as 062 BigEndianReader2
-// (015 ImageWrapper already reads through it); its short names are in DataReaderNames.B.cs.
+// (015 ImageWrapper already reads through it); its short names are in DataReaderNames.cs.
 global using DataReader = global::BigEndianReader2;
 // 015 PdfFont2's glyph-name encoding (new FontEncoding3(this), the name -> code Hashtable of Glyph()) is the one its twin
 // DocumentFont builds the same way: 015 GlyphEncoding2 (GetNameTable).
