@@ -1,4 +1,4 @@
-// Slice B: the one-block AES cipher 062 AesCipherMode (the CBC cipher of the AESV2/AESV3 stream encryption) chains; held by no folder. Written over .NET's AES (ECB, no padding: one block per call).
+// The one-block AES cipher 062 AesCipherMode (the CBC cipher of the AESV2/AESV3 stream encryption) chains; held by no folder. Written over .NET's AES (ECB, no padding: one block per call).
 using System;
 using System.Security.Cryptography;
 

@@ -1,4 +1,4 @@
-// Type name joins found by slice B (PDF core from 015): each pair lined up across the copies.
+// Type name joins of the PDF core from 015: each pair lined up across the copies.
 // 015 PdfDictionary raises BeginSave/EndSave with (sender, SavePdfPrimitiveEventArgs = ItemEventArgs): 062's ItemEventHandler.
 global using ChangedEventHandler = global::ItemEventHandler;
 // The PDF null primitive: 015 names it PdfNull, 024 PdfNullValue.

@@ -1,4 +1,4 @@
-// Slice C (CSS): property classes that one rendering names X and the chosen copy names Y. Each pair
+// CSS property classes that one rendering names X and the chosen copy names Y. Each pair
 // parses the same CSS property (same PropertyType, same value kind); the copy written against the
 // other naming of the CSS model stays out of the build (LanvoDex.C.props).
 // The layouter of a shape widget: 024 holds six copies named PdfShapeWidgetLayouter, 062 one named

@@ -1,4 +1,4 @@
-// Slice D type-name joins (global using aliases).
+// Type-name joins of the graphics files (global using aliases).
 // MetafileReader: the 015/024 name of the binary metafile record reader (BinaryReader) that 062 names MetafileBinaryReader.
 global using MetafileReader = global::MetafileBinaryReader;
 // DocumentContext3: the 024 name of the page content renderer interface (024 GraphicsRenderer : IDisposable, DocumentContext3; ImageDecoder((DocumentContext3)renderer, ...)) that 062 names IContentRenderer (PageContentRenderer : IDisposable, IContentRenderer; ImageDecoder(IContentRenderer, PdfObject)).
