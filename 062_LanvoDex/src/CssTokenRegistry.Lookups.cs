@@ -1,4 +1,4 @@
-// The shared lookups of the CSS token regex registry (015 CssTokenRegistry, CssTokenRegistry.2): the rules by token type (RegisterRule fills it) and the built regexes by (token type, position).
+// The shared lookups of the CSS token regex registry (015 CssTokenRegistry, CssTokenRegistry.RegexCache): the rules by token type (RegisterRule fills it) and the built regexes by (token type, position).
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
