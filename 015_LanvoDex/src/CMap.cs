@@ -278,8 +278,7 @@ internal class CMap
         ArrayList arrayList;
         if (this.cidMap.TryGetValue(unicode, out arrayList))
             return (int[])arrayList.ToArray(typeof(int));
-        int[] numArray = new int[1];
-        return numArray;
+        return new int[1];
     }
 
     public int[] GetCodesByHexCode(int cid)
