@@ -80,8 +80,7 @@ internal class CMapRegistry : System.IDisposable
             return ((CodeMapping)byName[name]).CodePoints;
         }
 
-        int[] result = new int[1];
-        return result;
+        return new int[1];
     }
 
     public static int GetCode(int code, EncodingTable table)
