@@ -117,8 +117,7 @@ internal class Element2
 	/// </summary>
 	public virtual TransformMatrix GetTranslationMatrix()
 	{
-		TransformMatrix result = new TransformMatrix(1f, 0f, 0f, 1f, (float)X, (float)Y);
-		return result;
+		return new TransformMatrix(1f, 0f, 0f, 1f, (float)X, (float)Y);
 	}
 
 	/// <summary>
