@@ -369,8 +369,7 @@ internal sealed partial class MatchContext : IDisposable
 
     public MatchContext WithNode(DomElement element)
     {
-        MatchContext context = new MatchContext(element, this.parent, this.session);
-        return context;
+        return new MatchContext(element, this.parent, this.session);
     }
 
 
