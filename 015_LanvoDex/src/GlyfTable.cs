@@ -457,8 +457,7 @@ internal class GlyfTable : FontTable
     public UInt16 GetCachedIndex(GlyphPage glyph)
     {
         string key = GetGlyphKey(glyph);
-        UInt16 resultIndex = (UInt16)glyphIndexMap[key];
-        return resultIndex;
+        return (UInt16)glyphIndexMap[key];
     }
 
     private void ReadCompositeComponent(BigEndianReader reader, int glyphIndex, int depth, SafeElementCollector compositeGlyph)
