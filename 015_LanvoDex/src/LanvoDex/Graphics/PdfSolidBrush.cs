@@ -313,8 +313,7 @@ namespace LanvoDex.Graphics
 		public override PdfBrush Clone()
 		{
 
-			PdfSolidBrush clone = MemberwiseClone() as PdfSolidBrush;
-			return clone;
+			return MemberwiseClone() as PdfSolidBrush;
 		}
 
 		#endregion
