@@ -95,8 +95,7 @@ namespace LanvoDex
                 m_origin = Dictionary.ResolveNamedObject(CrossTable, PdfName.CropBox, PdfName.CropBox) as PdfArray;
                 float x = (m_origin.GetItem(0) as PdfNumber).FloatValue();
                 float y = (m_origin.GetItem(1) as PdfNumber).FloatValue();
-                PointF origin = new PointF(x, y);
-                return origin;
+                return new PointF(x, y);
             }
         }
 
