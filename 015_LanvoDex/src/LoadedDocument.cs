@@ -351,8 +351,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     {
         if (data == null)
             throw new ArgumentNullException("data");
-        MemoryStream memstream = new MemoryStream(data);
-        return memstream;
+        return new MemoryStream(data);
     }
 
     /// <summary>
@@ -739,8 +738,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     internal override PdfPageBase ClonePage(PdfDocumentBase doc,
             PdfPageBase page, List<PdfArray> clonedAnnots)
     {
-        PdfPageBase newPage = Pages.Add(doc, page, clonedAnnots);
-        return newPage;
+        return Pages.Add(doc, page, clonedAnnots);
     }
 
     /// <summary>
@@ -1226,8 +1224,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     private PdfDictionary GetNamesDictionary()
     {
         PdfCatalog catalog = this.Catalog;
-        PdfDictionary names = PdfCrossTable.vgs(catalog.fgo("Names")) as PdfDictionary;
-        return names;
+        return PdfCrossTable.vgs(catalog.fgo("Names")) as PdfDictionary;
     }
 
     private void WriteDocument(PdfWriter writer)
