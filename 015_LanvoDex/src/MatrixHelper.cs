@@ -1703,8 +1703,7 @@ internal partial class MatrixHelper
 
 			}
 
-			BitmapSource bmp = BitmapSource.Create(w, h, 96, 96, PixelFormats.Bgra32, null, pixels, depthByte);
-			return bmp;
+			return BitmapSource.Create(w, h, 96, 96, PixelFormats.Bgra32, null, pixels, depthByte);
 		}
 		catch (Exception)
 		{
