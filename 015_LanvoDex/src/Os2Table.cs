@@ -56,8 +56,7 @@ internal partial class Os2Table : FontTable
 
     public int[] GetPadding()
     {
-        int[] numArray = new int[1];
-        return numArray;
+        return new int[1];
     }
 
     public short GetXAvgCharWidth()
