@@ -23,8 +23,7 @@ internal class PdfIntArray : PdfArrayBase
     {
         if (A_0 >= 0 && A_0 < values.Length)
         {
-            int result = values[A_0];
-            return result;
+            return values[A_0];
         }
 
         throw new System.ArgumentOutOfRangeException(LanvoDex.Actions.PdfNamedAction.b("", 16), LanvoDex.Actions.PdfNamedAction.b("", 16));
@@ -57,7 +56,6 @@ internal class PdfIntArray : PdfArrayBase
 
     internal override PdfArray2 ToPdfArray()
     {
-        PdfArray2 array = new PdfArray2(values);
-        return array;
+        return new PdfArray2(values);
     }
 }
