@@ -398,8 +398,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
             throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", 2));
         }
 
-        PdfName name = new PdfName(key);
-        return name;
+        return new PdfName(key);
     }
 
     protected virtual void OnBeginSave(ResourceEventArgs args)
