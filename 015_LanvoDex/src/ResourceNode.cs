@@ -58,8 +58,7 @@ internal class ResourceNode
             PdfStream pattern = this.dictionary as PdfStream;
             pattern.WriteReferencedObjects();
             ContentStreamParser2 pathContent = new ContentStreamParser2(pattern.Buffer.ToArray());
-            OperatorList paths = pathContent.Parse();
-            return paths;
+            return pathContent.Parse();
         }
         return null;
     }
@@ -126,8 +125,7 @@ internal class ResourceNode
             PdfStream shading = (PdfStream)this.dictionary;
             shading.WriteReferencedObjects();
             ContentStreamParser shadingContent = new ContentStreamParser(shading.Buffer.ToArray());
-            OperatorCollection operators = shadingContent.Parse();
-            return operators;
+            return shadingContent.Parse();
         }
         return null;
     }
