@@ -564,7 +564,6 @@ internal class TiffDecoder
             return 0.0;
         }
 
-        double result = (double)numerator / denominator;
-        return result;
+        return (double)numerator / denominator;
     }
 }
