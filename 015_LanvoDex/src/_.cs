@@ -369,8 +369,7 @@ internal class GrayscaleFilter : ColorFilterBase
     public override ArgbColor Apply(ArgbColor color)
     {
         var avg = 0.299 * color.Red + 0.587 * color.Green + 0.114 * color.Blue;
-        var result = new ArgbColor(color.Alpha, (int)avg, (int)avg, (int)avg);
-        return result;
+        return new ArgbColor(color.Alpha, (int)avg, (int)avg, (int)avg);
     }
     public override IColorFilter Clone()
     {
