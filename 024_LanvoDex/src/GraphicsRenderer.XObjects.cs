@@ -278,8 +278,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
 #if LANVODEX_024_UNNAMED_DECLS // CreateGraphicsState: private and called by nothing; its RenderState (062) is out
     private RenderState CreateGraphicsState(ResourceDictionary2 resourceDictionary)
     {
-        RenderState state = new RenderState();
-        return state;
+        return new RenderState();
     }
 #endif
 
