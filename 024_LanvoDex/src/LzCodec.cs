@@ -97,8 +97,7 @@ class LzCodec
 
     private static byte PutByte(CodeTableBuilder tables, Stream m, int distance)
     {
-        byte temp = CopyBytes(tables, m, distance, 1)[0];
-        return temp;
+        return CopyBytes(tables, m, distance, 1)[0];
     }
 
     private static byte[] CopyBytes(CodeTableBuilder tables, Stream m, int distance, int len)
