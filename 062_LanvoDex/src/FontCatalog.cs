@@ -57,8 +57,7 @@ internal class FontCatalog
     {
         try
         {
-            Font font = new Font(A_0, A_1, A_2, GraphicsUnit.Point);
-            return font;
+            return new Font(A_0, A_1, A_2, GraphicsUnit.Point);
         }
         catch (Exception)
         {
@@ -68,8 +67,7 @@ internal class FontCatalog
             {
                 A_1 = 1f;
             }
-            Font font2 = new Font(family.Name, A_1, style, GraphicsUnit.Point);
-            return font2;
+            return new Font(family.Name, A_1, style, GraphicsUnit.Point);
         }
     }
 
