@@ -848,8 +848,7 @@ internal partial class ImageFormatHelper
 
    public static Graphics CreateGraphics(Image image)
    {
-      Graphics graphics = Graphics.FromImage(image);
-      return graphics;
+      return Graphics.FromImage(image);
    }
 
    public static bool IsOversized(int width, int height)
