@@ -38,7 +38,6 @@ internal class IntArraySequence : IntSequence
     }
     internal override PdfArray ToWriter()
     {
-        PdfArray array = new PdfArray(this.values);
-        return array;
+        return new PdfArray(this.values);
     }
 }
