@@ -247,8 +247,7 @@ namespace LanvoDex.Annotations
 			r = (array[0] as PdfNumber).FloatValue();
 			g = (array[1] as PdfNumber).FloatValue();
 			b = (array[2] as PdfNumber).FloatValue();
-			PdfRGBColor color = new PdfRGBColor(r, g, b);
-			return color;
+			return new PdfRGBColor(r, g, b);
 		}
 		PdfNewPage ObtainPage()
 		{
@@ -287,8 +286,7 @@ namespace LanvoDex.Annotations
 					}
 				}
 			}
-			PdfNewPage newPage = parent as PdfNewPage;
-			return newPage;
+			return parent as PdfNewPage;
 		}
 		PdfAnnotationFlags ObtainFlags()
 		{
