@@ -299,8 +299,7 @@ namespace LanvoDex
                     top = doc.PageSettings.Margins.Top;
                 location = new PointF(left, top);
             }
-            RectangleF rect = new RectangleF(location, size);
-            return rect;
+            return new RectangleF(location, size);
         }
         internal RectangleF GetContentBounds(bool includeBorders)
         {
