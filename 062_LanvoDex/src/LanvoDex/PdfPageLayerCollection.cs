@@ -294,8 +294,7 @@ namespace LanvoDex
             if (layer == null)
                 throw new ArgumentNullException(PdfNamedAction.DecryptString("CAEcGw0JHTd+Gg8PBx8=", 9));
 
-            bool result = List.Contains(layer);
-            return result;
+            return List.Contains(layer);
         }
         /// <summary>
         /// Indexes the of.
