@@ -255,8 +255,7 @@ namespace LanvoDex
         {
             float width = this.Width - (this.Margins.Left + this.Margins.Right);
             float height = this.Height - (this.Margins.Top + this.Margins.Bottom);
-            SizeF ef = new SizeF(width, height);
-            return ef;
+            return new SizeF(width, height);
         }
 
         internal PdfPageTransition GetTransition()
