@@ -421,7 +421,6 @@ internal class LayoutGeometry
             wSize = A_1.Scale();
         if (rSize + wSize == 0)
             return 1;
-        double result = (rSize + wSize) / 2;
-        return result;
+        return (rSize + wSize) / 2;
     }
 }
