@@ -61,8 +61,7 @@ internal class LineEnding
 
 	public LineEnding Clone()
 	{
-		LineEnding obj = new LineEnding(StartPart.Clone(), EndPart.Clone(), CapType, Width);
-		return obj;
+		return new LineEnding(StartPart.Clone(), EndPart.Clone(), CapType, Width);
 	}
 
 	public LineEnding()
