@@ -108,8 +108,7 @@ internal class MarkerRenderer
 		// e.g. size 7 gives a box offset by 3.5 points each way.
 		int size = (fixedSize ? 7 : marker.Size);
 		float num = (float)Units.PointsToEmus((double)size);
-		System.Drawing.RectangleF result = new System.Drawing.RectangleF(point.X - num / 2f, point.Y - num / 2f, num, num);
-		return result;
+		return new System.Drawing.RectangleF(point.X - num / 2f, point.Y - num / 2f, num, num);
 	}
 
 	private static void AddDiamond(System.Drawing.RectangleF bounds, sprḖ shape)
