@@ -18,8 +18,7 @@ internal class RenderConverter
 
 	public static TransformMatrix ToFontInfo(AffineMatrix2 matrix)
 	{
-		TransformMatrix result = new TransformMatrix(matrix.M11(), matrix.M12(), matrix.M21(), matrix.M22(), matrix.OffsetX(), matrix.OffsetY());
-		return result;
+		return new TransformMatrix(matrix.M11(), matrix.M12(), matrix.M21(), matrix.M22(), matrix.OffsetX(), matrix.OffsetY());
 	}
 
 	public static ArgbColor ToColor(IByteProperty brush, double opacity)
