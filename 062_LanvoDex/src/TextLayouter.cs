@@ -157,8 +157,7 @@ internal partial class TextLayouter : ElementLayouter
 		}
 		float verticalOffset = page.Canvas.GetVerticalOffset(size.Height, bounds.Height, this.format);
 		y += verticalOffset;
-		RectangleF rectangleF = new RectangleF(x, y, width, height);
-		return rectangleF;
+		return new RectangleF(x, y, width, height);
 	}
 
 	private EndTextPageLayoutEventArgs RaiseEndPageLayout(LayoutState state)
