@@ -115,8 +115,7 @@ internal class Transformable
 
 	public virtual TransformMatrix GetTranslationMatrix()
 	{
-		TransformMatrix result = new TransformMatrix(1f, 0f, 0f, 1f, (float)Left, (float)Top);
-		return result;
+		return new TransformMatrix(1f, 0f, 0f, 1f, (float)Left, (float)Top);
 	}
 
 	public virtual TransformMatrix GetTransformMatrix()
