@@ -346,8 +346,7 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
 
     internal Stream Document()
     {
-        Stream result = stream;
-        return result;
+        return stream;
     }
 }
 #endif
