@@ -24,7 +24,7 @@ internal class ActionRegistry
 
     static ActionRegistry()
     {
-        var chance = (int)15;
+        var chance = 15;
         ActionRegistry.NamedActionKeys = new ArrayList(new string[] {
             PdfNamedAction.b(string.Empty, chance),
             PdfNamedAction.b(string.Empty, chance),
