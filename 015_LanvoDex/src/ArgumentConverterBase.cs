@@ -29,11 +29,11 @@ internal abstract class ArgumentConverterBase : IStackVisitor
         double result;
         if (value is int)
         {
-            result = (double)((int)value);
+            result = ((int)value);
         }
         else if (value is long)
         {
-            result = (double)((long)value);
+            result = ((long)value);
         }
         else if (value is double)
         {
