@@ -204,12 +204,12 @@ internal class Asn1Object
 			{
 				ulong value = 0uL;
 				value <<= 7;
-				value += (ulong)(content[i] & 0x7Fu);
+				value += (content[i] & 0x7Fu);
 				while ((content[i] & 0x80u) != 0)
 				{
 					i++;
 					value <<= 7;
-					value += (ulong)(content[i] & 0x7Fu);
+					value += (content[i] & 0x7Fu);
 				}
 				result += PdfNamedAction.b(423214848, 17) + value;
 			}
