@@ -25,7 +25,7 @@ if ((object)attachments == (object)value) {
 return;
 }
 attachments = value;
-dictionary.PutEntry("Attachments", new IndirectObjectEntry((IProvider2)attachments));
+dictionary.PutEntry("Attachments", new IndirectObjectEntry(attachments));
 }
 internal PdfObjectDictionary GetNameDictionary() {
 return PdfCrossTable.UnwrapReference(dictionary.izy("Action")) as PdfObjectDictionary;
@@ -124,7 +124,7 @@ IEnabledState entry = dictionary.izy("Kids");
 PdfObjectDictionary root = PdfCrossTable.UnwrapReference(entry) as PdfObjectDictionary;
 if (root == null) {
 root = new PdfObjectDictionary();
-root.izx("Kids", (IEnabledState)new PdfArray2());
+root.izx("Kids", new PdfArray2());
 dictionary.izx("Kids", (IEnabledState)new IndirectObjectEntry((IEnabledState)root));
 }
 string lastName = string.Empty;
@@ -137,8 +137,8 @@ PdfArray2 kids = PdfCrossTable.UnwrapReference(root.izy("Kids")) as PdfArray2;
 leaf = PdfCrossTable.UnwrapReference(kids.akro(kids.ItemCount() - 1)) as PdfObjectDictionary;
 lastName = GetLastName(leaf);
 leaf = new PdfObjectDictionary();
-leaf.izx("Kids", (IEnabledState)new PdfArray2());
-kids.Add(new IndirectObjectEntry((IEnabledState)leaf));
+leaf.izx("Kids", new PdfArray2());
+kids.Add(new IndirectObjectEntry(leaf));
 }
 AddToLeaf(lastName, leaf, entries, (object)leaf != (object)root);
 }
@@ -173,7 +173,7 @@ if (updateLimits) {
 PdfString upper = new PdfString(lastName + count.ToString(CultureInfo.InvariantCulture));
 PdfString lower = new PdfString(lastName + first.ToString(CultureInfo.InvariantCulture));
 PdfArray2 limits = new PdfArray2();
-leaf.izx("Limits", (IEnabledState)limits);
+leaf.izx("Limits", limits);
 limits.Add(lower);
 limits.Add(upper);
 }
