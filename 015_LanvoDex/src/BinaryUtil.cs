@@ -49,7 +49,7 @@ internal class BinaryUtil {
     }
 
     public static int ReadUInt16(System.IO.BinaryReader reader) {
-        return (int)((reader.ReadInt16() & 0xffff));
+        return ((reader.ReadInt16() & 0xffff));
     }
 
     public static short ReadUInt8(System.IO.BinaryReader reader) {
