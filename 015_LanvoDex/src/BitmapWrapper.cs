@@ -115,7 +115,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			throw new ArgumentException("");
 		}
-		TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush((PsBrush)brush);
+		TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush(brush);
 		try
 		{
 			this.SetBitmap((Bitmap)textureBrush.Image);
@@ -125,7 +125,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			if (textureBrush != null)
 			{
-				((IDisposable)textureBrush).Dispose();
+				textureBrush.Dispose();
 			}
 		}
 	}
@@ -278,7 +278,7 @@ internal class BitmapWrapper : IDisposable
 	public void SaveAsPng(Stream stream)
 	{
 		this.EnsureDefaultResolution();
-		if ((int)EnvironmentHelper.GetPlatform() == 0)
+		if (EnvironmentHelper.GetPlatform() == 0)
 		{
 			BitmapWrapper.WritePng(bitmap, stream);
 			return;
@@ -307,7 +307,7 @@ internal class BitmapWrapper : IDisposable
 	{
 		ImageCodecInfo imageCodecInfo = CodecRegistry.FindEncoder(ImageFormat.Jpeg);
 		EncoderParameters encoderParameters = new EncoderParameters();
-		encoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+		encoderParameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
 		try
 		{
 			image.Save(stream, imageCodecInfo, encoderParameters);
@@ -346,7 +346,7 @@ internal class BitmapWrapper : IDisposable
 
 	public static byte[] NormalizeBmp16(byte[] data)
 	{
-		if ((int)EnvironmentHelper.GetPlatform() == 0)
+		if (EnvironmentHelper.GetPlatform() == 0)
 		{
 			return data;
 		}
@@ -370,7 +370,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			bitCountOffset = 28;
 		}
-		uint bitCount = (uint)BitConverter.ToUInt16(data, bitCountOffset);
+		uint bitCount = BitConverter.ToUInt16(data, bitCountOffset);
 		if (bitCount != 16u)
 		{
 			return data;
@@ -592,7 +592,7 @@ internal class BitmapWrapper : IDisposable
 					mask[maskIndex++] = alpha;
 				}
 			}
-			rowAddress += (long)bitmapData.Stride;
+			rowAddress += bitmapData.Stride;
 		}
 		bool hadTransparency = hasTransparency;
 		if (flattenAlpha && hasTransparency)
@@ -601,9 +601,9 @@ internal class BitmapWrapper : IDisposable
 			{
 				float weight = 1f - (mask[i] ^ 255) / 255f;
 				int index = i * 3;
-				rgb[index] = (byte)ArgbColor.Interpolate(255, (int)rgb[index], weight);
-				rgb[index + 1] = (byte)ArgbColor.Interpolate(255, (int)rgb[index + 1], weight);
-				rgb[index + 2] = (byte)ArgbColor.Interpolate(255, (int)rgb[index + 2], weight);
+				rgb[index] = (byte)ArgbColor.Interpolate(255, rgb[index], weight);
+				rgb[index + 1] = (byte)ArgbColor.Interpolate(255, rgb[index + 1], weight);
+				rgb[index + 2] = (byte)ArgbColor.Interpolate(255, rgb[index + 2], weight);
 			}
 			mask = ArrayHelpers.EmptyBytes;
 			hasTransparency = false;
@@ -661,7 +661,7 @@ internal class BitmapWrapper : IDisposable
 				}
 			}
 			rowOffset += rowLength;
-			rowAddress += (long)bitmapData.Stride;
+			rowAddress += bitmapData.Stride;
 		}
 		return new ImageData(indices, mask, hasTransparency, ColorModel.Indexed, bitsPerPixel);
 	}
@@ -792,7 +792,7 @@ internal class BitmapWrapper : IDisposable
 				}, 0, 4);
 				writer.WriteBigEndianUInt32(Convert.ToUInt32(Math.Round(dpiX / MetresPerInch)));
 				writer.WriteBigEndianUInt32(Convert.ToUInt32(Math.Round(dpiY / MetresPerInch)));
-				writer.WriteByte((byte)1);
+				writer.WriteByte(1);
 				writer.WriteBigEndianUInt32(0u);
 				hasResolution = true;
 			}
