@@ -164,7 +164,7 @@ internal partial class BoundsCalculator3 : Dispatcher
         }
         else
         {
-            clip = calculator.Measure((PathElement2)element.Clip());
+            clip = calculator.Measure(element.Clip());
         }
         this.clipBounds.Add(clip);
     }
