@@ -108,7 +108,7 @@ internal class CffDataReader : ByteCursor
 			b3 = source[position];
 			position++;
 			b4 = source[position];
-			return (int)((b1 << 24) | (b2 << 16) | (b3 << 8) | b4);
+			return ((b1 << 24) | (b2 << 16) | (b3 << 8) | b4);
 		}
 		else if (iar <= 246)
 		{
