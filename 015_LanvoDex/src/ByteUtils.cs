@@ -42,19 +42,19 @@ using System.IO;
         
         public static long ReadUInt32(BinaryReader reader) 
         { 
-            return (long)reader.ReadInt32() & 4294967295L; 
+            return reader.ReadInt32() & 4294967295L; 
         } 
 
         
         public static int ReadUInt16(BinaryReader reader) 
         { 
-            return (int)reader.ReadInt16() & 65535; 
+            return reader.ReadInt16() & 65535; 
         } 
 
         
         public static short ReadByte(BinaryReader reader) 
         { 
-            return (short)reader.ReadByte(); 
+            return reader.ReadByte(); 
         } 
 
         
