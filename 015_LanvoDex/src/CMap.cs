@@ -114,7 +114,7 @@ internal class CMap
     /// <summary>Gets the mapped codes.</summary>
     public int[] Codes
     {
-        get { return (int[])new ArrayList((ICollection)this.unicodeByCode.Keys).ToArray(typeof(int)); }
+        get { return (int[])new ArrayList(this.unicodeByCode.Keys).ToArray(typeof(int)); }
     }
 
     /// <summary>Gets CMaps.</summary>
@@ -141,15 +141,15 @@ internal class CMap
         if (!this.unicodeByCode.ContainsKey(code))
             this.unicodeByCode[code] = new ArrayList();
         if (first)
-            this.unicodeByCode[code].Insert(0, (object)sequence);
+            this.unicodeByCode[code].Insert(0, sequence);
         else
-            this.unicodeByCode[code].Add((object)sequence);
+            this.unicodeByCode[code].Add(sequence);
         if (!this.cidMap.ContainsKey(sequence))
             this.cidMap[sequence] = new ArrayList();
         if (first)
-            this.cidMap[sequence].Insert(0, (object)code);
+            this.cidMap[sequence].Insert(0, code);
         else
-            this.cidMap[sequence].Add((object)code);
+            this.cidMap[sequence].Add(code);
         if (this.OwnerStream != null)
         {
             byte[] data = this.ToBytes();
@@ -184,14 +184,14 @@ internal class CMap
             cMapStream.WriteLine("%%IncludeResource: procset CIDInit");
             cMapStream.WriteLine(string.Empty);
             cMapStream.WriteLine("/CIDInit /ProcSet findresource begin 12 dict begin begincmap /CIDSystemInfo 3 dict dup begin");
-            cMapStream.WriteLine(string.Format("/Registry ({0}) def", (object)registry));
-            cMapStream.WriteLine(string.Format("/Ordering ({0}) def", (object)ordering));
-            cMapStream.WriteLine(string.Format("/Supplement {0} def", (object)supplemnt));
+            cMapStream.WriteLine(string.Format("/Registry ({0}) def", registry));
+            cMapStream.WriteLine(string.Format("/Ordering ({0}) def", ordering));
+            cMapStream.WriteLine(string.Format("/Supplement {0} def", supplemnt));
             cMapStream.WriteLine("end def");
             cMapStream.WriteLine(string.Empty);
-            cMapStream.WriteLine(string.Format("/CMapName /{0} def", (object)cMapName));
+            cMapStream.WriteLine(string.Format("/CMapName /{0} def", cMapName));
             cMapStream.WriteLine("/CMapType 0 def");
-            cMapStream.WriteLine(string.Format(wMode + " {0} def", (object)(cMapNameisHorizontalWriting ? 0 : 1)));
+            cMapStream.WriteLine(string.Format(wMode + " {0} def", (cMapNameisHorizontalWriting ? 0 : 1)));
             this.WriteCodeSpaceRange(cMapStream);
             cMapStream.Flush();
             memStream.Write(cmap, 0, cmap.Length);
@@ -314,10 +314,10 @@ internal class CMap
                     continue;
                 }
             }
-            arrayList.Add((object)range);
+            arrayList.Add(range);
             range = new CodeRange(code, code, unicode);
         }
-        arrayList.Add((object)range);
+        arrayList.Add(range);
         return (CodeRange[])arrayList.ToArray(typeof(CodeRange));
     }
 
@@ -453,7 +453,7 @@ internal class CMap
         using (Stream predefinedCMapStream = OpenResource(mapName))
         {
             if (predefinedCMapStream == null)
-                throw new ArgumentException(string.Format("CMap {0} was not found.", (object)mapName));
+                throw new ArgumentException(string.Format("CMap {0} was not found.", mapName));
             this.LoadCMap(predefinedCMapStream);
         }
     }
@@ -505,7 +505,7 @@ internal class CMap
                     int start = int.Parse(unicode, NumberStyles.HexNumber);
                     for (int cid = num1; cid <= num2; ++cid)
                     {
-                        string sequence = (start + (cid - num1)).ToString(string.Format("X{0}", (object)length));
+                        string sequence = (start + (cid - num1)).ToString(string.Format("X{0}", length));
                         bool flag = true;
                         for (int startIndex = 0; startIndex < unicode.Length; startIndex += 4)
                         {
@@ -556,7 +556,7 @@ internal class CMap
                 {
                     int start = int.Parse(unicode, NumberStyles.HexNumber);
                     for (int cid = num1; cid <= num2; ++cid)
-                        this.AddEntry(cid, (start + (cid - num1)).ToString(string.Format("X{0}", (object)length)), true);
+                        this.AddEntry(cid, (start + (cid - num1)).ToString(string.Format("X{0}", length)), true);
                 }
             }
             else
