@@ -90,7 +90,7 @@ internal class CMapRegistry : System.IDisposable
 
     public static int GetCodeForChar(char ch, EncodingTable table)
     {
-        string[] names = GetFamilyNames((int)ch);
+        string[] names = GetFamilyNames(ch);
         if (names.Length == 0)
         {
             return 0;
