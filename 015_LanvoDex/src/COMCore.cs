@@ -172,7 +172,7 @@ internal class IntKeyedSortedList
         }
 
         if ((index < this.isize)) {
-            System.Array.Copy((System.Array)ivec, index, ivec, index + 1, this.isize - index);
+            System.Array.Copy(ivec, index, ivec, index + 1, this.isize - index);
             System.Array.Copy(this.iobj, index, this.iobj, index + 1, this.isize - index);
         }
         this.ivec[index] = key;
