@@ -29,8 +29,8 @@ internal class CffTable : FontTable
     protected override void ReadContent(BigEndianReader reader)
     {
         base.ReadContent(reader);
-        reader.Seek(((long)(Offset)));
+        reader.Seek(((Offset)));
         cffFont = ((ContentSource2)(Font.Value.abju().__n4e07408562bedb8b60ce05c1()));
-        cffFont.Position = ((long)(Offset));
+        cffFont.Position = ((Offset));
     }
 }
