@@ -44,7 +44,7 @@ internal class CharacterMap
             {
                 ReadEntries(reader, hashtable);
             }
-            reader.BaseStream.Position = position + (long)length;
+            reader.BaseStream.Position = position + length;
         }
         return new CharacterMap(hashtable);
     }
