@@ -874,7 +874,7 @@ internal class ChartAxis
             array = new DataPoint2[count];
             for (int i = 0; i < count; i++)
             {
-                array[i] = new FormattedNumericValue(i, minimum + step * (double)i, NumberFormatCode);
+                array[i] = new FormattedNumericValue(i, minimum + step * i, NumberFormatCode);
             }
             if (hasMajorUnit)
             {
@@ -940,7 +940,7 @@ internal class ChartAxis
         double value = 0.0;
         for (int i = 0; value < maximum + margin; i++)
         {
-            value = minimum + step * (double)i;
+            value = minimum + step * i;
         }
         return value;
     }
@@ -955,7 +955,7 @@ internal class ChartAxis
         double value = 0.0;
         for (int i = 0; value > minimum - margin; i++)
         {
-            value = 0.0 - step * (double)i;
+            value = 0.0 - step * i;
         }
         if (MathUtil.IsNearZero(minimum))
         {
@@ -1043,7 +1043,7 @@ internal class ChartAxis
         DataPoint2[] array = new DataPoint2[num2 + 1];
         for (int i = 0; i < array.Length; i++)
         {
-            array[i] = new FormattedNumericValue(i, MinValue + number * (double)i, NumberFormatCode);
+            array[i] = new FormattedNumericValue(i, MinValue + number * i, NumberFormatCode);
         }
         return array;
     }
