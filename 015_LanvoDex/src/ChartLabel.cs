@@ -16,10 +16,10 @@ internal partial class ChartLabel {
         var bounds = calculator.Measure(layout);
         var padding = context.StyleResolver().nhr / 2f;
         var frame = PathGeometry2.FromRect2(new RectangleF(bounds.X - padding, bounds.Y - padding, bounds.Width + (2f * padding), bounds.Height + (2f * padding)));
-        frame.Style(TextLayoutHelper.GetOrCreateSeries(config, style, 0, (PathElement2)frame));
+        frame.Style(TextLayoutHelper.GetOrCreateSeries(config, style, 0, frame));
         frame.Outline(TextLayoutHelper.GetOrCreateItem(useConfigOutline ? config : new ElementConfig(), style, 0));
         var content = new ChartSeriesElement();
-        content.hvi((PathElement2)frame);
+        content.hvi(frame);
         content.hvi(layout);
         content.Data = new TransformMatrix();
         content.Effect.ahbe(-bounds.X, -bounds.Y);
