@@ -252,8 +252,8 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 	protected void DrawLine(PointF A_0, PointF A_1, ElementConfig A_2)
 	{
 		PathGeometry2 path = PathGeometry2.FromLine(A_0, A_1);
-		path.Outline(TextLayoutHelper.GetOrCreateItem(A_2, (ShapeStyleBase)RenderContext.StyleResolver().DefaultLineStyle(), 0));
-		RenderContext.CurrentState().Add((PathElement2)path);
+		path.Outline(TextLayoutHelper.GetOrCreateItem(A_2, RenderContext.StyleResolver().DefaultLineStyle(), 0));
+		RenderContext.CurrentState().Add(path);
 	}
 
 	protected void DrawGridline(PointF A_0, PointF A_1, ElementConfig A_2, bool A_3)
@@ -280,6 +280,6 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 		ShapeStyleBase defaultLineFill = style;
 		PathGeometry2 path = PathGeometry2.FromPoints(A_0, false);
 		path.Outline(TextLayoutHelper.GetOrCreateItem(A_1, defaultLineFill, 0));
-		RenderContext.CurrentState().Add((PathElement2)path);
+		RenderContext.CurrentState().Add(path);
 	}
 }
