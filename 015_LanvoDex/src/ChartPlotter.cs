@@ -118,7 +118,7 @@ internal class AxisCollection
 
     private static void PrepareAxisData(SeriesData data, ChartAxis axis)
     {
-        if ((int)axis.AxisType != 0)
+        if (axis.AxisType != 0)
             return;
 
         if (axis.Auto)
