@@ -111,7 +111,7 @@ internal abstract partial class ChartSeriesBuilder
         for (int i = 0; i < labels.Length; i++)
         {
             ChartSeriesElement brush = ShapeFactory2.CreateRectangle(firstData.GetIndex(), firstData.GetRenderer().GetPointStyle(i), pChart.LegendBounds, pFormat);
-            pChart.AddEntries((PathElement2)brush, labels[i]);
+            pChart.AddEntries(brush, labels[i]);
         }
     }
 
@@ -120,7 +120,7 @@ internal abstract partial class ChartSeriesBuilder
         foreach (DataPoint item in chart.GetSeriesList())
         {
             ChartSeriesElement brush = ShapeFactory2.CreateRectangle(item.GetIndex(), item.GetOptions(), pChart.LegendBounds, pFormat);
-            pChart.AddEntries((PathElement2)brush, item.BuildLabel());
+            pChart.AddEntries(brush, item.BuildLabel());
         }
     }
 
@@ -206,8 +206,8 @@ internal abstract partial class ChartSeriesBuilder
     internal static void DrawLine(PointF pStart, PointF pEnd, ElementConfig pLines,ChartRenderContext pFormat)
     {
         PathGeometry2 shape = PathGeometry2.FromLine(pStart,pEnd);
-        shape.Outline(TextLayoutHelper.GetOrCreateItem(pLines, (ShapeStyleBase)pFormat.StyleResolver().GetShapeStyle(), 0));
-        pFormat.CurrentState().AddElement((PathElement2)shape);
+        shape.Outline(TextLayoutHelper.GetOrCreateItem(pLines, pFormat.StyleResolver().GetShapeStyle(), 0));
+        pFormat.CurrentState().AddElement(shape);
     }
 
     /// <summary>
