@@ -65,7 +65,7 @@ internal class ChartSeriesRenderer
 		}
 		else
 		{
-			origin = GetErrorBarPoint((IPlaneLayout)plane, errorBar.Direction2(), errorBar.Point2(), x, y);
+			origin = GetErrorBarPoint(plane, errorBar.Direction2(), errorBar.Point2(), x, y);
 		}
 		if (errorBar.HasPlus())
 		{
@@ -113,7 +113,7 @@ internal class ChartSeriesRenderer
 
 	private static void RenderErrorBarLine(CartesianPlaneRenderer plane, ErrorBarModel errorBar, ChartRenderContext context, PointF origin, DataPoint2 x, DataPoint2 y, DataPoint2 value)
 	{
-		PointF end = GetErrorBarPoint((IPlaneLayout)plane, errorBar.Direction2(), value, x, y);
+		PointF end = GetErrorBarPoint(plane, errorBar.Direction2(), value, x, y);
 		PathGeometry2 path;
 		if (errorBar.NoEndCap2())
 		{
@@ -130,7 +130,7 @@ internal class ChartSeriesRenderer
 			points[3] = isVertical ? new PointF(end.X + width / 2f, end.Y) : new PointF(end.X, end.Y + width / 2f);
 			path = PathGeometry2.FromPoints(points, false);
 		}
-		TextLayoutHelper.AddSeriesItems(path, errorBar.Format2(), (ShapeStyleBase)context.StyleResolver().njf(), 0);
-		context.CurrentState().hvi((PathElement2)path);
+		TextLayoutHelper.AddSeriesItems(path, errorBar.Format2(), context.StyleResolver().njf(), 0);
+		context.CurrentState().hvi(path);
 	}
 }
