@@ -71,7 +71,7 @@ internal partial class ChartValueSeries
 
     public void Add(DataPoint2 item)
     {
-        this.items[(object)item.Rank] = item;
+        this.items[item.Rank] = item;
     }
 
     internal void ConvertToStrings()
