@@ -63,7 +63,7 @@ internal class CmapFormat4 : CmapSubtable
         int glyph = 0;
         byte[] bytes = System.BitConverter.GetBytes(((short)(character)));
         byte highByte = bytes[1];
-        int segmentIndex = (subHeaderKeys[((int)(highByte))] / 8);
+        int segmentIndex = (subHeaderKeys[((highByte))] / 8);
         byte lowByte = bytes[0];
         if (((segments == null) 
                     || ((segmentIndex < 0) 
