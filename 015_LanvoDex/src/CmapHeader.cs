@@ -16,8 +16,8 @@ internal class CmapHeader : EncryptionEntry
     {
         ValueStore tx = new ValueStore();
         tx.ReplaceExtraShort(0);
-        tx.AddShort((short) 1760);
-        tx.AddShort((short) 1761);
+        tx.AddShort(1760);
+        tx.AddShort(1761);
         tx.ReplaceInt(61470);
         return tx;
     }
