@@ -73,15 +73,15 @@ internal class CmapTable : CmapSubtable
         using (MemoryStream ms = new MemoryStream())
         {
             BigEndianWriter3 sw = new BigEndianWriter3(ms, true);
-            sw.WriteUInt16((ushort)4);//format
-            sw.WriteUInt16((ushort)0);//length
-            sw.WriteUInt16((ushort)0);//language
+            sw.WriteUInt16(4);//format
+            sw.WriteUInt16(0);//length
+            sw.WriteUInt16(0);//language
             Initialize(0xFFFF, 0);
             int segCount = rangeShortList.Count;
             sw.WriteUInt16((ushort)(segCount * 2));
             ushort searchRange = (ushort)(2 * Math.Pow(2, Math.Floor(Math.Log(segCount, 2))));
             sw.WriteUInt16(searchRange);
-            ushort entrySelector = (ushort)(Math.Log((double)(searchRange / 2), 2.0));
+            ushort entrySelector = (ushort)(Math.Log((searchRange / 2), 2.0));
             sw.WriteUInt16(entrySelector);
             ushort rangeShift = (ushort)(2 * segCount - searchRange);
             sw.WriteUInt16(rangeShift);
