@@ -23,6 +23,6 @@ internal class ColorPalette2
   {
     PathGeometry2 geometry = PathGeometry2.FromRect2(bounds);
     geometry.Matrix(new PenSettings(ColorConverter.FromSystemColor(color)));
-    shape.hvi((PathElement2) geometry);
+    shape.hvi(geometry);
   }
 }
