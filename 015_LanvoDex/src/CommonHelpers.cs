@@ -528,7 +528,7 @@ internal class CommonHelpers
 		string str = value;
 		for (int i = 0; i < str.Length; i++)
 		{
-			if (!IsDigitCode((int)str[i]))
+			if (!IsDigitCode(str[i]))
 			{
 				return false;
 			}
