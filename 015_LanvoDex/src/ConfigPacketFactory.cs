@@ -4,7 +4,7 @@ internal class ConfigPacketFactory : MetaRecord
  {
   ValueStore store = new ValueStore();
   store.ReplaceExtraShort(1);
-  store.ReplaceShort((short)0);
+  store.ReplaceShort(0);
   store.ReplaceInt(61449);
   store.ReplaceLong(16L);
   return store;
