@@ -601,7 +601,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				disposable.Dispose();
 			}
 		}
-		return num / (float)num2;
+		return num / num2;
 	}
 	internal static float Density(System.Collections.IEnumerable locations, float width, float height)
 	{
@@ -1018,7 +1018,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			num += this.ItemAt(i).Width();
 		}
-		return num / (float)this.Count();
+		return num / this.Count();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	internal override bool IsVisible()
