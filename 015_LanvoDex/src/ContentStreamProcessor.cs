@@ -674,7 +674,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
     if (this.Style().Count() == 1)
       this.SetWidth(this.Style().Pop());
     this.Style().Clear();
-    this.Style().Push((double) (this.hintCount + 7 >> 3));
+    this.Style().Push((this.hintCount + 7 >> 3));
   }
 
   public void ProcessInlineImageBody()
@@ -688,7 +688,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
     if (this.Style().Count() == 1)
       this.SetWidth(this.Style().Pop());
     this.Style().Clear();
-    this.Style().Push((double) (this.hintCount + 7 >> 3));
+    this.Style().Push((this.hintCount + 7 >> 3));
   }
 
   public void FinishOperator()
