@@ -37,7 +37,7 @@ internal class CurveTable : IBytesProvider {
                 index2 = this.pointCount - 1;
             else
                 index2 = index1 + 1;
-            float fraction = num - (float)index1;
+            float fraction = num - index1;
             // Values outside 0..255 wrap through the mask instead of clamping, so 300 becomes 44.
             this.Table[count] = (byte)((int)((float)this.Points[index1] + fraction * (float)(this.Points[index2] - this.Points[index1])) & (int)byte.MaxValue);
         }
