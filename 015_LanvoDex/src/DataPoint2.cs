@@ -66,7 +66,7 @@ abstract partial class DataPoint2 : IComparable
     internal ChartLabel CreateLabel(float size, ChartDocument2 document, ElementConfig config, ChartRenderContext context)
     {
         SeriesTextSource text = TextLayoutHelper.CreateFromLines(this.GetLabelLines());
-        return ChartLabel.Create(text, document, config, context.StyleResolver().TextProperties().Font(), size, context, (ShapeStyleBase)context.StyleResolver().ShapeProperties(), false);
+        return ChartLabel.Create(text, document, config, context.StyleResolver().TextProperties().Font(), size, context, context.StyleResolver().ShapeProperties(), false);
     }
 
     protected virtual string[] GetLabelLines()
