@@ -361,7 +361,7 @@ public static bool IsAllDigits(string text)
 {
 foreach (char ch in text)
 {
-if (!IsDigit((int)ch))
+if (!IsDigit(ch))
 {
 return false;
 }
@@ -421,7 +421,7 @@ public static bool[] ToBoolArray(byte value)
 bool[] flagArray = new bool[8];
 for (int i = 0; i < flagArray.Length; i++)
 {
-flagArray[i] = (value & (((int)1) << i)) != 0;
+flagArray[i] = (value & ((1) << i)) != 0;
 }
 return flagArray;
 }
