@@ -161,13 +161,13 @@ class DictionaryCodec {
 		if (value == 12)
 			scanner.StartGroup(EscapeOffset + scanner.ReadByte());
 		else
-			scanner.StartGroup((int)value);
+			scanner.StartGroup(value);
 	}
 	static void WriteOperator(BigEndianWriter2 writer, int op){
 		if (op < EscapeOffset)
 			writer.WriteByte((byte)op);
 		else {
-			writer.WriteByte((byte)12);
+			writer.WriteByte(12);
 			writer.WriteByte((byte)(op - EscapeOffset));
 		}
 	}
@@ -233,7 +233,7 @@ class DictionaryCodec {
 		scanner.AddInt32((short)((high << 8) | low));
 	}
 	static void WriteShortInt(BigEndianWriter2 writer, int value){
-		writer.WriteByte((byte)ShortIntPrefix);
+		writer.WriteByte(ShortIntPrefix);
 		writer.WriteBigEndianInt16((short)value);
 	}
 	static void ReadLongInt(ResourceScanner scanner){
@@ -244,7 +244,7 @@ class DictionaryCodec {
 		scanner.AddInt32((b1 << 24) | (b2 << 16) | (b3 << 8) | b4);
 	}
 	static void WriteLongInt(BigEndianWriter2 writer, int value){
-		writer.WriteByte((byte)LongIntPrefix);
+		writer.WriteByte(LongIntPrefix);
 		writer.WriteBigEndianInt32(value);
 	}
 	static void ReadReal(ResourceScanner scanner){
@@ -342,7 +342,7 @@ class DictionaryCodec {
 		nibbles.Add(NibbleEnd);
 		if (nibbles.Count % 2 == 1)
 			nibbles.Add(NibbleEnd);
-		writer.WriteByte((byte)RealPrefix);
+		writer.WriteByte(RealPrefix);
 		for (int i = 0; i < nibbles.Count / 2; i++){
 			int high = (int)nibbles[2 * i];
 			int low = (int)nibbles[2 * i + 1];
