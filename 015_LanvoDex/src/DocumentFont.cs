@@ -83,11 +83,11 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     [System.Runtime.CompilerServices.SpecialName]
     public virtual CultureNameTable Pen()
     {
-        if (this.pen == (System.String)null)
+        if (this.pen == null)
         {
             lock (this.penLock)
             {
-                if (this.pen == (System.String)null)
+                if (this.pen == null)
                 {
                     this.pen = new CultureNameTable(this.Name());
                 }
@@ -106,11 +106,11 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     [System.Runtime.CompilerServices.SpecialName]
     public virtual CultureNameTable Outline()
     {
-        if (this.outline == (System.String)null)
+        if (this.outline == null)
         {
             lock (this.outlineLock)
             {
-                if (this.outline == (System.String)null)
+                if (this.outline == null)
                 {
                     this.outline = new CultureNameTable(this.Name());
                 }
@@ -220,7 +220,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
         }
 
         ZeroValue zeroValue = glyphId as ZeroValue;
-        if (zeroValue != (System.Object)null)
+        if (zeroValue != null)
         {
             return this.GetGlyph(zeroValue.GetValue());
         }
@@ -268,7 +268,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
         System.Collections.Hashtable codes = ((GlyphEncoding2)this.Glyph()).GetNameTable();
         for (System.Int32 i = 0; i < text.Length; i++)
         {
-            System.String[] names = SharedInstanceHolder.GetInstance().GetNames((System.Int32)text[i]);
+            System.String[] names = SharedInstanceHolder.GetInstance().GetNames(text[i]);
             foreach (System.String name in names)
             {
                 if (this is ReadOnlyFont)
