@@ -51,7 +51,7 @@ internal class EexecFontWriter : StreamProcessor
             ++index;
           }
         }
-        using (BinaryWriter fontWriter = new BinaryWriter((Stream) memoryStream))
+        using (BinaryWriter fontWriter = new BinaryWriter(memoryStream))
         {
           int position = 0;
           while (position < fontBytes.Length)
