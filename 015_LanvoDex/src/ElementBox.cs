@@ -217,7 +217,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		}
 		if (this.CountElements() != 0)
 		{
-			return num / (float)this.CountElements();
+			return num / this.CountElements();
 		}
 		return 0f;
 	}
@@ -234,7 +234,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		}
 		if (this.CountElements() != 0)
 		{
-			return num / (float)this.CountElements();
+			return num / this.CountElements();
 		}
 		return 0f;
 	}
