@@ -228,7 +228,7 @@ internal class ElementGroup3 : ContentNode2
 			if (parent != null)
 			{
 				ArrayList arrayList = parent.GetSpacings();
-				int num2 = parent.FindIndex((LayoutElement)this);
+				int num2 = parent.FindIndex(this);
 				if (num2 <= -1)
 				{
 					num = parent.ComputeRowHeight();
