@@ -37,7 +37,7 @@ class ElementLayoutHelper
             result |= processed;
         }
 
-        block.AppendGroup((ContentNode2)originalChildElements);
+        block.AppendGroup(originalChildElements);
         block.ApplyNested();
         return result;
     }
@@ -127,7 +127,7 @@ class ElementLayoutHelper
             result |= merged;
         }
 
-        block.AppendGroup((ContentNode2)originalChildElements);
+        block.AppendGroup(originalChildElements);
         block.ApplyNested();
         return result;
     }
