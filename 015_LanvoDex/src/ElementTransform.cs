@@ -221,8 +221,8 @@ internal class ElementTransform
 		GetSourceMatrix().ahbe(rotationMatrix, MatrixOrder.Prepend);
 		SetRotation(other.GetRotation() + GetSourceShape().Fill.Radians);
 		// A true Visible or Enabled flag on the source flips the scale sign on that axis.
-		SetScaleX(other.GetScaleX() * (double)(GetSourceShape().Visible ? -1 : 1));
-		SetScaleY(other.GetScaleY() * (double)(GetSourceShape().Enabled ? -1 : 1));
+		SetScaleX(other.GetScaleX() * (GetSourceShape().Visible ? -1 : 1));
+		SetScaleY(other.GetScaleY() * (GetSourceShape().Enabled ? -1 : 1));
 	}
 
 	/// <summary>
@@ -230,7 +230,7 @@ internal class ElementTransform
 	/// </summary>
 	private void AlignScalableShape()
 	{
-		if (!((object)GetTargetShape() is ScalableElement))
+		if (!(GetTargetShape() is ScalableElement))
 		{
 			return;
 		}
