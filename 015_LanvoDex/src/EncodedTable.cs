@@ -118,7 +118,7 @@ internal class EncodedTable : Envelope2
         int extra = needsTerminator ? 1 : 0;
         int segCount = count + extra;
         int segCountX2 = segCount * 2;
-        int searchRange = 2 << (int)System.Math.Floor(System.Math.Log((double)segCount) / System.Math.Log(2d));
+        int searchRange = 2 << (int)System.Math.Floor(System.Math.Log(segCount) / System.Math.Log(2d));
         int entrySelector = (int)(System.Math.Log(searchRange / 2d) / System.Math.Log(2d));
         int rangeShift = 2 * segCount - searchRange;
         int[] endCodes = new int[segCount];
