@@ -61,7 +61,7 @@ internal class EncodingTable
         object obj = null;
         if (codeToName.ContainsKey(code))
         {
-            obj = codeToName[(object)code];
+            obj = codeToName[code];
         }
         if (obj == null)
         {
@@ -161,7 +161,7 @@ internal class EncodingTable
 
     public virtual char MapCharAsCode(char c)
     {
-        return (char)CMapRegistry.GetCode((int)c, this);
+        return (char)CMapRegistry.GetCode(c, this);
     }
 
 }
