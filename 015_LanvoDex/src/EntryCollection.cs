@@ -4,7 +4,7 @@ internal class PathEntryCollection : CollectionBase
 {
 	public void Add(EntryItem item)
 	{
-		((IList)base.List).Add(item);
+		base.List.Add(item);
 	}
 
 	public void vya(EntryItem item)
@@ -16,7 +16,7 @@ internal class PathEntryCollection : CollectionBase
 	{
 		get
 		{
-			return (EntryItem)((IList)base.List)[index];
+			return (EntryItem)(base.List)[index];
 		}
 	}
 }
