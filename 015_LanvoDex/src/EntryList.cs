@@ -35,7 +35,7 @@ internal partial class EntryList : IEnumerable {
             entry.ContentStream().Position = 0L;
             _writer.AddEntry(StripLeadingSlash(entry.GetPath()), entry.ContentStream());
             entry.ContentStream().Close();
-            entry.SetContentStream((Stream)null);
+            entry.SetContentStream(null);
         }
 
         _entries.Add(entry.GetPath(), entry);
@@ -46,7 +46,7 @@ internal partial class EntryList : IEnumerable {
             entry.ContentStream().Position = 0L;
             _writer.AddEntry(StripLeadingSlash(entry.GetPath()), entry.ContentStream());
             entry.ContentStream().Close();
-            entry.SetContentStream((Stream)null);
+            entry.SetContentStream(null);
         }
     }
 
