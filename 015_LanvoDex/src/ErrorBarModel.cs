@@ -337,7 +337,7 @@ internal class ErrorBarModel
 		int count = reStrings.ActiveSeries.Index;
 		float dev = ComputeStandardDeviation(reStrings, meanVal, fixedErr);
 
-		return (float)(dev/System.Math.Sqrt((double)count));
+		return (float)(dev/System.Math.Sqrt(count));
 	}
 
 	/// <summary>
