@@ -341,7 +341,7 @@ internal class TwoLevelIndex : Hashtable
 		{
 			if (base.ContainsKey(key))
 			{
-				return (Hashtable)base[(object)key];
+				return (Hashtable)base[key];
 			}
 			return null;
 		}
@@ -674,7 +674,7 @@ internal partial class ByteRunDecoder
 		{
 			return result;
 		}
-		if ((uint)(index - (long)RunStart) < RunLength)
+		if ((uint)(index - RunStart) < RunLength)
 		{
 			return RunValue;
 		}
