@@ -67,9 +67,9 @@ internal class FillPathBatch
                     }
                 }
             }
-            text2.hvi((PathElement2)item);
+            text2.hvi(item);
         }
-        A_0.hvi((PathElement2)text2);
+        A_0.hvi(text2);
     }
 
     public Pen CreateTexturePen(RectangleF A_0)
