@@ -31,7 +31,7 @@ internal class FlaggedRecord : Record
         if (result.IsCompressed)
         {
             ushort count = reader.ReadBigEndianUInt16();
-            result.Body = reader.ReadBytes((int)count);
+            result.Body = reader.ReadBytes(count);
         }
         return result;
     }
@@ -46,8 +46,8 @@ internal class FlaggedRecord : Record
                 flags = reader.ReadBigEndianUInt16();
                 ushort glyphIndex = reader.ReadBigEndianUInt16();
                 byte[] arguments = reader.ReadBytes(FlaggedRecord.GetArgumentsSize(flags));
-                writer.WriteBigEndianUInt16((int)flags);
-                writer.WriteBigEndianUInt16((int)glyphIndex);
+                writer.WriteBigEndianUInt16(flags);
+                writer.WriteBigEndianUInt16(glyphIndex);
                 writer.WriteBytes(arguments, 0, arguments.Length);
             }
             while (FlaggedRecord.HasMoreComponents(flags));
