@@ -103,6 +103,6 @@ internal class FlagsRecord2 : SerializableBase
         BinaryHelper.WriteByteFromShort(writer, this.GetKind());
         BinaryHelper.WriteByteFromShort(writer, this.GetLevel());
         BinaryHelper.WriteByteFromShort(writer, this.GetIndex());
-        BinaryHelper.WriteByteFromShort(writer, (short) this.GetFlags());
+        BinaryHelper.WriteByteFromShort(writer, this.GetFlags());
     }
 }
