@@ -12,7 +12,7 @@ internal class FontDataReader : BinaryReader
 	internal int[] ReadCountedShortArray()
 	{
 		ushort count = ReadUInt16();
-		return ReadShortArray((int)count);
+		return ReadShortArray(count);
 	}
 
 	internal int[] ReadShortArray(int count)
@@ -92,7 +92,7 @@ internal class FontDataReader : BinaryReader
 	internal PointF[] ReadCountedPointFArray()
 	{
 		ushort count = ReadUInt16();
-		return ReadPointFArray((int)count);
+		return ReadPointFArray(count);
 	}
 
 	internal PointF[] ReadPointFArray(int count)
@@ -111,7 +111,7 @@ internal class FontDataReader : BinaryReader
 	{
 		ushort count = ReadUInt16();
 		PointF[][] result = new PointF[count][];
-		int[] array = ReadShortArray((int)count);
+		int[] array = ReadShortArray(count);
 		for (int index = 0; index < count; index++)
 		{
 			result[index] = ReadPointFArray(array[index]);
