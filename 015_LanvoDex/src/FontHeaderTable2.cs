@@ -175,9 +175,9 @@ internal partial class FontHeaderTable2 : FontTable
 
     override internal void ReadTable(BigEndianReader reader)
     {
-        reader.Seek((long)(Offset));
-        fontRevision = (float)(reader.ReadFixed());
-        extraRevision = (float)(reader.ReadFixed());
+        reader.Seek((Offset));
+        fontRevision = (reader.ReadFixed());
+        extraRevision = (reader.ReadFixed());
         checkSumAdjustment = reader.ReadUInt32();
         magicNumber = reader.ReadUInt32();
         flags = (FontFlagsEnum)(reader.ReadUInt16());
