@@ -30,7 +30,7 @@ internal class FontSubsetBuilder
         }
         Array.Sort(array, new WoffTableEntryComparer());
         uint dataOffset = headerSize + (header.Major * entrySize);
-        uint sfntSize = sfntHeaderSize + ((uint)header.Major * sfntEntrySize);
+        uint sfntSize = sfntHeaderSize + (header.Major * sfntEntrySize);
         for (int i = 0; i < array.Length; i++)
         {
             WoffTableEntry entry = array[i];
@@ -64,11 +64,11 @@ internal class FontSubsetBuilder
             writer.WriteBigEndianUInt32(header.Magic);
             writer.WriteBigEndianUInt32(header.Version);
             writer.WriteBigEndianUInt32(header.Reserved);
-            writer.WriteBigEndianUInt16((int) header.Major);
-            writer.WriteBigEndianUInt16((int) header.Minor);
+            writer.WriteBigEndianUInt16(header.Major);
+            writer.WriteBigEndianUInt16(header.Minor);
             writer.WriteBigEndianUInt32(header.Size);
-            writer.WriteBigEndianUInt16((int) header.Count);
-            writer.WriteBigEndianUInt16((int) header.Stride);
+            writer.WriteBigEndianUInt16(header.Count);
+            writer.WriteBigEndianUInt16(header.Stride);
             writer.WriteBigEndianUInt32(header.Offset);
             writer.WriteBigEndianUInt32(header.Flags);
             writer.WriteBigEndianUInt32(header.Mask);
