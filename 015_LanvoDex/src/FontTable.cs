@@ -156,7 +156,7 @@ internal class FontTable
         {
             using (BigEndianReader reader = new BigEndianReader(Font.Value.abju()))
             {
-                reader.Seek(((long)(Offset)));
+                reader.Seek(((Offset)));
                 data = reader.ReadBytes(((int)(Length)));
                 tableLength = Length;
                 tableChecksum = checksum;
@@ -180,7 +180,7 @@ internal class FontTable
         tableLength = ((uint)(writer.Position));
         while ((writer.Position % 4 != 0))
         {
-            writer.WriteByte(((byte)(0)));
+            writer.WriteByte(((0)));
         }
         stream.Close();
         data = stream.ToArray();
