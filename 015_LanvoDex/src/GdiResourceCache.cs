@@ -61,7 +61,7 @@ internal class GdiResourceCache : IDisposable {
 
 	public void SetPen(int index, Pen pen) {
 		index &= SlotMask;
-		SetSlot(index, (object)pen);
+		SetSlot(index, pen);
 	}
 
 	public object GetSlot(int index) {
