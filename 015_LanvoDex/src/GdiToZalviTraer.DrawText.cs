@@ -48,7 +48,7 @@ internal partial class GdiToZalviTraer : IDisposable
 				}
 				if (pdfFont.IsSimulateBold)
 				{
-					GetCanvas().DrawString(text, pdfFont, CreatePen(pdfBrush, pdfFont.Size), pdfBrush, layoutRect, (PdfStringFormat)null);
+					GetCanvas().DrawString(text, pdfFont, CreatePen(pdfBrush, pdfFont.Size), pdfBrush, layoutRect, null);
 				}
 				else
 				{
