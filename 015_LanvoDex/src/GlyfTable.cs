@@ -77,9 +77,9 @@ internal class GlyfTable : FontTable
         {
             UInt32 start = this.Source.Child.Offsets[glyphIndex];
             UInt32 end = this.Source.Child.Offsets[glyphIndex + 1];
-            if (Math.Abs((long)(end - start)) > 0)
+            if (Math.Abs((end - start)) > 0)
             {
-                tableReader.Seek((long)(this.Offset + start));
+                tableReader.Seek((this.Offset + start));
                 short numContours = tableReader.ReadInt16();
                 if (numContours < 0)
                 {
@@ -191,9 +191,9 @@ internal class GlyfTable : FontTable
                 advanceWidth = this.Source.Style.AdvanceWidthMax;
             }
         }
-        if (Math.Abs((long)(end - start)) > 0)
+        if (Math.Abs((end - start)) > 0)
         {
-            reader.Seek((long)(this.Offset + start));
+            reader.Seek((this.Offset + start));
             short numContours = reader.ReadInt16();
             short xmin = reader.ReadShort();
             short ymin = reader.ReadShort();
@@ -439,7 +439,7 @@ internal class GlyfTable : FontTable
 
         // Keep the raw bytes of the glyph.
         uint endOffset = (uint)reader.Position;
-        reader.Seek((long)(this.Offset + glyphOffset));
+        reader.Seek((this.Offset + glyphOffset));
         byte[] rawGlyph = reader.ReadBytes((int)(endOffset - (this.Offset + glyphOffset)));
         glyph.Source = new GlyphPage.ContentSource(this.Font, new ZeroValue(glyphIndex), rawGlyph);
     }
@@ -566,7 +566,7 @@ internal class GlyfTable : FontTable
             using (MemoryStream output = new MemoryStream())
             {
                 BigEndianWriter3 glyphOutput = new BigEndianWriter3(output);
-                glyphOutput.WriteInt16((short)(-1));
+                glyphOutput.WriteInt16((-1));
                 glyphOutput.WriteInt16((short)(glyph.GetBounds().Left));
                 glyphOutput.WriteInt16((short)(glyph.GetBounds().Bottom));
                 glyphOutput.WriteInt16((short)(glyph.GetBounds().Right));
@@ -654,7 +654,7 @@ internal class GlyfTable : FontTable
                         glyphOutput.WriteUInt16((UInt16)(o - 1));
                     }
                     // No instructions.
-                    glyphOutput.WriteUInt16((ushort)0);
+                    glyphOutput.WriteUInt16(0);
                     foreach (GlyfTable.Contour outline in outlines)
                     {
                         for (int pointIndex = 0; pointIndex < outline.PointCount; ++pointIndex)
