@@ -41,7 +41,7 @@ internal class GlyfTable2 : GlyfTable
             {
                 uint start = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyph);
                 uint end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyph + 1);
-                length += (uint) Math.Abs((long) (end - start));
+                length += (uint) Math.Abs((end - start));
             }
 
             using (MemoryStream stream = new MemoryStream())
@@ -56,8 +56,8 @@ internal class GlyfTable2 : GlyfTable
                     }
                     uint start = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(index);
                     uint end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(index + 1);
-                    reader.Seek((long) (this.Source.Sibling.Offset + start));
-                    int size = (int) Math.Abs((long) (end - start));
+                    reader.Seek((this.Source.Sibling.Offset + start));
+                    int size = (int) Math.Abs((end - start));
                     this.glyphSet.Tables().Child.__n434c9b5ae514646bbd91b500().zzv(index);
                     if (buffer.Length < size)
                     {
