@@ -34,13 +34,13 @@ internal class GlyphData : Record
         {
             return glyph;
         }
-        IntList endPoints = new IntList((int)glyph.tag);
+        IntList endPoints = new IntList(glyph.tag);
         for (int i = 0; i < glyph.tag; i++)
         {
-            endPoints.Add((int)reader.ReadBigEndianUInt16());
+            endPoints.Add(reader.ReadBigEndianUInt16());
         }
         endPoints.Sort();
-        int pointCount = 1 + endPoints[(int)(glyph.tag - 1)];
+        int pointCount = 1 + endPoints[(glyph.tag - 1)];
         int instructionLength = reader.ReadBigEndianUInt16();
         glyph.Instructions = reader.ReadBytes(instructionLength);
         byte[] flags = new byte[pointCount];
@@ -94,7 +94,7 @@ internal class GlyphData : Record
         {
             return (short)(-reader.ReadUInt8());
         }
-        return (short)reader.ReadUInt8();
+        return reader.ReadUInt8();
     }
 
     public void ComputeBounds()
