@@ -52,7 +52,7 @@ internal class GlyphEncoding2 : CharMapBase, IGlyphMap
 
     public override ValueBase GetGlyph(char character)
     {
-        string str = Mapping.GetEntry((int)character);
+        string str = Mapping.GetEntry(character);
         return new NameValue(str);
     }
 
@@ -78,7 +78,7 @@ internal class GlyphEncoding2 : CharMapBase, IGlyphMap
 
     public override ValueBase FindGlyph(char character)
     {
-        string[] nameList = Source.GetNames((int)character);
+        string[] nameList = Source.GetNames(character);
 
         foreach (string name in nameList)
         {
