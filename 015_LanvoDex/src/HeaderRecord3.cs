@@ -79,7 +79,7 @@ internal class HeaderRecord3 : SerializableBase
     {
         HeaderInfo = CreateDefaultHeader().BuildValueRecord();
         HeaderInfo.Category = (short)Children.Count;
-        HeaderInfo.Offset = (long)(Children.Count * 4);
+        HeaderInfo.Offset = (Children.Count * 4);
         HeaderInfo.Write(writer);
         foreach (FlagsRecord2 child in Children)
         {
