@@ -144,10 +144,10 @@ internal partial class HheaTableReader : FontTable
                 output.WriteInt16(this.caretSlopeRise);
                 output.WriteInt16(this.caretSlopeRun);
                 output.WriteInt16(this.caretOffset);
-                output.WriteInt16((Int16)0);     // reserved
-                output.WriteInt16((Int16)0);     // reserved
-                output.WriteInt16((Int16)0);     // reserved
-                output.WriteInt16((Int16)0);     // reserved
+                output.WriteInt16(0);     // reserved
+                output.WriteInt16(0);     // reserved
+                output.WriteInt16(0);     // reserved
+                output.WriteInt16(0);     // reserved
                 output.WriteInt16(this.metricDataFormat);    // Metric-Data-Format
                 output.WriteUInt16(this.numberOfHMetrics);    // Number of h-Metrics
                 this.WriteTable(output, stream, out buffer, out length, out checkSum);
