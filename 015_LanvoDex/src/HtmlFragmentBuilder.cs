@@ -80,7 +80,7 @@ internal class HtmlFragmentBuilder
         {
             if (installedFontCollection != null)
             {
-                ((IDisposable)installedFontCollection).Dispose();
+                installedFontCollection.Dispose();
             }
         }
     }
@@ -192,7 +192,7 @@ internal class HtmlFragmentBuilder
             if (flipVertical)
             {
                 YFlipVisitor visitor = new YFlipVisitor();
-                shape.Accept((Dispatcher)visitor);
+                shape.Accept(visitor);
             }
 
             float width = shape.RoundedWidth;
@@ -235,14 +235,14 @@ internal class HtmlFragmentBuilder
 
             for (int index = 0; index < shape.hvh(); index++)
             {
-                if (!((object)shape.hvg(index) is ChartSeriesElement))
+                if (!(shape.hvg(index) is ChartSeriesElement))
                 {
                     continue;
                 }
 
                 ChartSeriesElement group = (ChartSeriesElement)(object)shape.hvg(index);
 
-                if (TransformMatrix.AreEqual(group.Effect, (TransformMatrix)null) && index == 0)
+                if (TransformMatrix.AreEqual(group.Effect, null) && index == 0)
                 {
                     group.Data = new TransformMatrix(1.3333334f, 0f, 0f, 1.3333334f, 0f, 0f);
                 }
@@ -364,25 +364,25 @@ internal class HtmlFragmentBuilder
                 try
                 {
                     MemoryStream memoryStream = new MemoryStream();
-                    cropped.Save((Stream)memoryStream, ImageFormat.Png);
+                    cropped.Save(memoryStream, ImageFormat.Png);
                     bytes = memoryStream.ToArray();
                 }
                 finally
                 {
                     if (cropped != null)
                     {
-                        ((IDisposable)cropped).Dispose();
+                        cropped.Dispose();
                     }
                 }
             }
-            else if (ImageFormat.Png.Equals((object)image.RawFormat))
+            else if (ImageFormat.Png.Equals(image.RawFormat))
             {
                 bytes = element.GetData();
             }
             else
             {
                 MemoryStream memoryStream = new MemoryStream();
-                bitmap.Save((Stream)memoryStream, ImageFormat.Png);
+                bitmap.Save(memoryStream, ImageFormat.Png);
                 bytes = memoryStream.ToArray();
             }
 
@@ -430,7 +430,7 @@ internal class HtmlFragmentBuilder
         ContentStreamWriter writer = new ContentStreamWriter();
         writer.AppendNewLine().AppendRepeated(level).AppendStroke();
 
-        if (TransformMatrix.ahbe(group.Effect, (TransformMatrix)null))
+        if (TransformMatrix.ahbe(group.Effect, null))
         {
             writer.AppendMatrix(group.Effect);
         }
@@ -444,32 +444,32 @@ internal class HtmlFragmentBuilder
 
         for (int index = 0; index < group.hvh(); index++)
         {
-            if ((object)group.hvg(index) is QuadrilateralShape)
+            if (group.hvg(index) is QuadrilateralShape)
             {
                 writer.Append(QuadrilateralToMarkup(index, shape, (QuadrilateralShape)(object)group.hvg(index), level + 1));
             }
 
-            if ((object)group.hvg(index) is PathGeometry2)
+            if (group.hvg(index) is PathGeometry2)
             {
                 writer.Append(this.PathToMarkup(shape, (PathGeometry2)(object)group.hvg(index), true, level + 1));
             }
 
-            if ((object)group.hvg(index) is PointListElement)
+            if (group.hvg(index) is PointListElement)
             {
                 writer.Append(PolylineToMarkup(shape, (PointListElement)(object)group.hvg(index), level + 1));
             }
 
-            if ((object)group.hvg(index) is TextElement5)
+            if (group.hvg(index) is TextElement5)
             {
                 writer.Append(this.TextToMarkup(shape, (TextElement5)(object)group.hvg(index), level + 1));
             }
 
-            if ((object)group.hvg(index) is ChartSeriesElement)
+            if (group.hvg(index) is ChartSeriesElement)
             {
                 writer.Append(this.GroupToMarkup(shape, (ChartSeriesElement)(object)group.hvg(index), level + 1));
             }
 
-            if ((object)group.hvg(index) is EmbeddedImage)
+            if (group.hvg(index) is EmbeddedImage)
             {
                 writer.Append(this.ImageToMarkup((EmbeddedImage)(object)group.hvg(index), level + 1));
             }
@@ -568,14 +568,14 @@ internal class HtmlFragmentBuilder
                     stringBuilder.Append(PdfNamedAction.b("", num));
                 }
             }
-            else if ((object)path.Matrix().Brush is PsLinearGradientBrush)
+            else if (path.Matrix().Brush is PsLinearGradientBrush)
             {
                 PsLinearGradientBrush gradient = (object)path.Matrix().Brush as PsLinearGradientBrush;
                 int num1 = this.definitions.Length + 1;
                 string gradientId = num1.ToString();
                 string gradientMarkup = string.Concat(Indent(1), PdfNamedAction.b("", num));
 
-                if (TransformMatrix.ahbe(gradient.Transform(), (TransformMatrix)null))
+                if (TransformMatrix.ahbe(gradient.Transform(), null))
                 {
                     gradientMarkup += string.Format(PdfNamedAction.b("", num), gradient.Transform().ahax().ToString(formatCulture), gradient.Transform().ahay().ToString(formatCulture), gradient.Transform().ahaz().ToString(formatCulture), gradient.Transform().ahba().ToString(formatCulture), gradient.Transform().ahbb().ToString(formatCulture), gradient.Transform().ahbc().ToString(formatCulture));
                 }
@@ -587,7 +587,7 @@ internal class HtmlFragmentBuilder
                 this.definitions = string.Concat(this.definitions, gradientMarkup, PdfNamedAction.b("", num));
                 stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)gradientId));
             }
-            else if ((object)path.Matrix().Brush is PsTextureBrush)
+            else if (path.Matrix().Brush is PsTextureBrush)
             {
                 PsTextureBrush texture = (object)path.Matrix().Brush as PsTextureBrush;
                 TileMetrics tile = ImageFileHelper.ReadImageInfoFromBytes(texture.GetImageData());
@@ -597,7 +597,7 @@ internal class HtmlFragmentBuilder
                 StringBuilder patternBuilder = new StringBuilder();
                 patternBuilder.Append(Indent(1)).Append(PdfNamedAction.b("", num));
 
-                if (TransformMatrix.ahbe(texture.Transform(), (TransformMatrix)null))
+                if (TransformMatrix.ahbe(texture.Transform(), null))
                 {
                     patternBuilder.AppendFormat(PdfNamedAction.b("", num), texture.Transform().ahax().ToString(formatCulture), texture.Transform().ahay().ToString(formatCulture), texture.Transform().ahaz().ToString(formatCulture), texture.Transform().ahba().ToString(formatCulture), texture.Transform().ahbb().ToString(formatCulture), texture.Transform().ahbc().ToString(formatCulture));
                 }
@@ -630,7 +630,7 @@ internal class HtmlFragmentBuilder
             {
                 stringBuilder.Append(PdfNamedAction.b("", num));
             }
-            else if ((object)path.Style() is SolidPaintBrush)
+            else if (path.Style() is SolidPaintBrush)
             {
                 SolidPaintBrush fillBrush = (SolidPaintBrush)(object)path.Style();
                 stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Red), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Green), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Blue)));
@@ -650,14 +650,14 @@ internal class HtmlFragmentBuilder
                         break;
                 }
             }
-            else if ((object)path.Style() is PsLinearGradientBrush)
+            else if (path.Style() is PsLinearGradientBrush)
             {
                 PsLinearGradientBrush gradient = (object)path.Style() as PsLinearGradientBrush;
                 int num1 = this.definitions.Length + 1;
                 string gradientId = num1.ToString();
                 string gradientMarkup = string.Concat(Indent(1), PdfNamedAction.b("", num));
 
-                if (TransformMatrix.ahbe(gradient.Transform(), (TransformMatrix)null))
+                if (TransformMatrix.ahbe(gradient.Transform(), null))
                 {
                     gradientMarkup += string.Format(PdfNamedAction.b("", num), gradient.Transform().ahax().ToString(formatCulture), gradient.Transform().ahay().ToString(formatCulture), gradient.Transform().ahaz().ToString(formatCulture), gradient.Transform().ahba().ToString(formatCulture), gradient.Transform().ahbb().ToString(formatCulture), gradient.Transform().ahbc().ToString(formatCulture));
                 }
@@ -705,7 +705,7 @@ internal class HtmlFragmentBuilder
                 this.definitions = string.Concat(this.definitions, gradientMarkup, PdfNamedAction.b("", num));
                 stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)gradientId));
             }
-            else if ((object)path.Style() is PsTextureBrush)
+            else if (path.Style() is PsTextureBrush)
             {
                 PsTextureBrush texture = (object)path.Style() as PsTextureBrush;
                 TileMetrics tile = ImageFileHelper.ReadImageInfoFromBytes(texture.GetImageData());
@@ -715,7 +715,7 @@ internal class HtmlFragmentBuilder
                 StringBuilder patternBuilder = new StringBuilder();
                 patternBuilder.Append(Indent(1)).Append(PdfNamedAction.b("", num));
 
-                if (TransformMatrix.ahbe(texture.Transform(), (TransformMatrix)null))
+                if (TransformMatrix.ahbe(texture.Transform(), null))
                 {
                     patternBuilder.AppendFormat(PdfNamedAction.b("", num), texture.Transform().ahax().ToString(formatCulture), texture.Transform().ahay().ToString(formatCulture), texture.Transform().ahaz().ToString(formatCulture), texture.Transform().ahba().ToString(formatCulture), texture.Transform().ahbb().ToString(formatCulture), texture.Transform().ahbc().ToString(formatCulture));
                 }
@@ -775,7 +775,7 @@ internal class HtmlFragmentBuilder
 
         for (int index = 0; index < path.hvh(); index++)
         {
-            if ((object)path.hvg(index) is PathBuilder4)
+            if (path.hvg(index) is PathBuilder4)
             {
                 PathBuilder4 figure = (PathBuilder4)(object)path.hvg(index);
                 PathBuilder4 previous = null;
@@ -792,12 +792,12 @@ internal class HtmlFragmentBuilder
 
                 for (int segment = 0; segment < figure.hvh(); segment++)
                 {
-                    if ((object)figure.hvg(segment) is QuadrilateralShape)
+                    if (figure.hvg(segment) is QuadrilateralShape)
                     {
                         stringBuilder.Append(QuadrilateralPathData(segment, shape, (QuadrilateralShape)(object)figure.hvg(segment)));
                     }
 
-                    if ((object)figure.hvg(segment) is PointListElement)
+                    if (figure.hvg(segment) is PointListElement)
                     {
                         stringBuilder.Append(PointListPathData(segment, shape, (PointListElement)(object)figure.hvg(segment)));
                     }
@@ -810,12 +810,12 @@ internal class HtmlFragmentBuilder
             }
             else
             {
-                if ((object)path.hvg(index) is QuadrilateralShape)
+                if (path.hvg(index) is QuadrilateralShape)
                 {
                     stringBuilder.Append(QuadrilateralPathData(index, shape, (QuadrilateralShape)(object)path.hvg(index)));
                 }
 
-                if ((object)path.hvg(index) is PointListElement)
+                if (path.hvg(index) is PointListElement)
                 {
                     stringBuilder.Append(PointListPathData(index, shape, (PointListElement)(object)path.hvg(index)));
                 }
@@ -824,7 +824,7 @@ internal class HtmlFragmentBuilder
 
         stringBuilder.Append(PdfNamedAction.b("", num));
 
-        if (TransformMatrix.ahbe(path.Effect(), (TransformMatrix)null))
+        if (TransformMatrix.ahbe(path.Effect(), null))
         {
             stringBuilder.Append(string.Format(PdfNamedAction.b("", num), path.Effect().ahax().ToString(formatCulture), path.Effect().ahay().ToString(formatCulture), path.Effect().ahaz().ToString(formatCulture), path.Effect().ahba().ToString(formatCulture), path.Effect().ahbb().ToString(formatCulture), path.Effect().ahbc().ToString(formatCulture)));
         }
@@ -923,7 +923,7 @@ internal class HtmlFragmentBuilder
 
         attributes.Finish().AppendOperands(PdfNamedAction.b("", num), element.Page().Size);
 
-        if (TransformMatrix.ahbe(element.Effect(), (TransformMatrix)null))
+        if (TransformMatrix.ahbe(element.Effect(), null))
         {
             writer.AppendMatrix(element.Effect());
         }
@@ -1019,7 +1019,7 @@ internal class HtmlFragmentBuilder
 
         public override void Visit(TextElement5 A_0)
         {
-            bool flag = TransformMatrix.AreEqual(A_0.Effect(), (TransformMatrix)null);
+            bool flag = TransformMatrix.AreEqual(A_0.Effect(), null);
 
             if (flag)
             {
@@ -1049,7 +1049,7 @@ internal class HtmlFragmentBuilder
                 return;
             }
 
-            bool flag = TransformMatrix.AreEqual(group.Effect, (TransformMatrix)null);
+            bool flag = TransformMatrix.AreEqual(group.Effect, null);
 
             if (flag)
             {
@@ -1061,7 +1061,7 @@ internal class HtmlFragmentBuilder
 
         public override void Visit(PathGeometry2 A_0)
         {
-            bool flag = TransformMatrix.AreEqual(A_0.Effect(), (TransformMatrix)null);
+            bool flag = TransformMatrix.AreEqual(A_0.Effect(), null);
 
             if (flag)
             {
