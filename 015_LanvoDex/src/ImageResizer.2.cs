@@ -26,10 +26,10 @@ internal class ImageResizer
             int resolution = 300;
             while (true)
             {
-                float scaleY = (float)resolution / size.Height;
-                float scaleX = (float)resolution / size.Width;
-                int width = (int)((float)image.Size.Width * scaleX);
-                int height = (int)((float)image.Size.Height * scaleY);
+                float scaleY = resolution / size.Height;
+                float scaleX = resolution / size.Width;
+                int width = (int)(image.Size.Width * scaleX);
+                int height = (int)(image.Size.Height * scaleY);
                 if (ImageFormatHelper.IsOversized(width, height))
                 {
                     resolution /= 2;
