@@ -24,10 +24,10 @@ internal class ImageThumbnail
 			int num = 300;
 			while (true)
 			{
-				float num2 = (float)num / size.Height;
-				float num3 = (float)num / size.Width;
-				int num4 = (int)((float)image.Size.Width * num3);
-				int num5 = (int)((float)image.Size.Height * num2);
+				float num2 = num / size.Height;
+				float num3 = num / size.Width;
+				int num4 = (int)(image.Size.Width * num3);
+				int num5 = (int)(image.Size.Height * num2);
 				if (!ImageFileHelper.IsLargeImage(num4, num5))
 				{
 					using (Bitmap bitmap = new Bitmap(num4, num5))
