@@ -169,7 +169,7 @@ internal class Type1OperandHandler : ObjectLoaderBase
                 }
                 return;
             case PSObjectTypeEnum.Int:
-                numberStack.Push((double)operand.ReadInt());
+                numberStack.Push(operand.ReadInt());
                 return;
             case PSObjectTypeEnum.Real:
                 numberStack.Push(operand.ReadReal());
