@@ -74,7 +74,7 @@ internal class KerningTableReader : FontTable
                 this.kerning.SetDistance(
                     new ZeroValue(g1),
                     new ZeroValue(g2),
-                    (double)offsetX);
+                    offsetX);
             }
         }
     }
