@@ -36,7 +36,7 @@ internal partial class LabelLayout
   internal void AttachGroup()
   {
     // The cast follows the group's declared type; a null group returns without attaching.
-    PathElement2 element = (PathElement2) this.allq;
+    PathElement2 element = this.allq;
     if (element == null)
       return;
     this.context.CurrentState().hvi(element);
@@ -131,7 +131,7 @@ internal partial class LabelLayout
   {
     DataLabelAccessor label = LabelLayout.GetDataLabel(chart, point, index);
     if (label == null)
-      return (LabelLayout) null;
+      return null;
     // Deleted labels and points without any label definition both yield null, so callers must
     // check before use.
     if (!label.Delete)
@@ -139,32 +139,32 @@ internal partial class LabelLayout
       ChartSeriesElement group = new ChartSeriesElement();
       group.Data = new TransformMatrix();
       ChartLabel text = LabelLayout.CreateLabel(label, context);
-      group.hvi((PathElement2) text.aivu());
+      group.hvi(text.aivu());
       System.Drawing.RectangleF labelBounds = text.aivv();
       if (label.ShowLegendKey)
       {
         ChartSeriesElement legendKey = LabelLayout.CreateLegendKey(chart, point, index, context);
         BoundsCalculator3 calculator = new BoundsCalculator3();
-        System.Drawing.RectangleF keyBounds = calculator.Measure((PathElement2) legendKey);
+        System.Drawing.RectangleF keyBounds = calculator.Measure(legendKey);
         // The text is shifted right past the key plus one style unit of gap, and the key is
         // aligned to the bottom of the text bounds; the group is then measured again so layout
         // uses the combined size.
         text.aivu().Effect.ahbe(keyBounds.Right + context.StyleResolver().nhr, 0.0f);
-        group.hvi((PathElement2) legendKey);
+        group.hvi(legendKey);
         legendKey.Data = new TransformMatrix();
         legendKey.Effect.ahbe(0.0f, labelBounds.Y + (labelBounds.Height - keyBounds.Height));
-        labelBounds = calculator.Measure((PathElement2) group);
+        labelBounds = calculator.Measure(group);
       }
       LabelLayout layout = new LabelLayout(label, group, labelBounds, context, bounds, start, end, angle);
       layout.Arrange(chart);
       return layout;
     }
-    return (LabelLayout) null;
+    return null;
   }
 
   private static DataLabelAccessor GetDataLabel(DmlChartBase chart, DataPoint point, int index)
   {
-    DataLabelAccessor label = (DataLabelAccessor) null;
+    DataLabelAccessor label = null;
     // Per-point formatting takes precedence; chart-wide data labels are used only when the point
     // has none.
     if (point.GetFormat() != null)
@@ -178,7 +178,7 @@ internal partial class LabelLayout
 
   private static ChartLabel CreateLabel(DataLabelAccessor label, ChartRenderContext context)
   {
-    return ChartLabel.aivu(label.Text, label.TextFormat, label.ShapeProperties, context.StyleResolver().nip().nho(), context.GapWidth(), context, (ShapeStyleBase) context.StyleResolver().niu(), true);
+    return ChartLabel.aivu(label.Text, label.TextFormat, label.ShapeProperties, context.StyleResolver().nip().nho(), context.GapWidth(), context, context.StyleResolver().niu(), true);
   }
 
   private static ChartSeriesElement CreateLegendKey(DmlChartBase chart, DataPoint point, int index, ChartRenderContext context)
@@ -401,7 +401,7 @@ internal partial class LabelLayout
   {
     // The slice ellipse is shrunk by the label size so that a label centred on the returned point
     // stays inside the ellipse; a label larger than the slice gives a negative width or height.
-    return new ArcBezierBuilder(new System.Drawing.RectangleF(this.targetBounds.X + this.labelBounds.Width / 2f, this.targetBounds.Y + this.labelBounds.Height / 2f, this.targetBounds.Width - this.labelBounds.Width, this.targetBounds.Height - this.labelBounds.Height), 0.0, (double) this.angle).PointAtEndAngle();
+    return new ArcBezierBuilder(new System.Drawing.RectangleF(this.targetBounds.X + this.labelBounds.Width / 2f, this.targetBounds.Y + this.labelBounds.Height / 2f, this.targetBounds.Width - this.labelBounds.Width, this.targetBounds.Height - this.labelBounds.Height), 0.0, this.angle).PointAtEndAngle();
   }
 
   private System.Drawing.PointF OutsidePoint()
@@ -409,7 +409,7 @@ internal partial class LabelLayout
     // The ellipse is grown by LabelMargin on every side so the anchor sits just outside the slice
     // edge; with a margin of 3, a 100x100 slice becomes 106x106 starting 3 units up and left.
     System.Drawing.RectangleF outerBounds = new System.Drawing.RectangleF(this.targetBounds.X - this.LabelMargin(), this.targetBounds.Y - this.LabelMargin(), this.targetBounds.Width + 2f * this.LabelMargin(), this.targetBounds.Height + 2f * this.LabelMargin());
-    System.Drawing.PointF anchor = new ArcBezierBuilder(outerBounds, 0.0, (double) this.angle).PointAtEndAngle();
+    System.Drawing.PointF anchor = new ArcBezierBuilder(outerBounds, 0.0, this.angle).PointAtEndAngle();
     // Adding 90 to the slice's mid angle lets the tests below pick which side of the anchor the
     // label hangs on; for a mid angle of 0 the direction is 90, so offsetX pushes the label right
     // by half its width and offsetY stays zero.
