@@ -89,7 +89,7 @@ internal class ObjectTable : ListRecord2
 
     protected override object ReadEntry(System.IO.BinaryReader reader)
     {
-        return (object)BinaryHelper.ReadUInt32AsLong(reader);
+        return BinaryHelper.ReadUInt32AsLong(reader);
     }
 
     protected override object ReadItem(System.IO.BinaryReader reader)
@@ -198,7 +198,7 @@ internal class DocumentRecord : SerializableBase
     {
         ValueStore store = new ValueStore();
         store.ReplaceExtraShort(0);
-        store.ReplaceShort((short)4);
+        store.ReplaceShort(4);
         store.ReplaceInt(61726);
         store.ReplaceLong(16L);
         return store;
@@ -215,7 +215,7 @@ internal class DocumentRecord : SerializableBase
         {
             FlagsRecord2 entry = new FlagsRecord2();
             entry.Read(reader);
-            Entries.Add((object)entry);
+            Entries.Add(entry);
         }
     }
 
@@ -243,13 +243,13 @@ internal class ActionDispatcher2 : CommandBase
         switch (type)
         {
             case 61458:
-                SetRecord((SerializableBase)new SegmentRecord());
+                SetRecord(new SegmentRecord());
                 return;
             case 61460:
-                SetRecord((SerializableBase)new BinaryRecord2());
+                SetRecord(new BinaryRecord2());
                 return;
             case 61463:
-                SetRecord((SerializableBase)new StrictRecord());
+                SetRecord(new StrictRecord());
                 return;
         }
         throw new System.Exception(LanvoDex.Actions.PdfNamedAction.b("", 6));
@@ -408,7 +408,7 @@ internal class MetaRecord : SerializableBase
     {
         ValueStore store = new ValueStore();
         store.ReplaceExtraShort(0);
-        store.ReplaceShort((short)0);
+        store.ReplaceShort(0);
         store.ReplaceInt(61455);
         store.ReplaceLong(16L);
         return store;
@@ -499,7 +499,7 @@ internal class ValueReader2 : CommandBase
                 return EncryptionEntry.CreateSignature();
         }
         ValueStore store = new ValueStore();
-        store.ReplaceShort((short)-1);
+        store.ReplaceShort(-1);
         store.ReplaceLong(-1L);
         store.ReplaceInt(-1);
         store.ReplaceExtraShort(-1);
@@ -511,31 +511,31 @@ internal class ValueReader2 : CommandBase
         switch (type)
         {
             case 61447:
-                SetRecord((SerializableBase)new ShapeRecord());
+                SetRecord(new ShapeRecord());
                 return;
             case 61466:
-                SetRecord((SerializableBase)new BaseRecord());
+                SetRecord(new BaseRecord());
                 return;
             case 61467:
-                SetRecord((SerializableBase)new AlternateRecord());
+                SetRecord(new AlternateRecord());
                 return;
             case 61468:
-                SetRecord((SerializableBase)new LegacyRecord());
+                SetRecord(new LegacyRecord());
                 return;
             case 61469:
-                SetRecord((SerializableBase)new EncryptionEntry());
+                SetRecord(new EncryptionEntry());
                 return;
             case 61470:
-                SetRecord((SerializableBase)new CmapHeader());
+                SetRecord(new CmapHeader());
                 return;
             case 61471:
-                SetRecord((SerializableBase)new EncryptionEntryV2());
+                SetRecord(new EncryptionEntryV2());
                 return;
             case 61481:
-                SetRecord((SerializableBase)new SentinelRecord());
+                SetRecord(new SentinelRecord());
                 return;
             case 61482:
-                SetRecord((SerializableBase)new EncryptionEntry());
+                SetRecord(new EncryptionEntry());
                 return;
         }
         throw new System.Exception(LanvoDex.Actions.PdfNamedAction.b("", 3));
