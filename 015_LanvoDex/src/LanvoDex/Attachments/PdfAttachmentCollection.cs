@@ -65,7 +65,7 @@ namespace LanvoDex.Attachments
 							attachment.Description = (pdfDictionary.GetEntry("$(7)") as PdfString).GetText();
 						SetModificationDate(attachment, pdfStream);
 					}
-					List.Add((object)attachment);
+					List.Add(attachment);
 				}
 			}
 		}
@@ -139,7 +139,7 @@ namespace LanvoDex.Attachments
 			if (attachment == null)
 				throw new ArgumentNullException("$(19)");
 			else
-				return List.IndexOf((object)attachment);
+				return List.IndexOf(attachment);
 		}
 
 		/// <summary>
@@ -151,7 +151,7 @@ namespace LanvoDex.Attachments
 			if (attachment == null)
 				throw new ArgumentNullException("$(14)");
 			else
-				return List.Contains((object)attachment);
+				return List.Contains(attachment);
 		}
 
 		/// <summary>
@@ -178,11 +178,11 @@ namespace LanvoDex.Attachments
 			{
 				m_namesArray.Add(new PdfString(fileName.FileName));
 				m_namesArray.Add(new IndirectObjectEntry(fileName));
-				return List.Add((object)fileName);
+				return List.Add(fileName);
 			}
 			m_namesArray.Insert(index1, new IndirectObjectEntry(fileName));
 			m_namesArray.Insert(index1, new PdfString(fileName.FileName));
-			List.Insert(index1 / 2, (object)fileName);
+			List.Insert(index1 / 2, fileName);
 			return index1 / 2;
 		}
 
@@ -190,15 +190,15 @@ namespace LanvoDex.Attachments
 		{
 			this.m_namesArray.Insert(2 * index, new PdfString(fileName.FileName));
 			this.m_namesArray.Insert(2 * index + 1, new IndirectObjectEntry(fileName));
-			this.List.Insert(index, (object)fileName);
+			this.List.Insert(index, fileName);
 		}
 
 		private void RemoveAttachment(PdfAttachment fileName)
 		{
-			int index = this.List.IndexOf((object)fileName);
+			int index = this.List.IndexOf(fileName);
 			this.m_namesArray.RemoveAt(2 * index);
 			this.m_namesArray.RemoveAt(2 * index);
-			this.List.Remove((object)fileName);
+			this.List.Remove(fileName);
 		}
 
 		private void RemoveAttachmentAt(int index)
