@@ -154,7 +154,7 @@ namespace LanvoDex.ColorSpace
           {
               lock (s_syncObject)
               {
-                  BrilaLioCache colorSpace = PdfNewDocument.Cache.Search((BrilaLioCache)this);
+                  BrilaLioCache colorSpace = PdfNewDocument.Cache.Search(this);
                   IEnabledState colorSpaceObject = null;
                   if (colorSpace != null)
                   {
