@@ -270,7 +270,7 @@ namespace LanvoDex.General.Render.Font
         {
             foreach (object key in dict.GetKeys())
             {
-                map[key] = (object)dict.GetEntry(key as PdfNameObject);
+                map[key] = dict.GetEntry(key as PdfNameObject);
             }
         }
 
