@@ -36,7 +36,7 @@ namespace LanvoDex.General.Render.Function
 			{
 				throw new Exception("Invalid sample count in Function, Type 0");
 			}
-			if (bits > 0 && count * bits > (long)data.Length * 8L)
+			if (bits > 0 && count * bits > data.Length * 8L)
 			{
 				throw new Exception("Sample data too short in Function, Type 0");
 			}
@@ -44,7 +44,7 @@ namespace LanvoDex.General.Render.Function
 			double[] array = new double[num];
 			int bitsAvailable = 0;
 			int buffer = 0;
-			double scale = 1.0 / (Math.Pow(2.0, (double)bits) - 1.0);
+			double scale = 1.0 / (Math.Pow(2.0, bits) - 1.0);
 			int j = 0;
 			int index = 0;
 			while (index < num)
@@ -52,11 +52,11 @@ namespace LanvoDex.General.Render.Function
 				while (bitsAvailable < bits)
 				{
 					buffer <<= 8;
-					buffer |= (int)data[j++];
+					buffer |= data[j++];
 					bitsAvailable += 8;
 				}
 				bitsAvailable -= bits;
-				array[index] = (double)(buffer >> bitsAvailable) * scale;
+				array[index] = (buffer >> bitsAvailable) * scale;
 				buffer &= (1 << bitsAvailable) - 1;
 				index++;
 			}
@@ -81,7 +81,7 @@ namespace LanvoDex.General.Render.Function
 				float clipped = Math.Min(Math.Max(inputs[inputOffset + i], domainMin), domainMax);
 				float position = Interpolate(clipped, domainMin, domainMax, GetEncode(2 * i), GetEncode(2 * i + 1));
 				int dimensionSize = GetSize(i);
-				position = Math.Min(Math.Max(position, 0f), (float)(dimensionSize - 1));
+				position = Math.Min(Math.Max(position, 0f), (dimensionSize - 1));
 				int lower = position < dimensionSize - 1
 					? (int)Math.Floor((double)position)
 					: (int)(position - 1f);
