@@ -43,7 +43,7 @@ namespace LanvoDex.Graphics
             float[] domain = new float[] { 0f, 1f };
             int componentCount = GetComponentCount(colorSpace);
             int maxComponentValue = this.GetMaxComponentValue(colorSpace);
-            float[] range = CreateRange(componentCount, (float) maxComponentValue);
+            float[] range = CreateRange(componentCount, maxComponentValue);
             int[] sizes = new int[1];
             float step = 1f;
             int sampleCount;
