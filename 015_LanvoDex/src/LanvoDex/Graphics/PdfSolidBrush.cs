@@ -47,7 +47,7 @@ namespace LanvoDex.Graphics
 			else if (color is PdfCalGrayColor)
 			{
 				PdfCalGrayColor cgray = (PdfCalGrayColor)color;
-				m_color = new PdfRGBColor((float)(byte)cgray.Gray);
+				m_color = new PdfRGBColor((byte)cgray.Gray);
 				m_color.Gray = Convert.ToSingle(cgray.Gray);
 			}
 			else if (color is PdfLabColor)
@@ -60,7 +60,7 @@ namespace LanvoDex.Graphics
 				LanvoDex.ColorSpace.PdfICCColor icc = (LanvoDex.ColorSpace.PdfICCColor)color;
 				if (icc.ColorSpaces.AlternateColorSpace is PdfCalGrayColorSpace)
 				{
-					m_color = new PdfRGBColor((float)(byte)icc.ColorComponents[0]);
+					m_color = new PdfRGBColor((byte)icc.ColorComponents[0]);
 					m_color.Gray = Convert.ToSingle(icc.ColorComponents[0]);
 				}
 				else if (icc.ColorSpaces.AlternateColorSpace is PdfCalRGBColorSpace)
@@ -81,7 +81,7 @@ namespace LanvoDex.Graphics
 							m_color = new PdfRGBColor((byte)icc.ColorComponents[0], (byte)icc.ColorComponents[1], (byte)icc.ColorComponents[2]);
 							break;
 						case "Gray":
-							m_color = new PdfRGBColor((float)(byte)icc.ColorComponents[0]);
+							m_color = new PdfRGBColor((byte)icc.ColorComponents[0]);
 							m_color.Gray = Convert.ToSingle(icc.ColorComponents[0]);
 							break;
 						default:
