@@ -96,7 +96,7 @@ internal class LayoutAligner
             foreach (ItemLocation item2 in neighbours)
             {
                 LayoutElement element = item2.Item;
-                if (GeometryComparer.IsAligned(element, (LayoutElement)list))
+                if (GeometryComparer.IsAligned(element, list))
                 {
                     list.Add(element);
                     item2.Reset();
