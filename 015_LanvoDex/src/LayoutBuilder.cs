@@ -43,7 +43,7 @@ internal class LayoutBuilder
         this.container = container;
 		bounds = GetTextBounds(area);
 		IContainerInfo @object = new ItemSet(container, session);
-		layouter.Layout(@object, bounds, (IResourceSource2)session, false);
+		layouter.Layout(@object, bounds, session, false);
 	}
 
 	public PathElement2 Build()
