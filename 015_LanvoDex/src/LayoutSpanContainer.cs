@@ -24,7 +24,7 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
         ChartSeriesElement element = new ChartSeriesElement();
         foreach (IScalable span in this.spans)
         {
-            PathElement2 child = (PathElement2)span.GetElement();
+            PathElement2 child = span.GetElement();
             if (child != null)
             {
                 element.AddChild(child);
@@ -80,7 +80,7 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
         item.Offset(this.Length());
         this.length += item.Offset();
         this.offset = this.length;
-        this.extent.ExpandTo((Dimension2)item);
+        this.extent.ExpandTo(item);
         this.spans.Add(item);
     }
 
