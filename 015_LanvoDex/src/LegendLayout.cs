@@ -208,7 +208,7 @@ internal partial class LegendLayout
             }
         }
 
-        this.context.CurrentState().hvi((PathElement2)this.alkn);
+        this.context.CurrentState().hvi(this.alkn);
     }
 
     internal void AddEntries(PathElement2 marker, string text)
@@ -278,7 +278,7 @@ internal partial class LegendLayout
             offset += spacing / 2f;
             row.Shapes.Data = new TransformMatrix();
             row.Shapes.Effect.ahbe(0f, offset);
-            this.alkn.hvi((PathElement2)row.Shapes);
+            this.alkn.hvi(row.Shapes);
             offset = offset + row.Size.Height;
             offset += spacing / 2f;
         }
@@ -288,9 +288,9 @@ internal partial class LegendLayout
     {
         RectangleF rect = new RectangleF(0f, 0f, this.MaxEntryWidth, this.ContentHeight);
         PathGeometry2 background = PathGeometry2.FromRect2(rect);
-        TextLayoutHelper.AddSeriesItems(background, this.legend.Format2(), (ShapeStyleBase)this.context.StyleResolver().nja(), 0);
+        TextLayoutHelper.AddSeriesItems(background, this.legend.Format2(), this.context.StyleResolver().nja(), 0);
         // Inserted at index 0 so the background is drawn beneath the rows added earlier.
-        this.alkn.hvg(0, (PathElement2)background);
+        this.alkn.hvg(0, background);
     }
 
     private void AddEntry(SeriesState entry, string text, PathElement2 marker)
@@ -298,7 +298,7 @@ internal partial class LegendLayout
         ChartSeriesElement element = new ChartSeriesElement();
         TextElement5 label = this.CreateLabel(entry, text);
         element.hvi(marker);
-        element.hvi((PathElement2)label);
+        element.hvi(label);
         SizeF size = this.MeasureEntry(label);
         ShapeRow row = this.GetRow(size);
         row.AddShape(element, size);
