@@ -15,7 +15,7 @@ internal class LineSegment3 : DrawableElement
 	private static readonly IComparer byYComparer;
 	internal LineSegment3(PathGeometry2 geometry)
 	{
-		if ((int)geometry.Matrix().Brush.BrushType() == 0)
+		if (geometry.Matrix().Brush.BrushType() == 0)
 		{
 			color = ColorConverter.ToSystemColor((geometry.Matrix().Brush as SolidPaintBrush).Pattern());
 		}
