@@ -673,7 +673,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarksCollection = new PdfBookmarkCollection();
-        Catalog.fgw("Outlines", new PdfReferenceHolder((BrilaLioWrapper)m_bookmarksCollection));
+        Catalog.fgw("Outlines", new PdfReferenceHolder(m_bookmarksCollection));
         return m_bookmarksCollection;
     }
 
@@ -699,7 +699,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             {
                 PdfCrossTable crossTable = CrossTable;
                 this.jan(new PdfCrossTable(crossTable.XrefOffset, crossTable.vgx()));
-                CrossTable.vgs((PdfDocumentBase)this);
+                CrossTable.vgs(this);
 
                 try
                 {
@@ -899,7 +899,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         m_sections = new PdfSectionCollection(this);
 
         PdfCrossTable cTable = new PdfCrossTable(stream, this);
-        cTable.vgs((PdfDocumentBase)this);
+        cTable.vgs(this);
         this.jan(cTable);
 
         m_isEncrypt = CheckIsEncrypt();
@@ -1229,7 +1229,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
     private void WriteDocument(PdfWriter writer)
     {
-        writer.__n4e07408562bedb8b60ce05c1((PdfDocumentBase)this);
+        writer.__n4e07408562bedb8b60ce05c1(this);
 
         if (m_pageNumbersChanged)
         {
