@@ -12,14 +12,14 @@ internal abstract class MappedKeyResolver : KeyResolver
         System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
         foreach (int key in keys)
         {
-            if (mapping.ContainsKey((object)key))
+            if (mapping.ContainsKey(key))
             {
-                arrayList.Add(mapping[(object)key]);
+                arrayList.Add(mapping[key]);
             }
         }
         foreach (int value in arrayList)
         {
-            keys.Add((object)value);
+            keys.Add(value);
         }
     }
 }
