@@ -151,7 +151,7 @@ internal partial class MaxpTable : FontTable
 
     internal override void ReadTable(BigEndianReader reader)
     {
-        reader.Seek((long)this.Offset);
+        reader.Seek(this.Offset);
         this.versionNumber = reader.ReadFixed();
         this.numGlyphs = reader.ReadUInt16();
         this.maxPoints = reader.ReadUInt16();
