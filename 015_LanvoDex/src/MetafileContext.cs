@@ -77,7 +77,7 @@ WarningLog().Warn(WarningTypeCore.Layout,WarningSourceCore.Metafile,message);
 RenderState().IsHidden = true;
 }
 public void ReportWarning(string message,string argument){
-WarningLog().Warn(WarningTypeCore.Layout,WarningSourceCore.Metafile,message ,(object)argument);
+WarningLog().Warn(WarningTypeCore.Layout,WarningSourceCore.Metafile,message ,argument);
 RenderState().IsHidden = true;
 }
 public void ValidateRecord(GdiEmfPlusRecordType recordType){
