@@ -18,7 +18,7 @@ class MetafileHeader3
     {
         get
         {
-            return (int)this.numberOfObjects;
+            return this.numberOfObjects;
         }
     }
 
