@@ -321,8 +321,8 @@ internal class MetafilePlayer3 : IDisposable
 		// Version and flags are read only to advance the stream past them to the DPI values.
 		this.DataReader.ReadInt32(); // Version
 		this.DataReader.ReadInt32(); // Flags
-		this.renderContext.UnitConverter().DpiX( (double) this.DataReader.ReadUInt32() );
-		this.renderContext.UnitConverter().DpiY( (double) this.DataReader.ReadUInt32() );
+		this.renderContext.UnitConverter().DpiX( this.DataReader.ReadUInt32() );
+		this.renderContext.UnitConverter().DpiY( this.DataReader.ReadUInt32() );
 	}
 
 	/// <summary>EmfPlusEndContainerRecord</summary>
