@@ -15,7 +15,7 @@ internal class MetafileReader2 : BinaryReader
     internal int[] ReadCountedInt16Array()
     {
         ushort count = base.ReadUInt16();
-        return ReadInt16Array((int)count);
+        return ReadInt16Array(count);
     }
     internal int[] ReadInt16Array(int count)
     {
@@ -89,7 +89,7 @@ internal class MetafileReader2 : BinaryReader
     internal PointF[] ReadPointFArray()
     {
         ushort count = base.ReadUInt16();
-        return ReadPointFArray((int)count);
+        return ReadPointFArray(count);
     }
     internal PointF[] ReadPointFArray(int count)
     {
@@ -107,8 +107,8 @@ internal class MetafileReader2 : BinaryReader
     internal PointF[][] ReadPointFJaggedArray()
     {
         ushort count = base.ReadUInt16();
-        PointF[][] polygons = new PointF[(int)count][];
-        int[] counts = ReadInt16Array((int)count);
+        PointF[][] polygons = new PointF[count][];
+        int[] counts = ReadInt16Array(count);
         int index = 0;
         while (index < count)
         {
