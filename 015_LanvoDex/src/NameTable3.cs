@@ -22,16 +22,16 @@ internal class NameTable3 : FontTable
         recordsById = new System.Collections.Hashtable();
         rawData = new byte[(long)Length];
         long savedPosition = node.Value.abju().__nd4735e3a265e16eee03f5971().Position;
-        node.Value.abju().__nd4735e3a265e16eee03f5971().Position = (long)offset;
+        node.Value.abju().__nd4735e3a265e16eee03f5971().Position = offset;
         node.Value.abju().__nd4735e3a265e16eee03f5971().Read(rawData, 0, (int)length);
         node.Value.abju().__nd4735e3a265e16eee03f5971().Position = savedPosition;
     }
     internal override void ReadTable(BigEndianReader reader)
     {
         rawData = new byte[(long)Length];
-        reader.Seek((long)Offset);
+        reader.Seek(Offset);
         reader.ReadBytes((int)Length).CopyTo(rawData, 0);
-        reader.Seek((long)Offset);
+        reader.Seek(Offset);
         reader.ReadUInt16();
         ushort count = reader.ReadUInt16();
         records = new NameRecordTable();
