@@ -221,7 +221,7 @@ internal partial class Os2Table : FontTable
 
     internal override void ReadTable(BigEndianReader reader)
     {
-        reader.Seek((long) this.Offset);
+        reader.Seek(this.Offset);
         this.version = reader.ReadUInt16();
         this.xAvgCharWidth = reader.ReadInt16();
         this.weightClass = reader.ReadUInt16();
