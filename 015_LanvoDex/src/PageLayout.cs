@@ -134,7 +134,7 @@ internal class PageLayout : IParagraphArea
             FlowBox slot = new FlowBox();
             slot.SetHeight(bounds.Height);
             slot.SetWidth(width);
-            slot.SetLeft(bounds.X + (width + gap) * (double)j);
+            slot.SetLeft(bounds.X + (width + gap) * j);
             slot.SetTop(bounds.Y);
             slots[j] = slot;
         }
