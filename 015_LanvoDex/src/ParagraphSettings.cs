@@ -12,7 +12,7 @@ internal class ParagraphSettings {
     private readonly ObjectResolver resolver = new ObjectResolver();
 
     static ParagraphSettings() {
-        defaultProvider = new ElementHolder((ElementTemplate)DmlParagraphDefaults.Instance);
+        defaultProvider = new ElementHolder(DmlParagraphDefaults.Instance);
     }
 
     public ParagraphSettings() {
@@ -109,11 +109,11 @@ internal class ParagraphSettings {
     }
 
     internal void BindParagraph(ParagraphSettings paragraph) {
-        resolver.Parent = new ElementHolder((ElementTemplate)paragraph.resolver);
+        resolver.Parent = new ElementHolder(paragraph.resolver);
     }
 
     internal void BindDefaults(DmlParagraphDefaults defaults) {
-        resolver.Parent = new ElementHolder((ElementTemplate)defaults);
+        resolver.Parent = new ElementHolder(defaults);
     }
 
     private void SetValue(DmlParagraphPropertiesIds id, object value) {
@@ -135,7 +135,7 @@ internal class ParagraphSettings {
         }
 
         public ElementTemplate Template {
-            get { return (ElementTemplate)chain.GetNode(owner.Indent).resolver; }
+            get { return chain.GetNode(owner.Indent).resolver; }
         }
 
         ElementTemplate IProvider.Template() { return Template; }
