@@ -116,6 +116,6 @@ internal class PathElement
 		SolidBrush brush = new SolidBrush(lineColor);
 		// The path and its brush go in as a consecutive pair.
 		batch.PathBrushes.Add(path.GetPath());
-		batch.PathBrushes.Add((object)brush);
+		batch.PathBrushes.Add(brush);
 	}
 }
