@@ -283,7 +283,7 @@ internal partial class PdfContentWriter : PdfWriter2
         WriteOperatorText(PdfOperators.Tag);
     }
     public void WriteName(PdfName fontName){
-        if(PdfName.Equality(fontName, (PdfName)null)){
+        if(PdfName.Equality(fontName, null)){
             throw new ArgumentNullException("fontName");
         }
         stream.AppendString(fontName.ToString());
@@ -481,7 +481,7 @@ internal partial class PdfContentWriter : PdfWriter2
     }
     public void WriteNameOperator(PdfName name)
     {
-        if(PdfName.Equality(name, (PdfName)null) || PdfName.AreEqual(name, string.Empty))
+        if(PdfName.Equality(name, null) || PdfName.AreEqual(name, string.Empty))
         {
             throw new ArgumentNullException("name");
         }
@@ -504,7 +504,7 @@ internal partial class PdfContentWriter : PdfWriter2
         WriteNameAndBool(new PdfName(layerName), layerType);
     }
     public void WriteNameAndBool(PdfName layerName, bool layerType){
-        if (PdfName.Equality(layerName, (PdfName)null))
+        if (PdfName.Equality(layerName, null))
         {
             throw new ArgumentNullException("layerName");
         }
@@ -610,7 +610,7 @@ internal partial class PdfContentWriter : PdfWriter2
                 stream.AppendString("\x0020");
             }
         }
-        if (PdfName.Inequality(name, (PdfName)null))
+        if (PdfName.Inequality(name, null))
         {
             stream.AppendString(name.ToString());
             stream.AppendString("\x0020");
@@ -705,7 +705,7 @@ internal partial class PdfContentWriter : PdfWriter2
         {
             throw new ArgumentNullException("value");
         }
-        byte[] data = value.Encrypt((PdfDocumentBase)null);
+        byte[] data = value.Encrypt(null);
         stream.AppendBytes(data);
     }
 
