@@ -97,11 +97,11 @@ internal class PdfFont2 : FontProgramBase, ITextRun
     [System.Runtime.CompilerServices.SpecialName]
     public virtual CultureNameTable Pen()
     {
-        if (cachedName == (string)null)
+        if (cachedName == null)
         {
             lock (cachedNameLock)
             {
-                if (cachedName == (string)null)
+                if (cachedName == null)
                 {
                     cachedName = new CultureNameTable(Name() != null ? Name() : string.Empty);
                 }
@@ -119,11 +119,11 @@ internal class PdfFont2 : FontProgramBase, ITextRun
     [System.Runtime.CompilerServices.SpecialName]
     public virtual CultureNameTable Outline()
     {
-        if (cachedAlternateName == (string)null)
+        if (cachedAlternateName == null)
         {
             lock (cachedAlternateNameLock)
             {
-                if (cachedAlternateName == (string)null)
+                if (cachedAlternateName == null)
                 {
                     cachedAlternateName = new CultureNameTable(Name() != null ? Name() : string.Empty);
                 }
