@@ -122,13 +122,13 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             font.Items().Add(baseCode);
             try
             {
-                ValueBase start = new NameValue(actionTable.GetEntry((int)(ushort)accentCode));
+                ValueBase start = new NameValue(actionTable.GetEntry((ushort)accentCode));
                 GlyphPage startLayout = null;
 
                 startLayout = this.font.FindGlyph(start);
 
 
-                ValueBase end = new NameValue(actionTable.GetEntry((int)(ushort)baseCode));
+                ValueBase end = new NameValue(actionTable.GetEntry((ushort)baseCode));
                 GlyphPage endLayout = null;
 
                 endLayout = this.font.FindGlyph(end);
