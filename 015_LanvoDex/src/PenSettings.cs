@@ -77,7 +77,7 @@ internal partial class PenSettings
         DashOffset = 0;
     }
     public PenSettings(ArgbColor item, float width)
-        : this((PsBrush)new SolidPaintBrush(item), width)
+        : this(new SolidPaintBrush(item), width)
     {
         StrokeColor = item.ToColor();
     }
