@@ -36,13 +36,13 @@ internal class PostScriptArrayReader : ObjectLoaderBase
                     for (int i = 0; i < num; i++)
                     {
                         operandReader.MoveNext();
-                        this.numberStack.Push((double) operandReader.ReadUnsignedByte());
+                        this.numberStack.Push(operandReader.ReadUnsignedByte());
                     }
                     this.CurrentTarget().Add("[");
                     return;
                 }
             case LanvoDex.General.Paper.Font.PostScript.Objects.PSObjectTypeEnum.Int:
-                this.numberStack.Push((double) operandReader.ReadInteger());
+                this.numberStack.Push(operandReader.ReadInteger());
                 return;
 
             case LanvoDex.General.Paper.Font.PostScript.Objects.PSObjectTypeEnum.Real:
