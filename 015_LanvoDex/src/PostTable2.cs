@@ -99,7 +99,7 @@ internal class PostTable2 : FontTable
     protected override void ReadContent(BigEndianReader reader)
     {
         base.ReadContent(reader);
-        reader.Seek((long)Offset);
+        reader.Seek(Offset);
         version = reader.ReadFixed();
         italicAngle = reader.ReadFixed();
         underlinePosition = reader.ReadInt16();
