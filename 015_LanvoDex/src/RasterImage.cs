@@ -106,7 +106,7 @@ internal class RasterImage : IDisposable
 		{
 			throw new ArgumentException(PdfNamedAction.Decode("", 9));
 		}
-		TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush((PsBrush)brush);
+		TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush(brush);
 		using (textureBrush)
 		{
 			Initialize((Bitmap)textureBrush.Image);
@@ -236,7 +236,7 @@ internal class RasterImage : IDisposable
 	public void SavePng(Stream stream)
 	{
 		EnsureDpi();
-		if ((int)EnvironmentHelper.GetPlatform() == 0)
+		if (EnvironmentHelper.GetPlatform() == 0)
 		{
 			SavePng(m_bitmap, stream);
 		}
@@ -267,7 +267,7 @@ internal class RasterImage : IDisposable
 	{
 		ImageCodecInfo codecInfo = ImageCodecs.GetEncoder(ImageFormat.Jpeg);
 		EncoderParameters ep = new EncoderParameters();
-		ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+		ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
 
 		try
 		{
@@ -306,7 +306,7 @@ internal class RasterImage : IDisposable
 
 	public static byte[] NormalizeBitmapBytes(byte[] b)
 	{
-		if ((int)EnvironmentHelper.GetPlatform() == 0)
+		if (EnvironmentHelper.GetPlatform() == 0)
 		{
 			return b;
 		}
