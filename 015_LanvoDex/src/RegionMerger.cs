@@ -101,7 +101,7 @@ class RegionMerger
         {
             return;
         }
-        group = CollectGroup((IEnumerable)runs.ItemAt(runIndex + 1), false);
+        group = CollectGroup(runs.ItemAt(runIndex + 1), false);
         SplitGroup(group);
     }
 
