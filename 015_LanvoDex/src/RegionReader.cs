@@ -36,7 +36,7 @@ static class RegionReader
 		}
 		foreach (RectangleF rectangle in array)
 		{
-			path.hvi((PathElement2)PathBuilder4.FromRectangle(rectangle));
+			path.hvi(PathBuilder4.FromRectangle(rectangle));
 		}
 		return path;
 	}
