@@ -174,7 +174,7 @@ internal class RenderNode {
 
     private void AppendPath(PathGeometry2 target, PathBuilder4 path) {
         if (path.SegmentCount() > 0) {
-            target.Add((PathElement2)path);
+            target.Add(path);
         }
     }
 }
