@@ -17,7 +17,7 @@ class ResourceGroup
         currentIndex = reader.ReadUInt16();
         itemCount = reader.ReadUInt16();
         items = new List<ResourceItem>();
-        for (int i = 0; i < (int)itemCount; i++)
+        for (int i = 0; i < itemCount; i++)
         {
             ushort itemOffset = reader.ReadUInt16();
             ResourceItem item = new ResourceItem(itemOffset);
