@@ -24,6 +24,6 @@ internal class ScaledMeasurer : IMeasurable
 		ScaledFont fontMetrics = token.Owner.Data().Alignment();
 		double width = fontMetrics.MeasureWidth(text);
 		int count = TextCodeEnumerator.CountCodes(text);
-		return width * (scale - 1.0) / (double)count;
+		return width * (scale - 1.0) / count;
 	}
 }
