@@ -39,7 +39,7 @@ internal class SectorChain
             streamMer.Write(buff512, 0, count);
 
             // Little-endian assembly of the link; bytes 01 02 00 00 give 0x201.
-            s = ((uint)buff512[count] | ((uint)buff512[count + 1] << 8) |
+            s = (buff512[count] | ((uint)buff512[count + 1] << 8) |
                 ((uint)buff512[count + 2] << 16) | ((uint)buff512[count + 3] << 24));
         }
 
