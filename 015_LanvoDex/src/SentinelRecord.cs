@@ -9,8 +9,8 @@ internal class SentinelRecord : EncryptionEntry
 	{
 		ValueStore store = new ValueStore();
 		store.ReplaceExtraShort(0);
-		store.AddShort((short)1764);
-		store.AddShort((short)1765);
+		store.AddShort(1764);
+		store.AddShort(1765);
 		store.ReplaceInt(61472);
 		return store;
 	}
