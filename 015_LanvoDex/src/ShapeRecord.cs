@@ -224,11 +224,11 @@ internal class ShapeRecord : SerializableBase
 			options.ReplaceShort((short)record.SecondaryShapeType);
 			// The header length is the 36 fixed body bytes plus the name bytes, e.g. "ab" becomes
 			// 6 bytes with its null, giving 42.
-			options.ReplaceLong((long)(nameLength + 36));
+			options.ReplaceLong((nameLength + 36));
 			record.Header = options.BuildValueRecord();
 			record.Header.Write(writer);
-			BinaryHelper.WriteByteFromShort(writer, (short)(byte)record.SecondaryShapeType);
-			BinaryHelper.WriteByteFromShort(writer, (short)(byte)record.ShapeType);
+			BinaryHelper.WriteByteFromShort(writer, (byte)record.SecondaryShapeType);
+			BinaryHelper.WriteByteFromShort(writer, (byte)record.ShapeType);
 			writer.Write(record.Identifier);
 			BinaryHelper.WriteInt16FromInt(writer, record.OptionFlags);
 			BinaryHelper.WriteInt32FromLong(writer, record.Left);
