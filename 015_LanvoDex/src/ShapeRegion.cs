@@ -78,7 +78,7 @@ internal partial class ShapeRegion : DrawableElement
    {
     if (solidBrush != null)
     {
-     ((IDisposable)solidBrush).Dispose();
+     solidBrush.Dispose();
     }
    }
   }
@@ -93,7 +93,7 @@ internal partial class ShapeRegion : DrawableElement
    {
     if (pen != null)
     {
-     ((IDisposable)pen).Dispose();
+     pen.Dispose();
     }
    }
   }
