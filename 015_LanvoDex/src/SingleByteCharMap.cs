@@ -25,6 +25,6 @@ internal class SingleByteCharMap : CmapSubtable {
 		if (character > 255) {
 			return 0;
 		}
-		return glyphIds[(int)character];
+		return glyphIds[character];
 	}
 }
