@@ -12,7 +12,7 @@ internal class Statistics
 			double num = (double)obj;
 			result += num;
 		}
-		return result / (double)values.Count;
+		return result / values.Count;
 	}
 
 	internal static void MeanAndStdDev(ArrayList values, out double mean, out double stdDev)
