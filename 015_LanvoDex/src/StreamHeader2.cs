@@ -464,10 +464,10 @@ internal class StreamHeader2 : ReaderBase
     {
       ValueStore progID = new ValueStore();
       progID.ReplaceExtraShort(0);
-      progID.AddShort((short) 1130);
-      progID.AddShort((short) 1131);
-      progID.AddShort((short) 1762);
-      progID.AddShort((short) 1763);
+      progID.AddShort(1130);
+      progID.AddShort(1131);
+      progID.AddShort(1762);
+      progID.AddShort(1763);
       progID.ReplaceInt(61469);
       return progID;
     }
@@ -516,9 +516,9 @@ internal class StreamHeader2 : ReaderBase
 
     protected virtual bool HasValidTag()
     {
-      if ((int) this.Header.Category == 1131)
+      if (this.Header.Category == 1131)
         return true;
-      return (int) this.Header.Category == 1763;
+      return this.Header.Category == 1763;
     }
 
     protected virtual int ComputeLength()
@@ -552,8 +552,8 @@ internal class StreamHeader2 : ReaderBase
     {
       ValueStore progID = new ValueStore();
       progID.ReplaceExtraShort(0);
-      progID.AddShort((short) 1960);
-      progID.AddShort((short) 1961);
+      progID.AddShort(1960);
+      progID.AddShort(1961);
       progID.ReplaceInt(61471);
       return progID;
     }
@@ -568,12 +568,12 @@ internal class StreamHeader2 : ReaderBase
 
     protected override bool HasValidTag()
     {
-      return (int) this.Header.Category == 1961;
+      return this.Header.Category == 1961;
     }
 
     protected override int ComputeLength()
     {
-      if ((int) this.Header.Category != 1960)
+      if (this.Header.Category != 1960)
         return 33;
       return 17;
     }
