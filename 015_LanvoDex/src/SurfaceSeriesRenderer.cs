@@ -46,7 +46,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 				RectangleF bounds = new RectangleF(pointF.X - anchor.Scale / 2f, pointF.Y - anchor.Scale / 2f, anchor.Scale, anchor.Scale);
 				PathGeometry2 bubble = CreateBubbleShape(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), bounds, context);
 				context.CurrentState().hvi(bubble);
-				LabelLayout label = LabelLayout.CreateFromMarker(i, dataPoint, (DmlChartBase)series, context, anchor);
+				LabelLayout label = LabelLayout.CreateFromMarker(i, dataPoint, series, context, anchor);
 				this.AddLabelLayout(label);
 			}
 		}
@@ -62,7 +62,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 			AddSeries(legend, context);
 			return;
 		}
-		string[] labels = ChartSeriesBuilder.GetCategoryLabels((DmlChartBase)series, dataPoint);
+		string[] labels = ChartSeriesBuilder.GetCategoryLabels(series, dataPoint);
 		for (int i = 0; i < labels.Length; i++)
 		{
 			ChartSeriesElement entry = ShapeFactory2.CreateSizedRectangle(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), legend.LegendBounds, context);
@@ -86,7 +86,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 		PathBuilder4 path = new PathBuilder4();
 		path.AddElements(arcBuilder);
 		geometry.hvi(path);
-		TextLayoutHelper.AddSeriesItems(geometry, state.GetOrCreateElementConfig(), (ShapeStyleBase)context.StyleResolver().nix(), index);
+		TextLayoutHelper.AddSeriesItems(geometry, state.GetOrCreateElementConfig(), context.StyleResolver().nix(), index);
 		return geometry;
 	}
 
