@@ -19,7 +19,7 @@ internal class TableHeader : SerializableBase
     {
         ValueStore tx = new ValueStore();
         tx.ReplaceExtraShort(0);
-        tx.ReplaceShort((short) 0);
+        tx.ReplaceShort(0);
         tx.ReplaceInt(61456);
         tx.ReplaceLong(4L);
         return tx;
