@@ -76,7 +76,7 @@ internal class TextLayoutHelper
 		if (config.Context() != null)
 		{
 			style.ApplyColors(config.Context(), index);
-			style.ItemStyle().Cache = (ColorModifier)null;
+			style.ItemStyle().Cache = null;
 			pen = config.Context().CreatePen(style.ItemStyle());
 		}
 		if (pen == null)
@@ -91,7 +91,7 @@ internal class TextLayoutHelper
 		PsBrush brush = style.CreateShape(index, element);
 		if (config.Settings() != null)
 		{
-			style.ItemStyle().Cache = (ColorModifier)null;
+			style.ItemStyle().Cache = null;
 			brush = config.Settings().GetDefault(style.ItemStyle());
 		}
 		OffsetTexture(brush, style.ItemStyle().Bounds);
