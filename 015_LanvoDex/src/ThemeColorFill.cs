@@ -15,7 +15,7 @@ internal partial class ThemeColorFill : ItemGroup
     protected override ArgbColor ComputeInitial(IThemeResolver resolver)
     {
         IColorScheme scheme = resolver.ResolveColor(ThemeColor());
-        return scheme.Accumulate(resolver, (ColorModifier)null);
+        return scheme.Accumulate(resolver, null);
     }
 
     public override IColorScheme Clone()
