@@ -30,7 +30,7 @@ internal partial class OpenTypeFace : FontProgramBase, ITextRun
         charMapper = new CharMapper(this);
         tables = ActionCollection2.Create();
         tables.Next = new FontHeaderTable2(tables);
-        tables.Next.SetIndexToLocFormat((short)1);
+        tables.Next.SetIndexToLocFormat(1);
         tables.Style = new HheaTableReader(tables);
         tables.Border = new HorizontalMetricsTable(tables);
         tables.Parent = new MaxpTable(tables);
