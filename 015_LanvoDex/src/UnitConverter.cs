@@ -193,7 +193,7 @@ internal class UnitConverter
 
     public static double HalvedValue(int value)
     {
-        return (((double) value) / 2.0);
+        return ((value) / 2.0);
     }
 
     public static int EighthPointsRounded(double value)
@@ -203,7 +203,7 @@ internal class UnitConverter
 
     public static double EighthPointsToValue(int value)
     {
-        return (((double) value) / 8.0);
+        return ((value) / 8.0);
     }
 
     public static int TwoAndHalfScaled(int value)
@@ -218,7 +218,7 @@ internal class UnitConverter
 
     public static double TwipsToPoints(int value)
     {
-        return (((double) value) / 20.0);
+        return ((value) / 20.0);
     }
 
     public static double TwipsToPointsExact(double value)
@@ -228,12 +228,12 @@ internal class UnitConverter
 
     public static double TwipsToCentimeters(int value)
     {
-        return (((double) value) / 56.69291338582678);
+        return ((value) / 56.69291338582678);
     }
 
     public static double QuarterHundredthsToValue(int value)
     {
-        return (((double) value) / 240.0);
+        return ((value) / 240.0);
     }
 
     public static int TwipsToPixelsRounded(int value)
@@ -248,12 +248,12 @@ internal class UnitConverter
 
     public static int EmuToTwipsRounded(int value)
     {
-        return MathUtil.RoundToInt(((double) value) / 635.0);
+        return MathUtil.RoundToInt((value) / 635.0);
     }
 
     public static int TwipsToEmuRounded(int value)
     {
-        return MathUtil.RoundToInt(((double) value) * 635.0);
+        return MathUtil.RoundToInt((value) * 635.0);
     }
 
     public static int PointsToEmuRounded(double value)
@@ -268,7 +268,7 @@ internal class UnitConverter
 
     public static double EmuToPoints(int value)
     {
-        return (((double) value) / 12700.0);
+        return ((value) / 12700.0);
     }
 
     public static double EmuToPointsExact(double value)
@@ -288,7 +288,7 @@ internal class UnitConverter
 
     public static double ScaleToEmu(int value, double dpi)
     {
-        return PointsToEmuRounded(ScaleToPoints((double) value, dpi));
+        return PointsToEmuRounded(ScaleToPoints(value, dpi));
     }
 
     public static RectangleF ScaleRectangle(RectangleF value, double dpi)
@@ -303,12 +303,12 @@ internal class UnitConverter
 
     public static double EmuToInches(int value)
     {
-        return (((double) value) / 914400.0);
+        return ((value) / 914400.0);
     }
 
     public static float EmuToPixelsFloat(int value)
     {
-        return (float) PointsToPixelsDefault(((double) value) / 12700.0);
+        return (float) PointsToPixelsDefault((value) / 12700.0);
     }
 
     public static RectangleF RectangleEmuToPixels(RectangleF value)
@@ -318,7 +318,7 @@ internal class UnitConverter
 
     public static double AngleUnitsToTenthDegrees(int value)
     {
-        return (((double) value) / 36000.00000000001);
+        return ((value) / 36000.00000000001);
     }
 
     public static int ScaledPointsRounded(double point, double dpi)
@@ -328,7 +328,7 @@ internal class UnitConverter
 
     public static int IntToPixelsRounded(int value)
     {
-        return ScaledPointsRounded((double) value, 96.0);
+        return ScaledPointsRounded(value, 96.0);
     }
 
     public static int ThousandthsRounded(double value)
@@ -338,7 +338,7 @@ internal class UnitConverter
 
     public static float ThousandthsToFloat(int value)
     {
-        return (((float) value) / 1000f);
+        return ((value) / 1000f);
     }
 
     public static int ScaleByFifty(int value)
@@ -358,7 +358,7 @@ internal class UnitConverter
 
     public static float HalfThousandToFloat(int value)
     {
-        return (((float) value) / 500f);
+        return ((value) / 500f);
     }
 
     public static RectangleF RectangleToRectangleF(Rectangle value)
@@ -388,7 +388,7 @@ internal class UnitConverter
 
     public static float ThousandthsPerPicaToFloat(int value)
     {
-        return ((((float) value) / 1000f) / 12f);
+        return (((value) / 1000f) / 12f);
     }
 
     public static ArgbColor CopyOrSame(ArgbColor value)
@@ -402,7 +402,7 @@ internal class UnitConverter
 
     public static double FixedPointToDouble(int value)
     {
-        return (((double) value) / 65536.0);
+        return ((value) / 65536.0);
     }
 
     public static int DoubleToFixedPoint(double value)
