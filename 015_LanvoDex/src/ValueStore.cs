@@ -136,7 +136,7 @@ internal class ValueStore
 	internal static ValueStore CreateSentinel()
 	{
 		ValueStore valueStore = new ValueStore();
-		valueStore.ReplaceShort((short)(-1));
+		valueStore.ReplaceShort((-1));
 		valueStore.ReplaceLong(-1L);
 		valueStore.ReplaceInt(-1);
 		valueStore.ReplaceExtraShort(-1);
