@@ -164,7 +164,7 @@ internal class XmlContentReader
 
 	public int GetAttributeInt(string name, int defaultValue)
 	{
-		string text = GetAttribute(name, (string)null);
+		string text = GetAttribute(name, null);
 		if (text == null)
 		{
 			return defaultValue;
@@ -174,7 +174,7 @@ internal class XmlContentReader
 
 	public double GetAttributeDouble(string name, double defaultValue)
 	{
-		string text = GetAttribute(name, (string)null);
+		string text = GetAttribute(name, null);
 		if (text == null)
 		{
 			return defaultValue;
@@ -184,7 +184,7 @@ internal class XmlContentReader
 
 	public bool GetAttributeBool(string name, bool defaultValue)
 	{
-		string text = GetAttribute(name, (string)null);
+		string text = GetAttribute(name, null);
 		if (text != null)
 		{
 			return IsTrueValue(text);
@@ -208,7 +208,7 @@ internal class XmlContentReader
 
 	public Guid GetAttributeGuid(string name, Guid defaultValue)
 	{
-		string text = GetAttribute(name, (string)null);
+		string text = GetAttribute(name, null);
 		if (text == null)
 		{
 			return defaultValue;
