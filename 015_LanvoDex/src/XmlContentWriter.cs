@@ -223,7 +223,7 @@ internal class XmlContentWriter
 	/// <param name="stream">The stream.</param>
 	public void WriteStream(Stream stream)
 	{
-		if ((object) stream is MemoryStream)
+		if (stream is MemoryStream)
 		{
 			this.WriteBinaryData(((MemoryStream) (object) stream).GetBuffer(), 0, (int) stream.Length);
 			return;
