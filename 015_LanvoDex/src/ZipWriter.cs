@@ -21,7 +21,7 @@ internal class ZipWriter
     public void AddBytes(string entryName, byte[] data)
     {
         StreamCopier2 entry = m_zipOutputStream.nua(entryName, null, data);
-        entry.aoim((short)0);
+        entry.aoim(0);
     }
     public void Finish()
     {
