@@ -411,8 +411,8 @@ internal class GlyphIndexMap : CmapSubtable
     reader.ReadUInt16();
     this.firstCode = reader.ReadUInt16();
     this.entryCount = reader.ReadUInt16();
-    this.glyphIds = new ushort[(int) this.entryCount];
-    for (int index = 0; index < (int) this.entryCount; ++index)
+    this.glyphIds = new ushort[this.entryCount];
+    for (int index = 0; index < this.entryCount; ++index)
       this.glyphIds[index] = reader.ReadUInt16();
     base.Read(reader);
   }
