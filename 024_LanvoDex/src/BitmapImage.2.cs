@@ -100,7 +100,7 @@ internal class BitmapImage : IDisposable
     {
         if (brush.GetBrushType() == PsBrushType.Texture)
         {
-            TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush((BrushElement)brush);
+            TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush(brush);
             try
             {
                 this.SetBitmap((Bitmap)textureBrush.Image);
@@ -110,7 +110,7 @@ internal class BitmapImage : IDisposable
             {
                 if (textureBrush != null)
                 {
-                    ((IDisposable)textureBrush).Dispose();
+                    textureBrush.Dispose();
                 }
             }
             return;
@@ -272,7 +272,7 @@ internal class BitmapImage : IDisposable
     public void SaveAsPng(Stream stream)
     {
         this.NormalizeResolution();
-        if ((int)EnvironmentHelper.GetPlatform() == 0)
+        if (EnvironmentHelper.GetPlatform() == 0)
         {
             BitmapImage.SavePng(this.bitmap, stream);
             return;
@@ -303,7 +303,7 @@ internal class BitmapImage : IDisposable
     {
         ImageCodecInfo jpegCodec = CodecRegistry.FindEncoder(ImageFormat.Jpeg);
         EncoderParameters encoderParameters = new EncoderParameters();
-        encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
+        encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, quality);
         try
         {
             image.Save(stream, jpegCodec, encoderParameters);
@@ -342,7 +342,7 @@ internal class BitmapImage : IDisposable
 
     public static byte[] NormalizeOrientation(byte[] data)
     {
-        if ((int)EnvironmentHelper.GetPlatform() == 0)
+        if (EnvironmentHelper.GetPlatform() == 0)
         {
             return data;
         }
@@ -573,9 +573,9 @@ internal class BitmapImage : IDisposable
             {
                 float opacity = 1f - (alpha[i] ^ 255) / 255f;
                 int index = i * 3;
-                colors[index] = (byte)ArgbColor.abhg(255, (int)colors[index], opacity);
-                colors[index + 1] = (byte)ArgbColor.abhg(255, (int)colors[index + 1], opacity);
-                colors[index + 2] = (byte)ArgbColor.abhg(255, (int)colors[index + 2], opacity);
+                colors[index] = (byte)ArgbColor.abhg(255, colors[index], opacity);
+                colors[index + 1] = (byte)ArgbColor.abhg(255, colors[index + 1], opacity);
+                colors[index + 2] = (byte)ArgbColor.abhg(255, colors[index + 2], opacity);
             }
             alpha = ArrayHelpers.EmptyBytes;
             hasTransparency = false;
