@@ -30,7 +30,7 @@ internal class BoundsMeasurer : ExportState
 
     public override void Visit(LayoutElement2 element)
     {
-        Enter((IPageSource)element);
+        Enter(element);
     }
 
     public override void Leave(LayoutElement2 element)
@@ -56,14 +56,14 @@ internal class BoundsMeasurer : ExportState
 
     public override void Visit(PageTextNode element)
     {
-        Enter((IPageSource)element);
+        Enter(element);
         AddRectangle(element.jbd());
         Exit();
     }
 
     public override void Visit(LineShape line)
     {
-        Enter((IPageSource)line);
+        Enter(line);
         if (line.izq() != null)
         {
             // Half the stroke width, because a stroke reaches half its width out on each side of
@@ -144,7 +144,7 @@ internal class BoundsMeasurer : ExportState
         {
             return global::System.Drawing.RectangleF.Empty;
         }
-        node.Accept((ExportState)this);
+        node.Accept(this);
         return bounds;
     }
 
@@ -174,7 +174,7 @@ internal class BoundsMeasurer : ExportState
         {
             // The clipping path is measured by a separate instance so its own bounds do not mix
             // with the running bounds.
-            rectangleF = new BoundsMeasurer().MeasureBounds((TreeNode)source.Line());
+            rectangleF = new BoundsMeasurer().MeasureBounds(source.Line());
         }
         else
         {
