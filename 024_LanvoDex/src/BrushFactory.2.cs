@@ -52,7 +52,7 @@ internal class BrushFactory
             brush.WrapMode = descriptor.GetWrapMode();
             if (descriptor.Stops != null)
             {
-                brush.InterpolationColors = CreateColorBlend((BrushBase)descriptor, true);
+                brush.InterpolationColors = CreateColorBlend(descriptor, true);
             }
             ApplySurroundColors(descriptor, brush);
             return brush;
@@ -87,11 +87,11 @@ internal class BrushFactory
         linearGradientBrush.WrapMode = descriptor.GetWrapMode();
         if (descriptor.Offsets != null)
         {
-            linearGradientBrush.Blend = CreateBlend((BrushBase)descriptor);
+            linearGradientBrush.Blend = CreateBlend(descriptor);
         }
         if (descriptor.Stops != null)
         {
-            linearGradientBrush.InterpolationColors = CreateColorBlend((BrushBase)descriptor, false);
+            linearGradientBrush.InterpolationColors = CreateColorBlend(descriptor, false);
         }
         return linearGradientBrush;
     }
@@ -206,7 +206,7 @@ internal class BrushFactory
     }
     public static PsTextureBrush RenderGradientTile(PathGradientBrush2 descriptor)
     {
-        using (PathGradientBrush pathGradientBrush = (PathGradientBrush)CreateBrush((BrushElement)descriptor))
+        using (PathGradientBrush pathGradientBrush = (PathGradientBrush)CreateBrush(descriptor))
         {
             RectangleF rectangle = pathGradientBrush.Rectangle;
             using (Bitmap bitmap = new Bitmap(100, 100))
