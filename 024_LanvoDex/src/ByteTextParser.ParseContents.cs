@@ -61,7 +61,7 @@ internal partial class ByteTextParser {
                     if (fontNames.Contains((PdfName)fontName))
                     {
                         IndirectReference reference = fontReferences[fontNames.IndexOf((PdfName)fontName)] as IndirectReference;
-                        PdfDictionary fontDictionary = resolver.ResolveReference((PdfObject)reference) as PdfDictionary;
+                        PdfDictionary fontDictionary = resolver.ResolveReference(reference) as PdfDictionary;
                         fontDictionary.kiu(LanvoDex.Actions.PdfNamedAction.b("", stringKey)).ToString();
                         if (fontDictionary.kiu(LanvoDex.Actions.PdfNamedAction.b("", stringKey)).ToString() == LanvoDex.Actions.PdfNamedAction.b("", stringKey))
                         {
