@@ -58,7 +58,7 @@ internal partial class ByteTextParser
 					if (names.Contains(PdfName.FromString(fontName)))
 					{
 						PdfReference reference = references[names.IndexOf(PdfName.FromString(fontName))] as PdfReference;
-						PdfDictionary font = crossTable.ᜄ((IStatusHolder)reference) as PdfDictionary;
+						PdfDictionary font = crossTable.ᜄ(reference) as PdfDictionary;
 						font.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)).ToString();
 						if (font.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)).ToString() == LanvoDex.Actions.PdfNamedAction.b("", 0))
 						{
