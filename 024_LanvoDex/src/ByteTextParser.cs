@@ -327,7 +327,7 @@ internal partial class ByteTextParser
 								}
 							} else if (hasFontMap) {
 								if (ch < pendingNames.Count) {
-									text += pendingNames [(int)ch];
+									text += pendingNames [ch];
 								} else if (ch == 'n' && data [index - 1] == 92) {
 									text += pendingNames [10];
 								} else if (ch == 'r' && data [index - 1] == 92) {
