@@ -55,7 +55,7 @@ class CharSequence:IEnumerable,IEnumerator
             {
                 throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.DecodeString("", 10));
             }
-            return (int)currentChar;
+            return currentChar;
         }
     }
 
