@@ -28,13 +28,13 @@ internal abstract partial class ContainerNode2 : TreeNode
   public void Insert(int index, TreeNode node)
   {
     node.Parent(this);
-    this.children.Insert(index, (object) node);
+    this.children.Insert(index, node);
   }
 
   public int Add3(TreeNode node)
   {
     node.Parent(this);
-    return this.children.Add((object) node);
+    return this.children.Add(node);
   }
 
   public void AddRange(TreeNode[] nodes)
@@ -57,7 +57,7 @@ internal abstract partial class ContainerNode2 : TreeNode
 
   public int IndexOf(TreeNode node)
   {
-    return this.children.IndexOf((object) node);
+    return this.children.IndexOf(node);
   }
 
   public ArrayList GetChildren()
@@ -72,7 +72,7 @@ internal abstract partial class ContainerNode2 : TreeNode
     for (int index = 0; index < this.children.Count; ++index)
     {
       TreeNode child = (TreeNode) this.children[index];
-      arrayList.Insert(index, (object) child.Clone());
+      arrayList.Insert(index, child.Clone());
     }
     copy.children = arrayList;
     return copy;
