@@ -1032,7 +1032,7 @@ internal class ContentHelper
             if (mask is ContentStream)
             {
                 ContentStream maskStream = mask as ContentStream;
-                ImageDecoder decoder = new ImageDecoder(context, (IStatusHolder)maskStream);
+                ImageDecoder decoder = new ImageDecoder(context, maskStream);
                 decoder.SetIsMask(true);
                 Image maskImage = decoder.GetImage();
                 if (maskImage != null)
@@ -1075,7 +1075,7 @@ internal class ContentHelper
             {
                 Image maskImage = null;
                 byte[] matte = PdfResolver.GetMatte(maskStream.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 17)));
-                ImageDecoder decoder = new ImageDecoder(context, (IStatusHolder)maskStream);
+                ImageDecoder decoder = new ImageDecoder(context, maskStream);
                 if (matte != null)
                 {
                     string[] filters = decoder.GetFilters();
