@@ -616,7 +616,7 @@ internal partial class DocumentContext : IDisposable
 			{
 				if (entry is ContentStream)
 				{
-					ImageDecoder decoder = new ImageDecoder((DocumentContext3)renderer, entry);
+					ImageDecoder decoder = new ImageDecoder(renderer, entry);
 					decoder.IsEnabled = includeInline;
 					extracted = decoder.RenderImage();
 					images.Add(extracted);
