@@ -300,14 +300,14 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		for (int i = 0; i < sources.Length; i++)
 		{
 			ContentProvider source = sources[i];
-			elements.AddRange((ICollection)source.GetSources());
+			elements.AddRange(source.GetSources());
 		}
 
 		ArrayList entries = new ArrayList();
 		TrueTypeFontParser parser = new TrueTypeFontParser();
 		foreach (StreamSource element in elements)
 		{
-			entries.AddRange((ICollection)parser.ReadFontEntries(element));
+			entries.AddRange(parser.ReadFontEntries(element));
 		}
 		return entries;
 	}
