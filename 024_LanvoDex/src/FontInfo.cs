@@ -323,12 +323,12 @@ internal partial class FontInfo
 		{
 			width += GetGlyphWidth(code);
 		}
-		return ScaleToUnits((float)width, fontsize);
+		return ScaleToUnits(width, fontsize);
 	}
 
 	public float MeasureGlyph(int charCode, float size)
 	{
-		return ScaleToUnits((float)GetGlyphWidth(charCode), size);
+		return ScaleToUnits(GetGlyphWidth(charCode), size);
 	}
 
 	private int GetGlyphWidth(int charCode)
