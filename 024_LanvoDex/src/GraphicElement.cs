@@ -212,8 +212,8 @@ internal class GraphicElement
 
 	public virtual void Translate(float offsetX, float offsetY)
 	{
-		x += (double)offsetX;
-		y += (double)offsetY;
+		x += offsetX;
+		y += offsetY;
 	}
 
 	public virtual GraphicElement Clone()
