@@ -162,7 +162,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             }
             else
             {
-                GetGraphicsState().SetColor(Color.FromArgb(GetGraphicsState().GetColor().A, (int)(byte)r,
+                GetGraphicsState().SetColor(Color.FromArgb(GetGraphicsState().GetColor().A, (byte)r,
                     (int)(byte)g, (int)(byte)b));
             }
         }
@@ -174,7 +174,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             }
             else
             {
-                GetGraphicsState().SetFillColor(Color.FromArgb(GetGraphicsState().GetFillColor().A, (int)(byte)r,
+                GetGraphicsState().SetFillColor(Color.FromArgb(GetGraphicsState().GetFillColor().A, (byte)r,
                     (int)(byte)g, (int)(byte)b));
             }
         }
@@ -361,7 +361,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         {
             if (g != null)
             {
-                ((IDisposable)g).Dispose();
+                g.Dispose();
             }
         }
         Matrix transform = new Matrix();
