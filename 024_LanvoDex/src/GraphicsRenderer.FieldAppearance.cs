@@ -81,7 +81,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         float.TryParse(texts[1], out fontSize);
         if (!string.IsNullOrEmpty(fontName))
         {
-            resources.Add(fontName, (object)fontName);
+            resources.Add(fontName, fontName);
         }
 
         //Alignment
@@ -192,7 +192,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         float.TryParse(font.Split(new char[] { ' ' })[2], out fontSize);
         if (!string.IsNullOrEmpty(fontName))
         {
-            resources.Add(fontName, (object)fontName);
+            resources.Add(fontName, fontName);
         }
 
         //Background Color
