@@ -281,11 +281,11 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                     }
                     else if (!formActive)
                     {
-                        ContentHelper.DrawImageEffects(this, GetGraphics(), (PdfDictionary)stream);
+                        ContentHelper.DrawImageEffects(this, GetGraphics(), stream);
                     }
                     else
                     {
-                        type3Graphics = ContentHelper.BuildType3Font(this, GetGraphics(), (PdfDictionary)stream, type3Graphics);
+                        type3Graphics = ContentHelper.BuildType3Font(this, GetGraphics(), stream, type3Graphics);
                         if (type3Graphics != null)
                         {
                             type3Graphics.ContentElements = contentElements;
