@@ -444,7 +444,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         PDFColorSpace colorSpace = null;
         try
         {
-            colorSpace = PDFColorSpace.Parse(new PdfName(sPace), (PdfDictionary)Document.ᜅ().GetResources(), resources, nav);
+            colorSpace = PDFColorSpace.Parse(new PdfName(sPace), Document.ᜅ().GetResources(), resources, nav);
         }
         catch (Exception)
         {
