@@ -133,7 +133,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3
             if (item != null)
             {
                 PdfDictionary value;
-                if ((object)item is PdfReference)
+                if (item is PdfReference)
                 {
                     value = (object)((object)item as PdfReference).GetObject() as PdfDictionary;
                 }
@@ -148,7 +148,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3
                         while (enumerator.MoveNext())
                         {
                             System.Collections.Generic.KeyValuePair<PdfName, IStatusHolder> current = enumerator.Current;
-                            if ((object)current.Value is PdfReference)
+                            if (current.Value is PdfReference)
                             {
                                 dictionary.Add(current.Key.GetName(), ((object)current.Value as PdfReference).GetObject());
                             }
@@ -174,7 +174,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3
                 while (enumerator.MoveNext())
                 {
                     System.Collections.Generic.KeyValuePair<PdfName, IStatusHolder> current = enumerator.Current;
-                    if ((object)current.Value is PdfReference)
+                    if (current.Value is PdfReference)
                     {
                         dictionary.Add(current.Key.GetName(), ((object)current.Value as PdfReference).GetObject());
                     }
