@@ -28,7 +28,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             {
                 if (Document.GetPage() == null)
                     return;
-                entries = ResolveResourceEntries((PdfDictionary)Document.GetPage().GetResources(), "");
+                entries = ResolveResourceEntries(Document.GetPage().GetResources(), "");
             }
             resourceCache = entries;
         }
@@ -63,7 +63,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             {
                 if ((colorSpaceEntry as PdfReference).GetObject() is PdfName)
                     colorSpaceEntry = (colorSpaceEntry as PdfReference).GetObject() as PdfName;
-                colorSpace = PDFColorSpace.Parse(colorSpaceEntry, (PdfDictionary)Document.GetPage().GetResources(), resources, nav);
+                colorSpace = PDFColorSpace.Parse(colorSpaceEntry, Document.GetPage().GetResources(), resources, nav);
             }
             ShadingRenderer renderer = new ShadingRenderer(GetGraphics(), shading, colorSpace);
             renderer.Paint();
@@ -72,7 +72,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         }
         else
         {
-            PDFColorSpace colorSpace = PDFColorSpace.Parse(colorSpaceEntry, (PdfDictionary)Document.GetPage().GetResources(), resources, nav);
+            PDFColorSpace colorSpace = PDFColorSpace.Parse(colorSpaceEntry, Document.GetPage().GetResources(), resources, nav);
             ShadingRenderer renderer = new ShadingRenderer(GetGraphics(), shading, colorSpace);
             renderer.Paint();
         }
@@ -85,7 +85,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
     /// <param name="name">resource name, with or without a leading slash</param>
     private PdfDictionary FindResourceDictionary(string name)
     {
-        Dictionary<string, object> entries = ResolveResourceEntries((PdfDictionary)Document.GetPage().GetResources(), "");
+        Dictionary<string, object> entries = ResolveResourceEntries(Document.GetPage().GetResources(), "");
         PdfDictionary result = null;
         if (entries != null)
         {
@@ -197,7 +197,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                     break;
                 case 12:
                     {
-                        Image image = ContentHelper.RenderImage(this, GetGraphics(), (PdfDictionary)stream, applyMask, decodeImages);
+                        Image image = ContentHelper.RenderImage(this, GetGraphics(), stream, applyMask, decodeImages);
                         if (image != null)
                         {
                             if (images == null)
@@ -298,7 +298,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         if (nav != null)
             entries = FlattenResources(nav.Get("") as PdfDictionary);
         if (entries == null || entries.Count == 0)
-            entries = ResolveResourceEntries((PdfDictionary)Document.GetPage().GetResources(), "");
+            entries = ResolveResourceEntries(Document.GetPage().GetResources(), "");
         if (entries == null)
             return;
 
