@@ -63,18 +63,18 @@ internal partial class HeaderTable : ContentSerializer
 		A_0.abrh(ahrr);
 		A_0.abrh(ahrh);
 		A_0.abrh(ahrp);
-		A_0.abrh((int)ahrj);
-		A_0.abrh((int)ahrs);
+		A_0.abrh(ahrj);
+		A_0.abrh(ahrs);
 		A_0.abrh(ahri);
 		A_0.abrh(ahrq);
-		A_0.abrj((int)ahrv);
-		A_0.abrj((int)ahrx);
-		A_0.abrj((int)ahru);
-		A_0.abrj((int)ahrw);
-		A_0.abrh((int)ahro);
-		A_0.abrh((int)ahrn);
-		A_0.abrj((int)ahrk);
-		A_0.abrj((int)ahrm);
-		A_0.abrj((int)ahrl);
+		A_0.abrj(ahrv);
+		A_0.abrj(ahrx);
+		A_0.abrj(ahru);
+		A_0.abrj(ahrw);
+		A_0.abrh(ahro);
+		A_0.abrh(ahrn);
+		A_0.abrj(ahrk);
+		A_0.abrj(ahrm);
+		A_0.abrj(ahrl);
 	}
 }
