@@ -64,21 +64,21 @@ internal class HorizontalHeaderTable : ContentSerializer
     internal override void WriteContent(BigEndianWriter2 writer)
     {
         writer.abrh(Version);
-        writer.abrj((int)Ascender);
-        writer.abrj((int)Descender);
-        writer.abrj((int)LineGap);
-        writer.abrj((int)AdvanceWidthMax);
-        writer.abrj((int)MinLeftSideBearing);
-        writer.abrj((int)MinRightSideBearing);
-        writer.abrj((int)XMaxExtent);
-        writer.abrj((int)CaretSlopeRise);
-        writer.abrj((int)CaretSlopeRun);
-        writer.abrj((int)CaretOffset);
-        writer.abrj((int)Reserved1);
-        writer.abrj((int)Reserved2);
-        writer.abrj((int)Reserved3);
-        writer.abrj((int)Reserved4);
-        writer.abrj((int)MetricDataFormat);
-        writer.abrj((int)NumberOfHMetrics);
+        writer.abrj(Ascender);
+        writer.abrj(Descender);
+        writer.abrj(LineGap);
+        writer.abrj(AdvanceWidthMax);
+        writer.abrj(MinLeftSideBearing);
+        writer.abrj(MinRightSideBearing);
+        writer.abrj(XMaxExtent);
+        writer.abrj(CaretSlopeRise);
+        writer.abrj(CaretSlopeRun);
+        writer.abrj(CaretOffset);
+        writer.abrj(Reserved1);
+        writer.abrj(Reserved2);
+        writer.abrj(Reserved3);
+        writer.abrj(Reserved4);
+        writer.abrj(MetricDataFormat);
+        writer.abrj(NumberOfHMetrics);
     }
 }
