@@ -185,7 +185,7 @@ internal class HatchBrush2 : BrushElement
 
     public void BackBrush(ArgbColor value)
     {
-        if (ArgbColor.AreEqual(value, (ArgbColor)null))
+        if (ArgbColor.AreEqual(value, null))
         {
             throw new ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", 9));
         }
@@ -199,7 +199,7 @@ internal class HatchBrush2 : BrushElement
 
     public void ForeBrush(ArgbColor value)
     {
-        if (ArgbColor.AreEqual(value, (ArgbColor)null))
+        if (ArgbColor.AreEqual(value, null))
         {
             throw new ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", 5));
         }
