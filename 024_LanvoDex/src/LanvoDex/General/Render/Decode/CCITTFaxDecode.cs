@@ -54,7 +54,7 @@ namespace LanvoDex.General.Render.Decode
                 throw new ArgumentOutOfRangeException("input", "Invalid CCITT image dimensions.");
 
             //Results stored in a byte buffer
-            long bufferLength = (long)rows * ((width + 7L) >> 3);
+            long bufferLength = rows * ((width + 7L) >> 3);
             if (bufferLength > int.MaxValue)
                 throw new ArgumentOutOfRangeException("input", "CCITT image dimensions are too large.");
             int bf_len = (int)bufferLength;
