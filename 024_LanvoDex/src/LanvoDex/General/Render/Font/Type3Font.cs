@@ -75,7 +75,7 @@ namespace LanvoDex.General.Render.Font
             PdfDictionary glyphResources = PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)) as PdfDictionary;
             if (glyphResources != null)
             {
-                PDFFontViewer.FillResourceMap((System.Collections.IDictionary)this.fontResources, glyphResources);
+                PDFFontViewer.FillResourceMap(this.fontResources, glyphResources);
             }
             IStatusHolder charProcsObject = PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex));
             if (charProcsObject != null)
