@@ -137,7 +137,7 @@ internal class LinearGradientBrush2 : BrushBase
 		{
 			//  The color does not allow for null.
 			int cursor = 10;
-			if (ArgbColor.AreEqual(value, (ArgbColor)null))
+			if (ArgbColor.AreEqual(value, null))
 			{
 				throw new ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", cursor));
 			}
@@ -157,7 +157,7 @@ internal class LinearGradientBrush2 : BrushBase
 			//  The color does not allow for null.
 			int key = 14;
 
-			if (ArgbColor.AreEqual(value, (ArgbColor)null))
+			if (ArgbColor.AreEqual(value, null))
 			{
 				throw new ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", key));
 			}
