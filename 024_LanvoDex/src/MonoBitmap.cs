@@ -25,7 +25,7 @@ internal class MonoBitmap
 		dpi = A_1;
 		points = A_0;
 		// Points are 1/72 inch, so 12 points at 300 dpi gives 50 pixels.
-		pixels = A_1 * (double)A_0 / 72.0;
+		pixels = A_1 * A_0 / 72.0;
 		// First index is the byte column of eight pixels, second is the row; 50 pixels gives 7
 		// columns by 50 rows.
 		bitmap = new byte[(int)Math.Ceiling(pixels / 8.0), (int)Math.Ceiling(pixels)];
