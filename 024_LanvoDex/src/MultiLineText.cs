@@ -23,7 +23,7 @@ internal partial class MultiLineText : PositionedNode
     #region .ctor
     static MultiLineText()
     {
-        defaultFont = ((FontFactory)FontFactory3.GetInstance()).CreateFont("Helvetica", 12.0f, FontStyle.Regular); 
+        defaultFont = FontFactory3.GetInstance().CreateFont("Helvetica", 12.0f, FontStyle.Regular); 
     }
 
     /// <summary>
