@@ -86,7 +86,7 @@ internal class NameCollection
         {
             return A_1 == null;
         }
-        return A_0.Equals((object)A_1);
+        return A_0.Equals(A_1);
     }
 
     public static bool operator ==(string A_0, NameCollection A_1)
@@ -95,7 +95,7 @@ internal class NameCollection
         {
             return A_0 == null;
         }
-        return A_1.Equals((object)A_0);
+        return A_1.Equals(A_0);
     }
 
     public static bool operator !=(NameCollection A_0, string A_1)
@@ -104,7 +104,7 @@ internal class NameCollection
         {
             return A_1 != null;
         }
-        return !A_0.Equals((object)A_1);
+        return !A_0.Equals(A_1);
     }
 
     public static bool operator !=(string A_0, NameCollection A_1)
@@ -113,7 +113,7 @@ internal class NameCollection
         {
             return A_0 != null;
         }
-        return !A_1.Equals((object)A_0);
+        return !A_1.Equals(A_0);
     }
 
     public override bool Equals(object A_0)
