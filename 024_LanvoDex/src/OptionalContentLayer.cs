@@ -139,7 +139,7 @@ internal class LayerOutlineRoot : IAutomaticFieldCollection
 					}
 				}
 			}
-			on.Add((IStatusHolder)new PdfReference(element));
+			on.Add(new PdfReference(element));
 			for (int i = 0; i < off.GetCount(); i++)
 			{
 				if ((object)off.GetItem(i) is OptionalContentMembership || (object)off.GetItem(i) is PdfReference)
@@ -169,7 +169,7 @@ internal class LayerOutlineRoot : IAutomaticFieldCollection
 				}
 			}
 		}
-		off.Add((IStatusHolder)new PdfReference(element));
+		off.Add(new PdfReference(element));
 		for (int i = 0; i < on.GetCount(); i++)
 		{
 			if ((object)on.GetItem(i) is OptionalContentMembership || (object)on.GetItem(i) is PdfReference)
