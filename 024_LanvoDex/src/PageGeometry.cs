@@ -79,7 +79,7 @@ internal class PageGeometry
         deviceHeight = reader.ReadInt32();
         millimetersWidth = reader.ReadInt32();
         millimetersHeight = reader.ReadInt32();
-        reader.BaseStream.Position = (long)headerSize;
+        reader.BaseStream.Position = headerSize;
     }
 
     private int ScaleToUnits(double value, double scale)
