@@ -219,7 +219,7 @@ internal class HexRange
 	{
 		if (text.Length == 1)
 		{
-			return Contains((int)text[0]);
+			return Contains(text[0]);
 		}
 		return false;
 	}
