@@ -49,7 +49,7 @@ internal partial class PdfCrossTable : IDisposable
                 if (objectNumber != 0L || archive == null)
                     return objectNumber;
 
-                objectNumber = crossTable.GetReference((IStatusHolder)archive).FirstValue;
+                objectNumber = crossTable.GetReference(archive).FirstValue;
 
                 return objectNumber;
             }
@@ -427,7 +427,7 @@ internal partial class PdfCrossTable : IDisposable
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 13));
         }
         this.entries[reference.FirstValue] = new XrefEntry(offset, reference);
-        this.maxGeneration = Math.Max(this.maxGeneration, (long)reference.SecondValue);
+        this.maxGeneration = Math.Max(this.maxGeneration, reference.SecondValue);
     }
 
     public void AddPackedEntry(PdfFileWriter archive, OptionalContentMembership reference)
@@ -443,7 +443,7 @@ internal partial class PdfCrossTable : IDisposable
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 3));
         }
         this.entries[reference.FirstValue] = new XrefEntry(offset, reference, isFree);
-        this.maxGeneration = Math.Max(this.maxGeneration, (long)reference.SecondValue);
+        this.maxGeneration = Math.Max(this.maxGeneration, reference.SecondValue);
     }
 
     public void Write(PdfWriter writer)
@@ -530,7 +530,7 @@ internal partial class PdfCrossTable : IDisposable
             writer.ᜀ(PdfNamedAction.DecodeString("", 7));
             writer.ᜀ(PdfNamedAction.DecodeString("", 7));
             this.WriteXrefSections(writer);
-            this.WriteTrailer(writer, (long)this.XrefOffset, previousXref);
+            this.WriteTrailer(writer, this.XrefOffset, previousXref);
         }
 
         this.WriteStartXref(writer, xrefPosition);
@@ -625,7 +625,7 @@ internal partial class PdfCrossTable : IDisposable
 
         if (reference == null)
         {
-            reference = new OptionalContentMembership((long)this.AllocateObjectNumber, 0);
+            reference = new OptionalContentMembership(this.AllocateObjectNumber, 0);
             if (needsRegistration)
             {
                 this.Document.PdfObjects.Add(obj);
@@ -718,7 +718,7 @@ internal partial class PdfCrossTable : IDisposable
         }
 
         PdfArray index = new PdfArray();
-        reference = new OptionalContentMembership((long)this.AllocateObjectNumber, 0);
+        reference = new OptionalContentMembership(this.AllocateObjectNumber, 0);
         this.AddEntry(position, reference);
         long start = 0L;
         long count = 0L;
@@ -754,17 +754,17 @@ internal partial class PdfCrossTable : IDisposable
             PdfDictionary sourceTrailer = this.crossReference.Trailer;
             foreach (PdfName key in sourceTrailer.GetKeys())
             {
-                if (!((PdfDictionary)xrefStream).HasKey(key)
+                if (!xrefStream.HasKey(key)
                     && key.EncodedValue != PdfNamedAction.DecodeString("", 13)
                     && key.EncodedValue != PdfNamedAction.DecodeString("", 13))
                 {
-                    ((PdfDictionary)xrefStream).ᜀ(key, sourceTrailer.GetItem(key));
+                    xrefStream.ᜀ(key, sourceTrailer.GetItem(key));
                 }
             }
         }
 
         this.ForceAsciiIds(xrefStream);
-        ((PdfDictionary)xrefStream).SetAutoSave(false);
+        xrefStream.SetAutoSave(false);
         return xrefStream;
     }
 
@@ -791,11 +791,11 @@ internal partial class PdfCrossTable : IDisposable
             {
                 case CrossReferenceTable.ObjectType.Free:
                     this.WriteField(writer, entry.Offset, widths[1]);
-                    this.WriteField(writer, (long)entry.Generation, widths[2]);
+                    this.WriteField(writer, entry.Generation, widths[2]);
                     break;
                 case CrossReferenceTable.ObjectType.Normal:
                     this.WriteField(writer, entry.ResolvedObjectNumber, widths[1]);
-                    this.WriteField(writer, (long)entry.Generation, widths[2]);
+                    this.WriteField(writer, entry.Generation, widths[2]);
                     break;
                 case CrossReferenceTable.ObjectType.Packed:
                     this.WriteField(writer, entry.Offset, widths[1]);
@@ -1001,12 +1001,12 @@ internal partial class PdfCrossTable : IDisposable
             OptionalContentMembership reference = entry.Reference;
             if (reference == null)
             {
-                reference = new OptionalContentMembership((long)this.AllocateObjectNumber, 0);
+                reference = new OptionalContentMembership(this.AllocateObjectNumber, 0);
                 entry.Reference = reference;
             }
             this.document.CurrentSavingObj = reference;
             this.AddEntry(writer.ᜄ(), reference);
-            this.WriteIndirect((IStatusHolder)entry.ObjectStream, reference, writer);
+            this.WriteIndirect(entry.ObjectStream, reference, writer);
         }
     }
 
@@ -1025,7 +1025,7 @@ internal partial class PdfCrossTable : IDisposable
         OptionalContentMembership mapped = this.referenceMap.ContainsKey(reference) ? this.referenceMap[reference] : null;
         if (mapped == null)
         {
-            mapped = new OptionalContentMembership((long)this.AllocateObjectNumber, 0);
+            mapped = new OptionalContentMembership(this.AllocateObjectNumber, 0);
             this.referenceMap[reference] = mapped;
         }
         return mapped;
@@ -1047,7 +1047,7 @@ internal partial class PdfCrossTable : IDisposable
         OptionalContentMembership reference = entry.Reference;
         if (reference == null)
         {
-            reference = new OptionalContentMembership((long)this.AllocateObjectNumber, 0);
+            reference = new OptionalContentMembership(this.AllocateObjectNumber, 0);
         }
         entry.Reference = reference;
         return reference;
@@ -1214,7 +1214,7 @@ internal partial class PdfCrossTable : IDisposable
         for (long number = start; number < start + count; number++)
         {
             XrefEntry entry = this.entries[number];
-            string line = FormatXrefLine(entry.ResolvedObjectNumber, (long)entry.Generation, entry.EntryType == CrossReferenceTable.ObjectType.Free);
+            string line = FormatXrefLine(entry.ResolvedObjectNumber, entry.Generation, entry.EntryType == CrossReferenceTable.ObjectType.Free);
             writer.ᜀ(line);
         }
     }
