@@ -133,7 +133,7 @@ internal class PdfPageRenderer
 
         public PageSizeItem TakeResult(PageSizeItem page)
         {
-            ((TreeNode)page).Accept(this);
+            page.Accept(this);
 
             PageSizeItem result = elementStack.Pop() as PageSizeItem;
 
@@ -161,7 +161,7 @@ internal class PdfPageRenderer
             if (group.Clip() != null)
             {
                 PagePathBuilder builder = new PagePathBuilder();
-                ((TreeNode)group.Clip()).Accept(builder);
+                group.Clip().Accept(builder);
 
                 if (builder.Path() != null)
                 {
@@ -256,7 +256,7 @@ internal class PdfPageRenderer
             }
             else
             {
-                font = ((FontFactory)FontFactory3.Instance()).CreateFont(text.Font().FamilyName, fontSize, text.Font().Style);
+                font = FontFactory3.Instance().CreateFont(text.Font().FamilyName, fontSize, text.Font().Style);
             }
 
             float wholeSize = (float)Math.Floor((double)font.Size);
