@@ -201,8 +201,8 @@ internal class ScaledElement : GraphicElement
 	public override void Translate(float dx, float dy)
 	{
 		base.Translate(dx, dy);
-		offsetX += (double)dx;
-		offsetY += (double)dy;
+		offsetX += dx;
+		offsetY += dy;
 	}
 
 	protected void CopyTo(ScaledElement target)
