@@ -155,7 +155,7 @@ internal class SmoothingKernel {
     private static void CacheKernel(int radius, SmoothingKernel.KernelData data) {
         lock (cacheLock) {
             if (!cache.ContainsKey(radius)) {
-                cache[radius] = (object)data;
+                cache[radius] = data;
             }
         }
     }
