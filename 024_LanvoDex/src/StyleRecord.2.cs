@@ -110,7 +110,7 @@ internal class StyleRecord : RecordBase2
 	{
 		this.identifier = A_0.ReadInt32();
 		this.kind = A_0.ReadByte();
-		int num = (int)A_0.ReadByte();
+		int num = A_0.ReadByte();
 		this.flags = (byte)(num & 3);
 		this.hasFlag4 = ((num & 4) == 4);
 		this.hasFlag8 = ((num & 8) == 8);
