@@ -81,7 +81,7 @@ internal class TableLookup
 			return result;
 		}
 
-		if ((uint)(index - (long)RangeStart) < RangeLength)
+		if ((uint)(index - RangeStart) < RangeLength)
 		{
 			return Format;
 		}
