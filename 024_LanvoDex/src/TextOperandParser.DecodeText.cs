@@ -82,7 +82,7 @@ internal partial class TextOperandParser
 					}
 					if (currentEncoding != null && currentEncoding is CustomEncoding)
 					{
-						string glyphName = currentEncoding.GetName((int)chr);
+						string glyphName = currentEncoding.GetName(chr);
 						int unicode = DingbatGlyphMap.GetInstance().GetCode(glyphName);
 						if (unicode > 0)
 						{
