@@ -68,7 +68,7 @@ internal partial class TextOperandParser
                     float offset = 1f;
                     if (descendant != null && descendant.CffFont != null)
                     {
-                        offset = (float)(descendant.CffFont.Metrics().Weight + descendant.CffFont.Metrics().Descent - FontViewer.Descriptor.CapHeight) / (float)descendant.CffFont.Metrics().Count;
+                        offset = (float)(descendant.CffFont.Metrics().Weight + descendant.CffFont.Metrics().Descent - FontViewer.Descriptor.CapHeight) / descendant.CffFont.Metrics().Count;
                         hasOffset = true;
                     }
                     if (!hasOffset && descendant != null && descendant.trueTypeFont != null)
@@ -213,7 +213,7 @@ internal partial class TextOperandParser
                     }
 
                     float glyphWidth = 0f;
-                    string charCode = Convert.ToString((int)glyph.Char, 16).PadLeft(4, '0').ToUpper();
+                    string charCode = Convert.ToString(glyph.Char, 16).PadLeft(4, '0').ToUpper();
                     if (charMap != null && renderFont != null && charMap.ContainsKey(charCode))
                     {
                         glyphWidth = MeasureGlyph(renderer, textState, renderFont, charMap[charCode][0]);
