@@ -74,9 +74,9 @@ internal partial class TextOperandParser
         for (int j = 0; j < chars.Length; j++)
         {
             char n = chars[j];
-            if (WidthTable().ContainsKey((double)n))
+            if (WidthTable().ContainsKey(n))
             {
-                string value = WidthTable()[(double)n];
+                string value = WidthTable()[n];
                 if (value.Contains(LanvoDex.Actions.PdfNamedAction.b("", 16)))
                 {
                     value = value.Remove(value.IndexOf(LanvoDex.Actions.PdfNamedAction.b("", 16)), 1);
@@ -103,9 +103,9 @@ internal partial class TextOperandParser
                 escaped = true;
                 continue;
             }
-            if (WidthTable().ContainsKey((double)code) && !escaped)
+            if (WidthTable().ContainsKey(code) && !escaped)
             {
-                string value = WidthTable()[(double)ch];
+                string value = WidthTable()[ch];
                 if (value.Contains(LanvoDex.Actions.PdfNamedAction.b("", 16)))
                 {
                     value = value.Remove(value.IndexOf(LanvoDex.Actions.PdfNamedAction.b("", 16)), 1);
@@ -142,9 +142,9 @@ internal partial class TextOperandParser
                         result += WidthTable()[11d];
                         break;
                     default:
-                        if (WidthTable().ContainsKey((double)ch))
+                        if (WidthTable().ContainsKey(ch))
                         {
-                            result += WidthTable()[(double)ch];
+                            result += WidthTable()[ch];
                         }
                         break;
                 }
@@ -157,7 +157,7 @@ internal partial class TextOperandParser
                 bool allMapped = true;
                 for (int b = 0; b < unicodeBytes.Length; b++)
                 {
-                    if (!WidthTable().ContainsKey((double)unicodeBytes[b]))
+                    if (!WidthTable().ContainsKey(unicodeBytes[b]))
                     {
                         allMapped = false;
                         break;
@@ -167,7 +167,7 @@ internal partial class TextOperandParser
                 {
                     for (int b = 0; b < unicodeBytes.Length; b++)
                     {
-                        string value = WidthTable()[(double)unicodeBytes[b]];
+                        string value = WidthTable()[unicodeBytes[b]];
                         if (value.Contains(LanvoDex.Actions.PdfNamedAction.b("", 16)))
                         {
                             value = value.Remove(value.IndexOf(LanvoDex.Actions.PdfNamedAction.b("", 16)), 1);
