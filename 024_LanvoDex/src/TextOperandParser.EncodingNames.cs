@@ -103,7 +103,7 @@ internal partial class TextOperandParser
         }
         for (int i = 0; i < A_0.Length; i++)
         {
-            string text2 = currentEncoding.GetName((int)A_0[i]);
+            string text2 = currentEncoding.GetName(A_0[i]);
             if (currentEncoding is StandardEncoding2)
             {
                 text += A_0[i];
