@@ -255,9 +255,9 @@ internal partial class TextOperandParser
             {
                 escaped = true;
             }
-            if (WidthTable().ContainsKey((double)current) && !escaped)
+            if (WidthTable().ContainsKey(current) && !escaped)
             {
-                string mapped = WidthTable()[(double)current];
+                string mapped = WidthTable()[current];
                 if (!mapped.Contains(LanvoDex.Actions.PdfNamedAction.b("", 2)))
                 {
                     result += mapped;
@@ -274,9 +274,9 @@ internal partial class TextOperandParser
                 {
                     result += WidthTable()[13d];
                 }
-                else if (WidthTable().ContainsKey((double)current))
+                else if (WidthTable().ContainsKey(current))
                 {
-                    result += WidthTable()[(double)current];
+                    result += WidthTable()[current];
                 }
                 escaped = false;
             }
@@ -304,9 +304,9 @@ internal partial class TextOperandParser
             {
                 escaped = true;
             }
-            if (WidthTable().ContainsKey((double)current) && !escaped)
+            if (WidthTable().ContainsKey(current) && !escaped)
             {
-                string mapped = WidthTable()[(double)current];
+                string mapped = WidthTable()[current];
                 if (!mapped.Contains(LanvoDex.Actions.PdfNamedAction.b("", 2)))
                 {
                     result += BytesToChar(mapped);
@@ -323,9 +323,9 @@ internal partial class TextOperandParser
                 {
                     result += BytesToChar(WidthTable()[13d]);
                 }
-                else if (WidthTable().ContainsKey((double)current))
+                else if (WidthTable().ContainsKey(current))
                 {
-                    result += BytesToChar(WidthTable()[(double)current]);
+                    result += BytesToChar(WidthTable()[current]);
                 }
                 escaped = false;
             }
