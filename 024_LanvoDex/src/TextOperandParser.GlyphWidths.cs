@@ -233,7 +233,7 @@ internal partial class TextOperandParser
                 {
                     if (image != null)
                     {
-                        ((IDisposable)image).Dispose();
+                        image.Dispose();
                     }
                 }
                 return width;
