@@ -102,8 +102,8 @@ internal partial class TextOperandParser
         for (int index = 0; index + 1 < empty1.Length; index += 2)
         {
           key = int.Parse(string.Concat(System.Convert.ToString((int) empty1[index], 16).PadLeft(2, '0'), System.Convert.ToString((int) empty1[index + 1], 16).PadLeft(2, '0')), NumberStyles.HexNumber);
-          if (this.WidthTable().ContainsKey((double) key))
-            @string += this.WidthTable()[(double) key];
+          if (this.WidthTable().ContainsKey(key))
+            @string += this.WidthTable()[key];
         }
         empty1 = @string;
         return empty1;
@@ -215,7 +215,7 @@ internal partial class TextOperandParser
         {
           string empty2 = text.Substring(0, num3);
           float num1;
-          if (!float.TryParse(empty2, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out num1))
+          if (!float.TryParse(empty2, NumberStyles.Float, CultureInfo.InvariantCulture, out num1))
           {
             empty1 += UnescapeValue(part, false);
           }
