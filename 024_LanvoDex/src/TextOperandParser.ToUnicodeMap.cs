@@ -91,7 +91,7 @@ internal partial class TextOperandParser
                         if (lines.Length > 1)
                         {
                             string value = FontNameUtility.DecodeHexChunks(parts[1]);
-                            double code = (double)long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
+                            double code = long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
                             if (!map.ContainsKey(code))
                             {
                                 map[code] = value;
@@ -103,7 +103,7 @@ internal partial class TextOperandParser
                             for (int pairIndex = 0; pairIndex < partCount; pairIndex += 2)
                             {
                                 string value = FontNameUtility.DecodeHexChunks(parts[pairIndex + 1]);
-                                double code = (double)long.Parse(parts[pairIndex], System.Globalization.NumberStyles.HexNumber);
+                                double code = long.Parse(parts[pairIndex], System.Globalization.NumberStyles.HexNumber);
                                 if (!map.ContainsKey(code))
                                 {
                                     map[code] = value;
@@ -125,20 +125,20 @@ internal partial class TextOperandParser
                     System.Collections.Generic.List<string> parts = TextOperandParser.SplitBracketedParts(rangeLines[lineIndex]);
                     if (parts.Count == 3)
                     {
-                        double low = (double)long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
-                        double high = (double)long.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
+                        double low = long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
+                        double high = long.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
                         string startValue = parts[2];
-                        double baseValue = (double)System.Convert.ToInt64(startValue, 16);
+                        double baseValue = System.Convert.ToInt64(startValue, 16);
                         double code = low;
                         double offset = 0.0;
-                        double span = System.Math.Min(high - low, (double)ushort.MaxValue);
+                        double span = System.Math.Min(high - low, ushort.MaxValue);
                         while (offset <= span)
                         {
                             code = low + offset;
                             double shifted = baseValue + offset;
                             int unicode = (int)shifted;
                             string hexText = unicode.ToString(LanvoDex.Actions.PdfNamedAction.DecryptString("ÀÆÌÌÀÍÔÈÆÇÇÌÒÀÐÊÑÍÐÌÑÊÑÁÁÀÄÎÌÎÑÓÎÂÀÊÑÍÀ", 8));
-                            double charValue = (double)long.Parse(hexText, System.Globalization.NumberStyles.HexNumber);
+                            double charValue = long.Parse(hexText, System.Globalization.NumberStyles.HexNumber);
                             char character = (char)((ushort)charValue);
                             if (!map.ContainsKey(code))
                             {
@@ -149,11 +149,11 @@ internal partial class TextOperandParser
                     }
                     else if (parts.Count > 3)
                     {
-                        double code = (double)long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
-                        double high = (double)long.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
+                        double code = long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
+                        double high = long.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
                         int valueIndex = 2;
                         double low = code;
-                        double span = System.Math.Min(high - low, (double)ushort.MaxValue);
+                        double span = System.Math.Min(high - low, ushort.MaxValue);
                         for (double offset = 0.0; offset <= span; offset += 1.0)
                         {
                             code = low + offset;
@@ -171,8 +171,8 @@ internal partial class TextOperandParser
                     }
                     else if (parts.Count == 2)
                     {
-                        double code = (double)long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
-                        double high = (double)long.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
+                        double code = long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
+                        double high = long.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
                         int nextLine = lineIndex + 1;
                         while (code <= high && nextLine < rangeLines.Length)
                         {
