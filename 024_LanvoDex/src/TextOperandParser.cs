@@ -211,7 +211,7 @@ internal partial class TextOperandParser
 						{
 							string hex = Convert.ToString(current.Value, 16);
 							char c = (char)int.Parse(hex, NumberStyles.HexNumber);
-							WidthTable().Add((double)current.Key, c.ToString());
+							WidthTable().Add(current.Key, c.ToString());
 						}
 					}
 				}
@@ -219,7 +219,7 @@ internal partial class TextOperandParser
 		}
 		try
 		{
-			FontViewer = PDFFontViewer.CreateFont((IStatusHolder)fontDictionary, resources);
+			FontViewer = PDFFontViewer.CreateFont(fontDictionary, resources);
 		}
 		catch (Exception)
 		{
