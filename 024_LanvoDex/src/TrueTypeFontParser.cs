@@ -557,7 +557,7 @@ internal partial class TrueTypeFontParser
     /// </returns>
     private bool TryReadTablesAt(int offset)
     {
-        this.reader.BaseStream.Position = (long)offset;
+        this.reader.BaseStream.Position = offset;
         return this.reader.ReadTables();
     }
 
@@ -674,31 +674,31 @@ internal partial class TrueTypeFontParser
             fontDef.IsEmbedded = true;
 
         // Initializes values from the header table
-        fontDef.Weight = (int)this.apbt.ahrs;
-        fontDef.StemH = (int)this.apbt.ahrv;
-        fontDef.Flags = (int)this.apbt.ahrx;
-        fontDef.DefaultWidth = (int)this.apbt.ahru;
-        fontDef.MissingWidth = (int)this.apbt.ahrw;
+        fontDef.Weight = this.apbt.ahrs;
+        fontDef.StemH = this.apbt.ahrv;
+        fontDef.Flags = this.apbt.ahrx;
+        fontDef.DefaultWidth = this.apbt.ahru;
+        fontDef.MissingWidth = this.apbt.ahrw;
         fontDef.Descriptor = this.os2Table;
         fontDef.ReadNames(this.nameTable);
 
         // Calculates vertical metrics
         if (fontDef.IsEmbedded)
         {
-            fontDef.Ascender = (int)this.os2Table.WinAscent;
-            fontDef.Descender = (int)this.os2Table.WinDescent;
+            fontDef.Ascender = this.os2Table.WinAscent;
+            fontDef.Descender = this.os2Table.WinDescent;
             fontDef.MinX = this.os2Table.WinAscent + this.os2Table.WinDescent;
         }
         else if (this.os2Table.UsesTypoMetrics())
         {
-            fontDef.Ascender = (int)this.os2Table.TypoAscender;
+            fontDef.Ascender = this.os2Table.TypoAscender;
             fontDef.Descender = -this.os2Table.TypoDescender;
             fontDef.MinX = this.os2Table.TypoAscender - this.os2Table.TypoDescender + this.os2Table.TypoLineGap;
         }
         else
         {
-            fontDef.Ascender = (int)this.os2Table.WinAscent;
-            fontDef.Descender = (int)this.os2Table.WinDescent;
+            fontDef.Ascender = this.os2Table.WinAscent;
+            fontDef.Descender = this.os2Table.WinDescent;
             int lineGap = System.Math.Max(0, this.horizontalHeader.LineGap - (this.os2Table.WinAscent + this.os2Table.WinDescent - (this.horizontalHeader.Ascender - this.horizontalHeader.Descender)));
             fontDef.MinX = this.os2Table.WinAscent + this.os2Table.WinDescent + lineGap;
         }
@@ -720,14 +720,14 @@ internal partial class TrueTypeFontParser
         }
 
         fontDef.Scale = (float)(-Math.Atan2(this.horizontalHeader.CaretSlopeRun, this.horizontalHeader.CaretSlopeRise) * (180 / Math.PI));
-        fontDef.MinY = (int)this.os2Table.StrikeoutSize;
-        fontDef.StemV = (int)this.os2Table.StrikeoutPosition;
-        fontDef.CapHeight = (int)this.os2Table.SubscriptYSize;
-        fontDef.XHeight = (int)this.os2Table.SubscriptYOffset;
-        fontDef.MaxX = (int)this.os2Table.SuperscriptYSize;
-        fontDef.MaxY = (int)this.os2Table.SuperscriptYOffset;
+        fontDef.MinY = this.os2Table.StrikeoutSize;
+        fontDef.StemV = this.os2Table.StrikeoutPosition;
+        fontDef.CapHeight = this.os2Table.SubscriptYSize;
+        fontDef.XHeight = this.os2Table.SubscriptYOffset;
+        fontDef.MaxX = this.os2Table.SuperscriptYSize;
+        fontDef.MaxY = this.os2Table.SuperscriptYOffset;
         fontDef.Style = this.GetFontStyle();
-        fontDef.PixelSize = (int)this.os2Table.CapHeight;
+        fontDef.PixelSize = this.os2Table.CapHeight;
 
         fontDef.IsFixedPitch = this.os2Table.HasUnicodeRange2Bits();
         fontDef.IsVertical = this.cmapTable.IsSupported() | this.os2Table.HasCodePageHighBit();
@@ -813,7 +813,7 @@ internal partial class TrueTypeFontParser
         // Each font offset takes four bytes, so the count cannot exceed what remains in the file
         Stream headerStream = this.reader.Reader.abrm();
         long remaining = headerStream.Length - headerStream.Position;
-        if (this.fontCount < 0 || (long)this.fontCount > remaining / 4)
+        if (this.fontCount < 0 || this.fontCount > remaining / 4)
         {
             this.fontCount = 0;
             return false;
@@ -894,7 +894,7 @@ internal partial class TrueTypeFontParser
                 byte[] d = this.reader.Reader.abrq(length);
                 string name2 = enc.GetString(d);
                 this.nameTable.SetName((NameString)nameID, languageID, name2);
-                this.reader.Reader.abrm().Position = (long)baseOffset;
+                this.reader.Reader.abrm().Position = baseOffset;
             }
         }
     }
