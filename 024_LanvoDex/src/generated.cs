@@ -26,7 +26,7 @@ internal class ResourceIndex : IDisposable
 
     public static int FindCode(char character, EncodingTable table)
     {
-        string[] strArray1 = GetNames((int)character);
+        string[] strArray1 = GetNames(character);
         if (strArray1.Length == 0)
             return 0;
         int num2 = 0;
