@@ -103,7 +103,7 @@ internal class ShapeColors
     {
         LineShape shape = LineShape.__n1253e9373e781b7500266caa(bounds);
         shape.izr(new Pen2(ColorConverter.FromSystemColor(color)));
-        page.Add3((TreeNode)shape);
+        page.Add3(shape);
     }
 }
 
