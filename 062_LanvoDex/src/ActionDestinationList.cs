@@ -204,7 +204,7 @@ internal class ActionDestinationList
 		while (index >= 0)
 		{
 			ActionDestinationList.ItemEntry entry = this.entries[index];
-			if ((object)entry.Action != action)
+			if (entry.Action != action)
 			{
 				index--;
 			}
@@ -355,11 +355,11 @@ internal class ActionDestinationList
 				ItemEntry entry = obj as ActionDestinationList.ItemEntry;
 				if (pdfObject != null)
 				{
-					result = ((object)this.Action == pdfObject);
+					result = (this.Action == pdfObject);
 				}
 				else if (entry != null)
 				{
-					result = ((object)entry.Action == this.Action);
+					result = (entry.Action == this.Action);
 				}
 			}
 			return result;
