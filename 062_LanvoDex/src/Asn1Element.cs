@@ -166,7 +166,7 @@ internal partial class Asn1Element
 
 	public long ChildCount()
 	{
-		return (long)this.children.Count;
+		return this.children.Count;
 	}
 
 	public byte GetTagByte()
@@ -195,9 +195,9 @@ internal partial class Asn1Element
 		{
 			throw new Exception("Не правильный OID");
 		}
-		int first = (int)(this.content[0] / 40);
+		int first = (this.content[0] / 40);
 		string result = first.ToString();
-		result = result + "." + (int)(this.content[0] % 40);
+		result = result + "." + (this.content[0] % 40);
 		int i = 1;
 		while (i < this.content.Length)
 		{
@@ -237,7 +237,7 @@ internal partial class Asn1Element
 			int value = 0;
 			for (int i = 0; i < this.content.Length; i++)
 			{
-				value = (value << 8) + (int)this.content[i];
+				value = (value << 8) + this.content[i];
 			}
 			result = value;
 		}
@@ -460,9 +460,9 @@ internal partial class Asn1Element
 		byte first = (byte)stream.ReadByte();
 		if ((first & 128) == 0)
 		{
-			return (long)first;
+			return first;
 		}
-		long count = (long)(first & 127);
+		long count = (first & 127);
 		long length = 0L;
 		while (count-- > 0L)
 		{
@@ -471,7 +471,7 @@ internal partial class Asn1Element
 			{
 				throw new Exception(PdfNamedAction.DecryptString("", 11));
 			}
-			length = (length << 8 | (long)value);
+			length = (length << 8 | value);
 		}
 		if (length < 0L)
 		{
