@@ -12,7 +12,7 @@ internal class Asn1Set : Asn1Element
 	}
 
 	public Asn1Set()
-		: base((byte)49)
+		: base(49)
 	{
 	}
 
