@@ -285,7 +285,7 @@ internal partial class BigEndianReader : IDisposable
         {
             throw new EndOfStreamException();
         }
-        return ((uint)buffer[0] << 24) + ((uint)buffer[1] << 16) + ((uint)buffer[2] << 8) + (uint)buffer[3];
+        return ((uint)buffer[0] << 24) + ((uint)buffer[1] << 16) + ((uint)buffer[2] << 8) + buffer[3];
     }
 
     void IDisposable.Dispose()
