@@ -75,8 +75,8 @@ internal partial class BigEndianReader2
 	{
 		short num = ReadInt16();
 		short num2 = ReadInt16();
-		float num3 = (float)num2 / 16384f;
-		return (float)num + num3;
+		float num3 = num2 / 16384f;
+		return num + num3;
 	}
 
 	public string ReadString(int length)
