@@ -183,7 +183,7 @@ internal partial class BigEndianWriter2 : IDisposable
         // The integer part is written first, then the fraction scaled by 65536. For 1.5 that is
         // 0x0001 followed by 0x8000.
         WriteInt16((short)value);
-        WriteInt16((short)((value - (float)(short)value) * 65536f));
+        WriteInt16((short)((value - (short)value) * 65536f));
         return 4;
     }
 
