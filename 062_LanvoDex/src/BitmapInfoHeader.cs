@@ -31,11 +31,11 @@ internal partial class BitmapInfoHeader
         }
         if (ColorsUsed != 0)
         {
-            maxColors = (long) ColorsUsed;
+            maxColors = ColorsUsed;
         }
         else
         {
-            maxColors = 1L << (int) BitCount;
+            maxColors = 1L << BitCount;
         }
         return ((int) maxColors) * 4;
     }
