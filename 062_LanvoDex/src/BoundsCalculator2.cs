@@ -70,7 +70,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
     private void PlayRecords()
     {
         System.IO.Stream stream = Stream().GetStream();
-        stream.Position = (long)Stream().GetDataOffset();
+        stream.Position = Stream().GetDataOffset();
         reader = new WmfReader(stream);
         record = new WmfRecordReader(reader);
         while (stream.Position < stream.Length)
