@@ -168,7 +168,7 @@ internal class CffDictReader : CharStringReader
 				current = source[++position];
 			}
 		}
-		return double.Parse(stringBuilder.ToString(), (IFormatProvider)CultureInfo.InvariantCulture);
+		return double.Parse(stringBuilder.ToString(), CultureInfo.InvariantCulture);
 	}
 
 	public string ReadOperator()
