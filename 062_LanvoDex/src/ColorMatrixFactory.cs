@@ -72,6 +72,6 @@ internal class ColorMatrixFactory {
 
     private static float ToUnit(int value)
     {
-        return (float)value / 255f;
+        return value / 255f;
     }
 }
