@@ -399,7 +399,7 @@ internal partial class CommonHelper
     {
         foreach (char c in text)
         {
-            if (!IsAsciiDigit((int)c))
+            if (!IsAsciiDigit(c))
             {
                 return false;
             }
