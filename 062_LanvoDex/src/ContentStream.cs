@@ -115,7 +115,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
 
     internal void WriteChar(char value)
     {
-        if (this.buffer.Capacity >= 4194304 && this.buffer.Capacity < this.buffer.Position + (long)1)
+        if (this.buffer.Capacity >= 4194304 && this.buffer.Capacity < this.buffer.Position + 1)
         {
             this.buffer.Capacity += 51200;
         }
@@ -124,7 +124,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
 
     internal void WriteString(string text)
     {
-        if (this.buffer.Capacity >= 4194304 && this.buffer.Capacity < this.buffer.Position + (long)text.Length)
+        if (this.buffer.Capacity >= 4194304 && this.buffer.Capacity < this.buffer.Position + text.Length)
         {
             this.buffer.Capacity += 51200;
         }
@@ -142,7 +142,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
 
     internal void WriteBytes(byte[] data)
     {
-        if (this.buffer.Capacity >= 4194304 && this.buffer.Capacity < this.buffer.Position + (long)data.Length)
+        if (this.buffer.Capacity >= 4194304 && this.buffer.Capacity < this.buffer.Position + data.Length)
         {
             this.buffer.Capacity += 51200;
         }
