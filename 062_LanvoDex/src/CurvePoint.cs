@@ -14,8 +14,8 @@ internal class CurvePoint
 
   public CurvePoint(LanvoDex.General.Render.Font.OpenTypeFile.Table_glyf.SimpleGlyph.Coordinate[] coordinates, int index)
   {
-    this.X = (int) coordinates[index].x;
-    this.Y = (int) coordinates[index].y;
+    this.X = coordinates[index].x;
+    this.Y = coordinates[index].y;
     this.OnCurve = coordinates[index].bOnCurve;
   }
 }
