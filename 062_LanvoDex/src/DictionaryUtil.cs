@@ -60,7 +60,7 @@ internal class DictionaryUtil
 
 	public static object GetValue2(IDictionary dictionary, object key)
 	{
-		return GetValueOrDefault(dictionary, key, (object)null);
+		return GetValueOrDefault(dictionary, key, null);
 	}
 
 	public static object GetValue(IDictionary dictionary, object key)
