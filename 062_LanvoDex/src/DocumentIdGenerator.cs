@@ -37,7 +37,7 @@ internal class DocumentIdGenerator
         MD5Core.MD5Init(ref context);
         MD5Core.MD5Init(ref part);
 
-        PdfDictionary catalog = (PdfDictionary)doc.Catalog;
+        PdfDictionary catalog = doc.Catalog;
         CompositeGetBytes(catalog, PdfNamedAction.DecryptString("", 18), ref part, tables, false, false);
         CompositeGetBytes(catalog, PdfNamedAction.DecryptString("", 18), ref part, tables, false, false);
         CompositeGetBytes(catalog, PdfNamedAction.DecryptString("", 18), ref part, tables, false, false);
@@ -431,7 +431,7 @@ internal class DocumentIdGenerator
         {
             int flags = (int)(v as PdfNumber).GetIndex();
             flags &= -2;
-            (v as PdfNumber).AsFloat((float)flags);
+            (v as PdfNumber).AsFloat(flags);
         }
         else
         {
@@ -444,7 +444,7 @@ internal class DocumentIdGenerator
         {
             int fieldFlags = (int)(v as PdfNumber).GetIndex();
             fieldFlags &= 127;
-            (v as PdfNumber).AsFloat((float)fieldFlags);
+            (v as PdfNumber).AsFloat(fieldFlags);
         }
         else
         {
