@@ -22,12 +22,12 @@ internal abstract class EffectRendererBase : IEffectRenderer
         {
             if (A_0.Options().Brush is SolidBrush2)
             {
-                A_0.Options().Brush = (PsBrush)ApplyEffect((SolidBrush2)A_0.Options().Brush, A_1);
+                A_0.Options().Brush = ApplyEffect((SolidBrush2)A_0.Options().Brush, A_1);
             }
         }
         if (A_0.Style() is SolidBrush2)
         {
-            A_0.Style((PsBrush)ApplyEffect((SolidBrush2)A_0.Style(), A_1));
+            A_0.Style(ApplyEffect((SolidBrush2)A_0.Style(), A_1));
         }
     }
 
