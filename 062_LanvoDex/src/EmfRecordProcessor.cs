@@ -1012,7 +1012,7 @@ internal class EmfRecordProcessor
         int brushHandle = this.reader.ReadInt32();
         int width = this.reader.ReadInt32();
         this.reader.ReadInt32();
-        PsPen pen = new PsPen(this.GetContext().CreateBrush(brushHandle), (float)width);
+        PsPen pen = new PsPen(this.GetContext().CreateBrush(brushHandle), width);
         RegionObject region = this.ReadRegion();
         this.renderer.DrawImage(region, pen, null);
     }
@@ -1465,43 +1465,43 @@ internal class EmfRecordProcessor
     {
         GdiBrushObject brush = new GdiBrushObject();
         brush.ReadBrushRecord32(this.reader);
-        this.GetObjects().Add((GdiObject)brush);
+        this.GetObjects().Add(brush);
     }
     private void CreateDibPatternBrush()
     {
         GdiBrushObject brush = new GdiBrushObject();
         brush.ReadDibPatternBrush(this.reader);
-        this.GetObjects().Add((GdiObject)brush);
+        this.GetObjects().Add(brush);
     }
     private void CreateMonoBrush()
     {
         GdiBrushObject brush = new GdiBrushObject();
         brush.ReadDibPatternBrushWithColors(this.reader, this.GetContext().PenColor, this.GetContext().EffectiveBackgroundColor);
-        this.GetObjects().Add((GdiObject)brush);
+        this.GetObjects().Add(brush);
     }
     private void CreateFont()
     {
         FontObject font = new FontObject();
         font.ReadFromEmf(this.reader);
-        this.GetObjects().Add((GdiObject)font);
+        this.GetObjects().Add(font);
     }
     private void CreatePen()
     {
         GdiPenObject pen = new GdiPenObject();
         pen.ReadPen32(this.reader);
-        this.GetObjects().Add((GdiObject)pen);
+        this.GetObjects().Add(pen);
     }
     private void ExtCreatePen()
     {
         GdiPenObject pen = new GdiPenObject();
         pen.ReadExtendedPen(this.reader);
-        this.GetObjects().Add((GdiObject)pen);
+        this.GetObjects().Add(pen);
     }
     private void CreatePalette()
     {
         PaletteObject palette = new PaletteObject();
         palette.ReadFrom(this.reader);
-        this.GetObjects().Add((GdiObject)palette);
+        this.GetObjects().Add(palette);
     }
     private static bool Is16Bit(LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiPolyType polyType)
     {
