@@ -118,6 +118,6 @@ internal class EncodingMap {
     return (char)GlyphNameTable.LookupChar(character, this);
   }
   public virtual char TranslateCode(char character) {
-    return (char)GlyphNameTable.LookupCode((int)character, this);
+    return (char)GlyphNameTable.LookupCode(character, this);
   }
 }
