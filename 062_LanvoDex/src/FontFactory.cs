@@ -6,7 +6,7 @@ internal abstract class FontFactory
 
 	public ScaledFont CreateFont(string name, float size, FontStyle style)
 	{
-		return this.CreateFont(name, size, style, (string)null);
+		return this.CreateFont(name, size, style, null);
 	}
 
 	public ScaledFont CreateFont(string name, float size, FontStyle style, string path)
