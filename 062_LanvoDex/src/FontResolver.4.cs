@@ -1212,13 +1212,13 @@ internal class FontResolver
         for (int i = 0; i < unicode.Length; i++)
         {
             char ch = unicode[i];
-            if (!GlyphMap.ContainsKey((double)ch))
+            if (!GlyphMap.ContainsKey(ch))
             {
                 text = string.Empty;
                 complete = false;
                 break;
             }
-            string glyph = GlyphMap[(double)ch];
+            string glyph = GlyphMap[ch];
             if (glyph.Contains(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)))
             {
                 int index = glyph.IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2));
@@ -1239,9 +1239,9 @@ internal class FontResolver
                 escaped = true;
                 continue;
             }
-            if (GlyphMap.ContainsKey((double)code) && !escaped)
+            if (GlyphMap.ContainsKey(code) && !escaped)
             {
-                string glyph = GlyphMap[(double)ch];
+                string glyph = GlyphMap[ch];
                 if (glyph.Contains(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)))
                 {
                     int index = glyph.IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2));
@@ -1257,7 +1257,7 @@ internal class FontResolver
                 bool found = true;
                 for (int j = 0; j < bytes.Length; j++)
                 {
-                    if (!GlyphMap.ContainsKey((double)bytes[j]))
+                    if (!GlyphMap.ContainsKey(bytes[j]))
                     {
                         found = false;
                         break;
@@ -1267,7 +1267,7 @@ internal class FontResolver
                 {
                     for (int j = 0; j < bytes.Length; j++)
                     {
-                        string glyph = GlyphMap[(double)bytes[j]];
+                        string glyph = GlyphMap[bytes[j]];
                         if (glyph.Contains(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)))
                         {
                             int index = glyph.IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2));
@@ -1307,9 +1307,9 @@ internal class FontResolver
                     case '\0':
                         break;
                     default:
-                        if (GlyphMap.ContainsKey((double)ch))
+                        if (GlyphMap.ContainsKey(ch))
                         {
-                            text += GlyphMap[(double)ch];
+                            text += GlyphMap[ch];
                         }
                         break;
                 }
