@@ -129,7 +129,7 @@ internal class FontTextSplitter
             return new string[1] { EncodeText(font, reordered) };
         }
 
-        string[] words = reordered.Split((char[])null);
+        string[] words = reordered.Split(null);
         for (int i = 0; i < words.Length; i++)
         {
             words[i] = EncodeText(font, words[i]);
@@ -435,7 +435,7 @@ internal class FontTextSplitter
             }
         }
 
-        return new string(chars).Split((char[])null);
+        return new string(chars).Split(null);
     }
 
     private static string ReorderRightToLeft(string text)
@@ -784,7 +784,7 @@ internal class FontTextSplitter
         }
 
         string reordered = ReorderText(text, rightToLeft);
-        return reordered.Split((char[])null);
+        return reordered.Split(null);
     }
 
     static FontTextSplitter()
