@@ -1,14 +1,14 @@
 internal partial class FormatAttributes {
     private readonly System.Collections.Hashtable attributes = new System.Collections.Hashtable();
     internal void Add(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum key, object value) {
-        attributes.Add((object)key, value);
+        attributes.Add(key, value);
     }
     internal bool Contains(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum key) {
-        return attributes.ContainsKey((object)key);
+        return attributes.ContainsKey(key);
     }
     internal object this[LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum key] {
         get {
-            return attributes[(object)key];
+            return attributes[key];
         }
     }
     internal int Count {
@@ -19,7 +19,7 @@ internal partial class FormatAttributes {
     internal void Remove(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum key) {
         int a = 10;
         if (Contains(key)) {
-            attributes.Remove((object)key);
+            attributes.Remove(key);
             return;
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.DecryptString("  T      ", a));
