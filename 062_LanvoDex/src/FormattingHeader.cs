@@ -127,7 +127,7 @@ internal class FormattingHeader : BinaryRecord
 
         writer.Write(extra);
 
-        writer.Write((int)0);
+        writer.Write(0);
 
         writer.Write(shade);
 
