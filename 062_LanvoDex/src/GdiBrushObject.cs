@@ -186,7 +186,7 @@ internal partial class GdiBrushObject : IMetafileObject
 				if (this.brushStyle == GdiBrushStyle.Textured)
 				{
 				  PsTextureBrush textureBrush = new PsTextureBrush(this.imageData, this.wrapMode);
-				  ((PsWrappedBrush) textureBrush).SetTransform(matrix);
+				  textureBrush.SetTransform(matrix);
 				  this.brush = textureBrush;
 				}
 				break;
