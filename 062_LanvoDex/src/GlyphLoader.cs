@@ -102,10 +102,10 @@ internal class GlyphLoader
 		do
 		{
 			glyphFlags = (GlyphLoader.GlyphFlags)this.reader.ReadUInt16();
-			int componentIndex = (int)this.reader.ReadUInt16();
+			int componentIndex = this.reader.ReadUInt16();
 			short argument1;
 			short argument2;
-			if ((glyphFlags & GlyphLoader.GlyphFlags.Arg1And2AreWords) != (GlyphLoader.GlyphFlags)0)
+			if ((glyphFlags & GlyphLoader.GlyphFlags.Arg1And2AreWords) != 0)
 			{
 				argument1 = this.reader.ReadInt16();
 				argument2 = this.reader.ReadInt16();
@@ -115,45 +115,45 @@ internal class GlyphLoader
 				argument1 = unchecked((sbyte)this.reader.ReadByteValue());
 				argument2 = unchecked((sbyte)this.reader.ReadByteValue());
 			}
-			if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveAScale) != (GlyphLoader.GlyphFlags)0)
+			if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveAScale) != 0)
 			{
 				this.ReadF2Dot14();
 			}
-			else if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveAnXAndYScale) != (GlyphLoader.GlyphFlags)0)
+			else if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveAnXAndYScale) != 0)
 			{
 				this.ReadF2Dot14();
 				this.ReadF2Dot14();
 			}
-			else if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveATwoByTwo) != (GlyphLoader.GlyphFlags)0)
+			else if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveATwoByTwo) != 0)
 			{
 				this.ReadF2Dot14();
 				this.ReadF2Dot14();
 				this.ReadF2Dot14();
 				this.ReadF2Dot14();
 			}
-			if ((glyphFlags & GlyphLoader.GlyphFlags.ArgsAreXYValues) != (GlyphLoader.GlyphFlags)0)
+			if ((glyphFlags & GlyphLoader.GlyphFlags.ArgsAreXYValues) != 0)
 			{
 				matrix.Translate((float)argument1, (float)argument2);
 			}
 			long position = this.reader.BaseStream.Position;
 			this.ReadGlyph(componentIndex, glyfTable, rasterizer, matrix);
 			this.reader.BaseStream.Position = position;
-			if ((glyphFlags & GlyphLoader.GlyphFlags.ArgsAreXYValues) != (GlyphLoader.GlyphFlags)0)
+			if ((glyphFlags & GlyphLoader.GlyphFlags.ArgsAreXYValues) != 0)
 			{
 				matrix.Translate((float)-argument1, (float)-argument2);
 			}
 		}
-		while ((glyphFlags & GlyphLoader.GlyphFlags.MoreComponents) != (GlyphLoader.GlyphFlags)0);
-		if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveInstructions) != (GlyphLoader.GlyphFlags)0)
+		while ((glyphFlags & GlyphLoader.GlyphFlags.MoreComponents) != 0);
+		if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveInstructions) != 0)
 		{
-			int instructionLength = (int)this.reader.ReadUInt16();
+			int instructionLength = this.reader.ReadUInt16();
 			this.reader.ReadByteArray(instructionLength);
 		}
 	}
 
 	private void ReadSimpleGlyph(PathRasterizer rasterizer, TransformMatrix matrix)
 	{
-		int contourCount = (int)this.reader.ReadInt16();
+		int contourCount = this.reader.ReadInt16();
 		this.reader.ReadInt16();
 		this.reader.ReadInt16();
 		this.reader.ReadInt16();
@@ -161,14 +161,14 @@ internal class GlyphLoader
 		int[] endPoints = new int[contourCount];
 		for (int i = 0; i < contourCount; i++)
 		{
-			endPoints[i] = (int)this.reader.ReadUInt16();
+			endPoints[i] = this.reader.ReadUInt16();
 		}
 		int pointCount = 0;
 		for (int i = 0; i < endPoints.Length; i++)
 		{
 			pointCount = 1 + ((pointCount < endPoints[i]) ? endPoints[i] : pointCount);
 		}
-		int instructionLength = (int)this.reader.ReadUInt16();
+		int instructionLength = this.reader.ReadUInt16();
 		this.reader.ReadByteArray(instructionLength);
 		byte[] pointFlags = new byte[pointCount];
 		for (int i = 0; i < pointCount; i++)
@@ -178,7 +178,7 @@ internal class GlyphLoader
 			bool[] bits = Utilities.ByteToBits(pointFlags[i]);
 			if (bits[3])
 			{
-				int repeatCount = (int)this.reader.ReadByteValue();
+				int repeatCount = this.reader.ReadByteValue();
 				for (int j = 0; j < repeatCount && i + 1 < pointCount; j++)
 				{
 					i++;
@@ -192,11 +192,11 @@ internal class GlyphLoader
 			bool[] bits = Utilities.ByteToBits(pointFlags[i]);
 			if (bits[1])
 			{
-				xs[i] = (int)this.reader.ReadByteValue() * (bits[4] ? 1 : -1);
+				xs[i] = this.reader.ReadByteValue() * (bits[4] ? 1 : -1);
 			}
 			else
 			{
-				xs[i] = bits[4] ? xs[i] : (int)this.reader.ReadInt16();
+				xs[i] = bits[4] ? xs[i] : this.reader.ReadInt16();
 			}
 		}
 		int[] ys = new int[pointCount];
@@ -205,11 +205,11 @@ internal class GlyphLoader
 			bool[] bits = Utilities.ByteToBits(pointFlags[i]);
 			if (bits[2])
 			{
-				ys[i] = (int)this.reader.ReadByteValue() * (bits[5] ? 1 : -1);
+				ys[i] = this.reader.ReadByteValue() * (bits[5] ? 1 : -1);
 			}
 			else
 			{
-				ys[i] = bits[5] ? ys[i] : (int)this.reader.ReadInt16();
+				ys[i] = bits[5] ? ys[i] : this.reader.ReadInt16();
 			}
 		}
 		if (matrix != null && pointCount > 0)
@@ -235,8 +235,8 @@ internal class GlyphLoader
 	private float ReadF2Dot14()
 	{
 		short num = this.reader.ReadInt16();
-		float num2 = (float)(num >> 14);
-		float num3 = (float)(num & 16383) / 16384f;
+		float num2 = (num >> 14);
+		float num3 = (num & 16383) / 16384f;
 		return num2 + num3;
 	}
 
@@ -286,7 +286,7 @@ internal class GlyphLoader
 					{
 						glyphFlags = (GlyphLoader.GlyphFlags)this.reader.ReadUInt16();
 						writer.WriteInt16((int)glyphFlags);
-						int componentIndex = (int)this.reader.ReadUInt16();
+						int componentIndex = this.reader.ReadUInt16();
 						object mapped = glyphMap[componentIndex];
 						int newIndex;
 						if (mapped == null)
@@ -304,10 +304,10 @@ internal class GlyphLoader
 						writer.WriteInt16(newIndex);
 						writer.WriteBytes(arguments, 0, arguments.Length);
 					}
-					while ((glyphFlags & GlyphLoader.GlyphFlags.MoreComponents) != (GlyphLoader.GlyphFlags)0);
-					if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveInstructions) != (GlyphLoader.GlyphFlags)0)
+					while ((glyphFlags & GlyphLoader.GlyphFlags.MoreComponents) != 0);
+					if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveInstructions) != 0)
 					{
-						int instructionLength = (int)this.reader.ReadUInt16();
+						int instructionLength = this.reader.ReadUInt16();
 						byte[] instructions = this.reader.ReadByteArray(instructionLength);
 						writer.WriteInt16(instructionLength);
 						writer.WriteBytes(instructions, 0, instructions.Length);
@@ -315,7 +315,7 @@ internal class GlyphLoader
 				}
 				if (Utilities.IsOdd(writer.Position()))
 				{
-					writer.WriteByte((byte)0);
+					writer.WriteByte(0);
 				}
 			}
 			ShortPoint glyphInfo = widths.GetEntry(glyphIndex);
@@ -326,16 +326,16 @@ internal class GlyphLoader
 
 	private static int GetArgumentsSize(GlyphLoader.GlyphFlags flags)
 	{
-		int size = ((flags & GlyphLoader.GlyphFlags.Arg1And2AreWords) != (GlyphLoader.GlyphFlags)0) ? 4 : 2;
-		if ((flags & GlyphLoader.GlyphFlags.WeHaveAScale) != (GlyphLoader.GlyphFlags)0)
+		int size = ((flags & GlyphLoader.GlyphFlags.Arg1And2AreWords) != 0) ? 4 : 2;
+		if ((flags & GlyphLoader.GlyphFlags.WeHaveAScale) != 0)
 		{
 			size += 2;
 		}
-		else if ((flags & GlyphLoader.GlyphFlags.WeHaveAnXAndYScale) != (GlyphLoader.GlyphFlags)0)
+		else if ((flags & GlyphLoader.GlyphFlags.WeHaveAnXAndYScale) != 0)
 		{
 			size += 4;
 		}
-		else if ((flags & GlyphLoader.GlyphFlags.WeHaveATwoByTwo) != (GlyphLoader.GlyphFlags)0)
+		else if ((flags & GlyphLoader.GlyphFlags.WeHaveATwoByTwo) != 0)
 		{
 			size += 8;
 		}
