@@ -98,7 +98,7 @@ internal class GlyphNameTable : IDisposable
 
 	public static int LookupChar(char value, EncodingMap encoding)
 	{
-		string[] names = GlyphNameTable.GetNamesByCode((int)value);
+		string[] names = GlyphNameTable.GetNamesByCode(value);
 		if (names.Length == 0)
 		{
 			return 0;
