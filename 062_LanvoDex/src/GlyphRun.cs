@@ -64,7 +64,7 @@ internal class GlyphRun : TextRun, IRenderable
 								{
 									sprᩨ font11 = Height() as sprᩨ;
 									ResourceFile fontFile = font11.Encoding().Items[0];
-									sprᾘ.CopyStream(fontFile.Source.ᜀ(), (System.IO.Stream)buffer);
+									sprᾘ.CopyStream(fontFile.Source.ᜀ(), buffer);
 
 									StreamSource fcf = new ByteArraySource(buffer.ToArray());
 									DeflateWriter fontReader = new DeflateWriter();
@@ -84,9 +84,9 @@ internal class GlyphRun : TextRun, IRenderable
 		if (fnt == null)//no stored
 		{
 			if (fontProvider == null)
-				fnt = ((sprᵽ)PdfFontCache.GetInstance()).CreateFont(name, r, type);
+				fnt = PdfFontCache.GetInstance().CreateFont(name, r, type);
 			else
-				fnt = ((sprᵽ)fontProvider).CreateFont(name, r, type);
+				fnt = fontProvider.CreateFont(name, r, type);
 		}
 		ArgbColor mo = null;
 		ArgbColor ms = null;
