@@ -29,7 +29,7 @@ internal class GlyphTable : GlyphRecord
 		IntArrayList endPoints = new IntArrayList(glyphTable.Kind);
 		for (int i = 0; i < glyphTable.Kind; i++)
 		{
-			endPoints.Add((int)A_0.ReadUInt16());
+			endPoints.Add(A_0.ReadUInt16());
 		}
 		endPoints.Sort();
 		int num = 1 + endPoints[glyphTable.Kind - 1];
