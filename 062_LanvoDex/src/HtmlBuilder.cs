@@ -81,7 +81,7 @@ internal partial class HtmlBuilder
 
     public HtmlBuilder OpenHtml()
     {
-        return this.OpenHtml((string)null);
+        return this.OpenHtml(null);
     }
 
     public HtmlBuilder OpenHtml(string value)
