@@ -74,9 +74,9 @@ internal partial class ImageDecoder
                 {
                     continue;
                 }
-                int num6 = (int)array2[i * num5 + j];
-                int num7 = (int)array2[i * num5 + (j + 1)];
-                int num8 = (int)array2[i * num5 + (j + 2)];
+                int num6 = array2[i * num5 + j];
+                int num7 = array2[i * num5 + (j + 1)];
+                int num8 = array2[i * num5 + (j + 2)];
                 if (num6 == 1 && num7 == 1 && num8 == 1)
                 {
                     pdfBitmap.SetPixel(j, i, color);
@@ -137,7 +137,7 @@ internal partial class ImageDecoder
                 if (num5 < bitsPerComponent)
                 {
                     index2 <<= 8;
-                    index2 |= (int)data[index1++];
+                    index2 |= data[index1++];
                     num5 += 8;
                 }
                 num3 = index2 >> num5 - bitsPerComponent;
@@ -163,7 +163,7 @@ internal partial class ImageDecoder
             ++num4;
         }
         bitmap1.UnlockBits(bitmapdata);
-        return (Image)bitmap1;
+        return bitmap1;
     }
 
     private unsafe Image CreateIndexedBitmap(PdfDictionary imageDictionary, int width, int height, byte[] data)
@@ -255,7 +255,7 @@ internal partial class ImageDecoder
             try
             {
                 long bufferSize = (long)Math.Abs(bitmapdata2.Stride) * (long)bitmapdata2.Height;
-                int copyLength = (int)Math.Min((long)data.Length, bufferSize);
+                int copyLength = (int)Math.Min(data.Length, bufferSize);
                 Marshal.Copy(data, 0, bitmapdata2.Scan0, copyLength);
             }
             finally
@@ -268,15 +268,15 @@ internal partial class ImageDecoder
             bitmap1.Palette = palette;
         }
         IsRendering = true;
-        return (Image)bitmap1;
+        return bitmap1;
     }
 
     public virtual Color ResolveColor(double opacity)
     {
         if (baseColor.GetColor() != Color.Empty)
             return Color.FromArgb(byte.MaxValue, baseColor.GetColor());
-        byte alpha = (byte)((double)byte.MaxValue * opacity + 0.5);
-        return Color.FromArgb((int)alpha, 0, 0, 0);
+        byte alpha = (byte)(byte.MaxValue * opacity + 0.5);
+        return Color.FromArgb(alpha, 0, 0, 0);
     }
 
     internal BitmapCanvas ReadPixels(Stream stream, bool asAlpha)
@@ -310,7 +310,7 @@ internal partial class ImageDecoder
                     value = (byte)(255 - value);
                 }
                 Color pixelColor = asAlpha
-                    ? Color.FromArgb((int)value, 255, 255, 255)
+                    ? Color.FromArgb(value, 255, 255, 255)
                     : Color.FromArgb(255, (int)value, (int)value, (int)value);
                 pdfBitmap.SetPixel(index3, index1, pixelColor.R, pixelColor.G, pixelColor.B, pixelColor.A);
             }
