@@ -75,7 +75,7 @@ internal partial class ImageDecoder
 						{
 							if (graphics != null)
 							{
-								((IDisposable)graphics).Dispose();
+								graphics.Dispose();
 							}
 						}
 						ColorPalette palette = bitmap.Palette;
