@@ -26,7 +26,7 @@ internal partial class ImageDecoder
                 {
                     if (ResourceName == LanvoDex.Actions.PdfNamedAction.DecryptString("\u04d3䜛Ǭ", 16) || ResourceName == LanvoDex.Actions.PdfNamedAction.DecryptString("\u04d3\u3a3f˲:", 16) || ResourceName == LanvoDex.Actions.PdfNamedAction.DecryptString("\u04d3\u3a3f˲\u000f9\u0019", 16))
                     {
-                        System.IO.MemoryStream memoryStream2 = DecodeJpegSamples((System.IO.Stream)memoryStream);
+                        System.IO.MemoryStream memoryStream2 = DecodeJpegSamples(memoryStream);
                         memoryStream2.Position = 0L;
                         memoryStream = memoryStream2;
                     }
@@ -102,7 +102,7 @@ internal partial class ImageDecoder
                                 }
                             }
                         }
-                        FlateDecodeStream flateStream = new FlateDecodeStream((System.IO.Stream)memoryStream, num, num2, num3, num4);
+                        FlateDecodeStream flateStream = new FlateDecodeStream(memoryStream, num, num2, num3, num4);
                         flateStream.ReadHeader();
                         flateStream.SetErrorBehavior(FlateDecodeStream.ErrorBehaviorEnum.ReturnSuccessBytes);
                         System.IO.MemoryStream memoryStream3 = new System.IO.MemoryStream();
@@ -124,7 +124,7 @@ internal partial class ImageDecoder
                     IsInterpolated = true;
                     memoryStream.Position = 0L;
                     byte[] array2 = memoryStream.ToArray();
-                    byte[] array3 = LanvoDex.General.Render.Decode.CCITTFaxDecode.DecodeFax((PdfObject)pageDictionary, array2);
+                    byte[] array3 = LanvoDex.General.Render.Decode.CCITTFaxDecode.DecodeFax(pageDictionary, array2);
                     System.IO.MemoryStream memoryStream4 = new System.IO.MemoryStream(array3);
                     memoryStream4.Position = 0L;
                     memoryStream = memoryStream4;
@@ -132,7 +132,7 @@ internal partial class ImageDecoder
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("Ҡ常=0", 16) || text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {
                     memoryStream.Position = 0L;
-                    byte[] array4 = LanvoDex.General.Render.Decode.RunLengthDecode.Decode(memoryStream.ToArray(), (PdfObject)null);
+                    byte[] array4 = LanvoDex.General.Render.Decode.RunLengthDecode.Decode(memoryStream.ToArray(), null);
                     System.IO.MemoryStream memoryStream5 = new System.IO.MemoryStream(array4);
                     memoryStream5.Position = 0L;
                     memoryStream = memoryStream5;
@@ -147,11 +147,11 @@ internal partial class ImageDecoder
                 }
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16) || text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {
-                    memoryStream = (System.IO.MemoryStream)new Ascii85Encoder().DecompressStream((System.IO.Stream)memoryStream);
+                    memoryStream = (System.IO.MemoryStream)new Ascii85Encoder().DecompressStream(memoryStream);
                 }
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16) || text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {
-                    memoryStream = (System.IO.MemoryStream)new LzwCodec().DecompressStream((System.IO.Stream)memoryStream);
+                    memoryStream = (System.IO.MemoryStream)new LzwCodec().DecompressStream(memoryStream);
                 }
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {
@@ -187,7 +187,7 @@ internal partial class ImageDecoder
                                     globals.Position = 0L;
                                     globals.ReadByte();
                                     globals.ReadByte();
-                                    DeflateStream deflateStream = new DeflateStream((System.IO.Stream)globals, CompressionMode.Decompress, true);
+                                    DeflateStream deflateStream = new DeflateStream(globals, CompressionMode.Decompress, true);
                                     byte[] buffer2 = new byte[4096];
                                     System.IO.MemoryStream inflated = new System.IO.MemoryStream();
                                     int num6;
