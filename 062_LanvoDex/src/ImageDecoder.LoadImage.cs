@@ -25,7 +25,7 @@ internal partial class ImageDecoder
 					{
 						for (int x = 0; x < Gamma; x++)
 						{
-							builder.SetPixel(x, y, (byte)(DecodeRanges[0] * buffer[index]), (byte)(DecodeRanges[1] * buffer[index]), (byte)(DecodeRanges[2] * buffer[index]), (byte)255);
+							builder.SetPixel(x, y, (byte)(DecodeRanges[0] * buffer[index]), (byte)(DecodeRanges[1] * buffer[index]), (byte)(DecodeRanges[2] * buffer[index]), 255);
 							index++;
 						}
 					}
