@@ -32,7 +32,7 @@ internal partial class ImageDecoder
 		}
 
 		byte[] pixels = new byte[rowLength * height];
-		Marshal.Copy(scan0, pixels, 0, (int)Math.Min((long)pixels.Length, (long)Math.Abs(data.Stride) * height));
+		Marshal.Copy(scan0, pixels, 0, (int)Math.Min(pixels.Length, (long)Math.Abs(data.Stride) * height));
 		bitmap.UnlockBits(data);
 		bitmap.Dispose();
 		BitmapCanvas image = new BitmapCanvas(width, height);
@@ -59,7 +59,7 @@ internal partial class ImageDecoder
 							rgb[0] = (byte)(color[0] * 255f);
 							rgb[1] = (byte)(color[1] * 255f);
 							rgb[2] = (byte)(color[2] * 255f);
-							image.SetPixel(col + bit, row, rgb[0], rgb[1], rgb[2], (byte)255);
+							image.SetPixel(col + bit, row, rgb[0], rgb[1], rgb[2], 255);
 						}
 
 						col += 7;
@@ -79,7 +79,7 @@ internal partial class ImageDecoder
 						Color pixel = asAlpha
 							? Color.FromArgb(level, 255, 255, 255)
 							: Color.FromArgb(255, level, level, level);
-						image.SetPixel(col, row, pixel.R, pixel.G, pixel.B, (byte)255);
+						image.SetPixel(col, row, pixel.R, pixel.G, pixel.B, 255);
 						break;
 				}
 			}
@@ -97,7 +97,7 @@ internal partial class ImageDecoder
 		BitmapData data = bitmap.LockBits(rect, ImageLockMode.ReadWrite, bitmap.PixelFormat);
 		IntPtr scan0 = data.Scan0;
 		byte[] pixels = new byte[width * height];
-		Marshal.Copy(scan0, pixels, 0, (int)Math.Min((long)pixels.Length, (long)Math.Abs(data.Stride) * height));
+		Marshal.Copy(scan0, pixels, 0, (int)Math.Min(pixels.Length, (long)Math.Abs(data.Stride) * height));
 		bitmap.UnlockBits(data);
 		bitmap.Dispose();
 		int componentCount = ComponentCount;
@@ -124,7 +124,7 @@ internal partial class ImageDecoder
 					Color pixel = asAlpha
 						? Color.FromArgb(level, 255, 255, 255)
 						: Color.FromArgb(255, level, level, level);
-					image.SetPixel(col, row, pixel.R, pixel.G, pixel.B, (byte)255);
+					image.SetPixel(col, row, pixel.R, pixel.G, pixel.B, 255);
 				}
 			}
 		}
