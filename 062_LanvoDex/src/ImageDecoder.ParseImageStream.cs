@@ -69,7 +69,7 @@ internal partial class ImageDecoder
 
         if (name == LanvoDex.Actions.PdfNamedAction.DecryptString("", 2))
         {
-            this.AlternateColorSpace = LanvoDex.General.Render.ColorSpace.PDFColorSpace.Parse(pdfArray.GetItem(2), (PdfDictionary)null);
+            this.AlternateColorSpace = LanvoDex.General.Render.ColorSpace.PDFColorSpace.Parse(pdfArray.GetItem(2), null);
             this.Function = LanvoDex.General.Render.Function.PDFFunction.Create(pdfArray.GetItem(3));
             this.Width = 4;
             return text;
