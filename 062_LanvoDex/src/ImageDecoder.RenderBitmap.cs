@@ -39,7 +39,7 @@ internal partial class ImageDecoder
         // The copy is capped at both the array size and the locked bytes, so Marshal.Copy stays
         // inside the locked region and the array. Any stride padding is copied along with the
         // pixels.
-        int copyLength = (int)Math.Min((long)buf_bitmap.Length, lockedLength);
+        int copyLength = (int)Math.Min(buf_bitmap.Length, lockedLength);
 
         System.Runtime.InteropServices.Marshal.Copy(Iptr, buf_bitmap, 0, copyLength);
 
@@ -71,7 +71,7 @@ internal partial class ImageDecoder
                                 rgb[0] = (byte)(ar[0] * 255);
                                 rgb[1] = (byte)(ar[1] * 255);
                                 rgb[2] = (byte)(ar[2] * 255);
-                                result.SetPixel(x + k, y, rgb[0], rgb[1], rgb[2], (byte)255);
+                                result.SetPixel(x + k, y, rgb[0], rgb[1], rgb[2], 255);
                             }
                         }
                         x += 7;
@@ -81,7 +81,7 @@ internal partial class ImageDecoder
                         rgb[0] = (byte)(ar[0] * 255);
                         rgb[1] = (byte)(ar[1] * 255);
                         rgb[2] = (byte)(ar[2] * 255);
-                        result.SetPixel(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
+                        result.SetPixel(x, y, rgb[0], rgb[1], rgb[2], 255);
                         break;
                     case 3:
                         ar = colorSpace.ToRGB(new float[] { this.SrgbToLinear(buf_bitmap[buffIndex + 1]),
@@ -90,7 +90,7 @@ internal partial class ImageDecoder
                         rgb[0] = (byte)(ar[0] * 255);
                         rgb[1] = (byte)(ar[1] * 255);
                         rgb[2] = (byte)(ar[2] * 255);
-                        result.SetPixel(x, y, rgb[0], rgb[1], rgb[2], (byte)255);
+                        result.SetPixel(x, y, rgb[0], rgb[1], rgb[2], 255);
                         break;
                 }
             }
@@ -125,7 +125,7 @@ internal partial class ImageDecoder
                     rgb[1] = (byte)(ar[1] * 255);
                     rgb[2] = (byte)(ar[2] * 255);
                     result.SetPixel(x, y, rgb[0], rgb[1], rgb[2],
-                        (byte)255);
+                        255);
                 }
                 catch (Exception)
                 {
