@@ -63,7 +63,7 @@ internal partial class ImageFormatHelper
       finally
       {
          if (graphics != null)
-            ((IDisposable)graphics).Dispose();
+            graphics.Dispose();
       }
 
       return bitmap;
@@ -251,7 +251,7 @@ internal partial class ImageFormatHelper
 
          reader.ReadUInt32();
          uint headerSize = reader.ReadUInt32();
-         reader.BaseStream.Position = (long)headerSize;
+         reader.BaseStream.Position = headerSize;
 
          uint recordType = reader.ReadUInt32();
          if (recordType != 70u)
@@ -309,7 +309,7 @@ internal partial class ImageFormatHelper
       int position = (int)reader.BaseStream.Position;
       BitmapInfoHeader header = new BitmapInfoHeader();
       header.ReadHeader(reader);
-      reader.BaseStream.Position = (long)position;
+      reader.BaseStream.Position = position;
 
       int headerSize = header.Size + header.GetColorTableSize();
       return ReadEmfRecordWithPayload(reader, headerSize, size - headerSize);
@@ -321,7 +321,7 @@ internal partial class ImageFormatHelper
       BitmapInfoHeader header = new BitmapInfoHeader();
       header.ReadHeader(reader);
       byte[] colorTable = reader.ReadBytes(CheckAvailable(reader.BaseStream, header.GetColorTableSize()));
-      reader.BaseStream.Position = (long)(position + headerSize);
+      reader.BaseStream.Position = (position + headerSize);
 
       return AssembleMetafile(header, colorTable, reader, dataSize);
    }
@@ -422,7 +422,7 @@ internal partial class ImageFormatHelper
          writer.Write(16777215);
          writer.Flush();
 
-         int alignedStride = CommonUtils.RoundUpToMultiple((long)stride, 4);
+         int alignedStride = CommonUtils.RoundUpToMultiple(stride, 4);
          int padding = alignedStride - stride;
          int index = (int)fileHeader.FileSize;
 
@@ -530,7 +530,7 @@ internal partial class ImageFormatHelper
             done = true;
          }
 
-         stream.Seek((long)(length + 4u), SeekOrigin.Current);
+         stream.Seek((length + 4u), SeekOrigin.Current);
       }
 
       return ImageBounds.FromSize(width, height, dpiX, dpiY);
@@ -564,7 +564,7 @@ internal partial class ImageFormatHelper
          if (!ReadApplicationSegment(marker, reader, ref dpi))
          {
             ushort length = reader.ReadUInt16();
-            stream.Seek((long)(length - 2), SeekOrigin.Current);
+            stream.Seek((length - 2), SeekOrigin.Current);
          }
 
          marker = reader.ReadUInt16();
@@ -612,7 +612,7 @@ internal partial class ImageFormatHelper
             break;
       }
 
-      reader.BaseStream.Seek((long)(size - 14), SeekOrigin.Current);
+      reader.BaseStream.Seek((size - 14), SeekOrigin.Current);
    }
 
    private static void ReadExifDensity(BigEndianReader2 reader, ref PointF dpi)
@@ -686,8 +686,8 @@ internal partial class ImageFormatHelper
       int bottom = BitZalnenor.SwapBytes(reader.ReadUInt16());
       int right = BitZalnenor.SwapBytes(reader.ReadUInt16());
 
-      int scaledWidth = Units.PointsToEmus((double)(right - left));
-      int scaledHeight = Units.PointsToEmus((double)(bottom - top));
+      int scaledWidth = Units.PointsToEmus((right - left));
+      int scaledHeight = Units.PointsToEmus((bottom - top));
 
       return ImageBounds.FromCornersScaled(left, top, right, bottom, scaledWidth, scaledHeight);
    }
@@ -796,7 +796,7 @@ internal partial class ImageFormatHelper
       writer.Write((ushort)0);
       writer.Write(dib);
 
-      if (CommonUtils.IsOdd((long)dib.Length))
+      if (CommonUtils.IsOdd(dib.Length))
       {
          writer.Write((byte)0);
       }
