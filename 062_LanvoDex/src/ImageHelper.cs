@@ -27,10 +27,10 @@ internal partial class ImageHelper
 
     public static void CmykToRgb(byte cyan, byte magenta, byte yellow, byte black, out byte red, out byte green, out byte blue)
     {
-        float c = ((float) cyan)/255f;
-        float m = ((float) magenta)/255f;
-        float y = ((float) yellow)/255f;
-        float k = ((float) black)/255f;
+        float c = (cyan)/255f;
+        float m = (magenta)/255f;
+        float y = (yellow)/255f;
+        float k = (black)/255f;
         float r = (c*(1f - k)) + k;
         float g = (m*(1f - k)) + k;
         float b = (y*(1f - k)) + k;
