@@ -172,7 +172,7 @@ internal class XmlElementReader
 
     public int GetAttribute(string name, int defaultValue)
     {
-        string value = GetAttribute(name, (string)null);
+        string value = GetAttribute(name, null);
         if (value == null)
         {
             return defaultValue;
@@ -182,7 +182,7 @@ internal class XmlElementReader
 
     public double GetAttribute(string name, double defaultValue)
     {
-        string value = GetAttribute(name, (string)null);
+        string value = GetAttribute(name, null);
         if (value == null)
         {
             return defaultValue;
@@ -192,7 +192,7 @@ internal class XmlElementReader
 
     public bool GetAttribute(string name, bool defaultValue)
     {
-        string value = GetAttribute(name, (string)null);
+        string value = GetAttribute(name, null);
         if (value == null)
         {
             return defaultValue;
@@ -215,7 +215,7 @@ internal class XmlElementReader
 
     public Guid GetAttribute(string name, Guid defaultValue)
     {
-        string value = GetAttribute(name, (string)null);
+        string value = GetAttribute(name, null);
         if (value == null)
         {
             return defaultValue;
