@@ -22,7 +22,7 @@ namespace LanvoDex.Annotations
         {
             base.Save();
             if (this.Action != null)
-                this.Dictionary.SetProperty("A", (BrilaLioWrapper)this.Action);
+                this.Dictionary.SetProperty("A", this.Action);
         }
     }
 }
