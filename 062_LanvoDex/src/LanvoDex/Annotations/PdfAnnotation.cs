@@ -67,7 +67,7 @@ namespace LanvoDex.Annotations
             set
             {
                 border = value;
-                Dictionary.SetProperty(PdfName.BS, (BrilaLioWrapper)border);
+                Dictionary.SetProperty(PdfName.BS, border);
             }
         }
 
@@ -258,7 +258,7 @@ namespace LanvoDex.Annotations
             this.page = value as PdfNewPage;
             if (page != null)
             {
-                dictionary.SetProperty(PdfName.P, new PdfReferenceHolder((BrilaLioWrapper)page));
+                dictionary.SetProperty(PdfName.P, new PdfReferenceHolder(page));
             }
         }
 
@@ -314,7 +314,7 @@ namespace LanvoDex.Annotations
 
             if (border != null)
             {
-                dictionary.SetProperty(PdfName.Border, (BrilaLioWrapper)border);
+                dictionary.SetProperty(PdfName.Border, border);
             }
 
             RectangleF rect = new RectangleF(rectangle.X,rectangle.Bottom, rectangle.Width, rectangle.Height);
