@@ -91,7 +91,7 @@ namespace LanvoDex.Annotations
         {
             if (page != null)
                 annotation.SetPage(page);
-            annotations.Add(new PdfReferenceHolder((BrilaLioWrapper)annotation));
+            annotations.Add(new PdfReferenceHolder(annotation));
             List.Add(annotation);
             return List.Count - 1;
         }
@@ -100,7 +100,7 @@ namespace LanvoDex.Annotations
         {
             if (page != null)
                 annotation.SetPage(page);
-            annotations.Insert(index, new PdfReferenceHolder((BrilaLioWrapper)annotation));
+            annotations.Insert(index, new PdfReferenceHolder(annotation));
             List.Insert(index, annotation);
         }
 
