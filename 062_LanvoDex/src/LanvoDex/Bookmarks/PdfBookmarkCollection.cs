@@ -302,8 +302,8 @@ namespace LanvoDex.Bookmarks
         {
             PdfBookmarkWidget kid = CreateFirst(this);
             HashSet<PdfDictionary> visited = new HashSet<PdfDictionary>();
-            while (kid != null && ((PdfBookmarkCollection)kid).m_dictionary != null
-                && visited.Add(((PdfBookmarkCollection)kid).m_dictionary))
+            while (kid != null && kid.m_dictionary != null
+                && visited.Add(kid.m_dictionary))
             {
                 kid.CreateWidget(this);
                 m_kidsWrappers.Add(kid);
