@@ -124,7 +124,7 @@ namespace LanvoDex.Bookmarks
         {
             float[] f = new float[3] { value.Red, value.Green, value.Blue };
             PdfArray pdfArray = new PdfArray(f);
-            Dictionary.SetProperty(PdfKeys.Color, (PdfObject)pdfArray);
+            Dictionary.SetProperty(PdfKeys.Color, pdfArray);
         }
 
         private void SetTextStyle(PdfTextStyle value)
@@ -146,9 +146,9 @@ namespace LanvoDex.Bookmarks
                 if (doc != null)
                 {
                     if (pdfName != null)
-                        pdfArrayWidget = ((PdfDocumentBase)doc).GetNamedDestination(pdfName);
+                        pdfArrayWidget = doc.GetNamedDestination(pdfName);
                     else if (pdfString != null)
-                        pdfArrayWidget = ((PdfDocumentBase)doc).GetNamedDestination(pdfString);
+                        pdfArrayWidget = doc.GetNamedDestination(pdfString);
                 }
 
                 PdfReferenceHolder pageReference = pdfArrayWidget.GetElement(0) as PdfReferenceHolder;
@@ -192,7 +192,7 @@ namespace LanvoDex.Bookmarks
                 }
                 else
                 {
-                    PdfDictionary pageDictionary = CrossTable.ResolveReference((PdfObject)pageReference) as PdfDictionary;
+                    PdfDictionary pageDictionary = CrossTable.ResolveReference(pageReference) as PdfDictionary;
                     if (pageDictionary != null)
                         page = (CrossTable.Document as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
                     PdfName mode = pdfArrayWidget.GetElement(1) as PdfName;
@@ -247,9 +247,9 @@ namespace LanvoDex.Bookmarks
                 if (doc != null)
                 {
                     if (namedAction != null)
-                        arrayAction = ((PdfDocumentBase)doc).GetNamedDestination(namedAction);
+                        arrayAction = doc.GetNamedDestination(namedAction);
                     else if (stringAction != null)
-                        arrayAction = ((PdfDocumentBase)doc).GetNamedDestination(stringAction);
+                        arrayAction = doc.GetNamedDestination(stringAction);
                 }
 
                 if (arrayAction != null)
@@ -258,7 +258,7 @@ namespace LanvoDex.Bookmarks
                     PdfPageBase page = null;
                     if (pageReference != null)
                     {
-                        PdfDictionary pageDictionary = CrossTable.ResolveReference((PdfObject)pageReference) as PdfDictionary;
+                        PdfDictionary pageDictionary = CrossTable.ResolveReference(pageReference) as PdfDictionary;
                         page = (CrossTable.Document as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
                     }
                     PdfName type = arrayAction.GetElement(1) as PdfName;
