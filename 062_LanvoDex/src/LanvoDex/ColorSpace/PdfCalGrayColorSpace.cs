@@ -113,7 +113,7 @@ namespace LanvoDex.ColorSpace
 
             lock (syncMonitor)
             {
-                cache = PdfNewDocument.Cache.Search((BrilaLioCache)this);
+                cache = PdfNewDocument.Cache.Search(this);
                 if (cache == null)
                 {
                     cachedItem = CreateInternals();
