@@ -118,7 +118,7 @@ namespace LanvoDex.ColorSpace
             BrilaLioPrimitive cachedItem;
             lock (cacheSync)
             {
-                cache = PdfNewDocument.Cache.Search((BrilaLioCache)this);
+                cache = PdfNewDocument.Cache.Search(this);
                 if (cache == null)
                 {
                     cachedItem = CreateInternals();
