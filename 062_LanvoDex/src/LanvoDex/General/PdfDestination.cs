@@ -95,7 +95,7 @@ namespace LanvoDex.General
         internal PdfArray GetArray()
         {
             array.Clear();
-            array.Add(new PdfReferenceHolder((BrilaLioWrapper)page));
+            array.Add(new PdfReferenceHolder(page));
             float top = page.Size.Height - location.Y;
             switch (mode)
             {
