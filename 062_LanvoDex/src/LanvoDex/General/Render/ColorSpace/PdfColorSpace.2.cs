@@ -145,7 +145,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 				else
 				{
-					array[i] = (float)(Math.Pow((double)array[i], 0.4166666666666667) * 1.055 - 0.055);
+					array[i] = (float)(Math.Pow(array[i], 0.4166666666666667) * 1.055 - 0.055);
 				}
 			}
 			return array;
