@@ -154,7 +154,7 @@ namespace LanvoDex.General.Render.Font
                     {
                         int width = (array1.Get(index) as PdfNumber).GetStatus();
                         int rangeStart = Math.Max(first, 0);
-                        int rangeEnd = Math.Min(last, (int)char.MaxValue);
+                        int rangeEnd = Math.Min(last, char.MaxValue);
                         for (int code = rangeStart; code <= rangeEnd; code++)
                         {
                             this.widths[(char)code] = width;
@@ -204,7 +204,7 @@ namespace LanvoDex.General.Render.Font
                     {
                         int width = (array3.Get(index) as PdfNumber).GetStatus();
                         int rangeStart = Math.Max(first, 0);
-                        int rangeEnd = Math.Min(last, (int)char.MaxValue);
+                        int rangeEnd = Math.Min(last, char.MaxValue);
                         for (int code = rangeStart; code <= rangeEnd; code++)
                         {
                             verticalWidths[(char)code] = width;
@@ -273,7 +273,7 @@ namespace LanvoDex.General.Render.Font
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         protected internal override System.Drawing.Drawing2D.GraphicsPath GetOutline(char src, float width)
         {
-            int num = (int)src & 0xffff;
+            int num = src & 0xffff;
             if (cidToGidMap != null && cidToGidMap.ContainsKey(num))
                 num = cidToGidMap[num];
             return GetOutline(num, width);
