@@ -46,7 +46,7 @@ namespace LanvoDex.General.Render.Font.OpenTypeFile
 			{
 				if (entry.tag != tag)
 					continue;
-				long available = file.Length - (long)entry.offset;
+				long available = file.Length - entry.offset;
 				if (available <= 0)
 					return new byte[0];
 				byte[] data = new byte[System.Math.Min(entry.length, available)];
