@@ -12,7 +12,7 @@ namespace LanvoDex.General.Render.Font.OpenTypeFile
 			offset = 0;
 			length = 0;
 			int entrySize = indexToLocFormat == 0 ? 2 : 4;
-			if ((long)(glyphIndex + 1) * entrySize + entrySize > Length)
+			if ((glyphIndex + 1) * entrySize + entrySize > Length)
 				return false;
 			int i = (int)glyphIndex;
 			uint start, end;
