@@ -9,7 +9,7 @@ namespace LanvoDex.General.Render.Font
             char result = code;
             if (cmap != null)
             {
-                string unicode = cmap.GetUnicode((int)code);
+                string unicode = cmap.GetUnicode(code);
                 if (unicode != string.Empty)
                 {
                     result = (char)int.Parse(unicode, System.Globalization.NumberStyles.HexNumber);
