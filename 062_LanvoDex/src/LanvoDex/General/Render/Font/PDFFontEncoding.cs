@@ -261,7 +261,7 @@ namespace LanvoDex.General.Render.Font
             for (int bytenum = 0; bytenum < text.Length; bytenum++)
             {
                 cmapFile = new CharacterCodeTable();
-                toHex = cmapFile.GetName((int)text[bytenum]);
+                toHex = cmapFile.GetName(text[bytenum]);
                 byteToHexCode = GlyphNameTable.GetCodePointsByName(toHex);
                 if (byteToHexCode == null || byteToHexCode.Length <= 0 || byteToHexCode[0] == 0)
                 {
@@ -376,11 +376,11 @@ namespace LanvoDex.General.Render.Font
                             }
                             else if (text.Equals(PdfNamedAction.DecryptString("", 16)) && rawchars.Length == 1)
                             {
-                                glyphList.Add(new PDFGlyph(rawchars[0], (string)null, new PointF(0.26f, 0)));
+                                glyphList.Add(new PDFGlyph(rawchars[0], null, new PointF(0.26f, 0)));
                             }
                             else if (cmap != null && cmap.unicodeByCode.Count > 0 && cmap.CMapName != null
                                 && cmap.CMapName.IndexOf(PdfNamedAction.DecryptString("", 16)) >= 0
-                                && cmap.ContainsCode((int)rawchars[i]) && rawchars[i] != 0)
+                                && cmap.ContainsCode(rawchars[i]) && rawchars[i] != 0)
                             {
                                 rawchar = rawchars[i];
                                 char converted = MapThroughToUnicode(diff, rawchars[i], false);
@@ -509,10 +509,10 @@ namespace LanvoDex.General.Render.Font
             {
                 return font.GetCachedGlyph(code, glyphName, TypeEncodingCmap.ENCODING);
             }
-            encodedCode = baseEncoding[(int)code];
+            encodedCode = baseEncoding[code];
             if (encodedCode == 0 && BaseFontEncoding != null)
             {
-                glyphName = BaseFontEncoding.GetName((int)code);
+                glyphName = BaseFontEncoding.GetName(code);
             }
             else if ((font is TTFFont))
             {
@@ -532,7 +532,7 @@ namespace LanvoDex.General.Render.Font
             char newchar = code;
             if (cmap != null)
             {
-                s = cmap.GetUnicode((int)code);
+                s = cmap.GetUnicode(code);
                 if (s != string.Empty)
                 {
                     rawchar = (char)int.Parse(s, System.Globalization.NumberStyles.HexNumber);
@@ -544,15 +544,15 @@ namespace LanvoDex.General.Render.Font
             }
             if (font.Descriptor.FontFile2 == null && font.Descriptor.FontFile3 == null)
             {
-                newToUnicodeString = toUnicodeMap.glyphTable.GetUnicode((int)rawchar);
+                newToUnicodeString = toUnicodeMap.glyphTable.GetUnicode(rawchar);
                 if (newToUnicodeString == string.Empty)
                 {
-                    newToUnicodeString = toUnicodeMap.glyphTable.GetUnicode((int)code);
+                    newToUnicodeString = toUnicodeMap.glyphTable.GetUnicode(code);
                 }
                 if (newToUnicodeString != string.Empty)
                 {
                     newchar = (char)int.Parse(newToUnicodeString, System.Globalization.NumberStyles.HexNumber);
-                    return new PDFGlyph(newchar, (string)null, new PointF(0, 0));
+                    return new PDFGlyph(newchar, null, new PointF(0, 0));
                 }
             }
             return font.GetCachedGlyph(rawchar, null, TypeEncodingCmap.CMAP);
