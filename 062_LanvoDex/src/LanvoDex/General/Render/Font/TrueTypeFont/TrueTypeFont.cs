@@ -208,12 +208,12 @@ namespace LanvoDex.General.Render.Font.TrueTypeFont
 					while (curGlyph != null)
 					{
 						//Stop at a component that refers back to a glyph being built
-						if (activeGlyphs.Contains((int)curGlyph.glyphIndex))
+						if (activeGlyphs.Contains(curGlyph.glyphIndex))
 						{
 							break;
 						}
 						Table_glyf.header pHead = glyfTable.GetGlyphHeader(curGlyph.glyphIndex, font);
-						OutlineGlyph otgGlyph = GetOutlineGlyph((int)curGlyph.glyphIndex, pHead, activeGlyphs);
+						OutlineGlyph otgGlyph = GetOutlineGlyph(curGlyph.glyphIndex, pHead, activeGlyphs);
 
 						//Stop at an empty component glyph
 						if (otgGlyph.Outline.PointCount == 0)
@@ -314,8 +314,8 @@ namespace LanvoDex.General.Render.Font.TrueTypeFont
 			mtx.HAdvance = (float)(scale * outGlyph.Matrix.HAdvance);
 			mtx.HBearingX = (float)(scale * outGlyph.Matrix.HBearingX);
 			mtx.HBearingY = (float)(yScale * outGlyph.Matrix.HBearingY);
-			mtx.XMin = (float)0;
-			mtx.YMin = (float)0;
+			mtx.XMin = 0;
+			mtx.YMin = 0;
 
 			if (glyphHeader != null)
 			{
@@ -461,12 +461,12 @@ namespace LanvoDex.General.Render.Font.TrueTypeFont
 					outline.Path.GetLastPoint().Y);
 
 				beizerControl[1] = new PointF(
-					(float)outline.EndPoint.X,
-					(float)outline.EndPoint.Y);
+					outline.EndPoint.X,
+					outline.EndPoint.Y);
 
 				beizerControl[2] = new PointF(
-					(float)coor.X,
-					(float)coor.Y);
+					coor.X,
+					coor.Y);
 
 
 				outline.Path.AddBeziers(
