@@ -6,9 +6,9 @@ namespace LanvoDex.Graphics.Images.Metafiles
         /// These are the EMF+ region node type values. unchecked makes the cast explicit, and every
         /// value fits in an int.
         /// </summary>
-        Rectangle = unchecked((int)0x10000000),
-        GraphpicsPath = unchecked((int)0x10000001),
-        Empty = unchecked((int)0x10000002),
-        Infinity = unchecked((int)0x10000003)
+        Rectangle = unchecked(0x10000000),
+        GraphpicsPath = unchecked(0x10000001),
+        Empty = unchecked(0x10000002),
+        Infinity = unchecked(0x10000003)
     }
 }
