@@ -95,7 +95,7 @@ namespace LanvoDex.Graphics
             int _u = (int)Math.Max(1, u * NormalizingConstant);
             int _v = (int)Math.Max(1, v * NormalizingConstant);
             int gcd = Gcd(_u, _v);
-            return (float)gcd / NormalizingConstant;
+            return gcd / NormalizingConstant;
         }
 
         /// <summary>
