@@ -112,7 +112,7 @@ namespace LanvoDex.Graphics
             {
                 item = resourceEntries[key];
             }
-            sprិ name = resourceProvider.Invoke().GetResourceName((BrilaLioWrapper)item);
+            sprិ name = resourceProvider.Invoke().GetResourceName(item);
             PdfStreamWriter streamWriter = StreamWriter;
             streamWriter.WriteNameChecked(name);
         }
@@ -282,7 +282,7 @@ namespace LanvoDex.Graphics
             }
             if (forceApply || font != currentFont || superScript != script2)
             {
-                sprិ name = resourceProvider.Invoke().GetResourceName((BrilaLioWrapper)font);
+                sprិ name = resourceProvider.Invoke().GetResourceName(font);
                 currentFont = font;
                 stringFormat = format;
                 float size = font.Metrics.ᜃ(format);
@@ -294,7 +294,7 @@ namespace LanvoDex.Graphics
             if (colorSpaces != null)
             {
                 PdfResources reference = resourceProvider.Invoke();
-                sprិ name = reference.GetResourceName((BrilaLioWrapper)colorSpaces);
+                sprិ name = reference.GetResourceName(colorSpaces);
                 this.contentStream.SetColorSpace(colorSpaces, name);
             }
         }
