@@ -311,7 +311,7 @@ namespace LanvoDex.Graphics
 			else
 			{
 				segmentCount = (int)System.Math.Ceiling(System.Math.Abs(sweepAngle) / 90f);
-				segmentAngle = sweepAngle / (float)segmentCount;
+				segmentAngle = sweepAngle / segmentCount;
 			}
 
             float centerX = (x1 + x2) * 0.5f;
@@ -323,8 +323,8 @@ namespace LanvoDex.Graphics
 			List<float[]> list = new List<float[]>();
 			for (int i = 0; i < segmentCount; i++)
 			{
-				float angle1 = (float)((startAngle + (float)i * segmentAngle) * 3.1415926535897931 / 180.0);
-				float angle2 = (float)((startAngle + (float)(i + 1) * segmentAngle) * 3.1415926535897931 / 180.0);
+				float angle1 = (float)((startAngle + i * segmentAngle) * 3.1415926535897931 / 180.0);
+				float angle2 = (float)((startAngle + (i + 1) * segmentAngle) * 3.1415926535897931 / 180.0);
 				float cos1 = (float)System.Math.Cos(angle1);
 				float cos2 = (float)System.Math.Cos(angle2);
 				float sin1 = (float)System.Math.Sin(angle1);
