@@ -115,7 +115,7 @@ namespace LanvoDex.Graphics
 
         public SizeF MeasureString(string text)
         {
-            return MeasureString(text, (PdfStringFormat)null);
+            return MeasureString(text, null);
         }
 
         public SizeF MeasureString(string text, PdfStringFormat format)
