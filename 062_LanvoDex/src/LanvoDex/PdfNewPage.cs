@@ -90,7 +90,7 @@ namespace LanvoDex
 				throw new PdfException("");
 			}
 			this.CurrentSection = w_Section;
-			this.Dictionary.SetProperty("Parent", new PdfReferenceHolder((BrilaLioWrapper)w_Section));
+			this.Dictionary.SetProperty("Parent", new PdfReferenceHolder(w_Section));
 		}
 
 		internal void SuppressOutput()
