@@ -139,13 +139,13 @@ namespace LanvoDex
                                 ApplyMatrix(currentTransform.Elements[0], currentTransform.Elements[1], currentTransform.Elements[2], currentTransform.Elements[3], currentTransform.Elements[4], currentTransform.Elements[5]);
                             }
 
-                            LineOriginX = (float)baseTransform.OffsetX;
+                            LineOriginX = baseTransform.OffsetX;
                             string text = string.Join("", operands);
                             float extraWidth = 0f;
                             text = TextFormatter.DecodeText(op, text, out extraWidth);
                             text = TextFormatter.NormalizeWhitespace(text);
                             PreviousOriginX = OriginY;
-                            OriginY = (float)baseTransform.OffsetY;
+                            OriginY = baseTransform.OffsetY;
                             PreviousScale = ScaleFactor;
                             double determinant = Math.Abs(baseTransform.Elements[0] * baseTransform.Elements[3]) + Math.Abs(baseTransform.Elements[1] * baseTransform.Elements[2]);
                             if (determinant == 0d)
@@ -184,7 +184,7 @@ namespace LanvoDex
                                 width += MeasureTextWidth(font, fontKey);
                             }
 
-                            XPosition = (float)LineOriginX + width;
+                            XPosition = LineOriginX + width;
                             fontKey = ConvertMarkers(fontKey);
                             int row = Convert.ToInt32(OriginY.ToString(CultureInfo.InvariantCulture).Split(new char[] { '.' })[0]);
                             float column = LineOriginX;
