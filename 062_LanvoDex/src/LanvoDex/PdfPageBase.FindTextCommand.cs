@@ -133,8 +133,8 @@ namespace LanvoDex
                                         currentTransform.Elements[3], currentTransform.Elements[4], currentTransform.Elements[5]);
                                 }
 
-                                LineOriginX = (float)baseTransform.OffsetX;
-                                OriginY = (float)baseTransform.OffsetY;
+                                LineOriginX = baseTransform.OffsetX;
+                                OriginY = baseTransform.OffsetY;
                                 double determinant = Math.Abs(baseTransform.Elements[0] * baseTransform.Elements[3])
                                     + Math.Abs(baseTransform.Elements[1] * baseTransform.Elements[2]);
                                 ScaleFactor = (float)Math.Sqrt(determinant);
