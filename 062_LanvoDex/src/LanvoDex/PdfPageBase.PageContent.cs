@@ -48,7 +48,7 @@ namespace LanvoDex
                             deferred_fonts.Remove(resource_font.Root);
                             foreach (PdfDictionary dffont in deferred_fonts)
                             {
-                                candidate_fonts.Add(new FontResolver((PdfObject)dffont));
+                                candidate_fonts.Add(new FontResolver(dffont));
                             }
 
                             string resource_family = resource_font.Title;
