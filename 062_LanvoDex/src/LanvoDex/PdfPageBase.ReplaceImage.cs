@@ -58,7 +58,7 @@ namespace LanvoDex
                 PdfImageInfo[] originalImages = ImagesInfo;
 
                 image.Save();
-                PdfReferenceHolder newImageRef = new PdfReferenceHolder((PdfPageT)image);
+                PdfReferenceHolder newImageRef = new PdfReferenceHolder(image);
 
                 PdfResources resources = this.GetResources();
                 if (!resources.ContainsKey(PdfResourceNames.XObject))
