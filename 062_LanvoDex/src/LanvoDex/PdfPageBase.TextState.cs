@@ -309,7 +309,7 @@ namespace LanvoDex
                 if (A_2 != null && A_2.ContainsKey(currentResourceName))
                 {
                     FontResolver resolver = A_2[currentResourceName] as FontResolver;
-                    TextFormatter = new PdfFontResource(this, (BrilaLioPrimitive)resolver.Root);
+                    TextFormatter = new PdfFontResource(this, resolver.Root);
                     if (TextFormatter != null)
                     {
                         TextFormatter.LoadFontData();
@@ -319,7 +319,7 @@ namespace LanvoDex
                 if (pageResources.ContainsKey(currentResourceName) && this.fontFamily != currentResourceName)
                 {
                     FontResolver resolver = pageResources[currentResourceName] as FontResolver;
-                    TextFormatter = new PdfFontResource(this, (BrilaLioPrimitive)resolver.Root);
+                    TextFormatter = new PdfFontResource(this, resolver.Root);
                     if (TextFormatter != null)
                     {
                         TextFormatter.LoadFontData();
