@@ -81,7 +81,7 @@ namespace LanvoDex.Widget
                 return;
             }
             PdfDictionary appearanceStates = GetWidgetDictionary(Dictionary, CrossTable);
-            WriteAppearance(appearanceStates, (PdfCheckBoxWidgetWidgetItem)null);
+            WriteAppearance(appearanceStates, null);
         }    
     }
 }
