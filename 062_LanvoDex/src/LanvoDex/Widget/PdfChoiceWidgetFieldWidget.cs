@@ -113,7 +113,7 @@ namespace LanvoDex.Widget
             }
 
             this.SetSelectedValue(values.ToArray());
-            ((PdfFieldWidget)this).Changed = true;
+            this.Changed = true;
         }
 
         protected string[] GetSelectedValue()
@@ -230,7 +230,7 @@ namespace LanvoDex.Widget
                 Dictionary.SetProperty("V", oarray);
             }
 
-            ((PdfFieldWidget)this).Changed = true;
+            this.Changed = true;
         }
 
        internal PdfListWidgetItemCollection LoadItems()
