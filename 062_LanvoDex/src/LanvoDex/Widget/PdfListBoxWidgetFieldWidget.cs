@@ -128,8 +128,8 @@ namespace LanvoDex.Widget
                 DrawItem(normalTemplate.Graphics, widgetItem);               
 
                 normalAppearance.Remove("DN");
-                normalAppearance.SetItem("N", (PdfObject)new PdfReferenceHolder(normalTemplate));
-                widget.SetItem("AP", (PdfObject)normalAppearance);
+                normalAppearance.SetItem("N", new PdfReferenceHolder(normalTemplate));
+                widget.SetItem("AP", normalAppearance);
             }
             else
             {
