@@ -93,7 +93,7 @@ namespace LanvoDex.Widget
             {
                 string fieldName;
                 fieldName = this.NormalizePath(XmlPath);
-                if (fieldName == (string)null)
+                if (fieldName == null)
                 {
                     return null;
                 }
@@ -130,7 +130,7 @@ namespace LanvoDex.Widget
                     field = this.FindField(XmlPath);
                 }
 
-                if (field != (LanvoDex.Fields.PdfField)null)
+                if (field != null)
                 {
                     if (field.Dictionary.ᜆ(LanvoDex.Actions.PdfNamedAction.DecryptString("&(", 2)))
                     {
@@ -142,13 +142,13 @@ namespace LanvoDex.Widget
 
         internal bool HasTemplate(string path)
         {
-            return this.GetFieldNode(path) != (XmlNode)null;
+            return this.GetFieldNode(path) != null;
         }
 
         internal XmlNode GetFieldNode(string path)
         {
             string fieldName = this.NormalizePath(path);
-            if (fieldName == (string)null)
+            if (fieldName == null)
             {
                 return null;
             }
@@ -318,7 +318,7 @@ namespace LanvoDex.Widget
             string[] nodePath;
             nodePath = path.Split(new char[] { '.' });
             string name = nodePath[nodePath.Length - 1];
-            Hashtable candidates = this.GetFieldsByName((string)null, this.amy.Form.Fields as System.Collections.ICollection, name);
+            Hashtable candidates = this.GetFieldsByName(null, this.amy.Form.Fields as System.Collections.ICollection, name);
             return this.FindBestMatch(nodePath, candidates);
         }
 
@@ -417,7 +417,7 @@ namespace LanvoDex.Widget
             if (bindNode != null && bindNode.Attributes != null)
             {
                 match = bindNode.Attributes[LanvoDex.Actions.PdfNamedAction.DecryptString("ੑ୓୯\v୓୷ଷ୸୅\x0b", 4)];
-                if (match != (XmlAttribute)null)
+                if (match != null)
                 {
                     if (match.Value == LanvoDex.Actions.PdfNamedAction.DecryptString("ੑ୓୯\v୓୷ଷ୸୅\x0b", 4))
                     {
@@ -707,7 +707,7 @@ namespace LanvoDex.Widget
 
         private bool IsEmpty(string value)
         {
-            if (value == (string)"" || value == null)
+            if (value == "" || value == null)
             {
                 return true;
             }
@@ -784,7 +784,7 @@ namespace LanvoDex.Widget
             if (node != null)
             {
                 attribute = node.Attributes[LanvoDex.Actions.PdfNamedAction.DecryptString("}w{ypyn\x7f^\x7fwwg__lf", 19)];
-                if (attribute == (XmlAttribute)null)
+                if (attribute == null)
                 {
                     attribute = node.OwnerDocument.CreateAttribute(LanvoDex.Actions.PdfNamedAction.DecryptString("}w{ypyn\x7f^\x7fwwg__lf", 19));
                     node.Attributes.Append(attribute);
@@ -827,7 +827,7 @@ namespace LanvoDex.Widget
                 node = this.FindTemplateNode(fileds, out xpath);
             }
 
-            if (node != (XmlNode)null)
+            if (node != null)
             {
                 return xpath;
             }
@@ -874,8 +874,8 @@ namespace LanvoDex.Widget
                 {
                     double points;
                     double factor;
-                    factor = (double)1;
-                    points = (double)72;
+                    factor = 1;
+                    points = 72;
                     if (this.m_page.Document.PageSettings.Unit == LanvoDex.Graphics.PdfGraphicsUnit.Millimeter)
                     {
                         factor = points / 25.4;
@@ -906,7 +906,7 @@ namespace LanvoDex.Widget
                     }
 
                     XmlNode textNode = measureNode.SelectSingleNode(LanvoDex.Actions.PdfNamedAction.DecryptString("Ɒ˓ΦѰӻטڤެे~", 19), (page.Document.Form as PdfFormWidget).XFAForm.NamespaceManager);
-                    if (textNode != (XmlNode)null)
+                    if (textNode != null)
                     {
                         this.m_text = textNode.InnerText;
                     }
