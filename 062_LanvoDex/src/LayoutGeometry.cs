@@ -401,7 +401,7 @@ internal class LayoutGeometry
         }
         catch (Exception)
         {
-            ScaledFont font = ((sprᵽ)PdfFontCache.GetInstance()).CreateFont(A_0.FamilyName, A_0.Size, FontStyle.Regular);
+            ScaledFont font = PdfFontCache.GetInstance().CreateFont(A_0.FamilyName, A_0.Size, FontStyle.Regular);
             SizeF sizef = textMeasurer.MeasureText(LanvoDex.Actions.PdfNamedAction.DecryptString("", 19), font);
             return sizef.Width * LabelWidthFactor;
         }
