@@ -23,7 +23,7 @@ internal class LookupEntry
 	/// </summary>
 	public void Read(int baseOffset, BigEndianReader2 reader)
 	{
-		reader.Seek((long)(baseOffset + offset));
+		reader.Seek((baseOffset + offset));
 		tableOffset = reader.ReadUInt16();
 		flags = reader.ReadUInt16();
 		count = reader.ReadUInt16();
