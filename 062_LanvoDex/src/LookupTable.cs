@@ -18,7 +18,7 @@ internal class LookupTable
 
 	public void Read(int baseOffset, BigEndianReader2 reader)
 	{
-		reader.Seek((long)(baseOffset + offset));
+		reader.Seek((baseOffset + offset));
 		index = reader.ReadUInt16();
 		valueCount = reader.ReadUInt16();
 		values = new List<LookupValue>();
