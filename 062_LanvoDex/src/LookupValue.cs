@@ -16,7 +16,7 @@ internal class LookupValue
 	/// </summary>
 	public void Read(int baseOffset, BigEndianReader2 reader)
 	{
-		reader.Seek((long)(baseOffset + offset));
+		reader.Seek((baseOffset + offset));
 		format = reader.ReadUInt16();
 		value = reader.ReadInt16();
 	}
