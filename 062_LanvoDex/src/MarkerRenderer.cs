@@ -90,7 +90,7 @@ internal class MarkerRenderer
 				break;
 		}
 		PsBrush brush = sprᾫ.CreateElement(marker.Properties, (ThemedShapeBase)context.StyleResolver().ᜏ(), index, (sprᯩ)shape);
-		sprỞ pen = sprᾫ.GetOrCreateElement(marker.Properties, (ThemedShapeBase)context.StyleResolver().ᜏ(), index);
+		sprỞ pen = sprᾫ.GetOrCreateElement(marker.Properties, context.StyleResolver().ᜏ(), index);
 		shape.Options(pen);
 		// Plus, X and Star are built only from open line paths, so they get a pen but no fill
 		// brush. The brush is still created above for every style.
