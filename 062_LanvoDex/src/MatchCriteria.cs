@@ -127,7 +127,7 @@ internal class MatchCriteria
     internal static MatchCriteria CreateUnset()
     {
         MatchCriteria criteria = new MatchCriteria();
-        criteria.SetShortCode((short)-1);
+        criteria.SetShortCode(-1);
         criteria.SetLongId(-1L);
         criteria.SetIntId(-1);
         criteria.SetShortFlag(-1);
