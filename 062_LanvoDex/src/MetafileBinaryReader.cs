@@ -176,10 +176,10 @@ internal partial class MetafileBinaryReader : BinaryReader
         x2 = ReadInt32();
         y2 = ReadInt32();
 
-        left = (float)Math.Min(x1, x2);
-        top = (float)Math.Min(y1, y2);
-        right = (float)Math.Max(x1, x2);
-        bottom = (float)Math.Max(y1, y2);
+        left = Math.Min(x1, x2);
+        top = Math.Min(y1, y2);
+        right = Math.Max(x1, x2);
+        bottom = Math.Max(y1, y2);
 
         return RectangleF.FromLTRB(left, top, right, bottom);
     } // End readRect()
