@@ -30,10 +30,10 @@ internal class NameTable2
 	/// </summary>
 	public void Read(int tableStart, ushort offset, BigEndianReader2 reader)
 	{
-		reader.Seek((long)(tableStart + offset));
+		reader.Seek((tableStart + offset));
 		stringListOffset = reader.ReadUInt16();
 		recordListOffset = reader.ReadUInt16();
-		reader.Seek((long)(tableStart + offset + stringListOffset));
+		reader.Seek((tableStart + offset + stringListOffset));
 		stringCount = reader.ReadUInt16();
 		strings = new List<string>();
 		for (int i = 0; i < stringCount; i++)
@@ -48,7 +48,7 @@ internal class NameTable2
 			});
 			strings.Add(item);
 		}
-		reader.Seek((long)(tableStart + offset + recordListOffset));
+		reader.Seek((tableStart + offset + recordListOffset));
 		recordCount = reader.ReadUInt16();
 		List<TagRecord> records = new List<TagRecord>();
 		for (int i = 0; i < recordCount; i++)
