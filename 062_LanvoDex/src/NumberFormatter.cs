@@ -39,7 +39,7 @@ internal class NumberStyleFormatter
 
 	private static string ToLatin(int number)
 	{
-		System.Collections.Generic.Stack<int> stack = GetLatinDigits((float)number);
+		System.Collections.Generic.Stack<int> stack = GetLatinDigits(number);
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		while (stack.Count > 0)
 		{
