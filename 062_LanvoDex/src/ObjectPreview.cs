@@ -139,7 +139,7 @@ internal class ObjectPreview : IDisposable {
         if (bitPosition < 0)
             throw new ArgumentOutOfRangeException (PdfNamedAction.DecryptString ("", 16));
         int bytePosition = bitPosition / 8;
-        stream.Seek ((long)bytePosition, SeekOrigin.Begin);
+        stream.Seek (bytePosition, SeekOrigin.Begin);
         bitOffset = bitPosition - bytePosition * 8;
     }
 
