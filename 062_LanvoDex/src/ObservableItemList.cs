@@ -17,13 +17,13 @@ internal class ObservableItemList : System.Collections.IEnumerable
 
   public void Add(EquatableKey item)
   {
-    this.items.Add((object) item);
+    this.items.Add(item);
     this.OnItemAdded(item);
   }
 
   public void Remove(EquatableKey item)
   {
-    this.items.Remove((object) item);
+    this.items.Remove(item);
     this.OnItemRemoved(item);
   }
 
@@ -46,7 +46,7 @@ internal class ObservableItemList : System.Collections.IEnumerable
     if (this.Listeners != null && this.Listeners.Count != 0)
     {
       foreach (IItemAddedListener listener in this.Listeners)
-        listener.Report((object) this, new ItemEventArgs(item));
+        listener.Report(this, new ItemEventArgs(item));
     }
     else
       return;
@@ -57,7 +57,7 @@ internal class ObservableItemList : System.Collections.IEnumerable
     if (this.Observers != null && this.Observers.Count != 0)
     {
       foreach (IItemRemovedObserver observer in this.Observers)
-        observer.Report((object) this, new ItemEventArgs(item));
+        observer.Report(this, new ItemEventArgs(item));
     }
     else
       return;
@@ -78,7 +78,7 @@ internal class ObservableItemList : System.Collections.IEnumerable
   {
     foreach (EquatableKey key in this.items)
     {
-      if (key.Equals((object) item))
+      if (key.Equals(item))
         return true;
     }
     return false;
