@@ -10,7 +10,7 @@ internal class OffsetValueCalculator : IMeasurable
 		string s = token.ToString();
 		ScaledFont font = token.Owner.Data().Alignment();
 		double num = (double)font.TextWidth(s);
-		num += this.spacing * (double)CodePointEnumerator.CountCodePoints(s);
+		num += this.spacing * CodePointEnumerator.CountCodePoints(s);
 		return num;
 	}
 
