@@ -51,7 +51,7 @@ internal partial class OperandStack {
   public double PopNumber() {
     switch (this.PeekType()) {
       case PSObjectTypeEnum.Int:
-        return (double) this.PopInt();
+        return this.PopInt();
       case PSObjectTypeEnum.Real:
         return this.PopReal();
       default:
