@@ -52,7 +52,7 @@ internal class PageContentWriter
 
   internal void SetStrokeColorSpace(PDFColorSpace colorSpace)
   {
-    Layer().Compression().StrokeColorSpace((IColorSpace) colorSpace);
+    Layer().Compression().StrokeColorSpace(colorSpace);
   }
 
   internal PDFColorSpace FillColorSpace()
@@ -62,7 +62,7 @@ internal class PageContentWriter
 
   internal void SetFillColorSpace(PDFColorSpace colorSpace)
   {
-    Layer().Compression().FillColorSpace((IColorSpace) colorSpace);
+    Layer().Compression().FillColorSpace(colorSpace);
   }
 
   public PageContentWriter(DocumentContext page, ILayerRegistry registry, bool render)
@@ -114,14 +114,14 @@ internal class PageContentWriter
     }
     if (extraRotation != 0)
     {
-      for (int index = 0; (double) index < angle / 90.0; ++index)
+      for (int index = 0; index < angle / 90.0; ++index)
       {
         float swap = boxWidth;
         boxWidth = boxHeight;
         boxHeight = swap;
       }
       if (landscape ? boxWidth > boxHeight : boxHeight > boxWidth)
-        angle += (double) extraRotation;
+        angle += extraRotation;
     }
     AffineMatrix2 rotationMatrix;
     if (angle != 0.0)
@@ -175,12 +175,12 @@ internal class PageContentWriter
     }
     return new double[6]
     {
-      (double) (float) Math.Cos(radians),
+      (float) Math.Cos(radians),
       -(double) (float) Math.Sin(radians),
-      (double) (float) Math.Sin(radians),
-      (double) (float) Math.Cos(radians),
-      (double) offsetX,
-      (double) offsetY
+      (float) Math.Sin(radians),
+      (float) Math.Cos(radians),
+      offsetX,
+      offsetY
     };
   }
 
@@ -271,7 +271,7 @@ internal class PageContentWriter
     if (pattern.Length > 0)
       Layer().Compression().DashPattern(pattern);
     else
-      Layer().Compression().DashPattern((float[]) null);
+      Layer().Compression().DashPattern(null);
   }
 
   public void SetLineJoin(int lineJoin)
@@ -427,7 +427,7 @@ internal class PageContentWriter
 
   public void SetFont(sprἊ font, float size)
   {
-    Layer().Filter().SetTag((object) font);
+    Layer().Filter().SetTag(font);
     Layer().Filter().SetWordSpacing((double) size);
   }
 
