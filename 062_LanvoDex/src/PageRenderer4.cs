@@ -189,7 +189,7 @@ internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 				System.Array.Copy(Compression().DashPattern(), 0, dashes, 0, count);
 				for (int i = 0; i < dashes.Length; i++)
 				{
-					dashes[i] = (float)GetDistance((double)dashes[i]) / A_0.GetOpacity();
+					dashes[i] = (float)GetDistance(dashes[i]) / A_0.GetOpacity();
 				}
 				if (lineCap != System.Drawing.Drawing2D.LineCap.Flat)
 				{
@@ -344,7 +344,7 @@ internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 		float opacity = Compression().FillOpacity();
 		ApplyFillOpacity(ref opacity);
-		A_0.ApplyOpacity((ContentGroup)CurrentLayer(), opacity, Offset());
+		A_0.ApplyOpacity(CurrentLayer(), opacity, Offset());
 	}
 
 	protected override void FillPath(PathGeometry A_0, LanvoDex.General.Render.ViewLayer.Entities.FillMode A_1)
@@ -358,7 +358,7 @@ internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 		clipGroups.Push(node);
 		A_0 = A_0.Copy();
 		A_0.Transform(Compression().Clip());
-		A_0.Transform(RenderObjectFactory.LayoutGlyphs(1f, 0f, 0f, -1f, 0f, (float)Offset(), Layer()));
+		A_0.Transform(RenderObjectFactory.LayoutGlyphs(1f, 0f, 0f, -1f, 0f, Offset(), Layer()));
 		PathGeometry2 path = A_0.GetPath() as PathGeometry2;
 		node.SetHandle(path.Duplicate());
 		switch (A_1)
@@ -404,7 +404,7 @@ internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 						{
 							offset += last.X();
 						}
-						builder.AddSpan((GlyphLayout.Glyph)null, (float)offset, (float)last.Kind().Z, -(float)last.Kind().W);
+						builder.AddSpan(null, (float)offset, (float)last.Kind().Z, -(float)last.Kind().W);
 						offset = 0.0;
 					}
 					offset += cursor.Kind().X;
@@ -429,7 +429,7 @@ internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 				{
 					offset += last.X();
 				}
-				builder.AddSpan((GlyphLayout.Glyph)null, (float)offset, (float)last.Kind().Z, -(float)last.Kind().W);
+				builder.AddSpan(null, (float)offset, (float)last.Kind().Z, -(float)last.Kind().W);
 			}
 			text.SetGlyphs(builder.Build());
 		}
@@ -443,7 +443,7 @@ internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 
 	void System.IDisposable.Dispose()
 	{
-		((RenderLayer)this).Dispose();
+		this.Dispose();
 	}
 
 	private static void Trace(string A_0)
