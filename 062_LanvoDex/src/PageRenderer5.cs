@@ -58,7 +58,7 @@ internal class PageRenderer5 : MetafileRenderer
 	{
 		get
 		{
-			rootNode.SetParent((TransformMatrix)null);
+			rootNode.SetParent(null);
 			return rootNode;
 		}
 	}
@@ -331,7 +331,7 @@ internal class PageRenderer5 : MetafileRenderer
 		sprḖ shape = this.alternateGeometry ? PathFactory.FromPointsOpen(points, true) : PathFactory.FromPoints(points, true);
 		if (this.alternateGeometry)
 		{
-			this.currentFigure = (PathFigure2)((ContentGroup)shape).GetAt(0);
+			this.currentFigure = (PathFigure2)(shape).GetAt(0);
 		}
 		this.Emit(shape, true, true);
 	}
