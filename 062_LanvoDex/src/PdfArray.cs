@@ -410,7 +410,7 @@ internal partial class PdfArray : PdfObject, IEnumerable, IModifiable
 
     public void SetValue(object value)
     {
-        if (value is PdfNull || value == (object)this)
+        if (value is PdfNull || value == this)
             changed = false;
     }
 
