@@ -266,7 +266,7 @@ PdfObject
     /// <returns><c>true</c> if both <see cref="PdfName"/> are equal; otherwise, <c>false</c>.</returns>
     public static bool operator ==(PdfName a, PdfName b)
     {
-        if ((object)a == (object)b)
+        if ((object)a == b)
         {
             return true;
         }
