@@ -200,7 +200,7 @@ internal class PdfResources : PdfDictionary
                 dictionary = PdfDocumentWriter2.Dereference(entry) as PdfDictionary;
             }
         }
-        dictionary.SetProperty(name, new PdfReferenceHolder(((BrilaLioWrapper)font).GetElement()));
+        dictionary.SetProperty(name, new PdfReferenceHolder(font.GetElement()));
     }
 
     internal void AddReference(string name, PdfReferenceHolder reference)
@@ -225,7 +225,7 @@ internal class PdfResources : PdfDictionary
             dictionary = new PdfDictionary();
             base.SetProperty(PdfNamedAction.DecryptString("ĸıŰœšŠş", 4), dictionary);
         }
-        dictionary.SetProperty(name, new PdfReferenceHolder(((BrilaLioWrapper)template).GetElement()));
+        dictionary.SetProperty(name, new PdfReferenceHolder(template.GetElement()));
     }
 
     private void AddImage(PdfImage image, PdfName name)
@@ -249,7 +249,7 @@ internal class PdfResources : PdfDictionary
                 dictionary.SetProperty(item.Key, item.Value as PdfReferenceHolder);
             }
         }
-        dictionary.SetProperty(name, new PdfReferenceHolder(((BrilaLioWrapper)image).GetElement()));
+        dictionary.SetProperty(name, new PdfReferenceHolder(image.GetElement()));
     }
 
     private void AddBrush(PdfBrush brush, PdfName name)
@@ -271,7 +271,7 @@ internal class PdfResources : PdfDictionary
     private void AddTransparencyState(PdfTransparencyState state, PdfName name)
     {
         PdfDictionary dictionary = null;
-        PdfObject element = ((BrilaLioWrapper)state).GetElement();
+        PdfObject element = state.GetElement();
         if (element != null)
         {
             dictionary = (base.GetProperty(PdfNamedAction.DecryptString("ĩIJīĬȬȭ", 1)) as PdfDictionary);
@@ -304,7 +304,7 @@ internal class PdfResources : PdfDictionary
                 dictionary = PdfDocumentWriter2.Dereference(entry) as PdfDictionary;
             }
         }
-        dictionary.SetProperty(name, new PdfReferenceHolder(((BrilaLioWrapper)colorSpace).GetElement()));
+        dictionary.SetProperty(name, new PdfReferenceHolder(colorSpace.GetElement()));
     }
 
     internal void AddDictionary(PdfDictionary value, PdfName name)
