@@ -234,7 +234,7 @@ internal partial class PdfStreamReader : TextReader
         int range = 1;
         this.SkipWhitespaceBackward();
         string str = this.ReadBackward(keyword.Length);
-        long num = this.GetPosition() - (long)keyword.Length;
+        long num = this.GetPosition() - keyword.Length;
         while (str.CompareTo(keyword) != 0 && str.IndexOf(fragment) < 0)
         {
             if (num < 0L)
@@ -244,7 +244,7 @@ internal partial class PdfStreamReader : TextReader
 
             this.SetPosition(this.GetPosition() - 1L);
             str = this.ReadBackward(keyword.Length);
-            num = this.GetPosition() - (long)keyword.Length;
+            num = this.GetPosition() - keyword.Length;
         }
 
         this.SetPosition(num);
@@ -289,12 +289,12 @@ internal partial class PdfStreamReader : TextReader
         int range = 12;
         Encoding instance = Encoding.UTF8;
         byte[] b = new byte[length];
-        if (this.GetPosition() < (long)length)
+        if (this.GetPosition() < length)
         {
             throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", range));
         }
 
-        this.SetPosition(this.GetPosition() - (long)length);
+        this.SetPosition(this.GetPosition() - length);
         int num = this.stream.Read(b, 0, length);
         if (num < length)
         {
