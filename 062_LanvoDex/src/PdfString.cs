@@ -320,27 +320,27 @@ internal partial class PdfString : PdfObject, IBoolLong
                 switch (next)
                 {
                     case 'f':
-                        output.Add((byte)0xC);
+                        output.Add(0xC);
                         ++index;
                         break;
 
                     case 'r':
-                        output.Add((byte)0xD);
+                        output.Add(0xD);
                         ++index;
                         break;
 
                     case 'n':
-                        output.Add((byte)0xA);
+                        output.Add(0xA);
                         ++index;
                         break;
 
                     case 't':
-                        output.Add((byte)0x9);
+                        output.Add(0x9);
                         ++index;
                         break;
 
                     case 'v':
-                        output.Add((byte)0xB);
+                        output.Add(0xB);
                         ++index;
                         break;
 
