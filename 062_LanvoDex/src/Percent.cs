@@ -23,7 +23,7 @@ internal class Percent
     {
         get
         {
-            return (double)Value / 100.0;
+            return Value / 100.0;
         }
     }
 
