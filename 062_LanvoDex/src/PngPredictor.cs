@@ -69,7 +69,7 @@ internal partial class PngPredictor
 		int num = 0;
 		PngPredictor.Type type = 0;
 		int value = columns * colors * bitsPerComponent;
-		value = (int)Math.Ceiling((double)value / 8.0);
+		value = (int)Math.Ceiling(value / 8.0);
 		while (encodedBytes.Length - num >= value + 1)
 		{
 			type = (PngPredictor.Type)(encodedBytes[num++] & 255);
@@ -147,7 +147,7 @@ internal partial class PngPredictor
 			{
 				num2 = prior[i] & 255;
 			}
-			curr[i] += (byte)Math.Floor((decimal)(num + num2) / new decimal(2));
+			curr[i] += (byte)Math.Floor((num + num2) / new decimal(2));
 		}
 	}
 
@@ -212,22 +212,22 @@ internal partial class PngPredictor
 		int num2 = i - num;
 		long num3 = 0L;
 		long num4 = pixels.Length;
-		long num5 = num4 / (long)_bytesPerPixel;
-		long num7 = (long)num2 * num5;
+		long num5 = num4 / _bytesPerPixel;
+		long num7 = num2 * num5;
 		byte[] array = new byte[num7];
 		int num8 = 0;
-		while (num3 + (long)_bytesPerPixel <= num4)
+		while (num3 + _bytesPerPixel <= num4)
 		{
-			func(pixels, num3, _bytesPerPixel, array, (long)num8, num2);
+			func(pixels, num3, _bytesPerPixel, array, num8, num2);
 			num8 += num2;
-			num3 += (long)_bytesPerPixel;
+			num3 += _bytesPerPixel;
 		}
 		return array;
 	}
 
 	private static void EncodePaeth(byte[] pixels, long p1, int bytesPerPixel, byte[] encodedBytes, long rowIndex, int bytesCount)
 	{
-		long num2 = p1 - (long)bytesPerPixel;
+		long num2 = p1 - bytesPerPixel;
 		encodedBytes[rowIndex] = 3;
 		rowIndex += 1L;
 		int num = 0;
@@ -236,7 +236,7 @@ internal partial class PngPredictor
 			byte left = (num > 0) ? pixels[p1 - 1L] : ((byte)0);
 			byte up = (num2 < 0L) ? ((byte)0) : pixels[num2];
 			byte upLeft = (num2 < 1L) ? ((byte)0) : pixels[num2 - 1L];
-			encodedBytes[rowIndex] = (byte)((int)pixels[p1] - PngPredictor.PaethPredictor(left, up, upLeft));
+			encodedBytes[rowIndex] = (byte)(pixels[p1] - PngPredictor.PaethPredictor(left, up, upLeft));
 			rowIndex += 1L;
 			p1 += 1L;
 			num2 += 1L;
@@ -281,13 +281,13 @@ internal partial class PngPredictor
 	private static void DecodePaeth(byte[] pixels, long p1, int bytesPerPixel, byte[] decodedBytes, long rowIndex, int bytesCount)
 	{
 		int num = 0;
-		long num2 = p1 - (long)bytesPerPixel;
+		long num2 = p1 - bytesPerPixel;
 		while (num < bytesPerPixel)
 		{
 			byte left = (num > 0) ? decodedBytes[p1 - 1L] : ((byte)0);
 			byte up = (num2 < 0L) ? ((byte)0) : decodedBytes[num2];
 			byte upLeft = (num2 < 1L) ? ((byte)0) : decodedBytes[num2 - 1L];
-			decodedBytes[rowIndex] = (byte)((int)pixels[p1] + PngPredictor.PaethPredictor(left, up, upLeft));
+			decodedBytes[rowIndex] = (byte)(pixels[p1] + PngPredictor.PaethPredictor(left, up, upLeft));
 			rowIndex += 1L;
 			p1 += 1L;
 			num2 += 1L;
