@@ -52,7 +52,7 @@ internal class PostScriptTable : ContentSerializer
 			GlyphNameIndices[i] = index;
 			if (index <= 32767)
 			{
-				maxIndex = Math.Max((int)index, maxIndex);
+				maxIndex = Math.Max(index, maxIndex);
 			}
 		}
 		int nameCount = maxIndex - StandardGlyphCount + 1;
@@ -142,7 +142,7 @@ internal class PostScriptTable : ContentSerializer
 
 	private static string ReadName(BigEndianReader2 reader)
 	{
-		int count = (int)reader.ReadByteValue();
+		int count = reader.ReadByteValue();
 		byte[] bytes = reader.ReadByteArray(count);
 		Encoding aSCII = Encoding.ASCII;
 		return aSCII.GetString(bytes);
