@@ -28,7 +28,7 @@ internal class RawImageDecoder
 		int blue;
 		if (num % 2 != 0)
 		{
-			num = (int)((double)num * 1.5);
+			num = (int)(num * 1.5);
 			red = (data[num] & 0xF) * 16;
 			green = (data[num + 1] >> 4) * 16;
 			blue = (data[num + 1] & 0xF) * 16;
