@@ -20,7 +20,7 @@ internal abstract class RecordReader2 : DrawingSessionBase, System.IDisposable {
         System.IO.Stream at;
 
         at = Stream().GetStream();
-        at.Position = (long)Stream().GetDataOffset();
+        at.Position = Stream().GetDataOffset();
 
         Input = new MetafileReader(at);
         Records = new EmfRecordReader(Input);
