@@ -393,8 +393,8 @@ internal class RectanglePartitioner
     {
         public int Compare(object x, object y)
         {
-            return ((RectangleF)((TextLine)x).Rect).Left.CompareTo(
-                ((RectangleF)((TextLine)y).Rect).Left);
+            return (((TextLine)x).Rect).Left.CompareTo(
+                (((TextLine)y).Rect).Left);
         }
     }
 
@@ -405,8 +405,8 @@ internal class RectanglePartitioner
     {
         public int Compare(object x, object y)
         {
-            return ((RectangleF)((TextLine)x).Rect).Top.CompareTo(
-                ((RectangleF)((TextLine)y).Rect).Top);
+            return (((TextLine)x).Rect).Top.CompareTo(
+                (((TextLine)y).Rect).Top);
         }
     }
 
