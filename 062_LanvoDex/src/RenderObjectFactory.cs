@@ -168,8 +168,8 @@ internal class RenderObjectFactory {
             char c = text[i];
             EquatableKey glyph = fontFace.Glyph().FindGlyph(c);
             glyphs[i] = glyph;
-            codes[i * 2] = (byte)(((int)c >> 8) & 0xFF);
-            codes[i * 2 + 1] = (byte)((int)c & 0xFF);
+            codes[i * 2] = (byte)((c >> 8) & 0xFF);
+            codes[i * 2 + 1] = (byte)(c & 0xFF);
             positions[(int)c] = new Vector4(charPositions[i].X, charPositions[i].Y);
         }
 
