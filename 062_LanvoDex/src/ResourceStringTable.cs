@@ -24,7 +24,7 @@ internal class ResourceStringTable : IStringTransformer
 
     public string GetValue(string key)
     {
-        return (string)Table[(object)key];
+        return (string)Table[key];
     }
 
     string IStringTransformer.Transform(string key)
