@@ -229,7 +229,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		uint certSize = this._pdfCertificate.GetSignatureLength() * 2u + 2u;
 		int timeStampSize = this._pdfSignature.TimeStampServer == null ? 0 : SIG_SIZE;
 
-		byte[] placeholder = new byte[(long)certSize + timeStampSize];
+		byte[] placeholder = new byte[certSize + timeStampSize];
 		writer.WriteBytes(placeholder);
 
 		this._sigSizeHolderIndex = (int)writer.Position;
@@ -404,26 +404,26 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		{
 			DocumentIdGenerator idGenerator = new DocumentIdGenerator();
 			byte[] id = idGenerator.ComputeFileId(args.Writer.Document2());
-			args.Writer.Seek((long)this._sigRectHolderIndex);
+			args.Writer.Seek(this._sigRectHolderIndex);
 			args.Writer.WriteEncoded(new PdfString(id));
 
 			idGenerator = new DocumentIdGenerator();
 			id = idGenerator.ComputePageId(this._pdfSignature.Field.Page as PdfNewPage);
-			args.Writer.Seek((long)this._sigAtrributesIndex);
+			args.Writer.Seek(this._sigAtrributesIndex);
 			args.Writer.WriteEncoded(new PdfString(id));
 		}
 
 		Stream s = writer.GetBaseStream();
 		writer.Seek(0L);
 		s.Read(sigData, 0, sigData.Length);
-		writer.Seek((long)this._sigSizeHolderIndex);
+		writer.Seek(this._sigSizeHolderIndex);
 		s.Read(encryptionData, 0, encryptionData.Length);
 
 		byte[][] parts = new byte[][] { sigData, encryptionData };
 		byte[] signature = this._pdfCertificate.Sign(parts);
 		PdfString signatureString = new PdfString(signature);
 
-		args.Writer.Seek((long)this._certSizeHolderIndex);
+		args.Writer.Seek(this._certSizeHolderIndex);
 		args.Writer.WriteBytes(signatureString.Encrypt(writer.Document2()));
 
 		byte[] signedContent = new byte[sigData.Length + encryptionData.Length];
@@ -450,7 +450,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	private int WritePdfLiteral(PdfWriter writer, string data, int placeholderIndex)
 	{
 		byte[] tmp = System.Text.Encoding.UTF8.GetBytes(data);
-		writer.Seek((long)placeholderIndex);
+		writer.Seek(placeholderIndex);
 		Stream s = writer.GetBaseStream();
 		s.Write(tmp, 0, tmp.Length);
 		int pos = placeholderIndex + data.Length;
