@@ -82,8 +82,8 @@ internal class SignatureUtilities {
             this.tag = 48;
             AddChild(new Asn1Element(LanvoDex.Security.ASN1Tag.INTEGER, new byte[] {1}));
             AddChild(issuerAndSerial);
-            AddChild((Asn1Element)digestAlgorithm);
-            AddChild((Asn1Element)signatureAlgorithm);
+            AddChild(digestAlgorithm);
+            AddChild(signatureAlgorithm);
             AddChild(new Asn1Element(LanvoDex.Security.ASN1Tag.OCTET_STRING, signature));
         }
     }
@@ -362,7 +362,7 @@ internal class SignatureUtilities {
                 }
             }
 
-            var result = new Asn1Element((byte)48);
+            var result = new Asn1Element(48);
             result.AddChild(issuer);
             result.AddChild(serial);
             return result;
@@ -374,17 +374,17 @@ internal class SignatureUtilities {
 
         private ContentInfo BuildSignedData(byte[] data, PfxCertificateReader reader, SignerText text, StringPair2 pair) {
             var key = 3;
-            var signedData = new Asn1Element((byte)48);
+            var signedData = new Asn1Element(48);
             signedData.AddChild(new Asn1Element(LanvoDex.Security.ASN1Tag.INTEGER, new byte[] {1}));
             var digestAlgorithmSet = new Asn1Set();
             var digestAlgorithm = new AlgorithmIdentifier(LanvoDex.Actions.PdfNamedAction.DecryptString("", key), new Asn1Element(LanvoDex.Security.ASN1Tag.NULL));
-            digestAlgorithmSet.AddChild((Asn1Element)digestAlgorithm);
-            signedData.AddChild((Asn1Element)digestAlgorithmSet);
+            digestAlgorithmSet.AddChild(digestAlgorithm);
+            signedData.AddChild(digestAlgorithmSet);
             AlgorithmIdentifier contentInfo = null;
             var hasher = new Sha1Hasher();
             byte[] hash = hasher.ComputeHash(data);
             if (!this.IsDetached()) {
-                var content = new Asn1Element((byte)160, new Asn1Element(LanvoDex.Security.ASN1Tag.OCTET_STRING, hash));
+                var content = new Asn1Element(160, new Asn1Element(LanvoDex.Security.ASN1Tag.OCTET_STRING, hash));
                 contentInfo = new AlgorithmIdentifier(LanvoDex.Actions.PdfNamedAction.DecryptString("", key), content);
                 hash = hasher.ComputeHash(contentInfo.Parameters()
                     .GetChild(0)
@@ -393,14 +393,14 @@ internal class SignatureUtilities {
                 contentInfo = new AlgorithmIdentifier(LanvoDex.Actions.PdfNamedAction.DecryptString("", key), (Asn1Element)null);
             }
 
-            signedData.AddChild((Asn1Element)contentInfo);
-            var certificateSet = new Asn1Element((byte)49);
+            signedData.AddChild(contentInfo);
+            var certificateSet = new Asn1Element(49);
             for (int index = 0; index < reader.Certificates().Count; index++)
                 certificateSet.AddChild(new Asn1Element(reader.Certificates()[index].GetRawCertData()));
 
-            var certificatesElement = new Asn1Element((byte)160, certificateSet.GetContentBytes());
+            var certificatesElement = new Asn1Element(160, certificateSet.GetContentBytes());
             signedData.AddChild(certificatesElement);
-            var signerInfos = new Asn1Element((byte)49);
+            var signerInfos = new Asn1Element(49);
             var signatureAlgorithm = new AlgorithmIdentifier(LanvoDex.Actions.PdfNamedAction.DecryptString("", key), new Asn1Element(LanvoDex.Security.ASN1Tag.NULL));
             var formatter = new System.Security.Cryptography.RSAPKCS1SignatureFormatter((System.Security.Cryptography.RSA)reader.PrivateKeys()[0]);
             formatter.SetHashAlgorithm(LanvoDex.Actions.PdfNamedAction.DecryptString("", key));
@@ -408,7 +408,7 @@ internal class SignatureUtilities {
             var signer = new SignatureUtilities.SignerInfo(this.BuildIssuerAndSerial(reader.Certificates()[0]), digestAlgorithm, signatureAlgorithm, signature);
             signerInfos.AddChild(signer);
             signedData.AddChild(signerInfos);
-            var wrapper = new Asn1Element((byte)160);
+            var wrapper = new Asn1Element(160);
             wrapper.AddChild(signedData);
             return new ContentInfo(LanvoDex.Actions.PdfNamedAction.DecryptString("", key), wrapper);
         }
