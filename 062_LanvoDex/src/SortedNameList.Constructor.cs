@@ -10,7 +10,7 @@ using System.Collections;
 internal partial class SortedNameList
 {
     public SortedNameList(bool caseSensitive)
-        : base(caseSensitive ? (IComparer)StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase)
+        : base(caseSensitive ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase)
     {
     }
 }
