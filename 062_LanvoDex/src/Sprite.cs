@@ -170,8 +170,8 @@ internal class Sprite : Transformable
 	public override void Translate(float dx, float dy)
 	{
 		base.Translate(dx, dy);
-		originX += (double)dx;
-		originY += (double)dy;
+		originX += dx;
+		originY += dy;
 	}
 
 	/// <summary>
