@@ -4,7 +4,7 @@ internal class SrgbConverter
 {
     public static double ByteToLinear(int component)
     {
-        double value = (double)component / 255.0;
+        double value = component / 255.0;
         if (value < 0.0)
         {
             return 0.0;
