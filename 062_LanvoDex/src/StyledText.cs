@@ -440,7 +440,7 @@ internal partial class StyledText
 			string text2 = string.Join("", array);
 			num += graphics.MeasureString(text2, font, new PointF(0f, 0f), stringFormat).Width;
 			stringFormat.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
-			num += graphics.MeasureString(' '.ToString(), font, new PointF(0f, 0f), stringFormat).Width * (float)(array.Length - 1);
+			num += graphics.MeasureString(' '.ToString(), font, new PointF(0f, 0f), stringFormat).Width * (array.Length - 1);
 		}
 		else
 		{
