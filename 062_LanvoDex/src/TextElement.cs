@@ -222,7 +222,7 @@ class TextElement {
 		if (font != null) {
 			scaledFont = font;
 		} else {
-			scaledFont = ((FontFactory)PdfFontCache.GetInstance()).CreateFont(get_FontName(), Baseline, fontStyle);
+			scaledFont = PdfFontCache.GetInstance().CreateFont(get_FontName(), Baseline, fontStyle);
 		}
 		SizeF sizeF = scaledFont.MeasureText(PdfNamedAction.DecryptString("", 14));
 		return sizeF.Width;
