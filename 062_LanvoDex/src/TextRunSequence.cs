@@ -48,7 +48,7 @@ internal class TextRunSequence : PointList
     }
 
     internal TextRunSequence(PageElementSequence word)
-        : base((LayoutElement)word)
+        : base(word)
     {
         UpdateBounds();
         textStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
