@@ -54,7 +54,7 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 
 	object ICloneable.Clone()
 	{
-		return ((ViewLayer2)this).Clone();
+		return this.Clone();
 	}
 
 	public override void Dispose()
@@ -63,7 +63,7 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 
 	void IDisposable.Dispose()
 	{
-		((ViewLayer2)this).Dispose();
+		this.Dispose();
 	}
 
 	public new double IsEmpty()
