@@ -751,7 +751,7 @@ internal class TrueTypeFont2
         var table = default(TtfLocaTable);
         uint[] numArray;
         var available = reader.BaseStream.Length - reader.BaseStream.Position;
-        var limit = (int)Math.Max(0L, Math.Min((long)entry.Limit, available));
+        var limit = (int)Math.Max(0L, Math.Min(entry.Limit, available));
         if (shortFormat)
         {
             var count = limit / 2;
