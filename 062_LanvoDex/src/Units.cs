@@ -272,12 +272,12 @@ internal class Units
 
 	public static int EmusToTwips(int emus)
 	{
-		return MathUtil.RoundToInt((double)emus / 635d);
+		return MathUtil.RoundToInt(emus / 635d);
 	}
 
 	public static int TwipsToEmus(int twips)
 	{
-		return MathUtil.RoundToInt((double)twips * 635d);
+		return MathUtil.RoundToInt(twips * 635d);
 	}
 
 	public static int PointsToEmus(double points)
@@ -327,12 +327,12 @@ internal class Units
 
 	public static double EmusToInches(int emus)
 	{
-		return (double)emus / 914400d;
+		return emus / 914400d;
 	}
 
 	public static float EmusToPixels(int emus)
 	{
-		return (float)PointsToPixels((double)emus / 12700d);
+		return (float)PointsToPixels(emus / 12700d);
 	}
 
 	public static System.Drawing.RectangleF RectangleEmusToPixels(System.Drawing.RectangleF rect)
@@ -342,7 +342,7 @@ internal class Units
 
 	public static double AngleUnitsToDegrees(int value)
 	{
-		return (double)value / 36000.00000000001;
+		return value / 36000.00000000001;
 	}
 
 	public static int MilliPointsScaled(double milliPoints, double dpi)
@@ -352,7 +352,7 @@ internal class Units
 
 	public static int MilliPointsToPixels(int milliPoints)
 	{
-		return MilliPointsScaled((double)milliPoints, 96d);
+		return MilliPointsScaled(milliPoints, 96d);
 	}
 
 	public static int MilliUnitsRounded(double value)
@@ -362,7 +362,7 @@ internal class Units
 
 	public static float MilliUnitsToUnits(int value)
 	{
-		return (float)value / 1000f;
+		return value / 1000f;
 	}
 
 	public static int ScaleBy50(int value)
@@ -382,7 +382,7 @@ internal class Units
 
 	public static float FiveHundredthsToUnits(int value)
 	{
-		return (float)value / 500f;
+		return value / 500f;
 	}
 
 	public static System.Drawing.RectangleF RectangleToRectangleF(System.Drawing.Rectangle rect)
@@ -412,7 +412,7 @@ internal class Units
 
 	public static float ThousandthsPerPica(int value)
 	{
-		return (float)value / 1000f / 12f;
+		return value / 1000f / 12f;
 	}
 
 	public static ArgbColor NormalizeTriple(ArgbColor color)
@@ -426,7 +426,7 @@ internal class Units
 
 	public static double FixedPointToDouble(int value)
 	{
-		return (double)value / 65536d;
+		return value / 65536d;
 	}
 
 	public static int DoubleToFixedPoint(double value)
