@@ -12,7 +12,7 @@ internal class WmfReader : BinaryReader
     internal int[] ReadCountedShortArray()
     {
         ushort count = base.ReadUInt16();
-        return this.ReadShortArray((int) count);
+        return this.ReadShortArray(count);
     }
 
     internal int[] ReadShortArray(int count)
@@ -91,7 +91,7 @@ internal class WmfReader : BinaryReader
 
     internal PointF[] ReadCountedPointArray()
     {
-        return this.ReadPointArray((int) base.ReadUInt16());
+        return this.ReadPointArray(base.ReadUInt16());
     }
 
     internal PointF[] ReadPointArray(int count)
@@ -109,8 +109,8 @@ internal class WmfReader : BinaryReader
     internal PointF[][] ReadPolyPointArrays()
     {
         ushort count = base.ReadUInt16();
-        PointF[][] polygons = new PointF[(int) count][];
-        int[] pointCounts = this.ReadShortArray((int) count);
+        PointF[][] polygons = new PointF[count][];
+        int[] pointCounts = this.ReadShortArray(count);
         for (int index = 0; index < count; index++)
         {
             polygons[index] = this.ReadPointArray(pointCounts[index]);
