@@ -86,7 +86,7 @@ internal class XmlStreamWriter
 
         public void WriteElement(string name)
         {
-            this.WriteElement(name, (string)null);
+            this.WriteElement(name, null);
         }
 
         public void WriteElement(string name, string value)
@@ -189,7 +189,7 @@ internal class XmlStreamWriter
 
         public static IDictionary CreateUniqueNameMap(IEnumerableWrapper names)
         {
-            IDictionary map = (IDictionary)null;
+            IDictionary map = null;
             StringBuilder nameBuilder = new StringBuilder(1024);
             foreach (string name in names)
             {
