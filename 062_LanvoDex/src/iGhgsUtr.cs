@@ -196,10 +196,10 @@ internal class PageMargins {
 
 	public RectangleF Inset(RectangleF bounds) {
 		return RectangleF.FromLTRB(
-			bounds.Left + (float)Left,
-			bounds.Top + (float)Top,
-			bounds.Right - (float)Right,
-			bounds.Bottom - (float)Bottom);
+			bounds.Left + Left,
+			bounds.Top + Top,
+			bounds.Right - Right,
+			bounds.Bottom - Bottom);
 	}
 
 	public bool Equals(PageMargins other) {
