@@ -230,7 +230,7 @@ internal class SymbolEncoder
             for (int i = 0; i < count; i++)
             {
                 short value = words ? reader.ReadInt16() : reader.ReadByteValue();
-                values.Add((int)value);
+                values.Add(value);
             }
         }
     }
