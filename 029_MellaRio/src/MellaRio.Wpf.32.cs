@@ -1749,7 +1749,7 @@ internal enum AnchorKind2 : int
         Radial = 10,
         Row = 11,
         Standard = 12,
-        // MellaRio.Wpf.17 tests Value where its twin DrawingUtils tests Logarithmic
+        // RenderHelpers tests Value where its twin DrawingUtils tests Logarithmic
         Value = 9
 }
 
