@@ -1,7 +1,7 @@
 // Written from its callers: the chart data format, the holder of one series', point's or chart group's
 // formats (MS-XLS 2.4.74 DataFormat and the records after it: LineFormat, AreaFormat, MarkerFormat, PieFormat, SerFmt,
 // Chart3DBarShape). The A chart code named it CellRecord2, a second meaning of the cell record CellRecord2
-// (MellaRio.Wpf.18.cs); the B rendering (ShapeFormat.2.cs, out) names it CellFormat12. Callers: SheetCell (the series),
+// (CellRecord2.cs); the B rendering (ShapeFormat.2.cs, out) names it CellFormat12. Callers: SheetCell (the series),
 // ChartFormat (the chart group's default data format), the marker format ShapeFormat (Interior.cs); the .xls reader
 // BiffSheetReader.8 (out) fills it record by record: mwt LineFormat, mwx MarkerFormat, mws AreaFormat, mwz PieFormat,
 // mwv/mwp/mxf the SerFmt flags (smoothed line, 3-D bubbles, shadow), mwm the Chart3DBarShape.
