@@ -1,5 +1,5 @@
 // Written from its callers for XlsRange.4 (Style), XlsRange/XlsRange.16 (m_style),
-// MellaRio.Wpf.4.2 (RangeCellStyle) and SheetImageRenderer.2 / WorksheetImageRenderer (the cell background):
+// RangeCellStyle (RangeCellStyle) and SheetImageRenderer.2 / WorksheetImageRenderer (the cell background):
 // CellStyle is the public IStyle a range hands out, over the single cell's style (CellBaseStyle) or over the
 // styles of all cells of a larger range (StyleArrayWrapper); Wrapped gives the style it stands for.
 // CellBaseStyle is the workbook extended-format wrapper of one cell: a change ends in the cell's XF index.
