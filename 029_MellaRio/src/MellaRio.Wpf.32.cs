@@ -170,7 +170,7 @@ internal enum Flag {
     Value512 = 512,
     Value1024 = 1024,
     Value2048 = 2048,
-    // MellaRio.Wpf.9 SetFlag stores dfd/dfg as the whole word and HasFlag reads them back as word == 0 and word == 1
+    // PivotField2 SetFlag stores dfd/dfg as the whole word and HasFlag reads them back as word == 0 and word == 1
     dfd = 0,
     dfg = 1,
     // the callers' other names: no number of theirs reaches a file; fresh bits after Bit11 (RecordParser2 sets Default under the

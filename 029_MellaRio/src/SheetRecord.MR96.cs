@@ -107,7 +107,7 @@ internal partial class SheetRecord
 		set { this.cacheId = value; }
 	}
 
-	// The same fields under the callers' hashed names (EmbeddedChartLoader, CellRangeScanner, PivotCache2, MellaRio.Wpf.9,
+	// The same fields under the callers' hashed names (EmbeddedChartLoader, CellRangeScanner, PivotCache2, PivotField2,
 	// SheetRecordWriter.26): they follow the declaration order of SheetRecord.cs (antd path ... antp hasFormulas).
 	internal string antd
 	{
