@@ -19,7 +19,7 @@ internal enum ArrowStyle
 	Diamond = Style3,
 	Oval = 4,
 	Open = 5,
-	// flips (MellaRio.Wpf_115 Map, ShapeConverter Map): no number of theirs reaches a file; fresh values
+	// flips (ImageRecordFactory Map, ShapeConverter Map): no number of theirs reaches a file; fresh values
 	Horizontal = 6,
 	Vertical = 7,
 	Both = 8,

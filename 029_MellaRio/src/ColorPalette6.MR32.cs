@@ -1,7 +1,7 @@
 // Written from its callers: the pattern (hatch kind) of a shape/chart fill pattern, held by CellShading.Pattern
 // (CellFormat2.GetUnderline/SetUnderline, CellFormat9.Comment/SetComment). Values as the code's own tables hold them:
 // 0 none; 1 (cast, solid) as the MS-XLS fls numbers begin; the 48 patterns 2..49 in the order every switch over the enum
-// lists them (Formatter/ShapeConverter/ShapeRenderer4.2/MellaRio.Wpf_115 ToHatchStyle; ColorFormatRecord's AreaFormat fls
+// lists them (Formatter/ShapeConverter/ShapeRenderer4.2/ImageRecordFactory ToHatchStyle; ColorFormatRecord's AreaFormat fls
 // groups sort the same way and give each pattern its MS-XLS fls by look); EnumTextConverter2.9/.10 and CellTokenMapper.13
 // print and parse the pattern names by value - 2. Cross is the renderers' name for LargeGrid. ColorN (EnumTextConverter2.10:
 // CellTokenMapper.13 returns (CommentText)N for the same entries) and UV..UWV (CellTokenMapper.12, a hidden-string lookup

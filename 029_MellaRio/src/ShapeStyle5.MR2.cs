@@ -21,7 +21,7 @@ internal partial class ShapeStyle5
         get { return adjustments; }
     }
 
-    // How the shape is mirrored, as the converter (MellaRio.Wpf_115 ApplyOrientation) sets it from the drawing's
+    // How the shape is mirrored, as the converter (ImageRecordFactory ApplyOrientation) sets it from the drawing's
     // flips and rotation: 1 none, 2 mirrored top to bottom, 3 both ways, 4 mirrored left to right (FlipLayer's
     // matrices); the preset renderers read it also as aora and Flip.
     internal int FlipMode;
