@@ -36,7 +36,7 @@ internal enum ProtectionLevel : int
     // the kind a number-format section writer tests right after its base's Format/FormatDateTime to carry on only with a
     // result the base left as Reset set it (the base sets no other kind but error text's): each name is used at that test
     // only (AffixedFormulaPart.cs:17, DateTimeFormatter.cs:38/56, DateTimeFormatter2.cs:82/91, ScaledNumberWriter in
-    // WPF_TO_SPIREINTERNALWPF.cs:82, WikiTextParser.cs:34/52, awt.esc.cs:77); the other renderings test the same way
+    // WPF_TO_SPIREINTERNALWPF.cs:82, WikiTextParser.cs:34/52, GeneralNumberFormat.cs:77); the other renderings test the same way
     // (NumberFormatter4.cs:142 after CellValueWriter's Reset, PrefixSuffixFormatter.cs:21 after FormatParserBase's Reset)
     Deferred = Default,
     Invalid = Default,
