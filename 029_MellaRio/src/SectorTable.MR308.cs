@@ -1,5 +1,5 @@
 // Written from its callers: the allocation table (FAT) of the compound file CompoundDocument2
-// (src/MellaRio/Core/Spreadsheet/MellaRio.Wpf.cs: new SectorTable(stream, header), ReadSectors, WriteSectors, Count, GetAt,
+// (src/MellaRio/Core/Spreadsheet/CompoundDocument2.cs: new SectorTable(stream, header), ReadSectors, WriteSectors, Count, GetAt,
 // and used as the UIntList of the main stream's sector chains). src/SectorTable.cs under the same name is another class (the
 // DIFAT of the out EmbeddingArchive rendering, over CompoundHeader/IdAllocator held nowhere) and is out. The bodies follow the
 // twin rendering's table (015 PageStreamWriter.ReadEntries/WriteObjects over its SectorChain) in this rendering's names
