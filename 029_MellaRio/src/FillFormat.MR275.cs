@@ -2,7 +2,7 @@
 // TextBoxShapeWriter and ChartTextAreaWriter.WriteFillProperties write them back; XlsLineShape and XlsTextBoxShape keep
 // them by element name): one reference of a shape's style (ECMA-376 Part 1, 20.1.4.2 lnRef/fillRef/effectRef/fontRef):
 // its element name, its idx (a number or, for fontRef, major/minor) and the colour it names. Members as the twins fix
-// them: the out reader MellaRio.Wpf.3.2 (StyleProperty SetValue on the reference's attribute = jjm(string); SetColor of
+// them: the out reader ShapeXmlParser (StyleProperty SetValue on the reference's attribute = jjm(string); SetColor of
 // a string and of a read Color = jjl; SetExtraValue = jjo(string)) and the out writers LineShapeWriter.2 and
 // TextBoxShapeWriter.2 (GetName/oxy = jjk, GetIndex/oxz = jjl, GetSchemeColor/oyb = jjn, GetPresetColor/oya = jjm,
 // GetRgbColor/oyc = jjo). Unset colours are empty or transparent, which the writers skip.

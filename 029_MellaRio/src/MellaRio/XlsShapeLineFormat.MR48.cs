@@ -1,4 +1,4 @@
-// Written from its callers (XlsShape, XlsLineShape, ShapeXmlWriter/.2/3/3.2, TextBoxXmlParser, MellaRio.Wpf.3.2, TextBoxShapeXmlWriter,
+// Written from its callers (XlsShape, XlsLineShape, ShapeXmlWriter/.2/3/3.2, TextBoxXmlParser, ShapeXmlParser, TextBoxShapeXmlWriter,
 // RadioButtonWriter, ShapeXmlSerializer): the outline of a drawing shape, read from and written to the MS-ODRAW line style property
 // set (ids 0x01C0-0x01FF); the pattern of XlsShapeFill's property reader.
 using System;
