@@ -1,4 +1,4 @@
-// Written from its caller (Allocator.10 ShiftCells, the column copy of the cell table): the column counterpart of
+// Written from its caller (Allocator.SaveTo ShiftCells, the column copy of the cell table): the column counterpart of
 // CopyRows (ShapeCollection.cs), which no file holds. It reads the column anchor as InsertColumns and CopyRange do (Top() the
 // first column, Bottom() its offset against RowFormat.DefaultWidth, GetLeftEdge() the last column, GetTopEdge() its offset)
 // and moves it on the anchor's Margin (first column) and Padding (last column); the comments are copied by their column

@@ -368,9 +368,9 @@ internal enum FillMode3
     ArrayFormula = Mode5,
     String = Mode6,
     Blank = Mode7,
-    // Allocator.16's double-valued kind: the one Cell.ValueKind2 names Number for a double
+    // Allocator.FindMatchingCell's double-valued kind: the one Cell.ValueKind2 names Number for a double
     Double = Mode3,
-    // the same cell kinds under the names CellRangeCollection/Allocator.14/FormulaEvaluator7.7 give them (a missing value, a text value)
+    // the same cell kinds under the names CellRangeCollection/Allocator.CollectCells/FormulaEvaluator7.7 give them (a missing value, a text value)
     Empty = Mode7,
     Text = Mode6,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders

@@ -282,7 +282,7 @@ internal partial class Allocator : IEnumerable
         return table;
     }
 
-#if MELLARIO_RANGEWRITER_UNUSED // the data import over SheetRangeWriter (out): called only by the Write* methods of Allocator.7.cs (under #if), reached by nothing built (XlsWorksheet.InsertDataTable writes the cells itself)
+#if MELLARIO_RANGEWRITER_UNUSED // the data import over SheetRangeWriter (out): called only by the Write* methods of Allocator.WriteTableAtAddress.cs (under #if), reached by nothing built (XlsWorksheet.InsertDataTable writes the cells itself)
     public int WriteTo(INamedCollection source, int row, int column, ParameterSet options)
     {
         return SheetRangeWriter.WriteCellRange(source, this, row, column, options);

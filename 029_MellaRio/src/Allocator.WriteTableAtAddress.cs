@@ -204,7 +204,7 @@ internal partial class Allocator : IEnumerable
 		return rowIndex - firstRow;
 	}
 
-#if MELLARIO_RANGEWRITER_UNUSED // called by no file; they import through WriteTo (Allocator.6.cs, under #if) and SheetRangeWriter (out)
+#if MELLARIO_RANGEWRITER_UNUSED // called by no file; they import through WriteTo (Allocator.BuildSubTable.cs, under #if) and SheetRangeWriter (out)
 	public int WriteDataView(DataView dataView, bool insertHeaders, 
 		int firstRow, int firstColumn, int columnIndex, bool preserveFormat)
 	{
