@@ -1,7 +1,7 @@
 // Written from its twin: the table styles Dark9, Dark10 and Dark11 that NamedItemCollection3.CreateByKind asks
 // BorderLayoutFactory for (nkb, nkc, nkd) and no BorderLayoutFactory half holds. ObjectNameCollection.CreateByKind, the
 // twin switch over the same 60 styles, builds them with AnimationPresetFactory.BuildPresetEight, BuildPresetNine
-// (AnimationPresetFactory.7.cs) and BuildDefaultStyles (.8.cs); its Dark8, BuildPresetSeven, matches the built
+// (AnimationPresetFactory.BuildPresetOne.cs) and BuildDefaultStyles (.8.cs); its Dark8, BuildPresetSeven, matches the built
 // CreateBaseStyles (BorderLayoutFactory.7.cs) format for format. These are those builders over Workbook2, each format at
 // the same element, in CreateBaseStyles' terms (SetSolidFill, apbm().ntl, apam, AssignElements). The style and border
 // names are what the twins pass (an empty name in the two presets, the hidden name of BuildDefaultStyles).

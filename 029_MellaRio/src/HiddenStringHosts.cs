@@ -2,7 +2,7 @@
 // Like the other hosts (RecordTableEnumerator.b, spr4076.rzg), a form that passes text returns it, a form that passes
 // only a number or a code returns an empty text.
 
-// AnimationPresetFactory.5 (BuildChartTemplate*): spr482.spr1019(spr481.spr1018(n)), the border style name.
+// AnimationPresetFactory.BuildChartTemplate19A (BuildChartTemplate*): spr482.spr1019(spr481.spr1018(n)), the border style name.
 internal static class spr481
 {
     internal static string spr1018(int index) { return string.Empty; }
