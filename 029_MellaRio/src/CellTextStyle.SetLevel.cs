@@ -1,4 +1,4 @@
-// The level of a legend entry made for a drawing item (ArrayConstantReader.10 sets the index of the drawing's owner)
+// The level of a legend entry made for a drawing item (ArrayConstantReader.BuildLines sets the index of the drawing's owner)
 // and the key by which InsertSorted places the drawing entries after the series entries: entries with a higher level
 // come later, entries of an equal level keep their order of arrival. Series entries keep level 0.
 internal partial class CellTextStyle

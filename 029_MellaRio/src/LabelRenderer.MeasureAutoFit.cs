@@ -1,6 +1,6 @@
 // Written from its twin AxisGridPainter.12 MeasureCellSize (the same measure over AxisScale3/PageRenderer2,
 // out of the build; LabelRenderer2.12 CalculateAutoSize is its 3-D rendering): the auto-fit size of an axis's tick labels, as
-// the chart layouts (ArrayConstantReader.2, LayoutPlanner, ChartPainter) call it before they place the plot area. It widens the
+// the chart layouts (ArrayConstantReader.ArrangeLayout, LayoutPlanner, ChartPainter) call it before they place the plot area. It widens the
 // label interval (Copies) and turns automatic labels to 45 or 90 degrees until the labels fit their slots, stores the largest
 // label (rightMargin/bottomMargin), the whole extent (leftMargin/topMargin) and the overhang past the axis ends (labelSpacing/
 // tickLength). Names are mapped as the built siblings map them (LabelRenderer.9/.10/.11, MellaRio.Wpf.13 MeasureCellSize against
