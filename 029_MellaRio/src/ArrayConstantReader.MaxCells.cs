@@ -74,7 +74,7 @@ internal partial struct ArrayConstantReader
 		}
 	}
 
-#if MELLARIO_LEVELSPLIT_REPEAT // repeat of AxisScaleSolver.20's SplitByLevel/ListLevelNodes/MeasureDepth/CollectLevel, which the callers use
+#if MELLARIO_LEVELSPLIT_REPEAT // repeat of AxisScaleSolver.LargeGap's SplitByLevel/ListLevelNodes/MeasureDepth/CollectLevel, which the callers use
 	internal static ArrayList[] SplitByLevel(ItemList2 items)
 	{
 		ArrayList[] levels = null;

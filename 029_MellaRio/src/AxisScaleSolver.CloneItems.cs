@@ -1,4 +1,4 @@
-// Written from its caller (AxisScaleSolver.2): when both axes are clipped, the second axis's group list is kept
+// Written from its caller (AxisScaleSolver.ArrangeLayout): when both axes are clipped, the second axis's group list is kept
 // aside as pending and takes copies of the first axis's groups. Its twin on the page preview is ArrayConstantReader.MaxCells
 // CloneCells (SegmentCollection's primaryList/secondaryList/entries stand as ElementList's firstGroups/secondGroups/pending
 // in field order); the copy takes what TreeNode3.Clone copies, and the lock flag, as CloneCells does for ModelNode.

@@ -450,7 +450,7 @@ internal partial class LogarithmicAxis
 // More of the axis setters and targets, proven from the reverse copy PageRenderer.ApplyFormat/ApplyBarFormat
 // (IsFilled <- ShowGridlines(), ColumnCount <- Copies(), Frame/SecondFrame/ThirdFrame <- the ValueRange getters 0/1/2), from
 // the setters' own statements (the first ValueRange setter clears bool 4, the writer's FrameVisible flag, which the interface
-// names BlackAndWhite: the hashed copier ArrayConstantReader.MaxCells WriteRow, AxisScaleSolver.20 CopyProperties with the interface
+// names BlackAndWhite: the hashed copier ArrayConstantReader.MaxCells WriteRow, AxisScaleSolver.LargeGap CopyProperties with the interface
 // names, copies parameterless member 10 = BlackAndWhite() into bool setter 4 before the ValueRange 0; ChartElementFormat's
 // ColumnCount clears HasHeader as the renderers' auto label interval CenterHorizontally()/IntervalAuto goes with Copies), and
 // from the axis-line record ids 0/1/2 the .xls writer gives Border/Line/SecondLine (LogarithmicAxis: axis line, Header()'s
@@ -628,7 +628,7 @@ internal partial class PagePreview
 
 // The axis scaling the writer sets: the scaling writer SheetXmlWriter.6 WriteNode writes IsLocked as the
 // orientation and BlurRadius as the log base when IsHidden; the renderers take log10 of the limits when bool 1
-// (IsUpdating/IsAutoScaled) is set, reverse on bool 2 (FitToPage(), AxisScaleSolver.9 atMaximum) and log-transform double
+// (IsUpdating/IsAutoScaled) is set, reverse on bool 2 (FitToPage(), AxisScaleSolver.BuildSeries atMaximum) and log-transform double
 // 0 as the crossing value (ArrayConstantReader.ExtraSpacing: Minimum); double 1 is LogarithmicAxis's log base (Zoom() returns it).
 // The crossing setter also switches the crossing mode the writer sets just before (UpdateStatus/State); bool 0 is the
 // axis's visible flag (the one left, both starting true as ChartElementFormat.IsVisible).

@@ -1,4 +1,4 @@
-// Written from its caller (AxisScaleSolver.3.RenderLayout, the area-type group it names Column: one row of points per
+// Written from its caller (AxisScaleSolver.RenderLayout.RenderLayout, the area-type group it names Column: one row of points per
 // series, then the filled area drawn by ChartLayout3.3.DrawSeries) after its twin in the PagePreview rendering,
 // ChartPointBuilder.BuildLinePoints / BuildBarPoints (the same place in the twin dispatch ArrayConstantReader.PaintLayout, beside
 // BuildSeriesPoints = ComputeStackedPoints and BuildPointList = LayoutSeries), with this rendering's members as

@@ -1709,7 +1709,7 @@ internal enum AnchorKind2 : int
     TopRight,
     BottomLeft,
     BottomRight,
-    // the axis sides: AxisScaleSolver.9 and ArrayConstantReader.BuildSeries are one routine (its mirror switch turns Left/Start, Top/InsideStart,
+    // the axis sides: AxisScaleSolver.BuildSeries and ArrayConstantReader.BuildSeries are one routine (its mirror switch turns Left/Start, Top/InsideStart,
     // Bottom/InsideEnd, Right/End into their opposites); CellRenderer3.13 takes 0 to 3 as the sides and 0 and 1 as the start side,
     // so they take 0 to 3 in the order of that switch
     Left = 0,

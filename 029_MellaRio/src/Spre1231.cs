@@ -43,8 +43,8 @@ internal enum ValueRange
 	Value1=0x1,
 	Value2=0x2,
 	Value3=0x3,
-	// the callers' names (axis base units): AxisScaleSolver.18 tests by number what its twin ArrayConstantReader.LayoutText names (1 Day, 2 Month, 3 Year);
-	// ArrayConstantReader.BuildGroups/AxisScaleSolver.16/DrawingUtils name the same units in the plural, RenderHelpers (twin of DrawingUtils) Date/Time
+	// the callers' names (axis base units): AxisScaleSolver.CalculatePageLayout tests by number what its twin ArrayConstantReader.LayoutText names (1 Day, 2 Month, 3 Year);
+	// ArrayConstantReader.BuildGroups/AxisScaleSolver.CanEvaluateCell/DrawingUtils name the same units in the plural, RenderHelpers (twin of DrawingUtils) Date/Time
 	Day = Value1,
 	Days = Value1,
 	Month = Value2,

@@ -1581,7 +1581,7 @@ internal enum ChartKind
     Value1 = Kind1,
     Value2 = Kind2,
     Value3 = Kind3,
-    // ValueConverter2.3 ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.4 sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.5/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
+    // ValueConverter2.3 ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.5/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
     Value4 = 4,
     Value5 = 5,
     Value6 = 6,

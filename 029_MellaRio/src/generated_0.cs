@@ -564,7 +564,7 @@ internal enum PatternKind2
     Kind70,
     Kind71,
     Kind72,
-    // the callers' numbered names: ValueN/PatternN = KindN (Formatter.ToColorCode maps FunctionId.ValueN to ValueN, 0-72; ArrayConstantReader.SerializeTable and AxisScaleSolver.4 are one routine, PatternN where the other casts N)
+    // the callers' numbered names: ValueN/PatternN = KindN (Formatter.ToColorCode maps FunctionId.ValueN to ValueN, 0-72; ArrayConstantReader.SerializeTable and AxisScaleSolver.ReadRecordTable are one routine, PatternN where the other casts N)
     Pattern0 = Kind0,
     Pattern1 = Kind1,
     Pattern2 = Kind2,
@@ -689,7 +689,7 @@ internal enum PatternKind2
     Value70 = Kind70,
     Value71 = Kind71,
     Value72 = Kind72,
-    // chart types: AxisScaleSolver.3 RenderLayout names the kinds its twin ArrayConstantReader.PaintLayout tests by number, in the same order (secondary placeholder Kind14/Line, the 12/60 axis test, the layout chain)
+    // chart types: AxisScaleSolver.RenderLayout RenderLayout names the kinds its twin ArrayConstantReader.PaintLayout tests by number, in the same order (secondary placeholder Kind14/Line, the 12/60 axis test, the layout chain)
     Column = Kind0,
     ColumnStacked = Kind1,
     ColumnStacked100 = Kind2,
@@ -711,10 +711,10 @@ internal enum PatternKind2
     AreaStacked100_3D = Kind42,
     Pie = Kind44,
     Bubble = Kind60,
-    // AxisScaleSolver.2 and ArrayConstantReader.ArrangeLayout are one routine: its secondary placeholder (Default; Line there, Kind14 in ArrayConstantReader.PaintLayout) and its BarStacked tests (StackedBar there)
+    // AxisScaleSolver.ArrangeLayout and ArrayConstantReader.ArrangeLayout are one routine: its secondary placeholder (Default; Line there, Kind14 in ArrayConstantReader.PaintLayout) and its BarStacked tests (StackedBar there)
     Default = Kind14,
     StackedBar = Kind7,
-    // AxisScaleSolver.6 IsNavigationKey is the twin of ArrayConstantReader IsFrameKind (the rotated-axis kinds 6-11, 24-26, 31-33, 53-55), taken in the order written
+    // AxisScaleSolver.EdgeMargin IsNavigationKey is the twin of ArrayConstantReader IsFrameKind (the rotated-axis kinds 6-11, 24-26, 31-33, 53-55), taken in the order written
     MoveLeft = Kind6,
     MoveRight = Kind7,
     MoveUp = Kind8,

@@ -1,6 +1,6 @@
 internal partial class AxisScaleSolver
 {
-	// EdgeMargin and ControlGap are declared in AxisScaleSolver.6.cs.
+	// EdgeMargin and ControlGap are declared in AxisScaleSolver.EdgeMargin.cs.
 	public static int LargeGap;
 	public static int FourthValue;
 
@@ -12,7 +12,7 @@ internal partial class AxisScaleSolver
 		FourthValue = 16;
 	}
 
-#if MELLARIO_UNSETTLED_AXISSCALESOLVER_COPY // CopyProperties (called by nothing) and CloneItems (AxisScaleSolver.2) read page-setup
+#if MELLARIO_UNSETTLED_AXISSCALESOLVER_COPY // CopyProperties (called by nothing) and CloneItems (AxisScaleSolver.ArrangeLayout) read page-setup
 	// members CellWriter2 has under no name and item lists and flags ElementList/IValueHolder have under no name
 	/// <summary>
 	/// Does nothing when the target's ShowGridlines() is true, so no setting reaches that target.

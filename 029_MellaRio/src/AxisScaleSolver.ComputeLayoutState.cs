@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 
 internal partial class AxisScaleSolver {
-    // ControlGap is declared by the built half AxisScaleSolver.6.cs.
+    // ControlGap is declared by the built half AxisScaleSolver.EdgeMargin.cs.
 
     /// <summary>
     /// Picks where tick labels go: 0 none, 1 and 2 the two sides of the plot, 3 next to the
