@@ -1,4 +1,4 @@
-// Written from its caller: BarChartLayout.2 ApplyDefaultStyle (the bar renderer's default look of a
+// Written from its caller: BarChartLayout.CollectLabelPlacements ApplyDefaultStyle (the bar renderer's default look of a
 // data point fill, ChartLayoutHelper FitCellBounds) asks whether the fill is still automatic and, at chart styles above 16,
 // paints it with its automatic colour (twin ChartLayout3.2.2 ApplyFrameStyle: IsAutomatic/DefaultColor of the other
 // renderer's fill, held nowhere). The automatic colour is the one the renderers' palette passes give the fill through

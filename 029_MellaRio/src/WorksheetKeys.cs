@@ -186,7 +186,7 @@ internal enum DataSourceInfo
     Value3 = Source3,
     Value4 = Source4,
     Value5 = Source5,
-    // the bar layouts: LabelLayout.19 and its twin BarChartLayout.20 switch alike (ColumnClustered/_0 ring or connector 1, ColumnStacked/_1
+    // the bar layouts: LabelLayout.19 and its twin BarChartLayout.BuildLabelPoints switch alike (ColumnClustered/_0 ring or connector 1, ColumnStacked/_1
     // the same 0, ColumnPercentStacked/_2 nothing, BarClustered/_3 segment or leader 1, BarStacked/_4 the same 0); BarPercentStacked the sixth
     ColumnClustered = Source0,
     ColumnStacked = Source1,
@@ -368,7 +368,7 @@ internal enum ElementKind
     YAxis = 3,
     ZAxis = 4,
     // PagePreview's axes by its constructor and getter order, as ChartView's (ElementKind)0, 2, 1, 3, 4: HorizontalBar() is the
-    // category axis and RulerTopHost() the value axis wherever both are read (BarChartLayout.9, ChartPointBuilder.8)
+    // category axis and RulerTopHost() the value axis wherever both are read (BarChartLayout.PlotSeries, ChartPointBuilder.8)
     HorizontalBar = 0,
     RulerTop = 1,
     VerticalBar = 2,
