@@ -2,7 +2,7 @@
 // BorderLayoutFactory for (nkb, nkc, nkd) and no BorderLayoutFactory half holds. ObjectNameCollection.CreateByKind, the
 // twin switch over the same 60 styles, builds them with AnimationPresetFactory.BuildPresetEight, BuildPresetNine
 // (AnimationPresetFactory.BuildPresetOne.cs) and BuildDefaultStyles (.8.cs); its Dark8, BuildPresetSeven, matches the built
-// CreateBaseStyles (BorderLayoutFactory.7.cs) format for format. These are those builders over Workbook2, each format at
+// CreateBaseStyles (BorderLayoutFactory.CreatePositiveTintStyles.cs) format for format. These are those builders over Workbook2, each format at
 // the same element, in CreateBaseStyles' terms (SetSolidFill, apbm().ntl, apam, AssignElements). The style and border
 // names are what the twins pass (an empty name in the two presets, the hidden name of BuildDefaultStyles).
 using MellaRio.Core.Spreadsheet.Collections;
