@@ -24,7 +24,7 @@ internal partial class BorderFormat
         set { this.line = value; }
     }
 
-    // Line style under the names the border-joining code (Cell.7, Allocator.Rebalance) uses: ayeb reads, aydz sets.
+    // Line style under the names the border-joining code (Cell.ResolveRecord, Allocator.Rebalance) uses: ayeb reads, aydz sets.
     internal ImageLayer ayeb() => this.Style();
 
     internal void aydz(ImageLayer value) => this.Style(value);

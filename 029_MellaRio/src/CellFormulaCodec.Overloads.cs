@@ -21,7 +21,7 @@ internal partial class CellFormulaCodec
 		return CheckRecordMarker(A_0, A_1);
 	}
 
-	// Row and column of the cell a shared-formula token (tExp) points at (Cell.2, SheetExporter).
+	// Row and column of the cell a shared-formula token (tExp) points at (Cell.CompareResult, SheetExporter).
 	internal void kkk(byte[] A_0, out int A_1, out int A_2)
 	{
 		ReadRowAndColumn(A_0, out A_1, out A_2);

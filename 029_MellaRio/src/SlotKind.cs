@@ -46,7 +46,7 @@ internal enum SlotKind
 	// Names the twins give to the same kind: the operator node's kind is the one IndexedReference/DefinedNameReference
 	// read as Binary (casting to OperatorNode/Node); the area reference's kind (AreaReferenceToken, AreaPtg2) the one
 	// they read as Area; FormulaParser6 reads DefinedNameReference's kind as DefinedName (twin FormulaDecoder2.5: Name);
-	// Cell.8 reads ArrayConstant's kind (Function) as tkExtern.
+	// Cell.ParseFormula reads ArrayConstant's kind (Function) as tkExtern.
 	Operator = Binary,
 	apfl = Area,
 	DefinedName = Name,

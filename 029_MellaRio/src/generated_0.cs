@@ -357,7 +357,7 @@ internal enum FillMode3
     Mode8,
     // cell value kinds: ProjectWriter picks the cell record by number and Worksheet2 parses kind 4 as a formula:
     // 0 bool record (Boolean), 1 error-code record (Error), 2/3/8 one number writer (Integer, Number, DateTime; the code
-    // does not order these three), 4/5 the formula writer (Formula; ArrayFormula, Cell.2's other formula kind),
+    // does not order these three), 4/5 the formula writer (Formula; ArrayFormula, Cell.CompareResult's other formula kind),
     // 6 string-index record (String), 7 blank record (Blank)
     Boolean = Mode0,
     Error = Mode1,
