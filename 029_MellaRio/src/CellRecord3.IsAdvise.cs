@@ -2,7 +2,7 @@
 // IsAdvise/IsPreferPicture: the DDE/OLE item bits the .xlsx external-link writer SheetWriter2 tests (advise 2, picture 4,
 // the bits SetAdvise/SetPreferPicture set; its twin StyleXmlWriter2 writes ole + advise for a DDE item, advise + picture
 // for an OLE item).
-// SetTextAndData: the name of an add-in function the formula encoders add to the add-in link (CellFormulaEncoder.5, BIFF8
+// SetTextAndData: the name of an add-in function the formula encoders add to the add-in link (CellFormulaEncoder.EncodeSheetArea, BIFF8
 // tokens: false; RecordEncoder.4 / CellRecordEncoder.2, 2007 tokens: true). Its data is the #REF! formula (error token 28,
 // code 23) with the header of that form: a 2-byte length, or a 4-byte one in the 2007 form (as
 // RecordSerializer2.InsertPadding / StreamEncoder.StripSubHeader convert them).

@@ -125,7 +125,7 @@ internal partial class WorkbookContext
         return rgu();
     }
 
-    // The formula encoders call it before encoding a reference (as CellFormulaEncoder.2 calls rgu()) and compare a book
+    // The formula encoders call it before encoding a reference (as CellFormulaEncoder.EncodeTextValue calls rgu()) and compare a book
     // index with it.
     internal int GetCurrentSheetIndex()
     {
