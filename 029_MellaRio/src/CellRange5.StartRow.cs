@@ -1,4 +1,4 @@
-// Rest of CellRange5 (src/CellRange5.2.cs): the bound names the formula evaluators and range helpers use. The struct
+// Rest of CellRange5 (src/CellRange5.CompareTo.cs): the bound names the formula evaluators and range helpers use. The struct
 // repeats RangeBounds field for field (Copy/FromCoordinates/Parse/CompareTo); its first field, named firstColumn, takes
 // the row (Parse stores ParseCellAddress's row there), so the row names below read firstColumn/lastColumn and the
 // column names firstRow/lastRow, as CellRange5.cs's (left out) constructor from RangeBounds does.
