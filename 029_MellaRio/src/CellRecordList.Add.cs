@@ -1,6 +1,6 @@
 // Written from its callers (for the pivot view CellRangeScanner and PivotCache2, whose readers and
 // writers keep their raw follow-up records in it): the list of record blocks (record data after the 4-byte header) that
-// WorkbookRecordParser adds, CellRangeScanner.8 writes back and the copy constructors copy. The class that stood under
+// WorkbookRecordParser adds, CellRangeScanner.ApplyDateFilterToField writes back and the copy constructors copy. The class that stood under
 // this name in SpreadsheetFactory.cs (a cell table on the SpreadsheetFactory, out) is not what these callers mean;
 // its owner hooks AddTextCell/AddNumericCell, IsVisible/SetVisible and Load are in another CellRecordList partial; evk is PacketWriter2.WriteRawPacket.
 using System.Collections.Generic;
