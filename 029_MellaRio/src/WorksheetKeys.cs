@@ -355,13 +355,13 @@ internal enum ElementKind
     Element2,
     Element3,
     Element4,
-    // LabelRenderer.11 tests by number the axis kinds its twin CellRenderer3.11 names (0/2 category, 1/3 value)
+    // LabelRenderer.11 tests by number the axis kinds its twin CellRenderer3.GetLabelInterval names (0/2 category, 1/3 value)
     PrimaryCategory = 0,
     PrimaryValue = 1,
     SecondaryCategory = 2,
     SecondaryValue = 3,
     // ChartLayout's names: IsConnectionValid/ctor/HasNoItems twin LogarithmicAxis CanStart/ctor (Title, Legend = 0/2), the crossing-axis
-    // switches ResolveSeriesLayout/CellRenderer3.12 twin LogarithmicAxis.CreateRenderer (Title -> GetTitleBox as PrimaryCategory -> RulerTopHost)
+    // switches ResolveSeriesLayout/CellRenderer3.LayoutItemGroups twin LogarithmicAxis.CreateRenderer (Title -> GetTitleBox as PrimaryCategory -> RulerTopHost)
     Title = 0,
     XAxis = 1,
     Legend = 2,
