@@ -1,7 +1,7 @@
 // Written from its callers (FeatureState.HasFlag/SetFlag/GetFieldValue, ShapeXmlWriter2, DrawingObject.Bind,
 // CellStyle9.MarkChanged and their twins): the DrawingML change flags of a shape. A set flag means the model changed that
 // part, so the raw XML kept from the file (FeatureState.Context) is not written back for it. The values are the cases of
-// FeatureState.GetFieldValue, matched to the names by the reader that fills each WorkbookOptions field (CellStyleReader.2,
+// FeatureState.GetFieldValue, matched to the names by the reader that fills each WorkbookOptions field (CellStyleReader.TryCreateShape,
 // .4, .5, .6) and the writer that reads it back; Summary and Wrapped are the values of DrawingObject's Bind calls in the
 // twin setters of CellStyle9 (8, 1024, 4096). LocksText/Published (4/32 in reader order), ClientData and TextMargins
 // (no case in the switch) are not fixed by the code.

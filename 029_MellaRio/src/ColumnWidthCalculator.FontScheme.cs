@@ -1,5 +1,5 @@
 // Rest of ColumnWidthCalculator (src/ColumnWidthCalculator.cs), the theme font scheme: the names the theme reader
-// (PageReader) and the chart title writer (CellStyleReader.3) give its members.
+// (PageReader) and the chart title writer (CellStyleReader.ReadDataElements) give its members.
 internal partial class ColumnWidthCalculator
 {
     // The two font sets of the scheme (GetAndProcess takes PrimaryNames or AlternateNames).

@@ -58,7 +58,7 @@ internal class ShapeLayout2
 
 	private ShapeKind mode = ShapeKind.Default;
 
-	internal FunctionCode AnchorKind = (FunctionCode)188; // no preset: the code ToLegacyScanCode gives an unmatched shape, the one CellStyleReader.8 skips
+	internal FunctionCode AnchorKind = (FunctionCode)188; // no preset: the code ToLegacyScanCode gives an unmatched shape, the one CellStyleReader.IsSupported skips
 
 	internal CellErrorValue alignment = CellErrorValue.Unset;
 

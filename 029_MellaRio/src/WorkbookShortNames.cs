@@ -8,7 +8,7 @@ using System.Collections;
 // setters share a few names (ptd, ptj, ptz, pva, ...) as overloads by argument type.
 internal partial class SheetContext
 {
-    // The chart's data reference record (CellStyleReader.3: new ReferenceRecord(), Caption, Address).
+    // The chart's data reference record (CellStyleReader.ReadDataElements: new ReferenceRecord(), Caption, Address).
     internal ReferenceRecord pqx
     {
         get { return Reference; }
