@@ -327,7 +327,7 @@ internal class TableColumns : System.Collections.CollectionBase
 	}
 }
 
-// Written from its callers: the source type of a table (CellTokenMapper.19 ParseDataKind/ToDisplayName, SheetRecordParser.5).
+// Written from its callers: the source type of a table (CellTokenMapper.ShouldSkipRecord ParseDataKind/ToDisplayName, SheetRecordParser.5).
 // Values: MS-XLS TableFeatureType lt (ECMA-376 ST_TableType: worksheet, xml, queryTable).
 internal enum DataKind
 {

@@ -181,7 +181,7 @@ internal enum CellKind3
     Token85 = Kind85,
     // SpreadsheetCodec.ParseTokenType gives Token85 for a name outside its table, and the table-style setter keeps such a name as text only when the parse gives Custom (or None)
     Custom = Kind85,
-    // names the code gives no number and no file stores: fresh values after the placeholders (None..Blank in CellTokenMapper.14's order, as ValueHelpers tests the ranges None..Blank, FirstEmpty..LastEmpty, FirstData..LastData)
+    // names the code gives no number and no file stores: fresh values after the placeholders (None..Blank in CellTokenMapper.ParseTextMode's order, as ValueHelpers tests the ranges None..Blank, FirstEmpty..LastEmpty, FirstData..LastData)
     None = 86,
     General = 87,
     Number = 88,

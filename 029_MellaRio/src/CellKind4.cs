@@ -1,4 +1,4 @@
-// Written from its callers: the totals-row function of a table column (CellRecord7.GetKind/SetKind, CellTokenMapper.19,
+// Written from its callers: the totals-row function of a table column (CellRecord7.GetKind/SetKind, CellTokenMapper.ShouldSkipRecord,
 // the .xls Feat11FieldDataItem read in SheetRecordParser.5). Values: MS-XLS Feat11FieldDataItem ilta (0x00 none .. 0x09 custom).
 internal enum CellKind4
 {

@@ -6,7 +6,7 @@ internal enum FlagKind
 {
 	Value0,
 	Value1,
-	// the callers' other names: no number of theirs reaches a file; fresh values after 4 (CellTokenMapper.16 parses texts to 0-4)
+	// the callers' other names: no number of theirs reaches a file; fresh values after 4 (CellTokenMapper.ParseTokenKind3 parses texts to 0-4)
 	Absolute = 5,
 	Category = 6,
 	Double = 7,

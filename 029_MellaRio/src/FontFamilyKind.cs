@@ -129,7 +129,7 @@ internal enum FontFamilyKind : int
     Kind59 = Family59,
     Kind60 = Family60,
     Kind61 = Family61,
-    // the camera-preset writer's names (CellTokenMapper.21 ToRecordName, written over TimerMode): its 62 cases by their order, 0 to 61
+    // the camera-preset writer's names (CellTokenMapper.ToRecordName ToRecordName, written over TimerMode): its 62 cases by their order, 0 to 61
     A = Family0,
     AZ = Family1,
     AL = Family2,

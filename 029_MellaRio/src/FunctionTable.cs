@@ -9,7 +9,7 @@ internal static class FunctionTable
     internal static Dictionary<string, int> DisplayModeIndex;
     internal static Dictionary<string, int> ErrorNames;
     internal static Dictionary<string, int> ErrorStringIndex;
-    // CellTokenMapper.10 called this one FunctionTable.FunctionTable; a member may not carry its class's name.
+    // CellTokenMapper.ExpandTokenText called this one FunctionTable.FunctionTable; a member may not carry its class's name.
     internal static Dictionary<string, int> PositionTable;
     internal static Dictionary<string, int> NameTable2;
     internal static Dictionary<string, int> OperatorTable;

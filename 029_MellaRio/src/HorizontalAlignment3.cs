@@ -10,7 +10,7 @@ internal enum HorizontalAlignment3
     Left = 0,
     Right = 1,
     Center = 2,
-    // the external path kinds as CellTokenMapper.12 reads their codes (0 extern path, 1 startup, 2 relative, 3 volume, 4 doc path, 5 two-ext file)
+    // the external path kinds as CellTokenMapper.ParseTokenKind4 reads their codes (0 extern path, 1 startup, 2 relative, 3 volume, 4 doc path, 5 two-ext file)
     wrfExternPath = 0,
     wrfStartup = 1,
     wrfRelative = 2,

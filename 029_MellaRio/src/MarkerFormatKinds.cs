@@ -3,7 +3,7 @@
 // format name but no file holds.
 // AlignmentKind5 is the marker style: the BIFF MARKERFORMAT writer (BorderRecord3.WriteMarkerType) fixes the symbol names to
 // the imk codes of MS-XLS 2.4.173 (none 0, square 1, diamond 2, triangle 3, x 4, star 5, dot 6, dash 7, circle 8, plus 9).
-// The other callers' names (Interior's automatic cycle, CellTokenMapper.11's XML codes, FormulaReferenceHelper's numbered
+// The other callers' names (Interior's automatic cycle, CellTokenMapper.ValidateInput's XML codes, FormulaReferenceHelper's numbered
 // kinds) are fixed by nothing: fresh values from 1000.
 // LockState is the fill/line kind of the chart formats: the AREAFORMAT reader (BiffSheetReader.9.ApplyFormat) fixes None 0 and
 // Solid 1 (fls); the rest take fresh values from 1000.

@@ -35,7 +35,7 @@ internal static partial class NumberFormatter3
   internal static string ToHexPair(byte value) => value.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
 
   // An attribute's value, null when the node has no such attribute (StyleReader.7 tests both null and ""): the
-  // attribute lookup of CellTokenMapper.17.cs.
+  // attribute lookup of CellTokenMapper.GetCategoryKey.cs.
   internal static string adrv(System.Xml.XmlNode node, string name) => CellTokenMapper.GetAttributeValue(node, name);
 
   // Flag from its text.
@@ -45,7 +45,7 @@ internal static partial class NumberFormatter3
   // One colour byte as two hex digits (CellReferenceHelper.ColorToHex's "#RRGGBB").
   internal static string ardt(byte value) => ToHexPair(value);
 
-  // Formula text as the XML keeps it (no leading '='; CellTokenMapper.8.cs) and cell/validation text with the
+  // Formula text as the XML keeps it (no leading '='; CellTokenMapper.ParseTokenKind.cs) and cell/validation text with the
   // characters XML cannot hold written as _xHHHH_ (CellTokenMapper.cs).
   internal static string adtq(string formula) => CellTokenMapper.NormalizeFormula(formula);
   internal static string adrw(string text) => CellTokenMapper.EncodeName(text);

@@ -623,7 +623,7 @@ internal enum AlignmentMode2
     Value2 = 2,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     Custom = 3,
-    // the picture format kind under its second name FormulaKind (DocumentProtection, CellFormat9, CellTokenMapper.18):
+    // the picture format kind under its second name FormulaKind (DocumentProtection, CellFormat9, CellTokenMapper.ParseTokenKind5):
     // ParseVisibilityState/ToDisplayString order these as EnumTextConverter2's ParseAlignmentMode2/ToText order 0-2;
     // None is DocumentProtection's 'no password encryptor' value, (AlignmentMode2)0 in the twin WorkbookEncryption
     Normal = 0,
@@ -1379,7 +1379,7 @@ internal enum RecordKind
     ContainsNoErrors = NotContainsErrors,
     Formula = Expression,
     // Drawing objects: the object types of the .xls Cmo record (MS-XLS FtCmo ot), as the code casts them
-    // (ContainerNode = group 0, ContentNode = note 25, CellTokenMapper.19's form controls 7..20).
+    // (ContainerNode = group 0, ContentNode = note 25, CellTokenMapper.ShouldSkipRecord's form controls 7..20).
     Group = 0,
     Line = 1,
     Rectangle = 2,

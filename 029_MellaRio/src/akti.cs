@@ -1,4 +1,4 @@
-// Written from its caller (CellTokenMapper.19.cs: the names of the repeat modes and the other code lists it
+// Written from its caller (CellTokenMapper.ShouldSkipRecord.cs: the names of the repeat modes and the other code lists it
 // prints and parses): a number-keyed lookup of hidden strings whose table is in no folder; not written, it returns ""
 // (as spr5433).
 internal static class akti
