@@ -1,5 +1,5 @@
 // Written from its caller (AxisScaleSolver.RenderLayout.RenderLayout, the area-type group it names Column: one row of points per
-// series, then the filled area drawn by ChartLayout3.3.DrawSeries) after its twin in the PagePreview rendering,
+// series, then the filled area drawn by ChartLayout3.LayoutChart.DrawSeries) after its twin in the PagePreview rendering,
 // ChartPointBuilder.BuildLinePoints / BuildBarPoints (the same place in the twin dispatch ArrayConstantReader.PaintLayout, beside
 // BuildSeriesPoints = ComputeStackedPoints and BuildPointList = LayoutSeries), with this rendering's members as
 // ChartLayout3.cs/.3.cs name them (GetXAxis/GetTitleBox, IsUpdating + Log10Value, isPrinting, GetIsPinned, GetFillSeries,
