@@ -1,5 +1,5 @@
 // Written from its callers (ChartLayout3.DrawSeries DrawSeries, ChartLayout3.SubdivideSegment SubdivideSegment: one series' 3-D line band flushed
-// per series) after its twin in the PagePreview rendering, ChartPointBuilder.9 SubdividePoints (same rows, same patches),
+// per series) after its twin in the PagePreview rendering, ChartPointBuilder.BuildPaths SubdividePoints (same rows, same patches),
 // with this rendering's own parts: TryIntersect (ChartLayout3.LayoutStackedSeries) and the face painters RenderFaces (ChartLayout3.RenderFaces, the
 // twins of DrawPatch and DrawPatchSides).
 using System.Collections;

@@ -368,7 +368,7 @@ internal enum ElementKind
     YAxis = 3,
     ZAxis = 4,
     // PagePreview's axes by its constructor and getter order, as ChartView's (ElementKind)0, 2, 1, 3, 4: HorizontalBar() is the
-    // category axis and RulerTopHost() the value axis wherever both are read (BarChartLayout.PlotSeries, ChartPointBuilder.8)
+    // category axis and RulerTopHost() the value axis wherever both are read (BarChartLayout.PlotSeries, ChartPointBuilder.ComputeLayout)
     HorizontalBar = 0,
     RulerTop = 1,
     VerticalBar = 2,
