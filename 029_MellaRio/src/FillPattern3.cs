@@ -43,7 +43,7 @@ internal enum FillPattern3
     LightTrellis = Pattern16,
     Gray125 = Pattern17,
     Gray0625 = Pattern18,
-    // LineBgr: ChartStyleFactory.6 builds the same table-style formats as its twin AnimationPresetFactory.BuildChartTemplate19A, which sets (FillPattern3)1 (Solid)
+    // LineBgr: ChartStyleFactory.BuildStylePresetOne builds the same table-style formats as its twin AnimationPresetFactory.BuildChartTemplate19A, which sets (FillPattern3)1 (Solid)
     LineBgr = Pattern1,
     // the callers' other names: no number of theirs reaches a file (a view mode, a placement); fresh values after the placeholders
     Default = 19,

@@ -13,7 +13,7 @@ internal static class spr482
     internal static string spr1019(string text) { return text; }
 }
 
-// ChartStyleFactory.14 (the chart templates): the border style name its twins pass as "".
+// ChartStyleFactory.CreateBarChartTemplate (the chart templates): the border style name its twins pass as "".
 internal static class spr2268
 {
     internal static readonly string adhc = string.Empty;
