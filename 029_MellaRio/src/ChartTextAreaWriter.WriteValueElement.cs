@@ -32,7 +32,7 @@ internal partial class ChartTextAreaWriter
 
     internal static void WriteFont(XmlWriter writer, IFont font, string nodeName, IWorkbook workbook, double defaultFontSize) => WriteFontElement(writer, font, nodeName, workbook, defaultFontSize);
 
-    // the c:spPr of a chart element (ChartTextAreaWriter.3.cs)
+    // the c:spPr of a chart element (ChartTextAreaWriter.WriteChartFillBorder.cs)
     internal static void awqz(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault) => WriteChartFillBorder(writer, border, chart, useDefault);
 
     internal static void WriteSpPrElement(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault) => WriteChartFillBorder(writer, border, chart, useDefault);
