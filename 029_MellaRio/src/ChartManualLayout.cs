@@ -1,4 +1,4 @@
-// Written from its callers (ShapeXmlReader.8 ReadScene3D, ChartTextAreaWriter.WriteFontElement WriteTextAttributes, ChartXmlWriter.2, ChartParser.3,
+// Written from its callers (ShapeXmlReader.8 ReadScene3D, ChartTextAreaWriter.WriteFontElement WriteTextAttributes, ChartXmlWriter.WritePivotTableSource, ChartParser.3,
 // the chart frame and data-label gaps): the manual layout of a chart element (ECMA-376 c:manualLayout), its values kept as the xml's text.
 using System;
 

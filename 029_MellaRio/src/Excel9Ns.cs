@@ -1,4 +1,4 @@
-// Written from its callers (ChartXmlWriter.9: the series part of a chart, c:ser and its children): only the names
+// Written from its callers (ChartXmlWriter.WriteErrorBars: the series part of a chart, c:ser and its children): only the names
 // whose name and use match an ECMA-376 Part 1 DrawingML chart element name (ser, idx, invertIfNegative, tx, dPt, explosion,
 // smooth, cat, xVal, yVal) and the same literal in the same place of the twin writer ChartSeriesXmlWriter.10.
 // ErrorBarDirectionX/Y, SerieClosing, SerieSerName, AnalyticsExcel9v1Order, AnalyticsExcel9v1V, True/False and Excel2007Ns

@@ -1,4 +1,4 @@
-// Written from its callers (ChartXmlWriter.12: the chart sheet part, its drawing part and the chart's c:dTable):
+// Written from its callers (ChartXmlWriter.WriteChartSheet: the chart sheet part, its drawing part and the chart's c:dTable):
 // the names that have no other holder (the callers of the others are joined to WorksheetXmlWriter5, XMLTags, Tags and
 // XmlSerializationHelper). Each value is the one name its use stands for in ECMA-376 Part 1: chartsheet and the
 // sheetView@zoomToFit of CT_ChartsheetView (18.3); wsDr, absoluteAnchor, pos (x, y), graphicFrame@macro (20.5); a:graphic,

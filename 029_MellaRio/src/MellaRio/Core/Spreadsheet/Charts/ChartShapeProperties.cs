@@ -1,5 +1,5 @@
 // Written from its callers (the chart xlsx readers ChartParser/.3/.5/.13/.14/.15 and ShapeXmlReader, the spPr
-// writers ChartTextAreaWriter.WriteChartFillBorder, ChartXmlWriter.11 and ChartSeriesXmlWriter.12, ChartAxisReader, ChartSerieFormatAdapter,
+// writers ChartTextAreaWriter.WriteChartFillBorder, ChartXmlWriter.WriteRangeElement and ChartSeriesXmlWriter.12, ChartAxisReader, ChartSerieFormatAdapter,
 // and program 011's DataLabels.FrameFormat.Fill.Texture): the rich fill (solid, pattern, gradient, texture or picture) of a
 // chart element that has a line and an area format, an a:*Fill of its c:spPr. It is the built shape fill XlsShapeFill,
 // made on first use; in .xls the element's GELFRAME record stays as read (it is not parsed into this fill).
@@ -70,7 +70,7 @@ internal static class TypedSortedListExCloner
     }
 }
 
-// Written from its caller (ChartXmlWriter.10, the chart's range reference writer): a number-keyed table of
+// Written from its caller (ChartXmlWriter.WriteSeriesCell, the chart's range reference writer): a number-keyed table of
 // hidden strings, as spr3814's lookups; not written, each entry is "" (the caller reads entries 2 to 30).
 internal static class Common_Lib_Encoder
 {

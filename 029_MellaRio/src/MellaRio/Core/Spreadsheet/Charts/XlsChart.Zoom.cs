@@ -1,4 +1,4 @@
-// Written from its callers (ChartXmlWriter.12 and ChartSeriesXmlWriter.13 WriteChartSheet: the chart sheet's
+// Written from its callers (ChartXmlWriter.WriteChartSheet and ChartSeriesXmlWriter.13 WriteChartSheet: the chart sheet's
 // sheetView@zoomScale, a percentage): the zoom of the chart sheet's window, from its Scl record as read (MS-XLS 2.4.247:
 // nscl / dscl); 100 where none was read.
 namespace MellaRio.Core.Spreadsheet.Charts

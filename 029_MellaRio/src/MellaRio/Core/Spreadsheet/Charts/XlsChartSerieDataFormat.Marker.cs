@@ -1,4 +1,4 @@
-// Written from its callers (ChartXmlWriter.11, the c:marker writer of the .xlsx chart save; its out twin
+// Written from its callers (ChartXmlWriter.WriteRangeElement, the c:marker writer of the .xlsx chart save; its out twin
 // ChartSeriesXmlWriter.12 reads it the same way): whether the format holds a fill of its own. The marker reader
 // (ChartParser.14 ReadMarkerFormat) reads the marker's picture or other rich fill into Fill; the writer takes the picture
 // and the transparency from Fill only when one was made, as the Fill getter makes an empty one on first use.
