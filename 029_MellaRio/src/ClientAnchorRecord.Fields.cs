@@ -1,4 +1,4 @@
-// Rest of ClientAnchorRecord (src/ClientAnchorRecord.2.cs): the fields its accessors, reader and writer use, which no
+// Rest of ClientAnchorRecord (src/ClientAnchorRecord.AnchorOptions.cs): the fields its accessors, reader and writer use, which no
 // rendering declares - the anchor option bits and their two flags, the short (8-byte) form flag, the eight anchor
 // coordinates (column/row cells and offsets, in the order the record stores them) and the hidden flag.
 internal partial class ClientAnchorRecord
