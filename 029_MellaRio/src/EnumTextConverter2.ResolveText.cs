@@ -9,7 +9,7 @@
 // - the data validation's IME mode (WorksheetReader6.6 ReadFormat: SharedFormula.Style, the CellStyle13 codes of
 //   [MS-XLS] DV mdImeMode), ECMA-376 ST_DataValidationImeMode, default noControl;
 // - the preset colour name RecordXmlWriter.WriteCellValueOrNode writes for a colour when asked to (null: no preset of that
-//   ARGB, the caller writes the RGB value instead): the named colours (ColorPalette3.3's table) in the camel case of
+//   ARGB, the caller writes the RGB value instead): the named colours (ColorPalette3.AliceBlue's table) in the camel case of
 //   ST_PresetColorVal.
 internal partial class EnumTextConverter2
 {
