@@ -1,4 +1,4 @@
-// Written from its callers (DataValidationRecord.2.cs AfterDataLoaded / InfillInternalData /
+// Written from its callers (DataValidationRecord.SetAddresses.cs AfterDataLoaded / InfillInternalData /
 // GetStoreSize): the record's four strings (prompt title, prompt text, error title, error text) are each a 16-bit
 // character count, a flag byte (0 single-byte characters, 1 double-byte) and the characters. The m_iCch* field beside
 // each string keeps that flag byte as read, so the string is written back in the form it came in. Read and write
