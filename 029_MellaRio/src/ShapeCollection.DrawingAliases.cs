@@ -6,7 +6,7 @@ internal partial class ShapeCollection
     // The owner of the list: a chart (SheetContext) when the shapes sit in a chart; callers cast it so.
     internal object tro() => Parent;
 
-    // The shapes sit in a chart (DrawingObject.2: chart-sheet placement in 1/4000 of the view).
+    // The shapes sit in a chart (DrawingObject.SetHeightValue: chart-sheet placement in 1/4000 of the view).
     internal bool trq() => IsInChart;
 
     internal WorkbookContext trr() => Workbook;

@@ -1,5 +1,5 @@
 // Written from its callers (for FormulaEvaluator3.21 and FormulaEvaluator7.EvaluateNode2, INDIRECT
-// over a text, and DrawingObject.7.RefreshLayout, a picture's linked range); the out twin FormulaEvaluator3.20.3 calls
+// over a text, and DrawingObject.GetParentGroup.RefreshLayout, a picture's linked range); the out twin FormulaEvaluator3.20.3 calls
 // them IndexOfSheet and FindNamedRange.
 internal partial class WorkbookContext
 {
