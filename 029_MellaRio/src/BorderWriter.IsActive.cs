@@ -1,6 +1,6 @@
 // Written from its callers: whether a chart line is drawn at all (BorderWriter.IsActive), held by both implementers as
 // their one public bool test of the line kind (kind is not None): LineFormat.HasKind() and ElementStyle.HasMode().
-// The chart writer (EntryIndexer.6 WriteBorder) and ViewRenderer also set the line colour and whether the theme colour is
+// The chart writer (EntryIndexer.WriteCell WriteBorder) and ViewRenderer also set the line colour and whether the theme colour is
 // used: the plain colour setters (LineFormat.Color, ElementStyle.LineColor) and the flag that lets the theme or automatic
 // colour in (LineFormat.Enabled, read by UpdateThemeColor/SetColor; ElementStyle's visible flag, read the same way by
 // ApplyColor).

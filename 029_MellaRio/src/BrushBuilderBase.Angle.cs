@@ -1,5 +1,5 @@
-// The gradient builder's float angle, which its callers set and read through the interface (EntryIndexer.6 WriteColorStops,
-// EntryIndexer.7 WriteGradientFill/WriteColorBlend: SetAngle/GetAngle) and which BrushBuilderBase does not declare: on the one
+// The gradient builder's float angle, which its callers set and read through the interface (EntryIndexer.WriteCell WriteColorStops,
+// EntryIndexer.WriteGradientFill WriteGradientFill/WriteColorBlend: SetAngle/GetAngle) and which BrushBuilderBase does not declare: on the one
 // implementer GradientBrushBuilder2 it is its one float member, Angle (the linear brush's angle in degrees).
 internal partial interface BrushBuilderBase
 {

@@ -3,7 +3,7 @@
 // paints it with its automatic colour (twin ChartLayout3.2.2 ApplyFrameStyle: IsAutomatic/DefaultColor of the other
 // renderer's fill, held nowhere). The automatic colour is the one the renderers' palette passes give the fill through
 // SetSolidColor (ArrayConstantReader.PaintRows PaintRows, ChartLayout2, the pie renderers); the fill stops being automatic when the
-// chart writer gives it the element's own colour (BrushHost.SetForeColor, EntryIndexer.6 WriteTextRun).
+// chart writer gives it the element's own colour (BrushHost.SetForeColor, EntryIndexer.WriteCell WriteTextRun).
 using System.Drawing;
 
 internal partial class BrushFactory

@@ -1,4 +1,4 @@
-// The trendline list of a CellItem, as the chart writer EntryIndexer.7 (WriteRecordTable) fills it: ChartSeriesGroup hands
+// The trendline list of a CellItem, as the chart writer EntryIndexer.WriteGradientFill (WriteRecordTable) fills it: ChartSeriesGroup hands
 // out its EntryCollection3 under this name, ChartSeries2 its DrawingItemCollection as ValueItemsRef().
 internal partial interface CellItem
 {

@@ -1,4 +1,4 @@
-// Written from its caller (EntryIndexer.3 WriteRecord): the setters of two CellItem getters that have none elsewhere.
+// Written from its caller (EntryIndexer.WriteRecord WriteRecord): the setters of two CellItem getters that have none elsewhere.
 // IsDirty(bool): both implementers hold it public (ChartSeries2 isDirty, ChartSeriesGroup m_isDirty); WriteRecord sets it
 //   from the series entry's IsOverflowing, the one series flag it copies before the values.
 // HasShadow(bool): the flag both implementers set by default for the filled kinds 61/62 (ChartSeries2 HasDataLabels,

@@ -1,4 +1,4 @@
-// Written from its callers (the chart-to-image writer EntryIndexer.4 and EntryIndexer-Select13): the chart
+// Written from its callers (the chart-to-image writer EntryIndexer.TryParseNumber and EntryIndexer-Select13): the chart
 // interfaces' members those writers set, forwarded to what the implementers hold under their own names. The writers' hashed
 // names __n<k> are sha256 of k, the k-th member with the same parameter list in the implementers' declaration order (both
 // implementers of each interface declare the same members in the same order; e.g. IWorkbookStream's parameterless member
@@ -147,7 +147,7 @@ internal partial class DataLabelRenderer
     }
 }
 
-// The text box position: int setters 0 and 1 come after left (2) and top (3) in the writers (EntryIndexer.4 WriteDrawingObject,
+// The text box position: int setters 0 and 1 come after left (2) and top (3) in the writers (EntryIndexer.TryParseNumber WriteDrawingObject,
 // Select13 WriteItemProperties: left, top, "bottom", "right") and are the box's width and height in both implementers (the
 // setters that clear the auto-size flag). Bool setter 4 is CellViewport.ChildContainer, TextBoxLayout.IsDefault (the one flag
 // left after IsAutoWidth/IsAutoHeight/IsAutoSize and UseChartUnits = Visible; both start true).

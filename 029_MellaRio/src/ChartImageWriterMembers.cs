@@ -1,4 +1,4 @@
-// Written from its callers: the members the chart-to-image writer (EntryIndexer.6 WriteTextRun/WriteFill, EntryIndexer.3
+// Written from its callers: the members the chart-to-image writer (EntryIndexer.WriteCell WriteTextRun/WriteFill, EntryIndexer.WriteRecord
 // WriteRecord) and HatchBrushPainter call on a chart fill (BrushHost), its fill painter (GradientBuilder) and a chart series
 // (CellItem), forwarded explicitly to what the implementers hold under their own names: BrushFactory (PagePreview) and
 // TileStyle (ChartView) for the fill, HatchBrushPainter for the painter; ChartSeries2/ChartSeriesGroup implement the
@@ -151,7 +151,7 @@ internal partial class ChartSeriesGroup
     }
 }
 
-// The formula the chart writer evaluates (EntryIndexer.3 WriteRecord), CellEntry's copy and mtasm's text form load the
+// The formula the chart writer evaluates (EntryIndexer.WriteRecord WriteRecord), CellEntry's copy and mtasm's text form load the
 // stored token bytes first (the out twin CellRecordWriter.3 calls it SetTokenBytes), then read the values with the
 // (numeric, use values, ref error) reader both implementers hold as ReadValues.
 internal partial interface FormulaBase
@@ -217,7 +217,7 @@ internal partial class ParsedFormula
     }
 }
 
-// The chart line's gradient builder (EntryIndexer.6 WriteBorder): BorderWriter's one BrushBuilderBase getter, held as the
+// The chart line's gradient builder (EntryIndexer.WriteCell WriteBorder): BorderWriter's one BrushBuilderBase getter, held as the
 // BrushBuilder property by LineFormat and as GetBrushBuilder() by ElementStyle.
 internal partial class LineFormat
 {
@@ -258,7 +258,7 @@ internal partial class ShapeElement
     }
 }
 
-// The gradient builder's interface names (EntryIndexer.6 WriteColorStops adds the stops to Palette): GradientBrushBuilder2,
+// The gradient builder's interface names (EntryIndexer.WriteCell WriteColorStops adds the stops to Palette): GradientBrushBuilder2,
 // the one implementer, holds its one IColorPalette2 as BlendStops and its one GradientAngle as Direction.
 internal partial class GradientBrushBuilder2
 {
@@ -273,7 +273,7 @@ internal partial class GradientBrushBuilder2
         set { Direction = value; }
     }
 
-    // The interface's one gradient shape, write-only (EntryIndexer.7 sets Linear/Rectangle/Path): FillType.
+    // The interface's one gradient shape, write-only (EntryIndexer.WriteGradientFill sets Linear/Rectangle/Path): FillType.
     FillKind BrushBuilderBase.Side
     {
         set { FillType = value; }

@@ -1,4 +1,4 @@
-// Written from its callers (for EntryIndexer.6's chart line writer): the line-ends view of the chart
+// Written from its callers (for EntryIndexer.WriteCell's chart line writer): the line-ends view of the chart
 // line style and its line kind setter under the names BorderWriter gives them (LineFormat.LineEndsView(), Kind(value)):
 // the style's own segments (GetPageLayout()) and mode (SetMode).
 internal partial class ElementStyle

@@ -1,6 +1,6 @@
 // Written from its callers (for the chart title the renderer takes from the one series' name: EntryIndexer
-// FillDocumentInfo and EntryIndexer.6 WriteCell): the name of a series (CellEntry.CellValue(): the text, or the tokens of its
-// formula) as text, read as WriteRecord (EntryIndexer.3) reads it for the series item, each value formatted by
+// FillDocumentInfo and EntryIndexer.WriteCell WriteCell): the name of a series (CellEntry.CellValue(): the text, or the tokens of its
+// formula) as text, read as WriteRecord (EntryIndexer.WriteRecord) reads it for the series item, each value formatted by
 // ResolveCellText(CellValue2); null when the series has no name or its formula gives no value.
 using System.Collections;
 

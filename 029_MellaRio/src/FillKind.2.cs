@@ -26,6 +26,6 @@ internal enum FillKind : int
     Inherited = 7,
     Linear = 8,
     Rectangle = 9,
-    // the path-shaped gradient (EntryIndexer.7 sets it where the fill is neither linear nor from a corner): fresh
+    // the path-shaped gradient (EntryIndexer.WriteGradientFill sets it where the fill is neither linear nor from a corner): fresh
     Path = 10
 }

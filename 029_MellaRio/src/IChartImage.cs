@@ -1,4 +1,4 @@
-// Written from its callers: the picture fill the chart writer sets (EntryIndexer.6 WriteFill/WriteLine) through
+// Written from its callers: the picture fill the chart writer sets (EntryIndexer.WriteCell WriteFill/WriteLine) through
 // GradientBuilder.Image, implemented by ImageFillStyle. The writer sets the values in ImageFillStyle's declaration order
 // (image, index, tiled flag, the tile offsets/scales/alignment/flip, then the stretch mode, its four insets and zoom),
 // so each member forwards to the ImageFillStyle member of that place. The tile alignment, flip and stretch mode come as

@@ -1,4 +1,4 @@
-// Written from its callers: the ITextLayout members the chart-to-image renderer (EntryIndexer.6 WriteCell) sets on a
+// Written from its callers: the ITextLayout members the chart-to-image renderer (EntryIndexer.WriteCell WriteCell) sets on a
 // title/label layout, and the ones the interface already names, forwarded explicitly to what its two implementers
 // (TextBoxLayout on a ChartView, CellViewport on a PagePreview) hold under other names (as for IRecordReader).
 

@@ -1,4 +1,4 @@
-// Written from its caller (EntryIndexer.6 WriteCell, a title's layout): the last two bool setters of the
+// Written from its caller (EntryIndexer.WriteCell WriteCell, a title's layout): the last two bool setters of the
 // text layout (the second rendering, CellRecordWriter.8 out, sets the same two at this place: the locked flag from the
 // pinned/expanded flags, then the visible flag always true).
 // SetPinned: the setter of IsClipped(), the flag that places a label or title in chart units rather than relative to its

@@ -1,4 +1,4 @@
-// Written from its callers: the chart loader EntryIndexer.3 WriteRecord marks a point whose value is
+// Written from its callers: the chart loader EntryIndexer.WriteRecord WriteRecord marks a point whose value is
 // empty as blank (SetIsBlank(true), shown as a gap or as zero); the renderers skip such points through the blank flag, the
 // first flag of each point rendering: ShapeElement.GetIsPinned and LayoutNode.GetIsExpanded (the log-axis pass sets the same
 // flag, DrawingUtils.LayoutDataLabels SetIsPinned = RenderHelpers ApplyLogTransform SetIsExpanded).

@@ -1,4 +1,4 @@
-// Setters of the chart point the chart writer (EntryIndexer.3), the point collections (SampleCollection.SetValues/
+// Setters of the chart point the chart writer (EntryIndexer.WriteRecord), the point collections (SampleCollection.SetValues/
 // ApplyValues, SampleCollection2.UpdateValues/SetScaleFactors) and the point-format writer (EntryIndexer-Select13) call
 // through the interface, on the fields the renderers read: the value (GetWidthValue), the category number (GetScaleFactor,
 // the horizontal log pass of DrawingUtils), the bubble size (GetMinimumValue, ChartRenderer2), the category's hidden flag

@@ -1,4 +1,4 @@
-// Written from its caller: the chart writer EntryIndexer.7 (WriteRecordTable) gives each trendline
+// Written from its caller: the chart writer EntryIndexer.WriteGradientFill (WriteRecordTable) gives each trendline
 // of a source series to the output series' trendline list (CellItem.EntriesRef(), IItemCollection) and sets it through
 // ItemBase. The members stand under the names of PageView (ChartSeriesGroup's trendline, which implements them as they are);
 // DrawingItem (ChartSeries2's trendline) holds the same values under its own names, in the same order, as its renderer
