@@ -118,7 +118,7 @@ internal partial class CellTokenMapper
         return stringBuilder.ToString();
     }
 #endif
-#if MELLARIO_SHEETSHAPE_UNUSED // compares the cell format SheetShape (out, reached by nothing built); called by no file (the built twin over CellFormat7 is EnumTextConverter2.5)
+#if MELLARIO_SHEETSHAPE_UNUSED // compares the cell format SheetShape (out, reached by nothing built); called by no file (the built twin over CellFormat7 is EnumTextConverter2.ParseRecordKind)
     internal static bool AreStylesEqual(SheetShape A_0, SheetShape A_1)
     {
         if (A_0.Placement() == A_1.Placement())

@@ -21,7 +21,7 @@ internal enum ChartMarkerKind : int
     Value5 = Marker5,
     Value6 = Marker6,
     Value7 = Marker7,
-    // the callers' names: marker symbols (EnumTextConverter2.2) and line dashes (ShapeFormat2, ShapeConverter, ImageRecordFactory);
+    // the callers' names: marker symbols (EnumTextConverter2.FormatFileName) and line dashes (ShapeFormat2, ShapeConverter, ImageRecordFactory);
     // no table of the code numbers them (ShapeFormat2 maps them to the drawing's own dash codes), so fresh values after the placeholders
     Auto = 8,
     None = 9,

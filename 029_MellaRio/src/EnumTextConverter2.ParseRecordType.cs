@@ -1,5 +1,5 @@
 // Written from its caller (ColorParser.ReadSection, the scene's light-rig reader): the text-to-kind parser
-// of the light rig (PageOrientation) that EnumTextConverter2.19 prints with ToLabel, in the form of its sibling
+// of the light rig (PageOrientation) that EnumTextConverter2.ToLabel prints with ToLabel, in the form of its sibling
 // ParseValueType2: the kinds' names as keys; a text not in the table gives FormatSet's default kind 25.
 internal partial class EnumTextConverter2 {
 

@@ -1,5 +1,5 @@
 // Written from its callers: the static fields of EnumTextConverter2 that its static constructor
-// (EnumTextConverter2.24.cs) sets and the part writers read (SheetXmlWriter9/12, RowSetXmlWriter, DataTableWriter,
+// (EnumTextConverter2.WrapValue.cs) sets and the part writers read (SheetXmlWriter9/12, RowSetXmlWriter, DataTableWriter,
 // WorksheetXmlWriter/2, PackageLoader, WorkbookPackageReader), declared nowhere. They are the fields of the twin
 // CellTokenMapper (CellTokenMapper.cs: IsReady, IsActive, CachedValue1..4), set in the same order by its static
 // constructor (CellTokenMapper_.cs): one set of values, kept by CellTokenMapper.

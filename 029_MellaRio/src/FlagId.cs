@@ -26,7 +26,7 @@ internal enum FlagId
 	// the line properties: TestFlag looks the number up in the shape's property table (MS-ODRAW lineColor 0x01C0, lineOpacity 0x01C1)
 	LineColor = Flag448,
 	LineOpacity = Flag449,
-	// the ten adjust values: EnumTextConverter2.23 names ten options by text index 0-9, ShapeConverter keeps the property codes 327-336
+	// the ten adjust values: EnumTextConverter2.KindToName names ten options by text index 0-9, ShapeConverter keeps the property codes 327-336
 	// (MS-ODRAW adjustValue 0x0147 to adjust10Value 0x0150)
 	Option1 = Flag327,
 	Option2 = Flag328,

@@ -1,4 +1,4 @@
-// Written from its callers (EnumTextConverter2.19 ParseColumnKind/ToLabel, StyleContext, ChartItem.ResetShadow,
+// Written from its callers (EnumTextConverter2.ToLabel ParseColumnKind/ToLabel, StyleContext, ChartItem.ResetShadow,
 // RecordXmlWriter, MellaRio.cs SheetPropertiesAdapter.Style): the preset material of a 3-D shape (ECMA-376
 // ST_PresetMaterialType, 15 kinds), which StyleContext (the shape's 3-D properties) holds. The other class of this name
 // (FormulaToken4.cs, a copy of FormulaToken5) is out. Values are the ParseColumnKind table order (0-14), which is the

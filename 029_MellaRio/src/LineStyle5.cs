@@ -23,8 +23,8 @@ internal enum LineStyle5
     Style17 = 17,
     Style18 = 18,
     Style19 = 19,
-    // the line styles: EnumTextConverter2.3 ErrorCategoryToString names the placeholders 0-18 case by case in this order, and
-    // EnumTextConverter2.4 casts its text table to the same numbers
+    // the line styles: EnumTextConverter2.ColorToArgbHex ErrorCategoryToString names the placeholders 0-18 case by case in this order, and
+    // EnumTextConverter2.LookupFunctionId casts its text table to the same numbers
     None = Style0,
     Dash = Style1,
     Solid = Style2,

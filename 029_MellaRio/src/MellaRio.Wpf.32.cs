@@ -710,7 +710,7 @@ internal interface IPropertyHolder : IDisposable
         Value0 = 0,
         Value1 = 1,
         Value2 = 2,
-        // Start/End: the near/far ends (EnumTextConverter2.6.DescribeMode takes Start, Center, End)
+        // Start/End: the near/far ends (EnumTextConverter2.ParseToken.DescribeMode takes Start, Center, End)
         Start = Near,
         End = Far,
         // date axis base unit as CellFormatRecord2 writes it (Month 1, Year 2; Day the rest) and [MS-XLS] AxcExt duBase (0 days, 1 months, 2 years)

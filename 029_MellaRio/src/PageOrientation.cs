@@ -1,4 +1,4 @@
-// Written from its callers (EnumTextConverter2.19 ToLabel, FormatSet, MellaRio.cs SheetPropertiesAdapter):
+// Written from its callers (EnumTextConverter2.ToLabel ToLabel, FormatSet, MellaRio.cs SheetPropertiesAdapter):
 // the light-rig kind of a 3-D scene (ECMA-376 ST_LightRigType, 27 kinds), the "display mode" FormatSet holds next to the
 // rig direction (Alignment2) and RecordXmlWriter.WriteLightRig writes. Values are the ToLabel switch order, which the
 // Item23..Item26 names carry and which is the ECMA-376 names' alphabetical order: FormatSet's default 25 is threePt.

@@ -448,7 +448,7 @@ internal enum RowLayout2
     Inside = 1,
     Outside = 2,
     Cross = 3,
-    // the tick-mark text converters' names (EnumTextConverter2.3, CellTokenMapper.ParseHexColor) in the order of the DrawingML reader's
+    // the tick-mark text converters' names (EnumTextConverter2.ColorToArgbHex, CellTokenMapper.ParseHexColor) in the order of the DrawingML reader's
     // none, inside, outside, cross (ChartAxisReader); the axis default outside/none (ResolveFormat, CellProperties)
     Compact = None,
     Custom = Cross,
