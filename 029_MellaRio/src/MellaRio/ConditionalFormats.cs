@@ -1,5 +1,5 @@
 // Written from its callers: the public conditional formats of a range (IXLSRange.ConditionalFormats,
-// made by AppHost.Create(ICombinedRange) for XlsRange.ConditionalFormats, read by FormatResolver.2.ApplyFormats and
+// made by AppHost.Create(ICombinedRange) for XlsRange.ConditionalFormats, read by FormatResolver.ApplyFormats.ApplyFormats and
 // SheetConditionalFormats/ConditionalFormatsCollection.AddCondition). It stands over the sheet's conditionalFormatting
 // entry whose areas hold the range's rectangles (XlsWorksheetConditionalFormats.Find, as XlsRange.HasConditionFormats);
 // AddCondition makes that entry over the range's rectangles when the sheet has none yet.
@@ -43,7 +43,7 @@ namespace MellaRio
             }
         }
 
-        // The rules are the public formats (FormatResolver.2 casts them back to ConditionalFormatRule).
+        // The rules are the public formats (FormatResolver.ApplyFormats casts them back to ConditionalFormatRule).
         public IConditionalFormat this[int index]
         {
             get

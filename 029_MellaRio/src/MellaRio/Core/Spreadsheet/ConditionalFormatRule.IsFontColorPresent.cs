@@ -1,5 +1,5 @@
 // Written from its callers: the public IConditionalFormat over a sheet's rule (ConditionalFormats
-// hands the rules out as IConditionalFormat; FormatResolver.2 and ConditionalFormatApplier read them so). Members whose name and
+// hands the rules out as IConditionalFormat; FormatResolver.ApplyFormats and ConditionalFormatApplier read them so). Members whose name and
 // type the rule already has (FormatType, Operator, Priority, font flags, FillPattern, border styles, Is*FormatPresent) implement
 // the interface as they stand; the rest forward to the rule's colours (known colour / RGB of the same OColor) and formulas.
 // Data bar and colour scale: the rule holds none (as the twin ConditionalFormat.cs, they answer null).
