@@ -10,7 +10,7 @@ using System.Text;
 internal partial class FormulaDecoder
 {
     #region Fields
-    // One field set: FormulaDecoder.5.cs's output/workbook/endPosition/position/isEnabled; this half's names
+    // One field set: FormulaDecoder.ParseFormulaAt.cs's output/workbook/endPosition/position/isEnabled; this half's names
     // for them are forwarded in a FormulaDecoder partial among the gap files.
 #if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
     System.Text.StringBuilder formulaBuilder;

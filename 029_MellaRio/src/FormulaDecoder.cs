@@ -3,7 +3,7 @@ using System.Text;
 
 internal partial class FormulaDecoder
 {
-	// One field set: FormulaDecoder.5.cs's output/workbook/endPosition/position/isEnabled; this half's
+	// One field set: FormulaDecoder.ParseFormulaAt.cs's output/workbook/endPosition/position/isEnabled; this half's
 	// names for them are forwarded in a FormulaDecoder partial among the gap files.
 #if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
 	private StringBuilder formulaBuilder;
