@@ -1,11 +1,11 @@
 // Rest of FormulaDecoder3: the names under which its token-run decoder (FormulaDecoder3.cs ParseFormula,
-// FormulaDecoder3.4.cs DecodeFormulaTokens) uses the fields of FormulaDecoder3.5.cs, and the bounds of the run it reads.
+// FormulaDecoder3.DecodeFormulaTokens.cs DecodeFormulaTokens) uses the fields of FormulaDecoder3.BuildOffsetMap.cs, and the bounds of the run it reads.
 using System.Collections;
 using System.Text;
 
 internal partial class FormulaDecoder3
 {
-	// The text being built (FormulaDecoder3.5.cs builder).
+	// The text being built (FormulaDecoder3.BuildOffsetMap.cs builder).
 	private StringBuilder formulaText { get { return builder; } set { builder = value; } }
 
 	// 1 while the external-book index map is built (BuildOffsetMap/ResetState), as ExternalReferenceFormatter's mode.

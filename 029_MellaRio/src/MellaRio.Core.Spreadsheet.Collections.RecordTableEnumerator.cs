@@ -4,7 +4,7 @@ using System.Text;
 
 internal partial class FormulaDecoder3
 {
-	// Out: this rendering over WorkbookContext repeats the built FormulaDecoder3.5 (over Workbook2): its
+	// Out: this rendering over WorkbookContext repeats the built FormulaDecoder3.BuildOffsetMap (over Workbook2): its
 	// fields (names forwarded in a FormulaDecoder3 partial among the gap files; sheetSource = currentCell), BuildOffsetMap, Reset = ResetState,
 	// IsInitialized = IsMapBuilt and the constructor. Only AppendSheetName (the defined-name token) has no twin there.
 #if FORMULADECODER3_WORKBOOKCONTEXT
@@ -78,7 +78,7 @@ internal partial class FormulaDecoder3
 		sb.Append(record.Text());
 	}
 
-	// Out: repeats of FormulaDecoder3.5 DecodeRecord (Cell3 = Cell) and DecodeRecordAt.
+	// Out: repeats of FormulaDecoder3.BuildOffsetMap DecodeRecord (Cell3 = Cell) and DecodeRecordAt.
 #if FORMULADECODER3_WORKBOOKCONTEXT
 	internal string DecodeFormula(Cell cell)
 	{
