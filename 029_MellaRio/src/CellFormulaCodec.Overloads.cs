@@ -9,7 +9,7 @@ internal partial class CellFormulaCodec
 		return ParseStoredFormula(A_0, A_1, A_2);
 	}
 
-	// A defined name's formula as a node tree (FormulaBuilder, FormulaEvaluator3.10, ParsedFormula).
+	// A defined name's formula as a node tree (FormulaBuilder, FormulaEvaluator3.ReadCellValue, ParsedFormula).
 	internal DocumentNode kkk(CellRecord A_0, Cell A_1)
 	{
 		return ParseFormulaFromReference(A_0, A_1);

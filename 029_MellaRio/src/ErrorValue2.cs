@@ -34,7 +34,7 @@ internal enum ErrorValue2
     Value = Value8,
     VALUE = Value8,
     InvalidValue = Value8,
-    // FIND/SEARCH and LOOKUP (FormulaEvaluator3.19): abex where the text is not found or the start is past its end
+    // FIND/SEARCH and LOOKUP (FormulaEvaluator3.EvaluateFind): abex where the text is not found or the start is past its end
     // (#VALUE!), abey where LOOKUP finds no match (#N/A).
     abex = Value8,
     abey = Value2,

@@ -1,4 +1,4 @@
-// Written from its callers (FormulaEvaluator3.32): the worksheet function names FormulaEvaluator3 switches on, a constant
+// Written from its callers (FormulaEvaluator3.EvaluateCouponValue): the worksheet function names FormulaEvaluator3 switches on, a constant
 // holder no folder holds. The values are the function names of ECMA-376 Part 1, 18.17.7; DefaultComplexSuffix is COMPLEX's
 // default suffix "i".
 internal static class FunctionNames

@@ -10,7 +10,7 @@ internal partial class ObveRoc
         return IsSingleStringFormula(data, offset);
     }
 
-    // Whether the text is a cell reference (FormulaDecoder3, FormulaEvaluator3.21, the conditional-format decoder).
+    // Whether the text is a cell reference (FormulaDecoder3, FormulaEvaluator3.ResolveValue, the conditional-format decoder).
     internal static bool pfc(string text)
     {
         return IsCellReference(text);

@@ -1,4 +1,4 @@
-// Written from its callers (for FormulaEvaluator3.21 and FormulaEvaluator7.EvaluateNode2, INDIRECT
+// Written from its callers (for FormulaEvaluator3.ResolveValue and FormulaEvaluator7.EvaluateNode2, INDIRECT
 // over a text, and DrawingObject.GetParentGroup.RefreshLayout, a picture's linked range); the out twin FormulaEvaluator3.20.3 calls
 // them IndexOfSheet and FindNamedRange.
 internal partial class WorkbookContext

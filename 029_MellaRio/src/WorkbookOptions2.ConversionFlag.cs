@@ -117,7 +117,7 @@ internal partial class WorkbookOptions2
 	}
 
 	// The iteration count under the names the calculation loops give it: their step budget is set to it and raised by
-	// it again after each circular pass (FormulaEvaluator7.37, FormulaEvaluator3.36, class.withfixedcode).
+	// it again after each circular pass (FormulaEvaluator7.37, FormulaEvaluator3.ReconcileRecords, class.withfixedcode).
 	internal int xjj()
 	{
 		return iterations;

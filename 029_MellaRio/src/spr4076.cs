@@ -1,4 +1,4 @@
-// Written from its callers: the hidden-string host FormulaEvaluator3.16 names for its argument-count
+// Written from its callers: the hidden-string host FormulaEvaluator3.EvaluateToken2 names for its argument-count
 // messages (EvaluateToken2, HasTrueValue). Like RecordTableEnumerator's forms that pass only a number, it returns an empty text.
 internal static class spr4076
 {

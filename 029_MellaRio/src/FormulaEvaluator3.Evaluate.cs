@@ -492,7 +492,7 @@ internal partial class FormulaEvaluator3 {
                     case 126: return EvaluateThreeArguments(node, cell);
                     case 127: return EvaluateMedian(node, cell);
                     case 128: return EvaluateMedian(node, cell);
-                    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one (EvaluateFunction2, FormulaEvaluator3.7)
+                    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one (EvaluateFunction2, FormulaEvaluator3.ReadRangeValues)
 #if MELLARIO_UNSETTLED_PIVOTDATA
                     case 129: return EvaluateFunction2(node, cell);
 #endif
