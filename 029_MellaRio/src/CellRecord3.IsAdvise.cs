@@ -10,7 +10,7 @@
 // workbook's formula text router (Workbook2.feb(), EncodingRouter), whose EncodeWithConverter builds it from the name's data
 // (FormulaFormatter, 2-byte header outside the 2007 form).
 // TryDecodeRange: the sheets, rows and columns of a name's one-reference formula, as RangeEvaluator.EvaluateCell reads
-// them (FormulaEvaluator7.11, 2007 form: true; FormulaEvaluator3.ReadCellValue, BIFF8 form: false), at the token offsets
+// them (FormulaEvaluator7.EvaluateToken, 2007 form: true; FormulaEvaluator3.ReadCellValue, BIFF8 form: false), at the token offsets
 // FormulaFormatter.BuildFormula and DefinedNameReference read (3D reference 58/90/122, 3D area 59/91/123).
 internal partial class CellRecord3
 {

@@ -15,7 +15,7 @@ internal enum ErrorValue2
     // The callers' names, on the codes the code gives: CodeConverter.ByteToToken turns the file's error codes 0 (#NULL!),
     // 7 (#DIV/0!), 15 (#VALUE!), 23 (#REF!), 29 (#NAME?), 36 (#NUM!), 42 (#N/A) into 4, 0, 8, 6, 3, 5, 2 and
     // PageTableBuilder.WriteErrorCode writes them back by name; 1 is what the parsers return for no error; 7 is the one
-    // left of the eight errors FormulaEvaluator7.23 lists (GettingData).
+    // left of the eight errors FormulaEvaluator7.ApplyArrayFunction lists (GettingData).
     DivisionByZero = Value0,
     Div0 = Value0,
     DivideByZero = Value0,

@@ -1,5 +1,5 @@
 // Written from its callers: the LARGE/SMALL, SUBSTITUTE and SUBTOTAL workers the dispatch of
-// FormulaEvaluator3.Evaluate names (cases 180/281, 290, 291), ported from the twin bodies of FormulaEvaluator7.32
+// FormulaEvaluator3.Evaluate names (cases 180/281, 290, 291), ported from the twin bodies of FormulaEvaluator7.EvaluateNode
 // (EvaluateNode(.., bool), EvaluateSubstitute, EvaluateArrayFunction2) with the names of FormulaEvaluator3's members.
 using System;
 using System.Collections;

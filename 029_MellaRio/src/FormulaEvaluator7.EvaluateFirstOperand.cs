@@ -1,7 +1,7 @@
-// Written from its callers: the workers the dispatch of FormulaEvaluator7.13 names for cases 160 and 163
+// Written from its callers: the workers the dispatch of FormulaEvaluator7.Evaluate names for cases 160 and 163
 // (EvaluateFirstOperand, EvaluateOperands: IPMT), ported from the twin bodies FormulaPaser.Functions.ffluf.cs
 // (EvaluateFirstArgument, EvaluateNumericSeries), and the INDIRECT worker EvaluateNode2(node, cell, isA1) that
-// FormulaEvaluator7.22 (EvaluateLogicalArgument, case 159) calls, ported from the twin FormulaEvaluator3.ResolveValue
+// FormulaEvaluator7.EvaluateArrayFunction (EvaluateLogicalArgument, case 159) calls, ported from the twin FormulaEvaluator3.ResolveValue
 // (ResolveValue(.., bool)); all with the names of FormulaEvaluator7's members (ResolveValue, ResolveCellReference,
 // ResolveRangeValue, BuildValueGridWithFlag, EvaluateExpression, cachedResults); EvaluateNode2 landed by .
 using System;

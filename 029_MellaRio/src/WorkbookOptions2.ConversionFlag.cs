@@ -64,7 +64,7 @@ internal partial class WorkbookOptions2
 	}
 
 	// Iterative calculation: on/off (isCalculated), maximum count (iterations, 100) and maximum change (tolerance, 0.001),
-	// as the iteration loops (FormulaEvaluator7.37 and its copy) and the workbook XML writers read them.
+	// as the iteration loops (FormulaEvaluator7.CopyCell and its copy) and the workbook XML writers read them.
 	internal bool xjc()
 	{
 		return isCalculated;
@@ -117,7 +117,7 @@ internal partial class WorkbookOptions2
 	}
 
 	// The iteration count under the names the calculation loops give it: their step budget is set to it and raised by
-	// it again after each circular pass (FormulaEvaluator7.37, FormulaEvaluator3.ReconcileRecords, class.withfixedcode).
+	// it again after each circular pass (FormulaEvaluator7.CopyCell, FormulaEvaluator3.ReconcileRecords, class.withfixedcode).
 	internal int xjj()
 	{
 		return iterations;

@@ -370,7 +370,7 @@ internal enum FillMode3
     Blank = Mode7,
     // Allocator.FindMatchingCell's double-valued kind: the one Cell.ValueKind2 names Number for a double
     Double = Mode3,
-    // the same cell kinds under the names CellRangeCollection/Allocator.CollectCells/FormulaEvaluator7.7 give them (a missing value, a text value)
+    // the same cell kinds under the names CellRangeCollection/Allocator.CollectCells/FormulaEvaluator7.ApplyTextCase give them (a missing value, a text value)
     Empty = Mode7,
     Text = Mode6,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders

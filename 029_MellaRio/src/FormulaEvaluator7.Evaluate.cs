@@ -278,7 +278,7 @@ internal partial class FormulaEvaluator7
                     case 126: return EvaluateThreeValues(node, cell);
                     case 127: return EvaluateFunction(node, cell);
                     case 128: return EvaluateMedian(node, cell);
-                    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one (CallMember, FormulaEvaluator7.12)
+                    // the pivot-data call (data field, pivot table cell, field/item pairs): the sheet pivot list PivotTableList has no (row, column, field, pairs) lookup and no folder holds one (CallMember, FormulaEvaluator7.EvaluateOperand)
 #if MELLARIO_UNSETTLED_PIVOTDATA
                     case 129: return CallMember(node, cell);
 #endif
