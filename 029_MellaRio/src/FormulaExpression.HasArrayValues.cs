@@ -1,4 +1,4 @@
-// Rest of FormulaExpression (src/FormulaExpression.2.cs): the members its own methods call (Length: HasArrayValues;
+// Rest of FormulaExpression (src/FormulaExpression.GetContextSheet.cs): the members its own methods call (Length: HasArrayValues;
 // BuildUnion and ParseLiteral: EncodeFormula), held by its second rendering src/FormulaBuilder.cs in the same slots as
 // HasValidReferences and EncodeReference(text). Ported on this rendering's names: the reference table rdz() (FormulaBuilder's
 // rgr()), the own-book index red() (rgu()), the defined names fef() (rft()), the sheet list Sheets(), the current sheet

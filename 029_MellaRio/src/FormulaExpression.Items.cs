@@ -1,4 +1,4 @@
-// Rest of FormulaExpression (src/FormulaExpression.2.cs): the IRecordProperties names for members it holds under other
+// Rest of FormulaExpression (src/FormulaExpression.GetContextSheet.cs): the IRecordProperties names for members it holds under other
 // names (its second rendering src/FormulaBuilder.cs has them in the same order: ReadArguments, IsErrorReference, ResolveOperands).
 using System.Collections;
 

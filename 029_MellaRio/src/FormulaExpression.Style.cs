@@ -1,4 +1,4 @@
-// Rest of FormulaExpression (src/FormulaExpression.2.cs): IRecordProperties.Style(), the area of the defined name a Name
+// Rest of FormulaExpression (src/FormulaExpression.GetContextSheet.cs): IRecordProperties.Style(), the area of the defined name a Name
 // formula points at. Its second rendering src/FormulaBuilder.cs holds it as GetAreaInfo (same slot, between IsRangeToken/
 // IsReadOnly and ReadRowIndex/Left); the workbook's names are its sheet list's (Workbook2.fef() = WorkbookContext.rft()).
 using System;

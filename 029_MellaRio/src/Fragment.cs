@@ -1,4 +1,4 @@
-// Written from its callers: one value of a chart series' category or value list (FormulaExpression.2
+// Written from its callers: one value of a chart series' category or value list (FormulaExpression.GetContextSheet
 // CreateValueList/CreateAndAddValue, SheetValueHelpers, ItemList2, SheetXmlWriter2.3), the third meaning the A code gives
 // FormulaRecord3 (FormulaRecord3.2 is the HFPicture record, FormulaRecord3.cs out); the B name is Fragment (NodeList.cs, out).
 // Declared nowhere; its other rendering is CellValue2.cs (out; ParsedFormula's list), whose body this follows, with the

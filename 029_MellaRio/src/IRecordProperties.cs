@@ -2,7 +2,7 @@ using System.Collections;
 
 internal interface IRecordProperties
 {
-#if MELLARIO_FORMULAFLAGS_UNUSED // called by no built file; FormulaExpression.2 lacks both (its twin FormulaBuilder.cs holds them in the same slots as HasValidReferences/TryReadRangeTokens)
+#if MELLARIO_FORMULAFLAGS_UNUSED // called by no built file; FormulaExpression.GetContextSheet lacks both (its twin FormulaBuilder.cs holds them in the same slots as HasValidReferences/TryReadRangeTokens)
   bool IsEnabled();
 
   bool IsHidden();
@@ -18,7 +18,7 @@ internal interface IRecordProperties
 
   string Title();
 
-  // called by no built file; FormulaExpression.2 cannot read its values (CreateValueList held nowhere)
+  // called by no built file; FormulaExpression.GetContextSheet cannot read its values (CreateValueList held nowhere)
 #if MELLARIO_FORMULAEXPRESSION_VALUES_UNUSED
   string GetDisplayText();
 #endif
@@ -54,7 +54,7 @@ internal interface IRecordProperties
 
   void CopyWithRemap(IRecordProperties source, int sheetIndex, CopyOptions options);
 
-  // called by no built file; FormulaExpression.2 cannot expand its tokens (ExpandTokens held nowhere)
+  // called by no built file; FormulaExpression.GetContextSheet cannot expand its tokens (ExpandTokens held nowhere)
 #if MELLARIO_FORMULAEXPRESSION_VALUES_UNUSED
   ArrayList ExpandValues(bool byColumns, bool numeric, ref int count);
 #endif

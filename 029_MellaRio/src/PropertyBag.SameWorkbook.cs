@@ -17,7 +17,7 @@ internal partial class PropertyBag
 
     internal CopyFlag zpf { get { return DefaultTarget; } set { DefaultTarget = value; } }
 
-    // Defined-name index map written into formula tokens (FormulaRecord2, FormulaCell.2, ResourceEntry, FormulaExpression.2).
+    // Defined-name index map written into formula tokens (FormulaRecord2, FormulaCell.2, ResourceEntry, FormulaExpression.GetContextSheet).
     internal Hashtable zpg { get { return Registry; } set { Registry = value; } }
 
     internal Hashtable axcu { get { return Registry; } set { Registry = value; } }
@@ -26,7 +26,7 @@ internal partial class PropertyBag
 
     internal bool zph { get { return IsLocked; } set { IsLocked = value; } }
 
-    // Sheet reference index map (FormulaExpression.2 with zpn; ResourceEntry.MatchesEntry with NameMap).
+    // Sheet reference index map (FormulaExpression.GetContextSheet with zpn; ResourceEntry.MatchesEntry with NameMap).
     internal Hashtable zpm { get { return Lookup; } set { Lookup = value; } }
 
     internal Hashtable SheetMap { get { return Lookup; } set { Lookup = value; } }
