@@ -11,6 +11,6 @@ internal partial class FormulaPrinter2
 	private WorkbookContext kiv { get { return formulaContext; } set { formulaContext = value; } }
 
 	// Where the token run ends and the array constants are read from; AppendArrayConstant advances it
-	// (FormulaPrinter2.cs offset; twin FormulaPrinter.2.cs sets position, WriteArrayConstant reads it).
+	// (FormulaPrinter2.cs offset; twin FormulaPrinter.FormatFormula.cs sets position, WriteArrayConstant reads it).
 	private int kiy { get { return offset; } set { offset = value; } }
 }
