@@ -1,4 +1,4 @@
-// Rest of FormulaPrinter2: the names under which its token helpers (FormulaPrinter2.2.cs) use the text being built,
+// Rest of FormulaPrinter2: the names under which its token helpers (FormulaPrinter2.AppendArrayConstant.cs) use the text being built,
 // the workbook and the read position in the token bytes.
 using System.Text;
 
