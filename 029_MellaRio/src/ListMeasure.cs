@@ -1,4 +1,4 @@
-// Written from its callers (TableRenderer.DrawPageContent, PageSectionStack.AddCell, ImageRenderer.4's General
+// Written from its callers (TableRenderer.DrawPageContent, PageSectionStack.AddCell, ImageRenderer.BuildCellLayout's General
 // alignment of a text cell; the twin PrintLayout.AddCells asks FormatChecker.HasMixedFormatting the same): whether a text,
 // or any run of a cell's text, holds right-to-left characters, the Hebrew and Arabic blocks RowCollector reorders
 // (U+0590..U+06FF).

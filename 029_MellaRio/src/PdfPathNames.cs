@@ -67,7 +67,7 @@ internal partial class PdfWriterSettings
 }
 
 // The shape record (MS-ODRAW OfficeArtFSP) of a drawing's properties under the name the page renderer's picture
-// pass calls it (ImageRenderer.7: get_Context().GetFlip()).
+// pass calls it (ImageRenderer.BuildScaledPicture: get_Context().GetFlip()).
 internal partial class ModelSerializer
 {
 	internal BorderFormat2 GetFlip() => Buffer();
@@ -131,7 +131,7 @@ internal partial class FontInfo2
 {
 	internal void FontName(string value) => SetFontName(value);
 
-	// The page renderer's one-run cell (ImageRenderer.4): the name read with vja() is kept, the cell format's font copied
+	// The page renderer's one-run cell (ImageRenderer.BuildCellLayout): the name read with vja() is kept, the cell format's font copied
 	// over the run's (viv), its colour set, and the name put back (vja(name)).
 	internal void vja(string value) => SetFontName(value);
 

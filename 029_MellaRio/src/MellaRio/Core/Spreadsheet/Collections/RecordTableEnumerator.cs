@@ -29,7 +29,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
         internal static string fTo(int table, int index) { return string.Empty; }
         internal static int f() { return 0; }
         internal static int c() { return 0; }
-        // the number-only form under the nested host the page renderer names (ImageRenderer.4: j_.b(number, key))
+        // the number-only form under the nested host the page renderer names (ImageRenderer.BuildCellLayout: j_.b(number, key))
         internal static class j_ { internal static string b(int index, int key) { return string.Empty; } }
     }
 }
