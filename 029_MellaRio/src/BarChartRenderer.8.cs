@@ -102,7 +102,7 @@ internal partial struct BarChartRenderer
 			indPoint = (int)pointData[1];
 			textCenter = (PointF)pointData[2];
 
-			// The series' points are read before measuring (the place where LabelLayout.18 reads the
+			// The series' points are read before measuring (the place where LabelLayout.LayoutSeries reads the
 			// point's label).
 			dataSeriesCollection.ElementAt(idxSeries).GetPoints();
 			SizeF boundsSize = CellRenderer2.MeasureCell(canvas,

@@ -1,5 +1,5 @@
-// Written from its caller (LabelLayout.3 DrawSmoothedPath): whether the series' line can be drawn with the one pen the
-// caller is given (LabelLayout.9 makes it from the last point's line style, ShapeElement.CommandQueue). That holds when
+// Written from its caller (LabelLayout.PositionLabel DrawSmoothedPath): whether the series' line can be drawn with the one pen the
+// caller is given (LabelLayout.BuildLayout makes it from the last point's line style, ShapeElement.CommandQueue). That holds when
 // every point draws its line in the same style; otherwise DrawSmoothedPath draws run by run, starting a new curve where
 // the style changes (the CommandQueue().IsSameAs test of its other branch), as its twin ChartLayout3.3.2.RenderPaths does.
 internal partial class ChartSeriesGroup

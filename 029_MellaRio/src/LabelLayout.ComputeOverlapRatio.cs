@@ -1,8 +1,8 @@
-// Written from its callers: LabelLayout.19 ComputeLayoutRows and the bar halves BarChartRenderer.8 take
+// Written from its callers: LabelLayout.ComputeLayoutRows ComputeLayoutRows and the bar halves BarChartRenderer.8 take
 // the base scale of a bar that is neither stacked nor percent-stacked from here. Declared nowhere in the ChartView rendering; the
 // PagePreview rendering holds the same statements as BarChartLayout.ComputeOverlapRatio (BarChartLayout.DrawShadowPolygon), called at the same
 // places by BarChartLayout.RenderPlot (RulerTopHost/EffectiveMinimum/ToLog/PageListHost/SegmentAt/Points/GetSample here
-// GetTitleBox/EffectiveZoomLevel/ClampToRange/GetDataSeries/ElementAt/GetSamples/GetElement, as LabelLayout.17 = BarChartLayout.LayoutSegments).
+// GetTitleBox/EffectiveZoomLevel/ClampToRange/GetDataSeries/ElementAt/GetSamples/GetElement, as LabelLayout.LayoutSegments = BarChartLayout.LayoutSegments).
 internal partial struct LabelLayout
 {
 	internal static double ComputeOverlapRatio(ShapeElement point)

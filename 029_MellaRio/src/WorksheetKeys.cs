@@ -186,7 +186,7 @@ internal enum DataSourceInfo
     Value3 = Source3,
     Value4 = Source4,
     Value5 = Source5,
-    // the bar layouts: LabelLayout.19 and its twin BarChartLayout.BuildLabelPoints switch alike (ColumnClustered/_0 ring or connector 1, ColumnStacked/_1
+    // the bar layouts: LabelLayout.ComputeLayoutRows and its twin BarChartLayout.BuildLabelPoints switch alike (ColumnClustered/_0 ring or connector 1, ColumnStacked/_1
     // the same 0, ColumnPercentStacked/_2 nothing, BarClustered/_3 segment or leader 1, BarStacked/_4 the same 0); BarPercentStacked the sixth
     ColumnClustered = Source0,
     ColumnStacked = Source1,
@@ -1581,7 +1581,7 @@ internal enum ChartKind
     Value1 = Kind1,
     Value2 = Kind2,
     Value3 = Kind3,
-    // ValueConverter2.3 ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.5/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
+    // ValueConverter2.3 ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.LayoutLabels/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
     Value4 = 4,
     Value5 = 5,
     Value6 = 6,
