@@ -291,7 +291,7 @@ internal partial class ElementStyle
 // The chart's axis views after HorizontalBarView (primary category) and VerticalBarView (secondary category): the
 // CellWriter2 getters 2 to 4 of both implementers, made for the axis kinds 1, 3 and 4 (ChartView's constructor passes
 // (ElementKind)0, 2, 1, 3, 4 in getter order; PagePreview's makes the same five with the same hidden ones, the secondary
-// axes 2 and 3 and the series axis 4). 1/3 are the value axes, 0/2 the category axes (ElementKind, LabelRenderer.11).
+// axes 2 and 3 and the series axis 4). 1/3 are the value axes, 0/2 the category axes (ElementKind, LabelRenderer.GetLabelInterval).
 internal partial interface IRecordReader
 {
     CellWriter2 ValueAxisView();

@@ -1734,7 +1734,7 @@ internal enum AnchorKind2 : int
         Value0 = 0,
         Value1 = 1,
         Value2 = 2,
-        // the date axis type: LabelRenderer.11 tests by number ((Orientation2)2) what its twin CellRenderer3.GetLabelInterval names Time; the sibling layouts test it as Date/TimeScale
+        // the date axis type: LabelRenderer.GetLabelInterval tests by number ((Orientation2)2) what its twin CellRenderer3.GetLabelInterval names Time; the sibling layouts test it as Date/TimeScale
         Date = 2,
         Time = 2,
         TimeScale = 2,

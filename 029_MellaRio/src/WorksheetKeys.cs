@@ -355,7 +355,7 @@ internal enum ElementKind
     Element2,
     Element3,
     Element4,
-    // LabelRenderer.11 tests by number the axis kinds its twin CellRenderer3.GetLabelInterval names (0/2 category, 1/3 value)
+    // LabelRenderer.GetLabelInterval tests by number the axis kinds its twin CellRenderer3.GetLabelInterval names (0/2 category, 1/3 value)
     PrimaryCategory = 0,
     PrimaryValue = 1,
     SecondaryCategory = 2,
