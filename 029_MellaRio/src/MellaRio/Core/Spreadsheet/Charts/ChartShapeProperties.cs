@@ -55,7 +55,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
     }
 }
 
-// Written from its caller (XlsChart.9 Clone: the copy gets its own record groups): each group's records are
+// Written from its caller (XlsChart.DetectIsInRowOnParsing Clone: the copy gets its own record groups): each group's records are
 // cloned (ArrayCloner.CloneBiffRecordList), under the same keys.
 internal static class TypedSortedListExCloner
 {

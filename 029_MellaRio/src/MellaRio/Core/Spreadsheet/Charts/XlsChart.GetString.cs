@@ -1,4 +1,4 @@
-// Written from its callers: the messages XlsChart.4 throws when a chart part is asked of a chart type that has
+// Written from its callers: the messages XlsChart.SerializeLegend throws when a chart part is asked of a chart type that has
 // none (ResourceManager.GetString(name)). No resource file of the library is held, so each message stands in as its own
 // resource name (as Resources does among the gap files).
 namespace MellaRio.Core.Spreadsheet.Charts

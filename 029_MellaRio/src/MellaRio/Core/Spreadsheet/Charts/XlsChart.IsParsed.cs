@@ -1,4 +1,4 @@
-// Written from its callers (XlsChart.ParseData/ParseChartRecord read a chart substream, XlsChart.3
+// Written from its callers (XlsChart.ParseData/ParseChartRecord read a chart substream, XlsChart.CollectSeriesRecords
 // SerializeDataToList writes one): the sheet-level records of a chart substream (MS-XLS 2.1.7.20.1 CHARTSHEETCONTENT):
 // the protection records (2.4.207 Protect, 2.4.180 ObjProtect, 2.4.245 ScenarioProtect, 2.4.191 Password), the window's
 // Scl and the DIMENSIONS as read, the parsed flag, and the parts the writer takes from the records as read (cfn): the
