@@ -1,4 +1,4 @@
-// Written from its callers (XlsChartSerie.7 WriteDataCounts/UpdateRecordCounts, ErrorBars.AddSeriesRecord): the
+// Written from its callers (XlsChartSerie.StrRefFormula WriteDataCounts/UpdateRecordCounts, ErrorBars.AddSeriesRecord): the
 // accessors of the SERIES record (MS-XLS 2.4.252) the chart series writers call. The fields of SeriesRecord.2.cs are, by the
 // record layout: m_xType = sdtX (category data type), m_yType = sdtY (value data type), m_pointCount = cValx (category
 // count), m_index = cValy (value count), m_valuesType = sdtBSize (bubble size data type), m_reserved = cValBSize (bubble

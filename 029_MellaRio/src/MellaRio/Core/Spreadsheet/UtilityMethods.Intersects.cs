@@ -1,4 +1,4 @@
-// Written from its callers (XlsChartSerie.6 moving a series' references with cut cells, RectangleSet,
+// Written from its callers (XlsChartSerie.FindSerieFormat moving a series' references with cut cells, RectangleSet,
 // MergedCellsCollection): tests on cell rectangles, whose Right and Bottom are the last column and row themselves
 // (Rectangle.FromLTRB(column, row, column, row) is one cell, as the reference tokens' GetBounds make them).
 using System.Drawing;

@@ -1,6 +1,6 @@
 // Written from its caller (XlsChart.ApplySecondaryCategoryAxis ApplyChartType, the chart's whole type set anew): before the type's
 // formats are made again (bli) every serie lets go of what belonged to the type it had, as a serie whose own type is
-// set does before it hands the change to the chart (XlsChartSerie.5 ApplyChartType: its points' formats, error bars and
+// set does before it hands the change to the chart (XlsChartSerie.GetChartTypeForFormat ApplyChartType: its points' formats, error bars and
 // label settings); after the chart's formats were cleared (blh) every serie is back in the first chart group, the one
 // format ApplyChartType adds (AddChartFormats' volume types put their series in the second group when the series are
 // made, XlsChart.GetIsChartPie).

@@ -1,5 +1,5 @@
 // Written from its callers (XlsChart.DetectIsInRowOnParsing MarkUsedReferences/UpdateReferenceIndexes hand the chart title on, as
-// the series do with theirs, XlsChartSerie.6 ApplyFlags/ApplyIndexes): the names (external references) the text area's
+// the series do with theirs, XlsChartSerie.FindSerieFormat ApplyFlags/ApplyIndexes): the names (external references) the text area's
 // AI link formula uses are marked, or renumbered after the workbook's names were renumbered.
 namespace MellaRio.Core.Spreadsheet.Charts
 {

@@ -1,5 +1,5 @@
 // Written from its callers: the ranges of one sheet held as one range (IXLSRanges, among the gap files).
-// XlsChartSerie.8's ResolveRange asks the sheet for an empty one (aaf), adds each area of a series' multi-area
+// XlsChartSerie.ResolveRange's ResolveRange asks the sheet for an empty one (aaf), adds each area of a series' multi-area
 // reference and hands it back as the series' range. Values common to every range are given (else the default the
 // multi-sheet range MultiSheetRange gives), a value set is set on every range; the position (Row, Column, LastRow,
 // LastColumn, EndCell) is the first range's; addresses are the ranges' joined by commas (the union separator);
@@ -203,7 +203,7 @@ namespace MellaRio.Core.Spreadsheet
 {
     public partial class XlsWorksheet
     {
-        // An empty list of ranges of this sheet (XlsChartSerie.8 adds a series' areas to it).
+        // An empty list of ranges of this sheet (XlsChartSerie.ResolveRange adds a series' areas to it).
         internal IXLSRanges aaf()
         {
             return new Collections.XlsRangesCollection(AppImplementation, this);
