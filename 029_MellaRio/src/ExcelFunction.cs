@@ -1,5 +1,5 @@
 // Enum held by no folder: the worksheet functions of the formula tokens, by name as FormulaUtil's function table
-// registers them (FormulaUtil.2, in this order). The built-in functions of the BIFF file format carry their
+// registers them (FormulaUtil.RegisterFunctionSignatures, in this order). The built-in functions of the BIFF file format carry their
 // function numbers (the tFunc/tFuncVar index the .xls formula tokens read and write: COUNT 0, IF 1, ... VARA
 // 367; CustomFunction 255 is the add-in/user function the name of which follows in the formula); the
 // functions without a BIFF number (the Analysis ToolPak and newer ones) are numbered from 400 in the table's

@@ -85,7 +85,7 @@ namespace MellaRio.Core.Spreadsheet
         private static readonly string[] PlusMinusArray = new string[] { "+", "-" };
 
         // The function table registers under each ExcelFunction member's name (LoadFunctionMetadata): the table in
-        // FormulaUtil.2 gives every function the same blank name, so its second entry would stop the type's start.
+        // FormulaUtil.RegisterFunctionSignatures gives every function the same blank name, so its second entry would stop the type's start.
         static FormulaUtil()
         {
             RegisterPtgTypes();
