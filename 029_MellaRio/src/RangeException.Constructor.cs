@@ -1,4 +1,4 @@
-// Written from its caller (XlsRange.9, shared array formulas): the exception with its message after the
+// Written from its caller (XlsRange.CheckRange, shared array formulas): the exception with its message after the
 // class's own "Invalid range. " text.
 using System;
 

@@ -1,5 +1,5 @@
 // Types held by no folder: a defined or external name that moved in its list (old and new place), as the name
-// entries raise it and the formulas that refer to the name by its place follow it (XlsRange.13).
+// entries raise it and the formulas that refer to the name by its place follow it (XlsRange.BindNameEvents).
 using System;
 
 namespace MellaRio.Core.Spreadsheet

@@ -1,4 +1,4 @@
-// Written from its callers: the messages XlsRange.14 throws (the range's Find with a find type it does not
+// Written from its callers: the messages XlsRange.MoveTo throws (the range's Find with a find type it does not
 // search). No resource file of the library is held, so each message stands in as its own resource name (as Resources).
 namespace MellaRio.Core.Spreadsheet.Extensions
 {
