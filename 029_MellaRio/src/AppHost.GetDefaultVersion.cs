@@ -1,5 +1,5 @@
-// Written from its callers: XlsWorkbook.12 CreateFont(Font) (a workbook font over a native
-// font, the reverse of XlsFont.GenerateNativeFont) and the XML-open constructor of XlsWorkbook.5 (the version a
+// Written from its callers: XlsWorkbook.SetPaletteColor CreateFont(Font) (a workbook font over a native
+// font, the reverse of XlsFont.GenerateNativeFont) and the XML-open constructor of XlsWorkbook.InitializeCollections (the version a
 // workbook takes when its file names none: the one the application's Add/Open give new workbooks).
 using System.Drawing;
 using MellaRio;

@@ -1,5 +1,5 @@
 // Written from its callers: the application object's events of the .xls load that XlsWorkbook raises
-// (XlsWorkbook.8 PromptForPassword and ParseSheetRecords, XlsWorkbook.7 the retry loop of a wrong password). With no
+// (XlsWorkbook.PromptForPassword PromptForPassword and ParseSheetRecords, XlsWorkbook.ReadRecords the retry loop of a wrong password). With no
 // handler the password requests answer false (the load stops with the workbook's own exception). XlsWorkbook.Activate
 // makes a workbook the application's active one.
 using System;

@@ -540,7 +540,7 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
   }
 
 #if MELLARIO_NATIVE_STORAGE
-  // called only by the native COM-storage branch of the .xls serializer (WorkbookExcel97Serializator, XlsWorkbook.8), under the same #if
+  // called only by the native COM-storage branch of the .xls serializer (WorkbookExcel97Serializator, XlsWorkbook.PromptForPassword), under the same #if
   [System.CLSCompliant(false)]
   internal void WriteProperties(IStorageRoot storage)
   {

@@ -258,7 +258,7 @@ internal class RecordFactory
         s_hashTable[249] = new ParsedExpressionRecord();
         s_hashTable[65] = new PaneRecord3();
         s_hashTable[146] = new PaletteRecord();
-        // FONT: read as raw data, which the workbook reader hands to FontFormat.LoadFromBytes (XlsWorkbook.7).
+        // FONT: read as raw data, which the workbook reader hands to FontFormat.LoadFromBytes (XlsWorkbook.ReadRecords).
         record = new RawBiffRecord();
         record.SetRecordCode(49);
         s_hashTable[49] = record;

@@ -116,7 +116,7 @@ internal class GutsRecord : BiffRecordRaw
 {
 }
 
-// HFPICTURE (the header/footer pictures; XlsWorkbook.7 hands the record on as it is)
+// HFPICTURE (the header/footer pictures; XlsWorkbook.ReadRecords hands the record on as it is)
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.HeaderFooterImage)]
 internal class HeaderFooterImageRecord : BiffRecordRaw

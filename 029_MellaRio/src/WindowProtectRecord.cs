@@ -1,4 +1,4 @@
-// Written from its callers (RecordFactory, XlsWorkbook.7): the WINDOWPROTECT record (MS-XLS 2.4.347, 0x0019),
+// Written from its callers (RecordFactory, XlsWorkbook.ReadRecords): the WINDOWPROTECT record (MS-XLS 2.4.347, 0x0019),
 // fLockWn: whether the workbook windows are locked. Laid out as ProtectRecord.
 using System;
 using MellaRio;

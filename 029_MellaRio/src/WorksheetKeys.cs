@@ -1833,7 +1833,7 @@ internal enum FileFormat2
     Format255 = 0xff,
     // The callers' names, where the twin detectors SpreadsheetUtilities.DetectFileFormat (numbers) and
     // FormatDetector.DetectFormat (names) pair them: a compound (OLE) file, a zip package and its
-    // binary-workbook extensions, and the two byte-order-mark kinds. Workbook2 and XlsWorkbook.10/.14 give
+    // binary-workbook extensions, and the two byte-order-mark kinds. Workbook2 and XlsWorkbook.SaveChartAsImage/.14 give
     // the other names of the first two (XlsWorkbook saves Version97to2003 as Xls, otherwise Xlsx).
     Xls = Format5,
     Excel97 = Format5,

@@ -1,8 +1,8 @@
-// Written from its callers. XmlSaveType: XlsWorkbook.11 WriteXml/WriteXmlFile/WriteXmlStream,
+// Written from its callers. XmlSaveType: XlsWorkbook.BuildShapeIndex WriteXml/WriteXmlFile/WriteXmlStream,
 // XmlWriterRegistry (the writer registered per format) and WriterRegistry name it; XmlOpenType: the XlsWorkbook
-// constructor over an XmlReader (XlsWorkbook.5) tests it. Each names one format only, MSExcel (the Excel 2003 XML
+// constructor over an XmlReader (XlsWorkbook.InitializeCollections) tests it. Each names one format only, MSExcel (the Excel 2003 XML
 // spreadsheet); no file stores the value, so it is a fresh one.
-// INamedRange2: the sheets' position in the workbook's sheet list as XlsWorkbook.3 AddSheetReference reads it from
+// INamedRange2: the sheets' position in the workbook's sheet list as XlsWorkbook.ConvertRecord AddSheetReference reads it from
 // a worksheet or chart (XlsWorksheetBase and XlsChart, XlsChartSerie name it in their class lines).
 namespace MellaRio
 {

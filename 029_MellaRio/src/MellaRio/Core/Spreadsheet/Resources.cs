@@ -1,4 +1,4 @@
-// Written from its callers: the messages XlsWorkbook.6 throws when a compound file holds no
+// Written from its callers: the messages XlsWorkbook.DisposeAll throws when a compound file holds no
 // Workbook stream (an encrypted package, or no Excel file) or the version is not one it reads. No resource file of
 // the library is held, so each message stands in as its own resource name.
 namespace MellaRio.Core.Spreadsheet

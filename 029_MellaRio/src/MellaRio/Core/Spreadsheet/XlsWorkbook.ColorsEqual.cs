@@ -1,4 +1,4 @@
-// Written from its callers: XlsWorkbook.12 SetColorOrGetNearest, which puts a colour the
+// Written from its callers: XlsWorkbook.SetPaletteColor SetColorOrGetNearest, which puts a colour the
 // palette lacks into the next free palette slot (baol) and tests whether the nearest palette colour is the same.
 using System.Drawing;
 

@@ -1,4 +1,4 @@
-// Written from its callers: the workbook fields behind properties of XlsWorkbook.2 that nothing else
+// Written from its callers: the workbook fields behind properties of XlsWorkbook.ResetPivotCaches that nothing else
 // declares (CurrentObjectId, CurrentShapeId, CurrentHeaderId, HasDuplicatedNames, DefaultPivotStyleName, DxfCollection).
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
-// Written from its callers: XlsWorkbook.3 GetSheetNameByReference (the name of a sheet of this
-// workbook an EXTERNSHEET entry points at), the file-load constructor of XlsWorkbook.5 (the chart sheets list) and
+// Written from its callers: XlsWorkbook.ConvertRecord GetSheetNameByReference (the name of a sheet of this
+// workbook an EXTERNSHEET entry points at), the file-load constructor of XlsWorkbook.InitializeCollections (the chart sheets list) and
 // StyleCollection.2 (how many times each format index was registered: index -> count).
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Written from its callers (XlsWorkbook.4: GetSheetByReference(int), UpdateFormula(IXLSRange, IXLSRange)) for
+// Written from its callers (XlsWorkbook.GetParentDirectory: GetSheetByReference(int), UpdateFormula(IXLSRange, IXLSRange)) for
 // The sheet an EXTERNSHEET reference names in this workbook, and the formulas of every sheet pointed from a
 // moved area at its new place (each sheet's UpdateFormula, given the sheet's own reference index).
 using System;

@@ -1,5 +1,5 @@
 // Written from its callers: the theme colours of a workbook read from an xlsx package
-// (XlsWorkbook.6 LoadOpenXml fills them through WorkbookDataHolder.aiwn; XlsWorkbook.2 GetPaletteColor2 gives a theme
+// (XlsWorkbook.DisposeAll LoadOpenXml fills them through WorkbookDataHolder.aiwn; XlsWorkbook.ResetPivotCaches GetPaletteColor2 gives a theme
 // colour by its index for OColor). This half only adds the field.
 using System.Collections.Generic;
 using System.Drawing;

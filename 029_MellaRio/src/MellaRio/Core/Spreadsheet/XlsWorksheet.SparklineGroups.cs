@@ -1,4 +1,4 @@
-// Written from its callers (XlsRange.CheckRange/.13/.14, XlsWorkbook.5/.11/.13, the sparkline reader and writers) for
+// Written from its callers (XlsRange.CheckRange/.13/.14, XlsWorkbook.InitializeCollections/.11/.13, the sparkline reader and writers) for
 // The range operations the sheet does for its ranges (copy and move of cells, freeze panes at a cell, clear
 // a merged area but its first cell, intersect and join two ranges), the sheet saved as and read from separated
 // text, the renumbering of its name references and shared strings, its sparkline groups, and the used size the
@@ -269,7 +269,7 @@ namespace MellaRio.Core.Spreadsheet
             return written;
         }
 
-        // The formulas of the sheet's cells after the workbook renumbered its names (XlsWorkbook.13): each name
+        // The formulas of the sheet's cells after the workbook renumbered its names (XlsWorkbook.Unprotect): each name
         // reference takes the new index the array gives for its old one (FormulaUtil.RemapNameIndexes).
         internal void UpdateNamedRangeIndexes(int[] newIndexes)
         {
@@ -312,7 +312,7 @@ namespace MellaRio.Core.Spreadsheet
             UpdateNamedRangeIndexes(indexes);
         }
 
-        // Reads separated text into the sheet from the cell (row, column), 1-based, one line a row (XlsWorkbook.5,
+        // Reads separated text into the sheet from the cell (row, column), 1-based, one line a row (XlsWorkbook.InitializeCollections,
         // the text-file constructor): a field in quotes may hold the separator, line breaks and doubled quotes;
         // each field is set as the cell's Value, which reads numbers, dates and booleans as such. The last
         // argument (true when the separator never stands inside quotes, XlsWorkbook.ContainsUnquotedText) would

@@ -1,4 +1,4 @@
-// Written from its callers (XlsWorkbook.11 GetHeaderFooterShapes and XlsChartsCollection.Add hand a chart
+// Written from its callers (XlsWorkbook.BuildShapeIndex GetHeaderFooterShapes and XlsChartsCollection.Add hand a chart
 // sheet on as an ITabSheet): the tab members a chart sheet lacks, kept as the worksheet keeps them (XlsWorksheet.2);
 // name, position, workbook, visibility, protection and tab colour index come from XlsWorksheetBase. No check box,
 // option button or text box collection class exists yet, so those stay null as on the worksheet.

@@ -1,4 +1,4 @@
-// Written from its callers (XlsChartsCollection, XlsShape.GenerateDefaultName, XlsWorkbook.8): a name for
+// Written from its callers (XlsChartsCollection, XlsShape.GenerateDefaultName, XlsWorkbook.PromptForPassword): a name for
 // a new item, the prefix followed by the first number from 1 that no item of the collection already bears (names
 // compared without case, as the workbook compares sheet and style names).
 using System;
