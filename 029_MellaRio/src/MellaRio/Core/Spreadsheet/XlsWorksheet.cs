@@ -3,7 +3,7 @@
 // page setup, protection defaults, default sizes (name and position are XlsWorksheetBase's), and the BIFF substream
 // read and written as its records, the cell table (CellRecords, new cell records, cell formats, the used range,
 // the cell values), the cell objects (Range, InnerGetCell), InsertDataTable, InsertArray, column widths, row heights
-// and autofit, the sheet as the cell storages see it (IInternalWorksheet), and in XlsWorksheet.2.cs the sheet as
+// and autofit, the sheet as the cell storages see it (IInternalWorksheet), and in XlsWorksheet.OnCellValueChanged.cs the sheet as
 // IWorksheet (the BIFF sheet view is read into WindowTwo and Pane). Not written: comments, shapes and
 // the other object collections, and the formulas' sheet-reference marking and renumbering over the cells.
 using System;
@@ -200,7 +200,7 @@ namespace MellaRio.Core.Spreadsheet
             get { return m_inlineStrings; }
         }
 
-        // The cell comments of the sheet (the m_comments behind Comments, XlsWorksheet.2).
+        // The cell comments of the sheet (the m_comments behind Comments, XlsWorksheet.OnCellValueChanged).
         internal XlsCommentsCollection InnerComments
         {
             get { return (XlsCommentsCollection)m_comments; }

@@ -1,5 +1,5 @@
 // Written from its callers (XlsWorkbook.BuildShapeIndex GetHeaderFooterShapes and XlsChartsCollection.Add hand a chart
-// sheet on as an ITabSheet): the tab members a chart sheet lacks, kept as the worksheet keeps them (XlsWorksheet.2);
+// sheet on as an ITabSheet): the tab members a chart sheet lacks, kept as the worksheet keeps them (XlsWorksheet.OnCellValueChanged);
 // name, position, workbook, visibility, protection and tab colour index come from XlsWorksheetBase. No check box,
 // option button or text box collection class exists yet, so those stay null as on the worksheet.
 // Also the two fields the chart's own code fills and reads and no part declares: the workbook (ResolveWorkbook) and
