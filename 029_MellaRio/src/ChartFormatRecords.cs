@@ -1,4 +1,4 @@
-// Written from RecordFactory and its callers (ErrorBars, ChartParser.14): the chart records DATAFORMAT (0x1006),
+// Written from RecordFactory and its callers (ErrorBars, ChartParser.ReadSerieReference): the chart records DATAFORMAT (0x1006),
 // LINEFORMAT (0x1007) and MARKERFORMAT (0x1009), fields as MS-XLS 2.4.74 / 2.4.156 / 2.4.160 lay them out.
 using System;
 using MellaRio;

@@ -15,7 +15,7 @@ internal static class Excel9Ns
     internal const string SerieCatLab = "cat";
     internal const string SerieXValues = "xVal";
     internal const string SerieYValues = "yVal";
-    // Set by the part's reader and the ECMA-376 names: ChartParser.3 compares errDir with "x" (else y); ChartParser.12 reads a
+    // Set by the part's reader and the ECMA-376 names: ChartParser.ReadLegend compares errDir with "x" (else y); ChartParser.ParseSeries2 reads a
     // series' Bubbles from bubbleSize and Values from val; ser/order, tx/v; boolean values 1/0 as the twin writes them.
     internal const string ErrorBarDirectionX = "x";
     internal const string ErrorBarDirectionY = "y";

@@ -25,7 +25,7 @@ internal static class OnOurCloud
     internal static T smethReplacementForLDToken<T>(int token) { return (T)(object)string.Empty; }
 }
 
-// ChartParser.10 (ParseChartSeriesList, ParseDoughnutChart, ParseDataPoints ...): element names by a code.
+// ChartParser.ParseChartSeriesList (ParseChartSeriesList, ParseDoughnutChart, ParseDataPoints ...): element names by a code.
 namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts.Records
 {
     internal enum BIFFRecordType

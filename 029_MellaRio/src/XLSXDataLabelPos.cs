@@ -1,6 +1,6 @@
 // Enum held by no folder: the xlsx data label positions (c:dLblPos val, ECMA-376 ST_DLblPos) under
 // DataLabelPositionType's numbers: the chart reader parses a name into it and casts it to DataLabelPositionType,
-// the series writer casts back and writes the name (ChartParser.11, ChartSeriesXmlWriter.9).
+// the series writer casts back and writes the name (ChartParser.ReadDataLabels, ChartSeriesXmlWriter.9).
 internal enum XLSXDataLabelPos
 {
     outEnd = 1,

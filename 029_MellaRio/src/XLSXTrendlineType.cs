@@ -1,5 +1,5 @@
 // Enum held by no folder: the xlsx trend line kinds (c:trendlineType val, ECMA-376 ST_TrendlineType) under
-// TrendLineType's numbers (ChartParser.4 reads the name and casts, the series writer casts back and writes it).
+// TrendLineType's numbers (ChartParser.ResolveErrorBarInclude reads the name and casts, the series writer casts back and writes it).
 internal enum XLSXTrendlineType
 {
     exp = 0,

@@ -268,7 +268,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
         }
 
-        // the label as the chart readers fill it (ChartParser.4 ReadTrendLineName: c:trendlineLbl)
+        // the label as the chart readers fill it (ChartParser.ResolveErrorBarInclude ReadTrendLineName: c:trendlineLbl)
         internal XlsChartTextArea GetLabel()
         {
             return (XlsChartTextArea)DataLabel;

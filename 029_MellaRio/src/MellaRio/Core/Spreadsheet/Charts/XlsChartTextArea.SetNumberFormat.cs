@@ -1,4 +1,4 @@
-// Written from its caller (ChartParser.4 ReadTrendLineName: the c:numFmt@formatCode of a trend line's label,
+// Written from its caller (ChartParser.ResolveErrorBarInclude ReadTrendLineName: the c:numFmt@formatCode of a trend line's label,
 // c:trendlineLbl, ECMA-376 21.2.2.211): the number format the label shows its numbers (the equation's coefficients, the
 // R-squared value) in, kept as read, as XlsChartDataLabels keeps the one of the data labels; null where none was read.
 namespace MellaRio.Core.Spreadsheet.Charts

@@ -1,4 +1,4 @@
-// Written from its callers: the names the chart part reader ChartParser.3 (legend and legend
+// Written from its callers: the names the chart part reader ChartParser.ReadLegend (legend and legend
 // entries, view3D, error bars) compares with, the DrawingML chart names (ECMA-376 Part 1, 21.2.2.93 legend, legendPos,
 // 21.2.2.94 legendEntry, idx, delete, txPr, spPr, layout with its layoutTarget inner and xMode/yMode/wMode/hMode
 // factor/edge values, overlay; 21.2.2.228 view3D, rotX, hPercent, rotY, depthPercent, rAngAx, perspective; 21.2.2.55

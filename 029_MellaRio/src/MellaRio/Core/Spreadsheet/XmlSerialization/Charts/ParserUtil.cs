@@ -1,4 +1,4 @@
-// Written from its callers: the names the chart part reader ChartParser.4 (trend lines, error bar
+// Written from its callers: the names the chart part reader ChartParser.ResolveErrorBarInclude (trend lines, error bar
 // ranges, walls and floors) compares with. Each name that stands for one name by its uses takes the DrawingML chart name
 // (ECMA-376 Part 1, 21.2.2.209 trendline and its children name, spPr, trendlineType, order, period, forward, backward,
 // intercept, dispRSqr, dispEq, trendlineLbl with its numFmt; 21.2.2.109 numRef and 21.2.2.101 numLit under plus/minus;
