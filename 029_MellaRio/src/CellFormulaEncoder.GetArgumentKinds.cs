@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
 // CellFormulaEncoder.GetArgumentKinds, the per-node token pass WriteNode calls, held nowhere in this class; written as
-// its twin RecordEncoder.EncodeRecord (RecordEncoder.2.cs) over this class's own halves: EncodeTextValue = EncodeValue,
+// its twin RecordEncoder.EncodeRecord (RecordEncoder.EncodeRecord.cs) over this class's own halves: EncodeTextValue = EncodeValue,
 // EncodeFormulaValue = WriteCellValue, WriteCellRecord = BuildOperandTypes (functions through RecordDefinition.FindRecordByName),
 // Chunks/PendingSize = parts/count, DefaultText = ErrorMessage.
 internal partial class CellFormulaEncoder

@@ -3,7 +3,7 @@
 // the bits SetAdvise/SetPreferPicture set; its twin StyleXmlWriter2 writes ole + advise for a DDE item, advise + picture
 // for an OLE item).
 // SetTextAndData: the name of an add-in function the formula encoders add to the add-in link (CellFormulaEncoder.EncodeSheetArea, BIFF8
-// tokens: false; RecordEncoder.4 / CellRecordEncoder.EncodeSheetArea, 2007 tokens: true). Its data is the #REF! formula (error token 28,
+// tokens: false; RecordEncoder.EncodeExtendedRecord / CellRecordEncoder.EncodeSheetArea, 2007 tokens: true). Its data is the #REF! formula (error token 28,
 // code 23) with the header of that form: a 2-byte length, or a 4-byte one in the 2007 form (as
 // RecordSerializer2.InsertPadding / StreamEncoder.StripSubHeader convert them).
 // GetFormula: the formula text of a name of a linked book that the .xlsx external-link writer SheetWriter2 writes, from the

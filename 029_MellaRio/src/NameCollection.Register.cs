@@ -6,6 +6,6 @@ internal partial class NameCollection
     internal int Register(Hyperlink3 entry) { return AddEntry(entry); }
     internal int Add(Hyperlink3 entry) { return AddEntry(entry); }
 
-    // The linked book at an index (RecordEncoder.5, ReferenceCodec).
+    // The linked book at an index (RecordEncoder.BuildOperandTypes, ReferenceCodec).
     internal Hyperlink3 GetLink(int index) { return this[index]; }
 }

@@ -2,8 +2,8 @@
 // BinaryConstants is the function table RecordDefinition under the names those renderings give it. The hashed names follow
 // RecordDefinition's declaration order (Code ahvv, Name ahvw, MinArgs ahvx, MaxArgs ahvy, ..., ScalarKinds ahwb, UnsetKinds ahwc,
 // ListKinds ahwd, TripleKinds ahwe, PairKinds ahwf, TripleWithMiddleKinds ahwg, ReversedPairKinds ahwh); the twins agree:
-// CellFormulaEncoder.WriteCellRecord/RecordEncoder.5 (FindRecordByName, Code == 480, UnsetKinds when not found, ArgKinds, MinArgs == MaxArgs,
-// ResultKind), CellFormulaEncoder.EncodeSheetArea/RecordEncoder.4 (the SUM attribute returns UnsetKinds), FormulaPrinter.ParseFormula (FindRecordByCode,
+// CellFormulaEncoder.WriteCellRecord/RecordEncoder.BuildOperandTypes (FindRecordByName, Code == 480, UnsetKinds when not found, ArgKinds, MinArgs == MaxArgs,
+// ResultKind), CellFormulaEncoder.EncodeSheetArea/RecordEncoder.EncodeExtendedRecord (the SUM attribute returns UnsetKinds), FormulaPrinter.ParseFormula (FindRecordByCode,
 // Name, MaxArgs as the argument count).
 global using BinaryConstants = global::RecordDefinition;
 
