@@ -1,5 +1,5 @@
 // Written from its callers (for the format copier RecordCopier, the table style border BorderStyle6.2 and
-// the DXF record readers and writer RecordParser4.7, WorkbookRecordParser, RecordWriter5): other names of CellBorders'
+// the DXF record readers and writer RecordParser4.DecodeRecord, WorkbookRecordParser, RecordWriter5): other names of CellBorders'
 // members. yry()/arvm() are the inside horizontal border (slot 6, Outline: the DXF reader puts the file's property 12 there,
 // BorderEdge 63) and ysa()/arvo() the inside vertical one (slot 7, Diagonal: property 11, BorderEdge 64), each null until
 // set: RecordCopier applies the first to the top and bottom edges and the second to left and right, as its twin

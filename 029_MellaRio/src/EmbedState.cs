@@ -14,7 +14,7 @@ internal enum EmbedState
     State8 = 8,
     State9 = 9,
     State10 = 10,
-    // the embedded-object kinds found by their streams: RecordParser4.11 tests the streams in the order of its twin
+    // the embedded-object kinds found by their streams: RecordParser4.ReadDocument tests the streams in the order of its twin
     // SpreadsheetUtilities.ResolvePropertyKind, which returns 0, 2, 1, 4 and, for the storage, 5
     Native = State0,
     Workbook = State1,

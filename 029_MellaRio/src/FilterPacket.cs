@@ -1,7 +1,7 @@
 // Written from its caller (ChildrenRecord.WriteChildren, the AUTOFILTER12 record 2174 that CellWriter
 // writes for a value-list filter): the child record 2175 (continued future record) that follows AUTOFILTER12, one per
 // filter value, one for the blanks entry and one per date group item. The layout is the one the readers of record 2175
-// take back (RecordParser4.8.ReadStyle, SheetRecordParser.7): a 12-byte future-record header, then at 12 the value type
+// take back (RecordParser4.ReadCell.ReadStyle, SheetRecordParser.7): a 12-byte future-record header, then at 12 the value type
 // (6 text, 12 blanks) and at 13 the operator (2, equal); a text value gives its length at 14, its high-byte flag at 22
 // and its characters from 23; a date group item gives year, month, day, hour, minute and second from 12 and its
 // grouping code at 32 (the codes of the .xlsb date item HeaderPacket.WriteHeader).

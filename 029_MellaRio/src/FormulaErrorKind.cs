@@ -18,7 +18,7 @@ internal enum FormulaErrorKind : int
     Indexed = 3,
     Theme = 4,
     // The built-in style tables pass Thin, Value, Medium, aovf1 and double_1 with an ARGB colour (Color.Black.ToArgb() ...): RGB colours;
-    // ThemeColor with a theme colour index and a tint: theme colours. The XLSB colour reader (RecordParser4.10) gives the
+    // ThemeColor with a theme colour index and a tint: theme colours. The XLSB colour reader (RecordParser4.DecodeValue) gives the
     // file's colour types 0 (automatic) and 3 (theme) the names ArgbColor and NamedColor; Empty is the no-colour code.
     Thin = Rgb,
     Value = Rgb,
@@ -30,7 +30,7 @@ internal enum FormulaErrorKind : int
     NamedColor = Theme,
     Empty = None,
     // SystemColor: ColorValue2's fifth colour kind (read like Indexed as an RGB value); System: the same kind as CellFormat7 and
-    // RecordParser4.12 give the BIFF colour indexes of 64 and up (below 64: Indexed); Scheme: a scheme (theme) colour index
+    // RecordParser4.ReadContinueRecord give the BIFF colour indexes of 64 and up (below 64: Indexed); Scheme: a scheme (theme) colour index
     // (ColorParser); Name: a theme colour index (PageList sets it with a built-in style's theme index and tint, as its twin SheetItemList
     // (ColorMode)4; CacheWriter writes the tab colour extension for it)
     SystemColor = 5,

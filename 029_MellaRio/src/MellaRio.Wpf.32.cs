@@ -1074,7 +1074,7 @@ internal enum RecordKind2 : int
     Kind4 = 4,
     Kind5 = 5,
     // Kinds of a linked book (SUPBOOK): the workbook's own sheets, another file, add-in functions, DDE and OLE links, as the
-    // BIFF reader (RecordParser4.3) tells them apart and NameTableRecord writes them; the file keeps no number for them,
+    // BIFF reader (RecordParser4.ReadEmbeddedWorkbook) tells them apart and NameTableRecord writes them; the file keeps no number for them,
     // so these are numbered from 1000, clear of the values above.
     Internal = 1000,
     External = 1001,

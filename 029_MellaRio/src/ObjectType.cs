@@ -6,7 +6,7 @@ internal enum ObjectType
     Type0 = 0,
     Type1 = 1,
     Type2 = 2,
-    // object display, on the codes of the HideObj record (0x8D) RecordParser4.2 reads and SheetSerializer writes (0 show all, 1 placeholders, 2 hide all)
+    // object display, on the codes of the HideObj record (0x8D) RecordParser4.ParseRecord reads and SheetSerializer writes (0 show all, 1 placeholders, 2 hide all)
     ShowAll = Type0,
     ShowPlaceholders = Type1,
     HideAll = Type2,

@@ -1,5 +1,5 @@
 // Written from its caller (CacheWriter.WriteFilters, one record per sort key after the SORTDATA record 2197): the
-// continued future record 2175 holding one sort condition, in the layout the .xls reader takes back (RecordParser4.13
+// continued future record 2175 holding one sort condition, in the layout the .xls reader takes back (RecordParser4.ParseRecordTree
 // ReadBiffRecord): a 12-byte future-record header, at 12 the flags (bit 0 descending, bits 1-4 what the key sorts on),
 // the key's range at 14, 18, 22 and 26 (first and last X, first and last Y, as SORTDATA writes the region), an icon key's
 // set at 30 and icon at 34, and a value key's custom list text as length at 38, high-byte flag at 42, characters from 43.

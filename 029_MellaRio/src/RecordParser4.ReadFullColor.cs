@@ -3,7 +3,7 @@ using System;
 
 internal partial class RecordParser4
 {
-	// A FullColorExt of an XFExt property (MS-XLS 2.5.155; RecordParser4.13 reads property types 4, 5, 7-11 and 13 with it):
+	// A FullColorExt of an XFExt property (MS-XLS 2.5.155; RecordParser4.ParseRecordTree reads property types 4, 5, 7-11 and 13 with it):
 	// xclrType (0 automatic, 1 indexed, 2 RGB, 3 theme, 4 not set), nTintShade, then xclrValue (index, LongRGBA or theme).
 	private ColorValue2 ReadFullColor(byte[] data, int offset)
 	{

@@ -4,7 +4,7 @@ using System.Text;
 
 internal partial class SheetRecordParser
 {
-#if MELLARIO_SHEETSHAPE_UNUSED // the DXF reader into the cell format SheetShape (out, reached by nothing built); RecordParser4.DecodeRecord (RecordParser4.7) is its built twin over CellFormat7
+#if MELLARIO_SHEETSHAPE_UNUSED // the DXF reader into the cell format SheetShape (out, reached by nothing built); RecordParser4.DecodeRecord (RecordParser4.DecodeRecord) is its built twin over CellFormat7
     internal static int ParseRecord(byte[] data, int offset, SheetShape shape)
     {
         Workbook2 workbook = shape.Drawing;

@@ -6,7 +6,7 @@ using System.Text;
 internal partial class SheetRecordParser
 {
 #if AUTOFILTER_B
-	// Out: B twin of RecordParser4.8 ReadCell over CellRangeStyle; its column class is A's StyleEntry2; no caller.
+	// Out: B twin of RecordParser4.ReadCell ReadCell over CellRangeStyle; its column class is A's StyleEntry2; no caller.
 	private void ParseCellRecord(BinaryStreamReader reader, CellRangeStyle range)
 	{
 		CellFormat8 filter = null;
@@ -215,7 +215,7 @@ internal partial class SheetRecordParser
 #endif
 
 #if AUTOFILTER_B
-	// Out: B twin of RecordParser4.8 ReadStyle over CellRangeStyle; its column class is A's StyleEntry2; no caller.
+	// Out: B twin of RecordParser4.ReadCell ReadStyle over CellRangeStyle; its column class is A's StyleEntry2; no caller.
 	private void ParseDataRecord(BinaryStreamReader reader, CellRangeStyle range)
 	{
 		ReadPayload(reader);

@@ -7,7 +7,7 @@ internal enum TableStyleKind : int
     Style4 = 4,
     Style5 = 5,
     // A date filter item's grouping (ECMA-376 ST_DateTimeGrouping), by ContentTypeCatalog.ErrorCodeFromCode/ErrorCodeToCode
-    // (the file's codes 0 year .. 5 second) and RecordParser4.8's date record.
+    // (the file's codes 0 year .. 5 second) and RecordParser4.ReadCell's date record.
     Day = Style0,
     Hour = Style1,
     Minute = Style2,

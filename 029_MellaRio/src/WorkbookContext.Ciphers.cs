@@ -4,7 +4,7 @@
 // protected sheets; the settings under their twin name; the one-sheet look-up of the reference parser.
 internal partial class WorkbookContext
 {
-    // The RC4 cipher the .xls readers build from FILEPASS (RecordParser4.2, SheetRecordReader3: rfo(cipher)); the
+    // The RC4 cipher the .xls readers build from FILEPASS (RecordParser4.ParseRecord, SheetRecordReader3: rfo(cipher)); the
     // writers encrypt with it again (SpreadsheetWriter2) and put its keys in FILEPASS (SheetSerializer). A new password
     // (WorkbookOptions2.ActiveSheetName) drops it.
     private RecordCipher recordCipher;

@@ -1,5 +1,5 @@
 // Rest of WorkbookContext (src/WorkbookContext.cs), written from its callers: the index of the workbook's own entry
-// (kind Internal) in the linked-book list rgg(), which the SUPBOOK reader sets (RecordParser4.3: rge) and the formula
+// (kind Internal) in the linked-book list rgg(), which the SUPBOOK reader sets (RecordParser4.ReadEmbeddedWorkbook: rge) and the formula
 // and reference codecs compare EXTERNSHEET book indexes with (rgu).
 using System;
 

@@ -3,7 +3,7 @@ using System;
 
 internal partial class WorkbookOptions2
 {
-	// Set by the BIFF reader when the 1904 date window record is on (RecordParser4.2: SetDate1904(true)). It is the flag
+	// Set by the BIFF reader when the 1904 date window record is on (RecordParser4.ParseRecord: SetDate1904(true)). It is the flag
 	// the options already keep (isReadOnly: IsReadOnly() is what the date conversions, Cell.CompareResult's FORMULA writer and the
 	// format context read), not a second copy of it.
 	private bool isDate1904

@@ -3,7 +3,7 @@ using System;
 
 internal partial class WorkbookOptions2
 {
-	// Set by the .xls reader when the compound file it reads holds the stream it looks up by name (RecordParser4.11:
+	// Set by the .xls reader when the compound file it reads holds the stream it looks up by name (RecordParser4.ReadDocument:
 	// xjt(true)); the .xls writer (SpreadsheetWriter2) reads it back as xjs(): off, it drops that stream from the file it
 	// writes; on, it keeps it, taking the streams from the built-in template when the file has none.
 	private bool hasTemplateStream;

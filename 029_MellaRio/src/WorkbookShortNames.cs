@@ -307,7 +307,7 @@ internal partial class Worksheet2
 
     internal int Index() { return Count(); }
 
-    // The sheet's pivot tables (RecordParser4.11 walks them, SheetXmlReader makes one over them).
+    // The sheet's pivot tables (RecordParser4.ReadDocument walks them, SheetXmlReader makes one over them).
     internal PivotTableList jtp
     {
         get { return Colors2(); }

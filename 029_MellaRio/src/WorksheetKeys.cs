@@ -63,7 +63,7 @@ internal enum CellKind
     Code972 = 0x3cc,
     Code974 = 0x3ce,
     Code981 = 0x3d5,
-    // The callers' names of the codes (MS-XLS COUNTRY, Windows country codes), as RecordParser4.5.MapCodeToEnum
+    // The callers' names of the codes (MS-XLS COUNTRY, Windows country codes), as RecordParser4.DispatchMessage.MapCodeToEnum
     // reads them from the record and LocaleIdentifiers turns them into locale ids; 0 is no country (None), and
     // General, the country of a new workbook (Workbook2; its twin Workbook3 passes None there).
     None = Code0,
@@ -1356,7 +1356,7 @@ internal enum RecordKind
     Kind17 = Record17,
     // Conditional-format rule types, in the order of FunPart2's writer switch, as FormulaCell3 numbers them
     // ((RecordKind)0/1 for the file's rule type 1/2, 2..4 the colour scale/data bar/icon set, 5..16 its formula
-    // builder) and ParseRecordKind's 18 names. Formula = the file's rule type 2 (RecordParser4.9).
+    // builder) and ParseRecordKind's 18 names. Formula = the file's rule type 2 (RecordParser4.ReadRecordBody).
     CellValue = Record0,
     Expression = Record1,
     ColorScale = Record2,

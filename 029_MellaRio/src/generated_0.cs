@@ -975,7 +975,7 @@ internal enum ChartType3
     Type13,
     Type14,
     Type15,
-    // cell format extension keys, read from the file (RecordParser4.13 casts them and reads 4-5, 7-11, 13 as colours and 6 as a gradient): MS-XLS ExtProp extType; the other spellings alias them
+    // cell format extension keys, read from the file (RecordParser4.ParseRecordTree casts them and reads 4-5, 7-11, 13 as colours and 6 as a gradient): MS-XLS ExtProp extType; the other spellings alias them
     ForeColor = Type4,
     ForegroundColor = Type4,
     FillColor = Type4,
