@@ -1,4 +1,4 @@
-// Written from its callers (ShapeXmlReader.8 ReadScene3D, ChartTextAreaWriter.WriteFontElement WriteTextAttributes, ChartXmlWriter.WritePivotTableSource, ChartParser.ReadLegend,
+// Written from its callers (ShapeXmlReader.ReadShapeProperties ReadScene3D, ChartTextAreaWriter.WriteFontElement WriteTextAttributes, ChartXmlWriter.WritePivotTableSource, ChartParser.ReadLegend,
 // the chart frame and data-label gaps): the manual layout of a chart element (ECMA-376 c:manualLayout), its values kept as the xml's text.
 using System;
 
@@ -28,7 +28,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 	using System.Collections.Generic;
 	using System.Drawing;
 
-	// Written from its callers (ShapeXmlReader.6/.7/.10/.11, GradientFillWriter, GradientStopsSerializer, ChartTextAreaWriter.WriteLineJoin, ChartParser.ReadSerieReference):
+	// Written from its callers (ShapeXmlReader.ReadRunProperties/.7/.10/.11, GradientFillWriter, GradientStopsSerializer, ChartTextAreaWriter.WriteLineJoin, ChartParser.ReadSerieReference):
 	// the stops of a DrawingML gradient fill (ECMA-376 a:gradFill: a:gsLst, a:lin ang, a:path path with a:fillToRect).
 	// Positions are in 1/1000 percent (0..100000), the angle in 1/60000 degree.
 	public class GradientStops

@@ -1,5 +1,5 @@
 // Written from its callers (ChartTextAreaWriter.WriteLineJoin: the picture and texture fill of a chart element's c:spPr,
-// a:blipFill with a:blip r:embed, a:tile or a:stretch/a:fillRect, and the line join; PicTile and ShapeXmlReader.4 read the
+// a:blipFill with a:blip r:embed, a:tile or a:stretch/a:fillRect, and the line join; PicTile and ShapeXmlReader.ReadPicTile read the
 // tile alignment): the names that writer uses, only values whose name and use match an ECMA-376 Part 1 DrawingML literal
 // (20.1.8.14 blipFill, 20.1.8.13 blip, 20.1.8.58 tile, 20.1.8.56 stretch, 20.1.10.53 ST_RectAlignment, 20.1.10.86
 // ST_TileFlipMode); OfficeKeyWord.ARG_WRITER is the parameter name its ArgumentNullException gives, by the constant's
