@@ -154,7 +154,7 @@ internal enum Flag {
     Bit10 = 1024,
     Bit11 = 2048,
     // the callers' ValueN carry their bit value N (ContentTypeCatalog.CellStyleFlagsFromByte/ToByte and EnumTextConverter2.ToText
-    // list them as the bits WorkbookWriter2 writes, (Flag)(1 << bit)); Value0 is the empty set (SheetRecordWriter.22 tests (Flag)0
+    // list them as the bits WorkbookWriter2 writes, (Flag)(1 << bit)); Value0 is the empty set (SheetRecordWriter.WriteRecordHeader tests (Flag)0
     // where WorkbookWriter2 tests Value0)
     Value0 = 0,
     Value1 = 1,

@@ -19,7 +19,7 @@ internal enum NumberFormatKind : int
     Kind12 = 12,
     Kind13 = 13,
     Kind14 = 14,
-    // pivot item types, read from the file (BiffRecord2 casts them): ECMA-376 ST_ItemType order, the order of SheetRecordWriter.2's subtotal switch; CellRangeScanner.Lookup takes 13 as the grand total
+    // pivot item types, read from the file (BiffRecord2 casts them): ECMA-376 ST_ItemType order, the order of SheetRecordWriter.CountVisibleItems's subtotal switch; CellRangeScanner.Lookup takes 13 as the grand total
     Data = Kind0,
     Default = Kind1,
     Sum = Kind2,

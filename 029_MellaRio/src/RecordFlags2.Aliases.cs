@@ -1,6 +1,6 @@
 // Rest of RecordFlags2 (src/RecordFlags2.cs, the pivot rule SXRULE, record 240), written from its callers: the
 // hashed names the rule readers (EmbeddedChartLoader, RecordParser2, SheetXmlReader.6/.7, PackageLoader, WorkbookPackageReader)
-// and writers (PropertyRecord4, SheetRecordWriter.16) give its fields. They follow RecordFlags2.cs's declaration order
+// and writers (PropertyRecord4, SheetRecordWriter.TraceOutline) give its fields. They follow RecordFlags2.cs's declaration order
 // (aluv kind, aluw index, alux flags, aluy options, aluz items, alva mode, alvb group, alvc slot, alvd state, alve changed),
 // as PropertyRecord4 writes them: aluv at offset 0 beside index at 1, alux at 2, the count of aluz at 6, and alva, group,
 // slot, alvd at 8..11.

@@ -108,7 +108,7 @@ internal partial class SheetRecord
 	}
 
 	// The same fields under the callers' hashed names (EmbeddedChartLoader, CellRangeScanner, PivotCache2, PivotField2,
-	// SheetRecordWriter.26): they follow the declaration order of SheetRecord.cs (antd path ... antp hasFormulas).
+	// SheetRecordWriter.PruneGroups): they follow the declaration order of SheetRecord.cs (antd path ... antp hasFormulas).
 	internal string antd
 	{
 		get { return this.path; }

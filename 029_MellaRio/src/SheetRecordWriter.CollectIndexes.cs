@@ -1,5 +1,5 @@
-// Written from its caller: the cells a pivot format rule covers. WriteRow (SheetRecordWriter.14) styles each
-// {row, column} pair it gets for the rule; TraceOutline (SheetRecordWriter.16) collects those pairs from the rule's filters
+// Written from its caller: the cells a pivot format rule covers. WriteRow (SheetRecordWriter.CountEmptyCells) styles each
+// {row, column} pair it gets for the rule; TraceOutline (SheetRecordWriter.TraceOutline) collects those pairs from the rule's filters
 // (RecordFlags2.items, the SXFILT list it splits by axis) and the rule's own flags.
 using System.Collections;
 

@@ -1,7 +1,7 @@
 // Rest of Worksheet2 (src/Worksheet2.cs), written from its callers: the names they give to the sheet's comment list
 // (Rows(): the CellRangeCollection2 of CellEntry2 comments, as PackageWriter4.HasPendingItems reads it), its cell
 // store (Context()), its index in the workbook (Count(), as WriteQueue keys a cell by jxq() << 34) and its sheet list
-// (the WorkbookContext GetWorkbook() returns; the pivot style writer SheetRecordWriter.3 makes its CellFormat7 over it).
+// (the WorkbookContext GetWorkbook() returns; the pivot style writer SheetRecordWriter.PlaceTiles makes its CellFormat7 over it).
 internal partial class Worksheet2
 {
     internal CellRangeCollection2 CellEntries()

@@ -1531,7 +1531,7 @@ internal enum DataValidationType
     Time,
     TextLength,
     Custom,
-    // pivot field grouping (the callers' group-by names), on the codes SheetRecordWriter.24 tests (1 seconds, 2 minutes, 3 hours,
+    // pivot field grouping (the callers' group-by names), on the codes SheetRecordWriter.CollectGroupedItems tests (1 seconds, 2 minutes, 3 hours,
     // 4 days, 5 months, 6 quarters, 7 years) and [MS-XLS] SXRng iByType (0 numeric range)
     Range = 0,
     RangeOfValues = Range,

@@ -26,7 +26,7 @@ namespace MellaRio
         Vertical = 512,
         Solid = 1024,
         Outline = 2048,
-        // FilterItems' (SheetRecordWriter.23) name for a grouped axis and field kind: nothing sets it, a fresh flag value
+        // FilterItems' (SheetRecordWriter.FilterItems) name for a grouped axis and field kind: nothing sets it, a fresh flag value
         Grouped = 4096
     }
 }
