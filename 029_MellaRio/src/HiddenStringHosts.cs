@@ -19,7 +19,7 @@ internal static class spr2268
     internal static readonly string adhc = string.Empty;
 }
 
-// SheetXmlReader.8 (ReadRow, ReadCell ...): the attribute names of its lookup tables; the callers ask for strings only.
+// SheetXmlReader.ReadRow (ReadRow, ReadCell ...): the attribute names of its lookup tables; the callers ask for strings only.
 internal static class OnOurCloud
 {
     internal static T smethReplacementForLDToken<T>(int token) { return (T)(object)string.Empty; }

@@ -174,7 +174,7 @@ internal enum Flag {
     dfd = 0,
     dfg = 1,
     // the callers' other names: no number of theirs reaches a file; fresh bits after Bit11 (RecordParser2 sets Default under the
-    // condition where its twin SheetXmlReader.5 sets DataField)
+    // condition where its twin SheetXmlReader.ReadSheetElement2 sets DataField)
     Default = 0x1000,
     DataField = 0x1000,
     Hidden = 0x2000,

@@ -1,5 +1,5 @@
 // Rest of RecordFlags2 (src/RecordFlags2.cs, the pivot rule SXRULE, record 240), written from its callers: the
-// hashed names the rule readers (EmbeddedChartLoader, RecordParser2, SheetXmlReader.6/.7, PackageLoader, WorkbookPackageReader)
+// hashed names the rule readers (EmbeddedChartLoader, RecordParser2, SheetXmlReader.ReadChildElements/.7, PackageLoader, WorkbookPackageReader)
 // and writers (PropertyRecord4, SheetRecordWriter.TraceOutline) give its fields. They follow RecordFlags2.cs's declaration order
 // (aluv kind, aluw index, alux flags, aluy options, aluz items, alva mode, alvb group, alvc slot, alvd state, alve changed),
 // as PropertyRecord4 writes them: aluv at offset 0 beside index at 1, alux at 2, the count of aluz at 6, and alva, group,
@@ -45,9 +45,9 @@ internal partial class RecordFlags2
         set { this.changed = value; }
     }
 
-    // The same fields under the names the .xlsx pivot-area writer WorkbookWriter2 gives them (its reader twin SheetXmlReader.7
+    // The same fields under the names the .xlsx pivot-area writer WorkbookWriter2 gives them (its reader twin SheetXmlReader.ReadStyleSheet
     // reads them as alve, alva/group/slot/alvd and the reference list), and the calculated item FormulaCell4, SheetBuilder,
-    // SheetXmlReader.8 and PivotCacheDefinitionReader (the field index, the filters/references list).
+    // SheetXmlReader.ReadRow and PivotCacheDefinitionReader (the field index, the filters/references list).
     internal bool marked
     {
         get { return this.changed; }

@@ -1,7 +1,7 @@
 // Written from its callers: the workbook's number formats, the FORMAT records (DefinedNameRecord3, record 1054)
 // the .xls readers add (RecordParser4, SheetRecordReader, SheetRecordReader3: rhu().Add, then rfo(index) when the index is
 // above rhm()), the cell formats look up (CellFormat7.ParseRecord), and the pivot field readers name by index
-// (WorkbookRecordParser, RecordParser2, SheetXmlReader.5: GetFieldName(ifmt), the format string of a number format index).
+// (WorkbookRecordParser, RecordParser2, SheetXmlReader.ReadSheetElement2: GetFieldName(ifmt), the format string of a number format index).
 using System.Collections;
 
 internal partial class WorkbookContext
