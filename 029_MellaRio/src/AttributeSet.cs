@@ -1,7 +1,7 @@
 // Written from its callers: the chart data label (MS-XLS AttachedLabel/DataLabExtContents, ECMA-376
 // c:dLbls/c:dLbl), a text layer (LayerState) owned by a series (SheetCell.Comments), a data point (SeriesPoint.ytt/yts)
 // or a trend line (CellRecord.arje). Declared nowhere under this name; its other rendering is CellFormat3 (over
-// ViewNode/SheetContext, owners CellEntry/TabState, written by SheetXmlWriter.5 line for line as SheetXmlWriter2.4
+// ViewNode/SheetContext, owners CellEntry/TabState, written by SheetXmlWriter.WriteSegments line for line as SheetXmlWriter2.4
 // writes this one), whose bodies these members follow. The show flags, by the writers' element order and the .xls
 // AttachedLabel bits the readers set: legend key, value, category name, series name, percent, bubble size.
 // Callers: SheetXmlWriter2.3/.4/.7/.8 (the chart part writer), ElementDescriptor, LayoutWriter, SheetCell, SeriesPoint.

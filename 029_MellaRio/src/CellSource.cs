@@ -1,6 +1,6 @@
 // Written from its callers: the chart error bar of a series (MS-XLS SerAuxErrBar, ECMA-376 c:errBars),
 // the line format (StyleSource2) a SheetCell holds twice, x (PrimaryStyle) and y (SecondaryStyle). Declared nowhere under
-// this name; its other rendering is CellFormulaSettings (over ElementRecord, owner CellEntry, written by SheetXmlWriter.7
+// this name; its other rendering is CellFormulaSettings (over ElementRecord, owner CellEntry, written by SheetXmlWriter.WriteAxisPair
 // WriteDataPoint line for line as SheetXmlWriter2.6 WriteFillRecord writes this one), whose members these follow.
 // Callers: SheetCell, SheetXmlWriter2.2/.6 (built); ValueRangeRecord (these names), BiffSheetReader.2/.7, SheetRecordWriter.27,
 // CellRecordWriter.6, SheetXmlWriter9.7.2, Worksheet2.2 (out; hashed names aokc/aokb = Kind, aokd/aoke(ValueKind11) =

@@ -43,7 +43,7 @@ internal enum ChartElementType
     TitleLabel = Element15,
     CellNote = Element16,
     // the creators' names, by the switch kind that reads their target: WorkbookPartHost's one item (its FillPart/FontPart);
-    // NodeState's one item (its sorter); CellEntry's DependencyHandler (the Cell case: SheetXmlWriter.3 refreshes it,
+    // NodeState's one item (its sorter); CellEntry's DependencyHandler (the Cell case: SheetXmlWriter.WriteNode refreshes it,
     // RecordXmlWriter's kind-8 test) and ChangeHandler (the other CellEntry kind, under both its creators' names);
     // ChartElementFormat's EffectReflection/EffectSoftEdge (WorksheetXmlReader2.13 reads them with LineOrCreate/SecondLine)
     Border = Element9,

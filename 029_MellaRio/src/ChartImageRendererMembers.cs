@@ -626,7 +626,7 @@ internal partial class PagePreview
     }
 }
 
-// The axis scaling the writer sets: the scaling writer SheetXmlWriter.6 WriteNode writes IsLocked as the
+// The axis scaling the writer sets: the scaling writer SheetXmlWriter.FormatValue WriteNode writes IsLocked as the
 // orientation and BlurRadius as the log base when IsHidden; the renderers take log10 of the limits when bool 1
 // (IsUpdating/IsAutoScaled) is set, reverse on bool 2 (FitToPage(), AxisScaleSolver.BuildSeries atMaximum) and log-transform double
 // 0 as the crossing value (ArrayConstantReader.ExtraSpacing: Minimum); double 1 is LogarithmicAxis's log base (Zoom() returns it).

@@ -65,7 +65,7 @@ internal partial class SheetContext
 
     internal ShapeCollection pud() { return PeekShapes(); }
 
-    // The chart groups as a field name (RecordList5/SheetXmlWriter.6: prp.krn(i), prp.Count).
+    // The chart groups as a field name (RecordList5/SheetXmlWriter.FormatValue: prp.krn(i), prp.Count).
     internal GroupItemCollection prp
     {
         get { return Groups; }
