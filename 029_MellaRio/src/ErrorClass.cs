@@ -28,7 +28,7 @@ internal enum ErrorClass
     Date = Kind2,
     Time = Kind3,
     Percent = Kind6,
-    // the placeholder row's value (SheetExporter.AddPlaceholderRow = SheetXmlWriter10.4 AddNumberedEntry = SheetXmlWriter9.3.2
+    // the placeholder row's value (SheetExporter.AddPlaceholderRow = SheetXmlWriter10.AddNumberedEntry AddNumberedEntry = SheetXmlWriter9.3.2
     // AddFallbackItem): 4, the one value no parser case sets while ErrorClassToText writes it
     Normal = Kind4,
     // names nothing fixes (SheetXmlWriter5/WorksheetXmlWriter.2 General, SheetExporter.ResolveCellTypes): fresh values

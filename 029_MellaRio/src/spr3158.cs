@@ -1,4 +1,4 @@
-// Written from its caller (SheetXmlWriter10.2.cs): the lookup of that file's hidden element/attribute names by a text
+// Written from its caller (SheetXmlWriter10.WriteSheetView.cs): the lookup of that file's hidden element/attribute names by a text
 // key; it returns its text argument unchanged (hidden strings).
 internal static class spr3158
 {
