@@ -13,7 +13,7 @@ internal partial class ColorValue2
     // fnp(mode, index) then fnq(value), ColorSpec Level).
     internal void fqf(double value) => this.Tint(value);
 
-    // IsDefault/IsAutoColor: automatic, no colour of its own (WorksheetXmlWriter's tab colour; twin SheetXmlWriter9.3 fqf()).
+    // IsDefault/IsAutoColor: automatic, no colour of its own (WorksheetXmlWriter's tab colour; twin SheetXmlWriter9.WriteTreeNode fqf()).
     internal bool IsDefault() => this.IsSystem();
 
     internal bool IsAutoColor() => this.IsSystem();

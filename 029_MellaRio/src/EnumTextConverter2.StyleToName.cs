@@ -1,5 +1,5 @@
 // Written from their callers:
-// - SheetXmlWriter9.4 WriteCell (a data validation's IME mode, SharedFormula.Style, written when not the default): the text of
+// - SheetXmlWriter9.WriteRows WriteCell (a data validation's IME mode, SharedFormula.Style, written when not the default): the text of
 //   the CellStyle13 IME mode codes ([MS-XLS] DV mdImeMode), the reverse of ParseNumberFormat (in another partial, which
 //   WorksheetReader6.6 reads the attribute with); ECMA-376 ST_DataValidationImeMode;
 // - SheetXmlWriter4 (the table part's type, SheetRegion.Host(), written when not the default): the source type of the table

@@ -3,7 +3,7 @@ using System.Xml;
 internal partial class SheetXmlWriter8
 {
 #if AUTOFILTER_B
-	// Out: B twin of SheetXmlWriter9.WriteTreeNode (SheetXmlWriter9.3.cs) over CellRangeStyle; its column class is A's StyleEntry2; no caller.
+	// Out: B twin of SheetXmlWriter9.WriteTreeNode (SheetXmlWriter9.WriteTreeNode.cs) over CellRangeStyle; its column class is A's StyleEntry2; no caller.
 	internal static void WriteContainer(XmlTextWriter writer, CellRangeStyle style)
 	{
 		writer.WriteStartElement("Container");
@@ -27,7 +27,7 @@ internal partial class SheetXmlWriter8
 #endif
 
 #if AUTOFILTER_B
-	// Out: B twin of SheetXmlWriter9.WriteSpreadsheetNode (SheetXmlWriter9.3.cs); its column class is A's StyleEntry2.
+	// Out: B twin of SheetXmlWriter9.WriteSpreadsheetNode (SheetXmlWriter9.WriteTreeNode.cs); its column class is A's StyleEntry2.
 	private static void WriteEntry(XmlTextWriter writer, SheetCellState state)
 	{
 		writer.WriteStartElement("Entry");

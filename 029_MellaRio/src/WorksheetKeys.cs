@@ -668,7 +668,7 @@ internal enum Alignment5
     TwoCell = 2,
     // CellStyle9.2 switches to Relative for the cell-based values as its twin CellStyle9.6 switches to MoveAndSize
     Relative = 2,
-    // the print-comments setting: WorksheetXmlWriter writes it unless it is 1, its twin SheetXmlWriter9.5 unless it is Vertical, the
+    // the print-comments setting: WorksheetXmlWriter writes it unless it is 1, its twin SheetXmlWriter9.WriteHeaderXml unless it is Vertical, the
     // readers' defaults are Default and Top; InPlace and AtEnd after None in the order of ECMA-376 ST_CellComments (none, asDisplayed, atEnd)
     Default = 1,
     Top = 1,
