@@ -1,4 +1,4 @@
-// Written from its callers (SpreadsheetFunctions.21 ParseCellRange; the twin renderings FormulaEvaluator2 and
+// Written from its callers (SpreadsheetFunctions.FindSeparatorIndex ParseCellRange; the twin renderings FormulaEvaluator2 and
 // FormulaEvaluator.18.2, out, ask the sheet the same through RowCountSource.GetRowCount / ISupportsColumnCount): how far a
 // whole-column range (A:A) or whole-row range (1:1) reaches on the sheet the calc engine holds, the sheet's used rows and
 // columns, as the out adapter WorksheetProxy (2.cs) tells them (LastUsedRow/LastUsedColumn).
