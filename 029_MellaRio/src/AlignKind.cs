@@ -6,7 +6,7 @@ internal enum AlignKind
     Kind0 = 0,
     Kind1 = 1,
     Kind2 = 2,
-    // how blank cells plot, on the codes SpreadsheetRecordReader.6 reads ([MS-XLS] ShtProps mdBlank: 0 gap, 1 zero, 2 interpolated)
+    // how blank cells plot, on the codes SpreadsheetRecordReader.ReadCell reads ([MS-XLS] ShtProps mdBlank: 0 gap, 1 zero, 2 interpolated)
     Gap = Kind0,
     Zero = Kind1,
     Interpolated = Kind2,

@@ -3,7 +3,7 @@
 // Underline() return: an area (Animator) and a line (StyleSource2) bound back to it. Declared nowhere under this name. Its
 // twin in the other chart rendering is WorkbookPartHost (ChartOptions.LeftBorder()/RightBorder()): ChartItem reads its
 // ExistingFontPart/FontPart/ExistingFillPart/FillPart where StyleFormat reads ysf()/ysg()/yse()/ysd() (ChartItem.cs
-// 275/318/355/401, StyleFormat.cs 211/254/290/331); the B reader SpreadsheetRecordReader.4 ReadSheetRecords fills FillPart
+// 275/318/355/401, StyleFormat.cs 211/254/290/331); the B reader SpreadsheetRecordReader.ReadRecord ReadSheetRecords fills FillPart
 // from LineFormat (4103) and FontPart from AreaFormat (4106). yse(BookRecord) is the copy ChartFormat.CopyFrom calls
 // (WorkbookPartHost.CopyFrom). Only the members built callers use: no caller here names the twin's border part. The area
 // and line are made and copied as LayerState makes and copies its own (GetAnimator/GetBindingTracker/CopyFrom). The

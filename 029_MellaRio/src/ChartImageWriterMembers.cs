@@ -167,7 +167,7 @@ internal partial interface FormulaBase
     ArrayList ReadValues(bool numeric, bool useValues, ref bool hasError);
 }
 
-// The (ArrayList), (ValueKind4) and copy forms (SpreadsheetRecordReader.2, mtasm, CellEntry.CopyFrom) set the value list, the
+// The (ArrayList), (ValueKind4) and copy forms (SpreadsheetRecordReader.ReadGroupedRecords, mtasm, CellEntry.CopyFrom) set the value list, the
 // kind and copy another formula: FormulaBuilder's values/kind and ParsedFormula's m_values/m_nameType, the fields their
 // copy methods CopyTokensFrom/RemapTokens (the same statements) take over first.
 internal partial class FormulaBuilder

@@ -1,5 +1,5 @@
 // Written from its caller (SpreadsheetRecordWriter.WriteOptions, the radar chart groups): the chart RADAR record
-// (0x103E), the reverse of SpreadsheetRecordReader.5 ProcessTwoFlagsRecord (bit 1 Shadow, bit 2 Reversed), laid out as its
+// (0x103E), the reverse of SpreadsheetRecordReader.ProcessTwoFlagRecord ProcessTwoFlagsRecord (bit 1 Shadow, bit 2 Reversed), laid out as its
 // sibling FormatRecord6 (RADARAREA) and FlagsRecord2.2.
 internal class ChartOptionsRecord : PacketBase
 {

@@ -8,7 +8,7 @@ internal enum GradientDirection : int
     // the callers' numbered names alias the placeholders of the same number
     Value0 = Direction0,
     // the bubble size: the Scatter record's wBubbleSize 1 (area) and 2 (width) read as codes 0 and 1 (BiffSheetReader.5),
-    // SpreadsheetRecordReader.5 sets SizeByArea/SizeByWidth and SheetXmlWriter.WriteRecordContent tests Width
+    // SpreadsheetRecordReader.ProcessTwoFlagRecord sets SizeByArea/SizeByWidth and SheetXmlWriter.WriteRecordContent tests Width
     SizeByArea = Direction0,
     SizeByWidth = Direction1,
     Width = Direction1,

@@ -1,5 +1,5 @@
 // Written from its caller (SpreadsheetRecordWriter.WriteOptions, the bubble and scatter chart groups): the chart
-// SCATTER record (0x101B), the reverse of SpreadsheetRecordReader.5 ProcessFormatRecord: bubble size % at 0, size kind at 2
+// SCATTER record (0x101B), the reverse of SpreadsheetRecordReader.ProcessTwoFlagRecord ProcessFormatRecord: bubble size % at 0, size kind at 2
 // (1 area, 2 width), flags at 4 (1 bubbles, 2 SizeWithWindow, 4 Reversed). The bubble groups are Kind12 and Kind13 (the
 // chart kinds run in name order: area 0-5, bar 6-11, bubble 12-13, ..., radar 57-59, scatter 60-64).
 using System;

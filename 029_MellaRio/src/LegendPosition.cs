@@ -10,7 +10,7 @@ internal enum LegendPosition : int
     Position5 = 5,
     Position8 = 8,
     Position9 = 9,
-    // display units, on the codes SpreadsheetRecordReader.4 reads (1 hundreds, 2 thousands, 5 millions, 8 billions, 9 trillions; 0 none)
+    // display units, on the codes SpreadsheetRecordReader.ReadRecord reads (1 hundreds, 2 thousands, 5 millions, 8 billions, 9 trillions; 0 none)
     // and the powers Formatter.ToStatusCode gives the numbered names (Value1 -2, Value2 -3, Value5 -6, Value8 -9, Value9 -12; 3, 4, 6, 7 the steps between)
     None = Position0,
     Hundreds = Position1,

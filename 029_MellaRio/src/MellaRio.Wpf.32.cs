@@ -1400,7 +1400,7 @@ internal enum EdgeCode : int
     Value2 = 2,
     Value3 = 3,
     Value4 = 4,
-    // error bar value type, on the codes SpreadsheetRecordReader.7 reads ([MS-XLS] SerAuxErrBar sertm: 1 percentage, 2 fixed, 3 std deviation, 4 custom, 5 std error)
+    // error bar value type, on the codes SpreadsheetRecordReader.PositionRenderTarget reads ([MS-XLS] SerAuxErrBar sertm: 1 percentage, 2 fixed, 3 std deviation, 4 custom, 5 std error)
     Percentage = 1,
     FixedValue = 2,
     StandardDeviation = 3,

@@ -16,7 +16,7 @@ internal partial class SheetContext
 
     internal ThemedPanel pvr() { return EnsuredPanel; }
 
-    // MS-XLS Chart3d fWalls2D (bit 5 of the flags: SpreadsheetRecordReader.5 reads it, ParameterBlock writes it): the one
+    // MS-XLS Chart3d fWalls2D (bit 5 of the flags: SpreadsheetRecordReader.ProcessTwoFlagRecord reads it, ParameterBlock writes it): the one
     // 3-D-only option of the chart, kept only for 3-D kinds as the fWalls2D field is ignored for others.
     internal bool HasFlatWalls() { return IsFormOption; }
 

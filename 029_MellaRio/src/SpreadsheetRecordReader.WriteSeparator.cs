@@ -1,4 +1,4 @@
-// Written from its callers (SpreadsheetRecordReader.cs ReadRecords, SpreadsheetRecordReader.7 ReadCellStyle), as the
+// Written from its callers (SpreadsheetRecordReader.cs ReadRecords, SpreadsheetRecordReader.PositionRenderTarget ReadCellStyle), as the
 // twin chart-substream reader does it (BiffSheetReader.cs ParseRecords / BiffSheetReader.9, out of the build):
 // - the EOF record (0x0A) that ends the chart substream: its two-byte length (0) is stepped over (BiffSheetReader.9 EndSectionA)
 //   before the read chart is settled;

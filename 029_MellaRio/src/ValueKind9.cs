@@ -12,7 +12,7 @@ internal enum ValueKind9
     Value1 = Kind1,
     Value2 = Kind2,
     Value3 = Kind3,
-    // the error-bar directions: SpreadsheetRecordReader.7 reads Plus/Minus from the record and sets Both when both come; EntryIndexer.TryParseNumber
+    // the error-bar directions: SpreadsheetRecordReader.PositionRenderTarget reads Plus/Minus from the record and sets Both when both come; EntryIndexer.TryParseNumber
     // writes the minus list for 0 or 1 (ECMA-376 ST_ErrBarType order: both, minus, plus)
     Both = Kind0,
     Minus = Kind1,

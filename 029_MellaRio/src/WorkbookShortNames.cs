@@ -162,7 +162,7 @@ internal partial class SheetContext
 
     internal BinaryPart DataTable() { return BinaryPart; }
 
-    // The 3-D view (MS-XLS Chart3d, read field by field by SpreadsheetRecordReader.5: anRot, anElev, pcDist, pcHeight,
+    // The 3-D view (MS-XLS Chart3d, read field by field by SpreadsheetRecordReader.ProcessTwoFlagRecord: anRot, anElev, pcDist, pcHeight,
     // pcDepth, pcGap, then fPerspective (right-angle axes when clear) and f3DScaling), the sheet-properties flags
     // byte (ptd(byte), bits 8 and 16 as ptq() reads them) and the plot growth (MS-XLS PlotGrowth: two 16.16 fixed
     // values, ScaleX/ScaleY) under the setter names.

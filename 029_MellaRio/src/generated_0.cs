@@ -442,7 +442,7 @@ internal enum RowLayout2
     Value1 = Layout1,
     Value2 = Layout2,
     Value3 = Layout3,
-    // the tick marks: SpreadsheetRecordReader.4 switches the Tick record's bytes 0-3 to None, Inside, Outside, Cross and MellaRio.2
+    // the tick marks: SpreadsheetRecordReader.ReadRecord switches the Tick record's bytes 0-3 to None, Inside, Outside, Cross and MellaRio.2
     // writes them back (MS-XLS Tick tktMajor/tktMinor: 0 none, 1 inside, 2 outside, 3 cross)
     None = 0,
     Inside = 1,
@@ -1140,7 +1140,7 @@ internal enum ViewMode4
     Value1 = Mode1,
     Value2 = Mode2,
     Value3 = Mode3,
-    // the split types: SpreadsheetRecordReader.5 and VariantPacket read and write the BopPop split code as 0 Position,
+    // the split types: SpreadsheetRecordReader.ProcessTwoFlagRecord and VariantPacket read and write the BopPop split code as 0 Position,
     // 1 Value, 2 Percent, 3 Custom (MS-XLS BopPop split), the codes ParseCategory/DescribeCategory take
     Custom = Mode3,
     Percent = Mode2,
