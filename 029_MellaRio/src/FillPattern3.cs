@@ -48,7 +48,7 @@ internal enum FillPattern3
     // the callers' other names: no number of theirs reaches a file (a view mode, a placement); fresh values after the placeholders
     Default = 19,
     ok = 20,
-    // aofn2: StyleFactory.10 builds the same styles as its twin StyleFactory.8, which sets FillPattern3.Solid
+    // aofn2: StyleFactory.CreatePlainSheet builds the same styles as its twin StyleFactory.BuildTwoCellLabelStyle, which sets FillPattern3.Solid
     aofn2 = Solid,
     // horizontal: no number of its caller's reaches a file; a fresh value after the others
     horizontal = 21

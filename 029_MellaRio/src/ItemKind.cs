@@ -85,8 +85,8 @@ internal enum ItemKind
 	Triangle = 42,
 	Unknown = 43,
 	Unspecified = 44,
-	// the built-in cell styles' names (StyleFactory.8 passes Hair, MediumDashed and Thick to the alignment setter,
-	// its twin StyleFactory.10 aozt2, aozt3 and aozt4 at the same places): no number of theirs is known; fresh values
+	// the built-in cell styles' names (StyleFactory.BuildTwoCellLabelStyle passes Hair, MediumDashed and Thick to the alignment setter,
+	// its twin StyleFactory.CreatePlainSheet aozt2, aozt3 and aozt4 at the same places): no number of theirs is known; fresh values
 	Hair = 45,
 	MediumDashed = 46,
 	Thick = 47,

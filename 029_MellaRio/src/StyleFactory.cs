@@ -2,7 +2,7 @@ using System.Drawing;
 
 internal partial class StyleFactory
 {
-  // FirstColumn to SixthColumn are declared in StyleFactory.4.cs.
+  // FirstColumn to SixthColumn are declared in StyleFactory.FirstColumn.cs.
   internal static CellFormat7 CreateEnabled (WorkbookContext workbook)
   {
     CellFormat7 style = new CellFormat7(workbook);
