@@ -49,7 +49,7 @@ internal partial class CellFormat7
     this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
   }
 
-  // The same by the edge (TableStyleFactory.8): the edges in SetCustomValue's order (the border slots of CellBorders),
+  // The same by the edge (TableStyleFactory.CreateTableStyleVariant1): the edges in SetCustomValue's order (the border slots of CellBorders),
   // 63 and 64 being its kinds 7 and 8.
   internal void apam(BorderEdge edge, string value, ColorKind colorKind, int colorValue, double tint)
   {
