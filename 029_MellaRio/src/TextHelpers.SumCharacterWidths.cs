@@ -2,7 +2,7 @@ using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
 // Written from its caller (Cell.ParseFormula ComputeHash): the pixel width of a cell's text in the cell's font, the
-// statements of MeasureCellText (TextHelpers.2.cs) read from a FontInfo2 (the cell format's font) instead of a FontFormat.
+// statements of MeasureCellText (TextHelpers.SplitRespectingQuotes.cs) read from a FontInfo2 (the cell format's font) instead of a FontFormat.
 internal partial class TextHelpers
 {
     internal static int SumCharacterWidths(string text, FontInfo2 font)
