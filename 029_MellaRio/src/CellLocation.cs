@@ -1,5 +1,5 @@
 // Written from its callers: the internal icon set kind of conditional formats (ColorLegend.Kind, icon criteria, the .xls CF12
-// icon set byte via ValueConverter2.3). Values 0-16 in the code's own order (ValueConverter2.3 ToCode/ParseVerticalAlignment,
+// icon set byte via ValueConverter2.StylesContentType). Values 0-16 in the code's own order (ValueConverter2.StylesContentType ToCode/ParseVerticalAlignment,
 // MS-XLS iIconSet); 17-20 follow in the x14 ST_IconSetType order (MS-XLSX), 21 values as CellTokenMapper.ParseErrorCode's name table holds.
 // Default is the ECMA-376 default icon set (3TrafficLights1); Custom (icons chosen per stop) has no number in the code or the
 // specs: own number, in memory only.

@@ -458,7 +458,7 @@ internal enum FillKind2
     Pattern,
     Gradient,
     // the pivot-field subtotal functions are flag bits: WorksheetXmlWriter.3 tests (FillKind2)0/2/4/128/.../2048 and counts bits 1-13 of
-    // the field's flags; ValueConverter2.3 maps the item-type codes 1-12 to them in MS-XLS order (Sxvd grbitSub: fDefault 0x1, fSum 0x2,
+    // the field's flags; ValueConverter2.StylesContentType maps the item-type codes 1-12 to them in MS-XLS order (Sxvd grbitSub: fDefault 0x1, fSum 0x2,
     // fCounta 0x4, fAverage 0x8, fMax 0x10, fMin 0x20, fProduct 0x40, fCount 0x80, fStdev 0x100, fStdevp 0x200, fVar 0x400, fVarp 0x800)
     Automatic = 0x1,
     Sum = 0x2,

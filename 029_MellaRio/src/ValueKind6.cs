@@ -202,7 +202,7 @@ internal enum ValueKind6
 	Token63 = Value63,
 	Token64 = Value64,
 	Token65 = Value65,
-	// names the code gives no number and no file stores (ValueConverter2.3 maps the file's codes itself): fresh values after the placeholders
+	// names the code gives no number and no file stores (ValueConverter2.StylesContentType maps the file's codes itself): fresh values after the placeholders
 	Average = 66,
 	Conditional = 67,
 	Count = 68,

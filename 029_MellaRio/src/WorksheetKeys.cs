@@ -1127,7 +1127,7 @@ internal enum ValueKind3
     AutomaticMaximum = AutoMax,
     AutomaticMax = AutoMax,
     AutoMaximum = AutoMax,
-    // the conditional-format rule types: FormulaCell.2 numbers them as its twin FormulaCell3 numbers RecordKind (the file rule type 1/2 read as 0/1, the formula builder 5..16, as RecordKind takes them); ValueConverter2.3 and RecordWriter4.3 name them
+    // the conditional-format rule types: FormulaCell.2 numbers them as its twin FormulaCell3 numbers RecordKind (the file rule type 1/2 read as 0/1, the formula builder 5..16, as RecordKind takes them); ValueConverter2.StylesContentType and RecordWriter4.3 name them
     CellIs = 0,
     CellValue = 0,
     Expression = 1,
@@ -1581,7 +1581,7 @@ internal enum ChartKind
     Value1 = Kind1,
     Value2 = Kind2,
     Value3 = Kind3,
-    // ValueConverter2.3 ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.LayoutLabels/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
+    // ValueConverter2.StylesContentType ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.LayoutLabels/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
     Value4 = 4,
     Value5 = 5,
     Value6 = 6,
