@@ -1,5 +1,5 @@
 // Written from its callers (for WorkbookContext.rgy()/DifferentialFormats()): the workbook's differential
-// formats (DXF), the list conditional formats (dxfId: WorksheetReader6.11, RecordParser), pivot formats (SxDXF, record 244:
+// formats (DXF), the list conditional formats (dxfId: WorksheetReader6.ReadRecordTree, RecordParser), pivot formats (SxDXF, record 244:
 // WorkbookRecordParser -> SheetCursor.Locate, SheetRecordWriter.EmitAnnotation, SheetCursor.Next), table style elements
 // (SheetRegion) and colour filters (CellStyle10) index; the .xlsx styles reader (WorksheetReader3.ReadDxfs) and the .xlsb
 // styles reader (SheetRecordReader) append them in file order.

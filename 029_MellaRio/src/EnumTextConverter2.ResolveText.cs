@@ -6,7 +6,7 @@
 //   distributed), the vertical attribute (ChannelState.Tag) on its Alignment() (bits 3-5: top, center, bottom, justify,
 //   distributed); the values of ECMA-376 ST_HorizontalAlignment / ST_VerticalAlignment, a text not listed giving the
 //   attribute's default (general / bottom) as the other lenient parsers here give theirs;
-// - the data validation's IME mode (WorksheetReader6.6 ReadFormat: SharedFormula.Style, the CellStyle13 codes of
+// - the data validation's IME mode (WorksheetReader6.ReadFormat ReadFormat: SharedFormula.Style, the CellStyle13 codes of
 //   [MS-XLS] DV mdImeMode), ECMA-376 ST_DataValidationImeMode, default noControl;
 // - the preset colour name RecordXmlWriter.WriteCellValueOrNode writes for a colour when asked to (null: no preset of that
 //   ARGB, the caller writes the RGB value instead): the named colours (ColorPalette3.AliceBlue's table) in the camel case of

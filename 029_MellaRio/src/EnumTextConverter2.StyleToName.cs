@@ -1,7 +1,7 @@
 // Written from their callers:
 // - SheetXmlWriter9.WriteRows WriteCell (a data validation's IME mode, SharedFormula.Style, written when not the default): the text of
 //   the CellStyle13 IME mode codes ([MS-XLS] DV mdImeMode), the reverse of ParseNumberFormat (in another partial, which
-//   WorksheetReader6.6 reads the attribute with); ECMA-376 ST_DataValidationImeMode;
+//   WorksheetReader6.ReadFormat reads the attribute with); ECMA-376 ST_DataValidationImeMode;
 // - SheetXmlWriter4 (the table part's type, SheetRegion.Host(), written when not the default): the source type of the table
 //   as NodeReader reads it ([MS-XLSB] BrtBeginList lt through ContentTypeCatalog.SortOrderFromCode: 0 range and 1 list give
 //   Policy0, 2 XML map Policy2, 3 query table Policy3); ECMA-376 ST_TableType, default worksheet.

@@ -1,4 +1,4 @@
-// Written from its caller: the conditional-format reader (WorksheetReader6.10) finds the pivot table
+// Written from its caller: the conditional-format reader (WorksheetReader6.ReadRootAttributes) finds the pivot table
 // a pivot rule's first range starts in. A table's area is the rectangle BaseIndex..FirstRow by BaseColumn..ColumnSpan
 // (the rows and columns WorkbookRecordParser reads from the view record, the rectangle CellRangeScanner.Lookup tests);
 // the first table holding the cell, or null (the caller then leaves the rule alone).

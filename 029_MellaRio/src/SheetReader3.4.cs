@@ -6,7 +6,7 @@ internal partial class SheetReader3
 {
     #region Method
 #if AUTOFILTER_B
-    // Out: B twin of WorksheetReader6.4's filter-column reader over CellRangeStyle (called from ReadGroup, SheetReader3.3.cs:287); its column class is A's StyleEntry2.
+    // Out: B twin of WorksheetReader6.ReadFilterColumn's filter-column reader over CellRangeStyle (called from ReadGroup, SheetReader3.3.cs:287); its column class is A's StyleEntry2.
     private static void ReadElement(XmlTextReader reader, CellRangeStyle style)
     {
         int key = 10;

@@ -1,4 +1,4 @@
-// Written: the .xlsx conditional-format readers WorksheetReader6.11 (ReadRecordTree) calls for a
+// Written: the .xlsx conditional-format readers WorksheetReader6.ReadRecordTree (ReadRecordTree) calls for a
 // rule's icon set (ReadSheet), colour scale (ReadCellRange) and data bar (ReadFormatRecord; with isExtension the x14
 // data bar of a rule already read). Ported from the out B twin SheetReader3.13 (ReadTable, ReadSeries,
 // ReadDisplayOptions; cfvo: SheetReader3.12 ReadValueElement) onto the A model as the .xlsb reader RecordParser

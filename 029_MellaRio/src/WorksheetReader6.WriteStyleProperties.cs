@@ -1,5 +1,5 @@
 // Written from its callers: the styles reader's dxfs (WorksheetReader3.ReadDxfs) and the
-// conditional-format reader's rule style (WorksheetReader6.11) read a dxf element with ReadTableDefinition and put its
+// conditional-format reader's rule style (WorksheetReader6.ReadRecordTree) read a dxf element with ReadTableDefinition and put its
 // parts on a new CellFormat7. The parts go on as WorksheetReader3.ApplyXf/ApplyFill/ApplyBorder put a cell xf's on:
 // font (only the properties the dxf names, CellStyle8.ExportTo), number format, fill, border, alignment, protection;
 // a part the dxf lacks is left alone (a numFmt without formatCode reads as a record with no name).
@@ -61,7 +61,7 @@ internal partial class WorksheetReader6
 		columnCount = lastColumn - firstColumn + 1;
 	}
 
-	// A data validation's errorStyle (ReadFormat, WorksheetReader6.6) as SharedFormula.ResultMode: the three styles of
+	// A data validation's errorStyle (ReadFormat, WorksheetReader6.ReadFormat) as SharedFormula.ResultMode: the three styles of
 	// AccessMode (stop, the default, warning, information), as PacketCodec reads them from the DV record.
 	private static AccessMode ParseErrorStyle(string text)
 	{
