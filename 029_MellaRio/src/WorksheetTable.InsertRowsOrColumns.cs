@@ -1,5 +1,5 @@
 // Written from its callers (TableXmlReader reads the table's style info and totals attributes, TableXmlWriter.2
-// writes them): the table's show-* style flags and header/totals getters over the fields WorksheetTable.2 holds; and
+// writes them): the table's show-* style flags and header/totals getters over the fields WorksheetTable.SetIndex holds; and
 // from UpdateRange (rows or columns inserted into or removed from the sheet; option = rows, as in the twin
 // XlsListObject.UpdateLocation): the table's place moves or grows/shrinks with them. Only the range changes: the
 // column list is not grown or cut for columns inserted or removed inside the table.

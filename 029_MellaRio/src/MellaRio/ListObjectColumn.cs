@@ -1,4 +1,4 @@
-// Written from its callers (the sheet's tables on the .xlsx path: WorksheetTable.2 makes a column per cell of
+// Written from its callers (the sheet's tables on the .xlsx path: WorksheetTable.SetIndex makes a column per cell of
 // the header row and clones them; TableXmlReader reads the tableColumn attributes into them; TableXmlWriter.2 writes
 // them back; WorksheetPartWriter.WriteListObjects and XlsWorksheet.ListObjects hand out the sheet's tables; the
 // converters of 050/013 copy them into lists). The totals row function takes the names of ECMA-376 Part 1, 18.18.84
