@@ -1,5 +1,5 @@
 // Written from its callers: the name lists the xlsx conditional format reader
-// (WorksheetXmlReader.24) maps attribute values through by position: iconSet (ST_IconSetType, ECMA-376 Part 1,
+// (WorksheetXmlReader.ReadColorScale) maps attribute values through by position: iconSet (ST_IconSetType, ECMA-376 Part 1,
 // 18.18.42, in the order of the IconSetType enum) and cfvo type (ST_CfvoType, 18.18.15, with the x14 autoMin/autoMax,
 // in the order of the ConditionValueType enum).
 internal sealed partial class ConditionalFormatNames

@@ -1,8 +1,8 @@
 // Written from its callers: the names the fills and borders readers of the xlsx styles part
-// (WorksheetXmlReader.19) compare with (ECMA-376 Part 1, 18.8.32 patternFill, 18.8.4 border, 18.8.24 gradientFill).
+// (WorksheetXmlReader.ParseColorList) compare with (ECMA-376 Part 1, 18.8.32 patternFill, 18.8.4 border, 18.8.24 gradientFill).
 // Fill/BackGround are the pattern fill's fgColor/bgColor as the styles writer (WorksheetXmlWriter5.13) writes them;
 // IllegalCharsSheet is the name ParseLineStyle checks its border element against. Also the cell formula type
-// WorksheetXmlReader.20 parses the f element's t attribute into.
+// WorksheetXmlReader.ReadRow parses the f element's t attribute into.
 internal static class ConstStrings
 {
     public const string Color = WorksheetXmlWriter5.FontColorElement;
@@ -32,7 +32,7 @@ internal enum XLSXFillAttributes
 namespace MellaRio
 {
     // The type of a cell formula (ST_CellFormulaType, ECMA-376 Part 1, 18.18.6), parsed from the f element's t attribute
-    // by name (WorksheetXmlReader.20).
+    // by name (WorksheetXmlReader.ReadRow).
     internal enum XLSXFormulaType
     {
         normal,

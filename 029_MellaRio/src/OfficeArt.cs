@@ -1,4 +1,4 @@
-// Written from its caller (WorksheetXmlReader.12, the picture reader): the picture's child tags as that reader
+// Written from its caller (WorksheetXmlReader.ReadBounds, the picture reader): the picture's child tags as that reader
 // handles them. cNvPr: the non-visual part ReadShapeElement reads; controlProps: the fill whose children are the
 // blip, crop, stretch and tile (ReadBitmapProperties); embed: the blip's relation id attribute; blipFill: the
 // element the blip's sub-nodes are wrapped in when kept (read back only by the same reader).

@@ -1,4 +1,4 @@
-// Rest of WorksheetXmlReader: the names under which its part readers (WorksheetXmlReader.2 .. .29) use the fields of
+// Rest of WorksheetXmlReader: the names under which its part readers (WorksheetXmlReader.ReadFileVersion .. .29) use the fields of
 // WorksheetXmlReader.cs (the workbook, its formula parser, the theme colours, the indexed colour slot, the sheet read).
 internal partial class WorksheetXmlReader
 {

@@ -1,4 +1,4 @@
-// Written from its caller (WorksheetXmlReader.12, the picture reader): the picture's macro attribute and the
+// Written from its caller (WorksheetXmlReader.ReadBounds, the picture reader): the picture's macro attribute and the
 // relationships namespace its blip's embed attribute lives in, under the names that file gives them.
 internal partial class WorksheetXmlReader
 {

@@ -1,5 +1,5 @@
 // Written from its callers: the rest of WorksheetXmlReader the styles and defined names readers
-// (WorksheetXmlReader.4) and the VML drawing reader (.14) use: the shape parsers by type (aprv), the differential formats read with the styles part (apsd, the reader's cellStyles list)
+// (WorksheetXmlReader.ReadDefinedNames) and the VML drawing reader (.14) use: the shape parsers by type (aprv), the differential formats read with the styles part (apsd, the reader's cellStyles list)
 // and one definedName element as name, formula text and scope (ECMA-376 Part 1, 18.2.5).
 using System.Text;
 using System.Xml;

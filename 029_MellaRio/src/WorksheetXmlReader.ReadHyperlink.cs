@@ -1,4 +1,4 @@
-// Written from its caller: the sheet's hyperlinks element (WorksheetXmlReader.25, which skips each
+// Written from its caller: the sheet's hyperlinks element (WorksheetXmlReader.ReadPageSetup, which skips each
 // hyperlink after this reader) read back as WorksheetXmlWriter5.WriteHyperLink (WorksheetXmlWriter5.22) writes them: ref
 // the cell range; r:id a relation whose target is the address of a link out of the workbook (the relation used up here,
 // as ReadBackgroundImage uses up its own), with location its sub-address; no r:id, a link into the workbook with location

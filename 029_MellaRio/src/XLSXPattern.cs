@@ -1,6 +1,6 @@
 // Enum held by no folder: the pattern names of an xlsx fill (patternFill patternType, ECMA-376 ST_PatternType)
 // in the order of their numbers, which are ExcelPatternType's: the styles reader parses a name into it and
-// casts it to ExcelPatternType, the styles writer casts back and writes the name (WorksheetXmlReader.19,
+// casts it to ExcelPatternType, the styles writer casts back and writes the name (WorksheetXmlReader.ParseColorList,
 // XlsWorkbook.Formatting).
 internal enum XLSXPattern
 {

@@ -1,4 +1,4 @@
-// Written from its callers: the names the sheet part readers of WorksheetXmlReader.10 compare
+// Written from its callers: the names the sheet part readers of WorksheetXmlReader.ReadIgnoredErrors compare
 // with (ECMA-376 Part 1, 18.3.1: ignoredErrors/ignoredError sqref, customProperties/customPr name r:id, drawing,
 // legacyDrawing, legacyDrawingHF r:id), as the sheet writer WorksheetXmlWriter5 writes them where it holds them.
 // Worksheet_repeating_range_tag is the sign a negative number starts with (ParseIntegerValue reads it as signed).

@@ -1,5 +1,5 @@
 // Written from its callers: the names the legacy drawing and comments readers of
-// WorksheetXmlReader.14 compare with: the comments part (ECMA-376 Part 1, 18.7: authors/author, commentList/comment),
+// WorksheetXmlReader.ReadShapeRelation compare with: the comments part (ECMA-376 Part 1, 18.7: authors/author, commentList/comment),
 // the VML shape attributes (id, type, o:spt; ECMA-376 Part 4, 19.1) and the r:id of a shape's relation. Reader and Id
 // are the argument names of the readers' checks; DefaultShapeId is the key of a shape written without an id.
 internal static class XmlReaderStrings

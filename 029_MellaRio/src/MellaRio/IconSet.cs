@@ -1,6 +1,6 @@
 // Written from its callers: the public icon set of a conditional format (IConditionalFormat.IconSet,
 // ConditionalFormatRule.IconSet), standing over an IIconSet as DataBar/ColorScale stand over theirs; the xlsx reader
-// (WorksheetXmlReader.23 ReadRuleContent) and writer (XLS.FormatSerialization) reach the inner set through Wrapped.
+// (WorksheetXmlReader.ReadConditionalFormattings ReadRuleContent) and writer (XLS.FormatSerialization) reach the inner set through Wrapped.
 using MellaRio.Core;
 
 namespace MellaRio

@@ -1,5 +1,5 @@
 // Written from its callers: the element and attribute names the styles, shared strings and
-// defined names readers of WorksheetXmlReader.4 compare with. Each is the name the xlsx writer WorksheetXmlWriter5
+// defined names readers of WorksheetXmlReader.ReadDefinedNames compare with. Each is the name the xlsx writer WorksheetXmlWriter5
 // writes (ECMA-376 Part 1, 18.8 styles, 18.4 shared strings, 18.2 workbook); reader is the readers' argument name.
 namespace MellaRio.Core.Parsing
 {
@@ -28,7 +28,7 @@ namespace MellaRio.Core.Parsing
         public const string si = WorksheetXmlWriter5.SharedStringItemElement;
 
         // Conditional formats (18.3.1: cfRule, colorScale, iconSet, cfvo, color; x14 cfIcon, iconSet custom) as
-        // WorksheetXmlReader.24 reads them; gte="0" turns the greater-or-equal test of a cfvo off.
+        // WorksheetXmlReader.ReadColorScale reads them; gte="0" turns the greater-or-equal test of a cfvo off.
         public const string rule = ConditionalFormatNames.RULE;
         public const string colorScale = ConditionalFormatNames.ColorScaleType;
         public const string iconSet = ConditionalFormatNames.IconSetType;

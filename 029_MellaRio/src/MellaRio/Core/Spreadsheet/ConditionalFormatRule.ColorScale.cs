@@ -1,5 +1,5 @@
 // Written from its callers: the colour scale of a conditional format rule (cfRule colorScale), which the
-// xlsx reader (WorksheetXmlReader.23 ReadRuleContent -> ReadColorScale: cfvo points, then one colour per point) fills and the
+// xlsx reader (WorksheetXmlReader.ReadConditionalFormattings ReadRuleContent -> ReadColorScale: cfvo points, then one colour per point) fills and the
 // xlsx writer (XLS.FormatSerialization SerializeColorScale) writes, both through ColorScale.Wrapped, as the rule's IconSet
 // (ConditionalFormatRule) stands over its IconSetRule. The built files hold no IColorScale list (ColorScale2.2.cs and
 // ConditionalColorScale.cs, out, wrap one held nowhere), so ColorScaleRule is that list: the points in order, minimum first.

@@ -1,4 +1,4 @@
-// Written from its caller: the .xlsx shared-strings reader (WorksheetXmlReader.4,
+// Written from its caller: the .xlsx shared-strings reader (WorksheetXmlReader.ReadDefinedNames,
 // ReadSharedStringIndexes) hands the table the strings' file index -> table index map (the entries that landed on an
 // index other than their own, duplicates read into one entry) under the name SST: the map IndexMap keeps.
 using System.Collections.Generic;

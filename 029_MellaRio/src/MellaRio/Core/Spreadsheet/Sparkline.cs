@@ -1,5 +1,5 @@
 // Written from their callers (SparklineCollection makes one per row or column of a data range;
-// WorksheetXmlReader.8 reads one from an x14:sparkline element and SparklineGroupsWriter writes it back; the reader
+// WorksheetXmlReader.ReadSparklines reads one from an x14:sparkline element and SparklineGroupsWriter writes it back; the reader
 // hands a group's sparklines over as ISparklines): a sparkline, the data it draws and the cell it is drawn in.
 using MellaRio.Core.Spreadsheet;
 

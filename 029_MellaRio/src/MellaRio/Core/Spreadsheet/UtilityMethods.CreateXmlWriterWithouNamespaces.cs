@@ -1,4 +1,4 @@
-// Written from its callers (WorksheetXmlReader.12 and .14, the drawing readers of the .xlsx load): the
+// Written from its callers (WorksheetXmlReader.ReadBounds and .14, the drawing readers of the .xlsx load): the
 // writer and reader of a picture's kept sub-nodes, and a shape id read back from its escaped form.
 using System.IO;
 using System.Text;
@@ -28,7 +28,7 @@ namespace MellaRio.Core.Spreadsheet
             return XmlReader.Create(stream, settings);
         }
 
-        // An id attribute with its _xHHHH_ escapes decoded, as the shared string reader (WorksheetXmlReader.15)
+        // An id attribute with its _xHHHH_ escapes decoded, as the shared string reader (WorksheetXmlReader.ReadNamedElement)
         // decodes its texts.
         internal static string DecodeShareString(string value)
         {

@@ -1,4 +1,4 @@
-// Written from its caller: the .xlsx sheet format reader (WorksheetXmlReader.3 ReadSheetFormat)
+// Written from its caller: the .xlsx sheet format reader (WorksheetXmlReader.GetActivePane ReadSheetFormat)
 // clears this flag when the sheetFormatPr says rows are hidden by default (zeroHeight): the rows no longer stand at the
 // default row height (MS-XLS DefaultRowHeight: with fDyZero the default height is that of hidden rows). Set until cleared.
 namespace MellaRio.Core.Spreadsheet

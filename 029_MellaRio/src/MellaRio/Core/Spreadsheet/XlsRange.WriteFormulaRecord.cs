@@ -1,4 +1,4 @@
-// Written from its callers (XlsRange.ParseBoundIndex SetFormula3 / WriteFormulaRecord(array), WorksheetXmlReader.29
+// Written from its callers (XlsRange.ParseBoundIndex SetFormula3 / WriteFormulaRecord(array), WorksheetXmlReader.SetFormulaValue
 // SetArrayFormula): an array formula placed on the sheet the way the .xls reader leaves it in the cell
 // table (CellBlock2.InitializeTable keeps the ARRAY record in the row storage right after the FORMULA record of the
 // array's first cell; CellBlock2.GetArrayRecord finds it through that cell's single tExp token). Every cell of the

@@ -1,5 +1,5 @@
 // Written from its callers (XlsWorksheetCollection's row/column insert and delete over each sheet of a group,
-// WorksheetXmlReader.21 cols reader, XlsRange.ApplyFormulaArrays / OnValueChanged, XlsWorkbook.ClearAll, the xlsx custom
+// WorksheetXmlReader.ReadPalette cols reader, XlsRange.ApplyFormulaArrays / OnValueChanged, XlsWorkbook.ClearAll, the xlsx custom
 // property reader and writer): rows and columns inserted or
 // deleted by shifting the cell table (CellBlock2 opens a gap in its rows; a row storage cuts a run of its cells with
 // CreateSlice/ShiftData, renumbers it with OffsetRecords and takes it back with AppendRecords), the merged areas

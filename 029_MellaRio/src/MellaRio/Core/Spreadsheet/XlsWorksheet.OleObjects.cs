@@ -1,4 +1,4 @@
-// Written from its callers (WorksheetXmlReader.8, which adds the OLE objects it reads to the sheet's
+// Written from its callers (WorksheetXmlReader.ReadSparklines, which adds the OLE objects it reads to the sheet's
 // collection): the sheet's OLE objects, made when first asked for (OleObjects and HasOleObjects read the same field).
 namespace MellaRio.Core.Spreadsheet
 {

@@ -25,7 +25,7 @@ namespace MellaRio.Core.Spreadsheet
         internal List<ISparklineGroup> SparklineGroups { get; } = new List<ISparklineGroup>();
 
         // Freezes the panes at the cell: the rows above it and the columns left of it stay (as the xlsx pane
-        // reader WorksheetXmlReader.32 fills the PANE record and the sheet's view from xSplit/ySplit/topLeftCell).
+        // reader WorksheetXmlReader.ReadSheetView fills the PANE record and the sheet's view from xSplit/ySplit/topLeftCell).
         internal void ApplyFreeze(IXLSRange cell)
         {
             if (cell == null)

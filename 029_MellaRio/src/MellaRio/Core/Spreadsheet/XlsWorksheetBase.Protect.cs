@@ -1,5 +1,5 @@
 // Written from its callers (WorksheetXmlWriter5.5 writes the sheet protection's password hash;
-// WorksheetXmlReader.9 hands over the hash and the protected elements it read from sheetProtection): the sheet's
+// WorksheetXmlReader.ReadCells hands over the hash and the protected elements it read from sheetProtection): the sheet's
 // PASSWORD record ([MS-XLS] 2.4.191, the hash of the protection password), made when first asked for, as the
 // workbook's.
 using MellaRio.Core.Parser.Biff_Records;

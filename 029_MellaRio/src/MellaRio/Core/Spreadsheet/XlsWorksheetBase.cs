@@ -142,7 +142,7 @@ namespace MellaRio.Core.Spreadsheet
         public bool ProtectContents
         {
             get { return (Protection & SheetProtectionType.Content) != 0; }
-            // sheetProtection/@sheet as read (WorksheetXmlReader.9): sets or clears the contents flag alone.
+            // sheetProtection/@sheet as read (WorksheetXmlReader.ReadCells): sets or clears the contents flag alone.
             set
             {
                 if (value)
