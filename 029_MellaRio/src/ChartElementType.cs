@@ -45,7 +45,7 @@ internal enum ChartElementType
     // the creators' names, by the switch kind that reads their target: WorkbookPartHost's one item (its FillPart/FontPart);
     // NodeState's one item (its sorter); CellEntry's DependencyHandler (the Cell case: SheetXmlWriter.WriteNode refreshes it,
     // RecordXmlWriter's kind-8 test) and ChangeHandler (the other CellEntry kind, under both its creators' names);
-    // ChartElementFormat's EffectReflection/EffectSoftEdge (WorksheetXmlReader2.13 reads them with LineOrCreate/SecondLine)
+    // ChartElementFormat's EffectReflection/EffectSoftEdge (WorksheetXmlReader2.ReadElement reads them with LineOrCreate/SecondLine)
     Border = Element9,
     TextArea = Element3,
     CellDependency = Element8,

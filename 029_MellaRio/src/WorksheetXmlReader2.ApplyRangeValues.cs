@@ -1,4 +1,4 @@
-// Written from its callers: WorksheetXmlReader2.5 ReadSheet, the chart series reader, which passes the
+// Written from its callers: WorksheetXmlReader2.ReadSheet ReadSheet, the chart series reader, which passes the
 // (reference, cached/literal values, format code, kind) array ReadStringArray/ReadTagArray return for each of the
 // series' five data elements with two flags: (false, true) twice, (false, false) twice and (true, false) once.
 // The flags and the three series formulas follow the twin writer SheetXmlWriter.WriteNode/.4: the category and x values are
