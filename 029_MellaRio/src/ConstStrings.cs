@@ -1,6 +1,6 @@
 // Written from its callers: the names the fills and borders readers of the xlsx styles part
 // (WorksheetXmlReader.ParseColorList) compare with (ECMA-376 Part 1, 18.8.32 patternFill, 18.8.4 border, 18.8.24 gradientFill).
-// Fill/BackGround are the pattern fill's fgColor/bgColor as the styles writer (WorksheetXmlWriter5.13) writes them;
+// Fill/BackGround are the pattern fill's fgColor/bgColor as the styles writer (WorksheetXmlWriter5.WriteFont) writes them;
 // IllegalCharsSheet is the name ParseLineStyle checks its border element against. Also the cell formula type
 // WorksheetXmlReader.ReadRow parses the f element's t attribute into.
 internal static class ConstStrings

@@ -525,7 +525,7 @@ internal partial class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		m_contentTypeOverrides["/" + CorePropertiesPath] = CellTokenMapper.CorePropertiesContentType;
 		WritePart(AppPropertiesPath, writer => serializator.WriteDocumentProperties(writer));
 		m_contentTypeOverrides["/" + AppPropertiesPath] = CellTokenMapper.ExtendedPropertiesContentType;
-		// docProps/custom.xml only when the workbook has custom properties (WriteCustomProperties, WorksheetXmlWriter5.24).
+		// docProps/custom.xml only when the workbook has custom properties (WriteCustomProperties, WorksheetXmlWriter5.WriteCoreProperties).
 		CustomDocumentProperties customProperties = m_book.CustomDocumentProperties as CustomDocumentProperties;
 		bool hasCustomProperties = customProperties != null && customProperties.Count > 0;
 		if (hasCustomProperties)

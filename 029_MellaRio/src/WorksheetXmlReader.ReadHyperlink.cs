@@ -1,5 +1,5 @@
 // Written from its caller: the sheet's hyperlinks element (WorksheetXmlReader.ReadPageSetup, which skips each
-// hyperlink after this reader) read back as WorksheetXmlWriter5.WriteHyperLink (WorksheetXmlWriter5.22) writes them: ref
+// hyperlink after this reader) read back as WorksheetXmlWriter5.WriteHyperLink (WorksheetXmlWriter5.WriteHyperLinks) writes them: ref
 // the cell range; r:id a relation whose target is the address of a link out of the workbook (the relation used up here,
 // as ReadBackgroundImage uses up its own), with location its sub-address; no r:id, a link into the workbook with location
 // as its address; tooltip and display. The type follows the writer: a target under FilePathPrefix is a file (a UNC path

@@ -1,7 +1,7 @@
 // Written from its callers: the cached cell values of a sheet of an external workbook (xlsx externalLink
 // sheetData). The link reader reads its rows through the cell readers of a worksheet (WorksheetXmlReader.ReadExternSheets
 // ReadExternSheets -> ReadAttributeMap/ReadRow over IInternalWorksheet; WorksheetXmlReader.ReadRow stores a cell with no
-// value as an empty number for such a sheet), the link writer writes them back (WorksheetXmlWriter5.9
+// value as an empty number for such a sheet), the link writer writes them back (WorksheetXmlWriter5.WriteExternalLink
 // WriteWorksheetEntries -> WriteTreeTable over CellRecords). The cells go into a cell table as a worksheet's do; they
 // take the workbook's default format, rows the height of a new worksheet's rows (15 pt). An external sheet has no
 // range object: AllocatedRange is null.

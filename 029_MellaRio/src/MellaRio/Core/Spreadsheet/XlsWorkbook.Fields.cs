@@ -14,7 +14,7 @@ namespace MellaRio.Core.Spreadsheet
         // Set when the external names read hold a name twice (ExternNameCollection).
         private bool bapb;
 
-        // The pivot style the .xlsx styles part names as default (WorksheetXmlReader.ReadDefinedNames reads it, WorksheetXmlWriter5.18 writes it).
+        // The pivot style the .xlsx styles part names as default (WorksheetXmlReader.ReadDefinedNames reads it, WorksheetXmlWriter5.SerializeRichString writes it).
         private string bara;
 
         // The differential formats of the .xlsx styles part (dxfs).

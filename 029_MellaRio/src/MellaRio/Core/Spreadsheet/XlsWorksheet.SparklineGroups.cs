@@ -21,7 +21,7 @@ namespace MellaRio.Core.Spreadsheet
         internal int colCount = -1;
 
         // The sheet's sparkline groups (the x14 extension the xlsx reader WorksheetXmlReader.7 fills and the sheet
-        // writers WorksheetXmlWriter5.5 / SparklineGroupsWriter write back).
+        // writers WorksheetXmlWriter5.WriteExtensionList / SparklineGroupsWriter write back).
         internal List<ISparklineGroup> SparklineGroups { get; } = new List<ISparklineGroup>();
 
         // Freezes the panes at the cell: the rows above it and the columns left of it stay (as the xlsx pane

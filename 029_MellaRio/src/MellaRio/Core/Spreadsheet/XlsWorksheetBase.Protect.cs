@@ -1,4 +1,4 @@
-// Written from its callers (WorksheetXmlWriter5.5 writes the sheet protection's password hash;
+// Written from its callers (WorksheetXmlWriter5.WriteExtensionList writes the sheet protection's password hash;
 // WorksheetXmlReader.ReadCells hands over the hash and the protected elements it read from sheetProtection): the sheet's
 // PASSWORD record ([MS-XLS] 2.4.191, the hash of the protection password), made when first asked for, as the
 // workbook's.
