@@ -1,4 +1,4 @@
-// Written from its callers for XlsExtendedFormat (src/XlsExtendedFormat.2.cs): the rest of the
+// Written from its callers for XlsExtendedFormat (src/XlsExtendedFormat.AutomaticColor.cs): the rest of the
 // Get<Name>() / Set<Name>(value) accessors its own calls reach the explicitly implemented interface properties by
 // (CopyAlignment, CopyPattern, CopyProtection, the border line-style setters), the number format settings its twin
 // ExtendedFormat2 gives, the workbook and borders its lists (XfCollection, StyleCollection) ask for, and the two font

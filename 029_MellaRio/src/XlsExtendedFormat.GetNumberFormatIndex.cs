@@ -1,4 +1,4 @@
-// Rest of XlsExtendedFormat (src/XlsExtendedFormat.2.cs): the fields its members read and set, which no rendering of the
+// Rest of XlsExtendedFormat (src/XlsExtendedFormat.AutomaticColor.cs): the fields its members read and set, which no rendering of the
 // class declares - the XF record it wraps, its workbook, the colour objects made from the record's colour indexes
 // (CreateColorObjects), the gradient fill and the index in the workbook's format list.
 using MellaRio;
