@@ -356,7 +356,7 @@ internal class SheetSerializer
             context.RawExtension().WriteRawRecords(writer);
         }
 
-        // THEME record (XmlPartWriter.3, 2198): its builder needs the theme template (spr2558.akkp) and StyleXmlWriter, both out of the build; optional record on the .xls save path
+        // THEME record (XmlPartWriter.CreateEntryWriter, 2198): its builder needs the theme template (spr2558.akkp) and StyleXmlWriter, both out of the build; optional record on the .xls save path
 #if MELLARIO_UNSETTLED_THEME_RECORD
         if (workbook.ChartOptions.IsEnabled())
         {

@@ -6,7 +6,7 @@ WorkbookContext4 workbook;
 EvaluationContext context; 
 System.Xml.XmlDocument document; 
 string namespaceUri; 
-#if MELLARIO_STYLEPART_SOURCE_UNUSED // called by no file (XmlPartWriter.3 passes the EvaluationContext); WorkbookContext4 is declared nowhere, and its twin SpreadsheetXmlWriter.2 (out) names Workbook4, also declared nowhere
+#if MELLARIO_STYLEPART_SOURCE_UNUSED // called by no file (XmlPartWriter.CreateEntryWriter passes the EvaluationContext); WorkbookContext4 is declared nowhere, and its twin SpreadsheetXmlWriter.2 (out) names Workbook4, also declared nowhere
 internal StyleXmlWriter (WorkbookContext4 workbookContext) 
 { 
 namespaceUri="KindofGenerateEffortadherenceChartacadmicconfidentialconnectionaddress"; 
