@@ -1,4 +1,4 @@
-// Written from its callers: LabelLayout.ComputeLayoutRows ComputeLayoutRows and the bar halves BarChartRenderer.8 take
+// Written from its callers: LabelLayout.ComputeLayoutRows ComputeLayoutRows and the bar halves BarChartRenderer.ComputeSliceLabelPoint take
 // the base scale of a bar that is neither stacked nor percent-stacked from here. Declared nowhere in the ChartView rendering; the
 // PagePreview rendering holds the same statements as BarChartLayout.ComputeOverlapRatio (BarChartLayout.DrawShadowPolygon), called at the same
 // places by BarChartLayout.RenderPlot (RulerTopHost/EffectiveMinimum/ToLog/PageListHost/SegmentAt/Points/GetSample here

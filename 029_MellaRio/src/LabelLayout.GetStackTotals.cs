@@ -1,4 +1,4 @@
-// Written from its callers (for the 3-D bar shapes of LabelLayout.ComputeLayoutRows and the bar halves BarChartRenderer.8):
+// Written from its callers (for the 3-D bar shapes of LabelLayout.ComputeLayoutRows and the bar halves BarChartRenderer.ComputeSliceLabelPoint):
 // the stack totals at one point and the stack extents over all points of the chart's series list. Declared nowhere in the
 // ChartView rendering; the PagePreview rendering holds the same statements as BarChartLayout.ComputeSums/ComputeExtents
 // (BarChartLayout.DrawShadowPolygon), called at the same places by ChartLayoutHelper.LayoutChart (SegmentAt/Points/MaxSegmentCount here
