@@ -7,7 +7,7 @@ namespace MellaRio.Converter
 {
     public delegate void SheetAfterDrawnEventHandler(object sender, SheetFinishedEventArgs args);
 
-    // The lookup of the header/footer font-style codes (A, P, P+ ...) ZalviTraer.7 makes once on first use.
+    // The lookup of the header/footer font-style codes (A, P, P+ ...) ZalviTraer.RichText makes once on first use.
     internal static class ConverterLookup
     {
         internal static Dictionary<string, int> NameIndex;
