@@ -1,4 +1,4 @@
-// Rest of CellEditor (src/CellEditor.cs, CellEditor-2.cs: a chart element's text settings), written from its callers (the
+// Rest of CellEditor (src/CellEditor.cs, CellEditor.Records.cs: a chart element's text settings), written from its callers (the
 // chart record readers and writers): the short names they read and set the text angle, number format string and format
 // index, linked-to-source flag, font, scale, background mode and reading order under.
 internal partial class CellEditor

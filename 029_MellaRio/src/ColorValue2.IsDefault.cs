@@ -18,7 +18,7 @@ internal partial class ColorValue2
 
     internal bool IsAutoColor() => this.IsSystem();
 
-    // SetModified(true) after copying a font of the workbook list (CellEditor-2), where the twins CellFormat3 and ViewNode
+    // SetModified(true) after copying a font of the workbook list (CellEditor.Records), where the twins CellFormat3 and ViewNode
     // write fqe(true), the theme-based flag.
     internal void SetModified(bool value) => this.IsThemeBased = value;
 
