@@ -2,7 +2,7 @@
 // (EnumTextConverter2.WrapValue.cs) sets and the part writers read (SheetXmlWriter9/12, RowSetXmlWriter, DataTableWriter,
 // WorksheetXmlWriter/2, PackageLoader, WorkbookPackageReader), declared nowhere. They are the fields of the twin
 // CellTokenMapper (CellTokenMapper.cs: IsReady, IsActive, CachedValue1..4), set in the same order by its static
-// constructor (CellTokenMapper_.cs): one set of values, kept by CellTokenMapper.
+// constructor (CellTokenMapper.Paths.cs): one set of values, kept by CellTokenMapper.
 internal partial class EnumTextConverter2
 {
     internal static bool IsFirstRun
