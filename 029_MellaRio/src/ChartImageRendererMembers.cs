@@ -1,4 +1,4 @@
-// Written from its callers (the chart-to-image writer EntryIndexer.TryParseNumber and EntryIndexer-Select13): the chart
+// Written from its callers (the chart-to-image writer EntryIndexer.TryParseNumber and EntryIndexer.Nodes): the chart
 // interfaces' members those writers set, forwarded to what the implementers hold under their own names. The writers' hashed
 // names __n<k> are sha256 of k, the k-th member with the same parameter list in the implementers' declaration order (both
 // implementers of each interface declare the same members in the same order; e.g. IWorkbookStream's parameterless member

@@ -235,7 +235,7 @@ internal partial class ElementStyle
     }
 }
 
-// The point's data label the chart writer fills (EntryIndexer-Select13 WriteNode/WriteNodeAtLevel, WriteDrawingObject):
+// The point's data label the chart writer fills (EntryIndexer.Nodes WriteNode/WriteNodeAtLevel, WriteDrawingObject):
 // the one IWorkbookStream a point holds, LayoutNode's footer renderer and ShapeElement's ChildShapesView().
 internal partial interface IWorkbookObject
 {

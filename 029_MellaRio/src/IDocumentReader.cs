@@ -1,5 +1,5 @@
 // Written from its callers: IDocumentReader, the display-unit label of a value axis that the chart-to-image
-// renderer (EntryIndexer.WriteRichTextRuns WriteCellContent, EntryIndexer-Select13) fills through the axis' PageBreaks() (CellWriter2).
+// renderer (EntryIndexer.WriteRichTextRuns WriteCellContent, EntryIndexer.Nodes) fills through the axis' PageBreaks() (CellWriter2).
 // TextFormat (ChartLayout, ChartView side) and CellRenderer (LogarithmicAxis, PagePreview side) hold the members under
 // their own names, forwarded explicitly (as for IRecordReader): Render/MeasureSize draw the label when Status != 0 and
 // IsOpen, at the rotation PageNumber, aligned Primary (horizontal) and SecondaryMode (vertical).

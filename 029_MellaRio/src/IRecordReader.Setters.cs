@@ -3,7 +3,7 @@
 // FillDocumentInfo and clears it on an embedded chart's output in RenderChildren, where the second rendering of this
 // renderer (CellRecordWriter.cs, out) calls SetEnabled on its output at both places.
 // SetHasDataTable: the flag IsScrollable() reads (ChartView showLegend, PagePreview isScrollable), the one of the part
-// EntryIndexer-Select13 WriteContent fills next through DataTableView() (ChartView's legend ShapeLayout, PagePreview's
+// EntryIndexer.Nodes WriteContent fills next through DataTableView() (ChartView's legend ShapeLayout, PagePreview's
 // LayoutElement), cleared when the chart has none.
 internal partial interface IRecordReader
 {

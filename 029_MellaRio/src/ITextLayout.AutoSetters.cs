@@ -1,4 +1,4 @@
-// Written from its caller (EntryIndexer-Select13 WriteContent: SetFixed/SetHorizontalAuto/SetVerticalAuto
+// Written from its caller (EntryIndexer.Nodes WriteContent: SetFixed/SetHorizontalAuto/SetVerticalAuto
 // from the part's ViewNode IsFixed/IsHorizontalAuto/IsVerticalAuto): the setters of the three automatic-placement flags both
 // implementers hold and the interface reads back as IsWrapped()/IsVisible()/IsEnabled() (TextBoxLayout autoLeft/autoTop/
 // autoSize, CellViewport leftAuto/topAuto/sizeAuto; the explicit left/top/width/height setters clear them). The horizontal

@@ -1,5 +1,5 @@
 // Setters of the chart point the chart writer (EntryIndexer.WriteRecord), the point collections (SampleCollection.SetValues/
-// ApplyValues, SampleCollection2.UpdateValues/SetScaleFactors) and the point-format writer (EntryIndexer-Select13) call
+// ApplyValues, SampleCollection2.UpdateValues/SetScaleFactors) and the point-format writer (EntryIndexer.Nodes) call
 // through the interface, on the fields the renderers read: the value (GetWidthValue), the category number (GetScaleFactor,
 // the horizontal log pass of DrawingUtils), the bubble size (GetMinimumValue, ChartRenderer2), the category's hidden flag
 // (GetIsVisible, CellTextRenderer) and the series format's shadow flag (SerFmt fArShadow, read as GetIsHighlighted by the
