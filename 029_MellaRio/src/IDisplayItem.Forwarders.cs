@@ -1,7 +1,7 @@
 // Written from its callers: the IDisplayItem members the two chart text formats leave out, forwarded to what each
 // holds under its own name. The interface, TextStyle and ItemTextFormat declare the same run of members (font, colour,
 // caption, one bool, width, depth, enabled, auto-rotation); the bool in the fourth place is the number-format source link
-// (ItemTextFormat.IsAutoText, TextStyle.IsActive/SetActive: MellaRio.Wpf.3 clears it when it sets a fixed format text,
+// (ItemTextFormat.IsAutoText, TextStyle.IsActive/SetActive: AxisScaleSolver.MatchSequences clears it when it sets a fixed format text,
 // EntryIndexer.WriteRichTextRuns sets it from the chart's SourceLinked and sets the format only when it is false). The interface lists
 // only its getter (IsSelected); SetSourceLinked is its setter, under the loader's name.
 using System.Drawing;
