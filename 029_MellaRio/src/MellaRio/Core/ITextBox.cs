@@ -1,5 +1,5 @@
 // Written from its callers (TextBoxXmlParser reads a drawing part's text box into one; the drawing reader
-// MellaRio.Wpf.24 gets one from the sheet's Shapes.AddTextBox and sets its cell link): a shape holding text as the
+// WorksheetXmlReader.DrawingShapes gets one from the sheet's Shapes.AddTextBox and sets its cell link): a shape holding text as the
 // xlsx drawing reader fills it (alignment, rotation, lock, the text with its fonts), and a text box whose text may be
 // linked to a cell (FormulaLink, "=A1"). TextBoxShapeBase and XlsTextBoxShape hold the members.
 namespace MellaRio.Core

@@ -37,7 +37,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             return comboBox;
         }
 
-        // a new text box on the sheet: the xlsx drawing reader (MellaRio.Wpf.24 ReadShape)
+        // a new text box on the sheet: the xlsx drawing reader (WorksheetXmlReader.DrawingShapes ReadShape)
         public ITextBoxLinkShape AddTextBox()
         {
             XlsTextBoxShape textBox = new XlsTextBoxShape(AppImplementation, this);
