@@ -1,6 +1,6 @@
 // Written from its caller (ShapeXmlReader.ReadBorder, which ReadShapeProperties calls for the a:ln of a chart
 // element's c:spPr on the .xlsx chart load): the DrawingML line (DrawingML a:ln) read into the chart line
-// format, the settings ChartTextAreaWriter's a:ln writer (il7.file_0.d.cs) writes back: the width (w, EMU, 12700 a point)
+// format, the settings ChartTextAreaWriter's a:ln writer (ChartTextAreaWriter.FillProperties.cs) writes back: the width (w, EMU, 12700 a point)
 // as CustomLineWeight, the compound type (cmpd), no line (a:noFill: pattern None), the colour and alpha of an a:solidFill
 // a:srgbClr (Transparency holds the alpha, 1 opaque by default, as the marker's MarkerTransparencyValue; the writer
 // writes 1 - Transparency as the transparency), the preset dash (a:prstDash: the MS-XLS LineFormat
