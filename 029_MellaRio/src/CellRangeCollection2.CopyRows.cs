@@ -1,4 +1,4 @@
-// Written from its caller (ShapeCollection.CopyAnnotations): the row copy of the sheet's comments (yu.t5p.cs), the row
+// Written from its caller (ShapeCollection.CopyAnnotations): the row copy of the sheet's comments (CellRangeCollection2.Cells.cs), the row
 // counterpart of MoveCellsFrom: comments in the destination rows go, those of the source rows are copied with their format.
 internal partial class CellRangeCollection2
 {
