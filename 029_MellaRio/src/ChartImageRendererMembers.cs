@@ -148,7 +148,7 @@ internal partial class DataLabelRenderer
 }
 
 // The text box position: int setters 0 and 1 come after left (2) and top (3) in the writers (EntryIndexer.TryParseNumber WriteDrawingObject,
-// Select13 WriteItemProperties: left, top, "bottom", "right") and are the box's width and height in both implementers (the
+// EntryIndexer.Nodes WriteItemProperties: left, top, "bottom", "right") and are the box's width and height in both implementers (the
 // setters that clear the auto-size flag). Bool setter 4 is CellViewport.ChildContainer, TextBoxLayout.IsDefault (the one flag
 // left after IsAutoWidth/IsAutoHeight/IsAutoSize and UseChartUnits = Visible; both start true).
 internal partial interface ITextLayout
@@ -337,7 +337,7 @@ internal partial class PagePreview
     }
 }
 
-// The axis setters Select13 WriteElement calls. Each value setter is the one that clears the auto flag the writer sets
+// The axis setters EntryIndexer.Nodes WriteElement calls. Each value setter is the one that clears the auto flag the writer sets
 // just before it (ChartLayout: LowerBound clears what FitToPageEnabled sets, UpperBound calls ShowGridlinesEnabled(false),
 // LowerLimit clears what ZoomEnabled sets, UpperLimit calls CenterVertically(false); LogarithmicAxis: Interval, Step,
 // Offset, BottomMargin(double) the same). The name, tick orientation, crossing mode and direction are the one setter of
@@ -603,7 +603,7 @@ internal partial class LogarithmicAxis
     }
 }
 
-// The data table the writer fills (Select13 WriteContent: the sheet's BinaryPart): the one IPropertyHolder each implementer
+// The data table the writer fills (EntryIndexer.Nodes WriteContent: the sheet's BinaryPart): the one IPropertyHolder each implementer
 // holds, the same part PageRenderer sizes from ChartView.GetChartBorder() / PagePreview.ToolbarHost().
 internal partial interface IRecordReader
 {

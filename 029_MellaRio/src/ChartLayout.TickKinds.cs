@@ -1,4 +1,4 @@
-// Written from its callers (Select13 WriteElement): the axis writer's two tick-kind setters. Both implementers
+// Written from its callers (EntryIndexer.Nodes WriteElement): the axis writer's two tick-kind setters. Both implementers
 // hold two PaneKind setters in the same order (ChartLayout Fill/LowerFillMode, LogarithmicAxis
 // TickAlignment/TickPosition, the major and the minor tick mark); the writer sets them in that order from the element's
 // fill and line types.

@@ -1,6 +1,6 @@
 // Written from its callers (the chart-to-image renderer EntryIndexer): three more members of the output,
 // each held by both implementers under their own names.
-// IsReadOnly(bool): the setter of IsReadOnly(), the plot area's inner-layout flag (Select13 WriteItemProperties sets it from
+// IsReadOnly(bool): the setter of IsReadOnly(), the plot area's inner-layout flag (EntryIndexer.Nodes WriteItemProperties sets it from
 //   the plot area's IsCollapsed; the layouts test it beside OverlayView().IsEnabled(), ArrayConstantReader.ExtraSpacing). PagePreview
 //   holds it as IsReadOnly(bool); ChartView reads it as always true and takes no value (SetReadOnly).
 // SetRotation(int): the chart's 3-D rotation, the value ShadowSize() reads back (ChartView rotation % 360, PagePreview
