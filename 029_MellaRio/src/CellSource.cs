@@ -8,7 +8,7 @@
 // PlusValues, aokl/aoke(IRecordProperties) = MinusValues, aoke() = Elements, aokk() = Owner); the copy keeps the
 // name SheetCell.CopyFrom calls, aokb(CellSource).
 // Kind is CellKind2 as its callers name it (Custom, Fixed, Percentage, StandardDeviation, StandardError: no such members
-// there); Direction is ErrorBarSide (the callers' ValueKind11, written among the gap files).
+// there); Direction is ErrorBarSide (the callers' ValueKind11, written from its callers).
 internal class CellSource : StyleSource2
 {
     private SheetCell owner;

@@ -1,5 +1,5 @@
 // Written from its callers: the display unit of a value axis label (IDocumentReader.SetPosition, TextFormat.Style,
-// CellRenderer.RenderState, IDocumentReader among the gap files), held by no folder. Formatter.ToStatusCode gives the numbered names from the
+// CellRenderer.RenderState, IDocumentReader among the written files), held by no folder. Formatter.ToStatusCode gives the numbered names from the
 // display-unit codes of LegendPosition: the value is the power of ten the axis values are divided by, negated (hundreds -2,
 // thousands -3, millions -6, billions -9, trillions -12; 0 none). TextFormat.Name tests nine other names, one per built-in
 // unit, but its label texts are hidden strings that tell none apart, so nothing fixes which unit each stands for: they take

@@ -148,7 +148,7 @@ internal class ExcelObjectFactory : AppHost
     {
         return new MellaRio.ExcelCommentWrapper(this, owner, records, options);
     }
-#if MELLARIO_CONDFORMATS3_UNUSED // forwards to a base member AppHost does not declare (only the ICombinedRange form, in an AppHost partial among the gap files); called by no file
+#if MELLARIO_CONDFORMATS3_UNUSED // forwards to a base member AppHost does not declare (only the ICombinedRange form, in an AppHost partial among the written files); called by no file
     internal override MellaRio.Core.Spreadsheet.Collections.XlsConditionalFormats CreateConditionalFormatsImpl(object owner, ConditionalFormatRecord2 collection, System.Collections.IList list)
     {
         return base.CreateConditionalFormatsImpl(owner, collection, list);

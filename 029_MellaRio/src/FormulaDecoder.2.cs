@@ -11,7 +11,7 @@ internal partial class FormulaDecoder
 {
     #region Fields
     // One field set: FormulaDecoder.ParseFormulaAt.cs's output/workbook/endPosition/position/isEnabled; this half's names
-    // for them are forwarded in a FormulaDecoder partial among the gap files.
+    // for them are forwarded in a FormulaDecoder partial among the written files.
 #if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
     System.Text.StringBuilder formulaBuilder;
     WorkbookContext nameTable;

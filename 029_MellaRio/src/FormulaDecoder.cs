@@ -4,7 +4,7 @@ using System.Text;
 internal partial class FormulaDecoder
 {
 	// One field set: FormulaDecoder.ParseFormulaAt.cs's output/workbook/endPosition/position/isEnabled; this half's
-	// names for them are forwarded in a FormulaDecoder partial among the gap files.
+	// names for them are forwarded in a FormulaDecoder partial among the written files.
 #if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
 	private StringBuilder formulaBuilder;
 

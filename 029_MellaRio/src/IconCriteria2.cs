@@ -1,7 +1,7 @@
 // Written from its caller: WorksheetXmlReader.ReadColorScale.ReadIconCriteria, which WorksheetXmlReader.ReadConditionalFormattings calls for a cfRule's
 // dataBar element with the rule's XlsConditionalFormat.InnerDataBar. It is the rule's data bar: minLength, maxLength and
 // showValue (the attributes in the order WorksheetXmlWriter5.SerializeDataBar writes them), its two cfvo thresholds and its
-// colour; it is the IDataBar (among the gap files) that serializer and MellaRio.DataBar read.
+// colour; it is the IDataBar (among the written files) that serializer and MellaRio.DataBar read.
 using System.Drawing;
 using MellaRio;
 using MellaRio.Core;

@@ -5,7 +5,7 @@ using System.Text;
 internal partial class FormulaDecoder3
 {
 	// Out: this rendering over WorkbookContext repeats the built FormulaDecoder3.BuildOffsetMap (over Workbook2): its
-	// fields (names forwarded in a FormulaDecoder3 partial among the gap files; sheetSource = currentCell), BuildOffsetMap, Reset = ResetState,
+	// fields (names forwarded in a FormulaDecoder3 partial among the written files; sheetSource = currentCell), BuildOffsetMap, Reset = ResetState,
 	// IsInitialized = IsMapBuilt and the constructor. Only AppendSheetName (the defined-name token) has no twin there.
 #if FORMULADECODER3_WORKBOOKCONTEXT
 	private int formulaVersion;

@@ -1,6 +1,6 @@
 // Written from its callers (PageImageExporter.RenderDocument/CollectPageColRows, which hand the writer settings their
 // font-subset writer WriteEmbeddedFont): the font writer callback of the PDF writer settings and the options it
-// receives (the font, the glyphs used, the style, whether the font is embedded). The PDF canvas (PdfDocument, among the gap files) draws
+// receives (the font, the glyphs used, the style, whether the font is embedded). The PDF canvas (PdfDocument, among the written files) draws
 // text in LanvoDex's public PdfTrueTypeFont, which embeds its own font program, so it does not call the callback.
 using System.Drawing;
 using System.IO;

@@ -4,10 +4,10 @@
 global using TokenKind3 = global::TokenKind;
 // NumberFormatId = FunctionId: the same kind of list (number format kinds, subtotal functions, Value0..Value72 by number).
 global using NumberFormatId = global::FunctionId;
-// PeriodKind, CellFont = FontSizeIndex: the dynamic auto-filter type (see the FontSizeIndex gap file).
+// PeriodKind, CellFont = FontSizeIndex: the dynamic auto-filter type (see the written FontSizeIndex file).
 global using PeriodKind = global::FontSizeIndex;
 global using CellFont = global::FontSizeIndex;
-// ChartXmlHelper = ChartTextAreaWriter: the chart XML helpers (see the ChartTextAreaWriter gap file).
+// ChartXmlHelper = ChartTextAreaWriter: the chart XML helpers (see the written ChartTextAreaWriter file).
 global using ChartXmlHelper = global::ChartTextAreaWriter;
 // TokenKind4 = TokenKind: CellTokenMapper.ParseTokenKind4 returns the list (operators, option kinds, ...).
 global using TokenKind4 = global::TokenKind;

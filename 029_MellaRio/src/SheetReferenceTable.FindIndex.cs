@@ -1,4 +1,4 @@
-// Rest of SheetReferenceTable (another partial among the gap files), from its callers: the look-ups and additions the sheet copier (SheetContext) makes when it maps a copied sheet's references.
+// Rest of SheetReferenceTable (another partial among the written files), from its callers: the look-ups and additions the sheet copier (SheetContext) makes when it maps a copied sheet's references.
 using System.Collections.Generic;
 
 internal partial class SheetReferenceTable

@@ -1,4 +1,4 @@
-// Rest of SheetReferenceTable (another partial among the gap files): the entry at a reference index under the name CellRefCodec gives it.
+// Rest of SheetReferenceTable (another partial among the written files): the entry at a reference index under the name CellRefCodec gives it.
 using System;
 
 internal partial class SheetReferenceTable

@@ -1,7 +1,7 @@
 // Written from its callers (XlsLineShape.Clone adds the copy of a line to its sheet's TypedLines, as the
 // out SheetShapeCollection adds each line read): the sheet's line shapes, made when first asked for, as
 // TypedOptionButtons are. ILines: the public interface the line list (LineCollection) declares; no built file calls
-// anything through it, so it names no members (as the interfaces IHPageBreak, ILineShape, IPivotTables among the gap files).
+// anything through it, so it names no members (as the interfaces IHPageBreak, ILineShape, IPivotTables among the written files).
 using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core

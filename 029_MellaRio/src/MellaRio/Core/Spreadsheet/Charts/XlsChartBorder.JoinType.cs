@@ -1,7 +1,7 @@
 // Written from its caller (ChartTextAreaWriter's a:ln writer, ChartTextAreaWriter.FillProperties.cs): the DrawingML line settings
 // of a chart line that the LineFormat record does not hold, next to those in the other XlsChartBorder partial. The line's own
 // fill (a:ln/a:gradFill) is the built shape fill XlsShapeFill, made on first use as the chart elements' Fill
-// (XlsChartFrameFormat and the other chart formats among the gap files); the line counts as gradient-filled only once that fill is set to a gradient. The join (a:round,
+// (XlsChartFrameFormat and the other chart formats among the written files); the line counts as gradient-filled only once that fill is set to a gradient. The join (a:round,
 // a:bevel, a:miter) starts at Round, the enum's first value.
 using MellaRio.Core.Spreadsheet.Shapes;
 

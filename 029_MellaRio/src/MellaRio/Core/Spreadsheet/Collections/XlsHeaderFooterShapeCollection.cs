@@ -1,7 +1,7 @@
 // Class held by no folder: the header/footer pictures of one sheet (XlsWorksheetBase.HeaderFooterShapes), a shape
 // collection of its own so that the save numbers them in their own drawing group; written from its callers: the
 // page setup reads a picture by its header/footer name. SetPicture (page setup, VML reader) is in
-// an XlsHeaderFooterShapeCollection partial among the gap files.
+// an XlsHeaderFooterShapeCollection partial among the written files.
 using MellaRio.Core.Spreadsheet.Shapes;
 
 namespace MellaRio.Core.Spreadsheet.Collections

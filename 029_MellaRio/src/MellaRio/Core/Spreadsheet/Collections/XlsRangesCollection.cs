@@ -1,4 +1,4 @@
-// Written from its callers: the ranges of one sheet held as one range (IXLSRanges, among the gap files).
+// Written from its callers: the ranges of one sheet held as one range (IXLSRanges, among the written files).
 // XlsChartSerie.ResolveRange's ResolveRange asks the sheet for an empty one (aaf), adds each area of a series' multi-area
 // reference and hands it back as the series' range. Values common to every range are given (else the default the
 // multi-sheet range MultiSheetRange gives), a value set is set on every range; the position (Row, Column, LastRow,

@@ -183,7 +183,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         #endregion
 
-#if MELLARIO_XLSWORKSHEETCONDITIONALFORMATS_UNUSED // called by nothing built; XlsConditionalFormats (among the gap files) has no RemoveByColumn, RemoveRow, SerializeDataToList or update_range
+#if MELLARIO_XLSWORKSHEETCONDITIONALFORMATS_UNUSED // called by nothing built; XlsConditionalFormats (among the written files) has no RemoveByColumn, RemoveRow, SerializeDataToList or update_range
         internal void ApplyFlags(bool[] hiddenColumns)
         {
             List<XlsConditionalFormats> items = InnerList;
