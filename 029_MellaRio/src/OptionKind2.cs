@@ -67,7 +67,7 @@ internal enum OptionKind2
 	Lum = Value20,
 	LumMod = Value21,
 	LumOff = Value22,
-	// Excel_Biff_StructureSave's option (GlowFormat.FontSize): the luminance modulation its twin CellStyleSettings.Brightness
+	// ChartWriter's option (GlowFormat.FontSize): the luminance modulation its twin CellStyleSettings.Brightness
 	// reads and sets on the same colour's transforms, with the same default 100000
 	ImageFontsStyle = Value21
 }

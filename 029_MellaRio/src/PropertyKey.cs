@@ -16,7 +16,7 @@ internal enum PropertyKey
     Key13,
     Key14,
     Key15,
-    // line and format property keys: RecordXmlWriter reads by number what ElementRecord stores by name (0 compound, 1 preset dash, 2 cap, 3 join, 4-6 head and 7-9 tail arrow type/width/length, 10 alpha); Excel_Biff_StructureSave (Line) and CellFormat3.3 (Spacing) are the twins of CellStyle5 and CellFormatBuilder on key 10
+    // line and format property keys: RecordXmlWriter reads by number what ElementRecord stores by name (0 compound, 1 preset dash, 2 cap, 3 join, 4-6 head and 7-9 tail arrow type/width/length, 10 alpha); ChartWriter (Line) and CellFormat3.3 (Spacing) are the twins of CellStyle5 and CellFormatBuilder on key 10
     DashStyle = Key0,
     PresetDash = Key1,
     CapType = Key2,
