@@ -1,5 +1,5 @@
 // Written from its callers (the workbook-to-PDF path): the sheet's hyperlink list under its callers' names
-// (PageLayoutBuilder, PropertySet2, PackageWriter4, SheetXmlWriter5, RecordParser, Excel_Undo), the picture compression
+// (PageLayoutBuilder, PropertySet2, PackageWriter4, SheetXmlWriter5, RecordParser, Hyperlink4), the picture compression
 // and the print drawing PageImageExporter asks for, the picture flips, format font and font-name setter the page renderer
 // (ImageRenderer, PageSectionStack, AxisScale) calls.
 using System;
