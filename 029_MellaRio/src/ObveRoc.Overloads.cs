@@ -1,6 +1,6 @@
 // Written from its callers. Rest of ObveRoc (src/ObveRoc.cs): the one name (pfc) its callers give to four of its
 // members, told apart by their arguments; each forwards to the member that does the work, as the twin calls of
-// FormulaTokenEncoder in CodecSelector (src/MellaRio.Wpf.21.cs) show: IsValidRecord, IsValidReference, BuildRangeTokens,
+// FormulaTokenEncoder in CodecSelector (src/EncoderRouter.cs) show: IsValidRecord, IsValidReference, BuildRangeTokens,
 // BuildFormulaTokens.
 internal partial class ObveRoc
 {
